@@ -1,0 +1,310 @@
+using System;
+using System.ComponentModel;
+using System.Linq;
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using Kingdee.BOS.Resource;
+using Kingdee.BOS;
+using Kingdee.BOS.Util;
+using Kingdee.BOS.Orm;
+using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.Workflow.Models.Members;
+using Kingdee.BOS.Workflow.Models.EnumStatus;
+using Kingdee.BOS.Core;
+using Kingdee.BOS.Core.DynamicForm;
+using Kingdee.BOS.Core.DynamicForm.PlugIn;
+using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
+using Kingdee.BOS.Core.Metadata;
+using Kingdee.BOS.Core.Metadata.EntityElement;
+using Kingdee.BOS.Core.Metadata.FieldElement;
+using Kingdee.BOS.WorkflowMember;
+using Kingdee.BOS.Workflow.PlugIns.PlugInHelper;
+using Kingdee.BOS.Workflow.PlugIns.PlugInHelper.ParticipantMember;
+using Kingdee.BOS.ServiceHelper;
+using Kingdee.BOS.Workflow.Models.Members.MobileTemplates;
+using MemberTypeEnum = Kingdee.BOS.Workflow.Models.Enums.EnumMemberType;
+
+namespace Kingdee.BOS.Workflow.PlugIns.ParticipantMember
+{
+    /// <summary>
+    /// Mobile message variant of the variable handler: it shares the FPartipantVariable entity and
+    /// key and name fields with VariableHandlerForMSG but builds VariableMemberForPhoneMSG members.
+    /// </summary>
+    public class VariableHandlerForPhoneMSG : BaseHandler<VariableMemberForPhoneMSG>, IComplexMemberHandler
+    {
+        internal const string VariableMembersFormId = "BAS_MobileVariableReceiver";
+        internal const string CombinationVariableFormId = "WF_D_ProcessContext";
+        internal const string ENTITYKEY = "FPartipantVariable";
+
+        #region field and properites
+
+        private FlowDesignContextData _flowDesignContextData;
+
+        /// <summary>
+        /// 是否不复合成员的单实例
+        /// </summary>
+        public override bool SimpleMember
+        {
+            get
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// 批量成员单选设置窗体唯一标识
+        /// </summary>
+        public override string BatchSettingFormId
+        {
+            get
+            {
+                return VariableMembersFormId;
+            }
+        }
+
+        /// <summary>
+        /// 用于结合订阅对象的singlesetform
+        /// </summary>
+        public override string CombinationFormId
+        {
+            get
+            {
+                return CombinationVariableFormId;
+            }
+        }
+
+        /// <summary>
+        /// singlesetform
+        /// </summary>
+        public override string FormId
+        {
+            get
+            {
+                return CombinationVariableFormId;
+            }
+        }
+
+        /// <summary>
+        /// 实体标识
+        /// </summary>
+        public override string EntityKey
+        {
+            get
+            {
+                return ENTITYKEY;
+            }
+        }
+
+        /// <summary>
+        /// 字段标识
+        /// </summary>
+        public override string FieldKey
+        {
+            get
+            {
+                return "FVariableKey";
+            }
+        }
+
+        /// <summary>
+        /// 名称字段标识
+        /// </summary>
+        public string NameFieldKey
+        {
+            get
+            {
+                return "FVariableName";
+            }
+        }
+
+        /// <summary>
+        /// 流程设计器上下文数据
+        /// </summary>
+        public FlowDesignContextData FlowDesignContextData
+        {
+            get
+            {
+                return _flowDesignContextData;
+            }
+            set
+            {
+                _flowDesignContextData = value;
+            }
+        }
+        #endregion
+
+        #region virtual methods
+
+        /// <summary>
+        /// 从视图中取所有的接收人完整信息
+        /// </summary>
+        /// <param name="view"></param>
+        /// <returns></returns>
+        public override List<IMember> GetReceivers(IDynamicFormView view)
+        {
+            var returnValue = new List<IMember>();
+
+            if (view == null)
+            {
+                returnValue.AddRange(this._members);
+                return returnValue;
+            }
+
+            var entrys = view.Model.DataObject[this.EntityKey] as DynamicObjectCollection;
+            foreach (var entry in entrys)
+            {
+                var fieldValue = entry[this.FieldKey];
+                if (fieldValue != null && fieldValue.ToString() != String.Empty)
+                {
+                    //获取节点对应的参与者类型
+                    var desingKey = fieldValue.ToString();
+                    if (this.FlowDesignContextData == null)
+                    {
+                        throw new WorkflowException(ResManager.LoadKDString("设计器上下文“FlowDesignContextData”没有初始化！", "002406030017500", SubSystemType.FORM));
+                    }
+                    string returnOriginalFormId = string.Empty;
+                    // Unlike VariableHandlerForMSG, there is no supplier-contact override, so that
+                    // key keeps the type returned by the lookup.
+                    var participantType = this.FlowDesignContextData.GetDesignContextItemParticipantType(desingKey, out returnOriginalFormId);
+
+                    var member = new VariableMemberForPhoneMSG();
+                    member.Id = desingKey;
+                    member.Name = entry[this.NameFieldKey].ToString();
+                    member.ParticipantType = participantType;
+                    member.RefBDFormId = returnOriginalFormId;
+
+                    returnValue.Add(member);
+                }
+            }
+
+            return returnValue;
+        }
+
+        /// <summary>
+        /// Counts only rows with a non-empty key; with no view it returns the cached member count.
+        /// </summary>
+        public override int GetEntityRowCount(IDynamicFormView view)
+        {
+            if (view == null)
+            {
+                return _members.Count;
+            }
+
+            var count = 0;
+
+            var entrys = view.Model.DataObject[this.EntityKey] as DynamicObjectCollection;
+            foreach (var entry in entrys)
+            {
+                if (entry[this.FieldKey] != null && entry[this.FieldKey].ToString() != String.Empty)
+                {
+                    count++;
+                }
+            }
+
+            return count;
+        }
+
+        public override void SetReceivers(IDynamicFormView view, IEnumerable<IMember> members)
+        {
+            // Replace the cache first so that variables deleted in the context designer are
+            // dropped even when there is no view.
+            base._members.Clear(); //如果上下文设计器把配置过的变量删除后，此处变量参与人应该被清空，故先清除后再处理。
+            _members.AddRange(members);
+
+            if (view == null)
+            {
+                return;
+            }
+
+            //去除视图上原有记录
+            var memberArray = members.ToArray();
+
+            // Clears the grid so that member i maps to row i.
+            ParticipantHelper.DeleteEntryRows(view, this.EntityKey);
+
+            if (memberArray.Length == 0)
+            {
+                view.Model.CreateNewEntryRow(this.EntityKey);
+            }
+            else
+            {
+                for (int i = 0; i < memberArray.Length; i++)
+                {
+                    var member = memberArray[i] as VariableMemberForPhoneMSG;
+
+                    view.Model.CreateNewEntryRow(this.EntityKey);
+                    var designKey = member.Id;
+                    if (this.FlowDesignContextData == null)
+                    {
+                        throw new WorkflowException(ResManager.LoadKDString("设计器上下文“FlowDesignContextData”没有初始化！", "002406030017500", SubSystemType.FORM));
+                    }
+                    string foundVarName;
+
+                    // The name lookup set must match the one VariableMembersEditForMailMSG offers
+                    // for the same parent form; otherwise valid picks would be reported as changed
+                    // and removed.
+                    if (view.ParentFormView != null && StringUtils.EqualsIgnoreCase(view.ParentFormView.UserParameterKey, "BAS_WarnParticipantDesign"))
+                    {
+                        ParticipantHelper.TryFindVarNameByKey(this.FlowDesignContextData.AllTextDataWithHead, designKey, out foundVarName);
+                    }
+                    else
+                    {
+                        ParticipantHelper.TryFindVarNameByKey(this.FlowDesignContextData.DesignContextDataForAllText, designKey, out foundVarName);
+                    }
+
+                    // A missing name leaves the row blank; the message repeats for each unmatched
+                    // member.
+                    if (foundVarName == null)
+                    {
+                        view.ShowMessage(ResManager.LoadKDString("变量参与人所选择变量的名称或编码已经被修改，已去除被修改过的变量！", "002406030017533", SubSystemType.FORM));
+                    }
+                    else
+                    {
+                        view.Model.SetItemValueByID(this.FieldKey, member.Id, i);
+                        view.Model.SetItemValueByID(this.NameFieldKey, foundVarName, i);
+                    }
+                }
+            }
+        }
+        /// <summary>
+        /// 设置设计界面某行的数据
+        /// </summary>
+        /// <param name="memberRow"></param>
+        /// <param name="data"></param>
+        public override void SetMemberRowValue(CombinationMemberRow memberRow, object data)
+        {
+            // A direct cast, so a null or non-pair payload throws.
+            var keyNameData = (KeyValuePair<string, string>)data;
+
+            var returnOriginalFormId = String.Empty;
+            var participantType = this.FlowDesignContextData.GetDesignContextItemParticipantType(keyNameData.Key, out returnOriginalFormId);
+            var member = new VariableMemberForPhoneMSG();
+            member.Id = keyNameData.Key;
+            member.Name = keyNameData.Value;
+            member.ParticipantType = participantType;
+            member.RefBDFormId = returnOriginalFormId;
+            memberRow.Member = member;
+            memberRow.Remark = member.Name;
+        }
+
+        public string GetContextDataString()
+        {
+            if (this.FlowDesignContextData == null)
+            {
+                throw new WorkflowException(ResManager.LoadKDString("设计器上下文“FlowDesignContextData”没有初始化！", "002406030017500", SubSystemType.FORM));
+            }
+            return JsonConvert.SerializeObject(this.FlowDesignContextData.DesignContextData);
+        }
+
+        /// <summary>
+        /// Text variables are not required to map to a person-type record, so there is no save
+        /// check.
+        /// </summary>
+        public override bool CheckParticipant(IDynamicFormView view)
+        {
+            return true;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,38 @@
+using System;
+using Newtonsoft.Json;
+
+namespace Kingdee.BOS.JSON
+{
+    public class SelfDeserializeConverter : KDEntityBaseJsonConverter
+    {
+        private static Type[] excludeTypes = new Type[]
+        {
+            typeof(AbstractInterfaceJsonConverter),
+            typeof(JsonWithInstClassNameConverter)
+        };
+
+        public override bool CanConvert(Type valueType)
+        {
+            bool cvrContinue = KDJsonConverterHelper.HasClassAttribute(valueType, typeof(JsonSelfDeserializeAttribute))
+                && !KDJsonConverterHelper.HasReadConverter(valueType, this, excludeTypes);
+
+            return cvrContinue;
+        }
+
+        public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+        {
+            object targetObject = ReadJsonWithObjectSefDeserialize(reader, objectType, serializer);
+            return targetObject;
+        }
+
+        public override bool CanRead
+        {
+            get { return true; }
+        }
+
+        public override bool CanWrite
+        {
+            get { return false; }
+        }
+    }
+}

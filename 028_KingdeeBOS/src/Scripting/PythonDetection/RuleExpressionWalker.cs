@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+using IronPython.Compiler.Ast;
+
+namespace Kingdee.BOS.Scripting.PythonDetection
+{
+    /// <summary>
+    /// 解析规则表达式的python walker
+    /// </summary>
+    public class RuleExpressionWalker : PythonWalker
+    {
+        /*
+         * 描述：PythonWlaker标识：情况3：函数节点
+         * ackage：3.32.210.11
+         */
+        public override bool Walk(CallExpression node)
+        {
+            if (node.Target is NameExpression)
+            {
+                this.CallableNodes.Add((node.Target as NameExpression).Name);
+            }
+
+            return base.Walk(node);
+        }
+
+
+        /// <summary>
+        /// 源码表达式，会根据实际情况做出相关替换
+        /// </summary>
+        public string RealExpression = "";
+
+        /// <summary>
+        /// 函数、方法名
+        /// </summary>
+        public HashSet<string> CallableNodes = new HashSet<string>();
+    }
+}

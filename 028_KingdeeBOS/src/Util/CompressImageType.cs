@@ -1,0 +1,33 @@
+namespace Kingdee.BOS.Util
+{
+    /// <summary>
+    /// 生成图片缩放状态类型
+    /// </summary>
+    public enum CompressImageType
+    {
+        /// <summary>
+        /// 根据长宽自动选择缩放策略
+        /// </summary>
+        Auto = -1,
+
+        /// <summary>
+        /// 长宽比例保持缩放
+        /// </summary>
+        WH = 0,
+
+        /// <summary>
+        /// 宽度优先缩放
+        /// </summary>
+        W = 1,
+
+        /// <summary>
+        /// 高度优先缩放
+        /// </summary>
+        H = 2,
+
+        /// <summary>
+        /// 截取缩放，该缩放类型不保证压缩到固定大小
+        /// </summary>
+        Cut = 3
+    }
+}

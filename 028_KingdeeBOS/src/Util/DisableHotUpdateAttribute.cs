@@ -1,0 +1,11 @@
+using System;
+
+namespace Kingdee.BOS.Util
+{
+    public class DisableHotUpdateAttribute : Attribute
+    {
+        public DisableHotUpdateAttribute()
+        {
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace Kingdee.BOS.Util
+{
+
+    public class HotUpdateAttribute : Attribute
+    {
+        public HotUpdateAttribute()
+        {
+        }
+    }
+}

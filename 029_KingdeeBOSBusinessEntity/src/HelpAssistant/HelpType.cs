@@ -1,0 +1,25 @@
+namespace Kingdee.BOS.BusinessEntity.HelpAssistant
+{
+    /// <summary>
+    /// 帮助类型
+    /// </summary>
+    public enum HelpType
+    {
+        SubSys = 0,
+
+        Obejct = 1,
+
+        ObejctBOS = 2,
+
+        FormType = 3,
+
+        Custom = 4,
+
+        ObjWebAPI = 5,
+
+        /// <summary>
+        /// Other is 10, leaving a gap after ObjWebAPI = 5.
+        /// </summary>
+        Other = 10
+    }
+}

@@ -1,0 +1,13 @@
+namespace Kingdee.BOS.BusinessEntity.MessageCenter
+{
+    public class MessageQueryUtils
+    {
+        /// <summary>
+        /// Channel ids used by message-centre queries.
+        /// </summary>
+        public static int[] GetMessageCenterValidChannels()
+        {
+            return new int[] { (int)MessageChannelType.MESSAGECENTER, (int)MessageChannelType.BUBBLE, (int)MessageChannelType.MESSAGECENTER };
+        }
+    }
+}

@@ -1,0 +1,26 @@
+namespace Kingdee.BOS.BusinessEntity.MessageCenter.Setting.Initializer
+{
+    /// <summary>
+    /// 云营消息类型设置初始化
+    /// </summary>
+    internal class YunYingSettingInitializer : IMessageSettingInitializer
+    {
+        /// <summary>
+        /// This type defaults to receivable, with popup, red dot, jitter and voice reminders all
+        /// on.
+        /// </summary>
+        public void SetValue(MessageSetting messageSetting)
+        {
+            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.YUNYING,
+                "IsCanReceive", true);
+            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.YUNYING,
+                "IsPopupDialogReminder", true);
+            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.YUNYING,
+    "IsRedDotReminder", true);
+            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.YUNYING,
+    "IsJitterReminder", true);
+            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.YUNYING,
+    "IsVoiceReminder", true);
+        }
+    }
+}

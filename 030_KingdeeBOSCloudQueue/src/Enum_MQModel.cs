@@ -1,0 +1,9 @@
+namespace Kingdee.BOS.CloudQueue
+{
+	public enum Enum_MQModel
+	{
+		ALL,
+		MSMQ,
+		CLOUDMQ
+	}
+}

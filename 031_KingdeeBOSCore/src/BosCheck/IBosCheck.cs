@@ -1,0 +1,10 @@
+using Kingdee.BOS.BusinessEntity;
+
+namespace Kingdee.BOS.Core.BosCheck
+{
+    public interface IBosCheck
+    {
+        void Check();
+        void Repair();
+    }
+}

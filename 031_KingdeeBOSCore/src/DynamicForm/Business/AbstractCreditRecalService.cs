@@ -1,0 +1,9 @@
+namespace Kingdee.BOS.Core.DynamicForm.Business
+{
+    /// <summary>
+    /// Declares no members.
+    /// </summary>
+    internal class AbstractCreditRecalService
+    {
+    }
+}

@@ -1,0 +1,77 @@
+namespace Kingdee.BOS.Core.DynamicForm
+{
+    /// <summary>
+    /// 流式布局控件类型
+    /// </summary>
+    public enum FluidCtrlType
+    {
+        /// <summary>
+        /// The numbers are stored in layout metadata.
+        /// </summary>
+        Default = 0,
+        FieldSet = 1,
+        Field = 2,
+        FixedFieldSet = 3
+    }
+
+    /// <summary>
+    /// 表单操作
+    /// </summary>
+    public enum FormOperationEnum
+    {
+        /// <summary>
+        /// The numbers are fixed and may be stored, so add new operations at the end.
+        /// </summary>
+        New = 0,
+        Delete = 1,
+        Edit = 2,
+        View = 3,
+        Draft = 4,
+        Save = 5,
+        Submit = 6,
+        Audit = 7,
+        UnAudit = 8,
+        Cancel = 9,
+        UnCancel = 10,
+        Close = 11,
+        Push = 12,
+        Draw = 13,
+        Refresh = 14,
+        Forbid = 15,
+        Enable = 16,
+        Copy = 17,
+        Filter = 18,
+        PrintPreview = 19,
+        Print = 20,
+        Export = 21,
+        ExportData = 22,
+        ImportData = 23,
+        DoNothing = 24,
+        Allocate = 25,
+        TrackUp = 26,
+        TrackDown = 27,
+        FlexClose = 28,
+        ExportDataByImportTemplate = 29,
+        PrintPreviewSelect = 30,
+        PrintSelect = 31,
+        ImportTemplateSetting = 32,
+        ExportSetting = 33,
+        CancelAssign = 34
+    }
+
+    /// <summary>
+    /// 表单操作类型标识
+    /// </summary>
+    public enum FormOperationTypeID
+    {
+        /// <summary>
+        /// Type ids are not in order, for example UnAudit is 26; keep the exact values.
+        /// </summary>
+        None = 0,
+        Audit = 1,
+        UnAudit = 26,
+        New = 6,
+        Edit = 5,
+        View = 10
+    }
+}

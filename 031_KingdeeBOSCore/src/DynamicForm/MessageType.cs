@@ -1,0 +1,21 @@
+namespace Kingdee.BOS.Core.DynamicForm
+{
+    /// <summary>
+    /// 消息类型
+    /// </summary>
+    public enum MessageType
+    {
+        /// <summary>
+        /// 普通运行状态消息
+        /// </summary>
+        Normal = -1,
+        /// <summary>
+        /// 致命错误，需要立即返回
+        /// </summary>
+        FatalError = 0,
+        /// <summary>
+        /// 警告信息
+        /// </summary>
+        Warning = 1
+    }
+}

@@ -1,0 +1,65 @@
+namespace Kingdee.BOS.Core.DynamicForm
+{
+	/// <summary>
+	/// 窗体显示类型
+	/// </summary>
+	public enum ShowType
+	{
+		/// <summary>
+		/// 默认
+		/// </summary>
+		Default = 0,
+		/// <summary>
+		/// 新标签
+		/// </summary>
+		NewTabPage,
+		/// <summary>
+		/// 当前标签页
+		/// </summary>
+		InContainer = 3,
+		/// <summary>
+		/// 漂浮窗体
+		/// </summary>
+		Floating,
+		/// <summary>
+		/// 对话非模式
+		/// </summary>
+		NonModal,
+		/// <summary>
+		/// 模式对话框
+		/// </summary>
+		Modal,
+		/// <summary>
+		/// 主窗体新标签页，如果已经有指定的已存在标签页会刷新
+		/// </summary>
+		MainNewTabPage,
+		/// <summary>
+		/// 当前窗体
+		/// </summary>
+		InCurrentForm,
+		/// <summary>
+		/// 浮动隐藏
+		/// </summary>
+		FloatingAutoHide,
+		/// <summary>
+		/// 新窗口
+		/// </summary>
+		NewWindow,
+		/// <summary>
+		/// 主窗体新标签页，总是创建新选项卡，不选中已存在选项卡
+		/// </summary>
+		NoSelectMainNewTabPage,
+		/// <summary>
+		/// 移动端跳转页面
+		/// </summary>
+		MobTransferPage,
+		/// <summary>
+		/// 在移动端打开自注册的页面
+		/// </summary>
+		MobSelfOpenPage,
+        /// <summary>
+        /// 当前表单对话框
+        /// </summary>
+        ModalInCurrentForm = 15
+	}
+}

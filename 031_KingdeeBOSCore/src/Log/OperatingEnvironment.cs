@@ -1,0 +1,57 @@
+namespace Kingdee.BOS.Core.Log
+{
+	/// <summary>
+    /// 操作环节
+    /// </summary>
+    public enum OperatingEnvironment
+    {
+        /// <summary>
+        /// 登录
+        /// </summary>
+        LogonSystem = 0,
+
+        /// <summary>
+        /// 进入业务对象
+        /// </summary>
+        IntoBizObject = 1,
+
+        /// <summary>
+        /// 退出业务对象
+        /// </summary>
+        ExitBizObject = 2,
+
+        /// <summary>
+        /// 业务操作
+        /// </summary>
+        BizOperate = 3,
+
+        /// <summary>
+        /// 退出登录
+        /// </summary>
+        LogOffSystem = 4,
+
+		/// <summary>
+        /// 工作流
+        /// </summary>
+		DealWorkflow = 5,
+               
+        /// <summary>
+        /// 管理员
+        /// </summary>
+        BOSIDE = 6,
+
+        /// <summary>
+        /// 套打(单据打印、作废表)
+        /// </summary>
+        NotePrint = 7,
+        /// <summary>
+        /// 报表
+        /// </summary>
+        WNReport = 8,
+
+        /// <summary>
+        /// 财务,旧版
+        /// </summary>
+        XTBOSIDE=9
+    }
+}

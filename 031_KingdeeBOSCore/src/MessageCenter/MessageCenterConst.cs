@@ -1,0 +1,7 @@
+namespace Kingdee.BOS.Core.MessageCenter
+{
+    public class MessageCenterConst
+    {
+        public const string THIRD_LINK_KEY = "_ThirdLink";
+    }
+}

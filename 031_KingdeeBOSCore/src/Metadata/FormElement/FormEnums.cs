@@ -1,0 +1,28 @@
+namespace Kingdee.BOS.Core.Metadata.FormElement
+{
+    /// <summary>
+    /// 主键字段类型
+    /// </summary>
+    public enum EnumPkFieldType
+    {
+        /// <summary>
+        /// Sets the CLR type of the primary key.
+        /// </summary>
+        LONG = 0,
+        INT = 1,
+        STRING = 2
+    }
+
+    /// <summary>
+    /// 服务触发方式
+    /// </summary>
+    public enum ServiceRaiseMode
+    {
+        /// <summary>
+        /// Default, Raise and DisableRaise are three distinct trigger settings.
+        /// </summary>
+        Default = 0,
+        Raise = 1,
+        DisableRaise = 2
+    }
+}

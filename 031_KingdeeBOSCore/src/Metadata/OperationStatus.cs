@@ -1,0 +1,19 @@
+using System;
+
+namespace Kingdee.BOS.Core.Metadata
+{
+    /// <summary>
+    /// 操作状态
+    /// </summary>
+    [Serializable]
+    public enum OperationStatus
+    {
+        /// <summary>
+        /// Values are stored as integers, so the existing numbers must not be renumbered.
+        /// </summary>
+        ADDNEW = 0,
+        VIEW = 1,
+        EDIT = 2,
+        DISASSEMBLY = 3
+    }
+}

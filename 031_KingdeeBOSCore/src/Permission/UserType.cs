@@ -1,0 +1,26 @@
+namespace Kingdee.BOS.Core.Permission
+{
+    using System;
+
+    /// <summary>
+    /// 用户类型
+    /// </summary>
+    [Serializable]
+    public enum UserType
+    {
+        /// <summary>
+        ///  普通用户
+        /// </summary>
+        NormalUser = 0,
+
+        /// <summary>
+        /// 管理员
+        /// </summary>
+        AdminUser = 1,
+
+        /// <summary>
+        ///  子管理员
+        /// </summary>
+        SubAdminUser = 2
+    }
+}

@@ -1,0 +1,744 @@
+using Kingdee.BOS.Core.CommonFilter;
+using Kingdee.BOS.Core.DynamicForm;
+using Kingdee.BOS.Core.List;
+using Kingdee.BOS.Core.Metadata;
+using Kingdee.BOS.Core.Metadata.EntityElement;
+using Kingdee.BOS.Core.Metadata.FieldElement;
+using Kingdee.BOS.Core.Metadata.FormElement;
+using Kingdee.BOS.Core.Metadata.QueryElement;
+using Kingdee.BOS.Core.Objects.SqlBuilder;
+using Kingdee.BOS.Core.Permission;
+using Kingdee.BOS.Orm.Metadata.DataEntity;
+using Kingdee.BOS.Resource;
+using Kingdee.BOS.TwoDimensionCode;
+using Kingdee.BOS.Util;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+
+namespace Kingdee.BOS.Core.SqlBuilder
+{
+	public class ListSqlBuilder : DynamicSqlBuilder, IListSqlBuilder, ISqlBuilder
+	{
+		public DynamicObjectType DynamicObjectType { get; protected set; }
+
+		public Dictionary<string, string> FieldKeyMap { get; protected set; }
+
+		public bool IsSingleForQuery { get; set; }
+
+		public string IdListTableName
+		{
+			get
+			{
+				return this.synDataFromBillToList.IdListTableName;
+			}
+			set
+			{
+				if (this.synDataFromBillToList != null)
+				{
+					this.synDataFromBillToList.IdListTableName = value;
+				}
+			}
+		}
+
+		protected SynDataFromBillToList synDataFromBillToList
+		{
+			get
+			{
+				return this._synDataFromBillToList;
+			}
+			set
+			{
+				this._synDataFromBillToList = value;
+			}
+		}
+
+		public string ListType { get; set; }
+
+		public int MaxRowCount
+		{
+			get
+			{
+				return this.iRowCount;
+			}
+			set
+			{
+				this.iRowCount = value;
+			}
+		}
+
+		public string SQLFromAndWhere { get; protected set; }
+
+		public string SelectWhereFullSQL { get; protected set; }
+
+		public string SelectFullSQL { get; protected set; }
+
+		public ListSqlBuilder(Context context, QueryInfo queryInfo, SqlBuilderParameter sqlbuilderparameter, string tableName) : base(context, queryInfo, sqlbuilderparameter)
+		{
+			this._tableName = tableName;
+			this.UserTopSearch = true;
+			this.synDataFromBillToList = new SynDataFromBillToList(this.Context);
+			this.synDataFromBillToList.TableName = this._tableName;
+		}
+
+		public virtual List<string> BuildSqlForList(ref string tableName)
+		{
+			List<string> list = new List<string>();
+			base.BuildSQLFROM();
+			this.BuildSQLSelect();
+			this.synDataFromBillToList.KeyFields = this.SQLFields;
+			string orderBy;
+			if (!string.IsNullOrEmpty(this.OrderByClauseString))
+			{
+				orderBy = this.OrderByClauseString;
+			}
+			else
+			{
+				orderBy = this.pkFullname;
+			}
+			StringBuilder stringBuilder = new StringBuilder();
+			StringBuilder stringBuilder3 = new StringBuilder();
+			stringBuilder3.Append(" FROM ");
+			stringBuilder3.AppendLine(this.SQLFrom);
+			string text = " WHERE ";
+			if (!string.IsNullOrEmpty(this.WhereConditionString))
+			{
+				stringBuilder3.Append(text);
+				stringBuilder3.AppendLine(this.WhereConditionString);
+				text = " AND ";
+			}
+			string text3;
+			if (base.QueryInfo.Businessinfo.GetForm().IsCanIssue != 1)
+			{
+				if (!string.IsNullOrEmpty(this.FilterClauseString))
+				{
+					stringBuilder3.Append(text);
+					stringBuilder3.Append("(");
+					stringBuilder3.Append(this.FilterClauseString);
+					stringBuilder3.AppendLine(")");
+					text = " AND ";
+				}
+				if (!string.IsNullOrEmpty(base.DynamicFilterPermissionString))
+				{
+					stringBuilder3.Append(text);
+					stringBuilder3.Append("(");
+					stringBuilder3.Append(base.DynamicFilterPermissionString);
+					stringBuilder3.AppendLine(")");
+					text = " AND ";
+				}
+				if (!string.IsNullOrEmpty(this.DataRuleFilterString))
+				{
+					stringBuilder3.Append(text);
+					stringBuilder3.Append("(");
+					stringBuilder3.Append(this.DataRuleFilterString);
+					stringBuilder3.AppendLine(")");
+					text = " AND ";
+				}
+			}
+			if (!base.Context.IsStandardEdition() && base.QueryInfo.IsolationOrgField != null)
+			{
+				string text2 = "";
+				string text4 = "";
+				if (this.IsolationOrgId != 0L)
+				{
+					text2 = this.IsolationOrgId.ToString();
+					text4 = base.QueryInfo.IsolationOrgField.FullFieldName + " = " + text2;
+				}
+				else if (this.IsolationOrgList != null && this.IsolationOrgList.Count > 0)
+				{
+					text2 = string.Join<long>(",", this.IsolationOrgList);
+					if (StringUtils.EqualsIgnoreCase(base.QueryInfo.Businessinfo.GetForm().Id, "BOS_ASSISTANTDATA_DETAIL"))
+					{
+						this.IsIsolationOrg = false;
+					}
+					else
+					{
+						text4 = string.Format(" {0} IN ({1}, 0) ", base.QueryInfo.IsolationOrgField.FullFieldName, text2);
+					}
+				}
+				if (text4.Length == 0 && base.QueryInfo.Businessinfo.GetForm().ElementType == 400 && BaseDataField.CheckOrgSeprStrategyType((Enu_BaseDataStrategyType)base.QueryInfo.Businessinfo.GetForm().StrategyType))
+				{
+					text4 = "1=0";
+				}
+				if (!this.IsIsolationOrg)
+				{
+					text4 = "";
+				}
+				if (base.QueryInfo.Businessinfo.GetForm().IsCanIssue == 1)
+				{
+					if (!string.IsNullOrWhiteSpace(text4) && !string.IsNullOrWhiteSpace(text2))
+					{
+						string text5 = this.CombineFilter(this.FilterClauseString, text4, "AND");
+						text3 = this.FilterClauseString;
+						if (!string.IsNullOrEmpty(base.DynamicFilterPermissionString))
+						{
+							text3 = StringUtils.JoinFilterString(text3, base.DynamicFilterPermissionString, "AND");
+						}
+						if (!string.IsNullOrEmpty(this.DataRuleFilterString))
+						{
+							text3 = StringUtils.JoinFilterString(text3, this.DataRuleFilterString, "AND");
+						}
+						if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(text3))
+						{
+							text3 = string.Format("{0} AND ", text3);
+						}
+						string text6 = string.Format(" ({4}{0} IN (SELECT {1} FROM {2} WHERE FIssueOrgid in ({3}))) ", new object[]
+						{
+							this.pkFullname,
+							base.QueryInfo.Businessinfo.GetForm().PkFieldName,
+							base.QueryInfo.Businessinfo.GetEntity(0).TableName + "_Issue",
+							text2,
+							text3
+						});
+						text4 = this.CombineFilter(text5, text6, "OR");
+					}
+					else
+					{
+						text4 = this.FilterClauseString;
+						if (!string.IsNullOrEmpty(base.DynamicFilterPermissionString))
+						{
+							text4 = StringUtils.JoinFilterString(text4, base.DynamicFilterPermissionString, "AND");
+						}
+						if (!string.IsNullOrEmpty(this.DataRuleFilterString))
+						{
+							text4 = StringUtils.JoinFilterString(text4, this.DataRuleFilterString, "AND");
+						}
+					}
+				}
+				if (!string.IsNullOrWhiteSpace(text4))
+				{
+					stringBuilder3.AppendLine(text).Append(text4);
+					text = " AND ";
+				}
+			}
+			else if (base.QueryInfo.Businessinfo.GetForm().IsCanIssue == 1 && !string.IsNullOrEmpty(this.FilterClauseString))
+			{
+				string text7 = string.Empty;
+				if (!string.IsNullOrEmpty(base.DynamicFilterPermissionString))
+				{
+					text7 = StringUtils.JoinFilterString(text7, base.DynamicFilterPermissionString, "AND");
+				}
+				if (!string.IsNullOrEmpty(this.DataRuleFilterString))
+				{
+					text7 = StringUtils.JoinFilterString(text7, this.DataRuleFilterString, "AND");
+				}
+				stringBuilder3.Append(text);
+				stringBuilder3.Append("(");
+				stringBuilder3.Append(this.FilterClauseString);
+				stringBuilder3.AppendLine(")");
+				text = " AND ";
+				if (!string.IsNullOrWhiteSpace(text7))
+				{
+					stringBuilder3.Append(text);
+					stringBuilder3.Append(text7);
+					text = " AND ";
+				}
+			}
+			else
+			{
+				text3 = string.Empty;
+				if (!string.IsNullOrEmpty(base.DynamicFilterPermissionString))
+				{
+					text3 = StringUtils.JoinFilterString(text3, base.DynamicFilterPermissionString, "AND");
+				}
+				if (!string.IsNullOrEmpty(this.DataRuleFilterString))
+				{
+					text3 = StringUtils.JoinFilterString(text3, this.DataRuleFilterString, "AND");
+				}
+				if (!string.IsNullOrWhiteSpace(text3))
+				{
+					stringBuilder3.Append(text);
+					stringBuilder3.Append(text3);
+					text = " AND ";
+				}
+			}
+			if (base.QueryInfo.FormIdField != null)
+			{
+				Form form = base.QueryInfo.Businessinfo.GetForm();
+				if (form.IsNotUseFormIdForFilter != 1)
+				{
+					stringBuilder3.AppendLine(text).Append(base.QueryInfo.FormIdField.FullFieldName).Append(" = ").Append("'").Append(form.Id).Append("'");
+					text = " AND ";
+				}
+			}
+			StringBuilder stringBuilder4 = new StringBuilder();
+			stringBuilder4.Append(" SELECT ");
+			this.SelectFullSQL = this.SQLSelect + string.Format(",ROW_NUMBER() OVER(ORDER BY {0} ) fidentityid", orderBy);
+			stringBuilder4.Append(this.SelectFullSQL);
+			stringBuilder.Append(stringBuilder4.ToString());
+			stringBuilder.Append(" INTO ");
+			stringBuilder.AppendLine(this._tableName);
+			if (!base.Context.IsStandardEdition() && this.IsSingleForQuery && (ListUtils.IsEmpty<long>(this.IsolationOrgList) || this.IsolationOrgList.Count > 1))
+			{
+				Form form2 = base.QueryInfo.Businessinfo.GetForm();
+				Entity entity = base.QueryInfo.Businessinfo.GetEntity(0);
+				string text8 = entity.TableAlias;
+				string text9 = text8 + "sfq";
+				stringBuilder.AppendLine("").Append(" FROM ");
+				stringBuilder.AppendLine(this.SQLFrom);
+				stringBuilder4.AppendLine("").Append(" FROM ");
+				stringBuilder4.AppendLine(this.SQLFrom);
+				StringBuilder stringBuilder5 = new StringBuilder();
+				stringBuilder5.Append(" SELECT ");
+				stringBuilder5.AppendFormat(" {0}.{1} ", text8, form2.MasterPKFieldName);
+				stringBuilder5.AppendLine("").Append(stringBuilder3.ToString());
+				string text10 = string.Format("{0}.{1}={0}.{2} AND EXISTS(SELECT 1 FROM ({3}) {4} WHERE {5})", new object[]
+				{
+					text8,
+					form2.PkFieldName,
+					form2.MasterPKFieldName,
+					stringBuilder5.ToString(),
+					text9,
+					string.Format("{0}.{1}={2}.{1}", text8, form2.MasterPKFieldName, text9)
+				});
+				stringBuilder.Append(" WHERE ");
+				stringBuilder.AppendLine(text10);
+				stringBuilder4.Append(" WHERE ");
+				stringBuilder4.AppendLine(text10);
+			}
+			else
+			{
+				stringBuilder.AppendLine("").Append(stringBuilder3.ToString());
+				stringBuilder4.AppendLine("").Append(stringBuilder3.ToString());
+			}
+			list.Add(stringBuilder.ToString());
+			this.SQLFromAndWhere = stringBuilder3.ToString();
+			this.SelectWhereFullSQL = stringBuilder4.ToString();
+			tableName = this._tableName;
+			string tableName2 = this._tableName;
+			string text11 = tableName2.Substring(0, 13).ToString().Replace("-", "").ToString();
+			list.Add(string.Format(this.Clusteredindex, text11, tableName2));
+			list.Add(string.Format(this.pkindex, text11, tableName2, this._pkname));
+			return list;
+		}
+
+		[Obsolete]
+		public virtual string BuildSqlForListByPkTmpTbExport()
+		{
+			throw new NotSupportedException();
+		}
+
+		public virtual List<string> BuildSqlsForListByPkTmpTbExport()
+		{
+			throw new NotSupportedException();
+		}
+
+		protected override void BuildSQLSelect()
+		{
+			this.FieldKeyMap = new Dictionary<string, string>();
+			base.BuildSQLSelect();
+		}
+
+		protected override void AddFieldToSelected(SelectField selectField)
+		{
+			base.AddFieldToSelected(selectField);
+			this.FieldKeyMap[selectField.FieldName] = selectField.Key;
+		}
+
+		protected string CombineFilter(string filter1, string filter2, string oper)
+		{
+			return StringUtils.JoinFilterString(filter1, filter2, oper);
+		}
+
+		public virtual string BuildSqlForHeadFieldSummary(string tableName, List<Field> summaryHeadFields)
+		{
+			if (summaryHeadFields.Count == 0 || ObjectUtils.IsNullOrEmptyOrWhiteSpace(this._pkname))
+			{
+				return string.Empty;
+			}
+			StringBuilder stringBuilder = new StringBuilder();
+			stringBuilder.Append(" SELECT ");
+			stringBuilder.Append(" DISTINCT ");
+			stringBuilder.AppendFormat(" {0},", this._pkname);
+			StringBuilder stringBuilder2 = new StringBuilder();
+			foreach (Field field in summaryHeadFields)
+			{
+				stringBuilder2.AppendFormat("{0}", field.Key);
+				stringBuilder2.Append(",");
+			}
+			stringBuilder2.Remove(stringBuilder2.Length - 1, 1);
+			stringBuilder.Append(stringBuilder2);
+			stringBuilder.Append(" FROM ");
+			stringBuilder.Append(tableName);
+			StringBuilder stringBuilder3 = new StringBuilder();
+			stringBuilder3.Append(" SELECT ");
+			foreach (Field field2 in summaryHeadFields)
+			{
+				int summaryType = this.GetSummaryType(field2);
+				int num = summaryType;
+				if (num != 2)
+				{
+					if (num != 1)
+					{
+						if (num != 3)
+						{
+							if (num != 4)
+							{
+								if (num == 5)
+								{
+									stringBuilder3.AppendFormat("ROUND(AVG({0}),10) AS {1}", field2.Key, field2.Key);
+									stringBuilder3.Append(",");
+								}
+							}
+							else
+							{
+								stringBuilder3.AppendFormat("MIN({0}) AS {1}", field2.Key, field2.Key);
+								stringBuilder3.Append(",");
+							}
+						}
+						else
+						{
+							stringBuilder3.AppendFormat("MAX({0}) AS {1}", field2.Key, field2.Key);
+							stringBuilder3.Append(",");
+						}
+					}
+					else
+					{
+						stringBuilder3.AppendFormat("SUM({0}) AS {1}", field2.Key, field2.Key);
+						stringBuilder3.Append(",");
+					}
+				}
+				else
+				{
+					stringBuilder3.AppendFormat("Count(*) AS {0}", field2.Key);
+					stringBuilder3.Append(",");
+				}
+			}
+			stringBuilder3.Remove(stringBuilder3.Length - 1, 1);
+			stringBuilder3.Append(" FROM ");
+			stringBuilder3.Append("(");
+			stringBuilder3.Append(stringBuilder);
+			stringBuilder3.Append(") lst ");
+			return DbQueryUtils.OptimizeSelectSQL(base.Context, stringBuilder3.ToString(), base.QueryInfo.IsParallelQeury);
+		}
+
+		protected int GetSummaryType(Field field)
+		{
+			int result = -1;
+			if (field is DecimalField)
+			{
+				result = ((DecimalField)field).SummaryType;
+			}
+			else if (field is BasePropertyField)
+			{
+				result = ((BasePropertyField)field).SummaryType;
+			}
+			return result;
+		}
+
+		public virtual string BuildSqlForSummary(string tableName, List<Field> summaryFields)
+		{
+			if (summaryFields.Count == 0)
+			{
+				return string.Empty;
+			}
+			StringBuilder stringBuilder = new StringBuilder();
+			stringBuilder.Append(" SELECT ");
+			foreach (Field field in summaryFields)
+			{
+				int summaryType = this.GetSummaryType(field);
+				int num = summaryType;
+				if (num != 2)
+				{
+					if (num != 1)
+					{
+						if (num != 3)
+						{
+							if (num != 4)
+							{
+								if (num == 5)
+								{
+									stringBuilder.AppendFormat("ROUND(AVG({0}),10) AS {0}", field.Key);
+									stringBuilder.Append(",");
+								}
+							}
+							else
+							{
+								stringBuilder.AppendFormat("MIN({0}) AS {0}", field.Key);
+								stringBuilder.Append(",");
+							}
+						}
+						else
+						{
+							stringBuilder.AppendFormat("MAX({0}) AS {0}", field.Key);
+							stringBuilder.Append(",");
+						}
+					}
+					else
+					{
+						stringBuilder.AppendFormat("SUM({0}) AS {0}", field.Key);
+						stringBuilder.Append(",");
+					}
+				}
+				else
+				{
+					stringBuilder.AppendFormat("Count(*) AS {0}", field.Key);
+					stringBuilder.Append(",");
+				}
+			}
+			stringBuilder.Remove(stringBuilder.Length - 1, 1);
+			stringBuilder.Append(" FROM ");
+			stringBuilder.Append(tableName);
+			return DbQueryUtils.OptimizeSelectSQL(base.Context, stringBuilder.ToString(), base.QueryInfo.IsParallelQeury);
+		}
+
+		public virtual List<string> BuildSqlForBaseDataTree(List<GroupNodeInfo> groupNodeInfo, FilterParameter tvFilter, string groupTableName, string groupFieldName, string groupTblPKFieldName, ref string tableName, bool DisplayChildData = false)
+		{
+			string strSelectedGroupIds = string.Join<object>(",", from p in groupNodeInfo
+			select p.Id);
+			List<string> list = new List<string>();
+			StringBuilder stringBuilder = new StringBuilder();
+			if (tvFilter != null && tvFilter.SelectedGroupIds != null && tvFilter.SelectedGroupIds.Count > 0)
+			{
+				stringBuilder.Append("  WHERE  ");
+				if (string.IsNullOrEmpty(tvFilter.FilterString))
+				{
+					stringBuilder.AppendLine(" 1=1 ");
+					foreach (KeyValuePair<string, object> keyValuePair in tvFilter.SelectedGroupIds)
+					{
+						if (StringUtils.IsInt(keyValuePair.Value.ToString()))
+						{
+							stringBuilder.AppendLine(" Or T1." + keyValuePair.Value.ToString().ToUpperInvariant() + " = " + keyValuePair.Key);
+						}
+						else
+						{
+							stringBuilder.AppendLine(" Or T1." + keyValuePair.Value.ToString().ToUpperInvariant() + " = '" + keyValuePair.Key.Replace("'", "''") + "'");
+						}
+					}
+				}
+				else
+				{
+					stringBuilder.Append(tvFilter.FilterString);
+				}
+			}
+			else
+			{
+				List<string> list2 = new List<string>();
+				if (!string.IsNullOrEmpty(strSelectedGroupIds))
+				{
+					list2 = strSelectedGroupIds.Split(new char[]
+					{
+						','
+					}).ToList<string>();
+					list2.Remove("0");
+				}
+				if (list2.Count > 0)
+				{
+					stringBuilder.AppendLine(string.Format(", {0} T2 ", groupTableName));
+					stringBuilder.AppendLine(string.Format(", (select {0},  LTrim(Convert(varchar, Ffullparentid)) || '.' || Convert(varchar, {0}) as FFullId  from {1} where ", groupTblPKFieldName, groupTableName, stringBuilder));
+					if (list2.Count == 1)
+					{
+						if (StringUtils.IsInt(strSelectedGroupIds))
+						{
+							stringBuilder.Append(groupTblPKFieldName + " = " + strSelectedGroupIds);
+						}
+						else
+						{
+							stringBuilder.Append(groupTblPKFieldName + " = '" + strSelectedGroupIds.Replace("'", "''") + "'");
+						}
+					}
+					else
+					{
+						string text = " (";
+						foreach (string text2 in list2)
+						{
+							if (StringUtils.IsInt(text2))
+							{
+								string text3 = text;
+								text = string.Concat(new string[]
+								{
+									text3,
+									groupTblPKFieldName,
+									" = ",
+									text2,
+									" or "
+								});
+							}
+							else
+							{
+								string text4 = text;
+								text = text4 + groupTblPKFieldName + " = '" + text2.Replace("'", "''") + "' or ";
+							}
+						}
+						text = text.Substring(0, text.Length - 3) + " )";
+						stringBuilder.Append(text);
+					}
+					stringBuilder.Append(" ) T3 ");
+					stringBuilder.AppendLine(" WHERE ");
+					stringBuilder.AppendLine(string.Format(" T1.{0} = T2.{1}", groupFieldName, groupTblPKFieldName));
+					string value = string.Empty;
+					if (DisplayChildData)
+					{
+						value = " OR CHARINDEX(T3.FFullId ,T2.Ffullparentid) = 1 ";
+					}
+					stringBuilder.AppendLine(string.Format(" AND ( T2.{0} = T3.{0} {1}) ", groupTblPKFieldName, value));
+				}
+			}
+			StringBuilder stringBuilder2 = new StringBuilder();
+			if (string.IsNullOrEmpty(groupFieldName) || string.IsNullOrEmpty(groupTableName))
+			{
+				return list;
+			}
+			stringBuilder2.Append(" SELECT " + this.GetSelectField(this.synDataFromBillToList.KeyFields));
+			stringBuilder2.AppendLine(", ROW_NUMBER() OVER(ORDER BY T1.fidentityid) fidentityid INTO " + tableName);
+			stringBuilder2.AppendLine(" FROM ");
+			stringBuilder2.AppendLine(string.Format(" {0} T1 ", this._tableName));
+			stringBuilder2.AppendLine(stringBuilder.ToString());
+			if (tvFilter != null && tvFilter.QuickFilter != null && tvFilter.QuickFilter.Count > 0)
+			{
+				if (ObjectUtils.IsNullOrEmptyOrWhiteSpace(stringBuilder))
+				{
+					stringBuilder.Append("  WHERE  ");
+					stringBuilder.AppendLine(" 1=1 ");
+				}
+				using (Dictionary<string, object>.Enumerator enumerator = tvFilter.QuickFilter.GetEnumerator())
+				{
+					if (enumerator.MoveNext())
+					{
+						KeyValuePair<string, object> keyValuePair2 = enumerator.Current;
+						stringBuilder2.AppendLine(" And T1." + keyValuePair2.Key.ToString() + " = '" + keyValuePair2.Value.ToString().Replace("'", "''") + "'");
+					}
+				}
+			}
+			string tableName2 = tableName;
+			string text5 = tableName2.Substring(0, 13).ToString().Replace("-", "").ToString();
+			list.Add(stringBuilder2.ToString());
+			list.Add(string.Format(this.Clusteredindex, text5, tableName2));
+			list.Add(string.Format(this.pkindex, text5, tableName2, this._pkname));
+			return list;
+		}
+
+		protected string GetSelectField(string selectField)
+		{
+			if (string.IsNullOrWhiteSpace(selectField))
+			{
+				return selectField;
+			}
+			string[] arryFields = selectField.Split(new char[]
+			{
+				','
+			});
+			return " T1." + string.Join(",T1.", arryFields);
+		}
+
+		public virtual List<string> BuildSqlForTree(Dictionary<string, object> SelectedGroupIds, FilterParameter tvFilter, ref string tableName)
+		{
+			List<string> list = new List<string>();
+			StringBuilder stringBuilder = new StringBuilder();
+			string key = "";
+			object obj = 0;
+			List<string> list2 = new List<string>();
+			if (SelectedGroupIds != null)
+			{
+				foreach (KeyValuePair<string, object> keyValuePair in SelectedGroupIds)
+				{
+					key = keyValuePair.Key.ToUpperInvariant();
+					obj = keyValuePair.Value;
+				}
+			}
+			if (string.IsNullOrEmpty(key))
+			{
+				return list;
+			}
+			list2 = obj.ToString().Split(new char[]
+			{
+				','
+			}).ToList<string>();
+			list2.Remove("0");
+			base.QueryInfo.GetSelectField(key);
+			stringBuilder.Append(" SELECT " + this.synDataFromBillToList.KeyFields);
+			stringBuilder.Append(", ROW_NUMBER() OVER(ORDER BY fidentityid) fidentityid INTO " + tableName + " FROM ");
+			stringBuilder.Append(this._tableName + " T1 ");
+			if (this.CanUseSelectedGroupIds(tvFilter))
+			{
+				if (string.IsNullOrEmpty(tvFilter.FilterString))
+				{
+					if (list2.Count > 0)
+					{
+						stringBuilder.Append("  WHERE ");
+						if (list2.Count == 1)
+						{
+							stringBuilder.AppendLine(key + " = '" + obj.ToString().Replace("'", "''") + "'");
+						}
+						else
+						{
+							string text = " (";
+							foreach (string text2 in list2)
+							{
+								string str = text;
+								text = str + key + " = '" + text2.Replace("'", "''") + "' or ";
+							}
+							text = text.Substring(0, text.Length - 3) + " )";
+							stringBuilder.Append(text);
+						}
+					}
+				}
+				else
+				{
+					stringBuilder.Append("  WHERE ");
+					stringBuilder.Append(tvFilter.FilterString);
+				}
+			}
+			else if (this.CanUseParamFilterString(tvFilter))
+			{
+				stringBuilder.Append("  WHERE ");
+				stringBuilder.AppendLine(tvFilter.FilterString);
+			}
+			else if (list2.Count > 0)
+			{
+				stringBuilder.Append("  WHERE ");
+				if (list2.Count == 1)
+				{
+					stringBuilder.AppendLine(key + " = '" + obj.ToString().Replace("'", "''") + "'");
+				}
+				else
+				{
+					string text = " (";
+					foreach (string text3 in list2)
+					{
+						string str2 = text;
+						text = str2 + key + " = '" + text3.Replace("'", "''") + "' or ";
+					}
+					text = text.Substring(0, text.Length - 3) + " )";
+					stringBuilder.Append(text);
+				}
+			}
+			string tableName2 = tableName;
+			stringBuilder.Append(" ORDER BY ").Append("t1.fidentityid");
+			string text4 = tableName2.Substring(0, 13).ToString().Replace("-", "").ToString();
+			list.Add(stringBuilder.ToString());
+			list.Add(string.Format(this.Clusteredindex, text4, tableName2));
+			list.Add(string.Format(this.pkindex, text4, tableName2, this._pkname));
+			return list;
+		}
+
+		protected bool CanUseSelectedGroupIds(FilterParameter tvFilter)
+		{
+			return tvFilter != null && !(tvFilter is TreeViewFilterParameter && ((TreeViewFilterParameter)tvFilter).IgnoreSelectedGroupIds) && tvFilter.SelectedGroupIds != null && tvFilter.SelectedGroupIds.Count != 0;
+		}
+
+		protected bool CanUseParamFilterString(FilterParameter tvFilter)
+		{
+			return tvFilter != null && tvFilter is TreeViewFilterParameter && ((TreeViewFilterParameter)tvFilter).IgnoreSelectedGroupIds && !string.IsNullOrWhiteSpace(tvFilter.FilterString);
+		}
+
+		public bool UserTopSearch { get; set; }
+
+		protected const string KSQL_SEQ = " KSQL_SEQ  fidentityid ";
+
+		protected const string TEMPTABLEPREFIX = "tlist";
+
+		protected string _tableName;
+
+		private SynDataFromBillToList _synDataFromBillToList;
+
+		protected string Clusteredindex = " CREATE  INDEX IDX_{0} ON {1}(fidentityid) ";
+
+		protected string pkindex = " CREATE  INDEX IDX_{0}_Pk ON {1}({2}) ";
+
+		protected int iRowCount = 2000;
+
+		protected int AllRowCount = 1000000000;
+	}
+}

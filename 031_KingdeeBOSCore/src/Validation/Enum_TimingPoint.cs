@@ -1,0 +1,37 @@
+namespace Kingdee.BOS.Core.Validation
+{
+    /// <summary>
+    /// 校验时机点
+    /// </summary>
+    public enum Enum_TimingPoint
+    {
+        /// <summary>
+        /// 暂存
+        /// </summary>
+        TempSave,
+        /// <summary>
+        /// 保存
+        /// </summary>
+        Save,
+        /// <summary>
+        /// 删除
+        /// </summary>
+        Delete,
+        /// <summary>
+        /// 提交
+        /// </summary>
+        Submit,
+        /// <summary>
+        /// 其它
+        /// </summary>
+        Other,
+        /// <summary>
+        /// 导入
+        /// </summary>
+        ImportData,
+        /// <summary>
+        /// 状态转换
+        /// </summary>
+        StatusConvert
+    }
+}

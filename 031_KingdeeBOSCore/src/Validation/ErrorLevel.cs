@@ -1,0 +1,21 @@
+namespace Kingdee.BOS.Core.Validation
+{
+    /// <summary>
+    /// 错误级别
+    /// </summary>
+    public enum ErrorLevel
+    {
+        /// <summary>
+        /// 致命错误，程序崩溃，操作回滚。
+        /// </summary>
+        FatalError = 0,
+        /// <summary>
+        /// 警告，操作继续。
+        /// </summary>
+        Warning = 1,
+        /// <summary>
+        /// 错误，出错单据不操作，其他单据继续操作。
+        /// </summary>
+        Error = 2
+    }
+}

@@ -1,0 +1,177 @@
+using System;
+using NPOI.POIFS.FileSystem;
+using NPOI.HSSF.UserModel;
+using NPOI.SS.UserModel;
+using System.Data;
+using NPOI.XSSF.UserModel;
+
+namespace Kingdee.BOS.Excel
+{
+    /// <summary>
+    /// Reads one sheet of an .xlsx workbook into a DataTable; the file is opened per call and
+    /// closed in the finally block.
+    /// </summary>
+    public class ExcelReader
+    {
+        /// <summary>
+        /// Excel文件
+        /// </summary>
+        private string _filePath;
+        private bool _readEmptyRow;
+        /// <summary>
+        /// 构造
+        /// </summary>
+        /// <param name="filePath">Excel文件</param>
+        public ExcelReader(string filePath)
+        {
+            _filePath = filePath;
+        }
+
+        /// <summary>
+        /// When readEmptyRow is true, missing rows inside the data range come back as rows of empty
+        /// strings instead of being skipped.
+        /// </summary>
+        public ExcelReader(string filePath, bool readEmptyRow)
+        {
+            _filePath = filePath;
+            _readEmptyRow = readEmptyRow;
+        }
+
+
+        public System.Data.DataTable ReadSheet(string sheetName, int columnNameRowIndex, int dataStartRowIndex)
+        {
+            XSSFWorkbook hssfworkbook = null;
+
+            try
+            {
+
+                System.Data.DataTable dt1 = new System.Data.DataTable(sheetName);
+
+
+                hssfworkbook = new XSSFWorkbook(_filePath);
+                var sheet = hssfworkbook.GetSheet(sheetName);
+                if (sheet == null)
+                {
+                    // An unknown sheet name falls back to the first sheet rather than failing.
+                    sheet = hssfworkbook.GetSheetAt(0);
+                }
+
+                if (sheet == null)
+                {
+                    return dt1;
+                }
+
+                var headerRow = sheet.GetRow(columnNameRowIndex);
+                if (headerRow == null)
+                {
+                    return dt1;
+                }
+
+                // FirstCellNum is negative for a row with no cells; the loops below would then
+                // start at a negative column.
+                if(headerRow.FirstCellNum < 0)
+                {
+                    return dt1;
+                }
+
+                //表头
+                for (int j = headerRow.FirstCellNum; j < headerRow.LastCellNum; j++)
+                {
+                    string strColumnName = string.Empty;
+
+                    if (headerRow.GetCell(j) != null)
+                    {
+                        // Reading StringCellValue assumes header cells hold text.
+                        strColumnName = headerRow.GetCell(j).StringCellValue;
+                    }
+                    else
+                    {
+                        // A missing header cell is named by its column number, e.g. "3".
+                        strColumnName = j.ToString();
+                    }
+
+                    // Duplicate header names are added once only, so the table can end up with
+                    // fewer columns than the header row spans.
+                    if (!dt1.Columns.Contains(strColumnName))
+                    {
+                        dt1.Columns.Add(strColumnName);
+                    }
+                }
+
+                //数据区
+                for (int i = dataStartRowIndex; i <= sheet.LastRowNum; i++)
+                {
+                    var row = sheet.GetRow(i);
+                    if (row == null)
+                    {
+                        if (!_readEmptyRow)
+                        {
+                            continue;
+                        }
+                        else
+                        {
+                            // The created row has no cells, so every column of it reads as an
+                            // empty string.
+                            row = sheet.CreateRow(i);
+                        }
+                    }
+
+                    DataRow dataRow = dt1.NewRow();
+                    // j walks sheet columns from FirstCellNum while columnIndex counts table
+                    // columns from 0; e.g. a header starting at column 2 puts sheet column 2 into
+                    // table column 0.
+                    for (int j = headerRow.FirstCellNum, columnIndex = 0; j < headerRow.LastCellNum; j++, columnIndex++)
+                    {
+                        var cell = row.GetCell(j);
+                        if (cell == null)
+                        {
+                            dataRow[columnIndex] = string.Empty;
+                        }
+                        else
+                        {
+                            switch (cell.CellType)
+                            {
+                                case CellType.Blank:
+                                    dataRow[columnIndex] = "";
+                                    break;
+                                case CellType.Numeric:
+                                    var dataFmt = cell.CellStyle.DataFormat;
+                                    // Only cells whose style uses one of these four data format
+                                    // ids are read as DateTime; other numeric cells, including
+                                    // dates in other formats, stay double.
+                                    if (dataFmt == 14 || dataFmt == 31 || dataFmt == 57 || dataFmt == 58)
+                                    {
+                                        //日期
+                                        dataRow[columnIndex] = cell.DateCellValue;
+                                    }
+                                    else
+                                    {
+                                        dataRow[columnIndex] = cell.NumericCellValue;
+                                    }
+                                    break;
+                                case CellType.String:
+                                    dataRow[columnIndex] = cell.StringCellValue;
+                                    break;
+                                default:
+                                    // Formula and other cell types are read through
+                                    // StringCellValue as well.
+                                    dataRow[columnIndex] = cell.StringCellValue;
+                                    break;
+                            }
+                        }
+                    }
+
+                    dt1.Rows.Add(dataRow);
+                }
+                return dt1;
+            }
+            finally
+            {
+                if (hssfworkbook != null)
+                {
+                    hssfworkbook.Close();
+                }
+            }
+        }
+    }
+}

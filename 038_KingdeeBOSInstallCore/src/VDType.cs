@@ -1,0 +1,29 @@
+using System;
+using System.Runtime.Serialization;
+namespace Kingdee.BOS.Install.Core
+{
+    /// <summary>
+    /// 虚拟目录类型
+    /// </summary>
+    [Serializable]
+    [DataContract]
+    public enum VDType
+    {
+        /// <summary>
+        /// 未知
+        /// </summary>
+        None = 0,
+        /// <summary>
+        /// 业务站点
+        /// </summary>
+        Business = 1,
+        /// <summary>
+        /// 管理中心站点
+        /// </summary>
+        Management = 2,
+        /// <summary>
+        /// 动态控件站点
+        /// </summary>
+        ClickOnce = 3
+    }
+}

@@ -1,0 +1,41 @@
+using System;
+using Kingdee.BOS.SyveDor.Model.Dependents;
+using Kingdee.BOS.SyveDor.Util;
+
+namespace Kingdee.BOS.SyveDor.Expr
+{
+    class Operator_G : ExprOperator
+    {
+        /// <summary>
+        /// The right operand is on top, so this tests v1 &gt; v2 in written order. Errors become
+        /// error values.
+        /// </summary>
+        public override void Action(ExprOPStack stack, object exprOwner)
+        {
+            Variant v2 = stack.Pop();
+            Variant v1 = stack.Pop();
+            Variant v = Variant.GetNewEmptyVariant();
+            try
+            {
+                v1.GreaterThan(v2, v);
+            }
+            catch (SyntaxErrorException e)
+            {
+                v.SetObject(e, 13);
+            }
+            stack.Push(v);
+        }
+
+        public override string Decode(object exprDomain, object owner)
+        {
+            if (!Compact)
+            {
+                return " > ";
+            }
+            else
+            {
+                return ">";
+            }
+        }
+    }
+}

@@ -1,0 +1,40 @@
+using System;
+using Kingdee.BOS.SyveDor.Model.Dependents;
+using Kingdee.BOS.SyveDor.Util;
+
+namespace Kingdee.BOS.SyveDor.Expr
+{
+    class Operator_Multiply : ExprOperator
+    {
+        /// <summary>
+        /// Pops right then left. Errors from the product become an error value on the stack.
+        /// </summary>
+        public override void Action(ExprOPStack stack, object exprOwner)
+        {
+            Variant v2 = stack.Pop();
+            Variant v1 = stack.Pop();
+            Variant v = Variant.GetNewEmptyVariant();
+            try
+            {
+                v1.Multiply(v2, v);
+            }
+            catch (SyntaxErrorException e)
+            {
+                v.SetObject(e, 13);
+            }
+            stack.Push(v);
+        }
+
+        public override string Decode(object exprDomain, object owner)
+        {
+            if (!Compact)
+            {
+                return " * ";
+            }
+            else
+            {
+                return "*";
+            }
+        }
+    }
+}

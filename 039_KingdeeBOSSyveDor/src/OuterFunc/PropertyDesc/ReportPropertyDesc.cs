@@ -1,0 +1,9 @@
+namespace Kingdee.BOS.SyveDor.OuterFunc.PropertyDesc
+{
+    /// <summary>
+    /// 报表
+    /// </summary>
+    public class ReportPropertyDesc : StringPropertyDesc
+    {
+    }
+}

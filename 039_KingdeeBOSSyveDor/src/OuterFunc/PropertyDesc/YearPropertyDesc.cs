@@ -1,0 +1,38 @@
+using Kingdee.BOS.MeldaRo.Util;
+using Kingdee.BOS.Resource;
+using System;
+
+namespace Kingdee.BOS.SyveDor.OuterFunc.PropertyDesc
+{
+	/// <summary>
+	/// Year argument; it must be set and must pass Tools.IsValidYear before the base check for an
+	/// integer above zero is run.
+	/// </summary>
+	public class YearPropertyDesc : AboveZeroIntegerPropertyDesc
+	{
+		public override Tuple<bool, string> Validate(FunctionElementAdpter adpter, object value)
+		{
+			bool flag = ObjectUtils.IsNullOrEmpty(value);
+			Tuple<bool, string> result;
+			if (flag)
+			{
+				result = new Tuple<bool, string>(false, ResManager.LoadKDString("请输入有效年度！", "002410030020922", SubSystemType.REPORT, new object[0]));
+			}
+			else
+			{
+				// Convert.ToInt32 drops any formatting before the year check, so 2001 is tested as
+				// "2001".
+				bool flag2 = !Tools.IsValidYear(Convert.ToInt32(value).ToString());
+				if (flag2)
+				{
+					result = new Tuple<bool, string>(false, ResManager.LoadKDString("输入值必须为有效年度,如：2001！", "002410030020923", SubSystemType.REPORT, new object[0]));
+				}
+				else
+				{
+					result = base.Validate(adpter, value);
+				}
+			}
+			return result;
+		}
+	}
+}

@@ -1,0 +1,6 @@
+namespace Kingdee.BOS.Package.ProductModel
+{
+    public class IXmlFileSerializable
+    {
+    }
+}

@@ -1,0 +1,49 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+
+namespace Kingdee.BOS.Package.ProductModel
+{
+    public class PathExt
+    {
+        public static string Subtract(string targetPath, string basePath, char pathSplit = '\\')
+        {
+            return Subtract(targetPath, basePath.TrimEnd(new char[] { pathSplit }), 0, pathSplit);
+        }
+
+        private static string Subtract(string targetPath, string basePath, int i, char pathSplit = '\\')
+        {
+            if (targetPath == basePath)
+            {
+                StringBuilder builder = new StringBuilder();
+                for (int num = 0; num < i; num++)
+                {
+                    builder.Append(string.Concat("..", pathSplit.ToString()));
+                }
+                return builder.Append(targetPath.Replace(basePath, "")).ToString();
+            }
+            if (targetPath.Contains(basePath))
+            {
+                StringBuilder builder2 = new StringBuilder();
+                for (int num2 = 0; num2 < i; num2++)
+                {
+                    builder2.Append(string.Concat("..", pathSplit.ToString()));
+                }
+                return builder2.Append(targetPath.Replace(basePath + "\\", "")).ToString();
+            }
+            if (basePath.LastIndexOf("\\") <= -1)
+            {
+                return targetPath;
+            }
+            string str = basePath.Substring(0, basePath.LastIndexOf("\\"));
+            return Subtract(targetPath, str, ++i, pathSplit);
+        }
+
+        public static string UnSubtract(string baseDir, string componePath)
+        {
+            string a = Path.GetFullPath(Path.Combine(baseDir, componePath));
+            return a;
+        }
+    }
+}

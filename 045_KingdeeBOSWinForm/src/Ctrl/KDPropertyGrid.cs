@@ -1,0 +1,6 @@
+using DevExpress.XtraVerticalGrid;
+using System.Windows.Forms;
+
+namespace Kingdee.BOS.WinForm.Ctrl
+{
+}

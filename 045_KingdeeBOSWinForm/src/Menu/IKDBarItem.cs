@@ -1,0 +1,19 @@
+using Kingdee.BOS.JSON;
+using Kingdee.BOS.Localization;
+using System.Windows.Forms;
+
+namespace Kingdee.BOS.WinForm.Menu
+{
+    public interface IKDBarItem
+    {
+
+
+        void LoadSubConfig(JSONObject config);
+
+        /// <summary>
+        /// Identifies the bar item.
+        /// </summary>
+        string Key { get; set; }
+
+    }
+}

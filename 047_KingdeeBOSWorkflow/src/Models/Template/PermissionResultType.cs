@@ -1,0 +1,13 @@
+namespace Kingdee.BOS.Workflow.Models.Template
+{
+    public enum PermissionResultType
+    {
+        /// <summary>
+        /// Zero means no check result yet; the rest follow on from 1.
+        /// </summary>
+        None = 0,
+        Permission,
+        Nonpermission,
+        NoTemplate,
+    }
+}

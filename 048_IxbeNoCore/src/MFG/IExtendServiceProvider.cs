@@ -1,0 +1,13 @@
+namespace IxbeNo.Core.MFG
+{
+    /// <summary>
+    /// 扩展服务提供者
+    /// </summary>
+    public interface IExtendServiceProvider
+    {
+        /// <summary>
+        /// 获取指定类型的服务
+        /// </summary>
+        T GetService<T>();
+    }
+}

@@ -1,0 +1,31 @@
+using System;
+namespace IxbeNo.Core.SCM.STK.SP
+{
+    /// <summary>
+    /// 简化的生产计划单
+    /// </summary>
+    [Serializable]
+    public struct SimpleMoEntry
+    {
+        /// <summary>
+        /// 生产物料编码
+        /// </summary>
+        public string mtrlNumber;
+        /// <summary>
+        /// 物料的BOM编码
+        /// </summary>
+        public string bomNumber;
+        /// <summary>
+        /// 生产计划数量
+        /// </summary>
+        public decimal qty;
+        /// <summary>
+        /// 开工日期
+        /// </summary>
+        public DateTime planStartDate;
+        /// <summary>
+        /// 生产车间ID
+        /// </summary>
+        public long workShopId;
+    }
+}

@@ -1,0 +1,422 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Kingdee.BOS;
+using Kingdee.BOS.Core.Bill.PlugIn;
+using Kingdee.BOS.Core.DynamicForm;
+using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
+using Kingdee.BOS.Core.Metadata;
+using Kingdee.BOS.Core.Metadata.EntityElement;
+using Kingdee.BOS.Core.Metadata.FieldElement;
+using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.Resource;
+using Kingdee.BOS.ServiceHelper;
+using Kingdee.BOS.Util;
+using IxbeNo.FIN.Core;
+using Convert = System.Convert;
+
+namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
+{
+	public abstract partial class AbstractRecPayRefundEdit : AbstractBillPlugIn
+	{
+		/// <summary>
+		/// Sets the payment purpose on detail row `row` from the bill type's default purpose.
+		/// Nothing changes when no bill type is chosen or its parameters have no FPURPOSEID_id
+		/// property.
+		/// </summary>
+		public virtual  void ResetBusinessNature(int row)
+		{
+			DynamicObject viewObject = this.View.Model.GetValue<DynamicObject>(this._BillHeadInfo.FBILLTYPEID, 0, null);
+			bool flag = viewObject == null;
+			if (!flag)
+			{
+				BillTypeParaTemplate billTypePara = this.View.BillBusinessInfo.GetForm().BillTypePara;
+				DynamicObject value = BusinessDataServiceHelper.LoadBillTypePara(this.Context, billTypePara, viewObject["Id"].ToString(), true);
+				bool flag2 = value == null || !value.DynamicObjectType.Properties.ContainsKey("FPURPOSEID_id");
+				if (!flag2)
+				{
+					long num = Convert.ToInt64(value["FPURPOSEID_id"]);
+					// '\0' stands for "no source system field on this bill". It is handled the
+					// same way as source system '0' below.
+					char c = '\0';
+					// Forms name this field either SOURCESYSTEM or FSOURCESYSTEM, so both are
+					// probed and SOURCESYSTEM wins when both exist.
+					bool flag3 = this.View.Model.DataObject.DynamicObjectType.Properties.Contains("SOURCESYSTEM");
+					if (flag3)
+					{
+						c = Convert.ToChar(this.View.Model.DataObject["SOURCESYSTEM"]);
+					}
+					else
+					{
+						bool flag4 = this.View.Model.DataObject.DynamicObjectType.Properties.Contains("FSOURCESYSTEM");
+						if (flag4)
+						{
+							c = Convert.ToChar(this.View.Model.DataObject["FSOURCESYSTEM"]);
+						}
+					}
+					// With source system '0' or no field, the default purpose is applied only for
+					// new or copied bills. That branch refreshes just this row and returns.
+					bool flag5 = c.Equals('0') || c.Equals('\0');
+					if (flag5)
+					{
+						bool flag6 = this.View.OpenParameter.CreateFrom.Equals(CreateFrom.Default) || this.View.OpenParameter.CreateFrom.Equals(CreateFrom.Copy);
+						if (flag6)
+						{
+							this.View.Model.SetValue(this.BillMainDetailInfo.FPURPOSEID, num, row);
+							this.View.UpdateView(this.BillMainDetailInfo.FPURPOSEID, row);
+							return;
+						}
+					}
+					// Source system '5' and bills created by conversion keep their purpose. Every
+					// other case gets the default, and the whole field is refreshed rather than
+					// only one row.
+					bool flag7 = c.Equals('5') || this.View.OpenParameter.CreateFrom.Equals(CreateFrom.CreateBill);
+					if (!flag7)
+					{
+						this.View.Model.SetValue(this.BillMainDetailInfo.FPURPOSEID, num, row);
+						this.View.UpdateView(this.BillMainDetailInfo.FPURPOSEID);
+					}
+				}
+			}
+		}
+
+		public virtual  void UpdateAmountForConvert()
+		{
+		}
+
+		public virtual  void DoSpecialAfterCopyData()
+		{
+		}
+
+		/// <summary>
+		/// Validates a new current amount against the row's planned amount before the change is
+		/// accepted. Setting e.Cancel rejects the value.
+		/// </summary>
+		public virtual  void CheckCurrAmountIsMorePlanAmount(BeforeUpdateValueEventArgs e)
+		{
+			decimal num = Convert.ToDecimal(e.Value);
+			decimal num2 = Convert.ToDecimal(this.View.Model.GetValue(this.BillSourceInfo.PlanBizAmount, e.Row));
+			Field field = this.View.BillBusinessInfo.GetField(this.BillSourceInfo.CurrentBizAmount);
+			Field field2 = this.View.BillBusinessInfo.GetField(this.BillSourceInfo.PlanBizAmount);
+			// A planned amount of zero allows either sign. Only a strict sign flip is blocked, so
+			// 0 is always accepted by this check.
+			bool flag = num2 > 0m && num < 0m;
+			if (flag)
+			{
+				string content = field.Name + ResManager.LoadKDString("不能由正数改为负数", "003192030032675", SubSystemType.FIN, new object[0]);
+				e.Cancel = true;
+				this.View.ShowErrMessage(content, "", MessageBoxType.Notice);
+			}
+			else
+			{
+				bool flag2 = num2 < 0m && num > 0m;
+				if (flag2)
+				{
+					string content2 = field.Name + ResManager.LoadKDString("不能由负数改为正数", "003192000021691", SubSystemType.FIN, new object[0]);
+					e.Cancel = true;
+					this.View.ShowErrMessage(content2, "", MessageBoxType.Notice);
+				}
+			}
+			// Payments sourced from borrowing interest skip the over-plan check. The sign check
+			// above has already run for them.
+			bool flag3 = this.FormId == "AP_PAYBILL" && StringUtils.EqualsIgnoreCase(this.View.Model.GetValue<string>("FSOURCETYPE", e.Row, null), "SC_BorrowInterest");
+			if (!flag3)
+			{
+				// Receipts from a sales order with no source material skip the limit only when
+				// FAllowOverAmount is set. A missing or blank parameter means the limit still
+				// applies.
+				bool flag4 = this.FormId == "AR_RECEIVEBILL" && StringUtils.EqualsIgnoreCase(this.View.Model.GetValue<string>("FSRCBILLTYPEID", e.Row, null), "SAL_SaleOrder") && this.View.Model.GetBaseDataID("FSRCMATERIALID", e.Row).Equals(0L);
+				if (flag4)
+				{
+					object paramter = Kingdee.BOS.Contracts.ServiceFactory.GetSystemParameterService(this.Context).GetParamter(this.Context, 0L, 0L, "CN_SystemParameter", "FAllowOverAmount", 0L);
+					bool flag5 = !ObjectUtils.IsNullOrEmptyOrWhiteSpace(paramter) && Convert.ToBoolean(paramter);
+					if (flag5)
+					{
+						return;
+					}
+				}
+				// IsCreditBusiness returns false for credit payment bills, so those may exceed the
+				// plan.
+				bool flag6 = this.IsCreditBusiness();
+				if (flag6)
+				{
+					// The limit applies to magnitude. For example, with plan 100, 120 is rejected.
+					// With plan -100, -120 is rejected but -80 passes.
+					bool flag7 = num2 > 0m && num > num2;
+					if (flag7)
+					{
+						string message = ResManager.LoadKDString("{0}不能大于{1}!", "003192000009330", SubSystemType.FIN, new object[0]);
+						this.View.ShowMessage(string.Format(message, field.Name, field2.Name), MessageBoxType.Notice);
+						e.Cancel = true;
+						// Refreshing the field puts the old value back on screen after the cancel.
+						this.View.UpdateView(this.BillSourceInfo.CurrentBizAmount, e.Row);
+					}
+					else
+					{
+						bool flag8 = num2 < 0m && num < num2;
+						if (flag8)
+						{
+							string message2 = ResManager.LoadKDString("{0}不能小于{1}!", "003192030037007", SubSystemType.FIN, new object[0]);
+							this.View.ShowMessage(string.Format(message2, field.Name, field2.Name), MessageBoxType.Notice);
+							e.Cancel = true;
+							this.View.UpdateView(this.BillSourceInfo.CurrentBizAmount, e.Row);
+						}
+					}
+				}
+			}
+		}
+
+		public virtual  void CheckPreRecAmount(BeforeUpdateValueEventArgs e)
+		{
+		}
+
+		/// <summary>
+		/// This runs only when the FLINKAGESRC parameter is on. The row's value plus other detail
+		/// rows with the same link ID must not exceed the summed planned amounts of source rows
+		/// with that link ID. Rows without a link ID are not checked.
+		/// </summary>
+		public virtual  void CheckCurrEntryAmtIsMoreSrcPlanAmount(BeforeUpdateValueEventArgs e)
+		{
+			// Runs first and is not affected by the parameter. Its e.Cancel result carries
+			// through.
+			this.CheckPreRecAmount(e);
+			object paramter = SystemParameterServiceHelper.GetParamter(this.Context, 0L, 0L, "CN_SystemParameter", "FLINKAGESRC", 0L);
+			bool flag = paramter != null && Convert.ToBoolean(paramter);
+			if (flag)
+			{
+				decimal num = Convert.ToDecimal(e.Value);
+				string linkId = this.View.Model.GetValue<string>("FLinkRowId", e.Row, null);
+				bool flag2 = ObjectUtils.IsNullOrEmptyOrWhiteSpace(linkId);
+				if (!flag2)
+				{
+					Entity entity = this.View.BusinessInfo.GetEntity(this.BillRecPayBillInfo.FDETAILBILLENTRY);
+					DynamicObjectCollection entityDataObject = this.View.Model.GetEntityDataObject(entity);
+					Field entryAmount = this.View.BusinessInfo.GetField(this.BillSourceInfo.CurrentEntryBizAmount);
+					// SEQ is 1-based while e.Row is 0-based. Excluding SEQ e.Row+1 drops the row
+					// being edited, so its old amount is not counted twice. For example, other
+					// rows 30 + new 50 = 80 against a plan of 70 is rejected.
+					decimal num2 = entityDataObject.Where((DynamicObject a) => StringUtils.EqualsIgnoreCase(Convert.ToString(a["FLINKROWID"]), linkId) && Convert.ToInt32(a["SEQ"]) != e.Row + 1).Sum((DynamicObject a) => Convert.ToDecimal(a[entryAmount.PropertyName]));
+					decimal num3 = num2 + num;
+					Entity entity2 = this.View.BusinessInfo.GetEntity(this.BillSourceInfo.EntryKey);
+					DynamicObjectCollection entityDataObject2 = this.View.Model.GetEntityDataObject(entity2);
+					Field srcPlanBizAmount = this.View.BusinessInfo.GetField(this.BillSourceInfo.PlanBizAmount);
+					// Source link IDs are compared case-sensitively here, while detail link IDs
+					// above are compared ignoring case.
+					decimal num4 = entityDataObject2.Where((DynamicObject a) => Convert.ToString(a["FSRCLINKROWID"]) == linkId).Sum((DynamicObject a) => Convert.ToDecimal(a[srcPlanBizAmount.PropertyName]));
+					bool flag3 = num3 > num4;
+					if (flag3)
+					{
+						e.Cancel = true;
+						this.View.ShowMessage("当前单据数据明细相同关联行ID金额之和" + Math.Round(num3, 2) + "大于源单明细计划金额之和" + Math.Round(num4, 2) + "，请重新录入。", MessageBoxType.Notice);
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// Returns false only for a credit payment bill. Every other form counts as credit business
+		/// and stays limited by the planned amount.
+		/// </summary>
+		protected virtual  bool IsCreditBusiness()
+		{
+			bool flag = Convert.ToBoolean(this.Model.GetValue("FIsCredit"));
+			bool flag2 = flag && this.FormId == "AP_PAYBILL";
+			return !flag2;
+		}
+
+		/// <summary>
+		/// Copies the source row's current amount into matching detail rows' business amount. This
+		/// happens only when FLINKAGESRC is off, because the linkage mode validates separately.
+		/// </summary>
+		public virtual  void UpdateRecPayRefundTotalAmountFor(int row)
+		{
+			object paramter = SystemParameterServiceHelper.GetParamter(this.Context, 0L, 0L, "CN_SystemParameter", "FLINKAGESRC", 0L);
+			bool flag = paramter != null && Convert.ToBoolean(paramter);
+			if (!flag)
+			{
+				string @value = this.View.Model.GetValue<string>("FSRCLINKROWID", row, "");
+				bool flag2 = !ObjectUtils.IsNullOrEmptyOrWhiteSpace(@value);
+				if (flag2)
+				{
+					// Rows with a source link ID are matched by that ID instead of by settle type,
+					// purpose and order.
+					this.UpdateAmountByLinkId(row, @value);
+				}
+				else
+				{
+					long baseDataID = this.View.Model.GetBaseDataID(this.BillSourceInfo.FSRCSETTLETYPEID, row);
+					long baseDataID2 = this.View.Model.GetBaseDataID(this.BillHeadInfo.FPAYORGID, 0);
+					long baseDataID3 = this.View.Model.GetBaseDataID("FPAYPURPOSEID", row);
+					this.View.Model.GetBaseDataID("FSRCCOSTID", row);
+					bool groupFlagBySysParam = this.GetGroupFlagBySysParam(this.Context, baseDataID2);
+					int entryRowCount = this.View.Model.GetEntryRowCount(this.BillSourceInfo.EntryKey);
+					string text = string.Empty;
+					bool flag3 = this.View.Model.DataObject.DynamicObjectType.Properties.Contains("SOURCESYSTEM");
+					if (flag3)
+					{
+						text = Convert.ToString(this.View.Model.DataObject["SOURCESYSTEM"]);
+					}
+					bool flag4 = this.View.Model.DataObject.DynamicObjectType.Properties.Contains("FSOURCESYSTEM");
+					if (flag4)
+					{
+						text = Convert.ToString(this.View.Model.DataObject["FSOURCESYSTEM"]);
+					}
+					// Receipt bills keep their source type in FSRCBILLTYPEID. The other forms use
+					// FSOURCETYPE.
+					string propertyName = StringUtils.EqualsIgnoreCase(this.View.BusinessInfo.GetForm().Id, "AR_RECEIVEBILL") ? "FSRCBILLTYPEID" : "FSOURCETYPE";
+					object value2 = this.View.Model.GetValue(propertyName, row);
+					string value3 = ObjectUtils.IsNullOrEmptyOrWhiteSpace(value2) ? string.Empty : value2.ToString();
+					// Grouped sales-order receipts and source system "7" are left untouched.
+					bool flag5 = groupFlagBySysParam && StringUtils.EqualsIgnoreCase(this.View.BusinessInfo.GetForm().Id, "AR_RECEIVEBILL") && StringUtils.EqualsIgnoreCase(value3, "SAL_SaleOrder");
+					if (!flag5)
+					{
+						bool flag6 = text == "7";
+						if (!flag6)
+						{
+							this.View.Model.GetValue<long>("FSRCMATERIALSEQ", row, 0L);
+							long srcorderEntryId = this.View.Model.GetValue<long>("FSRCORDERENTRYID", row, 0L);
+							long srcmaterId = this.View.Model.GetValue<long>("FSRCMATERIALID", row, 0L);
+							// text2 is the detail field holding the order number and text3 is the
+							// source field. On forms outside the four listed, both stay empty.
+							string orderno = string.Empty;
+							string text2 = string.Empty;
+							string text3 = string.Empty;
+							bool flag7 = StringUtils.EqualsIgnoreCase(this.View.BusinessInfo.GetForm().Id, "AR_RECEIVEBILL");
+							if (flag7)
+							{
+								orderno = ((this.View.Model.GetValue<string>("FORDERBILLNO", row, null) == null) ? " " : this.View.Model.GetValue<string>("FORDERBILLNO", row, null));
+								text2 = "FSALEORDERNO";
+								text3 = "FORDERBILLNO";
+							}
+							bool flag8 = StringUtils.EqualsIgnoreCase(this.View.BusinessInfo.GetForm().Id, "AR_REFUNDBILL");
+							if (flag8)
+							{
+								orderno = ((this.View.Model.GetValue<string>("FORDERBILLNO", row, null) == null) ? " " : this.View.Model.GetValue<string>("FORDERBILLNO", row, null));
+								text2 = "FSALEORDERNUMBER";
+								text3 = "FORDERBILLNO";
+							}
+							bool flag9 = StringUtils.EqualsIgnoreCase(this.View.BusinessInfo.GetForm().Id, "AP_PAYBILL");
+							if (flag9)
+							{
+								orderno = ((this.View.Model.GetValue<string>("FPURORDERNO", row, null) == null) ? " " : this.View.Model.GetValue<string>("FPURORDERNO", row, null));
+								text2 = "FPURCHASEORDERNO";
+								text3 = "FPURORDERNO";
+							}
+							bool flag10 = StringUtils.EqualsIgnoreCase(this.View.BusinessInfo.GetForm().Id, "AP_REFUNDBILL");
+							if (flag10)
+							{
+								orderno = ((this.View.Model.GetValue<string>("FSRCPURCHASEORDERNO", row, null) == null) ? " " : this.View.Model.GetValue<string>("FSRCPURCHASEORDERNO", row, null));
+								text2 = "FPURCHASEORDERNUMBER";
+								text3 = "FSRCPURCHASEORDERNO";
+							}
+							Entity entity = this.View.BusinessInfo.GetEntity(this.BillRecPayBillInfo.FDETAILBILLENTRY);
+							DynamicObjectCollection entityDataObject = this.View.Model.GetEntityDataObject(entity);
+							IEnumerable<DynamicObject> source = from o in entityDataObject
+							where Convert.ToString(o[text2]) == orderno && Convert.ToInt64(o["FORDERENTRYID"]) == srcorderEntryId && Convert.ToInt64(o["FMATERIALID_id"]) == srcmaterId && srcmaterId > 0L
+							select o;
+							// Without grouping, more than one detail row for the same order, order
+							// entry and material is ambiguous, so nothing is copied.
+							bool flag11 = !groupFlagBySysParam && source.Count<DynamicObject>() > 1;
+							if (!flag11)
+							{
+								decimal d = 0m;
+								bool flag12 = groupFlagBySysParam;
+								if (flag12)
+								{
+									// When grouping is on, the source amounts are totaled over all
+									// rows with the same settle type and purpose, and that total
+									// goes into the first matching detail row.
+									for (int i = 0; i < entryRowCount; i++)
+									{
+										string text4 = this.View.Model.GetValue<string>(text3, i, null);
+										bool flag13 = text4 != null;
+										if (flag13)
+										{
+											this.View.Model.GetValue<string>(text3, i, null);
+										}
+										bool flag14 = baseDataID == this.View.Model.GetBaseDataID(this.BillSourceInfo.FSRCSETTLETYPEID, i);
+										if (flag14)
+										{
+											bool flag15 = baseDataID3 == this.View.Model.GetBaseDataID("FPAYPURPOSEID", i);
+											if (flag15)
+											{
+												d += Convert.ToDecimal(this.View.Model.GetValue(this.BillSourceInfo.CurrentBizAmount, i));
+											}
+										}
+									}
+								}
+								// A blank order number is stored as a single space so it matches
+								// detail rows whose number is also blank.
+								orderno = ((orderno == null) ? " " : orderno);
+								for (int j = 0; j < this.BillMainDetailEntryRow; j++)
+								{
+									long baseDataID4 = this.View.Model.GetBaseDataID(this.BillMainDetailInfo.FSETTLETYPEID, j);
+									long baseDataID5 = this.View.Model.GetBaseDataID(this.BillMainDetailInfo.FPURPOSEID, j);
+									this.View.Model.GetBaseDataID("FCOSTID", j);
+									long value5 = this.View.Model.GetValue<long>("FORDERENTRYID", j, 0L);
+									long value6 = this.View.Model.GetValue<long>("FMATERIALID", j, 0L);
+									string text5 = (this.View.Model.GetValue<string>(text2, j, null) == null) ? " " : this.View.Model.GetValue<string>(text2, j, null);
+									bool flag16 = !groupFlagBySysParam;
+									if (flag16)
+									{
+										// When ungrouped, d is re-read each pass from row j of the
+										// source entry, so the amount copied depends on the detail
+										// index matching the source index.
+										d = Convert.ToDecimal(this.View.Model.GetValue(this.BillSourceInfo.CurrentBizAmount, j));
+									}
+									// Credit and borrowing-interest sources fill every detail row
+									// unconditionally.
+									bool flag17 = StringUtils.EqualsIgnoreCase(value3, "SC_Credit");
+									if (flag17)
+									{
+										this.View.Model.SetValue(this.BillMainDetailInfo.FBUSINESSAMOUNT, d, j);
+									}
+									bool flag18 = StringUtils.EqualsIgnoreCase(value3, "SC_BorrowInterest");
+									if (flag18)
+									{
+										this.View.Model.SetValue(this.BillMainDetailInfo.FBUSINESSAMOUNT, d, j);
+									}
+									else
+									{
+										// Other sources need the same settle type. A purpose of 0
+										// on the source row matches any purpose.
+										bool flag19 = baseDataID != baseDataID4;
+										if (!flag19)
+										{
+											bool flag20 = baseDataID3 != 0L && baseDataID3 != baseDataID5;
+											if (!flag20)
+											{
+												bool flag21 = !groupFlagBySysParam;
+												if (flag21)
+												{
+													bool flag22 = value5 == srcorderEntryId && value6 == srcmaterId && StringUtils.EqualsIgnoreCase(text5, orderno);
+													if (flag22)
+													{
+														this.View.Model.SetValue(this.BillMainDetailInfo.FBUSINESSAMOUNT, d, j);
+														// Stops once the detail row with the same index as
+														// the edited row has been updated. Earlier matching
+														// rows are overwritten too.
+														bool flag24 = j == row;
+														if (flag24)
+														{
+															return;
+														}
+													}
+												}
+												else
+												{
+													this.View.Model.SetValue(this.BillMainDetailInfo.FBUSINESSAMOUNT, d, j);
+													return;
+												}
+											}
+										}
+									}
+								}
+							}
+						}
+					}
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,1008 @@
+using Kingdee.BOS;
+using Kingdee.BOS.Core;
+using Kingdee.BOS.Core.Bill;
+using Kingdee.BOS.Core.BusinessFlow.ReserveLogic;
+using Kingdee.BOS.Core.DynamicForm;
+using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
+using Kingdee.BOS.Core.List;
+using Kingdee.BOS.Core.Metadata;
+using Kingdee.BOS.Core.Metadata.EntityElement;
+using Kingdee.BOS.Core.Metadata.FieldElement;
+using Kingdee.BOS.Core.Metadata.FormElement;
+using Kingdee.BOS.Core.Permission;
+using Kingdee.BOS.Core.SqlBuilder;
+using Kingdee.BOS.Core.Validation;
+using Kingdee.BOS.Orm;
+using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.Resource;
+using Kingdee.BOS.ServiceHelper;
+using Kingdee.BOS.Util;
+using IxbeNo.Core.MFG.EntityHelper;
+using IxbeNo.Core.MFG.PLN.Reserved;
+using IxbeNo.Core.MFG.PLN.Reserved.ReserveArgs;
+using IxbeNo.Core.MFG.Utils;
+using IxbeNo.MFG.ServiceHelper;
+using IxbeNo.MFG.ServiceHelper.PLN;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+
+namespace IxbeNo.MFG.BusinessCommon.Operation
+{
+ /// <summary>
+ /// Bill operation that releases stock reservations on the selected rows of a list or bill view.
+ /// Per-row outcome messages accumulate in resultCollection and are shown and logged together once
+ /// the release runs.
+ /// </summary>
+ public class ManualReleaseReserve : Kingdee.BOS.Core.Bill.AbstractBillOperation
+ {
+  public override Kingdee.BOS.Core.DynamicForm.IFormOperation GetNewInstance()
+  {
+   return new IxbeNo.MFG.BusinessCommon.Operation.ManualReleaseReserve();
+  }
+
+  protected override bool ExecuteOperation()
+  {
+   // Reservation must be switched on in the MFG_PLNParam system profile; a stored value of 0 (also
+   // the default when unset) stops the operation before any permission or data check.
+   object systemProfile = MFGServiceHelper.GetSystemProfile<int>(this.View.Context, 0L, "MFG_PLNParam", "IsEnableReserve", 0);
+   bool flag = Convert.ToInt32(systemProfile) == 0;
+   bool flag2 = flag;
+   bool result;
+   if (flag2)
+   {
+    this.View.ShowErrMessage(ResManager.LoadKDString("请先启用预留服务!", "015065000013622", SubSystemType.MFG, new object[0]), "", MessageBoxType.Notice);
+    result = false;
+   }
+   else
+   {
+    Context context = this.View.Context;
+    BusinessObject businessObject = new BusinessObject();
+    businessObject.Id = this.View.OpenParameter.FormId;
+    // Function-permission check against the current form's business object; a user who fails it
+    // sees the form name in the message and nothing else runs.
+    PermissionAuthResult permissionAuthResult = PermissionServiceHelper.FuncPermissionAuth(context, businessObject, "c69b26423c8a4ceeb256d3bffe6e0344");
+    bool flag3 = !permissionAuthResult.Passed;
+    bool flag4 = flag3;
+    if (flag4)
+    {
+     this.View.ShowMessage(string.Format(ResManager.LoadKDString("您没有“{0}”的“预留释放”权限！", "015065000013584", SubSystemType.MFG, new object[0]), this.View.OpenParameter.FormMetaData.Name), MessageBoxType.Notice);
+     result = false;
+    }
+    else
+    {
+     bool flag5 = this.View is IBillView;
+     bool flag6 = flag5;
+     // In a bill view the record must already be saved: an empty string key or a numeric key of
+     // zero or less means an unsaved bill, so the operation returns false without a message.
+     if (flag6)
+     {
+      object primaryKeyValue = OrmUtils.GetPrimaryKeyValue(this.View.Model.DataObject, true);
+      bool flag7 = primaryKeyValue.GetType() == typeof(string);
+      bool flag8 = flag7;
+      if (flag8)
+      {
+       bool flag9 = string.IsNullOrWhiteSpace(primaryKeyValue.ToString());
+       bool flag10 = flag9;
+       if (flag10)
+       {
+        result = false;
+        return result;
+       }
+      }
+      else
+      {
+       bool flag11 = Convert.ToInt64(primaryKeyValue) <= 0L;
+       bool flag12 = flag11;
+       if (flag12)
+       {
+        result = false;
+        return result;
+       }
+      }
+     }
+     // The operation parameter must list at least one matching field; without it there is no way
+     // to locate the material field, so the release is refused.
+     OperationParmListParameter operationParmListParameter = (OperationParmListParameter)this.FormOperation.Parmeter;
+     bool flag13 = operationParmListParameter == null || operationParmListParameter.InParamFieldList == null || operationParmListParameter.InParamFieldList.Count < 1;
+     bool flag14 = flag13;
+     if (flag14)
+     {
+      this.View.ShowWarnningMessage(ResManager.LoadKDString("手工释放预留操作未配置任何匹配字段，不能进行手工预留的释放！", "015065000003362", SubSystemType.MFG, new object[0]), "", MessageBoxOptions.OK, null, MessageBoxType.Advise);
+      result = false;
+     }
+     else
+     {
+      // Keys are grouped by upper-cased FieldKey so the lookup of "FMATERIALFIELD" matches however
+      // the key was cased in configuration. The indexer throws if that entry is absent even when
+      // other fields are configured.
+      Dictionary<string, IGrouping<string, ParmValue>> parmValues = (from g in operationParmListParameter.InParamFieldList
+                                                                     group g by g.FieldKey.ToUpperInvariant() into d
+                                                                     select d).ToDictionary((IGrouping<string, ParmValue> d) => d.Key, (IGrouping<string, ParmValue> d) => d);
+      string text = parmValues["FMATERIALFIELD"].FirstOrDefault<ParmValue>().BillFieldKey.ToString();
+      // The bill field mapped to the material decides which entity (header or an entry) the
+      // release works on; every later step is passed materail.Entity.
+      Field materail = this.View.BillBusinessInfo.GetField(text);
+      bool flag15 = materail == null;
+      bool flag16 = flag15;
+      if (flag16)
+      {
+       this.View.ShowErrMessage(ResManager.LoadKDString("物料字段为空，请确认!", "015065000003363", SubSystemType.MFG, new object[0]), "", MessageBoxType.Notice);
+       result = false;
+       return result;
+      }
+      // A null result means there was nothing to validate (a list with no current row, or a view
+      // that is neither list nor bill); the operation ends quietly.
+      IOperationResult operationResult = this.ExecuteValidation();
+      bool flag17 = operationResult == null;
+      bool flag18 = flag17;
+      if (flag18)
+      {
+       result = false;
+      }
+      else
+      {
+       // ReserveValidation may already have added messages to resultCollection; they are shown
+       // only when validation stops the operation.
+       bool flag19 = !this.ReserveValidation(materail.Entity, operationResult);
+       bool flag20 = flag19;
+       if (flag20)
+       {
+        bool flag21 = !ListUtils.IsEmpty<OperateResult>(this.resultCollection);
+        bool flag22 = flag21;
+        if (flag22)
+        {
+         this.View.ShowOperateResult(this.resultCollection, "BOS_BatchTips");
+        }
+        result = false;
+       }
+       else
+       {
+        List<ReleaseRowInfo> lstReleaseRow = this.GetReleaseRows(materail.Entity);
+        // Rows that failed validation are dropped from the release set by comparing primary-key
+        // strings case-insensitively, so only rows that passed are released.
+        List<OriBillInfo> lstFailRow = this.GetFailBillInfo(materail.Entity, operationResult);
+        lstReleaseRow.RemoveAll((ReleaseRowInfo p) => lstFailRow.Any((OriBillInfo c) => StringUtils.EqualsIgnoreCase(c.GetPkKey(), p.GetPkKey())));
+        // When every selected row failed, the collected failure messages are shown and nothing is
+        // released.
+        bool flag23 = ListUtils.IsEmpty<ReleaseRowInfo>(lstReleaseRow);
+        bool flag24 = flag23;
+        if (flag24)
+        {
+         bool flag25 = !ListUtils.IsEmpty<OperateResult>(this.resultCollection);
+         bool flag26 = flag25;
+         if (flag26)
+         {
+          this.View.ShowOperateResult(this.resultCollection, "BOS_BatchTips");
+         }
+         result = false;
+        }
+        else
+        {
+         // The release runs inside the Yes callback, after this method has already returned true.
+         // Answering No releases nothing, yet the operation still counts as executed.
+         this.View.ShowMessage("请确认是否释放预留？", MessageBoxOptions.YesNo, delegate (MessageBoxResult messageBoxResult)
+         {
+          bool flag27 = messageBoxResult == MessageBoxResult.Yes;
+          bool flag28 = flag27;
+          if (flag28)
+          {
+           this.ReleaseReserveLink(materail.Entity, lstReleaseRow);
+          }
+         }, "请确认是否释放预留？", MessageBoxType.Notice);
+         result = true;
+        }
+       }
+      }
+     }
+    }
+   }
+   return result;
+  }
+
+  /// <summary>
+  /// Releases the reservation links for the given rows, reports each row's outcome, and writes the
+  /// reservation type back on related material rows. Does nothing for an empty list.
+  /// </summary>
+  public void ReleaseReserveLink(Entity opEntry, List<ReleaseRowInfo> lstReleaseRow)
+  {
+   bool flag = ListUtils.IsEmpty<ReleaseRowInfo>(lstReleaseRow);
+   bool flag2 = flag;
+   if (!flag2)
+   {
+    // lstLinkKey collects every bill row that takes part in any returned link (source, parent,
+    // demand, and each supply row). It decides whether a selected row has a reservation relation
+    // at all.
+    List<OriBillInfo> lstLinkKey = new List<OriBillInfo>();
+    DynamicObject[] allRelationLink = ReserveLinkServiceHelper.GetAllRelationLink(base.View.Context, (from o in lstReleaseRow
+                                                                                                      select o).Cast<OriBillInfo>().ToList<OriBillInfo>());
+    // hsLinkKeys holds only rows from links that have at least one entry with LinkType "0"; only
+    // those rows get their reservation type written back.
+    HashSet<string> hsLinkKeys = new HashSet<string>();
+    foreach (DynamicObject dynamicObject in allRelationLink)
+    {
+     List<OriBillInfo> values = new List<OriBillInfo>
+     {
+      new OriBillInfo(dynamicObject.GetDynamicObjectItemValue("SrcFormID_Id", ""), dynamicObject.GetDynamicObjectItemValue("SrcInterID", ""), dynamicObject.GetDynamicObjectItemValue("SrcEntryID", "")),
+      new OriBillInfo(dynamicObject.GetDynamicObjectItemValue("ParentFormID_Id", ""), dynamicObject.GetDynamicObjectItemValue("ParentInterID", ""), dynamicObject.GetDynamicObjectItemValue("ParentEntryID", "")),
+      new OriBillInfo(dynamicObject.GetDynamicObjectItemValue("DemandFormID_Id", ""), dynamicObject.GetDynamicObjectItemValue("DemandInterID", ""), dynamicObject.GetDynamicObjectItemValue("DemandEntryID", ""))
+     };
+     DynamicObjectCollection dynamicObjectCollection = dynamicObject["Entity"] as DynamicObjectCollection;
+     bool flag3 = false;
+     foreach (DynamicObject dynamicObject2 in dynamicObjectCollection)
+     {
+      values.Add(new OriBillInfo(dynamicObject2.GetDynamicObjectItemValue("SupplyFormID_Id", ""), dynamicObject2.GetDynamicObjectItemValue("SupplyInterID", ""), dynamicObject2.GetDynamicObjectItemValue("SupplyEntryID", "")));
+      // GetDynamicValue defaults to null here, so a link entry with no LinkType would throw on
+      // Equals.
+      string value = dynamicObject2.GetDynamicValue<string>("LinkType", null);
+      bool flag4 = value.Equals("0");
+      if (flag4)
+      {
+       flag3 = true;
+      }
+     }
+     // All rows of a link are added whatever the LinkType; the LinkType "0" flag only affects
+     // hsLinkKeys.
+     lstLinkKey.AddRange(values);
+     bool flag5 = flag3;
+     if (flag5)
+     {
+      values.ForEach(delegate (OriBillInfo i)
+      {
+       hsLinkKeys.Add(i.GetPkKey());
+      });
+     }
+    }
+    Dictionary<string, string> billNOAndSeqNo = this.GetBillNOAndSeqNo(opEntry, lstReleaseRow);
+    List<ReleaseRowInfo> list = new List<ReleaseRowInfo>();
+    foreach (ReleaseRowInfo releaseRowInfo in lstReleaseRow)
+    {
+     string strKey = releaseRowInfo.GetPkKey();
+     // A row with no match in any link is reported as having no reservation relation. It is still
+     // passed to the release call below with the other rows.
+     bool flag6 = ListUtils.IsEmpty<OriBillInfo>(from p in lstLinkKey
+                                                 where StringUtils.EqualsIgnoreCase(p.GetPkKey(), strKey)
+                                                 select p);
+     // The label is empty when GetBillNOAndSeqNo found no bill number for the row, so the message
+     // then starts directly with the fixed text.
+     string text = string.Empty;
+     bool flag7 = billNOAndSeqNo.Keys.Contains(strKey);
+     if (flag7)
+     {
+      text = billNOAndSeqNo[strKey];
+     }
+     bool flag8 = flag6;
+     if (flag8)
+     {
+      OperateResult item = new OperateResult
+      {
+       Message = string.Format(ResManager.LoadKDString("{0}不存在预留关系", "015065000003364", SubSystemType.MFG, new object[0]), text),
+       SuccessStatus = false
+      };
+      this.resultCollection.Add(item);
+     }
+     else
+     {
+      OperateResult item2 = new OperateResult
+      {
+       Message = string.Format(ResManager.LoadKDString("{0}手工释放预留成功", "015065000003365", SubSystemType.MFG, new object[0]), text)
+      };
+      this.resultCollection.Add(item2);
+      bool flag9 = hsLinkKeys.Contains(strKey);
+      if (flag9)
+      {
+       list.Add(releaseRowInfo);
+      }
+     }
+    }
+    // Every selected row is sent in a single release call. The per-row messages above are built
+    // before this call and do not reflect its result.
+    ReserveArgs<ReleaseRowInfo> reserveArgs = new ReserveArgs<ReleaseRowInfo>();
+    reserveArgs.SelectRows = lstReleaseRow;
+    ReserveLinkServiceHelper.ReleaseReserveLinkAndCleanLinkLog(base.View.Context, reserveArgs, OperateOption.Create());
+    // The write-back comes after the links are released and only covers rows that were in a
+    // LinkType "0" link.
+    this.WriteBackReserveTypeField(base.View.Context, list);
+    this.View.ShowOperateResult(this.resultCollection, "BOS_BatchTips");
+    // The same result collection that is shown to the user is also written to the system operation
+    // log under this form and operation name.
+    MFGCommonUtil.WriteSystemOperateLog(this.View.Context, this.View.BillBusinessInfo.GetForm().SubsysId, this.View.BillBusinessInfo.GetForm().Id, this.FormOperation.OperationName, this.resultCollection);
+   }
+  }
+
+  /// <summary>
+  /// Updates FReserveType on the material rows of the released entries. For production orders
+  /// (PRD_MO) and subcontract requisitions (SUB_SUBREQORDER) the update goes to the matching
+  /// material list form (PRD_PPBOM / SUB_PPBOM) instead, keyed by its FMaterialID2 field.
+  /// </summary>
+  private void WriteBackReserveTypeField(Context ctx, List<ReleaseRowInfo> updReleaseRows)
+  {
+   bool flag = ListUtils.IsEmpty<ReleaseRowInfo>(updReleaseRows);
+   bool flag2 = !flag;
+   if (flag2)
+   {
+    OperationParmListParameter operationParmListParameter = (OperationParmListParameter)this.FormOperation.Parmeter;
+    bool flag3 = operationParmListParameter != null && operationParmListParameter.InParamFieldList != null && operationParmListParameter.InParamFieldList.Count >= 1;
+    bool flag4 = flag3;
+    if (flag4)
+    {
+     Dictionary<string, IGrouping<string, ParmValue>> parmValues = (from g in operationParmListParameter.InParamFieldList
+                                                                    group g by g.FieldKey.ToUpperInvariant() into d
+                                                                    select d).ToDictionary((IGrouping<string, ParmValue> d) => d.Key, (IGrouping<string, ParmValue> d) => d);
+     // Unlike ExecuteOperation, a missing "FMATERIALFIELD" entry here throws KeyNotFoundException
+     // rather than being reported.
+     string text = parmValues["FMATERIALFIELD"].FirstOrDefault<ParmValue>().BillFieldKey.ToString();
+     string fieldkeyFReserveType = "FReserveType";
+     string id = this.View.BillBusinessInfo.GetForm().Id;
+     BusinessInfo billBusinessInfo = this.View.BillBusinessInfo;
+     bool flag5 = StringUtils.EqualsIgnoreCase(id, "PRD_MO");
+     bool flag6 = flag5;
+     if (flag6)
+     {
+      billBusinessInfo = (MetaDataServiceHelper.Load(this.View.Context, "PRD_PPBOM", true) as FormMetadata).BusinessInfo;
+      text = "FMaterialID2";
+      // Rows are swapped for the material list rows linked to the order entries, so the write-back
+      // targets the material list and not the order itself.
+      updReleaseRows = this.GetPPBomReleaseRows(ctx, updReleaseRows, "PRD_PPBOM", "FMoEntryId1");
+     }
+     else
+     {
+      bool flag7 = StringUtils.EqualsIgnoreCase(id, "SUB_SUBREQORDER");
+      bool flag8 = flag7;
+      if (flag8)
+      {
+       billBusinessInfo = (MetaDataServiceHelper.Load(this.View.Context, "SUB_PPBOM", true) as FormMetadata).BusinessInfo;
+       text = "FMaterialID2";
+       updReleaseRows = this.GetPPBomReleaseRows(ctx, updReleaseRows, "SUB_PPBOM", "FSubReqEntryId1");
+      }
+     }
+     // The write-back is skipped silently when the target form lacks either the material field or
+     // FReserveType.
+     bool flag9 = ObjectUtils.IsNullOrEmpty(billBusinessInfo.GetField(text)) || ObjectUtils.IsNullOrEmpty(billBusinessInfo.GetField(fieldkeyFReserveType));
+     bool flag10 = !flag9;
+     if (flag10)
+     {
+      ReserveViewServiceHelper.WriteBackReserveTypeByMtrl(this.View.Context, billBusinessInfo, text, fieldkeyFReserveType, updReleaseRows);
+     }
+    }
+   }
+  }
+
+  /// <summary>
+  /// Maps order entry rows to material list rows by filtering ppbomFormId on filterFieldKey. Entry
+  /// IDs that do not parse as long are dropped, and an empty list is returned when none are left.
+  /// </summary>
+  private List<ReleaseRowInfo> GetPPBomReleaseRows(Context ctx, List<ReleaseRowInfo> updReleaseRows, string ppbomFormId, string filterFieldKey)
+  {
+   List<ReleaseRowInfo> list = new List<ReleaseRowInfo>();
+   bool flag = ListUtils.IsEmpty<ReleaseRowInfo>(updReleaseRows);
+   bool flag2 = flag;
+   List<ReleaseRowInfo> result;
+   if (flag2)
+   {
+    result = list;
+   }
+   else
+   {
+    List<long> entryIds = new List<long>();
+    foreach (ReleaseRowInfo releaseRowInfo in updReleaseRows)
+    {
+     long entryId;
+     if (long.TryParse(releaseRowInfo.EntryID, out entryId))
+     {
+      entryIds.Add(entryId);
+     }
+    }
+    if (entryIds.Count == 0)
+    {
+     result = list;
+     return result;
+    }
+    // Because the test is on updReleaseRows.Count and not entryIds.Count, one row with an
+    // unparsable ID among two rows still produces an IN list with a single value. Example: IDs 101
+    // and 101 give "FMoEntryId1 IN(101)" after Distinct.
+    string filterClauseWihtKey = (updReleaseRows.Count == 1) ? string.Format("{0}={1}", filterFieldKey, entryIds.First<long>()) : string.Format("{0} IN({1})", filterFieldKey, string.Join(",", entryIds.Distinct<long>()));
+    QueryBuilderParemeter qPara = new QueryBuilderParemeter
+    {
+     FormId = ppbomFormId,
+     SelectItems = SelectorItemInfo.CreateItems(new string[]
+     {
+      "FID",
+      "FBillNo",
+      "FEntity_FEntryId"
+     }),
+     FilterClauseWihtKey = filterClauseWihtKey
+    };
+    DynamicObjectCollection dynamicObjectCollection = QueryServiceHelper.GetDynamicObjectCollection(ctx, qPara, null);
+    foreach (DynamicObject dynObj in dynamicObjectCollection)
+    {
+     // Each material list entry returned by the query becomes its own release row, so one order
+     // entry can map to several rows.
+     ReleaseRowInfo item = new ReleaseRowInfo(ppbomFormId, dynObj.GetDynamicValue<string>("FID", null), dynObj.GetDynamicValue<string>("FEntity_FEntryId", null))
+     {
+      BillNo = dynObj.GetDynamicValue<string>("FBillNo", null)
+     };
+     list.Add(item);
+    }
+    result = list;
+   }
+   return result;
+  }
+
+  /// <summary>
+  /// Builds a label for each release row, keyed by the row's primary key, such as "单据编号:X,第3分录"
+  /// (bill number plus entry sequence). Rows whose bill cannot be loaded or has a blank bill number
+  /// get no key.
+  /// </summary>
+  private Dictionary<string, string> GetBillNOAndSeqNo(Entity opEntry, List<ReleaseRowInfo> lstReleaseRow)
+  {
+   Dictionary<string, string> dictionary = new Dictionary<string, string>();
+   List<object> listInterIDS = (from p in lstReleaseRow
+                                select p.InterID).ToList<object>();
+   Field billNoField = this.View.BillBusinessInfo.GetBillNoField();
+   bool flag = billNoField == null;
+   bool flag2 = flag;
+   Dictionary<string, string> result;
+   if (flag2)
+   {
+    result = dictionary;
+   }
+   else
+   {
+    // Bill IDs are de-duplicated so several entries of one bill load it only once.
+    DynamicObject[] array = BusinessDataServiceHelper.LoadFromCache(base.View.Context, (from o in listInterIDS
+                                                                                        select o).Distinct<object>().ToArray<object>(), this.View.BillBusinessInfo.GetDynamicObjectType());
+    bool flag3 = ListUtils.IsEmpty<DynamicObject>(array);
+    bool flag4 = flag3;
+    if (flag4)
+    {
+     result = dictionary;
+    }
+    else
+    {
+     Dictionary<string, List<DynamicObject>> dictionary2 = (from g in array
+                                                            group g by g["Id"].ToString() into k
+                                                            select k).ToDictionary((IGrouping<string, DynamicObject> k) => k.Key, (IGrouping<string, DynamicObject> v) => v.ToList<DynamicObject>());
+     foreach (ReleaseRowInfo releaseRowInfo in lstReleaseRow)
+     {
+      string value = string.Empty;
+      bool flag5 = dictionary2.TryGetValue(releaseRowInfo.InterID, out var list) && !ListUtils.IsEmpty<DynamicObject>(list);
+      bool flag6 = flag5;
+      if (flag6)
+      {
+       DynamicObject dynamicObject = list.FirstOrDefault<DynamicObject>();
+       string value2 = string.Empty;
+       value2 = dynamicObject[billNoField.PropertyName].ToString();
+       bool flag7 = !string.IsNullOrWhiteSpace(value2);
+       bool flag8 = flag7;
+       if (flag8)
+       {
+        value = string.Format(ResManager.LoadKDString("单据编号:{0}", "015065000003366", SubSystemType.MFG, new object[0]), value2);
+        bool flag9 = opEntry is EntryEntity;
+        bool flag10 = flag9;
+        if (flag10)
+        {
+         // For entry-level releases the entry sequence number is appended. When the entry row is
+         // missing the bill number is kept; when the row is null the continue skips the row, so it
+         // gets no label at all.
+         DynamicObjectCollection dynamicObjectCollection = dynamicObject[opEntry.DynamicProperty.Name] as DynamicObjectCollection;
+         Dictionary<string, IGrouping<string, DynamicObject>> dictionary3 = (from g in dynamicObjectCollection
+                                                                             group g by g["Id"].ToString() into d
+                                                                             select d).ToDictionary((IGrouping<string, DynamicObject> d) => d.Key, (IGrouping<string, DynamicObject> d) => d);
+         IGrouping<string, DynamicObject> source;
+         bool flag11 = dictionary3.TryGetValue(releaseRowInfo.EntryID, out source);
+         bool flag12 = flag11;
+         if (flag12)
+         {
+          DynamicObject dynamicObject2 = source.FirstOrDefault<DynamicObject>();
+          bool flag13 = dynamicObject2 == null;
+          bool flag14 = flag13;
+          if (flag14)
+          {
+           continue;
+          }
+          object value3 = opEntry.SeqDynamicProperty.GetValue(dynamicObject2);
+          bool flag15 = value3 != null;
+          bool flag16 = flag15;
+          if (flag16)
+          {
+           int num = Convert.ToInt32(value3);
+           value += string.Format(ResManager.LoadKDString(",第{0}分录", "015065000003367", SubSystemType.MFG, new object[0]), num);
+          }
+         }
+        }
+        dictionary[releaseRowInfo.GetPkKey()] = value;
+       }
+      }
+     }
+     result = dictionary;
+    }
+   }
+   return result;
+  }
+
+  /// <summary>
+  /// Collects the rows to release. A list view uses its selected rows as given. A bill view uses
+  /// its own key: one header row with an empty entry ID for a head entity, or one row for each
+  /// selected grid row of the entry.
+  /// </summary>
+  private List<ReleaseRowInfo> GetReleaseRows(Entity opEntity)
+  {
+   List<ReleaseRowInfo> list = new List<ReleaseRowInfo>();
+   bool flag = this.View is IListView;
+   bool flag2 = flag;
+   if (flag2)
+   {
+    foreach (ListSelectedRow row in this.SelectedRows)
+    {
+     ReleaseRowInfo item = new ReleaseRowInfo(row.FormID, row.PrimaryKeyValue, row.EntryPrimaryKeyValue)
+     {
+      BillNo = row.BillNo
+     };
+     list.Add(item);
+    }
+   }
+   else
+   {
+    string id = this.View.BillBusinessInfo.GetForm().Id;
+    IBillModel billModel = this.View.Model as IBillModel;
+    string text = billModel.GetPKValue().ToString();
+    Field billNoField = this.View.BusinessInfo.GetBillNoField();
+    string text2 = string.Empty;
+    bool flag3 = billNoField != null;
+    bool flag4 = flag3;
+    if (flag4)
+    {
+     text2 = Convert.ToString(billModel.GetValue(billNoField.Key));
+    }
+    bool flag5 = string.IsNullOrWhiteSpace(text2);
+    bool flag6 = flag5;
+    if (flag6)
+    {
+     text2 = string.Empty;
+    }
+    bool flag7 = opEntity is HeadEntity;
+    bool flag8 = flag7;
+    if (flag8)
+    {
+     ReleaseRowInfo item2 = new ReleaseRowInfo(id, text, string.Empty)
+     {
+      BillNo = text2
+     };
+     list.Add(item2);
+    }
+    else
+    {
+     int[] selectedRows = this.View.GetControl<EntryGrid>(opEntity.Key).GetSelectedRows();
+     DynamicObjectCollection dynamicObjectCollection = this.View.Model.GetEntityDataObject(opEntity);
+     foreach (int num in selectedRows)
+     {
+      // A negative index means no grid row is selected, so it is skipped instead of being used to
+      // index the entry collection.
+      bool flag9 = num < 0;
+      bool flag10 = flag9;
+      if (!flag10)
+      {
+       DynamicObject dynamicObject = dynamicObjectCollection[num];
+       ReleaseRowInfo item3 = new ReleaseRowInfo(id, text, OrmUtils.GetPrimaryKeyValue(dynamicObject, true).ToString())
+       {
+        BillNo = text2
+       };
+       list.Add(item3);
+      }
+     }
+    }
+   }
+   return list;
+  }
+
+  /// <summary>
+  /// Turns validation errors into bill or entry keys so those rows can be excluded from the
+  /// release. A successful result yields an empty list.
+  /// </summary>
+  private List<OriBillInfo> GetFailBillInfo(Entity opEntry, IOperationResult opResult)
+  {
+   List<OriBillInfo> list = new List<OriBillInfo>();
+   bool isSuccess = opResult.IsSuccess;
+   bool flag = isSuccess;
+   List<OriBillInfo> result;
+   if (flag)
+   {
+    result = list;
+   }
+   else
+   {
+    string id = this.View.BillBusinessInfo.GetForm().Id;
+    bool flag2 = opEntry is HeadEntity;
+    bool flag3 = flag2;
+    if (flag3)
+    {
+     foreach (ValidationErrorInfo validationErrorInfo in opResult.ValidationErrors)
+     {
+      OriBillInfo item = new OriBillInfo(id, validationErrorInfo.BillPKID, string.Empty);
+      list.Add(item);
+     }
+    }
+    else
+    {
+     bool flag4 = this.View is IListView;
+     bool flag5 = flag4;
+     if (flag5)
+     {
+      // In a list, RowIndex is resolved against the entry collection of the bill loaded from
+      // cache, not against the grid, to get the failing entry's key.
+      object[] data = (from p in opResult.ValidationErrors
+                       select p.BillPKID).Distinct<string>().ToArray<string>();
+      DynamicObject[] array = BusinessDataServiceHelper.LoadFromCache(this.View.Context, data, this.View.BillBusinessInfo.GetDynamicObjectType());
+      Dictionary<string, IGrouping<string, DynamicObject>> dictionary = (from g in array
+                                                                         group g by OrmUtils.GetPrimaryKeyValue(g, true).ToString() into g
+                                                                         select g).ToDictionary((IGrouping<string, DynamicObject> g) => g.Key, (IGrouping<string, DynamicObject> g) => g);
+      foreach (ValidationErrorInfo validationErrorInfo2 in opResult.ValidationErrors)
+      {
+       IGrouping<string, DynamicObject> source;
+       bool flag6 = dictionary.TryGetValue(validationErrorInfo2.BillPKID, out source);
+       bool flag7 = flag6;
+       if (flag7)
+       {
+        DynamicObject dynamicObject = source.ToList<DynamicObject>().FirstOrDefault<DynamicObject>();
+        DynamicObjectCollection dynamicObjectCollection = dynamicObject[opEntry.EntryName] as DynamicObjectCollection;
+        bool flag8 = dynamicObjectCollection != null;
+        bool flag9 = flag8;
+        if (flag9)
+        {
+         DynamicObject dynamicObject2 = dynamicObjectCollection[validationErrorInfo2.RowIndex];
+         bool flag10 = dynamicObject2 != null;
+         bool flag11 = flag10;
+         if (flag11)
+         {
+          OriBillInfo item2 = new OriBillInfo(id, validationErrorInfo2.BillPKID, OrmUtils.GetPrimaryKeyValue(dynamicObject2, true).ToString());
+          list.Add(item2);
+         }
+        }
+       }
+      }
+     }
+     else
+     {
+      // In a bill view, RowIndex indexes the entity collection already held by the model.
+      DynamicObjectCollection entityDataObject = this.View.Model.GetEntityDataObject(opEntry);
+      foreach (ValidationErrorInfo validationErrorInfo3 in opResult.ValidationErrors)
+      {
+       DynamicObject dynamicObject3 = entityDataObject[validationErrorInfo3.RowIndex];
+       OriBillInfo item3 = new OriBillInfo(id, validationErrorInfo3.BillPKID, OrmUtils.GetPrimaryKeyValue(dynamicObject3, true).ToString());
+       list.Add(item3);
+      }
+     }
+    }
+    result = list;
+   }
+   return result;
+  }
+
+  /// <summary>
+  /// For a list this checks the selection itself and reports validation errors, then returns true
+  /// so failed rows are only filtered out later. For a bill, BillValidation decides.
+  /// </summary>
+  private bool ReserveValidation(Entity opEntity, IOperationResult opResult)
+  {
+   bool flag = false;
+   bool flag2 = this.View is IListView;
+   bool flag3 = flag2;
+   if (flag3)
+   {
+    flag = this.ListValidation(opEntity);
+    bool flag4 = flag;
+    if (flag4)
+    {
+     List<ValidationErrorInfo> matchChooseErrInfo = this.GetListMatchChooseErrInfo(opResult, opEntity);
+     this.ShowValidationMessage(matchChooseErrInfo);
+    }
+   }
+   else
+   {
+    flag = this.BillValidation(opEntity, opResult);
+   }
+   return flag;
+  }
+
+  /// <summary>
+  /// Keeps only the errors whose entry row is among the selected list rows, so errors on unselected
+  /// entries of the same bill are not shown. Head-level errors are all returned unchanged.
+  /// </summary>
+  private List<ValidationErrorInfo> GetListMatchChooseErrInfo(IOperationResult result, Entity opEntry)
+  {
+   bool flag = opEntry is HeadEntity;
+   bool flag2 = flag;
+   List<ValidationErrorInfo> result2;
+   if (flag2)
+   {
+    result2 = result.ValidationErrors;
+   }
+   else
+   {
+    List<ValidationErrorInfo> list2 = new List<ValidationErrorInfo>();
+    object[] data = (from p in result.ValidationErrors
+                     select p.BillPKID).Distinct<string>().ToArray<string>();
+    DynamicObject[] array = BusinessDataServiceHelper.LoadFromCache(this.View.Context, data, this.View.BillBusinessInfo.GetDynamicObjectType());
+    Dictionary<string, IGrouping<string, DynamicObject>> dictionary = (from g in array
+                                                                       group g by OrmUtils.GetPrimaryKeyValue(g, true).ToString() into g
+                                                                       select g).ToDictionary((IGrouping<string, DynamicObject> g) => g.Key, (IGrouping<string, DynamicObject> g) => g);
+    Dictionary<string, IGrouping<string, ListSelectedRow>> dictionary2 = (from g in this.SelectedRows
+                                                                          group g by g.EntryPrimaryKeyValue into g
+                                                                          select g).ToDictionary((IGrouping<string, ListSelectedRow> g) => g.Key, (IGrouping<string, ListSelectedRow> g) => g);
+    foreach (ValidationErrorInfo validationErrorInfo in result.ValidationErrors)
+    {
+     IGrouping<string, DynamicObject> source;
+     bool flag3 = dictionary.TryGetValue(validationErrorInfo.BillPKID, out source);
+     bool flag4 = flag3;
+     if (flag4)
+     {
+      DynamicObject dynamicObject = source.ToList<DynamicObject>().FirstOrDefault<DynamicObject>();
+      DynamicObjectCollection dynamicObjectCollection = dynamicObject[opEntry.EntryName] as DynamicObjectCollection;
+      bool flag5 = dynamicObjectCollection != null;
+      bool flag6 = flag5;
+      if (flag6)
+      {
+       DynamicObject dynamicObject2 = dynamicObjectCollection[validationErrorInfo.RowIndex];
+       bool flag7 = dynamicObject2 != null;
+       bool flag8 = flag7;
+       if (flag8)
+       {
+        string text = OrmUtils.GetPrimaryKeyValue(dynamicObject2, true).ToString();
+        IGrouping<string, ListSelectedRow> source2;
+        bool flag9 = dictionary2.TryGetValue(text, out source2);
+        bool flag10 = flag9;
+        if (flag10)
+        {
+         list2.Add(validationErrorInfo);
+        }
+       }
+      }
+     }
+    }
+    result2 = list2;
+   }
+   return result2;
+  }
+
+  private IOperationResult ExecuteValidation()
+  {
+   bool flag = this.View is IListView;
+   bool flag2 = flag;
+   IOperationResult result;
+   if (flag2)
+   {
+    bool flag3 = (base.View as IListView).CurrentSelectedRowInfo != null;
+    bool flag4 = flag3;
+    if (flag4)
+    {
+     IListView listView = this.View as IListView;
+     ListSelectedRowCollection canDealWithRows = listView.CanDealWithRows;
+     // PassIds is computed once from the rows the list can work on and then reused when it is
+     // already set.
+     bool flag5 = PassIds == null;
+     bool flag6 = flag5;
+     if (flag6)
+     {
+      PassIds = canDealWithRows.GetPrimaryKeyValues();
+     }
+     // Timing point 4 is passed to Validate as given; the validation result it returns feeds both
+     // the row filtering and the messages.
+     result = BusinessDataServiceHelper.Validate(listView.Context, listView.BillBusinessInfo, (object[])PassIds, this.FormOperation.Operation, (Enum_TimingPoint)4, null);
+    }
+    else
+    {
+     result = null;
+    }
+   }
+   else
+   {
+    bool flag7 = this.View is IBillView;
+    bool flag8 = flag7;
+    if (flag8)
+    {
+     IBillView billView = this.View as IBillView;
+     object pKValue = billView.Model.GetPKValue();
+     result = BusinessDataServiceHelper.Validate(billView.Context, billView.BillBusinessInfo, new object[]
+     {
+      pKValue
+     }, this.FormOperation.Operation, (Enum_TimingPoint)4, null);
+    }
+    else
+    {
+     result = null;
+    }
+   }
+   return result;
+  }
+
+  private bool ListValidation(Entity opEntity)
+  {
+   bool flag = this.SelectedRows.Count <= 0;
+   bool flag2 = flag;
+   bool result;
+   if (flag2)
+   {
+    this.View.ShowMessage(ResManager.LoadKDString("请选择需进行预留释放的数据行!", "015065000003368", SubSystemType.MFG, new object[0]), MessageBoxType.Notice);
+    result = false;
+   }
+   else
+   {
+    // On an entry entity the list must show that entry's rows; only the first selected row's
+    // EntryEntityKey is checked against it.
+    bool flag3 = opEntity is EntryEntity && !StringUtils.EqualsIgnoreCase(opEntity.Key, this.SelectedRows.FirstOrDefault<ListSelectedRow>().EntryEntityKey);
+    bool flag4 = flag3;
+    if (flag4)
+    {
+     this.View.ShowMessage(string.Format(ResManager.LoadKDString("预留释放是针对{0}表体的数据行，请在过滤界面中勾上{0}表体", "015065000003369", SubSystemType.MFG, new object[0]), opEntity.Name), MessageBoxType.Notice);
+     result = false;
+    }
+    else
+    {
+     result = true;
+    }
+   }
+   return result;
+  }
+
+  /// <summary>
+  /// A header-level failure stops the operation. For entries, it stops only when every selected
+  /// grid row has an error; otherwise the errors are shown and the rows that passed go on.
+  /// </summary>
+  private bool BillValidation(Entity opEntity, IOperationResult opResult)
+  {
+   bool isSuccess = opResult.IsSuccess;
+   bool flag = isSuccess;
+   bool result;
+   if (flag)
+   {
+    result = true;
+   }
+   else
+   {
+    bool flag2 = opEntity is HeadEntity;
+    bool flag3 = flag2;
+    if (flag3)
+    {
+     bool isSuccess2 = opResult.IsSuccess;
+     bool flag4 = !isSuccess2;
+     if (flag4)
+     {
+      this.ShowOperateValidationResult(opResult);
+      result = false;
+      return result;
+     }
+    }
+    else
+    {
+     List<ValidationErrorInfo> list = new List<ValidationErrorInfo>();
+     int[] selectedRows = this.View.GetControl<EntryGrid>(opEntity.Key).GetSelectedRows();
+     foreach (ValidationErrorInfo validationErrorInfo in opResult.ValidationErrors)
+     {
+      bool flag5 = selectedRows.Contains(validationErrorInfo.RowIndex);
+      bool flag6 = flag5;
+      if (flag6)
+      {
+       list.Add(validationErrorInfo);
+      }
+     }
+     // This compares counts, so two errors on one selected row can equal the number of selected
+     // rows even when other rows passed.
+     bool flag7 = list.Count == selectedRows.Length;
+     bool flag8 = flag7;
+     if (flag8)
+     {
+      this.ShowValidationMessage(list);
+      result = false;
+      return result;
+     }
+     this.ShowValidationMessage(list);
+    }
+    result = true;
+   }
+   return result;
+  }
+
+  public void ShowOperateValidationResult(IOperationResult result)
+  {
+   bool flag = result == null;
+   bool flag2 = !flag;
+   if (flag2)
+   {
+    bool flag3 = result.ValidationErrors.Count != 0;
+    bool flag4 = flag3;
+    if (flag4)
+    {
+     this.ShowValidationMessage(result.ValidationErrors);
+    }
+   }
+  }
+
+  /// <summary>
+  /// Adds one failed result per error, prefixed with the bill number when one is found. The message
+  /// box shows the StringBuilder, which nothing appends to, so the text shown is empty.
+  /// </summary>
+  public void ShowValidationMessage(List<ValidationErrorInfo> errInfo)
+  {
+   bool flag = ListUtils.IsEmpty<ValidationErrorInfo>(errInfo);
+   bool flag2 = !flag;
+   if (flag2)
+   {
+    StringBuilder stringBuilder = new StringBuilder();
+    List<object> lstPkId = (from p in errInfo
+                            select p.BillPKID).ToList<object>();
+    Dictionary<string, string> billNoDic = this.GetBillNoDic(lstPkId);
+    foreach (ValidationErrorInfo validationErrorInfo in errInfo)
+    {
+     string text = string.Empty;
+     billNoDic.TryGetValue(validationErrorInfo.BillPKID, out text);
+     bool flag3 = !string.IsNullOrWhiteSpace(text);
+     bool flag4 = flag3;
+     if (flag4)
+     {
+      OperateResult item = new OperateResult
+      {
+       Message = string.Format(ResManager.LoadKDString("单据编号:{0},", "015065000003370", SubSystemType.MFG, new object[0]), text) + validationErrorInfo.Message,
+       SuccessStatus = false
+      };
+      this.resultCollection.Add(item);
+     }
+     else
+     {
+      OperateResult item2 = new OperateResult
+      {
+       Message = validationErrorInfo.Message,
+       SuccessStatus = false
+      };
+      this.resultCollection.Add(item2);
+     }
+    }
+    this.View.ShowMessage(stringBuilder.ToString(), MessageBoxType.Notice);
+   }
+  }
+
+  /// <summary>
+  /// Maps bill ID to bill number for the given keys. Returns an empty map when no keys are given or
+  /// the form has no bill-number field.
+  /// </summary>
+  private Dictionary<string, string> GetBillNoDic(List<object> lstPkId)
+  {
+   Dictionary<string, string> dictionary = new Dictionary<string, string>();
+   bool flag = ListUtils.IsEmpty<object>(lstPkId);
+   bool flag2 = flag;
+   Dictionary<string, string> result;
+   if (flag2)
+   {
+    result = dictionary;
+   }
+   else
+   {
+    Field billNoField = this.View.BillBusinessInfo.GetBillNoField();
+    bool flag3 = billNoField == null;
+    bool flag4 = flag3;
+    if (flag4)
+    {
+     result = dictionary;
+    }
+    else
+    {
+     DynamicObject[] array = BusinessDataServiceHelper.LoadFromCache(base.View.Context, (from o in lstPkId
+                                                                                        select o).Distinct<object>().ToArray<object>(), this.View.BillBusinessInfo.GetDynamicObjectType());
+     foreach (DynamicObject dynamicObject in array)
+     {
+      dictionary[dynamicObject["Id"].ToString()] = dynamicObject[billNoField.PropertyName].ToString();
+     }
+     result = dictionary;
+    }
+   }
+   return result;
+  }
+
+  /// <summary>
+  /// Shared across every stage of one operation, so validation messages and release results are
+  /// shown together.
+  /// </summary>
+  private OperateResultCollection resultCollection = new OperateResultCollection();
+ }
+}

@@ -1,0 +1,69 @@
+using Kingdee.BOS;
+using Kingdee.BOS.Core.DynamicForm;
+using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.Orm.Metadata.DataEntity;
+using Kingdee.BOS.Orm;
+using Kingdee.BOS.Orm.Metadata.DataElement;
+using Kingdee.BOS.Orm.Metadata.EntityElement;
+using FieldCollection = Kingdee.BOS.Orm.Metadata.DataElement.FieldElementCollection;
+using Kingdee.BOS.Core.Util;
+using System.Data;
+
+namespace IxbeNo.MFG.Common.BusinessEntity.BD
+{
+    /// <summary>
+    /// 属性类
+    /// </summary>
+    public partial class MaterialView
+    {
+        /// <summary>
+        /// 税率
+        /// </summary>
+        public class BD_TaxRate: NameNumberMasterIdView
+        {
+            #region 属性
+            /// <summary>
+            /// A null record converts to a null view, so an unset tax rate stays null.
+            /// </summary>
+            public static implicit operator BD_TaxRate(DynamicObject obj)
+            {
+                if (obj != null) return new BD_TaxRate(obj);
+                else return null;
+            }
+
+            /// <summary>
+            /// Wraps the record in place without copying it.
+            /// </summary>
+            public BD_TaxRate(DynamicObject obj): base(obj){}
+
+            /// <summary>
+            /// 主键
+            /// </summary>
+            public static readonly DynamicProperty IdProperty = MaterialView.BD_TaxRateType.RegisterSimpleProperty( "Id", typeof(long), null, false,
+                    new object[] {
+                        new SimplePropertyAttribute(
+                             true
+                         ) {
+                            // The key column is FID.
+                            Alias = "FID"
+                        }
+                    }
+                );
+                    
+            /// <summary>
+            /// 主键
+            /// </summary>
+            public long Id
+            {
+                get
+                {
+                    // The unboxing cast requires a long in the record; null or another type
+                    // throws.
+                    return (long)IdProperty.GetValue(this.DataEntity);
+                }
+            }
+
+            #endregion
+        }
+    }
+}

@@ -1,0 +1,69 @@
+using Kingdee.BOS;
+using Kingdee.BOS.Core.DynamicForm;
+using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.Orm.Metadata.DataEntity;
+using Kingdee.BOS.Orm;
+using Kingdee.BOS.Orm.Metadata.DataElement;
+using Kingdee.BOS.Orm.Metadata.EntityElement;
+using FieldCollection = Kingdee.BOS.Orm.Metadata.DataElement.FieldElementCollection;
+using Kingdee.BOS.Core.Util;
+using System.Data;
+
+namespace IxbeNo.MFG.Common.BusinessEntity.BD
+{
+    /// <summary>
+    /// 属性类
+    /// </summary>
+    public partial class MaterialView
+    {
+        /// <summary>
+        /// 计量单位组
+        /// </summary>
+        public class BD_UNITGROUP: NameNumberMasterIdView
+        {
+            #region 属性
+            /// <summary>
+            /// A null record converts to a null view, so an unset unit group stays null.
+            /// </summary>
+            public static implicit operator BD_UNITGROUP(DynamicObject obj)
+            {
+                if (obj != null) return new BD_UNITGROUP(obj);
+                else return null;
+            }
+
+            /// <summary>
+            /// Wraps the record in place without copying it.
+            /// </summary>
+            public BD_UNITGROUP(DynamicObject obj): base(obj){}
+
+            /// <summary>
+            /// 主键
+            /// </summary>
+            public static readonly DynamicProperty IdProperty = MaterialView.BD_UNITGROUPType.RegisterSimpleProperty( "Id", typeof(long), null, false,
+                    new object[] {
+                        new SimplePropertyAttribute(
+                             true
+                         ) {
+                            // The key column is FUNITGROUPID.
+                            Alias = "FUNITGROUPID"
+                        }
+                    }
+                );
+                    
+            /// <summary>
+            /// 主键
+            /// </summary>
+            public long Id
+            {
+                get
+                {
+                    // The unboxing cast requires a long in the record; null or another type
+                    // throws.
+                    return (long)IdProperty.GetValue(this.DataEntity);
+                }
+            }
+
+            #endregion
+        }
+    }
+}

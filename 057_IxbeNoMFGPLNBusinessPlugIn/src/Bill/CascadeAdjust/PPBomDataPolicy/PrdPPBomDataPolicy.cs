@@ -1,0 +1,144 @@
+using System;
+using Kingdee.BOS;
+using Kingdee.BOS.Core.BusinessFlow.ReserveLogic;
+using Kingdee.BOS.Core.Metadata;
+using Kingdee.BOS.Orm.DataEntity;
+using IxbeNo.Core.MFG.PLN.ParamOption;
+using IxbeNo.MFG.ServiceHelper.PRD;
+
+namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill.CascadeAdjust.PPBomDataPolicy
+{
+    /// <summary>
+    /// 更改申请单源单类型为生产用料清单
+    /// </summary>
+    public class PrdPPBomDataPolicy : AbstractPPBomDatapolicy
+    {
+        public PrdPPBomDataPolicy(Context ctx, BusinessInfo ppbomAdjBusinessInfo,
+            OriBillInfo parentBillInfo)
+            : base(ctx, ppbomAdjBusinessInfo, parentBillInfo)
+        {
+        }
+
+        public override long GetPPBOMBillId(OriBillInfo parentBillInfo)
+        {
+            // The production BOM key is found through the production order entry id, not the
+            // order's InterID.
+            var ppbomId = PPBOGaldeRoHelper.GetPPBOMPKeyByMOEntryID(_ctx, Convert.ToInt64(parentBillInfo.EntryID));
+            return ppbomId;
+        }
+
+        /// <summary>
+        /// MO和PPBOM单据体字段差异较大，单独拆分进行映射
+        /// </summary>
+        /// <param name="adjBillData"></param>
+        /// <param name="ppBomData"></param>
+        public override void MappingHeadData(DynamicObject adjBillData, DynamicObject ppBomData)
+        {
+            adjBillData["Id"] = ppBomData["Id"];
+            adjBillData["BillNo"] = ppBomData["BillNo"];
+            adjBillData["FMaterialID_Id"] = ppBomData["MaterialID_Id"];
+            adjBillData["FBOMID_Id"] = ppBomData["FBOMID_Id"];
+            adjBillData["FAuxPropIDHead_Id"] = ppBomData["AuxPropIDHead_Id"];
+            // The production org and workshop come from the BOM header's PrdOrgId and WorkshopID.
+            adjBillData["FPrdOrgId_Id"] = ppBomData["PrdOrgId_Id"];
+            adjBillData["FWorkshopID_Id"] = ppBomData["WorkshopID_Id"];
+            adjBillData["FUnitID_Id"] = ppBomData["UnitID_Id"];
+            adjBillData["FBaseUnitID_Id"] = ppBomData["BaseUnitID_Id"];
+            adjBillData["FQty"] = ppBomData["Qty"];
+            adjBillData["HMtoNo"] = string.Empty;
+            adjBillData["FMOType_Id"] = ppBomData["MOType_Id"];
+            // The order slots are filled from the production order fields that the BOM header
+            // already holds.
+            adjBillData["FMOBillNO"] = ppBomData["MOBillNO"];
+            adjBillData["FMOEntrySeq"] = ppBomData["MOEntrySeq"];
+            // The order form id is fixed to the production order form.
+            adjBillData["MOFormId_Id"] = "PRD_MO";
+            adjBillData["MoId"] = ppBomData["MoId"];
+            adjBillData["MOEntryID"] = ppBomData["MOEntryID"];
+        }
+
+        public override void MappingEntryData(DynamicObject adjBillData, DynamicObject ppBomData)
+        {
+            // The source must carry a PPBomEntry collection. Otherwise the cast yields null and
+            // the loop throws.
+            var ppBomEntryCollection = ppBomData["PPBomEntry"] as DynamicObjectCollection;
+            var adjPPBomCollection = adjBillData["PPBomEntry"] as DynamicObjectCollection;
+
+            // Rows are renumbered 1, 2, 3 in the order they are added. The source seq stays in
+            // PPBomEntrySeq.
+            long seq = 1;
+
+            foreach (var ppBomEntry in ppBomEntryCollection)
+            {
+                // The row is built from the target collection's item type, so it has the change
+                // request's entry fields.
+                var ppBomItem = new DynamicObject(adjPPBomCollection.DynamicCollectionItemPropertyType);
+                ppBomItem["FPPBomType_Id"] = PPBomFormId;
+                ppBomItem["PPBomId"] = Convert.ToInt64(ppBomData["Id"]);
+                ppBomItem["PPBomEntryId"] = Convert.ToInt64(ppBomEntry["Id"]);
+                ppBomItem["PPBomBillno"] = Convert.ToString(ppBomData["BillNo"]);
+                ppBomItem["PPBomEntrySeq"] = Convert.ToInt64(ppBomEntry["Seq"]);
+                ppBomItem["Id"] = ppBomEntry["Id"];
+                // The expand type, ParentRowId and RowId are copied together, so each ParentRowId
+                // still points at a RowId in the new rows and the source row tree is kept.
+                ppBomItem["RowExpandType"] = ppBomEntry["RowExpandType"];
+                ppBomItem["ParentRowId"] = ppBomEntry["ParentRowId"];
+                ppBomItem["RowId"] = ppBomEntry["RowId"];
+                ppBomItem["ReplaceGroup"] = ppBomEntry["ReplaceGroup"];
+                ppBomItem["MaterialID_Id"] = ppBomEntry["MaterialID_Id"];
+                ppBomItem["MaterialType"] = ppBomEntry["MaterialType"];
+                ppBomItem["UseRate"] = ppBomEntry["UseRate"];
+                ppBomItem["Numerator"] = ppBomEntry["Numerator"];
+                ppBomItem["BaseNumerator"] = ppBomEntry["BaseNumerator"];
+                ppBomItem["Denominator"] = ppBomEntry["Denominator"];
+                ppBomItem["BaseDenominator"] = ppBomEntry["BaseDenominator"];
+                ppBomItem["StdQty"] = ppBomEntry["StdQty"];
+                ppBomItem["BaseStdQty"] = ppBomEntry["BaseStdQty"];
+                ppBomItem["MustQty"] = ppBomEntry["MustQty"];
+                ppBomItem["BaseMustQty"] = ppBomEntry["BaseMustQty"];
+                // The old quantities start equal to the current ones, so later edits to MustQty
+                // can be compared against what the source held.
+                ppBomItem["OldMustQty"] = ppBomEntry["MustQty"];
+                ppBomItem["OldBaseMustQty"] = ppBomEntry["BaseMustQty"];
+                ppBomItem["UnitID_Id"] = ppBomEntry["UnitID_Id"];
+                ppBomItem["BaseUnitID_Id"] = ppBomEntry["BaseUnitID_Id"];
+                ppBomItem["FixScrapQty"] = ppBomEntry["FixScrapQty"];
+                ppBomItem["BaseFixScrapQTY"] = ppBomEntry["BaseFixScrapQTY"];
+                ppBomItem["ScrapRate"] = ppBomEntry["ScrapRate"];
+                // The unpicked quantity is carried over from the source row instead of being
+                // reset.
+                ppBomItem["NoPickedQty"] = ppBomEntry["NoPickedQty"];
+                ppBomItem["ChildSupplyOrgId_Id"] = ppBomEntry["ChildSupplyOrgId_Id"];
+                ppBomItem["BOMID_Id"] = ppBomEntry["BOMID_Id"];
+                ppBomItem["MTONO"] = ppBomEntry["MTONO"];
+                ppBomItem["AuxPropID_Id"] = ppBomEntry["AuxPropID_Id"];
+                ppBomItem["DosageType"] = ppBomEntry["DosageType"];
+                ppBomItem["OwnerTypeId"] = ppBomEntry["OwnerTypeId"];
+                ppBomItem["OwnerID_Id"] = ppBomEntry["OwnerID_Id"];
+                ppBomItem["Lot_Id"] = ppBomEntry["Lot_Id"];
+                ppBomItem["SupplyOrg_Id"] = ppBomEntry["SupplyOrg_Id"];
+                ppBomItem["StockID_Id"] = ppBomEntry["StockID_Id"];
+                ppBomItem["StockLocID_Id"] = ppBomEntry["StockLocID_Id"];
+                ppBomItem["SrcTransOrgId_Id"] = ppBomEntry["SrcTransOrgId_Id"];
+                ppBomItem["SrcTransStockId_Id"] = ppBomEntry["SrcTransStockId_Id"];
+                ppBomItem["SrcTransStockLocId_Id"] = ppBomEntry["SrcTransStockLocId_Id"];
+                ppBomItem["IssueType"] = ppBomEntry["IssueType"];
+                ppBomItem["BackFlushType"] = ppBomEntry["BackFlushType"];
+                ppBomItem["OverControlMode"] = ppBomEntry["OverControlMode"];
+                ppBomItem["IsGetScrapd"] = ppBomEntry["IsGetScrapd"];
+                ppBomItem["IsKeyComponent"] = ppBomEntry["IsKeyComponent"];
+                ppBomItem["NeedDate"] = ppBomEntry["NeedDate"];
+                ppBomItem["IsMrpRun"] = ppBomEntry["IsMrpRun"];
+
+                // 扩展字段继续映射
+                var extMapOption = GetExtFieldMapOption(adjBillData, "PrdPPBomFieldMap");
+                LoadEntityInvProperty(extMapOption);
+
+                // 赋值行号
+                ppBomItem["Seq"] = seq;
+                seq++;
+                adjPPBomCollection.Add(ppBomItem);
+            }
+        }
+    }
+}

@@ -1,0 +1,174 @@
+using Kingdee.BOS;
+using Kingdee.BOS.Core;
+using Kingdee.BOS.Core.BusinessFlow.ReserveLogic;
+using Kingdee.BOS.Core.DynamicForm.PlugIn.WizardForm;
+using Kingdee.BOS.Core.List;
+using Kingdee.BOS.Core.List.PlugIn.Args;
+using Kingdee.BOS.Core.Metadata;
+using Kingdee.BOS.Core.Metadata.EntityElement;
+using Kingdee.BOS.Core.Metadata.FieldElement;
+using Kingdee.BOS.Core.SqlBuilder;
+using Kingdee.BOS.Orm;
+using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.ServiceHelper;
+using Kingdee.BOS.Util;
+using IxbeNo.Core.MFG.EntityHelper;
+using IxbeNo.Core.MFG.Utils;
+using IxbeNo.MFG.Common.BusinessEntity.PLN;
+using IxbeNo.MFG.ServiceHelper.PLN;
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+
+namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
+{
+	public partial class MrpComputeWizardPlugIn : AbstractWizardFormPlugIn
+	{
+		private void FillOrderListFromPoList(long planSchemeId)
+		{
+			List<long> list2 = new List<long>();
+			// A zero scheme id leaves the id list empty, so the method returns before querying.
+			if (planSchemeId != 0L)
+			{
+				PlanSchemaDataView planSchemaDataView = (PlanSchemaDataView)PlanSchemaServiceHelper.LoadSchemaData(base.Context, planSchemeId);
+				// Only selected demand-source options with form type 5 drive the lookup. With none
+				// selected, the demand list is left untouched.
+				List<object> list3 = (from c in planSchemaDataView.DSOptionList
+                                      where c.IsSelect && c.FormType == 5.ToString()
+                                      select (object)c).ToList<object>();
+				if (ListUtils.IsEmpty<object>(list3))
+				{
+					return;
+				}
+				// Takes every plan-area demand organisation, with no check on whether it is
+				// selected.
+				List<long> orgIds = (from c in planSchemaDataView.PlanAreaOptionList
+				select c.DemandOrgId_Id).ToList<long>();
+				bool onlyMps = false;
+				// Plan only MPS demand when MPS is ticked and MRP is not; every other combination
+				// passes false.
+				if (!MFGBillUtil.GetValue<bool>(base.View.Model, "FIsMrpPlan", -1, false, null) && MFGBillUtil.GetValue<bool>(base.View.Model, "FIsMpsPlan", -1, false, null))
+				{
+					onlyMps = true;
+				}
+				DynamicObjectCollection plIdByFilter4List = MrpWizardServiceHelper.GetPlIdByFilter4List(base.Context, list3, orgIds, onlyMps);
+				HashSet<long> poSelected = new HashSet<long>();
+				foreach (OriBillInfo originVou in this.showOption.BillInfos)
+				{
+					poSelected.Add(Convert.ToInt64(originVou.InterID));
+				}
+				if (!ListUtils.IsEmpty<DynamicObject>(plIdByFilter4List))
+				{
+					// Keeps only the ids that are both returned by the scheme filter and present
+					// in the wizard's bill list. Each id appears as many times as the service
+					// returns it; duplicates are removed before the query.
+					list2 = (from o in from s in plIdByFilter4List
+						where poSelected.Contains(s.GetDynamicValue<long>("FId", 0L))
+						select s
+						select o.GetDynamicValue<long>("FId", 0L)).ToList<long>();
+				}
+			}
+			if (ListUtils.IsEmpty<long>(list2))
+			{
+				return;
+			}
+			QueryBuilderParemeter queryBuilderParemeter = new QueryBuilderParemeter
+			{
+				FormId = "PLN_PLANORDER",
+				SelectItems = SelectorItemInfo.CreateItems(new string[]
+				{
+					"FID",
+					"FBillNo",
+					"FFORMID",
+					"FDocumentStatus",
+					"FMaterialId",
+					"FSupplyMaterialId",
+					"FFirmStartDate",
+					"FFirmQty",
+					"FUnitId",
+					"FBomId",
+					"FDemandOrgId",
+					"FSupplyOrgId",
+					"FAuxPropId"
+				})
+			};
+			// Joins the distinct ids as a table-valued parameter aliased "sp" rather than building
+			// an IN list. The cardinality hint uses the distinct count, e.g. ids {7, 7, 9} give 2.
+			queryBuilderParemeter.ExtJoinTables.Add(new ExtJoinTableDescription
+			{
+				TableName = StringUtils.GetSqlWithCardinality((from t in list2
+				select t).Distinct<long>().Count<long>(), "@FId", 1, true),
+				TableNameAs = "sp",
+				FieldName = "FId",
+				ScourceKey = "FId"
+			});
+			// The parameter name and the distinct id set must match the join table above, or the
+			// join fails or filters wrongly.
+			queryBuilderParemeter.SqlParams.Add(new SqlParam("@FId", KDDbType.udt_inttable, (from t in list2 select t).Distinct<long>().ToArray<long>()));
+			bool value = MFGBillUtil.GetValue<bool>(base.View.Model, "FIsOnlyShowUnCalcSO", -1, false, null);
+			if (value)
+			{
+				// Keeps only planned orders that have no reserve-link row naming them as a
+				// PLN_PLANORDER demand; t0 is the query's main table alias.
+				queryBuilderParemeter.FilterClauseWihtKey = " not exists (select 1 from T_PLN_RESERVELINK re where re.FDEMANDFORMID ='PLN_PLANORDER' and t0.FID=re.FINTDEMANDID ) ";
+			}
+			bool value2 = MFGBillUtil.GetValue<bool>(base.View.Model, "FIsOnlyNoCalDemandBill", -1, false, null);
+			if (value2)
+			{
+				// Assigning the filter replaces any clause set by the previous step, so this keeps
+				// only orders whose FISMRPCAL is '0'.
+				queryBuilderParemeter.FilterClauseWihtKey = " FISMRPCAL='0' ";
+			}
+			DynamicObjectCollection dynamicObjectCollection = QueryServiceHelper.GetDynamicObjectCollection(base.View.Context, queryBuilderParemeter, null);
+			Entity entryEntity = base.View.BillBusinessInfo.GetEntryEntity("FEntity");
+			Field field = base.View.BillBusinessInfo.GetField("FRelationFormId");
+			Field field2 = base.View.BillBusinessInfo.GetField("FRelationInterId");
+			Field field3 = base.View.BillBusinessInfo.GetField("FRelationBillNo");
+			base.View.BillBusinessInfo.GetField("FRelationEntryId");
+			base.View.BillBusinessInfo.GetField("FRelationSeqNo");
+			Field field4 = base.View.BillBusinessInfo.GetField("FMaterialId");
+			Field field5 = base.View.BillBusinessInfo.GetField("FDemandDate");
+			Field field6 = base.View.BillBusinessInfo.GetField("FQty");
+			Field field7 = base.View.BillBusinessInfo.GetField("FUnitID");
+			base.View.BillBusinessInfo.GetField("FPriority");
+			base.View.BillBusinessInfo.GetField("FReserveType");
+			Field field8 = base.View.BillBusinessInfo.GetField("FBomId");
+			Field field9 = base.View.BillBusinessInfo.GetField("FDemandOrgId");
+			Field field10 = base.View.BillBusinessInfo.GetField("FSupplyOrgId");
+			Field field11 = base.View.BillBusinessInfo.GetField("FAUXPROPID");
+			// Removes empty rows before appending, so new rows follow existing data. Sequence
+			// numbers still restart at 1.
+			base.View.Model.ClearNoDataRow();
+			DynamicObjectCollection entityDataObject = base.View.Model.GetEntityDataObject(entryEntity);
+			int num = 1;
+			foreach (DynamicObject dynamicObject in dynamicObjectCollection)
+			{
+				DynamicObject dynamicObject2 = new DynamicObject(entryEntity.DynamicObjectType);
+				if (entryEntity.SeqDynamicProperty != null)
+				{
+					entryEntity.SeqDynamicProperty.SetValue(dynamicObject2, num);
+				}
+				dynamicObject2.SetDynamicObjectItemValue(field, dynamicObject["FFORMID"]);
+				dynamicObject2.SetDynamicObjectItemValue(field2, dynamicObject["FID"]);
+				dynamicObject2.SetDynamicObjectItemValue(field3, dynamicObject["FBillNo"]);
+				// The demand row takes the supply material, not FMaterialId, which is queried but
+				// not written.
+				dynamicObject2.SetDynamicObjectItemValue(field4, dynamicObject["FSupplyMaterialId"]);
+				dynamicObject2.SetDynamicObjectItemValue(field5, dynamicObject["FFirmStartDate"]);
+				dynamicObject2.SetDynamicObjectItemValue(field6, dynamicObject["FFirmQty"]);
+				dynamicObject2.SetDynamicObjectItemValue(field7, dynamicObject["FUnitId"]);
+				dynamicObject2.SetDynamicObjectItemValue(field8, dynamicObject["FBomId"]);
+				dynamicObject2.SetDynamicObjectItemValue(field9, dynamicObject["FDemandOrgId"]);
+				dynamicObject2.SetDynamicObjectItemValue(field10, dynamicObject["FSupplyOrgId"]);
+				dynamicObject2.SetDynamicObjectItemValue(field11, dynamicObject["FAuxPropId"]);
+				entityDataObject.Add(dynamicObject2);
+				num++;
+			}
+			// Rows hold only raw ids until their reference objects are loaded, and the grid is
+			// refreshed after that.
+			DBServiceHelper.LoadReferenceObject(base.View.Context, entityDataObject.ToArray<DynamicObject>(), entryEntity.DynamicObjectType, false);
+			base.View.UpdateView("FEntity");
+		}
+	}
+}

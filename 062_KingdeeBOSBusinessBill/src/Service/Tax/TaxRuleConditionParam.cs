@@ -1,0 +1,152 @@
+using System;
+using Newtonsoft.Json;
+
+namespace Kingdee.BOS.Business.Bill.Service.Tax
+{
+    /// <summary>
+    /// 规则条件参数
+    /// </summary>
+    [Serializable]
+    public class TaxRuleConditionParam
+    {
+        /// <summary>
+        /// All strings stay null and MainBusinessOrg stays 0; TaxRuleCondition is built through
+        /// this constructor.
+        /// </summary>
+        public TaxRuleConditionParam()
+        {
+            
+        }
+        /// <summary>
+        /// 参数初始化
+        /// </summary>
+        /// <param name="bill"></param>
+        /// <param name="billType"></param>
+        /// <param name="material"></param>
+        /// <param name="taxCategoryForMaterial"></param>
+        /// <param name="supplierOrCustomer"></param>
+        /// <param name="taxCategoryForSupplierOrCustomer"></param>
+        /// <param name="parterType"></param>
+        public TaxRuleConditionParam(string bill, string billType, string material, string taxCategoryForMaterial,
+            string supplierOrCustomer, string taxCategoryForSupplierOrCustomer, PartnerType parterType,TaxType taxType)
+        {
+            // MainBusinessOrg is not a constructor argument and stays 0 unless set afterwards. It
+            // must be set before TaxRuleCalc.TaxRules is first read when rules are isolated by
+            // organisation.
+            this.Bill = bill;
+            this.BillType = billType;
+            this.Material = material;
+            this.TaxCategoryForMaterial = taxCategoryForMaterial;
+            this.SupplierOrCustomer = supplierOrCustomer;
+            this.TaxCategoryForSupplierOrCustomer = taxCategoryForSupplierOrCustomer;
+            this.PartnerType = parterType;
+            this.TaxType = taxType;
+        }
+        /// <summary>
+        /// 单据编码
+        /// </summary>
+        public string Bill { get; set; }
+        /// <summary>
+        /// 单据类型ID
+        /// </summary>
+        public string BillType { get; set; }
+        /// <summary>
+        /// 重载计算
+        /// </summary>
+        /// <returns></returns>
+        public override int GetHashCode()
+        {
+            return base.GetHashCode();
+        }
+        /// <summary>
+        /// 重载比较
+        /// </summary>
+        /// <param name="obj"></param>
+        /// <returns></returns>
+        public override bool Equals(object obj)
+        {
+            if (obj == null)
+                return false;
+            if (obj.GetType() != typeof(TaxRuleConditionParam))
+                return false;
+            TaxRuleConditionParam p = obj as TaxRuleConditionParam;
+            return this.GetHashCode() == p.GetHashCode();
+        }
+
+        /// <summary>
+        /// 物料
+        /// </summary>
+        public string Material { get; set; }
+
+        /// <summary>
+        /// 物料税分类
+        /// </summary>
+        public string TaxCategoryForMaterial { get; set; }
+
+        /// <summary>
+        /// 供应商客户
+        /// </summary>
+        public string SupplierOrCustomer { get; set; }
+
+        /// <summary>
+        ///供应商客户税分类
+        /// </summary>
+        public string TaxCategoryForSupplierOrCustomer { get; set; }
+
+        /// <summary>
+        /// 合作伙伴类型(供应商或客户)
+        /// </summary>
+        public PartnerType PartnerType { get; set; }
+
+        /// <summary>
+        ///  计税方式 2 财务服务税率方式
+        /// </summary>
+        public TaxType TaxType { get; set; }
+
+        /// <summary>
+        /// 主营业务组织
+        /// </summary>
+        public int MainBusinessOrg { get; set; }
+    }
+    /// <summary>
+    /// 规则条件
+    /// </summary>
+    [Serializable]
+    public class TaxRuleCondition : TaxRuleConditionParam
+    {
+        /// <summary>
+        /// The inherited parameter fields are not filled for conditions. ConvertToTaxRule sets only
+        /// the business, product and transaction members, so the region members keep their
+        /// defaults.
+        /// </summary>
+        public BusinessType BusinessType { get; set; }
+
+        /// <summary>
+        /// Value strings come from VALUERANGEKEY and are null when that field is empty.
+        /// </summary>
+        public string BusinessTypeValue { get; set; }
+
+        public RegionType RegionType { get; set; }
+
+        public string RegionTypeValue { get; set; }
+
+        public ProductType ProductType { get; set; }
+
+        public string ProductTypeValue { get; set; }
+
+        public TransactionType TransactionType { get; set; }
+
+        public string TransactionTypeTypeValue { get; set; }
+
+        /// <summary>
+        /// Each operator is Operator.None when the Operators field is missing or not numeric.
+        /// </summary>
+        public Operator BusinessTypeOperator { get; set; }
+
+        public Operator RegionTypeOperator { get; set; }
+
+        public Operator ProductTypeOperator { get; set; }
+
+        public Operator TransactionTypeOperator { get; set; }
+    }
+}

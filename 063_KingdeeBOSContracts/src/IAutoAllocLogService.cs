@@ -1,0 +1,22 @@
+namespace Kingdee.BOS.Contracts
+{
+    using Kingdee.BOS.BusinessEntity;
+    using Kingdee.BOS.Core;
+    using Kingdee.BOS.Core.Metadata;
+    using Kingdee.BOS.Orm.DataEntity;
+    using Kingdee.BOS.Rpc;
+    using Kingdee.BOS.ServiceHelper;
+    using System.ServiceModel;
+    
+    /// <summary>
+    /// Marked as a WCF service contract, but its member carries no OperationContract attribute.
+    /// </summary>
+    [ServiceContract, RpcServiceError]
+    public interface IAutoAllocLogService
+    {
+        /// <summary>
+        /// The exceedCount argument bounds the backup to history; the result reports success.
+        /// </summary>
+        bool BackupToHistory(Context ctx, int exceedCount);
+    }
+}

@@ -1,0 +1,17 @@
+using Kingdee.BOS.PlatformDetection.Contracts;
+using Kingdee.BOS.PlatformDetection.Persistence;
+using System.Collections.Generic;
+
+namespace Kingdee.BOS.Contracts
+{
+	/// <summary>
+	/// Reads detection item models by id.
+	/// </summary>
+	public interface IDectionItegaldeRo
+	{
+		/// <summary>
+		/// Takes an array of item ids and returns a list of models.
+		/// </summary>
+		List<IDectionItemModel> GetDetectItems(Context ctx, string[] ids);
+	}
+}

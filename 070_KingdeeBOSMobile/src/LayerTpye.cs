@@ -1,0 +1,16 @@
+namespace Kingdee.BOS.Mobile
+{
+	/// <summary>
+	/// 弹出层类型
+	/// </summary>
+	public enum LayerTpye
+	{
+		/// <summary>
+		/// Numbering starts at 1, so default(LayerTpye), which is 0, is not a named member.
+		/// </summary>
+		Html = 1,
+		Url = 2,
+		Vue = 3,
+		Control = 4,
+	}
+}

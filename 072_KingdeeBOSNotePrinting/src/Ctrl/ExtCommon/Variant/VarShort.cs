@@ -1,0 +1,361 @@
+using Kingdee.BOS.Resource;
+using System;
+using System.Numerics;
+
+#nullable disable
+namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
+{
+  /// <summary>
+  /// Binary operations where the left operand holds a short, widened to int before use. No
+  /// operation has an empty branch, so an empty right operand always raises the error.
+  /// </summary>
+  public class VarShort : VarBase
+  {
+    public override void add(com.greenpineyu.fel.Variant left, com.greenpineyu.fel.Variant right, com.greenpineyu.fel.Variant result)
+    {
+      // The value is unboxed as short, then widened to int. Left must hold a boxed short exactly,
+      // or the cast throws.
+      int num1 = (int) (short) left.getValue();
+      // Type codes from 512 upward return without writing result.
+      if (right.getVt() >= (short) 512)
+        return;
+      switch ((int) right.getVt())
+      {
+        case 7:
+          // The char's numeric code is used, e.g. short 2 + 'a' gives 99.
+          Util.add(num1, (int) (char) right.getValue(), result);
+          break;
+        case 8:
+          int num2 = Util.booleanToInt((bool) right.getValue());
+          Util.add(num1, num2, result);
+          break;
+        case 9:
+          // Result is BigInteger and is never narrowed back to short.
+          BigInteger bigInteger = BigInteger.Add((BigInteger) right.getValue(), BigInteger.Parse(num1.ToString()));
+          result.setObject((object) bigInteger, (short) 9);
+          break;
+        case 10:
+          Decimal num3 = Decimal.Add((Decimal) right.getValue(), Decimal.Parse(num1.ToString()));
+          result.setObject((object) num3, (short) 10);
+          break;
+        case 11:
+          // Numeric text is parsed with the current culture, and the sum is stored as Decimal.
+          Decimal num4 = Decimal.Add(Decimal.Parse((string) right.getValue()), Decimal.Parse(num1.ToString()));
+          result.setObject((object) num4, (short) 10);
+          break;
+        case 12:
+          // A date contributes the millisecond count from GetTotolMillSeconds, and the sum is
+          // long-based.
+          Util.add((long) num1, GetTotolMillSeconds((DateTime) right.getValue()), result);
+          break;
+        case 13:
+          Util.add((long) num1, right.longValue(), result);
+          break;
+        case 15:
+          left.add((com.greenpineyu.fel.Variant) right.getValue(), result);
+          break;
+        default:
+          ExprErr.goError(ExprErr.BadValue, ResManager.LoadKDString("不支持该数据类型的运算", "002024030006280", SubSystemType.NOTEPRINT));
+          break;
+      }
+    }
+
+    /// <summary>
+    /// Bitwise AND with the short on the left.
+    /// </summary>
+    public override void and(com.greenpineyu.fel.Variant left, com.greenpineyu.fel.Variant right, com.greenpineyu.fel.Variant result)
+    {
+      int num = (int) (short) left.getValue();
+      if (right.getVt() >= (short) 512)
+        return;
+      switch ((int) right.getVt())
+      {
+        case 7:
+          Util.and(num, (int) (char) right.getValue(), result);
+          break;
+        case 8:
+          int num1 = Util.booleanToInt((bool) right.getValue());
+          Util.and(num, num1, result);
+          break;
+        case 9:
+          BigInteger bigInteger1 = BigInteger.Parse(num.ToString()) & (BigInteger) right.getValue();
+          result.setObject((object) bigInteger1, (short) 9);
+          break;
+        case 10:
+          BigInteger bigInteger2 = BigInteger.Parse(num.ToString()) & BigInteger.Parse(((Decimal) right.getValue()).ToString());
+          result.setObject((object) bigInteger2, (short) 9);
+          break;
+        case 11:
+          // This branch parses the text of both Variants through toString, not the raw value, so
+          // both must render as integer literals.
+          BigInteger bigInteger3 = BigInteger.Parse(left.toString()) & BigInteger.Parse(right.toString());
+          result.setObject((object) bigInteger3, (short) 9);
+          break;
+        case 12:
+          Util.and((long) num, GetTotolMillSeconds((DateTime) right.getValue()), result);
+          break;
+        case 13:
+          Util.and((long) num, right.longValue(), result);
+          break;
+        case 15:
+          left.and((com.greenpineyu.fel.Variant) right.getValue(), result);
+          break;
+        default:
+          ExprErr.goError(ExprErr.BadValue, ResManager.LoadKDString("不支持该数据类型的运算", "002024030006280", SubSystemType.NOTEPRINT));
+          break;
+      }
+    }
+
+    /// <summary>
+    /// Has an empty body: division never writes result.
+    /// </summary>
+    public override void divide(com.greenpineyu.fel.Variant left, com.greenpineyu.fel.Variant right, com.greenpineyu.fel.Variant result)
+    {
+    }
+
+    /// <summary>
+    /// Remainder with the short on the left; the sign follows the dividend.
+    /// </summary>
+    public override void mod(com.greenpineyu.fel.Variant left, com.greenpineyu.fel.Variant right, com.greenpineyu.fel.Variant result)
+    {
+      int num = (int) (short) left.getValue();
+      if (right.getVt() >= (short) 512)
+        return;
+      switch ((int) right.getVt())
+      {
+        case 7:
+          Util.mod(num, (int) (char) right.getValue(), result);
+          break;
+        case 8:
+          int right1 = Util.booleanToInt((bool) right.getValue());
+          Util.mod(num, right1, result);
+          break;
+        case 9:
+          // Throws DivideByZeroException when the BigInteger divisor is zero.
+          BigInteger bigInteger = BigInteger.Parse(num.ToString()) % (BigInteger) right.getValue();
+          result.setObject((object) bigInteger, (short) 9);
+          break;
+        case 10:
+          // Decimal divisors are converted to double, so the remainder can show binary rounding.
+          Util.mod((double) num, right.doubleValue(), result);
+          break;
+        case 11:
+          // The text is converted through isNumeric and mod is retried with the converted value.
+          // Text that does not convert raises the error.
+          com.greenpineyu.fel.Variant result1 = new com.greenpineyu.fel.Variant();
+          if (right.isNumeric(result1))
+          {
+            this.mod(left, result1, result);
+            break;
+          }
+          ExprErr.goError(ExprErr.BadValue, ResManager.LoadKDString("不支持该数据类型的运算", "002024030006280", SubSystemType.NOTEPRINT));
+          break;
+        case 12:
+          Util.mod((long) num, GetTotolMillSeconds((DateTime) right.getValue()), result);
+          break;
+        case 13:
+          Util.mod((long) num, right.longValue(), result);
+          break;
+        case 15:
+          left.mod((com.greenpineyu.fel.Variant) right.getValue(), result);
+          break;
+        default:
+          ExprErr.goError(ExprErr.BadValue, ResManager.LoadKDString("不支持该数据类型的运算", "002024030006280", SubSystemType.NOTEPRINT));
+          break;
+      }
+    }
+
+    /// <summary>
+    /// Multiplication with the short on the left; the product is computed in int or wider, so no
+    /// short overflow occurs.
+    /// </summary>
+    public override void multiply(
+      com.greenpineyu.fel.Variant left,
+      com.greenpineyu.fel.Variant right,
+      com.greenpineyu.fel.Variant result)
+    {
+      int num = (int) (short) left.getValue();
+      if (right.getVt() >= (short) 512)
+        return;
+      switch ((int) right.getVt())
+      {
+        case 7:
+          Util.multiply(num, (int) (char) right.getValue(), result);
+          break;
+        case 8:
+          int num1 = Util.booleanToInt((bool) right.getValue());
+          Util.multiply(num, num1, result);
+          break;
+        case 9:
+          // The short is turned into a BigInteger via its decimal text; the product stays
+          // BigInteger.
+          BigInteger bigInteger = BigInteger.Multiply(BigInteger.Parse(num.ToString()), (BigInteger) right.getValue());
+          result.setObject((object) bigInteger, (short) 9);
+          break;
+        case 10:
+          Decimal num2 = Decimal.Multiply(Convert.ToDecimal(num), (Decimal) right.getValue());
+          result.setObject((object) num2, (short) 10);
+          break;
+        case 11:
+          // Text must parse as a decimal, or a FormatException is thrown.
+          Decimal num3 = Decimal.Multiply(Convert.ToDecimal(num), Decimal.Parse((string) right.getValue()));
+          result.setObject((object) num3, (short) 10);
+          break;
+        case 12:
+          Util.multiply((long) num, GetTotolMillSeconds((DateTime) right.getValue()), result);
+          break;
+        case 13:
+          Util.multiply((long) num, right.longValue(), result);
+          break;
+        case 15:
+          left.multiply((com.greenpineyu.fel.Variant) right.getValue(), result);
+          break;
+        default:
+          ExprErr.goError(ExprErr.BadValue, ResManager.LoadKDString("不支持该数据类型的运算", "002024030006280", SubSystemType.NOTEPRINT));
+          break;
+      }
+    }
+
+    /// <summary>
+    /// Bitwise OR with the short on the left; a negative short such as -1 keeps all bits set after
+    /// widening.
+    /// </summary>
+    public override void or(com.greenpineyu.fel.Variant left, com.greenpineyu.fel.Variant right, com.greenpineyu.fel.Variant result)
+    {
+      int num = (int) (short) left.getValue();
+      if (right.getVt() >= (short) 512)
+        return;
+      switch ((int) right.getVt())
+      {
+        case 7:
+          Util.or(num, (int) (char) right.getValue(), result);
+          break;
+        case 8:
+          int num1 = Util.booleanToInt((bool) right.getValue());
+          Util.or(num, num1, result);
+          break;
+        case 9:
+          BigInteger bigInteger1 = BigInteger.Parse(num.ToString()) | (BigInteger) right.getValue();
+          result.setObject((object) bigInteger1, (short) 9);
+          break;
+        case 10:
+          // Only integral Decimals parse; 1.5 throws a FormatException.
+          BigInteger bigInteger2 = BigInteger.Parse(num.ToString()) | BigInteger.Parse(((Decimal) right.getValue()).ToString());
+          result.setObject((object) bigInteger2, (short) 9);
+          break;
+        case 11:
+          BigInteger bigInteger3 = BigInteger.Parse(num.ToString()) | BigInteger.Parse((string) right.getValue());
+          result.setObject((object) bigInteger3, (short) 9);
+          break;
+        case 12:
+          Util.or((long) num, GetTotolMillSeconds((DateTime) right.getValue()), result);
+          break;
+        case 13:
+          Util.or((long) num, right.longValue(), result);
+          break;
+        case 15:
+          left.or((com.greenpineyu.fel.Variant) right.getValue(), result);
+          break;
+        default:
+          ExprErr.goError(ExprErr.BadValue, ResManager.LoadKDString("不支持该数据类型的运算", "002024030006280", SubSystemType.NOTEPRINT));
+          break;
+      }
+    }
+
+    /// <summary>
+    /// Subtraction computed as left minus right.
+    /// </summary>
+    public override void subtract(
+      com.greenpineyu.fel.Variant left,
+      com.greenpineyu.fel.Variant right,
+      com.greenpineyu.fel.Variant result)
+    {
+      int num1 = (int) (short) left.getValue();
+      if (right.getVt() >= (short) 512)
+        return;
+      switch ((int) right.getVt())
+      {
+        case 7:
+          Util.subtract(num1, (int) (char) right.getValue(), result);
+          break;
+        case 8:
+          int num2 = Util.booleanToInt((bool) right.getValue());
+          Util.subtract(num1, num2, result);
+          break;
+        case 9:
+          // The short is the minuend, e.g. 3 - BigInteger 10 gives -7.
+          BigInteger bigInteger = BigInteger.Subtract(BigInteger.Parse(num1.ToString()), (BigInteger) right.getValue());
+          result.setObject((object) bigInteger, (short) 9);
+          break;
+        case 10:
+          Decimal num3 = Decimal.Subtract(Convert.ToDecimal(num1), (Decimal) right.getValue());
+          result.setObject((object) num3, (short) 10);
+          break;
+        case 11:
+          Decimal num4 = Decimal.Subtract(Convert.ToDecimal(num1), Decimal.Parse((string) right.getValue()));
+          result.setObject((object) num4, (short) 10);
+          break;
+        case 12:
+          // Float keeps only about 24 bits, so millisecond-scale date values lose precision in
+          // this difference.
+          Util.subtract((float) num1, (float) GetTotolMillSeconds((DateTime) right.getValue()), result);
+          break;
+        case 13:
+          Util.subtract((float) num1, (float) right.longValue(), result);
+          break;
+        case 15:
+          left.subtract((com.greenpineyu.fel.Variant) right.getValue(), result);
+          break;
+        default:
+          ExprErr.goError(ExprErr.BadValue, ResManager.LoadKDString("不支持该数据类型的运算", "002024030006280", SubSystemType.NOTEPRINT));
+          break;
+      }
+    }
+
+    /// <summary>
+    /// Bitwise exclusive OR with the short on the left.
+    /// </summary>
+    public override void xor(com.greenpineyu.fel.Variant left, com.greenpineyu.fel.Variant right, com.greenpineyu.fel.Variant result)
+    {
+      int num = (int) (short) left.getValue();
+      if (right.getVt() >= (short) 512)
+        return;
+      switch ((int) right.getVt())
+      {
+        case 7:
+          Util.xor(num, (int) (char) right.getValue(), result);
+          break;
+        case 8:
+          int num1 = Util.booleanToInt((bool) right.getValue());
+          Util.xor(num, num1, result);
+          break;
+        case 9:
+          BigInteger bigInteger1 = BigInteger.Parse(num.ToString()) ^ (BigInteger) right.getValue();
+          result.setObject((object) bigInteger1, (short) 9);
+          break;
+        case 10:
+          // A fractional Decimal makes BigInteger.Parse throw a FormatException.
+          BigInteger bigInteger2 = BigInteger.Parse(num.ToString()) ^ BigInteger.Parse(((Decimal) right.getValue()).ToString());
+          result.setObject((object) bigInteger2, (short) 9);
+          break;
+        case 11:
+          // The text must be an integer literal for BigInteger.Parse.
+          BigInteger bigInteger3 = BigInteger.Parse(num.ToString()) ^ BigInteger.Parse((string) right.getValue());
+          result.setObject((object) bigInteger3, (short) 9);
+          break;
+        case 12:
+          Util.xor((long) num, GetTotolMillSeconds((DateTime) right.getValue()), result);
+          break;
+        case 13:
+          Util.xor((long) num, right.longValue(), result);
+          break;
+        case 15:
+          left.xor((com.greenpineyu.fel.Variant) right.getValue(), result);
+          break;
+        default:
+          ExprErr.goError(ExprErr.BadValue, ResManager.LoadKDString("不支持该数据类型的运算", "002024030006280", SubSystemType.NOTEPRINT));
+          break;
+      }
+    }
+  }
+}

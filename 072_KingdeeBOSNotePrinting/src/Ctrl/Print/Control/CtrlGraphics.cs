@@ -1,0 +1,37 @@
+using System.Drawing;
+
+using Kingdee.BOS.NotePrinting.Ctrl.Print.Common;
+
+namespace Kingdee.BOS.NotePrinting.Ctrl.Print.Control
+{
+    public class CtrlGraphics
+    {
+        /// <summary>
+        /// Returns the same instance passed in, so disposing the result disposes the caller's
+        /// Graphics.
+        /// </summary>
+        public static Graphics createGraphics(Graphics g)
+        {
+            if (g == null)
+            {
+                return null;
+            }
+
+            return g;
+        }
+
+        /// <summary>
+        /// Position, size and extend are ignored, and g is returned as is.
+        /// </summary>
+        public static Graphics createGraphics(Graphics g, float x, float y, float width, float height, float extend)
+        {
+            Graphics ret = g;
+            return ret;
+        }
+
+        public static Graphics createPreviewLineGraphics(Graphics g)
+        {
+            return g;
+        }
+    }
+}

@@ -1,0 +1,23 @@
+namespace Kingdee.BOS.NotePrinting.Util
+{
+    // 测量工厂
+    internal static class MeasurerFactory
+    {
+        /// <summary>
+        /// Each call creates a new tool, but all tools share the same static default Graphics until
+        /// one is set.
+        /// </summary>
+        public static AbstractMeasurer GetFixedWidthMeasurer()
+        {
+            TextMeasureTool measureTool = new TextMeasureTool();
+            var measurer = new FixedWidthMeasurer(measureTool);
+            return measurer;
+        }
+        public static AbstractMeasurer GetDefaultMeasurer()
+        {
+            TextMeasureTool measureTool = new TextMeasureTool();
+            var measurer = new DefaultMeasurer(measureTool);
+            return measurer;
+        }
+    }
+}

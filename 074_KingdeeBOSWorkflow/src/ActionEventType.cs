@@ -1,0 +1,8 @@
+namespace Kingdee.BOS.Workflow
+{
+    public enum ActionEventType
+    {
+        Interactive,
+        Automatic
+    }
+}

@@ -1,0 +1,9 @@
+namespace Kingdee.BOS.Workflow.Elements
+{
+    public enum ArgumentDirection
+    {
+        In,
+        Out,
+        InOut
+    }
+}

@@ -1,0 +1,9 @@
+namespace Kingdee.BOS.Workflow.Elements
+{
+    public enum ErrorPosition
+    {
+        Process,
+        Activity,
+        ActionEvent
+    }
+}

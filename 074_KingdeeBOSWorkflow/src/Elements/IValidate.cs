@@ -1,0 +1,7 @@
+namespace Kingdee.BOS.Workflow.Elements
+{
+    public interface IValidate
+    {
+        void Validate(ValidationStream stream);
+    }
+}

@@ -1,0 +1,9 @@
+namespace Kingdee.BOS.Workflow.Elements
+{
+    public enum VarCtlLevel
+    {
+        Full,
+        OnlyVisible,
+        None
+    }
+}

@@ -1,0 +1,8 @@
+namespace Kingdee.BOS.Workflow.Elements
+{
+    public enum VariableScope
+    {
+        Process,
+        Activity
+    }
+}

@@ -1,0 +1,10 @@
+namespace Kingdee.BOS.Workflow.Elements
+{
+    public enum WrapType
+    {
+        Primitive,
+        Enumeration,
+        Collection,
+        Complex
+    }
+}

@@ -1,0 +1,12 @@
+namespace Kingdee.BOS.Workflow.Engine
+{
+    public enum ProcessStateType
+    {
+        Ready,
+        Completed,
+        Idled,
+        Failed,
+        Terminate,
+        Suspend
+    }
+}

@@ -1,0 +1,9 @@
+namespace Kingdee.BOS.Workflow.Enums
+{
+    public enum ActivityInModel
+    {
+        SerialModel,
+        ParallelModel,
+        MixModel
+    }
+}

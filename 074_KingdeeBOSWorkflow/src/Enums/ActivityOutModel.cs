@@ -1,0 +1,8 @@
+namespace Kingdee.BOS.Workflow.Enums
+{
+    public enum ActivityOutModel
+    {
+        ResetModel,
+        KeepModel
+    }
+}

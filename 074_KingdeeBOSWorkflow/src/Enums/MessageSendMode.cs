@@ -1,0 +1,9 @@
+namespace Kingdee.BOS.Workflow.Enums
+{
+    public enum MessageSendMode
+    {
+        Sync,
+        Async,
+        MSMQ
+    }
+}

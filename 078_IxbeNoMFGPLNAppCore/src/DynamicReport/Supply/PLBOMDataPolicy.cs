@@ -1,0 +1,117 @@
+using System.Collections.Generic;
+using Kingdee.BOS;
+using Kingdee.BOS.Contracts.Report;
+using Kingdee.BOS.Core.Metadata;
+using Kingdee.BOS.Core.Metadata.FieldElement;
+using Kingdee.BOS.Core.Report;
+using Kingdee.BOS.Core.Report.PlugIn.Args;
+using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.Util;
+using IxbeNo.MFG.PLN.App.Core.MrpModelService;
+using IxbeNo.MFG.PLN.App.MrpModel.DynamicReport;
+using IxbeNo.MFG.PLN.App.Supply.Reports;
+
+namespace IxbeNo.MFG.PLN.App.Core.DynamicReport.Supply
+{
+	/// <summary>
+	/// 计划订单结构查询
+	/// </summary>
+	public class PLBOMDataPolicy : AbstractSupplyDataPolicy
+	{
+		/// <summary>
+		/// Planned order child lines: the material, date, unit, BOM and auxiliary columns all come
+		/// from the child entity fields, and the issuing organisation is used as the stock
+		/// organisation.
+		/// </summary>
+		public PLBOMDataPolicy(DataPolicyContext context) : base(context)
+		{
+		}
+
+		/// <summary>
+		/// 单据类型字段
+		/// </summary>
+		protected override Field BillTypeField { get { return TargetFormMetadata.BusinessInfo.GetField("FBillTypeID"); } }
+
+		/// <summary>
+		/// 供应日期信息（日期、需求日期、计划日期或其它日期）
+		/// </summary>
+		protected override Field DateField { get { return TargetFormMetadata.BusinessInfo.GetField("FDemandDateChild"); } }
+
+
+		/// <summary>
+		/// 物料信息
+		/// </summary>
+		protected override Field MaterialField { get { return TargetFormMetadata.BusinessInfo.GetField("FMaterialIdChild"); } }
+
+		/// <summary>
+		/// 库存组织
+		/// </summary>
+		protected override Field OrgField { get { return TargetFormMetadata.BusinessInfo.GetField("FIssueOrgId"); } }
+
+		/// <summary>
+		/// 需求单据编号
+		/// </summary>
+		protected override Field DBillNo { get { return TargetFormMetadata.BusinessInfo.GetField("FSaleOrderNo"); } }
+
+		/// <summary>
+		/// 需求单据序号
+		/// </summary>
+		protected override Field DSeq { get { return TargetFormMetadata.BusinessInfo.GetField("FSaleOrderEntrySeq"); } }
+
+		/// <summary>
+		/// 需求类型
+		/// </summary>
+		protected override Field DFormId { get { return TargetFormMetadata.BusinessInfo.GetField("FDemandType"); } }
+
+		/// <summary>
+		/// 需求单据内码
+		/// </summary>
+		protected override Field DInterId { get { return TargetFormMetadata.BusinessInfo.GetField("FSaleOrderId"); } }
+
+		/// <summary>
+		/// 需求单据分录内码
+		/// </summary>
+		protected override Field DEntryId { get { return TargetFormMetadata.BusinessInfo.GetField("FSaleOrderEntryId"); } }
+
+		/// <summary>
+		/// 数据策略号
+		/// </summary>
+		protected override string MrpMdlNumber => "MRP_DP_PLBOM_S";
+
+		/// <summary>
+		/// 查询项
+		/// </summary>
+		protected override List<string> SelectedItems
+		{
+			get
+			{
+				List<string> selectedItems = base.SelectedItems;
+				selectedItems.Add(string.Format("{0} AS {1}", "FBillNo", ResultStandar.BillNo));//供应单据编码
+				selectedItems.Add(string.Format("{0} AS {1}", "FEntity_FSEQ", ResultStandar.Seq));//供应行号
+				selectedItems.Add(string.Format("{0} AS {1}", "FID", ResultStandar.Id));//供应内码ID
+				selectedItems.Add(string.Format("{0} AS {1}", "FEntity_FEntryID", ResultStandar.EntryId));//供应分录内码ID
+				selectedItems.Add(string.Format("{0} AS {1}", "FMTONoChild", ResultStandar.MtoNo));//供应MTO号（可为空）
+				selectedItems.Add(string.Format("{0} AS {1}", "FBOMIdChild", ResultStandar.BomId));//供应BOM版本（可为空）
+				selectedItems.Add(string.Format("{0} AS {1}", "FAuxPropIdChild", ResultStandar.AuxPropId));//供应辅助属性ID（可为空）
+				selectedItems.Add(string.Format("{0} AS {1}", "FBaseUnitIdChild", ResultStandar.BaseUnitId));//供应基本单位ID（可为空）
+				selectedItems.Add(string.Format("{0} AS {1}", "FDocumentStatus", ResultStandar.DocumentStatus));//供应单据状态
+				// The standard base quantity of the child line serves as both the business and the
+				// available quantity, with the executed quantity fixed at 0.
+				selectedItems.Add(string.Format("{0} AS {1}", "FBaseStdQty", ResultStandar.BusinessQty));//供应业务数量
+				selectedItems.Add(string.Format("{0} AS {1}", "0", ResultStandar.ExcuteQty));//供应已执行业务数量
+				selectedItems.Add(string.Format("{0} AS {1}", "FBaseStdQty", ResultStandar.SupplyQty));//可用数量
+				return selectedItems;
+			}
+		}
+
+		/// <summary>
+		/// 分录ID字段名
+		/// </summary>
+		public override string GetEntryId => "FEntity_FEntryID";
+
+		/// <summary>
+		/// 单据标识
+		/// </summary>
+		protected override string TargetFormId { get { return "PLN_PLANORDER"; } }
+	}
+}

@@ -1,0 +1,199 @@
+using Kingdee.BOS;
+using Kingdee.BOS.Core.DynamicForm;
+using Kingdee.BOS.Core.Metadata.ElementEntity;
+using Kingdee.BOS.Core.Validation;
+using Kingdee.BOS.Orm;
+using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.Orm.Metadata.DataEntity;
+using Kingdee.BOS.Util;
+using IxbeNo.Core.MFG.EntityHelper;
+using System;
+using System.Collections.Generic;
+
+namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic.Validator
+{
+    /// <summary>
+    /// 采购订单例外信息处理校验器
+    /// </summary>
+    public class POExpMsgValidator : AbstractExpMsgValidator
+    {
+        /// <summary>
+        /// 构造器
+        /// </summary>
+        /// <param name="ctx">执行上下文</param>
+        /// <param name="formId">业务单标识</param>
+        /// <param name="entrykey">表体标识</param>
+        public POExpMsgValidator(Context ctx, string formId, string entrykey, OperateOption option) : base(ctx, formId, entrykey, option)
+        {
+        }
+        /// <summary>
+        /// 单据内容验证
+        /// </summary>
+        /// <param name="adjustBill">例外信息调整单</param>
+        /// <param name="lstAdjustEntry">本次参与调整的分录</param>
+        /// <param name="result">操作结果</param>
+        /// <returns>验证未通过分录</returns>
+        public override List<DynamicObject> BillDataValidator(DynamicObject adjustBill, List<DynamicObject> lstAdjustEntry, IOperationResult result)
+        {
+
+            // Despite its name, this list collects the adjustment entries that failed validation;
+            // the caller treats it as the rejected set.
+            List<DynamicObject> passEntry = new List<DynamicObject>();
+            // With no entries to check, nothing can fail, so an empty rejected list is returned
+            // before any bill data is loaded.
+            if (lstAdjustEntry.IsEmpty())
+            {
+                return passEntry;
+            }
+            // 单据所有分录数据
+            Dictionary<string, DynamicObject> allBillEntryRowDic = GetAllBillEntryRowDic();
+            // 校验
+            string pkId = adjustBill["Id"].ToString();
+            // Error rows are located by each entry's position in this collection, so entries in
+            // lstAdjustEntry are expected to belong to this adjustment bill.
+            DynamicObjectCollection adjustEntry = adjustBill["Entity"] as DynamicObjectCollection;
+            foreach (var item in lstAdjustEntry)
+            { // 根据调整分录的单据id找到对应单据数据
+                string billId = item.GetDynamicValue<string>("BillId", null);
+                // Indexing throws if the entry's bill id was not loaded into DicBillData, so every
+                // entry must reference a bill already fetched by the base class.
+                DynamicObject billData = DicBillData[billId];
+                // 根据分录Id定位分录数据
+                string billEntryId = item.GetDynamicValue<string>("BillEId", null);
+                // Purchase order checks run against the matching order line, looked up by entry
+                // id; a missing id throws rather than being skipped.
+                DynamicObject billRowData = allBillEntryRowDic[billEntryId];
+                // 数据校验 物料、bom、计划跟踪号
+                if (!CheckFlexMatch(item, billRowData))
+                {
+                    // Checks run in order and stop at the first failure, so each rejected entry
+                    // gets exactly one error, and flex changes are reported ahead of quantity,
+                    // date or status changes.
+                    passEntry.Add(item);
+                    //插入错误提示
+                    string msg = string.Format("单据编号为[{0}],序号为[{1}]的单据分录的物料，BOM或计划跟踪号己发生变更!",
+                             item.GetDynamicValue<string>("BillNo", null), item.GetDynamicValue<string>("BillSeq", null));
+                    // The entry's index serves as both the row index and the entry index of the
+                    // error, which ties the message to that row of the adjustment bill.
+                    ValidationErrorInfo errorInfo = new ValidationErrorInfo("", pkId, adjustEntry.IndexOf(item), adjustEntry.IndexOf(item), "ExpMsgAdjust", msg, "例外信息调整", ErrorLevel.Error);
+                    result.ValidationErrors.Add(errorInfo);
+                }
+                else if (!IsQtyAndDateMatch(item, billRowData))
+                {
+                    passEntry.Add(item);
+                    //插入错误提示
+                    string msg = string.Format("单据编号为[{0}],序号为[{1}]的单据的数量或计划完工日期己发生变更!",
+                             item.GetDynamicValue<string>("BillNo", null), item.GetDynamicValue<string>("BillSeq", null));
+                    ValidationErrorInfo errorInfo = new ValidationErrorInfo("", pkId, adjustEntry.IndexOf(item), adjustEntry.IndexOf(item), "ExpMsgAdjust", msg, "例外信息调整", ErrorLevel.Error);
+                    result.ValidationErrors.Add(errorInfo);
+                }
+                else if (!IsStatusMatch(item, billRowData, billData))
+                {
+                    passEntry.Add(item);
+                    //插入错误提示
+                    string msg = string.Format("单据编号为[{0}],序号为[{1}]的单据需符合业务关闭=否、业务终止=否、整单关闭=否、业务冻结=否、计划确认=是!",
+                             item.GetDynamicValue<string>("BillNo", null), item.GetDynamicValue<string>("BillSeq", null));
+                    ValidationErrorInfo errorInfo = new ValidationErrorInfo("", pkId, adjustEntry.IndexOf(item), adjustEntry.IndexOf(item), "ExpMsgAdjust", msg, "例外信息调整", ErrorLevel.Error);
+                    result.ValidationErrors.Add(errorInfo);
+                }
+            }
+            return passEntry;
+        }
+        /// <summary>
+        /// 校验弹性域字段
+        /// </summary>
+        /// <param name="adjRowData">单据行数据</param>
+        /// <param name="billRowData">单据数据</param>
+        /// <returns></returns>
+        private bool CheckFlexMatch(DynamicObject adjRowData, DynamicObject billRowData)
+        {
+            // All three fields are compared even after a mismatch, so the result is false if any
+            // one of them differs.
+            bool isMatch = true;
+            //采购订单分录关键数据：物料版本 bom版本 和计划跟踪号
+            long materialId = adjRowData.GetDynamicValue<long>("MaterialId_Id", 0);
+            if (!materialId.Equals(billRowData.GetDynamicValue<long>("MaterialId_Id", 0)))
+            {
+                isMatch = false;
+            }
+            if (!adjRowData.GetDynamicValue<long>("BomId_Id", 0).Equals(
+                            billRowData.GetDynamicValue<long>("BomId_Id", 0)))
+            {
+                isMatch = false;
+            }
+            // A null tracking number on the adjustment entry throws here instead of comparing as
+            // unequal.
+            if (!adjRowData.GetDynamicValue<string>("MTONO", null).Equals(billRowData.GetDynamicValue<string>("MtoNo", null)))
+            {
+                isMatch = false;
+            }
+            return isMatch;
+        }
+
+        /// <summary>
+        /// 校验订单数量和计划完工日期
+        /// </summary>
+        /// <param name="adjRowData">单据行数据</param>
+        /// <param name="billRowData">单据数据</param>
+        /// <returns></returns>
+        private bool IsQtyAndDateMatch(DynamicObject adjRowData, DynamicObject billRowData)
+        {
+            bool isMatch = true;
+
+            decimal baseBusinessQty = adjRowData.GetDynamicValue("BaseBusinessQty", 0M);
+            // The comparison is exact in base units; an order quantity changed by any amount,
+            // however small, rejects the entry.
+            if (!baseBusinessQty.Equals(billRowData.GetDynamicValue("BaseUnitQty", 0M)))
+            {
+                isMatch = false;
+            }
+            DateTime planFinishDate = adjRowData.GetDynamicValue("PlanFinishDate", new DateTime());
+            // Order delivery date stands in for the planned finish date; DateTime equality
+            // includes the time of day, so dates that differ only in time still fail.
+            if (!planFinishDate.Equals(billRowData.GetDynamicValue("DeliveryDate", new DateTime())))
+            {
+                isMatch = false;
+            }
+            return isMatch;
+        }
+
+        /// <summary>
+        /// 状态是否满足要求
+        /// </summary>
+        /// <param name="adjRowData">单据行数据</param>
+        /// <param name="billRowData">单据数据</param>
+        /// <param name="billData">单据数据</param>
+        /// <returns></returns>
+        private bool IsStatusMatch(DynamicObject adjRowData, DynamicObject billRowData, DynamicObject billData)
+        {
+            bool isMatch = true;
+            // Status code A is the only accepted value for the line terminate, freeze and close
+            // flags; a null status throws rather than failing.
+            if (!billRowData.GetDynamicValue<string>("MRPTerminateStatus", null).Equals("A"))
+            {
+                isMatch = false;
+            }
+            if (!billRowData.GetDynamicValue<string>("MRPFreezeStatus", null).Equals("A"))
+            {
+                isMatch = false;
+            }
+            if (!billRowData.GetDynamicValue<string>("MRPCloseStatus", null).Equals("A"))
+            {
+                isMatch = false;
+            }
+            // Lines not yet planner-confirmed are rejected, so only confirmed plans can be
+            // adjusted.
+            if (!billRowData.GetDynamicValue("PlanConfirm", false))
+            {
+                isMatch = false;
+            }
+            // Whole-order close status is read from the header rather than the line, so a closed
+            // order rejects every line in it.
+            if (!billData.GetDynamicValue<string>("CloseStatus", null).Equals("A"))
+            {
+                isMatch = false;
+            }
+            return isMatch;
+        }
+    }
+}

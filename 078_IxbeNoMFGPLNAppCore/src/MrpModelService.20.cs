@@ -1,0 +1,11 @@
+using IxbeNo.MFG.Contracts.PLN;
+
+namespace IxbeNo.MFG.PLN.App.Core
+{
+    /// <summary>
+    /// Declares no members of its own; everything it provides comes from IMrpModelService.
+    /// </summary>
+    public class MrpModelService : IMrpModelService
+    {
+    }
+}

@@ -1,0 +1,328 @@
+using System.Collections.Generic;
+using System.Text;
+using Kingdee.BOS;
+using Kingdee.BOS.Core.DynamicForm;
+using Kingdee.BOS.Core.DynamicForm.PlugIn;
+using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
+using Kingdee.BOS.Core.Metadata;
+using Kingdee.BOS.Metadata.EntityElement;
+using Kingdee.BOS.Metadata.FormElement;
+using Kingdee.BOS.Util;
+using IxbeNo.MFG.Contracts.PLN;
+using Kingdee.BOS.Orm.DataEntity;
+using IxbeNo.MFG.PLN.App.MrpModel.MinusStock;
+using IxbeNo.MFG.PLN.App.MrpModel;
+using Kingdee.BOS.App.Data;
+using Kingdee.BOS.ServiceHelper;
+using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
+using Kingdee.BOS.Orm;
+using Kingdee.BOS.Core;
+using Kingdee.BOS.Orm.Metadata.DataEntity;
+using Kingdee.BOS.Orm.Metadata.EntityElement;
+using Kingdee.BOS.Core.Metadata.FieldElement;
+using Kingdee.BOS.Core.Metadata.EntityElement;
+using Kingdee.BOS.Core.Metadata.ElementService;
+
+namespace IxbeNo.MFG.PLN.App.Core
+{
+    #region IMrpModelService
+    using DynamicObject = Kingdee.BOS.Orm.DataEntity.DynamicObject;
+
+    public partial class MrpModelService : IMrpModelService
+    {
+        /// <summary>
+        /// 根据数据策略Number生成数据，返回SQL语句
+        /// </summary>
+        /// <param name="dicDataPolicySql">按数据策略FID分别存放的SQL语句</param>
+        /// <param name="isGetAll">是否返回全部SQL语句</param>
+        /// <returns>SQL字符串</returns>
+        private string GetDataPolicyDataSql270To321(ref Dictionary<string,string> dicDataPolicySql,bool isGetAll)
+        {
+            // One builder is shared by all four blocks. In per-policy mode, each block depends on
+            // the Clear at the end of the block before it, so that one policy's script does not
+            // carry the earlier policies' statements. Adding a block without its own Add/Clear
+            // step would make the next block's script include that block's statements.
+            StringBuilder sbSql = new StringBuilder();
+            
+            #region MRP供给模型数据策略270
+            // Each policy is deleted by FID from the header table and then from the entry table
+            // before it is inserted again. This lets the script run repeatedly on a database that
+            // already has the rows, without duplicate-key failures and without leftover mapping
+            // rows from an earlier set. The header row and entry rows are keyed by the same FID,
+            // so any change to the FID must be made in every statement of the block, including the
+            // delete of the localization row.
+            sbSql.AppendLine("DELETE T_MRP_DATAPOLICY WHERE FID = 40270;");
+            sbSql.AppendLine("DELETE T_MRP_DATAPOLICYENTRY WHERE FID = 40270;");
+            // The header row uses ODBC timestamp escapes such as {ts'...'} for the create and
+            // modify dates, and plain null for the approve and forbid columns. FDSTFILTER is a SQL
+            // literal, so the quotes inside it are doubled. For example, 'FIsClosed=''A'' and
+            // FDocumentStatus=''C''' is stored as the text FIsClosed='A' and FDocumentStatus='C'.
+            // If a quote in the filter is not doubled, the literal ends early and the whole batch
+            // fails to parse. FDATAPOLICY holds a type name and assembly name separated by a
+            // comma. FSRCFORMID / FSRCCONTROLENTITY name the calculation form and entity the
+            // values are written into. FDSTFORMID / FDSTCONTROLENTITY name the form the values are
+            // read from.
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICY(FID,FNUMBER,FDOCUMENTSTATUS,FFORBIDSTATUS,FCREATORID,FCREATEDATE,FMODIFIERID,FMODIFYDATE,FAPPROVERID,FAPPROVEDATE,FFORBIDDERID,FFORBIDDATE,FSRCFORMID,FSRCCONTROLENTITY,FDSTFORMID,FDSTFILTER,FCANBUILDLINK,FDATAPOLICY,FDSTCONTROLENTITY,FISSYSTEMSET) VALUES (40270,N'MRP_DP_RO_S','C','A',110,{ts'2012-11-09  14:11:45'},110,{ts'2012-11-14  16:22:21'},null,null,null,null,'PLN_MRPCALCBILL','FSupplyEntity','PLN_REQUIREMENTORDER','FIsClosed=''A'' and FDocumentStatus=''C''','0','IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Supply.RODataPolicy,IxbeNo.MFG.PLN.App.MrpModel','FBillHead','1') ;");
+            // Each entry row maps one source field key of FSupplyEntity to one destination field
+            // key of the requirement-order header. FSEQ runs 1 to 36 without gaps within this
+            // policy. FENTRYID is the entry table's own key and is not derived from FSEQ. Seq 10
+            // uses 42840, while its neighbours use the 42763–42797 run, so a new row needs an
+            // FENTRYID that is checked against every policy's entries and not one computed from
+            // its sequence number.
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42763,40270,1,'FSupplyEntity',N'供给数据信息','FSAuxPropId',N'辅助属性','0','FBillHead',N'单据头','FAuxPropId',N'辅助属性') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42764,40270,2,'FSupplyEntity',N'供给数据信息','FSBaseQty',N'单据基本单位数量','0','FBillHead',N'单据头','FBaseFirmQty',N'基本单位确认订单数量') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42765,40270,3,'FSupplyEntity',N'供给数据信息','FSBaseSupplyQty',N'基本单位可用供给数量','0','FBillHead',N'单据头','FReMainBaseQty',N'基本单位剩余需求数量') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42766,40270,4,'FSupplyEntity',N'供给数据信息','FSBaseTotalQty',N'基本单位总供给数量','0','FBillHead',N'单据头','FReMainBaseQty',N'基本单位剩余需求数量') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42767,40270,5,'FSupplyEntity',N'供给数据信息','FSBaseUnitID',N'基本计量单位','0','FBillHead',N'单据头','FBaseUnitId',N'基本计量单位') ;");
+            // Rows whose destination entity, key and name are blank spaces carry no field from the
+            // requirement order; the destination name only says the value is maintained by the
+            // system. Blank entries are written as a single space, not as null, throughout this
+            // method.
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42768,40270,6,'FSupplyEntity',N'供给数据信息','FSDate',N'单据业务日期','0',' ',N' ',' ',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42769,40270,7,'FSupplyEntity',N'供给数据信息','FSOrgId',N'单据主业务组织','0','FBillHead',N'单据头','FDemandOrgId',N'需求组织') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42770,40270,8,'FSupplyEntity',N'供给数据信息','FSPlanFinishDate',N'计划完成日期','0','FBillHead',N'单据头','FFirmFinishDate',N'确认到货/完工日期') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42771,40270,9,'FSupplyEntity',N'供给数据信息','FSPlanStartDate',N'计划开始日期','0','FBillHead',N'单据头','FFirmFinishDate',N'确认到货/完工日期') ;");
+            // This row's FENTRYID is 42840, outside the 42763–42797 run that the other 40270 rows
+            // use, while its FSEQ is still 10.
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42840,40270,10,'FSupplyEntity',N'供给数据信息','FSRelationBillTypeId',N'供应单据类型','0','FBillHead',N'单据头','FBillTypeID',N'单据类型') ;");
+            // FMAPTYPE '1' rows are not field-to-field mappings. Where FDSTFIELDKEY is not blank,
+            // as in the '0' of FSExtendControl and the '25' of FSPriority below, it holds a
+            // literal value. Here the key is blank.
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42772,40270,11,'FSupplyEntity',N'供给数据信息','FSRelationEntrySeq',N'单据分录行号','1',' ',N' ',' ',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42773,40270,12,'FSupplyEntity',N'供给数据信息','FSSupplyOrgId',N'供给组织','0','FBillHead',N'单据头','FSupplyOrgId',N'供应组织') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42774,40270,13,'FSupplyEntity',N'供给数据信息','FSBomId',N'BOM编码','0','FBillHead',N'单据头','FBomId',N'BOM编号') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42775,40270,14,'FSupplyEntity',N'供给数据信息','FSComputeId',N'计算标识','0',' ',N' ',' ',N'由系统维护') ;");
+            // Several source dates map to the same destination date, FFirmFinishDate:
+            // FSPlanFinishDate, FSPlanStartDate, FSSupplyDate, FSEndDate and FSStartDate. All of
+            // them therefore take the same value from one requirement order.
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42776,40270,15,'FSupplyEntity',N'供给数据信息','FSSupplyDate',N'供给日期','0','FBillHead',N'单据头','FFirmFinishDate',N'确认到货/完工日期') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42777,40270,16,'FSupplyEntity',N'供给数据信息','FSSupplyDayId',N'供给日期内码','1',' ',N' ',' ',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42778,40270,17,'FSupplyEntity',N'供给数据信息','FSEndDate',N'最晚供给日期','0','FBillHead',N'单据头','FFirmFinishDate',N'确认到货/完工日期') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42779,40270,18,'FSupplyEntity',N'供给数据信息','FSEndDayId',N'最晚供给日期内码','1',' ',N' ',' ',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42780,40270,19,'FSupplyEntity',N'供给数据信息','FSExtendControl',N'扩展信息','1',' ',N' ','0',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42781,40270,20,'FSupplyEntity',N'供给数据信息','FSLot',N'批号','0',' ',N' ',' ',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42782,40270,21,'FSupplyEntity',N'供给数据信息','FSMaterialId',N'物料代码','0','FBillHead',N'单据头','FMaterialId',N'供应组织物料') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42783,40270,22,'FSupplyEntity',N'供给数据信息','FSMtoNo',N'计划跟踪号','0','FBillHead',N'单据头','FMtoNo',N'计划跟踪号') ;");
+            // The priority is the literal 25 in FDSTFIELDKEY, with FMAPTYPE '1', and not a field
+            // of the requirement order.
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42784,40270,23,'FSupplyEntity',N'供给数据信息','FSPriority',N'优先级','1',' ',N' ','25',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42785,40270,24,'FSupplyEntity',N'供给数据信息','FSProjectNo',N'项目号','0',' ',N' ',' ',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42786,40270,25,'FSupplyEntity',N'供给数据信息','FSQty',N'可用供给数量','0','FBillHead',N'单据头','FReMainQty',N'剩余需求数量') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42787,40270,26,'FSupplyEntity',N'供给数据信息','FSRelationBillNo',N'单据编号','0','FBillHead',N'单据头','FBillNo',N'单据编号') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42788,40270,27,'FSupplyEntity',N'供给数据信息','FSRelationEntryId',N'单据分录内码','0',' ',N' ',' ',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42789,40270,28,'FSupplyEntity',N'供给数据信息','FSRelationFormId',N'单据','0','FBillHead',N'单据头','FFORMID',N'组织间需求单表单标识') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42790,40270,29,'FSupplyEntity',N'供给数据信息','FSRelationInterId',N'单据内码','0','FBillHead',N'单据头','FID',N'单据头内码') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42791,40270,30,'FSupplyEntity',N'供给数据信息','FSStartDate',N'最早供给日期','0','FBillHead',N'单据头','FFirmFinishDate',N'确认到货/完工日期') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42792,40270,31,'FSupplyEntity',N'供给数据信息','FSStartDayId',N'最早供给日期内码','1',' ',N' ',' ',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42793,40270,32,'FSupplyEntity',N'供给数据信息','FSStockId',N'仓库','0',' ',N' ',' ',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42794,40270,33,'FSupplyEntity',N'供给数据信息','FSStockLocId',N'仓位','0',' ',N' ',' ',N'由系统维护') ;");
+            // FSQty at seq 25 and FSSUPPLYQty here both read FReMainQty. FSBaseSupplyQty and
+            // FSBaseTotalQty both read FReMainBaseQty.
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42795,40270,34,'FSupplyEntity',N'供给数据信息','FSSUPPLYQty',N'可用供给数量','0','FBillHead',N'单据头','FReMainQty',N'剩余需求数量') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42796,40270,35,'FSupplyEntity',N'供给数据信息','FSTotalQty',N'总供给数量','0','FBillHead',N'单据头','FFirmQty',N'确认订单量') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42797,40270,36,'FSupplyEntity',N'供给数据信息','FSUnitId',N'计量单位','0','FBillHead',N'单据头','FUnitId',N'单位') ;");
+            // Only the locale 2052 name row is deleted and reinserted. Name rows of other locales
+            // for the same FID are left as they are.
+            sbSql.AppendLine("DELETE T_MRP_DATAPOLICY_L WHERE FID =40270 AND FLOCALEID=2052;");
+            // FPKID 40273 is the key of the name row and is separate from the FID 40270 it refers
+            // to. It must not collide with any other FPKID or policy FID used in this method.
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICY_L(FPKID,FID,FLOCALEID,FNAME,FDESCRIPTION) VALUES (40273,40270,2052,N'MRP供给模型字段映射(组织间需求单)',N'组织间需求单与MRP计算模型之供给模型的字段映射') ;");
+            
+            // The per-policy script for 40270 runs from its first DELETE through this name row.
+            if (!isGetAll)
+            {
+                // The dictionary key is the FID as text. Callers look up or run each policy's
+                // script by this key.
+                dicDataPolicySql.Add("40270", sbSql.ToString());
+                sbSql.Clear();
+            }
+            #endregion
+
+            #region MRP供给模型数据策略277
+            sbSql.AppendLine("DELETE T_MRP_DATAPOLICY WHERE FID = 40277;");
+            sbSql.AppendLine("DELETE T_MRP_DATAPOLICYENTRY WHERE FID = 40277;");
+            // Policy 40277 reads from the BOM expansion form's FBomResult entity. Its filter and
+            // its FDATAPOLICY are single spaces, so no type name is given in this header row.
+            // FCANBUILDLINK is '0', as it is in every policy here.
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICY(FID,FNUMBER,FDOCUMENTSTATUS,FFORBIDSTATUS,FCREATORID,FCREATEDATE,FMODIFIERID,FMODIFYDATE,FAPPROVERID,FAPPROVEDATE,FFORBIDDERID,FFORBIDDATE,FSRCFORMID,FSRCCONTROLENTITY,FDSTFORMID,FDSTFILTER,FCANBUILDLINK,FDATAPOLICY,FDSTCONTROLENTITY,FISSYSTEMSET) VALUES (40277,N'MRP_DP_NC_TransferSupply','C','A',100054,{ts'2012-11-19  21:11:01'},100054,{ts'2012-11-19  21:20:30'},null,null,null,null,'PLN_MRPCALCBILL','FSupplyEntity','ENG_BomExpandBill',' ','0',' ','FBomResult','1') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42843,40277,1,'FSupplyEntity',N'供给数据信息','FSAuxPropId',N'辅助属性','0','FBomResult',N'BOM展开结果表','FAuxPropId',N'辅助属性') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42844,40277,2,'FSupplyEntity',N'供给数据信息','FSBaseQty',N'单据基本单位数量','0','FBomResult',N'BOM展开结果表','FBaseActualQty',N'基本单位实际子项用量') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42845,40277,3,'FSupplyEntity',N'供给数据信息','FSBaseSupplyQty',N'基本单位可用供给数量','0','FBomResult',N'BOM展开结果表','FBaseActualQty',N'基本单位实际子项用量') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42846,40277,4,'FSupplyEntity',N'供给数据信息','FSBaseTotalQty',N'基本单位总供给数量','0','FBomResult',N'BOM展开结果表','FBaseActualQty',N'基本单位实际子项用量') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42847,40277,5,'FSupplyEntity',N'供给数据信息','FSBaseUnitID',N'基本计量单位','0','FBomResult',N'BOM展开结果表','FBaseUnitId2',N'子项基本单位') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42848,40277,6,'FSupplyEntity',N'供给数据信息','FSBomId',N'BOM编码','0','FBomResult',N'BOM展开结果表','FBomId2',N'BOM') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42849,40277,7,'FSupplyEntity',N'供给数据信息','FSComputeId',N'计算标识','0',' ',N' ',' ',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42850,40277,8,'FSupplyEntity',N'供给数据信息','FSDate',N'单据业务日期','0','FBomResult',N'BOM展开结果表','FSupplyDate',N'子项供给日期') ;");
+            // FSEndDate gets the literal '9999-12-31 23:59:59' through FMAPTYPE '1', not a field
+            // of the BOM result. Its day-id row below uses FMAPTYPE '0' with a blank destination,
+            // unlike policy 40270, where the day-id rows use '1'.
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42851,40277,9,'FSupplyEntity',N'供给数据信息','FSEndDate',N'最晚供给日期','1',' ',N' ','9999-12-31 23:59:59',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42852,40277,10,'FSupplyEntity',N'供给数据信息','FSEndDayId',N'最晚供给日期内码','0',' ',N' ',' ',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42853,40277,11,'FSupplyEntity',N'供给数据信息','FSExtendControl',N'扩展信息','1',' ',N' ','0',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42854,40277,12,'FSupplyEntity',N'供给数据信息','FSLot',N'批号','0',' ',N' ',' ',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42855,40277,13,'FSupplyEntity',N'供给数据信息','FSMaterialId',N'物料代码','0','FBomResult',N'BOM展开结果表','FMaterialId2',N'子项物料') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42856,40277,14,'FSupplyEntity',N'供给数据信息','FSMtoNo',N'计划跟踪号','0','FBomResult',N'BOM展开结果表','FMtoNo2',N'MTO') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42857,40277,15,'FSupplyEntity',N'供给数据信息','FSOrgId',N'单据主业务组织','0','FBomResult',N'BOM展开结果表','FSupplyOrgId',N'供应组织') ;");
+            // Four source dates read FSupplyDate of the BOM result row: FSDate, FSPlanFinishDate,
+            // FSStartDate and FSSupplyDate. FSPlanStartDate is the only date that reads
+            // FStartDate.
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42858,40277,16,'FSupplyEntity',N'供给数据信息','FSPlanFinishDate',N'计划完成日期','0','FBomResult',N'BOM展开结果表','FSupplyDate',N'子项供给日期') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42859,40277,17,'FSupplyEntity',N'供给数据信息','FSPlanStartDate',N'计划开始日期','0','FBomResult',N'BOM展开结果表','FStartDate',N'子项开工日期') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42860,40277,18,'FSupplyEntity',N'供给数据信息','FSPriority',N'优先级','0',' ',N' ',' ',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42861,40277,19,'FSupplyEntity',N'供给数据信息','FSProjectNo',N'项目号','0',' ',N' ',' ',N'由系统维护') ;");
+            // The quantity columns FSQty, FSSUPPLYQty and FSTotalQty all read FActualQty. The
+            // base-unit quantity columns all read FBaseActualQty.
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42862,40277,20,'FSupplyEntity',N'供给数据信息','FSQty',N'单据数量','0','FBomResult',N'BOM展开结果表','FActualQty',N'实际子项用量') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42863,40277,21,'FSupplyEntity',N'供给数据信息','FSRelationBillNo',N'单据编号','0',' ',N' ',' ',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42864,40277,22,'FSupplyEntity',N'供给数据信息','FSRelationBillTypeId',N'供应单据类型','0',' ',N' ',' ',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42865,40277,23,'FSupplyEntity',N'供给数据信息','FSRelationEntryId',N'单据分录内码','0',' ',N' ',' ',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42866,40277,24,'FSupplyEntity',N'供给数据信息','FSRelationEntrySeq',N'单据分录行号','0',' ',N' ',' ',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42867,40277,25,'FSupplyEntity',N'供给数据信息','FSRelationFormId',N'单据','0',' ',N' ',' ',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42868,40277,26,'FSupplyEntity',N'供给数据信息','FSRelationInterId',N'单据内码','0',' ',N' ',' ',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42869,40277,27,'FSupplyEntity',N'供给数据信息','FSStartDate',N'最早供给日期','0','FBomResult',N'BOM展开结果表','FSupplyDate',N'子项供给日期') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42870,40277,28,'FSupplyEntity',N'供给数据信息','FSStartDayId',N'最早供给日期内码','0',' ',N' ',' ',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42871,40277,29,'FSupplyEntity',N'供给数据信息','FSStockId',N'仓库','0','FBomResult',N'BOM展开结果表','FSTOCKID',N'默认发料仓库') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42872,40277,30,'FSupplyEntity',N'供给数据信息','FSStockLocId',N'仓位','0','FBomResult',N'BOM展开结果表','FSTOCKLOCID',N'默认发料仓位') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42873,40277,31,'FSupplyEntity',N'供给数据信息','FSSupplyDate',N'供给日期','0','FBomResult',N'BOM展开结果表','FSupplyDate',N'子项供给日期') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42874,40277,32,'FSupplyEntity',N'供给数据信息','FSSupplyDayId',N'供给日期内码','0',' ',N' ',' ',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42875,40277,33,'FSupplyEntity',N'供给数据信息','FSSupplyOrgId',N'供给组织','0','FBomResult',N'BOM展开结果表','FSupplyOrgId',N'供应组织') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42876,40277,34,'FSupplyEntity',N'供给数据信息','FSSUPPLYQty',N'可用供给数量','0','FBomResult',N'BOM展开结果表','FActualQty',N'实际子项用量') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42877,40277,35,'FSupplyEntity',N'供给数据信息','FSTotalQty',N'总供给数量','0','FBomResult',N'BOM展开结果表','FActualQty',N'实际子项用量') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42878,40277,36,'FSupplyEntity',N'供给数据信息','FSUnitId',N'计量单位','0','FBomResult',N'BOM展开结果表','FUnitID2',N'子项单位') ;");
+            sbSql.AppendLine("DELETE T_MRP_DATAPOLICY_L WHERE FID =40277 AND FLOCALEID=2052;");
+            // Name row for 40277 under locale 2052, with FPKID 40278.
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICY_L(FPKID,FID,FLOCALEID,FNAME,FDESCRIPTION) VALUES (40278,40277,2052,N'MRP计算逻辑--供应传递',N'本策略主要完成相关供给传递的逻辑处理（返还件）') ;");
+            if (!isGetAll)
+            {
+                dicDataPolicySql.Add("40277", sbSql.ToString());
+                sbSql.Clear();
+            }
+            #endregion
+
+            #region MRP需求模型数据策略288
+            sbSql.AppendLine("DELETE T_MRP_DATAPOLICY WHERE FID = 40288;");
+            sbSql.AppendLine("DELETE T_MRP_DATAPOLICYENTRY WHERE FID = 40288;");
+            // Policy 40288 turns inventory rows into demand records. The filter FBaseQty<0 limits
+            // it to rows whose base-unit stock is negative. The demand quantity fields below read
+            // FBaseQty and FQty directly, so they receive the stock figure as stored, including
+            // its sign. Any sign change is up to the policy class named in FDATAPOLICY.
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICY(FID,FNUMBER,FDOCUMENTSTATUS,FFORBIDSTATUS,FCREATORID,FCREATEDATE,FMODIFIERID,FMODIFYDATE,FAPPROVERID,FAPPROVEDATE,FFORBIDDERID,FFORBIDDATE,FSRCFORMID,FSRCCONTROLENTITY,FDSTFORMID,FDSTFILTER,FCANBUILDLINK,FDATAPOLICY,FDSTCONTROLENTITY,FISSYSTEMSET) VALUES (40288,N'MRP_DP_MIS_D','C','A',106394,{ts'2012-11-29  20:18:02'},106394,{ts'2012-11-29  20:28:25'},null,null,null,null,'PLN_MRPCALCBILL','FDemandEntity','STK_Inventory','FBaseQty<0','0','IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand.MinusStockDataPolicy,IxbeNo.MFG.PLN.App.MrpModel','FBillHead','1') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42897,40288,1,'FDemandEntity',N'需求数据信息','FDAuxPropId',N'辅助属性','0','FBillHead',N'即时库存','FAuxPropId',N'辅助属性') ;");
+            // The base numerator and denominator are both the literal 1, so the usage ratio is
+            // 1/1. The execution quantities are the literal 0.
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42898,40288,2,'FDemandEntity',N'需求数据信息','FDBaseDenominator',N'基本用量:分母','1',' ',N' ','1',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42899,40288,3,'FDemandEntity',N'需求数据信息','FDBaseExecQty',N'基本单位执行数量','1',' ',N' ','0',N'由系统维护') ;");
+            // Gross, order, net and document base quantities all read the same FBaseQty. For
+            // example, a stock row with FBaseQty -5 supplies -5 to each of them.
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42900,40288,4,'FDemandEntity',N'需求数据信息','FDBaseGrossQty',N'基本单位毛需求数量','0','FBillHead',N'即时库存','FBaseQty',N'库存量(基本单位)') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42901,40288,5,'FDemandEntity',N'需求数据信息','FDBaseNumerator',N'基本用量：分子','1',' ',N' ','1',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42902,40288,6,'FDemandEntity',N'需求数据信息','FDBaseOrderQty',N'基本单位建议订单量','0','FBillHead',N'即时库存','FBaseQty',N'库存量(基本单位)') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42903,40288,7,'FDemandEntity',N'需求数据信息','FDBaseDemandQty',N'基本单位净需求数量','0','FBillHead',N'即时库存','FBaseQty',N'库存量(基本单位)') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42904,40288,8,'FDemandEntity',N'需求数据信息','FDBaseQty',N'单据基本单位数量','0','FBillHead',N'即时库存','FBaseQty',N'库存量(基本单位)') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42905,40288,9,'FDemandEntity',N'需求数据信息','FDBaseUnitID',N'基本计量单位','0','FBillHead',N'即时库存','FBaseUnitId',N'基本单位') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42906,40288,10,'FDemandEntity',N'需求数据信息','FDDate',N'单据业务日期','0',' ',N' ',' ',N'由系统维护') ;");
+            // The demand organization, in-stock organization, document organization and supply
+            // organization all read FStockOrgId.
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42907,40288,11,'FDemandEntity',N'需求数据信息','FDDemandOrgId',N'需求组织','0','FBillHead',N'即时库存','FStockOrgId',N'库存组织') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42908,40288,12,'FDemandEntity',N'需求数据信息','FDBomId',N'BOM编号','0','FBillHead',N'即时库存','FBomId',N'BOM编号') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42909,40288,13,'FDemandEntity',N'需求数据信息','FDComputeId',N'计算标识','0',' ',N' ',' ',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42910,40288,14,'FDemandEntity',N'需求数据信息','FDDemandDate',N'需求日期','0',' ',N' ',' ',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42911,40288,15,'FDemandEntity',N'需求数据信息','FDDemandDayId',N'需求日期内码','1',' ',N' ',' ',N'由系统维护') ;");
+            // FDDemandQty has FMAPTYPE '1' but still names the field FQty, while FDQty at seq 40
+            // reads the same FQty with FMAPTYPE '0'.
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42912,40288,16,'FDemandEntity',N'需求数据信息','FDDemandQty',N'净需求数量','1','FBillHead',N'即时库存','FQty',N'库存量(主单位)') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42913,40288,17,'FDemandEntity',N'需求数据信息','FDExecQty',N'执行数量','1',' ',N' ','0',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42914,40288,18,'FDemandEntity',N'需求数据信息','FDExtendControl',N'扩展信息','1',' ',N' ','0',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42915,40288,19,'FDemandEntity',N'需求数据信息','FDGrossQty',N'毛需求数量','0','FBillHead',N'即时库存','FQty',N'库存量(主单位)') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42916,40288,20,'FDemandEntity',N'需求数据信息','FDInstockOrgId',N'入库组织','0','FBillHead',N'即时库存','FStockOrgId',N'库存组织') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42917,40288,21,'FDemandEntity',N'需求数据信息','FDIsSubsItem',N'是否替代料','0',' ',N' ',' ',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42918,40288,22,'FDemandEntity',N'需求数据信息','FDIsSubsKeyItem',N'是否替代主料','0',' ',N' ',' ',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42919,40288,23,'FDemandEntity',N'需求数据信息','FDLot',N'批号','0','FBillHead',N'即时库存','FLot',N'批号') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42920,40288,24,'FDemandEntity',N'需求数据信息','FDMaterialId',N'物料代码','0','FBillHead',N'即时库存','FMaterialId',N'物料编码') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42921,40288,25,'FDemandEntity',N'需求数据信息','FDMergeRowId',N'合并后需求标识','0',' ',N' ',' ',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42922,40288,26,'FDemandEntity',N'需求数据信息','FDMtoNo',N'计划跟踪号','0','FBillHead',N'即时库存','FMtoNo',N'计划跟踪号') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42923,40288,27,'FDemandEntity',N'需求数据信息','FDOrderQty',N'建议订单数量','0','FBillHead',N'即时库存','FQty',N'库存量(主单位)') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42924,40288,28,'FDemandEntity',N'需求数据信息','FDOrgId',N'单据主业务组织','0','FBillHead',N'即时库存','FStockOrgId',N'库存组织') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42925,40288,29,'FDemandEntity',N'需求数据信息','FDOwnerId',N'货主','0','FBillHead',N'即时库存','FOwnerId',N'货主编码') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42926,40288,30,'FDemandEntity',N'需求数据信息','FDOwnerTypeId',N'货主类型','0','FBillHead',N'即时库存','FOwnerTypeId',N'货主类型') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42927,40288,31,'FDemandEntity',N'需求数据信息','FDParentBillNo',N'上级单据编号','0',' ',N' ',' ',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42928,40288,32,'FDemandEntity',N'需求数据信息','FDParentEntryId',N'上级单据分录内码','0',' ',N' ',' ',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42929,40288,33,'FDemandEntity',N'需求数据信息','FDParentFormId',N'上级单据','0',' ',N' ',' ',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42930,40288,34,'FDemandEntity',N'需求数据信息','FDParentInterId',N'上级单据内码','0',' ',N' ',' ',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42931,40288,35,'FDemandEntity',N'需求数据信息','FDParentRowId',N'父级行标识','0',' ',N' ',' ',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42932,40288,36,'FDemandEntity',N'需求数据信息','FDPlanFinishDate',N'建议完工&到货日期','0',' ',N' ',' ',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42933,40288,37,'FDemandEntity',N'需求数据信息','FDPlanStartDate',N'计划开工&采购日期','0',' ',N' ',' ',N'由系统维护') ;");
+            // The priority is the literal -1 and the reserve type below is the literal 2, both
+            // written with FMAPTYPE '1'.
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42934,40288,38,'FDemandEntity',N'需求数据信息','FDPriority',N'优先级','1',' ',N' ','-1',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42935,40288,39,'FDemandEntity',N'需求数据信息','FDProjectNo',N'项目号','0','FBillHead',N'即时库存','FProjectNo',N'项目编号') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42936,40288,40,'FDemandEntity',N'需求数据信息','FDQty',N'净需求数量','0','FBillHead',N'即时库存','FQty',N'库存量(主单位)') ;");
+            // This row names the inventory header as the destination entity but has a blank field
+            // key, so no inventory field is named for the bill number. The source bill number row
+            // at seq 48 has the same shape.
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42937,40288,41,'FDemandEntity',N'需求数据信息','FDRelationBillNo',N'单据编号','0','FBillHead',N'即时库存',' ',N' ') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42938,40288,42,'FDemandEntity',N'需求数据信息','FDRelationEntryId',N'单据分录内码','0',' ',N' ',' ',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42939,40288,43,'FDemandEntity',N'需求数据信息','FDRelationEntrySeq',N'单据分录行号','0',' ',N' ',' ',N'由系统维护') ;");
+            // The relation form and the source form both read FOBJECTTYPEID. The relation and
+            // source inner ids both read the inventory FID.
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42940,40288,44,'FDemandEntity',N'需求数据信息','FDRelationFormId',N'单据','0','FBillHead',N'即时库存','FOBJECTTYPEID',N'即时库存表单标识') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42941,40288,45,'FDemandEntity',N'需求数据信息','FDRelationInterId',N'单据内码','0','FBillHead',N'即时库存','FID',N'即时库存内码') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42942,40288,46,'FDemandEntity',N'需求数据信息','FDReserveType',N'预留类型','1',' ',N' ','2',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42943,40288,47,'FDemandEntity',N'需求数据信息','FDRowId',N'行标识','0',' ',N' ',' ',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42944,40288,48,'FDemandEntity',N'需求数据信息','FDSrcBillNo',N'源头单据编号','0','FBillHead',N'即时库存',' ',N' ') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42945,40288,49,'FDemandEntity',N'需求数据信息','FDSrcEntryId',N'源头单据分录内码','0',' ',N' ',' ',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42946,40288,50,'FDemandEntity',N'需求数据信息','FDSrcFormId',N'源头单据','0','FBillHead',N'即时库存','FOBJECTTYPEID',N'即时库存表单标识') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42947,40288,51,'FDemandEntity',N'需求数据信息','FDSrcInterId',N'源头单据内码','0','FBillHead',N'即时库存','FID',N'即时库存内码') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42948,40288,52,'FDemandEntity',N'需求数据信息','FDSrcRowId',N'顶级行标识','0',' ',N' ',' ',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42949,40288,53,'FDemandEntity',N'需求数据信息','FDStockId',N'仓库','0','FBillHead',N'即时库存','FStockId',N'仓库编码') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42950,40288,54,'FDemandEntity',N'需求数据信息','FDStockLocId',N'仓位','0','FBillHead',N'即时库存','FStockLocId',N'仓位') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42951,40288,55,'FDemandEntity',N'需求数据信息','FDSubsEntryId',N'替代分录内码','0',' ',N' ',' ',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42952,40288,56,'FDemandEntity',N'需求数据信息','FDSubsGroupNo',N'替代组号','0',' ',N' ',' ',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42953,40288,57,'FDemandEntity',N'需求数据信息','FDSubsInterId',N'替代方案内码','0',' ',N' ',' ',N'由系统维护') ;");
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42954,40288,58,'FDemandEntity',N'需求数据信息','FDSupplyOrgId',N'供应组织','0','FBillHead',N'即时库存','FStockOrgId',N'库存组织') ;");
+            // The unit reads FStockUnitId, the inventory main unit, which is the unit of FQty. The
+            // base unit at seq 9 reads FBaseUnitId, which is the unit of FBaseQty.
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICYENTRY(FENTRYID,FID,FSEQ,FSRCENTITYKEY,FSRCENTITYNAME,FSRCFIELDKEY,FSRCFIELDNAME,FMAPTYPE,FDSTENTITYKEY,FDSTENTITYNAME,FDSTFIELDKEY,FDSTFIELDNAME) VALUES (42955,40288,59,'FDemandEntity',N'需求数据信息','FDUnitId',N'计量单位','0','FBillHead',N'即时库存','FStockUnitId',N'库存主单位') ;");
+            sbSql.AppendLine("DELETE T_MRP_DATAPOLICY_L WHERE FID =40288 AND FLOCALEID=2052;");
+            // Name row for 40288 under locale 2052, with FPKID 40289.
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICY_L(FPKID,FID,FLOCALEID,FNAME,FDESCRIPTION) VALUES (40289,40288,2052,N'MRP需求模型字段映射(负库存)',N'即时库存单据与MRP计算模型的需求模型间的字段映射') ;");
+            if (!isGetAll)
+            {
+                dicDataPolicySql.Add("40288", sbSql.ToString());
+                sbSql.Clear();
+            }
+            #endregion
+
+            #region MRP计算逻辑--需求时界与计划时界处理321
+            // The entry-table delete still runs for 40321 even though no entry rows are inserted
+            // for it. This removes any mapping rows left from an earlier set.
+            sbSql.AppendLine("DELETE T_MRP_DATAPOLICY WHERE FID = 40321;");
+            sbSql.AppendLine("DELETE T_MRP_DATAPOLICYENTRY WHERE FID = 40321;");
+            // Policy 40321 has no source or destination form, entity or filter; all are single
+            // spaces. Its header row only names the policy class, under the DemandInd namespace.
+            // The work it does is up to that class, so this block inserts no field mappings.
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICY(FID,FNUMBER,FDOCUMENTSTATUS,FFORBIDSTATUS,FCREATORID,FCREATEDATE,FMODIFIERID,FMODIFYDATE,FAPPROVERID,FAPPROVEDATE,FFORBIDDERID,FFORBIDDATE,FSRCFORMID,FSRCCONTROLENTITY,FDSTFORMID,FDSTFILTER,FCANBUILDLINK,FDATAPOLICY,FDSTCONTROLENTITY,FISSYSTEMSET) VALUES (40321,N'MRP_DP_PTF_CS','C','A',110,{ts'2012-08-15  06:45:28'},110,{ts'2012-10-31  09:17:18'},null,null,null,null,' ',' ',' ',' ','0','IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.DemandInd.ProcIndDataByFencePolicy,IxbeNo.MFG.PLN.App.MrpModel',' ','1') ;");
+            sbSql.AppendLine("DELETE T_MRP_DATAPOLICY_L WHERE FID =40321 AND FLOCALEID=2052;");
+            // Name row for 40321 under locale 2052, with FPKID 40322. Its description says the
+            // policy removes duplicate sales orders or forecasts when demand and planning time
+            // fences are taken into account.
+            sbSql.AppendLine("INSERT INTO T_MRP_DATAPOLICY_L(FPKID,FID,FLOCALEID,FNAME,FDESCRIPTION) VALUES (40322,40321,2052,N'MRP计算逻辑--需求时界与计划时界处理',N'本策略主要处理考虑需求和计划时界的时候清除重复的销售订单或者预测单') ;");
+            if (!isGetAll)
+            {
+                // This is the last Clear in per-policy mode. It is why the method returns an empty
+                // string when isGetAll is false.
+                dicDataPolicySql.Add("40321", sbSql.ToString());
+                sbSql.Clear();
+            }
+            #endregion
+            
+            
+
+
+            // Holds all four policy scripts when isGetAll is true, and is empty otherwise.
+            return sbSql.ToString();
+
+		}
+    }
+    #endregion
+}

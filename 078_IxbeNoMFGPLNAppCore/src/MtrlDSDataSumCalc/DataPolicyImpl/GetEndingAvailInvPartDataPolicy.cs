@@ -1,0 +1,33 @@
+using IxbeNo.MFG.PLN.App.Core.MtrlDSDataSumCalc.CalcUtil;
+using IxbeNo.MFG.PLN.App.Core.MtrlDSDataSumCalc.EnumConst;
+using System.Text;
+
+namespace IxbeNo.MFG.PLN.App.Core.MtrlDSDataSumCalc.DataPolicyImpl
+{
+    /// <summary>
+    /// 获取部分预留库存期末可用原始数据的策略
+    /// </summary>
+    public class GetEndingAvailInvPartDataPolicy : AbstractGetEndingAvailDataPolicy
+    {
+        /// <summary>
+        /// 根据需求来源类型填充查询参数中的供需数据类型
+        /// </summary>
+        /// <param name="option">查询参数</param>
+        protected override void FillDSDataType(QueryOption option)
+        {
+            option.DSDataType = DSDataType.EndingAvail.Inventory.PartNoReserve;
+        }
+
+        /// <summary>
+        /// 根据不同供应来源类型，修订限制条件
+        /// </summary>
+        /// <param name="sbWhere">限制条件SQL构造器</param>
+        protected override void UpdateWhere(StringBuilder sbWhere)
+        {
+            // Inventory supply rows only. A total above the supply quantity means part of the
+            // inventory is already reserved.
+            sbWhere.AppendLine("AND SD.FDATASOURCE = 'R'");
+            sbWhere.AppendLine("AND SD.FBASETOTALQTY > SD.FBASESUPPLYQTY");
+        }
+    }
+}

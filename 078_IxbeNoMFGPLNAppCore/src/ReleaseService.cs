@@ -1,0 +1,421 @@
+using Kingdee.BOS;
+using Kingdee.BOS.Contracts;
+using Kingdee.BOS.Core.DynamicForm;
+using Kingdee.BOS.Core.Log;
+using System.Linq;
+using Kingdee.BOS.Core.Metadata;
+using Kingdee.BOS.Core.Permission;
+using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.Resource;
+using Kingdee.BOS.Util;
+using IxbeNo.Core.MFG.Common;
+using IxbeNo.Core.MFG.EnumConst;
+using IxbeNo.Core.MFG.EntityHelper;
+using IxbeNo.Core.MFG.PLN.ParamOption;
+using IxbeNo.MFG.App;
+using IxbeNo.MFG.Common.BusinessEntity.PLN;
+using IxbeNo.MFG.Contracts;
+using IxbeNo.MFG.Contracts.ENG;
+using IxbeNo.MFG.Contracts.PLN;
+using IxbeNo.MFG.PLN.App.Core.PlanOrder;
+using System;
+using System.Collections.Generic;
+
+namespace IxbeNo.MFG.PLN.App.Core
+{
+	public class ReleaseService : AbstractPlanOrderAction, IReleaseService
+	{
+		/// <summary>
+		/// 异步执行任务Id
+		/// </summary>
+		public string TaskId { get; set; }
+
+		/// <summary>
+		/// 进度服务
+		/// </summary>
+		public ITaskProgressService TaskProgressService { get; set; }
+
+		/// <summary>
+		/// 表单操作
+		/// </summary>
+		protected override string FormOperation => "ReleaseBill";
+
+        protected override string OperationName => ResManager.LoadKDString("投放", "015094000003128", SubSystemType.MFG,new object[0]);
+
+		public ReleaseOption ReleaseOption { get; set; }
+
+        public IOperationResult Release(Context ctx, IEnumerable<DynamicObject> plItems, ReleaseOption option)
+        {
+            // Self-combined orders are filtered out before any other step. They never get date
+            // validation, permission checks, batching or logging, and they are not reported as
+            // failures.
+            IEnumerable<DynamicObject> arrItems = plItems.Where(p => Convert.ToInt32(p["ReleaseType"].ToString()) != Convert.ToInt32(Enums.Enu_ReleaseType.SelfCombine)).ToList();
+            foreach (DynamicObject od in arrItems)
+            {
+                // Co-product pruning runs before ActionItems is set, so every later batch sees the
+                // already pruned orders.
+                this.PLCobyTimeValidate(ctx, od);
+            }
+            this.ActionItems = arrItems;
+            this.ReleaseOption = option;
+            this.Option = option.ActionOption;
+            bool startNetCtrl = false;
+            // StartNetCtrl stays false when there is no action option or the variable is absent.
+            if (this.Option == null || !this.Option.TryGetVariableValue<bool>("StartNetCtrl", out startNetCtrl))
+            {
+                startNetCtrl = false;
+            }
+            this.StartNetCtrl = startNetCtrl;
+            IOperationResult operationResult = null;
+            // An OperationResult passed in through the option is reused, so callers can collect
+            // results from several actions into one object. Without it a fresh result is created.
+            if (this.Option == null || !this.Option.TryGetVariableValue<IOperationResult>("OperationResult", out operationResult))
+            {
+                operationResult = new OperationResult();
+            }
+            this.OperationResult = operationResult;
+            this.StartNetworkCtrl(ctx);
+            // A null TaskProItem means a synchronous call, and any exception reaches the caller.
+            // In that case CommitNetworkCtrl is skipped when Excute throws. With a task item,
+            // which the background overload always sets, the exception is turned into a failed
+            // result and network control is always committed.
+            bool flag = this.ReleaseOption.TaskProItem == null;
+            if (flag)
+            {
+                this.Excute(ctx);
+                this.CommitNetworkCtrl(ctx);
+            }
+            else
+            {
+                try
+                {
+                    this.Excute(ctx);
+                }
+                catch (Exception ex)
+                {
+                    // The result is replaced rather than added to, so any partial batch results,
+                    // including one supplied through the option, are dropped from what is
+                    // returned.
+                    this.OperationResult = new OperationResult();
+                    this.OperationResult.OperateResult.Add(new OperateResult());
+                    this.OperationResult.OperateResult[0].Name = "MFG_PlanOrder_Release";
+                    this.OperationResult.OperateResult[0].SuccessStatus = false;
+                    this.OperationResult.OperateResult[0].Message = ex.Message + ex.StackTrace;
+                }
+                finally
+                {
+                    this.CommitNetworkCtrl(ctx);
+                }
+            }
+            return this.OperationResult;
+        }
+
+        /// <summary>
+        /// Background-task entry point. It needs "__TASKID__" in the action option to look up the
+        /// progress item. After the run it stores the final result on that item so the task's
+        /// poller can read it.
+        /// </summary>
+        public IOperationResult Release(Context ctx, IEnumerable<string> pkIds, ReleaseOption option)
+        {
+            this.ReleaseOption = option;
+            this.Option = option.ActionOption;
+            this.TaskId = this.Option.GetVariableValue<string>("__TASKID__");
+            this.TaskProgressService = AppServiceContext.GetService<ITaskProgressService>();
+            FormMetadata formMetadata = (FormMetadata)AppServiceContext.MetadataService.Load(ctx, "PLN_PLANORDER", true);
+            IEnumerable<DynamicObject> plItems = AppServiceContext.ViewService.Load(ctx, pkIds.ToArray(), formMetadata.BusinessInfo.GetDynamicObjectType());
+            this.ReleaseOption.TaskProItem = this.TaskProgressService.GetTaskProgress(ctx, this.TaskId);
+            IOperationResult operationResult = this.Release(ctx, plItems, option);
+            this.ReleaseOption.TaskProItem.Result = operationResult;
+            return operationResult;
+        }
+
+        /// <summary>
+        /// Groups the orders by release type, checks create permission for each supplying
+        /// organization, then releases in batches sized by parameters. The progress value starts at
+        /// 10 and climbs by 15 per batch, stopping once it reaches 85 or more; it ends at 99.
+        /// </summary>
+        protected override void Excute(Context ctx)
+        {
+            bool flag = ListUtils.IsEmpty(this.ActionItems);
+            if (!flag)
+            {
+                IEnumerable<IGrouping<string, DynamicObject>> enumerable = from e in this.ActionItems
+                                                                           group e by ((PlanOrderBillView)e).ReleaseType;
+                IOperationResult result = new OperationResult();
+                int num = 1;
+                // Count is the number of release-type groups, not the number of batches. In the
+                // progress message, the first figure is the index of the type group and the second
+                // is the number of groups.
+                int count = enumerable.Count<IGrouping<string, DynamicObject>>();
+                bool flag2 = ObjectUtils.IsNullOrEmpty(this.ReleaseOption.TaskProItem);
+                if (flag2)
+                {
+                    this.ReleaseOption.TaskProItem = new TaskProgressItem();
+                }
+                this.ReleaseOption.TaskProItem.ProgressValue = 10;
+                foreach (var releaseTypeGroup in enumerable)
+                {
+                    List<DynamicObject> list = new List<DynamicObject>();
+                    string text = "当前用户没有组织{2}下{0}的新增权限，不能进行{1}！";
+                    string text2 = ResManager.LoadKDString("投放", "015094000003128", SubSystemType.MFG,new object[0]);
+                    // The group key is the ReleaseType string parsed as an integer. A type not
+                    // covered by the switch below adds nothing to the list, so those orders are
+                    // skipped without any message.
+                    Enums.Enu_ReleaseType releaseType = (Enums.Enu_ReleaseType)Convert.ToInt32(releaseTypeGroup.Key);
+                    switch (releaseType)
+                    {
+                        case Enums.Enu_ReleaseType.MO:
+                        case Enums.Enu_ReleaseType.REM:
+                            {
+                                // Returns the organizations in which the user holds the given
+                                // permission item on production orders. MO and REM releases are
+                                // both checked against the production order object.
+                                List<long> permissionOrg = AppServiceContext.GetService<IPermissionService>().GetPermissionOrg(ctx, new BusinessObject
+                                {
+                                    Id = "PRD_MO"
+                                }, "fce8b1aca2144beeb3c6655eaf78bc34");
+                                IEnumerable<IGrouping<long, DynamicObject>> enumerable2 = from x in releaseTypeGroup.ToList<DynamicObject>()
+                                                                                          group x by ((PlanOrderBillView)x).SupplyOrgId_Id;
+                                foreach (var sourceOrgGroup in enumerable2)
+                                {
+                                    long key = sourceOrgGroup.Key;
+                                    LocaleValue name = ((PlanOrderBillView)sourceOrgGroup.FirstOrDefault<DynamicObject>()).SupplyOrgId.Name;
+                                    bool flag3 = !permissionOrg.Contains(key);
+                                    if (flag3)
+                                    {
+                                        OperateResult operateResult = new OperateResult();
+                                        string text3 = ResManager.LoadKDString("生产订单", "015099000026716", SubSystemType.MFG,new object[0]);
+                                        // Placeholder order in the message: {0} is the target bill
+                                        // name, {1} is the operation name, and {2} is the
+                                        // organization name in the user's locale. A denied
+                                        // organization gives one failed result for the whole
+                                        // organization, not one per order.
+                                        operateResult.Message = string.Format(text, text3, text2, name[ctx.UserLocale.LCID]);
+                                        operateResult.SuccessStatus = false;
+                                        result.OperateResult.Add(operateResult);
+                                    }
+                                    else
+                                    {
+                                        list.AddRange(sourceOrgGroup);
+                                    }
+                                }
+                                break;
+                            }
+                        case Enums.Enu_ReleaseType.SUB:
+                            {
+                                List<long> permissionOrg2 = AppServiceContext.GetService<IPermissionService>().GetPermissionOrg(ctx, new BusinessObject
+                                {
+                                    Id = "SUB_SUBREQORDER"
+                                }, "fce8b1aca2144beeb3c6655eaf78bc34");
+                                IEnumerable<IGrouping<long, DynamicObject>> enumerable3 = from x in releaseTypeGroup.ToList<DynamicObject>()
+                                                                                          group x by ((PlanOrderBillView)x).SupplyOrgId_Id;
+                                foreach (var sourceOrgGroup2 in enumerable3)
+                                {
+                                    long key2 = sourceOrgGroup2.Key;
+                                    LocaleValue name2 = ((PlanOrderBillView)sourceOrgGroup2.FirstOrDefault<DynamicObject>()).SupplyOrgId.Name;
+                                    bool flag4 = !permissionOrg2.Contains(key2);
+                                    if (flag4)
+                                    {
+                                        OperateResult operateResult2 = new OperateResult();
+                                        string text4 = ResManager.LoadKDString("委外订单", "015099000026717", SubSystemType.MFG,new object[0]);
+                                        operateResult2.Message = string.Format(text, text4, text2, name2[ctx.UserLocale.LCID]);
+                                        operateResult2.SuccessStatus = false;
+                                        result.OperateResult.Add(operateResult2);
+                                    }
+                                    else
+                                    {
+                                        list.AddRange(sourceOrgGroup2);
+                                    }
+                                }
+                                break;
+                            }
+                        case Enums.Enu_ReleaseType.PUR:
+                            {
+                                List<long> permissionOrg3 = AppServiceContext.GetService<IPermissionService>().GetPermissionOrg(ctx, new BusinessObject
+                                {
+                                    Id = "PUR_Requisition"
+                                }, "fce8b1aca2144beeb3c6655eaf78bc34");
+                                IEnumerable<IGrouping<long, DynamicObject>> enumerable4 = from x in releaseTypeGroup.ToList<DynamicObject>()
+                                                                                          group x by ((PlanOrderBillView)x).SupplyOrgId_Id;
+                                foreach (var sourceOrgGroup3 in enumerable4)
+                                {
+                                    long key3 = sourceOrgGroup3.Key;
+                                    LocaleValue name3 = ((PlanOrderBillView)sourceOrgGroup3.FirstOrDefault<DynamicObject>()).SupplyOrgId.Name;
+                                    bool flag5 = !permissionOrg3.Contains(key3);
+                                    if (flag5)
+                                    {
+                                        OperateResult operateResult3 = new OperateResult();
+                                        string text5 = ResManager.LoadKDString("采购申请单", "015099000026718", SubSystemType.MFG,new object[0]);
+                                        operateResult3.Message = string.Format(text, text5, text2, name3[ctx.UserLocale.LCID]);
+                                        operateResult3.SuccessStatus = false;
+                                        result.OperateResult.Add(operateResult3);
+                                    }
+                                    else
+                                    {
+                                        list.AddRange(sourceOrgGroup3);
+                                    }
+                                }
+                                break;
+                            }
+                    }
+                    List<DynamicObject> acrItems = list;
+                    int num2 = acrItems.Count;
+                    // The fallback is 10000 for any type not listed below. REM is not listed, so
+                    // REM releases use batches of 10000 even though they share the MO permission
+                    // path.
+                    int i = 10000;
+                    switch (releaseType)
+                    {
+                        case Enums.Enu_ReleaseType.PUR:
+                            i = AppServiceContext.Utils.GetMfgCommonParamByMeta<int>(ctx, "MFG_COMMONPARAMSET", "POReaBatchSize", "PO2PRBatchSize", 10000);
+                            break;
+                        case Enums.Enu_ReleaseType.MO:
+                            i = AppServiceContext.Utils.GetMfgCommonParamByMeta<int>(ctx, "MFG_COMMONPARAMSET", "POReaBatchSize", "PO2MOBatchSize", 1000);
+                            break;
+                        case Enums.Enu_ReleaseType.SUB:
+                            i = AppServiceContext.Utils.GetMfgCommonParamByMeta<int>(ctx, "MFG_COMMONPARAMSET", "POReaBatchSize", "PO2ROBatchSize", 1000);
+                            break;
+                    }
+                    int j = 0;
+                    while (!ListUtils.IsEmpty(acrItems))
+                    {
+                        // Batch walk example: 2500 orders with a batch size of 1000 give batches
+                        // of 1000, 1000 and 500. The running count j reads 1000, 2000 and then
+                        // 2500, since it is capped at num2 and does not show 3000. A batch size of
+                        // 0 or less would take nothing each pass and never finish.
+                        List<DynamicObject> list2 = acrItems.Take(i).ToList<DynamicObject>();
+                        j += i;
+                        bool flag6 = j > num2;
+                        if (flag6)
+                        {
+                            j = num2;
+                        }
+                        bool flag7 = this.ReleaseOption.TaskProItem != null;
+                        if (flag7)
+                        {
+                            string text6 = string.Format(ResManager.LoadKDString("正在执行第{0}批投放/合计{1}批", "015094000017032", SubSystemType.MFG,new object[0]), num, count) + string.Format("{0}/{1}", j, num2);
+                            this.ReleaseOption.TaskProItem.Message = text6;
+                            bool flag8 = this.ReleaseOption.TaskProItem.ProgressValue < 85;
+                            if (flag8)
+                            {
+                                this.ReleaseOption.TaskProItem.ProgressValue += 15;
+                            }
+                        }
+                        IOperationResult operationResult4 = this.ReleaseSingleType(ctx, list2, releaseType, this.ReleaseOption);
+                        result.MergeResult(operationResult4);
+                        // Only the orders actually taken are removed, so the loop ends once the
+                        // list is empty.
+                        acrItems.RemoveRange(0, list2.Count);
+                    }
+                    num++;
+                }
+                this.OperationResult.MergeResult(result);
+                // Permission failures have no PKValue, so they are not written to the operation
+                // log. They still appear in the returned result.
+                this.BatchWriteLog(ctx, result);
+
+                if (this.ReleaseOption.TaskProItem != null)
+                {
+                    this.ReleaseOption.TaskProItem.Message = string.Format(ResManager.LoadKDString("操作完成", "015094000017033", SubSystemType.MFG, new object[0]));
+                    this.ReleaseOption.TaskProItem.ProgressValue = 99;
+                }
+            }
+        }
+
+		private void BatchWriteLog(Context ctx, IOperationResult result)
+		{
+			List<LogObject> list = new List<LogObject>();
+			foreach (OperateResult operateResult in result.OperateResult)
+			{
+				// Only results with both a primary key and a message are logged. HadWriteLog marks
+				// them so a later log pass can skip them and avoid duplicates.
+				bool flag = operateResult.PKValue != null && !ObjectUtils.IsNullOrEmptyOrWhiteSpace(operateResult.Message);
+				if (flag)
+				{
+					string arg = ResManager.LoadKDString("生成", "0151515153565000014209", SubSystemType.MFG,new object[0]);
+					string text = string.Format("{0}{1}{2}", Convert.ToString(operateResult.Name), arg, operateResult.Message);
+					LogObject logObject = new LogObject();
+					logObject.pkValue = Convert.ToString(operateResult.PKValue);
+					logObject.Description = text;
+					logObject.OperateName = ResManager.LoadKDString("投放", "015098000033571", SubSystemType.MFG,new object[0]);
+					logObject.ObjectTypeId = "PLN_PLANORDER";
+					logObject.SubSystemId = "PLN";
+					logObject.Environment = OperatingEnvironment.Server;
+					list.Add(logObject);
+					operateResult.HadWriteLog = true;
+				}
+			}
+			bool flag2 = !ListUtils.IsEmpty(list);
+			if (flag2)
+			{
+				ILogService logService = ServiceFactory.GetLogService(ctx);
+				logService.BatchWriteLog(ctx, list);
+			}
+		}
+
+		private IOperationResult ReleaseSingleType(Context ctx, IEnumerable<DynamicObject> plItems, Enums.Enu_ReleaseType releaseType, ReleaseOption option)
+		{
+			AbstractBaseRelease baseRelease = ReleaseFactory.CreateReleaseAction(releaseType);
+			// The release type is written into the shared action option before each call, so the
+			// release action reads the type of the batch currently running.
+			option.ActionOption.SetVariableValue("releaseType", releaseType);
+			IOperationResult operationResult = baseRelease.PlanOrderRelease(ctx, plItems, option);
+			return operationResult;
+		}
+
+		/// <summary>
+		/// Prunes co-product rows that are outside their BOM validity dates at the order's firm
+		/// start date. It changes the PLCOBYENTRY collection in place, so the dropped rows never
+		/// reach the release step. Orders with no co-product rows, or whose BOM returns no
+		/// co-product data, are left unchanged.
+		/// </summary>
+		private void PLCobyTimeValidate(Context ctx, DynamicObject planItem)
+		{
+			DynamicObjectCollection dynamicObjectCollection = planItem["PLCOBYENTRY"] as DynamicObjectCollection;
+			bool flag = dynamicObjectCollection != null && dynamicObjectCollection.Count > 0;
+			if (flag)
+			{
+				IBomQueryService mfgservice = AppServiceContext.GetMFGService<IBomQueryService>();
+				List<DynamicObject> bomCobyData = mfgservice.GetBomCobyData(ctx, new List<long>
+				{
+					Convert.ToInt64(planItem.GetDynamicValue("BomId_Id", 0L))
+				});
+				bool flag2 = bomCobyData != null && bomCobyData.Count > 0;
+				if (flag2)
+				{
+					List<long> list = new List<long>();
+					for (int i = 0; i < dynamicObjectCollection.Count; i++)
+					{
+						DynamicObject dynamicObject = dynamicObjectCollection[i];
+						list.Add(Convert.ToInt64(dynamicObject["CobyEntryId"]));
+					}
+					for (int j = 0; j < bomCobyData.Count; j++)
+					{
+						DynamicObject item = bomCobyData[j];
+						bool flag3 = list.Contains(item.GetDynamicObjectItemValue<long>("CopyEntryId", 0L));
+						if (flag3)
+						{
+							// A missing FirmStartDate reads as default(DateTime), which is
+							// DateTime.MinValue. That is earlier than any set EffectDate, so such
+							// an order loses every co-product row that has a real effect date.
+							DateTime dynamicValue = planItem.GetDynamicValue<DateTime>("FirmStartDate", default(DateTime));
+							// The validity window is half-open. A firm start date equal to
+							// EffectDate keeps the row, and one equal to ExpireDate drops it. A
+							// missing EffectDate defaults to MinValue and a missing ExpireDate to
+							// MaxValue, so a missing bound never excludes a row.
+							bool flag4 = dynamicValue < item.GetDynamicObjectItemValue<DateTime>("EffectDate", DateTime.MinValue) || dynamicValue >= item.GetDynamicObjectItemValue<DateTime>("ExpireDate", DateTime.MaxValue);
+							if (flag4)
+							{
+								// Removes the plan order's own co-product row whose CobyEntryId
+								// matches this BOM row. The BOM row key is read as "CopyEntryId"
+								// while the plan order row key is "CobyEntryId". A mismatch in
+								// either name leaves every row in place without any error.
+								dynamicObjectCollection.Remove(dynamicObjectCollection.Where((DynamicObject p) => Convert.ToInt64(p["CobyEntryId"]) == item.GetDynamicObjectItemValue<long>("CopyEntryId", 0L)).FirstOrDefault<DynamicObject>());
+							}
+						}
+					}
+				}
+			}
+		}
+	}
+}

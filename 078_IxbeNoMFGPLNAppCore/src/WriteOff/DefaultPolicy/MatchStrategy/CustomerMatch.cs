@@ -1,0 +1,17 @@
+using System;
+using IxbeNo.Core.MFG.PLN.WriteOff.WriteOffModel;
+using IxbeNo.Core.MFG.PLN.WriteOff.Strategy.EventArgs;
+
+namespace IxbeNo.MFG.PLN.App.Core.WriteOff.DefaultPolicy.MatchStrategy
+{
+	/// <summary>
+	/// Zero customer master on either side acts as a wildcard.
+	/// </summary>
+	public class CustomerMatch : AbstractMatchStrategy
+	{
+		public override bool Match(WriteOffMatchEventArgs e)
+		{
+			return 0L == e.WObj.CustMasterId || 0L == e.FObj.CustMasterId || object.Equals(e.FObj.CustMasterId, e.WObj.CustMasterId);
+		}
+	}
+}

@@ -1,0 +1,44 @@
+using Kingdee.BOS.Orm.DataEntity;
+using System.Collections.Generic;
+using System.Linq;
+using IxbeNo.Core.MFG;
+using IxbeNo.Core.MFG.EnumConst;
+using IxbeNo.Core.MFG.PLN.MrpEntity;
+using IxbeNo.Core.MFG.EntityHelper;
+using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel;
+
+namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.MergePolicy
+{
+    /// <summary>
+    /// Merges demands by their source forecast bill, using the comparer the base class provides.
+    /// </summary>
+    public class MergeRuleWithSrcFOInterIdField:MergeRuleWithGroupBase
+    {
+        protected override bool BeforeExecuteDataPolicy()
+        {
+            // Runs for lot-for-lot order policy or for materials not flagged as MRP combined
+            // bills.
+            return this.MaterialRowView.OrderPolicy == EnumConst.Enums.Enu_OrderStrategy.LOT.ToString("D") || !this.MaterialRowView.IsMrpComBill;
+        }
+
+        protected override DynamicObjectGroupKey.Key GetDemandDataGroupKey(MrpNetDemandContext demandRow, IEnumerable<MrpNetDemandContext> lstDemandRows)
+        {
+            //子件存在来至MRP产生的非预测需求，走基类
+            List<IGrouping<DynamicObjectGroupKey.Key, DynamicObject>> orderKeyGrps = demandRow.OwnerDemandContext.MrpRelationLinkDataList
+                .Select(o => o.ReserveLinkDataEntity).Where(o => !string.IsNullOrWhiteSpace(((MrpReserveLinkView)o).SrcFormID_Id))
+                .GroupBy(o => DemandSourceInfoComparer.GetKey(o)).ToList(); //根据源单信息分组
+            // Links without a source form are ignored; a single remaining source of forecast type
+            // gives the key, otherwise the base grouping decides.
+            if (orderKeyGrps.Count == 1 && (string)orderKeyGrps.First().Key.Values[0] == "PLN_FORECAST")
+            {
+                return orderKeyGrps.First().Key;
+            }
+            return base.GetDemandDataGroupKey(demandRow, lstDemandRows);
+        }
+
+        protected override void AfterExecuteDataPolicy()
+        {
+            base.AfterExecuteDataPolicy();
+        }
+    }
+}

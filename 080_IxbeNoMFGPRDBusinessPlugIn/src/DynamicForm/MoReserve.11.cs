@@ -1,0 +1,252 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Kingdee.BOS.Core.DynamicForm;
+using Kingdee.BOS.Core.DynamicForm.PlugIn;
+using Kingdee.BOS.Core.Metadata;
+using Kingdee.BOS.Core.Metadata.EntityElement;
+using Kingdee.BOS.Orm;
+using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.ServiceHelper;
+using Kingdee.BOS.Util;
+using IxbeNo.Core.MFG.EntityHelper;
+using IxbeNo.MFG.ServiceHelper;
+using IxbeNo.MFG.ServiceHelper.PLN;
+using IxbeNo.MFG.ServiceHelper.PRD;
+
+namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
+{
+	public partial class MoReserve : AbstractDynamicFormPlugIn
+	{
+		/// <summary>
+		/// Turns new reservation rows into reservation links, applies added, changed and removed
+		/// rows to existing links, saves the links, updates the lines' reserve types and logs the
+		/// touched material-list lines.
+		/// </summary>
+		private void CreateReserveLinkData()
+		{
+			// list collects the material-list entry ids to log, list2 the entry ids whose reserve
+			// type is updated afterwards, and list3 the reservation links to save.
+			List<long> list = new List<long>();
+			List<long> list2 = new List<long>();
+			List<DynamicObject> list3 = new List<DynamicObject>();
+			DynamicObjectCollection entityDataObject = base.View.Model.GetEntityDataObject(this.reserveEntity);
+			// New rows are those with no link yet (ReserveId 0) and change type "1"; rows that
+			// already have a link go through the second pass further down.
+			List<DynamicObject> list4 = (from w in entityDataObject
+			where DataEntityExtend.GetDynamicValue(w, "ReserveId", 0L).Equals(0L) && string.Equals(DataEntityExtend.GetDynamicValue<string>(w, "ChangeType", null), "1")
+			select w).ToList<DynamicObject>();
+			if (!ListUtils.IsEmpty<DynamicObject>(list4))
+			{
+				// Only rows whose demand form is PRD_PPBOM give entry ids, so rows from other
+				// demand forms never reach the material-list filter below.
+				List<long> list5 = (from w in list4
+				where string.Equals(DataEntityExtend.GetDynamicValue<string>(w, "DemandFormID_Id", null), "PRD_PPBOM")
+				select w).Select((DynamicObject s) => DataEntityExtend.GetDynamicValue<long>(s, "DemandEntryID", 0L)).ToList<long>();
+				list.AddRange(list5);
+				OperateOption option = OperateOption.Create();
+				Dictionary<string, List<DynamicObject>> ppbomSupplyData = this.GetPPBomSupplyData(list4);
+				// The supply match data travels to the link service in the operation option under
+				// this key, so the key must keep its exact spelling.
+				option.SetVariableValue("MatchSuppyData", ppbomSupplyData);
+				List<object> ppbomIds = (from s in list4
+				select DataEntityExtend.GetDynamicValue<object>(s, "DemandInterID", null)).ToList<object>();
+				FormMetadata formMetadata = MetaDataServiceHelper.Load(base.Context, "PRD_PPBOM", true) as FormMetadata;
+				DynamicObject[] source = BusinessDataServiceHelper.Load(base.Context, ppbomIds.ToArray(), formMetadata.BusinessInfo.GetDynamicObjectType());
+				if (!ListUtils.IsEmpty<DynamicObject>(source))
+				{
+					// When OverReservePermit is nonzero, the quantities edited on this form
+					// replace the stored line quantities before the links are built.
+					int mfgCommonParamByMeta = MFGServiceHelper.GetMfgCommonParamByMeta<int>(base.Context, "MFG_COMMONPARAMSET", "RESERVEPARAMSET", "OverReservePermit", 0);
+					Dictionary<long, IGrouping<long, DynamicObject>> dictionary = new Dictionary<long, IGrouping<long, DynamicObject>>();
+					if (!mfgCommonParamByMeta.Equals(0))
+					{
+						DynamicObjectCollection dynamicValue = DataEntityExtend.GetDynamicValue<DynamicObjectCollection>(base.View.Model.DataObject, "PPBOMEntity", null);
+						if (!ListUtils.IsEmpty<DynamicObject>(dynamicValue))
+						{
+							// Rows are grouped by PPBOMENTRYID, but only the first row of each
+							// group is read, so duplicate entry ids on the form add nothing.
+							dictionary = dynamicValue.GroupBy((DynamicObject g) => DataEntityExtend.GetDynamicValue<long>(g, "PPBOMENTRYID", 0L)).ToDictionary((IGrouping<long, DynamicObject> d) => d.Key, (IGrouping<long, DynamicObject> d) => d);
+						}
+					}
+					foreach (DynamicObject item in source)
+					{
+						DynamicObjectCollection dynamicValue2 = DataEntityExtend.GetDynamicValue<DynamicObjectCollection>(item, "PPBomEntry", null);
+						if (ListUtils.IsEmpty<DynamicObject>(dynamicValue2))
+						{
+							break;
+						}
+						// Only lines not already of type "3" are switched to "3" and queued in
+						// list2, so lines that already have that type are not updated again.
+						IEnumerable<DynamicObject> enumerable = from w in dynamicValue2
+						where list.Contains(DataEntityExtend.GetDynamicValue<long>(w, "ID", 0L)) && !string.Equals(DataEntityExtend.GetDynamicValue<string>(w, "ReserveType", null), "3")
+						select w;
+						List<long> reservelinkPPbomEntryList = (from s in enumerable
+						select DataEntityExtend.GetDynamicValue<long>(s, "Id", 0L)).ToList<long>();
+						foreach (DynamicObject dynamicObject in enumerable)
+						{
+							DataEntityExtend.SetDynamicObjectItemValue(dynamicObject, "ReserveType", "3");
+						}
+						if (!mfgCommonParamByMeta.Equals(0))
+						{
+							foreach (DynamicObject dynamicObject3 in dynamicValue2)
+							{
+								long dynamicValue3 = DataEntityExtend.GetDynamicValue<long>(dynamicObject3, "ID", 0L);
+								IGrouping<long, DynamicObject> grouping;
+								if (dictionary.TryGetValue(dynamicValue3, out grouping))
+								{
+									// MustQty is also written to StdQty and NeedQty (and the base
+									// quantities likewise), so for a line with form MustQty 10 all
+									// three become 10.
+									decimal dynamicValue4 = DataEntityExtend.GetDynamicValue<decimal>(grouping.FirstOrDefault<DynamicObject>(), "MustQty", 0m);
+									decimal dynamicValue5 = DataEntityExtend.GetDynamicValue<decimal>(grouping.FirstOrDefault<DynamicObject>(), "BaseMustQty", 0m);
+									DataEntityExtend.SetDynamicObjectItemValue(dynamicObject3, "MustQty", dynamicValue4);
+									DataEntityExtend.SetDynamicObjectItemValue(dynamicObject3, "BaseMustQty", dynamicValue5);
+									DataEntityExtend.SetDynamicObjectItemValue(dynamicObject3, "StdQty", dynamicValue4);
+									DataEntityExtend.SetDynamicObjectItemValue(dynamicObject3, "BaseStdQty", dynamicValue5);
+									DataEntityExtend.SetDynamicObjectItemValue(dynamicObject3, "NeedQty", dynamicValue4);
+									DataEntityExtend.SetDynamicObjectItemValue(dynamicObject3, "BaseNeedQty", dynamicValue5);
+								}
+							}
+						}
+						// Unlike the earlier filter, this includes lines already of type "3", so
+						// the link service still gets every selected line of the order.
+						IEnumerable<DynamicObject> source2 = from w in dynamicValue2
+						where list.Contains(DataEntityExtend.GetDynamicValue<long>(w, "ID", 0L))
+						select w;
+						OperationResult orCreateReservelinkByPPbomEntry = ReserveLinkServiceHelper.GetOrCreateReservelinkByPPbomEntry(base.Context, "PRD_PPBOM", item, source2.ToList<DynamicObject>(), option);
+						// Reserve types are queued for update only when the service returned link
+						// data for this material list.
+						if (!ObjectUtils.IsNullOrEmpty(orCreateReservelinkByPPbomEntry.FuncResult))
+						{
+							if (!ListUtils.IsEmpty<long>(reservelinkPPbomEntryList))
+							{
+								list2.AddRange(reservelinkPPbomEntryList);
+							}
+							Dictionary<string, List<DynamicObject>> dictionary2 = orCreateReservelinkByPPbomEntry.FuncResult as Dictionary<string, List<DynamicObject>>;
+							list3.AddRange(this.GetNoEmptyEntryLink(dictionary2));
+						}
+					}
+				}
+			}
+			// Rows bound to an existing link with any non-blank change type are applied to that
+			// link.
+			List<DynamicObject> list6 = (from w in entityDataObject
+			where !DataEntityExtend.GetDynamicValue<long>(w, "ReserveId", 0L).Equals(0L) && !ObjectUtils.IsNullOrEmptyOrWhiteSpace(DataEntityExtend.GetDynamicValue<string>(w, "ChangeType", null))
+			select w).ToList<DynamicObject>();
+			// Grouping by ReserveId lets each loaded link pick up all of its change rows in one
+			// lookup.
+			Dictionary<long, IGrouping<long, DynamicObject>> dictionary3 = (from g in list6
+			group g by DataEntityExtend.GetDynamicValue<long>(g, "ReserveId", 0L)).ToDictionary((IGrouping<long, DynamicObject> d) => d.Key, (IGrouping<long, DynamicObject> d) => d);
+			List<object> reserveIds = (from s in list6
+			select DataEntityExtend.GetDynamicValue<object>(s, "ReserveId", null)).ToList<object>();
+			FormMetadata formMetadata2 = (FormMetadata)MetaDataServiceHelper.Load(base.Context, "PLN_RESERVELINK", true);
+			Entity dataEntityByKey = formMetadata2.BusinessInfo.GetEntity("FEntity");
+			DynamicObject[] dyns = BusinessDataServiceHelper.Load(base.Context, reserveIds.ToArray(), formMetadata2.BusinessInfo.GetDynamicObjectType());
+			using (IEnumerator<DynamicObject> enumerator4 = ((IEnumerable<DynamicObject>)dyns).GetEnumerator())
+			{
+				while (enumerator4.MoveNext())
+				{
+					DynamicObject item2 = enumerator4.Current;
+					string dynamicValue6 = DataEntityExtend.GetDynamicValue<string>(item2, "DemandFormID_Id", null);
+					// DemandEntryID is read as text and turned into a long with Convert.ToInt64,
+					// which throws when the text is not numeric.
+					string dynamicValue7 = DataEntityExtend.GetDynamicValue<string>(item2, "DemandEntryID", null);
+					bool flag = false;
+					long dynamicValue8 = DataEntityExtend.GetDynamicValue<long>(item2, "ID", 0L);
+					// The link's reserve type is captured before any row is applied, so every row
+					// of this link compares against the original type, not one set by an earlier
+					// row.
+					string reserveTypeBefore = DataEntityExtend.GetDynamicValue<string>(item2, "ReserveType", null);
+					IGrouping<long, DynamicObject> changeList;
+					if (dictionary3.TryGetValue(dynamicValue8, out changeList))
+					{
+						DynamicObjectCollection entity = DataEntityExtend.GetDynamicValue<DynamicObjectCollection>(item2, "Entity", null);
+						using (IEnumerator<DynamicObject> enumerator5 = changeList.GetEnumerator())
+						{
+							while (enumerator5.MoveNext())
+							{
+								DynamicObject row = enumerator5.Current;
+								Func<DynamicObject, bool> predicate = null;
+								string dynamicValue9 = DataEntityExtend.GetDynamicValue<string>(row, "NRESERVETYPE", null);
+								string dynamicValue10 = DataEntityExtend.GetDynamicValue<string>(row, "ChangeType", null);
+								long dynamicValue11 = DataEntityExtend.GetDynamicValue<long>(row, "ReserveEntryID", 0L);
+								// Change type "2" adds a new entry to the link.
+								if (string.Equals(dynamicValue10, "2"))
+								{
+									DynamicObject item3 = this.CreateNewReEntry(dataEntityByKey, row);
+									if (!string.Equals(reserveTypeBefore, dynamicValue9))
+									{
+										DataEntityExtend.SetDynamicObjectItemValue(item2, "ReserveType", dynamicValue9);
+										if (string.Equals(dynamicValue6, "PRD_PPBOM"))
+										{
+											list2.Add(Convert.ToInt64(dynamicValue7));
+											list.Add(Convert.ToInt64(dynamicValue7));
+										}
+									}
+									entity.Add(item3);
+									flag = true;
+								}
+								// Change type "3" sets the entry's base supply quantity and "4"
+								// removes the entry; both apply only when an entry with the row's
+								// ReserveEntryID exists.
+								if (string.Equals(dynamicValue10, "3") || string.Equals(dynamicValue10, "4"))
+								{
+									DynamicObjectCollection source3 = entity;
+									if (predicate == null)
+									{
+										predicate = ((DynamicObject w) => DataEntityExtend.GetDynamicValue<long>(w, "ID", 0L).Equals(dynamicValue11));
+									}
+									IEnumerable<DynamicObject> enumerable3 = source3.Where(predicate);
+									if (!ListUtils.IsEmpty<DynamicObject>(enumerable3))
+									{
+										if (string.Equals(dynamicValue10, "3"))
+										{
+											decimal dynamicValue12 = DataEntityExtend.GetDynamicValue<decimal>(row, "NBASERSUPPLYQTY", 0m);
+											if (!string.Equals(reserveTypeBefore, dynamicValue9))
+											{
+												DataEntityExtend.SetDynamicObjectItemValue(item2, "ReserveType", dynamicValue9);
+												if (string.Equals(dynamicValue6, "PRD_PPBOM"))
+												{
+													list2.Add(Convert.ToInt64(dynamicValue7));
+													list.Add(Convert.ToInt64(dynamicValue7));
+												}
+											}
+											DataEntityExtend.SetDynamicObjectItemValue(enumerable3.FirstOrDefault<DynamicObject>(), "BaseSupplyQty", dynamicValue12);
+										}
+										else
+										{
+											entity.Remove(enumerable3.FirstOrDefault<DynamicObject>());
+										}
+										flag = true;
+									}
+								}
+							}
+						}
+					}
+					// Only links that actually received a change are saved.
+					if (flag)
+					{
+						list3.Add(item2);
+					}
+				}
+				if (!ListUtils.IsEmpty<DynamicObject>(list3))
+				{
+					// The links are saved before the material-list reserve types are updated.
+					this.ReserveLinkSave(list3.ToArray());
+				}
+				if (!ListUtils.IsEmpty<long>(list2))
+				{
+					MoReserveServiceHelper.UpdatePPBomReserveType(base.Context, list2.Distinct<long>().ToList<long>());
+				}
+			}
+			// The log covers both the new reservation lines and those whose type changed on
+			// existing links, with duplicates dropped.
+			if (!ListUtils.IsEmpty<long>(list))
+			{
+				List<long> id = list.Distinct<long>().ToList<long>();
+				this.WriteLog(id);
+			}
+		}
+	}
+}

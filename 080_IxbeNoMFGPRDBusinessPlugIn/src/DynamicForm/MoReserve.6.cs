@@ -1,0 +1,334 @@
+using Kingdee.BOS;
+using Kingdee.BOS.Core.DynamicForm;
+using Kingdee.BOS.Core.DynamicForm.PlugIn;
+using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
+using Kingdee.BOS.Core.List;
+using Kingdee.BOS.Core.Metadata.BarElement;
+using Kingdee.BOS.Core.Metadata.EntityElement;
+using Kingdee.BOS.Core.Metadata.FieldElement;
+using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.ServiceHelper;
+using Kingdee.BOS.Util;
+using IxbeNo.Core.MFG.EntityHelper;
+using IxbeNo.Core.MFG.ParamOption;
+using IxbeNo.Core.SCM;
+using IxbeNo.Core.SCM.PUR;
+using IxbeNo.MFG.App.Core;
+using IxbeNo.MFG.ServiceHelper;
+using IxbeNo.MFG.ServiceHelper.PRD;
+using IxbeNo.MFG.ServiceHelper.QM;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Runtime.Versioning;
+
+namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
+{
+    public partial class MoReserve : AbstractDynamicFormPlugIn
+    {
+        /// <summary>
+        /// 获取指定提供数据的预留数据
+        /// </summary>
+        /// <param name="isSelectPPBOMDatas"></param>
+        private void GetReserveLinkData(List<DynamicObject> isSelectPPBOMDatas)
+        {
+            //获取需要预留的集合
+            DynamicObjectCollection supplyDatas = this.View.Model.DataObject.GetDynamicValue<DynamicObjectCollection>("SupplyEntity", null);
+
+            IEnumerable<DynamicObject> isSelectSupplyDatas = supplyDatas.Where(w => w.GetDynamicValue<bool>("SIsSelect", false));
+            // With no selected supply line, the method returns before clearing, so rows from an
+            // earlier load stay on the form.
+            if (ListUtils.IsEmpty(isSelectSupplyDatas))
+            {
+                return;
+            }
+
+            List<DynamicObject> reserveLinkData = MoReserveServiceHelper.GetReserveLinkDatasBySupplyData(base.Context, isSelectSupplyDatas.ToList(), isSelectPPBOMDatas);
+            //处理预留业务类型为：创建生产订单的预留关系数据
+            DynamicObjectCollection reserveDatas = this.View.Model.GetEntityDataObject(this.reserveEntity);
+            // Both grids are emptied before the empty-link check, so a selection that yields no
+            // links still clears any earlier reservation rows.
+            reserveDatas.Clear();
+            DynamicObjectCollection srcReserveDatas = this.View.Model.GetEntityDataObject(this.srcReserveEntity);
+            srcReserveDatas.Clear();
+
+            if (ListUtils.IsEmpty<DynamicObject>(reserveLinkData))
+            {
+                return;
+            }
+            foreach (DynamicObject item in reserveLinkData)
+            {
+                List<DynamicObject> entryDatas = item.GetDynamicValue<DynamicObjectCollection>("Entity", null).ToList();
+
+                foreach (DynamicObject item2 in entryDatas)
+                {
+                    // 创建预留关系分录
+                    base.Model.CreateNewEntryRow("FReserveEntity", -1);
+                    // This relies on CreateNewEntryRow with -1 appending the row and making it the
+                    // current row, so the index points at the row just created. The same holds for
+                    // the source grid below.
+                    int index = this.View.Model.GetEntryCurrentRowIndex("FReserveEntity");
+                    DynamicObject newReserveRow = this.View.Model.GetEntityDataObject(this.reserveEntity, index);
+                    // 创建源数据预留关系分录
+                    base.Model.CreateNewEntryRow("FSrcReserveEntity", -1);
+                    int index2 = this.View.Model.GetEntryCurrentRowIndex("FSrcReserveEntity");
+                    DynamicObject newSrcReserveRow = this.View.Model.GetEntityDataObject(this.srcReserveEntity, index2);
+
+                    string dynamicValue = item.GetDynamicValue<string>("SrcBillNo", null);
+                    newReserveRow.SetDynamicObjectItemValue("SRCBILLNO", dynamicValue);
+                    newSrcReserveRow.SetDynamicObjectItemValue("SSRCBILLNO", dynamicValue);
+
+                    // 父级单据编号
+                    string dynamicValue2 = item.GetDynamicValue<string>("ParentBillNO", null);
+                    newReserveRow.SetDynamicObjectItemValue("PARENTBILLNO", dynamicValue2);
+                    newSrcReserveRow.SetDynamicObjectItemValue("SPARENTBILLNO", dynamicValue2);
+
+                    // 需求单据编号
+                    string dynamicValue3 = item.GetDynamicValue<string>("DemandBillNO", null);
+                    newReserveRow.SetDynamicObjectItemValue("DemandBillNO", dynamicValue3);
+                    newSrcReserveRow.SetDynamicObjectItemValue("SDEMANDBILLNO", dynamicValue3);
+                    
+                    //需求物料编码
+                    long dynamicValue4 = item.GetDynamicValue<long>("Material_Id", 0L);
+                    newReserveRow.SetDynamicObjectItemValue("RMtrlId_Id", dynamicValue4);
+                    newSrcReserveRow.SetDynamicObjectItemValue("SRMtrlId_Id", dynamicValue4);
+
+                    // 需求辅助属性
+                    long dynamicValue5 = item2.GetDynamicValue<long>("SupplyAuxpropID_ID", 0L);
+                    newReserveRow.SetDynamicObjectItemValue("RAuxpropID_ID", dynamicValue5);
+                    newSrcReserveRow.SetDynamicObjectItemValue("SRAuxpropID_ID", dynamicValue5);
+
+                    // 需求MTOno
+                    string dynamicValue6 = item2.GetDynamicValue<string>("SupplyMtoNO", null);
+                    newReserveRow.SetDynamicObjectItemValue("RMTONO", dynamicValue6);
+                    newSrcReserveRow.SetDynamicObjectItemValue("SRMTONO", dynamicValue6);
+
+                    // 需求bomid
+                    long dynamicValue7 = item2.GetDynamicValue<long>("SupplyBomID_Id", 0L);
+                    newReserveRow.SetDynamicObjectItemValue("RBomID_Id", dynamicValue7);
+                    newSrcReserveRow.SetDynamicObjectItemValue("SRBomID_Id", dynamicValue7);
+
+                    // 需求仓库
+                    long dynamicValue8 = item2.GetDynamicValue<long>("SupplyStockID_Id", 0L);
+                    newReserveRow.SetDynamicObjectItemValue("RStockId_Id", dynamicValue8);
+                    newSrcReserveRow.SetDynamicObjectItemValue("SRStockId_Id", dynamicValue8);
+
+                    // 需求库位
+                    long dynamicValue9 = item2.GetDynamicValue<long>("SupplyStockLocID_ID", 0L);
+                    newReserveRow.SetDynamicObjectItemValue("RSTOCKLOCID_ID", dynamicValue9);
+                    newSrcReserveRow.SetDynamicObjectItemValue("SRSTOCKLOCID_ID", dynamicValue9);
+
+                    // 批号id
+                    long dynamicValue10 = item2.GetDynamicValue<long>("SupplyLot_Id", 0L);
+                    newReserveRow.SetDynamicObjectItemValue("RLot_Id", dynamicValue10);
+                    newSrcReserveRow.SetDynamicObjectItemValue("SRLot_Id", dynamicValue10);
+
+                    //批号
+                    DynamicObject dynamicValue11 = item2.GetDynamicValue<DynamicObject>("SupplyLot", null);
+                    newReserveRow.SetDynamicObjectItemValue("RLot", dynamicValue11);
+                    newSrcReserveRow.SetDynamicObjectItemValue("SRLot", dynamicValue11);
+
+                    // 批号编码
+                    string dynamicValue12 = item2.GetDynamicValue<string>("SupplyLot_Text", null);
+                    newReserveRow.SetDynamicObjectItemValue("RLot_Text", dynamicValue12);
+                    newSrcReserveRow.SetDynamicObjectItemValue("SRLot_Text", dynamicValue12);
+
+                    // 需求项目号
+                    string dynamicValue13 = item2.GetDynamicValue<string>("SupplyProjectNO", null);
+                    newReserveRow.SetDynamicObjectItemValue("RSUPPLYPROJECTNO", dynamicValue13);
+                    newSrcReserveRow.SetDynamicObjectItemValue("SRSUPPLYPROJECTNO", dynamicValue13);
+
+                    // 供给组织
+                    long dynamicValue14 = item2.GetDynamicValue<long>("SupplyOrgId_Id", 0L);
+                    // Supply organisation and date are kept only on the working grid, not on the
+                    // source copy.
+                    newReserveRow.SetDynamicObjectItemValue("SupplyOrgId_Id", dynamicValue14);
+
+                    // 供给日期
+                    DateTime dynamicValue15 = item2.GetDynamicValue<DateTime>("SupplyDate", default(DateTime));
+                    newReserveRow.SetDynamicObjectItemValue("SupplyDate", dynamicValue15);
+
+                    // 预留类型
+                    string dynamicValue16 = item.GetDynamicValue<string>("ReserveType", null);
+                    newReserveRow.SetDynamicObjectItemValue("RESERVETYPE", dynamicValue16);
+                    // The current type (NRESERVETYPE) starts as a copy of the loaded type, so the
+                    // two can be compared after the user edits.
+                    newReserveRow.SetDynamicObjectItemValue("NRESERVETYPE", dynamicValue16);
+                    newSrcReserveRow.SetDynamicObjectItemValue("SRESERVETYPE", dynamicValue16);
+
+                    long dynamicValue17 = item2.GetDynamicValue<long>("BaseSupplyUnitID_Id", 0L);
+                    newReserveRow.SetDynamicObjectItemValue("BASEDEMANDUNITID_Id", dynamicValue17);
+                    newSrcReserveRow.SetDynamicObjectItemValue("SBASEDEMANDUNITID_Id", dynamicValue17);
+
+                    // 基本需求数量
+                    decimal dynamicValue18 = item.GetDynamicValue<decimal>("BaseDemandQty", 0m);
+                    newReserveRow.SetDynamicObjectItemValue("BASEDEMANDQTY", dynamicValue18);
+                    newSrcReserveRow.SetDynamicObjectItemValue("SBASEDEMANDQTY", dynamicValue18);
+
+                    // 基本供给数量
+                    decimal dynamicValue19 = item2.GetDynamicValue<decimal>("BaseSupplyQty", 0m);
+                    // The working copy and the loaded base quantity start equal. Their difference
+                    // is later read as the quantity allocated by this form.
+                    newReserveRow.SetDynamicObjectItemValue("BASERSUPPLYQTY", dynamicValue19);
+                    newReserveRow.SetDynamicObjectItemValue("NBASERSUPPLYQTY", dynamicValue19);
+                    newSrcReserveRow.SetDynamicObjectItemValue("SBASESUPPLYQTY", dynamicValue19);
+
+                    long dynamicValue20 = item.GetDynamicValue<long>("Id", 0L);
+                    // The header id and the entry id below together identify the existing
+                    // reservation record that this row came from.
+                    newReserveRow.SetDynamicObjectItemValue("ReserveId", dynamicValue20);
+
+                    long dynamicValue21 = item2.GetDynamicValue<long>("Id", 0L);
+                    newReserveRow.SetDynamicObjectItemValue("ReserveEntryID", dynamicValue21);
+
+                    // 供给类型
+                    string dynamicValue22 = item2.GetDynamicValue<string>("SupplyFormID_Id", null);
+                    newReserveRow.SetDynamicObjectItemValue("RSUPPLYFORMID_Id", dynamicValue22);
+                    newSrcReserveRow.SetDynamicObjectItemValue("SRSUPPLYFORMID_Id", dynamicValue22);
+
+                    // 供给单号
+                    string dynamicValue23 = item2.GetDynamicValue<string>("SupplyBillNO", null);
+                    newReserveRow.SetDynamicObjectItemValue("RSUPPLYBILLNO", dynamicValue23);
+                    newSrcReserveRow.SetDynamicObjectItemValue("SRSUPPLYBILLNO", dynamicValue23);
+
+                    // 预留关系单据单据内码、单据分录内码
+                    string dynamicValue24 = item2.GetDynamicValue<string>("SupplyInterID", null);
+                    newReserveRow.SetDynamicObjectItemValue("RSUPPLYINTERID", dynamicValue24);
+                    string dynamicValue25 = item2.GetDynamicValue<string>("SupplyEntryID", null);
+                    newReserveRow.SetDynamicObjectItemValue("RSUPPLYENTRYID", dynamicValue25);
+
+                    // 供给单据分录实体
+                    string dynamicValue26 = item2.GetDynamicValue<string>("SupplyEntityKey", null);
+                    newReserveRow.SetDynamicObjectItemValue("RSupplyEntityKey", dynamicValue26);
+
+                    // 供给优先级
+                    int dynamicValue27 = item2.GetDynamicValue<int>("SupplyPriority", 0);
+                    newReserveRow.SetDynamicObjectItemValue("RSupplyPriority", dynamicValue27);
+
+                    // 供给成品率
+                    decimal dynamicValue28 = item2.GetDynamicValue<decimal>("YieldRate", 0m);
+                    newReserveRow.SetDynamicObjectItemValue("RYieldRate", dynamicValue28);
+
+                    // 需求单据信息
+                    string dynamicValue29 = item.GetDynamicValue<string>("DemandEntryID", null);
+                    newReserveRow.SetDynamicObjectItemValue("DemandEntryID", dynamicValue29);
+                    string dynamicValue30 = item.GetDynamicValue<string>("DemandFormID_Id", null);
+                    newReserveRow.SetDynamicObjectItemValue("DemandFormID_Id", dynamicValue30);
+                    string dynamicValue31 = item.GetDynamicValue<string>("DemandInterID", null);
+                    newReserveRow.SetDynamicObjectItemValue("DemandInterID", dynamicValue31);
+
+                    // 供给需求唯一匹配键
+                    string dynamicValue32 = dynamicValue22 + "&" + dynamicValue24 + "&" + dynamicValue25;
+                    newReserveRow.SetDynamicObjectItemValue("RSupplyMatchKey", dynamicValue32);
+                }
+            }
+            // 加载引用类型属性
+            DBServiceHelper.LoadReferenceObject(this.View.Context, reserveDatas.ToArray<DynamicObject>(), this.reserveEntity.DynamicObjectType, false);
+            base.View.UpdateView("FReserveEntity");
+        }
+
+        /// <summary>
+        /// 根据需求来源单据，需求来源单据明细合并预留数据
+        /// 任何一个预留需求，必须找到需求对应的生产订单
+        /// </summary>
+        private void SumReserveDatas()
+        {
+            DynamicObjectCollection reserveDatas = this.View.Model.GetEntityDataObject(this.reserveEntity);
+
+            // 先根据需求编号排序，以免产生乱序
+            IEnumerable<DynamicObject> newReserveDatas = reserveDatas.OrderBy((DynamicObject o) => o.GetDynamicValue<string>("DemandBillNO", null));
+
+            // 按需求分组，供给预留匹配：需求单据类型+单据内码+单据分录内码+投料KEY 一样时，需要汇总预留数量，实际是预留投料对物料需求分录
+            var supplyGroup = newReserveDatas.GroupBy((DynamicObject g) =>
+                g.GetDynamicValue<string>("DemandFormID_Id", null) + "&" + g.GetDynamicValue<string>("DemandInterID", null) + "&"
+                    + g.GetDynamicValue<string>("DemandEntryID", null) + "&" + g.GetDynamicValue<string>("RSupplyMatchKey", null))
+                .ToDictionary(d => d.Key);
+
+            // Clearing is safe here only because ToDictionary has already run every group into
+            // memory; with a lazy GroupBy the loop below would read from the emptied collection
+            // and nothing would be added back.
+            reserveDatas.Clear();
+            foreach (var item in supplyGroup)
+            {
+                // A group with one row is re-added as it is, with no sum written back.
+                if (item.Value.Count() == 1)
+                {
+                    reserveDatas.Add(item.Value.FirstOrDefault());
+                    continue;
+                }
+                // 求和后更新
+                decimal sumReserveQty = 0;
+                decimal sumBaseReserveQty = 0;
+                foreach (DynamicObject d in item.Value)
+                {
+                    sumReserveQty += d.GetDynamicValue<decimal>("NBASERSUPPLYQTY", 0);
+                    sumBaseReserveQty += d.GetDynamicValue<decimal>("BASERSUPPLYQTY", 0);
+                }
+                // The merged total is written onto the first row of the group, and only that row
+                // is re-added, so the other rows of the group leave the grid. For example, two
+                // rows with 20 and 30 become one row holding 50 in both quantity fields.
+                item.Value.FirstOrDefault().SetDynamicObjectItemValue("NBASERSUPPLYQTY", sumReserveQty);
+                item.Value.FirstOrDefault().SetDynamicObjectItemValue("BASERSUPPLYQTY", sumBaseReserveQty);
+                reserveDatas.Add(item.Value.FirstOrDefault());
+            }
+            // References are reloaded so the merged rows show the display values of their linked
+            // objects before the grid is refreshed.
+            DBServiceHelper.LoadReferenceObject(this.View.Context, reserveDatas.ToArray(), this.reserveEntity.DynamicObjectType, false);
+            base.View.UpdateView("FReserveEntity");
+        }
+
+        /// <summary>
+        /// 计算预留产生的投料领料量
+        /// </summary>
+        private void CalPPBOMAllocateQty()
+        {
+            DynamicObjectCollection reserveDatas = this.View.Model.GetEntityDataObject(this.reserveEntity);
+            // Only demands from production material lists take part. Each group is keyed by
+            // interior id and entry id, the same form as the key built for each material line
+            // below.
+            Dictionary<string, IGrouping<string, DynamicObject>> reserveInfoList = reserveDatas.Where(w => w.GetDynamicValue<string>("DemandFormID_Id", null) == "PRD_PPBOM")
+                .GroupBy(g => g.GetDynamicValue<string>("DemandInterID", null) + "&" + g.GetDynamicValue<string>("DemandEntryID", null)).ToDictionary(d => d.Key);
+
+            // 需要换算主辅单位转换的分录
+            List<DynamicObject> needConvertList = ppbomDatas.Where(w => w.GetDynamicValue<long>("PUnitID_Id", 0) != w.GetDynamicValue<long>("BaseUnitID_Id", 0)).ToList();
+            //  投料实体行和计量单位换算率的对应(key:投料实体Id,value:转换率对象)
+            Dictionary<long, IxbeNo.Core.BD.UnitConvert> unitRates = MoReserveServiceHelper.GetPPUnitConvertRateList(base.Context, needConvertList, false);
+            foreach (DynamicObject ppbomData in ppbomDatas)
+            {
+                string pPBOMID = ppbomData.GetDynamicValue<string>("PPBOMID", null);
+                string pk = ppbomData.GetDynamicValue<string>("PPBOMENTRYID", null);
+                string key = pPBOMID + "&" + pk;
+                IGrouping<string, DynamicObject> group;
+                // Material lines with no matching reservation are skipped, so their allocation
+                // fields keep whatever they held before.
+                if (reserveInfoList.TryGetValue(key, out group))
+                {
+                    // 计算投料的分配数量
+                    decimal sumPPBOMQty = group.Sum(s => s.GetDynamicValue<decimal>("NBASERSUPPLYQTY", 0) - s.GetDynamicValue<decimal>("BASERSUPPLYQTY", 0));
+                    //进行主辅单位换算
+                    decimal PAllocateQty = 0;
+                    IxbeNo.Core.BD.UnitConvert unitRate;
+                    // Rates are keyed by the material entry id, so the entry id text must parse as
+                    // a number. A missing entry id converts to 0.
+                    if (unitRates.TryGetValue(Convert.ToInt64(pk), out unitRate))
+                    {
+                        PAllocateQty = unitRate.ConvertQty(sumPPBOMQty, string.Empty);
+                    }
+                    else
+                    {
+                        PAllocateQty = sumPPBOMQty;
+                    }
+
+                    // The base-unit sum and the issue-unit quantity are stored side by side. They
+                    // are equal when no rate exists for the line.
+                    ppbomData.SetDynamicObjectItemValue("PBASEAllocateSumQty", sumPPBOMQty);
+                    ppbomData.SetDynamicObjectItemValue("PAllocateSumQty", PAllocateQty);
+                }
+            }
+            base.View.UpdateView("FPPBOMEntity");
+        }
+    }
+}
