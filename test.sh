@@ -1,0 +1,20 @@
+#!/usr/bin/env bash
+# Builds the solution and runs the tests under Mono with the xunit console runner;
+# ends with the runner's totals as the line "N passed, N failed".
+cd "$(dirname "$0")"
+dotnet build Enterprise.sln -nologo -v q -m -clp:ErrorsOnly || { echo "0 passed, 1 failed"; exit 1; }
+PKGS=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
+RUNNER="$PKGS/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe"
+export MONO_IOMAP=all
+LOG=$(mktemp)
+mono "$RUNNER" tests/Enterprise.Tests/bin/Debug/net48/Enterprise.Tests.dll -noshadow -parallel none 2>&1 | tee "$LOG"
+SUMMARY=$(grep -E "Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+" "$LOG" | tail -1)
+TOTAL=$(echo "$SUMMARY" | sed -E 's/.*Total: ([0-9]+).*/\1/')
+ERRORS=$(echo "$SUMMARY" | sed -E 's/.*Errors: ([0-9]+).*/\1/')
+FAILED=$(echo "$SUMMARY" | sed -E 's/.*Failed: ([0-9]+).*/\1/')
+SKIPPED=$(echo "$SUMMARY" | sed -E 's/.*Skipped: ([0-9]+).*/\1/')
+rm -f "$LOG"
+if [ -z "$SUMMARY" ]; then echo "0 passed, 1 failed"; exit 1; fi
+FAILED=$((FAILED + ERRORS))
+echo "$((TOTAL - FAILED - SKIPPED)) passed, $FAILED failed"
+[ "$FAILED" -eq 0 ] && [ "$TOTAL" -gt 0 ]
