@@ -1,6 +1,6 @@
 namespace Kingdee.BOS.Apm
 {
-    public class DispatcherRequestContext : IDispatcherContext
+    public partial class DispatcherRequestContext : IDispatcherContext
     {
         /// <summary>
         /// Carried by reference into DispatcherPerformanceRequest.Request when the context is

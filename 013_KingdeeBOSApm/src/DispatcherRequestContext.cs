@@ -7,30 +7,12 @@ namespace Kingdee.BOS.Apm
     /// is null.
     /// </summary>
     [Serializable()]
-    public class DispatcherRequestContext : IDispatcherContext, ICloneable
+    public partial class DispatcherRequestContext : IDispatcherContext, ICloneable
     {
-        public IDbInfo DbInfo
-        {
-            get; set;
-        }
-
-        public string MonitorId
-        {
-            get;
-            set;
-        }
-        public MonitorType MonitorType
-        {
-            get
-            {
-                return MonitorType.PerformanceRequest;
-            }
-        }
         public DispatcherRequestContext(IDbInfo dbInfo)
         {
             this.DbInfo = dbInfo;
         }
-        public PerformanceRequest Request { get; set; }
 
         public object Clone()
         {

@@ -4,7 +4,7 @@ namespace Kingdee.BOS.Apm
     /// Context for one intercepted call. The interceptor proxies write LogType and Data into
     /// MonitorData before execution.
     /// </summary>
-    public class DispatcherSegmentContext : IDispatcherContext
+    public partial class DispatcherSegmentContext : IDispatcherContext
     {
         public MonitorType MonitorType
         {

@@ -7,27 +7,8 @@ namespace Kingdee.BOS.Apm
     /// do not reach the original; MonitorData must not be null.
     /// </summary>
     [Serializable()]
-    public class DispatcherSegmentContext : IDispatcherContext, ICloneable
+    public partial class DispatcherSegmentContext : IDispatcherContext, ICloneable
     {
-        public IDbInfo DbInfo
-        {
-            get; set;
-        }
-
-        public string MonitorId
-        {
-            get;
-            set;
-        }
-        public MonitorType MonitorType
-        {
-            get
-            {
-                return MonitorType.AppPerformance;
-            }
-        }
-        public PerformanceTraceData MonitorData { get; set; }
-
         public object Clone()
         {
             DispatcherSegmentContext clone = (DispatcherSegmentContext)this.MemberwiseClone();

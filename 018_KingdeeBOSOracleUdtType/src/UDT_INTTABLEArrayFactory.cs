@@ -2,7 +2,7 @@ using Oracle.DataAccess.Types;
 
 namespace Kingdee.BOS.OracleUdtType
 {
-    [OracleCustomTypeMapping("UDT_NVARCHARTABLE")]
+    [OracleCustomTypeMapping("UDT_INTTABLE")]
     public class UDT_INTTABLEArrayFactory : IOracleArrayTypeFactory
     {
         #region IOracleArrayTypeFactory 成员

@@ -2,7 +2,7 @@ using Oracle.DataAccess.Types;
 
 namespace Kingdee.BOS.OracleUdtType
 {
-    [OracleCustomTypeMapping("UDT_INTTABLE")]
+    [OracleCustomTypeMapping("UDT_NVARCHARTABLE")]
     public class UDT_NVARCHARTABLEArrayFactory : IOracleArrayTypeFactory
     {
         #region IOracleArrayTypeFactory 成员

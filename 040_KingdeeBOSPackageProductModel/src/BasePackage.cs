@@ -27,6 +27,17 @@ namespace Kingdee.BOS.Package.ProductModel
 
         public abstract IEnumerable<IComponentItem> GetAllComponentItem();
 
+        /// <summary>
+        /// 预处理：包内每个组件都按更新处理
+        /// </summary>
+        public virtual IEnumerable<PreSaveResult> PreSave()
+        {
+            foreach (IComponentItem item in GetAllComponentItem())
+            {
+                yield return new PreSaveResult(item, PreSaveType.Update);
+            }
+        }
+
         #endregion
 
 

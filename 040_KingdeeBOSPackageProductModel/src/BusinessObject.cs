@@ -56,5 +56,13 @@ namespace Kingdee.BOS.Package.ProductModel
         {
             return string.Compare(ComponentPath, (obj as BusinessObject).ComponentPath);
         }
+
+        /// <summary>
+        /// 预处理：按更新处理
+        /// </summary>
+        public virtual PreSaveResult PreSave()
+        {
+            return new PreSaveResult(this, PreSaveType.Update);
+        }
     }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
 using System.IO;
-using Kingdee.BOS.Util;
 using System.Xml;
 using System.Runtime.Serialization;
 

@@ -153,7 +153,7 @@ namespace Kingdee.BOS.Package.ProductModel
                 if (XmlDocFile == null || !string.IsNullOrWhiteSpace(XmlDocFile))
                 {
                     yield return
-                        new ResourceItem(ResourceType.XML,
+                        new ResourceItem(ResourceType.XmlHelpDoc,
                             Path.Combine(OutputPath, XmlDocFile ?? (Path.GetFileNameWithoutExtension(OutputAssemblyFile) + ".xml")));
                 }
                 // Extra outputs are yielded as configured, without OutputPath prefixed.

@@ -109,6 +109,14 @@ namespace Kingdee.BOS.Package.ProductModel
 
         protected abstract IEnumerable<ResourceItem> GetAllResourceItemsInternal();
 
+        /// <summary>
+        /// 预处理：按更新处理
+        /// </summary>
+        public virtual PreSaveResult PreSave()
+        {
+            return new PreSaveResult(this, PreSaveType.Update);
+        }
+
         #region IResourceEnumerable 成员
 
         /// <summary>

@@ -34,18 +34,6 @@ namespace Kingdee.BOS.Package.ProductModel
     }
 }
 
-namespace Kingdee.BOS.Resource
-{
-    /// <summary>
-    /// Subsystem type.
-    /// </summary>
-    internal enum SubSystemType
-    {
-        /// <summary>Base Operaton System</summary>
-        BOS = 0,
-    }
-}
-
 namespace Kingdee.BOS.Package.ProductModel
 {
     /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Kingdee.BOS.Util;
 
 namespace Kingdee.BOS.Package.ProductModel
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 using System.Xml;
-using Kingdee.BOS.Util;
 
 namespace Kingdee.BOS.Package.ProductModel
 {

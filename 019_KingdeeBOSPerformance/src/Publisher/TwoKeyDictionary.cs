@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Kingdee.BOS.Performance.Publisher
 {
@@ -61,12 +62,7 @@ namespace Kingdee.BOS.Performance.Publisher
                     Tuple<TKey2, int> tuple = this.key1Values[key1];
                     this.key1Values.Remove(key1);
                     this.key2Values.Remove(key2);
-                    // RemoveAt shifts every later value down by one, but the indexes stored in
-                    // both maps are not adjusted. After removing from the middle, later keys
-                    // resolve to the wrong value or go out of range. For example, with values at
-                    // 0, 1 and 2, removing index 0 leaves the key that stored 2 pointing past the
-                    // end.
-                    this.values.RemoveAt(tuple.Item2);
+                    this.RemoveAtIndex(tuple.Item2);
                     result = true;
                 }
             }
@@ -90,7 +86,7 @@ namespace Kingdee.BOS.Performance.Publisher
                 {
                     this.key1Values.Remove(key1);
                     this.key2Values.Remove(tuple.Item1);
-                    this.values.RemoveAt(tuple.Item2);
+                    this.RemoveAtIndex(tuple.Item2);
                     result = true;
                 }
             }
@@ -114,12 +110,24 @@ namespace Kingdee.BOS.Performance.Publisher
                 {
                     this.key2Values.Remove(key2);
                     this.key1Values.Remove(tuple.Item1);
-                    this.values.RemoveAt(tuple.Item2);
+                    this.RemoveAtIndex(tuple.Item2);
                     result = true;
                 }
             }
 
             return result;
+        }
+
+        /// <summary>
+        /// Removes the value at index and shifts the stored indexes of the later values down by one.
+        /// </summary>
+        private void RemoveAtIndex(int index)
+        {
+            this.values.RemoveAt(index);
+            foreach (var pair in this.key1Values.Where(p => p.Value.Item2 > index).ToList())
+                this.key1Values[pair.Key] = new Tuple<TKey2, int>(pair.Value.Item1, pair.Value.Item2 - 1);
+            foreach (var pair in this.key2Values.Where(p => p.Value.Item2 > index).ToList())
+                this.key2Values[pair.Key] = new Tuple<TKey1, int>(pair.Value.Item1, pair.Value.Item2 - 1);
         }
 
         /// <summary>
@@ -139,8 +147,7 @@ namespace Kingdee.BOS.Performance.Publisher
                 {
                     if (!this.key1Values.ContainsKey(key1) && !this.key2Values.ContainsKey(key2))
                     {
-                        // The new value's index equals the count taken before the add. This holds
-                        // only while no removal has shifted earlier entries.
+                        // The new value's index equals the count taken before the add.
                         int index = this.values.Count;
                         this.values.Add(value);
                         this.key1Values.Add(key1, new Tuple<TKey2, int>(key2, index));
