@@ -69,6 +69,12 @@ namespace Kingdee.BOS.Collections.ObjectModel
             }
             itemParents.Remove(item);
             itemParents.Add(item, new ParentBox(this._parent));
+            IObjectWithParent withParent = item as IObjectWithParent;
+            if (withParent != null)
+            {
+                withParent.Parent = this._parent;
+                return;
+            }
             DataEntityBase entity = item as DataEntityBase;
             if (entity != null && this._parent != null)
             {

@@ -13,7 +13,7 @@ namespace Kingdee.BOS.Orm.DataEntity
     }
 
     /// <summary>A value kept per language (LCID).</summary>
-    public interface ILocaleValue
+    public interface ILocaleValue : IEnumerable<KeyValuePair<int, string>>
     {
         string this[int localeId] { get; set; }
         int Count { get; }

@@ -59,6 +59,12 @@ namespace Kingdee.BOS.Orm.DataEntity
 
         private void SetParent(T item, object parent)
         {
+            IObjectWithParent withParent = item as IObjectWithParent;
+            if (withParent != null)
+            {
+                withParent.Parent = parent;
+                return;
+            }
             DataEntityBase entity = item as DataEntityBase;
             if (entity != null)
             {

@@ -33,9 +33,8 @@ namespace Kingdee.BOS.Orm.Metadata.DataEntity
     /// dataEntityType).
     /// </summary>
     [Serializable]
-    public class DynamicObjectType : IDataEntityType, IDeserializationCallback, System.Reflection.ICustomAttributeProvider
+    public class DynamicObjectType : DynamicMetadata, IDataEntityType, IDeserializationCallback, System.Reflection.ICustomAttributeProvider
     {
-        private string _name;
         private readonly DynamicObjectType _baseType;
         private readonly Type _clrType;
         private readonly DataEntityTypeFlag _flag;
@@ -44,16 +43,12 @@ namespace Kingdee.BOS.Orm.Metadata.DataEntity
         private DynamicSimpleProperty _primaryKey;
 
         public DynamicObjectType(string name, DynamicObjectType baseType = null, Type dataEntityType = null, DataEntityTypeFlag flag = DataEntityTypeFlag.Class, params object[] customAttributes)
+            : base(name)
         {
-            if (string.IsNullOrEmpty(name))
-            {
-                throw new ArgumentNullException("name");
-            }
             if (dataEntityType != null && !typeof(DynamicObject).IsAssignableFrom(dataEntityType))
             {
                 throw new ArgumentException("dataEntityType must derive from DynamicObject.", "dataEntityType");
             }
-            this._name = name;
             this._baseType = baseType;
             this._clrType = dataEntityType ?? (baseType != null ? baseType._clrType : null) ?? typeof(DynamicObject);
             this._flag = flag;
@@ -69,8 +64,6 @@ namespace Kingdee.BOS.Orm.Metadata.DataEntity
                 this.SchemaType = baseType.SchemaType;
             }
         }
-
-        public string Name { get { return this._name; } }
 
         /// <summary>Name of the type this one extends (empty when none).</summary>
         public string ExtendName
@@ -146,7 +139,7 @@ namespace Kingdee.BOS.Orm.Metadata.DataEntity
         {
             if (this._properties.ContainsKey(property.Name) && string.Equals(this._properties[property.Name].Name, property.Name, StringComparison.Ordinal))
             {
-                throw new ArgumentException(string.Format("The type {0} already has a property {1}.", this._name, property.Name));
+                throw new ArgumentException(string.Format("The type {0} already has a property {1}.", this.Name, property.Name));
             }
             if (property.ReflectedType == null)
             {
@@ -215,7 +208,7 @@ namespace Kingdee.BOS.Orm.Metadata.DataEntity
         {
             if (this._flag == DataEntityTypeFlag.Abstract || this._flag == DataEntityTypeFlag.Interface)
             {
-                throw new InvalidOperationException(string.Format("The type {0} is abstract; no instance can be made.", this._name));
+                throw new InvalidOperationException(string.Format("The type {0} is abstract; no instance can be made.", this.Name));
             }
             if (this._clrType == typeof(DynamicObject))
             {
@@ -314,7 +307,7 @@ namespace Kingdee.BOS.Orm.Metadata.DataEntity
 
         public override string ToString()
         {
-            return this._name;
+            return this.Name;
         }
     }
 

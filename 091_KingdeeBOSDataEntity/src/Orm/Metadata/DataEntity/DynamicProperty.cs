@@ -14,9 +14,8 @@ namespace Kingdee.BOS.Orm.Metadata.DataEntity
     /// mark the property dirty and tell listeners; the Fast forms only read and write the slot.
     /// </summary>
     [Serializable]
-    public abstract class DynamicProperty : IDataEntityProperty, System.Reflection.ICustomAttributeProvider
+    public abstract class DynamicProperty : DynamicMetadata, IDataEntityProperty, System.Reflection.ICustomAttributeProvider
     {
-        private readonly string _name;
         private readonly Type _propertyType;
         private readonly object _defaultValue;
         private readonly bool _isReadOnly;
@@ -30,19 +29,13 @@ namespace Kingdee.BOS.Orm.Metadata.DataEntity
         private bool _handlersBuilt;
 
         protected DynamicProperty(string name, Type propertyType, object defaultValue, bool isReadonly, object[] attributes)
+            : base(name)
         {
-            if (string.IsNullOrEmpty(name))
-            {
-                throw new ArgumentNullException("name");
-            }
-            this._name = name;
             this._propertyType = propertyType ?? typeof(object);
             this._defaultValue = defaultValue;
             this._isReadOnly = isReadonly;
             this._attributes = (attributes ?? new object[0]).Where(a => a != null).ToArray();
         }
-
-        public string Name { get { return this._name; } }
 
         /// <summary>Column name: the Alias of the property's attribute, else the name.</summary>
         public virtual string Alias
@@ -57,7 +50,7 @@ namespace Kingdee.BOS.Orm.Metadata.DataEntity
                         return alias;
                     }
                 }
-                return this._name;
+                return this.Name;
             }
         }
 
@@ -200,7 +193,7 @@ namespace Kingdee.BOS.Orm.Metadata.DataEntity
 
         public override string ToString()
         {
-            return this._name;
+            return this.Name;
         }
     }
 

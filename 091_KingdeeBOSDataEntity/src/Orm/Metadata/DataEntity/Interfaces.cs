@@ -11,6 +11,27 @@ namespace Kingdee.BOS.Orm.Metadata.DataEntity
         string Name { get; }
     }
 
+    /// <summary>Base of the dynamic metadata (types and properties): something with a name.</summary>
+    [Serializable]
+    public abstract class DynamicMetadata : IMetadata
+    {
+        private readonly string _name;
+
+        protected DynamicMetadata(string name)
+        {
+            if (string.IsNullOrEmpty(name))
+            {
+                throw new ArgumentNullException("name");
+            }
+            this._name = name;
+        }
+
+        public string Name
+        {
+            get { return this._name; }
+        }
+    }
+
     /// <summary>
     /// Kinds of data-entity types. Class (= None, the default) is a type whose instances are created;
     /// NoClass a type that only describes data; Abstract/Interface types need the concrete type named
