@@ -1,5 +1,3 @@
-using Kingdee.BOS.Client;
-using Kingdee.BOS.Configuration;
 using Kingdee.BOS.Util;
 using System;
 using System.Linq;

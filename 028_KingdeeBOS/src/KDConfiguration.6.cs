@@ -1,4 +1,3 @@
-using Kingdee.BOS.Configuration;
 using System.Linq;
 
 namespace Kingdee.BOS

@@ -442,7 +442,7 @@ namespace Kingdee.BOS.BizTipsInfo
 
         public IBizTipsInfo GetBizTipsInfo(string code, KDBizTipsMsgArgs arg = null)
         {
-            return GetBizTipsInfo(code, null, arg);
+            return GetBizTipsInfo(code, (IBizTipsInfo)null, arg);
         }
 
 

@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using Kingdee.BOS.BusinessEntity.BusinessFlow;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Util;

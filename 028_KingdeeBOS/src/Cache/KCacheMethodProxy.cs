@@ -1,4 +1,3 @@
-using Kingdee.BOS.App;
 
 namespace Kingdee.BOS.Cache
 {

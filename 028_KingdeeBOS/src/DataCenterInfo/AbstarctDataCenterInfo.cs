@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data.OleDb;
 using Kingdee.BOS.Core;
-using Kingdee.BOS.Core.Util;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Util;
 using Newtonsoft.Json.Linq;

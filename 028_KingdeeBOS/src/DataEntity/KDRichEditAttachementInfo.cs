@@ -1,5 +1,4 @@
 using System;
-using Kingdee.BOS.KDModel;
 namespace Kingdee.BOS.DataEntity
 {
     /// <summary>

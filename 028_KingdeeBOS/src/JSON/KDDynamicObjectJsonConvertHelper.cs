@@ -112,6 +112,9 @@ namespace Kingdee.BOS.JSON
 
             //负责WCF Api的集合、类型、枚举值的序列化与反序列化 DynamicObjectCollection 序列化文本格式
             ComplexDynamicObjectConverters.Add(new DynamicObjectViewConverter());
+
+            // The complex set is the platform's converter set used where no converters are given.
+            KDJsonConverterHelper.InitJsonConverters(ComplexDynamicObjectConverters);
         }
 
         public static string Serialize(object obj)

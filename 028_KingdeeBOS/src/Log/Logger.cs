@@ -85,6 +85,11 @@ namespace Kingdee.BOS.Log
         /// <param name="subSystem">日志子系统</param>
         /// <param name="message">消息字符串</param>
         /// <param name="ex">异常</param>
+        public static void Error(string subSystem, string message)
+        {
+            log.Error(GetSubSystemMessage(subSystem, message));
+        }
+
         public static void Error(string subSystem, string message, Exception ex)
         {
             // Errors skip the level check and leave filtering to log4net.

@@ -133,7 +133,7 @@ namespace Kingdee.BOS.Log.MutipleDirectoryLog
         /// Each log key gets its own log4net repository named after the key, so its appender and
         /// level stay apart from the default repository and from other keys.
         /// </summary>
-        internal static ILog CreateILog(string logKey, string partFolderName, log4net.Core.Level logLevel, string file = "")
+        internal static log4net.ILog CreateILog(string logKey, string partFolderName, log4net.Core.Level logLevel, string file = "")
         {
             // log4net throws if a repository with this name already exists, so each key must be
             // created only once.
@@ -160,7 +160,7 @@ namespace Kingdee.BOS.Log.MutipleDirectoryLog
 
             // The logger is named after the key inside the key's repository and inherits the root
             // appender added above.
-            ILog iLog = LogManager.GetLogger(logKey, logKey);
+            log4net.ILog iLog = LogManager.GetLogger(logKey, logKey);
 
             return iLog;
         }
@@ -310,7 +310,7 @@ namespace Kingdee.BOS.Log.MutipleDirectoryLog
             }
         }
 
-        private ILog GetILog()
+        private log4net.ILog GetILog()
         {
             return Logger.GetILog();
         }
@@ -340,7 +340,7 @@ namespace Kingdee.BOS.Log.MutipleDirectoryLog
             log.Error(content, ex);
         }
 
-        private ILog GetILog(Context ctx)
+        private log4net.ILog GetILog(Context ctx)
         {
             return LogByHostInit.GetILog(ctx);
         }
@@ -371,9 +371,9 @@ namespace Kingdee.BOS.Log.MutipleDirectoryLog
         /// Loggers are cached by DBId. If the tenant lookup throws, or no tenant folder can be
         /// built, the default logger is cached under that key, so the lookup is not retried for it.
         /// </summary>
-        internal static ILog GetILog(Context ctx)
+        internal static log4net.ILog GetILog(Context ctx)
         {
-            ILog retILog = null;
+            log4net.ILog retILog = null;
             string logKey = LogHelper.GetlogCahceKeyByCtx(ctx);
             if (s_logsCache.TryGetValue(logKey, out retILog))
             {
@@ -406,7 +406,7 @@ namespace Kingdee.BOS.Log.MutipleDirectoryLog
             return retILog;
         }
 
-        private static ILog InitOneIlog(Context ctx, ClientMcInfo tenant)
+        private static log4net.ILog InitOneIlog(Context ctx, ClientMcInfo tenant)
         {
             try
             {
@@ -446,7 +446,7 @@ namespace Kingdee.BOS.Log.MutipleDirectoryLog
         /// removes entries, so a key keeps its first logger, even the default fallback, for the
         /// life of the process.
         /// </summary>
-        private static ILog GetOrAddILog(string logKey, string partFolderName)
+        private static log4net.ILog GetOrAddILog(string logKey, string partFolderName)
         {
             if (s_logsCache.Keys.Contains(logKey))
             {
@@ -462,7 +462,7 @@ namespace Kingdee.BOS.Log.MutipleDirectoryLog
 
                 log4net.Core.Level logLvl = GetRootLoggerLevel();
 
-                ILog curLog = DynamicCreateLogger.CreateILog(logKey, partFolderName, logLvl);
+                log4net.ILog curLog = DynamicCreateLogger.CreateILog(logKey, partFolderName, logLvl);
                 if (curLog == null)
                 {
                     Logger.Info("BAS", "GetOrAddILog curLog == null " + logKey);
@@ -482,7 +482,7 @@ namespace Kingdee.BOS.Log.MutipleDirectoryLog
         {
             log4net.Core.Level defLvl = log4net.Core.Level.Debug;
 
-            ILog iLog = Logger.GetILog();
+            log4net.ILog iLog = Logger.GetILog();
             var logWrapper = iLog as log4net.Core.LoggerWrapperImpl;
             if (logWrapper == null)
             {
@@ -546,7 +546,7 @@ namespace Kingdee.BOS.Log.MutipleDirectoryLog
             return retPartFolder;
         }
 
-        private static ConcurrentDictionary<string, ILog> s_logsCache = new ConcurrentDictionary<string, ILog>();
+        private static ConcurrentDictionary<string, log4net.ILog> s_logsCache = new ConcurrentDictionary<string, log4net.ILog>();
         private static object s_obj = new object();
     }
 
@@ -579,7 +579,7 @@ namespace Kingdee.BOS.Log.MutipleDirectoryLog
             }
         }
 
-        private ILog GetILog(Context ctx)
+        private log4net.ILog GetILog(Context ctx)
         {
             return null;
         }

@@ -1,4 +1,3 @@
-using Kingdee.BOS.BusinessEntity.EmailTemplate;
 
 namespace Kingdee.BOS.Msg
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Microsoft.Scripting.Hosting;
-using Kingdee.BOS.Core.Interface.Mobile;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using System.Collections.ObjectModel;

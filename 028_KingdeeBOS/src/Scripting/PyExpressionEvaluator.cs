@@ -8,6 +8,7 @@ using IronPython;
 using IronPython.Compiler;
 using IronPython.Compiler.Ast;
 using IronPython.Hosting;
+using IronPython.Runtime;
 using IronPython.Runtime.Binding;
 using Microsoft.Scripting;
 using Microsoft.Scripting.Hosting;
@@ -15,7 +16,6 @@ using Microsoft.Scripting.Hosting.Providers;
 using Microsoft.Scripting.Runtime;
 using Kingdee.BOS.Rpc;
 using Kingdee.BOS.Scripting.Implementations.BuiltInFunc;
-using Kingdee.BOS.SqlMonitor;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Resource;
@@ -45,12 +45,9 @@ namespace Kingdee.BOS.Scripting
         /// </summary>
         public PyExpressionEvaluator()
         {
-            // True division is set for the engine and reused for PythonOptions below, so 7/2 gives
-            // 3.5 and not 3 both when running formulas and when parsing them for names.
-            var engineOptions = new Dictionary<string, object>
-            {
-                {"DivisionOptions", PythonDivisionOptions.New}
-            };
+            // The Python 3 engine always divides truly, so 7/2 gives 3.5 and not 3 both when
+            // running formulas and when parsing them for names.
+            var engineOptions = new Dictionary<string, object>();
             Engine = Python.CreateEngine(engineOptions);
             LanguageContext = HostingHelpers.GetLanguageContext(Engine);
             Options = Engine.GetCompilerOptions();
@@ -226,7 +223,7 @@ namespace Kingdee.BOS.Scripting
                 CompilePythonWithNoCache(expression, SourceCodeKind.AutoDetect);
                 return null;
             }
-            catch (SyntaxErrorException ex)
+            catch (Microsoft.Scripting.SyntaxErrorException ex)
             {
                 return new KDSyntaxErrorException("PyExpressionEvaluator.CheckGrammer()", ex.Message, ex);
             }

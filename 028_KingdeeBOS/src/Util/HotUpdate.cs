@@ -1,4 +1,3 @@
-using Kingdee.BOS.App.Core;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

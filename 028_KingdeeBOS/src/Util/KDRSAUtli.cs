@@ -1,4 +1,3 @@
-using Kingdee.BOS.Util.Properties;
 using System;
 using System.IO;
 using System.Reflection;

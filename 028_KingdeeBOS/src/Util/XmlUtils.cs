@@ -6,8 +6,6 @@ using Kingdee.BOS;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.JSON;
-using Kingdee.BOS.DataEntity.Metadata;
-using Kingdee.BOS.EntityLoader;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 

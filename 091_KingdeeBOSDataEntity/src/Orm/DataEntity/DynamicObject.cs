@@ -23,6 +23,9 @@ namespace Kingdee.BOS.Orm.DataEntity
         [NonSerialized]
         private int _initializing;
 
+        /// <summary>An empty object of an empty type, a placeholder where an object is needed before data arrive.</summary>
+        public static readonly DynamicObject None = new DynamicObject(new DynamicObjectType("None"));
+
         public DynamicObject(DynamicObjectType dt)
         {
             if (dt == null)
@@ -101,6 +104,25 @@ namespace Kingdee.BOS.Orm.DataEntity
                 throw new ArgumentException(string.Format("The type {0} has no property {1}.", this._dt.Name, propertyName), "propertyName");
             }
             return p;
+        }
+
+        /// <summary>The value of the named property; false (and null) when the type has no such property.</summary>
+        public bool TryGetValue(string propertyName, out object value)
+        {
+            DynamicProperty p;
+            if (propertyName == null || !this._dt.Properties.TryGetValue(propertyName, out p))
+            {
+                value = null;
+                return false;
+            }
+            value = p.GetValue(this);
+            return true;
+        }
+
+        /// <summary>The value of the type's primary key (see OrmUtils.GetPrimaryKeyValue).</summary>
+        public object GetPrimaryKeyValue(bool throwOnError = true)
+        {
+            return OrmUtils.GetPrimaryKeyValue(this, throwOnError);
         }
 
         /// <summary>True when the type has a property of that name.</summary>

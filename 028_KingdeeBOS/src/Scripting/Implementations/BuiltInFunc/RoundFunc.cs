@@ -77,19 +77,19 @@ namespace Kingdee.BOS.Scripting.Implementations.BuiltInFunc
                     double number = Convert.ToDouble(args[0]);
                     if (args.Length == 1)
                     {
-                        result = Builtin.round(number);
+                        result = Round(number);
                         return true;
                     }
                     else if (args.Length == 2)
                     {
                         if (args[1] is int)
                         {
-                            result = Builtin.round(number, (int)args[1]);
+                            result = Round(number, (int)args[1]);
                             return true;
                         }
                         else 
                         {
-                            result = Builtin.round(number, ImplicitToBigInteger(args[1]));
+                            result = Round(number, ImplicitToBigInteger(args[1]));
                             return true;
                         }
                     }
@@ -155,6 +155,37 @@ namespace Kingdee.BOS.Scripting.Implementations.BuiltInFunc
         private static decimal Round(decimal number, int ndigits)
         {
             return Math.Round(number, ndigits, MidpointRounding.AwayFromZero);
+        }
+
+        // Floats round half away from zero too, as the builtin round of the Python 2 engine did
+        // (the Python 3 engine's builtin rounds half to even and needs a code context).
+        private static double Round(double number)
+        {
+            return Math.Round(number, 0, MidpointRounding.AwayFromZero);
+        }
+
+        private static double Round(double number, int ndigits)
+        {
+            if (ndigits >= 0 && ndigits <= 15)
+            {
+                return Math.Round(number, ndigits, MidpointRounding.AwayFromZero);
+            }
+            if (ndigits > 15)
+            {
+                return number;
+            }
+            double scale = Math.Pow(10, -ndigits);
+            return Math.Round(number / scale, 0, MidpointRounding.AwayFromZero) * scale;
+        }
+
+        private static double Round(double number, BigInteger bigInt)
+        {
+            int ndigits;
+            if (bigInt.AsInt32(out ndigits))
+            {
+                return Round(number, ndigits);
+            }
+            return bigInt > 0 ? number : 0.0;
         }
 
         private static decimal Round(decimal number, BigInteger bigInt)

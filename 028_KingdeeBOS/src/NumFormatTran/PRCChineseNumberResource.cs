@@ -1,6 +1,6 @@
 using System;
 
-namespace Kingdee.BOS.NotePrinting.Ctrl.Formatter
+namespace Kingdee.BOS.NumFormatTran
 {
 	/// <summary>
 	/// <P> 中文数字小写,<br>

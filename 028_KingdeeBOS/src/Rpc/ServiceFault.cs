@@ -1,4 +1,4 @@
-namespace Kingdee.BOS.Contracts
+namespace Kingdee.BOS.Rpc
 {
     /// <summary>
     /// Name and Namespace fix the wire contract the callers' proxies expect; changing either string

@@ -1,0 +1,31 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace Kingdee.BOS.Authentication
+{
+    /// <summary>
+    /// 登录请求参数
+    /// </summary>
+    [Serializable]
+    [DataContract]
+    public class LoginInfo : LoginInfoBase
+    {
+        /// <summary>
+        /// 第三方应用ID
+        /// </summary>
+        [DataMember]
+        public string AppId { get; set; }
+
+        /// <summary>
+        /// 签名
+        /// </summary>
+        [DataMember]
+        public string SignedData { get; set; }
+
+        /// <summary>
+        /// 时间戳（秒）
+        /// </summary>
+        [DataMember]
+        public long Timestamp { get; set; }
+    }
+}

@@ -1,0 +1,33 @@
+namespace Kingdee.BOS
+{
+    /// <summary>
+    /// 舍入方式。0、1与MidpointRounding相同；2、3与单位精度设置中保存的舍入类型相同
+    /// </summary>
+    public enum RoundMode
+    {
+        /// <summary>
+        /// 四舍六入五成双
+        /// </summary>
+        ToEven = 0,
+
+        /// <summary>
+        /// 四舍五入
+        /// </summary>
+        AwayFromZero = 1,
+
+        /// <summary>
+        /// 四舍五入（同AwayFromZero）
+        /// </summary>
+        MidpointRounding = AwayFromZero,
+
+        /// <summary>
+        /// 进位
+        /// </summary>
+        Carry = 2,
+
+        /// <summary>
+        /// 舍位
+        /// </summary>
+        Cut = 3
+    }
+}

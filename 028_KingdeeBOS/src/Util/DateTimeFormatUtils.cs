@@ -1,0 +1,20 @@
+using System;
+
+namespace Kingdee.BOS.Util
+{
+    /// <summary>
+    /// 时间格式工具
+    /// </summary>
+    public static class DateTimeFormatUtils
+    {
+        private static readonly DateTime UnixEpoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+
+        /// <summary>
+        /// 当前时间距1970-01-01 00:00:00 UTC的毫秒数
+        /// </summary>
+        public static long CurrentTimeMillis()
+        {
+            return (long)(DateTime.UtcNow - UnixEpoch).TotalMilliseconds;
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using System;
+using System.Web;
+
+namespace Kingdee.BOS.Util
+{
+    /// <summary>
+    /// HTTP请求工具
+    /// </summary>
+    public static class RequestUtils
+    {
+        /// <summary>
+        /// 是否HTTPS请求（含前置代理以X-Forwarded-Proto告知的HTTPS）
+        /// </summary>
+        public static bool IsSecureRequest(HttpRequest req)
+        {
+            if (req == null)
+            {
+                return false;
+            }
+            if (req.IsSecureConnection)
+            {
+                return true;
+            }
+            string proto = req.Headers["X-Forwarded-Proto"];
+            return string.Equals(proto, "https", StringComparison.OrdinalIgnoreCase);
+        }
+    }
+}

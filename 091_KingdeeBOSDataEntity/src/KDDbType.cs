@@ -1,0 +1,44 @@
+namespace Kingdee.BOS
+{
+    /// <summary>
+    /// The platform's parameter types: the System.Data.DbType values under the same names and numbers, then the
+    /// table-valued types that carry a list of ids or strings as one parameter.
+    /// </summary>
+    public enum KDDbType
+    {
+        AnsiString = 0,
+        Binary = 1,
+        Byte = 2,
+        Boolean = 3,
+        Currency = 4,
+        Date = 5,
+        DateTime = 6,
+        Decimal = 7,
+        Double = 8,
+        Guid = 9,
+        Int16 = 10,
+        Int32 = 11,
+        Int64 = 12,
+        Object = 13,
+        SByte = 14,
+        Single = 15,
+        String = 16,
+        Time = 17,
+        UInt16 = 18,
+        UInt32 = 19,
+        UInt64 = 20,
+        VarNumeric = 21,
+        AnsiStringFixedLength = 22,
+        StringFixedLength = 23,
+        Xml = 25,
+        DateTime2 = 26,
+        DateTimeOffset = 27,
+        udt_inttable = 161,
+        udt_varchartable = 162,
+        udt_nvarchartable = 163,
+        Int64Array = 164,
+        Int32Array = 165,
+        StringArray = 166,
+        Udt = 167,
+    }
+}
