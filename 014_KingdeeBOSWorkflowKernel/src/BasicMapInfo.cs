@@ -24,7 +24,7 @@ namespace Kingdee.BOS.Workflow.Kernel
     /// <summary>
     /// 定义了当前的迁移规则
     /// </summary>
-    Expression Rule { get; }
+    Scripting.Expression Rule { get; }
 
     /// <summary>
     /// 自定义条件行

@@ -65,12 +65,12 @@ namespace Kingdee.BOS.Workflow.Kernel
     /// <summary>
     /// 状态的前置条件
     /// </summary>
-    Expression PreCondtion { get; }
+    Scripting.Expression PreCondtion { get; }
 
     /// <summary>
     /// 状态后置行为
     /// </summary>
-    Expression PostCondtion { get; }
+    Scripting.Expression PostCondtion { get; }
 
     /// <summary>
     /// 前驱状态集合

@@ -148,7 +148,7 @@ namespace Kingdee.BOS.Workflow.Kernel
     /// <summary>
     /// 执行表达式，并获取。
     /// </summary>
-    public bool EvaluateToBool(Expression exp)
+    public bool EvaluateToBool(Scripting.Expression exp)
     {
       return ExpressionEvaluator.EvaluateToBool(exp, this._expressionContext);
     }
@@ -156,7 +156,7 @@ namespace Kingdee.BOS.Workflow.Kernel
     /// <summary>
     /// 执行表达式前，需要追加执行环境
     /// </summary>
-    public bool EvaluateToBool(Expression exp, ExpressionContext expressionContext)
+    public bool EvaluateToBool(Scripting.Expression exp, ExpressionContext expressionContext)
     {
       // The caller's context is rebound to this state's members; variables it already holds win
       // over the extension variables of the same name.
@@ -175,7 +175,7 @@ namespace Kingdee.BOS.Workflow.Kernel
     /// <summary>
     /// 执行表达式
     /// </summary>
-    public object ExecuteScript(Expression exp)
+    public object ExecuteScript(Scripting.Expression exp)
     {
       return ExpressionEvaluator.Execute(exp, this._expressionContext);
     }

@@ -95,7 +95,7 @@ namespace Kingdee.BOS.Install.Core
             // Bare line feeds become CR LF, so "a\nb" is shown as "a\r\nb" on two lines.
             StringBuilder sb = new StringBuilder((string.IsNullOrWhiteSpace(pkgDef.Description) ? "" : pkgDef.Description.Replace("\n", "\r\n")));
             // Issue notes are added only for patch packages that loaded as composite packages.
-            if (pkgDef.PackageCategory == PackageCategory.Patch && pkgDef is CompositePackage)
+            if (pkgDef.PackageCategory == PackageCategory.PatchPackage && pkgDef is CompositePackage)
             {
                 GetPathIssuesDesc(tempDir, pkgDef, sb);
             }

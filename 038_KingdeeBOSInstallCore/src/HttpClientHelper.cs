@@ -8,7 +8,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.IO;
-using Kingdee.BOS.AuthService;
 using System.Configuration;
 
 namespace Kingdee.BOS.Install.Core

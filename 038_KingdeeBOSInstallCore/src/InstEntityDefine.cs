@@ -1,7 +1,5 @@
 using Kingdee.BOS;
-using Kingdee.BOS.Install.Core.Model;
 using Kingdee.BOS.Package.ProductModel;
-using Kingdee.BOS.ServiceHelper;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Log;
-using Kingdee.BOS.ServiceFacade;
 using Kingdee.BOS.Util;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using Kingdee.BOS.Library.Util;
 using Kingdee.BOS.Util;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using Kingdee.BOS.Install.Core.Model;
 using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;

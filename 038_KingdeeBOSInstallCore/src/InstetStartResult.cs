@@ -1,4 +1,3 @@
-using Kingdee.BOS.Install.Core.Model;
 using System.Collections.Generic;
 
 namespace Kingdee.BOS.Install.Core

@@ -6,7 +6,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Threading;
 using System.Collections.Generic;
-using Kingdee.BOS.WhiteList;
 using Kingdee.BOS.JSON;
 
 namespace Kingdee.BOS.Install.Core

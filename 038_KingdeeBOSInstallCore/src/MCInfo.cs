@@ -1,4 +1,3 @@
-using Kingdee.BOS.DataStructure.SyncData;
 using System;
 
 namespace Kingdee.BOS.Install.Core

@@ -2,7 +2,6 @@ using Kingdee.BOS.JSON;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.WhiteList;
 using System;
 using System.Collections.Generic;
 

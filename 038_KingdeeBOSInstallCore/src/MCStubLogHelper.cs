@@ -1,7 +1,6 @@
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.WhiteList;
 using System;
 
 namespace Kingdee.BOS.Install.Core

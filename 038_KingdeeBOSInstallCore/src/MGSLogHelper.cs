@@ -1,6 +1,5 @@
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.WhiteList;
 using System;
 
 namespace Kingdee.BOS.Install.Core

@@ -1,4 +1,3 @@
-using Kingdee.BOS.Install.Core.Model;
 using Kingdee.BOS.Package.ProductModel;
 using Newtonsoft.Json;
 using System;

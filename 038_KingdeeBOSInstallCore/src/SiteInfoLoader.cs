@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Xml;
 using System.Xml.Serialization;
 using Microsoft.Win32;
+using Kingdee.BOS.Package.ProductModel;
 
 namespace Kingdee.BOS.Install.Core
 {

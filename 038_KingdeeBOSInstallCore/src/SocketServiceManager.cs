@@ -56,8 +56,17 @@ namespace Kingdee.BOS.Install.Core
         /// <param name="listenPort">监听的端口号</param>
         /// <param name="maxClient">最大的客户端数量</param>
         public SocketServiceManager(int listenPort, int maxClient)
-                    : this(IPAddress.Any, listenPort, maxClient)
+                    : this(GetListenAddress(), listenPort, maxClient)
         {
+        }
+
+        /// <summary>
+        /// 监听地址：配置项 InstallSocketListenAddress（如 127.0.0.1），未配置时监听所有地址
+        /// </summary>
+        private static IPAddress GetListenAddress()
+        {
+            string address = System.Configuration.ConfigurationManager.AppSettings["InstallSocketListenAddress"];
+            return string.IsNullOrWhiteSpace(address) ? IPAddress.Any : IPAddress.Parse(address);
         }
 
         /// <summary>

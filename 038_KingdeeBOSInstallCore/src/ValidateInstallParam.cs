@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.Serialization;
-using Kingdee.BOS.Install.Core.Model;
+using Kingdee.BOS.Package.ProductModel;
 
 namespace Kingdee.BOS.Install.Core
 {

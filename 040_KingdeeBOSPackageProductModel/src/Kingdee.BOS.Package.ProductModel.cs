@@ -105,7 +105,11 @@ namespace Kingdee.BOS.Package.ProductModel
         /// WriteBack and PreDataInXML are the newest values (16, 17).
         /// </summary>
         WriteBack = 16,
-        PreDataInXML = 17
+        PreDataInXML = 17,
+        Dependency = 18,
+        CompositedPackage = 19,
+        FollowPkg = 20,
+        LicModelCollection = 21
     }
 }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Kingdee.BOS.ServiceFacade.PelvaRa;
 
 namespace Kingdee.BOS.ServiceFacade.BrariRia
 {

@@ -8,11 +8,9 @@ namespace Kingdee.BOS.Workflow.Kernel.Runtime
         /// <summary>
         /// 创建节点上下文
         /// </summary>
-        public static MapStateContext CreateMapStateContext(MapContext context, CompiledMapState mapState, IMapStateInstance stateInstance)
+        public static MapStateContext CreateMapStateContext(MapContext context, CompiledMapState mapState, IMapStateInstance stateInstance, bool isPre = false)
         {
-            // This path always builds a normal context (isPre is false), never a pre-execution
-            // one.
-            var ctx = new MapStateContext(context, mapState, stateInstance, false);
+            var ctx = new MapStateContext(context, mapState, stateInstance, isPre);
             return ctx;
         }
     }

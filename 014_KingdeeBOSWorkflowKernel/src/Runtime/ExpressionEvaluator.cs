@@ -17,7 +17,7 @@ namespace Kingdee.BOS.Workflow.Kernel.Runtime
         /// The result must be a real bool. Null and any other type both throw, so a condition never
         /// defaults silently.
         /// </summary>
-        public static bool EvaluateToBool(Expression exp, ExpressionContext ctx)
+        public static bool EvaluateToBool(Scripting.Expression exp, ExpressionContext ctx)
         {
             var obj = m_expressionEvaluator.Run(exp, ctx);
             if (obj is bool)
@@ -35,7 +35,7 @@ namespace Kingdee.BOS.Workflow.Kernel.Runtime
 
 
 
-        public static object Execute(Expression exp, ExpressionContext ctx)
+        public static object Execute(Scripting.Expression exp, ExpressionContext ctx)
         {
             return m_expressionEvaluator.Run(exp, ctx);
         }

@@ -125,9 +125,9 @@ namespace Kingdee.BOS.Workflow.Kernel.Runtime
             }
 
 
-            // If any entry is left, for example one idled approval step, the map is Waiting;
+            // If any entry is left, for example one idled approval step, the map is Idled;
             // otherwise it is Completed.
-            mapInstance.Result = (mapInstance.Entries.Count > 0) ? MapResult.Waiting : MapResult.Completed;
+            mapInstance.Result = (mapInstance.Entries.Count > 0) ? MapResult.Idled : MapResult.Completed;
         }
 
         /// <summary>

@@ -55,7 +55,7 @@ namespace Kingdee.BOS.Workflow.Kernel.Runtime
     {
       IMapStateInstance instance = state.CreateInstance(); // 创建状态实例
       // Sequential ids keep new state instances in creation order when sorted by id.
-      instance.StateInstanceId = Util.SequentialObjectId.NewId(); // 使用有序ID
+      instance.StateInstanceId = Util.SequentialGuid.NewGuid().ToString(); // 使用有序ID
       // -1 marks that no action event of this state has finished yet.
       instance.LastActionEventId = -1;
       instance.MapStateId = state.MapStateId;
@@ -70,7 +70,7 @@ namespace Kingdee.BOS.Workflow.Kernel.Runtime
     public static IMapInstance CreateMapInstance(ITransitionMap map)
     {
       IMapInstance mapInstance = map.CreateInstance(); // 创建流程图实例
-      mapInstance.MapInstanceId = Util.SequentialObjectId.NewId();
+      mapInstance.MapInstanceId = Util.SequentialGuid.NewGuid().ToString();
       mapInstance.Result = MapResult.Ready;
       mapInstance.FailureItem = null;
       mapInstance.FailureMessage = null;

@@ -94,7 +94,7 @@ namespace Kingdee.BOS.Install.Core.WebApi
             // Both values must be set before the base class builds the JSON. Parameters go in as
             // serialized text, not as a nested array.
             this.SetValue("rid", this.RequestId);
-            this.SetValue("parameters", JsonConvert.SerializeObject(this.Parameters));
+            this.SetValue("parameters", Newtonsoft.Json.JsonConvert.SerializeObject(this.Parameters));
             return base.ToJsonString();
         }
         #endregion
