@@ -5,7 +5,6 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceFacade.BrariRia;
 using Kingdee.BOS.ServiceFacade.KDServiceFx;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.ServiceFacade.BrariRia.Cloud;
 using Kingdee.BOS.ServiceFacade.KDServiceFx.Infrastructure;
 
 namespace Kingdee.BOS.ServiceFacade.KDServiceFx

@@ -28,7 +28,7 @@ namespace Kingdee.BOS.ServiceFacade.KDServiceFx
         /// </summary>
         internal static HttpCookie NewSecCookie(WebContext webCtx, String name, String value)
         {
-            HttpCookie cookie = new HttpCookie("kdservice-sessionid")
+            HttpCookie cookie = new HttpCookie(name)
             {
                 Value = value
             };

@@ -16,7 +16,7 @@ namespace Kingdee.BOS.ServiceFacade.KDServiceFx
     {
         static GlobalCacheManager()
         {
-            cacheProvider = new AppObjectCache();
+            cacheProvider = new DictonaryCache();
         }
 
         private static ICacheProvider cacheProvider { get; set; }

@@ -4,21 +4,14 @@ using Kingdee.BOS.Log;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceFacade.BrariRia;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.ServiceFacade.BrariRia.ControlRisk;
 using Kingdee.BOS.Performance;
 using Kingdee.BOS.JSON;
-using Kingdee.BOS.ServiceFacade.KDServiceFx.Extractor;
 using Kingdee.BOS.ServiceFacade.KDServiceFx.Infrastructure;
 using Kingdee.BOS.ServiceFacade.KDServiceFx.Manager;
 using Kingdee.BOS.ServiceFacade.KDServiceFx.ServiceHandle;
-using Kingdee.BOS.ServiceFacade.KDServiceFx.Utils;
-using Kingdee.BOS.ServiceFacade.KDServiceFx.License;
-using Kingdee.BOS.ServiceFacade.KDServiceFx.DependencyManagement;
-using Kingdee.BOS.ServiceFacade.KDServiceFx.SerializationUtils;
 using Kingdee.BOS.ServiceFacade.KDServiceFx.ServiceHandle.ExceptionsHandler;
 using Kingdee.BOS.Cache;
-using Kingdee.BOS.Metadata;
-using Kingdee.BOS.Resource.WSData;
+using Kingdee.BOS.ServiceFacade.PelvaRa;
 
 
 namespace Kingdee.BOS.ServiceFacade.KDServiceFx

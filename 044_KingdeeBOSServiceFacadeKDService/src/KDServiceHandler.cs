@@ -1,10 +1,8 @@
 using System;
 using System.Web;
 using System.Web.SessionState;
-using Kingdee.BOS.DataEntity.OrmUtils;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.ServiceFacade.BrariRia.Async;
+using Kingdee.BOS.ServiceFacade.KDServiceFx.Batch;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Cache;
 #if NETFX_40

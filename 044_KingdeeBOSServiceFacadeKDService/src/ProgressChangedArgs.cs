@@ -1,4 +1,3 @@
-using Kingdee.BOS.ServiceFacade.Common;
 using Kingdee.BOS.ServiceFacade.BrariRia;
 using System;
 

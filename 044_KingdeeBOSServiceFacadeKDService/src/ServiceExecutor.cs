@@ -101,7 +101,7 @@ namespace Kingdee.BOS.ServiceFacade.KDServiceFx
                     string strCacheKey = string.Empty;
                     string reportId = "KD";
                     KDBizTipsMsgArgs args = new KDBizTipsMsgArgs();
-                    JSONArray jarr = KDBizTipsManager.TryDealWithException(reportId, ex, args, null, ref strCacheKey);
+                    JSONArray jarr = KDBizTipsManager.TryDealWithException(reportId, ex, args, null, out strCacheKey);
                     if (jarr != null)
                         js = jarr.ToJSONString();
                     else if (callback != null)

@@ -18,7 +18,7 @@ namespace Kingdee.BOS.ServiceFacade.KDServiceFx
             {
                 if (appRelativeUrl.EndsWith("common.kdsvc"))
                 {
-                    var fileName = Path.GetDirectoryName(appRelativeUrl).Trim('~');
+                    var fileName = Path.GetDirectoryName(appRelativeUrl).Trim('~').Replace('/', '\\');
                     if (string.IsNullOrEmpty(fileName) || StringUtils.EqualsIgnoreCase(fileName, "\\a"))
                     {
                         v = true;

@@ -1,7 +1,5 @@
 using System.Web;
-using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.DataEntity;
-using Kingdee.BOS.DataEntity.OrmUtils;
 
 namespace Kingdee.BOS.ServiceFacade.KDServiceFx
 {

@@ -18,6 +18,11 @@ namespace Kingdee.BOS.JSON
             return (T)JsonConverterHelper.Deserialize(json, typeof(T), null);
         }
 
+        public static object DeserializeObject(string json, Type type)
+        {
+            return JsonConverterHelper.Deserialize(json, type, null);
+        }
+
         /// <summary>
         /// 把JavaScriptSerializer读出的值（字典、数组、简单值）转成指定类型
         /// </summary>

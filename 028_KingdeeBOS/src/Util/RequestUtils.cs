@@ -24,5 +24,16 @@ namespace Kingdee.BOS.Util
             string proto = req.Headers["X-Forwarded-Proto"];
             return string.Equals(proto, "https", StringComparison.OrdinalIgnoreCase);
         }
+
+        /// <summary>
+        /// HTTPS请求时把Cookie标为Secure，只经HTTPS回传
+        /// </summary>
+        public static void SetCookieSecure(HttpRequest req, HttpCookie cookie)
+        {
+            if (cookie != null && IsSecureRequest(req))
+            {
+                cookie.Secure = true;
+            }
+        }
     }
 }
