@@ -3,6 +3,7 @@
 # ends with the runner's totals as the line "N passed, N failed".
 cd "$(dirname "$0")"
 dotnet build Enterprise.sln -nologo -v q -m -clp:ErrorsOnly || { echo "0 passed, 1 failed"; exit 1; }
+bash start.sh --layout
 PKGS=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
 RUNNER="$PKGS/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe"
 export MONO_IOMAP=all

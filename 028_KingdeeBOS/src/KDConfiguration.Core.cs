@@ -50,7 +50,9 @@ namespace Kingdee.BOS
             KDConfiguration configuration = new KDConfiguration();
             try
             {
-                configuration.CommonConfiguration = HostingEnvironment.IsHosted
+                // ASP.NET marks its domains with ".appVPath"; asking HostingEnvironment outside one
+                // makes Mono swap the process's configuration system for the web one.
+                configuration.CommonConfiguration = AppDomain.CurrentDomain.GetData(".appVPath") != null
                     ? WebConfigurationManager.OpenWebConfiguration("~")
                     : ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
             }

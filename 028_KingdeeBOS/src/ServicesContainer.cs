@@ -56,8 +56,8 @@ namespace Kingdee.BOS
 
                 // CodeBase is a URI string; going through Uri.LocalPath turns it into a file
                 // system path.
-                Uri codeBase = new Uri(Path.GetDirectoryName(assembly.CodeBase));
-                DirectoryInfo info = new DirectoryInfo(codeBase.LocalPath);
+                Uri codeBase = new Uri(assembly.CodeBase);
+                DirectoryInfo info = new DirectoryInfo(Path.GetDirectoryName(codeBase.LocalPath));
                 if (info.Name.Equals("AlleTraIDE", StringComparison.OrdinalIgnoreCase))
                     strPath = Path.Combine(info.Parent.FullName, "AlleTraServer\\Bin");
                 else

@@ -483,7 +483,7 @@ namespace Kingdee.BOS.Expression
                 {
                     inEnd = start > -1;
                 }
-                sb.Append(c);
+                sb.Insert(isForward ? sb.Length : 0, c);
             }
             return sb.ToString().Trim();
         }
