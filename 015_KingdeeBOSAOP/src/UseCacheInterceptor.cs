@@ -12,6 +12,8 @@ using System.Text;
 
 namespace Kingdee.BOS.AOP
 {
+    using Expression = System.Linq.Expressions.Expression; // Kingdee.BOS.Expression (a namespace) would hide it
+
     /// <summary>
     /// Caches a method's return value only when the method carries UseCacheAttribute and one
     /// argument is a Context; otherwise the call goes straight through.

@@ -820,7 +820,7 @@ namespace Kingdee.BOS.Excel
             CellStyle style = row.GetCellStyle(cellIndex);
             if (style != null)
             {
-                if (style.CellType == ExcelCellType.Numberic
+                if (style.CellType == ExcelCellType.Numeric
                     || style.CellType == ExcelCellType.Currency)
                 {
                     string strVal = Convert.ToString(val);

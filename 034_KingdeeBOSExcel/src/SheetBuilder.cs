@@ -246,7 +246,7 @@ namespace Kingdee.BOS.Excel
             if (cellStyle != null)
             {
                 //处理单元格格式
-                if (cellStyle.CellType == ExcelCellType.Number || cellStyle.CellType == ExcelCellType.Currency)
+                if (cellStyle.CellType == ExcelCellType.Numeric || cellStyle.CellType == ExcelCellType.Currency)
                 {
                     //如果该单元格以数值进行解析
                     string strDoubleVal = Convert.ToString(objvalue);

@@ -173,6 +173,17 @@ namespace Kingdee.BOS
         public string TokenSecret { get; set; }
 
         public string NetWorkID { get; set; }
+
+        public string CompanyNetworkID { get; set; }
+
+        public string UserId { get; set; }
+
+        /// <summary>Address of the micro-blog server (its API lies below it).</summary>
+        public string WeiboUrl { get; set; }
+
+        public string AppKey { get; set; }
+
+        public string AppSecret { get; set; }
     }
 
     /// <summary>What the client told about itself.</summary>

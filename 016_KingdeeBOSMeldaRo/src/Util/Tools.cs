@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 
-using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 
@@ -249,7 +248,7 @@ namespace Kingdee.BOS.MeldaRo.Util
         public static bool IsStartOrEndBlank(string value)
         {
             // Null, empty and all-blank strings count as not padded.
-            if (ObjectUtils.IsNullOrEmptyOrWhiteSpace(value))
+            if (Kingdee.BOS.Util.ObjectUtils.IsNullOrEmptyOrWhiteSpace(value))
             {
                 return false;
             }
@@ -263,7 +262,7 @@ namespace Kingdee.BOS.MeldaRo.Util
         /// </summary>
         public static bool IsValidFlex(string flex)
         {
-            if (ObjectUtils.IsNullOrEmptyOrWhiteSpace(flex)) return false;
+            if (Kingdee.BOS.Util.ObjectUtils.IsNullOrEmptyOrWhiteSpace(flex)) return false;
 
             string[] flexItemArray = flex.Split(new char[] { '|' });
 

@@ -35,6 +35,14 @@ namespace Kingdee.BOS.Util
         }
 
         /// <summary>
+        /// 清除整个缓存区域
+        /// </summary>
+        public static bool ClearCache(string area, string region)
+        {
+            return KCacheManagerFactory.Instance.GetCacheManager(region, area).ClearRegion();
+        }
+
+        /// <summary>
         /// 方法缓存的键：方法名加各参数的文本，以下划线连接
         /// </summary>
         public static string GetKey(string methodName, IEnumerable arguments)

@@ -49,6 +49,34 @@ namespace Kingdee.BOS.Util
         /// <summary>
         /// 转成整数，转换不了时为0
         /// </summary>
+        /// <summary>
+        /// 对象的文本，空值为null
+        /// </summary>
+        public static string Object2String(object value)
+        {
+            if (value == null || value == DBNull.Value)
+            {
+                return null;
+            }
+            return value.ToString();
+        }
+
+        /// <summary>
+        /// 对象的文本，空值为空串
+        /// </summary>
+        public static string GetString(object value)
+        {
+            return Object2String(value) ?? string.Empty;
+        }
+
+        /// <summary>
+        /// 对象按其类型序列化成的JSON文本
+        /// </summary>
+        public static string Serializer(Type type, object value)
+        {
+            return Newtonsoft.Json.JsonConvert.SerializeObject(value, type, null);
+        }
+
         public static int Object2Int(object value)
         {
             return Object2Int(value, 0);

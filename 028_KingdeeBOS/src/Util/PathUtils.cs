@@ -12,6 +12,14 @@ namespace Kingdee.BOS.Util
         /// <summary>
         /// 应用程序目录（站点根目录或程序所在目录）
         /// </summary>
+        /// <summary>
+        /// URL解码
+        /// </summary>
+        public static string UrlDecode(string url)
+        {
+            return System.Web.HttpUtility.UrlDecode(url);
+        }
+
         public static string GetAppCallingPath()
         {
             return HostingEnvironment.IsHosted ? HostingEnvironment.ApplicationPhysicalPath : AppDomain.CurrentDomain.BaseDirectory;

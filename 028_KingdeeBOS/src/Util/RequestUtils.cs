@@ -26,6 +26,20 @@ namespace Kingdee.BOS.Util
         }
 
         /// <summary>
+        /// 当前请求所在站点的登录地址（站点根）
+        /// </summary>
+        public static string GetLoginUrl()
+        {
+            HttpContext ctx = HttpContext.Current;
+            if (ctx == null)
+            {
+                return string.Empty;
+            }
+            HttpRequest req = ctx.Request;
+            return req.Url.GetLeftPart(UriPartial.Authority) + (req.ApplicationPath ?? "/").TrimEnd('/') + "/";
+        }
+
+        /// <summary>
         /// HTTPS请求时把Cookie标为Secure，只经HTTPS回传
         /// </summary>
         public static void SetCookieSecure(HttpRequest req, HttpCookie cookie)

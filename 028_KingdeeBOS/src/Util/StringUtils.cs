@@ -30,6 +30,14 @@ namespace Kingdee.BOS.Util
         /// <summary>
         /// 为null或空串
         /// </summary>
+        /// <summary>
+        /// 是否数字文本：可带正负号，至多一个小数点，小数点后须有数字
+        /// </summary>
+        public static bool IsNumeric(string value)
+        {
+            return !string.IsNullOrWhiteSpace(value) && System.Text.RegularExpressions.Regex.IsMatch(value.Trim(), @"^[+-]?\d*[.]?\d+$");
+        }
+
         public static bool IsEmpty(string value)
         {
             return string.IsNullOrEmpty(value);

@@ -48,6 +48,12 @@ namespace Kingdee.BOS.JSON
             this[key] = value;
         }
 
+        /// <summary>Same as Put.</summary>
+        public void Set(string key, object value)
+        {
+            this[key] = value;
+        }
+
         /// <summary>The value of a name; null when absent.</summary>
         public object Get(string key)
         {

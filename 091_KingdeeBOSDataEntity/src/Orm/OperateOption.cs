@@ -87,6 +87,12 @@ namespace Kingdee.BOS.Orm
             return false;
         }
 
+        /// <summary>Same as TryGetVariableValue.</summary>
+        public bool GetVariableValue<T>(string name, out T value)
+        {
+            return this.TryGetVariableValue(name, out value);
+        }
+
         /// <summary>The value of the option; the default when it is not set (or of another type).</summary>
         public T GetVariableValue<T>(string name, T defaultValue)
         {

@@ -20,6 +20,7 @@ namespace Kingdee.BOS.Resource
         FORM = 10,
         REPORT = 11,
         CORE = 12,
+        Core = 12,
         WORKFLOW = 13,
         PLN = 14,
         PRD = 15,

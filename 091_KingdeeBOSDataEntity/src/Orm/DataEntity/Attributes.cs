@@ -38,9 +38,10 @@ namespace Kingdee.BOS.Orm.DataEntity
         {
         }
 
-        public SimplePropertyAttribute(bool isPrimaryKey)
+        public SimplePropertyAttribute(bool primaryKey = false, bool isIdentityKey = false)
         {
-            this.IsPrimaryKey = isPrimaryKey;
+            this.IsPrimaryKey = primaryKey;
+            this.IsIdentityKey = isIdentityKey;
         }
 
         public string Alias { get; set; }
@@ -69,6 +70,19 @@ namespace Kingdee.BOS.Orm.DataEntity
         public int Size { get; set; }
 
         public string TableGroup { get; set; }
+
+        /// <summary>The database gives the column's value (identity column).</summary>
+        public bool IsIdentityKey { get; set; }
+
+        /// <summary>The column is stored encrypted, by FieldEncryptionType with SecretKey.</summary>
+        public bool Encrypt { get; set; }
+
+        public int FieldEncryptionType { get; set; }
+
+        public string SecretKey { get; set; }
+
+        /// <summary>Id of the cloud configuration provider of the column.</summary>
+        public string CvpProviderId { get; set; }
 
         /// <summary>The property is written but not read back by the extension (delta) reader.</summary>
         public bool ExtendUnDeser { get; set; }
@@ -99,6 +113,19 @@ namespace Kingdee.BOS.Orm.DataEntity
         public Type CollectionItemPropertyType { get; set; }
 
         public string Alias { get; set; }
+    }
+
+    /// <summary>The TypeConverter class that converts the values of a simple property (DynamicSimpleProperty.Converter).</summary>
+    [Serializable]
+    [AttributeUsage(AttributeTargets.Property, AllowMultiple = false, Inherited = true)]
+    public class PropertyConverterAttribute : PropertyAttributeBase
+    {
+        public PropertyConverterAttribute(Type converterType)
+        {
+            this.ConverterType = converterType;
+        }
+
+        public Type ConverterType { get; private set; }
     }
 
     /// <summary>The property has no column: it is neither loaded from nor saved to the database.</summary>

@@ -57,7 +57,21 @@ namespace Kingdee.BOS.Orm.DataEntity
 
         protected virtual T CreateView(DynamicObject item)
         {
-            return (T)Activator.CreateInstance(typeof(T), item);
+            return CreateViewInstance(item);
+        }
+
+        /// <summary>A view of class T over the object (T's constructor taking the DynamicObject).</summary>
+        public static T CreateViewInstance(DynamicObject item)
+        {
+            return (T)Activator.CreateInstance(typeof(T), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, new object[] { item }, null);
+        }
+
+        /// <summary>Adds a new row of the collection's item type and gives its view.</summary>
+        public T AddNew()
+        {
+            DynamicObject item = this._collection.DynamicCollectionItemPropertyType.CreateInstance();
+            this.InsertItem(this.Count, item);
+            return this.ViewOf(item);
         }
 
         private T ViewOf(DynamicObject item)

@@ -42,6 +42,14 @@ namespace Kingdee.BOS.Orm.Metadata.DataEntity
         private readonly DynamicPropertyCollection _properties;
         private DynamicSimpleProperty _primaryKey;
 
+        /// <summary>A type named after its class, with no base type (subclasses that register their own properties).</summary>
+        protected DynamicObjectType()
+        {
+            this._clrType = typeof(DynamicObject);
+            this._attributes = new List<object>();
+            this._properties = new DynamicObjectDynamicProperyCollection(this);
+        }
+
         public DynamicObjectType(string name, DynamicObjectType baseType = null, Type dataEntityType = null, DataEntityTypeFlag flag = DataEntityTypeFlag.Class, params object[] customAttributes)
             : base(name)
         {
@@ -53,7 +61,7 @@ namespace Kingdee.BOS.Orm.Metadata.DataEntity
             this._clrType = dataEntityType ?? (baseType != null ? baseType._clrType : null) ?? typeof(DynamicObject);
             this._flag = flag;
             this._attributes = (customAttributes ?? new object[0]).Where(a => a != null).ToList();
-            this._properties = new DynamicPropertyCollection(this);
+            this._properties = new DynamicObjectDynamicProperyCollection(this);
             if (baseType != null)
             {
                 foreach (DynamicProperty p in baseType.Properties)
@@ -98,9 +106,9 @@ namespace Kingdee.BOS.Orm.Metadata.DataEntity
 
         #region registration
 
-        public SimpleProperty RegisterSimpleProperty(string name, Type propertyType, object defaultValue = null, bool isReadonly = false, params object[] attributes)
+        public SimpleProperty RegisterSimpleProperty(string name, Type propertyType, object defaultValue = null, bool isReadOnly = false, params object[] attributes)
         {
-            SimpleProperty property = new SimpleProperty(name, propertyType, defaultValue, isReadonly, attributes);
+            SimpleProperty property = new SimpleProperty(name, propertyType, defaultValue, isReadOnly, attributes);
             this.AddProperty(property);
             if (property.IsPrimaryKey)
             {
@@ -109,9 +117,15 @@ namespace Kingdee.BOS.Orm.Metadata.DataEntity
             return property;
         }
 
-        public ComplexProperty RegisterComplexProperty(string name, DynamicObjectType complexType, bool isReadonly = false, params object[] attributes)
+        /// <summary>A writable simple property (the attributes follow the default value).</summary>
+        public SimpleProperty RegisterSimpleProperty(string name, Type propertyType, object defaultValue, params object[] attributes)
         {
-            ComplexProperty property = new ComplexProperty(name, complexType, isReadonly, attributes);
+            return this.RegisterSimpleProperty(name, propertyType, defaultValue, false, attributes);
+        }
+
+        public ComplexProperty RegisterComplexProperty(string name, DynamicObjectType complexType, bool isReadOnly = false, params object[] attributes)
+        {
+            ComplexProperty property = new ComplexProperty(name, complexType, isReadOnly, attributes);
             this.AddProperty(property);
             return property;
         }
@@ -185,7 +199,7 @@ namespace Kingdee.BOS.Orm.Metadata.DataEntity
             return atts.ToArray();
         }
 
-        public object[] GetCustomAttributes(Type attributeType, bool inherit)
+        public override object[] GetCustomAttributes(Type attributeType, bool inherit)
         {
             return this.GetCustomAttributes(inherit).Where(a => attributeType == null || attributeType.IsInstanceOfType(a)).ToArray();
         }
@@ -402,7 +416,7 @@ namespace Kingdee.BOS.Orm.Metadata.DataEntity
             return this._exact.TryGetValue(name, out property) || this._ignoreCase.TryGetValue(name, out property);
         }
 
-        public bool TryGetValue(string name, out IDataEntityProperty property)
+        bool IDataEntityPropertyCollection.TryGetValue(string name, out IDataEntityProperty property)
         {
             DynamicProperty p;
             bool found = this.TryGetValue(name, out p);
@@ -423,6 +437,16 @@ namespace Kingdee.BOS.Orm.Metadata.DataEntity
         IEnumerator IEnumerable.GetEnumerator()
         {
             return this._items.GetEnumerator();
+        }
+    }
+
+    /// <summary>The properties of a DynamicObjectType (the collection its Properties hold).</summary>
+    [Serializable]
+    public class DynamicObjectDynamicProperyCollection : DynamicPropertyCollection
+    {
+        public DynamicObjectDynamicProperyCollection(DynamicObjectType reflectedType)
+            : base(reflectedType)
+        {
         }
     }
 }

@@ -77,7 +77,7 @@ namespace Kingdee.BOS.Orm.Metadata.DataEntity
             return (object[])this._attributes.Clone();
         }
 
-        public object[] GetCustomAttributes(Type attributeType, bool inherit)
+        public override object[] GetCustomAttributes(Type attributeType, bool inherit)
         {
             return this._attributes.Where(a => attributeType == null || attributeType.IsInstanceOfType(a)).ToArray();
         }
@@ -242,9 +242,18 @@ namespace Kingdee.BOS.Orm.Metadata.DataEntity
             }
         }
 
+        /// <summary>The converter named by a PropertyConverterAttribute, else that of the property type.</summary>
         public TypeConverter Converter
         {
-            get { return TypeDescriptor.GetConverter(this.PropertyType); }
+            get
+            {
+                PropertyConverterAttribute att = this.GetCustomAttributes(typeof(PropertyConverterAttribute), true).FirstOrDefault() as PropertyConverterAttribute;
+                if (att != null && att.ConverterType != null)
+                {
+                    return (TypeConverter)Activator.CreateInstance(att.ConverterType);
+                }
+                return TypeDescriptor.GetConverter(this.PropertyType);
+            }
         }
 
         /// <summary>Puts a value of another type into the property's type (e.g. an Int32 from a reader into an Int64 property).</summary>

@@ -17,6 +17,12 @@ namespace Kingdee.BOS.Orm.Metadata.DataEntity
     {
         private readonly string _name;
 
+        /// <summary>A metadata item named after its class (types that set up their own properties).</summary>
+        protected DynamicMetadata()
+        {
+            this._name = this.GetType().Name;
+        }
+
         protected DynamicMetadata(string name)
         {
             if (string.IsNullOrEmpty(name))
@@ -30,6 +36,9 @@ namespace Kingdee.BOS.Orm.Metadata.DataEntity
         {
             get { return this._name; }
         }
+
+        /// <summary>The attributes of the item that are of attributeType.</summary>
+        public abstract object[] GetCustomAttributes(Type attributeType, bool inherit);
     }
 
     /// <summary>
@@ -62,6 +71,7 @@ namespace Kingdee.BOS.Orm.Metadata.DataEntity
         ISimpleProperty PrimaryKey { get; }
         object CreateInstance();
         object[] GetCustomAttributes(bool inherit);
+        object[] GetCustomAttributes(Type attributeType, bool inherit);
         IEnumerable<IDataEntityProperty> GetDirtyProperties(object dataEntity);
         IEnumerable<IDataEntityProperty> GetDirtyProperties(object dataEntity, bool includehasDefault);
         void SetDirty(object dataEntity, bool newValue);
@@ -120,5 +130,24 @@ namespace Kingdee.BOS.Orm.Metadata.DataEntity
         IDataEntityProperty this[string name] { get; }
         bool ContainsKey(string name);
         bool TryGetValue(string name, out IDataEntityProperty property);
+    }
+}
+
+namespace Kingdee.BOS.Orm.Metadata.DataEntity
+{
+    /// <summary>
+    /// Put on the simple property that holds the key of a referenced entity: ReferenceObjectProperty
+    /// names the complex property that holds the referenced entity itself.
+    /// </summary>
+    [Serializable]
+    [AttributeUsage(AttributeTargets.Property, AllowMultiple = false, Inherited = true)]
+    public class ReferenceAttribute : Attribute
+    {
+        public ReferenceAttribute(string referenceObjectProperty)
+        {
+            this.ReferenceObjectProperty = referenceObjectProperty;
+        }
+
+        public string ReferenceObjectProperty { get; set; }
     }
 }
