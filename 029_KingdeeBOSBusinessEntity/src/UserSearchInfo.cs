@@ -1,4 +1,3 @@
-using Kingdee.BOS.BusinessEntity.Console;
 using Kingdee.BOS.DataEntity;
 
 namespace Kingdee.BOS.BusinessEntity

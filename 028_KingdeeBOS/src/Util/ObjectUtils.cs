@@ -77,6 +77,24 @@ namespace Kingdee.BOS.Util
             return Newtonsoft.Json.JsonConvert.SerializeObject(value, type, null);
         }
 
+        /// <summary>
+        /// 对象的深拷贝（二进制序列化后读回）
+        /// </summary>
+        public static object CreateCopy(object value)
+        {
+            if (value == null)
+            {
+                return null;
+            }
+            using (var stream = new System.IO.MemoryStream())
+            {
+                var formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                formatter.Serialize(stream, value);
+                stream.Position = 0;
+                return formatter.Deserialize(stream);
+            }
+        }
+
         public static int Object2Int(object value)
         {
             return Object2Int(value, 0);

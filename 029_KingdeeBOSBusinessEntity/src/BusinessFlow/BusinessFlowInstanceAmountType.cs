@@ -14,6 +14,12 @@ namespace Kingdee.BOS.BusinessEntity.BusinessFlow
      {
           public const string DEFAULTENTITYNAME = "BFInstanceAmount";
           #region 构造函数，属性
+          public BusinessFlowInstanceAmountType(string instanceAmountTable)
+               : base(DEFAULTENTITYNAME, null, null, default(DataEntityTypeFlag), new DataEntityTypeAttribute { Alias = instanceAmountTable })
+          {
+               CreateProperties();
+          }
+
           /// <summary>
           /// Handles are not serialized and are looked up again in OnDeserialization.
           /// </summary>

@@ -21,6 +21,13 @@ namespace Kingdee.BOS.BusinessEntity.BusinessFlow
           private string _instanceAmountTable;
 
           #region 构造函数，属性
+          public BusinessFlowInstanceEntityType(string instanceEntityTable, string instanceAmountTable)
+               : base(DEFAULTENTITYNAME, null, null, default(DataEntityTypeFlag), new DataEntityTypeAttribute { Alias = instanceEntityTable })
+          {
+               _instanceAmountTable = instanceAmountTable;
+               CreateProperties();
+          }
+
           /// <summary>
           /// Property handles are not serialized; OnDeserialization looks them up again by name
           /// from Properties.

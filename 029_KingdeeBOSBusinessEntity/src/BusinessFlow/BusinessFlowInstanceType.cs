@@ -16,6 +16,7 @@ namespace Kingdee.BOS.BusinessEntity.BusinessFlow
         /// the child entity type.
         /// </summary>
         public BusinessFlowInstanceType(string instanceTable, string instanceAmountTable)
+            : base(DEFAULTENTITYNAME, null, null, default(DataEntityTypeFlag), new DataEntityTypeAttribute { Alias = instanceTable })
         {
             this._instanceTable = instanceTable;
             this._instanceAmountTable = instanceAmountTable;

@@ -350,6 +350,13 @@ namespace Kingdee.BOS.BusinessEntity.BusinessFlow
         /// Entity name of the flow instance that routes point to through InstanceId.
         /// </summary>
         public const string DEFAULTENTITYNAME = "BFInstance";
+
+        public BusinessFlowTrackerRefInstanceType(string instanceTable)
+            : base(DEFAULTENTITYNAME, null, null, default(DataEntityTypeFlag), new DataEntityTypeAttribute { Alias = instanceTable })
+        {
+            CreateProperties();
+        }
+
         /// <summary>
         /// 实例ID
         /// </summary>
@@ -484,6 +491,13 @@ namespace Kingdee.BOS.BusinessEntity.BusinessFlow
         /// Entity name of the per-field amount detail rows held in a route's Amount collection.
         /// </summary>
         public const string DEFAULTENTITYNAME = "BFInstanceAmount";
+
+        public BusinessFlowTrackerAmountType(string instanceAmountTable)
+            : base(DEFAULTENTITYNAME, null, null, default(DataEntityTypeFlag), new DataEntityTypeAttribute { Alias = instanceAmountTable })
+        {
+            CreateProperties();
+        }
+
         /// <summary>
         /// 明细ID
         /// </summary>

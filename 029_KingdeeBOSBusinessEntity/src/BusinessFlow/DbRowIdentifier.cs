@@ -84,5 +84,10 @@ namespace Kingdee.BOS.BusinessEntity.BusinessFlow
         /// 下推后未保存
         /// </summary>
         Draft = 0x040,
+
+        /// <summary>
+        /// 仅记录关联，反写数量为零
+        /// </summary>
+        Record = 0x080,
     }
 }

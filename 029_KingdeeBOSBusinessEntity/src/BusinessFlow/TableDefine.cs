@@ -1,6 +1,5 @@
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Orm.Metadata.PropertyElement;
 using System;
 using System.Collections.Generic;
 using System.Linq;

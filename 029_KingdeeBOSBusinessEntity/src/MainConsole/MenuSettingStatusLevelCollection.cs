@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Kingdee.BOS.BusinessEntity.Console;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Util;
 

@@ -7,7 +7,7 @@ namespace Kingdee.BOS.BusinessEntity.MessageCenter
         /// </summary>
         public static int[] GetMessageCenterValidChannels()
         {
-            return new int[] { (int)MessageChannelType.MESSAGECENTER, (int)MessageChannelType.BUBBLE, (int)MessageChannelType.MESSAGECENTER };
+            return new int[] { (int)MessageChannelType.MessageCenter, (int)MessageChannelType.MessageCenter, (int)MessageChannelType.MessageCenter };
         }
     }
 }

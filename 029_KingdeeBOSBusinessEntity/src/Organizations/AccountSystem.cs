@@ -336,7 +336,7 @@ namespace Kingdee.BOS.BusinessEntity.Organizations
             }
             set
             {
-                this.DataEntity["SUBORGID_Id"] = value;
+                (this.DataEntity["SUBORGID"] as DynamicObject)["Name"] = value;
             }
         }
 

@@ -56,7 +56,7 @@ namespace Kingdee.BOS.BusinessEntity.Organizations
         /// </summary>
         public Organization RootOrg
         {
-            get { return (Organization)this.DataEntity["RootOrg"]; }
+            get { return (Organization)(DynamicObject)this.DataEntity["RootOrg"]; }
         }
         #endregion
 
@@ -129,7 +129,7 @@ namespace Kingdee.BOS.BusinessEntity.Organizations
         /// </summary>
         public Organization ParentOrg
         {
-            get { return (Organization)this.DataEntity["ParentOrg"]; }
+            get { return (Organization)(DynamicObject)this.DataEntity["ParentOrg"]; }
             set
             {
                 // Assigning null is ignored, so the existing parent stays. Only the ParentOrg
@@ -147,7 +147,7 @@ namespace Kingdee.BOS.BusinessEntity.Organizations
         /// </summary>
         public Organization Org
         {
-            get { return (Organization)this.DataEntity["Org"]; }
+            get { return (Organization)(DynamicObject)this.DataEntity["Org"]; }
             set
             {
                 // Assigning null is ignored. Only the Org object is written; Org_Id is set through

@@ -60,7 +60,7 @@ namespace Kingdee.BOS.BusinessEntity.Organizations
         /// </summary>
         public Kingdee.BOS.BusinessEntity.Organizations.Organization CreateOrg
         {
-            get { return (Organization)this.DataEntity["CreateOrg"]; }
+            get { return (Organization)(DynamicObject)this.DataEntity["CreateOrg"]; }
             // Keeps the CreateOrg object and CreateOrg_Id in step. Assigning null clears both.
             set
             {
@@ -82,7 +82,7 @@ namespace Kingdee.BOS.BusinessEntity.Organizations
         /// </summary>
         public BaseDataType BaseDataType
         {
-            get { return (BaseDataType)DataEntity["BaseDataType"]; }
+            get { return (BaseDataType)(DynamicObject)DataEntity["BaseDataType"]; }
             // Keeps the BaseDataType object and BaseDataType_Id in step. Assigning null clears
             // both.
             set
@@ -217,7 +217,7 @@ namespace Kingdee.BOS.BusinessEntity.Organizations
         public Organization TargetOrg
         {
             // Read-only here, together with TargetOrgId. Both come from the loaded entry.
-            get { return (Organization)this.DataEntity["TargetOrg"]; }
+            get { return (Organization)(DynamicObject)this.DataEntity["TargetOrg"]; }
         }
 
         /// <summary>

@@ -1,4 +1,3 @@
-using Kingdee.BOS.Model.Params;
 using System;
 using System.Collections.Generic;
 

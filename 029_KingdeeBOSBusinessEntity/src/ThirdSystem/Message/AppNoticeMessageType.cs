@@ -26,7 +26,7 @@ namespace Kingdee.BOS.BusinessEntity.ThirdSystem.Message
     /// <summary>
     /// 应用消息内容的接口
     /// </summary>
-    public interface IAppMessageContent
+    public partial interface IAppMessageContent
     {
 
         /// <summary>

@@ -30,7 +30,7 @@ namespace Kingdee.BOS.BusinessEntity.ThirdSystem.Message
     ///    content: '通知内容#'
     ///};
     ///</example>
-   public interface IAppMessageContent { }
+   public partial interface IAppMessageContent { }
     /// <summary>
     /// 推送任务消息内容
     /// </summary>

@@ -11,15 +11,15 @@ namespace Kingdee.BOS.BusinessEntity.MessageCenter.Setting.Initializer
         /// </summary>
         public void SetValue(MessageSetting messageSetting)
         {
-            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.BUSINESS,
+            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.Bussines,
                 "IsCanReceive", true);
-            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.BUSINESS,
+            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.Bussines,
                 "IsPopupDialogReminder", true);
-            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.BUSINESS,
+            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.Bussines,
      "IsRedDotReminder", true);
-            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.BUSINESS,
+            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.Bussines,
      "IsJitterReminder", true);
-            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.BUSINESS,
+            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.Bussines,
      "IsVoiceReminder", true);
         }
     }

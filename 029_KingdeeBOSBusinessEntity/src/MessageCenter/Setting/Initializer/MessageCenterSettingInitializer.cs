@@ -6,18 +6,18 @@ namespace Kingdee.BOS.BusinessEntity.MessageCenter.Setting.Initializer
     public class MessageCenterSettingInitializer : IMessageSettingInitializer
     {
         /// <summary>
-        /// Sets only the BUBBLE channel: popup, red dot, jitter and voice reminders are on. No
+        /// Sets only the MessageCenter channel: popup, red dot, jitter and voice reminders are on. No
         /// receive flag is set here.
         /// </summary>
         public void SetValue(MessageSetting messageSetting)
         {
-            messageSetting.SetChannelValue((int)MessageChannelType.BUBBLE,
+            messageSetting.SetChannelValue((int)MessageChannelType.MessageCenter,
                 "IsPopupDialogReminder", true);
-            messageSetting.SetChannelValue((int)MessageChannelType.BUBBLE,
+            messageSetting.SetChannelValue((int)MessageChannelType.MessageCenter,
                 "IsRedDotReminder", true);
-            messageSetting.SetChannelValue((int)MessageChannelType.BUBBLE,
+            messageSetting.SetChannelValue((int)MessageChannelType.MessageCenter,
                 "IsJitterReminder", true);
-            messageSetting.SetChannelValue((int)MessageChannelType.BUBBLE,
+            messageSetting.SetChannelValue((int)MessageChannelType.MessageCenter,
                 "IsVoiceReminder", true);
         }
     }

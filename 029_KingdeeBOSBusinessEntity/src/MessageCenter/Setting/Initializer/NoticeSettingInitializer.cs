@@ -11,15 +11,15 @@ namespace Kingdee.BOS.BusinessEntity.MessageCenter.Setting.Initializer
         /// </summary>
         public void SetValue(MessageSetting messageSetting)
         {
-            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.NOTICE,
+            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.Notice,
                 "IsCanReceive", true);
-            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.NOTICE,
+            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.Notice,
                 "IsPopupDialogReminder", true);
-            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.NOTICE,
+            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.Notice,
                 "IsRedDotReminder", true);
-            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.NOTICE,
+            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.Notice,
                 "IsJitterReminder", true);
-            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.NOTICE,
+            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.Notice,
                 "IsVoiceReminder", true);
         }
     }

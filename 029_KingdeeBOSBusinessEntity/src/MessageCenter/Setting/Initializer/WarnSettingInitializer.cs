@@ -11,15 +11,15 @@ namespace Kingdee.BOS.BusinessEntity.MessageCenter.Setting.Initializer
         /// </summary>
         public void SetValue(MessageSetting messageSetting)
         {
-            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.WARN,
+            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.Warning,
                 "IsCanReceive", true);
-            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.WARN,
+            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.Warning,
                 "IsPopupDialogReminder", true);
-            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.WARN,
+            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.Warning,
                 "IsRedDotReminder", true);
-            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.WARN,
+            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.Warning,
                 "IsJitterReminder", true);
-            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.WARN,
+            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.Warning,
                 "IsVoiceReminder", true);
         }
     }

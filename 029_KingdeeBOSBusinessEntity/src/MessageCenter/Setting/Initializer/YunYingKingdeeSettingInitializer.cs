@@ -8,15 +8,15 @@ namespace Kingdee.BOS.BusinessEntity.MessageCenter.Setting.Initializer
         /// </summary>
         public void SetValue(MessageSetting messageSetting)
         {
-            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.YUNYING_KINGDEE,
+            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.YunYingKingdee,
                 "IsCanReceive", true);
-            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.YUNYING_KINGDEE,
+            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.YunYingKingdee,
                 "IsPopupDialogReminder", true);
-            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.YUNYING_KINGDEE,
+            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.YunYingKingdee,
     "IsRedDotReminder", true);
-            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.YUNYING_KINGDEE,
+            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.YunYingKingdee,
     "IsJitterReminder", true);
-            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.YUNYING_KINGDEE,
+            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.YunYingKingdee,
     "IsVoiceReminder", true);
         }
     }

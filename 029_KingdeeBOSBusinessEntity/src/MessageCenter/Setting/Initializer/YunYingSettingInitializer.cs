@@ -11,15 +11,15 @@ namespace Kingdee.BOS.BusinessEntity.MessageCenter.Setting.Initializer
         /// </summary>
         public void SetValue(MessageSetting messageSetting)
         {
-            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.YUNYING,
+            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.YunYing,
                 "IsCanReceive", true);
-            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.YUNYING,
+            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.YunYing,
                 "IsPopupDialogReminder", true);
-            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.YUNYING,
+            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.YunYing,
     "IsRedDotReminder", true);
-            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.YUNYING,
+            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.YunYing,
     "IsJitterReminder", true);
-            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.YUNYING,
+            messageSetting.SetMsgTypeValue((int)MessageCenterMessageType.YunYing,
     "IsVoiceReminder", true);
         }
     }
