@@ -8,6 +8,24 @@ namespace Enterprise.Tests
 
         public P044_ServiceFacadeTests(WebSiteFixture site) { this.site = site; }
 
+        const string Send = "Kingdee.BOS.Apm.ServicesStub.DispatcherRequestService.Send.common.kdsvc";
+
+        [Fact]
+        public void ARequestReachesTheApmStubThroughThePipelineAndItsAnswerComesBackSerialised()
+        {
+            var (status, body) = site.Post(Send, "parameters=%5B%5B%5D%5D", "t1");
+            Assert.Equal(200, status);
+            Assert.Equal("true", body);
+        }
+
+        [Fact]
+        public void AServiceThatNeedsLoginRefusesAnEmptyToken()
+        {
+            var (status, body) = site.Post(Send, "parameters=%5B%5B%5D%5D");
+            Assert.Equal(403, status);
+            Assert.Contains("showConfirm", body);
+        }
+
         [Fact]
         public void AnUnknownServiceIsAnsweredWithTheFacadesNotFoundMessage()
         {

@@ -14,5 +14,36 @@ namespace Kingdee.BOS.Util
         {
             return EncryptConfigurationUtils.GetValue(key);
         }
+
+        private static string kdServiceSite;
+
+        /// <summary>
+        /// 客户端默认访问的服务站点：未设置时取配置项KDServiceSite
+        /// </summary>
+        public static string KDServiceSite
+        {
+            get { return kdServiceSite ?? (kdServiceSite = GetTypeKeyConfig("KDServiceSite")); }
+            set { kdServiceSite = value; }
+        }
+
+        /// <summary>
+        /// 应答是否需要解压
+        /// </summary>
+        public static string ResponseUnzip { get; set; }
+
+        /// <summary>
+        /// 服务的租户ID
+        /// </summary>
+        public static string KDServiceTenanID { get; set; }
+
+        public static void SetServiceSite(string url)
+        {
+            KDServiceSite = url;
+        }
+
+        public static void SetServiceTenanID(string tenanID)
+        {
+            KDServiceTenanID = tenanID;
+        }
     }
 }

@@ -319,7 +319,7 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa
         }
 
         public KDBaseRequest()
-            : this("http://192.168.63.163/AlleTra/")
+            : this(ServiceClientConfig.KDServiceSite)
         {
         }
 

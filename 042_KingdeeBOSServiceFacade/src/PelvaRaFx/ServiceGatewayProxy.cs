@@ -11,7 +11,7 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRaFx
     {
 
         //远程服务名
-        private string _ServiceName = " Kingdee.BOS.ServiceFacade.ServicesStub.ServiceGateway";
+        private string _ServiceName = "Kingdee.BOS.ServiceFacade.ServicesStub.ServiceGateway";
 
         protected override string ServiceName { get { return _ServiceName; } }
 
