@@ -53,7 +53,17 @@ namespace Kingdee.BOS.ServiceFacade.KDServiceFx
                 if (this.parameters == null)
                 {
                     string text = this.values["parameters"];
-                    if (string.IsNullOrWhiteSpace(text))
+                    if (this.values["ap0"] != null)
+                    {
+                        // The platform's client proxies (042) send each argument's JSON text as ap0, ap1, ...
+                        var items = new System.Collections.Generic.List<string>();
+                        for (int i = 0; this.values["ap" + i] != null; i++)
+                        {
+                            items.Add(this.values["ap" + i]);
+                        }
+                        this.parameters = items.ToArray();
+                    }
+                    else if (string.IsNullOrWhiteSpace(text))
                     {
                         this.parameters = new string[0];
                     }

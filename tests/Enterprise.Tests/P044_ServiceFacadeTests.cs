@@ -13,7 +13,7 @@ namespace Enterprise.Tests
         [Fact]
         public void ARequestReachesTheApmStubThroughThePipelineAndItsAnswerComesBackSerialised()
         {
-            var (status, body) = site.Post(Send, "parameters=%5B%5B%5D%5D", "t1");
+            var (status, body) = site.Post(Send, "ap0=%5B%5D", "t1");
             Assert.Equal(200, status);
             Assert.Equal("true", body);
         }
