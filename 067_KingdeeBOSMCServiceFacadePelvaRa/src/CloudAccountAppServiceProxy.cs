@@ -1,16 +1,10 @@
 using System.ServiceModel;
-using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.ServiceFacade.PelvaRaFx;
-using Kingdee.BOS.Core.Bill.PlugIn;
-using Kingdee.BOS.Contracts;
 using Kingdee.BOS.BusinessEntity;
-using Kingdee.BOS.Core.Contracts;
 using Kingdee.BOS.Util;
 using Kingdee.BOS;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.List.PlugIn;
-using Kingdee.BOS.Contracts.Report;
 using Kingdee.BOS.JSON;
 
 namespace Kingdee.BOS.MC.ServiceFacade.PelvaRa

@@ -24,8 +24,7 @@ namespace Kingdee.BOS.MC.ServiceFacade.PelvaRa
             get
             {
                 // The same fixed remote service type name is used for all operations here,
-                // including the explicit ServiceName argument passed to AgentInvoke and
-                // ExecuteDataAsync.
+                // including the explicit ServiceName argument passed to AgentInvoke.
                 return _ServiceName;
             }
         }
@@ -220,29 +219,23 @@ namespace Kingdee.BOS.MC.ServiceFacade.PelvaRa
         /// <returns></returns>
         public Kingdee.BOS.ServiceFacade.BrariRia.ResultInfo<string> RegistBusinessAppServer(string computer, string ip, string url)
         {
-            // Runs asynchronously through ExecuteDataAsync and maps the AsyncResult to a
-            // ResultInfo in the delegate, so a failed call still returns an object with Success
-            // false.
-            return ExecuteDataAsync<Kingdee.BOS.ServiceFacade.BrariRia.ResultInfo<string>>(delegate(AsyncResult<Kingdee.BOS.ServiceFacade.BrariRia.ResultInfo<string>> p)
+            // Any failure of the call is mapped to a ResultInfo, so a failed call still returns an
+            // object with Successful false.
+            try
             {
-                if (p.Successful)
-                {
-                    return p.Result;
-                }
-                else
-                {
-                    // On failure the error key and message are copied from the exception, and
-                    // Result carries the exception text without inner exceptions, so callers can
-                    // log it.
-                    Kingdee.BOS.ServiceFacade.BrariRia.ResultInfo<string> ret = new Kingdee.BOS.ServiceFacade.BrariRia.ResultInfo<string>();
-                    ret.Success = false;
-                    ret.ErrorKey = p.Exception.ErrorKey;
-                    ret.ErrorDescription = p.Exception.Message;
-                    string str = KDServiceException.ExceptionToStringWithoutInnerException(p.Exception);
-                    ret.Result = str; //  得到异常堆栈
-                    return ret;
-                }
-            }, ServiceName, "RegistBusinessAppServer", null, computer, ip, url);
+                return ExecuteService<Kingdee.BOS.ServiceFacade.BrariRia.ResultInfo<string>>("RegistBusinessAppServer", computer, ip, url);
+            }
+            catch (Exception ex)
+            {
+                // On failure the message is copied from the exception, and Result carries the
+                // exception text without inner exceptions, so callers can log it.
+                Kingdee.BOS.ServiceFacade.BrariRia.ResultInfo<string> ret = new Kingdee.BOS.ServiceFacade.BrariRia.ResultInfo<string>();
+                ret.Successful = false;
+                ret.Message = ex.Message;
+                string str = ex.GetType().FullName + ": " + ex.Message + Environment.NewLine + ex.StackTrace;
+                ret.Result = str; //  得到异常堆栈
+                return ret;
+            }
         }
         #endregion  注册 APP server
 
@@ -288,9 +281,9 @@ namespace Kingdee.BOS.MC.ServiceFacade.PelvaRa
 
         public bool SaveISV(Context ctx, ISV isv)
         {
-            if (this.Mode == RouterMode.ProxyFirstly)
+            if (this.Mode == RouterMode.Agent)
             {
-                // In ProxyFirstly mode the call goes through AgentInvoke and the raw result is
+                // In Agent mode the call goes through AgentInvoke and the raw result is
                 // deserialized here as binary UTF-8, bypassing ExecuteService; the other ISV
                 // methods that branch on Mode do the same and must stay in step if the wire format
                 // changes.
@@ -312,7 +305,7 @@ namespace Kingdee.BOS.MC.ServiceFacade.PelvaRa
 
         public ISV GetCurrentISV(Context ctx)
         {
-            if (this.Mode == RouterMode.ProxyFirstly)
+            if (this.Mode == RouterMode.Agent)
             {
                 var reuslt = this.AgentInvoke(ServiceName, "GetCurrentISV", "", ctx);
                 // This is the one ISV read that takes the instance's Compressed setting for its
@@ -330,7 +323,7 @@ namespace Kingdee.BOS.MC.ServiceFacade.PelvaRa
 
         public List<ISV> GetISVList(Context ctx)
         {
-            if (this.Mode == RouterMode.ProxyFirstly)
+            if (this.Mode == RouterMode.Agent)
             {
                 var reuslt = this.AgentInvoke(ServiceName, "GetISVList", "", ctx);
                 var p = new SerializerProxy(MessageFormats.Binary, System.Text.Encoding.UTF8, false);
@@ -347,7 +340,7 @@ namespace Kingdee.BOS.MC.ServiceFacade.PelvaRa
 
         public bool SetCurrentISV(Context ctx, ISV isv)
         {
-            if (this.Mode == RouterMode.ProxyFirstly)
+            if (this.Mode == RouterMode.Agent)
             {
                 var reuslt = this.AgentInvoke(ServiceName, "SetCurrentISV", "", ctx, isv);
                 var p = new SerializerProxy(MessageFormats.Binary, System.Text.Encoding.UTF8, false);

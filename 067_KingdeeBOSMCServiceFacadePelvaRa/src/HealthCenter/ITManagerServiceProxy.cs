@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Kingdee.BOS.ServiceFacade.PelvaRaFx;
 using Kingdee.BOS.BusinessEntity;
 using Kingdee.BOS.BusinessEntity.CloudHealthCenter.Detection;
-using Kingdee.BOS.MC.ServiceFacade.BrariRia.Detection;
 
 namespace Kingdee.BOS.MC.ServiceFacade.PelvaRa.HealthCenter
 {
