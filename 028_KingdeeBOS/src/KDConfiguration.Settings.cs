@@ -21,6 +21,123 @@ namespace Kingdee.BOS
         private bool? _OpenLogModel;
         private bool? _CloseLogOfHostFolderFlg;
         private string _KingdeeKiotUrl;
+        private int? _ExpParseLimit;
+        private string _FileServerSiteUrl;
+        private bool? _ImportEff_IgnoreRowFilter;
+        private bool? _IsShowBarIcon;
+        private bool? _IsShowInnerTitle;
+        private string _MCloudOpenAPI;
+        private string _MCloudDomain;
+        private string _KingdeeCloudAccountUrl;
+        private string _VelvaLiaPathUrl;
+        private string _KnowLedgeUrl;
+        private string _CloudKnowLedgeUrl;
+        private string _IAlleTraGateWays;
+        private string _LinkCEOCloudGetwayAPI;
+
+        /// <summary>
+        /// 知识库（帮助）服务的地址，默认本机
+        /// </summary>
+        public string KnowLedgeUrl
+        {
+            get { return this._KnowLedgeUrl ?? (this._KnowLedgeUrl = this.GetUrl("KnowLedgeUrl", "http://127.0.0.1/")); }
+        }
+
+        /// <summary>
+        /// 云知识站点的地址；未配置时为空串（不用云知识）
+        /// </summary>
+        public string CloudKnowLedgeUrl
+        {
+            get { return this._CloudKnowLedgeUrl ?? (this._CloudKnowLedgeUrl = this.GetUrl("CloudKnowLedgeUrl", string.Empty)); }
+        }
+
+        /// <summary>
+        /// 云网关的地址（以/结尾），默认本机
+        /// </summary>
+        public string IAlleTraGateWays
+        {
+            get { return this._IAlleTraGateWays ?? (this._IAlleTraGateWays = this.GetUrl("IAlleTraGateWays", "http://127.0.0.1/")); }
+        }
+
+        /// <summary>
+        /// 云评价网关的地址，默认本机
+        /// </summary>
+        public string LinkCEOCloudGetwayAPI
+        {
+            get { return this._LinkCEOCloudGetwayAPI ?? (this._LinkCEOCloudGetwayAPI = this.GetUrl("LinkCEOCloudGetwayAPI", "http://127.0.0.1/")); }
+        }
+
+        /// <summary>
+        /// 云平台开放接口的地址（以/结尾，调用方在后面接接口路径），默认本机
+        /// </summary>
+        public string MCloudOpenAPI
+        {
+            get { return this._MCloudOpenAPI ?? (this._MCloudOpenAPI = this.GetUrl("MCloudOpenAPI", "http://127.0.0.1/")); }
+        }
+
+        /// <summary>
+        /// 云平台站点的域名地址（不以/结尾），默认本机
+        /// </summary>
+        public string MCloudDomain
+        {
+            get { return this._MCloudDomain ?? (this._MCloudDomain = this.GetUrl("MCloudDomain", "http://127.0.0.1")); }
+        }
+
+        /// <summary>
+        /// 云账号服务的地址（以/结尾），默认本机
+        /// </summary>
+        public string KingdeeCloudAccountUrl
+        {
+            get { return this._KingdeeCloudAccountUrl ?? (this._KingdeeCloudAccountUrl = this.GetUrl("KingdeeCloudAccountUrl", "http://127.0.0.1/")); }
+        }
+
+        /// <summary>
+        /// 云之家开放接口的地址（以/结尾），默认本机
+        /// </summary>
+        public string VelvaLiaPathUrl
+        {
+            get { return this._VelvaLiaPathUrl ?? (this._VelvaLiaPathUrl = this.GetUrl("VelvaLiaPathUrl", "http://127.0.0.1/")); }
+        }
+
+        /// <summary>
+        /// 过滤条件表达式解析的项数上限，默认500
+        /// </summary>
+        public int ExpParseLimit
+        {
+            get { return (int)(this._ExpParseLimit ?? (this._ExpParseLimit = this.GetInt("ExpParseLimit", 500))); }
+        }
+
+        /// <summary>
+        /// 文件服务器站点的地址（未配置时为空串）
+        /// </summary>
+        public string FileServerSiteUrl
+        {
+            get { return this._FileServerSiteUrl ?? (this._FileServerSiteUrl = this.GetAppSettingItemValue("FileServerSiteUrl") ?? string.Empty); }
+        }
+
+        /// <summary>
+        /// 引入时是否忽略行过滤（系统参数未设置时的取值），默认否
+        /// </summary>
+        public bool ImportEff_IgnoreRowFilter
+        {
+            get { return (bool)(this._ImportEff_IgnoreRowFilter ?? (this._ImportEff_IgnoreRowFilter = this.GetBool("ImportEff_IgnoreRowFilter", false))); }
+        }
+
+        /// <summary>
+        /// 菜单项是否显示图标，默认否
+        /// </summary>
+        public bool IsShowBarIcon
+        {
+            get { return (bool)(this._IsShowBarIcon ?? (this._IsShowBarIcon = this.GetBool("IsShowBarIcon", false))); }
+        }
+
+        /// <summary>
+        /// 是否显示单据体内的标题，默认否
+        /// </summary>
+        public bool IsShowInnerTitle
+        {
+            get { return (bool)(this._IsShowInnerTitle ?? (this._IsShowInnerTitle = this.GetBool("IsShowInnerTitle", false))); }
+        }
 
         /// <summary>
         /// 人脸识别服务的地址
@@ -125,6 +242,12 @@ namespace Kingdee.BOS
         {
             bool value;
             return bool.TryParse(this.GetAppSettingItemValue(key), out value) ? value : defaultValue;
+        }
+
+        private string GetUrl(string key, string defaultValue)
+        {
+            string value = this.GetAppSettingItemValue(key);
+            return string.IsNullOrWhiteSpace(value) ? defaultValue : value.Trim();
         }
 
         private int GetInt(string key, int defaultValue)

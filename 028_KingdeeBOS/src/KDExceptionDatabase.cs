@@ -26,6 +26,14 @@ namespace Kingdee.BOS
         /// </summary>
         public string SqlSource { get; private set; }
 
+        /// <summary>
+        /// 给用户看的出错内容：数据库驱动报的错误（没有时为本异常的消息）
+        /// </summary>
+        public string GetErrMsg()
+        {
+            return this.InnerException != null && !string.IsNullOrEmpty(this.InnerException.Message) ? this.InnerException.Message : this.Message;
+        }
+
         public override void GetObjectData(SerializationInfo info, StreamingContext context)
         {
             base.GetObjectData(info, context);

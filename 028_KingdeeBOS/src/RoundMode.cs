@@ -21,6 +21,11 @@ namespace Kingdee.BOS
         MidpointRounding = AwayFromZero,
 
         /// <summary>
+        /// 四舍五入（同AwayFromZero）
+        /// </summary>
+        Round = AwayFromZero,
+
+        /// <summary>
         /// 进位
         /// </summary>
         Carry = 2,
@@ -28,6 +33,26 @@ namespace Kingdee.BOS
         /// <summary>
         /// 舍位
         /// </summary>
-        Cut = 3
+        Cut = 3,
+
+        /// <summary>
+        /// 四舍五入（同AwayFromZero）
+        /// </summary>
+        MidpointRounding_Away_From_Zero = AwayFromZero,
+
+        /// <summary>
+        /// 四舍六入五成双（同ToEven）
+        /// </summary>
+        MidpointRounding_To_Even = ToEven,
+
+        /// <summary>
+        /// 向正无穷进位（同Carry）
+        /// </summary>
+        MidpointRounding_Positive_Inifinity = Carry,
+
+        /// <summary>
+        /// 舍位（同Cut）
+        /// </summary>
+        MidpointRounding_Negative_infinity = Cut
     }
 }

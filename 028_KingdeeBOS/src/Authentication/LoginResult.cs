@@ -64,6 +64,11 @@ namespace Kingdee.BOS.Authentication
         public string Message { get; set; }
 
         /// <summary>
+        /// 结果消息的代码（成功时为"$$Successful"）
+        /// </summary>
+        public string MessageCode { get; set; }
+
+        /// <summary>
         /// 登录成功后的上下文
         /// </summary>
         [DataMember]

@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text;
@@ -21,6 +23,107 @@ namespace Kingdee.BOS.KDHttpUtility
             {
                 client.Encoding = encoding ?? Encoding.UTF8;
                 return client.DownloadString(url);
+            }
+        }
+
+        /// <summary>
+        /// GET请求，timeOut为超时毫秒数（0为缺省），响应按UTF-8读出
+        /// </summary>
+        public static string HttpGet(string url, int timeOut)
+        {
+            return Send("GET", url, null, null, timeOut, null, null, null, false);
+        }
+
+        /// <summary>
+        /// 以表单（application/x-www-form-urlencoded）POST，响应按encoding（缺省UTF-8）读出；失败时抛出WebException
+        /// </summary>
+        public static string HttpPost(string url, Dictionary<string, string> formData, int timeOut, Encoding encoding = null)
+        {
+            return Send("POST", url, GetFormBytes(formData, encoding), null, timeOut, encoding, null, null, false);
+        }
+
+        /// <summary>
+        /// POST字节内容，contentType为其类型
+        /// </summary>
+        public static string HttpPost(string url, byte[] data, string contentType, int timeOut = 0)
+        {
+            return Send("POST", url, data ?? new byte[0], contentType, timeOut, null, null, null, false);
+        }
+
+        /// <summary>
+        /// POST：postStream不为空时发送其内容，否则发送表单formData；可带Cookie容器和Referer，
+        /// checkValidationResult为true时只接受校验通过的证书
+        /// </summary>
+        public static string HttpPost(string url, CookieContainer cookieContainer, Stream postStream, Dictionary<string, string> formData, string refererUrl, Encoding encoding, int timeOut, bool checkValidationResult, string contentType)
+        {
+            byte[] body;
+            if (postStream != null)
+            {
+                using (MemoryStream buffer = new MemoryStream())
+                {
+                    postStream.CopyTo(buffer);
+                    body = buffer.ToArray();
+                }
+            }
+            else
+            {
+                body = GetFormBytes(formData, encoding);
+            }
+            return Send("POST", url, body, contentType, timeOut, encoding, cookieContainer, refererUrl, checkValidationResult);
+        }
+
+        /// <summary>
+        /// 以PUT发送表单formData，contentType为空时按表单类型
+        /// </summary>
+        public static string HttpPut(string url, Dictionary<string, string> formData, string contentType, int timeOut)
+        {
+            return Send("PUT", url, GetFormBytes(formData, null), contentType, timeOut, null, null, null, false);
+        }
+
+        private static byte[] GetFormBytes(Dictionary<string, string> formData, Encoding encoding)
+        {
+            Encoding enc = encoding ?? Encoding.UTF8;
+            if (formData == null || formData.Count == 0)
+            {
+                return new byte[0];
+            }
+            return enc.GetBytes(string.Join("&", formData.Select(p => HttpUtility.UrlEncode(p.Key, enc) + "=" + HttpUtility.UrlEncode(p.Value ?? string.Empty, enc))));
+        }
+
+        private static string Send(string method, string url, byte[] body, string contentType, int timeOut, Encoding encoding, CookieContainer cookieContainer, string refererUrl, bool checkValidationResult)
+        {
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
+            request.Method = method;
+            if (timeOut > 0)
+            {
+                request.Timeout = timeOut;
+                request.ReadWriteTimeout = timeOut;
+            }
+            if (cookieContainer != null)
+            {
+                request.CookieContainer = cookieContainer;
+            }
+            if (!string.IsNullOrEmpty(refererUrl))
+            {
+                request.Referer = refererUrl;
+            }
+            if (checkValidationResult)
+            {
+                request.ServerCertificateValidationCallback = HttpClinetRequest.CheckValidationResult;
+            }
+            if (body != null)
+            {
+                request.ContentType = string.IsNullOrEmpty(contentType) ? "application/x-www-form-urlencoded" : contentType;
+                request.ContentLength = body.Length;
+                using (Stream stream = request.GetRequestStream())
+                {
+                    stream.Write(body, 0, body.Length);
+                }
+            }
+            using (WebResponse response = request.GetResponse())
+            using (StreamReader reader = new StreamReader(response.GetResponseStream(), encoding ?? Encoding.UTF8))
+            {
+                return reader.ReadToEnd();
             }
         }
 

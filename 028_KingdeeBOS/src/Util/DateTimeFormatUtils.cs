@@ -16,5 +16,21 @@ namespace Kingdee.BOS.Util
         {
             return (long)(DateTime.UtcNow - UnixEpoch).TotalMilliseconds;
         }
+
+        /// <summary>
+        /// 时间戳：该时间距1970-01-01 00:00:00 UTC的毫秒数（本地时间先转成UTC）
+        /// </summary>
+        public static long GetTimestamp(DateTime time)
+        {
+            return (long)(time.ToUniversalTime() - UnixEpoch).TotalMilliseconds;
+        }
+
+        /// <summary>
+        /// 按格式串（.NET日期格式，如yyyy-MM-dd）转成文本
+        /// </summary>
+        public static string ToString(DateTime value, string format)
+        {
+            return value.ToString(format, System.Globalization.CultureInfo.InvariantCulture);
+        }
     }
 }

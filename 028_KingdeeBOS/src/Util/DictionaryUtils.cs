@@ -31,5 +31,18 @@ namespace Kingdee.BOS.Util
                 return default(T);
             }
         }
+
+        /// <summary>
+        /// 取值的文本；没有此键或值为null时为空串
+        /// </summary>
+        public static string GetString(IDictionary<string, object> dict, string key)
+        {
+            object value;
+            if (dict == null || key == null || !dict.TryGetValue(key, out value) || value == null)
+            {
+                return string.Empty;
+            }
+            return Convert.ToString(value);
+        }
     }
 }

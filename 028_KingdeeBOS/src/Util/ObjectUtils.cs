@@ -1,4 +1,5 @@
 using System;
+using Kingdee.BOS.Orm.DataEntity;
 
 namespace Kingdee.BOS.Util
 {
@@ -26,11 +27,19 @@ namespace Kingdee.BOS.Util
         /// <summary>
         /// 转成布尔值：布尔值原样；"true"/"false"（不分大小写）；数值非0为true；其余为false
         /// </summary>
-        public static bool Object2Bool(object value)
+        public static bool Object2Bool(this object value)
+        {
+            return Object2Bool(value, false);
+        }
+
+        /// <summary>
+        /// 转成布尔值，为空或转换不了时为defaultValue
+        /// </summary>
+        public static bool Object2Bool(this object value, bool defaultValue)
         {
             if (value.IsNullOrEmptyOrWhiteSpace())
             {
-                return false;
+                return defaultValue;
             }
             if (value is bool)
             {
@@ -43,16 +52,13 @@ namespace Kingdee.BOS.Util
                 return result;
             }
             decimal number;
-            return decimal.TryParse(text, out number) && number != 0m;
+            return decimal.TryParse(text, out number) ? number != 0m : defaultValue;
         }
 
         /// <summary>
-        /// 转成整数，转换不了时为0
-        /// </summary>
-        /// <summary>
         /// 对象的文本，空值为null
         /// </summary>
-        public static string Object2String(object value)
+        public static string Object2String(this object value)
         {
             if (value == null || value == DBNull.Value)
             {
@@ -64,7 +70,7 @@ namespace Kingdee.BOS.Util
         /// <summary>
         /// 对象的文本，空值为空串
         /// </summary>
-        public static string GetString(object value)
+        public static string GetString(this object value)
         {
             return Object2String(value) ?? string.Empty;
         }
@@ -82,20 +88,33 @@ namespace Kingdee.BOS.Util
         /// </summary>
         public static object CreateCopy(object value)
         {
+            return CreateCopy(value, FormatterType.BinaryFormatter);
+        }
+
+        /// <summary>
+        /// 对象的深拷贝：按formatterType（二进制或契约）序列化后读回
+        /// </summary>
+        public static object CreateCopy(object value, FormatterType formatterType)
+        {
             if (value == null)
             {
                 return null;
             }
             using (var stream = new System.IO.MemoryStream())
             {
-                var formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                System.Runtime.Serialization.IFormatter formatter = formatterType == FormatterType.NetDataContract
+                    ? (System.Runtime.Serialization.IFormatter)new System.Runtime.Serialization.NetDataContractSerializer()
+                    : new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
                 formatter.Serialize(stream, value);
                 stream.Position = 0;
                 return formatter.Deserialize(stream);
             }
         }
 
-        public static int Object2Int(object value)
+        /// <summary>
+        /// 转成整数，转换不了时为0
+        /// </summary>
+        public static int Object2Int(this object value)
         {
             return Object2Int(value, 0);
         }
@@ -103,7 +122,7 @@ namespace Kingdee.BOS.Util
         /// <summary>
         /// 转成整数，转换不了时为defaultValue
         /// </summary>
-        public static int Object2Int(object value, int defaultValue)
+        public static int Object2Int(this object value, int defaultValue)
         {
             if (value.IsNullOrEmptyOrWhiteSpace())
             {
@@ -125,6 +144,142 @@ namespace Kingdee.BOS.Util
             catch (Exception)
             {
                 return defaultValue;
+            }
+        }
+
+        /// <summary>
+        /// 转成长整数，转换不了时为0
+        /// </summary>
+        public static long Object2Int64(object value)
+        {
+            return Object2Int64(value, 0L);
+        }
+
+        /// <summary>
+        /// 转成长整数，转换不了时为defaultValue
+        /// </summary>
+        public static long Object2Int64(object value, long defaultValue)
+        {
+            if (value.IsNullOrEmptyOrWhiteSpace())
+            {
+                return defaultValue;
+            }
+            if (value is long)
+            {
+                return (long)value;
+            }
+            long result;
+            if (long.TryParse(value.ToString().Trim(), out result))
+            {
+                return result;
+            }
+            try
+            {
+                return Convert.ToInt64(value);
+            }
+            catch (Exception)
+            {
+                return defaultValue;
+            }
+        }
+
+        /// <summary>
+        /// 主键值是否为空：null、DBNull、空白文本或数值0；数据包取其主键的值
+        /// </summary>
+        public static bool IsEmptyPrimaryKey(this object value)
+        {
+            DynamicObject dataEntity = value as DynamicObject;
+            if (dataEntity != null)
+            {
+                value = dataEntity.GetPrimaryKeyValue(false);
+            }
+            if (value.IsNullOrEmptyOrWhiteSpace())
+            {
+                return true;
+            }
+            string text = value.ToString().Trim();
+            decimal number;
+            return decimal.TryParse(text, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out number) && number == 0m;
+        }
+
+        /// <summary>
+        /// 是否运行时生成的动态表单标识（以Guid为标识）
+        /// </summary>
+        public static bool IsDynamicFromId(string formId)
+        {
+            Guid id;
+            return !string.IsNullOrWhiteSpace(formId) && Guid.TryParse(formId.Trim(), out id);
+        }
+
+        /// <summary>
+        /// 用反射逐个字段深拷贝（含基类的字段；文本、值类型、委托与Type原样引用；同一对象只拷一次）
+        /// </summary>
+        public static object CloneByReflection(object value)
+        {
+            return CloneByReflection(value, new System.Collections.Generic.Dictionary<object, object>(ReferenceComparer.Instance));
+        }
+
+        private static object CloneByReflection(object value, System.Collections.Generic.Dictionary<object, object> copies)
+        {
+            if (value == null || value is string || value is Delegate || value is Type || value is Enum || value is decimal || value is DateTime || value.GetType().IsPrimitive)
+            {
+                return value;
+            }
+            object copy;
+            if (copies.TryGetValue(value, out copy))
+            {
+                return copy;
+            }
+            Type type = value.GetType();
+            Array array = value as Array;
+            if (array != null)
+            {
+                Array newArray = (Array)array.Clone();
+                copies[value] = newArray;
+                if (!type.GetElementType().IsPrimitive)
+                {
+                    int[] index = new int[array.Rank];
+                    for (int i = 0; i < array.Length; i++)
+                    {
+                        int rest = i;
+                        for (int d = array.Rank - 1; d >= 0; d--)
+                        {
+                            int length = array.GetLength(d);
+                            index[d] = array.GetLowerBound(d) + rest % length;
+                            rest /= length;
+                        }
+                        newArray.SetValue(CloneByReflection(array.GetValue(index), copies), index);
+                    }
+                }
+                return newArray;
+            }
+            copy = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(type);
+            if (!type.IsValueType)
+            {
+                copies[value] = copy;
+            }
+            for (Type t = type; t != null; t = t.BaseType)
+            {
+                foreach (System.Reflection.FieldInfo field in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                {
+                    field.SetValue(copy, CloneByReflection(field.GetValue(value), copies));
+                }
+            }
+            return copy;
+        }
+
+        private sealed class ReferenceComparer : System.Collections.Generic.IEqualityComparer<object>
+        {
+            public static readonly ReferenceComparer Instance = new ReferenceComparer();
+
+            public new bool Equals(object x, object y)
+            {
+                return object.ReferenceEquals(x, y);
+            }
+
+            public int GetHashCode(object obj)
+            {
+                return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(obj);
             }
         }
     }

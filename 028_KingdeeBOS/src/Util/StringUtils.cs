@@ -1,5 +1,4 @@
 using System;
-using System.Security.Cryptography;
 using System.Text;
 
 namespace Kingdee.BOS.Util
@@ -28,9 +27,6 @@ namespace Kingdee.BOS.Util
         }
 
         /// <summary>
-        /// 为null或空串
-        /// </summary>
-        /// <summary>
         /// 是否数字文本：可带正负号，至多一个小数点，小数点后须有数字
         /// </summary>
         public static bool IsNumeric(string value)
@@ -38,6 +34,55 @@ namespace Kingdee.BOS.Util
             return !string.IsNullOrWhiteSpace(value) && System.Text.RegularExpressions.Regex.IsMatch(value.Trim(), @"^[+-]?\d*[.]?\d+$");
         }
 
+        /// <summary>
+        /// 是否整数文本：可带正负号，其余全为数字（不含空白）
+        /// </summary>
+        public static bool IsInt(string value)
+        {
+            return value != null && System.Text.RegularExpressions.Regex.IsMatch(value, @"^[+-]?[0-9]+\z");
+        }
+
+        /// <summary>
+        /// 是否能转成日期的文本
+        /// </summary>
+        public static bool IsDate(string value)
+        {
+            DateTime date;
+            return !string.IsNullOrWhiteSpace(value) && DateTime.TryParse(value, out date);
+        }
+
+        /// <summary>
+        /// 是否只由数字和英文字母组成（空串不是）
+        /// </summary>
+        public static bool IsNumberAndLetters(string value)
+        {
+            return value != null && System.Text.RegularExpressions.Regex.IsMatch(value, @"^[A-Za-z0-9]+\z");
+        }
+
+        /// <summary>
+        /// 按正则表达式separator拆分
+        /// </summary>
+        public static string[] SplitRegex(string value, string separator)
+        {
+            return System.Text.RegularExpressions.Regex.Split(value, separator);
+        }
+
+        /// <summary>
+        /// 按分隔符拆分后的第index段（从1起）；null或没有该段时为空串
+        /// </summary>
+        public static string GetString(string value, int index, string separator)
+        {
+            if (value == null || index < 1)
+            {
+                return string.Empty;
+            }
+            string[] parts = value.Split(new[] { separator }, StringSplitOptions.None);
+            return index <= parts.Length ? parts[index - 1] : string.Empty;
+        }
+
+        /// <summary>
+        /// 为null或空串
+        /// </summary>
         public static bool IsEmpty(string value)
         {
             return string.IsNullOrEmpty(value);
@@ -76,61 +121,55 @@ namespace Kingdee.BOS.Util
         }
 
         /// <summary>
-        /// Base64文本转成字节
+        /// 把两段过滤条件用oper（缺省AND）连成"(filter1) oper (filter2)"；一段为空时取另一段
         /// </summary>
-        public static byte[] Base64ToBytes(this string value)
+        public static string JoinFilterString(string filter1, string filter2, string oper = "AND")
         {
-            return Convert.FromBase64String(value);
+            if (string.IsNullOrWhiteSpace(filter1))
+            {
+                return string.IsNullOrWhiteSpace(filter2) ? string.Empty : filter2;
+            }
+            if (string.IsNullOrWhiteSpace(filter2))
+            {
+                return filter1;
+            }
+            return string.Format("({0}) {1} ({2})", filter1.Trim(), oper, filter2.Trim());
         }
 
         /// <summary>
-        /// 字节转成Base64文本
+        /// 从数组参数paramName取出FID列的SQL（带行数cardinality的优化提示）。startIndex为数组元素的类型：
+        /// 1整数、2字符串、3 Unicode字符串。includeComma为true时外加括号，可作表与别名连接或放在IN之后；
+        /// 为false时是SELECT语句本身（别名b），可放在EXISTS( ... WHERE b.FID = x)或IN( ... )中
         /// </summary>
-        public static string ToBase64(this byte[] value)
+        public static string GetSqlWithCardinality(this int cardinality, string paramName, int startIndex = 1, bool includeComma = true)
         {
-            return Convert.ToBase64String(value);
+            string sql = string.Format("SELECT /*+ cardinality(b {0})*/ FID FROM TABLE(fn_StrSplit({1}, ',', {2})) b", cardinality, paramName, startIndex);
+            return includeComma ? "(" + sql + ")" : sql;
         }
 
         /// <summary>
-        /// 是否合法的Base64文本
+        /// 8位随机字母数字串（如用作临时参数名的后缀）
         /// </summary>
-        public static bool IsBase64Formatted(this string value)
+        public static string GetRandomString()
         {
-            if (string.IsNullOrWhiteSpace(value))
-            {
-                return false;
-            }
-            string text = value.Trim();
-            if (text.Length % 4 != 0)
-            {
-                return false;
-            }
-            try
-            {
-                Convert.FromBase64String(text);
-                return true;
-            }
-            catch (FormatException)
-            {
-                return false;
-            }
+            return Guid.NewGuid().ToString("N").Substring(0, 8);
         }
 
         /// <summary>
-        /// UTF-8文本的MD5值（32位小写十六进制）
+        /// 只替换第一处oldValue（区分大小写）；没有时原样返回
         /// </summary>
-        public static string ToMD5String(this string value)
+        public static string ReplaceFirst(this string value, string oldValue, string newValue)
         {
-            using (MD5 md5 = MD5.Create())
-            {
-                byte[] hash = md5.ComputeHash(Encoding.UTF8.GetBytes(value ?? string.Empty));
-                StringBuilder sb = new StringBuilder(hash.Length * 2);
-                foreach (byte b in hash)
-                {
-                    sb.Append(b.ToString("x2"));
-                }
-                return sb.ToString();
-            }
+            int index = value == null || string.IsNullOrEmpty(oldValue) ? -1 : value.IndexOf(oldValue, StringComparison.Ordinal);
+            return index < 0 ? value : value.Substring(0, index) + newValue + value.Substring(index + oldValue.Length);
+        }
+
+        /// <summary>
+        /// JSON文本转成JSONObject（空白文本为空对象）
+        /// </summary>
+        public static Kingdee.BOS.JSON.JSONObject ToJSONObject(this string json)
+        {
+            return Kingdee.BOS.JSON.JSONObject.Parse(json);
         }
     }
 }

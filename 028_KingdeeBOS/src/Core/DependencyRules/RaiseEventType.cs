@@ -43,6 +43,81 @@ namespace Kingdee.BOS.Core.DependencyRules
         /// <summary>
         /// 选择行改变
         /// </summary>
-        SelectRowExtChanged = 64
+        SelectRowExtChanged = 64,
+
+        /// <summary>
+        /// 当前行改变
+        /// </summary>
+        SelectRowChanged = 128,
+
+        /// <summary>
+        /// 字段值改变（同ValueChanged）
+        /// </summary>
+        Modified = ValueChanged,
+
+        /// <summary>
+        /// 初始化完成（同Initialized）
+        /// </summary>
+        Initialize = Initialized,
+
+        /// <summary>
+        /// 新增行（同ItemAdded）
+        /// </summary>
+        NewItemAdd = ItemAdded,
+
+        /// <summary>
+        /// 删除行（同ItemRemoved）
+        /// </summary>
+        ItemRemove = ItemRemoved,
+
+        /// <summary>
+        /// 模型中字段值已改变
+        /// </summary>
+        DataChanged = 256,
+
+        /// <summary>
+        /// 模型中新增了行
+        /// </summary>
+        RowAdded = 512,
+
+        /// <summary>
+        /// 模型中成批新增了行
+        /// </summary>
+        RowAddedPacked = 1024,
+
+        /// <summary>
+        /// 模型中删除了行
+        /// </summary>
+        RowDeleted = 2048,
+
+        /// <summary>
+        /// 模型中删除了整个分录的行
+        /// </summary>
+        EntryDeleted = 4096,
+
+        /// <summary>
+        /// 一般的数据改变
+        /// </summary>
+        Normal = 8192,
+
+        /// <summary>
+        /// 客户端刷新界面
+        /// </summary>
+        ClientUpdateView = 16384,
+
+        /// <summary>
+        /// 操作前
+        /// </summary>
+        Before = 32768,
+
+        /// <summary>
+        /// 操作后
+        /// </summary>
+        After = 65536,
+
+        /// <summary>
+        /// 确认时
+        /// </summary>
+        Confirm = 131072
     }
 }

@@ -17,7 +17,8 @@ namespace Kingdee.BOS.Orm.DataEntity
     /// <summary>A DynamicObject seen as a data row: its properties are the columns.</summary>
     public class DynamicObjectDataRow : IDataRow
     {
-        private DynamicObjectType _dt;
+        /// <summary>The type of the row (of its object once one is set).</summary>
+        protected DynamicObjectType dt;
         private DynamicObject _dynamicObject;
 
         public DynamicObjectDataRow(DynamicObject dynamicObject)
@@ -27,7 +28,7 @@ namespace Kingdee.BOS.Orm.DataEntity
 
         public DynamicObjectDataRow(DynamicObjectType dt)
         {
-            this._dt = dt;
+            this.dt = dt;
         }
 
         /// <summary>The object the row reads (may be replaced to move the row on).</summary>
@@ -39,14 +40,14 @@ namespace Kingdee.BOS.Orm.DataEntity
                 this._dynamicObject = value;
                 if (value != null)
                 {
-                    this._dt = value.DynamicObjectType;
+                    this.dt = value.DynamicObjectType;
                 }
             }
         }
 
         public DynamicObjectType DynamicObjectType
         {
-            get { return this._dt; }
+            get { return this.dt; }
         }
 
         /// <summary>The value of the column; null when the row has no object.</summary>
@@ -57,7 +58,7 @@ namespace Kingdee.BOS.Orm.DataEntity
 
         public virtual bool ColumnContains(string fieldName)
         {
-            return this._dt != null && this._dt.Properties.ContainsKey(fieldName);
+            return this.dt != null && this.dt.Properties.ContainsKey(fieldName);
         }
     }
 }

@@ -73,10 +73,13 @@ namespace Kingdee.BOS.Orm.Metadata.DataEntity
             }
         }
 
-        /// <summary>Name of the type this one extends (empty when none).</summary>
+        private string _extendName;
+
+        /// <summary>Name of the type this one extends (empty when none), unless another is set.</summary>
         public string ExtendName
         {
-            get { return this._baseType == null ? string.Empty : this._baseType.Name; }
+            get { return this._extendName ?? (this._baseType == null ? string.Empty : this._baseType.Name); }
+            set { this._extendName = value; }
         }
 
         public DynamicObjectType BaseType { get { return this._baseType; } }

@@ -144,6 +144,17 @@ namespace Kingdee.BOS.Orm.Metadata.DataEntity
             return this.GetValueFast(obj);
         }
 
+        /// <summary>The value read as T (converted when stored as another type; null gives default(T)).</summary>
+        public T GetValue<T>(object dataEntity)
+        {
+            object value = this.GetValue(dataEntity);
+            if (value is T)
+            {
+                return (T)value;
+            }
+            return (T)DynamicSimpleProperty.ConvertValue(value, typeof(T));
+        }
+
         public virtual object GetValueFast(object dataEntity)
         {
             return AsDynamicObject(dataEntity).GetSlot(this);
