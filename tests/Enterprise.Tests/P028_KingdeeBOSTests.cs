@@ -78,6 +78,11 @@ namespace Enterprise.Tests
         [Fact]
         public void ConfigurationReadsAppSettingsAndPackageSectionOfTheConfigFile()
         {
+            FreshDomain.Run(ReadConfiguration);
+        }
+
+        static void ReadConfiguration()
+        {
             KDConfiguration cfg = KDConfiguration.Current;
             Assert.NotNull(cfg.CommonConfiguration);
             // Opening it leaves the process's own configuration readable.

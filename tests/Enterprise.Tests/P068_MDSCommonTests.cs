@@ -8,6 +8,11 @@ namespace Enterprise.Tests
         [Fact]
         public void AppSettingsAreReadFromTheConfigFileWithDefaultsForMissingKeys()
         {
+            FreshDomain.Run(ReadSettings);
+        }
+
+        static void ReadSettings()
+        {
             Assert.Equal(3, ConfigHelper.AppConfig.AppSettings.MaxAllowedCommunicatorCount);
             Assert.True(ConfigHelper.AppConfig.AppSettings.Debug);
             Assert.False(ConfigHelper.AppConfig.AppSettings.Test);
