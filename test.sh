@@ -8,7 +8,7 @@ PKGS=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
 RUNNER="$PKGS/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe"
 export MONO_IOMAP=all
 LOG=$(mktemp)
-mono "$RUNNER" tests/Enterprise.Tests/bin/Debug/net48/Enterprise.Tests.dll -noshadow -parallel none 2>&1 | tee "$LOG"
+timeout 900 mono "$RUNNER" tests/Enterprise.Tests/bin/Debug/net48/Enterprise.Tests.dll -noshadow -parallel none 2>&1 | tee "$LOG"
 SUMMARY=$(grep -E "Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+" "$LOG" | tail -1)
 TOTAL=$(echo "$SUMMARY" | sed -E 's/.*Total: ([0-9]+).*/\1/')
 ERRORS=$(echo "$SUMMARY" | sed -E 's/.*Errors: ([0-9]+).*/\1/')

@@ -134,7 +134,7 @@ namespace Kingdee.BOS.Excel
                 {
                     if (!noSheet)
                     {
-                        using (FileStream file = File.OpenWrite(fullOutputName))
+                        using (FileStream file = File.Create(fullOutputName))
                         {
                             wb.Write(file);
                         }
@@ -410,7 +410,7 @@ namespace Kingdee.BOS.Excel
 
                 if (!isBreak)
                 {
-                    using (FileStream file = File.OpenWrite(fullOutputName))
+                    using (FileStream file = File.Create(fullOutputName))
                     {
                         wb.Write(file);
                     }
@@ -651,7 +651,7 @@ namespace Kingdee.BOS.Excel
                         }
                     }
 
-                    using (FileStream file = File.OpenWrite(fullOutputName))
+                    using (FileStream file = File.Create(fullOutputName))
                     {
                         wb.Write(file);
                     }

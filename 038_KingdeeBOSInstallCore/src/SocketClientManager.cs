@@ -96,8 +96,6 @@ namespace Kingdee.BOS.Install.Core
 
         private void OnConnect(object sender, SocketAsyncEventArgs e)
         {
-            autoConnectEvent.Set();
-
             // 设置连接了服务器
             connected = (e.SocketError == System.Net.Sockets.SocketError.Success);
 
@@ -140,6 +138,8 @@ namespace Kingdee.BOS.Install.Core
                     ProcessReceive(receiveEventArgs);
                 }
             }
+            // Connect returns once this is set, so the send and receive objects exist by then.
+            autoConnectEvent.Set();
         }
 
         /// <summary>
@@ -306,7 +306,9 @@ namespace Kingdee.BOS.Install.Core
         /// </summary>
         public void Disconnect()
         {
-            if (clientSocket == null)
+            // The receive side calls this as well once the socket shuts down, so only the first caller takes the socket.
+            Socket socket = Interlocked.Exchange(ref clientSocket, null);
+            if (socket == null)
             {
                 return;
             }
@@ -314,7 +316,7 @@ namespace Kingdee.BOS.Install.Core
             try
             {
                 // Shuts down both send and receive operations.
-                if (clientSocket.Connected) clientSocket.Shutdown(SocketShutdown.Both);
+                if (socket.Connected) socket.Shutdown(SocketShutdown.Both);
             }
             catch (Exception ex)
             {
@@ -323,7 +325,7 @@ namespace Kingdee.BOS.Install.Core
             }
             finally
             {
-                clientSocket.Close();
+                socket.Close();
                 connected = false;
 
             }

@@ -33,8 +33,7 @@ namespace Kingdee.BOS.Install.Core
         /// </summary>
         private Semaphore _maxAcceptedClients;
         /// <summary>
-        /// ConcurrentBag is unordered, so TryTake removes an arbitrary item, not necessarily the
-        /// one being closed.
+        /// ConcurrentBag is unordered, so a closing connection is taken out with TakeOut.
         /// </summary>
         public ConcurrentBag<AlleTraReciveSocketArgs> ListClient;
         public ConcurrentBag<AlleTraSendSocketArgs> ListSendArgs;
@@ -493,18 +492,14 @@ namespace Kingdee.BOS.Install.Core
                 var sendArgs = ListSendArgs.Where(c => c.Guid == token.Guid).FirstOrDefault();
                 if (sendArgs != null)
                 {
-                    // TryTake may remove a different connection's send args than the one found
-                    // above, since the bag is unordered.
-                    ListSendArgs.TryTake(out sendArgs);
+                    sendArgs = TakeOut(ListSendArgs, sendArgs);
                     if (sendArgs != null)
                     {
                         sendArgs.Completed -= OnSendCompleted;
                         sendArgs = null;
                     }
                 }
-                // Same here: the removed token may not be the closing connection, and its ClientId
-                // is what gets reported.
-                ListClient.TryTake(out token);
+                token = TakeOut(ListClient, token);
                 //删除
                 if (token != null)
                 {
@@ -521,6 +516,22 @@ namespace Kingdee.BOS.Install.Core
                     token = null;
                 }
             }
+        }
+
+        /// <summary>
+        /// Removes this connection's own item (TryTake alone would take any item of the unordered bag);
+        /// null when it is not there.
+        /// </summary>
+        private static T TakeOut<T>(ConcurrentBag<T> bag, T item) where T : class
+        {
+            var others = new List<T>();
+            T taken;
+            while (bag.TryTake(out taken) && taken != item)
+            {
+                others.Add(taken);
+            }
+            others.ForEach(bag.Add);
+            return taken == item ? item : null;
         }
 
         public void Dispose()

@@ -3,29 +3,122 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
+using Kingdee.BOS;
 using Kingdee.BOS.Excel;
+using Kingdee.BOS.Util;
+using NPOI.SS.UserModel;
+using NPOI.XSSF.UserModel;
 using Xunit;
 
 namespace Enterprise.Tests
 {
-    public class P034_ExcelTests
+    public class P034_ExcelTests : IDisposable
     {
-        [Fact]
-        public void Explore()
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "p034_" + Guid.NewGuid().ToString("N"));
+
+        public void Dispose()
         {
-            var dir = Path.Combine(Path.GetTempPath(), "p034_" + Guid.NewGuid().ToString("N"));
-            var p = new ExcelBuildParameter();
-            var h = new ExcelHeader2(3); var hr = new ExcelRow2(3); hr[0]="Name"; hr[1]="Qty"; hr[2]="Note"; h.Rows.Add(hr);
-            var r1 = new ExcelRow2(3); r1[0]="a"; r1[1]="12.50"; r1[2]="=1+1"; r1.SetCellStyle(1, new CellStyle{CellType=ExcelCellType.Numeric, Format="0.00"});
-            p.AddSheetBuildParameter(2, "Data/2024", h, null, () => new GetRowsResult2{ Rows = new List<IExcelRow2>{ r1 }, HasNext = false});
-            p.AddSheetBuildParameter(1, "Data2024", h, null, () => new GetRowsResult2{ Rows = new List<IExcelRow2>{ r1 }, HasNext=false });
-            var b = ExcelBuilder2.GetNewInstance("book"); b.OutputDiretory = dir;
-            var br = b.Build(p);
-            var o = new List<string>{ br.Success + " " + br.Message + " nosheet=" + br.NoSheet };
-            var dt = new ExcelReader(dir + "/book.xlsx").ReadSheet("Data2024_1", 0, 1);
-            o.Add(dt.TableName + " cols=" + string.Join("|", dt.Columns.Cast<DataColumn>().Select(c=>c.ColumnName)));
-            foreach (DataRow r in dt.Rows) o.Add(string.Join("|", r.ItemArray.Select(x => x + ":" + x.GetType().Name)));
-            File.WriteAllLines("/tmp/scratch/p34.txt", o);
+            if (Directory.Exists(dir)) Directory.Delete(dir, true);
+        }
+
+        private static ExcelRow2 Row(params object[] values)
+        {
+            var row = new ExcelRow2(values.Length);
+            for (int i = 0; i < values.Length; i++) row[i] = values[i];
+            return row;
+        }
+
+        private static Func<GetRowsResult2> Rows(params IExcelRow2[] rows)
+        {
+            return () => new GetRowsResult2 { Rows = rows.ToList() };
+        }
+
+        [Fact]
+        public void AWorkbookIsWrittenSheetBySheetAndReadBack()
+        {
+            var header = new ExcelHeader2(3);
+            header.Rows.Add(Row("Name", "Qty", "Note"));
+            var data = Row("bolt", "12.50", "=1+1");
+            data.SetCellStyle(1, new CellStyle { CellType = ExcelCellType.Numeric, Format = "0.00" });
+            var parameter = new ExcelBuildParameter();
+            parameter.AddSheetBuildParameter(2, "Stock/2024", header, new List<IExcelRow2> { Row("total", "12.5", null) }, Rows(data));
+            parameter.AddSheetBuildParameter(1, "Stock2024", header, null, Rows(Row("nut", "3", "")));
+            var builder = ExcelBuilder2.GetNewInstance("book");
+            builder.OutputDiretory = dir;
+
+            BuildResult result = builder.Build(parameter);
+
+            Assert.True(result.Success, result.Message);
+            // The illegal '/' is dropped, the clashing name takes its index, and sheets follow their indexes.
+            var wb = new XSSFWorkbook(Path.Combine(dir, "book.xlsx"));
+            Assert.Equal(new[] { "Stock2024_1", "Stock2024" }, Enumerable.Range(0, wb.NumberOfSheets).Select(i => wb.GetSheetName(i)));
+            ICell qty = wb.GetSheet("Stock2024").GetRow(1).GetCell(1);
+            Assert.Equal(CellType.Numeric, qty.CellType);
+            Assert.Equal("0.00", qty.CellStyle.GetDataFormatString());
+            Assert.Equal(CellType.String, wb.GetSheet("Stock2024").GetRow(1).GetCell(2).CellType); // text, not a formula
+            wb.Close();
+            DataTable table = new ExcelReader(Path.Combine(dir, "book.xlsx")).ReadSheet("Stock2024", 0, 1);
+            Assert.Equal(new[] { "Name", "Qty", "Note" }, table.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+            Assert.Equal(new[] { "bolt|12.5|=1+1", "total|12.5|" }, table.Rows.Cast<DataRow>().Select(r => string.Join("|", r.ItemArray)));
+        }
+
+        [Fact]
+        public void ExportingAgainUnderTheSameNameReplacesTheWholeEarlierWorkbook()
+        {
+            var builder = ExcelBuilder2.GetNewInstance("again");
+            builder.OutputDiretory = dir;
+            foreach (int count in new[] { 300, 1 })
+            {
+                var parameter = new ExcelBuildParameter();
+                parameter.AddSheetBuildParameter(0, "S", null, null, Rows(Enumerable.Range(0, count).Select(i => (IExcelRow2)Row("row" + i, Guid.NewGuid().ToString())).ToArray()));
+                Assert.True(builder.Build(parameter).Success);
+            }
+
+            DataTable table = new ExcelReader(Path.Combine(dir, "again.xlsx")).ReadSheet("S", 0, 0);
+            Assert.Equal("row0", Assert.Single(table.Rows.Cast<DataRow>())[0]);
+        }
+
+        [Fact]
+        public void ABrokenOffOrEmptiedExportWritesNoFile()
+        {
+            var broken = new ExcelBuildParameter();
+            broken.AddSheetBuildParameter(0, "A", null, null, () => new GetRowsResult2 { IsBreak = true });
+            var removed = new ExcelBuildParameter();
+            removed.AddSheetBuildParameter(0, "A", null, null, () => new GetRowsResult2 { RemoveSheet = true });
+            var builder = ExcelBuilder2.GetNewInstance("none");
+            builder.OutputDiretory = dir;
+
+            BuildResult b = builder.Build(broken), r = builder.Build(removed);
+
+            Assert.True(b.Success && b.IsBreak);
+            Assert.True(r.Success && r.NoSheet);
+            Assert.False(File.Exists(Path.Combine(dir, "none.xlsx")));
+        }
+
+        [Fact]
+        public void AnImportIsReadInBatchesThatNeverSplitADocument()
+        {
+            var ds = new DataSet();
+            DataTable bill = ds.Tables.Add("Bill#(FBillHead)");
+            DataTable other = ds.Tables.Add("Other");
+            bill.Columns.Add(); bill.Columns.Add(); other.Columns.Add(); other.Columns.Add();
+            foreach (var r in new[] { "FNumber,FQty", "Number,Qty", "A,1", ",2", "B,3", "B,4", "C,5", "D,6" }) bill.Rows.Add(r.Split(','));
+            foreach (var r in new[] { "FX,FY", "X,Y", "x1,y1", ",", "x2,y2" }) other.Rows.Add(r.Split(','));
+            string file = Path.Combine(dir, "in.xlsx");
+            Directory.CreateDirectory(dir);
+            NPOIExcelHelper.ExportExcelFile(ds, file);
+
+            Assert.Throws<KDException>(() => NPOIExcelHelper.ReadFromFile(new ImportBatchParameterBase(file, 2, 2, 0) { MaxImportCount = 3 }));
+
+            var param = new ImportBatchParameterBase(file, 2, 2, 0);
+            var batches = new List<string>();
+            while (param.IsContinue)
+            {
+                DataSet read = NPOIExcelHelper.ReadFromFile(param);
+                batches.Add(string.Join(" ; ", read.Tables.Cast<DataTable>().Select(t => t.TableName + ":" + string.Join(" ", t.Rows.Cast<DataRow>().Select(r => string.Join("/", r.ItemArray))))));
+            }
+            // The other sheet is read once, up to its first blank row; the batch sheet in pieces of about two rows.
+            Assert.Equal(new[] { "(FBillHead):A/1 /2 ; Other:x1/y1", "(FBillHead):B/3 B/4", "(FBillHead):C/5 D/6" }, batches);
         }
     }
 }

@@ -114,6 +114,8 @@ namespace Kingdee.BOS.Workflow.Kernel.Runtime
                     success = false;
                 }
                 TrackOnStateTransited(curInstance);
+                // The rest of the stack is kept in Pendings for the retry (see ProceedFailed), so it is not run now.
+                if (!success) break;
             }
 
 

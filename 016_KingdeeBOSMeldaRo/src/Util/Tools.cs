@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Drawing;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
@@ -547,7 +548,8 @@ namespace Kingdee.BOS.MeldaRo.Util
             var rcMatches = Regex.Matches(formula, @"R(\[-?[0-9]+\])?C(\[-?[0-9]+\])?");
             if (rcMatches.Count > 0)
             {
-                foreach (Match match in rcMatches)
+                // Longer matches go first, so "R[1]C" is not replaced inside "R[1]C[1]".
+                foreach (Match match in rcMatches.Cast<Match>().OrderByDescending(m => m.Length))
                 {
                     // Removing R and the brackets, then splitting on C, gives {rowOffset,
                     // colOffset}: "R[-1]C[2]" becomes {"-1","2"}.
