@@ -16,5 +16,13 @@ namespace Kingdee.BOS.Util
                 return KDConfiguration.Current != null && bool.TryParse(KDConfiguration.Current.GetAppSettingItemValue("StopUseCvp"), out value) && value;
             }
         }
+
+        /// <summary>
+        /// 值按字段的Cvp提供者转换后存放的形式（用于拼过滤条件）。本系统中没有注册任何提供者，存放的就是原值
+        /// </summary>
+        public static string EnCvp(CvpSetting setting)
+        {
+            return setting == null ? null : setting.Value;
+        }
     }
 }

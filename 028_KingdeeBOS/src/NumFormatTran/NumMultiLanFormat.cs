@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
-using Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant;
 
-namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
+namespace Kingdee.BOS.NumFormatTran
 {
     /// <summary>
     /// 数值格式化报表
@@ -45,7 +45,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
         /// <param name="value"></param>
         /// <param name="lan"></param>
         /// <returns></returns>
-        public string formatNumber(Variant.Variant value, string lan)
+        public string formatNumber(decimal value, string lan)
         {
             IMultiLanguageSay lanSay = null;
             // The language key is matched without regard to case, so "eng" finds the "ENG"
@@ -56,7 +56,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
                 return lanSay.sayNumber(value);
             }
             // An unknown language falls back to the value's plain text.
-            return value.toString();
+            return value.ToString(CultureInfo.InvariantCulture);
         }
 
         /// <summary>
@@ -65,7 +65,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
         /// <param name="value"></param>
         /// <param name="lan"></param>
         /// <returns></returns>
-        public string formatCurrency(Variant.Variant value, string lan ,string currencyIsoCode)
+        public string formatCurrency(decimal value, string lan ,string currencyIsoCode)
         {
             IMultiLanguageSay lanSay = null;
             getStrategy().TryGetValue(lan.ToUpperInvariant(), out lanSay);
@@ -73,7 +73,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
             {
                 return lanSay.sayCurrency(value, currencyIsoCode);
             }
-            return value.toString();
+            return value.ToString(CultureInfo.InvariantCulture);
         }
 
         /// <summary>
@@ -82,11 +82,9 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
         /// <param name="value"></param>
         /// <param name="formatString"></param>
         /// <returns></returns>
-        private static string formatToString(Variant.Variant value, string formatString)
+        private static string formatToString(decimal value, string formatString)
         {
-            Format format = Formats.getFormat(formatString);
-            FormatResult formattedResult = format.format(value);
-            return formattedResult.toString();
+            return value.ToString(formatString, CultureInfo.InvariantCulture);
         }
 
         /// <summary>
@@ -169,9 +167,9 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
         /// </summary>
         private interface IMultiLanguageSay
         {
-            string sayNumber(Variant.Variant value);
+            string sayNumber(decimal value);
 
-            string sayCurrency(Variant.Variant value,string currencyIsoCode);
+            string sayCurrency(decimal value,string currencyIsoCode);
         }
 
         /// <summary>
@@ -220,16 +218,16 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
                 POINT = " POINT";
                 DOLLARS = " DOLLARS";
             }
-            public string sayNumber(Variant.Variant value)
+            public string sayNumber(decimal value)
             {
                 StringBuilder retVal = new StringBuilder();
 
-                string[] separatedValue = pickIntAndDec(value.toString());
+                string[] separatedValue = pickIntAndDec(value.ToString(CultureInfo.InvariantCulture));
                 if (separatedValue[0] != null)
                 {
                     // The integer part is regrouped with commas so sayInteger can read it in
                     // three-digit groups.
-                    string strInteger = formatToString(new Variant.Variant(separatedValue[0]), "#,##0");
+                    string strInteger = formatToString(decimal.Parse(separatedValue[0], CultureInfo.InvariantCulture), "#,##0");
                     try
                     {
                         // Convert.ToInt32 throws beyond the Int32 range, so larger integers fall
@@ -247,7 +245,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
                     }
                     catch (Exception e)
                     {
-                        return value.toString();
+                        return value.ToString(CultureInfo.InvariantCulture);
                     }
 
                 }
@@ -271,7 +269,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
                         }
                         catch (Exception e)
                         {
-                            return value.toString();
+                            return value.ToString(CultureInfo.InvariantCulture);
                         }
                     }
                 }
@@ -279,7 +277,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
                 return retVal.ToString();
             }
 
-            public string sayCurrency(Variant.Variant value,string currencyIsoCode)
+            public string sayCurrency(decimal value,string currencyIsoCode)
             {
                 StringBuilder sbSaying = new StringBuilder();
 
@@ -296,7 +294,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
                     }
                     catch (Exception e)
                     {
-                        return value.toString();
+                        return value.ToString(CultureInfo.InvariantCulture);
                     }
                 }
                 // Whole amounts print no cents part.
@@ -306,9 +304,9 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
                 }
                 return sbSaying.ToString();
             }
-            protected virtual void SayCurrencyInteger(StringBuilder sbSaying, Variant.Variant value,  string strInteger)
+            protected virtual void SayCurrencyInteger(StringBuilder sbSaying, decimal value,  string strInteger)
             {
-                if (Convert.ToDouble(value.getValue()) < 0)
+                if (value < 0)
                 {
                     sbSaying.Append("(Negative)" + this.sayInteger(strInteger.Substring(1)));
                 }
@@ -463,7 +461,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
         /// </summary>
         private class EnglishDollarsSay : EnglishPositionalCentsSay
         {
-            protected override void SayCurrencyInteger(StringBuilder sbSaying, Variant.Variant value, string strInteger)
+            protected override void SayCurrencyInteger(StringBuilder sbSaying, decimal value, string strInteger)
             {
                 base.SayCurrencyInteger(sbSaying,value, strInteger);
                 // DOLLARS follows the integer words and comes before any cents part.
