@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.BusinessEntity;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Contracts;
 namespace Kingdee.BOS.Core
 {
     /// <summary>

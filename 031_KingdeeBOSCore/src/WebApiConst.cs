@@ -418,9 +418,9 @@ namespace Kingdee.BOS.Core
         /// </summary>
         public static int[] NotExportElementType = new int[]
         {
-            (int)Kingdee.BOS.Core.Metadata.ElementType.TAB_CONTAINER,
-            (int)Kingdee.BOS.Core.Metadata.FieldElement.LayoutItemType.LINE,
-            (int)Kingdee.BOS.Core.Metadata.ElementType.OPERATE_GROUP
+            (int)Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.TAB_CONTAINER,
+            (int)Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.LINE,
+            (int)Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.OPERATE_GROUP
 
         };
 
@@ -429,10 +429,10 @@ namespace Kingdee.BOS.Core
         /// </summary>
         public static int[] NotImportElementType = new int[]
         {
-            (int)Kingdee.BOS.Core.Metadata.ElementType.JSONWEBCONTROL,
-            (int)Kingdee.BOS.Core.Metadata.ElementType.TAB_CONTAINER,
-            (int)Kingdee.BOS.Core.Metadata.FieldElement.LayoutItemType.LINE,
-            (int)Kingdee.BOS.Core.Metadata.ElementType.OPERATE_GROUP
+            (int)Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.JSONWEBCONTROL,
+            (int)Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.TAB_CONTAINER,
+            (int)Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.LINE,
+            (int)Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.OPERATE_GROUP
         };
 
         /// <summary>
@@ -440,9 +440,9 @@ namespace Kingdee.BOS.Core
         /// </summary>
         public static int[] NotReportElementType = new int[]
         {
-            (int)Kingdee.BOS.Core.Metadata.ElementType.TAB_CONTAINER,
-            (int)Kingdee.BOS.Core.Metadata.FieldElement.LayoutItemType.LINE,
-            (int)Kingdee.BOS.Core.Metadata.ElementType.MultiLine
+            (int)Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.TAB_CONTAINER,
+            (int)Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.LINE,
+            (int)Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.MultiLine
         };
 
         /// <summary>
@@ -450,8 +450,8 @@ namespace Kingdee.BOS.Core
         /// </summary>
         public static int[] ImportWhiteListElementType = new int[]
         {
-            (int)Core.Metadata.ElementType.SubsystemSalary,
-            (int)Core.Metadata.ElementType.SubsystemCommon
+            (int)Core.Metadata.ElementMetadata.ElementType.SubsystemSalary,
+            (int)Core.Metadata.ElementMetadata.ElementType.SubsystemCommon
         };
 
         #endregion

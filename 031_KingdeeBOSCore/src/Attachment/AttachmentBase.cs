@@ -1,7 +1,6 @@
 using System;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Orm.Util;
 
 namespace Kingdee.BOS.Core.Attachment
 {

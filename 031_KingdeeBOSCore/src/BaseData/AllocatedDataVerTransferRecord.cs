@@ -5,12 +5,9 @@ using Kingdee.BOS.Util;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.JSON;
 using System.Dynamic;
-using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Authentication;
-using Kingdee.BOS.App;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Core.BusinessFlow;
-using Kingdee.BOS.Orm.DataEntity.AnnotationTypes;
 
 namespace Kingdee.BOS.Core.BaseData
 {

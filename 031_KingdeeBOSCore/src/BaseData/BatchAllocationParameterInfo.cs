@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using Kingdee.BOS.Orm.Metadata.EntityElement;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using Kingdee.BOS.Core.SqlBuilder;
-using Kingdee.BOS.Core.Security;
 using Kingdee.BOS.Core.Validation;
 
 namespace Kingdee.BOS.Core.Bill

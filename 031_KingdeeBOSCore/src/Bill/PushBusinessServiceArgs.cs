@@ -35,7 +35,7 @@ namespace Kingdee.BOS.Core.Bill
             {
                 // Built once per argument object so the condition text is not parsed again for
                 // every data entity.
-                PreConditionExpression = new BOSExpression(expr, ExpressionKind.Condition);
+                PreConditionExpression = new BOSExpression(expr, ExpressionKind.Expression);
             }
             this.FuncLib = funcLib;
         }

@@ -1,4 +1,3 @@
-using Kingdee.BOS.Core.Context;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using System.Collections.Concurrent;

@@ -77,6 +77,15 @@ namespace Kingdee.BOS.Core.BusinessFlow
         { }
 
         /// <summary>
+        /// Maps the type to the given table and registers its properties.
+        /// </summary>
+        public SheetSnapRowType(string tableName)
+            : base("SheetSnapRow", null, null, default(DataEntityTypeFlag), new DataEntityTypeAttribute { Alias = tableName })
+        {
+            this.CreateProperties();
+        }
+
+        /// <summary>
         /// Registers the row's columns and its child rule collection. SnapIdProperty is never
         /// assigned here, so it stays null unless set elsewhere.
         /// </summary>

@@ -77,6 +77,15 @@ namespace Kingdee.BOS.Core.BusinessFlow
         { }
 
         /// <summary>
+        /// Maps the type to the given table and registers its properties.
+        /// </summary>
+        public SheetSnapRuleType(string tableName)
+            : base("SheetSnapRule", null, null, default(DataEntityTypeFlag), new DataEntityTypeAttribute { Alias = tableName })
+        {
+            this.CreateProperties();
+        }
+
+        /// <summary>
         /// Registers the rule columns plus the nested SRS collection. _rowIdProperty is never
         /// assigned here, so FRowIdProperty returns null unless set elsewhere.
         /// </summary>

@@ -59,6 +59,15 @@ namespace Kingdee.BOS.Core.BusinessFlow
         { }
 
         /// <summary>
+        /// Maps the type to the given table and registers its properties.
+        /// </summary>
+        public SheetSnapSRSType(string tableName)
+            : base("SheetSnapSRS", null, null, default(DataEntityTypeFlag), new DataEntityTypeAttribute { Alias = tableName })
+        {
+            this.CreateProperties();
+        }
+
+        /// <summary>
         /// Registers the rule-value columns. _rulePKIdProperty is never assigned, so
         /// RulePKIdProperty stays null unless set elsewhere.
         /// </summary>

@@ -122,6 +122,15 @@ namespace Kingdee.BOS.Core.BusinessFlow
         }
 
         /// <summary>
+        /// Maps the type to the given table and registers its properties.
+        /// </summary>
+        public SheetSnapshotType(string tableName)
+            : base("SheetSnapshot", null, null, default(DataEntityTypeFlag), new DataEntityTypeAttribute { Alias = tableName })
+        {
+            this.CreateProperties();
+        }
+
+        /// <summary>
         /// 创建属性
         /// </summary>
         private void CreateProperties()

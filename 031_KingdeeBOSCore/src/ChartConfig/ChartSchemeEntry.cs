@@ -1,6 +1,5 @@
 using System;
 using System.Xml.Serialization;
-using Kingdee.BOS.Core.DynamicForm.PlugInProxy;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;

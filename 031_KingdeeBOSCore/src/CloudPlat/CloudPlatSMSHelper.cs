@@ -4,15 +4,12 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.BusinessEntity;
 using Kingdee.BOS.BusinessEntity.CloudPlatform;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.WebApi.Client;
 using Kingdee.BOS.BusinessEntity.CloudPlatform.SMS;
 using System.Web;
 using Kingdee.BOS.Core.Const;
-using Kingdee.BOS.BusinessEntity.CloudPlatform.EventAssistant;
 using Kingdee.BOS.KDHttpUtility;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.JSON;
-using Kingdee.BOS.BusinessEntity.CloudPlatform.UserCenter;
 
 namespace Kingdee.BOS.Core.CloudPlat
 {

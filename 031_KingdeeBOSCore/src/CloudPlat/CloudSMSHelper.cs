@@ -1,8 +1,6 @@
 using Kingdee.BOS.BusinessEntity;
 using Kingdee.BOS.BusinessEntity.CloudPlatform.SMS;
-using Kingdee.BOS.Contracts.CloudPlatform;
 using Kingdee.BOS.Resource;
-using Kingdee.BOS.ServiceHelper.CloudPlatform;
 using System.Collections.Generic;
 
 namespace Kingdee.BOS.Core.CloudPlat

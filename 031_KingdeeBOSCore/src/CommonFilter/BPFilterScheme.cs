@@ -6,7 +6,6 @@ using System.Runtime.Serialization.Formatters.Binary;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
-using static Kingdee.BOS.Core.CommonFilter.FilterItemGroup;
 using Kingdee.BOS.Core.DynamicForm;
 
 namespace Kingdee.BOS.Core.CommonFilter

@@ -10,12 +10,9 @@ using Kingdee.BOS.JSON;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using System.Data;
 using System.Text;
-using Kingdee.BOS.Core.SqlBuilder.MacroUtil;
 using Kingdee.BOS.Core.Enums;
 using System.Collections;
 using Kingdee.BOS.Core.DynamicForm;
-using Kingdee.BOS.Core.Metadata.MobileElement;
-using Kingdee.BOS.Core.List.ListServices;
 using System.Linq;
 
 namespace Kingdee.BOS.Core.CommonFilter

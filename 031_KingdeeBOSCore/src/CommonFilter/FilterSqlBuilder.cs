@@ -544,8 +544,8 @@ namespace Kingdee.BOS.Core.CommonFilter
 			builderContext.Operater = filterRow.CompareType.Operate;
 			builderContext.CompareValue = filterRow.Value;
 
-			builderContext.DbTableName = filterRow.FilterField is Metadata.DynamicForm.FilterLookUpField
-				? (filterRow.FilterField as Metadata.DynamicForm.FilterLookUpField).LookUpField.LookUpObject.TableName : null;
+			builderContext.DbTableName = filterRow.FilterField is FilterLookUpField
+				? (filterRow.FilterField as FilterLookUpField).LookUpField.LookUpObject.TableName : null;
 
 			ConditionVariableFactory variableFactory = ConditionVariableFactory.GetSingleInstance();
 
@@ -726,8 +726,8 @@ namespace Kingdee.BOS.Core.CommonFilter
 						builderContext.Operater = filterRow.CompareType.Operate;
 						builderContext.CompareValue = sValue;
 
-						builderContext.DbTableName = filterRow.FilterField is Metadata.DynamicForm.FilterLookUpField
-							? (filterRow.FilterField as Metadata.DynamicForm.FilterLookUpField).LookUpField.LookUpObject.TableName : null;
+						builderContext.DbTableName = filterRow.FilterField is FilterLookUpField
+							? (filterRow.FilterField as FilterLookUpField).LookUpField.LookUpObject.TableName : null;
 
 						ConditionVariableFactory variableFactory = ConditionVariableFactory.GetSingleInstance();
 

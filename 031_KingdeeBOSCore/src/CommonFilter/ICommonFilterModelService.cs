@@ -187,7 +187,7 @@ namespace Kingdee.BOS.Core.CommonFilter
         /// </summary>
         /// <param name="formmetadata"></param>
         /// <param name="filterMetadata"></param>
-        void InitFieldList(FormMetadata formmetadata, FormMetadata filterMetadata);
+        void InitFieldList(FormMetadata formmetadata, FormMetadata filterMetadata = null);
 
         /// <summary>
         /// 更新关联方案

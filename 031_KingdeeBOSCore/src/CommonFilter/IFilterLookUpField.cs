@@ -1,4 +1,3 @@
-using Kingdee.BOS.Core.DynamicForm.Metadata.FilterElement;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 

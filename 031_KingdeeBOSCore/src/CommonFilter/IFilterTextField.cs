@@ -1,4 +1,3 @@
-using Kingdee.BOS.Core.DynamicForm.Metadata.FilterElement;
 
 namespace Kingdee.BOS.Core.CommonFilter
 {

@@ -120,7 +120,7 @@ namespace Kingdee.BOS.Core.CommonFilter
                     filterColumn.CompareType = filterField.CompareType.FirstOrDefault();
                 }
                 // Every row gets the same logic, either all AND or all OR.
-                filterColumn.Logic = AndFilterrowLogic ? LogicOperate.And : LogicOperate.Or;
+                filterColumn.Logic = AndFilterrowLogic ? LogicOperate.AND : LogicOperate.OR;
                 this.FilterRows.Add(filterColumn);
             }
         }

@@ -7,9 +7,6 @@ using Kingdee.BOS.Util;
 
 namespace Kingdee.BOS.Core.CommonFilter
 {
-    [Serializable]
-    // 值变更事件
-    public delegate void SummaryFieldListChangeHandler(object sender, EventArgs e);
     /// <summary>
 	/// (分组汇总)汇总对象
 	/// </summary>

@@ -1,5 +1,4 @@
 using Kingdee.BOS.BusinessEntity;
-using Kingdee.BOS.Localization;
 
 namespace Kingdee.BOS.Core.Const
 {

@@ -590,7 +590,7 @@ namespace Kingdee.BOS.Core.DependencyRules
         /// Reading through this method has a side effect: it creates the sub-head collection and
         /// its single row when they are missing. Only the first row is ever used.
         /// </summary>
-        private static DynamicObject ChechSubHead(Kingdee.BOS.Core.Metadata.EntityElement.SubHeadEntity subHead, DynamicObject activeObject)
+        internal static DynamicObject ChechSubHead(Kingdee.BOS.Core.Metadata.EntityElement.SubHeadEntity subHead, DynamicObject activeObject)
         {
             // Comparing type names shows whether the row passed in is already the sub-head row
             // itself.

@@ -3,7 +3,6 @@ using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Orm.Metadata.EntityElement;
 using System;
 using System.Collections.Generic;
 

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Kingdee.BOS.Core.Metadata.ElementMetadata;
 using Kingdee.BOS.Core.Metadata.FormElement;
-using Kingdee.BOS.Core.Metadata.DynamicFormElement;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 

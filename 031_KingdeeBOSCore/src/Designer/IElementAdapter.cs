@@ -7,7 +7,7 @@ namespace Kingdee.BOS.Core.Designer
     /// <summary>
     /// 支持DataBingding的Element的数据封装接口.
     /// </summary>
-    public interface IElementAdapter : IDataModel
+    public partial interface IElementAdapter : IDataModel
     {
         /// <summary>
         /// 用于购成元素的数据封装.所有DataBinding实际与该对应Element的数据相关.

@@ -1,5 +1,4 @@
 using Kingdee.BOS.Resource;
-using Kingdee.BOS.ServiceHelper;
 
 namespace Kingdee.BOS.Core.DynamicForm
 {

@@ -274,7 +274,7 @@ namespace Kingdee.BOS.Core.DynamicForm
             if (!bForceClear)
             {
                 // 方寸分录必录的时候，分录内为空数据时，设置该行无效，但至少保留一行分录
-                if (entity.MustInput != MustInputEnum.No)
+                if (entity.MustInput != 0)
                 {
                     // A required entry with one row keeps that row even when blank, but its
                     // sub-entries are still cleaned. With two or more rows, blank rows are removed

@@ -1,4 +1,3 @@
-using Kingdee.BOS.Context;
 using Kingdee.BOS.Core.Metadata;
 using System;
 using System.Collections.Generic;
@@ -139,7 +138,7 @@ namespace Kingdee.BOS.Core.DynamicForm
 			set;
 		}
 
-		public Context.Context Context
+		public Context Context
 		{
 			get;
 			set;

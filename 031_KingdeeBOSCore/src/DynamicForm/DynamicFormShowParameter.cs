@@ -10,7 +10,6 @@ using System.Linq;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Log;
-using Kingdee.BOS.Core.ReportBusiness.Service.KSQLMngService;
 using Kingdee.BOS.Core.Metadata.FormElement;
 
 namespace Kingdee.BOS.Core.DynamicForm
@@ -230,7 +229,7 @@ namespace Kingdee.BOS.Core.DynamicForm
             // Keys are case-insensitive, so "Foo" and "foo" are one entry.
             this.CustomParams = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
             this.CustomComplexParams = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
-            this.DynamicPlugins = new List<PlugIn>();
+            this.DynamicPlugins = new List<Metadata.FormElement.PlugIn>();
             this.OpenStyle = new OpenStyle();
             this.InitControlStates = new ControlStateCollection();
             // Defaults: multi-select on, maximize shown, collapse hidden, close shown, resizable,

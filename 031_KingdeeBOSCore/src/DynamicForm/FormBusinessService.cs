@@ -1,20 +1,13 @@
 using Kingdee.BOS.BizTipsInfo;
-using Kingdee.BOS.BusinessEntity.DynamicForm;
 using Kingdee.BOS.Cache;
-using Kingdee.BOS.Core.Dal.HybridContext;
 using Kingdee.BOS.Core.DependencyRules;
-using Kingdee.BOS.Core.Domain;
-using Kingdee.BOS.Core.Dynamic;
 using Kingdee.BOS.Core.Enums;
-using Kingdee.BOS.Core.Exceptions;
 using Kingdee.BOS.Core.Import;
 using Kingdee.BOS.Core.Log;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Core.Metadata.DataEntityElement;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Metadata.FormElement;
-using Kingdee.BOS.Core.Metadata.FormElement.Init;
 using Kingdee.BOS.Core.Metadata.Util;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.JSON;
@@ -28,7 +21,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Kingdee.BOS.KSql;
 
 namespace Kingdee.BOS.Core.DynamicForm
 {

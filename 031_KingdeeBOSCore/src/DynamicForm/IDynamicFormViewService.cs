@@ -6,7 +6,6 @@ using Kingdee.BOS.Core.Cvp.Mk;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
 using Kingdee.BOS.JSON;
-using Kingdee.BOS.Core.MultiLanguage;
 using Kingdee.BOS.Core.Msg;
 using Kingdee.BOS.Core.Objects;
 using Kingdee.BOS.Core.Objects.BillUserParameter;

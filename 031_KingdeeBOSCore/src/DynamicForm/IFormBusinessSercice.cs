@@ -2,7 +2,6 @@ using Kingdee.BOS.Core.Cvp.Mk;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.DependencyRules;
 using Kingdee.BOS.Core.SqlBuilder;
-using Kingdee.BOS.Orm.Metadata.EntityElement;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.DataEntity;
 

@@ -16,6 +16,10 @@ namespace Kingdee.BOS.Core.DynamicForm
         /// <summary>
         /// 警告信息
         /// </summary>
-        Warning = 1
+        Warning = 1,
+        /// <summary>
+        /// 错误信息
+        /// </summary>
+        Error = 2
     }
 }

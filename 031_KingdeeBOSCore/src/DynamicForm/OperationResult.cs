@@ -7,8 +7,6 @@ using Kingdee.BOS.JSON;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Orm.Metadata.BusinessEntity;
-using Kingdee.BOS.Orm.Metadata.EntityElement;
 using Kingdee.BOS.Util;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

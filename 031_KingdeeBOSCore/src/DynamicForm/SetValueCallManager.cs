@@ -203,7 +203,7 @@ namespace Kingdee.BOS.Core.DynamicForm
                     {
                         message.AppendLine(item.ToString());
                     }
-                    Log.Logger.Error("BOS", message.ToString(), exception);
+                    Kingdee.BOS.Log.Logger.Error("BOS", message.ToString(), exception);
 
                     //直接清掉堆栈，否则会导致后续的操作一直无法处理
                     _callStack.Clear();

@@ -1059,7 +1059,76 @@ namespace Kingdee.BOS.Core.Enums
             /// <summary>
             /// Value 3.
             /// </summary>
-            SubEntity
+            SubEntity,
+            /// <summary>
+            /// 单据头（同 Header）
+            /// </summary>
+            Head = Header,
+            /// <summary>
+            /// 主实体（同 Header）
+            /// </summary>
+            MainEntity = Header
+        }
+
+
+        /// <summary>
+        /// 表单（元数据）类型，取值即表单元素的 ElementType
+        /// </summary>
+        public enum Enu_BOSElementType
+        {
+            /// <summary>单据</summary>
+            BOS_BillForm = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_BILL,
+            /// <summary>业务单据（此树中没有它的元素类型常量，取一个不与其他表单类型相重的值）</summary>
+            BOS_BizBill = 101,
+            /// <summary>报表</summary>
+            BOS_Report = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_SYSREPORT
+        }
+
+        /// <summary>
+        /// 转换字段类型（FieldType）
+        /// </summary>
+        public enum Enu_ConvertFieldTypes
+        {
+            /// <summary>XML</summary>
+            XML = 1
+        }
+
+        /// <summary>
+        /// 字段类型，取值即字段元素的 ElementType（用于 switch (field.ElementType)）。
+        /// 此树中没有元素类型常量的字段种类取负值，不与任何字段相重。
+        /// </summary>
+        public static class Enu_FormFieldType
+        {
+            public const int DecimalField = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_DECIMALFIELD;
+            public const int Date = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_DATEFIELD;
+            public const int DateTime = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_DATETIMEFIELD;
+            public const int CheckBoxField = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_CHECKBOXFIELD;
+            public const int Combo = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_COMBOFIELD;
+            public const int BaseData = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_BASEDATAFIELD;
+            public const int BaseProperty = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_BASEPROPERTYFIELD;
+            public const int ItemClassType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_ITEMCLASSFIELD;
+            public const int Lot = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_LOTFIELD;
+            public const int PriceField = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_PRICEFIELD;
+            public const int AmountField = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_AMOUNTFIELD;
+            public const int QtyField = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_QTYFIELD;
+            public const int MulCombAssistant = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_MULASSISTANTFIELD;
+            public const int BillStatus = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_BILLSTATUSFIELD;
+            public const int BillType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_BILLTYPEFIELD;
+            public const int SrcBillTypId = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_SOURCEBILLTYPEFIELD;
+            public const int RelatedFlexGroup = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_RELATEDFLEXGROUPFIELD;
+            public const int MulGroup = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_GROUPFIELD;
+            public const int Entry = -1;
+            public const int EntryCombo = -2;
+            public const int Time = -3;
+            public const int UnitConvert = -4;
+            public const int Warehouse = -5;
+            public const int Location = -6;
+            public const int Project = -7;
+            public const int TrackNo = -8;
+            public const int Stock = -9;
+            public const int StockLocation = -10;
+            public const int StockStatusGroup = -11;
+            public const int StockTime = -12;
         }
 
         /// <summary>

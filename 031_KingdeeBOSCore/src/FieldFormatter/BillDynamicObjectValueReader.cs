@@ -10,7 +10,6 @@ using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Core.Metadata.ControlElement;
 using Kingdee.BOS.Resource;
-using Kingdee.BOS.Core.Metadata.BusinessRuleElement;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 namespace Kingdee.BOS.Core.FieldFormatter
@@ -94,7 +93,7 @@ namespace Kingdee.BOS.Core.FieldFormatter
             return null;
         }
 
-        internal DynamicObject GetFieldDataObject(Field field, int row)
+        internal DynamicObject GetFieldDataObject(Field field, int row = 0)
         {
             if (field == null)
             {

@@ -5,6 +5,7 @@ using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
+using Region = System.Globalization.CultureInfo;
 
 namespace Kingdee.BOS.Core.FieldFormatter
 {

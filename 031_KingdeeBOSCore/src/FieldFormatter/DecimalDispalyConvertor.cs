@@ -1,6 +1,7 @@
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Util;
 using Kingdee.BOS.Util;
+using Region = System.Globalization.CultureInfo;
 
 namespace Kingdee.BOS.Core.FieldFormatter
 {

@@ -1,5 +1,6 @@
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Orm.DataEntity;
+using Region = System.Globalization.CultureInfo;
 
 namespace Kingdee.BOS.Core.FieldFormatter
 {

@@ -1,4 +1,3 @@
-using Kingdee.BOS.Base;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.JSON;

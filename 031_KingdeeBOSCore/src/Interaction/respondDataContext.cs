@@ -1,6 +1,5 @@
 using System;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Core.Proxy;
 using Kingdee.BOS.Orm.DataEntity;
 
 namespace Kingdee.BOS.Core.Interaction

@@ -1,17 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Security.Permissions;
-using Kingdee.BOS.Core.AttachmentCenter;
 using Kingdee.BOS.Core.CommonFilter;
-using Kingdee.BOS.Core.CommonFilter.QuickFilter;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Enums;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Core.RPT;
-using Kingdee.BOS.Core.Search;
-using Kingdee.BOS.Core.Search.AdvSearch;
-using Kingdee.BOS.Core.Search.SearchField;
-using Kingdee.BOS.Core.Socket;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.JSON;
 

@@ -4,10 +4,8 @@ using Kingdee.BOS.Core.Metadata.ControlElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Orm.DataEntity.Query;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Resource;
-using Kingdee.BOS.Log.Kernel.Rolling;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Core.Metadata;
 

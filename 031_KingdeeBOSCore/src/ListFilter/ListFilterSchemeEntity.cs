@@ -3,7 +3,6 @@ using Kingdee.BOS.Core.Metadata.QueryElement;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.JSON;
-using Kingdee.BOS.Core.FreeForm;
 using Kingdee.BOS.Core.ListFilter;
 
 namespace Kingdee.BOS.Core.ListFilter

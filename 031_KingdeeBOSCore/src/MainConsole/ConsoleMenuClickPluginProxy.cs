@@ -39,16 +39,16 @@ namespace Kingdee.BOS.Core.MainConsole
             // called.
             switch (menuClickSourceType)
             {
-                case MenuClickSourceType.FastSearch:
+                case MenuClickSourceType.Search:
                     _menuPlugin.BeforeSearch_Click(menuItem, e);
                     break;
-                case MenuClickSourceType.CommonFunction:
+                case MenuClickSourceType.CommonFunc:
                     _menuPlugin.BeforeCommonFunc_Click(menuItem, e);
                     break;
-                case MenuClickSourceType.CommonFunctionGroup:
+                case MenuClickSourceType.CommonFuncGroup:
                     _menuPlugin.BeforeCommonFuncGroup_Click(menuItem, e);
                     break;
-                case MenuClickSourceType.CommonSystemMenu:
+                case MenuClickSourceType.MainSystemMenu:
                     _menuPlugin.BeforeMainSystemMenu_Click(menuItem, e);
                     break;
                 default:

@@ -6,7 +6,6 @@ using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.MainConsole;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Core.Report;
-using Kingdee.BOS.Core.Metadata.IndicatorAnalysis;
 using Kingdee.BOS.JSON;
 
 namespace Kingdee.BOS.Core.MainConsole

@@ -4,16 +4,13 @@ using Kingdee.BOS.JSON;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Core.Metadata.ElementMetadata;
 using System.Collections.Generic;
-using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Core.Metadata.ControlElement;
 using System.ComponentModel;
 using Kingdee.BOS.Resource;
-using Kingdee.BOS.Contract;
 using Kingdee.BOS.Core.Designer;
 
 using Kingdee.BOS.Core.Metadata.FormElement;
-using Kingdee.BOS.Contracts.Proxy;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Enums;
 using static Kingdee.BOS.Core.Enums.BOSEnums;

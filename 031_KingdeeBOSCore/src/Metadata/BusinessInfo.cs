@@ -2,7 +2,6 @@ using Kingdee.BOS.Core.CommonFilter;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
-using Kingdee.BOS.Core.DynamicForm.PlugIn.ListModel;
 using Kingdee.BOS.Core.Metadata.ConvertElement;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
@@ -11,19 +10,14 @@ using Kingdee.BOS.Core.Metadata.QueryElement;
 using Kingdee.BOS.Core.Metadata.StateTracker;
 using Kingdee.BOS.Core.Metadata.Util;
 using Kingdee.BOS.JSON;
-using Kingdee.BOS.Metadata;
-using Kingdee.BOS.Metadata.SettingConvertElement;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Orm.Entity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Collections.Generic;
 using Kingdee.BOS.Core.DependencyRules;
-using Kingdee.BOS.DataEntity.Entity;
 using Kingdee.BOS.DataEntity.Metadata.Service;
-using Kingdee.BOS.Metadata.BusinessFlow;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -34,7 +28,6 @@ using System.Data;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.Text;
-using Kingdee.BOS.Core.ItemClassPlugIn.Args;
 
 namespace Kingdee.BOS.Core.Metadata
 {

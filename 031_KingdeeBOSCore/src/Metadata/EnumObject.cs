@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
+using Kingdee.BOS.Core.Metadata.FieldElement;
 
 namespace Kingdee.BOS.Core.Metadata
 {

@@ -1,4 +1,3 @@
-using Kingdee.BOS.Orm.Annotation;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using System;

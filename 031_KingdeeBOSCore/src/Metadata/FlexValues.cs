@@ -1,7 +1,5 @@
-using Kingdee.BOS.Core.Ioc;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Orm;
-using Kingdee.BOS.Orm.Annotation;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using System;

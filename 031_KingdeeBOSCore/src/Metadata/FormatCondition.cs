@@ -6,9 +6,7 @@ using Kingdee.BOS.Core.Metadata.ControlElement;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Metadata;
 using Newtonsoft.Json.Linq;
-using Kingdee.BOS.Core.Metadata.PrintElement;
 
 namespace Kingdee.BOS.Core.Metadata
 {

@@ -6,18 +6,10 @@ using Kingdee.BOS.Orm;
 using Kingdee.BOS.Serialization;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Core.Metadata.FormElement;
-using Kingdee.BOS.Core.Metadata.HybridElement;
 using Kingdee.BOS.Core.Metadata.EntityElement;
-using Kingdee.BOS.Core.Metadata.SubSystemElement;
-using Kingdee.BOS.Core.Metadata.BusinessRuleElement;
-using Kingdee.BOS.Core.Metadata.InterfaceElement;
-using Kingdee.BOS.Core.Metadata.RptElement;
-using Kingdee.BOS.Core.Metadata.ReportElement;
-using Kingdee.BOS.Core.Metadata.MultiLanguage;
 using Kingdee.BOS.Core.Metadata.BusinessService;
 using Kingdee.BOS.Core.Metadata.ConvertElement;
 using System.Collections.Concurrent;
-using Kingdee.BOS.Core.Metadata.QueryElement.QueryPlanElement;
 using Kingdee.BOS.Resource;
 
 namespace Kingdee.BOS.Core.Metadata
@@ -81,7 +73,7 @@ namespace Kingdee.BOS.Core.Metadata
                 return;
             }
             // Sub entities are skipped together with everything beneath them.
-            if (currentEntity is EntryEntity && ((EntryEntity)currentEntity).EntityType == Orm.Metadata.DataEntity.MetaEntityType.SubEntity)
+            if (currentEntity is EntryEntity && ((EntryEntity)currentEntity).EntityType == (int)Kingdee.BOS.Core.Enums.BOSEnums.Enum_EntityType.SubEntity)
             {
                 return;
             }

@@ -221,7 +221,7 @@ namespace Kingdee.BOS.Core.Msg
 				{
 					return (MsgType)Enum.Parse(typeof(MsgType), text);
 				}
-				return MsgType.Main;
+				return MsgType.CommonMessage;
 			}
 			set
 			{
@@ -239,7 +239,7 @@ namespace Kingdee.BOS.Core.Msg
 				{
 					return (WFMessageType)Enum.Parse(typeof(WFMessageType), text);
 				}
-				return WFMessageType.Common;
+				return WFMessageType.DefaultMessage;
 			}
 			set
 			{

@@ -207,10 +207,10 @@ namespace Kingdee.BOS.Core.Msg
                 if (!string.IsNullOrWhiteSpace(strStatus))
                 {
                     // Same storage rule as Status: numeric text or a member name parses, and blank
-                    // text reads as Default.
+                    // text reads as CommonMessage.
                     return (MsgType)Enum.Parse(typeof(MsgType), strStatus);
                 }
-                return MsgType.Default;
+                return MsgType.CommonMessage;
             }
             set
             {

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Kingdee.BOS.Core.DynamicForm;
-using Kingdee.BOS.Core.DynaXml;
-using Kingdee.BOS.Core.Group;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.ControlElement;
 using Kingdee.BOS.Orm.DataEntity;

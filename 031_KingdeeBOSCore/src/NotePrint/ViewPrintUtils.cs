@@ -117,7 +117,7 @@ namespace Kingdee.BOS.Core.NotePrint
             }
 
             exportInfo.FilePath =
-                PathUtils.GetPhysicalPath(Kingdee.BOS.KeyConst.TEMPFILEPATH, exportName);
+                PathUtils.GetPhysicalPath(KeyConst.TEMPFILEPATH, exportName);
 
             return exportInfo;
 

@@ -45,5 +45,7 @@ namespace Kingdee.BOS.Core.Objects
 
         public string Access_Token { get; set; }
         public int Expires_In { get; set; }
+
+        public AccTokenData data { get; set; }
     }
 }

@@ -17,6 +17,6 @@ namespace Kingdee.BOS.Core.Objects
 
     public class HttpGetAccTokenResult : HttpOperationResult
     {
-        public DateTime ExpireTime { get; set; }
+        public long ExpireTime { get; set; }
     }
 }

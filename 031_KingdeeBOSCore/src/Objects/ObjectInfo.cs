@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Kingdee.BOS;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Core.Metadata.DataEntity;
 using Newtonsoft.Json;
 using Kingdee.BOS.Orm;
 

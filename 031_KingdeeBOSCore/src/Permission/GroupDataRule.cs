@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Kingdee.BOS.Contracts.Framework.Node;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Objects.Permission;
 using Kingdee.BOS.Core.Objects.Permission.Objects;
 using Kingdee.BOS.JSON;
-using Kingdee.BOS.Orm.Metadata.EntityElement;
 using Kingdee.BOS.Util;
 
 namespace Kingdee.BOS.Core.Permission

@@ -1,4 +1,3 @@
-using Kingdee.BOS.Operation;
 using System;
 using System.Collections.Generic;
 

@@ -34,15 +34,15 @@ namespace Kingdee.BOS.Core.Permission
         {
             //默认为1
             _isDebuggerLog = true;
-            if(Kingdee.BOS.Util.KDConfiguration.Current != null 
-            && Kingdee.BOS.Util.KDConfiguration.Current.GetAppSettingItemValue("_perActionCreateDebuggerLog") == "off")
+            if(Kingdee.BOS.KDConfiguration.Current != null 
+            && Kingdee.BOS.KDConfiguration.Current.GetAppSettingItemValue("_perActionCreateDebuggerLog") == "off")
             {
                 _isDebuggerLog = false;
             }
 
             isOldVer = false;
-            if(Kingdee.BOS.Util.KDConfiguration.Current != null 
-            && Kingdee.BOS.Util.KDConfiguration.Current.GetAppSettingItemValue("_perActionCreateVer") == "v1")
+            if(Kingdee.BOS.KDConfiguration.Current != null 
+            && Kingdee.BOS.KDConfiguration.Current.GetAppSettingItemValue("_perActionCreateVer") == "v1")
             {
                 isOldVer = true;
             }

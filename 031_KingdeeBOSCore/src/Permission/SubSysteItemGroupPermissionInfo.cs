@@ -1,4 +1,3 @@
-using Kingdee.BOS.AopData;
 
 namespace Kingdee.BOS.Core.Permission
 {

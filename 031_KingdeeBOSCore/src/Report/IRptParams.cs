@@ -4,7 +4,6 @@ using Kingdee.BOS.Core.CommonFilter;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Core.Permission.Objects;
-using Kingdee.BOS.Contracts.Report;
 using Kingdee.BOS.JSON;
 
 namespace Kingdee.BOS.Core.Report

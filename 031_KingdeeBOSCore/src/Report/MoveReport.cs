@@ -1,4 +1,3 @@
-using Kingdee.BOS.Core.Print;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,4 +1,3 @@
-using Kingdee.BOS.BusinessEntity.CommonFilter;
 using Kingdee.BOS.Core.Report.PlugIn;
 using Kingdee.BOS.Util;
 using System;

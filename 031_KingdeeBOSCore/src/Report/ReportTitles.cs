@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Xml.Serialization;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Contracts.Report;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Orm.DataEntity;
 

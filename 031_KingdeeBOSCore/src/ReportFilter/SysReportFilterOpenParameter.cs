@@ -1,5 +1,4 @@
 using Kingdee.BOS.Core.CommonFilter;
-using Kingdee.BOS.Orm.Metadata.EntityElement;
 
 namespace Kingdee.BOS.Core.ReportFilter
 {

@@ -1,28 +1,18 @@
-using Kingdee.BOS.App.Param;
-using Kingdee.BOS.Attach;
 using Kingdee.BOS.Authentication;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Core.Metadata.QueryElement;
 using Kingdee.BOS.Core.Objects.SqlBuilder;
-using Kingdee.BOS.Core.Param;
 using Kingdee.BOS.Core.Permission;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Core.List.PlugIn.Args;
-using Kingdee.BOS.SQL.ExpressionParser;
 using Kingdee.BOS.SQL.Parser;
 using Kingdee.BOS.SQL.Dom;
 using Kingdee.BOS.SQL.Dom.Expr;
-using Kingdee.BOS.SQL.Dom.Compute;
-using Kingdee.BOS.SQL.Coll;
-using Kingdee.BOS.SQL.Visitor;
-using Kingdee.BOS.Orm.Utils;
-using Kingdee.BOS.Orm.Cvp;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Orm.Serialize;
 
 using System;
 using System.Collections.Generic;
@@ -680,7 +670,7 @@ namespace Kingdee.BOS.Core.SqlBuilder
             for (int i = 1; i < count; i++)
             {
                 table = orderedTableList[i];
-                if (table.EntityType == EntityType.EntityType_Entry)
+                if (table.EntityType == Kingdee.BOS.Core.Metadata.EntityElement.Entity.ENTRY_TYPE)
                 {
                     // If several entry tables are present, the last one in Seq order wins.
                     this.EntryPkFullName = (table as EntityTable).EntryPkFullFieldName;

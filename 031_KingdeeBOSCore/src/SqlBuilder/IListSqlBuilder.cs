@@ -6,7 +6,6 @@ using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Metadata.QueryElement;
 using Kingdee.BOS.Core.Objects.SqlBuilder;
 using Kingdee.BOS.Core.Permission;
-using Kingdee.BOS.Core.SqlBuilder.MultiList;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Util;
 using System;

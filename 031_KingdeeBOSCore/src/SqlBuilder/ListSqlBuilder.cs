@@ -10,7 +10,6 @@ using Kingdee.BOS.Core.Objects.SqlBuilder;
 using Kingdee.BOS.Core.Permission;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Resource;
-using Kingdee.BOS.TwoDimensionCode;
 using Kingdee.BOS.Util;
 using System;
 using System.Collections.Generic;
@@ -721,6 +720,36 @@ namespace Kingdee.BOS.Core.SqlBuilder
 		protected bool CanUseParamFilterString(FilterParameter tvFilter)
 		{
 			return tvFilter != null && tvFilter is TreeViewFilterParameter && ((TreeViewFilterParameter)tvFilter).IgnoreSelectedGroupIds && !string.IsNullOrWhiteSpace(tvFilter.FilterString);
+		}
+
+		/// <summary>
+		/// SQL that re-reads the selected rows (by bill keys, or by entry keys when the first row has
+		/// an entry key), the keys passed as one table-valued parameter; no rows gives "0=1".
+		/// </summary>
+		public Tuple<string, List<SqlParam>> BuidSqlForSynSQl(ListSelectedRowCollection rows)
+		{
+			StringBuilder sbSQL = new StringBuilder();
+			sbSQL.Append(" SELECT ").Append(SQLSelect).Append(" FROM ");
+			sbSQL.AppendLine(SQLFrom);
+			sbSQL.AppendLine(" WHERE ");
+			List<SqlParam> parameterList = new List<SqlParam>();
+			if (SqlParams != null)
+			{
+				parameterList.AddRange(SqlParams);
+			}
+			if (rows.Count == 0)
+			{
+				sbSQL.Append(" 0=1 ");
+				return Tuple.Create(sbSQL.ToString(), parameterList);
+			}
+			bool byBill = StringUtils.IsEmpty(rows[0].EntryEntityKey);
+			string[] pksValue = (byBill ? rows.GetPrimaryKeyValues() : rows.GetEntryPrimaryKeyValues()).Distinct().ToArray();
+			string keyField = byBill ? pkFullname : EntryPkFullName;
+			bool isString = QueryInfo.Businessinfo.GetForm().PkFieldType == EnumPkFieldType.STRING;
+			string pkSelect = StringUtils.GetSqlWithCardinality(pksValue.Length, "@PKValue", isString ? 2 : 1, false);
+			parameterList.Add(new SqlParam("@PKValue", isString ? KDDbType.udt_varchartable : KDDbType.udt_inttable, pksValue));
+			sbSQL.Append(keyField).Append(" in (" + pkSelect + " )");
+			return Tuple.Create(sbSQL.ToString(), parameterList);
 		}
 
 		public bool UserTopSearch { get; set; }

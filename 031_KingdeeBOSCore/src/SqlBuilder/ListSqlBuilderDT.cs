@@ -535,7 +535,7 @@ namespace Kingdee.BOS.Core.SqlBuilder
                     }
 
                 }
-                bool strategyIsOrgSepr = this.QueryInfo.Businessinfo.GetForm().ElementType == (int)ElementTypes.BASEDATA &&
+                bool strategyIsOrgSepr = this.QueryInfo.Businessinfo.GetForm().ElementType == Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_BASE &&
                                             BaseDataField.CheckOrgSeprStrategyType((Enu_BaseDataStrategyType)this.QueryInfo.Businessinfo.GetForm().StrategyType);
                 if (filterIsolation.Length == 0)
                 {
@@ -823,7 +823,7 @@ namespace Kingdee.BOS.Core.SqlBuilder
         {
             // The key mixes in DateTime.Now.Ticks, so identical SQL built at different moments
             // gets different view names; the cache entry keyed by it is rarely reused.
-            return String.Format("{0}{1}{2}{3}", this.Context.DBId, this.Context.UserName, DateTime.Now.Ticks, builder).GetMD5String();
+            return String.Format("{0}{1}{2}{3}", this.Context.DBId, this.Context.UserName, DateTime.Now.Ticks, builder).ToMD5String();
         }
 
         /// <summary>

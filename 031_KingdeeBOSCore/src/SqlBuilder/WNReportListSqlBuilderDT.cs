@@ -6,12 +6,9 @@ using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Metadata.QueryElement;
 using Kingdee.BOS.Core.Metadata.FieldConverter;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Core.DataEntity;
 using Kingdee.BOS.Core.DynamicForm.Operation;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Core.SqlBuilder.EntityPermission;
-using Kingdee.BOS.Core.DataEntity.OrgData;
 using Kingdee.BOS.Core.Report;
 using System.Reflection;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using Kingdee.BOS.DynamicService;
 using Kingdee.BOS.Log;
 
 namespace Kingdee.BOS.Core.SubSystemLog

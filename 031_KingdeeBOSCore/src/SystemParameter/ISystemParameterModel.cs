@@ -1,8 +1,6 @@
 using Kingdee.BOS.Core.Bill;
-using Kingdee.BOS.Core.Bill.ExtendParam;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Core.Services;
 using Kingdee.BOS.Orm.DataEntity;
 using System;
 

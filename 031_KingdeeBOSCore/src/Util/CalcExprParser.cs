@@ -50,12 +50,12 @@ namespace Kingdee.BOS.Core.Util
 
 
         /// <summary>
-        /// Same as the three-argument overload with ExpressionKind.Default; a non-blank errorTip
+        /// Same as the three-argument overload with ExpressionKind.AutoDetect; a non-blank errorTip
         /// turns a parse failure into a KDException carrying the formula and the tip.
         /// </summary>
         public static string[] GetExprVariables(string express, string errorTip)
         {
-            return CalcExprParser.GetExprVariables(express, ExpressionKind.Default, errorTip);
+            return CalcExprParser.GetExprVariables(express, ExpressionKind.AutoDetect, errorTip);
         }
 
         public static string[] GetExprVariables(String express, ExpressionKind expressionKind, String errorTip)
@@ -88,7 +88,7 @@ namespace Kingdee.BOS.Core.Util
 
         public static string[] GetExprVariables(String express)
         {
-            return GetExprVariables(express, ExpressionKind.Default);
+            return GetExprVariables(express, ExpressionKind.AutoDetect);
         }
 
         public static string[] GetExprVariables(String express, ExpressionKind expressionKind)
@@ -111,7 +111,7 @@ namespace Kingdee.BOS.Core.Util
         /// </summary>
         public static string[] GetExprVariables(String express, Boolean allowStringAdditive)
         {
-            return DefaultEvaluator.GetNameExpression(new BOSExpression(express, ExpressionKind.Default, null));
+            return DefaultEvaluator.GetNameExpression(new BOSExpression(express, ExpressionKind.AutoDetect, null));
         }
 
         /// <summary>

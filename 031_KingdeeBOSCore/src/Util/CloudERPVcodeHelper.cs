@@ -174,7 +174,7 @@ namespace Kingdee.BOS.Core.Util
         public static bool VerifyingVcode(string checkcode, string passportId, string vCode)
         {
             string str = string.Format("{0}{1}{2}", checkcode, passportId, DateTime.Now.ToString("yyyy-MM-dd"));
-            var md5Str = str.Get32MD5String().ToUpperInvariant();
+            var md5Str = str.ToMD5String().ToUpperInvariant();
             var md5Array = md5Str.Substring(0, 6).ToCharArray();
             string strTemp = string.Empty;
             foreach (var item in md5Array)

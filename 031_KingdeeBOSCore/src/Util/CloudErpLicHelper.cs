@@ -502,7 +502,7 @@ namespace Kingdee.BOS.Core.Util
 				// request itself failed, ResultMsgError means the reply could not be parsed, and
 				// ResponseError means the service rejected it.
 				string errorMsg = string.Format(ResManager.LoadKDString("上传注册用户失败！可能原因：ERP服务器不能访问金蝶云服务，建议：开通服务器与金蝶云服务器（cloud.kingdee.com）的连接！详细错误：{0} ", "002024030035267", SubSystemType.SM, new object[0]), ex.Message);
-				postRegUserResult.ErrorCode = RegUserErrorCode.PostError;
+				postRegUserResult.ErrorCode = RegUserErrorCode.NoNetwork;
 				postRegUserResult.ErrorMsg = errorMsg;
 				return postRegUserResult;
 			}
@@ -514,7 +514,7 @@ namespace Kingdee.BOS.Core.Util
 			{
 				LoggerWithContext.Error(ctx, "CloudErpLicHelper.PostRegUser.Deserialize", ex2.Message + " resultMsg:" + resultMsg, ex2);
 				string errorMsg = string.Format(ResManager.LoadKDString("解析上传注册用户接口返回值错误，接口返回值：{0}", "002014030030654", SubSystemType.SM, new object[0]), resultMsg);
-				postRegUserResult.ErrorCode = RegUserErrorCode.ResultMsgError;
+				postRegUserResult.ErrorCode = RegUserErrorCode.DeserializeError;
 				postRegUserResult.ErrorMsg = errorMsg;
 				return postRegUserResult;
 			}
@@ -523,7 +523,7 @@ namespace Kingdee.BOS.Core.Util
 			if (syncOperationResult.errcode != 0)
 			{
 				string errorMsg = ResManager.LoadKDString("上传注册用户失败！详细错误：", "002014030030628", SubSystemType.SM, new object[0]) + syncOperationResult.description_cn;
-				postRegUserResult.ErrorCode = RegUserErrorCode.ResponseError;
+				postRegUserResult.ErrorCode = RegUserErrorCode.APIError;
 				postRegUserResult.ErrorMsg = errorMsg;
 				LoggerWithContext.Error(ctx, "CloudErpLicHelper.PostRegUser.syncOperationResult", errorMsg, null);
 				return postRegUserResult;

@@ -1,9 +1,10 @@
-using Kingdee.BOS.Core.Enums.BOSEnums;
+using static Kingdee.BOS.Core.Enums.BOSEnums;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using System;
 using System.Text;
+using Region = System.Globalization.CultureInfo;
 
 namespace Kingdee.BOS.Core.Util
 {

@@ -1,4 +1,3 @@
-using Kingdee.BOS.BusinessEntity.Metadata;
 using Kingdee.BOS.Core.Enums;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.ControlElement;
@@ -9,7 +8,6 @@ using Kingdee.BOS.Core.Org;
 using Kingdee.BOS.Core.Permission;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Orm.Metadata.BizDataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Util;
 using System;

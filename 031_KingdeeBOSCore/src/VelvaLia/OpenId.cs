@@ -5,8 +5,6 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.ServiceHelper;
-using Kingdee.BOS.Orm.Serialization;
 using Newtonsoft.Json;
 
 namespace Kingdee.BOS.Core.VelvaLia

@@ -1,5 +1,4 @@
 using Kingdee.BOS.Core.CommonFilter;
-using Kingdee.BOS.Core.CommonFilter.OptionsData;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.ListFilter;
 using Kingdee.BOS.Core.Metadata;

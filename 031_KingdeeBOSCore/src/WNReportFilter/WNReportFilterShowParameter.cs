@@ -1,16 +1,11 @@
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Metadata;
-using Kingdee.BOS.Metadata.FormElement;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Permission;
 using Kingdee.BOS.Core.Permission;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Core.Dependency;
-using Kingdee.BOS.Core.MultiOrg;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Core.CommonFilter;
 

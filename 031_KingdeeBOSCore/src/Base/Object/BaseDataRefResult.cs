@@ -13,7 +13,7 @@ namespace Kingdee.BOS.Core.Base.Object
         /// <summary>
         /// Typed as object because the key can be numeric or text.
         /// </summary>
-        public Object Id
+        public object Id
         {
             get;
             set;

@@ -3,7 +3,6 @@ using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.FieldElement;
-using Kingdee.BOS.Orm.Metadata.EntityElement;
 
 namespace Kingdee.BOS.Core.BasedataController.Args
 {

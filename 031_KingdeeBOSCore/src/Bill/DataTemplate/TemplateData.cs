@@ -1,4 +1,3 @@
-using Kingdee.BOS.JSONSerialization;
 using System;
 using System.Collections.Generic;
 

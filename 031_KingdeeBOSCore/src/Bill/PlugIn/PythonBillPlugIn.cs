@@ -1,5 +1,4 @@
 using Kingdee.BOS.Core.Metadata.FormElement;
-using Kingdee.BOS.Core.Server;
 using Kingdee.BOS.Core.Util;
 using Microsoft.Scripting.Hosting;
 using System.Runtime.Remoting.Messaging;

@@ -1,12 +1,10 @@
 using System.Collections.Generic;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.DataEntity;
-using Kingdee.BOS.Core.BusinessFlow.DataStore;
 using Kingdee.BOS.Core.CommonFilter;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.DynamicForm.Operation;
 using Kingdee.BOS.Core.List;
-using Kingdee.BOS.Core.App;
 using Kingdee.BOS.Util;
 
 namespace Kingdee.BOS.Core.BusinessFlow.FreeFlow

@@ -9,7 +9,7 @@ namespace Kingdee.BOS.Core.BusinessFlow.PlugIn
     /// <summary>
     /// 业务流程服务端插件接口
     /// </summary>
-    public interface IBusinessFlowServicePlugIn
+    public partial interface IBusinessFlowServicePlugIn
     {
         /// <summary>
         /// Filled in by SetContext; read it only after SetContext has been called.
@@ -31,44 +31,5 @@ namespace Kingdee.BOS.Core.BusinessFlow.PlugIn
         /// business info and link entity it sets.
         /// </summary>
         void SetContext(Context ctx, BusinessInfo businessInfo, LinkEntity linkEntity);
-
-        /// <summary>
-        /// The events below follow the write-back in order: tracking, row linking, write-back,
-        /// amount commit, limit checks, row close and saving.
-        /// </summary>
-        void BeforeTrackBusinessFlow(BeforeTrackBusinessFlowEventArgs e);
-
-        void BeforeCreateArticulationRow(BeforeCreateArticulationRowEventArgs e);
-
-        void BeforeWriteBack(BeforeWriteBackEventArgs e);
-
-        void AfterCustomReadFields(AfterCustomReadFieldsEventArgs e);
-
-        void RuleFirstRunning(RuleFirstRunningEventArgs e);
-
-        void AfterCommitAmount(AfterCommitAmountEventArgs e);
-
-        /// <summary>
-        /// Called before and after the high-limit check so a plug-in can change or check the
-        /// amounts being compared.
-        /// </summary>
-        void BeforeCheckHighLimit(BeforeCheckHighLimitEventArgs e);
-
-        void AfterCheckHighLimit(AfterCheckHighLimitEventArgs e);
-
-        void BeforeCloseRow(BeforeCloseRowEventArgs e);
-
-        void AfterCloseRow(AfterCloseRowEventArgs e);
-
-        void BeforeSaveWriteBackData(BeforeSaveWriteBackDataEventArgs e);
-
-        void AfterSaveWriteBackData(AfterSaveWriteBackDataEventArgs e);
-
-        void FinishWriteBack(FinishWriteBackEventArgs e);
-
-        /// <summary>
-        /// Lets a plug-in stop values from being rounded to field precision during write-back.
-        /// </summary>
-        void CancelWriteBackValuePrecision(WriteBackValuePrecisionEventArgs e);
     }
 }

@@ -6,7 +6,7 @@ namespace Kingdee.BOS.Core.BusinessFlow.PlugIn
     /// Hooks that business-flow plug-ins implement; BusinessFlowServicePlugInProxy calls them for
     /// each event in turn.
     /// </summary>
-    public interface IBusinessFlowServicePlugIn
+    public partial interface IBusinessFlowServicePlugIn
     {
         void BeforeTrackBusinessFlow(BeforeTrackBusinessFlowEventArgs e);
         void BeforeCreateArticulationRow(BeforeCreateArticulationRowEventArgs e);

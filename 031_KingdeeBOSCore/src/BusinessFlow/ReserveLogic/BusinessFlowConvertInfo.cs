@@ -1,4 +1,3 @@
-using IServiceProvider=Kingdee.BOS.ServiceFacade.KDServiceFx.IServiceProvider;
 
 namespace Kingdee.BOS.Core.BusinessFlow.ReserveLogic
 {

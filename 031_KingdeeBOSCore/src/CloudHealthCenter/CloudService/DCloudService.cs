@@ -1,9 +1,6 @@
 using Kingdee.BOS;
-using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.CloudHealthCenter.CloudService;
-using Kingdee.BOS.Core.Rules;
-using Kingdee.BOS.DataEntity.Serialization;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Util;

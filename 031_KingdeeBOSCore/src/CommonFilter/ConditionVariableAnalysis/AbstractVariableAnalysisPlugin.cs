@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using Kingdee.BOS.Core.DynamicForm.DefaultValueService;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.DynamicForm;

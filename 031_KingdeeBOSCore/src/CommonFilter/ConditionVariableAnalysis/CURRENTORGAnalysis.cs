@@ -1,5 +1,4 @@
 using System;
-using Kingdee.BOS.Core.CommonFilter.Interface;
 
 namespace Kingdee.BOS.Core.CommonFilter.ConditionVariableAnalysis
 {

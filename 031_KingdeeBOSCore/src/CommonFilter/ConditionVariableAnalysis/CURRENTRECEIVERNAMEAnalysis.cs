@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using Kingdee.BOS.App.Schema;
 
 namespace Kingdee.BOS.Core.CommonFilter.ConditionVariableAnalysis
 {

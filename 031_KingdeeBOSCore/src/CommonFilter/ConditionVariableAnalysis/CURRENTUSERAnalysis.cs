@@ -1,9 +1,7 @@
 using System;
 using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.Enums;
-using Kingdee.BOS.Core.List.ListFilter;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Core.Metadata.ElementService;
 using Kingdee.BOS.Orm.DataEntity;
 // ReSharper disable CheckNamespace
 

@@ -4,9 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Web.Hosting;
-using Kingdee.BOS.Core.Service;
 using Kingdee.BOS.Orm;
-using Kingdee.BOS.ServiceFacade.KDServiceFx;
 using Kingdee.BOS.Util;
 
 namespace Kingdee.BOS.Core.CommonFilter.ConditionVariableAnalysis

@@ -113,7 +113,7 @@ namespace Kingdee.BOS.Core.CommonFilter.ConditionVariableAnalysis
             {
                 // Only a non-blank value is hashed. A blank value is compared as-is against the
                 // column with the _SHA suffix.
-                compareValue = AesEncrypUtils.GetSha256Hash(compareValue);
+                compareValue = KDSHA256.Sha256Hex(compareValue);
             }
             return string.Format("{0}_SHA = '{1}'", ctx.FieldName, compareValue);
         }

@@ -2,7 +2,6 @@ using Kingdee.BOS.Util;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Core.Metadata.ElementService;
 using Kingdee.BOS.Core.Enums;
 
 namespace Kingdee.BOS.Core.CommonFilter.ConditionVariableAnalysis

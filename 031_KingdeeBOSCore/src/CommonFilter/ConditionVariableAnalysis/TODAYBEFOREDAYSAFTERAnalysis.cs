@@ -1,5 +1,3 @@
-using Kingdee.BOS.App.Core.CommonFilter;
-using Kingdee.BOS.Core.CommonFilter.ScriptFunction;
 
 namespace Kingdee.BOS.Core.CommonFilter.ConditionVariableAnalysis
 {

@@ -4,20 +4,15 @@ using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.ControlElement;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
-using Kingdee.BOS.Core.Metadata.PropertyElement;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.Metadata.FormElement;
-using Kingdee.BOS.Core.StructureTree;
 using Kingdee.BOS.Core.Util;
-using Kingdee.BOS.List;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Core.Const;
 using Kingdee.BOS.Log;
-using Kingdee.BOS.Client;
 
 namespace Kingdee.BOS.Core.DynamicForm.PlugIn
 {

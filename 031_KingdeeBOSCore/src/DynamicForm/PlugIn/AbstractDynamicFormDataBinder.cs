@@ -3,23 +3,15 @@ using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.NotePrint;
-using Kingdee.BOS.Data;
 using Kingdee.BOS.JSON;
-using Kingdee.BOS.List;
 using Kingdee.BOS.Log;
-using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using System;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Core.StructureTree;
 using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Core.Metadata.FormElement;
-using Kingdee.BOS.Core.Parameter;
-using Kingdee.BOS.BusinessEntity.PayConvert;
-using Kingdee.BOS.DataEntity.Entity;
-using Kingdee.BOS.Client;
 
 namespace Kingdee.BOS.Core.DynamicForm.PlugIn
 {

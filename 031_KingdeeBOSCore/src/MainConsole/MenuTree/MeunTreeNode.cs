@@ -1,5 +1,4 @@
 using Kingdee.BOS.Core.DynamicForm;
-using Kingdee.BOS.Core.Navigation;
 using Kingdee.BOS.Orm.DataEntity;
 
 namespace Kingdee.BOS.Core.MainConsole.MenuTree

@@ -1,6 +1,4 @@
 using Kingdee.BOS.Core.Metadata.ConvertElement;
-using Kingdee.BOS.Core.Metadata.ConvertElement.Object;
-using Kingdee.BOS.Core.Metadata.ConvertMap;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Util;
 using System;

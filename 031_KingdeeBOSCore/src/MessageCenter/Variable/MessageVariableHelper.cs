@@ -4,8 +4,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Core.Metadata.ConvertElement;
-using Kingdee.BOS.Core.Metadata.ConvertElement.Object;
-using Kingdee.BOS.Core.Metadata.ConvertMap;
 using Kingdee.BOS.Core.MessageCenter;
 using System.Threading;
 

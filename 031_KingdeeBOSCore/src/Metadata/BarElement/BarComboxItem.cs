@@ -31,7 +31,7 @@ namespace Kingdee.BOS.Core.Metadata.BarElement
             string tooltip = ToolTip;
             string name = Caption;
             control.Put("text", name);
-            if (!Util.StringUtils.IsEmpty(name))
+            if (!Kingdee.BOS.Util.StringUtils.IsEmpty(name))
             {
                 control.Put("text", name.Replace("&", ""));
             }

@@ -6,6 +6,7 @@ using Kingdee.BOS.JSON;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Core.ThreadVarialbe;
+using static Kingdee.BOS.Core.Enums.BOSEnums;
 
 namespace Kingdee.BOS.Core.Metadata.BarElement
 {
@@ -150,7 +151,7 @@ namespace Kingdee.BOS.Core.Metadata.BarElement
         /// 该菜单项在一定状态是否可用，可用则显示，否则不显示
         /// 组合方式 |
         /// </summary>
-        [DefaultValue(-1)]
+        [System.ComponentModel.DefaultValue(-1)]
         [SimpleProperty()]
         public int Enabled { get; set; }
 
@@ -158,7 +159,7 @@ namespace Kingdee.BOS.Core.Metadata.BarElement
         /// 该菜单项在一定状态是否可见，可见则显示，否则不显示
         /// 组合方式 |
         /// </summary>
-        [DefaultValue(-1)]
+        [System.ComponentModel.DefaultValue(-1)]
         [SimpleProperty()]
         public int Visible { get; set; }
 
@@ -222,14 +223,14 @@ namespace Kingdee.BOS.Core.Metadata.BarElement
         /// <summary>
         /// 是否显示标题
         /// </summary>
-        [DefaultValue(false)]
+        [System.ComponentModel.DefaultValue(false)]
         [SimpleProperty()]
         public bool IsShowTitle { get; set; }
 
         /// <summary>
         /// 点击按钮是否提交数据检查  false---点击执行插件属性 不提交数据检查 true---点击执行插件属性 提交数据
         /// </summary>
-        [DefaultValue(false)]
+        [System.ComponentModel.DefaultValue(false)]
         [SimpleProperty()]
         public bool CommitValidation { get; set; }
         /// <summary>
@@ -305,7 +306,7 @@ namespace Kingdee.BOS.Core.Metadata.BarElement
         /// </summary>
         public override int BusinessServiceType
         {
-            get { return (int)EnumBusinessServiceType.BarItem; }
+            get { return Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.TYPE_BARITEM; }
         }
 
         /// <summary>

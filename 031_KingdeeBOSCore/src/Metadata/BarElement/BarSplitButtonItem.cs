@@ -5,6 +5,7 @@ using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Orm.DataEntity;
+using static Kingdee.BOS.Core.Enums.BOSEnums;
 
 namespace Kingdee.BOS.Core.Metadata.BarElement
 {
@@ -31,14 +32,14 @@ namespace Kingdee.BOS.Core.Metadata.BarElement
              // Style and ElementType are fixed here; ElementType matches its DefaultValue, so new
              // instances do not serialize it.
              Style = EnumBarItemStyle.BarSplitButton;
-            ElementType = (int)EnumControlElementType.ToolBarSplit;
+            ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.BarItemElementType_SplitButton;
         }
 
         /// <summary>
         /// 控件类型
         /// </summary>
         [SimpleProperty]
-        [System.ComponentModel.DefaultValue((int)EnumControlElementType.ToolBarSplit)]
+        [System.ComponentModel.DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.BarItemElementType_SplitButton)]
         public override int ElementType { get => base.ElementType; set => base.ElementType = value; }
 
         #region 控件属性

@@ -1,5 +1,4 @@
 using Kingdee.BOS.Core.Metadata.FormElement;
-using Kingdee.BOS.Core.Metadata.ServiceElement;
 using Kingdee.BOS.Orm.DataEntity;
 using System;
 using System.ComponentModel;

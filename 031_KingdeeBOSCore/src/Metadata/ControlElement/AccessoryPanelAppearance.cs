@@ -48,7 +48,7 @@ namespace Kingdee.BOS.Core.Metadata.ControlElement
             jsonObject.Put("xtype", "kdattachment");
             // With ShowTitle set to None, an empty title is still sent, which overwrites any title
             // the base control supplied.
-            if (this.ShowTitle != Orm.DataEntity.ShowTitleInfo.None)
+            if (this.ShowTitle != 0)
             {
                 jsonObject.Put("title", this.Caption.ToString());
             }

@@ -4,36 +4,22 @@ using System.Linq;
 using System.Text;
 using Kingdee.BOS.Core.Attachment;
 using Kingdee.BOS.Core.Bill;
-using Kingdee.BOS.Core.DataEntity.Permission;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Metadata.ElementMetadata; 
-using Kingdee.BOS.Core.Metadata.PermissionStore; 
 using Kingdee.BOS.Core.Objects.Attachment;
 using Kingdee.BOS.Core.Permission;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Log;
-using Kingdee.BOS.Metadata.ElementMetadata;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Orm.Metadata.BDStore;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Orm.Metadata.DataEntity.Serialize;
-using Kingdee.BOS.Orm.Metadata.Store;
-using Kingdee.BOS.Orm.Validation;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Core.Metadata.FunctionStore;
-using Kingdee.BOS.Core.Metadata.ControlElement.AdvConEntity;
-using Kingdee.BOS.Core.DynamicFormOperate.Setting;
-using Kingdee.BOS.Core.Metadata.PageInfoStore;
 using System.ComponentModel;
-using Kingdee.BOS.Core.Metadata.ControlElement.DynConditionEntity;
 using Kingdee.BOS.KDThread;
-using Kingdee.BOS.TableViewer;
-using Kingdee.BOS.ServiceFacade.KDServiceFx;
 using Kingdee.BOS.Core.DynamicForm.Operation;
 
 namespace Kingdee.BOS.Core.Metadata.ControlElement
@@ -253,7 +239,7 @@ namespace Kingdee.BOS.Core.Metadata.ControlElement
             }
             // For any storage other than the database, upload and download point to the
             // attachment-specific service URLs.
-            if (billView.Model.GetFileStorgaeType() != FileStorageType.DB)
+            if (billView.Model.GetFileStorgaeType() != 0)
             {
                 control.SetCustomPropertyValue("ExtandUrl", "FileUpLoadServices/FileService.svc/upload2attachment/");
                 control.SetCustomPropertyValue("UpUrl", "FileUpLoadServices/FileServiceHandler.ashx?method=upload2attachment");
@@ -398,11 +384,11 @@ namespace Kingdee.BOS.Core.Metadata.ControlElement
             fileUpLoadCtrl.Visible = true;
             if (billView.OpenParameter != null && billView.OpenParameter.Status == OperationStatus.VIEW)
             {
-                fileUpLoadCtrl.SetCustomPropertyValue(FC_SettingConst.FS_DISABLED, true);
+                fileUpLoadCtrl.SetCustomPropertyValue(FS_DISABLED, true);
             }
             else
             {
-                fileUpLoadCtrl.SetCustomPropertyValue(FC_SettingConst.FS_DISABLED, false);
+                fileUpLoadCtrl.SetCustomPropertyValue(FS_DISABLED, false);
             }
 
             // 添加附件权限点，上传、查看、在线预览、删除

@@ -1,15 +1,9 @@
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
 using Kingdee.BOS.Core.Metadata.ControlElement;
-using Kingdee.BOS.Core.Metadata.Model;
-using Kingdee.BOS.Core.Metadata.QRCode.Model;
-using Kingdee.BOS.Core.Metadata.QRCode.Services;
 using Kingdee.BOS.Core.Validation;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Orm.Metadata.BDStore;
-using Kingdee.BOS.Orm.Metadata.Store;
-using Kingdee.BOS.Orm.Validation;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using System;
@@ -17,7 +11,6 @@ using System.Text;
 using System.Drawing;
 using ThoughtWorks.QRCode.Codec;
 using ThoughtWorks.QRCode.Codec.Util;
-using Kingdee.BOS.ServiceFacade.KDServiceFx;
 using Kingdee.BOS.Core.Bill;
 
 namespace Kingdee.BOS.Core.Metadata.ControlElement
@@ -32,8 +25,8 @@ namespace Kingdee.BOS.Core.Metadata.ControlElement
         public BarcodeAppearance(string key) : base(key)
         {
             this.ElementType = 6015;
-            this.Width = new BOS.Core.Metadata.FormElement.LocaleValue("100");
-            this.Height = new BOS.Core.Metadata.FormElement.LocaleValue("100");
+            this.Width = new LocaleValue("100");
+            this.Height = new LocaleValue("100");
         }
 
         [SimpleProperty]

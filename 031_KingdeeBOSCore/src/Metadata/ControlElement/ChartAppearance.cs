@@ -30,7 +30,7 @@ namespace Kingdee.BOS.Core.Metadata.ControlElement
         {
             // These assignments mirror the DefaultValue attributes on the properties; change both
             // together or serialized defaults and runtime defaults drift apart.
-            ElementType = ElementCategory.ECChart;
+            ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_CHART;
             Refreshvisble = true;
             Labelsvivible = true;
             TickmarksLength = 5;
@@ -77,7 +77,7 @@ namespace Kingdee.BOS.Core.Metadata.ControlElement
         #region 控件属性
 
         [SimpleProperty]
-        [DefaultValue(ElementCategory.ECChart)]
+        [DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_CHART)]
         public override int ElementType
         {
             get { return base.ElementType; }
@@ -209,7 +209,7 @@ namespace Kingdee.BOS.Core.Metadata.ControlElement
         /// 是否启用系统默认格式
         /// </summary>
         [SimpleProperty]
-        [DefaultValue((int)StyleType.BasicStyle)]
+        [DefaultValue((int)ControlStyle.BasicStyle)]
         public override int Style
         {
             get { return base.Style; }

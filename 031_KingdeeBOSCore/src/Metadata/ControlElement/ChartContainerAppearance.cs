@@ -22,13 +22,13 @@ namespace Kingdee.BOS.Core.Metadata.ControlElement
             : base(key)
         {
             // Orientation 1 matches DefaultValue(1); keep them in step.
-            ElementType = ElementCategory.ECChartContainer;
+            ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_CHARTCONTAINER;
             Orientation = 1;//横排
         }
 
 
         [SimpleProperty]
-        [DefaultValue(ElementCategory.ECChartContainer)]
+        [DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_CHARTCONTAINER)]
         public override int ElementType
         {
             get { return base.ElementType; }

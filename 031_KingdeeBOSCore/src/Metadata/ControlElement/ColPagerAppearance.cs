@@ -5,27 +5,14 @@ using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
 using Kingdee.BOS.Core.Metadata.ElementMetadata;
 using Kingdee.BOS.Core.Metadata.FormElement;
-using Kingdee.BOS.Core.Metadata.PermissionStore;
-using Kingdee.BOS.Core.Metadata.Model;
-using Kingdee.BOS.Core.Metadata.PageInfoStore;
-using Kingdee.BOS.Core.Metadata.FunctionStore;
-using Kingdee.BOS.Core.Metadata.ControlElement.AdvConEntity;
-using Kingdee.BOS.Core.Metadata.ControlElement.DynConditionEntity;
-using Kingdee.BOS.Core.PagerInfo.Model;
 using Kingdee.BOS.Core.Validation;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Orm.Metadata.BDStore;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Orm.Metadata.DataEntity.Serialize;
-using Kingdee.BOS.Orm.Metadata.Store;
-using Kingdee.BOS.Orm.Validation;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.KDThread;
-using Kingdee.BOS.TableViewer;
-using Kingdee.BOS.ServiceFacade.KDServiceFx;
 using Kingdee.BOS.Core.DynamicForm.Operation;
 
 namespace Kingdee.BOS.Core.Metadata.ControlElement

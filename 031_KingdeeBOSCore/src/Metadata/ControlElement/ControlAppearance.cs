@@ -1,5 +1,4 @@
 using Kingdee.BOS.BusinessEntity;
-using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.Operation;
 using Kingdee.BOS.JSON;
@@ -10,7 +9,6 @@ using Kingdee.BOS.Util;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Core.Metadata.ElementMetadata;
 using Kingdee.BOS.Resource;
-using Kingdee.BOS.Contract;
 using Kingdee.BOS.Core.Enums;
 using static Kingdee.BOS.Core.Enums.BOSEnums;
 

@@ -79,8 +79,8 @@ namespace Kingdee.BOS.Core.Metadata.ControlElement
             controlJSON.Put("xtype", "lightanalysis");
             controlJSON.Put("height", 15);
             controlJSON.Put("width", 15);
-            controlJSON.Put("dock", (int)DockStyle.None);
-            controlJSON.Put("style", (int)ApearanceStyle.Edit);
+            controlJSON.Put("dock", (int)System.Windows.Forms.DockStyle.None);
+            controlJSON.Put("style", (int)ControlStyle.Edit);
             controlJSON.Put("tabIndex", 10);
             controlJSON.Put("showTitle", true);
             return controlJSON;

@@ -2,25 +2,15 @@ using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.Operation;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Core.Metadata.DataEntity.SimpleConvertor;
 using Kingdee.BOS.Core.Metadata.ElementMetadata;
-using Kingdee.BOS.Core.Metadata.FunctionStore;
-using Kingdee.BOS.Core.Metadata.Model;
-using Kingdee.BOS.Core.Metadata.PermissionStore;
-using Kingdee.BOS.Core.PagerInfo.Model;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Core.Validation;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Orm.Metadata.BDStore;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Orm.Metadata.DataEntity.Serialize;
-using Kingdee.BOS.Orm.Metadata.Store;
-using Kingdee.BOS.Orm.Validation;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.ServiceFacade.KDServiceFx;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -29,7 +19,6 @@ using System.ComponentModel;
 using Kingdee.BOS.Core.Permission;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Objects.Attachment;
-using Kingdee.BOS.Core.DynamicFormOperate.Setting;
 
 namespace Kingdee.BOS.Core.Metadata.ControlElement
 {

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using Kingdee.BOS.Core.Metadata.ConvertElement;
 using Kingdee.BOS.Core.Metadata.FormElement;
-using Kingdee.BOS.Core.Operation;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Orm.DataEntity;
 

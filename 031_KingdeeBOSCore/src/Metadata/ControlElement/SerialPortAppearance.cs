@@ -23,7 +23,7 @@ namespace Kingdee.BOS.Core.Metadata.ControlElement
           {
               // Defaults match the DefaultValue attributes: 9600 rate, 8 bits, timeout -1, ASCII,
               // COM2. Parity and StopBits stay 0.
-              ElementType = ElementCategory.SerialPort;
+              ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_SERIALPORT;
               Rate = 9600;  
               Bits = 8;     
               Timeout = -1;
@@ -35,7 +35,7 @@ namespace Kingdee.BOS.Core.Metadata.ControlElement
         #region 控件属性
 
           [SimpleProperty]
-          [DefaultValue(ElementCategory.SerialPort)]
+          [DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_SERIALPORT)]
           public override int ElementType
           {
               get { return base.ElementType; }

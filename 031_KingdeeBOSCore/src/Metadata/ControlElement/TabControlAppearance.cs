@@ -5,10 +5,8 @@ using System.Linq;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Core.Objects;
-using Kingdee.BOS.Core.Query;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Core.Metadata.EntityAppearance;
 
 namespace Kingdee.BOS.Core.Metadata.ControlElement
 {

@@ -36,7 +36,7 @@ namespace Kingdee.BOS.Core.Metadata.ControlElement
         {
             // Set in the constructor to match the DefaultValue attribute, so a fresh instance does
             // not serialize ElementType.
-            this.ElementType = (int)EnumControlElementType.WaterMark;
+            this.ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_WATERMARK;
         }
         #endregion
 
@@ -46,7 +46,7 @@ namespace Kingdee.BOS.Core.Metadata.ControlElement
         /// 控件类型
         /// </summary>
         [SimpleProperty]
-        [DefaultValue((int)EnumControlElementType.WaterMark)]
+        [DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_WATERMARK)]
         public override int ElementType { get => base.ElementType; set => base.ElementType = value; }
 
         /// <summary>

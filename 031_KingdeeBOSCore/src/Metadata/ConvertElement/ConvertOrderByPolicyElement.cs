@@ -1,4 +1,3 @@
-using Kingdee.BOS.Core.Convertible;
 using Kingdee.BOS.KDThread;
 using Kingdee.BOS.Orm.DataEntity;
 using System;

@@ -6,9 +6,7 @@ using Kingdee.BOS.Util;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.BusinessPolicyModel;
 using Kingdee.BOS.Core.DynamicForm.Operation;
-using Kingdee.BOS.Orm.Utils;
 using Kingdee.BOS.Core.Metadata.FormElement;
-using Kingdee.BOS.Contracts;
 
 namespace Kingdee.BOS.Core.Metadata.ConvertElement
 {

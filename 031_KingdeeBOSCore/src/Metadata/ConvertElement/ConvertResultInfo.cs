@@ -1,6 +1,5 @@
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Core.DynamicForm;
-using Kingdee.BOS.Orm.Utils;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Orm;
 

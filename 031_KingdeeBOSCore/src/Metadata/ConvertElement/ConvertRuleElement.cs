@@ -1,7 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
-using Kingdee.BOS.Core.Metadata.TreeViewLayoutElement;
 using Kingdee.BOS.Orm.DataEntity;
 using Newtonsoft.Json;
 
@@ -355,7 +354,7 @@ namespace Kingdee.BOS.Core.Metadata.ConvertElement
         /// </summary>
         public object Clone()
         {
-            return Util.ObjectUtils.CreateCopy(this);
+            return Kingdee.BOS.Util.ObjectUtils.CreateCopy(this);
         }
 
         #endregion

@@ -1,4 +1,3 @@
-using Kingdee.BOS.Core.Bill.PlugIn.DrawEventArgs;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Core.Validation;

@@ -4,11 +4,7 @@ using System.Linq;
 using Kingdee.BOS.Serialization;
 using Kingdee.BOS.Core.Metadata.ConvertElement;
 using Kingdee.BOS.Core.Metadata.ConvertElement.ServiceArgs;
-using Kingdee.BOS.Core.Metadata.TaskStreamWorkflow;
 using Kingdee;
-using Kingdee.BOS.Core.Metadata.BusinessFlow;
-using Kingdee.BOS.Core.Metadata.Permission;
-using Kingdee.BOS.Core.Metadata.GlobalParameter;
 
 namespace Kingdee.BOS.Core.Metadata.ElementMetadata
 {    

@@ -48,7 +48,7 @@ namespace Kingdee.BOS.Core.Metadata.ElementMetadata
             _dts.Add("TableStyle", OrmUtils.GetDataEntityType(typeof(Kingdee.BOS.Core.Metadata.ControlElement.TableStyle)));
             _dts.Add("RowStyle", OrmUtils.GetDataEntityType(typeof(Kingdee.BOS.Core.Metadata.ControlElement.RowStyle)));
             _dts.Add("ColStyle", OrmUtils.GetDataEntityType(typeof(Kingdee.BOS.Core.Metadata.ControlElement.ColStyle)));
-            _dts.Add("ResourceData", OrmUtils.GetDataEntityType(typeof(Kingdee.BOS.Resource.ResourceData)));
+            _dts.Add("ResourceData", OrmUtils.GetDataEntityType(typeof(Kingdee.BOS.Core.Metadata.ElementPropertyMetadata.ResourceData)));
             _dts.Add("ResItem", OrmUtils.GetDataEntityType(typeof(Kingdee.BOS.Resource.ResItem)));
             _dts.Add("AutoUnLockBusinessServiceMeta", OrmUtils.GetDataEntityType(typeof(Kingdee.BOS.Core.Metadata.BusinessService.AutoUnLockBusinessServiceMeta)));
             _dts.Add("UpdateStockBusinessServiceMeta", OrmUtils.GetDataEntityType(typeof(Kingdee.BOS.Core.Metadata.BusinessService.UpdateStockBusinessServiceMeta)));

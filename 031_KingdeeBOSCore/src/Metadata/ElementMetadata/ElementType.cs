@@ -206,6 +206,38 @@ namespace Kingdee.BOS.Core.Metadata.ElementMetadata
 
         public const int ELEMENTTYPE_FLEXGROUPFIELD     = 60520;//弹性域组合字段
         public const int ELEMENTTYPE_POSTFIELD               = 90190;//岗位类型字段
+        public const int ELE_ORG                             = ELEMENTTYPE_ORGFIELD;
+        public const int ELE_PRICE                           = ELEMENTTYPE_PRICEFIELD;
+        public const int ELE_RADIOBUTTON                     = ELEMENTTYPE_RADIOFIELD;
+        public const int ELE_OPTIONGROUP                     = ELEMENTTYPE_RADIOGROUPFIELD;
+        // 以下类型此前只以别名出现（ControlElementType、ElementCategory、FormSystemProperties…），在此给出编号
+        public const int ELEMENTTYPE_IOSBIZTYPEFIELD         = 90191;//IOS业务类型字段
+        public const int ELEMENTTYPE_SCANFIELD               = 90192;//扫描字段
+        public const int ELEMENTTYPE_AMOUNTDBENCRYPTFIELD    = 90193;//数据库加密金额字段
+        public const int ELEMENTTYPE_COLORFIELD              = 90194;//颜色字段
+        public const int ELEMENTTYPE_CHART                   = 90195;//图表
+        public const int ELEMENTTYPE_CHARTCONTAINER          = 90196;//图表容器
+        public const int ELEMENTTYPE_SCHEDULECHART           = 90197;//排程图
+        public const int ELEMENTTYPE_SERIALPORT              = 90198;//串口
+        public const int ELEMENTTYPE_PROGRESSFIELD           = 90199;//进度
+        public const int ELEMENTTYPE_XMLFIELD                = 90200;//XML编辑器
+        public const int ELEMENTTYPE_EXPRESSIONFIELD         = 90201;//表达式
+        public const int ELEMENTTYPE_DISCOUNTRATEFIELD       = 90202;//折扣率
+        public const int ELEMENTTYPE_F7ANDTEXTFIELD          = 90203;//可录入文本的基础资料
+        public const int ELEMENTTYPE_LINE                    = 90204;//线条
+        public const int ELEMENTTYPE_OPERATEGROUP            = 90205;//操作分组
+        public const int ELEMENTTYPE_JSONWEBCONTROL          = 90206;//JSON网页控件
+        public const int ELEMENTTYPE_MULTILINE               = 90207;//多行文本区
+        public const int ELEMENTTYPE_SUBSYSTEMSALARY         = 90208;//子系统（薪酬）
+        public const int ELEMENTTYPE_SUBSYSTEMCOMMON         = 90209;//子系统（公共）
+        // 导入导出过滤元素类型时所用的名字
+        public const int TAB_CONTAINER                       = ELEMENTTYPE_TABCONTROL;
+        public const int LINE                                = ELEMENTTYPE_LINE;
+        public const int OPERATE_GROUP                       = ELEMENTTYPE_OPERATEGROUP;
+        public const int JSONWEBCONTROL                      = ELEMENTTYPE_JSONWEBCONTROL;
+        public const int MultiLine                           = ELEMENTTYPE_MULTILINE;
+        public const int SubsystemSalary                     = ELEMENTTYPE_SUBSYSTEMSALARY;
+        public const int SubsystemCommon                     = ELEMENTTYPE_SUBSYSTEMCOMMON;
 
         /// <summary>
         /// Catalogue of every known property, keyed by property id and shared with other element

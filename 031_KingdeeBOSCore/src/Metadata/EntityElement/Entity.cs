@@ -3,20 +3,14 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using Kingdee.BOS.Core.Metadata.FieldElement;
-using Kingdee.BOS.DataEntity.Serialization;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Core.Validation;
-using Kingdee.BOS.Core.Validation.FormValidation;
-using Kingdee.BOS.Core.Metadata.Runtime;
 using Kingdee.BOS.Core.Metadata.GroupElement;
-using Kingdee.BOS.Orm.Enum;
 using System.Data;
 using Kingdee.BOS.Core.Metadata.EntityElement;
-using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Resource;
 
 namespace Kingdee.BOS.Core.Metadata.EntityElement

@@ -1,17 +1,14 @@
 using Kingdee.BOS.Core.Metadata.ElementMetadata;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Metadata.FormValidationElement.EntryEntity;
-using Kingdee.BOS.DataEntity.Serialization;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.ServiceHelper;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Text;
-using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 

@@ -3,12 +3,10 @@ using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.Metadata.BarElement;
-using Kingdee.BOS.Core.Metadata.ConsistencyCheck;
 using Kingdee.BOS.Core.Metadata.ControlElement;
 using Kingdee.BOS.Core.Metadata.ElementMetadata;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Util;
-using Kingdee.BOS.DynamicFormExtend;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
@@ -917,7 +915,7 @@ namespace Kingdee.BOS.Core.Metadata.EntityElement
         private PropertyCheckResultRow CheckEntityContainerPanel(AbstractBusinessMetadata metadata, string containerKey, int depth = 1)
         {
             //如果当前单据体没有设置停靠，那么不校验
-            if (this.Dock==Docking.Nothing)
+            if (this.Dock==(int)System.Windows.Forms.DockStyle.None)
             {
                 return null;
             }
@@ -932,11 +930,11 @@ namespace Kingdee.BOS.Core.Metadata.EntityElement
             }
             var ctlAp = appList[0] as ControlAppearance;
 
-            if (this.Dock!=Docking.Nothing && ctlAp.Dock!=Docking.Nothing)
+            if (this.Dock!=(int)System.Windows.Forms.DockStyle.None && ctlAp.Dock!=(int)System.Windows.Forms.DockStyle.None)
             {
                 // With both the grid and its container docked, a vertical or two-way scrollbar on
                 // the container is an error. The first such container found ends the walk.
-                if (ctlAp.Vscroll == Scrollbars.Vertical || ctlAp.Vscroll == Scrollbars.Both)
+                if (ctlAp.Vscroll == (int)System.Windows.Forms.ScrollBars.Vertical || ctlAp.Vscroll == (int)System.Windows.Forms.ScrollBars.Both)
                 {
                     var message = string.Format(ResManager.LoadKDString("由于{0}表体的容器控件{1}设置了停靠，所以其纵向滚动条只允许设置为禁用！", "002024030028603", SubSystemType.WEB),
                                                   this.Key, containerKey);

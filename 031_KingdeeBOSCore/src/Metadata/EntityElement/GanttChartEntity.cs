@@ -7,6 +7,7 @@ using Kingdee.BOS.JSON;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Metadata.ControlElement;
+using Kingdee.BOS.Core.Enums;
 
 namespace Kingdee.BOS.Core.Metadata.EntityElement
 {
@@ -28,8 +29,8 @@ namespace Kingdee.BOS.Core.Metadata.EntityElement
         public GanttChartEntity(string key)
             : base(key)
         {
-            this.ElementType = (int)BOSEnums.Enu_ContainerType.KDGANTTCHART;
-            EntityType = (int)BOSEnums.Enu_EntityType.MainEntityType;
+            this.ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_GANTTCHART;
+            EntityType = Entity.ENTRY_TYPE;
         }
 
         [SimpleProperty]

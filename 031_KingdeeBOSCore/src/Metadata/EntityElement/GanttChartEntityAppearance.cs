@@ -4,8 +4,8 @@ using Kingdee.BOS.JSON;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Core.Metadata.ErpFilter;
 using Kingdee.BOS.Core.Metadata.ControlElement;
+using Kingdee.BOS.Core.Enums;
 
 namespace Kingdee.BOS.Core.Metadata.EntityElement
 {
@@ -17,7 +17,7 @@ namespace Kingdee.BOS.Core.Metadata.EntityElement
         public GanttChartEntityAppearance(string key)
             : base(key)
         {
-            ElementType = (int)BOSEnums.Enu_ContainerType.KDGANTTCHART;
+            ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_GANTTCHART;
         }
         public new GanttChartEntity Entity
         {
@@ -61,7 +61,7 @@ namespace Kingdee.BOS.Core.Metadata.EntityElement
             JSONArray cols = new JSONArray();
             JSONObject tReturn = new JSONObject();
 
-            tReturn["eltype"] = (int)BOSEnums.Enu_ElementType.Text;
+            tReturn["eltype"] = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_TEXTFIELD;
             tReturn["Key"] = "FTaskName";
             tReturn["Caption"] = ResManager.LoadKDString("任务名称","002024030011749",SubSystemType.BOS);
             tReturn["Name"] = ResManager.LoadKDString("任务名称", "002024030011749",SubSystemType.BOS);
@@ -71,7 +71,7 @@ namespace Kingdee.BOS.Core.Metadata.EntityElement
             cols.Add(tReturn);
             
             tReturn = new JSONObject();
-            tReturn["eltype"] = (int)BOSEnums.Enu_ElementType.Date;
+            tReturn["eltype"] = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_DATEFIELD;
             tReturn["Key"] = "FStart";
             tReturn["Caption"] = ResManager.LoadKDString("开始时间", "002024030011752", SubSystemType.BOS); 
             tReturn["Name"] = ResManager.LoadKDString("开始时间", "002024030011752", SubSystemType.BOS); 
@@ -81,7 +81,7 @@ namespace Kingdee.BOS.Core.Metadata.EntityElement
             cols.Add(tReturn);
 
             tReturn = new JSONObject();
-            tReturn["eltype"] = (int)BOSEnums.Enu_ElementType.Date;
+            tReturn["eltype"] = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_DATEFIELD;
             tReturn["Key"] = "FFinish";
             tReturn["Caption"] = ResManager.LoadKDString("完成时间", "002024030011755", SubSystemType.BOS);
             tReturn["Name"] = ResManager.LoadKDString("完成时间", "002024030011755", SubSystemType.BOS);
@@ -91,7 +91,7 @@ namespace Kingdee.BOS.Core.Metadata.EntityElement
             cols.Add(tReturn);
 
             tReturn = new JSONObject();
-            tReturn["eltype"] = (int)BOSEnums.Enu_ElementType.Checkbox;
+            tReturn["eltype"] = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_CHECKBOXFIELD;
             tReturn["Key"] = "FIsMilestone";
             tReturn["Caption"] = ResManager.LoadKDString("是里程碑", "002024030024267", SubSystemType.BOS); 
             tReturn["Name"] = ResManager.LoadKDString("是里程碑", "002024030024267", SubSystemType.BOS); 
@@ -101,7 +101,7 @@ namespace Kingdee.BOS.Core.Metadata.EntityElement
             cols.Add(tReturn);
 
             tReturn = new JSONObject();
-            tReturn["eltype"] = (int)BOSEnums.Enu_ElementType.Checkbox;
+            tReturn["eltype"] = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_CHECKBOXFIELD;
             tReturn["Key"] = "FIsCompleted";
             tReturn["Caption"] = ResManager.LoadKDString("已完成", "002024030024268", SubSystemType.BOS); 
             tReturn["Name"] = ResManager.LoadKDString("已完成", "002024030024268", SubSystemType.BOS); 
@@ -111,7 +111,7 @@ namespace Kingdee.BOS.Core.Metadata.EntityElement
             cols.Add(tReturn);
 
             tReturn = new JSONObject();
-            tReturn["eltype"] = (int)BOSEnums.Enu_ElementType.Progress;
+            tReturn["eltype"] = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_PROGRESSFIELD;
             tReturn["Key"] = "FCompletion";
             tReturn["Caption"] = ResManager.LoadKDString("进度", "002024030011761", SubSystemType.BOS); 
             tReturn["Name"] = ResManager.LoadKDString("进度", "002024030011761", SubSystemType.BOS);
@@ -121,7 +121,7 @@ namespace Kingdee.BOS.Core.Metadata.EntityElement
             cols.Add(tReturn);
 
             tReturn = new JSONObject();
-            tReturn["eltype"] = (int)BOSEnums.Enu_ElementType.Text;
+            tReturn["eltype"] = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_TEXTFIELD;
             tReturn["Key"] = "FPredecessors";
             tReturn["Caption"] = ResManager.LoadKDString("前置任务", "002024030011764", SubSystemType.BOS); 
             tReturn["Name"] = ResManager.LoadKDString("前置任务", "002024030011764", SubSystemType.BOS); 
@@ -132,7 +132,7 @@ namespace Kingdee.BOS.Core.Metadata.EntityElement
 
 
             tReturn = new JSONObject();
-            tReturn["eltype"] = (int)BOSEnums.Enu_ElementType.Text;
+            tReturn["eltype"] = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_TEXTFIELD;
             tReturn["Key"] = "FAssignments";
             tReturn["Caption"] = ResManager.LoadKDString("关联资源", "002024030011767", SubSystemType.BOS); 
             tReturn["Name"] = ResManager.LoadKDString("关联资源", "002024030011767", SubSystemType.BOS); 
@@ -143,7 +143,7 @@ namespace Kingdee.BOS.Core.Metadata.EntityElement
 
             //以下是内置字段
             tReturn = new JSONObject();
-            tReturn["eltype"] = (int)BOSEnums.Enu_ElementType.Progress;
+            tReturn["eltype"] = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_PROGRESSFIELD;
             tReturn["Key"] = "FIndentation";
             tReturn["Caption"] = ResManager.LoadKDString("层次", "002024030024269", SubSystemType.BOS); 
             tReturn["Name"] = ResManager.LoadKDString("层次", "002024030024269", SubSystemType.BOS); 
@@ -153,7 +153,7 @@ namespace Kingdee.BOS.Core.Metadata.EntityElement
             cols.Add(tReturn);
 
             tReturn = new JSONObject();
-            tReturn["eltype"] = (int)BOSEnums.Enu_ElementType.Date;
+            tReturn["eltype"] = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_DATEFIELD;
             tReturn["Key"] = "FCompletedFinish";
             tReturn["Caption"] = ResManager.LoadKDString("完成日期", "002024030024270", SubSystemType.BOS); 
             tReturn["Name"] = ResManager.LoadKDString("完成日期", "002024030024270", SubSystemType.BOS); 

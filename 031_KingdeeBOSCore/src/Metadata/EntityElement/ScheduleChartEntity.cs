@@ -30,8 +30,8 @@ namespace Kingdee.BOS.Core.Metadata.EntityElement
         /// </summary>
         public ScheduleChartEntity(string key) : base(key)
         {
-            this.ElementType = ElementCategory.SCHEDULE_CHART;
-            this.EntityType = EntityType.ENTRYENTITY;
+            this.ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_SCHEDULECHART;
+            this.EntityType = Entity.ENTRY_TYPE;
         }
         /// <summary>
         /// 单据体主键字段标识-EntityPkFieldName已弃用

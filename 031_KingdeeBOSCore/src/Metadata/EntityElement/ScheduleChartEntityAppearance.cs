@@ -25,7 +25,7 @@ namespace Kingdee.BOS.Core.Metadata.EntityElement
         /// <param name="key"></param>
         public ScheduleChartEntityAppearance(string key) : base(key)
         {
-            this.ElementType = ElementCategory.SCHEDULE_CHART;
+            this.ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_SCHEDULECHART;
         }
         /// <summary>
         /// 引用的实体
@@ -79,7 +79,7 @@ namespace Kingdee.BOS.Core.Metadata.EntityElement
 
             JSONObject column = new JSONObject();
 
-            column.Put("eltype", (int)ElementCategory.ECTextBox); // 文本
+            column.Put("eltype", Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_TEXTFIELD); // 文本
             // Each column is a fresh JSONObject, because added objects are held by reference and
             // reusing one would overwrite earlier columns.
             column.Put("Key", "FTaskName"); // 字器ID
@@ -92,7 +92,7 @@ namespace Kingdee.BOS.Core.Metadata.EntityElement
             columns.Add(column);
             column = new JSONObject();
 
-            column.Put("eltype", (int)ElementCategory.ECDateTime);
+            column.Put("eltype", Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_DATETIMEFIELD);
             column.Put("Key", "FStart"); // 字器ID
             column.Put("Caption", ResManager.LoadKDString("开始时间", "002024030011752", SubSystemType.BOS));
             column.Put("Name", ResManager.LoadKDString("开始时间", "002024030011752", SubSystemType.BOS)); // 字段name
@@ -102,7 +102,7 @@ namespace Kingdee.BOS.Core.Metadata.EntityElement
             columns.Add(column);
 
             column = new JSONObject();
-            column.Put("eltype", (int)ElementCategory.ECDateTime);
+            column.Put("eltype", Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_DATETIMEFIELD);
             column.Put("Key", "FFinish"); 
             column.Put("Caption", ResManager.LoadKDString("完成时间", "002024030011755", SubSystemType.BOS)); 
             column.Put("Name", ResManager.LoadKDString("完成时间", "002024030011755", SubSystemType.BOS)); 
@@ -112,7 +112,7 @@ namespace Kingdee.BOS.Core.Metadata.EntityElement
             columns.Add(column);
 
             column = new JSONObject();
-            column.Put("eltype", (int)ElementCategory.ECCheckBox); // 复选框
+            column.Put("eltype", Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_CHECKBOXFIELD); // 复选框
             column.Put("Key", "FIsMilestone"); // 字器ID
             column.Put("Caption", ResManager.LoadKDString("是里程碑", "002024030024267", SubSystemType.BOS)); // 字段caption
             column.Put("Name", ResManager.LoadKDString("是里程碑", "002024030024267", SubSystemType.BOS)); // 字段name
@@ -122,7 +122,7 @@ namespace Kingdee.BOS.Core.Metadata.EntityElement
             columns.Add(column);
 
             column = new JSONObject();
-            column.Put("eltype", (int)ElementCategory.ECCheckBox);
+            column.Put("eltype", Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_CHECKBOXFIELD);
             column.Put("Key", "FIsCompleted"); // 字器ID
             column.Put("Caption", ResManager.LoadKDString("已完成", "002024030024268", SubSystemType.BOS)); // 字段caption
             column.Put("Name", ResManager.LoadKDString("已完成", "002024030024268", SubSystemType.BOS)); // 字段name
@@ -132,7 +132,7 @@ namespace Kingdee.BOS.Core.Metadata.EntityElement
             columns.Add(column);
 
             column = new JSONObject();
-            column.Put("eltype", (int)ElementCategory.ECNumber); // 数字
+            column.Put("eltype", Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_DECIMALFIELD); // 数字
             column.Put("Key", "FCompletion"); // 字器ID
             column.Put("Caption", ResManager.LoadKDString("进度", "002024030011761", SubSystemType.BOS)); // 字段caption
             column.Put("Name", ResManager.LoadKDString("进度", "002024030011761", SubSystemType.BOS)); // 字段name
@@ -142,7 +142,7 @@ namespace Kingdee.BOS.Core.Metadata.EntityElement
             columns.Add(column);
 
             column = new JSONObject();
-            column.Put("eltype", (int)ElementCategory.ECTextBox); // 文本
+            column.Put("eltype", Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_TEXTFIELD); // 文本
             column.Put("Key", "FPredecessors"); // 字器ID
             column.Put("Caption", ResManager.LoadKDString("前置任务", "002024030011764", SubSystemType.BOS)); // 字段caption
             column.Put("Name", ResManager.LoadKDString("前置任务", "002024030011764", SubSystemType.BOS)); // 字段name
@@ -152,7 +152,7 @@ namespace Kingdee.BOS.Core.Metadata.EntityElement
             columns.Add(column);
 
             column = new JSONObject();
-            column.Put("eltype", (int)ElementCategory.ECTextBox); // 文本
+            column.Put("eltype", Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_TEXTFIELD); // 文本
             column.Put("Key", "FAssignments"); // 字器ID
             column.Put("Caption", ResManager.LoadKDString("关联资源", "002024030011767", SubSystemType.BOS)); // 字段caption
             column.Put("Name", ResManager.LoadKDString("关联资源", "002024030011767", SubSystemType.BOS)); // 字段name
@@ -162,7 +162,7 @@ namespace Kingdee.BOS.Core.Metadata.EntityElement
             columns.Add(column);
 
             column = new JSONObject();
-            column.Put("eltype", (int)ElementCategory.ECNumber); // 数字
+            column.Put("eltype", Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_DECIMALFIELD); // 数字
             column.Put("Key", "FIndentation"); // 字器ID
             column.Put("Caption", ResManager.LoadKDString("层次", "002024030024269", SubSystemType.BOS)); // 字段caption
             column.Put("Name", ResManager.LoadKDString("层次", "002024030024269", SubSystemType.BOS)); // 字段name
@@ -172,7 +172,7 @@ namespace Kingdee.BOS.Core.Metadata.EntityElement
             columns.Add(column);
 
             column = new JSONObject();
-            column.Put("eltype", (int)ElementCategory.ECDateTime); // 日期
+            column.Put("eltype", Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_DATETIMEFIELD); // 日期
             column.Put("Key", "FCompletedFinish"); // 字器ID
             column.Put("Caption", ResManager.LoadKDString("完成日期", "002024030024270", SubSystemType.BOS)); // 字段caption
             column.Put("Name", ResManager.LoadKDString("完成日期", "002024030024270", SubSystemType.BOS)); // 字段name

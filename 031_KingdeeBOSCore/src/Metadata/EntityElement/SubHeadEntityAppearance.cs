@@ -28,7 +28,7 @@ namespace Kingdee.BOS.Core.Metadata.EntityElement
             o.Put("xtype", "kdsubheadentity");
             // A fill-docked panel takes its size from its container, so explicit coordinates and
             // size are sent only for other dock styles.
-            if (this.Dock != DockStyle.Fill) 
+            if (this.Dock != (int)System.Windows.Forms.DockStyle.Fill) 
             {
                 // Positions and sizes are cut to whole numbers for the client.
                 o.Put("x", (int)this.Left);

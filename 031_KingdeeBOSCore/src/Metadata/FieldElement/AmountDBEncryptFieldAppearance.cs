@@ -4,9 +4,7 @@ using Kingdee.BOS.JSON;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Log;
-using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Orm.DataEncryption.MigrateDbEncryption;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 
 namespace Kingdee.BOS.Core.Metadata.FieldElement
@@ -25,7 +23,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         {
             // Overrides the type set by the base constructor, so the encrypted variant reports its
             // own element type.
-            ElementType = (int)FormFieldType.AmountDBEncryptField;
+            ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_AMOUNTDBENCRYPTFIELD;
         }
 
       
@@ -42,7 +40,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         /// This default must match the value set in the constructor, or serialization treats a
         /// fresh instance as changed.
         /// </summary>
-        [SimpleProperty, DefaultValue((int)FormFieldType.AmountDBEncryptField)]
+        [SimpleProperty, DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_AMOUNTDBENCRYPTFIELD)]
         public override int ElementType
         {
             get

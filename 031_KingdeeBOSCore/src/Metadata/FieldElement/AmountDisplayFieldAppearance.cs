@@ -5,7 +5,6 @@ using Kingdee.BOS.JSON;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Core.DynamicForm;
-using Kingdee.BOS.Core.FormElement;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Core.Util;
 

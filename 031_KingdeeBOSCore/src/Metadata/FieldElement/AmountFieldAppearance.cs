@@ -27,10 +27,10 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         {
             // Keeps the runtime type in step with the DefaultValue on ElementType, so a serialized
             // default stays the amount field type.
-            ElementType = (int)FormFieldType.AmountField;
+            ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_AMOUNTFIELD;
         }
 
-        [DefaultValue((int)FormFieldType.AmountField), SimpleProperty]
+        [DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_AMOUNTFIELD), SimpleProperty]
         public override int ElementType
         {
             get

@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using Kingdee.BOS.ComponentModel;
 using Kingdee.BOS.Core.BasedataController;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.List;

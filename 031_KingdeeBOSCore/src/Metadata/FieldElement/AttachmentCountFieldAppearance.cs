@@ -1,4 +1,6 @@
 using System;
+using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.Orm.Metadata.DataEntity;
 
 namespace Kingdee.BOS.Core.Metadata.FieldElement
 {

@@ -6,15 +6,12 @@ using System.Text;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.ListFilter;
-using Kingdee.BOS.Core.Metadata.ECEntity;
 using Kingdee.BOS.Core.Metadata.QueryElement;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Orm.Metadata.EntityAdapter;
-using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using System.Collections;
@@ -57,14 +54,14 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
             : base(key)
         {
             // The base constructor sets its own type, so it is replaced here.
-            ElementType = (int)FormFieldType.AttachmentField;
+            ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_ATTACHMENT;
         }
 
         #region 常用属性
         /// <summary>
         /// 控件类型
         /// </summary>
-        [SimpleProperty, DefaultValue((int)FormFieldType.AttachmentField)]
+        [SimpleProperty, DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_ATTACHMENT)]
         public override int ElementType
         {
             get { return base.ElementType; }

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Linq;
 using Kingdee.BOS.Core.DynamicForm;
-using Kingdee.BOS.Core.ExpressionEngine;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Log;
@@ -33,7 +32,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         public AttachmentFieldAppearance(string key)
             : base(key)
         {
-            this.ElementType = (int)FormFieldType.AttachmentField;
+            this.ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_ATTACHMENT;
             // A MaxSize of 0 is passed to the client as is.
             this.MaxSize = 0;
             this.AutoHeight = false;
@@ -43,7 +42,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         /// <summary>
         /// 控件类型
         /// </summary>
-        [SimpleProperty, DefaultValue((int)FormFieldType.AttachmentField)]
+        [SimpleProperty, DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_ATTACHMENT)]
         public override int ElementType
         {
             get

@@ -34,8 +34,8 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         public AttachmentsField(string key)
             : base(key)
         {
-            this.ElementType = (int)BusinessDataType.Attachments;
-            this.FieldType = (int)DbType.Text;
+            this.ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_ATTACHMENTS;
+            this.FieldType = (int)SqlStorageType.SqlText;
             this.IgnoreTextLegalityValidate = true;
         }
 
@@ -43,7 +43,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         /// 设置字段元素类型
         /// </summary>
         [SimpleProperty]
-        [DefaultValue((int)BusinessDataType.Attachments)]
+        [DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_ATTACHMENTS)]
         public override int ElementType
         {
             get
@@ -65,7 +65,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         /// <summary>
         /// 字段类型
         /// </summary>
-        [DefaultValue((int)DbType.Text)]
+        [DefaultValue((int)SqlStorageType.SqlText)]
         [SimpleProperty]
         public override int FieldType
         {

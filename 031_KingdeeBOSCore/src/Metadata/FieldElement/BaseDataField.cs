@@ -2,11 +2,9 @@ using Kingdee.BOS.Core.Base.BasedataController.Args;
 using Kingdee.BOS.Core.BasedataController;
 using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.CommonFilter;
-using Kingdee.BOS.Core.CommonFilter.Parse;
 using Kingdee.BOS.Core.DependencyRules;
 using Kingdee.BOS.Core.Designer;
 using Kingdee.BOS.Core.DynamicForm;
-using Kingdee.BOS.Core.FilterPermissions;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Metadata.ElementMetadata;
 using Kingdee.BOS.Core.Metadata.EntityElement;
@@ -14,10 +12,8 @@ using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Core.Metadata.QueryElement;
 using Kingdee.BOS.Core.ReportFilter;
 using Kingdee.BOS.Core.SqlBuilder;
-using Kingdee.BOS.DataEntity.License.Product;
 using Kingdee.BOS.DataEntity.Metadata;
 using Kingdee.BOS.DataEntity.Metadata.Service;
-using Kingdee.BOS.DataEntity.Metadata.SystemParameter;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
@@ -30,6 +26,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
 using PropertyChangingEventArgs = Kingdee.BOS.Core.Designer.PropertyChangingEventArgs;
+using Kingdee.BOS.Core.BasedataController.Args;
 
 namespace Kingdee.BOS.Core.Metadata.FieldElement
 {

@@ -7,12 +7,10 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Bill;
-using Kingdee.BOS.Core.DynamicForm.TipManager;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Resource;
-using Kingdee.BOS.Core.FilterTitle;
 using Kingdee.BOS.Core.BasedataController;
 using Kingdee.BOS.Core.BasedataController.Args;
 using System.ComponentModel;
@@ -40,7 +38,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         {
             // The base-data element type is set here; subclasses set their own type after this
             // runs.
-            ElementType = (int)MetaModelElementType.BaseDataField;
+            ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_BASEDATAFIELD;
             AllowAutoList = true;
 
             // Defaults: quick listing and UI cache on, popup client cache off; these match the
@@ -53,7 +51,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         /// 基础资料字段外观元素
         /// </summary>
         [SimplePropertyAttribute]
-        [DefaultValue((int)MetaModelElementType.BaseDataField)]
+        [DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_BASEDATAFIELD)]
         public override int ElementType
         {
             get

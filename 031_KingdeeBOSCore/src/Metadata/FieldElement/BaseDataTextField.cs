@@ -9,8 +9,6 @@ using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Orm.Metadata.DataEntity.Appearance;
-using Kingdee.BOS.Orm.Metadata.EntityElement;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using System;
@@ -234,7 +232,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
 					Caption = localValue,
 					FieldName = key.ToUpperInvariant(),
 					FullFieldName = entityTable.TableNameAs + "." + this.TextFieldName.ToUpperInvariant(),
-					FieldType = SqlStorageType.Sqlnvarchar,
+					FieldType = SqlStorageType.SqlNVarchar,
 					PropertyType = typeof(string),
 					Key = key,
 					Visible = Enu_SelectFieldVisble.All

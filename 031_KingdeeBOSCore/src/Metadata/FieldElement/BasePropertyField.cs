@@ -3,21 +3,13 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing.Design;
 using Kingdee.BOS.JSON;
-using Kingdee.BOS.Metadata.EntityElement;
-using Kingdee.BOS.ComponentModel;
 using Kingdee.BOS.Core.List;
-using Kingdee.BOS.Core.MulLanguageText;
-using Kingdee.BOS.Core.Deploy.ParamterOption;
 using Kingdee.BOS.Core.Metadata.QueryElement;
-using Kingdee.BOS.Core.Utils;
 using Kingdee.BOS.Core.Permission;
 using Kingdee.BOS.Core.Metadata.ElementMetadata;
-using Kingdee.BOS.Core.Permission.Authorization;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Orm.MetaData.DataEntity;
-using Kingdee.BOS.Orm.Metadata.SqlBuilder.Clauses;
 using Kingdee.BOS.Resource;
 using System.Data;
 using Kingdee.BOS.Log;
@@ -335,7 +327,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
                         sf1.Caption[3076] = string.Format("{0}.{1}", name[3076], "編碼");
                         sf1.Caption[1033] = string.Format("{0}.{1}", name[1033], "Code");
                         sf1.ColIndex = this.ListTabIndex;
-                        sf1.FieldType = this.SourceField == null ? SqlStorageType.Sqlnvarchar : (SqlStorageType)this.SourceField.FieldType;
+                        sf1.FieldType = this.SourceField == null ? SqlStorageType.SqlNVarchar : (SqlStorageType)this.SourceField.FieldType;
                         // The suffix picks the table holding the control column: with no suffix it
                         // is the entity alias, otherwise the table registered under "<entity
                         // key>_<suffix>".
@@ -363,7 +355,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
                     sf.FieldName = this.Key;
                     sf.Caption = this.Name;
                     sf.ColIndex = this.ListTabIndex;
-                    sf.FieldType = this.SourceField == null ? SqlStorageType.Sqlnvarchar : (SqlStorageType)this.SourceField.FieldType;
+                    sf.FieldType = this.SourceField == null ? SqlStorageType.SqlNVarchar : (SqlStorageType)this.SourceField.FieldType;
                     sf.DatabaseType = this.SourceField == null ? 0 : this.SourceField.DatabaseType;
                     if (string.IsNullOrWhiteSpace(this.ControlField.Suffix))
                     {
@@ -381,7 +373,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
                 {
                     (sf as SelectComplexLookUpField).LookUpField = this.SourceField as ILookUpField;
                     (sf as SelectComplexLookUpField).DispalyFieldName = this.SourceField.FieldName;
-                    sf.FieldType = SqlStorageType.Sqlnvarchar;
+                    sf.FieldType = SqlStorageType.SqlNVarchar;
                 }
             }
             return result;

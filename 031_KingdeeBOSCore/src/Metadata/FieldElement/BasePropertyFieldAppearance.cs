@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Text;
 using Kingdee.BOS;
-using Kingdee.BOS.Cvp;
 using Kingdee.BOS.BusinessEntity;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Core;
@@ -17,27 +16,18 @@ using Kingdee.BOS.Core.Metadata.Util;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Orm.Metadata.EntityElement;
 using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.Bill.PlugIn;
-using Kingdee.BOS.ServiceHelper;
-using Kingdee.BOS.Core.Reporting;
-using Kingdee.BOS.App;
-using Kingdee.BOS.Core.Algo.HCT;
 using Kingdee.BOS.Resource;
 using System.Data;
 using System.Drawing;
-using Kingdee.BOS.Enums;
 using Kingdee.BOS.Core.Enums;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Cvp.Mk;
 using Kingdee.BOS.Core.Cvp.Mk;
 using Kingdee.BOS.Core.Validation;
-using Kingdee.BOS.Validation;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Core.Util;
 using Kingdee.BOS.Core.WNReport;
-using Kingdee.BOS.Core.WNReport.Helper;
 
 
 

@@ -31,7 +31,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
       public BillNoField(string key)
          : base(key)
       {
-         this.ElementType = (int)FieldType.BillCodeEditor;//代码性质 由父类改为当前类型
+         this.ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_BILLNOFIELD;//代码性质 由父类改为当前类型
          // Runs after base(key), so it replaces whatever edit length the text field base set.
          this.Editlen = 30;    //单据编号默认改为30
       }
@@ -39,7 +39,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
       /// <summary>
       /// 代码性质，单据编号默认设为12		
       /// </summary>
-      [DefaultValue((int)FieldType.BillCodeEditor)]
+      [DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_BILLNOFIELD)]
       [SimpleProperty()]
       public override int ElementType
       {

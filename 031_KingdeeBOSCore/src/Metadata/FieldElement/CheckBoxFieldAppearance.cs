@@ -29,11 +29,11 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement {
             : base(key) {
             // Keeps ElementType equal to the DefaultValue on ElementType, so a freshly built
             // checkbox carries its default type.
-            ElementType = (int)ControlElementType.ControlCheckBox;
+            ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_CHECKBOXFIELD;
         }
 
         [SimpleProperty]
-        [DefaultValue((int)ControlElementType.ControlCheckBox)]
+        [DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_CHECKBOXFIELD)]
         public override int ElementType {
             get {
                 return base.ElementType;

@@ -26,7 +26,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
             : base(key)
         {
             this.ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_CHECKBOXFIELD;
-            this.DatabaseType = (int)SqlType.VarChar;
+            this.DatabaseType = (int)SqlStorageType.SqlVarchar;
         }
 
         #region 属性
@@ -62,7 +62,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
 
 
         [SimpleProperty]
-        [DefaultValue((int)SqlType.VarChar)]
+        [DefaultValue((int)SqlStorageType.SqlVarchar)]
         public override int DatabaseType
         {
             get;
@@ -155,16 +155,16 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         {
             get
             {
-                int resultFieldType = (int)SqlType.Char;
+                int resultFieldType = (int)SqlStorageType.SqlChar;
                 if (this.Entity != null && this.Entity.EntityTableSchema != null)
                 {
                     EntityFieldSchema field = this.Entity.EntityTableSchema.GetField(this.FieldName);
                     if (field != null)
                     {
                         if (field.DataType == typeof(Int32))
-                            resultFieldType = (int)SqlType.Int;
+                            resultFieldType = (int)SqlStorageType.SqlInt;
                         else if (field.DataType == typeof(Int16))
-                            resultFieldType = (int)SqlType.SmallInt;
+                            resultFieldType = (int)SqlStorageType.SqlSmallInt;
                     }
                 }
                 return resultFieldType;

@@ -1,6 +1,5 @@
 using System;
 using Kingdee.BOS.Core.DynamicForm;
-using Kingdee.BOS.Core.Metadata.DataEntityElement;
 using Kingdee.BOS.Core.Metadata.ElementMetadata;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.JSON;
@@ -26,12 +25,12 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         public ColorField(string key)
             : base(key)
         {
-            this.ElementType = ElementCategory.ECColorBox;
+            this.ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_COLORFIELD;
             // The getter also treats zero or negative values as 20, so this assignment and that
             // fallback must agree.
             this.Editlen = 20;//20160329-由40变为20
             this.IsCanEdit = true;
-            this.FieldType = FieldType.COLOR;
+            this.FieldType = (int)SqlStorageType.SqlVarchar;
         }
 
         #region 控件属性
@@ -39,7 +38,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         /// 控件元素类型
         /// </summary>
         [SimpleProperty]
-        [DefaultValue(ElementCategory.ECColorBox)]
+        [DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_COLORFIELD)]
         public override int ElementType
         {
             get { return base.ElementType; }

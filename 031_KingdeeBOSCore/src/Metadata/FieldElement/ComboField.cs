@@ -11,6 +11,7 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Resource;
+using Kingdee.BOS.Core.Metadata.ElementMetadata;
 
 namespace Kingdee.BOS.Core.Metadata.FieldElement
 {

@@ -16,11 +16,11 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement {
         public CreateDateField(string key)
             : base(key) {
             // Overrides the ControlDate type set by the DateField constructor, which runs first.
-            ElementType = (int)ControlElementType.ControlCreateDate;
+            ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_CREATEDATEFIELD;
         }
 
         [SimpleProperty]
-        [DefaultValue((int)ControlElementType.ControlCreateDate)]
+        [DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_CREATEDATEFIELD)]
         public override int ElementType {
             get {
                 return base.ElementType;

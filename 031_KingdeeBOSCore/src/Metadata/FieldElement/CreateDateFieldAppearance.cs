@@ -20,10 +20,10 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement {
 
         public CreateDateFieldAppearance(string key)
             : base(key) {
-            ElementType = (int)ControlElementType.ControlCreateDate;
+            ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_CREATEDATEFIELD;
         }
 
-        [DefaultValue((int)ControlElementType.ControlCreateDate)]
+        [DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_CREATEDATEFIELD)]
         [SimpleProperty]
         public override int ElementType {
             get {
@@ -35,12 +35,12 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement {
         }
 
         /// <summary>
-        /// Reads always return LockedType.All, whatever value was set, so the creation date cannot
+        /// Reads always return -1 (locked in every state), whatever value was set, so the creation date cannot
         /// be edited.
         /// </summary>
         public override int Locked {
             get {
-                return (int)LockedType.All;
+                return -1;
             }
             set {
                 base.Locked = value;

@@ -20,11 +20,11 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement {
             : base(key) {
             // Sets the control type to match the DefaultValue attribute, replacing the type set by
             // the UserField constructor.
-            ElementType = (int)ControlElementType.ControlCreater;
+            ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_CREATERFIELD;
         }
 
         [SimpleProperty]
-        [DefaultValue((int)ControlElementType.ControlCreater)]
+        [DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_CREATERFIELD)]
         public override int ElementType {
             get {
                 return base.ElementType;

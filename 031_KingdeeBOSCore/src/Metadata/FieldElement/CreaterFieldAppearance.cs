@@ -23,10 +23,10 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement {
             : base(key) {
             // Replaces the element type set by the base constructor, so it matches the
             // DefaultValue on ElementType.
-            ElementType = (int)ControlElementType.ControlCreater;
+            ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_CREATERFIELD;
         }
 
-        [DefaultValue((int)ControlElementType.ControlCreater)]
+        [DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_CREATERFIELD)]
         [SimpleProperty]
         public override int ElementType {
             get {

@@ -18,12 +18,12 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement {
             : base(key) {
             // Both the control type and the data type are set here, so a new field matches the
             // DefaultValue attributes below.
-            ElementType = (int)ControlElementType.ControlDate;
-            FieldType = (int)FieldDataType.Date;
+            ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_DATEFIELD;
+            FieldType = (int)SqlStorageType.SqlDatetime;
         }
 
         [SimpleProperty]
-        [DefaultValue((int)ControlElementType.ControlDate)]
+        [DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_DATEFIELD)]
         public override int ElementType {
             get {
                 return base.ElementType;
@@ -34,7 +34,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement {
         }
 
         [SimpleProperty]
-        [DefaultValue((int)FieldDataType.Date)]
+        [DefaultValue((int)SqlStorageType.SqlDatetime)]
         public override int FieldType {
             get {
                 return base.FieldType;

@@ -25,13 +25,13 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement {
 
         public DateFieldAppearance(string key)
             : base(key) {
-            ElementType = (int)ControlElementType.ControlDate;
+            ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_DATEFIELD;
             // The drop-down is shown by default, matching the DefaultValue(true) on
             // IsShowDropDown.
             IsShowDropDown = true;
         }
 
-        [DefaultValue((int)ControlElementType.ControlDate)]
+        [DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_DATEFIELD)]
         [SimpleProperty]
         public override int ElementType {
             get {
@@ -202,13 +202,13 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement {
                 if (!(this.Field.Entity is Metadata.EntityElement.HeadEntity) && !(this.Field.Entity is Metadata.EntityElement.SubHeadEntity)) {
                     option[FS_VALUE] = "";
                 }
-                string metadataId = this.Field.CvpMkScheme;
+                var metadataId = this.Field.CvpMkScheme;
                 // A mask of the date type uses the simple mask model. Any other type uses the
                 // complex one.
-                option[FS_MKMODEL] = IsSameMkType(CvpMkTypeEnum.date) ? (int)CvpMkModelEnum.Simple : (int)CvpMkModelEnum.Complex;
+                option[FS_MKMODEL] = IsSameMkType("1") ? (int)CvpMkModelEnum.Simple : (int)CvpMkModelEnum.Complex;
                 option[FS_MKVAL] = mkvalue;
             }
-            else if (arg.ShowMskData && !arg.IgnoreMsking && IsSameMkType(CvpMkTypeEnum.date)) {
+            else if (arg.ShowMskData && !arg.IgnoreMsking && IsSameMkType("1")) {
                 option[FS_VALUE] = "";
             }
             else {

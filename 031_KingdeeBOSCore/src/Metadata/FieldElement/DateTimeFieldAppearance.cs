@@ -33,7 +33,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         public DateTimeFieldAppearance(string key)
             : base(key)
         {
-            ElementType = (int)ElementNumber.DateTimeField;
+            ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_DATETIMEFIELD;
             //跟随平台设置
             this.ShowEditButton = true;
         }
@@ -45,7 +45,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         /// 日期字段单元类型，用于表单和列表，用来区分界面控件类型(kdtextbox、kddatetimefield、kddatefield、kddatetimeiterator、kddateiterator)
         /// </summary>
         [SimpleProperty]
-        [DefaultValue((int)ElementNumber.DateTimeField)]
+        [DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_DATETIMEFIELD)]
         public override int ElementType
         {
             get

@@ -1,5 +1,4 @@
 using Kingdee.BOS.Core.BasedataController.Args;
-using Kingdee.BOS.Core.BusinessEntity;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Enums;
 using Kingdee.BOS.Core.List;
@@ -7,7 +6,6 @@ using Kingdee.BOS.Core.Metadata.ElementMetadata;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Metadata.FormValidationElement;
-using Kingdee.BOS.Core.Metadata.MobileFormElement;
 using Kingdee.BOS.Core.Metadata.QueryElement;
 using Kingdee.BOS.Core.Util;
 using Kingdee.BOS.Core.Validation;

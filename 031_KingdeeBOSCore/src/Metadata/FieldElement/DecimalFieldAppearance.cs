@@ -35,7 +35,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
 		public DecimalFieldAppearance(string key) : base(key)
 		{
 			// 编辑器默认右对齐
-			this.DefaultTextAlign = BillLabelTextAlign.Right;
+			this.DefaultTextAlign = TEXTALIGN_RIGHT;
 			// Element type 2 marks a decimal field; subclasses overwrite it after this constructor
 			// runs, so the last constructor in the chain decides the value.
 			this.ElementType = 2;
@@ -129,7 +129,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
 				// decimalScale carries the field's total digit count, and the precision key
 				// carries the digits after the point.
 				editor.Put("decimalScale", Field.FieldPrecision);
-				editor.Put(FormJsonConst.FS_PRECISION, Field.FieldScale);
+				editor.Put(FS_PRECISION, Field.FieldScale);
 				// Integer part length is total digits minus fractional digits, for example
 				// precision 23 and scale 10 allow 13 integer digits.
 				editor.Put("decimalIntLength", Field.FieldPrecision - Field.FieldScale);
@@ -227,34 +227,34 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
 						cvpMk = arg.View.GetMkValue(noZeroValue, Field.Key, CvpMkShowType.IsMkForm);
 					}
 
-					bind[FormJsonConst.FS_ISMK] = true;
+					bind[FS_ISMK] = true;
 					// Outside header entities the real value is replaced by 0, so entry rows never
 					// carry the unmasked number to the client.
 					if (!(Field.Entity is HeadEntity || Field.Entity is SubHeadEntity))
 					{
-						bind[FormJsonConst.FS_VALUE] = 0;
+						bind[FS_VALUE] = 0;
 					}
 
-					bind[FormJsonConst.FS_MKVAL] = cvpMk;
+					bind[FS_MKVAL] = cvpMk;
 					var mkscheme = Field.CvpMkScheme;
-					bind[FormJsonConst.FS_MKMODEL] = IsSameMkType("1") ? (int)CvpMkShowModel.ShowMkWithoutValue : (int)CvpMkShowModel.ShowValueWithMk;
+					bind[FS_MKMODEL] = IsSameMkType("1") ? (int)CvpMkShowModel.ShowMkWithoutValue : (int)CvpMkShowModel.ShowValueWithMk;
 				}
 				else
 				{
 					if (arg.ShowMskData && !arg.IgnoreMsking && IsSameMkType("1"))
 					{
-						bind[FormJsonConst.FS_VALUE] = 0;
+						bind[FS_VALUE] = 0;
 					}
 					else
 					{
 						if (value != null)
 						{
 
-							bind[FormJsonConst.FS_VALUE] = value;
+							bind[FS_VALUE] = value;
 						}
 						else
 						{
-							bind[FormJsonConst.FS_VALUE] = 0;
+							bind[FS_VALUE] = 0;
 						}
 					}
 				}
@@ -263,7 +263,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
 			// ShowMkWithValue model, overriding the model set above.
 			if (arg.ShowMskData)
 			{
-				bind[FormJsonConst.FS_MKMODEL] = (int)CvpMkShowModel.ShowMkWithValue;
+				bind[FS_MKMODEL] = (int)CvpMkShowModel.ShowMkWithValue;
 			}
 			return bind;
 		}
@@ -368,7 +368,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
 				formatInfo.Put("NNPattern", numberInfo.NumberNegativePattern);
 				formatInfo.Put("NSign", numberInfo.NegativeSign);
 
-				state.Put(FormJsonConst.FS_NUMFMTINFO, formatInfo.ToJSONString());
+				state.Put(FS_NUMFMTINFO, formatInfo.ToJSONString());
 			}
 		}
 
@@ -382,7 +382,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
 			// A negative scale means no precision is known, so the key is left out.
 			if (scale >= 0)
 			{
-				state.Put(FormJsonConst.FS_PRECISION, scale);
+				state.Put(FS_PRECISION, scale);
 			}
 		}
 
@@ -471,7 +471,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
 				}
 				else
 				{
-					Region region = view.Context.Region;
+					CultureInfo region = view.Context.Region;
 					int scale;
 					string ret = this.Field.FormatListCellValueByControlField(decValue, view.Model, dr,
 						digits => new NumberFormatArgs(region, digits), out scale);
@@ -550,7 +550,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
 				else
 				{
 
-					Region region = view.Context.Region;
+					CultureInfo region = view.Context.Region;
 					Func<IDataRow, decimal, string> getRetValueHandle =
 						this.Field.GetFormatListCellValueByControlFieldHandle1(view, lh, listRow, view.Model,
 						digits => new NumberFormatArgs(region, digits));

@@ -5,8 +5,8 @@ using Kingdee.BOS.Util;
 using System.Xml.Serialization;
 using System.Collections.Generic;
 using Kingdee.BOS.Core.Metadata.ElementMetadata;
-using Kingdee.BOS.Core.Metadata.Validation;
 using Kingdee.BOS.Resource;
+using Kingdee.BOS.Core.Enums;
 
 
 namespace Kingdee.BOS.Core.Metadata.FieldElement
@@ -37,13 +37,13 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         public DiscountField(string key)
             : base(key)
         {
-            ElementType = (int)BOSEnums.Enu_ElementType.F7AndText;
+            ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_F7ANDTEXTFIELD;
         }
 
         /// <summary>
         /// 字段元素类型
         /// </summary>
-        [DefaultValue((int)BOSEnums.Enu_ElementType.F7AndText)]
+        [DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_F7ANDTEXTFIELD)]
         [SimpleProperty]
         public override int ElementType
         {

@@ -9,6 +9,7 @@ using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
 using Kingdee.BOS.Core.Metadata.Util;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Bill;
+using Kingdee.BOS.Core.Enums;
 
 namespace Kingdee.BOS.Core.Metadata.FieldElement
 {
@@ -29,7 +30,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         public DiscountFieldAppearance(string key)
             : base(key)
         {
-            ElementType = (int)BOSEnums.Enu_ElementType.F7AndText;
+            ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_F7ANDTEXTFIELD;
             // The setter is private, so this list is the only instance; callers add to it rather
             // than replace it.
             FieldList = new List<Field>();
@@ -46,7 +47,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         /// 字段元素类型
         /// </summary>
         [SimpleProperty]
-        [DefaultValue((int)BOSEnums.Enu_ElementType.F7AndText)]
+        [DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_F7ANDTEXTFIELD)]
         public override int ElementType
         {
             get

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using System.Xml.Serialization;
+using Kingdee.BOS.Core.Enums;
 
 
 namespace Kingdee.BOS.Core.Metadata.FieldElement
@@ -30,14 +31,14 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         {
             // Sets the element type that the DefaultValue on ElementType declares, so a stored
             // default matches a new instance.
-            ElementType = (int)BOSEnums.Enu_ElementType.DiscountRate;
+            ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_DISCOUNTRATEFIELD;
         }
 
         /// <summary>
         /// 字段元素类型
         /// </summary>
         [SimpleProperty]
-        [DefaultValue((int)BOSEnums.Enu_ElementType.DiscountRate)]
+        [DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_DISCOUNTRATEFIELD)]
         public override int ElementType
         {
             get

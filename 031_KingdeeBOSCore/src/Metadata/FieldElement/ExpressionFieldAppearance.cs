@@ -8,15 +8,12 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
     using Kingdee.BOS.Util;
     using Kingdee.BOS.Orm.Metadata.DataEntity;
     using Kingdee.BOS.Core.DynamicForm;
-    using Kingdee.BOS.Orm.ComplexTypes;
     using Kingdee.BOS.Core.CommonFilter;
-    using Kingdee.BOS.Core.CommonFilter.ConditionModel;
     using Kingdee.BOS.Core.Metadata.EntityElement;
     using Kingdee.BOS.Core.Const;
     using Kingdee.BOS.Core.DependencyRules;
     using Kingdee.BOS.Resource;
     using Kingdee.BOS.Core.Enums;
-    using Kingdee.BOS.Orm.Cvp;
 
     /// <summary>
     /// 函数编辑

@@ -12,7 +12,6 @@ using Kingdee.BOS.Orm.Metadata.DataEntity;
 
 using Kingdee.BOS.Core.Enums;
 using Kingdee.BOS.Core.Metadata.EntityElement;
-using Kingdee.BOS.Core.Metadata.FormVisualElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Metadata.FormValidationElement;
 
@@ -27,7 +26,6 @@ using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DependencyRules;
 using Kingdee.BOS.Core.Metadata.ElementMetadata;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Core.Component;
 using Kingdee.BOS.Core.Cvp.Mk;
 
 namespace Kingdee.BOS.Core.Metadata.FieldElement
@@ -1196,7 +1194,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
                 case (int)SqlStorageType.SqlUniqueIdentify:
                     sqlstr = string.Format(" {0} uniqueidentifier DEFAULT(NewID()) NOT NULL", FieldName);
                     break;
-                case (int)SqlStorageType.SqlDateTime:
+                case (int)SqlStorageType.SqlDatetime:
                     sqlstr = string.Format(" {0} DATETIME NULL", FieldName);
                     break;
                 case (int)SqlStorageType.SqlInt:
@@ -1205,7 +1203,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
                 case (int)SqlStorageType.SqlBigInt:
                     sqlstr = string.Format(" {0} BIGINT DEFAULT(0) NOT NULL", FieldName);
                     break;
-                case (int)SqlStorageType.SqlFixChar:
+                case (int)SqlStorageType.SqlChar:
                     {
                         // Editlen is read by property name, so only subclasses that define it get
                         // a custom width. Its value is cast to int, so it must be an int.

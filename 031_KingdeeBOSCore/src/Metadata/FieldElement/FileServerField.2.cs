@@ -5,7 +5,6 @@ using System.Linq;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.Metadata.ElementMetadata;
-using Kingdee.BOS.Core.Metadata.EntryElement;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata;

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Xml.Serialization;
-using Kingdee.BOS.Models;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Core.Metadata.ElementMetadata;

@@ -1,6 +1,5 @@
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.JSON;
-using Kingdee.BOS.ServiceModel;
 using Kingdee.BOS.Util;
 using Newtonsoft.Json;
 using System;

@@ -1,5 +1,4 @@
 using Kingdee.BOS.Core.Metadata.QueryElement;
-using Kingdee.BOS.Core.Serialization;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Orm.DataEntity;
 using System;
@@ -12,7 +11,6 @@ using System.Security.AccessControl;
 using Kingdee.BOS.Core.Util;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
 using Kingdee.BOS.Core.DynamicForm;
-using Kingdee.BOS.Orm.UI;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Resource;
 

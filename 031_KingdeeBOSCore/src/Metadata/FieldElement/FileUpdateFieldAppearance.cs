@@ -1,8 +1,5 @@
-using Kingdee.BOS.Core.DynamicControlInfo;
 using Kingdee.BOS.Core.DynamicForm;
-using Kingdee.BOS.Core.Serialization;
 using Kingdee.BOS.JSON;
-using Kingdee.BOS.List;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
@@ -11,10 +8,9 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Text;
-using Kingdee.BOS.Orm.UI;
 using Kingdee.BOS.Core.List;
-using Kingdee.BOS.Metadata.Lib.Serialization;
 using Kingdee.BOS.Resource;
+using Kingdee.BOS.Core.Util;
 
 namespace Kingdee.BOS.Core.Metadata.FieldElement
 {

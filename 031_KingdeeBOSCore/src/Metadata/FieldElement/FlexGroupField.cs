@@ -16,7 +16,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         public FlexGroupField(string key) : base(key)
         {
             this.ElementType = 60520;
-            this.LookUpType = LookUpTypeEnum.OpenTypeDialog;
+            this.LookUpType = LookUpObject.LookUpType_Base;
             this.RefProperties = new BaseDataFieldRefPropertyCollection{};
             // Must stay equal to the LookUpObject Id below and to the DefaultValue on
             // LookUpObjectID, or the serialized default will not match.

@@ -9,9 +9,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
     using Kingdee.BOS.Util;
     using Kingdee.BOS.Orm.Metadata.DataEntity;
     using Kingdee.BOS.Core.DynamicForm;
-    using Kingdee.BOS.Orm.ComplexTypes;
     using Kingdee.BOS.Core.CommonFilter;
-    using Kingdee.BOS.Core.CommonFilter.ConditionModel;
     using Kingdee.BOS.Core.List;
     using Kingdee.BOS.Core.Const;
     using Kingdee.BOS.Core.Metadata.EntityElement;
@@ -35,7 +33,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         {
             // The lookup always targets auxiliary master data; GetLookUpListParameter then narrows
             // the list to the one data type named by LookUpObjectID.
-            this.LookUpType = LookUpReferencedType.ASSISTDATA;
+            this.LookUpType = LookUpObject.LookUpType_FlexValue;
             // This matches the DefaultValue attribute below and FlexValueFieldAppearance, which
             // uses the same element type.
             this.ElementType = 49;

@@ -9,9 +9,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
     using Kingdee.BOS.Util;
     using Kingdee.BOS.Orm.Metadata.DataEntity;
     using Kingdee.BOS.Core.DynamicForm;
-    using Kingdee.BOS.Orm.ComplexTypes;
     using Kingdee.BOS.Core.CommonFilter;
-    using Kingdee.BOS.Core.CommonFilter.ConditionModel;
     using Kingdee.BOS.Resource;
     using Kingdee.BOS.Core.DependencyRules;
     using Kingdee.BOS.Core.Const;

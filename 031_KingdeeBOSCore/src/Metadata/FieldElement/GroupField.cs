@@ -4,14 +4,12 @@ using System.ComponentModel;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.Metadata.ControlElement;
-using Kingdee.BOS.Core.Metadata.DataEntity;
 using Kingdee.BOS.Core.Metadata.ElementMetadata;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Orm.Metadata.DataManager;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 
@@ -29,12 +27,12 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement {
 
         public GroupField() {
             // Both constructors set the lookup type to group, so every instance is a group lookup.
-            LookUpType = (int)LookUpDataType.LookUpGroup;
+            LookUpType = LookUpObject.LookUpType_Group;
         }
 
         public GroupField(string key)
             : base(key) {
-            LookUpType = (int)LookUpDataType.LookUpGroup;
+            LookUpType = LookUpObject.LookUpType_Group;
         }
 
         /// <summary>

@@ -31,13 +31,13 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         {
             // Set here so every instance reports its own control type, matching the DefaultValue
             // on ElementType.
-            this.ElementType = (int)ControlElementType.IOSBizTypeField;
+            this.ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_IOSBIZTYPEFIELD;
         }
 
         /// <summary>
         /// 控件类型
         /// </summary>
-        [System.ComponentModel.DefaultValue((int)ControlElementType.IOSBizTypeField),
+        [System.ComponentModel.DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_IOSBIZTYPEFIELD),
                Kingdee.BOS.Orm.DataEntity.SimpleProperty()]
         public override int ElementType
         {

@@ -4,7 +4,6 @@ using System.Drawing.Design;
 
 using Kingdee.BOS.Orm.DataEntity;
 
-using Kingdee.BOS.Orm.Serialization;
 
 using Kingdee.BOS.Core.Metadata.ElementMetadata;
 
@@ -25,7 +24,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
 
         public IOSBizTypeFieldAppearance(string key) : base(key) 
         {
-            this.ElementType = (int)ControlElementType.IOSBizTypeField;
+            this.ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_IOSBIZTYPEFIELD;
         }
 
         /// <summary>
@@ -47,7 +46,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         /// <summary>
         /// 控件类型
         /// </summary>
-        [DefaultValue((int)ControlElementType.IOSBizTypeField)]
+        [DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_IOSBIZTYPEFIELD)]
         [SimpleProperty]
         public override int ElementType
         {

@@ -1,7 +1,5 @@
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.List;
-using Kingdee.BOS.Core.Metadata.DataSync;
-using Kingdee.BOS.Core.Metadata.ElementElement;
 using Kingdee.BOS.Core.Metadata.QueryElement;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Orm.DataEntity;

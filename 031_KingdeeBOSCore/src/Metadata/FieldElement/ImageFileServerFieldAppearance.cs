@@ -2,9 +2,7 @@ using Kingdee.BOS.JSON;
 using Kingdee.BOS.Orm.DataEntity;
 using System;
 using System.ComponentModel;
-using Kingdee.BOS.Orm.UI;
 using Kingdee.BOS.Core.List;
-using Kingdee.BOS.Core.DynamicControlInfo;
 using Kingdee.BOS.Core.DynamicForm;
 
 namespace Kingdee.BOS.Core.Metadata.FieldElement

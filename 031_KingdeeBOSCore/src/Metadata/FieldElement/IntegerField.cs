@@ -3,8 +3,6 @@ using Kingdee.BOS;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Orm.DataEntity;
 using System.ComponentModel;
-using Kingdee.BOS.Core.Database;
-using Kingdee.BOS.ComponentModel;
 using System.Data;
 using Kingdee.BOS.BusinessEntity;
 using Kingdee.BOS.JSON;
@@ -17,9 +15,7 @@ using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.Interaction;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
 using Kingdee.BOS.Log;
-using Kingdee.BOS.Orm.Serialization;
 using Kingdee.BOS.DependencyInjection;
-using Kingdee.BOS.Contracts;
 
 namespace Kingdee.BOS.Core.Metadata.FieldElement
 {

@@ -63,7 +63,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
 				return editor;
 			}
 			// Integers always have zero fractional digits.
-			editor.Put(FormJsonConst.FS_PRECISION, 0);
+			editor.Put(FS_PRECISION, 0);
 			// The integer length is the character count of the maximum scope string, so a minus
 			// sign or an empty scope changes it.
 			editor.Put("decimalIntLength", intField.GetMaxDataScope().Length);
@@ -136,11 +136,11 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
 			if (value != null)
 			{
 
-				bind[FormJsonConst.FS_VALUE] = value;
+				bind[FS_VALUE] = value;
 			}
 			else
 			{
-				bind[FormJsonConst.FS_VALUE] = "0";
+				bind[FS_VALUE] = "0";
 			}
 			return bind;
 		}

@@ -1,7 +1,6 @@
 using Kingdee.BOS.Core.BasedataController;
 using Kingdee.BOS.Core.CommonFilter;
 using Kingdee.BOS.Core.Const;
-using Kingdee.BOS.Core.Csm;
 using Kingdee.BOS.Core.DependencyRules;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.List;

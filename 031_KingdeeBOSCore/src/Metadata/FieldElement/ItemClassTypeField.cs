@@ -173,7 +173,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         /// <summary>
         /// 查询项数据[动态属性]
         /// </summary>
-        public List<Kingdee.BOS.Core.Metadata.FieldElement.LookUpObject> LookUpObjectList { get; set; }
+        public List<Kingdee.BOS.Core.Metadata.LookUpObject> LookUpObjectList { get; set; }
 
         /// <summary>
         /// 引用基础资料对象[动态属性]
@@ -208,7 +208,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
                 }
             }
 
-            this.EnumObject = enumObject;
+            this.EnumObject = enumObject.DataEntity;
         }
 
         /// <summary>

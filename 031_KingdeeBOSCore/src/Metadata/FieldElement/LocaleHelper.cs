@@ -120,6 +120,15 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         }
 
         /// <summary>
+        /// 只带一个属性特性时的写法（元数据类型里的多语言属性都这样登记）
+        /// </summary>
+        public static DynamicProperty RegisterLocaleProperty(this DynamicObjectType dt, string name, Type propertyType,
+                                                                Attribute attribute, Type fpkidType)
+        {
+            return RegisterLocaleProperty(dt, name, propertyType, new object[] { attribute }, fpkidType);
+        }
+
+        /// <summary>
         /// CVP多语言类型的增加属性
         /// </summary>
         public static DynamicProperty RegisterLocalePropertyCvp(this DynamicObjectType dt,

@@ -131,7 +131,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
                 // The collection is looked up again on every set rather than read from the cached
                 // wrapper, so a set works even if no get has happened yet.
                 ICollectionProperty localeProperty = (ICollectionProperty)obj.DynamicObjectType.Properties[_att.LocalePropertyName];
-                DynamicProperty inLocaleProperty = localeProperty.CollectionItemPropertyType.Properties[_att.InLocalPropertyName];
+                DynamicProperty inLocaleProperty = (DynamicProperty)localeProperty.CollectionItemPropertyType.Properties[_att.InLocalPropertyName];
                 LocalDynamicObjectCollection col = (LocalDynamicObjectCollection)localeProperty.GetValueFast(obj);
                 // Null clears this property's text in every locale row; it does not remove the
                 // rows.

@@ -111,7 +111,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
 			{
 				dtDate = context.SystemTimeZone.ConvertTime(dtDate, context.CurrentUserTimeZone);
 			}
-			string dateValue = DateFieldAppearance.GetFormatString(dtDate, new FormatArgs(context.Region));
+			string dateValue = this.GetFormatString(dtDate, new FormatArgs(context.Region));
 			return dateValue;
 		}
 	}

@@ -494,11 +494,11 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
                 Caption = this.Name,
                 FieldName = this.Key.ToUpperInvariant(),
                 FullFieldName = string.Format("{0}.{1}", entityTable.TableNameAs, entityPkFieldName),
-                FieldType = SqlStorageType.Nvarchar,
+                FieldType = SqlStorageType.SqlNVarchar,
                 PropertyType= typeof(string),
                 Key= this.Key,
                 Visible = Enu_SelectFieldVisble.All,
-                DatabaseType = (int)SqlStorageType.Nvarchar,
+                DatabaseType = (int)SqlStorageType.SqlNVarchar,
             };
             fields.Add(field);
 

@@ -20,7 +20,6 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
     using Kingdee.BOS.Orm;
     using Kingdee.BOS.Core.Enums;
     using Kingdee.BOS.Core.Metadata.QueryElement;
-    using Kingdee.BOS.Orm.Cvp;
     using Kingdee.BOS.Resource;
     using System.Collections;
 
@@ -105,7 +104,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         {
             // The field is registered as a locale property backed by the entity's CVP relation
             // language table, not as a plain text column.
-            DynamicProperty localeProp = Kingdee.BOS.Orm.Utils.LocaleHelper.RegisterLocalePropertyCvp(dt, this.PropertyName, this.GetPropertyType(), this.GetPropertyAttribute().ToArray(), this.Entity.PkFieldType, this.Entity.CvpRelationTableL);
+            DynamicProperty localeProp = LocaleHelper.RegisterLocalePropertyCvp(dt, this.PropertyName, this.GetPropertyType(), this.GetPropertyAttribute().ToArray(), this.Entity.PkFieldType, this.Entity.CvpRelationTableL);
             this.DynamicProperty = localeProp;
         }
 

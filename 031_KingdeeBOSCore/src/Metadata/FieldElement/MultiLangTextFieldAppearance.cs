@@ -12,7 +12,6 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
 
     using Kingdee.BOS.Core.Metadata.EntityElement;
     using Kingdee.BOS.Core.Const;
-    using Kingdee.BOS.Orm.ComplexTypes;
     using Kingdee.BOS.Core.DependencyRules;
 
     [Serializable]

@@ -18,7 +18,6 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
     using Kingdee.BOS.Core.DependencyRules;
     using Kingdee.BOS.Orm;
     using Kingdee.BOS.Core.Metadata.QueryElement;
-    using Kingdee.BOS.Orm.Utils;
 
     /// <summary>
     /// XML字段

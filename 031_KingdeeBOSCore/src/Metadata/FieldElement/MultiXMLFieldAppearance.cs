@@ -11,7 +11,6 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
 
     using Kingdee.BOS.Core.Metadata.EntityElement;
     using Kingdee.BOS.Core.Const;
-    using Kingdee.BOS.Orm.ComplexTypes;
 
     [Serializable]
     public class MultiXMLFieldAppearance : MultiLangTextFieldAppearance

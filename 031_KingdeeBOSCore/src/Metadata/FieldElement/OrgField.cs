@@ -42,7 +42,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
             // Sets the element type, the data-range condition types and the default filter
             // together, so a new field matches the DefaultValue attributes declared on the
             // overridden properties below.
-            this.ElementType = (int)ElementType.ELE_ORG;
+            this.ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELE_ORG;
             this.ConditionType = "0,20";
             this.DefaultCondition = "67";
         }
@@ -69,7 +69,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         /// 数据类型
         /// </summary>
         [SimpleProperty]
-        [DefaultValue((int)ElementType.ELE_ORG)]
+        [DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELE_ORG)]
         public override int ElementType
         {
             get

@@ -43,14 +43,14 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         {
             // Set after the base constructor so this element is typed as a post field rather than
             // a plain base-data field.
-            ElementType = (int)MetaModelElementType.PostField;
+            ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_POSTFIELD;
         }
 
         /// <summary>
         /// 岗位类型元素
         /// </summary>
         [SimplePropertyAttribute]
-        [DefaultValue((int)MetaModelElementType.PostField)]
+        [DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_POSTFIELD)]
         public override int ElementType
         {
             get

@@ -5,6 +5,7 @@ using Kingdee.BOS.Core.Metadata.ElementMetadata;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Core.List;
+using Kingdee.BOS.Orm.DataEntity;
 
 namespace Kingdee.BOS.Core.Metadata.FieldElement
 {
@@ -28,7 +29,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         public PostFieldAppearance(string key) : base(key)
         {
             // Overrides the base-data element type set by the base constructor, which runs first.
-            ElementType = (int)MetaModelElementType.PostField;
+            ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_POSTFIELD;
             ShowEditButton = true;
         }
 
@@ -36,7 +37,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         /// 岗位类型字段外观元素
         /// </summary>
         [SimplePropertyAttribute]
-        [DefaultValue((int)MetaModelElementType.PostField)]
+        [DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_POSTFIELD)]
         public override int ElementType
         {
             get

@@ -1,7 +1,6 @@
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Metadata.ElementMetadata;
-using Kingdee.BOS.Migration;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Resource;
@@ -30,14 +29,14 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         /// <param name="key">关键字</param>
         public PriceField(string key) : base(key)
         {
-            this.ElementType =(int)ElementType.ELE_PRICE;
+            this.ElementType =Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELE_PRICE;
         }
 
         /// <summary>
         /// 数据类型
         /// </summary>
         [SimpleProperty]
-        [DefaultValue((int)ElementType.ELE_PRICE)]
+        [DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELE_PRICE)]
         public override int ElementType
         {
             get

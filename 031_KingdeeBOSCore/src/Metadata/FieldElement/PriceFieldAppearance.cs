@@ -9,7 +9,6 @@ using Kingdee.BOS.Util;
 using Kingdee.BOS.Core.Metadata.ElementMetadata;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Core.Permission;
-using Kingdee.BOS.Core.BusinessRule;
 namespace Kingdee.BOS.Core.Metadata.FieldElement
 {
     [Serializable]
@@ -28,14 +27,14 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         /// <param name="key">关键字</param>
         public PriceFieldAppearance(string key) : base(key)
         {
-            this.ElementType = (int)ElementType.ELE_PRICE;
+            this.ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELE_PRICE;
         }
 
         /// <summary>
         /// 数据类型
         /// </summary>
         [SimpleProperty]
-        [DefaultValue((int)ElementType.ELE_PRICE)]
+        [DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELE_PRICE)]
         public override int ElementType
         {
             get
@@ -125,7 +124,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
                 }
             }
             numberFormat.Put("CSymbol", csymbol);
-            state.Put(FieldEditorAppearance.FS_NUMFMTINFO, numberFormat.ToJSONString());
+            state.Put(FS_NUMFMTINFO, numberFormat.ToJSONString());
         }
 
     }

@@ -1,10 +1,8 @@
 using System;
 using System.ComponentModel;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Core.Database;
 using Kingdee.BOS.BusinessEntity;
 using Kingdee.BOS.JSON;
-using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Resource;
 
 namespace Kingdee.BOS.Core.Metadata.FieldElement

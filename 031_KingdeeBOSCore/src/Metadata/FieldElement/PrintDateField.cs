@@ -6,20 +6,15 @@ using System.ComponentModel;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Core.Metadata.ElementMetadata;
-using Kingdee.BOS.Core.Metadata.XPathElement;
-using Kingdee.BOS.Core.Metadata.Engine;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Core.Validation;
 using Kingdee.BOS.Core.Metadata.FormValidationElement;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Log;
-using Kingdee.BOS.Core.Utils;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.CommonFilter;
-using Kingdee.BOS.Core.Metadata.FormOperation;
-using Kingdee.BOS.Core.Context;
 
 using DataRow = System.Data.DataRow;
 

@@ -22,10 +22,10 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         public PrintDateFieldAppearance(string key)
             : base(key)
         {
-            ElementType = (int)ElementNumber.PrintDateField; //打印日期
+            ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_PRINTDATETIME; //打印日期
             // The plain-text style keeps this field out of the rich memo input that the system
             // parameter would otherwise enable.
-            TextEditStyle = (int)TextEditStyleEnum.IsPlainText;//系统参数“是否提供备注字段文字录入控件”对其进行屏蔽 
+            TextEditStyle = 1;//系统参数“是否提供备注字段文字录入控件”对其进行屏蔽 
         }
         #endregion
 
@@ -34,7 +34,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         /// 打印日期字段单元类型，用于区分界面控件类型
         /// </summary>
         [SimpleProperty]
-        [DefaultValue((int)ElementNumber.PrintDateField)]
+        [DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_PRINTDATETIME)]
         public override int ElementType
         {
             get

@@ -24,8 +24,8 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
             : base(key)
         {
             // The database column is an int, while the property type below is Int64.
-            ElementType = (int)ElementNumber.PrintTimesField;//打印序时簿 显示 打印次数
-            FieldType = (int)SqlDbType.Int;
+            ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_PRINTTIMES;//打印序时簿 显示 打印次数
+            FieldType = (int)SqlStorageType.SqlInt;
         }
         #endregion
 
@@ -34,7 +34,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         /// 打印次数字段类型
         /// </summary>
         [SimpleProperty]
-        [DefaultValue((int)ElementNumber.PrintTimesField)]
+        [DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_PRINTTIMES)]
         public override int ElementType
         {
             get
@@ -51,7 +51,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         /// 该字段的数据库类型，该类型应返回IntegerTableField的数据库类型对应的枚举值名称
         /// </summary>
         [SimpleProperty]
-        [DefaultValue((int)SqlDbType.Int)]
+        [DefaultValue((int)SqlStorageType.SqlInt)]
         public override int FieldType
         {
             get

@@ -19,10 +19,10 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         public PrintTimesFieldAppearance(string key)
             : base(key)
         {
-            ElementType = (int)ElementNumber.PrintTimesField; //打印次数
+            ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_PRINTTIMES; //打印次数
             // The plain-text style keeps this field out of the rich memo input that the system
             // parameter would otherwise enable.
-            TextEditStyle = (int)TextEditStyleEnum.IsPlainText;//系统参数“是否提供备注字段文字录入控件”对其进行屏蔽
+            TextEditStyle = 1;//系统参数“是否提供备注字段文字录入控件”对其进行屏蔽
         }
         #endregion
 
@@ -31,7 +31,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         /// 打印次数字段单元类型，用来区分界面控件类型
         /// </summary>
         [SimpleProperty]
-        [DefaultValue((int)ElementNumber.PrintTimesField)]
+        [DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_PRINTTIMES)]
         public override int ElementType
         {
             get

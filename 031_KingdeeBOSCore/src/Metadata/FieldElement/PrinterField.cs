@@ -24,12 +24,12 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         /// 构造函数
         /// </summary>
         /// <param name="key">字段标识</param>
-        public PrinterField(string key) : base(key) { this.ElementType = (int)FormSystemProperties.PrinterField; }
+        public PrinterField(string key) : base(key) { this.ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_PRINTER; }
 
         /// <summary>
         /// 控件类型
         /// </summary>
-        [DefaultValue((int)FormSystemProperties.PrinterField)]
+        [DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_PRINTER)]
         [SimpleProperty]
         public override int ElementType { get => base.ElementType; set => base.ElementType = value; }
 

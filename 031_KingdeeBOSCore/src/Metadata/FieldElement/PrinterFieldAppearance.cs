@@ -23,12 +23,12 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         /// 构造函数
         /// </summary>
         /// <param name="key"></param>
-        public PrinterFieldAppearance(string key) : base(key) { this.ElementType = (int)FormSystemProperties.PrinterField; }
+        public PrinterFieldAppearance(string key) : base(key) { this.ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_PRINTER; }
 
         /// <summary>
         /// 控件类型
         /// </summary>
-        [DefaultValue((int)FormSystemProperties.PrinterField)]
+        [DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_PRINTER)]
         [SimpleProperty]
         public override int ElementType { get => base.ElementType; set => base.ElementType = value; }
 

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Seri;
 
 namespace Kingdee.BOS.Core.Metadata.FieldElement
 {

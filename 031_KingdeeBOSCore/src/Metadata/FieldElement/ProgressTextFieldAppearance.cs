@@ -11,7 +11,6 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
     using Kingdee.BOS.Orm.Metadata.DataEntity;
     using Kingdee.BOS.Core.Const;
     using Kingdee.BOS.Core.DependencyRules;
-    using Kingdee.BOS.Orm.ComplexTypes;
 
     [Serializable]
     public class ProgressTextFieldAppearance : DecimalFieldAppearance
@@ -24,7 +23,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
             : base(key)
         {
             // Values are right-aligned by default, like other decimal fields.
-            this.DefaultTextAlign = TextAlign.right;
+            this.DefaultTextAlign = TEXTALIGN_RIGHT;
             this.ElementType = 1062;
         }
 

@@ -2,6 +2,7 @@ using Kingdee.BOS.Core.Metadata.ElementMetadata;
 using Kingdee.BOS.Orm.DataEntity;
 using System;
 using System.Collections.Generic;
+using Kingdee.BOS.Orm.Metadata.DataEntity;
 
 namespace Kingdee.BOS.Core.Metadata.FieldElement
 {

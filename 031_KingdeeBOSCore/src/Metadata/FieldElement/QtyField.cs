@@ -5,7 +5,6 @@ using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Orm.Metadata.DataEntity.Appearance;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using System;

@@ -34,14 +34,14 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         /// <param name="key">关键字</param>
         public RadioField(string key) : base(key)
         {
-            this.ElementType = (int)ElementType.ELE_RADIOBUTTON;
+            this.ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELE_RADIOBUTTON;
         }
 
         /// <summary>
         /// 数据类型
         /// </summary>
         [SimpleProperty]
-        [DefaultValue((int)ElementType.ELE_RADIOBUTTON)]
+        [DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELE_RADIOBUTTON)]
         public override int ElementType
         {
             get

@@ -8,6 +8,7 @@ using Kingdee.BOS.Resource;
 using System;
 using System.ComponentModel;
 using Kingdee.BOS.Util;
+using Kingdee.BOS.Core.Metadata.ControlElement;
 
 namespace Kingdee.BOS.Core.Metadata.FieldElement
 {
@@ -36,14 +37,14 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         /// <param name="key"></param>
         public RadioFieldAppearance(string key) : base(key)
         {
-            this.Style = (int)FieldStyle.RadioBox;
-            this.ElementType = (int)ElementType.ELE_RADIOBUTTON;
+            this.Style = (int)ControlStyle.RadioBox;
+            this.ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELE_RADIOBUTTON;
         }
 
         /// <summary>
         /// 数据类型
         /// </summary>
-        [DefaultValue((int)ElementType.ELE_RADIOBUTTON)]
+        [DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELE_RADIOBUTTON)]
         [SimpleProperty]
         public override int ElementType
         {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using Kingdee.BOS.Core.Metadata.QueryElement;
-using Kingdee.BOS.Migration;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 
@@ -27,14 +26,14 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         /// <param name="key">关键字</param>
         public RadioGroupField(string key) : base(key)
         {
-            this.ElementType = (int)ElementType.ELE_OPTIONGROUP;
+            this.ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELE_OPTIONGROUP;
         }
 
         /// <summary>
         /// 数据类型
         /// </summary>
         [SimpleProperty]
-        [DefaultValue((int)ElementType.ELE_OPTIONGROUP)]
+        [DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELE_OPTIONGROUP)]
         public override int ElementType
         {
             get

@@ -27,7 +27,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         /// <param name="key">关键字</param>
         public RadioGroupFieldAppearance(string key) : base(key)
         {
-            this.ElementType = (int)ElementType.ELE_OPTIONGROUP;
+            this.ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELE_OPTIONGROUP;
             // The tab index is set to DfVisible at construction time.
             this.Tabindex = DfVisible;
         }
@@ -36,7 +36,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         /// 数据类型
         /// </summary>
         [SimpleProperty]
-        [DefaultValue((int)ElementType.ELE_OPTIONGROUP)]
+        [DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELE_OPTIONGROUP)]
         public override int ElementType
         {
             get

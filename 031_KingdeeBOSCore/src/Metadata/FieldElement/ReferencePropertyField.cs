@@ -13,21 +13,16 @@ using Kingdee.BOS.Core.Bill.PlugIn;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.List;
-using Kingdee.BOS.Core.DynamicForm.OperationServices;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.CommonFilter;
-using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
-using Kingdee.BOS.Core.CommonFilter.FilterService;
 using Kingdee.BOS.Core.Base.BasedataController;
 using Kingdee.BOS.Core.Base.BasedataController.Args;
-using Kingdee.BOS.Core.CommonCtrlMetadata;
 using Kingdee.BOS.Orm.Metadata;
 using Kingdee.BOS.DataEntity.Metadata.Service;
-using Kingdee.BOS.Core.Base.BasedataController.ListView;
 using Kingdee.BOS.JSON;
 
 namespace Kingdee.BOS.Core.Metadata.FieldElement

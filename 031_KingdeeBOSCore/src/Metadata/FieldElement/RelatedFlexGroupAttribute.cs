@@ -1,6 +1,5 @@
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Orm.Exceptions;
-using Kingdee.BOS.Orm.Utils;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using System;

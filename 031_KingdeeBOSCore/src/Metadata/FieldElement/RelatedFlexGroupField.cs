@@ -7,9 +7,7 @@ using Kingdee.BOS.Orm;
 using Kingdee.BOS.Serialization;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.BusinessEntity;
-using Kingdee.BOS.BusinessEntity.Reflection;
 using Kingdee.BOS.Core.Bill;
-using Kingdee.BOS.Core.BusinessEntity;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.QueryElement;
@@ -24,10 +22,10 @@ using Kingdee.BOS.Core.Metadata.ConvertElement;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.DataEntity.Metadata.Service;
 using Newtonsoft.Json;
-using Kingdee.BOS.Enums;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Core.Enums;
 using Enu_FlexDimFormatType = Kingdee.BOS.Core.Enums.BOSEnums.Enu_FlexDimFormatType;
+using Kingdee.BOS.Orm.DataEntity;
 
 namespace Kingdee.BOS.Core.Metadata.FieldElement
 {
@@ -341,7 +339,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
                                 DispalyFieldName = field.FieldName,
                                 EntityTable = entityTable,
                                 FieldName = sFieldName,
-                                FieldType = SqlStorageType.NVarchar,
+                                FieldType = SqlStorageType.SqlNVarchar,
                                 FlexGroupField = parentField,
                                 FullFieldName = $"{entityTable.TableNameAs}.{this.FieldName.ToUpperInvariant()}",
                                 IsLocale = false,
@@ -380,7 +378,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
                                 DispalyFieldName = field.FieldName,
                                 EntityTable = entityTable,
                                 FieldName = sFieldName,
-                                FieldType = SqlStorageType.NVarchar,
+                                FieldType = SqlStorageType.SqlNVarchar,
                                 FlexGroupField = parentField,
                                 FullFieldName = $"{entityTable.TableNameAs}.{this.FieldName.ToUpperInvariant()}",
                                 IsLocale = false,

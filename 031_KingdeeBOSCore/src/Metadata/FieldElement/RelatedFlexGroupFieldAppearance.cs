@@ -1,8 +1,6 @@
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Metadata.QueryElement;
 using Kingdee.BOS.JSON;
-using Kingdee.BOS.Logging;
-using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using System;
 using System.Collections.Generic;
@@ -10,7 +8,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Text;
 using Kingdee.BOS.Resource;
-using Kingdee.BOS.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.ControlElement;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Orm.DataEntity;

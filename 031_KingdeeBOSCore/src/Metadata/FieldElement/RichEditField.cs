@@ -33,7 +33,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         /// </summary>
         public RichEditField(string key) : base(key)
         {
-            ElementType = (int)ElementNumber.RichEditField;//富文本编辑器
+            ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_RICHEDITFIELD;//富文本编辑器
             FieldType = 34;//该字段的数据库类型
             SetFileServerUrl();
         }

@@ -27,13 +27,13 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         /// 构造函数
         /// </summary>
         /// <param name="key">关键字：字段标识</param>
-        public ScanField(string key) : base(key) { this.ElementType = (int)FormSystemProperties.ScanField; this.Editlen = 100; }
+        public ScanField(string key) : base(key) { this.ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_SCANFIELD; this.Editlen = 100; }
 
         /// <summary>
         /// 控件类型
         /// </summary>
         [SimpleProperty]
-        [DefaultValue((int)FormSystemProperties.ScanField)]
+        [DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_SCANFIELD)]
         public override int ElementType { get => base.ElementType; set => base.ElementType = value; }
 
         /// <summary>

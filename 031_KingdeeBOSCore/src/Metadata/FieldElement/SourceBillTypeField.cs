@@ -1,5 +1,4 @@
 using Kingdee.BOS.BusinessEntity;
-using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core.Metadata.ConvertElement;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Orm.DataEntity;
@@ -31,7 +30,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
 			ConditionType = "0";
 			DefaultCondition = "67";
 			// The value is stored as varchar, which fits the string returned by GetPropertyType.
-			DatabaseType = (int)SqlStorageType.Sqlserver_Varchar;
+			DatabaseType = (int)SqlStorageType.SqlVarchar;
 		}
 				
 		/// <summary>
@@ -74,7 +73,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
 		/// 物理类型
 		/// IDEA:4.0 必须的申明
 		/// </summary>
-		[DefaultValue((SqlStorageType)SqlStorageType.Sqlserver_Varchar)]
+		[DefaultValue((SqlStorageType)SqlStorageType.SqlVarchar)]
 		[SimpleProperty]
 		public override int DatabaseType { get; set; }
 

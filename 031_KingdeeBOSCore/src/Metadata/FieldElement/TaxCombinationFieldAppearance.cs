@@ -1,10 +1,7 @@
 using System;
 using System.ComponentModel;
-using Kingdee.BOS.Core.BusinessFunction;
-using Kingdee.BOS.Core.Client;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.List;
-using Kingdee.BOS.Core.Metadata.ElementRole;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Orm.DataEntity;
 

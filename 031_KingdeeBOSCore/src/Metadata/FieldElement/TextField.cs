@@ -6,9 +6,7 @@ using System.Xml.Serialization;
 using Kingdee.BOS.Core.DynamicForm;
 using Newtonsoft.Json;
 using Kingdee.BOS.Core.Enums;
-using Kingdee.BOS.Core.Metadata.ElementExtend;
 using Kingdee.BOS.Core.Validation;
-using Kingdee.BOS.Filter;
 using Kingdee.BOS.KDThread;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Orm.DataEntity;
@@ -18,10 +16,8 @@ using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Core.Cvp;
 using Kingdee.BOS.Resource;
-using Kingdee.BOS.Resource.ViewComponent;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Core.Metadata.FormValidationElement;
-using Kingdee.BOS.Core.Metadata.CardElement.Panel;
 using Kingdee.BOS.Core.Cvp.Mk;
 
 
@@ -55,8 +51,8 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         {
             // The constructor sets the same values the DefaultValue attributes declare, so a
             // serialized field that omits them reloads with matching values.
-            this.ElementType = (int)BusinessDataType.Text;
-            this.FieldType = (int)(DbType.String);
+            this.ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_TEXTFIELD;
+            this.FieldType = (int)SqlStorageType.SqlNVarchar;
             this.ConditionType = "0";
             this.DefaultCondition = "17";
             Editlen = 50;
@@ -83,7 +79,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         /// 设置字段元素类型
         /// </summary>
         [SimpleProperty]
-        [DefaultValue((int)BusinessDataType.Text)]
+        [DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_TEXTFIELD)]
         public override int ElementType
         {
             get
@@ -134,7 +130,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         /// <summary>
         /// 字段类型
         /// </summary>
-        [DefaultValue((int)DbType.String)]
+        [DefaultValue((int)SqlStorageType.SqlNVarchar)]
         [SimpleProperty]
         public override int FieldType
         {

@@ -9,7 +9,6 @@ using Kingdee.BOS.Util;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
-using Kingdee.BOS.ServiceModel;
 using Kingdee.BOS.Core.Metadata.ConvertElement;
 using Kingdee.BOS.Core.Cvp.Mk;
 
@@ -29,7 +28,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
 		/// </summary>
 		public TextFieldAppearance(string key) : base(key)
 		{
-			this.ElementType = (int)BusinessDataType.Text;
+			this.ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_TEXTFIELD;
 		    this.SpeechInput = false;
 		}
 
@@ -37,7 +36,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
 		/// 元素类型
 		/// </summary>
 		[SimpleProperty]
-		[DefaultValue((int)BusinessDataType.Text)]
+		[DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_TEXTFIELD)]
 		public override int ElementType
 		{
 			get
@@ -138,11 +137,11 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
             {
                 control.Put("isShowToolip", this.ShowTooltip);
             }
-            if (this.CursorStyle != (int)TextCursorStyle.Defult)
+            if (this.CursorStyle != 0)
             {
                 control.Put("cursorStyle", this.CursorStyle);
             }
-            if (this.InputType != (int)TextInputType.Text)
+            if (this.InputType != 0)
             {
                 control.Put("inputType", this.InputType);
             }

@@ -5,7 +5,6 @@ using Kingdee.BOS.Core.Metadata.ElementMetadata;
 using Kingdee.BOS.Core.Metadata.QueryElement;
 using Kingdee.BOS.Core.Validation;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Orm.Utils;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using System;

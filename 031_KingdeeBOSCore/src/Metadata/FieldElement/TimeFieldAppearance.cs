@@ -1,6 +1,5 @@
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Metadata.FormElement;
-using Kingdee.BOS.Core.Navigation;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;

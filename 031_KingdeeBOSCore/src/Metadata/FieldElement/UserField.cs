@@ -43,7 +43,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
             // These three assignments go through the overridden properties, so a subclass
             // constructor running afterwards (PrinterField) can replace ElementType while keeping
             // the condition defaults.
-            ElementType = (int)FormSystemProperties.UserField;
+            ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_USERFIELD;
             ConditionType = "0,15";
             // Must stay equal to the DefaultValue attribute on DefaultCondition, or a field left
             // at its default would be stored as a changed value.
@@ -60,7 +60,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         /// <summary>
         /// 控件类型
         /// </summary>
-        [DefaultValue((int)FormSystemProperties.UserField)]
+        [DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_USERFIELD)]
         [SimpleProperty]
         public override int ElementType { get => base.ElementType; set => base.ElementType = value; }
 

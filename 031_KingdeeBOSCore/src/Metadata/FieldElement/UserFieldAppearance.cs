@@ -41,13 +41,13 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         /// 构造函数
         /// </summary>
         /// <param name="key"></param>
-        public UserFieldAppearance(string key) : base(key) { this.ElementType = (int)FormSystemProperties.UserField; }
+        public UserFieldAppearance(string key) : base(key) { this.ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_USERFIELD; }
 
         /// <summary>
         /// 控件类型
         /// </summary>
         [SimpleProperty]
-        [DefaultValue((int)FormSystemProperties.UserField)]
+        [DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_USERFIELD)]
         public override int ElementType { get => base.ElementType; set => base.ElementType = value; }
 
         public override string GetEditorXType()

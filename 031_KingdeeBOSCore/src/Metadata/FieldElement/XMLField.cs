@@ -1,4 +1,3 @@
-using Kingdee.BOS.Core.BusinessContext;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.Metadata.EntityElement;
@@ -14,6 +13,7 @@ using Kingdee.BOS.JSON;
 using Kingdee.BOS.Core.Metadata.ControlElement;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Core.Metadata.ElementMetadata;
+using Kingdee.BOS.Core.Enums;
 
 namespace Kingdee.BOS.Core.Metadata.FieldElement
 {
@@ -34,7 +34,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         public XMLField(string key)
             : base(key)
         {
-            ElementType = (int)BOSEnums.Enu_ElementType.XMLEditer;
+            ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_XMLFIELD;
             FieldType = (int)BOSEnums.Enu_ConvertFieldTypes.XML;
             // XML content would otherwise fail the plain-text legality check.
             IgnoreTextLegalityValidate = true;
@@ -60,7 +60,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         /// <summary>
         /// 字段元素类型
         /// </summary>
-        [DefaultValue((int)BOSEnums.Enu_ElementType.XMLEditer)]
+        [DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_XMLFIELD)]
         [SimpleProperty]
         public override int ElementType
         {
@@ -159,7 +159,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         public ExpressionField(string key)
             : base(key)
         {
-            ElementType = (int)BOSEnums.Enu_ElementType.Expression;
+            ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_EXPRESSIONFIELD;
             FieldType = (int)BOSEnums.Enu_ConvertFieldTypes.XML;
         }
 
@@ -184,7 +184,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         /// 字段元素类型
         /// </summary>
         [SimpleProperty]
-        [DefaultValue((int)BOSEnums.Enu_ElementType.XMLEditer)]
+        [DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_XMLFIELD)]
         public override int ElementType
         {
             get

@@ -1,4 +1,3 @@
-using Kingdee.BOS.Core.BusinessContext;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
@@ -7,6 +6,7 @@ using Kingdee.BOS.JSON;
 using Kingdee.BOS.Orm.DataEntity;
 using System;
 using System.ComponentModel;
+using Kingdee.BOS.Core.Enums;
 
 namespace Kingdee.BOS.Core.Metadata.FieldElement
 {
@@ -17,13 +17,13 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         public XMLFieldAppearance(string key)
             : base(key)
         {
-            ElementType = (int)BOSEnums.Enu_ElementType.XMLEditer;
+            ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_XMLFIELD;
         }
 
         /// <summary>
         /// 字段元素类型
         /// </summary>
-        [DefaultValue((int)BOSEnums.Enu_ElementType.XMLEditer)]
+        [DefaultValue(Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_XMLFIELD)]
         [SimpleProperty]
         public override int ElementType
         {

@@ -27,7 +27,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldValidationElement
                 {
                     var message= ResManager.LoadKDString("您上传的附件过多，导致无法正常储存，您可以减少上传的文件，或者修改该上传字段的存储长度", "002024030026461", SubSystemType.BOS);
                     var title = ResManager.LoadKDString("上传的附件过多，导致无法正常储存", "002024030026462", SubSystemType.BOS);
-                    validateContext.AddError(item, new Validation.ValidationErrorInfo("Id", item["Id"].ToString(), item.DataEntityIndex, item.RowIndex, item["Id"].ToString(), message, title, Validation.ErrorLevel.FatalError));
+                    validateContext.AddError(item, new Validation.ValidationErrorInfo("Id", item["Id"].ToString(), item.DataEntityIndex, item.RowIndex, item["Id"].ToString(), message, title, Kingdee.BOS.Core.Validation.ErrorLevel.FatalError));
                 }
             }
         }

@@ -2,6 +2,7 @@ using Kingdee.BOS.Core.Metadata.PreInsertData.DataType;
 using Kingdee.BOS.Orm.DataEntity;
 using System;
 using System.Collections.Generic;
+using Kingdee.BOS.JSON;
 
 namespace Kingdee.BOS.Core.Metadata.FormElement
 {

@@ -1,5 +1,4 @@
 using Kingdee.BOS.Apm;
-using Kingdee.BOS.Core.DataEntity;
 using Kingdee.BOS.Core.Enums;
 using Kingdee.BOS.Core.Validation;
 using Kingdee.BOS.JSON;

@@ -1,4 +1,3 @@
-using Kingdee.BOS.Contracts;
 using System;
 
 namespace Kingdee.BOS.Core.Metadata.FormValidationElement

@@ -1,5 +1,4 @@
 using Kingdee.BOS.Core.Validation;
-using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Util;
 using System;
 

@@ -1,5 +1,4 @@
 using System;
-using Kingdee.BOS.Orm.Validation;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 
 namespace Kingdee.BOS.Core.Metadata.FormValidationElement

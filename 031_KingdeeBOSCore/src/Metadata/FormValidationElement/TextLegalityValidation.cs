@@ -1,10 +1,8 @@
 using Kingdee.BOS.Core.Validation;
-using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Resource;
-using Kingdee.BOS.Core.Proxy;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 
 namespace Kingdee.BOS.Core.Metadata.FormValidationElement

@@ -64,7 +64,7 @@ namespace Kingdee.BOS.Core.Metadata.MetaCheck
         {
             // The permission object is only required when permission control is enabled; a
             // whitespace-only id counts as missing.
-            if (form.SupportPermissionControl != SupportedPermissionControl.None
+            if (form.SupportPermissionControl != 0
                 && String.IsNullOrWhiteSpace(form.PermissionObjectId))
             {
                 string message = ResManager.LoadKDString("设置了受权限控制，请关联权限对象，否则无法进行授权，任何用户都无权操作",

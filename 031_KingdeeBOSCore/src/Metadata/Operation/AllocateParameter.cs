@@ -1,6 +1,7 @@
 using Kingdee.BOS.Core.Enums;
 using System;
 using System.Collections.Generic;
+using static Kingdee.BOS.Core.Enums.BOSEnums;
 
 namespace Kingdee.BOS.Core.Metadata.Operation
 {

@@ -6,7 +6,6 @@ using Kingdee.BOS.Serialization;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Core.Metadata.DataStore;
 
 namespace Kingdee.BOS.Core.Metadata.Operation
 {

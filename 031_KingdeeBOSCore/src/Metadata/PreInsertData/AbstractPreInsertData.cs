@@ -1,5 +1,4 @@
 using Kingdee.BOS.Log;
-using Kingdee.BOS.Core.Serialization;
 using System.ComponentModel;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;

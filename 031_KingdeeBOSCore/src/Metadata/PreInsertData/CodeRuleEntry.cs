@@ -1,6 +1,7 @@
 using System;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.Orm.Metadata.DataEntity;
 namespace Kingdee.BOS.Core.Metadata.PreInsertData
 {
     /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using Kingdee.BOS.Core.Metadata.UIElement;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Core.Metadata.ElementMetadata;

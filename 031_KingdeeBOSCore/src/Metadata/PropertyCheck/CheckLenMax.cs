@@ -1,5 +1,4 @@
 using System;
-using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core.Metadata.ElementMetadata;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FormElement;

@@ -1,6 +1,5 @@
 using System;
 using Kingdee.BOS.Core.Metadata.ElementMetadata;
-using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.PropertyCheck;
 using Kingdee.BOS.Resource;

@@ -5,7 +5,6 @@ using Kingdee.BOS.Resource;
 using System;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Core.Metadata.ElementMetadata;
-using Kingdee.BOS.Contracts;
 using System.Web.Compilation;
 
 namespace Kingdee.BOS.Core.Metadata.PropertyCheck

@@ -11,7 +11,6 @@ using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FormElement;
-using Kingdee.BOS.Orm.Cvp;
 using Kingdee.BOS.Resource;
 
 namespace Kingdee.BOS.Core.Metadata.QueryElement
@@ -391,7 +390,7 @@ namespace Kingdee.BOS.Core.Metadata.QueryElement
                          entity.SeqFieldKey, string.Format("{0}_{1}", entityTable.TableNameAs, entity.SeqFieldKey), typeof(long));
                     // The sequence column is read as an integer instead of the varchar type
                     // AddCoreField sets.
-                    field.FieldType = SqlStorageType.Sqlint;
+                    field.FieldType = SqlStorageType.SqlInt;
                 }
             }
             else
@@ -704,7 +703,7 @@ namespace Kingdee.BOS.Core.Metadata.QueryElement
                 EntityTable = entityTable,
                 FieldName = targetFieldName,
                 FullFieldName = entityTable.TableNameAs + "." + sourFieldName,
-                FieldType = SqlStorageType.Sqlvarchar,
+                FieldType = SqlStorageType.SqlVarchar,
                 PropertyType = type,
                 Key = key,
                 Visible = Enu_SelectFieldVisble.None,

@@ -7,14 +7,8 @@ namespace Kingdee.BOS.Core.Metadata.QueryElement
     /// <summary>
     /// 需要查询表的字段
     /// </summary>
-    [Serializable]
-    public class SelectField
+    public partial class SelectField
     {
-        /// <summary>
-        /// 同一查询内不能重复的字段名，不能有空格
-        /// </summary>
-        public string FieldName { get; set; }
-
         /// <summary>
         /// 字段对应的表的无歧义名称，一般为表名加表的别名，T_BD_MATERIAL t0这种形式
         /// </summary>
@@ -30,30 +24,6 @@ namespace Kingdee.BOS.Core.Metadata.QueryElement
         /// </summary>
         public IDataEntityField Field { get; set; }
 
-        /// <summary>
-        /// 带点命名的字段全名（共享字段时，值为mastersecdb.t_sec_user.fusername这种形式）
-        /// </summary>
-        public string FullFieldName { get; set; }
-
-        /// <summary>
-        /// 获取当前字段所对应数据库的select 字段（带As）。
-        /// </summary>
-        /// <returns></returns>
-        public virtual string GetSelectFieldName()
-        {
-            // FieldName is the column alias, so it has to be unique within the query and contain
-            // no spaces.
-            return FullFieldName + " As " + this.FieldName;
-        }
-
-        /// <summary>
-        /// 获取当前字段所对应数据库的select 字段(不带As)。
-        /// </summary>
-        /// <returns></returns>
-        public virtual string GetSelectFieldNameNoAs()
-        {
-            return FullFieldName;
-        }
     }
 
     /// <summary>

@@ -1,9 +1,9 @@
 using Kingdee.BOS.Core.Enums;
-using Kingdee.BOS.Core.Seprate;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using System;
+using Kingdee.BOS.JSON;
 
 namespace Kingdee.BOS.Core.Metadata.QueryElement
 {
@@ -12,7 +12,7 @@ namespace Kingdee.BOS.Core.Metadata.QueryElement
 	/// </summary>
 	[Serializable]
 	[JsonWithInstClassName]
-	public class SelectField
+	public partial class SelectField
 	{
 		#region Property   
 

@@ -4,6 +4,7 @@ using System.Linq;
 using Kingdee.BOS.Collections.ObjectModel;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
+using SheetSnapshotType = Kingdee.BOS.Core.BusinessFlow.SheetSnapshotType;
 
 namespace Kingdee.BOS.Core.Metadata.StateTracker
 {

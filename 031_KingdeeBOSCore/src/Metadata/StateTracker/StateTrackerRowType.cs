@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 
+using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 
 namespace Kingdee.BOS.Core.Metadata.StateTracker
@@ -13,6 +14,16 @@ namespace Kingdee.BOS.Core.Metadata.StateTracker
   [Serializable]
   public class StateTrackerRowType : DynamicObjectType
     {
+
+    /// <summary>
+    /// 按钩稽表名建类型（类型名与表别名都取表名），并登记 FId 与 FAmount 两个属性；状态属性由钩稽元素随后登记
+    /// </summary>
+    public StateTrackerRowType(string tableName)
+      : base(tableName, null, null, default(DataEntityTypeFlag), new DataEntityTypeAttribute { Alias = tableName })
+    {
+      _idProperty = RegisterSimpleProperty("FId", typeof(long), 0L, false, new SimplePropertyAttribute(true));
+      _amountProperty = RegisterSimpleProperty("FAmount", typeof(decimal), 0m, false, new SimplePropertyAttribute());
+    }
 
     #region Properties
 

@@ -13,7 +13,7 @@ using Kingdee.BOS.Scripting;
 using Kingdee.BOS.Util;
 using System;
 using System.Collections.Generic;
-using System.Dynamic;
+using ExpandoObject = System.Dynamic.ExpandoObject;
 using System.Text;
 
 namespace Kingdee.BOS.Core.Metadata.Util

@@ -541,7 +541,7 @@ namespace Kingdee.BOS.Core.Objects.BillUserParameter
 		/// </summary>
 		public BillUserParameterView Copy()
         {
-            DynamicObject dynamicObject = (DynamicObject)ObjectUtils.CreateCopy((object)this.DataEntity, FormatterType.ByteArray);
+            DynamicObject dynamicObject = (DynamicObject)ObjectUtils.CreateCopy((object)this.DataEntity, FormatterType.BinaryFormatter);
             // The copy starts with empty caches. Its ExistBillSummaryField is false until
             // BillSummaryFieldEntry is read on it.
             return new BillUserParameterView(dynamicObject);

@@ -5,15 +5,11 @@ using Kingdee.BOS.BusinessEntity.OSS;
 using Kingdee.BOS.BusinessEntity.OSS.Dto.Resource;
 using Kingdee.BOS.BusinessEntity.OSS.Repository.Resource;
 using Kingdee.BOS.BusinessEntity.VelvaLia;
-using Kingdee.BOS.Contracts;
-using Kingdee.BOS.Core.Contracts;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Objects;
 using Kingdee.BOS.Core.Objects.Passport;
 using Kingdee.BOS.Core.Util;
-using Kingdee.BOS.Core.Utils;
 using Kingdee.BOS.Core.VelvaLia;
-using Kingdee.BOS.DataEntity.Entity;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
@@ -263,7 +259,7 @@ namespace Kingdee.BOS.Core.Objects.CommunityIntegration
             if (ObjectUtils.IsNullOrEmptyOrWhiteSpace(bizentity)) { bizentity = string.Empty; }
             if (ObjectUtils.IsNullOrEmptyOrWhiteSpace(formid)) { formid = string.Empty; }
             if (ObjectUtils.IsNullOrEmptyOrWhiteSpace(param)) { param = string.Empty; }
-            return MD5Compute.GetMD5UPString(string.Format("{0}{1}{2}{3}{4}{5}", domain, module, bizentity, formid, param, tipsnumber));
+            return MD5ComputeUtil.GetMD5UPString(string.Format("{0}{1}{2}{3}{4}{5}", domain, module, bizentity, formid, param, tipsnumber));
         }
 
         /// <summary>

@@ -16,8 +16,8 @@ namespace Kingdee.BOS.Core.Objects.KDProduct
             ResultInfo<KDProductVersionInfo> result = new ResultInfo<KDProductVersionInfo>(string.Empty, null, true);
             try
             {
-                string clientId = Const.PassportConst.ClientId;
-                string clientSecret = Const.PassportConst.ClientSecret;
+                string clientId = Core.Const.PassportConst.ClientId;
+                string clientSecret = Core.Const.PassportConst.ClientSecret;
                 // string.Format over an already interpolated string; a brace in clientId or
                 // clientSecret would make Format throw.
                 string requestUrl = string.Format($"/kdproduct/sync/version?client_id={clientId}&client_secret={clientSecret}&prod_inst_code={prod_inst_code}");

@@ -3,6 +3,7 @@ using Kingdee.BOS.BusinessEntity.Lic.Subscription;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.KDHttpUtility;
 using Kingdee.BOS.Log;
+using Kingdee.BOS.Core.Objects.Network;
 using Kingdee.BOS.Security.Subscription;
 using Kingdee.BOS.Util;
 using System;

@@ -1,7 +1,6 @@
 using System;
 using Kingdee.BOS.BusinessEntity;
 using Kingdee.BOS.BusinessEntity.KDProduct;
-using Kingdee.BOS.Context;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.KDHttpUtility;
 using Kingdee.BOS.Log;
@@ -25,8 +24,8 @@ namespace Kingdee.BOS.Core.Objects.Passport
             ResultInfo result = new ResultInfo(string.Empty, true);
             try
             {
-                string clientId = Const.PassportConst.ClientId;
-                string clientSecret = Const.PassportConst.ClientSecret;
+                string clientId = Core.Const.PassportConst.ClientId;
+                string clientSecret = Core.Const.PassportConst.ClientSecret;
                 // The client credentials go in the query string while the reset fields go in the
                 // form body.
                 string requestUrl = string.Format($"/passport/account/phone?client_id={clientId}&client_secret={clientSecret}");

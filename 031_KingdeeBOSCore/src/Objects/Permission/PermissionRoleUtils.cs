@@ -1,5 +1,4 @@
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
-using Kingdee.BOS.Core.Metadata.BizCtrlModel;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Core.Objects.Permission;
 using Kingdee.BOS.Orm.DataEntity;

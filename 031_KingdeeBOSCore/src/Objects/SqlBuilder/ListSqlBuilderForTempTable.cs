@@ -64,23 +64,23 @@ namespace Kingdee.BOS.Core.Objects.SqlBuilder
                 summaryType = GetSummaryType(summaryField);
                 switch (summaryType)
                 {
-                    case (int)Field.SummaryOpertion.计数:
+                    case SummaryType.COUNT_VALUE:
                         sbSql.AppendFormat("Count(*) AS {0}", summaryField.Key);
                         sbSql.Append(",");
                         break;
-                    case (int)Field.SummaryOpertion.求和:
+                    case SummaryType.SUM_VALUE:
                         sbSql.AppendFormat("SUM({0}) AS {0}", summaryField.Key);
                         sbSql.Append(",");
                         break;
-                    case (int)Field.SummaryOpertion.最大:
+                    case SummaryType.MAX_VALUE:
                         sbSql.AppendFormat("MAX({0}) AS {0}", summaryField.Key);
                         sbSql.Append(",");
                         break;
-                    case (int)Field.SummaryOpertion.最小:
+                    case SummaryType.MIN_VALUE:
                         sbSql.AppendFormat("MIN({0}) AS {0}", summaryField.Key);
                         sbSql.Append(",");
                         break;
-                    case (int)Field.SummaryOpertion.平均:
+                    case SummaryType.AVERAGE_VALUE:
                         sbSql.AppendFormat("ROUND(AVG({0}),10) AS {0}", summaryField.Key);
                         sbSql.Append(",");
                         break;

@@ -1,7 +1,4 @@
-using Kingdee.BOS.Configuration.Metadata;
-using Kingdee.BOS.ContractValidation;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Data.SqlManage;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.KDThread;
 using Kingdee.BOS.Log;
@@ -9,7 +6,6 @@ using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Resource;
-using Kingdee.BOS.TimeStamp;
 using Kingdee.BOS.Util;
 using System;
 using System.Net;

@@ -1,11 +1,6 @@
 using System;
-using Kingdee.BOS.Orm.Persistence;
-using Kingdee.BOS.Business.WeiXin.Connector;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Contracts;
-using Kingdee.BOS.Core.Filter;
-using Kingdee.BOS.Core.Metadata.OptionData;
 using Kingdee.BOS.Orm.DataEntity;
 namespace  Kingdee.BOS.Core.Objects.WeiXin {
 	/// <summary>

@@ -1,6 +1,6 @@
 using Kingdee.BOS.BusinessEntity;
 using Kingdee.BOS.BusinessEntity.Robot;
-using Kingdee.BOS.BusinessEntity.Robot.NLPEnums;
+using static Kingdee.BOS.BusinessEntity.Robot.NLPEnums;
 using Kingdee.BOS.Log;
 using System;
 using System.Collections.Generic;

@@ -31,7 +31,19 @@ namespace Kingdee.BOS.Core.ShareCenter.Enum
         /// <summary>
         /// 发票
         /// </summary>
-        Invoice = 5
+        Invoice = 5,
+        /// <summary>
+        /// 发票（另名）
+        /// </summary>
+        VOUCHER = Invoice,
+        /// <summary>
+        /// 付款申请（另名）
+        /// </summary>
+        DRAFT = Draft,
+        /// <summary>
+        /// 合同（另名）
+        /// </summary>
+        CONTRACT = Contract
     }
 
     /// <summary>
@@ -64,7 +76,15 @@ namespace Kingdee.BOS.Core.ShareCenter.Enum
         /// <summary>
         /// 发票
         /// </summary>
-        Invoice = 5
+        Invoice = 5,
+        /// <summary>
+        /// 发票（另名）
+        /// </summary>
+        Ticket = Invoice,
+        /// <summary>
+        /// 发票（另名）
+        /// </summary>
+        VOUCHER = Invoice
     }
 
     /// <summary>
@@ -77,6 +97,10 @@ namespace Kingdee.BOS.Core.ShareCenter.Enum
         /// </summary>
         None = 0,
         PC = 1,
-        Mobile = 2
+        Mobile = 2,
+        /// <summary>
+        /// 移动端（另名）
+        /// </summary>
+        JO = Mobile
     }
 }

@@ -1,4 +1,3 @@
-using Kingdee.BOS.Base;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.Report.PlugIn.Args;
 using Kingdee.BOS.Util;

@@ -1,7 +1,6 @@
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.Interaction;
-using Kingdee.BOS.Core.Interaction.PlugIn.Args;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Warn.Enums;
 using Kingdee.BOS.Core.Warn.Message;

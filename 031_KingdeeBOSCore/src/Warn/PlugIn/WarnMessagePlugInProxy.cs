@@ -1,7 +1,6 @@
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.Interaction;
-using Kingdee.BOS.Core.Interaction.PlugIn.Args;
 using Kingdee.BOS.Core.Warn.PlugIn.Args;
 using Kingdee.BOS.WorkflowMember;
 using System.Collections.Generic;

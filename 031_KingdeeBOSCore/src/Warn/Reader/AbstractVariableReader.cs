@@ -1,4 +1,3 @@
-using Kingdee.BOS.Localization;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Warn.Message;

@@ -1,12 +1,10 @@
 using System.Linq;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.FieldElement;
-using Kingdee.BOS.Core.Metadata.ReportElement;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Contracts;
 using System;
 using Kingdee.BOS.Core.Warn.Message;
 
@@ -148,7 +146,7 @@ namespace Kingdee.BOS.Core.Warn.Reader
                                         var comboField = basePropertyField.SourceField as ComboField;
                                         // Combo values are matched by trimmed, case-insensitive
                                         // value; an unmatched value prints as the raw value.
-                                        var caption = comboField.EnumObject.Items.Where(v1 => StringUtils.EqualsIgnoreCase(v1.Value.Trim(), val.ToString().Trim()))
+                                        var caption = ((EnumObject)comboField.EnumObject).Items.Where(v1 => StringUtils.EqualsIgnoreCase(v1.Value.Trim(), val.ToString().Trim()))
                                             .Select(v1 => v1.Caption).FirstOrDefault();
                                         if (caption != null)
                                         {

@@ -1,4 +1,3 @@
-using Kingdee.BOS.Core.Current;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Metadata.QueryElement;

@@ -1,8 +1,6 @@
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Metadata.QueryElement;
-using Kingdee.BOS.Core.Query;
-using Kingdee.BOS.Orm.QFilter;
 using Kingdee.BOS.Util;
 using System.Collections.Generic;
 

@@ -1,4 +1,5 @@
 using System;
+using Kingdee.BOS.DataCenterInfo;
 
 namespace Kingdee.BOS.Core.DataCenter.ServicePlugIn.Args
 {

@@ -3,9 +3,7 @@ using MsgType = System.String;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.BusinessService;
 using Kingdee.BOS.Core.Metadata.ConvertElement.ServiceArgs;
-using Kingdee.BOS.Core.Metadata.DynamicObjectSchema;
 using Kingdee.BOS.Core.Metadata.FieldElement;
-using Kingdee.BOS.Core.Orm;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 

@@ -1,7 +1,5 @@
 using Kingdee.BOS.Core.DynamicForm;
-using Kingdee.BOS.Core.DynamicForm.Components;
 using Kingdee.BOS.Core.DynamicForm.Operation;
-using Kingdee.BOS.Core.DynamicForm.Storage;
 using System;
 
 namespace Kingdee.BOS.Core.DynamicForm.PlugIn.Args

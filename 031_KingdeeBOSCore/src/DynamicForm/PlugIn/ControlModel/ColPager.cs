@@ -1,7 +1,6 @@
 using System;
 using Kingdee.BOS.Core.Metadata.ControlElement;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Core.Metadata.ControlElement.Base;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Const;
 using System.Data;

@@ -1,6 +1,5 @@
 using Kingdee.BOS.Core.Metadata.ControlElement;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Core.Metadata.ControlElement.Base;
 using Kingdee.BOS.Core.Const;
 using Kingdee.BOS.JSON;
 

@@ -3,16 +3,12 @@ using Kingdee.BOS.JSON;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Core.Contact;
 using Kingdee.BOS.Core.Bill.PlugIn;
 using Kingdee.BOS.Core.Report.PlugIn.Args;
-using Kingdee.BOS.Reflection;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Core.DynamicForm.Operation;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
-using Kingdee.BOS.MsgCenter;
-using Kingdee.BOS.App;
 
 namespace Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ThoughtWorks.QRCode.Codec;
 using System.Drawing.Imaging;
 using System.Web;
 using Kingdee.BOS.Util;

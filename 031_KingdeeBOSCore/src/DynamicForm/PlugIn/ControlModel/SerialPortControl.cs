@@ -3,7 +3,6 @@ using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.DataEntity;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Log;
-using Kingdee.BOS.Log.TraceService.TraceObject;
 
 namespace Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel
 {

@@ -10,7 +10,6 @@ using Kingdee.BOS.Core.Metadata.EntityElement;
 
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
-using Kingdee.BOS.Orm.SqlManagement;
 using Kingdee.BOS.Core.Metadata.ControlElement;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Log;

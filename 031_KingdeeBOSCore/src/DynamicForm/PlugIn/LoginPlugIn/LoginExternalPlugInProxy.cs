@@ -151,9 +151,9 @@ namespace Kingdee.BOS.Core.DynamicForm.PlugIn.LoginPlugIn
     {
         private Context context;
 
-        private Authentication.LoginResult loginResult;
+        private Kingdee.BOS.Authentication.LoginResult loginResult;
 
-        private Authentication.LoginInfo loginInfo;
+        private Kingdee.BOS.Authentication.LoginInfo loginInfo;
 
         /// <summary>
         /// 上下文
@@ -168,7 +168,7 @@ namespace Kingdee.BOS.Core.DynamicForm.PlugIn.LoginPlugIn
         /// <summary>
         /// 登录验证结果
         /// </summary>
-        public Authentication.LoginResult LoginResult
+        public Kingdee.BOS.Authentication.LoginResult LoginResult
         {
             get
             {
@@ -179,7 +179,7 @@ namespace Kingdee.BOS.Core.DynamicForm.PlugIn.LoginPlugIn
         /// <summary>
         /// 登录信息
         /// </summary>
-        public Authentication.LoginInfo LoginInfo
+        public Kingdee.BOS.Authentication.LoginInfo LoginInfo
         {
             get
             {
@@ -194,7 +194,7 @@ namespace Kingdee.BOS.Core.DynamicForm.PlugIn.LoginPlugIn
             set { msg = value; }
         }
 
-        public LoginResultArgs(Context contxt, Authentication.LoginResult loginresult, Authentication.LoginInfo logininfo)
+        public LoginResultArgs(Context contxt, Kingdee.BOS.Authentication.LoginResult loginresult, Kingdee.BOS.Authentication.LoginInfo logininfo)
         {
             this.context = contxt;
             this.loginInfo = logininfo;
@@ -202,7 +202,7 @@ namespace Kingdee.BOS.Core.DynamicForm.PlugIn.LoginPlugIn
             // A null loginresult leaves Message as "".
             if (loginresult != null)
             {
-                if (loginresult.LoginResultType == Authentication.LoginResultType.Successful)
+                if (loginresult.LoginResultType == Kingdee.BOS.Authentication.LoginResultType.Successful)
                 {
                     // This writes into the caller's LoginResult object, so the change is seen
                     // outside these args too.

@@ -1,6 +1,4 @@
 using Kingdee.BOS.Core.Bill;
-using Kingdee.BOS.Core.Bill.PlugIn.UnitTest;
-using Kingdee.BOS.Core.Cache;
 using Kingdee.BOS.Core.CommonFilter;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.Operation;
@@ -13,12 +11,8 @@ using Kingdee.BOS.Core.Metadata.ControlElement;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Metadata.FormElement;
-using Kingdee.BOS.Core.Model;
 using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.Core.SqlBuilder;
-using Kingdee.BOS.Core.TestMode.ComponentExposer;
-using Kingdee.BOS.Core.TestMode.ComponentExposer.ControlModel;
-using Kingdee.BOS.Core.TestMode.Model;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Resource;
@@ -69,7 +63,7 @@ namespace Kingdee.BOS.Core.DynamicForm.PlugIn.UnitTest
         {
             // This always returns the current ViewService. After SwitchToNewView, View refers to
             // the new view as well.
-            get { return this.ViewService; }
+            get { return (IDynamicFormView)this.ViewService; }
         }
 
         private ITestService TestService { get; set; }

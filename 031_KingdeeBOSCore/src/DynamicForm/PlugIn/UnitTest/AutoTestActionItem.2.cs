@@ -1,4 +1,3 @@
-using Kingdee.BOS.Metadata.DataEntity;
 using Kingdee.BOS.Resource;
 using System.Xml.Serialization;
 

@@ -1,5 +1,4 @@
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Orm.Node;
 using Kingdee.BOS.Resource;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Metadata.DataEntity;
 using Kingdee.BOS.Resource;
 using System.Xml.Serialization;
 

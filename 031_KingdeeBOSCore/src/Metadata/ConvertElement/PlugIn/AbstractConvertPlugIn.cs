@@ -45,7 +45,7 @@ namespace Kingdee.BOS.Core.Metadata.ConvertElement.PlugIn
 			this.OperationResult = operationResult;
 			this.Option = option;
 			// OperationNumber is null when the option holds no such variable.
-			this.OperationNumber = option.GetVariableValue<string>("OperationNumber", null, null);
+			this.OperationNumber = option.GetVariableValue<string>("OperationNumber", null);
 		}
 
 		public virtual void OnInitVariable(InitVariableEventArgs e)

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.ConvertElement;
-using Kingdee.BOS.Core.Orm;
 
 namespace Kingdee.BOS.Core.Metadata.ConvertElement.ServiceArgs
 {

@@ -7,49 +7,13 @@ namespace Kingdee.BOS.Core.Metadata.Expression.FuncDefine
     /// <summary>
     /// 函数定义
     /// </summary>
-    [Serializable]
-    public abstract class AbstractFuncDefine : BusinessDataEntityElementBase, IFuncDefine
+    public abstract partial class AbstractFuncDefine
     {
-        /// <summary>
-        /// 函数需要使用的上下文数据
-        /// </summary>
-        [NonSerialized]
-        protected object m_obj;
-
-        /// <summary>
-        /// Context data for the dictionary-based path; when set, the functions in this folder read
-        /// it in preference to m_obj.
-        /// </summary>
-        protected IDictionary<string, object> m_objV2;
-
-        /// <summary>
-        /// 函数需要使用的上下文环境
-        /// </summary>
-        [NonSerialized]
-        protected Context m_ctx;
-
         /// <summary>
         /// 函数的授权标识集合
         /// </summary>
         [NonSerialized]
         protected List<string> m_distpatchPermissions;
-
-        /// <summary>
-        /// 调度函数定义
-        /// </summary>
-        public abstract object GetFuncDefine();
-
-        /// <summary>
-        /// 根据当前的动态数据对象，构造调度函数定义
-        /// </summary>
-        /// <param name="dyObj">动态数据对象</param>
-        public abstract IFuncDefine GetFunctionDefine(Context ctx, object dyObj);
-
-        /// <summary>
-        /// 根据当前的动态数据对象，构造调度函数定义(新)
-        /// </summary>
-        /// <param name="obj">动态数据对象</param>
-        public abstract IFuncDefine GetFunctionDefineV2(Context ctx, IDictionary<string, object> obj);
 
         /// <summary>
         /// 函数的授权标识集合
@@ -69,14 +33,6 @@ namespace Kingdee.BOS.Core.Metadata.Expression.FuncDefine
                 }
                 return this.m_distpatchPermissions;
             }
-        }
-
-        /// <summary>
-        /// 获取函数执行时需要提前加载的字段属性（如果返回空集合则根据下推上查或者整单查询）
-        /// </summary>
-        public virtual List<string> GetPreparePropertys(FuncParameter param)
-        {
-            return new List<string>();
         }
 
         /// <summary>

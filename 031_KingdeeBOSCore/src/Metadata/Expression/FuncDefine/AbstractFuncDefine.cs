@@ -10,7 +10,7 @@ namespace Kingdee.BOS.Core.Metadata.Expression.FuncDefine
     /// 算法公式函数定义抽象类
     /// </remarks>
      [Serializable]
-    public abstract class AbstractFuncDefine : IFuncDefine
+    public abstract partial class AbstractFuncDefine : IFuncDefine
     {
         /// <summary>
         /// 参数
@@ -59,7 +59,7 @@ namespace Kingdee.BOS.Core.Metadata.Expression.FuncDefine
         /// </summary>
         /// <param name="param"></param>
         /// <returns></returns>
-        public virtual List<string> GetPreparePropertys(Kingdee.BOS.Core.Metadata.Expression.FuncParameter param)
+        public virtual List<string> GetPreparePropertys(FuncParameter param)
         {
             // No dependent properties by default.
             return new List<string>() { };

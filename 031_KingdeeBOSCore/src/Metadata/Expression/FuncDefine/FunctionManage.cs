@@ -1,4 +1,3 @@
-using Kingdee.BOS.Metadata.OrgaldeRos;
 using Kingdee.BOS.Orm.DataEntity;
 using System;
 using System.Collections.Concurrent;

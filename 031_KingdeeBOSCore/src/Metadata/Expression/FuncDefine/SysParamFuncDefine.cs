@@ -8,7 +8,6 @@ using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.Metadata.EntityElement;
-using Kingdee.BOS.Core.Metadata.ParameterElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 
 using Kingdee.BOS;

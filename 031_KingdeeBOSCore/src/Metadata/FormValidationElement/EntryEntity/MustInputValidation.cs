@@ -1,5 +1,4 @@
 using System;
-using Kingdee.BOS.Metadata.Core.Validation;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.JSON;
 

@@ -1,5 +1,3 @@
-using Kingdee.BOS.Orm.Compare;
-using Kingdee.BOS.Orm.Validation;
 using System;
 
 namespace Kingdee.BOS.Core.Metadata.ServicePlugIn.Args

@@ -1,4 +1,5 @@
 using Kingdee.BOS.Resource;
+using Kingdee.BOS.Core.Metadata.ElementPropertyMetadata;
 
 namespace Kingdee.BOS.Core.Metadata.ServicePlugIn.Args
 {

@@ -69,7 +69,7 @@ namespace Kingdee.BOS.Core.Metadata.WNReport.DS
 
         public object Clone()
         {
-            return Util.ObjectUtils.CreateCopy(this);
+            return Kingdee.BOS.Util.ObjectUtils.CreateCopy(this);
         }
 		#endregion
 	}

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Kingdee.BOS.Core.Object;
 using Kingdee.BOS.Core.Enums;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Orm.DataEntity;

@@ -1053,7 +1053,7 @@ namespace Kingdee.BOS.BusinessEntity.BillGlobalParam
         {
             // Binary serialization produces a copy that shares no objects with this instance, so
             // changes to the copy leave this record untouched.
-            var copyValue = ObjectUtils.CreateCopy(this.DataEntity,FormatterType.FormatterOfBinary);
+            var copyValue = ObjectUtils.CreateCopy(this.DataEntity,FormatterType.BinaryFormatter);
             // The copy gets a fresh wrapper whose entry views are rebuilt lazily from the copied
             // data.
             return new BillGlobalParameter((DynamicObject)copyValue);

@@ -4,9 +4,6 @@ using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.ConvertElement;
 using Kingdee.BOS.Core.Metadata.ConvertElement.ServiceArgs;
 using Kingdee.BOS.Core.Metadata.EntityElement;
-using Kingdee.BOS.Core.MulLanguage.Proxy;
-using Kingdee.BOS.Core.Operation;
-using Kingdee.BOS.Core.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 

@@ -1,12 +1,9 @@
-using Kingdee.BOS.Contracts.KSql.AST.Select;
 using Kingdee.BOS.Core.BusinessPolicyModel;
 using Kingdee.BOS.Core.DynamicForm;
-using Kingdee.BOS.Core.Job;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Metadata.ConvertElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Metadata.FormElement;
-using Kingdee.BOS.Core.Query;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Core.Validation;
 using Kingdee.BOS.Orm.DataEntity;

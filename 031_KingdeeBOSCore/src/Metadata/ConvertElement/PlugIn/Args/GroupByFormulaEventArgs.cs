@@ -4,7 +4,6 @@ using System.Linq;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.ConvertElement;
 using Kingdee.BOS.Core.Metadata.ConvertElement.ServiceArgs;
-using Kingdee.BOS.Core.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using System.Data;
 

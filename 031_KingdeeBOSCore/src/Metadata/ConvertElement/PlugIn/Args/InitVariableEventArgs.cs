@@ -2,7 +2,6 @@ using System;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.ConvertElement;
 using Kingdee.BOS.Core.Metadata.ConvertElement.ServiceArgs;
-using Kingdee.BOS.Core.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 
 namespace Kingdee.BOS.Core.Metadata.ConvertElement.PlugIn.Args

@@ -1,0 +1,24 @@
+namespace Kingdee.BOS.Core.MessageCenter
+{
+    using System.Collections.Generic;
+
+    /// <summary>
+    /// 消息通道发送结果 of one message item.
+    /// </summary>
+    public class MessageSendResult
+    {
+        public bool IsSuccessed { get; set; }
+
+        public string Message { get; set; }
+
+        public MessageItemInfo MessageItem { get; set; }
+    }
+
+    /// <summary>
+    /// 消息通道发送结果集合
+    /// </summary>
+    public class MessageSendResultCollection : List<MessageSendResult>
+    {
+        public bool IsSuccessed { get; set; }
+    }
+}

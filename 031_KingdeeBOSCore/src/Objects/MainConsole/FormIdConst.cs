@@ -1,0 +1,18 @@
+namespace Kingdee.BOS.Core.Objects.MainConsole
+{
+    /// <summary>
+    /// Form ids of the main console screens.
+    /// </summary>
+    public static class FormIdConst
+    {
+        public const string BOS_MainConsoleSutra = "BOS_MainConsoleSutra";
+
+        public const string BOS_HtmlConsoleMain = "BOS_HtmlConsoleMain";
+
+        public const string BOS_O2OHtmlConsoleMain = "BOS_O2OHtmlConsoleMain";
+
+        public const string BOS_MainConsoleNewSutra = "BOS_MainConsoleNewSutra";
+
+        public const string BOS_INFOPANEL = "BOS_INFOPANEL";
+    }
+}
