@@ -1,0 +1,13 @@
+// Stand-in for the licence engine's feature check (Kingdee.BOS.VerificationHelper). The licence server and its
+// keys are not had here, and none is made: every check refuses, as on a system with no licence for the feature.
+namespace Kingdee.BOS.VerificationHelper.Verifiers
+{
+    public static class FeatureVerifier
+    {
+        /// <summary>Refuses the feature: throws the licence exception a missing licence gives.</summary>
+        public static void CheckFeature(Context ctx, string featureId)
+        {
+            throw new KDExceptionLicense("FeatureVerifier", "The feature " + featureId + " is not licensed.");
+        }
+    }
+}
