@@ -1,0 +1,310 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Data;
+using System.Data.Common;
+using System.Linq;
+using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.Orm.Metadata.DataEntity;
+using Npgsql;
+using NpgsqlTypes;
+
+namespace Kingdee.BOS.App.Data
+{
+    /// <summary>
+    /// Data access of the application server: runs the callers' SQL on the data centre's database (PostgreSQL)
+    /// over ADO.NET. The connection string is the appSettings value "KDDBConnectionString". The SQL text is run
+    /// as it is given; each SqlParam goes along as a real command parameter.
+    /// </summary>
+    public static class DBUtils
+    {
+        public const string ConnectionStringKey = "KDDBConnectionString";
+
+        public static int Execute(Context ctx, string strSQL)
+        {
+            return Execute(ctx, strSQL, (IEnumerable<SqlParam>)null);
+        }
+
+        public static int Execute(Context ctx, string strSQL, List<SqlParam> paramList)
+        {
+            return Execute(ctx, strSQL, (IEnumerable<SqlParam>)paramList);
+        }
+
+        public static int Execute(Context ctx, string strSQL, params SqlParam[] paramList)
+        {
+            return Execute(ctx, strSQL, (IEnumerable<SqlParam>)paramList);
+        }
+
+        private static int Execute(Context ctx, string strSQL, IEnumerable<SqlParam> paramList)
+        {
+            using (DbConnection conn = OpenConnection(ctx))
+            using (DbCommand cmd = CreateCommand(conn, strSQL, paramList, CommandType.Text))
+            {
+                int rows = cmd.ExecuteNonQuery();
+                ReadOutputParams(cmd, paramList);
+                return rows;
+            }
+        }
+
+        public static IDataReader ExecuteReader(Context ctx, string strSQL)
+        {
+            return ExecuteReader(ctx, strSQL, (IEnumerable<SqlParam>)null, CommandType.Text, CommandBehavior.Default);
+        }
+
+        public static IDataReader ExecuteReader(Context ctx, string strSQL, SqlParam param)
+        {
+            return ExecuteReader(ctx, strSQL, new SqlParam[] { param }, CommandType.Text, CommandBehavior.Default);
+        }
+
+        public static IDataReader ExecuteReader(Context ctx, string strSQL, IEnumerable<SqlParam> paramList)
+        {
+            return ExecuteReader(ctx, strSQL, paramList, CommandType.Text, CommandBehavior.Default);
+        }
+
+        public static IDataReader ExecuteReader(Context ctx, string strSQL, IEnumerable<SqlParam> paramList, CommandType cmdtype)
+        {
+            return ExecuteReader(ctx, strSQL, paramList, cmdtype, CommandBehavior.Default);
+        }
+
+        /// <summary>The reader owns the connection: disposing the reader closes it.</summary>
+        public static IDataReader ExecuteReader(Context ctx, string strSQL, IEnumerable<SqlParam> paramList, CommandType cmdtype, CommandBehavior cmdBehavior)
+        {
+            DbConnection conn = OpenConnection(ctx);
+            try
+            {
+                using (DbCommand cmd = CreateCommand(conn, strSQL, paramList, cmdtype))
+                {
+                    return cmd.ExecuteReader(cmdBehavior | CommandBehavior.CloseConnection);
+                }
+            }
+            catch
+            {
+                conn.Dispose();
+                throw;
+            }
+        }
+
+        public static DataSet ExecuteDataSet(Context ctx, string strSQL)
+        {
+            return ExecuteDataSet(ctx, CommandType.Text, strSQL, null);
+        }
+
+        public static DataSet ExecuteDataSet(Context ctx, string strSQL, List<SqlParam> paramList)
+        {
+            return ExecuteDataSet(ctx, CommandType.Text, strSQL, paramList);
+        }
+
+        public static DataSet ExecuteDataSet(Context ctx, string strSQL, params SqlParam[] paramList)
+        {
+            return ExecuteDataSet(ctx, CommandType.Text, strSQL, paramList);
+        }
+
+        public static DataSet ExecuteDataSet(Context ctx, CommandType cmdtype, string strSQL, IEnumerable<SqlParam> paramList)
+        {
+            using (DbConnection conn = OpenConnection(ctx))
+            using (DbCommand cmd = CreateCommand(conn, strSQL, paramList, cmdtype))
+            using (NpgsqlDataAdapter adapter = new NpgsqlDataAdapter((NpgsqlCommand)cmd))
+            {
+                DataSet ds = new DataSet();
+                adapter.Fill(ds);
+                return ds;
+            }
+        }
+
+        /// <summary>The first column of the first row, or null when there is no row.</summary>
+        public static object ExecuteScalar(Context ctx, string strSQL, List<SqlParam> paramList)
+        {
+            using (DbConnection conn = OpenConnection(ctx))
+            using (DbCommand cmd = CreateCommand(conn, strSQL, paramList, CommandType.Text))
+            {
+                return cmd.ExecuteScalar();
+            }
+        }
+
+        /// <summary>The first column of the first row as T; defaultValue when there is no row or it is NULL.</summary>
+        public static T ExecuteScalar<T>(Context ctx, string strSQL, T defaultValue, params SqlParam[] paramList)
+        {
+            object value = ExecuteScalar(ctx, strSQL, paramList == null ? null : paramList.ToList());
+            if (value == null || value is DBNull)
+            {
+                return defaultValue;
+            }
+            if (value is T)
+            {
+                return (T)value;
+            }
+            Type type = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
+            if (type.IsEnum)
+            {
+                return (T)Enum.ToObject(type, Convert.ToInt64(value));
+            }
+            return (T)Convert.ChangeType(value, type);
+        }
+
+        /// <summary>
+        /// The rows as dynamic objects. With a type, each column goes to the type's property of that name (others are
+        /// left out); without one, a type is made from the result's columns (columnTypes may set a column's type).
+        /// </summary>
+        public static DynamicObjectCollection ExecuteDynamicObject(Context ctx, string strSQL, IDataEntityType type = null, IDictionary<string, Type> columnTypes = null, CommandType cmdtype = CommandType.Text, params SqlParam[] parameters)
+        {
+            using (IDataReader reader = ExecuteReader(ctx, strSQL, parameters, cmdtype))
+            {
+                DynamicObjectType dt = (DynamicObjectType)type;
+                if (dt == null)
+                {
+                    dt = new DynamicObjectType("ExecuteDynamicObject");
+                    for (int i = 0; i < reader.FieldCount; i++)
+                    {
+                        string name = reader.GetName(i);
+                        Type columnType;
+                        if (dt.Properties[name] != null)
+                        {
+                            continue;
+                        }
+                        if (columnTypes == null || !columnTypes.TryGetValue(name, out columnType))
+                        {
+                            columnType = reader.GetFieldType(i);
+                        }
+                        dt.RegisterSimpleProperty(name, columnType);
+                    }
+                }
+                DynamicProperty[] properties = new DynamicProperty[reader.FieldCount];
+                for (int i = 0; i < reader.FieldCount; i++)
+                {
+                    DynamicProperty property = dt.Properties[reader.GetName(i)];
+                    properties[i] = Array.IndexOf(properties, property, 0, i) < 0 ? property : null;
+                }
+                DynamicObjectCollection rows = new DynamicObjectCollection(dt);
+                while (reader.Read())
+                {
+                    DynamicObject row = new DynamicObject(dt);
+                    for (int i = 0; i < properties.Length; i++)
+                    {
+                        if (properties[i] != null)
+                        {
+                            object value = reader.GetValue(i);
+                            properties[i].SetValue(row, value is DBNull ? null : value);
+                        }
+                    }
+                    rows.Add(row);
+                }
+                return rows;
+            }
+        }
+
+        private static DbConnection OpenConnection(Context ctx)
+        {
+            string connectionString = ConfigurationManager.AppSettings[ConnectionStringKey];
+            if (string.IsNullOrWhiteSpace(connectionString))
+            {
+                throw new ConfigurationErrorsException(string.Format("appSettings \"{0}\" (the data centre's connection string) is not set.", ConnectionStringKey));
+            }
+            NpgsqlConnection conn = new NpgsqlConnection(connectionString);
+            try
+            {
+                conn.Open();
+            }
+            catch
+            {
+                conn.Dispose();
+                throw;
+            }
+            return conn;
+        }
+
+        private static DbCommand CreateCommand(DbConnection conn, string strSQL, IEnumerable<SqlParam> paramList, CommandType cmdtype)
+        {
+            NpgsqlCommand cmd = (NpgsqlCommand)conn.CreateCommand();
+            cmd.CommandText = strSQL;
+            cmd.CommandType = cmdtype;
+            if (paramList != null)
+            {
+                foreach (SqlParam param in paramList)
+                {
+                    if (param != null)
+                    {
+                        cmd.Parameters.Add(CreateParameter(param));
+                    }
+                }
+            }
+            return cmd;
+        }
+
+        private static NpgsqlParameter CreateParameter(SqlParam param)
+        {
+            NpgsqlParameter p = new NpgsqlParameter();
+            p.ParameterName = param.Name;
+            p.Direction = param.Direction;
+            if (param.Size > 0)
+            {
+                p.Size = param.Size;
+            }
+            object value = param.Value;
+            switch (param.KDDbType)
+            {
+                case KDDbType.udt_inttable:
+                case KDDbType.Int64Array:
+                    // A list of ids as one parameter: a bigint[] array.
+                    p.NpgsqlDbType = NpgsqlDbType.Array | NpgsqlDbType.Bigint;
+                    p.Value = ToArray(value, x => Convert.ToInt64(x));
+                    return p;
+                case KDDbType.Int32Array:
+                    p.NpgsqlDbType = NpgsqlDbType.Array | NpgsqlDbType.Integer;
+                    p.Value = ToArray(value, x => Convert.ToInt32(x));
+                    return p;
+                case KDDbType.udt_varchartable:
+                case KDDbType.udt_nvarchartable:
+                case KDDbType.StringArray:
+                    p.NpgsqlDbType = NpgsqlDbType.Array | NpgsqlDbType.Varchar;
+                    p.Value = ToArray(value, x => Convert.ToString(x));
+                    return p;
+                case KDDbType.Object:
+                case KDDbType.Udt:
+                    break;
+                default:
+                    p.DbType = (DbType)param.KDDbType;
+                    break;
+            }
+            if (value != null && !(value is string) && !(value is byte[]) && value is IEnumerable)
+            {
+                // A list given to a plain string parameter is one comma-separated text.
+                value = string.Join(",", ((IEnumerable)value).Cast<object>());
+            }
+            p.Value = value ?? DBNull.Value;
+            return p;
+        }
+
+        private static object ToArray<TElement>(object value, Func<object, TElement> convert)
+        {
+            if (value == null || value is DBNull)
+            {
+                return DBNull.Value;
+            }
+            IEnumerable items = (value is IEnumerable && !(value is string)) ? (IEnumerable)value : new object[] { value };
+            return items.Cast<object>().Select(convert).ToArray();
+        }
+
+        private static void ReadOutputParams(DbCommand cmd, IEnumerable<SqlParam> paramList)
+        {
+            if (paramList == null)
+            {
+                return;
+            }
+            int index = 0;
+            foreach (SqlParam param in paramList)
+            {
+                if (param == null)
+                {
+                    continue;
+                }
+                if (param.Direction != ParameterDirection.Input)
+                {
+                    object value = cmd.Parameters[index].Value;
+                    param.Value = value is DBNull ? null : value;
+                }
+                index++;
+            }
+        }
+    }
+}

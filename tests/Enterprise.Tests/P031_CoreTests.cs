@@ -1,0 +1,133 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Kingdee.BOS;
+using Kingdee.BOS.Core.DynamicForm.PlugIn;
+using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
+using Kingdee.BOS.Core.Metadata;
+using Kingdee.BOS.Core.Metadata.ConvertElement.PlugIn;
+using Kingdee.BOS.Core.Metadata.ConvertElement.PlugIn.Args;
+using Kingdee.BOS.Core.Metadata.ElementMetadata;
+using Kingdee.BOS.Core.Metadata.EntityElement;
+using Kingdee.BOS.Core.Metadata.FieldElement;
+using Kingdee.BOS.Core.Metadata.FormElement;
+using Kingdee.BOS.Core.SqlBuilder;
+using Kingdee.BOS.Serialization;
+using Xunit;
+
+namespace Enterprise.Tests
+{
+    public class P031_CoreTests
+    {
+        /// <summary>A bill: form (number field FBillNo), head entity on T_TEST_BILL with a text and a decimal field.</summary>
+        private static BusinessInfo Bill()
+        {
+            BusinessInfo info = new BusinessInfo();
+            Form form = new Form(Appearance.FORM_KEY) { Id = "TEST_BILL", ElementType = 100, NumberFieldKey = "FBillNo" };
+            info.Add(form);
+            HeadEntity head = new HeadEntity("FBillHead") { TableName = "T_TEST_BILL" };
+            info.Add(head);
+            info.Add(new TextField { Key = "FBillNo", FieldName = "FBILLNO", PropertyName = "BillNo", EntityKey = "FBillHead" });
+            info.Add(new DecimalField { Key = "FQty", FieldName = "FQty", PropertyName = "Qty", EntityKey = "FBillHead" });
+            return info;
+        }
+
+        private static PlugIn ByClass(Type type, int order)
+        {
+            return new PlugIn { ClassName = type.FullName + ", " + type.Assembly.GetName().Name, OrderId = order };
+        }
+
+        [Fact]
+        public void FormPlugInsAreCreatedByClassNameAndScriptAndReceiveEventsThroughTheViewProxy()
+        {
+            Form form = new Form("TEST_BILL");
+            form.FormPlugins.Add(ByClass(typeof(SetMergeTableAliasesDefault_False), 2));
+            form.FormPlugins.Add(new PlugIn
+            {
+                PlugInType = 1,
+                OrderId = 1,
+                PyScript = "from Kingdee.BOS.Core.DynamicForm.PlugIn import PythonPlugIn\n"
+                    + "def ButtonClick(e):\n    if e.Key == 'TBSAVE' and isinstance(this, PythonPlugIn):\n        e.Cancel = True\n"
+            });
+            form.FormPlugins.Add(new PlugIn { ClassName = "No.Such.PlugIn, Nowhere", OrderId = 3 });
+            form.FormPlugins.Add(new PlugIn { ClassName = typeof(SetMergeTableAliasesDefault_False).FullName, IsEnabled = false });
+
+            List<AbstractDynamicFormPlugIn> plugIns = form.CreateFormPlugIns();
+            Assert.Equal(new[] { typeof(PythonPlugIn), typeof(SetMergeTableAliasesDefault_False) }, plugIns.Select(p => p.GetType()));
+
+            DynamicFormViewPlugInProxy proxy = new DynamicFormViewPlugInProxy();
+            proxy.RegisterPlugIns(plugIns);
+            try
+            {
+                proxy.FireAfterBindData(EventArgs.Empty);
+                Assert.False(QueryBuilderParemeterEventArgs.MergeTableAliases_Default);
+            }
+            finally
+            {
+                QueryBuilderParemeterEventArgs.MergeTableAliases_Default = true;
+            }
+
+            ButtonClickEventArgs save = new ButtonClickEventArgs("TBSAVE", null);
+            ButtonClickEventArgs close = new ButtonClickEventArgs("TBCLOSE", null);
+            proxy.FireButtonClick(save);
+            proxy.FireButtonClick(close);
+            Assert.True(save.Cancel);
+            Assert.False(close.Cancel);
+        }
+
+        /// <summary>The element types of the bill's elements, by code, as the domain model holds them.</summary>
+        private static DomainModel Model(BusinessInfo info)
+        {
+            DomainModel model = new DomainModel();
+            model.AddGroup(new ElementGroup(1, "Bill"));
+            foreach (Element element in info.Elements)
+            {
+                model.AddElementType(new ElementType(new Dictionary<string, StaticElementProperty>())
+                {
+                    Id = element.ElementType, GroupID = 1, ElementClass = element.GetType().FullName + ", Kingdee.BOS.Core"
+                });
+            }
+            return model;
+        }
+
+        [Fact]
+        public void ElementTreeIsSerialisedWithItsTypeCodesAndReadBackIntoTheSameTree()
+        {
+            BusinessInfo info = Bill();
+            Assert.Same(info.GetEntity("FBillHead"), info.GetField("FQty").Entity);
+            DomainModel model = Model(info);
+
+            string xml = new DcxmlSerializer(new DomainModleDcxmlBinder(model)).SerializeToString(info);
+            BusinessInfo copy = (BusinessInfo)new DcxmlSerializer(new DomainModleDcxmlBinder(model)).DeserializeFromString(xml);
+
+            Assert.Equal("TEST_BILL", copy.GetForm().Id);
+            Assert.Equal(new[] { "FBillNo", "FQty" }, copy.GetEntity("FBillHead").Fields.Select(f => f.Key));
+            Assert.Same(copy.GetEntity("FBillHead"), copy.GetField("fqty").Entity);
+            Assert.Equal("FQTY", copy.GetField("FQty").FieldName);
+        }
+
+        [Fact]
+        public void SqlBuilderTranslatesFieldKeysToColumnsAndCarriesTheParameters()
+        {
+            BusinessInfo info = Bill();
+            SqlParam qty = new SqlParam("@qty", KDDbType.Decimal, 5m);
+            SqlParam no = new SqlParam("@no", KDDbType.String, "A%");
+            SqlBuilderParameter parameter = new SqlBuilderParameter
+            {
+                SelectedFieldKeys = new List<string> { "FBillNo", "FQty" },
+                FilterClauseWihtKey = "fqty > @qty",
+                DataRuleFilterString = "FBillNo LIKE @no",
+                OrderByClauseWihtKey = "FBillNo DESC",
+                SqlParams = new List<SqlParam> { qty },
+                SqlParams4DataRule = new List<SqlParam> { no },
+            };
+            DynamicSqlBuilder builder = new DynamicSqlBuilder(new Context(), info.GetQueryInfo(), parameter);
+
+            string sql = string.Join(" ", builder.BuildSqlForQuery().Split(new[] { ' ', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries));
+
+            Assert.Equal("SELECT t0.FBILLNO As FBILLNO,t0.FQTY As FQTY FROM T_TEST_BILL t0 WHERE (t0.FQTY > @qty) AND (t0.FBILLNO LIKE @no)"
+                + " ORDER BY t0.FBILLNO DESC", sql);
+            Assert.Equal(new[] { qty, no }, builder.SqlParams);
+        }
+    }
+}
