@@ -26,8 +26,8 @@ namespace Kingdee.BOS.MessageCenter.Model
             MessageCenterInfoCenterType[] infoCenterTypes = new MessageCenterInfoCenterType[]
             {
                 MessageCenterInfoCenterType.BusNotice,
-                MessageCenterInfoCenterType.User,
-                MessageCenterInfoCenterType.Warn,
+                MessageCenterInfoCenterType.NormalMessage,
+                MessageCenterInfoCenterType.MonitorMessage,
                 MessageCenterInfoCenterType.Operate,
                 MessageCenterInfoCenterType.LightApp,
                 MessageCenterInfoCenterType.Check
@@ -63,8 +63,8 @@ namespace Kingdee.BOS.MessageCenter.Model
             MessageCenterInfoCenterType[] infoCenterTypes = new MessageCenterInfoCenterType[]
             {
                 MessageCenterInfoCenterType.BusNotice,
-                MessageCenterInfoCenterType.User,
-                MessageCenterInfoCenterType.Warn,
+                MessageCenterInfoCenterType.NormalMessage,
+                MessageCenterInfoCenterType.MonitorMessage,
                 MessageCenterInfoCenterType.Operate,
                 MessageCenterInfoCenterType.LightApp,
                 MessageCenterInfoCenterType.Check
@@ -177,26 +177,26 @@ namespace Kingdee.BOS.MessageCenter.Model
 
             // Starts with every reminder type and removes each one that is switched off; if all
             // four are off, the result is an empty list.
-            List<MessageRemindType> remindTypeList = new List<MessageRemindType> { MessageRemindType.Jitter, MessageRemindType.Popup, MessageRemindType.RedDot, MessageRemindType.Voice };
+            List<MessageRemindType> remindTypeList = new List<MessageRemindType> { MessageRemindType.JitterReminder, MessageRemindType.PopupDialogReminder, MessageRemindType.RedDotReminder, MessageRemindType.VoiceReminder };
 
             if (!infoCenterRemindSetting.IsJitterReminder)
             {
-                remindTypeList.Remove(MessageRemindType.Jitter);
+                remindTypeList.Remove(MessageRemindType.JitterReminder);
             }
 
             if (!infoCenterRemindSetting.IsPopupDialogReminder)
             {
-                remindTypeList.Remove(MessageRemindType.Popup);
+                remindTypeList.Remove(MessageRemindType.PopupDialogReminder);
             }
 
             if (!infoCenterRemindSetting.IsRedDotReminder)
             {
-                remindTypeList.Remove(MessageRemindType.RedDot);
+                remindTypeList.Remove(MessageRemindType.RedDotReminder);
             }
 
             if (!infoCenterRemindSetting.IsVoiceReminder)
             {
-                remindTypeList.Remove(MessageRemindType.Voice);
+                remindTypeList.Remove(MessageRemindType.VoiceReminder);
             }
 
             return remindTypeList;
@@ -212,10 +212,10 @@ namespace Kingdee.BOS.MessageCenter.Model
     {
         static Dictionary<string, BusinessEntity.MessageCenter.MessageCenterInfoCenterType> _sourceMapTypes = new Dictionary<string, BusinessEntity.MessageCenter.MessageCenterInfoCenterType>(StringComparer.InvariantCultureIgnoreCase)
         {
-           {"62985c34fb8f60" ,BusinessEntity.MessageCenter.MessageCenterInfoCenterType.Warn },// "62985c34fb8f60"	预警
+           {"62985c34fb8f60" ,BusinessEntity.MessageCenter.MessageCenterInfoCenterType.MonitorMessage },// "62985c34fb8f60"	预警
            {"62985c47fb8f62" ,BusinessEntity.MessageCenter.MessageCenterInfoCenterType.Operate },// "62985c47fb8f62"	操作型通知
            {"62985cbcfb8f64" ,BusinessEntity.MessageCenter.MessageCenterInfoCenterType.BusNotice },// "62985cbcfb8f64"	业务通知
-           {"62985cbcfb8f68" ,BusinessEntity.MessageCenter.MessageCenterInfoCenterType.User },//   "62985cbcfb8f68"	消息
+           {"62985cbcfb8f68" ,BusinessEntity.MessageCenter.MessageCenterInfoCenterType.NormalMessage },//   "62985cbcfb8f68"	消息
            {"62985cbcfb8f66" ,BusinessEntity.MessageCenter.MessageCenterInfoCenterType.LightApp },// "62985cbcfb8f66"	轻应用
         };
 
@@ -229,7 +229,7 @@ namespace Kingdee.BOS.MessageCenter.Model
                 return false;
             }
 
-            BusinessEntity.MessageCenter.MessageCenterInfoCenterType val = BusinessEntity.MessageCenter.MessageCenterInfoCenterType.Warn;
+            BusinessEntity.MessageCenter.MessageCenterInfoCenterType val = BusinessEntity.MessageCenter.MessageCenterInfoCenterType.MonitorMessage;
             if (_sourceMapTypes.TryGetValue(sourceId, out val))
             {
                 messageCenterInfoCenterType = val;
@@ -246,7 +246,7 @@ namespace Kingdee.BOS.MessageCenter.Model
                 return false;
             }
 
-            BusinessEntity.MessageCenter.MessageCenterInfoCenterType val = BusinessEntity.MessageCenter.MessageCenterInfoCenterType.Warn;
+            BusinessEntity.MessageCenter.MessageCenterInfoCenterType val = BusinessEntity.MessageCenter.MessageCenterInfoCenterType.MonitorMessage;
             if (_sourceMapTypes.TryGetValue(sourceId, out val))
             {
                 return true;

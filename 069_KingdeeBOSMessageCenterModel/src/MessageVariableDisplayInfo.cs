@@ -14,9 +14,9 @@ namespace Kingdee.BOS.MessageCenter.Model
 
         public MessageVariableDisplayInfo(string key) : base(key)
         {
-            // A directly constructed instance is Normal; only Convert copies another variable's
-            // type.
-            _messageVariableType = MessageVariableType.Normal;
+            // A directly constructed instance has no variable type (None); only Convert copies
+            // another variable's type.
+            _messageVariableType = MessageVariableType.None;
         }
 
 

@@ -5,22 +5,22 @@ namespace Kingdee.BOS.MessageCenter.Model
     public static class MessageVariableUtil
     {
         /// <summary>
-        /// Maps a summary category to a numeric sum type. Categories not listed, the same as
-        /// SummationRow, give 1.
+        /// Maps a summary category to a numeric sum type (as WarnUtils.GetSumType: 1 sum, 2 count,
+        /// 3 max, 4 min, 5 avg). Categories not listed give 1.
         /// </summary>
         public static int GetSumType(SummaryCategory summaryCategory)
         {
             switch (summaryCategory)
             {
-                case SummaryCategory.SummationRow:
+                case SummaryCategory.Sum:
                     return 1;
-                case SummaryCategory.PageCount:
+                case SummaryCategory.Count:
                     return 2;
-                case SummaryCategory.PageTotal:
+                case SummaryCategory.Max:
                     return 3;
-                case SummaryCategory.GroupTotal:
+                case SummaryCategory.Min:
                     return 4;
-                case SummaryCategory.AbsoluteTotal:
+                case SummaryCategory.Avg:
                     return 5;
                 default:
                     return 1;

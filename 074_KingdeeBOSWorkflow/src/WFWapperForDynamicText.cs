@@ -6,7 +6,6 @@ using Kingdee.BOS.Util;
 using Kingdee.BOS.Workflow.Engine;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Workflow.Providers;
-using Kingdee.BOS.Workflow.Models.Base;
 
 namespace Kingdee.BOS.Workflow
 {

@@ -443,7 +443,7 @@ namespace Kingdee.BOS.Workflow
             previousActId = 0;
             string activityInstanceId = string.Empty;
             //如果是同意时候
-            if (_context.ActivityInstance.Result == MapStateResult.Reach)
+            if (_context.ActivityInstance.Result == MapStateResult.Completed)
             {
                 activityInstanceId = _context.ActivityInstance.StateInstanceId;
                 previousActId = _context.ActivityInstance.MapStateId;

@@ -4,7 +4,6 @@ using Kingdee.BOS.Workflow.Providers;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Workflow.Kernel;
 using Kingdee.BOS.DataEntity;
-using Kingdee.BOS.Contracts;
 
 namespace Kingdee.BOS.Workflow
 {

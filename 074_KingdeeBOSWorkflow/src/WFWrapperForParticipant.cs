@@ -5,7 +5,6 @@ using System.Linq;
 using Kingdee.BOS.Workflow.Engine;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Workflow.Kernel;
-using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Workflow.Providers;
 
 namespace Kingdee.BOS.Workflow
@@ -71,8 +70,8 @@ namespace Kingdee.BOS.Workflow
 
                 string backActIns = _context.ActivityInstance.BackActivityInstanceIds;
 
-                // A skipped activity uses its own state instance as the previous approver source.
-                if (_context.ActivityInstance.Result == MapStateResult.Skip)
+                // A skipped (discarded) activity uses its own state instance as the previous approver source.
+                if (_context.ActivityInstance.Result == MapStateResult.Discarded)
                 {
                     preActInstId = _context.ActivityInstance.StateInstanceId;
                     preActivityId = _context.ActivityInstance.MapStateId;

@@ -9,7 +9,6 @@ using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
-using Kingdee.BOS.Core.Metadata.FlexType;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Scripting;
 using Kingdee.BOS.Core.DependencyRules;
@@ -141,7 +140,7 @@ namespace Kingdee.BOS.Workflow
                 // The row values are serialized to JSON and then Base64-encoded, so commas, quotes
                 // or braces in field text cannot break the "{EntityFieldJSON:...}" wrapper that
                 // the expression side reads back.
-                string jsonBase64 = System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes((JsonUtil.Serialize(valueArray, true))));
+                string jsonBase64 = System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes((Kingdee.BOS.Util.JsonUtil.Serialize(valueArray, true))));
                 return "{EntityFieldJSON:" + jsonBase64 + "}";
             }
             //查单据
@@ -480,7 +479,7 @@ namespace Kingdee.BOS.Workflow
                 {
                     var obj = billModel.Model.GetValue(baseDataFld.Key, row) as DynamicObject;
                     var pkValue = billModel.Model.GetValue(relatedFlexField.Key, row) as DynamicObject;
-                    value = relatedFlexField.GetDisplayName( null, pkValue, baseDataFld, obj, EnumDisplayNameSpecies.ProName, null, null );
+                    value = relatedFlexField.GetDisplayName( null, pkValue, baseDataFld, obj, FlexType.EnumDisplayNameSpecies.NAME, null, null );
                 }
             }
             // Every bill field counts as found, even when formatting leaves the raw value or null.

@@ -1,4 +1,3 @@
-using Kingdee.BOS.Contracts;
 using Kingdee.BOS.DataEntity;
 using Kingdee.BOS.Scripting;
 using Kingdee.BOS.Util;

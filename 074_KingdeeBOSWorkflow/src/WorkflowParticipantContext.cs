@@ -1,6 +1,4 @@
 using Kingdee.BOS;
-using Kingdee.BOS.Core.BusinessPrint;
-using Kingdee.BOS.Core.CalculateEngine;
 using Kingdee.BOS.Core.DependencyRules;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.EntityElement;
@@ -9,9 +7,7 @@ using Kingdee.BOS.Core.Util;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Scripting;
-using Kingdee.BOS.Workflow.Contracts;
 using Kingdee.BOS.Workflow.Engine;
-using Kingdee.BOS.Workflow.WfLogic;
 using Kingdee.BOS.WorkflowMember;
 using System;
 using System.Collections.Generic;

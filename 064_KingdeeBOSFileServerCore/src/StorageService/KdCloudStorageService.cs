@@ -11,9 +11,7 @@ using Kingdee.BOS.FileServer.Core.Utils;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Data;
 using Kingdee.BOS.Resource;
-using Kingdee.BOS.App;
 using Common = Kingdee.BOS.FileServer.Core.Utils.Common;
 
 namespace Kingdee.BOS.FileServer.Core.StorageService

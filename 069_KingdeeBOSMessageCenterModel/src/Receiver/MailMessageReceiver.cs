@@ -20,7 +20,7 @@ namespace Kingdee.BOS.MessageCenter.Model.Receiver
         {
             // Mail receivers always take the mail channel; other channels are decided by the base
             // class.
-            if (messageChannel == (int)MessageCenterChannelType.Mail)
+            if (messageChannel == (int)MessageChannelType.Mail)
             {
                 return true;
             }

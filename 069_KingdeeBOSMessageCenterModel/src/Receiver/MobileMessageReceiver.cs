@@ -15,7 +15,7 @@ namespace Kingdee.BOS.MessageCenter.Model.Receiver
         {
             // Phone receivers always take the mobile message channel; other channels are decided
             // by the base class.
-            if (messageChannel == (int)MessageCenterChannelType.MobileMessage)
+            if (messageChannel == (int)MessageChannelType.Mobile)
             {
                 return true;
             }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Kingdee.BOS.Workflow.Compilation;
 using Kingdee.BOS.Workflow.Interface;
 using Kingdee.BOS.Workflow.Model;
 

@@ -34,13 +34,13 @@ namespace Kingdee.BOS.Workflow.Elements
     {
         private LocaleValue _name;
         /// <summary>
-        /// Each call wraps CompiledExpression as JavaScript and runs it through ctx, with no
+        /// Each call wraps CompiledExpression as a script and runs it through ctx, with no
         /// caching. Name, FilterExpression, ConditionExpression and CustomizeConditionRows are not
         /// used here.
         /// </summary>
         public override object Evaluate(ActionEventContext ctx)
         {
-            var script = new WorkflowExpression(CompiledExpression, ExpressionKind.JavaScript);
+            var script = new WorkflowExpression(CompiledExpression, ExpressionKind.Script);
             return ctx.ExecuteScript(script);
         }
 

@@ -206,7 +206,7 @@ namespace Kingdee.BOS.Workflow.Elements
             // it cannot collide with the node it was copied from.
             Activity cloneAct = act.Clone<Activity>();
             //节点名自动增加序号
-            cloneAct.ActivityId = NamingSequencer.NextSequence<Activity>(this.Activities, k => k.ActivityId);
+            cloneAct.ActivityId = NamingSequencer.NextSequence<Activity>(this.Activities, k => k.ActivityId, CONST.SEQ_DEFAULT_ACTIVITY_ID);
             // Each language of the display name is renamed on its own, so every language gets a
             // name that is unique among the nodes for that language.
             foreach (var langItem in cloneAct.DisplayName)

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Kingdee.BOS.Workflow.Enums;
-using Kingdee.BOS.Workflow.Contracts;
 
 namespace Kingdee.BOS.Workflow.Elements
 {

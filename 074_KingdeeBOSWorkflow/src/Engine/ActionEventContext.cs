@@ -164,7 +164,7 @@ namespace Kingdee.BOS.Workflow.Engine
             return _mapStateContext.TrySetMember(key, value);
         }
 
-        public object ExecuteScript(Expression exp)
+        public object ExecuteScript(Kingdee.BOS.Scripting.Expression exp)
         {
             return _mapStateContext.ExecuteScript(exp);
         }

@@ -5,10 +5,8 @@ using System.Xml.Serialization;
 
 using Kingdee.BOS.Workflow.Elements;
 
-using Kingdee.BOS.Workflow.Helpers;
 using Kingdee.BOS.Workflow.Enums;
 using Kingdee.BOS.Workflow.Kernel;
-using Kingdee.BOS.Workflow.Contracts;
 
 using Kingdee.BOS.Workflow.Elements.Wrappers;
 

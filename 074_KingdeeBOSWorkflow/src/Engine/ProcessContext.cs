@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Dynamic;
 using System.Linq;
-using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Core.DependencyRules;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.ConvertElement;
@@ -226,7 +225,7 @@ namespace Kingdee.BOS.Workflow.Engine
                     if (string.IsNullOrWhiteSpace(billId) || billId.Equals("0"))
                     {
                         //创建个新建动态行
-                        DynamicObject newobj = BusinessInfo.GetDynamicObjectType().CreateInstance() as DynamicObject;
+                        Kingdee.BOS.Orm.DataEntity.DynamicObject newobj = BusinessInfo.GetDynamicObjectType().CreateInstance() as Kingdee.BOS.Orm.DataEntity.DynamicObject;
                         _bosBill = new BOSDynamicRow(newobj, BusinessInfo.Entrys[0].Key, BusinessInfo);
                     }
                     else

@@ -39,10 +39,7 @@ namespace Kingdee.BOS.Workflow.Engine
         {
             switch (args.InstanceInfo.Result)
             {
-                // Datachanged counts as completed, so it also stamps the completion time and adds
-                // the item.
                 case MapStateResult.Completed:
-                case MapStateResult.Datachanged:
                     (args.InstanceInfo.Data as ActivityInstance).CompletedTime = DateTime.Now;
                     _activityInstances.Add(args.InstanceInfo.Data);
                     break;

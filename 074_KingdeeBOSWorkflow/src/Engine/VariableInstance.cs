@@ -5,7 +5,6 @@ using System.Linq;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Workflow.Elements;
-using Kingdee.BOS.Workflow.Serializer;
 
 namespace Kingdee.BOS.Workflow.Engine
 {

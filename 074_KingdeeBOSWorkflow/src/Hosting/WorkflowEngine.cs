@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Kingdee.BOS.Contracts;
-using Kingdee.BOS.Contracts.Import;
 using Kingdee.BOS.Core.Msg;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Resource;
@@ -198,12 +196,12 @@ namespace Kingdee.BOS.Workflow.Hosting
             try
             {
                 pi = _repository.ReadProcInstByWakeup(activityInstanceId);
-                // Terminated, Failed and EarlyEnd processes count as finished and return without
-                // any change. Only Failure is logged.
-                if (pi.Result == MapResult.Terminated || pi.Result == MapResult.Failure || pi.Result == MapResult.EarlyEnd)
+                // Terminated and Failed processes count as finished and return without
+                // any change. Only Failed is logged.
+                if (pi.Result == MapResult.Terminate || pi.Result == MapResult.Failed)
                 {
                     // 流程失败、提前终止、提前结束，都被算作已经结束了
-                    if (pi.Result == MapResult.Failure)
+                    if (pi.Result == MapResult.Failed)
                     {
                         LogWFInfo(_bosContext,
                             ResManager.LoadKDString("流程状态为【失败】的流程，工作流引擎不需要唤醒。",
@@ -366,7 +364,7 @@ namespace Kingdee.BOS.Workflow.Hosting
             {
                 pi = _repository.ReadProcInstByWakeup(idleActivityInsitanceId);
 
-                if (pi.Result == MapResult.Terminated || pi.Result == MapResult.Failure || pi.Result == MapResult.EarlyEnd)
+                if (pi.Result == MapResult.Terminate || pi.Result == MapResult.Failed)
                 {
                     return;
                 }
@@ -535,13 +533,13 @@ namespace Kingdee.BOS.Workflow.Hosting
 
                 pi.SpecifyActivityHandler = args.nextActHandler;
                 // A failed process with no recorded failure item has no node to restart from.
-                if (pi.Result == MapResult.Failure && pi.FailureItem == null)
+                if (pi.Result == MapResult.Failed && pi.FailureItem == null)
                 {
                     throw new WorkflowException(ResManager.LoadKDString("没有可恢复的节点。",
                                                                        "002524000006961", SubSystemType.WF));
                 }
-                // 取消恢复时，流程的结果状态不为Success(2)的校验，原节点从扭转后状态恢复，此时流程是通过（2）
-                if (pi.Result == MapResult.Success && pi.Entries.Count == 0)
+                // 取消恢复时，流程的结果状态不为Idled(2)的校验，原节点从扭转后状态恢复，此时流程是通过（2）
+                if (pi.Result == MapResult.Idled && pi.Entries.Count == 0)
                 {
                     throw new WorkflowException(ResManager.LoadKDString("没有可恢复的节点。",
                                                                         "002524000006961", SubSystemType.WF));
@@ -555,7 +553,7 @@ namespace Kingdee.BOS.Workflow.Hosting
 
                 ActivityInstance activityInstance = new ActivityInstance();
                 // 流程状态未打开，且存在失败节点的机会
-                if (pi.Result == MapResult.Failure)
+                if (pi.Result == MapResult.Failed)
                 {
                     // The failed node is added to the existing ids because Transit is about to
                     // re-run it.
@@ -576,7 +574,7 @@ namespace Kingdee.BOS.Workflow.Hosting
                     }
 
                 }
-                else if (pi.Result == MapResult.Success)
+                else if (pi.Result == MapResult.Idled)
                 {
                     activityInstance = pi.Entries.FirstOrDefault() as ActivityInstance;
 
@@ -883,8 +881,8 @@ namespace Kingdee.BOS.Workflow.Hosting
                     ActInstId = actInstId,
                     ProcInstId = procInstId,
                     ClientType = ctx.ClientType,
-                    Module = WorkflowModule.Design,
-                    LogType = LogType.Exception,
+                    Module = WorkflowModule.WfDesign,
+                    LogType = LogType.Error,
                     Description = sb.ToString()
                 });
             }
@@ -924,8 +922,8 @@ namespace Kingdee.BOS.Workflow.Hosting
                     ActInstId = actInstId,
                     ProcInstId = procInstId,
                     ClientType = ctx.ClientType,
-                    Module = WorkflowModule.Design,
-                    LogType = LogType.Information,
+                    Module = WorkflowModule.WfDesign,
+                    LogType = LogType.Info,
                     Description = sb.ToString()
                 });
 
@@ -948,7 +946,7 @@ namespace Kingdee.BOS.Workflow.Hosting
                 {
                     // The process is marked Failure before the messages are merged, so the state
                     // is saved even when ex is null.
-                    pi.Result = MapResult.Failure;
+                    pi.Result = MapResult.Failed;
                     if (ex != null)
                     {
                         // Earlier copies of the same message are removed before it is appended

@@ -1,4 +1,3 @@
-using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Workflow.Elements;
 using Kingdee.BOS.Workflow.Engine;

@@ -1,4 +1,3 @@
-using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core.DependencyRules;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;

@@ -8,7 +8,7 @@ using System.ComponentModel;
 
 namespace Kingdee.BOS.Workflow.WFTest
 {
-    [ActionEventType(Elements.ActionEventType.Automatic, false)]
+    [ActionEventType(ActionEventType.Automatic, false)]
     public class WFTestRuleAction : WFTestActionEvent
     {
         private string _ruleString = "";
@@ -59,7 +59,7 @@ namespace Kingdee.BOS.Workflow.WFTest
             }
 
             _ruleString = _ruleCondition.CompiledExpression;
-            BOSExpression oCondition = new BOSExpression(_ruleCondition.CompiledExpression, ExpressionKind.Boolean);
+            BOSExpression oCondition = new BOSExpression(_ruleCondition.CompiledExpression, ExpressionKind.Expression);
 
             try
             {

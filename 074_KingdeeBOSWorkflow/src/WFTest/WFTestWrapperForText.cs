@@ -167,7 +167,7 @@ namespace Kingdee.BOS.Workflow.WFTest
         private Dictionary<string, int> ParseBackActInstId()
         {
             Dictionary<string, int> dictionary = new Dictionary<string, int>();
-            if (base._context.ActivityInstance.Result == MapStateResult.Reject)
+            if (base._context.ActivityInstance.Result == MapStateResult.Discarded)
             {
                 dictionary.Add(base._context.ActivityInstance.StateInstanceId, base._context.ActivityInstance.MapStateId);
                 return dictionary;

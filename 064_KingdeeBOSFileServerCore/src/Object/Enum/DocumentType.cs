@@ -31,7 +31,9 @@ namespace Kingdee.BOS.FileServer.Core.Object.Enum
         /// Unknown must stay last; add new types before it only with care, because its number would
         /// change.
         /// </summary>
-        Unknown = 11
+        Unknown = 11,
+
+        IOSPP = 12
     }
 
     /// <summary>

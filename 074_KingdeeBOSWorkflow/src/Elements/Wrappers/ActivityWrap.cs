@@ -35,11 +35,11 @@ namespace Kingdee.BOS.Workflow.Elements.Wrappers
             this.MapStateId = this._activity.ActivityId;
             if (this._activity.PostCondition != null && !string.IsNullOrWhiteSpace(this._activity.PostCondition.CompiledExpression))
             {
-                this.PostCondtion = new BOSExpression(this._activity.PostCondition.CompiledExpression, ExpressionKind.Boolean, null, false);
+                this.PostCondtion = new BOSExpression(this._activity.PostCondition.CompiledExpression, ExpressionKind.Expression, null, false);
             }
             if (this._activity.PreCondition != null && !string.IsNullOrWhiteSpace(this._activity.PreCondition.CompiledExpression))
             {
-                this.PreCondtion = new BOSExpression(this._activity.PreCondition.CompiledExpression, ExpressionKind.Boolean, null, false);
+                this.PreCondtion = new BOSExpression(this._activity.PreCondition.CompiledExpression, ExpressionKind.Expression, null, false);
             }
 
             this.Variables = this._activity.Variables;
@@ -74,9 +74,9 @@ namespace Kingdee.BOS.Workflow.Elements.Wrappers
         /// <summary>
         /// 活动后置条件
         /// </summary>
-        public Expression PostCondtion { get; private set; }
+        public Kingdee.BOS.Scripting.Expression PostCondtion { get; private set; }
 
-        public Expression PreCondtion
+        public Kingdee.BOS.Scripting.Expression PreCondtion
         {
             get;
             private set;
@@ -166,10 +166,10 @@ namespace Kingdee.BOS.Workflow.Elements.Wrappers
                 this.PreMapStates = new List<int>();
                 this.PreDiscardMapStates = new List<int>();
             }
-            else if (activity.InModel == ActivityInModel.Single)
+            else if (activity.InModel == ActivityInModel.SerialModel)
             {
                 this.PreMapStates = new List<int>();
-                // Single mode: the first arrival proceeds, and the other predecessors become
+                // Serial (single) mode: the first arrival proceeds, and the other predecessors become
                 // discardable instead of awaited.
                 this.PreDiscardMapStates = states;
             }
@@ -197,9 +197,9 @@ namespace Kingdee.BOS.Workflow.Elements.Wrappers
             if (followLines.Count <= 1)
             {//如果后置连接线只有一条，则这个节点的后置节点就不包含正式节点
                 this.FollowMapStates = new List<int>();
-            }else if(activity.OutModel== ActivityOutModel.Single){
+            }else if(activity.OutModel== ActivityOutModel.ResetModel){
                 // FollowMapStates is filled only when there are two or more outgoing lines and
-                // OutModel is Single.
+                // OutModel is ResetModel (the follow states are reset when this activity is entered).
                 this.FollowMapStates = activity.GetFollowActivities(process, routeTree);
             }else
             {

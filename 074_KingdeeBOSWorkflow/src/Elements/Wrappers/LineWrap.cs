@@ -34,7 +34,7 @@ namespace Kingdee.BOS.Workflow.Elements.Wrappers
                 // A blank compiled expression leaves Rule null even if condition rows exist.
                 if (!string.IsNullOrWhiteSpace(this._line.TransitionCondition.CompiledExpression))
                 {
-                    this.Rule = new BOSExpression(this._line.TransitionCondition.CompiledExpression, ExpressionKind.Boolean, null, false);
+                    this.Rule = new BOSExpression(this._line.TransitionCondition.CompiledExpression, ExpressionKind.Expression, null, false);
                 }
             }
         }
@@ -42,7 +42,7 @@ namespace Kingdee.BOS.Workflow.Elements.Wrappers
         /// <summary>
         /// 获取规则表达式
         /// </summary>
-        public Expression Rule { get; private set; }
+        public Kingdee.BOS.Scripting.Expression Rule { get; private set; }
         /// <summary>
         /// 移动条件值
         /// </summary>

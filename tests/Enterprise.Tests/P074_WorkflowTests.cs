@@ -1,0 +1,70 @@
+using System.Linq;
+using Kingdee.BOS;
+using Kingdee.BOS.Workflow;
+using Kingdee.BOS.Workflow.Elements;
+using Xunit;
+
+namespace Enterprise.Tests
+{
+    public class P074_WorkflowTests
+    {
+        /// <summary>A process drawn the way the designer builds it: a start node, one approval node and the line between them.</summary>
+        private static Process Define(out Activity start, out NativeActivity approve)
+        {
+            Process process = new Process();
+            start = new StartActivity { ActivityId = 1, DisplayName = new LocaleValue("开始", 2052) };
+            process.Activities.Add(start);
+            process.EndInit();
+            approve = process.InsertActivity("审批", 2052);
+            process.InsertLine(start, approve);
+            return process;
+        }
+
+        private static string[] Validate(Process process)
+        {
+            ValidationStream stream = new ValidationStream(true);
+            process.Validate(stream);
+            return stream.Errors.Select(e => e.Message).ToArray();
+        }
+
+        [Fact]
+        public void ADesignedProcessPassesValidation()
+        {
+            Activity start;
+            NativeActivity approve;
+            Process process = Define(out start, out approve);
+
+            Assert.Same(start, process.StartActivity);
+            Assert.Equal(2, approve.ActivityId);
+            Line line = process.Lines.Single();
+            Assert.Equal(1, line.SourceId);
+            Assert.Equal(2, line.TargetId);
+            Assert.Empty(Validate(process));
+        }
+
+        [Fact]
+        public void BrokenDefinitionsAreReported()
+        {
+            Activity start;
+            NativeActivity approve;
+            Process process = Define(out start, out approve);
+
+            // A second node of the same name gets the next id and a numbered name, but nothing leads into it.
+            NativeActivity orphan = process.InsertActivity("审批", 2052);
+            Assert.Equal(3, orphan.ActivityId);
+            Assert.Equal("审批(1)", orphan.DisplayName[2052]);
+            string[] errors = Validate(process);
+            Assert.Equal(new[] { "所有节点都必须有连入线" }, errors);
+
+            // Joining the orphan up, with one line from it into a node that is not in the process.
+            process.Lines.Add(new Line { LineId = 7, SourceId = 2, TargetId = 3 });
+            process.Lines.Add(new Line { LineId = 8, SourceId = 3, TargetId = 99 });
+            errors = Validate(process);
+            Assert.Contains("有无效的连接线", errors);
+            Assert.DoesNotContain("所有节点都必须有连入线", errors);
+
+            // Two lines between the same two nodes are refused when drawn.
+            Assert.Throws<ValidateException>(() => process.InsertLine(start, approve));
+        }
+    }
+}
