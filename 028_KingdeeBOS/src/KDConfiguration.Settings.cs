@@ -34,6 +34,42 @@ namespace Kingdee.BOS
         private string _CloudKnowLedgeUrl;
         private string _IAlleTraGateWays;
         private string _LinkCEOCloudGetwayAPI;
+        private string _KingdeeApiUrl;
+        private bool? _IsFileConvert;
+        private bool? _IsOfficeFileConvert;
+        private string _MQModel;
+
+        /// <summary>
+        /// 消息队列的方式（MSMQ或CLOUDMQ），默认CLOUDMQ
+        /// </summary>
+        public string MQModel
+        {
+            get { return this._MQModel ?? (this._MQModel = this.GetUrl("MQModel", "CLOUDMQ")); }
+        }
+
+        /// <summary>
+        /// 云盘开放接口的地址（以/结尾），默认本机
+        /// </summary>
+        public string KingdeeApiUrl
+        {
+            get { return this._KingdeeApiUrl ?? (this._KingdeeApiUrl = this.GetUrl("KingdeeApiUrl", "http://127.0.0.1/")); }
+        }
+
+        /// <summary>
+        /// 是否启用文件转换（Excel预览），默认否
+        /// </summary>
+        public bool IsFileConvert
+        {
+            get { return (bool)(this._IsFileConvert ?? (this._IsFileConvert = this.GetBool("IsFileConvert", false))); }
+        }
+
+        /// <summary>
+        /// 是否启用Office文件转换（Office文档预览），默认否
+        /// </summary>
+        public bool IsOfficeFileConvert
+        {
+            get { return (bool)(this._IsOfficeFileConvert ?? (this._IsOfficeFileConvert = this.GetBool("IsOfficeFileConvert", false))); }
+        }
 
         /// <summary>
         /// 知识库（帮助）服务的地址，默认本机

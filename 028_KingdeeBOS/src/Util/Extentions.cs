@@ -18,6 +18,22 @@ namespace Kingdee.BOS.Util
         }
 
         /// <summary>
+        /// 编码成可放进请求的文本（UTF-8字节的Base64）；DecodingString还原
+        /// </summary>
+        public static string EncodingString(this string value)
+        {
+            return value == null ? null : Convert.ToBase64String(Encoding.UTF8.GetBytes(value));
+        }
+
+        /// <summary>
+        /// 还原EncodingString编码的文本
+        /// </summary>
+        public static string DecodingString(this string value)
+        {
+            return value == null ? null : Encoding.UTF8.GetString(Convert.FromBase64String(value));
+        }
+
+        /// <summary>
         /// Base64文本转成字节
         /// </summary>
         public static byte[] Base64ToBytes(this string value)

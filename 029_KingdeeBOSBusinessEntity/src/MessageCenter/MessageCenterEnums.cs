@@ -15,7 +15,23 @@ namespace Kingdee.BOS.BusinessEntity.MessageCenter
         MonitorMessage = 2,
         ProcessMessage = 3,
         ScheduleMessage = 4,
-        NormalMessage = 5
+        NormalMessage = 5,
+        /// <summary>
+        /// 业务通知
+        /// </summary>
+        BusNotice = 6,
+        /// <summary>
+        /// 操作型通知
+        /// </summary>
+        Operate = 7,
+        /// <summary>
+        /// 轻应用消息
+        /// </summary>
+        LightApp = 8,
+        /// <summary>
+        /// 审核（没有对应的消息来源）
+        /// </summary>
+        Check = 9
     }
 
     public enum MessageCenterMessageLevel
