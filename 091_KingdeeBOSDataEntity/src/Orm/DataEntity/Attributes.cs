@@ -26,9 +26,9 @@ namespace Kingdee.BOS.Orm.DataEntity
         public string Alias { get; set; }
     }
 
-    /// <summary>A property holding a plain value; Alias is its column.</summary>
+    /// <summary>A property holding a plain value; Alias is its column (also put on the static DynamicProperty fields of generated views).</summary>
     [Serializable]
-    [AttributeUsage(AttributeTargets.Property, AllowMultiple = false, Inherited = true)]
+    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, AllowMultiple = false, Inherited = true)]
     public class SimplePropertyAttribute : PropertyAttributeBase
     {
         private DbType _dbType = DbType.Object;
@@ -98,12 +98,21 @@ namespace Kingdee.BOS.Orm.DataEntity
 
     /// <summary>A property holding a list of data entities; CollectionItemPropertyType names the item type when the list type does not.</summary>
     [Serializable]
-    [AttributeUsage(AttributeTargets.Property, AllowMultiple = false, Inherited = true)]
+    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, AllowMultiple = false, Inherited = true)]
     public class CollectionPropertyAttribute : PropertyAttributeBase
     {
         public CollectionPropertyAttribute()
         {
         }
+
+        /// <summary>Names the item entity by its id (generated views).</summary>
+        public CollectionPropertyAttribute(string collectionItemEntityId)
+        {
+            this.CollectionItemEntityId = collectionItemEntityId;
+        }
+
+        /// <summary>The id of the item entity, when named so.</summary>
+        public string CollectionItemEntityId { get; private set; }
 
         public CollectionPropertyAttribute(Type collectionItemPropertyType)
         {
