@@ -63,7 +63,7 @@ namespace Kingdee.BOS.Mobile
             payload["exp"] = nowDate + expiredTime; // token过期时间，unix时间戳格式
             payload["jti"] = jtiKey;        // 该Token的唯一ID
 
-            string jwtToken = JWT.JsonWebToken.Encode(payload, secret, JwtHashAlgorithm.HS256);
+            string jwtToken = Kingdee.BOS.Util.JwtUtils.Encode(payload, secret);
 
             //记录该tokenId
             string cacheKey = "CreateJsonWebToken_" + jtiKey;
@@ -100,7 +100,7 @@ namespace Kingdee.BOS.Mobile
 
                 // Decode is called with verification enabled, so the signature is checked before
                 // the payload is read.
-                var json = JsonWebToken.Decode(token, secret, true);
+                var json = Kingdee.BOS.Util.JwtUtils.Decode(token, secret, true);
                 var payLoad = JsonConvert.DeserializeObject<Dictionary<string, object>>(json);
 
                 //判断该token是否已过期、是否存在token

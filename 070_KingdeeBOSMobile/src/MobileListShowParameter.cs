@@ -8,7 +8,6 @@ using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Resource;
-using Kingdee.BOS.Core.Cache;
 using Kingdee.BOS.Core.Util;
 using Kingdee.BOS.JSON;
 

@@ -14,8 +14,6 @@ using Kingdee.BOS.Core.List.PlugIn;
 using Kingdee.BOS.Core.Objects;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Core.FlexForm;
-using Kingdee.BOS.Core.Objects.DataEntity;
 using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.Interaction;
 using Kingdee.BOS.Core.Globalization;

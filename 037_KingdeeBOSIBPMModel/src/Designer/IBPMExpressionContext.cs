@@ -5,6 +5,8 @@ using Kingdee.BOS.Core.Metadata.Expression.FuncDefine;
 using Kingdee.BOS.IBPM.Model.Runtime;
 using Kingdee.BOS.Scripting;
 using Kingdee.BOS.Util;
+using System.Collections.Generic;
+using System.Dynamic;
 
 namespace Kingdee.BOS.IBPM.Model.Designer
 {
@@ -68,6 +70,34 @@ namespace Kingdee.BOS.IBPM.Model.Designer
 
         #endregion
         #region constructor
+        /// <summary>
+        /// 流程运行时表达式执行上下文
+        /// </summary>
+        /// <param name="ctx"></param>
+        /// <param name="bizInfo"></param>
+        /// <param name="activeObject"></param>
+        /// <param name="actInstCtx"></param>
+        public IBPMExpressionContext(Context ctx, BusinessInfo bizInfo, BOSDynamicRow activeObject, ActInstContext actInstCtx)
+            : base(ctx)
+        {
+            _ctx = ctx;
+            _bizInfo = bizInfo;
+            _activeObject = activeObject;
+            _actInstCtx = actInstCtx;
+            // 函数（ActiveInfo/ActiveObject）与IBPM系统变量（ProcessInstance/ActivityInstance）读取的数据对象
+            IDictionary<string, object> dyObject = new ExpandoObject();
+            dyObject["ActiveInfo"] = bizInfo;
+            dyObject["ActiveObject"] = activeObject;
+            if (actInstCtx != null)
+            {
+                if (actInstCtx.ProcInstContext != null)
+                {
+                    dyObject["ProcessInstance"] = actInstCtx.ProcInstContext.ProcInst;
+                }
+                dyObject["ActivityInstance"] = actInstCtx.ActInst;
+            }
+            _dyObject = dyObject;
+        }
         #endregion
         /// <summary>
         /// 流程设计器表达式执行上下文

@@ -72,7 +72,7 @@ namespace Kingdee.BOS.IBPM.Model.Element
             }
             // Stored as serialized text so one string column can hold a default of any variable
             // type.
-            this.DefaultValue = value.SerializeObject();
+            this.DefaultValue = KDObjectConverter.SerializeObject(value);
         }
 
         /// <summary>
@@ -88,7 +88,7 @@ namespace Kingdee.BOS.IBPM.Model.Element
             }
             // Deserializes to VariableType, so the stored text must match the subclass, for
             // example a NumberVariable default must parse as decimal?.
-            return this.DefaultValue.DeserializeObject(this.VariableType);
+            return KDObjectConverter.DeserializeObject(this.DefaultValue, this.VariableType);
         }
     }
     [Serializable]

@@ -67,7 +67,7 @@ namespace Kingdee.BOS.IBPM.Model.Runtime
         {
             if (!collectionStr.IsNullOrEmptyOrWhiteSpace())
             {
-                var c =  collectionStr.DeserializeObject<VariableInstanceCollection>();
+                var c =  KDObjectConverter.DeserializeObject<VariableInstanceCollection>(collectionStr);
                 return c;
             }
             return null;
@@ -81,7 +81,7 @@ namespace Kingdee.BOS.IBPM.Model.Runtime
         {
             if (!collection.IsEmpty())
             {
-                return collection.SerializeObject();
+                return KDObjectConverter.SerializeObject(collection);
             }
             return string.Empty;
         }

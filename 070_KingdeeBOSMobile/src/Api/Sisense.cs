@@ -99,7 +99,7 @@ namespace Kingdee.BOS.Mobile.Api
             var secret = "YOUR_JWT_SECRET";
             // The payload is signed with HS256 and the shared secret. The service must check it
             // with the same secret, or it rejects the request.
-            var token = JWT.JsonWebToken.Encode(payload, secret, JWT.JwtHashAlgorithm.HS256);
+            var token = Kingdee.BOS.Util.JwtUtils.Encode(payload, secret);
             var client = new WebClient();
             client.Headers["X-API-KEY"] = token;
             client.Encoding = (encoding == null) ? Encoding.UTF8 : encoding;

@@ -8,8 +8,6 @@ using Kingdee.BOS.JSON;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.EntityElement;
-using Kingdee.BOS.Core.Metadata.ClientElement;
-using Kingdee.BOS.Core.Metadata.ReportElement;
 
 namespace Kingdee.BOS.Mobile.Bill
 {

@@ -9,7 +9,6 @@ using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Orm.Metadata.EntityElement;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Mobile.Bill;
 using Kingdee.BOS.Mobile.PlugIn.Args;

@@ -8,7 +8,6 @@ using Kingdee.BOS.Util;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Orm.Metadata.EntityElement;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.List.PlugIn;
 using Kingdee.BOS.Orm;

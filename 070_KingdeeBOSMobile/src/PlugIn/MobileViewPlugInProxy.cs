@@ -2,7 +2,6 @@ using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Mobile.PlugIn.Args;
 using Kingdee.BOS.Mobile.PlugIn;
 using Kingdee.BOS.JSON;
-using Kingdee.BOS.Mobile.JSBridge;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Util;

@@ -1,13 +1,10 @@
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Mobile.Metadata.EnitiyElement;
-using Kingdee.BOS.Mobile.Metadata.ElementParser;
 using System;
 using Kingdee.BOS.Mobile.Metadata.ControlDataEntity;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Mobile.Metadata.FormElement;
-using Kingdee.BOS.Mobile.Metadata.BusinessEntity;
-using Kingdee.BOS.Core.BusinessEntity.ControlElement;
 using Kingdee.BOS.Core.Bill;
 
 namespace Kingdee.BOS.Mobile.Metadata.ControlDataEntity

@@ -1,4 +1,3 @@
-using Kingdee.BOS.Mobile.Metadata.ElementParser;
 using System;
 using System.Collections.Generic;
 using Kingdee.BOS.Orm.DataEntity;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.JSON;
-using Kingdee.BOS.Mobile.Metadata.ElementParser;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Mobile.Metadata.ControlElement;
 

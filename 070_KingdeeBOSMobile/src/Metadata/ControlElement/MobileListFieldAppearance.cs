@@ -3,7 +3,6 @@ using System.ComponentModel;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.ControlElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
-using Kingdee.BOS.Core.Reflection;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Orm.DataEntity;
 
@@ -78,11 +77,11 @@ namespace Kingdee.BOS.Mobile.Metadata.ControlElement
                 jsonObject.Put("text", this.SourceFieldAppearance.Caption.ToString());
                 jsonObject.Put("sourcekey", this.SourceFieldAppearance.Key);
             }
-            if (this.TextAlign != Horz.None)
+            if (this.TextAlign != TEXTALIGN_DEFAULT)
             {
                 jsonObject.Put("labelAlign", this.TextAlign);
             }
-            if (this.TitleAlign != Horz.None)
+            if (this.TitleAlign != TEXTALIGN_DEFAULT)
             {
                 jsonObject.Put("titleAlign", this.TitleAlign);
             }

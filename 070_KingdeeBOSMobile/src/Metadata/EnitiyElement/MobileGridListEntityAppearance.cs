@@ -83,7 +83,7 @@ namespace Kingdee.BOS.Mobile.Metadata.EnitiyElement
             return jsonObject;
         }
 
-        public override JSONArray CreateEntryView()
+        public override JSONArray CreateDefaultColumns()
         {
             var columns = new JSONArray();
             if (Entity != null)
@@ -142,7 +142,7 @@ namespace Kingdee.BOS.Mobile.Metadata.EnitiyElement
         }
 
         /// <summary>
-        /// Builds the same column sequence as CreateEntryView, but from the given control list;
+        /// Builds the same column sequence as CreateDefaultColumns, but from the given control list;
         /// keep the two in step so data columns line up with view columns.
         /// </summary>
         public JSONArray CreateDataColumns(List<ControlAppearance> fieldsAp)

@@ -227,7 +227,7 @@ namespace Kingdee.BOS.Mobile.Metadata.EnitiyElement
             return items;
         }
 
-        public override JSONArray CreateEntryView()
+        public override JSONArray CreateDefaultColumns()
         {
             JSONArray array = new JSONArray();
 

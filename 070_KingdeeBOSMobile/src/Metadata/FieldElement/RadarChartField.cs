@@ -1,10 +1,7 @@
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Core.Metadata.BusinessModelElement;
 using Kingdee.BOS.Core.Metadata.ConvertElement.ServiceArgs;
-using Kingdee.BOS.Core.Metadata.ConvertElement.ServiceArgs.ValidationHandle;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Metadata.FormElement;
-using Kingdee.BOS.Core.Metadata.MobileElement;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Orm.DataEntity;
 using System;

@@ -1,11 +1,8 @@
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Core.Metadata.BusinessModelElement;
 using Kingdee.BOS.Core.Metadata.ConvertElement.ServiceArgs;
-using Kingdee.BOS.Core.Metadata.ConvertElement.ServiceArgs.ValidationHandle;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Metadata.FormElement;
-using Kingdee.BOS.Core.Metadata.MobileElement;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;

@@ -37,7 +37,7 @@ namespace Kingdee.BOS.Mobile.PlugIn.ControlModel
             {
                 //当前选中的日期
                 DateTime currentDate = DateTime.Parse(e.CalendarDate);
-                Calendar calendar = CultureInfo.InvariantCulture.Calendar;
+                System.Globalization.Calendar calendar = CultureInfo.InvariantCulture.Calendar;
                 //一个月有多少天
                 int daysInMonth = calendar.GetDaysInMonth(currentDate.Year, currentDate.Month);
                 //某月一号
@@ -56,7 +56,7 @@ namespace Kingdee.BOS.Mobile.PlugIn.ControlModel
             if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(e.CalendarDate))
             {
                 DateTime currentDate = DateTime.Parse(e.CalendarDate);
-                Calendar calendar = CultureInfo.InvariantCulture.Calendar;
+                System.Globalization.Calendar calendar = CultureInfo.InvariantCulture.Calendar;
                 // DayOfWeek counts Sunday as 0, so the week runs Sunday to Saturday and may cross
                 // a month boundary. Example: 2018/1/3 is a Wednesday (3), giving 2017-12-31 to
                 // 2018-01-06.

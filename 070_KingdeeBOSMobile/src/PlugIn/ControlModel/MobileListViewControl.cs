@@ -10,7 +10,6 @@ using Kingdee.BOS.Core.Objects;
 using Kingdee.BOS.Core.DynamicForm.Operation;
 using Kingdee.BOS.JSON;
 
-using Kingdee.BOS.Core.Metadata.ClientElement;
 using Kingdee.BOS.Mobile.Metadata;
 
 namespace Kingdee.BOS.Mobile.PlugIn.ControlModel

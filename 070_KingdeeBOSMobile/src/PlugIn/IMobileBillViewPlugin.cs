@@ -1,0 +1,9 @@
+namespace Kingdee.BOS.Mobile.PlugIn
+{
+    /// <summary>
+    /// 移动单据视图插件
+    /// </summary>
+    public interface IMobileBillViewPlugin : IMobileViewPlugin
+    {
+    }
+}
