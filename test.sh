@@ -7,8 +7,11 @@ bash start.sh --layout
 PKGS=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
 RUNNER="$PKGS/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe"
 export MONO_IOMAP=all
+# WinForms controls (FarPoint, DevExpress replacements) need a display: use Xvfb when there is none.
+XVFB=""
+[ -z "$DISPLAY" ] && command -v xvfb-run >/dev/null 2>&1 && XVFB="xvfb-run -a"
 LOG=$(mktemp)
-timeout 900 mono "$RUNNER" tests/Enterprise.Tests/bin/Debug/net48/Enterprise.Tests.dll -noshadow -parallel none 2>&1 | tee "$LOG"
+timeout 900 $XVFB mono "$RUNNER" tests/Enterprise.Tests/bin/Debug/net48/Enterprise.Tests.dll -noshadow -parallel none 2>&1 | tee "$LOG"
 SUMMARY=$(grep -E "Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+" "$LOG" | tail -1)
 TOTAL=$(echo "$SUMMARY" | sed -E 's/.*Total: ([0-9]+).*/\1/')
 ERRORS=$(echo "$SUMMARY" | sed -E 's/.*Errors: ([0-9]+).*/\1/')

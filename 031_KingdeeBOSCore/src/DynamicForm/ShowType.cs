@@ -60,6 +60,10 @@ namespace Kingdee.BOS.Core.DynamicForm
         /// <summary>
         /// 当前表单对话框
         /// </summary>
-        ModalInCurrentForm = 15
+        ModalInCurrentForm = 15,
+        /// <summary>
+        /// 从服务器下载文件（按URL）
+        /// </summary>
+        UrlDownLoadFromServer
 	}
 }

@@ -444,7 +444,7 @@ namespace Kingdee.BOS.Core.Enums
 
 
         /// <summary>
-        /// The implicit values are 0 and 1, in declaration order.
+        /// The implicit values are 0, 1 and 2, in declaration order.
         /// </summary>
         public enum Enu_LockedExtIndex
         {
@@ -455,7 +455,11 @@ namespace Kingdee.BOS.Core.Enums
             /// <summary>
             /// 视图地址锁定
             /// </summary>
-            ViewLocker
+            ViewLocker,
+            /// <summary>
+            /// 扩展锁定（附件控件编辑时锁定）
+            /// </summary>
+            ExtLocked
         }
 
         /// <summary>物料基本类型</summary>

@@ -165,8 +165,8 @@ namespace FarPoint.Win.Spread.CellType
 			this.Separator = CultureInfo.CurrentCulture.NumberFormat.CurrencyGroupSeparator;
 			this.CurrencySymbol = CultureInfo.CurrentCulture.NumberFormat.CurrencySymbol;
 			this.ShowCurrencySymbol = true;
-			this.MinimumValue = -99999999999999.0;
-			this.MaximumValue = 99999999999999.0;
+			this.MinimumValue = -99999999999999.0M;
+			this.MaximumValue = 99999999999999.0M;
 		}
 
 		public int DecimalPlaces { get; set; }
@@ -183,9 +183,9 @@ namespace FarPoint.Win.Spread.CellType
 
 		public bool NegativeRed { get; set; }
 
-		public double MinimumValue { get; set; }
+		public decimal MinimumValue { get; set; }
 
-		public double MaximumValue { get; set; }
+		public decimal MaximumValue { get; set; }
 
 		public override string Format(object value)
 		{
@@ -208,7 +208,7 @@ namespace FarPoint.Win.Spread.CellType
 			{
 				text = text.Replace(this.CurrencySymbol, string.Empty);
 			}
-			return NumberText.Parse(text, NumberText.Format(this.DecimalPlaces, this.DecimalSeparator, this.Separator), this.MinimumValue, this.MaximumValue);
+			return NumberText.Parse(text, NumberText.Format(this.DecimalPlaces, this.DecimalSeparator, this.Separator), (double)this.MinimumValue, (double)this.MaximumValue);
 		}
 	}
 

@@ -182,6 +182,12 @@ namespace FarPoint.Win.Spread
 			this.Invalidate();
 		}
 
+		/// <summary>Sets the value as it is; a text is never read as a formula here, whatever ignoreFormula says.</summary>
+		public void SetValue(int row, int column, object value, bool ignoreFormula)
+		{
+			this.SetValue(row, column, value);
+		}
+
 		internal string GetText(int row, int column)
 		{
 			return this.GetCompositeInfo(row, column).CellType.Format(this.GetValue(row, column));
