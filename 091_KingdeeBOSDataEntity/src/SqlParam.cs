@@ -3,7 +3,7 @@ using System.Data;
 namespace Kingdee.BOS
 {
     /// <summary>A named SQL parameter: its platform type (KDDbType), value and direction.</summary>
-    public class SqlParam
+    public class SqlParam : ISqlParam
     {
         public SqlParam(string name, KDDbType dbType, object value)
             : this(name, dbType, value, ParameterDirection.Input)

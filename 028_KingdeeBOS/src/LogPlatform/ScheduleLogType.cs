@@ -23,6 +23,11 @@ namespace Kingdee.BOS.LogPlatform
         /// <summary>
         /// 错误日志
         /// </summary>
-        Error
+        Error,
+
+        /// <summary>
+        /// 进度日志
+        /// </summary>
+        Progress
     }
 }

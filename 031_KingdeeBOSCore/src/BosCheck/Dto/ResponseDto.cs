@@ -58,6 +58,14 @@ namespace Kingdee.BOS.Core.BosCheck.Dto
     }
 
     /// <summary>
+    ///     检测结果返回对象
+    /// </summary>
+    [Serializable]
+    public class BosCheckResultResponseDto : ResponseDto
+    {
+    }
+
+    /// <summary>
     ///     检测结果明细返回对象
     /// </summary>
     [Serializable]
