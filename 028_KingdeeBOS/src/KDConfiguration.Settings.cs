@@ -144,6 +144,30 @@ namespace Kingdee.BOS
         }
 
         /// <summary>
+        /// 本站点的地址（未配置时为空串）
+        /// </summary>
+        public string CurrentSiteUrl
+        {
+            get { return this.GetAppSettingItemValue("CurrentSiteUrl") ?? string.Empty; }
+        }
+
+        /// <summary>
+        /// 计算站点的地址（未配置时为空串）
+        /// </summary>
+        public string ComputeSiteUrl
+        {
+            get { return this.GetAppSettingItemValue("ComputeSiteUrl") ?? string.Empty; }
+        }
+
+        /// <summary>
+        /// 是否把计算请求交给计算站点，默认否
+        /// </summary>
+        public bool UseComputeSiteUrl
+        {
+            get { return this.GetBool("UseComputeSiteUrl", false); }
+        }
+
+        /// <summary>
         /// 文件服务器站点的地址（未配置时为空串）
         /// </summary>
         public string FileServerSiteUrl

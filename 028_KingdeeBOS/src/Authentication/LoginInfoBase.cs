@@ -68,5 +68,11 @@ namespace Kingdee.BOS.Authentication
         /// </summary>
         [DataMember]
         public string SessionId { get; set; }
+
+        /// <summary>
+        /// 登录方式
+        /// </summary>
+        [DataMember]
+        public LoginMethod LoginMethod { get; set; }
     }
 }

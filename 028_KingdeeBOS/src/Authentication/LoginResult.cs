@@ -73,5 +73,28 @@ namespace Kingdee.BOS.Authentication
         /// </summary>
         [DataMember]
         public Context Context { get; set; }
+
+        /// <summary>
+        /// 失败时的异常堆栈
+        /// </summary>
+        [DataMember]
+        public string ErrorStackTrace { get; set; }
+
+        /// <summary>
+        /// 登录会话的kdservice-sessionid
+        /// </summary>
+        [DataMember]
+        public string KDSVCSessionId { get; set; }
+    }
+
+    /// <summary>
+    /// 登录结果类型的判断
+    /// </summary>
+    public static class LoginResultTypeExt
+    {
+        public static bool IsSuccessfull(LoginResultType type)
+        {
+            return type == LoginResultType.Success;
+        }
     }
 }

@@ -41,6 +41,14 @@ namespace Kingdee.BOS.Util
         }
 
         /// <summary>
+        /// 用服务器给出的RSA公钥（XML）加密明文（null原样返回）
+        /// </summary>
+        public static string CipherText(string plainText, string publicKey)
+        {
+            return plainText == null ? null : KDRSAUtli.Encrypt(plainText, publicKey);
+        }
+
+        /// <summary>
         /// 密文转回明文；不是本工具生成的密文时原样返回
         /// </summary>
         public static string DoProclaimText(string cipherText)
