@@ -105,7 +105,7 @@ namespace Kingdee.BOS.Log
 					return;
 				}
 				//错误日志特殊处理
-				if (WebApiLogType.ERROR == log.Type)
+				if (WebApiLogType.Error == log.Type)
 				{
 					//将日志记录到消息队列
 					GetWebApiMQ().Enqueue(ctx, log);
@@ -117,7 +117,7 @@ namespace Kingdee.BOS.Log
 					return;
 				}
 				// 判断是否记录Web Api信息日志
-				if (WebApiLogType.INFO == log.Type)
+				if (WebApiLogType.Business == log.Type)
 				{
 					if (!LogConfig.GetWebApiBusinessLogEnabled(ctx))
 					{
@@ -125,7 +125,7 @@ namespace Kingdee.BOS.Log
 					}
 				}
 				// 判断是否记录Web Api调试日志
-				if (WebApiLogType.DEBUG == log.Type)
+				if (WebApiLogType.Debug == log.Type)
 				{
 					if (!LogConfig.GetWebApiDebugLogEnabled(ctx))
 					{
@@ -133,7 +133,7 @@ namespace Kingdee.BOS.Log
 					}
 				}
 				// 错误日志单独处理
-				if (WebApiLogType.ERROR != log.Type)
+				if (WebApiLogType.Error != log.Type)
 				{
 					// 判断功能是否追踪所有功能
 					if (!log.ObjectTypeId.IsNullOrEmptyOrWhiteSpace() && !LogConfig.GetWebApiLogAllObjectType(ctx))
@@ -198,7 +198,7 @@ namespace Kingdee.BOS.Log
 					return;
 				}
 				// 错误日志特殊处理
-				if (ScheduleLogType.ERROR == log.Type)
+				if (ScheduleLogType.Error == log.Type)
 				{
 					// 将日志记录到消息队列
 					GetScheduleMQ().Enqueue(ctx, log);
@@ -210,7 +210,7 @@ namespace Kingdee.BOS.Log
 					return;
 				}
 				// 判断是否开启信息日志
-				if (ScheduleLogType.INFO == log.Type)
+				if (ScheduleLogType.Business == log.Type)
 				{
 					if (!LogConfig.GetScheduleBusinessLogEnabled(ctx))
 					{
@@ -218,7 +218,7 @@ namespace Kingdee.BOS.Log
 					}
 				}
 				// 判断是否开启调试日志
-				if (ScheduleLogType.DEBUG == log.Type)
+				if (ScheduleLogType.Debug == log.Type)
 				{
 					if (!LogConfig.GetScheduleDebugLogEnabled(ctx))
 					{
@@ -226,13 +226,13 @@ namespace Kingdee.BOS.Log
 					}
 				}
 				// 进度日志特殊处理
-				if (ScheduleLogType.PROGRESS == log.Type)
+				if (ScheduleLogType.Progress == log.Type)
 				{
 					// 进度日志不做记录
 					return;
 				}
 				// 错误日志单独处理
-				if (ScheduleLogType.ERROR != log.Type)
+				if (ScheduleLogType.Error != log.Type)
 				{
 					// 判断功能是否追踪所有功能
 					if (!LogConfig.GetScheduleLogAllTask(ctx))

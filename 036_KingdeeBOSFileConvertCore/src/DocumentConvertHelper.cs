@@ -73,7 +73,7 @@ namespace Kingdee.BOS.FileConvert.Core
                 case DocumentType.Gif:
                     swfToolPath = Path.Combine(path, "swftools\\gif2swf.exe");
                     break;
-                case DocumentType.GPDF:
+                case DocumentType.Gpdf:
                     swfToolPath = Path.Combine(path, "swftools\\gpdf2swf.exe");
                     break;
                 case DocumentType.Jpeg:
@@ -102,7 +102,7 @@ namespace Kingdee.BOS.FileConvert.Core
                 || documentType == DocumentType.PPT
                 || documentType == DocumentType.Visio
                 || documentType == DocumentType.Gif
-                || documentType == DocumentType.GPDF
+                || documentType == DocumentType.Gpdf
                 || documentType == DocumentType.Jpeg
                 || documentType == DocumentType.Png)
             {
@@ -172,7 +172,7 @@ namespace Kingdee.BOS.FileConvert.Core
                         break;
                     case DocumentType.Word:
                     // In this method TXT files are opened through Word to produce a real PDF.
-                    case DocumentType.TXT:
+                    case DocumentType.Txt:
                         converter = new WordToPDFConverter();
                         break;
                     case DocumentType.PDF:
@@ -214,7 +214,7 @@ namespace Kingdee.BOS.FileConvert.Core
                         break;
                     // Here TXT uses TxtToPDFConverter, which copies the file and does not produce
                     // a PDF.
-                    case DocumentType.TXT:
+                    case DocumentType.Txt:
                         converter = new TxtToPDFConverter();
                         break;
                     case DocumentType.PDF:
@@ -455,7 +455,7 @@ namespace Kingdee.BOS.FileConvert.Core
                         clsPdfConverter = new VisioToPDFConverter();
                         break;
                     case DocumentType.Word:
-                    case DocumentType.TXT:
+                    case DocumentType.Txt:
                         clsPdfConverter = new WordToPDFConverter();
                         break;
                     case DocumentType.PDF:
