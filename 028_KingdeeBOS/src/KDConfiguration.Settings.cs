@@ -168,6 +168,54 @@ namespace Kingdee.BOS
         }
 
         /// <summary>
+        /// 是否启用流式布局设置（FluidSetting），默认否
+        /// </summary>
+        public bool FluidSeting
+        {
+            get { return this.GetBool("FluidSeting", false); }
+        }
+
+        /// <summary>
+        /// 是否对上传做客户端IP校验（内网地址经控制台白名单校验），默认否
+        /// </summary>
+        public bool IsKDYFUpLoadControl
+        {
+            get { return this.GetBool("IsKDYFUpLoadControl", false); }
+        }
+
+        /// <summary>
+        /// 控制台服务的地址（以/结尾，调用方在后面接接口路径），默认本机
+        /// </summary>
+        public string ConsoleUrl
+        {
+            get { return this.GetUrl("ConsoleUrl", "http://127.0.0.1/"); }
+        }
+
+        /// <summary>
+        /// 许可管理站点的地址，默认本机
+        /// </summary>
+        public string LicManagementSiteUrl
+        {
+            get { return this.GetUrl("LicManagementSiteUrl", "http://127.0.0.1/"); }
+        }
+
+        /// <summary>
+        /// 云之家授权回调的地址（调用方未给出时用），未配置时为空串
+        /// </summary>
+        public string KingdeeHubRedirectUri
+        {
+            get { return this.GetUrl("KingdeeHubRedirectUri", string.Empty); }
+        }
+
+        /// <summary>
+        /// 社区站点的地址（以/结尾，调用方在后面接页面路径），默认本机
+        /// </summary>
+        public string KingdeeClubUrl
+        {
+            get { return this.GetUrl("KingdeeClubUrl", "http://127.0.0.1/"); }
+        }
+
+        /// <summary>
         /// 文件服务器站点的地址（未配置时为空串）
         /// </summary>
         public string FileServerSiteUrl

@@ -158,7 +158,7 @@ namespace Kingdee.BOS
             return (T)res;
         }
 
-        private static Byte[] Compress(Byte[] inputBytes)
+        internal static Byte[] Compress(Byte[] inputBytes)
         {
             using (System.IO.MemoryStream oriStream = new System.IO.MemoryStream())
             {
@@ -171,7 +171,7 @@ namespace Kingdee.BOS
             }
         }
 
-        private static Byte[] Decompress(Byte[] inputBytes)
+        internal static Byte[] Decompress(Byte[] inputBytes)
         {
             using (System.IO.MemoryStream oriStream = new System.IO.MemoryStream(inputBytes))
             {

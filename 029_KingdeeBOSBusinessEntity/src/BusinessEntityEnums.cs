@@ -22,7 +22,14 @@ namespace Kingdee.BOS.BusinessEntity
     {
         None = 0,
         Before = 1,
-        After = 2
+        After = 2,
+        BeforeOperation = 3,
+        AfterOperation = 4,
+        AfterCallDBService = 5,
+        AfterExecuteOperationTransaction = 6,
+        AfterEvent = 7,
+        End = 8,
+        Save = 9
     }
 
     public enum SystemTipsShowRule

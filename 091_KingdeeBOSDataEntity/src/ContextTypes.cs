@@ -215,5 +215,9 @@ namespace Kingdee.BOS
         public string agentid { get; set; }
 
         public string openid { get; set; }
+
+        public string thirdUserId { get; set; }
+
+        public string thirdUserName { get; set; }
     }
 }

@@ -237,6 +237,14 @@ namespace DevExpress.XtraGrid.Columns
 			return view == null ? new GridColumn() : view.CreateColumn();
 		}
 
+		/// <summary>A new column of the view, inserted at index (kept within the list).</summary>
+		public virtual GridColumn Insert(int index)
+		{
+			GridColumn column = CreateColumn();
+			Insert(index, column);
+			return column;
+		}
+
 		public void Insert(int index, GridColumn column)
 		{
 			if (column == null || List.Contains(column)) return;

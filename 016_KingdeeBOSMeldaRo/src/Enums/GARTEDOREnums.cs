@@ -264,7 +264,15 @@ namespace Kingdee.BOS.MeldaRo.Enums
             /// <summary>
             /// 排序汇总数据起始 行 为主表 最后一行 为明细表最后一行
             /// </summary>
-            LastLine
+            LastLine,
+            /// <summary>
+            /// 同FirstLine
+            /// </summary>
+            Front = FirstLine,
+            /// <summary>
+            /// 同LastLine
+            /// </summary>
+            Bottom = LastLine
         }
 
         /// <summary>
@@ -538,7 +546,11 @@ namespace Kingdee.BOS.MeldaRo.Enums
             /// <summary>
             /// D科目式
             /// </summary>
-            DItem
+            DItem,
+            /// <summary>
+            /// 动态科目式（同DItem）
+            /// </summary>
+            DynamicItem = DItem
         }
 
         /// <summary>
@@ -590,7 +602,11 @@ namespace Kingdee.BOS.MeldaRo.Enums
             Unknow = 0,
             ConsolidationReport,
             SummaryReport,
-            WorkingPaperReport
+            WorkingPaperReport,
+            /// <summary>
+            /// 合并模型（同ConsolidationReport）
+            /// </summary>
+            Combine = ConsolidationReport
         }
         /// <summary>
         /// 维度类别
@@ -620,6 +636,7 @@ namespace Kingdee.BOS.MeldaRo.Enums
         {
             XML,
             JSON,
+            Normal,
         }
 
         public enum enuReportType
@@ -688,7 +705,15 @@ namespace Kingdee.BOS.MeldaRo.Enums
             /// <remarks>全部签出模板</remarks>
             enuBMSumReport = 65,
             /// <remarks>预算调整模板</remarks>
-            enuBMReportAdjust = 66
+            enuBMReportAdjust = 66,
+
+            /// <summary>
+            /// 科目式查询报表、非科目式查询报表、非科目式财务报表、临时报表
+            /// </summary>
+            AccExplorReport,
+            NoAcctExplorReport,
+            NoAcctFinReport,
+            Temporary
 
         }
 
@@ -708,7 +733,21 @@ namespace Kingdee.BOS.MeldaRo.Enums
             enuHalfYeay = 6,
             enuYear = 7,
             One_Third_Month = 8,
-            Custom = 10
+            Custom = 10,
+            /// <summary>
+            /// 与enuXxx同值的名称
+            /// </summary>
+            Undefined = enuUnknown,
+            Period = enuPeriod,
+            Day = enuDay,
+            Month = enuMonth,
+            Quarter = enuQuarter,
+            Half_year = enuHalfYeay,
+            Year = enuYear,
+            /// <summary>
+            /// 动态期间
+            /// </summary>
+            DynamicPeriod = 11
         }
 
         /// <summary>
@@ -732,7 +771,15 @@ namespace Kingdee.BOS.MeldaRo.Enums
             /// <summary>
             /// 数据透视表页。
             /// </summary>
-            enuAnalysis
+            enuAnalysis,
+            /// <summary>
+            /// 普通类型（同enuSpread）
+            /// </summary>
+            Normal = enuSpread,
+            /// <summary>
+            /// 网络数据表页
+            /// </summary>
+            NetData = 5
         }
 
         /// <summary>
@@ -896,7 +943,15 @@ namespace Kingdee.BOS.MeldaRo.Enums
             /// <summary>
             ///枚举值。动态报表式样区。
             ///</summary>
-            Dynamic
+            Dynamic,
+            /// <summary>
+            /// 基本样式
+            /// </summary>
+            Basic,
+            /// <summary>
+            /// 智能样式（显示维度列）
+            /// </summary>
+            Smart
         }
 
         /// <summary>

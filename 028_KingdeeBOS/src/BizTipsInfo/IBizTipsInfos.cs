@@ -6,9 +6,19 @@ namespace Kingdee.BOS.BizTipsInfo
     public interface IBizTipsInfos
     {
         /// <summary>
+        /// 提示信息的ID
+        /// </summary>
+        string Id { get; set; }
+
+        /// <summary>
         /// 提示编码
         /// </summary>
         string Number { get; set; }
+
+        /// <summary>
+        /// 是否强制更新
+        /// </summary>
+        bool IsForceUpdate { get; set; }
 
         /// <summary>
         /// 业务对象标识

@@ -15,6 +15,14 @@ namespace Kingdee.BOS.KDHttpUtility
     public static class RequestUtility
     {
         /// <summary>
+        /// URL编码（UTF-8）
+        /// </summary>
+        public static string UrlEncode(string value)
+        {
+            return HttpUtility.UrlEncode(value, Encoding.UTF8);
+        }
+
+        /// <summary>
         /// GET请求，按encoding（缺省UTF-8）读出响应文本
         /// </summary>
         public static string HttpGet(string url, Encoding encoding = null)

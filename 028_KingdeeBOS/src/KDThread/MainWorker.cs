@@ -22,6 +22,28 @@ namespace Kingdee.BOS.KDThread
             Task.Factory.StartNew(() => Run(action, callback));
         }
 
+        /// <summary>
+        /// 有返回值的后台任务：完成后回调，并返回任务（任务异常时该任务为失败状态）；ctx所属的上下文
+        /// </summary>
+        public static Task<T> AddToQueueTask<T>(Func<T> task, Action<AsynResult> callback, Context ctx)
+        {
+            return Task.Factory.StartNew(() =>
+            {
+                T value;
+                try
+                {
+                    value = task();
+                }
+                catch (Exception ex)
+                {
+                    Notify(callback, AsynResult.CreateUnsuccess(ex));
+                    throw;
+                }
+                Notify(callback, AsynResult.CreateSuccess());
+                return value;
+            });
+        }
+
         private static void Run(Action action, Action<AsynResult> callback)
         {
             AsynResult result;
@@ -34,6 +56,11 @@ namespace Kingdee.BOS.KDThread
             {
                 result = AsynResult.CreateUnsuccess(ex);
             }
+            Notify(callback, result);
+        }
+
+        private static void Notify(Action<AsynResult> callback, AsynResult result)
+        {
             if (callback == null)
             {
                 return;

@@ -32,5 +32,13 @@ namespace Kingdee.BOS.Util
         {
             return value.ToString(format, System.Globalization.CultureInfo.InvariantCulture);
         }
+
+        /// <summary>
+        /// 是否有效日期：晚于1900-01-01（1900-01-01是解析失败时的缺省值，更早的日期和MinValue也无效）
+        /// </summary>
+        public static bool IsValidDate(this DateTime date)
+        {
+            return date > new DateTime(1900, 1, 1);
+        }
     }
 }

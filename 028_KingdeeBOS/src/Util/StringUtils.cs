@@ -27,6 +27,22 @@ namespace Kingdee.BOS.Util
         }
 
         /// <summary>
+        /// 按分隔符拆成整数列表（去掉空项）；null得到空列表
+        /// </summary>
+        public static System.Collections.Generic.List<int> ToIntList(this string value, char separator)
+        {
+            System.Collections.Generic.List<int> result = new System.Collections.Generic.List<int>();
+            if (value != null)
+            {
+                foreach (string item in value.Split(new[] { separator }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    result.Add(int.Parse(item.Trim()));
+                }
+            }
+            return result;
+        }
+
+        /// <summary>
         /// 是否数字文本：可带正负号，至多一个小数点，小数点后须有数字
         /// </summary>
         public static bool IsNumeric(string value)
@@ -162,6 +178,48 @@ namespace Kingdee.BOS.Util
         {
             int index = value == null || string.IsNullOrEmpty(oldValue) ? -1 : value.IndexOf(oldValue, StringComparison.Ordinal);
             return index < 0 ? value : value.Substring(0, index) + newValue + value.Substring(index + oldValue.Length);
+        }
+
+        private static readonly object TransliteratorLock = new object();
+        private static ICU4N.Text.Transliterator _hans2Hant;
+        private static ICU4N.Text.Transliterator _hant2Hans;
+
+        /// <summary>
+        /// 简体转繁体（null原样返回）
+        /// </summary>
+        public static string Simplified2Traditional(string text)
+        {
+            if (string.IsNullOrEmpty(text))
+            {
+                return text;
+            }
+            lock (TransliteratorLock)
+            {
+                if (_hans2Hant == null)
+                {
+                    _hans2Hant = ICU4N.Text.Transliterator.GetInstance("Hans-Hant");
+                }
+                return _hans2Hant.Transliterate(text);
+            }
+        }
+
+        /// <summary>
+        /// 繁体转简体（null原样返回）
+        /// </summary>
+        public static string Traditional2Simplified(string text)
+        {
+            if (string.IsNullOrEmpty(text))
+            {
+                return text;
+            }
+            lock (TransliteratorLock)
+            {
+                if (_hant2Hans == null)
+                {
+                    _hant2Hans = ICU4N.Text.Transliterator.GetInstance("Hant-Hans");
+                }
+                return _hant2Hans.Transliterate(text);
+            }
         }
 
         /// <summary>

@@ -781,6 +781,20 @@ namespace Kingdee.BOS.BusinessEntity.VelvaLia
 		public DateTime expiredt { get; set; }
 	}
 
+	/// <summary>
+	/// 企业应用实例的密钥对（申请结果）
+	/// </summary>
+	public class VelvaLiaKeyResult
+	{
+	}
+
+	/// <summary>
+	/// 报表服务连接信息（换取访问令牌用）
+	/// </summary>
+	public class VelvaLiaReportConnInfo
+	{
+	}
+
 	public class QUAVOVANCodeInfo
 	{
 

@@ -49,7 +49,8 @@ namespace Kingdee.BOS.Core.CommonFilter
     {
         NOT_DEFAULT = 0,
         IS_DEFAULT = 1,
-        DEFAULT_AND_ENTER = 3
+        DEFAULT_AND_ENTER = 3,
+        Default = IS_DEFAULT
     }
     /// <summary>
     /// 列类型

@@ -64,6 +64,10 @@ namespace Kingdee.BOS.Core.DynamicForm
         /// <summary>
         /// 从服务器下载文件（按URL）
         /// </summary>
-        UrlDownLoadFromServer
+        UrlDownLoadFromServer,
+        /// <summary>
+        /// 弹出
+        /// </summary>
+        Popup
 	}
 }

@@ -193,7 +193,11 @@ namespace Kingdee.BOS.Core.Enums
             /// <summary>
             /// 公共数据源
             /// </summary>
-            DataSource = 100
+            DataSource = 100,
+            /// <summary>
+            /// BIRT报表
+            /// </summary>
+            BIRT = 9
         }
 
         /// <summary>
@@ -404,7 +408,12 @@ namespace Kingdee.BOS.Core.Enums
             /// <summary>
             /// 可取消
             /// </summary>
-            Cancelable
+            Cancelable,
+
+            /// <summary>
+            /// 按单据日期限制
+            /// </summary>
+            BillDate
         }
 
         /// <summary>列表类型</summary>

@@ -14,6 +14,14 @@ namespace Kingdee.BOS.Core.NetworkCtrl
         SubSystemMonopolize = 3,
         SubSystemMutex = 4,
         DetailsFunMutex = 5,
-        BusinessObjOperateMutex = 6
+        BusinessObjOperateMutex = 6,
+        /// <summary>
+        /// 限制
+        /// </summary>
+        Restrict = 7,
+        /// <summary>
+        /// 业务控制
+        /// </summary>
+        BusinessControl = 8
     }
 }

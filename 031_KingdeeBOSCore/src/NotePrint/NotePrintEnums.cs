@@ -51,7 +51,11 @@ namespace Kingdee.BOS.Core.NotePrint
         DesignPreview = 64,
         NewTemplate = 128,
         ExportMerge = 256,
-        ExportOneByOne = 512
+        ExportOneByOne = 512,
+        DefaultTemplatePreview = 1024,
+        DefaultTemplatePrint = 2048,
+        InvokeEdeShare = 4096,
+        Share = 8192
     }
 
     /// <summary>

@@ -32,6 +32,14 @@ namespace Kingdee.BOS.Core.Validation
         /// <summary>
         /// 状态转换
         /// </summary>
-        StatusConvert
+        StatusConvert,
+        /// <summary>
+        /// 操作之后
+        /// </summary>
+        AFTER,
+        /// <summary>
+        /// 客户端
+        /// </summary>
+        Client
     }
 }

@@ -16,6 +16,14 @@ namespace Kingdee.BOS.Core.Validation
         /// <summary>
         /// 错误，出错单据不操作，其他单据继续操作。
         /// </summary>
-        Error = 2
+        Error = 2,
+        /// <summary>
+        /// 系统错误
+        /// </summary>
+        SysError = 3,
+        /// <summary>
+        /// 通知
+        /// </summary>
+        NOTIFICATION = 4
     }
 }

@@ -211,6 +211,16 @@ namespace Kingdee.BOS.BusinessEntity.OSS.Enums
       /// <summary>
       /// 云上体验环境
       /// </summary>
-      CloudExperienceEvn
+      CloudExperienceEvn,
+
+      /// <summary>
+      /// 同MobLightAppLicenseLog
+      /// </summary>
+      MobileLightApp = MobLightAppLicenseLog,
+
+      /// <summary>
+      /// 同ExcelPrint
+      /// </summary>
+      ExcelPrintOperation = ExcelPrint
     }
 }

@@ -45,6 +45,26 @@ namespace Kingdee.BOS.BusinessEntity.OSS.LogModel
         /// 导出数据
         /// </summary>
         ExportData,
+        /// <summary>
+        /// Excel打印预览
+        /// </summary>
+        PreviewExcelPrint,
+        /// <summary>
+        /// Excel打印
+        /// </summary>
+        ToExcelPrintAction,
+        /// <summary>
+        /// 编辑模板
+        /// </summary>
+        EditTemplateAction,
+        /// <summary>
+        /// 调用共享
+        /// </summary>
+        InvokerEdeShareOperate,
+        /// <summary>
+        /// 共享模板
+        /// </summary>
+        ShareTemplate,
         
     }
         

@@ -363,6 +363,14 @@ namespace Kingdee.BOS.Core.Metadata.ElementMetadata
         public const int BUSINESS = 2;  // 业务属性
         public const int APPEARENCE = 1;    // 外观属性
 
+        /// <summary>
+        /// 属性标志（接着APPEARENCE、BUSINESS的下一位）
+        /// </summary>
+        public static class ElementPropFlag
+        {
+            public const int Applicability = 4;  // 适用性属性
+        }
+
         private StaticElementProperty _staticProperty;
 
 

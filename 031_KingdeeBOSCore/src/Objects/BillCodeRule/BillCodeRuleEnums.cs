@@ -44,6 +44,10 @@ namespace Kingdee.BOS.Core.Objects.BillCodeRule
         /// Zero is UnConfirm, so a new repair number starts out unconfirmed.
         /// </summary>
         UnConfirm = 0,
-        Available = 1
+        Available = 1,
+        /// <summary>
+        /// 补号
+        /// </summary>
+        Repair = 2
     }
 }

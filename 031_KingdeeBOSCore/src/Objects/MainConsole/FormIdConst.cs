@@ -14,5 +14,10 @@ namespace Kingdee.BOS.Core.Objects.MainConsole
         public const string BOS_MainConsoleNewSutra = "BOS_MainConsoleNewSutra";
 
         public const string BOS_INFOPANEL = "BOS_INFOPANEL";
+
+        /// <summary>
+        /// 图表方案
+        /// </summary>
+        public const string BOS_ChartScheme = "BOS_ChartScheme";
     }
 }

@@ -112,6 +112,14 @@ namespace Kingdee.BOS.Orm.DataEntity
             this.List.Sort(comparer);
         }
 
+        /// <summary>Stable sort by a key (comparer null: the key type's default order).</summary>
+        public void Sort<TKey>(Func<T, TKey> keySelector, IComparer<TKey> comparer = null)
+        {
+            List<T> sorted = this.List.OrderBy(keySelector, comparer ?? Comparer<TKey>.Default).ToList();
+            this.List.Clear();
+            this.List.AddRange(sorted);
+        }
+
         public T Find(Predicate<T> match)
         {
             return this.List.Find(match);

@@ -186,6 +186,12 @@ namespace Kingdee.BOS.Orm.DataEntity
             this.ClearItems();
         }
 
+        /// <summary>Stable sort of the rows behind the views by a key of the view (comparer null: the default order).</summary>
+        public void Sort<TKey>(Func<T, TKey> keySelector, IComparer<TKey> comparer)
+        {
+            this._collection.Sort(row => keySelector(this.ViewOf(row)), comparer);
+        }
+
         public int IndexOf(T item)
         {
             if (item == null || this._collection == null)

@@ -238,15 +238,15 @@ namespace Kingdee.BOS.Orm.Metadata.DataEntity.CLR
 
         internal static DataEntityProperty Create(PropertyInfo pi, int ordinal)
         {
-            if (pi.IsDefined(typeof(SimplePropertyAttribute), true))
+            if (Attribute.IsDefined(pi, typeof(SimplePropertyAttribute), true))
             {
                 return new SimpleDataEntityProperty(pi, ordinal);
             }
-            if (pi.IsDefined(typeof(ComplexPropertyAttribute), true))
+            if (Attribute.IsDefined(pi, typeof(ComplexPropertyAttribute), true))
             {
                 return new ComplexDataEntityProperty(pi, ordinal);
             }
-            if (pi.IsDefined(typeof(CollectionPropertyAttribute), true))
+            if (Attribute.IsDefined(pi, typeof(CollectionPropertyAttribute), true))
             {
                 return new CollectionDataEntityProperty(pi, ordinal);
             }
@@ -264,18 +264,18 @@ namespace Kingdee.BOS.Orm.Metadata.DataEntity.CLR
 
         public bool IsReadOnly { get { return !this._pi.CanWrite || this._pi.GetSetMethod(true) == null; } }
 
-        public bool IsDbIgnore { get { return this._pi.IsDefined(typeof(DbIgnoreAttribute), true); } }
+        public bool IsDbIgnore { get { return Attribute.IsDefined(this._pi, typeof(DbIgnoreAttribute), true); } }
 
         public int Ordinal { get { return this._ordinal; } }
 
-        public bool HasDefaultValue { get { return this._pi.IsDefined(typeof(DefaultValueAttribute), true); } }
+        public bool HasDefaultValue { get { return Attribute.IsDefined(this._pi, typeof(DefaultValueAttribute), true); } }
 
         /// <summary>The [DefaultValue] of the property (null when none).</summary>
         public object DefaultValue
         {
             get
             {
-                DefaultValueAttribute att = (DefaultValueAttribute)this._pi.GetCustomAttributes(typeof(DefaultValueAttribute), true).FirstOrDefault();
+                DefaultValueAttribute att = (DefaultValueAttribute)Attribute.GetCustomAttributes(this._pi, typeof(DefaultValueAttribute), true).FirstOrDefault();
                 return att == null ? null : att.Value;
             }
         }
@@ -306,17 +306,17 @@ namespace Kingdee.BOS.Orm.Metadata.DataEntity.CLR
 
         public object[] GetCustomAttributes(bool inherit)
         {
-            return this._pi.GetCustomAttributes(inherit);
+            return Attribute.GetCustomAttributes(this._pi, inherit);
         }
 
         public object[] GetCustomAttributes(Type attributeType, bool inherit)
         {
-            return this._pi.GetCustomAttributes(attributeType, inherit);
+            return Attribute.GetCustomAttributes(this._pi, attributeType, inherit);
         }
 
         public bool IsDefined(Type attributeType, bool inherit)
         {
-            return this._pi.IsDefined(attributeType, inherit);
+            return Attribute.IsDefined(this._pi, attributeType, inherit);
         }
 
         public override string ToString()
@@ -332,7 +332,7 @@ namespace Kingdee.BOS.Orm.Metadata.DataEntity.CLR
         public SimpleDataEntityProperty(PropertyInfo pi, int ordinal)
             : base(pi, ordinal)
         {
-            this._att = (SimplePropertyAttribute)pi.GetCustomAttributes(typeof(SimplePropertyAttribute), true).First();
+            this._att = (SimplePropertyAttribute)Attribute.GetCustomAttributes(pi, typeof(SimplePropertyAttribute), true).First();
         }
 
         public override string Alias
@@ -389,7 +389,7 @@ namespace Kingdee.BOS.Orm.Metadata.DataEntity.CLR
         public CollectionDataEntityProperty(PropertyInfo pi, int ordinal)
             : base(pi, ordinal)
         {
-            CollectionPropertyAttribute att = (CollectionPropertyAttribute)pi.GetCustomAttributes(typeof(CollectionPropertyAttribute), true).First();
+            CollectionPropertyAttribute att = (CollectionPropertyAttribute)Attribute.GetCustomAttributes(pi, typeof(CollectionPropertyAttribute), true).First();
             this._itemType = att.CollectionItemPropertyType ?? ItemTypeOf(pi.PropertyType) ?? typeof(object);
         }
 

@@ -1,0 +1,12 @@
+namespace Kingdee.BOS.Core.VelvaLia
+{
+    /// <summary>
+    /// 云之家集成信息：云服务地址与团队应用密钥
+    /// </summary>
+    public class VelvaLiaInfo
+    {
+        public string CloudServiceHost { get; set; }
+
+        public VelvaLiaTeamInfo teamInfo { get; set; }
+    }
+}
