@@ -2,7 +2,6 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using System;
 using System.Collections.Generic;
-using Kingdee.BOS.Utils;
 using Kingdee.BOS.Workflow.Models.EnumStatus;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 

@@ -1,5 +1,4 @@
 using System.Runtime.CompilerServices;
-using Kingdee.BOS.Workflow.Assignment.Model;
 using Kingdee.BOS.Workflow.Interface;
 using Kingdee.BOS.Workflow.Model;
 

@@ -3,9 +3,7 @@ using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Workflow.Core.Context;
 using Kingdee.BOS.Workflow.Elements;
-using Kingdee.BOS.Workflow.Models.DataEntity;
 using Kingdee.BOS.Workflow.Models.EnumStatus;
 using Newtonsoft.Json;
 using System.Xml;
@@ -459,7 +457,7 @@ namespace Kingdee.BOS.Workflow.Authoring
                     var listXml = DefinitionXmlProperty.GetValue(DataEntity) as String;
                     if (!string.IsNullOrWhiteSpace(listXml))
                     {
-                        var ser = new Serialization.WorkflowSerializer();
+                        var ser = new WorkflowSerializer();
                         _designDefinitionCache = ser.Deserialize<Process>(listXml);
                         // The parsed process takes its ProcessId from this record's Id rather than
                         // from the markup, so a copied definition is tied to the record that
@@ -476,7 +474,7 @@ namespace Kingdee.BOS.Workflow.Authoring
             {
                 if (value != null)
                 {
-                    var ser = new Serialization.WorkflowSerializer();
+                    var ser = new WorkflowSerializer();
                     DefinitionXmlProperty.SetValue(DataEntity, ser.Serialize(value));
                 }
                 _designDefinitionCache = value;

@@ -5,8 +5,6 @@ using Kingdee.BOS.Core;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Orm.Metadata.EntityElement;
-using Kingdee.BOS.Orm.Metadata.FieldElement;
 using Kingdee.BOS.Util;
 
 namespace Kingdee.BOS.Workflow.Models

@@ -1,5 +1,4 @@
 using Kingdee.BOS.Workflow.Kernel;
-using Kingdee.BOS.Workflow.Kernel.Definition;
 using Kingdee.BOS.Workflow.Models.Chart;
 using Kingdee.BOS.Workflow.Models.Mobile;
 using Newtonsoft.Json;
@@ -47,7 +46,7 @@ namespace Kingdee.BOS.Workflow.Models
             foreach (ChartActivityInfo chart in routers)
             {
                 //任务节点如果没有任何处理人信息，也不是发起节点，那么不报错，数据为空即可
-                if (chart.ActivityStateType == MapStateResult.MapStateAssignment && !chart.ActionDetails.Any(t => t.IsCompleted))
+                if (chart.ActivityStateType == MapStateResult.Idled && !chart.ActionDetails.Any(t => t.IsCompleted))
                 {
                     ApprovalDetail detail = new ApprovalDetail();
                     detail.NodeName = chart.ActivityName;
@@ -61,7 +60,7 @@ namespace Kingdee.BOS.Workflow.Models
                 {
                     // Task nodes list every action, including unfinished ones if some other action
                     // on the node completed. Other node types list only completed actions.
-                    if (chart.ActivityStateType == MapStateResult.MapStateAssignment || action.IsCompleted)
+                    if (chart.ActivityStateType == MapStateResult.Idled || action.IsCompleted)
                     {
                         ApprovalDetail detail = new ApprovalDetail();
                         detail.NodeName = chart.ActivityName;

@@ -1,4 +1,3 @@
-using Kingdee.BOS.Core.Context;
 using Kingdee.BOS.Workflow.Kernel;
 
 namespace Kingdee.BOS.Workflow.Assignment.WorkflowPrediction

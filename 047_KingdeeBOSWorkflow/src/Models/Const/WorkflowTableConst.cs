@@ -1,7 +1,6 @@
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Orm.Query;
 
 namespace Kingdee.BOS.Workflow.Models.Const
 {

@@ -6,7 +6,7 @@ namespace Kingdee.BOS.Workflow.Models.EnumStatus
 	public enum AssignStatus
 	{
 		// Token: 0x04004A01 RID: 18945
-		Assigned,
+		Pending,
 		// Token: 0x04004A02 RID: 18946
 		Completed
 	}

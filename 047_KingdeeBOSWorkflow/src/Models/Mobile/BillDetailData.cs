@@ -7,20 +7,15 @@ using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Workflow.Interface;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Workflow.Logic;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Metadata.ControlElement;
-using Kingdee.BOS.Core.Metadata.FlexType;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Util;
-using Kingdee.BOS.Metadata;
 using Kingdee.BOS.JSON;
 using Newtonsoft.Json;
-using Kingdee.BOS.Workflow.Kernel.FlexTable;
 using Kingdee.BOS.Log;
-using Kingdee.BOS.KeyValFormat;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Workflow.Assignment;
@@ -1046,7 +1041,7 @@ namespace Kingdee.BOS.Workflow.Models.Mobile
 
                 var tempSummaryFieldConfigModel = new SummaryFieldConfigModel();
 
-                if (field is DecimalField && this.IsSetSummaryItem(field.Key, field as DecimalField, configItem, summaryDict, summaryValueDict))
+                if (field is DecimalField && IsSetSummaryItem(field.Key, field as DecimalField, configItem, summaryDict, summaryValueDict))
                 {
                     tempSummaryFieldConfigModel.FieldItem = field;
                     summaryFieldDict[field.Key] = tempSummaryFieldConfigModel;
@@ -1288,7 +1283,7 @@ namespace Kingdee.BOS.Workflow.Models.Mobile
                             }
                         }
                     }
-                    string fieldValStr = this.GetFieldValueFormatString(meta, model, iStartRow, field, fieldVal);
+                    string fieldValStr = GetFieldValueFormatString(meta, model, iStartRow, field, fieldVal);
 
                     fieldJObj["Id"] = GetDynamicObjectFieldPkValue(row, field);
                     fieldJObj["Key"] = field.Key;
@@ -1377,7 +1372,7 @@ namespace Kingdee.BOS.Workflow.Models.Mobile
                             {
                                 // Masked fields always show a fixed mask instead of the total,
                                 // even when the total is null.
-                                if (configModel.FieldItem.IsNeedMk(CvpMkShowType.Display))
+                                if (configModel.FieldItem.IsNeedMk(CvpMkShowType.IsMkForm))
                                 {
                                     //说明：需要脱敏 临时返回*****  
                                     tempWords = "******";
@@ -1443,7 +1438,7 @@ namespace Kingdee.BOS.Workflow.Models.Mobile
                 var groupVal = model.GetValue(flexGroup.RelatedBaseDataFlexGroupField, iStartRow) as DynamicObject;
                 var flexValue = model.GetValue(flexGroup.Key, iStartRow) as DynamicObject; ;
 
-                EnumDisplayNameSpecies displayType = ((RelatedFlexGroupField)field).BDFlexType.DisplayNameSpecies;
+                FlexType.EnumDisplayNameSpecies displayType = ((RelatedFlexGroupField)field).BDFlexType.DisplayNameSpecies;
                 string separator = ((RelatedFlexGroupField)field).BDFlexType.Separator;
                 
                 string groupMask = string.Empty;
@@ -1451,7 +1446,7 @@ namespace Kingdee.BOS.Workflow.Models.Mobile
                 int defaultGroupId = -1;
                 int group_seq = -1;
                 var baseRelField = model.BusinessInfo.GetField(flexGroup.RelatedBaseDataFlexGroupField) as BaseDataField;
-                var items = baseRelField.Controller.GetInUseFlexItemInfo(model.Context, model.BusinessInfo, flexGroup, groupVal, groupMask, ref defaultGroupId, ref group_seq);
+                var items = baseRelField.Controller.GetInUseFlexItemInfo(model.Context, model.BusinessInfo, flexGroup, groupVal, groupMask, out defaultGroupId, out group_seq);
                 if (items != null && items.Count > 0)
                 {
                     StringBuilder sb = new StringBuilder();
@@ -1461,8 +1456,8 @@ namespace Kingdee.BOS.Workflow.Models.Mobile
                         {
                             // Item numbers are mapped from the "FF" form to the "F" property names
                             // used on the flex value object.
-                            var key = StringUtils.GetString(item["FFLexNumber"]).Replace("FF", "F");
-                            var name = StringUtils.GetString(item["fflexname"]);
+                            var key = ObjectUtils.GetString(item["FFLexNumber"]).Replace("FF", "F");
+                            var name = ObjectUtils.GetString(item["fflexname"]);
                             string code = string.Empty;
                             string value2 = string.Empty;
 
@@ -1518,15 +1513,15 @@ namespace Kingdee.BOS.Workflow.Models.Mobile
         /// <param name="code">编码</param>
         /// <param name="name"></param>
         /// <returns></returns>
-        private static string GetDisplayName(EnumDisplayNameSpecies displayName, string code, string name)
+        private static string GetDisplayName(FlexType.EnumDisplayNameSpecies displayName, string code, string name)
         {
             string text = string.Empty;
             // Any display kind other than name-only or code-only shows "code/name".
-            if (displayName == EnumDisplayNameSpecies.OnlyName)
+            if (displayName == FlexType.EnumDisplayNameSpecies.NAME)
             {
                 text = name;
             }
-            else if (displayName == EnumDisplayNameSpecies.OnlyCode)
+            else if (displayName == FlexType.EnumDisplayNameSpecies.CODE)
             {
                 text = code;
             }
@@ -1561,7 +1556,7 @@ namespace Kingdee.BOS.Workflow.Models.Mobile
 				result = FormatTranslateUtil.Translate(new FormatTranslate
 				{
 					Resource = result,
-					Type = UpperStyle.NORMAL.ToString()
+					Type = UpperStyle.ChineseRmbStyle.ToString()
 				});
 			}
 			else

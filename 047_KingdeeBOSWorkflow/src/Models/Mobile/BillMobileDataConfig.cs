@@ -7,7 +7,6 @@ using Kingdee.BOS.Util;
 using System.Collections.Generic;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.JSON;
-using Kingdee.BOS.Reflection;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 

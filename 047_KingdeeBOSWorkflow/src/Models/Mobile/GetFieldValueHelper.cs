@@ -5,17 +5,14 @@ using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Core;
+using Kingdee.BOS.Core.Enums;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.ConvertElement;
-using Kingdee.BOS.Core.Metadata.FieldOperation;
 using Kingdee.BOS.Core.Metadata.FormElement;
-using Kingdee.BOS.Core.Metadata.TreeNodeElement;
-using Kingdee.BOS.Core.SubSystemManage;
 using Kingdee.BOS.Core.Util;
 using Kingdee.BOS.Log;
-using Kingdee.BOS.Core.Metadata.FlexType;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Orm;
@@ -85,6 +82,76 @@ namespace Kingdee.BOS.Workflow.Models.Mobile
                 string message = string.Format(msg, fieldName, ex.Message);
                 Logger.Error("BOS MOBILE", message, ex);
                 return string.Format("[{0}]", FieldLoadFailedMsg);
+            }
+        }
+        /// <summary>
+        /// 按字段类型获取字段的文本值（日期、时间字段以外的一般路径）
+        /// </summary>
+        /// <param name="model">单据数据</param>
+        /// <param name="info">单据主业务信息对象</param>
+        /// <param name="field">字段</param>
+        /// <param name="dataObject">单据主数据包</param>
+        /// <param name="iRow">行号</param>
+        /// <param name="view">视图对象</param>
+        public static object GetValue(IDynamicFormModel model, BusinessInfo info, Kingdee.BOS.Core.Metadata.FieldElement.Field field, DynamicObject dataObject, int iRow = 0, IDynamicFormView view = null)
+        {
+            switch (field.ElementType)
+            {
+                case BOSEnums.Enu_FormFieldType.BaseData:
+                case BOSEnums.Enu_FormFieldType.Entry:
+                case BOSEnums.Enu_FormFieldType.Warehouse:
+                case BOSEnums.Enu_FormFieldType.Location:
+                case BOSEnums.Enu_FormFieldType.Project:
+                case BOSEnums.Enu_FormFieldType.TrackNo:
+                case BOSEnums.Enu_FormFieldType.Stock:
+                case BOSEnums.Enu_FormFieldType.StockLocation:
+                case BOSEnums.Enu_FormFieldType.StockStatusGroup:
+                case BOSEnums.Enu_FormFieldType.StockTime:
+                case BOSEnums.Enu_FormFieldType.UnitConvert:
+                    return GetBaseDataField(field as BaseDataField, dataObject);
+                case BOSEnums.Enu_FormFieldType.BaseProperty:
+                    return GetBasePropertyField(field as BasePropertyField, dataObject);
+                case BOSEnums.Enu_FormFieldType.ItemClassType:
+                    return GetItemClassTypeField(field as ItemClassTypeField, dataObject);
+                case BOSEnums.Enu_FormFieldType.Combo:
+                case BOSEnums.Enu_FormFieldType.BillType:
+                case BOSEnums.Enu_FormFieldType.EntryCombo:
+                    return GetComboField(field as ComboField, dataObject);
+                case BOSEnums.Enu_FormFieldType.BillStatus:
+                    return GetBillStatusField(field as BillStatusField, dataObject);
+                case BOSEnums.Enu_FormFieldType.Date:
+                    return GetDateField(field as DateField, dataObject);
+                case BOSEnums.Enu_FormFieldType.Time:
+                    return GetTimeField(field as TimeField, dataObject);
+                case BOSEnums.Enu_FormFieldType.QtyField:
+                    return GetQtyField(model, info, field as QtyField, dataObject, iRow);
+                case BOSEnums.Enu_FormFieldType.PriceField:
+                    return GetPriceField(model, info, field as PriceField, dataObject, iRow);
+                case BOSEnums.Enu_FormFieldType.AmountField:
+                    return GetAmountField(model, info, field as AmountField, dataObject, iRow);
+                case BOSEnums.Enu_FormFieldType.CheckBoxField:
+                    return GetCheckBoxField(model, info, field as CheckBoxField, dataObject, iRow);
+                case BOSEnums.Enu_FormFieldType.DecimalField:
+                    return GetDecimalField(model, info, field as DecimalField, dataObject, iRow);
+                case BOSEnums.Enu_FormFieldType.MulCombAssistant:
+                case BOSEnums.Enu_FormFieldType.MulGroup:
+                    return GetMulDataField(model, field as BaseDataField, dataObject, iRow);
+                case BOSEnums.Enu_FormFieldType.Lot:
+                    return GetLotField(model, field as LotField, iRow);
+                case BOSEnums.Enu_FormFieldType.RelatedFlexGroup:
+                    return GetRelatedFlexGroupField(model, info, field as RelatedFlexGroupField, iRow, view);
+                case BOSEnums.Enu_FormFieldType.SrcBillTypId:
+                    return GetSourceBillTypeName(model, field as SourceBillTypeField, dataObject, iRow);
+                default:
+                    if (field is BaseDataField)
+                    {
+                        return GetBaseDataField(field as BaseDataField, dataObject);
+                    }
+                    if (field is MulComboField)
+                    {
+                        return GetMulComboField(field as MulComboField, dataObject);
+                    }
+                    return GetFieldValue(model, field, dataObject, iRow);
             }
         }
         /// <summary>

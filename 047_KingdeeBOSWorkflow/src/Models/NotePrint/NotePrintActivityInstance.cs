@@ -3,7 +3,6 @@ using System.ComponentModel;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Orm.Metadata.EntityElement;
 
 namespace Kingdee.BOS.Workflow.Models.NotePrint
 {

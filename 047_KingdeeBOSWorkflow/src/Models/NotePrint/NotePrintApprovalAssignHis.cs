@@ -2,7 +2,6 @@ using System;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Orm.Metadata.EntityElement;
 using Kingdee.BOS.Workflow;
 using Kingdee.BOS.Workflow.Models.NotePrint;
 using Kingdee.BOS.Core.Metadata.FieldElement;

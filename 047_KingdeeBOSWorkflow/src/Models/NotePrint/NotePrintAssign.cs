@@ -481,7 +481,7 @@ namespace Kingdee.BOS.Workflow.Models.NotePrint
                 {
                     // Wraps the items of the first approval assign only. Callers check
                     // ApprovalAssign for null before reaching this property.
-                    approvalItemsOrderByCompletedTime = new DynamicObjectViewCollection<NotePrintApprovalItem>(ApprovalAssign.ApprovalItems.DynamicObjects);
+                    approvalItemsOrderByCompletedTime = new DynamicObjectViewCollection<NotePrintApprovalItem>(ApprovalAssign.ApprovalItems.DataEntities);
                     // Items are sorted by CompletedTime so that names, comments and signatures
                     // come out in approval order. The sorted view is built once and cached, so
                     // items added to ApprovalAssign.ApprovalItems afterwards do not appear in it.

@@ -6,6 +6,8 @@ using Kingdee.BOS.Serialization;
 using System;
 using System.Collections.Generic;
 using Kingdee.BOS.Util;
+using Kingdee.BOS.Workflow.Kernel;
+using Kingdee.BOS.Workflow.Models.EnumStatus;
 
 namespace Kingdee.BOS.Workflow.Models.NotePrint
 {
@@ -236,8 +238,8 @@ namespace Kingdee.BOS.Workflow.Models.NotePrint
             }
             // Only a node that is still pending or processing counts; any other node state returns
             // null.
-            if (result.ActivityInstance.Status != Convert.ToString((int)NotePrintActInstStatus.Pending) &&
-                result.ActivityInstance.Status != Convert.ToString((int)NotePrintActInstStatus.Processing))
+            if (result.ActivityInstance.Status != Convert.ToString((int)MapStateResult.Ready) &&
+                result.ActivityInstance.Status != Convert.ToString((int)MapStateResult.Idled))
             {
                 return null;
             }
@@ -276,7 +278,7 @@ namespace Kingdee.BOS.Workflow.Models.NotePrint
             }
             // True only when the newest assign for the node is still to-do; no assign or any other
             // status gives false.
-            if (assign != null && assign.Status == NotePrintAssignStatus.Todo)
+            if (assign != null && assign.Status == AssignStatus.Pending)
             {
                 result = true;
             }

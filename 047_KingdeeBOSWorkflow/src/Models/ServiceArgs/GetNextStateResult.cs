@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Kingdee.BOS.Workflow.Core.Instance;
 using Kingdee.BOS.Workflow.Elements;
 using Kingdee.BOS.WorkflowMember;
 using Kingdee.BOS.Workflow.Kernel;

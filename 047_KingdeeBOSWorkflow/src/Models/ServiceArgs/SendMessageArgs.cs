@@ -1,6 +1,5 @@
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Msg;
-using Kingdee.BOS.Msg.Message;
 using Kingdee.BOS.Workflow.Kernel;
 using Kingdee.BOS.WorkflowMember;
 

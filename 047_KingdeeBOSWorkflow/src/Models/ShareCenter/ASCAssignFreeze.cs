@@ -2,8 +2,6 @@ using System;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Orm.Metadata.ConfigurationEnities;
-using Kingdee.BOS.Orm.ComplexObject;
 using Kingdee.BOS.Workflow.Models.EnumStatus;
 
 namespace Kingdee.BOS.Workflow.Models.ShareCenter

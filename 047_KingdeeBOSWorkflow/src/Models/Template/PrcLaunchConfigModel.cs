@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using Kingdee.BOS;
 using Kingdee.BOS.Core;
-using Kingdee.BOS.Core.Contract;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;

@@ -105,7 +105,7 @@ namespace Kingdee.BOS.Workflow.Models.Template
                 }
             });
         }
-        private DynamicObjectViewCollection<Models.Template.ActivityConfig> _activityCollection;
+        private DynamicObjectViewCollection<Models.ActivityConfig> _activityCollection;
 
         /// <summary>
         /// The parameterless constructor creates a fresh entity of this type.
@@ -173,7 +173,7 @@ namespace Kingdee.BOS.Workflow.Models.Template
                 VerIDProperty.SetValue(base.DataEntity, value);
             }
         }
-                 public DynamicObjectViewCollection<Models.Template.ActivityConfig> ActivityCollection
+                 public DynamicObjectViewCollection<Models.ActivityConfig> ActivityCollection
         {
             get
             {
@@ -182,7 +182,7 @@ namespace Kingdee.BOS.Workflow.Models.Template
                 // afterwards is not seen.
                 if (_activityCollection == null)
                 {
-                    _activityCollection = new DynamicObjectViewCollection<Models.Template.ActivityConfig>((DynamicObjectCollection)ActivityConfigCollectionPropterty.GetValue(base.DataEntity));
+                    _activityCollection = new DynamicObjectViewCollection<Models.ActivityConfig>((DynamicObjectCollection)ActivityConfigCollectionPropterty.GetValue(base.DataEntity));
                 }
                 return _activityCollection;
             }

@@ -46,6 +46,12 @@ namespace Kingdee.BOS.Workflow.Models.WFTest
         [NonSerialized]
         private DynamicProperty _procInstancesProperty; // 流程实例集合
 
+        public TestCaseInstanceType()
+            : base(DEFAULTENTITYNAME, null, null, DataEntityTypeFlag.Class, new DataEntityTypeAttribute { Alias = _tableName })
+        {
+            CreateProperties();
+        }
+
         /// <summary>
         /// Registration names here must stay identical to the strings used in OnDeserialization. A
         /// rename in one place and not the other leaves that handle null after a round trip.
@@ -238,6 +244,12 @@ namespace Kingdee.BOS.Workflow.Models.WFTest
         private TestActivityInstanceType _activityInstanceType; // 活动实例集合
         [NonSerialized]
         private DynamicProperty _activityInstancesProperty;  // 活动实例集合
+
+        public TestProcInstanceType()
+            : base(DEFAULTENTITYNAME, null, null, DataEntityTypeFlag.Class, new DataEntityTypeAttribute { Alias = _tableName })
+        {
+            CreateProperties();
+        }
 
         private void CreateProperties()
         {

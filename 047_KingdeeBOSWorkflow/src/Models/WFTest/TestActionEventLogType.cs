@@ -1,5 +1,4 @@
 using Kingdee.BOS.Workflow.Kernel;
-using Kingdee.BOS.Workflow.Resources;
 using System;
 using System.Xml.Serialization;
 using Kingdee.BOS;
@@ -65,6 +64,12 @@ namespace Kingdee.BOS.Workflow.Models.WFTest
 			{
 				return _executeLogProperty;
 			}
+		}
+
+		public TestActionEventLogType()
+			: base(DEFAULTENTITYNAME, null, null, DataEntityTypeFlag.Class, new DataEntityTypeAttribute { Alias = _TableName })
+		{
+			CreateProperties();
 		}
 
 		private void CreateProperties()

@@ -54,6 +54,12 @@ namespace Kingdee.BOS.Workflow.Models.WFTest
         TestActionEventLogType _actionEventLogType;
         [NonSerialized]
         DynamicProperty _actionEventLogsProperty;
+        public TestActivityInstanceType()
+            : base(DEFAULTENTITYNAME, null, null, DataEntityTypeFlag.Class, new DataEntityTypeAttribute { Alias = _tableName })
+        {
+            CreateProperties();
+        }
+
         /// <summary>
         /// Registers the columns; the property names here must match the keys used in
         /// OnDeserialization.

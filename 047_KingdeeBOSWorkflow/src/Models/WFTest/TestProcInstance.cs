@@ -1,5 +1,4 @@
 using Kingdee.BOS.Workflow.Kernel;
-using Kingdee.BOS.Workflow.Resources;
 using System;
 using System.Xml.Serialization;
 using Kingdee.BOS;

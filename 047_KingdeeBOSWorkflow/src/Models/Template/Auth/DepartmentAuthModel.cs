@@ -1,10 +1,8 @@
 using System.Data;
 using Kingdee.BOS.Orm;
-using Kingdee.BOS.Orm.ComplexObject;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Orm.Metadata.ConfigurationEnities;
 using System;
 namespace Kingdee.BOS.Workflow.Models.Template.Auth
 {

@@ -1,9 +1,7 @@
 using Kingdee.BOS.Orm;
-using Kingdee.BOS.Orm.ComplexObject;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Orm.Metadata.ConfigurationEnities;
 
 
 namespace Kingdee.BOS.Workflow.Models.Template.Auth

@@ -5,7 +5,6 @@ using Kingdee.BOS.Core;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Orm.Metadata.EntityElement;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Util;
 

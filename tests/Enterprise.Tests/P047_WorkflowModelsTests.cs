@@ -1,0 +1,84 @@
+using System.Linq;
+using Kingdee.BOS;
+using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.Workflow;
+using Kingdee.BOS.Workflow.Authoring;
+using Kingdee.BOS.Workflow.Elements;
+using Kingdee.BOS.Workflow.Hosting;
+using Kingdee.BOS.Workflow.Kernel;
+using Kingdee.BOS.Workflow.Models.WFTest;
+using Xunit;
+
+namespace Enterprise.Tests
+{
+    public class P047_WorkflowModelsTests
+    {
+        public P047_WorkflowModelsTests()
+        {
+            // The designer's start: the serialization binder learns the workflow element types.
+            if (!WorkflowLoader.IsInitialized)
+            {
+                WorkflowLoader.Initialize(DesignerConfig.Load());
+            }
+        }
+
+        /// <summary>A start node, one approval node and the line between them, as the designer draws them.</summary>
+        private static Process Define()
+        {
+            Process process = new Process();
+            Activity start = new StartActivity { ActivityId = 1, DisplayName = new LocaleValue("开始", 2052) };
+            process.Activities.Add(start);
+            process.EndInit();
+            NativeActivity approve = process.InsertActivity("审批", 2052);
+            process.InsertLine(start, approve);
+            return process;
+        }
+
+        private static void AssertSameShape(Process process, string processId)
+        {
+            Assert.Equal(processId, process.ProcessId);
+            Assert.Equal(new[] { 1, 2 }, process.Activities.Select(a => a.ActivityId).OrderBy(i => i).ToArray());
+            Line line = process.Lines.Single();
+            Assert.Equal(1, line.SourceId);
+            Assert.Equal(2, line.TargetId);
+        }
+
+        [Fact]
+        public void AProcessDefinitionIsStoredOnItsRecordAndReadBack()
+        {
+            // The definition record (t_wf_procdef): setting the process writes its XML to DefinitionXml.
+            WorkflowModel model = new WorkflowModel { Id = "PD001" };
+            model.DesignDefinition = Define();
+            Assert.False(string.IsNullOrWhiteSpace((string)WorkflowModel.DefinitionXmlProperty.GetValue(model.DataEntity)));
+
+            // A fresh view over the same record parses the XML again and ties the process to the record.
+            Process read = new WorkflowModel(model.DataEntity).DesignDefinition;
+            AssertSameShape(read, "PD001");
+        }
+
+        [Fact]
+        public void ATestCaseRunKeepsItsDefinitionAndProcessInstances()
+        {
+            // The test-case types register their columns when created (t_WF_TestCase / t_WF_TestProcInst).
+            TestCaseInstanceType caseType = new TestCaseInstanceType();
+            Assert.Equal("FTestCaseId", caseType.PrimaryKey.Alias);
+            TestCaseInstance testCase = new TestCaseInstance(new DynamicObject(caseType))
+            {
+                Id = "TC1",
+                ProcDefId = "PD001",
+                TestTarget = WorkFlowTestTarget.Define,
+                DefinitionXML = new WorkflowSerializer().Serialize(Define()),
+            };
+            AssertSameShape(testCase.Definition, "TC1");
+
+            DynamicObject row = new DynamicObject(caseType.ProcInstanceType);
+            TestProcInstance run = new TestProcInstance(row) { Id = "PI1", ProcDefId = "PD001", Status = MapResult.Completed };
+            testCase.ProcInstances.Add(row);
+
+            TestProcInstance readRun = new TestProcInstance(testCase.ProcInstances.Single());
+            Assert.Equal("PI1", readRun.Id);
+            Assert.Equal(MapResult.Completed, readRun.Status);
+            Assert.NotNull(readRun.ActivityInstances);
+        }
+    }
+}
