@@ -1,6 +1,5 @@
 using System;
 using Kingdee.BOS.KDThread;
-using Kingdee.BOS.Threading;
 using Kingdee.BOS.ServiceFacade.PelvaRa.CloudIDE;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.ServiceFacade.BrariRia;

@@ -9,7 +9,6 @@ using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.SqlExpress.SqlValidate;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Core.Enums;
 using Kingdee.BOS;

@@ -1,6 +1,6 @@
 using Kingdee.BOS.ServiceFacade.PelvaRaFx;
 using System.Collections.Generic;
-using Kingdee.BOS.Core.MetaData;
+using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Msg;
 using Kingdee.BOS.ServiceFacade;
 using Kingdee.BOS.Log;

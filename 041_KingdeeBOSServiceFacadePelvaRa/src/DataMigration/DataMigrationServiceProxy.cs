@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Kingdee.BOS.Core.ExcelTemplate;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Orm.EntityManager;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Core;

@@ -8,10 +8,7 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.ServiceFacade.BrariRia;
-using Kingdee.BOS.ServiceFacade.Common;
-using Kingdee.BOS.ServiceFacade.PelvaRa.KDService;
 using Kingdee.BOS.ServiceFacade.PelvaRaFx;
-using Kingdee.BOS.ServiceFacade.PelvaRa.New;
 
 namespace Kingdee.BOS.ServiceFacade.PelvaRa.Metadata
 {

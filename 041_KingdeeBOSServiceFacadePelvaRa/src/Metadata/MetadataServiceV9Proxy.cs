@@ -12,17 +12,13 @@ using Kingdee.BOS.Core.CommonFilter;
 using Kingdee.BOS.Core.Deploy;
 using Kingdee.BOS.Core.Designer;
 using Kingdee.BOS.Core.DynamicForm;
-using Kingdee.BOS.Core.FullTextSearch;
-using Kingdee.BOS.Core.MSC;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.BarElement;
 using Kingdee.BOS.Core.Metadata.ConvertElement;
 using Kingdee.BOS.Core.Metadata.ElementMetadata;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
-using Kingdee.BOS.Core.Metadata.PluginElement;
 using Kingdee.BOS.Core.Metadata.SystemElement;
-using Kingdee.BOS.Core.Metadata.TransferElement;
 using Kingdee.BOS.Core.Objects.Metadata;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Orm;
@@ -1232,7 +1228,7 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa.Metadata
             // Extended metadata takes its base from DependencyObjectId, with BaseObjectId passed
             // as the layout view id and model type 0. Other metadata loads BaseObjectId under its
             // own model type with no layout view.
-            if (metaData.DevType == Enu_DevType.Extend)
+            if (metaData.DevType == Enu_DevType.Enu_DevType_Extend)
             {
                 if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(metaData.DependencyObjectId))
                 {

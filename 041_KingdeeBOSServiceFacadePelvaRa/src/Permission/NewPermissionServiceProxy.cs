@@ -132,7 +132,7 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa.Permission
                         PermissionObjectID=item.PermissionObjectID,
                         pkId = item.pkId,
                         SubSystemId = item.SubSystemId, 
-                        TopClassId = item.SubSystemId,
+                        TopClassId = item.TopClassId,
                         UserId = item.UserId
                     });
                 }

@@ -1,5 +1,4 @@
 using Kingdee.BOS.Authentication;
-using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core.Permission;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.ServiceFacade.PelvaRaFx;

@@ -1,7 +1,5 @@
-using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.NotePrint;
-using Kingdee.BOS.Core.Print;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.ServiceFacade.PelvaRaFx;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using Kingdee.BOS.Core.CommonFilter;
-using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.NotePrint;

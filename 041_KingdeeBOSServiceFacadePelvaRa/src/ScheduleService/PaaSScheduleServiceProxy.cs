@@ -1,4 +1,3 @@
-using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core.Permission;
 using Kingdee.BOS.Core.Schedules;
 using Kingdee.BOS.ServiceFacade.PelvaRaFx;

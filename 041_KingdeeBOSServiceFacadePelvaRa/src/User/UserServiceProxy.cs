@@ -5,7 +5,6 @@ using Kingdee.BOS.JSON;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.ServiceFacade;
 using Kingdee.BOS.ServiceFacade.PelvaRa;
-using Kingdee.BOS.ServiceFacade.BrariRia;
 using Kingdee.BOS.Util;
 using System;
 using System.Collections.Generic;

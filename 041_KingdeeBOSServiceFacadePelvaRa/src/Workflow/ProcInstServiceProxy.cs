@@ -1,5 +1,3 @@
-using Kingdee.BOS.BusinessEntity.AppCenter;
-using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.List.PlugIn.Args;
