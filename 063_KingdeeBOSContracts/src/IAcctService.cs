@@ -8,7 +8,7 @@ using System.Data;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Core.Metadata.ConvertElement.ServiceArgs;
 using Kingdee.BOS.Resource;
-using Kingdee.BOS.ServiceHelper;
+using Kingdee.BOS.Rpc;
 
 namespace Kingdee.BOS.Contracts
 {

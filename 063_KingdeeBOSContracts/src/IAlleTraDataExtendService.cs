@@ -1,10 +1,5 @@
 using System.Collections.Generic;
-using Kingdee.BOS.Srv.Contracts.Applied;
-using Kingdee.BOS.BusinessEntity.Entity;
-using Kingdee.BOS.FileServer.Core.Model;
-using Kingdee.BOS.Core.AnalysisStatistics.Cloud;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.BusinessEntity.Data;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.DataCenterInfo;

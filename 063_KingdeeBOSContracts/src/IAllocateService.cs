@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.ServiceModel;
 using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.Rpc;
 
 namespace Kingdee.BOS.Contracts
 {

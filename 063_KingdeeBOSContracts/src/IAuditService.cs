@@ -4,9 +4,9 @@ using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using System.ServiceModel;
+using Kingdee.BOS.Rpc;
 
 namespace Kingdee.BOS.Contracts
 {

@@ -5,7 +5,6 @@ namespace Kingdee.BOS.Contracts
     using Kingdee.BOS.Core.Metadata;
     using Kingdee.BOS.Orm.DataEntity;
     using Kingdee.BOS.Rpc;
-    using Kingdee.BOS.ServiceHelper;
     using System.ServiceModel;
     
     /// <summary>

@@ -1,10 +1,7 @@
-using Kingdee.BOS.BusinessEntity.Print.BackgroundPrint;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.Operation;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Core.Metadata.PrintElement.SimpleFormPrint;
-using Kingdee.BOS.DataFilter;
 using Kingdee.BOS.Orm.DataEntity;
 using System;
 using System.Collections.Generic;

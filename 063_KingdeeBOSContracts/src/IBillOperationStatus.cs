@@ -1,7 +1,6 @@
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.ServiceHelper;
 
 namespace Kingdee.BOS.Contracts
 {

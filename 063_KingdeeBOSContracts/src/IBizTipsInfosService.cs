@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Kingdee.BOS.BizTipsInfo;
 using Kingdee.BOS.Core;
 using System.ServiceModel;
+using Kingdee.BOS.Rpc;
 
 namespace Kingdee.BOS.Contracts
 {

@@ -10,6 +10,7 @@ using Kingdee.BOS.Core.Metadata.StateTracker;
 using Kingdee.BOS.Core.Metadata.ConvertElement.ServiceArgs;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.Rpc;
 
 namespace Kingdee.BOS.Contracts
 {

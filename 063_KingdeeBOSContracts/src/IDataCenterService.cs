@@ -1,8 +1,6 @@
 using Kingdee.BOS.BusinessEntity;
 using Kingdee.BOS.BusinessEntity.Package;
-using Kingdee.BOS.Core.Cache;
 using Kingdee.BOS.Core.DataCenter;
-using Kingdee.BOS.Core.DomainModel.MultiLang;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.DataCenterInfo;
 using Kingdee.BOS.Orm.DataEntity;
@@ -13,6 +11,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using System.ServiceModel;
+using KDElement = Kingdee.BOS.ProductModel.KDElement;
 
 namespace Kingdee.BOS.Contracts
 {

@@ -1,5 +1,4 @@
 using Kingdee.BOS.PlatformDetection.Contracts;
-using Kingdee.BOS.PlatformDetection.Persistence;
 using System.Collections.Generic;
 
 namespace Kingdee.BOS.Contracts

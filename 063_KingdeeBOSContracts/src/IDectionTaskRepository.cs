@@ -1,6 +1,5 @@
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Orm.DataModel;
 using Kingdee.BOS.PlatformDetection.Contracts;
 using Kingdee.BOS.Util;
 using System.Runtime.CompilerServices;

@@ -2,7 +2,6 @@ using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.PlatformDetection.Contracts;
-using Kingdee.BOS.PlatformDetection.Persistence;
 using Kingdee.BOS.Rpc;
 
 namespace Kingdee.BOS.Contracts

@@ -4,6 +4,7 @@ using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using System.ServiceModel;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
+using Kingdee.BOS.Rpc;
 
 namespace Kingdee.BOS.Contracts
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Kingdee.BOS.DynamicServiceAgent;
 
 namespace Kingdee.BOS.Contracts
 {

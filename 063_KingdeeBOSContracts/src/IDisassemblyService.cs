@@ -4,6 +4,7 @@ using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.Rpc;
 
 namespace Kingdee.BOS.Contracts
 {

@@ -1,11 +1,10 @@
 using System.ServiceModel;
-using Kingdee.BOS.ServiceFacade.KDServiceFx.SOA;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.BusinessEntity;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Core.DataEntity;
+using Kingdee.BOS.Orm;
 
 namespace Kingdee.BOS.Contracts
 {

@@ -6,6 +6,8 @@ using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.DynamicForm.Operation;
 using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.Rpc;
+using Kingdee.BOS.Orm;
 
 namespace Kingdee.BOS.Contracts
 {

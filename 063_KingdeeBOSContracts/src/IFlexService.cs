@@ -1,4 +1,3 @@
-using Kingdee.BOS.ServiceFacade.KDServiceFx.SOA;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.BusinessEntity;
 using Kingdee.BOS.Rpc;

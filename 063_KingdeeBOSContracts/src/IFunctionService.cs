@@ -1,4 +1,3 @@
-using Kingdee.BOS.ServiceFacade.KDServiceFx.SOA;
 using Kingdee.BOS.Core.Metadata.Expression.FuncDefine;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.Metadata;

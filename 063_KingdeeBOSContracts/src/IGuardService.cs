@@ -1,5 +1,4 @@
 using Kingdee.BOS.Authentication.DC;
-using Kingdee.BOS.ServiceFacade.KDServiceFx.SOA;
 
 namespace Kingdee.BOS.Contracts
 {

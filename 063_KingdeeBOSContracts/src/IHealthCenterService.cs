@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.ServiceModel;
-using Kingdee.BOS.ServiceFacade.KDServiceFx.SOA;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Rpc;
 using Kingdee.BOS.BusinessEntity;

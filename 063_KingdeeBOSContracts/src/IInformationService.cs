@@ -1,5 +1,4 @@
 using Kingdee.BOS.BusinessEntity.InformationCenter;
-using Kingdee.BOS.ServiceFacade.KDServiceFx.SOA;
 using System.Collections.Generic;
 
 namespace Kingdee.BOS.Contracts

@@ -1,14 +1,9 @@
 using System.Collections.Generic;
 using System.Data;
 using System.Web;
-using Kingdee.BOS.BusinessEntity.Data.Entity;
 using Kingdee.BOS.BusinessEntity.Integration;
-using Kingdee.BOS.Cloud.BD.BusinessEntity.Data.Entity;
 using Kingdee.BOS.Core.DynamicForm;
-using Kingdee.BOS.Core.DynamicFormSchema;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Core.Schedule;
-using Kingdee.BOS.DynamicServiceAgent;
 using Kingdee.BOS.Orm.DataEntity;
 
 namespace Kingdee.BOS.Contracts

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.ServiceModel;
 using Kingdee.BOS.Core.Bill;
-using Kingdee.BOS.Core.FilterGrid;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ServiceModel;
 using Kingdee.BOS.SyveDor.Entity;
 using Kingdee.BOS.SyveDor.Model;
-using Kingdee.BOS.SyveDor.Report;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.MeldaRo.Enums;
 using Kingdee.BOS.Core;

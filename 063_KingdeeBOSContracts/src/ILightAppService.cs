@@ -104,6 +104,6 @@ namespace Kingdee.BOS.Contracts
         /// Decides from the start-app parameters alone whether the user must log in again. It takes
         /// no Context, so it can run before any session exists.
         /// </summary>
-        bool IsNeedLoginAgain(StartAppParameterProtocol sapp);
+        bool IsNeedLoginAgain(StartAppParameterProtocolV2 sapp);
     }
 }

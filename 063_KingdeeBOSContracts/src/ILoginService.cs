@@ -4,6 +4,7 @@ using Kingdee.BOS.BusinessEntity;
 using Kingdee.BOS.BusinessEntity.UserManager;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Performance.Common;
+using Kingdee.BOS.Rpc;
 
 namespace Kingdee.BOS.Contracts
 {

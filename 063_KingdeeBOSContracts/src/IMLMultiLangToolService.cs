@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.ServiceModel;
 using Kingdee.BOS.Core.CommonFilter;
-using Kingdee.BOS.Core.DataEntity;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Orm.DataEntity;
 

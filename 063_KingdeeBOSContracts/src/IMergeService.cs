@@ -2,10 +2,8 @@ using System.Collections.Generic;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Core.Orm;
 using System.ServiceModel;
 using Kingdee.BOS.Rpc;
-using Kingdee.BOS.Core.DataEntity;
 using Kingdee.BOS.Orm;
 
 namespace Kingdee.BOS.Contracts

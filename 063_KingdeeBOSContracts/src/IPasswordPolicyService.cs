@@ -5,6 +5,7 @@ using Kingdee.BOS.Authentication;
 using Kingdee.BOS.BusinessEntity;
 using Kingdee.BOS.BusinessEntity.UserManager;
 using Kingdee.BOS;
+using Kingdee.BOS.Rpc;
 
 namespace Kingdee.BOS.Contracts
 {

@@ -2,7 +2,6 @@ using System.ServiceModel;
 
 using Kingdee.BOS.BusinessEntity;
 using Kingdee.BOS.Log;
-using Kingdee.BOS.Log.EntityElement;
 using Kingdee.BOS.Performance;
 using Kingdee.BOS.Rpc;
 

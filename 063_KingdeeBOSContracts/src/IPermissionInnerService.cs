@@ -1,11 +1,9 @@
 using Kingdee.BOS.Authentication;
-using Kingdee.BOS.BusinessEntity.BusinessImportAndExport;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.BusinessChart;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Permission;
 using Kingdee.BOS.Core.SensitiveField;
-using Kingdee.BOS.Core.StaticConstant;
 using Kingdee.BOS.Orm.DataEntity;
 using System.Collections.Generic;
 

@@ -1,11 +1,9 @@
 using Kingdee.BOS.Authentication;
-using Kingdee.BOS.BusinessEntity.BusinessImportAndExport;
 using Kingdee.BOS.Core.BusinessChart;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Objects.Permission.Objects;
 using Kingdee.BOS.Core.Permission;
 using Kingdee.BOS.Core.Permission.Objects;
-using Kingdee.BOS.Core.StaticConstant;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Rpc;

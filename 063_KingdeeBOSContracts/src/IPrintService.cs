@@ -1,19 +1,18 @@
 using Kingdee.BOS.Authentication;
 using Kingdee.BOS.BusinessEntity;
-using Kingdee.BOS.BusinessEntity.Service;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.Attachment;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Core.NotePrint;
 using Kingdee.BOS.Core.SqlBuilder;
-using Kingdee.BOS.Core.StaticConstant;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using System.Collections.Generic;
 using System.ServiceModel;
+using Kingdee.BOS.Core.Report;
 
 namespace Kingdee.BOS.Contracts
 {

@@ -2,7 +2,6 @@ using Kingdee.BOS.BusinessEntity;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Core.SqlBuilder;
-using Kingdee.BOS.Core.Workflow.Models.CollectiveSignature;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm.DataEntity;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using Kingdee.BOS.Metadata.ScriptInfo;
 using Kingdee.BOS.Rpc;
 using System.Collections.Generic;
 using System.Data;

@@ -1,6 +1,7 @@
 using Kingdee.BOS.BusinessEntity.UserManager;
 using System.Collections.Generic;
 using System.ServiceModel;
+using Kingdee.BOS.Rpc;
 
 namespace Kingdee.BOS.Contracts
 {

@@ -1,5 +1,4 @@
 using System.ServiceModel;
-using Kingdee.BOS.SyveDor.API;
 using Kingdee.BOS.Rpc;
 
 namespace Kingdee.BOS.Contracts

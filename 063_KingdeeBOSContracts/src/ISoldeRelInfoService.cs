@@ -7,10 +7,7 @@ using Kingdee.BOS.SyveDor.BusinessClass;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Core.DynamicForm;
-using Kingdee.BOS.SyveDor.Enums;
-using Kingdee.BOS.SyveDor.Scheme;
 using Kingdee.BOS.SyveDor.Model;
-using Kingdee.BOS.DataEntity.Metadata.RPT;
 using Kingdee.BOS.Rpc;
 using System.Data.SqlClient;
 

@@ -3,14 +3,11 @@ using System.Collections.Generic;
 using System.ServiceModel;
 using Kingdee.BOS.SyveDor.Entity;
 using Kingdee.BOS.JSON;
-using Kingdee.BOS.SyveDor.Scheme;
 using Kingdee.BOS.SyveDor.Model;
 using Kingdee.BOS.Core.DynamicForm;
-using Kingdee.BOS.Core.Contract;
 using Kingdee.BOS.Orm.DataEntity;
 using System.Security.Cryptography.X509Certificates;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.DataEntity.Metadata.RPT;
 using Kingdee.BOS.Rpc;
 
 

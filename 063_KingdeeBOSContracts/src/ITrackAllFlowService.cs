@@ -4,6 +4,7 @@ using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Orm.DataEntity;
 using System.Collections.Generic;
 using System.ServiceModel;
+using Kingdee.BOS.Rpc;
 
 namespace Kingdee.BOS.Contracts
 {

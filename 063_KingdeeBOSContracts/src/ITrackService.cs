@@ -7,6 +7,7 @@ using Kingdee.BOS.Util;
 using Kingdee.BOS;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.Metadata.FormElement;
+using Kingdee.BOS.Rpc;
 
 namespace Kingdee.BOS.Contracts
 {

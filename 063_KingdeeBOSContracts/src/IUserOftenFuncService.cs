@@ -1,5 +1,4 @@
 using Kingdee.BOS.Contracts;
-using Kingdee.BOS.Core.Cache;
 using Kingdee.BOS.Core.Enums;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.SystemElement;

@@ -7,6 +7,7 @@ using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Core.Objects;
 using Kingdee.BOS.Core.Objects.BillUserParameter;
 using Kingdee.BOS.Orm;
+using Kingdee.BOS.Rpc;
 
 namespace Kingdee.BOS.Contracts
 {

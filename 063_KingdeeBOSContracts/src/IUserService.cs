@@ -8,17 +8,15 @@ using Kingdee.BOS.Core.Objects;
 using Kingdee.BOS.Core.Objects.UserManager;
 using Kingdee.BOS.Core.Permission;
 using Kingdee.BOS.Core.Warn.Message;
-using Kingdee.BOS.ECLic;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Msg;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Performance.ServiceHandler.ServicePerf;
 using Kingdee.BOS.ProductModel;
-using Kingdee.BOS.Search;
-using Kingdee.BOS.Task;
 using System;
 using System.Collections.Generic;
 using System.ServiceModel;
+using User = Kingdee.BOS.BusinessEntity.User;
+using UserManager = Kingdee.BOS.BusinessEntity.UserManager;
 
 namespace Kingdee.BOS.Contracts
 {

@@ -3,6 +3,7 @@ using Kingdee.BOS.BusinessEntity.VelvaLia;
 using System;
 using System.Collections.Generic;
 using System.ServiceModel;
+using Kingdee.BOS.Rpc;
 
 namespace Kingdee.BOS.Contracts
 {

@@ -6,6 +6,7 @@ using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Core.Objects;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Orm;
+using Kingdee.BOS.Rpc;
 
 namespace Kingdee.BOS.Contracts
 {
@@ -111,7 +112,7 @@ namespace Kingdee.BOS.Contracts
         /// <returns>动态属性对象集合</returns>
         [OperationContract]
         [FaultContract(typeof(ServiceFault))]
-        DynamicObject[] Load(Context ctx, string formid, List<SelectorItemInfo> selector, OQLFilter ofilter);
+        DynamicObject[] Load(Context ctx, string formid, List<SelectorItemInfo> selector = null, OQLFilter ofilter = null);
 
         /// <summary>
         /// 加载多个

@@ -3,10 +3,7 @@ using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Core.Objects;
 using Kingdee.BOS.Core.Objects.UserManager;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Orm.Metadata.BusinessEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Orm.Metadata.EntityAdapter;
-using Kingdee.BOS.Performance.ServiceHandler.ServicePerf;
 using System.ServiceModel;
 
 namespace Kingdee.BOS.Contracts

@@ -11,7 +11,6 @@ using Kingdee.BOS.BusinessEntity.Warn;
 using Kingdee.BOS.BusinessEntity.UserManager;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Task;
 
 namespace Kingdee.BOS.Contracts
 {

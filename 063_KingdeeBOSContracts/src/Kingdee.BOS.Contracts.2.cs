@@ -375,7 +375,7 @@ namespace Kingdee.BOS.Contracts
 
     /// <summary>
     /// WCF contract for task execution and locks. Unlike IMetaDataService, its fault contract names
-    /// the type with its full namespace, Kingdee.BOS.ServiceFault.
+    /// the type with its full namespace, Kingdee.BOS.Rpc.ServiceFault.
     /// </summary>
     [global::System.ServiceModel.ServiceContractAttribute]
     [RpcServiceError]
@@ -387,18 +387,18 @@ namespace Kingdee.BOS.Contracts
         /// ids of the same long type.
         /// </summary>
         [global::System.ServiceModel.OperationContractAttribute()]
-        [global::System.ServiceModel.FaultContractAttribute(typeof(Kingdee.BOS.ServiceFault))]
+        [global::System.ServiceModel.FaultContractAttribute(typeof(Kingdee.BOS.Rpc.ServiceFault))]
         long TaskExec(Kingdee.BOS.Context ctx, global::System.Int64 subsysId, global::System.String funcId, global::System.String station, global::System.Int64 lockType, global::System.Int64 year, global::System.Int64 period, global::System.String rowID, global::System.String bizType);
 
         [global::System.ServiceModel.OperationContractAttribute()]
-        [global::System.ServiceModel.FaultContractAttribute(typeof(Kingdee.BOS.ServiceFault))]
+        [global::System.ServiceModel.FaultContractAttribute(typeof(Kingdee.BOS.Rpc.ServiceFault))]
         long AcquireLock(Kingdee.BOS.Context ctx, LockInfo intenseLock);
 
         /// <summary>
         /// taskID is a long, matching the value TaskExec returns.
         /// </summary>
         [global::System.ServiceModel.OperationContractAttribute()]
-        [global::System.ServiceModel.FaultContractAttribute(typeof(Kingdee.BOS.ServiceFault))]
+        [global::System.ServiceModel.FaultContractAttribute(typeof(Kingdee.BOS.Rpc.ServiceFault))]
         global::System.Boolean CommitTask(Kingdee.BOS.Context ctx, global::System.Int64 taskID);
 
         /// <summary>
@@ -406,7 +406,7 @@ namespace Kingdee.BOS.Contracts
         /// in Params.
         /// </summary>
         [global::System.ServiceModel.OperationContractAttribute()]
-        [global::System.ServiceModel.FaultContractAttribute(typeof(Kingdee.BOS.ServiceFault))]
+        [global::System.ServiceModel.FaultContractAttribute(typeof(Kingdee.BOS.Rpc.ServiceFault))]
         List<long> BatchTaskExec(Kingdee.BOS.Context ctx, global::System.Int64 lockType, System.Collections.Generic.List<LockInfo> Params);
 
         /// <summary>
@@ -414,7 +414,7 @@ namespace Kingdee.BOS.Contracts
         /// returns, and returns a single bool for the whole batch.
         /// </summary>
         [global::System.ServiceModel.OperationContractAttribute()]
-        [global::System.ServiceModel.FaultContractAttribute(typeof(Kingdee.BOS.ServiceFault))]
+        [global::System.ServiceModel.FaultContractAttribute(typeof(Kingdee.BOS.Rpc.ServiceFault))]
         bool BatchCommitTask(Kingdee.BOS.Context ctx, List<long> taskIDs);
     }
 

@@ -1100,6 +1100,21 @@ namespace Kingdee.BOS.Contracts
 			return ServiceFactory.GetService<Kingdee.BOS.Contracts.ThirdPartySystem.IThirdSysClearService>(ctx);
 		}
 
+		public static Kingdee.BOS.Contracts.BillCodeRule.IBillNoRepairService GetBillNoRepairService(Context ctx)
+		{
+			return ServiceFactory.GetService<Kingdee.BOS.Contracts.BillCodeRule.IBillNoRepairService>(ctx);
+		}
+
+		public static Kingdee.BOS.Contracts.IscHub.IIscHubService GetIscHubService(Context ctx)
+		{
+			return ServiceFactory.GetService<Kingdee.BOS.Contracts.IscHub.IIscHubService>(ctx);
+		}
+
+		public static Kingdee.BOS.Contracts.Configuration.IWebAPIConfigurationService GetAWebAPIConfigurationService(Context ctx)
+		{
+			return ServiceFactory.GetService<Kingdee.BOS.Contracts.Configuration.IWebAPIConfigurationService>(ctx);
+		}
+
 		public static Kingdee.BOS.Contracts.Configuration.IDbConfigurationService GetDbConfigurationService(Context ctx)
 		{
 			return ServiceFactory.GetService<Kingdee.BOS.Contracts.Configuration.IDbConfigurationService>(ctx);

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Runtime.Serialization;
-using Kingdee.BOS.MeldaRo.Enums.GARTEDOREnums;
+using Kingdee.BOS.MeldaRo.Enums;
 using Kingdee.BOS.SyveDor.Model;
 using Kingdee.BOS.Orm.DataEntity;
 

@@ -18,12 +18,10 @@ using System.Xml.Linq;
 using System.IO;
 using System.Xml;
 using Kingdee.BOS.SyveDor.Model;
-using Kingdee.BOS.Contracts;
 using Kingdee.BOS.SyveDor.Util;
 using Kingdee.BOS.SyveDor.BusinessClass;
 using static Kingdee.BOS.MeldaRo.Enums.GARTEDOREnums;
 using System.Linq;
-using Kingdee.BOS.App.Core.Utils;
 using Kingdee.BOS.Core.Metadata.ControlElement;
 
 namespace Kingdee.BOS.SyveDor.Entity
@@ -1189,7 +1187,7 @@ namespace Kingdee.BOS.SyveDor.Entity
                             // Numeric cell text is rounded to 2 decimal places for display only.
                             // For example, "12.345" becomes 12.35 with the default rounding used
                             // by MathUtil.Round.
-                            dataInt = BOS.Util.MathUtil.Round(dataInt, 2);
+                            dataInt = BOS.MathUtil.Round(dataInt, 2);
                             dataString = dataInt.ToString();
                         }
                         rowArray.Add(dataString);
@@ -1758,9 +1756,9 @@ namespace Kingdee.BOS.SyveDor.Entity
             rptProp.OrgId = this.FOrgId;
             // Consolidation and budget subclasses add their own scope fields. This base method
             // checks for them by type.
-            if (this is GARTEDOREntity.CREDalvaVia)
+            if (this is CREDalvaVia)
             {
-                var crReport = this as GARTEDOREntity.CREDalvaVia;
+                var crReport = this as CREDalvaVia;
                 rptProp.CRScopeId = crReport.FScopeId;
                 rptProp.CRSocpeTypeId = crReport.FScopeTypeId;
             }
@@ -1777,9 +1775,9 @@ namespace Kingdee.BOS.SyveDor.Entity
             rptProp.Year = this.FYear;
             rptProp.AcctParameter = this.GetEDalvaViaFormulaDefaultParams();
             rptProp.BudgetOrgId = this.BudgetOrgId;
-            if (this is GARTEDOREntity.BudgetReport.BMEDalvaVia)
+            if (this is BMEDalvaVia)
             {
-                var bmReport = this as GARTEDOREntity.BudgetReport.BMEDalvaVia;
+                var bmReport = this as BMEDalvaVia;
                 rptProp.SchemeId = bmReport.FSchemeId;
                 rptProp.OrgType = bmReport.OrgType;
                 rptProp.CycleType = bmReport.CycleType;
@@ -1891,7 +1889,7 @@ namespace Kingdee.BOS.SyveDor.Entity
                             decimal dData = 0;
                             if (Decimal.TryParse(data, out dData))
                             {
-                                item.FAmount = BOS.Util.MathUtil.Round(dData, 10);
+                                item.FAmount = BOS.MathUtil.Round(dData, 10);
                             }
                             else
                             {
@@ -1959,7 +1957,7 @@ namespace Kingdee.BOS.SyveDor.Entity
                         decimal dData = 0;
                         if (Decimal.TryParse(data, out dData))
                         {
-                            dData = BOS.Util.MathUtil.Round(dData, 10);
+                            dData = BOS.MathUtil.Round(dData, 10);
                         }
                         else
                         {

@@ -4,8 +4,9 @@ using System.Linq;
 using System.Text;
 using System.Runtime.Serialization;
 using Kingdee.BOS.SyveDor.Model;
+using Kingdee.BOS.SyveDor.BusinessClass;
 using Kingdee.BOS.MeldaRo.Util;
-using Kingdee.BOS.MeldaRo.Enums.GARTEDOREnums;
+using Kingdee.BOS.MeldaRo.Enums;
 using Kingdee.BOS.Orm.DataEntity;
 
 namespace Kingdee.BOS.SyveDor.Entity
@@ -633,14 +634,13 @@ namespace Kingdee.BOS.SyveDor.Entity
             this.mFName = info.GetString("mFName");
             this.mFRptContent = info.GetValue("mFRptContent", typeof(byte[])) as byte[];
             this.mFSheetType = (GARTEDOREnums.enuSheetType)info.GetInt32("mFSheetType");
-            // mFBookID and mFCurrencyID are written as long but read with GetInt32. This works
-            // only while the stored value fits in an int; a larger value causes an overflow
-            // exception.
-            this.mFBookID = info.GetInt32("mFBookID");
-            this.mFCurrencyID = info.GetInt32("mFCurrencyID");
+            this.mFBookID = info.GetInt64("mFBookID");
+            this.mFCurrencyID = info.GetInt64("mFCurrencyID");
             this.mFSampleID = new Guid(info.GetString("mFSampleID"));
             this.mFSampleSheetID = new Guid(info.GetString("mFSampleSheetID"));
-            this.mFCurrUnit = info.GetInt32("mFCurrUnit");
+            this.mFItemClassID = info.GetInt32("mFItemClassID");
+            this.mFItemID = info.GetInt32("mFItemID");
+            this.mFCurrUnit = info.GetInt64("mFCurrUnit");
             this.mSheetRecalulateResult = info.GetValue("mSheetRecalulateResult", typeof(EKDSheetRecalulateResult)) as EKDSheetRecalulateResult;
             this.mIsVisible = info.GetBoolean("mIsVisible");
             this.mIsLocked = info.GetBoolean("mIsLocked");
@@ -671,8 +671,6 @@ namespace Kingdee.BOS.SyveDor.Entity
             info.AddValue("mFIndex", this.mFIndex);
             info.AddValue("mFSampleID", this.mFSampleID.ToString());
             info.AddValue("mFSampleSheetID", this.mFSampleSheetID.ToString());
-            // mFItemClassID and mFItemID are written here but not read back by the serialization
-            // constructor.
             info.AddValue("mFItemClassID", this.mFItemClassID);
             info.AddValue("mFItemID", this.mFItemID);
             info.AddValue("mFCurrUnit", this.mFCurrUnit);

@@ -77,7 +77,7 @@ namespace Kingdee.BOS.SyveDor.Expr {
                     result = new Variant(0);
                 }
             } catch (SyntaxErrorException e) {
-                result = new Variant(e, ArgTypes.ERROR);
+                result = new Variant(e, Variant.VT_ERROR);
             }
 
             return result;
@@ -86,7 +86,7 @@ namespace Kingdee.BOS.SyveDor.Expr {
         /* date, time */
 
         public Variant NOW() {
-            return new Variant(DateTime.Now, ArgTypes.DATE);
+            return new Variant(DateTime.Now, Variant.VT_DATE);
         }
 
         private static Variant TimeGet(Variant time, int index) {
@@ -179,12 +179,12 @@ namespace Kingdee.BOS.SyveDor.Expr {
         }
 
         private Variant DecimalValue(double value) {
-            return new Variant(new Decimal(value), ArgTypes.NUMBER);
+            return new Variant(new Decimal(value), Variant.VT_BIGDECIMAL);
         }
 
         private Variant DecimalValue(Variant value) {
             try {
-                return new Variant(value.ToDecimal(), ArgTypes.NUMBER);
+                return new Variant(value.ToDecimal(), Variant.VT_BIGDECIMAL);
             } catch (SyntaxErrorException) {
                 return DecimalValue(0);
             }
@@ -277,7 +277,7 @@ namespace Kingdee.BOS.SyveDor.Expr {
                 newValue = new Decimal(dvalue);
             }
 
-            return new Variant(newValue, ArgTypes.NUMBER);
+            return new Variant(newValue, Variant.VT_BIGDECIMAL);
         }
 
         public Variant SQRT(Variant value) {
@@ -417,15 +417,15 @@ namespace Kingdee.BOS.SyveDor.Expr {
         }
 
         public Variant LOWER(Variant value) {
-            return new Variant(value.ToString().ToLowerInvariant(), ArgTypes.STRING);
+            return new Variant(value.ToString().ToLowerInvariant(), Variant.VT_STRING);
         }
 
         public Variant UPPER(Variant value) {
-            return new Variant(value.ToString().ToUpperInvariant(), ArgTypes.STRING);
+            return new Variant(value.ToString().ToUpperInvariant(), Variant.VT_STRING);
         }
 
         public Variant TRIM(Variant value) {
-            return new Variant(value.ToString().Trim(), ArgTypes.STRING);
+            return new Variant(value.ToString().Trim(), Variant.VT_STRING);
         }
 
         private static Variant StringOP(Variant varStr, Variant varCount, string strOP) {
@@ -440,7 +440,7 @@ namespace Kingdee.BOS.SyveDor.Expr {
 
             if (strOP == "left") {
                 count = Math.Min(count, str.Length);
-                varResult.SetObject(str.Substring(0, count), ArgTypes.STRING);
+                varResult.SetObject(str.Substring(0, count), Variant.VT_STRING);
             } else if (strOP == "right") {
                 count = Math.Min(count, str.Length);
                 int start = 0;
@@ -450,7 +450,7 @@ namespace Kingdee.BOS.SyveDor.Expr {
                 } else {
                     count = str.Length;
                 }
-                varResult.SetObject(str.Substring(start, count), ArgTypes.STRING);
+                varResult.SetObject(str.Substring(start, count), Variant.VT_STRING);
             } else {
                 int nResultLen = str.Length * count;
                 // REPT results longer than Int16.MaxValue characters raise an error before any
@@ -463,7 +463,7 @@ namespace Kingdee.BOS.SyveDor.Expr {
                 for (int i = 0; i < count; i++) {
                     sb.Append(str);
                 }
-                varResult.SetObject(sb.ToString(), ArgTypes.STRING);
+                varResult.SetObject(sb.ToString(), Variant.VT_STRING);
             }
 
             return varResult;
@@ -502,7 +502,7 @@ namespace Kingdee.BOS.SyveDor.Expr {
                 }
             }
 
-            return new Variant(sb.ToString(), ArgTypes.STRING);
+            return new Variant(sb.ToString(), Variant.VT_STRING);
         }
 
         public Variant TEXT(Variant value, Variant format) {
@@ -510,7 +510,7 @@ namespace Kingdee.BOS.SyveDor.Expr {
             if (str == "") {
                 return Variant.GetNewEmptyVariant();
             } else {
-                return new Variant("", ArgTypes.STRING);
+                return new Variant("", Variant.VT_STRING);
             }
         }
 
@@ -565,7 +565,7 @@ namespace Kingdee.BOS.SyveDor.Expr {
             // The value is cast to int before formatting, so negatives give two's-complement hex,
             // e.g. -1 gives FFFFFFFF.
             string result = string.Format("{0:X}", (int)dv);
-            return new Variant(result, ArgTypes.STRING);
+            return new Variant(result, Variant.VT_STRING);
         }
 
         public Variant DEC2HEX(Variant value, Variant len) {
@@ -591,7 +591,7 @@ namespace Kingdee.BOS.SyveDor.Expr {
                 sb.Insert(0, '0');
             }
 
-            return new Variant(sb.ToString(), ArgTypes.STRING);
+            return new Variant(sb.ToString(), Variant.VT_STRING);
         }
 
         private void Stat(Object[] objs, Variant[] stats, bool excludeHidden, bool onlyNumber) {
@@ -937,7 +937,7 @@ namespace Kingdee.BOS.SyveDor.Expr {
                 case 8:
                     result = Var(vars, hidden);
                     double dvalue = result.DoubleValue();
-                    result.SetObject(new Decimal(Math.Sqrt(dvalue)), ArgTypes.NUMBER);
+                    result.SetObject(new Decimal(Math.Sqrt(dvalue)), Variant.VT_BIGDECIMAL);
                     break;
                 case 9: result = Sum(vars, hidden); break;
                 // Codes 10 and 11 both fall through to the variance.

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Text;
 using Kingdee.BOS.Resource;
-using Kingdee.BOS.SyveDor.Model.Dependents;
+using static Kingdee.BOS.SyveDor.Model.Dependents;
 using Kingdee.BOS.SyveDor.Util;
 
 namespace Kingdee.BOS.SyveDor.Expr

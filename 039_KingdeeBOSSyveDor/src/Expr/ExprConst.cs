@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using Kingdee.BOS;
 using Kingdee.BOS.SyveDor.Model;
-using Kingdee.BOS.SyveDor.Model.Dependents;
+using static Kingdee.BOS.SyveDor.Model.Dependents;
 using Kingdee.BOS.SyveDor.Util;
 
 namespace Kingdee.BOS.SyveDor.Expr

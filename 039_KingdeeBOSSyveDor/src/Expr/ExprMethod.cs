@@ -2,7 +2,7 @@ using System;
 using System.Reflection;
 using Kingdee.BOS.SyveDor.OuterFunc;
 using Kingdee.BOS.SyveDor.Util;
-using Kingdee.BOS.SyveDor.Model.Dependents;
+using static Kingdee.BOS.SyveDor.Model.Dependents;
 
 namespace Kingdee.BOS.SyveDor.Expr
 {

@@ -1,5 +1,5 @@
 using System;
-using Kingdee.BOS.SyveDor.Model.Dependents;
+using static Kingdee.BOS.SyveDor.Model.Dependents;
 using Kingdee.BOS.SyveDor.Util;
 
 namespace Kingdee.BOS.SyveDor.Expr

@@ -1,6 +1,6 @@
 using System;
 using Kingdee.BOS.SyveDor.Util;
-using Kingdee.BOS.SyveDor.Model.Dependents;
+using static Kingdee.BOS.SyveDor.Model.Dependents;
 using Kingdee.BOS.SyveDor.Model;
 namespace Kingdee.BOS.SyveDor.Expr
 {
@@ -26,7 +26,7 @@ namespace Kingdee.BOS.SyveDor.Expr
 		public override string Decode(object exprDomain, object owner)
 		{
 			// Compact mode drops the spaces around the operator in the formula text.
-			if (!Expr.ExprOperator.Compact)
+			if (!Compact)
 			{
 				return " <= ";
 			}
@@ -62,7 +62,7 @@ namespace Kingdee.BOS.SyveDor.Expr
 		}
 		public override string Decode(object exprDomain, object owner)
 		{
-			if (!Expr.ExprOperator.Compact)
+			if (!Compact)
 			{
 				return " <> ";
 			}
@@ -126,7 +126,7 @@ namespace Kingdee.BOS.SyveDor.Expr
 		}
 		public new string Decode(object exprDomain, object owner)
 		{
-			if (!Expr.ExprOperator.Compact)
+			if (!Compact)
 			{
 				return ", ";
 			}
@@ -154,7 +154,7 @@ namespace Kingdee.BOS.SyveDor.Expr
 		}
 		public override string Decode(object exprDomain, object owner)
 		{
-			if (!Expr.ExprOperator.Compact)
+			if (!Compact)
 			{
 				// Together with the right parenthesis, this gives text such as "( a )" when not
 				// compact.
@@ -174,7 +174,7 @@ namespace Kingdee.BOS.SyveDor.Expr
 		}
 		public override string Decode(object exprDomain, object owner)
 		{
-			if (!Expr.ExprOperator.Compact)
+			if (!Compact)
 			{
 				return " )";
 			}

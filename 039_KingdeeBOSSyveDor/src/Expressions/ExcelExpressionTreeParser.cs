@@ -1,5 +1,4 @@
 using Kingdee.BOS.MeldaRo.Util;
-using Kingdee.BOS.MeldaRo.Util.ExtMethod;
 
 using System;
 using System.Collections.Generic;

@@ -5,13 +5,11 @@ using System.Linq;
 using System.IO;
 using Antlr.Runtime;
 using Antlr.Runtime.Tree;
-using ExpressionLexer = global::ExpressionLexer;
-using ExpressionParser = global::ExpressionParser;
+using ExpressionParser = Kingdee.BOS.MeldaRo.ExpressionParser;
 using Kingdee.BOS.MeldaRo.Parser;
 using Kingdee.BOS.MeldaRo.Exceptions;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.SyveDor.Interfaces;
-using Kingdee.BOS.SyveDor.Functions.AggregateFunctions;
 
 namespace Kingdee.BOS.SyveDor.Expressions
 {

@@ -7,6 +7,7 @@ using Kingdee.BOS.SyveDor.Expressions.ValidateParam;
 using Kingdee.BOS.MeldaRo.Parser;
 using Kingdee.BOS.MeldaRo.Util;
 using Kingdee.BOS.MeldaRo.Exceptions;
+using ExpressionParser = Kingdee.BOS.MeldaRo.ExpressionParser;
 namespace Kingdee.BOS.SyveDor.Expressions
 {
     /// <summary>

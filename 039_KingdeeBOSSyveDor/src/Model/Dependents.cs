@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Kingdee.BOS.MeldaRo.Expr;
 using Kingdee.BOS.SyveDor.Expr;
 using Kingdee.BOS.SyveDor.Util;
 

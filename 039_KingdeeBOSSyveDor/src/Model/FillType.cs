@@ -19,6 +19,13 @@ namespace Kingdee.BOS.SyveDor.Model
 		public const int Copy = 256;
 		public const int Formats = 512;
 		public const int Values = 1024;
+		// Flag groups Range.MakeFactor tests: any series, number kinds (as IsNumberType), date kinds (as IsDateType).
+		public const int ANYTHING_ANYDIR = Series;
+		public const int NUMBER = GrowthTrend | LinearTrend;
+		public const int MONEY = LinearTrend;
+		public const int DATE = Days | Weekdays | Months | Years;
+		public const int DATE_ANYTHING = DATE;
+		public const int VALUE = Values;
 		public static readonly FillType SERIES = new FillType(2 + 512);
 		public static readonly FillType GROWTHTREND = new FillType(4 + 512);
 		public static readonly FillType LINEARTREND = new FillType(8 + 512);

@@ -1,4 +1,3 @@
-using Kingdee.BOS.MeldaRo.Display;
 using System;
 using Kingdee.BOS.SyveDor.Util;
 using Kingdee.BOS.MeldaRo.Enums;

@@ -1,7 +1,6 @@
 using FarPoint.Win.Spread.Model;
 
 using Kingdee.BOS.SyveDor.Util;
-using Kingdee.BOS.SyveDor.Sort;
 using Kingdee.BOS.SyveDor.OuterFunc;
 using FarPoint.Win.Spread;
 

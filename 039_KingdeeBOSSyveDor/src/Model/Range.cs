@@ -394,7 +394,7 @@ namespace Kingdee.BOS.SyveDor.Model
             FillFactor(aFactor, from, to, (Variant)aFactor[from], new Variant(step, Variant.LT_LONG), newType);
             if (resultType != null && serial.isWeek())
             {
-                resultType.AddFlag(FillType.WEEKDAYS);
+                resultType.AddFlag(FillType.Weekdays);
             }
         }
         static private void MakeDateFactor(object[] aFactor, int from, int to, FillType ft, FillType resultType)
@@ -434,15 +434,15 @@ namespace Kingdee.BOS.SyveDor.Model
                 initial = new Variant(TrendFactor.DAY_MILLISECOND);
             }
             int theFactorType = TrendFactor.TYPE_DAYDATE;
-            if (ft.TouchFlag(FillType.WEEKDAYS))
+            if (ft.TouchFlag(FillType.Weekdays))
             {
                 theFactorType = TrendFactor.TYPE_WEEKDATE;
             }
-            else if (ft.TouchFlag(FillType.MONTHS))
+            else if (ft.TouchFlag(FillType.Months))
             {
                 theFactorType = TrendFactor.TYPE_MONTHDATE;
             }
-            else if (ft.TouchFlag(FillType.YEARS))
+            else if (ft.TouchFlag(FillType.Years))
             {
                 theFactorType = TrendFactor.TYPE_YEARDATE;
             }

@@ -609,7 +609,7 @@ namespace Kingdee.BOS.SyveDor.Model {
 				using (XmlTextReader reader = new XmlTextReader(ms))
 				{
 					reader.XmlResolver = null;
-					GARTEDORWorkBook book = ParseFml.parseKml(reader);
+					GARTEDORWorkBook book = ParseKml.parseKml(reader);
 					return book;
 				}
 			}

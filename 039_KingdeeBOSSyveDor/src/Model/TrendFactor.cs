@@ -4,6 +4,18 @@ using Kingdee.BOS.SyveDor.Util;
 namespace Kingdee.BOS.SyveDor.Model
 {
 	public class TrendFactor {
+		// Factor kinds: GetNext handles 2, 4, 8 and 16; the rest follow the FillType flag of the same kind.
+		public const int TYPE_GENERAL = 2;
+		public const int TYPE_LINEAR = 4;
+		public const int TYPE_EXPONENTIAL = 8;
+		public const int TYPE_DAYDATE = 16;
+		public const int TYPE_WEEKDATE = 32;
+		public const int TYPE_MONTHDATE = 64;
+		public const int TYPE_YEARDATE = 128;
+		public const int TYPE_CPOY = 256;
+		public const int TYPE_FORMAT = 512;
+		// One day in the unit GetNext adds to a date (DateTime ticks).
+		public const long DAY_MILLISECOND = TimeSpan.TicksPerDay;
 		private int  _type = -1;
 		private Variant _a;
 		private Variant _b;

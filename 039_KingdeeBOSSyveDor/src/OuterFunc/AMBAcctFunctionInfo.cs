@@ -1,6 +1,5 @@
 using FarPoint.CalcEngine;
 using Kingdee.BOS.MeldaRo;
-using Kingdee.BOS.MeldaRo.CommonFields;
 using System;
 
 namespace Kingdee.BOS.SyveDor.OuterFunc

@@ -1,5 +1,4 @@
 using Kingdee.BOS.Core.DynamicForm;
-using Kingdee.BOS.SyveDor.CommonMethod;
 using System;
 
 namespace Kingdee.BOS.SyveDor.OuterFunc

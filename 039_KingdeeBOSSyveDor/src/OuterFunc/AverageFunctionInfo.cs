@@ -1,5 +1,4 @@
 using FarPoint.CalcEngine;
-using Kingdee.BOS.SyveDor.CommonMethod;
 using System;
 
 namespace Kingdee.BOS.SyveDor.OuterFunc

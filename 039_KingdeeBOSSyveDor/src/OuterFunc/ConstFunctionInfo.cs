@@ -1,5 +1,4 @@
 using System;
-using Kingdee.BOS.SyveDor.CommonMethod;
 
 namespace Kingdee.BOS.SyveDor.OuterFunc
 {

@@ -2,21 +2,14 @@ using System;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.SyveDor.Expressions;
 using Kingdee.BOS.SyveDor.Interfaces;
-using Kingdee.BOS.MeldaRo.MetaData;
 using Kingdee.BOS.MeldaRo.Util;
-using Kingdee.BOS.MeldaRo.Interface.Log;
-using Kingdee.BOS.SyveDor.Temp;
-using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
-using Kingdee.BOS.MeldaRo.Interface.ReportEntity;
 using FarPoint.Win.Spread.Model;
 using System.Data.SqlClient;
 using System.Data.Sql;
-using Kingdee.BOS.DataEntity.Metadata.dataEntity.Report;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.SyveDor.StaticTable;
 
 namespace Kingdee.BOS.SyveDor.OuterFunc
 {

@@ -1578,7 +1578,6 @@ namespace Kingdee.BOS.SyveDor.BusinessClass
 namespace Kingdee.BOS.SyveDor.BusinessClass
 {
     using Kingdee.BOS.JSON;
-    using Kingdee.BOS.MeldaRo.BusinessClass;
     using Kingdee.BOS.MeldaRo.Enums;
     using System;
    

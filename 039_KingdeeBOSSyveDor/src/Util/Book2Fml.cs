@@ -804,8 +804,8 @@ namespace Kingdee.BOS.SyveDor.Util
             sw.WriteLine("    </PageSetup>");
 
             // Print settings are written only when the paper size index is at least
-            // DMPAPER_LETTER.
-            bool havePrint = psystem.PaperSizeIndex >= PrintSystem.KDPageSize.DMPAPER_LETTER;
+            // Letter (1).
+            bool havePrint = psystem.PaperSizeIndex >= System.Drawing.Printing.PaperKind.Letter;
             if (!havePrint)
                 return;
 

@@ -6,7 +6,7 @@ using System.Text;
 using System.Xml;
 
 using Kingdee.BOS.SyveDor.Model;
-using Kingdee.BOS.SyveDor.Model.HeaderFooter;
+using static Kingdee.BOS.SyveDor.Model.HeaderFooter;
 using DevExpress.XtraPrinting;
 namespace Kingdee.BOS.SyveDor.Util
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using Kingdee.BOS.SyveDor.Expr;
 using Kingdee.BOS.SyveDor.Model;
-using Kingdee.BOS.SyveDor.Model.Dependents;
+using static Kingdee.BOS.SyveDor.Model.Dependents;
 
 
 

@@ -381,12 +381,10 @@ namespace Kingdee.BOS.SyveDor.Util
                             }
                             break;
                         case "Boolean":
-                            // Boolean.Parse accepts only "True" or "False" in any case, and throws
-                            // on "1" or "0".
-                            cell.SetValue(new Variant(Boolean.Parse(value), 8));
+                            // Book2Kml writes booleans as 1 or 0; "True"/"False" are read too.
+                            cell.SetValue(new Variant(value == "1" || (value != "0" && Boolean.Parse(value)), 8));
                             break;
-                        // Only the type name spelled "DataTime" reaches this branch.
-                        case "DataTime":
+                        case "DateTime":
                             cell.SetValue(new Variant(DateTime.Parse(value), 11));
                             break;
                         default:

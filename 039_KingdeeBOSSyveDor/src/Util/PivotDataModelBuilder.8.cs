@@ -8,6 +8,7 @@ using Kingdee.BOS.SyveDor.Entity;
 using Kingdee.BOS.SyveDor.Expressions;
 namespace Kingdee.BOS.SyveDor.Util 
 {
+    using Expression = Kingdee.BOS.SyveDor.Expressions.Expression; // not the namespace Kingdee.BOS.Expression
     public partial class PivotDataModelBuilder:AbstractDataModelBuilder
     {
         /// <summary>

@@ -8,16 +8,8 @@ using System.Data;
 
 namespace Kingdee.BOS.SyveDor.Util
 {
-    public class PivotDataModelBuilder : AbstractDataModelBuilder
+    public partial class PivotDataModelBuilder : AbstractDataModelBuilder
     {
-        public Dictionary<int, DynamicObject> DicRptSchemeCalendar
-        {
-            get;
-            set;
-        }
-
-        public DateTime BudgetSystemDate { get; set; }
-
         /// <summary>
         /// Builds the label shown for one dimension member by joining its name with its extended
         /// property values using "/". Only row dimensions honour ShowNameSplit; column dimensions

@@ -24,6 +24,14 @@ namespace Kingdee.BOS.SyveDor.Util
         public const short VT_ARRAY = 0x200;
         public const short VT_EMPTY = 0x2000;
         public const short VT_INVALID = 0x4000;
+        // Names the operand handlers (Util.cs) and the fill code (Range.cs) use for the same codes.
+        public const short TYPE_CHARACTER = VT_CHARACTER;
+        public const short TYPE_BOOLEAN = VT_BOOLEAN;
+        public const short TYPE_NUMBER = VT_BIGDECIMAL;
+        public const short TYPE_STRING = VT_STRING;
+        public const short TYPE_DATE = VT_DATE;
+        public const short LT_LONG = VT_LONG;
+        public const short LT_DECIMAL = VT_BIGDECIMAL;
 
         static String[] vtString =  {
                     "VT_NULL",
@@ -1604,11 +1612,11 @@ namespace Kingdee.BOS.SyveDor.Util
                     // the stored value has no fractional part.
                     case VT_FLOAT:
                         double tem = Math.Pow(10, decimals );
-                        result.SetInt((int)(MathUtil.Round(tem * (float)_value, 0, RoundMode.ROUND_NEAR) / tem));
+                        result.SetInt((int)(MathUtil.Round(tem * (float)_value, 0, RoundMode.AwayFromZero) / tem));
                         break;
                     case VT_DOUBLE:
                         tem = Math.Pow(10, decimals );
-                        result.SetLong((long)(MathUtil.Round(tem * (double)_value, 0, RoundMode.ROUND_NEAR) / tem));
+                        result.SetLong((long)(MathUtil.Round(tem * (double)_value, 0, RoundMode.AwayFromZero) / tem));
                         break;
                     case VT_BIGDECIMAL:
                         {

@@ -1,5 +1,5 @@
-using Kingdee.BOS.SyveDor.OuterFunc.CustomFunc;
 using Kingdee.BOS.SyveDor.Script;
+using Kingdee.BOS.SyveDor.OuterFunc.CustomFunc;
 using Kingdee.BOS.SyveDor.Validation.Results;
 using Kingdee.BOS.Resource;
 using System;

@@ -8,6 +8,7 @@ using Kingdee.BOS.Resource;
 
 namespace Kingdee.BOS.SyveDor.Validation
 {
+    using Expression = Kingdee.BOS.SyveDor.Expressions.Expression; // not the namespace Kingdee.BOS.Expression
     /// <summary>
     /// 公式验证器
     /// </summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.MeldaRo.Util;
-using Kingdee.BOS.SyveDor.Function.DataRepository;
 using Kingdee.BOS.SyveDor.Validation.Results;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;

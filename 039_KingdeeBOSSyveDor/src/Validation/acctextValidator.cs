@@ -1,5 +1,4 @@
 using Kingdee.BOS.MeldaRo.Util;
-using Kingdee.BOS.SyveDor.Rpt.ReportQuery;
 using Kingdee.BOS.SyveDor.Validation.Results;
 using Kingdee.BOS.Resource;
 using System;

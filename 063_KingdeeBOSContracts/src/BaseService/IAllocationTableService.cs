@@ -1,7 +1,5 @@
-using Kingdee.BOS.Orm.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.BaseData;
-using Kingdee.BOS.Core.Objects.MultiBaseData;
 
 namespace Kingdee.BOS.Contracts.BaseService
 {

@@ -5,6 +5,7 @@ using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.VelvaLia;
 using System.Collections.Generic;
 using System.ServiceModel;
+using Kingdee.BOS.Rpc;
 
 namespace Kingdee.BOS.Contracts.CloudPlat
 {

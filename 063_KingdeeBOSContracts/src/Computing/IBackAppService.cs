@@ -1,6 +1,7 @@
 using System;
 using System.ServiceModel;
 using Kingdee.BOS.Computing;
+using Kingdee.BOS.Rpc;
 
 namespace Kingdee.BOS.Contracts.Computing
 {

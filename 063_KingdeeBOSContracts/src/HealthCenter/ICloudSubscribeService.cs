@@ -1,6 +1,5 @@
 using Kingdee.BOS;
 using Kingdee.BOS.BusinessEntity;
-using Kingdee.BOS.Core.CommonService;
 using Kingdee.BOS.Orm.DataEntity;
 using System.Collections.Generic;
 using System.ServiceModel;

@@ -1,7 +1,6 @@
 using Kingdee.BOS.BusinessEntity;
 using Kingdee.BOS.BusinessEntity.CloudHealthCenter;
 using Kingdee.BOS.Rpc;
-using Kingdee.BOS.SqlBuilder;
 using System.ServiceModel;
 
 namespace Kingdee.BOS.Contracts.HealthCenter

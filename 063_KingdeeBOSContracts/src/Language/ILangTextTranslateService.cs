@@ -1,4 +1,3 @@
-using Kingdee.BOS.BusinessEntity.Language;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Orm;

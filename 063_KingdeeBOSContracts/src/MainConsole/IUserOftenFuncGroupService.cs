@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Kingdee.BOS.BusinessEntity.BusinessApplication;
 using Kingdee.BOS.Core.Metadata;
 
 namespace Kingdee.BOS.Contracts.MainConsole

@@ -4,7 +4,6 @@ using Kingdee.BOS.Authentication;
 using Kingdee.BOS.BusinessEntity;
 using Kingdee.BOS.BusinessEntity.MessageCenter;
 using Kingdee.BOS.Contracts;
-using Kingdee.BOS.SoldeRel.WebClient;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.MessageCenter.Model;
 using Kingdee.BOS.Orm.DataEntity;

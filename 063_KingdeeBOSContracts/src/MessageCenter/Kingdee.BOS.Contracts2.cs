@@ -1,3 +1,4 @@
+using Kingdee.BOS.Rpc;
 namespace Kingdee.BOS.Contracts.MessageCenter
 {
   using System.Collections.Generic;

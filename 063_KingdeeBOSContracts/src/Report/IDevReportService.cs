@@ -8,8 +8,8 @@ using Kingdee.BOS.Core.Enums;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Metadata.QueryElement;
-using Kingdee.BOS.Core.Report.ReportServer;
 using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.Rpc;
 
 namespace Kingdee.BOS.Contracts.Report
 {

@@ -2,6 +2,7 @@ using System.ServiceModel;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.Rpc;
 
 namespace Kingdee.BOS.Contracts.StateTracker
 {

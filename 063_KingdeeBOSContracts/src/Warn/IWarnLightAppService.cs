@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.ServiceModel;
 using Kingdee.BOS.BusinessEntity;
 using Kingdee.BOS.Core.Warn.LlightApp;
+using Kingdee.BOS.Rpc;
 
 namespace Kingdee.BOS.Contracts.Warn
 {

@@ -1,5 +1,3 @@
-using Kingdee.BOS.SyveDor.BaseResult;
-using Kingdee.BOS.SyveDor.CommonMethod;
 using Kingdee.BOS.SyveDor.Entity;
 using Kingdee.BOS.MeldaRo;
 

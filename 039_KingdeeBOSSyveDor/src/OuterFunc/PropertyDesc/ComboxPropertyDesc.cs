@@ -8,7 +8,6 @@ using Kingdee.BOS.SyveDor.OuterFunc.Args;
 using Kingdee.BOS.SyveDor.OuterFunc;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.MeldaRo;
-using Kingdee.BOS.MeldaRo.CommonFields;
 
 namespace Kingdee.BOS.SyveDor.OuterFunc.PropertyDesc
 {
@@ -72,7 +71,7 @@ namespace Kingdee.BOS.SyveDor.OuterFunc.PropertyDesc
             {
                 enmObj.Items.Add(item);
             }
-            field.EnumObject = enmObj;
+            field.EnumObject = enmObj.DataEntity;
             // IsMustInput is read once here. Changing it after the control is built does not
             // update the field.
             field.MustInput = IsMustInput ? 1 : 0;

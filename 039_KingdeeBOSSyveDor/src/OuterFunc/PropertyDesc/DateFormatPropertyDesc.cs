@@ -1,5 +1,4 @@
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.MeldaRo.Util;
 using Kingdee.BOS.SyveDor.Entity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Resource;

@@ -1,5 +1,6 @@
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
+using Kingdee.BOS.Core.Designer;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.ElementMetadata;
 using Kingdee.BOS.Core.Metadata.FieldElement;
@@ -30,7 +31,7 @@ namespace Kingdee.BOS.SyveDor.OuterFunc.PropertyDesc
         public override void CreateDescriptorControl(string fieldKey, string displayName, string desc, int valueType, object defaultValue)
         {
             StaticElementProperty prop = new StaticElementProperty(fieldKey, 0, fieldKey, fieldKey, defaultValue.ToString(),
-                valueType, 3, PropertyType.Default);
+                valueType, 3, (int)PropertyLock.NONE);
             // 属性的类名
             prop.PropClass = typeof(DecimalPropertyDesc).FullName + ","
                 + typeof(DecimalPropertyDesc).Assembly.GetName().Name;

@@ -1,7 +1,6 @@
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
-using Kingdee.BOS.Dependency;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;

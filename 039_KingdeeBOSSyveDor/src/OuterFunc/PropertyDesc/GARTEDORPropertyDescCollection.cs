@@ -10,7 +10,7 @@ namespace Kingdee.BOS.SyveDor.OuterFunc.PropertyDesc
     /// "fyear" are the same entry.
     /// </summary>
     [Serializable]
-    public class GARTEDORPropertyDescCollection : IEnumerable
+    public class GARTEDORPropertyDescCollection : IEnumerable<GARTEDORPropertyDescBase>
     {
         public GARTEDORPropertyDescCollection()
         {
@@ -58,12 +58,17 @@ namespace Kingdee.BOS.SyveDor.OuterFunc.PropertyDesc
         /// <summary>
         /// Enumerates the descriptions only, not the key pairs.
         /// </summary>
-        public IEnumerator GetEnumerator()
+        public IEnumerator<GARTEDORPropertyDescBase> GetEnumerator()
         {
             foreach (GARTEDORPropertyDescBase desc in _collection.Values)
             {
                 yield return desc;
             }
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
         }
 
         /// <summary>

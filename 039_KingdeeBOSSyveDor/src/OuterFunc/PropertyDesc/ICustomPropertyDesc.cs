@@ -1,4 +1,3 @@
-using  Kingdee.BOS.SyveDor.Model.PropertyType;
 using Kingdee.BOS.Core.DynamicForm;
 namespace Kingdee.BOS.SyveDor.OuterFunc.PropertyDesc
 {

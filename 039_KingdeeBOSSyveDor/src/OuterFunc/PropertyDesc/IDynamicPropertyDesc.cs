@@ -1,4 +1,3 @@
-using Kingdee.BOS.SyveDor.Model.PropertyType;
 namespace Kingdee.BOS.SyveDor.OuterFunc.PropertyDesc
 {
     /// <summary>

@@ -1,5 +1,6 @@
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
+using Kingdee.BOS.Core.Designer;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.ElementMetadata;
 using Kingdee.BOS.Core.Metadata.FieldElement;
@@ -28,7 +29,7 @@ namespace Kingdee.BOS.SyveDor.OuterFunc.PropertyDesc
             // The default value goes in as a string, so a null defaultValue throws here before any
             // control is built.
             StaticElementProperty prop = new StaticElementProperty(fieldKey, 0, fieldKey, fieldKey, defaultValue.ToString(),
-                valueType, 3, PropertyType.Default);
+                valueType, 3, (int)PropertyLock.NONE);
             // 属性的类名
             prop.PropClass = typeof(IntegerPropertyDesc).FullName + ","
                 + typeof(IntegerPropertyDesc).Assembly.GetName().Name;

@@ -1,5 +1,4 @@
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Core.Multilanguage;
 using Kingdee.BOS.Resource;
 
 namespace Kingdee.BOS.SyveDor.OuterFunc.PropertyDesc

@@ -2,7 +2,6 @@ using Kingdee.BOS.Core.Globalization.Tax;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Rpc;
 using Kingdee.BOS;
-using Kingdee.BOS.Core.Contracts;
 using System.Collections.Generic;
 
 namespace Kingdee.BOS.Contracts.Globalization.Tax

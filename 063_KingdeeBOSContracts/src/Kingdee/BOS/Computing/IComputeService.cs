@@ -8,9 +8,9 @@ using Kingdee.BOS.JSON;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using System.ServiceModel;
+using Kingdee.BOS.Rpc;
 
 namespace Kingdee.BOS.Computing
 {    

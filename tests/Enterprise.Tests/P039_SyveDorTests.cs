@@ -1,0 +1,38 @@
+using System;
+using System.Text;
+using Kingdee.BOS.SyveDor.Model;
+using Kingdee.BOS.SyveDor.Util;
+using Xunit;
+
+namespace Enterprise.Tests
+{
+    public class P039_SyveDorTests
+    {
+        [Fact]
+        public void AWorkbookIsReadCalculatedAndRecalculated()
+        {
+            // A sheet in the form Book2Kml writes: numbers, a boolean as 1, a date and an R1C1 formula.
+            string xml = @"<?xml version=""1.0"" ?>
+<Workbook xmlns=""urn:schemas-microsoft-com:office:spreadsheet"" xmlns:ss=""urn:schemas-microsoft-com:office:spreadsheet"">
+<Worksheet ss:Name=""Sheet1"">
+<Table ss:ExpandedColumnCount=""2"" ss:ExpandedRowCount=""3"" ss:DefaultColumnWidth=""48"" ss:DefaultRowHeight=""14"">
+<Row><Cell><Data ss:Type=""Number"">2</Data></Cell><Cell><Data ss:Type=""Boolean"">1</Data></Cell></Row>
+<Row><Cell><Data ss:Type=""Number"">3</Data></Cell><Cell><Data ss:Type=""DateTime"">2024-03-05</Data></Cell></Row>
+<Row><Cell ss:Formula=""=R1C1+R2C1""></Cell></Row>
+</Table>
+</Worksheet>
+</Workbook>";
+            GARTEDORWorkBook book = GARTEDORWorkBook.Parse(Encoding.UTF8.GetBytes(xml));
+            book.Calc();
+            KDSheet sheet = book.GetSheet(0);
+
+            Assert.Equal(5m, Convert.ToDecimal(sheet.GetCell(2, 0, false).GetValue().GetValue()));
+            Assert.Equal(true, sheet.GetCell(0, 1, false).GetValue().GetValue());
+            Assert.Equal(new DateTime(2024, 3, 5), sheet.GetCell(1, 1, false).GetValue().GetValue());
+
+            sheet.GetCell(0, 0, false).SetValue(new Variant(10m, Variant.VT_BIGDECIMAL));
+            book.Calc();
+            Assert.Equal(13m, Convert.ToDecimal(sheet.GetCell(2, 0, false).GetValue().GetValue()));
+        }
+    }
+}
