@@ -420,6 +420,19 @@ namespace Kingdee.BOS.SyveDor.Util
         }
 
         /// <summary>
+        /// The held value as text: a char array as its characters, no value as an empty text.
+        /// </summary>
+        public override string ToString()
+        {
+            if (_value == null)
+            {
+                return string.Empty;
+            }
+            char[] chars = _value as char[];
+            return chars != null ? new string(chars) : Convert.ToString(_value);
+        }
+
+        /// <summary>
         /// This hides object.GetType and returns the type of the stored value, or null when no
         /// value is held.
         /// </summary>
