@@ -76,7 +76,7 @@ namespace Kingdee.BOS.WinForm
             }
         }
 		//是否是标准版中不可见的字段（组织字段及关联组织的字段不可见）
-		public static bool IsStandardUnVisibleField(Field field, List<Field> fields)
+		public static bool IsStandardUnVisibleField(this Field field, List<Field> fields)
 		{
 			// Outside the standard edition, or with no context set, every field is treated as
 			// visible.

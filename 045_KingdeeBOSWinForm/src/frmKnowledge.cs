@@ -1,4 +1,3 @@
-using Kingdee.BOS.Contracts;
 using Kingdee.BOS.KDThread;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceFacade.PelvaRa;

@@ -1,13 +1,10 @@
 using Kingdee.BOS.JSON;
-using Kingdee.BOS.Localization;
 using System.Windows.Forms;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.List;
-using Kingdee.BOS.WinForm.ControlElements;
 using Kingdee.BOS.Core.SqlBuilder;
 using System.Drawing.Design;
-using Kingdee.BOS.KDBusinessEntity;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.BusinessEntity;
 

@@ -35,5 +35,8 @@ namespace Kingdee.BOS.WinForm.Ctrl
         Separator,
 
         BarSplitButton,
+
+        // 未定风格的容器项（第一次挂入子项时转为 BarSubItem）；取 -1，不改变其余成员的序号
+        Unknown = -1,
     }
 }

@@ -8,12 +8,9 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Core.Base;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Core.SelectObject;
 using Kingdee.BOS.Core.Metadata.FormElement;
-using Kingdee.BOS.Control;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.JSON;
-using Kingdee.BOS.Core.Metadata.PermissionElement;
 using Kingdee.BOS.ServiceFacade.KDServiceFx;
 
 namespace Kingdee.BOS.WinForm.Ctrl

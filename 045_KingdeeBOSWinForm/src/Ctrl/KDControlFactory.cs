@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Kingdee.BOS.DataEntity.Metadata.BDControls;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.WinForm.Ctrl.HtmlCtrl;

@@ -28,7 +28,7 @@ namespace Kingdee.BOS.WinForm.Ctrl
 
         #region ILocaleValue 成员
 
-        public Kingdee.BOS.WinForm.Ctrl.LocaleValue LocalText
+        public Kingdee.BOS.LocaleValue LocalText
         {
             get;
             set;

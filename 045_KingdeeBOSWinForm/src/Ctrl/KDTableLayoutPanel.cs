@@ -22,13 +22,13 @@ namespace Kingdee.BOS.WinForm.Ctrl {
             this.ColumnCount = cols.Count;
             foreach (ColStyle style in cols)
             {
-                this.ColumnStyles.Add(new ColumnStyle(style.SizeType, style.Width));
+                this.ColumnStyles.Add(new ColumnStyle((SizeType)style.SizeType, style.Width));
             }
 
             this.RowCount = rows.Count;
             foreach (Kingdee.BOS.Core.Metadata.ControlElement.RowStyle style in rows)
             {
-                this.RowStyles.Add(new System.Windows.Forms.RowStyle(style.SizeType, style.Height));
+                this.RowStyles.Add(new System.Windows.Forms.RowStyle((SizeType)style.SizeType, style.Height));
             }
         }
         public Control GetControl() { return this; }

@@ -4,16 +4,13 @@ using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.WinForm.Ctrl;
-using Kingdee.BOS.WinForm.Controls;
 using DevExpress.LookAndFeel;
 using DevExpress.Utils;
 using DevExpress.XtraLayout.Utils;
 using Kingdee.BOS.Core.SqlBuilder;
-using Kingdee.BOS.Core.DynamicForm.Enums;
 using System.Drawing.Design;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.ControlElement;
-using Kingdee.BOS.Core.Metadata.ElementFactory;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 
 namespace Kingdee.BOS.WinForm.Ctrl

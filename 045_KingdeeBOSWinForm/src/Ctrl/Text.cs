@@ -1,12 +1,8 @@
 using DevExpress.XtraEditors;
 using Kingdee.BOS.JSON;
-using Kingdee.BOS.Core.DynamicForm.PlugIn.MobileArgs;
-using Kingdee.BOS.Core.DynamicForm.Response;
 using Kingdee.BOS.Core.Interaction;
-using Kingdee.BOS.Core.Exceptions;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.ControlElement;
-using Kingdee.BOS.Core.Metadata.ElementFactory;
 using System.Drawing.Design;
 using DevExpress.Utils.Drawing;
 using DevExpress.XtraLayout.Utils;

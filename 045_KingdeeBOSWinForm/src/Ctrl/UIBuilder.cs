@@ -197,16 +197,16 @@ namespace Kingdee.BOS.WinForm.Ctrl
                 case EnumBarItemStyle.ToolBar:
                     style = Enu_BarItemStyle.ToolBar;
                     break;
-                case EnumBarItemStyle.MDIChildSubItem:
+                case EnumBarItemStyle.MDIChildSubMenu:
                     style = Enu_BarItemStyle.MDIChildSubItem;
                     break;
-                case EnumBarItemStyle.BarTextBoxItem:
+                case EnumBarItemStyle.BarTextFieldItem:
                     style = Enu_BarItemStyle.BarTextBoxItem;
                     break;
                 case EnumBarItemStyle.BarSplitButton:
                     style = Enu_BarItemStyle.BarSplitButton;
                     break;
-                case EnumBarItemStyle.Separator:
+                case EnumBarItemStyle.Seperator:
                     style = Enu_BarItemStyle.Separator;
                     break;
                 default:

@@ -1,5 +1,4 @@
 using Kingdee.BOS.JSON;
-using Kingdee.BOS.Localization;
 using System.Windows.Forms;
 
 namespace Kingdee.BOS.WinForm.Menu

@@ -1,7 +1,5 @@
 using DevExpress.XtraBars;
 using Kingdee.BOS.JSON;
-using Kingdee.BOS.UI;
-using Kingdee.BOS.WinForm.Builder;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,6 @@
 using System;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.JSON;
-using Kingdee.BOS.WinForm.Builder;
 using DevExpress.XtraBars;
 
 
@@ -31,7 +30,7 @@ namespace Kingdee.BOS.WinForm.Menu
             {
                 // The icon key is "img" plus the second "."-separated part of the icon value, as
                 // GetString(1, ".") selects it.
-                String iconKey = "img" + iconConfig.GetString(1, ".");
+                String iconKey = "img" + StringUtils.GetString(iconConfig, 1, ".");
                 barItem.Tag = iconKey;
             }
 

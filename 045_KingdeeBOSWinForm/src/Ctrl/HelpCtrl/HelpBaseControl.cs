@@ -5,10 +5,8 @@ using System.Drawing;
 using System.Data;
 using System.Windows.Forms;
 using Kingdee.BOS.WinForm.Globalization;
-using Kingdee.BOS.WinForm.Credential;
 using System.Net;
 using Newtonsoft.Json.Linq;
-using Kingdee.BOS.WinForm.Session;
 using Kingdee.BOS.WinForm;
 using Kingdee.BOS.JSON;
 

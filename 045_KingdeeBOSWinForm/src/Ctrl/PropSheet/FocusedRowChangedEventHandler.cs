@@ -6,8 +6,6 @@ using DevExpress.XtraBars;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.ControlElement;
 using Kingdee.BOS.Core.Metadata.EntityElement;
-using Kingdee.BOS.Core.Metadata.ElementFactory;
-using Kingdee.BOS.Message;
 
 namespace Kingdee.BOS.WinForm.Ctrl.PropSheet
 {
