@@ -43,6 +43,10 @@ namespace Kingdee.BOS
                 // Ceiling moves toward positive infinity, so Carry on −1.234 gives −1.23.
                 value = Math.Ceiling(value);
             }
+            else if (mode == RoundMode.Floor)
+            {
+                value = Math.Floor(value);
+            }
             else
             {
                 // Every mode other than Carry ends here and truncates toward zero.
@@ -72,6 +76,10 @@ namespace Kingdee.BOS
             if (mode == RoundMode.Carry)
             {
                 value = Math.Ceiling(value);
+            }
+            else if (mode == RoundMode.Floor)
+            {
+                value = Math.Floor(value);
             }
             else
             {

@@ -53,6 +53,11 @@ namespace Kingdee.BOS
         /// <summary>
         /// 舍位（同Cut）
         /// </summary>
-        MidpointRounding_Negative_infinity = Cut
+        MidpointRounding_Negative_infinity = Cut,
+
+        /// <summary>
+        /// 向负无穷舍位（-1.25保留1位为-1.3）
+        /// </summary>
+        Floor = 4
     }
 }

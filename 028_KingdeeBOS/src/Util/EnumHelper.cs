@@ -30,5 +30,44 @@ namespace Kingdee.BOS.Util
             }
             return result;
         }
+
+        /// <summary>
+        /// 整数值为key的枚举值的说明（同GetEnumAllValueDescs）；没有时为空串
+        /// </summary>
+        public static string GetEnumDescByKey<TEnum>(int key) where TEnum : struct
+        {
+            string desc;
+            return GetEnumAllValueDescs<TEnum>().TryGetValue(key.ToString(CultureInfo.InvariantCulture), out desc) ? desc : string.Empty;
+        }
+
+        /// <summary>
+        /// 值文本（整数文本）或说明等于value的枚举值的整数；没有时为0
+        /// </summary>
+        public static int GetKeyByValue<TEnum>(string value) where TEnum : struct
+        {
+            foreach (KeyValuePair<string, string> item in GetEnumAllValueDescs<TEnum>())
+            {
+                if (item.Key == value || item.Value == value)
+                {
+                    return int.Parse(item.Key, CultureInfo.InvariantCulture);
+                }
+            }
+            return 0;
+        }
+
+        /// <summary>
+        /// 是否有值文本（整数文本）或说明等于value的枚举值
+        /// </summary>
+        public static bool IsContainValue<TEnum>(string value) where TEnum : struct
+        {
+            foreach (KeyValuePair<string, string> item in GetEnumAllValueDescs<TEnum>())
+            {
+                if (item.Key == value || item.Value == value)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
     }
 }

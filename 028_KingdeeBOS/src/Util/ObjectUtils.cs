@@ -92,6 +92,14 @@ namespace Kingdee.BOS.Util
         }
 
         /// <summary>
+        /// 对象的深拷贝（二进制序列化后读回）
+        /// </summary>
+        public static T DeepClone<T>(T value)
+        {
+            return (T)CreateCopy(value);
+        }
+
+        /// <summary>
         /// 对象的深拷贝：按formatterType（二进制或契约）序列化后读回
         /// </summary>
         public static object CreateCopy(object value, FormatterType formatterType)

@@ -92,5 +92,23 @@ namespace Kingdee.BOS.Util
         {
             return value == null ? null : Uri.EscapeDataString(value);
         }
+
+        /// <summary>
+        /// 配置项：签发令牌（tk）的密钥
+        /// </summary>
+        public const string JsonWebTokenKeyName = "JsonWebTokenKey";
+
+        /// <summary>
+        /// 把声明签成JWT令牌（HMAC-SHA256，密钥为配置项JsonWebTokenKey；未配置时不签发）
+        /// </summary>
+        public static string EncodeJsonWebToken(System.Collections.Generic.Dictionary<string, object> claims)
+        {
+            string key = CommonUtil.GetTypeKeyConfig(JsonWebTokenKeyName);
+            if (string.IsNullOrWhiteSpace(key))
+            {
+                throw new InvalidOperationException("The setting " + JsonWebTokenKeyName + " (the key that signs tokens) is not configured.");
+            }
+            return JwtUtils.Encode(claims, key);
+        }
     }
 }

@@ -10,6 +10,14 @@ namespace Kingdee.BOS.Util
     {
         private static long lastTicks = DateTime.UtcNow.Ticks;
 
+        /// <summary>
+        /// 普通（随机）Guid
+        /// </summary>
+        public static Guid NewNativeGuid()
+        {
+            return Guid.NewGuid();
+        }
+
         public static Guid NewGuid()
         {
             byte[] bytes = Guid.NewGuid().ToByteArray();

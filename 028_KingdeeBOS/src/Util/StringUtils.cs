@@ -27,6 +27,18 @@ namespace Kingdee.BOS.Util
         }
 
         /// <summary>
+        /// 不抛异常的截取：长度超出时截到末尾；null、起点越界或长度为负时得到defaultValue
+        /// </summary>
+        public static string SubStr(this string value, int startIndex, int length, string defaultValue = "")
+        {
+            if (value == null || startIndex < 0 || startIndex >= value.Length || length < 0)
+            {
+                return defaultValue;
+            }
+            return value.Substring(startIndex, Math.Min(length, value.Length - startIndex));
+        }
+
+        /// <summary>
         /// 按分隔符拆成整数列表（去掉空项）；null得到空列表
         /// </summary>
         public static System.Collections.Generic.List<int> ToIntList(this string value, char separator)

@@ -68,6 +68,10 @@ namespace Kingdee.BOS.Core.DynamicForm
         /// <summary>
         /// 弹出
         /// </summary>
-        Popup
+        Popup,
+        /// <summary>
+        /// 带遮罩的简单窗口（移动端）
+        /// </summary>
+        MaskSimpleWindow
 	}
 }

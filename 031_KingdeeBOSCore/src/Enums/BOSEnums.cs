@@ -92,6 +92,12 @@ namespace Kingdee.BOS.Core.Enums
             KdReapproved = (int)'D',
             /// <summary>新建临时单据</summary>
             KdCreatedTemp = (int)'Z',
+            /// <summary>创建（同KdCreated）</summary>
+            CAISSUE = KdCreated,
+            /// <summary>重新审核（同KdReapproved）</summary>
+            DOOPENED = KdReapproved,
+            /// <summary>已审核（同KdApproved）</summary>
+            AUDITED = KdApproved,
         }
 
         /// <summary>作废状态</summary>
@@ -565,6 +571,11 @@ namespace Kingdee.BOS.Core.Enums
             /// 日志平台订阅msyql数据表变化的消息队列类型
             /// </summary>
             ApmDataLog = 'D',
+
+            /// <summary>
+            /// 车间（SFS/MES）消息
+            /// </summary>
+            ResMsg = 'R',
         }
 
         /// <summary>多语言资源类型</summary>
@@ -864,7 +875,11 @@ namespace Kingdee.BOS.Core.Enums
             /// <summary>
             /// Value 1.
             /// </summary>
-            View
+            View,
+            /// <summary>
+            /// Value 2.
+            /// </summary>
+            CDEX
         }
 
         /// <summary>时间的单位</summary>

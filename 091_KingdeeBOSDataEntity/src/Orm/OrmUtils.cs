@@ -119,6 +119,13 @@ namespace Kingdee.BOS.Orm
             return pk.GetValue(dataEntity);
         }
 
+        /// <summary>The primary-key value of an entity converted to T (null gives default(T)).</summary>
+        public static T GetPrimaryKeyValue<T>(object dataEntity, bool throwOnError = true)
+        {
+            object value = GetPrimaryKeyValue(dataEntity, throwOnError);
+            return value is T ? (T)value : (T)DynamicSimpleProperty.ConvertValue(value, typeof(T));
+        }
+
         /// <summary>
         /// Visits the entities and, through their complex and collection properties, all entities
         /// below them; the callback gets the entities of each type at each place, once per place.

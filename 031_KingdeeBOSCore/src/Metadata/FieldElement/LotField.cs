@@ -40,7 +40,12 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
             /// <summary>
             /// 仅文本
             /// </summary>
-            OnlyText = 2
+            OnlyText = 2,
+
+            /// <summary>
+            /// 批号文本（字段值即批号）
+            /// </summary>
+            LotNumber = 3
         }
 
         /// <summary>

@@ -23,6 +23,10 @@ namespace Kingdee.BOS.Core.Metadata.FormElement
         /// </summary>
         Default = 0,
         Raise = 1,
-        DisableRaise = 2
+        DisableRaise = 2,
+        /// <summary>
+        /// 编辑单据时触发
+        /// </summary>
+        OnEdit = 3
     }
 }
