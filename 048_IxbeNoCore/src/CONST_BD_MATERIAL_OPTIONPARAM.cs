@@ -1,4 +1,3 @@
-using Kingdee.BOS.Core.CommonFilter.ConditionBuilder;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Orm.DataEntity;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Metadata;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Objects.BackData.Args;
 using Kingdee.BOS.Core.BackData;

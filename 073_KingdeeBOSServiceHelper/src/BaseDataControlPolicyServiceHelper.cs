@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Cache;
-using Kingdee.BOS.Metadata;
 
 namespace Kingdee.BOS.ServiceHelper
 {

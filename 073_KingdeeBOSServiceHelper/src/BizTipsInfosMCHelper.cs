@@ -1,6 +1,5 @@
 using Kingdee.BOS.BizTipsInfo;
 using Kingdee.BOS.Contracts;
-using Kingdee.BOS.Core.Cache;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.MC.ServiceFacade.PelvaRa;
 using System;

@@ -18,7 +18,6 @@ using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.JSON;
-using Kingdee.BOS.Core.Metadata.OpParameter;
 using Kingdee.BOS.BusinessEntity.BillType;
 
 using Kingdee.BOS.Contracts;
@@ -290,8 +289,8 @@ namespace Kingdee.BOS.ServiceHelper
         public static DynamicObject[] Load(
                     Context ctx,
                     string formid,
-                    List<SelectorItemInfo> selector,
-                    OQLFilter ofilter
+                    List<SelectorItemInfo> selector = null,
+                    OQLFilter ofilter = null
             )
         {
 
@@ -438,7 +437,7 @@ namespace Kingdee.BOS.ServiceHelper
                 // A true bool variable "IsAutoSubmitAndAudit" on the option routes the call to
                 // SaveAndAudit instead of a plain Save. A false value, a missing entry, or a value
                 // of another type falls through to Save.
-                if (option.TryGetVariableValue<bool>("IsAutoSubmitAndAudit", ref IsAutoSubmitAndAudit))
+                if (option.TryGetVariableValue<bool>("IsAutoSubmitAndAudit", out IsAutoSubmitAndAudit))
                 {
                     if (IsAutoSubmitAndAudit == true)
                     {
@@ -473,7 +472,7 @@ namespace Kingdee.BOS.ServiceHelper
                 bool IsAutoSubmitAndAudit = false;
                 // Same routing as the array overload, applied to a single entity wrapped into a
                 // one-element array.
-                if (option.TryGetVariableValue<bool>("IsAutoSubmitAndAudit", ref IsAutoSubmitAndAudit))
+                if (option.TryGetVariableValue<bool>("IsAutoSubmitAndAudit", out IsAutoSubmitAndAudit))
                 {
                     if (IsAutoSubmitAndAudit == true)
                     {
@@ -860,7 +859,7 @@ namespace Kingdee.BOS.ServiceHelper
                     bool isList = false;
                     // If "IsList" is missing or is not a bool, isList stays false and the caller's
                     // warning setting is left as it is.
-                    option.TryGetVariableValue<bool>("IsList", ref isList);
+                    option.TryGetVariableValue<bool>("IsList", out isList);
                     if (isList)
                     {
                         // pkEntryIds must not be null on this path, because Select would throw.

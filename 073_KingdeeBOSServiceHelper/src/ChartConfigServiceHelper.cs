@@ -4,6 +4,7 @@ using Kingdee.BOS.Core.ChartConfig;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.PreInsertData;
+using Kingdee.BOS.Core.Objects.MainConsole;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Serialization;

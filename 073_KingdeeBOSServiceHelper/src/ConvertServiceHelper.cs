@@ -465,7 +465,7 @@ namespace Kingdee.BOS.ServiceHelper
             return rule;
         }
 
-        public static void SaveRules(Context ctx, List<Core.Metadata.ConvertElement.ConvertRuleMetaData> rules, string[] oldIds, Core.Metadata.ISV isv)
+        public static void SaveRules(Context ctx, List<Core.Metadata.ConvertElement.ConvertRuleMetaData> rules, string[] oldIds, ISV isv)
         {
             IConvertService convertService = ServiceFactory.GetConvertService(ctx);
             // This overload sends no operate option. Use the overload below when the save needs
@@ -474,7 +474,7 @@ namespace Kingdee.BOS.ServiceHelper
             ServiceFactory.CloseService(convertService);
         }
 
-        public static void SaveRules(Context ctx, List<Core.Metadata.ConvertElement.ConvertRuleMetaData> rules, string[] oldIds, Core.Metadata.ISV isv, OperateOption option)
+        public static void SaveRules(Context ctx, List<Core.Metadata.ConvertElement.ConvertRuleMetaData> rules, string[] oldIds, ISV isv, OperateOption option)
         {
             IConvertService convertService = ServiceFactory.GetConvertService(ctx);
             convertService.SaveRules(ctx, rules, oldIds, isv, option);

@@ -1248,6 +1248,34 @@ namespace Kingdee.BOS.ServiceHelper
         }
 
         /// <summary>
+        /// 查询库是否可以连接
+        /// </summary>
+        /// <param name="ctx">当前上下文</param>
+        /// <param name="queryDbId">查询库的数据中心ID</param>
+        /// <returns>true：可以连接；false：未注册或连接失败</returns>
+        public static bool GetQueryDbIsableConnect(Context ctx, string queryDbId)
+        {
+            // The query database is usable when its registration is found and a test connection
+            // opens; any failure reads as not connectable, so the caller falls back to the main
+            // database.
+            try
+            {
+                FlBus.AbstarctDataCenterInfo dcInfo = GetBusinessDataCenterInfo(queryDbId) as FlBus.AbstarctDataCenterInfo;
+                if (dcInfo == null)
+                {
+                    return false;
+                }
+                ResultInfo result = TestDbOpenConnection(dcInfo, false);
+                return result != null && result.Successful;
+            }
+            catch (Exception ex)
+            {
+                Kingdee.BOS.Log.LoggerWithContext.Error(ctx, "QueryDbCtxSwitch", ex.Message, ex);
+                return false;
+            }
+        }
+
+        /// <summary>
         /// 查询数据中心数据库的信息
         /// </summary>
         /// <param name="dc">数据中心信息</param>

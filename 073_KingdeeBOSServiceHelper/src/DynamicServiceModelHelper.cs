@@ -1,3 +1,4 @@
+using Kingdee.BOS.Contracts;
 using System.Collections.Generic;
 using Kingdee.BOS;
 using Kingdee.BOS.Core.DynamicService;

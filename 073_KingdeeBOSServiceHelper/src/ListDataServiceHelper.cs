@@ -696,20 +696,20 @@ namespace Kingdee.BOS.ServiceHelper
                 switch (displayType)
                 {
                     // 编码-名称
-                    case GroupField.GroupFieldDisplayType.NumberName: 
+                    case GroupField.GroupFieldDisplayType.Default: 
                         // For example, number "01" and name "Sales" display as "01(Sales)".
                         text = string.Format("{0}({1})", item.Number, item.Name);
                         break;
                     // 名称
-                    case GroupField.GroupFieldDisplayType.OnlyName:
+                    case GroupField.GroupFieldDisplayType.Name:
                         text = item.Name;
                         break;
                     // 编码
-                    case GroupField.GroupFieldDisplayType.OnlyNumber:
+                    case GroupField.GroupFieldDisplayType.Number:
                         text = item.Number;
                         break;
                     // Any display type not matched above uses the same number(name) format as
-                    // NumberName.
+                    // Default.
                     default:
                         text = string.Format("{0}({1})", item.Number, item.Name);
                         break;

@@ -1,6 +1,5 @@
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Core.MultiLanguage;
 using Kingdee.BOS.Orm.DataEntity;
 using System;
 using System.Collections.Generic;

@@ -3,7 +3,6 @@ using System.Linq;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core.BusinessChart;
 using Kingdee.BOS.Core.CommonFilter;
-using Kingdee.BOS.Core.DbEntity;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Enums;
 using Kingdee.BOS.Core.Metadata;

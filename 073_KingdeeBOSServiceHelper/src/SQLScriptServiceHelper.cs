@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.Data;
 using Kingdee.BOS;
 using Kingdee.BOS.Contracts;
-using Kingdee.BOS.DynamicConfigData;
-using Kingdee.BOS.Metadata.AppObject;
 using Kingdee.BOS.Orm;
 
 namespace Kingdee.BOS.ServiceHelper

@@ -1,14 +1,11 @@
-using Kingdee.BOS.BusinessConfig;
 using Kingdee.BOS.BusinessEntity.Organizations;
 using Kingdee.BOS.BusinessEntity.UserManager;
-using Kingdee.BOS.Configuration;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Enums;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.NotePrint;
-using Kingdee.BOS.Core.ParameterOption;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
@@ -1541,34 +1538,34 @@ namespace Kingdee.BOS.ServiceHelper
         public static BOSEnums.FilePreviewServiceType GetFilePreviewServiceType(Context ctx)
         {
             // Reads the whole platform parameter object once instead of making four separate
-            // calls. If nothing is stored, MuPDF preview is used.
+            // calls. If nothing is stored, PDF preview is used.
             var platformConfigData = Load(ctx, 0, 0, DefaultPlatformFormName);
             if (platformConfigData == null)
             {
-                return BOSEnums.FilePreviewServiceType.PDFMuPDF;
+                return BOSEnums.FilePreviewServiceType.Pdf;
             }
             // The flags are checked in a fixed order and the first true one wins: Flash, then PDF,
             // then local resource, then other viewer. For example, with both IsUseFlashPreview and
-            // IsUsePdfPreview set, the result is SWF. Reordering these checks changes the result
+            // IsUsePdfPreview set, the result is Flash. Reordering these checks changes the result
             // whenever more than one flag is set.
             if (Convert.ToBoolean(platformConfigData["IsUseFlashPreview"]))
             {
-                return BOSEnums.FilePreviewServiceType.SWF;
+                return BOSEnums.FilePreviewServiceType.Flash;
             }
             if (Convert.ToBoolean(platformConfigData["IsUsePdfPreview"]))
             {
-                return BOSEnums.FilePreviewServiceType.PDFMuPDF;
+                return BOSEnums.FilePreviewServiceType.Pdf;
             }
             if (Convert.ToBoolean(platformConfigData["IsEnableLocalResOpen"]))
             {
-                return BOSEnums.FilePreviewServiceType.PDFSimpleViewer;
+                return BOSEnums.FilePreviewServiceType.LocalFileService;
             }
             if (Convert.ToBoolean(platformConfigData["IsUseOtherViewService"]))
             {
-                return BOSEnums.FilePreviewServiceType.PDFFoxitView;
+                return BOSEnums.FilePreviewServiceType.OtherViewService;
             }
-            // MuPDF is both the default when nothing is stored and the result when no flag is set.
-            return BOSEnums.FilePreviewServiceType.PDFMuPDF;
+            // Pdf is both the default when nothing is stored and the result when no flag is set.
+            return BOSEnums.FilePreviewServiceType.Pdf;
         }
 
         /// <summary>
@@ -1583,12 +1580,12 @@ namespace Kingdee.BOS.ServiceHelper
                 var value = GetParamter(ctx, 0, 0, DefaultPlatformFormName, "SendEmailExcelFileType");
                 // Only a stored value converting to 1 selects xlsx. Anything else, including
                 // empty, selects xls.
-                return ObjectUtils.Object2Int(value) == 1 ? ExportFileType.Xlsx : ExportFileType.Xls;
+                return ObjectUtils.Object2Int(value) == 1 ? ExportFileType.XLSX : ExportFileType.XLS;
             }
             catch
             {
                 // Read failures fall back to xls.
-                return ExportFileType.Xls;
+                return ExportFileType.XLS;
             }
         }
         #endregion

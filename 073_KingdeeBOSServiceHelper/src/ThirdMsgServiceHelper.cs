@@ -1,7 +1,6 @@
 using Kingdee.BOS.BusinessEntity;
 using Kingdee.BOS.BusinessEntity.CloudPlatform;
 using Kingdee.BOS.Contracts;
-using Kingdee.BOS.Metadata;
 using Kingdee.BOS.Msg;
 using Kingdee.BOS.Orm.DataEntity;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using Kingdee.BOS.BusinessEntity;
-using Kingdee.BOS.BusinessEntity.PortalLogin;
 using Kingdee.BOS.BusinessEntity.ThirdSystem;
 using Kingdee.BOS.BusinessEntity.VelvaLia;
 using Kingdee.BOS.Contracts;

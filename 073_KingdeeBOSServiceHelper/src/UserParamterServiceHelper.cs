@@ -2,24 +2,19 @@ using System.Collections.Generic;
 using Kingdee.BOS;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
-using Kingdee.BOS.Core.FormList;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.ConvertElement.ServiceArgs;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Metadata.FormElement;
-using Kingdee.BOS.Core.MultiLanguage;
 using Kingdee.BOS.Core.Objects.BillUserParameter;
 using Kingdee.BOS.Core.Permission;
-using Kingdee.BOS.Core.Search;
 using Kingdee.BOS.Core.SqlBuilder;
-using Kingdee.BOS.Core.SqlBuilder.QueryBuilder;
 using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.Core.Report.PlugIn.Args;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Orm.Param;
 using Kingdee.BOS.Orm;
 
 

@@ -224,19 +224,19 @@ namespace IxbeNo.Core.BD
             {
                 switch (tRoundType)
                 {
-                    case (int)Enu_RoundType.NotRound:
+                    case (int)Enu_RoundType.None:
                         // NotRound truncates, RoundUp rounds away from zero, and RoundDown uses
                         // floor. For a negative quantity, floor moves further from zero: -1.25 at
                         // precision 1 gives -1.3.
-                        mode = RoundMode.ToZero;
+                        mode = RoundMode.Cut;
                         break;
-                    case (int)Enu_RoundType.RoundUp:
+                    case (int)Enu_RoundType.KdCeiling:
                         mode = RoundMode.AwayFromZero;
                         break;
-                    case (int)Enu_RoundType.RoundDown:
+                    case (int)Enu_RoundType.KdFloor:
                         mode = RoundMode.Floor;
                         break;
-                    case (int)Enu_RoundType.Round:
+                    case (int)Enu_RoundType.KdRound:
                     default:
                         mode = RoundMode.MidpointRounding;
                         break;
@@ -272,16 +272,16 @@ namespace IxbeNo.Core.BD
             {
                 switch (tRoundType)
                 {
-                    case (int)Enu_RoundType.NotRound:
-                        mode = RoundMode.ToZero;
+                    case (int)Enu_RoundType.None:
+                        mode = RoundMode.Cut;
                         break;
-                    case (int)Enu_RoundType.RoundUp:
+                    case (int)Enu_RoundType.KdCeiling:
                         mode = RoundMode.AwayFromZero;
                         break;
-                    case (int)Enu_RoundType.RoundDown:
+                    case (int)Enu_RoundType.KdFloor:
                         mode = RoundMode.Floor;
                         break;
-                    case (int)Enu_RoundType.Round:
+                    case (int)Enu_RoundType.KdRound:
                     default:
                         mode = RoundMode.MidpointRounding;
                         break;
@@ -361,16 +361,16 @@ namespace IxbeNo.Core.BD
                 {
                     switch (tRoundType)
                     {
-                        case (int)Enu_RoundType.NotRound:
-                            mode = RoundMode.ToZero;
+                        case (int)Enu_RoundType.None:
+                            mode = RoundMode.Cut;
                             break;
-                        case (int)Enu_RoundType.RoundUp:
+                        case (int)Enu_RoundType.KdCeiling:
                             mode = RoundMode.AwayFromZero;
                             break;
-                        case (int)Enu_RoundType.RoundDown:
+                        case (int)Enu_RoundType.KdFloor:
                             mode = RoundMode.Floor;
                             break;
-                        case (int)Enu_RoundType.Round:
+                        case (int)Enu_RoundType.KdRound:
                         default:
                             mode = RoundMode.MidpointRounding;
                             break;

@@ -7,7 +7,6 @@ using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
-using IxbeNo.SCM.CloudQueue;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

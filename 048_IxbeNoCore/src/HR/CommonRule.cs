@@ -5,10 +5,8 @@ using System.Text.RegularExpressions;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Orm.Metadata.EntityElement;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Core.Print.ServicePlugIn;
 
 namespace IxbeNo.Core.HR
 {

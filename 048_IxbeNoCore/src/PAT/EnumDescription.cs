@@ -4,7 +4,6 @@ using Kingdee.BOS;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Reflection;
 using IxbeNo.Core.PAT.Model;
 
 namespace IxbeNo.Core.PAT

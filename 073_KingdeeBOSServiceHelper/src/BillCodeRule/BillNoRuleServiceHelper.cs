@@ -5,7 +5,6 @@ using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Contracts.BillCodeRule;
 using Kingdee.BOS.Core.CodeRule;
-using Kingdee.BOS.Metadata;
 
 namespace Kingdee.BOS.ServiceHelper.BillCodeRule
 {

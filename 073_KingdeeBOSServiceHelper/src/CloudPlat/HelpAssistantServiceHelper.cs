@@ -1,7 +1,6 @@
 using System;
 
 using Kingdee.BOS.BusinessEntity;
-using Kingdee.BOS.BusinessEntity.CloudPlat.BosStudio;
 using Kingdee.BOS.BusinessEntity.HelpAssistant;
 using Kingdee.BOS.BusinessEntity.VelvaLia;
 using Kingdee.BOS.Contracts;
@@ -9,7 +8,6 @@ using Kingdee.BOS.Contracts.CloudPlat;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Core.Metadata.ConvertElement.ServerElement;
 using Kingdee.BOS.Core.Objects.CommunityIntegration;
 using Kingdee.BOS.Core.Objects.MainConsole;
 using Kingdee.BOS.Core.VelvaLia;

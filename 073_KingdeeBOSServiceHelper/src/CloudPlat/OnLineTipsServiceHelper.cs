@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 
 using Kingdee.BOS.BusinessEntity;
-using Kingdee.BOS.BusinessEntity.CloudPlat.BosStudio;
 using Kingdee.BOS.BusinessEntity.OnLineTips;
-using Kingdee.BOS.BusinessEntity.Unification;
-using Kingdee.BOS.BusinessEntity.UserJourneyService;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Core.Objects.MainConsole;

@@ -1,3 +1,4 @@
+using Kingdee.BOS.Contracts;
 using Kingdee.BOS.BusinessEntity;
 using Kingdee.BOS.Contracts.CloudService;
 using Kingdee.BOS.Core.CloudHealthCenter.CloudService;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using Kingdee.BOS.BusinessEntity;
-using Kingdee.BOS.BusinessEntity.CollaborativeCloud;
 using Kingdee.BOS.Contracts.CollaborativeCloud;
 using Kingdee.BOS.Util;
 

@@ -1,3 +1,4 @@
+using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Computing;
 using Kingdee.BOS.Contracts.Computing;
 using Kingdee.BOS.JSON;

@@ -1,7 +1,6 @@
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.DynamicForm;
-using Kingdee.BOS.Core.ImportAndExport;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.FormElement;
@@ -10,7 +9,6 @@ using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper.CvpManage;
-using Kingdee.BOS.ServiceHelper.Print;
 using Kingdee.BOS.Util;
 using System;
 using System.Collections.Generic;
@@ -353,14 +351,14 @@ namespace Kingdee.BOS.ServiceHelper.Convertible
             parameter.SelectItems.Add(new SelectorItemInfo(billNoField.Key));
             parameter.SelectItems.Add(new SelectorItemInfo("FID"));
 
-            // Flag 1 with Int_ByArray suits integer keys; string keys need flag 2 and
-            // String_ByArray, or the IN-list parameter binds the wrong type.
+            // Flag 1 with Int32Array suits integer keys; string keys need flag 2 and
+            // StringArray, or the IN-list parameter binds the wrong type.
             var primaryKeyParamFlag = 1;
-            var PKDbType = KDDbType.Int_ByArray;
-            if (form.PkFieldType == EnumPkFieldType.String)
+            var PKDbType = KDDbType.Int32Array;
+            if (form.PkFieldType == EnumPkFieldType.STRING)
             {
                 primaryKeyParamFlag = 2;
-                PKDbType = KDDbType.String_ByArray;
+                PKDbType = KDDbType.StringArray;
             }
             // Cardinality is sized from distinct ids, while the array parameter passes billIds as
             // given.

@@ -2,7 +2,6 @@ using Kingdee.BOS;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Contracts.DataTemplate;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Core.DataEntity;
 using Kingdee.BOS.Core.Metadata;
 
 namespace Kingdee.BOS.ServiceHelper.DataTemplate

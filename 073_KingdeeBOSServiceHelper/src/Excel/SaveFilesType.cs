@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Runtime.Serialization;
-using Kingdee.BOS.Contracts.KDAttachment;
 
 namespace Kingdee.BOS.ServiceHelper.Excel
 {

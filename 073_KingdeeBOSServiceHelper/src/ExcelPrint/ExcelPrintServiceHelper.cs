@@ -5,7 +5,6 @@ using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Log;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.ConvertElement.ServiceArgs;
-using Kingdee.BOS.Core.Metadata.Excel;
 using Kingdee.BOS.Core.NotePrint;
 using Kingdee.BOS.KDThread;
 using Kingdee.BOS.Orm.DataEntity;

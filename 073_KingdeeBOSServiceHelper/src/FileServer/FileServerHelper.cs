@@ -867,7 +867,7 @@ namespace Kingdee.BOS.ServiceHelper.FileServer
                 nailPath = Path.Combine(dir, fileName);
                 tag = string.Empty;
                 //缩略图转换
-                ResizePicture.Convert(filePath, nailPath, ref tag, ref width, ref height);
+                ResizePicture.Convert(filePath, nailPath, ref tag, out width, out height);
                 if (!File.Exists(nailPath)) return string.Empty;
                 //构造
                 byte[] bContent;

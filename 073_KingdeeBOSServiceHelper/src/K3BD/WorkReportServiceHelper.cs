@@ -3,7 +3,6 @@ using Kingdee.BOS.BusinessEntity.K3BD.Report;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Contracts.K3BD;
 using Kingdee.BOS.JSON;
-using Kingdee.BOS.Orm.MetaData.SqlORM;
 using System;
 using System.Collections.Generic;
 

@@ -1,5 +1,6 @@
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Contracts.Language;
+using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;

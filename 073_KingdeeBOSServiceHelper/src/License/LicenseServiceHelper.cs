@@ -12,9 +12,7 @@ using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.Const;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Core.Navigation;
 using Kingdee.BOS.Core.Report;
-using Kingdee.BOS.Exceptions;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.MC.ServiceFacade.PelvaRa;
@@ -242,7 +240,7 @@ namespace Kingdee.BOS.ServiceHelper.License
                 // Identity is gathered before this check, but nothing is written when this log
                 // type is switched off.
                 if (!OSLogServiceHelper.IsOpen(billView.Context, LogType.MobileLightApp,
-                        (long)LogOtherDefine.MobLightAppLicenseLog)) return;
+                        (int)LogOtherDefine.MobLightAppLicenseLog)) return;
                 var logInfo = new MobLightAppLicenseLog((long)LogOtherDefine.MobLightAppLicenseLog);
                 logInfo.Eid = eid;
                 logInfo.CompanyName = companyname;

@@ -3,7 +3,6 @@ using Kingdee.BOS.BusinessEntity;
 using Kingdee.BOS.Contracts.ManagementCenter;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Log;
-using Kingdee.BOS.Core.VersionAdapt;
 using Kingdee.BOS.Contracts;
 
 namespace Kingdee.BOS.ServiceHelper.ManagementCenter

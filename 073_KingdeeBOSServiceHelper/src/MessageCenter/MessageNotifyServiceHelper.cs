@@ -3,7 +3,6 @@ using Kingdee.BOS.BusinessEntity;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core.MessageCenter;
 using Kingdee.BOS.Contracts.MessageCenter;
-using Kingdee.BOS.Core.WebApi;
 using System.Collections.Generic;
 
 namespace Kingdee.BOS.ServiceHelper.MessageCenter

@@ -2,7 +2,6 @@ using Kingdee.BOS;
 using Kingdee.BOS.BusinessEntity.MessageCenter;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Contracts.MessageCenter;
-using Kingdee.BOS.Core.NotifyCenter;
 using Kingdee.BOS.Orm;
 
 namespace Kingdee.BOS.ServiceHelper.MessageCenter

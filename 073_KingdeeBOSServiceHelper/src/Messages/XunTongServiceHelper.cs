@@ -1,3 +1,4 @@
+using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Contracts.Messages;
 using Kingdee.BOS.BusinessEntity.VelvaLia;
 using System;

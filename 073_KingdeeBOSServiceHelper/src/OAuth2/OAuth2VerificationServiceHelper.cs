@@ -1,3 +1,4 @@
+using Kingdee.BOS.Contracts;
 using Kingdee.BOS.BusinessEntity.OAuth2;
 using Kingdee.BOS.Contracts.OAuth2;
 using System;

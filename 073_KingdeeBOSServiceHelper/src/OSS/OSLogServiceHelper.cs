@@ -1,5 +1,6 @@
 using Kingdee.BOS.BusinessEntity.OSS.Enums;
 using Kingdee.BOS.BusinessEntity.OSS.LogModel;
+using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Contracts.OSS;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;

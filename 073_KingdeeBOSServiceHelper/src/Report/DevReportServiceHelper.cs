@@ -5,7 +5,6 @@ using Kingdee.BOS.Core.CommonFilter;
 using Kingdee.BOS.Core.Enums;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.QueryElement;
-using Kingdee.BOS.Core.Metadata.SchemaElement;
 using Kingdee.BOS.Core.WNReport;
 using Kingdee.BOS.Orm.DataEntity;
 using System.Collections.Generic;

@@ -1,5 +1,6 @@
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core.NotePrint;
+using Kingdee.BOS.Core.Report;
 using System;
 using System.Collections.Generic;
 using Kingdee.BOS.Core.Metadata;
@@ -15,8 +16,6 @@ using Kingdee.BOS.ServiceFacade.PelvaRa.Print;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.CommonFilter;
 using Kingdee.BOS.Core.Metadata.ConvertElement.ServiceArgs;
-using Kingdee.BOS.ConvertResource;
-using Kingdee.BOS.ServiceFacade.PelvaRa.Conversion;
 using Kingdee.BOS.Core.List.PlugIn.Args;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;

@@ -1,11 +1,9 @@
 using Kingdee.BOS.BusinessEntity.VelvaLia;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Contracts.VelvaliaAccess;
-using Kingdee.BOS.Core.Config.LocaleValue;
 using Kingdee.BOS.Core.VelvaLia;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Core.CloudPlatform;
 
 namespace Kingdee.BOS.ServiceHelper.VelvaLia
 {

@@ -1,6 +1,5 @@
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Contracts.VelvaliaAccess;
-using Kingdee.BOS.Contracts.ServiceHelper;
 using Kingdee.BOS.Msg.UnifiedProcessModel;
 
 

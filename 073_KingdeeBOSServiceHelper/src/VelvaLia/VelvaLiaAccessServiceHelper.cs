@@ -4,8 +4,6 @@ using System.Linq;
 using Kingdee.BOS;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Contracts;
-using Kingdee.BOS.Contracts.ServiceHelper;
-using Kingdee.BOS.List;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.Metadata;

@@ -11,17 +11,15 @@ using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Contracts.Workflow;
 using Kingdee.BOS.Core.Metadata.FormElement;
-using Kingdee.BOS.Core.Controls;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.Warn.Message;
 using Kingdee.BOS.ServiceHelper.Permission;
 using Kingdee.BOS.Core.Objects;
-using Kingdee.BOS.Core.Objects.Decision;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Core.Metadata.FieldElement;
-using Kingdee.BOS.App;
 using Kingdee.BOS.Core.DynamicForm.OperationWebService;
 using Kingdee.BOS.Core.DynamicService;
+using Kingdee.BOS.DataEntity.Metadata.Service;
 
 
 namespace Kingdee.BOS.ServiceHelper.WebAPI

@@ -7,13 +7,11 @@ using Kingdee.BOS.Core.BusinessFlow;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
-using Kingdee.BOS.Core.DynamicForm.PlugIn.DataModel;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Metadata.FormElement;
-using Kingdee.BOS.Core.Metadata.ORMMapping;
 using Kingdee.BOS.Core.Metadata.QueryElement;
 using Kingdee.BOS.Core.Validation;
 using Kingdee.BOS.JSON;
@@ -21,7 +19,6 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Util.Json;
 using IxbeNo.Core.MFG.EnumConst;
 using IxbeNo.Core.MFG.EntityHelper.SqlMeta;
 using IxbeNo.Core.MFG.Utils;
@@ -33,6 +30,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlTypes;
 using System.Dynamic;
+using DynamicObject = Kingdee.BOS.Orm.DataEntity.DynamicObject;
 using System.Globalization;
 using System.Linq;
 using System.Runtime.Serialization;
@@ -421,7 +419,7 @@ namespace IxbeNo.Core.MFG.EntityHelper
                 {
                     switch (look.PkFieldType)
                     {
-                        case EnumPkFieldType.Integer:
+                        case EnumPkFieldType.INT:
                             item.DbType = System.Data.DbType.Int32;
                             item.Value = "0";
                             break;

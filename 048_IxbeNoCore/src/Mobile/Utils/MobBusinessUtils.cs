@@ -13,6 +13,7 @@ using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.ControlElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Metadata.FormElement;
+using Kingdee.BOS.Core.Objects.MainConsole;
 using Kingdee.BOS.Core.Permission;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Core.Validation;

@@ -32,7 +32,7 @@ namespace IxbeNo.Core.Mobile.Utils
 
 			// The signature covers client id, secret, tax number, cid and timestamp in this order,
 			// so cid and timestamp must be set before this line.
-			para.sign = (piaoZoneClientId + piaoZoneClientSecret + taxNumber + para.cid + para.timestamp).Get32MD5String();
+			para.sign = (piaoZoneClientId + piaoZoneClientSecret + taxNumber + para.cid + para.timestamp).ToMD5String();
 
 			return para;
 		}
@@ -54,7 +54,7 @@ namespace IxbeNo.Core.Mobile.Utils
 			
 			// Here the signature covers only client id, secret and the caller's timestamp; the
 			// random value and other fields are not part of it.
-			para.sign = (clientId + clientSecret + para.timestamp).Get32MD5String();
+			para.sign = (clientId + clientSecret + para.timestamp).ToMD5String();
 			para.random = Convert.ToString(rd.Next());
 
 			para.ticketParam = ticketParam;
@@ -87,7 +87,7 @@ namespace IxbeNo.Core.Mobile.Utils
 			switch (encType)
 			{
 				case 0:  // MD5
-					para.sign = (clientId + clientSecret + para.timestamp).Get32MD5String();
+					para.sign = (clientId + clientSecret + para.timestamp).ToMD5String();
 					break;
 				case 1:  // SHA256
 					para.sign = Sha256ToString(clientId + clientSecret + para.timestamp);

@@ -1,5 +1,4 @@
 using Kingdee.BOS;
-using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Authentication;
 using Kingdee.BOS.ServiceHelper;
 

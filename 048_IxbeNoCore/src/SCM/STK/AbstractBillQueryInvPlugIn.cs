@@ -1,10 +1,7 @@
 using Kingdee.BOS.Core.Bill;
-using Kingdee.BOS.Core.DependencyInjection.ComponentModel;
 using Kingdee.BOS.Core.Log;
-using Kingdee.BOS.Core.Search;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Orm.Metadata.EntityElement;
 using Kingdee.BOS.ServiceHelper;
 using System.Collections.Generic;
 using Kingdee.BOS.Core.Util;

@@ -1,4 +1,3 @@
-using Kingdee.BOS.Metadata.EntityElement;
 
 namespace IxbeNo.Core.SCM.STK
 {

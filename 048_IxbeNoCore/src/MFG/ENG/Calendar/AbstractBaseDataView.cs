@@ -2,8 +2,8 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Core.Metadata;
 using System;
-using IxbeNo.Core.MFG.ENG.ParamOption.DiffCalendarOption;
-using IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.ENG.ParamOption.DiffCalendarOption;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 
 namespace IxbeNo.Core.MFG.ENG.Calendar
 {

@@ -1,8 +1,8 @@
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Core.Metadata;
 using System;
-using IxbeNo.Core.MFG.ENG.ParamOption.DiffCalendarOption;
-using IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.ENG.ParamOption.DiffCalendarOption;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 
 
 namespace IxbeNo.Core.MFG.ENG.Calendar

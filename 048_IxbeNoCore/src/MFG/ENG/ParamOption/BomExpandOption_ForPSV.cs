@@ -8,7 +8,7 @@ namespace IxbeNo.Core.MFG.ENG.ParamOption
     [Serializable]
     public class BomExpandOption_ForPSV : SqlBomExpandOption
     {
-        public BomExpandOption_ForPSV(BOS.Core.Metadata.FormMetadata bomMetadata)
+        public BomExpandOption_ForPSV(Kingdee.BOS.Core.Metadata.FormMetadata bomMetadata)
             : base(bomMetadata)
         {
             // Outsourced items are shown by default for this option, unlike the base class.

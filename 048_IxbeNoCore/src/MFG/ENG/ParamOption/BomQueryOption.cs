@@ -2,7 +2,7 @@ using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.ConvertElement.ServiceArgs;
 using Kingdee.BOS.Orm.DataEntity;
 using IxbeNo.Core.MFG.EnumConst;
-using IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 using System;
 
 namespace IxbeNo.Core.MFG.ENG.ParamOption

@@ -1,5 +1,5 @@
 using Kingdee.BOS.Orm.DataEntity;
-using IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,6 +1,6 @@
 using System;
 using Kingdee.BOS.Orm.DataEntity;
-using IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 
 namespace IxbeNo.Core.MFG.PLN.MrpEntity
 {

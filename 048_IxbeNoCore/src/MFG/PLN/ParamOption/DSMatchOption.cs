@@ -1,6 +1,6 @@
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Orm;
-using IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 using System;
 
 namespace IxbeNo.Core.MFG.PLN.ParamOption

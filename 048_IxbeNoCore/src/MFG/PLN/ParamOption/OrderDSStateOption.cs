@@ -4,7 +4,7 @@ using System.Linq;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
-using IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 
 namespace IxbeNo.Core.MFG.PLN.ParamOption
 {

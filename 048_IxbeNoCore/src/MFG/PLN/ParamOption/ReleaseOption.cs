@@ -1,6 +1,6 @@
 using Kingdee.BOS.Orm;
 using IxbeNo.Core.MFG.Common;
-using IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 
 namespace IxbeNo.Core.MFG.PLN.ParamOption
 {

@@ -5,7 +5,7 @@ using Kingdee.BOS.Core.Const;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EnumConst;
-using IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 using IxbeNo.Core.MFG.Utils;
 
 namespace IxbeNo.Core.MFG.PLN.Reserved

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.Bill;
-using Kingdee.BOS.Core.DependencyAnalysis;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
 using Kingdee.BOS.Core.Interaction;
@@ -10,18 +9,16 @@ using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Metadata.FormElement;
-using Kingdee.BOS.Core.Permission.Enumerate;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Resource;
-using Kingdee.BOS.Revision;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EnumConst;
-using IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 using IxbeNo.Core.MFG.PLN.Reserved.PlugIn.Args;
 
 namespace IxbeNo.Core.MFG.PLN.Reserved
@@ -129,7 +126,7 @@ namespace IxbeNo.Core.MFG.PLN.Reserved
             // numeric key it is parsed as long.
             if (!string.IsNullOrWhiteSpace(BillId))
             {
-                if (form.PkFieldType == EnumPkFieldType.String)
+                if (form.PkFieldType == EnumPkFieldType.STRING)
                 {
                     _filter = _filter + string.Format(" AND {0} = '{1}'", pkName, BillId.Replace("'", "''"));
                 }

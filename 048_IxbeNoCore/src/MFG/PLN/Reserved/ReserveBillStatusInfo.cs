@@ -1,7 +1,7 @@
 using System;
 using Kingdee.BOS.Core.BusinessFlow.ReserveLogic;
 using IxbeNo.Core.MFG.EnumConst;
-using IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 
 namespace IxbeNo.Core.MFG.PLN.Reserved
 {

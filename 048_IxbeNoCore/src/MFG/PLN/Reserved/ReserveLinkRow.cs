@@ -6,7 +6,7 @@ namespace IxbeNo.Core.MFG.PLN.Reserved
     using Kingdee.BOS.Core.DynamicForm;
     using Kingdee.BOS.Core.Metadata;
     using Kingdee.BOS.Orm.DataEntity;
-    using IxbeNo.Core.MFG.EnumConst.Enums;
+    using static IxbeNo.Core.MFG.EnumConst.Enums;
     using System;
     using System.Collections.Generic;
     

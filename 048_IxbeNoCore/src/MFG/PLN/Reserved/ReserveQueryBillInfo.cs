@@ -3,7 +3,6 @@ namespace IxbeNo.Core.MFG.PLN.Reserved
     using Kingdee.BOS.Core.BusinessFlow.ReserveLogic;
     using Kingdee.BOS.Core.Metadata;
     using Kingdee.BOS.Core.Metadata.FormElement;
-    using Kingdee.BOS.Core.Metadata.ServiceElement;
     using Kingdee.BOS.Util;
     using System;
     using System.Collections.Generic;

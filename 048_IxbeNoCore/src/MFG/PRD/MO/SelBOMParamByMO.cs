@@ -1,6 +1,7 @@
 using Kingdee.BOS.Orm.DataEntity;
 using System;
 using System.Collections.Generic;
+using IxbeNo.Core.SCM.STK.SP;
 
 namespace IxbeNo.Core.MFG.PRD.MO
 {

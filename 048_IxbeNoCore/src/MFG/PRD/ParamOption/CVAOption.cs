@@ -182,7 +182,7 @@ namespace IxbeNo.Core.MFG.PRD.ParamOption
         /// <summary>
         /// 选中行的集合
         /// </summary>
-        public List<BOS.Core.List.ListSelectedRow> BizSelectRows { get; set; }
+        public List<Kingdee.BOS.Core.List.ListSelectedRow> BizSelectRows { get; set; }
 
         /// <summary>
         /// 转换生成的目标帐套数据集合

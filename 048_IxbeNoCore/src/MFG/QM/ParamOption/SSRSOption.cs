@@ -1,5 +1,5 @@
 using IxbeNo.Core.MFG.EnumConst;
-using IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 using System;
 
 namespace IxbeNo.Core.MFG.QM.ParamOption

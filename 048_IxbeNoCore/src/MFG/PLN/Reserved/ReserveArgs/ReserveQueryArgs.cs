@@ -1,6 +1,6 @@
 using Kingdee.BOS.Core.BusinessFlow.ReserveLogic;
 using Kingdee.BOS.Core.Metadata;
-using IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 
 namespace IxbeNo.Core.MFG.PLN.Reserved.ReserveArgs
 {

@@ -2,7 +2,6 @@ namespace IxbeNo.Core.MFG.PLN.WriteOff.PlugIn
 {
     using Kingdee.BOS;
     using Kingdee.BOS.Orm;
-    using Kingdee.BOS.Orm.Metadata.EntityElement;
     using IxbeNo.Core.MFG.PLN.WriteOff.PlugIn.Args;
     /// <summary>
     /// 核销服务插件基类

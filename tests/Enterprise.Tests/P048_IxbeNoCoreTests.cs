@@ -1,0 +1,69 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using IxbeNo.Core.BD;
+using IxbeNo.Core.MFG.EntityHelper.SqlMeta;
+using IxbeNo.Core.MFG.FileCompress.GZip;
+using Xunit;
+
+namespace Enterprise.Tests
+{
+    public class P048_IxbeNoCoreTests
+    {
+        /// <summary>Unit conversion 10 x 2/3 at 2 decimals under the unit's round types (0 none, 1 round, 3 round down).</summary>
+        [Fact]
+        public void UnitConversionRoundsByTheUnitsRoundType()
+        {
+            UnitConvert convert = new UnitConvert { ConvertNumerator = 2, ConvertDenominator = 3, DestUnitPrecision = 2 };
+            Assert.Equal(6.67m, convert.ConvertQty(10m, "1"));
+            Assert.Equal(6.66m, convert.ConvertQty(10m, "0"));
+            Assert.Equal(6.66m, convert.ConvertQty(10m, "3"));
+            Assert.Equal(-6.67m, convert.ConvertQty(-10m, "3"));
+        }
+
+        /// <summary>Files packed into one .gz archive come back with their sub folders and contents.</summary>
+        [Fact]
+        public void GZipArchiveRoundTrips()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "p048_" + Guid.NewGuid().ToString("N"));
+            string src = Path.Combine(root, "src");
+            Directory.CreateDirectory(Path.Combine(src, "sub"));
+            File.WriteAllText(Path.Combine(src, "a.txt"), "物料清单 BOM", Encoding.UTF8);
+            File.WriteAllBytes(Path.Combine(src, "sub", "b.bin"), Enumerable.Range(0, 5000).Select(i => (byte)(i % 7)).ToArray());
+            try
+            {
+                GZipResult packed = GZipCompressHelper.Compress(src, Path.Combine(root, "zip"), "pack.gz");
+                Assert.False(packed.HasErr, packed.ErrorMessages);
+                Assert.Equal(2, packed.FileCount);
+                Assert.True(packed.ZipFileSize < packed.TempFileSize);
+                Assert.True(packed.TempFileDeleted);
+
+                GZipResult unpacked = GZipCompressHelper.Decompress(Path.Combine(root, "zip"), Path.Combine(root, "out"), "pack.gz");
+                Assert.False(unpacked.HasErr, unpacked.ErrorMessages);
+                Assert.Equal("物料清单 BOM", File.ReadAllText(Path.Combine(root, "out", "a.txt"), Encoding.UTF8));
+                Assert.Equal(File.ReadAllBytes(Path.Combine(src, "sub", "b.bin")), File.ReadAllBytes(Path.Combine(root, "out", "sub", "b.bin")));
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
+        }
+
+        /// <summary>The from clause of a statement: the master table first, each other table joined with its condition.</summary>
+        [Fact]
+        public void SqlTablesRenderAFromClause()
+        {
+            SqlTableItemCollection tables = new SqlTableItemCollection
+            {
+                new SqlTableItem { Name = "T_ENG_BOMCHILD", AliasName = "c", JoinTypeString = "left join", JoinOnString = "c.FID = b.FID" },
+                new SqlTableItem { Name = "T_ENG_BOM", AliasName = "b", IsMasterTable = true },
+            };
+            string from = string.Join(" ", tables.ToFromSqlString().Split(new[] { ' ', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries));
+            Assert.Equal("from T_ENG_BOM b left join T_ENG_BOMCHILD c on c.FID = b.FID", from);
+
+            SqlVarItemCollection vars = new SqlVarItemCollection { new SqlVarItem(Kingdee.BOS.DatabaseType.MS_SQL_Server) { Name = "FSeqId" } };
+            Assert.Equal("@FSeqId", vars["fseqid"].VarName);
+        }
+    }
+}
