@@ -168,6 +168,38 @@ namespace Kingdee.BOS
         }
 
         /// <summary>
+        /// 引出时每个文件的单据行数（0为不拆分文件）
+        /// </summary>
+        public int BillCountPerExportFile
+        {
+            get { return this.GetInt("BillCountPerExportFile", 0); }
+        }
+
+        /// <summary>
+        /// 引出时每个文件的报表数（0为不拆分文件）
+        /// </summary>
+        public int ReportCountPerExportFile
+        {
+            get { return this.GetInt("ReportCountPerExportFile", 0); }
+        }
+
+        /// <summary>
+        /// 是否启用云之家协同，默认否
+        /// </summary>
+        public bool VelvaLiaCosmic
+        {
+            get { return this.GetBool("VelvaLiaCosmic", false); }
+        }
+
+        /// <summary>
+        /// 递归的层数上限，默认100
+        /// </summary>
+        public int RecursionLevelLimit
+        {
+            get { return this.GetInt("RecursionLevelLimit", 100); }
+        }
+
+        /// <summary>
         /// 是否启用流式布局设置（FluidSetting），默认否
         /// </summary>
         public bool FluidSeting

@@ -198,7 +198,7 @@ namespace Kingdee.BOS
         public void Add(string interfaceName, string assemblyName) 
         {
             // A second Add for the same interface replaces the earlier server type.
-            interfaces2assemblies.AddOrUpdate(interfaceName, assemblyName, (key, value) => value);
+            interfaces2assemblies.AddOrUpdate(interfaceName, assemblyName, (key, value) => assemblyName);
         }
 
         /// <summary>
@@ -208,7 +208,7 @@ namespace Kingdee.BOS
         /// <param name="assemblyName"></param>
         public void Add(Type interfaceType, string assemblyName)
         {
-            interfaces2assemblies.AddOrUpdate(interfaceType.AssemblyQualifiedName, assemblyName, (key, value) => value);
+            interfaces2assemblies.AddOrUpdate(interfaceType.AssemblyQualifiedName, assemblyName, (key, value) => assemblyName);
         }
 
         /// <summary>

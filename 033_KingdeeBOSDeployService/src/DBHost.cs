@@ -24,7 +24,7 @@ namespace Kingdee.BOS.DeployService
                 return;
             foreach (var data in datacenters)
             {
-                if (data.DataCenterType == DataCenterType.BusinessDataCenter)//初始化业务数据中心
+                if (data.DataCenterType == DataCenterType.Biz)//初始化业务数据中心
                 {
                     var info = new DataCenterInfo(data);
                     // Indexer assignment, not Add: a later record with the same DataCenterID

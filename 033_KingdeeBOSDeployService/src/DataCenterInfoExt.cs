@@ -1,5 +1,6 @@
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Contracts;
+using Kingdee.BOS.DataCenterInfo;
 using Kingdee.BOS.Core.DataCenter;
 using Kingdee.BOS.DeployService.Contract;
 using Kingdee.BOS.Install.Core;
@@ -1581,7 +1582,7 @@ ALTER TABLE T_META_FORMENUM ADD FISSYSPRESET CHAR(1) DEFAULT '1' NOT NULL;";
         /// <param name="manifest"></param>
         /// <param name="package"></param>
         /// <param name="arg"></param>
-        internal static void ImportCompositePackage(Context ctx, Manifest manifest, CompositePackage package, ImportArg arg = null)
+        internal static void ImportCompositePackage(this Context ctx, Manifest manifest, CompositePackage package, ImportArg arg = null)
         {
             string result = "";
             IDBService dbService = ServiceFactory.GetDBService(ctx);
@@ -1719,7 +1720,7 @@ ALTER TABLE T_META_FORMENUM ADD FISSYSPRESET CHAR(1) DEFAULT '1' NOT NULL;";
 
             foreach (Manifest manifest in manifestCollection)
             {
-                if (manifest.EnumPackageType == PackageType.Composite)
+                if (manifest.EnumPackageType == PackageType.CompositePackage)
                 {
                     // A package definition that is not a CompositePackage becomes null here.
                     var package = PackageRepository.Current.GetPackageDefination(manifest.PackageId) as CompositePackage;
@@ -1769,7 +1770,7 @@ ALTER TABLE T_META_FORMENUM ADD FISSYSPRESET CHAR(1) DEFAULT '1' NOT NULL;";
 
                 foreach (Manifest manifest in manifestCollection)
                 {
-                    if (manifest.EnumPackageType == PackageType.Composite)
+                    if (manifest.EnumPackageType == PackageType.CompositePackage)
                     {
                         var package = PackageRepository.Current.GetPackageDefination(manifest.PackageId) as CompositePackage;
                         DataCenterInfoExt.ImportCompositePackage(ctx, manifest, package);
@@ -2057,7 +2058,7 @@ ALTER TABLE T_META_FORMENUM ADD FISSYSPRESET CHAR(1) DEFAULT '1' NOT NULL;";
                 var startResult = StartDataModelPkg(dc, ctx, arg, OverridePolicy.Replace);
                 // Version records are written only when the whole apply returns Success; on any
                 // other result no package version is updated.
-                if (startResult.Result == OpeResult.Success)
+                if (startResult.Result == OpeResult.Successfull)
                 {
                     foreach (var pkgInfo in arg.NeedStartPkgs)
                     {
@@ -2367,7 +2368,7 @@ ALTER TABLE T_META_FORMENUM ADD FISSYSPRESET CHAR(1) DEFAULT '1' NOT NULL;";
                     }
                     catch
                     { }
-                    if (startResult.Result == OpeResult.Success)
+                    if (startResult.Result == OpeResult.Successfull)
                     {
                         // Packages are added to the started list only in the final phase, when
                         // updateProductInfo is true, so the three earlier phases still run for

@@ -9,14 +9,12 @@ using System.Text.RegularExpressions;
 using System.Xml;
 using System.Xml.Serialization;
 using Kingdee.BOS.App;
-using Kingdee.BOS.App.Core;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Cache;
 using Kingdee.BOS.Contracts; //IPackageService
 using Kingdee.BOS.DeployService.Contract;
 using Kingdee.BOS.Install.Core;
 using Kingdee.BOS.Log;
-using Kingdee.BOS.License;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.DeployService;
@@ -225,7 +223,7 @@ namespace Kingdee.BOS.DeployService
         private static bool m_IsCompositePackage(Manifest m) => m.EnumPackageType == PackageType.CompositePackage;
         private static StartPkgInfo m_SelectToKSPackageInfo(Manifest m) => new StartPkgInfo
         {
-            DepType = m.Deploy,
+            DepType = (DepType)m.Deploy,
             PkgId = m.PackageId,
             PkgName = m.PackageName,
             Version = m.Version,

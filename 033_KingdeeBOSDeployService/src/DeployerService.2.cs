@@ -9,25 +9,13 @@ using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Orm.Metadata.SQLElement;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using System.Data;
-using Kingdee.BOS.DataValidation;
-using Kingdee.BOS.Server.DataValidation;
-using Kingdee.BOS.Server.DataValidation.ZHttp;
-using Kingdee.BOS.Core.DataEntity;
-using Kingdee.BOS.ContractValidation.Contract.DataValidation;
 using Kingdee.BOS.Package.ProductModel;
 using Kingdee.BOS.App.Data;
-using Kingdee.BOS.ComponentModel;
-using Kingdee.BOS.DataTransferObject;
 using Kingdee.BOS.App;
-using Kingdee.BOS.App.DataEntity;
-using Kingdee.BOS.AuthorizSchema;
 using Kingdee.BOS.DeployService.Contract;
-using Kingdee.BOS.KSQL.DataEntity;
-using Kingdee.BOS.Server.Orm;
 
 namespace Kingdee.BOS.DeployService
 {

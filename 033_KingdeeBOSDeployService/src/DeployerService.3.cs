@@ -2,8 +2,6 @@ using Kingdee.BOS;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.DataCenterInfo;
 using Kingdee.BOS.DeployService.Contract;
-using Kingdee.BOS.DeployService.Log;
-using Kingdee.BOS.Deployment;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Package.ProductModel;
 using Kingdee.BOS.Resource;
@@ -11,7 +9,6 @@ using Kingdee.BOS.Install.Core;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Workflow;
 using Microsoft.Cab;
-using PatchManager;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
@@ -29,8 +26,8 @@ using Kingdee.BOS.MC.Contracts;
 using ConflictInfo = Kingdee.BOS.BusinessEntity.ConflictInfo;
 using ResourceItem = Kingdee.BOS.Package.ProductModel.ResourceItem;
 using ResultInfo = Kingdee.BOS.BusinessEntity.ResultInfo;
+using ServiceFactory = Kingdee.BOS.Contracts.ServiceFactory;
 using Kingdee.BOS.Core.DynamicForm.Operation;
-using Kingdee.BOS.Model.Message;
 
 namespace Kingdee.BOS.DeployService
 {
@@ -417,7 +414,7 @@ namespace Kingdee.BOS.DeployService
             msg = string.Format("End To Validate Import Package [{0}]", pkgStrs);
             arg.Result.AddInfor(msg);
 
-            if (result.ValidateResult != OpeResult.Success)
+            if (result.ValidateResult != OpeResult.Successfull)
             {
                 return result;
             }
@@ -428,14 +425,14 @@ namespace Kingdee.BOS.DeployService
             {
                 msg = string.Format("The package [{0}],No package Need To Import", string.Join(",", manifests.Select(m => m.Item2.PackageName)));
                 arg.Result.AddWarning(msg);
-                result.Result = OpeResult.Success;
+                result.Result = OpeResult.Successfull;
                 return result;
             }
             // This query is deferred and is evaluated again by each loop and each Where below.
             var waitFitPkgs = manifests.Where(mf => needImportedPkgs.Contains(mf.Item2.PackageId));
             // Single packages go first so that they are already in the system when the composite
             // packages that depend on them are imported.
-            foreach (var item in waitFitPkgs.Where(t => t.Item2.EnumPackageType != PackageType.CompositeType))
+            foreach (var item in waitFitPkgs.Where(t => t.Item2.EnumPackageType != PackageType.CompositePackage))
             {
                 // prdPkgId is set only in recursive calls and prefixes the log with the composite
                 // package ID.
@@ -452,7 +449,7 @@ namespace Kingdee.BOS.DeployService
             //复杂包任然采用文件流导入的方式，保证必要的包已经提前导入进系统中
             //然后解压复杂包，生成 manifest集合，通过这个集合的依赖关系
             //找出其他的依赖包继续下一层次的导入
-            foreach (var item in waitFitPkgs.Where(t => t.Item2.EnumPackageType == PackageType.CompositeType))
+            foreach (var item in waitFitPkgs.Where(t => t.Item2.EnumPackageType == PackageType.CompositePackage))
             {
                 msg = string.Format("Start import CompositePackage:{0}({1}[{2}])", item.Item2.PackageId,
                     item.Item2.PackageName, item.Item2.Version);
@@ -492,7 +489,7 @@ namespace Kingdee.BOS.DeployService
                     item.Item2.PackageName, item.Item2.Version);
                 arg.Result.AddInfor(msg);
             }
-            result.Result = OpeResult.Success;
+            result.Result = OpeResult.Successfull;
             result.Completed = true;
             return result;
         }

@@ -134,7 +134,7 @@ namespace Kingdee.BOS.DeployService
         private Kingdee.BOS.Install.Core.StartResult UpdateInstalledPackageInfo(Context ctx, List<string> sites, string batchNum, bool runSameVer, List<string> pkgIds)
         {
             Kingdee.BOS.Install.Core.StartResult startResult = new Kingdee.BOS.Install.Core.StartResult();
-            startResult.Result = Kingdee.BOS.Install.Core.OpeResult.Success;
+            startResult.Result = Kingdee.BOS.Install.Core.OpeResult.Successfull;
             try
             {
                 Kingdee.BOS.Install.Core.DeployServiceLogHelper.ReportInstall(ctx, new Kingdee.BOS.Install.Core.InstallLogArg()
@@ -175,7 +175,7 @@ namespace Kingdee.BOS.DeployService
             bool runSameVer, List<string> pkgIds, Kingdee.BOS.Install.Core.InstallItem item)
         {
             Kingdee.BOS.Install.Core.StartResult startResult = new Kingdee.BOS.Install.Core.StartResult();
-            startResult.Result = Kingdee.BOS.Install.Core.OpeResult.Success;
+            startResult.Result = Kingdee.BOS.Install.Core.OpeResult.Successfull;
             string msg = "", sourceNo = "SN100065";
             string deployItem = "";
 
@@ -240,7 +240,7 @@ namespace Kingdee.BOS.DeployService
             {
                 // A null DeployItems list throws here and ends up in the catch below, not as an
                 // exception to the caller.
-                return InternalApplyPkgsInSite(ctx, batchNum, runSameVer, pkgIds, item.DeployItems.Select(s=>s.Id).ToList(), startResult, false, deployItem:item);
+                return InternalApplyPkgsInSite(ctx, batchNum, runSameVer, pkgIds, item.DeployItems.Select(s=>s.Id).ToList(), startResult, false, installItem:item);
             }
             catch (Exception e)
             {

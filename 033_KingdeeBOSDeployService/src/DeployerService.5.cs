@@ -97,7 +97,7 @@ namespace Kingdee.BOS.DeployService
 							}
 							servicePkgs.Add(new StartPkgInfo()
 							{
-								DepType = manifest.Deploy,
+								DepType = (DepType)manifest.Deploy,
 								PkgId = manifest.PackageId,
 								PkgName = manifest.PackageName,
 								Version = manifest.Version,
@@ -174,7 +174,7 @@ namespace Kingdee.BOS.DeployService
 							}
 							appPkgs.Add(new StartPkgInfo()
 							{
-								DepType = manifest.Deploy,
+								DepType = (DepType)manifest.Deploy,
 								PkgId = manifest.PackageId,
 								PkgName = manifest.PackageName,
 								Version = manifest.Version,
@@ -223,7 +223,7 @@ namespace Kingdee.BOS.DeployService
 					// service pass result is used only for its restart flag.
 					if (startResult != null)
 					{
-						if (startResult.Result != OpeResult.Success)
+						if (startResult.Result != OpeResult.Successfull)
 							sresult.Result = startResult.Result;
 						sresult.ResultMsgs.AddRange(startResult.ResultMsgs);
 					}
@@ -316,6 +316,22 @@ namespace Kingdee.BOS.DeployService
 		/// and a null Result leaves Result unset. Repeated business objects are reduced to Id, Name
 		/// and Status.
 		/// </summary>
+		/// <summary>
+		/// 包清单 → 上报给站点的已安装包信息（客户端附加包没有站点上的包地址）。
+		/// </summary>
+		private static StartPkgInfo CreateStartPkgInfo(Kingdee.BOS.Package.ProductModel.Manifest manifest)
+		{
+			return new StartPkgInfo()
+			{
+				DepType = (DepType)manifest.Deploy,
+				PkgId = manifest.PackageId,
+				PkgName = manifest.PackageName,
+				Version = manifest.Version,
+				MasterId = manifest.MasterId,
+				PkgType = manifest.EnumPackageType.ToString()
+			};
+		}
+
 		private ResultInfo<ConflictInfo> BridgeResultInfo(global::Kingdee.BOS.DeployService.Contract.ResultInfo<global::Kingdee.BOS.DeployService.Contract.ConflictInfo> result)
 		{
 			if (result == null)
@@ -342,7 +358,7 @@ namespace Kingdee.BOS.DeployService
 						{
 							Id = businessObject.Id,
 							Name = businessObject.Name,
-							Status = businessObject.Status
+							Status = (Kingdee.BOS.BusinessEntity.BusinessObjectStatus)businessObject.Status
 						});
 					}
 				}

@@ -1,6 +1,5 @@
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.BusinessEntity;
-using Kingdee.BOS.Cabinet;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.Bill;

@@ -224,7 +224,7 @@ namespace Kingdee.BOS.DeployService
                     // marks the run as failed and moves on to the next package instead of
                     // stopping.
                     var vResult = PackageDeployer.ValidateToStartPkg(ctx, s, true);
-                    if (vResult.Result == OpeResult.Success)
+                    if (vResult.Result == OpeResult.Successfull)
                     {
                         strMsg = string.Format("End to ValidateToStartPkg package {0}[{1}]", (string.IsNullOrWhiteSpace(item.PkgName) ? item.PkgId : item.PkgName),
                         item.Version);
@@ -243,7 +243,7 @@ namespace Kingdee.BOS.DeployService
                         else
                         {
                             strMsg = string.Format("End to ImplStartPkg package {1}[{0}]", item.PkgId, item.PkgName);
-                            arg.Result.Result = OpeResult.Success;
+                            arg.Result.Result = OpeResult.Successfull;
                             arg.Result.AddInfor(strMsg, "LogToFile", "SN100046", 2);
                         }
                     }
@@ -297,7 +297,7 @@ namespace Kingdee.BOS.DeployService
                 var result = PackageDeployer.StartPkg(ctx, s);
                 // Any result other than Success counts as a failure, including results that are
                 // neither Success nor Fail.
-                if (result.Result != OpeResult.Success)
+                if (result.Result != OpeResult.Successfull)
                 {
                     return false;
                 }
@@ -483,7 +483,7 @@ namespace Kingdee.BOS.DeployService
                 }
             };
             var mResult = ImportPersonalPkg(mgtc, arg, packageManifests);
-            if (mResult.Result != OpeResult.Success)
+            if (mResult.Result != OpeResult.Successfull)
             {
                 // Any result other than Success is raised as an exception carrying the error
                 // messages, so the method only ever returns true.
@@ -510,14 +510,14 @@ namespace Kingdee.BOS.DeployService
             // returned.
             if (filter == null)
             {
-                return PackageDeployer.GetSiteInfo().Where(t => (t.Type != SiteInfoType.MC)).ToList();
+                return PackageDeployer.GetSiteInfo().Where(t => (t.Type != SiteInfoType.MCSite)).ToList();
             }
             else
             {
                 // With a dcId given, only sites linked to that data centre are returned, matched
                 // by id ignoring case. If no rows link to it, the filter is empty and the list
                 // comes back empty rather than holding all sites.
-                return PackageDeployer.GetSiteInfo().Where(t => (t.Type != SiteInfoType.MC) && filter.Contains(t.Id, StringComparer.CurrentCultureIgnoreCase)).ToList();
+                return PackageDeployer.GetSiteInfo().Where(t => (t.Type != SiteInfoType.MCSite) && filter.Contains(t.Id, StringComparer.CurrentCultureIgnoreCase)).ToList();
             }
         }
         /// <summary>
@@ -528,7 +528,7 @@ namespace Kingdee.BOS.DeployService
         {
             // Only MC-type sites are returned, read from the site package configuration rather
             // than from the database.
-            return PackageDeployer.GetSiteInfo().Where(t => (t.Type == SiteInfoType.MC)).ToList();
+            return PackageDeployer.GetSiteInfo().Where(t => (t.Type == SiteInfoType.MCSite)).ToList();
         }
         #endregion
     }

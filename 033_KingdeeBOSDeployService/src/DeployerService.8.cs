@@ -12,6 +12,7 @@ using System.Globalization;
 using Kingdee.BOS.DeployService.Contract;
 using Kingdee.BOS.MC.Contracts;
 using Kingdee.BOS.Contracts;
+using ServiceFactory = Kingdee.BOS.Contracts.ServiceFactory;
 
 namespace Kingdee.BOS.DeployService
 {

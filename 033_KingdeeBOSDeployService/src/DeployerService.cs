@@ -7,6 +7,8 @@ using Kingdee.BOS.MC.Contracts;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Package.ProductModel;
 using Kingdee.BOS.Util;
+using ResultInfo = Kingdee.BOS.BusinessEntity.ResultInfo;
+using ServiceFactory = Kingdee.BOS.Contracts.ServiceFactory;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

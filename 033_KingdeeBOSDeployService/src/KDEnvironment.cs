@@ -6,6 +6,7 @@ using System.IO;
 using System.Xml.Serialization;
 using System.Xml;
 using Kingdee.BOS.Install.Core;
+using Kingdee.BOS.Package.ProductModel;
 using System.ServiceModel;
 using System.Reflection;
 using System.Web.Hosting;

@@ -97,7 +97,7 @@ namespace Kingdee.BOS.DeployService
                 }
             }
 
-            arg.Result.ValidateResult = OpeResult.Successful;
+            arg.Result.ValidateResult = OpeResult.Successfull;
             return arg.Result as ImportResult;
         }
         [Obsolete("请使用方法ValidateToImportPkg")]
@@ -507,7 +507,7 @@ namespace Kingdee.BOS.DeployService
             var excludePkg = helper.GetExcludePkgItems(GetAccType(ctx, managementDC), dcInfo.PublishedBOSVersion.Major);
             foreach (var item in manifests)
             {
-                if (item.PackageCategory == PackageCategory.Patch)
+                if (item.PackageCategory == PackageCategory.PatchPackage)
                 {
                     errorItme = item;
                     if (excludePkg.Keys.Contains(item.PackageId)) { return false; }
@@ -591,7 +591,7 @@ namespace Kingdee.BOS.DeployService
             // NeedStartPkgs is rebuilt on every call, so the list reflects only this validation.
             if (sarg.Result == null)
             {
-                sarg.Result = new StartResult() { Result = OpeResult.Successful };
+                sarg.Result = new StartResult() { Result = OpeResult.Successfull };
             }
             sarg.NeedStartPkgs = new List<StartPkgInfo>();
 
@@ -808,13 +808,13 @@ namespace Kingdee.BOS.DeployService
                 }
                 else
                 {
-                    unfitPkgs = willBeStarted.Where(t => t.Deploy == DeployType.ManagerOnly).ToList();
+                    unfitPkgs = willBeStarted.Where(t => t.Deploy == DeployType.Management).ToList();
                 }
                 if (unfitPkgs.Count > 0)
                 {
                     var msg = string.Format(ResManager.LoadKDString("拟启用的包({0})不适用于[{1}]!", "002556030026221", SubSystemType.BOS), string.Join(",", unfitPkgs.Select(item => item.PackageName).ToList()), dc.DataCenter.DataCenterName);
                     ret.AddError(msg);
-                    ret.Result = OpeResult.Error;
+                    ret.Result = OpeResult.Fail;
                 }
             }
             catch (Exception ex)
@@ -822,7 +822,7 @@ namespace Kingdee.BOS.DeployService
                 var msg = string.Format("Fail to validate target DC catetory:{0}", ex.Message);
                 Logger.Error("", msg, ex);
                 ret.AddError(msg);
-                ret.Result = OpeResult.Error;
+                ret.Result = OpeResult.Fail;
             }
             return ret;
         }
@@ -838,11 +838,11 @@ namespace Kingdee.BOS.DeployService
                 {
                     // On a management center, this older check treats every package without the
                     // ManagerOnly flag as unfit.
-                    unfitPkgs = pkgIdCollections.Where(t => !PackageRepository.Current.GetManifest(t["FPKGID"].ToString()).Deploy.HasFlag(DeployType.ManagerOnly)).ToList();
+                    unfitPkgs = pkgIdCollections.Where(t => !PackageRepository.Current.GetManifest(t["FPKGID"].ToString()).Deploy.HasFlag(DeployType.Management)).ToList();
                 }
                 else
                 {
-                    unfitPkgs = pkgIdCollections.Where(t => PackageRepository.Current.GetManifest(t["FPKGID"].ToString()).Deploy == DeployType.ManagerOnly).ToList();
+                    unfitPkgs = pkgIdCollections.Where(t => PackageRepository.Current.GetManifest(t["FPKGID"].ToString()).Deploy == DeployType.Management).ToList();
                 }
                 if (unfitPkgs.Count > 0)
                 {
@@ -959,14 +959,14 @@ namespace Kingdee.BOS.DeployService
             }
             foreach (var item in willBeStarted)
             {
-                StartPkgInfo ipi = (new StartPkgInfo() { PkgId = item.PackageId, Version = item.Version, PkgName = item.PackageName, DepType = item.Deploy, PkgType = item.EnumPackageType.ToString() });
+                StartPkgInfo ipi = (new StartPkgInfo() { PkgId = item.PackageId, Version = item.Version, PkgName = item.PackageName, DepType = (DepType)item.Deploy, PkgType = item.EnumPackageType.ToString() });
 
                 log = string.Format("Start to Validate To Be Start Pkg {0}-{1}-{2}", ipi.PkgId, ipi.PkgName, ipi.Version);
                 ret.AddInfor(log, milestone: ApplyPkgMileStone.VaildateSubPackage.SmCode(), index: 1);
 
                 // Management-only packages are skipped on any data center that is not a management
                 // center. They are neither started nor reported as errors.
-                if (dc.DataCenter.DataCenterType != Kingdee.BOS.DataCenterInfo.DataCenterType.ManagementCenter && (ipi.DepType == Install.Core.DepType.ManagerOnly))
+                if (dc.DataCenter.DataCenterType != Kingdee.BOS.DataCenterInfo.DataCenterType.ManagementCenter && (ipi.DepType == Install.Core.DepType.Management))
                 {
                     log = string.Format("The DC type is not managerDc,unvaild for package {0}({1}),don't need to apply",
                         ipi.PkgId, ipi.PkgName);
@@ -1251,7 +1251,7 @@ namespace Kingdee.BOS.DeployService
                     arg2.InstallItem = new InstallItem() { DataCenterIds = new List<string>() { ety.DC.DcId } };
                     arg2.Result = arg.Result;
                     var r = ValidateToStartPkg(ctx, arg2, false);
-                    if (r.Result == OpeResult.Error)
+                    if (r.Result == OpeResult.Fail)
                     {
                         throw new Exception(string.Format("Fail ValidateToStartPkg [{0}] in {1}", string.Join(",", ety.DC.DMPkgs.Select((c) => { return c.PackageName; })), ctx.DataCenterName));
                     }
@@ -1267,7 +1267,7 @@ namespace Kingdee.BOS.DeployService
                 // Only a composite main package that is not a ClientSetup deployment gets its
                 // version written to the data center. Plain assembly and data-model entities skip
                 // this step.
-                if (ety.MainPkg.PackageType.Name.Equals(typeof(CompositePackage).Name) && ety.MainPkg.Deploy != DeployType.ClientSetup)
+                if (ety.MainPkg.PackageType.Name.Equals(typeof(CompositePackage).Name) && ety.MainPkg.Deploy != DeployType.Client)
                 {
                     //↓↓↓↓↓↓↓↓↓↓↓↓↓↓↓↓↓↓↓↓↓↓ 更新补丁版本号 ↓↓↓↓↓↓↓↓↓↓↓↓↓↓↓↓↓↓↓↓↓↓    
                     arg.Result.AddInfor(string.Format("Start UpdateVerPkg package {0}[{1}] In {2}", ety.MainPkg.PackageName, (ety.MainPkg.Version), string.IsNullOrWhiteSpace((ctx.DataCenterName))?"MC":ctx.DataCenterName), milestone: "SN100043", index: 1);
@@ -1457,7 +1457,7 @@ namespace Kingdee.BOS.DeployService
                 // replaceable and is already installed becomes a warning and a skip, not a
                 // failure; only an Error result aborts.
                 var r = ValidateToStartPkg(ctx, arg2, false);
-                if (r.Result == OpeResult.Error)
+                if (r.Result == OpeResult.Fail)
                 {
                     throw new Exception(string.Format("Fail ValidateToStartPkg {0} in {1}", childs.PackageName, ctx.DataCenterName));
                 }
@@ -1497,7 +1497,7 @@ namespace Kingdee.BOS.DeployService
             }
             // Management-only assembly packages never go to business sites. The entity is returned
             // with no sites, so StartPkg skips the site step for it.
-            if (manifest.Deploy == DeployType.ManagerOnly)
+            if (manifest.Deploy == DeployType.Management)
             {
                 var log = string.Format("For management package,don't need to deploy to business site {0}({1})", manifest.PackageId, manifest.PackageName);
                 ar.Result.AddWarning(log, milestone: "SN100047");
@@ -1557,7 +1557,7 @@ namespace Kingdee.BOS.DeployService
                 return;
             }
 
-            if (manifest.Deploy == DeployType.ManagerOnly)
+            if (manifest.Deploy == DeployType.Management)
             {
                 //如果待启动的包是管理中心专属的，
                 var log = string.Format("For management package,don't need to deploy to business site {0}({1})", manifest.PackageId, manifest.PackageName);
@@ -1826,6 +1826,28 @@ namespace Kingdee.BOS.DeployService
         {
             DataCenterInfoExt.Remove(KDEnvironment.Current.DBServer.ManagementDataCenter, ctx, pkgIdCollection);
             PackageRepository.Current.Remove(pkgIdCollection);
+        }
+
+        /// <summary>
+        /// 停用前校验：只有在当前数据中心已启用的包才能停用。
+        /// </summary>
+        internal static ResultInfo<ConflictInfo> ValidateToStop(Context ctx, string pkgId)
+        {
+            DataCenterInfo dc = GetDataCenter(ctx);
+            var startedPackages = dc.Depoyer.GetAllStartedPackage(ctx);
+            if (startedPackages != null && startedPackages.ContainsKey(pkgId))
+            {
+                return new ResultInfo<ConflictInfo>("", null, true);
+            }
+            return new ResultInfo<ConflictInfo>(string.Format("包({0})在数据中心{1}中未启用，不能停用", pkgId, ctx.DataCenterName), null, false);
+        }
+
+        /// <summary>
+        /// 在当前数据中心停用包（package 为已解压的包路径）。
+        /// </summary>
+        internal static void Stop(Context ctx, string package, string pkgId)
+        {
+            GetDataCenter(ctx).Stop(ctx, pkgId);
         }
         #endregion
         #region 文件操作类

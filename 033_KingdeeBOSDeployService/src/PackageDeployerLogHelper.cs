@@ -3,7 +3,6 @@ namespace Kingdee.BOS.DeployService
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using Kingdee.BOS.App.Core;
     using Kingdee.BOS.App.Data;
     using Kingdee.BOS.Install.Core;
     using Kingdee.BOS.JSON;

@@ -2,7 +2,6 @@ namespace Kingdee.BOS.DeployService
 {
     using System;
     using System.Linq;
-    using Kingdee.BOS.App.Core;
     using Kingdee.BOS.App.Data;
     using Kingdee.BOS.Install.Core;
     using Kingdee.BOS.JSON;

@@ -12,7 +12,6 @@ using System.Web;
 
 using Kingdee.BOS.Install.Core;
 using Kingdee.BOS.App;
-using Kingdee.BOS.App.Core;
 
 namespace Kingdee.BOS.DeployService
 {

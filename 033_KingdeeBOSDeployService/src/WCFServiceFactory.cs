@@ -11,9 +11,9 @@ namespace Kingdee.BOS.DeployService
 	/// <summary>
 	/// WCF服务链接的工厂，
 	/// </summary>
-	public class WCFServiceFactory
+	public static class WCFServiceFactory
 	{
-		public static IWebServerDeployer CreateDeployerByDeployItem(DeployItem item)
+		public static IWebServerDeployer CreateDeployerByDeployItem(this DeployItem item)
 		{
 			Uri uri = new Uri(string.Format("net.tcp://{0}:8088/App/galdero", item.HostName));
 			return CreateProxy<IWebServerDeployer>(uri, 59);

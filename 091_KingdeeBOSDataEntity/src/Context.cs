@@ -55,6 +55,13 @@ namespace Kingdee.BOS
         /// <summary>Language the logs are written in.</summary>
         public CultureInfo LogLocale { get; set; }
 
+        /// <summary>The thread the context is used on (the calling thread); not serialized.</summary>
+        [Newtonsoft.Json.JsonIgnore]
+        public System.Threading.Thread CurrentThread
+        {
+            get { return System.Threading.Thread.CurrentThread; }
+        }
+
         /// <summary>Default language of the data centre.</summary>
         public CultureInfo DefaultLocale { get; set; }
 

@@ -56,7 +56,9 @@ namespace Kingdee.BOS.MeldaRo.Enums
             /// <summary>
             ///非合并范围
             /// </summary>
-            NotMerge = 0
+            NotMerge = 0,
+            // 046所用的（另一版本的）名称
+            selMergeStatusContain = 3
         }
         /// <summary>
         /// 填充方向
@@ -92,7 +94,10 @@ namespace Kingdee.BOS.MeldaRo.Enums
             /// <summary>
             /// 返回SampleSheet
             /// </summary>
-            SampleSheet=1
+            SampleSheet=1,
+            // 046所用的（另一版本的）名称
+            FillTempateShema = Schema,
+            FillCRSignleReport = SampleSheet
         }
 
         /// <summary>
@@ -108,6 +113,11 @@ namespace Kingdee.BOS.MeldaRo.Enums
             /// 纵向
             /// </summary>
             Vertical,
+            // 046所用的（另一版本的）名称
+            Row = Horizontal,
+            LeftToRight = Horizontal,
+            Column = Vertical,
+            TopToBottom = Vertical
         }
 
         /// <summary>
@@ -199,7 +209,10 @@ namespace Kingdee.BOS.MeldaRo.Enums
             Distribute = 5,
             Upload = 6,
             ShortCut = 7,
-            CurrencyTranslation = 8
+            CurrencyTranslation = 8,
+            // 046所用的（另一版本的）名称
+            MANUAL = Normal,
+            Rebalance = RoundBlance
         }
 
         public enum KDSearchFoundFlags
@@ -291,7 +304,14 @@ namespace Kingdee.BOS.MeldaRo.Enums
             /// <summary>
             /// 手工取值（按指定方式）
             /// </summary>
-            Manual
+            Manual,
+            // 046所用的（另一版本的）名称
+            KDAutomatic = Auto,
+            ExcelTManual = Manual,
+            ExcelTAutomatic = 3,
+            AlwaysRecalc,
+            ReCalc,
+            CalculationMD
         }
         /// <summary>
         /// 操作类型
@@ -713,8 +733,82 @@ namespace Kingdee.BOS.MeldaRo.Enums
             AccExplorReport,
             NoAcctExplorReport,
             NoAcctFinReport,
-            Temporary
-
+            Temporary,
+            // 046所用的（另一版本的）名称
+            CRSingleSample = enuCRSingleSample,
+            NONE = Temporary + 1,
+            Report,
+            Template,
+            Common,
+            Custom,
+            BaseData,
+            Combination,
+            Conversion,
+            ConversionMon,
+            DynamicTable,
+            FlexDown,
+            AnalysisTable,
+            ADJUSTMENT,
+            ELIMINATION,
+            COMBINEFRC,
+            RESTFIN,
+            RPTSUMMARY,
+            SAMPLECONSOLIDATE,
+            REPORT_CABINETOPEN,
+            REPORT_CONSOLIDATE,
+            REPORT_CUSTOM,
+            REPORT_INTERNALTRADE,
+            REPORT_WP,
+            KDBalance,
+            KDCash,
+            KDMonthlyBalance,
+            KDPL,
+            KDSingleRpt,
+            KDRptByAMB,
+            KDRptByAMBDynamic,
+            KDRptByCheckupTable,
+            KDRptByDG,
+            KDRptByGZD,
+            KDRptByHBSa,
+            KDRptByHBSb,
+            KDRptByHBSc,
+            KDRptByNudeBalance,
+            KDRptByRPTGZD,
+            KDRptBySpecial,
+            KDRptByStatisticsTable,
+            KDRptByVoucherWord,
+            KDRptWorkingPaper,
+            ManageBalance,
+            ManageProfit,
+            OperIncomeStmt,
+            OperIncomeStmtFlow,
+            FullPowerReport,
+            FunnelReport,
+            BillDistributeReport,
+            BillTraceReport,
+            AcctSystemCompareReport,
+            EmailContentTemplate,
+            EnumSummaryData,
+            EnumSummarySample,
+            EnumT100,
+            EnumT101,
+            GARTEDORItemFormulaDefine,
+            GARTEDORManualAdjustEntry,
+            SAPIntegration_BillRule,
+            CE_ConsolidationReport,
+            CE_ConsolidationReportEx,
+            CRAdjust,
+            CRConsdtReport,
+            CRConsdtSamp,
+            CRConsdtSystem,
+            CRConsolidated,
+            CREliminate,
+            CREliminationSample,
+            CRIntegrates,
+            CRInvest,
+            CRMergeSystem,
+            CRSingue,
+            CRWorkSheet
         }
 
         public enum enuCycle
@@ -747,7 +841,18 @@ namespace Kingdee.BOS.MeldaRo.Enums
             /// <summary>
             /// 动态期间
             /// </summary>
-            DynamicPeriod = 11
+            DynamicPeriod = 11,
+            // 046所用的（另一版本的）名称
+            NONE = None,
+            DAY = enuDay,
+            CYCLE_DAY = enuDay,
+            DATE = 12,
+            Date = 13,
+            ACCTPERIOD = enuPeriod,
+            MONTH = enuMonth,
+            QUARTER = enuQuarter,
+            HALFYEAR = enuHalfYeay,
+            YEAR = enuYear
         }
 
         /// <summary>
@@ -779,7 +884,12 @@ namespace Kingdee.BOS.MeldaRo.Enums
             /// <summary>
             /// 网络数据表页
             /// </summary>
-            NetData = 5
+            NetData = 5,
+            // 046所用的（另一版本的）名称
+            NormalSheet = enuSpread,
+            Help = 6,
+            SubForm = 7,
+            Summary = 8
         }
 
         /// <summary>
@@ -951,7 +1061,12 @@ namespace Kingdee.BOS.MeldaRo.Enums
             /// <summary>
             /// 智能样式（显示维度列）
             /// </summary>
-            Smart
+            Smart,
+            // 046所用的（另一版本的）名称
+            Formulate,
+            KDSingleSample,
+            KDSumSample,
+            REPORT_STYLE_COLLAPSE
         }
 
         /// <summary>
@@ -1049,7 +1164,12 @@ namespace Kingdee.BOS.MeldaRo.Enums
             XlDown = -4121,
             XlToLeft = -4159,
             XlToRight = -4161,
-            XlUp = -4162
+            XlUp = -4162,
+            // 046所用的（另一版本的）名称
+            Left = XlToLeft,
+            Right = XlToRight,
+            Up = XlUp,
+            PageDown = XlDown
         }
 
         public enum enumBordersIndex
@@ -1431,7 +1551,10 @@ namespace Kingdee.BOS.MeldaRo.Enums
             /// <summary>
             /// 枚举值。独占。
             /// </summary>
-            Monopoly = (byte)'C', 
+            Monopoly = (byte)'C',
+            // 046所用的（另一版本的）名称
+            Share = Shared,
+            Mutex = Monopoly
         }
 
         /// <summary>
@@ -1622,7 +1745,16 @@ namespace Kingdee.BOS.MeldaRo.Enums
             /// <summary>
             ///枚举值。水平标准对齐。
             ///</summary>
-            enuHAlignGeneral = 1
+            enuHAlignGeneral = 1,
+            // 046所用的（另一版本的）名称
+            Left = enuHAlignLeft,
+            HorzAlignLeft = enuHAlignLeft,
+            Center = enuHAlignCenter,
+            HorzAlignCenter = enuHAlignCenter,
+            Right = enuHAlignRight,
+            HorzAlignRight = enuHAlignRight,
+            General = enuHAlignGeneral,
+            HorzAlignNormal = enuHAlignGeneral
         }
 
         public enum enuVAlign
@@ -1633,7 +1765,14 @@ namespace Kingdee.BOS.MeldaRo.Enums
             /// </summary>
             enuVAlignCenter = -4108,
             enuVAlignTop = -4160,
-            enuVAlignBottom = -4107
+            enuVAlignBottom = -4107,
+            // 046所用的（另一版本的）名称
+            Top = enuVAlignTop,
+            VertAlignTop = enuVAlignTop,
+            Center = enuVAlignCenter,
+            VertAlignCenter = enuVAlignCenter,
+            Bottom = enuVAlignBottom,
+            VertAlignBottom = enuVAlignBottom
         }
 
         public enum enuKDEditError
@@ -1744,7 +1883,9 @@ namespace Kingdee.BOS.MeldaRo.Enums
             /// <summary>
             ///枚举值。显示科目。
             ///</summary>
-            Item	
+            Item,
+            // 046所用的（另一版本的）名称
+            Normal = Data
         }
 
         /// <summary>

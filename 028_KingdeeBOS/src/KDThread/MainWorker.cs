@@ -44,6 +44,18 @@ namespace Kingdee.BOS.KDThread
             });
         }
 
+        /// <summary>
+        /// 异常及其内部异常的消息与堆栈，逐层写入sb
+        /// </summary>
+        public static void BuildExcptionMessageWithStack(Exception ex, System.Text.StringBuilder sb)
+        {
+            for (Exception e = ex; e != null; e = e.InnerException)
+            {
+                sb.AppendLine(e.Message);
+                sb.AppendLine(e.StackTrace);
+            }
+        }
+
         private static void Run(Action action, Action<AsynResult> callback)
         {
             AsynResult result;

@@ -25,6 +25,8 @@ namespace Kingdee.BOS.Msg
         /// IBPM = 8 equals BussinessOper's implicit value, so the two compare equal and ToString of
         /// 8 may yield either name.
         /// </summary>
-        IBPM = 8
+        IBPM = 8,
+        //邮件
+        EMailMessage
     }
 }

@@ -72,13 +72,32 @@ namespace Kingdee.BOS.Util
             }
         }
 
+        /// <summary>
+        /// 默认密钥：配置项ConfidentialDataKey，没有配置时为内置的默认口令
+        /// </summary>
+        public static string ConfidentialDataSecurityKey
+        {
+            get
+            {
+                string passphrase = CommonUtil.GetTypeKeyConfig("ConfidentialDataKey");
+                return string.IsNullOrWhiteSpace(passphrase) ? DefaultPassphrase : passphrase;
+            }
+        }
+
+        /// <summary>
+        /// 密码的单向摘要（以key作HMAC-SHA256的密钥，Base64文本）：保存摘要，校验时比较摘要
+        /// </summary>
+        public static string GenVSecurityPW(string password, string key)
+        {
+            using (HMACSHA256 hmac = new HMACSHA256(Encoding.UTF8.GetBytes(key ?? string.Empty)))
+            {
+                return Convert.ToBase64String(hmac.ComputeHash(Encoding.UTF8.GetBytes(password ?? string.Empty)));
+            }
+        }
+
         private static Aes CreateAes()
         {
-            string passphrase = CommonUtil.GetTypeKeyConfig("ConfidentialDataKey");
-            if (string.IsNullOrWhiteSpace(passphrase))
-            {
-                passphrase = DefaultPassphrase;
-            }
+            string passphrase = ConfidentialDataSecurityKey;
             Aes aes = Aes.Create();
             using (SHA256 sha = SHA256.Create())
             {

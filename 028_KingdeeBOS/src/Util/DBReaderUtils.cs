@@ -27,6 +27,39 @@ namespace Kingdee.BOS.Util
         }
 
         /// <summary>
+        /// 列的整数值；空值为0
+        /// </summary>
+        public static int GetInt(IDataReader reader, string column)
+        {
+            return GetValue<int>(reader, column);
+        }
+
+        /// <summary>
+        /// 列的时间值；空值为DateTime.MinValue
+        /// </summary>
+        public static DateTime GetDateTime(IDataReader reader, string column)
+        {
+            return GetValue<DateTime>(reader, column);
+        }
+
+        /// <summary>
+        /// 值转成T（按provider的格式，null为当前区域）；null或DBNull为defaultValue
+        /// </summary>
+        public static T ConvertTo<T>(object value, IFormatProvider provider, T defaultValue)
+        {
+            if (value == null || value == DBNull.Value)
+            {
+                return defaultValue;
+            }
+            if (value is T)
+            {
+                return (T)value;
+            }
+            Type target = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
+            return (T)Convert.ChangeType(value, target, provider);
+        }
+
+        /// <summary>
         /// 列的文本；空值为空串
         /// </summary>
         public static string GetString(IDataReader reader, string column)

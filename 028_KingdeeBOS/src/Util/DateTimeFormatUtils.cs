@@ -34,6 +34,14 @@ namespace Kingdee.BOS.Util
         }
 
         /// <summary>
+        /// KSQL的时间常量文本：{ts'yyyy-MM-dd HH:mm:ss'}
+        /// </summary>
+        public static string ToKSQlFormat(DateTime value)
+        {
+            return "{ts'" + value.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "'}";
+        }
+
+        /// <summary>
         /// 是否有效日期：晚于1900-01-01（1900-01-01是解析失败时的缺省值，更早的日期和MinValue也无效）
         /// </summary>
         public static bool IsValidDate(this DateTime date)

@@ -100,7 +100,7 @@ namespace Kingdee.BOS.Util
         /// <param name="seporator"></param>
         /// <param name="addquot">是否加单引号</param>
         /// <returns></returns>
-        public static string JoinEx(this IEnumerable<string> list, string seporator, bool addquot)
+        public static string JoinEx(this IEnumerable<string> list, string seporator, bool addquot = false)
         {
             string result = "";
             foreach (string item in list)

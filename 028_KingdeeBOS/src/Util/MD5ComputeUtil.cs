@@ -12,5 +12,13 @@ namespace Kingdee.BOS.Util
         {
             return value.ToMD5String().ToUpperInvariant();
         }
+
+        /// <summary>
+        /// UTF-8文本的MD5值（32位小写十六进制）
+        /// </summary>
+        public static string MDString(string value)
+        {
+            return value.ToMD5String();
+        }
     }
 }

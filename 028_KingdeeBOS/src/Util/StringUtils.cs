@@ -39,6 +39,15 @@ namespace Kingdee.BOS.Util
         }
 
         /// <summary>
+        /// 数字文本的小数位数（小数点后的字符数；没有小数点或null时为0）
+        /// </summary>
+        public static int GetDecimalScale(this string value)
+        {
+            int index = value == null ? -1 : value.IndexOf('.');
+            return index < 0 ? 0 : value.Length - index - 1;
+        }
+
+        /// <summary>
         /// 按分隔符拆成整数列表（去掉空项）；null得到空列表
         /// </summary>
         public static System.Collections.Generic.List<int> ToIntList(this string value, char separator)
@@ -240,6 +249,14 @@ namespace Kingdee.BOS.Util
         public static Kingdee.BOS.JSON.JSONObject ToJSONObject(this string json)
         {
             return Kingdee.BOS.JSON.JSONObject.Parse(json);
+        }
+
+        /// <summary>
+        /// JSON数组文本转成JSONArray（空白文本为空数组）
+        /// </summary>
+        public static Kingdee.BOS.JSON.JSONArray ToJSONArray(this string json)
+        {
+            return Kingdee.BOS.JSON.JSONArray.Parse(json);
         }
     }
 }

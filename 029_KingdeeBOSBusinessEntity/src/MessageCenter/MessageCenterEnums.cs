@@ -54,7 +54,8 @@ namespace Kingdee.BOS.BusinessEntity.MessageCenter
         Notice = 4,
         YunYingKingdee = 5,
         None = 0,
-        Ops = 6
+        Ops = 6,
+        Workflow = 7
     }
 
     public enum MessageChannelType

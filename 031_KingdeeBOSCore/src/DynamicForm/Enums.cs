@@ -56,7 +56,10 @@ namespace Kingdee.BOS.Core.DynamicForm
         PrintSelect = 31,
         ImportTemplateSetting = 32,
         ExportSetting = 33,
-        CancelAssign = 34
+        CancelAssign = 34,
+        DiversionSource = 35,
+        ViewLinkDown = 36,
+        ViewLinkSource = 37
     }
 
     /// <summary>

@@ -79,7 +79,8 @@ namespace Kingdee.BOS.Core.DynamicForm
 		/// <summary>
 		/// 显示"确定"和"取消"按钮
 		/// </summary>
-		ConfirmCancle
+		ConfirmCancle,
+	    Default = 7
 	}
 
 	/// <summary>
@@ -108,6 +109,9 @@ namespace Kingdee.BOS.Core.DynamicForm
 		/// <summary>
 		/// 错误
 		/// </summary>
-		Error
+		Error,
+	    Advert = 5,
+	    NormalMessage = 6,
+	    SimpleMessageBox = 7
 	}
 }

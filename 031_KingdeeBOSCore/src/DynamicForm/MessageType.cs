@@ -20,6 +20,11 @@ namespace Kingdee.BOS.Core.DynamicForm
         /// <summary>
         /// 错误信息
         /// </summary>
-        Error = 2
+        Error = 2,
+        Attention = 3,
+        NoPermission = 4,
+        Strip = 5,
+        Tips = 6,
+        Window = 7
     }
 }

@@ -72,6 +72,13 @@ namespace Kingdee.BOS.Core.DynamicForm
         /// <summary>
         /// 带遮罩的简单窗口（移动端）
         /// </summary>
-        MaskSimpleWindow
+        MaskSimpleWindow,
+	    FloatingFromTargetOption = 19,
+	    FormPopWindow = 20,
+	    FullScreen = 21,
+	    MainNewTabPageModeless = 22,
+	    MobileWindow = 23,
+	    PageHead = 24,
+	    Toolbox = 25
 	}
 }

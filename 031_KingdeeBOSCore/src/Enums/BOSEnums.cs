@@ -69,7 +69,8 @@ namespace Kingdee.BOS.Core.Enums
             /// <summary>
             /// 私有策略
             /// </summary>
-            KdPrivate
+            KdPrivate,
+            CentralPure = 4
         }
 
         /// <summary>
@@ -203,7 +204,8 @@ namespace Kingdee.BOS.Core.Enums
             /// <summary>
             /// BIRT报表
             /// </summary>
-            BIRT = 9
+            BIRT = 9,
+            WNPreview = 101
         }
 
         /// <summary>
@@ -1095,7 +1097,10 @@ namespace Kingdee.BOS.Core.Enums
             /// <summary>
             /// 主实体（同 Header）
             /// </summary>
-            MainEntity = Header
+            MainEntity = Header,
+            BILL = 4,
+            ENTRY = 5,
+            SUBTABLE = 6
         }
 
 
@@ -1207,7 +1212,9 @@ namespace Kingdee.BOS.Core.Enums
             /// <summary>
             /// Value 5.
             /// </summary>
-            ExportAllPage
+            ExportAllPage,
+            ExportData = 6,
+            ExportOperateBillList = 7
         }
 
         /// <summary>

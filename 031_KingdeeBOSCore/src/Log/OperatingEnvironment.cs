@@ -52,6 +52,7 @@ namespace Kingdee.BOS.Core.Log
         /// <summary>
         /// 财务,旧版
         /// </summary>
-        XTBOSIDE=9
+        XTBOSIDE=9,
+        Client = 10
     }
 }

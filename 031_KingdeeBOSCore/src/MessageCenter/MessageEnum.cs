@@ -69,7 +69,32 @@ namespace Kingdee.BOS.Core.MessageCenter
         /// <summary>
         /// 文本提示
         /// </summary>
-        TextWindow = 6
+        TextWindow = 6,
+
+        /// <summary>
+        /// 默认
+        /// </summary>
+        Default = 0,
+
+        /// <summary>
+        /// 广告内容
+        /// </summary>
+        AdContet = 7,
+
+        /// <summary>
+        /// 链接内容
+        /// </summary>
+        LinkContet = 8,
+
+        /// <summary>
+        /// 新报表
+        /// </summary>
+        ReportNew = 9,
+
+        /// <summary>
+        /// 新报表模板
+        /// </summary>
+        ReportNewTemplate = 10
     }
 
     /// <summary>

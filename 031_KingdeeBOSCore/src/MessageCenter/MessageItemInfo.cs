@@ -106,6 +106,11 @@ namespace Kingdee.BOS.Core.MessageCenter
         public LocaleValue Format_Content { get; set; }
 
         public List<MessageItemInfo> MessageItemInfos { get; set; }
+
+        /// <summary>
+        /// 业务数据的主键值
+        /// </summary>
+        public string PKId { get; set; }
     }
 
     /// <summary>

@@ -12,6 +12,11 @@ namespace Kingdee.BOS.Core.MessageCenter
         public string Message { get; set; }
 
         public MessageItemInfo MessageItem { get; set; }
+
+        /// <summary>
+        /// 发出的消息的主键
+        /// </summary>
+        public string MsgPkId { get; set; }
     }
 
     /// <summary>

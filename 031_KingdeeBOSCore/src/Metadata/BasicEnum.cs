@@ -50,7 +50,9 @@ namespace Kingdee.BOS.Core.Metadata
         /// <summary>
         /// 审核中心跳转
         /// </summary>
-        Workflow = 4
+        Workflow = 4,
+        ConvertPush = 5,
+        SubSystem = 6
     }
 
     /// <summary>

@@ -290,7 +290,10 @@ namespace Kingdee.BOS.Core.Metadata
 			/// <summary>
 			/// 固定列表
 			/// </summary>
-			FIXEDCOLUMN = 2
+			FIXEDCOLUMN = 2,
+		    CODE_WITH_NAME = 3,
+		    Number = 4,
+		    Relation = 5
 		}
 
 		/// <summary>
@@ -318,7 +321,24 @@ namespace Kingdee.BOS.Core.Metadata
 			/// <summary>
 			/// 类型_分隔符_名称
 			/// </summary>
-			TYPEANDNAME = 4
+			TYPEANDNAME = 4,
+			/// <summary>
+			/// 同CODE
+			/// </summary>
+			Number = CODE,
+			/// <summary>
+			/// 同NAME
+			/// </summary>
+			Name = NAME,
+			/// <summary>
+			/// 同TYPEANDNAME
+			/// </summary>
+			TypeAndName = TYPEANDNAME,
+			/// <summary>
+			/// 同CODEANDNAME
+			/// </summary>
+			FormatAll = CODEANDNAME,
+		    FlexDisplayName = 5
 		}
 
 		#endregion

@@ -22,6 +22,7 @@ namespace Kingdee.BOS.Core.NetworkCtrl
         /// <summary>
         /// 业务控制
         /// </summary>
-        BusinessControl = 8
+        BusinessControl = 8,
+        AttachmentMaintenance = 9
     }
 }

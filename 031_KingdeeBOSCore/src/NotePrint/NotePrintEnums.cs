@@ -55,7 +55,12 @@ namespace Kingdee.BOS.Core.NotePrint
         DefaultTemplatePreview = 1024,
         DefaultTemplatePrint = 2048,
         InvokeEdeShare = 4096,
-        Share = 8192
+        Share = 8192,
+        Detail = 16384,
+        Download = 32768,
+        ExportAdv = 65536,
+        ExportStruMode = 131072,
+        PrintPreview = 262144
     }
 
     /// <summary>
@@ -85,7 +90,8 @@ namespace Kingdee.BOS.Core.NotePrint
         Merge = 2,
         MulFile = 3,
         BillTempId = 4,
-        DynamicPaper = 5
+        DynamicPaper = 5,
+        Export = 6
     }
 
     /// <summary>
@@ -231,7 +237,8 @@ namespace Kingdee.BOS.Core.NotePrint
 
     public enum PrintOperation
     {
-        Export = 0
+        Export = 0,
+        PrintSmart = 1
     }
 
     public enum PrintOperationType
@@ -255,7 +262,22 @@ namespace Kingdee.BOS.Core.NotePrint
     {
         NotePrint = 0,
         WNReport = 1,
-        ExcelPrint = 2
+        ExcelPrint = 2,
+        // 同值的其他名称
+        Note = NotePrint,
+        NoteType = NotePrint,
+        NormalPrint = NotePrint,
+        Report = WNReport,
+        Excel = ExcelPrint,
+        ExcelType = ExcelPrint,
+        /// <summary>
+        /// 胸卡（打印类型设置"1"）
+        /// </summary>
+        Badge = 3,
+        /// <summary>
+        /// 标签（打印类型设置"2"）
+        /// </summary>
+        Tag = 4
     }
 
     public enum SaveUserOption

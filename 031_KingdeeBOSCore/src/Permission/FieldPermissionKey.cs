@@ -39,5 +39,6 @@ namespace Kingdee.BOS.Core.Permission
     {
         View,
         Edit,
+        None = 2
     }
 }

@@ -23,7 +23,27 @@ namespace Kingdee.BOS.Core.RealTimeWarn
         /// <summary>
         /// 未触发
         /// </summary>
-        UnTrigger = 3
+        UnTrigger = 3,
+
+        /// <summary>
+        /// 空规则
+        /// </summary>
+        EmptyRule = 4,
+
+        /// <summary>
+        /// 按规则忽略
+        /// </summary>
+        IgnoreByRule = 5,
+
+        /// <summary>
+        /// 不满足发送条件且未触发操作规则
+        /// </summary>
+        DoNotMeetSendConditionAndUnTriggerOperationRule = 6,
+
+        /// <summary>
+        /// 警告
+        /// </summary>
+        Warning = 7
     }
 
     /// <summary>

@@ -13,7 +13,8 @@ namespace Kingdee.BOS.Core.Report
         /// <summary>
         /// 全页(重新查询)
         /// </summary>
-        ExportAllPage = 1
+        ExportAllPage = 1,
+        AllPageTable = 2
     }
 
     /// <summary>
@@ -29,6 +30,7 @@ namespace Kingdee.BOS.Core.Report
         /// <summary>
         /// 全页的数据导出
         /// </summary>
-        ExportRptAllPage = 1
+        ExportRptAllPage = 1,
+        Invalid = 2
     }
 }

@@ -40,6 +40,14 @@ namespace Kingdee.BOS.Core.Validation
         /// <summary>
         /// 客户端
         /// </summary>
-        Client
+        Client,
+        BeforeCommit = 9,
+        BeforeOperation = 10,
+        BeforeSave = 11,
+        BusOperation = 12,
+        Check = 13,
+        OPERATE_BEFORE = 14,
+        OP_STATUS = 15,
+        View = 16
     }
 }

@@ -16,7 +16,6 @@ using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Enums;
-using Kingdee.BOS.Core.Report.PlugIn.LargeData;
 
 namespace ValsaDex.YingShouBaoBiao
 {
@@ -67,7 +66,7 @@ namespace ValsaDex.YingShouBaoBiao
                     FormId = "ORG_Organizations",
                     SelectItems = SelectorItemInfo.CreateItems("FNAME"),
                     FilterClauseWihtKey = string.Format("FORGID IN ({0}) AND FLOCALEID = {1}"
-                    , DictionaryUtils.Long2Int(orgIdStrings["Id"]), this.Context.UserLocale.LCID)
+                    , ObjectUtils.Object2Int(orgIdStrings["Id"]), this.Context.UserLocale.LCID)
                 };
                 DynamicObjectCollection collection = service.GetDynamicObjectCollection(this.Context, parameter);
                 foreach (DynamicObject obj in collection)
@@ -380,7 +379,7 @@ ORDER BY FID
             {
                 // Only the Id of the single selected organisation is used. The fragment limits
                 // sales orders by A.FSaleOrgId, and a blank filter value adds no condition.
-                string strFilterOrgIds = string.IsNullOrWhiteSpace(customFilter["F_YKQC_OrgId_qtr"].ToString()) ? "" : $@"AND A.FSaleOrgId IN ({DictionaryUtils.Long2Int(orgFilter["Id"])})";
+                string strFilterOrgIds = string.IsNullOrWhiteSpace(customFilter["F_YKQC_OrgId_qtr"].ToString()) ? "" : $@"AND A.FSaleOrgId IN ({ObjectUtils.Object2Int(orgFilter["Id"])})";
                 where.AppendLine(strFilterOrgIds);
             }
             return where.ToString();

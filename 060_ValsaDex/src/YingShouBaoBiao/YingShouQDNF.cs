@@ -40,7 +40,7 @@ namespace ValsaDex.YingShouBaoBiao
         {
             base.Initialize();
             // The plug-in creates and fills the temp table itself in BuilderReportSqlAndTempTable.
-            this.ReportProperty.ReportType = ReportType.REPORT_NORMAL;   //正常列表
+            this.ReportProperty.ReportType = ReportType.REPORTTYPE_NORMAL;   //正常列表
             IsCreateTempTableByPlugin = true;
             // Works with GetSummaryColumnInfo, which lists the two amount columns to total.
             this.ReportProperty.IsGroupSummary = true;
@@ -79,7 +79,7 @@ namespace ValsaDex.YingShouBaoBiao
                 {
                     FormId = "ORG_Organizations",
                     SelectItems = SelectorItemInfo.CreateItems("FNAME"),
-                    FilterClauseWihtKey = $"FORGID IN ({DictionaryUtils.Long2Int(orgIdStrings["Id"])}) AND FLOCALEID = {Context.UserLocale.LCID}"
+                    FilterClauseWihtKey = $"FORGID IN ({ObjectUtils.Object2Int(orgIdStrings["Id"])}) AND FLOCALEID = {Context.UserLocale.LCID}"
                 };
                 var DynamicObjectCollection = qp.GetDynamicObjectCollection(this.Context, query);
                 foreach (var item in DynamicObjectCollection)
@@ -387,7 +387,7 @@ GROUP BY B.签订年份1,B.总年底到期应收款额,B.总到期应收款额,B
                 string purchaseFilter =
           string.IsNullOrWhiteSpace(filterParamInfo["F_YKQC_OrgId_qtr"].ToString())
                       ? ""
-                               : $"AND A.FSaleOrgId IN ({DictionaryUtils.Long2Int(saleOrgNames["Id"])})";
+                               : $"AND A.FSaleOrgId IN ({ObjectUtils.Object2Int(saleOrgNames["Id"])})";
                 stringBuilder.AppendLine(purchaseFilter);
             }
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Text;
+using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Contracts.Report;
@@ -12,10 +13,8 @@ using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.Core.SqlBuilder;
-using Kingdee.BOS.Core.SqlBuilder.OperExp;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.SqlParam;
 using Kingdee.BOS.Util;
 
 namespace ValsaDex.YingShouBaoBiao
@@ -31,7 +30,7 @@ namespace ValsaDex.YingShouBaoBiao
         {
             base.Initialize();
             // A plain (non-pivot) report. The columns are fixed and come from GetReportHeaders.
-            this.ReportProperty.ReportType = ReportType.REPORT_NORMAL;
+            this.ReportProperty.ReportType = ReportType.REPORTTYPE_NORMAL;
             // The plugin creates and fills the report table itself, through
             // BuilderReportSqlAndTempTable. No table is built from metadata.
             this.IsCreateTempTableByPlugin = true;
@@ -67,7 +66,7 @@ namespace ValsaDex.YingShouBaoBiao
                 {
                     FormId = "ORG_Organizations",
                     SelectItems = SelectorItemInfo.CreateItems("FNAME"),
-                    FilterClauseWihtKey = string.Format("FORGID IN ({0}) AND FLOCALEID = {1}", orgIdStrings["Id"].Long2Int(), this.Context.UserLocale.LCID)
+                    FilterClauseWihtKey = string.Format("FORGID IN ({0}) AND FLOCALEID = {1}", orgIdStrings["Id"].Object2Int(), this.Context.UserLocale.LCID)
                 };
                 var dynamicObjectCollection = queryService.GetDynamicObjectCollection(this.Context, parameter);
                 foreach (var dynamicObject in dynamicObjectCollection)
@@ -380,7 +379,7 @@ GROUP BY B.年底到期应收款专责小组,B.应收款专责小组,B.SBU1,B.�
                 // AND, as the SQL slot needs.
                 var orgIdFilterString = string.IsNullOrWhiteSpace(customFilter["F_YKQC_OrgId_uky"].ToString()) ? "" :
                     string.Format("AND A.FSaleOrgId IN ({0})",
-                    orgIdStrings["Id"].Long2Int());
+                    orgIdStrings["Id"].Object2Int());
                 strSql.AppendLine(orgIdFilterString);
             }
             // The text returned here is pasted into the SQL as is. It is either empty or a single

@@ -63,7 +63,7 @@ namespace ValsaDex.YingShouBiao
                 {
                     FormId = "ORG_Organizations",
                     SelectItems = SelectorItemInfo.CreateItems("FNAME"),
-                    FilterClauseWihtKey = string.Format("FORGID IN ({0}) AND FLOCALEID = {1}", DictionaryUtils.Long2Int(orgIdStrings["Id"]), Context.UserLocale.LCID)
+                    FilterClauseWihtKey = string.Format("FORGID IN ({0}) AND FLOCALEID = {1}", ObjectUtils.Object2Int(orgIdStrings["Id"]), Context.UserLocale.LCID)
                 };
                 DynamicObjectCollection orgs = queryService.GetDynamicObjectCollection(this.Context, parameter);
                 foreach (DynamicObject obj2 in orgs)
@@ -346,7 +346,7 @@ SELECT * INTO {0} FROM #TEMP1
             DynamicObject orgIdObj = customFilter["F_NORDEDEX_OrgId_ca9"] as DynamicObject;
             if (orgIdObj != null)//销售组织
             {
-                string orgid = string.IsNullOrWhiteSpace(customFilter["F_NORDEDEX_OrgId_ca9"].ToString()) ? "" : string.Format("AND A.FSaleOrgId IN ({0})", DictionaryUtils.Long2Int(orgIdObj["Id"]));
+                string orgid = string.IsNullOrWhiteSpace(customFilter["F_NORDEDEX_OrgId_ca9"].ToString()) ? "" : string.Format("AND A.FSaleOrgId IN ({0})", ObjectUtils.Object2Int(orgIdObj["Id"]));
                 searchSql.AppendLine(orgid);
             }
             // The start and end dates are both inclusive and are compared as yyyy-MM-dd text

@@ -71,6 +71,28 @@ namespace Kingdee.BOS.JSON
             return JsonReading.ConvertTo<T>(value, defaultValue);
         }
 
+        /// <summary>The value of key; with ignoreCase, of the first key equal to it ignoring case.</summary>
+        public bool TryGetValue(string key, out object value, bool ignoreCase)
+        {
+            if (key != null && this.TryGetValue(key, out value))
+            {
+                return true;
+            }
+            if (key != null && ignoreCase)
+            {
+                foreach (KeyValuePair<string, object> item in this)
+                {
+                    if (string.Equals(item.Key, key, StringComparison.OrdinalIgnoreCase))
+                    {
+                        value = item.Value;
+                        return true;
+                    }
+                }
+            }
+            value = null;
+            return false;
+        }
+
         public bool TryGetValue<T>(string key, T defaultValue, out T value)
         {
             object raw;
@@ -200,6 +222,17 @@ namespace Kingdee.BOS.JSON
         public JSONObject GetJSONObject(int index)
         {
             return this.Get(index) as JSONObject;
+        }
+
+        /// <summary>The item at index as JSON text (a text item as it is); null when there is none.</summary>
+        public string GetJsonString(int index)
+        {
+            object value = this.Get(index);
+            if (value == null)
+            {
+                return null;
+            }
+            return value as string ?? JsonConvert.SerializeObject(value, Formatting.None);
         }
 
         public T ConvertToObject<T>()

@@ -128,17 +128,18 @@ namespace Kingdee.BOS.Orm
             return copy;
         }
 
-        /// <summary>Takes over the values of another option (its values win).</summary>
-        public void Merge(OperateOption other)
+        /// <summary>Takes over the values of another option (its values win); returns this option.</summary>
+        public OperateOption Merge(OperateOption other)
         {
             if (other == null)
             {
-                return;
+                return this;
             }
             foreach (KeyValuePair<string, object> kv in other.GetVariables())
             {
                 this.SetVariableValue(kv.Key, kv.Value);
             }
+            return this;
         }
     }
 }

@@ -13,12 +13,12 @@ namespace Kingdee.BOS.Resource
     /// </summary>
     public class ResManager
     {
-        public static string LoadKDString(string pattern, string num)
+        public static string LoadKDString(string pattern, string kdesc)
         {
             return pattern;
         }
 
-        public static string LoadKDString(string pattern, string num, SubSystemType type, params object[] args)
+        public static string LoadKDString(string pattern, string kdesc, SubSystemType subSysType, params object[] args)
         {
             return FormatPercent(pattern, args);
         }

@@ -260,6 +260,22 @@ namespace Kingdee.BOS.BusinessEntity.MessageCenter.Setting
 
 
         /// <summary>
+        /// 获取与信息中心类型有关的设置项,如果设置中不存在,则从默认设置中获取
+        /// </summary>
+        /// <param name="infoType">信息中心类型</param>
+        /// <param name="key">设置项Key</param>
+        public T GetInfoCenterTypeValue<T>(int infoType, string key)
+        {
+            string strValue = InfoCenters.GetKeyStringValue(infoType, key);
+            if (StringUtils.IsEmpty(strValue))
+            {
+                MessageSetting msgSetting = MessageSetting.GetDefault();
+                return msgSetting.InfoCenters.GetKeyValue<T>(infoType, key);
+            }
+            return SettingValueConvertorUtils.Convert<T>(strValue);
+        }
+
+        /// <summary>
         /// 获取与消息类型无有关的设置项
         /// </summary>
         /// <param name="key">设置项Key</param>

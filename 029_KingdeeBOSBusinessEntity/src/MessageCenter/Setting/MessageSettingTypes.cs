@@ -14,6 +14,18 @@ namespace Kingdee.BOS.BusinessEntity.MessageCenter.Setting
         RedDotReminder = 1,
         PopupDialogReminder = 2,
         JitterReminder = 3,
-        VoiceReminder = 4
+        VoiceReminder = 4,
+        /// <summary>
+        /// 托盘：飞入提醒
+        /// </summary>
+        FlyIntoRemind = 5,
+        /// <summary>
+        /// 托盘：窗口提醒
+        /// </summary>
+        WindowRemind = 6,
+        /// <summary>
+        /// 托盘：闪烁提醒
+        /// </summary>
+        BlinkRemind = 7
     }
 }

@@ -221,6 +221,26 @@ namespace Kingdee.BOS.BusinessEntity.OSS.Enums
       /// <summary>
       /// 同ExcelPrint
       /// </summary>
-      ExcelPrintOperation = ExcelPrint
+      ExcelPrintOperation = ExcelPrint,
+
+      /// <summary>
+      /// 明细服务日志
+      /// </summary>
+      DetailService = CloudExperienceEvn + 1,
+
+      /// <summary>
+      /// 消息中心日志
+      /// </summary>
+      MessageCenter,
+
+      /// <summary>
+      /// 消息中心执行计划日志
+      /// </summary>
+      MessageCenterExecPlan,
+
+      /// <summary>
+      /// 使用情况日志
+      /// </summary>
+      Usage
     }
 }

@@ -53,6 +53,14 @@ namespace Kingdee.BOS.Core.MessageCenter.Variable
             }
         }
         /// <summary>
+        /// 添加多个消息变量（全部追加）
+        /// </summary>
+        public void AddRange(IEnumerable<MessageVariable> messageVariables)
+        {
+            _items.AddRange(messageVariables);
+        }
+
+        /// <summary>
         /// 合并消息变量集合为合并到此集合中，不会影响原集合
         /// </summary>
         /// <param name="messageVariables"></param>

@@ -39,7 +39,12 @@ namespace Kingdee.BOS.Core.MessageCenter.Variable
         /// <summary>
         /// 汇总变量
         /// </summary>
-        Summary = 2
+        Summary = 2,
+
+        /// <summary>
+        /// 表格（列表字段）变量
+        /// </summary>
+        Table = 3
     }
 
     /// <summary>

@@ -76,7 +76,8 @@ namespace Kingdee.BOS.Core.Metadata.ConvertElement
         None = 0,
         Convert = 1,
         Operation = 5,
-        Service = 10
+        Service = 10,
+        Submit = 11
     }
 
     /// <summary>

@@ -140,6 +140,10 @@ namespace Kingdee.BOS.Core.Metadata.FormElement
         [CollectionProperty]
         public List<FormGroup> FormGroups { get; set; }
 
+        /// <summary>列表的快捷过滤字段</summary>
+        [CollectionProperty]
+        public List<QKFField> ListQKFFields { get; set; }
+
         [SimpleProperty]
         public string ParameterObjectId { get; set; }
 

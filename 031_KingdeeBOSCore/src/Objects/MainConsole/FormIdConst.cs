@@ -19,5 +19,10 @@ namespace Kingdee.BOS.Core.Objects.MainConsole
         /// 图表方案
         /// </summary>
         public const string BOS_ChartScheme = "BOS_ChartScheme";
+
+        /// <summary>
+        /// 权限项
+        /// </summary>
+        public const string SEC_PermissionItem = "SEC_PermissionItem";
     }
 }

@@ -19,7 +19,8 @@ namespace Kingdee.BOS.Core.Report.EasyReport
         /// <summary>
         /// Cross report
         /// </summary>
-        Cross
+        Cross,
+        PivotReport = 3
     }
 
     /// <summary>

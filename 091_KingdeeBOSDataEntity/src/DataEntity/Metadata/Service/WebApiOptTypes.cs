@@ -24,6 +24,14 @@ namespace Kingdee.BOS.DataEntity.Metadata.Service
     }
 
     /// <summary>
+    /// WebAPI report operations. A member's value is its WebAPI operation number.
+    /// </summary>
+    public enum EWebApiReportOpType
+    {
+        ComExecuteBillQuery
+    }
+
+    /// <summary>
     /// WebAPI form operations. A member's value is its WebAPI operation number; no caller names a member.
     /// </summary>
     public enum EWebApiOptType
