@@ -11,7 +11,7 @@ namespace Kingdee.BOS.Core
         /// <summary>
         /// 视图的业务对象标识 ("" for no view)
         /// </summary>
-        public static string GetFormId(IDynamicFormView view)
+        public static string GetFormId(this IDynamicFormView view)
         {
             if (view == null)
             {

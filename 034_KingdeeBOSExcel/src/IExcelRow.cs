@@ -54,7 +54,12 @@ namespace Kingdee.BOS.Excel
         /// <summary>
         /// 日期
         /// </summary>
-        Date = 8
+        Date = 8,
+
+        /// <summary>
+        /// 数值（同Numeric）
+        /// </summary>
+        Number = Numeric
     }
 
     /// <summary>

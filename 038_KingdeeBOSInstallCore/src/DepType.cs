@@ -45,6 +45,11 @@ namespace Kingdee.BOS.Install.Core
         /// has no Flags attribute.
         /// </summary>
         [EnumMember]
-        LogCenter=64
+        LogCenter=64,
+        /// <summary>
+        /// 组合包（其启动包信息不记版本）
+        /// </summary>
+        [EnumMember]
+        Composite=128
     }
 }

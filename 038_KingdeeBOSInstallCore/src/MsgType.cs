@@ -26,6 +26,11 @@ namespace Kingdee.BOS.Install.Core
         //     错误。
         [EnumMember]
         Error = 4,
+        //
+        // 摘要:
+        //     致命错误。
+        [EnumMember]
+        FatalError = 8,
 
     }
 }

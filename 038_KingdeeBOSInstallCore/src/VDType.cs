@@ -24,6 +24,14 @@ namespace Kingdee.BOS.Install.Core
         /// <summary>
         /// 动态控件站点
         /// </summary>
-        ClickOnce = 3
+        ClickOnce = 3,
+        /// <summary>
+        /// Web站点（部署项）
+        /// </summary>
+        WEB = 4,
+        /// <summary>
+        /// 应用服务站点（应用程序集包在其中应用）
+        /// </summary>
+        ApplicationObjectServer = 5
     }
 }

@@ -123,7 +123,11 @@ namespace Kingdee.BOS.Package.ProductModel
     {
         AssemblyModel,
         DataModel,
-        CompositePackage
+        CompositePackage,
+        Product,
+        Managed,
+        ClientSideExtraPackages,
+        Normal
     }
 
     public enum PlugInKind

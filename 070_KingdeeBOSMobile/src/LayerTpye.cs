@@ -12,5 +12,9 @@ namespace Kingdee.BOS.Mobile
 		Url = 2,
 		Vue = 3,
 		Control = 4,
+		/// <summary>
+		/// 真实页面层（内容为页面模板）
+		/// </summary>
+		REALURLLAYER = 5,
 	}
 }

@@ -15,6 +15,14 @@ namespace Kingdee.BOS.KDHttpUtility
     public static class RequestUtility
     {
         /// <summary>
+        /// 响应头：作为附件下载，文件名按给出的（调用方已编码）
+        /// </summary>
+        public static void AddAttachmentHeader(HttpContext context, string fileName)
+        {
+            context.Response.AddHeader("Content-Disposition", "attachment; filename=" + fileName);
+        }
+
+        /// <summary>
         /// URL编码（UTF-8）
         /// </summary>
         public static string UrlEncode(string value)

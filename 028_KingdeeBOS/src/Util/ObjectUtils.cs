@@ -158,7 +158,7 @@ namespace Kingdee.BOS.Util
         /// <summary>
         /// 转成长整数，转换不了时为0
         /// </summary>
-        public static long Object2Int64(object value)
+        public static long Object2Int64(this object value)
         {
             return Object2Int64(value, 0L);
         }
@@ -166,7 +166,7 @@ namespace Kingdee.BOS.Util
         /// <summary>
         /// 转成长整数，转换不了时为defaultValue
         /// </summary>
-        public static long Object2Int64(object value, long defaultValue)
+        public static long Object2Int64(this object value, long defaultValue)
         {
             if (value.IsNullOrEmptyOrWhiteSpace())
             {

@@ -86,6 +86,27 @@ namespace Kingdee.BOS.Util
         }
 
         /// <summary>
+        /// 可用作URL中的文件名：同GetValidFileName，并把破坏URL查询的字符（# % & + ? ; = 和空格）换成_
+        /// </summary>
+        public static string GetUrlValidFileName(string fileName)
+        {
+            string name = GetValidFileName(fileName);
+            if (string.IsNullOrEmpty(name))
+            {
+                return name;
+            }
+            char[] chars = name.ToCharArray();
+            for (int i = 0; i < chars.Length; i++)
+            {
+                if ("#%&+?;= ".IndexOf(chars[i]) >= 0)
+                {
+                    chars[i] = '_';
+                }
+            }
+            return new string(chars);
+        }
+
+        /// <summary>
         /// 按URL路径段编码（空格为%20）
         /// </summary>
         public static string UrlEncode(string value)

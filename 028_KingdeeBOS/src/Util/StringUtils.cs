@@ -244,6 +244,14 @@ namespace Kingdee.BOS.Util
         }
 
         /// <summary>
+        /// 从数据库读出的设置文本：null（Oracle把空串存为NULL）为空串，其余去掉首尾空白
+        /// </summary>
+        public static string FixedOrcalXMLString(this string value)
+        {
+            return value == null ? string.Empty : value.Trim();
+        }
+
+        /// <summary>
         /// JSON文本转成JSONObject（空白文本为空对象）
         /// </summary>
         public static Kingdee.BOS.JSON.JSONObject ToJSONObject(this string json)

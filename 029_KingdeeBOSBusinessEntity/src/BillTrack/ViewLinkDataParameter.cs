@@ -9,7 +9,7 @@ namespace Kingdee.BOS.BusinessEntity.BillTrack
     /// </summary>
     public class ViewLinkDataParameter
     {
-        public enum Enum_LookUpType { Down = 0, Up = 1 };
+        public enum Enum_LookUpType { Down = 0, Up = 1, /* 移动端下查、上查 */ DownSearch = Down, UpSearch = Up };
         public ViewLinkDataBillInfo BillInfo { get; set; }
         public Dictionary<string, List<BusinessFlowInstance>> Instances { get; set; }
         public Enum_LookUpType LookUpType { get; set; }

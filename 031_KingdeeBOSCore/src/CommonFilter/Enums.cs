@@ -190,7 +190,9 @@ namespace Kingdee.BOS.Core.CommonFilter
         /// <summary>
         /// 倒序
         /// </summary>
-        DESC
+        DESC,
+        Ascending = 2,
+        Descending = 3
     }
     /// <summary>
     /// SQL：后台使用SQL ；Python ：后台需要Python解释器来构建Filter表达式

@@ -25,6 +25,9 @@ namespace Kingdee.BOS.Core.DynamicForm
         NoPermission = 4,
         Strip = 5,
         Tips = 6,
-        Window = 7
+        Window = 7,
+        NonPrompt = 8,
+        What = 9,
+        Message = 10
     }
 }

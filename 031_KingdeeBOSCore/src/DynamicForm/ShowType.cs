@@ -79,6 +79,8 @@ namespace Kingdee.BOS.Core.DynamicForm
 	    MainNewTabPageModeless = 22,
 	    MobileWindow = 23,
 	    PageHead = 24,
-	    Toolbox = 25
+	    Toolbox = 25,
+	    EmbededFormCurrentForm = 26,
+	    EmbededPage = 27
 	}
 }

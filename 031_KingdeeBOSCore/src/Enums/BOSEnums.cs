@@ -1100,7 +1100,8 @@ namespace Kingdee.BOS.Core.Enums
             MainEntity = Header,
             BILL = 4,
             ENTRY = 5,
-            SUBTABLE = 6
+            SUBTABLE = 6,
+            EntityType_Entry = ENTRY
         }
 
 
@@ -1255,6 +1256,9 @@ namespace Kingdee.BOS.Core.Enums
             /// 作用于运智家的视图服务
             /// </summary>
             VelvaLiaViewService = 5,
+            UnSupportViewService = 6,
+            OfficeWebViewService = 7,
+            InternalParse = 8
         }
 
         /// <summary>

@@ -53,6 +53,8 @@ namespace Kingdee.BOS.Core.Log
         /// 财务,旧版
         /// </summary>
         XTBOSIDE=9,
-        Client = 10
+        Client = 10,
+        Server = 11,
+        Web = 12
     }
 }

@@ -74,7 +74,9 @@ namespace Kingdee.BOS.Core.Metadata
         /// <summary>
         /// 单据头体
         /// </summary>
-        All = 2
+        All = 2,
+        EqualKey = 3,
+        ContainsEntryKey = 4
     }
     /// <summary>
     /// 设置分组应用在哪些方案上(方案Id)

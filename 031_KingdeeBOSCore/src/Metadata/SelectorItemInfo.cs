@@ -161,5 +161,8 @@ namespace Kingdee.BOS.Core.Metadata
         public SelectorBDItemInfo() : base()
         {
         }
+
+        /// <summary>引用的基础资料的数据类型</summary>
+        public Kingdee.BOS.Orm.Metadata.DataEntity.DynamicObjectType RefDynamicObjectType { get; set; }
     }
 }

@@ -70,14 +70,20 @@ namespace Kingdee.BOS.Core.NotePrint
     {
         XLSX = 0,
         XLS = 1,
-        PDF = 2
+        PDF = 2,
+        Pdf = PDF,
+        EXCELX = XLSX,
+        Excel = 3
     }
 
     public enum ExportSourceType
     {
         Other = 0,
         Operation = 1,
-        Workflow = 2
+        Workflow = 2,
+        Export = 3,
+        ListExport = 4,
+        ReportExport = 5
     }
 
     /// <summary>
@@ -91,7 +97,8 @@ namespace Kingdee.BOS.Core.NotePrint
         MulFile = 3,
         BillTempId = 4,
         DynamicPaper = 5,
-        Export = 6
+        Export = 6,
+        OnlyContent = 7
     }
 
     /// <summary>
@@ -177,7 +184,11 @@ namespace Kingdee.BOS.Core.NotePrint
     {
         BackgroundPrint = 0,
         NormalNotePrint = 1,
-        MoveRptPrint = 2
+        MoveRptPrint = 2,
+        Normal = NormalNotePrint,
+        MoveRptBook = MoveRptPrint,
+        PrintData = 3,
+        RemoteFile = 4
     }
 
     public enum PrintActionStatus
@@ -196,7 +207,9 @@ namespace Kingdee.BOS.Core.NotePrint
         Preview = 2,
         PrintMerge = 4,
         PrintMergePreview = 8,
-        NonPrintOrPreview = 16
+        NonPrintOrPreview = 16,
+        QuickPrint = 32,
+        Export = 64
     }
 
     /// <summary>
@@ -232,7 +245,9 @@ namespace Kingdee.BOS.Core.NotePrint
         DemoVersion = 2,
         SubscriptOfficialLic = 3,
         OfficialLic = 4,
-        TimeLimitedLic = 5
+        TimeLimitedLic = 5,
+        Demo = DemoVersion,
+        Temporary = TimeLimitedLic
     }
 
     public enum PrintOperation
@@ -324,7 +339,9 @@ namespace Kingdee.BOS.Core.NotePrint
         [Description("套打导出Excel 97-2003")]
         ExportXls = 2,
         [Description("套打导出Excel 2007-2010")]
-        ExportXlsx = 3
+        ExportXlsx = 3,
+        Pdf = ExportPdf,
+        NotExport = None
     }
 
     public enum TrackPrintType

@@ -39,6 +39,8 @@ namespace Kingdee.BOS.Core.Permission
     {
         View,
         Edit,
-        None = 2
+        None = 2,
+        DefaultAllow = 3,
+        NoInv = 4
     }
 }

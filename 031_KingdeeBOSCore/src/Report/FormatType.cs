@@ -13,6 +13,7 @@ namespace Kingdee.BOS.Core.Report
         /// <summary>
         /// 版本一
         /// </summary>
-        VersionOne = 1
+        VersionOne = 1,
+        ColumnValueFormat = 2
     }
 }

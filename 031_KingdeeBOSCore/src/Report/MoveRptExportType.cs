@@ -14,7 +14,8 @@ namespace Kingdee.BOS.Core.Report
         /// 全页(重新查询)
         /// </summary>
         ExportAllPage = 1,
-        AllPageTable = 2
+        AllPageTable = 2,
+        All = ExportAllPage
     }
 
     /// <summary>
@@ -31,6 +32,7 @@ namespace Kingdee.BOS.Core.Report
         /// 全页的数据导出
         /// </summary>
         ExportRptAllPage = 1,
-        Invalid = 2
+        Invalid = 2,
+        AllPage = ExportRptAllPage
     }
 }

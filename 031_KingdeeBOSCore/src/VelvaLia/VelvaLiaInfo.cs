@@ -8,5 +8,8 @@ namespace Kingdee.BOS.Core.VelvaLia
         public string CloudServiceHost { get; set; }
 
         public VelvaLiaTeamInfo teamInfo { get; set; }
+
+        /// <summary>各类密钥（含单点登录）</summary>
+        public Kingdee.BOS.BusinessEntity.VelvaLia.QUAVOVANKeyInfo KeyInfo { get; set; }
     }
 }

@@ -193,6 +193,113 @@ namespace Kingdee.BOS.App.Data
             }
         }
 
+        /// <summary>
+        /// Each statement with its own parameters, in order, in one transaction (the ambient one when there is one);
+        /// the rows the statements affected, added up.
+        /// </summary>
+        public static int ExecuteBatch(Context ctx, List<SqlObject> sqlObjects)
+        {
+            int rows = 0;
+            if (sqlObjects == null || sqlObjects.Count == 0)
+            {
+                return rows;
+            }
+            RunInTransaction(ctx, (conn, tx) =>
+            {
+                foreach (SqlObject sqlObject in sqlObjects)
+                {
+                    using (DbCommand cmd = CreateCommand(conn, sqlObject.Sql, sqlObject.Param, CommandType.Text))
+                    {
+                        cmd.Transaction = tx;
+                        rows += Math.Max(0, cmd.ExecuteNonQuery());
+                    }
+                }
+            });
+            return rows;
+        }
+
+        /// <summary>The statements in order, batchSize of them per round trip, in one transaction (the ambient one when there is one).</summary>
+        public static void ExecuteBatch(Context ctx, List<string> sqlList, int batchSize)
+        {
+            if (sqlList == null || sqlList.Count == 0)
+            {
+                return;
+            }
+            int size = Math.Max(1, batchSize);
+            RunInTransaction(ctx, (conn, tx) =>
+            {
+                for (int i = 0; i < sqlList.Count; i += size)
+                {
+                    string sql = string.Join(";\n", sqlList.Skip(i).Take(size));
+                    using (DbCommand cmd = CreateCommand(conn, sql, null, CommandType.Text))
+                    {
+                        cmd.Transaction = tx;
+                        cmd.ExecuteNonQuery();
+                    }
+                }
+            });
+        }
+
+        /// <summary>The rows of the table inserted into tableName (columns named as the DataTable's), values as parameters, in one transaction.</summary>
+        public static void BulkInserts(Context ctx, string tableName, string unused, DataTable table)
+        {
+            if (table == null || table.Rows.Count == 0)
+            {
+                return;
+            }
+            List<string> columns = table.Columns.Cast<DataColumn>().Select(c => c.ColumnName).ToList();
+            string sql = string.Format("INSERT INTO {0} ({1}) VALUES ({2})", tableName, string.Join(",", columns),
+                string.Join(",", columns.Select((c, i) => "@p" + i)));
+            RunInTransaction(ctx, (conn, tx) =>
+            {
+                foreach (DataRow row in table.Rows)
+                {
+                    using (DbCommand cmd = conn.CreateCommand())
+                    {
+                        cmd.CommandText = sql;
+                        cmd.Transaction = tx;
+                        for (int i = 0; i < columns.Count; i++)
+                        {
+                            cmd.Parameters.Add(new NpgsqlParameter("@p" + i, row[i] ?? DBNull.Value));
+                        }
+                        cmd.ExecuteNonQuery();
+                    }
+                }
+            });
+        }
+
+        /// <summary>Whether the table exists in the database's current schema (name compared case-insensitively).</summary>
+        public static bool IsExistTable(Context ctx, string tableName)
+        {
+            return ExecuteScalar<long>(ctx, "SELECT COUNT(1) FROM information_schema.tables WHERE table_schema = current_schema() AND lower(table_name) = lower(@name)", 0L,
+                new SqlParam("@name", KDDbType.String, tableName)) > 0;
+        }
+
+        /// <summary>Whether the table has the column (names compared case-insensitively).</summary>
+        public static bool IsExistTableField(Context ctx, string tableName, string fieldName)
+        {
+            return ExecuteScalar<long>(ctx, "SELECT COUNT(1) FROM information_schema.columns WHERE table_schema = current_schema() AND lower(table_name) = lower(@name) AND lower(column_name) = lower(@field)", 0L,
+                new SqlParam("@name", KDDbType.String, tableName), new SqlParam("@field", KDDbType.String, fieldName)) > 0;
+        }
+
+        private static void RunInTransaction(Context ctx, Action<DbConnection, DbTransaction> work)
+        {
+            using (DbConnection conn = OpenConnection(ctx))
+            {
+                if (System.Transactions.Transaction.Current != null)
+                {
+                    // The connection is enlisted in the ambient transaction (KDTransactionScope).
+                    work(conn, null);
+                    return;
+                }
+                using (DbTransaction tx = conn.BeginTransaction())
+                {
+                    work(conn, tx);
+                    tx.Commit();
+                }
+            }
+        }
+
         private static DbConnection OpenConnection(Context ctx)
         {
             string connectionString = ConfigurationManager.AppSettings[ConnectionStringKey];

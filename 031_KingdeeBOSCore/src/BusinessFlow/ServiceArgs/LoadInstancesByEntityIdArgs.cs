@@ -32,5 +32,15 @@ namespace Kingdee.BOS.Core.BusinessFlow.ServiceArgs
         /// 实体内码
         /// </summary>
         public long[] EntityIds { get; set; }
+
+        /// <summary>
+        /// 按主实例内码加载（同一主实例的流程实例一起）
+        /// </summary>
+        public bool LoadByMasterId { get; set; }
+
+        /// <summary>
+        /// 只加载金额（携带量）方案
+        /// </summary>
+        public bool OnlyAmountScheme { get; set; }
     }
 }

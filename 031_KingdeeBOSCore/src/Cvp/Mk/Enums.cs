@@ -20,7 +20,9 @@ namespace Kingdee.BOS.Core.Cvp.Mk
         /// <summary>
         /// Used for queries made from outside through WebAPI.
         /// </summary>
-        IsMkWebApi = 4, //4:提供WebAPI外部查询使用
+        IsMkWebApi = 4, //4:提供WebAPI外部查询使用,
+        Simple = 5,
+        NewPage = 6
     }
     /// <summary>
     /// 敏感处理类型

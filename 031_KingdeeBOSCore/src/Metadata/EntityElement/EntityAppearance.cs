@@ -46,6 +46,11 @@ namespace Kingdee.BOS.Core.Metadata.EntityElement
         [DefaultValue(false)]
         public bool IsSplitPage { get; set; }
 
+        /// <summary>是否显示序号列</summary>
+        [SimpleProperty]
+        [DefaultValue(false)]
+        public bool IsShowSeq { get; set; }
+
         /// <summary>分页时每页行数</summary>
         [SimpleProperty]
         [DefaultValue(0)]

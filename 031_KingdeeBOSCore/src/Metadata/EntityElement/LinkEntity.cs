@@ -31,5 +31,9 @@ namespace Kingdee.BOS.Core.Metadata.EntityElement
         /// <summary>需要反写的字段标识</summary>
         [CollectionProperty]
         public List<string> WriteBackFieldKeys { get; set; }
+
+        /// <summary>反写量的分配方式（缺省优先级分配）</summary>
+        [SimpleProperty]
+        public Kingdee.BOS.Core.BusinessFlow.DistributeType DistributeType { get; set; }
     }
 }

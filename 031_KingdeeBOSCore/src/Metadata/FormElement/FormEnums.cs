@@ -10,7 +10,12 @@ namespace Kingdee.BOS.Core.Metadata.FormElement
         /// </summary>
         LONG = 0,
         INT = 1,
-        STRING = 2
+        STRING = 2,
+        StringField = STRING,
+        Int64Field = LONG,
+        Int64Field_NoDb = 3,
+        CompoundPK = 4,
+        ObjectType_16 = 5
     }
 
     /// <summary>

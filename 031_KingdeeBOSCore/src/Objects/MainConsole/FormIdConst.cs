@@ -24,5 +24,12 @@ namespace Kingdee.BOS.Core.Objects.MainConsole
         /// 权限项
         /// </summary>
         public const string SEC_PermissionItem = "SEC_PermissionItem";
+
+        /// <summary>
+        /// 图表查询、图表设置
+        /// </summary>
+        public const string BOS_ChartQuery = "BOS_ChartQuery";
+
+        public const string BOS_ChartConfig = "BOS_ChartConfig";
     }
 }

@@ -71,6 +71,7 @@ namespace Kingdee.BOS.FileServer.Core.Object.Enum
         /// <summary>
         /// 合代转换API UploadOnly
         /// </summary>
-        UploadOnly = 5
+        UploadOnly = 5,
+        UploadToIIS = 6
     }
 }

@@ -12,6 +12,8 @@ namespace Kingdee.BOS.Core.DynamicForm.PlugIn.Args
 		/// <summary>
 		/// 是LayoutGrid，但是是在Page中的一个LayoutGrid
 		/// </summary>
-		LayoutGridWhoseContainerIsPage
+		LayoutGridWhoseContainerIsPage,
+	    PageHeader = 2,
+	    PageFooter = 3
 	}
 }
