@@ -192,6 +192,14 @@ namespace Kingdee.BOS
         }
 
         /// <summary>
+        /// 桌面客户端一次套打的最多页数，默认1000
+        /// </summary>
+        public int MaxNotePrintPage
+        {
+            get { return this.GetInt("MaxNotePrintPage", 1000); }
+        }
+
+        /// <summary>
         /// 递归的层数上限，默认100
         /// </summary>
         public int RecursionLevelLimit

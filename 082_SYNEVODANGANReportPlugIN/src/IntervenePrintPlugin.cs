@@ -15,8 +15,6 @@ using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.ServiceHelper;
-using Kingdee.BOS.Core.DynamicForm.PlugIn.MobileArgs;
-using Kingdee.BOS.Core.MultiLanguage;
 using Kingdee.BOS.Util;
 using System.Data;
 

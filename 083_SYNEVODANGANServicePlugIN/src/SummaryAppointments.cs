@@ -31,7 +31,7 @@ namespace SYNEVO.DANGAN.ServicePlugIN
         /// </summary>
         public override void Initialize()
         {
-            base.ReportProperty.ReportType = ReportType.REPORT_NORMAL; //普通报表
+            base.ReportProperty.ReportType = ReportType.REPORTTYPE_NORMAL; //普通报表
             base.ReportProperty.IsUIDesignerColumns = false; //是否使用界面设计器的列
             base.Initialize();
         }

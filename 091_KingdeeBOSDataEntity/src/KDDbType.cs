@@ -40,5 +40,9 @@ namespace Kingdee.BOS
         Int32Array = 165,
         StringArray = 166,
         Udt = 167,
+        /// <summary>An integer key (bound as Int64, so long ids fit).</summary>
+        Integer = Int64,
+        /// <summary>Text (same as AnsiString).</summary>
+        Char = AnsiString,
     }
 }

@@ -5,6 +5,12 @@ namespace Kingdee.BOS
     /// <summary>A named SQL parameter: its platform type (KDDbType), value and direction.</summary>
     public class SqlParam : ISqlParam
     {
+        /// <summary>An input parameter whose name, type and value are set afterwards.</summary>
+        public SqlParam()
+        {
+            this.Direction = ParameterDirection.Input;
+        }
+
         public SqlParam(string name, KDDbType dbType, object value)
             : this(name, dbType, value, ParameterDirection.Input)
         {
@@ -26,6 +32,13 @@ namespace Kingdee.BOS
         public string Name { get; set; }
 
         public KDDbType KDDbType { get; set; }
+
+        /// <summary>Same as KDDbType.</summary>
+        public KDDbType CustemDbType
+        {
+            get { return this.KDDbType; }
+            set { this.KDDbType = value; }
+        }
 
         public object Value { get; set; }
 

@@ -101,6 +101,15 @@ namespace Kingdee.BOS.MeldaRo.Enums
         }
 
         /// <summary>
+        /// 数据项的方向（同KDBatchFillDirection：0横向，1纵向）
+        /// </summary>
+        public enum ItemDirection
+        {
+            Horizontal,
+            Vertical
+        }
+
+        /// <summary>
         /// 舍位平衡方向
         /// </summary>
         public enum KDBatchFillDirection
@@ -626,7 +635,8 @@ namespace Kingdee.BOS.MeldaRo.Enums
             /// <summary>
             /// 合并模型（同ConsolidationReport）
             /// </summary>
-            Combine = ConsolidationReport
+            Combine = ConsolidationReport,
+            单户折叠 = 4
         }
         /// <summary>
         /// 维度类别

@@ -27,5 +27,23 @@ namespace Kingdee.BOS.Authentication
         /// </summary>
         [DataMember]
         public long Timestamp { get; set; }
+
+        /// <summary>
+        /// 登录类型（缺省为普通登录）
+        /// </summary>
+        [DataMember]
+        public LoginType LoginType { get; set; }
+
+        /// <summary>
+        /// 踢出已登录会话的方式
+        /// </summary>
+        [DataMember]
+        public int KickoutFlag { get; set; }
+
+        /// <summary>
+        /// 第三方平台标识（JSON）
+        /// </summary>
+        [DataMember]
+        public string OpenToken { get; set; }
     }
 }

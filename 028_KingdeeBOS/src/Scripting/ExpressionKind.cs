@@ -7,7 +7,8 @@ namespace Kingdee.BOS.Scripting
     {
         AutoDetect,
         Expression,
-        Script
+        Script,
+        Common
 
     }
 }

@@ -84,6 +84,42 @@ namespace Kingdee.BOS.Util
         }
 
         /// <summary>
+        /// JSON文本按类型读回成对象（Serializer的逆过程）
+        /// </summary>
+        public static object Deserialize(Type type, string value)
+        {
+            return Newtonsoft.Json.JsonConvert.DeserializeObject(value, type);
+        }
+
+        /// <summary>
+        /// 转成十进制数，转换不了时为defaultValue
+        /// </summary>
+        public static decimal ToDecimal(object value, decimal defaultValue)
+        {
+            if (value.IsNullOrEmptyOrWhiteSpace())
+            {
+                return defaultValue;
+            }
+            if (value is decimal)
+            {
+                return (decimal)value;
+            }
+            decimal result;
+            if (decimal.TryParse(value.ToString().Trim(), System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out result))
+            {
+                return result;
+            }
+            try
+            {
+                return Convert.ToDecimal(value);
+            }
+            catch (Exception)
+            {
+                return defaultValue;
+            }
+        }
+
+        /// <summary>
         /// 对象的深拷贝（二进制序列化后读回）
         /// </summary>
         public static object CreateCopy(object value)

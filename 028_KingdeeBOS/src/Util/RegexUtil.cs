@@ -10,6 +10,14 @@ namespace Kingdee.BOS.Util
     public static class RegexUtil
     {
         /// <summary>
+        /// 去掉控制字符（保留换行、回车与制表符；null原样返回）
+        /// </summary>
+        public static string RemoveControlChars(string input)
+        {
+            return input == null ? null : Regex.Replace(input, @"[\x00-\x08\x0B\x0C\x0E-\x1F\x7F]", string.Empty);
+        }
+
+        /// <summary>
         /// input中是否有与pattern匹配的部分（input为null时为否）
         /// </summary>
         public static bool IsMatch(string pattern, string input)

@@ -6,6 +6,7 @@ namespace Kingdee.BOS.VersionInfor
     public enum Edition
     {
         Enterprise,
-        Standard
+        Standard,
+        创新版
     }
 }

@@ -42,6 +42,31 @@ namespace Kingdee.BOS.JSON
             }
         }
 
+        /// <summary>The JSON value of the text (object, array or plain value); defaultValue when the text is empty or not JSON.</summary>
+        public static object Parse(string text, object defaultValue)
+        {
+            if (string.IsNullOrWhiteSpace(text))
+            {
+                return defaultValue;
+            }
+            try
+            {
+                using (JsonTextReader reader = JsonReading.CreateReader(text))
+                {
+                    if (!reader.Read())
+                    {
+                        return defaultValue;
+                    }
+                    object value = JsonReading.ReadToken(reader);
+                    return reader.Read() ? defaultValue : value;
+                }
+            }
+            catch (JsonException)
+            {
+                return defaultValue;
+            }
+        }
+
         /// <summary>Sets the value of a name (adds or replaces).</summary>
         public void Put(string key, object value)
         {

@@ -8,7 +8,7 @@ namespace Kingdee.BOS.Orm
     /// the later steps read.
     /// </summary>
     [Serializable]
-    public class OperateOption
+    public class OperateOption : IOperateOption
     {
         private readonly Dictionary<string, object> _variables = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
 
@@ -128,6 +128,12 @@ namespace Kingdee.BOS.Orm
             return copy;
         }
 
+        /// <summary>A new option holding the same values, as T.</summary>
+        public T Copy<T>() where T : IOperateOption
+        {
+            return (T)(IOperateOption)this.Copy();
+        }
+
         /// <summary>Takes over the values of another option (its values win); returns this option.</summary>
         public OperateOption Merge(OperateOption other)
         {
@@ -141,5 +147,10 @@ namespace Kingdee.BOS.Orm
             }
             return this;
         }
+    }
+
+    /// <summary>Named option values handed along with an operation (see OperateOption).</summary>
+    public interface IOperateOption
+    {
     }
 }

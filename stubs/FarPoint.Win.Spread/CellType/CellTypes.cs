@@ -74,6 +74,9 @@ namespace FarPoint.Win.Spread.CellType
 	[Serializable]
 	public class TextCellType : EditBaseCellType
 	{
+		/// <summary>The text wraps onto further lines of the cell.</summary>
+		public bool WordWrap { get; set; }
+
 		public override object Parse(string text)
 		{
 			return text;

@@ -327,6 +327,8 @@ namespace FarPoint.Win.Spread
 					{
 						fore = Color.Red;
 					}
+					TextCellType textType = style.CellType as TextCellType;
+					format.FormatFlags = textType != null && textType.WordWrap ? format.FormatFlags & ~StringFormatFlags.NoWrap : format.FormatFlags | StringFormatFlags.NoWrap;
 					using (Brush brush = new SolidBrush(fore))
 					{
 						g.DrawString(text, style.Font ?? this.Font, brush, new RectangleF(bounds.X + 2, bounds.Y + 1, bounds.Width - 4, bounds.Height - 2), format);

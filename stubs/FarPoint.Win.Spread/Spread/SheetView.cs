@@ -361,6 +361,13 @@ namespace FarPoint.Win.Spread
 			return style;
 		}
 
+		/// <summary>The merged block that covers the cell, or null.</summary>
+		public FarPoint.Win.Spread.Model.CellRange GetSpanCell(int row, int column)
+		{
+			SpanRange? span = this.SpanAt(row, column);
+			return span.HasValue ? new FarPoint.Win.Spread.Model.CellRange(span.Value.Row, span.Value.Column, span.Value.RowCount, span.Value.ColumnCount) : null;
+		}
+
 		internal SpanRange? SpanAt(int row, int column)
 		{
 			foreach (SpanRange span in this.Spans)

@@ -112,6 +112,12 @@ namespace FarPoint.Win.Spread
 			set { this._cellType = value; this._set |= Set.CellType; }
 		}
 
+		/// <summary>What formats the value: the style's cell type.</summary>
+		public object Formatter
+		{
+			get { return this._cellType; }
+		}
+
 		public bool Locked
 		{
 			get { return this._locked; }

@@ -241,6 +241,8 @@ namespace Kingdee.BOS.BusinessEntity.OSS.Enums
       /// <summary>
       /// 使用情况日志
       /// </summary>
-      Usage
+      Usage,
+        OSLogNotePrintOperation = NotePrint,
+        OSLogUserBehavior = UserBehavior
     }
 }

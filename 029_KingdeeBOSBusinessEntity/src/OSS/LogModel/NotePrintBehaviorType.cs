@@ -22,5 +22,10 @@ namespace Kingdee.BOS.BusinessEntity.OSS.LogModel
         /// 跨模板节约
         /// </summary>
         CrossTemplateEconomize,
+        DynamicField = 4,
+        Expression = 5,
+        EXPORTPDF = 6,
+        CalcDynamicFieldTimeSpan = 7,
+        PrintCrossTemplateEconomize = 8
     }
 }

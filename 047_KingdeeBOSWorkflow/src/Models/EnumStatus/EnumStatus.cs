@@ -8,7 +8,11 @@ namespace Kingdee.BOS.Workflow.Models.EnumStatus
 		// Token: 0x04004A01 RID: 18945
 		Pending,
 		// Token: 0x04004A02 RID: 18946
-		Completed
+		Completed,
+		/// <summary>
+		/// 已撤销
+		/// </summary>
+		Cancel
 	}
 
 	// Token: 0x02000A41 RID: 2625
@@ -285,7 +289,11 @@ namespace Kingdee.BOS.Workflow.Models.EnumStatus
 		/// 终止
 		/// </summary>
 		// Token: 0x04004AEE RID: 19182
-		Terminate
+		Terminate,
+		/// <summary>
+		/// 普通审批
+		/// </summary>
+		Normal
 	}
 
 	// Token: 0x02000A57 RID: 2647
@@ -305,7 +313,11 @@ namespace Kingdee.BOS.Workflow.Models.EnumStatus
 		// Token: 0x04004AF4 RID: 19188
 		Forwarded = 3,
 		// Token: 0x04004AF5 RID: 19189
-		Ready
+		Ready,
+		/// <summary>
+		/// 无
+		/// </summary>
+		NONE
 	}
 
 	/// <summary>

@@ -69,5 +69,9 @@ namespace Kingdee.BOS.Workflow.Models.EnumStatus
         /// 自定义
         /// </summary>
         Custom = 99,
+        /// <summary>
+        /// 联系人变量
+        /// </summary>
+        ContactVariable = 100,
     }
 }

@@ -13,6 +13,22 @@ namespace Kingdee.BOS.Workflow.Models.EnumStatus
         NotVersionFind = 2,
         NotTemplatePermission = 3,
         OnlySubmit = 5,
-        Error = 4
+        Error = 4,
+        /// <summary>
+        /// 没有有效的流程
+        /// </summary>
+        HasNoValidPro = 6,
+        /// <summary>
+        /// 没有匹配的流程
+        /// </summary>
+        NoMatchPro = 7,
+        /// <summary>
+        /// 使用旧版本
+        /// </summary>
+        UseBackVersion = 8,
+        /// <summary>
+        /// 不需要参与流程
+        /// </summary>
+        NotNeedToParticipate = 9
     }
 }

@@ -253,6 +253,39 @@ namespace Kingdee.BOS.Workflow.Models.NotePrint
 
 
         /// <summary>
+        /// 任务的处理人；ignoreEmptyAssign 时不列出没有处理人名称的审批项
+        /// </summary>
+        public string GetReceiverNames(bool ignoreEmptyAssign)
+        {
+            if (!ignoreEmptyAssign || ApprovalAssign == null)
+            {
+                return ReceiverNames;
+            }
+            return string.Join(",", ApprovalItemsOrderByCompletedTime
+                .Where(t => t.Status == ApprovalItemStatus.Completed && !string.IsNullOrWhiteSpace(t.ReceiverName))
+                .Select(t => t.ReceiverName));
+        }
+
+        /// <summary>
+        /// 任务的处理意见；ignoreEmptyAssign 时不列出没有处理意见的审批项
+        /// </summary>
+        public string GetDisposition(bool ignoreEmptyAssign)
+        {
+            if (!ignoreEmptyAssign || ApprovalAssign == null)
+            {
+                return Disposition;
+            }
+            var items = ApprovalItemsOrderByCompletedTime;
+            if (items == null || items.Count == 0)
+            {
+                return ApprovalAssign.Disposition;
+            }
+            return string.Join(",", items
+                .Where(t => t.Status == ApprovalItemStatus.Completed && !string.IsNullOrWhiteSpace(t.Disposition))
+                .Select(t => t.Disposition));
+        }
+
+        /// <summary>
         /// 任务的处理人电子签章
         /// </summary>
         [Description("处理人电子签章")]

@@ -9,5 +9,9 @@ namespace Kingdee.BOS.Workflow.Models.Template
         Permission,
         Nonpermission,
         NoTemplate,
+        /// <summary>
+        /// 无效
+        /// </summary>
+        INVALID,
     }
 }
