@@ -13,6 +13,7 @@ using Kingdee.BOS.Core.MessageCenter;
 using Kingdee.BOS.Core.MessageCenter.Plugin;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.MessageCenter.Contracts;
+using ServiceFactory = Kingdee.BOS.Contracts.ServiceFactory;
 using Kingdee.BOS.MessageCenter.Model;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
@@ -34,7 +35,7 @@ namespace Kingdee.BOS.App.MessageCenter
         /// Fixed order of remind types. The filtering loops follow it, so per-item lists and tray
         /// level maps keep this order.
         /// </summary>
-        static List<MessageRemindType> messageRemindTypes = new List<MessageRemindType>() { MessageRemindType.RedDotRemind, MessageRemindType.FlyIntoRemind, MessageRemindType.WindowRemind, MessageRemindType.BlinkRemind };
+        static List<MessageRemindType> messageRemindTypes = new List<MessageRemindType>() { MessageRemindType.RedDotReminder, MessageRemindType.FlyIntoRemind, MessageRemindType.WindowRemind, MessageRemindType.BlinkRemind };
 
         #region 查询消息服务
         /// <summary>
@@ -275,9 +276,9 @@ namespace Kingdee.BOS.App.MessageCenter
                         //红点提醒
                         maxlevelForTask = 0;
                         twinkleinterval = 0;
-                        if (enableClientRemindTypes.Contains(MessageRemindType.RedDotRemind) && trayRemindTypeMsgLevelDic.ContainsKey(MessageRemindType.RedDotRemind))
+                        if (enableClientRemindTypes.Contains(MessageRemindType.RedDotReminder) && trayRemindTypeMsgLevelDic.ContainsKey(MessageRemindType.RedDotReminder))
                         {
-                            var redDotlevels = trayRemindTypeMsgLevelDic[MessageRemindType.RedDotRemind];
+                            var redDotlevels = trayRemindTypeMsgLevelDic[MessageRemindType.RedDotReminder];
                             if (redDotlevels != null && redDotlevels.Count > 0)
                             {
                                 maxlevelForTask = redDotlevels.Max();
@@ -341,19 +342,19 @@ namespace Kingdee.BOS.App.MessageCenter
             Dictionary<MessageRemindType, List<int>> trayRemindTypeMsgLevelDic = new Dictionary<MessageRemindType, List<int>>();
             if (umrs != null)
             {
-                var notifyRemindTypes = umrs.GetAllRemindTypesInTrayMsgLevel(MessageLevel.Notify, true);
-                var warningRemindTypes = umrs.GetAllRemindTypesInTrayMsgLevel(MessageLevel.Warning, true);
-                var dangerRemindTypes = umrs.GetAllRemindTypesInTrayMsgLevel(MessageLevel.Danger, true);
+                var notifyRemindTypes = umrs.GetAllRemindTypesInTrayMsgLevel((int)MessageLevel.Normal, true);
+                var warningRemindTypes = umrs.GetAllRemindTypesInTrayMsgLevel((int)MessageLevel.Waring, true);
+                var dangerRemindTypes = umrs.GetAllRemindTypesInTrayMsgLevel((int)MessageLevel.Urgent, true);
                 foreach (var remindType in messageRemindTypes)
                 {
                     List<int> msgLevels = new List<int>();
 
                     if (notifyRemindTypes.Contains(remindType))
-                        msgLevels.Add((int)MessageLevel.Notify);
+                        msgLevels.Add((int)MessageLevel.Normal);
                     if (warningRemindTypes.Contains(remindType))
-                        msgLevels.Add((int)MessageLevel.Warning);
+                        msgLevels.Add((int)MessageLevel.Waring);
                     if (dangerRemindTypes.Contains(remindType))
-                        msgLevels.Add((int)MessageLevel.Danger);
+                        msgLevels.Add((int)MessageLevel.Urgent);
 
                     if (msgLevels.Count > 0)
                         trayRemindTypeMsgLevelDic[remindType] = msgLevels;

@@ -19,7 +19,6 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using Kingdee.BOS.App.MessageCenter.Cache;
-using static Kingdee.BOS.MessageCenter.Model.MessageRuleModel;
 using Kingdee.BOS.Orm;
 
 namespace Kingdee.BOS.App.MessageCenter

@@ -4,6 +4,7 @@ using Kingdee.BOS.BusinessEntity;
 using Kingdee.BOS.Util;
 
 using Kingdee.BOS.MessageCenter.Contracts;
+using ServiceFactory = Kingdee.BOS.Contracts.ServiceFactory;
 using Kingdee.BOS.MessageCenter.Model;
 using Kingdee.BOS.Contracts.MessageSet;
 using Kingdee.BOS.App.MessageCenter.Log;
@@ -85,7 +86,7 @@ namespace Kingdee.BOS.App.MessageCenter
                         messageSendInfo.SourceNumber, messageSendInfo.MessageChannel,
                         messageSendInfo.MsgType, messageSendInfo.ObjectTypeId);
                 LogHelper.Debug(sendPara);
-                var messageSenderUtils = MessageSenderFactory.GetMessageSenderFactory();
+                var messageSenderUtils = Message.MessageSenderFactory.GetMessageSenderFactory();
                 var messageSender = messageSenderUtils.Create(ctx, messageSendInfo);
                 result = messageSender.SendMessage(ctx, messageSendInfo);
             }

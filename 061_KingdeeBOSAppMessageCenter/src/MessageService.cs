@@ -93,7 +93,7 @@ namespace Kingdee.BOS.App.MessageCenter
                 return result;
             }
             IMessageSenderFactory factory = MessageMQProvider.Instance.GetMessageSenderFactory();
-            IMessageSender sender = factory.Create(ctx);
+            MQ.IMessageSender sender = factory.Create(ctx);
             sender.Send(new SendMessageMQMessageItem()
             {
                 Context = ctx,
@@ -132,7 +132,7 @@ namespace Kingdee.BOS.App.MessageCenter
             // returned.
             if (StringUtils.IsEmpty(messageQueryInfo.ViewStatus))
             {
-                newMessageQueryInfo.ViewStatus = ((int)MessageViewStatus.UnView).ToString();
+                newMessageQueryInfo.ViewStatus = ((int)MessageViewStatus.UnRead).ToString();
             }
             var reader = new MessageItemReader(ctx);
             return reader.GetUserMessagItems(userId, newMessageQueryInfo);
@@ -293,7 +293,7 @@ namespace Kingdee.BOS.App.MessageCenter
             }
             //使用MQ发送消息处理请求
             IMessageSenderFactory factory = MessageMQProvider.Instance.GetMessageSenderFactory();
-            IMessageSender sender = factory.Create(ctx);
+            MQ.IMessageSender sender = factory.Create(ctx);
             sender.Send(new SendMessageMQMessageItem()
             {
                 Context = ctx,

@@ -16,10 +16,8 @@ using System.Data.SqlClient;
 using System.Linq;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Orm.Metadata.EntityElement;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Core.SqlBuilder;
-using Kingdee.BOS.Orm.DataEntity.Expression;
 
 namespace Kingdee.BOS.App.MessageCenter
 {
@@ -203,7 +201,7 @@ WHERE T0.FID=@FID";
             // filters on key = 0 and normally finds nothing, which returns true.
             long.TryParse(pkId, out numericPkId);
             // 字符串主键需加引号
-            string strFilter = businessInfo.GetForm().PkFieldType == EnumPkFieldType.String ? string.Format("{0} = '{1}'", pkFieldName, (pkId ?? string.Empty).Replace("'", "''")) : string.Format("{0} = {1}", pkFieldName, numericPkId);
+            string strFilter = businessInfo.GetForm().PkFieldType == EnumPkFieldType.STRING ? string.Format("{0} = '{1}'", pkFieldName, (pkId ?? string.Empty).Replace("'", "''")) : string.Format("{0} = {1}", pkFieldName, numericPkId);
             OQLFilter filter = OQLFilter.CreateHeadEntityFilter(strFilter);
             IViewService viewService = ServiceHelper.GetService<IViewService>();
             DynamicObject dyFormData = viewService.LoadFromCache(ctx, formId, selectList, filter)

@@ -33,7 +33,7 @@ namespace Kingdee.BOS.App.MessageCenter
             {
                 while (reader.Read())
                 {
-                    string callBackContent = reader.GetString("FCALLBACKCONTENT");
+                    string callBackContent = DBReaderUtils.GetString(reader, "FCALLBACKCONTENT");
                     // Each row's callback is sent while the reader is still open.
                     OpsMsgReadedCallBack(result, callBackContent);
                 }
@@ -59,7 +59,7 @@ namespace Kingdee.BOS.App.MessageCenter
             {
                 while (reader.Read())
                 {
-                    string callBackContent = reader.GetString("FCALLBACKCONTENT");
+                    string callBackContent = DBReaderUtils.GetString(reader, "FCALLBACKCONTENT");
                     // Rows are all read before any HTTP call, so the reader is closed before the
                     // network calls are made.
                     callBackList.Add(callBackContent);

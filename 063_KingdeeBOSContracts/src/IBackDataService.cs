@@ -143,6 +143,13 @@ namespace Kingdee.BOS.Contracts
         [OperationContract]
         void WriteBackDataLog(Context ctx, BackDataLog log);
 
+        /// <summary>
+        /// 创建反归档任务: a blank result means the task was created, otherwise it is the error message
+        /// </summary>
+        [FaultContract(typeof(ServiceFault))]
+        [OperationContract]
+        string CreateUnBackDataTask(Context ctx, string formId, List<string> billIds);
+
 
     }
 }

@@ -147,5 +147,12 @@ namespace Kingdee.BOS.Contracts
 		#endregion
 		#endregion
 
+		/// <summary>
+		/// 全流程跟踪服务: for each form id, the type names of the services registered to track it
+		/// </summary>
+		[OperationContract]
+		[FaultContract(typeof(ServiceFault))]
+		Dictionary<string, List<string>> GetTrackAllServices(Context ctx, List<string> formIds);
+
 	}
 }

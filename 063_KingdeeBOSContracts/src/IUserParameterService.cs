@@ -128,7 +128,7 @@ namespace Kingdee.BOS.Contracts
         /// <param name="sKey">辅助参数Key</param>
         /// <param name="bFormatXml">是否优化XML。客户端调用时，已经优化过XML，由于Xml格式优化速度很慢，因此不再重新格式化</param>
         /// <returns></returns>
-        bool Save(Context ctx, string parameterObjId, Int64 userId, string xml, string sKey = "", bool bFormatXml = true);
+        bool Save(Context ctx, string parameterObjId, Int64 userId, string xml, string sKey = "", bool bFormatXml = true, string mainOrgId = "", bool isDapper = false);
 
         /// <summary>
         /// 清除所有用户参数
@@ -147,7 +147,7 @@ namespace Kingdee.BOS.Contracts
         /// <param name="userId">参数</param>
         /// <param name="sKey">辅助参数Key</param>
         /// <returns>xml格式的动态表单属性对象</returns>
-        string Load(Context ctx, string parameterObjId, Int64 userId, string sKey = "");
+        string Load(Context ctx, string parameterObjId, Int64 userId, string sKey = "", string mainOrgId = "");
 
         /// <summary>
         /// 载入XML数据

@@ -345,6 +345,9 @@ namespace Kingdee.BOS.Contracts
 				ServiceFactory._mapServer.Add(typeof(Kingdee.BOS.Contracts.MessageCenter.IMessageSettingService).AssemblyQualifiedName, "Kingdee.BOS.App.MessageCenter.MessageSettingService,Kingdee.BOS.App.MessageCenter");
 				ServiceFactory._mapServer.Add(typeof(Kingdee.BOS.Contracts.MessageCenter.IMessageQueryService).AssemblyQualifiedName, "Kingdee.BOS.App.MessageCenter.MessageQueryService,Kingdee.BOS.App.MessageCenter");
 				ServiceFactory._mapServer.Add(typeof(Kingdee.BOS.Contracts.MessageCenter.IOpsMessageService).AssemblyQualifiedName, "Kingdee.BOS.App.MessageCenter.OpsMessageService,Kingdee.BOS.App.MessageCenter");
+				ServiceFactory._mapServer.Add(typeof(Kingdee.BOS.MessageCenter.Contracts.IMessageCenterSettingService).AssemblyQualifiedName, "Kingdee.BOS.App.MessageCenter.Setting.MessageCenterSettingService,Kingdee.BOS.App.MessageCenter");
+				ServiceFactory._mapServer.Add(typeof(Kingdee.BOS.MessageCenter.Contracts.IMessageSourceService).AssemblyQualifiedName, "Kingdee.BOS.App.MessageCenter.Setting.MessageSourceService,Kingdee.BOS.App.MessageCenter");
+				ServiceFactory._mapServer.Add(typeof(Kingdee.BOS.MessageCenter.Contracts.IMessageViewSetService).AssemblyQualifiedName, "Kingdee.BOS.App.MessageCenter.MessageViewSetService,Kingdee.BOS.App.MessageCenter");
 				ServiceFactory._mapServer.Add(typeof(Kingdee.BOS.Contracts.DistributedMessage.ICachedDistributedMessageService).AssemblyQualifiedName, "Kingdee.BOS.App.Core.DistributedMessage.CachedDistributedMessageService,Kingdee.BOS.App.Core");
 				ServiceFactory._mapServer.Add(typeof(Kingdee.BOS.Contracts.Trial.ITrialInfoService).AssemblyQualifiedName, "Kingdee.BOS.App.Core.Trial.TrialInfoService,Kingdee.BOS.App.Core");
 				ServiceFactory._mapServer.Add(typeof(ITrackAllFlowService).AssemblyQualifiedName, "Kingdee.BOS.App.Core.TrackAllFlow.TrackAllFlowService,Kingdee.BOS.App.Core");

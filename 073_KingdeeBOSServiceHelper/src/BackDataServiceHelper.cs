@@ -260,6 +260,22 @@ namespace Kingdee.BOS.ServiceHelper
                 ServiceFactory.CloseService(service);
             }
         }
+
+        /// <summary>
+        /// 创建反归档任务: blank when the task was created, otherwise the error message.
+        /// </summary>
+        public static string CreateUnBackDataTask(Context ctx, string formId, List<string> billIds)
+        {
+            var service = ServiceFactory.GetService<IBackDataService>(ctx);
+            try
+            {
+                return service.CreateUnBackDataTask(ctx, formId, billIds);
+            }
+            finally
+            {
+                ServiceFactory.CloseService(service);
+            }
+        }
         #endregion
     }
 }

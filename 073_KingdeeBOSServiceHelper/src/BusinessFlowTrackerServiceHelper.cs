@@ -236,5 +236,21 @@ namespace Kingdee.BOS.ServiceHelper
             var isEnable = true.Equals(isEnableParm);
             return isEnable;
         }
+
+        /// <summary>
+        /// For each form id, the type names of the services registered to track it.
+        /// </summary>
+        public static Dictionary<string, List<string>> GetTrackAllServices(Context ctx, List<string> formIds)
+        {
+            IBusinessFlowTrackerService service = ServiceFactory.GetBusinessFlowTrackerService(ctx);
+            try
+            {
+                return service.GetTrackAllServices(ctx, formIds);
+            }
+            finally
+            {
+                ServiceFactory.CloseService(service);
+            }
+        }
     }
 }

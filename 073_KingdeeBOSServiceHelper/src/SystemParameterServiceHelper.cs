@@ -1652,6 +1652,26 @@ namespace Kingdee.BOS.ServiceHelper
             return wpfDownByBrowser;
         }
 
+        /// <summary>
+        /// 下载文件是否需要加水印: the platform parameter DownloadFileNeedWatermark; false when unset or unreadable.
+        /// </summary>
+        public static bool GetDownloadFileNeedWatermark(Context ctx)
+        {
+            bool needWatermark = false;
+            try
+            {
+                var oValue = GetParamter(ctx, 0, 0, DefaultPlatformFormName, "DownloadFileNeedWatermark");
+                if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(oValue))
+                {
+                    needWatermark = Convert.ToBoolean(oValue);
+                }
+            }
+            catch
+            {
+            }
+            return needWatermark;
+        }
+
         #endregion
 
         #region 导入参数

@@ -766,6 +766,22 @@ namespace Kingdee.BOS.ServiceHelper
         }
 
         /// <summary>
+        /// 获取全局水印设置 (the global setting, not one tied to a form)
+        /// </summary>
+        public static UserWatermarkSetInfo GetGlobalWatermarkConfig(Context ctx)
+        {
+            IUserService serv = ServiceFactory.GetService<IUserService>(ctx);
+            try
+            {
+                return serv.GetGlobalWatermarkConfig(ctx, null);
+            }
+            finally
+            {
+                ServiceFactory.CloseService(serv);
+            }
+        }
+
+        /// <summary>
         /// 过滤栏位
         /// </summary>
         /// <param name="ctx"></param>

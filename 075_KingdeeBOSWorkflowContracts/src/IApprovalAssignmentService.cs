@@ -1,7 +1,5 @@
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Objects.Workflow;
-using Kingdee.BOS.Core.Workflow.Models;
-using Kingdee.BOS.Core.Workflow.Service;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Rpc;

@@ -743,7 +743,7 @@ namespace Kingdee.BOS.Workflow.Contracts
         /// <param name="ctx">上下文</param>
         [OperationContract]
         [FaultContract(typeof(ServiceFault))]
-        List<IOperationResult> QuickAudit(Context ctx, long userId, string[] ids, AssignResultApprovalType approvalType = AssignResultApprovalType.Approval);
+        List<IOperationResult> QuickAudit(Context ctx, long userId, string[] ids, AssignResultApprovalType approvalType = AssignResultApprovalType.Normal);
 
         /// <summary>
         /// 写入移交日志

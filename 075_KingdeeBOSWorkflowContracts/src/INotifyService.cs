@@ -3,8 +3,6 @@ using Kingdee.BOS.Rpc;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Workflow.Models;
 using Kingdee.BOS.Core;
-using Kingdee.BOS.Workflow.Models.NotifyService;
-using Kingdee.BOS.Core.Workflow.Models;
 
 namespace Kingdee.BOS.Workflow.Contracts
 {

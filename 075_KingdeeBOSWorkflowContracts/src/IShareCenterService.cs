@@ -13,7 +13,6 @@ using Kingdee.BOS.Workflow.Models.Chart;
 using Kingdee.BOS.Workflow.Models.EnumStatus;
 using Kingdee.BOS.Workflow.Models.Mobile;
 using Kingdee.BOS.Workflow.Models.ShareCenter;
-using Kingdee.BOS.Workflow.Models.WorkFlow;
 using Kingdee.BOS.Workflow.Models.WorkflowService;
 using System;
 using System.Collections.Generic;

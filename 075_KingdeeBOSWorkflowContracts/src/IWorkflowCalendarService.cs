@@ -1,5 +1,4 @@
 using Kingdee.BOS.Rpc;
-using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Workflow.Models;
 using System.Collections.Generic;
 using System.ServiceModel;

@@ -2,7 +2,6 @@ using Kingdee.BOS.JSON;
 using Kingdee.BOS.Msg;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Rpc;
-using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Workflow.Assignment;
 using Kingdee.BOS.Workflow.Models.Chart;
 using Kingdee.BOS.Workflow.Models.Mobile;

@@ -256,6 +256,6 @@ namespace Kingdee.BOS.Workflow.Contracts
         /// <returns></returns>
         [OperationContract]
         [FaultContract(typeof(ServiceFault))]
-        EnumStatus.TemplateStatus GetTemplateStatus(Context ctx, string templateId);
+        Models.EnumStatus.TemplateStatus GetTemplateStatus(Context ctx, string templateId);
     }
 }

@@ -152,6 +152,8 @@ namespace Kingdee.BOS.Workflow.Contracts
                 _mapServer.Add(typeof(IWorkflowCalendarService), "Kingdee.BOS.Workflow.App.Core.WorkflowCalendarService,Kingdee.BOS.Workflow.App.Core");
                 // 工作流快照数据管理服务
                 _mapServer.Add(typeof(IWorkflowDataService), "Kingdee.BOS.Workflow.App.Core.WorkflowDataService,Kingdee.BOS.Workflow.App.Core");
+                // 消息中心服务
+                _mapServer.Add(typeof(IInfoCenterService), "Kingdee.BOS.Workflow.App.Core.InfoCenterService,Kingdee.BOS.Workflow.App.Core");
                 // Cleared last, so a later GetService call sees the full map or none of it in
                 // single-threaded use.
                 notRegistered = false;
@@ -366,6 +368,14 @@ namespace Kingdee.BOS.Workflow.Contracts
         public static ICalendarService GetCalendarService(Context ctx)
         {
             return GetService<ICalendarService>(ctx);
+        }
+
+        /// <summary>
+        /// 消息中心服务
+        /// </summary>
+        public static IInfoCenterService GetInfCenterService(Context ctx)
+        {
+            return GetService<IInfoCenterService>(ctx);
         }
     }
 }

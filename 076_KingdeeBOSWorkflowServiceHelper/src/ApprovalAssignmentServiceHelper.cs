@@ -2,7 +2,6 @@ using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Metadata.FormElement;
-using Kingdee.BOS.SqlBuilder;
 using Kingdee.BOS.Workflow.Contracts;
 using Kingdee.BOS.Workflow.Models.ApprovalAssignment;
 using System.Collections.Generic;

@@ -10,7 +10,6 @@ using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Workflow;
 using Kingdee.BOS.Workflow.Assignment;
 using Kingdee.BOS.Workflow.Contracts;
-using Kingdee.BOS.Core.Cache;
 using Kingdee.BOS.Workflow.ServiceHelper;
 using Kingdee.BOS.Workflow.Models.ApprovalAssignment;
 using Kingdee.BOS.Workflow.Models.ServiceArgs;

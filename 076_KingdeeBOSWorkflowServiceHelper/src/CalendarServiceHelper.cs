@@ -37,8 +37,7 @@ namespace Kingdee.BOS.Workflow.ServiceHelper
             }
         }
         /// <summary>
-        /// calendarId is set to 0 before the call because an out parameter must be assigned and the
-        /// service takes it by ref; if the call throws, the caller never sees the value.
+        /// calendarId is set to 0 before the call; the service then sets it as its out parameter.
         /// </summary>
         public static Double GetCostAssignHours(Context ctx, string assignId, DateTime startDate, DateTime endDate, out long calendarId)
         {
@@ -46,7 +45,7 @@ namespace Kingdee.BOS.Workflow.ServiceHelper
             ICalendarService service = ServiceFactory.GetCalendarService(ctx);
             try
             {
-                return service.GetCostAssignHours(ctx, assignId, startDate, endDate,ref calendarId);
+                return service.GetCostAssignHours(ctx, assignId, startDate, endDate,out calendarId);
             }
             finally
             {

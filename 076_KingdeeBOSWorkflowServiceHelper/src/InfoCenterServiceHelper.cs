@@ -1,6 +1,5 @@
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Workflow.Contracts;
-using Kingdee.BOS.Workflow.Models.CenterMessage;
 
 namespace Kingdee.BOS.Workflow.ServiceHelper
 {

@@ -1,5 +1,6 @@
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.SyveDor.Pivot;
+using Kingdee.BOS.SyveDor.Model;
 using Kingdee.BOS.Orm.DataEntity;
 using System;
 using System.Collections.Generic;
@@ -81,6 +82,17 @@ namespace Kingdee.BOS.SyveDor.BusinessClass
             var dimension = dimensionDataGroup.FirstOrDefault(p => p.TypeID == DefValRuleValue);
             if (dimension == null) { return string.Empty; }
             return dimension.Number;
+        }
+
+        /// <summary>
+        /// The same rule over a dynamic dimension group: the item whose dimension id is the stored value gives its number.
+        /// </summary>
+        public string GetFlexNumber(KDDynamicDimensionDataGroup dimensionDataGroup)
+        {
+            if (DefValRuleType != "2" || dimensionDataGroup == null) { return string.Empty; }
+            var dimension = dimensionDataGroup.FirstOrDefault(p => p.DimensionItem != null && p.DimensionItem.DimensionId == DefValRuleValue);
+            if (dimension == null) { return string.Empty; }
+            return dimension.Number ?? string.Empty;
         }
     }
 }

@@ -32,6 +32,12 @@ namespace Kingdee.BOS.SyveDor.Expressions
 		// Token: 0x04000241 RID: 577
 		Times,
 		// Token: 0x04000242 RID: 578
-		Pow
+		Pow,
+		// Names the formula validators of Kingdee.BOS.WinForm.SoldeRelCtl use for the arithmetic operators.
+		Add = Plus,
+		Subtract = Minus,
+		Multiply = Times,
+		Multiple = Times,
+		Divide = Div
 	}
 }

@@ -12,6 +12,9 @@ namespace Kingdee.BOS.SyveDor.Expressions
 		// Token: 0x040002CD RID: 717
 		Float,
 		// Token: 0x040002CE RID: 718
-		Percentage
+		Percentage,
+		// Names the formula validators of Kingdee.BOS.WinForm.SoldeRelCtl use.
+		Number = Float,
+		Text = String
 	}
 }

@@ -1402,7 +1402,7 @@ namespace Kingdee.BOS.SyveDor.Model
             return nodes.SetDependent(refer, referTo);
         }
 
-        public KDCell GetCell(int row, int col, bool bCreateIfEmpty)
+        public KDCell GetCell(int row, int col, bool bCreateIfEmpty = false)
         {
             KDRow row2 = GetRow(row, bCreateIfEmpty);
             if (row2 != null)

@@ -23,6 +23,21 @@ namespace Kingdee.BOS.WinForm.Ctrl
 
 
         public LocaleValue LocalText { get; set; }
+
+        /// <summary>The number of items in the list.</summary>
+        public int ItemCount
+        {
+            get { return this.Items.Count; }
+        }
+
+        /// <summary>
+        /// Closes a BeginUpdate block. The list box has no way to leave it without redrawing, so this ends it as
+        /// EndUpdate does.
+        /// </summary>
+        public void CancelUpdate()
+        {
+            this.EndUpdate();
+        }
     }
 
 }

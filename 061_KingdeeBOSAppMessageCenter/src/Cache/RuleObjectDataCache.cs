@@ -1,11 +1,6 @@
 using Kingdee.BOS.App.Core;
 using Kingdee.BOS.BusinessEntity.Warn;
 using Kingdee.BOS.Core.BosCache;
-using Kingdee.BOS.Core.Index;
-using Kingdee.BOS.Core.Index.Archive;
-using Kingdee.BOS.Core.Index.Queue;
-using Kingdee.BOS.Core.Index.Retrieve;
-using Kingdee.BOS.Metadata.QueryElement.Filter;
 using Kingdee.BOS.Util;
 using System;
 using System.Collections.Generic;

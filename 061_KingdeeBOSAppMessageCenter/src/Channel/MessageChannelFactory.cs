@@ -10,7 +10,7 @@ namespace Kingdee.BOS.App.MessageCenter.Channel
 		/// </summary>
 		protected override MessagePluginInfo GetMessagePluginInfo(Kingdee.BOS.Context ctx, int key)
 		{
-			MessagePluginInfoCollecttion messagePluginInfoCollection = MessagePlugnInfoProvider.Instance.GetMessagePluginInfoCollection(ctx, MessagePluginType.MessageChannel);
+			MessagePluginInfoCollecttion messagePluginInfoCollection = MessagePlugnInfoProvider.Instance.GetMessagePluginInfoCollection(ctx, MessagePluginType.SendMesageChannel);
 			MessagePluginInfo messagePluginInfo = null;
 			foreach (MessagePluginInfo messagePluginInfo2 in messagePluginInfoCollection)
 			{
@@ -30,7 +30,7 @@ namespace Kingdee.BOS.App.MessageCenter.Channel
 		/// </summary>
 		protected override MessagePluginInfo GetMessagePluginInfo(Kingdee.BOS.Context ctx, int key)
 		{
-			MessagePluginInfoCollecttion messagePluginInfoCollection = MessagePlugnInfoProvider.Instance.GetMessagePluginInfoCollection(ctx, MessagePluginType.MessageChannel);
+			MessagePluginInfoCollecttion messagePluginInfoCollection = MessagePlugnInfoProvider.Instance.GetMessagePluginInfoCollection(ctx, MessagePluginType.SendMesageChannel);
 			MessagePluginInfo messagePluginInfo = null;
 			foreach (MessagePluginInfo messagePluginInfo2 in messagePluginInfoCollection)
 			{

@@ -3,6 +3,7 @@ using Kingdee.BOS.BusinessEntity;
 using Kingdee.BOS.Core.MessageCenter;
 using Kingdee.BOS.Core.MessageCenter.Plugin;
 using Kingdee.BOS.Util;
+using IMessageChannelCleanupPlugin = Kingdee.BOS.Core.MessageCenter.Plugin.IMessageChannelCleanupPlugin;
 
 namespace Kingdee.BOS.App.MessageCenter.Cleanup
 {

@@ -2,6 +2,7 @@ using Kingdee.BOS.App.MessageCenter.MessagePlugin;
 using Kingdee.BOS.BusinessEntity.MessageCenter;
 using Kingdee.BOS.Core.MessageCenter;
 using Kingdee.BOS.Core.MessageCenter.Plugin;
+using IMessageChannelCleanupPlugin = Kingdee.BOS.Core.MessageCenter.Plugin.IMessageChannelCleanupPlugin;
 
 namespace Kingdee.BOS.App.MessageCenter.Cleanup
 {
@@ -14,7 +15,7 @@ namespace Kingdee.BOS.App.MessageCenter.Cleanup
 		{
 			// Reads cleanup plugins, not channel plugins; when several entries match a channel,
 			// the last one wins.
-			MessagePluginInfoCollecttion messagePluginInfoCollection = MessagePlugnInfoProvider.Instance.GetMessagePluginInfoCollection(ctx, MessagePluginType.MessageCleanup);
+			MessagePluginInfoCollecttion messagePluginInfoCollection = MessagePlugnInfoProvider.Instance.GetMessagePluginInfoCollection(ctx, MessagePluginType.MessageChannelCleanupPlugin);
 			MessagePluginInfo messagePluginInfo = null;
 			foreach (MessagePluginInfo messagePluginInfo2 in messagePluginInfoCollection)
 			{

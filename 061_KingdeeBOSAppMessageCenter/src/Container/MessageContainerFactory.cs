@@ -1,8 +1,4 @@
 using Kingdee.BOS.App.MessageCenter.Cache;
-using Kingdee.BOS.BusinessEntity.BD.MessageCenter;
-using Kingdee.BOS.Context.Interactivity;
-using Kingdee.BOS.Context.Interactivity.Message;
-using Kingdee.BOS.Core.DependencyInjection;
 using Kingdee.BOS.Core.MessageCenter;
 using Kingdee.BOS.Util;
 using System;

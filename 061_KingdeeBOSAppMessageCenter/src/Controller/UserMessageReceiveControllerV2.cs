@@ -1,6 +1,7 @@
 using Kingdee.BOS.BusinessEntity.MessageCenter.Setting;
 using Kingdee.BOS.Core.MessageCenter;
 using Kingdee.BOS.MessageCenter.Contracts;
+using ServiceFactory = Kingdee.BOS.Contracts.ServiceFactory;
 using Kingdee.BOS.MessageCenter.Model;
 using Kingdee.BOS.Util;
 using System.Collections.Generic;

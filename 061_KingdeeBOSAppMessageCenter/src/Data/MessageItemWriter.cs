@@ -3,7 +3,6 @@ using Kingdee.BOS.App.MessageCenter.Data.Model;
 using Kingdee.BOS.BusinessEntity;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core.MessageCenter;
-using Kingdee.BOS.DataEntity.Entity;
 using Kingdee.BOS.MessageCenter.Model;
 using Kingdee.BOS.Util;
 using System;

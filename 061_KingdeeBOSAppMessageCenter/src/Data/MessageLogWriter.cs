@@ -4,7 +4,6 @@ using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.App.Data;
 using System.Collections.Generic;
-using Kingdee.BOS.SqlExtend;
 using System.Linq;
 
 namespace Kingdee.BOS.App.MessageCenter.Data

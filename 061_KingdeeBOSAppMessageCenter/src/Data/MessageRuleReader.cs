@@ -1,14 +1,12 @@
 using Kingdee.BOS.App.Data;
-using Kingdee.BOS.App.Message.Container;
-using Kingdee.BOS.App.Message.Model;
 using Kingdee.BOS.BusinessEntity;
 using Kingdee.BOS.Contracts.Workflow;
 using Kingdee.BOS.Core.MessageCenter.Messageset;
-using Kingdee.BOS.Core.Metadata.BusinessFlow;
 using Kingdee.BOS.Core.Warn.Message;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
+using Kingdee.BOS.App.Core.Warn;
 using Kingdee.BOS.App.Core.Warn.Parser;
 using Kingdee.BOS.Workflow.Models.Members;
 using System;

@@ -1,5 +1,4 @@
 using Kingdee.BOS.App.Data;
-using Kingdee.BOS.Client.MsgCenter;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Log;

@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Kingdee.BOS.App.Data;
-using Kingdee.BOS.SqlExtend;
 
 namespace Kingdee.BOS.App.MessageCenter.Data
 {

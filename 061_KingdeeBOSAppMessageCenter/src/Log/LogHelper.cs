@@ -1,5 +1,4 @@
 using System;
-using Kingdee.BOS.Core.Bill.ConfigBill;
 using Kingdee.BOS.Core.Interaction;
 using Kingdee.BOS.Log;
 

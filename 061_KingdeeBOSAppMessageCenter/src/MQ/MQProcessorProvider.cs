@@ -2,9 +2,6 @@ using Kingdee.BOS;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.App.MessageCenter.MQ;
-using Kingdee.BOS.TaskManagement;
-using Kingdee.BOS.Core.TaskManagement;
-using Kingdee.BOS.Core.TaskManagement.BackgroundTask;
 
 namespace Kingdee.BOS.App.MessageCenter.MQ
 {

@@ -23,4 +23,11 @@ namespace Kingdee.BOS.App.MessageCenter.MQ
         int Count { get; }
 
     }
+
+    /// <summary>
+    /// 消息中心的消息队列: queue of MQMessageItem (MemoryMessageQueue, MessageQueueProvider, MQProcessor, MessageSender)
+    /// </summary>
+    public interface IMessageQueue : IMessageQueue<MQMessageItem>
+    {
+    }
 }

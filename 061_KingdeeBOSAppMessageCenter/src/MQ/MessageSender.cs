@@ -1,5 +1,4 @@
 using Kingdee.BOS.App.MessageCenter.Log;
-using Kingdee.BOS.BusinessEntity.MessageCenter.MQ;
 using Kingdee.BOS.Log;
 
 namespace Kingdee.BOS.App.MessageCenter.MQ

@@ -5,9 +5,7 @@ using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.MessageCenter;
 using Kingdee.BOS.Core.MessageCenter.Variable;
-using Kingdee.BOS.Core.Resource;
 using Kingdee.BOS.Msg;
-using Kingdee.BOS.Msg.Business;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
@@ -114,7 +112,7 @@ namespace Kingdee.BOS.App.MessageCenter.Message
             HashSet<string> entityKeys = new HashSet<string>();
             foreach (MessageVariable messageVariable in messageVariables)
             {
-                if (messageVariable.MessageVariableType != MessageVariableType.BusinessField)
+                if (messageVariable.MessageVariableType != MessageVariableType.Business)
                 {
                     continue;
                 }
@@ -153,7 +151,7 @@ namespace Kingdee.BOS.App.MessageCenter.Message
             {
                 string key = messageVariable.Key;
                 string groupKey = key;
-                if (messageVariable.MessageVariableType == MessageVariableType.BusinessField)
+                if (messageVariable.MessageVariableType == MessageVariableType.Business)
                 {
                     Field field = BillBusinessInfo.GetField(messageVariable.Key);
                     if (field != null && field.Entity != null)
@@ -168,7 +166,7 @@ namespace Kingdee.BOS.App.MessageCenter.Message
                         }
                     }
                 }
-                else if (messageVariable.MessageVariableType == MessageVariableType.System)
+                else if (messageVariable.MessageVariableType == MessageVariableType.SysVariable)
                 {
                     groupKey = ("SysVariable");
                 }

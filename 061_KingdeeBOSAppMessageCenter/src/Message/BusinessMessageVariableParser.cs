@@ -102,7 +102,7 @@ namespace Kingdee.BOS.App.MessageCenter.Message
                 }
 
                 // 系统变量、关联业务对象变量、时间格式变量、自定义变量都这种情况
-                if (msgVariable.MessageVariableType != MessageVariableType.BusinessField)
+                if (msgVariable.MessageVariableType != MessageVariableType.Business)
                 {
                     msgVariableValues.Add(msgVariableKey, string.Empty);
                     continue;
@@ -235,7 +235,7 @@ namespace Kingdee.BOS.App.MessageCenter.Message
                     object fieldObjectValue = field.GetFieldValue(curDyObject);
                     // The row index is passed to the formatter so it can format per row; without a
                     // format the raw value's ToString is used.
-                    if (this.FiledValueFormatter.TryGetFormatValue(field, fieldObjectValue, iter, ref fieldFormatValue))
+                    if (this.FiledValueFormatter.TryGetFormatValue(field, fieldObjectValue, iter, out fieldFormatValue))
                     {
                         fieldValue = fieldFormatValue == null ? string.Empty : fieldFormatValue.ToString();
                     }
@@ -275,7 +275,7 @@ namespace Kingdee.BOS.App.MessageCenter.Message
             foreach (DynamicObject curObject in dyObjectCollection)
             {
                 object fieldObjectValue = field.GetFieldValue(curObject);
-                if (this.FiledValueFormatter.TryGetFormatValue(field, fieldObjectValue, iter, ref fieldFormatValue))
+                if (this.FiledValueFormatter.TryGetFormatValue(field, fieldObjectValue, iter, out fieldFormatValue))
                 {
                     sb.AppendFormat("{0}{1}", separator, fieldFormatValue);
                 }

@@ -143,7 +143,7 @@ namespace Kingdee.BOS.App.MessageCenter.Message
                     var value = summaryResult.GetValue();
                     var key = summaryResult.SummaryField.FieldKey;
                     //如果设置了合计，表格的数据为金额型的，需要保留小数处理，消息的金额汇总辨识不出表格的格式，所以在这
-                    if (value != null && summaryResult.SummaryField.SummaryCategory == SummaryCategory.Total)
+                    if (value != null && summaryResult.SummaryField.SummaryCategory == SummaryCategory.Sum)
                     {
                         if (Decimal.TryParse(value.ToString(), out decimal decimalValue))
                         {

@@ -10,7 +10,6 @@ using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Core.FieldFormatter;
-using Kingdee.BOS.BusinessEntity.DeploySecret;
 using Kingdee.BOS.App.MessageCenter.Arithmetic;
 using Kingdee.BOS.MessageCenter.Model.Summary;
 using Kingdee.BOS.App.MessageCenter.Arithmetic.Group;

@@ -171,7 +171,7 @@ namespace Kingdee.BOS.App.MessageCenter.Message
                     if (!item.IsSuccessed)
                     {
                         resultSendItem.FailedItems.Add(item.MessageItem);
-                        messageLogInfo.SendStatus = SendStatus.FALSE;
+                        messageLogInfo.SendStatus = SendStatus.Failed;
                         // A failure message from the channel is preferred over the generic failure
                         // text.
                         messageLogInfo.Content = !StringUtils.IsEmpty(item.Message) ? item.Message : failedContent;
@@ -180,7 +180,7 @@ namespace Kingdee.BOS.App.MessageCenter.Message
                     else
                     {
                         resultSendItem.SuccessedItems.Add(item.MessageItem);
-                        messageLogInfo.SendStatus = SendStatus.TRUE;
+                        messageLogInfo.SendStatus = SendStatus.Successed;
                         messageLogInfoExtends.Add(new MessageLogInfoExtend { MessageItemInfo = item.MessageItem, MessageLogInfo = messageLogInfo });
                     }
                 }
@@ -193,7 +193,7 @@ namespace Kingdee.BOS.App.MessageCenter.Message
                 {
                     // MsgId is not set on this path, unlike the per-result path above.
                     MessageLogInfo messageLogInfo = MessageCenterUtils.ConvertMessageLogInfo(item);
-                    messageLogInfo.SendStatus = SendStatus.TRUE;
+                    messageLogInfo.SendStatus = SendStatus.Successed;
                     messageLogInfoExtends.Add(new MessageLogInfoExtend { MessageItemInfo = item, MessageLogInfo = messageLogInfo });
                 }
             }

@@ -5,9 +5,7 @@ using Kingdee.BOS.MessageCenter.Model;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Core.MessageCenter.Variable;
 using Kingdee.BOS.Core.MessageCenter;
-using Kingdee.BOS.BusinessEntity.MessageCenter.Setup;
 using Kingdee.BOS.Core.Metadata.EntityElement;
-using Kingdee.BOS.Contracts.OperamationService;
 
 namespace Kingdee.BOS.App.MessageCenter.Message
 {

@@ -1,4 +1,3 @@
-using Kingdee.BOS.BusinessEntity.OSS.Repository.Resource.Harvester;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.MessageCenter;
@@ -11,6 +10,7 @@ using System.Collections.Generic;
 using System.Text;
 using Kingdee.BOS.App.OSS.Cipher;
 using Kingdee.BOS.App.MessageCenter.Log;
+using Kingdee.BOS.BusinessEntity.MessageCenter;
 
 namespace Kingdee.BOS.App.MessageCenter.Message
 {
@@ -226,7 +226,7 @@ namespace Kingdee.BOS.App.MessageCenter.Message
             if (model.IsSendCenterMsg)
             {
                 // Channels are added in a fixed order: center, mobile, email, light app.
-                result.Add((int)MessageChannelType.CenterMsg);
+                result.Add((int)MessageChannelType.MessageCenter);
             }
             if (model.IsSendMobileMsg)
             {
@@ -234,11 +234,11 @@ namespace Kingdee.BOS.App.MessageCenter.Message
             }
             if (model.IsSendMailMsg)
             {
-                result.Add((int)MessageChannelType.Email);
+                result.Add((int)MessageChannelType.Mail);
             }
             if (model.IsSendLightAppMsg)
             {
-                result.Add((int)MessageChannelType.LightMessage);
+                result.Add((int)MessageChannelType.LightApp);
             }
 
             return result;

@@ -1,8 +1,8 @@
 using Kingdee.BOS.Contracts.MessageSet;
-using Kingdee.BOS.Contracts.OperamationService;
 using Kingdee.BOS.Core.MessageCenter.Messageset;
 using Kingdee.BOS.Core.MessageCenter.Variable;
 using Kingdee.BOS.MessageCenter.Contracts;
+using ServiceFactory = Kingdee.BOS.Contracts.ServiceFactory;
 using Kingdee.BOS.MessageCenter.Model;
 using Kingdee.BOS.Util;
 using System;

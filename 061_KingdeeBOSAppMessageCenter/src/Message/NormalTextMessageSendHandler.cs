@@ -45,7 +45,7 @@ namespace Kingdee.BOS.App.MessageCenter.Message
             }
 
             List<MessageItemInfo> messageItemInfos = new List<MessageItemInfo>();
-            MessageChannelFactory channelFactory = MessageChannelFactoryProvider.Instance.Get(ctx);
+            IMessageChannelFactory channelFactory = MessageChannelFactoryProvider.Instance.Get(ctx);
             UserMessageReceiveControllerFactory messageReceiveControllerFactory = new UserMessageReceiveControllerFactory();
             IUserMessageReceiveController receiveController = messageReceiveControllerFactory.Create(ctx);
             foreach (var receiverId in sendMessageInfo.ReceiverIds)
@@ -56,7 +56,7 @@ namespace Kingdee.BOS.App.MessageCenter.Message
                     MessageChannel = sendMessageInfo.MessageChannel,
                     MsgTemplateId = string.Empty,
                     MsgType = sendMessageInfo.MsgType,
-                    Data = new Core.MessageCenter.Variable.MessageVariableValueCollection(),                    
+                    Data = new Kingdee.BOS.Core.MessageCenter.Variable.MessageVariableValueCollection(),                    
                     GUID = guid,
                     Id = 0L,
                     ObjectTypeId = sendMessageInfo.ObjectTypeId,
@@ -84,7 +84,7 @@ namespace Kingdee.BOS.App.MessageCenter.Message
             // written once rather than per receiver.
             MessageItemContentInfo messageItemContentInfo = new MessageItemContentInfo
             {
-                Data = new Core.MessageCenter.Variable.MessageVariableValueCollection(),
+                Data = new Kingdee.BOS.Core.MessageCenter.Variable.MessageVariableValueCollection(),
                 MessageType = sendMessageInfo.MsgType,
                 MsgTemplateId = string.Empty,
                 ObjectTypeId = sendMessageInfo.ObjectTypeId,
@@ -116,7 +116,7 @@ namespace Kingdee.BOS.App.MessageCenter.Message
                     != "logFaild")
             {
                 SendMessageLogHandler messageLogHandler = new SendMessageLogHandler();
-                messageLogHandler.AddSendMessageLog(ctx, messageItemInfos, SendStatus.Ready);
+                messageLogHandler.AddSendMessageLog(ctx, messageItemInfos, SendStatus.Nomal);
             }
 
             //发送新消息通知用户

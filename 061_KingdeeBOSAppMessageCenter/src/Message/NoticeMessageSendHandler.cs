@@ -8,7 +8,6 @@ using Kingdee.BOS.Core.MessageCenter.Variable;
 using Kingdee.BOS.App.MessageCenter.Log;
 using Kingdee.BOS.App.MessageCenter.MessageTemplate;
 using Kingdee.BOS.App.MessageCenter.Message.Builder;
-using Kingdee.BOS.App.MessageCenter.MessageValidator;
 using Kingdee.BOS.BusinessEntity.MessageCenter;
 using Kingdee.BOS.Contracts;
 
@@ -99,7 +98,7 @@ namespace Kingdee.BOS.App.MessageCenter.Message
                 noticeMessageItemInfoBuilder.SetMessageVariableValues(messageVariableValues);
                 noticeMessageItemInfoBuilder.SetReceviers(recevierIds.ToArray());
 
-                var messageItemInfos = noticeMessageItemInfoBuilder.CreateMessageItems(ctx);
+                var messageItemInfos = noticeMessageItemInfoBuilder.CreateMessageItems(ctx, null);
                 if (!ListUtils.IsEmpty(messageItemInfos))
                 {
                     messageItemInfoChannelCollection.AddMessageItemInfos(messageItemInfos);

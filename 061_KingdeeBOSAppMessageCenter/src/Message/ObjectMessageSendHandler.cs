@@ -17,15 +17,11 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using System.Linq;
-using Kingdee.BOS.Core.Message;
 using System;
 using System.Linq.Expressions;
-using Kingdee.BOS.BusinessEntity.Message;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.MessageCenter.Model;
 using System.Reflection;
-using Kingdee.BOS.Util.DownUpdateService;
-using Kingdee.BOS.Const;
 
 namespace Kingdee.BOS.App.MessageCenter.Message
 {
@@ -162,7 +158,7 @@ namespace Kingdee.BOS.App.MessageCenter.Message
             MessageVariableCollection newMessageVariableCollection = new MessageVariableCollection();
             foreach (MessageVariable messageVariable in messageVariables)
             {
-                if (messageVariable.MessageVariableType == MessageVariableType.BusinessField)
+                if (messageVariable.MessageVariableType == MessageVariableType.Business)
                 {
                     BusinessFieldMessageVariable messageVariableField = MessageVariableHelper.ConvertBusinessFieldVariable(messageVariable);
                     Field field = objBusinessInfo.GetField(messageVariableField.FieldKey);

@@ -45,8 +45,8 @@ namespace Kingdee.BOS.App.MessageCenter.Message
                     messageLogInfo.SendStatus = sendStatus;
                     // Content falls back to an empty string for any status other than FALSE or
                     // TRUE; the next line then overrides it for TRUE.
-                    messageLogInfo.Content = sendStatus == SendStatus.FALSE ? failedContent : string.Empty;
-                    messageLogInfo.Content = sendStatus == SendStatus.TRUE ? successContent : messageLogInfo.Content;
+                    messageLogInfo.Content = sendStatus == SendStatus.Failed ? failedContent : string.Empty;
+                    messageLogInfo.Content = sendStatus == SendStatus.Successed ? successContent : messageLogInfo.Content;
                     messageLogInfo.MsgDataId = messageDataId;
                     messageLogInfo.MsgId = item.Id;
                     messageLogs.Add(messageLogInfo);

@@ -88,7 +88,7 @@ namespace Kingdee.BOS.App.MessageCenter.Message
             if (KDConfiguration.Current != null && KDConfiguration.Current.GetAppSettingItemValue("_messageCenterSendLogHanlderModel") != "logFaild")
             {
                 SendMessageLogHandler logHandler = new SendMessageLogHandler();
-                logHandler.AddSendMessageLog(ctx, listMessage, SendStatus.TRUE);
+                logHandler.AddSendMessageLog(ctx, listMessage, SendStatus.Successed);
             }
 
             //触发消息

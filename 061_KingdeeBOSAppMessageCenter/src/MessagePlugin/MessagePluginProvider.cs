@@ -12,6 +12,7 @@ using Kingdee.BOS.Core.MessageCenter.MessageTemplate;
 using Kingdee.BOS.Core.MessageCenter;
 using Kingdee.BOS.App.MessageCenter.Data;
 using Kingdee.BOS.BusinessEntity;
+using IMessageChannelCleanupPlugin = Kingdee.BOS.Core.MessageCenter.Plugin.IMessageChannelCleanupPlugin;
 
 namespace Kingdee.BOS.App.MessageCenter.MessagePlugin
 {

@@ -1,5 +1,4 @@
 using Kingdee.BOS.App.Data;
-using Kingdee.BOS.Core.El;
 using Kingdee.BOS.Core.MessageCenter;
 using Kingdee.BOS.DataCenterContainer;
 using Kingdee.BOS.Util;

@@ -165,7 +165,7 @@ namespace Kingdee.BOS.App.MessageCenter.MessageSet
                             detail.Description = ResManager.LoadKDString("已触发配置绑定操作但不满足发送条件", "00224026030039602", SubSystemType.BOS);
                             detail.SendStatus = ObjectUtils.GetString(1);
                             break;
-                        case RuleExecuteStatus.UnTriggerOperationRule:
+                        case RuleExecuteStatus.UnTrigger:
                             detail.Description = ResManager.LoadKDString("未触发配置绑定操作", "00224026030039603", SubSystemType.BOS);
                             detail.SendStatus = ObjectUtils.GetString(1);
                             break;

@@ -11,6 +11,7 @@ using Kingdee.BOS.Contracts.OSS;
 using Kingdee.BOS.Core.MessageCenter.Messageset;
 using Kingdee.BOS.Core.RealTimeWarn;
 using Kingdee.BOS.MessageCenter.Contracts;
+using ServiceFactory = Kingdee.BOS.Contracts.ServiceFactory;
 using Kingdee.BOS.MessageCenter.Model;
 using Kingdee.BOS.Util;
 
@@ -229,7 +230,7 @@ namespace Kingdee.BOS.App.MessageCenter.MessageSet
                 else
                 {
                     LogHelper.Debug($"不满足发送业务消息条件：消息配置编码-{messageRule.MsgSetModel.MsgSetNumber}");
-                    msgSetRuleDataService.AddRecord(ctx, warnParseInfo, messageRule, RuleExecuteStatus.MismatchConditions);
+                    msgSetRuleDataService.AddRecord(ctx, warnParseInfo, messageRule, RuleExecuteStatus.UnSatisfyCondition);
                 }
             }
 

@@ -11,13 +11,11 @@ using Kingdee.BOS.Core.Metadata.ConvertElement.ServiceArgs;
 using Kingdee.BOS.Core.RealTimeWarn;
 using Kingdee.BOS.DataEntity;
 using Kingdee.BOS.KDThread;
-using Kingdee.BOS.KDThread.Task;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.MessageCenter.Model;
 using Kingdee.BOS.MessageCenter.Model.Receiver;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
-using Kingdee.BOS.ServiceFacade.KDServiceFX;
 using Kingdee.BOS.Util;
 using System;
 using System.Collections.Generic;
@@ -27,7 +25,8 @@ using Kingdee.BOS.Contracts.MessageCenter;
 using Kingdee.BOS.Contracts.OSS;
 using Kingdee.BOS.BusinessEntity.OSS.Enums;
 using Kingdee.BOS.BusinessEntity.OSS.LogModel;
-using MessageCenterServiceFactory = Kingdee.BOS.MessageCenter.Contracts.ServiceFactory;
+using MessageCenterServiceFactory = Kingdee.BOS.Contracts.ServiceFactory;
+using MsgChannel = Kingdee.BOS.BusinessEntity.MessageCenter.MessageChannelType;
 
 
 namespace Kingdee.BOS.App.MessageCenter.MessageSet
@@ -97,7 +96,7 @@ namespace Kingdee.BOS.App.MessageCenter.MessageSet
                     {
                         // Non-matching rules are recorded as not triggered; this runs on a
                         // background worker, so the record may land after Parse returns.
-                        RecordMsgSetExecuteRst(ctx, warnParseInfo, rule, RuleExecuteStatus.NOTTRIGGER);
+                        RecordMsgSetExecuteRst(ctx, warnParseInfo, rule, RuleExecuteStatus.UnTrigger);
                     }
                 }
             }
@@ -188,11 +187,11 @@ namespace Kingdee.BOS.App.MessageCenter.MessageSet
                     //满足规则条件，发送消息
                     this.SendMessage(ctx, rule.MsgSetModel, warnParseInfo);
 
-                    RecordMsgSetExecuteRst(ctx, warnParseInfo, rule, RuleExecuteStatus.SUCCESS);
+                    RecordMsgSetExecuteRst(ctx, warnParseInfo, rule, RuleExecuteStatus.Success);
                 }
                 else
                 {
-                    RecordMsgSetExecuteRst(ctx, warnParseInfo, rule, RuleExecuteStatus.NOTMEET);
+                    RecordMsgSetExecuteRst(ctx, warnParseInfo, rule, RuleExecuteStatus.UnSatisfyCondition);
                 }
 
                 msgRuleParserResult.Add(ruleParseReuslt);
@@ -366,11 +365,11 @@ namespace Kingdee.BOS.App.MessageCenter.MessageSet
             List<int> chanels = new List<int>();
 
             if (model.IsSendCenterMsg)
-                chanels.Add((int)MsgChannel.INSIDE);//取消息中心
+                chanels.Add((int)MsgChannel.MessageCenter);//取消息中心
             if (model.IsSendMobileMsg)
-                chanels.Add((int)MsgChannel.SMS);//取短信
+                chanels.Add((int)MsgChannel.Mobile);//取短信
             if (model.IsSendMailMsg)
-                chanels.Add((int)MsgChannel.Email);//取邮件
+                chanels.Add((int)MsgChannel.Mail);//取邮件
 
             if (model.IsSendLightAppMsg)
                 chanels.Add((int)MsgChannel.LightApp);//取轻应用
@@ -505,16 +504,16 @@ namespace Kingdee.BOS.App.MessageCenter.MessageSet
                             // on the detail row.
                             switch (sendStatus)
                             {
-                                case RuleExecuteStatus.SUCCESS:
-                                case RuleExecuteStatus.WARNING:
+                                case RuleExecuteStatus.Success:
+                                case RuleExecuteStatus.Warning:
                                     execute.Description = ResManager.LoadKDString("已触发配置绑定操作并满足发送条件", "00224026030039601", SubSystemType.BOS);
                                     execute.SendStatus = ObjectUtils.GetString((int)SendStatus.TRIGGERED);   //已触发 （已触发配置绑定操作并满足发送条件）
                                     break;
-                                case RuleExecuteStatus.NOTMEET:
+                                case RuleExecuteStatus.UnSatisfyCondition:
                                     execute.Description = ResManager.LoadKDString("已触发配置绑定操作但不满足发送条件", "00224026030039602", SubSystemType.BOS);
                                     execute.SendStatus = ObjectUtils.GetString((int)SendStatus.UNTRIGGERED);   //未触发 （已触发配置绑定操作但不满足发送条件）
                                     break;
-                                case RuleExecuteStatus.NOTTRIGGER:
+                                case RuleExecuteStatus.UnTrigger:
                                     execute.Description = ResManager.LoadKDString("未触发配置绑定操作", "00224026030039603", SubSystemType.BOS);
                                     execute.SendStatus = ObjectUtils.GetString((int)SendStatus.UNTRIGGERED);  //未触发（未触发配置绑定操作）
                                     break;
@@ -549,17 +548,17 @@ namespace Kingdee.BOS.App.MessageCenter.MessageSet
         {
             if (rule.MsgSetModel.IsSendCenterMsg)
             {
-                channels.Add((int)MsgChannel.INSIDE);
+                channels.Add((int)MsgChannel.MessageCenter);
             }
 
             if (rule.MsgSetModel.IsSendMobileMsg)
             {
-                channels.Add((int)MsgChannel.SMS);
+                channels.Add((int)MsgChannel.Mobile);
             }
 
             if (rule.MsgSetModel.IsSendMailMsg)
             {
-                channels.Add((int)MsgChannel.Email);
+                channels.Add((int)MsgChannel.Mail);
             }
 
             if (rule.MsgSetModel.IsSendLightAppMsg)

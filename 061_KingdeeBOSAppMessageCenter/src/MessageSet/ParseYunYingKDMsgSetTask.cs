@@ -8,7 +8,7 @@ using Kingdee.BOS.Contracts.OSS;
 using Kingdee.BOS.BusinessEntity.OSS.Enums;
 using Kingdee.BOS.Core.MessageCenter.Messageset;
 using Kingdee.BOS.Util;
-using MessageCenterServiceFactory = Kingdee.BOS.MessageCenter.Contracts.ServiceFactory;
+using MessageCenterServiceFactory = Kingdee.BOS.Contracts.ServiceFactory;
 
 namespace Kingdee.BOS.App.MessageCenter.MessageSet
 {

@@ -31,7 +31,7 @@ namespace Kingdee.BOS.App.MessageCenter.MessageShow
             if (msgVarValues!=null)
             {
                 string linkUrl = string.Empty;
-                if (msgVarValues.TrgGet("_ThirdLink", ref linkUrl))
+                if (msgVarValues.TrgGet("_ThirdLink", out linkUrl))
                 {
                     linkPopPara.LinkUrl = linkUrl;
                 }

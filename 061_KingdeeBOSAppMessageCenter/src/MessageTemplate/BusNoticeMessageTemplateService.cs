@@ -1,6 +1,5 @@
 using System;
 using Kingdee.BOS;
-using Kingdee.BOS.Core.DependencyInjection;
 using System.Collections.Generic;
 using System.Linq;
 using Kingdee.BOS.Contracts.MessageCenter;
@@ -8,8 +7,8 @@ using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.MessageCenter;
 using Kingdee.BOS.Core.MessageCenter.MessageTemplate;
 using Kingdee.BOS.Core.Metadata.FieldElement;
-using Kingdee.BOS.DataEntity.Metadata.FieldElement;
 using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.BusinessEntity.MessageCenter;
 
 namespace Kingdee.BOS.App.MessageCenter.MessageTemplate
 {
@@ -74,7 +73,7 @@ namespace Kingdee.BOS.App.MessageCenter.MessageTemplate
             noticeCenterChannelInfo.BusNoticeStyle = Convert.ToInt32(messageTemplateChannel["FBusNoticeType"]);
             noticeCenterChannelInfo.Id = Convert.ToString(messageTemplateChannel["Id"]);
             noticeCenterChannelInfo.TempId = msgTemplateInfo.Id;
-            noticeCenterChannelInfo.MessageChannel = (int) MessageChannel.BUSNOTICENEWS;
+            noticeCenterChannelInfo.MessageChannel = (int) MessageChannelType.MessageCenter;
             noticeCenterChannelInfo.Title = Convert.ToString(messageTemplateChannel["FBusNoticeTitle"]);
             noticeCenterChannelInfo.Content = Convert.ToString(messageTemplateChannel["FBusNoticeContent"]);
             // The typed strings above and these LocaleValue copies come from the same field. The
@@ -122,7 +121,7 @@ namespace Kingdee.BOS.App.MessageCenter.MessageTemplate
             var shortMsgChannelInfo = new MsgMessageTemplateChannelInfo();
             shortMsgChannelInfo.Id = Convert.ToString(messageTemplateChannel["Id"]);
             shortMsgChannelInfo.TempId = msgTemplateInfo.Id;
-            shortMsgChannelInfo.MessageChannel = (int)MessageChannel.MSG;
+            shortMsgChannelInfo.MessageChannel = (int)MessageChannelType.Mobile;
             shortMsgChannelInfo.Content = Convert.ToString(messageTemplateChannel["FMsgContent"]);
             shortMsgChannelInfo.Content_L =
                 messageTemplateChannel["FMsgContent"] as LocaleValue;
@@ -155,7 +154,7 @@ namespace Kingdee.BOS.App.MessageCenter.MessageTemplate
             mailMsgChannelInfo.MailStyle = Convert.ToInt32(messageTemplateChannel["FMAILTYPE"]);
             mailMsgChannelInfo.Id = Convert.ToString(messageTemplateChannel["Id"]);
             mailMsgChannelInfo.TempId = msgTemplateInfo.Id;
-            mailMsgChannelInfo.MessageChannel = (int)MessageChannel.EMAIL;
+            mailMsgChannelInfo.MessageChannel = (int)MessageChannelType.Mail;
             mailMsgChannelInfo.Title = Convert.ToString(messageTemplateChannel["FMailTitle"]);
             mailMsgChannelInfo.Content = Convert.ToString(messageTemplateChannel["FMailContent"]);
             mailMsgChannelInfo.Title_L =
@@ -203,7 +202,7 @@ namespace Kingdee.BOS.App.MessageCenter.MessageTemplate
             lightAppChannelInfo.BusNoticeStyle = Convert.ToInt32(messageTemplateChannel["FLightAppStyle"]);
             lightAppChannelInfo.Id = Convert.ToString(messageTemplateChannel["Id"]);
             lightAppChannelInfo.TempId = msgTemplateInfo.Id;
-            lightAppChannelInfo.MessageChannel = (int)MessageChannel.LIGHTAPP;
+            lightAppChannelInfo.MessageChannel = (int)MessageChannelType.LightApp;
             lightAppChannelInfo.Title = Convert.ToString(messageTemplateChannel["FLightAppTitle"]);
             lightAppChannelInfo.Content = Convert.ToString(messageTemplateChannel["FLightAppContent"]);
             lightAppChannelInfo.Title_L = messageTemplateChannel["FLightAppTitle"] as LocaleValue;

@@ -1,7 +1,6 @@
 using System.Collections.Concurrent;
 using Kingdee.BOS;
 using Kingdee.BOS.Contracts;
-using Kingdee.BOS.Core.DependencyInjection;
 using Kingdee.BOS.Contracts.MessageCenter;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Util;

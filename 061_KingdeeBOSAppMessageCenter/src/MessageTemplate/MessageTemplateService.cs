@@ -1,10 +1,8 @@
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Contracts.MessageCenter;
-using Kingdee.BOS.Core.DataEntity;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.MessageCenter;
 using Kingdee.BOS.Core.MessageCenter.Variable;
-using Kingdee.BOS.Core.MessageCenter.VariableTemplate;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
@@ -214,7 +212,7 @@ namespace Kingdee.BOS.App.MessageCenter.MessageTemplate
         /// <param name="contenList"></param>
         /// <param name="isRepeat">是否允许重复</param>
         /// <returns></returns>
-        protected List<BusinessInfoMessageVariable> ParseFieldVariable(IList<string> contenList,bool isRepeat)
+        protected List<BusinessInfoMessageVariable> ParseFieldVariable(IList<string> contenList,bool isRepeat = false)
         {
             //提取格式
             List<BusinessInfoMessageVariable> variables = new List<BusinessInfoMessageVariable>();
@@ -287,7 +285,7 @@ namespace Kingdee.BOS.App.MessageCenter.MessageTemplate
         /// <param name="isRepeat"></param>
         /// <returns></returns>
         protected List<BusinessInfoMessageVariable> ParseTabListFieldVariable(DynamicObjectCollection dyObjs,string entryFieldKey,
-            string SumTypeKey,string ColumnWidthKey,bool isRepeat)
+            string SumTypeKey,string ColumnWidthKey,bool isRepeat = false)
         {
             //结果格式
             List<BusinessInfoMessageVariable> variables = new List<BusinessInfoMessageVariable>();
@@ -324,7 +322,7 @@ namespace Kingdee.BOS.App.MessageCenter.MessageTemplate
                     Key = fieldEntityKeyTemp,
                     FieldKey=fieldKeyTemp,
                     ColumnWidth= columnWidth,
-                    ApplyMode= MessageVariableApplyMode.TabList,
+                    ApplyMode= MessageVariableApplyMode.Table,
                 };
                 //汇总方式
                 switch (sumType)
@@ -332,7 +330,7 @@ namespace Kingdee.BOS.App.MessageCenter.MessageTemplate
                     // Only the listed summary names are recognised, and matching is
                     // case-sensitive; any other text leaves the summary and category at the
                     // defaults of the new variable.
-                    case "": varTemp.SummaryCategory = SummaryCategory.None;
+                    case "": varTemp.SummaryCategory = SummaryCategory.UnKnow;
                         varTemp.Category = MessageVariableCategory.Table;
                         break;
                     case "Sum":varTemp.SummaryCategory = SummaryCategory.Sum;

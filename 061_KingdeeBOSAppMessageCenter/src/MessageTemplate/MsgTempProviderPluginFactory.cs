@@ -17,7 +17,7 @@ namespace Kingdee.BOS.App.MessageCenter.MessageTemplate
         protected override MessagePluginInfo GetMessagePluginInfo(Context ctx, int key)
         {
             MessagePluginInfoCollecttion pluginInfos = MessagePlugnInfoProvider.Instance.
-                GetMessagePluginInfoCollection(ctx, MessagePluginType.MessageTempalteProvider);
+                GetMessagePluginInfoCollection(ctx, MessagePluginType.MessageTemplatePlugin);
             MessagePluginInfo foundMessagePluginInfo = null;
             // The loop does not stop at the first match, so when several plugins share a channel
             // the last one in the collection wins.

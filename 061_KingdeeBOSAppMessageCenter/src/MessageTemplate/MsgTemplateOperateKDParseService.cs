@@ -1,13 +1,11 @@
 using Kingdee.BOS.App.Core;
 using Kingdee.BOS.App.Data;
-using Kingdee.BOS.App.MessageCenter.Job;
 using Kingdee.BOS.App.MessageCenter.Log;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Contracts.MessageCenter;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Core.MessageCenter.Job;
 using Kingdee.BOS.Core.MessageCenter.MessageTemplate;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.KDHttpUtility;

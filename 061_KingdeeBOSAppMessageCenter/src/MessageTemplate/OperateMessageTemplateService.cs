@@ -8,6 +8,7 @@ using Kingdee.BOS.Core.MessageCenter;
 using Kingdee.BOS.Core.MessageCenter.MessageTemplate;
 using Kingdee.BOS.Core.MessageCenter.Variable;
 using Kingdee.BOS.Core.MessageCenter.MessageTemplate.Mobile;
+using Kingdee.BOS.BusinessEntity.MessageCenter;
 
 namespace Kingdee.BOS.App.MessageCenter.MessageTemplate
 {
@@ -49,7 +50,7 @@ namespace Kingdee.BOS.App.MessageCenter.MessageTemplate
                 channelInfo.OperateNewsType = Convert.ToInt32(entryRow["FOPERATENEWSTYPE"]);
                 channelInfo.Id = Convert.ToString(entryRow["Id"]);
                 channelInfo.TempId = msgTemplateInfo.Id;
-                channelInfo.MessageChannel = (int)MessageTemplateChannelType.NoticeCenter;
+                channelInfo.MessageChannel = (int)MessageChannelType.MessageCenter;
                 // The style code picks which form fields are read; an unknown code leaves a
                 // channel with only its ids and type set, and IsValidContent at its default.
                 switch (channelInfo.OperateNewsType)
@@ -162,7 +163,7 @@ namespace Kingdee.BOS.App.MessageCenter.MessageTemplate
                 channelInfo = new MsgMessageTemplateChannelInfo();
                 channelInfo.Id = Convert.ToString(entryRow["Id"]);
                 channelInfo.TempId = msgTemplateInfo.Id;
-                channelInfo.MessageChannel = (int)MessageTemplateChannelType.Msg;
+                channelInfo.MessageChannel = (int)MessageChannelType.Mobile;
                 channelInfo.Content = Convert.ToString(entryRow["FMsgContent"]);
                 channelInfo.Content_L = entryRow["FMsgContent"] as LocaleValue;
                 if (!string.IsNullOrWhiteSpace(channelInfo.Content.Trim()))
@@ -195,7 +196,7 @@ namespace Kingdee.BOS.App.MessageCenter.MessageTemplate
                 channelInfo = new MailMessageTemplateChannelInfo();
                 channelInfo.Id = Convert.ToString(entryRow["Id"]);
                 channelInfo.TempId = msgTemplateInfo.Id;
-                channelInfo.MessageChannel = (int)MessageTemplateChannelType.Mail;
+                channelInfo.MessageChannel = (int)MessageChannelType.Mail;
                 channelInfo.Title = Convert.ToString(entryRow["FMailTitle"]);
                 channelInfo.Content = Convert.ToString(entryRow["FMailContent"]);
                 channelInfo.Title_L = entryRow["FMailTitle"] as LocaleValue;
@@ -238,7 +239,7 @@ namespace Kingdee.BOS.App.MessageCenter.MessageTemplate
                 channelInfo.OperateStyleType = Convert.ToInt32(entryRow["FLightAppStyle"]);
                 channelInfo.Id = Convert.ToString(entryRow["Id"]);
                 channelInfo.TempId = msgTemplateInfo.Id;
-                channelInfo.MessageChannel = (int)MessageTemplateChannelType.LightApp;
+                channelInfo.MessageChannel = (int)MessageChannelType.LightApp;
                 channelInfo.Title = Convert.ToString(entryRow["FLightAppTitle"]);
                 channelInfo.Content = Convert.ToString(entryRow["FLightAppContent"]);
                 channelInfo.Title_L = entryRow["FLightAppTitle"] as LocaleValue;

@@ -4,6 +4,7 @@ using Kingdee.BOS.Core.MessageCenter.MessageTemplate;
 using Kingdee.BOS.Orm.DataEntity;
 using System;
 using System.Collections.Generic;
+using Kingdee.BOS.BusinessEntity.MessageCenter;
 
 namespace Kingdee.BOS.App.MessageCenter.MessageTemplate
 {
@@ -70,7 +71,7 @@ namespace Kingdee.BOS.App.MessageCenter.MessageTemplate
             channelInfo = new PublicMessageTemplateChannelInfo();
             channelInfo.Id = Convert.ToString(entityRow["Id"]);
             channelInfo.TempId = msgTemplateInfo.Id;
-            channelInfo.MessageChannel = MessageChannelEnum.NoticeCenter;
+            channelInfo.MessageChannel = (int)MessageChannelType.MessageCenter;
             channelInfo.Title = Convert.ToString(entityRow["FPublicNewsTitle"]);
             // Convert.ToString turns a null field into an empty string, so the Trim calls below do
             // not fail on null. The _L properties keep the localized value only when the field
@@ -106,7 +107,7 @@ namespace Kingdee.BOS.App.MessageCenter.MessageTemplate
             channelInfo = new MsgMessageTemplateChannelInfo();
             channelInfo.Id = Convert.ToString(entityRow["Id"]);
             channelInfo.TempId = msgTemplateInfo.Id;
-            channelInfo.MessageChannel = MessageChannelEnum.Msg;
+            channelInfo.MessageChannel = (int)MessageChannelType.Mobile;
             channelInfo.Content = Convert.ToString(entityRow["FMsgContent"]);
             channelInfo.Content_L = entityRow["FMsgContent"] as LocaleValue;
             // The instant message channel has no title, so only the body decides whether the
@@ -140,7 +141,7 @@ namespace Kingdee.BOS.App.MessageCenter.MessageTemplate
             channelInfo = new MailMessageTemplateChannelInfo();
             channelInfo.Id = Convert.ToString(entityRow["Id"]);
             channelInfo.TempId = msgTemplateInfo.Id;
-            channelInfo.MessageChannel = MessageChannelEnum.Mail;
+            channelInfo.MessageChannel = (int)MessageChannelType.Mail;
             channelInfo.Title = Convert.ToString(entityRow["FMailTitle"]);
             channelInfo.Content = Convert.ToString(entityRow["FMailContent"]);
             channelInfo.Title_L = entityRow["FMailTitle"] as LocaleValue;
@@ -176,7 +177,7 @@ namespace Kingdee.BOS.App.MessageCenter.MessageTemplate
             channelInfo.Id = Convert.ToString(entityRow["Id"]);
             channelInfo.TempId = msgTemplateInfo.Id;
             // Light-app content is delivered through the mobile portal application channel.
-            channelInfo.MessageChannel = MessageChannelEnum.MobilePortalApplication;
+            channelInfo.MessageChannel = (int)MessageChannelType.LightApp;
             channelInfo.Title = Convert.ToString(entityRow["FLightAppTitle"]);
             channelInfo.Content = Convert.ToString(entityRow["FLightAppContent"]);
             channelInfo.Title_L = entityRow["FLightAppTitle"] as LocaleValue;

@@ -4,8 +4,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Kingdee.BOS.Core.MessageCenter;
 using Kingdee.BOS.Core.MessageCenter.MessageTemplate;
-using Kingdee.BOS.Core.MessageCenter.MessageTemplate.MessageChannel;
 using Kingdee.BOS;
+using Kingdee.BOS.BusinessEntity.MessageCenter;
 
 namespace Kingdee.BOS.App.MessageCenter.MessageTemplate
 {
@@ -70,7 +70,7 @@ namespace Kingdee.BOS.App.MessageCenter.MessageTemplate
             msgChannelInfo.TempId = msgTemplateInfo.Id;
             // The channel code is the enum's hash code, which for an enum is its underlying
             // integer value.
-            msgChannelInfo.MessageChannel = ChannelType.NoticeCenter.GetHashCode();
+            msgChannelInfo.MessageChannel = MessageChannelType.MessageCenter.GetHashCode();
 
             msgChannelInfo.Title = Convert.ToString(warnNewEntity["FWarnNewsTitle"]);
             msgChannelInfo.Content = Convert.ToString(warnNewEntity["FWarnNewContent"]);
@@ -129,7 +129,7 @@ namespace Kingdee.BOS.App.MessageCenter.MessageTemplate
             msgChannelInfo = new MsgMessageTemplateChannelInfo();
             msgChannelInfo.Id = Convert.ToString(warnNewEntity["Id"]);
             msgChannelInfo.TempId = msgTemplateInfo.Id;
-            msgChannelInfo.MessageChannel = ChannelType.Msg.GetHashCode();
+            msgChannelInfo.MessageChannel = MessageChannelType.Mobile.GetHashCode();
             msgChannelInfo.Content = Convert.ToString(warnNewEntity["FMsgContent"]);
             msgChannelInfo.Content_L = warnNewEntity["FMsgContent"] as LocaleValue;
             // A short message has no title, so only Content decides validity and supplies
@@ -167,7 +167,7 @@ namespace Kingdee.BOS.App.MessageCenter.MessageTemplate
             msgChannelInfo = new MailMessageTemplateChannelInfo();
             msgChannelInfo.Id = Convert.ToString(mailEntity["Id"]);
             msgChannelInfo.TempId = msgTemplateInfo.Id;
-            msgChannelInfo.MessageChannel = ChannelType.Mail.GetHashCode();
+            msgChannelInfo.MessageChannel = MessageChannelType.Mail.GetHashCode();
             msgChannelInfo.Title = Convert.ToString(mailEntity["FMailTitle"]);
             msgChannelInfo.Content = Convert.ToString(mailEntity["FMailContent"]);
             msgChannelInfo.Title_L = mailEntity["FMailTitle"] as LocaleValue;
@@ -217,7 +217,7 @@ namespace Kingdee.BOS.App.MessageCenter.MessageTemplate
             msgChannelInfo.WarnNewsType = Convert.ToInt32(warnNewEntity["FLightAppStyle"]);
             msgChannelInfo.Id = Convert.ToString(warnNewEntity["Id"]);
             msgChannelInfo.TempId = msgTemplateInfo.Id;
-            msgChannelInfo.MessageChannel = ChannelType.LightApp.GetHashCode();
+            msgChannelInfo.MessageChannel = MessageChannelType.LightApp.GetHashCode();
             msgChannelInfo.Title = Convert.ToString(warnNewEntity["FLightAppTitle"]);
             msgChannelInfo.Content = Convert.ToString(warnNewEntity["FLightAppContent"]);
             msgChannelInfo.Title_L = warnNewEntity["FLightAppTitle"] as LocaleValue;

@@ -2,6 +2,7 @@ using Kingdee.BOS.App.MessageCenter.Log;
 using Kingdee.BOS.BusinessEntity;
 using Kingdee.BOS.Contracts.MessageCenter;
 using Kingdee.BOS.MessageCenter.Contracts;
+using ServiceFactory = Kingdee.BOS.Contracts.ServiceFactory;
 using Kingdee.BOS.MessageCenter.Model;
 using Kingdee.BOS.Util;
 

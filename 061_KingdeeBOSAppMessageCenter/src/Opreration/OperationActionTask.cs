@@ -3,6 +3,7 @@ using Kingdee.BOS.BusinessEntity;
 using Kingdee.BOS.Contracts.MessageCenter;
 using Kingdee.BOS.KDThread;
 using Kingdee.BOS.MessageCenter.Contracts;
+using ServiceFactory = Kingdee.BOS.Contracts.ServiceFactory;
 using Kingdee.BOS.MessageCenter.Model;
 using Kingdee.BOS.Util;
 using System;

@@ -8,7 +8,6 @@ using Kingdee.BOS.MessageCenter.Contracts;
 using Kingdee.BOS.MessageCenter.Model;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.SqlBuilder;
 using Kingdee.BOS.Util;
 using System;
 using System.Collections.Generic;
@@ -429,10 +428,10 @@ namespace Kingdee.BOS.App.MessageCenter.Setting
                     string fIsVoice = DBReaderUtils.GetString(reader, "FISVOICE");
 
                     var messageSourceRemindSetting = new MessageSourceRemindSetting() { Id = fMsgSourceId };
-                    messageSourceRemindSetting.SetIsEnabledRemind(MessageRemindType.Dialog, fIsDialog == "1");
-                    messageSourceRemindSetting.SetIsEnabledRemind(MessageRemindType.Reddot, fIsReddot == "1");
-                    messageSourceRemindSetting.SetIsEnabledRemind(MessageRemindType.Jitter, fIsJitter == "1");
-                    messageSourceRemindSetting.SetIsEnabledRemind(MessageRemindType.Voice, fIsVoice == "1");
+                    messageSourceRemindSetting.SetIsEnabledRemind(MessageRemindType.PopupDialogReminder, fIsDialog == "1");
+                    messageSourceRemindSetting.SetIsEnabledRemind(MessageRemindType.RedDotReminder, fIsReddot == "1");
+                    messageSourceRemindSetting.SetIsEnabledRemind(MessageRemindType.JitterReminder, fIsJitter == "1");
+                    messageSourceRemindSetting.SetIsEnabledRemind(MessageRemindType.VoiceReminder, fIsVoice == "1");
 
                     messageSourceRemindSettingCol.AddMessageSourceRemindSetting(messageSourceRemindSetting);
                 }

@@ -4,7 +4,6 @@ using Kingdee.BOS.BusinessEntity.MessageCenter.Setting;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Contracts.MessageCenter;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.SqlBuilder;
 using Kingdee.BOS.Util;
 
 namespace Kingdee.BOS.App.MessageCenter.Task

@@ -16,6 +16,12 @@ namespace Kingdee.BOS.ServiceHelper.Excel
         [EnumMember]
         XLS,
         [EnumMember]
-        PDF
+        PDF,
+        [EnumMember]
+        CSV,
+        [EnumMember]
+        BIGEXCEL,
+        [EnumMember]
+        DEFAULT
     }
 }

@@ -1231,5 +1231,27 @@ namespace Kingdee.BOS.ServiceHelper.FileServer
                 ServiceFactory.CloseService(service);
             }
         }
+
+        /// <summary>
+        /// The site-relative URL of the download page (FileUpLoadServices/download.aspx) for a file: the id kind
+        /// (idType), the id (fileId for a file-server file, filepath for a physical path, id otherwise), the data
+        /// centre (dbId), a changing tick (t), the session token (token) and each extra param, all URL-encoded.
+        /// </summary>
+        public static string GetDownloadUrl(Context ctx, Kingdee.BOS.Core.FileServer.DownloadIdType idType, string id, Dictionary<string, object> param = null)
+        {
+            string idKey = idType == Kingdee.BOS.Core.FileServer.DownloadIdType.FileId ? "fileId"
+                : (idType == Kingdee.BOS.Core.FileServer.DownloadIdType.PhysicalPath ? "filepath" : "id");
+            System.Text.StringBuilder url = new System.Text.StringBuilder("FileUpLoadServices/download.aspx");
+            url.AppendFormat("?idType={0}&{1}={2}&dbId={3}&t={4}&token={5}", (int)idType, idKey, HttpUtility.UrlEncode(id ?? string.Empty),
+                HttpUtility.UrlEncode(ctx.DBId ?? string.Empty), DateTime.Now.Ticks, HttpUtility.UrlEncode(ctx.UserToken ?? string.Empty));
+            if (param != null)
+            {
+                foreach (KeyValuePair<string, object> item in param)
+                {
+                    url.AppendFormat("&{0}={1}", HttpUtility.UrlEncode(item.Key), HttpUtility.UrlEncode(Convert.ToString(item.Value) ?? string.Empty));
+                }
+            }
+            return url.ToString();
+        }
     }
 }

@@ -12,6 +12,8 @@ namespace Kingdee.BOS.ServiceHelper.RelatedQuery
         /// <summary>
         /// 关联查询界面
         /// </summary>
-        RelatedQueryView = 1
+        RelatedQueryView = 1,
+        /// <summary>The list view the related query is called from (the list operations' name for ParentListView).</summary>
+        List = ParentListView
     }
 }

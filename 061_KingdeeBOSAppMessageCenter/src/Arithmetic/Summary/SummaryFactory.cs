@@ -22,15 +22,15 @@ namespace Kingdee.BOS.App.MessageCenter.Arithmetic.Summary
             {
                 result = new SumSummary(summaryField);
             }
-            else if (summaryField.SummaryCategory == SummaryCategory.Maximum)
+            else if (summaryField.SummaryCategory == SummaryCategory.Max)
             {
                 result = new MaxSummary(summaryField);
             }
-            else if (summaryField.SummaryCategory == SummaryCategory.Minimum)
+            else if (summaryField.SummaryCategory == SummaryCategory.Min)
             {
                 result = new MinSummary(summaryField);
             }
-            else if (summaryField.SummaryCategory == SummaryCategory.Average)
+            else if (summaryField.SummaryCategory == SummaryCategory.Avg)
             {
                 result = new AvgSummary(summaryField);
             }

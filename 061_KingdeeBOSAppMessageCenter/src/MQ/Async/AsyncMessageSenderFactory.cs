@@ -1,4 +1,3 @@
-using Kingdee.BOS.App.Core.MessageCenter.MQ;
 using Kingdee.BOS.Contracts.MessageSet;
 using Kingdee.BOS.MessageCenter.Model;
 using System.Collections.Concurrent;

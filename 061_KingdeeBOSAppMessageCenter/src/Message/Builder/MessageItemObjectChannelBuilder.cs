@@ -161,7 +161,7 @@ namespace Kingdee.BOS.App.MessageCenter.Message.Builder
             // this form, and all others pass through unchanged.
             foreach (MessageVariable messageVariable in messageVariables)
             {
-                if (messageVariable.MessageVariableType == MessageVariableType.BusinessField)
+                if (messageVariable.MessageVariableType == MessageVariableType.Business)
                 {
                     BusinessFieldMessageVariable businessFieldVariable = MessageVariableHelper.ConvertBusinessFieldVariable(messageVariable);
                     Field field = objBusinessInfo.GetField(businessFieldVariable.FieldKey);

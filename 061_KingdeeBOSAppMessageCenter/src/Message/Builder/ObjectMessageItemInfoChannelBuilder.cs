@@ -178,7 +178,7 @@ namespace Kingdee.BOS.App.MessageCenter.Message.Builder
             foreach (MessageVariable variable in messageVariables)
             {
                 //处理业务字段变量
-                if (variable.MessageVariableType == MessageVariableType.BusinessField)
+                if (variable.MessageVariableType == MessageVariableType.Business)
                 {
                     // Business field variables are converted and bound to the field of this
                     // business info; other variable types are passed through unchanged.

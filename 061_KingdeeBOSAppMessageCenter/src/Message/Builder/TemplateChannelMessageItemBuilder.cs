@@ -139,7 +139,7 @@ namespace Kingdee.BOS.App.MessageCenter.Message.Builder
             foreach (MessageVariable variable in messageVariables)
             {
                 //处理业务字段变量
-                if (variable.MessageVariableType == MessageVariableType.BusinessField)
+                if (variable.MessageVariableType == MessageVariableType.Business)
                 {
                     BusinessFieldMessageVariable bizVariable = MessageVariableHelper.ConvertBusinessFieldVariable(variable);
                     Field field = objBusinessInfo.GetField(bizVariable.FieldKey);

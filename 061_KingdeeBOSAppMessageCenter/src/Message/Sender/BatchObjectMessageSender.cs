@@ -157,7 +157,7 @@ namespace Kingdee.BOS.App.MessageCenter.Message.Sender
             MessageVariableCollection newMessageVarialbes = new MessageVariableCollection();
             foreach (MessageVariable each in messageVariables)
             {
-                if (each.MessageVariableType == MessageVariableType.BusinessField)
+                if (each.MessageVariableType == MessageVariableType.Business)
                 {
                     BusinessFieldMessageVariable var = MessageVariableHelper.ConvertBusinessFieldVariable(each);
                     Field field = objBusinessInfo.GetField(var.FieldKey);

@@ -171,7 +171,7 @@ namespace Kingdee.BOS.App.MessageCenter.Message.Sender
             if (objectSendMessageInfo.MsgType == 3 || objectSendMessageInfo.MsgType == 5)
             {
                 var messageSetService = ServiceFactory.GetService<IMessageSetService>(ctx);
-                Core.MessageCenter.Messageset.MessageSetModel msgSetModel = messageSetService.GetMsgSetModel(ctx, objectSendMessageInfo.MsgSettingId);
+                Kingdee.BOS.Core.MessageCenter.Messageset.MessageSetModel msgSetModel = messageSetService.GetMsgSetModel(ctx, objectSendMessageInfo.MsgSettingId);
                 // The settings model is used without a null check, so an unknown MsgSettingId must
                 // still yield a model.
                 if (msgSetModel.IsSendOnce)

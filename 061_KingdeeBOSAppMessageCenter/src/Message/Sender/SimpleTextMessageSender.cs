@@ -105,7 +105,7 @@ namespace Kingdee.BOS.App.MessageCenter.Message.Sender
 
                 // A channel whose builder yields no items is skipped instead of adding an empty
                 // group.
-                var messageItemInfos=messageItemStrategy.CreateMessageItems(ctx);
+                var messageItemInfos=messageItemStrategy.CreateMessageItems(ctx, null);
                 if (!ListUtils.IsEmpty(messageItemInfos))
                 {
                     messageItemInfoChannelCollection.AddMessageItemInfos(messageItemInfos);

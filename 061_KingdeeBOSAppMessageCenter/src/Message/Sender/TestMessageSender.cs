@@ -73,7 +73,7 @@ namespace Kingdee.BOS.App.MessageCenter.Message.Sender
             if (KDConfiguration.Current != null && KDConfiguration.Current.GetAppSettingItemValue("_messageCenterSendLogHanlderModel") != "logFaild")
             {
                 var sendLog = new SendMessageLogHandler();
-                sendLog.AddSendMessageLog(ctx, messageItemInfos, SendStatus.Success);
+                sendLog.AddSendMessageLog(ctx, messageItemInfos, SendStatus.Successed);
             }
             var notifyHandler = new MessageNotifyHandler();
             // Notification runs after the items are persisted, so receivers are never told about

@@ -121,7 +121,7 @@ namespace Kingdee.BOS.App.MessageCenter.Message.Test
             {
 
                 SendMessageLogHandler logHandler = new SendMessageLogHandler();
-                logHandler.AddSendMessageLog(ctx, messageItemInfos, BusinessEntity.MessageCenter.SendStatus.Success);
+                logHandler.AddSendMessageLog(ctx, messageItemInfos, BusinessEntity.MessageCenter.SendStatus.Successed);
             }
             IMessageReceiveImpl messageReceiveImpl = MessageReceiveProvider.Instance.GetMessageReceiveImpl(ctx);
             MessageItem messageItem1 = MessageCenterUtils.ConvertMessageItem(messageItemInfo);

@@ -20,7 +20,7 @@ namespace Kingdee.BOS.App.MessageCenter.MessagePlugin.ServicePlugin
         /// <returns>消息插件信息</returns>
         protected override MessagePluginInfo GetMessagePluginInfo(Context ctx, string msgHandle)
         {
-            var messagePluginInfoCollection = MessagePlugnInfoProvider.Instance.GetMessagePluginInfoCollection(ctx, MessagePluginType.ServicePlugin);
+            var messagePluginInfoCollection = MessagePlugnInfoProvider.Instance.GetMessagePluginInfoCollection(ctx, MessagePluginType.MessageServicePlugin);
             MessagePluginInfo ret = null;
             // Scans the whole collection without stopping, so when several infos share a handle,
             // compared case-insensitively, the last one wins. Returns null when none match.
