@@ -5,15 +5,11 @@ using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.FieldElement;
-using Kingdee.BOS.Core.Mobile.PlugIn.Args;
-using Kingdee.BOS.Core.Mobile.PlugInProxy.Args;
-using Kingdee.BOS.Core.Mobile.Tree;
 using Kingdee.BOS.Core.Org;
 using Kingdee.BOS.Core.Permission;
 using Kingdee.BOS.Core.Validation;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Log;
-using Kingdee.BOS.Metadata.EntityElement;
 using Kingdee.BOS.Mobile.Business;
 using Kingdee.BOS.Mobile.Common;
 using Kingdee.BOS.Mobile.Contract;
@@ -342,7 +338,7 @@ namespace Kingdee.BOS.Mobile.ServiceHelper
         /// </summary>
         /// <param name="param"></param>
         /// <returns></returns>
-        public static DynamicFormShowParameter ParseToMobileParameter(Kingdee.BOS.Core.Mobile.PlugIn.IMobileView view, DynamicFormShowParameter param)
+        public static DynamicFormShowParameter ParseToMobileParameter(IMobileView view, DynamicFormShowParameter param)
         {
             // A missing view or context throws, while a missing parameter only returns null.
             if (view == null || view.Context == null)

@@ -8,7 +8,6 @@ using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Core.Robot;
 using Kingdee.BOS.Core.SqlBuilder;
-using Kingdee.BOS.Core.WorkFlow;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm.DataEntity;

@@ -27,7 +27,7 @@ namespace Kingdee.BOS.AI
             // A new token is requested on every call and is not cached.
             string token = BaiduUnitAccessToken.getAccessToken();
             //获取UNIT系统访问地址
-            string strUrl = "https://aip.baidubce.com/rpc/2.0/solution/v1/unit_utterance?access_token=" + token;
+            string strUrl = BaiduUnitAccessToken.ServerUrl + "rpc/2.0/solution/v1/unit_utterance?access_token=" + token;
             //向访问地址发送请求，并获取结果
             HttpWebRequest sendRequest = (HttpWebRequest)WebRequest.Create(strUrl);
             sendRequest.Method = "post";

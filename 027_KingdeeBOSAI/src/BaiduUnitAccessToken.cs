@@ -18,12 +18,26 @@ namespace Kingdee.BOS.AI
         private static string clientSecret = "百度云应用的SK";
 
         /// <summary>
+        /// 百度智能云服务地址：appSettings 的 BaiduAIServerUrl，未配置时为百度的公网地址
+        /// </summary>
+        internal static string ServerUrl
+        {
+            get
+            {
+                var config = KDConfiguration.Current.CommonConfiguration;
+                var setting = config == null ? null : config.AppSettings.Settings["BaiduAIServerUrl"];
+                string url = setting == null || string.IsNullOrWhiteSpace(setting.Value) ? "https://aip.baidubce.com/" : setting.Value.Trim();
+                return url.EndsWith("/") ? url : url + "/";
+            }
+        }
+
+        /// <summary>
         /// Any request failure comes back as an empty response, so the token is then an empty
         /// string rather than an exception.
         /// </summary>
         public static string getAccessToken()
         {
-            string uri = "https://aip.baidubce.com/oauth/2.0/token?grant_type=client_credentials&client_id=YOUR_CLIENT_ID&client_secret=YOUR_CLIENT_SECRET ";
+            string uri = ServerUrl + "oauth/2.0/token?grant_type=client_credentials&client_id=YOUR_CLIENT_ID&client_secret=YOUR_CLIENT_SECRET ";
             string result = GetPage(uri, "");
             string access_token = GetJsonValue(result, "access_token");
             return access_token;

@@ -97,6 +97,12 @@ namespace Kingdee.BOS.Contracts
         int ExecuteBatch(Context ctx, List<string> sqlArray);
 
         /// <summary>
+        /// 批量执行参数化SQL (each statement with its own parameters, in one transaction)
+        /// </summary>
+        /// <returns>更新行数</returns>
+        int ExecuteBatch(Context ctx, List<Kingdee.BOS.App.Data.SqlObject> sqlObjects);
+
+        /// <summary>
         /// 使用多条SQL语句批量执行(带执行超时时间设置)，如果出现错误，则进行全部还原
         /// </summary>
         /// <param name="ctx">请求上下文</param>

@@ -131,6 +131,22 @@ namespace Kingdee.BOS.ServiceHelper
         }
 
         /// <summary>
+        /// 批量执行参数化SQL: each statement with its own parameters, in one call; the rows affected.
+        /// </summary>
+        public static int ExecuteBatch(Context ctx, List<Kingdee.BOS.App.Data.SqlObject> sqlObjects)
+        {
+            IDBService callService = ServiceFactory.GetDBService(ctx);
+            try
+            {
+                return callService.ExecuteBatch(ctx, sqlObjects);
+            }
+            finally
+            {
+                ServiceFactory.CloseService(callService);
+            }
+        }
+
+        /// <summary>
         /// 执行SQL，返回SQLReader
         /// </summary>
         /// <param name="strSQL">SQL</param>

@@ -116,13 +116,13 @@ namespace Kingdee.BOS.AI.NLP
             JSONObject tokenResult = KDObjectConverter.DeserializeObject<JSONObject>(result);
             // A missing "code" defaults to 0 and is read as success. Any other value throws with
             // the server's "err" text.
-            if (tokenResult.Value<int>("code", 0) == 0)
+            if (tokenResult.GetValue<int>("code", 0) == 0)
             {
-                return tokenResult.Value<string>("token");
+                return tokenResult.GetValue<string>("token");
             }
             else
             {
-                throw new KDUserFriendlyException(ErrorCode.OpenIdNotFound, tokenResult.Value<string>("err"));
+                throw new KDUserFriendlyException(ErrorCode.OpenIdNotFound, tokenResult.GetValue<string>("err"));
             }
         }
 
@@ -147,13 +147,13 @@ namespace Kingdee.BOS.AI.NLP
             JSONObject tokenResult = KDObjectConverter.DeserializeObject<JSONObject>(result);
             // This endpoint reports success as the string "00", unlike the numeric 0 used by the
             // token call.
-            if (tokenResult.Value<string>("code")=="00")
+            if (tokenResult.GetValue<string>("code")=="00")
             {
-                return tokenResult.Value<string>("sessionId");
+                return tokenResult.GetValue<string>("sessionId");
             }
             else
             {
-                throw new KDUserFriendlyException(ErrorCode.OpenIdNotFound, tokenResult.Value<string>("err"));
+                throw new KDUserFriendlyException(ErrorCode.OpenIdNotFound, tokenResult.GetValue<string>("err"));
             }
         }
 
@@ -357,10 +357,10 @@ namespace Kingdee.BOS.AI.NLP
                         var jObject = (JSONObject)x;
                         return new ChatEvent
                         {
-                            Name = jObject.Value<string>("name"),
-                            Title = jObject.Value<string>("title"),
-                            EventType = jObject.Value<string>("eventType"),
-                            CallData = jObject.Value("callData", new JSONObject())
+                            Name = jObject.GetValue<string>("name"),
+                            Title = jObject.GetValue<string>("title"),
+                            EventType = jObject.GetValue<string>("eventType"),
+                            CallData = jObject.GetValue("callData", new JSONObject())
                         };
                     });
                     chatResult.Card = new ChatListCard { Data = data };
@@ -428,13 +428,13 @@ namespace Kingdee.BOS.AI.NLP
 
                 string result = HttpUtils.PostData(Utils.ConvertToKvrString(data), url, "application/x-www-form-urlencoded", 20);
                 JSONObject info = KDObjectConverter.DeserializeObject<JSONObject>(result);
-                if (info.Value<string>("code") == "00")
+                if (info.GetValue<string>("code") == "00")
                 {
                     return;
                 }
                 else
                 {
-                    Logger.Debug("NLPService4Web", string.Format("SetDefaultValue faild. Reason: {0}", info.Value<string>("err")));
+                    Logger.Debug("NLPService4Web", string.Format("SetDefaultValue faild. Reason: {0}", info.GetValue<string>("err")));
                 }
             }
         }
@@ -488,13 +488,13 @@ namespace Kingdee.BOS.AI.NLP
 
                 string result = HttpUtils.PostData(Utils.ConvertToKvrString(data), url, "application/x-www-form-urlencoded", 20);
                 JSONObject info = KDObjectConverter.DeserializeObject<JSONObject>(result);
-                if (info.Value<string>("code") == "00")
+                if (info.GetValue<string>("code") == "00")
                 {
                     return;
                 }
                 else
                 {
-                    Logger.Debug("NLPService4Web", string.Format("SetDefaultValue faild. Reason: {0}", info.Value<string>("err")));
+                    Logger.Debug("NLPService4Web", string.Format("SetDefaultValue faild. Reason: {0}", info.GetValue<string>("err")));
                 }
             }
         }

@@ -1,0 +1,72 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using Kingdee.BOS;
+using Kingdee.BOS.AI;
+using Xunit;
+
+namespace Enterprise.Tests
+{
+    public class P027_AITests
+    {
+        [Fact]
+        public void AnUtteranceGoesWithItsTokenToTheUnitServerNamedBySettingsAndItsErrorComesBack()
+        {
+            // The AI service (an outside server) is played on loopback: it hands out a token, then
+            // answers the utterance with an error.
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            var listener = new HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/unit/");
+            listener.Start();
+            string seenToken = null, seenBody = null;
+            var worker = new Thread(() =>
+            {
+                for (int i = 0; i < 2; i++)
+                {
+                    HttpListenerContext c;
+                    try { c = listener.GetContext(); } catch { return; }
+                    string answer;
+                    if (c.Request.Url.AbsolutePath.EndsWith("/oauth/2.0/token"))
+                    {
+                        answer = "{\"refresh_token\":\"r27\",\"access_token\":\"tok27\",\"expires_in\":2592000}";
+                    }
+                    else
+                    {
+                        seenToken = c.Request.QueryString["access_token"];
+                        using (var r = new StreamReader(c.Request.InputStream, Encoding.UTF8)) seenBody = r.ReadToEnd();
+                        answer = "{\"error_code\":282004,\"error_msg\":\"invalid parameter\"}";
+                    }
+                    byte[] bytes = Encoding.UTF8.GetBytes(answer);
+                    c.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                    c.Response.Close();
+                }
+            }) { IsBackground = true };
+            worker.Start();
+
+            var settings = KDConfiguration.Current.CommonConfiguration.AppSettings.Settings;
+            settings.Remove("BaiduAIServerUrl");
+            settings.Add("BaiduAIServerUrl", "http://127.0.0.1:" + port + "/unit");
+            try
+            {
+                var result = AIHelper.DoBaiduUnit(new Context(), "stock of \"A1\"", "s-27");
+
+                Assert.False(result.Successful);
+                Assert.Equal("282004invalid parameter", result.Message);
+                Assert.Equal("tok27", seenToken);
+                Assert.Contains("\"query\":\"stock of \\\"A1\\\"\"", seenBody);
+                Assert.Contains("\"session_id\":\"s-27\"", seenBody);
+            }
+            finally
+            {
+                settings.Remove("BaiduAIServerUrl");
+                listener.Stop();
+            }
+        }
+    }
+}
