@@ -44,5 +44,9 @@ namespace Kingdee.BOS
         Integer = Int64,
         /// <summary>Text (same as AnsiString).</summary>
         Char = AnsiString,
+        /// <summary>A list of long ids (bound as a bigint array).</summary>
+        BTIdList = Int64Array,
+        /// <summary>A table-valued parameter (same as Udt).</summary>
+        Structured = Udt,
     }
 }

@@ -18,6 +18,7 @@ namespace Kingdee.BOS.Msg
         /// <summary>
         /// 业务流消息
         /// </summary>
-        BusinessFlowMessage
+        BusinessFlowMessage,
+        Warning = 3
     }
 }

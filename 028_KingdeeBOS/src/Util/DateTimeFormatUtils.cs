@@ -36,9 +36,33 @@ namespace Kingdee.BOS.Util
         /// <summary>
         /// KSQL的时间常量文本：{ts'yyyy-MM-dd HH:mm:ss'}
         /// </summary>
-        public static string ToKSQlFormat(DateTime value)
+        public static string ToKSQlFormat(this DateTime value)
         {
             return "{ts'" + value.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "'}";
+        }
+
+        /// <summary>
+        /// KSQL的时间常量文本；null为NULL
+        /// </summary>
+        public static string ToKSQlFormat(this DateTime? value)
+        {
+            return value.HasValue ? ToKSQlFormat(value.Value) : "NULL";
+        }
+
+        /// <summary>
+        /// 当天的开始：00:00:00
+        /// </summary>
+        public static DateTime BeginDateTimeOfDay(this DateTime value)
+        {
+            return value.Date;
+        }
+
+        /// <summary>
+        /// 当天的结束：23:59:59
+        /// </summary>
+        public static DateTime EndDateTimeOfDay(this DateTime value)
+        {
+            return value.Date.AddDays(1).AddSeconds(-1);
         }
 
         /// <summary>

@@ -74,7 +74,7 @@ namespace Kingdee.BOS.Util
         /// <summary>
         /// 是否整数文本：可带正负号，其余全为数字（不含空白）
         /// </summary>
-        public static bool IsInt(string value)
+        public static bool IsInt(this string value)
         {
             return value != null && System.Text.RegularExpressions.Regex.IsMatch(value, @"^[+-]?[0-9]+\z");
         }

@@ -55,6 +55,9 @@ namespace Kingdee.BOS.Core.Log
         XTBOSIDE=9,
         Client = 10,
         Server = 11,
-        Web = 12
+        Web = 12,
+        WebClient = 13,
+        Service = 14,
+        Designer = 15
     }
 }

@@ -23,6 +23,7 @@ namespace Kingdee.BOS.Core.NetworkCtrl
         /// 业务控制
         /// </summary>
         BusinessControl = 8,
-        AttachmentMaintenance = 9
+        AttachmentMaintenance = 9,
+        AppLock = 10
     }
 }

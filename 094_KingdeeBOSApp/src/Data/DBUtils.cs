@@ -17,7 +17,7 @@ namespace Kingdee.BOS.App.Data
     /// over ADO.NET. The connection string is the appSettings value "KDDBConnectionString". The SQL text is run
     /// as it is given; each SqlParam goes along as a real command parameter.
     /// </summary>
-    public static class DBUtils
+    public static partial class DBUtils
     {
         public const string ConnectionStringKey = "KDDBConnectionString";
 

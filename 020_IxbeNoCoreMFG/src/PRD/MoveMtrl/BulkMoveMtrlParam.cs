@@ -1,7 +1,7 @@
 namespace IxbeNo.Core.MFG.PRD.MoveMtrl
 {
     using System.Collections.Generic;
-    using IxbeNo.Core.MFG.EnumConst.Enums;
+    using static IxbeNo.Core.MFG.EnumConst.Enums;
 
     /// <summary>
     /// 超领用料领料时，一个超领用料清单与多个生产订单之间的领料方式

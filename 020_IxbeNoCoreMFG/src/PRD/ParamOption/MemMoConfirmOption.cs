@@ -6,8 +6,8 @@ namespace IxbeNo.Core.MFG.PRD.ParamOption
     using Kingdee.BOS.Core.Metadata;
     using Kingdee.BOS.Orm.DataEntity;
     using IxbeNo.Core.MFG.ENG.ParamOption;
-    using IxbeNo.Core.MFG.EnumConst.Enums;
-    using IxbeNo.MFG.Common.BusinessEntity.ENG.BomView;
+    using static IxbeNo.Core.MFG.EnumConst.Enums;
+    using static IxbeNo.MFG.Common.BusinessEntity.ENG.BomView;
 
     /// <summary>
     /// The constructor fixes a plan-confirm call with no virtual-part expansion and no virtual

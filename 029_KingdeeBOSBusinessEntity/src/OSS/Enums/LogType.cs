@@ -243,6 +243,7 @@ namespace Kingdee.BOS.BusinessEntity.OSS.Enums
       /// </summary>
       Usage,
         OSLogNotePrintOperation = NotePrint,
-        OSLogUserBehavior = UserBehavior
+        OSLogUserBehavior = UserBehavior,
+        Kingdee = 61
     }
 }

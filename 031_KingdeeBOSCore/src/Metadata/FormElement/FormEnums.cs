@@ -15,7 +15,9 @@ namespace Kingdee.BOS.Core.Metadata.FormElement
         Int64Field = LONG,
         Int64Field_NoDb = 3,
         CompoundPK = 4,
-        ObjectType_16 = 5
+        ObjectType_16 = 5,
+        String = STRING,
+        EntryPk = 6
     }
 
     /// <summary>

@@ -7,7 +7,6 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Util;
-using IxbeNo.MFG.EntityHelper;
 using Kingdee.BOS.Core.List;
 
 namespace IxbeNo.MFG.Common

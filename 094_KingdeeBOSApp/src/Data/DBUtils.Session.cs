@@ -1,0 +1,149 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.Common;
+using System.Linq;
+using System.Text;
+
+namespace Kingdee.BOS.App.Data
+{
+    public static partial class DBUtils
+    {
+        /// <summary>
+        /// Creates a work table for this session from a name prefix and the column list (given in parentheses) and
+        /// returns its name: the prefix and a unique suffix. Every statement opens its own connection, so the table is
+        /// a plain table (a database temp table would end with the connection); DropSessionTemplateTable removes it,
+        /// and so does the end of the SessionScope it was made in.
+        /// </summary>
+        public static string CreateSessionTemplateTable(Context ctx, string namePrefix, string columnsDdl)
+        {
+            StringBuilder name = new StringBuilder();
+            foreach (char c in (namePrefix ?? "TM").ToUpperInvariant())
+            {
+                name.Append(char.IsLetterOrDigit(c) && c < 128 ? c : '_');
+            }
+            string suffix = "_" + Guid.NewGuid().ToString("N").Substring(0, 16).ToUpperInvariant();
+            string tableName = (name.Length + suffix.Length > 63 ? name.ToString(0, 63 - suffix.Length) : name.ToString()) + suffix;
+            Execute(ctx, string.Format("CREATE TABLE {0} {1}", tableName, columnsDdl));
+            SessionScope.Register(ctx, tableName);
+            return tableName;
+        }
+
+        /// <summary>Drops a work table made by CreateSessionTemplateTable (nothing happens when it is already gone).</summary>
+        public static void DropSessionTemplateTable(Context ctx, string tableName)
+        {
+            if (string.IsNullOrWhiteSpace(tableName))
+            {
+                return;
+            }
+            SessionScope.Unregister(tableName);
+            Execute(ctx, "DROP TABLE IF EXISTS " + tableName);
+        }
+
+        /// <summary>Runs a CREATE INDEX statement on a work table.</summary>
+        public static void CreateSessionTemplateTableIndex(Context ctx, string createIndexSql)
+        {
+            Execute(ctx, createIndexSql);
+        }
+
+        /// <summary>The statements in order, batchSize of them per round trip, each round trip allowed timeoutSeconds, in one transaction.</summary>
+        public static void ExecuteBatchWithTime(Context ctx, List<string> sqlList, int batchSize, int timeoutSeconds)
+        {
+            if (sqlList == null || sqlList.Count == 0)
+            {
+                return;
+            }
+            int size = Math.Max(1, batchSize);
+            RunInTransaction(ctx, (conn, tx) =>
+            {
+                for (int i = 0; i < sqlList.Count; i += size)
+                {
+                    using (DbCommand cmd = CreateCommand(conn, string.Join(";\n", sqlList.Skip(i).Take(size)), null, CommandType.Text))
+                    {
+                        cmd.Transaction = tx;
+                        cmd.CommandTimeout = Math.Max(0, timeoutSeconds);
+                        cmd.ExecuteNonQuery();
+                    }
+                }
+            });
+        }
+
+        /// <summary>The rows of the query, one record at a time while the enumeration runs (the connection closes at its end).</summary>
+        public static IEnumerable<IDataRecord> ExecuteEnumerable(Context ctx, string strSQL, CommandType cmdtype, params SqlParam[] paramList)
+        {
+            using (IDataReader reader = ExecuteReader(ctx, strSQL, paramList, cmdtype))
+            {
+                while (reader.Read())
+                {
+                    yield return reader;
+                }
+            }
+        }
+
+        /// <summary>The rows of the DataTable inserted into the table its TableName names.</summary>
+        public static void BulkInserts(Context ctx, DataTable table)
+        {
+            if (table == null)
+            {
+                return;
+            }
+            BulkInserts(ctx, table.TableName, null, table);
+        }
+    }
+
+    /// <summary>
+    /// The span of a piece of work that makes session work tables: the tables CreateSessionTemplateTable makes inside
+    /// it (on this thread) and that are not dropped by then are dropped when it is disposed. Scopes nest.
+    /// </summary>
+    public sealed class SessionScope : IDisposable
+    {
+        [ThreadStatic]
+        private static SessionScope _current;
+
+        private readonly SessionScope _outer;
+
+        private readonly List<KeyValuePair<Context, string>> _tables = new List<KeyValuePair<Context, string>>();
+
+        private bool _disposed;
+
+        public SessionScope()
+        {
+            this._outer = _current;
+            _current = this;
+        }
+
+        internal static void Register(Context ctx, string tableName)
+        {
+            if (_current != null)
+            {
+                _current._tables.Add(new KeyValuePair<Context, string>(ctx, tableName));
+            }
+        }
+
+        internal static void Unregister(string tableName)
+        {
+            for (SessionScope scope = _current; scope != null; scope = scope._outer)
+            {
+                scope._tables.RemoveAll(t => string.Equals(t.Value, tableName, StringComparison.OrdinalIgnoreCase));
+            }
+        }
+
+        public void Dispose()
+        {
+            if (this._disposed)
+            {
+                return;
+            }
+            this._disposed = true;
+            if (_current == this)
+            {
+                _current = this._outer;
+            }
+            foreach (KeyValuePair<Context, string> table in this._tables.ToList())
+            {
+                DBUtils.DropSessionTemplateTable(table.Key, table.Value);
+            }
+            this._tables.Clear();
+        }
+    }
+}
