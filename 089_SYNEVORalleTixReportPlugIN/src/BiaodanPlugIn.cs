@@ -1,7 +1,6 @@
 using Kingdee.BOS;
 using Kingdee.BOS.Core.Bill.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
-using Kingdee.BOS.Core.EntityElement;
 using Kingdee.BOS.Util;
 using System;
 using System.Collections.Generic;

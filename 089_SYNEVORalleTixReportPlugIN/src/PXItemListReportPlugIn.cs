@@ -10,6 +10,7 @@ using System.ComponentModel;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.Bill.PlugIn;
 using Kingdee.BOS;
+using Kingdee.BOS.App.Data;
 
 
 namespace SYNEVO.RalleTix.ReportPlugIN

@@ -15,6 +15,14 @@ namespace Kingdee.BOS.KDThread
         }
 
         /// <summary>
+        /// 在ctx所属的上下文中执行的任务，不回调
+        /// </summary>
+        public static void QuequeTask(Context ctx, Action action)
+        {
+            QuequeTask(ctx, action, null);
+        }
+
+        /// <summary>
         /// 在ctx所属的上下文中执行的任务
         /// </summary>
         public static void QuequeTask(Context ctx, Action action, Action<AsynResult> callback)

@@ -11,7 +11,7 @@ namespace Kingdee.BOS.Util
         /// <summary>
         /// 列的值转成T；空值（DBNull）为T的默认值
         /// </summary>
-        public static T GetValue<T>(IDataReader reader, string column)
+        public static T GetValue<T>(IDataRecord reader, string column)
         {
             object value = reader[column];
             if (value == null || value == DBNull.Value)
@@ -29,7 +29,7 @@ namespace Kingdee.BOS.Util
         /// <summary>
         /// 列的整数值；空值为0
         /// </summary>
-        public static int GetInt(IDataReader reader, string column)
+        public static int GetInt(IDataRecord reader, string column)
         {
             return GetValue<int>(reader, column);
         }
@@ -37,7 +37,7 @@ namespace Kingdee.BOS.Util
         /// <summary>
         /// 列的时间值；空值为DateTime.MinValue
         /// </summary>
-        public static DateTime GetDateTime(IDataReader reader, string column)
+        public static DateTime GetDateTime(IDataRecord reader, string column)
         {
             return GetValue<DateTime>(reader, column);
         }
@@ -62,7 +62,7 @@ namespace Kingdee.BOS.Util
         /// <summary>
         /// 列的文本；空值为空串
         /// </summary>
-        public static string GetString(IDataReader reader, string column)
+        public static string GetString(IDataRecord reader, string column)
         {
             return GetValue<string>(reader, column) ?? string.Empty;
         }

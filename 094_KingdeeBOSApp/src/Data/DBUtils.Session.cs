@@ -68,6 +68,12 @@ namespace Kingdee.BOS.App.Data
             });
         }
 
+        /// <summary>The rows of a text query, one record at a time while the enumeration runs.</summary>
+        public static IEnumerable<IDataRecord> ExecuteEnumerable(Context ctx, string strSQL, params SqlParam[] paramList)
+        {
+            return ExecuteEnumerable(ctx, strSQL, CommandType.Text, paramList);
+        }
+
         /// <summary>The rows of the query, one record at a time while the enumeration runs (the connection closes at its end).</summary>
         public static IEnumerable<IDataRecord> ExecuteEnumerable(Context ctx, string strSQL, CommandType cmdtype, params SqlParam[] paramList)
         {

@@ -14,8 +14,8 @@ namespace Kingdee.BOS.App.Data
 {
     /// <summary>
     /// Data access of the application server: runs the callers' SQL on the data centre's database (PostgreSQL)
-    /// over ADO.NET. The connection string is the appSettings value "KDDBConnectionString". The SQL text is run
-    /// as it is given; each SqlParam goes along as a real command parameter.
+    /// over ADO.NET. The connection string is the appSettings value "KDDBConnectionString". The SQL text (KSQL) is run
+    /// as KSqlTranslator gives it in PostgreSQL's dialect; each SqlParam goes along as a real command parameter.
     /// </summary>
     public static partial class DBUtils
     {
@@ -323,7 +323,8 @@ namespace Kingdee.BOS.App.Data
         private static DbCommand CreateCommand(DbConnection conn, string strSQL, IEnumerable<SqlParam> paramList, CommandType cmdtype)
         {
             NpgsqlCommand cmd = (NpgsqlCommand)conn.CreateCommand();
-            cmd.CommandText = strSQL;
+            // The connection is PostgreSQL: the given KSQL text is translated to its dialect when run.
+            cmd.CommandText = cmdtype == CommandType.Text ? KSqlTranslator.ToPostgreSql(strSQL) : strSQL;
             cmd.CommandType = cmdtype;
             if (paramList != null)
             {

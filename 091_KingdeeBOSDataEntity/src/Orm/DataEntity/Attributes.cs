@@ -24,6 +24,12 @@ namespace Kingdee.BOS.Orm.DataEntity
     public class DataEntityTypeAttribute : MetadataAttributeBase
     {
         public string Alias { get; set; }
+
+        /// <summary>Text describing the entity type.</summary>
+        public string Description { get; set; }
+
+        /// <summary>Name of the entity type as shown.</summary>
+        public string DisplayName { get; set; }
     }
 
     /// <summary>A property holding a plain value; Alias is its column (also put on the static DynamicProperty fields of generated views).</summary>

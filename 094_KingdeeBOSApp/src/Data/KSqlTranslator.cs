@@ -1,0 +1,191 @@
+using System.Collections.Generic;
+using System.Text;
+using System.Text.RegularExpressions;
+
+namespace Kingdee.BOS.App.Data
+{
+    /// <summary>
+    /// KSQL, the platform's portable SQL, translated to PostgreSQL before DBUtils runs it: the existence guards
+    /// "IF [NOT] EXISTS (SELECT 1 FROM KSQL_USERTABLES|KSQL_USERCOLUMNS|KSQL_CONSTRAINTS|KSQL_INDEXES WHERE ...) &lt;statement&gt;"
+    /// become a DO block checking the catalog (names compared case-insensitively), and the KSQL types and functions
+    /// become PostgreSQL's. Statements separated by ';' are translated one by one; quoted text is left as it is.
+    /// </summary>
+    internal static class KSqlTranslator
+    {
+        // The KSQL catalog views over PostgreSQL's catalog of the current schema; names upper-cased as KSQL gives them.
+        private static readonly Dictionary<string, string> CatalogViews = new Dictionary<string, string>
+        {
+            { "KSQL_USERTABLES", "(SELECT UPPER(table_name) AS KSQL_TABNAME FROM information_schema.tables WHERE table_schema = current_schema())" },
+            { "KSQL_USERCOLUMNS", "(SELECT UPPER(table_name) AS KSQL_COL_TABNAME, UPPER(column_name) AS KSQL_COL_NAME FROM information_schema.columns WHERE table_schema = current_schema())" },
+            { "KSQL_CONSTRAINTS", "(SELECT UPPER(constraint_name) AS KSQL_CONS_NAME, UPPER(table_name) AS KSQL_CONS_TABNAME FROM information_schema.table_constraints WHERE constraint_schema = current_schema())" },
+            { "KSQL_INDEXES", "(SELECT UPPER(indexname) AS KSQL_INDNAME, UPPER(tablename) AS KSQL_INDTABNAME FROM pg_indexes WHERE schemaname = current_schema())" },
+        };
+
+        private static readonly Regex GuardHead = new Regex(@"^\s*IF\s+(NOT\s+)?EXISTS\s*\(", RegexOptions.IgnoreCase);
+        private static readonly Regex CatalogView = new Regex(@"\bFROM\s+(KSQL_USERTABLES|KSQL_USERCOLUMNS|KSQL_CONSTRAINTS|KSQL_INDEXES)\b", RegexOptions.IgnoreCase);
+        private static readonly Regex AddColumns = new Regex(@"^(\s*ALTER\s+TABLE\s+\w+\s+ADD)\s*\(", RegexOptions.IgnoreCase);
+        private static readonly Regex DollarTag = new Regex(@"\$\w*\$");
+        private static readonly Regex Literal = new Regex(@"'(?:[^']|'')*'");
+
+        private static readonly KeyValuePair<Regex, string>[] Words =
+        {
+            Word(@"\bNVARCHAR\b", "VARCHAR"),
+            Word(@"\bNCHAR\b", "CHAR"),
+            Word(@"\bNTEXT\b", "TEXT"),
+            Word(@"\bDATETIME\b", "TIMESTAMP"),
+            Word(@"\bIMAGE\b", "BYTEA"),
+            Word(@"\bXMLTYPE\b", "TEXT"),
+            Word(@"\s+(?:NON)?CLUSTERED\b", ""),
+            Word(@"\bGETDATE\s*\(\s*\)", "CURRENT_TIMESTAMP"),
+            Word(@"\bNEWID\s*\(\s*\)", "CAST(gen_random_uuid() AS VARCHAR(36))"),
+            Word(@"\bLEN\s*\(", "LENGTH("),
+        };
+
+        private static KeyValuePair<Regex, string> Word(string pattern, string replacement)
+        {
+            return new KeyValuePair<Regex, string>(new Regex(pattern, RegexOptions.IgnoreCase), replacement);
+        }
+
+        public static string ToPostgreSql(string sql)
+        {
+            if (string.IsNullOrEmpty(sql))
+            {
+                return sql;
+            }
+            List<string> statements = SplitTopLevel(sql, ';');
+            for (int i = 0; i < statements.Count; i++)
+            {
+                statements[i] = TranslateStatement(statements[i]);
+            }
+            return string.Join(";", statements);
+        }
+
+        private static string TranslateStatement(string sql)
+        {
+            if (sql.Trim().Length == 0)
+            {
+                return sql;
+            }
+            List<string> conditions = new List<string>();
+            Match head;
+            while ((head = GuardHead.Match(sql)).Success)
+            {
+                int close = FindClose(sql, head.Index + head.Length - 1);
+                if (close < 0)
+                {
+                    break;
+                }
+                // The guard's names are compared case-insensitively: the views give them upper-cased.
+                string query = Literal.Replace(sql.Substring(head.Index + head.Length, close - head.Index - head.Length), m => "UPPER(" + m.Value + ")");
+                conditions.Add((head.Groups[1].Success ? "NOT " : "") + "EXISTS (" + Words2Pg(query) + ")");
+                sql = sql.Substring(close + 1);
+            }
+            Match add = AddColumns.Match(sql);
+            if (add.Success)
+            {
+                // ALTER TABLE T ADD (c1 ..., c2 ...) -> ALTER TABLE T ADD COLUMN c1 ..., ADD COLUMN c2 ...
+                int open = add.Index + add.Length - 1;
+                int close = FindClose(sql, open);
+                if (close > 0)
+                {
+                    List<string> columns = SplitTopLevel(sql.Substring(open + 1, close - open - 1), ',');
+                    sql = add.Groups[1].Value + " COLUMN " + string.Join(", ADD COLUMN ", columns.ConvertAll(c => c.Trim())) + sql.Substring(close + 1);
+                }
+            }
+            sql = Words2Pg(sql);
+            if (conditions.Count == 0)
+            {
+                return sql;
+            }
+            return "DO $ksql$ BEGIN IF " + string.Join(" AND ", conditions) + " THEN " + sql.Trim() + "; END IF; END $ksql$";
+        }
+
+        private static string Words2Pg(string sql)
+        {
+            // Only the text outside quotes is translated.
+            StringBuilder result = new StringBuilder();
+            int last = 0;
+            foreach (Match m in Literal.Matches(sql))
+            {
+                result.Append(WordsOf(sql.Substring(last, m.Index - last))).Append(m.Value);
+                last = m.Index + m.Length;
+            }
+            return result.Append(WordsOf(sql.Substring(last))).ToString();
+        }
+
+        private static string WordsOf(string text)
+        {
+            foreach (KeyValuePair<Regex, string> word in Words)
+            {
+                text = word.Key.Replace(text, word.Value);
+            }
+            return CatalogView.Replace(text, m => "FROM " + CatalogViews[m.Groups[1].Value.ToUpperInvariant()] + " " + m.Groups[1].Value);
+        }
+
+        /// <summary>The index of the parenthesis closing the one at open (quotes skipped), or -1.</summary>
+        private static int FindClose(string sql, int open)
+        {
+            int depth = 0;
+            for (int i = open; i < sql.Length; i++)
+            {
+                char c = sql[i];
+                if (c == '\'')
+                {
+                    i = sql.IndexOf('\'', i + 1);
+                    if (i < 0)
+                    {
+                        return -1;
+                    }
+                }
+                else if (c == '(')
+                {
+                    depth++;
+                }
+                else if (c == ')' && --depth == 0)
+                {
+                    return i;
+                }
+            }
+            return -1;
+        }
+
+        /// <summary>The text cut at each separator that stands outside quotes and parentheses.</summary>
+        private static List<string> SplitTopLevel(string sql, char separator)
+        {
+            List<string> parts = new List<string>();
+            int depth = 0;
+            int start = 0;
+            bool quoted = false;
+            for (int i = 0; i < sql.Length; i++)
+            {
+                char c = sql[i];
+                Match dollar;
+                if (c == '\'')
+                {
+                    quoted = !quoted;
+                }
+                else if (!quoted && c == '$' && (dollar = DollarTag.Match(sql, i)).Success && dollar.Index == i)
+                {
+                    // A dollar-quoted body (e.g. of a DO block) is one piece.
+                    int end = sql.IndexOf(dollar.Value, i + dollar.Length);
+                    i = end < 0 ? sql.Length : end + dollar.Length - 1;
+                }
+                else if (!quoted && c == '(')
+                {
+                    depth++;
+                }
+                else if (!quoted && c == ')')
+                {
+                    depth--;
+                }
+                else if (!quoted && depth == 0 && c == separator)
+                {
+                    parts.Add(sql.Substring(start, i - start));
+                    start = i + 1;
+                }
+            }
+            parts.Add(sql.Substring(start));
+            return parts;
+        }
+    }
+}

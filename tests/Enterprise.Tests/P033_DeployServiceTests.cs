@@ -1,0 +1,62 @@
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Reflection;
+using Kingdee.BOS;
+using Kingdee.BOS.App.Data;
+using Xunit;
+
+namespace Enterprise.Tests
+{
+    public class P033_DeployServiceTests
+    {
+        [Fact]
+        public void TheDataCentreUpgradeCreatesTheDeployTablesInTheConfiguredDatabase()
+        {
+            // KDDBConnectionString (App.config) names the local PostgreSQL database kdtest.
+            FreshDomain.Run(UpgradeCreatesTables);
+        }
+
+        static void UpgradeCreatesTables()
+        {
+            var ctx = new Context();
+            string[] tables = { "T_META_FORMMETASERVICEPLUGIN", "T_APM_DATAMONITORMAP", "T_BAS_SINGLETYPEBASE" };
+            List<string> before = Tables(ctx);
+            try
+            {
+                // A data centre being upgraded holds the platform's metadata tables; the upgrade adds a column to this one.
+                DBUtils.Execute(ctx, "CREATE TABLE T_META_FORMENUMITEM (FID VARCHAR(36) NOT NULL)");
+                // The step InitializeKernalRunTime runs on each data centre: the deploy service's own DDL, run by DBUtils.
+                typeof(Kingdee.BOS.DeployService.DeployerService).Assembly
+                    .GetType("Kingdee.BOS.DeployService.DataCenterInfoExt")
+                    .GetMethod("UpgradeDCToAvaliable", BindingFlags.NonPublic | BindingFlags.Static)
+                    .Invoke(null, new object[] { ctx });
+
+                foreach (string table in tables)
+                {
+                    Assert.True(DBUtils.IsExistTable(ctx, table), table + " was not created");
+                }
+                Assert.True(DBUtils.IsExistTableField(ctx, "T_APM_DATAMONITORMAP", "FENABLED"));
+                Assert.True(DBUtils.IsExistTableField(ctx, "T_META_FORMENUMITEM", "FISSYSPRESET"));
+            }
+            finally
+            {
+                // Every table the upgrade created is dropped again.
+                foreach (string table in Tables(ctx).Except(before))
+                {
+                    DBUtils.Execute(ctx, "DROP TABLE IF EXISTS " + table);
+                }
+            }
+        }
+
+        static List<string> Tables(Context ctx)
+        {
+            var names = new List<string>();
+            using (IDataReader reader = DBUtils.ExecuteReader(ctx, "SELECT table_name FROM information_schema.tables WHERE table_schema = current_schema()"))
+            {
+                while (reader.Read()) names.Add(reader.GetString(0));
+            }
+            return names;
+        }
+    }
+}
