@@ -24,11 +24,11 @@ namespace Enterprise.Tests
 
         private static void ReadLogSettings()
         {
-            // The application server's parameter service (Kingdee.BOS.App.Core, where ServiceFactory looks for it) is
-            // not in this build: the store below stands in for it.
-            AppDomain.CurrentDomain.AssemblyResolve += (s, e) => e.Name.StartsWith("Kingdee.BOS.App.Core") ? typeof(P073_ServiceHelperTests).Assembly : null;
-            Kingdee.BOS.App.Core.SystemParameterService.Values["LOG_SystemParameter.WebApiLogKeepDays"] = 7;
-            Kingdee.BOS.App.Core.SystemParameterService.Values["LOG_SystemParameter.PlugInLogAutoClear"] = true;
+            // The application server's parameter service is not in this build: the store below is registered for its
+            // contract in ServiceFactory's table, as an installation registers its own service.
+            ServiceFactory._mapServer.Add(typeof(ISystemParameterService).AssemblyQualifiedName, typeof(SystemParameterStore).FullName + "," + typeof(SystemParameterStore).Assembly.GetName().Name);
+            SystemParameterStore.Values["LOG_SystemParameter.WebApiLogKeepDays"] = 7;
+            SystemParameterStore.Values["LOG_SystemParameter.PlugInLogAutoClear"] = true;
             var ctx = new Context { UserName = "p073" };
 
             // 001's LogConfig finds "Kingdee.BOS.ServiceHelper.SystemParameterServiceHelper,Kingdee.BOS.ServiceHelper" by name;
@@ -42,10 +42,10 @@ namespace Enterprise.Tests
     }
 }
 
-namespace Kingdee.BOS.App.Core
+namespace Enterprise.Tests
 {
     /// <summary>Test store in place of the system parameter service that ServiceFactory loads by name.</summary>
-    public class SystemParameterService : ISystemParameterService
+    public class SystemParameterStore : ISystemParameterService
     {
         public static readonly Dictionary<string, object> Values = new Dictionary<string, object>();
 
