@@ -6,12 +6,12 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.MeldaRo;
 using Kingdee.BOS.MeldaRo.Enums;
-using Kingdee.BOS.MeldaRo.KDSBLL;
 using Kingdee.BOS.SyveDor.Entity;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.WinForm.GARTEDORCommon.Helper;
 using CRSampleModel = Kingdee.BOS.MeldaRo.Enums.GARTEDOREnums.CRSampleModel;
 using enuReportType = Kingdee.BOS.MeldaRo.Enums.GARTEDOREnums.enuReportType;
+using CommonHelper = Kingdee.BOS.WinForm.GARTEDORCommon.Helper.CommonHelper;
 
 namespace Kingdee.BOS.WinForm.SoldeRelCtl
 {

@@ -24,13 +24,11 @@ using Kingdee.BOS.ServiceFacade.PelvaRa.Metadata;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.WinForm.GARTEDORCommon.Helper;
 using Kingdee.BOS.WinForm.GARTEDORFunc.FuncWizard.ClassModule;
-using Kingdee.BOS.WinForm.GARTEDORFunc.PropertyEditor;
 using Kingdee.BOS.WinForm.SoldeRelCtl.BusinessClass;
 using Kingdee.BOS.WinForm.SoldeRelCtl.BusinessForm;
 using Kingdee.BOS.WinForm.SoldeRelCtl.DynamicModel;
 using Kingdee.BOS.WinForm.SoldeRelCtl.SetCellForm;
 using Kingdee.BOS.WinForm.SoldeRelCtl.SetSheetForm;
-using Kingdee.BOS.WinForm.SoldeRelCtl.WorkBookProtect;
 
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.CellType;
@@ -40,7 +38,6 @@ using Kingdee.BOS.WinForm.GARTEDOR20Lib;
 using Kingdee.BOS.WinForm.GARTEDOR20Lib.EventArgs;
 using Kingdee.BOS.WinForm.GARTEDOR20Lib.FormulaEx;
 using Kingdee.BOS.MeldaRo.Enums;
-using Kingdee.BOS.MeldaRo.Const;
 using Kingdee.BOS.MeldaRo.Util;
 using Kingdee.BOS.SyveDor.Model;
 using Kingdee.BOS.SyveDor.Entity;
@@ -48,7 +45,6 @@ using Kingdee.BOS.SyveDor.Expressions;
 using Kingdee.BOS.SyveDor.BusinessClass;
 using Kingdee.BOS.SyveDor.OuterFunc.CustomFunc;
 using Kingdee.BOS.WinForm.GARTEDORCommon.ShowMsg;
-using Kingdee.BOS.WinForm.GARTEDORFunc.Model;
 using Kingdee.BOS.WinForm.GARTEDORFunc.FuncWizard.Forms;
 using Kingdee.BOS.MeldaRo;
 using Kingdee.BOS.GARTEDOR.ServiceFacade.PelvaRa.Rpt;
@@ -59,9 +55,13 @@ using GARTEDORWorkBook = Kingdee.BOS.WinForm.GARTEDOR20Lib.GARTEDORWorkBook;
 using CellNoteStyle = Kingdee.BOS.WinForm.GARTEDOR20Lib.CellNoteStyle;
 using DragFillMode = Kingdee.BOS.WinForm.GARTEDOR20Lib.DragFillMode;
 using CommonHelper = Kingdee.BOS.MeldaRo.CommonHelper;
+using ObjectUtils = Kingdee.BOS.Util.ObjectUtils;
+using Tools = Kingdee.BOS.MeldaRo.Util.Tools;
+using CustomFunction = Kingdee.BOS.WinForm.GARTEDOR20Lib.FormulaEx.CustomFunction;
 
 namespace Kingdee.BOS.WinForm.SoldeRelCtl
 {
+    using Expression = Kingdee.BOS.SyveDor.Expressions.Expression; // the namespace Kingdee.BOS.Expression would hide the imported class
     public class ReportCtl : GARTEDORWorkBook
     {
         private DynamicReportModel _dynamicReportModel = null;
@@ -2637,9 +2637,7 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl
                 {
                     for (int iCellRow = iRow; iCellRow <= iRow2; iCellRow++)
                     {
-                        // Keys here are "column:row", the reverse of the order used in
-                        // Range_DeleteItemFormula.
-                        strCellLocation = string.Format("{0}:{1}", iCellCol, iCellRow);
+                        strCellLocation = string.Format("{0}:{1}", iCellRow, iCellCol);
                         dctCells[strCellLocation] = string.Empty;
                     }
                 }

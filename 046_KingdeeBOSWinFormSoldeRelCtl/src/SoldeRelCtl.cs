@@ -5,20 +5,12 @@ using System.Text;
 using System.Windows.Forms;
 using Kingdee.BOS.WinForm;
 using Kingdee.BOS.WinForm.GARTEDORCommon.Helper;
-using Kingdee.BOS.DomainModel;
-using Kingdee.BOS.WinForm.GARTEDORCommon.CustomReportHelper;
-using Kingdee.BOS.WinForm.GARTEDORCommon.ReportLogic;
 using System.Data;
 using Kingdee.BOS.Contracts;
-using Kingdee.BOS.MeldaRo.Operations;
 using Kingdee.BOS.WinForm.GARTEDORCommon;
-using Kingdee.BOS.MeldaRo.Operation;
 using Kingdee.BOS.WinForm.GARTEDOR20Lib;
 using Kingdee.BOS.SyveDor.Entity;
 using Kingdee.BOS.MeldaRo.Enums;
-using Kingdee.BOS.MeldaRo.Utilities;
-using Kingdee.BOS.MeldaRo.Operations.XmlLoader;
-using Kingdee.BOS.MeldaRo.Models;
 using Kingdee.BOS.Resource;
 
 namespace Kingdee.BOS.WinForm.SoldeRelCtl

@@ -1,9 +1,7 @@
 using System;
 using System.Windows.Forms;
 using Kingdee.BOS.WinForm.Ctrl;
-using Kingdee.BOS.DynamicForm;
 using Kingdee.BOS.WinForm.SoldeRelCtl;
-using Kingdee.BOS.WinForm.ValidationRules;
 
 
 namespace Kingdee.BOS.WinForm.SoldeRelCtl

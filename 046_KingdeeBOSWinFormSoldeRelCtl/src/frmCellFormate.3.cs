@@ -7,8 +7,8 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.WinForm;
 using Kingdee.BOS.WinForm.Ctrl;
 using Kingdee.BOS.WinForm.GARTEDOR20Lib;
-using Kingdee.BOS.WinForm.GARTEDOR20Lib.KDSpreadWorkbook;
 using Kingdee.BOS.WinForm.GARTEDORCommon;
+using ShowMsg = Kingdee.BOS.WinForm.GARTEDORCommon.ShowMsg;
 
 
 namespace Kingdee.BOS.WinForm.SoldeRelCtl
@@ -662,6 +662,15 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl
             }
 
             return value;
+        }
+
+        /// <summary>
+        /// The decimal places of the active cell's number format before this dialog changes it (0 when it has none).
+        /// </summary>
+        private int TryGetOldDecimalPalces()
+        {
+            KDDecimalFormat format = currWorkBook.ActiveCell.Format as KDDecimalFormat;
+            return format == null ? 0 : format.DecimalPlaces;
         }
         
 

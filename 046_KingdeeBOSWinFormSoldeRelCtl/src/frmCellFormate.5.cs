@@ -3,9 +3,6 @@ using Kingdee.BOS.Core;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.WinForm.Ctrl;
-using Kingdee.BOS.DalvaVia.Client;
-using Kingdee.BOS.WinForm.DalvaViaCommon;
-using Kingdee.BOS.DalvaViaEntity.Report;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -15,7 +12,6 @@ using System.Windows.Forms;
 
 namespace Kingdee.BOS.WinForm.SoldeRelCtl
 {
-    using Kingdee.BOS.WinForm.DalvaViaCtrl;
 
     /// <summary>
     ///  Cell格式化窗口

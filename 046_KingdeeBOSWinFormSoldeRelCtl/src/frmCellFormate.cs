@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.WinForm;
-using Kingdee.BOS.WinForm.Interface;
-using Kingdee.BOS.WinForm.Plugin;
 using Kingdee.BOS.WinForm.Ctrl;
 
 namespace Kingdee.BOS.WinForm.SoldeRelCtl

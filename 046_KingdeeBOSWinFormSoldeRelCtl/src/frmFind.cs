@@ -1,8 +1,6 @@
 using System;
 using Kingdee.BOS.WinForm.SoldeRelCtl;
 using DevExpress.XtraEditors;
-using Kingdee.BOS.MeldaRo.Service;
-using Kingdee.BOS.MeldaRo.Service.Impl;
 using Kingdee.BOS.WinForm.GARTEDORCommon.ShowMsg;
 using Kingdee.BOS.Resource;
 using System.Windows.Forms;

@@ -18,6 +18,9 @@ namespace Kingdee.BOS.Log
         /// <summary>
         /// 跨操作模式，直接累加操作到操作的最终，直到调用clear函数
         /// </summary>
-        StrideOverOp = 2
+        StrideOverOp = 2,
+        None = 3,
+        CollectTime = 4,
+        BusyCountOnly = 5
     }
 }

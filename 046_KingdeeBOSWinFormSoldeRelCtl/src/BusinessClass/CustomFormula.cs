@@ -1,6 +1,7 @@
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.SyveDor.Model;
+using Kingdee.BOS.SyveDor.BusinessClass;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.ServiceFacade.PelvaRa.BusinessData;
 using Kingdee.BOS.Util;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Kingdee.BOS.WinForm.GARTEDORCommon.Common;
 using Kingdee.BOS.MeldaRo.Enums;
 
 namespace Kingdee.BOS.WinForm.SoldeRelCtl.BusinessClass

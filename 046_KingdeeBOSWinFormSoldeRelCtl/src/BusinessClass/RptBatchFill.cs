@@ -10,19 +10,18 @@ using Kingdee.BOS.MeldaRo.Enums;
 using Kingdee.BOS.WinForm.GARTEDORFunc;
 using Kingdee.BOS.SyveDor.BusinessClass;
 using Kingdee.BOS.SyveDor.Expressions;
-using Kingdee.BOS.SyveDor.DynamicsExpress;
 using Kingdee.BOS.SyveDor.Model;
 using Kingdee.BOS.SyveDor.OuterFunc.CustomFunc;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
-using Kingdee.BOS.WinForm.GARTEDORFunc.ClassModule;
 using Kingdee.BOS.Util;
 using DevExpress.Utils.Paint;
 using Kingdee.BOS.SyveDor;
 using System.Data;
 namespace Kingdee.BOS.WinForm.SoldeRelCtl.BusinessClass{
+    using Expression = Kingdee.BOS.SyveDor.Expressions.Expression; // the namespace Kingdee.BOS.Expression would hide the imported class
 /// <summary>
 /// 批量填充类
 /// </summary>

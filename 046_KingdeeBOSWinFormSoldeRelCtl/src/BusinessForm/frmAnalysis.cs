@@ -26,9 +26,13 @@ using Kingdee.BOS.SyveDor.Entity;
 using Kingdee.BOS.GARTEDOR.ServiceFacade.PelvaRa.Rpt;
 using Kingdee.BOS.MeldaRo.Util;
 using Kingdee.BOS.SyveDor.Expressions;
+using ObjectUtils = Kingdee.BOS.Util.ObjectUtils;
+using Tools = Kingdee.BOS.MeldaRo.Util.Tools;
+using GARTEDORWorkBook = Kingdee.BOS.WinForm.GARTEDOR20Lib.GARTEDORWorkBook;
 
 namespace Kingdee.BOS.WinForm.SoldeRelCtl.BusinessForm
 {
+    using Expression = Kingdee.BOS.SyveDor.Expressions.Expression; // the namespace Kingdee.BOS.Expression would hide the imported class
     public class frmAnalysis : XtraForm
     {
         private const string REF = "REF";
@@ -1792,7 +1796,7 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.BusinessForm
               
                 //判断分析总体类型
                 object objValue = curSheet.GetValue(analysisTotalRow, analysisTotalCol);
-                if (objValue != null && RegexUtil.IsNumber(objValue.ToString()))
+                if (objValue != null && StringUtils.IsNumeric(objValue.ToString()))
                 {
                     decimal.Parse(objValue.ToString());
                 }

@@ -1,7 +1,6 @@
 using Kingdee.BOS.MeldaRo;
 using Kingdee.BOS.SyveDor;
 using Kingdee.BOS.SyveDor.Expressions;
-using Kingdee.BOS.SyveDor.WorkBook;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.WinForm.Ctrl;

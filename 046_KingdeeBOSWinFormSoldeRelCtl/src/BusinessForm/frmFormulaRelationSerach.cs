@@ -1,8 +1,6 @@
 using Kingdee.BOS.MeldaRo;
 using Kingdee.BOS.SyveDor;
 using Kingdee.BOS.SyveDor.Expressions;
-using Kingdee.BOS.SyveDor.WorkBook;
-using Kingdee.BOS.SyveDor.WorkBook.DataBind;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.WinForm.Ctrl;
@@ -16,6 +14,7 @@ using System.Windows.Forms;
 
 namespace Kingdee.BOS.WinForm.SoldeRelCtl.BusinessForm
 {
+    using Expression = Kingdee.BOS.SyveDor.Expressions.Expression; // the namespace Kingdee.BOS.Expression would hide the imported class
     public class frmFormulaRelationSerach : KDDynamicForm
     {
 

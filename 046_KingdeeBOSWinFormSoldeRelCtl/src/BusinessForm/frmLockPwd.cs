@@ -1,7 +1,6 @@
 using Kingdee.BOS;
 using Kingdee.BOS.GARTEDOR.ServiceFacade.PelvaRa.Rpt;
 using Kingdee.BOS.SyveDor;
-using Kingdee.BOS.SyveDor.WorkBook;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using System;

@@ -21,9 +21,8 @@ using Kingdee.BOS.Core.Metadata.ControlElement;
 using Kingdee.BOS.ServiceFacade.PelvaRa.BusinessData;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Resource;
-using Kingdee.BOS.WinForm.Common;
 using Kingdee.BOS.Core.Metadata.FormElement;
-using Kingdee.BOS.WinForm.Ctrl.Containers;
+using Appearance = Kingdee.BOS.Core.Metadata.Appearance;
 
 namespace Kingdee.BOS.WinForm.SoldeRelCtl.DynamicForm
 {
@@ -266,7 +265,7 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.DynamicForm
             List<string> notInputFieldNames = new List<string>();
             foreach (Field field in fields)
             {
-                if (field.MustInput == true)
+                if (field.IsMustInput())
                 {
                     if (ObjectUtils.IsNullOrEmptyOrWhiteSpace(_valueBindingManager.GetValue(field)))
                     {

@@ -13,6 +13,8 @@ using Kingdee.BOS.WinForm.SoldeRelCtl.BusinessClass;
 using Kingdee.BOS.WinForm.SoldeRelCtl.SetSheetForm;
 using Kingdee.BOS.MeldaRo;
 using static Kingdee.BOS.MeldaRo.Enums.GARTEDOREnums;
+using KDRow = Kingdee.BOS.WinForm.GARTEDOR20Lib.KDRow;
+using KDColumn = Kingdee.BOS.WinForm.GARTEDOR20Lib.KDColumn;
 
 namespace Kingdee.BOS.WinForm.SoldeRelCtl.DynamicModel
 {

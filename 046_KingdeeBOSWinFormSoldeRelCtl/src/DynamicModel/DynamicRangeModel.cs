@@ -8,6 +8,8 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.ServiceFacade.PelvaRa.BusinessData;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.WinForm.GARTEDORCommon.Helper;
+using KDRow = Kingdee.BOS.WinForm.GARTEDOR20Lib.KDRow;
+using KDColumn = Kingdee.BOS.WinForm.GARTEDOR20Lib.KDColumn;
 
 namespace Kingdee.BOS.WinForm.SoldeRelCtl.DynamicModel
 {

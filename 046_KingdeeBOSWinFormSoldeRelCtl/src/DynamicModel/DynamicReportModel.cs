@@ -7,7 +7,6 @@ using Kingdee.BOS.ServiceFacade.PelvaRa.Metadata;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.ServiceFacade.PelvaRa.BusinessData;
-using Kingdee.BOS.Orm.Validation;
 using Kingdee.BOS.MeldaRo.Enums;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.WinForm.GARTEDOR20Lib;

@@ -7,7 +7,6 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.WinForm.GARTEDORCommon.Common;
 using Kingdee.BOS.WinForm.GARTEDORCommon;
 
 namespace Kingdee.BOS.WinForm.SoldeRelCtl.DynamicModel

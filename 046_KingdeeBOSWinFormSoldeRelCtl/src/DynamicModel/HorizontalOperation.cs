@@ -29,8 +29,9 @@ using Kingdee.BOS.GARTEDOR.ServiceFacade.PelvaRa.Rpt;
 using Kingdee.BOS.WinForm.SoldeRelCtl.BusinessClass;
 using Kingdee.BOS.MeldaRo;
 using Kingdee.BOS.JSON;
-using Kingdee.BOS.Core.Param;
 using Kingdee.BOS.WinForm.GARTEDORCommon.Helper;
+using ObjectUtils = Kingdee.BOS.Util.ObjectUtils;
+using CommonHelper = Kingdee.BOS.WinForm.GARTEDORCommon.Helper.CommonHelper;
 
 namespace Kingdee.BOS.WinForm.SoldeRelCtl.DynamicModel
 {
@@ -192,7 +193,7 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.DynamicModel
             foreach (KDDynamicReportItem reportItem in this.ReportItemGroup)
             {
                 int colIndex = this.StartColumnIndex + reportItem.ColumnRelativePosition;
-                string cellCol = Util.Tools.ConvertFrom26(colIndex);
+                string cellCol = Kingdee.BOS.MeldaRo.Util.Tools.ConvertFrom26(colIndex);
                 // Builds an A1-style SUM over the data rows of one item column. Because sheet rows
                 // are zero-based and A1 rows are one-based, StartRowIndex + TitleCount + 1 is the
                 // first data row. The zero-based index of the total row, used as a one-based row
@@ -215,7 +216,7 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.DynamicModel
                 int startRornSecondCol = this.StartColumnIndex + RangeModel.DimensionItemGroup.Count;
                 for (int colIndexTmp = startRornSecondCol; colIndexTmp <= this.RangeModel.EndColumnIndex; colIndexTmp++)
                 {
-                    string cellCol = Util.Tools.ConvertFrom26(colIndexTmp);
+                    string cellCol = Kingdee.BOS.MeldaRo.Util.Tools.ConvertFrom26(colIndexTmp);
                     Worksheet.SetFormula(rowIndex, //设定总计行
                                           colIndexTmp, //设定第一列的位置
                                           string.Format("SUM({0}{1}:{0}{2})", cellCol, StartRowIndex + this.RangeModel.TitleCount + 1, rowIndex) //合计公式
@@ -507,7 +508,7 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.DynamicModel
                         dimValTag.Add("FlexItems", flexTag);
 
                     int colIndex = this.StartColumnIndex + data.DimensionItem.ColumnRelativePosition;
-                    Worksheet.SetTag(startRow, colIndex, JsonUtils.ToJsonString(dimValTag));
+                    Worksheet.SetTag(startRow, colIndex, JsonUtil.Serialize(dimValTag));
                     Worksheet.SetValue(startRow, colIndex, data.Name);
                     Worksheet.LockRange(startRow, colIndex, startRow, colIndex);
 

@@ -24,6 +24,8 @@ using Kingdee.BOS.WinForm.SoldeRelCtl.BusinessClass;
 using CalculationMode = Kingdee.BOS.MeldaRo.Enums.GARTEDOREnums.CalculationMode;
 using enuReportType = Kingdee.BOS.MeldaRo.Enums.GARTEDOREnums.enuReportType;
 using Kingdee.BOS.GARTEDOR.ServiceFacade.PelvaRa.Rpt;
+using ObjectUtils = Kingdee.BOS.Util.ObjectUtils;
+using Tools = Kingdee.BOS.MeldaRo.Util.Tools;
 
 namespace Kingdee.BOS.WinForm.SoldeRelCtl.DynamicModel
 {
@@ -374,7 +376,7 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.DynamicModel
 
 
                     int curRowIndex = StartRowIndex + dimensionItemData.DimensionItem.RowRelativePosition;
-                    Worksheet.SetTag(curRowIndex, startCol, JsonUtils.ToJsonString(tagObject));
+                    Worksheet.SetTag(curRowIndex, startCol, JsonUtil.Serialize(tagObject));
 
                     string displayMemberText = dimensionItemData.Name;
                     // Extend property values are appended in the order of the dimension item's

@@ -7,8 +7,6 @@ using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.MeldaRo.Enums;
-using Kingdee.BOS.MeldaRo.Expressions.Parse;
-using Kingdee.BOS.MeldaRo.Expressions.Parse.Validator;
 using Kingdee.BOS.MeldaRo.Util;
 using Kingdee.BOS.SyveDor.Expressions;
 using Kingdee.BOS.SyveDor.Expressions.ValidateParam;
@@ -16,19 +14,16 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.ServiceFacade.PelvaRa.BusinessData;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.WinForm.Common;
-using Kingdee.BOS.WinForm.IntelliSense;
 using Kingdee.BOS.WinForm.GARTEDOR20Lib;
-using Kingdee.BOS.WinForm.GARTEDOR20Lib.Undo;
 using Kingdee.BOS.WinForm.GARTEDORCommon.ShowHelp;
 using Kingdee.BOS.WinForm.GARTEDORFunc;
-using Kingdee.BOS.WinForm.GARTEDORFunc.Common;
 using Kingdee.BOS.WinForm.SoldeRelCtl.DynamicForm;
 using Kingdee.BOS.WinForm.Ctrl;
 using System;
 using System.Text;
 using System.Windows.Forms;
 using Kingdee.BOS.Resource;
+using ObjectUtils = Kingdee.BOS.Util.ObjectUtils;
 
 namespace Kingdee.BOS.WinForm.SoldeRelCtl.RoundBalance
 {

@@ -99,7 +99,7 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.SetSheetForm
                     foreach (var o in obj)
                     {
                         var data = KDObjectConverter.DeserializeObject<KDDynamicDimensionData>(
-                            Kingdee.BOS.JsonUtils.ToJsonString(o));
+                            Kingdee.BOS.Util.JsonUtil.Serialize(o));
                         dataGroup.Add(data);
                     }
 
@@ -155,7 +155,7 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.SetSheetForm
                     foreach (var o in obj)
                     {
                         var data = KDObjectConverter.DeserializeObject<KDDynamicDimensionData>(
-                            Kingdee.BOS.JsonUtils.ToJsonString(o));
+                            Kingdee.BOS.Util.JsonUtil.Serialize(o));
                         dataGroup.Add(data);
                     }
 
@@ -211,7 +211,7 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.SetSheetForm
                     foreach (var o in obj)
                     {
                         var data = KDObjectConverter.DeserializeObject<KDDynamicDimensionData>(
-                            Kingdee.BOS.JsonUtils.ToJsonString(o));
+                            Kingdee.BOS.Util.JsonUtil.Serialize(o));
                         dataGroup.Add(data);
                     }
 

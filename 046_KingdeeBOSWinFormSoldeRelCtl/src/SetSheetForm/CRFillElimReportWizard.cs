@@ -223,8 +223,8 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.SetSheetForm
                     return;
                 }
 
-                var templates = StringUtils.ToJSONArray(Kingdee.BOS.JsonUtils.ToJsonString(result["Templates"]));
-                var formulas = StringUtils.ToJSONArray(Kingdee.BOS.JsonUtils.ToJsonString(result["Formulas"]));
+                var templates = StringUtils.ToJSONArray(Kingdee.BOS.Util.JsonUtil.Serialize(result["Templates"]));
+                var formulas = StringUtils.ToJSONArray(Kingdee.BOS.Util.JsonUtil.Serialize(result["Formulas"]));
 
                 // Element and transaction type are read from the first template only, so all
                 // templates are treated as sharing them; an empty template list throws here.

@@ -1,7 +1,6 @@
 using Kingdee.BOS;
 using Kingdee.BOS.Client.Core;
 using Kingdee.BOS.Core.CommonFilter;
-using Kingdee.BOS.Core.CommonFilter.Parameter;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.JSON;
@@ -131,7 +130,7 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.SetSheetForm
                 return;
             }
 
-            JSONObject fillSchemaIds = StringUtils.ToJSONObject(JsonUtils.ToJsonString(fillWizardReturnInfo.ReturnValue));
+            JSONObject fillSchemaIds = StringUtils.ToJSONObject(JsonUtil.Serialize(fillWizardReturnInfo.ReturnValue));
 
             object[] selectedSchemaIds = null;
             if (fillSchemaIds.ContainsKey("SchemaIds"))

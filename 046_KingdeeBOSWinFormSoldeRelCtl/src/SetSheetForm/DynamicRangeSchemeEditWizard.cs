@@ -1,21 +1,12 @@
 using System.Windows.Forms;
 using Kingdee.BOS;
 using Kingdee.BOS.Client.Core;
-using Kingdee.BOS.Client.GARTEDORArchitecture;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Log;
-using Kingdee.BOS.UI.JSONConverter;
-using Kingdee.BOS.WinForm.SoldeRelCtl.Common;
 using Kingdee.BOS.WinForm.SoldeRelCtl.DynamicModel;
-using Kingdee.BOS.WinForm.SoldeRelCtl.Handler;
-using Kingdee.BOS.WinForm.ReportCtl.UserControls;
 using Kingdee.BOS.MeldaRo;
-using Kingdee.BOS.ReportCommon.RemoteService;
 using Kingdee.BOS.WinForm.GARTEDORCommon;
-using Kingdee.BOS.Business.Report.PlugIn;
-using Kingdee.BOS.MeldaRo.DynamicModel;
 using Kingdee.BOS.MeldaRo.Enums;
-using Kingdee.BOS.WinForm.SoldeRelCtl.Helper;
 
 namespace Kingdee.BOS.WinForm.SoldeRelCtl.SetSheetForm
 {

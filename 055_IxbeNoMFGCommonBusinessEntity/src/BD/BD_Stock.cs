@@ -4,10 +4,7 @@ using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Orm;
-using Kingdee.BOS.Orm.Metadata.DataElement;
-using Kingdee.BOS.Orm.Metadata.EntityElement;
 using DbType = System.Data.DbType;
-using FieldCollection = Kingdee.BOS.Orm.Metadata.DataElement.FieldElementCollection;
 using Kingdee.BOS.Core.Util;
 using System.Data;
 

@@ -3,9 +3,6 @@ using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Orm;
-using Kingdee.BOS.Orm.Metadata.DataElement;
-using Kingdee.BOS.Orm.Metadata.EntityElement;
-using FieldCollection = Kingdee.BOS.Orm.Metadata.DataElement.FieldElementCollection;
 using Kingdee.BOS.Core.Util;
 using System.Data;
 

@@ -52,51 +52,51 @@ namespace IxbeNo.MFG.Common.BusinessEntity.BD
             /// Reference to the unit record. DbIgnore keeps it out of the column mapping; the
             /// stored value lives in BaseUnitId_Id below.
             /// </summary>
-            public static readonly DynamicProperty BaseUnitIdProperty = MaterialView.MaterialBaseType.RegisterComplexProperty("BaseUnitId", MaterialView.UNITType, false, new DbIgnoreAttribute());
+            public static readonly DynamicProperty BaseUnitIdProperty;
 
             /// <summary>
             /// Each reference is registered as a pair: a complex property for the object and a
             /// simple long property for the id column. Changing one name without the other breaks
             /// the pairing.
             /// </summary>
-            public static readonly DynamicProperty BaseUnitId_IdProperty = MaterialView.MaterialBaseType.RegisterSimpleProperty("BaseUnitId_Id", typeof(long), null, false, new SimplePropertyAttribute() { Alias = "FBASEUNITID" });
+            public static readonly DynamicProperty BaseUnitId_IdProperty;
 
-            public static readonly DynamicProperty CategoryIDProperty = MaterialView.MaterialBaseType.RegisterComplexProperty("CategoryID", MaterialView.MATERIALCATEGORYType, false, new DbIgnoreAttribute());
+            public static readonly DynamicProperty CategoryIDProperty;
 
-            public static readonly DynamicProperty CategoryID_IdProperty = MaterialView.MaterialBaseType.RegisterSimpleProperty("CategoryID_Id", typeof(long), null, false, new SimplePropertyAttribute() { Alias = "FCATEGORYID" });
+            public static readonly DynamicProperty CategoryID_IdProperty;
 
-            public static readonly DynamicProperty ErpClsIDProperty = MaterialView.MaterialBaseType.RegisterSimpleProperty("ErpClsID", typeof(string), null, false, new SimplePropertyAttribute() { Alias = "FERPCLSID" });
+            public static readonly DynamicProperty ErpClsIDProperty;
 
             /// <summary>
             /// Boolean flags are declared with a fixed-length string DbType, so the column holds a
             /// character code rather than a bit. Every flag in these views follows the same
             /// convention.
             /// </summary>
-            public static readonly DynamicProperty IsAssetProperty = MaterialView.MaterialBaseType.RegisterSimpleProperty("IsAsset", typeof(bool), null, false, new SimplePropertyAttribute() { Alias = "FISASSET", DbType = System.Data.DbType.StringFixedLength });
+            public static readonly DynamicProperty IsAssetProperty;
 
-            public static readonly DynamicProperty IsInventoryProperty = MaterialView.MaterialBaseType.RegisterSimpleProperty("IsInventory", typeof(bool), null, false, new SimplePropertyAttribute() { Alias = "FISINVENTORY", DbType = System.Data.DbType.StringFixedLength });
+            public static readonly DynamicProperty IsInventoryProperty;
 
-            public static readonly DynamicProperty IsProduceProperty = MaterialView.MaterialBaseType.RegisterSimpleProperty("IsProduce", typeof(bool), null, false, new SimplePropertyAttribute() { Alias = "FISPRODUCE", DbType = System.Data.DbType.StringFixedLength });
+            public static readonly DynamicProperty IsProduceProperty;
 
-            public static readonly DynamicProperty IsPurchaseProperty = MaterialView.MaterialBaseType.RegisterSimpleProperty("IsPurchase", typeof(bool), null, false, new SimplePropertyAttribute() { Alias = "FISPURCHASE", DbType = System.Data.DbType.StringFixedLength });
+            public static readonly DynamicProperty IsPurchaseProperty;
 
-            public static readonly DynamicProperty IsRealTimeAccoutProperty = MaterialView.MaterialBaseType.RegisterSimpleProperty("IsRealTimeAccout", typeof(bool), null, false, new SimplePropertyAttribute() { Alias = "FISREALTIMEACCOUNT", DbType = System.Data.DbType.StringFixedLength });
+            public static readonly DynamicProperty IsRealTimeAccoutProperty;
 
-            public static readonly DynamicProperty IsSaleProperty = MaterialView.MaterialBaseType.RegisterSimpleProperty("IsSale", typeof(bool), null, false, new SimplePropertyAttribute() { Alias = "FISSALE", DbType = System.Data.DbType.StringFixedLength });
+            public static readonly DynamicProperty IsSaleProperty;
 
-            public static readonly DynamicProperty IsSubContractProperty = MaterialView.MaterialBaseType.RegisterSimpleProperty("IsSubContract", typeof(bool), null, false, new SimplePropertyAttribute() { Alias = "FISSUBCONTRACT", DbType = System.Data.DbType.StringFixedLength });
+            public static readonly DynamicProperty IsSubContractProperty;
 
-            public static readonly DynamicProperty TaxRateIdProperty = MaterialView.MaterialBaseType.RegisterComplexProperty("TaxRateId", MaterialView.TaxRateType, false, new DbIgnoreAttribute());
+            public static readonly DynamicProperty TaxRateIdProperty;
 
-            public static readonly DynamicProperty TaxRateId_IdProperty = MaterialView.MaterialBaseType.RegisterSimpleProperty("TaxRateId_Id", typeof(long), null, false, new SimplePropertyAttribute() { Alias = "FTAXRATEID" });
+            public static readonly DynamicProperty TaxRateId_IdProperty;
 
-            public static readonly DynamicProperty TaxTypeProperty = MaterialView.MaterialBaseType.RegisterComplexProperty("TaxType", MaterialView.TaxItemType, false, new DbIgnoreAttribute());
+            public static readonly DynamicProperty TaxTypeProperty;
 
-            public static readonly DynamicProperty TaxType_IdProperty = MaterialView.MaterialBaseType.RegisterSimpleProperty("TaxType_Id", typeof(long), null, false, new SimplePropertyAttribute() { Alias = "FTAXTYPE" });
+            public static readonly DynamicProperty TaxType_IdProperty;
 
-            public static readonly DynamicProperty TypeIDProperty = MaterialView.MaterialBaseType.RegisterComplexProperty("TypeID", MaterialView.MATERIALTYPEType, false, new DbIgnoreAttribute());
+            public static readonly DynamicProperty TypeIDProperty;
 
-            public static readonly DynamicProperty TypeID_IdProperty = MaterialView.MaterialBaseType.RegisterSimpleProperty("TypeID_Id", typeof(long), null, false, new SimplePropertyAttribute() { Alias = "FTYPEID" });
+            public static readonly DynamicProperty TypeID_IdProperty;
 
             /// <summary>
             /// Wraps a bare data entity. The form-model overload below is the one to use when

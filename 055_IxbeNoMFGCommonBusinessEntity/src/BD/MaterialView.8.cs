@@ -20,132 +20,132 @@ namespace IxbeNo.MFG.Common.BusinessEntity.BD
             /// <summary>
             /// 倒冲时机
             /// </summary>
-            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty BKFLTimeProperty = new DynamicProperty(typeof(MaterialView.MaterialProduce), "BKFLTime", typeof(string));
+            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty BKFLTimeProperty;
             /// <summary>
             /// BOM单位
             /// </summary>
-            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty BOMUnitIdProperty = new DynamicProperty(typeof(MaterialView.MaterialProduce), "BOMUnitId", typeof(MaterialView.UNIT));
+            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty BOMUnitIdProperty;
             /// <summary>
             /// BOM单位
             /// </summary>
-            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty BOMUnitId_IdProperty = new DynamicProperty(typeof(MaterialView.MaterialProduce), "BOMUnitId_Id", typeof(long));
+            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty BOMUnitId_IdProperty;
             /// <summary>
             /// BOM换算率-分子
             /// </summary>
-            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty BOMURNomProperty = new DynamicProperty(typeof(MaterialView.MaterialProduce), "BOMURNom", typeof(decimal));
+            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty BOMURNomProperty;
             /// <summary>
             /// BOM换算率-分母
             /// </summary>
-            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty BOMURNumProperty = new DynamicProperty(typeof(MaterialView.MaterialProduce), "BOMURNum", typeof(decimal));
+            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty BOMURNumProperty;
             /// <summary>
             /// 消耗波动率
             /// </summary>
-            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty ConsumVolatilityProperty = new DynamicProperty(typeof(MaterialView.MaterialProduce), "ConsumVolatility", typeof(decimal));
+            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty ConsumVolatilityProperty;
             /// <summary>
             /// 默认工艺
             /// </summary>
-            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty DefaultRoutingProperty = new DynamicProperty(typeof(MaterialView.MaterialProduce), "DefaultRouting", typeof(MaterialView.ENG_ROUTE));
+            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty DefaultRoutingProperty;
             /// <summary>
             /// 默认工艺
             /// </summary>
-            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty DefaultRouting_IdProperty = new DynamicProperty(typeof(MaterialView.MaterialProduce), "DefaultRouting_Id", typeof(long));
+            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty DefaultRouting_IdProperty;
             /// <summary>
             /// 完工入库超收率(%)
             /// </summary>
-            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty FinishReceiptOverRateProperty = new DynamicProperty(typeof(MaterialView.MaterialProduce), "FinishReceiptOverRate", typeof(decimal));
+            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty FinishReceiptOverRateProperty;
             /// <summary>
             /// 完工入库欠收率(%)
             /// </summary>
-            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty FinishReceiptShortRateProperty = new DynamicProperty(typeof(MaterialView.MaterialProduce), "FinishReceiptShortRate", typeof(decimal));
+            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty FinishReceiptShortRateProperty;
             /// <summary>
             /// 是否Coby件
             /// </summary>
-            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty IsCobyProperty = new DynamicProperty(typeof(MaterialView.MaterialProduce), "IsCoby", typeof(bool));
+            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty IsCobyProperty;
             /// <summary>
             /// 是否齐套件
             /// </summary>
-            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty IsCompleteSetProperty = new DynamicProperty(typeof(MaterialView.MaterialProduce), "IsCompleteSet", typeof(bool));
+            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty IsCompleteSetProperty;
             /// <summary>
             /// 是否齐备套件
             /// </summary>
-            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty IsKittingProperty = new DynamicProperty(typeof(MaterialView.MaterialProduce), "IsKitting", typeof(bool));
+            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty IsKittingProperty;
             /// <summary>
             /// 可为主产品
             /// </summary>
-            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty IsMainPrdProperty = new DynamicProperty(typeof(MaterialView.MaterialProduce), "IsMainPrd", typeof(bool));
+            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty IsMainPrdProperty;
             /// <summary>
             /// 领料方式
             /// </summary>
-            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty IssueTypeProperty = new DynamicProperty(typeof(MaterialView.MaterialProduce), "IssueType", typeof(string));
+            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty IssueTypeProperty;
             /// <summary>
             /// 最小发料批量
             /// </summary>
-            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty MinIssueQtyProperty = new DynamicProperty(typeof(MaterialView.MaterialProduce), "MinIssueQty", typeof(decimal));
+            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty MinIssueQtyProperty;
             /// <summary>
             /// 超发控制方式
             /// </summary>
-            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty OverControlModeProperty = new DynamicProperty(typeof(MaterialView.MaterialProduce), "OverControlMode", typeof(string));
+            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty OverControlModeProperty;
             /// <summary>
             /// 单台标准加工时间(小时)
             /// </summary>
-            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty PerUnitStandHourProperty = new DynamicProperty(typeof(MaterialView.MaterialProduce), "PerUnitStandHour", typeof(decimal));
+            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty PerUnitStandHourProperty;
             /// <summary>
             /// 默认发料仓位
             /// </summary>
-            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty PickBinIdProperty = new DynamicProperty(typeof(MaterialView.MaterialProduce), "PickBinId", typeof(MaterialView.BD_FLEXVALUESDETAIL));
+            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty PickBinIdProperty;
             /// <summary>
             /// 默认发料仓位
             /// </summary>
-            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty PickBinId_IdProperty = new DynamicProperty(typeof(MaterialView.MaterialProduce), "PickBinId_Id", typeof(long));
+            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty PickBinId_IdProperty;
             /// <summary>
             /// The linked stock record behind PickStockId. Its name "PickStockId" must match the
             /// record's property name, as with the other descriptors.
             /// </summary>
-            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty PickStockIdProperty = new DynamicProperty(typeof(MaterialView.MaterialProduce), "PickStockId", typeof(MaterialView.BD_Stock));
+            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty PickStockIdProperty;
             /// <summary>
             /// The id of the linked stock, read and written by PickStockId_Id.
             /// </summary>
-            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty PickStockId_IdProperty = new DynamicProperty(typeof(MaterialView.MaterialProduce), "PickStockId_Id", typeof(long));
+            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty PickStockId_IdProperty;
             /// <summary>
             /// 产品单位换算率-分子
             /// </summary>
-            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty PrdURNomProperty = new DynamicProperty(typeof(MaterialView.MaterialProduce), "PrdURNom", typeof(decimal));
+            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty PrdURNomProperty;
             /// <summary>
             /// 产品单位换算率-分母
             /// </summary>
-            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty PrdURNumProperty = new DynamicProperty(typeof(MaterialView.MaterialProduce), "PrdURNum", typeof(decimal));
+            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty PrdURNumProperty;
             /// <summary>
             /// 生产计量单位
             /// </summary>
-            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty ProduceUnitIdProperty = new DynamicProperty(typeof(MaterialView.MaterialProduce), "ProduceUnitId", typeof(MaterialView.UNIT));
+            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty ProduceUnitIdProperty;
             /// <summary>
             /// 生产计量单位
             /// </summary>
-            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty ProduceUnitId_IdProperty = new DynamicProperty(typeof(MaterialView.MaterialProduce), "ProduceUnitId_Id", typeof(long));
+            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty ProduceUnitId_IdProperty;
             /// <summary>
             /// 人工准备时间
             /// </summary>
-            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty StdLaborPrePareTimeProperty = new DynamicProperty(typeof(MaterialView.MaterialProduce), "StdLaborPrePareTime", typeof(decimal));
+            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty StdLaborPrePareTimeProperty;
             /// <summary>
             /// 人工加工时间
             /// </summary>
-            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty StdLaborProcessTimeProperty = new DynamicProperty(typeof(MaterialView.MaterialProduce), "StdLaborProcessTime", typeof(decimal));
+            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty StdLaborProcessTimeProperty;
             /// <summary>
             /// __机调准备时间
             /// </summary>
-            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty StdMachinePrepareTimeProperty = new DynamicProperty(typeof(MaterialView.MaterialProduce), "StdMachinePrepareTime", typeof(decimal));
+            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty StdMachinePrepareTimeProperty;
             /// <summary>
             /// __机器加工时间
             /// </summary>
-            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty StdMachineProcessTimeProperty = new DynamicProperty(typeof(MaterialView.MaterialProduce), "StdMachineProcessTime", typeof(decimal));
+            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty StdMachineProcessTimeProperty;
             /// <summary>
             /// 默认生产车间
             /// </summary>
-            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty WorkShopIdProperty = new DynamicProperty(typeof(MaterialView.MaterialProduce), "WorkShopId", typeof(MaterialView.Department));
+            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty WorkShopIdProperty;
             /// <summary>
             /// 默认生产车间
             /// </summary>
-            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty WorkShopId_IdProperty = new DynamicProperty(typeof(MaterialView.MaterialProduce), "WorkShopId_Id", typeof(long));
+            public static readonly global::Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty WorkShopId_IdProperty;
     
             /// <summary>
             /// Wraps a record without a form model. All reads and writes go to obj.

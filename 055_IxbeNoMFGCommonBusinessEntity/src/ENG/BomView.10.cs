@@ -25,8 +25,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     // field key, row, new value. The key string must match the field key in the
                     // form metadata exactly. A typo compiles fine and only shows up when the call
                     // runs.
-                    object[] objArray1 = new object[] { ActualQtyProperty, "FActualQty", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(ActualQtyProperty, "FActualQty", base.DataEntity, value);
                 }
             }
 
@@ -37,8 +36,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((bool) ALLOWOVERProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { ALLOWOVERProperty, "FALLOWOVER", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(ALLOWOVERProperty, "FALLOWOVER", base.DataEntity, value);
                 }
             }
 
@@ -65,8 +63,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((long) AuxPropId_IdProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { AuxPropId_IdProperty, "FAuxPropId", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(AuxPropId_IdProperty, "FAuxPropId", base.DataEntity, value);
                 }
             }
 
@@ -81,8 +78,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((string) BACKFLUSHTYPEProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { BACKFLUSHTYPEProperty, "FBACKFLUSHTYPE", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(BACKFLUSHTYPEProperty, "FBACKFLUSHTYPE", base.DataEntity, value);
                 }
             }
 
@@ -96,8 +92,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((decimal) BaseDenominatorProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { BaseDenominatorProperty, "FBaseDenominator", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(BaseDenominatorProperty, "FBaseDenominator", base.DataEntity, value);
                 }
             }
 
@@ -111,8 +106,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((decimal) BaseFixscrapQtyProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { BaseFixscrapQtyProperty, "FBaseFixscrapQty", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(BaseFixscrapQtyProperty, "FBaseFixscrapQty", base.DataEntity, value);
                 }
             }
 
@@ -126,10 +120,11 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((decimal) BaseNumeratorProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { BaseNumeratorProperty, "FBaseNumerator", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(BaseNumeratorProperty, "FBaseNumerator", base.DataEntity, value);
                 }
             }
+
+            private DynamicObjectViewCollection<BOMCHILDLOTBASEDQTY> _BOMCHILDLOTBASEDQTYList;
 
             [Browsable(false)]
             public DynamicObjectViewCollection<BOMCHILDLOTBASEDQTY> BOMCHILDLOTBASEDQTYList
@@ -152,8 +147,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((string) BOMEntrySRCProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { BOMEntrySRCProperty, "FBOMEntrySRC", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(BOMEntrySRCProperty, "FBOMEntrySRC", base.DataEntity, value);
                 }
             }
 
@@ -173,8 +167,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((long) BOMID_IdProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { BOMID_IdProperty, "FBOMID", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(BOMID_IdProperty, "FBOMID", base.DataEntity, value);
                 }
             }
 
@@ -185,8 +178,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((long) CfgBomEntryIdProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { CfgBomEntryIdProperty, "FCFGBOMENTRYID", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(CfgBomEntryIdProperty, "FCFGBOMENTRYID", base.DataEntity, value);
                 }
             }
 
@@ -197,8 +189,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((long) CfgFeatureEntryIdProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { CfgFeatureEntryIdProperty, "FCfgFeatureEntryId", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(CfgFeatureEntryIdProperty, "FCfgFeatureEntryId", base.DataEntity, value);
                 }
             }
 
@@ -217,8 +208,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((long) ChildBaseUnitID_IdProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { ChildBaseUnitID_IdProperty, "FChildBaseUnitID", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(ChildBaseUnitID_IdProperty, "FChildBaseUnitID", base.DataEntity, value);
                 }
             }
 
@@ -236,8 +226,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((long) ChildSupplyOrgId_IdProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { ChildSupplyOrgId_IdProperty, "FChildSupplyOrgId", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(ChildSupplyOrgId_IdProperty, "FChildSupplyOrgId", base.DataEntity, value);
                 }
             }
 
@@ -256,8 +245,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((long) CHILDUNITID_IdProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { CHILDUNITID_IdProperty, "FCHILDUNITID", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(CHILDUNITID_IdProperty, "FCHILDUNITID", base.DataEntity, value);
                 }
             }
 
@@ -272,8 +260,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((decimal) DENOMINATORProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { DENOMINATORProperty, "FDENOMINATOR", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(DENOMINATORProperty, "FDENOMINATOR", base.DataEntity, value);
                 }
             }
 
@@ -284,8 +271,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((decimal) DISASSMBLERATEProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { DISASSMBLERATEProperty, "FDISASSMBLERATE", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(DISASSMBLERATEProperty, "FDISASSMBLERATE", base.DataEntity, value);
                 }
             }
 
@@ -296,8 +282,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((string) DOSAGETYPEProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { DOSAGETYPEProperty, "FDOSAGETYPE", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(DOSAGETYPEProperty, "FDOSAGETYPE", base.DataEntity, value);
                 }
             }
 
@@ -312,8 +297,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((DateTime?) EFFECTDATEProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { EFFECTDATEProperty, "FEFFECTDATE", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(EFFECTDATEProperty, "FEFFECTDATE", base.DataEntity, value);
                 }
             }
 
@@ -324,8 +308,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((string) EntryRowIdProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { EntryRowIdProperty, "FEntryRowId", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(EntryRowIdProperty, "FEntryRowId", base.DataEntity, value);
                 }
             }
 
@@ -340,8 +323,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((DateTime?) EXPIREDATEProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { EXPIREDATEProperty, "FEXPIREDATE", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(EXPIREDATEProperty, "FEXPIREDATE", base.DataEntity, value);
                 }
             }
 
@@ -352,8 +334,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((bool) FISGETSCRAPProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { FISGETSCRAPProperty, "FISGETSCRAP", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(FISGETSCRAPProperty, "FISGETSCRAP", base.DataEntity, value);
                 }
             }
 
@@ -364,8 +345,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((decimal) FIXSCRAPQTYProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { FIXSCRAPQTYProperty, "FFIXSCRAPQTY", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(FIXSCRAPQTYProperty, "FFIXSCRAPQTY", base.DataEntity, value);
                 }
             }
 
@@ -376,8 +356,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((decimal) FSCRAPRATEProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { FSCRAPRATEProperty, "FSCRAPRATE", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(FSCRAPRATEProperty, "FSCRAPRATE", base.DataEntity, value);
                 }
             }
 
@@ -388,8 +367,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((string) FTIMEUNITProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { FTIMEUNITProperty, "FTIMEUNIT", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(FTIMEUNITProperty, "FTIMEUNIT", base.DataEntity, value);
                 }
             }
 
@@ -400,8 +378,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((bool) IsCanChooseProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { IsCanChooseProperty, "FIsCanChoose", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(IsCanChooseProperty, "FIsCanChoose", base.DataEntity, value);
                 }
             }
 
@@ -412,8 +389,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((bool) IsCanEditProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { IsCanEditProperty, "FIsCanEdit", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(IsCanEditProperty, "FIsCanEdit", base.DataEntity, value);
                 }
             }
 
@@ -424,8 +400,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((bool) IsCanReplaceProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { IsCanReplaceProperty, "FIsCanReplace", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(IsCanReplaceProperty, "FIsCanReplace", base.DataEntity, value);
                 }
             }
 
@@ -436,8 +411,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((bool) ISKEYCOMPONENTProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { ISKEYCOMPONENTProperty, "FISKEYCOMPONENT", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(ISKEYCOMPONENTProperty, "FISKEYCOMPONENT", base.DataEntity, value);
                 }
             }
 
@@ -448,8 +422,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((bool) IskeyItemProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { IskeyItemProperty, "FIskeyItem", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(IskeyItemProperty, "FIskeyItem", base.DataEntity, value);
                 }
             }
 
@@ -460,8 +433,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((bool) ISMinIssueQtyProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { ISMinIssueQtyProperty, "FISMinIssueQty", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(ISMinIssueQtyProperty, "FISMinIssueQty", base.DataEntity, value);
                 }
             }
 
@@ -472,8 +444,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((bool) ISSkipProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { ISSkipProperty, "FISSkip", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(ISSkipProperty, "FISSkip", base.DataEntity, value);
                 }
             }
 
@@ -487,8 +458,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((string) ISSUETYPEProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { ISSUETYPEProperty, "FISSUETYPE", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(ISSUETYPEProperty, "FISSUETYPE", base.DataEntity, value);
                 }
             }
 
@@ -507,8 +477,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((long) MATERIALIDCHILD_IdProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { MATERIALIDCHILD_IdProperty, "FMATERIALIDCHILD", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(MATERIALIDCHILD_IdProperty, "FMATERIALIDCHILD", base.DataEntity, value);
                 }
             }
 
@@ -519,8 +488,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((string) MATERIALTYPEProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { MATERIALTYPEProperty, "FMATERIALTYPE", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(MATERIALTYPEProperty, "FMATERIALTYPE", base.DataEntity, value);
                 }
             }
 
@@ -535,8 +503,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((LocaleValue) MEMOProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { MEMOProperty, "FMEMO", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(MEMOProperty, "FMEMO", base.DataEntity, value);
                 }
             }
 
@@ -547,8 +514,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((long) MRPPriorityProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { MRPPriorityProperty, "FMRPPriority", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(MRPPriorityProperty, "FMRPPriority", base.DataEntity, value);
                 }
             }
 
@@ -559,8 +525,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((decimal) NUMERATORProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { NUMERATORProperty, "FNUMERATOR", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(NUMERATORProperty, "FNUMERATOR", base.DataEntity, value);
                 }
             }
 
@@ -571,8 +536,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((long) OFFSETTIMEProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { OFFSETTIMEProperty, "FOFFSETTIME", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(OFFSETTIMEProperty, "FOFFSETTIME", base.DataEntity, value);
                 }
             }
 
@@ -583,8 +547,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((long) OPERIDProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { OPERIDProperty, "FOPERID", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(OPERIDProperty, "FOPERID", base.DataEntity, value);
                 }
             }
 
@@ -595,8 +558,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((string) OptQueueProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { OptQueueProperty, "FOptQueue", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(OptQueueProperty, "FOptQueue", base.DataEntity, value);
                 }
             }
 
@@ -607,8 +569,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((string) OverControlModeProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { OverControlModeProperty, "FOverControlMode", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(OverControlModeProperty, "FOverControlMode", base.DataEntity, value);
                 }
             }
 
@@ -627,8 +588,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((long) OWNERID_IdProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { OWNERID_IdProperty, "FOWNERID", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(OWNERID_IdProperty, "FOWNERID", base.DataEntity, value);
                 }
             }
 
@@ -639,8 +599,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((string) OWNERTYPEIDProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { OWNERTYPEIDProperty, "FOWNERTYPEID", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(OWNERTYPEIDProperty, "FOWNERTYPEID", base.DataEntity, value);
                 }
             }
 
@@ -651,8 +610,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((string) ParentRowIdProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { ParentRowIdProperty, "FParentRowId", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(ParentRowIdProperty, "FParentRowId", base.DataEntity, value);
                 }
             }
 
@@ -663,8 +621,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((string) PLMBOMEntryIdProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { PLMBOMEntryIdProperty, "FPLMBOMEntryId", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(PLMBOMEntryIdProperty, "FPLMBOMEntryId", base.DataEntity, value);
                 }
             }
 
@@ -675,8 +632,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((string) POSITIONNOProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { POSITIONNOProperty, "FPOSITIONNO", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(POSITIONNOProperty, "FPOSITIONNO", base.DataEntity, value);
                 }
             }
 
@@ -694,8 +650,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((long) PROCESSID_IdProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { PROCESSID_IdProperty, "FPROCESSID", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(PROCESSID_IdProperty, "FPROCESSID", base.DataEntity, value);
                 }
             }
 
@@ -709,8 +664,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     // The key passed here is "FQty2", not "FQty", so it does not follow the
                     // property name the way the other setters do. Any rename on either side must
                     // keep this key in line with the field the model really holds.
-                    object[] objArray1 = new object[] { QtyProperty, "FQty2", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(QtyProperty, "FQty2", base.DataEntity, value);
                 }
             }
 
@@ -721,8 +675,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((long) ReplaceGroupProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { ReplaceGroupProperty, "FReplaceGroup", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(ReplaceGroupProperty, "FReplaceGroup", base.DataEntity, value);
                 }
             }
 
@@ -733,8 +686,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((string) ReplacePolicyProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { ReplacePolicyProperty, "FReplacePolicy", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(ReplacePolicyProperty, "FReplacePolicy", base.DataEntity, value);
                 }
             }
 
@@ -745,8 +697,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((long) ReplacePriorityProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { ReplacePriorityProperty, "FReplacePriority", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(ReplacePriorityProperty, "FReplacePriority", base.DataEntity, value);
                 }
             }
 
@@ -757,8 +708,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((string) ReplaceTypeProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { ReplaceTypeProperty, "FReplaceType", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(ReplaceTypeProperty, "FReplaceType", base.DataEntity, value);
                 }
             }
 
@@ -769,8 +719,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((long) RowExpandTypeProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { RowExpandTypeProperty, "FRowExpandType", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(RowExpandTypeProperty, "FRowExpandType", base.DataEntity, value);
                 }
             }
 
@@ -781,8 +730,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((string) RowIdProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { RowIdProperty, "FRowId", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(RowIdProperty, "FRowId", base.DataEntity, value);
                 }
             }
 
@@ -814,8 +762,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((long) STOCKID_IdProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { STOCKID_IdProperty, "FSTOCKID", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(STOCKID_IdProperty, "FSTOCKID", base.DataEntity, value);
                 }
             }
 
@@ -842,8 +789,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((long) STOCKLOCID_IdProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { STOCKLOCID_IdProperty, "FSTOCKLOCID", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(STOCKLOCID_IdProperty, "FSTOCKLOCID", base.DataEntity, value);
                 }
             }
 
@@ -861,8 +807,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((long) SUPPLYORG_IdProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { SUPPLYORG_IdProperty, "FSUPPLYORG", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(SUPPLYORG_IdProperty, "FSUPPLYORG", base.DataEntity, value);
                 }
             }
 
@@ -873,8 +818,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
                     ((long) TreeEntryIdBakProperty.GetValue(base.DataEntity));
                 set
                 {
-                    object[] objArray1 = new object[] { TreeEntryIdBakProperty, "FTreeEntryIdBak", base.DataEntity, value };
-                    base.SetValue(objArray1);
+                    base.SetValue(TreeEntryIdBakProperty, "FTreeEntryIdBak", base.DataEntity, value);
                 }
             }
         }

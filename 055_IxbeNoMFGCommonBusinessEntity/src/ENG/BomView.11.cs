@@ -17,15 +17,13 @@ using Kingdee.BOS.Core.Permission;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.CommonFilter.PlugIn;
-using Kingdee.BOS.Core.CommonFilter.PlugIn.CommonFilter;
 using Kingdee.BOS.Core.CommonFilter.PlugIn.Args;
 using Kingdee.BOS.Core.Enums;
 
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata;
-using Kingdee.BOS.Orm.Metadata.DataEntity.RealTime;
-using Kingdee.BOS.Orm.Metadata.PrimaryKey;
+using Kingdee.BOS.Orm.Metadata.DataEntity;
 
 
 

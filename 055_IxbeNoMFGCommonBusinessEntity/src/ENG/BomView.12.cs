@@ -2,17 +2,10 @@
 using System;
 using Kingdee.BOS;
 using Kingdee.BOS.Core;
-using Kingdee.BOS.Core.BusinessEntity;
-using IxbeNo.MFG.BusinessEntity;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Core.BusinessEntity.OperatingResource;
-using IxbeNo.MFG.BusinessEntity.STD;
 using Kingdee.BOS.Core.SqlBuilder;
-using IxbeNo.MFG.BusinessEntity.GeneratedClass;
-using Kingdee.BOS.Orm.Metadata.BusinessEntity;
-using Kingdee.BOS.Core.Metadata.BusinessEntity;
 using Kingdee.BOS.Core.Metadata;
 
 #endregion

@@ -1,6 +1,5 @@
 using Kingdee.BOS;
 using Kingdee.BOS.Core.DynamicForm;
-using Kingdee.BOS.Core.Expressions;
 using Kingdee.BOS.Core.Util;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;

@@ -1,4 +1,3 @@
-using Kingdee.BOS.Orm.ComplexObject;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using System;

@@ -43,7 +43,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PRD
 		/// BD_UNIT registers only Id. UNIT also carries Precision, RoundType and the
 		/// conversion-rate list. A property registered on one type does not appear on the other.
 		/// </summary>
-		protected static readonly DynamicObjectType BD_UNITType = new Kingdee.BOS.Orm.Metadata.DataEntity.DynamicObjectType("BD_UNIT", NameNumberMasterIdViewType, null, default(Kingdee.BOS.Orm.Metadata.DataEntity.DataEntityTypeFlag), new DataEntityTypeAttribute[] {
+		protected static readonly DynamicObjectType BD_UNITType = new Kingdee.BOS.Orm.Metadata.DataEntity.DynamicObjectType("BD_UNIT", NameNumberMasterIdView.NameNumberMasterIdViewType, null, default(Kingdee.BOS.Orm.Metadata.DataEntity.DataEntityTypeFlag), new DataEntityTypeAttribute[] {
 																									new Kingdee.BOS.Orm.DataEntity.DataEntityTypeAttribute() {
 																											Alias="T_BD_UNIT"}});
 		
@@ -54,7 +54,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PRD
 		protected static readonly DynamicObjectType EntityType = new Kingdee.BOS.Orm.Metadata.DataEntity.DynamicObjectType("Entity", null, null, default(Kingdee.BOS.Orm.Metadata.DataEntity.DataEntityTypeFlag), new DataEntityTypeAttribute[] {
 																									new Kingdee.BOS.Orm.DataEntity.DataEntityTypeAttribute()});
 		
-		protected static readonly DynamicObjectType MATERIALType = new Kingdee.BOS.Orm.Metadata.DataEntity.DynamicObjectType("MATERIAL", NameNumberMasterIdViewType, null, default(Kingdee.BOS.Orm.Metadata.DataEntity.DataEntityTypeFlag), new DataEntityTypeAttribute[] {
+		protected static readonly DynamicObjectType MATERIALType = new Kingdee.BOS.Orm.Metadata.DataEntity.DynamicObjectType("MATERIAL", NameNumberMasterIdView.NameNumberMasterIdViewType, null, default(Kingdee.BOS.Orm.Metadata.DataEntity.DataEntityTypeFlag), new DataEntityTypeAttribute[] {
 																									new Kingdee.BOS.Orm.DataEntity.DataEntityTypeAttribute() {
 																											Alias="T_BD_MATERIAL"}});
 		
@@ -79,15 +79,15 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PRD
 		/// map T_ORG_Organizations with separate registrations. ORG_Organizations is used for the
 		/// material's UseOrgId, and Organization for the head's SubOrgId.
 		/// </summary>
-		protected static readonly DynamicObjectType ORG_OrganizationsType = new Kingdee.BOS.Orm.Metadata.DataEntity.DynamicObjectType("ORG_Organizations", NameNumberViewType, null, default(Kingdee.BOS.Orm.Metadata.DataEntity.DataEntityTypeFlag), new DataEntityTypeAttribute[] {
+		protected static readonly DynamicObjectType ORG_OrganizationsType = new Kingdee.BOS.Orm.Metadata.DataEntity.DynamicObjectType("ORG_Organizations", NameNumberView.NameNumberViewType, null, default(Kingdee.BOS.Orm.Metadata.DataEntity.DataEntityTypeFlag), new DataEntityTypeAttribute[] {
 																									new Kingdee.BOS.Orm.DataEntity.DataEntityTypeAttribute() {
 																											Alias="T_ORG_Organizations"}});
 		
-		protected static readonly DynamicObjectType OrganizationType = new Kingdee.BOS.Orm.Metadata.DataEntity.DynamicObjectType("Organization", NameNumberViewType, null, default(Kingdee.BOS.Orm.Metadata.DataEntity.DataEntityTypeFlag), new DataEntityTypeAttribute[] {
+		protected static readonly DynamicObjectType OrganizationType = new Kingdee.BOS.Orm.Metadata.DataEntity.DynamicObjectType("Organization", NameNumberView.NameNumberViewType, null, default(Kingdee.BOS.Orm.Metadata.DataEntity.DataEntityTypeFlag), new DataEntityTypeAttribute[] {
 																									new Kingdee.BOS.Orm.DataEntity.DataEntityTypeAttribute() {
 																											Alias="T_ORG_Organizations"}});
 		
-		protected static readonly DynamicObjectType UNITType = new Kingdee.BOS.Orm.Metadata.DataEntity.DynamicObjectType("UNIT", NameNumberMasterIdViewType, null, default(Kingdee.BOS.Orm.Metadata.DataEntity.DataEntityTypeFlag), new DataEntityTypeAttribute[] {
+		protected static readonly DynamicObjectType UNITType = new Kingdee.BOS.Orm.Metadata.DataEntity.DynamicObjectType("UNIT", NameNumberMasterIdView.NameNumberMasterIdViewType, null, default(Kingdee.BOS.Orm.Metadata.DataEntity.DataEntityTypeFlag), new DataEntityTypeAttribute[] {
 																									new Kingdee.BOS.Orm.DataEntity.DataEntityTypeAttribute() {
 																											Alias="T_BD_UNIT"}});
 		

@@ -7,7 +7,6 @@ using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Core.Srv;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
@@ -42,7 +41,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PRD
        /// 工艺类别
        ///辅助属性类别
        ///</summary>
-       protected static readonly DynamicObjectType BD_AuxPty_SelectType = new DynamicObjectType("BD_AuxPty_Select", NameNumberMasterIdViewType, null, 0x00000000
+       protected static readonly DynamicObjectType BD_AuxPty_SelectType = new DynamicObjectType("BD_AuxPty_Select", NameNumberMasterIdView.NameNumberMasterIdViewType, null, 0x00000000
     , new DataEntityTypeAttribute()
     {
         
@@ -53,7 +52,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PRD
        /// <summary>
        /// 计量单位
        ///</summary>
-       protected static readonly DynamicObjectType BD_UNITType = new DynamicObjectType("BD_UNIT", NameNumberMasterIdViewType, null, 0x00000000
+       protected static readonly DynamicObjectType BD_UNITType = new DynamicObjectType("BD_UNIT", NameNumberMasterIdView.NameNumberMasterIdViewType, null, 0x00000000
     , new DataEntityTypeAttribute()
     {
         
@@ -64,7 +63,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PRD
        /// <summary>
        /// 单据类型
        ///</summary>
-       protected static readonly DynamicObjectType BILLTYPEType = new DynamicObjectType("BILLTYPE", NameNumberViewType, null, 0x00000000
+       protected static readonly DynamicObjectType BILLTYPEType = new DynamicObjectType("BILLTYPE", NameNumberView.NameNumberViewType, null, 0x00000000
     , new DataEntityTypeAttribute()
     {
         
@@ -75,7 +74,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PRD
        /// <summary>
        /// 部门
        ///</summary>
-       protected static readonly DynamicObjectType DepartmentType = new DynamicObjectType("Department", NameNumberMasterIdViewType, null, 0x00000000
+       protected static readonly DynamicObjectType DepartmentType = new DynamicObjectType("Department", NameNumberMasterIdView.NameNumberMasterIdViewType, null, 0x00000000
     , new DataEntityTypeAttribute()
     {
         
@@ -109,7 +108,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PRD
        /// <summary>
        /// 物料
        ///</summary>
-       protected static readonly DynamicObjectType MATERIALType = new DynamicObjectType("MATERIAL", NameNumberMasterIdViewType, null, 0x00000000
+       protected static readonly DynamicObjectType MATERIALType = new DynamicObjectType("MATERIAL", NameNumberMasterIdView.NameNumberMasterIdViewType, null, 0x00000000
     , new DataEntityTypeAttribute()
     {
         
@@ -156,7 +155,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PRD
        /// <summary>
        /// 组织_结构体
        ///</summary>
-       protected static readonly DynamicObjectType ORG_OrganizationsType = new DynamicObjectType("ORG_Organizations", NameNumberViewType, null, 0x00000000
+       protected static readonly DynamicObjectType ORG_OrganizationsType = new DynamicObjectType("ORG_Organizations", NameNumberView.NameNumberViewType, null, 0x00000000
     , new DataEntityTypeAttribute()
     {
         
@@ -167,7 +166,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PRD
        /// <summary>
        /// 组织
        ///</summary>
-       protected static readonly DynamicObjectType OrganizationType = new DynamicObjectType("Organization", NameNumberViewType, null, 0x00000000
+       protected static readonly DynamicObjectType OrganizationType = new DynamicObjectType("Organization", NameNumberView.NameNumberViewType, null, 0x00000000
     , new DataEntityTypeAttribute()
     {
         
@@ -178,7 +177,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PRD
        /// <summary>
        /// 计量单位
        ///</summary>
-       protected static readonly DynamicObjectType UNITType = new DynamicObjectType("UNIT", NameNumberMasterIdViewType, null, 0x00000000
+       protected static readonly DynamicObjectType UNITType = new DynamicObjectType("UNIT", NameNumberMasterIdView.NameNumberMasterIdViewType, null, 0x00000000
     , new DataEntityTypeAttribute()
     {
         

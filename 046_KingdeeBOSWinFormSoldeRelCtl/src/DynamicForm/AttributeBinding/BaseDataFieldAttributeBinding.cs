@@ -3,7 +3,6 @@ using System.Windows.Forms;
 
 using DevExpress.XtraEditors.Controls;
 using Kingdee.BOS.Core.Metadata.FieldElement;
-using Kingdee.BOS.DataEntity.Metadata.FormElement;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.WinForm.Ctrl;

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.FieldElement;
-using Kingdee.BOS.DataEntity.Metadata.FormElement;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.WinForm.Ctrl;

@@ -1,5 +1,4 @@
 using Kingdee.BOS.Core.Metadata.EntityElement;
-using Kingdee.BOS.Core.Metadata.ElementService;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.SyveDor;

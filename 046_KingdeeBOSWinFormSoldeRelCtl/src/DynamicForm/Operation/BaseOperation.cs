@@ -14,5 +14,13 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.DynamicForm.Operation
             get { return _result; }
             set { _result = value; }
         }
+
+        /// <summary>
+        /// Runs the operation; the derived operations (save, modify) override it. The base gives the result as it stands.
+        /// </summary>
+        public virtual BizOperationResult DoOperation(BusinessInfo businessInfo, object param)
+        {
+            return this.BizOperationResult;
+        }
     }
 }

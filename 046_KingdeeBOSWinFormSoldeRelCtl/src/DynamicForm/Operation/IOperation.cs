@@ -2,7 +2,6 @@ using System.Windows.Forms;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.EntityElement;
-using Kingdee.BOS.Core.SubSystem.Service;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.SyveDor;

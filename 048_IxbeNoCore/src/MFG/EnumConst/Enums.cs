@@ -103,6 +103,8 @@ namespace IxbeNo.Core.MFG.EnumConst
                 /// BOM层预留
                 /// </summary>
                 KdAsAllDirect = 5,
+                // Default of optional parameters in IxbeNo.MFG.Contracts; no value for it is in the tree: the next free number, chosen without evidence.
+                None = 6
             }
             /// <summary>
             /// 预留转MRP的预留关系状态
@@ -446,7 +448,9 @@ namespace IxbeNo.Core.MFG.EnumConst
                 /// <summary>
                 /// 计算成功
                 /// </summary>
-                KdSuccess = 3
+                KdSuccess = 3,
+                // Default of optional parameters in IxbeNo.MFG.Contracts; no value for it is in the tree: the next free number, chosen without evidence.
+                D = 4
             }
 
             /// <summary>
@@ -655,7 +659,9 @@ namespace IxbeNo.Core.MFG.EnumConst
                 /// <summary>
                 /// mrp转换来的单据信息
                 ///  </summary>
-                kdMtoInvConvertInfo = 10
+                kdMtoInvConvertInfo = 10,
+                // Default of optional parameters in IxbeNo.MFG.Contracts; no value for it is in the tree: the next free number, chosen without evidence.
+                MRP_Normal = 11
             }
 
             /// <summary>
@@ -881,7 +887,9 @@ namespace IxbeNo.Core.MFG.EnumConst
                 /// <summary>
                 /// 清除生产退料单计算的日志明细
                 /// </summary>
-                KdDeleteROInfo = '3'
+                KdDeleteROInfo = '3',
+                // Default of optional parameters in IxbeNo.MFG.Contracts; no value for it is in the tree: the next free number, chosen without evidence.
+                DebugLog = (char)123
             }
 
             /// <summary>
@@ -2366,7 +2374,9 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// <summary>
             /// 关键物料
             /// </summary>
-            KeyMtrl = 3
+            KeyMtrl = 3,
+            // Default of optional parameters in IxbeNo.MFG.Contracts; no value for it is in the tree: the next free number, chosen without evidence.
+            DefOverPick = 4
         }
 
         /// <summary>

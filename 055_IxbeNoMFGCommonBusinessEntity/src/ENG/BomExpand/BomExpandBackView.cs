@@ -1,14 +1,10 @@
 using System;
 using Kingdee.BOS;
-using Kingdee.BOS.Data;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Core.Util;
 using Kingdee.BOS.Orm.DataEntity; 
-using Kingdee.BOS.Orm.Metadata.DataElement;
-using Kingdee.BOS.Orm.Metadata.BusinessInfoServices;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Orm.Validation;
 using Kingdee.BOS.Core.DynamicForm;
 
 namespace IxbeNo.MFG.Common.BusinessEntity.ENG.BomExpand

@@ -196,12 +196,12 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG.BomExpand
             BomExpandResultType = new DynamicObjectType("BomExpandResult", IdViewType, null, 0, new DataEntityTypeAttribute { Alias = "BomExpandResult" });
             BomExpandSourceType = new DynamicObjectType("BomExpandSource", IdViewType, null, 0, new DataEntityTypeAttribute { Alias = "BomExpandSource" });
             // BomSubs is registered with no base type, while the other types derive from
-            // IdViewType or NameNumberMasterIdViewType. It also declares no fields of its own.
+            // IdViewType or NameNumberMasterIdView.NameNumberMasterIdViewType. It also declares no fields of its own.
             BomSubsType = new DynamicObjectType("BomSubs", null, null, 0, new DataEntityTypeAttribute { Alias = "BomSubs" });
-            ENG_BOMType = new DynamicObjectType("ENG_BOM", NameNumberMasterIdViewType, null, 0, new DataEntityTypeAttribute { Alias = "T_ENG_BOM" });
-            ENG_SUBSTITUTEType = new DynamicObjectType("ENG_SUBSTITUTE", NameNumberMasterIdViewType, null, 0, new DataEntityTypeAttribute { Alias = "T_ENG_SUBSTITUTE" });
-            MATERIALType = new DynamicObjectType("MATERIAL", NameNumberMasterIdViewType, null, 0, new DataEntityTypeAttribute { Alias = "T_BD_MATERIAL" });
-            UNITType = new DynamicObjectType("UNIT", NameNumberMasterIdViewType, null, 0, new DataEntityTypeAttribute { Alias = "T_BD_UNIT" });
+            ENG_BOMType = new DynamicObjectType("ENG_BOM", NameNumberMasterIdView.NameNumberMasterIdViewType, null, 0, new DataEntityTypeAttribute { Alias = "T_ENG_BOM" });
+            ENG_SUBSTITUTEType = new DynamicObjectType("ENG_SUBSTITUTE", NameNumberMasterIdView.NameNumberMasterIdViewType, null, 0, new DataEntityTypeAttribute { Alias = "T_ENG_SUBSTITUTE" });
+            MATERIALType = new DynamicObjectType("MATERIAL", NameNumberMasterIdView.NameNumberMasterIdViewType, null, 0, new DataEntityTypeAttribute { Alias = "T_BD_MATERIAL" });
+            UNITType = new DynamicObjectType("UNIT", NameNumberMasterIdView.NameNumberMasterIdViewType, null, 0, new DataEntityTypeAttribute { Alias = "T_BD_UNIT" });
             UNITCONVERTRATEType = new DynamicObjectType("UNITCONVERTRATE", IdViewType, null, 0, new DataEntityTypeAttribute { Alias = "T_BD_UNITCONVERTRATE" });
             BomExpandResultListProperty = BomExpandBackwardViewType.RegisterCollectionProperty("BomExpandResult", BomExpandResultType, null);
             BomExpandSourceListProperty = BomExpandBackwardViewType.RegisterCollectionProperty("BomExpandSource", BomExpandSourceType, null);

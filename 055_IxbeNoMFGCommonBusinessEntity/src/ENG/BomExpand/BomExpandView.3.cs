@@ -1,7 +1,6 @@
 using System;
 using Kingdee.BOS;
 using Kingdee.BOS.Core.Bill;
-using Kingdee.BOS.Core.BusinessEntity;
 using Kingdee.BOS.Core.Util;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Orm.DataEntity;
@@ -18,148 +17,148 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG.BomExpand
         public partial class BomExpandResult : IdView
         {
             #region DynamicProperties
-            public static readonly DynamicProperty AccuDenominatorProperty = RegisterProperty("FAccuDenominator", typeof(Decimal), typeof(BomExpandResult));
-            public static readonly DynamicProperty AccuDisassmbleRateProperty = RegisterProperty("FAccuDisassmbleRate", typeof(Decimal), typeof(BomExpandResult));
-            public static readonly DynamicProperty AccuNumeratorProperty = RegisterProperty("FAccuNumerator", typeof(Decimal), typeof(BomExpandResult));
-            public static readonly DynamicProperty ActualQtyProperty = RegisterProperty("FActualQty", typeof(Decimal), typeof(BomExpandResult));
-            public static readonly DynamicProperty AllowOverProperty = RegisterProperty("FAllowOver", typeof(Boolean), typeof(BomExpandResult));
-            public static readonly DynamicProperty AuxPropIdProperty = RegisterProperty("FAuxPropId", typeof(BD_FLEXSITEMDETAILV), typeof(BomExpandResult));
+            public static readonly DynamicProperty AccuDenominatorProperty;
+            public static readonly DynamicProperty AccuDisassmbleRateProperty;
+            public static readonly DynamicProperty AccuNumeratorProperty;
+            public static readonly DynamicProperty ActualQtyProperty;
+            public static readonly DynamicProperty AllowOverProperty;
+            public static readonly DynamicProperty AuxPropIdProperty;
             /// <summary>
             /// Registered under the same key "FAuxPropId" as the reference property above: one view
             /// returns the flex item object and the other returns its Int64 id.
             /// </summary>
-            public static readonly DynamicProperty AuxPropId_IdProperty = RegisterProperty("FAuxPropId", typeof(Int64), typeof(BomExpandResult));
-            public static readonly DynamicProperty BackFlushTypeProperty = RegisterProperty("FBackFlushType", typeof(String), typeof(BomExpandResult));
-            public static readonly DynamicProperty BaseActDenominatorProperty = RegisterProperty("FBaseActDenominator", typeof(Decimal), typeof(BomExpandResult));
-            public static readonly DynamicProperty BaseActualQtyProperty = RegisterProperty("FBaseActualQty", typeof(Decimal), typeof(BomExpandResult));
-            public static readonly DynamicProperty BaseDenominatorProperty = RegisterProperty("FBaseDenominator", typeof(Decimal), typeof(BomExpandResult));
-            public static readonly DynamicProperty BaseExtQtyRProperty = RegisterProperty("FBaseExtQtyR", typeof(Decimal), typeof(BomExpandResult));
-            public static readonly DynamicProperty BaseFixScrapQtyProperty = RegisterProperty("FBaseFixScrapQty", typeof(Decimal), typeof(BomExpandResult));
-            public static readonly DynamicProperty BaseNumeratorProperty = RegisterProperty("FBaseNumerator", typeof(Decimal), typeof(BomExpandResult));
-            public static readonly DynamicProperty BaseQtyProperty = RegisterProperty("FBaseQty", typeof(Decimal), typeof(BomExpandResult));
-            public static readonly DynamicProperty BaseUnitIdProperty = RegisterProperty("FBaseUnitId", typeof(UNIT), typeof(BomExpandResult));
+            public static readonly DynamicProperty AuxPropId_IdProperty;
+            public static readonly DynamicProperty BackFlushTypeProperty;
+            public static readonly DynamicProperty BaseActDenominatorProperty;
+            public static readonly DynamicProperty BaseActualQtyProperty;
+            public static readonly DynamicProperty BaseDenominatorProperty;
+            public static readonly DynamicProperty BaseExtQtyRProperty;
+            public static readonly DynamicProperty BaseFixScrapQtyProperty;
+            public static readonly DynamicProperty BaseNumeratorProperty;
+            public static readonly DynamicProperty BaseQtyProperty;
+            public static readonly DynamicProperty BaseUnitIdProperty;
             /// <summary>
             /// The id view uses the key "FBaseUnitId2" and the reference uses "FBaseUnitId", so
             /// these two are registered under different keys.
             /// </summary>
-            public static readonly DynamicProperty BaseUnitId_IdProperty = RegisterProperty("FBaseUnitId2", typeof(Int64), typeof(BomExpandResult));
-            public static readonly DynamicProperty BatchQtyProperty = RegisterProperty("FBatchQty", typeof(Decimal), typeof(BomExpandResult));
-            public static readonly DynamicProperty BillAccuDenominatorProperty = RegisterProperty("FBillAccuDenominator", typeof(Decimal), typeof(BomExpandResult));
-            public static readonly DynamicProperty BillAccuNumeratorProperty = RegisterProperty("FBillAccuNumerator", typeof(Decimal), typeof(BomExpandResult));
-            public static readonly DynamicProperty BillAccuYieldRateProperty = RegisterProperty("FBillAccuYieldRate", typeof(Decimal), typeof(BomExpandResult));
-            public static readonly DynamicProperty BomEntryControlProperty = RegisterProperty("FBomEntryControl", typeof(Int64), typeof(BomExpandResult));
-            public static readonly DynamicProperty BomEntryGuidProperty = RegisterProperty("FBomEntryGuid", typeof(String), typeof(BomExpandResult));
-            public static readonly DynamicProperty BomEntryIdProperty = RegisterProperty("FBomEntryId", typeof(Int64), typeof(BomExpandResult));
-            public static readonly DynamicProperty BomIdProperty = RegisterProperty("FBomId", typeof(ENG_BOM), typeof(BomExpandResult));
-            public static readonly DynamicProperty BomId_IdProperty = RegisterProperty("FBomId2", typeof(Int64), typeof(BomExpandResult));
-            public static readonly DynamicProperty BomLevelProperty = RegisterProperty("FBomLevel", typeof(Int64), typeof(BomExpandResult));
+            public static readonly DynamicProperty BaseUnitId_IdProperty;
+            public static readonly DynamicProperty BatchQtyProperty;
+            public static readonly DynamicProperty BillAccuDenominatorProperty;
+            public static readonly DynamicProperty BillAccuNumeratorProperty;
+            public static readonly DynamicProperty BillAccuYieldRateProperty;
+            public static readonly DynamicProperty BomEntryControlProperty;
+            public static readonly DynamicProperty BomEntryGuidProperty;
+            public static readonly DynamicProperty BomEntryIdProperty;
+            public static readonly DynamicProperty BomIdProperty;
+            public static readonly DynamicProperty BomId_IdProperty;
+            public static readonly DynamicProperty BomLevelProperty;
             /// <summary>
             /// Keyed "FDayId2", with the 2 suffix that several other keys here also carry; the
             /// getter and setter below use this same key.
             /// </summary>
-            public static readonly DynamicProperty DayIdProperty = RegisterProperty("FDayId2", typeof(Int64), typeof(BomExpandResult));
-            public static readonly DynamicProperty DemandOrgIdProperty = RegisterProperty("FDemandOrgId", typeof(Organization), typeof(BomExpandResult));
-            public static readonly DynamicProperty DemandOrgId_IdProperty = RegisterProperty("FDemandOrgId2", typeof(Int64), typeof(BomExpandResult));
-            public static readonly DynamicProperty DenominatorProperty = RegisterProperty("FDenominator", typeof(Decimal), typeof(BomExpandResult));
-            public static readonly DynamicProperty DISASSMBLERATEProperty = RegisterProperty("FDISASSMBLERATE", typeof(Decimal), typeof(BomExpandResult));
-            public static readonly DynamicProperty DosageTypeProperty = RegisterProperty("FDosageType", typeof(String), typeof(BomExpandResult));
-            public static readonly DynamicProperty EffectDateProperty = RegisterProperty("FEffectDate", typeof(DateTime), typeof(BomExpandResult));
-            public static readonly DynamicProperty ErpClsIdProperty = RegisterProperty("FErpClsId", typeof(String), typeof(BomExpandResult));
-            public static readonly DynamicProperty ExceptionCodeProperty = RegisterProperty("FExceptionCode", typeof(String), typeof(BomExpandResult));
-            public static readonly DynamicProperty ExpireDateProperty = RegisterProperty("FExpireDate", typeof(DateTime), typeof(BomExpandResult));
-            public static readonly DynamicProperty FISGETSCRAPProperty = RegisterProperty("FISGETSCRAP", typeof(Boolean), typeof(BomExpandResult));
-            public static readonly DynamicProperty FixScrapQtyProperty = RegisterProperty("FFixScrapQty", typeof(Decimal), typeof(BomExpandResult));
-            public static readonly DynamicProperty InstockOrgIdProperty = RegisterProperty("FInstockOrgId", typeof(Organization), typeof(BomExpandResult));
+            public static readonly DynamicProperty DayIdProperty;
+            public static readonly DynamicProperty DemandOrgIdProperty;
+            public static readonly DynamicProperty DemandOrgId_IdProperty;
+            public static readonly DynamicProperty DenominatorProperty;
+            public static readonly DynamicProperty DISASSMBLERATEProperty;
+            public static readonly DynamicProperty DosageTypeProperty;
+            public static readonly DynamicProperty EffectDateProperty;
+            public static readonly DynamicProperty ErpClsIdProperty;
+            public static readonly DynamicProperty ExceptionCodeProperty;
+            public static readonly DynamicProperty ExpireDateProperty;
+            public static readonly DynamicProperty FISGETSCRAPProperty;
+            public static readonly DynamicProperty FixScrapQtyProperty;
+            public static readonly DynamicProperty InstockOrgIdProperty;
             /// <summary>
             /// Shares the key "FInstockOrgId" with the Organization reference above; both read the
             /// same field, typed differently.
             /// </summary>
-            public static readonly DynamicProperty InstockOrgId_IdProperty = RegisterProperty("FInstockOrgId", typeof(Int64), typeof(BomExpandResult));
-            public static readonly DynamicProperty IsExpandedProperty = RegisterProperty("FIsExpanded", typeof(Boolean), typeof(BomExpandResult));
-            public static readonly DynamicProperty IsKeyItemProperty = RegisterProperty("FIsKeyItem", typeof(Boolean), typeof(BomExpandResult));
-            public static readonly DynamicProperty ISMinIssueQtyProperty = RegisterProperty("FISMinIssueQty", typeof(Boolean), typeof(BomExpandResult));
-            public static readonly DynamicProperty IsMrpRunProperty = RegisterProperty("FIsMrpRun", typeof(Boolean), typeof(BomExpandResult));
-            public static readonly DynamicProperty ISSkipProperty = RegisterProperty("FISSkip", typeof(Boolean), typeof(BomExpandResult));
-            public static readonly DynamicProperty IsSubsKeyItemProperty = RegisterProperty("FIsSubsKeyItem", typeof(Boolean), typeof(BomExpandResult));
-            public static readonly DynamicProperty ISSUETYPEProperty = RegisterProperty("FISSUETYPE", typeof(String), typeof(BomExpandResult));
-            public static readonly DynamicProperty MaterialIdProperty = RegisterProperty("FMaterialId", typeof(MATERIAL), typeof(BomExpandResult));
-            public static readonly DynamicProperty MaterialId_IdProperty = RegisterProperty("FMaterialId2", typeof(Int64), typeof(BomExpandResult));
-            public static readonly DynamicProperty MaterialTypeProperty = RegisterProperty("FMaterialType", typeof(String), typeof(BomExpandResult));
-            public static readonly DynamicProperty MemoProperty = RegisterProperty("FMemo", typeof(String), typeof(BomExpandResult));
-            public static readonly DynamicProperty MtoNoProperty = RegisterProperty("FMtoNo2", typeof(String), typeof(BomExpandResult));
-            public static readonly DynamicProperty NeedDateProperty = RegisterProperty("FNeedDate2", typeof(DateTime), typeof(BomExpandResult));
-            public static readonly DynamicProperty NeedQtyProperty = RegisterProperty("FNeedQty2", typeof(Decimal), typeof(BomExpandResult));
-            public static readonly DynamicProperty NumeratorProperty = RegisterProperty("FNumerator", typeof(Decimal), typeof(BomExpandResult));
-            public static readonly DynamicProperty OffsetTimeProperty = RegisterProperty("FOffsetTime", typeof(Decimal), typeof(BomExpandResult));
-            public static readonly DynamicProperty OperIdProperty = RegisterProperty("FOperId", typeof(Int64), typeof(BomExpandResult));
-            public static readonly DynamicProperty OPTQUEUEProperty = RegisterProperty("FOPTQUEUE", typeof(String), typeof(BomExpandResult));
-            public static readonly DynamicProperty OverControlModeProperty = RegisterProperty("FOverControlMode", typeof(String), typeof(BomExpandResult));
-            public static readonly DynamicProperty OverRateProperty = RegisterProperty("FOverRate", typeof(Decimal), typeof(BomExpandResult));
-            public static readonly DynamicProperty OWNERIDProperty = RegisterProperty("FOWNERID", typeof(Item), typeof(BomExpandResult));
+            public static readonly DynamicProperty InstockOrgId_IdProperty;
+            public static readonly DynamicProperty IsExpandedProperty;
+            public static readonly DynamicProperty IsKeyItemProperty;
+            public static readonly DynamicProperty ISMinIssueQtyProperty;
+            public static readonly DynamicProperty IsMrpRunProperty;
+            public static readonly DynamicProperty ISSkipProperty;
+            public static readonly DynamicProperty IsSubsKeyItemProperty;
+            public static readonly DynamicProperty ISSUETYPEProperty;
+            public static readonly DynamicProperty MaterialIdProperty;
+            public static readonly DynamicProperty MaterialId_IdProperty;
+            public static readonly DynamicProperty MaterialTypeProperty;
+            public static readonly DynamicProperty MemoProperty;
+            public static readonly DynamicProperty MtoNoProperty;
+            public static readonly DynamicProperty NeedDateProperty;
+            public static readonly DynamicProperty NeedQtyProperty;
+            public static readonly DynamicProperty NumeratorProperty;
+            public static readonly DynamicProperty OffsetTimeProperty;
+            public static readonly DynamicProperty OperIdProperty;
+            public static readonly DynamicProperty OPTQUEUEProperty;
+            public static readonly DynamicProperty OverControlModeProperty;
+            public static readonly DynamicProperty OverRateProperty;
+            public static readonly DynamicProperty OWNERIDProperty;
             /// <summary>
             /// Shares the key "FOWNERID" with the Item reference; the string OWNERTYPEID sits next
             /// to it on the row.
             /// </summary>
-            public static readonly DynamicProperty OWNERID_IdProperty = RegisterProperty("FOWNERID", typeof(Int64), typeof(BomExpandResult));
-            public static readonly DynamicProperty OWNERTYPEIDProperty = RegisterProperty("FOWNERTYPEID", typeof(String), typeof(BomExpandResult));
-            public static readonly DynamicProperty ParentEntryIdProperty = RegisterProperty("FParentEntryId", typeof(String), typeof(BomExpandResult));
-            public static readonly DynamicProperty ParentUnitIdProperty = RegisterProperty("FParentUnit", typeof(UNIT), typeof(BomExpandResult));
+            public static readonly DynamicProperty OWNERID_IdProperty;
+            public static readonly DynamicProperty OWNERTYPEIDProperty;
+            public static readonly DynamicProperty ParentEntryIdProperty;
+            public static readonly DynamicProperty ParentUnitIdProperty;
             /// <summary>
             /// The reference is keyed "FParentUnit" and this id is keyed "FParentUnitId", so the
             /// two names differ.
             /// </summary>
-            public static readonly DynamicProperty ParentUnitId_IdProperty = RegisterProperty("FParentUnitId", typeof(Int64), typeof(BomExpandResult));
-            public static readonly DynamicProperty PathEntryIdProperty = RegisterProperty("FPathEntryId", typeof(String), typeof(BomExpandResult));
-            public static readonly DynamicProperty PickOrgIdProperty = RegisterProperty("FPickOrgId", typeof(Organization), typeof(BomExpandResult));
-            public static readonly DynamicProperty PickOrgId_IdProperty = RegisterProperty("FPickOrgId", typeof(Int64), typeof(BomExpandResult));
-            public static readonly DynamicProperty PositionNoProperty = RegisterProperty("FPositionNo", typeof(String), typeof(BomExpandResult));
-            public static readonly DynamicProperty ProcessIdProperty = RegisterProperty("FProcessId", typeof(ENG_Work), typeof(BomExpandResult));
-            public static readonly DynamicProperty ProcessId_IdProperty = RegisterProperty("FProcessId", typeof(Int64), typeof(BomExpandResult));
-            public static readonly DynamicProperty QtyProperty = RegisterProperty("FQty", typeof(Decimal), typeof(BomExpandResult));
-            public static readonly DynamicProperty ReplaceGroupProperty = RegisterProperty("FReplaceGroup", typeof(String), typeof(BomExpandResult));
-            public static readonly DynamicProperty ReplacePolicyProperty = RegisterProperty("FReplacePolicy", typeof(String), typeof(BomExpandResult));
+            public static readonly DynamicProperty ParentUnitId_IdProperty;
+            public static readonly DynamicProperty PathEntryIdProperty;
+            public static readonly DynamicProperty PickOrgIdProperty;
+            public static readonly DynamicProperty PickOrgId_IdProperty;
+            public static readonly DynamicProperty PositionNoProperty;
+            public static readonly DynamicProperty ProcessIdProperty;
+            public static readonly DynamicProperty ProcessId_IdProperty;
+            public static readonly DynamicProperty QtyProperty;
+            public static readonly DynamicProperty ReplaceGroupProperty;
+            public static readonly DynamicProperty ReplacePolicyProperty;
             /// <summary>
             /// Registered as Int32, unlike most ids here, which are Int64; cast accordingly when
             /// comparing.
             /// </summary>
-            public static readonly DynamicProperty ReplacePriorityProperty = RegisterProperty("FReplacePriority", typeof(Int32), typeof(BomExpandResult));
-            public static readonly DynamicProperty ReplaceTypeProperty = RegisterProperty("FReplaceType", typeof(String), typeof(BomExpandResult));
-            public static readonly DynamicProperty RowIdProperty = RegisterProperty("FRowId", typeof(String), typeof(BomExpandResult));
-            public static readonly DynamicProperty ScrapRateProperty = RegisterProperty("FScrapRate", typeof(Decimal), typeof(BomExpandResult));
-            public static readonly DynamicProperty SrcBillNoProperty = RegisterProperty("FSrcBillNo", typeof(String), typeof(BomExpandResult));
-            public static readonly DynamicProperty SrcEntryIdProperty = RegisterProperty("FSrcEntryId", typeof(Int64), typeof(BomExpandResult));
-            public static readonly DynamicProperty SrcFormIdProperty = RegisterProperty("FSrcFormId", typeof(BOS_FORMMETA), typeof(BomExpandResult));
-            public static readonly DynamicProperty SrcFormId_IdProperty = RegisterProperty("FSrcFormId", typeof(Int64), typeof(BomExpandResult));
-            public static readonly DynamicProperty SrcInterIdProperty = RegisterProperty("FSrcInterId", typeof(Int64), typeof(BomExpandResult));
+            public static readonly DynamicProperty ReplacePriorityProperty;
+            public static readonly DynamicProperty ReplaceTypeProperty;
+            public static readonly DynamicProperty RowIdProperty;
+            public static readonly DynamicProperty ScrapRateProperty;
+            public static readonly DynamicProperty SrcBillNoProperty;
+            public static readonly DynamicProperty SrcEntryIdProperty;
+            public static readonly DynamicProperty SrcFormIdProperty;
+            public static readonly DynamicProperty SrcFormId_IdProperty;
+            public static readonly DynamicProperty SrcInterIdProperty;
             /// <summary>
             /// Int32 sequence number, registered as such; SrcEntryId and SrcInterId are Int64.
             /// </summary>
-            public static readonly DynamicProperty SrcSeqNoProperty = RegisterProperty("FSrcSeqNo", typeof(Int32), typeof(BomExpandResult));
-            public static readonly DynamicProperty StartDateProperty = RegisterProperty("FStartDate", typeof(DateTime), typeof(BomExpandResult));
-            public static readonly DynamicProperty STOCKIDProperty = RegisterProperty("FSTOCKID", typeof(ENG_MFStock), typeof(BomExpandResult));
-            public static readonly DynamicProperty STOCKID_IdProperty = RegisterProperty("FSTOCKID", typeof(Int64), typeof(BomExpandResult));
-            public static readonly DynamicProperty STOCKLOCIDProperty = RegisterProperty("FSTOCKLOCID", typeof(ENG_MFLoc), typeof(BomExpandResult));
-            public static readonly DynamicProperty STOCKLOCID_IdProperty = RegisterProperty("FSTOCKLOCID", typeof(Int64), typeof(BomExpandResult));
+            public static readonly DynamicProperty SrcSeqNoProperty;
+            public static readonly DynamicProperty StartDateProperty;
+            public static readonly DynamicProperty STOCKIDProperty;
+            public static readonly DynamicProperty STOCKID_IdProperty;
+            public static readonly DynamicProperty STOCKLOCIDProperty;
+            public static readonly DynamicProperty STOCKLOCID_IdProperty;
             /// <summary>
             /// Registered as Decimal even though the name reads like a date, so callers get a
             /// number here, not a DateTime.
             /// </summary>
-            public static readonly DynamicProperty SupplyDateProperty = RegisterProperty("FSupplyDate", typeof(Decimal), typeof(BomExpandResult));
-            public static readonly DynamicProperty SupplyGroupProperty = RegisterProperty("FSupplyGroup", typeof(String), typeof(BomExpandResult));
-            public static readonly DynamicProperty SupplyManagerEntryIdProperty = RegisterProperty("FSupplyManagerEntryId", typeof(Int64), typeof(BomExpandResult));
-            public static readonly DynamicProperty SupplyManagerIdProperty = RegisterProperty("FSupplyManagerId", typeof(OPERATORDATA), typeof(BomExpandResult));
-            public static readonly DynamicProperty SupplyManagerId_IdProperty = RegisterProperty("FSupplyManagerId", typeof(Int64), typeof(BomExpandResult));
-            public static readonly DynamicProperty SUPPLYMODEProperty = RegisterProperty("FSUPPLYMODE", typeof(String), typeof(BomExpandResult));
-            public static readonly DynamicProperty SupplyOrgIdProperty = RegisterProperty("FSupplyOrgId", typeof(Organization), typeof(BomExpandResult));
-            public static readonly DynamicProperty SupplyOrgId_IdProperty = RegisterProperty("FSupplyOrgId", typeof(Int64), typeof(BomExpandResult));
-            public static readonly DynamicProperty SupRateProperty = RegisterProperty("FSupRate", typeof(Decimal), typeof(BomExpandResult));
-            public static readonly DynamicProperty TimeUnitProperty = RegisterProperty("FTimeUnit", typeof(String), typeof(BomExpandResult));
-            public static readonly DynamicProperty TopEntryIdProperty = RegisterProperty("FTopEntryId", typeof(String), typeof(BomExpandResult));
-            public static readonly DynamicProperty TotalGroupProperty = RegisterProperty("FTotalGroup", typeof(String), typeof(BomExpandResult));
-            public static readonly DynamicProperty UnitIdProperty = RegisterProperty("FUnitId", typeof(UNIT), typeof(BomExpandResult));
-            public static readonly DynamicProperty UnitId_IdProperty = RegisterProperty("FUnitId2", typeof(Int64), typeof(BomExpandResult));
-            public static readonly DynamicProperty WorkCalIdProperty = RegisterProperty("FWorkCalId", typeof(TD_CALENDAR), typeof(BomExpandResult));
-            public static readonly DynamicProperty WorkCalId_IdProperty = RegisterProperty("FWorkCalId", typeof(Int64), typeof(BomExpandResult));
+            public static readonly DynamicProperty SupplyDateProperty;
+            public static readonly DynamicProperty SupplyGroupProperty;
+            public static readonly DynamicProperty SupplyManagerEntryIdProperty;
+            public static readonly DynamicProperty SupplyManagerIdProperty;
+            public static readonly DynamicProperty SupplyManagerId_IdProperty;
+            public static readonly DynamicProperty SUPPLYMODEProperty;
+            public static readonly DynamicProperty SupplyOrgIdProperty;
+            public static readonly DynamicProperty SupplyOrgId_IdProperty;
+            public static readonly DynamicProperty SupRateProperty;
+            public static readonly DynamicProperty TimeUnitProperty;
+            public static readonly DynamicProperty TopEntryIdProperty;
+            public static readonly DynamicProperty TotalGroupProperty;
+            public static readonly DynamicProperty UnitIdProperty;
+            public static readonly DynamicProperty UnitId_IdProperty;
+            public static readonly DynamicProperty WorkCalIdProperty;
+            public static readonly DynamicProperty WorkCalId_IdProperty;
             #endregion DynamicProperties
 
             #region FormProperties

@@ -1,6 +1,5 @@
 using System;
 using Kingdee.BOS;
-using Kingdee.BOS.Context;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;

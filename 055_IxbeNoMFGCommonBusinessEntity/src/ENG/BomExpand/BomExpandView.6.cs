@@ -1,9 +1,6 @@
 using Kingdee.BOS.Core.DynamicForm;
-using Kingdee.BOS.Core.Metadata.PublicServices;
-using Kingdee.BOS.Orm.Contracts;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Orm.Metadata.EntityElement;
 using System;
 using System.Data;
 using Kingdee.BOS.Core.Util;

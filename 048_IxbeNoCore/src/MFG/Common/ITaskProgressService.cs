@@ -1,0 +1,25 @@
+using Kingdee.BOS;
+
+namespace IxbeNo.Core.MFG.Common
+{
+    /// <summary>
+    /// 任务进度服务: the progress of a long-running task, by its id (registered in IxbeNo.MFG.Contracts'
+    /// MFGServiceFactory; implemented by IxbeNo.MFG.App.TaskProgressService).
+    /// </summary>
+    public interface ITaskProgressService
+    {
+        TaskProgressItem GetTaskProgress(Context ctx, string taskId);
+
+        void SetTaskProgressMessage(Context ctx, string taskId, string message);
+
+        void SetTaskProgressValue(Context ctx, string taskId, int progressValue);
+    }
+
+    /// <summary>
+    /// 任务代理服务 (registered in MFGServiceFactory; implemented by IxbeNo.MFG.App.TaskProxyService); no caller in the
+    /// tree calls an operation through the contract.
+    /// </summary>
+    public interface ITaskProxyService
+    {
+    }
+}
