@@ -15,7 +15,6 @@ using IxbeNo.MFG.Contracts.APS;
 using IxbeNo.MFG.Contracts.Common;
 using IxbeNo.MFG.Contracts.DI;
 using IxbeNo.Core.MFG.Common;
-using IxbeNo.Core.MFG.PRD.PRDTaskProgress;
 
 namespace IxbeNo.MFG.Contracts
 {

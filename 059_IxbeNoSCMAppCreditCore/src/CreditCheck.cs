@@ -1256,7 +1256,7 @@ WHERE T1.FSESSIONID = '{strRECALID}' AND T1.FBILLFORMID = '{setting.BillFormId}'
         /// </summary>
         private CreCheckResult CheckRecBillAndCreditParam(CreCheckParam param)
         {
-            ICommonService service = ServiceFactory.GetCommonService(param.ctx);
+            ICommonService service = Kingdee.BOS.App.ServiceHelper.GetService<ICommonService>();
             string[] orgNumbers = param.OrgIds.Split(',');
             // Each organization id must be numeric. An empty OrgIds throws here.
             long[] orgIds = orgNumbers.Select(n => Convert.ToInt64(n)).ToArray();
@@ -1397,7 +1397,7 @@ WHERE T1.FSESSIONID = '{strRECALID}' AND T1.FBILLFORMID = '{setting.BillFormId}'
             StringBuilder selectField = new StringBuilder();
             //准备动态查询提取字段
             QueryInfo queryInfo = info.GetQueryInfo();
-            List<QueryElement.EntityTable> SelectEntityTables = CreditUtils.SelectFromTable(queryInfo, info, SelectedFieldKeys);
+            List<EntityTable> SelectEntityTables = CreditUtils.SelectFromTable(queryInfo, info, SelectedFieldKeys);
 
             //提取关键数据取得SQL语句
             string documentStatus = info.GetForm().DocumentStatusFieldKey; //单据状态字段

@@ -19,7 +19,6 @@ using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Resource;
 using SqlObj = Kingdee.BOS.App.Data.SqlObject;
 
-using IxbeNo.SCM.Core;
 using IxbeNo.SCM.Core.CRE;
 using IxbeNo.SCM.Contracts;
 using Kingdee.BOS.Msg;

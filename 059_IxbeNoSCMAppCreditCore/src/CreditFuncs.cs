@@ -4,6 +4,7 @@ using System.Linq;
 using System.Data;
 
 using Kingdee.BOS;
+using Kingdee.BOS.App;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.Metadata;

@@ -166,7 +166,7 @@ namespace IxbeNo.SCM.App.Credit.Core
                 }
                 else
                 {
-                    ICommonService service = ServiceFactory.GetCommonService(ctx);
+                    ICommonService service = ServiceHelper.GetService<ICommonService>();
                     service.RealDropTempTable(ctx, new List<string> { tempTable });
                 }
 

@@ -7,7 +7,6 @@ using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Util;
 using System.Data;
-using IxbeNo.SCM.Core;
 using IxbeNo.SCM.Core.CRE;
 
 namespace IxbeNo.SCM.App.Credit.Core

@@ -8,53 +8,31 @@ using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.DynamicForm.Operation;
-using Kingdee.BOS.BusinessEntity.BusinessFlow.TraceFlow;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Core.TrcFlow.FlowObjectEntity;
 
 using Kingdee.BOS.Core.List;
 
 using Kingdee.BOS.Core.Bill;
-using Kingdee.BOS.Core.Isolation;
 using Kingdee.BOS.Core.Metadata.ConvertElement.ServiceArgs;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Core.Metadata.QueryElement;
 using Kingdee.BOS.Core.Metadata.ControlElement;
-using Kingdee.BOS.Core.Metadata.PermissionElement;
-using Kingdee.BOS.Core.ConvertRule.Element;
-using Kingdee.BOS.Core.FormPlugin.ItemControlResetPlugIn;
 using Kingdee.BOS.Core.SqlBuilder;
-using Kingdee.BOS.Core.FilterElement.QueryObject;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Orm.Metadata.EntityElement;
-using Kingdee.BOS.Orm.Metadata.QueryElement;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
-using Kingdee.BOS.ServiceHelper.List;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Log;
-using IxbeNo.Core.Common.Log;
-using IxbeNo.Core.Common.Consts;
-using IxbeNo.Core.Common.Enum;
-using IxbeNo.Core.Utils;
-using IxbeNo.Core.BD.ServiceHelper;
 using IxbeNo.Core.SCM;
-using IxbeNo.Core.SCM.Constant;
-using IxbeNo.Core.SCM.Enum;
-using IxbeNo.Core.SCM.ServiceHelper;
 using IxbeNo.Core.SCM.CRE;
-using IxbeNo.Core.SCM.CRE.Update;
-using IxbeNo.Core.SCM.CRE.Service;
-using IxbeNo.FIN.Contracts;
 
 
 using IxbeNo.SCM.Contracts;
 
 using IxbeNo.SCM.Core.CRE;
-using IxbeNo.SCM.Common.BusinessEntity;
 
 namespace IxbeNo.SCM.App.Credit.Core
 {

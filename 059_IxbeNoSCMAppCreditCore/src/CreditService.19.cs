@@ -10,7 +10,6 @@ using Kingdee.BOS.Util;
 using Kingdee.BOS.Core.DynamicForm;
 using IxbeNo.Core.SCM;
 using Kingdee.BOS.Orm.DataEntity;
-using IxbeNo.SCM.Core;
 using Kingdee.BOS.Core.Metadata;
 using IxbeNo.SCM.Core.CRE;
 

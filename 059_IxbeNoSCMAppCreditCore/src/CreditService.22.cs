@@ -17,20 +17,11 @@ using Kingdee.BOS.JSON;
 using Kingdee.BOS.App;
 using IxbeNo.Core.MFG.EnumConst;
 using IxbeNo.Core.MFG.Utils;
-using IxbeNo.Core.SCM.Common.PlugIn.Args;
-using IxbeNo.Core.SCM.Common.Report;
-using IxbeNo.Core.SCM.Performance;
-using IxbeNo.SCM.Common.Constants;
-using IxbeNo.SCM.App.Core.Calculator;
-using IxbeNo.SCM.Core;
 using IxbeNo.SCM.Core.CRE;
 using IxbeNo.SCM.Common.BusinessEntity.Credit;
 using IxbeNo.SCM.Contracts;
 using Kingdee.BOS.Core.DynamicForm;
-using IxbeNo.Common.Contracts.Client;
 using Kingdee.BOS.Resource;
-using Kingdee.BOS.Orm.DataEntity.Metadata;
-using Kingdee.BOS.Util.Text;
 
 namespace IxbeNo.SCM.App.Credit.Core
 {

@@ -11,7 +11,7 @@ using System.Linq;
 
 namespace IxbeNo.SCM.App.Credit.Core
 {
-    public class CreditService : ICreditService
+    public partial class CreditService : ICreditService
     {
         public void GetAndUpdateSrcDataSql(Context ctx, string formId, string billCreditDetailTableName, CreditSetting setting, List<CreditSetting> creditsettings, string sessionId, ref List<string> sqlArray)
         {

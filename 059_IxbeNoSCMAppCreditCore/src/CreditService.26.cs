@@ -14,7 +14,6 @@ using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Core.BusinessFlow;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Orm;
-using IxbeNo.SCM.Core;
 using IxbeNo.SCM.Core.CRE;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Metadata.EntityElement;

@@ -4,10 +4,8 @@ using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
-using IxbeNo.BD.Contracts;
 using IxbeNo.Core.SCM.CRE;
 using IxbeNo.SCM.Contracts;
-using IxbeNo.SCM.Core;
 using IxbeNo.SCM.Core.CRE;
 using System;
 using System.Collections.Generic;
@@ -277,11 +275,11 @@ GROUP BY B.FSRCENTRYID ) tt on t.FARCHIVEENTRYID = tt.FSRCENTRYID", DateTimeForm
             // context, form id, filter metadata, field list, scheme list, then the fixed scheme
             // loaded by its id.
             Kingdee.BOS.Core.CommonFilter.FilterMetaData filterMetaData = schemeService.GetFilterMetaData(ctx, "");
-            BOS.Core.Metadata.FormMetadata meta = metaDataService.Load(ctx, "CRE_RPT_CreditOccupyInfo", true) as BOS.Core.Metadata.FormMetadata;
-            BOS.Core.Metadata.FormMetadata filterMeta = metaDataService.Load(ctx, "CRE_RPT_CreditOccupyInfoFilter", true) as BOS.Core.Metadata.FormMetadata;
-            BOS.Core.DynamicForm.IResourceServiceProvider resourceService = filterMeta.BusinessInfo.GetForm().GetForgaldeRoProvider(false);
+            Kingdee.BOS.Core.Metadata.FormMetadata meta = metaDataService.Load(ctx, "CRE_RPT_CreditOccupyInfo", true) as Kingdee.BOS.Core.Metadata.FormMetadata;
+            Kingdee.BOS.Core.Metadata.FormMetadata filterMeta = metaDataService.Load(ctx, "CRE_RPT_CreditOccupyInfoFilter", true) as Kingdee.BOS.Core.Metadata.FormMetadata;
+            Kingdee.BOS.Core.DynamicForm.IResourceServiceProvider resourceService = filterMeta.BusinessInfo.GetForm().GetForgaldeRoProvider(false);
 
-            BOS.Model.ReportFilter.SysReportFilterModel model = new Kingdee.BOS.Model.ReportFilter.SysReportFilterModel();
+            Kingdee.BOS.Model.ReportFilter.SysReportFilterModel model = new Kingdee.BOS.Model.ReportFilter.SysReportFilterModel();
             model.SetContext(ctx, filterMeta.BusinessInfo, resourceService);
             model.FormId = filterMeta.BusinessInfo.GetForm().Id;
             model.FilterObject.FilterMetaData = filterMetaData;

@@ -1,5 +1,5 @@
 using Kingdee.BOS;
-using Kingdee.BOS.Algorithm;
+using Kingdee.BOS.App;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core.DynamicForm;
@@ -16,8 +16,6 @@ using Kingdee.BOS.Util;
 using IxbeNo.Core.SCM.CRE;
 using IxbeNo.SCM.Contracts;
 using IxbeNo.SCM.Core.CRE;
-using IxbeNo.SCM.Core.CRE.ReportModel;
-using IxbeNo.SCM.Services;
 using System;
 using System.Data;
 using System.Linq;

@@ -20,7 +20,7 @@ namespace IxbeNo.SCM.App.Credit.Core
     /// each document used, rolls credit-usage detail up into totals, and converts amounts between
     /// currencies.
     /// </summary>
-    public class CreditService:ICreditService
+    public partial class CreditService:ICreditService
     {
         #region IAmountPermitService
         /// <summary>

@@ -14,7 +14,6 @@ using Kingdee.BOS.Core.Validation;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Orm.TreeEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 

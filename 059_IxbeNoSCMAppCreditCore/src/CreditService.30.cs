@@ -1,7 +1,6 @@
 using Kingdee.BOS;
 using Kingdee.BOS.Core.List.PlugIn;
 using Kingdee.BOS.Util;
-using IxbeNo.SCM.App.Core.CRE;
 using IxbeNo.SCM.Contracts;
 using System;
 using System.Collections.Generic;
@@ -15,7 +14,6 @@ using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Resource;
 using IxbeNo.Core.SCM.CRE;
 using System.Text;
-using Kingdee.BOS.Orm.Metadata.EntityElement;
 using Kingdee.BOS.Core;
 
 namespace IxbeNo.SCM.App.Credit.Core

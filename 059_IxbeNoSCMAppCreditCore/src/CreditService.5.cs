@@ -1,7 +1,6 @@
 using Kingdee.BOS;
 using Kingdee.BOS.App;
 using Kingdee.BOS.App.Data;
-using Kingdee.BOS.App.Param;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.DynamicForm;
@@ -9,32 +8,18 @@ using Kingdee.BOS.Core.DynamicForm.Business;
 using Kingdee.BOS.Core.DynamicForm.Business.Args;
 using Kingdee.BOS.Core.DynamicForm.Operation;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Core.Metadata.BizRule;
-using Kingdee.BOS.Core.Metadata.DataEntity;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
-using Kingdee.BOS.Core.Metadata.STC;
 using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.DataEntity;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Orm.Metadata.EntityElement;
 using Kingdee.BOS.Util;
-using IxbeNo.BD.Contracts.PDS;
 using IxbeNo.Core.SCM.CRE;
-using IxbeNo.Core.SCM.CRE.Track;
-using IxbeNo.SCM.Common.Constacts;
 using IxbeNo.SCM.Contracts;
-using IxbeNo.SCM.Core;
 using IxbeNo.SCM.Core.CRE;
-using IxbeNo.SCM.Core.CRE.CreditReCal;
-using IxbeNo.SCM.Core.CRE.CreditTrack;
-using IxbeNo.SCM.Core.CRE.Enum;
-using IxbeNo.SCM.Core.ORM.SAL.Sal_SaleOrder;
-using IxbeNo.SCM.Core.Utils;
-using IxbeNo.SCM.Core.Validation;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -285,7 +270,7 @@ WHERE T2.FENTRYID = {archiveEntryId}");
             var creObjLst = new List<long> { borrrowObjectId };
             var archivesEntryIds = new List<long> { archiveEntryId };
 
-            K3.Core.SCM.CRE.ReCalParam rp = new K3.Core.SCM.CRE.ReCalParam();
+            IxbeNo.Core.SCM.CRE.ReCalParam rp = new IxbeNo.Core.SCM.CRE.ReCalParam();
             // This is a single recalculation of one credit object and one archive entry, with no
             // upper date limit. The code values for ReCalType, ReCalMode and CalBalType are passed
             // through unchanged.

@@ -8,7 +8,6 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.SCM.Contracts;
-using IxbeNo.SCM.Core;
 using System;
 using System.Collections.Generic;
 using System.Data;

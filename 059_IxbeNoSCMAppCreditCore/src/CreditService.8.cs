@@ -13,7 +13,6 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.SCM.Contracts;
-using IxbeNo.SCM.Core;
 
 
 namespace IxbeNo.SCM.App.Credit.Core

@@ -11,7 +11,6 @@ using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.SCM.Common.BusinessEntity.Credit;
 using IxbeNo.SCM.Contracts;
-using IxbeNo.SCM.Core;
 using IxbeNo.SCM.Core.CRE;
 
 

@@ -13,7 +13,7 @@ using IxbeNo.SCM.Contracts;
 
 namespace IxbeNo.SCM.App.Credit.Core
 {
-    public class CreditService : ICreditService
+    public partial class CreditService : ICreditService
     {
         /// <summary>
         /// 根据查询条件，查询客户、部门额度使用结果

@@ -2,36 +2,22 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using IxbeNo.SCM.Contracts;
-using Kingdee.BOS.Business.PlugIn;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS;
-using Kingdee.BOS.Core.Sys;
-using IxbeNo.Core.SCM.WorkflowAuditLog;
-using Kingdee.BOS.Workflow.Interface.BusinessModel.Model;
-using Kingdee.BOS.Workflow.Interface.BusinessModel;
-using Kingdee.BOS.Contracts.Bill;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.App;
-using Kingdee.BOS.Services;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Core.List;
-using Kingdee.BOS.List;
 using IxbeNo.SCM.Common.BusinessEntity.Credit;
 using Kingdee.BOS.Core.List.PlugIn;
 using Kingdee.BOS.Orm;
-using IxbeNo.SCM.Common.BusinessEntity.RelateQuery;
-using IxbeNo.BD.Contracts;
-using IxbeNo.SCM.Core;
 using Kingdee.BOS.ServiceHelper;
-using IxbeNo.SCM.Core.CRS;
 using IxbeNo.SCM.Core.CRE;
 using Kingdee.BOS.Contracts.Report;
-using Kingdee.BOS.Contracts.Report.DynamicObjectWithLog;
-using IxbeNo.SCM.Common.BusinessEntity;
 
 namespace IxbeNo.SCM.App.Credit.Core
 {

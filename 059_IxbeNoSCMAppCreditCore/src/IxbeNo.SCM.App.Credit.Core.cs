@@ -14,7 +14,6 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.SCM.CRE;
 using IxbeNo.SCM.App.Credit.Core.AppBusinessService;
-using IxbeNo.SCM.App.Core;
 using IxbeNo.SCM.Contracts;
 using IxbeNo.SCM.Core.CRE;
 using System;
@@ -254,7 +253,7 @@ namespace IxbeNo.SCM.App.Credit.Core
             }
             List<long> logIds = LogIds.Distinct<long>().ToList<long>();
             string text = string.Join<long>(",", logIds);
-            CreditUtils.WriteProcessLog(msg: string.Format("UPDATEMATCKECREDIT：LOGID:{0} SUBSYSID:{1},ISCHECK:{2}", text, SubsysId, Convert.ToString(IsCheck)), ctx: ctx, tablename: "BILLMatck", sFunctionName: "UpdateMATCKECredit");
+            CreditUtils.WriteProcessLog(msg: string.Format("UPDATEMATCKECREDIT：LOGID:{0} SUBSYSID:{1},ISCHECK:{2}", text, SubsysId, Convert.ToString(IsCheck)), ctx: ctx, ftype: "BILLMatck", sessionId: "UpdateMATCKECredit");
             NewActualUpdateMatchCredit(ctx, logIds, SubsysId, IsCheck);
             return operationResult;
         }

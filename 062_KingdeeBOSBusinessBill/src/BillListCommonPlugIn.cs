@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using Kingdee.BOS.Core.List.PlugIn;
 using Kingdee.BOS.Util;
 

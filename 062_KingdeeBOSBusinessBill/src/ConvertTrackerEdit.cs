@@ -699,14 +699,14 @@ namespace Kingdee.BOS.Business.Bill
             // weight fall to the top-down method.
             switch (this.View.BillBusinessInfo.GetForm().LinkSet.LinkEntitys[0].DistributeType)
             {
-                case DistributeType.WEIGHT:
+                case DistributeType.Weight:
                     ///权重法
                     WeightLogic weightLogic = new WeightLogic();
                     weightLogic.Amount = amount;
                     weightLogic.Scale = precision;
                     distributeLogic = weightLogic;
                     break;
-                case DistributeType.TOP_BOTTOM:
+                case DistributeType.TopDown:
                 default:
                     ///全额法
                     TopDownLogic topDownLogic = new TopDownLogic();

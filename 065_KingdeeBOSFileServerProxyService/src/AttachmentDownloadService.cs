@@ -158,7 +158,7 @@ namespace Kingdee.BOS.FileServer.ProxyService
                 }
             }
 
-            var downloadUrl = FileServerHelper.GetDownloadUrl(_view.Context, DownloadIdType.LocalFileWatermark, tempFilePath,
+            var downloadUrl = FileServerHelper.GetDownloadUrl(_view.Context, DownloadIdType.PhysicalPath, tempFilePath,
                 new Dictionary<string, object> { { "withWatermark", "1" } });
 
             //客户端-》另存为
@@ -174,7 +174,7 @@ namespace Kingdee.BOS.FileServer.ProxyService
             }
             else
             {
-                _view.ShowWebURL(downloadUrl);
+                ViewCommonAction.ShowWebURL(_view, downloadUrl);
             }
 
             WriteLogForDownloadFile(dyn);
@@ -200,7 +200,7 @@ namespace Kingdee.BOS.FileServer.ProxyService
             }
             param["filename"] = dyn.FileName;
             //文件编码不=文件名（用于浏览器下载，获取传递文件名，比如有些字符浏览器不能传递值等）
-            var downloadUrl = FileServerHelper.GetDownloadUrl(_view.Context, DownloadIdType.Server, uniqueId, param);
+            var downloadUrl = FileServerHelper.GetDownloadUrl(_view.Context, DownloadIdType.FileId, uniqueId, param);
             //客户端-》另存为
             if (_view.Context.ClientType == ClientType.Client && !SystemParameterServiceHelper.IsWpfDownloadByBrowser(_view.Context))
             {
@@ -214,7 +214,7 @@ namespace Kingdee.BOS.FileServer.ProxyService
             }
             else
             {
-                _view.ShowWebURL(downloadUrl);
+                ViewCommonAction.ShowWebURL(_view, downloadUrl);
             }
         }
         #region 批量下载
@@ -331,7 +331,7 @@ namespace Kingdee.BOS.FileServer.ProxyService
                     else
                     {
                         dyn.TryGetValue("ID", out object dynModelId);
-                        LoggerWithContext.Error(_view.Context, "BOS", $"标识为{dynModelId}的文件添加水印失败，{result.Message}。");
+                        LoggerWithContext.Error(_view.Context, "BOS", $"标识为{dynModelId}的文件添加水印失败，{result.Message}。", null);
                         if (File.Exists(beforeTempFilePath))
                         {
                             FileUtil.TryMove(beforeTempFilePath, tempZipFilePath);
@@ -533,7 +533,7 @@ namespace Kingdee.BOS.FileServer.ProxyService
 
         private void ShowZipDownLoadForm(string zipfilepath)
         {
-            var downloadUrl = FileServerHelper.GetDownloadUrl(_view.Context, DownloadIdType.LocalFileWatermark, zipfilepath);
+            var downloadUrl = FileServerHelper.GetDownloadUrl(_view.Context, DownloadIdType.PhysicalPath, zipfilepath);
 
             //客户端-》另存为
             if (_view.Context.ClientType == ClientType.Client && !SystemParameterServiceHelper.IsWpfDownloadByBrowser(_view.Context))
@@ -548,7 +548,7 @@ namespace Kingdee.BOS.FileServer.ProxyService
             }
             else
             {
-                _view.ShowWebURL(downloadUrl);
+                ViewCommonAction.ShowWebURL(_view, downloadUrl);
             }
         }
 

@@ -470,7 +470,7 @@ namespace Kingdee.BOS.FileServer.ProxyService
             int masterWidth = 0, masterHeight = 0;
             // ResizePicture fills in source and the master dimensions. They are stored with the
             // thumbnail record, so they must be read after this call.
-            ResizePicture.Convert(sourFile, desFile, ref source, ref masterWidth, ref masterHeight);
+            ResizePicture.Convert(sourFile, desFile, ref source, out masterWidth, out masterHeight);
 
             if (File.Exists(desFile))
             {
@@ -704,7 +704,7 @@ namespace Kingdee.BOS.FileServer.ProxyService
                     var targetSWFFilePath = SwfTempDirHelper.GetTargetSWFFilePath(kFile, _baseFSDirPath);
                     executionDir = Path.GetDirectoryName(targetSWFFilePath);
 
-                    var swfToolPath = DocumentConvertHelper.GetSwfToolByStuffixForWebSite(DocumentType.Pdf);
+                    var swfToolPath = DocumentConvertHelper.GetSwfToolByStuffixForWebSite(DocumentType.PDF);
                     //第二次转换：Pdf转换Swf
                     if (DocumentConvertHelper.PDF2Swf(swfToolPath, targetPDFFilePath, targetSWFFilePath, _baseFSDirPath))
                     {
@@ -852,7 +852,7 @@ namespace Kingdee.BOS.FileServer.ProxyService
                 var desFileName = "Nail" + Guid.NewGuid() + kFile.suffix;
                 var desFile = Path.Combine(userDirectory, desFileName);
                 var source = tFile.NailSize;
-                ResizePicture.Convert(sourFilePath, desFile, ref source, ref masterWidth, ref masterHeight);
+                ResizePicture.Convert(sourFilePath, desFile, ref source, out masterWidth, out masterHeight);
                 if (File.Exists(desFile))
                 {
                     var nailfile = new KDFile

@@ -189,11 +189,12 @@ namespace Kingdee.BOS.FileServer.ProxyService
         /// </summary>
         /// <param name="file">上传的文件结构体。</param>
         /// <returns>返回文件上传的结果，包括文件编码。若为分片上传，则第一片上传完成时才会有该编码且不为空。若上传失败，可通过 Message 属性查看失败的原因。</returns>
-        public static FileUploadResult Upload(TFileInfo file)
+        /// <param name="doNotCheck">检查项中不做的：WhiteList（后缀白名单及内容）、FlowControl（流量控制）、MaxLength（大小上限）。</param>
+        public static FileUploadResult Upload(TFileInfo file, params string[] doNotCheck)
         {
             // The extension white list and the content check run before the flow-control check and
             // before any proxy is resolved, so a rejected file never reaches storage.
-            FileServiceResult fileServiceResult = ValidateWhiteList(file);
+            FileServiceResult fileServiceResult = doNotCheck.Contains("WhiteList") ? new FileServiceResult { Success = true } : ValidateWhiteList(file);
             if (!fileServiceResult.Success)
             {
                 return new FileUploadResult()
@@ -204,7 +205,7 @@ namespace Kingdee.BOS.FileServer.ProxyService
                 };
             }
 
-            if (FileServerHelper.GetIsFlowControlled(file.CTX))
+            if (!doNotCheck.Contains("FlowControl") && FileServerHelper.GetIsFlowControlled(file.CTX))
             {
                 return new FileUploadResult()
                 {
@@ -237,7 +238,7 @@ namespace Kingdee.BOS.FileServer.ProxyService
             // FileUploadMaxLength is in KB, so it is multiplied by 1024. For example, 10240 allows
             // up to 10485760 bytes. The size is known only after storing, so an oversized file is
             // uploaded and then deleted.
-            if (maxSize > 0 && result.Success && result.FileSize > maxSize * 1024)
+            if (!doNotCheck.Contains("MaxLength") && maxSize > 0 && result.Success && result.FileSize > maxSize * 1024)
             {
                 // The delete goes through UpDownloadService with the id the upload returned. The
                 // failure result then reports the caller's original FileId.
@@ -461,7 +462,7 @@ namespace Kingdee.BOS.FileServer.ProxyService
             string sizeArg = tFile.NailSize;
             // sizeArg and the image size are passed by ref and filled in by the convert call. They
             // are stored with the thumbnail.
-            ResizePicture.Convert(sourNailPath, nailPath, ref sizeArg, ref imgWidth, ref imgHeight);
+            ResizePicture.Convert(sourNailPath, nailPath, ref sizeArg, out imgWidth, out imgHeight);
             // No output file means the conversion produced nothing, so the original bytes are sent
             // instead.
             if (File.Exists(nailPath))
@@ -623,11 +624,11 @@ namespace Kingdee.BOS.FileServer.ProxyService
                     UpDownloadService.CurGenerateSwfFileIdList.AddOrUpdate(kFile.ID, true, (p, k) => true);
 
                     // 生成 Flash 预览文件
-                    if (tFile.ViewServiceType == BOSEnums.FilePreviewServiceType.SwfViewService)
+                    if (tFile.ViewServiceType == BOSEnums.FilePreviewServiceType.Flash)
                         convertRes = proxy.GenerateSwfFile(tFile, ref kFile);
 
                     // 生成 PDF 或 HTML5 预览文件
-                    else if (tFile.ViewServiceType == BOSEnums.FilePreviewServiceType.PdfViewService)
+                    else if (tFile.ViewServiceType == BOSEnums.FilePreviewServiceType.Pdf)
                         convertRes = proxy.GeneratePreviewFile(tFile, ref kFile);
                 }
                 finally
@@ -666,11 +667,11 @@ namespace Kingdee.BOS.FileServer.ProxyService
                 return true;
             }
 
-            if (serType == BOSEnums.FilePreviewServiceType.SwfViewService
+            if (serType == BOSEnums.FilePreviewServiceType.Flash
                 && ObjectUtils.IsNullOrEmptyOrWhiteSpace(kFile.swflocation))
                     return true;
 
-            if (serType == BOSEnums.FilePreviewServiceType.PdfViewService
+            if (serType == BOSEnums.FilePreviewServiceType.Pdf
                 && ObjectUtils.IsNullOrEmptyOrWhiteSpace(kFile.PreviewFilePath))
                     return true;
             // These two service types always report that conversion is needed.
@@ -1114,7 +1115,7 @@ namespace Kingdee.BOS.FileServer.ProxyService
                 string productVersion = DataCenterService.GetProductVersion(ctx);
                 // The product version is read before the check, so it is fetched even when this
                 // log type is switched off.
-                if (OSLogServiceHelper.IsOpen(ctx, LogType.UserBehaviorLog, OnlineViewDocFunctionId))
+                if (OSLogServiceHelper.IsOpen(ctx, LogType.UserBehavior, OnlineViewDocFunctionId))
                 {
                     string timeZoneOffset = ctx.CurrentUserTimeZone.UtcOffset.ToString();
                     var log = new UserBehaviorLog(OnlineViewDocFunctionId, ctx.KDPassportId)

@@ -19,9 +19,7 @@ using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
-using Kingdee.BOS.ServiceHelper.DataContract;
 using Kingdee.BOS.ServiceHelper.FileServer;
-using Kingdee.BOS.SqlBuilder;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.FileConvert.Core;
 

@@ -62,6 +62,24 @@ namespace Kingdee.BOS.FileServer.ProxyService
             return result;
         }
         /// <summary>
+        /// 文件上传，不做 doNotCheck 中列出的检查（见 FileServerProxyManage.Upload）
+        /// </summary>
+        public FileUploadResult DoNotCheckUpload(TFileInfo file, params string[] doNotCheck)
+        {
+            var result = new FileUploadResult();
+
+            try
+            {
+                result = FileServerProxyManage.Upload(file, doNotCheck ?? new string[0]);
+            }
+            catch (Exception ex)
+            {
+                result.Message = string.Format(ResManager.LoadKDString("文件上传发生错误，错误提示信息：{0}", "0025332030033387", SubSystemType.BOS), ex);
+                Logger.Error("BOS", "文件上传发生错误。", ex);
+            }
+            return result;
+        }
+        /// <summary>
         /// 图片上传（客户端调用）
         /// </summary>
         /// <param name="file"></param>

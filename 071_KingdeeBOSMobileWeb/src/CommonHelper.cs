@@ -4,11 +4,9 @@ using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Core.Metadata.DataEntity;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
-using Kingdee.BOS.DataEntity.Metadata.DataEntity;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Mobile.Metadata.FieldElement;
@@ -30,11 +28,9 @@ using System.Web;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm;
 using System.Security.Cryptography;
-using Kingdee.BOS.Util.Security;
 using Kingdee.BOS.Core.DynamicForm.Operation;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Core.Metadata.CodeRuleElement;
 
 namespace Kingdee.BOS.Mobile.Web
 {

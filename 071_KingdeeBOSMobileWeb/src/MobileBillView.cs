@@ -23,8 +23,6 @@ using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Mobile.Web.OperationHandlers;
-using Kingdee.BOS.Mobile.Web.Core;
-using Kingdee.BOS.Mobile.Bill.Utils;
 using Kingdee.BOS.Mobile.Metadata.FormElement;
 using Kingdee.BOS.Mobile.Metadata.ControlElement;
 using Kingdee.BOS.Resource;
@@ -33,7 +31,6 @@ using Kingdee.BOS.Performance;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Mobile.Metadata.ControlDataEntity;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
-using Kingdee.BOS.Mobile.Core;
 using Kingdee.BOS.Mobile.PlugIn;
 using Kingdee.BOS.Serialization;
 

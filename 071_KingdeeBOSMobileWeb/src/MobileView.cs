@@ -18,7 +18,6 @@ using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.NotePrint;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Core.Bill.PlugIn;
-using Kingdee.BOS.Core.WebApi.ApiService;
 
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Resource;
@@ -26,16 +25,12 @@ using Kingdee.BOS.Web.Core;
 using Kingdee.BOS.Web.DynamicForm;
 using Kingdee.BOS.Web.Controls;
 using Kingdee.BOS.Web.Importer;
-using Kingdee.BOS.Mobile.Web.Importer;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.ServiceHelper;
-using Kingdee.BOS.ServiceHelper.M_Exchange;
 using Kingdee.BOS.Performance;
 using Kingdee.BOS.Log;
-using Kingdee.BOS.Log.BaseLogger;
-using Kingdee.BOS.Log.BusinessLogger;
 using Kingdee.BOS.Mobile.Metadata.ControlElement;
 using Kingdee.BOS.Mobile.Metadata.ControlDataEntity;
 using Kingdee.BOS.Mobile.Metadata.EnitiyElement;
@@ -44,7 +39,6 @@ using Kingdee.BOS.Mobile.Metadata.FieldElement;
 using Kingdee.BOS.Mobile.DataEnties;
 using Kingdee.BOS.Mobile.PlugIn;
 using Kingdee.BOS.Mobile.PlugIn.Args;
-using Kingdee.BOS.Mobile.Forms;
 using Kingdee.BOS.Cache;
 
 namespace Kingdee.BOS.Mobile.Web

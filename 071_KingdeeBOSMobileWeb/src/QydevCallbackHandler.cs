@@ -1,7 +1,6 @@
 using Kingdee.BOS.QyWeiXin;
 using Kingdee.BOS.QyWeiXin.Entities;
 using Kingdee.BOS.QyWeiXin.RequestEntities;
-using Kingdee.BOS.QyWeiXin.ResponseEntities;
 using System;
 using System.Collections.Specialized;
 using System.IO;

@@ -2,7 +2,7 @@ using Kingdee.BOS;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Rpc;
-using IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 using System.Collections.Generic;
 using System.ServiceModel;
 

@@ -5,7 +5,7 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Rpc;
 using System.Collections.Generic;
 using System.ServiceModel;
-using IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 
 namespace IxbeNo.MFG.Contracts.PLN
 {

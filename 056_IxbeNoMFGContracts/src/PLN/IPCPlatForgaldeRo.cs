@@ -1,8 +1,9 @@
+using Kingdee.BOS.Rpc;
 using Kingdee.BOS;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Orm.DataEntity;
-using IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 using IxbeNo.Core.MFG.EnumConst.PCPlatForm.ParamOption;
 using System.Collections.Generic;
 using System.Linq;

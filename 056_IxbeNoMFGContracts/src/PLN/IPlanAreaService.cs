@@ -63,7 +63,7 @@ namespace IxbeNo.MFG.Contracts.PLN
 		/// <remarks>已经权限过滤</remarks>
 		[OperationContract]
 		[FaultContract(typeof(Kingdee.BOS.Rpc.ServiceFault))]
-		IOperationResult GetPlanWorkshopList(Context ctx, ShowPlanAreaGraphOption option, BOSEnums.Enu_BillStatus billStatus = BOSEnums.Enu_BillStatus.C, BOSEnums.Enu_ForbidStatus forbidStatus = BOSEnums.Enu_ForbidStatus.A);
+		IOperationResult GetPlanWorkshopList(Context ctx, ShowPlanAreaGraphOption option, BOSEnums.Enu_BillStatus billStatus = BOSEnums.Enu_BillStatus.KdApproved, BOSEnums.Enu_ForbidStatus forbidStatus = BOSEnums.Enu_ForbidStatus.KdNormal);
 
 		/// <summary>
 		/// 获取生产计划工作台拓扑图

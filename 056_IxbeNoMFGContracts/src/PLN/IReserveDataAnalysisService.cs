@@ -26,7 +26,7 @@ namespace IxbeNo.MFG.Contracts.PLN
 		/// 
 		/// 诊断计算结果中预留数据与需修改数据的差异
 		/// </remarks>
-		[FaultContract(typeof(Kingdee.BOS.Contracts.ServiceFault))]
+		[FaultContract(typeof(Kingdee.BOS.Rpc.ServiceFault))]
 		[OperationContract]
 		IOperationResult GetReserveExceptData(Context ctx, ReserveDataAnalysisOption rdaOption, OperateOption option);
 
@@ -37,7 +37,7 @@ namespace IxbeNo.MFG.Contracts.PLN
 		/// <param name="option"></param>
 		/// <returns></returns>
 		[OperationContract]
-		[FaultContract(typeof(Kingdee.BOS.Contracts.ServiceFault))]
+		[FaultContract(typeof(Kingdee.BOS.Rpc.ServiceFault))]
 		IOperationResult ClearReserveExceptData(Context ctx, OperateOption option);
 
 		/// <summary>
@@ -46,7 +46,7 @@ namespace IxbeNo.MFG.Contracts.PLN
 		/// <param name="ctx"></param>
 		/// <param name="option"></param>
 		[OperationContract]
-		[FaultContract(typeof(Kingdee.BOS.Contracts.ServiceFault))]
+		[FaultContract(typeof(Kingdee.BOS.Rpc.ServiceFault))]
 		void ClearReserveInvalidData(Context ctx, OperateOption option);
 
 		/// <summary>
@@ -56,7 +56,7 @@ namespace IxbeNo.MFG.Contracts.PLN
 		/// <param name="option"></param>
 		/// <returns></returns>
 		[OperationContract]
-		[FaultContract(typeof(Kingdee.BOS.Contracts.ServiceFault))]
+		[FaultContract(typeof(Kingdee.BOS.Rpc.ServiceFault))]
 		IOperationResult RepairReserveExceptData(Context ctx, OperateOption option);
 	}
 }

@@ -10,7 +10,7 @@ using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Rpc;
-using IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 using IxbeNo.Core.MFG.PRD.ParamOption;
 
 namespace IxbeNo.MFG.Contracts.PRD

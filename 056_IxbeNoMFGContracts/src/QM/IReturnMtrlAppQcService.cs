@@ -1,3 +1,4 @@
+using Kingdee.BOS.Rpc;
 using Kingdee.BOS;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Orm.DataEntity;

@@ -25,21 +25,21 @@ namespace IxbeNo.MFG.Contracts.SFC
         /// call is resolved against the caller's own context.
         /// </summary>
         [OperationContract]
-        [FaultContract(typeof(BOS.Rpc.ServiceFault))]
+        [FaultContract(typeof(Kingdee.BOS.Rpc.ServiceFault))]
         DynamicObject LoadAllCache(Context ctx);
 
         /// <summary>
         /// 获取所有资源Cache数据包
         /// </summary>
         [OperationContract]
-        [FaultContract(typeof(BOS.Rpc.ServiceFault))]
+        [FaultContract(typeof(Kingdee.BOS.Rpc.ServiceFault))]
         DynamicObjectCollection LoadEQMCache(Context ctx);
 
         /// <summary>
         /// 获取所有RPT任务的Cache数据包
         /// </summary>
         [OperationContract]
-        [FaultContract(typeof(BOS.Rpc.ServiceFault))]
+        [FaultContract(typeof(Kingdee.BOS.Rpc.ServiceFault))]
         DynamicObjectCollection LoadMOTaskCache(Context ctx);
 
         /// <summary>
@@ -49,7 +49,7 @@ namespace IxbeNo.MFG.Contracts.SFC
         /// <param name="wcId">工作中心</param>
         /// <param name="eqmId">排产资源</param>
         [OperationContract]
-        [FaultContract(typeof(BOS.Rpc.ServiceFault))]
+        [FaultContract(typeof(Kingdee.BOS.Rpc.ServiceFault))]
         void ClearEQMCache(Context ctx, long wcId, long eqmId);
         /// <summary>
         /// 批量清除指定的排产资源的Cache
@@ -57,7 +57,7 @@ namespace IxbeNo.MFG.Contracts.SFC
         /// <param name="ctx">上下文</param>
         /// <param name="lstWcEqmTuple">需要清除的工作中心+排产资源内部标识的对应关系集</param>
         [OperationContract]
-        [FaultContract(typeof(BOS.Rpc.ServiceFault))]
+        [FaultContract(typeof(Kingdee.BOS.Rpc.ServiceFault))]
         void ClearEQMCacheBatch(Context ctx, List<Tuple<long, long>> lstWcEqmTuple);
 
         /// <summary>
@@ -68,7 +68,7 @@ namespace IxbeNo.MFG.Contracts.SFC
         /// <param name="moEntryId">生产订单分录内码</param>
         /// <param name="opSeqId">工序计划内码</param>
         [OperationContract]
-        [FaultContract(typeof(BOS.Rpc.ServiceFault))]
+        [FaultContract(typeof(Kingdee.BOS.Rpc.ServiceFault))]
         void ClearMOTaskCache(Context ctx, long wcId, long moEntryId, long opSeqId);
         /// <summary>
         /// 批量清除指定的RPT任务的Cache
@@ -76,7 +76,7 @@ namespace IxbeNo.MFG.Contracts.SFC
         /// <param name="ctx">上下文</param>
         /// <param name="lstWcOpSeqTuple">需要清除的工作中心+工序计划内部标识的对应关系集</param>
         [OperationContract]
-        [FaultContract(typeof(BOS.Rpc.ServiceFault))]
+        [FaultContract(typeof(Kingdee.BOS.Rpc.ServiceFault))]
         void ClearMOTaskCacheBatch(Context ctx, List<Tuple<long, long>> lstWcOpSeqTuple);
         /// <summary>
         /// 获取指定的排产资源Cache数据包
@@ -85,7 +85,7 @@ namespace IxbeNo.MFG.Contracts.SFC
         /// <param name="wcId">工作中心</param>
         /// <param name="eqmId">排产资源</param>
         [OperationContract]
-        [FaultContract(typeof(BOS.Rpc.ServiceFault))]
+        [FaultContract(typeof(Kingdee.BOS.Rpc.ServiceFault))]
         IOperationResult GetEQMCacheObj(Context ctx, long wcId, long eqmId);
 
         /// <summary>
@@ -96,7 +96,7 @@ namespace IxbeNo.MFG.Contracts.SFC
         /// <param name="moEntryId">生产订单分录内码</param>
         /// <param name="opSeqId">工序计划内码</param>
         [OperationContract]
-        [FaultContract(typeof(BOS.Rpc.ServiceFault))]
+        [FaultContract(typeof(Kingdee.BOS.Rpc.ServiceFault))]
         IOperationResult GetMOTaskCacheObj(Context ctx, long wcId, long moEntryId, long opSeqId);
 
         /// <summary>
@@ -107,7 +107,7 @@ namespace IxbeNo.MFG.Contracts.SFC
         /// <param name="moEntryId">生产订单分录内码</param>
         /// <param name="opSeqId">工序计划内码</param>
         [OperationContract]
-        [FaultContract(typeof(BOS.Rpc.ServiceFault))]
+        [FaultContract(typeof(Kingdee.BOS.Rpc.ServiceFault))]
         IOperationResult ReLoadMOTaskCacheObj(Context ctx, long wcId, long moEntryId, long opSeqId);
 
         /// <summary>
@@ -117,7 +117,7 @@ namespace IxbeNo.MFG.Contracts.SFC
         /// <param name="wcId">工作中心</param>
         /// <param name="eqmId">排产资源</param>
         [OperationContract]
-        [FaultContract(typeof(BOS.Rpc.ServiceFault))]
+        [FaultContract(typeof(Kingdee.BOS.Rpc.ServiceFault))]
         IOperationResult ReLoadEQMCacheObj(Context ctx, long wcId, long eqmId);
 
         /// <summary>
@@ -126,7 +126,7 @@ namespace IxbeNo.MFG.Contracts.SFC
         /// <param name="ctx">上下文</param>
         /// <param name="wcId">工作中心</param>
         [OperationContract]
-        [FaultContract(typeof(BOS.Rpc.ServiceFault))]
+        [FaultContract(typeof(Kingdee.BOS.Rpc.ServiceFault))]
         void InitTaskCacheByWC(Context ctx,long wcId);
 
         /// <summary>
@@ -137,7 +137,7 @@ namespace IxbeNo.MFG.Contracts.SFC
         /// <param name="trackNo">批次号</param>
         /// <param name="isQua">是否需检验</param>
         [OperationContract]
-        [FaultContract(typeof(BOS.Rpc.ServiceFault))]
+        [FaultContract(typeof(Kingdee.BOS.Rpc.ServiceFault))]
         void SetRptTaskNextProcess(Context ctx,long wcId,string trackNo,bool isQua=true);
 
         /// <summary>
@@ -148,7 +148,7 @@ namespace IxbeNo.MFG.Contracts.SFC
         /// <param name="opSeqId">工序计划内码</param>
         /// <param name="trackNoEnum">批次号集合</param>
         [OperationContract]
-        [FaultContract(typeof(BOS.Rpc.ServiceFault))]
+        [FaultContract(typeof(Kingdee.BOS.Rpc.ServiceFault))]
         void RegisterReworkSeqTaskCache(Context ctx, long moEntryId,long opSeqId ,IEnumerable<string> trackNoEnum);
 
         /// <summary>
@@ -157,7 +157,7 @@ namespace IxbeNo.MFG.Contracts.SFC
         /// <param name="ctx">上下文</param>
         /// <param name="moEntryIds">生产订单分录内码集合</param>
         [OperationContract]
-        [FaultContract(typeof(BOS.Rpc.ServiceFault))]
+        [FaultContract(typeof(Kingdee.BOS.Rpc.ServiceFault))]
         IOperationResult LoadMOTaskCacheByMOEntryIds(Context ctx, List<long> moEntryIds);
 
         /// <summary>
@@ -166,7 +166,7 @@ namespace IxbeNo.MFG.Contracts.SFC
         /// <param name="ctx">上下文</param>
         /// <param name="moEntryIds">生产订单分录内码集合</param>
         [OperationContract]
-        [FaultContract(typeof(BOS.Rpc.ServiceFault))]
+        [FaultContract(typeof(Kingdee.BOS.Rpc.ServiceFault))]
         void LoadMOTaskCacheByMOEntryIdsNoRst(Context ctx, List<long> moEntryIds);
 
         /// <summary>
@@ -180,7 +180,7 @@ namespace IxbeNo.MFG.Contracts.SFC
         /// <param name="isAudit">是否审批</param>
         /// <param name="isQua">是否需检验</param>
         [OperationContract]
-        [FaultContract(typeof(BOS.Rpc.ServiceFault))]
+        [FaultContract(typeof(Kingdee.BOS.Rpc.ServiceFault))]
         void UpdateWriteBackRptCache(Context ctx, long wcId, long seqId,int opNo, string trackNo, bool isAudit, bool isQua);
 
         /// <summary>
@@ -191,7 +191,7 @@ namespace IxbeNo.MFG.Contracts.SFC
         /// <param name="trackNo">批次号</param>
         /// <param name="isChangedMtrl">是否外购</param>
         [OperationContract]
-        [FaultContract(typeof(BOS.Rpc.ServiceFault))]
+        [FaultContract(typeof(Kingdee.BOS.Rpc.ServiceFault))]
         void UpdateReworkQuaRptCache(Context ctx,long wcId,string trackNo,bool isChangedMtrl);
 
         /// <summary>
@@ -203,7 +203,7 @@ namespace IxbeNo.MFG.Contracts.SFC
         /// <param name="psId">生产订单BOM</param>
         /// <param name="firstCheckStatus">首检状态</param>
         /// <param name="opSeqId">当前工序计划信息</param>
-        [FaultContract(typeof(BOS.Rpc.ServiceFault))]
+        [FaultContract(typeof(Kingdee.BOS.Rpc.ServiceFault))]
         [OperationContract]
         void UpdateFirstCheckStatus(Context ctx, long wcId, string trackNo, long psId, string firstCheckStatus, long opSeqId);
 
@@ -214,7 +214,7 @@ namespace IxbeNo.MFG.Contracts.SFC
         /// <param name="wcId">工作中心</param>
         /// <param name="eqmId">排产资源</param>
         [OperationContract]
-        [FaultContract(typeof(BOS.Rpc.ServiceFault))]
+        [FaultContract(typeof(Kingdee.BOS.Rpc.ServiceFault))]
         void DeregisterEQMCache(Context ctx, long wcId, long eqmId);
 
         /// <summary>
@@ -223,7 +223,7 @@ namespace IxbeNo.MFG.Contracts.SFC
         /// <param name="ctx">上下文</param>
         /// <param name="moEntryIds">拆分前的生产订单分录id集</param>
         [OperationContract]
-        [FaultContract(typeof(BOS.Rpc.ServiceFault))]
+        [FaultContract(typeof(Kingdee.BOS.Rpc.ServiceFault))]
         void ClearMOTaskCacheByMOEntryIds(Context ctx, List<long> moEntryIds);
 
         /// <summary>
@@ -232,7 +232,7 @@ namespace IxbeNo.MFG.Contracts.SFC
         /// opSeqId argument, so the process step is not given by the caller.
         /// </summary>
         [OperationContract]
-        [FaultContract(typeof(BOS.Rpc.ServiceFault))]
+        [FaultContract(typeof(Kingdee.BOS.Rpc.ServiceFault))]
         string ReportBill(Context ctx, long wcId,long eqmId,long psId);
 
         /// <summary>
@@ -244,7 +244,7 @@ namespace IxbeNo.MFG.Contracts.SFC
         /// <param name="psId">生产订单BOM</param>
         /// <param name="opSeqId">有值代表精确定位；没值代表根据资源后续的工序找最小</param>
         [OperationContract]
-        [FaultContract(typeof(BOS.Rpc.ServiceFault))]
+        [FaultContract(typeof(Kingdee.BOS.Rpc.ServiceFault))]
         long GetOpSeqId(Context ctx, long wcId, long eqmId, long psId, long opSeqId=0);
 
         /// <summary>
@@ -253,7 +253,7 @@ namespace IxbeNo.MFG.Contracts.SFC
         /// <param name="ctx">上下文</param>
         /// <param name="wcId">工作中心</param>
         [OperationContract]
-        [FaultContract(typeof(BOS.Rpc.ServiceFault))]
+        [FaultContract(typeof(Kingdee.BOS.Rpc.ServiceFault))]
         IOperationResult GetMOTaskCacheByWC(Context ctx, long wcId);
 
         /// <summary>
@@ -263,7 +263,7 @@ namespace IxbeNo.MFG.Contracts.SFC
         /// partial list when ids are not found.
         /// </summary>
         [OperationContract]
-        [FaultContract(typeof(BOS.Rpc.ServiceFault))]
+        [FaultContract(typeof(Kingdee.BOS.Rpc.ServiceFault))]
         List<DynamicObject> GetMoInfos(Context ctx, List<long> moEntryIds);
 
 
@@ -273,7 +273,7 @@ namespace IxbeNo.MFG.Contracts.SFC
         /// <param name="ctx">上下文</param>
         /// <param name="rptEntryIds">工序报工内码集</param>
         [OperationContract]
-        [FaultContract(typeof(BOS.Rpc.ServiceFault))]
+        [FaultContract(typeof(Kingdee.BOS.Rpc.ServiceFault))]
         void InitRptTaskCacheByOptEntryId(Context ctx, List<long> rptEntryIds);
     }
 }

@@ -6,7 +6,7 @@ using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Rpc;
 using IxbeNo.Core.MFG;
-using IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 using IxbeNo.Core.MFG.SFC;
 using IxbeNo.Core.MFG.SFC.ParamOption;
 using IxbeNo.Core.MFG.SFC.SFCStruct;

@@ -1,7 +1,8 @@
+using Kingdee.BOS.Rpc;
 using Kingdee.BOS;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Orm.DataEntity;
-using IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 using IxbeNo.MFG.Contracts;
 using IxbeNo.MFG.SFS.Common.Core.ReturnValue;
 using System.Collections.Generic;

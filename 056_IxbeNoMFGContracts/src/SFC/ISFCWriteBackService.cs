@@ -2,7 +2,6 @@ using Kingdee.BOS;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Orm.Option;
 using IxbeNo.MFG.SFS.Common.Core.ReturnValue;
 using System.ServiceModel;
 using IxbeNo.MFG.Contracts;

@@ -17,7 +17,7 @@ namespace IxbeNo.MFG.Contracts.SFC
         /// <param name="exeCuteType"></param>
         /// <param name="parameters"></param>
         /// <returns></returns>
-        WarnRunResult RunSchedule(Context ctx, BOS.Core.Schedule schedule, WarnEnums.ExecuteType exeCuteType, Dictionary<string, string> parameters);
+        WarnRunResult RunSchedule(Context ctx, Kingdee.BOS.Core.Schedule schedule, WarnEnums.ExecuteType exeCuteType, Dictionary<string, string> parameters);
 
         /// <summary>
         /// 通过定时计划获取预警对象

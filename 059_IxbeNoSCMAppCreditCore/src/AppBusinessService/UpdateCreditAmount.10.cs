@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Kingdee.BOS;
+using Kingdee.BOS.App;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Metadata;
@@ -12,15 +13,8 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.SCM;
 using IxbeNo.SCM.Contracts;
-using IxbeNo.SCM.Core;
-using IxbeNo.SCM.Core.BD;
-using IxbeNo.SCM.Core.BusinessModel;
-using IxbeNo.SCM.Core.BusinessModel.Parameter;
 using IxbeNo.SCM.Core.CRE;
-using IxbeNo.SCM.Core.CRE.MD;
-using IxbeNo.SCM.Core.Log;
 
-using IxbeNo.SCM.Core.SaleOrder.MetaData;
 
 namespace IxbeNo.SCM.App.Credit.Core.AppBusinessService
 {

@@ -1,4 +1,5 @@
 using Kingdee.BOS;
+using Kingdee.BOS.App;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core.DynamicForm;
@@ -9,7 +10,6 @@ using Kingdee.BOS.Core.Metadata.BusinessService;
 using Kingdee.BOS.Core.Metadata.ConvertElement.ServiceArgs;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
-using Kingdee.BOS.Core.Param;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
@@ -18,7 +18,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data;
 using System.Text;
-using Kingdee.BOS.Core.Profile;
 using IxbeNo.SCM.Core.CRE;
 using IxbeNo.SCM.Contracts;
 namespace IxbeNo.SCM.App.Credit.Core.AppBusinessService

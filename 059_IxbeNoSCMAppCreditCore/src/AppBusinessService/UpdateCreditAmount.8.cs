@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data;
 using Kingdee.BOS;
-using Kingdee.BOS.BusinessEntity.CreditManagement;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core.BusinessFlow;
@@ -14,11 +13,9 @@ using Kingdee.BOS.Core.Metadata.BusinessService;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Orm.Metadata.XMLConfiguration;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.App;
 using Kingdee.BOS.App.Data;
-using Kingdee.BOS.Processor;
 using Kingdee.BOS.BusinessEntity;
 using IxbeNo.SCM.App.Credit.Core.AppBusinessService.UpdateCredit;
 using Kingdee.BOS.App.Core;
@@ -26,7 +23,6 @@ using Kingdee.BOS.KDThread;
 
 namespace IxbeNo.SCM.App.Credit.Core.AppBusinessService
 {
-    using Kingdee.BOS.BusinessEntity.MRP;
 
     public partial class UpdateCreditAmount : AbstractAppBusinessService
     {

@@ -3,9 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Kingdee.BOS;
+using Kingdee.BOS.App;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Metadata;
+using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Core.Metadata.BusinessService;
 using Kingdee.BOS.Core.Util;
 using Kingdee.BOS.Orm.DataEntity;
@@ -14,14 +16,9 @@ using Kingdee.BOS.Util;
 
 using IxbeNo.Core.SCM;
 using IxbeNo.SCM.Contracts;
-using IxbeNo.SCM.Core.BusinessModel;
-using IxbeNo.SCM.Core.BusinessModel.Parameter;
 using IxbeNo.SCM.Core.CRE;
-using IxbeNo.SCM.Core.Log;
-using IxbeNo.SCM.Core.Common;
 using IxbeNo.SCM.App.Credit.Core.AppBusinessService.TrackCredit;
 
-using IxbeNo.SCM.Core.SaleOrder.MetaData;
 
 namespace IxbeNo.SCM.App.Credit.Core.AppBusinessService
 {

@@ -1,7 +1,6 @@
 using Kingdee.BOS.Core.BusinessFlow;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Metadata.FieldElement;
-using Kingdee.BOS.Orm.ORMapping;
 using Kingdee.BOS.ServiceHelper;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

@@ -257,7 +257,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
             string table;
             // Character keys go in a varchar table parameter and numeric keys in an int table; the
             // table argument passed to fn_StrSplit must match that type.
-            if (form.PkFieldType == EnumPkFieldType.Char)
+            if (form.PkFieldType == EnumPkFieldType.STRING)
             {
                 var ids = result.SuccessDataEnity.Select(p => p["Id"] as string);
                 sqlParam = new SqlParam("@FID", KDDbType.udt_varchartable, ids.ToArray());
@@ -406,11 +406,11 @@ namespace Kingdee.BOS.Business.Bill.Operation
             switch (pkFieldType)
             {
                 // Numeric keys join bare, e.g. 1001,1002; character keys are quoted, e.g. 'a','b'.
-                case EnumPkFieldType.Int:
-                case EnumPkFieldType.BigInt:
+                case EnumPkFieldType.INT:
+                case EnumPkFieldType.LONG:
                     strPkId = string.Join(",", pkIds);
                     break;
-                case EnumPkFieldType.Char:
+                case EnumPkFieldType.STRING:
                     strPkId = string.Format("'{0}'", string.Join("','", pkIds));
                     break;
                 // Any other key type stops the operation with an exception, which Execute turns

@@ -384,7 +384,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
             {
                 foreach (var option in optionArray)
                 {
-                    Option.MergeValue(option);
+                    Option.Merge(option);
                 }
                 return fullResult;
             }

@@ -16,7 +16,6 @@ using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.Excel;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Core.Report.SQLReport;
 using Kingdee.BOS.Core.Report.CrossReport;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.ServiceHelper;
@@ -89,7 +88,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
         /// <param name="tableName">分录名称</param>
         /// <param name="isInit">是否初始化，初始化将清除原有信息</param>
         /// <param name="isWrite">是否写日志</param>
-        protected void LogMessage(int exportCount = 0, string tableName = "", bool isInit = true, bool isWrite = true)
+        protected void LogMessage(long exportCount = 0, string tableName = "", bool isInit = true, bool isWrite = true)
         {
             // When the operation does not write an operate log, nothing is collected either, so
             // later calls with isInit false have no earlier text to add to.
@@ -540,7 +539,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
         /// <summary>
         /// 执行引出
         /// </summary>
-        protected void DoExport(ExcelHeader2 header, int totalCount, Func<int, int, bool, List<IExcelRow2>> getData, Func<List<IExcelRow2>> getSummaryRows)
+        protected void DoExport(ExcelHeader2 header, int totalCount, Func<int, int, bool, List<IExcelRow2>> getData, Func<List<IExcelRow2>> getSummaryRows = null)
         {
             var time = DateTime.Now;
 

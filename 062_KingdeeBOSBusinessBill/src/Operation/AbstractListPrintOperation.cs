@@ -291,8 +291,8 @@ namespace Kingdee.BOS.Business.Bill.Operation
             // Characters that are invalid in file names are removed before the extension is added.
             fileName = PathUtils.GetValidFileName(fileName);
 
-            // EXCEL gives .xlsx, PDF gives .pdf, and every other type falls back to .xls.
-            if (exportInfo.FileType == ExportFileType.EXCEL)
+            // XLSX gives .xlsx, PDF gives .pdf, and every other type falls back to .xls.
+            if (exportInfo.FileType == ExportFileType.XLSX)
             {
                 fileName += ".xlsx";
             }

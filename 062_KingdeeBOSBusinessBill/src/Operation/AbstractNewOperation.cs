@@ -6,10 +6,8 @@ namespace Kingdee.BOS.Business.Bill.Operation
     using Kingdee.BOS.Core.List;
     using Kingdee.BOS.Core.Metadata;
     using Kingdee.BOS.Core.Metadata.FieldElement;
-    using Kingdee.BOS.Core.MetaData;
     using Kingdee.BOS.Core.Util;
     using Kingdee.BOS.JSON;
-    using Kingdee.BOS.Metadata;
     using Kingdee.BOS.Orm.DataEntity;
     using Kingdee.BOS.Resource;
     using Kingdee.BOS.Util;

@@ -5,7 +5,6 @@ using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.NotePrint;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Orm.Metadata.BizSchema;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using System;
@@ -631,7 +630,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
         /// <summary>
         /// 执行套打
         /// </summary>
-        public virtual void DoInteractiveAction(string[] billIDs, string printType, bool isSelectedEtyId)
+        public virtual void DoInteractiveAction(string[] billIDs, string printType, bool isSelectedEtyId = false)
         {
             DynamicFormShowParameter formParam = new DynamicFormShowParameter();
             formParam.FormId = "BOS_SelectNoteTemplate";
@@ -803,7 +802,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
         /// <summary>
         /// 执行普通单据打印
         /// </summary>
-        public virtual void DoNormalAction(string[] billIDs, string printType, bool isGetSelectedEtyId)
+        public virtual void DoNormalAction(string[] billIDs, string printType, bool isGetSelectedEtyId = false)
         {
             List<ValidationResult> checkResults;
             var printItems = GetNormalPrintJobItems(billIDs, isGetSelectedEtyId, out checkResults);

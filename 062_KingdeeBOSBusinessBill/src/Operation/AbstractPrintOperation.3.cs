@@ -430,7 +430,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
         /// </summary>
         /// <param name="billIDs">单据</param>
         /// <param name="printType">打印类型(preview，print)</param>
-        protected internal void DoWNReportAction(string[] billIDs, string printType, bool isGetSelectedEtyId)
+        protected internal void DoWNReportAction(string[] billIDs, string printType, bool isGetSelectedEtyId = false)
         {
             //选择已有报表的相关设置：
             bool advanceSetting = GetSelectTemplateParm();

@@ -4,14 +4,10 @@ using System.ComponentModel.Design;
 using System.Data;
 using System.Linq;
 using System.Text;
-using Kingdee.BOS.App;
-using Kingdee.BOS.Business.PrintManagement.Operation.DataField;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.BusinessFlow;
-using Kingdee.BOS.Core.BusinessRule;
 using Kingdee.BOS.Core.CommonFilter;
-using Kingdee.BOS.Core.DataEntity;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.Operation;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
@@ -23,41 +19,22 @@ using Kingdee.BOS.Core.List.PlugIn;
 using Kingdee.BOS.Core.List.PlugIn.Args;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.ConvertElement.ServiceArgs;
-using Kingdee.BOS.Core.Metadata.Excel;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
-using Kingdee.BOS.Core.Metadata.FieldElement.BillNo;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Core.Metadata.QueryElement;
-using Kingdee.BOS.Core.Metadata.ReportElement;
-using Kingdee.BOS.Core.MobileService.Args;
 using Kingdee.BOS.Core.NotePrint;
-using Kingdee.BOS.Core.NotePrint.ExcelPrinting;
 using Kingdee.BOS.Core.Permission;
 using Kingdee.BOS.Core.SqlBuilder;
-using Kingdee.BOS.Core.TypeManagement;
 using Kingdee.BOS.Core.Validation;
-using Kingdee.BOS.DataAnalysis;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Log;
-using Kingdee.BOS.Model;
-using Kingdee.BOS.Model.Auth;
-using Kingdee.BOS.Model.Bill;
-using Kingdee.BOS.Model.DynamicForm.Operation;
-using Kingdee.BOS.Model.List;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.ServiceHelper;
-using Kingdee.BOS.ServiceHelper.A3;
-using Kingdee.BOS.ServiceHelper.DynamicForm;
 using Kingdee.BOS.ServiceHelper.ExcelPrint;
-using Kingdee.BOS.ServiceHelper.MetaData;
-using Kingdee.BOS.ServiceHelper.Parameter;
 using Kingdee.BOS.ServiceHelper.Report;
-using Kingdee.BOS.ServiceHelper.User;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Serialization;
-using Kingdee.BOS.Core.Metadata.MultiLanguage;
-using Kingdee.BOS.Core.Communication.AttachFile;
 using System.Web.UI;
 using Kingdee.BOS.Authentication;
 
@@ -262,7 +239,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                 object obj;
                 objData.TryGetValue("exportType", out obj, true);
                 // An export type of 1 turns the request into a Detail action instead of ExportAdv.
-                if (Kingdee.BOS.Util.DictionaryUtils.Long2Int(obj) == 1)
+                if (Kingdee.BOS.Util.ObjectUtils.Object2Int(obj) == 1)
                 {
                     action = Kingdee.BOS.Core.NotePrint.ExcelPrintAction.Detail;
                 }

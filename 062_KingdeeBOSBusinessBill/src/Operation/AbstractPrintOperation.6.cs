@@ -79,7 +79,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
             // generated join will not match the passed table.
             SqlParam cardinalityParam;
             int cardinalityType = 1;
-            if (billBusinessInfoForm.PkFieldType == EnumPkFieldType.String)
+            if (billBusinessInfoForm.PkFieldType == EnumPkFieldType.STRING)
             {
                 cardinalityParam = new SqlParam("@FID", KDDbType.udt_varchartable, billIds);
                 cardinalityType = 2;

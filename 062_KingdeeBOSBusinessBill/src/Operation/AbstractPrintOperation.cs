@@ -74,7 +74,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
         /// <param name="pageNumber"></param>
         /// <param name="printBarName"></param>
         /// <returns></returns>
-        internal BeforeNotePrintEventArgs CreateBeforeNoePrintEventArgs(List<PrintJob> printJobList, string printType, JSONObject pageNumber, string printBarName)
+        internal BeforeNotePrintEventArgs CreateBeforeNoePrintEventArgs(List<PrintJob> printJobList, string printType, JSONObject pageNumber = null, string printBarName = null)
         {
             return new BeforeNotePrintEventArgs
             {
@@ -90,7 +90,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
         /// </summary>
         /// <param name="e"></param>
         /// <param name="option"></param>
-        internal void NotePrintCommand(BeforeNotePrintEventArgs e, InnerPrintOption option)        
+        internal void NotePrintCommand(BeforeNotePrintEventArgs e, InnerPrintOption option = null)        
         {
             try
             {

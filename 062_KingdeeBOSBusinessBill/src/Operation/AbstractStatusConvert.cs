@@ -1,6 +1,3 @@
-using Kingdee.BOS.Business.PlugIn;
-using Kingdee.BOS.Business.PlugIn.ExpEntity;
-using Kingdee.BOS.Context;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.Bill.PlugIn;
@@ -23,7 +20,6 @@ using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
-using Kingdee.BOS.ServiceHelper.UserService;
 using Kingdee.BOS.Util;
 using System;
 using System.Collections.Generic;

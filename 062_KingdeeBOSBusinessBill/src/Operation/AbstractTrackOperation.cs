@@ -144,7 +144,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
         /// <returns></returns>
         protected virtual ViewLinkDataParameter CreateNewViewParameter()
         {
-            return new ViewLinkDataParameter(this.View.BillBusinessInfo.GetForm().Id, ViewLinkDataParameter.Enum_LookUpType.DOWN);
+            return new ViewLinkDataParameter(this.View.BillBusinessInfo.GetForm().Id, ViewLinkDataParameter.Enum_LookUpType.Down);
         }
 
         /// <summary>
@@ -511,7 +511,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
             // node with a parent.
             var nodes = instance.SerarchTargetFormNodes(tableNumber);
             // 根据上下游类型进行过滤
-            if (lookUpType == ViewLinkDataParameter.Enum_LookUpType.DOWN)
+            if (lookUpType == ViewLinkDataParameter.Enum_LookUpType.Down)
             {
                 foreach (var node in nodes)
                 {

@@ -103,7 +103,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
             if (!billView.Model.DataObject.DynamicObjectType.Properties.ContainsKey("Id") || 
                 ObjectUtils.IsNullOrEmptyOrWhiteSpace(billView.Model.DataObject["Id"]) ||
                 (billView.Model.BusinessInfo != null 
-                && billView.Model.BusinessInfo.GetForm().PkFieldType != EnumPkFieldType.NewSequenceId
+                && billView.Model.BusinessInfo.GetForm().PkFieldType != EnumPkFieldType.STRING
                 && ObjectUtils.Object2Int64(billView.Model.DataObject["Id"], 0L) == 0))
             {
                 billView.ShowMessage(ResManager.LoadKDString("请先保存单据！", "002012030003220", Kingdee.BOS.Resource.SubSystemType.BOS, new object[0]), MessageBoxType.Notice);

@@ -17,7 +17,6 @@ using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Core.Metadata.StatusElement;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Log;
-using Kingdee.BOS.Message;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
@@ -142,7 +141,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                         // The comment form's return data becomes the convert parameters, and
                         // Operation runs again to finish the audit.
                         _paras = (List<object>)resultData;
-                        IOperationResult operationResult = Operation(null); //此处继续执行审核操作
+                        IOperationResult operationResult = Operation((IOperationResult)null); //此处继续执行审核操作
                         return;
                     }
                 });
@@ -377,7 +376,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
             var processType = Kingdee.BOS.Workflow.ServiceHelper.AssignmentServiceHelper.GetProcessTypeByAssginId(this.BillView.Context, assignId);
             // Approval-type processes use the approval task form; other processes use the workflow
             // approval form.
-            if (processType == Kingdee.BOS.Workflow.Models.EnumStatus.ProcessType.APPROVAL)
+            if (processType == Kingdee.BOS.Workflow.Models.EnumStatus.ProcessType.Approvalflow)
             {
                 param.FormId = "AF_BillAssignment";
             }
@@ -398,7 +397,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
             DynamicFormShowParameter param = new DynamicFormShowParameter();
             param.OpenStyle.ShowType = ShowType.MainNewTabPage;
             var processType = Kingdee.BOS.Workflow.ServiceHelper.AssignmentServiceHelper.GetProcessTypeByAssginId(this.ListView.Context, assignId);
-            bool IsApproval = processType == Kingdee.BOS.Workflow.Models.EnumStatus.ProcessType.APPROVAL;
+            bool IsApproval = processType == Kingdee.BOS.Workflow.Models.EnumStatus.ProcessType.Approvalflow;
             // Mobile clients get H5 versions of the same forms.
             if (this.View.Context.ClientType == ClientType.Mobile)
             {
@@ -454,7 +453,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
             
             // The form type is chosen from the first task only, so the batch is taken to share one
             // process type.
-            if (batchAssignList[0].Assigns[0].ProcessType == (int)ProcessType.APPROVAL)
+            if (batchAssignList[0].Assigns[0].ProcessType == (int)ProcessType.Approvalflow)
             {
                 param.FormId = "AF_ApprovalAssignBatchDeal";
             }
@@ -541,7 +540,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
             {
                 EnumPkFieldType pkType = this.View.BillBusinessInfo.GetForm().PkFieldType;
                 string paraValue = string.Empty;
-                if (pkType == EnumPkFieldType.Varchar)
+                if (pkType == EnumPkFieldType.STRING)
                 {
                     // String keys are quoted, with each embedded quote doubled, and joined. For
                     // example ids a and b'c give 'a','b''c'.

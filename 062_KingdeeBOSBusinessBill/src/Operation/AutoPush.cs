@@ -2,17 +2,12 @@ using Kingdee.BOS.Log;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.FileServer.Core;
 using Kingdee.BOS.FileServer.ProxyService;
-using Kingdee.BOS.Orm.FromItem;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.ServiceHelper.Excel;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Excel.Import;
 using Kingdee.BOS.Excel;
 using Kingdee.BOS.Resource;
-using Kingdee.BOS.Core.DynamicForm.Operation.ExcelImport;
 using Kingdee.BOS.Core.Bill;
-using Kingdee.BOS.Orm.Condition;
-using Kingdee.BOS.Orm.Enums;
 using Kingdee.BOS;
 
 namespace Kingdee.BOS.Business.Bill.Operation

@@ -7,22 +7,16 @@ using Kingdee.BOS.Core.Interaction;
 using Kingdee.BOS.Core.Const;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Core.Metadata.DataEntity.ColumnElement;
 using Kingdee.BOS.Core.Validation;
 using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.EntityElement;
-using Kingdee.BOS.Core.Metadata.PermissionElement;
 using Kingdee.BOS.Core.Permission;
 using Kingdee.BOS.ServiceHelper;
-using Kingdee.BOS.Core.BusinessFlowService;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Core.SqlBuilder;
-using Kingdee.BOS.Core.Metadata.Print;
-using Kingdee.BOS.Core.UI.Print;
-using Kingdee.BOS.Core.BusinessPrint;
 
 namespace Kingdee.BOS.Business.Bill.Operation
 {

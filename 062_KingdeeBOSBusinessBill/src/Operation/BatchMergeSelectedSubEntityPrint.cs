@@ -4,7 +4,6 @@ using System.Linq;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.CommonFilter;
 using Kingdee.BOS.Core.DynamicForm;
-using Kingdee.BOS.Core.Enums.BOSEnums;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.NotePrint;
 using Kingdee.BOS.Resource;

@@ -8,20 +8,15 @@ using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.Interaction;
 using Kingdee.BOS.Core.Metadata.FieldElement;
-using Kingdee.BOS.DataEntity.Session;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Core.Bill;
-using Kingdee.BOS.Core.Metadata.PermissionElement;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Core.BusinessFlowService;
 
 using Kingdee.BOS.Core.Metadata.FormElement;
-using Kingdee.BOS.Core.DynamicForm.PlugIn.MobileControl;
 using Kingdee.BOS.Core.Permission;
 using Kingdee.BOS.Core.Validation;
 using Kingdee.BOS.Core.Metadata.EntityElement;
-using Kingdee.BOS.Model;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 
@@ -29,7 +24,6 @@ using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
-using Kingdee.BOS.Orm.Metadata.BusinessEntity;
 using Kingdee.BOS.Core.Const;
 
 namespace Kingdee.BOS.Business.Bill.Operation

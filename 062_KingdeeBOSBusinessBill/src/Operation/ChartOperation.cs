@@ -3,6 +3,7 @@ using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.Operation;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Core;
+using Kingdee.BOS.Core.Objects.MainConsole;
 
 namespace Kingdee.BOS.Business.Bill.Operation
 {

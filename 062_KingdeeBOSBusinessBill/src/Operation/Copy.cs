@@ -1,7 +1,6 @@
-using Kingdee.BOS.BusinessEntity.BaseDataNServices;
+using System.ComponentModel;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core;
-using Kingdee.BOS.Core.BillPrint;
 using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.Bill.PlugIn;
 using Kingdee.BOS.Core.DynamicForm;
@@ -18,7 +17,6 @@ using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Resource;
-using Kingdee.BOS.ServiceHelper.BusinessEntity;
 using Kingdee.BOS.Business.Bill.Utils;
 using Kingdee.BOS.Util;
 using System;

@@ -483,7 +483,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
 
                 Kingdee.BOS.Core.Metadata.FormElement.EnumPkFieldType formPkType = this.View.BillBusinessInfo.GetForm().PkFieldType;
                 string billIDs = string.Empty;
-                if (formPkType == Kingdee.BOS.Core.Metadata.FormElement.EnumPkFieldType.Varchar)
+                if (formPkType == Kingdee.BOS.Core.Metadata.FormElement.EnumPkFieldType.STRING)
                 {
                     // For varchar keys, each id is quoted and any embedded quote is doubled. For
                     // example, a'b becomes 'a''b'.

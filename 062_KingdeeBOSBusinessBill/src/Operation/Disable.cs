@@ -1,10 +1,10 @@
+using System.ComponentModel;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.Operation;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Resource;
-using Kingdee.BOS.ServiceHelper.BusinessEntity;
 using Kingdee.BOS.Util;
 
 namespace Kingdee.BOS.Business.Bill.Operation

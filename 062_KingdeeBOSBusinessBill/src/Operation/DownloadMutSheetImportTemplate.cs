@@ -139,7 +139,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                 excelOp.ExportToFile(puEmptyDataSet, message);
                 // The file is saved as Excel 2003, which matches the .xls extension used in the
                 // file name.
-                excelOp.EndExport(_filePath, SaveFileType.Excel2003);
+                excelOp.EndExport(_filePath, SaveFileType.XLS);
             }
             return true;
         }

@@ -257,7 +257,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                 List<string> allowFields = new List<string>();
                 // Fields listed in the "AllwaysExportFields" option are exported even when hidden.
                 // If the option is absent, allowFields stays an empty list.
-                this.Option.TryGetVariableValue<List<string>>("AllwaysExportFields", ref allowFields);
+                allowFields = this.Option.GetVariableValue<List<string>>("AllwaysExportFields", allowFields);
                 foreach (var ctrls in entityAppearance.Layoutinfo.Controls)
                 {
                     Field field = fields.FirstOrDefault(p => p.Key.EqualsIgnoreCase(ctrls.Key));
@@ -279,7 +279,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                         // sub-field, named "parent#sub", with FOpCode left out. The parent itself
                         // gets no column. The '#' separator is what the row-filling loop splits
                         // on.
-                        if ((field is RelatedFlexGroupField) && (field as RelatedFlexGroupField).FlexDisplayFormat == FlexType.Format)
+                        if ((field is RelatedFlexGroupField) && (field as RelatedFlexGroupField).FlexDisplayFormat == FlexType.Format.Number)
                         {
                             var flexField = field as RelatedFlexGroupField;
                             var subFields = flexField.RelateFlexBusinessInfo.GetFieldList();

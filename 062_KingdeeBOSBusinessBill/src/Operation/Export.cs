@@ -14,7 +14,6 @@ using Kingdee.BOS.Authentication;
 using Kingdee.BOS.BusinessEntity;
 using Kingdee.BOS.Business.Bill.Utils;
 using Kingdee.BOS.Core;
-using Kingdee.BOS.Core.Algo;
 using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.Bill.PlugIn.Args;
 using Kingdee.BOS.Core.BusinessFlow;
@@ -32,46 +31,30 @@ using Kingdee.BOS.Core.Log;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.ConvertElement;
 using Kingdee.BOS.Core.Metadata.ConvertElement.ServiceArgs;
-using Kingdee.BOS.Core.Metadata.DataEntity;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Core.Metadata.QueryElement;
 using Kingdee.BOS.Core.Metadata.Util;
-using Kingdee.BOS.Core.MobileFacade.Common;
 using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.Core.Report.CrossReport;
 using Kingdee.BOS.Core.Report.EasyReport;
 using Kingdee.BOS.Core.Report.PivotReport;
-using Kingdee.BOS.Core.SalUtil;
 using Kingdee.BOS.Core.Validation;
 using Kingdee.BOS.DataEntity;
-using Kingdee.BOS.DataEntity.Entity;
-using Kingdee.BOS.DataEntity.Metadata.dataEntity;
-using Kingdee.BOS.DataEntity.Metadata.dataEntity.EntityElement;
-using Kingdee.BOS.DataEntity.Metadata.dataEntity.FieldElement;
-using Kingdee.BOS.ElementManager.Storage;
-using Kingdee.BOS.ElementManager.Util;
 using Kingdee.BOS.FileServer.Core.Object;
 using Kingdee.BOS.FileServer.ProxyService;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Log;
-using Kingdee.BOS.Model;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Orm.Metadata.MobileFacade;
-using Kingdee.BOS.Orm.Metadata.QueryElement;
-using Kingdee.BOS.Orm.Metadata.SqlElement;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.ServiceHelper.Excel;
-using Kingdee.BOS.ServiceHelper.ExtService;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.VerificationHelper;
 using Kingdee.BOS.Excel;
-using Kingdee.BOS.Orm.Metadata.OperElement;
-using Kingdee.BOS.SqlLibrary.DML;
 using Kingdee.BOS.Business.Bill;
 namespace Kingdee.BOS.Business.Bill.Operation
 {
@@ -115,12 +98,12 @@ namespace Kingdee.BOS.Business.Bill.Operation
             // Xls, and every selected-rows export, use the V1 path that builds a whole DataTable
             // in memory. Only xlsx uses the V2 paged path, which can be stopped when the view
             // closes.
-            if (fileformat == SaveFileType.Xls || this is ListSelectedExport)
+            if (ExportFileType == SaveFileType.XLS || this is ListSelectedExport)
             {
                 AsynExport(new Action(ExportListV1));
                 return;
             }
-            if (fileformat == SaveFileType.Xlsx)
+            if (ExportFileType == SaveFileType.XLSX)
             {
                 ((IDynamicFormViewService)View).SetViewCloseHandler(delegate { isExportBreak = true; });
                 AsynExport(new Action(ExportListV2));
@@ -191,11 +174,11 @@ namespace Kingdee.BOS.Business.Bill.Operation
                 }
                 else
                 {
-                    if (fileformat == SaveFileType.Xls)
+                    if (ExportFileType == SaveFileType.XLS)
                     {
                         ExportReportTask(new Action(ExportReportV1));
                     }
-                    else if (fileformat == SaveFileType.Xlsx)
+                    else if (ExportFileType == SaveFileType.XLSX)
                     {
                         ((IDynamicFormViewService)View).SetViewCloseHandler(delegate { isExportBreak = true; });
                         AsynExport(new Action(ExportReportV2));
@@ -211,11 +194,11 @@ namespace Kingdee.BOS.Business.Bill.Operation
                     this.View.Session.Add(this.View.PageId + "ExportSQLReport", true);
                 }
 
-                if (fileformat == SaveFileType.Xls)
+                if (ExportFileType == SaveFileType.XLS)
                 {
                     ExportReportTask(new Action(ExportSQLReportV1));
                 }
-                else if (fileformat == SaveFileType.Xlsx)
+                else if (ExportFileType == SaveFileType.XLSX)
                 {
                     ((IDynamicFormViewService)View).SetViewCloseHandler(delegate { isExportBreak = true; });
                     AsynExport(new Action(ExportSQLReportV2));
@@ -595,7 +578,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
             string tOrPart = (t == 0) ? "" : "_part";
             string fileNameFinal = string.Format("{0}{2}{1}.xls", filePath, t, tOrPart);
             string serverPathName = string.Format("{0}{2}{1}.xls", OutServicePath, t, tOrPart);
-            if (this.fileformat == SaveFileType.Xlsx)
+            if (this.ExportFileType == SaveFileType.XLSX)
             {
                 fileNameFinal = string.Format("{0}{2}{1}.xlsx", filePath, t, tOrPart);
                 serverPathName = string.Format("{0}{2}{1}.xlsx", OutServicePath, t, tOrPart);
@@ -620,7 +603,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                 dt.TableName = this._fileName;
                 excelOperation.ExportToFile(listField, dt);
                 excelOperation.FillColumnName(columnsNames, headRowCount);
-                excelOperation.EndExport(fileNameFinal, this.fileformat);
+                excelOperation.EndExport(fileNameFinal, this.ExportFileType);
             }
             return serverPathName;
         }
@@ -829,7 +812,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
             string tOrPart = (t == 0) ? "" : "_part";
             string fileNameFinal = string.Format("{0}{2}{1}.xls", filePath, t, tOrPart);
             string serverPathName = string.Format("{0}{2}{1}.xls", OutServicePath, t, tOrPart);
-            if (this.fileformat == SaveFileType.Xlsx)
+            if (this.ExportFileType == SaveFileType.XLSX)
             {
                 fileNameFinal = string.Format("{0}{2}{1}.xlsx", filePath, t, tOrPart);
                 serverPathName = string.Format("{0}{2}{1}.xlsx", OutServicePath, t, tOrPart);
@@ -839,7 +822,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                 excelOperation.BeginExport();
                 excelOperation.ExportToFile(listField, dt);
                 excelOperation.FillColumnName(columnsNames, 0);
-                excelOperation.EndExport(fileNameFinal, this.fileformat);
+                excelOperation.EndExport(fileNameFinal, this.ExportFileType);
             }
             return serverPathName;
         }
@@ -977,7 +960,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                                         dt.Dispose();
                                         dt = null;
                                         helper.DateSetToExcel(ds, false);
-                                        helper.EndExport(filePath, this.fileformat);
+                                        helper.EndExport(filePath, this.ExportFileType);
                                     }
                                     helper.DownLoadFile(outServicePath);
                                 }
@@ -989,7 +972,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                     excelHelper.BeginExport();
                     excelHelper.FillColumnName(columnnames, 0);
                     excelHelper.ExportToFile(dt);
-                    excelHelper.EndExport(filePath, this.fileformat);
+                    excelHelper.EndExport(filePath, this.ExportFileType);
                     excelHelper.DownLoadFile(outServicePath);
                     LogMessage(dt.Rows.Count, "", true, true);
                 }
@@ -1173,7 +1156,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
             // steps up to 100.
             this.View.Session["ProcessRateValue"] = 0;
             var serverDir = "~" + PathUtils.GetServerPath(KeyConst.TEMPFILEPATH);
-            exportTempFolderPath = HttpContext.Current.Server.MapPath(serverDir);
+            OutDiretory = HttpContext.Current.Server.MapPath(serverDir);
 
             // The name uses a timestamp down to hundredths of a second so repeated exports of the
             // same form do not overwrite each other. An export that starts in the same hundredth
@@ -1183,7 +1166,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
             // "+" is removed before the name is URL-encoded into the download path.
             fileName = fileName.Replace("+", string.Empty);
             _fileName = fileName;
-            if (fileformat == SaveFileType.Xlsx)
+            if (ExportFileType == SaveFileType.XLSX)
             {
                 fileName += ".xlsx";
             }
@@ -1207,7 +1190,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
 
         private void InitDirectioy()
         {
-            var tPath = exportTempFolderPath;
+            var tPath = OutDiretory;
             // The temp folder is created on demand before any file is written.
             if (!Directory.Exists(tPath))
             {

@@ -5,14 +5,7 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Web;
-using Kingdee.BOS.Business.Bill.Application.Operation.Validator;
-using Kingdee.BOS.Business.Bill.Resource;
-using Kingdee.BOS.Business.Bill.ServiceArgs;
 using Kingdee.BOS.Business.Bill.Utils;
-using Kingdee.BOS.Business.CancelAssign;
-using Kingdee.BOS.Business.Validation;
-using Kingdee.BOS.Context;
-using Kingdee.BOS.Contracts.Authentication.BusinessEntity;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.BusinessFlow;
 using Kingdee.BOS.Core.CommonFilter;
@@ -21,23 +14,16 @@ using Kingdee.BOS.Core.DynamicForm.Operation;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
-using Kingdee.BOS.Core.DynamicForm.PlugIn.Vente;
 using Kingdee.BOS.Core.Enums;
-using Kingdee.BOS.Core.Exceptions;
 using Kingdee.BOS.Core.FileServer;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.List.PlugIn;
 using Kingdee.BOS.Core.List.PlugIn.Args;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Core.Metadata.BusinessFlowElement;
-using Kingdee.BOS.Core.Metadata.Constant;
-using Kingdee.BOS.Core.Metadata.DataEntity;
-using Kingdee.BOS.Core.Metadata.DataEntity.BusinessFlowElement;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Core.Metadata.QueryElement;
-using Kingdee.BOS.Core.Minio;
 using Kingdee.BOS.Core.Objects;
 using Kingdee.BOS.Core.Permission;
 using Kingdee.BOS.Core.Report;
@@ -45,11 +31,8 @@ using Kingdee.BOS.KDThread;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Orm.Metadata.EntityElement;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
-using Kingdee.BOS.ServiceHelper.BusinessData;
-using Kingdee.BOS.ServiceHelper.DataLink;
 using Kingdee.BOS.ServiceHelper.Excel;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Workflow.ServiceHelper;
@@ -273,7 +256,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
 				{
 					excelOperation.BeginExport();
 					excelOperation.ExportFileWithoutPlugIn(dataSet, isautofillcolor, null);
-					if (this.FileSaveType == SaveFileType.Xlsx)
+					if (this.ExportFileType == SaveFileType.XLSX)
 					{
 						// The extension is appended to the shared fields, so the local path and
 						// the download URL stay the same file.
@@ -285,7 +268,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
 						this._FilePath += ".xls";
 						this._OutServicePath += ".xls";
 					}
-					excelOperation.EndExport(this._FilePath, this.FileSaveType);
+					excelOperation.EndExport(this._FilePath, this.ExportFileType);
 					this.DownLoadFile(this._OutServicePath);
 				}
 			}
@@ -309,7 +292,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
 						{
 							excelOperation2.BeginExport();
 							excelOperation2.ExportFileWithoutPlugIn(dataSet2, isautofillcolor, null);
-							if (this.FileSaveType == SaveFileType.Xlsx)
+							if (this.ExportFileType == SaveFileType.XLSX)
 							{
 								// Part numbers start at 1; for example, the third DataSet becomes
 								// "<base>_part3.xlsx".
@@ -324,7 +307,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
 							// URLs are collected in part order, and the download form receives
 							// them all at once after every file is written.
 							list.Add(text2);
-							excelOperation2.EndExport(text, this.FileSaveType);
+							excelOperation2.EndExport(text, this.ExportFileType);
 						}
 					}
 				}
@@ -442,7 +425,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
 							dataTable.Rows.Add(dataRow);
 						}
 						excelOperation.ExportToFile(headers, dataTable, null);
-						if (this.FileSaveType == SaveFileType.Xlsx)
+						if (this.ExportFileType == SaveFileType.XLSX)
 						{
 							this._FilePath += ".xlsx";
 							this._OutServicePath += ".xlsx";
@@ -452,7 +435,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
 							this._FilePath += ".xls";
 							this._OutServicePath += ".xls";
 						}
-						excelOperation.EndExport(this._FilePath, this.FileSaveType);
+						excelOperation.EndExport(this._FilePath, this.ExportFileType);
 						this.DownLoadFile(this._OutServicePath);
 					}
 				}

@@ -5,7 +5,6 @@ using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.Enums;
-using Kingdee.BOS.Core.KDThread;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.FieldElement;
@@ -18,7 +17,6 @@ using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.ServiceHelper.Excel;
-using Kingdee.BOS.ServiceHelper.Linq;
 using Kingdee.BOS.ServiceHelper.OSS;
 using Kingdee.BOS.Util;
 using System;
@@ -93,11 +91,11 @@ namespace Kingdee.BOS.Business.Bill.Operation
             {
                 // The xls format loads every selected record first and builds files from in-memory
                 // datasets. The xlsx format streams pages into one or more segment files.
-                if (this.qh == SaveFileType.Excel)//03
+                if (this.ExportFileType == SaveFileType.XLS)//03
                 {
                     this.AsynExport(new Action(this.DoExportData));
                 }
-                else if (this.qh == SaveFileType.Excel2007)//07
+                else if (this.ExportFileType == SaveFileType.XLSX)//07
                 {
                     ((IDynamicFormViewService)this.View).SetViewCloseHandler(closeHandler = delegate ()
                     {
@@ -494,7 +492,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                 {
                     uitl.BeginExport();
                     uitl.ExportFileWithoutPlugIn(dataSet, isautofillcolor, null);
-                    if (this.qh == SaveFileType.Excel2007)
+                    if (this.ExportFileType == SaveFileType.XLSX)
                     {
                         // The extension follows the chosen save type: xlsx for Excel2007, xls
                         // otherwise.
@@ -506,7 +504,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                         this._FilePath += ".xls";
                         this._OutServicePath += ".xls";
                     }
-                    uitl.EndExport(_FilePath, this.qh);
+                    uitl.EndExport(_FilePath, this.ExportFileType);
                     DownLoadFile(this._OutServicePath);
                 }
             }
@@ -532,7 +530,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                             uitl.BeginExport();
                             
                             uitl.ExportFileWithoutPlugIn(dataSet, isautofillcolor, null);
-                            if (this.qh == SaveFileType.Excel2007)
+                            if (this.ExportFileType == SaveFileType.XLSX)
                             {
                                 tempFile = string.Format("{0}_part{1}.xlsx", _FilePath, i + 1);
                                 outServerFile = string.Format("{0}_part{1}.xlsx", _OutServicePath, i + 1);
@@ -545,7 +543,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                             // The URL is added before EndExport writes the file, so the list order
                             // matches the part numbers.
                             listDownLoadUrl.Add(outServerFile);
-                            uitl.EndExport(tempFile, this.qh);
+                            uitl.EndExport(tempFile, this.ExportFileType);
                         }                     
                     }
                 }
@@ -631,7 +629,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                             dataTable.Rows.Add(dataRow);
                         }
                         excelOperation.ExportToExcel(headers, dataTable, true);
-                        if (this.qh == SaveFileType.Excel2007)
+                        if (this.ExportFileType == SaveFileType.XLSX)
                         {
                             this._FilePath += ".xlsx";
                             this._OutServicePath += ".xlsx";
@@ -641,7 +639,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                             this._FilePath += ".xls";
                             this._OutServicePath += ".xls";
                         }
-                        excelOperation.EndExport(this._FilePath, this.qh);
+                        excelOperation.EndExport(this._FilePath, this.ExportFileType);
                         this.DownLoadFile(this._OutServicePath);
                     }
                 }

@@ -1,5 +1,3 @@
-using Kingdee.BOS.Business.Bill.DataImportExport;
-using Kingdee.BOS.Business.Bill.Operation.DataImportExport;
 using Kingdee.BOS.Business.Bill.PlugIn;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.DynamicForm;

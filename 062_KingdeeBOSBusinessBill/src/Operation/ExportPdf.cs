@@ -1,4 +1,3 @@
-using Kingdee.BOS.BusinessEntity.List.ListPrint;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.DynamicForm;
@@ -156,7 +155,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
             try
             {
                 // Only the first returned file is used; any further files are ignored.
-                List<string> lstFiles = GetExportFiles(iBillView, lstPrintOperationItem, ExportFileType.Pdf, ExportType.Export);
+                List<string> lstFiles = GetExportFiles(iBillView, lstPrintOperationItem, ExportFileType.PDF, ExportType.Export);
                 if (lstFiles != null && lstFiles.Count > 0)
                 {
                     //绝对路径

@@ -128,7 +128,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                     {
                         excelOperation.BeginExport();
                         excelOperation.DataSetToExcel(info.Data, false, info.ListHeaders);
-                        excelOperation.EndExport(info.FilePath, this.m_saveFileType);
+                        excelOperation.EndExport(info.FilePath, this.ExportFileType);
                     }
                     finally
                     {
@@ -152,9 +152,9 @@ namespace Kingdee.BOS.Business.Bill.Operation
             if(listCount == 0)
                 return;
             // Only XLS and XLSX are handled. Any other save type exports nothing.
-            if(this.m_saveFileType == SaveFileType.XLS)
+            if(this.ExportFileType == SaveFileType.XLS)
                 this.ExportAllReportV1(listCount);
-            else if(this.m_saveFileType == SaveFileType.XLSX)
+            else if(this.ExportFileType == SaveFileType.XLSX)
                 this.ExportAllReportV2(listCount);
         }
 
@@ -318,7 +318,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
             // The model position is saved here because the fallback branch moves CurrentPosition
             // page by page. It is restored after the loop.
             int currentPosition1 = ((IMoveReportModel)this.View.Model).CurrentPosition;
-            ((ISysReportModel)this.View.Model).RptParams.CustomParams["MoveRptOperationName"] = (object)MoveRptExportOperation.ExportAllPage;
+            ((ISysReportModel)this.View.Model).RptParams.CustomParams["MoveRptOperationName"] = (object)MoveRptExportOperation.ExportRptAllPage;
             this.View.Session["ProcessRateValue"] = (object)1;
             bool flag = false;
             this.InitializePath(out str2, out str1);
@@ -365,7 +365,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                 DataTable exportData1 = (DataTable)null;
                 ReportTitles reportTitles = (ReportTitles)null;
                 //如果导出方式为ExportAllPage并且已经配置了导出范围
-                if(this.m_saveFileType == SaveFileType.XLSX && moveRptAllPage != null && moveRptAllPage.ExportType == MoveRptExportType.ExportAllPage)
+                if(this.ExportFileType == SaveFileType.XLSX && moveRptAllPage != null && moveRptAllPage.ExportType == MoveRptExportType.ExportAllPage)
                 {
                     //分批取数据
                     if(dictionary == null || !dictionary.ContainsKey(currentPosition2))
@@ -414,7 +414,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                     exportData1 = ((ISysReportViewService)this.View).GetExportData(data);
                 }
                 else
-                    exportData1 = ((ISysReportViewService)this.View).GetExportData(data, ref curHeaderList);
+                    exportData1 = ((ISysReportViewService)this.View).GetExportData(data, out curHeaderList);
                 headerList.Add(curHeaderList);
                 // Pages with no rows are skipped when the report parameter says not to display
                 // pages without data. Skipped pages add no sheet and do not count toward the file
@@ -488,7 +488,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                     string str = validFileName + "_part" + (object)excelInfo.FileIndex + ".xlsx";
                     using(ExcelBuilder2 excelBuilder2 = new ExcelBuilder2(str))
                     {
-                        excelBuilder2.OutputDiretory = this.FilePath;
+                        excelBuilder2.OutputDiretory = this.OutDiretory;
                         ExcelBuildParameter excelBuildParameter = new ExcelBuildParameter();
                         for(int index = 0; index < excelInfo.Data.Tables.Count; ++index)
                         {

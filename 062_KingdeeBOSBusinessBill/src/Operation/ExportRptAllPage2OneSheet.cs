@@ -18,7 +18,6 @@ using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
 using Kingdee.BOS.Core.Enums;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.FormElement;
-using Kingdee.BOS.Core.Metadata.PrintAndExportElement;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 
@@ -83,7 +82,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
             List<string> list = new List<string>();
             this.InitializePath(out OutServicePath, out filePath);
             // The extension is stripped here because DataTableToExcel adds "_partN" and the
-            // extension that matches qh.
+            // extension that matches ExportFileType.
             OutServicePath = OutServicePath.Replace(".xlsx", "").Replace(".xls", "");
             filePath = filePath.Replace(".xlsx", "").Replace(".xls", "");
             int num = 0;
@@ -97,7 +96,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
             bool flag = false;
             // The server-side single-table path is used only for Xlsx with an AllPageTable export
             // type. Every other case merges page by page in memory and splits into part files.
-            if (qh == SaveFileType.Xlsx && allPage != null && allPage.ExportType == MoveRptExportType.AllPageTable)
+            if (ExportFileType == SaveFileType.XLSX && allPage != null && allPage.ExportType == MoveRptExportType.AllPageTable)
             {
                 flag = true;
                 this.rptAllPage = allPage;
@@ -475,7 +474,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
             string outFileName = String.Format("{0}_part{1}.xls", OutServicePath, t);
             // The extension follows the chosen save type. The local file name is written to disk,
             // and the returned name is the one offered for download.
-            if (qh == SaveFileType.Xlsx)
+            if (ExportFileType == SaveFileType.XLSX)
             {
                 fileName = String.Format("{0}_part{1}.xlsx", filePath, t);
                 outFileName = String.Format("{0}_part{1}.xlsx", OutServicePath, t);
@@ -486,7 +485,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                 excelOperation.AddSheet(this.View.BusinessInfo.GetForm().Name.ToString());
                 // 导出
                 excelOperation.ExportToFile(listField, destDt);
-                excelOperation.EndExport(fileName, qh);
+                excelOperation.EndExport(fileName, ExportFileType);
             }
 
             return outFileName;

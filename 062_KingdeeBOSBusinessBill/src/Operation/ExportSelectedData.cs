@@ -26,7 +26,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
     {
         private string _FilePath = "";
         private string _OutServicePath = "";
-        private SaveFileType _fileType = SaveFileType.Xls;
+        private SaveFileType _fileType = SaveFileType.XLS;
 
         private string _directioy = "";
 
@@ -252,7 +252,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
 
                         // The extension is added only here, after the data is written, so both
                         // paths get the same suffix exactly once per run.
-                        if (_fileType == SaveFileType.Xlsx)
+                        if (_fileType == SaveFileType.XLSX)
                         {
                             _FilePath = _FilePath + ".xlsx";
                             _OutServicePath = _OutServicePath + ".xlsx";
@@ -294,7 +294,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
 
                                 // 将数据写入Excel
                                 excelOperation.ExportToFile(dataSource);
-                                if (_fileType == SaveFileType.Xlsx)
+                                if (_fileType == SaveFileType.XLSX)
                                 {
                                     fileFullPath = string.Format("{0}_part{1}.xlsx", _FilePath, i + 1);
                                     serverPathFull = string.Format("{0}_part{1}.xlsx", _OutServicePath, i + 1);

@@ -15,7 +15,6 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.Core.CommonFilter;
 using Kingdee.BOS.Core.Metadata.FormElement;
-using Kingdee.BOS.Core.Metadata.ReportElement;
 using Kingdee.BOS.Core.ReportFilter;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Core.List.PlugIn;
@@ -25,7 +24,6 @@ using Kingdee.BOS.Core.Report.CrossReport;
 using Kingdee.BOS.KDThread;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Mobile;
-using Kingdee.BOS.Mobile.MetaData.MobileForm;
 
 namespace Kingdee.BOS.Business.Bill.Operation
 {
@@ -144,7 +142,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                     // When data refresh is allowed and the model is the concrete ListModel,
                     // SetFilterParameter is used. If the model is not a ListModel, the parameter
                     // is not applied in this branch.
-                    if (!ParameterUtils.GetForbidOpRefleshData(this.View))//判断是否需要刷新数据
+                    if (!ParameterUtils.GetForbidOpRefleshData(thisview))//判断是否需要刷新数据
                     {
                         //优化树与列表过滤数据
                         if (thisview.Model is Kingdee.BOS.Model.List.ListModel listModel)

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Kingdee.BOS.Business.Bill.ServicePlugIn;
-using Kingdee.BOS.Business.DevelopFramework;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.Operation;
@@ -340,7 +338,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                 object setValue = enumItem.Value;
                 // The model is written only when the value differs, so unchanged cells trigger no
                 // value-change handling.
-                if (!field.ValueEqual(setValue, entityData, ref oldValue))
+                if (!field.ValueEqual(setValue, entityData, out oldValue))
                 {
                     this.View.Model.SetValue(field.Key, enumItem.Value, rowIndexInParent);
                 }
@@ -348,7 +346,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
             else
             {
                 object setValue = value;
-                if (!field.ValueEqual(setValue, entityData, ref oldValue))
+                if (!field.ValueEqual(setValue, entityData, out oldValue))
                 {
                     this.View.Model.SetValue(field.Key, setValue, rowIndexInParent);
                 }
@@ -359,7 +357,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
             object oldValue = null;
             if (string.IsNullOrWhiteSpace(value))
             {
-                if (!field.ValueEqual(value, entityData, ref oldValue))
+                if (!field.ValueEqual(value, entityData, out oldValue))
                 {
                     this.View.Model.SetValue(field.Key, value, rowIndexInParent);
                 }
@@ -372,7 +370,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                 if (lookUpObj != null)
                 {
                     var formId = lookUpObj.FormId;
-                    if (!field.ValueEqual(formId, entityData, ref oldValue))
+                    if (!field.ValueEqual(formId, entityData, out oldValue))
                     {
                         this.View.Model.SetValue(field.Key, formId, rowIndexInParent);
                     }
@@ -395,7 +393,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                 return;
             }
             object oldValue = null;
-            if (!field.ValueEqual(booleanValue, entityData, ref oldValue))
+            if (!field.ValueEqual(booleanValue, entityData, out oldValue))
             {
                 this.View.Model.SetValue(field.Key, booleanValue, rowIndexInParent);
             }
@@ -412,7 +410,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
             try
             {
                 object oldValue = null;
-                if (!field.ValueEqual(setValue, entityData, ref oldValue))
+                if (!field.ValueEqual(setValue, entityData, out oldValue))
                 {
                     this.View.Model.SetValue(field.Key, setValue, rowIndexInParent);
                 }
@@ -432,7 +430,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                 object oldValue = null;
                 if (string.IsNullOrWhiteSpace(value))
                 {
-                    if (!field.ValueEqual(value, entityData, ref oldValue))
+                    if (!field.ValueEqual(value, entityData, out oldValue))
                     {
                         this.View.Model.SetValue(field.Key, value, rowIndexInParent);
                     }
@@ -451,7 +449,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                         };
 
                     }
-                    if (!field.ValueEqual(setValue, entityData, ref oldValue))
+                    if (!field.ValueEqual(setValue, entityData, out oldValue))
                     {
                         this.View.Model.SetValue(field.Key, setValue, rowIndexInParent);
                     }

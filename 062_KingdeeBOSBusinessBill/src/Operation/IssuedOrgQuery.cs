@@ -14,8 +14,6 @@ using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.Permission;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Orm.Metadata.BusinessEntity;
-using Kingdee.BOS.Core.Metadata.PermissionElement;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.DataEntity;
 using Kingdee.BOS.Orm;

@@ -27,7 +27,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                 DynamicFormShowParameter param = new DynamicFormShowParameter();
                 param.FormId = "BOS_LISTPRINTPAGESETTINGS";
                 param.OpenStyle.ShowType = ShowType.Floating;
-                param.OpenStyle.OpenType = OpenType.Default;
+                param.OpenStyle.OpenType = OpenType.DefaultOpen;
                 param.CustomParams.Add("TargetFormID", targetFormId);//自定义参数：目标表单标识
                 this.View.ShowForm(param);
             }

@@ -19,9 +19,9 @@ namespace Kingdee.BOS.Business.Bill.Operation
                 return null;
             }
             LoadExportUserSetting(View.BillBusinessInfo.GetForm().Id);
-            // The saved user setting decides the path, so it must be loaded before exportModel is
+            // The saved user setting decides the path, so it must be loaded before ExportFileType is
             // read.
-            if (this.exportModel == Kingdee.BOS.ServiceHelper.Excel.SaveFileType.CSV)
+            if (this.ExportFileType == Kingdee.BOS.ServiceHelper.Excel.SaveFileType.CSV)
             {
                 // Flags the base CSV export to limit itself to the selected bills.
                 ExportPara.Add("ListSelectedExport", true);

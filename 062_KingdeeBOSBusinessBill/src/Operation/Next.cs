@@ -1,7 +1,4 @@
-using Kingdee.BOS.App;
 using Kingdee.BOS.Orm;
-using Kingdee.BOS.Orm.Metadata;
-using Kingdee.BOS.Context;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.Core.Enums;
@@ -58,7 +55,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                 }
                 else
                 {
-                    ((IMoveReportViewService)moveReportView).Navigation(BOSEnums.Enu_MoveType.Forward);
+                    ((IMoveReportViewService)moveReportView).Navigation(BOSEnums.Enu_MoveType.Next);
                 }
             }
             else //单据导航

@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,7 +16,6 @@ using Kingdee.BOS.Util;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Core.Metadata.ControlElement;
-using Kingdee.BOS.Core.List.QueryHandler;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.NotePrint;
@@ -105,7 +105,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
         {
             List<PrintJob> printJobList = new List<PrintJob>();
             List<AdvantageSetting> lstAdvantageSetting = this.GetAdvantageSetting();
-            bool IsPrintBillBySeq = this.IsPrintBillBySequence(PrintOperationType.Print, lstAdvantageSetting);
+            bool IsPrintBillBySeq = this.IsPrintBillBySequence(AbstractPrintOperation.Print, lstAdvantageSetting);
             bool IsPrintFirstFilters = this.IsPrintFirstFilter;
             List<string> firstFilterBillIds = new List<string>();  //已经执行第一次筛选方案的单据
             List<string> areaBillIds = billIDs.ToList();     //据部分高级条件筛选打印的的单据，比如:按区域进行筛选套打，那么就存在部分满足条件可以打印的，部分不满足条件不能打印的

@@ -1,7 +1,4 @@
-using Kingdee.BOS.App;
 using Kingdee.BOS.Orm;
-using Kingdee.BOS.Orm.Metadata;
-using Kingdee.BOS.Context;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.Core.Enums;
@@ -45,7 +42,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                     }
                     else
                     {
-                        ((IMoveReportViewService)moveReportView).Navigation(BOSEnums.Enu_MoveType.Backward);
+                        ((IMoveReportViewService)moveReportView).Navigation(BOSEnums.Enu_MoveType.Previous);
                     }
                 }
                 else

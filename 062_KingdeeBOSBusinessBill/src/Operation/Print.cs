@@ -2,30 +2,21 @@ using System.Collections.Generic;
 using Kingdee.BOS;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.App;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Log;
-using Kingdee.BOS.Context;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.Util;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.Report;
-using Kingdee.BOS.Model.List;
-using Kingdee.BOS.Orm.Metadata;
-using Kingdee.BOS.Model.DynamicForm;
-using Kingdee.BOS.Model.FormBusiness;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Core.BusinessPaging;
-using Kingdee.BOS.Core.Metadata.DataEntity;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.NotePrint;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.DynamicForm.Operation;
-using Kingdee.BOS.ServiceHelper.Log;
 using Kingdee.BOS.Core.Enums;
 using Kingdee.BOS.Business.Bill.Utils;
 using Kingdee.BOS.ServiceHelper;
@@ -153,7 +144,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                     }
                     else if (printType == PrintType.ExcelPrint)
                     {
-                        DoExcelPrintAction(ExcelPrintAction.PreView, new string[] { pkValue.ToString() });
+                        DoExcelPrintAction(ExcelPrintAction.Preview, new string[] { pkValue.ToString() });
                     }
                     else
                     {

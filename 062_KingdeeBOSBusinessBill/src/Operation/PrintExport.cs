@@ -89,7 +89,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
             // converts to 0.
             if (this.View is IBillViewService && (!BillView.Model.DataObject.DynamicObjectType.Properties.ContainsKey("Id") ||
                     BillView.Model.DataObject["Id"].IsNullOrEmptyOrWhiteSpace() ||
-                    BillView.Model.BusinessInfo != null && BillView.Model.BusinessInfo.GetForm().PkFieldType != EnumPkFieldType.String && BillView.Model.DataObject["Id"].Object2Int64(0) == 0))
+                    BillView.Model.BusinessInfo != null && BillView.Model.BusinessInfo.GetForm().PkFieldType != EnumPkFieldType.STRING && BillView.Model.DataObject["Id"].Object2Int64(0) == 0))
             {
                 this.View.ShowMessage(ResManager.LoadKDString("请先保存单据！", "002012030003220", SubSystemType.BOS), MessageBoxType.Notice);
                 return result;
@@ -464,7 +464,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
 
             if (isSelectedTemplates)
             {
-                pExInfo.OperationType = PrintOperationType.ListBatchExport;
+                pExInfo.OperationType = PrintOperationType.SelectTempate;
             }
             // Export items and sequence ordering apply only to advanced settings when the user has
             // not picked the templates by hand.
@@ -474,7 +474,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                 {
                     pExInfo.ExportItems = exportItems;
                 }
-                pExInfo.OperationType = PrintOperationType.BatchExport;
+                pExInfo.OperationType = PrintOperationType.AdvancedSetting;
 
                 List<AdvantageSetting> advantageSettings = this.GetAdvantageSetting();
                 if (advantageSettings != null)

@@ -249,7 +249,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                 System.Web.HttpContext.Current.Server.MapPath(outPath);
                 // The name is "套打", the form name with "+" removed, and a timestamp with
                 // hundredths of a second, such as 套打_Sales_2024010112300512.
-                string fileName = string.Format("{0}_{1}_{2}", ResManager.LoadKDString("套打", "002012030025359", SubSystemType.BOS), Convert.ToString(this.View.BillBusinessInfo.GetForm().Name).Replace("+", string.Empty), DateTime.Now.ToString("yyyyMMddHHmmssff"));
+                string fileName = string.Format("{0}_{1}_{2}", ResManager.LoadKDString("套打", "002012030025359", SubSystemType.BOS), Convert.ToString((string)this.View.BillBusinessInfo.GetForm().Name).Replace("+", string.Empty), DateTime.Now.ToString("yyyyMMddHHmmssff"));
                 fileName = fileName + "." + pExInfo.FileType;
                 fileName = Kingdee.BOS.Util.PathUtils.GetValidFileName(fileName);
                 string filePath = Kingdee.BOS.Util.PathUtils.GetPhysicalPath(KeyConst.TEMPFILEPATH, fileName);

@@ -1,37 +1,29 @@
+using Kingdee.BOS.Core.List;
 using System;
 using System.Collections.Generic;
 using Kingdee.BOS.Business.Bill.Utils;
-using Kingdee.BOS.Contracts.Business.Print;
-using Kingdee.BOS.Contracts.NotePrint;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.Bill;
-using Kingdee.BOS.Core.Cache;
 using Kingdee.BOS.Core.CommonFilter;
-using Kingdee.BOS.Core.CommonFilter.Parameter;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.EntityElement;
-using Kingdee.BOS.Core.Metadata.ORMapping;
 using Kingdee.BOS.Core.NotePrint;
-using Kingdee.BOS.Core.Print.DynamicPrint;
 using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.Core.Report.CrossReport;
 using Kingdee.BOS.Core.Util;
 using Kingdee.BOS.Log;
-using Kingdee.BOS.Model.Lookup.CommonFilter;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Model.NotePrint;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Core.Permission;
-using Kingdee.BOS.Log.ExceptionLog;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Metadata.ConvertElement;
 
@@ -157,7 +149,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                             this.DoExcelPrintAction(ExcelPrintAction.PrintPreview, new[] { pkValue.ToString() });
                             return result;
                         }
-                        DoWNReportAction(new[] { pkValue.ToString() }, this.Preview);
+                        DoWNReportAction(new[] { pkValue.ToString() }, Preview);
                     }
                 }
                 else
@@ -170,7 +162,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
             {
                 // Dynamic forms have no bill key; NotePrint_DynamicForm stands in as the value
                 // passed to the template print.
-                pkValue = this.NotePrint_DynamicForm;
+                pkValue = NotePrint_DynamicForm;
                 this.DoAction(pkValue, IsAdvancedSetting);
             }
             //record log

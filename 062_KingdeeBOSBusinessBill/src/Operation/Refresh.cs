@@ -1,16 +1,11 @@
 using Kingdee.BOS;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.App;
 using Kingdee.BOS.Orm;
-using Kingdee.BOS.Orm.Metadata;
-using Kingdee.BOS.Context;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.Bill.PlugIn;
 using Kingdee.BOS.Core.DynamicForm;
-using Kingdee.BOS.Model.DynamicForm;
 using Kingdee.BOS.Resource;
-using Kingdee.BOS.Model.FormBusiness;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.List;

@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using Kingdee.BOS;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.Bill;
@@ -11,7 +12,6 @@ using Kingdee.BOS.Util;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Core.Metadata.ControlElement;
-using Kingdee.BOS.Core.List.QueryHandler;
 
 
 namespace Kingdee.BOS.Business.Bill.Operation

@@ -4,14 +4,11 @@ using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Interaction;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Core.Metadata.CloudAssist;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Core.Metadata.StatusElement;
 using Kingdee.BOS.Core.NetworkCtrl;
-using Kingdee.BOS.JsonSerialization.Json;
-using Kingdee.BOS.JsonSerialization.Json.Linq;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Mobile;
 using Kingdee.BOS.Orm;
@@ -305,7 +302,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
 			}
 			if (flag)
 			{
-				((IDynamicFormView)BillView).InvokeFormOperation(FormOperationEnum.AddNew);
+				((IDynamicFormView)BillView).InvokeFormOperation(FormOperationEnum.New);
 			}
 		}
 	}

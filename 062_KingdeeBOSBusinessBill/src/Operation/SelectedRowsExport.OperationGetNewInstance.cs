@@ -17,10 +17,10 @@ namespace Kingdee.BOS.Business.Bill.Operation
             {
                 return null;
             }
-            // The saved user setting must be loaded before exportModel is read to choose CSV or
+            // The saved user setting must be loaded before ExportFileType is read to choose CSV or
             // spreadsheet.
             LoadExportUserSetting(View.BillBusinessInfo.GetForm().Id);
-            if (this.exportModel == Kingdee.BOS.ServiceHelper.Excel.SaveFileType.CSV)
+            if (this.ExportFileType == Kingdee.BOS.ServiceHelper.Excel.SaveFileType.CSV)
             {
                 // Flags the base CSV export to limit itself to the selected entry rows.
                 ExportPara.Add("ExportBySelect", true);

@@ -12,7 +12,6 @@ using Kingdee.BOS.Core.Metadata.ConvertElement;
 using Kingdee.BOS.Core.Metadata.ConvertElement.ServiceArgs;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Orm.Metadata.ConvertElement;
 using Kingdee.BOS.Resource;
 
 namespace Kingdee.BOS.Business.Bill.Operation

@@ -25,7 +25,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
         {
             IOperationResult result = new OperationResult();
 
-            string opt = this.Option;
+            var opt = this.Option;
             string billInstanceId = string.Empty;
             if (this.View is IListView)
             {

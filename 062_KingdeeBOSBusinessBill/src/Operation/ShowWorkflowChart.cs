@@ -7,7 +7,6 @@ using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Mobile.Bill;
 using Kingdee.BOS.Mobile;
-using Kingdee.BOS.Mobile.List;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;

@@ -369,7 +369,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
       bool isFitNotice = false;
       List<string> cannotSelectedTypes = null;
       // 获取可以下推的单据类型映射关系，如果没有可下推单据类型，下推零单
-      canPushTypeMaps = billTypeMapPolicy.GetCanPushBillTypeMap(curSrcBillTypeId, ref hasMutliSrcType, ref isFitNotice, ref cannotSelectedTypes);
+      canPushTypeMaps = billTypeMapPolicy.GetCanPushBillTypeMap(curSrcBillTypeId, out hasMutliSrcType, out isFitNotice, out cannotSelectedTypes);
       // When the policy signals a notice, an empty type id is returned, which CheckBillType
       // rejects if the target form has bill types.
       if (isFitNotice)

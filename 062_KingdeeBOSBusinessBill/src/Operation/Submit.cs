@@ -1516,7 +1516,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                 result.IsSuccess = true;
                 this._subParamInfo.SubmitWorkFlow = false;
             }
-            else if (findPrcResult.Result == TemplateResultType.Ok && findPrcResult.ProcessIdList.Count == 1)
+            else if (findPrcResult.Result == TemplateResultType.Normal && findPrcResult.ProcessIdList.Count == 1)
             {
                 result.IsSuccess = true;
                 this._subParamInfo.SelectedProcessVer = findPrcResult.ProcessIdList[0];
@@ -1597,7 +1597,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                 // With a single result, the user must choose when it lists several processes, or
                 // when it lists exactly one but is not Ok (for example NoMatchPro).
                 if (findPrcResults[0].ProcessIdList.Count > 1
-                || findPrcResults[0].ProcessIdList.Count == 1 && findPrcResults[0].Result != TemplateResultType.Ok)
+                || findPrcResults[0].ProcessIdList.Count == 1 && findPrcResults[0].Result != TemplateResultType.Normal)
                 //流程数大于1的进行选择
                 {
                     var processIdList = findPrcResults[0].ProcessIdList;
@@ -1672,7 +1672,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
             if (findPrcResults.GroupBy(t => t.Result).Count() > 1)
             {
                 //Ok 可以提交
-                var nDomains = findPrcResults.Where(p => p.Result != TemplateResultType.Ok);
+                var nDomains = findPrcResults.Where(p => p.Result != TemplateResultType.Normal);
                 // Only Ok results can be submitted. Every other bill is recorded in
                 // _verifyProcErrorIdList and gets a failed entry in the validation result.
                 if (!nDomains.IsEmpty())

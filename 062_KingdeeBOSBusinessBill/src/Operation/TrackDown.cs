@@ -1,5 +1,5 @@
+using System.ComponentModel;
 using Kingdee.BOS.BusinessEntity.BillTrack;
-using Kingdee.BOS.BusinessEntity.FriendlyConversion;
 using Kingdee.BOS.Core.Bill.PlugIn;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
@@ -27,7 +27,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
 
         protected override ViewLinkDataParameter CreateNewViewParameter()
         {
-            return new ViewLinkDataParameter(this.View.BillBusinessInfo.GetForm().Id, ViewLinkDataParameter.Enum_LookUpType.DOWN);
+            return new ViewLinkDataParameter(this.View.BillBusinessInfo.GetForm().Id, ViewLinkDataParameter.Enum_LookUpType.Down);
         }
 
         /// <summary>

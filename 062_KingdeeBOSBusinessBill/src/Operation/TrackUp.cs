@@ -26,7 +26,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
 
         protected override ViewLinkDataParameter CreateNewViewParameter()
         {
-            return new ViewLinkDataParameter(View.BillBusinessInfo.GetForm().Id, ViewLinkDataParameter.Enum_LookUpType.FormId);
+            return new ViewLinkDataParameter(View.BillBusinessInfo.GetForm().Id, ViewLinkDataParameter.Enum_LookUpType.Up);
         }
 
         protected override List<ConvertBillElement> LoadConvertBills(ViewLinkDataParameter viewParameter, out ShowConvertOpFormEventArgs thirdConvertEventArgs)

@@ -176,7 +176,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                 }
                 // Runs only after a successful conversion, to reverse multi-level approval for the
                 // same records.
-                Business.Bill.Operation.Workflow.WorkflowHelper.UnAuditMultiApproval(this.View.Context, formid, fids);
+                Kingdee.BOS.Business.Bill.Operation.Workflow.WorkflowHelper.UnAuditMultiApproval(this.View.Context, formid, fids);
             }
             return result;
         }
@@ -228,7 +228,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                         // Storing _paras before calling Operation again makes the second pass take
                         // the direct-convert branch above.
                         _paras = (List<object>)res;
-                        opResult = Operation(null);
+                        opResult = Operation((IOperationResult)null);
                     }
                 }
                 );
@@ -406,7 +406,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
             qbp.SelectItems.Add(new SelectorItemInfo(statusField.Key));
             // Character keys are quoted with single quotes doubled, e.g. a key a'b becomes 'a''b';
             // numeric keys are joined unquoted.
-            if (dyMetadata.PkFieldType == EnumPkFieldType.Char)
+            if (dyMetadata.PkFieldType == EnumPkFieldType.STRING)
                 qbp.FilterClauseWihtKey = string.Format("{0} in ('{1}')", this.View.BillBusinessInfo.GetForm().PkFieldName, string.Join("','", PassIds.Select(p => Convert.ToString(p).Replace("'", "''"))));
             else
                 qbp.FilterClauseWihtKey = string.Format("{0} in ({1})", this.View.BillBusinessInfo.GetForm().PkFieldName, string.Join(",", PassIds));

@@ -5,6 +5,7 @@ using System.Linq;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Core;
+using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.List;

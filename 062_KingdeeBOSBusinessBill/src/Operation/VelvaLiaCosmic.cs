@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using Kingdee.BOS.Authentication;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.DynamicForm;

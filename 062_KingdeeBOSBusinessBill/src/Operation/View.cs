@@ -4,7 +4,6 @@ using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.FormElement;
-using Kingdee.BOS.Core.Navigate;
 using Kingdee.BOS.Core.Util;
 using Kingdee.BOS.Mobile;
 using Kingdee.BOS.Resource;

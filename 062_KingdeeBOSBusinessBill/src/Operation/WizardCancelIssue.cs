@@ -1,6 +1,5 @@
 using Kingdee.BOS.Business.Bill.PlugIn.BusinessFrameWork;
 using Kingdee.BOS.Log;
-using Kingdee.BOS.Model.List;
 using System;
 using System.Linq;
 using Kingdee.BOS.Core.DynamicForm;
@@ -16,10 +15,8 @@ using Kingdee.BOS.Core.Validation;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.KDThread;
-using Kingdee.BOS.Core.WF;
 using Kingdee.BOS.Core.Util;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Orm.Util;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Resource;
 

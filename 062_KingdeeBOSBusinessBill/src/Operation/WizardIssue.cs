@@ -14,11 +14,9 @@ using Kingdee.BOS.Orm;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.ServiceHelper;
-using Kingdee.BOS.Orm.Operation;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.DynamicForm.Operation;
-using Kingdee.BOS.ServiceHelper.BusinessTransformation;
 
 namespace Kingdee.BOS.Business.Bill.Operation
 {

@@ -5,6 +5,7 @@ using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Workflow.Models;
+using EnumStatus = Kingdee.BOS.Workflow.Models.EnumStatus;
 using Kingdee.BOS.Workflow.ServiceHelper;
 using System.Collections.Generic;
 

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Kingdee.BOS.Core.AttachmentMgr;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.OperationWebService;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
@@ -18,8 +17,6 @@ using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Util;
-using BOSErrorCode =Kingdee.BOS.Common.ErrorCode;
-using Kingdee.BOS.ResourceManagement;
 
 
 namespace Kingdee.BOS.Business.Bill.OperationService
@@ -44,7 +41,7 @@ namespace Kingdee.BOS.Business.Bill.OperationService
         /// </summary>
         /// <param name="paras"></param>
         /// <returns></returns>
-        protected IOperationResult ExecuteStatusConvert(List<object> paras)
+        protected IOperationResult ExecuteStatusConvert(List<object> paras = null)
         {
             IOperationResult result = ExecuteBillOperation(paras, null);
             return result;

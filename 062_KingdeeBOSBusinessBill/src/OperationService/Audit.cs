@@ -9,7 +9,6 @@ using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Core.Metadata.StatusElement;
 using Kingdee.BOS.DataEntity.Metadata.Service;
 using Kingdee.BOS.ServiceHelper;
-using BOSErrorCode = Kingdee.BOS.Common.ErrorCode;
 using Kingdee.BOS.Util;
 
 namespace Kingdee.BOS.Business.Bill.OperationService

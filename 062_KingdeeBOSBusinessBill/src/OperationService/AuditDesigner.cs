@@ -4,7 +4,6 @@ using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.DataEntity.Metadata.Service;
 using Kingdee.BOS.Core.DynamicForm.OperationWebService;
-using BOSErrorCode=Kingdee.BOS.Common.ErrorCode;
 
 namespace Kingdee.BOS.Business.Bill.OperationService
 {

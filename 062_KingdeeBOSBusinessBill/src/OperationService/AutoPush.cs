@@ -6,7 +6,6 @@ using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.DynamicForm.OperationWebService;
-using BOSErrorCode=Kingdee.BOS.Common.ErrorCode;
 using Kingdee.BOS.DataEntity.Metadata.Service;
 using Kingdee.BOS.Core.Metadata.ConvertElement.ServiceArgs;
 using Kingdee.BOS.JSON;

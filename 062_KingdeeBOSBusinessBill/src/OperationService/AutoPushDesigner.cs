@@ -1,14 +1,11 @@
 using System;
 using Kingdee.BOS.Core.DynamicForm.OperationWebService;
-using Kingdee.BOS.Core.IOC;
 using Kingdee.BOS.Core.BusinessFlow;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FormElement;
-using Kingdee.BOS.DataEntity.Metadata.Cloud;
 using Kingdee.BOS.DataEntity.Metadata.Service;
 using Kingdee.BOS.Orm.DataEntity;
-using BOSErrorCode= Kingdee.BOS.Common.ErrorCode;
 
 namespace Kingdee.BOS.Business.Bill.OperationService
 {

@@ -46,7 +46,7 @@ namespace Kingdee.BOS.Business.Bill.OperationService
             {
                 // Ids arrive untyped from the request; non-string primary keys are converted to
                 // Int64 so Load receives the key type the form expects.
-                if (((IBillModel)Model).BillBusinessInfo.GetForm().PkFieldType != EnumPkFieldType.String)
+                if (((IBillModel)Model).BillBusinessInfo.GetForm().PkFieldType != EnumPkFieldType.STRING)
                 {
                     id = Convert.ToInt64(id);
                 }
@@ -55,7 +55,7 @@ namespace Kingdee.BOS.Business.Bill.OperationService
             {
                 ((IBillModel)Model).Load(id);
 
-                var resultDto = ServiceContext.ResponseDTO;
+                dynamic resultDto = ServiceContext.ResponseDTO;
                 // The response is built in two levels, ResponseDTO.Result.Result, and only the
                 // inner object is filled from the loaded bill.
                 dynamic number_resultDto = ServiceContext.ServiceModel.ResponseDTOType["Result"] as DTOComplexProperty;

@@ -2,7 +2,6 @@ using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.DataEntity.Metadata.Service;
 using Kingdee.BOS.Core.DynamicForm.OperationWebService;
 using Kingdee.BOS.Core;
-using Kingdee.BOS.DataEntity.Metadata.Business;
 namespace Kingdee.BOS.Business.Bill.OperationService
 {
 	/// <summary>

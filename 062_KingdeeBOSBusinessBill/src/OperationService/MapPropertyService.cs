@@ -276,6 +276,61 @@ namespace Kingdee.BOS.Business.Bill.OperationService
             }
         }
 
+        /// <summary>
+        /// Copies a request object onto a data object, property by property: simple values through
+        /// MapSimpleProperty, entry rows through MapCollectionProperty (a multi-select base-data
+        /// list through SetMulField), base data by number and flex groups by their sub-fields.
+        /// With NeedUpDateFields given, only the keys it names (plain or "formId__key") are mapped.
+        /// </summary>
+        protected void MapComplexProperty(DTOType type, object source, DynamicObject target, int rowIndex, HashSet<string> NeedUpDateFields = null)
+        {
+            if (source == null || target == null)
+            {
+                return;
+            }
+            foreach (DTOProperty prop in type.Properties)
+            {
+                if (prop is DTOSimpleProperty)
+                {
+                    if (prop is DTOPKProperty || this.IsNeedUpdate(prop.Name, NeedUpDateFields))
+                    {
+                        this.MapSimpleProperty((DTOSimpleProperty)prop, source, target, rowIndex);
+                    }
+                    continue;
+                }
+                Element element = this.GetElement(prop);
+                if (element == null || !this.IsNeedUpdate(element.Key, NeedUpDateFields))
+                {
+                    continue;
+                }
+                if (element is MulBaseDataField)
+                {
+                    this.SetMulField(source, rowIndex, prop, element, (Field)element);
+                }
+                else if (prop is DTOCollectionProperty && element is Entity)
+                {
+                    this.MapCollectionProperty(target, (DTOCollectionProperty)prop, prop.GetValue(source) as IList, NeedUpDateFields);
+                }
+                else if (element is RelatedFlexGroupField)
+                {
+                    this.SetRelatedFlexGroupField(source, rowIndex, prop, (Field)element);
+                }
+                else if (element is BaseDataField)
+                {
+                    this.SetBaseDataField(source, rowIndex, prop, (Field)element);
+                }
+            }
+        }
+
+        private bool IsNeedUpdate(string key, HashSet<string> NeedUpDateFields)
+        {
+            if (NeedUpDateFields == null || NeedUpDateFields.Count == 0)
+            {
+                return true;
+            }
+            return NeedUpDateFields.Contains(key) || NeedUpDateFields.Contains(base.BillBusinessInfo.GetForm().Id + "__" + key);
+        }
+
         HashSet<string> _hasBaseControlField = new HashSet<string>(StringComparer.InvariantCultureIgnoreCase);
     }
 }

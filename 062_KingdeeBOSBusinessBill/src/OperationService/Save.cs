@@ -75,7 +75,7 @@ namespace Kingdee.BOS.Business.Bill.OperationService
             ServiceContext.OperationResult = (Model as IBillModel).Save(null);
             if (ServiceContext.OperationResult.IsSuccess)
             {
-                var responseDto = ServiceContext.ResponseDTO;
+                dynamic responseDto = ServiceContext.ResponseDTO;
 
                 // The new key is written to the response only on success, into Id if the response
                 // type has it, otherwise into a freshly created Result object. A null key becomes

@@ -5,13 +5,10 @@ using System.Linq;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.DynamicForm.Operation;
-using Kingdee.BOS.Core.Validation.Operation;
 using Kingdee.BOS.Core.DynamicForm.OperationWebService;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Log;
 
-using Kingdee.BOS.DataEntity.Validation;
-using Kingdee.BOS.DataEntity.Metadata.BusinessEntity;
 using Kingdee.BOS.DataEntity.Metadata.Service;
 
 using Kingdee.BOS.Core.Metadata.FormElement;

@@ -1,4 +1,5 @@
 using Kingdee.BOS.Core.DynamicForm;
+using Kingdee.BOS.Core.DynamicForm.OperationWebService;
 using Kingdee.BOS.Core.Metadata.StatusElement;
 using Kingdee.BOS.DataEntity.Metadata.Service;
 using System.Collections.Generic;

@@ -148,7 +148,7 @@ namespace Kingdee.BOS.Business.Bill.PlugIn {
         }
         /// <summary>
         /// Builds a comma-separated id list. Numeric keys are left bare, for example 1,2,3, and
-        /// GUID keys are quoted, for example 'a','b'. An empty pkIds gives "". Any other key type
+        /// string keys are quoted, for example 'a','b'. An empty pkIds gives "". Any other key type
         /// throws.
         /// </summary>
         private string GetPKIDString(object[] pkIds, Kingdee.BOS.Core.Metadata.FormElement.EnumPkFieldType pkFieldType) {
@@ -165,7 +165,7 @@ namespace Kingdee.BOS.Business.Bill.PlugIn {
                         }
                     }
                     break;
-                case Kingdee.BOS.Core.Metadata.FormElement.EnumPkFieldType.GUID:
+                case Kingdee.BOS.Core.Metadata.FormElement.EnumPkFieldType.STRING:
                     foreach (var pkId in pkIds) {
                         if (pkIdsStr == "") {
                             pkIdsStr = string.Format("'{0}'", pkId);

@@ -17,14 +17,11 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.Core.Interaction;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
 using Kingdee.BOS.JSON;
-using Kingdee.BOS.FileServer.Core.FileDistributeService;
-using Kingdee.BOS.FileServer.Core.Core;
 using Kingdee.BOS.FileServer.Core;
 using Kingdee.BOS.FileServer.ProxyService;
 using Kingdee.BOS.Core.List.PlugIn.Args;
 using Microsoft.CSharp;
 using Kingdee.BOS.Core.Const;
-using Kingdee.BOS.Orm.Metadata;
 using Kingdee.BOS.Core.Base.PlugIn;
 using Newtonsoft.Json;
 

@@ -729,7 +729,7 @@ namespace Kingdee.BOS.Business.Bill.PlugIn
                         // String keys are quoted with doubled single quotes because the id is
                         // passed on as text. For example, ab'c becomes 'ab''c'. Numeric keys are
                         // passed as they are.
-                        if (this.View.BillBusinessInfo.GetForm().PkFieldType == EnumPkFieldType.String)
+                        if (this.View.BillBusinessInfo.GetForm().PkFieldType == EnumPkFieldType.STRING)
                         {
                             val = "'" + val.Replace("'", "''") + "'";
                         }
@@ -792,7 +792,7 @@ namespace Kingdee.BOS.Business.Bill.PlugIn
                     org = this.ReadOrgInfo(Convert.ToInt64(orgObj[0]));
                 }
                 string orgFunctions = org.OrgFunctions;
-                result = this.CheckContainsOrgFunsinfo(orgField.OrgFuncs, orgFunctions);
+                result = CheckContainsOrgFunsinfo(orgField.OrgFuncs, orgFunctions);
             }
             return result;
         }
@@ -803,7 +803,7 @@ namespace Kingdee.BOS.Business.Bill.PlugIn
         /// <param name="strOrgFun">所指定的职能信息</param>
         /// <param name="strOrgFuncs">本身的职能信息</param>
         /// <returns></returns>
-        private bool CheckContainsOrgFunsinfo(string strOrgFun, string strOrgFuncs)
+        internal static bool CheckContainsOrgFunsinfo(string strOrgFun, string strOrgFuncs)
         {
             // A field with no required functions accepts any organization. An organization with no
             // functions fails whenever some function is required.

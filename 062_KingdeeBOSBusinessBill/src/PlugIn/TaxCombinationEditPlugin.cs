@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Kingdee.BOS;
-using Kingdee.BOS.Context;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.Metadata.BusinessService;
 using Kingdee.BOS.Core.Metadata.EntityElement;

@@ -22,7 +22,6 @@ using Kingdee.BOS.Core.BasedataController.Args;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Orm.Metadata;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.BusinessEntity.Organizations;
@@ -236,7 +235,7 @@ namespace Kingdee.BOS.Business.Bill.PlugIn
             }
             else if (this.Context.CurrentOrganizationInfo.FunctionIds != null)
             {
-                if (CheckContainsOrgFunsinfo(Model.BusinessInfo.MainOrgField.OrgFuncs,
+                if (OrgControlBaseEdit.CheckContainsOrgFunsinfo(Model.BusinessInfo.MainOrgField.OrgFuncs,
                   string.Join(",", this.Context.CurrentOrganizationInfo.FunctionIds)))
                 {
                     orgId = Convert.ToInt64(this.Context.CurrentOrganizationInfo.ID);
@@ -1114,7 +1113,7 @@ namespace Kingdee.BOS.Business.Bill.PlugIn
                 }
                 // ReadOrgInfo can return null for an unknown id, and then this dereference throws.
                 string strConfFunIDs = findValue.OrgFunctions;
-                bCheck = CheckContainsOrgFunsinfo(orgField.OrgFuncs, strConfFunIDs);
+                bCheck = OrgControlBaseEdit.CheckContainsOrgFunsinfo(orgField.OrgFuncs, strConfFunIDs);
             }
             // 复制新增时组织为Null不校验，组织中的Null数据是从复制的单据中传来
             if (this.View.OpenParameter.CreateFrom == CreateFrom.Copy && orgField.IsCopyControl() && orgObj == null)

@@ -12,14 +12,12 @@ using Kingdee.BOS.Core.DynamicForm.Operation;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.Enums;
-using Kingdee.BOS.Core.Excel;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.List.PlugIn;
 using Kingdee.BOS.Core.List.PlugIn.Args;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.ConvertElement;
 using Kingdee.BOS.Core.Metadata.ConvertElement.ServiceArgs;
-using Kingdee.BOS.Core.Metadata.DataEntity;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.Expression.FuncDefine;
 using Kingdee.BOS.Core.Metadata.FieldElement;
@@ -29,7 +27,6 @@ using Kingdee.BOS.Core.Metadata.Util;
 using Kingdee.BOS.Core.NetworkCtrl;
 using Kingdee.BOS.Core.Permission;
 using Kingdee.BOS.Core.Report;
-using Kingdee.BOS.Core.ReportManage.SysReport;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Core.Validation;
 using Kingdee.BOS.JSON;
@@ -932,7 +929,7 @@ namespace Kingdee.BOS.Business.Bill.Utils
             param.FilterClauseWihtKey = string.Format("{0}=@PKFieldName", billInfo.GetForm().PkFieldName);
             param.CreateItems(string.Format("{0},{1}", billInfo.GetForm().PkFieldName, createField.Key));
 
-            if (billInfo.GetForm().PkFieldType == EnumPkFieldType.String)
+            if (billInfo.GetForm().PkFieldType == EnumPkFieldType.STRING)
             {
                 param.SqlParams.Add(new SqlParam("@PKFieldName", KDDbType.AnsiString, id));
             }

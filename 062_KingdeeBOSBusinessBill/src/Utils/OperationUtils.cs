@@ -57,7 +57,7 @@ namespace Kingdee.BOS.Business.Bill.Utils {
             List<SelectorItemInfo> selector = new List<SelectorItemInfo>() { new SelectorItemInfo(statusField.Key) };
             // String keys are quoted with single quotes doubled, so a key like O'Neil becomes
             // 'O''Neil'; other key types are formatted as they stand.
-            var filter = OQLFilter.CreateHeadEntityFilter(string.Format("{0} = {1}", form.PkFieldName, form.PkFieldType == EnumPkFieldType.String ? "'" + Convert.ToString(pkValue).Replace("'", "''") + "'" : pkValue));
+            var filter = OQLFilter.CreateHeadEntityFilter(string.Format("{0} = {1}", form.PkFieldName, form.PkFieldType == EnumPkFieldType.STRING ? "'" + Convert.ToString(pkValue).Replace("'", "''") + "'" : pkValue));
             var data = BusinessDataServiceHelper.Load(ctx, form.Id, selector, filter).FirstOrDefault();
             // Returns null both when no bill has this key and when the loaded object lacks the
             // status property.

@@ -309,7 +309,7 @@ namespace Kingdee.BOS.Business.Bill.Utils
                     // 如果是执行中状态，睡眠并轮询数据库
                     while (task.Status == BackgroundPrintTaskStatus.Doing);
                     // 如果是失败状态， 获取失败信息报错给用户
-                    if (task.Status == BackgroundPrintTaskStatus.Failed)
+                    if (task.Status == BackgroundPrintTaskStatus.Failure)
                     {
                         var errInfo = new StringBuilder();
                         errInfo.AppendLine(
@@ -320,7 +320,7 @@ namespace Kingdee.BOS.Business.Bill.Utils
                         return;
                     }
                     // 如果是成功，直接捞出 PCA 等待Web后发print action给Client本地Pca 执行
-                    if (task.Status == BackgroundPrintTaskStatus.Success)
+                    if (task.Status == BackgroundPrintTaskStatus.Completed)
                     {
                         // Result blocks until the locally queued task that submitted the
                         // parameters has finished. Each command's persisted page info is set
@@ -397,7 +397,7 @@ namespace Kingdee.BOS.Business.Bill.Utils
                     // Marking the task Failed ends the Doing poll loop, which then shows this
                     // message to the user. The partially filled result is still returned so the
                     // task completes normally.
-                    printCrossParam.Status = BackgroundPrintTaskStatus.Failed;
+                    printCrossParam.Status = BackgroundPrintTaskStatus.Failure;
                     printCrossParam.ErrorMsg = msg;
                     PrintServiceHelper.UpdatePrintCrossTaskStatus(View.Context, printCrossParam);
                     return result;

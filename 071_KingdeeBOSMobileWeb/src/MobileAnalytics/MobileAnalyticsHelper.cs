@@ -18,7 +18,6 @@ using Kingdee.BOS.Web.MonitorClient;
 using Kingdee.BOS.ServiceHelper.OSS;
 using Kingdee.BOS.BusinessEntity.OSS.LogModel;
 using Kingdee.BOS.DomainSpecificLanguage.DLPLanguage;
-using Kingdee.BOS.BusinessEntity.LinkTrace;
 using Kingdee.BOS.BusinessEntity.OSS.Enums;
 using Kingdee.BOS.KDThread;
 using Kingdee.BOS.Mobile.ServiceHelper;

@@ -37,6 +37,7 @@ using Kingdee.BOS.Mobile.Metadata.FieldElement;
 using Kingdee.BOS.Mobile.ServiceHelper;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
+using DynamicObject = Kingdee.BOS.Orm.DataEntity.DynamicObject;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Web.Bill;
@@ -1016,7 +1017,7 @@ namespace Kingdee.BOS.Mobile.Web.OperationHandlers
         /// <param name="msgType">消息框类型</param>
         public override void ShowWarnningMessage(string msg, string title = "",
             MessageBoxOptions options = MessageBoxOptions.OK,
-            Action<MessageBoxResult> action = null, MessageBoxType msgType = MessageBoxType.Warnning)
+            Action<MessageBoxResult> action = null, MessageBoxType msgType = MessageBoxType.Advise)
         {
             if (IsSysHandleOperationResult)
             {
@@ -1037,7 +1038,7 @@ namespace Kingdee.BOS.Mobile.Web.OperationHandlers
         /// <param name="msgType">消息框类型</param>
         public override void ShowWarnningMessage(Queue<MsgInnerInfo> qLinkButtonMsgInfo, string msg, string title = "",
             MessageBoxOptions options = MessageBoxOptions.OK,
-            Action<MessageBoxResult> action = null, MessageBoxType msgType = MessageBoxType.Warnning)
+            Action<MessageBoxResult> action = null, MessageBoxType msgType = MessageBoxType.Advise)
         {
             if (IsSysHandleOperationResult)
             {

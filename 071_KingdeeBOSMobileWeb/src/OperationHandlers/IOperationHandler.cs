@@ -1,6 +1,5 @@
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
-using Kingdee.BOS.Mobile.MetaData.Model.MobileFormElement.Mobile;
 
 namespace Kingdee.BOS.Mobile.Web.OperationHandlers
 {

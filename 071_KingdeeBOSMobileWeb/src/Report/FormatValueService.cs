@@ -1,6 +1,5 @@
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.FieldElement;
-using Kingdee.BOS.Core.Metadata.ReportElement;
 using Kingdee.BOS.Mobile.Report;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.VerificationHelper.KSQL.Utility;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using System;

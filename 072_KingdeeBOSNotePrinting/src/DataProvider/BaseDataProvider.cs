@@ -27,8 +27,6 @@ using Kingdee.BOS.FileServer.Core;
 using Kingdee.BOS.FileServer.Core.Object;
 using Kingdee.BOS.FileServer.ProxyService;
 using Kingdee.BOS.Log;
-using Kingdee.BOS.Log.Objects.ServiceCall;
-using Kingdee.BOS.NotePrinting.Ctrl.Print.OBTEVIK;
 using Kingdee.BOS.NotePrinting.Ctrl.Print.UI.Component;
 using Kingdee.BOS.NotePrinting.Framework;
 using Kingdee.BOS.NotePrinting.Framework.Config;
@@ -46,6 +44,7 @@ using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.ServiceHelper.FileServer;
 using Kingdee.BOS.ServiceHelper.Report;
 using Kingdee.BOS.Util;
+using DataSourceUtil = Kingdee.BOS.NotePrinting.Framework.DataSource.DataSourceUtil;
 
 namespace Kingdee.BOS.NotePrinting.DataProvider
 {

@@ -3,7 +3,6 @@ using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.EntityElement;
-using Kingdee.BOS.NotePrinting.DataProvider.Query.Common;
 using Kingdee.BOS.NotePrinting.Framework.DataSource;
 using Kingdee.BOS.NotePrinting.ReportOne.Print;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Data;
@@ -14,6 +13,7 @@ using Kingdee.BOS.Util;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using DataSourceUtil = Kingdee.BOS.NotePrinting.Framework.DataSource.DataSourceUtil;
 
 namespace Kingdee.BOS.NotePrinting.DataProvider
 {

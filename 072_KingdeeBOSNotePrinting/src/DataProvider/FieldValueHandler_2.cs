@@ -1,7 +1,7 @@
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Log;
-using Kingdee.BOS.NotePrinting.DataProvider.Query.BillDataSource.BillExpressContext.FieldTrans;
+using static Kingdee.BOS.NotePrinting.DataProvider.Query.BillDataSource.BillExpressContext.FieldTrans;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using System;

@@ -1,4 +1,5 @@
 using IronPython;
+using IronPython.Runtime;
 using IronPython.Compiler;
 using IronPython.Compiler.Ast;
 using IronPython.Hosting;
@@ -33,7 +34,6 @@ namespace Kingdee.BOS.NotePrinting.DataProvider
         static PrintCalcExprParser()
         {
             var dic = new Dictionary<string, object>();
-            dic["DivisionOptions"] = PythonDivisionOptions.New;
             Engine = Python.CreateEngine(dic);
             Options = Engine.GetCompilerOptions();
             PythonOptions = new PythonOptions(dic);
@@ -156,7 +156,7 @@ namespace Kingdee.BOS.NotePrinting.DataProvider
             AbstractFunc func = null;
             if (FuncFactory.TryGetFunction(target.Name, out func))
             {
-                var refs = func.GetRefFields(node.Args);
+                var refs = func.GetRefFields(node.Args.Select(a => new Arg(a)).ToList());
                 if (refs != null)
                     refs.ForEach(x => RefFields.Add(x));
             }

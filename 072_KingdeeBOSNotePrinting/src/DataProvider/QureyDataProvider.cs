@@ -39,6 +39,7 @@ using Kingdee.BOS.Core.Metadata.ControlElement;
 using Kingdee.BOS.Core.Metadata.StatusElement;
 using Kingdee.BOS.Workflow.ServiceHelper;
 using ThoughtWorks.QRCode.Codec;
+using DataSourceUtil = Kingdee.BOS.NotePrinting.Framework.DataSource.DataSourceUtil;
 
 namespace Kingdee.BOS.NotePrinting.DataProvider
 {

@@ -1,5 +1,5 @@
-using Kingdee.BOS.Detour;
 using DevExpress.Export.Xl;
+using Kingdee.BOS.Detour;
 
 namespace Kingdee.BOS.NotePrinting.Export
 {

@@ -1,3 +1,4 @@
+using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine;
 using DevExpress.XtraPrinting;
 using Kingdee.BOS.NotePrinting.Model;
 using Kingdee.BOS.NotePrinting.ReportOne;

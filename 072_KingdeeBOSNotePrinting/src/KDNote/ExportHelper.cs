@@ -1,3 +1,4 @@
+using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine;
 using DevExpress.XtraPrinting;
 using DevExpress.XtraPrinting.Export;
 using DevExpress.XtraPrinting.Export.Pdf;
@@ -28,6 +29,8 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using Log = Kingdee.BOS.Log.Logger;
+using ImageUtil = Kingdee.BOS.NotePrinting.Util.ImageUtil;
+using MethodHook = Kingdee.BOS.Detour.MethodHook;
 
 namespace Kingdee.BOS.NotePrinting.KDNote
 {
@@ -69,7 +72,7 @@ namespace Kingdee.BOS.NotePrinting.KDNote
             }
             catch (Exception ex)
             {
-                Log.Error("NotePrinting", "Kingdee.BOS.NotePrinting.KDNote.ExportHelper", ex);
+                Kingdee.BOS.Log.Logger.Error("NotePrinting", "Kingdee.BOS.NotePrinting.KDNote.ExportHelper", ex);
             }
         }
 
@@ -215,7 +218,7 @@ namespace Kingdee.BOS.NotePrinting.KDNote
         {
             if (e == null) return;
 
-            Log.Error("NotePrint.ExportHelper", e.Message, e);
+            Kingdee.BOS.Log.Logger.Error("NotePrint.ExportHelper", e.Message, e);
 
             if (e is ArgumentException)
             {
@@ -327,7 +330,7 @@ namespace Kingdee.BOS.NotePrinting.KDNote
                         bool isExportSuccess = task.WaitExecute((int)TimeSpan.FromMinutes(KDConfiguration.Current.ExportQueueTimeOut).TotalMilliseconds);
                         if (!isExportSuccess)
                         {
-                            Log.Debug("BOS", string.Format("Task TimeOut"));
+                            Kingdee.BOS.Log.Logger.Debug("BOS", string.Format("Task TimeOut"));
                         }
                         if (task.exception != null)
                         {
@@ -681,7 +684,7 @@ namespace Kingdee.BOS.NotePrinting.KDNote
                     }
                     catch (Exception ex)
                     {
-                        Log.Error("BOS", "ExportHelper.ExcelSpecialHandle Error!", ex);
+                        Kingdee.BOS.Log.Logger.Error("BOS", "ExportHelper.ExcelSpecialHandle Error!", ex);
                     }
                 }
             });
@@ -800,7 +803,7 @@ namespace Kingdee.BOS.NotePrinting.KDNote
             }
             catch (Exception ex)
             {
-                Log.Error("NotePrint.ExportHelper.BuildWithImage", ex.Message, ex);
+                Kingdee.BOS.Log.Logger.Error("NotePrint.ExportHelper.BuildWithImage", ex.Message, ex);
 
                 string errMsg = ResManager.LoadKDString("生成PDF异常，请联系管理员检查JobProcess服务", "00215212000007510", SubSystemType.BOS);
                 errMsg += "\r\n" + ex.Message;

@@ -1,7 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Windows.Media;
+using System.IO;
+using Kingdee.BOS.NotePrinting.Util.Fonts;
 
 namespace Kingdee.BOS.NotePrinting.Model
 {
@@ -59,22 +60,59 @@ namespace Kingdee.BOS.NotePrinting.Model
             // is kept as it is.
             if (CharacterMap == null || CharacterMap.Count < 1)
             {
-                var collection = Fonts.GetFontFamilies(FilePath);
-                // Each family with a usable glyph typeface overwrites CharacterMap and SupportCN,
-                // so the last such family in the file wins. Families with no typefaces or no glyph
-                // data are skipped.
-                foreach (FontFamily family in collection)
+                // The character map is read from the font file's cmap table (Mono has no WPF
+                // GlyphTypeface); for a collection, from the font at TTCIndex.
+                byte[] data = IsTTC ? new FontHelper(FilePath).TTCToTTF(TTCIndex) : File.ReadAllBytes(FilePath);
+                foreach (var record in new FontHelper(data).AnalysisTTF().TableRecords)
                 {
-                    var typeFace = family.GetTypefaces();
-                    if (typeFace == null || typeFace.Count <= 0) continue;
-                    var first = typeFace.First();
-                    if (first.TryGetGlyphTypeface(out var gt) == false) continue;
-                    CharacterMap = gt.CharacterToGlyphMap;
-                    // SupportCN is true only when this code point has a glyph in the chosen
-                    // typeface's map.
+                    if (record.tableTag != 0x636D6170) continue; // "cmap"
+                    CharacterMap = ReadCmap(data, (int)record.Offset);
+                    // SupportCN is true only when this code point has a glyph in the font's map.
                     SupportCN = CharacterMap.ContainsKey(34678);
                 }
             }
+        }
+
+        /// <summary>
+        /// Code point to glyph index from a cmap table: the Windows Unicode full-repertoire
+        /// subtable (format 12) when present, else the Unicode BMP one (format 4).
+        /// </summary>
+        private static IDictionary<int, UInt16> ReadCmap(byte[] d, int cmap)
+        {
+            Func<int, int> u16 = p => (d[p] << 8) | d[p + 1];
+            Func<int, long> u32 = p => ((long)d[p] << 24) | ((long)d[p + 1] << 16) | ((long)d[p + 2] << 8) | d[p + 3];
+            var map = new Dictionary<int, UInt16>();
+            int best = -1, bestFormat = 0;
+            for (int i = 0, n = u16(cmap + 2); i < n; i++)
+            {
+                int rec = cmap + 4 + i * 8, sub = cmap + (int)u32(rec + 4), format = u16(sub);
+                bool unicode = u16(rec) == 0 || (u16(rec) == 3 && (u16(rec + 2) == 1 || u16(rec + 2) == 10));
+                if (unicode && (format == 12 || (format == 4 && bestFormat != 12))) { best = sub; bestFormat = format; }
+            }
+            if (bestFormat == 12)
+            {
+                for (long g = 0, groups = u32(best + 12); g < groups; g++)
+                {
+                    int p = best + 16 + (int)g * 12;
+                    long start = u32(p), end = u32(p + 4), glyph = u32(p + 8);
+                    for (long c = start; c <= end; c++) map[(int)c] = (UInt16)(glyph + c - start);
+                }
+            }
+            else if (bestFormat == 4)
+            {
+                int segX2 = u16(best + 6), ends = best + 14, starts = ends + segX2 + 2, deltas = starts + segX2, ranges = deltas + segX2;
+                for (int s = 0; s < segX2; s += 2)
+                {
+                    int end = u16(ends + s), start = u16(starts + s), delta = u16(deltas + s), range = u16(ranges + s);
+                    for (int c = start; c <= end && c != 0xFFFF; c++)
+                    {
+                        int glyph = range == 0 ? c + delta : u16(ranges + s + range + (c - start) * 2);
+                        if (range != 0 && glyph != 0) glyph += delta;
+                        if ((glyph & 0xFFFF) != 0) map[c] = (UInt16)(glyph & 0xFFFF);
+                    }
+                }
+            }
+            return map;
         }
     }
 }

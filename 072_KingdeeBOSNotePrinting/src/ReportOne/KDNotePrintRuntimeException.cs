@@ -7,6 +7,6 @@ namespace Kingdee.BOS.NotePrinting.ReportOne
     /// </summary>
     internal class KDNotePrintRuntimeException : KDException
     {
-        public KDNotePrintRuntimeException(string code, string message, System.Exception e) : base(code, message, e) { }
+        public KDNotePrintRuntimeException(string code, string message, System.Exception e = null) : base(code, message, e) { }
     }
 }

@@ -7,8 +7,6 @@ using System.Text;
 using System.Xml;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.NotePrinting.Ctrl.Data.Modal.IO;
-using Kingdee.BOS.NotePrinting.ObjDesign;
-using Kingdee.BOS.NotePrinting.ObjectSelector;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Data;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Model.IO;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Data;

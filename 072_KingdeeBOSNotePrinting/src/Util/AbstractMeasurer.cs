@@ -7,7 +7,6 @@ using Kingdee.BOS.NotePrinting.Util;
 using Kingdee.BOS.Util;
 using ThoughtWorks.QRCode.Codec.Data;
 using Kingdee.BOS;
-using Kingdee.BOS.NotePrinting.Axis;
 
 
 namespace Kingdee.BOS.NotePrinting.Util

@@ -5,7 +5,7 @@ using System.Linq;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Data;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.Data.DynamicFieldParamter;
+using static Kingdee.BOS.NotePrinting.ReportOne.Common.Data.DynamicFieldParamter;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.VersionInfor;

@@ -1,5 +1,4 @@
 using System.Drawing.Text;
-using Kingdee.BOS.NotePrinting.Purpose;
 using ThoughtWorks.QRCode.Codec.Data;
 
 namespace Kingdee.BOS.NotePrinting.Util

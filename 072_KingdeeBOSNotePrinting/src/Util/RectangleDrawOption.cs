@@ -1,4 +1,3 @@
-using Kingdee.BOS.NotePrinting.Rectangles;
 
 namespace Kingdee.BOS.NotePrinting.Util
 {

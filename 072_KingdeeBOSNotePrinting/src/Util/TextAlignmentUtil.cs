@@ -1,5 +1,6 @@
 using Kingdee.BOS.NotePrinting.Model;
 using Kingdee.BOS.NotePrinting.Util.Fonts;
+using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

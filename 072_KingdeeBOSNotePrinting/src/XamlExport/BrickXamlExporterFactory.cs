@@ -4,7 +4,6 @@ using DevExpress.XtraPrinting.Export.Pdf;
 using DevExpress.XtraPrinting.Design;
 using Kingdee.BOS.NotePrinting.XamlExport.BrickExporters;
 using DevExpress.XtraPrinting.BarCode;
-using Kingdee.BOS.BusinessEntity.BusinessImpl;
 using System.Collections.Concurrent;
 using Kingdee.BOS.Util;
 

@@ -1,5 +1,4 @@
 using Kingdee.BOS.KDThread;
-using Microsoft.Scripting.Types;
 using System.Collections.Concurrent;
 
 namespace Kingdee.BOS.NotePrinting.XamlExport

@@ -1,3 +1,4 @@
+using Kingdee.BOS.App;
 using IxbeNo.SCM.Contracts;
 using IxbeNo.SCM.Core.CRE;
 

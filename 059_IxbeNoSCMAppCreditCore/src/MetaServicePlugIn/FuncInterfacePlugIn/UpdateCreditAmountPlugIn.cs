@@ -216,7 +216,7 @@ namespace IxbeNo.SCM.App.Credit.Core.MetaServicePlugIn.FuncInterfacePlugIn
             var formId = businessInfo.GetForm().Id;
             // For an extension, the settings are keyed by the first non-extended object ID, so the
             // base form and its extensions share one credit record.
-            if (businessMetadata.DevType == Enu_DevType.extend)
+            if (businessMetadata.DevType == Enu_DevType.Enu_DevType_Extend)
             {
                 formId = businessMetadata.FirstNonExtendObjectID;
             }
@@ -799,7 +799,7 @@ ResManager.LoadKDString("系统中不允许两张单据配置相同的信用关�
             var businessMetadata = args.Metadata as FormMetadata;
             var businessInfo = businessMetadata.BusinessInfo;
             var formId = businessInfo.GetForm().Id;
-            if (businessMetadata.DevType == Enu_DevType.extend)
+            if (businessMetadata.DevType == Enu_DevType.Enu_DevType_Extend)
             {
                 return ;
             }

@@ -3,7 +3,6 @@ namespace Kingdee.BOS.Business.Bill.Operation.MoveRptNotePrint
     using System.Runtime.CompilerServices;
     using Kingdee.BOS.Core.DynamicForm;
     using Kingdee.BOS.Core.Metadata;
-    using Kingdee.BOS.Core.MetaData;
     using Kingdee.BOS.Core.NotePrint;
     using Kingdee.BOS.Core.Report;
     using Kingdee.BOS.JSON;

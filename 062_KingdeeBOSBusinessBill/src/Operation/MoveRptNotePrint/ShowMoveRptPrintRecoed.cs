@@ -3,7 +3,6 @@ namespace Kingdee.BOS.Business.Bill.Operation.MoveRptNotePrint
     using System.Runtime.CompilerServices;
     using Kingdee.BOS.Core.DynamicForm;
     using Kingdee.BOS.Core.List;
-    using Kingdee.BOS.Core.MetaData;
     using Kingdee.BOS.Core.Report;
     using Kingdee.BOS.Util;
 

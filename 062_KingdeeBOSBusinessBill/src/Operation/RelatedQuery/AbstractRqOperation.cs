@@ -1,7 +1,6 @@
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Interaction;
 using Kingdee.BOS.Core.List;
-using Kingdee.BOS.Core.MultiLanguage;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.ServiceHelper.RelatedQuery;
 using Kingdee.BOS.Util;

@@ -1,7 +1,6 @@
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Core.RelatedQuery;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.ServiceHelper.RelatedQuery;
 

@@ -4,8 +4,6 @@ using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.List.PlugIn;
-using Kingdee.BOS.Core.Metadata.Gis;
-using Kingdee.BOS.Core.RelatedQuery;
 using Kingdee.BOS.Core.Util;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.ServiceHelper.RelatedQuery;

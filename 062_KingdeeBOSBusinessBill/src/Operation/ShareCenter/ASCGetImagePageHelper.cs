@@ -19,6 +19,7 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Workflow.Models;
+using EnumStatus = Kingdee.BOS.Workflow.Models.EnumStatus;
 using Kingdee.BOS.Workflow.Models.ShareCenter;
 using Kingdee.BOS.Workflow.ServiceHelper;
 using Kingdee.BOS.Business.Bill.Utils;

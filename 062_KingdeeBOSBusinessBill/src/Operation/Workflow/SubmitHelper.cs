@@ -246,7 +246,7 @@ namespace Kingdee.BOS.Business.Bill.Operation.Workflow
 
             // Integer keys are converted and sent as an int table parameter; a non-numeric id
             // throws FormatException here. Other key types go as a varchar table.
-            if (form.PkFieldType == EnumPkFieldType.INT64 || form.PkFieldType == EnumPkFieldType.INT)
+            if (form.PkFieldType == EnumPkFieldType.LONG || form.PkFieldType == EnumPkFieldType.INT)
             {
                 var intIds = new long[ids.Length];
                 for (var i = 0; i < ids.Length; i++)

@@ -84,7 +84,7 @@ namespace Kingdee.BOS.Business.Bill.Operation.Workflow
             para.FormId = WFBillConst.Template;
             // 禁用状态可用
             para.FilterClauseWihtKey = string.Format("FFORBIDSTATUS = '{0}' {1} AND FFORMID = '{2}'",
-                BOSEnums.Enu_ForbidStatus.A, orgsWhere, formId == null ? null : formId.Replace("'", "''"));
+                (char)BOSEnums.Enu_ForbidStatus.KdNormal, orgsWhere, formId == null ? null : formId.Replace("'", "''"));
 
             var templates = BusinessDataServiceHelper.Load(ctx, WorkFlowTemplateModel.WorkFlowTemplateModelType, para);
             var templateResult = templates.Select(p => new WorkFlowTemplateModel(p)).ToArray();

@@ -72,7 +72,7 @@ namespace Kingdee.BOS.Business.Bill.Service.Tax
             result.EndDate = obj["EndDate"] == null ? DateTime.MinValue : (DateTime)obj["EndDate"];
             result.UseOrg = int.Parse(obj["UseOrgId_Id"].ToString());
             // Any value other than BD_TaxRate, in any case, is treated as a tax mix.
-            result.TaxType = obj["DEFAULTISTAXMIX"].ToString().Equals("BD_TaxRate", StringComparison.OrdinalIgnoreCase) ? TaxType.TaxRate : TaxType.TaxMix;
+            result.TaxType = obj["DEFAULTISTAXMIX"].ToString().Equals("BD_TaxRate", StringComparison.OrdinalIgnoreCase) ? TaxType.TaxRate : TaxType.TaxCombination;
             int temp = 0;
             // The field is optional; without it the rule keeps ResultFromType.TaxRule.
             if (obj.DynamicObjectType.Properties.ContainsKey("RESULTFROMTYPE") && obj["RESULTFROMTYPE"] != null && int.TryParse(obj["RESULTFROMTYPE"].ToString(), out temp))
@@ -160,8 +160,8 @@ namespace Kingdee.BOS.Business.Bill.Service.Tax
                 }
                 else
                 {
-                    // Any number other than JDXYS01_SYS maps to Buy.
-                    rule.TaxRuleCondition.BusinessType = t.ToString() == "JDXYS01_SYS" ? BusinessType.Sell : BusinessType.Buy;
+                    // Any number other than JDXYS01_SYS maps to BillType.
+                    rule.TaxRuleCondition.BusinessType = t.ToString() == "JDXYS01_SYS" ? BusinessType.Bill : BusinessType.BillType;
                 }
             }
             int temp = 0;
@@ -185,8 +185,8 @@ namespace Kingdee.BOS.Business.Bill.Service.Tax
                     rule.TaxRuleCondition.ProductType = ProductType.None;
                 }
                 else {
-                    // Any number other than JDXYS10_SYS maps to Service.
-                    rule.TaxRuleCondition.ProductType = t.ToString() == "JDXYS10_SYS" ? ProductType.Product : ProductType.Service;
+                    // Any number other than JDXYS10_SYS maps to TaxCategoryForMaterial.
+                    rule.TaxRuleCondition.ProductType = t.ToString() == "JDXYS10_SYS" ? ProductType.Material : ProductType.TaxCategoryForMaterial;
                 }
             }
             int temp = 0;

@@ -4,12 +4,9 @@ using System.Drawing;
 using Kingdee.BOS.NotePrinting.Ctrl.Print.Util;
 using Kingdee.BOS.NotePrinting.Ctrl.Common.Util;
 using Kingdee.BOS.NotePrinting.Ctrl.Common;
-using Kingdee.BOS.NotePrinting.Ctrl.Print.Core;
-using Kingdee.BOS.NotePrinting.Ctrl.Print.Script;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraEditors.Controls;
-using Kingdee.BOS.NotePrinting.Ctrl.Common.UI.MessageBox;
 using System.Windows;
 
 namespace Kingdee.BOS.NotePrinting.Ctrl.Common

@@ -1,6 +1,6 @@
 using IronPython.Compiler.Ast;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.NotePrinting.DataProvider.Query.BillDataSource;
+using static Kingdee.BOS.NotePrinting.DataProvider.Query.BillDataSource;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 

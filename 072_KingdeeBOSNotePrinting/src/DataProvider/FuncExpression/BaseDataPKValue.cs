@@ -1,5 +1,5 @@
 using Kingdee.BOS.Core.Metadata.FieldElement;
-using Kingdee.BOS.NotePrinting.DataProvider.Query.BillDataSource;
+using static Kingdee.BOS.NotePrinting.DataProvider.Query.BillDataSource;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using System;

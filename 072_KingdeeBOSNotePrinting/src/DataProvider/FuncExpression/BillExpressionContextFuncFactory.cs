@@ -1,4 +1,4 @@
-using Kingdee.BOS.NotePrinting.DataProvider.Query.BillDataSource;
+using static Kingdee.BOS.NotePrinting.DataProvider.Query.BillDataSource;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 

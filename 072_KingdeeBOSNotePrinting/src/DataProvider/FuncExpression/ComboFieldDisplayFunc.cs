@@ -1,6 +1,6 @@
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
-using Kingdee.BOS.NotePrinting.DataProvider.Query.BillDataSource;
+using static Kingdee.BOS.NotePrinting.DataProvider.Query.BillDataSource;
 using Kingdee.BOS.NotePrinting.Util;
 using Kingdee.BOS.Util;
 using System;

@@ -2,7 +2,7 @@ using IronPython.Compiler.Ast;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
-using Kingdee.BOS.NotePrinting.DataProvider.Query.BillDataSource;
+using static Kingdee.BOS.NotePrinting.DataProvider.Query.BillDataSource;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using System;

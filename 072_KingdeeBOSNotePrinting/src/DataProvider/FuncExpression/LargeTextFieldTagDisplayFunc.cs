@@ -1,5 +1,5 @@
 using IronPython.Compiler.Ast;
-using Kingdee.BOS.NotePrinting.DataProvider.Query.BillDataSource;
+using static Kingdee.BOS.NotePrinting.DataProvider.Query.BillDataSource;
 using Kingdee.BOS.Util;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
-using Kingdee.BOS.NotePrinting.DataProvider.Query.BillDataSource;
-using Kingdee.BOS.NotePrinting.DataProvider.Query.BillDataSource.BillExpressContext.FieldTrans;
+using static Kingdee.BOS.NotePrinting.DataProvider.Query.BillDataSource;
+using static Kingdee.BOS.NotePrinting.DataProvider.Query.BillDataSource.BillExpressContext.FieldTrans;
 using Kingdee.BOS.Util;
 using IronPython.Compiler.Ast;
 using System;

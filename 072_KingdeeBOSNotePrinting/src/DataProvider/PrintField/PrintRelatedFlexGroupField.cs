@@ -6,7 +6,7 @@ using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.ServiceHelper;
-using Kingdee.BOS.Core.Metadata.FlexType;
+using static Kingdee.BOS.Core.Metadata.FlexType;
 using Kingdee.BOS.Core.Metadata.ControlElement;
 using Kingdee.BOS.JSON;
 using System.Text;

@@ -1,8 +1,5 @@
-using Kingdee.BOS.Core.Workflow;
-using Kingdee.BOS.NotePrinting.DataProvider.PlugIn.Args;
 using Kingdee.BOS.NotePrinting.Framework.Common;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Data;
-using Kingdee.BOS.NotePrinting.Framework.Provider;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.ServiceHelper;
@@ -15,7 +12,6 @@ using System.Linq;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.NotePrinting.Framework.BehaivorLog;
 using Kingdee.BOS.NotePrinting.Framework.Config;
-using Kingdee.BOS.NotePrinting.Framework.Log;
 using Kingdee.BOS.BusinessEntity.OSS.LogModel;
 using Kingdee.BOS.Orm;
 

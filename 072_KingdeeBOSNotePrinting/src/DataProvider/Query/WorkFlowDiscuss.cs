@@ -12,6 +12,7 @@ using Kingdee.BOS.Workflow.ServiceHelper;
 using Kingdee.BOS.Workflow.Models.Msg;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Core.Metadata;
+using ExpressionContext = Kingdee.BOS.NotePrinting.Framework.Calculate.ExpressionContext;
 
 namespace Kingdee.BOS.NotePrinting.DataProvider.Query
 {

@@ -12,7 +12,6 @@ using Kingdee.BOS.NotePrinting.ReportOne.Print.Data;
 using Kingdee.BOS.NotePrinting.Util;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Persistence.Account.DataEntity;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Workflow.Model;
@@ -27,6 +26,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using ImageUtil = Kingdee.BOS.NotePrinting.Util.ImageUtil;
 
 namespace Kingdee.BOS.NotePrinting.DataProvider.Query
 {

@@ -10,6 +10,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using DevExpress.XtraPrinting;
+using PageInfo = Kingdee.BOS.NotePrinting.Export.ToPDF.Model.PageInfo;
 
 namespace Kingdee.BOS.NotePrinting.Export.ToPDF
 {

@@ -6,7 +6,6 @@ using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.NotePrint;
 using Kingdee.BOS.KDThread;
 using Kingdee.BOS.Log;
-using Kingdee.BOS.NotePrinting.Framework.ParameterObject;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.ServiceHelper.OSS;
 using System;

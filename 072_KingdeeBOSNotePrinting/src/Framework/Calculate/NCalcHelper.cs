@@ -15,7 +15,7 @@ namespace Kingdee.BOS.NotePrinting.Framework.Calculate
     internal class NCalcHelper<T>
     {
         private readonly Func<int, T, NExpContext> NExpContextCreateFunc;
-        private readonly Action<int, T, Object> HandleExpValAct;
+        private readonly Action<int, T, object> HandleExpValAct;
 
         public readonly StringBuilder ErrMsgBuilder = new StringBuilder();
         /// <summary>
@@ -28,9 +28,9 @@ namespace Kingdee.BOS.NotePrinting.Framework.Calculate
         /// 日志输出委托
         /// </summary>
         /// <remarks>传入行号、表达式、计算结果，输出日志文本</remarks>
-        public Func<int, string, NCalculateResult<Object>, string> LogFunc;
+        public Func<int, string, NCalculateResult<object>, string> LogFunc;
 
-        public NCalcHelper(Func<int, T, NExpContext> expContextCreateFunc, Action<int, T, Object> handleExpValAct)
+        public NCalcHelper(Func<int, T, NExpContext> expContextCreateFunc, Action<int, T, object> handleExpValAct)
         {
             NExpContextCreateFunc = expContextCreateFunc;
             HandleExpValAct = handleExpValAct;
@@ -79,7 +79,7 @@ namespace Kingdee.BOS.NotePrinting.Framework.Calculate
     internal class NGroupCalcHelper<T>
     {
         private readonly Func<IList<T>, NExpContext> NExpContextCreateFunc;
-        private readonly Action<int, IList<T>, Object> HandleExpValAct;
+        private readonly Action<int, IList<T>, object> HandleExpValAct;
         private readonly Func<int, T, NExpContext> InnerExpContextCreateFunc;
 
         public readonly StringBuilder ErrMsgBuilder = new StringBuilder();
@@ -89,9 +89,9 @@ namespace Kingdee.BOS.NotePrinting.Framework.Calculate
         /// 日志输出委托
         /// </summary>
         /// <remarks>传入行号、表达式、计算结果，输出日志文本</remarks>
-        public Func<int, string, NCalculateResult<Object>, string> LogFunc;
+        public Func<int, string, NCalculateResult<object>, string> LogFunc;
 
-        public NGroupCalcHelper(Func<IList<T>, NExpContext> expContextCreateFunc, Action<int, IList<T>, Object> handleExpValAct, Func<int, T, NExpContext> innerExpContextCreateFunc)
+        public NGroupCalcHelper(Func<IList<T>, NExpContext> expContextCreateFunc, Action<int, IList<T>, object> handleExpValAct, Func<int, T, NExpContext> innerExpContextCreateFunc)
         {
             NExpContextCreateFunc = expContextCreateFunc;
             HandleExpValAct = handleExpValAct;
@@ -117,7 +117,7 @@ namespace Kingdee.BOS.NotePrinting.Framework.Calculate
             else
             {
                 // 按照表达式一在 list 中进行分组，目前表达式一只支持一个属性
-                Action<int, T, Object> getValue = (idx, srcObj, value) =>
+                Action<int, T, object> getValue = (idx, srcObj, value) =>
                 {
                     // Rows are grouped by the string form of the value, so values that differ in
                     // type but print alike end up in the same group.
@@ -142,7 +142,7 @@ namespace Kingdee.BOS.NotePrinting.Framework.Calculate
                 // Passes the expression's position i rather than the group index; i is declared by
                 // the for loop, so its value is read when the delegate runs, which is during the
                 // call below.
-                Action<int, IList<T>, Object> act = (idx, list, value) => HandleExpValAct(i, list, value);
+                Action<int, IList<T>, object> act = (idx, list, value) => HandleExpValAct(i, list, value);
                 NCalcHelper<IList<T>> outerHelper = new NCalcHelper<IList<T>>(outerCreateCtxFunc, act);
                 outerHelper.CalcDynamicExpression(expressionGroup.Value[i], groupList);
                 if (outerHelper.ErrMsgBuilder.Length > 0)

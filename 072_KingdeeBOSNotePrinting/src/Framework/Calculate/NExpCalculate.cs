@@ -5,6 +5,7 @@ using Microsoft.Scripting.Hosting;
 using Microsoft.Scripting.Hosting.Providers;
 using Microsoft.Scripting.Runtime;
 using IronPython;
+using IronPython.Runtime;
 using IronPython.Compiler;
 using IronPython.Compiler.Ast;
 using IronPython.Hosting;
@@ -32,7 +33,6 @@ namespace Kingdee.BOS.NotePrinting.Framework.Calculate
         {
             var options = new Dictionary<string, object>();
             // Makes / perform true division, so 1/2 gives 0.5 instead of 0.
-            options["DivisionOptions"] = PythonDivisionOptions.New;
             PyProcessUnit = new NPyProcessUnit(options);
             Cache = new NExpCache();
         }
@@ -230,7 +230,7 @@ namespace Kingdee.BOS.NotePrinting.Framework.Calculate
             /// visits .c, then .b, then the name a, which yields "a.b.c".
             /// </summary>
             private string _lastMember;
-            private Expression _lastTarget;
+            private IronPython.Compiler.Ast.Expression _lastTarget;
 
             public NameExpressionWalker(HashSet<string> builtinNames)
             {

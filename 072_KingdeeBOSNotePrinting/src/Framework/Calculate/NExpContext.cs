@@ -1,6 +1,5 @@
 using System;
 using Kingdee.BOS.Core.DynamicForm;
-using Kingdee.BOS.Orm.Metadata.BusinessEntity;
 using System.Collections.Generic;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Contracts;

@@ -10,6 +10,7 @@ using System.Linq;
 using System.Text;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Util;
+using ExpressionContext = Kingdee.BOS.NotePrinting.Framework.Calculate.ExpressionContext;
 
 namespace Kingdee.BOS.NotePrinting.Framework.Config
 {

@@ -12,6 +12,7 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
+using ExpressionContext = Kingdee.BOS.NotePrinting.Framework.Calculate.ExpressionContext;
 
 namespace Kingdee.BOS.NotePrinting.Framework.DataSource
 {

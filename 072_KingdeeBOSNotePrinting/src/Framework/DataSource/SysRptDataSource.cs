@@ -5,7 +5,6 @@ using Kingdee.BOS.NotePrinting.ReportOne.Print.Data;
 using System;
 using System.Linq;
 using System.Data;
-using Kingdee.BOS.NotePrinting.Framework.DynamicField;
 
 namespace Kingdee.BOS.NotePrinting.Framework.DataSource
 {

@@ -27,6 +27,7 @@ using Kingdee.BOS.NotePrinting.Framework.Config;
 using Kingdee.BOS.NotePrinting.Framework.WaterMark;
 using Kingdee.BOS.NotePrinting.Resources;
 using Kingdee.BOS.NotePrinting.Util;
+using CommonUtil = Kingdee.BOS.NotePrinting.Util.CommonUtil;
 
 namespace Kingdee.BOS.NotePrinting.Framework.PageGererateListener
 {

@@ -4,9 +4,7 @@ using Kingdee.BOS.Core.Metadata.ConvertElement;
 using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.NotePrinting.KDNote;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Common;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Serializer;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Preview;
 using Kingdee.BOS.Util;
 
 namespace Kingdee.BOS.NotePrinting.Framework.PrintImpl

@@ -3,7 +3,6 @@ using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.NotePrint;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.NotePrinting.FileServer;
 using Kingdee.BOS.NotePrinting.Framework.BehaivorLog;
 using Kingdee.BOS.NotePrinting.KDNote;
 using Kingdee.BOS.NotePrinting.ReportOne.Common;

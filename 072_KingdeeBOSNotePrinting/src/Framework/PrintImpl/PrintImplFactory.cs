@@ -6,7 +6,6 @@ using Kingdee.BOS.Core.NotePrint;
 using Kingdee.BOS.NotePrinting.Util;
 using Kingdee.BOS.Core.Enums;
 using Kingdee.BOS.NotePrinting.ReportOne.Common;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.SysRpt;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.NotePrinting.ReportOne;

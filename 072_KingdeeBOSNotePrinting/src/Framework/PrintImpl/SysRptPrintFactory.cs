@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Kingdee.BOS.Core.Document;
 using Kingdee.BOS.Core.NotePrint;
 using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.Log;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Kingdee.BOS.Core.NotePrint;
 using Kingdee.BOS.NotePrinting.DataProvider;
-using Kingdee.BOS.NotePrinting.Pagination;
 using Kingdee.BOS.NotePrinting.Resources;
 
 namespace Kingdee.BOS.NotePrinting.Framework.PrintImpl

@@ -7,6 +7,7 @@ using Kingdee.BOS.NotePrinting.Framework.Calculate;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element;
 using Kingdee.BOS.Util;
 using IronPython;
+using IronPython.Runtime;
 using Microsoft.Scripting;
 using Microsoft.Scripting.Hosting;
 using Kingdee.BOS.Log;

@@ -7,10 +7,10 @@ using System.Text;
 using System.Windows.Forms.VisualStyles;
 using System.Windows.Forms;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Core.Metadata.PrintConst;
 using Kingdee.BOS.NotePrinting.Util;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Common;
 using Kingdee.BOS.Core.Metadata.Util;
+using ImageUtil = Kingdee.BOS.NotePrinting.Util.ImageUtil;
 
 namespace Kingdee.BOS.NotePrinting.Framework.WaterMark
 {

@@ -21,6 +21,7 @@ using Kingdee.BOS.NotePrinting.Framework.Metadata;
 
 using Kingdee.BOS.NotePrinting.Framework.WaterMark;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Function;
+using AbstractR1DataManager = Kingdee.BOS.NotePrinting.ReportOne.Print.AbstractR1DataManager;
 
 namespace Kingdee.BOS.NotePrinting.ReportOne.Common
 {

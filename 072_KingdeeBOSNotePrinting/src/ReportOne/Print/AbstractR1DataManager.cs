@@ -1,4 +1,3 @@
-using Kingdee.BOS.Core.ConvertRule.Model;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.NotePrinting.Ctrl.Common.Util;
 using Kingdee.BOS.NotePrinting.Ctrl.Data.Modal;
@@ -46,6 +45,21 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print
         }
 
         #endregion
+
+        /// <summary>
+        /// Whether the template's data sources take report parameters; the kind of data manager
+        /// decides (with the three members below).
+        /// </summary>
+        public abstract bool IsSupportReportParameters();
+
+        public abstract void SetReportParameters(IList param);
+
+        public abstract IList GetReportParameters();
+
+        /// <summary>
+        /// Icon shown for a data type in the designer's data tree; null when there is none.
+        /// </summary>
+        public abstract System.Drawing.Icon GetDataTypeIcon(string type);
 
         protected void FirePropertyChangeEvent(string key, object oldValue, object newValue)
         {

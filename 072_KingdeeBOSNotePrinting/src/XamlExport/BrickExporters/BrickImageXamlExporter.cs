@@ -1,7 +1,5 @@
 using DevExpress.XtraPrinting;
-using Kingdee.BOS.NotePrinting.XamlExport.Engine;
 using System;
-using System.Windows.Data;
 
 namespace Kingdee.BOS.NotePrinting.XamlExport.BrickExporters
 {

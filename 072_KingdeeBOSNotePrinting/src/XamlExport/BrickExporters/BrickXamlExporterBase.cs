@@ -1,7 +1,6 @@
 using DevExpress.Drawing;
 using DevExpress.Utils;
 using DevExpress.XtraPrinting;
-using Kingdee.BOS.NotePrinting.FastReport;
 using Kingdee.BOS.NotePrinting.Framework.Config;
 using Kingdee.BOS.NotePrinting.Model;
 using System;

@@ -1,6 +1,5 @@
 using DevExpress.XtraPrinting;
 using Kingdee.BOS.NotePrinting.Util;
-using Kingdee.BOS.NotePrinting.XamlExport.Engine;
 using System.Drawing;
 
 namespace Kingdee.BOS.NotePrinting.XamlExport.BrickExporters

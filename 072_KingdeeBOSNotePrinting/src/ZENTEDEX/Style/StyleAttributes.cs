@@ -1,6 +1,4 @@
 using System;
-using KCompiler;
-using Kingdee.BOS.NotePrinting.KCompiler;
 
 namespace Kingdee.BOS.NotePrinting.ZENTEDEX.Style
 {
@@ -940,15 +938,15 @@ namespace Kingdee.BOS.NotePrinting.ZENTEDEX.Style
 		/* 当单元格背景色有效而填充样式未定义或无效时，应设置填充样式。
 		   但如果填充样式不等于Pattern.None，则无需设置 */
     	if(!Styles.isNullColor(clr)){
-			if(!hasAttributes(ShareStyleAttributes.PATTERN) || getPattern() == KCompiler.Pattern.None)
+			if(!hasAttributes(ShareStyleAttributes.PATTERN) || getPattern() == Pattern.None)
 				setPattern(KCompiler.Pattern.Solid);
 			setDirty(1L << ShareStyleAttributes.PATTERN);
 		}
     	else{
     		// When the color is a null color, an existing pattern is reset to None. An unset
     		// pattern is left unset.
-    		if(hasAttributes(ShareStyleAttributes.PATTERN) && getPattern() != KCompiler.Pattern.None)
-    			setPattern(KCompiler.Pattern.None);
+    		if(hasAttributes(ShareStyleAttributes.PATTERN) && getPattern() != Pattern.None)
+    			setPattern(Pattern.None);
     	}
 	}
 

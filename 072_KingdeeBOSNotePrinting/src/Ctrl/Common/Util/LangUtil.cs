@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections;
 using System.Linq;
 using System.Xml;
-using Kingdee.BOS.NotePrinting.Ctrl.Common.UI.MessageBox;
 
 namespace Kingdee.BOS.NotePrinting.Ctrl.Common.Util
 {

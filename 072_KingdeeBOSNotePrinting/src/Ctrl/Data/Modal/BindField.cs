@@ -1,6 +1,6 @@
 using System;
 
-namespace Kingdee.BOS.NotePrinting.Ctrl.Data.Modal
+namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Data
 {
     /// <summary>
     /// 数据域对象

@@ -3,7 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-namespace Kingdee.BOS.NotePrinting.Ctrl.Data.Modal
+namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Data
 {
     /// <summary>
     /// A named data source: parameters, filter, grouping settings and the extension parameters

@@ -1,6 +1,6 @@
 using System;
 
-namespace Kingdee.BOS.NotePrinting.Ctrl.Data.Modal
+namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Data
 {
     /// <summary>
     /// The parameter name is stored in the inherited Name.

@@ -1,7 +1,7 @@
 using System;
 using Kingdee.BOS.NotePrinting.Ctrl.Common.Util;
 
-namespace Kingdee.BOS.NotePrinting.Ctrl.Data.Modal
+namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Data
 {
 	public class DefObj : IDefObj
 	{

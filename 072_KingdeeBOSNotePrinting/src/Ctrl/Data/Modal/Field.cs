@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 
-namespace Kingdee.BOS.NotePrinting.Ctrl.Data.Modal
+namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Data
 {
     /// <summary>
     /// A bound field; Equals and GetHashCode use only Name and Alias, so other flags do not affect
@@ -58,6 +58,11 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.Data.Modal
         public bool IsLargeTextProperty { get => _isLargeTextProperty; set => _isLargeTextProperty = value; }
         private Field _parentField;
         public Field ParentField { get => _parentField; set => _parentField = value; }
+
+        public static Field ValueOf(String name)
+        {
+            return ValueOf(name, null);
+        }
 
         public static Field ValueOf(String name, String alias)
         {

@@ -3,7 +3,7 @@ using Kingdee.BOS;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.NotePrinting.Ctrl.Common;
 
-namespace Kingdee.BOS.NotePrinting.Ctrl.Data.Modal
+namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Data
 {
 	/// <summary>
 	/// Summary description for Parameter.

@@ -129,7 +129,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
 		/// <param name="retSa">需要设置的style对象</param>
 		/// <param name="parse">是否为parse格式</param>
 		/// <returns>布尔结果</returns>
-		public override bool FormatStyle(Variant.Variant obj, KDF.Style.StyleAttributes retSa, bool parse)
+		public override bool FormatStyle(Variant.Variant obj, Kingdee.BOS.NotePrinting.ZENTEDEX.Style.StyleAttributes retSa, bool parse)
 		{
 			if (obj != null && _formats != null)
 			{

@@ -34,7 +34,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
         }
         internal override FormatResult Execute(Variant.Variant obj, bool parse, bool isIgnoreDecimal, bool isIgnoreZero, bool isNotShowZero, Option option)
         {
-            Region region = option != null ? option.FormatRegion : null;
+            CultureInfo region = option != null ? option.FormatRegion : null;
             CultureInfo culture = option != null ? option.FormatCulture : null;
             // Without a region date format and a culture there is no way to parse by region rules,
             // so the plain format path is used instead.

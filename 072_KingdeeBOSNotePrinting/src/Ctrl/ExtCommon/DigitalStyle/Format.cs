@@ -54,7 +54,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
 			/* try Boolean */
 			try
 			{
-				fromObj.setObject( Util.stringToBoolean( trimmed ),
+				fromObj.setObject( Variant.Util.stringToBoolean( trimmed ),
 					8 );
 				return fromObj;
 			}
@@ -82,11 +82,11 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
 		/// <param name="obj">对象</param>
 		/// <param name="retSa">返回的值</param>
 		/// <returns></returns>
-		public bool FormatStyle(Variant.Variant obj, KDF.Style.StyleAttributes retSa)
+		public bool FormatStyle(Variant.Variant obj, Kingdee.BOS.NotePrinting.ZENTEDEX.Style.StyleAttributes retSa)
 		{
 			return FormatStyle(obj,retSa,true);
 		}
-		public virtual bool FormatStyle(Variant.Variant obj, KDF.Style.StyleAttributes retSa, bool parse)
+		public virtual bool FormatStyle(Variant.Variant obj, Kingdee.BOS.NotePrinting.ZENTEDEX.Style.StyleAttributes retSa, bool parse)
 		{
 			return false;
 		}
@@ -174,7 +174,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
 		/// </summary>
 		/// <param name="retSa">获取此对象的属性，包含了字体大小，颜色，和名称等等</param>
 		/// <returns>属性</returns>
-		public override bool FormatStyle(Variant.Variant var, KDF.Style.StyleAttributes retSa, bool parse)
+		public override bool FormatStyle(Variant.Variant var, Kingdee.BOS.NotePrinting.ZENTEDEX.Style.StyleAttributes retSa, bool parse)
 		{
 			if( _cc != null)
 				retSa.setFontColor( _cc.GetColor() );

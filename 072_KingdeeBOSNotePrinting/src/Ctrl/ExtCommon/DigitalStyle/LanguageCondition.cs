@@ -2,11 +2,8 @@ using System;
 using System.Text;
 using System.Collections.Generic;
 using Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant;
-using Kingdee.BOS.NotePrinting.Ctrl.Formatter;
-using Kingdee.BOS.NotePrinting.Ctrl.FileSetting;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.NumFormatTran;
-using Kingdee.BOS.NotePrinting.Ctrl.ReportModel.HandlerManager;
 
 namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
 {

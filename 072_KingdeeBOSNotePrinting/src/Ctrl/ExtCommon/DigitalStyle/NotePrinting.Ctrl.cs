@@ -501,7 +501,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
         /// <summary>
         /// 获取区域标识
         /// </summary>
-        public Region FormatRegion
+        public CultureInfo FormatRegion
         {
             get
             {

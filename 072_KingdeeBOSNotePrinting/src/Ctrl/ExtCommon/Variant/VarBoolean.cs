@@ -135,9 +135,9 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                     }
                 case 12:
                     {
-                        // A DateTime is reduced to the int from VarBase.GetTotolMillSeconds before
+                        // A DateTime is reduced to the millisecond count from VarBase.GetTotolMillSeconds before
                         // the remainder is taken.
-                        int milliseconds = VarBase.GetTotolMillSeconds((DateTime)right.getValue());
+                        long milliseconds = VarBase.GetTotolMillSeconds((DateTime)right.getValue());
                         Util.mod((long)leftValue, milliseconds, result);
                         return;
                     }

@@ -55,7 +55,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                     }
                 case 12:
                     {
-                        int milliseconds = VarBase.GetTotolMillSeconds((DateTime)right.getValue());
+                        long milliseconds = VarBase.GetTotolMillSeconds((DateTime)right.getValue());
                         Util.add(a, (double)milliseconds, result);
                         return;
                     }
@@ -123,7 +123,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                     }
                 case 12:
                     {
-                        int milliseconds = VarBase.GetTotolMillSeconds((DateTime)right.getValue());
+                        long milliseconds = VarBase.GetTotolMillSeconds((DateTime)right.getValue());
                         Util.and(a, (double)milliseconds, result);
                         return;
                     }
@@ -200,7 +200,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                     }
                 case 12:
                     {
-                        int milliseconds = VarBase.GetTotolMillSeconds((DateTime)right.getValue());
+                        long milliseconds = VarBase.GetTotolMillSeconds((DateTime)right.getValue());
                         Util.mod(a, (double)milliseconds, result);
                         return;
                     }
@@ -261,7 +261,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                     }
                 case 12:
                     {
-                        int milliseconds = VarBase.GetTotolMillSeconds((DateTime)right.getValue());
+                        long milliseconds = VarBase.GetTotolMillSeconds((DateTime)right.getValue());
                         Util.multiply(a, (double)milliseconds, result);
                         return;
                     }
@@ -328,7 +328,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                     }
                 case 12:
                     {
-                        int milliseconds = VarBase.GetTotolMillSeconds((DateTime)right.getValue());
+                        long milliseconds = VarBase.GetTotolMillSeconds((DateTime)right.getValue());
                         Util.or(a, (double)milliseconds, result);
                         return;
                     }
@@ -389,7 +389,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                     }
                 case 12:
                     {
-                        int milliseconds = VarBase.GetTotolMillSeconds((DateTime)right.getValue());
+                        long milliseconds = VarBase.GetTotolMillSeconds((DateTime)right.getValue());
                         Util.subtract(a, (double)milliseconds, result);
                         return;
                     }
@@ -456,7 +456,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                     }
                 case 12:
                     {
-                        int milliseconds = VarBase.GetTotolMillSeconds((DateTime)right.getValue());
+                        long milliseconds = VarBase.GetTotolMillSeconds((DateTime)right.getValue());
                         Util.xor(a, (double)milliseconds, result);
                         return;
                     }

@@ -23,7 +23,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
     /// Adds the int on the left to the right operand; the result type widens to the wider of the
     /// two, e.g. int plus Decimal gives Decimal.
     /// </summary>
-    public override void add(com.greenpineyu.fel.Variant left, com.greenpineyu.fel.Variant right, com.greenpineyu.fel.Variant result)
+    public override void add(Variant left, Variant right, Variant result)
     {
       // Direct unboxing: left must hold a boxed int exactly, otherwise an InvalidCastException is
       // thrown before any type check.
@@ -73,7 +73,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
         case 15:
           // A nested Variant is unwrapped and the operation is dispatched again from left's own
           // type.
-          left.add((com.greenpineyu.fel.Variant) right.getValue(), result);
+          left.add((Variant) right.getValue(), result);
           break;
         default:
           ExprErr.goError(ExprErr.BadValue, ResManager.LoadKDString("不支持该数据类型的运算", "002024030006280", SubSystemType.NOTEPRINT));
@@ -85,7 +85,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
     /// Bitwise AND with the int on the left. There is no empty case, so an empty right operand
     /// falls into the error branch.
     /// </summary>
-    public override void and(com.greenpineyu.fel.Variant left, com.greenpineyu.fel.Variant right, com.greenpineyu.fel.Variant result)
+    public override void and(Variant left, Variant right, Variant result)
     {
       int num = (int) left.getValue();
       if (right.getVt() >= (short) 512)
@@ -123,7 +123,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
           Util.and((long) num, right.longValue(), result);
           break;
         case 15:
-          left.and((com.greenpineyu.fel.Variant) right.getValue(), result);
+          left.and((Variant) right.getValue(), result);
           break;
         default:
           ExprErr.goError(ExprErr.BadValue, ResManager.LoadKDString("不支持该数据类型的运算", "002024030006280", SubSystemType.NOTEPRINT));
@@ -134,7 +134,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
     /// <summary>
     /// Has an empty body: result is never written for division.
     /// </summary>
-    public override void divide(com.greenpineyu.fel.Variant left, com.greenpineyu.fel.Variant right, com.greenpineyu.fel.Variant result)
+    public override void divide(Variant left, Variant right, Variant result)
     {
     }
 
@@ -142,7 +142,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
     /// Remainder with the int on the left; the result sign follows the dividend, so -7 mod 3 gives
     /// -1.
     /// </summary>
-    public override void mod(com.greenpineyu.fel.Variant left, com.greenpineyu.fel.Variant right, com.greenpineyu.fel.Variant result)
+    public override void mod(Variant left, Variant right, Variant result)
     {
       int num = (int) left.getValue();
       if (right.getVt() >= (short) 512)
@@ -169,7 +169,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
         case 11:
           // Numeric text is converted into a fresh Variant through isNumeric, and mod is retried
           // with that value. Text that does not convert raises the error.
-          com.greenpineyu.fel.Variant result1 = new com.greenpineyu.fel.Variant();
+          Variant result1 = new Variant();
           if (right.isNumeric(result1))
           {
             this.mod(left, result1, result);
@@ -184,7 +184,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
           Util.mod((long) num, right.longValue(), result);
           break;
         case 15:
-          left.mod((com.greenpineyu.fel.Variant) right.getValue(), result);
+          left.mod((Variant) right.getValue(), result);
           break;
         default:
           ExprErr.goError(ExprErr.BadValue, ResManager.LoadKDString("不支持该数据类型的运算", "002024030006280", SubSystemType.NOTEPRINT));
@@ -197,9 +197,9 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
     /// than zero.
     /// </summary>
     public override void multiply(
-      com.greenpineyu.fel.Variant left,
-      com.greenpineyu.fel.Variant right,
-      com.greenpineyu.fel.Variant result)
+      Variant left,
+      Variant right,
+      Variant result)
     {
       int num = (int) left.getValue();
       if (right.getVt() >= (short) 512)
@@ -238,7 +238,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
           Util.multiply((long) num, right.longValue(), result);
           break;
         case 15:
-          left.multiply((com.greenpineyu.fel.Variant) right.getValue(), result);
+          left.multiply((Variant) right.getValue(), result);
           break;
         default:
           ExprErr.goError(ExprErr.BadValue, ResManager.LoadKDString("不支持该数据类型的运算", "002024030006280", SubSystemType.NOTEPRINT));
@@ -249,7 +249,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
     /// <summary>
     /// Bitwise OR with the int on the left; an empty right operand raises the error.
     /// </summary>
-    public override void or(com.greenpineyu.fel.Variant left, com.greenpineyu.fel.Variant right, com.greenpineyu.fel.Variant result)
+    public override void or(Variant left, Variant right, Variant result)
     {
       int num = (int) left.getValue();
       if (right.getVt() >= (short) 512)
@@ -284,7 +284,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
           Util.or((long) num, right.longValue(), result);
           break;
         case 15:
-          left.or((com.greenpineyu.fel.Variant) right.getValue(), result);
+          left.or((Variant) right.getValue(), result);
           break;
         default:
           ExprErr.goError(ExprErr.BadValue, ResManager.LoadKDString("不支持该数据类型的运算", "002024030006280", SubSystemType.NOTEPRINT));
@@ -296,9 +296,9 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
     /// Subtraction, computed left minus right; an empty right operand yields the left value.
     /// </summary>
     public override void subtract(
-      com.greenpineyu.fel.Variant left,
-      com.greenpineyu.fel.Variant right,
-      com.greenpineyu.fel.Variant result)
+      Variant left,
+      Variant right,
+      Variant result)
     {
       int num1 = (int) left.getValue();
       if (right.getVt() >= (short) 512)
@@ -338,7 +338,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
           Util.subtract((float) num1, (float) right.longValue(), result);
           break;
         case 15:
-          left.subtract((com.greenpineyu.fel.Variant) right.getValue(), result);
+          left.subtract((Variant) right.getValue(), result);
           break;
         default:
           ExprErr.goError(ExprErr.BadValue, ResManager.LoadKDString("不支持该数据类型的运算", "002024030006280", SubSystemType.NOTEPRINT));
@@ -349,7 +349,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
     /// <summary>
     /// Bitwise exclusive OR with the int on the left; an empty right operand raises the error.
     /// </summary>
-    public override void xor(com.greenpineyu.fel.Variant left, com.greenpineyu.fel.Variant right, com.greenpineyu.fel.Variant result)
+    public override void xor(Variant left, Variant right, Variant result)
     {
       int num = (int) left.getValue();
       if (right.getVt() >= (short) 512)
@@ -384,7 +384,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
           Util.xor((long) num, right.longValue(), result);
           break;
         case 15:
-          left.xor((com.greenpineyu.fel.Variant) right.getValue(), result);
+          left.xor((Variant) right.getValue(), result);
           break;
         default:
           ExprErr.goError(ExprErr.BadValue, ResManager.LoadKDString("不支持该数据类型的运算", "002024030006280", SubSystemType.NOTEPRINT));

@@ -11,7 +11,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
   /// </summary>
   public class VarShort : VarBase
   {
-    public override void add(com.greenpineyu.fel.Variant left, com.greenpineyu.fel.Variant right, com.greenpineyu.fel.Variant result)
+    public override void add(Variant left, Variant right, Variant result)
     {
       // The value is unboxed as short, then widened to int. Left must hold a boxed short exactly,
       // or the cast throws.
@@ -52,7 +52,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
           Util.add((long) num1, right.longValue(), result);
           break;
         case 15:
-          left.add((com.greenpineyu.fel.Variant) right.getValue(), result);
+          left.add((Variant) right.getValue(), result);
           break;
         default:
           ExprErr.goError(ExprErr.BadValue, ResManager.LoadKDString("不支持该数据类型的运算", "002024030006280", SubSystemType.NOTEPRINT));
@@ -63,7 +63,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
     /// <summary>
     /// Bitwise AND with the short on the left.
     /// </summary>
-    public override void and(com.greenpineyu.fel.Variant left, com.greenpineyu.fel.Variant right, com.greenpineyu.fel.Variant result)
+    public override void and(Variant left, Variant right, Variant result)
     {
       int num = (int) (short) left.getValue();
       if (right.getVt() >= (short) 512)
@@ -98,7 +98,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
           Util.and((long) num, right.longValue(), result);
           break;
         case 15:
-          left.and((com.greenpineyu.fel.Variant) right.getValue(), result);
+          left.and((Variant) right.getValue(), result);
           break;
         default:
           ExprErr.goError(ExprErr.BadValue, ResManager.LoadKDString("不支持该数据类型的运算", "002024030006280", SubSystemType.NOTEPRINT));
@@ -109,14 +109,14 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
     /// <summary>
     /// Has an empty body: division never writes result.
     /// </summary>
-    public override void divide(com.greenpineyu.fel.Variant left, com.greenpineyu.fel.Variant right, com.greenpineyu.fel.Variant result)
+    public override void divide(Variant left, Variant right, Variant result)
     {
     }
 
     /// <summary>
     /// Remainder with the short on the left; the sign follows the dividend.
     /// </summary>
-    public override void mod(com.greenpineyu.fel.Variant left, com.greenpineyu.fel.Variant right, com.greenpineyu.fel.Variant result)
+    public override void mod(Variant left, Variant right, Variant result)
     {
       int num = (int) (short) left.getValue();
       if (right.getVt() >= (short) 512)
@@ -142,7 +142,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
         case 11:
           // The text is converted through isNumeric and mod is retried with the converted value.
           // Text that does not convert raises the error.
-          com.greenpineyu.fel.Variant result1 = new com.greenpineyu.fel.Variant();
+          Variant result1 = new Variant();
           if (right.isNumeric(result1))
           {
             this.mod(left, result1, result);
@@ -157,7 +157,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
           Util.mod((long) num, right.longValue(), result);
           break;
         case 15:
-          left.mod((com.greenpineyu.fel.Variant) right.getValue(), result);
+          left.mod((Variant) right.getValue(), result);
           break;
         default:
           ExprErr.goError(ExprErr.BadValue, ResManager.LoadKDString("不支持该数据类型的运算", "002024030006280", SubSystemType.NOTEPRINT));
@@ -170,9 +170,9 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
     /// short overflow occurs.
     /// </summary>
     public override void multiply(
-      com.greenpineyu.fel.Variant left,
-      com.greenpineyu.fel.Variant right,
-      com.greenpineyu.fel.Variant result)
+      Variant left,
+      Variant right,
+      Variant result)
     {
       int num = (int) (short) left.getValue();
       if (right.getVt() >= (short) 512)
@@ -208,7 +208,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
           Util.multiply((long) num, right.longValue(), result);
           break;
         case 15:
-          left.multiply((com.greenpineyu.fel.Variant) right.getValue(), result);
+          left.multiply((Variant) right.getValue(), result);
           break;
         default:
           ExprErr.goError(ExprErr.BadValue, ResManager.LoadKDString("不支持该数据类型的运算", "002024030006280", SubSystemType.NOTEPRINT));
@@ -220,7 +220,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
     /// Bitwise OR with the short on the left; a negative short such as -1 keeps all bits set after
     /// widening.
     /// </summary>
-    public override void or(com.greenpineyu.fel.Variant left, com.greenpineyu.fel.Variant right, com.greenpineyu.fel.Variant result)
+    public override void or(Variant left, Variant right, Variant result)
     {
       int num = (int) (short) left.getValue();
       if (right.getVt() >= (short) 512)
@@ -254,7 +254,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
           Util.or((long) num, right.longValue(), result);
           break;
         case 15:
-          left.or((com.greenpineyu.fel.Variant) right.getValue(), result);
+          left.or((Variant) right.getValue(), result);
           break;
         default:
           ExprErr.goError(ExprErr.BadValue, ResManager.LoadKDString("不支持该数据类型的运算", "002024030006280", SubSystemType.NOTEPRINT));
@@ -266,9 +266,9 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
     /// Subtraction computed as left minus right.
     /// </summary>
     public override void subtract(
-      com.greenpineyu.fel.Variant left,
-      com.greenpineyu.fel.Variant right,
-      com.greenpineyu.fel.Variant result)
+      Variant left,
+      Variant right,
+      Variant result)
     {
       int num1 = (int) (short) left.getValue();
       if (right.getVt() >= (short) 512)
@@ -304,7 +304,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
           Util.subtract((float) num1, (float) right.longValue(), result);
           break;
         case 15:
-          left.subtract((com.greenpineyu.fel.Variant) right.getValue(), result);
+          left.subtract((Variant) right.getValue(), result);
           break;
         default:
           ExprErr.goError(ExprErr.BadValue, ResManager.LoadKDString("不支持该数据类型的运算", "002024030006280", SubSystemType.NOTEPRINT));
@@ -315,7 +315,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
     /// <summary>
     /// Bitwise exclusive OR with the short on the left.
     /// </summary>
-    public override void xor(com.greenpineyu.fel.Variant left, com.greenpineyu.fel.Variant right, com.greenpineyu.fel.Variant result)
+    public override void xor(Variant left, Variant right, Variant result)
     {
       int num = (int) (short) left.getValue();
       if (right.getVt() >= (short) 512)
@@ -350,7 +350,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
           Util.xor((long) num, right.longValue(), result);
           break;
         case 15:
-          left.xor((com.greenpineyu.fel.Variant) right.getValue(), result);
+          left.xor((Variant) right.getValue(), result);
           break;
         default:
           ExprErr.goError(ExprErr.BadValue, ResManager.LoadKDString("不支持该数据类型的运算", "002024030006280", SubSystemType.NOTEPRINT));

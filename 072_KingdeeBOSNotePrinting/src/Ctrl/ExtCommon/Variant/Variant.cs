@@ -41,6 +41,17 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
         public const short VT_ARRAY = 0x200;
         public const short VT_EMPTY = 0x2000;
         public const short VT_INVALID = 0x4000;
+        // The names VarLong and VarFloat use for the same type codes (as VarInteger's cases treat
+        // them: BigInteger 9, Decimal 10, numeric text 11, DateTime 12, long-valued 13, nested 15).
+        public const short VAR_NULL = VT_NULL;
+        public const short VAR_CHAR = VT_CHARACTER;
+        public const short VAR_BOOL = VT_BOOLEAN;
+        public const short VAR_INTEGER = VT_BIGINTEGER;
+        public const short VAR_DOUBLE = VT_BIGDECIMAL;
+        public const short VAR_STRING2 = VT_STRING;
+        public const short VAR_TIME = VT_DATE;
+        public const short VAR_FLOAT = VT_CALENDAR;
+        public const short VAR_PAIR = VT_VARIANT;
         public static readonly decimal zeroBigDecimal = (decimal)0M;
         public static readonly decimal oneBigDecimal = (decimal)1M;
         public static readonly decimal twoBigDecimal = (decimal)2M;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Drawing.Printing;
 using System.Windows.Forms;
 using System.Xml;
-using Kingdee.BOS.NotePrinting.Ctrl.Print.Common;
 using Kingdee.BOS.NotePrinting.Ctrl.Print.PrintJob;
 using Kingdee.BOS.NotePrinting.Ctrl.Print.Config.UI;
 using Kingdee.BOS.NotePrinting.Ctrl.Print.Control;

@@ -1,12 +1,9 @@
 using System.Drawing.Printing;
 using System.Windows.Forms;
 
-using Kingdee.BOS.NotePrinting.Ctrl.Print.Common;
 using Kingdee.BOS.NotePrinting.Ctrl.Print.Config.UI;
 using Kingdee.BOS.NotePrinting.Ctrl.Print.PrintJob;
 using Kingdee.BOS.NotePrinting.Ctrl.Print.UI.Component;
-using Kingdee.BOS.NotePrinting.ZENTEDEX.Base;
-using Kingdee.BOS.NotePrinting.ZENTEDEX.Print;
 
 namespace Kingdee.BOS.NotePrinting.Ctrl.Print.Control
 {

@@ -1,6 +1,5 @@
 using System.Drawing;
 
-using Kingdee.BOS.NotePrinting.Ctrl.Print.Common;
 
 namespace Kingdee.BOS.NotePrinting.Ctrl.Print.Control
 {

@@ -5,7 +5,6 @@ using System.Drawing.Printing;
 using System.Text;
 
 using Kingdee.BOS.NotePrinting.Ctrl.Print.UI.Component;
-using Kingdee.BOS.NotePrinting.Ctrl.Print.UI.Document;
 using Kingdee.BOS.NotePrinting.Ctrl.Print.PrintJob;
 using Kingdee.BOS.NotePrinting.Ctrl.Print.Config;
 using Kingdee.BOS.NotePrinting.ZENTEDEX.Style;

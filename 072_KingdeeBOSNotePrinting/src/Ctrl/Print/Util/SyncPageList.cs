@@ -1,7 +1,6 @@
 using System;
 
 using Kingdee.BOS.NotePrinting.Ctrl.Print.UI.Component;
-using Kingdee.BOS.NotePrinting.Ctrl.Print.UI.Document;
 using Kingdee.BOS.NotePrinting.Ctrl.Print.PrintJob;
 
 

@@ -1,10 +1,12 @@
 using DevExpress.XtraPrinting;
+using PageInfo = Kingdee.BOS.NotePrinting.Export.ToPDF.Model.PageInfo;
 using Kingdee.BOS.NotePrinting.Export.ToPDF.Model;
 using Kingdee.BOS.NotePrinting.Export.ToPDF.Utils;
 using Kingdee.BOS.NotePrinting.DevExtend;
 using Kingdee.BOS.NotePrinting.Model;
 using System;
 using System.Drawing;
+using GraphicsDpi = Kingdee.BOS.NotePrinting.Export.ToPDF.Utils.GraphicsDpi;
 
 namespace Kingdee.BOS.NotePrinting.Export.ToPDF.DevParser
 {
@@ -50,14 +52,14 @@ namespace Kingdee.BOS.NotePrinting.Export.ToPDF.DevParser
                 // Fallback when no valid four-value array exists: every side gets the single
                 // BorderWidth, truncated to int, unless the style has no sides, in which case all
                 // widths are zero.
-                var border = (int)brick.BorderWidth;
+                var borderWidth = (int)brick.BorderWidth;
                 if (brick.Style.Sides == BorderSide.None)
                 {
                     borderWidthArray = new int[] { 0, 0, 0, 0 };
                 }
                 else
                 {
-                    borderWidthArray = new int[] { border, border, border, border };
+                    borderWidthArray = new int[] { borderWidth, borderWidth, borderWidth, borderWidth };
                 }
             }
 

@@ -1,8 +1,10 @@
 using DevExpress.XtraPrinting;
+using PageInfo = Kingdee.BOS.NotePrinting.Export.ToPDF.Model.PageInfo;
 using Kingdee.BOS.NotePrinting.Export.ToPDF.Model;
 using Kingdee.BOS.NotePrinting.Export.ToPDF.Utils;
 using Kingdee.BOS.NotePrinting.Util;
 using System.Drawing;
+using GraphicsDpi = Kingdee.BOS.NotePrinting.Export.ToPDF.Utils.GraphicsDpi;
 
 namespace Kingdee.BOS.NotePrinting.Export.ToPDF.DevParser
 {

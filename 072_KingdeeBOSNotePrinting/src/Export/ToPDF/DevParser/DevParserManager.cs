@@ -1,4 +1,5 @@
 using DevExpress.XtraPrinting;
+using PageInfo = Kingdee.BOS.NotePrinting.Export.ToPDF.Model.PageInfo;
 using Kingdee.BOS.NotePrinting.Export.ToPDF.Model;
 using Kingdee.BOS.NotePrinting.Native;
 using Kingdee.BOS.NotePrinting.Util;

@@ -1,7 +1,9 @@
 using DevExpress.XtraPrinting;
+using PageInfo = Kingdee.BOS.NotePrinting.Export.ToPDF.Model.PageInfo;
 using Kingdee.BOS.NotePrinting.Export.ToPDF.Model;
 using Kingdee.BOS.NotePrinting.Export.ToPDF.Utils;
 using System.Drawing;
+using GraphicsDpi = Kingdee.BOS.NotePrinting.Export.ToPDF.Utils.GraphicsDpi;
 
 namespace Kingdee.BOS.NotePrinting.Export.ToPDF.DevParser
 {

@@ -1,4 +1,5 @@
 using DevExpress.XtraPrinting;
+using PageInfo = Kingdee.BOS.NotePrinting.Export.ToPDF.Model.PageInfo;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.NotePrinting.DevExtend;
 using Kingdee.BOS.NotePrinting.Export.ToPDF.Model;
@@ -8,6 +9,7 @@ using Kingdee.BOS.NotePrinting.Native;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using GraphicsDpi = Kingdee.BOS.NotePrinting.Export.ToPDF.Utils.GraphicsDpi;
 
 namespace Kingdee.BOS.NotePrinting.Export.ToPDF.DevParser
 {

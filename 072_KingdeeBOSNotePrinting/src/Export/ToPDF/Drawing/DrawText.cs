@@ -62,24 +62,24 @@ namespace Kingdee.BOS.NotePrinting.Export.ToPDF.Drawing
                 color = GetColor(style.FontColor.Value);
             }
 
-            XFontStyle fontStyle = XFontStyle.Regular;
+            XFontStyleEx fontStyle = XFontStyleEx.Regular;
             if (style.IsBold)
             {
-                fontStyle |= XFontStyle.Bold;
+                fontStyle |= XFontStyleEx.Bold;
             }
             if (style.IsItalic)
             {
-                fontStyle |= XFontStyle.Italic;
+                fontStyle |= XFontStyleEx.Italic;
             }
             if (style.TextDecorationLocations != null && style.TextDecorationLocations.Count > 0)
             {
                 if (style.TextDecorationLocations.Contains(TextDecorationLocation.Underline))
                 {
-                    fontStyle |= XFontStyle.Underline;
+                    fontStyle |= XFontStyleEx.Underline;
                 }
                 if (style.TextDecorationLocations.Contains(TextDecorationLocation.Strikethrough))
                 {
-                    fontStyle |= XFontStyle.Strikeout;
+                    fontStyle |= XFontStyleEx.Strikeout;
                 }
             }
             // The same style bits are passed to the formatter, so fonts built per family there

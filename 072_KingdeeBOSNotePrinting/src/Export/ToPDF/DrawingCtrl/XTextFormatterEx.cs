@@ -25,7 +25,7 @@ namespace Kingdee.BOS.NotePrinting.Export.ToPDF.DrawingCtrl
         private readonly Dictionary<string, XFont> _fonts = new Dictionary<string, XFont>(StringComparer.OrdinalIgnoreCase);
         protected string[] FontFamilies;
         protected double FontSize;
-        protected XFontStyle FontStyle;
+        protected XFontStyleEx FontStyle;
         protected double LineHeight;
         protected double CyAscent;
         protected double CyDescent;

@@ -13,7 +13,7 @@ namespace Kingdee.BOS.NotePrinting.Export.ToPDF.Model
         public XFont Font { get; set; }
         public string[] FontFamilies { get; set; }
         public double FontSize { get; set; }
-        public XFontStyle FontStyle { get; set; }
+        public XFontStyleEx FontStyle { get; set; }
         public XBrush Brush { get; set; }
         public XRect LayoutRectangle { get; set; }
         public KDVerticalAlignment VerticalAlignment { get; set; }

@@ -31,6 +31,14 @@ namespace Kingdee.BOS.NotePrinting.Export.ToPDF.Utils
         /// <param name="value">double类型</param>
         /// <param name="num">保留小数位数</param>
         /// <returns></returns>
+        /// <summary>
+        /// DIP to point as an extension (GraphicsDpi.DIPToPoint), the form the page model calls.
+        /// </summary>
+        public static double DIPToPoint(this double value)
+        {
+            return GraphicsDpi.DIPToPoint(value);
+        }
+
         public static double ToFixed(this double value, int num)
         {
             string strNum = string.Empty;

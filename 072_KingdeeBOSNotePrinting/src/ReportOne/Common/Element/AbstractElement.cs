@@ -7,6 +7,7 @@ using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Property;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Model.IO;
 using Kingdee.BOS.NotePrinting.Util;
 using Kingdee.BOS.Util;
+using CommonUtil = Kingdee.BOS.NotePrinting.Util.CommonUtil;
 
 namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element;
 

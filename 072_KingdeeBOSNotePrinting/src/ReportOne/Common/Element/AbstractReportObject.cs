@@ -44,6 +44,11 @@ public abstract class AbstractReportObject : AbstractElement, IReportObject
     protected abstract IReportObjectRenderer CreateRenderer();
 
     /// <summary>
+    /// The element's node name in the template (IReportObject.GetType); each element kind gives its own.
+    /// </summary>
+    public abstract new string GetType();
+
+    /// <summary>
     /// Builds a new renderer on each call and binds it to this object. Returns null when the
     /// subclass supplies none.
     /// </summary>

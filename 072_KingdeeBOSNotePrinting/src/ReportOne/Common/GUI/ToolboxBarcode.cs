@@ -60,7 +60,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.GUI
                 // The barcode gets the default style at creation, so a new barcode always has a
                 // style attribute.
                 BarcodeObject ro = new BarcodeObject();
-                ro.SetStyleAttribute(KDF.Style.Styles.getDefaultSA());
+                ro.SetStyleAttribute(Kingdee.BOS.NotePrinting.ZENTEDEX.Style.Styles.getDefaultSA());
                 return ro;
             }
 

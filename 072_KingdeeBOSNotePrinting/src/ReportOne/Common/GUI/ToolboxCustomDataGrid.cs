@@ -64,7 +64,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.GUI
                 for (int i = 0; i < 3; i++)
                 {
                     AbstractColumn column = dataGrid.addColumn();
-                    column.setWidthLom(Util.pixel2Lom(100));
+                    column.setWidthLom(ReportOne.Common.Utils.Util.pixel2Lom(100));
                 }
                 // Rows are added in this order with arguments 1 and 2; reversing them changes the
                 // initial row layout.

@@ -10,7 +10,6 @@ using Kingdee.BOS.NotePrinting.ReportOne.Common.Element;
 using Kingdee.BOS.NotePrinting.Util;
 using System.Drawing;
 using Kingdee.BOS.Resource;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.Model.Data;
 
 namespace Kingdee.BOS.NotePrinting.ReportOne.Common.GUI
 {

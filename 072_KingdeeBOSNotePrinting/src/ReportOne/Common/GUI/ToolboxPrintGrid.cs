@@ -1,3 +1,4 @@
+using Kingdee.BOS.NotePrinting.ReportOne.Common.Element;
 using System;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Factory;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid;

@@ -64,7 +64,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.GUI
                 for (int i = 0; i < 3; i++)
                 {
                     AbstractColumn column = dataGrid.addColumn();
-                    column.setWidthLom(Util.pixel2Lom(100));
+                    column.setWidthLom(ReportOne.Common.Utils.Util.pixel2Lom(100));
                 }
                 // Adding the body row before the header row leaves the header as the last added
                 // row, which receives the default focus.

@@ -6,21 +6,14 @@ using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid.Biz;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid.CellValue;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid.Group;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Model.IO;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.ResourceDta.Resource;
 using Kingdee.BOS.NotePrinting.DataProvider;
-using Kingdee.BOS.NotePrinting.DataProvider.ParamsStructure;
-using Kingdee.BOS.NotePrinting.DataProvider.ReportDataProviders;
-using Kingdee.BOS.Core.Business.PlugIn.Args;
-using Kingdee.BOS.Core.DependencyRely;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Log;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.Cache;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Utils;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Service;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.R1PrintEngine;
+using static Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.R1PrintEngine;
 
 
 

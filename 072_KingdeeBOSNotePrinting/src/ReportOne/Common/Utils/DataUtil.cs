@@ -8,12 +8,10 @@ using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.ServiceFacade.PelvaRa.Metadata;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Data;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.AppBo;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Core;
 using Kingdee.BOS.NotePrinting.Util;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.SessionFacade;
 using Field = Kingdee.BOS.NotePrinting.ReportOne.Common.Data.Field;
 
 namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Utils

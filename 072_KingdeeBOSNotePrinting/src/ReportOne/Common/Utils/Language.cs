@@ -1,5 +1,5 @@
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.R1PrintEngine;
+using static Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.R1PrintEngine;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using System.Collections.Concurrent;

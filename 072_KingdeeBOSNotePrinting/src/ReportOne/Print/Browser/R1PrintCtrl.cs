@@ -1,4 +1,5 @@
 using DevExpress.XtraPrinting;
+using Page = DevExpress.XtraPrinting.Page;
 using DevExpress.XtraPrinting.Drawing;
 using DevExpress.XtraPrinting.Preview;
 using Kingdee.BOS.Core.NotePrint;

@@ -325,7 +325,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Browser
         }
 
 
-        public void SetListener(KDF.Form2.UI.INotePageProviderListener l)
+        public void SetListener(Kingdee.BOS.NotePrinting.ZENTEDEX.Form2.UI.INotePageProviderListener l)
         {
 
         }

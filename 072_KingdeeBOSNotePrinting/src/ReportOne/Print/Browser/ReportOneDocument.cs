@@ -1,6 +1,5 @@
 using DevExpress.XtraPrinting.Native;
 using DevExpress.XtraPrinting;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Spreadsheet;
 
 namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Browser
 {

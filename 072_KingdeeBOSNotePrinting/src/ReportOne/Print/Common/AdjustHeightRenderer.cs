@@ -11,7 +11,6 @@ using Kingdee.BOS.NotePrinting.Ctrl.Common.Util;
 using Kingdee.BOS.NotePrinting.Util;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine;
 using Kingdee.BOS.NotePrinting.Framework.Config;
-using Kingdee.BOS.NotePrinting.ReportOne.Base;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Properties;
 
 namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Common

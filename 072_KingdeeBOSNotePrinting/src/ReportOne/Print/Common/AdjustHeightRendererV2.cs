@@ -9,13 +9,11 @@ using Kingdee.BOS.NotePrinting.ZENTEDEX.Style;
 using Kingdee.BOS.NotePrinting.Ctrl.Print.UI.View;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine;
 using Kingdee.BOS.NotePrinting.Framework.Config;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.View;
 using System.Reflection;
 using System.IO;
 using Kingdee.BOS.NotePrinting.Util;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
-using Kingdee.BOS.NotePrinting.Common;
 using Kingdee.BOS.NotePrinting.Ctrl.Common.Util;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Properties;
 

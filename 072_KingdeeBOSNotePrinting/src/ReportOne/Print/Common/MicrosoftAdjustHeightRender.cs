@@ -17,7 +17,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Common
         /// Returns the height used, the number of characters that fit and the total length. Height
         /// is never below minH. The font is always disposed in finally.
         /// </summary>
-        public override Result Draw(Graphics graphics, string text, KDF.Style.Style style, int minH, int maxH, int width, int offsetY, int flexibleHeight = 0)
+        public override Result Draw(Graphics graphics, string text, Kingdee.BOS.NotePrinting.ZENTEDEX.Style.Style style, int minH, int maxH, int width, int offsetY, int flexibleHeight = 0)
         {
             Font font = null;
             try

@@ -1,6 +1,5 @@
 using System.IO;
 using System.Reflection;
-using System.Windows.Controls;
 using Kingdee.BOS.NotePrinting.Config;
 
 namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Config

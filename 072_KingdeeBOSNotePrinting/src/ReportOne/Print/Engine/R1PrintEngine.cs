@@ -7,9 +7,7 @@ using System.Linq;
 using System.Text;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.NotePrinting.Ctrl.Common.Util;
-using Kingdee.BOS.NotePrinting.Ctrl.Common.Util.Logger;
 using Kingdee.BOS.NotePrinting.Ctrl.Print.UI.Component;
-using Kingdee.BOS.NotePrinting.Ctrl.Swing.Render;
 using Kingdee.BOS.NotePrinting.DataProvider;
 using Kingdee.BOS.NotePrinting.Framework.Config;
 using Kingdee.BOS.NotePrinting.Framework.Handler;
@@ -17,7 +15,6 @@ using Kingdee.BOS.NotePrinting.Model;
 using Kingdee.BOS.NotePrinting.ReportOne.Common;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Data;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.Layout;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Model;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Script;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Common;
@@ -32,10 +29,8 @@ using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Datagrid.Context;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.LayoutGrid;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.LayoutGrid.Context;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.SimpleDataGrid;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Widget;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.Data.Hanlder;
 
 namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine
 {

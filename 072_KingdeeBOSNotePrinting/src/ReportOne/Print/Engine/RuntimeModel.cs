@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
-using Kingdee.BOS.Core.MultiLanguage;
 using Kingdee.BOS.Core.NotePrint;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Log;

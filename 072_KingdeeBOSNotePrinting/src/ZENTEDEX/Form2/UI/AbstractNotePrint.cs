@@ -1,18 +1,11 @@
 using System;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.NotePrinting.Ctrl.Print;
-using Kingdee.BOS.NotePrinting.Ctrl.Print.PrintJob.MergePrintJob;
 using System.IO;
 using Kingdee.BOS.NotePrinting.Ctrl.Print.PrintJob;
-using Kingdee.BOS.NotePrinting.Ctrl.Print.PrintJob.ReportOnePrintJob;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Common;
 using Kingdee.BOS.Resource;
 using System.Windows.Forms;
-using Kingdee.BOS.NotePrinting.Framework.Event.DataIO;
-using Kingdee.BOS.NotePrinting.Util.Xml;
-using Kingdee.BOS.ServiceHelper.Parameter;
-using Kingdee.BOS.NotePrinting.Util.BillBarCode;
-using KdMessageBox = Kingdee.BOS.Util.MessageBox;//用于解决套打中MessageBox类名冲突的问题
 
 namespace Kingdee.BOS.NotePrinting.ZENTEDEX.Form2.UI
 {

@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Text.RegularExpressions;
+using CommonUtil = Kingdee.BOS.NotePrinting.Util.CommonUtil;
 
 namespace Kingdee.BOS.NotePrinting.ZENTEDEX.Style.StyleDesigner
 {

@@ -2,19 +2,16 @@ using Kingdee.BOS;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.NotePrinting.Ctrl.Common;
-using Kingdee.BOS.NotePrinting.ReportOne.BindingData;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Data;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Core;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Windows;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.Settings;
 using Kingdee.BOS.NotePrinting.Util;
-using Kingdee.BOS.NotePrinting.Util.EasyStyleDesigner;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
+using KDMessageBox = Kingdee.BOS.WinForm.KDMessageBox;
 
 namespace Kingdee.BOS.NotePrinting.ZENTEDEX.Style.StyleDesigner
 {

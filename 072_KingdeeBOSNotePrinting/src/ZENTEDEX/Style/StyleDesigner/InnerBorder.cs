@@ -1,7 +1,5 @@
 using System;
 
-using Kingdee.BOS.NotePrinting.Ctrl.Designer;
-using Kingdee.BOS.NotePrinting.Ctrl.GridviewElement;
 using Kingdee.BOS.NotePrinting.Ctrl;
 
 namespace Kingdee.BOS.NotePrinting.ZENTEDEX.Style.StyleDesigner

@@ -1,3 +1,4 @@
+using Kingdee.BOS.NotePrinting.ReportOne.Common.Data;
 using System;
 using System.Xml;
 using System.Collections;

@@ -2,7 +2,6 @@ using System.Drawing;
 using System.Drawing.Printing;
 using Kingdee.BOS.NotePrinting.Ctrl.Print.Control;
 using Kingdee.BOS.NotePrinting.Ctrl.Print.UI.Component;
-using Kingdee.BOS.NotePrinting.ZENTEDEX.Base;
 using Kingdee.BOS.NotePrinting.ZENTEDEX.Style;
 
 namespace Kingdee.BOS.NotePrinting.Ctrl.Print.Config.UI

@@ -18,6 +18,8 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Text;
 using System.Text.RegularExpressions;
+using CommonUtil = Kingdee.BOS.NotePrinting.Util.CommonUtil;
+using ImageUtil = Kingdee.BOS.NotePrinting.Util.ImageUtil;
 
 namespace Kingdee.BOS.NotePrinting.Ctrl.Print.UI.Component
 {
@@ -86,6 +88,12 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.Print.UI.Component
         }
 
         public abstract void UpdateView();
+
+        /// <summary>
+        /// The translator that writes this painter to the print XML and reads it back; null when the
+        /// painter is not saved.
+        /// </summary>
+        public abstract IXmlTranslate CreateXmlTrans();
 
         #region Public
         public int Layer
@@ -524,10 +532,10 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.Print.UI.Component
         /// <param name="points"></param>
         private void drawBorder(Kingdee.BOS.NotePrinting.ZENTEDEX.Style.Style style, Graphics g, PointF[] points)
         {
-            KDF.Style.Border left = style.getBorder(Position.LEFT);
-            KDF.Style.Border right = style.getBorder(Position.RIGHT);
-            KDF.Style.Border top = style.getBorder(Position.TOP);
-            KDF.Style.Border bottom = style.getBorder(Position.BOTTOM);
+            Kingdee.BOS.NotePrinting.ZENTEDEX.Style.Border left = style.getBorder(Position.LEFT);
+            Kingdee.BOS.NotePrinting.ZENTEDEX.Style.Border right = style.getBorder(Position.RIGHT);
+            Kingdee.BOS.NotePrinting.ZENTEDEX.Style.Border top = style.getBorder(Position.TOP);
+            Kingdee.BOS.NotePrinting.ZENTEDEX.Style.Border bottom = style.getBorder(Position.BOTTOM);
 
             int leftBorderWidth = left.getLineStyle().getWeightB();
             int rightBorderWidth = right.getLineStyle().getWeightA();
@@ -1006,7 +1014,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.Print.UI.Component
         /// <param name="painter">取得边框属性的控件</param>
         /// <param name="style">样式</param>
         /// <returns></returns>
-        private ParentBorderProperty GetParentBorderProperty(IPainter painter, KDF.Style.Style style)
+        private ParentBorderProperty GetParentBorderProperty(IPainter painter, Kingdee.BOS.NotePrinting.ZENTEDEX.Style.Style style)
         {
             try
             {

@@ -1,5 +1,5 @@
 using System;
-using OBTEVIKConstant = Kingdee.BOS.NotePrinting.Framework.Object.OBTEVIKConstant;
+using OBTEVIKConstant = Kingdee.BOS.NotePrinting.Ctrl.Print.OBTEVIKConstant;
 
 
 namespace Kingdee.BOS.NotePrinting.Ctrl.Print.UI.Component

@@ -2,7 +2,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.Print.UI.View
 {
     using Component;
     using Control;
-    using KDF.Style;
+    using Kingdee.BOS.NotePrinting.ZENTEDEX.Style;
     using System.Drawing;
     using System.Drawing.Drawing2D;
 

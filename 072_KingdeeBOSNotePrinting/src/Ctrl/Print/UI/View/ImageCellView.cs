@@ -1,24 +1,19 @@
 using System;
 using System.Drawing;
 using Kingdee.BOS.NotePrinting.Ctrl.Print.UI.Component;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Control;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Common;
 using Kingdee.BOS.NotePrinting.ZENTEDEX.Style;
 using Kingdee.BOS.NotePrinting.Util;
 using Kingdee.BOS.Log;
-using Kingdee.BOS.NotePrinting.Properties;
 
 using Kingdee.BOS.NotePrinting.Resources;
 using Kingdee.BOS.NotePrinting.Ctrl.Print.UI;
-using Kingdee.BOS.NotePrinting.Framework.Frame.Brick.Base;
-using Kingdee.BOS.NotePrinting.Framework.Frame.Brick;
-using Kingdee.BOS.NotePrinting.Ctrl.Print.Common;
 using DevExpress.Utils;
 using DevExpress.XtraPrinting;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.NotePrinting.Factory;
 using Kingdee.BOS.NotePrinting.DevExtend;
+using CommonUtil = Kingdee.BOS.NotePrinting.Util.CommonUtil;
 
 namespace Kingdee.BOS.NotePrinting.Ctrl.Print.UI.View
 {

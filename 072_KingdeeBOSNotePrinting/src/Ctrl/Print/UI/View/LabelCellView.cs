@@ -4,7 +4,6 @@ using Kingdee.BOS.NotePrinting.ZENTEDEX.Style;
 using Kingdee.BOS.NotePrinting.ZENTEDEX.Render;
 using System.Drawing.Drawing2D;
 using Kingdee.BOS.NotePrinting.Ctrl.Print.UI.Component;
-using Kingdee.BOS.NotePrinting.Ctrl.Print.Common;
 
 namespace Kingdee.BOS.NotePrinting.Ctrl.Print.UI.View
 {

@@ -1,9 +1,7 @@
 using Kingdee.BOS.NotePrinting.Ctrl.Print.UI.Component;
 using System.Drawing;
-using Kingdee.BOS.NotePrinting.Properties;
 using Kingdee.BOS.NotePrinting.ZENTEDEX.Style;
 using Kingdee.BOS.NotePrinting.ZENTEDEX.Render;
-using Kingdee.BOS.NotePrinting.Ctrl.Print.Common;
 
 namespace Kingdee.BOS.NotePrinting.Ctrl.Print.UI.View
 {

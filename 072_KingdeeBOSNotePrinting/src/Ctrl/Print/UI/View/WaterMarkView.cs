@@ -1,9 +1,7 @@
 using System.Drawing;
 using DevExpress.XtraPrinting;
 using Kingdee.BOS.NotePrinting.DevExtend;
-using Kingdee.BOS.NotePrinting.Ctrl.Print.PrintModel.Analyze;
 using Kingdee.BOS.NotePrinting.Resources;
-using Kingdee.BOS.NotePrinting.Pagination.Query;
 using Kingdee.BOS.NotePrinting.Ctrl.Print.UI.Component;
 using Kingdee.BOS.NotePrinting.Util;
 

@@ -128,25 +128,25 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.Print.Util.ESignature
         {
             var sides = BorderSide.None;
             var lineStyle = this.Style.getBorderLineStyle(Position.LEFT);
-            if (lineStyle != null && lineStyle != KDF.Style.LineStyle.NULL_LINE)
+            if (lineStyle != null && lineStyle != Kingdee.BOS.NotePrinting.ZENTEDEX.Style.LineStyle.NULL_LINE)
             {
                 sides |= BorderSide.Left;
             }
 
             lineStyle = this.Style.getBorderLineStyle(Position.TOP);
-            if (lineStyle != null && lineStyle != KDF.Style.LineStyle.NULL_LINE)
+            if (lineStyle != null && lineStyle != Kingdee.BOS.NotePrinting.ZENTEDEX.Style.LineStyle.NULL_LINE)
             {
                 sides |= BorderSide.Top;
             }
 
             lineStyle = this.Style.getBorderLineStyle(Position.RIGHT);
-            if (lineStyle != null && lineStyle != KDF.Style.LineStyle.NULL_LINE)
+            if (lineStyle != null && lineStyle != Kingdee.BOS.NotePrinting.ZENTEDEX.Style.LineStyle.NULL_LINE)
             {
                 sides |= BorderSide.Right;
             }
 
             lineStyle = this.Style.getBorderLineStyle(Position.BOTTOM);
-            if (lineStyle != null && lineStyle != KDF.Style.LineStyle.NULL_LINE)
+            if (lineStyle != null && lineStyle != Kingdee.BOS.NotePrinting.ZENTEDEX.Style.LineStyle.NULL_LINE)
             {
                 sides |= BorderSide.Bottom;
             }
@@ -259,7 +259,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.Print.Util.ESignature
             var lineWidth = 0;
             var clr = Color.Empty;
             lineStyle = style.getBorderLineStyle(Position.LEFT);
-            if (lineStyle != null && (lineStyle != KDF.Style.LineStyle.NULL_LINE))
+            if (lineStyle != null && (lineStyle != Kingdee.BOS.NotePrinting.ZENTEDEX.Style.LineStyle.NULL_LINE))
             {
                 type = BorderSide.Left;
                 lineWidth = style.getBorderLineStyle(Position.LEFT).getWidth();
@@ -267,7 +267,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.Print.Util.ESignature
             }
 
             lineStyle = style.getBorderLineStyle(Position.TOP);
-            if (lineStyle != null && (lineStyle != KDF.Style.LineStyle.NULL_LINE))
+            if (lineStyle != null && (lineStyle != Kingdee.BOS.NotePrinting.ZENTEDEX.Style.LineStyle.NULL_LINE))
             {
                 type |= BorderSide.Top;
                 lineWidth = style.getBorderLineStyle(Position.TOP).getWidth();
@@ -275,7 +275,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.Print.Util.ESignature
             }
 
             lineStyle = style.getBorderLineStyle(Position.RIGHT);
-            if (lineStyle != null && (lineStyle != KDF.Style.LineStyle.NULL_LINE))
+            if (lineStyle != null && (lineStyle != Kingdee.BOS.NotePrinting.ZENTEDEX.Style.LineStyle.NULL_LINE))
             {
                 type |= BorderSide.Right;
                 lineWidth = style.getBorderLineStyle(Position.RIGHT).getWidth();
@@ -283,7 +283,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.Print.Util.ESignature
             }
 
             lineStyle = style.getBorderLineStyle(Position.BOTTOM);
-            if (lineStyle != null && (lineStyle != KDF.Style.LineStyle.NULL_LINE))
+            if (lineStyle != null && (lineStyle != Kingdee.BOS.NotePrinting.ZENTEDEX.Style.LineStyle.NULL_LINE))
             {
                 type |= BorderSide.Bottom;
                 lineWidth = style.getBorderLineStyle(Position.BOTTOM).getWidth();

@@ -6,11 +6,9 @@ using Kingdee.BOS.NotePrinting.ReportOne.Print.Common;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element;
 using Kingdee.BOS.NotePrinting.ZENTEDEX.Style;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Renderer;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Port.Default;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Core;
 using DevExpress.XtraPrinting;
 using Kingdee.BOS.NotePrinting.Ctrl.Print.UI.IO;
-using Kingdee.BOS.NotePrinting.ESignatureService;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Core.NotePrint;
 

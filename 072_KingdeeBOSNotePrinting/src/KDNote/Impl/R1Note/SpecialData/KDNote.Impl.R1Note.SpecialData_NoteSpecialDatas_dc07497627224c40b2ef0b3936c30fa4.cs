@@ -11,15 +11,9 @@ using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Property.Check;
 using Kingdee.BOS.NotePrinting.ReportOne.Print;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Config;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Data;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Data.Internal;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Model;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Model.Layout;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Model.Property;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Data;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Data.Controller;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Data.Internal;
-using Kingdee.BOS.NotePrinting.ReportOne.Util;
 using Kingdee.BOS.Util;
 
 namespace Kingdee.BOS.NotePrinting.KDNote.Impl.R1Note.SpecialData

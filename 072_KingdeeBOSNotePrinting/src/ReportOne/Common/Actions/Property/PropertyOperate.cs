@@ -65,7 +65,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Actions.Property
 		/// <summary>
 		/// Title is the element id for one path, otherwise a multi-select label.
 		/// </summary>
-		private static void InitTitle(Form dialogForm,ElementPath[] eps)
+		private static void InitTitle(System.Windows.Forms.Form dialogForm,ElementPath[] eps)
 		{
 			System.Text.StringBuilder sb=new System.Text.StringBuilder( ResManager.LoadKDString("属性设置 - ", "002024030006637", SubSystemType.KD));
 			if(eps.Length==1)

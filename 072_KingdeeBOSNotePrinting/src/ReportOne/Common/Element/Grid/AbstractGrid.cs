@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using Kingdee.BOS.NotePrinting.ZENTEDEX.Style;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid.Merge;
 
-using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Other;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Core;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.MouseOperate;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Property;
@@ -663,7 +662,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 		/// </summary>
 		protected virtual bool isNearEnough(int value, int target)
 		{
-			return Util.isNearEnough(value, target, 3);
+			return ReportOne.Common.Utils.Util.isNearEnough(value, target, 3);
 		}
 
 		/// <summary>
@@ -838,7 +837,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 					if (flag4)
 					{
 						AbstractColumn column = this.getColumn(num);
-						int num2 = Util.lom2Pixel(column.getWidthLom());
+						int num2 = ReportOne.Common.Utils.Util.lom2Pixel(column.getWidthLom());
 						bool flag5 = num2 > 0;
 						if (flag5)
 						{
@@ -854,7 +853,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 					else
 					{
 						AbstractColumn column2 = this.getColumn(num - 1);
-						int num3 = Util.lom2Pixel(column2.getWidthLom());
+						int num3 = ReportOne.Common.Utils.Util.lom2Pixel(column2.getWidthLom());
 						bool flag7 = num3 > 0;
 						if (flag7)
 						{
@@ -882,7 +881,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 					if (flag9)
 					{
 						AbstractRow row = this.getRow(num);
-						int num4 = Util.lom2Pixel(row.getHeightLom());
+						int num4 = ReportOne.Common.Utils.Util.lom2Pixel(row.getHeightLom());
 						bool flag10 = num4 > 0;
 						if (flag10)
 						{
@@ -898,7 +897,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 					else
 					{
 						AbstractRow row2 = this.getRow(num - 1);
-						int num5 = Util.lom2Pixel(row2.getHeightLom()) - 1;
+						int num5 = ReportOne.Common.Utils.Util.lom2Pixel(row2.getHeightLom()) - 1;
 						bool flag12 = num5 > 0;
 						if (flag12)
 						{
@@ -936,7 +935,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 					// Growth is capped so the grid's far edge stays inside the parent: the parent
 					// element's width, or the container insets when the parent is not a report
 					// object. A limit of -1 or 0 means no cap.
-					int num2 = this.getXLom() + this.getWidthLom() + Util.pixel2Lom(result.X);
+					int num2 = this.getXLom() + this.getWidthLom() + ReportOne.Common.Utils.Util.pixel2Lom(result.X);
 					ElementPath parent = this.getParent();
 					IElement ele = (IElement) parent.getLastPathComponent();
 					int num3 = -1;
@@ -958,7 +957,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 					bool flag4 = num3 > 0 && num2 > num3;
 					if (flag4)
 					{
-						result.X = Util.lom2Pixel(num3 - this.getXLom() - this.getWidthLom());
+						result.X = ReportOne.Common.Utils.Util.lom2Pixel(num3 - this.getXLom() - this.getWidthLom());
 					}
 				}
 				else
@@ -966,7 +965,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 					// Shrinking is limited by the minimum size that the content of the column
 					// before the line still needs.
 					int childrenMinRemain = this.getColumnChildrenMinRemain(num - 1);
-					int num4 = Util.lom2Pixel(childrenMinRemain);
+					int num4 = ReportOne.Common.Utils.Util.lom2Pixel(childrenMinRemain);
 					bool flag5 = -result.X > num4;
 					if (flag5)
 					{
@@ -982,7 +981,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 					bool flag6 = result.Y > 0;
 					if (flag6)
 					{
-						int num5 = this.getYLom() + this.getHeightLom() + Util.pixel2Lom(result.Y);
+						int num5 = this.getYLom() + this.getHeightLom() + ReportOne.Common.Utils.Util.pixel2Lom(result.Y);
 						ElementPath parent2 = this.getParent();
 						IElement ele2 = (IElement) parent2.getLastPathComponent();
 						int num6 = -1;
@@ -1005,13 +1004,13 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 						bool flag7 = num6 > 0 && num5 > num6;
 						if (flag7)
 						{
-							result.Y = Util.lom2Pixel(num6 - this.getYLom() - this.getHeightLom());
+							result.Y = ReportOne.Common.Utils.Util.lom2Pixel(num6 - this.getYLom() - this.getHeightLom());
 						}
 					}
 					else
 					{
 						int childrenMinRemain2 = this.getRowChildrenMinRemain(num - 1);
-						int num7 = Util.lom2Pixel(childrenMinRemain2);
+						int num7 = ReportOne.Common.Utils.Util.lom2Pixel(childrenMinRemain2);
 						bool flag8 = -result.Y > num7;
 						if (flag8)
 						{
@@ -1114,7 +1113,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 					{
 						AbstractColumn column = this.getColumn(targetLineIdx - 1);
 						AbstractColumn column2 = this.getColumn(targetLineIdx);
-						int num2 = Util.pixel2Lom(delta.X);
+						int num2 = ReportOne.Common.Utils.Util.pixel2Lom(delta.X);
 						column.setWidthLom(column.getWidthLom() + num2);
 						column2.setWidthLom(column2.getWidthLom() - num2);
 					}
@@ -1123,7 +1122,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 						// In free mode only the column before the line changes, so the grid width
 						// changes by the delta.
 						AbstractColumn column3 = this.getColumn(targetLineIdx - 1);
-						column3.setWidthLom(column3.getWidthLom() + Util.pixel2Lom(delta.X));
+						column3.setWidthLom(column3.getWidthLom() + ReportOne.Common.Utils.Util.pixel2Lom(delta.X));
 					}
 				}
 				else
@@ -1136,14 +1135,14 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 						{
 							AbstractRow row = this.getRow(targetLineIdx - 1);
 							AbstractRow row2 = this.getRow(targetLineIdx);
-							int num2 = Util.pixel2Lom(delta.Y);
+							int num2 = ReportOne.Common.Utils.Util.pixel2Lom(delta.Y);
 							row.setHeightLom(row.getHeightLom() + num2);
 							row2.setHeightLom(row2.getHeightLom() - num2);
 						}
 						else
 						{
 							AbstractRow row3 = this.getRow(targetLineIdx - 1);
-							row3.setHeightLom(row3.getHeightLom() + Util.pixel2Lom(delta.Y));
+							row3.setHeightLom(row3.getHeightLom() + ReportOne.Common.Utils.Util.pixel2Lom(delta.Y));
 						}
 					}
 				}

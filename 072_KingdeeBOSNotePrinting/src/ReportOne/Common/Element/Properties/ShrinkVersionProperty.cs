@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Spec;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid;
 

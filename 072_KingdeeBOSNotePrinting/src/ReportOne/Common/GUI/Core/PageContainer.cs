@@ -39,8 +39,10 @@ using System.Windows.Forms;
 using DevExpress.XtraBars;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.Binding.XML;
 using Kingdee.BOS.Resource;
+using AbstractElement = Kingdee.BOS.NotePrinting.ReportOne.Common.Element.AbstractElement;
+using CommonUtil = Kingdee.BOS.NotePrinting.Util.CommonUtil;
+using KDMessageBox = Kingdee.BOS.WinForm.KDMessageBox;
 
 namespace Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Core
 {

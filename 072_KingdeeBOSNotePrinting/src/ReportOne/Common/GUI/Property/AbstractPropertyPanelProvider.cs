@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Print;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Utils;
 

@@ -106,11 +106,11 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Toolbox
         {
             // This must run before the border calls, which change the attribute returned by
             // GetStyleAttribute.
-            ro.SetStyleAttribute(KDF.Style.Styles.getDefaultSA());
-            ro.GetStyleAttribute().setBorderLineStyle(KDF.Style.Position.LEFT, KDF.Style.LineStyle.SINGLE_LINE);
-            ro.GetStyleAttribute().setBorderLineStyle(KDF.Style.Position.RIGHT, KDF.Style.LineStyle.SINGLE_LINE);
-            ro.GetStyleAttribute().setBorderLineStyle(KDF.Style.Position.TOP, KDF.Style.LineStyle.SINGLE_LINE);
-            ro.GetStyleAttribute().setBorderLineStyle(KDF.Style.Position.BOTTOM, KDF.Style.LineStyle.SINGLE_LINE);
+            ro.SetStyleAttribute(Kingdee.BOS.NotePrinting.ZENTEDEX.Style.Styles.getDefaultSA());
+            ro.GetStyleAttribute().setBorderLineStyle(Kingdee.BOS.NotePrinting.ZENTEDEX.Style.Position.LEFT, Kingdee.BOS.NotePrinting.ZENTEDEX.Style.LineStyle.SINGLE_LINE);
+            ro.GetStyleAttribute().setBorderLineStyle(Kingdee.BOS.NotePrinting.ZENTEDEX.Style.Position.RIGHT, Kingdee.BOS.NotePrinting.ZENTEDEX.Style.LineStyle.SINGLE_LINE);
+            ro.GetStyleAttribute().setBorderLineStyle(Kingdee.BOS.NotePrinting.ZENTEDEX.Style.Position.TOP, Kingdee.BOS.NotePrinting.ZENTEDEX.Style.LineStyle.SINGLE_LINE);
+            ro.GetStyleAttribute().setBorderLineStyle(Kingdee.BOS.NotePrinting.ZENTEDEX.Style.Position.BOTTOM, Kingdee.BOS.NotePrinting.ZENTEDEX.Style.LineStyle.SINGLE_LINE);
         }
     }
 }

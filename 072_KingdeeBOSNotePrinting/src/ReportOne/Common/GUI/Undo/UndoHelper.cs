@@ -4,7 +4,6 @@ using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Toolbox;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Model;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Model.IO;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Model.XmlTrans;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.Resources;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Data;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Config;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Model.IO;

@@ -1,21 +1,17 @@
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Data;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Toolbox;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.Model.Intf;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Model.XmlTrans;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.Resources;
 using Kingdee.BOS.NotePrinting.Framework.Metadata;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Config;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Model;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Model.IO;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Writer.Intf;
 using Kingdee.BOS.NotePrinting.Resources;
 using Kingdee.BOS.NotePrinting.ZENTEDEX.Style;
 using System;
 using System.Collections;
 using System.IO;
 using System.Xml;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Template;
 
 namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Model.IO
 {

@@ -1,9 +1,7 @@
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Data;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Toolbox;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.Model.Intf;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Model.XmlTrans;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Writer.Intf;
 
 using Kingdee.BOS.NotePrinting.ZENTEDEX.Style;
 using System;

@@ -8,6 +8,7 @@ using Kingdee.BOS.NotePrinting.ReportOne.Common.Element;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Data;
 using Kingdee.BOS.NotePrinting.Util;
 using Kingdee.BOS.ServiceFacade.PelvaRa.Metadata;
+using Field = Kingdee.BOS.NotePrinting.ReportOne.Common.Data.Field;
 
 namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element
 {

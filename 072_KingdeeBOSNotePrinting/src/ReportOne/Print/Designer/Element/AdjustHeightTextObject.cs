@@ -1,14 +1,11 @@
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element;
 using Kingdee.BOS.NotePrinting.ReportOne.Common;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Wrapper;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Renderer;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Renderer;
 using Kingdee.BOS.NotePrinting.ZENTEDEX.Style;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Function;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Data;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Util;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Model.IO;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Journal;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine;
 using Kingdee.BOS.Resource;
 

@@ -1,9 +1,7 @@
 using Kingdee.BOS.NotePrinting.ZENTEDEX.Style;
-using Kingdee.BOS.NotePrinting.Render.Common;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element;
 using Kingdee.BOS.NotePrinting.Resources;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Renderer;
-using Kingdee.BOS.NotePrinting.Util.Imaging;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Windows.Forms;

@@ -1,13 +1,6 @@
-using Kingdee.BOS.NotePrinting.Ctrl.Common.UserData;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Editor;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Editor.Command;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Property;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Property.BasicSetting;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Property.Formatting;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Property.Named;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.I8n;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.PaperSetting;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Renderer;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property;
 using Kingdee.BOS.Resource;

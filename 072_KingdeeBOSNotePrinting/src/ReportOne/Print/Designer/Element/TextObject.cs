@@ -16,6 +16,7 @@ using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Function;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
+using KDMessageBox = Kingdee.BOS.WinForm.KDMessageBox;
 
 namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element
 {

@@ -1,16 +1,10 @@
 using System.Drawing;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Property;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.I8n;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Renderer;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine;
 using System;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Appearance;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Editor.Command;
-using Kingdee.BOS.NotePrinting.Ctrl.Common.UserData;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Utils;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Model.IO;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.Settings;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Core;

@@ -2,17 +2,15 @@ using System;
 using System.Windows.Forms;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Property;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.I8n;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.NotePrinting.Ctrl.Common;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Core;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Property.Grid.DataColumn;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Grid;
 
 namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI
 {
     /// <summary />
-    public class PropertyDialog : Form
+    public class PropertyDialog : System.Windows.Forms.Form
     {
         private System.Windows.Forms.Panel panel1;
         private System.Windows.Forms.TabControl tabs;

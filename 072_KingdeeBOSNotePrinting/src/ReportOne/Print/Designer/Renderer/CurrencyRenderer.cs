@@ -23,7 +23,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Renderer
         /// </summary>
         private CurrencyObject _objFinance;
 
-        public override void setReportObject(Common.Element.IReportObject obj)
+        public override void setReportObject(ReportOne.Common.Element.IReportObject obj)
         {
             _objFinance = (CurrencyObject)obj;
         }

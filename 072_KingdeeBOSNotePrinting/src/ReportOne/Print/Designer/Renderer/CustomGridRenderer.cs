@@ -1,7 +1,6 @@
 using System.Drawing;
 
 using Kingdee.BOS.Resource;
-using Kingdee.BOS.NotePrinting.ZENTEDEX.Element;
 using Kingdee.BOS.NotePrinting.ZENTEDEX.Render;
 using Kingdee.BOS.NotePrinting.ZENTEDEX.Style;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element;
@@ -14,8 +13,6 @@ using Kingdee.BOS.NotePrinting.ReportOne.Print.Common;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Grid.CustomGrid;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Grid.DataGrid;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Grid.SimpleDataGrid;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Element.Cell;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Element.Grid;
 
 namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Renderer {
     /// <summary>

@@ -97,7 +97,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Renderer
             return _style4StatRange;
         }
 
-        public override void setReportObject(Common.Element.IReportObject obj)
+        public override void setReportObject(ReportOne.Common.Element.IReportObject obj)
         {
             _grid = (DataGrid)obj;
         }
@@ -117,7 +117,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Renderer
             int rowCount = _grid.getRowsCount();
             for (int i = 0; i < rowCount; i++)
             {
-                Common.Element.Grid.AbstractRow row = _grid.getRow(i);
+                ReportOne.Common.Element.Grid.AbstractRow row = _grid.getRow(i);
                 // //记算每行显示的次数
                 int times = _grid.getRowDrawingTimes(row);
                 for (int n = 0; n < times; n++)
@@ -161,7 +161,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Renderer
                             // The current row and column are recorded before drawBorder, so
                             // neighbour border lookups through this IBorderHolder are resolved
                             // relative to this cell.
-                            Common.Renderer.AbstractObjectRenderer.BORDER_INFO.setRowCol(i, k);
+                            ReportOne.Common.Renderer.AbstractObjectRenderer.BORDER_INFO.setRowCol(i, k);
 
                             Style style = this.getCellStyle(cell);
 
@@ -219,7 +219,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Renderer
                 // sits inside the cell borders.
                 Rectangle r = new Rectangle(_grid.getX() + 1, begY_repeatrows + 1, _grid.getWidth() - 2, lenY_repeatrows - 2);
                 drawBorder(g, r, this.getStyle4RepeatRows());
-                drawText(g, new Common.Element.Grid.CellValue.Text(ResManager.LoadKDString("重复数据行", "002024030007147", SubSystemType.BOS, new object[0])), r, this.getStyle4RepeatRows(), null);
+                drawText(g, new ReportOne.Common.Element.Grid.CellValue.Text(ResManager.LoadKDString("重复数据行", "002024030007147", SubSystemType.BOS, new object[0])), r, this.getStyle4RepeatRows(), null);
             }
         }
 
@@ -238,7 +238,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Renderer
         /// <param name="value">文本值</param>
         /// <param name="rect">矩形区域</param>
         /// <param name="style">样式</param>
-        private void drawText(Graphics g, Common.Element.Grid.CellValue.ICellValue value, Rectangle rect, Style style, object target)
+        private void drawText(Graphics g, ReportOne.Common.Element.Grid.CellValue.ICellValue value, Rectangle rect, Style style, object target)
         {
             if (value == null)
             {
@@ -262,37 +262,37 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Renderer
                 // A summary field first draws a gray "[range]type" marker in the top-left corner,
                 // then the value is drawn over the same rectangle. A range not listed here leaves
                 // the brackets empty.
-                if (value is Common.Element.Grid.CellValue.StatField)
+                if (value is ReportOne.Common.Element.Grid.CellValue.StatField)
                 {
                     StringBuilder str = new StringBuilder("[");
-                    switch (((Common.Element.Grid.CellValue.StatField)value).getRange())
+                    switch (((ReportOne.Common.Element.Grid.CellValue.StatField)value).getRange())
                     {
-                        case Common.Element.Grid.CellValue.StatField.Range.ZONE:
+                        case ReportOne.Common.Element.Grid.CellValue.StatField.Range.ZONE:
                             str.Append(ResManager.LoadKDString("区", "002024030012229", SubSystemType.BOS, new object[0]));
                             break;
-                        case Common.Element.Grid.CellValue.StatField.Range.SUM:
+                        case ReportOne.Common.Element.Grid.CellValue.StatField.Range.SUM:
                             str.Append(ResManager.LoadKDString("累", "002024030012232", SubSystemType.BOS, new object[0]));
                             break;
-                        case Common.Element.Grid.CellValue.StatField.Range.GROUP:
+                        case ReportOne.Common.Element.Grid.CellValue.StatField.Range.GROUP:
                             str.Append(ResManager.LoadKDString("组", "002024030012235", SubSystemType.BOS, new object[0]));
                             break;
                     }
                     str.Append("]");
-                    switch (((Common.Element.Grid.CellValue.StatField)value).getType())
+                    switch (((ReportOne.Common.Element.Grid.CellValue.StatField)value).getType())
                     {
-                        case Common.Element.Grid.CellValue.StatField.Stat_Type.SUM:
+                        case ReportOne.Common.Element.Grid.CellValue.StatField.Stat_Type.SUM:
                             str.Append(ResManager.LoadKDString("求和", "002024030007150", SubSystemType.BOS, new object[0]));
                             break;
-                        case Common.Element.Grid.CellValue.StatField.Stat_Type.AVERAGE:
+                        case ReportOne.Common.Element.Grid.CellValue.StatField.Stat_Type.AVERAGE:
                             str.Append(ResManager.LoadKDString("平均值", "002024030007153", SubSystemType.BOS, new object[0]));
                             break;
-                        case Common.Element.Grid.CellValue.StatField.Stat_Type.MAX:
+                        case ReportOne.Common.Element.Grid.CellValue.StatField.Stat_Type.MAX:
                             str.Append(ResManager.LoadKDString("最大值", "002024030006211", SubSystemType.BOS, new object[0]));
                             break;
-                        case Common.Element.Grid.CellValue.StatField.Stat_Type.MIN:
+                        case ReportOne.Common.Element.Grid.CellValue.StatField.Stat_Type.MIN:
                             str.Append(ResManager.LoadKDString("最小值", "002024030006214", SubSystemType.BOS, new object[0]));
                             break;
-                        case Common.Element.Grid.CellValue.StatField.Stat_Type.COUNT:
+                        case ReportOne.Common.Element.Grid.CellValue.StatField.Stat_Type.COUNT:
                             str.Append(ResManager.LoadKDString("计数", "002024030007156", SubSystemType.BOS, new object[0]));
                             break;
                     }
@@ -307,7 +307,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Renderer
         /// </summary>
         /// <param name="cell">单元格对象</param>
         /// <returns>样式</returns>
-        private Style getCellStyle(Common.Element.Grid.AbstractCell cell)
+        private Style getCellStyle(ReportOne.Common.Element.Grid.AbstractCell cell)
         {
             StyleAttributes attrib = cell.GetStyleAttribute();
             if (attrib == null)

@@ -42,7 +42,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Renderer
             return _style4InvlidValue;
         }
 
-        public override void setReportObject(Common.Element.IReportObject obj)
+        public override void setReportObject(ReportOne.Common.Element.IReportObject obj)
         {
             _grid = (LayoutGrid)obj;
         }
@@ -96,7 +96,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Renderer
                     }
                     if (drawIt)
                     {
-                        Common.Renderer.AbstractObjectRenderer.BORDER_INFO.setRowCol(i, k);
+                        ReportOne.Common.Renderer.AbstractObjectRenderer.BORDER_INFO.setRowCol(i, k);
 
                         Style style = this.getCellStyle(i, k);
 
@@ -161,7 +161,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Renderer
         /// <param name="value">文本值</param>
         /// <param name="rect">矩形区域</param>
         /// <param name="style">样式</param>
-        private void drawText(Graphics g, Common.Element.Grid.CellValue.ICellValue value, Rectangle rect, Style style, object target)
+        private void drawText(Graphics g, ReportOne.Common.Element.Grid.CellValue.ICellValue value, Rectangle rect, Style style, object target)
         {
             if (value == null)
             {
@@ -190,7 +190,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Renderer
         /// </summary>
         /// <param name="cell">单元格对象</param>
         /// <returns>样式</returns>
-        private Style getCellStyle(Common.Element.Grid.AbstractCell cell)
+        private Style getCellStyle(ReportOne.Common.Element.Grid.AbstractCell cell)
         {
             StyleAttributes attrib = cell.GetStyleAttribute();
             if (attrib == null)

@@ -1,5 +1,4 @@
 using Kingdee.BOS.NotePrinting.ZENTEDEX.Style;
-using Kingdee.BOS.NotePrinting.Plugin;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid.CellValue;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Core;
@@ -61,7 +60,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Renderer
             int height = _loopArea.getHeightLom();
 
             Rectangle rect = new Rectangle(x, y, width, height);
-            Util.lom2Pixel(ref rect);
+            ReportOne.Common.Utils.Util.lom2Pixel(ref rect);
             // Grows by one pixel so the right and bottom border lines fall inside the filled area.
             rect.Width += 1;
             rect.Height += 1;
@@ -81,7 +80,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Renderer
 
             style = getStyle(loopCon);
             rect = new Rectangle(x, y, unitW, unitH);
-            Util.lom2Pixel(ref rect);
+            ReportOne.Common.Utils.Util.lom2Pixel(ref rect);
             rect.Width += 1;
             rect.Height += 1;
 
@@ -124,7 +123,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Renderer
             Rectangle tRect = new Rectangle(x, y + unitH, unitW, height - unitH);
             // tRect is the first column below the first unit, from y+unitH down to the bottom of
             // the area.
-            Util.lom2Pixel(ref tRect);
+            ReportOne.Common.Utils.Util.lom2Pixel(ref tRect);
             // 为了绘制美观, 逻辑大小加1
             tRect.Width += 1;
             drawBackground(graphics, tRect, _color4RepeatArea);
@@ -133,7 +132,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Renderer
             Rectangle wRect = new Rectangle(0, y, width - unitW, height);
             // wRect covers the columns right of the first unit. Its X is replaced after the
             // conversion.
-            Util.lom2Pixel(ref wRect);
+            ReportOne.Common.Utils.Util.lom2Pixel(ref wRect);
             // Starts 2 px inside tRect's right edge so the two shaded areas meet without a gap.
             wRect.X = tRect.X + tRect.Width - 2;       // 减少重叠区域重复绘制
             drawBackground(graphics, wRect, _color4RepeatArea);
@@ -148,8 +147,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Renderer
                 // lineXEnd = x + 200.
                 int lineXEnd = x + (width / unitW) * unitW;
                 // Despite its name, xLine holds the pixel top of the vertical lines.
-                int xLine = Util.lom2Pixel(y);      //for horizontally
-                int yLine = Util.lom2Pixel(lineYEnd);
+                int xLine = ReportOne.Common.Utils.Util.lom2Pixel(y);      //for horizontally
+                int yLine = ReportOne.Common.Utils.Util.lom2Pixel(lineYEnd);
 
                 System.Drawing.Point startPoint;
                 System.Drawing.Point endPoint;
@@ -158,17 +157,17 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Renderer
                 // equals width is skipped.
                 for (int i = unitW; i < width; i += unitW)
                 {
-                    int pixelX = Util.lom2Pixel(x + i);
+                    int pixelX = ReportOne.Common.Utils.Util.lom2Pixel(x + i);
                     startPoint = new Point(pixelX, xLine);
                     endPoint = new Point(pixelX, yLine);
                     graphics.DrawLine(p, startPoint, endPoint);
                 }
 
-                xLine = Util.lom2Pixel(x);          //for vertically
-                int xLineEnd = Util.lom2Pixel(lineXEnd);
+                xLine = ReportOne.Common.Utils.Util.lom2Pixel(x);          //for vertically
+                int xLineEnd = ReportOne.Common.Utils.Util.lom2Pixel(lineXEnd);
                 for (int i = unitH; i < height; i += unitH)
                 {
-                    int pixelY = Util.lom2Pixel(y + i);
+                    int pixelY = ReportOne.Common.Utils.Util.lom2Pixel(y + i);
                     startPoint = new Point(xLine, pixelY);
                     endPoint = new Point(xLineEnd, pixelY);
                     graphics.DrawLine(p, startPoint, endPoint);
@@ -257,9 +256,9 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Renderer
 
                     // The arrow runs from a third of the way into the second column to two thirds
                     // into the last. With unitW 100 and col 3 that is x+133 to x+266.
-                    int xpix = Util.lom2Pixel(x + (int)(unitW * 1.33));
-                    int ypix = Util.lom2Pixel(y + (int)(unitH * 0.5));
-                    int xpix2 = Util.lom2Pixel(x + (int)((col - 0.33) * unitW));
+                    int xpix = ReportOne.Common.Utils.Util.lom2Pixel(x + (int)(unitW * 1.33));
+                    int ypix = ReportOne.Common.Utils.Util.lom2Pixel(y + (int)(unitH * 0.5));
+                    int xpix2 = ReportOne.Common.Utils.Util.lom2Pixel(x + (int)((col - 0.33) * unitW));
                     int ypix2 = ypix;
 
                     Point a = new Point(xpix, ypix);
@@ -271,8 +270,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Renderer
                     // second arrow across row two.
                     if (row >= 2)
                     {
-                        int xpix3 = Util.lom2Pixel(x + (int)(unitW * 0.33));
-                        int ypix3 = Util.lom2Pixel(y + (int)(unitH * 1.5));
+                        int xpix3 = ReportOne.Common.Utils.Util.lom2Pixel(x + (int)(unitW * 0.33));
+                        int ypix3 = ReportOne.Common.Utils.Util.lom2Pixel(y + (int)(unitH * 1.5));
                         int xpix4 = xpix2;
                         int ypix4 = ypix3;
                         Point e = new Point(xpix3, ypix3);
@@ -299,10 +298,10 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Renderer
                 {
                     // The arrow runs from a third of the way into the second row to two thirds
                     // into the last row, through the middle of the first column.
-                    int xpix = Util.lom2Pixel(x + (int)(unitW * 0.5));
-                    int ypix = Util.lom2Pixel(y + (int)(unitH * 1.33));
+                    int xpix = ReportOne.Common.Utils.Util.lom2Pixel(x + (int)(unitW * 0.5));
+                    int ypix = ReportOne.Common.Utils.Util.lom2Pixel(y + (int)(unitH * 1.33));
                     int xpix2 = xpix;
-                    int ypix2 = Util.lom2Pixel(y + (int)((row - 0.33) * unitH));
+                    int ypix2 = ReportOne.Common.Utils.Util.lom2Pixel(y + (int)((row - 0.33) * unitH));
 
                     Point a = new Point(xpix, ypix);
                     Point b = new Point(xpix2, ypix2);
@@ -313,8 +312,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Renderer
                     // top of column two.
                     if (col >= 2)
                     {
-                        int xpix3 = Util.lom2Pixel(x + (int)(unitW * 1.5));
-                        int ypix3 = Util.lom2Pixel(y + (int)(unitH * 0.33));
+                        int xpix3 = ReportOne.Common.Utils.Util.lom2Pixel(x + (int)(unitW * 1.5));
+                        int ypix3 = ReportOne.Common.Utils.Util.lom2Pixel(y + (int)(unitH * 0.33));
                         int xpix4 = xpix3;
                         int ypix4 = ypix2;
 
@@ -349,9 +348,9 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Renderer
         {
             if (_loopArea.isRepeatHorizontal())
             {
-                int xpix = Util.lom2Pixel(x + (int)(width * 0.33));
-                int ypix = Util.lom2Pixel(y + (int)(height * 0.5));
-                int xpix2 = Util.lom2Pixel(x + (int)(width * 0.67));
+                int xpix = ReportOne.Common.Utils.Util.lom2Pixel(x + (int)(width * 0.33));
+                int ypix = ReportOne.Common.Utils.Util.lom2Pixel(y + (int)(height * 0.5));
+                int xpix2 = ReportOne.Common.Utils.Util.lom2Pixel(x + (int)(width * 0.67));
                 int ypix2 = ypix;
 
                 Point a = new Point(xpix, ypix);
@@ -361,10 +360,10 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Renderer
             }
             else
             {
-                int xpix = Util.lom2Pixel(x + (int)(width * 0.5));
-                int ypix = Util.lom2Pixel(y + (int)(height * 0.33));
+                int xpix = ReportOne.Common.Utils.Util.lom2Pixel(x + (int)(width * 0.5));
+                int ypix = ReportOne.Common.Utils.Util.lom2Pixel(y + (int)(height * 0.33));
                 int xpix2 = xpix;
-                int ypix2 = Util.lom2Pixel(y + (int)(height * 0.67));
+                int ypix2 = ReportOne.Common.Utils.Util.lom2Pixel(y + (int)(height * 0.67));
 
                 Point a = new Point(xpix, ypix);
                 Point b = new Point(xpix2, ypix2);

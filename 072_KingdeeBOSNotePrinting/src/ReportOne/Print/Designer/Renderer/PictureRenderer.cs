@@ -1,5 +1,4 @@
 using System.Drawing;
-using Kingdee.BOS.NotePrinting.Plugin;
 using Kingdee.BOS.NotePrinting.ZENTEDEX.Style;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Core;

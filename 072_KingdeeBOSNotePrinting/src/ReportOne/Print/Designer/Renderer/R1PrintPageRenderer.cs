@@ -1,5 +1,4 @@
 using System.Drawing;
-using Kingdee.BOS.NotePrinting.Plugin;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Core;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Renderer;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element;
@@ -32,8 +31,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Renderer
             Image i = _page.Img;
             if (i != null)
             {
-                int x = Util.lom2Pixel(_page.PictureOffsetX);
-                int y = Util.lom2Pixel(_page.PictureOffsetY);
+                int x = ReportOne.Common.Utils.Util.lom2Pixel(_page.PictureOffsetX);
+                int y = ReportOne.Common.Utils.Util.lom2Pixel(_page.PictureOffsetY);
                 // Drawn at the image's own pixel size, not scaled to the page.
                 graphics.DrawImage(i, new Rectangle(x, y, i.Width, i.Height));
             }

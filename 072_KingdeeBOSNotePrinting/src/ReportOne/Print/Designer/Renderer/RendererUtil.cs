@@ -1,5 +1,4 @@
 using System.Drawing;
-using KDFormatType = Kingdee.BOS.NotePrinting.ZENTEDEX.Style.FormatType;
 using Kingdee.BOS.NotePrinting.ZENTEDEX.Style;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element;
 #if NETFRAMEWORK

@@ -1,8 +1,6 @@
 using System.Drawing;
-using Kingdee.BOS.NotePrinting.ZENTEDEX.Attibute;
 using Kingdee.BOS.NotePrinting.ZENTEDEX.Style;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Common;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Util;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Datagrid;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget;

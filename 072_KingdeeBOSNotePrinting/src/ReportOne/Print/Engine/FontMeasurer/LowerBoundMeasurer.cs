@@ -1,6 +1,5 @@
 using System.Drawing;
 using Kingdee.BOS.Log;
-using Kingdee.BOS.NotePrinting.Purpose;
 using Kingdee.BOS.NotePrinting.Util;
 
 namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.FontMeasurer

@@ -6,7 +6,6 @@ using Kingdee.BOS.JSON;
 using Kingdee.BOS.NotePrinting.ZENTEDEX;
 using Kingdee.BOS.NotePrinting.ZENTEDEX.Style;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Common;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Style;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Datagrid;
 using Kingdee.BOS.NotePrinting.Util;
@@ -58,7 +57,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Function
         {
             bool ignoreDecimal = false, ignoreZero = false, notShowZero = false;
 
-            KDF.Style.Style srcStyle = null;
+            Kingdee.BOS.NotePrinting.ZENTEDEX.Style.Style srcStyle = null;
             //1.取控件属性
             if (widget != null)
             {

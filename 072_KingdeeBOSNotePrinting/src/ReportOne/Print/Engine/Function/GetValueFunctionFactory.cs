@@ -2,7 +2,6 @@ using Kingdee.BOS.Log;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Datagrid;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.SimpleDataGrid;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Statistics;
 using System;
 using Kingdee.BOS.NotePrinting.Framework;
 

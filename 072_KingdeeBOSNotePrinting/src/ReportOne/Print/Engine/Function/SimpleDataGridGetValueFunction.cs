@@ -2,9 +2,7 @@
 using System;
 using System.Collections.Generic;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.SimpleDataGrid;
-using Kingdee.BOS.NotePrinting.ReportOne.Engine.Widget;
 using Kingdee.BOS.JSON;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.JSON;
 #endregion
 
 namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Function

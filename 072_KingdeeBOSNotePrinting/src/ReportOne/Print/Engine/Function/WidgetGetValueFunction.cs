@@ -7,7 +7,6 @@ using Kingdee.BOS.JSON;
 using Kingdee.BOS.NotePrinting.ZENTEDEX;
 using Kingdee.BOS.NotePrinting.ZENTEDEX.Style;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Common;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Style;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Datagrid;
 using Kingdee.BOS.NotePrinting.Util;

@@ -18,6 +18,7 @@ using Kingdee.BOS.Util;
 using Kingdee.BOS.NotePrinting.DevExtend;
 using System.Text.RegularExpressions;
 using Kingdee.BOS.NotePrinting.Framework.Config;
+using CommonUtil = Kingdee.BOS.NotePrinting.Util.CommonUtil;
 
 
 #endregion

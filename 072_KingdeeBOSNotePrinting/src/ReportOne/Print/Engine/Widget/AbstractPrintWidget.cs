@@ -11,7 +11,6 @@ using Kingdee.BOS.NotePrinting.ReportOne.Common;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Properties;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Common;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Data;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.HealthyMode;
 using Kingdee.BOS.NotePrinting.DataProvider;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Utils;
 using Kingdee.BOS.NotePrinting.Resources;

@@ -2,7 +2,6 @@ using Kingdee.BOS.Core.Util;
 using Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle;
 using Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant;
 using Kingdee.BOS.NotePrinting.DataProvider;
-using Kingdee.BOS.NotePrinting.DSRelationEngine;
 using Kingdee.BOS.NotePrinting.ZENTEDEX.Render.R1Print;
 using Kingdee.BOS.NotePrinting.ZENTEDEX.Style;
 using Kingdee.BOS.NotePrinting.Util;
@@ -12,6 +11,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Text.RegularExpressions;
+using CommonUtil = Kingdee.BOS.NotePrinting.Util.CommonUtil;
 
 namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget
 {
@@ -182,7 +182,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget
                     }
                     string formatString = null;
                     string curreny = string.Empty;
-                    KDF.Style.Style style = this.StyleAccess.getStyle(this);
+                    Kingdee.BOS.NotePrinting.ZENTEDEX.Style.Style style = this.StyleAccess.getStyle(this);
                     if (style != null)
                     {
                         formatString = style.getNumberFormat();

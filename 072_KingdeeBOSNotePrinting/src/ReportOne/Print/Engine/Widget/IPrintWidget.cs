@@ -1,7 +1,5 @@
 using Kingdee.BOS.NotePrinting.ZENTEDEX.Style;
-using Kingdee.BOS.NotePrinting.Render.Compute;
 using Kingdee.BOS.NotePrinting.ReportOne.Common;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Core.Op;
 using Rectangle = System.Drawing.Rectangle;
 
 

@@ -5,7 +5,6 @@ using Kingdee.BOS.Util;
 using System.Drawing;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Utils;
 using System.Text.RegularExpressions;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Zpl;
 using Kingdee.BOS.Resource;
 
 namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget

@@ -5,15 +5,12 @@ using System.Web;
 using Kingdee.BOS.Core.NotePrint;
 using Kingdee.BOS.ServiceHelper.Report;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.NotePrinting.ZENTEDEX.ExportModel.Style;
 using Kingdee.BOS.NotePrinting.ZENTEDEX.Style;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Utils;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Common;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Datasource;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Exporter.Impl;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine;
-using Kingdee.BOS.NotePrinting.Expression;
 
 namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget
 {

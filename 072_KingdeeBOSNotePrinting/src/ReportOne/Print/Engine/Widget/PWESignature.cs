@@ -1,15 +1,11 @@
 using System;
 using System.Linq;
-using Kingdee.BOS.App.Data;
-using Kingdee.BOS.App.DataEntity;
 using Kingdee.BOS.Authentication;
 using Kingdee.BOS.Core;
-using Kingdee.BOS.Core.Document;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Core.NotePrint;
 using Kingdee.BOS.Log;
-using Kingdee.BOS.Metadata.DataEntity.PrintTemplate;
 using Kingdee.BOS.NotePrinting.Ctrl.Print.UI.Component;
 using Kingdee.BOS.NotePrinting.DataProvider;
 using Kingdee.BOS.NotePrinting.ReportOne.Common;

@@ -545,7 +545,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Datagrid.CellVa
             int hash = 7;
             hash = 21 * hash + getStatType();
             hash = 21 * hash + getStatField().GetHashCode();
-            if (!Util.ObjectUtils.IsNullOrEmptyOrWhiteSpace(StatFilter))
+            if (!Kingdee.BOS.Util.ObjectUtils.IsNullOrEmptyOrWhiteSpace(StatFilter))
             {
                 hash = hash ^ StatFilter.GetHashCode();
             }
@@ -755,6 +755,10 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Datagrid.Contex
         public const int ROW_NORMAL = 0;
         public const int ROW_BACKWARD = -1;
         public const int ROW_FORWARD = 1;
+        // The names PWDataGridCell compares with: a row printed before the detail rows (the
+        // header side, set -1) and a detail (data) row, which keeps the default 0.
+        public const int ROW_TYPE_HEADER = ROW_BACKWARD;
+        public const int ROW_TYPE_DATA = ROW_NORMAL;
 
         private Stat.StatSet _stats;
         private Compute.ComputedSet _computeds;

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.Const;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Data;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid.CellValue;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid.Group;
@@ -10,11 +9,9 @@ using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Property.Check;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Utils;
 using Kingdee.BOS.NotePrinting.ReportOne.Print;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Factory;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Repository;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Variable;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
+using Kingdee.BOS.NotePrinting.ReportOne.Common.Const;
 
 namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid.Biz
 {

@@ -1,10 +1,9 @@
 using System;
 using System.Drawing;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.Const;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid.CellValue;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Editor;
 using Kingdee.BOS.Util;
-using static Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid.CellValue.CellField;
+using Kingdee.BOS.NotePrinting.ReportOne.Common.Const;
 
 namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid.Biz
 {

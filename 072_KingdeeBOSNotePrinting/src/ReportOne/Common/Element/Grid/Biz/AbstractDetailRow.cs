@@ -4,12 +4,8 @@ using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Core;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Editor;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Selection;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Utils;
 using Kingdee.BOS.NotePrinting.ReportOne.Print;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Factory;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Repository;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Variable;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 

@@ -1,9 +1,6 @@
 using System;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Editor;
 using Kingdee.BOS.NotePrinting.ReportOne.Print;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Factory;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Repository;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Variable;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 

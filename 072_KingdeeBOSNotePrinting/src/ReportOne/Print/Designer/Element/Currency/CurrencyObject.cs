@@ -26,7 +26,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Currency
         public CurrencyObject()
             : base()
         {
-            StyleAttributes sa = KDF.Style.Styles.getDefaultSA();
+            StyleAttributes sa = Kingdee.BOS.NotePrinting.ZENTEDEX.Style.Styles.getDefaultSA();
             // Both branches set right alignment, so the alignment is the same whether the case is
             // upper or lower.
             if (IsCurrencyColumnSupport())

@@ -186,8 +186,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Loop {
         }
 
         public Rectangle getSubElementRectangle(IElement ele) {
-            return new Rectangle(0, 0, Util.lom2Pixel(_loopContainer.getWidthLom()),
-                    Util.lom2Pixel(_loopContainer.getHeightLom()));
+            return new Rectangle(0, 0, ReportOne.Common.Utils.Util.lom2Pixel(_loopContainer.getWidthLom()),
+                    ReportOne.Common.Utils.Util.lom2Pixel(_loopContainer.getHeightLom()));
         }
 
         /// <summary>
@@ -262,7 +262,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Loop {
         }
 
         private bool isNearEnough(int value, int target) {
-            return Util.isNearEnough(value, target, 3);
+            return ReportOne.Common.Utils.Util.isNearEnough(value, target, 3);
         }
 
         /// <summary>

@@ -6,7 +6,6 @@ using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid.CellValue;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Properties;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Core;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Property;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Property.Editor;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Model.IO;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Utils;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Grid;
@@ -108,8 +107,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Loop {
         }
 
         public Rectangle getInsetRect(string layoutParm) {
-            Rectangle r = new Rectangle(Util.lom2Pixel(getInsetsXLom()), Util.lom2Pixel(getInsetsYLom()),
-                    Util.lom2Pixel(getInsetsWidthLom()), Util.lom2Pixel(getInsetsHeightLom()));
+            Rectangle r = new Rectangle(ReportOne.Common.Utils.Util.lom2Pixel(getInsetsXLom()), ReportOne.Common.Utils.Util.lom2Pixel(getInsetsYLom()),
+                    ReportOne.Common.Utils.Util.lom2Pixel(getInsetsWidthLom()), ReportOne.Common.Utils.Util.lom2Pixel(getInsetsHeightLom()));
 
             return r;
         }

@@ -1,4 +1,3 @@
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Codec;
 
 namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.FormulaTree
 {

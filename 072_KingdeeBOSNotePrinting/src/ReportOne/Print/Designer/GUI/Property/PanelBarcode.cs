@@ -4,13 +4,8 @@ using System.Windows.Forms;
 
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Core;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.File;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Property;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Base.GUI.IE.Object;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Language;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Base.GUI.IE.Property;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.File;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Data;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.NotePrinting.Ctrl.Common;

@@ -5,7 +5,6 @@ using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Core;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Property;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Model.IO;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Common;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceFacade.PelvaRa.Print;
 using Kingdee.BOS.Util;
@@ -54,7 +53,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property
         private Label lbModeSizeTips;
         private CheckBox chkIsUserDefineStretchingRatio;
         private ToolTip toolTip1;
-        private IContainer components;
+        private System.ComponentModel.IContainer components;
         private GroupBox groupBoxDm;
         private ComboBox cbDmSize;
         private CheckBox cbDmRectangle;

@@ -107,7 +107,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property
             bool _IsIgnoreDZ = rp.IsIgnoreDZ;
             bool _isCodeBindDs = rp.isCodeBindDs();
             string _dataSource = rp.getCodeDataSource().GetDs();
-            Common.Data.Field _bindField = rp.getCodeBindField().GetField();
+            ReportOne.Common.Data.Field _bindField = rp.getCodeBindField().GetField();
             string _constantValue = rp.getCodeConstant();
             bool _isIgnoreDecimal = rp.IsIgnoreDecimal;
             bool _currencySplit = rp.IsCurrencySplit;
@@ -272,16 +272,16 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property
                         object o = dm.GetObject(_dataSource);
                         // A bind field is only selected when the source's object is a field list.
                         // Otherwise cmbBindField keeps what prepareFieldSupplyValue left.
-                        if (o is List<Common.Data.Field> fields)
+                        if (o is List<ReportOne.Common.Data.Field> fields)
                         {
-                            Common.Data.Field bindField = rp.getCodeBindField().GetField();
+                            ReportOne.Common.Data.Field bindField = rp.getCodeBindField().GetField();
                             if (bindField != null)
                             {
                                 // Only the part before the first dot is matched, case-sensitively,
                                 // against the list names. For example, "A.B" is looked up as "A".
                                 // If nothing matches, item is null.
                                 string key = bindField.Name.Split('.')[0];
-                                Common.Data.Field item = fields.FirstOrDefault(p => p.Name.Equals(key));
+                                ReportOne.Common.Data.Field item = fields.FirstOrDefault(p => p.Name.Equals(key));
 
                                 cmbBindField.SelectedItem = item;
                             }
@@ -394,7 +394,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property
                 // the data source changed.
                 if (cmbBindField.SelectedIndex >= 0)
                 {
-                    rp.getCodeBindField().SetField(cmbBindField.SelectedItem as Common.Data.Field);
+                    rp.getCodeBindField().SetField(cmbBindField.SelectedItem as ReportOne.Common.Data.Field);
                 }
             }
 
@@ -458,16 +458,16 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property
         {
             // The previous selection is kept only if the rebuilt list still contains it. Otherwise
             // the selection is cleared.
-            Common.Data.Field oldBindValue = cmbBindField.SelectedItem as Common.Data.Field;
+            ReportOne.Common.Data.Field oldBindValue = cmbBindField.SelectedItem as ReportOne.Common.Data.Field;
 
             object obj = dm.GetObject(dsName);
             cmbBindField.Items.Clear();
-            if (obj != null && obj is List<Common.Data.Field>)
+            if (obj != null && obj is List<ReportOne.Common.Data.Field>)
             {
-                List<Common.Data.Field> fields = obj as List<Common.Data.Field>;
+                List<ReportOne.Common.Data.Field> fields = obj as List<ReportOne.Common.Data.Field>;
                 if (fields != null && fields.Count != 0)
                 {
-                    foreach (Common.Data.Field field in fields)
+                    foreach (ReportOne.Common.Data.Field field in fields)
                     {
                        
                         // Only fields that look up the "BD_Currency" form are offered. Fields

@@ -1,3 +1,5 @@
+using DataGridCell = Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Grid.DataGrid.DataGridCell;
+using KDMessageBox = Kingdee.BOS.WinForm.KDMessageBox;
 namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property
 {
     using Kingdee.BOS.NotePrinting.ReportOne.Common.Element;

@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Property;
+using KDMessageBox = Kingdee.BOS.WinForm.KDMessageBox;
 
 namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property
 {

@@ -11,11 +11,10 @@ using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Core;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Property;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Model.IO;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Core;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Layout;
 using Kingdee.BOS.NotePrinting.Ctrl.Common;
 using Kingdee.BOS.Resource;
 using HorizontalAlignment = Kingdee.BOS.NotePrinting.ZENTEDEX.Style.HorizontalAlignment;
+using KDMessageBox = Kingdee.BOS.WinForm.KDMessageBox;
 
 namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property
 {

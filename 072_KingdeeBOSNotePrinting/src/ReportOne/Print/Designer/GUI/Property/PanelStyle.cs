@@ -12,16 +12,15 @@ using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Grid.DataGrid;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Common;
-using Kingdee.BOS.NotePrinting.ZENTEDEX.Translation.Print;
 using Kingdee.BOS.NotePrinting.ZENTEDEX.Render.R1Print;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Properties;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.DotNet;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Model;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Model.IO;
 using Kingdee.BOS.NotePrinting.Util;
 using System.Linq;
+using DataGridCell = Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Grid.DataGrid.DataGridCell;
 
 namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property
 {

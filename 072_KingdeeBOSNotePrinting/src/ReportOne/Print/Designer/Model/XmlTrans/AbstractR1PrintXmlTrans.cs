@@ -6,21 +6,12 @@ using Kingdee.BOS.NotePrinting.ReportOne.Common.Element;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Factory;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid.Biz;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Utils;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Table.Biz;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Table.Row;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Table.Column;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Table.Cell;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid.Column;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid.Group;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid.Summary;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Model.XmlTrans;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Exp;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid.Head;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.NotePrinting.Model;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Common;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Data;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Common.PageNumbery.Section;
 
 namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Model.XmlTrans {
     /// <summary>
@@ -169,14 +160,14 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Model.XmlTrans {
                 ltext.setDivideCharNums(int.Parse(node.Attributes["divideChar"].Value));
             }
             if (node.Attributes["showDivideLine"] != null && !String.IsNullOrEmpty(node.Attributes["showDivideLine"].Value)) {
-                Kingdee.BOS.NotePrinting.ZENTEDEX.Render.R1Print.DivideModel tDM = new KDF.Render.R1Print.DivideModel();
+                Kingdee.BOS.NotePrinting.ZENTEDEX.Render.R1Print.DivideModel tDM = new Kingdee.BOS.NotePrinting.ZENTEDEX.Render.R1Print.DivideModel();
                 bool isShowLine = false;
                 // An unparsable value leaves the divide line hidden rather than failing the load.
                 Boolean.TryParse(node.Attributes["showDivideLine"].Value, out isShowLine);
                 tDM.IsShowLine = isShowLine;
                 if (node.Attributes["divideLineId"] != null && !String.IsNullOrEmpty(node.Attributes["divideLineId"].Value)) {
                     //获取分割线样式
-                    KDF.Style.StyleAttributes tStyleAttr = _styleCache.GetStyle(node.Attributes["divideLineId"].Value);
+                    Kingdee.BOS.NotePrinting.ZENTEDEX.Style.StyleAttributes tStyleAttr = _styleCache.GetStyle(node.Attributes["divideLineId"].Value);
                     tDM.UpDataDivideLine(tStyleAttr);
                 }
                 ltext.setDivideModel(tDM);

@@ -1,13 +1,9 @@
-using Kingdee.BOS.NotePrinting.ZENTEDEX.Format;
-using Kingdee.BOS.NotePrinting.ZENTEDEX.Image;
 using Kingdee.BOS.NotePrinting.Resources;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Data;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Factory;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Core;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.Logging;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Converter;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Renderer;
 using System;

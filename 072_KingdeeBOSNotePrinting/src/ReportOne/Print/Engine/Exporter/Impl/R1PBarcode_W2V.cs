@@ -11,7 +11,6 @@ using Kingdee.BOS.NotePrinting.ZENTEDEX.Style;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Properties;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Expressions;
 using Kingdee.BOS.ServiceHelper.Report;
 using Kingdee.BOS.ServiceFacade.PelvaRa.Print;
 using ThoughtWorks.QRCode.Codec;

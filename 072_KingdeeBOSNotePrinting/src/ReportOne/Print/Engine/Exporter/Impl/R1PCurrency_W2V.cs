@@ -2,7 +2,6 @@ using Kingdee.BOS.NotePrinting.Ctrl.Print.UI.Component;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Common;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.View;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.Operation;
 using Kingdee.BOS.NotePrinting.ZENTEDEX.Style;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Properties;
 

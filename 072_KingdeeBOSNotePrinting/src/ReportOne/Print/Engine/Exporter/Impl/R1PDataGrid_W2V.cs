@@ -10,8 +10,6 @@ using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Exporter.Impl;
 using Kingdee.BOS.NotePrinting.Ctrl.Print.Util;
 using System.Linq;
 using Kingdee.BOS.NotePrinting.ZENTEDEX.Render.R1Print;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Biz.RowHandle;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Datagrid.AcrossGroup;
 
 namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Exporter.Impl
 {

@@ -1,5 +1,4 @@
 using Kingdee.BOS.Core;
-using Kingdee.BOS.Data.Common;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.NotePrinting.Ctrl.Print.UI.Component;
 using Kingdee.BOS.NotePrinting.Framework;

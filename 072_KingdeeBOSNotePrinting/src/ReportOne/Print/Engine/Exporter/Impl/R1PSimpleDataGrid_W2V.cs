@@ -5,7 +5,6 @@ using Kingdee.BOS.NotePrinting.Ctrl.Print.Util;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.View;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.SimpleDataGrid;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.Operation;
 
 namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Exporter.Impl
 {

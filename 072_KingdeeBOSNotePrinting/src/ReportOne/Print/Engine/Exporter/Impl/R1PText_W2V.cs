@@ -1,7 +1,6 @@
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget;
 using Kingdee.BOS.NotePrinting.Ctrl.Print.UI.Component;
 using Kingdee.BOS.NotePrinting.Framework;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Rule;
 using Kingdee.BOS.NotePrinting.ZENTEDEX.Style;
 
 namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Exporter.Impl

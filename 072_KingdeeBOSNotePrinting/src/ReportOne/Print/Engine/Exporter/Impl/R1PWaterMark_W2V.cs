@@ -1,6 +1,5 @@
 using Kingdee.BOS.NotePrinting.Ctrl.Print.UI.Component;
 using Kingdee.BOS.NotePrinting.Framework;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Rule;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget;
 using Kingdee.BOS.Core.NotePrint;
 

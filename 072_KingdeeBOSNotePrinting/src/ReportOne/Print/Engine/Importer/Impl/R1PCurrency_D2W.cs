@@ -2,7 +2,6 @@ using Kingdee.BOS.NotePrinting.ReportOne.Common.Element;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Currency;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.CurrencyFTC;
 
 namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Importer.Impl
 {

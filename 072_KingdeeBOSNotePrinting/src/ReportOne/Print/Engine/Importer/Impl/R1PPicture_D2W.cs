@@ -1,7 +1,6 @@
 using System;
 using Kingdee.BOS.NotePrinting.Resources;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.Exception;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget;
 using Kingdee.BOS.Log;

@@ -8,13 +8,11 @@ using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Metadata.ControlElement;
 using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.Core.SqlBuilder;
-using Kingdee.BOS.Core.List.Report.AggRow;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid.Biz;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid.CellValue;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid.Merge;
-using Kingdee.BOS.NotePrinting.ReportOne.IReportTable.DataSource.Compute.GCol;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Grid.SimpleDataGrid;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Grid.SimpleDataGrid.CellValue;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget;
@@ -133,11 +131,11 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Importer.Impl
                             widgetCell.setCellValue(new CellValueField(fieldKey));
                             break;
                         case CellValueType.TEXT:
-                            string text = ((Common.Element.Grid.CellValue.Text)cellValue).getText();
+                            string text = ((ReportOne.Common.Element.Grid.CellValue.Text)cellValue).getText();
                             widgetCell.setCellValue(new CellValueText(text));
                             break;
                         case CellValueType.STAT_FIELD:
-                            Common.Element.Grid.CellValue.StatField statField = (Common.Element.Grid.CellValue.StatField)cellValue;
+                            ReportOne.Common.Element.Grid.CellValue.StatField statField = (ReportOne.Common.Element.Grid.CellValue.StatField)cellValue;
                             // A missing field gives an empty field name rather than throwing.
                             string fieldName = statField.getField() == null ? string.Empty : statField.getField().Name;
                             int statType = toEngineType(statField.getType());

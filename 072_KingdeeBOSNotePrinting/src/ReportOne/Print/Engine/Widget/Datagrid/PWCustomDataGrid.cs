@@ -7,8 +7,6 @@ using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Data;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Datagrid.Context;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Datagrid.Merge;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Datagrid.Resizing;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Api;
 using Kingdee.BOS.Serialization;
 using Kingdee.BOS.NotePrinting.ReportOne.Print;
 using Kingdee.BOS.Resource;

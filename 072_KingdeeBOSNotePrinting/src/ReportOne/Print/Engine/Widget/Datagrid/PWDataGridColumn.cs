@@ -1,5 +1,4 @@
 using System;
-using Kingdee.BOS.NotePrinting.ReportOne.IO;
 
 namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Datagrid
 {

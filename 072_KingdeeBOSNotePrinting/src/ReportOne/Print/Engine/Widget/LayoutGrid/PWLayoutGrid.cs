@@ -3,16 +3,11 @@ using System.Drawing;
 using System.Collections.Generic;
 using System.Collections;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Text;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.Enums;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid.Border;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid.Merge;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Datagrid;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.LayoutGrid.Context;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.LayoutGrid.ObjectDataSources;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Datagrid.Merge;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid;
-using Kingdee.BOS.NotePrinting.Framework.Operator.LayoutGrid;
 using Kingdee.BOS.NotePrinting.Framework.Config;
 
 namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.LayoutGrid

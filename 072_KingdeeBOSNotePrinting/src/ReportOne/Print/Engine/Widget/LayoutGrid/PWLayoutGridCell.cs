@@ -173,11 +173,11 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.LayoutGrid
                 // 获得宽度
                 int width = cec.getContainerWidth();
                 // 获得高 -1防止自身所占的1px会被算进去?
-                int height = Util.lom2Pixel(cec.getContainerHeight()) - 1;
+                int height = ReportOne.Common.Utils.Util.lom2Pixel(cec.getContainerHeight()) - 1;
                 // The 1px deduction is the same as for height, so the limit and the starting
                 // height are measured alike.
-                int maxHeight = Util.lom2Pixel(cec.getMaxHeightToAdjust()) - 1;
-                int pWidth = Util.lom2Pixel(width);
+                int maxHeight = ReportOne.Common.Utils.Util.lom2Pixel(cec.getMaxHeightToAdjust()) - 1;
+                int pWidth = ReportOne.Common.Utils.Util.lom2Pixel(width);
 
                 string outValue = outputCell.getOutputText();
                 // Empty text becomes one space, so the renderer still measures one line of height.
@@ -223,7 +223,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.LayoutGrid
 
                 // Used height is measured in pixels. It is converted back so the rectangle matches
                 // the other layout units.
-                int actH = Util.pixel2Lom(result.UsedHeight);
+                int actH = ReportOne.Common.Utils.Util.pixel2Lom(result.UsedHeight);
 
                 outputCell.setOutputText(curText);
                 outputCell.SetIsTextCutOff(result.IsTextCutOff);

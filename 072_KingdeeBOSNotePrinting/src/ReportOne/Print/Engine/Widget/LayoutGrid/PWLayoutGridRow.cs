@@ -3,7 +3,6 @@ using System.Collections;
 using System.Linq;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Utils;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.Render;
 
 namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.LayoutGrid
 {

@@ -3,13 +3,8 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
-using Kingdee.BOS.NotePrinting.Filter;
 using Kingdee.BOS.NotePrinting.ZENTEDEX.Style;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Datasource;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Properties.Loop;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Loop.Context;
-using Kingdee.BOS.NotePrinting.ReportOne.Exceptions;
-using Kingdee.BOS.NotePrinting.Expression;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine;
 
 namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Loop

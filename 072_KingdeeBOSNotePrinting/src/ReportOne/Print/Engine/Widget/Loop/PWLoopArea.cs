@@ -1,7 +1,6 @@
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Utils;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Common;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Loop.Context;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Core;
 using System;
 using System.Collections;
 using System.Drawing;

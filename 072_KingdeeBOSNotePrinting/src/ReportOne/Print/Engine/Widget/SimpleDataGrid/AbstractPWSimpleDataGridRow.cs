@@ -11,6 +11,10 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.SimpleDataGrid
     /// </summary>
     public abstract class AbstractPWSimpleDataGridRow : AbstractPrintWidget, IAdjustHeightSupport
     {
+        /// <summary>Row types as PWSimpleDataGrid.addRow takes them: a group (one-off) row 1, a detail row 2.</summary>
+        public const int ROWTYPE_GROUP = 1;
+        public const int ROWTYPE_DETAIL = 2;
+
         /// <summary>
         /// Codes that getRowType returns. TemporaryOutput compares a buffered row against
         /// ROW_DETAIL to decide whether detail was output.

@@ -15,8 +15,7 @@ using System.Text.RegularExpressions;
 namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.SimpleDataGrid
 {
     using Kingdee.BOS.Util;
-    using KDF.Style;
-    using static Kingdee.BOS.NotePrinting.ReportOne.Print.Common.GetValueParam;
+    using Kingdee.BOS.NotePrinting.ZENTEDEX.Style;
     using Util = Kingdee.BOS.NotePrinting.ReportOne.Common.Utils.Util;
 
     /// <summary>

@@ -2,7 +2,7 @@ using Kingdee.BOS.Resource;
 using System;
 using System.Text;
 
-namespace Kingdee.BOS.NotePrinting.CalvaNo.Print.Engine.Widget.LayoutGrid.Context
+namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.LayoutGrid.Context
 {
 	public class LayoutGridExecuteContext : ExecuteContext, IPaginationContext
 	{

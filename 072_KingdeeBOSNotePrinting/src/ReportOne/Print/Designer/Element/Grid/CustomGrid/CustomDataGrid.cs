@@ -16,7 +16,6 @@ using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Model.IO;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Renderer;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Model;
-using Kingdee.BOS.NotePrinting.ZENTEDEX.Table.CellValue;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Grid.DataGrid;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Renderer;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Property.Check;
@@ -24,13 +23,12 @@ using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Data;
 using Kingdee.BOS.NotePrinting.ZENTEDEX.Style;
 
 using Kingdee.BOS.Resource;
-using Kingdee.BOS.NotePrinting.ZENTEDEX.Border;
 
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.Utils.Environment;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Grid.CustomGrid;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine;
 using Kingdee.BOS.PrintModel.ReportOne.Form.Designer.Util;
+using DataGridCell = Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Grid.DataGrid.DataGridCell;
 
 
 namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Grid.CustomGrid

@@ -31,6 +31,7 @@ using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Renderer;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Datagrid;
 using Kingdee.BOS.Resource;
+using KDMessageBox = Kingdee.BOS.WinForm.KDMessageBox;
 
 namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Grid.DataGrid
 {
@@ -789,7 +790,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Grid.DataGri
             return Rectangle.Empty;
         }
 
-        public override void mouseDragged(PageContainer ctrl, Point mousePoint, Point dragStartPoint, Common.GUI.Ruler.IR1Ruler hRuler, Common.GUI.Ruler.IR1Ruler vRuler)
+        public override void mouseDragged(PageContainer ctrl, Point mousePoint, Point dragStartPoint, ReportOne.Common.GUI.Ruler.IR1Ruler hRuler, ReportOne.Common.GUI.Ruler.IR1Ruler vRuler)
         {
             if (_gridMouseOperateState.isHorizontalAdjust() || _gridMouseOperateState.isVerticalAdjust())
             {

@@ -10,7 +10,6 @@ using Kingdee.BOS.NotePrinting.ReportOne.Common.Utils;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Provider;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid.Biz;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.Utils.Geom;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Core;
 using System.Drawing;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.FormulaTree;
@@ -215,7 +214,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Grid.DataGri
             {
                 return false;
             }
-            else if (cv is Common.Element.Grid.CellValue.Text)
+            else if (cv is ReportOne.Common.Element.Grid.CellValue.Text)
             {
                 return !string.IsNullOrEmpty(((Text)cv).getText());
             }

@@ -100,7 +100,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Grid.LayoutG
         /// layout grid cell. BindDraggedData relies on this check, because it casts without
         /// testing.
         /// </summary>
-        public virtual bool IsDraggedCanBind(object mc, Common.Data.Field mf, IElement subElement)
+        public virtual bool IsDraggedCanBind(object mc, ReportOne.Common.Data.Field mf, IElement subElement)
         {
             return (mc != null &&
                 mf != null &&
@@ -108,7 +108,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Grid.LayoutG
                 true);
         }
 
-        public virtual void BindDraggedData(string dsName, Common.Data.Field mf, IElement subElement, Control ctrl, string promptTitle, object mouseEvent)
+        public virtual void BindDraggedData(string dsName, ReportOne.Common.Data.Field mf, IElement subElement, Control ctrl, string promptTitle, object mouseEvent)
         {
             LayoutGridCell laycell = (LayoutGridCell)subElement;
             laycell.BindDraggedData(dsName, mf, subElement, ctrl, promptTitle, mouseEvent);

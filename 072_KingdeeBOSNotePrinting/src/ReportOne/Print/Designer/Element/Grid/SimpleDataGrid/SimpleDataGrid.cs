@@ -7,25 +7,17 @@ using System.Windows.Forms;
 
 using Kingdee.BOS.Resource;
 
-using Kingdee.BOS.NotePrinting.Ctrl.Common.Controls;
-using Kingdee.BOS.NotePrinting.Ctrl.Common.Controls.Expression;
 using Kingdee.BOS.NotePrinting.Ctrl.Common.Util;
-using Kingdee.BOS.NotePrinting.Ctrl.Common.UIText;
 
-using Kingdee.BOS.NotePrinting.ReportOne.Virtualization.Feature;
-using Kingdee.BOS.NotePrinting.ReportOne.Virtualization.GUI.Virtualize;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Renderer;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Renderer.Selection;
 
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Model.IO;
 
-using Kingdee.BOS.NotePrinting.ReportOne.Common.Exception;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Core;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Property.Check;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Ruler;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Rule;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Rule.Context;
 
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element;
 
@@ -34,7 +26,6 @@ using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid.Biz;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid.CellValue;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid.Merge;
 
-using Kingdee.BOS.NotePrinting.ReportOne.Common.Renderer.Stamp;
 
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Utils;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Data;
@@ -43,10 +34,10 @@ using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Provider;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Data;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Renderer;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.TableLyt;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Model;
 
 using Kingdee.BOS.PrintModel.ReportOne.Form.Designer.Util;
+using KDMessageBox = Kingdee.BOS.WinForm.KDMessageBox;
 
 
 namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Grid.SimpleDataGrid

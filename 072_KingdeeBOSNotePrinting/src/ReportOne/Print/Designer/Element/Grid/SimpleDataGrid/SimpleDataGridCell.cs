@@ -35,7 +35,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Grid.SimpleD
         public SimpleDataGridCell()
             : base()
         {
-            KDF.Style.StyleAttributes sa = KDF.Style.Styles.getDefaultSA();
+            Kingdee.BOS.NotePrinting.ZENTEDEX.Style.StyleAttributes sa = Kingdee.BOS.NotePrinting.ZENTEDEX.Style.Styles.getDefaultSA();
             SetStyleAttribute(sa);
         }
 
@@ -95,7 +95,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Grid.SimpleD
         /// </summary>
         public int getInsetsXLom()
         {
-            KDF.Style.Style style = GetStyle();
+            Kingdee.BOS.NotePrinting.ZENTEDEX.Style.Style style = GetStyle();
             if (style != null)
             {
                 return style.getPadding().getLeft();
@@ -105,7 +105,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Grid.SimpleD
 
         public int getInsetsYLom()
         {
-            KDF.Style.Style style = GetStyle();
+            Kingdee.BOS.NotePrinting.ZENTEDEX.Style.Style style = GetStyle();
             if (style != null)
             {
                 return style.getPadding().getTop();

@@ -6,10 +6,9 @@ using Kingdee.BOS.NotePrinting.ReportOne.Common.Element;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Core;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Property;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Data;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Grid.Design;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Loop;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.Resource;
 using Kingdee.BOS.Resource;
+using KDMessageBox = Kingdee.BOS.WinForm.KDMessageBox;
 
 namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Loop
 {

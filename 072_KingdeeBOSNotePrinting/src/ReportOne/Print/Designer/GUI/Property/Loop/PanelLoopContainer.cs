@@ -2,7 +2,6 @@ using System.Windows.Forms;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Core;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Property;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.Util;
 
 namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Loop
 {

@@ -7,18 +7,14 @@ using System.Linq;
 using System.Windows.Forms;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
-using Kingdee.BOS.Core.Metadata.UserDefineElement;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Data;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Setting;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Loop;
 using Kingdee.BOS.ServiceFacade.PelvaRa.Metadata;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Datasource;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Container.Tabular;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.UI.Dialog;
 using Kingdee.BOS.Resource;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Container;
 using Field = Kingdee.BOS.Core.Metadata.FieldElement.Field;
+using TreeNode = System.Windows.Forms.TreeNode;
+using KDMessageBox = Kingdee.BOS.WinForm.KDMessageBox;
 
 namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Loop
 {
@@ -26,9 +22,9 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Loop
     /// Dialog that moves data-source fields from a tree into an ordered list. getModifiedModel
     /// returns the list order as the transpose fields.
     /// </summary>
-    public class TransposeFieldsSetting : Form
+    public class TransposeFieldsSetting : System.Windows.Forms.Form
     {
-        private Common.Data.IR1DataManager _dataManager;
+        private ReportOne.Common.Data.IR1DataManager _dataManager;
         private string _ds;
         private TransposeDataModel _transModel;
         private Button btnDeleteAll;
@@ -45,7 +41,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Loop
         private Button btnCancel;
         private System.ComponentModel.IContainer components = null;
 
-        public TransposeFieldsSetting(Common.Data.IR1DataManager dm, string ds,
+        public TransposeFieldsSetting(ReportOne.Common.Data.IR1DataManager dm, string ds,
             TransposeDataModel model)
         {
             // Controls must exist before LeftRightSelector fills the tree and the list.
@@ -67,10 +63,10 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Loop
             ListBox.ObjectCollection column_1 = selectedlist.Items;
             if (column_1.Count > 0)
             {
-                Common.Data.Field[] column_2 = new Common.Data.Field[column_1.Count];
+                ReportOne.Common.Data.Field[] column_2 = new ReportOne.Common.Data.Field[column_1.Count];
                 for (int column_3 = 0; column_3 < column_1.Count; column_3++)
                 {
-                    column_2[column_3] = (Common.Data.Field)column_1[column_3];
+                    column_2[column_3] = (ReportOne.Common.Data.Field)column_1[column_3];
                 }
                 column_0.setTransposeFields(column_2);
             }
@@ -116,12 +112,12 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Loop
 
                 // If GetObject does not return a List of Field, the cast yields null, AddDataNode
                 // returns at once, and the root has no children.
-                AddDataNode(treeNode, columnVar_2 as List<Common.Data.Field>, null);
+                AddDataNode(treeNode, columnVar_2 as List<ReportOne.Common.Data.Field>, null);
                 columnVar_0.Nodes.Add(treeNode);
                 columnVar_0.SelectedNode = treeNode;
             }
 
-            Common.Data.Field[] columnVar_3 = _transModel.getTransposeFields();
+            ReportOne.Common.Data.Field[] columnVar_3 = _transModel.getTransposeFields();
             if (columnVar_3 != null)
             {
                 // Fields from the incoming model are listed in their stored order without the
@@ -169,7 +165,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Loop
                 TreeView columnVar_0 = (TreeView)sender;
                 TreeNode column_1 = columnVar_0.GetNodeAt(e.X, e.Y);
                 columnVar_0.SelectedNode = column_1;
-                Common.Data.Field column_2 = column_1.Tag as Common.Data.Field;
+                ReportOne.Common.Data.Field column_2 = column_1.Tag as ReportOne.Common.Data.Field;
                 if (column_2 != null && column_2.FieldObject != null)
                 {
                     // BeginUpdate and EndUpdate bracket every child change so the tree repaints
@@ -235,7 +231,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Loop
                                 // The combined-value node reuses the group field's own name with
                                 // no dot suffix. Its alias comes from the localized "{0} combined
                                 // value" format.
-                                Common.Data.Field column_10 = Common.Data.Field.ValueOf(string.Format("{0}", column_2.Name),
+                                ReportOne.Common.Data.Field column_10 = ReportOne.Common.Data.Field.ValueOf(string.Format("{0}", column_2.Name),
                                     string.Format(ResManager.LoadKDString("{0}组合值","002479030026450", SubSystemType.BOS), column_2.Alias.ToString()));
                                 var column_11 = new TreeNode(column_10.GetAliasName());
                                 column_11.Tag = column_10;
@@ -261,7 +257,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Loop
             }
             // SelectedNode is the root after LeftRightSelector runs. The root has no Tag, so
             // choosing it gives the "select a field node" message.
-            Common.Data.Field column_0 = getSupplyCtrl().SelectedNode.Tag as Common.Data.Field;
+            ReportOne.Common.Data.Field column_0 = getSupplyCtrl().SelectedNode.Tag as ReportOne.Common.Data.Field;
             if (column_0 == null)
             {
                 KDMessageBox.Show(ResManager.LoadKDString("请选择字段节点。", "002479030015196", SubSystemType.BOS), ResManager.LoadKDString("Contoso提示", "002479030015004", SubSystemType.BOS));
@@ -276,7 +272,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Loop
             // objects that render alike count as the same field.
             foreach (Object columnVar_0 in selectedlist.Items)
             {
-                Common.Data.Field column_2 = (Common.Data.Field)columnVar_0;
+                ReportOne.Common.Data.Field column_2 = (ReportOne.Common.Data.Field)columnVar_0;
                 if (column_2.ToString() == column_0.ToString())
                 {
                     KDMessageBox.Show(ResManager.LoadKDString("不能重复选择。", "002479030015202", SubSystemType.BOS), ResManager.LoadKDString("Contoso提示", "002479030015004", SubSystemType.BOS));
@@ -368,12 +364,12 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Loop
             syncListViewButton();
         }
 
-        protected void AddNode(TreeNode sNode, Common.Data.Field parentField, Field refField)
+        protected void AddNode(TreeNode sNode, ReportOne.Common.Data.Field parentField, Field refField)
         {
             // Child names join parent and field with a dot, e.g. parent "FMaterial" and key
             // "FNumber" give "FMaterial.FNumber", and aliases are joined the same way. AddDataNode
             // later relies on the dot to tell roots from children.
-            Kingdee.BOS.NotePrinting.ReportOne.Common.Data.Field column_3 = Common.Data.Field.ValueOf(
+            Kingdee.BOS.NotePrinting.ReportOne.Common.Data.Field column_3 = ReportOne.Common.Data.Field.ValueOf(
                 string.Format("{0}.{1}", parentField.Name, refField.Key),
                 string.Format("{0}.{1}", parentField.Alias.ToString(), refField.Name.ToString()));
             if (refField is DecimalField)
@@ -405,15 +401,15 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Loop
             return columnVar_0;
         }
 
-        public void AddDataNode(TreeNode parentNode, List<Common.Data.Field> fields, Icon fieldIcon)
+        public void AddDataNode(TreeNode parentNode, List<ReportOne.Common.Data.Field> fields, Icon fieldIcon)
         {
             if (fields == null) return;
 
             // Roots are the names without a dot. Entries that carry EntityFields are skipped
             // below.
-            List<Common.Data.Field> rootFields =
+            List<ReportOne.Common.Data.Field> rootFields =
                 fields.Where(p => !p.Name.Contains(".")).ToList();
-            foreach (Common.Data.Field column_0 in rootFields)
+            foreach (ReportOne.Common.Data.Field column_0 in rootFields)
             {
                 if (column_0 is null
                     || column_0.EntityFields != null) continue;
@@ -423,7 +419,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Loop
                 {
                     var childFields = fields.Where(p => p.Name.Contains(column_0.Name + "."))
                         .ToList();
-                    foreach (Common.Data.Field fchild in childFields)
+                    foreach (ReportOne.Common.Data.Field fchild in childFields)
                     {
                         TreeNode nodef = new TreeNode(fchild.GetAliasName());
                         nodef.Tag = fchild;

@@ -146,7 +146,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Script
 			return sb.ToString();
 		}
 
-		private class WizardDialog : Form
+		private class WizardDialog : System.Windows.Forms.Form
 		{
 			private Control wizardPane;
 			private Button btnInfo;

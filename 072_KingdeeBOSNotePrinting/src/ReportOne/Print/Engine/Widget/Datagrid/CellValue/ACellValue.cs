@@ -26,6 +26,12 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Datagrid.CellVa
         /// 动态值（动态表格列）
         /// </summary>
         public const int DYNAMIC = 5;
+        // The names PWDataGridCell switches on for the same kinds.
+        public const int TYPE_TEXT = STRING;
+        public const int TYPE_FIELD = FIELD;
+        public const int TYPE_STAT = STAT;
+        public const int TYPE_COMPUTE = COMPUTE;
+        public const int TYPE_DYNAMIC_FIELD = DYNAMIC;
 
         protected int _type;
 

@@ -3,7 +3,6 @@ using System.Data;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.NotePrinting.DataProvider;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.LayoutGrid;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Not;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 

@@ -4,14 +4,11 @@ using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Datagrid.CellValue;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Data;
 using Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant;
-using Kingdee.BOS.NotePrinting.ReportOne.IO;
-using Kingdee.BOS.NotePrinting.ReportOne.ResManger;
 using System;
 using System.Collections;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Common;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Datagrid.Stat;
-using Kingdee.BOS.NotePrinting.ReportOne.Runtime.Util;
 
 namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Datagrid.Stat
 {

@@ -1,4 +1,3 @@
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Datasource;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Engine;
 
 namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Loop.Context

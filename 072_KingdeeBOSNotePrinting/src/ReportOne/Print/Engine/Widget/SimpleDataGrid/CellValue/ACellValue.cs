@@ -25,6 +25,11 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.SimpleDataGrid.
         /// 计算类型
         /// </summary>
         public const int COMPUTE = 4;
+        // The names PWSimpleDataGridCell and StatSet switch on for the same kinds.
+        public const int CELLTYPE_CONST = STRING;
+        public const int CELLTYPE_FIELD = FIELD;
+        public const int CELLTYPE_STAT = STAT;
+        public const int CELLTYPE_COMPUTE = COMPUTE;
 
 		/// <summary>
 		/// One of STRING..COMPUTE, fixed by the subclass constructor. ComputedSet collects only

@@ -18,7 +18,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Grid.LayoutG
         /// </summary>
         public static CellAloneField create(string ds, string name, string alias)
         {
-            return create(ds, Common.Data.Field.ValueOf(name, alias));
+            return create(ds, ReportOne.Common.Data.Field.ValueOf(name, alias));
         }
 
         public static CellAloneField create(string ds, Kingdee.BOS.NotePrinting.ReportOne.Common.Data.Field field)
@@ -84,7 +84,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Grid.LayoutG
                 CellAloneField afc = (CellAloneField)obj;
                 // Two values are equal when both data source names are equal as strings and the
                 // fields compare equal under the static Equals. Two null fields count as equal.
-                if (this.GetDs() == afc.GetDs() && Common.Data.Field.Equals(this.GetField(), afc.GetField()))
+                if (this.GetDs() == afc.GetDs() && ReportOne.Common.Data.Field.Equals(this.GetField(), afc.GetField()))
                 {
                     return true;
                 }

@@ -4,7 +4,6 @@ using Kingdee.BOS.NotePrinting.ReportOne.Print.Common.GridCompute;
 
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Grid.CellValue;
 
 
 namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Grid.SimpleDataGrid.CellValue

@@ -2,7 +2,6 @@ using System.Windows.Forms;
 
 using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Property;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property;
-using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Formula;
 namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Grid.Cell
 {
     /// <summary>

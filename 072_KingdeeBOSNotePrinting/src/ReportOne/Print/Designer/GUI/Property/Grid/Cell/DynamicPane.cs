@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid.Biz;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid.CellValue;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid.View;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Data;
 using Kingdee.BOS.Resource;
 

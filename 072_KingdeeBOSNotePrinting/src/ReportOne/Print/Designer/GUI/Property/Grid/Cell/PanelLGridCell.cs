@@ -2,13 +2,9 @@ using System;
 using System.Windows.Forms;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Core;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid.StatElement;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid.CellValue;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Grid.LayoutGrid;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Property;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Error;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Language;
-using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Check;
 using Kingdee.BOS.NotePrinting.Ctrl.Common;
 using Kingdee.BOS.Resource;
 

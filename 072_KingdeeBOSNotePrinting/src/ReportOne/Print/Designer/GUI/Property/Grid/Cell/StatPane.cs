@@ -62,7 +62,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Grid.Ce
         private CheckBox ckStatOnce;
         private RadioButton radOtherSourceField;
         private ComboBox cmbOtherSourceField;
-        private IContainer components = null;
+        private System.ComponentModel.IContainer components = null;
 
         public StatPane()
         {

@@ -13,6 +13,7 @@ using Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Property;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Grid.SimpleDataGrid;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
+using KDMessageBox = Kingdee.BOS.WinForm.KDMessageBox;
 
 namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Grid.RowCol
 {
@@ -481,7 +482,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Grid.Ro
             this.syncCtrlEnabled();
         }
 
-        private void InitDGridProperty(Common.Element.Grid.Biz.AbstractDetailRow detailRow)
+        private void InitDGridProperty(ReportOne.Common.Element.Grid.Biz.AbstractDetailRow detailRow)
         {
             // BuildProperty returning false means this row kind has no blank-row marker, so the
             // four marker controls are hidden.
@@ -518,7 +519,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Grid.Ro
             ctrl.Value = value;
         }
 
-        private void UpdateDGridProperty(Common.Element.Grid.Biz.AbstractDetailRow detailRow, bool isNote)
+        private void UpdateDGridProperty(ReportOne.Common.Element.Grid.Biz.AbstractDetailRow detailRow, bool isNote)
         {
             // Rows without the blank-row marker property are left untouched.
             if (!DRowBlankIdxProperty.Instance().BuildProperty(detailRow))

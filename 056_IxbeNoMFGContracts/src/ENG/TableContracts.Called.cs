@@ -1,0 +1,32 @@
+// Contracts that MFGServiceFactory's table names and that upper parts (022, 078, 079) call through
+// AppServiceContext.GetService<T>/GetMFGService<T>: their operations are added with the callers' part.
+namespace IxbeNo.MFG.Contracts.ENG
+{
+    public interface IBOGaldeRo
+    {
+    }
+
+    public interface IBomExpandMegaldeRo
+    {
+    }
+
+    public interface IBomQueryService
+    {
+    }
+
+    public interface ICalendarService
+    {
+    }
+
+    public interface IENGCommonService
+    {
+    }
+
+    public interface IRouteService
+    {
+    }
+
+    public interface IWorkCenterService
+    {
+    }
+}

@@ -1,0 +1,68 @@
+// Contracts that MFGServiceFactory's table names and that upper parts (022, 078, 079) call through
+// AppServiceContext.GetService<T>/GetMFGService<T>: their operations are added with the callers' part.
+namespace IxbeNo.MFG.Contracts.PLN
+{
+    public interface IBomCheckService
+    {
+    }
+
+    public interface ICascadeAdjustService
+    {
+    }
+
+    public interface IExpMsgAdjustService
+    {
+    }
+
+    public interface IFOChangeService
+    {
+    }
+
+    public interface IInvReserveLinkService
+    {
+    }
+
+    public interface IMPSComputeService
+    {
+    }
+
+    public interface IMRPCalDataAnalysisService
+    {
+    }
+
+    public interface IMRPOrderDSQueryService
+    {
+    }
+
+    public interface IMRPPeriodPlanService
+    {
+    }
+
+    public interface IMTOINVAdjustService
+    {
+    }
+
+    public interface IMasterPlanApprovalService
+    {
+    }
+
+    public interface IMergeService
+    {
+    }
+
+    public interface IMrpAdjustService
+    {
+    }
+
+    public interface IMrpComputeService
+    {
+    }
+
+    public interface IMrpDSDataService
+    {
+    }
+
+    public interface IMrpLogExtService
+    {
+    }
+}

@@ -1,0 +1,24 @@
+// Contracts that MFGServiceFactory's table names (contract -> implementation class) and that no
+// code in the tree calls through: each stands with no operations until a caller needs one.
+namespace IxbeNo.MFG.Contracts.REM.BusinessModel
+{
+    public interface IFeedMtrlPlanService
+    {
+    }
+
+    public interface IMainDayPlanScheduleService
+    {
+    }
+
+    public interface IProductLineChargeService
+    {
+    }
+
+    public interface IProductLineSelService
+    {
+    }
+
+    public interface ISubDayPlanScheduleService
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Kingdee.BOS.NotePrinting.Ctrl.Print.PrintJob
+{
+    /// <summary>
+    /// Customised print job settings.
+    /// </summary>
+    public interface ICustomizePrintJobConfig
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Core
+{
+    /// <summary>
+    /// Prompt of a grid group in the designer.
+    /// </summary>
+    public interface IGroupPrompt
+    {
+    }
+}

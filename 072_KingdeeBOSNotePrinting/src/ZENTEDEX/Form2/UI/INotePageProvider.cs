@@ -1,0 +1,11 @@
+using System;
+
+namespace Kingdee.BOS.NotePrinting.ZENTEDEX.Form2.UI
+{
+    /// <summary>
+    /// Supplies the pages of a note preview.
+    /// </summary>
+    public interface INotePageProvider
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Kingdee.BOS.NotePrinting.ZENTEDEX.Form2.UI
+{
+    /// <summary>
+    /// Listener of an INotePageProvider.
+    /// </summary>
+    public interface INotePageProviderListener
+    {
+    }
+}
