@@ -49,6 +49,23 @@ namespace Kingdee.BOS.Core
             return view != null && view.ParentFormView != null && IsConsole(view.ParentFormView);
         }
 
+        /// <summary>
+        /// 进度界面的表单标识: the tree names no progress form, so this id is chosen here.
+        /// </summary>
+        private const string ProcessFormId = "BOS_ProcessForm";
+
+        /// <summary>
+        /// 显示进度界面（模态）: it shows the progress the caller writes to the view's Session["ProcessRateValue"];
+        /// closed runs when it is closed. Returns the show parameter used.
+        /// </summary>
+        public static DynamicFormShowParameter ShowProcessForm(IDynamicFormView view, Action<FormResult> closed, string caption)
+        {
+            DynamicFormShowParameter param = new DynamicFormShowParameter { FormId = ProcessFormId, Caption = caption };
+            param.OpenStyle.ShowType = ShowType.Modal;
+            view.ShowForm(param, closed);
+            return param;
+        }
+
         private static bool IsConsole(IDynamicFormView view)
         {
             return view.Context != null && view.BillBusinessInfo != null

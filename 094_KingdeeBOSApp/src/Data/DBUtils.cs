@@ -36,7 +36,7 @@ namespace Kingdee.BOS.App.Data
             return Execute(ctx, strSQL, (IEnumerable<SqlParam>)paramList);
         }
 
-        private static int Execute(Context ctx, string strSQL, IEnumerable<SqlParam> paramList)
+        public static int Execute(Context ctx, string strSQL, IEnumerable<SqlParam> paramList)
         {
             using (DbConnection conn = OpenConnection(ctx))
             using (DbCommand cmd = CreateCommand(conn, strSQL, paramList, CommandType.Text))
