@@ -116,7 +116,7 @@ namespace IxbeNo.SCM.App.Credit.Core
                             // The entered password is hashed with the stored salt and compared,
                             // ignoring case, against the stored hash. The plain password is never
                             // compared directly.
-                            string psw = ConfidentialDataSecurityUtil.GenSecurityPW(specialApproveArgs.password, details.Salt);
+                            string psw = ConfidentialDataSecurityUtil.GenVSecurityPW(specialApproveArgs.password, details.Salt);
                             if (!StringUtils.EqualsIgnoreCase(details.StrJmmm, psw))
                             {
                                 //密码错误
@@ -210,7 +210,7 @@ GetBillCurrencyAmount(ctx, specialApproveArgs, details.CurrencyId, details.Permi
                                 string errorInfomation = ResManager.LoadKDString("请输入授信密码", "004088030002662", SubSystemType.SCM);
                                 return new SpecialApproveResult(true, errorInfomation, resultObj);
                             }
-                            string psw = ConfidentialDataSecurityUtil.GenSecurityPW(specialApproveArgs.password, specialPermissionInfo["FSalt"].ToString());
+                            string psw = ConfidentialDataSecurityUtil.GenVSecurityPW(specialApproveArgs.password, specialPermissionInfo["FSalt"].ToString());
                             if (!StringUtils.EqualsIgnoreCase(specialPermissionInfo["FPassWord"].ToString(), psw))
                             {
                                 //密码错误

@@ -19,7 +19,11 @@ namespace Enterprise.Tests
             }
             finally
             {
-                AppDomain.Unload(domain);
+                // Mono may wait forever on a worker thread the code under test left running in the domain
+                // (a queue's polling loop): the unload gets ten seconds, then the domain is left to the process.
+                var unloader = new System.Threading.Thread(() => { try { AppDomain.Unload(domain); } catch (Exception) { } }) { IsBackground = true };
+                unloader.Start();
+                unloader.Join(10000);
             }
         }
 

@@ -343,7 +343,7 @@ WHERE T1.FENTRYID = {0} ", fobjectid);
                                 // Queued on a background worker with an empty callback. The result
                                 // write does not block the operation, and failures in it are not
                                 // reported here.
-                                KDThread.MainWorker.QuequeTask(Context, () =>
+                                Kingdee.BOS.KDThread.MainWorker.QuequeTask(Context, () =>
                                 {
                                     UpdateCheckResult(billdata, "1");//待写入的业务对象都还没有信用统计，可置为无超标。
                                 }, result => { /*异步回调*/});

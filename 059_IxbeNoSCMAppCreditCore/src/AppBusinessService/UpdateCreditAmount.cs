@@ -413,7 +413,7 @@ namespace IxbeNo.SCM.App.Credit.Core.AppBusinessService
             if (this.Option != null)
             {
                 //先从Option中取是否选择了分录行，一般表单操作从这里取数据，序时簿操作没有选择分录行，lstEntryIds不会有数据
-                this.Option.TryGetVariableValue<List<long>>("OperationRows", ref lstEntryIds);
+                this.Option.TryGetVariableValue<List<long>>("OperationRows", out lstEntryIds);
 
                 if (!ObjectUtils.IsNullOrEmpty(lstEntryIds) && lstEntryIds.Count > 0)
                 {
@@ -423,7 +423,7 @@ namespace IxbeNo.SCM.App.Credit.Core.AppBusinessService
                 {
                     lstEntryIds = new List<long>();
                     List<KeyValuePair<object, object>> lstKvp = new List<KeyValuePair<object, object>>();
-                    this.Option.TryGetVariableValue<List<KeyValuePair<object, object>>>("API_pkEntryIds", ref lstKvp);
+                    this.Option.TryGetVariableValue<List<KeyValuePair<object, object>>>("API_pkEntryIds", out lstKvp);
                     if (!ObjectUtils.IsNullOrEmpty(lstKvp) && lstKvp.Count > 0)
                     {
                         foreach (var kvp in lstKvp)
@@ -457,11 +457,11 @@ namespace IxbeNo.SCM.App.Credit.Core.AppBusinessService
                 // An order change only checks credit. It turns off the update module, so used
                 // amounts are left untouched, and it takes the special-approval user passed in the
                 // option.
-                this.Option.TryGetVariableValue<bool>("IsOrderChange", ref this.IsOrderChangeBillStart);
+                this.Option.TryGetVariableValue<bool>("IsOrderChange", out this.IsOrderChangeBillStart);
                 if (IsOrderChangeBillStart)
                 {
                     DoUpdateMoudle = false;
-                    this.Option.TryGetVariableValue<long>("SpecialApproveUserId", ref this.OrderChangeSpecialApproveUserId);
+                    this.Option.TryGetVariableValue<long>("SpecialApproveUserId", out this.OrderChangeSpecialApproveUserId);
                 }
             }
         }

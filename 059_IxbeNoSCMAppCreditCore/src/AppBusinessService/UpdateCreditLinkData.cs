@@ -40,7 +40,7 @@ namespace IxbeNo.SCM.App.Credit.Core.AppBusinessService
             // Option may not yet be set at construction time. DoActionBatch reads the flag again
             // before it relies on it.
             if (this.Option != null)
-                this.Option.TryGetVariableValue<bool>("IsOrderChange", ref IsOrderChangeBillStart);
+                this.Option.TryGetVariableValue<bool>("IsOrderChange", out IsOrderChangeBillStart);
         }
 
         /// <summary>
@@ -259,7 +259,7 @@ namespace IxbeNo.SCM.App.Credit.Core.AppBusinessService
             // Order-change bills skip credit tracking entirely.
             IsOrderChangeBillStart = false;
             if (this.Option != null)
-                this.Option.TryGetVariableValue<bool>("IsOrderChange", ref IsOrderChangeBillStart);
+                this.Option.TryGetVariableValue<bool>("IsOrderChange", out IsOrderChangeBillStart);
 
             if (this.IsOrderChangeBillStart)
             {

@@ -1008,7 +1008,7 @@ ResManager.LoadKDString("系统中不允许两张单据配置相同的信用关�
             }
             foreach (var errMsg in errMessageList)
             {
-                PropertyCheckResultRow row = new PropertyCheckResultRow(PropertyCheckResultRow.CheckResultType.ERROR, errMsg);
+                PropertyCheckResultRow row = new PropertyCheckResultRow(PropertyCheckResultRow.CheckResultType.Error, errMsg);
                 args.CheckResultes.Add(row);
             }
             return false;
