@@ -184,7 +184,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                     return;
                 }
                 // 保存到文件
-                helper.EndExport(_FilePath);
+                helper.EndExport(_FilePath, SaveFileType.XLSX);
                 this.DownLoadFile(_OutServicePath);
             }
         }

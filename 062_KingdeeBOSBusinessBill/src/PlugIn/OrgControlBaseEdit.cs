@@ -426,7 +426,7 @@ namespace Kingdee.BOS.Business.Bill.PlugIn
         private bool CheckRight(Context context, ref string message)
         {
             BusinessInfo busInfo = FormMetaDataCache.GetCachedFormMetaData(context, "ORG_Organizations").BusinessInfo;
-            DynamicObject orgObject = BusinessDataServiceHelper.LoadSingle(context, context.CurrentOrganizationInfo.ID, busInfo);
+            DynamicObject orgObject = BusinessDataServiceHelper.LoadSingle(context, context.CurrentOrganizationInfo.ID, busInfo.GetDynamicObjectType());
             Organization org = new Organization(orgObject);
             // The current organization counts only when it is not forbidden ("A") and its document
             // status is audited ("C"). Any other pair blocks both add and copy.

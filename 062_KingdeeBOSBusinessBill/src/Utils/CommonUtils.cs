@@ -450,7 +450,7 @@ namespace Kingdee.BOS.Business.Bill.Utils
                 {
                     operationResult = BusinessDataServiceHelper.TrackLinkCopy(
                         view.Context,
-                        trackNode,
+                        trackNode.DataEntity,
                         "TrackLinkCopy",
                         view.BillBusinessInfo);
                 }
@@ -458,8 +458,8 @@ namespace Kingdee.BOS.Business.Bill.Utils
                 {
                     operationResult = BusinessDataServiceHelper.TrackLinkCopy(
                         view.Context,
-                        trackNode,
-                        targetNode,
+                        trackNode.DataEntity,
+                        targetNode.DataEntity,
                         "TrackLinkCopy",
                         view.BillBusinessInfo);
                 }
@@ -468,7 +468,7 @@ namespace Kingdee.BOS.Business.Bill.Utils
             {
                 operationResult = BusinessDataServiceHelper.Track(
                     view.Context,
-                    trackNode,
+                    trackNode.DataEntity,
                     "Track",
                     view.BillBusinessInfo);
             }

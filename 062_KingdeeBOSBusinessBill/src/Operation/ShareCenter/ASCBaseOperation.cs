@@ -67,7 +67,7 @@ namespace Kingdee.BOS.Business.Bill.Operation.ShareCenter
                             // document, is loaded only once.
                             if (!selectedDataDict.ContainsKey(dataKey))
                             {
-                                DynamicObject dataObj = BusinessDataServiceHelper.LoadSingle(this.View.Context, dataKey, formBusInfo);
+                                DynamicObject dataObj = BusinessDataServiceHelper.LoadSingle(this.View.Context, dataKey, formBusInfo.GetDynamicObjectType());
                                 // Rows whose document can no longer be loaded are skipped
                                 // silently, unlike the image view which stops with a message.
                                 if (dataObj != null)

@@ -82,7 +82,7 @@ namespace Kingdee.BOS.Business.Bill.Operation.ShareCenter
                         }
                         if (!selectedDataDict.ContainsKey(dataKey))
                         {
-                            DynamicObject dataObj = BusinessDataServiceHelper.LoadSingle(this.View.Context, dataKey, formBusInfo);
+                            DynamicObject dataObj = BusinessDataServiceHelper.LoadSingle(this.View.Context, dataKey, formBusInfo.GetDynamicObjectType());
                             // One document that cannot be loaded stops the operation, so nothing
                             // opens for the rest of the selection.
                             if (dataObj == null)

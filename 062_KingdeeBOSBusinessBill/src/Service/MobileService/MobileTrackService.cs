@@ -160,7 +160,7 @@ namespace Kingdee.BOS.Business.Bill.Service.MobileService
             BusinessInfo businessInfo = LoadBusinessInfo(formId);
             var linkEntities = GetLinkEntitys(businessInfo);
             var headEntity = businessInfo.Entrys.FirstOrDefault((entity) => { return entity is HeadEntity; });
-            DynamicObject headObj = BusinessDataServiceHelper.LoadSingle(Ctx, pkValue, businessInfo);
+            DynamicObject headObj = BusinessDataServiceHelper.LoadSingle(Ctx, pkValue, businessInfo.GetDynamicObjectType());
             var entityLinkIds = TrackHelper.GetLinkIds(Ctx, businessInfo, headObj);
             TrackHelper.GetAllLinkEntityIds(View, headEntity, linkEntities, entityLinkIds);
             foreach (var entity in linkEntities)
