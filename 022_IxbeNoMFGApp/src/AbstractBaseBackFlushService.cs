@@ -175,7 +175,7 @@ namespace IxbeNo.MFG.App {
             // through the option.
             option.SetVariableValue("BackFlushOrderBillTypeId", billTypeId);
             option.SetVariableValue("ValidatePermission", true);
-            option.TryGetVariableValue<bool>("IsInstockBackFlush", ref isInstockBackFlush);
+            option.TryGetVariableValue<bool>("IsInstockBackFlush", out isInstockBackFlush);
             ConvertOperationResult convertResult = convertService.Push(ctx, args, option);
 
             // For in-stock backflush, push validation messages are appended to any log already
@@ -186,7 +186,7 @@ namespace IxbeNo.MFG.App {
                 var oldLog = new List<string>();
                 // The log is only extended when the option already holds one; otherwise an empty
                 // list is stored.
-                if (option.TryGetVariableValue("InStockBackFlushErrorLog", ref oldLog))
+                if (option.TryGetVariableValue("InStockBackFlushErrorLog", out oldLog))
                 {
                     var log = convertResult.ValidationErrors.Where(i => !string.IsNullOrWhiteSpace(i.Message)).Select(i => i.Message).ToList();
                     if (!log.IsEmpty())

@@ -13,7 +13,7 @@ using Kingdee.BOS.Util;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Orm;
 using IxbeNo.Core.MFG.EnumConst;
-using IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.BD.ServiceArgs;
 using IxbeNo.MFG.Contracts;
@@ -32,7 +32,7 @@ namespace IxbeNo.MFG.App
     /// <summary>
     /// 公共服务类
     /// </summary>
-    public class CommonService : ICommonService
+    public partial class CommonService : ICommonService
     {
         private const string UpdateStockInteraction = "IxbeNo.SCM.App.Core.AppBusinessService.UpdateStockService,IxbeNo.SCM.App.Core";
 

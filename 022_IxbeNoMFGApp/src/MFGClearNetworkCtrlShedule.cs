@@ -6,7 +6,7 @@ using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Contracts.ManagementCenter;
 using Kingdee.BOS.Core.Log;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Core.Schedule;
+using Kingdee.BOS.Core;
 using Kingdee.BOS.Metadata.DataEntity.BusinessInfoServices;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;

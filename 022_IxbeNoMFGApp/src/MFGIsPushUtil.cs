@@ -7,11 +7,8 @@ using Kingdee.BOS.App;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using System;
 using System.Collections.Generic;
-using Kingdee.BOS.SqlBuilder;
-using Kingdee.BOS.App.DataEntity.Entity;
 using System.Data;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Model;
 
 
 namespace IxbeNo.MFG.App

@@ -48,7 +48,7 @@ namespace IxbeNo.MFG.App
             }
 
             //按照基本单位的精度进行数量获取
-            return BOS.MathUtil.Round(qty * ConvertDenominator / ConvertNumerator, Precision, roundMode);
+            return Kingdee.BOS.MathUtil.Round(qty * ConvertDenominator / ConvertNumerator, Precision, roundMode);
         }
 
         /// <summary>
@@ -112,7 +112,7 @@ namespace IxbeNo.MFG.App
             }
 
             //按照单位的精度进行数量获取
-            return BOS.MathUtil.Round(baseQty * ConvertNumerator / ConvertDenominator, Precision, roundMode);
+            return Kingdee.BOS.MathUtil.Round(baseQty * ConvertNumerator / ConvertDenominator, Precision, roundMode);
 
         }
 
@@ -168,7 +168,7 @@ namespace IxbeNo.MFG.App
 
             // With decRoundNone the precision is passed along unchanged, so the effect depends on
             // how MathUtil.Round treats that mode.
-            return BOS.MathUtil.Round(qty, Precision, roundMode);
+            return Kingdee.BOS.MathUtil.Round(qty, Precision, roundMode);
         }
 
         /// <summary>
@@ -195,7 +195,7 @@ namespace IxbeNo.MFG.App
                     roundMode = RoundMode.decRoundNone;
                     break;
             }
-            return BOS.MathUtil.Round(sourceQty, precision, roundMode);
+            return Kingdee.BOS.MathUtil.Round(sourceQty, precision, roundMode);
         }
 
 
@@ -215,7 +215,7 @@ namespace IxbeNo.MFG.App
             //进位
             RoundMode roundMode = RoundMode.decRoundUp;
             //分子和分母相除*qty
-            return BOS.MathUtil.Round(qty * ConvertNumerator / ConvertDenominator, Precision, roundMode);
+            return Kingdee.BOS.MathUtil.Round(qty * ConvertNumerator / ConvertDenominator, Precision, roundMode);
         }
 
 

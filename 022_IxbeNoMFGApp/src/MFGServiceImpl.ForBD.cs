@@ -434,7 +434,7 @@ namespace IxbeNo.MFG.App
         /// <param name="ctx"></param>
         /// <param name="lstRateKeys"></param>
         /// <returns></returns>
-        public Dictionary<string, K3.Core.BD.UnitConvert> GetUnitConvertRates(Context ctx, List<string> lstRateKeys)
+        public Dictionary<string, IxbeNo.Core.BD.UnitConvert> GetUnitConvertRates(Context ctx, List<string> lstRateKeys)
         {
             // ICommonService is fully qualified here because more than one ICommonService can be
             // in scope through the imported namespaces.

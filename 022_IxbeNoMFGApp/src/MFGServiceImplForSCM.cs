@@ -37,7 +37,7 @@ using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Log;
 using Kingdee.BOS.App.Data;
-using IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 
 namespace IxbeNo.MFG.App
 {

@@ -144,7 +144,7 @@ namespace IxbeNo.MFG.App
                 return;
 
             string ids = string.Empty;
-            if (filterParam.Option != null && filterParam.Option.TryGetVariableValue<string>("ids", ref ids))
+            if (filterParam.Option != null && filterParam.Option.TryGetVariableValue<string>("ids", out ids))
             {
                 var idarray = ids.Split(new string[] { ",", }, StringSplitOptions.RemoveEmptyEntries);
                 // The "ids" option starts with a kind marker. For example, "b,12,15" gives " AND

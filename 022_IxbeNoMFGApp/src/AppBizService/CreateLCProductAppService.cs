@@ -67,7 +67,7 @@ namespace IxbeNo.MFG.App.AppBizService
                 bool isCalDate = true;
                 // Date calculation defaults to on and is skipped only when the option is set to
                 // false.
-                Option.TryGetVariableValue<bool>("IsCalculateDate", ref isCalDate);
+                if (Option.TryGetVariableValue<bool>("IsCalculateDate", out var isCalDateValue)) isCalDate = isCalDateValue;
                 var tmppar = new IxbeNo.Core.MFG.BizService.ServiceExpr.DateCalcByCalendarExpr
                 {
                     DstDateFieldKey = "FPlanFinishDate",

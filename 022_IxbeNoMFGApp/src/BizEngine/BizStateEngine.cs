@@ -3,15 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Orm.DataEntity;
-using IxbeNo.MFG.App.BizEngine.BillAssigner;
 using IxbeNo.MFG.App.BizEngine.BusinessState;
-using IxbeNo.MFG.App.BizEngine.Transformer;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.App.Data;
 using IxbeNo.Core.MFG.PRD.PlugIn;
-using IxbeNo.Core.MFG.ParamOptions;
 
 namespace IxbeNo.MFG.App.BizEngine
 {

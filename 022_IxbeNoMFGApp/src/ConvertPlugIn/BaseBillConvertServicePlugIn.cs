@@ -228,11 +228,11 @@ namespace IxbeNo.MFG.App.ConvertPlugIn
             bool byHeadId = false;
             // The SelectByBillId option switches the keys from entry ids to bill ids. It defaults
             // to false, which means entry ids.
-            Option.TryGetVariableValue<bool>("SelectByBillId", ref byHeadId); //取预留的变量 SelectByBillId的值 控制 选择拼接 Key的方式 
+            Option.TryGetVariableValue<bool>("SelectByBillId", out byHeadId); //取预留的变量 SelectByBillId的值 控制 选择拼接 Key的方式 
             bool result = true;
 
             lstKeyId = new List<long>();
-            result = selectedRows.GetSelectRowsKeyList(ref lstKeyId, byHeadId);
+            result = selectedRows.GetSelectRowsKeyList(out lstKeyId, byHeadId);
             return result;
         }
 

@@ -71,9 +71,9 @@ namespace IxbeNo.MFG.App.ScheduleService
             }
 
             //执行
-            var param = new List<BOS.SqlParam>()
+            var param = new List<Kingdee.BOS.SqlParam>()
             {
-                new BOS.SqlParam("@currentDate",BOS.KDDbType.DateTime, currentDate)
+                new Kingdee.BOS.SqlParam("@currentDate",Kingdee.BOS.KDDbType.DateTime, currentDate)
             };
             // The details go first, because once the messages are removed the EXISTS test can no
             // longer find their detail rows.

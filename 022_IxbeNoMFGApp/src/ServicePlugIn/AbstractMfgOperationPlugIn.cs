@@ -22,7 +22,7 @@ namespace IxbeNo.MFG.App.ServicePlugIn
         {
             // The default is false when the option variable is not set.
             bool result = false;
-            this.Option.TryGetVariableValue<bool>("AllocateSave", ref result);
+            this.Option.TryGetVariableValue<bool>("AllocateSave", out result);
             return result;
         }
 

@@ -1,3 +1,4 @@
+using Kingdee.BOS;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Core.Validation;

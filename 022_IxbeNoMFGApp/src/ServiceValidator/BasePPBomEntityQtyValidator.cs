@@ -1,5 +1,4 @@
 using Kingdee.BOS;
-using Kingdee.BOS.App.Validator;
 using Kingdee.BOS.Core.Validation;
 using IxbeNo.Core.MFG.EntityHelper;
 using System;
@@ -20,7 +19,7 @@ namespace IxbeNo.MFG.App.ServiceValidator {
         /// ValidatePPBomEntityMinIssueQty runs; subclasses read it there.
         /// </summary>
         protected List<long> lstKeyId { get; set; }
-        public override void Validate(BOS.Core.ExtendedDataEntity[] dataEntities, ValidateContext validateContext, Context ctx) {
+        public override void Validate(Kingdee.BOS.Core.ExtendedDataEntity[] dataEntities, ValidateContext validateContext, Context ctx) {
             base.Validate(dataEntities, validateContext, ctx);
             //因为没有表头的字段为参考方式，所以OrmKeyName不能为空
             if (string.IsNullOrWhiteSpace(this.OrmKeyName)) {

@@ -47,7 +47,7 @@ namespace IxbeNo.MFG.App.ServiceValidator {
         /// Validate for ValidateStatus to use.
         /// </summary>
         protected List<long> lstReturnKeyId { get; set; }
-        public override void Validate(BOS.Core.ExtendedDataEntity[] dataEntities, ValidateContext validateContext, Context ctx) {
+        public override void Validate(Kingdee.BOS.Core.ExtendedDataEntity[] dataEntities, ValidateContext validateContext, Context ctx) {
             base.Validate(dataEntities, validateContext, ctx);
             // Rows with a missing key are not filtered out, so 0 can appear in the list once.
             lstReturnKeyId = (from w in dataEntities where w.DataEntity.GetDynamicObjectItemValue<string>(this.OrmSrcBillType, null) == this.SrcBillTypeKeyValue select w.DataEntity.GetDynamicObjectItemValue(this.OrmKeyName, 0L)).Distinct().ToList();

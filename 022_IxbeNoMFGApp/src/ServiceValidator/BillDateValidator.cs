@@ -149,7 +149,7 @@ namespace IxbeNo.MFG.App.ServiceValidator
                     validateContext.AddError(extendedDataEntity.DataEntity,
                         new ValidationErrorInfo(
                             FMaterialId,
-                            GetPkValue<long>(extendedDataEntity).ToString(),
+                            GetPkValue<long>(extendedDataEntity, 0L).ToString(),
                             extendedDataEntity.DataEntityIndex,
                             0,
                             "BillDateError",

@@ -6,7 +6,6 @@ using Kingdee.BOS.Core.Validation;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
-using IxbeNo.Core.MFG.Enums;
 using IxbeNo.Core.MFG.EntityHelper;
 using System.Collections.Generic;
 using System.Linq;

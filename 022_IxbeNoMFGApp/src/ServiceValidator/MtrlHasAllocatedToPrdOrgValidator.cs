@@ -100,7 +100,7 @@ namespace IxbeNo.MFG.App.ServiceValidator
 		/// are checked; a bill where both ids are equal, including both zero, is skipped here and
 		/// again in the second pass.
 		/// </summary>
-		public override void Validate(ExtendedDataEntity[] dataEntities, ValidateContext validateContext, BOS.Context ctx)
+		public override void Validate(ExtendedDataEntity[] dataEntities, ValidateContext validateContext, Kingdee.BOS.Context ctx)
 		{
 			base.Validate(dataEntities, validateContext, ctx);
 

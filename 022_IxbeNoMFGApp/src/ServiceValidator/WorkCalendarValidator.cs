@@ -7,7 +7,7 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.ENG.Calendar;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.MFG.Common.BusinessEntity.ENG.WorkCalDataView;
+using static IxbeNo.MFG.Common.BusinessEntity.ENG.WorkCalDataView;
 using System;
 using System.Collections.Generic;
 using System.Linq;

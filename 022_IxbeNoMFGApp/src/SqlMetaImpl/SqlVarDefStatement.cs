@@ -10,7 +10,6 @@ using IxbeNo.Core.MFG.EntityHelper.SqlMeta;
 using Kingdee.BOS.Log;
 
 using Kingdee.BOS.DataEntity;
-using IxbeNo.Core.MFG.EntityHelper.SqlMeta.ParameterMeta;
 
 namespace IxbeNo.MFG.App.SqlMetaImpl
 {

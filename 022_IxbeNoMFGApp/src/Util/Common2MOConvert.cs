@@ -98,7 +98,7 @@ namespace IxbeNo.MFG.App.Util
                     DataEntityExtend.GetDynamicObjectItemValue<long>(dynMaterial, "MsterId", 0),
                     bomProdPorg,
                     lAuxPropId,
-                    K3.Core.MFG.EnumConst.Enums.Enu_BOMUse.STANDARD);
+                    IxbeNo.Core.MFG.EnumConst.Enums.Enu_BOMUse.STANDARD);
                 if (lBomId <= 0)
                 {
                     continue;
@@ -231,11 +231,11 @@ namespace IxbeNo.MFG.App.Util
 
 
             string strBillType = moData.GetDynamicObjectItemValue<string>("BillType_Id", null);
-            K3.Core.MFG.EnumConst.Enums.Enu_MoBillType eMoBillType = GetBillType(Context,strBillType);
+            IxbeNo.Core.MFG.EnumConst.Enums.Enu_MoBillType eMoBillType = GetBillType(Context,strBillType);
 
             // Orders whose bill type maps to BFE001 get a group number but no co-product or
             // by-product rows.
-            if (eMoBillType == K3.Core.MFG.EnumConst.Enums.Enu_MoBillType.BFE001)//如果是返修的话
+            if (eMoBillType == IxbeNo.Core.MFG.EnumConst.Enums.Enu_MoBillType.BFE001)//如果是返修的话
             {
                 return;
             }
@@ -751,12 +751,12 @@ namespace IxbeNo.MFG.App.Util
             }
         }
 
-        private K3.Core.MFG.EnumConst.Enums.Enu_MoBillType GetBillType(Kingdee.BOS.Context ctx, string billTypeId)
+        private IxbeNo.Core.MFG.EnumConst.Enums.Enu_MoBillType GetBillType(Kingdee.BOS.Context ctx, string billTypeId)
         {
             DynamicObject dyMoBillType = AppServiceContext.BusinessDataService.LoadBillTypePara(ctx, "MoBillTypeParaSetting", billTypeId, true);
             // The bill type's "ProductType" parameter is read as the order bill type enum; a
             // missing parameter object throws here.
-            K3.Core.MFG.EnumConst.Enums.Enu_MoBillType eMoBillType = (K3.Core.MFG.EnumConst.Enums.Enu_MoBillType)Convert.ToInt32(dyMoBillType["ProductType"]);
+            IxbeNo.Core.MFG.EnumConst.Enums.Enu_MoBillType eMoBillType = (IxbeNo.Core.MFG.EnumConst.Enums.Enu_MoBillType)Convert.ToInt32(dyMoBillType["ProductType"]);
             return eMoBillType;
         }
         #endregion

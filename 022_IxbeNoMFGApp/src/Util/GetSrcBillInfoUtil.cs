@@ -1,5 +1,5 @@
 using Kingdee.BOS;
-using IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 using IxbeNo.Core.MFG.QM.ParamOption;
 
 namespace IxbeNo.MFG.App.Util

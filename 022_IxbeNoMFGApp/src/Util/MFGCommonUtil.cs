@@ -18,7 +18,7 @@ namespace IxbeNo.MFG.App.Util
         // 通过给定类型获取Apm的代理实例
         public static T CreateInstanceByApm<T>(Type classType)
         {
-            return BOS.Apm.ApmProxyHelper.CreateProxy<T>(classType);
+            return Kingdee.BOS.Apm.ApmProxyHelper.CreateProxy<T>(classType);
         }
 
 

@@ -1,7 +1,4 @@
 using Kingdee.BOS.Core.Validation;
-using Kingdee.BOS.Core.Validation.Rule;
-using Kingdee.BOS.Core.Metadata.ValidationElement;
-using Kingdee.BOS.Core.Metadata.Validation;
 
 namespace IxbeNo.MFG.App.BizEngine.Validator
 {

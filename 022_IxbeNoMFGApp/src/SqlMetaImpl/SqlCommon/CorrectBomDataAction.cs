@@ -191,7 +191,7 @@ namespace IxbeNo.MFG.App.SqlMetaImpl.SqlCommon
         /// </summary>
         protected void BuildActionTables()
         {
-            if (ObjectUtils.IsEqual(this.DatabaseType, BOS.DatabaseType.SQLSERVER))
+            if (ObjectUtils.IsEqual(this.DatabaseType, Kingdee.BOS.DatabaseType.SQLSERVER))
             {
                 this.WhereCondition = string.Format(" where isnull({0},0)<=0", this.FieldName);
             }
@@ -218,7 +218,7 @@ namespace IxbeNo.MFG.App.SqlMetaImpl.SqlCommon
             StringBuilder sb = new StringBuilder();
             sb.AppendLine(this.SqlVarDefStatement.ToSqlString());
 
-            if (ObjectUtils.IsEqual(this.DatabaseType, BOS.DatabaseType.SQLSERVER))
+            if (ObjectUtils.IsEqual(this.DatabaseType, Kingdee.BOS.DatabaseType.SQLSERVER))
             {
                 //初值
                 sb.AppendFormat(" select {2}=max(isnull({0},0))+1 from {1} \r\n", this.FieldName, this.TableName,this.SeqIdVarName);

@@ -60,13 +60,13 @@ namespace IxbeNo.MFG.App.SqlMetaImpl.SqlStatement
                 // SQL Server needs the alias between delete and from; other databases get an empty
                 // slot there.
                 sb.AppendFormat(" delete {2} from {0} {1} \r\n",this.MasterTable.Name, this.MasterTable.AliasName
-                    ,this.Context.DatabaseType== BOS.DatabaseType.SQLSERVER?this.MasterTable.AliasName:"");
+                    ,this.Context.DatabaseType== Kingdee.BOS.DatabaseType.SQLSERVER?this.MasterTable.AliasName:"");
                 sb.AppendFormat(" {0}; \r\n", this.WhereCondition);
             }
             else
             {
                 sb.AppendFormat(" delete {2} from {0} {1} \r\n", this.MasterTable.Name, this.MasterTable.AliasName
-                    , this.Context.DatabaseType == BOS.DatabaseType.SQLSERVER ? this.MasterTable.AliasName : "");
+                    , this.Context.DatabaseType == Kingdee.BOS.DatabaseType.SQLSERVER ? this.MasterTable.AliasName : "");
                 sb.AppendFormat(" {0} \r\n", this.WhereCondition);
                 sb.AppendFormat(" {0} exists ({1}); \r\n", string.IsNullOrWhiteSpace(WhereCondition) ? " where " : " and ", sSubSelectSql);
             }

@@ -37,7 +37,7 @@ namespace IxbeNo.MFG.App.SqlMetaImpl.SqlStatement
         {
             StringBuilder sb = new StringBuilder();
             sb.AppendLine("begin");
-            if (this.DatabaseType == BOS.DatabaseType.SQLSERVER)
+            if (this.DatabaseType == Kingdee.BOS.DatabaseType.SQLSERVER)
             {
                 sb.AppendFormat("if {0} \r\n", this.Condition);
                 sb.AppendLine("begin");
