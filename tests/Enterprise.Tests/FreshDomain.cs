@@ -11,20 +11,11 @@ namespace Enterprise.Tests
         public static void Run(CrossAppDomainDelegate body)
         {
             AppDomain domain = AppDomain.CreateDomain("fresh-" + Guid.NewGuid().ToString("N"), null, AppDomain.CurrentDomain.SetupInformation);
-            try
-            {
-                var runner = (Runner)domain.CreateInstanceAndUnwrap(typeof(Runner).Assembly.FullName, typeof(Runner).FullName);
-                string failure = runner.Run(body);
-                if (failure != null) throw new Xunit.Sdk.XunitException(failure);
-            }
-            finally
-            {
-                // Mono may wait forever on a worker thread the code under test left running in the domain
-                // (a queue's polling loop): the unload gets ten seconds, then the domain is left to the process.
-                var unloader = new System.Threading.Thread(() => { try { AppDomain.Unload(domain); } catch (Exception) { } }) { IsBackground = true };
-                unloader.Start();
-                unloader.Join(10000);
-            }
+            // The domain is not unloaded: Mono's unload can wait forever on a worker thread that the code under test
+            // leaves running there (a queue's watchdog loop), so each domain stays until the test process ends.
+            var runner = (Runner)domain.CreateInstanceAndUnwrap(typeof(Runner).Assembly.FullName, typeof(Runner).FullName);
+            string failure = runner.Run(body);
+            if (failure != null) throw new Xunit.Sdk.XunitException(failure);
         }
 
         public class Runner : MarshalByRefObject
