@@ -181,6 +181,24 @@ namespace Kingdee.BOS.Workflow.Kernel
     /// 转换过程中的一切失败状态
     /// </summary>
     Failure = 4,
+
+    /// <summary>
+    /// Steps passed automatically (skipped, turned on, only noticed); shown as completed by 072.
+    /// Values: the next free numbers, chosen without evidence.
+    /// </summary>
+    AutoSkiped = 5,
+    AutoTurned = 6,
+    AutoNoticed = 7,
+
+    /// <summary>
+    /// The current step: the step waiting for its operation (same value as Idled).
+    /// </summary>
+    Active = Idled,
+
+    /// <summary>
+    /// A step that failed (same value as Failure).
+    /// </summary>
+    BrokenOff = Failure,
   }
   #endregion
 }

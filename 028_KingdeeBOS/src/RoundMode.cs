@@ -58,6 +58,26 @@ namespace Kingdee.BOS
         /// <summary>
         /// 向负无穷舍位（-1.25保留1位为-1.3）
         /// </summary>
-        Floor = 4
+        Floor = 4,
+
+        /// <summary>
+        /// 四舍五入（同AwayFromZero）
+        /// </summary>
+        MidPointAwayFromZero = AwayFromZero,
+
+        /// <summary>
+        /// 四舍五入（同AwayFromZero）
+        /// </summary>
+        decRoundRounding = AwayFromZero,
+
+        /// <summary>
+        /// 进位（同Carry）
+        /// </summary>
+        decRoundUp = Carry,
+
+        /// <summary>
+        /// 不舍入：超出精度的位数舍去（同Cut）. The tree gives no other meaning for it: taken as Cut without evidence.
+        /// </summary>
+        decRoundNone = Cut
     }
 }

@@ -51,7 +51,7 @@ namespace Kingdee.BOS
         /// Convert a Base64 string to an object. >> use KDJsonConverterHelper instead of this due to CVE_BIN
         /// </summary>
         [Obsolete("use KDJsonConverterHelper.Deserialize intead of this due to CVE_BIN.")]
-        public static T DeserializeFromBase64<T>(string base64String)
+        public static T DeserializeFromBase64<T>(this string base64String)
         {
             object res;
             var binFormatter = new BinaryFormatter();

@@ -58,12 +58,86 @@ namespace Kingdee.BOS.Core
         /// 显示进度界面（模态）: it shows the progress the caller writes to the view's Session["ProcessRateValue"];
         /// closed runs when it is closed. Returns the show parameter used.
         /// </summary>
-        public static DynamicFormShowParameter ShowProcessForm(IDynamicFormView view, Action<FormResult> closed, string caption)
+        public static DynamicFormShowParameter ShowProcessForm(this IDynamicFormView view, Action<FormResult> closed, string caption)
         {
             DynamicFormShowParameter param = new DynamicFormShowParameter { FormId = ProcessFormId, Caption = caption };
             param.OpenStyle.ShowType = ShowType.Modal;
             view.ShowForm(param, closed);
             return param;
+        }
+
+        /// <summary>
+        /// 显示进度界面（模态）; useTruePro: the form shows the true rate the caller writes to the view's
+        /// Session["ProcessRateValue"] (else a running progress).
+        /// </summary>
+        public static DynamicFormShowParameter ShowProcessForm(this IDynamicFormView view, Action<FormResult> closed, bool useTruePro, string caption = "")
+        {
+            return ShowProcessForm(view, closed, useTruePro, caption, ShowType.Modal);
+        }
+
+        /// <summary>显示进度界面（默认方式）: the caller keeps its list/report model busy until it is closed.</summary>
+        public static DynamicFormShowParameter ShowProcessFormDefault(this IDynamicFormView view, Action<FormResult> closed, bool useTruePro, string caption = "")
+        {
+            return ShowProcessForm(view, closed, useTruePro, caption, ShowType.Default);
+        }
+
+        public static DynamicFormShowParameter ShowProcessFormDefault(this IDynamicFormView view, Action<FormResult> closed, string caption)
+        {
+            return ShowProcessForm(view, closed, false, caption, ShowType.Default);
+        }
+
+        /// <summary>在当前表单内显示进度界面</summary>
+        public static DynamicFormShowParameter ShowProcessFormInCurrentForm(IDynamicFormView view, Action<FormResult> closed, bool useTruePro, string caption)
+        {
+            return ShowProcessForm(view, closed, useTruePro, caption, ShowType.InCurrentForm);
+        }
+
+        private static DynamicFormShowParameter ShowProcessForm(IDynamicFormView view, Action<FormResult> closed, bool useTruePro, string caption, ShowType showType)
+        {
+            DynamicFormShowParameter param = new DynamicFormShowParameter
+            {
+                PageId = Guid.NewGuid().ToString(),
+                FormId = ProcessFormId,
+                Caption = caption,
+                HiddenCloseButton = true,
+            };
+            param.CustomParams["UseTruePro"] = useTruePro ? "true" : "false";
+            param.OpenStyle.ShowType = showType;
+            view.ShowForm(param, closed);
+            return param;
+        }
+
+        /// <summary>Opens a web page (url) in a browser form of that caption and size on the client.</summary>
+        public static void ShowKDWebBrowseForm(IDynamicFormView view, string url, string title, int width = 1024, int height = 768)
+        {
+            JSON.JSONObject par = new JSON.JSONObject();
+            par["source"] = url;
+            par["width"] = width;
+            par["height"] = height;
+            par["isweb"] = true;
+            par["title"] = title;
+            view.AddAction("ShowKDWebbrowseForm", par);
+            view.SendDynamicFormAction(view);
+        }
+
+        /// <summary>The view Session key that SetFormClosedCallBackDisabled sets: when true, closing the view runs no closed callback of its parent.</summary>
+        public const string FormClosedCallBackDisabledKey = "FormClosedCallBackDisabled";
+
+        /// <summary>
+        /// After ReturnToParentWindow has handed the result to the parent, the following Close() must not run the
+        /// parent's closed callback again: the view's Session[FormClosedCallBackDisabledKey] becomes true.
+        /// </summary>
+        public static void SetFormClosedCallBackDisabled(IDynamicFormView view)
+        {
+            if (view == null)
+            {
+                return;
+            }
+            if (view.Session == null)
+            {
+                view.Session = new System.Collections.Generic.Dictionary<string, object>();
+            }
+            view.Session[FormClosedCallBackDisabledKey] = true;
         }
 
         private static bool IsConsole(IDynamicFormView view)

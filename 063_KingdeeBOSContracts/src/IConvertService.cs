@@ -67,6 +67,13 @@ namespace Kingdee.BOS.Contracts
         [FaultContract(typeof(ServiceFault))]
         List<ConvertRuleElement> GetConvertRules(Context ctx, string sourceFormID, string targetFormID);
 
+        /// <summary>
+        /// Every convert rule whose source is the form, whatever its target.
+        /// </summary>
+        [OperationContract(Name = "GetConvertRulesBySource")]
+        [FaultContract(typeof(ServiceFault))]
+        List<ConvertRuleElement> GetConvertRules(Context ctx, string sourceFormID);
+
         [OperationContract]
         [FaultContract(typeof(ServiceFault))]
         List<ConvertBillElement> GetConvertBills(Context ctx, FormOperationEnum op, string formID, bool notIncludeInvisible = false);

@@ -12,5 +12,11 @@ namespace Kingdee.BOS.Mobile
 		MobileApp = 3,
 		MobileBosApi = 4,
 		XMobileBos = 7,
+		// The four below are named by 071 MobileAnalyticsHelper; their numbers are the next free ones,
+		// chosen without evidence.
+		basesetting = 8,
+		opendynamicform = 9,
+		loginpc = 10,
+		identify = 11,
 	}
 }

@@ -558,7 +558,7 @@ namespace Kingdee.BOS.ServiceHelper
         /// <param name="ctx">上下文</param>
         /// <param name="formId">元数据标识</param>
         /// <param name="currentIsv">ISV类型</param>
-        public static void Delete(Context ctx, string formId, ISV currentIsv)
+        public static void Delete(Context ctx, string formId, ISV currentIsv = null)
         {
             var svcMgr = ServiceFactory.GetMetaDataService(ctx);
             // currentIsv is passed to the service together with the form ID, so the service

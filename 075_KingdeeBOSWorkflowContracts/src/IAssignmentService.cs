@@ -40,6 +40,13 @@ namespace Kingdee.BOS.Workflow.Contracts
         string OpenApprovalItem(Context ctx, long receiverId, string assignId, bool needLock);
 
         /// <summary>
+        /// The receivers added to the assignment by add-sign.
+        /// </summary>
+        [OperationContract]
+        [FaultContract(typeof(ServiceFault))]
+        List<long> GetAddSignedReceiverIdByAssignId(Context ctx, string assignId);
+
+        /// <summary>
         /// 审批结果办理面选择多个指派单批量打开审批指派单（指派单打开之前，先在数据库中锁定当前指派单）
         /// </summary>
         /// <param name="ctx">上下文</param>

@@ -36,6 +36,14 @@ namespace Kingdee.BOS.Workflow.Contracts
         List<ProcInstAssign> GetProcInstStatus(Context ctx, string[] procInstIds);
 
         /// <summary>
+        /// The countersign (multi-approver) data of a bill's workflow: one row whose properties are
+        /// the requested columns (FAPPROVER* hold user ids); null when the bill has none.
+        /// </summary>
+        [OperationContract]
+        [FaultContract(typeof(ServiceFault))]
+        DynamicObject GetWorkflowMultiApprovalData(Context ctx, string formId, string billId, List<string> fields);
+
+        /// <summary>
         /// 改变实例状态
         /// </summary>
         /// <param name="ctx"></param>

@@ -27,6 +27,22 @@ namespace Kingdee.BOS.Workflow.ServiceHelper
     public static class AssignmentServiceHelper
     {
         /// <summary>
+        /// 获取加签接收人: the receivers added to the assignment by add-sign.
+        /// </summary>
+        public static List<long> GetAddSignedReceiverIdByAssignId(Context ctx, string assignId)
+        {
+            IAssignmentService svc = ServiceFactory.GetAssignmentService(ctx);
+            try
+            {
+                return svc.GetAddSignedReceiverIdByAssignId(ctx, assignId);
+            }
+            finally
+            {
+                ServiceFactory.CloseService(svc);
+            }
+        }
+
+        /// <summary>
         /// 根据任务内码获取分配记录
         /// </summary>
         /// <param name="ctx">上下文</param>

@@ -22,6 +22,22 @@ namespace Kingdee.BOS.Workflow.ServiceHelper
     public static class ProcManageServiceHelper
     {
         /// <summary>
+        /// 获取工作流程会签数据: one row with the requested columns, null when the bill has none.
+        /// </summary>
+        public static DynamicObject GetWorkflowMultiApprovalData(Context ctx, string formId, string billId, List<string> fields)
+        {
+            IProcInstService service = ServiceFactory.GetProcInstService(ctx);
+            try
+            {
+                return service.GetWorkflowMultiApprovalData(ctx, formId, billId, fields);
+            }
+            finally
+            {
+                ServiceFactory.CloseService(service);
+            }
+        }
+
+        /// <summary>
         /// 通过流程标识ID获取流程状态
         /// </summary>
         /// <returns></returns>

@@ -151,7 +151,7 @@ namespace IxbeNo.FIN.Core
         public static T GetValue<T>(this IDynamicFormModel model, string key, int row, T defValue = default(T))
         {
             var value = model.GetValue(key, row);
-            Object subValue = null;
+            object subValue = null;
             if (value == null)
                 return defValue;
 
@@ -370,7 +370,7 @@ namespace IxbeNo.FIN.Core
             SchemeEntity entity = ((ICommonFilterModelService)view.Model).SchemeEntity;
             // Both the default flag and the reserved default name must match; a renamed default
             // scheme is not treated as default.
-            if (entity == null || entity.DefaultFlag != DefualtSchemeEnum.DEFAULTSCHEME
+            if (entity == null || entity.DefaultFlag != DefualtSchemeEnum.Default
                 || entity.Name != SchemeEntity.DEFAULT_SCHEME_NAME)
             {
                 return false;

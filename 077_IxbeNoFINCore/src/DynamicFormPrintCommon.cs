@@ -4,7 +4,6 @@ using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
-using Kingdee.BOS.Core.Metadata.FlexType;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.ServiceHelper;
@@ -278,7 +277,7 @@ namespace IxbeNo.FIN.Core
                         else if (field is RelatedFlexGroupField)
                         {
                             RelatedFlexGroupField relateFlex = field as RelatedFlexGroupField;
-                            strRet = strRet + relateFlex.GetDisplayName(view, line[field.PropertyName] as DynamicObject, baseDataField, baseDataObj, EnumDisplayNameSpecies.DISPLAYCOMBIME, null, null) + ",";
+                            strRet = strRet + relateFlex.GetDisplayName(view, line[field.PropertyName] as DynamicObject, baseDataField, baseDataObj, FlexType.EnumDisplayNameSpecies.CODEANDNAME, null, null) + ",";
                         }
                         else
                         {

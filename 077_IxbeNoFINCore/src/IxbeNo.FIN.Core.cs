@@ -444,13 +444,13 @@ namespace IxbeNo.FIN.Core
                 // Datetime literals wrapped as {ts'yyyy-MM-dd HH:mm:ss'} are unwrapped to just the
                 // quoted literal before the expression is parsed.
                 MatchCollection matDatetimes = Regex.Matches(convertExpress, @"('\d{4}-\d{2}-\d{2} \d{2}:\d{2}:\d{2}')");
-                foreach (Match matItem in matDatetimes)
+                foreach (System.Text.RegularExpressions.Match matItem in matDatetimes)
                 {
                     convertExpress = convertExpress.Replace("{ts" + matItem.Groups[0].Value + "}", matItem.Groups[0].Value);
                 }
                 // If parsing throws, the exception is swallowed and vars stays null. Callers get
                 // null here, while an empty or whitespace expression returns an empty array.
-                vars = BOS.Core.Util.CalcExprParser.GetExprVariables(convertExpress, true);
+                vars = Kingdee.BOS.Core.Util.CalcExprParser.GetExprVariables(convertExpress, true);
 
             }
             catch (Exception)

@@ -232,7 +232,7 @@ namespace IxbeNo.FIN.Core
             this.ProductInfoTempTable = string.Empty;
             Option = OperateOption.Create();
             AcctgCalProperty = 0L;
-            RoundType = BOSEnums.Enu_RoundType.EvenSet;
+            RoundType = BOSEnums.Enu_RoundType.KdToEven;
             AcctgSeq = AcctgSeqType.AcctgByAuditDate;
             NoUpdateLocalCurrId = true;
             CurrentCalStep = CalStep.NoneCal;

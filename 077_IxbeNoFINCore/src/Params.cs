@@ -1,5 +1,4 @@
 using System;
-using Kingdee.BOS.Mobile.Module.Message;
 using Kingdee.BOS.ServiceHelper;
 namespace IxbeNo.FIN.Core {
     /// <summary>
@@ -87,7 +86,8 @@ namespace IxbeNo.FIN.Core {
     }
     public enum CalPricePrecisionType {
         DataPrecision = 0,
-        PriceDecimal = 1
+        PriceDecimal = 1,
+        MaxPrecision = 2
     }
 
     /// <summary>

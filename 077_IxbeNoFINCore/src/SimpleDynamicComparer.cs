@@ -23,7 +23,7 @@ namespace IxbeNo.FIN.Core
 
         public bool Equals(DynamicObject x, DynamicObject y)
         {
-            Object o1, o2;
+            object o1, o2;
             // A null on either side never counts as equal, even when both are null.
             if (x == null || y == null)
             {

@@ -29,6 +29,12 @@ namespace Kingdee.BOS
         {
         }
 
+        /// <summary>KDDbType holds the System.Data.DbType values under the same numbers.</summary>
+        public SqlParam(string name, DbType dbType, object value, ParameterDirection direction)
+            : this(name, (KDDbType)dbType, value, direction)
+        {
+        }
+
         public string Name { get; set; }
 
         public KDDbType KDDbType { get; set; }

@@ -30,6 +30,18 @@ namespace Kingdee.BOS.Detour
         public string TargetMethodName { get; private set; }
     }
 
+    /// <summary>
+    /// Installs the hooks (IMethodHook classes) of an assembly (null: of the calling program's
+    /// assemblies). The runtime-patching engine is not part of this program: nothing is patched, so
+    /// the hooked methods keep their own behaviour.
+    /// </summary>
+    public static class MethodHook
+    {
+        public static void Install(System.Reflection.Assembly assembly)
+        {
+        }
+    }
+
     /// <summary>Marks the method through which a hook calls the original method.</summary>
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = false)]
     public class OriginalMethodAttribute : Attribute

@@ -9,5 +9,22 @@ namespace Kingdee.BOS.VerificationHelper.Verifiers
         {
             throw new KDExceptionLicense("FeatureVerifier", "The feature " + featureId + " is not licensed.");
         }
+
+        /// <summary>Each feature asked for, refused (false).</summary>
+        public static System.Collections.Generic.Dictionary<string, bool> CheckFeatures(Context ctx, System.Collections.Generic.List<string> featureIds)
+        {
+            System.Collections.Generic.Dictionary<string, bool> result = new System.Collections.Generic.Dictionary<string, bool>();
+            if (featureIds != null)
+            {
+                foreach (string id in featureIds)
+                {
+                    if (id != null)
+                    {
+                        result[id] = false;
+                    }
+                }
+            }
+            return result;
+        }
     }
 }

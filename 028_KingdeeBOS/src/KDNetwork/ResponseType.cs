@@ -13,6 +13,16 @@ namespace Kingdee.BOS.KDNetwork
         /// <summary>
         /// 返回Sharp格式流
         /// </summary>
-        Sharp
+        Sharp,
+
+        /// <summary>
+        /// 不读取返回内容. 2 is the next free number, chosen without evidence.
+        /// </summary>
+        None = 2,
+
+        /// <summary>
+        /// 返回内容为纯文本. 3 is the next free number, chosen without evidence.
+        /// </summary>
+        ContentResponse = 3
     }
 }

@@ -8,7 +8,11 @@ namespace Kingdee.BOS.Scripting
         AutoDetect,
         Expression,
         Script,
-        Common
+        Common,
+        /// <summary>An expression over the fields of one data row (a row model). 4 is the next free number, chosen without evidence.</summary>
+        ROWEXPRESSION = 4,
+        /// <summary>The expression of a calculated field. 5 is the next free number, chosen without evidence.</summary>
+        CalculateField = 5
 
     }
 }

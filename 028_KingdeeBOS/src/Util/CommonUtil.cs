@@ -36,6 +36,34 @@ namespace Kingdee.BOS.Util
         /// </summary>
         public static string KDServiceTenanID { get; set; }
 
+        /// <summary>
+        /// 当前请求的客户端地址：先取X-Forwarded-For的第一个地址，否则取请求的来源地址；没有请求时为空串
+        /// </summary>
+        public static string GetClientIP()
+        {
+            System.Web.HttpContext httpContext = System.Web.HttpContext.Current;
+            if (httpContext == null)
+            {
+                return string.Empty;
+            }
+            System.Web.HttpRequest request;
+            try
+            {
+                request = httpContext.Request;
+            }
+            catch (System.Web.HttpException)
+            {
+                // No request in this context (e.g. application start).
+                return string.Empty;
+            }
+            string forwarded = request.Headers["X-Forwarded-For"];
+            if (!string.IsNullOrWhiteSpace(forwarded))
+            {
+                return forwarded.Split(',')[0].Trim();
+            }
+            return request.UserHostAddress ?? string.Empty;
+        }
+
         public static void SetServiceSite(string url)
         {
             KDServiceSite = url;

@@ -11,9 +11,27 @@ namespace Kingdee.BOS.Util
         /// <summary>
         /// 列的值转成T；空值（DBNull）为T的默认值
         /// </summary>
-        public static T GetValue<T>(IDataRecord reader, string column)
+        public static T GetValue<T>(this IDataRecord reader, string column)
         {
             object value = reader[column];
+            if (value == null || value == DBNull.Value)
+            {
+                return default(T);
+            }
+            if (value is T)
+            {
+                return (T)value;
+            }
+            Type target = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
+            return (T)Convert.ChangeType(value, target);
+        }
+
+        /// <summary>
+        /// 第ordinal列的值转成T；空值（DBNull）为T的默认值
+        /// </summary>
+        public static T GetValue<T>(this IDataRecord reader, int ordinal)
+        {
+            object value = reader.GetValue(ordinal);
             if (value == null || value == DBNull.Value)
             {
                 return default(T);

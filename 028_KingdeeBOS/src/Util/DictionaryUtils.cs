@@ -33,6 +33,14 @@ namespace Kingdee.BOS.Util
         }
 
         /// <summary>
+        /// 取值并转成int；没有此键、值为null或转换不了时为0
+        /// </summary>
+        public static int GetInt(IDictionary<string, object> dict, string key)
+        {
+            return GetValue<int>(dict, key);
+        }
+
+        /// <summary>
         /// 取值的文本；没有此键或值为null时为空串
         /// </summary>
         public static string GetString(IDictionary<string, object> dict, string key)

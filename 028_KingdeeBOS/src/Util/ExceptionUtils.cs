@@ -2,7 +2,7 @@ using System;
 
 namespace Kingdee.BOS.Util
 {
-    public class ExceptionUtils
+    public static class ExceptionUtils
     {
         public static string GetExceptionErrorInfo(Exception ex, bool isWriteLog = true)
         {
@@ -21,7 +21,7 @@ namespace Kingdee.BOS.Util
             }
         }
 
-        public static string GetExceptionStackTrace(Exception ex)
+        public static string GetExceptionStackTrace(this Exception ex)
         {
             if (ex == null)
             {

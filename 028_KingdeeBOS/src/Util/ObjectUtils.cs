@@ -9,6 +9,18 @@ namespace Kingdee.BOS.Util
     public static class ObjectUtils
     {
         /// <summary>
+        /// 两个值是否相等（都为null时相等；否则按Equals）
+        /// </summary>
+        public static bool IsEqual(object value1, object value2)
+        {
+            if (value1 == null || value2 == null)
+            {
+                return value1 == null && value2 == null;
+            }
+            return value1.Equals(value2);
+        }
+
+        /// <summary>
         /// 为null或转成文本后为空
         /// </summary>
         public static bool IsNullOrEmpty(this object value)
@@ -122,7 +134,7 @@ namespace Kingdee.BOS.Util
         /// <summary>
         /// 对象的深拷贝（二进制序列化后读回）
         /// </summary>
-        public static object CreateCopy(object value)
+        public static object CreateCopy(this object value)
         {
             return CreateCopy(value, FormatterType.BinaryFormatter);
         }

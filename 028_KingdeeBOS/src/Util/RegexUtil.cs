@@ -25,6 +25,14 @@ namespace Kingdee.BOS.Util
             return input != null && Regex.IsMatch(input, pattern);
         }
 
+        /// <summary>
+        /// 整个文本是否为数字（只含0-9，至少一位；null为否）
+        /// </summary>
+        public static bool IsNumber(string input)
+        {
+            return input != null && Regex.IsMatch(input, "^[0-9]+$");
+        }
+
         private static readonly HashSet<string> SqlWords = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
         {
             "AND", "OR", "NOT", "IN", "IS", "NULL", "LIKE", "ESCAPE", "BETWEEN", "EXISTS", "SELECT", "FROM", "WHERE",

@@ -107,7 +107,7 @@ namespace Kingdee.BOS.Util
         /// <summary>
         /// 按分隔符拆分后的第index段（从1起）；null或没有该段时为空串
         /// </summary>
-        public static string GetString(string value, int index, string separator)
+        public static string GetString(this string value, int index, string separator)
         {
             if (value == null || index < 1)
             {

@@ -31,6 +31,11 @@ namespace Kingdee.BOS.Core.Bill
         void CreateNewModelData();
 
         /// <summary>
+        /// 加载单据数据
+        /// </summary>
+        void LoadData();
+
+        /// <summary>
         /// 同步控制结果
         /// </summary>
         List<NetworkCtrlResult> NetworkCtrlResults { get; set; }

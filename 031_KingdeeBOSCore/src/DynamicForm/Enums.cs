@@ -59,7 +59,9 @@ namespace Kingdee.BOS.Core.DynamicForm
         CancelAssign = 34,
         DiversionSource = 35,
         ViewLinkDown = 36,
-        ViewLinkSource = 37
+        ViewLinkSource = 37,
+        /// <summary>单据转换（下推/选单）. 38 is the next free number, chosen without evidence.</summary>
+        Convert = 38
     }
 
     /// <summary>

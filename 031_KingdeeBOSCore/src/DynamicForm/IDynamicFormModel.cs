@@ -547,5 +547,10 @@ namespace Kingdee.BOS.Core.DynamicForm
         /// 初始化数据监控
         /// </summary>
         void InitDataMonitor();
+
+        /// <summary>
+        /// 判断是否使用组织过滤（组织过滤：true，strOrgKey 为组织字段标识）
+        /// </summary>
+        bool IsUseOrgFilter(out string strOrgKey, BusinessInfo businessInfo = null, string strPermissionItemId = null);
     }
 }

@@ -28,6 +28,10 @@ namespace Kingdee.BOS.Core.DynamicForm
         Window = 7,
         NonPrompt = 8,
         What = 9,
-        Message = 10
+        Message = 10,
+        /// <summary>
+        /// 无特定消息类型（默认）. 11 is CHOSEN without evidence: the next free number.
+        /// </summary>
+        None = 11
     }
 }

@@ -81,6 +81,10 @@ namespace Kingdee.BOS.Core.DynamicForm
 	    PageHead = 24,
 	    Toolbox = 25,
 	    EmbededFormCurrentForm = 26,
-	    EmbededPage = 27
+	    EmbededPage = 27,
+	    /// <summary>新增页签. 28 is the next free number, chosen without evidence.</summary>
+	    AddNewTab = 28,
+	    /// <summary>向导. 29 is the next free number, chosen without evidence.</summary>
+	    FormWizard = 29
 	}
 }

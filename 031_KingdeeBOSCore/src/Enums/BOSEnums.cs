@@ -99,6 +99,18 @@ namespace Kingdee.BOS.Core.Enums
             DOOPENED = KdReapproved,
             /// <summary>已审核（同KdApproved）</summary>
             AUDITED = KdApproved,
+            /// <summary>暂存（同KdCreatedTemp）</summary>
+            Temporary = KdCreatedTemp,
+            /// <summary>创建（同KdCreated）</summary>
+            Saved = KdCreated,
+            /// <summary>审核中（同KdWaitToApprove）</summary>
+            Publishing = KdWaitToApprove,
+            /// <summary>审核（同KdApproved）</summary>
+            Create = KdApproved,
+            /// <summary>重新审核（同KdReapproved）</summary>
+            ReCreate = KdReapproved,
+            /// <summary>已审核，状态码C（同KdApproved）</summary>
+            C = KdApproved,
         }
 
         /// <summary>作废状态</summary>
@@ -112,6 +124,10 @@ namespace Kingdee.BOS.Core.Enums
             KdNormal = (int)'A',
             /// <summary>作废</summary>
             KdCancel = (int)'B',
+            /// <summary>已作废（同KdCancel）</summary>
+            Cancel = KdCancel,
+            /// <summary>未作废（同KdNormal）</summary>
+            NonCancel = KdNormal,
         }
 
         /// <summary>

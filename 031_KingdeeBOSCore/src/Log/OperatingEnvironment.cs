@@ -58,6 +58,8 @@ namespace Kingdee.BOS.Core.Log
         Web = 12,
         WebClient = 13,
         Service = 14,
-        Designer = 15
+        Designer = 15,
+        /// <summary>系统（后台任务等）. 16 is the next free number, chosen without evidence.</summary>
+        System = 16
     }
 }

@@ -98,7 +98,9 @@ namespace Kingdee.BOS.Core.NotePrint
         BillTempId = 4,
         DynamicPaper = 5,
         Export = 6,
-        OnlyContent = 7
+        OnlyContent = 7,
+        /// <summary>按套打模板引出. 8 is the next free number, chosen without evidence.</summary>
+        PrintTemplate = 8
     }
 
     /// <summary>

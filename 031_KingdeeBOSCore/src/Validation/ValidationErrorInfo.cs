@@ -63,6 +63,12 @@ namespace Kingdee.BOS.Core.Validation
         /// 初始化类，携带自定义扩展错误信息
         /// </summary>
         /// <param name="userDefinedErrorInfos">自定义扩展错误信息</param>
+        /// <summary>An error with no title.</summary>
+        public ValidationErrorInfo(string displayToFieldKey, string billPKID, int dataEntityIndex, int rowIndex, string id, string message)
+            : this(displayToFieldKey, billPKID, dataEntityIndex, rowIndex, id, message, string.Empty, ErrorLevel.Error)
+        {
+        }
+
         public ValidationErrorInfo(string displayToFieldKey, string billPKID, int dataEntityIndex, int rowIndex, string id, string message, string title, Dictionary<string, object> userDefinedErrorInfos, ErrorLevel level = ErrorLevel.Error)
             : this(displayToFieldKey, billPKID, dataEntityIndex, rowIndex, id, message, title, level)
         {

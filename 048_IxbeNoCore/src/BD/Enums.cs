@@ -169,8 +169,15 @@ namespace IxbeNo.Core.BD
             /// <summary>
             /// 项目号
             /// </summary>
-            ProjectNo = 10007
-
+            ProjectNo = 10007,
+            // Names 058's price services use: the BOM version and lot dimensions.
+            BomID = Bom,
+            BomInvpty = Bom,
+            BomUnitPriceEffect = Bom,
+            LotInvPty = LotNo,
+            LotUnitPriceEffect = LotNo,
+            // The article-number dimension: no evidence for its value, the next free number.
+            ArtNumID = 10008
         }
         /// <summary>
         /// 属性互检启用状态

@@ -272,7 +272,13 @@ namespace IxbeNo.Core.SCM
             NoSortRule,
             NoInvent,
             PickNormal,
-            PickOdd
+            PickOdd,
+            // Names 058 BillLotPicker uses, pointed at the members of the same meaning.
+            NoPick = None,
+            NoRule = NoSortRule,
+            NoInv = NoInvent,
+            Picked = PickNormal,
+            Shortage = PickOdd
         }
 
     }

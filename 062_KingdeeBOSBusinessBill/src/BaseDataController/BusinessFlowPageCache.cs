@@ -59,7 +59,7 @@ namespace Kingdee.BOS.Business.Bill.BaseDataController {
                     defaultFlowIds = _defaultFlowIds;
                 } else {
                     //从数据库中获取
-                    defaultFlowIds = BusinessFlowServiceHelper.GetBusinessFlow(Model.Context, formId, billTypeId, includeNoEnable: false);
+                    defaultFlowIds = BusinessFlowServiceHelper.GetBusinessFlow(Model.Context, formId, billTypeId, false);
                     //给缓存赋值
                     _defaultFlowIds = defaultFlowIds;
                 }
@@ -67,7 +67,7 @@ namespace Kingdee.BOS.Business.Bill.BaseDataController {
                 //从缓存中获取
                 if (!_dctDefaultBusinessFlow.TryGetValue(billTypeId, out defaultFlowIds)) {
                     //从数据库中获取默认的业务流程--单据可用
-                    defaultFlowIds = BusinessFlowServiceHelper.GetBusinessFlow(Model.Context, formId, billTypeId, includeNoEnable: false);
+                    defaultFlowIds = BusinessFlowServiceHelper.GetBusinessFlow(Model.Context, formId, billTypeId, false);
                     //给缓存赋值
                     _dctDefaultBusinessFlow[billTypeId] = defaultFlowIds;
                 }

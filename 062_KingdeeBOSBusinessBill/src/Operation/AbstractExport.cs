@@ -721,7 +721,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                 #region 引出之前已经将锁清除, 下边的代码为了防止某些情况锁没有清除而单据再次进行锁定操作
                 // Runs only after all files are built, so a stop or failure returns before the
                 // close handler is cleared.
-                this.View.ClearViewCloseHandler();
+                ((IDynamicFormViewService)this.View).ClearViewCloseHandler();
                 #endregion
                 var logType = string.Empty;
                 if (this.View is IListView)
@@ -967,7 +967,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                 cntFile++;
             }
             #region 引出之前已经将锁清除, 下边的代码为了防止某些情况锁没有清除而单据再次进行锁定操作
-            this.View.ClearViewCloseHandler();
+            ((IDynamicFormViewService)this.View).ClearViewCloseHandler();
             #endregion
             OSLogServiceHelper.PutImportExportLog(this.View, "ExportByTemplate", "Export", totalCount, (long)(DateTime.Now - time).TotalMilliseconds);
 

@@ -130,7 +130,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
         /// <returns></returns>
         public bool GetSelectTemplateParm()
         {
-            return base.SelectTemplateParm();
+            return this.SelectTemplateParm();
         }
         #region 兼容打印引出权限
         /// <summary>

@@ -105,6 +105,30 @@ namespace Kingdee.BOS.Business.Bill.Operation
             return null;
         }
         /// <summary>
+        /// 单据视图: a server-side bill view of the form (no client) that the print export runs
+        /// against, created as the platform's import bill view (resolved by name from
+        /// Kingdee.BOS.Web) and initialised with the form's plug-ins; pkValue null opens it as a
+        /// new bill, otherwise that bill is opened for viewing.
+        /// </summary>
+        private static IDynamicFormView GetBillView(Context ctx, FormMetadata meta, object pkValue)
+        {
+            Kingdee.BOS.Core.Metadata.FormElement.Form form = meta.BusinessInfo.GetForm();
+            BillOpenParameter openParam = new BillOpenParameter(form.Id, meta.GetLayoutInfo().Id);
+            openParam.Context = ctx;
+            openParam.ServiceName = form.ForgaldeRoName;
+            openParam.PageId = Guid.NewGuid().ToString();
+            openParam.FormMetaData = meta;
+            openParam.Status = pkValue == null ? OperationStatus.ADDNEW : OperationStatus.VIEW;
+            openParam.PkValue = pkValue;
+            openParam.CreateFrom = CreateFrom.Default;
+            openParam.SetCustomParameter(FormConst.PlugIns, form.CreateFormPlugIns());
+            Type type = Type.GetType("Kingdee.BOS.Web.Import.ImportBillView,Kingdee.BOS.Web", true);
+            IDynamicFormViewService view = (IDynamicFormViewService)Activator.CreateInstance(type);
+            view.Initialize(openParam, form.GetForgaldeRoProvider(false));
+            return view as IDynamicFormView;
+        }
+
+        /// <summary>
         /// 打印单据
         /// </summary>
         /// <param name="iBillView"></param>

@@ -182,7 +182,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
 					else
 					{
 						this.BillView.OpenParameter.Status = OperationStatus.EDIT;
-						this.BillView.LoadData();
+						((IDynamicFormViewService)this.BillView).LoadData();
 						base.SetFormTitle(base.FormOperation.OperationName);
 					}
 				}
@@ -199,7 +199,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
 				// Successful locks are kept on the view, so a later modify reuses them.
 				this.BillView.NetworkCtrlResults.AddRange(results);
 				this.BillView.OpenParameter.Status = OperationStatus.EDIT;
-				this.BillView.LoadData();
+				((IDynamicFormViewService)this.BillView).LoadData();
 				base.SetFormTitle(base.FormOperation.OperationName);
 				return;
 			}

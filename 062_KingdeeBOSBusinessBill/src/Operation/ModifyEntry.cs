@@ -45,6 +45,25 @@ namespace Kingdee.BOS.Business.Bill.Operation
             }
         }
         /// <summary>
+        /// 执行客户端修改单据体行: the desktop grid edits rows in place, so the focused row is
+        /// put into editing; no focused row (-1) gives the same message as the mobile path.
+        /// </summary>
+        /// <returns></returns>
+        private bool DoExecuteOperation()
+        {
+            EntryGrid grid = this.View.GetControl<EntryGrid>(this.OperationObjectKey);
+            int rowIndex = grid.GetFocusRowIndex();
+            if (rowIndex < 0 || rowIndex >= this.View.Model.GetEntryRowCount(this.OperationObjectKey))
+            {
+                this.View.ShowMessage(ResManager.LoadKDString("没有选中行，请重试", "002012030031639", SubSystemType.BOS));
+                return false;
+            }
+            grid.SetFocusRowIndex(rowIndex);
+            grid.ForceFocus();
+            return true;
+        }
+
+        /// <summary>
         /// 执行手机端修改子单据行
         /// </summary>
         /// <returns></returns>

@@ -21,6 +21,23 @@ namespace Kingdee.BOS.Business.Bill.Operation
 {
     public class PrintExport : AbstractPrintOperation
     {
+        public PrintExport()
+        {
+        }
+
+        /// <summary>
+        /// isSelectedEntity: export only the entry rows selected in the list (所选分录套打导出).
+        /// </summary>
+        public PrintExport(bool isSelectedEntity)
+        {
+            this.IsSelectedEntity = isSelectedEntity;
+        }
+
+        /// <summary>
+        /// 是否只引出列表所选分录
+        /// </summary>
+        protected bool IsSelectedEntity { get; private set; }
+
         public override IFormOperation GetNewInstance()
         {
             return new PrintExport();
@@ -458,6 +475,14 @@ namespace Kingdee.BOS.Business.Bill.Operation
             pExInfo.TemplateIds = strTemplateIDs;
             pExInfo.SortStrs = strSorts;
             pExInfo.IsSelectedTemplates = isSelectedTemplates;
+            if (this.IsSelectedEntity && this.View is IListView)
+            {
+                // 所选分录: per bill, the selected entry rows; the note print data reads only these.
+                pExInfo.ExportSelectNodeDic = this.ListView.SelectedRowsInfo
+                    .Where(row => !string.IsNullOrWhiteSpace(row.EntryEntityKey) && !string.IsNullOrWhiteSpace(row.EntryPrimaryKeyValue))
+                    .GroupBy(row => row.PrimaryKeyValue)
+                    .ToDictionary(g => g.Key, g => new HashSet<ExportSelectNode>(g.Select(row => new ExportSelectNode { EntityKey = row.EntryEntityKey, EntityValue = row.EntryPrimaryKeyValue })));
+            }
             // AutoZip is always requested here. The export service decides whether to zip the
             // output.
             pExInfo.AutoZip = true;

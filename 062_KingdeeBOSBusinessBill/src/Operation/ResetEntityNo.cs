@@ -99,7 +99,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                 if (expressValue.Split(' ').Length != 2) continue;
                 string key = expressValue.Split(' ')[0];
                 string sort = expressValue.Split(' ')[1];
-                Enu_SortType sortType = sort.EqualsIgnoreCase(Enu_SortType.Ascending.ToString()) ? Enu_SortType.Ascending : Enu_SortType.Descending;
+                Enu_SortType sortType = sort.EqualsIgnoreCase(Enu_SortType.Ascending.ToString()) ? Enu_SortType.ASC : Enu_SortType.DESC;
                 var field = this.View.BusinessInfo.GetField(key);
                 Field flexField = null;
                 bool isFlexField = false;

@@ -585,6 +585,37 @@ namespace Kingdee.BOS.Business.Bill.Operation
         }
 
         /// <summary>
+        /// 全流程跟踪数量限制的配置项: the most link ids one whole-flow tracking may load, summed over
+        /// every form it reaches; unset or 0 means no limit.
+        /// </summary>
+        private const string BFTrackMaxCountKey = "BFTrackMaxCount";
+
+        /// <summary>
+        /// 检查全流程跟踪数量限制: adds the link ids of allEntityIds (one per bill/row pair of every
+        /// entity) to the running count of this tracking. Item1 whether the new count is within the
+        /// limit, Item2 the limit (0: none), Item3 the new running count, Item4 the message when over.
+        /// </summary>
+        public static Tuple<bool, int, int, string> CheckBFTrackLimit(Context ctx, string formId, Dictionary<string, List<Tuple<long, long>>> allEntityIds, int runningCount)
+        {
+            int count = runningCount;
+            if (allEntityIds != null)
+            {
+                count += allEntityIds.Values.Where(ids => ids != null).Sum(ids => ids.Count);
+            }
+            int limit;
+            if (!KDConfigurationExtend.TryGetAppSettingValue<int>(KDConfiguration.Current, BFTrackMaxCountKey, out limit) || limit < 0)
+            {
+                limit = 0;
+            }
+            if (limit > 0 && count > limit)
+            {
+                string message = string.Format("全流程跟踪的数据量({0})超过了限制({1})，请减少要跟踪的数据后重试。", count, limit);
+                return Tuple.Create(false, limit, count, message);
+            }
+            return Tuple.Create(true, limit, count, string.Empty);
+        }
+
+        /// <summary>
         /// 获取界面选中行数据
         /// </summary>
         /// <param name="view"></param>

@@ -40,7 +40,7 @@ namespace Kingdee.BOS.Business.Bill.PlugIn
         {
             base.TreeNodeClick(e);
 
-            TreeViewFilterParameter treeViewFilterParameter = this.Model.TreeViewFilterParameter as TreeViewFilterParameter;
+            TreeViewFilterParameter treeViewFilterParameter = ((ITreeListModel)this.Model).TreeViewFilterParameter as TreeViewFilterParameter;
             treeViewFilterParameter.FilterString = "";
             treeViewFilterParameter.IgnoreSelectedGroupIds = false;  //是否忽略树视图选择
             if (e.NodeId == "0")

@@ -124,22 +124,22 @@ namespace Kingdee.BOS.Business.Bill.PlugIn
                     // Other operations leave it untouched.
                     case 1L://审核
                         this.View.ParentFormView.Session["BOS_ConvertResultForm_OperationType"] = 1;
-                        this.View.ParentFormView.CustomEvents("", "FireRefreshEntityRow", ResManager.LoadKDString("已审核", "002012030031242"));
+                        ((IDynamicFormViewService)this.View.ParentFormView).CustomEvents("", "FireRefreshEntityRow", ResManager.LoadKDString("已审核", "002012030031242"));
                         this.View.SendDynamicFormAction(this.View.ParentFormView);
                         break;
                     case 8L://保存
                         this.View.ParentFormView.Session["BOS_ConvertResultForm_OperationType"] = 8;
-                        this.View.ParentFormView.CustomEvents("", "FireRefreshEntityRow", ResManager.LoadKDString("已生成", "002012030031243"));
+                        ((IDynamicFormViewService)this.View.ParentFormView).CustomEvents("", "FireRefreshEntityRow", ResManager.LoadKDString("已生成", "002012030031243"));
                         this.View.SendDynamicFormAction(this.View.ParentFormView);
                         break;
                     case 26L: //重新审核
                         this.View.ParentFormView.Session["BOS_ConvertResultForm_OperationType"] = 26;
-                        this.View.ParentFormView.CustomEvents("", "FireRefreshEntityRow", ResManager.LoadKDString("重新审核", "002012030031244"));
+                        ((IDynamicFormViewService)this.View.ParentFormView).CustomEvents("", "FireRefreshEntityRow", ResManager.LoadKDString("重新审核", "002012030031244"));
                         this.View.SendDynamicFormAction(this.View.ParentFormView);
                         break;
                     case 9L://提交
                         this.View.ParentFormView.Session["BOS_ConvertResultForm_OperationType"] = 9;
-                        this.View.ParentFormView.CustomEvents("", "FireRefreshEntityRow", ResManager.LoadKDString("已提交", "002012030031245"));
+                        ((IDynamicFormViewService)this.View.ParentFormView).CustomEvents("", "FireRefreshEntityRow", ResManager.LoadKDString("已提交", "002012030031245"));
                         this.View.SendDynamicFormAction(this.View.ParentFormView);
                         break;
                 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Kingdee.BOS;
 using Kingdee.BOS.Orm.DataEntity;
 using IxbeNo.FIN.Core.ForCNEnum;
-using Kingdee.BOS.Core.BusinessFlow.Integration;
 
 namespace IxbeNo.FIN.Core.FilterCondition
 {

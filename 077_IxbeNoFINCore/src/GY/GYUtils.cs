@@ -155,7 +155,7 @@ namespace IxbeNo.FIN.Core.GY
                     ObjectUtils.IsNullOrEmptyOrWhiteSpace(secret) ||
                     ObjectUtils.IsNullOrEmptyOrWhiteSpace(sessionkey))
                 {
-                    throw new KDException("CN", @"请配置管易对接参数！", true);
+                    throw new KDException("CN", @"请配置管易对接参数！", null, true);
                 }
 
                 try

@@ -8,9 +8,6 @@ using Kingdee.BOS.Core.Util;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
-using Kingdee.BOS.Orm.Metadata.BusinessObjectServiceEntity;
-using Kingdee.BOS.Orm.Metadata.FormElement;
-using Kingdee.BOS.Orm.Metadata.DataEntity.Serialization;
 
 namespace IxbeNo.FIN.Core.Match
 {

@@ -359,7 +359,7 @@ namespace IxbeNo.FIN.Core.Match
             AP_FieldConfigType = new DynamicObjectType( "AP_FieldConfig", NameNumberViewType, null, DataEntityTypeFlag.None,  new DataEntityTypeAttribute{Alias="T_AP_FieldConfig"});
             // Entry rows derive from IdViewType, not NameNumberViewType, and carry no number or
             // name of their own.
-            FMatchConfigEntryType = new DynamicObjectType( "FMatchConfigEntry", IdViewType, null, DataEntityTypeFlag.None,  new DataEntityTypeAttribute{Alias="T_AP_MatchConfigEntry"});
+            FMatchConfigEntryType = new DynamicObjectType( "FMatchConfigEntry", IdView.IdViewType, null, DataEntityTypeFlag.None,  new DataEntityTypeAttribute{Alias="T_AP_MatchConfigEntry"});
             NeedTypeBillType = new DynamicObjectType( "NeedTypeBill", NameNumberViewType, null, DataEntityTypeFlag.None,  new DataEntityTypeAttribute{Alias="T_META_NEEDTYPEBILL"});
             DocumentStatusProperty = AP_MatchConfigType.RegisterSimpleProperty("DocumentStatus", typeof(string), null, false, new SimplePropertyAttribute{Alias="FDOCUMENTSTATUS"});
             FAmountDirProperty = AP_MatchConfigType.RegisterSimpleProperty("FAmountDir", typeof(string), null, false, new SimplePropertyAttribute{Alias="FAMOUNTDIR"});

@@ -9,10 +9,8 @@ using Kingdee.BOS.DataEntity;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
-using IxbeNo.BD.ServiceHelper;
 using IxbeNo.FIN.Core.Match.Object;
 using System;
-using IxbeNo.BD.Common.BusinessEntity;
 
 namespace IxbeNo.FIN.Core.Match
 {
@@ -51,9 +49,9 @@ namespace IxbeNo.FIN.Core.Match
 			// to price digits before any multiplication. Amounts are therefore built from the
 			// rounded unit price, not the raw one.
 			Price = FieldFormatterUtil.MathRound((Convert.ToDecimal(FieldValues["FPrice"]) / ConversionRate),
-				(BOSEnums.Enu_RoundType)AmountRoundType, DBServiceHelper.GetPriceDigits(StrCtx));
+				(BOSEnums.Enu_RoundType)AmountRoundType, GetPriceDigits());
 			NoTaxPrice = FieldFormatterUtil.MathRound((Convert.ToDecimal(FieldValues["FNoTaxPrice"]) / ConversionRate),
-				(BOSEnums.Enu_RoundType)AmountRoundType, DBServiceHelper.GetPriceDigits(StrCtx));
+				(BOSEnums.Enu_RoundType)AmountRoundType, GetPriceDigits());
 
 			// When FISTAX is "1", the no-tax price is used and the tax is taken back out of the
 			// discounted line amount. The two parts always add back to that discounted amount.
@@ -102,9 +100,9 @@ namespace IxbeNo.FIN.Core.Match
 			decimal Price = 0;
 			decimal NoTaxPrice = 0;
 			Price = FieldFormatterUtil.MathRound(Convert.ToDecimal(FieldValues["FPrice"]) / ConversionRate,
-				(BOSEnums.Enu_RoundType)AmountRoundType, DBServiceHelper.GetPriceDigits(StrCtx));
+				(BOSEnums.Enu_RoundType)AmountRoundType, GetPriceDigits());
 			NoTaxPrice = FieldFormatterUtil.MathRound(Convert.ToDecimal(FieldValues["FNoTaxPrice"]) / ConversionRate,
-				(BOSEnums.Enu_RoundType)AmountRoundType, DBServiceHelper.GetPriceDigits(StrCtx));
+				(BOSEnums.Enu_RoundType)AmountRoundType, GetPriceDigits());
 			if (FieldValues["FISTAX"].ToString() == "1")
 			{
 				BillTaxAmount = FieldFormatterUtil.MathRound(((((qty * Convert.ToDecimal(Price)) / Convert.ToDecimal(FieldValues["FPRICECOEFFICIENT"]))

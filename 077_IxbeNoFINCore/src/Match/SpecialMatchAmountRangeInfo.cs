@@ -117,9 +117,9 @@ namespace IxbeNo.FIN.Core.Match
         {
             string sTipInfo = ResManager.LoadKDString("结算组织:{0},币别:{1} 的应付金额与付款金额差异为{2},超过了设定的范围:[{3}~{4}],请重新选择", "003195000014956", SubSystemType.FIN, new object[0]);
             // SMatchType holds the numeric value of the match type as text, so the receivable
-            // message is chosen only when it equals the RecableRec value written as a decimal
+            // message is chosen only when it equals the ARReceive (receivable-receipt) value written as a decimal
             // string; any other value, including null, keeps the payable message.
-            if (SMatchType == Convert.ToInt32(MatchType.RecableRec).ToString())
+            if (SMatchType == Convert.ToInt32(IxbeNo.Core.BD.Enums.ARAPMatchType.ARReceive).ToString())
             {
                 sTipInfo = ResManager.LoadKDString("结算组织:{0},币别:{1} 的应收金额与收款金额差异为{2},超过了设定的范围:[{3}~{4}],请重新选择", "003195000014957", SubSystemType.FIN, new object[0]);
             }

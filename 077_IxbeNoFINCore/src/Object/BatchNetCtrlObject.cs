@@ -1,4 +1,3 @@
-using Kingdee.BOS.Context;
 using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.FormElement;

@@ -1,7 +1,6 @@
 using Kingdee.BOS.Core.Util;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Orm.Utils;
 using IxbeNo.FIN.Core;
 using System;
 

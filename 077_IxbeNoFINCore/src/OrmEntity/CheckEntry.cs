@@ -1,6 +1,5 @@
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Orm.Utils;
 using IxbeNo.FIN.Core;
 using IxbeNo.FIN.Core.Object.Acctg;
 using System;

@@ -1,5 +1,4 @@
 using Kingdee.BOS;
-using Kingdee.BOS.Core.Cache;
 using Kingdee.BOS.Core.Util;
 using IxbeNo.FIN.Core.Object;
 using Kingdee.BOS.Orm.DataEntity;
@@ -7,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using IxbeNo.FIN.Core.Object.CostItemMatchSet;
 using IxbeNo.FIN.Core.Object.CostCal;
-using IxbeNo.Core.FIN.ArApCommon;
 
 namespace IxbeNo.FIN.Core.Parameters
 {

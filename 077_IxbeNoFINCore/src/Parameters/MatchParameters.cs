@@ -7,7 +7,6 @@ using IxbeNo.FIN.Core.Parameters;
 using IxbeNo.FIN.Core.Object.ARAP;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Log;
-using IxbeNo.FIN.Core.Enums;
 using Kingdee.BOS.Core.Permission.Objects;
 
 namespace IxbeNo.FIN.Core.Parameters

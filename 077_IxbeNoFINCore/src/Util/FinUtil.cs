@@ -4,10 +4,8 @@ using System.Linq;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Core.Metadata.ControlElement;
 using Kingdee.BOS.Core.DynamicForm;
-using Kingdee.BOS.Orm.Metadata.EntityElement;
 using Kingdee.BOS.Orm.DataEntity;
 using IxbeNo.FIN.Core.Object.Acctg;
-using Kingdee.BOS.Orm.Utilities;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 
 namespace IxbeNo.FIN.Core.Util

@@ -4,7 +4,6 @@ using Kingdee.BOS;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Orm.Metadata.EntityElement;
 
 namespace IxbeNo.FIN.Core.Voucher
 {

@@ -40,6 +40,12 @@ namespace Kingdee.BOS.App.Data
             Execute(ctx, "DROP TABLE IF EXISTS " + tableName);
         }
 
+        /// <summary>Drops a work table made for the session by other means (e.g. a scope's id table); nothing happens when it is already gone.</summary>
+        public static void DropDynamicSessionTemplateTable(Context ctx, string tableName)
+        {
+            DropSessionTemplateTable(ctx, tableName);
+        }
+
         /// <summary>Runs a CREATE INDEX statement on a work table.</summary>
         public static void CreateSessionTemplateTableIndex(Context ctx, string createIndexSql)
         {

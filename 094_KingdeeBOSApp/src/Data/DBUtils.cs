@@ -150,6 +150,13 @@ namespace Kingdee.BOS.App.Data
         {
             using (IDataReader reader = ExecuteReader(ctx, strSQL, parameters, cmdtype))
             {
+                return ReadDynamicObjects(reader, type, columnTypes);
+            }
+        }
+
+        private static DynamicObjectCollection ReadDynamicObjects(IDataReader reader, IDataEntityType type, IDictionary<string, Type> columnTypes)
+        {
+            {
                 DynamicObjectType dt = (DynamicObjectType)type;
                 if (dt == null)
                 {

@@ -23,6 +23,8 @@ namespace Kingdee.BOS.App.Data
 
         private static readonly Regex GuardHead = new Regex(@"^\s*IF\s+(NOT\s+)?EXISTS\s*\(", RegexOptions.IgnoreCase);
         private static readonly Regex CatalogView = new Regex(@"\bFROM\s+(KSQL_USERTABLES|KSQL_USERCOLUMNS|KSQL_CONSTRAINTS|KSQL_INDEXES)\b", RegexOptions.IgnoreCase);
+        // T-SQL's "DELETE <table> [WHERE ...]" (FROM left out) -> "DELETE FROM <table> ...".
+        private static readonly Regex DeleteWithoutFrom = new Regex(@"^(\s*DELETE)\s+(?!FROM\b)(\w+)(?=\s+WHERE\b|\s*$)", RegexOptions.IgnoreCase);
         private static readonly Regex AddColumns = new Regex(@"^(\s*ALTER\s+TABLE\s+\w+\s+ADD)\s*\(", RegexOptions.IgnoreCase);
         private static readonly Regex DollarTag = new Regex(@"\$\w*\$");
         private static readonly Regex Literal = new Regex(@"'(?:[^']|'')*'");
@@ -80,6 +82,7 @@ namespace Kingdee.BOS.App.Data
                 conditions.Add((head.Groups[1].Success ? "NOT " : "") + "EXISTS (" + Words2Pg(query) + ")");
                 sql = sql.Substring(close + 1);
             }
+            sql = DeleteWithoutFrom.Replace(sql, "$1 FROM $2");
             Match add = AddColumns.Match(sql);
             if (add.Success)
             {

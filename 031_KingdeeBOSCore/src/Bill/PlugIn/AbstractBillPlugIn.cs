@@ -26,6 +26,18 @@ namespace Kingdee.BOS.Core.Bill.PlugIn
 		}
 
 		/// <summary>
+		/// Hides the base Model with the bill model type; the cast throws if the form's model is not a
+		/// bill model.
+		/// </summary>
+		public new IBillModel Model
+		{
+			get
+			{
+				return (IBillModel)base.Model;
+			}
+		}
+
+		/// <summary>
 		/// 页面初始化事件
 		/// </summary>
 		/// <param name="e"></param>

@@ -111,6 +111,10 @@ namespace Kingdee.BOS.Core.Metadata.ConvertElement
         Min = 5,
         Formula = 6,
         Join = 7,
-        SumFormula = 8
+        SumFormula = 8,
+        /// <summary>字段对字段（同Auto：取源字段的值）</summary>
+        FIELD = Auto,
+        /// <summary>表达式（同Formula：取字段映射的公式）</summary>
+        EXPRESSION = Formula
     }
 }

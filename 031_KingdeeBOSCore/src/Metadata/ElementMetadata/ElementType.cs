@@ -130,6 +130,11 @@ namespace Kingdee.BOS.Core.Metadata.ElementMetadata
         public const int ELEMENTTYPE_EASYCROSSREPORT     = 903;//轻量化交叉表
         public const int ELEMENTTYPE_WNREPORT            = 1600;//WN报表类型
         public const int ELEMENTTYPE_BOSEXPRESSION          = 1200;//表达式
+        /// <summary>
+        /// The form kind whose StrategyType decides field permission deny-first (StrategyType.LimitMode): the business
+        /// bill, as MetadataUtil.IsFieldAllow tests it (Enu_BOSElementType.BOS_BizBill).
+        /// </summary>
+        public const int ElementType_Form = (int)Kingdee.BOS.Core.Enums.BOSEnums.Enu_BOSElementType.BOS_BizBill;
 
         #endregion
 

@@ -34,6 +34,10 @@ namespace Kingdee.BOS.Core.Objects.Mobile
         None = 0,
         Warnning = 1,
         Error = 2,
-        Pass = 3
+        Pass = 3,
+        /// <summary>交互式视图（需用户确认）. 4 is the next free number, chosen without evidence.</summary>
+        Interaction = 4,
+        /// <summary>仅消息视图. 5 is the next free number, chosen without evidence.</summary>
+        Message = 5
     }
 }

@@ -317,7 +317,12 @@ namespace Kingdee.BOS.Workflow.Models.EnumStatus
 		/// <summary>
 		/// 无
 		/// </summary>
-		NONE
+		NONE,
+		/// <summary>
+		/// A new approval item opened for editing (062 WorkflowAssign passes its name as the
+		/// "Status" parameter). Value: the next free number, chosen without evidence.
+		/// </summary>
+		Create = 6
 	}
 
 	/// <summary>

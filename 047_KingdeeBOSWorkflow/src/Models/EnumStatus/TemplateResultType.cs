@@ -29,6 +29,15 @@ namespace Kingdee.BOS.Workflow.Models.EnumStatus
         /// <summary>
         /// 不需要参与流程
         /// </summary>
-        NotNeedToParticipate = 9
+        NotNeedToParticipate = 9,
+        /// <summary>
+        /// Success: the same value as Normal (022 checks a template result against it).
+        /// </summary>
+        Succ = Normal,
+        /// <summary>
+        /// No workflow process found for the bill (same value as NotTemplateFind; 010 then submits
+        /// without workflow).
+        /// </summary>
+        NotFoundProcess = NotTemplateFind
     }
 }

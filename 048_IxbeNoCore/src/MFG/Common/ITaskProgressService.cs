@@ -10,6 +10,9 @@ namespace IxbeNo.Core.MFG.Common
     {
         TaskProgressItem GetTaskProgress(Context ctx, string taskId);
 
+        /// <summary>Starts the progress record of a task (022 TaskProxyService before it runs the task).</summary>
+        TaskProgressItem RegisterTaskProgress(Context ctx, string taskId);
+
         void SetTaskProgressMessage(Context ctx, string taskId, string message);
 
         void SetTaskProgressValue(Context ctx, string taskId, int progressValue);

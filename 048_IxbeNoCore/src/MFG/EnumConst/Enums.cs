@@ -222,6 +222,7 @@ namespace IxbeNo.Core.MFG.EnumConst
                 /// Bit 128, the highest bit in use.
                 /// </summary>
                 KdOwnerIdIsDefaultPl = 128,
+                NoUseSubComponent = 256, // no evidence for its value: the next free number. (flags)
             }
         }
 
@@ -1267,6 +1268,13 @@ namespace IxbeNo.Core.MFG.EnumConst
         public class PLN_MrpException
         {
             /// <summary>
+            /// Adjustment codes of a cancelled supply, all or part of it (the values of
+            /// Enu_MrpAdjustType.KdAllCancel / KdPartCancel; 022 MFGReportUtil compares them as two digits).
+            /// </summary>
+            public const int CancelAll = (int)Enu_MrpAdjustType.KdAllCancel;
+            public const int CancelPart = (int)Enu_MrpAdjustType.KdPartCancel;
+
+            /// <summary>
             /// MRP调整菜单
             /// </summary>
             public enum Enu_MrpAdjustMenu
@@ -1479,7 +1487,11 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// <summary>
             /// Bit 4.
             /// </summary>
-            AuxId = 4
+            AuxId = 4,
+            APT_MTONo = MtoNo,
+            APT_MtrlAttrItem = AuxId,
+            APT_Batch = 8, // no evidence for its value: the next free number. (flags)
+            APT_Serial = 16 // no evidence for its value: the next free number. (flags)
         }
 
         /// <summary>
@@ -1613,7 +1625,8 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// <summary>
             /// 替代料BOM 
             /// </summary>
-            Replace = 3
+            Replace = 3,
+            Virtual = 4 // no evidence for its value: the next free number.
         }
 
         /// <summary>
@@ -1697,7 +1710,8 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// <summary>
             /// 组装委外
             /// </summary>
-            ZUZBOM = 4
+            ZUZBOM = 4,
+            STANDARD = TYBOM // the general-purpose BOM a material's default BOM is taken from
         }
 
         /// <summary>
@@ -1943,7 +1957,9 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// <summary>
             /// 设备
             /// </summary>
-            KdEquipment = 5
+            KdEquipment = 5,
+            Org = KdOrgan,
+            RsourceGroup = KdDepart // its id field is the workshop (FWorkShopID), a department (022 CreateLCProductAppService)
         }
 
         /// <summary>
@@ -2305,7 +2321,10 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// <summary>
             /// 不发料
             /// </summary>
-            KdUnIssueMtrl = 7
+            KdUnIssueMtrl = 7,
+            NoPrepare = KdUnIssueMtrl, // not issued
+            External = 8, // no evidence for its value: the next free number.
+            SubContractor = 9 // no evidence for its value: the next free number.
         }
 
         /// <summary>
@@ -2416,7 +2435,13 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// <summary>
             /// Value 7 is the last status.
             /// </summary>
-            KdCloseAccount = 7
+            KdCloseAccount = 7,
+            Plan = KdPlan,
+            PlanConfirm = KdPlanConfirm,
+            Down = KdRelease,
+            Run = KdStart,
+            Done = KdFinish,
+            Close = KdClose
         }
 
         /// <summary>
@@ -2612,7 +2637,8 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// <summary>
             /// 逆向生产订单
             /// </summary>
-            ReturnMoType=2
+            ReturnMoType=2,
+            BFE001 = ReturnMoType // the rework order type (022 Common2MOConvert: 返修)
         }
 
 
@@ -3035,7 +3061,8 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// <summary>
             /// 控制是否物料货主初始化
             /// </summary>
-            KdIsDefaultOwnerPl = 4L
+            KdIsDefaultOwnerPl = 4L,
+            Planner = 8L // no evidence for its value: the next free number. (flags)
         }
 
 
@@ -3284,7 +3311,10 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// <summary>
             /// 其它
             /// </summary>
-            OtherAnalysis = 3
+            OtherAnalysis = 3,
+            Qualitative = QuaAnalysis,
+            Arithmetic = 4, // no evidence for its value: the next free number.
+            GeographyFill = 5 // no evidence for its value: the next free number.
         }
 
         /// <summary>
@@ -3754,7 +3784,17 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// <summary>
             /// 生产缺陷
             /// </summary>
-            ProDefect = 'N'
+            ProDefect = 'N',
+            A = Accept,
+            B = YieldAccept,
+            C = Repair,
+            D = Scrap,
+            E = SelectAllQc,
+            F = Reject,
+            G = Defect,
+            H = MtrlScrap,
+            I = ProcScrap,
+            J = ReMade
         }
 
         /// <summary>
@@ -3960,7 +4000,8 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// <summary>
             /// 关键物料
             /// </summary>
-            KeyMtrl = 3
+            KeyMtrl = 3,
+            PickedPcsDiff = 4 // no evidence for its value: the next free number.
         }
 
         /// <summary>
@@ -4329,7 +4370,8 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// <summary>
             /// 损耗率
             /// </summary>
-            kdByDivide = 2
+            kdByDivide = 2,
+            FowardCalc = kdByDivide // divides by (1 - rate/100), as 022 CreatePlBomUtil computes it
         }
 
         /// <summary>
@@ -4604,7 +4646,9 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// <summary>
             /// 按报工倒冲
             /// </summary>
-            KdSubtractByReport = 2
+            KdSubtractByReport = 2,
+            OutStock = KdSubtractByStock, // deducted when stock goes out
+            WIPRESETTIME = 3 // no evidence for its value: the next free number.
         }
 
         /// <summary>

@@ -14,7 +14,10 @@ namespace IxbeNo.Core.PAT.Model
         /// <summary>警告</summary>
         Warning = 3,
         /// <summary>出错</summary>
-        Error = 4
+        Error = 4,
+        // Names 058's patrol checks use.
+        OK = Pass,
+        fault = NotPass
     }
 
     /// <summary>

@@ -27,6 +27,7 @@ using Kingdee.BOS.Core.CommonFilter;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Log;
 using Kingdee.BOS;
+using Kingdee.BOS.Model.List;
 
 namespace Kingdee.BOS.Business.Bill.PlugIn.BusinessFrameWork
 {

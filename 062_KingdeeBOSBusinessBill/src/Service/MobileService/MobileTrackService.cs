@@ -19,6 +19,7 @@ using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
+using Kingdee.BOS.Model.DynamicForm;
 using Enum_LookUpType = Kingdee.BOS.BusinessEntity.BillTrack.ViewLinkDataParameter.Enum_LookUpType;
 
 namespace Kingdee.BOS.Business.Bill.Service.MobileService

@@ -1,3 +1,4 @@
+using System.Linq;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.ControlElement;
 using Kingdee.BOS.JSON;
@@ -63,6 +64,30 @@ namespace Kingdee.BOS.Mobile.Metadata.ControlElement
         /// </summary>
         [CollectionProperty]
         public override List<BaseTabMenu> TabMenuValue { get; set; }
+
+        /// <summary>
+        /// Every entry of the menu, the sub-entries included (each entry's Key is a button key the
+        /// client can press).
+        /// </summary>
+        public IEnumerable<BaseTabMenu> Entities
+        {
+            get
+            {
+                Stack<BaseTabMenu> pending = new Stack<BaseTabMenu>(Enumerable.Reverse(this.TabMenuValue ?? new List<BaseTabMenu>()));
+                while (pending.Count > 0)
+                {
+                    BaseTabMenu entry = pending.Pop();
+                    yield return entry;
+                    if (entry.sub_button != null)
+                    {
+                        for (int i = entry.sub_button.Count - 1; i >= 0; i--)
+                        {
+                            pending.Push(entry.sub_button[i]);
+                        }
+                    }
+                }
+            }
+        }
 
         /// <summary>
         /// 图片

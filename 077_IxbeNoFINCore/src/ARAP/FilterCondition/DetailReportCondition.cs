@@ -166,7 +166,7 @@ namespace IxbeNo.FIN.Core.ARAP.FilterCondition
         /// <summary>
         /// 打开UI时传递的参数
         /// </summary>
-        public Dictionary<String, Object> OpenParameter { get; set; }
+        public Dictionary<String, object> OpenParameter { get; set; }
 
         /// <summary>
         /// 不显示发生额为0的记录

@@ -67,7 +67,7 @@ namespace IxbeNo.FIN.Core.Expressions.Data
             // GetField is expected to find the key; an unknown key makes the Entity access below
             // fail.
             Field field = businessInfo.GetField(_propertyKey);
-            IsEntry = field.Entity.EntityType == EntityType.EntityType_Entry;
+            IsEntry = field.Entity.EntityType == EntityType.ENTRY;
             if (IsEntry)
             {
                 entryName = field.Entity.EntryName;

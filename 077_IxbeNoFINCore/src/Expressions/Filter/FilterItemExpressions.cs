@@ -8,40 +8,6 @@ using System.Collections.Generic;
 namespace IxbeNo.FIN.Core.Expressions.Filter
 {
     /// <summary>
-    /// 表达式之间关系
-    /// </summary>
-    public enum FilterExpressionsType : int
-    {
-        /// <summary>
-        /// 空
-        /// </summary>
-        None,
-        /// <summary>
-        /// 等-左右完全一致
-        /// </summary>
-        Equal,
-        /// <summary>
-        /// 不等-左右不完全一致
-        /// </summary>
-        NotEqual,
-        /// <summary>
-        /// 大于
-        /// </summary>
-        GreaterThan,
-        /// <summary>
-        /// 小于
-        /// </summary>
-        LessThan,
-        /// <summary>
-        /// 大于等于
-        /// </summary>
-        GreaterThanOrEqual,
-        /// <summary>
-        /// 小于等于
-        /// </summary>
-        LessThanOrEqual
-    }
-    /// <summary>
     /// 单一过滤表达式
     /// </summary>
     public class FilterItemExpressions : IFilterBaseExpressions

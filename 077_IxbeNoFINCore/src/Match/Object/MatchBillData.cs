@@ -673,6 +673,29 @@ namespace IxbeNo.FIN.Core.Match.Object
         public DynamicObject FieldValues { get; set; }
 
         /// <summary>
+        /// 核销运行的上下文（数量核销按它取价格精度）
+        /// </summary>
+        public Kingdee.BOS.Context StrCtx { get; set; }
+
+        [NonSerialized]
+        private int? _priceDigits;
+
+        /// <summary>
+        /// 单价精度：本单币别（FCURRENCYID）在币别资料 T_BD_CURRENCY 中的 FPRICEDIGITS，经 StrCtx 读取，每个对象只取一次
+        /// </summary>
+        public int GetPriceDigits()
+        {
+            if (!_priceDigits.HasValue)
+            {
+                System.Data.DataSet ds = Kingdee.BOS.ServiceHelper.DBServiceHelper.ExecuteDataSet(StrCtx,
+                    "SELECT FPRICEDIGITS FROM T_BD_CURRENCY WHERE FCURRENCYID = @FCURRENCYID",
+                    new List<Kingdee.BOS.SqlParam> { new Kingdee.BOS.SqlParam("@FCURRENCYID", Kingdee.BOS.KDDbType.Int64, Convert.ToInt64(FieldValues["FCURRENCYID"])) });
+                _priceDigits = Convert.ToInt32(ds.Tables[0].Rows[0][0]);
+            }
+            return _priceDigits.Value;
+        }
+
+        /// <summary>
         /// 是否修改过来金额，以此产生未核金额差，实现未核销过来的金额最后一笔核销时候补差
         /// </summary>
         public bool IsWriteAmount { get; set; }

@@ -38,7 +38,7 @@ namespace IxbeNo.FIN.Core.Object.ARAP
         /// Entity type for the creating user, derived from IdViewType; only Name is registered on
         /// it in this file.
         /// </summary>
-        protected static readonly DynamicObjectType UserType = new DynamicObjectType("User", IdViewType, null, DataEntityTypeFlag.None, new object[]
+        protected static readonly DynamicObjectType UserType = new DynamicObjectType("User", IdView.IdViewType, null, DataEntityTypeFlag.None, new object[]
         {
             new DataEntityTypeAttribute
             {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Kingdee.BOS.Contract;
 
 namespace IxbeNo.FIN.Core.Object.BizVoucher
 {

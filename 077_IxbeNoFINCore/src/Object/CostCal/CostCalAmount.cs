@@ -251,8 +251,8 @@ namespace IxbeNo.FIN.Core.Object.CostCal
     #region DataEntity类型类
 
     /// <summary>
-    /// The property fields are public and are not assigned in this class. Any accessor reading one
-    /// that is still unassigned throws NullReferenceException.
+    /// The amount columns shared by the cost-calculation entry types; the derived types add their
+    /// keys and quantities on the same table.
     /// </summary>
     public class CostCalAmountType : DynamicObjectType
     {
@@ -318,6 +318,36 @@ namespace IxbeNo.FIN.Core.Object.CostCal
         /// 期末
         /// </summary>
         public DynamicProperty EndInitKeyProperty;
+
+        /// <summary>
+        /// The entity is named by typeName and stored in tableName; each amount maps to the column
+        /// F + its name (FBeginAmount, FCurrInputAmount ...), as the quantities of the derived types do.
+        /// </summary>
+        public CostCalAmountType(string typeName, string tableName)
+            : base(typeName, null, null, DataEntityTypeFlag.Class, new DataEntityTypeAttribute { Alias = tableName })
+        {
+            OutAcctgIdProperty = RegisterColumn("OutAcctgId", typeof(long), "FOutAcctgId");
+            BeginAmountProperty = RegisterColumn("BeginAmount", typeof(decimal), "FBeginAmount");
+            CurrInputAmountProperty = RegisterColumn("CurrInputAmount", typeof(decimal), "FCurrInputAmount");
+            AdjCurrInputAmountProperty = RegisterColumn("AdjCurrInputAmount", typeof(decimal), "FAdjCurrInputAmount");
+            CompleteAmountProperty = RegisterColumn("CompleteAmount", typeof(decimal), "FCompleteAmount");
+            SumInputAmountProperty = RegisterColumn("SumInputAmount", typeof(decimal), "FSumInputAmount");
+            SumWasteInAmountProperty = RegisterColumn("SumWasteInAmount", typeof(decimal), "FSumWasteInAmount");
+            SumDysInAmountProperty = RegisterColumn("SumDysInAmount", typeof(decimal), "FSumDysInAmount");
+            DysInAmountProperty = RegisterColumn("DysInAmount", typeof(decimal), "FDysInAmount");
+            QualifiedInAmountProperty = RegisterColumn("QualifiedInAmount", typeof(decimal), "FQualifiedInAmount");
+            EndAmountProperty = RegisterColumn("EndAmount", typeof(decimal), "FEndAmount");
+            WasteInAmountProperty = RegisterColumn("WasteInAmount", typeof(decimal), "FWasteInAmount");
+            SumQualifiedInAmountProperty = RegisterColumn("SumQualifiedInAmount", typeof(decimal), "FSumQualifiedInAmount");
+            DimensionIdProperty = RegisterColumn("DimensionId", typeof(long), "FDimensionId");
+            EndInitKeyProperty = RegisterColumn("EndInitKey", typeof(string), "FEndInitKey");
+        }
+
+        private DynamicProperty RegisterColumn(string name, Type propertyType, string alias)
+        {
+            return RegisterSimpleProperty(name, propertyType, null, false,
+                new object[] { new SimplePropertyAttribute { Alias = alias } });
+        }
 
         /// <summary>
         /// 创建对象实例

@@ -34,14 +34,14 @@ namespace IxbeNo.FIN.Core.Object.CostCal
         }
 
         /// <summary>
-        /// Replacing a row can change its key, so the whole index is rebuilt from Items instead of
+        /// Replacing a row can change its key, so the whole index is rebuilt from the rows instead of
         /// patched; cost grows with collection size.
         /// </summary>
         protected override void SetItem(int index, DynamicObject item)
         {
             base.SetItem(index, item);
             DicExpenseDetails = new Dictionary<string, List<DynamicObject>>();
-            DicExpenseDetails = Items.GroupBy(o => string.Format("{0}&{1}", o["CostItemId"], o["ExpensesItemId"])).ToDictionary(k => k.Key, v => v.ToList());
+            DicExpenseDetails = DataEntities.GroupBy(o => string.Format("{0}&{1}", o["CostItemId"], o["ExpensesItemId"])).ToDictionary(k => k.Key, v => v.ToList());
         }
     }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Kingdee.BOS.Orm.DataEntity;
 using IxbeNo.FIN.Core.Object.Acctg;
 using IxbeNo.FIN.Core.Object.CostItemMatchSet;
-using IxbeNo.FIN.Core.Object.CostRuleForCB;
 
 namespace IxbeNo.FIN.Core.Object.CostCal
 {

@@ -141,5 +141,13 @@ namespace Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel
         {
             this.InvokeControlMethod("SetToolTip", toolTip);
         }
+
+        /// <summary>
+        /// 锁定/解锁控件请求：锁定时客户端控件不再发出新的请求
+        /// </summary>
+        public virtual void SetRequestLock(bool locked)
+        {
+            this.InvokeControlMethod("SetRequestLock", locked);
+        }
     }
 }

@@ -52,7 +52,12 @@ namespace Kingdee.BOS.Workflow.Models.EnumStatus.ShareCenter
         /// <summary>
         /// 影像正在审核中
         /// </summary>
-        ImageAudit = 11
+        ImageAudit = 11,
+        /// <summary>
+        /// Not yet submitted to the shared center, so it has no images (062 ASCGetImagePageHelper
+        /// skips such bills). Value: the next free number, chosen without evidence.
+        /// </summary>
+        UN_SUBMIT_STATUS = 12
 
     }
 }

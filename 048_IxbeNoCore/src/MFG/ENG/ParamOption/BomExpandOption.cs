@@ -1,4 +1,5 @@
 using System;
+using Kingdee.BOS.Orm;
 
 namespace IxbeNo.Core.MFG.ENG.ParamOption
 {
@@ -8,6 +9,46 @@ namespace IxbeNo.Core.MFG.ENG.ParamOption
     [Serializable]
     public class BomExpandOption
     {
+        public BomExpandOption()
+        {
+            this.Option = OperateOption.Create();
+        }
+
+        /// <summary>Id of one expansion, keeping concurrent expansions' results apart.</summary>
+        public string BomExpandId { get; set; }
+
+        /// <summary>Options handed to the expansion (e.g. "requireDataPermission").</summary>
+        public OperateOption Option { get; set; }
+
+        /// <summary>Deepest level expanded; 0 = no limit.</summary>
+        public int ExpandLevelTo { get; set; }
+
+        /// <summary>Expand the lower levels of virtual materials / delete the virtual rows.</summary>
+        public bool ExpandVirtualMaterial { get; set; }
+
+        public bool DeleteVirtualMaterial { get; set; }
+
+        /// <summary>Expand skipped rows / delete them.</summary>
+        public bool ExpandSkipRow { get; set; }
+
+        public bool DeleteSkipRow { get; set; }
+
+        /// <summary>Consider material substitution.</summary>
+        public bool CsdSubstitution { get; set; }
+
+        /// <summary>Scale quantities by the parent's / the child's yield rate.</summary>
+        public bool ParentCsdYieldRate { get; set; }
+
+        public bool ChildCsdYieldRate { get; set; }
+
+        /// <summary>Show the outsourcing relation.</summary>
+        public bool IsShowOutSource { get; set; }
+
+        /// <summary>Convert quantities into base-unit quantities.</summary>
+        public bool IsConvertUnitQty { get; set; }
+
+        /// <summary>Expand the supply managers.</summary>
+        public bool IsExpandSupplyManager { get; set; }
     }
 
     /// <summary>
@@ -15,6 +56,14 @@ namespace IxbeNo.Core.MFG.ENG.ParamOption
     /// </summary>
     [Serializable]
     public class MemBomExpandOption : BomExpandOption
+    {
+    }
+
+    /// <summary>
+    /// The in-memory expansion option of the product-simulation (PSV) expansion.
+    /// </summary>
+    [Serializable]
+    public class MemBomExpandOption_ForPSV : MemBomExpandOption
     {
     }
 }

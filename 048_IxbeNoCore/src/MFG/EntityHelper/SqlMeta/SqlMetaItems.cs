@@ -171,6 +171,16 @@ namespace IxbeNo.Core.MFG.EntityHelper.SqlMeta
             }
         }
 
+        /// <summary>
+        /// The token that stands for the variable in SQL text written before the database type is
+        /// known; it is replaced by VarName (022 CopyTempBillDataAction). The form "#Name#" is
+        /// chosen here (no file gives one): it holds no regular-expression metacharacter.
+        /// </summary>
+        public string PlaceHolderName
+        {
+            get { return "#" + this.Name + "#"; }
+        }
+
         public override string ToString()
         {
             return this.VarName;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.Runtime.Serialization;
 using Kingdee.BOS.Orm.DataEntity;
@@ -333,24 +334,28 @@ namespace Kingdee.BOS.Orm.Metadata.DataEntity
     /// then regardless of case.
     /// </summary>
     [Serializable]
-    public class DynamicPropertyCollection : IEnumerable<DynamicProperty>, IDataEntityPropertyCollection
+    public class DynamicPropertyCollection : ReadOnlyCollection<DynamicProperty>, IDataEntityPropertyCollection
     {
-        private readonly List<DynamicProperty> _items = new List<DynamicProperty>();
+        private readonly List<DynamicProperty> _items;
         private readonly Dictionary<string, DynamicProperty> _exact = new Dictionary<string, DynamicProperty>(StringComparer.Ordinal);
         private readonly Dictionary<string, DynamicProperty> _ignoreCase = new Dictionary<string, DynamicProperty>(StringComparer.OrdinalIgnoreCase);
         private readonly DynamicObjectType _reflectedType;
 
         public DynamicPropertyCollection(DynamicObjectType reflectedType)
+            : this(reflectedType, new List<DynamicProperty>())
         {
+        }
+
+        /// <summary>The read-only view (Count, indexer, Contains, IndexOf, enumeration) is over the list the type adds its properties to.</summary>
+        private DynamicPropertyCollection(DynamicObjectType reflectedType, List<DynamicProperty> items)
+            : base(items)
+        {
+            this._items = items;
             this._reflectedType = reflectedType;
         }
 
         /// <summary>The type these properties belong to.</summary>
         public DynamicObjectType ReflectedType { get { return this._reflectedType; } }
-
-        public int Count { get { return this._items.Count; } }
-
-        public DynamicProperty this[int index] { get { return this._items[index]; } }
 
         /// <summary>The property of that name; null when the type has none.</summary>
         public DynamicProperty this[string name]
@@ -399,16 +404,6 @@ namespace Kingdee.BOS.Orm.Metadata.DataEntity
             return this.ContainsKey(name);
         }
 
-        public bool Contains(DynamicProperty property)
-        {
-            return property != null && this._items.Contains(property);
-        }
-
-        public int IndexOf(DynamicProperty property)
-        {
-            return this._items.IndexOf(property);
-        }
-
         public bool TryGetValue(string name, out DynamicProperty property)
         {
             property = null;
@@ -427,19 +422,9 @@ namespace Kingdee.BOS.Orm.Metadata.DataEntity
             return found;
         }
 
-        public IEnumerator<DynamicProperty> GetEnumerator()
-        {
-            return this._items.GetEnumerator();
-        }
-
         IEnumerator<IDataEntityProperty> IDataEntityPropertyCollection.GetEnumerator()
         {
             return this._items.Cast<IDataEntityProperty>().GetEnumerator();
-        }
-
-        IEnumerator IEnumerable.GetEnumerator()
-        {
-            return this._items.GetEnumerator();
         }
     }
 

@@ -94,6 +94,7 @@ namespace Kingdee.BOS.Orm.Metadata.DataEntity
         void SetValue(object dataEntity, object newValue);
         void SetValueFast(object dataEntity, object newValue);
         object[] GetCustomAttributes(bool inherit);
+        object[] GetCustomAttributes(Type attributeType, bool inherit);
     }
 
     /// <summary>A property holding a plain value.</summary>

@@ -1,0 +1,288 @@
+// The views below read and write the named properties of a bill's data object (the ORM names are the
+// view's property names, as the bill metadata's property names: "PLBOMENTRY", "PPBomEntry",
+// "MrpAdjustData", "ExceptionType", "AdjType", "RLEntryPkId" appear so in the callers).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS;
+
+namespace IxbeNo.MFG.Common.BusinessEntity.PLN
+{
+    /// <summary>
+    /// The planned order (PLN_PLANORDER) seen through its properties.
+    /// </summary>
+    public class PlanOrderBillView : DynamicObjectView
+    {
+        public PlanOrderBillView(DynamicObject obj) : base(obj) { }
+
+        public static implicit operator PlanOrderBillView(DynamicObject obj)
+        {
+            return obj == null ? null : new PlanOrderBillView(obj);
+        }
+
+        public long Id
+        {
+            get { return this.DataEntity["Id"] == null ? default(long) : Convert.ToInt64(this.DataEntity["Id"]); }
+            set { this.DataEntity["Id"] = value; }
+        }
+
+        public string MtoNo
+        {
+            get { return Convert.ToString(this.DataEntity["MtoNo"]); }
+            set { this.DataEntity["MtoNo"] = value; }
+        }
+
+        public long SupplyOrgId_Id
+        {
+            get { return this.DataEntity["SupplyOrgId_Id"] == null ? default(long) : Convert.ToInt64(this.DataEntity["SupplyOrgId_Id"]); }
+            set { this.DataEntity["SupplyOrgId_Id"] = value; }
+        }
+
+
+        public IEnumerable<PLBOMENTRY> PLBOMENTRYList
+        {
+            get
+            {
+                DynamicObjectCollection rows = this.DataEntity["PLBOMENTRY"] as DynamicObjectCollection;
+                return rows == null ? Enumerable.Empty<PLBOMENTRY>() : rows.Select(r => new PLBOMENTRY(r)).ToList();
+            }
+        }
+
+        /// <summary>
+        /// A BOM row of the planned order (entity PLBOMENTRY).
+        /// </summary>
+        public class PLBOMENTRY : DynamicObjectView
+        {
+            public PLBOMENTRY(DynamicObject obj) : base(obj) { }
+
+            public static implicit operator PLBOMENTRY(DynamicObject obj)
+            {
+                return obj == null ? null : new PLBOMENTRY(obj);
+            }
+
+            public string BKFLTime
+            {
+                get { return Convert.ToString(this.DataEntity["BKFLTime"]); }
+                set { this.DataEntity["BKFLTime"] = value; }
+            }
+
+            public long BOMId_Id
+            {
+                get { return this.DataEntity["BOMId_Id"] == null ? default(long) : Convert.ToInt64(this.DataEntity["BOMId_Id"]); }
+                set { this.DataEntity["BOMId_Id"] = value; }
+            }
+
+            public decimal BaseFixScrapQTY
+            {
+                get { return this.DataEntity["BaseFixScrapQTY"] == null ? default(decimal) : Convert.ToDecimal(this.DataEntity["BaseFixScrapQTY"]); }
+                set { this.DataEntity["BaseFixScrapQTY"] = value; }
+            }
+
+            public decimal BaseMustQty
+            {
+                get { return this.DataEntity["BaseMustQty"] == null ? default(decimal) : Convert.ToDecimal(this.DataEntity["BaseMustQty"]); }
+                set { this.DataEntity["BaseMustQty"] = value; }
+            }
+
+            public decimal BaseNeedQty
+            {
+                get { return this.DataEntity["BaseNeedQty"] == null ? default(decimal) : Convert.ToDecimal(this.DataEntity["BaseNeedQty"]); }
+                set { this.DataEntity["BaseNeedQty"] = value; }
+            }
+
+            public decimal BaseStdQty
+            {
+                get { return this.DataEntity["BaseStdQty"] == null ? default(decimal) : Convert.ToDecimal(this.DataEntity["BaseStdQty"]); }
+                set { this.DataEntity["BaseStdQty"] = value; }
+            }
+
+            public long ChildSupplyOrgId_Id
+            {
+                get { return this.DataEntity["ChildSupplyOrgId_Id"] == null ? default(long) : Convert.ToInt64(this.DataEntity["ChildSupplyOrgId_Id"]); }
+                set { this.DataEntity["ChildSupplyOrgId_Id"] = value; }
+            }
+
+            public LocaleValue Description
+            {
+                get { return this.DataEntity["Description"] as LocaleValue; }
+                set { this.DataEntity["Description"] = value; }
+            }
+
+            public string DosageType
+            {
+                get { return Convert.ToString(this.DataEntity["DosageType"]); }
+                set { this.DataEntity["DosageType"] = value; }
+            }
+
+            public bool IsGetScrap
+            {
+                get { return this.DataEntity["IsGetScrap"] == null ? default(bool) : Convert.ToBoolean(this.DataEntity["IsGetScrap"]); }
+                set { this.DataEntity["IsGetScrap"] = value; }
+            }
+
+            public bool IsKeyItem
+            {
+                get { return this.DataEntity["IsKeyItem"] == null ? default(bool) : Convert.ToBoolean(this.DataEntity["IsKeyItem"]); }
+                set { this.DataEntity["IsKeyItem"] = value; }
+            }
+
+            public bool IsKitting
+            {
+                get { return this.DataEntity["IsKitting"] == null ? default(bool) : Convert.ToBoolean(this.DataEntity["IsKitting"]); }
+                set { this.DataEntity["IsKitting"] = value; }
+            }
+
+            public long IssueOrgId_Id
+            {
+                get { return this.DataEntity["IssueOrgId_Id"] == null ? default(long) : Convert.ToInt64(this.DataEntity["IssueOrgId_Id"]); }
+                set { this.DataEntity["IssueOrgId_Id"] = value; }
+            }
+
+            public string IssueType
+            {
+                get { return Convert.ToString(this.DataEntity["IssueType"]); }
+                set { this.DataEntity["IssueType"] = value; }
+            }
+
+            public string MTONo
+            {
+                get { return Convert.ToString(this.DataEntity["MTONo"]); }
+                set { this.DataEntity["MTONo"] = value; }
+            }
+
+            public long MaterialIdChild_Id
+            {
+                get { return this.DataEntity["MaterialIdChild_Id"] == null ? default(long) : Convert.ToInt64(this.DataEntity["MaterialIdChild_Id"]); }
+                set { this.DataEntity["MaterialIdChild_Id"] = value; }
+            }
+
+            public string MaterialType
+            {
+                get { return Convert.ToString(this.DataEntity["MaterialType"]); }
+                set { this.DataEntity["MaterialType"] = value; }
+            }
+
+            public decimal MustQty
+            {
+                get { return this.DataEntity["MustQty"] == null ? default(decimal) : Convert.ToDecimal(this.DataEntity["MustQty"]); }
+                set { this.DataEntity["MustQty"] = value; }
+            }
+
+            public decimal NeedQty
+            {
+                get { return this.DataEntity["NeedQty"] == null ? default(decimal) : Convert.ToDecimal(this.DataEntity["NeedQty"]); }
+                set { this.DataEntity["NeedQty"] = value; }
+            }
+
+            public string OverType
+            {
+                get { return Convert.ToString(this.DataEntity["OverType"]); }
+                set { this.DataEntity["OverType"] = value; }
+            }
+
+            public long OwnerId_Id
+            {
+                get { return this.DataEntity["OwnerId_Id"] == null ? default(long) : Convert.ToInt64(this.DataEntity["OwnerId_Id"]); }
+                set { this.DataEntity["OwnerId_Id"] = value; }
+            }
+
+            public string PositionNo
+            {
+                get { return Convert.ToString(this.DataEntity["PositionNo"]); }
+                set { this.DataEntity["PositionNo"] = value; }
+            }
+
+            public long ReplaceGroup
+            {
+                get { return this.DataEntity["ReplaceGroup"] == null ? default(long) : Convert.ToInt64(this.DataEntity["ReplaceGroup"]); }
+                set { this.DataEntity["ReplaceGroup"] = value; }
+            }
+
+            public string ReplacePolicy
+            {
+                get { return Convert.ToString(this.DataEntity["ReplacePolicy"]); }
+                set { this.DataEntity["ReplacePolicy"] = value; }
+            }
+
+            public long ReplacePriority
+            {
+                get { return this.DataEntity["ReplacePriority"] == null ? default(long) : Convert.ToInt64(this.DataEntity["ReplacePriority"]); }
+                set { this.DataEntity["ReplacePriority"] = value; }
+            }
+
+            public string ReplaceType
+            {
+                get { return Convert.ToString(this.DataEntity["ReplaceType"]); }
+                set { this.DataEntity["ReplaceType"] = value; }
+            }
+
+            public string ReserveType
+            {
+                get { return Convert.ToString(this.DataEntity["ReserveType"]); }
+                set { this.DataEntity["ReserveType"] = value; }
+            }
+
+            public decimal STDQty
+            {
+                get { return this.DataEntity["STDQty"] == null ? default(decimal) : Convert.ToDecimal(this.DataEntity["STDQty"]); }
+                set { this.DataEntity["STDQty"] = value; }
+            }
+
+            public decimal ScrapRate
+            {
+                get { return this.DataEntity["ScrapRate"] == null ? default(decimal) : Convert.ToDecimal(this.DataEntity["ScrapRate"]); }
+                set { this.DataEntity["ScrapRate"] = value; }
+            }
+
+            public long SrcTransLocId_Id
+            {
+                get { return this.DataEntity["SrcTransLocId_Id"] == null ? default(long) : Convert.ToInt64(this.DataEntity["SrcTransLocId_Id"]); }
+                set { this.DataEntity["SrcTransLocId_Id"] = value; }
+            }
+
+            public long SrcTransOrgId_Id
+            {
+                get { return this.DataEntity["SrcTransOrgId_Id"] == null ? default(long) : Convert.ToInt64(this.DataEntity["SrcTransOrgId_Id"]); }
+                set { this.DataEntity["SrcTransOrgId_Id"] = value; }
+            }
+
+            public long SrcTransStockId_Id
+            {
+                get { return this.DataEntity["SrcTransStockId_Id"] == null ? default(long) : Convert.ToInt64(this.DataEntity["SrcTransStockId_Id"]); }
+                set { this.DataEntity["SrcTransStockId_Id"] = value; }
+            }
+
+            public long StockId_Id
+            {
+                get { return this.DataEntity["StockId_Id"] == null ? default(long) : Convert.ToInt64(this.DataEntity["StockId_Id"]); }
+                set { this.DataEntity["StockId_Id"] = value; }
+            }
+
+            public long StockLocId_Id
+            {
+                get { return this.DataEntity["StockLocId_Id"] == null ? default(long) : Convert.ToInt64(this.DataEntity["StockLocId_Id"]); }
+                set { this.DataEntity["StockLocId_Id"] = value; }
+            }
+
+            public decimal UseRate
+            {
+                get { return this.DataEntity["UseRate"] == null ? default(decimal) : Convert.ToDecimal(this.DataEntity["UseRate"]); }
+                set { this.DataEntity["UseRate"] = value; }
+            }
+
+            public long ExtendControl
+            {
+                get { return this.DataEntity["ExtendControl"] == null ? default(long) : Convert.ToInt64(this.DataEntity["ExtendControl"]); }
+                set { this.DataEntity["ExtendControl"] = value; }
+            }
+
+            public int Seq
+            {
+                get { return this.DataEntity["Seq"] == null ? default(int) : Convert.ToInt32(this.DataEntity["Seq"]); }
+                set { this.DataEntity["Seq"] = value; }
+            }
+
+        }
+    }
+}

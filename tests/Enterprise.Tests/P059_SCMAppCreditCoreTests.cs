@@ -1,0 +1,53 @@
+using System;
+using Kingdee.BOS;
+using Kingdee.BOS.App.Data;
+using IxbeNo.SCM.App.Credit.Core;
+using IxbeNo.SCM.Core.CRE;
+using Xunit;
+
+namespace Enterprise.Tests
+{
+    // Verified under Mono in /tmp/t059 (S3): passes against 059 + 103/104 and the local PostgreSQL.
+    public class P059_SCMAppCreditCoreTests
+    {
+        [Fact]
+        public void AnApproversOverLimitPermitIsTheLatestEntryStartedByTheBillsMonth()
+        {
+            // KDDBConnectionString (App.config) names the local PostgreSQL database kdtest.
+            FreshDomain.Run(PermitRule);
+        }
+
+        static void PermitRule()
+        {
+            var ctx = new Context();
+            try
+            {
+                DBUtils.Execute(ctx, "CREATE TABLE T_CRE_CREDITSUMPERMIT (FID BIGINT, FCREATEORGID BIGINT, FRANGE VARCHAR(1), FUSERID BIGINT, FNEEDINPUTPASS INT, FPASSWORD VARCHAR(100), FCURRENCYID BIGINT, FSALT VARCHAR(100), FDOCUMENTSTATUS VARCHAR(1), FFORBIDSTATUS VARCHAR(1))");
+                DBUtils.Execute(ctx, "CREATE TABLE T_CRE_CREDITSUMPERMITENTRY (FID BIGINT, FENTRYID BIGINT, FSTARTYEAR INT, FSTARTPERIOD INT, FOVERAMOUNT DECIMAL(23,10), FOVERDAYS INT, FOVERDUEAMOUNT DECIMAL(23,10), FMONTHLYROLL INT)");
+                DBUtils.Execute(ctx, "CREATE TABLE T_CRE_PERMITAMOUNTUSEDETAIL (FPERMITENTRY BIGINT, FSTARTYEAR INT, FSTARTPERIOD INT)");
+                // Approver 7 holds an audited permit of organisation 100 with three entries: March and November 2026, January 2027.
+                DBUtils.Execute(ctx, "INSERT INTO T_CRE_CREDITSUMPERMIT VALUES (1, 100, '2', 7, 0, '', 1, '', 'C', 'A')");
+                DBUtils.Execute(ctx, "INSERT INTO T_CRE_CREDITSUMPERMITENTRY VALUES (1, 11, 2026, 3, 1000, 5, 100, 1), (1, 12, 2026, 11, 5000, 10, 500, 1), (1, 13, 2027, 1, 9000, 20, 900, 1)");
+
+                var service = new CreditService();
+                var bill = new CreditAmountPermitBillInfo { BillOrgId = 100, ParentOrgId = 0, BillDate = new DateTime(2026, 12, 13) };
+
+                AmountPermitInfo permit = service.GetCreditAmountPermitInfo(ctx, bill, new CreditAmountPermitReturnInfo { SpecialApproveId = 7 });
+                // November 2026 is the latest start on or before December 2026 (January 2027 has not started; a text sort would pick March).
+                Assert.NotNull(permit);
+                Assert.Equal(12L, permit.PermitEntryId);
+                Assert.Equal(5000m, permit.AmountPermitDetail.PermissionOverAmount);
+                Assert.False(permit.ExistsDetailData);
+
+                // Another approver holds no permit, so there is none to apply.
+                Assert.Null(service.GetCreditAmountPermitInfo(ctx, bill, new CreditAmountPermitReturnInfo { SpecialApproveId = 8 }));
+            }
+            finally
+            {
+                DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_CRE_CREDITSUMPERMIT");
+                DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_CRE_CREDITSUMPERMITENTRY");
+                DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_CRE_PERMITAMOUNTUSEDETAIL");
+            }
+        }
+    }
+}

@@ -1,0 +1,101 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Castle.DynamicProxy;
+using Kingdee.BOS;
+using Kingdee.BOS.Core.Bill;
+using Kingdee.BOS.Core.DynamicForm;
+using Kingdee.BOS.Core.DynamicForm.PlugIn;
+using Kingdee.BOS.Core.Metadata;
+using Kingdee.BOS.Core.Metadata.EntityElement;
+using Kingdee.BOS.Core.Metadata.FieldElement;
+using Kingdee.BOS.Core.Metadata.FormElement;
+using Kingdee.BOS.Orm.DataEntity;
+using Xunit;
+
+namespace Enterprise.Tests
+{
+    public class P062_BusinessBillTests
+    {
+        // The bill view the operation runs in: its metadata, its bill's data entity, and what it is told to redraw.
+        private sealed class BillViewRecorder : IInterceptor
+        {
+            public BusinessInfo Info;
+            public DynamicObject Bill;
+            public object Model;
+            public bool DataChanged;
+            public readonly List<string> Updated = new List<string>();
+            public readonly List<string> Warnings = new List<string>();
+            private readonly BillOpenParameter openParameter = new BillOpenParameter("TEST_RESETNO", null);
+            private readonly DynamicFormViewPlugInProxy plugIns = new DynamicFormViewPlugInProxy();
+
+            public void Intercept(IInvocation invocation)
+            {
+                switch (invocation.Method.Name)
+                {
+                    case "get_BusinessInfo":
+                    case "get_BillBusinessInfo": invocation.ReturnValue = this.Info; break;
+                    case "get_Model": invocation.ReturnValue = this.Model; break;
+                    case "get_Context": invocation.ReturnValue = new Context(); break;
+                    case "get_OpenParameter": invocation.ReturnValue = this.openParameter; break;
+                    case "GetService": invocation.ReturnValue = invocation.Method.ReturnType == typeof(DynamicFormViewPlugInProxy) ? this.plugIns : null; break;
+                    case "get_DataObject": invocation.ReturnValue = this.Bill; break;
+                    case "GetPKValue": invocation.ReturnValue = this.Bill["Id"]; break;
+                    case "GetEntityDataObject": invocation.ReturnValue = ((Entity)invocation.Arguments[0]).DynamicProperty.GetValue(this.Bill); break;
+                    case "set_DataChanged": this.DataChanged = (bool)invocation.Arguments[0]; break;
+                    case "UpdateView": this.Updated.Add((string)invocation.Arguments[0]); break;
+                    case "ShowWarnningMessage": this.Warnings.Add((string)invocation.Arguments[0]); break;
+                    default:
+                        Type t = invocation.Method.ReturnType;
+                        invocation.ReturnValue = t.IsValueType && t != typeof(void) ? Activator.CreateInstance(t) : null;
+                        break;
+                }
+            }
+        }
+
+        [Fact]
+        public void ResetEntityNoSortsTheEntryRowsByTheConfiguredFieldsAndRenumbersThem()
+        {
+            BusinessInfo info = new BusinessInfo();
+            info.Add(new Form(Appearance.FORM_KEY) { Id = "TEST_RESETNO", ElementType = 100 });
+            info.Add(new HeadEntity("FBillHead") { TableName = "T_TEST_RESETNO" });
+            info.Add(new EntryEntity("FEntity") { TableName = "T_TEST_RESETNOENTRY", EntryPkFieldName = "FEntryID", SeqFieldKey = "FSeq" });
+            info.Add(new DecimalField { Key = "FQty", FieldName = "FQTY", PropertyName = "Qty", EntityKey = "FEntity" });
+            info.Add(new TextField { Key = "FName", FieldName = "FNAME", PropertyName = "Name", EntityKey = "FEntity" });
+            DynamicObject bill = new DynamicObject(info.GetDynamicObjectType());
+            bill["Id"] = 100L;
+            Entity entry = info.GetEntity("FEntity");
+            DynamicObjectCollection rows = (DynamicObjectCollection)entry.DynamicProperty.GetValue(bill);
+            foreach (Tuple<string, decimal> r in new[] { Tuple.Create("b", 1m), Tuple.Create("c", 5m), Tuple.Create("a", 1m), Tuple.Create("d", 3m) })
+            {
+                DynamicObject row = new DynamicObject(entry.DynamicObjectType);
+                row["Name"] = r.Item1;
+                row["Qty"] = r.Item2;
+                row[entry.SeqDynamicProperty.Name] = rows.Count + 1;
+                rows.Add(row);
+            }
+
+            BillViewRecorder recorder = new BillViewRecorder { Info = info, Bill = bill };
+            ProxyGenerator generator = new ProxyGenerator();
+            recorder.Model = generator.CreateInterfaceProxyWithoutTarget<IBillModel>(recorder);
+            IBillView view = generator.CreateInterfaceProxyWithoutTarget<IBillView>(recorder);
+
+            // The operation as the platform makes it: the form's operation names its service class.
+            FormOperation operation = new FormOperation
+            {
+                ServiceClass = "Kingdee.BOS.Business.Bill.Operation.ResetEntityNo, Kingdee.BOS.Business.Bill",
+                Parmeter = new OperationParameter { OperationObjectKey = "FEntity", IsEnabledPara = true, ExpressValue = "FQty Descending,FName Ascending" }
+            };
+            IFormOperation service = operation.CreateOperationService();
+            Assert.Equal("ResetEntityNo", service.GetType().Name);
+            service.Initialize(view);
+            service.Execute();
+
+            Assert.Empty(recorder.Warnings);
+            Assert.Equal(new[] { "c", "d", "a", "b" }, rows.Select(r => (string)r["Name"]));
+            Assert.Equal(new[] { 1, 2, 3, 4 }, rows.Select(r => (int)r[entry.SeqDynamicProperty.Name]));
+            Assert.True(recorder.DataChanged);
+            Assert.Contains("FEntity", recorder.Updated);
+        }
+    }
+}
