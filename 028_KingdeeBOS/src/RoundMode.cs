@@ -78,6 +78,33 @@ namespace Kingdee.BOS
         /// <summary>
         /// 不舍入：超出精度的位数舍去（同Cut）. The tree gives no other meaning for it: taken as Cut without evidence.
         /// </summary>
-        decRoundNone = Cut
+        decRoundNone = Cut,
+
+        /// <summary>向零舍位（同Cut）</summary>
+        ToZero = Cut,
+
+        /// <summary>四舍五入（同AwayFromZero）</summary>
+        MidpointFromZero = AwayFromZero,
+
+        /// <summary>向正无穷进位（同Carry）</summary>
+        CEIL = Carry,
+
+        /// <summary>向负无穷舍位（同Floor）</summary>
+        FLOOR = Floor,
+
+        /// <summary>四舍五入（同AwayFromZero）</summary>
+        ROUND = AwayFromZero,
+
+        /// <summary>四舍五入（同AwayFromZero）</summary>
+        MIDPOINT_AWAY_FROM_ZERO = AwayFromZero,
+
+        /// <summary>四舍五入（同AwayFromZero）</summary>
+        MidpointRounding_AwayFromZero = AwayFromZero,
+
+        /// <summary>向正无穷进位（同Carry）</summary>
+        MidpointRounding_Ceiling = Carry,
+
+        /// <summary>向负无穷舍位（同Floor）</summary>
+        MidpointRounding_Floor = Floor
     }
 }

@@ -1,8 +1,39 @@
 // Contracts that MFGServiceFactory's table names and that upper parts (022, 078, 079) call through
 // AppServiceContext.GetService<T>/GetMFGService<T>: their operations are added with the callers' part.
+using System;
+using System.Collections.Generic;
+using System.Data;
+using Kingdee.BOS;
+using Kingdee.BOS.Orm;
+using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.Core.DynamicForm;
+using Kingdee.BOS.Core;
+using Kingdee.BOS.Core.Metadata;
+using Kingdee.BOS.Core.SqlBuilder;
+using Kingdee.BOS.Core.Metadata.PreInsertData.DataType;
+using IxbeNo.Core.BD;
+using Kingdee.BOS.Core.Base.Object;
+using enumBillStatus = Kingdee.BOS.Core.Enums.BOSEnums.Enu_BillStatus;
+using enumMoStatus = IxbeNo.Core.MFG.EnumConst.Enums.Enu_MOREQ_Status;
+
 namespace IxbeNo.MFG.Contracts
 {
     public interface ICommonService
     {
+        List<string> GetBillStatusMsg(List<enumBillStatus> billStatus);
+        List<string> GetBillCancelStatusMsg(List<Kingdee.BOS.Core.Enums.BOSEnums.Enu_CancelStatus> billCancelStatus);
+        List<string> GetMoEntityStatusMsg(List<enumMoStatus> moEntityStatus);
+        DateTime GetSysDate(Context ctx);
+        T GetSystemProfile<T>(Context ctx, long OrgId, string Category, string Key, T DefValue = default(T));
+        DynamicObjectCollection GetDynamicObjectCollection(Context ctx, QueryBuilderParemeter para, List<SqlParam> paramList = null);
+        List<string> CheckInputFlexColumn(string curMaterialName, string curAuxPtyName, bool curIsCheckAffectPlan, DynamicObject item, Dictionary<long, string> dictAuxPropId, BusinessInfo flexBussiness);
+        bool CheckRefItemsIsNeedWarm(Context ctx, string formID, long materialId);
+        List<BaseDataRefResult> GetExitsDataRefResults(Context ctx, string baseDataFromId, List<BaseDataRefItem> datas, object id, Type pkType, int resultCount);
+        List<BaseDataRefResult> GetExitsDataRefResults<T>(Context ctx, string baseDataFromId, List<BaseDataRefItem> datas, IEnumerable<T> ids, Type pkType);
+        List<BaseDataRefResult> GetAllExitsDataRefResults(Context ctx, string baseDataFromId, List<BaseDataRefItem> datas, object id, Type pkType);
+        List<BaseDataRefItem> GetBaseDataRefItem(Context ctx, string baseDataFromId, List<ObjectTypeRef> needToCheckItems = null);
+        Dictionary<string, UnitConvert> GetUnitConvertRates(Context ctx, List<string> lstRateKeys);
+        bool DeleteWrokFlowByBIllId(Context ctx, string formId, List<object> lstBillId);
+        List<long> ValidateMtrlHasAllocated(Context ctx, List<long> lstMtrl, long PrdOrgId);
     }
 }

@@ -54,7 +54,7 @@ namespace Kingdee.BOS.Contracts
         /// <returns>动态属性对象</returns>
         [OperationContract]
         [FaultContract(typeof(ServiceFault))]
-        DynamicObject LoadSingle(Context ctx,object pk, BusinessInfo businessInfo, OQLFilter ofilter);
+        DynamicObject LoadSingle(Context ctx,object pk, BusinessInfo businessInfo, OQLFilter ofilter = null);
 
         /// <summary>
         /// 加载指定单据集合

@@ -15,8 +15,6 @@ using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Web.DynamicForm;
 using Kingdee.BOS.Web.Mobile;
-using Kingdee.BOS.Web.Plugin.Operation;
-using Kingdee.BOS.Web.ServiceHelper;
 using Kingdee.BOS.Workflow.ServiceHelper;
 using System;
 using System.Collections.Generic;
@@ -71,7 +69,7 @@ namespace Kingdee.BOS.Mobile.Web
             OQLFilter mobiSetfilter = OQLFilter.CreateHeadEntityFilter(strWhereAnd);
 
             // 查找该formId对应的手机splutin表单列表标识
-            DynamicObjectCollection mobFormIds = MobileServiceHelper.GetCustF8List(context, mobiSetfilter);
+            DynamicObjectCollection mobFormIds = Kingdee.BOS.Mobile.ServiceHelper.MobileServiceHelper.GetCustF8List(context, mobiSetfilter);
 
 
             DynamicObject mobiSetObj = mobFormIds.FirstOrDefault(dyn =>
@@ -113,7 +111,7 @@ namespace Kingdee.BOS.Mobile.Web
         [Obsolete("此方法已过时，请使用 MobileServiceHelper 类中的ParseToMobileParameter方法")]
         public static DynamicFormShowParameter ParseToMobileParameter(DynamicFormShowParameter param)
         {
-            return MobileServiceHelper.ParseToMobileParameter(null, param);
+            return Kingdee.BOS.Mobile.ServiceHelper.MobileServiceHelper.ParseToMobileParameter(null, param);
         }
 
         /// <summary>

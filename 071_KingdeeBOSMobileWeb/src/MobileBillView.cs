@@ -416,7 +416,7 @@ namespace Kingdee.BOS.Mobile.Web
                         continue;
                     }
                     JSONObject newFile = new JSONObject();//新值
-                    var datas = File.ReadAllBytes(chaceFilePath);
+                    var datas = System.IO.File.ReadAllBytes(chaceFilePath);
                     newFile.Put("ServerFileName", file.FileName);
                     newFile.Put("FileName", file.OldName);
                     newFile.Put("FileLength", datas.Length);
@@ -462,7 +462,7 @@ namespace Kingdee.BOS.Mobile.Web
                     this.ShowErrMessage(ResManager.LoadKDString("临时目录中不存在对应的文件！", "002498030032854", SubSystemType.MOBILE), string.Empty);
                     return;
                 }
-                var datas = File.ReadAllBytes(chaceFilePath);
+                var datas = System.IO.File.ReadAllBytes(chaceFilePath);
 
                 #region 附件
                 if (fieldAppearance is AttachmentFieldAppearance || fieldAppearance is ImageFileServerFieldAppearance || fieldAppearance is PictureFieldAppearance)

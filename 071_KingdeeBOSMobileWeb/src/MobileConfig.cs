@@ -26,7 +26,7 @@ namespace Kingdee.BOS.Mobile.Web
             td.Put("loadUrl", GetFormMetaDataUrl());
             string op = "";
             op = this.Parameter.Status.ToString();
-            IOperation fop = this.Parameter.FormMetaData.BusinessInfo.GetForm().GetOperation(op);
+            FormOperation fop = this.Parameter.FormMetaData.BusinessInfo.GetForm().GetOperation(op);
             if (td.ContainsKey("billTitle"))
             {
                 string btstr = td.GetString("billTitle");

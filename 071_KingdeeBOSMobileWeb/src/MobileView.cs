@@ -23,8 +23,6 @@ using Kingdee.BOS.JSON;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Web.Core;
 using Kingdee.BOS.Web.DynamicForm;
-using Kingdee.BOS.Web.Controls;
-using Kingdee.BOS.Web.Importer;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Orm.DataEntity;
@@ -46,7 +44,7 @@ namespace Kingdee.BOS.Mobile.Web
     ///<summary>
     ///基于HTML5的，移动端基础类型窗体视图。
     ///</summary>
-    public class MobileView : DynamicWebFormView, IMobileViewService
+    public class MobileView : DynamicWebFormView, IMobileViewService, IMobileView
     {
         /// <summary>
         /// 菜单缓存健
@@ -171,7 +169,7 @@ namespace Kingdee.BOS.Mobile.Web
         {
             JSONObject result = new JSONObject();
 
-            MobileLayerType type = param.LayerType;
+            LayerTpye type = param.LayerType;
 
             result.Put("layerType", param.LayerType);
             if (param.LayerContent != null)
@@ -750,7 +748,7 @@ namespace Kingdee.BOS.Mobile.Web
             CalendarViewClickEventArgs e = new CalendarViewClickEventArgs(key, calendarDate);
 
             //根据week/month来判断本月起止日期和上月、下月的起止日期
-            CalendarAppearance calendarAppearance = LayoutInfo.GetControlAppearance(key) as CalendarAppearance;
+            Kingdee.BOS.Mobile.Metadata.ControlElement.CalendarAppearance calendarAppearance = LayoutInfo.GetControlAppearance(key) as Kingdee.BOS.Mobile.Metadata.ControlElement.CalendarAppearance;
             // CalendarType "0" fills in the month boundaries and "1" the week boundaries; any
             // other value leaves the event arguments as they were built.
             if ("0".Equals(calendarAppearance.CalendarType))
@@ -1092,7 +1090,7 @@ namespace Kingdee.BOS.Mobile.Web
         /// <param name="row">行数</param>        
         public void TableFieldRowClick(string key, int row)
         {
-            TableFieldRowClickEventArgs e = new TableFieldRowClickEventArgs(key, row);
+            TableFieldRowClickEventArgs e = new TableFieldRowClickEventArgs(key, row, null);
             EventsProxy.FireTableFieldRowClick(e);
         }
 

@@ -40,12 +40,30 @@ namespace Kingdee.BOS
         Int32Array = 165,
         StringArray = 166,
         Udt = 167,
+        /// <summary>A list (as fn_StrSplit reads it), bound as an array of its items' kind. 168 is the next free number, chosen without evidence.</summary>
+        ParameterCommon = 168,
         /// <summary>An integer key (bound as Int64, so long ids fit).</summary>
         Integer = Int64,
         /// <summary>Text (same as AnsiString).</summary>
         Char = AnsiString,
         /// <summary>A list of long ids (bound as a bigint array).</summary>
         BTIdList = Int64Array,
+        /// <summary>A table of ids (same as udt_inttable: bound as a bigint array).</summary>
+        udt_fid_table = udt_inttable,
+        /// <summary>Same as udt_inttable.</summary>
+        Udt_inttable = udt_inttable,
+        /// <summary>A list of long ids (same as Int64Array).</summary>
+        Int64_Array = Int64Array,
+        /// <summary>A list of long ids (same as Int64Array).</summary>
+        INT64_1 = Int64Array,
+        /// <summary>A list of long ids (same as Int64Array).</summary>
+        Int64_3 = Int64Array,
+        /// <summary>A list (same as ParameterCommon: an array of its items' kind).</summary>
+        udt_inttable3 = ParameterCommon,
+        /// <summary>A list (same as ParameterCommon: an array of its items' kind).</summary>
+        enum_sqlparam_table = ParameterCommon,
+        /// <summary>Text (same as AnsiString).</summary>
+        AsciiString = AnsiString,
         /// <summary>A table-valued parameter (same as Udt).</summary>
         Structured = Udt,
     }

@@ -30,8 +30,12 @@ namespace Kingdee.BOS.Core.DynamicForm
         What = 9,
         Message = 10,
         /// <summary>
-        /// 无特定消息类型（默认）. 11 is CHOSEN without evidence: the next free number.
+        /// 无特定消息类型：同Normal（K3DisplayerMessage's default kind）
         /// </summary>
-        None = 11
+        None = Normal,
+        /// <summary>
+        /// 默认：同Normal（K3DisplayerMessage's default kind）
+        /// </summary>
+        Default = Normal
     }
 }

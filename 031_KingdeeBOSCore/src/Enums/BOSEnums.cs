@@ -624,6 +624,10 @@ namespace Kingdee.BOS.Core.Enums
             SaleOrg = 0x65,
             /// <summary>采购组织</summary>
             PurchaseOrg = 0x66,
+            /// <summary>销售组织（同SaleOrg）</summary>
+            STD_SALORG = SaleOrg,
+            /// <summary>采购组织（同PurchaseOrg）</summary>
+            STD_PURCHASEORG = PurchaseOrg,
             /// <summary>库存组织</summary>
             StockOrg = 0x67,
             /// <summary>工厂</summary>
@@ -863,7 +867,9 @@ namespace Kingdee.BOS.Core.Enums
             /// <summary>操作前</summary>
             BeforeOperation = 0,
             /// <summary>操作后</summary>
-            AfterOperation = 1
+            AfterOperation = 1,
+            /// <summary>页面显示后. 2 is the next free number, chosen without evidence.</summary>
+            AfterShowPageAction = 2
         }
 
         /// <summary>分组汇总类型</summary>
@@ -1082,7 +1088,17 @@ namespace Kingdee.BOS.Core.Enums
             /// <summary>
             /// Bit 4, value 16.
             /// </summary>
-            FMOVisible = 0x10
+            FMOVisible = 0x10,
+            /// <summary>云部署（bit 5）. The bits from here on are the next free ones, chosen without evidence.</summary>
+            Cloud = 0x20,
+            /// <summary>多组织（bit 6）</summary>
+            MultiOrg = 0x40,
+            /// <summary>单组织（bit 7）</summary>
+            SingleOrg = 0x80,
+            /// <summary>单机部署（bit 8）</summary>
+            StandAlone = 0x100,
+            /// <summary>标准部署（bit 9）</summary>
+            Standard = 0x200
         }
 
         /// <summary>

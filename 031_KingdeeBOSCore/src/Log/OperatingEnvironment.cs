@@ -60,6 +60,10 @@ namespace Kingdee.BOS.Core.Log
         Service = 14,
         Designer = 15,
         /// <summary>系统（后台任务等）. 16 is the next free number, chosen without evidence.</summary>
-        System = 16
+        System = 16,
+        /// <summary>后台服务. 17 is the next free number, chosen without evidence.</summary>
+        BackgroundService = 17,
+        /// <summary>Web API 调用. 18 is the next free number, chosen without evidence.</summary>
+        API = 18
     }
 }

@@ -170,7 +170,15 @@ namespace Kingdee.BOS.Core.Metadata
         /// <summary>
         /// 单据表单
         /// </summary>
-        Enu_DevType_View = 3
+        Enu_DevType_View = 3,
+        /// <summary>
+        /// 扩展开发（同Enu_DevType_Extend）
+        /// </summary>
+        Extend = Enu_DevType_Extend,
+        /// <summary>
+        /// 控制接口扩展. 4 is the next free number, chosen without evidence.
+        /// </summary>
+        ControlInterfaceExtend = 4
 
     }
     #region

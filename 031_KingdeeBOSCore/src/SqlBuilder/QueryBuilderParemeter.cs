@@ -145,7 +145,9 @@ namespace Kingdee.BOS.Core.SqlBuilder
             None = 0,
             InnerJoin = 1,
             LeftJoin = 2,
-            NotExists = 3
+            NotExists = 3,
+            /// <summary>同LeftJoin</summary>
+            LEFT_JOIN = LeftJoin
         }
 
         public QueryBuilderParemeter()

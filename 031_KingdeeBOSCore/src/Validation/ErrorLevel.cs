@@ -24,6 +24,10 @@ namespace Kingdee.BOS.Core.Validation
         /// <summary>
         /// 通知
         /// </summary>
-        NOTIFICATION = 4
+        NOTIFICATION = 4,
+        /// <summary>
+        /// 提示. 5 is the next free number, chosen without evidence.
+        /// </summary>
+        Prompt = 5
     }
 }

@@ -1,5 +1,13 @@
 // Contracts that MFGServiceFactory's table names (contract -> implementation class) and that no
 // code in the tree calls through: each stands with no operations until a caller needs one.
+using System;
+using System.Collections.Generic;
+using System.Data;
+using Kingdee.BOS;
+using Kingdee.BOS.Orm;
+using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.Core.DynamicForm;
+
 namespace IxbeNo.MFG.Contracts.SFS
 {
     public interface ISFSCacheManagerService
@@ -28,6 +36,8 @@ namespace IxbeNo.MFG.Contracts.SFS
 
     public interface ISFSOfflineService
     {
+        string ValidateOffline(Context ctx);
+        IOperationResult OfflineDownloadFile(Context ctx, string fileId, string arg);
     }
 
     public interface ISFSPLMPreviewService

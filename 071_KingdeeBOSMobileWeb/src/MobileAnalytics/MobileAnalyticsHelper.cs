@@ -14,13 +14,13 @@ using Kingdee.BOS.Util;
 using Kingdee.BOS.Mobile.DataEnties;
 using Kingdee.BOS.VerificationHelper;
 using Kingdee.BOS.Web.Core;
-using Kingdee.BOS.Web.MonitorClient;
 using Kingdee.BOS.ServiceHelper.OSS;
 using Kingdee.BOS.BusinessEntity.OSS.LogModel;
 using Kingdee.BOS.DomainSpecificLanguage.DLPLanguage;
 using Kingdee.BOS.BusinessEntity.OSS.Enums;
 using Kingdee.BOS.KDThread;
 using Kingdee.BOS.Mobile.ServiceHelper;
+using Kingdee.BOS.ProductModel;
 namespace Kingdee.BOS.Mobile.Web.MobileAnalytics
 {
     /// <summary>
@@ -665,7 +665,7 @@ namespace Kingdee.BOS.Mobile.Web.MobileAnalytics
 
                 // The configured switch is checked per behaviour type, using the enum's integer
                 // value. When it is off, nothing is written.
-                if (!OSLogServiceHelper.IsOpen(ctx, LogType.UserBehaviorLog, logType))
+                if (!OSLogServiceHelper.IsOpen(ctx, LogType.UserBehavior, logType))
                 {
                     return;
                 }
@@ -687,7 +687,7 @@ namespace Kingdee.BOS.Mobile.Web.MobileAnalytics
                     PrePageId = prePageId,
                     URL = counterInfo.Url,
                     PreURL = counterInfo.PreUrl,
-                    Timestamp = counterInfo.Timestamp
+                    Timestamp = Convert.ToInt64(counterInfo.Timestamp)
                 };
                 // A log without an operation key is dropped.
                 if (userBehaviorLog.OperateKey.IsNullOrEmptyOrWhiteSpace())

@@ -201,9 +201,9 @@ namespace Kingdee.BOS.Mobile.Web.NotePrinter
                                 switch (elementStyle.Attributes["Value"].Value)
                                 {
                                     case "Center":
-                                        textElement.HorizontalAlignment = HorizontalAlignmentType.Center.ToString();break;
+                                        textElement.HorizontalAlignment = HorizontalAlignmentType.center.ToString();break;
                                     case "Right":
-                                        textElement.HorizontalAlignment = HorizontalAlignmentType.Right.ToString();break;
+                                        textElement.HorizontalAlignment = HorizontalAlignmentType.right.ToString();break;
                                     default: break;
                                 }
                             }

@@ -75,7 +75,7 @@ namespace Kingdee.BOS.Mobile.Web.OperationHandlers
         {
             BusinessInfo model = openParameter.FormMetadata.BusinessInfo;
             Form element = model.GetForm();
-            BillOpenParameter openParam = new BillOpenParameter(element.Id);
+            BillOpenParameter openParam = new BillOpenParameter(element.Id, null);
             openParam.SetCustomParameter("formID", element.Id);
 
             var strStatus = "";
@@ -129,7 +129,7 @@ namespace Kingdee.BOS.Mobile.Web.OperationHandlers
         {
             BusinessInfo model = meta.BusinessInfo;
             Form element = model.GetForm();
-            BillOpenParameter openParam = new BillOpenParameter(element.Id);
+            BillOpenParameter openParam = new BillOpenParameter(element.Id, null);
             openParam.SetCustomParameter("formID", element.Id);
 
             var strStatus = "";

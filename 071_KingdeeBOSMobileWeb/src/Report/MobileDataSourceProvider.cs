@@ -79,11 +79,11 @@ namespace Kingdee.BOS.Mobile.Web.Report
             _field = field;
             _mobileView = mobileView;
             this.Context = mobileView.Context;
-            if (field.MobECharts.DataSourceType == ChartDataModel.DataSourceType.SQL)
+            if (field.MobECharts.DataSourceType == Kingdee.BOS.Mobile.Report.ChartDataModel.DataSourceType.Sql)
             {
                 _dataSource = field.MobECharts.DataSourceSql;
             }
-            else if (field.MobECharts.DataSourceType == ChartDataModel.DataSourceType.Obj)
+            else if (field.MobECharts.DataSourceType == Kingdee.BOS.Mobile.Report.ChartDataModel.DataSourceType.Object)
             {
                 _dataSource = field.MobECharts.DataSourceObj;
             }

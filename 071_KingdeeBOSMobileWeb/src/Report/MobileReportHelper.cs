@@ -90,7 +90,7 @@ namespace Kingdee.BOS.Mobile.Web.Report
                 // SQL for the SQL type, or setting info for a simple report. Otherwise the control
                 // is left unchanged.
                 if ((tablefield.SQLDataSource != null && !string.IsNullOrWhiteSpace(tablefield.SQLDataSource.SQL)
-                    && tablefield.DataSourceType == (int)MobileDataSourceType.SQLType) || (tablefield.EasyReportSettingInfo != null
+                    && tablefield.DataSourceType == (int)MobileDataSourceType.SqlType) || (tablefield.EasyReportSettingInfo != null
                      && tablefield.DataSourceType == (int)MobileDataSourceType.EasyReport))
                 {
                     MobileDataSourceProvider provider = new MobileDataSourceProvider(view, tablefield);
@@ -116,9 +116,9 @@ namespace Kingdee.BOS.Mobile.Web.Report
             {
                 // A chart is only built when the object matching its selected DataSourceType is
                 // present. A configured source of another type is ignored.
-                if ((field.MobECharts.DataSourceObj != null && field.MobECharts.DataSourceType == DataSourceType.BCObj)
-                    || (field.MobECharts.DataSourceSql != null && field.MobECharts.DataSourceType == DataSourceType.SQL)
-                    || (field.MobECharts.DataSourceApi != null && field.MobECharts.DataSourceType == DataSourceType.ApiCall))
+                if ((field.MobECharts.DataSourceObj != null && field.MobECharts.DataSourceType == DataSourceType.Object)
+                    || (field.MobECharts.DataSourceSql != null && field.MobECharts.DataSourceType == DataSourceType.Sql)
+                    || (field.MobECharts.DataSourceApi != null && field.MobECharts.DataSourceType == DataSourceType.Api))
                 {
                     MobileDataSourceProvider provider = new MobileDataSourceProvider(view, field);
 
@@ -130,17 +130,17 @@ namespace Kingdee.BOS.Mobile.Web.Report
                     List<GridField> chartFields = new List<GridField>();
                     // chartFields stays empty for the API data source. In that case no category or
                     // value field is found, and only the title and legend are produced.
-                    if (field.MobECharts.DataSourceType == DataSourceType.BCObj)
+                    if (field.MobECharts.DataSourceType == DataSourceType.Object)
                     {
                         chartFields = field.MobECharts.DataSourceObj.ChartFieldList;
                     }
-                    if (field.MobECharts.DataSourceType == DataSourceType.SQL)
+                    if (field.MobECharts.DataSourceType == DataSourceType.Sql)
                     {
                         chartFields = field.MobECharts.DataSourceSql.FieldList;
                     }
 
                     // 柱状图
-                    if (data.EChartsType == EChartsType.Bar)
+                    if (data.EChartsType == EChartsType.BarChart)
                     {
                         BarChartData barData = new BarChartData();
                         barData.title = data.title;
@@ -274,7 +274,7 @@ namespace Kingdee.BOS.Mobile.Web.Report
                     }
 
                     // 折线图
-                    if (data.EChartsType == EChartsType.Histogram)
+                    if (data.EChartsType == EChartsType.HistogramChart)
                     {
                         HistogramChartData histogramData = new HistogramChartData();
                         histogramData.title = data.title;
@@ -381,7 +381,7 @@ namespace Kingdee.BOS.Mobile.Web.Report
                     }
 
                     // 线图
-                    if (data.EChartsType == EChartsType.PointLine)
+                    if (data.EChartsType == EChartsType.PointLineChart)
                     {
                         PointLineChartData pointLineData = new PointLineChartData();
                         pointLineData.title = data.title;
@@ -723,7 +723,7 @@ namespace Kingdee.BOS.Mobile.Web.Report
             // the SQL declares keywords.
             if (filterPanel == null)
                 return result;
-            if (tablefield.DataSourceType == (int)MobileDataSourceType.SQLType && tablefield.SQLDataSource != null && !string.IsNullOrWhiteSpace(tablefield.SQLDataSource.SQL))
+            if (tablefield.DataSourceType == (int)MobileDataSourceType.SqlType && tablefield.SQLDataSource != null && !string.IsNullOrWhiteSpace(tablefield.SQLDataSource.SQL))
             {
                 foreach (var item in tablefield.SQLDataSource.KeyWordList)
                 {
@@ -830,7 +830,7 @@ namespace Kingdee.BOS.Mobile.Web.Report
             FilterPanelViewAppearance filterPanel = GetFilterPanel(view, field);
             if (filterPanel == null)
                 return result;
-            if (field.MobECharts.DataSourceType == DataSourceType.SQL && field.MobECharts.DataSourceSql != null && !string.IsNullOrWhiteSpace(field.MobECharts.DataSourceSql.SQL))
+            if (field.MobECharts.DataSourceType == DataSourceType.Sql && field.MobECharts.DataSourceSql != null && !string.IsNullOrWhiteSpace(field.MobECharts.DataSourceSql.SQL))
             {
                 foreach (var item in field.MobECharts.DataSourceSql.KeyWordList)
                 {

@@ -95,7 +95,7 @@ namespace Kingdee.BOS.Mobile.Web.Report
             foreach (SelectField selectField in queryInfo.SelectFields)
             {
                 //过滤界面控件“是否可见”的控制
-                if ((selectField.Visible & 1) == 1)
+                if (((int)selectField.Visible & 1) == 1)
                 {
                     // Drops the entity prefix before the first dot so the key matches the layout's
                     // field appearance.

@@ -74,6 +74,29 @@ namespace Kingdee.BOS.App.Data
             });
         }
 
+        /// <summary>Runs the statement (its parameters may be null) allowing it timeoutSeconds; the rows affected.</summary>
+        public static int ExecuteWithTime(Context ctx, string strSQL, List<SqlParam> paramList, int timeoutSeconds)
+        {
+            using (DbConnection conn = OpenConnection(ctx))
+            using (DbCommand cmd = CreateCommand(conn, strSQL, paramList, CommandType.Text))
+            {
+                cmd.CommandTimeout = Math.Max(0, timeoutSeconds);
+                int rows = cmd.ExecuteNonQuery();
+                ReadOutputParams(cmd, paramList);
+                return rows;
+            }
+        }
+
+        /// <summary>The rows of the DataTable inserted into tableName (empty: the DataTable's TableName), as BulkInserts does.</summary>
+        public static void BulkCopy(Context ctx, string tableName, DataTable table, bool unused)
+        {
+            if (table == null)
+            {
+                return;
+            }
+            BulkInserts(ctx, string.IsNullOrWhiteSpace(tableName) ? table.TableName : tableName, null, table);
+        }
+
         /// <summary>The rows of a text query, one record at a time while the enumeration runs.</summary>
         public static IEnumerable<IDataRecord> ExecuteEnumerable(Context ctx, string strSQL, params SqlParam[] paramList)
         {

@@ -377,6 +377,19 @@ namespace Kingdee.BOS.App.Data
                 case KDDbType.Object:
                 case KDDbType.Udt:
                     break;
+                case KDDbType.ParameterCommon:
+                    // A list as an array of its items' kind: whole numbers as bigint[], anything else as varchar[].
+                    if (value is IEnumerable && !(value is string) && ((IEnumerable)value).Cast<object>().All(x => x is long || x is int || x is short))
+                    {
+                        p.NpgsqlDbType = NpgsqlDbType.Array | NpgsqlDbType.Bigint;
+                        p.Value = ToArray(value, x => Convert.ToInt64(x));
+                    }
+                    else
+                    {
+                        p.NpgsqlDbType = NpgsqlDbType.Array | NpgsqlDbType.Varchar;
+                        p.Value = ToArray(value, x => Convert.ToString(x));
+                    }
+                    return p;
                 default:
                     p.DbType = (DbType)param.KDDbType;
                     break;

@@ -25,6 +25,8 @@ namespace Kingdee.BOS.App.Data
         private static readonly Regex CatalogView = new Regex(@"\bFROM\s+(KSQL_USERTABLES|KSQL_USERCOLUMNS|KSQL_CONSTRAINTS|KSQL_INDEXES)\b", RegexOptions.IgnoreCase);
         // T-SQL's "DELETE <table> [WHERE ...]" (FROM left out) -> "DELETE FROM <table> ...".
         private static readonly Regex DeleteWithoutFrom = new Regex(@"^(\s*DELETE)\s+(?!FROM\b)(\w+)(?=\s+WHERE\b|\s*$)", RegexOptions.IgnoreCase);
+        // KSQL's list table "TABLE(fn_StrSplit(@list, ',', kind))" over a list parameter (bound as an array) -> its rows with column FID.
+        private static readonly Regex StrSplitTable = new Regex(@"\bTABLE\s*\(\s*fn_StrSplit\s*\(\s*(@\w+)\s*,\s*'[^']*'\s*,\s*\d+\s*\)\s*\)", RegexOptions.IgnoreCase);
         private static readonly Regex AddColumns = new Regex(@"^(\s*ALTER\s+TABLE\s+\w+\s+ADD)\s*\(", RegexOptions.IgnoreCase);
         private static readonly Regex DollarTag = new Regex(@"\$\w*\$");
         private static readonly Regex Literal = new Regex(@"'(?:[^']|'')*'");
@@ -83,6 +85,7 @@ namespace Kingdee.BOS.App.Data
                 sql = sql.Substring(close + 1);
             }
             sql = DeleteWithoutFrom.Replace(sql, "$1 FROM $2");
+            sql = StrSplitTable.Replace(sql, "(SELECT unnest($1) AS FID)");
             Match add = AddColumns.Match(sql);
             if (add.Success)
             {

@@ -52,10 +52,12 @@ namespace Kingdee.BOS.Core.Globalization.Tax
     public enum PartnerType
     {
         /// <summary>
-        /// This enum has no None member, so an uninitialized value reads as Supplier.
+        /// None is 2, so an uninitialized value reads as Supplier.
         /// </summary>
         Supplier = 0,
-        Customer = 1
+        Customer = 1,
+        /// <summary>无往来单位. 2 is the next free number, chosen without evidence.</summary>
+        None = 2
     }
 
 	/// <summary>
@@ -97,6 +99,10 @@ namespace Kingdee.BOS.Core.Globalization.Tax
         /// is listed second.
         /// </summary>
         TaxRate = 1,
-        TaxCombination = 0
+        TaxCombination = 0,
+        /// <summary>物料税率类别. 2 is the next free number, chosen without evidence.</summary>
+        Material = 2,
+        /// <summary>销售. 3 is the next free number, chosen without evidence.</summary>
+        Sales = 3
     }
 }

@@ -33,6 +33,12 @@ namespace Kingdee.BOS.Core.Metadata.ConvertElement
 
         [SimpleProperty]
         public string SourceBillTypeId { get; set; }
+
+        /// <summary>映射到的目标单单据类型（同TargetBillTypeId）</summary>
+        public string BillTypeKey
+        {
+            get { return this.TargetBillTypeId; }
+        }
      
     }
 }

@@ -357,6 +357,12 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
 			OnlySelect = 0,
 			TextAndSelect = 1,
 			OnlyText = 2,
+			/// <summary>普通可编辑（同TextAndSelect）</summary>
+			NormalEditable = TextAndSelect,
+			/// <summary>普通不可编辑（同OnlySelect）</summary>
+			NormalUnEditable = OnlySelect,
+			/// <summary>由业务流程（BOTP）锁定. 3 is the next free number, chosen without evidence.</summary>
+			LockByBotp = 3,
 		}
 	}
 

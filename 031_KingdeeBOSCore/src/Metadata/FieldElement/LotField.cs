@@ -45,7 +45,32 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
             /// <summary>
             /// 批号文本（字段值即批号）
             /// </summary>
-            LotNumber = 3
+            LotNumber = 3,
+
+            /// <summary>
+            /// 自动生成批号. 4 is the next free number, chosen without evidence.
+            /// </summary>
+            Auto = 4,
+
+            /// <summary>
+            /// 按编码规则生成批号. 5 is the next free number, chosen without evidence.
+            /// </summary>
+            Code = 5,
+
+            /// <summary>
+            /// 普通可编辑（同TextAndSelect）
+            /// </summary>
+            NormalEditable = TextAndSelect,
+
+            /// <summary>
+            /// 普通不可编辑（同OnlySelect）
+            /// </summary>
+            NormalUnEditable = OnlySelect,
+
+            /// <summary>
+            /// 由业务流程（BOTP）锁定. 6 is the next free number, chosen without evidence.
+            /// </summary>
+            LockByBotp = 6
         }
 
         /// <summary>

@@ -136,7 +136,7 @@ namespace IxbeNo.Core.SCM.STK
         /// <param name="curEntity">当前实体(如果层级没有确定，可以用GetEntityLevelInfo方法)</param>
         /// <param name="deftValue">默认值</param>
         /// <returns></returns>
-        public T ReadFieldValue<T>(DynamicObject rowData, Field field, Entity curEntity,T deftValue,Dictionary<string, Func<Field, DynamicObject, object>> funcs = null)
+        public T ReadFieldValue<T>(DynamicObject rowData, Field field, Entity curEntity,T deftValue = default(T),Dictionary<string, Func<Field, DynamicObject, object>> funcs = null)
         {
             var tFuncs = funcs ?? _defFuncs;
             if (field != null)

@@ -200,6 +200,40 @@ namespace Kingdee.BOS.Orm.DataEntity
 
         public bool SupportDeserialize { get; set; }
 
+        /// <summary>
+        /// The items ordered by an order text "Prop1 [asc|desc], Prop2 [asc|desc]" (properties of the item type by name;
+        /// values compared as they are, nulls first).
+        /// </summary>
+        public IEnumerable<T> OrderBy2<T>(string orderByString) where T : DynamicObject
+        {
+            IEnumerable<T> items = this.OfType<T>();
+            if (string.IsNullOrWhiteSpace(orderByString))
+            {
+                return items.ToList();
+            }
+            IOrderedEnumerable<T> ordered = null;
+            foreach (string part in orderByString.Split(','))
+            {
+                string[] words = part.Trim().Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+                if (words.Length == 0)
+                {
+                    continue;
+                }
+                string name = words[0];
+                bool descending = words.Length > 1 && string.Equals(words[1], "desc", StringComparison.OrdinalIgnoreCase);
+                Func<T, object> key = item => item[name];
+                if (ordered == null)
+                {
+                    ordered = descending ? items.OrderByDescending(key, Comparer<object>.Default) : items.OrderBy(key, Comparer<object>.Default);
+                }
+                else
+                {
+                    ordered = descending ? ordered.ThenByDescending(key, Comparer<object>.Default) : ordered.ThenBy(key, Comparer<object>.Default);
+                }
+            }
+            return ordered == null ? items.ToList() : ordered.ToList();
+        }
+
         protected override void RemoveItem(int index)
         {
             this.KeepDeleted(this[index]);

@@ -27,12 +27,6 @@ namespace Kingdee.BOS.Orm.DataEntity
             set { this._dataEntity = value; }
         }
 
-        /// <summary>A view stands for the data entity it wraps (null for no view).</summary>
-        public static implicit operator DynamicObject(DynamicObjectView view)
-        {
-            return view == null ? null : view.DataEntity;
-        }
-
         public override string ToString()
         {
             return this._dataEntity == null ? base.ToString() : this._dataEntity.ToString();

@@ -1,0 +1,31 @@
+// Assembly IxbeNo.BD.Contracts: the services the supply-chain application (058 IxbeNo.SCM.App.Core,
+// classes SCGaldeRoForBBC/BD/FIN/MFG) offers to the other applications; members as their callers use them.
+using System;
+using System.Collections.Generic;
+using Kingdee.BOS;
+
+namespace IxbeNo.BD.Contracts.SCM
+{
+    public interface ISCGaldeRoForMFG
+    {
+        /// <summary>The last closing date of each organisation for the category ("STK": stock).</summary>
+        Dictionary<long, DateTime> GetMaxCloseDateByOrgId(Context ctx, IEnumerable<long> orgIds, string category = "STK");
+
+        /// <summary>The stock start date of each organisation.</summary>
+        Dictionary<long, DateTime> GetStockStartDates(Context ctx, List<long> orgIds);
+
+        bool IsUpdateStockPointApprove(Context ctx, long orgId, long updatePoint = 2);
+    }
+
+    public interface ISCGaldeRoForBBC
+    {
+    }
+
+    public interface ISCGaldeRoForBD
+    {
+    }
+
+    public interface ISCGaldeRoForFIN
+    {
+    }
+}
