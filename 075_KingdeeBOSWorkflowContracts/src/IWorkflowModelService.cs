@@ -194,6 +194,22 @@ namespace Kingdee.BOS.Workflow.Contracts
         WorkflowModelVersion GetVersionById(Context ctx, string versionId);
 
         /// <summary>
+        /// Hands the participants of a process definition from the log's old user to its new user
+        /// (the new definition XML is in the log) and records the log.
+        /// </summary>
+        [OperationContract]
+        [FaultContract(typeof(ServiceFault))]
+        void WorkTransfer(Context ctx, Kingdee.BOS.Workflow.Models.WorkTransferLog workTransferLog);
+
+        /// <summary>
+        /// Hands the running process instances started by the log's old user to its new user and
+        /// records the log.
+        /// </summary>
+        [OperationContract]
+        [FaultContract(typeof(ServiceFault))]
+        void WorkTransferOriginator(Context ctx, Kingdee.BOS.Workflow.Models.WorkTransferLog workTransferLog);
+
+        /// <summary>
         /// 通过版本ID获取集合
         /// </summary>
         /// <param name="ctx"></param>

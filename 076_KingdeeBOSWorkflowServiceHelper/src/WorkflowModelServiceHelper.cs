@@ -18,6 +18,38 @@ namespace Kingdee.BOS.Workflow.ServiceHelper
     public static class WorkflowModelServiceHelper
     {
         #region IWorkflowModelService
+
+        /// <summary>
+        /// 工作移交: hands the participants over and records the log.
+        /// </summary>
+        public static void WorkTransfer(Context ctx, Kingdee.BOS.Workflow.Models.WorkTransferLog workTransferLog)
+        {
+            IWorkflowModelService service = ServiceFactory.GetWorkflowModelService(ctx);
+            try
+            {
+                service.WorkTransfer(ctx, workTransferLog);
+            }
+            finally
+            {
+                ServiceFactory.CloseService(service);
+            }
+        }
+
+        /// <summary>
+        /// 发起人移交: hands the started process instances over and records the log.
+        /// </summary>
+        public static void WorkTransferOriginator(Context ctx, Kingdee.BOS.Workflow.Models.WorkTransferLog workTransferLog)
+        {
+            IWorkflowModelService service = ServiceFactory.GetWorkflowModelService(ctx);
+            try
+            {
+                service.WorkTransferOriginator(ctx, workTransferLog);
+            }
+            finally
+            {
+                ServiceFactory.CloseService(service);
+            }
+        }
         
         /// <summary>
         /// 保存流程模型

@@ -33,6 +33,16 @@ namespace Kingdee.BOS.ProductModel
         Cloud = 1,
         /// <summary>SaaS 试用</summary>
         SaasTrial = 2,
+        /// <summary>专版. 3 is the next free number, chosen without evidence.</summary>
+        Dedicated = 3,
+        /// <summary>普版. 4 is the next free number, chosen without evidence.</summary>
+        Normal = 4,
+        /// <summary>伙伴版. 5 is the next free number, chosen without evidence.</summary>
+        BizPartner = 5,
+        /// <summary>商业版（同Commercial）</summary>
+        COMM = Commercial,
+        /// <summary>云版（同Cloud）</summary>
+        CLOUD = Cloud,
     }
 
     /// <summary>

@@ -36,4 +36,13 @@ namespace IxbeNo.BD.Contracts
         /// <summary>SQL condition restricting base data by the data-isolation rules configured in the table for the report/form.</summary>
         string GetBaseDataIsolationSql(Context ctx, string ruleTableName, string formId, List<Kingdee.BOS.Core.Permission.Objects.BaseDataTempTable> baseDataTempTables);
     }
+
+    /// <summary>
+    /// Supplier/customer services of the base-data application (its implementation is in no part).
+    /// </summary>
+    public interface ISupplierCustomerService
+    {
+        /// <summary>Whether the supplier contact is forbidden (058 PurchaseNewService skips such contacts).</summary>
+        bool IsForbidedSuppContact(Context ctx, long contactId);
+    }
 }

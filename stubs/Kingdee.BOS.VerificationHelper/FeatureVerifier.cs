@@ -10,6 +10,12 @@ namespace Kingdee.BOS.VerificationHelper.Verifiers
             throw new KDExceptionLicense("FeatureVerifier", "The feature " + featureId + " is not licensed.");
         }
 
+        /// <summary>No feature is licensed.</summary>
+        public static bool IsExistsFeature(Context ctx, string featureId)
+        {
+            return false;
+        }
+
         /// <summary>Each feature asked for, refused (false).</summary>
         public static System.Collections.Generic.Dictionary<string, bool> CheckFeatures(Context ctx, System.Collections.Generic.List<string> featureIds)
         {

@@ -59,6 +59,18 @@ namespace Kingdee.BOS.VerificationHelper.Verifiers
             return 0;
         }
 
+        /// <summary>With no licence every user is a view-only user.</summary>
+        public static bool IsViewOnlyUser(Context ctx)
+        {
+            return true;
+        }
+
+        /// <summary>Refuses the operation to the view-only user: throws the licence exception a missing licence gives.</summary>
+        public static void CheckViewOnlyOperation(Context ctx, string operationName)
+        {
+            throw new KDExceptionLicense("LicenseVerifier", "The operation " + operationName + " is not licensed for a view-only user.");
+        }
+
         /// <summary>No amount is authorised for any subsystem.</summary>
         public static int GetSystemAuthorizedAmount(Context ctx, string systemId)
         {

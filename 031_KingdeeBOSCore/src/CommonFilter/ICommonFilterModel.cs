@@ -31,5 +31,10 @@ namespace Kingdee.BOS.Core.CommonFilter
         bool ForbidCheckOrgsPermission { get; set; }
 
         List<long> IsolationOrgList { get; set; }
+
+        /// <summary>
+        /// 当前使用的过滤方案
+        /// </summary>
+        SchemeEntity SchemeEntity { get; }
     }
 }

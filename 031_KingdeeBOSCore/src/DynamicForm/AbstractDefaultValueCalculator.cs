@@ -50,6 +50,12 @@ namespace Kingdee.BOS.Core.DynamicForm
         /// <param name="entity"></param>
         /// <param name="rowDataEntity"></param>
         /// <param name="row"></param>
+        /// <summary>The defaults of a header object: row 0.</summary>
+        public void ApplyDefaultValue(Entity entity, DynamicObject dataEntity)
+        {
+            this.ApplyDefaultValue(entity, dataEntity, 0);
+        }
+
         public void ApplyDefaultValue(Entity entity, DynamicObject rowDataEntity, int row, string InOpertion = "")
         {
             // The match ignores case, so "copy" also means a copy. A null or empty operation means

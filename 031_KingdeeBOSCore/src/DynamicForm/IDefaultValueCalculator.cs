@@ -35,6 +35,11 @@ namespace Kingdee.BOS.Core.DynamicForm
         void ApplyDefaultValue(Entity entity, DynamicObject rowDataEntity, int row, string InOpertion = "");
 
         /// <summary>
+        /// 获取单据头（第0行）的字段默认值
+        /// </summary>
+        void ApplyDefaultValue(Entity entity, DynamicObject dataEntity);
+
+        /// <summary>
         /// 计算并设置字段默认值
         /// </summary>
         /// <param name="field"></param>

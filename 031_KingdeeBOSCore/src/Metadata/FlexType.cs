@@ -293,7 +293,15 @@ namespace Kingdee.BOS.Core.Metadata
 			FIXEDCOLUMN = 2,
 		    CODE_WITH_NAME = 3,
 		    Number = 4,
-		    Relation = 5
+		    Relation = 5,
+		    /// <summary>
+		    /// 详细显示. 6 is the next free number, chosen without evidence.
+		    /// </summary>
+		    Details = 6,
+		    /// <summary>
+		    /// 简短显示. 7 is the next free number, chosen without evidence.
+		    /// </summary>
+		    Short = 7
 		}
 
 		/// <summary>
@@ -338,7 +346,15 @@ namespace Kingdee.BOS.Core.Metadata
 			/// 同CODEANDNAME
 			/// </summary>
 			FormatAll = CODEANDNAME,
-		    FlexDisplayName = 5
+		    FlexDisplayName = 5,
+		    /// <summary>
+		    /// 汇总显示. 6 is the next free number, chosen without evidence.
+		    /// </summary>
+		    SummaryView = 6,
+		    /// <summary>
+		    /// 自动. 7 is the next free number, chosen without evidence.
+		    /// </summary>
+		    Auto = 7
 		}
 
 		#endregion

@@ -48,6 +48,10 @@ namespace Kingdee.BOS.Core.Validation
         Check = 13,
         OPERATE_BEFORE = 14,
         OP_STATUS = 15,
-        View = 16
+        View = 16,
+        /// <summary>反审核. 17 is the next free number, chosen without evidence.</summary>
+        UnAudit = 17,
+        /// <summary>操作校验. 18 is the next free number, chosen without evidence.</summary>
+        OperateValidate = 18
     }
 }

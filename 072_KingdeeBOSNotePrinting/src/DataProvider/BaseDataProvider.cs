@@ -45,6 +45,7 @@ using Kingdee.BOS.ServiceHelper.FileServer;
 using Kingdee.BOS.ServiceHelper.Report;
 using Kingdee.BOS.Util;
 using DataSourceUtil = Kingdee.BOS.NotePrinting.Framework.DataSource.DataSourceUtil;
+using OBTEVIKConstant = Kingdee.BOS.NotePrinting.Ctrl.Print.OBTEVIKConstant;
 
 namespace Kingdee.BOS.NotePrinting.DataProvider
 {

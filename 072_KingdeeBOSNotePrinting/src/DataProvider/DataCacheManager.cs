@@ -242,7 +242,7 @@ namespace Kingdee.BOS.NotePrinting.DataProvider
 				return billDataCache[formId][billId];
 			if (!billDataCache.ContainsKey(formId))
 				billDataCache[formId] = new ConcurrentDictionary<object, DynamicObject>();
-			var data = BusinessDataServiceHelper.LoadSingle(this.QueryContext, billId, businessInfo);
+			var data = BusinessDataServiceHelper.LoadSingle(this.QueryContext, billId, businessInfo, null);
 			billDataCache[formId][billId] = data;
 			return data;
 		}
@@ -258,7 +258,7 @@ namespace Kingdee.BOS.NotePrinting.DataProvider
 			// cache hit.
 			if (specFieldDataCache.ContainsKey(billId))
 				return specFieldDataCache[billId];
-			var data = BusinessDataServiceHelper.LoadSingle(this.QueryContext, billId, subBusinessInfo);
+			var data = BusinessDataServiceHelper.LoadSingle(this.QueryContext, billId, subBusinessInfo, null);
 			specFieldDataCache[billId] = data;
 			return data;
 		}

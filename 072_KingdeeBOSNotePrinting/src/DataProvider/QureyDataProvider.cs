@@ -40,6 +40,7 @@ using Kingdee.BOS.Core.Metadata.StatusElement;
 using Kingdee.BOS.Workflow.ServiceHelper;
 using ThoughtWorks.QRCode.Codec;
 using DataSourceUtil = Kingdee.BOS.NotePrinting.Framework.DataSource.DataSourceUtil;
+using ElementType = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType;
 
 namespace Kingdee.BOS.NotePrinting.DataProvider
 {
@@ -1070,7 +1071,7 @@ namespace Kingdee.BOS.NotePrinting.DataProvider
                         Id = baseFormID,
                         IsDefaultAllowed = true
                     };
-                    var allowArray = PermissionServiceHelper.GetAllowFieldList(this.Context, bo);
+                    var allowArray = PermissionServiceHelper.GetAllowFieldList(this.Context, bo, FieldInv.DefaultAllow);
                     this.billAllowFieldList.Add(baseFormID, allowArray);
                 }
                 this.billAllowFieldList.TryGetValue(baseFormID, out allowListResult);
@@ -2252,7 +2253,7 @@ namespace Kingdee.BOS.NotePrinting.DataProvider
                         else if (field is ComboField)
                         {
                             FieldAppearance fa = meta.GetLayoutInfo().GetFieldAppearance(field.Key);
-                            returnValue = fa.FormatListCellValue(baseDataObj[field.PropertyName], this.View);
+                            returnValue = fa.FormatListCellValue(baseDataObj[field.PropertyName], this.View, null);
                         }
                         //处理通过数据中心-图片管理，直接创建的图片
                         else if (field is ImageField)
@@ -2324,7 +2325,7 @@ namespace Kingdee.BOS.NotePrinting.DataProvider
                                 FieldAppearance fa = meta.GetLayoutInfo().GetFieldAppearance(field.Key);
                                 // Combo values are added with no separator, so the TrimEnd below
                                 // has no effect on them.
-                                value += fa.FormatListCellValue(baseData[field.PropertyName], this.View);
+                                value += fa.FormatListCellValue(baseData[field.PropertyName], this.View, null);
                             }
 
                             if (!string.IsNullOrWhiteSpace(value))
@@ -3055,7 +3056,7 @@ namespace Kingdee.BOS.NotePrinting.DataProvider
                 };
                 objArr.Add(bo);
             }
-            return PermissionServiceHelper.GetAllowFieldList(this.Context, objArr);
+            return PermissionServiceHelper.GetAllowFieldList(this.Context, objArr, FieldInv.DefaultAllow);
         }
 
         #region 对象是否具有某允许的字段
@@ -3079,7 +3080,7 @@ namespace Kingdee.BOS.NotePrinting.DataProvider
             if (this.useOrgFilterAndOrgKey == null)
             {
                 string orgKey = string.Empty;
-                bool isUseOrgFilter = Kingdee.BOS.Core.Permission.Utils.IsUseOrgFilter(ref orgKey, this.FormMetadata.BusinessInfo);
+                bool isUseOrgFilter = Kingdee.BOS.Core.Permission.Utils.IsUseOrgFilter(out orgKey, this.FormMetadata.BusinessInfo, null);
                 this.useOrgFilterAndOrgKey = new Tuple<bool, string>(isUseOrgFilter, orgKey);
             }
             //修改使用组织可修改后的权限缓存 20160524 begin
@@ -3188,8 +3189,8 @@ namespace Kingdee.BOS.NotePrinting.DataProvider
             if (this.useOrgFilterAndOrgKey == null)
             {
                 string orgKey = string.Empty;
-                bool isUseOrgFilter = Kingdee.BOS.Core.Permission.Utils.IsUseOrgFilter(ref orgKey, this.FormMetadata.BusinessInfo);
-                this.useOrgFilterAndOrgKey = new Tuple<bool, string>(isUseOrgFilter, orgKey);
+                bool useOrgFilter = Kingdee.BOS.Core.Permission.Utils.IsUseOrgFilter(out orgKey, this.FormMetadata.BusinessInfo, null);
+                this.useOrgFilterAndOrgKey = new Tuple<bool, string>(useOrgFilter, orgKey);
             }
 
             //确定存储过程返回的主单据主键值，进而找到相对应的权限过滤器

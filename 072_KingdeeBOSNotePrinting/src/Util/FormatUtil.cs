@@ -48,7 +48,7 @@ namespace Kingdee.BOS.NotePrinting.Util
       }
       else if (fieldApp is IntegerFieldAppearance)
       {
-        return fieldApp.FormatListCellValue(value, view);
+        return fieldApp.FormatListCellValue(value, view, null);
       }
       else if (fieldApp is DecimalFieldAppearance)
       {
@@ -59,7 +59,7 @@ namespace Kingdee.BOS.NotePrinting.Util
       {
         return BillStatusFieldAppFormatValue(fieldApp, value, view);
       }
-      return fieldApp.FormatListCellValue(value, view);
+      return fieldApp.FormatListCellValue(value, view, null);
     }
 
     /// <summary>
@@ -75,7 +75,7 @@ namespace Kingdee.BOS.NotePrinting.Util
       var items = (fieldApp.Field as BillStatusField).StatusItems;
       if (items == null)
       {
-        return fieldApp.FormatListCellValue(value, view);
+        return fieldApp.FormatListCellValue(value, view, null);
       }
 
       foreach (var validStatus in items)
@@ -94,7 +94,7 @@ namespace Kingdee.BOS.NotePrinting.Util
 
       if (statusName == null)
       {
-        return fieldApp.FormatListCellValue(value, view);
+        return fieldApp.FormatListCellValue(value, view, null);
       }
 
       // Returned as a list of LocaleValue rather than text so the caller can pick the caption for
@@ -194,7 +194,7 @@ namespace Kingdee.BOS.NotePrinting.Util
     /// <returns></returns>
     private static LocaleValue GetComboCaptionByVal(ComboField field, string value)
     {
-      LocaleValue caption = field.EnumObject.Items.Where(v1 =>
+      LocaleValue caption = ((EnumObject)field.EnumObject).Items.Where(v1 =>
       {
         return
           StringUtils.EqualsIgnoreCase(
@@ -237,7 +237,7 @@ namespace Kingdee.BOS.NotePrinting.Util
         // Precision comes from the control field on the model; point receives the precision used
         // and is not read here.
         string newFormatVal = decimalApp.Field.FormatListCellValueByControlField(decimalVal, view.Model, null,
-          (digits) => new NumberFormatArgs(view.Context.Region, digits), ref point);
+          (digits) => new NumberFormatArgs(view.Context.Region, digits), out point);
 
         return newFormatVal;
       }

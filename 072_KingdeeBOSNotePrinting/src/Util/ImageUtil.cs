@@ -530,5 +530,21 @@ namespace Kingdee.BOS.NotePrinting.Util
             }
             return imageDecoders[6];
         }
+
+        /// <summary>
+        /// Copies the given region of the image (pixel coordinates, clipped to the image) into a
+        /// new bitmap of the region's size; the caller owns the result.
+        /// </summary>
+        internal static Image CropImage(Image image, Rectangle region)
+        {
+            Rectangle rect = Rectangle.Intersect(region, new Rectangle(0, 0, image.Width, image.Height));
+            Bitmap result = new Bitmap(Math.Max(1, rect.Width), Math.Max(1, rect.Height));
+            result.SetResolution(image.HorizontalResolution, image.VerticalResolution);
+            using (Graphics g = Graphics.FromImage(result))
+            {
+                g.DrawImage(image, new Rectangle(0, 0, rect.Width, rect.Height), rect, GraphicsUnit.Pixel);
+            }
+            return result;
+        }
     }
 }

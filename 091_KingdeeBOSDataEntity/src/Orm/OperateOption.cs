@@ -21,6 +21,11 @@ namespace Kingdee.BOS.Orm
             return new OperateOption();
         }
 
+        public void SetVariableValue<T>(string name, T value)
+        {
+            this.SetVariableValue(name, (object)value);
+        }
+
         public void SetVariableValue(string name, object value)
         {
             lock (this._variables)

@@ -74,6 +74,23 @@ namespace Kingdee.BOS.App.Data
             });
         }
 
+        /// <summary>The statements in order, batchSize of them per round trip, in one transaction, with the default time allowed.</summary>
+        public static void ExecuteBatchWithTime(Context ctx, List<string> sqlList, int batchSize)
+        {
+            ExecuteBatch(ctx, sqlList, batchSize);
+        }
+
+        /// <summary>The first column of the first row as T; default(T) when there is no row or it is NULL.</summary>
+        public static T ExecuteScalar<T>(Context ctx, string strSQL)
+        {
+            return ExecuteScalar<T>(ctx, strSQL, default(T));
+        }
+
+        public static IDataReader ExecuteReader(Context ctx, string strSQL, SqlParam param, CommandType cmdtype)
+        {
+            return ExecuteReader(ctx, strSQL, new SqlParam[] { param }, cmdtype, CommandBehavior.Default);
+        }
+
         /// <summary>Runs the statement (its parameters may be null) allowing it timeoutSeconds; the rows affected.</summary>
         public static int ExecuteWithTime(Context ctx, string strSQL, List<SqlParam> paramList, int timeoutSeconds)
         {

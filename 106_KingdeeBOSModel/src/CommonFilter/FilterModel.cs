@@ -34,6 +34,11 @@ namespace Kingdee.BOS.Model.CommonFilter
         public BusinessInfo BusinessInfo { get; protected set; }
 
         /// <summary>
+        /// The business info of the bill (or report) being filtered, as given to SetContext.
+        /// </summary>
+        public BusinessInfo BillBusinessInfo { get; protected set; }
+
+        /// <summary>
         /// Id of the form (list or report) whose schemes this model reads.
         /// </summary>
         public string FormId { get; set; }
@@ -74,6 +79,7 @@ namespace Kingdee.BOS.Model.CommonFilter
         {
             this.Context = ctx;
             this.BusinessInfo = businessInfo;
+            this.BillBusinessInfo = businessInfo;
             this.serviceProvider = provider;
         }
 

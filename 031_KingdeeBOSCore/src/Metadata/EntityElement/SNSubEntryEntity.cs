@@ -11,7 +11,7 @@ namespace Kingdee.BOS.Core.Metadata.EntityElement
         private SNInputSetting _snInputSet = new SNInputSetting();
 
         /// <summary>序列号录入设置：设置项（如 FSerialQty、FOrgId、FMaterialId）对应的字段标识</summary>
-        [ComplexProperty]
+        [Kingdee.BOS.Orm.DataEntity.ComplexProperty]
         public SNInputSetting SNInputSet
         {
             get { return this._snInputSet; }

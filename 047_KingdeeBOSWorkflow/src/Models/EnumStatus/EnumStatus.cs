@@ -322,7 +322,14 @@ namespace Kingdee.BOS.Workflow.Models.EnumStatus
 		/// A new approval item opened for editing (062 WorkflowAssign passes its name as the
 		/// "Status" parameter). Value: the next free number, chosen without evidence.
 		/// </summary>
-		Create = 6
+		Create = 6,
+		/// <summary>
+		/// The assignment opened as confirmed / not yet confirmed (005 AssignApprovalHelper parses
+		/// the "AssignStatus" parameter by these names). Values: the next free numbers, chosen
+		/// without evidence.
+		/// </summary>
+		CONFIRM = 7,
+		UNCONFIRMED = 8
 	}
 
 	/// <summary>

@@ -1792,7 +1792,12 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// <summary>
             /// 容差计算
             /// </summary>
-            kdByTolerantCal = 2
+            kdByTolerantCal = 2,
+            // Names 054/057/022 use; no evidence for their values: the next free numbers.
+            Calculate = 3,
+            BomQtyCal = 4,
+            Simple = 5,
+            UnitToDemand = 6
         }
 
         /// <summary>

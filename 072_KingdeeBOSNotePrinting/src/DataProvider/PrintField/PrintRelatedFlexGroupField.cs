@@ -227,7 +227,7 @@ namespace Kingdee.BOS.NotePrinting.DataProvider.PrintField
         private object GetValueSingleOld(DynamicObject flexValue, string flexSubKey, EnumDisplayNameSpecies displayType)
         {
             var valueObj = new Kingdee.BOS.JSON.JSONArray();
-            this.FlexGroupField.GetBindSinleValue(flexSubKey, flexValue, valueObj);
+            this.FlexGroupField.GetBindSinleValue(flexSubKey, flexValue, valueObj, 0);
             
             var val = GetValueAllType(valueObj, displayType);
             if (val == null || val.Count <= 0)
@@ -249,7 +249,7 @@ namespace Kingdee.BOS.NotePrinting.DataProvider.PrintField
             var subFieldKeys = this.GetDisplayOrderSubFieldList(baseDataObj);
             foreach (var subFieldKey in subFieldKeys)
             {
-                this.FlexGroupField.GetBindSinleValue(subFieldKey, flexValue, flexValueArray);
+                this.FlexGroupField.GetBindSinleValue(subFieldKey, flexValue, flexValueArray, 0);
             }
 
             List<string> outVal;

@@ -495,7 +495,7 @@ namespace Kingdee.BOS.NotePrinting.DataProvider.Query
             // Image fields keep their raw bytes, because formatting would turn them into display
             // text.
             if (fieldAppearance == null || fieldAppearance is ImageFieldAppearance) return dataVal;
-            return fieldAppearance.FormatListCellValue(dataVal, Provider.GetDynamicFormView());
+            return fieldAppearance.FormatListCellValue(dataVal, Provider.GetDynamicFormView(), null);
         }
 
         /// <summary>

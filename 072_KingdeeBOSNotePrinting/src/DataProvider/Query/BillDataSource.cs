@@ -181,7 +181,7 @@ namespace Kingdee.BOS.NotePrinting.DataProvider.Query
                 var refFields = GetExpressionVariables(dynamicFieldExp.Expression);
                 if (refFields != null)
                 {
-                    refFields.ForEach(x => refFieldList.Add(x));
+                    Array.ForEach(refFields, x => refFieldList.Add(x));
                     AppendDynamicFieldRefField(dictDynamicFieldList, dynamicFieldExp.DynamicFieldKey, refFields);
                 }
 
@@ -267,7 +267,7 @@ namespace Kingdee.BOS.NotePrinting.DataProvider.Query
                     var refFields = GetExpressionVariables(dynamicFieldExp.GroupExpression);
                     if (refFields != null)
                     {
-                        refFields.ForEach(x => refFieldList.Add(x));
+                        Array.ForEach(refFields, x => refFieldList.Add(x));
                         AppendDynamicFieldRefField(dictDynamicFieldList, dynamicFieldExp.DynamicFieldKey, refFields);
                     }
 
@@ -287,7 +287,7 @@ namespace Kingdee.BOS.NotePrinting.DataProvider.Query
                     var funcRefFields = GetExpressionVariables(dynamicFieldExp.Expression);
                     if (funcRefFields != null)
                     {
-                        funcRefFields.ForEach(x => refFieldList.Add(x));
+                        Array.ForEach(funcRefFields, x => refFieldList.Add(x));
                         AppendDynamicFieldRefField(dictDynamicFieldList, dynamicFieldExp.DynamicFieldKey, funcRefFields);
                     }
 

@@ -45,7 +45,7 @@ namespace Kingdee.BOS.NotePrinting.Framework.Common
 			return tgtObjType;
 		}
 
-		internal static void AppendDynamicObjectType(DynamicObjectType srcObjectType, List<string> appendFieldList)
+		internal static void AppendDynamicObjectType(this DynamicObjectType srcObjectType, List<string> appendFieldList)
 		{
 			foreach (string fieldName in appendFieldList)
 			{

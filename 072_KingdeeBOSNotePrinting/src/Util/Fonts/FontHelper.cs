@@ -308,7 +308,7 @@ namespace Kingdee.BOS.NotePrinting.Util.Fonts
 
                 // A font header is 12 bytes: version, table count and the three search fields.
                 uint headerLen = 12;//必须所有的字体都遵循此版本
-                uint tableDirecLen = 16 * ttf.NumTables;//每一个tableRecord字节长度为16
+                uint tableDirecLen = (uint)(16 * ttf.NumTables);//每一个tableRecord字节长度为16
                 // The output size is header plus 16 bytes per table plus all table lengths; 10
                 // tables of 1000 bytes give 12 + 160 + 10000 = 10172.
                 uint tableLen = (uint)(ttf.TableRecords.Sum(x => x.Length));
@@ -362,7 +362,7 @@ namespace Kingdee.BOS.NotePrinting.Util.Fonts
             TTFStruct ttf = ttc.TTFStructs[fontIndex];
 
             uint headerLen = 12;//必须所有的字体都遵循此版本
-            uint tableDirecLen = 16 * ttf.NumTables;//每一个tableRecord字节长度为16
+            uint tableDirecLen = (uint)(16 * ttf.NumTables);//每一个tableRecord字节长度为16
             uint tableLen = (uint)(ttf.TableRecords.Sum(x => x.Length));
 
             uint ttfLen = headerLen + tableDirecLen + tableLen;

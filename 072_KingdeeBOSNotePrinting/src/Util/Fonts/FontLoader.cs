@@ -64,6 +64,10 @@ namespace Kingdee.BOS.NotePrinting.Util.Fonts
                         Logger.Debug("BOS", "FontLoader Load Start");
                         var fontFolder = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Fonts);
                         LoadFont(fontFolder);
+                        // Under Mono the Fonts folder is the user's ~/.fonts; the system's fonts
+                        // stand in /usr/share/fonts.
+                        if (System.Environment.OSVersion.Platform == System.PlatformID.Unix)
+                            LoadFont("/usr/share/fonts");
                         // Set only after LoadFont returns, so a thread passing the outer check
                         // never sees a half-filled dictionary marked as ready.
                         _initialized = true;

@@ -939,7 +939,7 @@ namespace Kingdee.BOS.NotePrinting.ZENTEDEX.Style
 		   但如果填充样式不等于Pattern.None，则无需设置 */
     	if(!Styles.isNullColor(clr)){
 			if(!hasAttributes(ShareStyleAttributes.PATTERN) || getPattern() == Pattern.None)
-				setPattern(KCompiler.Pattern.Solid);
+				setPattern(Pattern.Solid);
 			setDirty(1L << ShareStyleAttributes.PATTERN);
 		}
     	else{

@@ -49,6 +49,9 @@ namespace IxbeNo.Core.MFG.ENG.ParamOption
 
         /// <summary>Expand the supply managers.</summary>
         public bool IsExpandSupplyManager { get; set; }
+
+        /// <summary>How the expanded quantities are calculated.</summary>
+        public IxbeNo.Core.MFG.EnumConst.Enums.Enu_BomExpandCalType BomExpandCalType { get; set; }
     }
 
     /// <summary>

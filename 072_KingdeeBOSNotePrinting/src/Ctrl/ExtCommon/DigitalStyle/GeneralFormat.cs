@@ -23,7 +23,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
         {
             GeneralFormat.defaultInstance = new GeneralFormat();
             GeneralFormat.defaultInstance._nodes = new System.Collections.ArrayList();
-            GeneralFormat.defaultInstance._nodes.Add(NumberFormat.Node.General);
+            GeneralFormat.defaultInstance._nodes.Add(Node.General);
         }
         public override FormatResult format(Variant.Variant var, bool parse, bool isIgnoreDecimal, bool isIgnoreZero, bool isNotShowZero = false)
         {
@@ -36,7 +36,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
             StringBuilder errorMsg = new StringBuilder();
             for (int i = 0; i < count; i++)
             {
-                NumberFormat.Node node = (NumberFormat.Node)_nodes[i];
+                Node node = (Node)_nodes[i];
 
                 if (node.getType() == NODE_TYPE_NUMBER)
                     result.Append(s);

@@ -428,6 +428,38 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                                                 {1, 0, 2},
                                                 {2, 0, 1}
                                             };
+        /// <summary>
+        /// Date patterns with the year field i (yearFields) and the month field i (monthFields):
+        /// the first four orders of mix (year, month, day as 0, 1, 2).
+        /// </summary>
+        private static String[] getDatePatterns(int i)
+        {
+            String[] fields = new String[] { yearFields[i], monthFields[i], dayFields };
+            String[] result = new String[4];
+            for (int r = 0; r < result.Length; r++)
+            {
+                result[r] = fields[mix[r, 0]] + " " + fields[mix[r, 1]] + " " + fields[mix[r, 2]];
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Date patterns with the year field i, the month field i and the week-day field j
+        /// (weekFields): the six orders of mix, the week day before and after the date.
+        /// </summary>
+        private static String[] getDateWeekPatterns(int i, int j)
+        {
+            String[] fields = new String[] { yearFields[i], monthFields[i], dayFields };
+            String[] result = new String[mix.GetLength(0) * 2];
+            for (int r = 0; r < mix.GetLength(0); r++)
+            {
+                String date = fields[mix[r, 0]] + " " + fields[mix[r, 1]] + " " + fields[mix[r, 2]];
+                result[r * 2] = weekFields[j] + " " + date;
+                result[r * 2 + 1] = date + " " + weekFields[j];
+            }
+            return result;
+        }
+
         public static DateTime? stringToDateByPattern(String src)
         {
             String  tmp = src.Replace('.',' ');

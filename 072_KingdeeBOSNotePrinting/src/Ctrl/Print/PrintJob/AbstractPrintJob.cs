@@ -480,7 +480,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.Print.PrintJob
             // The footer sits at the bottom of its area, offset by the spare height times the
             // scale. For example, area Y 1000, height 500, footer 200, scale 1 gives Y = 1300.
             footer.setPainterLocation(footerBounds.X, footerBounds.Y
-            + (footerBounds.Height - footerHeight) * GetPaperInfo().getScale());
+            + (float)((footerBounds.Height - footerHeight) * GetPaperInfo().getScale()));
             footer.setPainterSize(footerBounds.Width, footerHeight);
         }
 

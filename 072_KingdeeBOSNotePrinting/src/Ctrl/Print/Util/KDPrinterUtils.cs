@@ -29,11 +29,11 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.Print.Util
         public static Insets ZEROINSET = new Insets(0, 0, 0, 0);
         public static System.Drawing.Rectangle ZERORECTANGLE = new System.Drawing.Rectangle(0, 0, 0, 0);
 
-        public static double lomToPrintPoint(double dfLom)
+        public static float lomToPrintPoint(double dfLom)
         {
             // Converts from LOMETRIC_PER_INCH units per inch to 96 pixels per inch. 254.3 converts
-            // to 96.0.
-            return (dfLom / LOMETRIC_PER_INCH) * SCREEN_RESOLUTION;
+            // to 96.0. A float, as the painters' bounds (setPainterBounds/Location/Size) take it.
+            return (float)((dfLom / LOMETRIC_PER_INCH) * SCREEN_RESOLUTION);
         }
 
         public static double printPointToLom(double prtPoint)

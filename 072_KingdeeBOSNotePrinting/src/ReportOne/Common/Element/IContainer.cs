@@ -8,8 +8,9 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element
 {
     /// <summary>
     /// An element that holds child report objects and lays them out inside its insets (lom units).
+    /// Every container is an element (pages, cells, loop areas), so it stands where an IElement is asked for.
     /// </summary>
-    public interface IContainer
+    public interface IContainer : IElement
     {
         void addChild(IReportObject child, string layoutParm);
         IList getChildren();

@@ -13,6 +13,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Utils;
+using Field = Kingdee.BOS.Core.Metadata.FieldElement.Field;
 using static Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.R1PrintEngine;
 
 

@@ -328,7 +328,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine
             List<string>  StatOnceFields=null;
             // Only the fields the template actually uses are passed to the data source.
             // StatOnceFields is set only when the model returns a list.
-            rtDataSource.SetUsedFields(this.reportModel.NewGetUsedFieldInfo(dataExt.Name,out StatOnceFields));
+            rtDataSource.SetUsedFields(this.reportModel.NewGetUsedFieldInfo(dataExt.Name,ref StatOnceFields));
             if (StatOnceFields!=null) {
                 rtDataSource.StatOnceFields=StatOnceFields;
             }

@@ -57,7 +57,7 @@ namespace Kingdee.BOS.NotePrinting.ZENTEDEX.Style.StyleDesigner
             ComponentResourceManager resources = new ComponentResourceManager(typeof(BorderPane));
             this.colorDialog = new System.Windows.Forms.ColorDialog();
             this.pnlLineCtrl = new System.Windows.Forms.Panel();
-            this.m_LineCtrl = new Kingdee.BOS.NotePrinting.Ctrl.Common.LineSupplyCtrl();
+            this.m_LineCtrl = new LineSupplyCtrl();
             this.gbPreferences = new System.Windows.Forms.GroupBox();
             this.lblInside = new System.Windows.Forms.Label();
             this.lblOutside = new System.Windows.Forms.Label();

@@ -1093,7 +1093,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 
 			int lineOffsetAtPage = num == 1 ? this.getOffsetX() + this.getFeatWidth() : this.getOffsetY() + this.getFeatHeight();
 			GridLineAdjustRenderer lineAdjustRenderer = AbstractGrid._lineAdjustRenderer;
-			object target = null;
+			Graphics target = null;
 			Rectangle lastDragRect = this.lastDragRect;
 			// The renderer gets the previous rectangle as well as the new one so the old preview
 			// can be drawn over. lastDragRect must be updated after every draw.

@@ -62,7 +62,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Function
             if (widget != null)
             {
                 // A null widget leaves only JSON values and defaults.
-                srcStyle = widget.getStyle();
+                srcStyle = StyleAccess.getStyle(widget);
             }
 
             //2.jsonString存在属性优先考虑

@@ -45,7 +45,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Function
             {
                 if (Widget == null)
                 {
-                    return AbstractPrintWidget.GetMultiLanguageValue(localeList, CultureInfo.CurrentCulture.LCID);
+                    return AbstractPrintWidget.GetMultiLanguageValue(localeList, CultureInfo.CurrentCulture.LCID, false);
                 }
                 return Widget.GetMultiLanguageValue(false, localeList);
             }

@@ -773,7 +773,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget
                 for(int i = 0; i < languageIds.Count; i++)
                 {
                     string cur = string.Empty;
-                    localeValue.TryGetValue(languageIds[i], ref cur);
+                    localeValue.TryGetValue(languageIds[i], out cur);
                     if (isUseByMerge || !string.IsNullOrEmpty(cur))
                     {
                         if (!string.IsNullOrEmpty(cur))

@@ -182,7 +182,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget
                     }
                     string formatString = null;
                     string curreny = string.Empty;
-                    Kingdee.BOS.NotePrinting.ZENTEDEX.Style.Style style = this.StyleAccess.getStyle(this);
+                    Kingdee.BOS.NotePrinting.ZENTEDEX.Style.Style style = StyleAccess.getStyle(this);
                     if (style != null)
                     {
                         formatString = style.getNumberFormat();
@@ -532,7 +532,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget
             // If the binding is found but its entity or number is empty, the format string itself
             // is returned as the symbol and the format is not stripped. Callers then put that
             // string in front of the value.
-            if (CommonUtil.GetCurrenCyBindData(formatString, out entity, out numerber))
+            if (CommonUtil.GetCurrenCyBindData(formatString, ref entity, ref numerber))
             {
                 if (StringUtils.IsEmpty(entity) || StringUtils.IsEmpty(numerber))
                     return formatString;

@@ -136,7 +136,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget
                 {
                     Format format = Formats.getFormat(str);
                     Variant variant = new Variant(text);
-                    FormatResult formatResult = format.format(variant, show_sep: true, return_object: false, cut_decimals: false, cut_zeros: false);
+                    FormatResult formatResult = format.format(variant, true, false, false, false);
                     text = formatResult.toString();
                 }
             }

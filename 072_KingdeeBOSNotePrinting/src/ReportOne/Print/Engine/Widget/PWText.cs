@@ -246,7 +246,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget
                     // The pattern "\\r" is a regex that matches a carriage return character.
                     text = Regex.Replace(outputText, linefeed, "");
                 }
-                Result result = AdjustHeightRenderer.AdjustHeight(this, text, output.getStyle(), height, maxUseHeightPixel, cellWidthPixel, param);
+                Result result = AdjustHeightRenderer.AdjustHeight(this, text, StyleAccess.getStyle(output), height, maxUseHeightPixel, cellWidthPixel, param);
                 string output1;
                 string outputedWidget;
                 if (result.IsTextCutOff)
@@ -308,7 +308,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget
                     string linefeed = "\\r";//换行符
                     text = Regex.Replace(outputText, linefeed, "");
                 }
-                Result result = AdjustHeightRenderer.AdjustHeight(this, text, output.getStyle(), height, maxUseHeightPixel, cellWidthPixel, param);
+                Result result = AdjustHeightRenderer.AdjustHeight(this, text, StyleAccess.getStyle(output), height, maxUseHeightPixel, cellWidthPixel, param);
                 string outputString;
                 string outputedWidget;
                 if (result.IsTextCutOff)

@@ -164,6 +164,12 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Datagrid
             set { _isBlankRow = value; }
         }
 
+        /// <summary>
+        /// Marks a hidden row that PWCustomDataGrid must not reset when it drops an illogical group
+        /// end. Nothing in this program sets it, so such rows are reset as in PWDataGrid.
+        /// </summary>
+        public bool IsActivated { get; set; }
+
         public AbstractPWDataGridRow() : this(0)
         {
         }

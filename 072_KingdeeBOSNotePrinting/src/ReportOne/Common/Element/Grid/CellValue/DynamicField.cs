@@ -15,6 +15,12 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid.CellValue
             return new DynamicField { Name = name, Alias = alias };
         }
 
+        /// <summary>The dynamic field of a data field (its name and alias).</summary>
+        public static DynamicField create(Field field)
+        {
+            return field == null ? null : create(field.Name, field.Alias);
+        }
+
         public int getCellType() { return CellValueType.DYNAMIC_FIELD; }
 
         public bool isInvalid() { return string.IsNullOrEmpty(this.Name); }

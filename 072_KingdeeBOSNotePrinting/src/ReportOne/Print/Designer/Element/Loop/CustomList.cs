@@ -314,7 +314,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Loop
 		public void UpdateFieldInfo(Kingdee.BOS.NotePrinting.ReportOne.Common.Data.IR1DataManager dm)
 		{
 			// Nothing is updated when the manager does not know this list's data source.
-			Kingdee.BOS.NotePrinting.ReportOne.Common.Data.IR1ObjectDataSource ds = dm.GetObject(GetDataSource().GetDs());
+			object ds = dm.GetObject(GetDataSource().GetDs());
 			if (ds == null)
 			{
 				return;

@@ -1,4 +1,3 @@
-using DataGridCell = Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Grid.DataGrid.DataGridCell;
 using KDMessageBox = Kingdee.BOS.WinForm.KDMessageBox;
 namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property
 {
@@ -15,6 +14,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property
     using System.Drawing;
     using System.Runtime.CompilerServices;
     using System.Windows.Forms;
+    using DataGridCell = Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Grid.DataGrid.DataGridCell;
 
     /// <summary>
     /// Property page for the selected elements: name, "do not print" flag, and the prefix, suffix

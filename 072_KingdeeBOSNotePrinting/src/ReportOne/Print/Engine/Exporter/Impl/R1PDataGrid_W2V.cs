@@ -143,7 +143,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Exporter.Impl
                                     // divideNums characters, so leading digits are dropped.
                                     charValue = chars[charLength - divideNums + a].ToString();
                                 }
-                                subCell.setCellValue(new CellValue.CellValueText(charValue));
+                                subCell.setCellValue(new Widget.Datagrid.CellValue.CellValueText(charValue));
                                 subCell.setOutputText(charValue);
                                 subCell.setOutputValue(charValue);
                                 // Every sub-cell keeps the parent's location; the horizontal

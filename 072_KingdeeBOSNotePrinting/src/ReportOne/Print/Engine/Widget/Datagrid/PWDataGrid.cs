@@ -1559,7 +1559,7 @@ return result;
 					if (abstractPWDataGridRow.GetContext().isChildrenPaginating())
 					{
 						flag5 = true;
-						helper.DataHelper.SetStay(ds, value: true);
+						helper.DataHelper.SetStay(ds, true);
 					}
 					else if (!outputGrid.GetContext().isSimleDataGridPaginating())
 					{
@@ -1734,7 +1734,7 @@ PWDataGrid outputGrid = runtimeInfo.RuntimeDataGrid;
 					if (abstractPWDataGridRow.GetContext().isChildrenPaginating())
 					{
 						hasNext = true;
-						helper.DataHelper.SetStay(ds, value: true);
+						helper.DataHelper.SetStay(ds, true);
 					}
 					else if (!outputGrid.GetContext().isSimleDataGridPaginating())
 					{

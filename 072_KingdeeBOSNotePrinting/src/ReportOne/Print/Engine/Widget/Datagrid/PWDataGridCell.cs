@@ -417,7 +417,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Datagrid
                     {
                         //分组统计末是否统计
                         bool runthis = true;
-                        if (((CellValueStat)cellValueWidget).isContain(CellValueStat.STAT_TYPE_SUM) && outputCell.getExtProps().getBoolean(ExtProp_ShowGroupStatLast, false))
+                        if (((CellValueStat)cellValueWidget).isContain(CellValueStat.TYPE_SUM) && outputCell.getExtProps().getBoolean(ExtProp_ShowGroupStatLast, false))
                         {
                             // Sum is only run at levels at or beyond the group-end level; a
                             // negative group-end level means no end level is set, so the stat is

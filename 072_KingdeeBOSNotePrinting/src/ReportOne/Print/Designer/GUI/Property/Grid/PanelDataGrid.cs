@@ -428,7 +428,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Grid
                     {
                         for (int j = 0, max2 = grid.getColumnsCount(); j < max2; j++)
                         {
-                            ((grid.getCell(i, j) as AbstractDataGridCell).setValue(null));
+                            (grid.getCell(i, j) as AbstractDataGridCell).setValue(null);
                         }
                     }
                 }

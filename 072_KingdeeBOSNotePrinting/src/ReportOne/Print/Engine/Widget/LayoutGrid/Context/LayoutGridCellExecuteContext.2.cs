@@ -8,6 +8,9 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.LayoutGrid.Cont
     /// </summary>
     public class LayoutGridCellExecuteContext : ExecuteContext
     {
+        /// <summary>No fit height set: the cell is not limited to one.</summary>
+        public const int UNLIMITED = -1;
+
         private List<int> _deadStart;
         /// <summary>
         /// Starts as UNLIMITED until a fit height is set.

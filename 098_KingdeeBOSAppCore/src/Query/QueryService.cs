@@ -1,0 +1,97 @@
+// Kingdee.BOS.App.Core (part 098; requested by 010, from its draft): the query service behind 073 QueryServiceHelper.
+using System;
+using System.Collections.Generic;
+using System.Data;
+using Kingdee.BOS.App.Data;
+using Kingdee.BOS.BusinessEntity;
+using Kingdee.BOS.Contracts;
+using Kingdee.BOS.Core.Metadata;
+using Kingdee.BOS.Core.SqlBuilder;
+using Kingdee.BOS.Orm.DataEntity;
+
+namespace Kingdee.BOS.App.Core.Query
+{
+    /// <summary>
+    /// The query service behind QueryServiceHelper (ServiceFactory maps IQueryService to this class): a query by
+    /// field keys on a form's metadata becomes SQL through Kingdee.BOS.Core's DynamicSqlBuilder and runs through
+    /// DBUtils. The form is the parameter's BusinessInfo, else the metadata of its FormId.
+    /// </summary>
+    public class QueryService : IQueryService
+    {
+        public DynamicObjectCollection GetDynamicObjectCollection(Context ctx, QueryBuilderParemeter para, List<SqlParam> paramList = null)
+        {
+            string querySql;
+            return this.GetDynamicObjectCollectionAndQuerySql(ctx, para, paramList, out querySql);
+        }
+
+        public DynamicObjectCollection GetDynamicObjectCollectionAndQuerySql(Context ctx, QueryBuilderParemeter para, List<SqlParam> paramList, out string querySql)
+        {
+            List<SqlParam> parameters = new List<SqlParam>();
+            querySql = this.BuildQuerySql(ctx, para, parameters);
+            if (paramList != null)
+            {
+                parameters.AddRange(paramList);
+            }
+            DynamicObjectCollection rows = DBUtils.ExecuteDynamicObject(ctx, querySql, null, null, CommandType.Text, parameters.ToArray());
+            // Paging by the parameter: rows from StartRow, at most Limit of them, at most TopRowCount in all.
+            int take = para.Limit > 0 ? para.Limit : int.MaxValue;
+            if (para.TopRowCount > 0 && para.TopRowCount < take)
+            {
+                take = para.TopRowCount;
+            }
+            if (para.StartRow <= 0 && rows.Count <= take)
+            {
+                return rows;
+            }
+            DynamicObjectCollection page = new DynamicObjectCollection(rows.DynamicCollectionItemPropertyType);
+            for (int i = Math.Max(para.StartRow, 0); i < rows.Count && page.Count < take; i++)
+            {
+                page.Add(rows[i]);
+            }
+            return page;
+        }
+
+        private string BuildQuerySql(Context ctx, QueryBuilderParemeter para, List<SqlParam> parameters)
+        {
+            BusinessInfo info = para.BusinessInfo;
+            if (info == null)
+            {
+                IMetaDataService metaDataService = ServiceFactory.GetMetaDataService(ctx);
+                try
+                {
+                    info = ((FormMetadata)metaDataService.Load(ctx, para.FormId)).BusinessInfo;
+                }
+                finally
+                {
+                    ServiceFactory.CloseService(metaDataService);
+                }
+            }
+            DynamicSqlBuilder builder = new DynamicSqlBuilder(ctx, info.GetQueryInfo(), para.FilterClauseWihtKey, para.OrderByClauseWihtKey, para.SelectItems);
+            string sql = builder.BuildSqlForQuery();
+            if (string.IsNullOrEmpty(sql))
+            {
+                throw new KDException("QueryService", string.Format("No field of \"{0}\" is known to form {1}.", string.Join(",", para.SelectItems.ConvertAll(p => p.Key)), info.GetForm().Id));
+            }
+            if (para.IsDistincted)
+            {
+                sql = sql.Replace(" SELECT ", " SELECT DISTINCT ");
+            }
+            parameters.AddRange(para.SqlParams);
+            parameters.AddRange(builder.SqlParams);
+            return sql;
+        }
+
+        // The members below have no caller in the parts that build; they say so when called.
+        public QueryObject GetQueryObject(Context ctx, QueryBuilderParemeter para) { throw NotInBuild("GetQueryObject"); }
+        public DynamicObjectCollection GetQuickLookupList(Context ctx, QuickLookupParemeter para, List<SqlParam> paramList = null) { throw NotInBuild("GetQuickLookupList"); }
+        public DynamicObjectCollection GetMemberwiseDynamicObject(Context ctx, QueryBuilderParemeter para, List<SqlParam> paramList = null) { throw NotInBuild("GetMemberwiseDynamicObject"); }
+        public DataTable GetDataTable(Context ctx, QueryBuilderParemeter para, List<SqlParam> paramList = null) { throw NotInBuild("GetDataTable"); }
+        public DataTable GetDataTable(Context ctx, QueryBuilderParemeter para, bool isSupportPaging, List<SqlParam> paramList = null) { throw NotInBuild("GetDataTable"); }
+        public bool AddRecentSearchSelectData(Context ctx, Kingdee.BOS.Log.RecentSearchData data) { throw NotInBuild("AddRecentSearchSelectData"); }
+
+        private static NotSupportedException NotInBuild(string member)
+        {
+            return new NotSupportedException("QueryService." + member + " is not in this build.");
+        }
+    }
+}
