@@ -107,6 +107,43 @@ namespace Kingdee.BOS.Core
             return param;
         }
 
+        /// <summary>
+        /// 显示进度条界面 with the caller's show parameter (its form, page id and caption are filled in when empty):
+        /// useTruePro as in ShowProcessForm; modal: shown modally, else in the default way.
+        /// </summary>
+        public static DynamicFormShowParameter ShowProcessBar(IDynamicFormView view, DynamicFormShowParameter param, Action<FormResult> closed, bool useTruePro, bool modal)
+        {
+            if (param == null)
+            {
+                param = new DynamicFormShowParameter();
+            }
+            if (string.IsNullOrWhiteSpace(param.FormId))
+            {
+                param.FormId = ProcessFormId;
+            }
+            if (string.IsNullOrWhiteSpace(param.PageId))
+            {
+                param.PageId = Guid.NewGuid().ToString();
+            }
+            param.CustomParams["UseTruePro"] = useTruePro ? "true" : "false";
+            param.OpenStyle.ShowType = modal ? ShowType.Modal : ShowType.Default;
+            view.ShowForm(param, closed);
+            return param;
+        }
+
+        /// <summary>
+        /// Raises a custom event on the client for the control: after delay milliseconds the client sends eventName
+        /// with the arguments back (it arrives in the form's CustomEvents).
+        /// </summary>
+        public static void FireClientCustomEvents(Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel.Control control, string eventName, int delay, JSON.JSONObject args)
+        {
+            if (control == null)
+            {
+                return;
+            }
+            control.InvokeControlMethod("FireClientCustomEvents", eventName, delay, args ?? new JSON.JSONObject());
+        }
+
         /// <summary>Opens a web page (url) in a browser form of that caption and size on the client.</summary>
         public static void ShowKDWebBrowseForm(IDynamicFormView view, string url, string title, int width = 1024, int height = 768)
         {

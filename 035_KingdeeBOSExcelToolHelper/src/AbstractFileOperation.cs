@@ -30,6 +30,14 @@ namespace Kingdee.BOS.ExcelToolHelper
 
         public abstract void TableToExcel(DataTable dt, bool isColumnNameShown, int startRow, int startCol);
 
+        /// <summary>
+        /// Writes the table at the top left of the current sheet (row 0, column 0).
+        /// </summary>
+        public void TableToExcel(DataTable dt, bool isColumnNameShown)
+        {
+            this.TableToExcel(dt, isColumnNameShown, 0, 0);
+        }
+
         public abstract void DateSetToExcel(DataSet ds, bool isColumnNameShown);
 
         public abstract void DataSetToExcel(DataSet ds, bool isFieldNameShown, List<ListHeader> listHeaders);

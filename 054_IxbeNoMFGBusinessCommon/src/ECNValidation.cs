@@ -71,7 +71,7 @@ namespace IxbeNo.MFG.BusinessCommon
             });
             var sqlParam = new List<SqlParam>()
             {
-                new SqlParam("@ids",KDDbType.Int64_2008,targetIds.ToArray())
+                new SqlParam("@ids",KDDbType.udt_inttable,targetIds.ToArray())
             };
             var qResults = QueryServiceHelper.GetDynamicObjectCollection(view.Context, qb, sqlParam);
 
@@ -280,7 +280,7 @@ namespace IxbeNo.MFG.BusinessCommon
             });
             var sqlParam = new List<SqlParam>()
             {
-                new SqlParam("@bomid",KDDbType.Int64_2008,bomids.Distinct().ToArray())
+                new SqlParam("@bomid",KDDbType.udt_inttable,bomids.Distinct().ToArray())
             };
             var bomVersions = QueryServiceHelper.GetDynamicObjectCollection(ctx, qb, sqlParam);
             if (bomVersions.IsEmpty())
@@ -308,7 +308,7 @@ namespace IxbeNo.MFG.BusinessCommon
             }
             var materialIds = moEntryRows.Select(element => element.materialId).ToList();
             var mtrlClassErpCls = GetMtrlErpClsId(ctx, materialIds);
-            var mtrlMasterOrgIds = K3.BD.ServiceHelper.MaterialServiceHelper.GetMaterialMasterAndUserOrgId(ctx, materialIds);
+            var mtrlMasterOrgIds = IxbeNo.BD.ServiceHelper.MaterialServiceHelper.GetMaterialMasterAndUserOrgId(ctx, materialIds);
             // With no master data for any material, no row can be flagged for a higher version.
             if (mtrlMasterOrgIds.IsEmpty())
             {
@@ -381,7 +381,7 @@ namespace IxbeNo.MFG.BusinessCommon
             });
             var sqlParam = new List<SqlParam>()
             {
-                new SqlParam("@mtrlIds",KDDbType.Int64_2008,mtrlIds.Distinct().ToArray())
+                new SqlParam("@mtrlIds",KDDbType.udt_inttable,mtrlIds.Distinct().ToArray())
             };
             var mtrlClassErpCls = QueryServiceHelper.GetDynamicObjectCollection(ctx, qb, sqlParam);
             // A null result becomes an empty map, so every material is then treated as not of

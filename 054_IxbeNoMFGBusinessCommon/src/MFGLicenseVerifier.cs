@@ -6,7 +6,6 @@ using Kingdee.BOS.ProductModel;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.VerificationHelper;
-using Kingdee.BOS.VerificationHelper.Extension;
 using Kingdee.BOS.VerificationHelper.Verifiers;
 using Kingdee.BOS.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.PLN;
@@ -201,10 +200,10 @@ namespace IxbeNo.MFG.BusinessCommon
                 {
                     // Only for dedicated products without the daily feature. A zero authorized
                     // amount for this system falls back to requiring the SUB subsystem license.
-                    int amount = Kingdee.BOS.VerificationHelper.LicenseVerifier.GetSystemAuthorizedAmount(ctx, "47");
+                    int amount = Kingdee.BOS.VerificationHelper.Verifiers.LicenseVerifier.GetSystemAuthorizedAmount(ctx, "47");
                     if (amount == 0)
                     {
-                        Kingdee.BOS.VerificationHelper.LicenseVerifier.CheckSystemLicense(ctx, "SUB");
+                        Kingdee.BOS.VerificationHelper.Verifiers.LicenseVerifier.CheckSystemLicense(ctx, "SUB");
                     }
                 }
             }

@@ -1,4 +1,5 @@
 using System;
+using MessageType = Kingdee.BOS.Core.DynamicForm.MessageType;
 using System.Collections.Generic;
 using System.Linq;
 using Kingdee.BOS;
@@ -18,15 +19,11 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
-using IxbeNo.Core.MFG.EngineeringData;
-using IxbeNo.Core.MFG.EngineeringData.BomExpand;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.ENG;
 using IxbeNo.MFG.BusinessCommon.BillPlugIn;
 using IxbeNo.Core.MFG.EntityHelper;
 using Kingdee.BOS.BusinessEntity.BusinessFlow;
-using IxbeNo.MFG.ServiceHelper.DynamicFlow;
-using IxbeNo.Core.MFG.Enums.ENG;
 
 namespace IxbeNo.MFG.BusinessCommon
 {
@@ -273,7 +270,7 @@ namespace IxbeNo.MFG.BusinessCommon
                         MessageType = MessageType.Error // 设置错误类型可使表格渲染为红色高亮
                     });
                 }
-                if (erpCls == (int)MaterialBaseErpCls.BOM || erpCls == (int)MaterialBaseErpCls.Virtual)
+                if (erpCls == (int)IxbeNo.Core.BD.Enums.Enu_MtrlErpClsID.TZ || erpCls == (int)IxbeNo.Core.BD.Enums.Enu_MtrlErpClsID.XN)
                 {
                     operationResult.IsSuccess = false;
                     var item = dynaMaterial["Number"].ToString();
@@ -290,7 +287,7 @@ namespace IxbeNo.MFG.BusinessCommon
                 // 校验物料是否为返还件
                 int MaterialType = entryRow["MaterialType"].ConvertTo(0);
                 // Rows whose content type is the return kind are rejected.
-                if (MaterialType == (int)ENG_BomContentType.BACK)
+                if (MaterialType == (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_BOMMaterialType.Return)
                 {
                     operationResult.IsSuccess = false;
                     var item = dynaMaterial["Number"].ToString();

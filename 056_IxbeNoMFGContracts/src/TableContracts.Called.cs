@@ -20,6 +20,12 @@ namespace IxbeNo.MFG.Contracts
 {
     public interface ICommonService
     {
+        List<DynamicObject> GetBaseBillInfo(Context ctx, string formId, List<Kingdee.BOS.Core.Metadata.SelectorItemInfo> selFields, string strFilter, string entityKey = "");
+        long GetDefCurrencyAndExchangeTypeByBizOrgID(Context ctx, long subOrgId, long acctSystemId = 0);
+        T GetMfgCommonParamByMeta<T>(Context ctx, string formId, string paramSetKey, string paramName, T defValue = default(T));
+        DynamicObjectCollection GetSourceDataByPolicy(Context ctx, string srcFormId, string curFormId, List<long> lstSrcEntityRowId, List<string> lstlockFieldKey, out List<Kingdee.BOS.Core.Metadata.ConvertElement.FieldMapElement> lstLockFieldMaps, Kingdee.BOS.Core.Metadata.FieldElement.LotField lockLotField = null);
+        DynamicObjectCollection GetSourceAuxDataByPolicy(Context ctx, string srcFormId, string curFormId, List<long> lstSrcEntityRowId, Kingdee.BOS.Core.Metadata.FieldElement.RelatedFlexGroupField flexField, out List<Kingdee.BOS.Core.Metadata.ConvertElement.FieldMapElement> lstLockFieldMaps);
+        void ClearSystemProfileCacheData(Context ctx);
         List<string> GetBillStatusMsg(List<enumBillStatus> billStatus);
         List<string> GetBillCancelStatusMsg(List<Kingdee.BOS.Core.Enums.BOSEnums.Enu_CancelStatus> billCancelStatus);
         List<string> GetMoEntityStatusMsg(List<enumMoStatus> moEntityStatus);

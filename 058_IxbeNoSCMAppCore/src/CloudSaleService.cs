@@ -2,38 +2,17 @@ using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Core.CommonFilter;
 using Kingdee.BOS.Core.Enums;
+using static Kingdee.BOS.Core.Enums.BOSEnums;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using IxbeNo.Core.BD;
 using IxbeNo.Core.SCM;
-using IxbeNo.Core.SCM.Common;
-using IxbeNo.Core.SCM.PDA;
-using IxbeNo.Core.SCM.Sal;
+using static IxbeNo.Core.SCM.Common;
 using IxbeNo.Core.SCM.SAL;
 using IxbeNo.SCM.Common.BusinessEntity;
-using IxbeNo.SCM.Common.BusinessEntity.BD;
-using IxbeNo.SCM.Common.BusinessEntity.MRP;
-using IxbeNo.SCM.Common.BusinessEntity.PUR;
-using IxbeNo.SCM.Common.BusinessEntity.PUR.BackFlush;
-using IxbeNo.SCM.Common.BusinessEntity.SAL;
 using IxbeNo.SCM.Contracts;
-using IxbeNo.SCM.Core.DAO.DTO.Common;
-using IxbeNo.SCM.Core.PRD;
-using IxbeNo.SCM.Core.PUR.Helper;
 using IxbeNo.SCM.Core.SAL;
-using IxbeNo.SCM.Core.SAL.Common;
-using IxbeNo.SCM.Core.SAL.Helper;
-using IxbeNo.SCM.Core.SAL.Parameter;
-using IxbeNo.SCM.Core.SAL.Validation;
-using IxbeNo.SCM.Core.SCM.Common;
-using IxbeNo.SCM.Core.SCM.Common.Validation;
-using IxbeNo.SCM.Core.SCM.Log;
-using IxbeNo.SCM.Core.STK;
-using IxbeNo.SCM.Core.STK.PUL;
-using IxbeNo.SCM.Core.STK.Validation;
-using IxbeNo.SCM.DAO.DTO.BD;
-using IxbeNo.Core.COM;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -109,7 +88,7 @@ namespace IxbeNo.SCM.App.Core
             string sql = string.Empty;
             // Affiliations are resolved as of endDate, so an org that joined partway through the
             // period is counted for the whole range.
-            List<long> orgids = GetOwnOrgs(ctx, orgId, Enu_OrgFuncs.SellOrganization, endDate);
+            List<long> orgids = GetOwnOrgs(ctx, orgId, Enu_OrgFuncs.SaleOrg, endDate);
             // With a single org, orgId is inlined directly; otherwise a split-string table join is
             // used to match the whole list.
             if (orgids.Count == 1)
@@ -244,7 +223,7 @@ namespace IxbeNo.SCM.App.Core
             string sql2 = string.Empty;
             string sql3 = string.Empty;
             // Orgs are resolved at endDate, so the same org set applies to all three sums.
-            List<long> orgids = GetOwnOrgs(ctx, orgId, Enu_OrgFuncs.SellOrganization, endDate);
+            List<long> orgids = GetOwnOrgs(ctx, orgId, Enu_OrgFuncs.SaleOrg, endDate);
             decimal amount1 = 0;
             decimal amount2 = 0;
             decimal amount3 = 0;
@@ -354,7 +333,7 @@ namespace IxbeNo.SCM.App.Core
             string sql1 = string.Empty;
             string sql2 = string.Empty;
 
-            List<long> orgids = GetOwnOrgs(ctx, orgId, Enu_OrgFuncs.SellOrganization, endDate);
+            List<long> orgids = GetOwnOrgs(ctx, orgId, Enu_OrgFuncs.SaleOrg, endDate);
             decimal ret = 0;
             decimal amount1 = 0;
             decimal amount2 = 0;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Text;
+using Kingdee.BOS.App;
 using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
@@ -11,8 +12,6 @@ using Kingdee.BOS.Contracts;
 using System.Data;
 using IxbeNo.Core.SCM.Args;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.App.Contracts;
-using Kingdee.BOS.Core.Organization;
 
 namespace IxbeNo.SCM.App.Core
 {

@@ -7,14 +7,13 @@ using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.SqlExtend;
-using IxbeNo.BD.Common.BusinessEntity.FIN;
 using IxbeNo.BD.Contracts.FIN;
 using IxbeNo.SCM.Contracts;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using ServiceFactory = Kingdee.BOS.Contracts.ServiceFactory; // the one of the three ServiceFactory classes this file calls
 
 namespace IxbeNo.SCM.App.Core
 {

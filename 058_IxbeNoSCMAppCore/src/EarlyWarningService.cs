@@ -5,32 +5,26 @@ using System.Text;
 using System.Data;
 using Kingdee.BOS;
 using Kingdee.BOS.App;
-using Kingdee.BOS.App.Context;
-using Kingdee.BOS.SqlBuilder;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Core.Metadata.GenerateObject;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.JSON;
-using Kingdee.BOS.Orm.Utils;
 using Kingdee.BOS.Core.Warn.Message;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Resource;
-using Kingdee.BOS.Orm.ComplexQuery;
 using IxbeNo.SCM.Contracts;
-using IxbeNo.SCM.App.Core.Service;
 using Kingdee.BOS.Core.Warn;
 using IxbeNo.Core.SCM;
-using IxbeNo.Core.Basic;
 using IxbeNo.Core.SCM.PUR;
 using IxbeNo.Core.SCM.Args;
-using IxbeNo.Core.SCM.Common;
+using static IxbeNo.Core.SCM.Common;
 using Kingdee.BOS.Core.Permission;
+using ServiceFactory = Kingdee.BOS.Contracts.ServiceFactory; // the one of the three ServiceFactory classes this file calls
 
 namespace IxbeNo.SCM.App.Core
 {
@@ -273,7 +267,7 @@ namespace IxbeNo.SCM.App.Core
                 // strNotOrg but never returned.
                 if (!orgList.Contains(purhase))
                 {
-                    strNotOrg.Add(Convert.ToString(serviceOrg.ReadOrgInfoByOrgId(ctx, purhase).Name));
+                    strNotOrg.Add(serviceOrg.ReadOrgInfoByOrgId(ctx, purhase).Name.ToString());
                     continue;
                 }
                 Dictionary<string, IGrouping<string, DynamicObject>> purClassGrp = purRequisitionGrp[purhase].GroupBy(p => Convert.ToString(p["FErpClsID"]), p => p).ToDictionary(p => p.Key);

@@ -22,6 +22,7 @@ using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Core.DynamicForm;
+using ServiceFactory = Kingdee.BOS.Contracts.ServiceFactory; // the one of the three ServiceFactory classes this file calls
 
 namespace IxbeNo.SCM.App.Core
 {
@@ -550,7 +551,7 @@ END;
             DateTime currDate = Kingdee.BOS.App.ServiceHelper.GetService<ITimeService>().GetSystemDateTime(ctx);
             // The session scope holds the session temp table created below for the bulk insert,
             // the merge and the trace inserts that follow.
-            using (new BOS.App.Data.SessionScope())
+            using (new Kingdee.BOS.App.Data.SessionScope())
             {
                 ///采用临时表批更，创建临时表结构 
                 string sCols_TM_SAL_KUAIDIRESULTS = @"(FORDERNUM VARCHAR(100),

@@ -18,16 +18,13 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.SCM;
-using IxbeNo.Core.SCM.Refresh;
-using IxbeNo.Core.SCM.Remind;
-using IxbeNo.Core.SCM.Scheme;
-using IxbeNo.Core.SCM.Share;
 using IxbeNo.SCM.Contracts;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using ServiceFactory = Kingdee.BOS.Contracts.ServiceFactory; // the one of the three ServiceFactory classes this file calls
 
 namespace IxbeNo.SCM.App.Core
 {

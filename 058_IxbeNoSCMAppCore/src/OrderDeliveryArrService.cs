@@ -3,7 +3,7 @@ using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Util;
 using IxbeNo.SCM.Contracts;
 using Kingdee.BOS;
-using Kingdee.BOS.Context;
+using static Kingdee.BOS.Context;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
@@ -11,21 +11,15 @@ using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.App.Core;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Core.DynamicForm;
-using Kingdee.BOS.Orm.Metadata.DataRelationMapElement;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using IxbeNo.SCM.Metadata.EntityElement.Query;
 using Kingdee.BOS.Core.Enums;
 using IxbeNo.Core.SCM;
-using IxbeNo.SCM.Resource;
 using IxbeNo.SCM.Core;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Log;
-using IxbeNo.SCM.Core.Resource;
 using System;
 using System.Linq;
-using IxbeNo.SCM.Core.App.Kes;
-using IxbeNo.SCM.Key;
 
 
 

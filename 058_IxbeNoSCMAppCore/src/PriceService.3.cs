@@ -9,7 +9,6 @@ using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.BusinessEntity;
-using Kingdee.BOS.Async;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.EntityElement;
@@ -22,7 +21,6 @@ using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Resource;
-using Kingdee.BOS.SqlBuilder;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Core.CommonFilter;
 using Kingdee.BOS.Core.Enums;
@@ -30,15 +28,13 @@ using Kingdee.BOS.Core.Permission;
 using Kingdee.BOS.Core.Bill;
 
 using IxbeNo.Core.MFG;
-using IxbeNo.Core.MFG.PRD.ChangeArgs;
 using IxbeNo.Core.MFG.PRD;
-using IxbeNo.Core.MFG.ENU;
 using IxbeNo.BD.Contracts;
-using IxbeNo.Core.PDM.Common;
 using IxbeNo.Core.SCM;
 using IxbeNo.Core.SCM.Args;
 
 using IxbeNo.SCM.Contracts;
+using ServiceFactory = Kingdee.BOS.Contracts.ServiceFactory; // the one of the three ServiceFactory classes this file calls
 
 namespace IxbeNo.SCM.App.Core
 {

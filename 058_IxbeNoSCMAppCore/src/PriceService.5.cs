@@ -14,8 +14,6 @@ using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Enums;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Core.Algorithm;
-using Kingdee.BOS.Core.Algorithm.ParallelTask;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Metadata.ConvertElement;
 using Kingdee.BOS.Core.Metadata.ConvertElement.ServiceArgs;
@@ -23,7 +21,6 @@ using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.BusinessEntity.BusinessFlow;
 using Kingdee.BOS.BusinessEntity;
 using Kingdee.BOS.Core.CommonFilter;
-using Kingdee.BOS.Core.CommonFilter.Parameter;
 using IxbeNo.SCM.Common.BusinessEntity;
 using IxbeNo.Core.SCM;
 using Kingdee.BOS.ServiceHelper;
@@ -31,6 +28,7 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm;
 using IxbeNo.SCM.Contracts;
 using IxbeNo.Core.SCM.Args;
+using IxbeNo.Core.SCM.Args.Sorter;
 using IxbeNo.Core.MFG;
 
 namespace IxbeNo.SCM.App.Core

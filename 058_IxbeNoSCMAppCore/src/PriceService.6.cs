@@ -4,11 +4,13 @@ using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Orm.DataEntity;
 using IxbeNo.Core.SCM.Args;
+using IxbeNo.Core.SCM.Args.Sorter;
 using IxbeNo.SCM.Contracts;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using ServiceFactory = Kingdee.BOS.Contracts.ServiceFactory; // the one of the three ServiceFactory classes this file calls
 
 namespace IxbeNo.SCM.App.Core
 {

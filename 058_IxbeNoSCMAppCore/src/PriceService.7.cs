@@ -8,9 +8,10 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.BD.Contracts;
 using IxbeNo.Core.BD;
-using IxbeNo.Core.BD.Enums;
+using static IxbeNo.Core.BD.Enums;
 using IxbeNo.Core.BD.ServiceArgs;
 using IxbeNo.Core.SCM.Args;
+using IxbeNo.Core.SCM.Args.Sorter;
 using IxbeNo.SCM.App.Core.Util;
 using IxbeNo.SCM.Contracts;
 using IxbeNo.SCM.Core.SAL;
@@ -18,6 +19,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using ServiceFactory = Kingdee.BOS.Contracts.ServiceFactory; // the one of the three ServiceFactory classes this file calls
 
 namespace IxbeNo.SCM.App.Core
 {

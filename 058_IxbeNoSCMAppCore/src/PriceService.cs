@@ -11,18 +11,12 @@ using IxbeNo.SCM.Core;
 using IxbeNo.SCM.Contracts;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.DynamicForm;
-using Kingdee.BOS.App.Core.FormPlugin;
-using IxbeNo.SCM.Core.Para;
 using Kingdee.BOS.App;
 using IxbeNo.BD.Contracts;
-using IxbeNo.BD.Common.BusinessEntity.BasicData;
-using IxbeNo.Core.MFG.Common.BusinessEntity;
 using IxbeNo.SCM.Common.BusinessEntity;
-using IxbeNo.SCM.Common.BusinessEntity.Pur;
 using IxbeNo.Core.MFG;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.SCM;
-using IxbeNo.Core.BD.Args;
 
 namespace IxbeNo.SCM.App.Core
 {
@@ -171,7 +165,7 @@ namespace IxbeNo.SCM.App.Core
                     // Rows that pass the date, unit and band checks are dropped here if their item
                     // properties do not fit the line. Only the first matching list's rows are
                     // checked here, so a property miss returns null without trying later lists.
-                    bool purPriceItemFlag = this.CheckAuxProp(ctx, purPriceItem, auxProp);
+                    bool purPriceItemFlag = CheckAuxProp(ctx, purPriceItem, auxProp);
                     if (purPriceItemFlag)
                         purPriceItemList.Add(purPriceItem);
                 }
@@ -278,14 +272,14 @@ namespace IxbeNo.SCM.App.Core
                             {
                                 foreach (DynamicObject priItem in unitItemArray)
                                 {
-                                    bool priItemflag = this.CheckAuxProp(ctx, priItem, auxProp);
+                                    bool priItemflag = CheckAuxProp(ctx, priItem, auxProp);
                                     if (priItemflag)
                                         listItem.Add(priItem);
                                 }
 
                                 foreach (DynamicObject priItem in matItem)
                                 {
-                                    bool priItemflag = this.CheckAuxProp(ctx, priItem, auxProp);
+                                    bool priItemflag = CheckAuxProp(ctx, priItem, auxProp);
                                     if (priItemflag)
                                         listItem.Add(priItem);
                                 }

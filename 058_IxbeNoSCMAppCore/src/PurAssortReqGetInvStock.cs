@@ -1,12 +1,11 @@
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Util;
-using IxbeNo.Core.MFG.GetInventory;
-using IxbeNo.Core.MFG.GetInventory.BeforeQueryIntf;
 using IxbeNo.Core.SCM.Args;
 using IxbeNo.SCM.Common.BusinessEntity.STK;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.ComponentModel;
 
 namespace IxbeNo.SCM.App.Core
 {

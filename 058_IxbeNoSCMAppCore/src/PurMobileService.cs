@@ -6,11 +6,8 @@ using Kingdee.BOS.Core.Enums;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Util;
-using IxbeNo.BD.Common.BusinessEntity.Material;
-using IxbeNo.BD.Common.BusinessEntity.Material.Group;
 using IxbeNo.Core.SCM;
 using IxbeNo.Core.SCM.Mobile;
-using IxbeNo.SCM.Common.BusinessEntity.PUR.Purchreqmob;
 using IxbeNo.SCM.Contracts;
 using System;
 using System.Collections.Generic;
@@ -21,6 +18,7 @@ using System.Transactions;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.App;
 using Kingdee.BOS.Core.Permission;
+using ServiceFactory = Kingdee.BOS.Contracts.ServiceFactory; // the one of the three ServiceFactory classes this file calls
 
 namespace IxbeNo.SCM.App.Core
 {
@@ -85,7 +83,7 @@ namespace IxbeNo.SCM.App.Core
         /// <summary>
         /// 获取对应的组织数据（查询权限）
         /// </summary> 
-        public DynamicObjectCollection GetOrganizations(Context ctx, string filter, List<long> orgList, BOSEnums.Enu_OrgFuncs orgFunctions = BOSEnums.Enu_OrgFuncs.Purchase)
+        public DynamicObjectCollection GetOrganizations(Context ctx, string filter, List<long> orgList, BOSEnums.Enu_OrgFuncs orgFunctions = BOSEnums.Enu_OrgFuncs.PurchaseOrg)
         {
             StringBuilder strSql = new StringBuilder();
             List<SqlParam> paramList = new List<SqlParam>();

@@ -14,11 +14,7 @@ namespace IxbeNo.SCM.App.Core
 	using IxbeNo.Core.BD;
 	using IxbeNo.Core.MFG.Common;
 	using IxbeNo.Core.MFG.EntityHelper;
-	using IxbeNo.Core.MFG.PRD.Common;
-	using IxbeNo.Core.MFG.PRD.ServiceArgs;
-	using IxbeNo.Core.SCM.ENS;
 	using IxbeNo.Core.SCM.PUR;
-	using IxbeNo.SCM.Check;
 	using IxbeNo.SCM.Contracts;
 	using Kingdee.BOS.App;
 	using System;

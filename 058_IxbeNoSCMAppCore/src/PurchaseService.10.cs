@@ -10,7 +10,6 @@ using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.BusinessFlow.ServiceArgs;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Orm.Persistence;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.App.Data;
@@ -20,7 +19,7 @@ using Kingdee.BOS.Contracts;
 
 namespace IxbeNo.SCM.App.Core
 {
-    public class PurchaseService : IPurchaseService
+    public partial class PurchaseService : IPurchaseService
     {
         public DynamicObjectCollection GetBOMSummaryData(Context ctx, List<long> lstIds)
         {

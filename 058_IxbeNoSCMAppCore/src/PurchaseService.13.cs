@@ -23,6 +23,7 @@ using Kingdee.BOS.Core.Validation;
 using IxbeNo.Core.SCM.Args;
 using IxbeNo.SCM.Contracts;
 using IxbeNo.SCM.Core.PUR;
+using ServiceFactory = Kingdee.BOS.Contracts.ServiceFactory; // the one of the three ServiceFactory classes this file calls
 
 namespace IxbeNo.SCM.App.Core
 {

@@ -14,6 +14,7 @@ namespace IxbeNo.SCM.App.Core
     using IxbeNo.Core.SCM;
     using IxbeNo.Core.SCM.PUR;
     using IxbeNo.SCM.Contracts;
+    using ServiceFactory = Kingdee.BOS.Contracts.ServiceFactory; // the one of the three ServiceFactory classes this file calls
 
     public partial class PurchaseService : IPurchaseService
     {

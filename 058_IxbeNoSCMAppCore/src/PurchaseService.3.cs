@@ -13,7 +13,7 @@ using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.Enums;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Core.Retrieve;
+using ServiceFactory = Kingdee.BOS.Contracts.ServiceFactory; // the one of the three ServiceFactory classes this file calls
 
 namespace IxbeNo.SCM.App.Core
 {

@@ -14,6 +14,7 @@ using Kingdee.BOS.App;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Orm;
+using ServiceFactory = Kingdee.BOS.Contracts.ServiceFactory; // the one of the three ServiceFactory classes this file calls
 using static Kingdee.BOS.Util.DateTimeFormatUtils;
 
 namespace IxbeNo.SCM.App.Core
@@ -197,7 +198,7 @@ VALUES(@FENTRYID,@FDETAILID,@FPOORDERID,@FPAYADVANCEBILLID,@FPAYBILLENTITYID,@AM
         /// <param name="ctx"></param>
         /// <param name="list"></param>
         /// <returns></returns>
-        public List<K3.Core.SCM.PUR.PurOrgArgs> PurOrgInHYQD(Context ctx, List<K3.Core.SCM.PUR.PurOrgArgs> list)
+        public List<IxbeNo.Core.SCM.PUR.PurOrgArgs> PurOrgInHYQD(Context ctx, List<IxbeNo.Core.SCM.PUR.PurOrgArgs> list)
         {
             // Null or empty input yields null, not an empty list.
             if (list == null || list.Count == 0)
@@ -209,12 +210,12 @@ VALUES(@FENTRYID,@FDETAILID,@FPOORDERID,@FPAYADVANCEBILLID,@FPAYBILLENTITYID,@AM
             // ids themselves go in as a table-valued parameter rather than as SQL text.
             var sqlstr = string.Format(@" select distinct a.fid,a.FPURCHASEORGID,a.FDATE from T_PUR_CATALOG a inner join (select /*+ cardinality(tmp {0})*/fid from TABLE(fn_StrSplit(@FID, ',', 1)) tmp ) b on a.FPURCHASEORGID=b.fid where a.FFORBIDSTATUS = 'A' ", purorgids.Length);
             var sqlParam = new SqlParam("@FID", KDDbType.Udt_inttable, purorgids);
-            List<K3.Core.SCM.PUR.PurOrgArgs> listModel = new List<K3.Core.SCM.PUR.PurOrgArgs>();
+            List<IxbeNo.Core.SCM.PUR.PurOrgArgs> listModel = new List<IxbeNo.Core.SCM.PUR.PurOrgArgs>();
             using (IDataReader iReader = DBUtils.ExecuteReader(ctx, sqlstr, sqlParam))
             {
                 while (iReader.Read())
                 {
-                    listModel.Add(new K3.Core.SCM.PUR.PurOrgArgs
+                    listModel.Add(new IxbeNo.Core.SCM.PUR.PurOrgArgs
                     {
                         PurOrgId = Convert.ToInt64(iReader["FPURCHASEORGID"]),
                         CatalogId = Convert.ToInt64(iReader["fid"]),

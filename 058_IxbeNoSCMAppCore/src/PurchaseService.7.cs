@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using Kingdee.BOS;
 using Kingdee.BOS.App;
-using Kingdee.BOS.App.Contracts;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core;
@@ -27,6 +26,7 @@ using IxbeNo.Core.BD;
 using System.Transactions;
 using IxbeNo.SCM.Core.PUR;
 using IxbeNo.Core.SCM.PUR;
+using ServiceFactory = Kingdee.BOS.Contracts.ServiceFactory; // the one of the three ServiceFactory classes this file calls
 
 
 

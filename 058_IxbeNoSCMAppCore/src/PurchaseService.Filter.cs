@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Text;
+using Kingdee.BOS.App;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Util;

@@ -9,8 +9,6 @@ using IxbeNo.BD.Contracts.SCM;
 using Kingdee.BOS;
 using Kingdee.BOS.Orm.DataEntity;
 using IxbeNo.Core.SCM.Args;
-using Kingdee.BOS.AuthInfo;
-using Kingdee.BOS.App.Core.OtherIntegration;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Resource;
 using System.Data;

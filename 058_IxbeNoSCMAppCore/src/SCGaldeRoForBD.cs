@@ -1,10 +1,10 @@
+using Kingdee.BOS.App;
 using Kingdee.BOS;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.BusinessService;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
-using Kingdee.BOS.NET;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Scripting;
@@ -19,7 +19,7 @@ using IxbeNo.SCM.App.Core.RuleCode;
 using IxbeNo.SCM.Contracts;
 using System;
 using System.Collections.Generic;
-using static IxbeNo.SCM.Core.SCMEnum;
+using static IxbeNo.Core.SCM.SCMEnums;
 
 namespace IxbeNo.SCM.App.Core
 {

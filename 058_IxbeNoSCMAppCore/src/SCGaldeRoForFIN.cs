@@ -1,3 +1,4 @@
+using Kingdee.BOS.App;
 using Kingdee.BOS;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Metadata;
@@ -11,7 +12,7 @@ using IxbeNo.SCM.App.Core.ConvertBusinessService;
 using IxbeNo.SCM.Contracts;
 using System;
 using System.Collections.Generic;
-using static IxbeNo.SCM.Core.SCMEnum;
+using static IxbeNo.Core.SCM.SCMEnums;
 
 namespace IxbeNo.SCM.App.Core
 {

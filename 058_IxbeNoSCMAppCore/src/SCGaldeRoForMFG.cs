@@ -1,24 +1,21 @@
+using Kingdee.BOS.App;
 using Kingdee.BOS;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
-using IxbeNo.BD.Business.SCM;
 using IxbeNo.BD.Contracts.SCM;
 using IxbeNo.Core.BD.ServiceArgs;
 using IxbeNo.Core.SCM;
 using IxbeNo.Core.SCM.Args;
 using IxbeNo.Core.SCM.STK;
-using IxbeNo.SCM.App.Core.ConvertBusinessService.Parameters;
 using IxbeNo.SCM.Contracts;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using Kingdee.BOS.Core;
-using IxbeNo.SCM.Common.BusinessEntity.Module.STK;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.Metadata;
 using IxbeNo.SCM.Core;
-using IxbeNo.SCM.Common.BusinessEntity.Module.SAL;
-using static IxbeNo.SCM.Core.SCMEnum;
+using static IxbeNo.Core.SCM.SCMEnums;
 
 namespace IxbeNo.SCM.App.Core
 {

@@ -7,7 +7,6 @@ using System.Text;
 using System.Xml;
 using Kingdee.BOS;
 using Kingdee.BOS.App;
-using Kingdee.BOS.App.Core.MainConsole;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core;
@@ -19,6 +18,7 @@ using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.SCM.Contracts;
+using ServiceFactory = Kingdee.BOS.Contracts.ServiceFactory; // the one of the three ServiceFactory classes this file calls
 
 namespace IxbeNo.SCM.App.Core
 {

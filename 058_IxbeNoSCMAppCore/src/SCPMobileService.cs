@@ -3,7 +3,6 @@ using Kingdee.BOS.App.Data;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Contracts;
-using Kingdee.BOS.SqlBuilder;
 using IxbeNo.SCM.Contracts;
 using Kingdee.BOS.App.Core;
 using System;

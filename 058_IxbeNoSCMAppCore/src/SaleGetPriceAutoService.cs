@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
+using Kingdee.BOS.App;
 using Kingdee.BOS;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core.Metadata;
@@ -13,6 +14,7 @@ using Kingdee.BOS.Util;
 using IxbeNo.Core.SCM;
 using IxbeNo.Core.SCM.Args;
 using IxbeNo.SCM.Contracts;
+using ServiceFactory = Kingdee.BOS.Contracts.ServiceFactory; // the one of the three ServiceFactory classes this file calls
 
 namespace IxbeNo.SCM.App.Core
 {
@@ -362,7 +364,7 @@ namespace IxbeNo.SCM.App.Core
                     mgroupIdList.Add(mGroupId);
                     string sql = @"select FID,FFULLPARENTID from T_BD_MATERIALGROUP MG where MG.FID = @FID;";
                     SqlParam para = new SqlParam("@FID", KDDbType.Int64, mGroupId);
-                    var resMaterialGroup = BOS.App.Data.DBUtils.ExecuteDynamicObject(ctx, sql, null, null,
+                    var resMaterialGroup = Kingdee.BOS.App.Data.DBUtils.ExecuteDynamicObject(ctx, sql, null, null,
                                    System.Data.CommandType.Text, para);
                     if (resMaterialGroup != null)
                     {

@@ -12,7 +12,7 @@ using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Util;
-using IxbeNo.Core.BD.Enums;
+using static IxbeNo.Core.BD.Enums;
 using IxbeNo.Core.SCM.Args;
 using IxbeNo.SCM.App.Core.Util;
 

@@ -13,7 +13,6 @@ using IxbeNo.Core.BD.ServiceArgs;
 using IxbeNo.Core.SCM.Args;
 using Kingdee.BOS.Core.Permission.Objects;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.App.Core.DataBase;
 using System.Transactions;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.App.Data;

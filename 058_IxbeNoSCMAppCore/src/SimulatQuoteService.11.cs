@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using Kingdee.BOS.App;
 using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Core;
@@ -11,15 +12,12 @@ using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.SqlBuilder;
 using Kingdee.BOS.Util;
 using IxbeNo.BD.Contracts;
 using IxbeNo.Core.BD;
 using IxbeNo.Core.SCM;
-using IxbeNo.Core.SCM.PLN;
 using IxbeNo.SCM.Contracts;
 using IxbeNo.SCM.Core.SAL;
-using IxbeNo.SCM.Core.SCM;
 
 namespace IxbeNo.SCM.App.Core
 {

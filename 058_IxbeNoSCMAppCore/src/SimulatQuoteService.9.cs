@@ -5,20 +5,16 @@ using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.SqlBuilder;
 using Kingdee.BOS.Orm;
-using Kingdee.BOS.Orm.Iterator;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.JSON;
 
-using IxbeNo.BD.Common.BusinessEntity.BD;
 
 using IxbeNo.SCM.Core;
 
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Core.SystemConfig.RelBusinessManagement.MulBusOrgDistProp;
 using Kingdee.BOS.Core.SystemParameter;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using IxbeNo.SCM.Core.SAL;

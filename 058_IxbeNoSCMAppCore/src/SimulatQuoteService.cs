@@ -23,6 +23,7 @@ namespace IxbeNo.SCM.App.Core
     using System.Data;
     using System.Data.Common;
     using System.Linq;
+    using ServiceFactory = IxbeNo.BD.Contracts.ServiceFactory; // the one of the three ServiceFactory classes this file calls
     public partial class SimulatQuoteService : ISimulateQuoteService
     {
         public SimulateResult CreateSimulateQuotePrice(Context ctx, SimulateParameter args)

@@ -2,7 +2,6 @@ using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.SqlBuilder;
 using IxbeNo.SCM.Contracts.SP;
 using System;
 using System.Collections.Generic;
@@ -80,7 +79,7 @@ WHERE TPD.FSRCENTRYID IN (SELECT /*+ cardinality(T2 {0})*/ t2.FID FROM table(fn_
 		/// Returns the ids whose document status differs from the given status. Ids with no row in
 		/// the table are never returned.
 		/// </summary>
-		public List<long> CheckBillDocStatus(Context ctx, string tablename, List<long> lstId, Enu_BillStatus status = Enu_BillStatus.C)
+		public List<long> CheckBillDocStatus(Context ctx, string tablename, List<long> lstId, Enu_BillStatus status = Enu_BillStatus.KdApproved)
 		{
 			List<long> lst = new List<long>();
 			// The table name is spliced into the SQL text, so only letters, digits and underscores

@@ -10,6 +10,7 @@ using IxbeNo.SCM.Contracts;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ServiceFactory = Kingdee.BOS.Contracts.ServiceFactory; // the one of the three ServiceFactory classes this file calls
 
 namespace IxbeNo.SCM.App.Core
 {

@@ -1,3 +1,4 @@
+using Kingdee.BOS.App;
 using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Contracts;
@@ -558,7 +559,7 @@ FROM {0} WHERE FFORMID <> 'STK_InvInit' ", tempTableName);
                 DBUtils.ExecuteBatch(m_Context, listDDL, listDDL.Count);
                 ts.Complete();
             }
-            return tempTableName;
+            return tableName;
         }
 
         /// <summary>

@@ -16,15 +16,12 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
-using IxbeNo.Core.BD.BDSERVICEHELPER;
 using IxbeNo.Core.MFG.ENG;
 using IxbeNo.Core.SCM;
 using IxbeNo.Core.SCM.STK;
 using IxbeNo.SCM.App.Utils;
 using IxbeNo.SCM.Common.BusinessEntity;
 using IxbeNo.SCM.Contracts;
-using IxbeNo.SCM.Contracts.StockClose;
-using IxbeNo.SCM.Contracts.StockClose.Params;
 
 namespace IxbeNo.SCM.App.Core
 {

@@ -1,3 +1,4 @@
+using IxbeNo.SCM.App.Utils;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -16,9 +17,6 @@ using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.SCM;
 using IxbeNo.Core.SCM.STK;
-using IxbeNo.Core.SCM.StockCheck;
-using IxbeNo.SCM.App.Core.Model;
-using IxbeNo.SCM.App.Utils;
 using IxbeNo.SCM.Contracts;
 
 namespace IxbeNo.SCM.App.Core
@@ -33,8 +31,8 @@ namespace IxbeNo.SCM.App.Core
 		/// </summary>
 		private List<long> RestoreBalResultLog(Context ctx, string tempTableName, int tmpDataCount, List<StockOrgOperateResult> rets)
 		{
-			string dateLaterMsg = ResManager.LoadKDString("还原数据失败，执行日期不能大于最近备份日期！", "004001030029630", 5, new object[0]);
-			string resultMsg = ResManager.LoadKDString("还原数据失败，还未执行过备份操作。", "004001030029627", 5, new object[0]);
+			string dateLaterMsg = ResManager.LoadKDString("还原数据失败，执行日期不能大于最近备份日期！", "004001030029630", SubSystemType.SCM, new object[0]);
+			string resultMsg = ResManager.LoadKDString("还原数据失败，还未执行过备份操作。", "004001030029627", SubSystemType.SCM, new object[0]);
 			string error = "";
 			string sql = string.Format("select * from {0} ", tempTableName);
 			using (IDataReader dataReader = DBUtils.ExecuteReader(ctx, sql, new List<SqlParam>()))
@@ -103,7 +101,7 @@ namespace IxbeNo.SCM.App.Core
 				orgFilter
 			});
 			// This message carries a {0} placeholder filled with each org's restored row count.
-			resultMsg = ResManager.LoadKDString("还原数据成功，共还原了{0}条数据！", "004001030029628", 5, new object[0]);
+			resultMsg = ResManager.LoadKDString("还原数据成功，共还原了{0}条数据！", "004001030029628", SubSystemType.SCM, new object[0]);
 			Dictionary<long, long> countByOrg = new Dictionary<long, long>();
 			using (IDataReader countReader = DBUtils.ExecuteReader(ctx, sql, sqlParams))
 			{
@@ -328,7 +326,7 @@ namespace IxbeNo.SCM.App.Core
 		/// Runs each configured validator plug-in over orgs still marked successful, merges their
 		/// failures into ret, and then lets every plug-in rewrite the error lists of all orgs.
 		/// </summary>
-		private void CheckInvAccountOffValidator(Context ctx, string tmpTableName, int tmpDataCount, DateTime closeDate, List<long> stockOrgIds, List<StockOrgOperateResult> ret, bool stkCountBillAuditCheck, bool callByOwner)
+		private void CheckInvAccountOffValidator(Context ctx, string tmpTableName, int tmpDataCount, DateTime closeDate, List<long> stockOrgIds, List<StockOrgOperateResult> ret, bool stkCountBillAuditCheck, bool callByOwner = false)
 		{
 			AbstractInvAccountValidatorPlugIn plugIn = null;
 			DynamicObjectCollection invAccountParaData = this.GetInvAccountParaData(ctx);

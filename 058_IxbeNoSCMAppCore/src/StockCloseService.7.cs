@@ -7,9 +7,7 @@ using Kingdee.BOS;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Orm.Metadata.EntityElement;
 using Kingdee.BOS.App.Data;
-using Kingdee.BOS.Orm.Serialization;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Log;
@@ -21,11 +19,8 @@ using IxbeNo.SCM.Contracts;
 using IxbeNo.SCM.Core;
 using IxbeNo.SCM.Common.BusinessEntity;
 using IxbeNo.Core.SCM.STK;
-using IxbeNo.Core.BD.Services;
 using IxbeNo.SCM.App.Utils;
 using Kingdee.BOS.Core.Const;
-using Kingdee.BOS.Orm.Permission;
-using IxbeNo.SCM.App.Utils.Bus.QueryDAL;
 
 namespace IxbeNo.SCM.App.Core
 {

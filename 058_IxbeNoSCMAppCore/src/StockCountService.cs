@@ -1,3 +1,4 @@
+using Kingdee.BOS.App;
 using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Contracts;
@@ -299,7 +300,7 @@ namespace IxbeNo.SCM.App.Core
         {
             // DateTime.ToString uses the current culture's format, so the text has to be readable
             // by the database under that setting.
-            string strDate = ctx.DatabaseType == BOS.DatabaseType.Oracle ? $"to_date('{dt.ToString()}','yyyy-mm-dd hh24-mi-ss')" : string.Format("'{0}'", dt.ToString());
+            string strDate = ctx.DatabaseType == Kingdee.BOS.DatabaseType.Oracle ? $"to_date('{dt.ToString()}','yyyy-mm-dd hh24-mi-ss')" : string.Format("'{0}'", dt.ToString());
             return strDate;
         }
 
@@ -636,7 +637,7 @@ WHEN MATCHED THEN UPDATE SET IT.FBASEACCTQTY = IT2.FBASEQTY, IT.FSECACCTQTY = IT
                 string strInputId = "";
                 // Oracle uses :-prefixed parameters and no statement terminator; the other branch
                 // uses @ and ends each statement with ;.
-                if (ctx.DatabaseType == BOS.DatabaseType.Oracle)
+                if (ctx.DatabaseType == Kingdee.BOS.DatabaseType.Oracle)
                 {
                     strInputId = ":InputId";
                     strNvl = "NVL";

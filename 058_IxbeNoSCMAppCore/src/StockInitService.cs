@@ -2,7 +2,6 @@ using Kingdee.BOS;
 using IxbeNo.Core.SCM.STK;
 using Kingdee.BOS.DataEntity;
 using Kingdee.BOS.App.Data;
-using Kingdee.BOS.App.DataEntity;
 using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.DynamicForm.Operation;
 using IxbeNo.SCM.Contracts;

@@ -10,6 +10,7 @@ using System.Linq;
 using Kingdee.BOS.App.Data;
 using System.Data;
 using Kingdee.BOS.Contracts;
+using ServiceFactory = Kingdee.BOS.Contracts.ServiceFactory; // the one of the three ServiceFactory classes this file calls
 
 namespace IxbeNo.SCM.App.Core
 {
@@ -218,7 +219,7 @@ namespace IxbeNo.SCM.App.Core
         private string CreateFIDTmpTable(Context ctx, string sRptTab)
         {
             // This value is substituted as the default of the FID column.
-            String isOracle = ctx.DatabaseType == BOS.DatabaseType.Oracle ? "" : " ";
+            String isOracle = ctx.DatabaseType == Kingdee.BOS.DatabaseType.Oracle ? "" : " ";
             String strSql = "";
 
             strSql = String.Format(" ( FID VARCHAR(36) NOT NULL DEFAULT('{0}'),\r\n" +
@@ -299,7 +300,7 @@ namespace IxbeNo.SCM.App.Core
         {
             // The service is closed right after the single check so it is not held open.
             IPermissionService PermissionService = ServiceFactory.GetPermissionService(ctx);
-            BOS.Core.Permission.PermissionAuthResult authResult = PermissionService.FuncPermissionAuth(ctx, new BOS.Core.Permission.BusinessObject { Id = "PUR_Requisition" }, "fce8b1aca2144beeb3c6655eaf78bc34");
+            Kingdee.BOS.Core.Permission.PermissionAuthResult authResult = PermissionService.FuncPermissionAuth(ctx, new Kingdee.BOS.Core.Permission.BusinessObject { Id = "PUR_Requisition" }, "fce8b1aca2144beeb3c6655eaf78bc34");
             ServiceFactory.CloseService(PermissionService);
             // The result is true when the user fails the save-function check on the purchase
             // requisition, and false when the check passes.

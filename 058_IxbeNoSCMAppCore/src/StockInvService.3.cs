@@ -9,20 +9,11 @@ using Kingdee.BOS.Util;
 using System.Data;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.BusinessEntity;
-using IxbeNo.Core.Business;
 using IxbeNo.Core.SCM;
-using IxbeNo.SCM.App.Core.STK.Validation;
-using IxbeNo.SCM.App.Core.STK.Persistence;
-using IxbeNo.SCM.Common.BusinessEntity.COS;
-using IxbeNo.SCM.Common.BusinessEntity.ST.SAL;
 using Kingdee.BOS.DataEntity;
-using IxbeNo.Core.SCM.PLN;
-using IxbeNo.Core.SCM.STK.ParamOption;
 using IxbeNo.SCM.Core;
 using Kingdee.BOS.Core;
-using IxbeNo.SCM.Core.IFS.BillConst;
 using Kingdee.BOS.Orm;
-using Kingdee.BOS.SqlBuilder;
 using IxbeNo.SCM.Common;
 namespace IxbeNo.SCM.App.Core
 {

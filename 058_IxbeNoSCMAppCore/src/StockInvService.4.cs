@@ -1,7 +1,6 @@
 using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Authentication;
-using IxbeNo.Core.Base;
 using IxbeNo.Core.SCM.Base;
 using IxbeNo.SCM.Contracts;
 using System;
@@ -11,7 +10,6 @@ using System.Text;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.ORM;
-using Kingdee.BOS.ORM.ConvertElement.ServiceArgs;
 using System.Linq;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.DataEntity;

@@ -9,14 +9,13 @@ using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Permission;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.ServiceHelper;
-using Kingdee.BOS.SqlBuilder;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS;
 using IxbeNo.Core.SCM.Args;
 using IxbeNo.SCM.Contracts;
 using IxbeNo.Core.SCM.PUR;
-using KSQL=Kingdee.BOS.SqlBuilder;
+using ServiceFactory = Kingdee.BOS.Contracts.ServiceFactory; // the one of the three ServiceFactory classes this file calls
 
 namespace IxbeNo.SCM.App.Core
 {

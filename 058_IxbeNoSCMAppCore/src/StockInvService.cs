@@ -6,33 +6,22 @@ using System.Text;
 
 using Kingdee.BOS;
 using Kingdee.BOS.Core.DynamicForm;
-using Kingdee.BOS.Data;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.App;
-using Kingdee.BOS.SqlBuilder;
 using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Resource;
 
 using IxbeNo.SCM.Contracts;
-using IxbeNo.SCM.App.Util;
 using IxbeNo.SCM.Common.BusinessEntity;
 using IxbeNo.SCM.Common.BusinessEntity.STK;
-using IxbeNo.SCM.Common.BusinessEntity.STK.INV;
 using Kingdee.BOS.Core;
-using IxbeNo.SCM.Core.IDataEntity;
 using Kingdee.BOS.Core.Base;
-using Kingdee.BOS.Core.ConvertElement.ServiceArgs;
-using IxbeNo.Core.SCM.WHE;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.App.Core;
-using Kingdee.BOS.Core.Metadata.ConvertElement.ServiceArgs.Element;
-using IxbeNo.Core.SCM.Base.CommonEntity.BillEntity;
 using Kingdee.BOS.Core.SqlBuilder;
-using IxbeNo.BD.Contracts.DM.Marketing;
-using IxbeNo.SCM.Common.CommonModel;
 
 namespace IxbeNo.SCM.App.Core
 {

@@ -12,6 +12,7 @@ using System.Data;
 using Newtonsoft.Json.Linq;
 using Kingdee.BOS.App.Data;
 using System.Reflection;
+using ServiceFactory = IxbeNo.SCM.Contracts.ServiceFactory; // the one of the three ServiceFactory classes this file calls
 
 namespace IxbeNo.SCM.App.Core
 {

@@ -5,7 +5,6 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using IxbeNo.SCM.App.Core.Warn;
 using IxbeNo.SCM.Contracts;
-using IxbeNo.SCM.Core.Base;
 using IxbeNo.SCM.Core.Business.Args;
 using System;
 using System.Collections.Generic;

@@ -11,7 +11,6 @@ using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
-using IxbeNo.BD.Contracts.ECC;
 using IxbeNo.Core.SCM.SAL;
 using IxbeNo.SCM.App.Core.Util;
 

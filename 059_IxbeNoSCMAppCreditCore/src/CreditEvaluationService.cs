@@ -24,6 +24,7 @@ using IxbeNo.SCM.Contracts;
 using Kingdee.BOS.Msg;
 using Kingdee.BOS.Core.Msg;
 using Kingdee.BOS.Log;
+using ServiceFactory = Kingdee.BOS.Contracts.ServiceFactory; // IxbeNo.SCM.Contracts has a ServiceFactory too
 
 namespace IxbeNo.SCM.App.Credit.Core
 {

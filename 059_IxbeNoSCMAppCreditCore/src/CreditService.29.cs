@@ -13,6 +13,7 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.Orm.DataEntity;
 using IxbeNo.SCM.Core.CRE;
 using IxbeNo.SCM.Contracts;
+using ServiceFactory = Kingdee.BOS.Contracts.ServiceFactory; // IxbeNo.SCM.Contracts has a ServiceFactory too
 namespace IxbeNo.SCM.App.Credit.Core
 {
     /// <summary>

@@ -15,6 +15,7 @@ using Kingdee.BOS.Util;
 using IxbeNo.SCM.Common.BusinessEntity.Credit.Update;
 using IxbeNo.SCM.Contracts;
 using IxbeNo.SCM.Core.CRE;
+using ServiceFactory = Kingdee.BOS.Contracts.ServiceFactory; // IxbeNo.SCM.Contracts has a ServiceFactory too
 
 namespace IxbeNo.SCM.App.Credit.Core
 {

@@ -3,6 +3,8 @@ namespace Kingdee.BOS.Workflow
     public enum ActionEventType
     {
         Interactive,
-        Automatic
+        Automatic,
+        /// <summary>人工（交互式）动作（同Interactive）</summary>
+        HumanAction = Interactive
     }
 }

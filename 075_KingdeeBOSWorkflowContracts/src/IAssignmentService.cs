@@ -840,6 +840,13 @@ namespace Kingdee.BOS.Workflow.Contracts
         WorkflowPredictionResult GetWorkflowPrediction(Context ctx, string procInstId);
 
         /// <summary>
+        /// The prediction with options (e.g. ShowAllBranch: every branch, not only the one taken).
+        /// </summary>
+        [OperationContract(Name = "GetWorkflowPredictionWithOption")]
+        [FaultContract(typeof(ServiceFault))]
+        WorkflowPredictionResult GetWorkflowPrediction(Context ctx, string procInstId, Kingdee.BOS.Workflow.Assignment.WorkflowPrediction.WorkflowPredictionOption option);
+
+        /// <summary>
         /// 发起审批预测
         /// </summary>
         /// <param name="ctx">上下文</param>

@@ -27,6 +27,13 @@ namespace Kingdee.BOS.Workflow.Contracts
         int UpdateMessageStatus(Context ctx, string[] messageIds, BoxType boxType, int status);
 
         /// <summary>
+        /// The message-push configuration of the scene (which channels send, receivers, template).
+        /// </summary>
+        [OperationContract]
+        [FaultContract(typeof(ServiceFault))]
+        Kingdee.BOS.Workflow.Models.Msg.MessageConfig GetMsgConfig(Context ctx, Kingdee.BOS.Workflow.Models.Msg.MsgScene scene);
+
+        /// <summary>
         /// Both source and target box must be given. Messages are looked up in fromBoxType, so a
         /// wrong source box leaves them where they are.
         /// </summary>

@@ -333,6 +333,12 @@ namespace Kingdee.BOS.Workflow.Contracts
         OperateResult SaveWfDiscuss(Context ctx, WfDiscuss info);
 
         /// <summary>
+        /// Saves the discussion message and links the uploaded attachments (their temporary file
+        /// names) to it.
+        /// </summary>
+        OperateResult SaveWfDiscuss(Context ctx, WfDiscuss info, List<string> tempFiles);
+
+        /// <summary>
         /// 讨论消息列表获取
         /// </summary>
         /// <param name="ctx"></param>

@@ -1368,6 +1368,19 @@ namespace Kingdee.BOS.Workflow.ServiceHelper
         /// <param name="ctx">session对象</param>
         /// <param name="procInstId">流程实例内码</param>
         /// <returns>预判结果</returns>
+        public static WorkflowPredictionResult GetWorkflowPrediction(Kingdee.BOS.Context ctx, string procInstId, Kingdee.BOS.Workflow.Assignment.WorkflowPrediction.WorkflowPredictionOption option)
+        {
+            IAssignmentService svc = ServiceFactory.GetAssignmentService(ctx);
+            try
+            {
+                return svc.GetWorkflowPrediction(ctx, procInstId, option);
+            }
+            finally
+            {
+                ServiceFactory.CloseService(svc);
+            }
+        }
+
         public static WorkflowPredictionResult GetWorkflowPrediction(Kingdee.BOS.Context ctx, string procInstId)
         {
             IAssignmentService svc = ServiceFactory.GetAssignmentService(ctx);

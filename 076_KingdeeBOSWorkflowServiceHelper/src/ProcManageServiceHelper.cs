@@ -635,6 +635,19 @@ namespace Kingdee.BOS.Workflow.ServiceHelper
         /// <param name="ctx">上下文</param>
         /// <param name="info">评论对象</param>
         /// <returns></returns>
+        public static OperateResult SaveWfDiscuss(Context ctx, WfDiscuss info, List<string> tempFiles)
+        {
+            IProcInstService service = ServiceFactory.GetProcInstService(ctx);
+            try
+            {
+                return service.SaveWfDiscuss(ctx, info, tempFiles);
+            }
+            finally
+            {
+                ServiceFactory.CloseService(service);
+            }
+        }
+
         public static OperateResult SaveWfDiscuss(Context ctx, WfDiscuss info)
         {
             IProcInstService service = ServiceFactory.GetProcInstService(ctx);

@@ -52,6 +52,8 @@ namespace Kingdee.BOS
         udt_fid_table = udt_inttable,
         /// <summary>Same as udt_inttable.</summary>
         Udt_inttable = udt_inttable,
+        /// <summary>A list of texts (same as udt_varchartable: bound as a varchar array).</summary>
+        udt_textlist = udt_varchartable,
         /// <summary>A list of long ids (same as Int64Array).</summary>
         Int64_Array = Int64Array,
         /// <summary>A list of long ids (same as Int64Array).</summary>

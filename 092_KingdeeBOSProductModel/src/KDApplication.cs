@@ -10,6 +10,15 @@ namespace Kingdee.BOS.ProductModel
     {
         /// <summary>演示（免费）版</summary>
         public bool IsDemoVersion { get; set; }
+
+        private RulesContainer _rulesContainer = new RulesContainer();
+
+        /// <summary>应用的许可规则</summary>
+        public RulesContainer RulesContainer
+        {
+            get { return this._rulesContainer; }
+            set { this._rulesContainer = value ?? new RulesContainer(); }
+        }
     }
 
     /// <summary>

@@ -21,6 +21,14 @@ namespace Kingdee.BOS.ProductModel
             return this.AlleTraProductInstanceID ?? string.Empty;
         }
 
+        private readonly ProductEncryptionUnits _encryptionUnit = new ProductEncryptionUnits();
+
+        /// <summary>各产品的加密单元（许可数量等）</summary>
+        public ProductEncryptionUnits EncryptionUnit
+        {
+            get { return this._encryptionUnit; }
+        }
+
         /// <summary>平台（BOS）应用的许可信息</summary>
         public KDApplication BOS { get; set; }
 

@@ -47,6 +47,7 @@ namespace IxbeNo.SCM.Contracts
         bool IsUseStock(Context ctx, long orgId);
         IEnumerable<KeyValuePair<long, DateTime>> GetMaxCloseDateByOrgId(Context ctx, IEnumerable<long> orgIds, string category = "STK");
         decimal GetExchangeRate(Context ctx, long accMainOrgId, long tocyId, long fromcyId);
+        decimal GetExchangeRate(Context ctx, long iCurrencyFromId, long iCurrencyToId, long iRateType, DateTime dTime);
         DateTime GetStkCloseDateByOrgId(Context ctx, long orgId);
         IEnumerable<KeyValuePair<long, DateTime>> GetStkCloseDateByOrgId(Context ctx, IEnumerable<long> orgIds);
         DataTable GetStockOrgAcctLastCloseDate(Context ctx, string orgIds = "");

@@ -114,3 +114,23 @@ namespace Kingdee.BOS.VerificationHelper.PlugIn
         public bool Successful { get; private set; }
     }
 }
+
+namespace Kingdee.BOS.VerificationHelper
+{
+    public static class MCloudExpireVerifier
+    {
+        /// <summary>
+        /// The cloud version's service period after a successful login: no licence gives no period, so the login is
+        /// turned into a failure with the reason (as an expired period would).
+        /// </summary>
+        public static void Verify(Context ctx, DateTime today, bool isAdminOrSubAdmin, Kingdee.BOS.Authentication.LoginResult loginResult)
+        {
+            if (loginResult == null)
+            {
+                return;
+            }
+            loginResult.LoginResultType = Kingdee.BOS.Authentication.LoginResultType.Failure;
+            loginResult.Message = "The cloud service period is not licensed.";
+        }
+    }
+}

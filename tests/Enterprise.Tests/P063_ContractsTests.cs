@@ -26,9 +26,9 @@ namespace Enterprise.Tests
             Assert.Equal("Kingdee.BOS.App.MessageCenter", service.GetType().Assembly.GetName().Name);
             Assert.Same(service, ServiceFactory.GetService<IMessageParameterService>(ctx));
 
-            // Table: ITimeService -> Kingdee.BOS.App.Core.TimeService, which no part holds: the request fails naming it.
-            KDException e = Assert.Throws<KDException>(() => ServiceFactory.GetService<ITimeService>(ctx));
-            Assert.Contains("Kingdee.BOS.App.Core.TimeService", e.Message);
+            // Table: IHealthCenterService -> Kingdee.BOS.App.CloudHealthService, an assembly no part holds: the request fails naming it.
+            KDException e = Assert.Throws<KDException>(() => ServiceFactory.GetService<IHealthCenterService>(ctx));
+            Assert.Contains("Kingdee.BOS.App.CloudHealthService.Service.HealthCenterService", e.Message);
         }
     }
 }

@@ -45,5 +45,20 @@ namespace Kingdee.BOS.Authentication
         /// </summary>
         [DataMember]
         public string OpenToken { get; set; }
+
+        /// <summary>
+        /// 用户输入的图片验证码
+        /// </summary>
+        public string ValidationCode { get; set; }
+
+        /// <summary>
+        /// 客户端地址
+        /// </summary>
+        public string IpAddress { get; set; }
+
+        /// <summary>
+        /// 客户端计算机名
+        /// </summary>
+        public string ComputerName { get; set; }
     }
 }

@@ -55,6 +55,18 @@ namespace Kingdee.BOS.KDThread
         /// <summary>
         /// 异常及其内部异常的消息与堆栈，逐层写入sb
         /// </summary>
+        /// <summary>The result of the task kept under key (a Task&lt;T&gt;); default(T) when there is none or it is of another kind.</summary>
+        public static T GetTaskResult<T, TKey>(System.Collections.Generic.IDictionary<TKey, Task> tasks, TKey key)
+        {
+            Task task;
+            if (tasks == null || !tasks.TryGetValue(key, out task))
+            {
+                return default(T);
+            }
+            Task<T> typed = task as Task<T>;
+            return typed == null ? default(T) : typed.Result;
+        }
+
         public static void BuildExcptionMessageWithStack(Exception ex, System.Text.StringBuilder sb)
         {
             for (Exception e = ex; e != null; e = e.InnerException)

@@ -92,6 +92,11 @@ namespace Kingdee.BOS.Log
         /// <param name="subSystem">指定子系统</param>
         /// <param name="message">错误信息</param>
         /// <param name="ex">异常信息</param>
+        public static void Error(Context ctx, string subSystem, string message)
+        {
+            Error(ctx, subSystem, message, null);
+        }
+
         public static void Error(Context ctx, string subSystem, string message, Exception ex)
         {
             string msg = GetSubSystemMessage(subSystem, message);

@@ -14,6 +14,8 @@ namespace Kingdee.BOS.Msg
 
         IMAP,//IMAP
 
-        HTTP//HTTP
+        HTTP,//HTTP
+        /// <summary>SMTP. 4 is the next free number, chosen without evidence.</summary>
+        SMTP = 4
     }
 }

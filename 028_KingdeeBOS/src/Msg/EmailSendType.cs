@@ -25,6 +25,8 @@ namespace Kingdee.BOS.Msg
         /// <summary>
         /// Web电子邮件发送
         /// </summary>
-        WebSmtp = 4
+        WebSmtp = 4,
+        /// <summary>同步发送. 5 is the next free number, chosen without evidence.</summary>
+        Synchronization = 5
     }
 }

@@ -8,6 +8,10 @@ namespace Kingdee.BOS.Msg
         // 未阅读
         Unread = 0,
         // 已阅读
-        Readed = 1
+        Readed = 1,
+        /// <summary>同Unread</summary>
+        UNREAD = Unread,
+        /// <summary>同Readed</summary>
+        READ = Readed
     }
 }

@@ -32,6 +32,10 @@ namespace Kingdee.BOS.Msg
         /// <summary>
         /// 沟通消息
         /// </summary>
-        DiscussMessage
+        DiscussMessage,
+        /// <summary>催办（同RemindMessage）</summary>
+        Reminding = RemindMessage,
+        /// <summary>催促. 7 is the next free number, chosen without evidence.</summary>
+        Urge = 7
     }
 }

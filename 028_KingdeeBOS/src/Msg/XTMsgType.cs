@@ -26,6 +26,8 @@ namespace Kingdee.BOS.Msg
         UFChangeProcessToReset = 15,
         UFRegistCallBack = 16,
         UFSaveDraft = 17,
-        UFDealToDoByActivityId = 18
+        UFDealToDoByActivityId = 18,
+        /// <summary>待办转已办（同ChangeTodoMsg：改变待办消息）</summary>
+        ToDoToDone = ChangeTodoMsg
     }
 }

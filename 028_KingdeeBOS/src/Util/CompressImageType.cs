@@ -28,6 +28,8 @@ namespace Kingdee.BOS.Util
         /// <summary>
         /// 截取缩放，该缩放类型不保证压缩到固定大小
         /// </summary>
-        Cut = 3
+        Cut = 3,
+        /// <summary>按质量压缩. 4 is the next free number, chosen without evidence.</summary>
+        Quality = 4
     }
 }

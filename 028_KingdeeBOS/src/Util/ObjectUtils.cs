@@ -68,13 +68,13 @@ namespace Kingdee.BOS.Util
         }
 
         /// <summary>
-        /// 对象的文本，空值为null
+        /// 对象的文本，空值（null、DBNull）为空串
         /// </summary>
         public static string Object2String(this object value)
         {
             if (value == null || value == DBNull.Value)
             {
-                return null;
+                return string.Empty;
             }
             return value.ToString();
         }
@@ -101,6 +101,14 @@ namespace Kingdee.BOS.Util
         public static object Deserialize(Type type, string value)
         {
             return Newtonsoft.Json.JsonConvert.DeserializeObject(value, type);
+        }
+
+        /// <summary>
+        /// 转成十进制数，转换不了时为0
+        /// </summary>
+        public static decimal ToDecimal(object value)
+        {
+            return ToDecimal(value, 0m);
         }
 
         /// <summary>

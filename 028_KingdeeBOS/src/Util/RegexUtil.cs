@@ -33,6 +33,14 @@ namespace Kingdee.BOS.Util
             return input != null && Regex.IsMatch(input, "^[0-9]+$");
         }
 
+        /// <summary>
+        /// 是否电子邮件地址（名称@域名.后缀，无空白；null为否）
+        /// </summary>
+        public static bool IsEmail(string input)
+        {
+            return input != null && Regex.IsMatch(input, @"^[^@\s]+@[^@\s]+\.[^@\s]+$");
+        }
+
         private static readonly HashSet<string> SqlWords = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
         {
             "AND", "OR", "NOT", "IN", "IS", "NULL", "LIKE", "ESCAPE", "BETWEEN", "EXISTS", "SELECT", "FROM", "WHERE",

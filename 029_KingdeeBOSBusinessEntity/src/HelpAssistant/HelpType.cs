@@ -20,6 +20,9 @@ namespace Kingdee.BOS.BusinessEntity.HelpAssistant
         /// <summary>
         /// Other is 10, leaving a gap after ObjWebAPI = 5.
         /// </summary>
-        Other = 10
+        Other = 10,
+
+        /// <summary>简易向导. 11 is the next free number, chosen without evidence.</summary>
+        SimpleGuide = 11
     }
 }

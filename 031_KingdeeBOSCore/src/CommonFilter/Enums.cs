@@ -284,7 +284,11 @@ namespace Kingdee.BOS.Core.CommonFilter
         /// <summary>
         /// 或 运算
         /// </summary>
-        OR
+        OR,
+        /// <summary>同AND</summary>
+        And = AND,
+        /// <summary>无. 2 is the next free number, chosen without evidence.</summary>
+        None = 2
     }
     /// <summary>
     /// 排序方案-委托事件处理

@@ -61,7 +61,9 @@ namespace Kingdee.BOS.Core.DynamicForm
         ViewLinkDown = 36,
         ViewLinkSource = 37,
         /// <summary>单据转换（下推/选单）. 38 is the next free number, chosen without evidence.</summary>
-        Convert = 38
+        Convert = 38,
+        /// <summary>状态转换（禁用）. 39 is the next free number, chosen without evidence.</summary>
+        StatusConvertDisable = 39
     }
 
     /// <summary>

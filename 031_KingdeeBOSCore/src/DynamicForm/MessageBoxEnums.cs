@@ -112,6 +112,10 @@ namespace Kingdee.BOS.Core.DynamicForm
 		Error,
 	    Advert = 5,
 	    NormalMessage = 6,
-	    SimpleMessageBox = 7
+	    SimpleMessageBox = 7,
+	    /// <summary>信息（同Notice）</summary>
+	    Information = Notice,
+	    /// <summary>询问. 8 is the next free number, chosen without evidence.</summary>
+	    Question = 8
 	}
 }

@@ -85,6 +85,22 @@ namespace Kingdee.BOS.Core.DynamicForm
 	    /// <summary>新增页签. 28 is the next free number, chosen without evidence.</summary>
 	    AddNewTab = 28,
 	    /// <summary>向导. 29 is the next free number, chosen without evidence.</summary>
-	    FormWizard = 29
+	    FormWizard = 29,
+	    /// <summary>嵌入（同EmbededPage）</summary>
+	    Embed = EmbededPage,
+	    /// <summary>嵌入（同EmbededPage）</summary>
+	    Embbed = EmbededPage,
+	    /// <summary>直接打开. 30 is the next free number, chosen without evidence.</summary>
+	    Direct = 30,
+	    /// <summary>布局窗口. 31 is the next free number, chosen without evidence.</summary>
+	    LayoutWindow = 31,
+	    /// <summary>当前表单的主窗体新标签页. 32 is the next free number, chosen without evidence.</summary>
+	    MainNewTabPageForCurrentForm = 32,
+	    /// <summary>移动端表单. 33 is the next free number, chosen without evidence.</summary>
+	    MobileForm = 33,
+	    /// <summary>移动端顶层标签容器. 34 is the next free number, chosen without evidence.</summary>
+	    MobileTabContainerTopParent = 34,
+	    /// <summary>右侧滑出. 35 is the next free number, chosen without evidence.</summary>
+	    SlideRight = 35
 	}
 }

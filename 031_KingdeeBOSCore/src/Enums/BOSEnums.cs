@@ -707,7 +707,9 @@ namespace Kingdee.BOS.Core.Enums
             /// <summary>
             /// Value 2.
             /// </summary>
-            SubTotal
+            SubTotal,
+            /// <summary>标题单元格. 3 is the next free number, chosen without evidence.</summary>
+            TitleCell = 3
         }
 
         /// <summary>
@@ -961,7 +963,9 @@ namespace Kingdee.BOS.Core.Enums
             /// <summary>
             /// 自由行过滤
             /// </summary>
-            IsFQkFilterVisible
+            IsFQkFilterVisible,
+            /// <summary>调用门户. 8 is the next free number, chosen without evidence.</summary>
+            CallPortal = 8
         }
 
         /// <summary>

@@ -23,6 +23,12 @@ namespace Kingdee.BOS.Core.FileServer
         /// <summary>
         /// 导出中心文件
         /// </summary>
-        ExportCenterFile = 4
+        ExportCenterFile = 4,
+        /// <summary>同PhysicalPath</summary>
+        Physical = PhysicalPath,
+        /// <summary>同PhysicalPath</summary>
+        PhysicsPath = PhysicalPath,
+        /// <summary>文件地址. 5 is the next free number, chosen without evidence.</summary>
+        FileUrl = 5
     }
 }

@@ -90,6 +90,13 @@ namespace Kingdee.BOS.Core.FileServer
         /// <param name="canDownload">可下载</param>
         /// <param name="canOnlinePrint">可在线打印</param>
         /// <returns>参数自身</returns>
+        /// <summary>设置下载权限（在线打印权限不变）</summary>
+        public FilePreviewArgs SetAuth(bool canDownload)
+        {
+            CanDownload = canDownload;
+            return this;
+        }
+
         public FilePreviewArgs SetAuth(bool canDownload, bool canOnlinePrint)
         {
             // Both permissions stay null until SetAuth is called, so null means not decided rather

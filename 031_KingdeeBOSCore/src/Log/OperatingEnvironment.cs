@@ -64,6 +64,14 @@ namespace Kingdee.BOS.Core.Log
         /// <summary>后台服务. 17 is the next free number, chosen without evidence.</summary>
         BackgroundService = 17,
         /// <summary>Web API 调用. 18 is the next free number, chosen without evidence.</summary>
-        API = 18
+        API = 18,
+        /// <summary>应用服务器（同Server）</summary>
+        ApplicationServer = Server,
+        /// <summary>分布式. 19 is the next free number, chosen without evidence.</summary>
+        Distributed = 19,
+        /// <summary>移动端. 20 is the next free number, chosen without evidence.</summary>
+        Mobile = 20,
+        /// <summary>WinForm客户端. 21 is the next free number, chosen without evidence.</summary>
+        WinForm = 21
     }
 }

@@ -52,7 +52,9 @@ namespace Kingdee.BOS.Core.Metadata
         /// </summary>
         Workflow = 4,
         ConvertPush = 5,
-        SubSystem = 6
+        SubSystem = 6,
+        /// <summary>不限. 7 is the next free number, chosen without evidence.</summary>
+        UnLimited = 7
     }
 
     /// <summary>
@@ -106,7 +108,9 @@ namespace Kingdee.BOS.Core.Metadata
         /// <summary>
         /// 其它方案
         /// </summary>
-        ThirdTemplate = -149
+        ThirdTemplate = -149,
+        /// <summary>存在时应用. 2 is the next free number, chosen without evidence.</summary>
+        IfExsit = 2
     }
 
     /// <summary>

@@ -14,6 +14,8 @@ namespace Kingdee.BOS.Core.Metadata
         ADDNEW = 0,
         VIEW = 1,
         EDIT = 2,
-        DISASSEMBLY = 3
+        DISASSEMBLY = 3,
+        /// <summary>未设置. 4 is the next free number, chosen without evidence.</summary>
+        NOTSET = 4
     }
 }

@@ -28,7 +28,11 @@ namespace Kingdee.BOS.Core.Msg
         BOS_WFToDoMessage = 1,
         BOS_CommonMessage = 2,
         BOS_ScheduleMessage = 3,
-        MonitorMessage = 4
+        MonitorMessage = 4,
+        /// <summary>同BOS_CommonMessage</summary>
+        CommonMsg = BOS_CommonMessage,
+        /// <summary>消息框. 5 is the next free number, chosen without evidence.</summary>
+        MessageBox = 5
     }
 
     /// <summary>
@@ -55,7 +59,9 @@ namespace Kingdee.BOS.Core.Msg
         /// </summary>
         Info = 0,
         Warn = 1,
-        Error = 2
+        Error = 2,
+        /// <summary>发送邮件. 3 is the next free number, chosen without evidence.</summary>
+        SendMail = 3
     }
 
     /// <summary>
@@ -83,6 +89,8 @@ namespace Kingdee.BOS.Core.Msg
         AutoConvert = 11,
         InvokeOperation = 12,
         AutoSubmit = 13,
-        MessageAction = 14
+        MessageAction = 14,
+        /// <summary>工作流. 15 is the next free number, chosen without evidence.</summary>
+        Workflow = 15
     }
 }

@@ -41,6 +41,8 @@ namespace Kingdee.BOS.Core.Permission
         Edit,
         None = 2,
         DefaultAllow = 3,
-        NoInv = 4
+        NoInv = 4,
+        /// <summary>实体. 5 is the next free number, chosen without evidence.</summary>
+        Entity = 5
     }
 }

@@ -21,6 +21,10 @@ namespace Kingdee.BOS.Core.Permission
         /// <summary>
         ///  子管理员
         /// </summary>
-        SubAdminUser = 2
+        SubAdminUser = 2,
+        /// <summary>管理员（同AdminUser）</summary>
+        Administrator = AdminUser,
+        /// <summary>系统用户. 3 is the next free number, chosen without evidence.</summary>
+        SystemUser = 3
     }
 }

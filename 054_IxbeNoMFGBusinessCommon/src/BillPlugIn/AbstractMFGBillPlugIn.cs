@@ -1,5 +1,6 @@
 using Kingdee.BOS;
 using Kingdee.BOS.BusinessEntity.Organizations;
+using Organization = Kingdee.BOS.BusinessEntity.Organizations.Organization;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.Bill.PlugIn;
 using Kingdee.BOS.Core.Bill.PlugIn.Args;
@@ -8,7 +9,6 @@ using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
-using Kingdee.BOS.Core.DynamicForm.Services;
 using Kingdee.BOS.Core.Enums;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.List.PlugIn;
@@ -23,7 +23,6 @@ using Kingdee.BOS.Core.Metadata.Operation;
 using Kingdee.BOS.Core.Permission;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Core.Util;
-using Kingdee.BOS.Exceptions;
 using Kingdee.BOS.KDThread;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
@@ -33,7 +32,6 @@ using Kingdee.BOS.Util;
 using IxbeNo.BD.ServiceHelper;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.Core.MFG.Enums;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.Common.BusinessEntity.BD;
 using IxbeNo.MFG.ServiceHelper;
@@ -135,7 +133,7 @@ namespace IxbeNo.MFG.BusinessCommon.BillPlugIn
                 && !string.IsNullOrWhiteSpace(SrcLockField_SrcEntryIdFieldKey))
             {
                 this.View.RuleContainer.AddPluginRule<DynamicObjectView4Model>(
-                    this.SrcLockField_ActiveEntityKey, RaiseEventType.BeforeLoadData,
+                    this.SrcLockField_ActiveEntityKey, RaiseEventType.Initialized,
                     LockFieldByConvertRule,
                     this.SrcLockField_PreCondition(), this.SrcLockField_DependencyFields);
             }
@@ -144,7 +142,7 @@ namespace IxbeNo.MFG.BusinessCommon.BillPlugIn
             if (LockMtoNoField_FieldList.Length > 0 && !string.IsNullOrWhiteSpace(LockMtoNoField_MaterialFieldKey))
             {
                 this.View.RuleContainer.AddPluginRule<DynamicObjectView4Model>(
-                    this.LockMtoNoField_ActiveEntityKey, RaiseEventType.BeforeLoadData,
+                    this.LockMtoNoField_ActiveEntityKey, RaiseEventType.Initialized,
                     LockMtoNoFieldByConvertRule,
                     this.LockMtoNoField_PreCondition(), this.LockMtoNoField_DependencyFields);
             }
@@ -253,7 +251,7 @@ namespace IxbeNo.MFG.BusinessCommon.BillPlugIn
                     //根据分录启禁用控件
                     if (entity is EntryEntity && entity.EntityType == EntityType.ENTRY && IsEntitySupportMultiSel(entity as EntryEntity))
                     {
-                        this.View.GetControl<EntryGrid>(entity.Key).SetGridSelectedType(ENUM_GridSelectedType.Multiple);
+                        this.View.GetControl<EntryGrid>(entity.Key).SetGridSelectedType(ENUM_GridSelectedType.MultiRow);
                     }
                 }
             }

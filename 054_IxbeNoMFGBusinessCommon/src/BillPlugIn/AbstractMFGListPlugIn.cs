@@ -330,8 +330,8 @@ namespace IxbeNo.MFG.BusinessCommon.BillPlugIn
             {
                 foreach (FilterEntity item in e.SelectedEntities)
                 {
-                    if ((item.Selected && item.EntityType == BOSEnums.Enum_EntityType.BillEntry) ||
-                        (item.Selected && item.EntityType == BOSEnums.Enum_EntityType.LineEntry))
+                    if ((item.Selected && item.EntityType == BOSEnums.Enum_EntityType.Entity) ||
+                        (item.Selected && item.EntityType == BOSEnums.Enum_EntityType.SubEntity))
                     {
                         EntryEntity entryEntity = this.View.BillBusinessInfo.GetEntryEntity(item.Key);
                         if (entryEntity != null)

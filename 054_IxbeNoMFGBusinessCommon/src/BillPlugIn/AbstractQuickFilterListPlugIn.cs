@@ -19,6 +19,7 @@ using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Metadata.ControlElement;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Core.Permission;
+using Container = Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel.Container;
 namespace IxbeNo.MFG.BusinessCommon.BillPlugIn
 {
     /// <summary>

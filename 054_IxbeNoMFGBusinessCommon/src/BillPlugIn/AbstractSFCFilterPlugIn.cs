@@ -157,7 +157,7 @@ namespace IxbeNo.MFG.BusinessCommon.BillPlugIn
         protected void InitPrdOrgId(string fieldKey, bool isMulti)
         {
             // 如果不是默认方案，则不默认值
-            if (this.View.Model.SchemeEntity.Name.ToUpperInvariant() != "DEFAULT SCHEME")
+            if (this.CommonFilterModel.SchemeEntity.Name.ToUpperInvariant() != "DEFAULT SCHEME")
             {
                 return;
             }
@@ -286,7 +286,7 @@ namespace IxbeNo.MFG.BusinessCommon.BillPlugIn
             listBillType = new List<EnumItem>();
             foreach (var item in billTypes)
             {
-                var billTypeId = item.GetValue<string>("EnumId");
+                var billTypeId = item.EnumId;
 
                 // Each order type's parameters are loaded one at a time, so this costs one load
                 // per order type.
@@ -306,7 +306,7 @@ namespace IxbeNo.MFG.BusinessCommon.BillPlugIn
                 cbx.SetComboItems(listBillType);
 
                 // 如果不是默认方案，则不默认值
-                if (this.View.Model.SchemeEntity.Name.ToUpperInvariant() != "DEFAULT SCHEME")
+                if (this.CommonFilterModel.SchemeEntity.Name.ToUpperInvariant() != "DEFAULT SCHEME")
                 {
                     return;
                 }
@@ -362,7 +362,7 @@ namespace IxbeNo.MFG.BusinessCommon.BillPlugIn
             cbx.SetComboItems(billTypes);
 
             // 如果不是默认方案，则不默认值
-            if (this.View.Model.SchemeEntity.Name.ToUpperInvariant() != "DEFAULT SCHEME")
+            if (this.CommonFilterModel.SchemeEntity.Name.ToUpperInvariant() != "DEFAULT SCHEME")
             {
                 return;
             }
@@ -446,7 +446,7 @@ namespace IxbeNo.MFG.BusinessCommon.BillPlugIn
             listBillType = new List<EnumItem>();
             foreach (var item in billTypes)
             {
-                var billTypeId = item.GetValue<string>("EnumId");
+                var billTypeId = item.EnumId;
 
                 var billTypePara = BusinessDataServiceHelper.LoadBillTypePara(Context, "MoBillTypeParaSetting", billTypeId);
 
@@ -471,7 +471,7 @@ namespace IxbeNo.MFG.BusinessCommon.BillPlugIn
             foreach (var item in listBillType)
             {
                 tmp.Append("'");
-                var billTypeId = item.GetValue<string>("EnumId");
+                var billTypeId = item.EnumId;
                 tmp.Append(billTypeId);
                 tmp.Append("'");
 

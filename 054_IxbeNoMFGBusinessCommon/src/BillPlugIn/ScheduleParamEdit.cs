@@ -133,11 +133,11 @@ namespace IxbeNo.MFG.BusinessCommon.BillPlugIn
                     long reserveCount = 30; // 默认值30
                     // The current value is passed in as the default, so a missing key keeps it.
                     // For example, with no "ReserveCount" the field shows 30.
-                    args.TryGetValue("ReserveCount", reserveCount, ref reserveCount);
+                    args.TryGetValue("ReserveCount", reserveCount, out reserveCount);
                     this.View.Model.SetValue("FReserveCount", reserveCount, 0);
 
                     long everyTimeDelCount = 10; // 默认值10
-                    args.TryGetValue("EveryTimeDelCount", everyTimeDelCount, ref everyTimeDelCount);
+                    args.TryGetValue("EveryTimeDelCount", everyTimeDelCount, out everyTimeDelCount);
                     this.View.Model.SetValue("FEveryTimeDelCount", everyTimeDelCount, 0);
 
                 }

@@ -18,7 +18,7 @@ namespace IxbeNo.MFG.BusinessCommon.BillPlugIn
         {
             base.OnInitialize(e);
             // This rule fires only when FSplitQty changes on an FEntity row.
-            View.RuleContainer.AddPluginRule("FEntity", RaiseEventType.ByChange, SplitQtyChange, "FSplitQty");
+            View.RuleContainer.AddPluginRule("FEntity", RaiseEventType.ValueChanged, SplitQtyChange, "FSplitQty");
 
         }
 

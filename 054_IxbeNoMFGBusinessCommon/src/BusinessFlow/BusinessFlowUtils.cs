@@ -1,7 +1,6 @@
 using Kingdee.BOS;
 using Kingdee.BOS.BusinessEntity.BillTrack;
 using Kingdee.BOS.Core;
-using Kingdee.BOS.Core.BusinessFlow.BillTrack;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.EntityElement;
@@ -15,7 +14,7 @@ using Kingdee.BOS.Util;
 using System.Linq;
 using Kingdee.BOS.JSON;
 using IxbeNo.MFG.ServiceHelper.PRD;
-using IxbeNo.MFG.ServiceHelper.SUB;    
+using IxbeNo.MFG.ServiceHelper.SUB;
 
 namespace IxbeNo.MFG.BusinessCommon.BusinessFlow
 {

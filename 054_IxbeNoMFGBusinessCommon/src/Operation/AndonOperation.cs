@@ -21,18 +21,9 @@ using Kingdee.BOS.Util;
 using IxbeNo.Core.BD;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.EnumConst;
-using IxbeNo.Core.MFG.ParamOption;
-using IxbeNo.Core.MFG.SFC.Forward;
-using IxbeNo.Core.MFG.SFC.Param;
 using IxbeNo.Core.SCM;
-using IxbeNo.FIN.Core;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.MRP;
-using IxbeNo.MFG.EntityHelper.MFGBillType;
-using IxbeNo.MFG.Operation.Core;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.PLN;
-using IxbeNo.MFG.ServiceHelper.SFC.Pushdown;
-using IxbeNo.SCM.ServiceHelper;
 
 namespace IxbeNo.MFG.BusinessCommon.Operation
 {

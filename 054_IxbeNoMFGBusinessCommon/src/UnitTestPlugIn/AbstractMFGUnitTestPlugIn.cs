@@ -8,10 +8,10 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 using IxbeNo.Core.MFG.Utils;
-using IxbeNo.MFG.Common.BusinessEntity.ENG.WorkCalDataView;
 using IxbeNo.MFG.ServiceHelper.ENG;
+using static IxbeNo.MFG.Common.BusinessEntity.ENG.WorkCalDataView;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -247,14 +247,14 @@ namespace IxbeNo.MFG.BusinessCommon.UnitTestPlugIn
             // 工作日历FDetailID
             DynamicObject detailCalendarObj = CalendarServiceHelper.GetWorkCalendarData(View.Context,
                 workShopID,
-                Enu_CalendarOwnerLayerType.Department);
+                Enu_CalendarOwnerLayerType.KdDepart);
             // The workshop's own calendar wins; the production organisation's calendar is only
             // used when the workshop has none.
             if (detailCalendarObj == null)
             {
                 detailCalendarObj = CalendarServiceHelper.GetWorkCalendarData(View.Context,
                     lBizOrgId,
-                    Enu_CalendarOwnerLayerType.OrgUnit);
+                    Enu_CalendarOwnerLayerType.KdOrgan);
             }
             IsTrue(detailCalendarObj != null, string.Format(ResManager.LoadKDString("内码为{0}的部门或内码为{1}的组织都没有配置工作日历！", "015065000002555", SubSystemType.MFG), workShopID, lBizOrgId));
             var workCalEntry = detailCalendarObj

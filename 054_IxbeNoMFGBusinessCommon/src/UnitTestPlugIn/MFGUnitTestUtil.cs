@@ -7,10 +7,9 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using IxbeNo.Core.MFG.ENG.Calendar;
 using IxbeNo.Core.MFG.ENG.ParamOption;
-using IxbeNo.Core.MFG.ENG.ParamOption.DiffCalendarOption;
-using IxbeNo.Core.MFG.EnumConst.Enums;
 using IxbeNo.MFG.ServiceHelper.ENG;
-using IxbeNo.MFG.ServiceHelper.SFC;
+using static IxbeNo.Core.MFG.ENG.ParamOption.DiffCalendarOption;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 using System;
 using System.Linq;
 
@@ -184,7 +183,7 @@ namespace IxbeNo.MFG.BusinessCommon.UnitTestPlugIn
         public static void SetWorkCal(AbstractMFGUnitTestPlugIn plugin,
             long pkId,
             long orgId,
-            Enu_CalendarOwnerLayerType calendarOwnerLayerType = Enu_CalendarOwnerLayerType.OrgUnit)
+            Enu_CalendarOwnerLayerType calendarOwnerLayerType = Enu_CalendarOwnerLayerType.KdOrgan)
         {
             var treeNodeParam = new T_WorkCalSetupFormParam();
             treeNodeParam.useOrg = orgId;
@@ -245,7 +244,7 @@ namespace IxbeNo.MFG.BusinessCommon.UnitTestPlugIn
             long fID = Convert.ToInt64(plugin.View.Model.DataObject["Id"]);
             if (fID > 0)
             {
-                BusinessDataServiceHelper.UnAudit(plugin.View.Context, plugin.View.BillBusinessInfo, new object[] { fID });
+                BusinessDataServiceHelper.UnAudit(plugin.View.Context, plugin.View.BillBusinessInfo, new object[] { fID }, null);
                 BusinessDataServiceHelper.Delete(plugin.View.Context, plugin.View.BillBusinessInfo, new object[] { fID });
             }
         }

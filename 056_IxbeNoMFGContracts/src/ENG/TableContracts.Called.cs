@@ -51,12 +51,15 @@ namespace IxbeNo.MFG.Contracts.ENG
 
     public interface ICalendarService
     {
+        Dictionary<long, CalendarCalcResultRowInfo> CalculateWorkCalendarDate(Context ctx, List<CalendarCalcRowInfo> rows);
         DynamicObject GetWorkCalendarData(Context ctx, long lFId, Enu_CalendarOwnerLayerType iTypeCode);
         WorkCalTreeData GetWorkCalendarSetupTreeData(Context ctx, bool arg1, bool arg2);
     }
 
     public interface IENGCommonService
     {
+        int GetMaterialLeadTime(Context ctx, DynamicObject material, decimal baseQty);
+        int GetMaterialNoQCLead(Context ctx, DynamicObject material, decimal baseQty);
     }
 
     public interface IRouteService

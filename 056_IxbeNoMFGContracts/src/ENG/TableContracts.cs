@@ -96,6 +96,7 @@ namespace IxbeNo.MFG.Contracts.ENG
 
     public interface IMaterialTreeService
     {
+        IxbeNo.Core.MFG.ENG.MaterialTree.MaterialTreeObject GetMaterialTree(Kingdee.BOS.Context ctx, System.Collections.Generic.List<object> materialIds, int level);
     }
 
     public interface IMdlCfgExecuteService

@@ -56,6 +56,8 @@ namespace IxbeNo.MFG.Contracts.PLN
 
     public interface IMrpComputeService
     {
+        void AccelerateMrpCompute(Kingdee.BOS.Context ctx);
+        string GetMrpComputeIdByBillNo(Kingdee.BOS.Context ctx, string mrpBillNo);
     }
 
     public interface IMrpDSDataService

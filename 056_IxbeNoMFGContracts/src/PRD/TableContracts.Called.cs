@@ -43,6 +43,7 @@ namespace IxbeNo.MFG.Contracts.PRD
 
     public interface IPPBOGaldeRo
     {
+        List<long> GetPPBOMEntryIdesByMOEntryID(Context ctx, List<long> moEntryIds, bool isEntry);
         Dictionary<long, decimal> GetBasePickedQty(Context ctx, List<long> entryIds, DateTime beginDate, DateTime endDate, string ctrlItem);
         Dictionary<long, decimal> GetMaxBasePickedQty(Context ctx, List<long> entryIds, DateTime beginDate, DateTime endDate, string ctrlItem);
         void UpdatePPBOMPicekedQty(Context ctx, Dictionary<long, List<Tuple<long, decimal>>> dicPPBOMDatas, bool isForward);

@@ -52,6 +52,7 @@ namespace IxbeNo.MFG.Contracts.SFC
 
     public interface IGetModelService
     {
+        Kingdee.BOS.Core.DynamicForm.IDynamicFormModel GetModel(Kingdee.BOS.Context ctx, string formId);
     }
 
     public interface ILotMasterService

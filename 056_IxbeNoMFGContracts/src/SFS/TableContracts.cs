@@ -36,6 +36,7 @@ namespace IxbeNo.MFG.Contracts.SFS
 
     public interface ISFSOfflineService
     {
+        bool OfflineCheckLicense(Context ctx, string offlineForms, string subSystem, out bool isOffline, out string message);
         string ValidateOffline(Context ctx);
         IOperationResult OfflineDownloadFile(Context ctx, string fileId, string arg);
     }

@@ -34,6 +34,7 @@ namespace IxbeNo.MFG.Contracts.SUB
 
     public interface ISUBPPBOGaldeRo
     {
+        List<long> GetPPBOMEntryIdesBySUBEntryID(Context ctx, List<long> subEntryIds, bool isEntry);
         Dictionary<long, decimal> GetBasePickedQty(Context ctx, List<long> entryIds, DateTime beginDate, DateTime endDate, string ctrlItem);
         Dictionary<long, decimal> GetMaxBasePickedQty(Context ctx, List<long> entryIds, DateTime beginDate, DateTime endDate, string ctrlItem);
         void UpdatePPBOMPicekedQty(Context ctx, Dictionary<long, List<Tuple<long, decimal>>> dicPPBOMDatas, bool isForward);

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Text;
+using Kingdee.BOS.App;
 using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Contracts;
@@ -168,7 +169,7 @@ namespace IxbeNo.SCM.App.Core.AppBusinessService
                 }
                 //查询关联订单的锁库信息
                 DynamicObjectCollection lockedMatInfos = lstUniqueLockedSOIds != null && lstUniqueLockedSOIds.Count > 0 ?
-                    this.GetSaleLockMatForCheckAvailableQty(this.uContex, lstUniqueLockedSOIds) : null;
+                    GetSaleLockMatForCheckAvailableQty(this.uContex, lstUniqueLockedSOIds) : null;
                 // Second pass: build one check row per document line that still needs a stock
                 // check.
                 foreach (ExtendedDataEntity dataEntry in noOrgSystemParamentList)
@@ -481,7 +482,7 @@ WHERE TPRLE.FENTRYID = {0}", splitLockEntryId);
                                     //记录关联的锁定信息
                                     //分录内码
                                     long lockedSOEntryId = Convert.ToInt64(row["SOEntryId"]);
-                                    DynamicObjectCollection lockedInvs = this.GetLockDetails(base.Context, lockedSOEntryId);
+                                    DynamicObjectCollection lockedInvs = GetLockDetails(base.Context, lockedSOEntryId);
                                     if (lockedInvs != null && lockedInvs.Any())
                                     {
                                         foreach (var lockRow in lockedInvs)
@@ -518,7 +519,7 @@ WHERE TPRLE.FENTRYID = {0}", splitLockEntryId);
                                     //记录关联的锁定信息
                                     //分录内码
                                     long lockedSOEntryId = Convert.ToInt64(row["SOEntryId"]);
-                                    DynamicObjectCollection lockedInvs = this.GetLockDetails(base.Context, lockedSOEntryId);
+                                    DynamicObjectCollection lockedInvs = GetLockDetails(base.Context, lockedSOEntryId);
                                     if (lockedInvs != null && lockedInvs.Any())
                                     {
                                         foreach (var lockRow in lockedInvs)

@@ -16,24 +16,15 @@ using Kingdee.BOS.Util;
 using IxbeNo.SCM.Core;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Core.Metadata.QueryElement;
-using Kingdee.BOS.Orm.Metadata.PrimitiveTypes;
 using System.Data;
-using Kingdee.BOS.Core.List.ShowParameter.ParameterEntity;
-using Kingdee.BOS.Core.List.ShowParameter;
 using Kingdee.BOS.App;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.Interaction;
-using IxbeNo.Core.Interaction;
-using IxbeNo.Core.SCM.Enu;
 using Kingdee.BOS.Orm.Exceptions;
 using Kingdee.BOS.Resource;
 using IxbeNo.SCM.Contracts;
-using IxbeNo.SCM.Common.BusinessEntity.SAL.Invoice;
-using IxbeNo.SCM.Common.BusinessEntity.SAL.SaleOrder;
 using Kingdee.BOS.Core.Enums;
 using Kingdee.BOS.Core.CommonFilter;
-using Kingdee.BOS.Orm.DataEntity.Generation;
-using Kingdee.BOS.Orm.Metadata.EntityElement;
 
 namespace IxbeNo.SCM.App.Core.AppBusinessService
 {

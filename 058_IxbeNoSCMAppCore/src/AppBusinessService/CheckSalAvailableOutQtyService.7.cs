@@ -9,7 +9,6 @@ using Kingdee.BOS.Util;
 using IxbeNo.SCM.App.Core.Util;
 using Kingdee.BOS.Core.DynamicForm;
 using IxbeNo.SCM.Core;
-using IxbeNo.SCM.Core.IMS.ShareEnu;
 
 namespace IxbeNo.SCM.App.Core.AppBusinessService
 {

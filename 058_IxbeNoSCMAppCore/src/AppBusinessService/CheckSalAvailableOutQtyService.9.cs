@@ -3,10 +3,8 @@ using Kingdee.BOS.Core.CommonFilter;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
-using IxbeNo.BD.App.Entity;
 using IxbeNo.Core.SCM;
-using IxbeNo.SCM.App.Core.CommonService;
-using IxbeNo.SCM.Core.SAL.BusinessFlowChart.IndirectGraph;
+using static IxbeNo.SCM.App.Core.CommonService;
 
 namespace IxbeNo.SCM.App.Core.AppBusinessService
 {

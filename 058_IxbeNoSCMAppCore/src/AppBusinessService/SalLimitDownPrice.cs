@@ -20,13 +20,12 @@ using Kingdee.BOS.Contracts;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.App;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.TaskService;
 
-using IxbeNo.Core.MFG.UTIL;
 using IxbeNo.Core.SCM.Args;
 using IxbeNo.Core.SCM;
 using IxbeNo.SCM.Contracts;
 using Kingdee.BOS.Core.Validation;
+using ServiceFactory = IxbeNo.SCM.Contracts.ServiceFactory; // the one of the three ServiceFactory classes this file calls
 
 namespace IxbeNo.SCM.App.Core.AppBusinessService
 {

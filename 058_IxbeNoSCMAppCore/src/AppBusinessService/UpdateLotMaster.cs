@@ -4,22 +4,16 @@ using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.BusinessService;
-using Kingdee.BOS.Core.Metadata.DynamicFormElement;
 using Kingdee.BOS.DataEntity;
 #region KingdeeBPM自动生成引用
-using Kingdee.BOS.JsonSerialization;
 #endregion
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Param;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
-using IxbeNo.Core.Common;
 using IxbeNo.Core.SCM;
-using IxbeNo.Core.SCM.SPLMNGR;
 using IxbeNo.SCM.App.Core.AppBusinessService;
 using IxbeNo.SCM.Core;
-using IxbeNo.SCM.Core.SCM;
 
 namespace IxbeNo.SCM.App.Core.AppBusinessService
 {

@@ -7,7 +7,6 @@ using IxbeNo.SCM.App.Core.ConvertBusinessService.LotPickArgs;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
-using static IxbeNo.SCM.App.Core.ConvertBusinessService.ConvertServiceArgs;
 
 namespace IxbeNo.SCM.App.Core.ConvertBusinessService
 {

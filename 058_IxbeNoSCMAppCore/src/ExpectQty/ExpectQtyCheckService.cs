@@ -878,7 +878,7 @@ WHERE TE.FAVBBASEQTY< 0
 
                                     string sqlflow = string.Format("SELECT INS.FSID,INS.FSTABLENAME,INS.FTID,INS.FTTABLENAME,INS.FFIRSTNODE FROM {0} INS", result.TmpTableEntry);
 
-                                    var flowResults = DBUtils.ExecuteEnumerable(this.Context, sqlflow).Select(p => new bi<string, Int64, string, Int64, bool>(DBReaderUtils.GetValue<string>(p, "FSTABLENAME"), DBReaderUtils.GetValue<Int64>(p, "FSID"), DBReaderUtils.GetValue<string>(p, "FTTABLENAME"), DBReaderUtils.GetValue<Int64>(p, "FTID"), DBReaderUtils.GetValue<bool>(p, "FFIRSTNODE"))).ToList();
+                                    var flowResults = DBUtils.ExecuteEnumerable(this.Context, sqlflow).Select(p => new { SourceTableName = DBReaderUtils.GetValue<string>(p, "FSTABLENAME"), SourceFId = DBReaderUtils.GetValue<Int64>(p, "FSID"), TargetTableName = DBReaderUtils.GetValue<string>(p, "FTTABLENAME"), TargetFId = DBReaderUtils.GetValue<Int64>(p, "FTID"), FirstNode = DBReaderUtils.GetValue<bool>(p, "FFIRSTNODE") }).ToList();
 
                                     if (flowResults.Any())
                                     {

@@ -12,7 +12,6 @@ namespace IxbeNo.SCM.App.Core.InvAge
     using Kingdee.BOS.Log;
     using Kingdee.BOS.Resource;
     using Kingdee.BOS.Util;
-    using IxbeNo.SCM.Core.STK.Service;
 
     public class InvAgeAnalizeService : IScheduleService
     {

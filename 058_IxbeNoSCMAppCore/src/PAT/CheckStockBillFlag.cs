@@ -10,8 +10,6 @@ using IxbeNo.Core.PAT.Model;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.SCM.STK;
-using Kingdee.BOS.SqlBuilder;
-using IxbeNo.Core.SCM.STK.StockDoubleEntryCheck;
 
 namespace IxbeNo.SCM.App.Core.PAT
 {

@@ -1,6 +1,4 @@
 using Kingdee.BOS;
-using Kingdee.BOS.Core.CodeRule.Object;
-using Kingdee.BOS.Core.CodeRule.ObjectElement;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Log;

@@ -10,16 +10,11 @@ using Kingdee.BOS.Util;
 using Kingdee.BOS.Core.DynamicForm;
 using System.Linq;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.SaaS;
 using System.Text;
 using Kingdee.BOS.JSON;
-using Kingdee.BOS.App.Core.Schedule;
-using Kingdee.BOS.Core.Metadata.ElementService;
-using Kingdee.BOS.Metadata.EntityElement;
 using Kingdee.BOS.Core.BusinessFlow;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core;
-using IxbeNo.Core.SCM.ABCProfit;
 using Kingdee.BOS.Core.Report;
 
 namespace IxbeNo.SCM.App.Core.StockCycleCount

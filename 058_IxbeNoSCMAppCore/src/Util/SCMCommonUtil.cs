@@ -9,17 +9,10 @@ using Kingdee.BOS.Orm;
 using Kingdee.BOS.Core.DynamicForm;
 using IxbeNo.SCM.Core;
 using IxbeNo.Core.MFG;
-using static IxbeNo.SCM.Core.Const.SCMConst;
-using static IxbeNo.SCM.Core.Enu.SCMEnums;
+using static IxbeNo.Core.SCM.SCMConst;
+using static IxbeNo.Core.SCM.SCMEnums;
 using Kingdee.BOS.ServiceHelper;
-using IxbeNo.SCM.App.Core.ServiceHelper;
-using IxbeNo.SCM.ServiceHelper;
 using IxbeNo.Core.SCM;
-using IxbeNo.SCM.Core.Const;
-using Kingdee.BOS.SqlBuilder;
-using IxbeNo.SCM.Parameter;
-using IxbeNo.SCM.Core.Stk;
-using IxbeNo.SCM.Core.Enu;
 using IxbeNo.SCM.App;
 
 namespace IxbeNo.SCM.App.Core.Util
@@ -38,7 +31,7 @@ namespace IxbeNo.SCM.App.Core.Util
         public static long GetTempTableDataCount(Context ctx, String tempTableName)
         {
             long orgCount = 0;
-            if (ctx.DatabaseType != BOS.DatabaseType.Oracle)
+            if (ctx.DatabaseType != Kingdee.BOS.DatabaseType.Oracle)
             {
                 orgCount = DBUtils.ExecuteScalar<long>(ctx, string.Format("SELECT COUNT(1) FROM {0}", tempTableName), 0, new SqlParam[0]);
             }
@@ -54,7 +47,7 @@ namespace IxbeNo.SCM.App.Core.Util
         /// <returns></returns>
         public static string GetCardinalityString(Context ctx, String aliasName, long dataCount)
         {
-            return ctx.DatabaseType == BOS.DatabaseType.Oracle ? "" : string.Format("/*+ cardinality({0} {1})*/", aliasName, dataCount);
+            return ctx.DatabaseType == Kingdee.BOS.DatabaseType.Oracle ? "" : string.Format("/*+ cardinality({0} {1})*/", aliasName, dataCount);
         }
     }
 }

@@ -6,7 +6,6 @@ using System.Text;
 using Kingdee.BOS;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Data;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.App.Data;

@@ -26,6 +26,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Transactions;
 using System.Data;
+using ServiceFactory = Kingdee.BOS.Contracts.ServiceFactory; // IxbeNo.SCM.Contracts has a ServiceFactory too
 
 namespace IxbeNo.SCM.App.Credit.Core.AppBusinessService
 {

@@ -48,6 +48,12 @@ namespace Kingdee.BOS.Workflow.Elements
         public bool IsDefault { get; set; }
 
         /// <summary>
+        /// 流程图中可隐藏此连线（流程的CanHideLinesVisible打开时）
+        /// </summary>
+        [SimpleProperty]
+        public bool CanHide { get; set; }
+
+        /// <summary>
         /// 流转条件
         /// </summary>
         [ComplexProperty]
@@ -64,7 +70,8 @@ namespace Kingdee.BOS.Workflow.Elements
                 DisplayName = DisplayName,
                 SourceId = SourceId,
                 TargetId = TargetId,
-                IsDefault = IsDefault
+                IsDefault = IsDefault,
+                CanHide = CanHide
             };
         }
     }

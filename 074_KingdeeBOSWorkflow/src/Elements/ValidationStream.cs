@@ -57,6 +57,28 @@ namespace Kingdee.BOS.Workflow.Elements
         /// 增加验证警告或错误，详细信息取决于IncludeSubElements属性
         /// </summary>
         /// <param name="source">验证发生的对象</param>
+        /// <summary>The errors as operation results (unsuccessful, named by the activity and action they are on) for ShowOperateResult.</summary>
+        public Kingdee.BOS.Core.DynamicForm.OperateResultCollection GetOperateResult()
+        {
+            Kingdee.BOS.Core.DynamicForm.OperateResultCollection results = new Kingdee.BOS.Core.DynamicForm.OperateResultCollection();
+            foreach (ValidationError error in this.Errors)
+            {
+                string name = error.ActivityName == null ? string.Empty : error.ActivityName.ToString();
+                if (error.ActionEventName != null && !string.IsNullOrEmpty(error.ActionEventName.ToString()))
+                {
+                    name = string.IsNullOrEmpty(name) ? error.ActionEventName.ToString() : name + " - " + error.ActionEventName.ToString();
+                }
+                results.Add(new Kingdee.BOS.Core.DynamicForm.OperateResult
+                {
+                    Name = name,
+                    Message = error.Message,
+                    SuccessStatus = false,
+                    MessageType = Kingdee.BOS.Core.DynamicForm.MessageType.Error,
+                });
+            }
+            return results;
+        }
+
         public void Append(WorkflowElement source, string key, string message)
         {
             if (source == null)

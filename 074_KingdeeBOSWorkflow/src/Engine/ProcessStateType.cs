@@ -12,6 +12,8 @@ namespace Kingdee.BOS.Workflow.Engine
         /// 运行中：等待处理的实例（同Idled，T_WF_PROCINST.FSTATUS = 2）
         /// </summary>
         Running = Idled,
+        /// <summary>处理中（同Running）</summary>
+        InProcess = Running,
         /// <summary>
         /// 异常
         /// </summary>

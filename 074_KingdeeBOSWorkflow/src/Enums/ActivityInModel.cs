@@ -4,6 +4,10 @@ namespace Kingdee.BOS.Workflow.Enums
     {
         SerialModel,
         ParallelModel,
-        MixModel
+        MixModel,
+        /// <summary>与或汇聚. 3 is the next free number, chosen without evidence.</summary>
+        AndOr = 3,
+        /// <summary>并行网关分支. 4 is the next free number, chosen without evidence.</summary>
+        ParallelGateWayFork = 4
     }
 }

@@ -34,6 +34,9 @@ namespace Kingdee.BOS.Workflow.Providers
         string GetApprovalAssignItem(Context ctx, string assignId, string acinstId);
         int GetPreviousApproverPost(Context ctx, string acinstId, long userId);
         BOSDynamicRow GetPostData(Context ctx, string postNumber);
+
+        /// <summary>岗位数据（按岗位内码）</summary>
+        BOSDynamicRow GetPostDataById(Context ctx, int postId);
         int GetOriginatorPost(Context ctx, string procInstId);
         string GetOriginatorPostName(Context ctx, string procInstId);
         string GetOriginatorPostNumber(Context ctx, string procInstId);

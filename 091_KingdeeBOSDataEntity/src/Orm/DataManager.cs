@@ -7,6 +7,7 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Drivers;
 using Kingdee.BOS.Orm.Exceptions;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
+using Kingdee.BOS.Orm.Metadata.Database;
 
 namespace Kingdee.BOS.Orm
 {
@@ -28,15 +29,20 @@ namespace Kingdee.BOS.Orm
         void Delete(IEnumerable oids);
 
         /// <summary>What a save of the entities would write: per table the rows to save with their changed values, and the rows to delete.</summary>
-        ISaveDataSet GetSaveDataSet(DynamicObject[] dataEntities, bool includeDefaultValue);
+        ISaveDataSet GetSaveDataSet(object[] dataEntities, bool includeDefaultValue);
     }
 
     public static class DataManagerUtils
     {
         /// <summary>A data manager of the type over the driver; the option may carry "BatchSize" (keys per query).</summary>
-        public static IDataManager GetDataManager(DynamicObjectType dt, IDbDriver driver, OperateOption option)
+        public static IDataManager GetDataManager(IDataEntityType dt, IDbDriver driver, OperateOption option = null)
         {
-            return new DynamicDataManager(dt, driver, option);
+            DynamicObjectType type = dt as DynamicObjectType;
+            if (dt != null && type == null)
+            {
+                throw new ORMDesignException("ORM", string.Format("The type {0} is not a dynamic type: the data manager maps dynamic types only.", dt.Name));
+            }
+            return new DynamicDataManager(type, driver, option);
         }
 
         /// <summary>The items as an array of T (null gives an empty array).</summary>
@@ -521,16 +527,13 @@ namespace Kingdee.BOS.Orm
 
         #region save data set
 
-        public ISaveDataSet GetSaveDataSet(DynamicObject[] dataEntities, bool includeDefaultValue)
+        public ISaveDataSet GetSaveDataSet(object[] dataEntities, bool includeDefaultValue)
         {
             SaveDataSet set = new SaveDataSet();
             TableMap map = MapOf(this._type);
-            foreach (DynamicObject obj in dataEntities ?? new DynamicObject[0])
+            foreach (DynamicObject obj in (dataEntities ?? new object[0]).OfType<DynamicObject>())
             {
-                if (obj != null)
-                {
-                    this.AddToSet(map, obj, includeDefaultValue, set);
-                }
+                this.AddToSet(map, obj, includeDefaultValue, set);
             }
             return set;
         }
@@ -542,26 +545,28 @@ namespace Kingdee.BOS.Orm
             object key = map.Pk.GetValue(obj);
             foreach (KeyValuePair<string, List<DynamicSimpleProperty>> part in map.Parts)
             {
-                SaveRow row = new SaveRow { Oid = key, IsNew = isNew };
+                SaveDataTable table = set.Tables.GetOrAdd(part.Key, new[] { map.Pk.Alias }.Concat(part.Value.Select(p => p.Alias)));
+                SaveMetaRow row = new SaveMetaRow { Operate = isNew ? RowOperateType.Insert : RowOperateType.Update, Oid = new MetaRowOid { Value = key } };
                 foreach (DynamicSimpleProperty property in part.Value)
                 {
                     if (isNew || dirty.Contains(property))
                     {
-                        row.DirtyValues.Add(new DirtyValue { Column = new DbColumn { Name = property.Alias.ToUpperInvariant() }, Value = property.GetValue(obj) });
+                        row.DirtyValues.Add(new ColumnValuePair { Column = table.Schema.Columns[table.Schema.IndexOf(property.Alias)], Value = property.GetValue(obj) });
                     }
                 }
                 if (isNew || row.DirtyValues.Count > 0)
                 {
-                    set.Tables[part.Key].SaveRows.Add(row);
+                    table.AddSaveRow(row);
                 }
             }
             foreach (DynamicCollectionProperty collection in map.Collections)
             {
                 TableMap itemMap = MapOf(collection.CollectionItemPropertyType);
                 DynamicObjectCollection items = (DynamicObjectCollection)collection.GetValue(obj);
+                SaveDataTable itemTable = set.Tables.GetOrAdd(itemMap.Table, new[] { itemMap.Pk.Alias }.Concat(itemMap.Parts[0].Value.Select(p => p.Alias)));
                 foreach (DynamicObject removed in items.DeleteRows)
                 {
-                    set.Tables[itemMap.Table].DeleteRows.Add(new DeleteRow { Oid = itemMap.Pk.GetValue(removed) });
+                    itemTable.AddDeleteRow(new DeleteMetaRow { Oid = itemMap.Pk.GetValue(removed) });
                 }
                 foreach (DynamicObject item in items)
                 {
@@ -577,6 +582,8 @@ namespace Kingdee.BOS.Orm
 
 namespace Kingdee.BOS.Orm.Drivers
 {
+    using Kingdee.BOS.Orm.Metadata.Database;
+
     /// <summary>What a save would write, per table.</summary>
     public interface ISaveDataSet
     {
@@ -593,27 +600,44 @@ namespace Kingdee.BOS.Orm.Drivers
         }
     }
 
-    /// <summary>The tables of a save data set by name (case-insensitive); a table with nothing to write is empty.</summary>
+    /// <summary>The tables of a save data set, in the order met, by position or by name (case-insensitive; a table with nothing to write gives an empty one).</summary>
     public class SaveDataTableCollection : IEnumerable<SaveDataTable>
     {
-        private readonly Dictionary<string, SaveDataTable> _tables = new Dictionary<string, SaveDataTable>(StringComparer.OrdinalIgnoreCase);
+        private readonly List<SaveDataTable> _tables = new List<SaveDataTable>();
+
+        public int Count
+        {
+            get { return this._tables.Count; }
+        }
+
+        public SaveDataTable this[int index]
+        {
+            get { return this._tables[index]; }
+        }
 
         public SaveDataTable this[string tableName]
         {
             get
             {
-                SaveDataTable table;
-                if (!this._tables.TryGetValue(tableName ?? string.Empty, out table))
-                {
-                    this._tables[tableName ?? string.Empty] = table = new SaveDataTable { Name = tableName };
-                }
-                return table;
+                SaveDataTable table = this._tables.Find(t => string.Equals(t.Schema.Name, tableName, StringComparison.OrdinalIgnoreCase));
+                return table ?? new SaveDataTable(new DbMetadataTable(tableName, new string[0]));
             }
+        }
+
+        internal SaveDataTable GetOrAdd(string tableName, IEnumerable<string> columns)
+        {
+            SaveDataTable table = this._tables.Find(t => string.Equals(t.Schema.Name, tableName, StringComparison.OrdinalIgnoreCase));
+            if (table == null)
+            {
+                table = new SaveDataTable(new DbMetadataTable(tableName, columns));
+                this._tables.Add(table);
+            }
+            return table;
         }
 
         public IEnumerator<SaveDataTable> GetEnumerator()
         {
-            return this._tables.Values.GetEnumerator();
+            return this._tables.GetEnumerator();
         }
 
         IEnumerator IEnumerable.GetEnumerator()
@@ -624,53 +648,140 @@ namespace Kingdee.BOS.Orm.Drivers
 
     public class SaveDataTable
     {
-        private readonly List<SaveRow> _saveRows = new List<SaveRow>();
-        private readonly List<DeleteRow> _deleteRows = new List<DeleteRow>();
+        private readonly List<ISaveMetaRow> _saveRows = new List<ISaveMetaRow>();
+        private readonly List<IDeleteMetaRow> _deleteRows = new List<IDeleteMetaRow>();
 
-        public string Name { get; set; }
-
-        /// <summary>Rows to insert (IsNew) or update, with the values that changed.</summary>
-        public List<SaveRow> SaveRows
+        public SaveDataTable(DbMetadataTable schema)
         {
-            get { return this._saveRows; }
+            this.Schema = schema;
+        }
+
+        /// <summary>The table's name and columns.</summary>
+        public DbMetadataTable Schema { get; private set; }
+
+        /// <summary>Rows to insert or update, with the values that changed.</summary>
+        public ISaveMetaRow[] SaveRows
+        {
+            get { return this._saveRows.ToArray(); }
         }
 
         /// <summary>Loaded rows removed from their collection.</summary>
-        public List<DeleteRow> DeleteRows
+        public IDeleteMetaRow[] DeleteRows
         {
-            get { return this._deleteRows; }
+            get { return this._deleteRows.ToArray(); }
+        }
+
+        internal void AddSaveRow(ISaveMetaRow row)
+        {
+            this._saveRows.Add(row);
+        }
+
+        internal void AddDeleteRow(IDeleteMetaRow row)
+        {
+            this._deleteRows.Add(row);
+        }
+    }
+}
+
+namespace Kingdee.BOS.Orm.Metadata.Database
+{
+    /// <summary>What a save does with a row. The tree gives no numbers: 0, 1, 2 in this order, chosen without evidence.</summary>
+    public enum RowOperateType
+    {
+        Insert = 0,
+        Update = 1,
+        Delete = 2,
+    }
+
+    /// <summary>A table's name and columns (a column's ColumnIndex is its position here).</summary>
+    public class DbMetadataTable
+    {
+        private readonly List<DbMetadataColumn> _columns = new List<DbMetadataColumn>();
+
+        public DbMetadataTable(string name, IEnumerable<string> columnNames)
+        {
+            this.Name = name;
+            foreach (string column in columnNames)
+            {
+                if (this.IndexOf(column) < 0)
+                {
+                    this._columns.Add(new DbMetadataColumn { Name = column.ToUpperInvariant(), ColumnIndex = this._columns.Count });
+                }
+            }
+        }
+
+        public string Name { get; private set; }
+
+        public List<DbMetadataColumn> Columns
+        {
+            get { return this._columns; }
+        }
+
+        /// <summary>The position of the column of that name (case-insensitive), or -1.</summary>
+        public int IndexOf(string columnName)
+        {
+            return this._columns.FindIndex(c => string.Equals(c.Name, columnName, StringComparison.OrdinalIgnoreCase));
         }
     }
 
-    public class SaveRow
+    /// <summary>A column (Name upper-cased).</summary>
+    public class DbMetadataColumn
     {
-        private readonly List<DirtyValue> _dirtyValues = new List<DirtyValue>();
+        public string Name { get; set; }
 
-        public object Oid { get; set; }
+        public int ColumnIndex { get; set; }
+    }
 
-        public bool IsNew { get; set; }
+    public interface IColumnValuePair
+    {
+        DbMetadataColumn Column { get; }
 
-        public List<DirtyValue> DirtyValues
+        object Value { get; }
+    }
+
+    public class ColumnValuePair : IColumnValuePair
+    {
+        public DbMetadataColumn Column { get; set; }
+
+        public object Value { get; set; }
+    }
+
+    /// <summary>The key of a saved row.</summary>
+    public class MetaRowOid
+    {
+        public object Value { get; set; }
+    }
+
+    public interface ISaveMetaRow
+    {
+        RowOperateType Operate { get; }
+
+        MetaRowOid Oid { get; }
+
+        Kingdee.BOS.Collections.Generic.ForWriteList<IColumnValuePair> DirtyValues { get; }
+    }
+
+    public class SaveMetaRow : ISaveMetaRow
+    {
+        private readonly Kingdee.BOS.Collections.Generic.ForWriteList<IColumnValuePair> _dirtyValues = new Kingdee.BOS.Collections.Generic.ForWriteList<IColumnValuePair>();
+
+        public RowOperateType Operate { get; set; }
+
+        public MetaRowOid Oid { get; set; }
+
+        public Kingdee.BOS.Collections.Generic.ForWriteList<IColumnValuePair> DirtyValues
         {
             get { return this._dirtyValues; }
         }
     }
 
-    public class DeleteRow
+    public interface IDeleteMetaRow
+    {
+        object Oid { get; }
+    }
+
+    public class DeleteMetaRow : IDeleteMetaRow
     {
         public object Oid { get; set; }
-    }
-
-    /// <summary>A changed value and its column (Name upper-cased).</summary>
-    public class DirtyValue
-    {
-        public DbColumn Column { get; set; }
-
-        public object Value { get; set; }
-    }
-
-    public class DbColumn
-    {
-        public string Name { get; set; }
     }
 }

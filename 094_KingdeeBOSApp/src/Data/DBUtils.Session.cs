@@ -46,6 +46,21 @@ namespace Kingdee.BOS.App.Data
             DropSessionTemplateTable(ctx, tableName);
         }
 
+        /// <summary>
+        /// Creates a session work table from the table model (its Name is set to the table's unique name); isolation is
+        /// a tag that goes into the name. It is dropped like the others (DropSessionTemplateTable, or its SessionScope's end).
+        /// </summary>
+        public static void CreateDynamicSessionTempTable(Context ctx, Kingdee.BOS.App.Data.Object.KDTempTable table, string isolation)
+        {
+            table.Name = CreateSessionTemplateTable(ctx, "TM_DYNAMIC_SESSION" + (isolation ?? string.Empty), table.ToKSqlColumns());
+        }
+
+        /// <summary>Creates the index on its work table.</summary>
+        public static void CreateDynamicSessionTempTableIndex(Context ctx, Kingdee.BOS.App.Data.Object.KDIndex index)
+        {
+            CreateSessionTemplateTableIndex(ctx, index.ToKSql());
+        }
+
         /// <summary>Runs a CREATE INDEX statement on a work table.</summary>
         public static void CreateSessionTemplateTableIndex(Context ctx, string createIndexSql)
         {
@@ -78,6 +93,29 @@ namespace Kingdee.BOS.App.Data
         public static void ExecuteBatchWithTime(Context ctx, List<string> sqlList, int batchSize)
         {
             ExecuteBatch(ctx, sqlList, batchSize);
+        }
+
+        /// <summary>Each statement with its own parameters, in order, in one transaction, each allowed timeoutSeconds; the rows affected, added up.</summary>
+        public static int ExecuteBatchWithTime(Context ctx, List<SqlObject> sqlObjects, int timeoutSeconds)
+        {
+            int rows = 0;
+            if (sqlObjects == null || sqlObjects.Count == 0)
+            {
+                return rows;
+            }
+            RunInTransaction(ctx, (conn, tx) =>
+            {
+                foreach (SqlObject sqlObject in sqlObjects)
+                {
+                    using (DbCommand cmd = CreateCommand(conn, sqlObject.Sql, sqlObject.Param, CommandType.Text))
+                    {
+                        cmd.Transaction = tx;
+                        cmd.CommandTimeout = Math.Max(0, timeoutSeconds);
+                        rows += Math.Max(0, cmd.ExecuteNonQuery());
+                    }
+                }
+            });
+            return rows;
         }
 
         /// <summary>The first column of the first row as T; default(T) when there is no row or it is NULL.</summary>

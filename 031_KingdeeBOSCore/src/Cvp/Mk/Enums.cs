@@ -22,7 +22,9 @@ namespace Kingdee.BOS.Core.Cvp.Mk
         /// </summary>
         IsMkWebApi = 4, //4:提供WebAPI外部查询使用,
         Simple = 5,
-        NewPage = 6
+        NewPage = 6,
+        /// <summary>移动端显示. 7 is the next free number, chosen without evidence.</summary>
+        MOB = 7
     }
     /// <summary>
     /// 敏感处理类型

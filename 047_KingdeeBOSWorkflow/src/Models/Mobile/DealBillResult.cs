@@ -39,7 +39,7 @@ namespace Kingdee.BOS.Workflow.Models.Mobile
         /// </summary>
         /// <param name="config"></param>
         /// <returns></returns>
-        public string ConvertDataToJson(BillMobileDataConfig config)
+        public string ConvertDataToJson(BillMobileDataConfig config = null)
         {
             // The JSON is built by hand, so property order and names are fixed here, not by
             // reflection.

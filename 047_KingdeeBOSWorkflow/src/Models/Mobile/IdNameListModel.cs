@@ -56,7 +56,7 @@ namespace Kingdee.BOS.Workflow.Models.Mobile
         /// <summary>
         /// The config is ignored; all public properties are serialised.
         /// </summary>
-        public string ConvertDataToJson(BillMobileDataConfig config)
+        public string ConvertDataToJson(BillMobileDataConfig config = null)
         {
             return JsonConvert.SerializeObject(this);
         }

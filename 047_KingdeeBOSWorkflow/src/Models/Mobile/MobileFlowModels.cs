@@ -69,7 +69,7 @@ namespace Kingdee.BOS.Workflow.Models.Mobile
         /// <summary>
         /// config is not used; every public property is serialized.
         /// </summary>
-        public string ConvertDataToJson(BillMobileDataConfig config)
+        public string ConvertDataToJson(BillMobileDataConfig config = null)
         {
             return JsonConvert.SerializeObject(this);
         }
@@ -152,7 +152,7 @@ namespace Kingdee.BOS.Workflow.Models.Mobile
 
         }
 
-        public string ConvertDataToJson(BillMobileDataConfig config)
+        public string ConvertDataToJson(BillMobileDataConfig config = null)
         {
             return JsonConvert.SerializeObject(this);
         }

@@ -13,16 +13,20 @@ namespace IxbeNo.Core.MFG.Common
         /// <summary>Starts the progress record of a task (022 TaskProxyService before it runs the task).</summary>
         TaskProgressItem RegisterTaskProgress(Context ctx, string taskId);
 
+        /// <summary>Drops the progress record of a finished task (022 TaskProgressService).</summary>
+        void DeregisterTaskProgress(Context ctx, string taskId);
+
         void SetTaskProgressMessage(Context ctx, string taskId, string message);
 
         void SetTaskProgressValue(Context ctx, string taskId, int progressValue);
     }
 
     /// <summary>
-    /// 任务代理服务 (registered in MFGServiceFactory; implemented by IxbeNo.MFG.App.TaskProxyService); no caller in the
-    /// tree calls an operation through the contract.
+    /// 任务代理服务 (registered in MFGServiceFactory; implemented by IxbeNo.MFG.App.TaskProxyService).
     /// </summary>
     public interface ITaskProxyService
     {
+        /// <summary>Runs the task (its class, method and parameters) with its progress registered (022 TaskProxyService).</summary>
+        void StartTask(Context ctx, TaskProxyItem taskItem);
     }
 }

@@ -31,6 +31,15 @@ namespace IxbeNo.Core.SCM.PUR
             get { return fid; }
             set { fid = value; }
         }
+        /// <summary>The requisition's id (Fid) as text, as a list selected row takes it.</summary>
+        public string BillId
+        {
+            get { return Convert.ToString(fid); }
+        }
+
+        /// <summary>The requisition entry's row number.</summary>
+        public int Seq { get; set; }
+
         decimal baseQty;
 
         public decimal BaseQty

@@ -369,7 +369,7 @@ namespace IxbeNo.MFG.BusinessCommon.BillPlugIn.Common
             // its main business organisation becomes read-only.
             string statusEntityKey = MyBusinessInfo.GetField(BillStatusFieldKey).EntityKey;
             //自定义规则：主业务组织锁定
-            this.View.RuleContainer.AddPluginRule(statusEntityKey, RaiseEventType.EntityValueChanged, LockMainOrg, BillStatusFieldKey);
+            this.View.RuleContainer.AddPluginRule(statusEntityKey, RaiseEventType.ValueChanged, LockMainOrg, BillStatusFieldKey);
         }
 
         /// <summary>
@@ -1635,7 +1635,7 @@ namespace IxbeNo.MFG.BusinessCommon.BillPlugIn.Common
                     optResult.Message = ctrlResult.Message;
                     optResult.SuccessStatus = false;
                     optResult.PKValue = ctrlResult.InterID;
-                    optResult.MessageType = MessageType.Note;
+                    optResult.MessageType = MessageType.Attention;
                     result.OperateResult.Add(optResult);
                 }
                 if (result != null && result.OperateResult.Count > 0)
@@ -2185,7 +2185,7 @@ namespace IxbeNo.MFG.BusinessCommon.BillPlugIn.Common
                     {
                         // iRow indexes the rows visited for this entity type, so it refers to the
                         // grid row only while one grid is walked.
-                        obj = e.DataEntities.ToList()[iRow] as DynamicObject;
+                        obj = e.DataEntities.Cast<object>().ToList()[iRow] as DynamicObject;
                         flexObj = refProperty.GetValue(obj) as DynamicObject;
                         // When any required auxiliary property is empty, the flex object and both
                         // field values are cleared rather than saved.

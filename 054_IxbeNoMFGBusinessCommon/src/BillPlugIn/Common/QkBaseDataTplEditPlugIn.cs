@@ -16,7 +16,6 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Core.SqlBuilder;
 using IxbeNo.MFG.ServiceHelper;
-using Kingdee.BOS.Core.Metadata.ElementService;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Util;

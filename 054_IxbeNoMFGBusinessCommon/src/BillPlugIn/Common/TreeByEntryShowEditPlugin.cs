@@ -1,5 +1,4 @@
 using Kingdee.BOS;
-using Kingdee.BOS.Core.DataEntity;
 using Kingdee.BOS.Core.DependencyRules;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;

@@ -19,7 +19,6 @@ using Kingdee.BOS;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Core.Permission.Objects;
-using Kingdee.BOS.Core.Manager;
 using Kingdee.BOS.Core.Permission;
 using Kingdee.BOS.Core.DynamicForm.Operation;
 using Kingdee.BOS.Resource;
@@ -28,44 +27,6 @@ using Kingdee.BOS.Resource;
 
 namespace IxbeNo.MFG.BusinessCommon.BillPlugIn.Common
 {
-    /// <summary>
-    /// 比较方式：根据主键Id进行比较
-    /// </summary>
-    public class TreeViewRowCompare : IEqualityComparer<DynamicObject>
-    {
-        /// <summary>
-        /// 判断对象相等的方法
-        /// </summary>
-        /// <param name="x"></param>
-        /// <param name="y"></param>
-        /// <returns></returns>
-        public bool Equals(DynamicObject x, DynamicObject y)
-        {
-            // A null on either side is never equal, even when both are null. Rows without an
-            // MRowId value compare as "0", so all such rows are equal to each other.
-            if (x == null || y == null) return false;
-            string xrowid = string.Empty;
-            string yrowid = string.Empty;
-            xrowid = x.GetDynamicObjectItemValue<string>("MRowId", "0");
-            yrowid = y.GetDynamicObjectItemValue<string>("MRowId", "0");
-
-            return yrowid.Equals(xrowid);
-        }
-
-        /// <summary>
-        /// 获取对象Hash值的方法
-        /// </summary>
-        /// <param name="obj"></param>
-        /// <returns></returns>
-        public int GetHashCode(DynamicObject obj)
-        {
-            // Null objects all share hash 0, matching the rule that null is never equal to
-            // anything.
-            if (obj == null) return 0;
-            return obj.ToString().GetHashCode();
-        }
-    }
-
     /// <summary>
     /// Tree template: the record list of one document type is on the left, and the selected record
     /// opens in an embedded child form identified by BillPageId.
@@ -524,7 +485,7 @@ namespace IxbeNo.MFG.BusinessCommon.BillPlugIn.Common
             // 当主键值为0时，按新增状态刷新界面
             if (Convert.ToInt64(this.CurSelNodeId) <= 0)
             {
-                childView.OpenParameter.PkValue = "0";
+                ((BillOpenParameter)childView.OpenParameter).PkValue = "0";
                 childView.OpenParameter.Status = OperationStatus.ADDNEW;
             }
             else
@@ -544,7 +505,7 @@ namespace IxbeNo.MFG.BusinessCommon.BillPlugIn.Common
                 }
 
                 this.View.Session["FormInputParam"] = this.CurSelNodeId;
-                childView.OpenParameter.PkValue = this.CurSelNodeId;
+                ((BillOpenParameter)childView.OpenParameter).PkValue = this.CurSelNodeId;
                 childView.OpenParameter.Status = OperationStatus.VIEW;
             }
 

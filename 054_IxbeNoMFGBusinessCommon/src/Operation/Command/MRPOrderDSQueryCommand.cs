@@ -1,5 +1,6 @@
 using Kingdee.BOS;
 using Kingdee.BOS.Core.DynamicForm;
+using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.EntityElement;
@@ -13,9 +14,6 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.BD;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.WIPReport;
-using IxbeNo.MFG.Common.ServiceArgs;
-using IxbeNo.MFG.EntityHelper.EntityHelper;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -151,7 +149,7 @@ namespace IxbeNo.MFG.BusinessCommon.Operation.Command
                 long e_id = 0;
                 foreach (var item in entryData)
                 {
-                    e_id = K3.Core.MFG.EntityHelper.DataEntityExtend.GetDynamicValue<long>(item, "Id", 0);
+                    e_id = IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.GetDynamicValue<long>(item, "Id", 0);
                     bizIds.Add(new Tuple<long, long>(i_id, e_id));
                 }
                 #endregion

@@ -4,7 +4,6 @@ using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
-using IxbeNo.Core.MFG.EntityHelper.EntityHelper;
 using System.Linq;
 
 namespace IxbeNo.MFG.BusinessCommon.Operation.Command

@@ -1,6 +1,5 @@
 using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
-using Kingdee.BOS.ComponentModel;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.BusinessService;
@@ -10,7 +9,6 @@ using Kingdee.BOS.Core.Metadata.ServicePlugIn.Args;
 using Kingdee.BOS.DataEntity.Metadata;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.SqlBuilder;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -7,7 +7,6 @@ using IxbeNo.Core.SCM.STK;
 using System.Data;
 using System.Linq;
 using Kingdee.BOS.Resource;
-using Kingdee.BOS.SqlBuilder;
 
 
 namespace IxbeNo.SCM.App.Core.Validation.InvAccountValidation

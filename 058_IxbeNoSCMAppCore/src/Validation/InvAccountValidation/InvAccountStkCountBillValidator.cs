@@ -6,11 +6,8 @@ using Kingdee.BOS.App.Data;
 using IxbeNo.Core.SCM.STK;
 using System.Data;
 using System.Linq;
-using Kingdee.BOS.SqlBuilder;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
-using IxbeNo.SCM.Core.Enu;
-using IxbeNo.SCM.Core.Const;
 
 
 namespace IxbeNo.SCM.App.Core.Validation.InvAccountValidation

@@ -1311,8 +1311,8 @@ namespace IxbeNo.Core.MFG.Utils
             {
                 if (!func(dp))
                 {
-                    one.TryGetValue(dp.Name, ref v1);
-                    two.TryGetValue(dp.Name, ref v2);
+                    one.TryGetValue(dp.Name, out v1);
+                    two.TryGetValue(dp.Name, out v2);
                     // Properties where func returns true are skipped. A property counts as
                     // different only when at least one side is non-null, and the type of the
                     // non-null value picks the comparison.

@@ -18,7 +18,7 @@ using Kingdee.BOS.Core.Log;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
-using Kingdee.BOS.Core.Metadata.FlexType;
+using static Kingdee.BOS.Core.Metadata.FlexType;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Core.NetworkCtrl;
 using Kingdee.BOS.Core.Objects.Permission.Objects;
@@ -36,6 +36,8 @@ using Kingdee.BOS.Util;
 using Kingdee.BOS.VerificationHelper;
 using Kingdee.BOS.Workflow.Models;
 using Kingdee.BOS.Workflow.Models.Template;
+using EnumStatus = Kingdee.BOS.Workflow.Models.EnumStatus;
+using Kingdee.BOS.VerificationHelper.Verifiers;
 using Kingdee.BOS.Workflow.ServiceHelper;
 using IxbeNo.BD.ServiceHelper;
 using IxbeNo.Core.BD.ServiceArgs;
@@ -103,7 +105,7 @@ namespace IxbeNo.Core.MFG.Utils
         /// <param name="needQty"></param>
         /// <param name="timeUnit"></param>
         /// <returns></returns>
-        public static DynamicObject GetBomExpandSourceRow(BomQueryOption bomQueryOption, long materialId, long bomId, decimal needQty, BOSEnums.Enu_TimeUnit timeUnit = BOSEnums.Enu_TimeUnit.Day)
+        public static DynamicObject GetBomExpandSourceRow(BomQueryOption bomQueryOption, long materialId, long bomId, decimal needQty, BOSEnums.Enu_TimeUnit timeUnit = BOSEnums.Enu_TimeUnit.KdDay)
         {
             // The row is built through the typed wrapper so its properties can be set by name.
             // Only the underlying DataEntity is returned, so callers get a plain DynamicObject.
@@ -857,7 +859,7 @@ namespace IxbeNo.Core.MFG.Utils
             switch (roundType)
             {
                 case "2":
-                    roundMode = RoundMode.Ceiling;
+                    roundMode = RoundMode.Carry;
                     break;
 
                 case "3":
@@ -1581,7 +1583,7 @@ namespace IxbeNo.Core.MFG.Utils
             switch (roundType)
             {
                 case "2":
-                    roundMode = RoundMode.Ceiling;
+                    roundMode = RoundMode.Carry;
                     break;
 
                 case "3":
@@ -1596,7 +1598,7 @@ namespace IxbeNo.Core.MFG.Utils
         /// Null gives "". Inner exceptions are added recursively, each under an "inner exception:"
         /// header.
         /// </summary>
-        public static string FormatException(Exception ex)
+        public static string FormatException(this Exception ex)
         {
             StringBuilder sbEx = new StringBuilder();
 
@@ -1854,7 +1856,7 @@ WHERE t3.FUSERID = @UserId and t0.FOPERATORTYPE = @OpType and t0.FBIZORGID=@OrgI
                 // A bill with no result, a failed match or no matched process is submitted without
                 // a workflow.
                 if (!findprcResultsDict.TryGetValue(pkId, out findPrcResult)
-                    || findPrcResult.Result != EnumStatus.TemplateResultType.SUCCESS
+                    || findPrcResult.Result != EnumStatus.TemplateResultType.Succ
                     || ListUtils.IsEmpty(findPrcResult.ProcessIdList))
                 {
                     // 无流程单据的处理

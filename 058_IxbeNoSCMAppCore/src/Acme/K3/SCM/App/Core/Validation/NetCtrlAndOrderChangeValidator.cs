@@ -2,31 +2,28 @@
 //意 图：销售单据提交/暂存时销售订单引用校验
 //创建时间：2015-02-27
 #endregion
-using Acme.BOS.Contracts;
-using Acme.BOS.Core.Metadata;
-using Acme.BOS.Core.SqlBuilder;
-using Acme.BOS.Orm.DataEntity;
+using Kingdee.BOS.Contracts;
+using Kingdee.BOS.Core.Metadata;
+using Kingdee.BOS.Core.SqlBuilder;
+using Kingdee.BOS.Orm.DataEntity;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Acme.BOS.Util;
-using Acme.BOS.Orm;
-using Acme.BOS;
-using Acme.BOS.Core.DependencyManager;
-using Acme.BOS.Core;
-using Acme.BOS.Core.Exceptions;
-using Acme.BOS.Core.List;
-using Acme.K3.SCM.App.Core;
-using Acme.BOS.Core.Report;
-using Acme.BOS.Core.Validation;
-using Acme.BOS.Orm.Metadata.DataEntity.Operation;
-using Acme.BOS.Orm.Metadata.DataEntity;
-using Acme.BOS.Resource;
-using Acme.K3.SCM.Contracts;
-using Acme.K3.Core.SCM.Sal.ChangeControl;
+using Kingdee.BOS.Util;
+using Kingdee.BOS.Orm;
+using Kingdee.BOS;
+using Kingdee.BOS.Core;
+using Kingdee.BOS.Core.List;
+using IxbeNo.SCM.App.Core;
+using Kingdee.BOS.Core.Report;
+using Kingdee.BOS.Core.Validation;
+using Kingdee.BOS.Orm.Metadata.DataEntity;
+using Kingdee.BOS.Resource;
+using IxbeNo.SCM.Contracts;
+using ServiceFactory = IxbeNo.SCM.Contracts.ServiceFactory; // the one of the three ServiceFactory classes this file calls
 
-namespace Acme.K3.SCM.App.Core.Validation
+namespace IxbeNo.SCM.App.Core.Validation
 {
     /// <summary>
     /// 销售单据提交/暂存时销售订单引用校验

@@ -1,19 +1,19 @@
-using Acme.BOS;
-using Acme.BOS.App;
-using Acme.BOS.App.Data;
-using Acme.BOS.Contracts;
-using Acme.BOS.Core.DynamicForm.PlugIn.Args;
-using Acme.BOS.Core.Metadata;
-using Acme.BOS.Core.Metadata.QueryElement;
-using Acme.BOS.Core.Permission;
-using Acme.BOS.Core.Permission.Objects;
-using Acme.BOS.Core.SqlBuilder;
-using Acme.BOS.Log;
-using Acme.BOS.Orm.DataEntity;
-using Acme.BOS.Orm.Metadata.DataEntity;
-using Acme.BOS.Resource;
-using Acme.K3.SCM.Core;
-using Acme.K3.SCM.Core.Business.Args;
+using Kingdee.BOS;
+using Kingdee.BOS.App;
+using Kingdee.BOS.App.Data;
+using Kingdee.BOS.Contracts;
+using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
+using Kingdee.BOS.Core.Metadata;
+using Kingdee.BOS.Core.Metadata.QueryElement;
+using Kingdee.BOS.Core.Permission;
+using Kingdee.BOS.Core.Permission.Objects;
+using Kingdee.BOS.Core.SqlBuilder;
+using Kingdee.BOS.Log;
+using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.Orm.Metadata.DataEntity;
+using Kingdee.BOS.Resource;
+using IxbeNo.SCM.Core;
+using IxbeNo.SCM.Core.Business.Args;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -21,7 +21,7 @@ using System.Linq;
 using System.Text;
 
 
-namespace Acme.K3.SCM.App.Core.Warn
+namespace IxbeNo.SCM.App.Core.Warn
 {
     /// <summary>
     /// 负库存预警方案数据服务类

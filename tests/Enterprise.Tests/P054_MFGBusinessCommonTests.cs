@@ -1,0 +1,57 @@
+using System;
+using System.Collections.Generic;
+using Castle.DynamicProxy;
+using Kingdee.BOS;
+using Kingdee.BOS.Core.DynamicForm;
+using Kingdee.BOS.Core.DynamicForm.PlugIn;
+using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
+using Kingdee.BOS.Core.List;
+using Kingdee.BOS.Core.List.PlugIn;
+using Xunit;
+
+namespace Enterprise.Tests
+{
+    public class P054_MFGBusinessCommonTests
+    {
+        // A list as the plug-in sees it: it records the error messages the plug-in shows.
+        private sealed class ListRecorder : IInterceptor
+        {
+            public readonly List<string> Errors = new List<string>();
+
+            public void Intercept(IInvocation invocation)
+            {
+                if (invocation.Method.Name == "ShowErrMessage")
+                {
+                    this.Errors.Add((string)invocation.Arguments[0]);
+                    return;
+                }
+                Type t = invocation.Method.ReturnType;
+                invocation.ReturnValue = t.IsValueType && t != typeof(void) ? Activator.CreateInstance(t) : null;
+            }
+        }
+
+        [Fact]
+        public void TheFieldLinkModelListRefusesNewAndCopyButLetsOtherButtonsThrough()
+        {
+            ListRecorder recorder = new ListRecorder();
+            IListView view = new ProxyGenerator().CreateInterfaceProxyWithoutTarget<IListView>(recorder);
+            AbstractDynamicFormPlugIn plugIn = TypesContainer.CreateInstance<AbstractDynamicFormPlugIn>(
+                "IxbeNo.MFG.BusinessCommon.BillPlugIn.Common.BillFieldLinkList, IxbeNo.MFG.BusinessCommon");
+            plugIn.SetContext(new Context(), view);
+            ListViewPlugInProxy proxy = new ListViewPlugInProxy();
+            proxy.RegisterPlugIns(new List<AbstractDynamicFormPlugIn> { plugIn });
+
+            BarItemClickEventArgs newClick = new BarItemClickEventArgs("", "", "tbNew_MFG");
+            BarItemClickEventArgs copyClick = new BarItemClickEventArgs("", "", "tbCopy");
+            BarItemClickEventArgs refreshClick = new BarItemClickEventArgs("", "", "tbRefresh");
+            proxy.FireBarItemClick(newClick);
+            proxy.FireBarItemClick(copyClick);
+            proxy.FireBarItemClick(refreshClick);
+
+            Assert.True(newClick.Cancel);
+            Assert.True(copyClick.Cancel);
+            Assert.False(refreshClick.Cancel);
+            Assert.Equal(new[] { "不支持新增，请使用标准模型!", "不支持复制，请使用标准模型!" }, recorder.Errors);
+        }
+    }
+}
