@@ -189,13 +189,13 @@ namespace Kingdee.BOS.WebApi.ServicesStub
 
                 //在最近登录组织的用户参数里取组织ID，没有则取第一个组织。
                 //LoginOrgValue
-                if (ServiceHelper.PermissionServiceHelper.AbtainUserType(ctxnew)[0] == Core.Permission.UserType.Administrator)
+                if (ServiceHelper.PermissionServiceHelper.AbtainUserType(ctxnew)[0] == Core.Permission.UserType.AdminUser)
                 {
                     var org = ServiceHelper.OrganizationServiceHelper.ReadOrgInfoByOrgId(ctxnew, 1);
                     ctxnew.CurrentOrganizationInfo = new OrganizationInfo()
                     {
                         ID = org.Id,
-                        Name = org.Name as string,
+                        Name = (string)org.Name,
                         FunctionIds = GetFunctions(org.OrgFunctions),
                         AcctOrgType = org.AcctOrgType
                     };
@@ -216,7 +216,7 @@ namespace Kingdee.BOS.WebApi.ServicesStub
                         ctxnew.CurrentOrganizationInfo = new OrganizationInfo()
                         {
                             ID = org.Id,
-                            Name = org.Name as string,     // 去掉默认格式化
+                            Name = (string)org.Name,     // 去掉默认格式化
                             FunctionIds = GetFunctions(org.OrgFunctions),
                             AcctOrgType = org.AcctOrgType
                         };
@@ -362,7 +362,7 @@ namespace Kingdee.BOS.WebApi.ServicesStub
         private bool IsAminOrSubAdmin(Context ctxnew)
         {
 
-            if (ServiceHelper.PermissionServiceHelper.AbtainUserType(ctxnew)[0] == Core.Permission.UserType.Administrator)
+            if (ServiceHelper.PermissionServiceHelper.AbtainUserType(ctxnew)[0] == Core.Permission.UserType.AdminUser)
             {
                 return true;
             }

@@ -1,6 +1,5 @@
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.OperationWebService;
-using Kingdee.BOS.Orm.Utils;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using System.Collections.Generic;

@@ -368,7 +368,7 @@ namespace Kingdee.BOS.WebApi.ForgaldeRo
         /// 刷新主业务组织字段, 按照外层的main业务组织设置
         /// 调接口，主组织不再序列化进来，需要手动修改一次
         /// </summary>
-        protected void UpdateOrgField(Dictionary<string, object> sourceObj, int rowIndex)
+        protected void UpdateOrgField(Dictionary<string, object> sourceObj, int rowIndex = 0)
         {
             OrgField orgField = null;
             foreach (var element in BillBusinessInfo.Elements)
@@ -470,7 +470,7 @@ namespace Kingdee.BOS.WebApi.ForgaldeRo
                                     MapCollectionProperty(
                                     element as EntryEntity,
                                     list,
-                                    (DynamicObjectCollection)targetObj[element.EntryName],NeedUpDateFields);
+                                    (DynamicObjectCollection)targetObj[(element as EntryEntity).EntryName],NeedUpDateFields);
                                 }
                             }
                             else if (element is Field)

@@ -3,7 +3,6 @@ using Kingdee.BOS.Core.Metadata.StatusElement;
 using Kingdee.BOS.DataEntity.Metadata.Service;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Orm.Utils;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using Kingdee.BOS;
 using Kingdee.BOS.JSON;
-using Kingdee.BOS.WebApi.ServicesStub;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Core.DynamicForm;
-using Kingdee.BOS.Business.PlugIn.Const;
 using Kingdee.BOS.ServiceHelper;
 
 namespace Kingdee.BOS.WebApi.ForgaldeRo

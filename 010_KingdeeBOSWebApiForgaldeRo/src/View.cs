@@ -38,7 +38,7 @@ namespace Kingdee.BOS.WebApi.ForgaldeRo
             // reports the number.
             if (value2 != null)
             {
-                this.Model.Load(value2);
+                (this.Model as IBillModel).Load(value2);
                 // The response is nested as Result.Result, with the operation status and the
                 // loaded data object side by side.
                 Dictionary<string, object> dictionary = new Dictionary<string, object>();

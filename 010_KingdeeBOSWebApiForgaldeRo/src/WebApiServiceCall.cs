@@ -2,8 +2,6 @@ using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.ServiceHelper;
-using Kingdee.BOS.WebApi.Client;
-using Kingdee.BOS.WebApi.ServicesStub;
 using System.Collections.Generic;
 using System.Dynamic;
 

@@ -59,6 +59,8 @@ namespace Kingdee.BOS
         /// <summary>A list of long ids (same as Int64Array).</summary>
         INT64_1 = Int64Array,
         /// <summary>A list of long ids (same as Int64Array).</summary>
+        Int64Collection = Int64Array,
+        /// <summary>A list of long ids (same as Int64Array).</summary>
         Int64_3 = Int64Array,
         /// <summary>A list (same as ParameterCommon: an array of its items' kind).</summary>
         udt_inttable3 = ParameterCommon,

@@ -3,13 +3,10 @@ using Kingdee.BOS.Core.DynamicForm.PlugIn.UnitTest;
 using Kingdee.BOS.Core.Metadata.ControlElement;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.SqlBuilder;
-using Kingdee.BOS.Core.Utils;
-using Kingdee.BOS.Orm.Validation;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Serialization;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.WebApi.ForgaldeRo;
-using Kingdee.BOS.WebApi.ServicesStub;
 using System;
 using System.ComponentModel;
 

@@ -45,6 +45,30 @@ namespace Kingdee.BOS.Util
         }
 
         /// <summary>
+        /// 列的布尔值：true、非0数值、"1"/"true"（不分大小写）为true；空值为false
+        /// </summary>
+        public static bool GetBoolean(IDataRecord reader, string column)
+        {
+            object value = reader[column];
+            if (value == null || value == DBNull.Value)
+            {
+                return false;
+            }
+            if (value is bool)
+            {
+                return (bool)value;
+            }
+            if (value is string)
+            {
+                string text = ((string)value).Trim();
+                decimal number;
+                return string.Equals(text, "true", StringComparison.OrdinalIgnoreCase)
+                    || (decimal.TryParse(text, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out number) && number != 0m);
+            }
+            return Convert.ToDecimal(value) != 0m;
+        }
+
+        /// <summary>
         /// 列的整数值；空值为0
         /// </summary>
         public static int GetInt(IDataRecord reader, string column)

@@ -26,6 +26,14 @@ namespace Kingdee.BOS.Util
         }
 
         /// <summary>
+        /// 日期文本 yyyy-MM-dd
+        /// </summary>
+        public static string ToString(DateTime value)
+        {
+            return ToString(value, "yyyy-MM-dd");
+        }
+
+        /// <summary>
         /// 按格式串（.NET日期格式，如yyyy-MM-dd）转成文本
         /// </summary>
         public static string ToString(DateTime value, string format)

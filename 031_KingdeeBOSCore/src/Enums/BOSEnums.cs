@@ -888,7 +888,21 @@ namespace Kingdee.BOS.Core.Enums
             /// <summary>最小值</summary>
             MIN = 4,
             /// <summary>均价</summary>
-            AVERAGE = 5
+            AVERAGE = 5,
+            /// <summary>不汇总（同NONE）</summary>
+            NULL = NONE,
+            /// <summary>均价（同AVERAGE）</summary>
+            AVG = AVERAGE,
+            /// <summary>自定义. 6 is the next free number, chosen without evidence.</summary>
+            CUSTOMIZE = 6,
+            /// <summary>单价. 7 is the next free number, chosen without evidence.</summary>
+            PRICE = 7,
+            /// <summary>空白. 8 is the next free number, chosen without evidence.</summary>
+            BLANK = 8,
+            /// <summary>计算. 9 is the next free number, chosen without evidence.</summary>
+            CAL = 9,
+            /// <summary>默认. 10 is the next free number, chosen without evidence.</summary>
+            DEFAULT = 10
         }
 
         /// <summary>以哪种数据库对象，创建临时表</summary>

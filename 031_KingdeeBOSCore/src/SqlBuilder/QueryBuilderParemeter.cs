@@ -147,7 +147,11 @@ namespace Kingdee.BOS.Core.SqlBuilder
             LeftJoin = 2,
             NotExists = 3,
             /// <summary>同LeftJoin</summary>
-            LEFT_JOIN = LeftJoin
+            LEFT_JOIN = LeftJoin,
+            /// <summary>按出入库业务范围自动匹配. 4 is the next free number, chosen without evidence.</summary>
+            AutoMatchInOutBusinessScope = 4,
+            /// <summary>不加权限过滤. 5 is the next free number, chosen without evidence.</summary>
+            NotUsePermission = 5
         }
 
         public QueryBuilderParemeter()

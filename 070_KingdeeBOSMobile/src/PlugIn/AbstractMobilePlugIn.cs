@@ -19,6 +19,14 @@ namespace Kingdee.BOS.Mobile.PlugIn
         /// 获取"移动端操作视图"
         /// </summary>
         public new IMobileView View { get { return (IMobileView)base.View; } }
+
+        /// <summary>
+        /// The control of the mobile view with that key.
+        /// </summary>
+        public Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel.Control GetControl(string key)
+        {
+            return this.View.GetControl(key);
+        }
         #endregion
 
         #region 事件

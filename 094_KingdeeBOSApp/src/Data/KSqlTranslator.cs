@@ -27,6 +27,8 @@ namespace Kingdee.BOS.App.Data
         private static readonly Regex DeleteWithoutFrom = new Regex(@"^(\s*DELETE)\s+(?!FROM\b)(\w+)(?=\s+WHERE\b|\s*$)", RegexOptions.IgnoreCase);
         // KSQL's list table "TABLE(fn_StrSplit(@list, ',', kind))" over a list parameter (bound as an array) -> its rows with column FID.
         private static readonly Regex StrSplitTable = new Regex(@"\bTABLE\s*\(\s*fn_StrSplit\s*\(\s*(@\w+)\s*,\s*'[^']*'\s*,\s*\d+\s*\)\s*\)", RegexOptions.IgnoreCase);
+        // KSQL's date-time literal {ts'yyyy-MM-dd HH:mm:ss'} -> TIMESTAMP 'yyyy-MM-dd HH:mm:ss'.
+        private static readonly Regex TimestampLiteral = new Regex(@"\{\s*ts\s*('(?:[^']|'')*')\s*\}", RegexOptions.IgnoreCase);
         private static readonly Regex AddColumns = new Regex(@"^(\s*ALTER\s+TABLE\s+\w+\s+ADD)\s*\(", RegexOptions.IgnoreCase);
         private static readonly Regex DollarTag = new Regex(@"\$\w*\$");
         private static readonly Regex Literal = new Regex(@"'(?:[^']|'')*'");
@@ -86,6 +88,7 @@ namespace Kingdee.BOS.App.Data
             }
             sql = DeleteWithoutFrom.Replace(sql, "$1 FROM $2");
             sql = StrSplitTable.Replace(sql, "(SELECT unnest($1) AS FID)");
+            sql = TimestampLiteral.Replace(sql, "TIMESTAMP $1");
             Match add = AddColumns.Match(sql);
             if (add.Success)
             {

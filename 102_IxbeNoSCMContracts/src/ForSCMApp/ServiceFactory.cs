@@ -36,6 +36,7 @@ namespace IxbeNo.SCM.Contracts
             Register<IxbeNo.SCM.Contracts.IPurchaseNewService>("IxbeNo.SCM.App.Core.PurchaseNewService,IxbeNo.SCM.App.Core");
             Register<IxbeNo.SCM.Contracts.IPurchaseService>("IxbeNo.SCM.App.Core.PurchaseService,IxbeNo.SCM.App.Core");
             Register<IxbeNo.SCM.Contracts.IQuickReceiveService>("IxbeNo.SCM.App.Core.QuickReceiveService,IxbeNo.SCM.App.Core");
+            Register<IxbeNo.SCM.Contracts.ISaleService>("IxbeNo.SCM.App.Core.SaleService,IxbeNo.SCM.App.Core");
             Register<IxbeNo.SCM.Contracts.ISCMConsoleService>("IxbeNo.SCM.App.Core.SCMConsoleService,IxbeNo.SCM.App.Core");
             Register<IxbeNo.SCM.Contracts.ISCPMobileService>("IxbeNo.SCM.App.Core.SCPMobileService,IxbeNo.SCM.App.Core");
             Register<IxbeNo.SCM.Contracts.SP.ISPCommonService>("IxbeNo.SCM.App.Core.SPCommonService,IxbeNo.SCM.App.Core");
@@ -88,6 +89,7 @@ namespace IxbeNo.SCM.Contracts
         public static IPriceService GetPriceService(Context ctx) { return GetService<IPriceService>(ctx); }
         public static IStockWarnService GetStockWarnService(Context ctx) { return GetService<IStockWarnService>(ctx); }
         public static ILotService GetLotService(Context ctx) { return GetService<ILotService>(ctx); }
+        public static ISaleService GetSaleService(Context ctx) { return GetService<ISaleService>(ctx); }
 
         public static void CloseService(object service)
         {

@@ -24,8 +24,73 @@ namespace IxbeNo.SCM.Core.PUR
         public List<AssortReqHistoryEntry> Entrys { get; set; }
     }
 
+    /// <summary>The valid lines of a purchase discount list (058 PurchaseService/PurchaseNewService.GetDiscountListPackage).</summary>
     public class DiscountListPackage
     {
+        public List<DiscountListEntry> DataEntrys { get; set; } = new List<DiscountListEntry>();
+
+        public int DataCount { get { return DataEntrys.Count; } }
+
+        /// <summary>The first line of the material with the auxiliary property, or null.</summary>
+        public DiscountListEntry FindEntry(long materialId, long auxPropId)
+        {
+            foreach (DiscountListEntry entry in DataEntrys)
+            {
+                if (entry.MaterialId == materialId && entry.AuxProId == auxPropId)
+                    return entry;
+            }
+            return null;
+        }
+    }
+
+    /// <summary>One line of a discount list (T_PUR_DISCOUNTLISTENTRY).</summary>
+    public class DiscountListEntry
+    {
+        public long MaterialId { get; set; }
+        public long AuxProId { get; set; }
+        public long UnitId { get; set; }
+        public decimal DiscountAmount { get; set; }
+        public decimal DiscountRate { get; set; }
+        public decimal LimitFrom { get; set; }
+        public decimal LimitTo { get; set; }
+        public DiscountBasis DiscountBasis { get; set; }
+        public DiscountCountType DiscountCountType { get; set; }
+        public DiscountDirection DiscountDirection { get; set; }
+    }
+
+    // The three enums below are read from the list's codes by two versions of 058's code under different
+    // names (PurchaseService.9 / PurchaseNewService.4 as readers, PurchaseService.8 / PurchaseNewService.3
+    // as users); each name stands for the code its reader gives it.
+
+    /// <summary>FDISCOUNTACCORDING: "A" (quantity) or else (amount).</summary>
+    public enum DiscountBasis
+    {
+        Account = 0,
+        Goods = 1,
+        ByNumberOfSheets = Account,
+        BySheetAmount = Goods
+    }
+
+    /// <summary>FCOMPUTEMODE: "A" (computed forwards from the rate) or else (reverse, from the amount).</summary>
+    public enum DiscountCountType
+    {
+        ByAmount = 0,
+        ByQty = 1,
+        DiscountForwards = ByAmount,
+        ReverseDiscounting = ByQty,
+        Rate = DiscountForwards,
+        BYRATE = DiscountForwards
+    }
+
+    /// <summary>FDISCOUNTDIRECTION: "1" or else ("2").</summary>
+    public enum DiscountDirection
+    {
+        PositiveRate = 1,
+        NegativeRate = 2,
+        AdditionalCharges = PositiveRate,
+        Deduction = NegativeRate,
+        UP = AdditionalCharges,
+        Down = Deduction
     }
 
     public class PriceListLimitDataItem

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using Kingdee.BOS;
 using IxbeNo.Core.FIN;
+using Kingdee.BOS.JSON;
 
 namespace IxbeNo.BD.Contracts.FIN
 {
@@ -15,5 +16,33 @@ namespace IxbeNo.BD.Contracts.FIN
         Dictionary<long, DateTime> GetHSLastClosedDate(Context ctx, List<long> orgIds);
 
         List<BizBillVoucherInfor> GetBizBillVoucherInfor(Context ctx, string formId, IEnumerable<long> billIds);
+    }
+
+    /// <summary>
+    /// Common finance services (exchange rates, the organisations' default currency, AR/AP data)
+    /// as the supply-chain application calls them (its implementation is in no part).
+    /// </summary>
+    public interface IFINServiceForCommon
+    {
+        /// <summary>The business exchange rate from one currency to another of the rate type on the date.</summary>
+        decimal GetExchangeBusRate(Context ctx, long fromCurrencyId, long toCurrencyId, long rateTypeId, DateTime date);
+
+        /// <summary>The exchange rate valid in the period and its decimal digits.</summary>
+        KeyValuePair<decimal, int> GetExchangeBusRateAndDecimal(Context ctx, long fromCurrencyId, long toCurrencyId, long rateTypeId, DateTime beginDate, DateTime endDate);
+
+        /// <summary>The organisation's default currency (FCyForID) and exchange-rate type (FRateType).</summary>
+        JSONObject GetDefCurrencyAndExchangeTypeByBizOrgID(Context ctx, long bizOrgId);
+
+        /// <summary>Builds the AR ("AR") or AP ("AP") balance data of the condition into a table and returns its name.</summary>
+        string GetARAPTableNameAfterBuildData(Context ctx, CheckARAPReportCondition condition, string arapType);
+    }
+
+    /// <summary>
+    /// Finance services for the supply chain (its implementation is in no part).
+    /// </summary>
+    public interface IFINServiceForSCM
+    {
+        /// <summary>Fills the cost price (FCOSTPRICE) of every material row of the temporary table in place.</summary>
+        void GetMaterialCostPriceForTempTable(Context ctx, string tempTableName);
     }
 }

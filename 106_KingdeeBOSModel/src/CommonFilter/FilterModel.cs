@@ -19,6 +19,7 @@ namespace Kingdee.BOS.Model.CommonFilter
     public class FilterModel
     {
         private readonly FilterObject _filterObject = new FilterObject();
+        private BatchFilterObject _batchFilterObject;
         private readonly SortObject _sortObject = new SortObject();
         private readonly ColumnObject _columnObject = new ColumnObject();
         private readonly SummaryObject _summaryObject = new SummaryObject();
@@ -46,6 +47,22 @@ namespace Kingdee.BOS.Model.CommonFilter
         public FilterObject FilterObject
         {
             get { return this._filterObject; }
+        }
+
+        /// <summary>
+        /// The batch (per-row) filter conditions beside the common filter; it shares the filter
+        /// object's fields.
+        /// </summary>
+        public BatchFilterObject BatchFilterObject
+        {
+            get
+            {
+                if (this._batchFilterObject == null)
+                {
+                    this._batchFilterObject = new BatchFilterObject(this._filterObject);
+                }
+                return this._batchFilterObject;
+            }
         }
 
         public SortObject SortObject
@@ -112,6 +129,16 @@ namespace Kingdee.BOS.Model.CommonFilter
                 }
             }
             this.FilterObject.FilterFieldList = this.FilterObject.AllFilterFieldList;
+            if (this._batchFilterObject != null)
+            {
+                // The batch filter shares the filter object's field lists: take the new ones.
+                FilterMetaData batchMeta = this._batchFilterObject.FilterMetaData;
+                this._batchFilterObject = new BatchFilterObject(this._filterObject);
+                if (batchMeta != null)
+                {
+                    this._batchFilterObject.FilterMetaData = batchMeta;
+                }
+            }
 
             SortAppearance sortAppearance = filterLayout == null ? null
                 : filterLayout.GetAppearance(CommonFilterConst.ControlKey_Sort) as SortAppearance;
@@ -231,6 +258,10 @@ namespace Kingdee.BOS.Model.CommonFilter
             {
                 this.ColumnObject.Setting = schemeentity.ColumnSetting;
             }
+            if (!string.IsNullOrWhiteSpace(schemeentity.BatchFilterSetting))
+            {
+                this.BatchFilterObject.Setting = schemeentity.BatchFilterSetting;
+            }
             this.IsolationOrgList = schemeentity.IsolationOrgList;
         }
 
@@ -249,6 +280,11 @@ namespace Kingdee.BOS.Model.CommonFilter
             parameter.ColumnInfo = this.ColumnObject.ShowFields;
             parameter.SummaryRows = this.SummaryObject.SummaryRows;
             parameter.IsolationOrgList = this.IsolationOrgList;
+            if (this._batchFilterObject != null && this._batchFilterObject.FilterRows.Count > 0)
+            {
+                parameter.BatchFilterRows = this._batchFilterObject.FilterRows;
+                parameter.BatchFilterString = this._batchFilterObject.GetFilterSQLString(this.Context, DateTime.Now);
+            }
             return parameter;
         }
     }

@@ -68,6 +68,24 @@ namespace Kingdee.BOS.Web.Core
             objects.TryRemove(GetKey(pageId, key), out o);
         }
 
+        /// <summary>Drops every object stored for the page.</summary>
+        public void ClearPageSession(string pageId)
+        {
+            string prefix = pageId + "&";
+            foreach (string key in objects.Keys.Where(k => k.StartsWith(prefix, StringComparison.Ordinal)).ToList())
+            {
+                object o;
+                objects.TryRemove(key, out o);
+            }
+        }
+
+        /// <summary>Drops every stored object and registered service name.</summary>
+        public void Clear()
+        {
+            objects.Clear();
+            services.Clear();
+        }
+
         /// <summary>All stored objects with their "pageId&amp;key" keys.</summary>
         public List<KeyValuePair<string, object>> GetAllObjct()
         {

@@ -459,6 +459,19 @@ namespace Kingdee.BOS.Workflow.Models.EnumStatus
 		Option
 	}
 
+	/// <summary>
+	/// Orientation of the mobile signature pad (the user's setting; System = the system parameter's).
+	/// Values as 005's settings form binds them: 0 system default, 1 portrait (竖屏), 2 landscape (横屏).
+	/// </summary>
+	public enum MobileSignDirection
+	{
+		System = 0,
+		Vertical = 1,
+		Portrait = Vertical,
+		Horizontal = 2,
+		Landscape = Horizontal
+	}
+
 	// Token: 0x02000A5F RID: 2655
 	public enum MobileTodoSortType
 	{

@@ -29,5 +29,10 @@ namespace Kingdee.BOS.Workflow.Models.Mobile
         /// 是否按照单据获取历史记录
         /// </summary>
         public bool IsUserHistoryByBill { get; set; }
+
+        /// <summary>
+        /// 签名板方向
+        /// </summary>
+        public MobileSignDirection SignDirection { get; set; }
     }
 }

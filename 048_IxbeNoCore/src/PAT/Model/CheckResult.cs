@@ -17,7 +17,18 @@ namespace IxbeNo.Core.PAT.Model
         Error = 4,
         // Names 058's patrol checks use.
         OK = Pass,
-        fault = NotPass
+        fault = NotPass,
+        // Names 049's patrol checks use, by the meaning their comments give.
+        Normal = Pass,
+        NORMAL = Pass,
+        ERROR = Error,
+        Fail = NotPass,
+        Abort = NotPass,
+        Severety = Error,
+        RiskAlert = Warning,
+        // A finding that was repaired: no evidence for its value, the next free number.
+        RepairOK = 5,
+        Repaired = RepairOK
     }
 
     /// <summary>
