@@ -62,7 +62,7 @@ namespace Kingdee.BOS.ServiceFacade.KDServiceFx
                 }
                 string ret = DealWithExceptoin(ctx, svcType, ex, () =>
                 {
-                    throw ServiceExceptions.Http500(KDBizTipsInfoBase.GetAbsSuffix(ex.Message), ex);
+                    throw ServiceExceptions.Http500(KDBizTipsInfoBase.GetAbsSuffix((ex is TargetInvocationException && ex.InnerException != null ? ex.InnerException : ex).Message), ex);
                 });
 
                 return ret;

@@ -479,11 +479,20 @@ namespace SYNEVO.ERPWebApi.Stub
     }
 
 
-    public class Save : MapPropertyService
+    // abstract: it writes no Execute of its own (MapPropertyService leaves it abstract) and nothing creates it;
+    // its Map/GetElement stand for a subclass.
+    public abstract class Save : MapPropertyService
     {
         public void Map(JSONObject model, DynamicObject dynamicObject)
         {
             MapProperty(model, dynamicObject, 0);
+        }
+
+        // 010's MapPropertyService writes this mapping as MapComplexProperty(pkProperty, source, target, rowIndex);
+        // the form's primary key is the key name, as in 010's Save.
+        private void MapProperty(JSONObject source, DynamicObject target, int rowIndex)
+        {
+            MapComplexProperty(this.BillBusinessInfo.GetForm().PkFieldName, source, target, rowIndex);
         }
 
         public Element GetElement(string elementName)
