@@ -11,7 +11,17 @@ export MONO_IOMAP=all
 XVFB=""
 [ -z "$DISPLAY" ] && command -v xvfb-run >/dev/null 2>&1 && XVFB="xvfb-run -a"
 LOG=$(mktemp)
-timeout 900 $XVFB mono "$RUNNER" tests/Enterprise.Tests/bin/Debug/net48/Enterprise.Tests.dll -noshadow -parallel none 2>&1 | tee "$LOG"
+timeout 900 $XVFB mono "$RUNNER" tests/Enterprise.Tests/bin/Debug/net48/Enterprise.Tests.dll -noshadow -parallel none > "$LOG" 2>&1 &
+# Mono may keep the runner alive after its summary (a worker a test's code leaves in one of its domains): give it a
+# minute once the summary is out, then end it.
+WAITED=0
+while kill -0 $! 2>/dev/null; do
+  grep -q "=== TEST EXECUTION SUMMARY ===" "$LOG" && WAITED=$((WAITED + 1))
+  [ "$WAITED" -gt 30 ] && pkill -f "xunit.console.exe tests/Enterprise.Tests" && break
+  sleep 2
+done
+wait
+cat "$LOG"
 SUMMARY=$(grep -E "Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+" "$LOG" | tail -1)
 TOTAL=$(echo "$SUMMARY" | sed -E 's/.*Total: ([0-9]+).*/\1/')
 ERRORS=$(echo "$SUMMARY" | sed -E 's/.*Errors: ([0-9]+).*/\1/')

@@ -105,6 +105,16 @@ namespace Kingdee.BOS
         MidpointRounding_Ceiling = Carry,
 
         /// <summary>向负无穷舍位（同Floor）</summary>
-        MidpointRounding_Floor = Floor
+        MidpointRounding_Floor = Floor,
+        /// <summary>四舍五入（同AwayFromZero）</summary>
+        MidpointAwayFromZero = AwayFromZero,
+        /// <summary>四舍五入（同AwayFromZero）</summary>
+        MidpointRound = AwayFromZero,
+        /// <summary>四舍六入五成双（同ToEven）</summary>
+        MidpointTowardEven = ToEven,
+        /// <summary>向负无穷舍位（同Floor）</summary>
+        ToNegativeInfinity = Floor,
+        /// <summary>舍位（同Cut）</summary>
+        Truncate = Cut
     }
 }

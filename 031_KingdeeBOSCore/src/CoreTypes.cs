@@ -84,7 +84,9 @@ namespace Kingdee.BOS.Core
         Wait,
         Running,
         Stop,
-        Failed
+        Failed,
+        /// <summary>启用. 5 is the next free number, chosen without evidence.</summary>
+        ACTIVE = 5
     }
 
     /// <summary>

@@ -30,7 +30,9 @@ namespace IxbeNo.Core
             /// <summary>列表</summary>
             List = 0,
             /// <summary>单据</summary>
-            Bill = 1
+            Bill = 1,
+            /// <summary>Opened from a voucher (050 VoucherGeneServiceEdit); no evidence for its value: the next free number.</summary>
+            FromFBSH = 2
         }
         /// <summary>快捷生单的单据类型</summary>
         public enum QuickGenBill

@@ -105,7 +105,8 @@ namespace IxbeNo.SCM.App.Core
                         {
                             foreach (var grp in groupByTargets)
                             {
-                                ListSelectedRow[] listSelectedRow = grp.Select(p => new ListSelectedRow(p.EntryId, p.VatOrderId, p.Seq, p.MaterialId)).ToArray();
+                                // The selected rows as PurchaseService pushes the same requisition rows (bill id, entry id, seq).
+                                ListSelectedRow[] listSelectedRow = grp.Select(p => new ListSelectedRow(p.BillId, Convert.ToString(p.Entryid), p.Seq, "2de921dd84b441de9ae64b7afba4ee72")).ToArray();
                                 PushArgs pushArgs = new PushArgs(convertRule, listSelectedRow);
                                 // A blank bill type key leaves the target bill type to the
                                 // conversion rule.

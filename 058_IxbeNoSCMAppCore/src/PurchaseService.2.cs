@@ -211,7 +211,7 @@ namespace IxbeNo.SCM.App.Core
                 {
                     #region 作废被拆分的单据分录
 
-                    IListDataService listDataService = ServiceFactory.GetListDataService(ctx);
+                    IListDataServices listDataService = ServiceFactory.GetListDataService(ctx);
                     // (BJ-3084029)修复多行拆分时消失的问题.
                     List<string> priKey = selectRows.Select(p => p.EntryPrimaryKeyValue).ToList();
                     // Bill ids of the selected rows. The code below only ever uses the first

@@ -166,7 +166,7 @@ namespace IxbeNo.SCM.App.Core
                     {
                         // Each quota row selects one requisition entry to push. Seq travels with
                         // the entry.
-                        ListSelectedRow[] ss = keyValue.Select(p => new ListSelectedRow(p.BillId, p.Entryid, p.Seq, "2de921dd84b441de9ae64b7afba4ee72")).ToArray();
+                        ListSelectedRow[] ss = keyValue.Select(p => new ListSelectedRow(p.BillId, Convert.ToString(p.Entryid), p.Seq, "2de921dd84b441de9ae64b7afba4ee72")).ToArray();
                         PushArgs pushArgs = new PushArgs(rule, ss);
                         // With no mapping for the source bill type, the push keeps the rule's own
                         // default target type.

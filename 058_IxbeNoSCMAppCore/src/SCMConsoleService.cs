@@ -7,6 +7,7 @@ using System.Text;
 using System.Xml;
 using Kingdee.BOS;
 using Kingdee.BOS.App;
+using Kingdee.BOS.App.Core.MainConsole;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core;

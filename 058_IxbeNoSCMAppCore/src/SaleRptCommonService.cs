@@ -1193,8 +1193,7 @@ WHERE AR.FSALEORGID  <> SO5.FSALEORGID AND ISNULL(T5.FRECID,0)>0 AND {0}.FSEQ=T5
             using (KDTransactionScope transaction = new KDTransactionScope(TransactionScopeOption.Suppress))
             {
                 //清除统计信息            
-                var bconValue = new DbOptimizationUtil(ctx, new HashSet<string>() { flowTable });
-                DBUtils.ExecuteBatch(ctx, bconValue.GetStatisticSql(), 1);
+                DBUtils.ExecuteBatch(ctx, IxbeNo.SCM.App.Utils.CommonFunction.GetReIndexSqls(ctx, new HashSet<string>() { flowTable }), 1);
                 transaction.Complete();
             }
 

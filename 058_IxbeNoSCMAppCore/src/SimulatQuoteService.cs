@@ -183,7 +183,7 @@ namespace IxbeNo.SCM.App.Core
                 long suppierId = item.SuppleOrgId;
                 decimal qty = item.Qty;
 
-                BomForwardSourceDynamicRow expandRowData = BomForwardSourceDynamicRow.CreateInstance() as BomForwardSourceDynamicRow;
+                BomForwardSourceDynamicRow expandRowData = (BomForwardSourceDynamicRow)BomForwardSourceDynamicRow.CreateInstance();
                 (expandRowData as BomForwardSourceDynamicRow).MaterialId_Id = prodId;
                 (expandRowData as BomForwardSourceDynamicRow).BomId_Id = bomId;
 

@@ -781,8 +781,8 @@ WHERE T2.FISPICK = 'Y'", ids.Distinct().Count(), isEntryId ? "T2.FENTRYID" : " T
                                        w.GetDynamicObjectItemValue<int>("ISSUETYPE", 0) != 7 &&
                                        w.GetDynamicObjectItemValue<string>("MaterialType", null) != Convert.ToString((int)BomMtrlType.BomMtrlAndVirtualMtrl)
                                        && w.GetDynamicObjectItemValue<DynamicObject>("MaterialId", null) != null
-                                       && w.GetDynamicObjectItemValue<DynamicObject>("MaterialId", null).GetDynamicObjectItemValue<char>("ForbidStatus", char.MinValue) == (char)ForbidStatus.A
-                                       && w.GetDynamicObjectItemValue<DynamicObject>("MaterialId", null).GetDynamicObjectItemValue<char>("DocumentStatus", char.MinValue) == (char)BillStatus.C
+                                       && w.GetDynamicObjectItemValue<DynamicObject>("MaterialId", null).GetDynamicObjectItemValue<char>("ForbidStatus", char.MinValue) == (char)Kingdee.BOS.Core.Enums.BOSEnums.Enu_ForbidStatus.KdNormal
+                                       && w.GetDynamicObjectItemValue<DynamicObject>("MaterialId", null).GetDynamicObjectItemValue<char>("DocumentStatus", char.MinValue) == (char)Kingdee.BOS.Core.Enums.BOSEnums.Enu_BillStatus.KdApproved
                                        ).ToList();
             // At an expand depth of 30 or more, only rows with no BOM of their own are kept, so
             // just the leaf components are listed.

@@ -131,7 +131,7 @@ namespace IxbeNo.SCM.App.Core
                 error.ErrObjKeyField = "";
                 error.ErrObjKeyID = "";
                 error.ErrObjType = "";
-                error.ErrType = ErrorType.Normal;
+                error.ErrType = (int)OperateErrorType.BusinessError;
 
                 result = new StockOrgOperateResult();
                 result.ErrInfo = new List<OperateErrorInfo>();

@@ -12,6 +12,7 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.SCM.SAL;
+using IxbeNo.BD.Contracts.ECC;
 using IxbeNo.SCM.App.Core.Util;
 
 namespace IxbeNo.SCM.App.Core

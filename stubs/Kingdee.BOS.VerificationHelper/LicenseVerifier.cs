@@ -71,6 +71,12 @@ namespace Kingdee.BOS.VerificationHelper.Verifiers
             throw new KDExceptionLicense("LicenseVerifier", "The operation " + operationName + " is not licensed for a view-only user.");
         }
 
+        /// <summary>Refuses: no subsystem is licensed.</summary>
+        public static bool IsHaveSystemLicense(Context ctx, string systemId)
+        {
+            return false;
+        }
+
         /// <summary>No amount is authorised for any subsystem.</summary>
         public static int GetSystemAuthorizedAmount(Context ctx, string systemId)
         {

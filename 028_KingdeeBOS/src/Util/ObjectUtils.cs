@@ -104,6 +104,34 @@ namespace Kingdee.BOS.Util
         }
 
         /// <summary>
+        /// 转成T（不变区域）；null、DBNull或转换不了时为defaultValue
+        /// </summary>
+        public static T ConvertTo<T>(object value, T defaultValue)
+        {
+            if (value == null || value == DBNull.Value)
+            {
+                return defaultValue;
+            }
+            if (value is T)
+            {
+                return (T)value;
+            }
+            try
+            {
+                Type target = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
+                if (target.IsEnum)
+                {
+                    return (T)(value is string ? Enum.Parse(target, (string)value, true) : Enum.ToObject(target, value));
+                }
+                return (T)Convert.ChangeType(value, target, System.Globalization.CultureInfo.InvariantCulture);
+            }
+            catch (Exception)
+            {
+                return defaultValue;
+            }
+        }
+
+        /// <summary>
         /// 转成十进制数，转换不了时为0
         /// </summary>
         public static decimal ToDecimal(object value)

@@ -172,6 +172,11 @@ namespace Kingdee.BOS.Core.DynamicForm
         public bool HiddenCloseButton { get; set; }
 
         /// <summary>
+        /// 打开的表单是否按组织隔离
+        /// </summary>
+        public bool IsIsolationOrg { get; set; }
+
+        /// <summary>
         /// 激活“核心业务未处理完成”提示横幅
         /// </summary>
         public bool ActiveVerifyBannerTip { get; set; }

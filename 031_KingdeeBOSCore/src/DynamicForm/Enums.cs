@@ -63,7 +63,37 @@ namespace Kingdee.BOS.Core.DynamicForm
         /// <summary>单据转换（下推/选单）. 38 is the next free number, chosen without evidence.</summary>
         Convert = 38,
         /// <summary>状态转换（禁用）. 39 is the next free number, chosen without evidence.</summary>
-        StatusConvertDisable = 39
+        StatusConvertDisable = 39,
+        /// <summary>返回. 40 is the next free number, chosen without evidence.</summary>
+        Return = 40,
+        /// <summary>批量新增. 41 is the next free number, chosen without evidence.</summary>
+        BatchCreate = 41,
+        /// <summary>批量下推. 42 is the next free number, chosen without evidence.</summary>
+        BatchPush = 42,
+        /// <summary>批量结转. 43 is the next free number, chosen without evidence.</summary>
+        BatchTransferNew = 43,
+        /// <summary>生成. 44 is the next free number, chosen without evidence.</summary>
+        Build = 44,
+        /// <summary>修改批号. 45 is the next free number, chosen without evidence.</summary>
+        ChangeLotNo = 45,
+        /// <summary>分录转换. 46 is the next free number, chosen without evidence.</summary>
+        ConvertBillEntry = 46,
+        /// <summary>新建. 47 is the next free number, chosen without evidence.</summary>
+        Create = 47,
+        /// <summary>自定义操作. 48 is the next free number, chosen without evidence.</summary>
+        CustomAct = 48,
+        /// <summary>批量替换. 49 is the next free number, chosen without evidence.</summary>
+        MultiReplace = 49,
+        /// <summary>生产领料. 50 is the next free number, chosen without evidence.</summary>
+        PRDTOPICK = 50,
+        /// <summary>按分录下推. 51 is the next free number, chosen without evidence.</summary>
+        PushByEntryId = 51,
+        /// <summary>工艺路线. 52 is the next free number, chosen without evidence.</summary>
+        Route = 52,
+        /// <summary>目标单. 53 is the next free number, chosen without evidence.</summary>
+        Targets = 53,
+        /// <summary>查看生产追溯. 54 is the next free number, chosen without evidence.</summary>
+        ViewMftTrace = 54
     }
 
     /// <summary>

@@ -116,6 +116,8 @@ namespace Kingdee.BOS.Core.DynamicForm
 	    /// <summary>信息（同Notice）</summary>
 	    Information = Notice,
 	    /// <summary>询问. 8 is the next free number, chosen without evidence.</summary>
-	    Question = 8
+	    Question = 8,
+	    /// <summary>显示. 9 is the next free number, chosen without evidence.</summary>
+	    Display = 9
 	}
 }

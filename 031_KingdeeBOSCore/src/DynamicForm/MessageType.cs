@@ -36,6 +36,16 @@ namespace Kingdee.BOS.Core.DynamicForm
         /// <summary>
         /// 默认：同Normal（K3DisplayerMessage's default kind）
         /// </summary>
-        Default = Normal
+        Default = Normal,
+        /// <summary>提示. 11 is the next free number, chosen without evidence.</summary>
+        Prompt = 11,
+        /// <summary>成功. 12 is the next free number, chosen without evidence.</summary>
+        Success = 12,
+        /// <summary>信息. 13 is the next free number, chosen without evidence.</summary>
+        Info = 13,
+        /// <summary>通知. 14 is the next free number, chosen without evidence.</summary>
+        Notice = 14,
+        /// <summary>可忽略. 15 is the next free number, chosen without evidence.</summary>
+        CanIgnore = 15
     }
 }

@@ -101,6 +101,10 @@ namespace Kingdee.BOS.Core.DynamicForm
 	    /// <summary>移动端顶层标签容器. 34 is the next free number, chosen without evidence.</summary>
 	    MobileTabContainerTopParent = 34,
 	    /// <summary>右侧滑出. 35 is the next free number, chosen without evidence.</summary>
-	    SlideRight = 35
+	    SlideRight = 35,
+	    /// <summary>已打开的页面. 36 is the next free number, chosen without evidence.</summary>
+	    Existing = 36,
+	    /// <summary>单页签. 37 is the next free number, chosen without evidence.</summary>
+	    SingleTab = 37
 	}
 }

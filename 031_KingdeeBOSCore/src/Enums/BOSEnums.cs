@@ -456,7 +456,11 @@ namespace Kingdee.BOS.Core.Enums
             /// <summary>联查分析列表</summary>
             TrackBill,
             /// <summary>联查分析过滤列表</summary>
-            FilterTrackList
+            FilterTrackList,
+            /// <summary>查看列表. 6 is the next free number, chosen without evidence.</summary>
+            ViewList = 6,
+            /// <summary>关闭表单后刷新. 7 is the next free number, chosen without evidence.</summary>
+            CloseFormRefurbish = 7
         }
 
         /// <summary>NS中定义的语言代码</summary>

@@ -72,6 +72,12 @@ namespace Kingdee.BOS.Core.Log
         /// <summary>移动端. 20 is the next free number, chosen without evidence.</summary>
         Mobile = 20,
         /// <summary>WinForm客户端. 21 is the next free number, chosen without evidence.</summary>
-        WinForm = 21
+        WinForm = 21,
+        /// <summary>PC客户端（同Client）</summary>
+        PC = Client,
+        /// <summary>Web（同Web）</summary>
+        WEB = Web,
+        /// <summary>Web API（同API）</summary>
+        WebApi = API
     }
 }

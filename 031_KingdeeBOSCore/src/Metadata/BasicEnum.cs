@@ -54,7 +54,25 @@ namespace Kingdee.BOS.Core.Metadata
         ConvertPush = 5,
         SubSystem = 6,
         /// <summary>不限. 7 is the next free number, chosen without evidence.</summary>
-        UnLimited = 7
+        UnLimited = 7,
+        /// <summary>由单据生成. 8 is the next free number, chosen without evidence.</summary>
+        CreateFromBill = 8,
+        /// <summary>生成单据. 9 is the next free number, chosen without evidence.</summary>
+        CreateBill = 9,
+        /// <summary>复制并红冲. 10 is the next free number, chosen without evidence.</summary>
+        CopyAndRed = 10,
+        /// <summary>复制单据（同Copy）</summary>
+        CopyBill = Copy,
+        /// <summary>版本. 11 is the next free number, chosen without evidence.</summary>
+        Edition = 11,
+        /// <summary>列表. 12 is the next free number, chosen without evidence.</summary>
+        List = 12,
+        /// <summary>预览. 13 is the next free number, chosen without evidence.</summary>
+        PreView = 13,
+        /// <summary>报表容器. 14 is the next free number, chosen without evidence.</summary>
+        ReportContainer = 14,
+        /// <summary>升版. 15 is the next free number, chosen without evidence.</summary>
+        Upgrade = 15
     }
 
     /// <summary>

@@ -301,7 +301,9 @@ namespace Kingdee.BOS.Core.Metadata
 		    /// <summary>
 		    /// 简短显示. 7 is the next free number, chosen without evidence.
 		    /// </summary>
-		    Short = 7
+		    Short = 7,
+		    /// <summary>默认（同None：未定义）</summary>
+		    Default = None
 		}
 
 		/// <summary>
@@ -354,7 +356,9 @@ namespace Kingdee.BOS.Core.Metadata
 		    /// <summary>
 		    /// 自动. 7 is the next free number, chosen without evidence.
 		    /// </summary>
-		    Auto = 7
+		    Auto = 7,
+		    /// <summary>表单显示. 8 is the next free number, chosen without evidence.</summary>
+		    FormDisplay = 8
 		}
 
 		#endregion

@@ -100,7 +100,9 @@ namespace Kingdee.BOS.Core.NotePrint
         Export = 6,
         OnlyContent = 7,
         /// <summary>按套打模板引出. 8 is the next free number, chosen without evidence.</summary>
-        PrintTemplate = 8
+        PrintTemplate = 8,
+        /// <summary>引出为文件. 9 is the next free number, chosen without evidence.</summary>
+        File = 9
     }
 
     /// <summary>

@@ -151,7 +151,9 @@ namespace Kingdee.BOS.Core.SqlBuilder
             /// <summary>按出入库业务范围自动匹配. 4 is the next free number, chosen without evidence.</summary>
             AutoMatchInOutBusinessScope = 4,
             /// <summary>不加权限过滤. 5 is the next free number, chosen without evidence.</summary>
-            NotUsePermission = 5
+            NotUsePermission = 5,
+            /// <summary>关联组织. 6 is the next free number, chosen without evidence.</summary>
+            JoinOrganization = 6
         }
 
         public QueryBuilderParemeter()

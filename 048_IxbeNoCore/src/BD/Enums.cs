@@ -48,7 +48,14 @@ namespace IxbeNo.Core.BD
             /// <summary>
             /// ER is a separate match type with value 5 and sits outside the AR and AP pairs.
             /// </summary>
-            ER =5
+            ER =5,
+            // Names 050 ShowMatchRecord uses: the payment/receipt matches are the members above;
+            // the invoice and other-payment matches have no evidence for their values (next free).
+            PayMatchAP = APPay,
+            PayMatchAR = ARReceive,
+            IVMatchAP = 6,
+            IVMatchAR = 7,
+            OtherPayMatch = 8
         }
 
         /// <summary>
@@ -92,6 +99,10 @@ namespace IxbeNo.Core.BD
             /// Enu_MtrlErpClsID - 外购
             /// </summary>
             WG = 1,
+            /// <summary>Names 050 uses: 服务 (FW), 委外 (WW), 资产 (ZC).</summary>
+            Service = 6,
+            OUTWORK = 3,
+            Asset = 10,
             /// <summary>
             /// Enu_MtrlErpClsID - 自制
             /// </summary>

@@ -26,6 +26,7 @@ using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Orm.Metadata.Database;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
+using IxbeNo.BD.Common.BusinessEntity.General;
 using IxbeNo.Core.SCM.STK;
 using IxbeNo.SCM.Contracts;
 using System;

@@ -1326,7 +1326,7 @@ namespace IxbeNo.SCM.App.Core.AppBusinessService
         {
             if (this._funcLib == null)
             {
-                FunctionService service = new FunctionService();
+                IFunctionService service = ServiceHelper.GetService<IFunctionService>();
                 this._funcLib = service.GetFunctionLib(context);
             }
             return this._funcLib;

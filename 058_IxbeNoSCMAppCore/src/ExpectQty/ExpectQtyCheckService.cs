@@ -349,7 +349,7 @@ namespace IxbeNo.SCM.App.Core.ExpectQty
                     using (var modelProxy = DynamicFormModelHelper.CreateModelProxy(Context, BusinessInfo))
                     {
                         var activeRow = new DynamicRowModel(BusinessInfo.Entrys[0].Key, modelProxy);
-                        VerifyExpressionParameter paramter = new VerifyExpressionParameter(activeRow, ConditionParser.PrepareExpression(FormBusinessService.PreCondition), new FunctionService().GetFunctionLib(Context))
+                        VerifyExpressionParameter paramter = new VerifyExpressionParameter(activeRow, ConditionParser.PrepareExpression(FormBusinessService.PreCondition), ServiceHelper.GetService<IFunctionService>().GetFunctionLib(Context))
                         {
                             RowModel = activeRow,
                             ActiveRow = dataEntity,

@@ -54,6 +54,12 @@ namespace Kingdee.BOS.Core.DependencyRules
         /// 字段值改变（同ValueChanged）
         /// </summary>
         Modified = ValueChanged,
+        /// <summary>失去焦点. 256 is the next free bit, chosen without evidence.</summary>
+        Lostfocus = 256,
+        /// <summary>数据包创建后的值改变. 512 is the next free bit, chosen without evidence.</summary>
+        DataChangedAfterDynamicObjectCreated = 512,
+        /// <summary>单据类型改变. 1024 is the next free bit, chosen without evidence.</summary>
+        SetBillTypeChanged = 1024,
 
         /// <summary>
         /// 初始化完成（同Initialized）
@@ -118,6 +124,28 @@ namespace Kingdee.BOS.Core.DependencyRules
         /// <summary>
         /// 确认时
         /// </summary>
-        Confirm = 131072
+        Confirm = 131072,
+        /// <summary>值改变后. 2048 is the next free bit, chosen without evidence.</summary>
+        AfterChange = 2048,
+        /// <summary>设置默认值后. 4096 is the next free bit, chosen without evidence.</summary>
+        AfterSetDefValue = 4096,
+        /// <summary>批量设值后的值改变. 8192 is the next free bit, chosen without evidence.</summary>
+        DataChanged_AfterSetFieldsValue = 8192,
+        /// <summary>动态与静态. 16384 is the next free bit, chosen without evidence.</summary>
+        DynamicAndStatic = 16384,
+        /// <summary>动态行复制. 32768 is the next free bit, chosen without evidence.</summary>
+        DynamicRowCopy = 32768,
+        /// <summary>分录控制. 65536 is the next free bit, chosen without evidence.</summary>
+        EntryController = 65536,
+        /// <summary>字段. 131072 is the next free bit, chosen without evidence.</summary>
+        Field = 131072,
+        /// <summary>加载. 262144 is the next free bit, chosen without evidence.</summary>
+        Load = 262144,
+        /// <summary>绑定后. 524288 is the next free bit, chosen without evidence.</summary>
+        OnAfterBind = 524288,
+        /// <summary>数据修改（同ValueChanged）</summary>
+        DataModified = ValueChanged,
+        /// <summary>属性改变（同ValueChanged）</summary>
+        PropertyChanged = ValueChanged
     }
 }

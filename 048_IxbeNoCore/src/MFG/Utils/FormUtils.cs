@@ -108,6 +108,15 @@ namespace IxbeNo.Core.MFG.Utils
         /// <param name="isShowMax">是否显示最大化按钮</param>
         /// <param name="isHiddenClose"> 是否隐藏关闭按钮</param>
         /// <param name="callback">回调函数</param>
+        /// <summary>
+        /// Shows the loading form of the task with no controls to lock; callBack runs with the
+        /// task's result (057 PCPlatFormPlugIn).
+        /// </summary>
+        public static void ShowLoadingForm(this IDynamicFormView view, TaskProxyItem taskItem, Action<IOperationResult> callBack)
+        {
+            ShowLoadingForm(view, taskItem, null, ShowType.MainNewTabPage, false, true, false, callBack);
+        }
+
         public static void ShowLoadingForm(this IDynamicFormView view, TaskProxyItem taskItem, IEnumerable<string> controlItems, ShowType showModel = ShowType.MainNewTabPage,
             bool isHiddenMin = false, bool isShowMax = true, bool isHiddenClose = false,
             Action<IOperationResult> callback = null)

@@ -143,6 +143,14 @@ namespace Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel
         }
 
         /// <summary>
+        /// 设置控件的上边距（客户端位置）
+        /// </summary>
+        public virtual void SetTop(int top)
+        {
+            this.InvokeControlMethod("SetTop", top);
+        }
+
+        /// <summary>
         /// 锁定/解锁控件请求：锁定时客户端控件不再发出新的请求
         /// </summary>
         public virtual void SetRequestLock(bool locked)

@@ -527,9 +527,9 @@ namespace Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel
         /// <summary>
         /// 设置支持双击选中事件
         /// </summary>
-        public virtual void SetFireDoubleClickEvent(bool val)
+        public virtual void SetFireDoubleClickEvent(bool fired)
         {
-            this.FormState.SetControlProperty(ControlAppearance, "FireDoubleClickEvent", val);
+            this.FormState.SetControlProperty(ControlAppearance, "FireDoubleClickEvent", fired);
         }
 
         /// <summary>

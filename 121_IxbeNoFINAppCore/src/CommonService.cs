@@ -1,0 +1,44 @@
+// Draft (049 helper): IxbeNo.FIN.App.Core.CommonService, the implementation of IxbeNo.FIN.Contracts.ICommonService
+// (only the member 049 calls), over the business-voucher table t_BAS_Voucher (FSourceBillKey, FSourceBillID), which
+// 058's CommonService reads the same way.
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using Kingdee.BOS;
+using Kingdee.BOS.App.Data;
+using Kingdee.BOS.Orm.DataEntity;
+using IxbeNo.FIN.Contracts;
+
+namespace IxbeNo.FIN.App.Core
+{
+    public class CommonService : ICommonService
+    {
+        public Dictionary<long, bool> JudgeIsGenerateVoucher(Context ctx, string formId, List<long> billIds)
+        {
+            Dictionary<long, bool> result = new Dictionary<long, bool>();
+            if (billIds == null || billIds.Count == 0)
+            {
+                return result;
+            }
+            foreach (long id in billIds.Distinct())
+            {
+                result[id] = false;
+            }
+            List<SqlParam> parameters = new List<SqlParam> { new SqlParam("@FormId", KDDbType.String, formId) };
+            List<string> names = new List<string>();
+            foreach (long id in result.Keys)
+            {
+                string name = "@Id" + names.Count;
+                names.Add(name);
+                parameters.Add(new SqlParam(name, KDDbType.Int64, id));
+            }
+            string sql = string.Format("SELECT DISTINCT FSourceBillID FROM t_BAS_Voucher WHERE FSourceBillKey = @FormId AND FSourceBillID IN ({0})", string.Join(",", names));
+            foreach (DynamicObject row in DBUtils.ExecuteDynamicObject(ctx, sql, null, null, CommandType.Text, parameters.ToArray()))
+            {
+                result[Convert.ToInt64(row["FSourceBillID"])] = true;
+            }
+            return result;
+        }
+    }
+}
