@@ -14,6 +14,7 @@ using IxbeNo.Core.MFG.EntityHelper;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.ConvertElement.ServiceArgs;
+using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Core.Metadata.ConvertElement;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.DynamicForm;

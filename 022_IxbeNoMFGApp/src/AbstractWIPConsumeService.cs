@@ -3,13 +3,11 @@ using System.Data;
 using System.Linq;
 using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
-using Kingdee.BOS.BusinessEntity.BusinessDataServices;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Orm.Metadata.EntityElement;
 using Kingdee.BOS.Util;
 using IxbeNo.BD.Contracts;
 using IxbeNo.Core.BD.ServiceArgs;
@@ -18,7 +16,6 @@ using IxbeNo.Core.MFG.EnumConst;
 using IxbeNo.Core.MFG.EntityHelper;
 using Kingdee.BOS.ServiceHelper;
 using System;
-using IxbeNo.Core.MFG.ParamOption;
 namespace IxbeNo.MFG.App
 {
     /// <summary>

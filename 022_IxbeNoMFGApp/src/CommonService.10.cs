@@ -16,18 +16,12 @@ using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.App.Data;
 using IxbeNo.MFG.Contracts;
 using IxbeNo.Core.MFG.EntityHelper;
-using Kingdee.BOS.Manager;
-using IxbeNo.Core.MFG.Common.ParamOption;
-using IxbeNo.MFG.Contracts.Common.InvUpdateQuery;
 using Kingdee.BOS.Contracts;
-using Kingdee.BOS.Core.Serialization;
 using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.Bill.PlugIn;
 
-using IxbeNo.Core.MFG.ParamOption;
 using IxbeNo.Core.MFG.ENG.ParamOption;
 using IxbeNo.Core.MFG.ENG.BomExpand;
-using IxbeNo.Core.MFG.Common.BusinessEntity;
 using IxbeNo.MFG.Contracts.ENG;
 
 namespace IxbeNo.MFG.App
@@ -247,7 +241,7 @@ namespace IxbeNo.MFG.App
             bomForwardSourceDynamicRow.UnitId_Id = unitId;
             bomForwardSourceDynamicRow.BaseUnitId_Id = baseUnitId;
             bomForwardSourceDynamicRow.TimeUnit = 1.ToString();
-            rows.Add(bomForwardSourceDynamicRow);
+            rows.Add(bomForwardSourceDynamicRow.DataEntity);
 
             List<DynamicObject> result = AppServiceContext.GetService<IBomQueryService>()
                 .GetBomQueryForwardResult_ForPSV(ctx, rows, option);

@@ -5,7 +5,6 @@ using System.Text;
 using Kingdee.BOS;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Metadata;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Core.Metadata;
@@ -66,7 +65,7 @@ namespace IxbeNo.MFG.App
             // Only the count of rows is read, so the query acts as an existence test. A material
             // with no enabled, plan-affecting inventory property row for this inventory type
             // yields false.
-            var result = AppServiceContext.DBService.ExecuteDynamicObject(ctx, strSql.ToString(), null, parameters: paramList.ToArray());
+            var result = AppServiceContext.DBService.ExecuteDynamicObject(ctx, strSql.ToString(), null, paramList: paramList.ToArray());
 #pragma warning restore CS0436 // 类型“ DBUtils”与继承的公共基类“ DBUtils”中的类型冲突
             return result != null && result.Count > 0;
         }

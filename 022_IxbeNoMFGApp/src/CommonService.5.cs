@@ -4,14 +4,11 @@ using Kingdee.BOS;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.List;
-using IxbeNo.Core.Utils;
 using IxbeNo.Core.MFG.Common;
 using Kingdee.BOS.App.Data;
-using IxbeNo.Core.MFG.Common.ExportEntity;
 using System.Linq;
 
 using Kingdee.BOS.WebApi.Client;
-using Kingdee.BOS.WebApi.ServicesStub;
 using Kingdee.BOS.Resource;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.MFG.Contracts;
@@ -19,16 +16,10 @@ using IxbeNo.Core.BD.ServiceArgs;
 using IxbeNo.Core.MFG.PRD.ParamOption;
 using IxbeNo.Core.MFG.ENG.ParamOption;
 using IxbeNo.Core.BD;
-using IxbeNo.MFG.PRD.App.Core.RountingService;
 using Kingdee.BOS.Log;
 using IxbeNo.Core.MFG.EnumConst;
-using ModelServicelib = Kingdee.BOS.Log.ModelService;
 using Kingdee.BOS.Util;
-using IxbeNo.MFG.ServiceHelper;
-using IxbeNo.Core.MFG.Common.WebApi;
 using Kingdee.BOS.ServiceHelper;
-using IxbeNo.MFG.ServiceHelper.PRD;
-using IxbeNo.MFG.ServiceHelper.PLN;
 
 namespace IxbeNo.MFG.App
 {

@@ -7,22 +7,16 @@ using System.Data;
 using IxbeNo.MFG.Contracts;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
-using IxbeNo.MFG.Core.ENG.Param;
 using Kingdee.BOS.Util;
-using IxbeNo.MFG.Contracts.ENG.Param;
-using IxbeNo.MFG.Contracts.ENG.Expand;
-using IxbeNo.MFG.Core.ENG.Expand;
 using Kingdee.BOS.Core.Metadata;
 using IxbeNo.Core.MFG.EntityHelper;
 using Kingdee.BOS.Core.SqlBuilder;
 using IxbeNo.MFG.Contracts.ENG;
-using IxbeNo.MFG.Core.ENG.ParamOption;
 using Kingdee.BOS.Log;
-using IxbeNo.MFG.BaseData.Contracts;
 using IxbeNo.Core.MFG.Common;
 using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.App.Data;
-using Kingdee.BOS.App.Core.BaseService;
+using Kingdee.BOS.Contracts;
 
 namespace IxbeNo.MFG.App
 {
@@ -150,7 +144,7 @@ namespace IxbeNo.MFG.App
         {
             //获取平台系统参数中基础资料查询中组织是否通过授权范围来控制参数列表
             bool isEnabledForbidOrgQuery = false;
-            BasePlatService basePlatService = new BasePlatService();
+            IBasePlatService basePlatService = AppServiceContext.GetService<IBasePlatService>();
             var result = basePlatService.GetBasePlatSysParam(ctx);
             // A null platform parameter result is treated as "not enabled".
             if (result != null && result.IsEnabledForbidOrgQuery)
@@ -313,7 +307,7 @@ namespace IxbeNo.MFG.App
             };
             DynamicObjectCollection dyns
                 = AppServiceContext.DBService.ExecuteDynamicObject
-                (ctx, sql, parameters: parameters);
+                (ctx, sql, paramList: parameters);
             return dyns.ToList();
         }
 
@@ -365,7 +359,7 @@ SELECT TT.FENTRYID, TT.FBILLNO, TT.FFORMID AS FBILLTYPE, TT.FSEQ, TT.FDATE
             };
             DynamicObjectCollection dyns
                 = AppServiceContext.DBService.ExecuteDynamicObject
-                (ctx, sql, parameters: parameters);
+                (ctx, sql, paramList: parameters);
             return dyns;
         }
 

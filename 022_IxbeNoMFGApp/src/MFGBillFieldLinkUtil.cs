@@ -132,7 +132,7 @@ namespace IxbeNo.MFG.App
                 {
                     // Items are assumed to be wrappable as BillLinkView. The same assumption
                     // applies to the MRP view casts below.
-                    var lkItem = item as BillLinkView;
+                    BillLinkView lkItem = item;
 
                     string key = string.Format("{0}_{1}", "MFG_BILLFIELDLINK", lkItem.BillNo);
                     // A duplicate bill number overwrites the earlier entry, so the last item
@@ -152,7 +152,7 @@ namespace IxbeNo.MFG.App
             {
                 foreach (var item in items)
                 {
-                    var mmItem = item as MrpModelView;
+                    MrpModelView mmItem = item;
 
                     string key = string.Format("{0}_{1}", "MRP_BUSINESSMODEL", mmItem.Number);
                     dataMapObject[key] = item;
@@ -170,7 +170,7 @@ namespace IxbeNo.MFG.App
             {
                 foreach (var item in items)
                 {
-                    var mmItem = item as MrpLogicView;
+                    MrpLogicView mmItem = item;
 
                     string key = string.Format("{0}_{1}", "MRP_LOGICUNIT", mmItem.Number);
                     dataMapObject[key] = item;
@@ -188,7 +188,7 @@ namespace IxbeNo.MFG.App
             {
                 foreach (var item in items)
                 {
-                    var mmItem = item as MrpPolicyView;
+                    MrpPolicyView mmItem = item;
 
                     string key = string.Format("{0}_{1}", "MRP_DATAPOLICY", mmItem.Number);
                     dataMapObject[key] = item;
@@ -322,7 +322,7 @@ namespace IxbeNo.MFG.App
                 }
             }
 
-            type.AddRange(GetFieldMappingHandle(ctx, carrierView));
+            type.AddRange(GetFieldMappingHandle(ctx, carrierView.DataEntity));
             return type;
         }
 

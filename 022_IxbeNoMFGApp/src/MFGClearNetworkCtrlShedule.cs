@@ -7,7 +7,6 @@ using Kingdee.BOS.Contracts.ManagementCenter;
 using Kingdee.BOS.Core.Log;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core;
-using Kingdee.BOS.Metadata.DataEntity.BusinessInfoServices;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EntityHelper;
@@ -148,7 +147,7 @@ namespace IxbeNo.MFG.App
             try
             {
                 List<LogObject> logObjects = new List<LogObject>();
-                MetaDataService service = new MetaDataService();
+                IMetaDataService service = AppServiceContext.MetadataService;
                 // Without the form metadata nothing can be logged, and so nothing is deleted.
                 FormMetadata formMetadata = service.Load(ctx, "MFG_BusinessConflict", true) as FormMetadata;
 

@@ -7,6 +7,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.App.Core;
+using Kingdee.BOS.Contracts;
 using Kingdee.BOS;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
@@ -576,7 +577,7 @@ namespace IxbeNo.MFG.App
             // The non-generic input is materialized once so Count, Skip and Take below don't
             // re-run a lazy source on each batch.
             IEnumerable<object> ids = DataManagerUtils.ToArray<object>(oids);
-            BusinessDataWriter bw = new BusinessDataWriter(ctx);
+            IBusinessDataService bw = AppServiceContext.BusinessDataService;
 
             //分批清除，每次清除10000
             int allCount = ids.Count();
@@ -589,7 +590,7 @@ namespace IxbeNo.MFG.App
             do
             {
                 IEnumerable<Object> subIds = ids.Skip(runTotalTimes * batchSize).Take(batchSize);
-                bw.ClearCache(dt, subIds);
+                bw.ClearCache(ctx, dt, subIds);
                 // The loop is do/while so it runs once even when the list is empty; with zero ids
                 // batchSize is 0, one ClearCache call gets an empty set, and the test 0 < 0 ends
                 // the loop. With 25000 ids batchSize is 10000 and three batches run: 0-9999,
@@ -609,7 +610,7 @@ namespace IxbeNo.MFG.App
             // Empty or null input returns before any writer is created, so the batch loop below
             // never sees a zero count here.
             if (ListUtils.IsEmpty(oids)) return;
-            BusinessDataWriter bw = new BusinessDataWriter(ctx);
+            IBusinessDataService bw = AppServiceContext.BusinessDataService;
 
             //分批清除，每次清除10000
             int allCount = oids.Count();
@@ -621,7 +622,7 @@ namespace IxbeNo.MFG.App
                 // database-backed enumerable is re-enumerated once per batch; pass a materialized
                 // list for large inputs.
                 IEnumerable<object> subIds = oids.Skip(runTotalTimes * batchSize).Take(batchSize);
-                bw.ClearCache(dt, subIds);
+                bw.ClearCache(ctx, dt, subIds);
                 runTotalTimes++;
             } while (runTotalTimes * batchSize < allCount);
         }

@@ -4,7 +4,6 @@ using Kingdee.BOS.App.Core;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.BusinessEntity;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Model;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.ServiceHelper;
 using System;

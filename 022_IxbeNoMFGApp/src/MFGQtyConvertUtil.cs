@@ -178,7 +178,7 @@ namespace IxbeNo.MFG.App
         /// <param name="precision">精度</param>
         /// <param name="roundType">舍入类型</param>
         /// <returns>与原数量精度、舍入类型相同的新数量</returns>
-        public static decimal QtyRound(decimal sourceQty, int precision, int roundType)
+        public static decimal QtyRound(this decimal sourceQty, int precision, int roundType)
         {
             RoundMode roundMode = RoundMode.decRoundNone;
             // The integer codes match the string codes used above: 3 rounds up, 2 rounds half, and

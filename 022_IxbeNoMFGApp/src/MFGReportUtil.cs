@@ -4,7 +4,7 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EnumConst;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
+using static IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -171,7 +171,7 @@ namespace IxbeNo.MFG.App
             foreach (var r in exceptionRows)
             {
                 ExceptionData exceptionRow = (ExceptionData)r;
-                if (exceptionRow.ExceptionType.Equals(Enums.PLN_MrpException.MrpExceptionGroup.ToString("d")))
+                if (exceptionRow.ExceptionType.Equals(Enums.PLN_MrpException.MrpExceptionGroup.KdSupplyAdjust.ToString("d")))
                 {
                     //群调整优化，取其中配置的优化行
                     foreach (var m in exceptionRow.MrpAdjustDataList)
@@ -230,7 +230,7 @@ namespace IxbeNo.MFG.App
             foreach (var r in exceptionRows)
             {
                 ExceptionData exceptionRow = (ExceptionData)r;
-                if (exceptionRow.ExceptionType.Equals(Enums.PLN_MrpException.MrpExceptionGroup.ToString("d")))
+                if (exceptionRow.ExceptionType.Equals(Enums.PLN_MrpException.MrpExceptionGroup.KdSupplyAdjust.ToString("d")))
                 {
                     //群调整优化，取其中配置的优化行
                     foreach (var m in exceptionRow.MrpAdjustDataList)

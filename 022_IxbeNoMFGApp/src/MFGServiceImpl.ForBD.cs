@@ -1,20 +1,19 @@
+using IxbeNo.BD.Contracts.MFG;
 using System;
 using System.Collections.Generic;
 using Kingdee.BOS;
-using IxbeNo.BD.Contracts.MFG;
 using Kingdee.BOS.Orm.DataEntity;
 using IxbeNo.MFG.Contracts;
 using IxbeNo.MFG.Contracts.PRD;
 using IxbeNo.MFG.Contracts.SUB;
 using IxbeNo.MFG.Contracts.ENG;
 using IxbeNo.MFG.Contracts.QM;
-using Kingdee.BOS.Orm.Metadata.EntityElement;
 using Kingdee.BOS.Log;
 using IxbeNo.MFG.Common.BusinessEntity;
-using IxbeNo.MFG.PLN.Common.BusinessEntity;
 using Kingdee.BOS.Core.Base.Object;
 using Kingdee.BOS.Core.Metadata.PreInsertData.DataType;
 using IxbeNo.Core.MFG.ENG;
+using IxbeNo.Core.MFG.Common;
 
 namespace IxbeNo.MFG.App
 {
@@ -126,7 +125,7 @@ namespace IxbeNo.MFG.App
         /// <param name="ctx"></param>
         /// <param name="taskId"></param>
         /// <returns></returns>
-        public Core.MFG.Common.TaskProgressItem GetTaskProgressItemById(Context ctx, string taskId)
+        public IxbeNo.Core.MFG.Common.TaskProgressItem GetTaskProgressItemById(Context ctx, string taskId)
         {
             // The task ID is passed through as given; what comes back for an unknown ID is decided
             // by ITaskProgressService.

@@ -1,3 +1,4 @@
+using IxbeNo.BD.Contracts.MFG;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,7 +9,6 @@ using Kingdee.BOS.Orm.DataEntity;
 //BOS对象
 using Kingdee.BOS;
 
-using IxbeNo.BD.Contracts.MFG;
 using IxbeNo.MFG.Contracts.ENG;
 using IxbeNo.MFG.Contracts.PRD;
 using IxbeNo.MFG.Contracts.SUB;

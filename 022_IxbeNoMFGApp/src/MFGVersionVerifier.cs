@@ -1,5 +1,6 @@
 using Kingdee.BOS;
 using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.ProductModel;
 using Kingdee.BOS.Security;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.VerificationHelper;

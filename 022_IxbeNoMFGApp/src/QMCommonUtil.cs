@@ -1,5 +1,6 @@
 using Kingdee.BOS;
 using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EnumConst;
 using IxbeNo.Core.MFG.EntityHelper;
 using System.Collections.Generic;

@@ -8,7 +8,6 @@ using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core.BusinessFlow.ServiceArgs;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.SqlBuilder;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.MFG.App.Util;

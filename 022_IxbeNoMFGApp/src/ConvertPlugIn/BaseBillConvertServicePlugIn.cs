@@ -13,7 +13,6 @@ using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.EnumConst;
-using IxbeNo.Core.MFG.UTIL;
 using System;
 using System.Collections.Generic;
 using System.Linq;

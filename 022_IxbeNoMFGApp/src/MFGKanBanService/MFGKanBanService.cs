@@ -15,6 +15,7 @@ using Kingdee.BOS.Resource;
 using IxbeNo.Core.MFG.EntityHelper;
 using Kingdee.BOS.VerificationHelper;
 using Kingdee.BOS.KDNetwork;
+using Kingdee.BOS.ProductModel;
 
 namespace IxbeNo.MFG.App.MFGKanBanService
 {

@@ -1,20 +1,15 @@
 using Kingdee.BOS.Core.BusinessFlow.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
-using Kingdee.BOS.Core.FormOpenParameterDetail.StyleManagement;
 using Kingdee.BOS.Core.Validation;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Orm.UserSetting;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.Utils;
-using IxbeNo.Core.MFG.Utils.ParamOption;
 using IxbeNo.MFG.App.ServiceValidator;
 using IxbeNo.MFG.Contracts;
-using IxbeNo.MFG.Contracts.SCM;
-using IxbeNo.MFG.ServicePara;
 
 namespace IxbeNo.MFG.App.ServicePlugIn
 {

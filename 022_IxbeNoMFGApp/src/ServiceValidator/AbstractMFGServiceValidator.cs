@@ -3,7 +3,6 @@ using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Core.Validation;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Orm.Validation;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,8 +10,8 @@ using System.Reflection;
 using IxbeNo.Core.MFG.EntityHelper;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.EntityElement;
+using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Resource;
-using Kingdee.BOS.Core.Exception;
 using Kingdee.BOS.Orm;
 
 namespace IxbeNo.MFG.App.ServiceValidator

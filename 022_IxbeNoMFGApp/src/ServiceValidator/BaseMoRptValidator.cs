@@ -4,7 +4,6 @@ using Kingdee.BOS.Core.Enums;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Validation;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Orm.Validation;
 using Kingdee.BOS.Resource;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.MFG.Contracts;

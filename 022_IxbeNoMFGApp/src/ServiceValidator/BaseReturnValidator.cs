@@ -1,4 +1,3 @@
-using Kingdee.BOS.App.Validator;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.MFG.Contracts;
 using System;

@@ -1,5 +1,4 @@
 using Kingdee.BOS;
-using Kingdee.BOS.App.Validator;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.Validation;
 using Kingdee.BOS.Orm.DataEntity;
@@ -85,14 +84,14 @@ namespace IxbeNo.MFG.App.ServiceValidator {
                     .Select(w => w.GetDynamicValue<long>(this.ParentOwnerIdOrmKey, 0)));
             }
             // 核算系统关账日期DicOrgSTKCloseDates
-            validateParams.DicOrgSTKCloseDates = this.AppServiceContext.SCGaldeRo.GetMaxCloseDateByOrgId(ctx, lstStockOrg.Distinct().ToList(), "STK");
+            validateParams.DicOrgSTKCloseDates = AppServiceContext.SCGaldeRo.GetMaxCloseDateByOrgId(ctx, lstStockOrg.Distinct().ToList(), "STK");
             // 核算系统关账日期货主DicOwnerHSCloseDates
-            validateParams.DicOwnerHSCloseDates = this.AppServiceContext.SCGaldeRo.GetMaxCloseDateByOrgId(ctx, lstOwnerOrg.Distinct().ToList(), "HS");
+            validateParams.DicOwnerHSCloseDates = AppServiceContext.SCGaldeRo.GetMaxCloseDateByOrgId(ctx, lstOwnerOrg.Distinct().ToList(), "HS");
             // 核算系统关账日期用料清单货主DicParentOwnerHSCloseDates
-            validateParams.DicParentOwnerHSCloseDates = this.AppServiceContext.SCGaldeRo.GetMaxCloseDateByOrgId(ctx, lstParentOwnerOrg.Distinct().ToList(), "HS");
+            validateParams.DicParentOwnerHSCloseDates = AppServiceContext.SCGaldeRo.GetMaxCloseDateByOrgId(ctx, lstParentOwnerOrg.Distinct().ToList(), "HS");
 
             // 库存启用日期DicOrgStartDates
-            validateParams.DicOrgStartDates = this.AppServiceContext.SCGaldeRo.GetStockStartDates(ctx, lstStockOrg.Distinct().ToList());
+            validateParams.DicOrgStartDates = AppServiceContext.SCGaldeRo.GetStockStartDates(ctx, lstStockOrg.Distinct().ToList());
 
 
             // Second pass: the dates are read once above, then each row is checked against them.

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using IxbeNo.Core.SCM.STK;
 using System.ComponentModel;
-using IxbeNo.MFG.App.Core;
 using Kingdee.BOS;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Resource;

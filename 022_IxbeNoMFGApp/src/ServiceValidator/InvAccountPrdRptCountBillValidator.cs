@@ -7,7 +7,6 @@ using System.Linq;
 using Kingdee.BOS;
 using Kingdee.BOS.App;
 using Kingdee.BOS.App.Data;
-using Kingdee.BOS.Business.Validation;
 using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Metadata;
@@ -103,7 +102,7 @@ namespace IxbeNo.MFG.App.ServiceValidator
             string typeTemp2 = ResManager.LoadKDString("库存组织{0}{1}存在未审核的{2}。", "015064000013554", SubSystemType.MFG);
             string typeName = ResManager.LoadKDString("生产汇报单", "015064000013555", SubSystemType.MFG);
             var retunvalues = new List<InvAccountValidatorResult>();
-            var results = this.AppServiceContext.DbUtils.ExecuteDynamicObject(this.Context, sql, sqlParams.ToArray());
+            var results = AppServiceContext.DbUtils.ExecuteDynamicObject(this.Context, sql, sqlParams.ToArray());
             if (!ListUtils.IsEmpty(results))
             {
                 foreach (var dr in results)

@@ -6,7 +6,6 @@ using System.Text;
 using Kingdee.BOS;
 using Kingdee.BOS.App;
 using Kingdee.BOS.App.Data;
-using Kingdee.BOS.Business.Validation;
 using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Metadata;
@@ -77,7 +76,7 @@ namespace IxbeNo.MFG.App.ServiceValidator
 
             //组织ID于 该组织下所有启用的 辅助属性
             Dictionary<long, Dictionary<long, string>> dicOrgId_AuxPty = new Dictionary<long, Dictionary<long, string>>();
-            IFlexService service = this.AppServiceContext.GetService<IFlexService>();
+            IFlexService service = AppServiceContext.GetService<IFlexService>();
             foreach (long num in useOrgIds)
             {
                 // Organizations with no enabled auxiliary properties are not added, so rows under
@@ -103,7 +102,7 @@ namespace IxbeNo.MFG.App.ServiceValidator
 
 
             Entity entity = vContext.BusinessInfo.GetEntity(EntityKey);
-            var _commonSvc = this.AppServiceContext.GetMFGService<ICommonService>();
+            var _commonSvc = AppServiceContext.GetMFGService<ICommonService>();
             foreach (ExtendedDataEntity dataEntity in dataEntities)
             {
                 // For these two forms, the first row with zero or negative base actual quantity

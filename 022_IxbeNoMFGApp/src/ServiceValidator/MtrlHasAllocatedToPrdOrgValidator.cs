@@ -7,7 +7,6 @@ using System.Linq;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using IxbeNo.MFG.Contracts;
-using IxbeNo.MFG.Common.BusinessEntity.MaterialAllocated;
 using IxbeNo.Core.MFG.EntityHelper;
 
 namespace IxbeNo.MFG.App.ServiceValidator

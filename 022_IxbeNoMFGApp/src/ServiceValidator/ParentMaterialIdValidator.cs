@@ -10,9 +10,7 @@ using Kingdee.BOS.Util;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Core;
-using IxbeNo.Core.MFG.Common.BusinessEntity;
 using Kingdee.BOS.Core.Enums;
-using IxbeNo.MFG.PLN.Common.BusinessEntity;
 using Kingdee.BOS.Resource;
 
 namespace IxbeNo.MFG.App.ServiceValidator

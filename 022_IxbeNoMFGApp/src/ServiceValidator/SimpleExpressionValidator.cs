@@ -4,7 +4,6 @@ using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Metadata.Util;
 using Kingdee.BOS.Core.Validation;
-using Kingdee.BOS.Logs;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Resource;

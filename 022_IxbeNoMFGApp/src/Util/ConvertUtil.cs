@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Kingdee.BOS;
-using Kingdee.BOS.Core.Cache;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.DynamicForm;
@@ -12,7 +11,6 @@ using Kingdee.BOS.Util;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Orm;
-using Kingdee.BOS.Orm.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.ConvertElement;
 using Kingdee.BOS.Core.Metadata.ConvertElement.ServiceArgs;
 using Kingdee.BOS.Core;

@@ -34,7 +34,7 @@ namespace IxbeNo.MFG.App.SqlMetaImpl.SqlCommon
             this.LinkTables.Clear();            
             this.LinkTables.Add(new SqlTableItem
             {
-                Name = string.Format(" ({0}) ", AppServiceContext.BDService.GetUnitConvertRateSql(new Core.BD.UnitConvertParam(true)
+                Name = string.Format(" ({0}) ", AppServiceContext.BDService.GetUnitConvertSql(new IxbeNo.Core.BD.UnitConvertParam(true)
                 {
                     TableName = tableName,
                     TableNameAlias = "T1",
