@@ -2,12 +2,10 @@ using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Workflow.Es;
 using Kingdee.BOS.Workflow.Models.ApprovalAssignment;
 using System;
 using System.Linq;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
-using Kingdee.BOS.Workflow.Models.Extensions;
 
 namespace Kingdee.BOS.Workflow.PlugIns
 {
@@ -229,8 +227,8 @@ namespace Kingdee.BOS.Workflow.PlugIns
                 if(activityId == RejectActivityModel.ActivityId)
                 {
                     var existUserParticipantType = GetUserParticipantType(RejectActivityModel);
-                    dictNextPerson[activityId].InitUserMembers(existUserParticipantType, RejectActivityModel.UserList);
-                    dictNextPerson[activityId].UpdateSelectUserMembers(RejectActivityModel.SelectUserList);
+                    dictNextPerson[activityId].InitUserMembers(existUserParticipantType, RejectActivityModel.UserList.ToList());
+                    dictNextPerson[activityId].UpdateSelectUserMembers(RejectActivityModel.SelectUserList.ToList());
                     return;
                 }
                 foreach (NextPersonModel nextPerson in m_NextPersonModelList.ModelList)
@@ -239,8 +237,8 @@ namespace Kingdee.BOS.Workflow.PlugIns
                     if (activityId == nextPerson.ActivityId)
                     {
                         var userList = nextPerson.UserList;
-                        dictNextPerson[activityId].InitUserMembers(existUserParticipantType, userList);
-                        dictNextPerson[activityId].UpdateSelectUserMembers(nextPerson.SelectUserList);
+                        dictNextPerson[activityId].InitUserMembers(existUserParticipantType, userList.ToList());
+                        dictNextPerson[activityId].UpdateSelectUserMembers(nextPerson.SelectUserList.ToList());
                         break;
                     }
                 }

@@ -18,7 +18,6 @@ using Kingdee.BOS.Orm;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Workflow.ActionEvents;
 using Kingdee.BOS.Workflow.Assignment;
 using Kingdee.BOS.Workflow.Contracts;
 using Kingdee.BOS.Workflow.Elements;
@@ -732,7 +731,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
             return false;
         }
 
-        protected bool HasPostRelation(Activity currActivity, Process process)
+        protected bool HasPostRelation(Activity currActivity = null, Process process = null)
         {
             return process.GetHasPostRelation();
         }

@@ -31,7 +31,6 @@ using Kingdee.BOS.KDThread;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.ServiceHelper;
-using Kingdee.BOS.ServiceHelper.DataCenter;
 using Kingdee.BOS.ServiceHelper.FileServer;
 using Kingdee.BOS.ServiceHelper.OSS;
 using Kingdee.BOS.Util;
@@ -39,7 +38,6 @@ using Kingdee.BOS.Workflow.Assignment;
 using Kingdee.BOS.Workflow.Kernel;
 using Kingdee.BOS.Workflow.Models;
 using Kingdee.BOS.Workflow.Models.Chart;
-using Kingdee.BOS.Workflow.Models.Enums;
 using Kingdee.BOS.Workflow.Models.EnumStatus;
 using Kingdee.BOS.Workflow.ServiceHelper;
 using Newtonsoft.Json.Linq;
@@ -1904,9 +1902,9 @@ namespace Kingdee.BOS.Workflow.PlugIns
                         return;
                     }
 
-                    FilePreviewInfo filePreviewInfo = new FilePreviewInfo(FilePreviewType.PreviewPicStream, contentByte.ToBase64(), fileName, new Dictionary<string, object>() { { "attachtype", "wf" } });
+                    FilePreviewInfo picPreviewInfo = new FilePreviewInfo(FilePreviewType.PreviewPicStream, contentByte.ToBase64(), fileName, new Dictionary<string, object>() { { "attachtype", "wf" } });
                     FileServerHelper.PreviewFile(new FilePreviewArgs().SetArgs(View, PreviewSource.Attachment, this.BosPlatformParameter).SetAuth(true, IsOnLinePrint),
-                        new List<FilePreviewInfo>() { filePreviewInfo });
+                        new List<FilePreviewInfo>() { picPreviewInfo });
                     return;
                 }
             }

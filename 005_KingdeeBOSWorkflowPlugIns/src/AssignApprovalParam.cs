@@ -6,6 +6,7 @@ using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Workflow.Assignment;
 using Kingdee.BOS.Workflow.Models;
+using EnumStatus = Kingdee.BOS.Workflow.Models.EnumStatus;
 using Kingdee.BOS.Workflow.Models.Template.Config;
 using Kingdee.BOS.Workflow.ServiceHelper;
 using System;

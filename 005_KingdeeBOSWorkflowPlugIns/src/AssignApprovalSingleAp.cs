@@ -1,5 +1,4 @@
 using Kingdee.BOS;
-using Kingdee.BOS.ApprovalFlow.Elements;
 using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Interaction;
@@ -8,11 +7,10 @@ using Kingdee.BOS.Orm;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Workflow.ActionEvents;
 using Kingdee.BOS.Workflow.Assignment;
 using Kingdee.BOS.Workflow.Elements;
-using Kingdee.BOS.Workflow.Extends;
 using Kingdee.BOS.Workflow.Models;
+using EnumStatus = Kingdee.BOS.Workflow.Models.EnumStatus;
 using Kingdee.BOS.Workflow.Models.ApprovalAssignment;
 using Kingdee.BOS.Workflow.ServiceHelper;
 using Kingdee.BOS.WorkflowMember;

@@ -1,15 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Kingdee.BOS.ApprovalFlow.Elements;
-using Kingdee.BOS.BusinessEntity.IParameters;
-using Kingdee.BOS.Context;
+using static Kingdee.BOS.Context;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.DynamicForm.Operation;
 using Kingdee.BOS.Core.Metadata.FormElement;
-using Kingdee.BOS.Core.Metadata.ReportElement;
 using Kingdee.BOS.Core.Report;
-using Kingdee.BOS.Core.Session;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm.DataEntity;
@@ -19,20 +15,16 @@ using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.VerificationHelper;
 using Kingdee.BOS.Workflow.Contracts;
-using Kingdee.BOS.Workflow.ActionEvents;
 using Kingdee.BOS.Workflow.Assignment;
 using Kingdee.BOS.Workflow.Elements;
 using Kingdee.BOS.Workflow.Engine;
-using Kingdee.BOS.Workflow.Extends;
 using Kingdee.BOS.Workflow.Kernel;
-using Kingdee.BOS.Workflow.Logs;
 using Kingdee.BOS.Workflow.Models;
+using EnumStatus = Kingdee.BOS.Workflow.Models.EnumStatus;
 using Kingdee.BOS.Workflow.Models.ApprovalAssignment;
 using Kingdee.BOS.Workflow.Models.Assignment;
-using Kingdee.BOS.Workflow.Models.BizPolicy;
 using Kingdee.BOS.Workflow.Models.Members;
 using Kingdee.BOS.Workflow.Models.ServiceArgs;
-using Kingdee.BOS.Workflow.ModelsExtends;
 using Kingdee.BOS.Workflow.PlugIns.PlugInHelper;
 using Kingdee.BOS.Workflow.ServiceHelper;
 using Kingdee.BOS.WorkflowMember;
@@ -731,7 +723,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
         foreach (Kingdee.BOS.Workflow.Models.ApprovalAssignment.NextPersonModel next in SpecifyNextDealWithList[result].NextPersonModelsList.ModelList)
         {
           if (getEmptyList || !ListUtils.IsEmpty<UserMember>(next.SelectUserList))
-            dictionary.Add(next.ActivityId, next.SelectUserList);
+            dictionary.Add(next.ActivityId, next.SelectUserList.ToList());
         }
       }
       return dictionary;
@@ -757,7 +749,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
               }
               else
               {
-                dictionary.Add(item.ActivityId, item.SelectUserList);
+                dictionary.Add(item.ActivityId, item.SelectUserList.ToList());
               }
             }
           }
@@ -766,7 +758,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
 
             if (!ListUtils.IsEmpty<UserMember>(item.SelectUserList))
             {
-              dictionary.Add(item.ActivityId, item.SelectUserList);
+              dictionary.Add(item.ActivityId, item.SelectUserList.ToList());
             }
 
           }
@@ -794,7 +786,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
               }
               else
               {
-                dictionary.Add(item.ActivityId, item.SelectUserList);
+                dictionary.Add(item.ActivityId, item.SelectUserList.ToList());
               }
             }
           }
@@ -803,7 +795,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
 
             if (!ListUtils.IsEmpty<UserMember>(item.SelectUserList))
             {
-              dictionary.Add(item.ActivityId, item.SelectUserList);
+              dictionary.Add(item.ActivityId, item.SelectUserList.ToList());
             }
 
           }
@@ -877,7 +869,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
         {
           ActInstId = ActivityInstanceID,
           Activity = _activity,
-          NextHandler = nextHandler,
+          NextHandler = nextHandler?.ToDictionary(p => p.Key, p => (IList<UserMember>)p.Value),
           PostId = postId,
           TargetStateKey = targetStateKey,
           Variables = variables,

@@ -1,19 +1,14 @@
-using Kingdee.BOS.Core.AttachmentManagement;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
-using Kingdee.BOS.Core.DynamicForm.PlugIn.Args.ListPagerArgument;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.ControlElement;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.SqlBuilder;
-using Kingdee.BOS.DataEntity.FormatUtil;
 using Kingdee.BOS.FileServer;
-using Kingdee.BOS.KSQL;
 using Kingdee.BOS.Log;
-using Kingdee.BOS.Log.BusLog;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
@@ -21,16 +16,11 @@ using Kingdee.BOS.Util;
 using Kingdee.BOS.WorkflowMember;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.ServiceHelper.Excel;
-using Kingdee.BOS.ServiceHelper.ExcelTemplate;
-using Kingdee.BOS.ServiceHelper.Metadata;
-using Kingdee.BOS.ServiceHelper.RuleEngine;
 using Kingdee.BOS.Workflow.Elements;
 using Kingdee.BOS.Workflow.Enums;
 using Kingdee.BOS.Workflow.Models;
 using Kingdee.BOS.Workflow.Models.ApprovalAssignment;
 using Kingdee.BOS.Workflow.Models.Members;
-using Kingdee.BOS.Workflow.Models.ReportParam;
-using Kingdee.BOS.Workflow.PlugIns.Dynamics;
 using Kingdee.BOS.Workflow.PlugIns.Participant;
 using Kingdee.BOS.Workflow.ServiceHelper;
 using System;
@@ -570,7 +560,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
             {
                 if (activityId == item.ActivityId)
                 {
-                    members = item.UserList;
+                    members = item.UserList.ToList();
                     break;
                 }
             }
@@ -756,7 +746,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
                 var actualHandlerList = item.ActHandlerList;
                 var userMemberList = item.UserList;
 
-                var collection = new ActivityNextPersonCollection(schemeName, item.ActivityId, participants, actualHandlerList, userMemberList);
+                var collection = new ActivityNextPersonCollection(schemeName, item.ActivityId, participants, actualHandlerList, userMemberList.ToList());
                 foreach (var userMember in item.SelectUserList)
                 {
                     collection.SelectUserMemberIdsList.Add(userMember.Id);

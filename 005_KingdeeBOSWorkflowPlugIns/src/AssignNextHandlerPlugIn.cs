@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Kingdee.BOS;
-using Kingdee.BOS.Business.PlugIn;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
@@ -21,6 +20,7 @@ using Kingdee.BOS.Workflow.Elements;
 using Kingdee.BOS.Workflow.Enums;
 using Kingdee.BOS.Workflow.Models.ApprovalAssignment;
 using Kingdee.BOS.Workflow.Models.EnumStatus;
+using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Workflow.ServiceHelper;
 using Kingdee.BOS.WorkflowMember;
 
@@ -973,7 +973,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
                     if (activityId == m.ActivityId)
                     {
                         var userList = m.UserList;
-                        dictNextPerson[activityId].InitUserMembers(m, userList);
+                        dictNextPerson[activityId].InitUserMembers(m, userList.ToList());
                         break;
                     }
                 }
@@ -1000,8 +1000,8 @@ namespace Kingdee.BOS.Workflow.PlugIns
                     // candidate of the same id.
                     if (activityId == RejectActivityModel.ActivityId)
                     {
-                        dictNextPerson[activityId].InitUserMembers(RejectActivityModel, RejectActivityModel.UserList);
-                        dictNextPerson[activityId].UpdateSelectUserMembers(RejectActivityModel.SelectUserList);
+                        dictNextPerson[activityId].InitUserMembers(RejectActivityModel, RejectActivityModel.UserList.ToList());
+                        dictNextPerson[activityId].UpdateSelectUserMembers(RejectActivityModel.SelectUserList.ToList());
                         return;
                     }
                     foreach (var m in m_NextPersonModelList.ModelList)
@@ -1009,8 +1009,8 @@ namespace Kingdee.BOS.Workflow.PlugIns
                         if (activityId == m.ActivityId)
                         {
                             var userList = m.UserList;
-                            dictNextPerson[activityId].InitUserMembers(m, userList);
-                            dictNextPerson[activityId].UpdateSelectUserMembers(m.SelectUserList);
+                            dictNextPerson[activityId].InitUserMembers(m, userList.ToList());
+                            dictNextPerson[activityId].UpdateSelectUserMembers(m.SelectUserList.ToList());
                             break;
                         }
                     }
@@ -1096,7 +1096,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
                     }
                 }
                 var userList = nextPersonModel.UserList;
-                var model = new ActivityNextPersonCollection(nextPersonModel, actHandlerList, userList);
+                var model = new ActivityNextPersonCollection(nextPersonModel, actHandlerList, userList.ToList());
                 // A duplicate activity id in the candidate list throws here.
                 this.dictNextPerson.Add(nextPersonModel.ActivityId, model);
             }
@@ -1216,7 +1216,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
             {
                 if (activityId == m.ActivityId)
                 {
-                    apv = m.UserList;
+                    apv = m.UserList.ToList();
                     break;
                 }
             }

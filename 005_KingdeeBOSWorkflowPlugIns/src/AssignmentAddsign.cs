@@ -12,7 +12,6 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Workflow.Assignment;
-using Kingdee.BOS.Workflow.Rpc;
 using Kingdee.BOS.Workflow.ServiceHelper;
 
 namespace Kingdee.BOS.Workflow.PlugIns

@@ -17,10 +17,8 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Workflow.ActionEvents;
 using Kingdee.BOS.Workflow.Assignment;
 using Kingdee.BOS.Workflow.Elements;
-using Kingdee.BOS.Workflow.Extends;
 using Kingdee.BOS.Workflow.Model;
 using Kingdee.BOS.Workflow.Models;
 using Kingdee.BOS.Workflow.Models.Assignment;
@@ -688,7 +686,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
                     nextActHandleDictionary = null; //不附值就行
                 }
             }
-            assignCtx.NextActHandler = nextActHandleDictionary;
+            assignCtx.NextActHandler = nextActHandleDictionary?.ToDictionary(p => p.Key, p => (IList<UserMember>)p.Value);
 
             if (this.GetAllowRejectReturn())
                 assignCtx.RejectReturn = Convert.ToBoolean(View.Model.GetValue(KEY_RejectReturn));

@@ -8,7 +8,6 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Workflow.Models.EnumStatus;
-using Kingdee.BOS.BusinessEntity.BusinessFlow.ServiceArgs;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Workflow.ServiceHelper;
 using Kingdee.BOS.Workflow.Models.ApprovalAssignment;
@@ -18,7 +17,6 @@ using Kingdee.BOS.Workflow.Assignment;
 using Kingdee.BOS.Workflow.Elements;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Workflow.PlugIns.PlugInHelper;
-using Kingdee.BOS.Workflow.ActionEvents;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Workflow.Models;
 using Kingdee.BOS.Core.CommonFilter;
@@ -26,14 +24,11 @@ using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Workflow.Models.Template.Config;
 using Kingdee.BOS.Workflow.Models.Assignment;
-using Kingdee.BOS.WorkflowEvents;
 using Kingdee.BOS.Core.Metadata.BarElement;
 using Kingdee.BOS.Core.Metadata.ConvertElement;
-using Kingdee.BOS.Workflow.APIModels;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
 using Kingdee.BOS.ServiceHelper;
-using Kingdee.BOS.Workflow.Extends;
 using Kingdee.BOS.WorkflowMember;
 
 namespace Kingdee.BOS.Workflow.PlugIns
@@ -226,7 +221,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
 
                 // The first configured action becomes the default result. This throws if the
                 // policy has no ApprovalAction.
-                this.View.Model.SetValue(AssignApprovalBaseEdit.KEY_AssignResultGroup, this._policy.ApprovalAction[0].Id);
+                this.View.Model.SetValue(KEY_AssignResultGroup, this._policy.ApprovalAction[0].Id);
 
                 if (!m_nextHandlerWapper.CanSpecifyNextHandle)
                 {
@@ -584,7 +579,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
                     var actionConfig = (apporvalAction as ApprovalAction).Actions.GetConstValue<IEnumerable<AssignResult>>();
                     if (actionConfig != null)
                     {
-                        var curValue = this.View.Model.GetValue(AssignApprovalBaseEdit.KEY_AssignResultGroup);
+                        var curValue = this.View.Model.GetValue(KEY_AssignResultGroup);
                         if (curValue != null)
                         {
                             string strValue = curValue.ToString();
@@ -689,10 +684,10 @@ namespace Kingdee.BOS.Workflow.PlugIns
                 }
             }
 
-            assignCtx.NextActHandler = nextActHandler;
+            assignCtx.NextActHandler = nextActHandler?.ToDictionary(p => p.Key, p => (IList<UserMember>)p.Value);
             if (this.GetAllowRejectReturn())
             {
-                assignCtx.RejectReturn = Convert.ToBoolean(View.Model.GetValue(AssignApprovalBaseEdit.KEY_RejectReturn));
+                assignCtx.RejectReturn = Convert.ToBoolean(View.Model.GetValue(KEY_RejectReturn));
             }
             assignCtx.ActivityInstance = this._activityInstance;
             var addsignContextDict = this._addsignContextDict;

@@ -4,7 +4,6 @@ using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.Interaction;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Workflow.Models.Template.Config;
-using Kingdee.BOS.Workflow.Models.Template.FormView;
 using System;
 using System.ComponentModel;
 

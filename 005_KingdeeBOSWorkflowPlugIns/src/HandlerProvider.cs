@@ -7,7 +7,6 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Workflow.ActionEvents;
 using Kingdee.BOS.Workflow.Assignment;
 using Kingdee.BOS.Workflow.Elements;
 using Kingdee.BOS.Workflow.Model;
@@ -660,7 +659,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
                     {
                         if (args.NextActHandler == null)
                         {
-                            args.NextActHandler = new Dictionary<int, List<UserMember>>();
+                            args.NextActHandler = new Dictionary<int, IList<UserMember>>();
                         }
                         args.NextActHandler.Add(target, null);
                     }

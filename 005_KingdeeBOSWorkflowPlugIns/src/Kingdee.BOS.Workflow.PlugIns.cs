@@ -8,7 +8,6 @@ namespace Kingdee.BOS.Workflow.PlugIns
     using System.Text;
     using System.Web;
     using Kingdee.BOS;
-    using Kingdee.BOS.ApprovalFlow.Elements;
     using Kingdee.BOS.Core;
     using Kingdee.BOS.Core.Bill;
     using Kingdee.BOS.Core.DynamicForm;
@@ -23,6 +22,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
     using Kingdee.BOS.Core.Metadata.BarElement;
     using Kingdee.BOS.Core.Metadata.FieldElement;
     using Kingdee.BOS.Core.Metadata.FormElement;
+    using FormElement = Kingdee.BOS.Core.Metadata.FormElement;
     using Kingdee.BOS.Core.Permission;
     using Kingdee.BOS.KDThread;
     using Kingdee.BOS.Log;
@@ -33,12 +33,10 @@ namespace Kingdee.BOS.Workflow.PlugIns
     using Kingdee.BOS.ServiceHelper;
     using Kingdee.BOS.Util;
     using Kingdee.BOS.WorkflowMember;
-    using Kingdee.BOS.Workflow.ActionEvents;
     using Kingdee.BOS.Workflow.Assignment;
     using Kingdee.BOS.Workflow.Contracts;
     using Kingdee.BOS.Workflow.Contracts.Repositories;
     using Kingdee.BOS.Workflow.Elements;
-    using Kingdee.BOS.Workflow.Extends;
     using Kingdee.BOS.Workflow.Models.Assignment;
     using Kingdee.BOS.Workflow.Models.EnumStatus;
     using Kingdee.BOS.Workflow.Models.Msg;
@@ -907,7 +905,7 @@ td,th {
             {
                 return;
             }
-            Dictionary<int, List<UserMember>> nextActHandler = new Dictionary<int, List<UserMember>>();
+            Dictionary<int, IList<UserMember>> nextActHandler = new Dictionary<int, IList<UserMember>>();
             List<UserMember> nextActVal = new List<UserMember>();
             foreach (var id in receiverIds)
             {

@@ -10,7 +10,6 @@ using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Msg;
 using Kingdee.BOS.Model;
 using Kingdee.BOS.Msg;
-using Kingdee.BOS.Msg.DomainModel;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;

@@ -10,7 +10,6 @@ using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Core.Validation;
 using Kingdee.BOS.JSON;
-using Kingdee.BOS.KeyValue;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.ServiceFacade.KDServiceFx;
 using Kingdee.BOS.Util;

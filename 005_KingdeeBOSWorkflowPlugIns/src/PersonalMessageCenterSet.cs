@@ -1,3 +1,4 @@
+using Kingdee.BOS.Core.Bill.PlugIn.Args;
 using Kingdee.BOS.Core.Bill.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Orm;

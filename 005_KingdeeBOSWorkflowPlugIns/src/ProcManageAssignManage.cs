@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Kingdee.BOS.Workflow.Model;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
-using Kingdee.BOS.Workflow.Contracts.TaskCenter.ProcAssignmentWorkItem;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Util;

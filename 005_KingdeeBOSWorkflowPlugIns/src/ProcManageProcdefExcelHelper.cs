@@ -6,8 +6,6 @@ using System.Data;
 using System.Reflection;
 
 using Kingdee.BOS.Workflow.Elements;
-using Kingdee.BOS.Workflow.ActionEvents;
-using Kingdee.BOS.Workflow.Extends.Elements;
 using Kingdee.BOS.Workflow.Authoring;
 
 using Kingdee.BOS.ExcelToolHelper;

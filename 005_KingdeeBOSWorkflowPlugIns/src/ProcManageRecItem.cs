@@ -5,7 +5,6 @@ using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Core.Navigation;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using System.Text.RegularExpressions;

@@ -8,7 +8,6 @@ using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Msg;
 using Kingdee.BOS.JSON;
-using Kingdee.BOS.Model.Bill;
 using Kingdee.BOS.Msg;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;

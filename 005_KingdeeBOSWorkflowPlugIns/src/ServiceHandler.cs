@@ -20,7 +20,6 @@ using Kingdee.BOS.Workflow.PlugIns.PlugInHelper;
 using Kingdee.BOS.Workflow.ServiceHelper;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Core.Interaction;
-using Kingdee.BOS.ApprovalFlow.Elements;
 using Kingdee.BOS.Core.Validation;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
@@ -388,7 +387,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
                     if (action == ApprovalAssignResult.Approval)
                     {
                         if(context.NextActHandler == null)
-                            context.NextActHandler = new Dictionary<int, List<Kingdee.BOS.WorkflowMember.UserMember>>();
+                            context.NextActHandler = new Dictionary<int, IList<Kingdee.BOS.WorkflowMember.UserMember>>();
                         context.NextActHandler.Add(target,null);
                     }
                     context.Target = target;

@@ -1,4 +1,3 @@
-using Kingdee.BOS.ApprovalFlow.Enums;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
@@ -21,8 +20,6 @@ using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Workflow.ServiceHelper;
 using Kingdee.BOS.Workflow;
 using Kingdee.BOS.FileServer.ProxyService;
-using Kingdee.BOS.FileServer.Core.Model;
-using Kingdee.BOS.FileServer.Core.Message;
 
 namespace Kingdee.BOS.Workflow.PlugIns
 {

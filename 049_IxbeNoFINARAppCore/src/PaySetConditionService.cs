@@ -104,42 +104,42 @@ namespace IxbeNo.FIN.AR.App.Core
             int endMonthDate = listParams[10];
             switch (acountDayConfirmType)
             {
-                case AcountDayConfirmType.CurrentBillDate:
+                case AcountDayConfirmType.TransactionDate:
                     result = DateTimeFormatUtils.ToString(billDate);
                     break;
-                case AcountDayConfirmType.MonthEnd:
+                case AcountDayConfirmType.TheEndOfMonth:
                     result = this.GetDateByEndMonthType(billDate, endMonthType, dayToEndMonth);
                     break;
-                case AcountDayConfirmType.FixedDay:
+                case AcountDayConfirmType.FixedDate:
                     result = this.GetDateByFixedDay(billDate, fixedDayOne, fixedDayTwo, fixedDayThree, fixedDayMatchWay);
                     break;
-                case AcountDayConfirmType.CreateDate:
+                case AcountDayConfirmType.ManualToDetermine:
                     result = DateTimeFormatUtils.ToString(this.systemTime);
                     break;
-                case AcountDayConfirmType.PostDateAddedThenAddDays:
+                case AcountDayConfirmType.AfterSeveralDay:
                     {
                         DateTime d = billDate.AddMonths(monthsToAdd);
                         result = DateTimeFormatUtils.ToString(d.AddDays((double)daysToAdd));
                         break;
                     }
-                case AcountDayConfirmType.MonthEndAddedMonthAddDays:
+                case AcountDayConfirmType.TheEndOfMonthAfterSeveralDay:
                     result = this.GetDateByEndMonthType(billDate.AddMonths(monthsToAdd).AddDays((double)daysToAdd), endMonthType, dayToEndMonth);
                     break;
-                case AcountDayConfirmType.FixedDayAddedMonthAddDays:
+                case AcountDayConfirmType.FixedDateAfterSeveralDay:
                     result = this.GetDateByFixedDay(billDate.AddMonths(monthsToAdd).AddDays((double)daysToAdd), fixedDayOne, fixedDayTwo, fixedDayThree, fixedDayMatchWay);
                     break;
-                case AcountDayConfirmType.NextMonthEndDay:
+                case AcountDayConfirmType.NotNaturalMonths:
                     // This case always uses next-month crossing (type 2), whatever crossMonthType
                     // is configured.
                     result = DateTimeFormatUtils.ToString(this.GetDateByCrossMonth(2, billDate, endMonthDate));
                     break;
-                case AcountDayConfirmType.CrossMonthMonthEnd:
+                case AcountDayConfirmType.TheEndOfMonthNotNaturalMonths:
                     {
                         DateTime billDate2 = this.GetDateByCrossMonth(crossMonthType, billDate, endMonthDate);
                         result = this.GetDateByEndMonthType(billDate2, endMonthType, dayToEndMonth);
                         break;
                     }
-                case AcountDayConfirmType.CrossMonthFixedDay:
+                case AcountDayConfirmType.FixedDateNotNaturalMonths:
                     {
                         DateTime billDate3 = this.GetDateByCrossMonth(crossMonthType, billDate, endMonthDate);
                         result = this.GetDateByFixedDay(billDate3, fixedDayOne, fixedDayTwo, fixedDayThree, fixedDayMatchWay);

@@ -36,8 +36,8 @@ namespace IxbeNo.FIN.AR.App.Core
             string sql = this.GetSql();
             zero = this.ReturnDiscountAmount(ctx, lst, sql);
             zero2 = this.ReturnInterstAmount(ctx, lst, sql);
-            result[0] = zero;
-            result[1] = zero2;
+            result.Add(zero);
+            result.Add(zero2);
             return result;
         }
 
@@ -79,6 +79,10 @@ namespace IxbeNo.FIN.AR.App.Core
             SqlParam sqlParam = new SqlParam("@FID", KDDbType.Int64, iD);
             using (IDataReader dataReader = DBUtils.ExecuteReader(ctx, sql, sqlParam))
             {
+                if (!dataReader.Read())
+                {
+                    return result;
+                }
                 flag = DBReaderUtils.GetBoolean(dataReader, "FEXTENDEDPENALTY");
                 if (flag)
                 {
@@ -125,7 +129,7 @@ namespace IxbeNo.FIN.AR.App.Core
                 // Rows come back ordered by FDISCOUNTDAY ascending, so the first tier whose day is
                 // at or after the elapsed days is the one used. The flag is checked after Read, so
                 // the loop stops on that row and the rate below is read from it.
-                while (dataReader.Read() && !flag)
+                while (!flag && dataReader.Read())
                 {
                     day = DBReaderUtils.GetInt(dataReader, "FDISCOUNTDAY");
                     flag = ((num <= day) ? true : false);
@@ -151,22 +155,22 @@ namespace IxbeNo.FIN.AR.App.Core
                 return result;
             }
             int num = 0;
-            if (int.TryParse(lst[0].ToString(), out num))
+            if (!int.TryParse(lst[0].ToString(), out num))
             {
                 return result;
             }
             DateTime d;
-            if (DateTime.TryParse(lst[1].ToString(), out d))
+            if (!DateTime.TryParse(lst[1].ToString(), out d))
             {
                 return result;
             }
             DateTime d2;
-            if (DateTime.TryParse(lst[2].ToString(), out d2))
+            if (!DateTime.TryParse(lst[2].ToString(), out d2))
             {
                 return result;
             }
             Decimal p = 0m;
-            if (Decimal.TryParse(lst[3].ToString(), out p))
+            if (!Decimal.TryParse(lst[3].ToString(), out p))
             {
                 return result;
             }
@@ -226,7 +230,7 @@ namespace IxbeNo.FIN.AR.App.Core
             stringBuilder.Append(",pay.FMOREDISCOUNTRATE \n");
             stringBuilder.Append(",pay.FPARTIALPAYMENTDISCOUNT \n");
             stringBuilder.Append("  FROM t_AR_RecCondition pay \n");
-            stringBuilder.Append("  WHERE pay.FID={0} \n");
+            stringBuilder.Append("  WHERE pay.FID=@FID \n");
             return stringBuilder.ToString();
         }
 

@@ -21,7 +21,6 @@ using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Util;
-using IxbeNo.FIN.Core.Enums;
 using IxbeNo.FIN.Core;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 

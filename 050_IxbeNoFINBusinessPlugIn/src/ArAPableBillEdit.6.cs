@@ -20,7 +20,6 @@ using IxbeNo.BD.ServiceHelper;
 using IxbeNo.Core.BD;
 using IxbeNo.Core.FIN;
 using IxbeNo.FIN.Core;
-using IxbeNo.FIN.Core.Enums;
 using IxbeNo.FIN.Core.Object;
 using IxbeNo.FIN.ServiceHelper;
 using System;

@@ -4,7 +4,6 @@ using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Business.Bill.Service.Tax;
 using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.DynamicForm;
-using Kingdee.BOS.Core.Metadata.DataEntity;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Log;
@@ -43,7 +42,7 @@ namespace IxbeNo.FIN.Business.PlugIn
             {
                 return ret;
             }
-            BOS.Business.Bill.Service.Tax.State.TaxRuleCalc ruleCalc = new BOS.Business.Bill.Service.Tax.State.TaxRuleCalc(taxRuleConditionPara, ctx);
+            Kingdee.BOS.Business.Bill.Service.Tax.State.TaxRuleCalc ruleCalc = new Kingdee.BOS.Business.Bill.Service.Tax.State.TaxRuleCalc(taxRuleConditionPara, ctx);
             ret = ruleCalc.GetTaxRuleResult();
             if (ret.IsFind)
             {
@@ -117,7 +116,7 @@ namespace IxbeNo.FIN.Business.PlugIn
             //根据往来单位查询税务类别
             var taxType = BaseFunction.GetBasePerptyMore(ctx, fContactunitType, new string[] { "FTAXTYPE" }, filterCondition).FirstOrDefault();
             // The tax type is always levy tax, whatever the partner's own tax category.
-            param.TaxType = BOS.Business.Bill.Service.Tax.TaxType.LevyTax;
+            param.TaxType = Kingdee.BOS.Business.Bill.Service.Tax.TaxType.LevyTax;
             param.Bill = view.BillBusinessInfo.GetForm().Id;
             param.BillType = billType == null ? null : billType["Id"].ToString();
             param.SupplierOrCustomer = fContactunit["Id"].ToString();

@@ -29,7 +29,7 @@ using Kingdee.BOS;
 using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.Core.Enums;
 using Kingdee.BOS.Core.Permission;
-using IxbeNo.Core.BD.Enums;
+using static IxbeNo.Core.BD.Enums;
 namespace IxbeNo.FIN.Business.PlugIn
 {
     /// <summary>

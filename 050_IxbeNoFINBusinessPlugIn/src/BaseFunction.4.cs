@@ -242,7 +242,7 @@ namespace IxbeNo.FIN.Business.PlugIn
             // the Xlsx default is used.
             if (!string.IsNullOrWhiteSpace(setting) && setting != "<Root />")
             {
-                JSON.JSONArray jsonArray = new JSON.JSONArray(setting);
+                Kingdee.BOS.JSON.JSONArray jsonArray = new Kingdee.BOS.JSON.JSONArray(setting);
                 string filetype = GetValuebyKey(jsonArray, "filetype");
                 if (!ObjectUtils.IsNullOrEmpty(filetype))
                 {
@@ -263,7 +263,7 @@ namespace IxbeNo.FIN.Business.PlugIn
         /// <param name="jsonArray"></param>
         /// <param name="key"></param>
         /// <returns></returns>
-        private static string GetValuebyKey(JSON.JSONArray jsonArray, string key)
+        private static string GetValuebyKey(Kingdee.BOS.JSON.JSONArray jsonArray, string key)
         {
             String value = String.Empty;
             if (jsonArray == null)
@@ -333,7 +333,7 @@ namespace IxbeNo.FIN.Business.PlugIn
         /// <param name="height"></param>
         private static void ShowKDWebBrowseForm(IDynamicFormView view, string url, string title, int width = 1024, int height = 768)
         {
-            JSON.JSONObject par = new JSON.JSONObject();
+            Kingdee.BOS.JSON.JSONObject par = new Kingdee.BOS.JSON.JSONObject();
             par["source"] = url;
             par["width"] = width;
             par["height"] = height;

@@ -1,5 +1,4 @@
 using Kingdee.BOS;
-using Kingdee.BOS.Context;
 using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.Bill.PlugIn;
 using Kingdee.BOS.Core.DynamicForm;
@@ -9,7 +8,6 @@ using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.ConvertElement.ServiceArgs;
 using Kingdee.BOS.Core.Metadata.FieldElement;
-using Kingdee.BOS.Core.Metadata.OtherEntityInfo;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;

@@ -551,7 +551,7 @@ namespace IxbeNo.FIN.Business.PlugIn
         /// </summary>
         /// <param name="matchType">匹配类型</param>
         /// <param name="selectedRows">列表选中行</param>
-        public static MatchCalParameters BuildMatchCalParameters(K3.Core.BD.Enums.ARAPMatchType matchType, ListSelectedRowCollection selectedRows)
+        public static MatchCalParameters BuildMatchCalParameters(IxbeNo.Core.BD.Enums.ARAPMatchType matchType, ListSelectedRowCollection selectedRows)
         {
             MatchCalParameters para = new MatchCalParameters();
 
@@ -572,7 +572,7 @@ namespace IxbeNo.FIN.Business.PlugIn
         /// </summary>
         /// <param name="matchType">匹配类型</param>
         /// <param name="view">当前页面</param>
-        public static MatchCalParameters BuildMatchCalParametersForEdit(K3.Core.BD.Enums.ARAPMatchType matchType, IBillView view)
+        public static MatchCalParameters BuildMatchCalParametersForEdit(IxbeNo.Core.BD.Enums.ARAPMatchType matchType, IBillView view)
         {
             MatchCalParameters para = new MatchCalParameters();
 

@@ -3,7 +3,7 @@ using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Util;
-using IxbeNo.Core.BD.Enums;
+using static IxbeNo.Core.BD.Enums;
 using IxbeNo.FIN.Core.Parameters;
 
 namespace IxbeNo.FIN.Business.PlugIn

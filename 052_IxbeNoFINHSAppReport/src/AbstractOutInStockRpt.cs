@@ -7,7 +7,6 @@ using System.Text;
 using Kingdee.BOS;
 using Kingdee.BOS.App;
 using Kingdee.BOS.App.Data;
-using Kingdee.BOS.Core.DataEntity;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.JSON;
@@ -15,15 +14,12 @@ using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
-using IxbeNo.BD.Contracts.Operation;
 using IxbeNo.Core.BD.ServiceArgs;
-using IxbeNo.FIN.App.Core;
 using IxbeNo.FIN.App.Core.SplitTable;
 using IxbeNo.FIN.Core;
 using IxbeNo.FIN.Core.Object;
 using IxbeNo.FIN.Core.Parameters;
 using IxbeNo.FIN.Core.PlugIn;
-using IxbeNo.FIN.HS.App.Core;
 using IxbeNo.FIN.HS.App.Report.PlugIn;
 
 

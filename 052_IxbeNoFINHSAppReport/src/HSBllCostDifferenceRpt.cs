@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Dynamic;
 using System.Linq;
 using System.Text;
 using Kingdee.BOS;
@@ -14,7 +13,6 @@ using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Orm.DataEntity;
-using IxbeNo.FIN.App.Core;
 using IxbeNo.FIN.App.Core.SplitTable;
 using System.Data;
 using IxbeNo.FIN.Core;

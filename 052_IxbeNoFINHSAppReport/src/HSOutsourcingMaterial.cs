@@ -8,11 +8,9 @@ using Kingdee.BOS.Contracts.Report;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Orm.Entity;
 using Kingdee.BOS;
-using IxbeNo.FIN.App.Core;
 using Kingdee.BOS.Orm;
 using IxbeNo.BD.Contracts;
 using IxbeNo.Core.BD;
-using IxbeNo.Core.MFG.EntityElement;
 using Kingdee.BOS.App;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.Bill;
@@ -22,8 +20,6 @@ using IxbeNo.Core.MFG;
 using Kingdee.BOS.Core.Enums;
 using IxbeNo.Core.SCM;
 using System.ComponentModel;
-using IxbeNo.Core.SCM.OutInstock;
-using IxbeNo.FIN.HS.App.Core.Report;
 
 namespace IxbeNo.FIN.HS.App.Report
 {

@@ -12,15 +12,12 @@ using Kingdee.BOS.App.Data;
 using Kingdee.BOS.DataEntity;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Orm.Metadata.EntityElement;
 using Kingdee.BOS.Core.Bill.PlugIn;
 using Kingdee.BOS.Core.Bill.PlugIn.Args;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Report;
-using IxbeNo.FIN.App.Core;
-using IxbeNo.FIN.Contracts;
 using Kingdee.BOS.App.Core;
 using Kingdee.BOS.Contracts;
 using IxbeNo.BD.Contracts;
@@ -867,10 +864,10 @@ namespace IxbeNo.FIN.HS.App.Report
             //trans数量
             AppServiceContext.DBService.Execute(this.Context, selectSql.ToString());
             //辅助数量统一转换
-            IxbeNo.FIN.HS.App.Core.HSRptCommonfunction.UnitConvert(this.Context, tableName, "FUnitId", "FStockUnitId", "FQty", "FStockQty", "FStockPrice", "FMATERIALID");
+            HSRptCommonfunction.UnitConvert(this.Context, tableName, "FUnitId", "FStockUnitId", "FQty", "FStockQty", "FStockPrice", "FMATERIALID");
             // The secondary quantity is converted from the bill's secondary unit to the material's
             // secondary unit in place, using the same column for source and target.
-            IxbeNo.FIN.HS.App.Core.HSRptCommonfunction.UnitConvert(this.Context, tableName, "FBillSecStockUnitId", "FSecStockUnitId", "FSecStockQty", "FSecStockQty", "FSecStockPrice", "FMATERIALID");
+            HSRptCommonfunction.UnitConvert(this.Context, tableName, "FBillSecStockUnitId", "FSecStockUnitId", "FSecStockQty", "FSecStockQty", "FSecStockPrice", "FMATERIALID");
 
             // This must run after the conversion, because its filter reads the converted
             // quantities.

@@ -5,8 +5,6 @@ using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Util;
-using IxbeNo.FIN.App.Core;
-using IxbeNo.FIN.Contracts;
 using IxbeNo.BD.Contracts;
 using IxbeNo.Core.BD;
 using System;
@@ -14,7 +12,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Data;
-using Kingdee.BOS.SqlParam;
 using IxbeNo.FIN.Core;
 
 namespace IxbeNo.FIN.HS.App.Report
@@ -169,7 +166,7 @@ namespace IxbeNo.FIN.HS.App.Report
         /// <param name="tempDataCount">临时表数据量，-1表示获取不到或者不知道</param>
         /// <param name="isVoucherFlagField">临时表中是否已经生成过凭证标识，为空则略过更新</param>
         public static void UpdateVoucherGroupNo(Context ctx, long acctgSystemId, long acctgOrgId, long acctPolicyId, int startYearPeriod, int endYearPeriod,
-            string tableName, string billFormIdField, string billIdField, string voucherBillNoField, int tempDataCount, string isVoucherFlagField = "")
+            string tableName, string billFormIdField, string billIdField, string voucherBillNoField, int tempDataCount = -1, string isVoucherFlagField = "")
         {
             #region 先获取账簿信息
             DynamicObjectCollection bookCollection = CommonFunction.GetAcctBookData(ctx, acctgSystemId, acctgOrgId, acctPolicyId);

@@ -8,9 +8,7 @@ using Kingdee.BOS.Core.DynamicForm.Operation;
 using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
-using IxbeNo.FIN.App.Core;
 using IxbeNo.FIN.Core;
-using IxbeNo.FIN.Core.Enums;
 using IxbeNo.FIN.Core.Parameters;
 using Kingdee.BOS.Util;
 
@@ -33,7 +31,7 @@ namespace IxbeNo.FIN.HS.App.Report
             base.Initialize();
             // Drill-down opens the detail report as a normal report.
             this.ReportProperty.DetailReportId = "HS_HSDetailReport";
-            this.ReportProperty.DetailReportType = BOS.Core.Report.ReportType.REPORT_NORMAL;
+            this.ReportProperty.DetailReportType = ReportType.REPORT_NORMAL;
         }
         /// <summary>
         /// Column keys must match the column names produced in the final temp table for the values

@@ -19,9 +19,9 @@ using Kingdee.BOS.JSON;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
+using Kingdee.BOS.ProductModel;
 using Kingdee.BOS.VerificationHelper;
 using Kingdee.BOS.VerificationHelper.Verifiers;
-using IxbeNo.FIN.App.Core;
 using IxbeNo.FIN.Core;
 using IxbeNo.FIN.Core.Parameters;
 

@@ -25,23 +25,16 @@ using Kingdee.BOS.JSON;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
-using IxbeNo.Core.SCM.Util;
-using IxbeNo.FIN.App.Core;
-using IxbeNo.FIN.Contracts;
 using IxbeNo.FIN.Core;
-using IxbeNo.FIN.Core.Filter;
-using IxbeNo.FIN.Core.Model;
 using IxbeNo.FIN.Core.Parameters;
 using Kingdee.BOS.Util;
-using IxbeNo.FIN.Core.Reservation;
+using Kingdee.BOS.ProductModel;
 
 using IxbeNo.BD.Contracts;
 using System.Data.SqlClient;
-using IxbeNo.FIN.App.Core.ArRpt;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.VerificationHelper;
 using Kingdee.BOS.VerificationHelper.Verifiers;
-using IxbeNo.Core.BD.BillConst;
 
 namespace IxbeNo.FIN.HS.App.Report
 {

@@ -2,20 +2,17 @@ using System.Collections.Generic;
 using System.Text;
 using Kingdee.BOS;
 using Kingdee.BOS.Contracts;
-using Kingdee.BOS.Contracts.BarCode;
 using Kingdee.BOS.Contracts.Report;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.Core.Validation;
 using Kingdee.BOS.KDThread;
 using Kingdee.BOS.ServiceHelper;
-using Kingdee.BOS.Core.Metadata.KeyObject;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using IxbeNo.FIN.App.Core.SplitTable;
 using Kingdee.BOS.Resource;
 using IxbeNo.FIN.Core;
 using Kingdee.BOS.Core.Metadata.FieldElement;
-using IxbeNo.FIN.App.Core;
 using Kingdee.BOS.App.Data;
 
 namespace IxbeNo.FIN.HS.App.Report
@@ -183,7 +180,11 @@ namespace IxbeNo.FIN.HS.App.Report
             /// <summary>
             /// 按库存组织显示
             /// </summary>
-            ByStockDim=1
+            ByStockDim=1,
+            /// <summary>
+            /// 按功能 01 显示（.6 中用到；值为下一个空号，无依据）
+            /// </summary>
+            Fuc01 = 2
         }
 
        /// <summary>

@@ -17,23 +17,17 @@ using Kingdee.BOS.Util;
 using IxbeNo.FIN.Core;
 using Kingdee.BOS;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using IxbeNo.FIN.Contracts.Report;
 using Kingdee.BOS.ServiceHelper;
 using System.Data.SqlClient;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.Metadata;
-using IxbeNo.FIN.App.Core;
 using Kingdee.BOS.Core.Metadata.FieldElement;
-using IxbeNo.Core.FIN.FA;
-using AnalyzeTableNameUtils = IxbeNo.FIN.App.Core.CommonFunction; 
 using Kingdee.BOS.Core.Const;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.CommonFilter;
-using IxbeNo.FIN.Core.Condition;
 using Kingdee.BOS.DataEntity; 
 using Kingdee.BOS.Core.Enums;
 using IxbeNo.FIN.App.Core.SplitTable;
-using IxbeNo.FIN.App.Core.ReportParamHelper;
 #endregion
 
 namespace IxbeNo.FIN.HS.App.Report

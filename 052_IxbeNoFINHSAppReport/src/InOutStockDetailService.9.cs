@@ -2,7 +2,6 @@ using Kingdee.BOS;
 using Kingdee.BOS.App;
 using Kingdee.BOS.App.Core;
 using Kingdee.BOS.App.Data;
-using Kingdee.BOS.Context;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Contracts.Report;
 using Kingdee.BOS.Core.CommonFilter;
@@ -13,22 +12,13 @@ using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Orm.Metadata.BusinessEntity;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.VerificationHelper.FilterParser;
 using IxbeNo.BD.Contracts;
-using IxbeNo.Core.Common.CommonFilter;
-using IxbeNo.Core.SCM.Common;
 using IxbeNo.FIN.App.Core.SplitTable;
-using IxbeNo.FIN.App.Core.ConvertService;
-using IxbeNo.FIN.App.Core;
-using IxbeNo.FIN.Contracts;
 using IxbeNo.FIN.Core;
-using IxbeNo.FIN.Core.Utils;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using IxbeNo.FIN.HS.App.Core;
 namespace IxbeNo.FIN.HS.App.Report
 {
     /// <summary>

@@ -4,31 +4,19 @@ using System.Linq;
 using System.Text;
 using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
-using Kingdee.BOS.BusinessEntity.Report;
 using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.Util;
-using IxbeNo.BD.Contracts.Proxy;
-using IxbeNo.FIN.App.Core.Utils;
 using IxbeNo.FIN.Core;
-using IxbeNo.FIN.HS.Contracts.Proxy;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Core.DynamicForm;
 using IxbeNo.Core.BD;
-using IxbeNo.Core.HS.DataModel;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Contracts;
-using IxbeNo.FIN.HS.App.Core.BillCommon;
-using Kingdee.BOS.App.Core.StatusControl;
-using IxbeNo.FIN.App.Core;
 using Kingdee.BOS.JSON;
 using IxbeNo.Core.FIN;
-using IxbeNo.FIN.HS.Core.BusinessHandler.FineReport;
-using IxbeNo.FIN.HS.App.Report.Utils;
 using Kingdee.BOS.Core.SqlBuilder;
-using Kingdee.BOS.App.Core.DataModel;
 using System.Data;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.App.Core.Utils;
 
 namespace IxbeNo.FIN.HS.App.Report
 {

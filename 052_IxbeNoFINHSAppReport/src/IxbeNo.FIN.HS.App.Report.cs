@@ -17,14 +17,8 @@ using IxbeNo.FIN.Core.Parameters;
 using Kingdee.BOS.Core.CommonFilter;
 using IxbeNo.FIN.App.Core.SplitTable;
 using IxbeNo.FIN.Core;
-using IxbeNo.FIN.App.Core;
 using Kingdee.BOS.Core.Report;
 using IxbeNo.FIN;
-using IxbeNo.FIN.App.Core.DispatchService;
-using IxbeNo.FIN.App.Core.SubsystemInvoke.Dto;
-using IxbeNo.FIN.Contracts;
-using IxbeNo.FIN.App.Core.VoucherService;
-using IxbeNo.FIN.App.Core.Parameters;
 using IxbeNo.Core.MFG.ENG;
 
 namespace IxbeNo.FIN.HS.App.Report

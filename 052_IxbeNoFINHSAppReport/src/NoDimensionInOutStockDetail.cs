@@ -16,9 +16,7 @@ using IxbeNo.BD.Contracts;
 using IxbeNo.FIN.Core;
 using IxbeNo.FIN.Core.Parameters;
 using IxbeNo.FIN.Core.Object;
-using IxbeNo.FIN.App.Core;
 using IxbeNo.FIN.App.Core.SplitTable;
-using IxbeNo.FIN.Contracts;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -231,7 +229,7 @@ namespace IxbeNo.FIN.HS.App.Report
         public override ReportTitles GetReportTitles(IRptParams filter)
         {
             ReportTitles titles = new ReportTitles();
-            DynamicObject customFilter = filter.CustomParams;
+            var customFilter = filter.CustomParams;
             if (filter.FilterParameter != null && filter.FilterParameter.CustomFilter != null && Convert.ToInt64(filter.FilterParameter.CustomFilter["ACCTGSYSTEMID_Id"]) != 0)
             {
 

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text;
 using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.Core.CommonFilter;
+using SummaryField = Kingdee.BOS.Core.Report.SummaryField;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS;
@@ -13,7 +14,6 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.FIN.Core;
 using IxbeNo.FIN.Core.Parameters;
-using IxbeNo.FIN.App.Core;
 using IxbeNo.FIN.App.Core.SplitTable;
 
 namespace IxbeNo.FIN.HS.App.Report

@@ -7,13 +7,9 @@ using
 using
     Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using
-    Kingdee.BOS.Core.Filter;
-using
     Kingdee.BOS.Core.Metadata;
 using
     Kingdee.BOS.Core.Metadata.EntityElement;
-using
-    Kingdee.BOS.Core.Order;
 using
     Kingdee.BOS.Core.SqlBuilder;
 using
@@ -34,9 +30,6 @@ using
     IxbeNo.Core.MFG.EntityHelper;
 using
     IxbeNo.Core.MFG.Utils;
-using
-    IxbeNo.Core.MFG.Utils.SVC;
-
 using
     IxbeNo.MFG.ServiceHelper;
 using

@@ -6,10 +6,7 @@ using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Workflow.Es;
 using Kingdee.BOS.Workflow.Models.ApprovalAssignment;
-using Kingdee.BOS.Workflow.Models.Extensions;
-using Kingdee.BOS.Workflow.Service.ProcInst.Operations;
 using Kingdee.BOS.WorkflowMember;
 using System;
 using System.Collections.Generic;
@@ -308,7 +305,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Assignment
                 if (activityId == nextPerson.ActivityId)
                 {
                     var userList = nextPerson.UserList;
-                    dictNextPerson[activityId].InitUserMembers(existUserParticipantType, userList);
+                    dictNextPerson[activityId].InitUserMembers(existUserParticipantType, userList.ToList());
                     break;
                 }
             }

@@ -9,7 +9,6 @@ using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Contracts.Workflow;
 using Kingdee.BOS.Core.DynamicForm;
-using Kingdee.BOS.Core.Bill.Action;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
@@ -22,17 +21,13 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Workflow;
-using Kingdee.BOS.Workflow.Contracts.Assignment;
 using Kingdee.BOS.Workflow.Models.ServiceArgs;
 using Kingdee.BOS.Workflow.ServiceHelper;
 using Kingdee.BOS.Workflow.Assignment;
-using Kingdee.BOS.Workflow.ServiceHelper.Calendar;
 using Kingdee.BOS.Workflow.Contracts.Repositories;
-using Kingdee.BOS.Workflow.Extends.Common;
 using Kingdee.BOS.WorkflowMember;
 using Kingdee.BOS.Workflow.Models.Member;
 using Kingdee.BOS.Resource;
-using Kingdee.BOS.Contracts.BusinessFlow.Assignment;
 namespace Kingdee.BOS.Workflow.PlugIns.Assignment
 {
     /// <summary>

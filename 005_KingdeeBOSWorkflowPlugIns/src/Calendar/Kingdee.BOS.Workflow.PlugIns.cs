@@ -1,7 +1,6 @@
 namespace Kingdee.BOS.Workflow.PlugIns.Calendar
 {
 	// Source file: src/Server/PlugIns/Calendar/WorkflowCalendarSetup.cs
-	using Kingdee.BOS.A.FEStandardAdapter.Impl;
 	using Kingdee.BOS.Core.Bill;
 	using Kingdee.BOS.Core.DynamicForm;
 	using Kingdee.BOS.Core.DynamicForm.PlugIn;

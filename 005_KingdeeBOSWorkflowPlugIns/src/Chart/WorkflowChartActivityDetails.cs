@@ -4,7 +4,6 @@ using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Workflow.ActionEvents;
 using Kingdee.BOS.Workflow.Elements;
 using Kingdee.BOS.Workflow.Kernel;
 using Kingdee.BOS.Workflow.Models.Chart;

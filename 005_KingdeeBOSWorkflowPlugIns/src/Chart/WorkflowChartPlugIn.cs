@@ -1,4 +1,3 @@
-using Kingdee.BOS.ApprovalFlow.Elements;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.DynamicForm;

@@ -8,7 +8,6 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper.Deploy;
 using Kingdee.BOS.Workflow.Elements;
 using Kingdee.BOS.Workflow.Enumeration;
-using Kingdee.BOS.Workflow.Metadata;
 using Kingdee.BOS.Workflow.Model;
 using Kingdee.BOS.Workflow.Models.Design;
 using Kingdee.BOS.ServiceHelper;

@@ -18,7 +18,6 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Workflow.Contracts.Repositories;
-using Kingdee.BOS.Workflow.Extends.Elements;
 using Kingdee.BOS.Workflow.Models;
 using Kingdee.BOS.Workflow.Models.Members;
 using WorkflowMember = Kingdee.BOS.WorkflowMember;

@@ -7,7 +7,6 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Scripting;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Workflow.Models.Utility;
 using System;
 using System.Collections.Generic;
 using System.Linq;

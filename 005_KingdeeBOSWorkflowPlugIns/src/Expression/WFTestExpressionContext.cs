@@ -13,7 +13,6 @@ using Kingdee.BOS.Util;
 
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.Expression.FuncDefine;
-using Kingdee.BOS.Core.Localization;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Core.DependencyRules;

@@ -3,7 +3,6 @@ using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Core.ReportFilter.PlugIn.Args;
 using Kingdee.BOS.Core.Util;
 using Kingdee.BOS.Core.Validation;
 using Kingdee.BOS.Mobile;

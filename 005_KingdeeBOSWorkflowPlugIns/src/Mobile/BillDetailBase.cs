@@ -1,9 +1,8 @@
+using Kingdee.BOS.Mobile.PlugIn;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.DynamicForm.Operation;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
-using Kingdee.BOS.Core.NotifyMsg;
-using Kingdee.BOS.Core.NotifyMsg.PlugIn.Args;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Mobile;
 using Kingdee.BOS.Mobile.Metadata;
@@ -14,7 +13,6 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Workflow.Models.Enum;
 using Kingdee.BOS.Workflow.ServiceHelper;
 using System;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Mobile.PlugIn;
-using Kingdee.BOS.Mobile.UIStructure;
 using Kingdee.BOS.Util;
 using System;
 

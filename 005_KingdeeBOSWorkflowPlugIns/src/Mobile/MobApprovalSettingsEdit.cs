@@ -15,7 +15,6 @@ using System.Text;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
-using Kingdee.BOS.Mobile.List;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Mobile;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;

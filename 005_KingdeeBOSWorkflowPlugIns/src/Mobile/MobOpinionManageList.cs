@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using Kingdee.BOS;
-using Kingdee.BOS.BusinessEntity.Mobile.ListApperance;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.List.PlugIn.Args;

@@ -5,18 +5,11 @@ using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.Cvp.Mk;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
-using Kingdee.BOS.Core.EntityElement;
 using Kingdee.BOS.Core.Interaction;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Core.Metadata.DocumentStatus;
-using Kingdee.BOS.Core.Metadata.ElectronicSignElement;
 using Kingdee.BOS.Core.Metadata.EntityElement;
-using Kingdee.BOS.Core.Metadata.FeatureInfo;
 using Kingdee.BOS.Core.Metadata.FormElement;
-using Kingdee.BOS.Core.Metadata.PreOrderRule;
-using Kingdee.BOS.Core.Metadata.PreOrderRule.ElementInfo;
 using Kingdee.BOS.Core.Metadata.StatusElement;
-using Kingdee.BOS.Core.Objects.Message;
 using Kingdee.BOS.Core.Objects.Workflow;
 using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.Core.SqlBuilder;
@@ -25,17 +18,13 @@ using Kingdee.BOS.Log;
 using Kingdee.BOS.Mobile.PlugIn.Args;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Orm.Metadata.BusinessApplication;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Web.Import;
 using Kingdee.BOS.Workflow;
-using Kingdee.BOS.Workflow.ActionEvents;
 using Kingdee.BOS.Workflow.Assignment;
 using Kingdee.BOS.Workflow.Contracts.Repositories;
 using Kingdee.BOS.Workflow.Elements;
-using Kingdee.BOS.Workflow.Extends;
 using Kingdee.BOS.Workflow.Interface;
 using Kingdee.BOS.Workflow.Models;
 using Kingdee.BOS.Workflow.Models.ApprovalAssignment;
@@ -921,7 +910,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 		}
 
 		private List<IOperationResult> CallSubmitBatch(BusinessInfo info, List<ApprovalItem> approvalItems,
-			ProcessType procType = ProcessType.WorkFlow, OperateOption option = null)
+			ProcessType procType = ProcessType.Workflow, OperateOption option = null)
 		{
 			if (option == null)
 			{
@@ -985,7 +974,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 		}
 
 		private List<IOperationResult> CallSubmit(BusinessInfo info, List<ApprovalItem> receiverItems,
-			ProcessType procType = ProcessType.WorkFlow)
+			ProcessType procType = ProcessType.Workflow)
 		{
 			List<IOperationResult> results;
 			if (procType == ProcessType.ApprovalFlow)

@@ -3,14 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Kingdee.BOS.BusinessEntity.VelvaLia;
-using Kingdee.BOS.Business.PlugIn;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.ServiceHelper.VelvaLia;
 using Kingdee.BOS.Util;
 using Kingdee.XT.Open;
-using Kingdee.XT.Open.Model;
 using Kingdee.XT.Open.Result;
 
 namespace Kingdee.BOS.Workflow.PlugIns.Mobile

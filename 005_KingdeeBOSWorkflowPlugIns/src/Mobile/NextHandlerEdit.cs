@@ -1,8 +1,7 @@
 using Kingdee.BOS;
-using Kingdee.BOS.Context;
+using static Kingdee.BOS.Context;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core;
-using Kingdee.BOS.Core.Contract;
 using Kingdee.BOS.Core.DynamicForm.Operation;
 using Kingdee.BOS.Core.Enums;
 using Kingdee.BOS.Core.Interaction;
@@ -20,7 +19,6 @@ using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
 using Kingdee.BOS.Resource;
-using Kingdee.BOS.Web.Utils;
 using Kingdee.BOS.Workflow.ServiceHelper;
 using Kingdee.BOS.Workflow;
 using Kingdee.BOS.Workflow.Models;
@@ -640,7 +638,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
                 var actHandlerList = personModel.ActHandlerList;
                 var userList = personModel.UserList;
                 AssignNextHandlerBase.ActivityNextPersonCollection nextPersonCollection = new
-                    AssignNextHandlerBase.ActivityNextPersonCollection(workflowThemeName, personModel.ActivityId, userParticipantType, actHandlerList, userList);
+                    AssignNextHandlerBase.ActivityNextPersonCollection(workflowThemeName, personModel.ActivityId, userParticipantType, actHandlerList, userList.ToList());
                 // When the next handler has been adjusted, preset selections are cleared so the
                 // approver chooses again.
                 if (_nextHandlerControl)
@@ -689,7 +687,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
                 Dictionary<string, List<IMember>> dictUserParticipantTypeName = GetUserParticipantType(nextPerson);
                 if (activityId == nextPerson.ActivityId)
                 {
-                    List<UserMember> otherUserMemberList = nextPerson.UserList;
+                    List<UserMember> otherUserMemberList = nextPerson.UserList.ToList();
                     // The participant types are worked out for each model before the id is
                     // compared, although only the matching step's result is used.
                     this._dictNextPerson[activityId].InitUserMembers(dictUserParticipantTypeName, otherUserMemberList);

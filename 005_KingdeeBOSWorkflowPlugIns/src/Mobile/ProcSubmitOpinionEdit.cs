@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using Kingdee.BOS.Core.Args;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Mobile.PlugIn;

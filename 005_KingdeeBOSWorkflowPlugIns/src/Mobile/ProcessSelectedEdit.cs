@@ -17,8 +17,6 @@ using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.ConvertElement.ServiceArgs;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
-using Kingdee.BOS.Mobile.Bill.PlugIn.ServiceArgs;
-using Kingdee.BOS.Mobile.Interactive;
 using Kingdee.BOS.Mobile.Metadata;
 using Kingdee.BOS.Mobile.PlugIn;
 using Kingdee.BOS.Orm.DataEntity;
@@ -26,7 +24,6 @@ using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Workflow.Models.Process;
 using Kingdee.BOS.Workflow.Models.Template;
 using Kingdee.BOS.Workflow.ServiceHelper;
 

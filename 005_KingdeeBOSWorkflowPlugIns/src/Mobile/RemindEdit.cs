@@ -11,7 +11,6 @@ using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.ServiceHelper;
-using Kingdee.BOS.Orm.DataEntity.Attribute;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Workflow.Assignment;
 using Kingdee.BOS.Workflow.Contracts.Repositories;

@@ -9,7 +9,6 @@ using Kingdee.BOS.Mobile.PlugIn;
 using Kingdee.BOS.Mobile.PlugIn.Args;
 using Kingdee.BOS.Mobile.PlugIn.ControlModel;
 using Kingdee.BOS.Resource;
-using Kingdee.BOS.ServiceHelper.Mobile;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Workflow.Models.Chart;
 using Kingdee.BOS.Workflow.Utils;

@@ -8,7 +8,6 @@ using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.List.PlugIn.Args;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.ConvertElement.ServiceArgs;
-using Kingdee.BOS.Mobile.Interactive;
 using Kingdee.BOS.Mobile.Metadata;
 using Kingdee.BOS.Mobile.PlugIn;
 using Kingdee.BOS.Orm.DataEntity;

@@ -197,7 +197,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
                     // 采用异步的方式获取预测信息，如果已加载完成则显示预测相关信息，如果未加载完成则显示预测任务正在位置中
                     predictionResult = AssignmentServiceHelper.GetWorkflowPrediction(this.Context, procInstId);
 
-                    if (predictionResult.WorkflowPredictionState == Assignment.WorkflowPrediction.WorkflowPredictionState.ORDERED) // 预测任务正在队列中
+                    if (predictionResult.WorkflowPredictionState == Kingdee.BOS.Workflow.Assignment.WorkflowPrediction.WorkflowPredictionState.ORDERED) // 预测任务正在队列中
                     {
                         // This is the third bind while the prediction is still queued, so the user
                         // is told and the page closes once OK is pressed. The waiting layout is

@@ -16,7 +16,6 @@ using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.JSON;
-using Kingdee.BOS.LicenseProxy.Business;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Mobile.Metadata;
 using Kingdee.BOS.Mobile.PlugIn.ControlModel;
@@ -25,21 +24,14 @@ using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Web.FormAssistant;
-using Kingdee.BOS.Web.Metadata.DynamicObjectMetadata;
-using Kingdee.BOS.Web.Metadata.FormPageMetadata;
-using Kingdee.BOS.Web.WorkFlow;
 using EnumStatus = Kingdee.BOS.Workflow.Models.EnumStatus;
-using Kingdee.BOS.Workflow.Models.Instance;
 using Kingdee.BOS.Workflow.Models.Mobile;
 using Kingdee.BOS.Workflow.ServiceHelper;
-using Kingdee.XT.Open.Metadata.EntityElement;
 using Kingdee.BOS.Mobile.PlugIn.Args;
 using DynamicObject = Kingdee.BOS.Orm.DataEntity.DynamicObject;
 using ListSelectedRow = Kingdee.BOS.Core.List.ListSelectedRow;
 using Kingdee.BOS.Mobile.PlugIn;
 using Kingdee.BOS.Mobile.ServiceHelper;
-using Kingdee.XT.Open.IoC.PlugIn;
 
 namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 {

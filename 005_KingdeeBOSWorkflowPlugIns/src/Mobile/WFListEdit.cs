@@ -28,10 +28,8 @@ using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.VerificationHelper.Verifiers;
 using Kingdee.BOS.Web;
-using Kingdee.BOS.Workflow.Extends.Implements.View;
 using Kingdee.BOS.Workflow.Models.ServiceArgs;
 using Kingdee.BOS.Workflow.ServiceHelper;
-using Kingdee.BOS.Workflow.ServiceHelper.Implements;
 
 namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.ComponentModel;
+using DescriptionAttribute = System.ComponentModel.DescriptionAttribute;
 using System.Diagnostics;
 using System.Linq;
 using System.Text;
@@ -19,7 +20,6 @@ using Kingdee.BOS.Core.Metadata.ControlElement;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.SqlBuilder;
-using Kingdee.BOS.DataEntity.Mobile;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Mobile;
@@ -36,11 +36,7 @@ using Kingdee.BOS.Workflow.Models;
 using Kingdee.BOS.Workflow.Models.EnumStatus;
 using Kingdee.BOS.Workflow.Models.Mobile;
 using Kingdee.BOS.Workflow.Models.ServiceArgs;
-using Kingdee.BOS.Workflow.Models.WorkflowDefinition;
 using Kingdee.BOS.Workflow.ServiceHelper;
-using Kingdee.BOS.Workflow.ServiceHelper.Mobile;
-using Kingdee.BOS.Workflow.ServiceHelper.MultiLevel;
-using Kingdee.BOS.Workflow.ServiceHelper.RobotParser;
 
 namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 {

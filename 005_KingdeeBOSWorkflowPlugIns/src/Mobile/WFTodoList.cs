@@ -7,7 +7,6 @@ using Kingdee.BOS.JSON;
 using Kingdee.BOS.Mobile;
 using Kingdee.BOS.Mobile.PlugIn;
 using Kingdee.BOS.Mobile.Metadata.ControlDataEntity.Menu;
-using Kingdee.BOS.Mobile.Metadata.ControlDataEntity.View;
 using Kingdee.BOS.Util;
 using System;
 using System.Collections.Generic;

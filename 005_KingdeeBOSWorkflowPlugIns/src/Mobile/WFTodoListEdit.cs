@@ -31,6 +31,7 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Workflow.Models;
+using EnumStatus = Kingdee.BOS.Workflow.Models.EnumStatus;
 using Kingdee.BOS.Workflow.Models.EnumStatus;
 using Kingdee.BOS.Workflow.Models.Mobile;
 using Kingdee.BOS.Workflow.Models.ServiceArgs;

@@ -11,6 +11,7 @@ using Kingdee.BOS.Mobile.PlugIn.ControlModel;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Workflow.Models;
+using EnumStatus = Kingdee.BOS.Workflow.Models.EnumStatus;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

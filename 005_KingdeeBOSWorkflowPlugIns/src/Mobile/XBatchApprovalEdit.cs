@@ -8,7 +8,6 @@ using Kingdee.BOS.Core.Util;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Mobile;
 using Kingdee.BOS.Mobile.Metadata;
-using Kingdee.BOS.Mobile.Metadata.ControlDataEntity.Form;
 using Kingdee.BOS.Mobile.Metadata.ControlDataEntity.Menu;
 using Kingdee.BOS.Mobile.PlugIn;
 using Kingdee.BOS.Mobile.PlugIn.Args;

@@ -5,7 +5,6 @@ using Kingdee.BOS.JSON;
 using Kingdee.BOS.Mobile.PlugIn;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Workflow.Models.Xt.Beans;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

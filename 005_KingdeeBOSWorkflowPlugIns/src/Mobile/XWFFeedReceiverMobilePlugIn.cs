@@ -9,7 +9,6 @@ using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Mobile.Metadata;
-using Kingdee.BOS.Mobile.Orm;
 using Kingdee.BOS.Mobile.PlugIn.ControlModel;
 using Kingdee.BOS.Mobile.PlugIn;
 using Kingdee.BOS.Orm.DataEntity;

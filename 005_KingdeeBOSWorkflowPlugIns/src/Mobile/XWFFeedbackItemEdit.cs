@@ -27,6 +27,7 @@ using Kingdee.BOS.Util;
 using Kingdee.BOS.Workflow.Models.Msg;
 using Kingdee.BOS.Mobile.ServiceHelper;
 using Kingdee.BOS.Workflow.ServiceHelper;
+using MobileServiceHelper = Kingdee.BOS.Mobile.ServiceHelper.MobileServiceHelper;
 using ObjectUtils = Kingdee.BOS.Util.ObjectUtils;
 
 namespace Kingdee.BOS.Workflow.PlugIns.Mobile

@@ -1,11 +1,9 @@
 using System;
-using Kingdee.BOS.Context;
+using static Kingdee.BOS.Context;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.ServiceHelper;
-using Kingdee.BOS.Workflow.Extends;
-using Kingdee.BOS.Workflow.Models.Base;
 using Kingdee.BOS.Workflow.PlugIns.ParticipantMember;
 
 namespace Kingdee.BOS.Workflow.PlugIns.Participant

@@ -18,7 +18,6 @@ using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Workflow.Models.Base;
 using Kingdee.BOS.WorkflowMember;
 using Kingdee.BOS.Contracts.Workflow;
 using Kingdee.BOS.Workflow.PlugIns.PlugInHelper;

@@ -15,7 +15,6 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Resource;
-using Kingdee.BOS.Workflow.Extends;
 using Kingdee.BOS.Workflow.PlugIns.ParticipantMember;
 using Kingdee.BOS.Workflow.ServiceHelper;
 using Kingdee.BOS.WorkflowMember;

@@ -11,7 +11,6 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Workflow.Elements;
-using Kingdee.BOS.Workflow.Extends.Elements;
 using Kingdee.BOS.Workflow.Models;
 using Kingdee.BOS.Workflow.PlugIns.Expression;
 using Kingdee.BOS.Workflow.PlugIns.PlugInHelper;

@@ -1,6 +1,5 @@
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
-using Kingdee.BOS.Orm.Metadata.FieldElement;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Workflow.Models.Members;
 using Kingdee.BOS.Workflow.Models.EnumStatus;

@@ -8,11 +8,8 @@ using Kingdee.BOS.Workflow.PlugIns.PlugInHelper;
 using System.Data;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Metadata.EntityElement;
 using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.SqlBuilder;
-using Kingdee.BOS.WorkflowMemberService;
-using Kingdee.BOS.Workflow.Combination;
 using Kingdee.BOS.Workflow.ServiceHelper;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Log;
@@ -20,7 +17,6 @@ using Kingdee.BOS;
 using Kingdee.BOS.App;
 using Kingdee.BOS.Core.Const;
 using Kingdee.BOS.Workflow.Models;
-using Kingdee.BOS.Workflow.Models.ProcTemplate;
 
 namespace Kingdee.BOS.Workflow.PlugIns.ParticipantMember
 {

@@ -19,10 +19,7 @@ using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.WorkflowMember;
 using Kingdee.BOS.Workflow.PlugIns.PlugInHelper;
-using Kingdee.BOS.Workflow.PlugIns.PlugInHelper.ParticipantMember;
 using Kingdee.BOS.ServiceHelper;
-using Kingdee.BOS.Workflow.Models.Members.MobileTemplates;
-using MemberTypeEnum = Kingdee.BOS.Workflow.Models.Enums.EnumMemberType;
 
 namespace Kingdee.BOS.Workflow.PlugIns.ParticipantMember
 {

@@ -5,7 +5,7 @@ using Kingdee.BOS.Workflow.Models.Members;
 using Kingdee.BOS.WorkflowMember;
 using System.Linq;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Context;
+using static Kingdee.BOS.Context;
 using System.Collections.Generic;
 using System.Reflection;
 

@@ -7,7 +7,6 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Workflow.Elements;
-using Kingdee.BOS.Workflow.Models.Condition;
 using Kingdee.BOS.Workflow.Models.Design;
 using Kingdee.BOS.Workflow.Models.EnumStatus;
 using System;

@@ -1,5 +1,4 @@
 using Kingdee.BOS.Contracts;
-using Kingdee.BOS.Contracts.Serialization;
 using Kingdee.BOS.Contracts.Workflow;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
@@ -13,18 +12,14 @@ using Kingdee.BOS.JSON;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Workflow.ActionEvents;
 using Kingdee.BOS.Workflow.Assignment;
 using Kingdee.BOS.Workflow.Elements;
 using Kingdee.BOS.Workflow.Enums;
-using Kingdee.BOS.Workflow.Extends;
 using Kingdee.BOS.Workflow.Models;
 using Kingdee.BOS.Workflow.Models.Design;
 using Kingdee.BOS.Workflow.Models.EnumStatus;
 using Kingdee.BOS.Workflow.Runtime;
-using Kingdee.BOS.Workflow.ServiceHelper.Design;
 using Newtonsoft.Json;
-using Kingdee.BOS.Workflow.Runtime.Expression;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -32,7 +27,6 @@ using System.Data;
 using System.Linq;
 using System.Linq.Expressions;
 using Kingdee.BOS.Resource;
-using Kingdee.BOS.Workflow.Extends.Constants;
 
 
 namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign

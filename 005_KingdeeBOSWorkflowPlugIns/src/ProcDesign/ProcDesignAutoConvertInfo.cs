@@ -12,9 +12,7 @@ using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Workflow.ActionEvents;
 using Kingdee.BOS.Workflow.Elements;
-using Kingdee.BOS.Workflow.Extends;
 using Newtonsoft.Json;
 
 namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign

@@ -3,9 +3,7 @@ using System.ComponentModel;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Workflow.ActionEvents;
 using Kingdee.BOS.Workflow.Elements;
-using Kingdee.BOS.Workflow.Extends;
 using Kingdee.BOS.Workflow.Models.EnumStatus;
 using Newtonsoft.Json;
 

@@ -2,7 +2,6 @@ using Kingdee.BOS;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
 using Kingdee.BOS.Core.Metadata.FieldElement;
-using Kingdee.BOS.Core.Query;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;

@@ -4,7 +4,6 @@ using Kingdee.BOS.Core.List.PlugIn.Args;
 using Kingdee.BOS.Core.List.PlugIn;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Workflow.Extends;
 using Kingdee.BOS.Workflow.Models;
 using Kingdee.BOS.Workflow.ServiceHelper;
 using System;

@@ -1,10 +1,8 @@
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Workflow.ActionEvents;
 using Kingdee.BOS.Workflow.Assignment;
 using Kingdee.BOS.Workflow.Authoring;
 using Kingdee.BOS.Workflow.Elements;
-using Kingdee.BOS.Workflow.Extends;
 using Kingdee.BOS.Workflow.Models;
 using Kingdee.BOS.Workflow.Models.Design;
 using Kingdee.BOS.Workflow.Models.EnumStatus;

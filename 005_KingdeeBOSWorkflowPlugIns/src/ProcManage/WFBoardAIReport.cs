@@ -1,5 +1,4 @@
 using Kingdee.BOS.AI.DataSecurity;
-using Kingdee.BOS.Business.PlugIn.AI;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text;
 using Kingdee.BOS;
 using Kingdee.BOS.AI.DataSecurity;
-using Kingdee.BOS.Business.PlugIn.AI;
 using Kingdee.BOS.Core.CommonFilter;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
@@ -20,13 +19,10 @@ using Kingdee.BOS.JSON;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Orm.Metadata.EntityElement;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Workflow.Contracts;
-using Kingdee.BOS.Workflow.Kernel.Common.Utils;
-using Kingdee.BOS.Workflow.Kernel.Common.XPDL;
 
 namespace Kingdee.BOS.Workflow.PlugIns.ProcManage
 {

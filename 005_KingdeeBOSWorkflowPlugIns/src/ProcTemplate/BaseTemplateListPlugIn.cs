@@ -15,7 +15,6 @@ using Kingdee.BOS.Util;
 using Kingdee.BOS.Workflow.Models.EnumStatus;
 using Kingdee.BOS.Workflow.Models.Template;
 using Kingdee.BOS.Workflow.ServiceHelper;
-using Kingdee.BOS.Workflow.Models.Process;
 using System.Linq;
 using Kingdee.BOS.Workflow.PlugIns.PlugInHelper;
 
@@ -59,6 +58,22 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcTemplate
             return (WorkFlowTemplateModel)BusinessDataServiceHelper.LoadSingle(this.Context,
                 id,
                 WorkFlowTemplateModel.WorkFlowTemplateModelType);
+        }
+
+        /// <summary>
+        /// 获取单据的Key值: none in the base list, so the bill opens as a new record.
+        /// </summary>
+        protected virtual string GetFormPKValue(ListSelectedRow row)
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// 在打开单据前，进行数据的验证; returning false stops the launch. The base list lets it go on.
+        /// </summary>
+        protected virtual bool BeforeOpenBillForm(WorkFlowTemplateModel model, string formKeyValue)
+        {
+            return true;
         }
 
         /// <summary>

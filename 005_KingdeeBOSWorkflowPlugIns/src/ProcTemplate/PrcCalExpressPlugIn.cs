@@ -1,7 +1,6 @@
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
-using Kingdee.BOS.Workflow.Models.Calculate;
 using Kingdee.BOS.Util;
 using System;
 using System.Collections;

@@ -13,7 +13,6 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Workflow.Models.EnumStatus;
-using Kingdee.BOS.Core.DataEntity;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
 using Kingdee.BOS.Workflow.PlugIns.PlugInHelper;

@@ -1,10 +1,10 @@
+using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using Kingdee.BOS;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
-using Kingdee.BOS.Core.Metadata.DataEntity.Operation;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Orm.DataEntity;

@@ -19,12 +19,8 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Workflow.Models;
 using Kingdee.BOS.Workflow.ServiceHelper;
-using Kingdee.BOS.Workflow.ServiceHelper.Template;
-using Kingdee.BOS.Bill;
-using Kingdee.BOS.Web.Mvc;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
-using Kingdee.BOS.Authorization;
 using TemplateStatus = Kingdee.BOS.Workflow.Models.EnumStatus.TemplateStatus;
 
 namespace Kingdee.BOS.Workflow.PlugIns.ProcTemplate

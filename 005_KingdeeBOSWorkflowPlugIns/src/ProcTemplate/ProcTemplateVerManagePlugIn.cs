@@ -1,4 +1,5 @@
 #pragma warning disable CS1591 // 缺少对公共可见类型或成员的 XML 注释
+using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.KDThread;
 using System;
@@ -13,7 +14,6 @@ using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
 using Kingdee.BOS.Core.Enums;
 using Kingdee.BOS.Workflow.Models;
 using Kingdee.BOS.Workflow.Elements;
-using Kingdee.BOS.Workflow.Extends;
 using Kingdee.BOS.Workflow.ServiceHelper;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Core.Metadata;
@@ -21,6 +21,7 @@ using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Mobile;
 using Kingdee.BOS.Mobile.ServiceHelper;
+using MobileServiceHelper = Kingdee.BOS.Mobile.ServiceHelper.MobileServiceHelper;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Core.Metadata.EntityElement;
@@ -34,7 +35,6 @@ using System.Threading;
 using TreeNode = Kingdee.BOS.Core.Metadata.TreeNode;
 using Kingdee.BOS.Workflow.Models.Template;
 using Kingdee.BOS.Workflow.Models.Template.Config;
-using Kingdee.BOS.Workflow.ActionEvents;
 using Kingdee.BOS.Workflow.Models.EnumStatus;
 
 namespace Kingdee.BOS.Workflow.PlugIns.ProcTemplate

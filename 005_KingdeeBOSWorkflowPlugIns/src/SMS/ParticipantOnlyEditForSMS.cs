@@ -1,7 +1,6 @@
 using Kingdee.BOS;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Orm.Metadata.EntityElement;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
@@ -11,8 +10,6 @@ using Kingdee.BOS.WorkflowMember;
 using Kingdee.BOS.Workflow.Elements;
 using Kingdee.BOS.Workflow.Models.EnumStatus;
 using Kingdee.BOS.Workflow.Models.Members;
-using Kingdee.BOS.Workflow.ActionEvents;
-using Kingdee.BOS.Workflow.Extends;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Resource;
 using Newtonsoft.Json;

@@ -1,3 +1,4 @@
+using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -16,15 +16,12 @@ using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Workflow.ActionEvents;
 using Kingdee.BOS.Workflow.Elements;
-using Kingdee.BOS.Workflow.Extends.Elements;
 using Kingdee.BOS.Workflow.Models.EnumStatus;
 using Kingdee.BOS.Workflow.Models.Members;
 using Kingdee.BOS.Workflow.PlugIns.MessageSet;
 using Kingdee.BOS.Workflow.PlugIns.PlugInHelper;
 using Kingdee.BOS.WorkflowMember;
-using Kingdee.BOS.Workflow.Extends;
 using Kingdee.BOS.JSON;
 
 namespace Kingdee.BOS.Workflow.PlugIns.Warn

@@ -6,6 +6,7 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.Workflow.Model;
 using Kingdee.BOS.Workflow.ServiceHelper;
 using Kingdee.BOS.Workflow.Models;
+using EnumStatus = Kingdee.BOS.Workflow.Models.EnumStatus;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

@@ -8,24 +8,17 @@ using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
-using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel.Toolbar;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Core.ProcessConfiguration;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.KDThread;
-using Kingdee.BOS.OperationResult;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Workflow.ServiceHelper;
 using Kingdee.BOS.Workflow.Models.Assignment;
-using Kingdee.BOS.Workflow.Models.AuditState;
 using CenterInfo = Kingdee.BOS.Workflow.Models.Assignment.CenterInfo;
-using CategoryInfo = Kingdee.BOS.Workflow.Models.Assignment.CategoryInfo;
-using ProItemInfo = Kingdee.BOS.Workflow.Models.Assignment.ProItemInfo;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.DataEntity;
-using Kingdee.BOS.Business.PlugIn.InfoComponent;
 
 namespace Kingdee.BOS.Workflow.PlugIns.Worklist
 {

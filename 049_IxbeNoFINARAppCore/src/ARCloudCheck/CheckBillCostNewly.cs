@@ -1,12 +1,7 @@
 using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
 using IxbeNo.Core.PAT.Model;
-using IxbeNo.FIN.AR.App.Core.UtilService;
-using IxbeNo.FIN.AR.Contracts.App;
-using IxbeNo.FIN.AR.Contracts.App.ARCloudCheck.BusinessRule;
-using IxbeNo.FIN.AR.Contracts.App.ARCloudCheck.Calculation;
 using IxbeNo.Core.PAT;
-using IxbeNo.FIN.AR.Contracts.App.ARCloudCheck.Utility;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -17,7 +17,6 @@ using IxbeNo.FIN.Core;
 using IxbeNo.FIN.Core.Object.IV;
 using IxbeNo.FIN.App.Core;
 
-using IxbeNo.FIN.AR.Common.BusinessEntity.AR;
 
 using IxbeNo.FIN.AR.App.Core;
 using IxbeNo.FIN.AR.Contracts;

@@ -9,7 +9,6 @@ using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Validation;
 using Kingdee.BOS.Orm.DataEntity;
 using IxbeNo.FIN.AR.Common.Core;
-using IxbeNo.FIN.AR.Common.Core.ARCost;
 using IxbeNo.FIN.App.Core;
 using IxbeNo.FIN.Core.Object.IV;
 using System.Data;

@@ -2,15 +2,12 @@
 
 using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
-using Kingdee.BOS.App.DataEntity.Ext;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
-using IxbeNo.FIN.AR.App.Core.ARSaleStatFast.Object;
 using IxbeNo.FIN.Core;
 using IxbeNo.FIN.Core.Object.IV;
-using IxbeNo.FIN.Core.Object.SA;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -6,8 +6,6 @@ using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using IxbeNo.FIN.AR.Common.BusinessEntity;
-using IxbeNo.FIN.AR.Common.Core.ARCost;
-using IxbeNo.FIN.AR.Contracts.Payment;
 using IxbeNo.FIN.Core.Object.IV;
 using System;
 using System.Collections.Generic;

@@ -6,8 +6,6 @@ using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.FIN;
-using IxbeNo.FIN.AR.App.Core.ServicePlugIn.ArFIGather;
-using IxbeNo.FIN.AR.Common.BusinessEntity.ArFIGather;
 using IxbeNo.FIN.Core;
 using IxbeNo.FIN.Core.Object.IV;
 using System;

@@ -16,7 +16,7 @@ using Kingdee.BOS.Orm;
 
 namespace IxbeNo.FIN.AR.App.Core.ARCostFast
 {
-    using BOS.Orm.DataEntity;
+    using Kingdee.BOS.Orm.DataEntity;
     /// <summary>
     /// Cost grabber for red sales invoices: each red line is traced back to the blue invoice it
     /// reverses, then to that line's receivable, and from there to outbound documents. The 2 passed

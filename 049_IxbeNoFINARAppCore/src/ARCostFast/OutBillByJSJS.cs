@@ -7,7 +7,6 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS;
 using System.Data;
-using Kingdee.BOS.Orm.Metadata.EntityElement;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 
 namespace IxbeNo.FIN.AR.App.Core.ARCostFast

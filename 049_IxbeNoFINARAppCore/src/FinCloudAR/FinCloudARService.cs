@@ -10,16 +10,14 @@ using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.JSON;
 using IxbeNo.FIN.App.Core;
-using Kingdee.BOS.ServiceHelper.BusinessFlow;
 using IxbeNo.FIN.AR.Contracts;
 using Kingdee.BOS.Core.Permission;
 using IxbeNo.FIN.AR.Common.Core.FinCloudAR;
-using IxbeNo.FIN.AR.Common.BusinessEntity.FIN_App_AR;
 using Kingdee.BOS.Core.Log;
 using IxbeNo.FIN.Contracts;
 using IxbeNo.FIN.AR.Common.Core;
 
-namespace IxbeNo.FIN.AR.APP.Core.FinCloudAR
+namespace IxbeNo.FIN.AR.App.Core.FinCloudAR
 {
     class FinCloudARService : IFinCloudARService
     {

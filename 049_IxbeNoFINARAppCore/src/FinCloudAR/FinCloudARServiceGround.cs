@@ -6,7 +6,7 @@ using IxbeNo.FIN.AR.Common.Core.FinCloudAR;
 using System.Collections.Generic;
 using System.ComponentModel;
 
-namespace IxbeNo.FIN.AR.APP.Core.FinCloudAR
+namespace IxbeNo.FIN.AR.App.Core.FinCloudAR
 {
     /// <summary>
     /// 财务云应收款取数后台执行服务

@@ -12,8 +12,6 @@ using Kingdee.BOS.Core.List.PlugIn.Args;
 using IxbeNo.FIN.ServiceHelper.ARAP;
 using Kingdee.BOS;
 using Kingdee.BOS.Orm.DataEntity;
-using IxbeNo.Core.FIN.ARAP;
-using Kingdee.BOS.Orm.ORMEnums;
 
 namespace IxbeNo.FIN.Business.PlugIn.ARAP
 {

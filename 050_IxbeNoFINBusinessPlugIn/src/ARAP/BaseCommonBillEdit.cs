@@ -13,7 +13,6 @@ using Kingdee.BOS.Util;
 using IxbeNo.FIN.Core;
 using System.Collections.Generic;
 using System.Linq;
-using Kingdee.BOS.Core.Metadata.DataEntity;
 using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Business.Bill.Service.Tax;

@@ -77,7 +77,7 @@ namespace IxbeNo.FIN.Business.PlugIn.ARAP
             {
                 if (isInardecrease)
                 {
-                    IBarItem prtBar = this.ListView.GetMainBarItem("tbSplitOperate");
+                    Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel.BarItemControl prtBar = this.ListView.GetMainBarItem("tbSplitOperate");
                     prtBar.Visible = false;
                 }
             }
@@ -174,8 +174,8 @@ namespace IxbeNo.FIN.Business.PlugIn.ARAP
             }
 
             // 获取控制菜单成对的ID列表
-            ApperanceInfo _apper = listview.BillLayoutInfo.GetFormAppearance();
-            ListMenuInfo _menu = _apper.ListMenu;
+            Kingdee.BOS.Core.Metadata.FormElement.FormAppearance _apper = listview.BillLayoutInfo.GetFormAppearance();
+            Kingdee.BOS.Core.Metadata.BarElement.BarDataManager _menu = _apper.ListMenu;
 
             // 判断符合菜单隐藏条件的 菜单项ID
             List<long> _ids = BaseFunction.GetListOperationIDs((HiddenMenuCondition)ShowMode);

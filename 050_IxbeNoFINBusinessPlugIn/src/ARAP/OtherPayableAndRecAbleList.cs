@@ -12,7 +12,6 @@ using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Xml;
 using Kingdee.BOS.Resource;
 
 namespace IxbeNo.FIN.Business.PlugIn.ARAP

@@ -8,6 +8,7 @@ using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.List.PlugIn;
 using Kingdee.BOS.Core.List.PlugIn.Args;
+using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.ConvertElement.ServiceArgs;
 using Kingdee.BOS.Core.Metadata.FieldElement;
@@ -175,11 +176,11 @@ namespace IxbeNo.FIN.Business.PlugIn.ARAP
             // hidden.
             if (ret == null || ret.ToString().EqualsIgnoreCase(false.ToString()))        //false表示不启用影像系统
             {
-                IBarItem barViewImage = View.GetMainBarItem("tbViewImage");
+                BarItemControl barViewImage = View.GetMainBarItem("tbViewImage");
                 barViewImage.Visible = false;
-                IBarItem barCover = View.GetMainBarItem("tbBtnCover");
+                BarItemControl barCover = View.GetMainBarItem("tbBtnCover");
                 barCover.Visible = false;
-                IBarItem barCoverView = View.GetMainBarItem("tbBtnCoverView");
+                BarItemControl barCoverView = View.GetMainBarItem("tbBtnCoverView");
                 barCoverView.Visible = false;
             }
         }

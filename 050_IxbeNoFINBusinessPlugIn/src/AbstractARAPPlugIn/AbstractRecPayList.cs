@@ -14,7 +14,6 @@ using System.Data;
 using System.Linq;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using System.Runtime.InteropServices;
-using IxbeNo.FIN.Business.PlugIn.Common;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Resource;

@@ -132,7 +132,7 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
 
             // Match records are offered for every button key; the receipt and trade-detail checks
             // below still run afterwards, so their keys pass through here too.
-            string subSystemKey = Common.BaseFunction.GetSubSystemKeyByFormID(this.View);
+            string subSystemKey = BaseFunction.GetSubSystemKeyByFormID(this.View);
             //显示匹配记录
             FIN.ServiceHelper.ShowMatchRecord.ShowMatchRecordForList(e.BarItemKey, View, ListView, subSystemKey);
 
@@ -140,14 +140,14 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
             if (StringUtils.EqualsIgnoreCase(e.BarItemKey, "tbQueryReceiptBill"))
             {
                 //票据导航
-                Common.BaseFunction.ShowReceiptBill(View);
+                BaseFunction.ShowReceiptBill(View);
                 return;
             }
 
             if (StringUtils.EqualsIgnoreCase(e.BarItemKey, "tbQueryTradeDetailBill"))
             {
                 //银行交易明细导航
-                Common.BaseFunction.ShowTradeDetailBill(View);
+                BaseFunction.ShowTradeDetailBill(View);
                 return;
             }
         }
@@ -168,7 +168,7 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
             // settlement org for the permission check.
             long currOrgId = Convert.ToInt64(pkValues[0]);
             string filter = $"Fid = {currOrgId}";
-            DynamicObject billObj = Common.BaseFunction.GetBasePerpty(Context, ListView.BillBusinessInfo.GetForm().Id, "FSETTLEORGID", filter).FirstOrDefault();
+            DynamicObject billObj = BaseFunction.GetBasePerpty(Context, ListView.BillBusinessInfo.GetForm().Id, "FSETTLEORGID", filter).FirstOrDefault();
             // FirstOrDefault may return null when no row matches the filter, and indexing it would
             // then throw.
             Int64 settleOrgId = Convert.ToInt64(billObj["FSETTLEORGID"]);
@@ -275,7 +275,7 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
             base.BeforeDoOperation(e);
             // The result replaces any earlier cancel flag, so a cancel set by the base call is
             // lost when this returns false.
-            e.Cancel = Common.BaseFunction.ControlUnAuditWhenMatch(this.Context, this.View, e);
+            e.Cancel = BaseFunction.ControlUnAuditWhenMatch(this.Context, this.View, e);
         }
     }
 }

@@ -12,9 +12,6 @@ using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Core.Const;
 using Kingdee.BOS.ServiceHelper;
-using Kingdee.BOS.Core.App;
-using Kingdee.BOS.Core.Metadata.FormElement.Report.ReportControl;
-using Kingdee.BOS.Core.Metadata.FormElement.Report.ReportControl.ReportColumn;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using System.ComponentModel;
 

@@ -495,13 +495,13 @@ namespace IxbeNo.FIN.Business.PlugIn.CostRelated
                             else
                             {
                                 ValidationErrorInfo items = new ValidationErrorInfo(
-                                                                                   strValidateFieldName: String.Empty,
-                                                                                   strValidateFieldValue: String.Empty,
-                                                                                   iRowIndex: 0,
-                                                                                   iDataIndex: 0,
-                                                                                   strDisplayToFieldKey: "4",
-                                                                                   strMsg: ResManager.LoadKDString("库存系统未结束初始化！", "003043000000622", SubSystemType.FI),
-                                                                                   strTitle: ResManager.LoadKDString("库存组织初始化", "003043000000463", SubSystemType.FI),
+                                                                                   id: String.Empty,
+                                                                                   billPKID: String.Empty,
+                                                                                   rowIndex: 0,
+                                                                                   dataEntityIndex: 0,
+                                                                                   displayToFieldKey: "4",
+                                                                                   message: ResManager.LoadKDString("库存系统未结束初始化！", "003043000000622", SubSystemType.FI),
+                                                                                   title: ResManager.LoadKDString("库存组织初始化", "003043000000463", SubSystemType.FI),
                                                                                    level: ErrorLevel.Error);
 
                                 operationResult.IsSuccess = false;

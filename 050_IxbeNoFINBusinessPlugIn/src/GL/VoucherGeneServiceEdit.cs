@@ -21,7 +21,7 @@ using Kingdee.BOS.MeldaRo.Util;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.ProductModel;
-using IxbeNo.Core.FINEnumsCom;
+using static IxbeNo.Core.FINEnumsCom;
 using IxbeNo.FIN.Core;
 using IxbeNo.FIN.ServiceHelper;
 using IxbeNo.BD.ServiceHelper;
@@ -427,7 +427,7 @@ namespace IxbeNo.FIN.Business.PlugIn.GL
                 case Key_Btn_FVoucherGene:      //开始生成凭证
                     // The demo licence control is applied to the general-ledger voucher form
                     // before any vouchers are built.
-                    KDElement.LinkedFormId elementLinked = new KDElement.LinkedFormId("GL_VOUCHER", "GL", new Func<string, string>(FormMetaDataCache.GetFromIdById), new Func<Context, string, KDElement.FormInfo>(FormMetaDataCache.GetFormInfoByFormId));
+                    Kingdee.BOS.ProductModel.KDElement.LinkedFormId elementLinked = new Kingdee.BOS.ProductModel.KDElement.LinkedFormId("GL_VOUCHER", "GL", new Func<string, string>(FormMetaDataCache.GetFromIdById), new Func<Context, string, Kingdee.BOS.ProductModel.KDElement.FormInfo>(FormMetaDataCache.GetFormInfoByFormId));
                     DataCenterService.DemoLicControl(this.Context, elementLinked, new Func<Context, string, long>(FormMetaDataCache.GetFormRecordsCount));
                     //判断是否是组织级接口，如果是组织级，需要把 业务单据的ID传递到dll中进行相关处理
                     bool isBuildByScheme = this.View.Model.DataObject.GetValue<bool>("FIsBuildByScheme");

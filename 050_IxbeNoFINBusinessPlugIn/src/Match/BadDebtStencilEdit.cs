@@ -40,15 +40,13 @@ using Kingdee.BOS.Orm.Metadata.DataEntity;
 
 using Kingdee.BOS.Core.CommonFilter;
 using Kingdee.BOS.VerificationHelper;
+using Kingdee.BOS.VerificationHelper.Verifiers;
 
 using IxbeNo.Core.MFG;
 using IxbeNo.FIN.Core.Object.ARAP;
-using IxbeNo.FIN.Core.Enu;
 using IxbeNo.FIN.Core.Object;
 using IxbeNo.FIN.Core.Match;
 using IxbeNo.FIN.Core.Parameters;
-using IxbeNo.FIN.Core.Object.Voucher;
-using IxbeNo.FIN.Core.Model;
 using IxbeNo.FIN.ServiceHelper;
 using IxbeNo.BD;
 using System.ComponentModel;
@@ -172,13 +170,13 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
 
             Suffixs.Add(DebitSuffix);
 
-            MatchValidField.Add("FALLAMOUNTFOR", SetAmountValue);
-            MatchValidField.Add("FVALUATIONQTY", SetQtyValue);
-            MatchValidField.Add("FNOTAXAMOUNT", SetAmountValue);
-            MatchValidField.Add("FMATCHNOTAXAMOUNT", SetAmountValue);
-            MatchValidField.Add("FHADMATCHAMOUNTFOR", SetAmountValue);
-            MatchValidField.Add("FSPECIALQTY", SetQtyValue);
-            MatchValidField.Add("FSPECIALAMOUNTFOR", SetAmountValue);
+            rowValueSetters.Add("FALLAMOUNTFOR", SetAmountValue);
+            rowValueSetters.Add("FVALUATIONQTY", SetQtyValue);
+            rowValueSetters.Add("FNOTAXAMOUNT", SetAmountValue);
+            rowValueSetters.Add("FMATCHNOTAXAMOUNT", SetAmountValue);
+            rowValueSetters.Add("FHADMATCHAMOUNTFOR", SetAmountValue);
+            rowValueSetters.Add("FSPECIALQTY", SetQtyValue);
+            rowValueSetters.Add("FSPECIALAMOUNTFOR", SetAmountValue);
         }
 
         #endregion
@@ -901,7 +899,7 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
             var jArray = (JSONArray)jo["columns"];
             foreach (JSONObject item in jArray)
             {
-                if (item.TryGetValue("dataIndex", "", ref fieldKeyData))
+                if (item.TryGetValue("dataIndex", "", out fieldKeyData))
                 {
                     FieldAppearance fieldApp = _layoutInfo.GetFieldAppearance(fieldKeyData);
                     if (fieldApp != null)
@@ -1450,7 +1448,7 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
                         if (item.Value.FromId != "AR_OtherRecAble" && item.Value.EntryId.ToString().Equals(((dyRow["FSRCROWID"]).ToString())) || item.Value.FromId == "AR_OtherRecAble")
                         {
                             //判定是否完全核销了,已匹配=计划匹配
-                            if ((Convert.ToDecimal(((dyRow["FWRITTENOFFAMOUNTFOR"]).ToString()) == Convert.ToDecimal(((dyRow["FPLANAMOUNTFOR"]).ToString())) && Convert.ToDecimal(((dyRow["FNOTWRITTENOFFAMOUNTFOR"]).ToString()) == 0))))
+                            if ((Convert.ToDecimal((dyRow["FWRITTENOFFAMOUNTFOR"]).ToString()) == Convert.ToDecimal((dyRow["FPLANAMOUNTFOR"]).ToString()) && Convert.ToDecimal((dyRow["FNOTWRITTENOFFAMOUNTFOR"]).ToString()) == 0))
                             {
                                 //整单被核销完，记录当前移除的行
                                 sourceData.Remove(item.Key);
@@ -1843,7 +1841,7 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
             {
                 entryKey = DebitEntryKey;
                 greySuffix = DebitSuffix;
-                _DebitDataTime = BOS.ServiceHelper.TimeServiceHelper.GetSystemDateTime(base.Context);
+                _DebitDataTime = Kingdee.BOS.ServiceHelper.TimeServiceHelper.GetSystemDateTime(base.Context);
             }
             if (filterPara == null)
             {

@@ -1,7 +1,6 @@
 using Kingdee.BOS;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
-using Kingdee.BOS.Core.ImportData;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Util;
 using IxbeNo.FIN.ServiceHelper;

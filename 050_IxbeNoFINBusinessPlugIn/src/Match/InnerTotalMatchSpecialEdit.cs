@@ -21,10 +21,10 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.VerificationHelper;
+using Kingdee.BOS.VerificationHelper.Verifiers;
 using IxbeNo.FIN.Core;
 using IxbeNo.FIN.Core.Match;
 using IxbeNo.FIN.Core.Match.Object;
-using IxbeNo.FIN.Core.MultiLanguage;
 using IxbeNo.FIN.Core.Object;
 using IxbeNo.FIN.Core.Object.ARAP;
 using IxbeNo.FIN.Core.Parameters;
@@ -135,7 +135,7 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
         /// </summary>
         public InnerTotalMatchSpecialEdit()
         {
-            this.xl.Add("FALLAMOUNTFOR", new Action<string, string, DynamicObject, int>(SetAmountValue));
+            this.rowValueSetters.Add("FALLAMOUNTFOR", new Action<string, string, DynamicObject, int>(SetAmountValue));
             AmountFields.Add("FALLAMOUNTFOR");
             Suffixs.Add(DebitSuffix);
             Suffixs.Add(CrebitSuffix);
@@ -472,7 +472,7 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
             JSONArray jSONArray = (JSONArray)jSONObject["columns"];
             foreach (JSONObject item in jSONArray)
             {
-                if (!item.TryGetValue("dataIndex", "", ref dataIndex))
+                if (!item.TryGetValue("dataIndex", "", out dataIndex))
                 {
                     continue;
                 }

@@ -30,6 +30,7 @@ using System.ComponentModel;
 using System.Linq;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.VerificationHelper;
+using Kingdee.BOS.VerificationHelper.Verifiers;
 using Kingdee.BOS.Core.Validation;
 
 namespace IxbeNo.FIN.Business.PlugIn.Match

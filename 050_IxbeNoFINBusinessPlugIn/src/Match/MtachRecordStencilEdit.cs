@@ -18,6 +18,7 @@ using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Core.CommonFilter;
 using Kingdee.BOS.VerificationHelper;
+using Kingdee.BOS.VerificationHelper.Verifiers;
 using Kingdee.BOS.Core.Validation;
 using Kingdee.BOS.Core.ListFilter;
 using Kingdee.BOS.Core.Metadata.FieldElement;
@@ -27,7 +28,6 @@ using Kingdee.BOS.BusinessEntity;
 using Kingdee.BOS.Workflow.ServiceHelper;
 using Kingdee.BOS.Core.SqlBuilder;
 using System.Data;
-using Kingdee.BOS.Core.Metadata.ElementCtl;
 using Kingdee.BOS.Core.Permission;
 using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.Permission.Objects;
@@ -213,24 +213,24 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
             // The keys must be upper case to match the upper-cased lookup in BarItemClick.
             dctAction.Add(KEY_MNU_REFRESH, LoadData);
 
-            xl.Add(KEY_SELECTKEY, SetSelectValue);
-            xl.Add("FBASICUNITQTY", SetQtyValue);
-            xl.Add("FPRICEQTY", SetQtyValue);
-            xl.Add("FCUROPENQTY", SetQtyValue);
-            xl.Add("FOPENQTY", SetQtyValue);
-            xl.Add("FNOTOPENQTY", SetQtyValue);
-            xl.Add("FBILLAMOUNTFOR", SetAmountValue);
-            xl.Add("FCUROPENAMOUNTFOR", SetAmountValue);
-            xl.Add("FOPENAMOUNTFOR", SetAmountValue);
-            xl.Add("FNOTOPENAMOUNTFOR", SetAmountValue);
-            xl.Add("FPLANAMOUNTFOR", SetAmountValue);
-            xl.Add("FCURWRITTENOFFAMOUNTFOR", SetAmountValue);
-            xl.Add("FWRITTENOFFAMOUNTFOR", SetAmountValue);
-            xl.Add("FNOTWRITTENOFFAMOUNTFOR", SetAmountValue);
-            xl.Add("FAMOUNTFOR", SetAmountValue);
-            xl.Add("FCURDIFFAMOUNT", SetAmountValue);
-            xl.Add("FLOT", SetLotValue);
-            xl.Add("FAUXPROPID", SetAuxpropValue);
+            rowValueSetters.Add(KEY_SELECTKEY, SetSelectValue);
+            rowValueSetters.Add("FBASICUNITQTY", SetQtyValue);
+            rowValueSetters.Add("FPRICEQTY", SetQtyValue);
+            rowValueSetters.Add("FCUROPENQTY", SetQtyValue);
+            rowValueSetters.Add("FOPENQTY", SetQtyValue);
+            rowValueSetters.Add("FNOTOPENQTY", SetQtyValue);
+            rowValueSetters.Add("FBILLAMOUNTFOR", SetAmountValue);
+            rowValueSetters.Add("FCUROPENAMOUNTFOR", SetAmountValue);
+            rowValueSetters.Add("FOPENAMOUNTFOR", SetAmountValue);
+            rowValueSetters.Add("FNOTOPENAMOUNTFOR", SetAmountValue);
+            rowValueSetters.Add("FPLANAMOUNTFOR", SetAmountValue);
+            rowValueSetters.Add("FCURWRITTENOFFAMOUNTFOR", SetAmountValue);
+            rowValueSetters.Add("FWRITTENOFFAMOUNTFOR", SetAmountValue);
+            rowValueSetters.Add("FNOTWRITTENOFFAMOUNTFOR", SetAmountValue);
+            rowValueSetters.Add("FAMOUNTFOR", SetAmountValue);
+            rowValueSetters.Add("FCURDIFFAMOUNT", SetAmountValue);
+            rowValueSetters.Add("FLOT", SetLotValue);
+            rowValueSetters.Add("FAUXPROPID", SetAuxpropValue);
 
             CreateFieldValue.Add(KEY_SELECTKEY, SetSelectValue);
             CreateFieldValue.Add("FBASICUNITQTY", SetQtyValue);
@@ -1889,7 +1889,7 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
             {
                 foreach (Field fld in entity.Fields)
                 {
-                    if (!xl.Keys.Contains(fld.Key) && this.showBaseField.Contains(fld.Key) && dctDymicObject.Keys.Contains(fld.Key))
+                    if (!rowValueSetters.Keys.Contains(fld.Key) && this.showBaseField.Contains(fld.Key) && dctDymicObject.Keys.Contains(fld.Key))
                     {
                         if (dctDymicObject[fld.Key].ContainsKey(Convert.ToInt64(da[fld.Key])))
                         {

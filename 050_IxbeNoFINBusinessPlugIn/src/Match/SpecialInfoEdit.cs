@@ -4,7 +4,6 @@ using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.Metadata.Util;
-using Kingdee.BOS.FormBusinessParameter;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using System;

@@ -26,6 +26,7 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.VerificationHelper;
+using Kingdee.BOS.VerificationHelper.Verifiers;
 using IxbeNo.FIN.Core;
 using IxbeNo.FIN.Core.Match;
 using IxbeNo.FIN.Core.Match.Object;
@@ -207,13 +208,13 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
 
             this.Suffixs.Add(this.DebitSuffix);
             this.Suffixs.Add(this.CrebitSuffix);
-            this.xl.Add("FALLAMOUNTFOR", this.SetAmountValue);
-            this.xl.Add("FVALUATIONQTY", this.SetQtyValue);
-            this.xl.Add("FNOTAXAMOUNT", this.SetAmountValue);
-            this.xl.Add("FMATCHNOTAXAMOUNT", this.SetAmountValue);
-            this.xl.Add("FHADMATCHAMOUNTFOR", this.SetAmountValue);
-            this.xl.Add("FSPECIALQTY", this.SetQtyValue);
-            this.xl.Add("FSPECIALAMOUNTFOR", this.SetAmountValue);
+            this.rowValueSetters.Add("FALLAMOUNTFOR", this.SetAmountValue);
+            this.rowValueSetters.Add("FVALUATIONQTY", this.SetQtyValue);
+            this.rowValueSetters.Add("FNOTAXAMOUNT", this.SetAmountValue);
+            this.rowValueSetters.Add("FMATCHNOTAXAMOUNT", this.SetAmountValue);
+            this.rowValueSetters.Add("FHADMATCHAMOUNTFOR", this.SetAmountValue);
+            this.rowValueSetters.Add("FSPECIALQTY", this.SetQtyValue);
+            this.rowValueSetters.Add("FSPECIALAMOUNTFOR", this.SetAmountValue);
 
 
         }
@@ -776,7 +777,7 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
             var columns = gridJson["columns"] as JSONArray;
             foreach (JSONObject column in columns)
             {
-                if (column.TryGetValue("dataIndex", "", ref dataIndex))
+                if (column.TryGetValue("dataIndex", "", out dataIndex))
                 {
                     fa = this._layoutInfo.GetFieldAppearance(dataIndex);
                     if (fa != null)
@@ -2177,7 +2178,7 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
                 foreach (var fieldConfig in this.Configs)
                 {
                     var key = fieldConfig.FieldName + entitySuffix;
-                    if (!this.xl.ContainsKey(fieldConfig.FieldName)
+                    if (!this.rowValueSetters.ContainsKey(fieldConfig.FieldName)
                         && this.showBaseField.Contains(fieldConfig.FieldName)
                         && tmpBaseData.ContainsKey(fieldConfig.FieldName))
                     {

@@ -33,8 +33,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
                         int iRow = e.Row;
                         var entity = this.View.BusinessInfo.GetEntity("FEntity");
                         var dyEntry = this.Model.GetEntityDataObject(entity, iRow);
-                        decimal sourceQty = MFGBillUtil.GetValue<decimal>(this.Model, "FCenterSource", defaultValue: 0);
-                        decimal centerhour = MFGBillUtil.GetValue<decimal>(this.Model, "FCenterStdHour", defaultValue: 0);
+                        decimal sourceQty = MFGBillUtil.GetValue<decimal>(this.Model, "FCenterSource", defValue: 0);
+                        decimal centerhour = MFGBillUtil.GetValue<decimal>(this.Model, "FCenterStdHour", defValue: 0);
                         var material = dyEntry.GetDynamicObjectItemValue("MaterialId", default(DynamicObject));
                         if (material.IsNullOrEmptyOrWhiteSpace())
                         {
@@ -81,8 +81,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
                         var dyEntryRows = this.View.Model.GetEntityDataObject(entity);
                         // Both header values are read again, so the recalculation uses the value
                         // just changed together with the current value of the other field.
-                        decimal sourceQty = MFGBillUtil.GetValue<decimal>(this.Model, "FCenterSource", defaultValue: 0);
-                        decimal centerHour = MFGBillUtil.GetValue<decimal>(this.Model, "FCenterStdHour", defaultValue: 0);
+                        decimal sourceQty = MFGBillUtil.GetValue<decimal>(this.Model, "FCenterSource", defValue: 0);
+                        decimal centerHour = MFGBillUtil.GetValue<decimal>(this.Model, "FCenterStdHour", defValue: 0);
                         
                         foreach (var item in dyEntryRows)
                         {
@@ -113,8 +113,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
                             int iRow = e.Row;
                             var entity = this.View.BusinessInfo.GetEntity("FEntity");
                             var dyEntry = this.View.Model.GetEntityDataObject(entity, iRow);
-                            decimal sourceQty = MFGBillUtil.GetValue<decimal>(this.Model, "FCenterSource", defaultValue: 0);
-                            decimal centerhour = MFGBillUtil.GetValue<decimal>(this.Model, "FCenterStdHour", defaultValue: 0);
+                            decimal sourceQty = MFGBillUtil.GetValue<decimal>(this.Model, "FCenterSource", defValue: 0);
+                            decimal centerhour = MFGBillUtil.GetValue<decimal>(this.Model, "FCenterStdHour", defValue: 0);
                             // The new value is used directly because the row may not hold it yet
                             // while this event runs.
                             decimal changeValue = Convert.ToDecimal(e.NewValue);

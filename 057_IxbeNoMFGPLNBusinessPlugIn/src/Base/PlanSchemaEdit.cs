@@ -37,6 +37,9 @@ using SupplyOption = IxbeNo.MFG.Common.BusinessEntity.PLN.PlanSchemaDataView.Sup
 using StockOption = IxbeNo.MFG.Common.BusinessEntity.PLN.PlanSchemaDataView.StockOption;
 using PlanAreaOption = IxbeNo.MFG.Common.BusinessEntity.PLN.PlanSchemaDataView.PlanAreaOption;
 using Enu_DirectDemandSourceType = IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_DirectDemandSourceType;
+using Kingdee.BOS.ProductModel;
+using Kingdee.BOS.VerificationHelper.Verifiers;
+using BOSEnums = Kingdee.BOS.Core.Enums.BOSEnums;
 
 namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
 {

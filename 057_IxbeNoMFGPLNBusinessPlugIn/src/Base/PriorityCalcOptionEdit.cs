@@ -51,7 +51,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
                 if (Ums.ToList().Count > 0)
                 {
                     e.Cancel = true;
-                    this.View.ShowErrMessage(Kingdee.BOS.Resource.ResManager.LoadKDString("参数类型为数量负荷系数时，表体中数量单位不能为空。", "015098000002881",BOS.Resource.SubSystemType.MFG, new Object[] { }));
+                    this.View.ShowErrMessage(Kingdee.BOS.Resource.ResManager.LoadKDString("参数类型为数量负荷系数时，表体中数量单位不能为空。", "015098000002881",Kingdee.BOS.Resource.SubSystemType.MFG, new Object[] { }));
                     return;
                 }
                 // Forces the last row open-ended before converting, so FBaseQtyEnd of the last row
@@ -77,7 +77,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
                     {
                         if (Convert.ToDecimal(e.Value) <= MFGBillUtil.GetValue<decimal>(this.Model, "FTimeStart", e.Row))
                         {
-                            this.View.ShowMessage(Kingdee.BOS.Resource.ResManager.LoadKDString("时间段止要大于时间段起！", "015098000002882", BOS.Resource.SubSystemType.MFG, new Object[] { }));
+                            this.View.ShowMessage(Kingdee.BOS.Resource.ResManager.LoadKDString("时间段止要大于时间段起！", "015098000002882", Kingdee.BOS.Resource.SubSystemType.MFG, new Object[] { }));
                             e.Cancel = true;
                             break;
                         }
@@ -88,7 +88,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
                     {
                         if (Convert.ToDecimal(e.Value) <= MFGBillUtil.GetValue<decimal>(this.Model, "FQtyStart", e.Row))
                         {
-                            this.View.ShowMessage(Kingdee.BOS.Resource.ResManager.LoadKDString("数量段止要大于数量段起！", "015098000002883", BOS.Resource.SubSystemType.MFG, new Object[] { }));
+                            this.View.ShowMessage(Kingdee.BOS.Resource.ResManager.LoadKDString("数量段止要大于数量段起！", "015098000002883", Kingdee.BOS.Resource.SubSystemType.MFG, new Object[] { }));
                             e.Cancel = true;
                             break;
                         }

@@ -6,7 +6,7 @@ using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.SqlBuilder;
-using Kingdee.BOS.Core.SqlBuilder.QueryBuilderParemeter;
+using static Kingdee.BOS.Core.SqlBuilder.QueryBuilderParemeter;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Resource;
 using IxbeNo.Core.MFG.Utils;

@@ -8,7 +8,7 @@ using Kingdee.BOS.Core.Metadata.BarElement;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Permission;
 using Kingdee.BOS.Core.SqlBuilder;
-using Kingdee.BOS.Core.SqlBuilder.QueryBuilderParemeter;
+using static Kingdee.BOS.Core.SqlBuilder.QueryBuilderParemeter;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;

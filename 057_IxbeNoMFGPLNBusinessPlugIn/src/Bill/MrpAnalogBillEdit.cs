@@ -5,7 +5,6 @@ using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG;
-using IxbeNo.Core.MFG.Enums;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.BusinessCommon.BillPlugIn;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;

@@ -176,7 +176,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
         /// </summary>
         /// <param name="dynamicObject"></param>
         /// <param name="dynamic"></param>
-        private void SetBillHeadOwner4Change(DynamicObject dynamicObject, dynamic dynamic)
+        private void SetBillHeadOwner4Change(DynamicObject dynamicObject, dynamic dynamic = null)
         {
             this.SetBillHeadOwner(dynamicObject, dynamic);
         }
@@ -213,7 +213,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
         /// </summary>
         /// <param name="dynamicObject"></param>
         /// <param name="dynamic"></param>
-        private void SetReleaseTypeItems(DynamicObject dynamicObject, dynamic dynamic)
+        private void SetReleaseTypeItems(DynamicObject dynamicObject, dynamic dynamic = null)
         {
             //先根据界面获取订单类型
             ComboField releaseTypeField = this.View.BusinessInfo.GetField("FReleaseType") as ComboField;
@@ -398,7 +398,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
         /// </summary>
         /// <param name="dynamicObject"></param>
         /// <param name="dynamic"></param>
-        private void SetSupplyMaterialId(DynamicObject dynamicObject, dynamic dynamic)
+        private void SetSupplyMaterialId(DynamicObject dynamicObject, dynamic dynamic = null)
         {
             long suppyMaterialId = 0;
             long materialId = Convert.ToInt64((dynamicObject["MaterialId_Id"]));

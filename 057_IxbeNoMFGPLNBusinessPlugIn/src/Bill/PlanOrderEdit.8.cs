@@ -17,6 +17,7 @@ using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.ENG.BomExpand;
 using IxbeNo.Core.MFG.ENG.ParamOption;
 using IxbeNo.Core.MFG.EnumConst;
+using Enums = IxbeNo.Core.MFG.EnumConst.Enums;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.BusinessCommon;

@@ -17,7 +17,7 @@ using IxbeNo.Core.MFG.PLN.ParamOption;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.BusinessCommon.BillPlugIn;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
-using IxbeNo.MFG.Common.BusinessEntity.ENG.BomExpand.BomExpandView;
+using static IxbeNo.MFG.Common.BusinessEntity.ENG.BomExpand.BomExpandView;
 using IxbeNo.MFG.ServiceHelper.PLN;
 
 

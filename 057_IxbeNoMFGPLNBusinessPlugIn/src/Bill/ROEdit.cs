@@ -11,7 +11,7 @@ using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.Core.SqlBuilder;
-using Kingdee.BOS.Core.SqlBuilder.QueryBuilderParemeter;
+using static Kingdee.BOS.Core.SqlBuilder.QueryBuilderParemeter;
 using Kingdee.BOS.Core.Permission;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
@@ -485,15 +485,15 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
             opts.BillInfos = new List<OriBillInfo>();
             DynamicObject dataObject = this.View.Model.DataObject;
             // 单据状态
-            string billStatus = EntityHelper.DataEntityExtend.GetDynamicValue<string>(dataObject, "DocumentStatus", null);
+            string billStatus = IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.GetDynamicValue<string>(dataObject, "DocumentStatus", null);
             // 关闭标识
-            string cloaseStatus = EntityHelper.DataEntityExtend.GetDynamicValue<string>(dataObject, "IsClosed", null);
+            string cloaseStatus = IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.GetDynamicValue<string>(dataObject, "IsClosed", null);
             // Only an audited ("C"), unclosed ("A") bill is handed to the wizard. Otherwise the
             // list is empty and the error below is shown.
             if (StringUtils.EqualsIgnoreCase(billStatus, "C")
                 && StringUtils.EqualsIgnoreCase(cloaseStatus, "A"))
             {
-                string pkID = EntityHelper.DataEntityExtend.GetDynamicValue<string>(dataObject, "Id", null);
+                string pkID = IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.GetDynamicValue<string>(dataObject, "Id", null);
                 opts.BillInfos.Add(new OriBillInfo
                 {
                     FormID = "PLN_REQUIREMENTORDER",

@@ -6,13 +6,10 @@ using System.Data;
 
 
 using Kingdee.BOS;
-using Kingdee.BOS.Business;
-using Kingdee.BOS.Core.Algorithm;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core;
-using Kingdee.BOS.Core.Metadata.ElementService;
 using Kingdee.BOS.Core.Enums;
 using Kingdee.BOS.Core.Validation;
 using Kingdee.BOS.Util;
@@ -29,21 +26,14 @@ using Kingdee.BOS.BusinessEntity.BusinessFlow;
 using Kingdee.BOS.Core.BusinessFlow;
 using Kingdee.BOS.Core.BusinessFlow.ReserveLogic;
 using Kingdee.BOS.Core.DynamicForm.Operation;
-using Kingdee.BOS.Core.Order;
-using Kingdee.BOS.Core.Order.Operation;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.ReportFilter;
 using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.ServiceHelper;
-using Kingdee.BOS.ServiceHelper.BusinessFlow.ReserveLogic;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Resource;
 
 
-using Kingdee.BOS.Core.Navigation.Operation;
-using Kingdee.BOS.Core.Navigation;
-using Kingdee.BOS.Core.Navigation.PlugIn;
-using Kingdee.BOS.Core.Validation.Operation;
 
 
 using IxbeNo.Core.MFG.EnumConst;
@@ -56,17 +46,11 @@ using IxbeNo.Core.MFG.PLN;
 using IxbeNo.Core.MFG.PLN.ParamOption;
 
 
-using IxbeNo.Core.MFG.PLN.Enums;
 
-using Kingdee.BOS.Core.Reflection;
 
 using IxbeNo.Core.BD;
-using IxbeNo.Core.MFG.OpenUtil;
-using IxbeNo.Core.MFG.OpenApi;
-using IxbeNo.Core.MFG.OpenApi.ParamOption;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using IxbeNo.MFG.BusinessCommon.BillPlugIn;
-using IxbeNo.MFG.BusinessCommon.ServiceHelper;
 
 namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
 {

@@ -14,7 +14,7 @@ using Kingdee.BOS.ServiceHelper;
 using IxbeNo.Core.MFG.PLN.ParamOption;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.BusinessCommon.BillPlugIn;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.ReserveBillView;
+using static IxbeNo.MFG.Common.BusinessEntity.PLN.ReserveBillView;
 using IxbeNo.MFG.ServiceHelper.PLN;
 using System;
 using System.Collections.Generic;

@@ -102,17 +102,17 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                     var extJoinTable = new ExtJoinTableDescription
                     {
                         FieldName = "FID",
-                        JoinOption = BOS.Core.SqlBuilder.QueryBuilderParemeter.JoinOption.INNER_JOIN,
+                        JoinOption = Kingdee.BOS.Core.SqlBuilder.QueryBuilderParemeter.JoinOption.INNER_JOIN,
                         ScourceKey = "FORGID",
                         TableName = "table(fn_StrSplit(@FID,',',1))",
                         TableNameAs = "Tmp",
                     };
-                    var sqlparam = new BOS.SqlParam("@FID", BOS.KDDbType.udt_inttable, materialOrgIDs.ToArray());
+                    var sqlparam = new Kingdee.BOS.SqlParam("@FID", Kingdee.BOS.KDDbType.udt_inttable, materialOrgIDs.ToArray());
                     // This assumes the picker is a list form; any other show parameter would be
                     // null here and throw.
                     var lsParam = e.DynamicFormShowParameter as ListShowParameter;
                     lsParam.ExtJoinTables.Add(extJoinTable);
-                    lsParam.SqlParams = new List<BOS.SqlParam> { sqlparam };
+                    lsParam.SqlParams = new List<Kingdee.BOS.SqlParam> { sqlparam };
                     break;
                 default: break;
             }

@@ -21,8 +21,6 @@ using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.BusinessCommon.BillPlugIn;
-using IxbeNo.MFG.PLN.Common.BusinessEntity;
-using IxbeNo.MFG.PLN.Common.Core;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.PLN;
 using System;

@@ -23,8 +23,8 @@ using IxbeNo.Core.MFG.Common;
 using IxbeNo.Core.MFG.ENG.BomExpand;
 using IxbeNo.Core.MFG.ENG.ParamOption;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.Core.MFG.EnumConst.Enums;
-using IxbeNo.Core.MFG.EnumConst.Enums.BomExpand;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums.BomExpand;
 using IxbeNo.Core.MFG.PLN.ParamOption;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.BusinessCommon;
@@ -337,7 +337,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 
             // The calculation runs on a background worker, so the page stays responsive and can
             // poll progress through currentLBTaskId.
-            BOS.KDThread.MainWorker.QuequeTask(this.View.Context, () =>
+            Kingdee.BOS.KDThread.MainWorker.QuequeTask(this.View.Context, () =>
             {
                 this.GernerateLowestBomCode();
             }, result =>
@@ -714,7 +714,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                     invalidColl.Add(noStatusColl);
                 }
                 this.Model.EndIniti();
-                BOS.ServiceHelper.DBServiceHelper.LoadReferenceObject(this.Context, invalidColl.ToArray(), checkInfoEntity.DynamicObjectType, false);
+                Kingdee.BOS.ServiceHelper.DBServiceHelper.LoadReferenceObject(this.Context, invalidColl.ToArray(), checkInfoEntity.DynamicObjectType, false);
 
                 this.View.UpdateView("FMtrlChkEntity");
                 this.View.SetEntityFocusRow("FMtrlChkEntity", 0);
@@ -777,8 +777,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                     TableNameAs = "TT"
                 });
 
-                List<SqlParam> parmsList = new List<BOS.SqlParam>();
-                parmsList.Add(new SqlParam("@MaterialIds", BOS.KDDbType.udt_inttable, chkMatrials));
+                List<SqlParam> parmsList = new List<Kingdee.BOS.SqlParam>();
+                parmsList.Add(new SqlParam("@MaterialIds", Kingdee.BOS.KDDbType.udt_inttable, chkMatrials));
                 coll = QueryServiceHelper.GetDynamicObjectCollection(this.Context, query, parmsList);
             }
 
@@ -949,8 +949,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                     TableName = joinTable,
                     TableNameAs = "TT"
                 });
-                List<SqlParam> parmsList = new List<BOS.SqlParam>();
-                parmsList.Add(new SqlParam("@FMtrlMastID", BOS.KDDbType.udt_inttable, mtrlMastIds));
+                List<SqlParam> parmsList = new List<Kingdee.BOS.SqlParam>();
+                parmsList.Add(new SqlParam("@FMtrlMastID", Kingdee.BOS.KDDbType.udt_inttable, mtrlMastIds));
                 DynamicObjectCollection orgMtrlInfos = QueryServiceHelper.GetDynamicObjectCollection(this.Context, query, parmsList);
                 // Org-specific material rows grouped by master id, so each expanded line can pick
                 // its copy for its supply org.
@@ -1037,9 +1037,9 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                 var ponIds = selBillDatas.Where(w => StringUtils.EqualsIgnoreCase(w.GetDynamicValue<string>("RelationFormId_Id"), "PLN_PLANORDER")).Select(s => s.GetDynamicValue<long>("RelationInterId", 0)).Distinct().ToList();
                 if (!ponIds.IsEmpty())
                 {
-                    FormMetadata planOrderMeta = BOS.ServiceHelper.MetaDataServiceHelper.Load(this.Context, "PLN_PLANORDER") as FormMetadata;
+                    FormMetadata planOrderMeta = Kingdee.BOS.ServiceHelper.MetaDataServiceHelper.Load(this.Context, "PLN_PLANORDER") as FormMetadata;
                     BusinessInfo tempPlanOrderInfo = planOrderMeta.BusinessInfo.GetSubBusinessInfo(new List<string>() { "FID","FMaterialIdChild" });
-                    var planOrderDatas = BOS.ServiceHelper.BusinessDataServiceHelper.Load(this.Context, ponIds.Select(s => (object)s).Distinct().ToArray(), tempPlanOrderInfo.GetDynamicObjectType());
+                    var planOrderDatas = Kingdee.BOS.ServiceHelper.BusinessDataServiceHelper.Load(this.Context, ponIds.Select(s => (object)s).Distinct().ToArray(), tempPlanOrderInfo.GetDynamicObjectType());
                     if (!ListUtils.IsEmpty(planOrderDatas))
                     {
                         List<long> plbEIds = new List<long>();

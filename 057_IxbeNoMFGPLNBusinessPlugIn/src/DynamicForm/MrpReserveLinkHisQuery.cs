@@ -41,7 +41,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                     string labelText = string.Empty;
                     // The bill number is added to the title only when the title has text in the
                     // user's locale; otherwise the default title stays.
-                    if (titleDefault.TryGetValue(Context.UserLocale.LCID, ref labelText))
+                    if (titleDefault.TryGetValue(Context.UserLocale.LCID, out labelText))
                     {
                         labelText += "-" + mrpComputerBillNo;
                         LocaleValue labelLocale = new LocaleValue(labelText, Context.UserLocale.LCID);

@@ -14,6 +14,7 @@ using IxbeNo.Core.BD;
 using IxbeNo.Core.BD.ServiceArgs;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.EnumConst;
+using Enums = IxbeNo.Core.MFG.EnumConst.Enums;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.BusinessCommon.BillPlugIn.Common;
 using IxbeNo.MFG.Common.BusinessEntity.BD;
@@ -379,11 +380,11 @@ public partial class PlBatchEditPlugIn : AbstractBatchEditPlugin
             // releases.
             if (releaseType == Enums.Enu_ReleaseType.PACK)
             {
-                View.StyleManager.SetEnabled("FReleaseBillType", "LOCKRELEASEBILLTYPE", blnEnable: false);
+                View.StyleManager.SetEnabled("FReleaseBillType", "LOCKRELEASEBILLTYPE", value: false);
             }
             else
             {
-                View.StyleManager.SetEnabled("FReleaseBillType", "LOCKRELEASEBILLTYPE", blnEnable: true);
+                View.StyleManager.SetEnabled("FReleaseBillType", "LOCKRELEASEBILLTYPE", value: true);
             }
             View.Model.SetValue(field, dynamicObject, "");
             return;
@@ -396,7 +397,7 @@ public partial class PlBatchEditPlugIn : AbstractBatchEditPlugin
         DynamicObject materialProduce = produceList.FirstOrDefault();
         DynamicObject materialSubcon = subconList.FirstOrDefault();
         // The field is unlocked first so that only the packaging case below ends locked.
-        View.StyleManager.SetEnabled("FReleaseBillType", dynamicObject, "LOCKRELEASEBILLTYPE", blnEnable: true);
+        View.StyleManager.SetEnabled("FReleaseBillType", dynamicObject, "LOCKRELEASEBILLTYPE", value: true);
         switch (releaseType)
         {
         case Enums.Enu_ReleaseType.PROD:
@@ -449,7 +450,7 @@ public partial class PlBatchEditPlugIn : AbstractBatchEditPlugin
             View.Model.SetItemValueByNumber("FReleaseBillType", purBillType, entityDataObject.IndexOf(dynamicObject));
             break;
         case Enums.Enu_ReleaseType.PACK:
-            View.StyleManager.SetEnabled("FReleaseBillType", dynamicObject, "LOCKRELEASEBILLTYPE", blnEnable: false);
+            View.StyleManager.SetEnabled("FReleaseBillType", dynamicObject, "LOCKRELEASEBILLTYPE", value: false);
             View.Model.SetItemValueByNumber("FReleaseBillType", "", entityDataObject.IndexOf(dynamicObject));
             break;
         }

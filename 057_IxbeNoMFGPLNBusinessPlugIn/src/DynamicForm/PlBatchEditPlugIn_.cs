@@ -16,6 +16,7 @@ using IxbeNo.MFG.BusinessCommon.BillPlugIn.Common;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.PLN;
 using Enu_ReleaseType = IxbeNo.Core.MFG.EnumConst.Enums.Enu_ReleaseType;
+using Kingdee.BOS.BusinessEntity.BillType;
 
 namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 {

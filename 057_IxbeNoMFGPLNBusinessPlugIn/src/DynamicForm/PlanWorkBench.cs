@@ -602,7 +602,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                 ScourceKey = "FID"
             });
             query.SqlParams.Add(new SqlParam("@PkIds", KDDbType.udt_varchartable, invIds));
-            var result = BOS.ServiceHelper.QueryServiceHelper.GetDynamicObjectCollection(this.Context, query);
+            var result = Kingdee.BOS.ServiceHelper.QueryServiceHelper.GetDynamicObjectCollection(this.Context, query);
             if (result.IsEmpty())
             {
                 return;

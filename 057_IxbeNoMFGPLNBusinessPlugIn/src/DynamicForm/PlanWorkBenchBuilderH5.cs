@@ -3,14 +3,10 @@ using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
 using Kingdee.BOS.Core.Metadata.FieldElement;
-using Kingdee.BOS.Core.Metadata.MobileElement;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Util;
-using IxbeNo.Core.MFG.ParamOption;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.PLN;
-using IxbeNo.MFG.ServiceHelper.QLY;
-using IxbeNo.MFG.ServiceHelper.QLY.DynamicFormView;
 using System.ComponentModel;
 
 namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm

@@ -20,7 +20,6 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
     using Kingdee.BOS.Util;
     using IxbeNo.Core.MFG;
     using IxbeNo.Core.MFG.EntityHelper;
-    using IxbeNo.Core.MFG.MRP.ParamModel;
     using IxbeNo.Core.MFG.Utils;
     using IxbeNo.MFG.ServiceHelper;
     using IxbeNo.MFG.ServiceHelper.PLN;

@@ -13,7 +13,6 @@ using System;
 using System.ComponentModel;
 using Kingdee.BOS.Core;
 using IxbeNo.MFG.BusinessCommon.BillPlugIn;
-using IxbeNo.MFG.BusinessEntity.PLN;
 
 namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 {

@@ -7,14 +7,12 @@ using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Core.BusinessFlow.BusinessOperation;
 using IxbeNo.MFG.BusinessCommon.BillPlugIn;
 using IxbeNo.MFG.ServiceHelper.PLN;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core;
-using Kingdee.BOS.Core.FormSession;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Core.DependencyRules;
 using System.Data;
@@ -26,7 +24,6 @@ using static IxbeNo.MFG.Common.BusinessEntity.PLN.ReserveEditView;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.Core.MFG.PLN.ParamOption;
 using Kingdee.BOS.Core.BusinessFlow.ReserveLogic;
-using IxbeNo.Core.MFG.PLN.BomStruct;
 using System.Linq;
 using System.Text;
 using Kingdee.BOS;
@@ -34,7 +31,6 @@ using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.EntityHelper.DLinq;
 using Kingdee.BOS.Resource;
 using IxbeNo.MFG.ServiceHelper;
-using IxbeNo.MFG.ServiceHelper.Common;
 
 namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 {
@@ -669,7 +665,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
             if (!ListUtils.IsEmpty(lstObj))
             {
                 //批量加载关联属性
-                BOS.ServiceHelper.DBServiceHelper.LoadReferenceObject(this.View.Context, lstObj.ToArray(), GetSupplyEntity.DynamicObjectType);
+                Kingdee.BOS.ServiceHelper.DBServiceHelper.LoadReferenceObject(this.View.Context, lstObj.ToArray(), GetSupplyEntity.DynamicObjectType);
                 //批量填充包含计划维度的字符串
                 Dictionary<DynamicObject, string> supplyPlanKeyDict = MFGServiceHelper.GetPlanDimensionString(this.View.Context, "SupplyMaterialID", "SupplyAuxproID", "SupplyBomID", "SupplyMtoNO", lstObj);
 
@@ -992,7 +988,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                 }
             }
             //批量加载关联属性
-            BOS.ServiceHelper.DBServiceHelper.LoadReferenceObject(this.View.Context, bomTreeData.ToArray(), this.GetBomTreeEntity.DynamicObjectType);
+            Kingdee.BOS.ServiceHelper.DBServiceHelper.LoadReferenceObject(this.View.Context, bomTreeData.ToArray(), this.GetBomTreeEntity.DynamicObjectType);
             string materialType;
             int bBomLevel;
             DynamicObject realMaterial;
@@ -1058,7 +1054,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                 bomTreeData.Add(rowData);
             }
             //批量加载关联属性
-            BOS.ServiceHelper.DBServiceHelper.LoadReferenceObject(this.View.Context, bomTreeData.ToArray(), this.GetBomTreeEntity.DynamicObjectType);
+            Kingdee.BOS.ServiceHelper.DBServiceHelper.LoadReferenceObject(this.View.Context, bomTreeData.ToArray(), this.GetBomTreeEntity.DynamicObjectType);
             DynamicObject materialData;
             string materialName;
             int bBomLevel;
@@ -1294,7 +1290,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                 entityTemplateData.TopEntityList.Add(demandView);
             }
             //获取物料和物料基础资料
-            BOS.ServiceHelper.DBServiceHelper.LoadReferenceObject(this.Context, entityTemplateData.TopEntityList.Select(p => p.DataEntity).ToArray(), this.GetDemandEntity.DynamicObjectType);
+            Kingdee.BOS.ServiceHelper.DBServiceHelper.LoadReferenceObject(this.Context, entityTemplateData.TopEntityList.Select(p => p.DataEntity).ToArray(), this.GetDemandEntity.DynamicObjectType);
             return entityTemplateData;
         }
 
@@ -1570,7 +1566,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
             qoPara.ExtJoinTables.Add(joinItem);
             qoPara.SqlParams.Add(new SqlParam("@spPKValue", KDDbType.udt_inttable, lstParentBillInfo.Select(p => p.EntryID).Distinct().ToArray()));
             var queryObject = Kingdee.BOS.ServiceHelper.QueryServiceHelper.GetQueryObject(this.Context, qoPara);
-            DynamicObjectCollection dyObjCollect = BOS.ServiceHelper.DBServiceHelper.ExecuteDynamicObject(this.View.Context, queryObject.ToSqlQueryString(), null, null, System.Data.CommandType.Text, qoPara.SqlParams.ToArray());
+            DynamicObjectCollection dyObjCollect = Kingdee.BOS.ServiceHelper.DBServiceHelper.ExecuteDynamicObject(this.View.Context, queryObject.ToSqlQueryString(), null, null, System.Data.CommandType.Text, qoPara.SqlParams.ToArray());
             if (dyObjCollect != null)
             {
                 dataObjects = dyObjCollect.ToArray();

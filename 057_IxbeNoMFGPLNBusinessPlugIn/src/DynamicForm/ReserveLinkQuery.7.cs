@@ -11,13 +11,9 @@ using Kingdee.BOS.Core.BusinessFlow.ReserveLogic;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
-using Kingdee.BOS.Core.FieldItem;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.ConvertElement;
-using Kingdee.BOS.Core.Metadata.ElementExtend;
 using Kingdee.BOS.Core.Metadata.EntityElement;
-using Kingdee.BOS.Core.Metadata.MobileElement;
-using Kingdee.BOS.Core.TreeNodeControl;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm;
@@ -25,22 +21,13 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
-using Kingdee.BOS.ServiceHelper.BusinessFlow.ReserveLogic;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.Core.MFG.PLN.AutoReserve;
 using IxbeNo.Core.MFG.PLN.Reserved;
-using IxbeNo.Core.MFG.PLN.Reserved.MtoReserve;
-using IxbeNo.Core.MFG.PLN.Reserved.StockReserve;
-using IxbeNo.Core.MFG.PLN.RuleHandlers.Result;
-using IxbeNo.Core.SCM.PLN.MRP;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
 using IxbeNo.MFG.ServiceHelper;
-using IxbeNo.MFG.ServiceHelper.BusinessCommon.PLN;
 using IxbeNo.MFG.ServiceHelper.PLN;
-using IxbeNo.MFG.ServiceHelper.PLN.MRP;
-using IxbeNo.MFG.ServiceHelper.SCM.PUR;
 
 namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 {

@@ -1,4 +1,3 @@
-using Kingdee.BOS.Context;
 using Kingdee.BOS.Core.CommonFilter.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.Permission;

@@ -30,14 +30,13 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
     using Kingdee.BOS.Util;
     using IxbeNo.Core.MFG.ENG.MaterialTree;
     using IxbeNo.Core.MFG.EntityHelper;
-    using IxbeNo.Core.MFG.Enums;
     using IxbeNo.Core.MFG.Utils;
     using IxbeNo.Core.MFG.PLN.Reserved;
     using IxbeNo.Core.MFG.PLN.ParamOption;
     using IxbeNo.MFG.Common.BusinessEntity.PLN;
     using IxbeNo.MFG.ServiceHelper;
     using IxbeNo.MFG.ServiceHelper.PLN;
-    using IxbeNo.MFG.Common.BusinessEntity.PLN.ReserveTraceBackView;
+    using static IxbeNo.MFG.Common.BusinessEntity.PLN.ReserveTraceBackView;
 
     /// <summary>
     /// 预留关系追溯查询插件

@@ -2,7 +2,7 @@ using Kingdee.BOS;
 using Kingdee.BOS.Core.BusinessFlow.ReserveLogic;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
-using IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.EntityHelper.DLinq;
 using IxbeNo.MFG.BusinessCommon.BillPlugIn;

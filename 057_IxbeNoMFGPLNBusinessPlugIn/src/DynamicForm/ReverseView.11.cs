@@ -306,7 +306,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
             var demandRowQty = this.GetDemandHasReserveQty(demandInfo, demandRow.BomEntryId);
             // The reserved quantity is converted to the parent's quantity and rounded before the
             // sub-row quantities are added.
-            totalQty = this.ConvertParentQty(demandRow, demandRowQty, isParent: true, isRound: true);
+            totalQty = this.ConvertParentQty(demandRow, demandRowQty, true, true);
 
             // 需剔除上下级物料有重复的前端子件数量(可能要做匹配子件的类型)
             if (!childBomRowView.BRowId.EqualsIgnoreCase(childBomRowView.SubRowId))

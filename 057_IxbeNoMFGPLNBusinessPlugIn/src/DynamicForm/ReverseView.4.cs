@@ -20,7 +20,7 @@ using IxbeNo.Core.MFG.PLN.ParamOption;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.BusinessCommon.BillPlugIn;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.ReserveViewDataView;
+using static IxbeNo.MFG.Common.BusinessEntity.PLN.ReserveViewDataView;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.PLN;
 namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm

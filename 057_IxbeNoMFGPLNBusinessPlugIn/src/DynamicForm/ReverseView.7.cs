@@ -15,7 +15,7 @@ using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.PLN.Reserved;
 using IxbeNo.Core.MFG.PLN.Reserved.ReserveArgs;
 using IxbeNo.MFG.BusinessCommon.BillPlugIn;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.ReserveViewDataView;
+using static IxbeNo.MFG.Common.BusinessEntity.PLN.ReserveViewDataView;
 using IxbeNo.MFG.ServiceHelper.PLN;
 
 namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm

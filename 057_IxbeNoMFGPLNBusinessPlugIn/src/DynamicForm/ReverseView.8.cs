@@ -6,24 +6,20 @@ using Kingdee.BOS.Util;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using static Kingdee.BOS.Core.BusinessFlow.ReserveLogic;
+using Kingdee.BOS.Core.BusinessFlow.ReserveLogic;
 using Kingdee.BOS.Orm.DataEntity;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core;
 using IxbeNo.Core.MFG.PLN.ParamOption;
-using IxbeNo.Core.MFG.PLN.ReserveEntity;
 using IxbeNo.MFG.BusinessCommon.BillPlugIn;
-using IxbeNo.MFG.PLN.Common.BusinessEntity;
 using Kingdee.BOS.Resource;
 using IxbeNo.BD.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.PLN;
 using IxbeNo.MFG.ServiceHelper;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Core;
-using IxbeNo.MFG.PLN.Common.CommonModel;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.Core.MFG.ParamOption;
 
 namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 {

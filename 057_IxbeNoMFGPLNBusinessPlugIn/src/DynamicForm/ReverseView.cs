@@ -19,16 +19,6 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 {
     public partial class ReverseView : AbstractMFGDynamicFormPlugIn
     {
-        public Entity GetBomTreeEntity
-        {
-            get
-            {
-                // A production order tree reads its rows from the FEntity entity of the separate
-                // BOM metadata, while a BOM tree reads from this view's own FBomEntity.
-                return this.isPPbom ? this.bomMetaData.BusinessInfo.GetEntity("FEntity") : this.View.BusinessInfo.GetEntity("FBomEntity");
-            }
-        }
-
         public override void ButtonClick(ButtonClickEventArgs e)
         {
             base.ButtonClick(e);

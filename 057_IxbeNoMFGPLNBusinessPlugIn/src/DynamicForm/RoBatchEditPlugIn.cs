@@ -1099,7 +1099,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                         return true;
                     }
                     FilterParameter filterParamatere = new FilterParameter();
-                    BOS.Core.CommonFilter.SchemeEntity schemeEntity =
+                    Kingdee.BOS.Core.CommonFilter.SchemeEntity schemeEntity =
                         (SchemeEntity)new DcxmlSerializer(new PreInsertDataDcxmlBinder()).DeserializeFromString(dySchemeObj.Scheme, null);
 
                     string sortSetting = schemeEntity.SortSetting;

@@ -11,7 +11,6 @@ using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.ServiceHelper;
-using Kingdee.BOS.Core.Metadata.ElementSubClass;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Core.Metadata.ConvertElement;
 using Kingdee.BOS.Util;
@@ -23,7 +22,6 @@ using IxbeNo.Core.MFG.Utils;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.PLN;
-using IxbeNo.MFG.ServiceHelper.BD;
 
 namespace IxbeNo.MFG.PLN.Business.PlugIn.H5ExpReport
 {

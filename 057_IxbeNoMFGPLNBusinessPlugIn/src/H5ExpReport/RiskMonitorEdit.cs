@@ -5,7 +5,6 @@ using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.SqlBuilder;
-using Kingdee.BOS.DataValidation.Metadata;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS;
@@ -13,18 +12,13 @@ using Kingdee.BOS.Util;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.DynamicForm;
 
-using IxbeNo.Core.MFG.Common.BusinessEntity.PLN;
 using IxbeNo.MFG.ServiceHelper;
-using IxbeNo.MFG.Common.ServiceHelper;
-using IxbeNo.MFG.PLN.Common.BusinessEntity.H5ExpReport;
 using System.ComponentModel;
 using IxbeNo.MFG.ServiceHelper.PLN;
-using IxbeNo.MFG.ServiceHelper.TAL;
 using Kingdee.BOS.Resource;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.BusinessCommon.BillPlugIn;
 
-using IxbeNo.MFG.PLN.Common.Core.QueryPlan;
 using IxbeNo.Core.MFG.PLN.ParamOption;
 
 namespace IxbeNo.MFG.PLN.Business.PlugIn.H5ExpReport

@@ -8,14 +8,12 @@ using System.ComponentModel;
 using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Resource;
-using Kingdee.BOS.Context;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Permission;
 using IxbeNo.MFG.BusinessCommon.BillPlugIn;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.ServiceHelper.PLN;
-using IxbeNo.MFG.Common.BusinessEntity.SP;
 using Kingdee.BOS.Core.CommonFilter;
 
 namespace IxbeNo.MFG.PLN.Business.PlugIn.MrpModel

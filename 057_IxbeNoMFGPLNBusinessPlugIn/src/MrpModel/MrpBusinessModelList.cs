@@ -14,7 +14,6 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Permission;
-using Kingdee.BOS.Context;
 
 namespace IxbeNo.MFG.PLN.Business.PlugIn.MrpModel
 {

@@ -22,7 +22,7 @@ using IxbeNo.Core.MFG.EnumConst;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.BusinessCommon.BillPlugIn;
 using IxbeNo.MFG.Common.BusinessEntity;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel.MrpPolicyView;
+using static IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel.MrpPolicyView;
 using IxbeNo.MFG.ServiceHelper.PLN;
 
 namespace IxbeNo.MFG.PLN.Business.PlugIn.MrpModel
@@ -246,7 +246,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.MrpModel
         private void ResetData()
         {
             // 确认是预置数据模型才能进行重置
-            var id = IxbeNo.Core.MFG.Utils.MFGBillUtil.GetValue<string>(this.View.Model, "FID", defaultValue: "0");
+            var id = IxbeNo.Core.MFG.Utils.MFGBillUtil.GetValue<string>(this.View.Model, "FID", defValue: "0");
             // Only models whose FID appears in preSetIds can be reset. A missing FID defaults to
             // "0", which is not in the list.
             if (!preSetIds.Contains(id))

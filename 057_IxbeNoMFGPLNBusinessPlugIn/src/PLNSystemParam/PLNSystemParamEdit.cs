@@ -17,12 +17,12 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.VerificationHelper;
-using IxbeNo.Core.MFG.Common.ParamOption;
 using IxbeNo.Core.MFG.PLN.MrpEntity;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.BusinessCommon.BillPlugIn;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.PLN;
+using Kingdee.BOS.VerificationHelper.Verifiers;
 
 namespace IxbeNo.MFG.PLN.Business.PlugIn.PLNSystemParam
 {

@@ -30,13 +30,7 @@ using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.Bill.PlugIn;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Core.Bill.PlugIn.Args;
-using Kingdee.BOS.Common.Error;
-using Kingdee.BOS.Util.Sequence;
 using Kingdee.BOS.Core.Language;
-using Kingdee.BOS.Core.Metadata.DataEntity.ElementExtend;
-using Kingdee.BOS.Core.SqlBuilder.ORMSqlParameter;
-using Kingdee.BOS.Core.Metadata.EntityElement.EntityConstraint;
-using Kingdee.BOS.Core.Metadata.EntityElement.EntityConstraint.ValueConstraint;
 using Kingdee.BOS.Core.Report;
 using IxbeNo.Core.MFG.PRD.ParamOption;
 using Kingdee.BOS.Core.List.PlugIn.Args;
@@ -49,7 +43,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
     /// 描述：盘点差异分摊-客户端插件
     /// </summary>
     [Description("盘点差异分摊-客户端插件")]
-    public class CVAEdit : IxbeNo.Core.MFG.EntityPlugIn.Bill.BaseControlEdit
+    public class CVAEdit : BaseControlEdit
     {
         /// <summary>
         /// 手工添加行的颜色

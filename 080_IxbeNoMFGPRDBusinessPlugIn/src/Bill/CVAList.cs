@@ -7,8 +7,6 @@ using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.Utils;
-using IxbeNo.MFG.App.Core;
-
 namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 {
     [Description("生产倒冲差异分摊单列表插件")]

@@ -799,7 +799,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     break;
                 case "FProxyStockStatusId":
                 case "FStockStatusId":
-                    cancel = this.GetStockStatusFilterStr(eRow, "FStockId", ref filter);
+                    cancel = this.GetStockStatusFilterStr(eRow, "FStockId", out filter);
                     break;
                 case "FBomId":
                     cancel = GetBomFilterSql(eRow, out filter);

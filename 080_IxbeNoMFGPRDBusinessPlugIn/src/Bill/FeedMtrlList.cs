@@ -1,6 +1,5 @@
 using Kingdee.BOS;
 using Kingdee.BOS.BusinessEntity.BillTrack;
-using Kingdee.BOS.Context;
 using Kingdee.BOS.Core.Bill.PlugIn;
 using Kingdee.BOS.Core.Bill.PlugIn.Args;
 using Kingdee.BOS.Core.DynamicForm;
@@ -12,11 +11,8 @@ using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.ConvertElement;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.ServiceHelper;
-using Kingdee.BOS.UI;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG;
-using IxbeNo.Core.MFG.Common.ParamOption;
-using IxbeNo.Core.MFG.PRD.BusinessModel;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.MFG.BusinessCommon;
@@ -100,7 +96,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 						select o["FSRCBIZENTRYID"].ConvertTo(0L)).ToList<long>();
 						// Month-end transfer tracking is rebuilt from the source business entry
 						// ids of the selected rows, the same rows used when pushing.
-						e.TrackResult = FeedMtrlList.GetReplacedTrackResult(billNode, e.TargetFormKey, mainBillIds);
+						e.TrackResult = this.GetReplacedTrackResult(billNode, e.TargetFormKey, mainBillIds);
 					}
 					else
 					{
@@ -110,7 +106,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 						bool flag4 = !billNode.FormKey.Equals(e.TargetFormKey, StringComparison.OrdinalIgnoreCase);
 						if (flag4)
 						{
-							e.TrackResult = FeedMtrlList.GetReplacedTrackResult(billNode, e.TargetFormKey);
+							e.TrackResult = this.GetReplacedTrackResult(billNode, e.TargetFormKey);
 						}
 					}
 				}

@@ -26,13 +26,12 @@ using IxbeNo.BD.ServiceHelper;
 using IxbeNo.Core.BD;
 using IxbeNo.Core.BD.ServiceArgs;
 using IxbeNo.Core.MFG.EnumConst;
+using Enums = IxbeNo.Core.MFG.EnumConst.Enums;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.ENG;
 using IxbeNo.MFG.ServiceHelper.PRD;
-using IxbeNo.MFG.ServiceHelper.QM;
-
 namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 {
 	public class InStockEdit : BaseControlEdit
@@ -1100,7 +1099,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				case "FStockStatusId":
 				case "FProxyStockStatusId":
 					// 过滤库存状态
-					hashode = base.GetStockStatusFilterStr(eRow, "FStockId", ref filter);
+					hashode = base.GetStockStatusFilterStr(eRow, "FStockId", out filter);
 					break;
 				case "FMoBillNo":
 				case "FProxyMoNo":
@@ -1249,7 +1248,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 					string selectedKeyFIELD = "FEntity";
 					// Returns true when the keys are entry ids, which chooses whether the join
 					// below matches FENTRYID or FID.
-					bool isFromMOEntry = this.GetSelectRowsKeyOrBill(e.SelectedRows, selectedKeyFIELD, selectByBillId, ref selectRowKeys);
+					bool isFromMOEntry = this.GetSelectRowsKeyOrBill(e.SelectedRows, selectedKeyFIELD, selectByBillId, out selectRowKeys);
 
 					// 查询生产入库单的源单信息
 					QueryBuilderParemeter logParm = new QueryBuilderParemeter();

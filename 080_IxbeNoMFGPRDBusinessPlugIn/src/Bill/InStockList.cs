@@ -9,7 +9,6 @@ using System.Data;
 using Kingdee.BOS.Core.List.PlugIn.Args;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG;
-using IxbeNo.Core.MFG.Enums;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using IxbeNo.Core.MFG.Utils;
 using Kingdee.BOS.Util;
@@ -23,15 +22,14 @@ using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Core.Metadata.ConvertElement;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
-using IxbeNo.MFG.ServiceHelper.QM;
-
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 {
     /// <summary>
     /// 生产. 入库单列表插件
     /// </summary>
     [Description("生产.入库单列表插件")]
-    public class InStockList : K3.MFG.PRD.Business.PlugIn.Bill.BaseControlList
+    public class InStockList : BaseControlList
     {
         /// <summary>
         /// 权限判断结果
@@ -182,7 +180,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     // selectedRowsId holds either entry ids or bill ids. The return value says
                     // which kind, and that decides whether the join below matches on FENTRYID or
                     // FID.
-                    bool selectByEntryKey = GetSelectRowsKeyOrList(e.SelectedRows, entryKeyName, selectByBillId, ref selectedRowsId);
+                    bool selectByEntryKey = GetSelectRowsKeyOrList(e.SelectedRows, entryKeyName, selectByBillId, out selectedRowsId);
                     //构建查询器
                     QueryBuilderParemeter qbp = new QueryBuilderParemeter()
                     {
@@ -491,7 +489,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                         // The default tracking result is replaced with a PRD_MO node that holds
                         // the production orders from the replaced relation, so tracing from a
                         // receipt shows its orders directly.
-                        var nodeData = BOS.BusinessEntity.BillTrack.BillNode.Create(e.TargetFormKey);
+                        var nodeData = Kingdee.BOS.BusinessEntity.BillTrack.BillNode.Create(e.TargetFormKey, "", null);
 
                         nodeData.AddLinkCopyData(mo.Select(o => o.ToString()).ToList());
                         e.TrackResult = nodeData;

@@ -1,5 +1,6 @@
 using Kingdee.BOS;
 using Kingdee.BOS.BusinessEntity;
+using BillTrack = Kingdee.BOS.BusinessEntity.BillTrack;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.Bill.PlugIn;
 using Kingdee.BOS.Core.DynamicForm;

@@ -1,8 +1,5 @@
 using Kingdee.BOS;
-using Kingdee.BOS.Api;
 using Kingdee.BOS.App.Data;
-using Kingdee.BOS.App.Param;
-using Kingdee.BOS.BusinessEntity.BusinessFlow.ConvertArgs;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.Bill;
@@ -16,7 +13,6 @@ using Kingdee.BOS.Core.Interaction;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.ConvertElement;
-using Kingdee.BOS.Core.Metadata.DataEntity;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.SqlBuilder;
@@ -33,27 +29,14 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
 using System.Linq;
-using Kingdee.BOS.Contracts.EDI.Kingdee.EDA.Service.Param;
-using Kingdee.BOS.Orm.DataEntity.Interfaces;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.Core.MFG.MFGCore.Entity.BusinessTemplateDataEntity;
-using IxbeNo.Core.MFG.MFGCore.Entity.EntityExtend;
 using IxbeNo.Core.MFG.Utils;
-using IxbeNo.Core.MFG.ENU;
-using IxbeNo.Core.MFG.ParamOption;
-using IxbeNo.Core.MFG.PRD.PRDBusinessEntity.Common;
 using IxbeNo.Core.MFG.BizService.ServiceExpr;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.Core.MFG.EnumConst;
-using IxbeNo.Core.MFG.EntityExtend.BusinessDataEntity;
-using IxbeNo.MFG.PRD.Common.BusinessEntity.PRDConvertParagaldeRo;
 using IxbeNo.MFG.PRD.Common.Core;
 using IxbeNo.BD.ServiceHelper;
-using IxbeNo.Core.MFG.SCM;
-using IxbeNo.MFG.PLN.Common.BusinessEntity;
-using Kingdee.BOS.Orm.DataEntity.OrmUtils;
-
 namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 {
     /// <summary>

@@ -12,10 +12,8 @@ using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.BizService.ServiceExpr;
-using IxbeNo.Core.MFG.EnumConst.Enums;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.Utils;
-using IxbeNo.MFG.Common.BusinessEntity.PRD.MoBillView;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.ENG;
 using System;
@@ -23,6 +21,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.MFG.Common.BusinessEntity.PRD.MoBillView;
 
 namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 {

@@ -8,7 +8,6 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EnumConst;
-using IxbeNo.Core.MFG.EnumConst.Enums;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.ServiceHelper.ENG;
@@ -16,6 +15,7 @@ using IxbeNo.MFG.ServiceHelper.PLN;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 
 namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 {

@@ -7,8 +7,8 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Core.Permission;
 using Kingdee.BOS.ServiceHelper;
-using IxbeNo.Core.MFG.EnumConst.Enums;
 using IxbeNo.Core.MFG.EntityHelper;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 {
 public partial class MOBillEdit

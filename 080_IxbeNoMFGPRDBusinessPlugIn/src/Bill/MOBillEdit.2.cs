@@ -4,8 +4,6 @@ using Kingdee.BOS.Core.Bill.PlugIn;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.Enums;
-using Kingdee.BOS.Core.EventArgs;
-using Kingdee.BOS.Core.FieldTips;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.List.PlugIn.Args;
 using Kingdee.BOS.Core.Metadata;
@@ -20,13 +18,11 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG;
-using IxbeNo.Core.MFG.ENU;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.ENG;
 using IxbeNo.MFG.ServiceHelper.PRD;
-using IxbeNo.MFG.ServiceHelper.SFC;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -307,7 +303,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 // Fills tragetLinkId with either order entry ids or order ids, depending on how
                 // rows were selected and on the SelectByBillId user parameter. The return value
                 // says which kind, and that drives the FMOENTRYID or FMOID join key below.
-                bool isSelectByEntryId = base.GetSelectRowsKeyOrBill(e.SelectedRows, entryKey, selectByBillId, ref tragetLinkId);
+                bool isSelectByEntryId = base.GetSelectRowsKeyOrBill(e.SelectedRows, entryKey, selectByBillId, out tragetLinkId);
                 // 获取来源单单据体内码
                 List<long> sourceLinkId = PPBOGaldeRoHelper.GetPPBOMEntryIdesByMOEntryID(base.Context, tragetLinkId, isSelectByEntryId);
                 if (e.ConvertOperation == FormOperationEnum.PushByEntryId) // 只支持按单据体建立退料关系

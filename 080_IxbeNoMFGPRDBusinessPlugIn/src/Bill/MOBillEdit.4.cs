@@ -21,12 +21,10 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.BD.ServiceHelper;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.Core.MFG.Enums;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
-using IxbeNo.MFG.Common.BusinessEntity.PRD.MoBillView;
-using IxbeNo.MFG.PRD.Common.Core.Utils;
 using IxbeNo.MFG.ServiceHelper.PRD;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 
 namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 {
@@ -140,7 +138,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				DynamicObject value3 = BusinessDataServiceHelper.LoadBillTypePara(base.Context, "MoBillTypeParaSetting", value2);
 				// FIssueMtrl follows the IssueMtrl setting of the bill type, and defaults to false
 				// when that setting is absent.
-				bool dynamicValue = value3.GetDynamicValue("IssueMtrl", defaultValue: false);
+				bool dynamicValue = value3.GetDynamicValue("IssueMtrl", defValue: false);
 				base.View.Model.SetValue("FIssueMtrl", dynamicValue);
 			}
 		}
@@ -155,7 +153,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			if (e.ConvertOperation == FormOperationEnum.Cancel && (e.TargetFormId.EqualsIgnoreCase("PRD_PickMtrl") || e.TargetFormId.EqualsIgnoreCase("PRD_FeedMtrl") || e.TargetFormId.EqualsIgnoreCase("PRD_ReturnMtrl") || e.TargetFormId == "STK_TransferDirect" || e.TargetFormId.EqualsIgnoreCase("QM_ReturnMtrAppQc")))
 			{
 				List<long> keyList = null;
-				bool selectRowsKeyList = base.GetSelectRowsKeyList(e.SelectedRows, ref keyList);
+				bool selectRowsKeyList = base.GetSelectRowsKeyList(e.SelectedRows, out keyList);
 				List<long> pPBOMEntryIdesByMOEntryID = PPBOGaldeRoHelper.GetPPBOMEntryIdesByMOEntryID(base.Context, keyList, selectRowsKeyList);
 				// If none of the selected order rows has component rows, the original selection is
 				// left unchanged.
@@ -238,7 +236,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			CalcDateWithCalendarCallback(entityDataObject);
 			string value = MFGBillUtil.GetValue<string>(base.View.Model, "FBillType");
 			DynamicObject value2 = BusinessDataServiceHelper.LoadBillTypePara(base.Context, "MoBillTypeParaSetting", value);
-			bool dynamicValue = value2.GetDynamicValue("IssueMtrl", defaultValue: false);
+			bool dynamicValue = value2.GetDynamicValue("IssueMtrl", defValue: false);
 			base.View.Model.SetValue("FIssueMtrl", dynamicValue);
 			SetReqSrc(entityDataObject.ToList());
 		}
@@ -293,7 +291,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			}
 		}
 
-		public bool IsCopyLinkInfo => Model.ParameterData.GetDynamicObjectItemValue<bool>("CopyLinkInfo", defaultValue: false);
+		public bool IsCopyLinkInfo => Model.ParameterData.GetDynamicObjectItemValue<bool>("CopyLinkInfo", defValue: false);
 
 		/// <summary>
 		/// The source-bill and sales-order links are copied onto the new row only when the

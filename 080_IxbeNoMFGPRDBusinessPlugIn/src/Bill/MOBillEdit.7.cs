@@ -6,8 +6,6 @@ using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using IxbeNo.Core.MFG.EntityHelper;
-using Kingdee.BOS.Core.DynamicForm.PlugIn.MobileArgs;
-using IxbeNo.MFG.Common.BusinessEntity.PRD.MoBillView;
 using IxbeNo.Core.MFG.PRD.MO;
 using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.Metadata;
@@ -23,10 +21,8 @@ using IxbeNo.MFG.ServiceHelper;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Core.Permission;
 using IxbeNo.MFG.ServiceHelper.ENG;
-using IxbeNo.Core.MFG.ParamOption;
 using Kingdee.BOS;
 using IxbeNo.Core.MFG.SFC;
-using IxbeNo.MFG.ServiceHelper.SFC;
 using IxbeNo.Core.MFG.ENG.ParamOption;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Core.Validation;
@@ -34,19 +30,9 @@ using Kingdee.BOS.Core.DynamicForm.Operation;
 using Kingdee.BOS.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.PRD;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
-using IxbeNo.MFG.ServiceHelper.SAL;
-using IxbeNo.Core.Bill.VisualProcess.ParamOptions;
-using Kingdee.BOS.KeyFieldSearch;
-using IxbeNo.Core.MFG.Business.Operation;
 using IxbeNo.Core.BD;
 using IxbeNo.BD.ServiceHelper;
-using Kingdee.BOS.Core.DynamicForm.Operation.ServiceArgs;
-using IxbeNo.MFG.ServiceHelper.MFGCommonUtil;
-using IxbeNo.MFG.Common.ServiceHelper;
 using IxbeNo.Core.MFG.Utils;
-using IxbeNo.MFG.PRD.Business.PlugIn.Util;
-using Kingdee.BOS.Util.Web;
-
 namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 {
     /// <summary>
@@ -143,7 +129,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 bomHead = BOGaldeRoHelper.GetDefCfgBoms(this.View.Context, material.GetDynamicObjectItemValue<long>("MsterId"), orgId, mtlAuxpropId).FirstOrDefault();
             }
             else
-                bomHead = BOGaldeRoHelper.GetConfigBom(((IDynamicFormView)this.View).Context, standBomId, out standBomHead);
+                bomHead = BOGaldeRoHelper.GetConfigBom(((IDynamicFormView)this.View).Context, standBomId, ref standBomHead);
             if (bomHead == null)
             {
                 this.View.ShowErrMessage(ResManager.LoadKDString("不存在配置BOM，不能进行产品配置！", "015078000003344", SubSystemType.MFG));

@@ -15,28 +15,16 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
-using IxbeNo.Core.MFG.BD.App;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.EnumConst;
 using IxbeNo.Core.MFG.PLN.Priority;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.Core.SCM;
-using IxbeNo.MFG.PRD.Business.App.Core;
-using IxbeNo.MFG.PRD.Common.BusinessEntity;
-using IxbeNo.MFG.PRD.Common.BusinessEntity.Orm;
-using IxbeNo.MFG.Core.Product;
 using IxbeNo.MFG.ServiceHelper;
 using Kingdee.BOS.Core.Const;
-using IxbeNo.Core.MFG.SplitLotAlgorithm.App.Core;
-using IxbeNo.Core.SCM.StatusControl;
 using IxbeNo.MFG.ServiceHelper.ENG;
 using IxbeNo.MFG.ServiceHelper.PLN;
-using IxbeNo.MFG.ServiceHelper.SCM;
 using IxbeNo.MFG.BusinessCommon;
-using IxbeNo.MFG.ServiceHelper.SYS;
-using IxbeNo.Core.MFG.INV;
-using IxbeNo.Core.MFG.INV.ENums;
-
 namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 {
 	/// <summary>

@@ -4,7 +4,6 @@ using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Util;
-using IxbeNo.Core.MFG.Common.ParamOption;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.ServiceHelper.PRD;
 

@@ -12,8 +12,6 @@ using System.ComponentModel;
 
 namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 {
-    [Description("任务单编辑插件维护")]
-    [HotUpdate]
     public partial class MOBillEdit : BaseControlEdit
     {
         private DynamicObjectType _bomDynamicObjectType;

@@ -8,7 +8,6 @@ using Kingdee.BOS.Core.Metadata.ConvertElement;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.MFG.BusinessCommon.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper;
 
 namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill

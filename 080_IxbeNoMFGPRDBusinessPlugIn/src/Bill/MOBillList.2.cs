@@ -13,12 +13,9 @@ using Kingdee.BOS.Core.Permission;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Core.Validation;
 using Kingdee.BOS.ServiceHelper;
-using Kingdee.BOS.ServiceHelper.Action;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Validation;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.MFG.ServiceHelper.PRD;
-using IxbeNo.MFG.ServiceHelper.SFC;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -26,10 +23,11 @@ using System.Data;
 using System.Linq;
 using System.Web;
 
+using BillTrack = Kingdee.BOS.BusinessEntity.BillTrack;
+
 namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 {
-    [Description("任务单列表插件")]
-    public class MOBillList : BaseControlList
+    public partial class MOBillList : BaseControlList
     {
         /// <summary>
         /// 显示转换操作窗体事件
@@ -164,7 +162,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 string sElementKey = "FTreeEntity";
 
                 //获取选中的行ID
-                bool bEntryKey = GetSelectRowsKeyOrList(e.SelectedRows, sElementKey, bSelectByBillId, ref tragetLinkId);
+                bool bEntryKey = GetSelectRowsKeyOrList(e.SelectedRows, sElementKey, bSelectByBillId, out tragetLinkId);
 
                 // Source line IDs for the material list lines that belong to the selected order
                 // lines or orders; bEntryKey says which kind of ID tragetLinkId holds.

@@ -18,7 +18,6 @@ using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.ServiceHelper;
-using IxbeNo.MFG.ServiceHelper.Common;
 using IxbeNo.MFG.ServiceHelper.PRD;
 
 namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill

@@ -20,13 +20,10 @@ using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.EnumConst;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.Core.MFG.MFGCommon;
-using IxbeNo.Core.MFG.Common.BusinessEntity.BusinessFlow;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.PRD;
 using IxbeNo.MFG.BusinessCommon;
 using IxbeNo.MFG.BusinessCommon.BusinessFlow;
-using IxbeNo.MFG.PRD.Common.Core.Base;
 using Kingdee.BOS.Core.List.PlugIn.Args;
 
 namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill

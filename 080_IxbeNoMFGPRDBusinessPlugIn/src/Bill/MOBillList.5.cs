@@ -4,7 +4,6 @@ using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.DataEntity.Entity;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;

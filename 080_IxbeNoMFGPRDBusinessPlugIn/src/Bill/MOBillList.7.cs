@@ -12,7 +12,6 @@ using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using IxbeNo.BD.ServiceHelper;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.MFG.App.Core;
 using IxbeNo.MFG.ServiceHelper;
 using System;
 using System.Collections.Generic;

@@ -16,7 +16,6 @@ using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.MFG.Common.BusinessEntity.BD;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.PRD;
-using IxbeNo.MFG.ServiceHelper.PRD.PRDROUTING;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -11,7 +11,6 @@ using Kingdee.BOS.Core.List.PlugIn.Args;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Permission;
 using Kingdee.BOS.Core.SqlBuilder;
-using Kingdee.BOS.Deployment.Domain;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
@@ -19,31 +18,14 @@ using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.WebApi.ServicesStub;
 using IxbeNo.Core.BD;
-using IxbeNo.Core.BusinessCommon.CommonService;
 using IxbeNo.Core.MFG;
-using IxbeNo.Core.MFG.Base;
 using IxbeNo.Core.MFG.Common;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.Core.MFG.ENU;
-using IxbeNo.Core.MFG.Enums;
-using IxbeNo.Core.MFG.MRP.BusinessEntity.QueryParameter;
-using IxbeNo.Core.MFG.ParamOption;
-using IxbeNo.Core.MFG.PLN.BusinessEntity.Common;
-using IxbeNo.Core.MFG.PLN.BusinessEntity.ProdSchedule;
 using IxbeNo.Core.MFG.PRD.ParamOption;
-using IxbeNo.Core.MFG.SubcontractingPO;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.ServiceHelper;
-using IxbeNo.MFG.ServiceHelper.Common;
-using IxbeNo.MFG.ServiceHelper.Order;
-using IxbeNo.MFG.ServiceHelper.PlanManagement;
 using IxbeNo.MFG.ServiceHelper.PRD;
-using IxbeNo.MFG.ServiceHelper.PRD.IMFContext;
-using IxbeNo.MFG.ServiceHelper.PRD.IMFContext.Comm;
-using IxbeNo.MFG.ServiceHelper.SubcontractingPO;
-using IxbeNo.MFG.ServiceHelper.Trace;
-using IxbeNo.MFG.ServiceHelper.Util;
-
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 {
     /// <summary>

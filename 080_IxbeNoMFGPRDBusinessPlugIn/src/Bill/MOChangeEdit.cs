@@ -29,14 +29,13 @@ using IxbeNo.BD.ServiceHelper;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.BizService.ServiceExpr;
 using IxbeNo.Core.MFG.EnumConst;
-using IxbeNo.Core.MFG.EnumConst.Enums;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.Common.BusinessEntity.PRD;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.ENG;
 using IxbeNo.MFG.ServiceHelper.PLN;
-using IxbeNo.MFG.ServiceHelper.SFC;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 using Convert = System.Convert;
 using MaterialServiceHelper = IxbeNo.BD.ServiceHelper.MaterialServiceHelper;
 

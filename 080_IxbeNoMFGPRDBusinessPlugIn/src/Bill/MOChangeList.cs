@@ -9,7 +9,6 @@ using Kingdee.BOS.Core.List.PlugIn.Args;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.PlugIn;
 using Kingdee.BOS.Util;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.Core.MFG.Utils;

@@ -10,7 +10,6 @@ using Kingdee.BOS.Core.List.PlugIn;
 using Kingdee.BOS.Core.List.PlugIn.Args;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.ConvertElement;
-using Kingdee.BOS.Core.Metadata.ExpressionElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Orm.DataEntity;
@@ -19,7 +18,6 @@ using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.BusinessCommon;
-using IxbeNo.MFG.PRD.Common.BusinessEntity.PRD;
 using IxbeNo.MFG.ServiceHelper.PRD;
 
 namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill

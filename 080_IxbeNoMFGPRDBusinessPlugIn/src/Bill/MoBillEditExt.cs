@@ -1,8 +1,6 @@
 using System.ComponentModel;
 
 using Kingdee.BOS.Core.Bill.PlugIn.Args;
-using IxbeNo.Business.PlugIn.Bill;
-using IxbeNo.MFG.App;
 
 namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 {

@@ -12,7 +12,6 @@ using Kingdee.BOS.Util;
 using Kingdee.BOS.ServiceHelper;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.Core.MFG.SCM.SerialModel;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Orm;
@@ -22,7 +21,6 @@ using Kingdee.BOS.Resource;
 using IxbeNo.BD.ServiceHelper;
 using IxbeNo.Core.BD;
 using IxbeNo.Core.MFG;
-using IxbeNo.Core.MFG.Common.ParamOption;
 using IxbeNo.MFG.ServiceHelper.PRD;
 
 namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill

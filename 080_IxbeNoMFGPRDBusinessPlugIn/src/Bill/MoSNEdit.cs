@@ -1,13 +1,10 @@
 using Kingdee.BOS;
-using Kingdee.BOS.Context;
 using Kingdee.BOS.Core;
-using Kingdee.BOS.Core.BusinessPrepare;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.Operation;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
-using Kingdee.BOS.Core.DynamicForm.PlugIn.ListArgs;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.List.PlugIn;
 using Kingdee.BOS.Core.List.PlugIn.Args;
@@ -22,20 +19,16 @@ using IxbeNo.Core.BD;
 using IxbeNo.Core.BD.ServiceArgs;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.Core.MFG.Enums;
-using IxbeNo.Core.MFG.ParameterModel;
 using IxbeNo.Core.MFG.PRD;
 using IxbeNo.Core.MFG.Utils;
-using IxbeNo.Core.MFG.UtilsForBD;
 using IxbeNo.MFG.ServiceHelper;
-using IxbeNo.MFG.ServiceHelper.ParamModel;
 using IxbeNo.MFG.ServiceHelper.PRD;
-using IxbeNo.MFG.ServiceHelper.VerifyHelper;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
 using System.Linq;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 
 namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 {

@@ -31,7 +31,6 @@ using IxbeNo.Core.MFG.PRD.ParamOption;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.BusinessCommon;
 using IxbeNo.MFG.Common.BusinessEntity;
-using IxbeNo.MFG.PRD.Common.BusinessEntity;
 using IxbeNo.MFG.ServiceHelper.PRD;
 using System;
 using System.Collections.Generic;

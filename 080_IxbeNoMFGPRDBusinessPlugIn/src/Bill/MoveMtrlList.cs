@@ -33,7 +33,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             // 已转换的需求明细内码
             List<long> tragetLinkId = null;
             // 获取当前选中的需求明细内码
-            bool isSelectAll = base.GetSelectRowsKeyList(e.SelectedRows, ref tragetLinkId);
+            bool isSelectAll = base.GetSelectRowsKeyList(e.SelectedRows, out tragetLinkId);
             // 用料清单作为数据源时替换转换关系
             #region 用料清单作为数据源参与转换
             if (e.ConvertOperation == FormOperationEnum.Push)

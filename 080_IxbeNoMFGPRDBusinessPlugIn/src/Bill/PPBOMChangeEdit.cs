@@ -26,7 +26,6 @@ using IxbeNo.Core.BD;
 using IxbeNo.Core.BD.ServiceArgs;
 using IxbeNo.Core.MFG.ENG.BomExpand;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.Core.MFG.EnumConst.Enums;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.Common.BusinessEntity.ENG.BomExpand;
 using IxbeNo.MFG.Common.BusinessEntity.PRD;
@@ -38,6 +37,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Text;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 using BomExpandResult = IxbeNo.MFG.Common.BusinessEntity.ENG.BomExpand.BomExpandView.BomExpandResult;
 
 namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill

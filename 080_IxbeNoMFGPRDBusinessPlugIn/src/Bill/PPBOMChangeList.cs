@@ -1,5 +1,4 @@
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
-using Kingdee.BOS.Core.MultiLanguage;
 using IxbeNo.Core.MFG.Utils;
 using System;
 using System.ComponentModel;

@@ -34,7 +34,6 @@ using IxbeNo.Core.MFG.PRD.ParamOption;
 using IxbeNo.MFG.ServiceHelper.ENG;
 using Kingdee.BOS.Core.DependencyRules;
 using Kingdee.BOS.Core.DynamicForm;
-using IxbeNo.Core.MFG.Common.DTO;
 using IxbeNo.MFG.ServiceHelper.PLN;
 using Kingdee.BOS.Core.Log;
 using Kingdee.BOS.Core;

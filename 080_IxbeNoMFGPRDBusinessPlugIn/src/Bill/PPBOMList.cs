@@ -28,17 +28,13 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.Common;
-using IxbeNo.Core.MFG.Common.BusinessEntity;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.Core.MFG.Enums;
 using IxbeNo.Core.MFG.PRD.ParamOption;
 using IxbeNo.Core.MFG.Utils;
-using IxbeNo.Core.MFG.ServiceArgs;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.Core.MFG;
-using Kingdee.BOS.Core.MultiLanguage;
-using IxbeNo.Core.Common;
 using IxbeNo.MFG.ServiceHelper.PRD;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 
 namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 {

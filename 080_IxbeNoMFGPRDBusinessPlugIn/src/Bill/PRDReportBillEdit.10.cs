@@ -5,7 +5,6 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
     using System.Linq;
     using Kingdee.BOS.Core.Bill;
     using Kingdee.BOS.Core.DynamicForm;
-    using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel.FieldEditor;
     using Kingdee.BOS.Core.List;
     using Kingdee.BOS.Core.Metadata;
     using Kingdee.BOS.Core.Metadata.EntityElement;
@@ -13,13 +12,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
     using Kingdee.BOS.ServiceHelper;
     using Kingdee.BOS.Util;
     using IxbeNo.Core.MFG.EntityHelper;
-    using IxbeNo.Core.MFG.EnumConst.Enums;
     using IxbeNo.Core.MFG.Utils;
     using IxbeNo.MFG.BusinessCommon.BillPlugIn;
     using IxbeNo.MFG.ServiceHelper;
     using IxbeNo.MFG.ServiceHelper.PRD;
-    using IxbeNo.MFG.ServiceHelper.QM;
-
+using static IxbeNo.Core.MFG.EnumConst.Enums;
     /// <summary>
     /// 生产汇报单编辑插件
     /// </summary>

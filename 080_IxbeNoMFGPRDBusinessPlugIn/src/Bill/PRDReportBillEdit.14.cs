@@ -10,142 +10,38 @@ using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.Permission;
 using Kingdee.BOS.Orm;
-using Kingdee.BOS.Core.Param;
 using Kingdee.BOS.Core.Bill.PlugIn;
 using Kingdee.BOS.Core.BusinessFlow;
-using Kingdee.BOS.Core.ComplexObject;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
-using Kingdee.BOS.Core.Metadata.QuerySchemeElement;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.List.PlugIn;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.ConvertElement;
 using Kingdee.BOS.Core.Metadata.ConvertElement.PlugIn;
 using Kingdee.BOS.Core.Metadata.ConvertElement.PlugIn.Args;
-using Kingdee.BOS.Core.Metadata.ConvertElement.ServicePlugIn.Args;
-using Kingdee.BOS.Core.Metadata.ConvertElement.ServicePlugIn;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Metadata.EntityElement;
-using Kingdee.BOS.Core.Metadata.MobileElement;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Orm.QueryOption;
 using Kingdee.BOS.Orm.DataEntity;
 using IxbeNo.Core.MFG.EntityHelper;
 using Kingdee.BOS.BusinessEntity.BusinessFlow;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.App.Core;
-using Kingdee.BOS.App.Client;
-using Kingdee.BOS.Core.DefaultValueService;
-
-using IxbeNo.BD.ServiceArgs;
 using IxbeNo.BD.ServiceHelper;
-using IxbeNo.Core.MFG.ENU;
-using IxbeNo.Core.MFG.OutSourceSub;
-using IxbeNo.Core.MFG.ServiceHelper;
 using IxbeNo.Core.MFG.Utils;
-using IxbeNo.Core.SCMCommon;
 using IxbeNo.FIN;
-using IxbeNo.FIN.CN;
-using IxbeNo.FIN.CN.BusinessEntity;
-using IxbeNo.FIN.CN.Service;
-using IxbeNo.FIN.CN.ServiceHelper;
-using IxbeNo.MFG.BusinessCommon.BusinessEntity;
-using IxbeNo.MFG.Common.BusinessEntity.Allocation;
-using IxbeNo.MFG.Common.BusinessEntity.BomExpand;
-using IxbeNo.MFG.Common.BusinessEntity.MFG;
-using IxbeNo.MFG.Common.BusinessEntity.Production;
-using IxbeNo.MFG.Common.BusinessEntity.TaskProcessing;
-using IxbeNo.MFG.Common.BusinessEntity.Warehouse;
-using IxbeNo.MFG.Common.ServiceArgs;
-using IxbeNo.MFG.Common.ServiceArgs.Production;
-using IxbeNo.MFG.Common.ServiceArgs.TaskProcessing;
-using IxbeNo.MFG.DependencyCore;
-using IxbeNo.MFG.DependencyCore.DependencyEntity;
-using IxbeNo.MFG.PLN;
-using IxbeNo.MFG.PLN.BusinessEntity;
-using IxbeNo.MFG.PLN.Common.BusinessEntity.MPSPlan;
-using IxbeNo.MFG.PLN.ServiceHelper;
 using IxbeNo.MFG.PRD.Business.PlugIn;
-using IxbeNo.MFG.PRD.Business.PlugIn.FeedingReport;
-using IxbeNo.MFG.PRD.Business.PlugIn.Filter;
-using IxbeNo.MFG.PRD.Common.BusinessEntity;
-using IxbeNo.MFG.PRD.Common.Core.PRDServiceHelper;
-using IxbeNo.MFG.PRD.Common.Core.PRDServiceHelper.DTO;
-using IxbeNo.MFG.PRD.Common.Core.ReceivingApplication;
-using IxbeNo.MFG.PRD.Common.Core.ReceivingApplication.DTO;
-using IxbeNo.MFG.PRD.Common.DTO.FeedingReport;
-using IxbeNo.MFG.PRD.Common.DTO.MoProduce;
-using IxbeNo.MFG.PRD.Common.DTO.RoutingOpt;
-using IxbeNo.MFG.PRD.Common.DTO.WorkCard;
-using IxbeNo.MFG.PRD.Common.FeedingReport;
-using IxbeNo.MFG.PRD.Common.FeedingReport.DTO;
-using IxbeNo.MFG.PRD.Common.Filter;
-using IxbeNo.MFG.PRD.Common.MoProduce;
-using IxbeNo.MFG.PRD.Common.MoProduce.DTO;
-using IxbeNo.MFG.PRD.Common.RoutingOpt;
-using IxbeNo.MFG.PRD.Common.RoutingOpt.DTO;
-using IxbeNo.MFG.PRD.Common.Utils;
-using IxbeNo.MFG.PRD.Common.WorkCard;
-using IxbeNo.MFG.PRD.Common.WorkCard.DTO;
-using IxbeNo.MFG.PRD.Contracts;
-using IxbeNo.MFG.PRD.Contracts.Service;
-using IxbeNo.MFG.Resource;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.PRD;
-using IxbeNo.MFG.ServiceHelper.PRD.ConfProcessCardHelper;
-using IxbeNo.SCM.Common.Contracts;
-using IxbeNo.SCM.Common.Contracts.DataVerify;
-using IxbeNo.SCM.Common.Contracts.DataVerify.ArguObjs;
-using IxbeNo.SCM.Common.Contracts.Fields;
-using IxbeNo.SCM.Common.Contracts.Fields.DataSnapFields;
-using IxbeNo.SCM.Common.Contracts.Fields.InStockFields;
-using IxbeNo.SCM.Common.Contracts.Fields.InStockFields.Source;
-using IxbeNo.SCM.Common.Contracts.Fields.Stock;
-using IxbeNo.SCM.Common.Contracts.Lock;
-using IxbeNo.SCM.Common.Contracts.Lock.ArgObjs.Req;
-using IxbeNo.SCM.Common.Contracts.ScmCommon;
-using IxbeNo.SCM.Common.Contracts.ScmFunc;
-using IxbeNo.SCM.Common.Contracts.ScmFunc.SourceQtyControl;
-using IxbeNo.SCM.Common.Contracts.ScmFunc.Verify;
-using IxbeNo.SCM.ServiceHelper;
-using IxbeNo.SCM.ServiceHelper.ScmFunc.Verify;
-
-using IxbeNo.MFG.PLN.Common.BusinessEntity.PlanTemp;
 using Kingdee.BOS.Core.Const;
-using IxbeNo.FIN.ServiceHelper;
-using IxbeNo.MFG.ENG.Common.BusinessEntity;
-using IxbeNo.MFG.CB.ServiceHelper;
-using IxbeNo.MFG.ENG.Common.BusinessEntity.Design;
-using IxbeNo.Authentication.Contract;
-using IxbeNo.MFG.SCP.Common.Base.BusinessEntity.ProductionScheduler;
-using IxbeNo.MFG.CB.Common;
-using IxbeNo.MFG.SCP.ServiceHelper.BomSplit;
-using IxbeNo.Core.Service;
-using IxbeNo.MFG.PRD.Common.Core.ReceivingApplication.eArgs;
-using IxbeNo.MFG.ServiceHelper.PRD.ConfirmProcessCard;
-using IxbeNo.Core.SCM.WorkFlow;
-using IxbeNo.MFG.CB.Common.BusinessEntity;
-using IxbeNo.CORE.SCM;
-using IxbeNo.Core.MFG.UnitConvert;
-using Kingdee.BOS.Core.SqlBuilder.EntityElement;
 using IxbeNo.Core.MFG;
-using IxbeNo.MFG.PRD.Common.WorkCard.Helper;
-using IxbeNo.FIN.FA.KDServiceHelper;
-using IxbeNo.FIN.ServiceHelper.App;
-using Kingdee.BOS.BusinessEntity.BotpExtend;
-using IxbeNo.FIN.App;
 using Kingdee.BOS.Core.Util;
-
-using IxbeNo.MFG.PRD.Common.CoProduct;
-using IxbeNo.MFG.PRD.Business.PlugIn.Filter.Helper;
-using IxbeNo.MFG.PRD.Business.PlugIn.RepRecScan;
-using IxbeNo.MFG.PRD.Common.Core.PRDServiceHelper.DTO.reporting;
 
 namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 {
@@ -396,8 +292,6 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
         }
 
         #region  序列号上传用
-        /// <summary>当前是否已经检查过权限，避免重复检查权限</summary>
-        private bool? IsValidatedPermission = null;
         /// <summary>
         /// 行上数量变化标识，第一次赋值不做处理，后续再计算
         /// </summary>
@@ -419,15 +313,6 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
         private Dictionary<string, DynamicObjectCollection> sResults = new Dictionary<string, DynamicObjectCollection>();
 
         private Dictionary<string, DynamicObjectCollection> tResults = new Dictionary<string, DynamicObjectCollection>();
-        /// <summary>
-        /// Serial number, material and organisation together form the key for grouping serial rows.
-        /// </summary>
-        private struct groupKey
-        {
-            public string serialNo { get; set; }
-            public long materialId { get; set; }
-            public long orgId { get; set; }
-        }
         /// <summary>
         /// 生产汇报单序列号表体提交保存时使用
         /// </summary>

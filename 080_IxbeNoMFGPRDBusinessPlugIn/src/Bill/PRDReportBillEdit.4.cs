@@ -13,9 +13,7 @@ using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.Enums;
 using Kingdee.BOS.Core.Interaction;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Core.Metadata.DataEntity;
 using Kingdee.BOS.Core.Metadata.EntityElement;
-using Kingdee.BOS.Core.NumberRule;
 using Kingdee.BOS.Core.Validation;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm.DataEntity;
@@ -29,16 +27,8 @@ using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.EnumConst;
 using IxbeNo.Core.MFG.Utils;
-using IxbeNo.Core.MFG.Utils.SVC;
-using IxbeNo.MFG.PRD.Business.AppService;
-using IxbeNo.MFG.PRD.Common.BusinessEntity;
-using IxbeNo.MFG.PRD.Common.Core.Form;
-using IxbeNo.MFG.PRD.Common.Core.Utils;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.PRD;
-using IxbeNo.MFG.ServiceHelper.PRD.BaseData;
-
-
 namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 {
     public partial class PRDReportBillEdit : BaseControlEdit

@@ -35,7 +35,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 						Dictionary<long, List<string>> dictionary2 = new Dictionary<long, List<string>>();
 						DynamicObjectCollection dynamicObjectCollection = base.View.Model.DataObject.GetDynamicValue<DynamicObjectCollection>("PRD_MORPTENTRY", null);
 						long value = MFGBillUtil.GetValue<long>(base.View.Model, "FPrdOrgId", -1, 0L, null);
-						using (IEnumerator enumerator = dynamicObjectCollection.GetEnumerator())
+						using (IEnumerator<DynamicObject> enumerator = dynamicObjectCollection.GetEnumerator())
 						{
 							while (enumerator.MoveNext())
 							{
@@ -256,7 +256,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 					this.deleteEntrys.Clear();
 					this.allDeleteEntrys.Clear();
 					DynamicObjectCollection dynamicValue = base.View.Model.DataObject.GetDynamicValue<DynamicObjectCollection>("PRD_MORPTENTRY", null);
-					using (IEnumerator enumerator = dynamicValue.GetEnumerator())
+					using (IEnumerator<DynamicObject> enumerator = dynamicValue.GetEnumerator())
 					{
 						while (enumerator.MoveNext())
 						{

@@ -10,7 +10,6 @@ using Kingdee.BOS.Util;
 
 using IxbeNo.BD.ServiceHelper;
 
-using IxbeNo.MFG.BusinessCommon.PlugIn;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.Core.MFG.EntityHelper;

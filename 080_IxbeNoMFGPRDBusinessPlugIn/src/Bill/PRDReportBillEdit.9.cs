@@ -13,7 +13,6 @@ using IxbeNo.BD.ServiceHelper;
 using IxbeNo.Core.BD.ServiceArgs;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.Utils;
-using IxbeNo.MFG.PRD.Business.PlugIn.Form;
 using IxbeNo.MFG.ServiceHelper;
 using System;
 using System.Collections.Generic;

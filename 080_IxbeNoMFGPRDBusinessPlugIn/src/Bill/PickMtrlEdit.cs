@@ -95,7 +95,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			List<long> list2 = new List<long>();
 			bool userParam = MFGBillUtil.GetUserParam<bool>(this.View, "SelectByBillId", false);
 			string key = "FEntity";
-			bool selectRowsKeyOrBill = base.GetSelectRowsKeyOrBill(e.SelectedRows, key, userParam, ref list2);
+			bool selectRowsKeyOrBill = base.GetSelectRowsKeyOrBill(e.SelectedRows, key, userParam, out list2);
 			DynamicObjectCollection sourceAndTargetIdsByPickMtrl = MoveMtrlServiceHelper.GetSourceAndTargetIdsByPickMtrl(this.Context, list2, selectRowsKeyOrBill);
 			List<string> list3 = new List<string>();
 			List<string> list4 = new List<string>();
@@ -115,7 +115,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				convertBillElement4.FormID = "PRD_MonEndTransfer";
 				list.Add(convertBillElement4);
 				List<long> list5 = new List<long>();
-				selectRowsKeyOrBill = base.GetSelectRowsKeyList(e.SelectedRows, ref list5);
+				selectRowsKeyOrBill = base.GetSelectRowsKeyList(e.SelectedRows, out list5);
 				DynamicObjectCollection sourceAndTargetIdsByPickEntryIds = PRDMonEndTransferServiceHelper.GetSourceAndTargetIdsByPickEntryIds(this.Context, list5);
 				List<string> list6 = new List<string>();
 				List<string> list7 = new List<string>();
@@ -133,7 +133,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				convertBillElement5.FormID = "PRD_ISSUEMTRNOTICE";
 				list.Add(convertBillElement5);
 				List<long> list8 = null;
-				selectRowsKeyOrBill = base.GetSelectRowsKeyList(e.SelectedRows, ref list8);
+				selectRowsKeyOrBill = base.GetSelectRowsKeyList(e.SelectedRows, out list8);
 				DynamicObjectCollection sourceAndTargetIdsByPickEntryIds2 = IssueMtrlServiceHelper.GetSourceAndTargetIdsByPickEntryIds(this.Context, list8);
 				List<string> list9 = new List<string>();
 				List<string> list10 = new List<string>();
@@ -635,7 +635,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 						}
 						else
 						{
-							result = this.GetStockStatusFilterStr(eRow, "FStockId", ref filter);
+							result = this.GetStockStatusFilterStr(eRow, "FStockId", out filter);
 						}
 					}
 					else

@@ -18,7 +18,6 @@ using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.Utils;
-using IxbeNo.MFG.PRD.Business.PlugIn.MetaData;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.PRD;
 
@@ -82,7 +81,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 bool isByBillId = MFGBillUtil.GetUserParam<bool>(this.View, "SelectByBillId", false);
                 string entityKey = "FEntity";
 
-                bool isGroupBySrcBizBill = GetSelectRowsKeyOrList(e.SelectedRows, entityKey, isByBillId, ref entityIds);
+                bool isGroupBySrcBizBill = GetSelectRowsKeyOrList(e.SelectedRows, entityKey, isByBillId, out entityIds);
                 DynamicObjectCollection billData = MoveMtrlServiceHelper.GetSourceAndTargetIdsByPickMtrl(this.Context, entityIds, isGroupBySrcBizBill);
                 List<string> ppbomEntryIds = new List<string>();
                 List<string> srcBizEntryIds = new List<string>();
@@ -126,7 +125,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     // entityIds is passed by ref and refilled from the selected rows. The ids
                     // gathered for the material-move relation are not reused here. The returned
                     // flag overwrites isGroupBySrcBizBill, but nothing below reads it.
-                    isGroupBySrcBizBill = GetSelectRowsKeyList(e.SelectedRows, ref entityIds);
+                    isGroupBySrcBizBill = GetSelectRowsKeyList(e.SelectedRows, out entityIds);
                     billData = IssueMtrlServiceHelper.GetSourceAndTargetIdsByPickEntryIds(this.Context, entityIds);
                     List<string> issueMtrlEntryIds = new List<string>();
                     List<string> moveIssueMtrlEntryIds = new List<string>();

@@ -24,7 +24,6 @@ using IxbeNo.BD.ServiceHelper;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.EnumConst;
-using IxbeNo.Core.MFG.EnumConst.Enums;
 using IxbeNo.Core.MFG.PRD.ParamOption;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.BusinessCommon;
@@ -36,6 +35,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 
 namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 {

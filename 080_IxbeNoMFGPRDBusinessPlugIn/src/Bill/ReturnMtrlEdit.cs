@@ -13,7 +13,6 @@ using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
-using Kingdee.BOS.Core.DynamicForm.PlugIn.QueryModel;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.List.PlugIn.Args;
 using Kingdee.BOS.Core.Metadata;
@@ -28,39 +27,21 @@ using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using Kingdee.BOS;
 using IxbeNo.BD.ServiceHelper;
-using IxbeNo.Core.MFG.EnumConst.Enums;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.ENG;
 using IxbeNo.Core.BD;
 using IxbeNo.Core.BD.ServiceArgs;
-using IxbeNo.Core.MFG.Account;
-using IxbeNo.Core.MFG.ERP;
 using IxbeNo.Core.MFG.EnumConst;
 using IxbeNo.MFG.PRD.Common.Core;
-using IxbeNo.MFG.PRD.Common.Core.Bill;
-using IxbeNo.MFG.PRD.Common.Core.ProcessHandlerStrategy.SearchConditionFilter;
-using IxbeNo.MFG.PRD.Common.Core.PRDConstants;
 using IxbeNo.MFG.ServiceHelper.PRD;
-using IxbeNo.MFG.Common.BusinessEntity.INV;
-using IxbeNo.MFG.PLN.Common.BusinessEntity;
-using IxbeNo.MFG.PRD.Common.BusinessEntity;
-using IxbeNo.Core.MFG.Common.ParameterObject;
-using IxbeNo.MFG.PRD.Common.BusinessEntity.PRD.PickMtrlBillView;
 using Kingdee.BOS.Core.Metadata.EntityElement;
-using Kingdee.BOS.DataEntity.Metadata.eum;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.Common;
 using Kingdee.BOS.BusinessEntity;
-using IxbeNo.Core.MFG.Common.ChangeVerifyHelper;
-using IxbeNo.Core.MFG.ParameterObject;
 using System.ComponentModel;
-using Kingdee.BOS.ServiceHelper.MServer;
-using Kingdee.BOS.Resource.BosCloud;
-using IxbeNo.MFG.DependencyCore;
-using Kingdee.BOS.BusinessEntity.BillActionProcess.StatusSet;
-
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 {
     /// <summary>
@@ -361,7 +342,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     convertBillElement.FormID = "PRD_MOVEMTRL";
                     formIds.Add(convertBillElement);
                     List<long> ppbomEntryIds = null;
-                    GetSelectRowsKeyList(e.SelectedRows, ref ppbomEntryIds);
+                    GetSelectRowsKeyList(e.SelectedRows, out ppbomEntryIds);
                     DynamicObjectCollection srcData = MoveMtrlServiceHelper.GetSourceAndTargetIdsByReturnEntryIds(this.Context, ppbomEntryIds);
                     List<string> sourceIds = new List<string>();
                     List<string> targetIds = new List<string>();
@@ -955,7 +936,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     break;
 
                 case "FStockStatusId":
-                    flag = GetStockStatusFilterStr(eRow, "FStockId", ref filter);
+                    flag = GetStockStatusFilterStr(eRow, "FStockId", out filter);
                     break;
 
                 case "FBomId":

@@ -13,7 +13,6 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.Utils;
-using IxbeNo.MFG.PRD.Common.App.Core;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.PRD;
 using System;
@@ -57,7 +56,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				convertBillElement2.FormID = "PRD_MOVEMTRL";
 				list.Add(convertBillElement2);
 				List<long> list2 = null;
-				base.GetSelectRowsKeyList(e.SelectedRows, ref list2);
+				base.GetSelectRowsKeyList(e.SelectedRows, out list2);
 				DynamicObjectCollection sourceAndTargetIdsByReturnEntryIds = MoveMtrlServiceHelper.GetSourceAndTargetIdsByReturnEntryIds(base.Context, list2);
 				List<string> list3 = new List<string>();
 				List<string> list4 = new List<string>();

@@ -26,7 +26,6 @@ using IxbeNo.Core.MFG.PLN.MrpEntity;
 using IxbeNo.Core.MFG.PRD.BackFlush;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.BusinessCommon;
-using IxbeNo.MFG.BusinessCommon.PrdPlugIns;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.PRD;
 using System;
@@ -36,9 +35,6 @@ using System.Data.SqlTypes;
 using System.Linq;
 using System.ComponentModel;
 using IxbeNo.Core.MFG.PRD;
-using IxbeNo.Core.MFG.PRD.BackFlush.PickMtrlSrc;
-using Kingdee.BOS.EnumConst;
-
 namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 {
     /// <summary>
@@ -73,7 +69,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
         /// <summary>
         /// Built on the UI thread and read by the worker in Run.
         /// </summary>
-        private K3.Core.MFG.PRD.BackFlush.BackFlushParam _backFlushParam;
+        private IxbeNo.Core.MFG.PRD.BackFlush.BackFlushParam _backFlushParam;
         /// <summary>
         /// 与当前查询结果冲突的网控记录
         /// </summary>
@@ -414,8 +410,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                 case "TBCLEARCONFLICTLIST":
                     {   // 查看冲突
                         // 全部呈现冲突数据
-                        BOS.Orm.DataEntity.DynamicObjectCollection entryDatas = this.Model.DataObject["Entity"] as Kingdee.BOS.Orm.DataEntity.DynamicObjectCollection;
-                        Dictionary<string, Kingdee.BOS.Orm.DataEntity.DynamicObjectCollection> BackFlushEntryData = new Dictionary<string, BOS.Orm.DataEntity.DynamicObjectCollection>();
+                        Kingdee.BOS.Orm.DataEntity.DynamicObjectCollection entryDatas = this.Model.DataObject["Entity"] as Kingdee.BOS.Orm.DataEntity.DynamicObjectCollection;
+                        Dictionary<string, Kingdee.BOS.Orm.DataEntity.DynamicObjectCollection> BackFlushEntryData = new Dictionary<string, Kingdee.BOS.Orm.DataEntity.DynamicObjectCollection>();
                         if (!ListUtils.IsEmpty(entryDatas))
                         {
                             string sourceBill = MFGBillUtil.GetValue<string>(
@@ -1395,7 +1391,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                 return null;
             }
             var noOperate = entitys.Where(e =>
-            Convert.ToInt32(e["FlushLabel"]).Equals((int)K3.Core.MFG.PRD.BackFlush.FlushLabel.FlushLabelEnum.Doing));
+            Convert.ToInt32(e["FlushLabel"]).Equals((int)IxbeNo.Core.MFG.PRD.BackFlush.FlushLabel.FlushLabelEnum.Doing));
             if (noOperate.Count() <= 0)
             {
                 // If no row can be flushed, the message names the single shared state, or a mixed
@@ -1405,15 +1401,15 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                 {
                     this.View.ShowMessage(ResManager.LoadKDString("当前所选分录都已倒冲完成或已被手工关闭！", "015078000018916", SubSystemType.MFG));
                 }
-                else if (flushStatus.First().Key == (int)K3.Core.MFG.PRD.BackFlush.FlushLabel.FlushLabelEnum.Done)
+                else if (flushStatus.First().Key == (int)IxbeNo.Core.MFG.PRD.BackFlush.FlushLabel.FlushLabelEnum.Done)
                 {
                     this.View.ShowMessage(ResManager.LoadKDString("当前所选分录都已倒冲完成！", "015078000018917", SubSystemType.MFG));
                 }
-                else if (flushStatus.First().Key == (int)K3.Core.MFG.PRD.BackFlush.FlushLabel.FlushLabelEnum.Closed)
+                else if (flushStatus.First().Key == (int)IxbeNo.Core.MFG.PRD.BackFlush.FlushLabel.FlushLabelEnum.Closed)
                 {
                     this.View.ShowMessage(ResManager.LoadKDString("当前所选分录都已被手工关闭！", "015078000018918", SubSystemType.MFG));
                 }
-                else if (flushStatus.First().Key == (int)K3.Core.MFG.PRD.BackFlush.FlushLabel.FlushLabelEnum.RowClosed)
+                else if (flushStatus.First().Key == (int)IxbeNo.Core.MFG.PRD.BackFlush.FlushLabel.FlushLabelEnum.RowClosed)
                 {
                     this.View.ShowMessage(ResManager.LoadKDString("当前所选分录都已倒冲超量！", "015078000035604", SubSystemType.MFG));
                 }
@@ -1431,10 +1427,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                 if (Convert.ToBoolean(entityRow["IsSelected"]))
                 {
                     int flushLabel = Convert.ToInt32(entityRow["FlushLabel"]);
-                    if (flushLabel.Equals((int)K3.Core.MFG.PRD.BackFlush.FlushLabel.FlushLabelEnum.Done))
+                    if (flushLabel.Equals((int)IxbeNo.Core.MFG.PRD.BackFlush.FlushLabel.FlushLabelEnum.Done))
                     {
                         // 已完成的分录
-                        string formName = Convert.ToInt32(entityRow["BackFlushTime"]) == (int)K3.Core.MFG.PRD.BackFlush.BackFlushTime.Report
+                        string formName = Convert.ToInt32(entityRow["BackFlushTime"]) == (int)IxbeNo.Core.MFG.PRD.BackFlush.BackFlushTime.Report
                             ? ResManager.LoadKDString("生产汇报单", "015078000002392", SubSystemType.MFG)
                             : ResManager.LoadKDString("生产入库单", "015078000002393", SubSystemType.MFG);
                         string billNo = entityRow["BillNo"].ToString();
@@ -1464,9 +1460,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 
                 if (Convert.ToBoolean(entityRow["IsSelected"]))
                 {
-                    if (Convert.ToInt32(entityRow["FlushLabel"]).Equals((int)K3.Core.MFG.PRD.BackFlush.FlushLabel.FlushLabelEnum.Closed))
+                    if (Convert.ToInt32(entityRow["FlushLabel"]).Equals((int)IxbeNo.Core.MFG.PRD.BackFlush.FlushLabel.FlushLabelEnum.Closed))
                     {   // 已关闭的分录
-                        string formName = Convert.ToInt32(entityRow["BackFlushTime"]) == (int)K3.Core.MFG.PRD.BackFlush.BackFlushTime.Report
+                        string formName = Convert.ToInt32(entityRow["BackFlushTime"]) == (int)IxbeNo.Core.MFG.PRD.BackFlush.BackFlushTime.Report
                             ? ResManager.LoadKDString("生产汇报单", "015078000002392", SubSystemType.MFG)
                             : ResManager.LoadKDString("生产入库单", "015078000002393", SubSystemType.MFG);
                         string billNo = entityRow["BillNo"].ToString();
@@ -1623,7 +1619,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                 }
                 long unitId = entity.GetDynamicValue<long>("ChildUnitID_Id", 0);
                 var materiel = entity.GetDynamicValue<DynamicObject>("ChildMtrl", null);
-                var childMtrl = (K3.MFG.Common.BusinessEntity.BD.MaterialView)materiel;
+                var childMtrl = (IxbeNo.MFG.Common.BusinessEntity.BD.MaterialView)materiel;
                 ppBomEntryIds.Add(ppBomEntryId);
                 masterIds.Add(childMtrl.MsterID);
                 unitIds.Add(unitId);
@@ -1663,24 +1659,24 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                 // and transfer items do not carry it.
                 switch (backflushTime)
                 {
-                    case (int)K3.Core.MFG.PRD.BackFlush.BackFlushTime.Report://生产汇报单
+                    case (int)IxbeNo.Core.MFG.PRD.BackFlush.BackFlushTime.Report://生产汇报单
                         item.FormID = "PRD_MORPT";
                         item.FieldValues.Add("CobyBomEntryID", entity["CobyBomEntryID"].ToString());
                         break;
-                    case (int)K3.Core.MFG.PRD.BackFlush.BackFlushTime.Realtime://生产入库单
+                    case (int)IxbeNo.Core.MFG.PRD.BackFlush.BackFlushTime.Realtime://生产入库单
                         item.FormID = "PRD_INSTOCK";
                         item.FieldValues.Add("CobyBomEntryID", entity["CobyBomEntryID"].ToString());
                         break;
-                    case (int)K3.Core.MFG.PRD.BackFlush.BackFlushTime.SubReturnMtrl://生产退库单
+                    case (int)IxbeNo.Core.MFG.PRD.BackFlush.BackFlushTime.SubReturnMtrl://生产退库单
                         item.FormID = "PRD_RetStock";
                         item.EntryEntityKey = "FEntity";
                         break;
-                    case (int)K3.Core.MFG.PRD.BackFlush.BackFlushTime.OperationReport://"工序汇报单";
+                    case (int)IxbeNo.Core.MFG.PRD.BackFlush.BackFlushTime.OperationReport://"工序汇报单";
                         item.FormID = "SFC_OperationReport";
                         item.EntryEntityKey = "FEntity";
                         item.FieldValues.Add("CobyBomEntryID", entity["CobyBomEntryID"].ToString());
                         break;
-                    case (int)K3.Core.MFG.PRD.BackFlush.BackFlushTime.OperationTransfer://工序转移单
+                    case (int)IxbeNo.Core.MFG.PRD.BackFlush.BackFlushTime.OperationTransfer://工序转移单
                         item.FormID = "SFC_OperationTransfer";
                         item.EntryEntityKey = "FEntity";
                         break;
@@ -1751,7 +1747,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                     // In interactive mode, only successfully picked lines are kept, and their Seq
                     // is renumbered from 1. Documents left with no lines are dropped in every
                     // mode.
-                    var removeEntitys = entitys.Where(e => Convert.ToInt32(e["PickingStatus"]) != (int)K3.Core.MFG.PRD.BackFlush.PickMtrlSrc.PickingStatus.Success).ToList();
+                    var removeEntitys = entitys.Where(e => Convert.ToInt32(e["PickingStatus"]) != (int)IxbeNo.Core.MFG.PRD.BackFlush.PickMtrlSrc.PickingStatus.Success).ToList();
                     foreach (DynamicObject remove in removeEntitys)
                     {
                         entitys.Remove(remove);
@@ -1773,7 +1769,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                 foreach (DynamicObject e in entitys)
                 {
                     int statusValue = Convert.ToInt32(e["PickingStatus"]);
-                    if (statusValue != (int)K3.Core.MFG.PRD.BackFlush.PickMtrlSrc.PickingStatus.Success)
+                    if (statusValue != (int)IxbeNo.Core.MFG.PRD.BackFlush.PickMtrlSrc.PickingStatus.Success)
                     {
                         string str = ";";
                         if (e.GetDynamicObjectItemValue<long>("MaterialId_Id", 0) <= 0)
@@ -1812,21 +1808,21 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
             string result = string.Empty;
             switch (status)
             {
-                case (int)K3.Core.MFG.PRD.BackFlush.PickMtrlSrc.PickingStatus.OnhandZero:
-                case (int)K3.Core.MFG.PRD.BackFlush.PickMtrlSrc.PickingStatus.OnhandNegative:
-                case (int)K3.Core.MFG.PRD.BackFlush.PickMtrlSrc.PickingStatus.OnhandTMP:
+                case (int)IxbeNo.Core.MFG.PRD.BackFlush.PickMtrlSrc.PickingStatus.OnhandZero:
+                case (int)IxbeNo.Core.MFG.PRD.BackFlush.PickMtrlSrc.PickingStatus.OnhandNegative:
+                case (int)IxbeNo.Core.MFG.PRD.BackFlush.PickMtrlSrc.PickingStatus.OnhandTMP:
                     // Zero, negative and temporary on-hand, and any unknown status, all report
                     // failure with no stock.
-                    result = K3.Core.MFG.PRD.BackFlush.CONST_PRD_BackFlush.Const_Label.BackStatus_Failed + ResManager.LoadKDString(";没有库存，未倒冲！", "015078000002395", SubSystemType.MFG);
+                    result = IxbeNo.Core.MFG.PRD.BackFlush.CONST_PRD_BackFlush.Const_Label.BackStatus_Failed + ResManager.LoadKDString(";没有库存，未倒冲！", "015078000002395", SubSystemType.MFG);
                     break;
-                case (int)K3.Core.MFG.PRD.BackFlush.PickMtrlSrc.PickingStatus.Success:
-                    result = K3.Core.MFG.PRD.BackFlush.CONST_PRD_BackFlush.Const_Label.BackStatus_Sucess + ";";
+                case (int)IxbeNo.Core.MFG.PRD.BackFlush.PickMtrlSrc.PickingStatus.Success:
+                    result = IxbeNo.Core.MFG.PRD.BackFlush.CONST_PRD_BackFlush.Const_Label.BackStatus_Sucess + ";";
                     break;
-                case (int)K3.Core.MFG.PRD.BackFlush.PickMtrlSrc.PickingStatus.UnderOnhand:
-                    result = K3.Core.MFG.PRD.BackFlush.CONST_PRD_BackFlush.Const_Label.BackStatus_UnFinished + ResManager.LoadKDString(";库存不足！", "015078000002396", SubSystemType.MFG);
+                case (int)IxbeNo.Core.MFG.PRD.BackFlush.PickMtrlSrc.PickingStatus.UnderOnhand:
+                    result = IxbeNo.Core.MFG.PRD.BackFlush.CONST_PRD_BackFlush.Const_Label.BackStatus_UnFinished + ResManager.LoadKDString(";库存不足！", "015078000002396", SubSystemType.MFG);
                     break;
                 default:
-                    result = K3.Core.MFG.PRD.BackFlush.CONST_PRD_BackFlush.Const_Label.BackStatus_Failed + ResManager.LoadKDString(";没有库存，未倒冲！", "015078000002395", SubSystemType.MFG);
+                    result = IxbeNo.Core.MFG.PRD.BackFlush.CONST_PRD_BackFlush.Const_Label.BackStatus_Failed + ResManager.LoadKDString(";没有库存，未倒冲！", "015078000002395", SubSystemType.MFG);
                     break;
             }
             return result;

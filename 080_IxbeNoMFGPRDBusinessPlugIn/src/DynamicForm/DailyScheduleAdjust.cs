@@ -15,7 +15,6 @@ using IxbeNo.BD.ServiceHelper;
 using IxbeNo.Core.MFG.Common;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.EnumConst;
-using IxbeNo.Core.MFG.EnumConst.Enums;
 using IxbeNo.Core.MFG.PRD.SrcOrderSchedule;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.Common.BusinessEntity.ENG;
@@ -28,6 +27,7 @@ using System.ComponentModel;
 using System.Data;
 using System.Linq;
 using System.Text;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 
 namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 {

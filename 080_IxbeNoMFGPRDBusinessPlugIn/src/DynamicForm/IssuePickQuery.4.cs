@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Core.Metadata.ElementService;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Core.Validation;
@@ -19,7 +18,6 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
     /// <summary>
     /// 生产发料插件
     /// </summary>
-    [Description("生产发料插件")]
     public partial class IssuePickQuery : AbstractDynamicFormPlugIn
     {
         #region 获取过滤了发料超领部分的明细后的即时库存列表

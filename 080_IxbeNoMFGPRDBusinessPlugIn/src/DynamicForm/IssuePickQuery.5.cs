@@ -14,7 +14,6 @@ using BD = IxbeNo.MFG.Common.BusinessEntity.BD;
 
 namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 {
-    [Description("生产发料插件")]
     public partial class IssuePickQuery : AbstractDynamicFormPlugIn
     {
 

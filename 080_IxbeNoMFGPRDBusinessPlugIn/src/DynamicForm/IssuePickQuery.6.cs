@@ -18,13 +18,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
     /// <summary>
     /// 生产发料插件
     /// </summary>
-    [Description("生产发料插件")]
-    public class IssuePickQuery : AbstractDynamicFormPlugIn
+    public partial class IssuePickQuery : AbstractDynamicFormPlugIn
     {
         /// <summary>
         /// 允许投料余料
         /// </summary>
-        private bool interPickMtrl;
 
         /// <summary>
         /// 找到插入这些余料的投料单分录行

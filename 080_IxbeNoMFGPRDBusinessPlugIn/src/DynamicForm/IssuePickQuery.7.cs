@@ -14,10 +14,8 @@ using IxbeNo.BD.ServiceHelper;
 using IxbeNo.Core.BD;
 using IxbeNo.Core.BD.ServiceArgs;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.Core.MFG.MFGCommon;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.Common.BusinessEntity.PRD;
-using IxbeNo.MFG.PRD.Common.BusinessEntity;
 using IxbeNo.MFG.PRD.Common.Core;
 using IxbeNo.MFG.ServiceHelper;
 

@@ -32,10 +32,6 @@ using IxbeNo.Core.MFG.PRD.ParamOption;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.PRD;
-using IxbeNo.MFG.ServiceHelper.SFC;
-
-
-
 namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 {
     /// <summary>

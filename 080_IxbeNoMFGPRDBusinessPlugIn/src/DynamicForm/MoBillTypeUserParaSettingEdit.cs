@@ -14,12 +14,8 @@ using Kingdee.BOS.Orm.DataEntity; //DynamicObject
 using Kingdee.BOS.Util;
 using Kingdee.BOS.ServiceHelper;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.Core.MFG.MFGServiceHelper;
 using IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm;
 using IxbeNo.MFG.ServiceHelper.PRD;
-using IxbeNo.Core.MFG.EntityHelper.Serialization; //扩展方法
-using Kingdee.BOS.Core.Metadata.ConvertElement.ConvertPlan;
-
 namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 {
     /// <summary>

@@ -29,8 +29,6 @@ using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.PRD;
 using IxbeNo.Core.MFG.PRD.MoDirectSending;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.MFG.PLN.Common.BusinessEntity;
-
 namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 {
     public partial class MoDirectSending : AbstractDynamicFormPlugIn

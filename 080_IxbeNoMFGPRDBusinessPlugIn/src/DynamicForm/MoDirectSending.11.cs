@@ -12,8 +12,8 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.MFG.ServiceHelper.PRD;
-using IxbeNo.Core.MFG.EnumConst.Enums;
 using IxbeNo.Core.MFG.PRD.MoDirectSending;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 
 namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 {

@@ -2,7 +2,6 @@
 
 using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
-using Kingdee.BOS.App.DataEntity;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.DynamicForm;
@@ -19,30 +18,20 @@ using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.BD;
 using IxbeNo.Core.MFG;
-using IxbeNo.Core.MFG.Common.BusinessEntity.DataSource.Pack;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.Core.MFG.FormOperation;
-using IxbeNo.Core.MFG.Operation.BaseInfo;
 using IxbeNo.Core.MFG.PRD;
 using IxbeNo.Core.MFG.PRD.MoDirectSending;
 using IxbeNo.Core.MFG.PRD.ParamOption;
-using IxbeNo.Core.MFG.SFC.BarCode;
-using IxbeNo.Core.MFG.SFC.BarCodeResult;
-using IxbeNo.Core.MFG.SFC.HandWork;
 using IxbeNo.Core.MFG.SFC.ParamOption;
-using IxbeNo.Core.MFG.StoreRule.WarehouseCommon.InventoryService;
 using IxbeNo.Core.MFG.Utils;
-using IxbeNo.MFG.App.MFGInterAction;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.PLN;
 using IxbeNo.MFG.ServiceHelper.PRD;
-using IxbeNo.MFG.ServiceHelper.SFC;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
 using System.Linq;
-using IxbeNo.MFG.PLN.Common.BusinessEntity.Base;
 using Kingdee.BOS.Core.List;
 
 #endregion

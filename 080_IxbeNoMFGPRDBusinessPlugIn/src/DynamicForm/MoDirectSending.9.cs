@@ -17,7 +17,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using IxbeNo.Core.MFG.EntityHelper;
-using static IxbeNo.Core.MFG.PRD.MoDirectSending;
+using IxbeNo.Core.MFG.PRD.MoDirectSending;
 
 using IxbeNo.Core.MFG.Common;
 using IxbeNo.Core.MFG.Utils;

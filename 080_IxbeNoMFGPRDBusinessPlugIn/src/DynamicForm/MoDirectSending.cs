@@ -14,7 +14,6 @@ using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Core.NetworkCtrl;
-using Kingdee.BOS.Core.Operation;
 using Kingdee.BOS.Core.Permission;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.KDThread;
@@ -25,19 +24,9 @@ using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.Core.MFG.PLN.BomClosed;
 using IxbeNo.Core.MFG.PRD.MoDirectSending;
-using IxbeNo.Core.MFG.SysDataEntity;
 using IxbeNo.Core.MFG.Utils;
-using IxbeNo.MFG.App;
-using IxbeNo.MFG.PLN.Common.BusinessEntity.PLN.BomClosed;
 using IxbeNo.MFG.ServiceHelper;
-using IxbeNo.MFG.ServiceHelper.PLN.BomClosed;
-using IxbeNo.MFG.ServiceHelper.PLN.DefUnCompleteRule;
-using IxbeNo.MFG.ServiceHelper.PLN.MOPlan;
-using IxbeNo.MFG.ServiceHelper.PLN.ProDemReduceSimulate;
-using IxbeNo.MFG.ServiceHelper.PLN.ProductPlanStatus;
-
 namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 {
     [Description("生产直送表单插件")]

@@ -8,7 +8,7 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
+using static IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -16,7 +16,6 @@ using IxbeNo.Core.MFG.Common;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.PLN.ParamOption;
 using IxbeNo.Core.MFG.Utils;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.ReserveViewDataView;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.PLN;
 using IxbeNo.MFG.ServiceHelper.PRD;

@@ -1,8 +1,6 @@
 using Kingdee.BOS;
 using Kingdee.BOS.Contracts;
-using Kingdee.BOS.Core.Account;
 using Kingdee.BOS.Core.CommonFilter;
-using Kingdee.BOS.Core.CommonFilter.Parameter;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.Operation;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
@@ -22,13 +20,7 @@ using IxbeNo.Core.BD;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.Common;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.Core.MFG.Enums;
 using IxbeNo.Core.MFG.PLN.ParamOption;
-using IxbeNo.Core.MFG.PLN.ParamOption.MRP;
-using IxbeNo.Core.MFG.PLN.Parameter;
-using IxbeNo.Core.MFG.PRD.ParamOptions;
-using IxbeNo.Core.MFG.PRD.ParamOptions.MO;
-using IxbeNo.Core.MFG.PRD.Parameter;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
 using IxbeNo.MFG.ServiceHelper;
@@ -37,10 +29,10 @@ using IxbeNo.MFG.ServiceHelper.PRD;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Dynamic;
 using System.Linq;
 using System.Text;
 using System.Data;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 
 namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 {

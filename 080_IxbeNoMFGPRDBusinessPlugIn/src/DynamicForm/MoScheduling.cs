@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Text;
 using Kingdee.BOS;
-using Kingdee.BOS.Context;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.CommonFilter;
 using Kingdee.BOS.Core.DependencyRules;
@@ -27,14 +26,13 @@ using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.BizService.ServiceExpr;
 using IxbeNo.Core.MFG.Common;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.Core.MFG.EnumConst.Enums;
 using IxbeNo.Core.MFG.PRD.MOScheduling;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.Common.BusinessEntity.ENG;
-using IxbeNo.MFG.Common.BusinessEntity.ENG.WorkCalDataView;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.ENG;
 using IxbeNo.MFG.ServiceHelper.PRD;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 
 namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 {
@@ -54,7 +52,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
         /// </summary>
         public MOScheduleCalData calData;
 
-        private BOS.Core.Metadata.FormElement.FormBusinessService workCalendarCalcService = null;
+        private Kingdee.BOS.Core.Metadata.FormElement.FormBusinessService workCalendarCalcService = null;
 
         /// <summary>
         /// 日历表格列Key

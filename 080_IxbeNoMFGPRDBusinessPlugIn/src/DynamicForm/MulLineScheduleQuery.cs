@@ -24,7 +24,6 @@ using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.PLN.ParamOption;
-using IxbeNo.Core.MFG.PLN.Pub.SrcOrderDailyScheduleParam;
 using IxbeNo.Core.MFG.PRD.MoSchedulDetail;
 using IxbeNo.Core.MFG.PRD.MOScheduling;
 using IxbeNo.Core.MFG.PRD.SrcOrderSchedule;

@@ -19,11 +19,11 @@ using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.BizService.ServiceExpr;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.Core.MFG.EnumConst.Enums;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.Common.BusinessEntity.ENG;
 using IxbeNo.MFG.ServiceHelper.ENG;
 using IxbeNo.MFG.ServiceHelper.PRD;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 
 namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 {

@@ -11,7 +11,6 @@ using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
-using Kingdee.BOS.SqlBuilder;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.BusinessFlow;

@@ -16,7 +16,6 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
     /// <summary>
     /// 多产线生产订单排产
     /// </summary>
-    [Description("多产线生产订单排产")]
     public partial class MultiLineMoScheduling : AbstractDynamicFormPlugIn
     {
         /// <summary>

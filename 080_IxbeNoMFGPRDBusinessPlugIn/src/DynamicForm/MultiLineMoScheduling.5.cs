@@ -20,7 +20,6 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
     using IxbeNo.Core.MFG.EntityHelper;
     using IxbeNo.Core.MFG.Utils;
 
-    [Description("多产线生产订单排产")]
     public partial class MultiLineMoScheduling : AbstractDynamicFormPlugIn
     {
         private void ScheduleConfirm(bool IsOrderDeferral)

@@ -14,11 +14,7 @@ using IxbeNo.MFG.ServiceHelper.PRD;
 using Kingdee.BOS;
 using IxbeNo.MFG.BusinessCommon;
 using IxbeNo.MFG.Common.BusinessEntity;
-using IxbeNo.MFG.DependencyCore;
-using IxbeNo.MFG.PRD.Common.BusinessEntity;
 using IxbeNo.MFG.PRD.Common.Core;
-using IxbeNo.MFG.PLN.Common.BusinessEntity;
-
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.PRD.Business.PlugIn;
 using IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm;

@@ -6,7 +6,6 @@ using System.Security.AccessControl;
 using Kingdee.BOS;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.CommonFilter;
-using Kingdee.BOS.Core.CommonFilter.ConditionManager;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.Operation;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
@@ -20,13 +19,11 @@ using Kingdee.BOS.Core.Metadata.QueryElement;
 using Kingdee.BOS.Core.NetworkCtrl;
 using Kingdee.BOS.Core.Util;
 using Kingdee.BOS.Core.Validation;
-using Kingdee.BOS.Core.Validation.New;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using IxbeNo.BD.ServiceHelper;
-using IxbeNo.Core.MFG.Enums;
 using IxbeNo.Core.MFG.EnumConst;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.PLN;
@@ -34,9 +31,7 @@ using IxbeNo.Core.MFG.PRD.MOScheduling;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.PRD;
-using IxbeNo.MFG.PRD.Common.Tree;
-using static IxbeNo.Core.MFG.PRD.MOScheduling.MoSchedulingDataManager;
-using IxbeNo.MFG.PRD.Common.EnumConst.PRD;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 {
     /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using Kingdee.BOS.Core.AppService;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using IxbeNo.Core.MFG;

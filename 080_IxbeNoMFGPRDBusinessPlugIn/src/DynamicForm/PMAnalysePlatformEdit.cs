@@ -19,7 +19,6 @@ using Kingdee.BOS.Util;
 using Kingdee.BOS.Resource;
 using IxbeNo.Core.MFG.EntityHelper;
 using Kingdee.BOS.ServiceHelper;
-using IxbeNo.MFG.DependencyCore.BD.BusinessEntity;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Core.Log;

@@ -16,8 +16,6 @@ using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.Common;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.Core.MFG.EnumConst.Enums;
-using IxbeNo.Core.MFG.PRD.SchedulingMatch;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.BusinessCommon;
 using IxbeNo.MFG.ServiceHelper;
@@ -29,6 +27,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Web;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 
 
 namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm

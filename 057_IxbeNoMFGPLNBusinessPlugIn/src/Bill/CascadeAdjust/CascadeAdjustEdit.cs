@@ -1,5 +1,4 @@
 using Kingdee.BOS;
-using Kingdee.BOS.Business.PlugIn;
 using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.BusinessFlow.ReserveLogic;
 using Kingdee.BOS.Core.DependencyRules;
@@ -18,7 +17,6 @@ using IxbeNo.Core.MFG.Common;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.BusinessCommon.BillPlugIn;
-using IxbeNo.MFG.BusinessCommon.Node.ChangeExecute;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
 using IxbeNo.MFG.PLN.Business.PlugIn.Bill.CascadeAdjust.SelBill;
 using IxbeNo.MFG.ServiceHelper;

@@ -16,7 +16,7 @@ using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using IxbeNo.BD.ServiceHelper;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 using IxbeNo.Core.MFG.PLN.Reserved;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.BusinessCommon.BillPlugIn;

@@ -7,7 +7,6 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
-using IxbeNo.MFG.Common.BusinessEntity.SCM;
 using IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm;
 using System.Data;
 using System.Linq;

@@ -8,13 +8,10 @@ using Kingdee.BOS.DataEntity;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.ServiceHelper.DataCenter;
 using Kingdee.BOS.Util;
 using IxbeNo.MFG.BusinessCommon.BillPlugIn;
 using IxbeNo.MFG.ServiceHelper.ENG;
 using IxbeNo.MFG.ServiceHelper.PLN;
-using IxbeNo.MFG.PLN.Common.BusinessEntity.SimuMrpEntity;
-using IxbeNo.MFG.PLN.Common.Core;
 using System.ComponentModel;
 
 namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill.SimuMrp

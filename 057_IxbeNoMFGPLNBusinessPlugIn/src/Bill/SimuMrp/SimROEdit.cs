@@ -8,12 +8,9 @@ using Kingdee.BOS.Util;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.ServiceHelper.DataCenter;
 using IxbeNo.MFG.BusinessCommon.BillPlugIn;
 using IxbeNo.MFG.ServiceHelper.ENG;
 using IxbeNo.MFG.ServiceHelper.PLN;
-using IxbeNo.MFG.PLN.Common.BusinessEntity.SimuMrpEntity;
-using IxbeNo.MFG.PLN.Common.Core;
 using System.ComponentModel;
 
 namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill.SimuMrp

@@ -1689,7 +1689,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill.SimuMrp
                 return;
             }
 
-            BOS.Core.Report.SysReportShowParameter formParam = new BOS.Core.Report.SysReportShowParameter();
+            Kingdee.BOS.Core.Report.SysReportShowParameter formParam = new Kingdee.BOS.Core.Report.SysReportShowParameter();
             formParam.FormId = "PLN_MtrlSupplyDemandRpt";
             formParam.IsShowFilter = false;
             // The fixed page ids let GetView find the open report on the next refresh.

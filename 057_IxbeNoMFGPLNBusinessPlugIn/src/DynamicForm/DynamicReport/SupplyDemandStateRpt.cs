@@ -11,8 +11,6 @@ using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Workflow.Core;
-using IxbeNo.Core.MFG.PLN.Common;
 using IxbeNo.Core.MFG.Utils;
 namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.DynamicReport
 {

@@ -44,7 +44,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.JHWorkBench
             {
                 // Mobile clients get an inline style through a client method, other clients get a
                 // named style key; a form without FLblTitle is skipped.
-                if (this.View.ClientType == BOS.ClientType.Mobile)
+                if (this.View.ClientType == Kingdee.BOS.ClientType.Mobile)
                 {
                     control.InvokeControlMethod("setStylekey", new object[] 
                     { "font-size:16px;color:#333333;line-height:21px;font-family:Microsoft YaHei" });

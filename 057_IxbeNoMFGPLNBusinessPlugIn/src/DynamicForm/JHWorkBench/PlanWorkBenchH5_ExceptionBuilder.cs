@@ -1,7 +1,6 @@
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
-using Kingdee.BOS.Orm.DataEntity.Utils.Json;
 using System;
 using System.ComponentModel;
 using System.Linq;

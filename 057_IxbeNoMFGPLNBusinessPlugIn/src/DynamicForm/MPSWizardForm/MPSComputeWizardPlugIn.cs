@@ -15,9 +15,6 @@ using Kingdee.BOS.Core.DynamicForm.PlugIn.WizardForm;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.FormElement;
-using Kingdee.BOS.Core.Metadata.QingSchema;
-using Kingdee.BOS.Core.Metadata.SubSystem;
-using Kingdee.BOS.Core.Pub;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Core.Validation;
 using Kingdee.BOS.JSON;
@@ -59,7 +56,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.MPSWizardForm
             // scheme no longer allows.
             this.View.RuleContainer.AddPluginRule("FBillHead", RaiseEventType.AfterPropertyChanged, (cb) =>
             {
-                DynamicObject scheme = EntityHelper.OtherExtend.ConvertTo<DynamicObject>(this.Model.GetValue("FSchemaId"), null);
+                DynamicObject scheme = IxbeNo.Core.MFG.EntityHelper.OtherExtend.ConvertTo<DynamicObject>(this.Model.GetValue("FSchemaId"), null);
                 // With no scheme there is nothing to select against, so all picked rows are
                 // cleared and both select menus are disabled.
                 if (scheme == null)
@@ -125,7 +122,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.MPSWizardForm
                 // indexes of rows still to be visited.
                 for (int i = numberOfEntryRow - 1; i >= 0; i--)
                 {
-                    string item = EntityHelper.OtherExtend.ConvertTo<string>(this.Model.GetValue("FBillTypeId", i), "");
+                    string item = IxbeNo.Core.MFG.EntityHelper.OtherExtend.ConvertTo<string>(this.Model.GetValue("FBillTypeId", i), "");
                     if (!validTypes.Contains(item))
                     {
                         this.Model.DeleteEntryRow("FEntity", i);
@@ -374,7 +371,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.MPSWizardForm
         private bool SelectComputeData(string barItemKey)
         {
             bool result = true;
-            DynamicObject scheme = EntityHelper.OtherExtend.ConvertTo<DynamicObject>(this.Model.GetValue("FSchemaId"), null);
+            DynamicObject scheme = IxbeNo.Core.MFG.EntityHelper.OtherExtend.ConvertTo<DynamicObject>(this.Model.GetValue("FSchemaId"), null);
             if (scheme == null)
             {
                 // No scheme means no allowed bill types or orgs, so nothing is opened.
@@ -455,7 +452,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.MPSWizardForm
             // main production record, an audited (C) and not forbidden (A) material.
             sb.Append(@" And TPLAN.FPLANNINGSTRATEGY = '0' AND TPLAN.FORDERPOLICY<>'3' AND TPRD.FISMAINPRD='1' AND TM.FDOCUMENTSTATUS='C' AND TM.FFORBIDSTATUS='A'");
             //条件
-            bool onlyShowUnCalc = EntityHelper.OtherExtend.ConvertTo<bool>(this.Model.GetValue("FIsOnlyShowUnCalcSO"), false);
+            bool onlyShowUnCalc = IxbeNo.Core.MFG.EntityHelper.OtherExtend.ConvertTo<bool>(this.Model.GetValue("FIsOnlyShowUnCalcSO"), false);
             if (onlyShowUnCalc)
             {
                 // Left join to reserve links for sales orders; a null match means the entry has
@@ -509,8 +506,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.MPSWizardForm
             // Delivery date must fall inside the planning window set from the scheme, bounds
             // included.
             sb.Append(" AND (FDeliveryDate >= @startDate And FDeliveryDate <= @endDate) ");
-            DateTime beginDate = EntityHelper.OtherExtend.ConvertTo<DateTime>(this.Model.GetValue("FBeginDate"), default(DateTime));
-            DateTime endDate = EntityHelper.OtherExtend.ConvertTo<DateTime>(this.Model.GetValue("FEndDate"), default(DateTime));
+            DateTime beginDate = IxbeNo.Core.MFG.EntityHelper.OtherExtend.ConvertTo<DateTime>(this.Model.GetValue("FBeginDate"), default(DateTime));
+            DateTime endDate = IxbeNo.Core.MFG.EntityHelper.OtherExtend.ConvertTo<DateTime>(this.Model.GetValue("FEndDate"), default(DateTime));
             showParam.SqlParams.Add(new Kingdee.BOS.SqlParam("@startDate", KDDbType.DateTime, beginDate));
             showParam.SqlParams.Add(new Kingdee.BOS.SqlParam("@endDate", KDDbType.DateTime, endDate));
             string sbStr = sb.ToString();
@@ -532,7 +529,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.MPSWizardForm
                     }
                     // Duplicate entry keys are collapsed before querying details; unparsable keys
                     // become 0.
-                    long[] sIds = rows.Select(x => EntityHelper.OtherExtend.ConvertTo<long>(x.EntryPrimaryKeyValue, 0)).Distinct().ToArray();
+                    long[] sIds = rows.Select(x => IxbeNo.Core.MFG.EntityHelper.OtherExtend.ConvertTo<long>(x.EntryPrimaryKeyValue, 0)).Distinct().ToArray();
                     QueryBuilderParemeter paramSO = new QueryBuilderParemeter();
                     paramSO.FormId = "SAL_SaleOrder";
                     paramSO.SelectItems = SelectorItemInfo.CreateItems("FID", "FSaleOrderEntry_FEntryId", "FSaleOrderEntry_FSeq", "FBillNo", "FMaterialId", "FUnitID", "FDeliveryDate", "FQty", "FPriority", "FReserveType", "FBOMID", "FSupplyOrgId", "FSaleOrgId", "FAuxPropId", "FBillTypeId");
@@ -638,7 +635,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.MPSWizardForm
             });
             sb.Append(@" And TPLAN.FPLANNINGSTRATEGY = '0' AND TPLAN.FORDERPOLICY<>'3' AND TPRD.FISMAINPRD='1' AND TM.FDOCUMENTSTATUS='C' AND TM.FFORBIDSTATUS='A'");
             //条件
-            bool onlyShowUnCalc = EntityHelper.OtherExtend.ConvertTo<bool>(this.Model.GetValue("FIsOnlyShowUnCalcSO"), false);
+            bool onlyShowUnCalc = IxbeNo.Core.MFG.EntityHelper.OtherExtend.ConvertTo<bool>(this.Model.GetValue("FIsOnlyShowUnCalcSO"), false);
             if (onlyShowUnCalc)
             {
                 showParam.ExtJoinTables.Add(new ExtJoinTableDescription()
@@ -688,8 +685,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.MPSWizardForm
             showParam.IsLookUp = true;
             //起始和结束时间
             showParam.SqlParams.Add(new Kingdee.BOS.SqlParam("@today", KDDbType.DateTime, today));
-            DateTime beginDate = EntityHelper.OtherExtend.ConvertTo<DateTime>(this.Model.GetValue("FBeginDate"), default(DateTime));
-            DateTime endDate = EntityHelper.OtherExtend.ConvertTo<DateTime>(this.Model.GetValue("FEndDate"), default(DateTime));
+            DateTime beginDate = IxbeNo.Core.MFG.EntityHelper.OtherExtend.ConvertTo<DateTime>(this.Model.GetValue("FBeginDate"), default(DateTime));
+            DateTime endDate = IxbeNo.Core.MFG.EntityHelper.OtherExtend.ConvertTo<DateTime>(this.Model.GetValue("FEndDate"), default(DateTime));
             showParam.SqlParams.Add(new Kingdee.BOS.SqlParam("@startDate", KDDbType.DateTime, beginDate));
             showParam.SqlParams.Add(new Kingdee.BOS.SqlParam("@endDate", KDDbType.DateTime, endDate));
             showParam.SqlParams.Add(new Kingdee.BOS.SqlParam("@startDate1", KDDbType.DateTime, beginDate));
@@ -703,7 +700,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.MPSWizardForm
                     {
                         return;
                     }
-                    long[] sIds = rows.Select(x => EntityHelper.OtherExtend.ConvertTo<long>(x.EntryPrimaryKeyValue, 0)).Distinct().ToArray();
+                    long[] sIds = rows.Select(x => IxbeNo.Core.MFG.EntityHelper.OtherExtend.ConvertTo<long>(x.EntryPrimaryKeyValue, 0)).Distinct().ToArray();
                     QueryBuilderParemeter paramFO = new QueryBuilderParemeter();
                     paramFO.FormId = "PLN_FORECAST";
                     paramFO.SelectItems = SelectorItemInfo.CreateItems("FID", "FEntity_FEntryId", "FEntity_FSeq", "FBillNo", "FMaterialId", "FUnitID", "FStartDate", "FQty", "FPriority", "FReserveType", "FBOMID", "FSupplyOrgId", "FForeOrgId", "FAuxPropId", "FBillTypeId");
@@ -764,7 +761,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.MPSWizardForm
                 this.View.ShowErrMessage(ResManager.LoadKDString("选单列表不能为空.", "0151515153521030050480", SubSystemType.MFG, new object[0]), "", MessageBoxType.Notice);
                 return;
             }
-            string computeStyle = EntityHelper.OtherExtend.ConvertTo<string>(this.Model.GetValue("FComputeStyle"), null);
+            string computeStyle = IxbeNo.Core.MFG.EntityHelper.OtherExtend.ConvertTo<string>(this.Model.GetValue("FComputeStyle"), null);
             //如果运算方式为“立即运算”，调用“运行”
             if (computeStyle == "1")
             {
@@ -805,7 +802,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.MPSWizardForm
         /// </summary>
         private void ShowMateApproveCt()
         {
-            string computeStatus = EntityHelper.OtherExtend.ConvertTo<string>(this.Model.GetValue("FComputeStatus"), "");
+            string computeStatus = IxbeNo.Core.MFG.EntityHelper.OtherExtend.ConvertTo<string>(this.Model.GetValue("FComputeStatus"), "");
             // The approval screen opens only after a successful compute in this wizard.
             if (computeStatus != "3")
             {
@@ -869,36 +866,36 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.MPSWizardForm
             // A fresh GUID per run is both the compute id and the bill key, and ShowMPSLog reads
             // it to open this run's log; before any run it is null.
             computeID = Guid.NewGuid().ToString();
-            string billNo = EntityHelper.OtherExtend.ConvertTo<string>(this.Model.GetValue("FBillNo"), null);
-            EntityHelper.DataEntityExtend.SetDynamicObjectItemValue(computeBill, "BillNo", billNo);
-            EntityHelper.DataEntityExtend.SetDynamicObjectItemValue(computeBill, "FFormId", "PLN_MPSCOMPUTEBILL");
-            EntityHelper.DataEntityExtend.SetDynamicObjectItemValue(computeBill, "PlanSchemaId_Id", this.Model.DataObject.GetDynamicValue<long>("FSchemaId_Id", 0));
-            EntityHelper.DataEntityExtend.SetDynamicObjectItemValue(computeBill, "StartDate", this.Model.GetValue("FBeginDate"));
-            EntityHelper.DataEntityExtend.SetDynamicObjectItemValue(computeBill, "EndDate", this.Model.GetValue("FEndDate"));
-            EntityHelper.DataEntityExtend.SetDynamicObjectItemValue(computeBill, "ComputeDate", TimeServiceHelper.GetSystemDateTime(base.Context));
-            EntityHelper.DataEntityExtend.SetDynamicObjectItemValue(computeBill, "ComputeID", computeID);
-            EntityHelper.DataEntityExtend.SetDynamicObjectItemValue(computeBill, "Id", computeID); //主键，设为和运算方案id相同
-            EntityHelper.DataEntityExtend.SetDynamicObjectItemValue(computeBill, "CreatorId_Id", base.Context.UserId);
+            string billNo = IxbeNo.Core.MFG.EntityHelper.OtherExtend.ConvertTo<string>(this.Model.GetValue("FBillNo"), null);
+            IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.SetDynamicObjectItemValue(computeBill, "BillNo", billNo);
+            IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.SetDynamicObjectItemValue(computeBill, "FFormId", "PLN_MPSCOMPUTEBILL");
+            IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.SetDynamicObjectItemValue(computeBill, "PlanSchemaId_Id", this.Model.DataObject.GetDynamicValue<long>("FSchemaId_Id", 0));
+            IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.SetDynamicObjectItemValue(computeBill, "StartDate", this.Model.GetValue("FBeginDate"));
+            IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.SetDynamicObjectItemValue(computeBill, "EndDate", this.Model.GetValue("FEndDate"));
+            IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.SetDynamicObjectItemValue(computeBill, "ComputeDate", TimeServiceHelper.GetSystemDateTime(base.Context));
+            IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.SetDynamicObjectItemValue(computeBill, "ComputeID", computeID);
+            IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.SetDynamicObjectItemValue(computeBill, "Id", computeID); //主键，设为和运算方案id相同
+            IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.SetDynamicObjectItemValue(computeBill, "CreatorId_Id", base.Context.UserId);
             // Defaults the compute model to 1 when the wizard has none.
-            EntityHelper.DataEntityExtend.SetDynamicObjectItemValue(computeBill, "MPSComputeModel_Id", this.Model.DataObject.GetDynamicValue<long>("MPSComputeModel_Id", 1));
-            DynamicObjectCollection computeCol = EntityHelper.DataEntityExtend.GetDynamicValue<DynamicObjectCollection>(computeBill, "ComputeData", null);
+            IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.SetDynamicObjectItemValue(computeBill, "MPSComputeModel_Id", this.Model.DataObject.GetDynamicValue<long>("MPSComputeModel_Id", 1));
+            DynamicObjectCollection computeCol = IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.GetDynamicValue<DynamicObjectCollection>(computeBill, "ComputeData", null);
             DynamicObjectCollection selectBillData = ((DynamicObject)this.Model.DataObject).GetDynamicValue<DynamicObjectCollection>("SelBillData", null);
             foreach (var item in selectBillData)
             {
                 DynamicObject it = new DynamicObject(computeCol.DynamicCollectionItemPropertyType);
-                EntityHelper.DataEntityExtend.SetDynamicObjectItemValue(it, "RelationFormId_Id", item.GetDynamicValue<string>("RelationFormId_Id", null));
-                EntityHelper.DataEntityExtend.SetDynamicObjectItemValue(it, "RelationBillNo", item.GetDynamicValue<string>("RelationBillNo", null));
+                IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.SetDynamicObjectItemValue(it, "RelationFormId_Id", item.GetDynamicValue<string>("RelationFormId_Id", null));
+                IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.SetDynamicObjectItemValue(it, "RelationBillNo", item.GetDynamicValue<string>("RelationBillNo", null));
                 // Interior and entry ids are read as strings although the grid stores them as
                 // longs.
-                EntityHelper.DataEntityExtend.SetDynamicObjectItemValue(it, "RelationInterId", item.GetDynamicValue<string>("RelationInterId", null));
-                EntityHelper.DataEntityExtend.SetDynamicObjectItemValue(it, "RelationEntryId", item.GetDynamicValue<string>("RelationEntryId", null));
-                EntityHelper.DataEntityExtend.SetDynamicObjectItemValue(it, "RelationEntrySeq", item.GetDynamicValue<long>("RelationSeqNo", 0));
-                EntityHelper.DataEntityExtend.SetDynamicObjectItemValue(it, "RelationMaterialId_Id", item.GetDynamicValue<long>("MaterialId_Id", 0));
-                EntityHelper.DataEntityExtend.SetDynamicObjectItemValue(it, "BomId_Id", item.GetDynamicValue<long>("BomId_Id", 0));
-                EntityHelper.DataEntityExtend.SetDynamicObjectItemValue(it, "DemandOrgId_Id", item.GetDynamicValue<long>("DemandOrgId_Id", 0));
-                EntityHelper.DataEntityExtend.SetDynamicObjectItemValue(it, "ComputeId", computeID);
-                EntityHelper.DataEntityExtend.SetDynamicObjectItemValue(it, "AuxPtyId_Id", item.GetDynamicValue<long>("AuxPropID_Id", 0));
-                EntityHelper.DataEntityExtend.SetDynamicObjectItemValue(it, "Priority", item.GetDynamicValue<long>("Priority", 0));
+                IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.SetDynamicObjectItemValue(it, "RelationInterId", item.GetDynamicValue<string>("RelationInterId", null));
+                IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.SetDynamicObjectItemValue(it, "RelationEntryId", item.GetDynamicValue<string>("RelationEntryId", null));
+                IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.SetDynamicObjectItemValue(it, "RelationEntrySeq", item.GetDynamicValue<long>("RelationSeqNo", 0));
+                IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.SetDynamicObjectItemValue(it, "RelationMaterialId_Id", item.GetDynamicValue<long>("MaterialId_Id", 0));
+                IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.SetDynamicObjectItemValue(it, "BomId_Id", item.GetDynamicValue<long>("BomId_Id", 0));
+                IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.SetDynamicObjectItemValue(it, "DemandOrgId_Id", item.GetDynamicValue<long>("DemandOrgId_Id", 0));
+                IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.SetDynamicObjectItemValue(it, "ComputeId", computeID);
+                IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.SetDynamicObjectItemValue(it, "AuxPtyId_Id", item.GetDynamicValue<long>("AuxPropID_Id", 0));
+                IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.SetDynamicObjectItemValue(it, "Priority", item.GetDynamicValue<long>("Priority", 0));
                 computeCol.Add(it);
             }
             return computeBill;

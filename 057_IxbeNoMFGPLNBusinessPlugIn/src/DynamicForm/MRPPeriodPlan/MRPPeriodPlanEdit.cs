@@ -20,7 +20,6 @@ using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.PLN.DynamicReport;
 using IxbeNo.Core.MFG.PLN.ParamOption;
 using IxbeNo.Core.MFG.Utils;
-using IxbeNo.Core.SCM.MultipleFW;
 using IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.DynamicReport;
 using IxbeNo.MFG.ServiceHelper.PLN;
 using System;

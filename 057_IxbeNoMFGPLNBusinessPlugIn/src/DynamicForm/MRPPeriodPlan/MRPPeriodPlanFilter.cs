@@ -27,12 +27,9 @@ using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Core.Enums;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core.Permission;
-using Kingdee.BOS.Core.Operation;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Resource;
-using Kingdee.BOS.SqlExpression;
 using IxbeNo.Core.MFG;
-using IxbeNo.Core.MFG.Common.NumberRuleParam;
 using Kingdee.BOS.Core.Validation;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.Utils;
@@ -296,7 +293,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.MRPPeriodPlan
         /// </summary>
         private void InitMrpBillNo()
         {
-            var mrpBillno = MFGBillUtil.GetValue<string>(this.Model, "FMrpBillNo", defaultValue: string.Empty);
+            var mrpBillno = MFGBillUtil.GetValue<string>(this.Model, "FMrpBillNo", defValue: string.Empty);
 
             // An existing run number, such as one loaded from a scheme, is kept. Only an empty
             // field is filled.

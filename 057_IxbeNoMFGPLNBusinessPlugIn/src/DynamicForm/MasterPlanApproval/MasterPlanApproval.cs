@@ -16,6 +16,7 @@ using IxbeNo.Core.BD;
 using IxbeNo.Core.MFG.Common;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.EnumConst;
+using Enums = IxbeNo.Core.MFG.EnumConst.Enums;
 using IxbeNo.Core.MFG.PLN.DynamicReport;
 using IxbeNo.Core.MFG.PLN.MasterPlanApproval;
 using IxbeNo.Core.MFG.Utils;
@@ -347,7 +348,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.MasterPlanApproval
                     scheduleOption = new ScheduleAdjustOption();
                 }
                 var mtrlkey = parentOrderEntry.GetDynamicValue("ReserveLinkId", ((long)0));
-                BD.UnitConvert curMtrlBaseUC = null;
+                IxbeNo.Core.BD.UnitConvert curMtrlBaseUC = null;
                 if (!returnResult.MtrlUniConvert.TryGetValue(mtrlkey, out curMtrlBaseUC))
                 {
                     View.ShowErrMessage("获取不到当前物料的单位换算！");
@@ -452,7 +453,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.MasterPlanApproval
                 var linkId = curGpData.Value.FirstOrDefault().GetDynamicValue<long>("ReserveLinkId", 0);
                 IGrouping<long, DynamicObject> tarPlans = null;
                 returnResult.PlanSupplyReserveDataResult.TryGetValue(linkId, out tarPlans);
-                BD.UnitConvert curMtrlBaseUC = null;
+                IxbeNo.Core.BD.UnitConvert curMtrlBaseUC = null;
                 if (!this.returnResult.MtrlUniConvert.TryGetValue(linkId, out curMtrlBaseUC))
                 {
                     // A group with no unit conversion or no main row is skipped rather than
@@ -567,8 +568,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.MasterPlanApproval
                 var linkId = curSelectEntry.GetDynamicValue<long>("ReserveLinkId", 0);
                 IGrouping<long, DynamicObject> tarPlans = null;
                 returnResult.PlanSupplyReserveDataResult.TryGetValue(linkId, out tarPlans);
-                BD.UnitConvert curMtrlBaseUC = null;
-                BD.UnitConvert curMtrlBaseAuxUC = null;
+                IxbeNo.Core.BD.UnitConvert curMtrlBaseUC = null;
+                IxbeNo.Core.BD.UnitConvert curMtrlBaseAuxUC = null;
                 if (!returnResult.MtrlUniConvert.TryGetValue(linkId, out curMtrlBaseUC))
                 {
                     // A missing unit conversion stops the whole pass and returns only the rows
@@ -668,8 +669,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.MasterPlanApproval
                 var curDatePlanOrders = curAdjustOption.Value.CurDateTimeZonePlanOrder;
                 // 查询主物料
                 var linkId = curModifyParent.GetDynamicValue<long>("ReserveLinkId", 0);
-                BD.UnitConvert curMtrlBaseUC = null;
-                BD.UnitConvert curMtrlBaseAuxUC = null;
+                IxbeNo.Core.BD.UnitConvert curMtrlBaseUC = null;
+                IxbeNo.Core.BD.UnitConvert curMtrlBaseAuxUC = null;
                 if (!returnResult.MtrlUniConvert.TryGetValue(linkId, out curMtrlBaseUC))
                 {
                     return adjustDatas;
@@ -805,7 +806,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.MasterPlanApproval
         /// <param name="curMtrlBaseUC"></param>
         /// <param name="parentOrderEntry"></param>
         /// <param name="curRowCenterId"></param>
-        private void CreateNewPlanRow(List<AdjustObjectView> adjustDatas, DateTime scheduleDate, decimal curNewPlanQty, BD.UnitConvert curMtrlBaseUC, DynamicObject parentOrderEntry,
+        private void CreateNewPlanRow(List<AdjustObjectView> adjustDatas, DateTime scheduleDate, decimal curNewPlanQty, IxbeNo.Core.BD.UnitConvert curMtrlBaseUC, DynamicObject parentOrderEntry,
             DynamicObject curRowCenterId)
         {
             var newRow = new AdjustObjectView();
@@ -888,7 +889,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.MasterPlanApproval
         /// <param name="curDatePlanOrders"></param>
         /// <param name="isAddQty"></param>
         /// <param name="parentOrderEntry"></param>
-        private void ModifyPlanRow(List<AdjustObjectView> adjustDatas, decimal curNewPlanQty, BD.UnitConvert curMtrlBaseUC, List<DynamicObject> curDatePlanOrders, bool isAddQty, DynamicObject parentOrderEntry)
+        private void ModifyPlanRow(List<AdjustObjectView> adjustDatas, decimal curNewPlanQty, IxbeNo.Core.BD.UnitConvert curMtrlBaseUC, List<DynamicObject> curDatePlanOrders, bool isAddQty, DynamicObject parentOrderEntry)
         {
             // Newest schedule dates come first, so a reduction is taken from the latest plan
             // orders before earlier ones; the supply bill number breaks ties so the order is

@@ -12,20 +12,14 @@ using Kingdee.BOS.Util;
 using IxbeNo.Core.BD.ServiceArgs;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.MFG.PLN.Common.BusinessEntity;
-using IxbeNo.MFG.PLN.Common.Core;
-using IxbeNo.MFG.PLN.Common.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using Kingdee.BOS.Core.DynamicForm;
-using Kingdee.BOS.Core.Basedata;
 using IxbeNo.Core.MFG.Common;
-using IxbeNo.MFG.BusinessCommon.App;
 using System.Data;
-using IxbeNo.MFG.PLN.Business.PlugIn.App;
 using IxbeNo.Core.BD;
 
 namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.PCPlatForm
@@ -33,8 +27,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.PCPlatForm
     /// <summary>
     /// 生管平台客户端插件
     /// </summary>
-    [Description("生管平台客户端插件")]
-    public class PCPlatForm : AbstractDynamicFormPlugIn
+    public partial class PCPlatForm : AbstractDynamicFormPlugIn
     {
         /// <summary>
         /// 刷新单据体数据

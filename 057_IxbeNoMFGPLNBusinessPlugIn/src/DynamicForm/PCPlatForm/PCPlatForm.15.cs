@@ -14,7 +14,6 @@ using Kingdee.BOS.Core.List.PlugIn;
 using Kingdee.BOS.Core.List.PlugIn.Args;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.EntityElement;
-using Kingdee.BOS.Core.ResourceNavigate;
 using Kingdee.BOS.Core.Validation;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm.DataEntity;
@@ -24,15 +23,10 @@ using IxbeNo.BD.ServiceHelper;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.EnumConst.PCPlatForm;
 using IxbeNo.Core.MFG.EnumConst.PCPlatForm.ParamOption;
-using IxbeNo.Core.MFG.EnumConst.PLN;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.SCM;
-using IxbeNo.Core.SCM.Contracts;
-using IxbeNo.MFG.PLN.Common.BusinessEntity.PCPlatForm;
 using IxbeNo.MFG.ServiceHelper;
-using IxbeNo.MFG.ServiceHelper.CBO;
 using IxbeNo.MFG.ServiceHelper.PLN;
-using IxbeNo.MFG.ServiceHelper.PLN.MPS;
 
 namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.PCPlatForm
 {

@@ -1,5 +1,4 @@
 using Kingdee.BOS;
-using Kingdee.BOS.Core.Args;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
@@ -16,7 +15,6 @@ using System.Linq;
 
 namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.PCPlatForm
 {
-    [Description("生管平台客户端插件")]
     public partial class PCPlatForm : AbstractDynamicFormPlugIn
     {
         #region 设置订单配套用量

@@ -23,13 +23,10 @@ using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.PLN;
-using IxbeNo.MFG.SYS.ServiceHelper;
 using IxbeNo.Core.MFG.Common;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.Core.MFG.EnumConst;
 
-using IxbeNo.Core.MFG.EnumConst.ENG;
-using IxbeNo.Core.MFG.PLN.OP;
 using IxbeNo.Core.MFG.EnumConst.PCPlatForm.ParamOption;
 
 namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.PCPlatForm

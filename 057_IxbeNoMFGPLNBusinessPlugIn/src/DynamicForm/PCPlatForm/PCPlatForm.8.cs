@@ -18,7 +18,7 @@ using IxbeNo.Core.BD;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.EnumConst;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.MFG.Common.BusinessEntity.PRD.MoBillView;
+using static IxbeNo.MFG.Common.BusinessEntity.PRD.MoBillView;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.PLN;
 using System;
@@ -28,7 +28,6 @@ using System.Linq;
 using SubTreeEntity = IxbeNo.MFG.Common.BusinessEntity.SUB.SubReqBillView.TreeEntity;
 namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.PCPlatForm
 {
-	[Description("生管平台客户端插件")]
 	public partial class PCPlatForm : AbstractDynamicFormPlugIn
 	{
 		private void SaveOrderDatas()

@@ -15,14 +15,9 @@ using Kingdee.BOS.Util;
 using Kingdee.BOS.ServiceHelper;
 using IxbeNo.Core.MFG.EntityHelper;
 
-using IxbeNo.MFG.PLN.Common.BusinessEntity.PLN;
 using IxbeNo.MFG.ServiceHelper;
-using IxbeNo.MFG.ServiceHelper.BD;
-using IxbeNo.MFG.Common.BusinessEntity.HOM.Params;
 using Kingdee.BOS.Core.NetworkCtrl;
 using IxbeNo.BD.ServiceHelper;
-using IxbeNo.MFG.DependencyCore;
-using IxbeNo.MFG.Common.BusinessEntity.CTO;
 
 namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.PCPlatForm
 {

@@ -19,7 +19,6 @@ using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.PLN;
 using Kingdee.BOS.Core.Permission;
-using IxbeNo.Core.MFG.ParamOption;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Resource;
 using IxbeNo.Core.MFG.EnumConst.PCPlatForm.ParamOption;

@@ -23,7 +23,6 @@ using Kingdee.BOS.Core.Permission;
 using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.Core.Util;
 using Kingdee.BOS.Log;
-using Kingdee.BOS.Log.BusinessLog;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
@@ -38,7 +37,6 @@ using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.PLN;
-using IxbeNo.MFG.DependencyCore.BD.BusinessEntity;
 using IxbeNo.Core.MFG.PLN;
 
 namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm

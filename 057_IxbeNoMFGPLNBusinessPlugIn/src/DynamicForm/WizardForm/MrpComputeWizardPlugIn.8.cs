@@ -19,7 +19,6 @@ using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.Common.BusinessEntity;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
-using IxbeNo.MFG.PLN.Common.BusinessEntity.Dto;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.PLN;
 using System.ComponentModel;

@@ -13,7 +13,6 @@ using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Metadata.FormElement;
-using Kingdee.BOS.Core.Param;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Core.Validation;
 using Kingdee.BOS.JSON;
@@ -32,7 +31,7 @@ using IxbeNo.Core.MFG.PLN.ParamOption;
 using IxbeNo.Core.MFG.PLN.WriteOff;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.BusinessCommon;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.MultiWriteOffWizardView;
+using static IxbeNo.MFG.Common.BusinessEntity.PLN.MultiWriteOffWizardView;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.PLN;
 using System;
@@ -523,7 +522,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
                 if (ObjectUtils.IsNullOrEmpty(paras)) { continue; }
 
                 string key_schemeId = string.Empty;
-                if (paras.TryGetValue<string>("WriteOffSchemeId", string.Empty, ref key_schemeId) && key_schemeId.Equals(writeOffSchemeId.ToString()))
+                if (paras.TryGetValue<string>("WriteOffSchemeId", string.Empty, out key_schemeId) && key_schemeId.Equals(writeOffSchemeId.ToString()))
                 {
                     my_schedule = schedule;
                     break;

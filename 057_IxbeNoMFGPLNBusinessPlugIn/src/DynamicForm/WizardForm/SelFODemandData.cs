@@ -9,7 +9,6 @@ using Kingdee.BOS.Util;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Core.Metadata;
-using IxbeNo.MFG.PLN.Common.BusinessEntity;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;

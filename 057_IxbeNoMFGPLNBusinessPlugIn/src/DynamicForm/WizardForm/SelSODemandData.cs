@@ -17,7 +17,6 @@ using Kingdee.BOS.VerificationHelper;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.MFG.Common.BusinessEntity;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
-using IxbeNo.MFG.Common.BusinessEntity.SCM;
 using IxbeNo.MFG.PLN.Business.PlugIn.Bill.SelPlanObj;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.PLN;

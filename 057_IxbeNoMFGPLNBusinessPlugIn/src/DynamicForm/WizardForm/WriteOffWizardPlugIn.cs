@@ -23,7 +23,7 @@ using IxbeNo.MFG.ServiceHelper.PLN;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using IxbeNo.Core.MFG.Common;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.WriteOffWizardView;
+using static IxbeNo.MFG.Common.BusinessEntity.PLN.WriteOffWizardView;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using IxbeNo.MFG.BusinessCommon;
 

@@ -10,7 +10,6 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.ServiceHelper;
 using IxbeNo.Core.MFG.EnumConst;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
-using IxbeNo.MFG.Common.BusinessEntity.SCM;
 using Kingdee.BOS;
 using IxbeNo.Core.MFG.EntityHelper;
 using Kingdee.BOS.Core.Metadata.FieldElement;

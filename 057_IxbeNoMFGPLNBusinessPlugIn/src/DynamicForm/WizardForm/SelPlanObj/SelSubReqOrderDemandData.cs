@@ -20,15 +20,9 @@ using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
-using IxbeNo.Core.MFG.DataEntity.Metetial;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
-using IxbeNo.MFG.PLN.Common.BusinessEntity.PLN.BaseData;
 using IxbeNo.MFG.ServiceHelper;
-using IxbeNo.MFG.PLN.Business.PlugIn.ArchiveQueryTask;
-using IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.PublicPlanOrder;
-using IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm.CommonLogic;
-using IxbeNo.MFG.PLN.Business.PlugIn.EntityHelper;
 
 
 namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm.SelPlanObj
