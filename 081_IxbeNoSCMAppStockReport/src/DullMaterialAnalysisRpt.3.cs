@@ -6,10 +6,8 @@ using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.ControlElement;
 using Kingdee.BOS.Core.Metadata.QueryElement;
-using Kingdee.BOS.Core.Metadata.ReportElement;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Core.ReportFilter;
-using Kingdee.BOS.Core.ReportFilter.FilterByUserDefined;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.KDThread;
@@ -21,15 +19,12 @@ using Kingdee.BOS.Util;
 using System;
 using System.Collections.Generic;
 using System.Data;
-using IxbeNo.SCM.Contracts.Report;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Core;
-using IxbeNo.SCM.App.Core.Report;
 using IxbeNo.SCM.App.Core;
 using IxbeNo.Core.SCM.STK;
 using IxbeNo.SCM.Contracts;
 using System.Linq;
-using Kingdee.BOS.Orm.DataEntity.ComplexObject;
 
 namespace IxbeNo.SCM.App.Stock.Report
 {
@@ -146,7 +141,7 @@ namespace IxbeNo.SCM.App.Stock.Report
                 // order as the SELECT list.
                 switch (this.Context.DatabaseType)
                 {
-                    case BOS.DatabaseType.MS_SQL_Server:
+                    case Kingdee.BOS.DatabaseType.MS_SQL_Server:
                         // FGuid is numbered with ROW_NUMBER ordered by owner id. Ties among rows
                         // with the same owner get an arbitrary order, so a given FGuid is not
                         // stable between runs.
@@ -230,9 +225,9 @@ namespace IxbeNo.SCM.App.Stock.Report
             // CTE and are built with alias "TI" rather than "I". The CTE therefore has to expose
             // FOWNERTYPEID, FOWNERID, FKEEPERTYPEID, FKEEPERID and FSTOCKORGID for those joins to
             // resolve.
-            case BOS.DatabaseType.Oracle:
-                    case BOS.DatabaseType.KingbaseR6:
-                    case BOS.DatabaseType.DM:
+            case Kingdee.BOS.DatabaseType.Oracle:
+                    case Kingdee.BOS.DatabaseType.KingbaseR6:
+                    case Kingdee.BOS.DatabaseType.DM:
             
                     // FQTY turns base quantity into stock-unit quantity as
                     // FBASEQTY*FSTOREURNOM/FSTOREURNUM, rounded to 10 decimals at each step. With

@@ -6,7 +6,6 @@ using System.Text;
 using Kingdee.BOS;
 using Kingdee.BOS.App;
 using Kingdee.BOS.App.Data;
-using Kingdee.BOS.Business.PlugIn.Args;
 using Kingdee.BOS.Contracts.Report;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.Metadata;
@@ -18,8 +17,7 @@ using Kingdee.BOS.Core.CommonFilter;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using IxbeNo.SCM.App.Core;
-using IxbeNo.SCM.App.Core.Utils;
-using IxbeNo.Core.SCM.Common;
+using static IxbeNo.Core.SCM.Common;
 
 namespace IxbeNo.SCM.App.Stock.Report
 {

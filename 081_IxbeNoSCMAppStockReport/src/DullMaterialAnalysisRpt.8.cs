@@ -4,12 +4,10 @@ using Kingdee.BOS.Contracts.Report;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.CommonFilter;
-using Kingdee.BOS.Core.CommonFilter.Parameter;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.FormElement;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Core.Metadata.ElementService;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.ServiceHelper;
@@ -17,11 +15,8 @@ using Kingdee.BOS.Util;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm;
 using IxbeNo.BD.Contracts;
-using IxbeNo.Core.BD.AdminOrg;
 using IxbeNo.Core.MFG.ENG.ParamOption;
 using IxbeNo.SCM.App.Core;
-using IxbeNo.SCM.App.Core.Utils;
-using IxbeNo.SCM.App.Stock.Report.Filter;
 using IxbeNo.SCM.Contracts;
 using System.Collections.Generic;
 using System.Data;
@@ -32,11 +27,7 @@ namespace IxbeNo.SCM.App.Stock.Report
     {
         private List<string> tbNameList = new List<string>();
         private List<string> lstColumnField = new List<string>();
-        private bool isSplitPageByOwner = true;
         private bool _isViewAmout = true;
-        private string sqlInDullFilter = string.Empty;
-        private string sqlOutDullFilter = string.Empty;
-        private string sqlFilterDate = string.Empty;
 
         private string _dimenFilter = "";
         private string _dimenFields = "";
@@ -90,10 +81,8 @@ namespace IxbeNo.SCM.App.Stock.Report
         /// type sees the base field and not this one.
         /// </summary>
         protected new string tempAuxTableName = string.Empty;
-        private Dictionary<long, DynamicObject> auxPropDatas = new Dictionary<long, DynamicObject>();
 
         protected new string tempStockLocTableName = string.Empty;
-        protected Dictionary<long, DynamicObject> stockLocDatas = new Dictionary<long, DynamicObject>();
 
         private string finalRptTableName = string.Empty;
 

@@ -2,34 +2,20 @@ using Kingdee.BOS;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Contracts.Report;
 using Kingdee.BOS.Core;
-using Kingdee.BOS.Core.Document;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Core.Metadata.DataEntity;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Core.Permission;
 using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.Core.SqlBuilder;
-using Kingdee.BOS.DataEntity.Metadata.FormPage;
-using Kingdee.BOS.DataEntity.Metadata.SitemapEntity;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
-using IxbeNo.Core.MFG.Common.SRpt;
 using IxbeNo.Core.SCM;
-using IxbeNo.Core.SCM.CommonFilter;
-using IxbeNo.Core.SCM.PUR.FilterModels;
 using IxbeNo.SCM.App.Core;
 using IxbeNo.SCM.Contracts;
 using IxbeNo.SCM.Core;
-using IxbeNo.SCM.Core.STK;
-using IxbeNo.SCM.Core.STK.FilterModel;
-using IxbeNo.SCM.Core.STK.Report.MetaData;
-using IxbeNo.SCM.Core.STK.Report.ServiceArgs;
-using IxbeNo.SCM.Core.STK.Report.UsedBill;
-using IxbeNo.SCM.Model.STK;
-using IxbeNo.SCM.STK.App.Report;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -41,15 +27,11 @@ namespace IxbeNo.SCM.App.Stock.Report
     public partial class DullMaterialAnalysisRpt : SysReportBaseService
     {
         private const string metarialErpcls = "ac14913e-bd72-416d-a50b-2c7432bbff63";
-        private string _tmpInvTable;
-        private string _stkOrgIdCollect;
         private DateTime startDate;
         private string owernTypeId;
         private string _tmpStockBillTb;
         private string _tmpConvertStockBillTb;
-        private string _tmpRptTable;
         private string _tmpQcpTable;
-        private string _tmpNewpTable;
         private Dictionary<long, DateTime> StkCloseDate { get; set; }
 
         /// <summary>
@@ -88,10 +70,6 @@ namespace IxbeNo.SCM.App.Stock.Report
 
         private int _priceSource;
         private bool _ioPriceForZero;
-        private string _materialFrom;
-        private string _materialTo;
-        private string _stockFrom;
-        private string _stockTo;
         private string _OwnerIdFrom;
         private string _OwnerIdTo;
         private string _preMaterialJoinSql;
@@ -101,10 +79,8 @@ namespace IxbeNo.SCM.App.Stock.Report
         private string _dateFilter;
         private DateTime beginDate;
         private DateTime endDate;
-        private bool historyStockQuery;
         private int _localeID;
         private bool showForbidMaterial;
-        private string _filterStr;
         private string _supperFilter;
         private DataTable pageDt;
         private string[] inventoryDimension;
@@ -115,14 +91,7 @@ namespace IxbeNo.SCM.App.Stock.Report
         protected bool IsHsStockFields = false;
         private Dictionary<string, object> dctStockParam;
         private Dictionary<long, DateTime> m_StkOrgStartDate;
-        private bool isAuxPropId;
-        private bool isFlexStockLocId;
-        private Dictionary<string, KeyValuePair<string, string>> auxPropValues;
         private string _sBaseDataIsolationSql;
-        private IViewService iserver;
-        private FormMetadata flexMetadata;
-        protected Dictionary<string, KeyValuePair<string, string>> stockLocValues;
-        protected FormMetadata flexStockLocMetadata;
         /// <summary>
         /// The display-instead mappings replace each id column with its number or name column when
         /// shown. Every target column must exist in the report data.
@@ -254,7 +223,7 @@ namespace IxbeNo.SCM.App.Stock.Report
                         SelectItems = list1,
                         FilterClauseWihtKey = sql
                     };
-                    DynamicObjectCollection collection = ServiceFactory.GetService<IQueryService>(this.Context).GetDynamicObjectCollection(this.Context, parameter, null);
+                    DynamicObjectCollection collection = Kingdee.BOS.Contracts.ServiceFactory.GetService<IQueryService>(this.Context).GetDynamicObjectCollection(this.Context, parameter, null);
                     foreach (DynamicObject item2 in collection)
                     {
                         titles1.AddTitle("FStockOrg", string.Format("{0}({1})", ((item2["FNUMBER"])).ToString(), Convert.ToString(item2["FNAME"])));

@@ -16,10 +16,6 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using IxbeNo.BD.Contracts;
-using IxbeNo.Core.SCM.Rpt;
-using IxbeNo.SCM.App.Core.Common;
-using IxbeNo.SCM.App.Core.Utils;
-using IxbeNo.SCM.App.Stock.ServiceHelper;
 using System.Collections.Generic;
 using System.Data;
 

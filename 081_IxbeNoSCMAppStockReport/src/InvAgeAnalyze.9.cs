@@ -13,7 +13,6 @@ using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using IxbeNo.BD.Contracts;
 using IxbeNo.BD.Contracts.FIN;
-using IxbeNo.SCM.Contracts.Stock.Report;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,6 @@
 using Kingdee.BOS;
 using Kingdee.BOS.App;
 using Kingdee.BOS.App.Core;
-using Kingdee.BOS.App.Core.View;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Contracts.Report;
 using Kingdee.BOS.Core;
@@ -11,17 +10,12 @@ using Kingdee.BOS.Core.Permission;
 using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Core.Util;
-using Kingdee.BOS.DataEntity.Metadata.BusinessEntity;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using IxbeNo.Core.SCM;
-using IxbeNo.Core.SCM.Rpt;
-using IxbeNo.Core.SCM.Stock;
-using IxbeNo.SCM.App.Core.RptData;
 using IxbeNo.SCM.App.Utils;
 using IxbeNo.SCM.Contracts;
-using IxbeNo.SCM.Stock;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -212,7 +206,7 @@ namespace IxbeNo.SCM.App.Stock.Report
                         SelectItems = listSelectors,
                         FilterClauseWihtKey = filterStr
                     };
-                    IQueryService service = ServiceFactory.GetService<IQueryService>(Context);
+                    IQueryService service = Kingdee.BOS.Contracts.ServiceFactory.GetService<IQueryService>(Context);
                     DynamicObjectCollection result = service.GetDynamicObjectCollection(Context, qPatam);
                     // Only the first organization returned becomes the title, even when several
                     // are selected.

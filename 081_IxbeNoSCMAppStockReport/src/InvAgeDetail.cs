@@ -21,15 +21,12 @@ using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Resource;
-using Kingdee.BOS.ServiceFacility.Permission.Model;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using IxbeNo.BD.Contracts;
 using IxbeNo.Core.SCM;
 using IxbeNo.SCM.App.Core;
 using IxbeNo.SCM.App.Core.InvAge;
-using IxbeNo.SCM.App.Core.StaticConvert.Stk;
-using IxbeNo.SCM.App.Core.StockQueryHelper;
 using IxbeNo.SCM.App.Stock.Report;
 using IxbeNo.SCM.Contracts;
 using IxbeNo.BD.Contracts.FIN;
@@ -761,7 +758,7 @@ LEFT JOIN T_BD_DEPARTMENT_L DL ON I.FDEPTID = DL.FDEPTID AND DL.FLOCALEID={0}
             #endregion
 
             #region 单位成本
-            string settleCurrId = K3.BD.Contracts.ServiceFactory.GetService<IFINServiceForCommon>(base.Context)
+            string settleCurrId = IxbeNo.BD.Contracts.ServiceFactory.GetService<IFINServiceForCommon>(base.Context)
                 .GetDefaultRateTypeAndCurrDataBySubOrgIds(base.Context, _stkOrgIdCollect, 0);
 
             sql = string.Format(@"MERGE INTO {0} IT 
@@ -833,7 +830,7 @@ UPDATE {0} SET FPRICE = ROUND(CAST((CASE WHEN FQTY=0 THEN 0 ELSE CAST(FBaseQty *
             StringBuilder selSql = new StringBuilder();
             string selOrgIdSql = string.Empty;
 
-            IBDFlexService flexService = K3.BD.Contracts.ServiceFactory.GetService<IBDFlexService>(this.Context);
+            IBDFlexService flexService = IxbeNo.BD.Contracts.ServiceFactory.GetService<IBDFlexService>(this.Context);
 
             if (this._filterStr.IndexOf("FAUXPROPID") > 0)
             {
@@ -954,7 +951,7 @@ UPDATE {0} SET FPRICE = ROUND(CAST((CASE WHEN FQTY=0 THEN 0 ELSE CAST(FBaseQty *
 
             //库存报表的数据隔离
             List<BaseDataTempTable> baseDataFilter = filter.BaseDataTempTable;
-            IBDCommonService bdCommSrv = K3.BD.Contracts.ServiceFactory.GetService<IBDCommonService>(this.Context);
+            IBDCommonService bdCommSrv = IxbeNo.BD.Contracts.ServiceFactory.GetService<IBDCommonService>(this.Context);
             _sBaseDataIsolationSql = bdCommSrv.GetBaseDataIsolationSql(this.Context, "T_BAS_RptDataRuleConfig", "STK_InvAgeSumRpt", baseDataFilter);
 
             SplitFilter();

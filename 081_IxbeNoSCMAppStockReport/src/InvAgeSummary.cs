@@ -12,35 +12,23 @@ using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Interaction;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Core.Metadata.MobileElement;
-using Kingdee.BOS.Core.Metadata.ReportElement;
 using Kingdee.BOS.Core.Permission.Objects;
 using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.Core.Report.PlugIn;
-using Kingdee.BOS.DataEntity.ReportData;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using IxbeNo.BD.Common.BusinessEntity;
-using IxbeNo.BD.Common.BusinessEntity.FlexField.Conventions;
 using IxbeNo.BD.Contracts;
 using IxbeNo.BD.Contracts.FIN;
 using IxbeNo.SCM.App.Core;
 using Kingdee.BOS.App.Data;
-using Kingdee.BOS.Util.ParallelTasks;
-using IxbeNo.SCM.Contracts.Stock;
 using IxbeNo.SCM.App.Core.InvAge;
-using Kingdee.BOS.BusinessEntity.Stock;
 using System.ComponentModel;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS;
-using Kingdee.BOS.Web.DynamicForm.Plugin;
-using Kingdee.BOS.Web.Utils;
 using Kingdee.BOS.DataEntity;
-using IxbeNo.Core.BD.Service;
 using IxbeNo.Core.SCM;
-using IxbeNo.SCM.App.Stock.Report.WIP;
-using IxbeNo.SCM.App.Stock.Report.Model;
 
 namespace IxbeNo.SCM.App.Stock.Report
 {

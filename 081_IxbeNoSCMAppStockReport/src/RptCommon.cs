@@ -16,13 +16,10 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
-using IxbeNo.BD.Common.BusinessEntity.FIN;
-using IxbeNo.BD.Common.BusinessEntity.SCM;
-using IxbeNo.Core.AP;
 using IxbeNo.Core.BD;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.SCM;
-using IxbeNo.Core.SCM.Common;
+using static IxbeNo.Core.SCM.Common;
 
 namespace IxbeNo.SCM.App.Stock.Report
 {

@@ -13,7 +13,6 @@ using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.ServiceHelper.Excel;
 using Kingdee.BOS.Util;
-using IxbeNo.Core.SCM.Report;
 using IxbeNo.SCM.App.Core;
 using System.Collections.Generic;
 

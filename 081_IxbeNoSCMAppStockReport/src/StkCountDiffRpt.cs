@@ -1,4 +1,5 @@
 using Kingdee.BOS;
+using Kingdee.BOS.App;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Contracts.Report;

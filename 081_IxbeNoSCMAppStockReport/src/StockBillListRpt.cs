@@ -25,11 +25,9 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using IxbeNo.BD.Contracts;
 using IxbeNo.Core.SCM;
-using IxbeNo.Core.SCM.Enums;
 using IxbeNo.SCM.App.Core;
-using IxbeNo.SCM.App.Core.StockQuery;
-using IxbeNo.SCM.Contracts.Core;
 
+using SummaryField = Kingdee.BOS.Core.Report.SummaryField;
 namespace IxbeNo.SCM.App.Stock.Report
 {
     /// <summary>

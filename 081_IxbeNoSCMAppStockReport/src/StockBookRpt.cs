@@ -1,9 +1,9 @@
 namespace IxbeNo.SCM.App.Stock.Report
 {
+    using SummaryField = Kingdee.BOS.Core.Report.SummaryField;
     using Kingdee.BOS;
     using Kingdee.BOS.App;
     using Kingdee.BOS.App.Data;
-    using Kingdee.BOS.Business.Report;
     using Kingdee.BOS.Contracts;
     using Kingdee.BOS.Core;
     using Kingdee.BOS.Core.CommonFilter;
@@ -19,14 +19,10 @@ namespace IxbeNo.SCM.App.Stock.Report
     using Kingdee.BOS.Resource;
     using Kingdee.BOS.ServiceHelper;
     using Kingdee.BOS.Util;
-    using IxbeNo.BD.Common.BusinessEntity.FINHelper;
     using IxbeNo.BD.Contracts;
     using IxbeNo.BD.Contracts.FIN;
     using IxbeNo.SCM.App.Core;
     using IxbeNo.SCM.Common;
-    using IxbeNo.SCM.Common.Constants;
-    using IxbeNo.SCM.Common.PC;
-    using IxbeNo.SCM.Common.Utils;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;
@@ -217,7 +213,7 @@ namespace IxbeNo.SCM.App.Stock.Report
         private void GetUpdatePricePrecSql(List<SqlObject> lstSql)
         {
             string sSql = "";
-            string defaultRateTypeKeyAndCurrDataOfSubOrg = ServiceFactory.GetService<IFINServiceForCommon>(base.Context).GetDefaultRateTypeAndCurrDataBySubOrgIds(base.Context, pagerParm.StockOrgId.ToString());
+            string defaultRateTypeKeyAndCurrDataOfSubOrg = IxbeNo.BD.Contracts.ServiceFactory.GetService<IFINServiceForCommon>(base.Context).GetDefaultRateTypeAndCurrDataBySubOrgIds(base.Context, pagerParm.StockOrgId.ToString());
             int price_precision = 0;
             int amount_precision = 0;
             sSql = $@"SELECT TOP 1 ISNULL(T1.FSETTLEORGID,0) FSETTLEORGID,ISNULL(T2.FPRICEDIGITS,0) FPRICEDIGITS,ISNULL(T2.FAMOUNTDIGITS ,0) FAMOUNTDIGITS

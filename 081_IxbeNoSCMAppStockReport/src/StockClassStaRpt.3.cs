@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using Kingdee.BOS;
 using Kingdee.BOS.App.Core;
-using Kingdee.BOS.Args;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Contracts.Report;
 using Kingdee.BOS.Core.CommonFilter;
@@ -21,18 +20,10 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
-using Kingdee.BOS.ServiceHelper.CommonFilter;
 using Kingdee.BOS.Util;
-using IxbeNo.Core.MFG.CommonFilter;
 using IxbeNo.Core.SCM;
-using IxbeNo.Core.SCM.CommonFilter;
-using IxbeNo.Core.SCM.PlugIn.Args;
-using IxbeNo.Core.SCM.Stock;
-using IxbeNo.SCM.Contracts.TD;
 using Kingdee.BOS.Authentication;
 using Kingdee.BOS.App;
-using IxbeNo.SCM.App.Core.Report;
-using Kingdee.BOS.Orm.Metadata.PropertyElement;
 
 
 namespace IxbeNo.SCM.App.Stock.Report

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Kingdee.BOS;
 using Kingdee.BOS.Contracts.Report;
 using Kingdee.BOS.Core.Bill.PlugIn;
 using Kingdee.BOS.Core.List;
@@ -9,15 +10,12 @@ using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Orm.DataEntity;
 using System.Linq;
-using Kingdee.BOS.Orm.DataEntity.PropertyImpl;
 using Kingdee.BOS.Core.Metadata;
 using System.Data.Common;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.App.Data;
 using IxbeNo.BD.Contracts;
-using IxbeNo.BD.Contracts.Models;
 using IxbeNo.SCM.App.Core;
-using IxbeNo.Core.SCM.BusinessEntity.Enums;
 using Kingdee.BOS.Core.Enums;
 
 namespace IxbeNo.SCM.App.Stock.Report
@@ -25,7 +23,7 @@ namespace IxbeNo.SCM.App.Stock.Report
     /// <summary>
     /// 库存分类账表
     /// </summary>
-    public class StockClassStaRpt : SysReportBaseService
+    public partial class StockClassStaRpt : SysReportBaseService
     {
         /// <summary> 上下文 </summary>
         private Context _ctx;

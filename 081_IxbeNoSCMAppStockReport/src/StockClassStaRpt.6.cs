@@ -15,7 +15,6 @@ using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Core;
-using Kingdee.BOS.Contracts.Core;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Contracts.Report;
 using Kingdee.BOS.Core.Report;

@@ -17,7 +17,7 @@ using Kingdee.BOS.ServiceHelper;
 using IxbeNo.Core.MFG.ENG;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
-using IxbeNo.Core.SCM.Common;
+using static IxbeNo.Core.SCM.Common;
 using Kingdee.BOS.Contracts.Report;
 
 namespace IxbeNo.SCM.App.Stock.Report

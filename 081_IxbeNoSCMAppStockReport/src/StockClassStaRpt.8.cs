@@ -52,11 +52,8 @@ namespace IxbeNo.SCM.App.Stock.Report
         /// <summary>
         /// 表名集合
         /// </summary>
-        private List<string> tbNameList = new List<string>();
         // 按货主类型分页
-        private bool isSplitPageByOwner = true;
         // 按库存组织分页
-        private bool isSplitPageByOrg = true;
         // 禁用物料
         private bool isShowForbidMaterial = true;
         /// <summary>
@@ -68,8 +65,6 @@ namespace IxbeNo.SCM.App.Stock.Report
         private List<string> _intervalStr = new List<string>();
         private List<string> _intervalSumStrRK = new List<string>();
         private List<string> _intervalSumStrCK = new List<string>();
-        private List<string> _intervalColStrRK = new List<string>();
-        private List<string> _intervalColStrCK = new List<string>();
 
         private List<string> _intervalBaseStrRK = new List<string>();
         private List<string> _intervalStockStrRK = new List<string>();
@@ -182,7 +177,7 @@ namespace IxbeNo.SCM.App.Stock.Report
             // This stays at the system minimum date when the service returns null, so an
             // organisation without an enable date starts from the earliest possible date.
             DateTime dtBeginDate = KDTimeZone.MinSystemDateTime;
-            IStartStockService startStockService = ServiceFactory.GetStartStockService(this.Context);
+            IStartStockService startStockService = IxbeNo.SCM.Contracts.ServiceFactory.GetService<IStartStockService>(this.Context);
             object obj = startStockService.GetUpdateStockDate(this.Context, stockOrgId);
             if (obj != null)
             {

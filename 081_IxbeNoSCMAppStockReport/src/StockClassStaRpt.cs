@@ -7,12 +7,11 @@ using Kingdee.BOS;
 using Kingdee.BOS.App;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Contracts.Report;
-using Kingdee.BOS.Core.Enums.BOSEnums;
+using static Kingdee.BOS.Core.Enums.BOSEnums;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.ConvertElement.ServiceArgs;
 using Kingdee.BOS.Core.Metadata.FieldElement;
-using Kingdee.BOS.Core.Metadata.ORMElement;
 using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.Core.Report.PlugIn;
 using Kingdee.BOS.Core.SqlBuilder;
@@ -37,27 +36,22 @@ namespace IxbeNo.SCM.App.Stock.Report
         /// <summary>
         /// 上下文
         /// </summary>
-        private Context _ctx;
 
         /// <summary>
         /// 临时表1：库存张单库存数据
         /// </summary>
-        private string _tmpStockBillTb = "";
 
         /// <summary>
         /// 临时表2：所有库存数据的基础数据
         /// </summary>
-        private string _tmpListDataTb = "";
 
         /// <summary>
         /// 临时表3：库存数据需要做二次统计的临时表
         /// </summary>
-        private string _tmpRptDataTb = "";
 
         /// <summary>
         /// 临时表4：库存状态分类汇总表临时表
         /// </summary>
-        private string _tmpRptClassDataTb = "";
 
         /// <summary>
         /// 分页数据源
@@ -568,7 +562,7 @@ namespace IxbeNo.SCM.App.Stock.Report
                         SelectItems = selectors,
                         FilterClauseWihtKey = filterString
                     };
-                    IQueryService queryService = ServiceFactory.GetService<IQueryService>(this.Context);
+                    IQueryService queryService = Kingdee.BOS.Contracts.ServiceFactory.GetService<IQueryService>(this.Context);
                     DynamicObjectCollection orgs = queryService.GetDynamicObjectCollection(this.Context, queryBuilderParemeter, null);
                     // Only the first organisation returned is used for the title; the break stops
                     // after one. The order comes from the query service.

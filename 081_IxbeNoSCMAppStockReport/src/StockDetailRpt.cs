@@ -28,6 +28,7 @@ using IxbeNo.SCM.App.Core;
 using IxbeNo.BD.Contracts;
 using IxbeNo.BD.Contracts.FIN;
 
+using SummaryField = Kingdee.BOS.Core.Report.SummaryField;
 namespace IxbeNo.SCM.App.Stock.Report
 {
     [Description("物料收发明细表服务端插件"), DisplayName("物料收发明细表")]

@@ -20,7 +20,6 @@ using Kingdee.BOS.Core.CommonFilter;
 using Kingdee.BOS.Core.Enums;
 using System.Linq;
 using System.Data;
-using IxbeNo.Core.Report;
 using Kingdee.BOS;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using IxbeNo.BD.Contracts;
@@ -28,6 +27,7 @@ using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.DynamicForm;
 
+using SummaryField = Kingdee.BOS.Core.Report.SummaryField;
 namespace IxbeNo.SCM.App.Stock.Report
 {
     [Description("库存负结余预警服务端插件"), DisplayName("库存负结余预警")]

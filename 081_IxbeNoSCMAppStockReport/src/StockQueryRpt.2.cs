@@ -10,13 +10,11 @@ using IxbeNo.Core.SCM;
 using IxbeNo.Core.SCM.STK;
 using System.Text;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Core.DB;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Orm.Metadata.EntityAttribute;
 
 namespace IxbeNo.SCM.App.Stock.Report
 {

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Kingdee.BOS;
-using Kingdee.BOS.ComponentModel;
-using Kingdee.BOS.Business.PlugIn;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Contracts.Report;
 using Kingdee.BOS.Core;
@@ -22,7 +20,6 @@ using IxbeNo.SCM.App.Core;
 using IxbeNo.SCM.Contracts;
 using IxbeNo.BD.Contracts; 
 using IxbeNo.Core.SCM;
-using IxbeNo.Core.SCM.Constant;
 
 namespace IxbeNo.SCM.App.Stock.Report
 {

@@ -29,7 +29,7 @@ namespace IxbeNo.SCM.App.Stock.Report
                 foreach (var item in filter.FilterParameter.SortRows)
                 {
                     string curSortFieldName = item.SortField.FieldName.ToUpperInvariant();
-                    var strSortType = item.SortType == Kingdee.BOS.Core.CommonFilter.Enu_SortType.Asc ? "ASC" : "DESC";
+                    var strSortType = item.SortType == Kingdee.BOS.Core.CommonFilter.Enu_SortType.ASC ? "ASC" : "DESC";
                     // A sort field counts as grouped only if the group list holds it as "T0." plus
                     // the upper-cased name. Grouped fields go into the ORDER BY. Any other sort
                     // field is kept in sortedFields so that a placeholder column can be selected

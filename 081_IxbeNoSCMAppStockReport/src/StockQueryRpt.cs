@@ -19,12 +19,10 @@ using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Resource;
-using Kingdee.BOS.Core.Domain;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Core.Permission.Objects;
 using Kingdee.BOS.ServiceHelper;
 using IxbeNo.SCM.Contracts;
-using IxbeNo.BD.Contracts.Service;
 
 
 namespace IxbeNo.SCM.App.Stock.Report
@@ -515,7 +513,7 @@ namespace IxbeNo.SCM.App.Stock.Report
         {
             DateTime dtBegin = KDTimeZone.MinSystemDateTime;
             //开始日期取库存开账日期
-            IStartStockService startStkSvr = IxbeNo.SCM.Contracts.ServiceFactory.GetStartStockService(base.Context);
+            IStartStockService startStkSvr = IxbeNo.SCM.Contracts.ServiceFactory.GetService<IStartStockService>(base.Context);
             object updateBeginDate = startStkSvr.GetUpdateStockDate(base.Context, stockOrgId);
             if (updateBeginDate != null)
             {

@@ -878,7 +878,7 @@ namespace IxbeNo.SCM.App.Stock.Report
         private void GetUpdatePricePrecSql(List<SqlObject> lstSql)
         {
             string strSql = "";
-            string strFinceSetting = K3.BD.Contracts.ServiceFactory.GetService<K3.BD.Contracts.FIN.IFINServiceForCommon>(this.Context)
+            string strFinceSetting = IxbeNo.BD.Contracts.ServiceFactory.GetService<IxbeNo.BD.Contracts.FIN.IFINServiceForCommon>(this.Context)
                 .GetDefaultRateTypeAndCurrDataBySubOrgIds(this.Context, this.pagerParm.StockOrgId.ToString(), 0);
             int priceprec = 0;
             int pricuntprec = 0;

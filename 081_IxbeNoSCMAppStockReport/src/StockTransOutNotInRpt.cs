@@ -7,6 +7,7 @@ using System.Transactions;
 using Kingdee.BOS;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
+using Kingdee.BOS.App;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Contracts;
@@ -1028,7 +1029,7 @@ FORDERBY, FGUID, T1.FFORMID, FBILLSEQID"
         /// </summary>
         protected void SetDecimalControl()
         {
-            BOS.Core.Report.DecimalControlField dcf;
+            Kingdee.BOS.Core.Report.DecimalControlField dcf;
             List<DecimalControlField> listDecimalControlField = new List<DecimalControlField>();
             //基本单位精度（分母精度）
             dcf = new DecimalControlField();

@@ -10,6 +10,7 @@ using Kingdee.BOS.Core.Metadata.ControlElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.Util;
+using SummaryField = Kingdee.BOS.Core.Report.SummaryField;
 namespace IxbeNo.SCM.App.Stock.Report
 {
     [DisplayName("已调出未调入统计表")]

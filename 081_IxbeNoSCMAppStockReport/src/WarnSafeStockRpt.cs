@@ -17,6 +17,7 @@ using Kingdee.BOS.Util;
 using IxbeNo.BD.Contracts;
 using IxbeNo.SCM.App.Core;
 
+using SummaryField = Kingdee.BOS.Core.Report.SummaryField;
 namespace IxbeNo.SCM.App.Stock.Report
 {
     /// <summary>
@@ -792,7 +793,7 @@ namespace IxbeNo.SCM.App.Stock.Report
                 foreach (SortRow sr in sortrowList)
                 {
                     string fieldName = sr.SortField.FieldName.ToUpperInvariant().Trim();
-                    string sortType = (sr.SortType == Enu_SortType.Enu_SortType_Asc) ? "ASC" : "DESC";
+                    string sortType = (sr.SortType == Enu_SortType.ASC) ? "ASC" : "DESC";
                     if (fieldName == "FSTOCKNUMBER" || fieldName == "FSTOCKNAME")
                     {
                         sortField += string.Format(",{0} {1}", fieldName, sortType);

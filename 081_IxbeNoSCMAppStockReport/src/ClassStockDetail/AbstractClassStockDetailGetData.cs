@@ -12,8 +12,6 @@ using IxbeNo.SCM.Contracts;
 using IxbeNo.SCM.App.Core;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Log;
-using IxbeNo.Core.Common;
-using IxbeNo.SCM.App.Stock.ServeiceArgs;
 
 namespace IxbeNo.SCM.App.Stock.Report.ClassStockDetail
 {

@@ -1,6 +1,5 @@
 using Kingdee.BOS;
 using Kingdee.BOS.Contracts.Report;
-using Kingdee.BOS.Core.DependencyInjection;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Util;

@@ -1,6 +1,5 @@
 using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
-using IxbeNo.SCM.App.Report.StockReport.ModelFiter;
 using System.Collections.Generic;
 using System.Text;
 

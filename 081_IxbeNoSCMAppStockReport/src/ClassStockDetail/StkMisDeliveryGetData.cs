@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq.Expressions;
 using System.Text;
-using IxbeNo.SCM.App.Stock.Report.ParamBase;
 using Kingdee.BOS;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.App.Data;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Text;
 using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
-using IxbeNo.Core.Common;
 namespace IxbeNo.SCM.App.Stock.Report.ClassStockDetail
 {
     /// <summary>

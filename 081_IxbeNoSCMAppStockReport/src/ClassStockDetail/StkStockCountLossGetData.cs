@@ -3,7 +3,6 @@ using System.Text;
 using Kingdee.BOS;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Util;
-using IxbeNo.SCM.App.Stock.Report.ParamBase;
 using Kingdee.BOS.App.Core;
 using Kingdee.BOS.App.Data;
 

@@ -1,7 +1,6 @@
 using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Util;
-using IxbeNo.SCM.App.Report.StockReport.ModelFiter;
 using System.Collections.Generic;
 using System.Text;
 

@@ -7,7 +7,6 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.DynamicForm;
-using IxbeNo.SCM.App.Core.Stock;
 using Kingdee.BOS.Resource;
 namespace IxbeNo.SCM.App.Stock.Report.StockDetail
 {

@@ -2,7 +2,7 @@ using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Resource;
-using IxbeNo.SCM.App.Stock.Report.StockRptCommon;
+using static IxbeNo.SCM.App.Stock.Report.StockRptCommon;
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -220,7 +220,7 @@ ON TSE.FENTRYID = T5.FSID AND TS.FID = T5.FSBILLID ";
             sSql.AppendLine(" ISNULL(TSE.FDESTSTOCKLOCID,0) AS FSTOCKLOCID, ");
             sSql.AppendLine(" TSE.FDESTSTOCKSTATUSID AS FSTOCKSTATUSID, ");
             sSql.AppendLine(" TSE.FKEEPERTYPEID,TSE.FKEEPERID,TSE.FPRODUCEDATE,TSE.FEXPIRYDATE,TSE.FBOMID AS FBOMID,");
-            sSql.AppendLine(String.Format(" '{0}' AS FFORMID, ", STKRptCommon.STRFORMID_STK_TransferDirect));
+            sSql.AppendLine(String.Format(" '{0}' AS FFORMID, ", StockRptCommon.STRFORMID_STK_TransferDirect));
             sSql.AppendLine(String.Format(" N'{0}' AS FBILLNAME, ", ResManager.LoadKDString("直接调拨单", "004021030005494", SubSystemType.SCM)));
             sSql.AppendLine(" TS.FID AS FBILLID, ");
             sSql.AppendLine(" TSE.FSEQ AS FBILLSEQID, ");
@@ -274,7 +274,7 @@ ON TSE.FENTRYID = T5.FSID AND TS.FID = T5.FSBILLID ";
             // Generated documents are excluded here so that they appear only through the T5 price
             // join and never as stock rows of their own.
             sSql.AppendLine(" AND (TS.FISGENFORIOS<>'1') ");
-            sSql.AppendFormat(" AND (TS.FOBJECTTYPEID='{0}')  AND (TSET.FRowType ='Son' OR TSET.FRowType = 'Standard' OR TSET.FRowType=' ') AND TMB.FISINVENTORY = '1' ", STKRptCommon.STRFORMID_STK_TransferDirect);
+            sSql.AppendFormat(" AND (TS.FOBJECTTYPEID='{0}')  AND (TSET.FRowType ='Son' OR TSET.FRowType = 'Standard' OR TSET.FRowType=' ') AND TMB.FISINVENTORY = '1' ", StockRptCommon.STRFORMID_STK_TransferDirect);
             if (this.bnoInnerTrans)
             {
                 sSql.AppendLine(" AND TS.FTransferBizType <> 'InnerOrgTransfer' ");
@@ -332,7 +332,7 @@ ON TSE.FENTRYID = T5.FSID AND TS.FID = T5.FSBILLID ";
             sSql.AppendLine(this.qcDateFilter);
             sSql.AppendLine(String.Format(" AND ({0}) ", this.comFilter.Replace(this.FLotNo, this.FDestLOT_TEXT)));
             sSql.AppendLine(" AND (TS.FISGENFORIOS<>'1') ");
-            sSql.AppendFormat(" AND (TS.FOBJECTTYPEID='{0}')  AND (TSET.FRowType ='Son' OR TSET.FRowType = 'Standard' OR TSET.FRowType=' ') AND TMB.FISINVENTORY = '1' ", STKRptCommon.STRFORMID_STK_TransferDirect);
+            sSql.AppendFormat(" AND (TS.FOBJECTTYPEID='{0}')  AND (TSET.FRowType ='Son' OR TSET.FRowType = 'Standard' OR TSET.FRowType=' ') AND TMB.FISINVENTORY = '1' ", StockRptCommon.STRFORMID_STK_TransferDirect);
             if (this.bnoInnerTrans)
             {
                 sSql.AppendLine(" AND TS.FTransferBizType <> 'InnerOrgTransfer' ");
@@ -380,7 +380,7 @@ ON TSE.FENTRYID = T5.FSID AND TS.FID = T5.FSBILLID ";
             sSql.AppendLine(" ISNULL(TSE.FSRCSTOCKLOCID,0) AS FSTOCKLOCID, ");
             sSql.AppendLine(" TSE.FSRCSTOCKSTATUSID AS FSTOCKSTATUSID, ");
             sSql.AppendLine(" TSE.FKEEPERTYPEOUTID,TSE.FKEEPEROUTID,TSE.FPRODUCEDATE,TSE.FEXPIRYDATE,TSE.FSRCBOMID,");
-            sSql.AppendLine(String.Format(" '{0}' AS FFORMID, ", STKRptCommon.STRFORMID_STK_TransferDirect));
+            sSql.AppendLine(String.Format(" '{0}' AS FFORMID, ", StockRptCommon.STRFORMID_STK_TransferDirect));
             sSql.AppendLine(String.Format(" N'{0}' AS FBILLNAME, ", ResManager.LoadKDString("直接调拨单", "004021030005494", SubSystemType.SCM)));
             sSql.AppendLine(" TS.FID AS FBILLID, ");
             sSql.AppendLine(" TSE.FSEQ AS FBILLSEQID, ");
@@ -437,7 +437,7 @@ ON TSE.FENTRYID = T5.FSID AND TS.FID = T5.FSBILLID ";
             // filter text exactly.
             sSql.AppendLine(String.Format(" AND ({0}) ", this.comFilter.Replace(this.FFullStockOrgId, FOutStockOrgId).Replace(this.FFullOwnerType, FoutOwnerType).Replace(this.FFullOwnerId, FOutOwnerId)));
             sSql.AppendLine(" AND (TS.FISGENFORIOS<>'1') ");
-            sSql.AppendFormat(" AND (TS.FOBJECTTYPEID='{0}') AND (TSET.FRowType ='Son' OR TSET.FRowType = 'Standard' OR TSET.FRowType=' ') AND TMB.FISINVENTORY = '1' ", STKRptCommon.STRFORMID_STK_TransferDirect);
+            sSql.AppendFormat(" AND (TS.FOBJECTTYPEID='{0}') AND (TSET.FRowType ='Son' OR TSET.FRowType = 'Standard' OR TSET.FRowType=' ') AND TMB.FISINVENTORY = '1' ", StockRptCommon.STRFORMID_STK_TransferDirect);
             if (this.bnoInnerTrans)
             {
                 sSql.AppendLine(" AND TS.FTransferBizType <> 'InnerOrgTransfer' ");
@@ -497,7 +497,7 @@ ON TSE.FENTRYID = T5.FSID AND TS.FID = T5.FSBILLID ";
             sSql.AppendLine(this.qcDateFilter);
             sSql.AppendLine(String.Format(" AND ({0}) ", this.comFilter.Replace(this.FFullStockOrgId, FOutStockOrgId).Replace(this.FFullOwnerType, FoutOwnerType).Replace(this.FFullOwnerId, FOutOwnerId)));
             sSql.AppendLine(" AND (TS.FISGENFORIOS<>'1') ");
-            sSql.AppendFormat(" AND (TS.FOBJECTTYPEID='{0}') AND (TSET.FRowType ='Son' OR TSET.FRowType = 'Standard' OR TSET.FRowType=' ') AND TMB.FISINVENTORY = '1' ", STKRptCommon.STRFORMID_STK_TransferDirect);
+            sSql.AppendFormat(" AND (TS.FOBJECTTYPEID='{0}') AND (TSET.FRowType ='Son' OR TSET.FRowType = 'Standard' OR TSET.FRowType=' ') AND TMB.FISINVENTORY = '1' ", StockRptCommon.STRFORMID_STK_TransferDirect);
             if (this.bnoInnerTrans)
             {
                 sSql.AppendLine(" AND TS.FTransferBizType <> 'InnerOrgTransfer' ");

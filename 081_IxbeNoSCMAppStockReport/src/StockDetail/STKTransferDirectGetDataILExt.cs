@@ -4,7 +4,6 @@ using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Resource;
 using System.Text;
-using IxbeNo.SCM.App.Core.Enums;
 
 namespace IxbeNo.SCM.App.Stock.Report.StockDetail
 {

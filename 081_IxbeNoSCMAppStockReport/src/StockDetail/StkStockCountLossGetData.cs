@@ -8,8 +8,7 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.SCM;
-using IxbeNo.Core.SCM.Common;
-using IxbeNo.SCM.Contracts.Report.StockDetail;
+using static IxbeNo.Core.SCM.Common;
 using IxbeNo.SCM.App.Core;
 
 namespace IxbeNo.SCM.App.Stock.Report.StockDetail

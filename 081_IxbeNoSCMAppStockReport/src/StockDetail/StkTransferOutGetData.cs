@@ -7,20 +7,15 @@ using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.ServiceHelper.ExcelEntity;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Web.Filter;
 using Kingdee.BOS.Web.List;
-using Kingdee.BOS.Web.Report;
 using Kingdee.BOS;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Orm;
-using Kingdee.BOS.App.Queue;
 using Kingdee.BOS.Log;
 
-using IxbeNo.Core.SCM.Stock;
 
 
 namespace IxbeNo.SCM.App.Stock.Report.StockDetail

@@ -1,4 +1,5 @@
 using Kingdee.BOS;
+using Kingdee.BOS.Util;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Resource;
 using System;

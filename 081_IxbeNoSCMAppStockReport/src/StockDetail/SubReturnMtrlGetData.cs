@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
-using IxbeNo.SCM.App.Stock.Params;
-using IxbeNo.SCM.App.Stock.Report.KeepingStockPeriodForm.GetData;
 using Kingdee.BOS.Resource;
 
 namespace IxbeNo.SCM.App.Stock.Report.StockDetail
