@@ -2,7 +2,6 @@ using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.List;
-using Kingdee.BOS.Core.Reference;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using IxbeNo.FIN.App.Core;

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Kingdee.BOS.Core.CommonFilter;
+using SummaryField = Kingdee.BOS.Core.Report.SummaryField;
 using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.Orm.DataEntity;
 using IxbeNo.FIN.App.Core;

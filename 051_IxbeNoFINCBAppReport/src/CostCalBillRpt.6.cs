@@ -2,7 +2,6 @@ using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Util;
-using IxbeNo.FIN.App.Core.CostAccounting.ServicePlugIn;
 using IxbeNo.FIN.CB.Common.BusinessEntity.FilterCondition;
 using IxbeNo.FIN.CB.Common.BusinessEntity.Report;
 using IxbeNo.FIN.Core;

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using Kingdee.BOS;
 using Kingdee.BOS.Core.CommonFilter;
-using Kingdee.BOS.Core.DependencyInjection;
 using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;

@@ -6,7 +6,6 @@ using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Core.Enums;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Report;
-using Kingdee.BOS.DataEntity.Schema;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;

@@ -7,6 +7,7 @@ using Kingdee.BOS.Core.List;
 using IxbeNo.FIN.CB.Common.BusinessEntity.FilterCondition;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Core.CommonFilter;
+using SummaryField = Kingdee.BOS.Core.Report.SummaryField;
 using IxbeNo.FIN.CB.Common.BusinessEntity;
 using Kingdee.BOS.Resource;
 using IxbeNo.FIN.CB.Common.Core;

@@ -14,7 +14,7 @@ using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
-using IxbeNo.Core.BD.Enums;
+using static IxbeNo.Core.BD.Enums;
 using IxbeNo.FIN.App.Core;
 using IxbeNo.FIN.CB.App.Core;
 using IxbeNo.FIN.CB.Common.BusinessEntity;
@@ -22,7 +22,7 @@ using IxbeNo.FIN.CB.Common.Core;
 using IxbeNo.FIN.Core;
 using IxbeNo.FIN.Core.Object.Acctg;
 using IxbeNo.FIN.Core.Parameters;
-using FilterCondition = IxbeNo.FIN.CB.Common.BusinessEntity.FilterCondition;
+using ProDimProfitFilterCondition = IxbeNo.FIN.CB.Common.BusinessEntity.FilterCondition.ProDimProfitFilterCondition;
 using SummaryField = Kingdee.BOS.Core.Report.SummaryField;
 using Enu_SummaryType = Kingdee.BOS.Core.Enums.BOSEnums.Enu_SummaryType;
 
@@ -50,7 +50,7 @@ namespace IxbeNo.FIN.CB.App.Report
         /// <summary>
         /// 过滤条件实体
         /// </summary>
-        protected FilterCondition.ProDimProfitFilterCondition FilterCondition = new FilterCondition.ProDimProfitFilterCondition();
+        protected ProDimProfitFilterCondition FilterCondition = new ProDimProfitFilterCondition();
 
         /// <summary>
         /// 是否显示费用项目
@@ -78,7 +78,7 @@ namespace IxbeNo.FIN.CB.App.Report
         /// </summary>
         public ProDimProfitRpt()
         {
-            this.FilterCondition = new FilterCondition.ProDimProfitFilterCondition();
+            this.FilterCondition = new ProDimProfitFilterCondition();
         }
         #endregion
 
@@ -164,7 +164,7 @@ namespace IxbeNo.FIN.CB.App.Report
             this.PriceDigits = this.UserPriceDigit;
             this.AmountDigits = this.UserAmountDigit;
 
-            this.FilterCondition = new FilterCondition.ProDimProfitFilterCondition();
+            this.FilterCondition = new ProDimProfitFilterCondition();
             this.ConvertCustomFilterToCondition(filter, this.FilterCondition);
 
             using (new SessionScope())
@@ -325,7 +325,7 @@ namespace IxbeNo.FIN.CB.App.Report
         /// <param name="condition"></param>
         public override void ConvertCustomFilterToCondition(IRptParams filter, AbstractFilterCondition condition)
         {
-            FilterCondition.ProDimProfitFilterCondition cond = condition as FilterCondition.ProDimProfitFilterCondition;
+            ProDimProfitFilterCondition cond = condition as ProDimProfitFilterCondition;
             if (filter == null || filter.FilterParameter == null || filter.FilterParameter.CustomFilter == null || cond == null)
             {
                 return;

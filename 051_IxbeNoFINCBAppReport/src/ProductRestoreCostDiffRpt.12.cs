@@ -1,8 +1,6 @@
 using Kingdee.BOS;
-using Kingdee.BOS.App.Core.Const;
-using Kingdee.BOS.App.Core.Report;
 using Kingdee.BOS.App.Data;
-using Kingdee.BOS.Context;
+using static Kingdee.BOS.Context;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.DataEntity;

@@ -129,10 +129,10 @@ namespace IxbeNo.FIN.CB.App.Report
                 string.Format("FDIMENSIONID={0} ", filterCondition.DimeId));
             // The current and comparison ranges are resolved against the same set of accounting
             // tables for this dimension.
-            FilterCondition.StartAcctgId = this.GetStartAcctgId(hsAccgTables, isDiffCon: false);
-            FilterCondition.EndAcctgId = this.GetEndAcctgId(hsAccgTables, isDiffCon: false);
-            FilterCondition.DiffStartAcctgId = this.GetStartAcctgId(hsAccgTables, isDiffCon: true);
-            FilterCondition.DiffEndAcctgId = this.GetEndAcctgId(hsAccgTables, isDiffCon: true);
+            FilterCondition.StartAcctgId = this.GetStartAcctgId(hsAccgTables, isDiff: false);
+            FilterCondition.EndAcctgId = this.GetEndAcctgId(hsAccgTables, isDiff: false);
+            FilterCondition.DiffStartAcctgId = this.GetStartAcctgId(hsAccgTables, isDiff: true);
+            FilterCondition.DiffEndAcctgId = this.GetEndAcctgId(hsAccgTables, isDiff: true);
             // The overall min and max span both ranges and is computed before the zero reset
             // below. So it uses the raw lookups: a start of 0 on either side makes
             // FilterMinSAcctgId 0.

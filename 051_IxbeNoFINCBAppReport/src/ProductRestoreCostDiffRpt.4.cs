@@ -3,7 +3,6 @@ using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.FIN.App.Core;
-using IxbeNo.FIN.App.Core.FINServiceForCN;
 using IxbeNo.FIN.CB.App.Core;
 using IxbeNo.FIN.CB.Common.BusinessEntity;
 using IxbeNo.FIN.CB.Common.Core;
@@ -413,7 +412,7 @@ namespace IxbeNo.FIN.CB.App.Report
                 {
                     // The ids are passed as a table-valued parameter rather than as an inline
                     // list.
-                    string strSql = BOS.Util.StringUtils.GetSqlWithCardinality(fProductIdAndMaterialIdHash.Count(),
+                    string strSql = Kingdee.BOS.Util.StringUtils.GetSqlWithCardinality(fProductIdAndMaterialIdHash.Count(),
                                     "@FMATERIALID", 1
                                     , true);
                     List<SqlParam> paramList1 = new List<SqlParam>();

@@ -21,24 +21,8 @@ namespace IxbeNo.FIN.CB.App.Report
     /// <summary>
     /// 产品成本还原对比分析
     /// </summary>
-    [Description("产品成本还原对比分析")]
     public partial class ProductRestoreCostDiffRpt : AbstractCBReportService
     {
-        /// <summary>
-        /// 筛选条件对象
-        /// </summary>
-        protected new ProReStoreCostDiffFilterCon FilterCondition { get; set; }
-
-        /// <summary>
-        /// 工废工单临时表名
-        /// </summary>
-        protected string backOrderInfoTempTable { get; set; }
-
-        /// <summary>
-        /// 是否启用分表
-        /// </summary>
-        public bool EnableSplitTable { get; set; }
-
         /// <summary>
         /// 根据子项物料调整成本费用
         /// </summary>

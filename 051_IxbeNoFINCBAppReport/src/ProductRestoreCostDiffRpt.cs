@@ -7,7 +7,6 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using IxbeNo.FIN.App.Core;
-using IxbeNo.FIN.App.Core.BaseTempTable;
 using IxbeNo.FIN.CB.App.Core;
 using IxbeNo.FIN.CB.App.Core.Report.BaseTempTable;
 using IxbeNo.FIN.CB.Common.BusinessEntity.FilterCondition;

@@ -22,6 +22,7 @@ using IxbeNo.FIN.CB.App.Core;
 using IxbeNo.FIN.CB.App.Core.CostCal;
 using IxbeNo.FIN.CB.App.Core.CostCal.Scheme;
 using Kingdee.BOS.Core.CommonFilter;
+using SummaryField = Kingdee.BOS.Core.Report.SummaryField;
 #endregion
 
 namespace IxbeNo.FIN.CB.App.Report

@@ -5,6 +5,7 @@ using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core.BusinessFlow;
 using Kingdee.BOS.Core.BusinessFlow.ServiceArgs;
 using Kingdee.BOS.Core.CommonFilter;
+using SummaryField = Kingdee.BOS.Core.Report.SummaryField;
 using Kingdee.BOS.Core.Enums;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Metadata;

@@ -2,6 +2,7 @@ using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core.CommonFilter;
+using SummaryField = Kingdee.BOS.Core.Report.SummaryField;
 using Kingdee.BOS.Core.Enums;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Metadata.FieldElement;
@@ -601,7 +602,7 @@ namespace IxbeNo.FIN.CB.App.Report
                     }
                     //拆分辅助属性子表,并生成临时拆分表
                     Dictionary<long, DynamicObject> assitInfoList = new Dictionary<long, DynamicObject>();
-                    IBDFlexService bdFlexService = ServiceFactory.GetService<IBDFlexService>(Context);
+                    IBDFlexService bdFlexService = IxbeNo.BD.Contracts.ServiceFactory.GetService<IBDFlexService>(Context);
                     assiPropSpliteTable = bdFlexService.CreateAuxPropData(Context, assitInfoList, assitIds, "FASSIPROPID", 1);
                 }
 

@@ -85,7 +85,7 @@ namespace IxbeNo.FIN.CB.App.Report
             this.AuthorOrgIds = new List<long> { this.FilterCondition.AcntOrgId };
             // For example, year 2023 and period 5 give the title "2023年5期".
             titles.AddTitle("FPERIOD", string.Format(ResManager.LoadKDString("{0}年{1}期", "003215000008917",
-                BOS.Resource.SubSystemType.FIN), this.FilterCondition.SelectYear, this.FilterCondition.SelectPeriod));
+                Kingdee.BOS.Resource.SubSystemType.FIN), this.FilterCondition.SelectYear, this.FilterCondition.SelectPeriod));
             return titles;
         }
 

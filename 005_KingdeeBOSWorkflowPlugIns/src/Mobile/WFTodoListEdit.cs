@@ -269,7 +269,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
                         SetControlVisible(FLAYOUTTODOFILTERKEY, false, false, false);
                         SetControlVisible(SearchMainAreaCtrlKey, true, false, false);
                         SetFilterAreaHide();
-                        View.InvokeMobileClientJsMethod("mob_wfListBaseEdit.showTodoSearchArea");
+                        View.InvokeMobileClientJsMethod("mob_wfListBaseEdit.showTodoSearchArea", null);
                         return;
                     }
                 case BTNFLTOKKEY:
@@ -343,7 +343,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
                 // The grid row is 1-based here, so 1 is subtracted. The task is marked read before
                 // the base class opens it.
                 var msgKey = Model.GetValue("FMsgKeyTodo", e.Row - 1).ToString();
-                AssignmentServiceHelper.SetApprovalItemReadStatus(Context, ReadStatus.Read, Context.UserId, new[] { msgKey });
+                AssignmentServiceHelper.SetApprovalItemReadStatus(Context, ReadStatus.Readed, Context.UserId, new[] { msgKey });
                 base.EntityRowDoubleClick(e);
                 switch (e.Key)
                 {
@@ -1139,7 +1139,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
             BindReadFilterList();
             BindSortFilterList();
             BindFilterData(isResetFilter);
-            View.InvokeMobileClientJsMethod("mob_wfListBaseEdit.initTodoFilter");
+            View.InvokeMobileClientJsMethod("mob_wfListBaseEdit.initTodoFilter", null);
             if (IsNewClient)
             {
                 var data = new JSONObject();
