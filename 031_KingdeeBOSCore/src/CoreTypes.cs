@@ -50,6 +50,19 @@ namespace Kingdee.BOS.Core
     /// </summary>
     public class RptParam
     {
+        public RptParam()
+        {
+            this.CustomParam = new Kingdee.BOS.JSON.JSONObject();
+        }
+
+        /// <summary>报表标识</summary>
+        public string RptId { get; set; }
+
+        /// <summary>报表类型</summary>
+        public int RptType { get; set; }
+
+        /// <summary>报表的自定义参数（键/值）</summary>
+        public Kingdee.BOS.JSON.JSONObject CustomParam { get; set; }
     }
 
     /// <summary>

@@ -25,6 +25,15 @@ namespace Kingdee.BOS.Core
         }
 
         /// <summary>
+        /// 是否流式布局：the page was opened with enabled fluid-layout settings (DynamicFormShowParameter.CreateWebParams sends
+        /// them as "fluidSettings", which the open parameter keeps among its custom parameters).
+        /// </summary>
+        public static bool IsFluidMode(IDynamicFormView view)
+        {
+            return view != null && view.OpenParameter != null && view.OpenParameter.GetCustomParameter("fluidSettings") != null;
+        }
+
+        /// <summary>
         /// 主控台页面视图: the view itself or the nearest parent that is the console form; null when none.
         /// </summary>
         public static IDynamicFormView GetMainEditPageView(this IDynamicFormView view)

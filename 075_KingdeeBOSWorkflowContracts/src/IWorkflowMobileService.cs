@@ -74,6 +74,10 @@ namespace Kingdee.BOS.Workflow.Contracts
         [OperationContract, FaultContract(typeof(ServiceFault))]
         String GetMobileBillTypeList(Context ctx);
 
+        /// <summary>The bill types of the mobile approval lists, one row {DocTypeID, DocTypeName} each.</summary>
+        [OperationContract, FaultContract(typeof(ServiceFault))]
+        JSONArray GetMobileBillType(Context ctx);
+
 
         [OperationContract, FaultContract(typeof(ServiceFault))]
         String GetBillTypeList(Context ctx, long lUserID, string listFormID);

@@ -293,6 +293,22 @@ namespace Kingdee.BOS.Workflow.ServiceHelper
         }
 
         /// <summary>
+        /// 获取移动审批的单据类型（每行 DocTypeID, DocTypeName）
+        /// </summary>
+        public static JSONArray GetMobileBillType(Context ctx)
+        {
+            IWorkFlowMobileService WorkFlowMobileService = ServiceFactory.GetWorkFlowMobileService(ctx);
+            try
+            {
+                return WorkFlowMobileService.GetMobileBillType(ctx);
+            }
+            finally
+            {
+                ServiceFactory.CloseService(WorkFlowMobileService);
+            }
+        }
+
+        /// <summary>
         /// 获取单据类型
         /// </summary>
         public static string GetBillTypeList(Context ctx, long userID, string listFormID)

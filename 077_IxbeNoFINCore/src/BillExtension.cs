@@ -140,6 +140,15 @@ namespace IxbeNo.FIN.Core
             return GetDynamicObjectItemValue(dyObj, key, default(T));
         }
         /// <summary>
+        /// 获取表头字段的值（基础资料返回Id），并进行类型转换
+        /// </summary>
+        public static T GetValue<T>(this IDynamicFormModel model, string key)
+        {
+            // A header field: the row is -1, as the MFG form of this helper takes it.
+            return GetValue<T>(model, key, -1, default(T));
+        }
+
+        /// <summary>
         /// 获取界面字段对应的值，基础资料返回Id， 并进行类型转换
         /// </summary>
         /// <typeparam name="T"></typeparam>

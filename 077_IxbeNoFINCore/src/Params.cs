@@ -53,7 +53,11 @@ namespace IxbeNo.FIN.Core {
         PayableClose = 7,
         InitStockIn = 8,
         InitAPAdj = 9,
-        PreviousStockOut = 10
+        PreviousStockOut = 10,
+        /// <summary>
+        /// 存货期初 (052 HSInivExceptionBalanceRpt: FBUSINESSTYPE of the adjustments); value: no evidence, next free number
+        /// </summary>
+        InventoryInit = 11
     }
 
     /// <summary>
@@ -117,7 +121,20 @@ namespace IxbeNo.FIN.Core {
         /// <summary>
         /// 成本计算中心计算
         /// </summary>
-        QueueCalModel=5
+        QueueCalModel=5,
+        // 050 AcctgStencilEdit (outstock accounting service setting); values: no evidence, next free numbers
+        /// <summary>
+        /// 使用计算服务及计算任务
+        /// </summary>
+        AcctgServiceK3 = 6,
+        /// <summary>
+        /// 不使用计算服务
+        /// </summary>
+        NotUseService = 7,
+        /// <summary>
+        /// 使用计算服务、不使用计算任务（标准接口）
+        /// </summary>
+        SandardInteface = 8
     }
 
     /// <summary>
@@ -247,7 +264,21 @@ namespace IxbeNo.FIN.Core {
         /// <summary>
         /// 期初入库匹配生成暂估调整
         /// </summary>
-        InitInstockMatch = 23
+        InitInstockMatch = 23,
+
+        // 052 (HSInivExceptionBalanceRpt, InitStockDimeAdjReport) compares FFROMTYPE with these; values: no evidence, next free numbers
+        /// <summary>
+        /// 销售成本
+        /// </summary>
+        COGS = 24,
+        /// <summary>
+        /// 委外加工入库
+        /// </summary>
+        OutSourceCustomInv = 25,
+        /// <summary>
+        /// 期初核算维度调整
+        /// </summary>
+        InitDimeAdj = 26
     }
 
     /// <summary>
@@ -293,7 +324,10 @@ namespace IxbeNo.FIN.Core {
         /// <summary>
         /// 已审批
         /// </summary>
-        B
+        B,
+        // 050 compares DataObject["CancelStatus"] with these names (AbstractRecPayEdit, AbstractRefundEdit); values: no evidence, next free numbers
+        Canceled = 2,
+        Cancel = 3
     }
     public enum AcctgStockState {
         Eligibility,
@@ -578,11 +612,18 @@ namespace IxbeNo.FIN.Core {
 
     public enum CNBillType {
         BankBill = 1,
-        BuinessBill = 2
+        BuinessBill = 2,
+        // 050 AbstractRecPayEdit compares the bill type number with these; values: no evidence, next free numbers
+        Refund = 3,
+        ReturnBill = 4
     }
 
     public enum CNSettleType {
         BuinessSettle = 6,
-        BankSettle = 7
+        BankSettle = 7,
+        // 050 AbstractRecPayEdit sets/compares the settle type id with these; values: no evidence, next free numbers
+        MATERIALPAY = 8,
+        OCCUPYBACK = 9,
+        ACCOUNTING = 10
     }
 }

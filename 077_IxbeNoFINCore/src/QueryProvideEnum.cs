@@ -17,6 +17,10 @@ namespace IxbeNo.FIN.Core
         /// These names are spelled as they stand and must not be corrected, because they may be
         /// matched by name.
         /// </summary>
-        Sigle, UnoinAll, UnoinField
+        Sigle, UnoinAll, UnoinField,
+        // 050 VoucherGeneServiceEdit maps the voucher generate type 0/1/2 to these; values: no evidence, next free numbers
+        DontMatchRecord = 3,
+        SeperateMatch = 4,
+        AmountMatch = 5
     }
 }

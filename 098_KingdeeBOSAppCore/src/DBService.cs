@@ -1,14 +1,23 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
+using System.Linq;
 using Kingdee.BOS.App.Data;
+using Kingdee.BOS.Contracts;
+using Kingdee.BOS.Core;
+using Kingdee.BOS.Core.DbSchema;
+using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Util;
 
 namespace Kingdee.BOS.App.Core
 {
     /// <summary>
-    /// 数据库服务: the application server's batch execution and id source, over the data layer (DBUtils).
+    /// 数据库服务: the application server's batch execution and id source, over the data layer (DBUtils). It is the
+    /// IDBService that 063's ServiceFactory names; members the data layer has no counterpart for (sequences, schema
+    /// reading, reference loading, optimisation) are not supported.
     /// </summary>
-    public class DBService
+    public class DBService : IDBService
     {
         /// <summary>Each statement with its own parameters, in one transaction; the rows affected, added up.</summary>
         public int ExecuteBatch(Context ctx, List<SqlObject> sqlObjects)
@@ -37,5 +46,195 @@ namespace Kingdee.BOS.App.Core
             }
             return keys;
         }
+
+        public IDataReader ExecuteReader(Context ctx, string strSQL)
+        {
+            return DBUtils.ExecuteReader(ctx, strSQL);
+        }
+
+        public IDataReader ExecuteReader(Context ctx, string strSQL, List<SqlParam> paramList)
+        {
+            return DBUtils.ExecuteReader(ctx, strSQL, paramList);
+        }
+
+        public DataSet ExecuteDataSet(Context ctx, string strSQL)
+        {
+            return DBUtils.ExecuteDataSet(ctx, strSQL);
+        }
+
+        /// <summary>Each query's result as a table of one data set, named by tableNames in order (Table, Table1... when none is given).</summary>
+        public DataSet ExecuteDataSet(Context ctx, List<string> sqlArray, string[] tableNames)
+        {
+            DataSet result = new DataSet();
+            for (int i = 0; sqlArray != null && i < sqlArray.Count; i++)
+            {
+                DataSet one = DBUtils.ExecuteDataSet(ctx, sqlArray[i]);
+                DataTable table = one.Tables.Count > 0 ? one.Tables[0] : new DataTable();
+                one.Tables.Remove(table);
+                table.TableName = tableNames != null && i < tableNames.Length && !string.IsNullOrEmpty(tableNames[i]) ? tableNames[i] : (i == 0 ? "Table" : "Table" + i);
+                result.Tables.Add(table);
+            }
+            return result;
+        }
+
+        public DataSet ExecuteDataSet(Context ctx, string strSQL, List<SqlParam> paramList)
+        {
+            return DBUtils.ExecuteDataSet(ctx, strSQL, paramList);
+        }
+
+        public int Execute(Context ctx, string strSQL)
+        {
+            return DBUtils.Execute(ctx, strSQL);
+        }
+
+        public int Execute(Context ctx, string strSQL, List<SqlParam> paramList)
+        {
+            return DBUtils.Execute(ctx, strSQL, paramList);
+        }
+
+        /// <summary>The statements in order, in one transaction, each with this timeout; the number of statements run.</summary>
+        public int ExecuteBatchWithTime(Context ctx, List<string> sqlArray, int commandTimeout)
+        {
+            if (sqlArray == null || sqlArray.Count == 0)
+            {
+                return 0;
+            }
+            DBUtils.ExecuteBatchWithTime(ctx, sqlArray, sqlArray.Count, commandTimeout);
+            return sqlArray.Count;
+        }
+
+        public int ExecuteWithTime(Context ctx, string strSQL, IEnumerable<SqlParam> paramList, int commandTimeout)
+        {
+            return DBUtils.ExecuteWithTime(ctx, strSQL, paramList == null ? null : paramList.ToList(), commandTimeout);
+        }
+
+        public DynamicObjectCollection ExecuteDynamicObject(Context ctx, string strSQL, IDataEntityType dt = null, IDictionary<string, Type> propertyTypeMaps = null, CommandType cmdType = CommandType.Text, params SqlParam[] paramList)
+        {
+            return DBUtils.ExecuteDynamicObject(ctx, strSQL, dt, propertyTypeMaps, cmdType, paramList);
+        }
+
+        public void BulkInserts(Context ctx, string InsertstrSql, string CreateSql, DataTable dt)
+        {
+            DBUtils.BulkInserts(ctx, InsertstrSql, CreateSql, dt);
+        }
+
+        public bool IsExistTable(Context ctx, string tableName)
+        {
+            return DBUtils.IsExistTable(ctx, tableName);
+        }
+
+        public bool IsExistTableField(Context ctx, string tableName, string fieldName)
+        {
+            return DBUtils.IsExistTableField(ctx, tableName, fieldName);
+        }
+
+        /// <summary>A fresh work-table name ("TMP" and 25 hex digits); no table is created.</summary>
+        public string CreateTemporaryTableName(Context ctx)
+        {
+            return "TMP" + Guid.NewGuid().ToString("N").Substring(0, 25).ToUpperInvariant();
+        }
+
+        public string[] CreateTemporaryTableName(Context ctx, int count)
+        {
+            string[] names = new string[Math.Max(0, count)];
+            for (int i = 0; i < names.Length; i++)
+            {
+                names[i] = this.CreateTemporaryTableName(ctx);
+            }
+            return names;
+        }
+
+        /// <summary>A fresh work-table name for each prefix (the prefix starts the name when prefixAsTableName).</summary>
+        public Dictionary<string, string> CreateTemporaryTableName(Context ctx, string[] prefixItems, bool prefixAsTableName = false)
+        {
+            Dictionary<string, string> names = new Dictionary<string, string>();
+            foreach (string prefix in prefixItems ?? new string[0])
+            {
+                names[prefix] = prefixAsTableName ? prefix + "_" + Guid.NewGuid().ToString("N").Substring(0, 16).ToUpperInvariant() : this.CreateTemporaryTableName(ctx);
+            }
+            return names;
+        }
+
+        /// <summary>Gives the work-table names back: the tables that stand under them are dropped.</summary>
+        public bool DeleteTemporaryTableName(Context ctx, string[] tablenames)
+        {
+            foreach (string name in tablenames ?? new string[0])
+            {
+                if (!string.IsNullOrWhiteSpace(name))
+                {
+                    DBUtils.DropSessionTemplateTable(ctx, name);
+                }
+            }
+            return true;
+        }
+
+        public string CreateSessionTemplateTable(Context ctx, string tableName, string creatSql)
+        {
+            return DBUtils.CreateSessionTemplateTable(ctx, tableName, creatSql);
+        }
+
+        public void DropSessionTemplateTable(Context ctx, string tableName)
+        {
+            DBUtils.DropSessionTemplateTable(ctx, tableName);
+        }
+
+        public ISessionScope CreateNewSessionScope()
+        {
+            return new SessionScope();
+        }
+
+        /// <summary>Runs the create statement (when given), then copies the rows into the table named by the DataTable.</summary>
+        public void BulkCopy(Context ctx, string CreateSql, DataTable dt, bool UseTransaction = false)
+        {
+            if (!string.IsNullOrWhiteSpace(CreateSql))
+            {
+                DBUtils.Execute(ctx, CreateSql);
+            }
+            DBUtils.BulkCopy(ctx, dt.TableName, dt, UseTransaction);
+        }
+
+        public void BulkCopy(Context ctx, DataTable dt, bool UseTransaction = false)
+        {
+            DBUtils.BulkCopy(ctx, dt.TableName, dt, UseTransaction);
+        }
+
+        public T ExecuteScalar<T>(Context ctx, string strSql, T defaultValue, params SqlParam[] paramList)
+        {
+            return DBUtils.ExecuteScalar<T>(ctx, strSql, defaultValue, paramList);
+        }
+
+        public int[] GetSequenceInt32(Context ctx, string key, int count) { throw new NotSupportedException(); }
+
+        public IEnumerable<long> GetSequenceInt64(Context ctx, string key, int count) { throw new NotSupportedException(); }
+
+        public int[] GetBaseDataSequenceInt32(Context ctx, int count) { throw new NotSupportedException(); }
+
+        public IEnumerable<long> GetBaseDataSequenceInt64(Context ctx, int count) { throw new NotSupportedException(); }
+
+        public bool IsExistView(Context ctx, string ViewName) { throw new NotSupportedException(); }
+
+        public void AutoSetPrimaryKey(Context ctx, DynamicObject[] obj, DynamicObjectType dynamicObjectType) { throw new NotSupportedException(); }
+
+        public void VerifyAndCreateSequence(Context ctx, string tableName, bool bIsInt32) { throw new NotSupportedException(); }
+
+        public void LoadReferenceObject(Context ctx, DynamicObject[] dataEntities, DynamicObjectType dt, bool bLoadOnlyDbProperty = true) { throw new NotSupportedException(); }
+
+        public void LoadReferenceObjectNoCache(Context ctx, DynamicObject[] dataEntities, DynamicObjectType dt, bool bLoadOnlyDbProperty) { throw new NotSupportedException(); }
+
+        public DynamicObjectCollection ExecuteDynamicObjectInQuery(Context ctx, string strSQL, string strTempTableName, Array fIds, IDataEntityType dt = null, IDictionary<string, Type> propertyTypeMaps = null, CommandType cmdType = CommandType.Text, params SqlParam[] paramList) { throw new NotSupportedException(); }
+
+        public string GetPrimaryKey(Context ctx, string tableName) { throw new NotSupportedException(); }
+
+        public DbOptimization GetTableOptimizationSql(Context ctx, HashSet<string> tabNames, bool indexFlag = false, bool statsFlag = false, bool fragmentflag = false) { throw new NotSupportedException(); }
+
+        public void Reindex(Context ctx, List<string> tableNames) { throw new NotSupportedException(); }
+
+        public Dictionary<string, DbTableSchema> GetTableSchema(Context ctx, List<string> tables) { throw new NotSupportedException(); }
+
+        public Dictionary<string, DbTableColumnSchema> GetTableColumnSchema(Context ctx, List<string> tables) { throw new NotSupportedException(); }
+
+        public List<DbSqlInfo> TranslateKsql(Context ctx, List<DbSqlInfo> dbSqlInfos) { throw new NotSupportedException(); }
+
+        public bool GetIsKDEntity(Context ctx, string entityId, string baseFormId) { throw new NotSupportedException(); }
     }
 }

@@ -33,6 +33,9 @@ namespace IxbeNo.SCM.Contracts
 
     public interface ICommonService
     {
+        /// <summary>The id of the form's default filter scheme (058 CommonService: T_BAS_FILTERSCHEME FISDEFAULT = '1').</summary>
+        string GetDefaultSchemeByFID(Context ctx, string formid);
+
         long GetDefaultAccountSystemID(Context ctx);
         object GetSystemProfile(Context ctx, long orgId, string formId, string key, object defaultValue);
         /// <summary>The parameter value per organisation, keyed by the organisation id's text (as 058's CommonService builds it).</summary>

@@ -95,5 +95,19 @@ namespace IxbeNo.BD.ServiceHelper
                 ServiceFactory.CloseService(service);
             }
         }
+
+        /// <summary>客户物料对应的物料与辅助属性</summary>
+        public static IxbeNo.Core.SCM.SAL.CustomerMaterialResult GetCustomMaterialInfo(Context ctx, IxbeNo.Core.SCM.Args.CustomerMaterialMappingArgs args)
+        {
+            ISCGaldeRoForBD service = ServiceFactory.GetService<ISCGaldeRoForBD>(ctx);
+            try
+            {
+                return service.GetCustomMaterialInfo(ctx, args);
+            }
+            finally
+            {
+                ServiceFactory.CloseService(service);
+            }
+        }
     }
 }

@@ -1,17 +1,30 @@
 // Draft (049 helper): assembly IxbeNo.FIN.Contracts — the finance contracts' service table, like 063's
 // Kingdee.BOS.Contracts.ServiceFactory and 102's: each contract maps to the finance application class that implements
-// it, made through the platform's ServicesContainer. Only the contract 049 calls is here.
+// it, made through the platform's ServicesContainer. Only the contracts 049, 051 and 052 call are here.
 using System;
 using System.Collections.Generic;
 using Kingdee.BOS;
 
 namespace IxbeNo.FIN.Contracts
 {
-    /// <summary>Finance common services (only the member 049's TimelyGetCostService calls).</summary>
+    /// <summary>Finance common services (the members 049's TimelyGetCostService and 051/052's reports call).</summary>
     public interface ICommonService
     {
         /// <summary>For each bill id of the form: whether a voucher was generated from it.</summary>
         Dictionary<long, bool> JudgeIsGenerateVoucher(Context ctx, string formId, List<long> billIds);
+
+        /// <summary>The costing dimension (T_HS_CALDIMENSIONS) of an accounting system, accounting org and policy; 0 when none.</summary>
+        long GetDimensionIDByAcctPolicy(Context ctx, long acctSystemId, long acctOrgId, long acctPolicyId);
+
+        /// <summary>The business orgs that the accounting org accounts for in the accounting system.</summary>
+        List<long> GetOrgIdsdByAccountOrgId(Context ctx, long acctSystemId, long acctOrgId);
+    }
+
+    /// <summary>The cached table of auxiliary property display values that reports may join instead of building their own.</summary>
+    public interface IAuxPropCacheService
+    {
+        /// <summary>Item1: whether a cache table is in use; Item2: its name.</summary>
+        Tuple<bool, string> GetAuxPropCacheTable(Context ctx);
     }
 
     public static class ServiceFactory
@@ -22,6 +35,7 @@ namespace IxbeNo.FIN.Contracts
         {
             _mapServer = new ServicesContainer();
             Register<ICommonService>("IxbeNo.FIN.App.Core.CommonService,IxbeNo.FIN.App.Core");
+            Register<IAuxPropCacheService>("IxbeNo.FIN.App.Core.AuxPropCacheService,IxbeNo.FIN.App.Core");
         }
 
         private static void Register<T>(string implementation)

@@ -160,7 +160,7 @@ namespace Kingdee.BOS.Util
         /// <summary>
         /// 把两段过滤条件用oper（缺省AND）连成"(filter1) oper (filter2)"；一段为空时取另一段
         /// </summary>
-        public static string JoinFilterString(string filter1, string filter2, string oper = "AND")
+        public static string JoinFilterString(this string filter1, string filter2, string oper = "AND")
         {
             if (string.IsNullOrWhiteSpace(filter1))
             {

@@ -93,7 +93,25 @@ namespace Kingdee.BOS.Core.DynamicForm
         /// <summary>目标单. 53 is the next free number, chosen without evidence.</summary>
         Targets = 53,
         /// <summary>查看生产追溯. 54 is the next free number, chosen without evidence.</summary>
-        ViewMftTrace = 54
+        ViewMftTrace = 54,
+        /// <summary>预览（同PrintPreview）</summary>
+        Preview = PrintPreview,
+        /// <summary>批量打印. 55 is the next free number, chosen without evidence.</summary>
+        BatchPrint = 55,
+        /// <summary>强制结案. 56 is the next free number, chosen without evidence.</summary>
+        ForceClose = 56,
+        /// <summary>方案设置. 57 is the next free number, chosen without evidence.</summary>
+        SlnSet = 57,
+        /// <summary>反完工. 58 is the next free number, chosen without evidence.</summary>
+        UndoToFinish = 58,
+        /// <summary>反计划. 59 is the next free number, chosen without evidence.</summary>
+        UndoToPlan = 59,
+        /// <summary>反计划确认. 60 is the next free number, chosen without evidence.</summary>
+        UndoToPlanConfirm = 60,
+        /// <summary>反下达. 61 is the next free number, chosen without evidence.</summary>
+        UndoToRelease = 61,
+        /// <summary>反开工. 62 is the next free number, chosen without evidence.</summary>
+        UndoToStart = 62
     }
 
     /// <summary>

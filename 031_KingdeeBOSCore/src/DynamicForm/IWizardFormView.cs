@@ -28,6 +28,14 @@ namespace Kingdee.BOS.Core.DynamicForm
         void JumpToWizardStep(string wizardStepKey, bool bFireStepChangeEvent = true);
 
         /// <summary>
+        /// 跳转向导页面；jumpForce 为 true 时不受步骤切换事件的取消与步骤状态限制，直接跳转
+        /// </summary>
+        /// <param name="wizardStepKey">向导步骤标识，如Step1</param>
+        /// <param name="bFireStepChangeEvent">是否触发向导步骤切换事件</param>
+        /// <param name="jumpForce">是否强制跳转</param>
+        void JumpToWizardStep(string wizardStepKey, bool bFireStepChangeEvent = true, bool jumpForce = false);
+
+        /// <summary>
         /// 设置向导按钮的样式，将上下导航栏中的向导按钮颜色改为样式指定的颜色或背景
         /// </summary>
         /// <param name="buttonKeys"></param>

@@ -46,6 +46,12 @@ namespace Kingdee.BOS.Core.DynamicForm
         /// <summary>通知. 14 is the next free number, chosen without evidence.</summary>
         Notice = 14,
         /// <summary>可忽略. 15 is the next free number, chosen without evidence.</summary>
-        CanIgnore = 15
+        CanIgnore = 15,
+        /// <summary>全部. 16 is the next free number, chosen without evidence.</summary>
+        All = 16,
+        /// <summary>明细. 17 is the next free number, chosen without evidence.</summary>
+        Detail = 17,
+        /// <summary>高亮. 18 is the next free number, chosen without evidence.</summary>
+        Highlight = 18
     }
 }

@@ -105,6 +105,14 @@ namespace Kingdee.BOS.Core.DynamicForm
 	    /// <summary>已打开的页面. 36 is the next free number, chosen without evidence.</summary>
 	    Existing = 36,
 	    /// <summary>单页签. 37 is the next free number, chosen without evidence.</summary>
-	    SingleTab = 37
+	    SingleTab = 37,
+        /// <summary>非模态独立窗口（同NonModal）</summary>
+        NonModalAlone = NonModal,
+        /// <summary>表单. 38 is the next free number, chosen without evidence.</summary>
+        Form = 38,
+        /// <summary>无标题. 39 is the next free number, chosen without evidence.</summary>
+        NoTitle = 39,
+        /// <summary>分录分隔面板. 40 is the next free number, chosen without evidence.</summary>
+        EntrySeparatedPanel = 40
 	}
 }

@@ -70,7 +70,13 @@ namespace Kingdee.BOS.Core.Enums
             /// 私有策略
             /// </summary>
             KdPrivate,
-            CentralPure = 4
+            CentralPure = 4,
+            /// <summary>核心组织基础资料. 5 is the next free number, chosen without evidence.</summary>
+            CoreOrgBaseData = 5,
+            /// <summary>当前组织. 6 is the next free number, chosen without evidence.</summary>
+            CurrentOrg = 6,
+            /// <summary>系统级. 7 is the next free number, chosen without evidence.</summary>
+            SYS = 7
         }
 
         /// <summary>

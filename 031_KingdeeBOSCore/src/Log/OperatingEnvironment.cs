@@ -78,6 +78,12 @@ namespace Kingdee.BOS.Core.Log
         /// <summary>Web（同Web）</summary>
         WEB = Web,
         /// <summary>Web API（同API）</summary>
-        WebApi = API
+        WebApi = API,
+        /// <summary>Web编辑（同Web）</summary>
+        EditWeb = Web,
+        /// <summary>客户端（同Client）</summary>
+        KDC = Client,
+        /// <summary>界面（同Client）</summary>
+        UI = Client
     }
 }

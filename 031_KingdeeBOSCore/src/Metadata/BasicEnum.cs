@@ -243,7 +243,11 @@ namespace Kingdee.BOS.Core.Metadata
         /// <summary>
         /// 私有
         /// </summary>
-        Private=3
+        Private=3,
+        /// <summary>基础. 4 is the next free number, chosen without evidence.</summary>
+        Base = 4,
+        /// <summary>按单据. 5 is the next free number, chosen without evidence.</summary>
+        ByBill = 5
     }
     #endregion
 }

@@ -153,7 +153,13 @@ namespace Kingdee.BOS.Core.SqlBuilder
             /// <summary>不加权限过滤. 5 is the next free number, chosen without evidence.</summary>
             NotUsePermission = 5,
             /// <summary>关联组织. 6 is the next free number, chosen without evidence.</summary>
-            JoinOrganization = 6
+            JoinOrganization = 6,
+            /// <summary>同InnerJoin</summary>
+            INNER_JOIN = InnerJoin,
+            /// <summary>同InnerJoin</summary>
+            Inner = InnerJoin,
+            /// <summary>同LeftJoin</summary>
+            LEFT = LeftJoin
         }
 
         public QueryBuilderParemeter()

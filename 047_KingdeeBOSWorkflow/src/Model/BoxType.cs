@@ -25,6 +25,8 @@ namespace Kingdee.BOS.Workflow.Model
 		/// 可移入outbox箱子
 		/// </summary>
 		// Token: 0x04001331 RID: 4913
-		Outbox
+		Outbox,
+	    NonBox,
+	    Drafts,
 	}
 }

@@ -11,6 +11,10 @@ namespace Kingdee.BOS.Workflow.Models
 		// Token: 0x04001361 RID: 4961
 		Default,
 		// Token: 0x04001362 RID: 4962
-		Combination
+		Combination,
+	    Formula,
+	    SimpleScheme,
+	    CombinationScheme,
+	    Single,
 	}
 }

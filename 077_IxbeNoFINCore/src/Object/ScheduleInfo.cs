@@ -27,6 +27,12 @@ namespace IxbeNo.FIN.Core.Object
             return obj != null ? new ScheduleInfo(obj) : null;
         }
 
+        /// <summary>The data object behind the view (050 saves the view with BusinessDataServiceHelper.Save).</summary>
+        public static implicit operator DynamicObject(ScheduleInfo view)
+        {
+            return view != null ? view.DataEntity : null;
+        }
+
         
         IDictionary<string, object> _properties;
         /// <summary>

@@ -185,7 +185,7 @@ namespace Kingdee.BOS.App.Data
     /// The span of a piece of work that makes session work tables: the tables CreateSessionTemplateTable makes inside
     /// it (on this thread) and that are not dropped by then are dropped when it is disposed. Scopes nest.
     /// </summary>
-    public sealed class SessionScope : IDisposable
+    public sealed class SessionScope : ISessionScope
     {
         [ThreadStatic]
         private static SessionScope _current;

@@ -225,6 +225,13 @@ namespace Kingdee.BOS.App.Data
             return rows;
         }
 
+        /// <summary>The statements (without parameters) in order, in one transaction (the ambient one when there is one);
+        /// the rows they affected, added up.</summary>
+        public static int ExecuteBatch(Context ctx, List<string> sqlList)
+        {
+            return sqlList == null ? 0 : ExecuteBatch(ctx, sqlList.Select(sql => new SqlObject(sql)).ToList());
+        }
+
         /// <summary>The statements in order, batchSize of them per round trip, in one transaction (the ambient one when there is one).</summary>
         public static void ExecuteBatch(Context ctx, List<string> sqlList, int batchSize)
         {

@@ -45,7 +45,13 @@ namespace Kingdee.BOS.App.Data
             Word(@"\bGETDATE\s*\(\s*\)", "CURRENT_TIMESTAMP"),
             Word(@"\bNEWID\s*\(\s*\)", "CAST(gen_random_uuid() AS VARCHAR(36))"),
             Word(@"\bLEN\s*\(", "LENGTH("),
+            Word(@"\bISNULL\s*\(", "COALESCE("),
+            Word(@"\bNVL\s*\(", "COALESCE("),
         };
+
+        // KSQL's TO_DECIMAL(x, p, s) and T-SQL's CONVERT(type, x[, style]) -> CAST(x AS DECIMAL(p, s)) / CAST(x AS type).
+        private static readonly Regex ToDecimalCall = new Regex(@"\bTO_DECIMAL\s*\(", RegexOptions.IgnoreCase);
+        private static readonly Regex ConvertCall = new Regex(@"\bCONVERT\s*\(", RegexOptions.IgnoreCase);
 
         private static KeyValuePair<Regex, string> Word(string pattern, string replacement)
         {
@@ -89,6 +95,8 @@ namespace Kingdee.BOS.App.Data
             sql = DeleteWithoutFrom.Replace(sql, "$1 FROM $2");
             sql = StrSplitTable.Replace(sql, "(SELECT unnest($1) AS FID)");
             sql = TimestampLiteral.Replace(sql, "TIMESTAMP $1");
+            sql = RewriteCalls(sql, ToDecimalCall, args => "CAST(" + args[0].Trim() + " AS DECIMAL" + (args.Count >= 3 ? "(" + args[1].Trim() + "," + args[2].Trim() + ")" : "") + ")");
+            sql = RewriteCalls(sql, ConvertCall, args => args.Count < 2 ? null : "CAST(" + args[1].Trim() + " AS " + args[0].Trim() + ")");
             Match add = AddColumns.Match(sql);
             if (add.Success)
             {
@@ -129,6 +137,37 @@ namespace Kingdee.BOS.App.Data
                 text = word.Key.Replace(text, word.Value);
             }
             return CatalogView.Replace(text, m => "FROM " + CatalogViews[m.Groups[1].Value.ToUpperInvariant()] + " " + m.Groups[1].Value);
+        }
+
+        /// <summary>
+        /// Each call of the function (outside quotes) replaced by what rewrite makes of its top-level arguments (left as it
+        /// is when rewrite gives null); the last call first, so nested calls are rewritten inside out.
+        /// </summary>
+        private static string RewriteCalls(string sql, Regex call, System.Func<List<string>, string> rewrite)
+        {
+            MatchCollection literals = Literal.Matches(sql);
+            MatchCollection calls = call.Matches(sql);
+            for (int i = calls.Count - 1; i >= 0; i--)
+            {
+                Match m = calls[i];
+                bool quoted = false;
+                foreach (Match literal in literals)
+                {
+                    quoted |= m.Index > literal.Index && m.Index < literal.Index + literal.Length;
+                }
+                int open = m.Index + m.Length - 1;
+                int close = quoted ? -1 : FindClose(sql, open);
+                if (close < 0)
+                {
+                    continue;
+                }
+                string replacement = rewrite(SplitTopLevel(sql.Substring(open + 1, close - open - 1), ','));
+                if (replacement != null)
+                {
+                    sql = sql.Substring(0, m.Index) + replacement + sql.Substring(close + 1);
+                }
+            }
+            return sql;
         }
 
         /// <summary>The index of the parenthesis closing the one at open (quotes skipped), or -1.</summary>

@@ -13,6 +13,12 @@ namespace Kingdee.BOS.App.Data
             this.Param = paramList;
         }
 
+        /// <summary>A statement without parameters.</summary>
+        public SqlObject(string sql)
+            : this(sql, new List<SqlParam>())
+        {
+        }
+
         public SqlObject(string sql, SqlParam param)
             : this(sql, new List<SqlParam> { param })
         {

@@ -35,6 +35,12 @@ namespace IxbeNo.BD.Contracts.FIN
 
         /// <summary>Builds the AR ("AR") or AP ("AP") balance data of the condition into a table and returns its name.</summary>
         string GetARAPTableNameAfterBuildData(Context ctx, CheckARAPReportCondition condition, string arapType);
+
+        /// <summary>
+        /// Builds a temporary table of the default rate type and currency data (FSETTLEORGID, FLOCALCURRENCYID ...)
+        /// of the sub-organisations (comma-separated ids) and returns its name.
+        /// </summary>
+        string GetDefaultRateTypeAndCurrDataBySubOrgIds(Context ctx, string subOrgIds, long acctSystemId = 0L);
     }
 
     /// <summary>

@@ -25,6 +25,9 @@ namespace IxbeNo.BD.Contracts.SCM
     {
         /// <summary>The message when the date is outside the organisation's open stock period; empty when it is inside (058 SCGaldeRoForBD).</summary>
         string CheckFDateRange(Context ctx, long orgId, DateTime fDate, DateTime fCreateDate, bool isSave = false);
+
+        /// <summary>The material and auxiliary property that the customer material (or goods code) maps to (058 SCGaldeRoForBD).</summary>
+        IxbeNo.Core.SCM.SAL.CustomerMaterialResult GetCustomMaterialInfo(Context ctx, IxbeNo.Core.SCM.Args.CustomerMaterialMappingArgs args);
     }
 
     public interface ISCGaldeRoForFIN

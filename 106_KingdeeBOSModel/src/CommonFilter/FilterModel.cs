@@ -16,7 +16,7 @@ using Kingdee.BOS.Core.Metadata.FieldElement;
 
 namespace Kingdee.BOS.Model.CommonFilter
 {
-    public class FilterModel
+    public partial class FilterModel : ICommonFilterModelService
     {
         private readonly FilterObject _filterObject = new FilterObject();
         private BatchFilterObject _batchFilterObject;
@@ -90,6 +90,13 @@ namespace Kingdee.BOS.Model.CommonFilter
         public FilterModel()
         {
             this.IsolationOrgList = new List<long>();
+        }
+
+        /// <summary>A filter model for this context (SetContext gives it the filter form later).</summary>
+        public FilterModel(Context ctx)
+            : this()
+        {
+            this.Context = ctx;
         }
 
         public virtual void SetContext(Context ctx, BusinessInfo businessInfo, IResourceServiceProvider provider)
@@ -202,7 +209,7 @@ namespace Kingdee.BOS.Model.CommonFilter
         /// Reads the form's saved schemes (the user's own and the shared ones) from the scheme
         /// service; Load(schemeId) takes a scheme from this list when it is there.
         /// </summary>
-        public virtual List<SchemeEntity> GetSchemeList()
+        public virtual List<FilterScheme> GetSchemeList()
         {
             ICommonFilterService service = ServiceFactory.GetSchemeDataService(this.Context);
             try
@@ -213,7 +220,7 @@ namespace Kingdee.BOS.Model.CommonFilter
             {
                 ServiceFactory.CloseService(service);
             }
-            return this._schemeList;
+            return this._schemeList.Select(ToFilterScheme).ToList();
         }
 
         /// <summary>

@@ -3,7 +3,10 @@
 // (FilterFieldInfo). Written from its callers (059 CreditService.27.cs) and 031's
 // ISysReportFilterModel/ISysReportFilterModelService; only the members callers use.
 using System.Collections.Generic;
+using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core.CommonFilter;
+using Kingdee.BOS.Core.Permission;
+using Kingdee.BOS.Core.ReportFilter;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Report;
@@ -11,7 +14,7 @@ using Kingdee.BOS.Model.CommonFilter;
 
 namespace Kingdee.BOS.Model.ReportFilter
 {
-    public class SysReportFilterModel : FilterModel
+    public class SysReportFilterModel : FilterModel, ISysReportFilterModelService
     {
         public SysReportFilterModel()
         {
@@ -22,6 +25,23 @@ namespace Kingdee.BOS.Model.ReportFilter
         /// The report's business info (set by InitFieldList).
         /// </summary>
         public BusinessInfo ReportBusinessInfo { get; private set; }
+
+        /// <summary>The voucher information of the report (none unless set by the report's caller).</summary>
+        public ReportVchInfo VchInfo { get; set; }
+
+        /// <summary>The organisations the current user may use (permission service).</summary>
+        public virtual List<Organization> GetUserOrg()
+        {
+            IPermissionService service = ServiceFactory.GetPermissionService(this.Context);
+            try
+            {
+                return service.GetUserOrg(this.Context);
+            }
+            finally
+            {
+                ServiceFactory.CloseService(service);
+            }
+        }
 
         /// <summary>
         /// The report fields the current filter uses and the columns it shows; filled by

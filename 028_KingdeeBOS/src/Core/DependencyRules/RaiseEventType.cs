@@ -146,6 +146,54 @@ namespace Kingdee.BOS.Core.DependencyRules
         /// <summary>数据修改（同ValueChanged）</summary>
         DataModified = ValueChanged,
         /// <summary>属性改变（同ValueChanged）</summary>
-        PropertyChanged = ValueChanged
+        PropertyChanged = ValueChanged,
+        /// <summary>值改变（同ValueChanged）</summary>
+        FieldValueChanged = ValueChanged,
+        /// <summary>值改变（同ValueChanged）</summary>
+        WhenFieldValueChanged = ValueChanged,
+        /// <summary>值改变（同ValueChanged）</summary>
+        UpdateValue = ValueChanged,
+        /// <summary>值改变（同ValueChanged）</summary>
+        ValueUpdate = ValueChanged,
+        /// <summary>行数据修改（同DataModified）</summary>
+        RowDataModified = DataModified,
+        /// <summary>属性改变后（同AfterChange）</summary>
+        AfterPropertyChanged = AfterChange,
+        /// <summary>设值后（同AfterChange）</summary>
+        AfterSetValue = AfterChange,
+        /// <summary>取默认值（同AfterSetDefValue）</summary>
+        GetDefValue = AfterSetDefValue,
+        /// <summary>模型中字段值已改变（同DataChanged）</summary>
+        DataChange = DataChanged,
+        /// <summary>模型中字段值已改变（同DataChanged）</summary>
+        OnDataChange = DataChanged,
+        /// <summary>新增行（同ItemAdded）</summary>
+        WhenAddRow = ItemAdded,
+        /// <summary>模型中新增了行（同RowAdded）</summary>
+        RowInserted = RowAdded,
+        /// <summary>行复制（同DynamicRowCopy）</summary>
+        RowCopied = DynamicRowCopy,
+        /// <summary>复制新行（同DynamicRowCopy）</summary>
+        CloneNewLine = DynamicRowCopy,
+        /// <summary>加载后（同Load）</summary>
+        AfterLoad = Load,
+        /// <summary>数据加载完成（同Load）</summary>
+        DataLoaded = Load,
+        /// <summary>单据加载（同Load）</summary>
+        BillOnLoad = Load,
+        /// <summary>F7选择后. 1048576 is the next free bit, chosen without evidence.</summary>
+        AfterF7Select = 1048576,
+        /// <summary>界面数据改变前. 2097152 is the next free bit, chosen without evidence.</summary>
+        BeforeDataChange_UI = 2097152,
+        /// <summary>刷新界面前. 4194304 is the next free bit, chosen without evidence.</summary>
+        BeforeUpDateView = 4194304,
+        /// <summary>更新值前. 8388608 is the next free bit, chosen without evidence.</summary>
+        BeforeUpdateValue = 8388608,
+        /// <summary>逻辑规则. 16777216 is the next free bit, chosen without evidence.</summary>
+        Logic = 16777216,
+        /// <summary>执行BOS动作时. 33554432 is the next free bit, chosen without evidence.</summary>
+        RaiseOnBosActionExecute = 33554432,
+        /// <summary>全部事件（所有位）</summary>
+        All = -1
     }
 }

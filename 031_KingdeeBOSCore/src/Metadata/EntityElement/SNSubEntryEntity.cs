@@ -1,4 +1,5 @@
 using System;
+using Kingdee.BOS.Core.Metadata.FormValidationElement.EntryEntity;
 
 namespace Kingdee.BOS.Core.Metadata.EntityElement
 {
@@ -8,42 +9,26 @@ namespace Kingdee.BOS.Core.Metadata.EntityElement
     [Serializable]
     public class SNSubEntryEntity : SubEntryEntity
     {
-        private SNInputSetting _snInputSet = new SNInputSetting();
+        private SerialInputSet _snInputSet = NewInputSet();
 
-        /// <summary>序列号录入设置：设置项（如 FSerialQty、FOrgId、FMaterialId）对应的字段标识</summary>
+        /// <summary>序列号录入设置（序列号录入控件数据包）：设置项（如 FSerialQty、FOrgId、FMaterialId）对应的字段标识等；FieldMaps is never null here</summary>
         [Kingdee.BOS.Orm.DataEntity.ComplexProperty]
-        public SNInputSetting SNInputSet
+        public SerialInputSet SNInputSet
         {
             get { return this._snInputSet; }
-            set { this._snInputSet = value ?? new SNInputSetting(); }
+            set
+            {
+                this._snInputSet = value ?? NewInputSet();
+                if (this._snInputSet.FieldMaps == null)
+                {
+                    this._snInputSet.FieldMaps = new System.Collections.Generic.List<SerialInputFieldStruct>();
+                }
+            }
         }
-    }
 
-    /// <summary>序列号录入设置</summary>
-    [Serializable]
-    [Kingdee.BOS.Orm.DataEntity.DataEntityType]
-    public class SNInputSetting
-    {
-        private System.Collections.Generic.List<SNInputFieldMap> _fieldMaps = new System.Collections.Generic.List<SNInputFieldMap>();
-
-        /// <summary>设置项与字段的对应</summary>
-        [Kingdee.BOS.Orm.DataEntity.CollectionProperty]
-        public System.Collections.Generic.List<SNInputFieldMap> FieldMaps
+        private static SerialInputSet NewInputSet()
         {
-            get { return this._fieldMaps; }
-            set { this._fieldMaps = value ?? new System.Collections.Generic.List<SNInputFieldMap>(); }
+            return new SerialInputSet { FieldMaps = new System.Collections.Generic.List<SerialInputFieldStruct>() };
         }
-    }
-
-    /// <summary>一个设置项（Key）对应的字段标识（Value）</summary>
-    [Serializable]
-    [Kingdee.BOS.Orm.DataEntity.DataEntityType]
-    public class SNInputFieldMap
-    {
-        [Kingdee.BOS.Orm.DataEntity.SimpleProperty]
-        public string Key { get; set; }
-
-        [Kingdee.BOS.Orm.DataEntity.SimpleProperty]
-        public string Value { get; set; }
     }
 }

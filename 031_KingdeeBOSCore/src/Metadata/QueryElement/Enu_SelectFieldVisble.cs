@@ -15,6 +15,20 @@ namespace Kingdee.BOS.Core.Metadata.QueryElement
         Column = 4,
         FilterColumn = 5,
         SortColumn = 6,
-        All = 7
+        All = 7,
+        /// <summary>不可见（同None）</summary>
+        Invisble = None,
+        /// <summary>不可见（同None）</summary>
+        SFV_None = None,
+        /// <summary>列表显示（同Column: 057 tests it with the list visibility）</summary>
+        Visible = Column,
+        /// <summary>列表显示（同Column）</summary>
+        ListShow = Column,
+        /// <summary>列表显示（同Column）</summary>
+        SFV_ShowList = Column,
+        /// <summary>排序（同Sort: 057 tests it with the sort visibility）</summary>
+        OrderBy = Sort,
+        /// <summary>排序（同Sort）</summary>
+        SFV_ShowOrderBy = Sort
     }
 }

@@ -15,6 +15,7 @@ namespace Kingdee.BOS.Workflow.Assignment.WorkflowPrediction
 		/// 结束
 		/// </summary>
 		// Token: 0x04001812 RID: 6162
-		Completed
+		Completed,
+	    ORDERED,
 	}
 }

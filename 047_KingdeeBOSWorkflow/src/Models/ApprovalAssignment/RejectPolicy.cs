@@ -15,6 +15,23 @@ namespace Kingdee.BOS.Workflow.Models.ApprovalAssignment
 		/// 驳回到参与人节点
 		/// </summary>
 		// Token: 0x04004156 RID: 16726
-		Participant
+		Participant,
+	    CurActivityParticipant,
+	    RejectBackward,
+	    ProcInst,
+	    PersonSelect,
+	    Dynamic,
+	    OneTime,
+	    ButtontResult,
+	    NoPolicy,
+	    RejectToOriginalPoint,
+	    RejectToFirstOwner,
+	    Random,
+	    Recalc,
+	    PolicyOne,
+	    PolicyZero,
+	    Default,
+	    HandlerList,
+	    RejectToParticipants,
 	}
 }

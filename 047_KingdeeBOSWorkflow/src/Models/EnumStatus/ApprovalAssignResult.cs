@@ -25,6 +25,12 @@ namespace Kingdee.BOS.Workflow.Models.EnumStatus
 		/// (未使用)
 		/// </summary>
 		// Token: 0x04003E62 RID: 15970
-		Cancel
+		Cancel,
+	    Exception,
+	    reassign,
+	    Forward,
+	    Approval,
+	    Approved,
+	    RejectTerminate,
 	}
 }

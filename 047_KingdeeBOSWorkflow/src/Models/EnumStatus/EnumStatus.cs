@@ -32,7 +32,8 @@ namespace Kingdee.BOS.Workflow.Models.EnumStatus
 		// Token: 0x04004A08 RID: 18952
 		Activate,
 		// Token: 0x04004A09 RID: 18953
-		Deactivate
+		Deactivate,
+	    Creating,
 	}
 
 	/// <summary>
@@ -44,7 +45,9 @@ namespace Kingdee.BOS.Workflow.Models.EnumStatus
 		// Token: 0x04004AA6 RID: 19110
 		Admin,
 		// Token: 0x04004AA7 RID: 19111
-		LastProcessor
+		LastProcessor,
+	    Approver,
+	    Originator,
 	}
 
 	// Token: 0x02000A45 RID: 2629
@@ -112,7 +115,8 @@ namespace Kingdee.BOS.Workflow.Models.EnumStatus
 		/// 顺序
 		/// </summary>
 		// Token: 0x04004AB4 RID: 19124
-		Asc
+		Asc,
+	    Reverse,
 	}
 
 	// Token: 0x02000A49 RID: 2633
@@ -197,7 +201,10 @@ namespace Kingdee.BOS.Workflow.Models.EnumStatus
 		// Token: 0x04004AD0 RID: 19152
 		ScanningAgain,
 		// Token: 0x04004AD1 RID: 19153
-		Completed
+		Completed,
+	    None,
+	    NotDealt,
+	    Invalid,
 	}
 
 	// Token: 0x02000A4F RID: 2639
@@ -232,7 +239,12 @@ namespace Kingdee.BOS.Workflow.Models.EnumStatus
 		// Token: 0x04004ADE RID: 19166
 		NextAssign,
 		// Token: 0x04004ADF RID: 19167
-		None
+		None,
+	    showMsg,
+	    CloseTab,
+	    OpenBillView,
+	    Refresh,
+	    NewReadOnly,
 	}
 
 	// Token: 0x02000A53 RID: 2643
@@ -241,7 +253,13 @@ namespace Kingdee.BOS.Workflow.Models.EnumStatus
 		// Token: 0x04004AE1 RID: 19169
 		Before,
 		// Token: 0x04004AE2 RID: 19170
-		After
+		After,
+	    Immediately,
+	    Direct,
+	    Branch,
+	    Order,
+	    Parallel,
+	    Active,
 	}
 
 	// Token: 0x02000A54 RID: 2644
@@ -293,7 +311,21 @@ namespace Kingdee.BOS.Workflow.Models.EnumStatus
 		/// <summary>
 		/// 普通审批
 		/// </summary>
-		Normal
+		Normal,
+	    REJECTION,
+	    BackNode,
+	    ApprovalIntermediate,
+	    Approve,
+	    RejectApproval,
+	    ConsentApproval,
+	    Button,
+	    Agree,
+	    Consent,
+	    General,
+	    Approved,
+	    Agreeidea,
+	    Counteridea,
+	    All,
 	}
 
 	// Token: 0x02000A57 RID: 2647
@@ -329,7 +361,24 @@ namespace Kingdee.BOS.Workflow.Models.EnumStatus
 		/// without evidence.
 		/// </summary>
 		CONFIRM = 7,
-		UNCONFIRMED = 8
+		UNCONFIRMED = 8,
+	    Editable = 9,
+	    Viewable = 10,
+	    APPROVED = 11,
+	    Processing = 12,
+	    Done = 13,
+	    NOTSET = 14,
+	    Approved = 15,
+	    Waiting = 16,
+	    Submit = 17,
+	    HasDone = 18,
+	    READED = 19,
+	    INVALID = 20,
+	    OVERTIME = 21,
+	    Reviewing = 22,
+	    Hold = 23,
+	    Processed = 24,
+	    Todo = 25,
 	}
 
 	/// <summary>
@@ -393,7 +442,8 @@ namespace Kingdee.BOS.Workflow.Models.EnumStatus
 		// Token: 0x04004B02 RID: 19202
 		Done,
 		// Token: 0x04004B03 RID: 19203
-		Mine
+		Mine,
+	    MyWaitAssignList,
 	}
 
 	// Token: 0x02000A5C RID: 2652
@@ -410,7 +460,8 @@ namespace Kingdee.BOS.Workflow.Models.EnumStatus
 		// Token: 0x04004B09 RID: 19209
 		AddSign,
 		// Token: 0x04004B0A RID: 19210
-		AddSignHis
+		AddSignHis,
+	    Todo,
 	}
 
 	// Token: 0x02000A5D RID: 2653
@@ -456,7 +507,9 @@ namespace Kingdee.BOS.Workflow.Models.EnumStatus
 		/// 跳转至操作选项界面
 		/// </summary>
 		// Token: 0x04004B15 RID: 19221
-		Option
+		Option,
+	    UserSelect,
+	    DO_NEXT,
 	}
 
 	/// <summary>

@@ -73,5 +73,24 @@ namespace Kingdee.BOS.Workflow.Models.EnumStatus
         /// 联系人变量
         /// </summary>
         ContactVariable = 100,
+        CanJiaRenLeiXingWeiKong = 101,
+        Member = 102,
+        NotSupport = 103,
+        BaseProperty = 104,
+        Customer = 105,
+        Supplier = 106,
+        动态文本参数 = 107,
+        基础资料属性 = 108,
+        多组织 = 109,
+        组织架构 = 110,
+        活动节点变量 = 111,
+        域账户 = 112,
+        流程实例 = 113,
+        提交人 = 114,
+        审批人 = 115,
+        CC人员 = 116,
+        FreeText = 117,
+        DynamicFromRuntimeMultiUser = 118,
+        DynamicMultiPostFromRuntimeMultiUser = 119,
     }
 }

@@ -17,5 +17,7 @@ namespace Kingdee.BOS.Workflow.Models.EnumStatus
         /// 已禁用
         /// </summary>
         Forbid = 2,
+        Available = 3,
+        Temporary = 4,
     }
 }

@@ -10,6 +10,7 @@ namespace Kingdee.BOS.Workflow.Models.Member
         /// <summary>
         /// Variable values are wrapped in double hashes around the variable name.
         /// </summary>
-        Variable = 2//变量型，格式例如：##VarParticpant1##
+        Variable = 2,//变量型，格式例如：##VarParticpant1##
+        DesignFile = 3,
     }
 }

@@ -25,7 +25,10 @@ namespace Kingdee.BOS.Workflow.Models.Members
         None = 0,//无默认值，为非法数据
         PersonsResponsible = 1,//部门负责人
         DirectlyUnder = 2, //直属人员
-        All = 3// 部门全部人
+        All = 3,// 部门全部人
+        CreaterDepartment = 4,
+        CurrentParticipantDepartment = 5,
+        PreviousParticipantDepartment = 6,
     }
 
     /// <summary>
@@ -54,7 +57,7 @@ namespace Kingdee.BOS.Workflow.Models.Members
         IndirectSuperior = 2,//间接上级部门负责人
         Self = 3,//本部门任一人员
         DirectSubordinates = 4,//直属下级 
-        IndirectSubordinates = 5//间接下级部门
+        IndirectSubordinates = 5,//间接下级部门
     }
 
     /// <summary>
@@ -68,6 +71,6 @@ namespace Kingdee.BOS.Workflow.Models.Members
         None = 0,//无默认值,存在数据中none代表全部人员类型
         Emp = 1,//人员常量
         Post = 2,//职位常量
-        Dept = 3//部门常量
+        Dept = 3,//部门常量
     }
 }

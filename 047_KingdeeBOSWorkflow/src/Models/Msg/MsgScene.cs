@@ -60,6 +60,19 @@ namespace Kingdee.BOS.Workflow.Models.Msg
         /// 邮件发送失败
         /// </summary>
         [Description("邮件发送失败")]
-        EmailFail = 45
+        EmailFail = 45,
+        WorkTransfer = 46,
+        WfAbortWithoutUnAudit = 47,
+        WfAbortProc = 48,
+        FORBID = 49,
+        CUSTOM = 50,
+        OPERATION = 51,
+        FREETRANSACT = 52,
+        SUSPEND = 53,
+        HANG = 54,
+        SUSPENDTASK = 55,
+        REJECTED = 56,
+        CANCELED = 57,
+        DELETEBILL = 58,
     }
 }

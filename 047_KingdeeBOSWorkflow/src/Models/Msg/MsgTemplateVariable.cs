@@ -40,6 +40,9 @@ namespace Kingdee.BOS.Workflow.Models.Msg
         /// 流程发起人
         /// </summary>
         [Description("流程发起人")]
-        Originator = 25
+        Originator = 25,
+        EXPIRETIME = 26,
+        CREATETIME = 27,
+        CURTASK = 28,
     }
 }

@@ -18,6 +18,7 @@ namespace Kingdee.BOS.Workflow.Models
         public static readonly DynamicProperty IdProperty;
         public static readonly DynamicProperty ObjectTypeIdProperty;
         public static readonly DynamicProperty ProcDefIdProperty;
+        public static readonly DynamicProperty ProcInstIdProperty;
         public static readonly DynamicProperty VersionIdProperty;
         public static readonly DynamicProperty OldUserIdProperty;
         public static readonly DynamicProperty NewUserIdProperty;
@@ -69,6 +70,12 @@ namespace Kingdee.BOS.Workflow.Models
         {
             get { return (string)WorkTransferLog.ProcDefIdProperty.GetValue(this.DataEntity); }
             set { WorkTransferLog.ProcDefIdProperty.SetValue(this.DataEntity, value); }
+        }
+
+        public string ProcInstId
+        {
+            get { return (string)WorkTransferLog.ProcInstIdProperty.GetValue(this.DataEntity); }
+            set { WorkTransferLog.ProcInstIdProperty.SetValue(this.DataEntity, value); }
         }
 
         public string VersionId
@@ -150,6 +157,7 @@ namespace Kingdee.BOS.Workflow.Models
             WorkTransferLog.IdProperty = WorkTransferLog.WorkTransferLogType.RegisterSimpleProperty("Id", typeof(long), 0L, false, new SimplePropertyAttribute(true) { PrimaryKey = true, Alias = "FID" });
             WorkTransferLog.ObjectTypeIdProperty = WorkTransferLog.WorkTransferLogType.RegisterSimpleProperty("ObjectTypeId", typeof(string), "", false, new SimplePropertyAttribute { Alias = "FOBJECTTYPEID" });
             WorkTransferLog.ProcDefIdProperty = WorkTransferLog.WorkTransferLogType.RegisterSimpleProperty("ProcDefId", typeof(string), "", false, new SimplePropertyAttribute { Alias = "FPROCDEFID" });
+            WorkTransferLog.ProcInstIdProperty = WorkTransferLog.WorkTransferLogType.RegisterSimpleProperty("ProcInstId", typeof(string), "", false, new SimplePropertyAttribute { Alias = "FPROCINSTID" });
             WorkTransferLog.VersionIdProperty = WorkTransferLog.WorkTransferLogType.RegisterSimpleProperty("VersionId", typeof(string), "", false, new SimplePropertyAttribute { Alias = "FVERSIONID" });
             WorkTransferLog.OldUserIdProperty = WorkTransferLog.WorkTransferLogType.RegisterSimpleProperty("OldUserId", typeof(long), 0L, false, new SimplePropertyAttribute { Alias = "FOLDUSERID" });
             WorkTransferLog.NewUserIdProperty = WorkTransferLog.WorkTransferLogType.RegisterSimpleProperty("NewUserId", typeof(long), 0L, false, new SimplePropertyAttribute { Alias = "FNEWUSERID" });

@@ -12,7 +12,15 @@ namespace Kingdee.BOS.Business.Bill.Service.Tax
         /// <summary>
         /// 税率
         /// </summary>
-        TaxRate
+        TaxRate,
+        /// <summary>
+        /// 缴税 (050 ArApTaxService). 2 is the next free number, chosen without evidence.
+        /// </summary>
+        LevyTax = 2,
+        /// <summary>
+        /// 自动 (050 TaxRateInfoService). 3 is the next free number, chosen without evidence.
+        /// </summary>
+        Auto = 3
     }
 
     /// <summary>
@@ -168,6 +176,14 @@ namespace Kingdee.BOS.Business.Bill.Service.Tax
         /// <summary>
         /// 费用项目
         /// </summary>
-        Expense
+        Expense,
+        /// <summary>
+        /// 同税率仅取采购设置 (050 ArApTaxService). 6 is the next free number, chosen without evidence.
+        /// </summary>
+        SameTaxRateOnlyUsePurSet = 6,
+        /// <summary>
+        /// 同税率仅取销售设置 (050 ArApTaxService). 7 is the next free number, chosen without evidence.
+        /// </summary>
+        SameTaxRateOnlyUseSaleSet = 7
     }
 }

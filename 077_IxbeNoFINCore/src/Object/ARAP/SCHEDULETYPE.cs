@@ -120,6 +120,12 @@ namespace IxbeNo.FIN.Core.Object.ARAP
         /// <summary>
         /// Converts a null DynamicObject to null instead of a wrapper around null.
         /// </summary>
+        /// <summary>The data object behind the view (050 saves it with BusinessDataServiceHelper.Save((DynamicObject)view)).</summary>
+        public static implicit operator DynamicObject(SCHEDULETYPE view)
+        {
+            return view != null ? view.DataEntity : null;
+        }
+
         public static implicit operator SCHEDULETYPE(DynamicObject obj)
         {
             bool flag = obj != null;

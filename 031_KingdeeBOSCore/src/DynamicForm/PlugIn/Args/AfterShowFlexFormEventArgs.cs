@@ -43,7 +43,31 @@ namespace Kingdee.BOS.Core.DynamicForm.PlugIn.Args
             /// <summary>
             ///     未知
             /// </summary>
-            UNKNOW
+            UNKNOW,
+
+            /// <summary>确定（同OK: the dimension was chosen and the form closed with it）</summary>
+            Ok = OK,
+
+            /// <summary>同OK</summary>
+            Yes = OK,
+
+            /// <summary>同OK</summary>
+            Confirm = OK,
+
+            /// <summary>同OK</summary>
+            Submit = OK,
+
+            /// <summary>保存并关闭（同OK）</summary>
+            SaveAndClosed = OK,
+
+            /// <summary>修改后确定（同OK）</summary>
+            Modify = OK,
+
+            /// <summary>取消（同CANCLE）</summary>
+            Cancel = CANCLE,
+
+            /// <summary>同CANCLE</summary>
+            No = CANCLE
         }
     }
 }

@@ -371,6 +371,12 @@ namespace Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel
     {
         private const string PROPNAME_PRECISION = "decimalPrecision";
 
+        /// <summary>The decimal field's appearance the editor is bound to (its Field is the DecimalField).</summary>
+        public new DecimalFieldAppearance ControlAppearance
+        {
+            get { return base.ControlAppearance as DecimalFieldAppearance; }
+        }
+
         private const string PROPNAME_SCALE = "decimalScale";
 
         /// <summary>

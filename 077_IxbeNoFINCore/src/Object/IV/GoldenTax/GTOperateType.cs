@@ -152,7 +152,21 @@ namespace IxbeNo.FIN.Core.Object.IV.GoldenTax
         /// <summary>
         /// 集成平台设置：发票信息采集密码
         /// </summary>
-        SetCloudPassForAutoReceiveInvoice = -12
+        SetCloudPassForAutoReceiveInvoice = -12,
+        // Values from 050 BaseFunction.CheckEIAuthInfo's checkType comment: "-2: electronic-signature
+        // authorisation code check, -3: token generation check, -4: oauth-token check".
+        /// <summary>
+        /// 电子签名授权码验证
+        /// </summary>
+        ESign = -2,
+        /// <summary>
+        /// 票易通token生成授权码验证
+        /// </summary>
+        PYTBGenerateToken = -3,
+        /// <summary>
+        /// oauth-token验证
+        /// </summary>
+        ElectronicInvoice = -4
         #endregion
     }
 }

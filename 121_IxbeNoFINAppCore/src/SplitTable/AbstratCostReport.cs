@@ -229,7 +229,8 @@ namespace IxbeNo.FIN.App.Core.SplitTable
         {
             if (this.currentYearPeriod == null)
             {
-                string sql = "SELECT FYEAR, FPERIOD FROM T_HS_OUTACCTG WHERE FACCTGSYSTEMID = @acctSys AND FACCTGORGID = @acctOrg AND FACCTPOLICYID = @acctPolicy ORDER BY FYEAR DESC, FPERIOD DESC";
+                // T_HS_OUTACCTG names its costing dimension (FDIMENSIONID); the dimension holds system, org and policy.
+                string sql = "SELECT A.FYEAR, A.FPERIOD FROM T_HS_OUTACCTG A INNER JOIN T_HS_CALDIMENSIONS D ON D.FDIMENSIONID = A.FDIMENSIONID WHERE D.FACCTSYSTEMID = @acctSys AND D.FFINORGID = @acctOrg AND D.FACCTPOLICYID = @acctPolicy ORDER BY A.FYEAR DESC, A.FPERIOD DESC";
                 List<SqlParam> paras = new List<SqlParam>
                 {
                     new SqlParam("@acctSys", KDDbType.Int64, this.AcctgSystemId),
