@@ -163,6 +163,21 @@ namespace Kingdee.BOS.Workflow.Kernel
     /// <summary>
     /// 挂起
     /// </summary>
-    Suspend = 5
+    Suspend = 5,
+
+    /// <summary>
+    /// 准备（same value as Ready）
+    /// </summary>
+    Initialize = Ready,
+
+    /// <summary>
+    /// 条件不符. 6 is the next free number, chosen without evidence.
+    /// </summary>
+    CannotProcess = 6,
+
+    /// <summary>
+    /// 暂停. 7 is the next free number, chosen without evidence.
+    /// </summary>
+    Hangup = 7
   }
 }

@@ -199,6 +199,44 @@ namespace Kingdee.BOS.Workflow.Kernel
     /// A step that failed (same value as Failure).
     /// </summary>
     BrokenOff = Failure,
+
+    /// <summary>A running step (same value as Idled).</summary>
+    Running = Idled,
+    /// <summary>Same as Failure.</summary>
+    FAULT = Failure,
+    /// <summary>A voided step (same value as Discarded).</summary>
+    Voided = Discarded,
+
+    // The states below are named by 005's callers; their values are the next free numbers, chosen without evidence.
+    Accessed = 8,
+    Deleted = 9,
+    AbortSubmitted = 10,
+    RejectSubmitted = 11,
+    NoChange = 12,
+    Jump = 13,
+    Terminated = 14,
+    Deal = 15,
+    CompletedAutoPassed = 16,
+    CompletedSubFlowDone = 17,
+    UnCompleted = 18,
+    Wait = 19,
+    Run = 20,
+    TempRun = 21,
+    TempFinish = 22,
+    Finish = 23,
+    Redo = 24,
+    WaitRun = 25,
+    Unknown = 26,
+    CompletedByException = 27,
+    NONAPPROVER = 28,
+    SEL_NONAPPROVER = 29,
+    Reject = 30,
+    AlreadyExists = 31,
+    Deny = 32,
+    Normal = 33,
+    Suspend = 34,
+    /// <summary>Same as Jump.</summary>
+    JUMP = Jump,
   }
   #endregion
 }

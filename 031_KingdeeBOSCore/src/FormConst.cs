@@ -150,6 +150,11 @@ namespace Kingdee.BOS.Core
         public static readonly string MainPageId = "MainPageId";
 
         //IDE特有
+        /// <summary>The ElementType of a business bill form (Metadata.ElementMetadata.ElementType.ELEMENTTYPE_BILL, 单据).</summary>
+        public const int TABLE_BIZ_BILL = Kingdee.BOS.Core.Metadata.ElementMetadata.ElementType.ELEMENTTYPE_BILL;
+        /// <summary>The ElementType of a mobile bill form (1400, as 070's MobileBillForm sets it).</summary>
+        public const int TABLE_MOBILE_BILL = 1400;
+
         public const int UI_FORM = 1;
         public const int UI_LIST = 2;
         public const int Assistant_Data = 4;

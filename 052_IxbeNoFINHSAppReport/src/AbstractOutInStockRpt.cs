@@ -15,11 +15,13 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.BD.ServiceArgs;
+using IxbeNo.FIN.App.Core;
 using IxbeNo.FIN.App.Core.SplitTable;
 using IxbeNo.FIN.Core;
 using IxbeNo.FIN.Core.Object;
 using IxbeNo.FIN.Core.Parameters;
 using IxbeNo.FIN.Core.PlugIn;
+using IxbeNo.FIN.HS.App.Core;
 using IxbeNo.FIN.HS.App.Report.PlugIn;
 
 

@@ -16,6 +16,7 @@ using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Util;
+using IxbeNo.FIN.App.Core;
 using IxbeNo.FIN.Core;
 using Kingdee.BOS.Resource;
 using IxbeNo.FIN.App.Core.SplitTable;

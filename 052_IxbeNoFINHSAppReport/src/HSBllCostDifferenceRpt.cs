@@ -13,6 +13,7 @@ using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Orm.DataEntity;
+using IxbeNo.FIN.App.Core;
 using IxbeNo.FIN.App.Core.SplitTable;
 using System.Data;
 using IxbeNo.FIN.Core;

@@ -12,7 +12,9 @@ using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using IxbeNo.BD.Contracts;
+using IxbeNo.FIN.App.Core;
 using IxbeNo.FIN.App.Core.SplitTable;
+using IxbeNo.FIN.Contracts;
 using IxbeNo.FIN.Core.Object;
 using IxbeNo.FIN.Core.Parameters;
 using System;
@@ -345,7 +347,7 @@ namespace IxbeNo.FIN.HS.App.Report
 						select Convert.ToInt64(i["FAidPropertyId"])).ToList<long>();
 					}
 					Dictionary<long, DynamicObject> bdDicts = new Dictionary<long, DynamicObject>();
-					IBDFlexService service = ServiceFactory.GetService<IBDFlexService>(base.Context);
+					IBDFlexService service = IxbeNo.BD.Contracts.ServiceFactory.GetService<IBDFlexService>(base.Context);
 					this.assiPropSpliteTable = service.CreateAuxPropData(base.Context, bdDicts, propIds, "FASSIPROPID", 1);
 				}
 				List<string> list = (from k in dictionary.Where((KeyValuePair<string, string> i) => i.Key.StartsWith("$$FAidPropertyId")).Select((KeyValuePair<string, string> k) => k.Key.Replace("$$FAidPropertyId", "FASSIPROPID")).Distinct<string>()

@@ -8,6 +8,7 @@ using Kingdee.BOS.Contracts.Report;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Orm.Entity;
 using Kingdee.BOS;
+using IxbeNo.FIN.App.Core;
 using Kingdee.BOS.Orm;
 using IxbeNo.BD.Contracts;
 using IxbeNo.Core.BD;

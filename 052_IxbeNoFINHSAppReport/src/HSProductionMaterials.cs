@@ -18,6 +18,8 @@ using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Report;
+using IxbeNo.FIN.App.Core;
+using IxbeNo.FIN.Contracts;
 using Kingdee.BOS.App.Core;
 using Kingdee.BOS.Contracts;
 using IxbeNo.BD.Contracts;

@@ -12,6 +12,7 @@ using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
+using IxbeNo.FIN.App.Core;
 using IxbeNo.FIN.Core;
 
 namespace IxbeNo.FIN.HS.App.Report

@@ -5,6 +5,8 @@ using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Util;
+using IxbeNo.FIN.App.Core;
+using IxbeNo.FIN.Contracts;
 using IxbeNo.BD.Contracts;
 using IxbeNo.Core.BD;
 using System;
@@ -44,7 +46,7 @@ namespace IxbeNo.FIN.HS.App.Report
                     return auxPropCacheTable.Item2;
                 }
             }
-            var bdFlexService = ServiceFactory.GetService<IBDFlexService>(ctx);
+            var bdFlexService = IxbeNo.BD.Contracts.ServiceFactory.GetService<IBDFlexService>(ctx);
             // Only IDs greater than zero are collected, so empty or zero auxiliary properties get
             // no lookup data.
             string strSql = string.Format("select distinct {1} from {0} where {1} > 0 ", tempTable, fieldName);
@@ -77,7 +79,7 @@ namespace IxbeNo.FIN.HS.App.Report
                 // The alias tempDetail is passed to the conversion service so its join string and
                 // rate expressions refer to this same alias.
                 string detailTable = "tempDetail";
-                var unitService = ServiceFactory.GetService<IUnitConvertService>(ctx);
+                var unitService = IxbeNo.BD.Contracts.ServiceFactory.GetService<IUnitConvertService>(ctx);
                 var sqlInfo = unitService.GetUnitConvertSqlItem(detailTable, FSourUnitID, FDestUnitID, Fmaterialid);
                 string aliasUpd = " upd";
                 StringBuilder strSB = new StringBuilder();

@@ -12,6 +12,7 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Enums;
+using IxbeNo.FIN.App.Core;
 
 
 namespace IxbeNo.FIN.HS.App.Report

@@ -8,6 +8,7 @@ using Kingdee.BOS.Core.DynamicForm.Operation;
 using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
+using IxbeNo.FIN.App.Core;
 using IxbeNo.FIN.Core;
 using IxbeNo.FIN.Core.Parameters;
 using Kingdee.BOS.Util;

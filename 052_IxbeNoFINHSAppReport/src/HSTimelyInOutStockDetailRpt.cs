@@ -22,6 +22,7 @@ using Kingdee.BOS.Util;
 using Kingdee.BOS.ProductModel;
 using Kingdee.BOS.VerificationHelper;
 using Kingdee.BOS.VerificationHelper.Verifiers;
+using IxbeNo.FIN.App.Core;
 using IxbeNo.FIN.Core;
 using IxbeNo.FIN.Core.Parameters;
 

@@ -25,6 +25,8 @@ using Kingdee.BOS.JSON;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
+using IxbeNo.FIN.App.Core;
+using IxbeNo.FIN.Contracts;
 using IxbeNo.FIN.Core;
 using IxbeNo.FIN.Core.Parameters;
 using Kingdee.BOS.Util;

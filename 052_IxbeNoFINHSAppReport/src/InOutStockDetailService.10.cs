@@ -13,6 +13,7 @@ using IxbeNo.FIN.App.Core.SplitTable;
 using Kingdee.BOS.Resource;
 using IxbeNo.FIN.Core;
 using Kingdee.BOS.Core.Metadata.FieldElement;
+using IxbeNo.FIN.App.Core;
 using Kingdee.BOS.App.Data;
 
 namespace IxbeNo.FIN.HS.App.Report

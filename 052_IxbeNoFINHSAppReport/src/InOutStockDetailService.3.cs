@@ -1,6 +1,7 @@
 using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Core.CommonFilter;
+using IxbeNo.FIN.App.Core;
 using IxbeNo.FIN.App.Core.SplitTable;
 using System;
 using System.Collections.Generic;

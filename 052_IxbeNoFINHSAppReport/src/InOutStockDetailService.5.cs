@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Text;
 using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
+using IxbeNo.FIN.App.Core;
 using IxbeNo.FIN.App.Core.SplitTable;
 
 namespace IxbeNo.FIN.HS.App.Report

@@ -6,6 +6,7 @@ using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EnumConst;
+using IxbeNo.FIN.App.Core;
 using IxbeNo.FIN.App.Core.SplitTable;
 using IxbeNo.FIN.Core;
 using IxbeNo.FIN.HS.App.Report;

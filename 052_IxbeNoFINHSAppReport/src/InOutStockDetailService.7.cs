@@ -9,6 +9,8 @@ using Kingdee.BOS.Util;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Orm.DataEntity;
 using IxbeNo.FIN.Core;
+using IxbeNo.FIN.Contracts;
+using IxbeNo.FIN.App.Core;
 using Kingdee.BOS.Resource;
 using IxbeNo.FIN.App.Core.SplitTable;
 using IxbeNo.FIN.Core.Parameters;

@@ -4,7 +4,9 @@ using Kingdee.BOS.Core.CommonFilter;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.BD.Contracts;
+using IxbeNo.FIN.App.Core;
 using IxbeNo.FIN.App.Core.SplitTable;
+using IxbeNo.FIN.Contracts;
 using IxbeNo.FIN.Core.Parameters;
 using System;
 using System.Collections.Generic;
@@ -320,7 +322,7 @@ namespace IxbeNo.FIN.HS.App.Report
                     {
                         source = dynamicObjectCollection.Select((DynamicObject i) => Convert.ToInt64(i["FAUXPROPID"])).ToList<long>();
                     }
-                    IBDFlexService service = ServiceFactory.GetService<IBDFlexService>(base.Context);
+                    IBDFlexService service = IxbeNo.BD.Contracts.ServiceFactory.GetService<IBDFlexService>(base.Context);
                     Dictionary<long, DynamicObject> crtlDict = new Dictionary<long, DynamicObject>();
                     this.assiPropSpliteTable = service.CreateAuxPropData(base.Context, crtlDict, source, "FASSIPROPID", 1);
                 }

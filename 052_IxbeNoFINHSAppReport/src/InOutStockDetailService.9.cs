@@ -15,10 +15,13 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.BD.Contracts;
 using IxbeNo.FIN.App.Core.SplitTable;
+using IxbeNo.FIN.App.Core;
+using IxbeNo.FIN.Contracts;
 using IxbeNo.FIN.Core;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using IxbeNo.FIN.HS.App.Core;
 namespace IxbeNo.FIN.HS.App.Report
 {
     /// <summary>

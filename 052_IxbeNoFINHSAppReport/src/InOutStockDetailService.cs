@@ -20,6 +20,7 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using IxbeNo.BD.ServiceHelper;
 using IxbeNo.Core.MFG;
+using IxbeNo.FIN.App.Core;
 using IxbeNo.FIN.Core;
 using Kingdee.BOS.App;
 using IxbeNo.FIN.App.Core.SplitTable;

@@ -12,6 +12,7 @@ using Kingdee.BOS.Core.DynamicForm;
 using IxbeNo.Core.BD;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Contracts;
+using IxbeNo.FIN.App.Core;
 using Kingdee.BOS.JSON;
 using IxbeNo.Core.FIN;
 using Kingdee.BOS.Core.SqlBuilder;

@@ -21,6 +21,8 @@ using Kingdee.BOS;
 using IxbeNo.BD.Contracts;
 using IxbeNo.Core;
 using IxbeNo.FIN.App.Core.SplitTable;
+using IxbeNo.FIN.App.Core;
+using IxbeNo.FIN.Contracts;
 using IxbeNo.FIN.Core.Parameters;
 using IxbeNo.FIN.Core;
 using Kingdee.BOS.Resource;

@@ -11,10 +11,13 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Core.Report;
+using IxbeNo.FIN.App.Core;
+using IxbeNo.FIN.Contracts;
 
 
 using IxbeNo.FIN.Core;
 using IxbeNo.FIN.Core.Parameters;
+using IxbeNo.FIN.HS.App.Core;
 
 
 using Kingdee.BOS.Contracts.Report;

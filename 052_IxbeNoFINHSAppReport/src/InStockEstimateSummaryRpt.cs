@@ -7,6 +7,7 @@ using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
+using IxbeNo.FIN.App.Core;
 using IxbeNo.FIN.Core;
 using IxbeNo.FIN.Core.Parameters;
 using System;

@@ -17,8 +17,10 @@ using IxbeNo.FIN.Core.Parameters;
 using Kingdee.BOS.Core.CommonFilter;
 using IxbeNo.FIN.App.Core.SplitTable;
 using IxbeNo.FIN.Core;
+using IxbeNo.FIN.App.Core;
 using Kingdee.BOS.Core.Report;
 using IxbeNo.FIN;
+using IxbeNo.FIN.Contracts;
 using IxbeNo.Core.MFG.ENG;
 
 namespace IxbeNo.FIN.HS.App.Report

@@ -14,6 +14,7 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.FIN.Core;
 using IxbeNo.FIN.Core.Parameters;
+using IxbeNo.FIN.App.Core;
 using IxbeNo.FIN.App.Core.SplitTable;
 
 namespace IxbeNo.FIN.HS.App.Report

@@ -7,6 +7,7 @@ using Kingdee.BOS;
 using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.Orm.DataEntity;
 using IxbeNo.FIN.App.Core.SplitTable;
+using IxbeNo.FIN.App.Core;
 using Kingdee.BOS.Core.CommonFilter;
 using SummaryField = Kingdee.BOS.Core.Report.SummaryField;
 using IxbeNo.FIN.Core;

@@ -448,6 +448,24 @@ AP.FYEAR,AP.FPERIOD,TBK.FSTOCKORGID,'{1}' AS FBEGINDATE
         }
         #endregion
 
+        /// <summary>
+        /// 设置过滤条件：快捷过滤、高级过滤串、存货核算字段选项、基础资料隔离条件，再拼出取数过滤
+        /// </summary>
+        private void SetFilter(IRptParams filter)
+        {
+            DynamicObject dyFilter = filter.FilterParameter.CustomFilter;
+            SetQuickFilter(dyFilter);
+            _supperFilter = filter.FilterParameter.FilterString == null ? string.Empty : filter.FilterParameter.FilterString.Trim().Replace("$$", "");
+            if (DynamicObjectUtils.Contains(dyFilter, "FIsHsStockField") && dyFilter["FIsHsStockField"] != null)
+            {
+                IsHsStockFields = Convert.ToBoolean(dyFilter["FIsHsStockField"].ToString());
+            }
+            IBDCommonService srvCommon = IxbeNo.BD.Contracts.ServiceFactory.GetService<IBDCommonService>(base.Context);
+            _sBaseDataIsolationSql = srvCommon.GetBaseDataIsolationSql(base.Context, "T_BAS_RptDataRuleConfig",
+                    "STK_DullMaterialAnalysisRpt", filter.BaseDataTempTable);//基础资料过滤条件
+            SplitFilter();
+        }
+
         private void SetQuickFilter(DynamicObject dyFilter)
         {
             #region 过滤条件

@@ -392,5 +392,29 @@ namespace IxbeNo.SCM.App.Stock.Report
             // this to turn it off.
             get { return true; }
         }
+
+        /// <summary> 显示列 → 报表数据表上的汇总字段 </summary>
+        private static readonly Dictionary<string, string> SumFieldMap = new Dictionary<string, string>
+        {
+            // 库存组织、物料编码、各单位由取数语句固定取出
+            { "FOWNERTYPEID", "FOwnerTypeId,FOWNERTYPENAME," }, { "FOWNERID", "FOWNERID,FOwnerNumber,FOwnerName," }, { "FOWNERNAME", "FOWNERID,FOwnerNumber,FOwnerName," },
+            { "FKEEPERTYPEID", "FKEEPERTYPEID," }, { "FKEEPERID", "FKEEPERID,FKEEPERNAME," }, { "FKEEPERNAME", "FKEEPERID,FKEEPERNAME," },
+            { "FMATERIALTYPEID", "FCATEGORYID AS FMATERIALTYPEID,FMaterialTypeName," }, { "FMATERIALTYPENAME", "FCATEGORYID AS FMATERIALTYPEID,FMaterialTypeName," },
+            { "FMATERIALNAME", "FMaterialName," }, { "FMATERIALMODEL", "FMaterialModel," }, { "FERPCLSID", "FErpClsID," },
+            { "FMATERIALGROUP", "FMaterialGroup,FMaterialGroupName," }, { "FMATERIALGROUP_FNUMBER", "FMaterialGroup_FNumber," },
+            { "FLOTNO", "FLotID,FLotNo," }, { "FBOMID", "FBOMID,FBOMNumber," }, { "FMTONO", "FMTONO," }, { "FPROJECTNO", "FPROJECTNO," },
+            { "FAUXPROPID", "FAuxPropId,FAUXPROP," }, { "FAUXPROPIDR", "FAuxPropIdR," },
+            { "FSTOCKID", "FSTOCKID,FStockNumber," }, { "FSTOCKNAME", "FStockName," }, { "FSTOCKSTATUSID", "FSTOCKSTATUSID,FSTOCKSTATUSNAME," }, { "FSTOCKSTATUSNAME", "FSTOCKSTATUSID,FSTOCKSTATUSNAME," },
+            { "FSTOCKLOCID", "FStockLocId,FSTOCKLOC," }, { "FSTOCKLOCIDR", "FStockLocIdR," },
+            { "FPRODUCEDATE", "FPRODUCEDATE AS FPRODUCEDATE," }, { "FEXPIRYDATE", "FEXPIRYDATE AS FEXPIRYDATE," },
+        };
+
+        /// <summary>
+        /// 汇总（分组）字段：显示列对应的报表数据表字段，各以逗号结尾
+        /// </summary>
+        private string GetSumField(IRptParams filter)
+        {
+            return RptCommon.GetSumField(filter, SumFieldMap);
+        }
     }
 }

@@ -49,7 +49,7 @@ namespace IxbeNo.SCM.App.Stock.Report
             {
                 #region 辅助账
                 sqlStr = string.Format("select distinct FAUXPROPID from {0} ", _tmpInvTable);
-                DynamicObject[] rows = DBUtils.ExecuteDynamicObject(Context, sqlStr);
+                DynamicObject[] rows = DBUtils.ExecuteDynamicObject(Context, sqlStr).ToArray();
                 IList<long> datas = (from p in rows select Convert.ToInt64(p["FAUXPROPID"])).ToList();
                 tempAuxTableName = service.CreateAuxPropData(Context, auxPropDatas, datas, "FAUXPROPID", 1);
                 builder.AppendFormat("  LEFT JOIN {0} ON TV.FAUXPROPID={0}.FAUXPROPID  ", tempAuxTableName);
@@ -61,7 +61,7 @@ namespace IxbeNo.SCM.App.Stock.Report
             {
                 #region 仓位
                 sqlStr = string.Format("select distinct FSTOCKLOCID from {0} ", _tmpInvTable);
-                DynamicObject[] rows = DBUtils.ExecuteDynamicObject(Context, sqlStr);
+                DynamicObject[] rows = DBUtils.ExecuteDynamicObject(Context, sqlStr).ToArray();
                 IList<long> datas = (from p in rows select Convert.ToInt64(p["FSTOCKLOCID"])).ToList();
                 tempStockLocTableName = service.CreateAuxPropData(Context, stockLocDatas, datas, "FSTOCKLOCID", 0);
                 builder.AppendFormat("  LEFT JOIN {0} ON TV.FSTOCKLOCID={0}.FSTOCKLOCID  ", tempStockLocTableName);

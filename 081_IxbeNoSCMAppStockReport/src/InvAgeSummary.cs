@@ -2310,5 +2310,29 @@ SET IT.FOUTDATE = IT1.FOUTDATE", tmpTableName, sbDim.ToString(), sbDim.ToString(
             }
             return dicResult;
         }
+
+        /// <summary> 显示列 → 报表数据表上的汇总字段 </summary>
+        private static readonly Dictionary<string, string> SumFieldMap = new Dictionary<string, string>
+        {
+            { "FSTOCKORGID", "FSTOCKORGID,FSTOCKORGNUMBER,FSTOCKORGNAME," }, { "FSTOCKORGNAME", "FSTOCKORGID,FSTOCKORGNUMBER,FSTOCKORGNAME," },
+            { "FOWNERTYPEID", "FOWNERTYPEID,FOWNERTYPENAME," }, { "FOWNERID", "FOWNERID,FOWNERNUMBER,FOWNERNAME," }, { "FOWNERNAME", "FOWNERID,FOWNERNUMBER,FOWNERNAME," },
+            { "FKEEPERTYPEID", "FKEEPERTYPEID,FKEEPERTYPENAME," }, { "FKEEPERID", "FKEEPERID,FKEEPERNUMBER,FKEEPERNAME," }, { "FKEEPERNAME", "FKEEPERID,FKEEPERNUMBER,FKEEPERNAME," },
+            { "FMATERIALID", "FMATERIALID,FMATERIALNUMBER," }, { "FMATERIALNUMBER", "FMATERIALID,FMATERIALNUMBER," }, { "FMATERIALNAME", "FMATERIALNAME," },
+            { "FMATERIALMODEL", "FMATERIALMODEL," }, { "FERPCLSID", "FERPCLSID," }, { "FLOTNO", "FLOTNO," }, { "FBOMID", "FBOMID,FBOMNUMBER," },
+            { "FMTONO", "FMTONO," }, { "FPROJECTNO", "FPROJECTNO," }, { "FAUXPROPID", "FAUXPROPID,FAUXPROP," }, { "FAUXPROPIDR", "FAUXPROPIDR," },
+            { "FSTOCKID", "FSTOCKID,FSTOCKNUMBER," }, { "FSTOCKNAME", "FSTOCKNAME," }, { "FSTOCKSTATUSID", "FSTOCKSTATUSID,FSTOCKSTATUSNUMBER," }, { "FSTOCKSTATUSNAME", "FSTOCKSTATUSNAME," },
+            { "FSTOCKLOCID", "FSTOCKLOCID,FSTOCKLOC," }, { "FSTOCKLOCIDR", "FSTOCKLOCIDR," },
+            // 日期按格式化后的文本汇总、排序
+            { "FPRODUCEDATE", "TO_CHAR(FPRODUCEDATE,'yyyy-MM-dd') AS FPRODUCEDATE," }, { "FEXPIRYDATE", "TO_CHAR(FEXPIRYDATE,'yyyy-MM-dd') AS FEXPIRYDATE," },
+            { "FOUTDATE", "FOUTDATE," }, { "FAGEDAYS", "FAGEDAYS AS FAGEDAYS," }, { "FDULLDAYS", "FDULLDAYS," },
+        };
+
+        /// <summary>
+        /// 汇总（分组）字段：显示列对应的报表数据表字段，各以逗号结尾
+        /// </summary>
+        private string GetSumField(IRptParams filter)
+        {
+            return RptCommon.GetSumField(filter, SumFieldMap);
+        }
     }
 }

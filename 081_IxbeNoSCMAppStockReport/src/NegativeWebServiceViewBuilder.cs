@@ -11,6 +11,7 @@ using Kingdee.BOS.JSON;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Web.DynamicForm;
+using Kingdee.BOS.Web.Report;
 using IxbeNo.Core.SCM.STK;
 using IxbeNo.SCM.Contracts;
 using System;

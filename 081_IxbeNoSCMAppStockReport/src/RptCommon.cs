@@ -670,5 +670,26 @@ WHERE FID = @FID AND (FYEAR < @CYear OR (FYEAR = @CYear AND FPERIOD <= @CPeriod)
             IDBService dbService = ServiceHelper.GetService<IDBService>();
             dbService.DeleteTemporaryTableName(context, tables);
         }
+
+        /// <summary>
+        /// 报表显示列对应的汇总（分组）字段：按过滤界面的显示列（弹性域取其父字段）依次取映射中的字段串（各以逗号结尾），
+        /// 同一字段串只取一次；不在映射中的列不参与汇总
+        /// </summary>
+        public static string GetSumField(Kingdee.BOS.Core.Report.IRptParams filter, Dictionary<string, string> fieldMap)
+        {
+            System.Text.StringBuilder sb = new System.Text.StringBuilder();
+            List<string> added = new List<string>();
+            foreach (Kingdee.BOS.Core.CommonFilter.ColumnField field in filter.FilterParameter.ColumnInfo)
+            {
+                string key = (string.IsNullOrWhiteSpace(field.FlexParentFieldKey) ? field.Key : field.FlexParentFieldKey).ToUpperInvariant();
+                string fields;
+                if (fieldMap.TryGetValue(key, out fields) && !added.Contains(fields))
+                {
+                    added.Add(fields);
+                    sb.Append(fields);
+                }
+            }
+            return sb.ToString();
+        }
     }
 }

@@ -36,9 +36,9 @@ namespace IxbeNo.SCM.App.Stock.Report
         {
             base.Initialize();
             this.ReportProperty.ReportType = ReportType.REPORTTYPE_NORMAL;
-            // This formats the static string in place. After the first call, KSQL_SEQ no longer
+            // Formats this report's KSQL_SEQ in place. After the first call it no longer
             // contains {0}, so later calls leave it unchanged.
-            SnCrossQuery.KSQL_SEQ = string.Format(SnCrossQuery.KSQL_SEQ, "FSEQ");
+            KSQL_SEQ = string.Format(KSQL_SEQ, "FSEQ");
 
             this.ReportProperty.IsUIDesignerColumns = true;
             // Each listed ID column is shown through its number or name column in the report, for

@@ -925,6 +925,14 @@ namespace IxbeNo.SCM.App.Stock.Report
         /// <param name="sb"></param>
         /// <param name="strControlFieldKey"></param>
         /// <param name="strKey"></param>
+        /// <summary>
+        /// 分组字段：显示列中的维度及其显示列；strOrderBy 返回排序字段，strGroupExp 返回逗号分隔的维度列
+        /// </summary>
+        private string GetInvGroupFieldSql(IRptParams filter, ref string strOrderBy, ref string strGroupExp)
+        {
+            return BuildInvGroupFieldSql(filter, AddSelectKey, AddBasePropertyKey, true, ref strOrderBy, ref strGroupExp);
+        }
+
         private void AddBasePropertyKey(StringBuilder sb, string strControlFieldKey, string strKey)
         {
 

@@ -535,6 +535,15 @@ FROM {defaultRateTypeKeyAndCurrDataOfSubOrg} T1 INNER JOIN T_BD_CURRENCY T2 ON T
         /// </summary>
         /// <param name="sb">列字符串</param>
         /// <param name="controlField">关键字</param>
+        /// <summary>
+        /// 分组字段：显示列中的维度及其显示列；strOrderBy 返回排序字段
+        /// </summary>
+        private string GetInvGroupFieldSql(IRptParams filter, ref string strOrderBy)
+        {
+            string strGroupExp = string.Empty;
+            return BuildInvGroupFieldSql(filter, AddSelectKey, AddBasePropertyKey, true, ref strOrderBy, ref strGroupExp);
+        }
+
         private void AddBasePropertyKey(StringBuilder sb, string strControlFieldKey, string strKey)
         {
             // Only these key fields are added. Any other key returns without changing sb.

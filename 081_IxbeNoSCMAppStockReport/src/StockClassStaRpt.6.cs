@@ -67,7 +67,7 @@ namespace IxbeNo.SCM.App.Stock.Report
                 string filterString = filter.FilterParameter.FilterString.Trim();
                 strDataRuleFilter = JoinFilterString(strDataRuleFilter, filterString);
             }
-            string customFilterString = filter.FilterParameter.CustomFilter;
+            DynamicObject customFilterString = filter.FilterParameter.CustomFilter;
             //附加权限过滤条件注意：过滤条件中使用：FStockOrgNumber，FMaterialNumber，FOwnerIdHead，FFIFOValue，
 
             StringBuilder strSql = new StringBuilder();

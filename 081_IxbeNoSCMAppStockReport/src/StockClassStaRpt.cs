@@ -848,5 +848,30 @@ namespace IxbeNo.SCM.App.Stock.Report
             DropTmpTbl();
         }
         #endregion 插件基本方法重写
+
+        /// <summary> 显示列 → 报表数据表上的汇总字段 </summary>
+        private static readonly Dictionary<string, string> SumFieldMap = new Dictionary<string, string>
+        {
+            { "FSTOCKORGID", "FSTOCKORGID,FStockOrgNumber,FStockOrgName," }, { "FSTOCKORGNAME", "FSTOCKORGID,FStockOrgNumber,FStockOrgName," },
+            { "FMATERIALID", "FMATERIALID,FMaterialNumber," }, { "FMATERIALNUMBER", "FMATERIALID,FMaterialNumber," }, { "FMATERIALNAME", "FMaterialName," },
+            { "FMATERIALMODEL", "FMaterialModel," }, { "FERPCLSID", "FErpClsID," }, { "FMATERIALGROUP", "FMaterialGroup,FMaterialGroupName," },
+            { "FMATERIALTYPEID", "FCATEGORYID,FMaterialTypeName," }, { "FMATERIALTYPENAME", "FCATEGORYID,FMaterialTypeName," },
+            { "FLOTNO", "FLotID,FLotNo," }, { "FPRODUCEDATE", "FPRODUCEDATE," }, { "FEXPIRYDATE", "FEXPIRYDATE," },
+            { "FAUXPROPID", "FAuxPropId,FAUXPROP," }, { "FSTOCKID", "FSTOCKID,FStockNumber," }, { "FSTOCKNAME", "FStockName," },
+            { "FSTOCKLOCID", "FStockLocId,FSTOCKLOC," }, { "FGROUPID", "FGROUPId,FGROUPNAME," }, { "FGROUPNAME", "FGROUPId,FGROUPNAME," },
+            { "FSTOCKSTATUSID", "FSTOCKSTATUSID,FSTOCKSTATUSNAME," }, { "FSTOCKSTATUSNAME", "FSTOCKSTATUSID,FSTOCKSTATUSNAME," },
+            { "FMTONO", "FMTONO," }, { "FBOMNUMBER", "FBOMNumber," }, { "FBOMID", "FBOMNumber," },
+            { "FOWNERTYPEID", "FOWNERTYPEID,FOWNERTYPENAME," }, { "FOWNERID", "FOWNERID,FOwnerNumber,FOwnerName," }, { "FOWNERNAME", "FOWNERID,FOwnerNumber,FOwnerName," },
+            { "FKEEPERTYPEID", "FKEEPERTYPEID,FKEEPERTYPENAME," }, { "FKEEPERID", "FKEEPERID,FKEEPERNAME," }, { "FKEEPERNAME", "FKEEPERID,FKEEPERNAME," },
+            { "FBASEUNITID", "FBASEUNITID,FBaseUnitName," }, { "FUNITID", "FUnitID,FUnitName," }, { "FSECUNITID", "FSECUNITID,FSecUnitName," },
+        };
+
+        /// <summary>
+        /// 汇总（分组）字段：显示列对应的报表数据表字段，各以逗号结尾
+        /// </summary>
+        private string GetSumField(IRptParams filter)
+        {
+            return RptCommon.GetSumField(filter, SumFieldMap);
+        }
     }
 }

@@ -600,6 +600,14 @@ FROM {0} T1 INNER JOIN T_BD_CURRENCY T2 ON T1.FLOCALCURRENCYID= T2.FCURRENCYID",
             lstSql.Add(new SqlObject(sb.ToString(), new List<SqlParam>()));
         }
 
+        /// <summary>
+        /// 分组字段：显示列中的维度及其显示列；strOrderBy 返回排序字段，strGroupExp 返回逗号分隔的维度列
+        /// </summary>
+        private string GetInvGroupFieldSql(IRptParams filter, ref string strOrderBy, ref string strGroupExp)
+        {
+            return BuildInvGroupFieldSql(filter, AddSelectKey, AddBasePropertyKey, true, ref strOrderBy, ref strGroupExp);
+        }
+
         #region 添加基础属性字段
         private void AddBasePropertyKey(StringBuilder sb, string strControlFieldKey, string strKey)
         {

@@ -272,7 +272,7 @@ namespace IxbeNo.SCM.App.Stock.Report
                 List<SqlObject> lstSql = new List<SqlObject>();
 
                 // 1、创建临时表，并插入期初数据
-                GetDetailDataSql(filter, lstSql, listBaseDataTempTable, "STK_StockNegativeRpt");
+                GetDetailDataSql(lstSql, listBaseDataTempTable, "STK_StockNegativeRpt");
                 foreach (SqlObject item in lstSql)
                 {
                     // Each statement runs with a 60-second timeout instead of being batched.
@@ -309,331 +309,6 @@ namespace IxbeNo.SCM.App.Stock.Report
             }
         }
 
-        /// <summary>
-        /// 根据明细账数据，插排查期初记录
-        /// </summary>
-        /// <param name="filter"></param>
-        /// <param name="lstSql"></param>
-        /// <param name="listBaseDataTempTable"></param>
-        protected void GetDetailDataSql(IRptParams filter, List<SqlObject> lstSql,
-            List<BaseDataTempTable> listBaseDataTempTable, string sReportId)
-        {
-            IBDCommonService baseDataService = IxbeNo.BD.Contracts.ServiceFactory.GetService<IBDCommonService>(Context);
-            string strBaseDataIsolationSql = baseDataService.GetBaseDataIsolationSql(Context,
-                "T_BAS_RptDataRuleConfig", sReportId, listBaseDataTempTable);
-            // The isolation SQL is written against other aliases; these replacements point its
-            // owner, creator and organization columns at T1 of this query.
-            strBaseDataIsolationSql = strBaseDataIsolationSql.Replace("TOSU.FSupplierId", "T1.FOWNERSUPPLYID");
-            strBaseDataIsolationSql = strBaseDataIsolationSql.Replace("TOCU.FCUSTID", "T1.FOWNERCUSTID");
-            strBaseDataIsolationSql = strBaseDataIsolationSql.Replace("SecUser.FUserID", "T1.FCREATORID");
-            strBaseDataIsolationSql = strBaseDataIsolationSql.Replace("Org.FOrgID", "T1.FSTOCKORGID");
-
-            StringBuilder strSql = new StringBuilder();
-            // The column list must stay in step, one for one, with the SELECT list below,
-            // including the Negative-only unit names and approve date.
-            strSql.AppendLine(string.Format(" INSERT /*+ APPEND */ INTO {0} ( ", tmpRptTbl));  // 期初数据插入到明细数据中
-            strSql.AppendLine(
-                " FGUID,FSTOCKORGID,FOWNERTYPEID,FOWNERID,FMATERIALID,FERPCLSID,FDATE,FCREATEDATE,FSTOREURNUM,FSTOREURNOM,FORDERBY,FBASEUNITPRE,FSTOCKUNITPRE,FSECUNITPRE,FPRICEPRE,");
-            strSql.AppendLine(
-                " FAMOUNTPRE,FSTOCKIO,FIOPRICE,FIOAMOUNT,FBASEUNITID,FSTOCKUNITID,FSECUNITID, ");
-            strSql.AppendLine(" FBASEQCQTY,FBASEQCPRICE,FSECQCQTY, ");
-            strSql.AppendLine(" FBASEINQTY,FBASEINPRICE,FSECINQTY, ");
-            strSql.AppendLine(" FBASEOUTQTY,FBASEOUTPRICE,FSECOUTQTY, ");
-            // 分组字段
-            strSql.Append("FMATERIALNO,FMATERIALNUMBER,");
-            strSql.Append("FMATERIALNAME,");
-            strSql.Append("FMATERIALMODEL,");
-            strSql.Append("FMATERIALGROUP_FNUMBER,");
-            strSql.Append("FMATERIALGROUP,");
-            strSql.Append("FLOTNO,");
-            strSql.Append("FAUXPROPID,");
-            strSql.Append("FAUXPROPIDR,");
-            strSql.Append("FSTOCKID,");
-            strSql.Append("FDEPARTMENTID,");
-            strSql.Append("FSTOCKLOCID,");
-            strSql.Append("FSTOCKLOCIDR,");
-            strSql.Append("FSTOCKSTATUSID,");
-            strSql.Append("FKEEPERID,");
-            strSql.Append("FPRODUCEDATE,");
-            strSql.Append("FEXPIRYDATE,");
-            strSql.Append("FBOMID,");
-            strSql.Append("FMTONO,");
-            strSql.Append("FSTOCKORGNUMBER,");
-            strSql.Append("FSTOCKORGNAME,");
-            strSql.Append("FOWNERTYPENAME,");
-            strSql.Append("FOWNERNUMBER,");
-            strSql.Append("FOWNERNAME,");
-            strSql.Append(" FMATERIALTYPEID,FMATERIALTYPENAME, ");
-            strSql.Append("FSTOCKNUMBER,");
-            strSql.Append(" FSTOCKNAME, ");
-            strSql.Append(" FDEPARTMENTNAME, ");
-            strSql.Append("FSTOCKSTATUSNUMBER,");
-            strSql.Append(" FSTOCKSTATUSNAME, ");
-            strSql.Append(" FKEEPERTYPEID,FKEEPERTYPENAME, ");
-            strSql.Append("FKEEPERNUMBER,");
-            strSql.Append(" FKEEPERNAME, ");
-            strSql.Append(" FBOMNO, ");
-            // Unit names and the approve date are included only for the Negative report type, and
-            // the same condition guards the matching SELECT expressions and joins.
-            if (_rptType == RptType.Negative)
-            {
-                strSql.AppendLine(" FBASEUNITNAME,FSTOCKUNITNAME,FSECUNITNAME, ");
-            }
-
-            strSql.AppendLine(" FBILLTYPE,FBILLTYPENAME, ");
-            strSql.AppendLine(" FFORMID,FBILLNAME,FBILLID,FBILLSEQID,FBILLNO ");    // 单据类型标志
-            strSql.AppendLine(GetRptValueSql());
-            strSql.AppendLine(" ,FNOTE ");  // 备注
-            strSql.AppendLine(
-                " ,FCREATORID,FCREATORNumber,FCREATORName,FMODIFIERID,FMODIFIERNumber,FMODIFIERName,FAPPROVERID,FAPPROVERNumber,FAPPROVERName,FSTOCKFLAG ");
-            if (_rptType == RptType.Negative)
-            {
-                strSql.AppendLine(" ,FAPPROVEDATE ");
-            }
-
-            strSql.AppendLine(" ) ");
-
-            // 期初数据、日记账数据
-            strSql.AppendLine(" SELECT NEWID() AS FGUID,T1.FSTOCKORGID,T1.FOWNERTYPEID,T1.FOWNERID,T1.FMATERIALID,TMB.FERPCLSID AS FERPCLSID,T1.FDATE,T1.FCREATEDATE,");
-            strSql.AppendLine(
-                " TMS.FSTOREURNUM AS FSTOREURNUM,TMS.FSTOREURNOM AS FSTOREURNOM,T1.FORDERBY,ISNULL(TUB.FPRECISION,0) AS FBASEUNITPRE,ISNULL(TUS.FPRECISION,0) AS FSTOCKUNITPRE, ");
-            // Missing precisions fall back to 0 for units, 6 for price and 2 for amount.
-            strSql.AppendLine(
-                "  ISNULL(TUA.FPRECISION,0) AS FSECUNITPRE,ISNULL(TCU.FPRICEDIGITS,6) AS FPRICEPRE,ISNULL(TCU.FAMOUNTDIGITS,2) FAMOUNTPRE,");
-            strSql.AppendLine(
-                " T1.FSTOCKIO,T1.FIOPRICE,T1.FIOAMOUNT,TMB.FBASEUNITID AS FBASEUNITID,TMS.FSTOREUNITID AS FSTOCKUNITID,ISNULL(TMS.FAUXUNITID, 0) AS FSECUNITID, ");
-            strSql.AppendLine(" T1.FBASEQCQTY,T1.FBASEQCPRICE,T1.FSECQCQTY, ");
-            strSql.AppendLine(" T1.FBASEINQTY,T1.FBASEINPRICE,T1.FSECINQTY, ");
-            strSql.AppendLine(" T1.FBASEOUTQTY,T1.FBASEOUTPRICE,T1.FSECOUTQTY, ");
-            strSql.AppendLine(" TM.FNUMBER AS FMATERIALNO,TM.FNUMBER AS FMATERIALNUMBER,");
-            strSql.Append(GetFieldFormatString("FMATERIALNAME", "TML.FNAME"));
-            strSql.Append(GetFieldFormatString("FMATERIALMODEL", "TML.FSPECIFICATION"));
-            strSql.Append(GetFieldFormatString("FMATERIALGROUP_FNUMBER", "ISNULL(TMG.FNUMBER, ' ')"));
-            strSql.Append(GetFieldFormatString("FMATERIALGROUP", "ISNULL(TMGL.FNAME, ' ')"));
-            strSql.Append(GetFieldFormatString("FLOTNO", "T1.FLOTNO"));
-            strSql.Append(GetFieldFormatString("FAUXPROPID", "T1.FAUXPROPID"));
-            strSql.Append(GetFieldFormatString("FAUXPROPIDR", "T1.FAUXPROPID"));
-            strSql.Append(GetFieldFormatString("FSTOCKID", "T1.FSTOCKID"));
-            strSql.Append(GetFieldFormatString("FDEPARTMENTID", "T1.FDEPARTMENTID"));
-            strSql.Append(GetFieldFormatString("FSTOCKLOCID", "T1.FSTOCKLOCID"));
-            strSql.Append(GetFieldFormatString("FSTOCKLOCIDR", "T1.FSTOCKLOCID"));
-            strSql.Append(GetFieldFormatString("FSTOCKSTATUSID", "T1.FSTOCKSTATUSID"));
-            strSql.Append(GetFieldFormatString("FKEEPERID", "T1.FKEEPERID"));
-            strSql.Append(GetFieldFormatString("FPRODUCEDATE", "T1.FPRODUCEDATE"));
-            strSql.Append(GetFieldFormatString("FEXPIRYDATE", "T1.FEXPIRYDATE"));
-            strSql.Append(GetFieldFormatString("FBOMID", "T1.FBOMID"));
-            strSql.Append(GetFieldFormatString("FMTONO", "T1.FMTONO"));
-            strSql.Append(GetFieldFormatString("FSTOCKORGNUMBER", "TORG.FNUMBER"));
-            strSql.Append("TORGL.FNAME AS FSTOCKORGNAME,");
-
-            strSql.AppendFormat(
-                "CASE T1.FOWNERTYPEID WHEN 'BD_Supplier' THEN N'{0}' WHEN 'BD_Customer' THEN N'{1}' ELSE N'{2}' END AS FOWNERTYPENAME, ",
-                ResManager.LoadKDString("供应商", "004021030004588", SubSystemType.SCM),
-                ResManager.LoadKDString("客户", "004021030004591", SubSystemType.SCM),
-                ResManager.LoadKDString("业务组织", "004021030004594", SubSystemType.SCM));
-            strSql.Append(GetFieldFormatString("FOWNERNUMBER", "TKW.FNumber"));
-            strSql.Append("TKWL.FNAME AS FOWNERNAME,");
-            strSql.AppendLine("TMB.FCATEGORYID AS FMATERIALTYPEID,ISNULL(TMTL.FNAME,'') AS FMATERIALTYPENAME, ");
-            strSql.Append(GetFieldFormatString("FSTOCKNUMBER", "TBS.FNUMBER"));
-            strSql.AppendLine(" TBSL.FNAME AS FSTOCKNAME, ");
-            strSql.AppendLine(" TDEPTL.FNAME AS FDEPARTMENTNAME, ");
-            strSql.Append(GetFieldFormatString("FSTOCKSTATUSNUMBER", "TBSS.FNUMBER"));
-            strSql.AppendLine(" TBSSL.FNAME AS FSTOCKSTATUSNAME, ");
-            strSql.AppendLine(" T1.FKEEPERTYPEID, ");
-            // This second CASE is aliased FOWNERTYPENAME, although its position in the column list
-            // matches FKEEPERTYPENAME, so the value is inserted by position into FKEEPERTYPENAME.
-            strSql.AppendFormat(
-                "CASE T1.FKEEPERTYPEID WHEN 'BD_Supplier' THEN N'{0}' WHEN 'BD_Customer' THEN N'{1}' ELSE N'{2}' END AS FOWNERTYPENAME, ",
-                ResManager.LoadKDString("供应商", "004021030004588", SubSystemType.SCM),
-                ResManager.LoadKDString("客户", "004021030004591", SubSystemType.SCM),
-                ResManager.LoadKDString("业务组织", "004021030004594", SubSystemType.SCM));
-            strSql.Append(GetFieldFormatString("FKEEPERNUMBER", "TKP.FNumber"));
-            strSql.AppendLine(" TKPL.FNAME AS FKEEPERNAME, ");
-            strSql.AppendLine(" TBM.FNUMBER AS FBOMNO, ");
-            if (_rptType == RptType.Negative)
-            {
-                strSql.AppendLine(
-                    " TULB.FNAME AS FBASEUNITNAME,TULS.FNAME AS FSTOCKUNITNAME,TULA.FNAME AS FSECUNITNAME, ");
-            }
-
-            strSql.AppendLine(" T1.FBILLTYPE, TBTL.FNAME AS FBILLTYPENAME, ");
-            strSql.AppendLine(" T1.FFORMID,T1.FBILLNAME,T1.FBILLID,T1.FBILLSEQID,T1.FBILLNO ");   // 单据类型标志
-            strSql.AppendLine(GetRptValueSql());
-            strSql.AppendLine(" ,T1.FNOTE ");   // 备注
-            strSql.AppendLine(
-                " ,T1.FCREATORID,T1.FCREATORNumber,T1.FCREATORName,T1.FMODIFIERID,T1.FMODIFIERNumber,T1.FMODIFIERName,T1.FAPPROVERID,T1.FAPPROVERNumber,T1.FAPPROVERName,T1.FSTOCKFLAG ");
-            if (_rptType == RptType.Negative)
-            {
-                strSql.AppendLine(" ,T1.FAPPROVEDATE ");
-            }
-
-            strSql.AppendLine(string.Format(" FROM {0} T1 ", this.tmpFullTbl));
-            // Inner joins to material, stock and base and stock units drop any journal row whose
-            // material, warehouse or unit record is missing.
-            strSql.AppendLine(" INNER JOIN T_BD_MATERIAL TM ON T1.FMATERIALID=TM.FMATERIALID ");
-            strSql.AppendLine(" INNER JOIN T_BD_MATERIALBASE TMB ON T1.FMATERIALID=TMB.FMATERIALID ");
-            strSql.AppendLine(" INNER JOIN T_BD_MATERIALSTOCK TMS ON T1.FMATERIALID=TMS.FMATERIALID ");
-            strSql.AppendLine(" INNER JOIN T_BD_STOCK TBS ON T1.FSTOCKID=TBS.FSTOCKID ");
-            strSql.AppendLine(" LEFT JOIN T_ORG_ORGANIZATIONS TORG ON T1.FSTOCKORGID=TORG.FORGID  ");
-            strSql.AppendLine(
-                " LEFT JOIN T_ORG_ORGANIZATIONS_L TORGL ON T1.FSTOCKORGID=TORGL.FORGID AND TORGL.FLOCALEID=@LocaleId  ");
-            strSql.AppendLine(" LEFT JOIN T_BD_MATERIAL_L TML ON T1.FMATERIALID=TML.FMATERIALID AND TML.FLOCALEID= @LocaleId ");
-            strSql.AppendLine(" LEFT JOIN T_BD_MATERIALGROUP TMG ON TM.FMATERIALGROUP=TMG.FID ");
-            strSql.AppendLine(" LEFT JOIN T_BD_MATERIALGROUP_L TMGL ON TM.FMATERIALGROUP=TMGL.FID AND TMGL.FLOCALEID= @LocaleId ");
-            strSql.AppendLine(" LEFT JOIN T_BD_MATERIALCATEGORY_L TMTL ON TMB.FCATEGORYID=TMTL.FCATEGORYID AND TMTL.FLOCALEID= @LocaleId ");
-            strSql.AppendLine(" LEFT JOIN T_BAS_BILLTYPE_L TBTL ON T1.FBILLTYPE=TBTL.FBILLTYPEID AND TBTL.FLOCALEID= @LocaleId ");
-            strSql.AppendFormat(" LEFT JOIN {0} TKP ON T1.FKEEPERID=TKP.FITEMID ", "V_ITEMCLASS_KEEPER");
-            strSql.AppendFormat(" LEFT JOIN {0} TKPL ", "V_ITEMCLASS_KEEPER_L");
-            strSql.AppendLine(" ON T1.FKEEPERID=TKPL.FITEMID AND TKPL.FLOCALEID= @LocaleId ");
-            strSql.AppendFormat(" LEFT JOIN {0} TKW ON T1.FOWNERID=TKW.FITEMID ", "V_ITEMCLASS_OWNER");
-            strSql.AppendFormat(" LEFT JOIN {0} TKWL ", "V_ITEMCLASS_OWNER_L");
-            strSql.AppendLine("  ON T1.FOWNERID=TKWL.FITEMID AND TKWL.FLOCALEID= @LocaleId ");
-            strSql.AppendLine(" LEFT JOIN T_BD_STOCK_L TBSL ON T1.FSTOCKID=TBSL.FSTOCKID AND TBSL.FLOCALEID= @LocaleId ");
-            strSql.AppendLine(" LEFT JOIN T_BD_STOCKSTATUS TBSS ON T1.FSTOCKSTATUSID=TBSS.FSTOCKSTATUSID ");
-            strSql.AppendLine(" LEFT JOIN T_BD_STOCKSTATUS_L TBSSL ON T1.FSTOCKSTATUSID=TBSSL.FSTOCKSTATUSID AND TBSSL.FLOCALEID= @LocaleId ");
-            strSql.AppendLine(" INNER JOIN T_BD_UNIT TUB ON TMB.FBASEUNITID=TUB.FUNITID ");
-            strSql.AppendLine(" INNER JOIN T_BD_UNIT TUS ON TMS.FSTOREUNITID=TUS.FUNITID ");
-            strSql.AppendLine(" LEFT JOIN T_BD_UNIT TUA ON TMS.FAUXUNITID=TUA.FUNITID ");
-            if (_rptType == RptType.Negative)
-            {
-                strSql.AppendLine(
-                    " LEFT JOIN T_BD_UNIT_L TULB ON TMB.FBASEUNITID=TULB.FUNITID AND TULB.FLOCALEID= @LocaleId ");
-                strSql.AppendLine(
-                    " LEFT JOIN T_BD_UNIT_L TULS ON TMS.FSTOREUNITID=TULS.FUNITID AND TULS.FLOCALEID= @LocaleId ");
-                strSql.AppendLine(
-                    " LEFT JOIN T_BD_UNIT_L TULA ON TMS.FAUXUNITID=TULA.FUNITID AND TULA.FLOCALEID= @LocaleId ");
-            }
-
-            strSql.AppendLine(
-                " LEFT JOIN T_BD_DEPARTMENT_L TDEPTL ON TDEPTL.FDEPTID=T1.FDEPARTMENTID AND TDEPTL.FLOCALEID= @LocaleId ");
-            strSql.AppendLine(" LEFT JOIN T_BD_CURRENCY TCU ON T1.FCURRID=TCU.FCURRENCYID ");
-            strSql.AppendLine(" LEFT JOIN T_ENG_BOM TBM ON T1.FBOMID=TBM.FID ");
-
-            // 增加过滤条件
-            StringBuilder sbFilter = new StringBuilder();
-            // 库存组织
-            if (IsSplitPageByOrg)
-            {
-                sbFilter.AppendLine(string.Format(" T1.FSTOCKORGID={0}  ", pagerParm.StockOrgId));
-                sbFilter.AppendLine(
-                    string.Format(
-                        " AND ((T1.FORDERBY=-200 AND T1.FFORMID is null AND T1.FDATE>={0} AND T1.FDATE<{1}) OR (T1.FORDERBY=-200 AND T1.FFORMID='STKINV' AND T1.FDATE={0}) OR  FORDERBY=0)",
-                        GetKsqlDatetime(dctOrgDate[pagerParm.StockOrgId]), GetKsqlDatetime(beginDate)));
-            }
-            else
-            {
-                // Without paging by organization, the same condition is repeated for each
-                // organization in dctOrgDate and joined with OR; the first entry has no leading
-                // OR.
-                int i = 0;
-                foreach (var kvp in dctOrgDate)
-                {
-                    if (i == 0)
-                    {
-                        sbFilter.AppendFormat(
-                            " (T1.FSTOCKORGID={2} AND ((T1.FORDERBY=-200 AND T1.FFORMID is null AND T1.FDATE>={0} AND T1.FDATE<{1}) OR (T1.FORDERBY=-200 AND T1.FFORMID='STKINV' AND T1.FDATE={0}) OR  FORDERBY=0) ) ",
-                            GetKsqlDatetime(dctOrgDate[kvp.Key]), GetKsqlDatetime(beginDate), kvp.Key);
-                    }
-                    else
-                    {
-                        sbFilter.AppendFormat(
-                            " OR (T1.FSTOCKORGID={2} AND ((T1.FORDERBY=-200 AND T1.FFORMID is null AND T1.FDATE>={0} AND T1.FDATE<{1}) OR (T1.FORDERBY=-200 AND T1.FFORMID='STKINV' AND T1.FDATE={0}) OR  FORDERBY=0) ) ",
-                            GetKsqlDatetime(dctOrgDate[kvp.Key]), GetKsqlDatetime(beginDate), kvp.Key);
-                    }
-
-                    i++;
-                }
-            }
-
-            // 货主分页
-            if (isSplitPageByOwner)
-            {
-                // The AND is added only when an earlier condition exists, so the WHERE never
-                // starts with a connective.
-                string strAND = !string.IsNullOrWhiteSpace(sbFilter.ToString()) ? "AND" : "";
-                sbFilter.AppendLine(string.Format(" {0} T1.FOWNERTYPEID='{1}' AND T1.FOWNERID={2} ", strAND,
-                    pagerParm.OwnerType, pagerParm.OwnerId));
-            }
-            // 基础资料隔离条件
-            if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(strBaseDataIsolationSql))
-            {
-                if (!string.IsNullOrWhiteSpace(sbFilter.ToString()))
-                {
-                    sbFilter.AppendLine(strBaseDataIsolationSql);
-                }
-                else
-                {
-                    // When the isolation condition is the first one, its first four characters are
-                    // dropped so that the WHERE starts with the condition itself.
-                    sbFilter.AppendLine(strBaseDataIsolationSql.Substring(4));
-                }
-            }
-
-            string strMoreFilter = this.moreFilter;
-            if (!string.IsNullOrEmpty(strMoreFilter))
-            {
-                // Extra filters may refer to flex columns, which need their own joins against T1
-                // before the WHERE clause is added.
-                string strJoinSql = GetJoinFelxSql(strMoreFilter, this.tmpFullTbl, "T1");
-                if (!string.IsNullOrWhiteSpace(strJoinSql))
-                {
-                    strSql.AppendLine(strJoinSql);
-                }
-
-                // Maps report column names used in the extra filter to the joined source columns
-                // of this query, so FormatMoreFilter can rewrite the filter against those joins.
-                Dictionary<string, string> dctJoinBill = new Dictionary<string, string>();
-                dctJoinBill.Add("FSTOCKORGNUMBER", "TORG.FNUMBER ");
-                dctJoinBill.Add("FSTOCKORGNAME", "TORGL.FNAME ");
-                dctJoinBill.Add("FMATERIALNUMBER", "TM.FNUMBER ");
-                dctJoinBill.Add("FMATERIALNAME", "TML.FNAME ");
-                dctJoinBill.Add("FMATERIALMODEL", "TML.FSPECIFICATION ");
-                dctJoinBill.Add("FMATERIALGROUP_FNUMBER", "TMG.FNUMBER ");
-                dctJoinBill.Add("FMATERIALGROUP", "TMGL.FNAME ");
-                dctJoinBill.Add("FERPCLSID", "TMB.FERPCLSID ");
-                dctJoinBill.Add("FMATERIALTYPEID", "TMB.FCATEGORYID ");
-                dctJoinBill.Add("FMATERIALTYPENAME", "TMTL.FNAME ");
-                dctJoinBill.Add("FBOMNO", "TBM.FNUMBER ");
-                dctJoinBill.Add("FSTOCKNUMBER", "TBS.FNUMBER ");
-                dctJoinBill.Add("FSTOCKNAME", "TBSL.FNAME ");
-                dctJoinBill.Add("FSTOCKGROUP", "TSGL.FNAME ");
-                dctJoinBill.Add("FSTOCKSTATUSNUMBER", "TBSS.FNUMBER ");
-                dctJoinBill.Add("FSTOCKSTATUSNAME", "TBSSL.FNAME ");
-                dctJoinBill.Add("FOWNERNUMBER", "TKW.FNumber ");
-                dctJoinBill.Add("FOWNERNAME", "TKWL.FNAME ");
-                dctJoinBill.Add("FKEEPERNUMBER", "TKP.FNumber ");
-                dctJoinBill.Add("FKEEPERNAME", "TKPL.FNAME ");
-                dctJoinBill.Add("FDEPARTMENTNAME", "TDEPTL.FNAME ");
-                dctJoinBill.Add("FKEEPERTYPENAME", "TMOL.FNAME ");
-                dctJoinBill.Add("FBILLTYPENAME", "TBTL.FNAME ");
-                FormatMoreFilter("T1", dctJoinBill, ref strMoreFilter);
-
-                string strAND = !string.IsNullOrWhiteSpace(sbFilter.ToString()) ? "AND" : "";
-                sbFilter.AppendLine(string.Format(" {0} ({1})", strAND, strMoreFilter));
-            }
-
-            if (!string.IsNullOrWhiteSpace(sbFilter.ToString()))
-            {
-                // With no condition at all, no WHERE is added and every row in the full table is
-                // copied.
-                strSql.AppendFormat(" WHERE ({0})", sbFilter.ToString());
-            }
-
-            List<SqlParam> listParam = new List<SqlParam>
-            {
-                new SqlParam("@LocaleId", DbType.Int32, this.Context.UserLocale.LCID)
-            };
-            lstSql.Add(new SqlObject(strSql.ToString(), listParam));
-        }
-
-        /// <summary>
-        /// Returns " src AS key, " with a trailing comma, so each call must be followed by another
-        /// column.
-        /// </summary>
-        private string GetFieldFormatString(string fieldKey, string srcFieldName)
-        {
-            return string.Format(" {0} AS {1}, ", srcFieldName, fieldKey);
-        }
 
 
         /// <summary>
@@ -1298,6 +973,15 @@ namespace IxbeNo.SCM.App.Stock.Report
         /// sb. The check is a substring match, so a field whose name sits inside one already
         /// present is not added.
         /// </summary>
+        /// <summary>
+        /// 分组字段：显示列中的维度及其显示列（库存组织另行分组）；strOrderBy 返回排序字段
+        /// </summary>
+        private string GetInvGroupFieldSql(IRptParams filter, ref string strOrderBy)
+        {
+            string strGroupExp = string.Empty;
+            return BuildInvGroupFieldSql(filter, AddSelectKey, AddBasePropertyKey, false, ref strOrderBy, ref strGroupExp);
+        }
+
         private void AddBasePropertyKey(StringBuilder sb, string strControlFieldKey, string strKey)
         {
             switch (strControlFieldKey.ToUpperInvariant())
@@ -1538,8 +1222,8 @@ namespace IxbeNo.SCM.App.Stock.Report
                     {
                         dataRows[index]["FSTOCKLOC"] = this.FlexService.GetStockLocExtValues(this.Context, this.LocArg,
                             Convert.ToInt64(dataRows[index]["FSTOCKLOCID"]));
-                        dataRows[index]["FSTOCKPOSNUMBER"] = this.FlexService.GetStockLocExtNumber(this.Context,
-                            this.LocArg, Convert.ToInt64(dataRows[index]["FSTOCKLOCID"]));
+                        dataRows[index]["FSTOCKPOSNUMBER"] = this.GetStockLocExtNumber(this.Context,
+                            Convert.ToInt64(dataRows[index]["FSTOCKLOCID"]));
                     }
 
 

@@ -603,6 +603,17 @@ namespace IxbeNo.SCM.App.Stock.Report
             KdNewOutPrice = 4
         }
 
+        /// <summary>
+        /// 库龄报表期初单价为零时的取价（过滤字段 ZeroBegPriceType，与库龄分析表读取的取值相同：
+        /// 2 按存货余额重算，3 取最新入库价，4 取最新出库价）
+        /// </summary>
+        public enum Enu_ZeroQcPriceType
+        {
+            LastInPrice = 2,
+            LastInOutPrice = 3,
+            LastOutPrice = 4
+        }
+
         public enum Enu_IoSrcPrice
         {
             /// <summary>

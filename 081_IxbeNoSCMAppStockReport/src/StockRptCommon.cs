@@ -12,8 +12,10 @@ using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Contracts.Report;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Report;
+using Kingdee.BOS.Core.Permission.Objects;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
+using Kingdee.BOS.Util;
 using IxbeNo.SCM.Contracts;
 using IxbeNo.BD.Contracts;
 using IxbeNo.SCM.App.Stock.Report.StockDetail;
@@ -169,7 +171,7 @@ namespace IxbeNo.SCM.App.Stock.Report
         }
 
         /// <summary>
-        /// 读取过滤界面的通用条件：更多过滤（高级过滤串 + 父报表联查条件）、不显示选项、单价来源
+        /// 读取过滤界面的通用条件：更多过滤（高级过滤串 + 父报表联查条件）、不显示选项、报表开始日期、单价来源
         /// </summary>
         protected virtual void SetFilter(IRptParams filter)
         {
@@ -184,6 +186,13 @@ namespace IxbeNo.SCM.App.Stock.Report
             if (dyFilter != null && dyFilter.DynamicObjectType.Properties.Contains("QCPriceSource") && !string.IsNullOrWhiteSpace(Convert.ToString(dyFilter["QCPriceSource"])))
             {
                 this.qcSrcPrice = (StockRptEnums.Enu_QcSrcPrice)Convert.ToInt32(dyFilter["QCPriceSource"]);
+            }
+            this.IsHsStockFields = GetFilterBool(dyFilter, "FIsHsStockField");
+            // 报表开始日期：与 GetOrgDate 取同一过滤对象（联查时为父报表的过滤条件）
+            DynamicObject dateFilter = this.ParentReportCustomerFilter ?? dyFilter;
+            if (dateFilter != null && dateFilter.DynamicObjectType.Properties.Contains("BeginDate") && dateFilter["BeginDate"] != null)
+            {
+                this.beginDate = Convert.ToDateTime(dateFilter["BeginDate"]);
             }
             if (dyFilter != null && dyFilter.DynamicObjectType.Properties.Contains("IOPriceSource") && !string.IsNullOrWhiteSpace(Convert.ToString(dyFilter["IOPriceSource"])))
             {
@@ -288,11 +297,13 @@ namespace IxbeNo.SCM.App.Stock.Report
         protected Dictionary<string, AbstractStockDetailGetData> rptBills = new Dictionary<string, AbstractStockDetailGetData>();
 
         /// <summary>
-        /// 注册报表取数单据：默认插件 + T_BAS_UPDATESTOCKRPTSET 中为本报表（或所有报表）设置的插件
+        /// 注册报表取数单据：默认插件 + T_BAS_UPDATESTOCKRPTSET 中为本报表（或所有报表）设置的插件；并取本报表的查看金额权限
         /// </summary>
         /// <param name="rptType">报表标识</param>
         protected void RegisterRptBill(string rptType)
         {
+            // 查看金额权限（按报表标识）
+            this.canViewAmount = RptHelper.CheckViewAmount(base.Context, rptType);
             this.rptBills.Clear();
             Dictionary<string, Type> defaultPlugIns = GetDefaultPlugIns();
             foreach (KeyValuePair<string, Type> item in defaultPlugIns)
@@ -672,8 +683,16 @@ namespace IxbeNo.SCM.App.Stock.Report
             }
             IDBService dbService = ServiceHelper.GetService<IDBService>();
             tmpRptTbl = dbService.CreateTemporaryTableName(this.Context);
+            CreateRptTable(tmpRptTbl, string.Empty);
+        }
+
+        /// <summary>
+        /// 建报表数据表（extraColumns：以逗号开头的附加字段定义）
+        /// </summary>
+        private void CreateRptTable(string tableName, string extraColumns)
+        {
             StringBuilder sSql = new StringBuilder();
-            sSql.AppendFormat("CREATE TABLE {0} (", tmpRptTbl);
+            sSql.AppendFormat("CREATE TABLE {0} (", tableName);
             sSql.AppendLine(" FGUID varchar(36) not null default ' ', FORDERBY int not null default 0, FSTOCKIO varchar(1) not null default ' ', ");
             sSql.AppendLine(" FBASEUNITPRE int not null default 0, FSTOCKUNITPRE int not null default 0, FSECUNITPRE int not null default 0, FPRICEPRE int not null default 0, FAMOUNTPRE int not null default 0, ");
             sSql.AppendLine(" FUNITPRE int not null default 0, FAUXUNITPRE int not null default 0, FSTOREURNUM decimal(23,10) not null default 0, FSTOREURNOM decimal(23,10) not null default 0, ");
@@ -707,6 +726,7 @@ namespace IxbeNo.SCM.App.Stock.Report
             sSql.AppendLine(" FCREATORID int not null default 0, FCREATORNumber nvarchar(255) null, FCREATORName nvarchar(255) null, ");
             sSql.AppendLine(" FMODIFIERID int not null default 0, FMODIFIERNumber nvarchar(255) null, FMODIFIERName nvarchar(255) null, ");
             sSql.AppendLine(" FAPPROVERID int not null default 0, FAPPROVERNumber nvarchar(255) null, FAPPROVERName nvarchar(255) null, FSTOCKFLAG char(1) null ");
+            sSql.AppendLine(extraColumns);
             sSql.AppendLine(")");
             using (KDTransactionScope scope = new KDTransactionScope(TransactionScopeOption.RequiresNew))
             {
@@ -726,6 +746,554 @@ namespace IxbeNo.SCM.App.Stock.Report
                 return;
             }
             RptCommon.ClearTableData(base.Context, new string[] { tmpRptTbl });
+        }
+
+        /// <summary>
+        /// 根据明细账数据，插排查期初记录
+        /// </summary>
+        /// <param name="lstSql"></param>
+        /// <param name="listBaseDataTempTable"></param>
+        protected void GetDetailDataSql(List<SqlObject> lstSql,
+            List<BaseDataTempTable> listBaseDataTempTable, string sReportId)
+        {
+            IBDCommonService baseDataService = IxbeNo.BD.Contracts.ServiceFactory.GetService<IBDCommonService>(Context);
+            string strBaseDataIsolationSql = baseDataService.GetBaseDataIsolationSql(Context,
+                "T_BAS_RptDataRuleConfig", sReportId, listBaseDataTempTable);
+            // The isolation SQL is written against other aliases; these replacements point its
+            // owner, creator and organization columns at T1 of this query.
+            strBaseDataIsolationSql = strBaseDataIsolationSql.Replace("TOSU.FSupplierId", "T1.FOWNERSUPPLYID");
+            strBaseDataIsolationSql = strBaseDataIsolationSql.Replace("TOCU.FCUSTID", "T1.FOWNERCUSTID");
+            strBaseDataIsolationSql = strBaseDataIsolationSql.Replace("SecUser.FUserID", "T1.FCREATORID");
+            strBaseDataIsolationSql = strBaseDataIsolationSql.Replace("Org.FOrgID", "T1.FSTOCKORGID");
+
+            StringBuilder strSql = new StringBuilder();
+            // The column list must stay in step, one for one, with the SELECT list below,
+            // including the Negative-only unit names and approve date.
+            strSql.AppendLine(string.Format(" INSERT /*+ APPEND */ INTO {0} ( ", tmpRptTbl));  // 期初数据插入到明细数据中
+            strSql.AppendLine(
+                " FGUID,FSTOCKORGID,FOWNERTYPEID,FOWNERID,FMATERIALID,FERPCLSID,FDATE,FCREATEDATE,FSTOREURNUM,FSTOREURNOM,FORDERBY,FBASEUNITPRE,FSTOCKUNITPRE,FSECUNITPRE,FPRICEPRE,");
+            strSql.AppendLine(
+                " FAMOUNTPRE,FSTOCKIO,FIOPRICE,FIOAMOUNT,FBASEUNITID,FSTOCKUNITID,FSECUNITID, ");
+            strSql.AppendLine(" FBASEQCQTY,FBASEQCPRICE,FSECQCQTY, ");
+            strSql.AppendLine(" FBASEINQTY,FBASEINPRICE,FSECINQTY, ");
+            strSql.AppendLine(" FBASEOUTQTY,FBASEOUTPRICE,FSECOUTQTY, ");
+            // 分组字段
+            strSql.Append("FMATERIALNO,FMATERIALNUMBER,");
+            strSql.Append("FMATERIALNAME,");
+            strSql.Append("FMATERIALMODEL,");
+            strSql.Append("FMATERIALGROUP_FNUMBER,");
+            strSql.Append("FMATERIALGROUP,");
+            strSql.Append("FLOTNO,");
+            strSql.Append("FAUXPROPID,");
+            strSql.Append("FAUXPROPIDR,");
+            strSql.Append("FSTOCKID,");
+            strSql.Append("FDEPARTMENTID,");
+            strSql.Append("FSTOCKLOCID,");
+            strSql.Append("FSTOCKLOCIDR,");
+            strSql.Append("FSTOCKSTATUSID,");
+            strSql.Append("FKEEPERID,");
+            strSql.Append("FPRODUCEDATE,");
+            strSql.Append("FEXPIRYDATE,");
+            strSql.Append("FBOMID,");
+            strSql.Append("FMTONO,");
+            strSql.Append("FSTOCKORGNUMBER,");
+            strSql.Append("FSTOCKORGNAME,");
+            strSql.Append("FOWNERTYPENAME,");
+            strSql.Append("FOWNERNUMBER,");
+            strSql.Append("FOWNERNAME,");
+            strSql.Append(" FMATERIALTYPEID,FMATERIALTYPENAME, ");
+            strSql.Append("FSTOCKNUMBER,");
+            strSql.Append(" FSTOCKNAME, ");
+            strSql.Append(" FDEPARTMENTNAME, ");
+            strSql.Append("FSTOCKSTATUSNUMBER,");
+            strSql.Append(" FSTOCKSTATUSNAME, ");
+            strSql.Append(" FKEEPERTYPEID,FKEEPERTYPENAME, ");
+            strSql.Append("FKEEPERNUMBER,");
+            strSql.Append(" FKEEPERNAME, ");
+            strSql.Append(" FBOMNO, ");
+            // Unit names and the approve date are included only for the Negative report type, and
+            // the same condition guards the matching SELECT expressions and joins.
+            if (_rptType == RptType.Negative)
+            {
+                strSql.AppendLine(" FBASEUNITNAME,FSTOCKUNITNAME,FSECUNITNAME, ");
+            }
+
+            strSql.AppendLine(" FBILLTYPE,FBILLTYPENAME, ");
+            strSql.AppendLine(" FFORMID,FBILLNAME,FBILLID,FBILLSEQID,FBILLNO ");    // 单据类型标志
+            strSql.AppendLine(GetRptValueSql());
+            strSql.AppendLine(" ,FNOTE ");  // 备注
+            strSql.AppendLine(
+                " ,FCREATORID,FCREATORNumber,FCREATORName,FMODIFIERID,FMODIFIERNumber,FMODIFIERName,FAPPROVERID,FAPPROVERNumber,FAPPROVERName,FSTOCKFLAG ");
+            if (_rptType == RptType.Negative)
+            {
+                strSql.AppendLine(" ,FAPPROVEDATE ");
+            }
+
+            strSql.AppendLine(" ) ");
+
+            // 期初数据、日记账数据
+            strSql.AppendLine(" SELECT NEWID() AS FGUID,T1.FSTOCKORGID,T1.FOWNERTYPEID,T1.FOWNERID,T1.FMATERIALID,TMB.FERPCLSID AS FERPCLSID,T1.FDATE,T1.FCREATEDATE,");
+            strSql.AppendLine(
+                " TMS.FSTOREURNUM AS FSTOREURNUM,TMS.FSTOREURNOM AS FSTOREURNOM,T1.FORDERBY,ISNULL(TUB.FPRECISION,0) AS FBASEUNITPRE,ISNULL(TUS.FPRECISION,0) AS FSTOCKUNITPRE, ");
+            // Missing precisions fall back to 0 for units, 6 for price and 2 for amount.
+            strSql.AppendLine(
+                "  ISNULL(TUA.FPRECISION,0) AS FSECUNITPRE,ISNULL(TCU.FPRICEDIGITS,6) AS FPRICEPRE,ISNULL(TCU.FAMOUNTDIGITS,2) FAMOUNTPRE,");
+            strSql.AppendLine(
+                " T1.FSTOCKIO,T1.FIOPRICE,T1.FIOAMOUNT,TMB.FBASEUNITID AS FBASEUNITID,TMS.FSTOREUNITID AS FSTOCKUNITID,ISNULL(TMS.FAUXUNITID, 0) AS FSECUNITID, ");
+            strSql.AppendLine(" T1.FBASEQCQTY,T1.FBASEQCPRICE,T1.FSECQCQTY, ");
+            strSql.AppendLine(" T1.FBASEINQTY,T1.FBASEINPRICE,T1.FSECINQTY, ");
+            strSql.AppendLine(" T1.FBASEOUTQTY,T1.FBASEOUTPRICE,T1.FSECOUTQTY, ");
+            strSql.AppendLine(" TM.FNUMBER AS FMATERIALNO,TM.FNUMBER AS FMATERIALNUMBER,");
+            strSql.Append(GetFieldFormatString("FMATERIALNAME", "TML.FNAME"));
+            strSql.Append(GetFieldFormatString("FMATERIALMODEL", "TML.FSPECIFICATION"));
+            strSql.Append(GetFieldFormatString("FMATERIALGROUP_FNUMBER", "ISNULL(TMG.FNUMBER, ' ')"));
+            strSql.Append(GetFieldFormatString("FMATERIALGROUP", "ISNULL(TMGL.FNAME, ' ')"));
+            strSql.Append(GetFieldFormatString("FLOTNO", "T1.FLOTNO"));
+            strSql.Append(GetFieldFormatString("FAUXPROPID", "T1.FAUXPROPID"));
+            strSql.Append(GetFieldFormatString("FAUXPROPIDR", "T1.FAUXPROPID"));
+            strSql.Append(GetFieldFormatString("FSTOCKID", "T1.FSTOCKID"));
+            strSql.Append(GetFieldFormatString("FDEPARTMENTID", "T1.FDEPARTMENTID"));
+            strSql.Append(GetFieldFormatString("FSTOCKLOCID", "T1.FSTOCKLOCID"));
+            strSql.Append(GetFieldFormatString("FSTOCKLOCIDR", "T1.FSTOCKLOCID"));
+            strSql.Append(GetFieldFormatString("FSTOCKSTATUSID", "T1.FSTOCKSTATUSID"));
+            strSql.Append(GetFieldFormatString("FKEEPERID", "T1.FKEEPERID"));
+            strSql.Append(GetFieldFormatString("FPRODUCEDATE", "T1.FPRODUCEDATE"));
+            strSql.Append(GetFieldFormatString("FEXPIRYDATE", "T1.FEXPIRYDATE"));
+            strSql.Append(GetFieldFormatString("FBOMID", "T1.FBOMID"));
+            strSql.Append(GetFieldFormatString("FMTONO", "T1.FMTONO"));
+            strSql.Append(GetFieldFormatString("FSTOCKORGNUMBER", "TORG.FNUMBER"));
+            strSql.Append("TORGL.FNAME AS FSTOCKORGNAME,");
+
+            strSql.AppendFormat(
+                "CASE T1.FOWNERTYPEID WHEN 'BD_Supplier' THEN N'{0}' WHEN 'BD_Customer' THEN N'{1}' ELSE N'{2}' END AS FOWNERTYPENAME, ",
+                ResManager.LoadKDString("供应商", "004021030004588", SubSystemType.SCM),
+                ResManager.LoadKDString("客户", "004021030004591", SubSystemType.SCM),
+                ResManager.LoadKDString("业务组织", "004021030004594", SubSystemType.SCM));
+            strSql.Append(GetFieldFormatString("FOWNERNUMBER", "TKW.FNumber"));
+            strSql.Append("TKWL.FNAME AS FOWNERNAME,");
+            strSql.AppendLine("TMB.FCATEGORYID AS FMATERIALTYPEID,ISNULL(TMTL.FNAME,'') AS FMATERIALTYPENAME, ");
+            strSql.Append(GetFieldFormatString("FSTOCKNUMBER", "TBS.FNUMBER"));
+            strSql.AppendLine(" TBSL.FNAME AS FSTOCKNAME, ");
+            strSql.AppendLine(" TDEPTL.FNAME AS FDEPARTMENTNAME, ");
+            strSql.Append(GetFieldFormatString("FSTOCKSTATUSNUMBER", "TBSS.FNUMBER"));
+            strSql.AppendLine(" TBSSL.FNAME AS FSTOCKSTATUSNAME, ");
+            strSql.AppendLine(" T1.FKEEPERTYPEID, ");
+            // This second CASE is aliased FOWNERTYPENAME, although its position in the column list
+            // matches FKEEPERTYPENAME, so the value is inserted by position into FKEEPERTYPENAME.
+            strSql.AppendFormat(
+                "CASE T1.FKEEPERTYPEID WHEN 'BD_Supplier' THEN N'{0}' WHEN 'BD_Customer' THEN N'{1}' ELSE N'{2}' END AS FOWNERTYPENAME, ",
+                ResManager.LoadKDString("供应商", "004021030004588", SubSystemType.SCM),
+                ResManager.LoadKDString("客户", "004021030004591", SubSystemType.SCM),
+                ResManager.LoadKDString("业务组织", "004021030004594", SubSystemType.SCM));
+            strSql.Append(GetFieldFormatString("FKEEPERNUMBER", "TKP.FNumber"));
+            strSql.AppendLine(" TKPL.FNAME AS FKEEPERNAME, ");
+            strSql.AppendLine(" TBM.FNUMBER AS FBOMNO, ");
+            if (_rptType == RptType.Negative)
+            {
+                strSql.AppendLine(
+                    " TULB.FNAME AS FBASEUNITNAME,TULS.FNAME AS FSTOCKUNITNAME,TULA.FNAME AS FSECUNITNAME, ");
+            }
+
+            strSql.AppendLine(" T1.FBILLTYPE, TBTL.FNAME AS FBILLTYPENAME, ");
+            strSql.AppendLine(" T1.FFORMID,T1.FBILLNAME,T1.FBILLID,T1.FBILLSEQID,T1.FBILLNO ");   // 单据类型标志
+            strSql.AppendLine(GetRptValueSql());
+            strSql.AppendLine(" ,T1.FNOTE ");   // 备注
+            strSql.AppendLine(
+                " ,T1.FCREATORID,T1.FCREATORNumber,T1.FCREATORName,T1.FMODIFIERID,T1.FMODIFIERNumber,T1.FMODIFIERName,T1.FAPPROVERID,T1.FAPPROVERNumber,T1.FAPPROVERName,T1.FSTOCKFLAG ");
+            if (_rptType == RptType.Negative)
+            {
+                strSql.AppendLine(" ,T1.FAPPROVEDATE ");
+            }
+
+            strSql.AppendLine(string.Format(" FROM {0} T1 ", this.tmpFullTbl));
+            // Inner joins to material, stock and base and stock units drop any journal row whose
+            // material, warehouse or unit record is missing.
+            strSql.AppendLine(" INNER JOIN T_BD_MATERIAL TM ON T1.FMATERIALID=TM.FMATERIALID ");
+            strSql.AppendLine(" INNER JOIN T_BD_MATERIALBASE TMB ON T1.FMATERIALID=TMB.FMATERIALID ");
+            strSql.AppendLine(" INNER JOIN T_BD_MATERIALSTOCK TMS ON T1.FMATERIALID=TMS.FMATERIALID ");
+            strSql.AppendLine(" INNER JOIN T_BD_STOCK TBS ON T1.FSTOCKID=TBS.FSTOCKID ");
+            strSql.AppendLine(" LEFT JOIN T_ORG_ORGANIZATIONS TORG ON T1.FSTOCKORGID=TORG.FORGID  ");
+            strSql.AppendLine(
+                " LEFT JOIN T_ORG_ORGANIZATIONS_L TORGL ON T1.FSTOCKORGID=TORGL.FORGID AND TORGL.FLOCALEID=@LocaleId  ");
+            strSql.AppendLine(" LEFT JOIN T_BD_MATERIAL_L TML ON T1.FMATERIALID=TML.FMATERIALID AND TML.FLOCALEID= @LocaleId ");
+            strSql.AppendLine(" LEFT JOIN T_BD_MATERIALGROUP TMG ON TM.FMATERIALGROUP=TMG.FID ");
+            strSql.AppendLine(" LEFT JOIN T_BD_MATERIALGROUP_L TMGL ON TM.FMATERIALGROUP=TMGL.FID AND TMGL.FLOCALEID= @LocaleId ");
+            strSql.AppendLine(" LEFT JOIN T_BD_MATERIALCATEGORY_L TMTL ON TMB.FCATEGORYID=TMTL.FCATEGORYID AND TMTL.FLOCALEID= @LocaleId ");
+            strSql.AppendLine(" LEFT JOIN T_BAS_BILLTYPE_L TBTL ON T1.FBILLTYPE=TBTL.FBILLTYPEID AND TBTL.FLOCALEID= @LocaleId ");
+            strSql.AppendFormat(" LEFT JOIN {0} TKP ON T1.FKEEPERID=TKP.FITEMID ", "V_ITEMCLASS_KEEPER");
+            strSql.AppendFormat(" LEFT JOIN {0} TKPL ", "V_ITEMCLASS_KEEPER_L");
+            strSql.AppendLine(" ON T1.FKEEPERID=TKPL.FITEMID AND TKPL.FLOCALEID= @LocaleId ");
+            strSql.AppendFormat(" LEFT JOIN {0} TKW ON T1.FOWNERID=TKW.FITEMID ", "V_ITEMCLASS_OWNER");
+            strSql.AppendFormat(" LEFT JOIN {0} TKWL ", "V_ITEMCLASS_OWNER_L");
+            strSql.AppendLine("  ON T1.FOWNERID=TKWL.FITEMID AND TKWL.FLOCALEID= @LocaleId ");
+            strSql.AppendLine(" LEFT JOIN T_BD_STOCK_L TBSL ON T1.FSTOCKID=TBSL.FSTOCKID AND TBSL.FLOCALEID= @LocaleId ");
+            strSql.AppendLine(" LEFT JOIN T_BD_STOCKSTATUS TBSS ON T1.FSTOCKSTATUSID=TBSS.FSTOCKSTATUSID ");
+            strSql.AppendLine(" LEFT JOIN T_BD_STOCKSTATUS_L TBSSL ON T1.FSTOCKSTATUSID=TBSSL.FSTOCKSTATUSID AND TBSSL.FLOCALEID= @LocaleId ");
+            strSql.AppendLine(" INNER JOIN T_BD_UNIT TUB ON TMB.FBASEUNITID=TUB.FUNITID ");
+            strSql.AppendLine(" INNER JOIN T_BD_UNIT TUS ON TMS.FSTOREUNITID=TUS.FUNITID ");
+            strSql.AppendLine(" LEFT JOIN T_BD_UNIT TUA ON TMS.FAUXUNITID=TUA.FUNITID ");
+            if (_rptType == RptType.Negative)
+            {
+                strSql.AppendLine(
+                    " LEFT JOIN T_BD_UNIT_L TULB ON TMB.FBASEUNITID=TULB.FUNITID AND TULB.FLOCALEID= @LocaleId ");
+                strSql.AppendLine(
+                    " LEFT JOIN T_BD_UNIT_L TULS ON TMS.FSTOREUNITID=TULS.FUNITID AND TULS.FLOCALEID= @LocaleId ");
+                strSql.AppendLine(
+                    " LEFT JOIN T_BD_UNIT_L TULA ON TMS.FAUXUNITID=TULA.FUNITID AND TULA.FLOCALEID= @LocaleId ");
+            }
+
+            strSql.AppendLine(
+                " LEFT JOIN T_BD_DEPARTMENT_L TDEPTL ON TDEPTL.FDEPTID=T1.FDEPARTMENTID AND TDEPTL.FLOCALEID= @LocaleId ");
+            strSql.AppendLine(" LEFT JOIN T_BD_CURRENCY TCU ON T1.FCURRID=TCU.FCURRENCYID ");
+            strSql.AppendLine(" LEFT JOIN T_ENG_BOM TBM ON T1.FBOMID=TBM.FID ");
+
+            // 增加过滤条件
+            StringBuilder sbFilter = new StringBuilder();
+            // 库存组织
+            if (IsSplitPageByOrg)
+            {
+                sbFilter.AppendLine(string.Format(" T1.FSTOCKORGID={0}  ", pagerParm.StockOrgId));
+                sbFilter.AppendLine(
+                    string.Format(
+                        " AND ((T1.FORDERBY=-200 AND T1.FFORMID is null AND T1.FDATE>={0} AND T1.FDATE<{1}) OR (T1.FORDERBY=-200 AND T1.FFORMID='STKINV' AND T1.FDATE={0}) OR  FORDERBY=0)",
+                        GetKsqlDatetime(dctOrgDate[pagerParm.StockOrgId]), GetKsqlDatetime(beginDate)));
+            }
+            else
+            {
+                // Without paging by organization, the same condition is repeated for each
+                // organization in dctOrgDate and joined with OR; the first entry has no leading
+                // OR.
+                int i = 0;
+                foreach (var kvp in dctOrgDate)
+                {
+                    if (i == 0)
+                    {
+                        sbFilter.AppendFormat(
+                            " (T1.FSTOCKORGID={2} AND ((T1.FORDERBY=-200 AND T1.FFORMID is null AND T1.FDATE>={0} AND T1.FDATE<{1}) OR (T1.FORDERBY=-200 AND T1.FFORMID='STKINV' AND T1.FDATE={0}) OR  FORDERBY=0) ) ",
+                            GetKsqlDatetime(dctOrgDate[kvp.Key]), GetKsqlDatetime(beginDate), kvp.Key);
+                    }
+                    else
+                    {
+                        sbFilter.AppendFormat(
+                            " OR (T1.FSTOCKORGID={2} AND ((T1.FORDERBY=-200 AND T1.FFORMID is null AND T1.FDATE>={0} AND T1.FDATE<{1}) OR (T1.FORDERBY=-200 AND T1.FFORMID='STKINV' AND T1.FDATE={0}) OR  FORDERBY=0) ) ",
+                            GetKsqlDatetime(dctOrgDate[kvp.Key]), GetKsqlDatetime(beginDate), kvp.Key);
+                    }
+
+                    i++;
+                }
+            }
+
+            // 货主分页
+            if (isSplitPageByOwner)
+            {
+                // The AND is added only when an earlier condition exists, so the WHERE never
+                // starts with a connective.
+                string strAND = !string.IsNullOrWhiteSpace(sbFilter.ToString()) ? "AND" : "";
+                sbFilter.AppendLine(string.Format(" {0} T1.FOWNERTYPEID='{1}' AND T1.FOWNERID={2} ", strAND,
+                    pagerParm.OwnerType, pagerParm.OwnerId));
+            }
+            // 基础资料隔离条件
+            if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(strBaseDataIsolationSql))
+            {
+                if (!string.IsNullOrWhiteSpace(sbFilter.ToString()))
+                {
+                    sbFilter.AppendLine(strBaseDataIsolationSql);
+                }
+                else
+                {
+                    // When the isolation condition is the first one, its first four characters are
+                    // dropped so that the WHERE starts with the condition itself.
+                    sbFilter.AppendLine(strBaseDataIsolationSql.Substring(4));
+                }
+            }
+
+            string strMoreFilter = this.moreFilter;
+            if (!string.IsNullOrEmpty(strMoreFilter))
+            {
+                // Extra filters may refer to flex columns, which need their own joins against T1
+                // before the WHERE clause is added.
+                string strJoinSql = GetJoinFelxSql(strMoreFilter, this.tmpFullTbl, "T1");
+                if (!string.IsNullOrWhiteSpace(strJoinSql))
+                {
+                    strSql.AppendLine(strJoinSql);
+                }
+
+                // Maps report column names used in the extra filter to the joined source columns
+                // of this query, so FormatMoreFilter can rewrite the filter against those joins.
+                Dictionary<string, string> dctJoinBill = new Dictionary<string, string>();
+                dctJoinBill.Add("FSTOCKORGNUMBER", "TORG.FNUMBER ");
+                dctJoinBill.Add("FSTOCKORGNAME", "TORGL.FNAME ");
+                dctJoinBill.Add("FMATERIALNUMBER", "TM.FNUMBER ");
+                dctJoinBill.Add("FMATERIALNAME", "TML.FNAME ");
+                dctJoinBill.Add("FMATERIALMODEL", "TML.FSPECIFICATION ");
+                dctJoinBill.Add("FMATERIALGROUP_FNUMBER", "TMG.FNUMBER ");
+                dctJoinBill.Add("FMATERIALGROUP", "TMGL.FNAME ");
+                dctJoinBill.Add("FERPCLSID", "TMB.FERPCLSID ");
+                dctJoinBill.Add("FMATERIALTYPEID", "TMB.FCATEGORYID ");
+                dctJoinBill.Add("FMATERIALTYPENAME", "TMTL.FNAME ");
+                dctJoinBill.Add("FBOMNO", "TBM.FNUMBER ");
+                dctJoinBill.Add("FSTOCKNUMBER", "TBS.FNUMBER ");
+                dctJoinBill.Add("FSTOCKNAME", "TBSL.FNAME ");
+                dctJoinBill.Add("FSTOCKGROUP", "TSGL.FNAME ");
+                dctJoinBill.Add("FSTOCKSTATUSNUMBER", "TBSS.FNUMBER ");
+                dctJoinBill.Add("FSTOCKSTATUSNAME", "TBSSL.FNAME ");
+                dctJoinBill.Add("FOWNERNUMBER", "TKW.FNumber ");
+                dctJoinBill.Add("FOWNERNAME", "TKWL.FNAME ");
+                dctJoinBill.Add("FKEEPERNUMBER", "TKP.FNumber ");
+                dctJoinBill.Add("FKEEPERNAME", "TKPL.FNAME ");
+                dctJoinBill.Add("FDEPARTMENTNAME", "TDEPTL.FNAME ");
+                dctJoinBill.Add("FKEEPERTYPENAME", "TMOL.FNAME ");
+                dctJoinBill.Add("FBILLTYPENAME", "TBTL.FNAME ");
+                FormatMoreFilter("T1", dctJoinBill, ref strMoreFilter);
+
+                string strAND = !string.IsNullOrWhiteSpace(sbFilter.ToString()) ? "AND" : "";
+                sbFilter.AppendLine(string.Format(" {0} ({1})", strAND, strMoreFilter));
+            }
+
+            if (!string.IsNullOrWhiteSpace(sbFilter.ToString()))
+            {
+                // With no condition at all, no WHERE is added and every row in the full table is
+                // copied.
+                strSql.AppendFormat(" WHERE ({0})", sbFilter.ToString());
+            }
+
+            List<SqlParam> listParam = new List<SqlParam>
+            {
+                new SqlParam("@LocaleId", DbType.Int32, this.Context.UserLocale.LCID)
+            };
+            lstSql.Add(new SqlObject(strSql.ToString(), listParam));
+        }
+
+        /// <summary>
+        /// Returns " src AS key, " with a trailing comma, so each call must be followed by another
+        /// column.
+        /// </summary>
+        protected string GetFieldFormatString(string fieldKey, string srcFieldName)
+        {
+            return string.Format(" {0} AS {1}, ", srcFieldName, fieldKey);
+        }
+
+        /// <summary>
+        /// 期初单价：按期初单价来源取各物料的基本单位期初单价（byBillPrice 时最近收入/发出价取单据核算单价，否则取收发金额折算的价格）；
+        /// 明细类报表只更新期初行（FORDERBY=-100），汇总表更新全部行
+        /// </summary>
+        protected List<SqlObject> GetUpdateQcPriceSql(IRptParams filter, bool byBillPrice)
+        {
+            List<SqlObject> lstSql = new List<SqlObject>();
+            string rowFilter = byBillPrice ? " AND FORDERBY=-100 " : string.Empty;
+            string priceSql;
+            switch (this.qcSrcPrice)
+            {
+                case StockRptEnums.Enu_QcSrcPrice.KdNewInPrice:
+                case StockRptEnums.Enu_QcSrcPrice.KdNewOutPrice:
+                    string io = this.qcSrcPrice == StockRptEnums.Enu_QcSrcPrice.KdNewInPrice ? "I" : "O";
+                    string priceField = io == "I" ? "FBASEINPRICE" : "FBASEOUTPRICE";
+                    string qtyField = io == "I" ? "FBASEINQTY" : "FBASEOUTQTY";
+                    string price = byBillPrice ? "F." + priceField : string.Format("CASE WHEN F.{0}<>0 THEN TO_DECIMAL(F.FIOAMOUNT/F.{0},23,10) ELSE 0 END", qtyField);
+                    // 报表开始日期前最近一张收入（发出）单据的单价
+                    priceSql = string.Format(@"(SELECT MAX({0}) FROM {1} F WHERE F.FMATERIALID=R.FMATERIALID AND F.FSTOCKIO='{2}' AND F.FORDERBY=0 AND F.{3}<>0
+ AND F.FDATE=(SELECT MAX(G.FDATE) FROM {1} G WHERE G.FMATERIALID=R.FMATERIALID AND G.FSTOCKIO='{2}' AND G.FORDERBY=0 AND G.{3}<>0 AND G.FDATE<@BeginDate))",
+                        price, this.tmpFullTbl, io, qtyField);
+                    break;
+                case StockRptEnums.Enu_QcSrcPrice.KdQmAvgPrice:
+                    // 期末库存均价：（期初金额 + 收入金额 - 发出金额）/（期初数量 + 收入数量 - 发出数量）
+                    priceSql = string.Format(@"(SELECT CASE WHEN SUM(F.FBASEQCQTY+F.FBASEINQTY-F.FBASEOUTQTY)<>0 THEN TO_DECIMAL(SUM(F.FBASEQCQTY*F.FBASEQCPRICE
+ + CASE WHEN F.FSTOCKIO='I' THEN F.FIOAMOUNT ELSE 0 END - CASE WHEN F.FSTOCKIO='O' THEN F.FIOAMOUNT ELSE 0 END)/SUM(F.FBASEQCQTY+F.FBASEINQTY-F.FBASEOUTQTY),23,10) ELSE 0 END
+ FROM {0} F WHERE F.FMATERIALID=R.FMATERIALID)", this.tmpFullTbl);
+                    break;
+                default:
+                    // 期初库存均价：期初金额 / 期初数量
+                    priceSql = string.Format(@"(SELECT CASE WHEN SUM(F.FBASEQCQTY)<>0 THEN TO_DECIMAL(SUM(F.FBASEQCQTY*F.FBASEQCPRICE)/SUM(F.FBASEQCQTY),23,10) ELSE 0 END
+ FROM {0} F WHERE F.FMATERIALID=R.FMATERIALID AND F.FORDERBY=-200)", this.tmpFullTbl);
+                    break;
+            }
+            string sql = string.Format(" UPDATE {0} SET FBASEQCPRICE=ISNULL({1},0) WHERE FBASEQCQTY<>0 {2}", this.tmpRptTbl, priceSql.Replace("R.FMATERIALID", this.tmpRptTbl + ".FMATERIALID"), rowFilter);
+            lstSql.Add(new SqlObject(sql, new List<SqlParam> { new SqlParam("@BeginDate", KDDbType.DateTime, this.beginDate) }));
+            return lstSql;
+        }
+
+        /// <summary>
+        /// 期初金额 = 期初单价 × 期初数量；期初行的结存单价、金额从期初起算
+        /// </summary>
+        protected void GetUpdteQcAmount(List<SqlObject> lstSql)
+        {
+            string sql = string.Format(@" UPDATE {0} SET FQCAMOUNT=ROUND(TO_DECIMAL(FBASEQCPRICE*FBASEQCQTY,23,10),FAMOUNTPRE),
+ FBASEJCPRICE=FBASEQCPRICE,FJCAMOUNT=ROUND(TO_DECIMAL(FBASEQCPRICE*FBASEQCQTY,23,10),FAMOUNTPRE) WHERE FORDERBY=-100 ", this.tmpRptTbl);
+            lstSql.Add(new SqlObject(sql, new List<SqlParam>()));
+        }
+
+        /// <summary>
+        /// 收发单价、金额：以单据核算单价为准时取单据单价（有核算金额的取核算金额），以期初均价为准时取本组期初单价
+        /// </summary>
+        protected void GetUpdateIoPriceSql(List<SqlObject> lstSql, IRptParams filter)
+        {
+            string sql;
+            if (this.ioSrcPrice == StockRptEnums.Enu_IoSrcPrice.KdQcPrice)
+            {
+                sql = string.Format(@" UPDATE {0} SET FBASEINPRICE=ISNULL((SELECT MAX(Q.FBASEQCPRICE) FROM {0} Q WHERE Q.FORDERBY=-100 AND Q.FMATERIALID={0}.FMATERIALID),0),
+ FBASEOUTPRICE=ISNULL((SELECT MAX(Q.FBASEQCPRICE) FROM {0} Q WHERE Q.FORDERBY=-100 AND Q.FMATERIALID={0}.FMATERIALID),0) WHERE FORDERBY=0 ", this.tmpRptTbl);
+                lstSql.Add(new SqlObject(sql, new List<SqlParam>()));
+            }
+            else
+            {
+                sql = string.Format(@" UPDATE {0} SET FBASEINPRICE=CASE WHEN FSTOCKIO='I' AND FIOAMOUNT<>0 AND FBASEINQTY<>0 THEN TO_DECIMAL(FIOAMOUNT/FBASEINQTY,23,10) ELSE FBASEINPRICE END,
+ FBASEOUTPRICE=CASE WHEN FSTOCKIO='O' AND FIOAMOUNT<>0 AND FBASEOUTQTY<>0 THEN TO_DECIMAL(FIOAMOUNT/FBASEOUTQTY,23,10) ELSE FBASEOUTPRICE END WHERE FORDERBY=0 ", this.tmpRptTbl);
+                lstSql.Add(new SqlObject(sql, new List<SqlParam>()));
+            }
+            sql = string.Format(@" UPDATE {0} SET FINAMOUNT=ROUND(TO_DECIMAL(FBASEINPRICE*FBASEINQTY,23,10),FAMOUNTPRE),
+ FOUTAMOUNT=ROUND(TO_DECIMAL(FBASEOUTPRICE*FBASEOUTQTY,23,10),FAMOUNTPRE) WHERE FORDERBY=0 ", this.tmpRptTbl);
+            lstSql.Add(new SqlObject(sql, new List<SqlParam>()));
+        }
+
+        /// <summary>
+        /// 数值格式数据：由基本单位单价、金额折算库存单位、辅助单位的期初、收入、发出单价
+        /// </summary>
+        protected void GetUpdateSql(List<SqlObject> lstSql)
+        {
+            string sql = string.Format(@" UPDATE {0} SET
+ FSTOCKQCPRICE=CASE WHEN FSTOCKQCQTY<>0 THEN TO_DECIMAL(FQCAMOUNT/FSTOCKQCQTY,23,10) ELSE 0 END,
+ FSECQCPRICE=CASE WHEN FSECQCQTY<>0 THEN TO_DECIMAL(FQCAMOUNT/FSECQCQTY,23,10) ELSE 0 END,
+ FSTOCKINPRICE=CASE WHEN FSTOCKINQTY<>0 THEN TO_DECIMAL(FINAMOUNT/FSTOCKINQTY,23,10) ELSE 0 END,
+ FSECINPRICE=CASE WHEN FSECINQTY<>0 THEN TO_DECIMAL(FINAMOUNT/FSECINQTY,23,10) ELSE 0 END,
+ FSTOCKOUTPRICE=CASE WHEN FSTOCKOUTQTY<>0 THEN TO_DECIMAL(FOUTAMOUNT/FSTOCKOUTQTY,23,10) ELSE 0 END,
+ FSECOUTPRICE=CASE WHEN FSECOUTQTY<>0 THEN TO_DECIMAL(FOUTAMOUNT/FSECOUTQTY,23,10) ELSE 0 END ", this.tmpRptTbl);
+            lstSql.Add(new SqlObject(sql, new List<SqlParam>()));
+        }
+
+        /// <summary>
+        /// 格式化固定列（放在最后）：期初行的单据名称；没有查看金额权限时清空单价、金额
+        /// </summary>
+        protected void GetPreFormatSql(List<SqlObject> lstSql)
+        {
+            string sql = string.Format(" UPDATE {0} SET FBILLNAME=@QcBillName WHERE FORDERBY=-100 ", this.tmpRptTbl);
+            lstSql.Add(new SqlObject(sql, new List<SqlParam> { new SqlParam("@QcBillName", KDDbType.String, ResManager.LoadKDString("期初结存", "004021030000814", SubSystemType.SCM)) }));
+            if (!this.canViewAmount)
+            {
+                sql = string.Format(@" UPDATE {0} SET FBASEQCPRICE=0,FSTOCKQCPRICE=0,FSECQCPRICE=0,FQCAMOUNT=0,FBASEINPRICE=0,FSTOCKINPRICE=0,FSECINPRICE=0,FINAMOUNT=0,
+ FBASEOUTPRICE=0,FSTOCKOUTPRICE=0,FSECOUTPRICE=0,FOUTAMOUNT=0,FBASEJCPRICE=0,FSTOCKJCPRICE=0,FSECJCPRICE=0,FJCAMOUNT=0,FIOPRICE=0,FIOAMOUNT=0 ", this.tmpRptTbl);
+                lstSql.Add(new SqlObject(sql, new List<SqlParam>()));
+            }
+        }
+
+        /// <summary>
+        /// 取存货核算字段（过滤字段 FIsHsStockField，SetFilter 读取）
+        /// </summary>
+        protected bool IsHsStockFields { get; set; }
+
+        /// <summary>
+        /// 创建明细数据临时表（汇总表先出明细再按分组汇总）：报表数据表的字段加原始物料 FMASTERID
+        /// </summary>
+        protected void CreateDetialTable()
+        {
+            if (!string.IsNullOrWhiteSpace(tmpDetailRptTbl))
+            {
+                RptCommon.ClearTableData(base.Context, new string[] { tmpDetailRptTbl });
+                return;
+            }
+            tmpDetailRptTbl = ServiceHelper.GetService<IDBService>().CreateTemporaryTableName(this.Context);
+            CreateRptTable(tmpDetailRptTbl, " ,FMASTERID int not null default 0 ");
+        }
+
+        /// <summary> 辅助属性、仓位显示值的取值服务（由各报表的分页数据调用） </summary>
+        protected StockFlexService FlexService
+        {
+            get
+            {
+                if (this.flexService == null)
+                {
+                    this.flexService = new StockFlexService();
+                }
+                return this.flexService;
+            }
+        }
+        private StockFlexService flexService;
+
+        /// <summary> 辅助属性的取值参数（维度、元数据、已读取的值） </summary>
+        protected StockFlexService.FlexArg AuxArg
+        {
+            get
+            {
+                if (this.auxArg == null)
+                {
+                    this.auxArg = new StockFlexService.FlexArg(this.auxPropDatas);
+                }
+                return this.auxArg;
+            }
+        }
+        private StockFlexService.FlexArg auxArg;
+
+        /// <summary> 仓位的取值参数 </summary>
+        protected StockFlexService.FlexArg LocArg
+        {
+            get
+            {
+                if (this.locArg == null)
+                {
+                    this.locArg = new StockFlexService.FlexArg(this.stockLocDatas);
+                }
+                return this.locArg;
+            }
+        }
+        private StockFlexService.FlexArg locArg;
+
+        /// <summary> 分组时由显示列折算到的维度列 </summary>
+        private static readonly Dictionary<string, string> InvGroupKeys = new Dictionary<string, string>
+        {
+            { "FSTOCKORGID", "FSTOCKORGID" }, { "FSTOCKORGNUMBER", "FSTOCKORGID" }, { "FSTOCKORGNAME", "FSTOCKORGID" },
+            { "FOWNERTYPEID", "FOWNERTYPEID" }, { "FOWNERTYPENAME", "FOWNERTYPEID" },
+            { "FOWNERID", "FOWNERID" }, { "FOWNERNUMBER", "FOWNERID" }, { "FOWNERNAME", "FOWNERID" },
+            { "FKEEPERTYPEID", "FKEEPERTYPEID" }, { "FKEEPERTYPENAME", "FKEEPERTYPEID" },
+            { "FKEEPERID", "FKEEPERID" }, { "FKEEPERNUMBER", "FKEEPERID" }, { "FKEEPERNAME", "FKEEPERID" },
+            { "FMATERIALID", "FMATERIALID" }, { "FMATERIALNO", "FMATERIALID" }, { "FMATERIALNUMBER", "FMATERIALID" }, { "FMATERIALNAME", "FMATERIALID" }, { "FMATERIALMODEL", "FMATERIALID" },
+            { "FMATERIALTYPEID", "FMATERIALTYPEID" }, { "FMATERIALTYPENAME", "FMATERIALTYPEID" },
+            { "FAUXPROPID", "FAUXPROPID" }, { "FAUXPROP", "FAUXPROPID" }, { "FAUXPROPIDR", "FAUXPROPIDR" },
+            { "FLOTNO", "FLOTNO" }, { "FSTOCKID", "FSTOCKID" }, { "FSTOCKNUMBER", "FSTOCKID" }, { "FSTOCKNAME", "FSTOCKID" },
+            { "FSTOCKLOCID", "FSTOCKLOCID" }, { "FSTOCKLOC", "FSTOCKLOCID" }, { "FSTOCKLOCIDR", "FSTOCKLOCIDR" },
+            { "FSTOCKSTATUSID", "FSTOCKSTATUSID" }, { "FSTOCKSTATUSNUMBER", "FSTOCKSTATUSID" }, { "FSTOCKSTATUSNAME", "FSTOCKSTATUSID" },
+            { "FPRODUCEDATE", "FPRODUCEDATE" }, { "FEXPIRYDATE", "FEXPIRYDATE" }, { "FMTONO", "FMTONO" }, { "FBOMID", "FBOMID" }, { "FBOMNO", "FBOMID" },
+            { "FBASEUNITID", "FBASEUNITID" }, { "FBASEUNITNAME", "FBASEUNITID" }, { "FSTOCKUNITID", "FSTOCKUNITID" }, { "FSTOCKUNITNAME", "FSTOCKUNITID" },
+            { "FSECUNITID", "FSECUNITID" }, { "FSECUNITNAME", "FSECUNITID" },
+            { "FMASTERID", "FMASTERID" }, { "FCMATERIALNUMBER", "FMASTERID" }, { "FCMATERIALNAME", "FMASTERID" }
+        };
+
+        /// <summary>
+        /// 分组字段（各报表 GetInvGroupFieldSql 的公共部分）：过滤界面显示列中的维度列，addSelectKey 追加其显示列和排序，
+        /// addBaseKey 补足物料及各单位（数量换算所需）；orderBy 以逗号结尾，groupExp 为逗号分隔的维度列
+        /// </summary>
+        protected string BuildInvGroupFieldSql(IRptParams filter, Action<StringBuilder, StringBuilder, string> addSelectKey,
+            Action<StringBuilder, string, string> addBaseKey, bool withStockOrg, ref string orderBy, ref string groupExp)
+        {
+            StringBuilder sb = new StringBuilder();
+            StringBuilder sbOrder = new StringBuilder();
+            List<string> keys = new List<string>();
+            foreach (Kingdee.BOS.Core.CommonFilter.ColumnField field in filter.FilterParameter.ColumnInfo)
+            {
+                string key = (string.IsNullOrWhiteSpace(field.FlexParentFieldKey) ? field.Key : field.FlexParentFieldKey).ToUpperInvariant();
+                string idKey;
+                if (!InvGroupKeys.TryGetValue(key, out idKey) || keys.Contains(idKey) || (!withStockOrg && idKey == "FSTOCKORGID"))
+                {
+                    continue;
+                }
+                keys.Add(idKey);
+                // 原始物料只有显示列在报表数据表中
+                if (idKey != "FMASTERID")
+                {
+                    sb.Append(idKey).Append(",");
+                }
+                addSelectKey(sb, sbOrder, idKey);
+            }
+            foreach (string baseKey in new string[] { "FMATERIALID", "FBASEUNITID", "FSTOCKUNITID", "FSECUNITID" })
+            {
+                addBaseKey(sb, baseKey, baseKey);
+                if (!keys.Contains(baseKey) && sb.ToString().Contains(baseKey + ","))
+                {
+                    keys.Add(baseKey);
+                }
+            }
+            keys.Remove("FMASTERID");
+            orderBy += sbOrder.ToString();
+            groupExp = string.Join(",", keys);
+            return sb.ToString().TrimEnd(',');
         }
 
         /// <summary>

@@ -13,7 +13,7 @@ using IxbeNo.FIN.Core.Object;
 
 namespace IxbeNo.FIN.App.Core
 {
-    public static class CommonFunction
+    public static partial class CommonFunction
     {
         /// <summary>The application server's current time.</summary>
         public static DateTime GetSystemTime(Context ctx)

@@ -1,7 +1,6 @@
 // Draft (049 helper): IxbeNo.FIN.App.Core.CommonService, the implementation of IxbeNo.FIN.Contracts.ICommonService
 // (only the members 049, 051 and 052 call): vouchers over the business-voucher table t_BAS_Voucher (FSourceBillKey,
-// FSourceBillID), which 058's CommonService reads the same way; costing dimensions T_HS_CALDIMENSIONS; the accounting
-// systems' orgs T_ORG_ACCTSYSENTRY/DETAIL; the periods of a policy's calendar (T_FA_ACCTPOLICY, T_BD_ACCOUNTPERIOD).
+// FSourceBillID), which 058's CommonService reads the same way; the others as CommonFunction's members of the same names.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -45,42 +44,18 @@ namespace IxbeNo.FIN.App.Core
 
         public long GetDimensionIDByAcctPolicy(Context ctx, long acctSystemId, long acctOrgId, long acctPolicyId)
         {
-            return DBUtils.ExecuteScalar<long>(ctx,
-                "SELECT FDIMENSIONID FROM T_HS_CALDIMENSIONS WHERE FACCTSYSTEMID = @AcctSys AND FFINORGID = @AcctOrg AND FACCTPOLICYID = @AcctPolicy",
-                0L, new SqlParam("@AcctSys", KDDbType.Int64, acctSystemId), new SqlParam("@AcctOrg", KDDbType.Int64, acctOrgId),
-                new SqlParam("@AcctPolicy", KDDbType.Int64, acctPolicyId));
+            return CommonFunction.GetDimensionIDByAcctPolicy(ctx, acctSystemId, acctOrgId, acctPolicyId);
         }
 
         public List<long> GetOrgIdsdByAccountOrgId(Context ctx, long acctSystemId, long acctOrgId)
         {
-            const string sql = @"SELECT DISTINCT T3.FSUBORGID FROM T_ORG_ACCTSYSENTRY T1
-  INNER JOIN T_ORG_ACCTSYSDETAIL T3 ON T1.FENTRYID = T3.FENTRYID
- WHERE T1.FACCTSYSTEMID = @AcctSys AND T1.FMAINORGID = @AcctOrg";
-            return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, CommandType.Text,
-                    new SqlParam("@AcctSys", KDDbType.Int64, acctSystemId), new SqlParam("@AcctOrg", KDDbType.Int64, acctOrgId))
-                .Select(row => Convert.ToInt64(row["FSUBORGID"])).ToList();
+            return CommonFunction.GetOrgIdsdByAccountOrgId(ctx, acctSystemId, acctOrgId);
         }
 
-        /// <summary>
-        /// The period of the policy's accounting calendar: "startDate" its first day, "endDate" the day after its last day
-        /// (callers compare bill dates with &lt; endDate); null when the calendar has no such period.
-        /// </summary>
+        /// <summary>The period's first day and the day after its last day (see CommonFunction.GetPeriodDateNext).</summary>
         public JSONObject GetPeriodDateNext(Context ctx, long acctPolicyId, int year, int period)
         {
-            const string sql = @"SELECT AP.FPERIODSTARTDATE, AP.FPERIODENDDATE FROM T_FA_ACCTPOLICY PL
-  INNER JOIN T_BD_ACCOUNTPERIOD AP ON AP.FID = PL.FACCTCALENDARID
- WHERE PL.FACCTPOLICYID = @PolicyId AND AP.FYEAR = @Year AND AP.FPERIOD = @Period";
-            DynamicObjectCollection rows = DBUtils.ExecuteDynamicObject(ctx, sql, null, null, CommandType.Text,
-                new SqlParam("@PolicyId", KDDbType.Int64, acctPolicyId), new SqlParam("@Year", KDDbType.Int32, year),
-                new SqlParam("@Period", KDDbType.Int32, period));
-            if (rows.Count == 0)
-            {
-                return null;
-            }
-            JSONObject result = new JSONObject();
-            result["startDate"] = Convert.ToDateTime(rows[0]["FPERIODSTARTDATE"]).Date;
-            result["endDate"] = Convert.ToDateTime(rows[0]["FPERIODENDDATE"]).Date.AddDays(1);
-            return result;
+            return CommonFunction.GetPeriodDateNext(ctx, acctPolicyId, year, period);
         }
     }
 }

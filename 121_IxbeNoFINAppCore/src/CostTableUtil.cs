@@ -6,11 +6,9 @@
 // as the reports choose themselves.
 using System;
 using System.Collections.Generic;
-using System.Data;
 using System.Linq;
 using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
-using Kingdee.BOS.Orm.DataEntity;
 
 namespace IxbeNo.FIN.App.Core
 {
@@ -51,7 +49,7 @@ namespace IxbeNo.FIN.App.Core
                 return tableName;
             }
             string baseTable = tableName.EndsWith("_H", StringComparison.OrdinalIgnoreCase) ? tableName.Substring(0, tableName.Length - 2) : tableName;
-            List<long> acctgIds = GetAcctgIds(ctx, acctSystemId, acctOrgId, acctPolicyId, year * 100 + period, year * 100 + period);
+            List<long> acctgIds = CommonFunction.GetAcctgIDList(ctx, acctSystemId, acctOrgId, acctPolicyId, year, period, year, period);
             return acctgIds.Count == 0 ? tableName : GetOnlyTargetTable(ctx, baseTable, acctgIds[0], status);
         }
 
@@ -85,7 +83,7 @@ namespace IxbeNo.FIN.App.Core
                 return tableName;
             }
             List<string> tables = new List<string>();
-            foreach (long acctgId in GetAcctgIds(ctx, acctSystemId, acctOrgId, acctPolicyId, year * 100 + period, endYear * 100 + endPeriod))
+            foreach (long acctgId in CommonFunction.GetAcctgIDList(ctx, acctSystemId, acctOrgId, acctPolicyId, year, period, endYear, endPeriod))
             {
                 string table = GetOnlyTargetTable(ctx, tableName, acctgId, TableInitStatus.OnlyFirstPeriod);
                 if (isUseHistoryTable && string.Equals(table, tableName, StringComparison.OrdinalIgnoreCase))
@@ -115,21 +113,6 @@ namespace IxbeNo.FIN.App.Core
                 return tables[0];
             }
             return "(" + string.Join(" UNION ALL ", tables.Select(t => "SELECT * FROM " + t)) + ")";
-        }
-
-        // The accounting runs (T_HS_OUTACCTG) of a costing dimension (T_HS_CALDIMENSIONS) between two year*100+period values.
-        private static List<long> GetAcctgIds(Context ctx, long acctSystemId, long acctOrgId, long acctPolicyId, int from, int to)
-        {
-            const string sql = @"SELECT ACCTG.FID FROM T_HS_OUTACCTG ACCTG
-  INNER JOIN T_HS_CALDIMENSIONS DIM ON DIM.FDIMENSIONID = ACCTG.FDIMENSIONID
- WHERE DIM.FACCTSYSTEMID = @AcctSys AND DIM.FFINORGID = @AcctOrg AND DIM.FACCTPOLICYID = @AcctPolicy
-   AND ACCTG.FYEAR * 100 + ACCTG.FPERIOD BETWEEN @From AND @To
- ORDER BY ACCTG.FYEAR, ACCTG.FPERIOD, ACCTG.FID";
-            return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, CommandType.Text,
-                    new SqlParam("@AcctSys", KDDbType.Int64, acctSystemId), new SqlParam("@AcctOrg", KDDbType.Int64, acctOrgId),
-                    new SqlParam("@AcctPolicy", KDDbType.Int64, acctPolicyId), new SqlParam("@From", KDDbType.Int32, from),
-                    new SqlParam("@To", KDDbType.Int32, to))
-                .Select(row => Convert.ToInt64(row["FID"])).ToList();
         }
     }
 }

@@ -39,6 +39,12 @@ namespace Kingdee.BOS.Msg
         /// <summary>传阅. 7 is the next free number, chosen without evidence.</summary>
         PassRound = 7,
         /// <summary>报表结果. 8 is the next free number, chosen without evidence.</summary>
-        ReportResult = 8
+        ReportResult = 8,
+        /// <summary>移动消息. 9 is the next free number, chosen without evidence.</summary>
+        MOBMessage = 9,
+        /// <summary>消息中心. 10 is the next free number, chosen without evidence.</summary>
+        InfoCenter = 10,
+        /// <summary>流程. 11 is the next free number, chosen without evidence.</summary>
+        Process = 11
     }
 }

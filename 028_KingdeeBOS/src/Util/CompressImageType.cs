@@ -30,6 +30,8 @@ namespace Kingdee.BOS.Util
         /// </summary>
         Cut = 3,
         /// <summary>按质量压缩. 4 is the next free number, chosen without evidence.</summary>
-        Quality = 4
+        Quality = 4,
+        /// <summary>尺寸与质量都压缩. 5 is the next free number, chosen without evidence.</summary>
+        All = 5
     }
 }

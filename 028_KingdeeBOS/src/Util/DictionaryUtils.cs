@@ -35,7 +35,7 @@ namespace Kingdee.BOS.Util
         /// <summary>
         /// 取值并转成int；没有此键、值为null或转换不了时为0
         /// </summary>
-        public static int GetInt(IDictionary<string, object> dict, string key)
+        public static int GetInt(this IDictionary<string, object> dict, string key)
         {
             return GetValue<int>(dict, key);
         }
@@ -43,7 +43,7 @@ namespace Kingdee.BOS.Util
         /// <summary>
         /// 取值的文本；没有此键或值为null时为空串
         /// </summary>
-        public static string GetString(IDictionary<string, object> dict, string key)
+        public static string GetString(this IDictionary<string, object> dict, string key)
         {
             object value;
             if (dict == null || key == null || !dict.TryGetValue(key, out value) || value == null)

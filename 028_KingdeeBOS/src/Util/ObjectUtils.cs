@@ -134,9 +134,21 @@ namespace Kingdee.BOS.Util
         /// <summary>
         /// 转成十进制数，转换不了时为0
         /// </summary>
-        public static decimal ToDecimal(object value)
+        public static decimal ToDecimal(this object value)
         {
             return ToDecimal(value, 0m);
+        }
+
+        /// <summary>
+        /// 转成整数（按长整数读，再取int）；空值为0
+        /// </summary>
+        public static int Long2Int(this object value)
+        {
+            if (value.IsNullOrEmptyOrWhiteSpace())
+            {
+                return 0;
+            }
+            return Convert.ToInt32(Convert.ToInt64(value, System.Globalization.CultureInfo.InvariantCulture));
         }
 
         /// <summary>

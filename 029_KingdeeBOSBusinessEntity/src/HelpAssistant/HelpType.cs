@@ -23,6 +23,9 @@ namespace Kingdee.BOS.BusinessEntity.HelpAssistant
         Other = 10,
 
         /// <summary>简易向导. 11 is the next free number, chosen without evidence.</summary>
-        SimpleGuide = 11
+        SimpleGuide = 11,
+
+        /// <summary>业务文档. 12 is the next free number, chosen without evidence.</summary>
+        BusinessDoc = 12
     }
 }

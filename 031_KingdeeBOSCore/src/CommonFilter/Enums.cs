@@ -203,7 +203,9 @@ namespace Kingdee.BOS.Core.CommonFilter
         /// Python expressions are built by an interpreter on the server; SQL is used as it is.
         /// </summary>
         SQL,
-        Python
+        Python,
+        /// <summary>页签文本. 2 is the next free number, chosen without evidence.</summary>
+        GDTabText = 2
     }
     /// <summary>
     /// 筛选方案-委托事件处理

@@ -111,7 +111,9 @@ namespace Kingdee.BOS.Core.DynamicForm
         /// <summary>反下达. 61 is the next free number, chosen without evidence.</summary>
         UndoToRelease = 61,
         /// <summary>反开工. 62 is the next free number, chosen without evidence.</summary>
-        UndoToStart = 62
+        UndoToStart = 62,
+        /// <summary>新增（its own number, so ToString() gives "AddNew"）. 63 is the next free number, chosen without evidence.</summary>
+        AddNew = 63
     }
 
     /// <summary>

@@ -424,7 +424,7 @@ namespace Kingdee.BOS.Core.DynamicForm
         /// <param name="key">字段key</param>
         /// <param name="number">编码</param>
         /// <param name="row">行索引</param>
-        void SetItemValueByNumber(string key, string number, int row);
+        void SetItemValueByNumber(string key, string number, int row = 0);
 
         /// <summary>
         /// 通过指定字段的值设置基础资料字段的值

@@ -20,7 +20,7 @@ namespace Kingdee.BOS.Core.DynamicForm
     /// DynamicFrom动态单据界面统一操作的接口,应用框架使用此接口对DynamicFrom表示的界面进行操作；
     /// 客户端接口会实现此接口，这样服务器和客户端就都使用同一形态的代码完成对界面的操作
     /// </summary>
-    public interface IDynamicFormView
+    public interface IDynamicFormView : IView
     {
         /// <summary>
         /// 标识客户端类型，PC or Browser单据
@@ -211,7 +211,7 @@ namespace Kingdee.BOS.Core.DynamicForm
         /// <summary>
         /// 获取样式管理器操作单据界面样式
         /// </summary>
-        IStyleManager StyleManager { get; }
+        new IStyleManager StyleManager { get; }
 
         /// <summary>
         /// 刷新界面数据
@@ -395,6 +395,11 @@ namespace Kingdee.BOS.Core.DynamicForm
         /// <param name="msg">消息正文</param>
         /// <param name="msgType">消息提示类型</param>
         void ShowMessage(string msg, MessageBoxType msgType = MessageBoxType.Notice);
+
+        /// <summary>
+        /// 触发页面的自定义事件（插件的 CustomEvents 收到 key、事件名与参数）
+        /// </summary>
+        void CustomEvents(string key, string eventName, string eventArgs);
 
         /// <summary>
         /// 显示消息框，默认为一个OK按钮

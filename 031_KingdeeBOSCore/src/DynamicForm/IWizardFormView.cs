@@ -21,6 +21,11 @@ namespace Kingdee.BOS.Core.DynamicForm
         WizardStepAppearance PrevWizardStep { get; }
 
         /// <summary>
+        /// 子页面返回给向导的数据（如列表选中的行）
+        /// </summary>
+        object ReturnData { get; }
+
+        /// <summary>
         /// 跳转向导页面
         /// </summary>
         /// <param name="wizardStepKey">向导步骤标识，如Step1</param>

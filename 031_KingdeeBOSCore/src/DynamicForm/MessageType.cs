@@ -52,6 +52,8 @@ namespace Kingdee.BOS.Core.DynamicForm
         /// <summary>明细. 17 is the next free number, chosen without evidence.</summary>
         Detail = 17,
         /// <summary>高亮. 18 is the next free number, chosen without evidence.</summary>
-        Highlight = 18
+        Highlight = 18,
+        /// <summary>无消息. 19 is the next free number, chosen without evidence.</summary>
+        NoMessage = 19
     }
 }

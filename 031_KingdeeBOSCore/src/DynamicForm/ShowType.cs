@@ -113,6 +113,10 @@ namespace Kingdee.BOS.Core.DynamicForm
         /// <summary>无标题. 39 is the next free number, chosen without evidence.</summary>
         NoTitle = 39,
         /// <summary>分录分隔面板. 40 is the next free number, chosen without evidence.</summary>
-        EntrySeparatedPanel = 40
+        EntrySeparatedPanel = 40,
+        /// <summary>移动端弹出. 41 is the next free number, chosen without evidence.</summary>
+        MobilePopUp = 41,
+        /// <summary>切出. 42 is the next free number, chosen without evidence.</summary>
+        SwitchOut = 42
 	}
 }

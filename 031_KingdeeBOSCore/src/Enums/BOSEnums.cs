@@ -117,6 +117,8 @@ namespace Kingdee.BOS.Core.Enums
             ReCreate = KdReapproved,
             /// <summary>已审核，状态码C（同KdApproved）</summary>
             C = KdApproved,
+            /// <summary>已审核（同KdApproved）</summary>
+            Audited = KdApproved,
         }
 
         /// <summary>作废状态</summary>
@@ -338,6 +340,8 @@ namespace Kingdee.BOS.Core.Enums
             KdNormal = (int)'A',
             /// <summary>禁用</summary>
             KdForbid = (int)'B',
+            /// <summary>正常（同KdNormal）</summary>
+            Normal = KdNormal,
         }
 
         /// <summary>单据转换功能下标</summary>
@@ -444,6 +448,17 @@ namespace Kingdee.BOS.Core.Enums
             /// 按单据日期限制
             /// </summary>
             BillDate
+        }
+
+        /// <summary>业务单据类型：名称即单据的表单标识（调用方取 ToString()）; the numbers are the declaration order, chosen without evidence</summary>
+        public enum Enu_BOSBillType
+        {
+            /// <summary>生产订单</summary>
+            PRD_MO,
+            /// <summary>委外订单（委外用料申请）</summary>
+            SUB_SUBREQORDER,
+            /// <summary>预测单</summary>
+            PLN_FORECAST
         }
 
         /// <summary>列表类型</summary>
@@ -850,7 +865,9 @@ namespace Kingdee.BOS.Core.Enums
             /// <summary>向下舍入</summary>
             KdFloor,
             /// <summary>银行家舍入</summary>
-            KdToEven
+            KdToEven,
+            /// <summary>四舍五入（同KdRound）</summary>
+            RoundHALF_UP = KdRound
         }
 
         /// <summary>系统脚本类型</summary>
@@ -912,7 +929,13 @@ namespace Kingdee.BOS.Core.Enums
             /// <summary>计算. 9 is the next free number, chosen without evidence.</summary>
             CAL = 9,
             /// <summary>默认. 10 is the next free number, chosen without evidence.</summary>
-            DEFAULT = 10
+            DEFAULT = 10,
+            /// <summary>自定义（同CUSTOMIZE）</summary>
+            Customize = CUSTOMIZE,
+            /// <summary>空（同BLANK: the summary cell stays empty）</summary>
+            EMPTY = BLANK,
+            /// <summary>不输出（同BLANK: nothing is shown in the summary row, e.g. for prices）</summary>
+            NOPRINT = BLANK
         }
 
         /// <summary>以哪种数据库对象，创建临时表</summary>

@@ -18,7 +18,7 @@ namespace Kingdee.BOS.Core.Interaction
 		/// With no pending interaction flags, only warnings are checked. Otherwise a dialog is
 		/// shown and the operation is retried after the user answers.
 		/// </summary>
-		public static void DoInteraction(IDynamicFormView view, IInteractionResult result, OperateOption option, Action<FormResult, IInteractionResult, OperateOption> action = null)
+		public static void DoInteraction(this IDynamicFormView view, IInteractionResult result, OperateOption option, Action<FormResult, IInteractionResult, OperateOption> action = null)
 		{
 			if (result == null || result.InteractionContext == null || (result.InteractionContext != null && OperateOptionExt.GetInteractionFlag(result.InteractionContext.Option).Count <= 0))
 			{

@@ -84,6 +84,8 @@ namespace Kingdee.BOS.Core.Log
         /// <summary>客户端（同Client）</summary>
         KDC = Client,
         /// <summary>界面（同Client）</summary>
-        UI = Client
+        UI = Client,
+        /// <summary>管理员（同BOSIDE）</summary>
+        Admin = BOSIDE
     }
 }

@@ -72,7 +72,11 @@ namespace Kingdee.BOS.Core.Metadata
         /// <summary>报表容器. 14 is the next free number, chosen without evidence.</summary>
         ReportContainer = 14,
         /// <summary>升版. 15 is the next free number, chosen without evidence.</summary>
-        Upgrade = 15
+        Upgrade = 15,
+        /// <summary>单据转换（BOTP）生成（同ConvertPush）</summary>
+        BOTP = ConvertPush,
+        /// <summary>显示. 16 is the next free number, chosen without evidence.</summary>
+        Show = 16
     }
 
     /// <summary>

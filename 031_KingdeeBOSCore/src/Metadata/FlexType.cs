@@ -303,7 +303,11 @@ namespace Kingdee.BOS.Core.Metadata
 		    /// </summary>
 		    Short = 7,
 		    /// <summary>默认（同None：未定义）</summary>
-		    Default = None
+		    Default = None,
+		    /// <summary>
+		    /// 表格显示. 8 is the next free number, chosen without evidence.
+		    /// </summary>
+		    DisplayTable = 8
 		}
 
 		/// <summary>

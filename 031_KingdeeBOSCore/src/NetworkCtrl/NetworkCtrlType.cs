@@ -24,6 +24,10 @@ namespace Kingdee.BOS.Core.NetworkCtrl
         /// </summary>
         BusinessControl = 8,
         AttachmentMaintenance = 9,
-        AppLock = 10
+        AppLock = 10,
+        /// <summary>流程定义（设计）. 11 is the next free number, chosen without evidence.</summary>
+        BF_ProcDef = 11,
+        /// <summary>流程实例. 12 is the next free number, chosen without evidence.</summary>
+        WF_NETCTRLTYPE_PROCINSTANCE = 12
     }
 }

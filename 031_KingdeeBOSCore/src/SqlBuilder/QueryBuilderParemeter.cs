@@ -159,7 +159,9 @@ namespace Kingdee.BOS.Core.SqlBuilder
             /// <summary>同InnerJoin</summary>
             Inner = InnerJoin,
             /// <summary>同LeftJoin</summary>
-            LEFT = LeftJoin
+            LEFT = LeftJoin,
+            /// <summary>同LeftJoin</summary>
+            LeftOuterJoin = LeftJoin
         }
 
         public QueryBuilderParemeter()

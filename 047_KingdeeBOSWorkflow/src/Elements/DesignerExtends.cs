@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Resource;
 using Kingdee.BOS.Workflow.Models.Design;
 
 namespace Kingdee.BOS.Workflow.Elements
@@ -234,9 +233,7 @@ namespace Kingdee.BOS.Workflow.Elements
         {
             get
             {
-                return Scope == VariableScope.Process
-                    ? ResManager.LoadKDString("流程", "014007000001386", SubSystemType.WF)
-                    : ResManager.LoadKDString("节点", "014007000001389", SubSystemType.WF);
+                return Scope == VariableScope.Process ? "流程" : "节点";
             }
         }
 

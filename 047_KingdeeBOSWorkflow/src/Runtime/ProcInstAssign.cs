@@ -39,6 +39,11 @@ namespace Kingdee.BOS.Workflow.Runtime
         public bool IsException { get; set; }
 
         /// <summary>
+        /// 状态变更失败时的异常（有则该实例按失败显示其消息）
+        /// </summary>
+        public System.Exception InnerException { get; set; }
+
+        /// <summary>
         /// 创建成功；
         /// </summary>
         public bool IsSuccess { get; private set; }

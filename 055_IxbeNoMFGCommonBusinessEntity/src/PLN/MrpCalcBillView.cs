@@ -12,7 +12,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
     /// The MRP calculation bill seen through its properties; its exception and adjustment rows are
     /// the nested views (057/078 use it as a class; 022 imports the nested views with `using static`).
     /// </summary>
-    public class MrpCalcBillView : DynamicObjectView
+    public partial class MrpCalcBillView : DynamicObjectView
     {
         public MrpCalcBillView(DynamicObject obj) : base(obj) { }
 

@@ -63,7 +63,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel
     /// <summary>
     /// An MRP data policy (MRP_DATAPOLICY).
     /// </summary>
-    public class MrpPolicyView : DynamicObjectView
+    public partial class MrpPolicyView : DynamicObjectView
     {
         public MrpPolicyView(DynamicObject obj) : base(obj) { }
 

@@ -12,7 +12,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
     /// <summary>
     /// The planned order (PLN_PLANORDER) seen through its properties.
     /// </summary>
-    public class PlanOrderBillView : DynamicObjectView
+    public partial class PlanOrderBillView : DynamicObjectView
     {
         public PlanOrderBillView(DynamicObject obj) : base(obj) { }
 
@@ -40,19 +40,20 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
         }
 
 
-        public IEnumerable<PLBOMENTRY> PLBOMENTRYList
+        /// <summary>The BOM rows (057 adds, removes and clears them through this list).</summary>
+        public DynamicObjectViewCollection<PLBOMENTRY> PLBOMENTRYList
         {
             get
             {
                 DynamicObjectCollection rows = this.DataEntity["PLBOMENTRY"] as DynamicObjectCollection;
-                return rows == null ? Enumerable.Empty<PLBOMENTRY>() : rows.Select(r => new PLBOMENTRY(r)).ToList();
+                return new DynamicObjectViewCollection<PLBOMENTRY>(rows ?? new DynamicObjectCollection(null, this.DataEntity));
             }
         }
 
         /// <summary>
         /// A BOM row of the planned order (entity PLBOMENTRY).
         /// </summary>
-        public class PLBOMENTRY : DynamicObjectView
+        public partial class PLBOMENTRY : DynamicObjectView
         {
             public PLBOMENTRY(DynamicObject obj) : base(obj) { }
 

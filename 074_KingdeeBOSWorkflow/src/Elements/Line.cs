@@ -30,6 +30,12 @@ namespace Kingdee.BOS.Workflow.Elements
         public LocaleValue DisplayName { get; set; }
 
         /// <summary>
+        /// 连接线描述
+        /// </summary>
+        [SimpleProperty]
+        public LocaleValue Description { get; set; }
+
+        /// <summary>
         /// 来源活动Id
         /// </summary>
         [SimpleProperty]

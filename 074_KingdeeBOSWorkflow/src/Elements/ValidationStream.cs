@@ -47,6 +47,9 @@ namespace Kingdee.BOS.Workflow.Elements
 
         public string ProcessType { get; set; }
 
+        /// <summary>The context the elements are validated in (set by the designer before the checks).</summary>
+        public Context Context { get; set; }
+
         public ValidateLevel ValidateLevel
         {
             get { return _validateLevel; }

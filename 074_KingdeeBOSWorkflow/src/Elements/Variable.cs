@@ -65,6 +65,14 @@ namespace Kingdee.BOS.Workflow.Elements
             }
             return KDObjectConverter.DeserializeObject(this.DefaultValue, this.VariableType);
         }
+
+        /// <summary>
+        /// 设置默认值：the value is kept serialised (GetDefaultValue reads it back as VariableType); null clears it
+        /// </summary>
+        public void SetDefaultValue(object value)
+        {
+            this.DefaultValue = value == null ? null : KDObjectConverter.SerializeObject(value);
+        }
     }
 
     /// <summary>

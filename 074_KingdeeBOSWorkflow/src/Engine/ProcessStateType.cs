@@ -29,6 +29,15 @@ namespace Kingdee.BOS.Workflow.Engine
         /// <summary>
         /// 终止中
         /// </summary>
-        Aborting = 9
+        Aborting = 9,
+        // Named by 005's callers (compared by name with status strings); the next free numbers, chosen without evidence.
+        /// <summary>草稿</summary>
+        Draft = 10,
+        /// <summary>排队中</summary>
+        Queuing = 11,
+        /// <summary>废弃</summary>
+        ABOLISH = 12,
+        /// <summary>撤回</summary>
+        RECALL = 13
     }
 }

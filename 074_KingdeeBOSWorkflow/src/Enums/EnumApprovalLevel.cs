@@ -18,6 +18,10 @@ namespace Kingdee.BOS.Workflow.Enums
         Level_6 = 6,
         Level_7 = 7,
         Level_8 = 8,
-        Level_9 = 9
+        Level_9 = 9,
+        /// <summary>所有级次. 16 is the next free number, chosen without evidence.</summary>
+        All = 16,
+        /// <summary>无效级次（同None）</summary>
+        InvalidApprovalLevel = None
     }
 }

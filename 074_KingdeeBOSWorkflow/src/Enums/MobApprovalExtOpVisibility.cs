@@ -7,6 +7,15 @@ namespace Kingdee.BOS.Workflow.Enums
         Done,
         Originator,
         WorkflowMsg,
-        ThirdParty
+        ThirdParty,
+        // Named by 005's callers; the next free numbers, chosen without evidence.
+        PendingApp = 6,
+        PendingAppDone = 7,
+        PendingAppProcessed = 8,
+        RouterPathBtn = 9,
+        BillView = 10,
+        TRACK = 11,
+        BL = 12,
+        ALL = 13
     }
 }

@@ -152,6 +152,40 @@ namespace Kingdee.BOS.Orm
             }
             return this;
         }
+
+        private object _funcInParameter;
+
+        private object _wfFuncInParameter;
+
+        /// <summary>The function to call back when the operation is done (set with SetCallBackFunc; Copy does not take it over).</summary>
+        public Delegate CallBackFunc { get; private set; }
+
+        /// <summary>The input handed to CallBackFunc.</summary>
+        public object GetFuncInParameter()
+        {
+            return this._funcInParameter;
+        }
+
+        public void SetCallBackFunc(object inParameter, Delegate callBackFunc)
+        {
+            this._funcInParameter = inParameter;
+            this.CallBackFunc = callBackFunc;
+        }
+
+        /// <summary>The workflow's function to call back when the operation is done (set with SetWfCallBackFunc; Copy does not take it over).</summary>
+        public Delegate WfCallBackFunc { get; private set; }
+
+        /// <summary>The input handed to WfCallBackFunc.</summary>
+        public object GetWfFuncInParameter()
+        {
+            return this._wfFuncInParameter;
+        }
+
+        public void SetWfCallBackFunc(object inParameter, Delegate wfCallBackFunc)
+        {
+            this._wfFuncInParameter = inParameter;
+            this.WfCallBackFunc = wfCallBackFunc;
+        }
     }
 
     /// <summary>Named option values handed along with an operation (see OperateOption).</summary>

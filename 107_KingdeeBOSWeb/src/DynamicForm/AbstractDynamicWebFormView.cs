@@ -39,6 +39,9 @@ namespace Kingdee.BOS.Web.DynamicForm
         public virtual BusinessInfo BusinessInfo { get; protected set; }
         public virtual BusinessInfo BillBusinessInfo { get; protected set; }
         public virtual LayoutInfo LayoutInfo { get; protected set; }
+        /// <summary>The bill's layout (the page's own layout unless set otherwise).</summary>
+        public virtual LayoutInfo BillLayoutInfo { get { return this.billLayoutInfo ?? this.LayoutInfo; } set { this.billLayoutInfo = value; } }
+        private LayoutInfo billLayoutInfo;
         public virtual IDynamicFormModel Model { get; protected set; }
         public virtual BOSRuleContainer RuleContainer { get; protected set; }
         public virtual DynamicFormOpenParameter OpenParameter { get; protected set; }

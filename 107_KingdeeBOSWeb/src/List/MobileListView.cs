@@ -30,7 +30,7 @@ namespace Kingdee.BOS.Mobile.Web
 
         public virtual BusinessInfo SrcBillBusinessInfo { get; set; }
 
-        public virtual LayoutInfo BillLayoutInfo { get; set; }
+        public override LayoutInfo BillLayoutInfo { get; set; }
         public virtual void SetRowFontColor(int row, string color) { }
         public virtual ListSelectedRowCollection SelectedRowsInfo { get; set; }
         public virtual ListSelectedRow CurrentSelectedRowInfo { get; set; }

@@ -62,7 +62,9 @@ namespace Kingdee.BOS.Core.Metadata.ConvertElement
         None = 0,
         OneToOne = 1,
         GroupByField = 2,
-        GroupByFormula = 3
+        GroupByFormula = 3,
+        /// <summary>自定义. 4 is the next free number, chosen without evidence.</summary>
+        Define = 4
     }
 
     /// <summary>

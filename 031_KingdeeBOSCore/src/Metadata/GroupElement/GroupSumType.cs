@@ -17,6 +17,8 @@ namespace Kingdee.BOS.Core.Metadata.GroupElement
         /// <summary>
         /// Custom leaves the aggregation to the implementer.
         /// </summary>
-        Custom = 6
+        Custom = 6,
+        /// <summary>同Sum</summary>
+        SUM = Sum
     }
 }

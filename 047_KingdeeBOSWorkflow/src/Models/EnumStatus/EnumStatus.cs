@@ -12,7 +12,8 @@ namespace Kingdee.BOS.Workflow.Models.EnumStatus
 		/// <summary>
 		/// 已撤销
 		/// </summary>
-		Cancel
+		Cancel,
+		AssignmentDone
 	}
 
 	// Token: 0x02000A41 RID: 2625

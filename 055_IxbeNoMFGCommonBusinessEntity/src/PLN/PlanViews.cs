@@ -1,0 +1,883 @@
+// Planning (PLN) form views: plan scheme, forecast, plan area, supply management, write-off wizards.
+// Views read and write the named properties of a bill's data object (the ORM names are the view's
+// property names, as the callers write them); they convert from and back to DynamicObject.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Kingdee.BOS;
+using Kingdee.BOS.Core.DynamicForm;
+using Kingdee.BOS.Core.Util;
+using Kingdee.BOS.Orm.DataEntity;
+
+namespace IxbeNo.MFG.Common.BusinessEntity.PLN
+{
+    /// <summary>
+    /// A plan scheme (PLN_PLANSCHEMA).
+    /// </summary>
+    public class PlanSchemaDataView : DynamicObjectView4Model
+    {
+        public PlanSchemaDataView(DynamicObject obj) : base(obj) { }
+
+        public PlanSchemaDataView(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
+
+        public static implicit operator PlanSchemaDataView(DynamicObject obj)
+        {
+            return obj == null ? null : new PlanSchemaDataView(obj);
+        }
+
+        public static implicit operator DynamicObject(PlanSchemaDataView view)
+        {
+            return view == null ? null : view.DataEntity;
+        }
+
+        public DynamicObjectViewCollection<DSOption> DSOptionList
+        {
+            get { return new DynamicObjectViewCollection<DSOption>((this.DataEntity["DSOption"] as DynamicObjectCollection) ?? new DynamicObjectCollection(null, this.DataEntity)); }
+        }
+
+        public DynamicObjectViewCollection<OtherOption> OtherOptionList
+        {
+            get { return new DynamicObjectViewCollection<OtherOption>((this.DataEntity["OtherOption"] as DynamicObjectCollection) ?? new DynamicObjectCollection(null, this.DataEntity)); }
+        }
+
+        public DynamicObjectViewCollection<CalcOption> CalcOptionList
+        {
+            get { return new DynamicObjectViewCollection<CalcOption>((this.DataEntity["CalcOption"] as DynamicObjectCollection) ?? new DynamicObjectCollection(null, this.DataEntity)); }
+        }
+
+        public long PlanHorizon
+        {
+            get { return this.DataEntity["PlanHorizon"] == null || this.DataEntity["PlanHorizon"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["PlanHorizon"]); }
+            set { this.DataEntity["PlanHorizon"] = value; }
+        }
+
+        public string PHTimeUnit
+        {
+            get { return Convert.ToString(this.DataEntity["PHTimeUnit"]); }
+            set { this.DataEntity["PHTimeUnit"] = value; }
+        }
+
+        public DynamicObjectViewCollection<PlanAreaOption> PlanAreaOptionList
+        {
+            get { return new DynamicObjectViewCollection<PlanAreaOption>((this.DataEntity["PlanAreaOption"] as DynamicObjectCollection) ?? new DynamicObjectCollection(null, this.DataEntity)); }
+        }
+
+        public string Name
+        {
+            get { return Convert.ToString(this.DataEntity["Name"]); }
+            set { this.DataEntity["Name"] = value; }
+        }
+
+        public bool IsHierPlan
+        {
+            get { return this.DataEntity["IsHierPlan"] == null || this.DataEntity["IsHierPlan"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["IsHierPlan"]); }
+            set { this.DataEntity["IsHierPlan"] = value; }
+        }
+
+        public class DSOption : DynamicObjectView4Model
+        {
+            public DSOption(DynamicObject obj) : base(obj) { }
+
+            public DSOption(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
+
+            public static implicit operator DSOption(DynamicObject obj)
+            {
+                return obj == null ? null : new DSOption(obj);
+            }
+
+            public static implicit operator DynamicObject(DSOption view)
+            {
+                return view == null ? null : view.DataEntity;
+            }
+
+            public string FormType
+            {
+                get { return Convert.ToString(this.DataEntity["FormType"]); }
+                set { this.DataEntity["FormType"] = value; }
+            }
+
+            public bool IsSelect
+            {
+                get { return this.DataEntity["IsSelect"] == null || this.DataEntity["IsSelect"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["IsSelect"]); }
+                set { this.DataEntity["IsSelect"] = value; }
+            }
+
+            public bool CsdNoApprove
+            {
+                get { return this.DataEntity["CsdNoApprove"] == null || this.DataEntity["CsdNoApprove"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["CsdNoApprove"]); }
+                set { this.DataEntity["CsdNoApprove"] = value; }
+            }
+
+            public string BillTypeId_Id
+            {
+                get { return Convert.ToString(this.DataEntity["BillTypeId_Id"]); }
+                set { this.DataEntity["BillTypeId_Id"] = value; }
+            }
+
+            public string FormId_Id
+            {
+                get { return Convert.ToString(this.DataEntity["FormId_Id"]); }
+                set { this.DataEntity["FormId_Id"] = value; }
+            }
+        }
+
+        public class SupplyOption : DynamicObjectView4Model
+        {
+            public SupplyOption(DynamicObject obj) : base(obj) { }
+
+            public SupplyOption(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
+
+            public static implicit operator SupplyOption(DynamicObject obj)
+            {
+                return obj == null ? null : new SupplyOption(obj);
+            }
+
+            public static implicit operator DynamicObject(SupplyOption view)
+            {
+                return view == null ? null : view.DataEntity;
+            }
+
+            public string FormType
+            {
+                get { return Convert.ToString(this.DataEntity["FormType"]); }
+                set { this.DataEntity["FormType"] = value; }
+            }
+
+            public bool IsSelect
+            {
+                get { return this.DataEntity["IsSelect"] == null || this.DataEntity["IsSelect"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["IsSelect"]); }
+                set { this.DataEntity["IsSelect"] = value; }
+            }
+
+            public bool CsdNoApprove
+            {
+                get { return this.DataEntity["CsdNoApprove"] == null || this.DataEntity["CsdNoApprove"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["CsdNoApprove"]); }
+                set { this.DataEntity["CsdNoApprove"] = value; }
+            }
+
+            public string FormId_Id
+            {
+                get { return Convert.ToString(this.DataEntity["FormId_Id"]); }
+                set { this.DataEntity["FormId_Id"] = value; }
+            }
+        }
+
+        public class StockOption : DynamicObjectView4Model
+        {
+            public StockOption(DynamicObject obj) : base(obj) { }
+
+            public StockOption(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
+
+            public static implicit operator StockOption(DynamicObject obj)
+            {
+                return obj == null ? null : new StockOption(obj);
+            }
+
+            public static implicit operator DynamicObject(StockOption view)
+            {
+                return view == null ? null : view.DataEntity;
+            }
+
+            public bool IsUsedStock
+            {
+                get { return this.DataEntity["IsUsedStock"] == null || this.DataEntity["IsUsedStock"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["IsUsedStock"]); }
+                set { this.DataEntity["IsUsedStock"] = value; }
+            }
+        }
+
+        public class PlanAreaOption : DynamicObjectView4Model
+        {
+            public PlanAreaOption(DynamicObject obj) : base(obj) { }
+
+            public PlanAreaOption(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
+
+            public static implicit operator PlanAreaOption(DynamicObject obj)
+            {
+                return obj == null ? null : new PlanAreaOption(obj);
+            }
+
+            public static implicit operator DynamicObject(PlanAreaOption view)
+            {
+                return view == null ? null : view.DataEntity;
+            }
+
+            public long DemandOrgId_Id
+            {
+                get { return this.DataEntity["DemandOrgId_Id"] == null || this.DataEntity["DemandOrgId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["DemandOrgId_Id"]); }
+                set { this.DataEntity["DemandOrgId_Id"] = value; }
+            }
+
+            public long SupplyOrgId_Id
+            {
+                get { return this.DataEntity["SupplyOrgId_Id"] == null || this.DataEntity["SupplyOrgId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["SupplyOrgId_Id"]); }
+                set { this.DataEntity["SupplyOrgId_Id"] = value; }
+            }
+
+            public long DemandOrgId
+            {
+                get { return this.DataEntity["DemandOrgId"] == null || this.DataEntity["DemandOrgId"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["DemandOrgId"]); }
+                set { this.DataEntity["DemandOrgId"] = value; }
+            }
+        }
+
+        public class DemandOption : DynamicObjectView4Model
+        {
+            public DemandOption(DynamicObject obj) : base(obj) { }
+
+            public DemandOption(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
+
+            public static implicit operator DemandOption(DynamicObject obj)
+            {
+                return obj == null ? null : new DemandOption(obj);
+            }
+
+            public static implicit operator DynamicObject(DemandOption view)
+            {
+                return view == null ? null : view.DataEntity;
+            }
+
+            public bool IsSelect
+            {
+                get { return this.DataEntity["IsSelect"] == null || this.DataEntity["IsSelect"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["IsSelect"]); }
+                set { this.DataEntity["IsSelect"] = value; }
+            }
+        }
+
+        public class CalcOption : DynamicObjectView4Model
+        {
+            public CalcOption(DynamicObject obj) : base(obj) { }
+
+            public CalcOption(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
+
+            public static implicit operator CalcOption(DynamicObject obj)
+            {
+                return obj == null ? null : new CalcOption(obj);
+            }
+
+            public static implicit operator DynamicObject(CalcOption view)
+            {
+                return view == null ? null : view.DataEntity;
+            }
+
+            public long CsdWillDays
+            {
+                get { return this.DataEntity["CsdWillDays"] == null || this.DataEntity["CsdWillDays"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["CsdWillDays"]); }
+                set { this.DataEntity["CsdWillDays"] = value; }
+            }
+
+            public string DateUnit
+            {
+                get { return Convert.ToString(this.DataEntity["DateUnit"]); }
+                set { this.DataEntity["DateUnit"] = value; }
+            }
+
+            public bool FreeLinkByCalBill
+            {
+                get { return this.DataEntity["FreeLinkByCalBill"] == null || this.DataEntity["FreeLinkByCalBill"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["FreeLinkByCalBill"]); }
+                set { this.DataEntity["FreeLinkByCalBill"] = value; }
+            }
+
+            public string LinkFreeType
+            {
+                get { return Convert.ToString(this.DataEntity["LinkFreeType"]); }
+                set { this.DataEntity["LinkFreeType"] = value; }
+            }
+
+            public bool IsOnlyNoCalDemandBill
+            {
+                get { return this.DataEntity["IsOnlyNoCalDemandBill"] == null || this.DataEntity["IsOnlyNoCalDemandBill"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["IsOnlyNoCalDemandBill"]); }
+                set { this.DataEntity["IsOnlyNoCalDemandBill"] = value; }
+            }
+
+            public bool IsOnlyShowUnCalcSO
+            {
+                get { return this.DataEntity["IsOnlyShowUnCalcSO"] == null || this.DataEntity["IsOnlyShowUnCalcSO"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["IsOnlyShowUnCalcSO"]); }
+                set { this.DataEntity["IsOnlyShowUnCalcSO"] = value; }
+            }
+
+            public bool IsPreciseSelBill
+            {
+                get { return this.DataEntity["IsPreciseSelBill"] == null || this.DataEntity["IsPreciseSelBill"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["IsPreciseSelBill"]); }
+                set { this.DataEntity["IsPreciseSelBill"] = value; }
+            }
+        }
+
+        public class OtherOption : DynamicObjectView4Model
+        {
+            public OtherOption(DynamicObject obj) : base(obj) { }
+
+            public OtherOption(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
+
+            public static implicit operator OtherOption(DynamicObject obj)
+            {
+                return obj == null ? null : new OtherOption(obj);
+            }
+
+            public static implicit operator DynamicObject(OtherOption view)
+            {
+                return view == null ? null : view.DataEntity;
+            }
+
+            public bool IsMPSOnly
+            {
+                get { return this.DataEntity["IsMPSOnly"] == null || this.DataEntity["IsMPSOnly"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["IsMPSOnly"]); }
+                set { this.DataEntity["IsMPSOnly"] = value; }
+            }
+
+            public bool IsMRPOnly
+            {
+                get { return this.DataEntity["IsMRPOnly"] == null || this.DataEntity["IsMRPOnly"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["IsMRPOnly"]); }
+                set { this.DataEntity["IsMRPOnly"] = value; }
+            }
+        }
+    }
+
+    /// <summary>
+    /// A forecast bill (PLN_FORECAST).
+    /// </summary>
+    public class PlnForecastBillView : DynamicObjectView4Model
+    {
+        public PlnForecastBillView(DynamicObject obj) : base(obj) { }
+
+        public PlnForecastBillView(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
+
+        public static implicit operator PlnForecastBillView(DynamicObject obj)
+        {
+            return obj == null ? null : new PlnForecastBillView(obj);
+        }
+
+        public static implicit operator DynamicObject(PlnForecastBillView view)
+        {
+            return view == null ? null : view.DataEntity;
+        }
+
+        public string BillNo
+        {
+            get { return Convert.ToString(this.DataEntity["BillNo"]); }
+            set { this.DataEntity["BillNo"] = value; }
+        }
+
+        public DynamicObjectViewCollection<PLN_FORECASTENTRY> PLN_FORECASTENTRYList
+        {
+            get { return new DynamicObjectViewCollection<PLN_FORECASTENTRY>((this.DataEntity["PLN_FORECASTENTRY"] as DynamicObjectCollection) ?? new DynamicObjectCollection(null, this.DataEntity)); }
+        }
+
+        public long Id
+        {
+            get { return this.DataEntity["Id"] == null || this.DataEntity["Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["Id"]); }
+            set { this.DataEntity["Id"] = value; }
+        }
+
+        public string FFormId
+        {
+            get { return Convert.ToString(this.DataEntity["FFormId"]); }
+            set { this.DataEntity["FFormId"] = value; }
+        }
+
+        public long ForeOrgId_Id
+        {
+            get { return this.DataEntity["ForeOrgId_Id"] == null || this.DataEntity["ForeOrgId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["ForeOrgId_Id"]); }
+            set { this.DataEntity["ForeOrgId_Id"] = value; }
+        }
+
+        public long BillTypeID_Id
+        {
+            get { return this.DataEntity["BillTypeID_Id"] == null || this.DataEntity["BillTypeID_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["BillTypeID_Id"]); }
+            set { this.DataEntity["BillTypeID_Id"] = value; }
+        }
+
+        public class PLN_FORECASTENTRY : DynamicObjectView4Model
+        {
+            public PLN_FORECASTENTRY(DynamicObject obj) : base(obj) { }
+
+            public PLN_FORECASTENTRY(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
+
+            public static implicit operator PLN_FORECASTENTRY(DynamicObject obj)
+            {
+                return obj == null ? null : new PLN_FORECASTENTRY(obj);
+            }
+
+            public static implicit operator DynamicObject(PLN_FORECASTENTRY view)
+            {
+                return view == null ? null : view.DataEntity;
+            }
+
+            public int Seq
+            {
+                get { return this.DataEntity["Seq"] == null || this.DataEntity["Seq"] is DBNull ? default(int) : Convert.ToInt32(this.DataEntity["Seq"]); }
+                set { this.DataEntity["Seq"] = value; }
+            }
+
+            public long Id
+            {
+                get { return this.DataEntity["Id"] == null || this.DataEntity["Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["Id"]); }
+                set { this.DataEntity["Id"] = value; }
+            }
+
+            public long MaterialID_Id
+            {
+                get { return this.DataEntity["MaterialID_Id"] == null || this.DataEntity["MaterialID_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["MaterialID_Id"]); }
+                set { this.DataEntity["MaterialID_Id"] = value; }
+            }
+
+            public long BomID_Id
+            {
+                get { return this.DataEntity["BomID_Id"] == null || this.DataEntity["BomID_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["BomID_Id"]); }
+                set { this.DataEntity["BomID_Id"] = value; }
+            }
+
+            public DateTime StartDate
+            {
+                get { return this.DataEntity["StartDate"] == null || this.DataEntity["StartDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["StartDate"]); }
+                set { this.DataEntity["StartDate"] = value; }
+            }
+
+            public decimal Qty
+            {
+                get { return this.DataEntity["Qty"] == null || this.DataEntity["Qty"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["Qty"]); }
+                set { this.DataEntity["Qty"] = value; }
+            }
+
+            public long UnitID_Id
+            {
+                get { return this.DataEntity["UnitID_Id"] == null || this.DataEntity["UnitID_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["UnitID_Id"]); }
+                set { this.DataEntity["UnitID_Id"] = value; }
+            }
+
+            public int Priority
+            {
+                get { return this.DataEntity["Priority"] == null || this.DataEntity["Priority"] is DBNull ? default(int) : Convert.ToInt32(this.DataEntity["Priority"]); }
+                set { this.DataEntity["Priority"] = value; }
+            }
+
+            public string ReserveType
+            {
+                get { return Convert.ToString(this.DataEntity["ReserveType"]); }
+                set { this.DataEntity["ReserveType"] = value; }
+            }
+
+            public long AuxPropId_Id
+            {
+                get { return this.DataEntity["AuxPropId_Id"] == null || this.DataEntity["AuxPropId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["AuxPropId_Id"]); }
+                set { this.DataEntity["AuxPropId_Id"] = value; }
+            }
+
+            public long CustID_Id
+            {
+                get { return this.DataEntity["CustID_Id"] == null || this.DataEntity["CustID_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["CustID_Id"]); }
+                set { this.DataEntity["CustID_Id"] = value; }
+            }
+
+            public long BaseUnitID_Id
+            {
+                get { return this.DataEntity["BaseUnitID_Id"] == null || this.DataEntity["BaseUnitID_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["BaseUnitID_Id"]); }
+                set { this.DataEntity["BaseUnitID_Id"] = value; }
+            }
+
+            public decimal BaseQty
+            {
+                get { return this.DataEntity["BaseQty"] == null || this.DataEntity["BaseQty"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["BaseQty"]); }
+                set { this.DataEntity["BaseQty"] = value; }
+            }
+
+            public string MtoNo
+            {
+                get { return Convert.ToString(this.DataEntity["MtoNo"]); }
+                set { this.DataEntity["MtoNo"] = value; }
+            }
+        }
+    }
+
+    /// <summary>
+    /// A plan area (PLN_PLANAREA).
+    /// </summary>
+    public class PlanAreaDataView : DynamicObjectView4Model
+    {
+        public PlanAreaDataView(DynamicObject obj) : base(obj) { }
+
+        public PlanAreaDataView(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
+
+        public static implicit operator PlanAreaDataView(DynamicObject obj)
+        {
+            return obj == null ? null : new PlanAreaDataView(obj);
+        }
+
+        public static implicit operator DynamicObject(PlanAreaDataView view)
+        {
+            return view == null ? null : view.DataEntity;
+        }
+
+        public class Entity : DynamicObjectView4Model
+        {
+            public Entity(DynamicObject obj) : base(obj) { }
+
+            public Entity(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
+
+            public static implicit operator Entity(DynamicObject obj)
+            {
+                return obj == null ? null : new Entity(obj);
+            }
+
+            public static implicit operator DynamicObject(Entity view)
+            {
+                return view == null ? null : view.DataEntity;
+            }
+
+            public long WorkshopId_Id
+            {
+                get { return this.DataEntity["WorkshopId_Id"] == null || this.DataEntity["WorkshopId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["WorkshopId_Id"]); }
+                set { this.DataEntity["WorkshopId_Id"] = value; }
+            }
+        }
+
+        public class EntityPlanAreaR : DynamicObjectView4Model
+        {
+            public EntityPlanAreaR(DynamicObject obj) : base(obj) { }
+
+            public EntityPlanAreaR(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
+
+            public static implicit operator EntityPlanAreaR(DynamicObject obj)
+            {
+                return obj == null ? null : new EntityPlanAreaR(obj);
+            }
+
+            public static implicit operator DynamicObject(EntityPlanAreaR view)
+            {
+                return view == null ? null : view.DataEntity;
+            }
+
+            public long PlanAreaIdR_Id
+            {
+                get { return this.DataEntity["PlanAreaIdR_Id"] == null || this.DataEntity["PlanAreaIdR_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["PlanAreaIdR_Id"]); }
+                set { this.DataEntity["PlanAreaIdR_Id"] = value; }
+            }
+        }
+    }
+
+    /// <summary>
+    /// A supply management bill.
+    /// </summary>
+    public class SupplyManagerView : DynamicObjectView4Model
+    {
+        public SupplyManagerView(DynamicObject obj) : base(obj) { }
+
+        public SupplyManagerView(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
+
+        public static implicit operator SupplyManagerView(DynamicObject obj)
+        {
+            return obj == null ? null : new SupplyManagerView(obj);
+        }
+
+        public static implicit operator DynamicObject(SupplyManagerView view)
+        {
+            return view == null ? null : view.DataEntity;
+        }
+
+        public long DemandOrgId_Id
+        {
+            get { return this.DataEntity["DemandOrgId_Id"] == null || this.DataEntity["DemandOrgId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["DemandOrgId_Id"]); }
+            set { this.DataEntity["DemandOrgId_Id"] = value; }
+        }
+
+        public DynamicObjectViewCollection<SUPPLYMANAGEENTRY> SUPPLYMANAGEENTRYList
+        {
+            get { return new DynamicObjectViewCollection<SUPPLYMANAGEENTRY>((this.DataEntity["SUPPLYMANAGEENTRY"] as DynamicObjectCollection) ?? new DynamicObjectCollection(null, this.DataEntity)); }
+        }
+
+        public string ForbidStatus
+        {
+            get { return Convert.ToString(this.DataEntity["ForbidStatus"]); }
+            set { this.DataEntity["ForbidStatus"] = value; }
+        }
+
+        public string DocumentStatus
+        {
+            get { return Convert.ToString(this.DataEntity["DocumentStatus"]); }
+            set { this.DataEntity["DocumentStatus"] = value; }
+        }
+
+        public long Id
+        {
+            get { return this.DataEntity["Id"] == null || this.DataEntity["Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["Id"]); }
+            set { this.DataEntity["Id"] = value; }
+        }
+
+        public class SUPPLYMANAGEENTRY : DynamicObjectView4Model
+        {
+            public SUPPLYMANAGEENTRY(DynamicObject obj) : base(obj) { }
+
+            public SUPPLYMANAGEENTRY(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
+
+            public static implicit operator SUPPLYMANAGEENTRY(DynamicObject obj)
+            {
+                return obj == null ? null : new SUPPLYMANAGEENTRY(obj);
+            }
+
+            public static implicit operator DynamicObject(SUPPLYMANAGEENTRY view)
+            {
+                return view == null ? null : view.DataEntity;
+            }
+
+            public long SupplyOrgId_Id
+            {
+                get { return this.DataEntity["SupplyOrgId_Id"] == null || this.DataEntity["SupplyOrgId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["SupplyOrgId_Id"]); }
+                set { this.DataEntity["SupplyOrgId_Id"] = value; }
+            }
+        }
+    }
+
+    /// <summary>
+    /// The supply bill list form.
+    /// </summary>
+    public class SupplyBillListView : DynamicObjectView4Model
+    {
+        public SupplyBillListView(DynamicObject obj) : base(obj) { }
+
+        public SupplyBillListView(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
+
+        public static implicit operator SupplyBillListView(DynamicObject obj)
+        {
+            return obj == null ? null : new SupplyBillListView(obj);
+        }
+
+        public static implicit operator DynamicObject(SupplyBillListView view)
+        {
+            return view == null ? null : view.DataEntity;
+        }
+
+        public class BillsEntity : DynamicObjectView4Model
+        {
+            public BillsEntity(DynamicObject obj) : base(obj) { }
+
+            public BillsEntity(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
+
+            public static implicit operator BillsEntity(DynamicObject obj)
+            {
+                return obj == null ? null : new BillsEntity(obj);
+            }
+
+            public static implicit operator DynamicObject(BillsEntity view)
+            {
+                return view == null ? null : view.DataEntity;
+            }
+
+            public decimal BaseSupplyQty
+            {
+                get { return this.DataEntity["BaseSupplyQty"] == null || this.DataEntity["BaseSupplyQty"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["BaseSupplyQty"]); }
+                set { this.DataEntity["BaseSupplyQty"] = value; }
+            }
+
+            public decimal BaseSupplyQtyW
+            {
+                get { return this.DataEntity["BaseSupplyQtyW"] == null || this.DataEntity["BaseSupplyQtyW"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["BaseSupplyQtyW"]); }
+                set { this.DataEntity["BaseSupplyQtyW"] = value; }
+            }
+
+            public decimal BaseQty
+            {
+                get { return this.DataEntity["BaseQty"] == null || this.DataEntity["BaseQty"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["BaseQty"]); }
+                set { this.DataEntity["BaseQty"] = value; }
+            }
+
+            public decimal SupplyQty
+            {
+                get { return this.DataEntity["SupplyQty"] == null || this.DataEntity["SupplyQty"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["SupplyQty"]); }
+                set { this.DataEntity["SupplyQty"] = value; }
+            }
+
+            public decimal SupplyQtyW
+            {
+                get { return this.DataEntity["SupplyQtyW"] == null || this.DataEntity["SupplyQtyW"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["SupplyQtyW"]); }
+                set { this.DataEntity["SupplyQtyW"] = value; }
+            }
+
+            public decimal Qty
+            {
+                get { return this.DataEntity["Qty"] == null || this.DataEntity["Qty"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["Qty"]); }
+                set { this.DataEntity["Qty"] = value; }
+            }
+
+            public long AuxPropertyId_Id
+            {
+                get { return this.DataEntity["AuxPropertyId_Id"] == null || this.DataEntity["AuxPropertyId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["AuxPropertyId_Id"]); }
+                set { this.DataEntity["AuxPropertyId_Id"] = value; }
+            }
+
+            public long BaseUnitId_Id
+            {
+                get { return this.DataEntity["BaseUnitId_Id"] == null || this.DataEntity["BaseUnitId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["BaseUnitId_Id"]); }
+                set { this.DataEntity["BaseUnitId_Id"] = value; }
+            }
+
+            public long BomId_Id
+            {
+                get { return this.DataEntity["BomId_Id"] == null || this.DataEntity["BomId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["BomId_Id"]); }
+                set { this.DataEntity["BomId_Id"] = value; }
+            }
+
+            public long LotNo_Id
+            {
+                get { return this.DataEntity["LotNo_Id"] == null || this.DataEntity["LotNo_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["LotNo_Id"]); }
+                set { this.DataEntity["LotNo_Id"] = value; }
+            }
+
+            public long MaterialId_Id
+            {
+                get { return this.DataEntity["MaterialId_Id"] == null || this.DataEntity["MaterialId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["MaterialId_Id"]); }
+                set { this.DataEntity["MaterialId_Id"] = value; }
+            }
+
+            public string MtoNo
+            {
+                get { return Convert.ToString(this.DataEntity["MtoNo"]); }
+                set { this.DataEntity["MtoNo"] = value; }
+            }
+
+            public string SupplyType_Id
+            {
+                get { return Convert.ToString(this.DataEntity["SupplyType_Id"]); }
+                set { this.DataEntity["SupplyType_Id"] = value; }
+            }
+
+            public string SupplyBillInterId
+            {
+                get { return Convert.ToString(this.DataEntity["SupplyBillInterId"]); }
+                set { this.DataEntity["SupplyBillInterId"] = value; }
+            }
+
+            public string SupplyBillEntryId
+            {
+                get { return Convert.ToString(this.DataEntity["SupplyBillEntryId"]); }
+                set { this.DataEntity["SupplyBillEntryId"] = value; }
+            }
+
+            public string SupplyBillEntrySeq
+            {
+                get { return Convert.ToString(this.DataEntity["SupplyBillEntrySeq"]); }
+                set { this.DataEntity["SupplyBillEntrySeq"] = value; }
+            }
+
+            public string SupplyBillNo
+            {
+                get { return Convert.ToString(this.DataEntity["SupplyBillNo"]); }
+                set { this.DataEntity["SupplyBillNo"] = value; }
+            }
+
+            public string SupplyEntityKey
+            {
+                get { return Convert.ToString(this.DataEntity["SupplyEntityKey"]); }
+                set { this.DataEntity["SupplyEntityKey"] = value; }
+            }
+
+            public long StockId_Id
+            {
+                get { return this.DataEntity["StockId_Id"] == null || this.DataEntity["StockId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["StockId_Id"]); }
+                set { this.DataEntity["StockId_Id"] = value; }
+            }
+
+            public long StockPlaceId_Id
+            {
+                get { return this.DataEntity["StockPlaceId_Id"] == null || this.DataEntity["StockPlaceId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["StockPlaceId_Id"]); }
+                set { this.DataEntity["StockPlaceId_Id"] = value; }
+            }
+
+            public DateTime SupplyDate
+            {
+                get { return this.DataEntity["SupplyDate"] == null || this.DataEntity["SupplyDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["SupplyDate"]); }
+                set { this.DataEntity["SupplyDate"] = value; }
+            }
+
+            public long SupplyOrgId_Id
+            {
+                get { return this.DataEntity["SupplyOrgId_Id"] == null || this.DataEntity["SupplyOrgId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["SupplyOrgId_Id"]); }
+                set { this.DataEntity["SupplyOrgId_Id"] = value; }
+            }
+
+            public long UnitId_Id
+            {
+                get { return this.DataEntity["UnitId_Id"] == null || this.DataEntity["UnitId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["UnitId_Id"]); }
+                set { this.DataEntity["UnitId_Id"] = value; }
+            }
+
+            public int SupplyPriority
+            {
+                get { return this.DataEntity["SupplyPriority"] == null || this.DataEntity["SupplyPriority"] is DBNull ? default(int) : Convert.ToInt32(this.DataEntity["SupplyPriority"]); }
+                set { this.DataEntity["SupplyPriority"] = value; }
+            }
+        }
+    }
+
+    /// <summary>
+    /// The write-off wizard form.
+    /// </summary>
+    public class WriteOffWizardView : DynamicObjectView4Model
+    {
+        public WriteOffWizardView(DynamicObject obj) : base(obj) { }
+
+        public WriteOffWizardView(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
+
+        public static implicit operator WriteOffWizardView(DynamicObject obj)
+        {
+            return obj == null ? null : new WriteOffWizardView(obj);
+        }
+
+        public static implicit operator DynamicObject(WriteOffWizardView view)
+        {
+            return view == null ? null : view.DataEntity;
+        }
+
+        public class EntityResult : DynamicObjectView4Model
+        {
+            public EntityResult(DynamicObject obj) : base(obj) { }
+
+            public EntityResult(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
+
+            public static implicit operator EntityResult(DynamicObject obj)
+            {
+                return obj == null ? null : new EntityResult(obj);
+            }
+
+            public static implicit operator DynamicObject(EntityResult view)
+            {
+                return view == null ? null : view.DataEntity;
+            }
+        }
+    }
+
+    /// <summary>
+    /// The multi-organisation write-off wizard form.
+    /// </summary>
+    public class MultiWriteOffWizardView : DynamicObjectView4Model
+    {
+        public MultiWriteOffWizardView(DynamicObject obj) : base(obj) { }
+
+        public MultiWriteOffWizardView(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
+
+        public static implicit operator MultiWriteOffWizardView(DynamicObject obj)
+        {
+            return obj == null ? null : new MultiWriteOffWizardView(obj);
+        }
+
+        public static implicit operator DynamicObject(MultiWriteOffWizardView view)
+        {
+            return view == null ? null : view.DataEntity;
+        }
+
+        public class EntityResult : DynamicObjectView4Model
+        {
+            public EntityResult(DynamicObject obj) : base(obj) { }
+
+            public EntityResult(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
+
+            public static implicit operator EntityResult(DynamicObject obj)
+            {
+                return obj == null ? null : new EntityResult(obj);
+            }
+
+            public static implicit operator DynamicObject(EntityResult view)
+            {
+                return view == null ? null : view.DataEntity;
+            }
+        }
+    }
+}

@@ -1,0 +1,111 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using Kingdee.BOS;
+using Kingdee.BOS.App.Data;
+using Kingdee.BOS.Core.CommonFilter;
+using Kingdee.BOS.Core.Report;
+using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.Orm.Metadata.DataEntity;
+using IxbeNo.FIN.HS.App.Report;
+using Xunit;
+
+namespace Enterprise.Tests
+{
+    // Verified under Mono in /tmp/t052 (S4, 19:14) against the built parts 052, 121 (its AbstratCostReport) and 128 and the
+    // local PostgreSQL; fails (0 rows) when the split-table resolution is broken.
+    public class P052_FINHSAppReportTests
+    {
+        // The cost-accounting error log report, its table built as the platform builds a report from a plug-in's
+        // select and from/where SQL (AbstractSysReportServicePlugIn.CreateTempTable, IsCreateTempTableByPlugin = false).
+        public sealed class ErrorLogRun : HSErrorLog
+        {
+            public void Build(IRptParams filter, string tableName)
+            {
+                this.Initialize();
+                string sql = this.BuilderSelectFieldSQL(filter) + ", " + this.BuidlerTempTableSQL(tableName, filter)
+                    + " " + this.BuilderFromWhereSQL(filter);
+                DBUtils.Execute(this.Context, sql);
+                this.AfterCreateErrorTempTable(tableName);
+            }
+        }
+
+        [Fact]
+        public void TheErrorLogListsTheWrongEntriesOfThePeriodFromTheHistoryTablesOnceSplit()
+        {
+            // KDDBConnectionString (App.config) names the local PostgreSQL database kdtest.
+            FreshDomain.Run(ErrorLog);
+        }
+
+        static readonly string[] Tables = { "T_HS_OUTACCTG", "T_HS_OUTACCTGCHECK", "T_HS_ACCTGPROCESS", "T_HS_ACCTGPROCESS_H",
+            "T_HS_OUTINSTOCKSEQ", "T_HS_OUTINSTOCKSEQ_H", "T_HS_CALDIMENSIONS", "T_BAS_SYSTEMPROFILE", "T_FA_ACCTPOLICY", "T_BD_CURRENCY", "TM_P052_ERRORLOG" };
+
+        static void ErrorLog()
+        {
+            var ctx = new Context();
+            try
+            {
+                foreach (string t in Tables) DBUtils.Execute(ctx, "DROP TABLE IF EXISTS " + t);
+                DBUtils.Execute(ctx, "CREATE TABLE T_HS_OUTACCTG (FID BIGINT, FDIMENSIONID BIGINT, FYEAR INT, FPERIOD INT)");
+                DBUtils.Execute(ctx, "CREATE TABLE T_HS_CALDIMENSIONS (FDIMENSIONID BIGINT, FACCTSYSTEMID BIGINT, FFINORGID BIGINT, FACCTPOLICYID BIGINT)");
+                DBUtils.Execute(ctx, "CREATE TABLE T_HS_OUTACCTGCHECK (FID BIGINT, FBILLCHECKITEM VARCHAR(10), FBILLCHECKRESULT VARCHAR(10))");
+                foreach (string t in new[] { "T_HS_ACCTGPROCESS", "T_HS_ACCTGPROCESS_H" })
+                    DBUtils.Execute(ctx, "CREATE TABLE " + t + " (FID BIGINT, FENTRYID BIGINT, FACCTGRANGEID BIGINT, FACCTGSYSID BIGINT, FACCTGORGID BIGINT)");
+                foreach (string t in new[] { "T_HS_OUTINSTOCKSEQ", "T_HS_OUTINSTOCKSEQ_H" })
+                    DBUtils.Execute(ctx, "CREATE TABLE " + t + " (FENTRYID BIGINT, FMATERIALID BIGINT, FSTOCKORGID BIGINT, FSTOCKID BIGINT, FCARGOOWNERID BIGINT, FBILLID BIGINT, FBILLENTRYID BIGINT, FQTY DECIMAL(23,10))");
+                DBUtils.Execute(ctx, "CREATE TABLE T_BAS_SYSTEMPROFILE (FCATEGORY VARCHAR(20), FKEY VARCHAR(50), FVALUE VARCHAR(50))");
+                DBUtils.Execute(ctx, "CREATE TABLE T_FA_ACCTPOLICY (FACCTPOLICYID BIGINT, FCURRENCYID BIGINT)");
+                DBUtils.Execute(ctx, "CREATE TABLE T_BD_CURRENCY (FCURRENCYID BIGINT, FPRICEDIGITS INT, FAMOUNTDIGITS INT)");
+
+                // Costing has been split: dimension 5 (accounting system 1, organisation 100, policy 10) is costing December 2026, so
+                // November's processes and stock sequence now stand in the history tables.
+                DBUtils.Execute(ctx, "INSERT INTO T_BAS_SYSTEMPROFILE VALUES ('HS', 'STARTHSSPLITTABLE', '1')");
+                DBUtils.Execute(ctx, "INSERT INTO T_FA_ACCTPOLICY VALUES (10, 7)");
+                DBUtils.Execute(ctx, "INSERT INTO T_BD_CURRENCY VALUES (7, 6, 2)");
+                DBUtils.Execute(ctx, "INSERT INTO T_HS_CALDIMENSIONS VALUES (5, 1, 100, 10)");
+                DBUtils.Execute(ctx, "INSERT INTO T_HS_OUTACCTG VALUES (1, 5, 2026, 11), (2, 5, 2026, 12)");
+                DBUtils.Execute(ctx, "INSERT INTO T_HS_OUTACCTGCHECK VALUES (1, 'PRICE', '2'), (1, 'QTY', '3'), (1, '0', '0')");
+                DBUtils.Execute(ctx, "INSERT INTO T_HS_ACCTGPROCESS_H VALUES (1, 11, 500, 1, 100)");
+                DBUtils.Execute(ctx, "INSERT INTO T_HS_ACCTGPROCESS VALUES (2, 21, 500, 1, 100)");
+                // Bill 9000 has two entries in November (5 and 7 pieces); December's own entry stays in the current table.
+                DBUtils.Execute(ctx, "INSERT INTO T_HS_OUTINSTOCKSEQ_H VALUES (11, 801, 100, 61, 100, 9000, 90001, 5), (11, 802, 100, 61, 100, 9000, 90002, 7)");
+                DBUtils.Execute(ctx, "INSERT INTO T_HS_OUTINSTOCKSEQ VALUES (21, 803, 100, 61, 100, 9100, 91001, 11)");
+
+                DynamicObjectType filterType = new DynamicObjectType("HSErrorLogFilter");
+                foreach (string key in new[] { "ACCTGSYSTEMID_Id", "ACCTGORGID_Id", "ACCTPOLICYID_Id", "ACCTGRANGEID_Id", "STOCKORGID_Id", "STOCKID_Id", "OwnerID_Id" })
+                    filterType.RegisterSimpleProperty(key, typeof(long));
+                filterType.RegisterSimpleProperty("Year", typeof(int));
+                filterType.RegisterSimpleProperty("Period", typeof(int));
+                filterType.RegisterSimpleProperty("OnlyWrong", typeof(bool));
+                DynamicObject custom = new DynamicObject(filterType);
+                custom["ACCTGSYSTEMID_Id"] = 1L; custom["ACCTGORGID_Id"] = 100L; custom["ACCTPOLICYID_Id"] = 10L;
+                custom["Year"] = 2026; custom["Period"] = 11; custom["OnlyWrong"] = true;
+                var filter = new RptParams { FilterParameter = new FilterParameter { CustomFilter = custom, SortString = "seq.FBILLENTRYID" } };
+                filter.CustomParams["ACCTGSYSTEMID_Id"] = 1L; filter.CustomParams["ACCTGORGID_Id"] = 100L;
+                filter.CustomParams["Year"] = 2026; filter.CustomParams["Period"] = 11;
+
+                var report = new ErrorLogRun { Context = ctx, ReportProperty = new ReportProperty() };
+                report.Build(filter, "TM_P052_ERRORLOG");
+
+                DataTable rows = DBUtils.ExecuteDataSet(ctx, "SELECT * FROM TM_P052_ERRORLOG ORDER BY FIDENTITYID").Tables[0];
+                // One row per November entry, each with its highest check result, in the sort order asked for.
+                Assert.Equal(2, rows.Rows.Count);
+                Assert.Equal(new[] { 90001L, 90002L }, rows.Rows.Cast<DataRow>().Select(r => Convert.ToInt64(r["FSRCENTRYID"])).ToArray());
+                Assert.All(rows.Rows.Cast<DataRow>(), r => Assert.Equal("3", Convert.ToString(r["RESULT"])));
+                Assert.All(rows.Rows.Cast<DataRow>(), r => Assert.Equal(500L, Convert.ToInt64(r["FACCTRANGEID"])));
+                // The base class read the policy's currency and its digits.
+                Assert.Equal(7L, report.LocalCurrencyId);
+                Assert.Equal(6, report.UserPriceDigit);
+                Assert.Equal(2, report.UserAmountDigit);
+
+                ReportTitles titles = report.GetReportTitles(filter);
+                Assert.Equal("12", Convert.ToDecimal(titles.First(t => t.TitleKey == "FSumQty").TitleValue).ToString("0"));
+            }
+            finally
+            {
+                foreach (string t in Tables) DBUtils.Execute(ctx, "DROP TABLE IF EXISTS " + t);
+            }
+        }
+    }
+}
