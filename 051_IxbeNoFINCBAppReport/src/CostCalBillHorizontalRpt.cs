@@ -419,7 +419,7 @@ namespace IxbeNo.FIN.CB.App.Report
             {
                 var precision = 0;
                 var currencyId = IxbeNo.FIN.App.Core.CommonFunction.GetCurrencyIDByAcctPolicy(Context, condition.GetValue<long>("ACCTPOLICYID_Id"));
-                IxbeNo.FIN.App.Core.CommonFunction.GetCurrencyDecimal(Context, currencyId, ref precision);
+                IxbeNo.FIN.App.Core.CommonFunction.GetCurrencyDecimal(Context, currencyId, out precision);
                 PriceDigits = precision;
             }
             //获取过滤条件对象

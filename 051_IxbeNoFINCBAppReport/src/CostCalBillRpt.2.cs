@@ -253,7 +253,7 @@ namespace IxbeNo.FIN.CB.App.Report
             {
                 int decimalMax = 0;
                 long id = CommonFunction.GetCurrencyIDByAcctPolicy(Context, filterParameter.GetValue<long>("ACCTPOLICYID_Id"));
-                CommonFunction.GetCurrencyDecimal(Context, id, ref decimalMax);
+                CommonFunction.GetCurrencyDecimal(Context, id, out decimalMax);
                 PriceDigits = decimalMax;
             }
             // This report parameter controls whether bill information is left off the sub rows.

@@ -258,7 +258,7 @@ namespace IxbeNo.FIN.CB.App.Report
             int priceDecimal = 2; // 单位不是必录项，因此默认2位小数
             // priceDecimal is passed by reference and may be overwritten by the currency lookup.
             // The default of 2 holds only if the lookup leaves it unchanged.
-            int curDecimal = CommonFunction.GetCurrencyDecimal(this.Context, this.FilterCondition.CurrencyId, ref priceDecimal);
+            int curDecimal = CommonFunction.GetCurrencyDecimal(this.Context, this.FilterCondition.CurrencyId, out priceDecimal);
             int rePriceDigits = filter.ParameterData.GetValue<int>("FPRICEDIGITS");
             // A report-level price precision of zero or more overrides the currency-derived one. A
             // negative value leaves the currency value in place.

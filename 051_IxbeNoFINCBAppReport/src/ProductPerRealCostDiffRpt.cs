@@ -354,7 +354,7 @@ namespace IxbeNo.FIN.CB.App.Report
             {
                 int iPriceDigits = 0;
                 long currencyId = CommonFunction.GetCurrencyIDByAcctPolicy(this.Context, customFilter.GetValue<long>("ACCTPOLICYID_Id"));
-                CommonFunction.GetCurrencyDecimal(this.Context, currencyId, ref iPriceDigits);
+                CommonFunction.GetCurrencyDecimal(this.Context, currencyId, out iPriceDigits);
                 this.PriceDigits = iPriceDigits;
             }
             this.FilterCondition = new ProPerRealCostDiffFilterCon();

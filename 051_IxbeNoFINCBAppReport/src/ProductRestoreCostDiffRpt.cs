@@ -106,7 +106,7 @@ namespace IxbeNo.FIN.CB.App.Report
                 int currencyDecimal = 0;
                 long moneyCode = CommonFunction.GetCurrencyIDByAcctPolicy(this.Context,
                         customFilter.GetValue<long>("ACCTPOLICYID_Id"));
-                CommonFunction.GetCurrencyDecimal(this.Context, moneyCode, ref currencyDecimal);
+                CommonFunction.GetCurrencyDecimal(this.Context, moneyCode, out currencyDecimal);
                 this.PriceDigits = currencyDecimal;
             }
             // The condition is rebuilt on every run so values from an earlier query on the same

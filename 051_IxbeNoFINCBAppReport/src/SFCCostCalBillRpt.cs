@@ -242,7 +242,7 @@ namespace IxbeNo.FIN.CB.App.Report
                 int stdDigits = 0;
                 DynamicObject customFilter = filter.FilterParameter.CustomFilter;
                 long CurrencyID = CommonFunction.GetCurrencyIDByAcctPolicy(this.Context, customFilter.GetValue<long>("ACCTPOLICYID_Id"));
-                CommonFunction.GetCurrencyDecimal(this.Context, CurrencyID, ref stdDigits);
+                CommonFunction.GetCurrencyDecimal(this.Context, CurrencyID, out stdDigits);
                 this.PriceDigits = stdDigits;
             }
 

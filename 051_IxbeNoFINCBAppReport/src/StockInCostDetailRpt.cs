@@ -683,7 +683,7 @@ namespace IxbeNo.FIN.CB.App.Report
             strSql.AppendFormat(" WHERE T0.FQTYFIELD<>0");
             DBUtils.Execute(this.Context, strSql.ToString());
 
-            AppServiceContext.DBService.DeleteTemporaryTableName(this.Context, fProductUnitAndUnitQty);
+            AppServiceContext.DBService.DeleteTemporaryTableName(this.Context, new[] { fProductUnitAndUnitQty });
         }
         #endregion
     }
