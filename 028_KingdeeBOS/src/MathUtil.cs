@@ -43,6 +43,19 @@ namespace Kingdee.BOS
                 // Ceiling moves toward positive infinity, so Carry on −1.234 gives −1.23.
                 value = Math.Ceiling(value);
             }
+            else if (mode == RoundMode.MidpointTowardZero)
+            {
+                // Nearest, with an exact half going toward zero: 123.5 → 123, 123.6 → 124.
+                decimal whole = Math.Truncate(value);
+                value = Math.Abs(value - whole) > 0.5m ? whole + Math.Sign(value) : whole;
+            }
+            else if (mode == RoundMode.MidpointToOdd)
+            {
+                // Nearest, with an exact half going to the odd neighbour: 122.5 → 123, 123.5 → 123.
+                decimal whole = Math.Truncate(value);
+                decimal half = Math.Abs(value - whole);
+                value = half > 0.5m || (half == 0.5m && whole % 2 == 0) ? whole + Math.Sign(value) : whole;
+            }
             else if (mode == RoundMode.Floor)
             {
                 value = Math.Floor(value);
@@ -76,6 +89,17 @@ namespace Kingdee.BOS
             if (mode == RoundMode.Carry)
             {
                 value = Math.Ceiling(value);
+            }
+            else if (mode == RoundMode.MidpointTowardZero)
+            {
+                double whole = Math.Truncate(value);
+                value = Math.Abs(value - whole) > 0.5 ? whole + Math.Sign(value) : whole;
+            }
+            else if (mode == RoundMode.MidpointToOdd)
+            {
+                double whole = Math.Truncate(value);
+                double half = Math.Abs(value - whole);
+                value = half > 0.5 || (half == 0.5 && whole % 2 == 0) ? whole + Math.Sign(value) : whole;
             }
             else if (mode == RoundMode.Floor)
             {

@@ -115,6 +115,26 @@ namespace Kingdee.BOS
         /// <summary>向负无穷舍位（同Floor）</summary>
         ToNegativeInfinity = Floor,
         /// <summary>舍位（同Cut）</summary>
-        Truncate = Cut
+        Truncate = Cut,
+        /// <summary>四舍五入，五向零舍（2.5→2，-2.5→-2，2.6→3）. 5 is the next free number, chosen without evidence.</summary>
+        MidpointTowardZero = 5,
+        /// <summary>四舍五入，五向奇数（2.5→3，3.5→3，2.6→3）. 6 is the next free number, chosen without evidence.</summary>
+        MidpointToOdd = 6,
+        /// <summary>四舍五入（同AwayFromZero: 079 CreateMrpResultPolicy calls it half up）</summary>
+        MidpointRounding_NearestCeiling = AwayFromZero,
+        /// <summary>四舍六入五成双（同ToEven）</summary>
+        MidpointRounding_ToEven = ToEven,
+        /// <summary>四舍五入（同AwayFromZero）</summary>
+        RoundOff = AwayFromZero,
+        /// <summary>进位（同Carry）</summary>
+        Ceiling = Carry,
+        /// <summary>取整舍位（同Cut）</summary>
+        Integer = Cut,
+        /// <summary>四舍五入（同AwayFromZero）</summary>
+        PINTAI_HALF_UP = AwayFromZero,
+        /// <summary>进位（同Carry）</summary>
+        PINTAI_UP = Carry,
+        /// <summary>舍去（同Cut）</summary>
+        PINTAI_DOWN = Cut
     }
 }

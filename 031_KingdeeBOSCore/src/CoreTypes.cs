@@ -99,7 +99,11 @@ namespace Kingdee.BOS.Core
         Stop,
         Failed,
         /// <summary>启用. 5 is the next free number, chosen without evidence.</summary>
-        ACTIVE = 5
+        ACTIVE = 5,
+        /// <summary>未开始（同Ready）</summary>
+        NotStarted = Ready,
+        /// <summary>启用（同ACTIVE）</summary>
+        Enable = ACTIVE
     }
 
     /// <summary>

@@ -153,6 +153,12 @@ namespace Kingdee.BOS.Core
             control.InvokeControlMethod("FireClientCustomEvents", eventName, delay, args ?? new JSON.JSONObject());
         }
 
+        /// <summary>As above, for the view's control with this key (nothing when the view has no such control).</summary>
+        public static void FireClientCustomEvents(IDynamicFormView view, string controlKey, string eventName, int delay, JSON.JSONObject args)
+        {
+            FireClientCustomEvents(view == null ? null : view.GetControl(controlKey), eventName, delay, args);
+        }
+
         /// <summary>Opens a web page (url) in a browser form of that caption and size on the client.</summary>
         public static void ShowKDWebBrowseForm(IDynamicFormView view, string url, string title, int width = 1024, int height = 768)
         {

@@ -181,7 +181,7 @@ namespace IxbeNo.FIN.Business.PlugIn
             op.ExportToFile(importData, strIntr);
             // The file is always written as Xlsx, even when the configured save type was xls and
             // the file name carries that extension.
-            op.EndExport(filePath, Kingdee.BOS.ServiceHelper.Excel.SaveFileType.Xlsx);
+            op.EndExport(filePath, Kingdee.BOS.ServiceHelper.Excel.SaveFileType.XLSX);
             return true;
 
         }
@@ -246,7 +246,7 @@ namespace IxbeNo.FIN.Business.PlugIn
                 string filetype = GetValuebyKey(jsonArray, "filetype");
                 if (!ObjectUtils.IsNullOrEmpty(filetype))
                 {
-                    Kingdee.BOS.ServiceHelper.Excel.SaveFileType saveType = Kingdee.BOS.ServiceHelper.Excel.SaveFileType.Xls;
+                    Kingdee.BOS.ServiceHelper.Excel.SaveFileType saveType = Kingdee.BOS.ServiceHelper.Excel.SaveFileType.XLS;
                     // A file type that does not parse as a SaveFileType name falls through to the
                     // Xlsx default rather than raising an error.
                     if (Enum.TryParse(filetype, out saveType))
@@ -255,7 +255,7 @@ namespace IxbeNo.FIN.Business.PlugIn
                     }
                 }
             }
-            return Kingdee.BOS.ServiceHelper.Excel.SaveFileType.Xlsx;
+            return Kingdee.BOS.ServiceHelper.Excel.SaveFileType.XLSX;
         }
         /// <summary>
         /// 获取JsonObject特定key的值

@@ -148,6 +148,11 @@ namespace Kingdee.BOS.Mobile
 		void ExportPdf(string formId, string pkValue,bool isEnablePrintTemplate);
 
 		/// <summary>
+		/// 导出单据（按打印模板）为文件并下载到移动端；printType 为文件类型（移动单据详情传 "pdf"）
+		/// </summary>
+		void ExportFile(string formId, string pkValue, bool isEnablePrintTemplate, string printType);
+
+		/// <summary>
 		/// 下载附件
 		/// </summary>
 		/// <param name="url">服务端路径</param>

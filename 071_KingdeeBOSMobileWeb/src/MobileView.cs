@@ -1633,6 +1633,14 @@ namespace Kingdee.BOS.Mobile.Web
             this.PrintBill(iBillView, formId, billId);
         }
 
+        /// <summary>
+        /// 导出单据为文件下载到移动端：printType 为文件类型；按打印模板导出的是 PDF（移动单据详情传 "pdf"）
+        /// </summary>
+        public void ExportFile(string formId, string billId, bool isEnablePrintTemplate, string printType)
+        {
+            this.ExportPdf(formId, billId, isEnablePrintTemplate);
+        }
+
         private void PrintBill(Kingdee.BOS.Core.DynamicForm.IDynamicFormView iBillView, string formId, string billId, string templateId = "-1")
         {
             List<string> pkIds = new List<string>();

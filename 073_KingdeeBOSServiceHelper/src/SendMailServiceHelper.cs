@@ -23,5 +23,37 @@ namespace Kingdee.BOS.ServiceHelper
                 ServiceFactory.CloseService(service);
             }
         }
+
+        /// <summary>
+        /// The mail-sending settings of the workflow's virtual sender for the user (005 WfLogBillPlugin resends with it).
+        /// </summary>
+        public static EmailMessageInfo GetEmailMessageInfoByWfVirtual(Context ctx, long userId = 0)
+        {
+            ISendMailService service = ServiceFactory.GetService<ISendMailService>(ctx);
+            try
+            {
+                return service.GetEmailMessageInfoByWfVirtual(ctx, userId);
+            }
+            finally
+            {
+                ServiceFactory.CloseService(service);
+            }
+        }
+
+        /// <summary>
+        /// The contact data (name, mail, phone ...) of the users.
+        /// </summary>
+        public static System.Collections.Generic.List<UserContactInfo> GetUserContacts(Context ctx, System.Collections.Generic.List<long> userIds)
+        {
+            ISendMailService service = ServiceFactory.GetService<ISendMailService>(ctx);
+            try
+            {
+                return service.GetUserContacts(ctx, userIds);
+            }
+            finally
+            {
+                ServiceFactory.CloseService(service);
+            }
+        }
     }
 }

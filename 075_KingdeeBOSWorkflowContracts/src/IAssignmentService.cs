@@ -853,5 +853,25 @@ namespace Kingdee.BOS.Workflow.Contracts
         [OperationContract]
         [FaultContract(typeof(ServiceFault))]
         void StartWorkflowPrediction(Context ctx);
+
+        /// <summary>加签接收人检查：提交前要提示的信息（空：无）</summary>
+        [OperationContract, FaultContract(typeof(ServiceFault))]
+        string CheckAddsignReceiveInfo(Context ctx, string assignId, long userId);
+
+        /// <summary>提交前校验必录项（null：通过）</summary>
+        [OperationContract, FaultContract(typeof(ServiceFault))]
+        IOperationResult SubmitValidateMustInput(Context ctx, Kingdee.BOS.Workflow.Models.ApprovalAssignment.AssignmentContext assignContext);
+
+        /// <summary>用户是否为该任务的委托人</summary>
+        [OperationContract, FaultContract(typeof(ServiceFault))]
+        bool IsConsignorByAssignId(Context ctx, long userId, string assignId);
+
+        /// <summary>邮件审批是否需要登录认证</summary>
+        [OperationContract, FaultContract(typeof(ServiceFault))]
+        bool GetMailIsLoginAthen(Context ctx);
+
+        /// <summary>委托人审批时强制转交受托任务（有结果时不再处理当前待办）</summary>
+        [OperationContract, FaultContract(typeof(ServiceFault))]
+        List<IOperationResult> ForceForwardAssignmentWhenConsignorApproval(Context ctx, long userId, List<Kingdee.BOS.Workflow.Assignment.ApprovalItem> approvalItems);
     }
 }

@@ -205,5 +205,13 @@ namespace Kingdee.BOS.Workflow.Contracts
         [OperationContract]
         [FaultContract(typeof(ServiceFault))]
         bool CheckActInstExists(Context ctx, string actInstId);
+
+        /// <summary>流程实例的全部参与人</summary>
+        [OperationContract, FaultContract(typeof(ServiceFault))]
+        DynamicObject[] GetAllReceivers(Context ctx, string procInstId);
+
+        /// <summary>历史流程实例的全部参与人</summary>
+        [OperationContract, FaultContract(typeof(ServiceFault))]
+        DynamicObject[] GetAllReceiversHis(Context ctx, string procInstId);
     }
 }

@@ -143,5 +143,13 @@ namespace Kingdee.BOS.Workflow.Contracts
         [OperationContract]
         [FaultContract(typeof(ServiceFault))]
         int GetProcInstRunningCount(Context ctx);
+
+        /// <summary>我的委托数</summary>
+        [OperationContract, FaultContract(typeof(ServiceFault))]
+        int GetMyConsignCount(Context ctx, long userId);
+
+        /// <summary>工作流已发消息数</summary>
+        [OperationContract, FaultContract(typeof(ServiceFault))]
+        int GetWFSendMessageCount(Context ctx);
     }
 }

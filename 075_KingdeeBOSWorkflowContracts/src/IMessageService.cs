@@ -96,5 +96,17 @@ namespace Kingdee.BOS.Workflow.Contracts
         [OperationContract]
         [FaultContract(typeof(ServiceFault))]
         void FlushWfLog(Context ctx);
+
+        /// <summary>基础消息中已读的消息ID，并把对应工作流消息置为已读</summary>
+        [OperationContract, FaultContract(typeof(ServiceFault))]
+        List<string> GetReadedMsgIdInBaseMsgAndUpdateWfMsg(Context ctx, List<string> messageIds);
+
+        /// <summary>当前用户该消息盒子的全部移动消息置为该状态</summary>
+        [OperationContract, FaultContract(typeof(ServiceFault))]
+        void UpdateAllMobileMessageStatus(Context ctx, Kingdee.BOS.Workflow.Model.BoxType boxType, int status);
+
+        /// <summary>经基础平台发送消息</summary>
+        [OperationContract, FaultContract(typeof(ServiceFault))]
+        void SendSimpleMessageByBasicPlatform(Context ctx, Kingdee.BOS.Core.Msg.BPMsgSourceNumber sourceNumber, List<Kingdee.BOS.Core.Msg.MessageSend> messages);
     }
 }

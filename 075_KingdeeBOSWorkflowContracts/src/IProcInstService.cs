@@ -362,5 +362,21 @@ namespace Kingdee.BOS.Workflow.Contracts
         /// <param name="procInstId"></param>
         /// <returns></returns>
         void SetDiscussUnReadDate(Context ctx, string procInstId);
+
+        /// <summary>流程图附件</summary>
+        [OperationContract, FaultContract(typeof(ServiceFault))]
+        DynamicObjectCollection GetFlowAttachment(Context ctx, string procInstId, bool isHistory);
+
+        /// <summary>流程实例的反馈数</summary>
+        [OperationContract, FaultContract(typeof(ServiceFault))]
+        long GetDiscussCount(Context ctx, string procInstId);
+
+        /// <summary>流程实例反馈的附件</summary>
+        [OperationContract, FaultContract(typeof(ServiceFault))]
+        DynamicObjectCollection GetDiscussAttachment(Context ctx, string procInstId);
+
+        /// <summary>各流程实例是否已归档到历史</summary>
+        [OperationContract, FaultContract(typeof(ServiceFault))]
+        Dictionary<string, bool> IsProcInstHis(Context ctx, string[] procInstIds);
     }
 }

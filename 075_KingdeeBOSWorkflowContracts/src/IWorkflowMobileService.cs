@@ -137,5 +137,33 @@ namespace Kingdee.BOS.Workflow.Contracts
         MobileWfUserSettingModel LoadWorkflowUserSettings(Context ctx, long userId);
         [OperationContract, FaultContract(typeof(ServiceFault))]
         bool EnableFileDownload(Context ctx);
+
+        /// <summary>流程实例单据的分录附件</summary>
+        [OperationContract, FaultContract(typeof(ServiceFault))]
+        JSONObject GetEntryAttachmentListByInstId(Context ctx, string prcInstId);
+
+        /// <summary>任务单据的分录附件</summary>
+        [OperationContract, FaultContract(typeof(ServiceFault))]
+        JSONObject GetEntryAttachmentList(Context ctx, string assignId);
+
+        /// <summary>单据的分录附件</summary>
+        [OperationContract, FaultContract(typeof(ServiceFault))]
+        JSONObject GetEntryAttachmentListByFormId(Context ctx, string formId, string fid);
+
+        /// <summary>按单据与流程条件过滤的我的委托单据内码</summary>
+        [OperationContract, FaultContract(typeof(ServiceFault))]
+        IList<string> GetConsignBillIdListByFilter(Context ctx, string billType, IList<Kingdee.BOS.Workflow.Models.Mobile.MobileSeachSqlParamModel> billFilterModels, IList<Kingdee.BOS.Workflow.Models.Mobile.MobileSeachSqlParamModel> wfFilterModels, IList<Kingdee.BOS.Workflow.Models.Mobile.MobileSeachSqlParamModel> wfOrderByModels, string searchFilter, string sortFilter);
+
+        /// <summary>单据各分录的附件数（按分录标识）</summary>
+        [OperationContract, FaultContract(typeof(ServiceFault))]
+        JSONObject GetBillEntryAttachmentCount(Context ctx, string formId, string keyValue);
+
+        /// <summary>附件是否合并显示</summary>
+        [OperationContract, FaultContract(typeof(ServiceFault))]
+        bool IsFileMergeDisplay(Context ctx);
+
+        /// <summary>用户名称</summary>
+        [OperationContract, FaultContract(typeof(ServiceFault))]
+        string GetUserName(Context ctx, long userId);
     }
 }

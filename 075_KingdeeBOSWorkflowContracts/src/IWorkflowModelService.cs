@@ -362,5 +362,9 @@ namespace Kingdee.BOS.Workflow.Contracts
         [OperationContract]
         [FaultContract(typeof(ServiceFault))]
         List<NotePrintProcess> GetProcessListByProcessInfo(Context ctx, List<Models.NotePrint.NotePrintProcessInfo> processInfoList);
+
+        /// <summary>流程实例所用的流程图（无：null）</summary>
+        [OperationContract, FaultContract(typeof(ServiceFault))]
+        Kingdee.BOS.Workflow.Elements.Process GetProcessByProcInstId(Context ctx, string procInstId);
     }
 }

@@ -103,7 +103,7 @@ namespace Kingdee.BOS.Workflow.ServiceHelper
         /// <param name="assignIds">分配记录内码</param>
         /// <param name="needLock">是否需要校验锁</param>
         /// <returns>分配记录</returns>
-        public static List<string> OpenApprovalItems(Context ctx, long receiverId, IEnumerable<string> assignIds, bool needLock)
+        public static List<string> OpenApprovalItems(Context ctx, long receiverId, IEnumerable<string> assignIds, bool needLock = true)
         {
             IAssignmentService svc = ServiceFactory.GetAssignmentService(ctx);
             try
@@ -877,7 +877,7 @@ namespace Kingdee.BOS.Workflow.ServiceHelper
         /// <param name="assignId">分配记录内码</param>
         /// <param name="status">审批项状态</param>
         /// <returns>流程内码</returns>
-        public static string GetPrcInstByAssignId(Context ctx, string assignId, ApprovalItemStatus status)
+        public static string GetPrcInstByAssignId(Context ctx, string assignId, ApprovalItemStatus status = ApprovalItemStatus.UnCompleted)
         {
             IAssignmentService svc = ServiceFactory.GetAssignmentService(ctx);
             try
@@ -1415,6 +1415,76 @@ namespace Kingdee.BOS.Workflow.ServiceHelper
             finally
             {
                 ServiceFactory.CloseService(svc);
+            }
+        }
+
+        /// <summary>加签接收人检查：提交前要提示的信息（空：无）</summary>
+        public static string CheckAddsignReceiveInfo(Context ctx, string assignId, long userId)
+        {
+            IAssignmentService service = ServiceFactory.GetAssignmentService(ctx);
+            try
+            {
+                return service.CheckAddsignReceiveInfo(ctx, assignId, userId);
+            }
+            finally
+            {
+                ServiceFactory.CloseService(service);
+            }
+        }
+
+        /// <summary>提交前校验必录项（null：通过）</summary>
+        public static IOperationResult SubmitValidateMustInput(Context ctx, Kingdee.BOS.Workflow.Models.ApprovalAssignment.AssignmentContext assignContext)
+        {
+            IAssignmentService service = ServiceFactory.GetAssignmentService(ctx);
+            try
+            {
+                return service.SubmitValidateMustInput(ctx, assignContext);
+            }
+            finally
+            {
+                ServiceFactory.CloseService(service);
+            }
+        }
+
+        /// <summary>用户是否为该任务的委托人</summary>
+        public static bool IsConsignorByAssignId(Context ctx, long userId, string assignId)
+        {
+            IAssignmentService service = ServiceFactory.GetAssignmentService(ctx);
+            try
+            {
+                return service.IsConsignorByAssignId(ctx, userId, assignId);
+            }
+            finally
+            {
+                ServiceFactory.CloseService(service);
+            }
+        }
+
+        /// <summary>邮件审批是否需要登录认证</summary>
+        public static bool GetMailIsLoginAthen(Context ctx)
+        {
+            IAssignmentService service = ServiceFactory.GetAssignmentService(ctx);
+            try
+            {
+                return service.GetMailIsLoginAthen(ctx);
+            }
+            finally
+            {
+                ServiceFactory.CloseService(service);
+            }
+        }
+
+        /// <summary>委托人审批时强制转交受托任务（有结果时不再处理当前待办）</summary>
+        public static List<IOperationResult> ForceForwardAssignmentWhenConsignorApproval(Context ctx, long userId, List<Kingdee.BOS.Workflow.Assignment.ApprovalItem> approvalItems)
+        {
+            IAssignmentService service = ServiceFactory.GetAssignmentService(ctx);
+            try
+            {
+                return service.ForceForwardAssignmentWhenConsignorApproval(ctx, userId, approvalItems);
+            }
+            finally
+            {
+                ServiceFactory.CloseService(service);
             }
         }
     }

@@ -220,5 +220,33 @@ namespace Kingdee.BOS.Workflow.ServiceHelper
                 ServiceFactory.CloseService(service);
             }
         }
+
+        /// <summary>流程实例的全部参与人</summary>
+        public static DynamicObject[] GetAllReceivers(Context ctx, string procInstId)
+        {
+            IBOSWorkflowService service = ServiceFactory.GetBOSWorkflowService(ctx);
+            try
+            {
+                return service.GetAllReceivers(ctx, procInstId);
+            }
+            finally
+            {
+                ServiceFactory.CloseService(service);
+            }
+        }
+
+        /// <summary>历史流程实例的全部参与人</summary>
+        public static DynamicObject[] GetAllReceiversHis(Context ctx, string procInstId)
+        {
+            IBOSWorkflowService service = ServiceFactory.GetBOSWorkflowService(ctx);
+            try
+            {
+                return service.GetAllReceiversHis(ctx, procInstId);
+            }
+            finally
+            {
+                ServiceFactory.CloseService(service);
+            }
+        }
     }
 }

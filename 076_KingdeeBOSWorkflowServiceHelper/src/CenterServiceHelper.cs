@@ -251,5 +251,33 @@ namespace Kingdee.BOS.Workflow.ServiceHelper
             }
         }
 
+
+        /// <summary>我的委托数</summary>
+        public static int GetMyConsignCount(Context ctx, long userId)
+        {
+            ICenterService service = ServiceFactory.GetCenterService(ctx);
+            try
+            {
+                return service.GetMyConsignCount(ctx, userId);
+            }
+            finally
+            {
+                ServiceFactory.CloseService(service);
+            }
+        }
+
+        /// <summary>工作流已发消息数</summary>
+        public static int GetWFSendMessageCount(Context ctx)
+        {
+            ICenterService service = ServiceFactory.GetCenterService(ctx);
+            try
+            {
+                return service.GetWFSendMessageCount(ctx);
+            }
+            finally
+            {
+                ServiceFactory.CloseService(service);
+            }
+        }
     }
 }

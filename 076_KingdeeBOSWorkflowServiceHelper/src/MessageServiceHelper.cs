@@ -195,5 +195,47 @@ namespace Kingdee.BOS.Workflow.ServiceHelper
                 ServiceFactory.CloseService(svc);
             }
         }
+
+        /// <summary>基础消息中已读的消息ID，并把对应工作流消息置为已读</summary>
+        public static List<string> GetReadedMsgIdInBaseMsgAndUpdateWfMsg(Context ctx, List<string> messageIds)
+        {
+            IMessageService service = ServiceFactory.GetMessageService(ctx);
+            try
+            {
+                return service.GetReadedMsgIdInBaseMsgAndUpdateWfMsg(ctx, messageIds);
+            }
+            finally
+            {
+                ServiceFactory.CloseService(service);
+            }
+        }
+
+        /// <summary>当前用户该消息盒子的全部移动消息置为该状态</summary>
+        public static void UpdateAllMobileMessageStatus(Context ctx, Kingdee.BOS.Workflow.Model.BoxType boxType, int status)
+        {
+            IMessageService service = ServiceFactory.GetMessageService(ctx);
+            try
+            {
+                service.UpdateAllMobileMessageStatus(ctx, boxType, status);
+            }
+            finally
+            {
+                ServiceFactory.CloseService(service);
+            }
+        }
+
+        /// <summary>经基础平台发送消息</summary>
+        public static void SendSimpleMessageByBasicPlatform(Context ctx, Kingdee.BOS.Core.Msg.BPMsgSourceNumber sourceNumber, List<Kingdee.BOS.Core.Msg.MessageSend> messages)
+        {
+            IMessageService service = ServiceFactory.GetMessageService(ctx);
+            try
+            {
+                service.SendSimpleMessageByBasicPlatform(ctx, sourceNumber, messages);
+            }
+            finally
+            {
+                ServiceFactory.CloseService(service);
+            }
+        }
     }
 }

@@ -625,5 +625,103 @@ namespace Kingdee.BOS.Workflow.ServiceHelper
                 ServiceFactory.CloseService(WorkFlowMobileService);
             }
         }
+
+        /// <summary>流程实例单据的分录附件</summary>
+        public static JSONObject GetEntryAttachmentListByInstId(Context ctx, string prcInstId)
+        {
+            IWorkFlowMobileService service = ServiceFactory.GetWorkFlowMobileService(ctx);
+            try
+            {
+                return service.GetEntryAttachmentListByInstId(ctx, prcInstId);
+            }
+            finally
+            {
+                ServiceFactory.CloseService(service);
+            }
+        }
+
+        /// <summary>任务单据的分录附件</summary>
+        public static JSONObject GetEntryAttachmentList(Context ctx, string assignId)
+        {
+            IWorkFlowMobileService service = ServiceFactory.GetWorkFlowMobileService(ctx);
+            try
+            {
+                return service.GetEntryAttachmentList(ctx, assignId);
+            }
+            finally
+            {
+                ServiceFactory.CloseService(service);
+            }
+        }
+
+        /// <summary>单据的分录附件</summary>
+        public static JSONObject GetEntryAttachmentListByFormId(Context ctx, string formId, string fid)
+        {
+            IWorkFlowMobileService service = ServiceFactory.GetWorkFlowMobileService(ctx);
+            try
+            {
+                return service.GetEntryAttachmentListByFormId(ctx, formId, fid);
+            }
+            finally
+            {
+                ServiceFactory.CloseService(service);
+            }
+        }
+
+        /// <summary>按单据与流程条件过滤的我的委托单据内码</summary>
+        public static IList<string> GetConsignBillIdListByFilter(Context ctx, string billType, IList<Kingdee.BOS.Workflow.Models.Mobile.MobileSeachSqlParamModel> billFilterModels, IList<Kingdee.BOS.Workflow.Models.Mobile.MobileSeachSqlParamModel> wfFilterModels, IList<Kingdee.BOS.Workflow.Models.Mobile.MobileSeachSqlParamModel> wfOrderByModels, string searchFilter, string sortFilter)
+        {
+            IWorkFlowMobileService service = ServiceFactory.GetWorkFlowMobileService(ctx);
+            try
+            {
+                return service.GetConsignBillIdListByFilter(ctx, billType, billFilterModels, wfFilterModels, wfOrderByModels, searchFilter, sortFilter);
+            }
+            finally
+            {
+                ServiceFactory.CloseService(service);
+            }
+        }
+
+        /// <summary>单据各分录的附件数（按分录标识）</summary>
+        public static JSONObject GetBillEntryAttachmentCount(Context ctx, string formId, string keyValue)
+        {
+            IWorkFlowMobileService service = ServiceFactory.GetWorkFlowMobileService(ctx);
+            try
+            {
+                return service.GetBillEntryAttachmentCount(ctx, formId, keyValue);
+            }
+            finally
+            {
+                ServiceFactory.CloseService(service);
+            }
+        }
+
+        /// <summary>附件是否合并显示</summary>
+        public static bool IsFileMergeDisplay(Context ctx)
+        {
+            IWorkFlowMobileService service = ServiceFactory.GetWorkFlowMobileService(ctx);
+            try
+            {
+                return service.IsFileMergeDisplay(ctx);
+            }
+            finally
+            {
+                ServiceFactory.CloseService(service);
+            }
+        }
+
+        /// <summary>用户名称</summary>
+        public static string GetUserName(Context ctx, long userId)
+        {
+            IWorkFlowMobileService service = ServiceFactory.GetWorkFlowMobileService(ctx);
+            try
+            {
+                return service.GetUserName(ctx, userId);
+            }
+            finally
+            {
+                ServiceFactory.CloseService(service);
+            }
+        }
     }
 }

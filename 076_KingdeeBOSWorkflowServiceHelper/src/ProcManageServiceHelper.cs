@@ -722,5 +722,61 @@ namespace Kingdee.BOS.Workflow.ServiceHelper
             }
         }
 
+
+        /// <summary>流程图附件</summary>
+        public static DynamicObjectCollection GetFlowAttachment(Context ctx, string procInstId, bool isHistory)
+        {
+            IProcInstService service = ServiceFactory.GetProcInstService(ctx);
+            try
+            {
+                return service.GetFlowAttachment(ctx, procInstId, isHistory);
+            }
+            finally
+            {
+                ServiceFactory.CloseService(service);
+            }
+        }
+
+        /// <summary>流程实例的反馈数</summary>
+        public static long GetDiscussCount(Context ctx, string procInstId)
+        {
+            IProcInstService service = ServiceFactory.GetProcInstService(ctx);
+            try
+            {
+                return service.GetDiscussCount(ctx, procInstId);
+            }
+            finally
+            {
+                ServiceFactory.CloseService(service);
+            }
+        }
+
+        /// <summary>流程实例反馈的附件</summary>
+        public static DynamicObjectCollection GetDiscussAttachment(Context ctx, string procInstId)
+        {
+            IProcInstService service = ServiceFactory.GetProcInstService(ctx);
+            try
+            {
+                return service.GetDiscussAttachment(ctx, procInstId);
+            }
+            finally
+            {
+                ServiceFactory.CloseService(service);
+            }
+        }
+
+        /// <summary>各流程实例是否已归档到历史</summary>
+        public static Dictionary<string, bool> IsProcInstHis(Context ctx, string[] procInstIds)
+        {
+            IProcInstService service = ServiceFactory.GetProcInstService(ctx);
+            try
+            {
+                return service.IsProcInstHis(ctx, procInstIds);
+            }
+            finally
+            {
+                ServiceFactory.CloseService(service);
+            }
+        }
     }
 }

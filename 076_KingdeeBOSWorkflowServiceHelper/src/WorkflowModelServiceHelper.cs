@@ -111,21 +111,13 @@ namespace Kingdee.BOS.Workflow.ServiceHelper
         /// <summary>
         /// 根据流程模型标识返回流程模型实体
         /// </summary>
-        public static object GetWorkflowModelById(Context ctx, string wfModelId)
+        public static WorkflowModel GetWorkflowModelById(Context ctx, string wfModelId)
         {
             IWorkflowModelService service = ServiceFactory.GetWorkflowModelService(ctx);
             try
             {
-                // The model is unwrapped inside the try, so DataEntity is read before the service
-                // is closed.
-                WorkflowModel model = service.GetWorkflowModelById(ctx, wfModelId);
-                // A missing model gives null instead of a data entity, so callers of this untyped
-                // result must test for null before casting.
-                if (model != null)
-                {
-                    return model.DataEntity;
-                }
-                return null;
+                // A missing model gives null (005 ProcTemplateManagePlugIn takes the model itself).
+                return service.GetWorkflowModelById(ctx, wfModelId);
             }
             finally
             {
@@ -541,5 +533,19 @@ namespace Kingdee.BOS.Workflow.ServiceHelper
         }
 
         #endregion
+
+        /// <summary>流程实例所用的流程图（无：null）</summary>
+        public static Kingdee.BOS.Workflow.Elements.Process GetProcessByProcInstId(Context ctx, string procInstId)
+        {
+            IWorkflowModelService service = ServiceFactory.GetWorkflowModelService(ctx);
+            try
+            {
+                return service.GetProcessByProcInstId(ctx, procInstId);
+            }
+            finally
+            {
+                ServiceFactory.CloseService(service);
+            }
+        }
     }
 }

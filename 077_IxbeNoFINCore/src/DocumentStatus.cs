@@ -24,3 +24,17 @@ namespace IxbeNo.FIN.Core
         B
     }
 }
+
+namespace IxbeNo.FIN.Core
+{
+    /// <summary>
+    /// 收付款用途业务类型: 050 compares the bill's business-type code with Convert.ToInt32(member).ToString(); numbers: no evidence.
+    /// </summary>
+    public enum RecPayPurposeBusinessType
+    {
+        /// <summary>工资发放</summary>
+        WagePayment,
+        /// <summary>非销售</summary>
+        NonSale
+    }
+}

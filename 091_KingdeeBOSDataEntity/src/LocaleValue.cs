@@ -534,7 +534,7 @@ namespace Kingdee.BOS
         /// <param name="source"></param>
         /// <param name="culture">指定文化</param>
         /// <returns></returns>
-        public static LocaleValue Parse(string source, CultureInfo culture)
+        public static LocaleValue Parse(string source, CultureInfo culture = null)
         {
             if (string.IsNullOrEmpty(source))
             {

@@ -203,9 +203,17 @@ namespace Kingdee.BOS.App.Core
             return DBUtils.ExecuteScalar<T>(ctx, strSql, defaultValue, paramList);
         }
 
-        public int[] GetSequenceInt32(Context ctx, string key, int count) { throw new NotSupportedException(); }
+        /// <summary>count new ids for the table named by key (its database sequence, see SequenceReader).</summary>
+        public int[] GetSequenceInt32(Context ctx, string key, int count)
+        {
+            return new SequenceReader(ctx).GetSequence<int>(key, count).ToArray();
+        }
 
-        public IEnumerable<long> GetSequenceInt64(Context ctx, string key, int count) { throw new NotSupportedException(); }
+        /// <summary>count new ids for the table named by key (its database sequence, see SequenceReader).</summary>
+        public IEnumerable<long> GetSequenceInt64(Context ctx, string key, int count)
+        {
+            return new SequenceReader(ctx).GetSequence<long>(key, count);
+        }
 
         public int[] GetBaseDataSequenceInt32(Context ctx, int count) { throw new NotSupportedException(); }
 

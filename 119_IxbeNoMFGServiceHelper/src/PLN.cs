@@ -42,6 +42,19 @@ namespace IxbeNo.MFG.ServiceHelper.PLN
                 MFGServiceFactory.CloseService(service);
             }
         }
+
+        public static List<string> GetMrpComputeIdByBillNo(Context ctx, List<string> mrpBillNos)
+        {
+            IMrpComputeService service = MFGServiceFactory.GetService<IMrpComputeService>(ctx);
+            try
+            {
+                return service.GetMrpComputeIdByBillNo(ctx, mrpBillNos);
+            }
+            finally
+            {
+                MFGServiceFactory.CloseService(service);
+            }
+        }
     }
 
     /// <summary>预留关系</summary>

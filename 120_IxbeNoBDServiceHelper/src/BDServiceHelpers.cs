@@ -48,6 +48,16 @@ namespace IxbeNo.BD.ServiceHelper
             }
             return result;
         }
+
+        /// <summary>一个物料的 [0] 主档内码, [1] 使用组织（物料不存在时两者为 0）</summary>
+        public static long[] GetMaterialMasterAndUserOrgId(Context ctx, long materialId)
+        {
+            foreach (long[] row in GetMaterialMasterAndUserOrgId(ctx, new List<long> { materialId }))
+            {
+                return new long[] { row[1], row[2] };
+            }
+            return new long[] { 0L, 0L };
+        }
     }
 
     /// <summary>辅助属性（灵活域）</summary>
@@ -103,6 +113,20 @@ namespace IxbeNo.BD.ServiceHelper
             try
             {
                 return service.GetCustomMaterialInfo(ctx, args);
+            }
+            finally
+            {
+                ServiceFactory.CloseService(service);
+            }
+        }
+
+        /// <summary>物料在销售组织下对应客户的客户物料</summary>
+        public static List<IxbeNo.Core.SCM.SAL.CustomerMaterialResult> GetRelativeCodeByMaterial(Context ctx, long materialId, long customerId, long saleOrgId)
+        {
+            ISCGaldeRoForBD service = ServiceFactory.GetService<ISCGaldeRoForBD>(ctx);
+            try
+            {
+                return service.GetRelativeCodeByMaterial(ctx, materialId, customerId, saleOrgId);
             }
             finally
             {

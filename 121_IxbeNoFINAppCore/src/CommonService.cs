@@ -9,6 +9,7 @@ using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.ServiceHelper;
 using IxbeNo.FIN.Contracts;
 
 namespace IxbeNo.FIN.App.Core
@@ -50,6 +51,17 @@ namespace IxbeNo.FIN.App.Core
         public List<long> GetOrgIdsdByAccountOrgId(Context ctx, long acctSystemId, long acctOrgId)
         {
             return CommonFunction.GetOrgIdsdByAccountOrgId(ctx, acctSystemId, acctOrgId);
+        }
+
+        public JSONObject GetSystemCurYearPeriod(Context ctx, long acctSystemId, long acctOrgId, long acctPolicyId, string category)
+        {
+            return CommonFunction.GetSystemCurYearPeriod(ctx, acctSystemId, acctOrgId, acctPolicyId, category);
+        }
+
+        /// <summary>A system parameter of the org (its parameter object, e.g. HS_SystemParameter; null when not set).</summary>
+        public object GetSystemParaData(Context ctx, long orgId, string parameterName, string parameterObjId)
+        {
+            return SystemParameterServiceHelper.GetParamter(ctx, orgId, 0L, parameterObjId, parameterName);
         }
 
         /// <summary>The period's first day and the day after its last day (see CommonFunction.GetPeriodDateNext).</summary>

@@ -18,6 +18,12 @@ namespace IxbeNo.FIN.Contracts
 
         /// <summary>The business orgs that the accounting org accounts for in the accounting system.</summary>
         List<long> GetOrgIdsdByAccountOrgId(Context ctx, long acctSystemId, long acctOrgId);
+
+        /// <summary>The sub-system's current year and period of the dimension: {CurYear, CurPeriod}; null when not set.</summary>
+        Kingdee.BOS.JSON.JSONObject GetSystemCurYearPeriod(Context ctx, long acctSystemId, long acctOrgId, long acctPolicyId, string category);
+
+        /// <summary>The period's first day and the day after its last day in the policy's calendar: {startDate, endDate}.</summary>
+        Kingdee.BOS.JSON.JSONObject GetPeriodDateNext(Context ctx, long acctPolicyId, int year, int period);
     }
 
     /// <summary>The cached table of auxiliary property display values that reports may join instead of building their own.</summary>

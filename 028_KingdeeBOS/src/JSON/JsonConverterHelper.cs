@@ -49,6 +49,27 @@ namespace Kingdee.BOS.JSON
             }
         }
 
+        /// <summary>
+        /// The JSON text as a T, read with the registered converters (a JSONObject or JSONArray by its own parser, so
+        /// nested objects come back as JSONObject/JSONArray); default(T) for blank text.
+        /// </summary>
+        public static T Deserialize<T>(string json)
+        {
+            if (string.IsNullOrWhiteSpace(json))
+            {
+                return default(T);
+            }
+            if (typeof(T) == typeof(JSONObject))
+            {
+                return (T)(object)JSONObject.Parse(json);
+            }
+            if (typeof(T) == typeof(JSONArray))
+            {
+                return (T)(object)JSONArray.Parse(json);
+            }
+            return JsonConvert.DeserializeObject<T>(json, GetReadConverters());
+        }
+
         public static JsonConverter[] GetAllConverters()
         {
             return Converters.ToArray();

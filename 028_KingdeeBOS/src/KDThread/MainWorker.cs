@@ -55,6 +55,17 @@ namespace Kingdee.BOS.KDThread
         /// <summary>
         /// 异常及其内部异常的消息与堆栈，逐层写入sb
         /// </summary>
+        /// <summary>As AddToQueueTask(task, callback, ctx); the started task is also kept in tasks under key (see GetTaskResult).</summary>
+        public static Task<T> AddToQueueTask<T, TKey>(Func<T> task, Action<AsynResult> callback, Context ctx, System.Collections.Generic.IDictionary<TKey, Task> tasks, TKey key)
+        {
+            Task<T> started = AddToQueueTask(task, callback, ctx);
+            if (tasks != null)
+            {
+                tasks[key] = started;
+            }
+            return started;
+        }
+
         /// <summary>The result of the task kept under key (a Task&lt;T&gt;); default(T) when there is none or it is of another kind.</summary>
         public static T GetTaskResult<T, TKey>(System.Collections.Generic.IDictionary<TKey, Task> tasks, TKey key)
         {

@@ -45,6 +45,8 @@ namespace Kingdee.BOS.Msg
         /// <summary>消息中心. 10 is the next free number, chosen without evidence.</summary>
         InfoCenter = 10,
         /// <summary>流程. 11 is the next free number, chosen without evidence.</summary>
-        Process = 11
+        Process = 11,
+        /// <summary>BOS消息. 12 is the next free number, chosen without evidence.</summary>
+        BOS = 12
     }
 }

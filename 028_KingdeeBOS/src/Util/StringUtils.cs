@@ -39,6 +39,18 @@ namespace Kingdee.BOS.Util
         }
 
         /// <summary>
+        /// 截到数据库字段能存下的长度：至多maxLength个字符（ctx的数据库按字符计长度）；null为空串
+        /// </summary>
+        public static string SubStr(string value, Context ctx, int maxLength)
+        {
+            if (value == null)
+            {
+                return string.Empty;
+            }
+            return maxLength >= 0 && value.Length > maxLength ? value.Substring(0, maxLength) : value;
+        }
+
+        /// <summary>
         /// 数字文本的小数位数（小数点后的字符数；没有小数点或null时为0）
         /// </summary>
         public static int GetDecimalScale(this string value)

@@ -38,6 +38,11 @@ namespace Kingdee.BOS.Core.DynamicForm
 		void SetEnabled(string key, string policyKey, bool value);
 
 		/// <summary>
+		/// 设置控件的可用性（此策略）；null 表示此策略不再决定它（其他策略决定）
+		/// </summary>
+		void SetEnabled(string key, string policyKey, bool? value);
+
+		/// <summary>
 		/// 设置控件的可编辑性
 		/// </summary>
 		/// <param name="key">指定的标志</param>

@@ -674,7 +674,21 @@ namespace Kingdee.BOS.Core.Enums
             /// <summary>营销组织</summary>
             Marketing = 0x70,
             /// <summary>售后组织</summary>
-            Service = 0x71
+            Service = 0x71,
+            /// <summary>采购职能（同PurchaseOrg）</summary>
+            FUF_Buy = PurchaseOrg,
+            /// <summary>采购职能（同PurchaseOrg）</summary>
+            MFG_Purchase = PurchaseOrg,
+            /// <summary>采购职能（同PurchaseOrg）</summary>
+            MFG_PURCHASEORG = PurchaseOrg,
+            /// <summary>采购职能（同PurchaseOrg）</summary>
+            Purchase = PurchaseOrg,
+            /// <summary>工厂职能（同FactoryOrg）</summary>
+            FUF_Factory = FactoryOrg,
+            /// <summary>工厂职能（同FactoryOrg）</summary>
+            Factory = FactoryOrg,
+            /// <summary>库存职能（同StockOrg）</summary>
+            Inventory = StockOrg,
         }
 
         /// <summary>权限分配组织</summary>
@@ -867,7 +881,21 @@ namespace Kingdee.BOS.Core.Enums
             /// <summary>银行家舍入</summary>
             KdToEven,
             /// <summary>四舍五入（同KdRound）</summary>
-            RoundHALF_UP = KdRound
+            RoundHALF_UP = KdRound,
+            /// <summary>四舍五入（同KdRound）</summary>
+            Round = KdRound,
+            /// <summary>进位（同KdCeiling）</summary>
+            Ceil = KdCeiling,
+            /// <summary>进位（同KdCeiling）</summary>
+            RoundUp = KdCeiling,
+            /// <summary>进位（同KdCeiling）</summary>
+            Up = KdCeiling,
+            /// <summary>舍去（同KdFloor）</summary>
+            Discard = KdFloor,
+            /// <summary>舍去（同KdFloor）</summary>
+            RoundDown = KdFloor,
+            /// <summary>OnBlue. 5 is the next free number, chosen without evidence.</summary>
+            OnBlue = 5
         }
 
         /// <summary>系统脚本类型</summary>

@@ -46,6 +46,21 @@ namespace Kingdee.BOS.Core.FileServer
         }
 
         /// <summary>
+        /// 预览的来源（如附件）
+        /// </summary>
+        public PreviewSource Source { get; private set; }
+
+        /// <summary>
+        /// 设置参数：预览此来源的文件（从第一个文件起）
+        /// </summary>
+        /// <returns>参数自身</returns>
+        public FilePreviewArgs SetArgs(IDynamicFormView view, PreviewSource source, DynamicObject bosPlatformParameter = null)
+        {
+            this.Source = source;
+            return this.SetArgs(view, 0, bosPlatformParameter);
+        }
+
+        /// <summary>
         /// 读取BOS平台参数
         /// </summary>
         public T GetBosPlatformParameter<T>(string key, T defaultValue)

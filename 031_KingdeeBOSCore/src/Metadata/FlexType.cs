@@ -307,7 +307,11 @@ namespace Kingdee.BOS.Core.Metadata
 		    /// <summary>
 		    /// 表格显示. 8 is the next free number, chosen without evidence.
 		    /// </summary>
-		    DisplayTable = 8
+		    DisplayTable = 8,
+		    /// <summary>
+		    /// 名称. 9 is the next free number, chosen without evidence.
+		    /// </summary>
+		    Name = 9
 		}
 
 		/// <summary>

@@ -71,10 +71,11 @@ namespace Kingdee.BOS.Core.Metadata
         }
 
         //创建副本，主要给设计器使用
-        public void CreateCopy()
+        public FormMetadata CreateCopy()
         {
-            // The snapshot is replaced on each call, and GetCopy returns the latest one.
+            // The snapshot is replaced on each call, and GetCopy returns the latest one; the copy is also returned.
             this._copy = (FormMetadata)ObjectUtils.CreateCopy(this);
+            return this._copy;
         }
 
         /// <summary>

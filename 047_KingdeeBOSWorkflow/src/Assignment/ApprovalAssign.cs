@@ -1030,5 +1030,10 @@ namespace Kingdee.BOS.Workflow.Assignment
         {
             return new ApprovalAssign(obj);
         }
+
+        public static implicit operator DynamicObject(ApprovalAssign view)
+        {
+            return view == null ? null : view.DataEntity;
+        }
     }
 }

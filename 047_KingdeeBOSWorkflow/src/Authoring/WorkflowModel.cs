@@ -76,6 +76,11 @@ namespace Kingdee.BOS.Workflow.Authoring
             return new WorkflowModel(obj);
         }
 
+        public static implicit operator DynamicObject(WorkflowModel view)
+        {
+            return view == null ? null : view.DataEntity;
+        }
+
         #endregion
 
         #region ctor

@@ -12,9 +12,9 @@ namespace Kingdee.BOS.Workflow.Elements
     /// </summary>
     [Serializable]
     [DataEntityType]
-    public abstract class BaseExtend : IValidate
+    public class BaseExtend : IValidate
     {
-        protected BaseExtend()
+        public BaseExtend()
         {
             ProcVariables = new List<VariableView>();
             ActivityVariables = new List<VariableView>();
@@ -70,7 +70,9 @@ namespace Kingdee.BOS.Workflow.Elements
             }
         }
 
-        public abstract void Validate(ValidationStream stream);
+        public virtual void Validate(ValidationStream stream)
+        {
+        }
     }
 
     /// <summary>

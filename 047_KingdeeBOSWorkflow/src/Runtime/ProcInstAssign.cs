@@ -23,7 +23,7 @@ namespace Kingdee.BOS.Workflow.Runtime
 
         public bool FailedByNoMember { get; set; }
 
-        public Dictionary<int, IList<UserMember>> NextActHandler { get; set; }
+        public Dictionary<int, List<UserMember>> NextActHandler { get; set; }
 
         private ProcessStateType _state;
 

@@ -30,7 +30,7 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
 			bool flag = viewObject == null;
 			if (!flag)
 			{
-				BillTypeParaTemplate billTypePara = this.View.BillBusinessInfo.GetForm().BillTypePara;
+				string billTypePara = this.View.BillBusinessInfo.GetForm().BillTypePara;
 				DynamicObject value = BusinessDataServiceHelper.LoadBillTypePara(this.Context, billTypePara, viewObject["Id"].ToString(), true);
 				bool flag2 = value == null || !value.DynamicObjectType.Properties.ContainsKey("FPURPOSEID_id");
 				if (!flag2)

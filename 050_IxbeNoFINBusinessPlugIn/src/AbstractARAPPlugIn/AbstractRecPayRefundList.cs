@@ -134,7 +134,7 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
             // below still run afterwards, so their keys pass through here too.
             string subSystemKey = BaseFunction.GetSubSystemKeyByFormID(this.View);
             //显示匹配记录
-            FIN.ServiceHelper.ShowMatchRecord.ShowMatchRecordForList(e.BarItemKey, View, ListView, subSystemKey);
+            ShowMatchRecord.ShowMatchRecordForList(e.BarItemKey, View, ListView, subSystemKey);
 
 
             if (StringUtils.EqualsIgnoreCase(e.BarItemKey, "tbQueryReceiptBill"))

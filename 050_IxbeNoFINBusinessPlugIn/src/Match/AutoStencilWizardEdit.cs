@@ -1159,7 +1159,7 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
 			scheduleobj.SCHEDULEINFOList.First().Parameters = _matchTaskId;
 			// The schedule gets its own new id, separate from _matchTaskId.
 			scheduleobj.Id = SequentialGuid.NewGuid().ToString("N");
-			scheduleobj.SCHEDULEINFOList.First().STATUS = ScheduleStatus.Wait.ToString("D");
+			scheduleobj.SCHEDULEINFOList.First().STATUS = Kingdee.BOS.Core.ScheduleStatus.Wait.ToString("D");
 			BusinessDataServiceHelper.Save(base.Context, (DynamicObject)scheduleobj);
 		}
 

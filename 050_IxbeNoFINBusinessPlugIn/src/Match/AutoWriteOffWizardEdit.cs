@@ -2382,7 +2382,7 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
             FilterParameter filter = new FilterParameter();
 
             Dictionary<int, string> selectOrgsDic = null;
-            var datas = MatchServiceHelper.GetBillData(this.View.Context, matchPara, filter, out selectOrgsDic,null);
+            var datas = MatchServiceHelper.GetBillData(this.View.Context, matchPara, filter, ref selectOrgsDic,null);
 
 
             // Batch data is re-split by HandleData. DebitDate then holds split rows keyed 1..n

@@ -774,7 +774,7 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
 
                     if (item.ContainsKey("F"))
                     {
-                        col.Key = item.GetString("F").Replace("_FName", "");
+                        col.Key = ((JSONObject)item).GetString("F").Replace("_FName", "");
                     }
                     if (item.ContainsKey("V"))
                     {

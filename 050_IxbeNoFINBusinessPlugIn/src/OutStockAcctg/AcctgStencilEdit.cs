@@ -1240,6 +1240,44 @@ namespace IxbeNo.FIN.Business.PlugIn.OutStockAcctg
             return new T();
         }
 
+        /// <summary>
+        /// 按核算维度构建核算参数：每个结束初始化的维度（CalDimensionList）一份，由 GetOutAcctgParameter 创建，
+        /// 带维度、核算体系/组织/政策、当前年期、计算任务号、核算服务方式和取价顺序。
+        /// </summary>
+        protected List<T> GetCalParameters<T>() where T : OutStockAcctgParameters, new()
+        {
+            List<T> parameters = new List<T>();
+            NumberNameId acctgSys = this.GetAcctgSys();
+            if (acctgSys == null || !this.checkIsEndInit())
+            {
+                return parameters;
+            }
+            List<NumberNameId> orgs = this.GetEntryLists(FACCTGORGID);
+            List<NumberNameId> policies = this.GetEntryLists(FACCTPOLICYID);
+            CalServiceType calServiceType = this.GetCalServiceType();
+            List<string> priceSetting = this.AutoGetPrice();
+            foreach (CalDimension dimension in this.CalDimensionList)
+            {
+                T para = this.GetOutAcctgParameter<T>();
+                para.AcctgSys = acctgSys;
+                para.AcctgOrg = orgs.FirstOrDefault(o => o.Id == dimension.AcctOrgId) ?? new NumberNameId { Id = dimension.AcctOrgId };
+                para.AcctPolicy = policies.FirstOrDefault(p => p.Id == dimension.AcctPolicyId) ?? new NumberNameId { Id = dimension.AcctPolicyId };
+                para.DimensionId = dimension.DimensionId;
+                JSONObject period = CommonServiceHelper.GetSystemCurYearPeriod(this.Context, dimension.AcctSystemId, dimension.AcctOrgId, dimension.AcctPolicyId, "HS");
+                if (period != null)
+                {
+                    para.YearPeriodInfo.Year = period.GetInt("CurYear");
+                    para.YearPeriodInfo.Period = period.GetInt("CurPeriod");
+                }
+                para.ComputeId = SequentialGuid.NewGuid().ToString();
+                para.CalServiceType = calServiceType;
+                para.AutoGetPriceSetting = priceSetting;
+                para.NeedCycleCalCount = Convert.ToInt32(this.View.Model.DataObject["FNeedCycleCalCount"]);
+                parameters.Add(para);
+            }
+            return parameters;
+        }
+
         private CalServiceType GetCalServiceType()
         {
             CalServiceType calType = CalServiceType.AcctgServiceK3;

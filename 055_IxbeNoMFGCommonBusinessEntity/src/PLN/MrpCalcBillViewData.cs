@@ -214,6 +214,18 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 return view == null ? null : view.DataEntity;
             }
 
+            public string ProjectNo
+            {
+                get { return this.DataEntity["ProjectNo"] == null || this.DataEntity["ProjectNo"] is DBNull ? null : Convert.ToString(this.DataEntity["ProjectNo"]); }
+                set { this.DataEntity["ProjectNo"] = value; }
+            }
+
+            public decimal YieldRate
+            {
+                get { return this.DataEntity["YieldRate"] == null || this.DataEntity["YieldRate"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["YieldRate"]); }
+                set { this.DataEntity["YieldRate"] = value; }
+            }
+
             public decimal BaseSupplyQty
             {
                 get { return this.DataEntity["BaseSupplyQty"] == null || this.DataEntity["BaseSupplyQty"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["BaseSupplyQty"]); }
@@ -340,10 +352,10 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 set { this.DataEntity["RelationEntityKey"] = value; }
             }
 
-            public string MaterialId
+            public IxbeNo.MFG.Common.BusinessEntity.PRD.MoBillSplitRowView.MATERIAL MaterialId
             {
-                get { return Convert.ToString(this.DataEntity["MaterialId"]); }
-                set { this.DataEntity["MaterialId"] = value; }
+                get { return this.DataEntity["MaterialId"] as DynamicObject; }
+                set { this.DataEntity["MaterialId"] = value == null ? null : value.DataEntity; }
             }
 
             public long UnitId_Id

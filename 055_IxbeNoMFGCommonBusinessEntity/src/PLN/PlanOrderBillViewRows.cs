@@ -89,10 +89,10 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             set { this.DataEntity["ReleaseStatus"] = value; }
         }
 
-        public string BomId
+        public BOM BomId
         {
-            get { return Convert.ToString(this.DataEntity["BomId"]); }
-            set { this.DataEntity["BomId"] = value; }
+            get { return this.DataEntity["BomId"] as DynamicObject; }
+            set { this.DataEntity["BomId"] = value == null ? null : value.DataEntity; }
         }
 
         public DateTime? PlanFinishDate
@@ -180,10 +180,10 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 set { this.DataEntity["BOMEntryID"] = value; }
             }
 
-            public string MaterialIdChild
+            public MATERIAL MaterialIdChild
             {
-                get { return Convert.ToString(this.DataEntity["MaterialIdChild"]); }
-                set { this.DataEntity["MaterialIdChild"] = value; }
+                get { return this.DataEntity["MaterialIdChild"] as DynamicObject; }
+                set { this.DataEntity["MaterialIdChild"] = value == null ? null : value.DataEntity; }
             }
 
             public decimal BaseNumerator
@@ -234,10 +234,10 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 set { this.DataEntity["Denominator"] = value; }
             }
 
-            public string BaseUnitId
+            public IxbeNo.MFG.Common.BusinessEntity.PRD.MoBillSplitRowView.UNIT BaseUnitId
             {
-                get { return Convert.ToString(this.DataEntity["BaseUnitId"]); }
-                set { this.DataEntity["BaseUnitId"] = value; }
+                get { return this.DataEntity["BaseUnitId"] as DynamicObject; }
+                set { this.DataEntity["BaseUnitId"] = value == null ? null : value.DataEntity; }
             }
 
             public DateTime? DemandDate
@@ -282,8 +282,8 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
 
             public long MsterID
             {
-                get { return this.DataEntity["MsterID"] == null || this.DataEntity["MsterID"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["MsterID"]); }
-                set { this.DataEntity["MsterID"] = value; }
+                get { return this.DataEntity["msterID"] == null || this.DataEntity["msterID"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["msterID"]); }
+                set { this.DataEntity["msterID"] = value; }
             }
 
             public DynamicObjectViewCollection<MaterialPlan> MaterialPlanList
@@ -294,6 +294,18 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             public DynamicObjectViewCollection<MaterialPurchase> MaterialPurchaseList
             {
                 get { return new DynamicObjectViewCollection<MaterialPurchase>((this.DataEntity["MaterialPurchase"] as DynamicObjectCollection) ?? new DynamicObjectCollection(null, this.DataEntity)); }
+            }
+
+            public long UseOrgId_Id
+            {
+                get { return this.DataEntity["UseOrgId_Id"] == null || this.DataEntity["UseOrgId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["UseOrgId_Id"]); }
+                set { this.DataEntity["UseOrgId_Id"] = value; }
+            }
+
+            public string Number
+            {
+                get { return Convert.ToString(this.DataEntity["Number"]); }
+                set { this.DataEntity["Number"] = value; }
             }
         }
 
@@ -357,6 +369,35 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             public static implicit operator DynamicObject(Organization view)
             {
                 return view == null ? null : view.DataEntity;
+            }
+        }
+
+        public class BOM : DynamicObjectView4Model
+        {
+            public BOM(DynamicObject obj) : base(obj) { }
+
+            public BOM(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
+
+            public static implicit operator BOM(DynamicObject obj)
+            {
+                return obj == null ? null : new BOM(obj);
+            }
+
+            public static implicit operator DynamicObject(BOM view)
+            {
+                return view == null ? null : view.DataEntity;
+            }
+
+            public decimal YIELDRATE
+            {
+                get { return this.DataEntity["YIELDRATE"] == null || this.DataEntity["YIELDRATE"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["YIELDRATE"]); }
+                set { this.DataEntity["YIELDRATE"] = value; }
+            }
+
+            public string Number
+            {
+                get { return Convert.ToString(this.DataEntity["Number"]); }
+                set { this.DataEntity["Number"] = value; }
             }
         }
     }

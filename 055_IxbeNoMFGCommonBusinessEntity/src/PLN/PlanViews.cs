@@ -213,10 +213,10 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 set { this.DataEntity["SupplyOrgId_Id"] = value; }
             }
 
-            public long DemandOrgId
+            public IdView DemandOrgId
             {
-                get { return this.DataEntity["DemandOrgId"] == null || this.DataEntity["DemandOrgId"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["DemandOrgId"]); }
-                set { this.DataEntity["DemandOrgId"] = value; }
+                get { DynamicObject o = this.DataEntity["DemandOrgId"] as DynamicObject; return o == null ? null : new IdView(o); }
+                set { this.DataEntity["DemandOrgId"] = value == null ? null : value.DataEntity; }
             }
         }
 
@@ -877,6 +877,383 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             public static implicit operator DynamicObject(EntityResult view)
             {
                 return view == null ? null : view.DataEntity;
+            }
+        }
+    }
+
+    /// <summary>
+    /// A requirement order (PLN_REQUIREMENTORDER).
+    /// </summary>
+    public class RequirementOrderBillView : DynamicObjectView4Model
+    {
+        public RequirementOrderBillView(DynamicObject obj) : base(obj) { }
+
+        public RequirementOrderBillView(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
+
+        public static implicit operator RequirementOrderBillView(DynamicObject obj)
+        {
+            return obj == null ? null : new RequirementOrderBillView(obj);
+        }
+
+        public static implicit operator DynamicObject(RequirementOrderBillView view)
+        {
+            return view == null ? null : view.DataEntity;
+        }
+
+        public long MaterialId_Id
+        {
+            get { return this.DataEntity["MaterialId_Id"] == null || this.DataEntity["MaterialId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["MaterialId_Id"]); }
+            set { this.DataEntity["MaterialId_Id"] = value; }
+        }
+
+        public PlanOrderBillView.MATERIAL MaterialId
+        {
+            get { return this.DataEntity["MaterialId"] as DynamicObject; }
+            set { this.DataEntity["MaterialId"] = value == null ? null : value.DataEntity; }
+        }
+
+        public long UnitID_Id
+        {
+            get { return this.DataEntity["UnitID_Id"] == null || this.DataEntity["UnitID_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["UnitID_Id"]); }
+            set { this.DataEntity["UnitID_Id"] = value; }
+        }
+
+        public long BaseUnitId_Id
+        {
+            get { return this.DataEntity["BaseUnitId_Id"] == null || this.DataEntity["BaseUnitId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["BaseUnitId_Id"]); }
+            set { this.DataEntity["BaseUnitId_Id"] = value; }
+        }
+
+        public decimal FirmQty
+        {
+            get { return this.DataEntity["FirmQty"] == null || this.DataEntity["FirmQty"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["FirmQty"]); }
+            set { this.DataEntity["FirmQty"] = value; }
+        }
+
+        public decimal ReMainBaseQty
+        {
+            get { return this.DataEntity["ReMainBaseQty"] == null || this.DataEntity["ReMainBaseQty"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["ReMainBaseQty"]); }
+            set { this.DataEntity["ReMainBaseQty"] = value; }
+        }
+
+        public string BillNo
+        {
+            get { return Convert.ToString(this.DataEntity["BillNo"]); }
+            set { this.DataEntity["BillNo"] = value; }
+        }
+
+        public string FFormId
+        {
+            get { return Convert.ToString(this.DataEntity["FFormId"]); }
+            set { this.DataEntity["FFormId"] = value; }
+        }
+
+        public long Id
+        {
+            get { return this.DataEntity["Id"] == null || this.DataEntity["Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["Id"]); }
+            set { this.DataEntity["Id"] = value; }
+        }
+
+        public long SupplyMaterialId_Id
+        {
+            get { return this.DataEntity["SupplyMaterialId_Id"] == null || this.DataEntity["SupplyMaterialId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["SupplyMaterialId_Id"]); }
+            set { this.DataEntity["SupplyMaterialId_Id"] = value; }
+        }
+
+        public DateTime FirmFinishDate
+        {
+            get { return this.DataEntity["FirmFinishDate"] == null || this.DataEntity["FirmFinishDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["FirmFinishDate"]); }
+            set { this.DataEntity["FirmFinishDate"] = value; }
+        }
+
+        public long BomId_Id
+        {
+            get { return this.DataEntity["BomId_Id"] == null || this.DataEntity["BomId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["BomId_Id"]); }
+            set { this.DataEntity["BomId_Id"] = value; }
+        }
+
+        public long SupplyOrgId_Id
+        {
+            get { return this.DataEntity["SupplyOrgId_Id"] == null || this.DataEntity["SupplyOrgId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["SupplyOrgId_Id"]); }
+            set { this.DataEntity["SupplyOrgId_Id"] = value; }
+        }
+
+        public int Priority
+        {
+            get { return this.DataEntity["Priority"] == null || this.DataEntity["Priority"] is DBNull ? default(int) : Convert.ToInt32(this.DataEntity["Priority"]); }
+            set { this.DataEntity["Priority"] = value; }
+        }
+
+        public long AuxPropId_Id
+        {
+            get { return this.DataEntity["AuxPropId_Id"] == null || this.DataEntity["AuxPropId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["AuxPropId_Id"]); }
+            set { this.DataEntity["AuxPropId_Id"] = value; }
+        }
+    }
+
+    /// <summary>
+    /// A manufacturing (planning) policy of a material.
+    /// </summary>
+    public class MfgPolicyView : DynamicObjectView4Model
+    {
+        public MfgPolicyView(DynamicObject obj) : base(obj) { }
+
+        public MfgPolicyView(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
+
+        public static implicit operator MfgPolicyView(DynamicObject obj)
+        {
+            return obj == null ? null : new MfgPolicyView(obj);
+        }
+
+        public static implicit operator DynamicObject(MfgPolicyView view)
+        {
+            return view == null ? null : view.DataEntity;
+        }
+
+        public string PlanMode
+        {
+            get { return Convert.ToString(this.DataEntity["PlanMode"]); }
+            set { this.DataEntity["PlanMode"] = value; }
+        }
+    }
+
+    /// <summary>
+    /// The MRP compute wizard form: the selected bills and the plan workshops.
+    /// </summary>
+    public class MrpWizardView : DynamicObjectView4Model
+    {
+        public MrpWizardView(DynamicObject obj) : base(obj) { }
+
+        public MrpWizardView(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
+
+        public static implicit operator MrpWizardView(DynamicObject obj)
+        {
+            return obj == null ? null : new MrpWizardView(obj);
+        }
+
+        public static implicit operator DynamicObject(MrpWizardView view)
+        {
+            return view == null ? null : view.DataEntity;
+        }
+
+        public DateTime? ExecuteDate
+        {
+            get { return this.DataEntity["ExecuteDate"] == null || this.DataEntity["ExecuteDate"] is DBNull ? (DateTime?)null : Convert.ToDateTime(this.DataEntity["ExecuteDate"]); }
+            set { this.DataEntity["ExecuteDate"] = value; }
+        }
+
+        public string ExecuteIntervalUnit
+        {
+            get { return Convert.ToString(this.DataEntity["ExecuteIntervalUnit"]); }
+            set { this.DataEntity["ExecuteIntervalUnit"] = value; }
+        }
+
+        public long ExecuteInterval
+        {
+            get { return this.DataEntity["ExecuteInterval"] == null || this.DataEntity["ExecuteInterval"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["ExecuteInterval"]); }
+            set { this.DataEntity["ExecuteInterval"] = value; }
+        }
+
+        public DateTime? BeginTime
+        {
+            get { return this.DataEntity["BeginTime"] == null || this.DataEntity["BeginTime"] is DBNull ? (DateTime?)null : Convert.ToDateTime(this.DataEntity["BeginTime"]); }
+            set { this.DataEntity["BeginTime"] = value; }
+        }
+
+        public DateTime? EndTime
+        {
+            get { return this.DataEntity["EndTime"] == null || this.DataEntity["EndTime"] is DBNull ? (DateTime?)null : Convert.ToDateTime(this.DataEntity["EndTime"]); }
+            set { this.DataEntity["EndTime"] = value; }
+        }
+
+        public long FSchemaId_Id
+        {
+            get { return this.DataEntity["FSchemaId_Id"] == null || this.DataEntity["FSchemaId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["FSchemaId_Id"]); }
+            set { this.DataEntity["FSchemaId_Id"] = value; }
+        }
+
+        public string BillNo
+        {
+            get { return Convert.ToString(this.DataEntity["BillNo"]); }
+            set { this.DataEntity["BillNo"] = value; }
+        }
+
+        public DateTime FEndDate
+        {
+            get { return this.DataEntity["FEndDate"] == null || this.DataEntity["FEndDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["FEndDate"]); }
+            set { this.DataEntity["FEndDate"] = value; }
+        }
+
+        public bool IsMpsPlan
+        {
+            get { return this.DataEntity["IsMpsPlan"] == null || this.DataEntity["IsMpsPlan"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["IsMpsPlan"]); }
+            set { this.DataEntity["IsMpsPlan"] = value; }
+        }
+
+        public bool IsMrpPlan
+        {
+            get { return this.DataEntity["IsMrpPlan"] == null || this.DataEntity["IsMrpPlan"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["IsMrpPlan"]); }
+            set { this.DataEntity["IsMrpPlan"] = value; }
+        }
+
+        public bool IsPreciseSelBill
+        {
+            get { return this.DataEntity["IsPreciseSelBill"] == null || this.DataEntity["IsPreciseSelBill"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["IsPreciseSelBill"]); }
+            set { this.DataEntity["IsPreciseSelBill"] = value; }
+        }
+
+        public class SelBillData : DynamicObjectView4Model
+        {
+            public SelBillData(DynamicObject obj) : base(obj) { }
+
+            public SelBillData(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
+
+            public static implicit operator SelBillData(DynamicObject obj)
+            {
+                return obj == null ? null : new SelBillData(obj);
+            }
+
+            public static implicit operator DynamicObject(SelBillData view)
+            {
+                return view == null ? null : view.DataEntity;
+            }
+
+            public long BomId_Id
+            {
+                get { return this.DataEntity["BomId_Id"] == null || this.DataEntity["BomId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["BomId_Id"]); }
+                set { this.DataEntity["BomId_Id"] = value; }
+            }
+
+            public PlanOrderBillView.BOM BomId
+            {
+                get { return this.DataEntity["BomId"] as DynamicObject; }
+                set { this.DataEntity["BomId"] = value == null ? null : value.DataEntity; }
+            }
+
+            public PlanOrderBillView.MATERIAL MaterialId
+            {
+                get { return this.DataEntity["MaterialId"] as DynamicObject; }
+                set { this.DataEntity["MaterialId"] = value == null ? null : value.DataEntity; }
+            }
+
+            public long RelationSeqNo
+            {
+                get { return this.DataEntity["RelationSeqNo"] == null || this.DataEntity["RelationSeqNo"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["RelationSeqNo"]); }
+                set { this.DataEntity["RelationSeqNo"] = value; }
+            }
+
+            public string RelationBillNo
+            {
+                get { return Convert.ToString(this.DataEntity["RelationBillNo"]); }
+                set { this.DataEntity["RelationBillNo"] = value; }
+            }
+
+            public string RelationEntryId
+            {
+                get { return Convert.ToString(this.DataEntity["RelationEntryId"]); }
+                set { this.DataEntity["RelationEntryId"] = value; }
+            }
+
+            public string RelationFormId_Id
+            {
+                get { return Convert.ToString(this.DataEntity["RelationFormId_Id"]); }
+                set { this.DataEntity["RelationFormId_Id"] = value; }
+            }
+
+            public string RelationInterId
+            {
+                get { return Convert.ToString(this.DataEntity["RelationInterId"]); }
+                set { this.DataEntity["RelationInterId"] = value; }
+            }
+
+            public long MaterialId_Id
+            {
+                get { return this.DataEntity["MaterialId_Id"] == null || this.DataEntity["MaterialId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["MaterialId_Id"]); }
+                set { this.DataEntity["MaterialId_Id"] = value; }
+            }
+
+            public long DemandOrgId_Id
+            {
+                get { return this.DataEntity["DemandOrgId_Id"] == null || this.DataEntity["DemandOrgId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["DemandOrgId_Id"]); }
+                set { this.DataEntity["DemandOrgId_Id"] = value; }
+            }
+        }
+
+        public class PlanWorkShopData : DynamicObjectView4Model
+        {
+            public PlanWorkShopData(DynamicObject obj) : base(obj) { }
+
+            public PlanWorkShopData(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
+
+            public static implicit operator PlanWorkShopData(DynamicObject obj)
+            {
+                return obj == null ? null : new PlanWorkShopData(obj);
+            }
+
+            public static implicit operator DynamicObject(PlanWorkShopData view)
+            {
+                return view == null ? null : view.DataEntity;
+            }
+
+            public long PwsId_Id
+            {
+                get { return this.DataEntity["PwsId_Id"] == null || this.DataEntity["PwsId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["PwsId_Id"]); }
+                set { this.DataEntity["PwsId_Id"] = value; }
+            }
+        }
+    }
+
+    /// <summary>
+    /// The plan workbench form with its detail rows.
+    /// </summary>
+    public class PlanWorkBenchView : DynamicObjectView4Model
+    {
+        public PlanWorkBenchView(DynamicObject obj) : base(obj) { }
+
+        public PlanWorkBenchView(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
+
+        public static implicit operator PlanWorkBenchView(DynamicObject obj)
+        {
+            return obj == null ? null : new PlanWorkBenchView(obj);
+        }
+
+        public static implicit operator DynamicObject(PlanWorkBenchView view)
+        {
+            return view == null ? null : view.DataEntity;
+        }
+
+        public class DetailEntity : DynamicObjectView4Model
+        {
+            public DetailEntity(DynamicObject obj) : base(obj) { }
+
+            public DetailEntity(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
+
+            public static implicit operator DetailEntity(DynamicObject obj)
+            {
+                return obj == null ? null : new DetailEntity(obj);
+            }
+
+            public static implicit operator DynamicObject(DetailEntity view)
+            {
+                return view == null ? null : view.DataEntity;
+            }
+
+            public string BillFormId_Id
+            {
+                get { return Convert.ToString(this.DataEntity["BillFormId_Id"]); }
+                set { this.DataEntity["BillFormId_Id"] = value; }
+            }
+
+            public DateTime BizDate
+            {
+                get { return this.DataEntity["BizDate"] == null || this.DataEntity["BizDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["BizDate"]); }
+                set { this.DataEntity["BizDate"] = value; }
+            }
+
+            public string IsReserved
+            {
+                get { return Convert.ToString(this.DataEntity["IsReserved"]); }
+                set { this.DataEntity["IsReserved"] = value; }
             }
         }
     }

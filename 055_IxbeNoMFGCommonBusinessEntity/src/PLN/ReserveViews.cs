@@ -417,10 +417,10 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 set { this.DataEntity["BaseFixScrapQty"] = value; }
             }
 
-            public string BaseUnitID
+            public IxbeNo.MFG.Common.BusinessEntity.PRD.MoBillSplitRowView.UNIT BaseUnitID
             {
-                get { return Convert.ToString(this.DataEntity["BaseUnitID"]); }
-                set { this.DataEntity["BaseUnitID"] = value; }
+                get { return this.DataEntity["BaseUnitID"] as DynamicObject; }
+                set { this.DataEntity["BaseUnitID"] = value == null ? null : value.DataEntity; }
             }
 
             public decimal BaseQty
@@ -578,10 +578,10 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 set { this.DataEntity["BaseUnitID_Id"] = value; }
             }
 
-            public string MaterialID
+            public Material MaterialID
             {
-                get { return Convert.ToString(this.DataEntity["MaterialID"]); }
-                set { this.DataEntity["MaterialID"] = value; }
+                get { return this.DataEntity["MaterialID"] as DynamicObject; }
+                set { this.DataEntity["MaterialID"] = value == null ? null : value.DataEntity; }
             }
         }
 
@@ -808,6 +808,47 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             {
                 get { return Convert.ToString(this.DataEntity["SubRowId"]); }
                 set { this.DataEntity["SubRowId"] = value; }
+            }
+        }
+
+        public class Material : DynamicObjectView4Model
+        {
+            public Material(DynamicObject obj) : base(obj) { }
+
+            public Material(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
+
+            public static implicit operator Material(DynamicObject obj)
+            {
+                return obj == null ? null : new Material(obj);
+            }
+
+            public static implicit operator DynamicObject(Material view)
+            {
+                return view == null ? null : view.DataEntity;
+            }
+
+            public long Id
+            {
+                get { return this.DataEntity["Id"] == null || this.DataEntity["Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["Id"]); }
+                set { this.DataEntity["Id"] = value; }
+            }
+
+            public LocaleValue Name
+            {
+                get { return this.DataEntity["Name"] as LocaleValue; }
+                set { this.DataEntity["Name"] = value; }
+            }
+
+            public string Number
+            {
+                get { return Convert.ToString(this.DataEntity["Number"]); }
+                set { this.DataEntity["Number"] = value; }
+            }
+
+            public long MsterID
+            {
+                get { return this.DataEntity["msterID"] == null || this.DataEntity["msterID"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["msterID"]); }
+                set { this.DataEntity["msterID"] = value; }
             }
         }
     }
@@ -1431,6 +1472,24 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 get { return Convert.ToString(this.DataEntity["ToFromId_Id"]); }
                 set { this.DataEntity["ToFromId_Id"] = value; }
             }
+
+            public string TobillInterId
+            {
+                get { return Convert.ToString(this.DataEntity["TobillInterId"]); }
+                set { this.DataEntity["TobillInterId"] = value; }
+            }
+
+            public string ToBillEntryId
+            {
+                get { return Convert.ToString(this.DataEntity["ToBillEntryId"]); }
+                set { this.DataEntity["ToBillEntryId"] = value; }
+            }
+
+            public string ToParentRowId
+            {
+                get { return Convert.ToString(this.DataEntity["ToParentRowId"]); }
+                set { this.DataEntity["ToParentRowId"] = value; }
+            }
         }
 
         public class TreeFromEntry : DynamicObjectView4Model
@@ -1573,6 +1632,161 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             {
                 get { return Convert.ToString(this.DataEntity["FromId_Id"]); }
                 set { this.DataEntity["FromId_Id"] = value; }
+            }
+
+            public string FromBillInterId
+            {
+                get { return Convert.ToString(this.DataEntity["FromBillInterId"]); }
+                set { this.DataEntity["FromBillInterId"] = value; }
+            }
+
+            public string FromBillEntryId
+            {
+                get { return Convert.ToString(this.DataEntity["FromBillEntryId"]); }
+                set { this.DataEntity["FromBillEntryId"] = value; }
+            }
+
+            public string FromParentRowId
+            {
+                get { return Convert.ToString(this.DataEntity["FromParentRowId"]); }
+                set { this.DataEntity["FromParentRowId"] = value; }
+            }
+        }
+
+        public class TopEntity : DynamicObjectView4Model
+        {
+            public TopEntity(DynamicObject obj) : base(obj) { }
+
+            public TopEntity(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
+
+            public static implicit operator TopEntity(DynamicObject obj)
+            {
+                return obj == null ? null : new TopEntity(obj);
+            }
+
+            public static implicit operator DynamicObject(TopEntity view)
+            {
+                return view == null ? null : view.DataEntity;
+            }
+
+            public string BillNo
+            {
+                get { return Convert.ToString(this.DataEntity["BillNo"]); }
+                set { this.DataEntity["BillNo"] = value; }
+            }
+
+            public long MaterialID_Id
+            {
+                get { return this.DataEntity["MaterialID_Id"] == null || this.DataEntity["MaterialID_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["MaterialID_Id"]); }
+                set { this.DataEntity["MaterialID_Id"] = value; }
+            }
+
+            public long UnitID_Id
+            {
+                get { return this.DataEntity["UnitID_Id"] == null || this.DataEntity["UnitID_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["UnitID_Id"]); }
+                set { this.DataEntity["UnitID_Id"] = value; }
+            }
+
+            public long BomId_Id
+            {
+                get { return this.DataEntity["BomId_Id"] == null || this.DataEntity["BomId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["BomId_Id"]); }
+                set { this.DataEntity["BomId_Id"] = value; }
+            }
+
+            public string MtoNO
+            {
+                get { return Convert.ToString(this.DataEntity["MtoNO"]); }
+                set { this.DataEntity["MtoNO"] = value; }
+            }
+
+            public long BillLot_Id
+            {
+                get { return this.DataEntity["BillLot_Id"] == null || this.DataEntity["BillLot_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["BillLot_Id"]); }
+                set { this.DataEntity["BillLot_Id"] = value; }
+            }
+
+            public long AuxPropId_Id
+            {
+                get { return this.DataEntity["AuxPropId_Id"] == null || this.DataEntity["AuxPropId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["AuxPropId_Id"]); }
+                set { this.DataEntity["AuxPropId_Id"] = value; }
+            }
+
+            public long StockId_Id
+            {
+                get { return this.DataEntity["StockId_Id"] == null || this.DataEntity["StockId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["StockId_Id"]); }
+                set { this.DataEntity["StockId_Id"] = value; }
+            }
+
+            public long StockLocId_Id
+            {
+                get { return this.DataEntity["StockLocId_Id"] == null || this.DataEntity["StockLocId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["StockLocId_Id"]); }
+                set { this.DataEntity["StockLocId_Id"] = value; }
+            }
+
+            public string BillSeqNo
+            {
+                get { return Convert.ToString(this.DataEntity["BillSeqNo"]); }
+                set { this.DataEntity["BillSeqNo"] = value; }
+            }
+
+            public DateTime BizDate
+            {
+                get { return this.DataEntity["BizDate"] == null || this.DataEntity["BizDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["BizDate"]); }
+                set { this.DataEntity["BizDate"] = value; }
+            }
+
+            public decimal Qty
+            {
+                get { return this.DataEntity["Qty"] == null || this.DataEntity["Qty"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["Qty"]); }
+                set { this.DataEntity["Qty"] = value; }
+            }
+
+            public long CustId_Id
+            {
+                get { return this.DataEntity["CustId_Id"] == null || this.DataEntity["CustId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["CustId_Id"]); }
+                set { this.DataEntity["CustId_Id"] = value; }
+            }
+
+            public long SupplierId_Id
+            {
+                get { return this.DataEntity["SupplierId_Id"] == null || this.DataEntity["SupplierId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["SupplierId_Id"]); }
+                set { this.DataEntity["SupplierId_Id"] = value; }
+            }
+
+            public int Seq
+            {
+                get { return this.DataEntity["Seq"] == null || this.DataEntity["Seq"] is DBNull ? default(int) : Convert.ToInt32(this.DataEntity["Seq"]); }
+                set { this.DataEntity["Seq"] = value; }
+            }
+
+            public string BillFormId_Id
+            {
+                get { return Convert.ToString(this.DataEntity["BillFormId_Id"]); }
+                set { this.DataEntity["BillFormId_Id"] = value; }
+            }
+
+            public string BillNoAndSeq
+            {
+                get { return Convert.ToString(this.DataEntity["BillNoAndSeq"]); }
+                set { this.DataEntity["BillNoAndSeq"] = value; }
+            }
+
+            public string DstControlEntity
+            {
+                get { return Convert.ToString(this.DataEntity["DstControlEntity"]); }
+                set { this.DataEntity["DstControlEntity"] = value; }
+            }
+
+            public string BillInterId
+            {
+                get { return Convert.ToString(this.DataEntity["BillInterId"]); }
+                set { this.DataEntity["BillInterId"] = value; }
+            }
+
+            public string BillEntryId
+            {
+                get { return Convert.ToString(this.DataEntity["BillEntryId"]); }
+                set { this.DataEntity["BillEntryId"] = value; }
             }
         }
     }
@@ -1781,15 +1995,15 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 set { this.DataEntity["RowId"] = value; }
             }
 
-            public DateTime Finish
+            public DateTime? Finish
             {
-                get { return this.DataEntity["Finish"] == null || this.DataEntity["Finish"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["Finish"]); }
+                get { return this.DataEntity["Finish"] == null || this.DataEntity["Finish"] is DBNull ? (DateTime?)null : Convert.ToDateTime(this.DataEntity["Finish"]); }
                 set { this.DataEntity["Finish"] = value; }
             }
 
-            public DateTime Start
+            public DateTime? Start
             {
-                get { return this.DataEntity["Start"] == null || this.DataEntity["Start"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["Start"]); }
+                get { return this.DataEntity["Start"] == null || this.DataEntity["Start"] is DBNull ? (DateTime?)null : Convert.ToDateTime(this.DataEntity["Start"]); }
                 set { this.DataEntity["Start"] = value; }
             }
 
@@ -1895,10 +2109,16 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 set { this.DataEntity["BillEntryIdG"] = value; }
             }
 
-            public NameView BillFormIdG
+            public BillForm BillFormIdG
             {
-                get { DynamicObject o = this.DataEntity["BillFormIdG"] as DynamicObject; return o == null ? null : new NameView(o); }
+                get { DynamicObject o = this.DataEntity["BillFormIdG"] as DynamicObject; return o == null ? null : new BillForm(o); }
                 set { this.DataEntity["BillFormIdG"] = value == null ? null : value.DataEntity; }
+            }
+
+            public bool IsMileStone
+            {
+                get { return this.DataEntity["IsMileStone"] == null || this.DataEntity["IsMileStone"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["IsMileStone"]); }
+                set { this.DataEntity["IsMileStone"] = value; }
             }
         }
 
@@ -2024,6 +2244,29 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             {
                 get { return Convert.ToString(this.DataEntity["DstControlEntity"]); }
                 set { this.DataEntity["DstControlEntity"] = value; }
+            }
+        }
+
+        public class BillForm : NameView
+        {
+            public BillForm(DynamicObject obj) : base(obj) { }
+
+            public BillForm(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
+
+            public static implicit operator BillForm(DynamicObject obj)
+            {
+                return obj == null ? null : new BillForm(obj);
+            }
+
+            public static implicit operator DynamicObject(BillForm view)
+            {
+                return view == null ? null : view.DataEntity;
+            }
+
+            public string Id
+            {
+                get { return Convert.ToString(this.DataEntity["Id"]); }
+                set { this.DataEntity["Id"] = value; }
             }
         }
     }

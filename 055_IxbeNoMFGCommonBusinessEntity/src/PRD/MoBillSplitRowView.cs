@@ -933,9 +933,19 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PRD
 			
 			public static readonly DynamicProperty FinishReceiptShortRateProperty = MoBillSplitRowView.MaterialProduceType.RegisterSimpleProperty("FinishReceiptShortRate", typeof(decimal), null, false, new Kingdee.BOS.Orm.DataEntity.SimplePropertyAttribute() {
 																											Alias="FFINISHRECEIPTSHORTRATE"});
+			
+			public static readonly DynamicProperty IsCompleteSetProperty = MoBillSplitRowView.MaterialProduceType.RegisterSimpleProperty("IsCompleteSet", typeof(bool), null, false, new Kingdee.BOS.Orm.DataEntity.SimplePropertyAttribute() {
+																											Alias="FISCOMPLETESET"});
 			#endregion
 			
 			#region Properties
+			/// <summary>齐套领料 (the material is issued as a complete set)</summary>
+			public bool IsCompleteSet
+			{
+				get { return (bool)IsCompleteSetProperty.GetValue(DataEntity); }
+				set { IsCompleteSetProperty.SetValue(DataEntity, value); }
+			}
+			
 			public decimal FinishReceiptOverRate
 			{
 				get

@@ -20,6 +20,59 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PRD
 
         public MoBillView(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
 
+        public long Id
+        {
+            get { return this.DataEntity["Id"] == null || this.DataEntity["Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["Id"]); }
+            set { this.DataEntity["Id"] = value; }
+        }
+
+        public string BillNo
+        {
+            get { return this.DataEntity["BillNo"] == null || this.DataEntity["BillNo"] is DBNull ? null : Convert.ToString(this.DataEntity["BillNo"]); }
+            set { this.DataEntity["BillNo"] = value; }
+        }
+
+        public DateTime? Date
+        {
+            get { return this.DataEntity["Date"] == null || this.DataEntity["Date"] is DBNull ? (DateTime?)null : Convert.ToDateTime(this.DataEntity["Date"]); }
+            set { this.DataEntity["Date"] = value; }
+        }
+
+        public long PrdOrgId_Id
+        {
+            get { return this.DataEntity["PrdOrgId_Id"] == null || this.DataEntity["PrdOrgId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["PrdOrgId_Id"]); }
+            set { this.DataEntity["PrdOrgId_Id"] = value; }
+        }
+
+        public long WorkShopID_Id
+        {
+            get { return this.DataEntity["WorkShopID_Id"] == null || this.DataEntity["WorkShopID_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["WorkShopID_Id"]); }
+            set { this.DataEntity["WorkShopID_Id"] = value; }
+        }
+
+        public long PlannerID_Id
+        {
+            get { return this.DataEntity["PlannerID_Id"] == null || this.DataEntity["PlannerID_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["PlannerID_Id"]); }
+            set { this.DataEntity["PlannerID_Id"] = value; }
+        }
+
+        public DynamicObject PlannerID
+        {
+            get { return this.DataEntity["PlannerID"] as DynamicObject; }
+            set { this.DataEntity["PlannerID"] = value; }
+        }
+
+        public long WorkGroupId_Id
+        {
+            get { return this.DataEntity["WorkGroupId_Id"] == null || this.DataEntity["WorkGroupId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["WorkGroupId_Id"]); }
+            set { this.DataEntity["WorkGroupId_Id"] = value; }
+        }
+
+        public DynamicObjectViewCollection<TreeEntity> TreeEntityList
+        {
+            get { return new DynamicObjectViewCollection<TreeEntity>((this.DataEntity["TreeEntity"] as DynamicObjectCollection) ?? new DynamicObjectCollection(null, this.DataEntity)); }
+        }
+
         public static implicit operator MoBillView(DynamicObject obj)
         {
             return obj == null ? null : new MoBillView(obj);
@@ -35,6 +88,108 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PRD
             public TreeEntity(DynamicObject obj) : base(obj) { }
 
             public TreeEntity(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
+
+            /// <summary>The order the row belongs to.</summary>
+            public MoBillView Parent
+            {
+                get { DynamicObject p = this.DataEntity.Parent as DynamicObject; return p == null ? null : new MoBillView(p); }
+            }
+
+            public long Id
+            {
+                get { return this.DataEntity["Id"] == null || this.DataEntity["Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["Id"]); }
+                set { this.DataEntity["Id"] = value; }
+            }
+
+            public int Seq
+            {
+                get { return this.DataEntity["Seq"] == null || this.DataEntity["Seq"] is DBNull ? default(int) : Convert.ToInt32(this.DataEntity["Seq"]); }
+                set { this.DataEntity["Seq"] = value; }
+            }
+
+            public long MaterialId_Id
+            {
+                get { return this.DataEntity["MaterialId_Id"] == null || this.DataEntity["MaterialId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["MaterialId_Id"]); }
+                set { this.DataEntity["MaterialId_Id"] = value; }
+            }
+
+            public long BomId_Id
+            {
+                get { return this.DataEntity["BomId_Id"] == null || this.DataEntity["BomId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["BomId_Id"]); }
+                set { this.DataEntity["BomId_Id"] = value; }
+            }
+
+            public string ProductType
+            {
+                get { return this.DataEntity["ProductType"] == null || this.DataEntity["ProductType"] is DBNull ? null : Convert.ToString(this.DataEntity["ProductType"]); }
+                set { this.DataEntity["ProductType"] = value; }
+            }
+
+            public long StockInOrgId_Id
+            {
+                get { return this.DataEntity["StockInOrgId_Id"] == null || this.DataEntity["StockInOrgId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["StockInOrgId_Id"]); }
+                set { this.DataEntity["StockInOrgId_Id"] = value; }
+            }
+
+            public long InStockOwnerId_Id
+            {
+                get { return this.DataEntity["InStockOwnerId_Id"] == null || this.DataEntity["InStockOwnerId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["InStockOwnerId_Id"]); }
+                set { this.DataEntity["InStockOwnerId_Id"] = value; }
+            }
+
+            public string InStockOwnerTypeId
+            {
+                get { return this.DataEntity["InStockOwnerTypeId"] == null || this.DataEntity["InStockOwnerTypeId"] is DBNull ? null : Convert.ToString(this.DataEntity["InStockOwnerTypeId"]); }
+                set { this.DataEntity["InStockOwnerTypeId"] = value; }
+            }
+
+            public decimal StockReady
+            {
+                get { return this.DataEntity["StockReady"] == null || this.DataEntity["StockReady"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["StockReady"]); }
+                set { this.DataEntity["StockReady"] = value; }
+            }
+
+            public decimal BaseStockReady
+            {
+                get { return this.DataEntity["BaseStockReady"] == null || this.DataEntity["BaseStockReady"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["BaseStockReady"]); }
+                set { this.DataEntity["BaseStockReady"] = value; }
+            }
+
+            public decimal RepQuaSelAuxQty
+            {
+                get { return this.DataEntity["RepQuaSelAuxQty"] == null || this.DataEntity["RepQuaSelAuxQty"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["RepQuaSelAuxQty"]); }
+                set { this.DataEntity["RepQuaSelAuxQty"] = value; }
+            }
+
+            public decimal RepFailSelAuxQty
+            {
+                get { return this.DataEntity["RepFailSelAuxQty"] == null || this.DataEntity["RepFailSelAuxQty"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["RepFailSelAuxQty"]); }
+                set { this.DataEntity["RepFailSelAuxQty"] = value; }
+            }
+
+            public decimal StockInQuaSelAuxQty
+            {
+                get { return this.DataEntity["StockInQuaSelAuxQty"] == null || this.DataEntity["StockInQuaSelAuxQty"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["StockInQuaSelAuxQty"]); }
+                set { this.DataEntity["StockInQuaSelAuxQty"] = value; }
+            }
+
+            public decimal StockInFailSelAuxQty
+            {
+                get { return this.DataEntity["StockInFailSelAuxQty"] == null || this.DataEntity["StockInFailSelAuxQty"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["StockInFailSelAuxQty"]); }
+                set { this.DataEntity["StockInFailSelAuxQty"] = value; }
+            }
+
+            public decimal StockInReMadeSelQty
+            {
+                get { return this.DataEntity["StockInReMadeSelQty"] == null || this.DataEntity["StockInReMadeSelQty"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["StockInReMadeSelQty"]); }
+                set { this.DataEntity["StockInReMadeSelQty"] = value; }
+            }
+
+            public decimal StockInScrapSelQty
+            {
+                get { return this.DataEntity["StockInScrapSelQty"] == null || this.DataEntity["StockInScrapSelQty"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["StockInScrapSelQty"]); }
+                set { this.DataEntity["StockInScrapSelQty"] = value; }
+            }
 
             public static implicit operator TreeEntity(DynamicObject obj)
             {
@@ -76,10 +231,10 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PRD
                 set { this.DataEntity["BaseStockInLimitH"] = value; }
             }
 
-            public string MaterialId
+            public IxbeNo.MFG.Common.BusinessEntity.PRD.MoBillSplitRowView.MATERIAL MaterialId
             {
-                get { return Convert.ToString(this.DataEntity["MaterialId"]); }
-                set { this.DataEntity["MaterialId"] = value; }
+                get { return this.DataEntity["MaterialId"] as DynamicObject; }
+                set { this.DataEntity["MaterialId"] = value == null ? null : value.DataEntity; }
             }
 
             public decimal BaseStockInLimitL
@@ -106,10 +261,10 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PRD
                 set { this.DataEntity["WorkShopID_Id"] = value; }
             }
 
-            public string BaseUnitId
+            public IxbeNo.MFG.Common.BusinessEntity.PRD.MoBillSplitRowView.UNIT BaseUnitId
             {
-                get { return Convert.ToString(this.DataEntity["BaseUnitId"]); }
-                set { this.DataEntity["BaseUnitId"] = value; }
+                get { return this.DataEntity["BaseUnitId"] as DynamicObject; }
+                set { this.DataEntity["BaseUnitId"] = value == null ? null : value.DataEntity; }
             }
 
             public long BaseUnitId_Id

@@ -88,10 +88,10 @@ namespace IxbeNo.MFG.Common.BusinessEntity.SUB
                 set { this.DataEntity["SupplierId_Id"] = value; }
             }
 
-            public string BaseUnitId
+            public IxbeNo.MFG.Common.BusinessEntity.PRD.MoBillSplitRowView.UNIT BaseUnitId
             {
-                get { return Convert.ToString(this.DataEntity["BaseUnitId"]); }
-                set { this.DataEntity["BaseUnitId"] = value; }
+                get { return this.DataEntity["BaseUnitId"] as DynamicObject; }
+                set { this.DataEntity["BaseUnitId"] = value == null ? null : value.DataEntity; }
             }
 
             public long BaseUnitId_Id
@@ -106,10 +106,10 @@ namespace IxbeNo.MFG.Common.BusinessEntity.SUB
                 set { this.DataEntity["UnitId_Id"] = value; }
             }
 
-            public string MaterialId
+            public IxbeNo.MFG.Common.BusinessEntity.PRD.MoBillSplitRowView.MATERIAL MaterialId
             {
-                get { return Convert.ToString(this.DataEntity["MaterialId"]); }
-                set { this.DataEntity["MaterialId"] = value; }
+                get { return this.DataEntity["MaterialId"] as DynamicObject; }
+                set { this.DataEntity["MaterialId"] = value == null ? null : value.DataEntity; }
             }
 
             public decimal Qty

@@ -58,6 +58,9 @@ namespace IxbeNo.MFG.Contracts.PLN
     {
         void AccelerateMrpCompute(Kingdee.BOS.Context ctx);
         string GetMrpComputeIdByBillNo(Kingdee.BOS.Context ctx, string mrpBillNo);
+
+        /// <summary>The compute ids of the MRP bills with these numbers (078 MrpComputeService).</summary>
+        System.Collections.Generic.List<string> GetMrpComputeIdByBillNo(Kingdee.BOS.Context ctx, System.Collections.Generic.List<string> mrpBillNos);
     }
 
     public interface IMrpDSDataService

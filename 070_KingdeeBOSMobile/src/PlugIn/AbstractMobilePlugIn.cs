@@ -21,6 +21,11 @@ namespace Kingdee.BOS.Mobile.PlugIn
         public new IMobileView View { get { return (IMobileView)base.View; } }
 
         /// <summary>
+        /// The view that opened this one (its session carries the data handed to this page).
+        /// </summary>
+        public IDynamicFormView ParentFormView { get { return base.View == null ? null : base.View.ParentFormView; } }
+
+        /// <summary>
         /// The control of the mobile view with that key.
         /// </summary>
         public Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel.Control GetControl(string key)

@@ -10,6 +10,9 @@ namespace Kingdee.BOS.Mobile.PlugIn
 
         public Object Value { get; private set; }
 
+        /// <summary>The tapped column (005 XWFBillEntityDetailEdit opens files from its file column).</summary>
+        public int Column { get; private set; }
+
         /// <summary>
         /// Key, row and value are fixed at construction, and handlers only read them.
         /// </summary>
@@ -18,6 +21,12 @@ namespace Kingdee.BOS.Mobile.PlugIn
             this.Key = key;
             this.Row = row;
             this.Value = value;
+        }
+
+        public TableFieldRowClickEventArgs(string key, int row, Object value, int column)
+            : this(key, row, value)
+        {
+            this.Column = column;
         }
     }
 }

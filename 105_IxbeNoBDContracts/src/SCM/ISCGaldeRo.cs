@@ -28,6 +28,9 @@ namespace IxbeNo.BD.Contracts.SCM
 
         /// <summary>The material and auxiliary property that the customer material (or goods code) maps to (058 SCGaldeRoForBD).</summary>
         IxbeNo.Core.SCM.SAL.CustomerMaterialResult GetCustomMaterialInfo(Context ctx, IxbeNo.Core.SCM.Args.CustomerMaterialMappingArgs args);
+
+        /// <summary>The customer's codes (customer materials) of the material in the sales organisation (058 SCGaldeRoForBD).</summary>
+        List<IxbeNo.Core.SCM.SAL.CustomerMaterialResult> GetRelativeCodeByMaterial(Context ctx, long materialId, long customerId, long saleOrgId);
     }
 
     public interface ISCGaldeRoForFIN

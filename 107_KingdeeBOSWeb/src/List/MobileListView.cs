@@ -1,5 +1,5 @@
 // Kingdee.BOS.Web (own logic): the server-side view of a mobile list page (the mobile bill form's list of the
-// source bill's records), over the dynamic form view.
+// source bill's records), over the list view (Kingdee.BOS.Web.List.ListView).
 using System;
 using System.Collections.Generic;
 using Kingdee.BOS.Core;
@@ -18,29 +18,15 @@ using Kingdee.BOS.Web.DynamicForm;
 
 namespace Kingdee.BOS.Mobile.Web
 {
-    public class MobileListView : DynamicWebFormView, IMobileListView, IMobileListViewService
+    public class MobileListView : Kingdee.BOS.Web.List.ListView, IMobileListView, IMobileListViewService
     {
-        public new IListModel Model { get { return (IListModel)base.Model; } }
-
         public new MobileListOpenParameter OpenParameter { get { return (MobileListOpenParameter)base.OpenParameter; } }
-
-        ListOpenParameter IListView.OpenParameter { get { return (ListOpenParameter)base.OpenParameter; } }
 
         public virtual BusinessInfo MobileBillBusinessInfo { get; set; }
 
         public virtual BusinessInfo SrcBillBusinessInfo { get; set; }
 
         public override LayoutInfo BillLayoutInfo { get; set; }
-        public virtual void SetRowFontColor(int row, string color) { }
-        public virtual ListSelectedRowCollection SelectedRowsInfo { get; set; }
-        public virtual ListSelectedRow CurrentSelectedRowInfo { get; set; }
-        public virtual ListSelectedRowCollection CurrentPageRowsInfo { get; set; }
-        public virtual ListSelectedRowCollection CanDealWithRows { get; set; }
-        public virtual ListSelectedRow CurrentLinkRow { get; set; }
-        public virtual string FormatCellValue(ListHeader header, IDataRow dr, object value) { throw new NotSupportedException(); }
-        public virtual void RefreshSelectRows(ListSelectedRowCollection rows) { }
-        public virtual void RemoveSelectRows(ListSelectedRowCollection rows) { }
-        public virtual void InsertRows(ListSelectedRow row, object[] primaryKeys, bool before) { }
         public virtual JSONArray FastLocate(string key, object value) { throw new NotSupportedException(); }
         public virtual void InitFilterParameter(IRegularFilterParameter regularFilterParameter) { }
         public virtual void EntryHyperlinkButtonClick(string entryKey, int row, string fieldKey) { }

@@ -31,7 +31,7 @@ namespace Kingdee.BOS.Workflow.Models.ApprovalAssignment
         /// <summary>
         /// 指定下一步活动的办理人
         /// </summary>
-        public Dictionary<int, IList<UserMember>> NextActHandler { get; set; }
+        public Dictionary<int, List<UserMember>> NextActHandler { get; set; }
 
         /// <summary>
         /// Splits a context holding several approval items into one context per item. Other members

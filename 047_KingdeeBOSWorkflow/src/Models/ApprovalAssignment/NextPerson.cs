@@ -78,13 +78,13 @@ namespace Kingdee.BOS.Workflow.Models.ApprovalAssignment
         /// 选择人
         /// </summary>
         [CollectionProperty]
-        public IList<UserMember> SelectUserList { get; set; }
+        public List<UserMember> SelectUserList { get; set; }
 
         /// <summary>
         /// 审批人
         /// </summary>
         [CollectionProperty]
-        public IList<UserMember> UserList { get; set; }
+        public List<UserMember> UserList { get; set; }
 
         /// <summary>
         /// 参与者方案类别

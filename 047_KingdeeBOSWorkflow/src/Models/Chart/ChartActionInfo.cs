@@ -117,6 +117,15 @@ namespace Kingdee.BOS.Workflow.Models.Chart
         /// Orders by completion time, earliest first; a non-ChartActionInfo always sorts before
         /// this one.
         /// </summary>
+        /// <summary>
+        /// 没有任何可显示内容（标题、处理人、审批结果、意见都为空）的明细
+        /// </summary>
+        public bool IsEmpty()
+        {
+            return string.IsNullOrWhiteSpace(Title) && string.IsNullOrWhiteSpace(Receivers) && string.IsNullOrWhiteSpace(ReceiverName)
+                && string.IsNullOrWhiteSpace(ActionResult) && string.IsNullOrWhiteSpace(DisPosition);
+        }
+
         public int CompareTo(object obj)
         {
             if (obj is ChartActionInfo)

@@ -79,12 +79,12 @@ namespace Kingdee.BOS.Workflow.Models.EnumStatus
     }
 
     /// <summary>
-    /// 审批项的操作选项
+    /// 审批项的操作选项（AssignResult.bSave 的取值）
     /// </summary>
-    public enum AssignOperationOption
+    public static class AssignOperationOption
     {
-        Approve = 0,
-        Save = 1
+        public const int Approve = 0;
+        public const int Save = 1;
     }
 
     /// <summary>
@@ -94,5 +94,22 @@ namespace Kingdee.BOS.Workflow.Models.EnumStatus
     {
         WorkFlow = 300,
         ApprovalFlow = 310
+    }
+}
+
+namespace Kingdee.BOS.Workflow.Models.EnumStatus
+{
+    /// <summary>
+    /// 流程实例状态的显示分类，取值与引擎的流程状态（Kingdee.BOS.Workflow.Engine.ProcessStateType）一致：
+    /// 准备 Ready、完成 Completed、运行中 Running(Idled)、挂起 Suspend、终止 Terminate、暂停 Paused
+    /// </summary>
+    public enum ProcessStatus
+    {
+        ptInitialize = 0,
+        ptFinish = 1,
+        ptRunning = 2,
+        ptStop = 4,
+        ptPanding = 5,
+        ptTerminate = 7
     }
 }

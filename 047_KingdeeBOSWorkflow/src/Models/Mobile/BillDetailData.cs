@@ -59,6 +59,8 @@ namespace Kingdee.BOS.Workflow.Models.Mobile
         public IDynamicFormView View { get; set; }
         /// <summary> 加载表单元数据函数 </summary>
         public Func<Context, string, FormMetadata> LoadFormMetadataFunc;
+        /// <summary> 加载基础资料元数据的缺省函数（实例未给LoadFormMetadataFunc时使用） </summary>
+        public static Func<Context, string, FormMetadata> LoadBaseDataMetaFunc { get; set; }
         /// <summary> 单据体起始行 </summary>
 		private int m_from;
         /// <summary> 单据体结束行 </summary>
@@ -1584,7 +1586,7 @@ namespace Kingdee.BOS.Workflow.Models.Mobile
             // Base-property totals need the loader and view, because the real display field sits
             // on the referenced form's metadata.
             if (ObjectUtils.IsNullOrEmptyOrWhiteSpace(key) || propertyField == null
-                || this.LoadFormMetadataFunc == null || this.View == null || this.View.Context == null)
+                || (this.LoadFormMetadataFunc ?? LoadBaseDataMetaFunc) == null || this.View == null || this.View.Context == null)
             {
                 return false;
             }
@@ -1595,7 +1597,7 @@ namespace Kingdee.BOS.Workflow.Models.Mobile
             {
                 return false;
             }
-            FormMetadata formMetadata = this.LoadFormMetadataFunc(this.View.Context, baseDataField.LookUpObject.FormId);
+            FormMetadata formMetadata = (this.LoadFormMetadataFunc ?? LoadBaseDataMetaFunc)(this.View.Context, baseDataField.LookUpObject.FormId);
             if (formMetadata == null || formMetadata.BusinessInfo == null)
             {
                 return false;

@@ -19,6 +19,6 @@ namespace Kingdee.BOS.Workflow.Models.ServiceArgs
         /// 获取原流程的处理人、 
         /// Dictionary：Key=活动Id、value=当前处理人集合（List）
         /// </summary>
-        public Dictionary<int, IList<UserMember>> NextActHandler { set; get; }
+        public Dictionary<int, List<UserMember>> NextActHandler { set; get; }
     }
 }

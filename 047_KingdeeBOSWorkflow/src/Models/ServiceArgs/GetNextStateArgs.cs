@@ -10,7 +10,7 @@ namespace Kingdee.BOS.Workflow.Models.ServiceArgs
     /// </summary>
     public class GetNextStateArgs
     {
-        public GetNextStateArgs(string actInstId, IDictionary<string, object> variables)
+        public GetNextStateArgs(string actInstId, IDictionary<string, string> variables)
         {
             this.ActInstId = actInstId;
             this.Variables = variables;
@@ -18,22 +18,22 @@ namespace Kingdee.BOS.Workflow.Models.ServiceArgs
 
         [NonSerialized]
         [System.Xml.Serialization.XmlIgnore]
-        private IDictionary<string, object> _customerVariables;
+        private IDictionary<string, string> _customerVariables;
 
         /// <summary>
         /// Exposed through methods, so XML serialization never writes these variables out.
         /// </summary>
-        public void SetCustomerVariables(IDictionary<string, object> value)
+        public void SetCustomerVariables(IDictionary<string, string> value)
         {
             _customerVariables = value;
         }
 
-        public IDictionary<string, object> GetCustomerVariables()
+        public IDictionary<string, string> GetCustomerVariables()
         {
             return _customerVariables;
         }
 
         public string ActInstId { set; get; }
-        public IDictionary<string, object> Variables { set; get; }   
+        public IDictionary<string, string> Variables { set; get; }   
     }
 }

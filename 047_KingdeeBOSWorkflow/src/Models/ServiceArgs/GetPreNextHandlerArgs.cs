@@ -18,11 +18,11 @@ namespace Kingdee.BOS.Workflow.Models.ServiceArgs
 
         public int PostId { set; get; }
 
-        public IDictionary<string, object> Variables { set; get; }
+        public IDictionary<string, string> Variables { set; get; }
 
-        public IDictionary<string, object> CustomerVariables { set; get; }
+        public IDictionary<string, string> CustomerVariables { set; get; }
 
-        public Dictionary<int, IList<UserMember>> NextHandler { set; get; }
+        public Dictionary<int, List<UserMember>> NextHandler { set; get; }
 
     }
 }

@@ -58,6 +58,11 @@ namespace Kingdee.BOS.Workflow.Models.WorkFlowCalendar
             return new CalendarData(obj);
         }
 
+        public static implicit operator DynamicObject(CalendarData view)
+        {
+            return view == null ? null : view.DataEntity;
+        }
+
         public long EntryId
         {
             get

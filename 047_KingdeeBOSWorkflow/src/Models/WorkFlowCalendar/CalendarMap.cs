@@ -24,6 +24,11 @@ namespace Kingdee.BOS.Workflow.Models.WorkFlowCalendar
 			return new CalendarMap(obj);
 		}
 
+		public static implicit operator DynamicObject(CalendarMap view)
+		{
+		    return view == null ? null : view.DataEntity;
+		}
+
 		// Token: 0x1700234C RID: 9036
 		// (get) Token: 0x06002898 RID: 10392 RVA: 0x001A33CC File Offset: 0x001A15CC
 		// (set) Token: 0x06002899 RID: 10393 RVA: 0x001A33DE File Offset: 0x001A15DE

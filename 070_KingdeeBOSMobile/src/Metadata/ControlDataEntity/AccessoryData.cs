@@ -20,6 +20,11 @@ namespace Kingdee.BOS.Mobile.Metadata.ControlDataEntity
         /// </summary>
         public string BillId { get; set; }
 
+        /// <summary>
+        /// 附件表单Id (005 XWFFeedbackEdit: WF_DiscussAttachment / WF_DiscussAttachmentHis)
+        /// </summary>
+        public string AttachFormId { get; set; }
+
         private List<File> files;
 
         /// <summary>
@@ -74,6 +79,11 @@ namespace Kingdee.BOS.Mobile.Metadata.ControlDataEntity
         /// 附件Id
         /// </summary>
         public string FileID { get; set; }
+
+        /// <summary>
+        /// 附件大小 (005 XWFFeedbackEdit writes it rounded to 2 decimals)
+        /// </summary>
+        public decimal FileSize { get; set; }
 
         /// <summary>
         /// 是否可编辑

@@ -13,7 +13,11 @@ namespace Kingdee.BOS.Mobile.PlugIn.Args
         public enum ActiveMode
         {
             REDIRECT = 0,
-            BACK = 1
+            BACK = 1,
+            /// <summary>返回（从子页面回到本页，005 XWFBillDetailEdit）: the same as BACK.</summary>
+            RETURN = BACK,
+            /// <summary>已激活 (005 BillDetailBasePlugIn); value: no evidence, next free number.</summary>
+            Activated = 2
         }
         /// <summary>
         /// 页面激活事件参数

@@ -17,6 +17,7 @@ namespace Kingdee.BOS.Orm.DataEntity
     [Serializable]
     public abstract class ClrDataEntity : DataEntityBase, INotifyPropertyChanged
     {
+        [NonSerialized]
         private BoolDataEntityState _state;
         [NonSerialized]
         private PropertyChangedEventHandler _propertyChanged;

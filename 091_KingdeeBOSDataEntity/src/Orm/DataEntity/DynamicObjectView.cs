@@ -31,6 +31,12 @@ namespace Kingdee.BOS.Orm.DataEntity
         {
             return this._dataEntity == null ? base.ToString() : this._dataEntity.ToString();
         }
+
+        /// <summary>The data object under the view (null for no view); written as a cast, e.g. (DynamicObject)(DynamicObjectView)view.</summary>
+        public static explicit operator DynamicObject(DynamicObjectView view)
+        {
+            return view == null ? null : view._dataEntity;
+        }
     }
 
     /// <summary>

@@ -45,9 +45,9 @@ namespace IxbeNo.Core.MFG.PLN.Reserved
         /// <param name="formId">单据的FormID</param>
         /// <param name="interId">单据的内码</param>
         /// <param name="entryId">单据的分录内码</param>
-        /// <param name="isDemand"> 是否是需求单</param>
+        /// <param name="isDemand"> 是否是需求单（不给时为供应单：057 ReserveLinkTraceBack 以三个参数查采购、生产、委外、计划订单）</param>
         /// <param name="dstControlEntity">预留转换单据体标识</param>
-        public ReserveQueryBillInfo(string formId,string interId, string entryId, bool isDemand, string dstControlEntity = "")
+        public ReserveQueryBillInfo(string formId,string interId, string entryId, bool isDemand = false, string dstControlEntity = "")
         {
             // Builds the bill key from the three string ids as passed.
             this.BillInfo = new OriBillInfo(formId, interId, entryId);

@@ -581,13 +581,21 @@ namespace IxbeNo.Core.MFG.Utils
         /// <summary>
         /// 界面操作结果统一展示
         /// </summary>
-        public static void ShowOperateResult(this IDynamicFormView view, IOperationResult result, FormOperation operation)
+        public static void ShowOperateResult(this IDynamicFormView view, IOperationResult result, FormOperation operation = null)
         {
             // 操作结果为空，不作出信息提示
             if (result == null) return;
             bool bError = false;
             // 统一格式化校验、操作的消息提示内容
-            MFGCommonUtil.GetFormatValidationInfo(result, operation, ref bError);
+            if (operation != null)
+            {
+                MFGCommonUtil.GetFormatValidationInfo(result, operation, ref bError);
+            }
+            else
+            {
+                // No operation to name the rows by (057 ReserveBill forms call it so): the errors are only merged.
+                result.MergeValidateErrors();
+            }
 
             // 操作信息内容太长，转正式BOS的窗体显示(正式BOS的BOS_BatchTips较为合适)
             if (result.OperateResult.Count > 1)
@@ -1180,7 +1188,7 @@ namespace IxbeNo.Core.MFG.Utils
             listview.ShowErrMessage(message);
         }
         public static void ShowMrpReserveLinkByComNumber(this IDynamicFormView view, 
-        IEnumerable<Kingdee.BOS.Core.BusinessFlow.ReserveLogic.OriBillInfo> lstBillInfo,string computerNumber, OperateOption option)
+        IEnumerable<Kingdee.BOS.Core.BusinessFlow.ReserveLogic.OriBillInfo> lstBillInfo,string computerNumber, OperateOption option = null)
         {
             //预留关联查询数据包
             List<ReserveQueryBillInfo> lstqryInfo = new List<ReserveQueryBillInfo>();
@@ -1225,7 +1233,7 @@ namespace IxbeNo.Core.MFG.Utils
         /// <param name="view"></param>
         /// <param name="lstBillInfo"></param>
         /// <param name="computerNumber"></param>
-        public static void ShowMrpReserveLinkByComNumber(this IDynamicFormView view, List<ReserveQueryBillInfo> lstBillInfo, string computerNumber, OperateOption option)
+        public static void ShowMrpReserveLinkByComNumber(this IDynamicFormView view, List<ReserveQueryBillInfo> lstBillInfo, string computerNumber, OperateOption option = null)
         {
             string computerId =MrpComputeServiceHelper.GetMrpComputeIdByBillNo(view.Context, computerNumber);
             // The compute bill number and, in ShowMrpReserveLink, the compute Id are both stored
