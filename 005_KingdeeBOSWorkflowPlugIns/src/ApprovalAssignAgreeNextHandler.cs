@@ -246,7 +246,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
                 if (activityId == nextPersonModel.ActivityId)
                 {
                     var userMembers = nextPersonModel.UserList;
-                    this.dictNextPerson[activityId].InitUserMembers(userParticipantType, userMembers.ToList());
+                    this.dictNextPerson[activityId].InitUserMembers(userParticipantType, userMembers);
                     break;
                 }
             }

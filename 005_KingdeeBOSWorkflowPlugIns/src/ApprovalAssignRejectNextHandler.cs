@@ -101,7 +101,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
 
                 // On success, Validate replaces RejectActivityModel with the model of the chosen
                 // step.
-                if (!this.Validate(actId, out this.RejectActivityModel, rejectPolicy)) return;
+                if (!this.Validate(actId, ref this.RejectActivityModel, rejectPolicy)) return;
 
                 this.RejectActivityModel.RejectPolicy = rejectPolicy;
                 if (rejectPolicy == RejectPolicy.ProcInst)
@@ -227,8 +227,8 @@ namespace Kingdee.BOS.Workflow.PlugIns
                 if(activityId == RejectActivityModel.ActivityId)
                 {
                     var existUserParticipantType = GetUserParticipantType(RejectActivityModel);
-                    dictNextPerson[activityId].InitUserMembers(existUserParticipantType, RejectActivityModel.UserList.ToList());
-                    dictNextPerson[activityId].UpdateSelectUserMembers(RejectActivityModel.SelectUserList.ToList());
+                    dictNextPerson[activityId].InitUserMembers(existUserParticipantType, RejectActivityModel.UserList);
+                    dictNextPerson[activityId].UpdateSelectUserMembers(RejectActivityModel.SelectUserList);
                     return;
                 }
                 foreach (NextPersonModel nextPerson in m_NextPersonModelList.ModelList)
@@ -237,8 +237,8 @@ namespace Kingdee.BOS.Workflow.PlugIns
                     if (activityId == nextPerson.ActivityId)
                     {
                         var userList = nextPerson.UserList;
-                        dictNextPerson[activityId].InitUserMembers(existUserParticipantType, userList.ToList());
-                        dictNextPerson[activityId].UpdateSelectUserMembers(nextPerson.SelectUserList.ToList());
+                        dictNextPerson[activityId].InitUserMembers(existUserParticipantType, userList);
+                        dictNextPerson[activityId].UpdateSelectUserMembers(nextPerson.SelectUserList);
                         break;
                     }
                 }

@@ -26,6 +26,7 @@ using Kingdee.BOS.Workflow.Models.EnumStatus;
 using Kingdee.BOS.Workflow.Models.Template.Config;
 using Kingdee.BOS.Workflow.ServiceHelper;
 using Kingdee.BOS.WorkflowMember;
+using Kingdee.BOS.Workflow.ActionEvents;
 
 namespace Kingdee.BOS.Workflow.PlugIns
 {

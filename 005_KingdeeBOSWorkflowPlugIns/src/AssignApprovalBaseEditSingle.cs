@@ -260,14 +260,14 @@ namespace Kingdee.BOS.Workflow.PlugIns
             string actionResult,
             Kingdee.BOS.Workflow.Elements.Activity checkStartActivity = null)
         {
-            AssignResultApprovalType assignResultApprovalType = AssignResultApprovalType.NORMAL;
+            AssignResultApprovalType assignResultApprovalType = AssignResultApprovalType.Normal;
 
             if (approvalItem != null && approvalItem.Actions != null)
             {
                 var item = approvalItem.Actions.Where(i => i.Id == actionResult).FirstOrDefault();
                 // An action result that matches no configured action falls back to NORMAL, the
                 // same as a missing item or action list.
-                assignResultApprovalType = item != null ? item.ApprovalType : AssignResultApprovalType.NORMAL;
+                assignResultApprovalType = item != null ? item.ApprovalType : AssignResultApprovalType.Normal;
 
                 // 拒绝可能变成提交，需要额外判断
                 if (assignResultApprovalType == AssignResultApprovalType.REJECTION && checkStartActivity != null)
@@ -279,7 +279,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
                            )
                         )
                     {
-                        assignResultApprovalType = AssignResultApprovalType.NORMAL;
+                        assignResultApprovalType = AssignResultApprovalType.Normal;
                     }
                 }
             }
@@ -314,7 +314,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
                 : null;
             AssignResultApprovalType approvalType = assignResult != null
                 ? assignResult.ApprovalType
-                : AssignResultApprovalType.NORMAL;
+                : AssignResultApprovalType.Normal;
 
             this._approvalItem.ActionResultType = approvalType;
             this._approvalItem.AssignResult = assignResult;
@@ -394,7 +394,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
             string strWhere = String.Empty;
             AssignResultApprovalType assignResultApprovalType = this.GetAssignResultType();
             string billTypeCondtion = string.Empty;
-            if (assignResultApprovalType != AssignResultApprovalType.NORMAL)
+            if (assignResultApprovalType != AssignResultApprovalType.Normal)
             {
                 // A non-normal result type limits opinions to that type by its integer value;
                 // NORMAL adds no type condition, so all types match.
@@ -582,11 +582,11 @@ namespace Kingdee.BOS.Workflow.PlugIns
                 {
                     // Assist processing uses the assist handling form; other process types use the
                     // normal approval form.
-                    parameter.FormId = (processType == ProcessType.Assist) ? "AP_ApprovalAssignHandleH5" : "WF_AssignmentApprovalH5";
+                    parameter.FormId = (processType == ProcessType.Approvalflow) ? "AP_ApprovalAssignHandleH5" : "WF_AssignmentApprovalH5";
                 }
                 else
                 {
-                    parameter.FormId = processType == ProcessType.Assist ? "AP_ApprovalAssignHandle" : Kingdee.BOS.Workflow.Model.WFDynamicFormConst.AssignmentApprovalForm;
+                    parameter.FormId = processType == ProcessType.Approvalflow ? "AP_ApprovalAssignHandle" : Kingdee.BOS.Workflow.Model.WFDynamicFormConst.AssignmentApprovalForm;
                 }
             }
             else

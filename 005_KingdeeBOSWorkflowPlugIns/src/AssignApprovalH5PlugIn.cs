@@ -413,7 +413,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
         /// <returns></returns>
         protected virtual AssignApprovalSingleBase GetAssignApprovalPlugIn()
         {
-            if (this.assignParam.ProcessType == ProcessCategory.Workflow)
+            if (this.assignParam.ProcessType == ProcessType.Workflow)
             {
                 return new AssignApprovalSingleWf(View, assignParam);
             }
@@ -1213,7 +1213,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
                 int width = 0;
                 int height = 0;
 
-                ResizePicture.Convert(filePath, newfile, ref condition, ref width, ref height);
+                ResizePicture.Convert(filePath, newfile, ref condition, out width, out height);
                 #endregion
 
                 #region 获取文件内容 

@@ -11,6 +11,7 @@ using EnumStatus = Kingdee.BOS.Workflow.Models.EnumStatus;
 using Kingdee.BOS.Workflow.Models.ApprovalAssignment;
 using System;
 using System.Linq;
+using Kingdee.BOS.Workflow.ActionEvents;
 
 namespace Kingdee.BOS.Workflow.PlugIns
 {

@@ -55,7 +55,7 @@ INNER JOIN T_WF_PROCDEF TT1 ON TT0.FPROCDEFID=TT1.FPROCDEFID";
                 {
                     // A process type of 310 means CHANGE. Any other value, or a missing one
                     // defaulting to 300, means NEWPROCESS.
-                    ProcessType = ObjectUtils.Object2Int(col[0]["FPROCESSTYPE"], 300) == 310 ? EnumStatus.ProcessType.CHANGE : EnumStatus.ProcessType.NEWPROCESS;
+                    ProcessType = ObjectUtils.Object2Int(col[0]["FPROCESSTYPE"], 300) == 310 ? EnumStatus.ProcessType.Approvalflow : EnumStatus.ProcessType.Workflow;
                     ProcInstId = ObjectUtils.Object2String(col[0]["FPROCINSTID"]);
                     IsHistory = ObjectUtils.Object2Int(col[0]["FISHISTORY"], 0) == 1;
                 }

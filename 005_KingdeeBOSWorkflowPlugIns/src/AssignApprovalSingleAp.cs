@@ -18,6 +18,8 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using Kingdee.BOS.Workflow.ActionEvents;
+using Kingdee.BOS.ApprovalFlow.Elements;
 
 namespace Kingdee.BOS.Workflow.PlugIns
 {
@@ -894,7 +896,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
                     break;
                 case EnumStatus.ApprovalAssignResult.Exception:
                     break;
-                case EnumStatus.ApprovalAssignResult.VoteAgainst:
+                case EnumStatus.ApprovalAssignResult.Dissent:
                     break;
             }
             return nextPersons;

@@ -20,6 +20,8 @@ using System.Linq;
 using Kingdee.BOS.Workflow.Elements;
 using Kingdee.BOS.Workflow.Assignment;
 using Kingdee.BOS.WorkflowMember;
+using Kingdee.BOS.Workflow.ActionEvents;
+using Kingdee.BOS.Core.Metadata.FormElement;
 
 namespace Kingdee.BOS.Workflow.PlugIns
 {

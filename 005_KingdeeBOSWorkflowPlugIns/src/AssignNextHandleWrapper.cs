@@ -28,6 +28,8 @@ using Kingdee.BOS.Workflow.Models.ServiceArgs;
 using Kingdee.BOS.Workflow.PlugIns.PlugInHelper;
 using Kingdee.BOS.Workflow.ServiceHelper;
 using Kingdee.BOS.WorkflowMember;
+using Kingdee.BOS.Workflow.ActionEvents;
+using Kingdee.BOS.ApprovalFlow.Elements;
 
 namespace Kingdee.BOS.Workflow.PlugIns
 {
@@ -476,7 +478,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
       ActionEvent actionEvent = null;
       // An interactive target is added before the jump check, so the step where the chain stops is
       // still offered.
-      if (WorkflowAttributeHelper.HasInteractiveActionEvent(targetActivity, ref actionEvent))
+      if (WorkflowAttributeHelper.HasInteractiveActionEvent(targetActivity, out actionEvent))
       {
         result.Add(targetActivity);
       }
@@ -723,7 +725,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
         foreach (Kingdee.BOS.Workflow.Models.ApprovalAssignment.NextPersonModel next in SpecifyNextDealWithList[result].NextPersonModelsList.ModelList)
         {
           if (getEmptyList || !ListUtils.IsEmpty<UserMember>(next.SelectUserList))
-            dictionary.Add(next.ActivityId, next.SelectUserList.ToList());
+            dictionary.Add(next.ActivityId, next.SelectUserList);
         }
       }
       return dictionary;
@@ -749,7 +751,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
               }
               else
               {
-                dictionary.Add(item.ActivityId, item.SelectUserList.ToList());
+                dictionary.Add(item.ActivityId, item.SelectUserList);
               }
             }
           }
@@ -758,7 +760,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
 
             if (!ListUtils.IsEmpty<UserMember>(item.SelectUserList))
             {
-              dictionary.Add(item.ActivityId, item.SelectUserList.ToList());
+              dictionary.Add(item.ActivityId, item.SelectUserList);
             }
 
           }
@@ -786,7 +788,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
               }
               else
               {
-                dictionary.Add(item.ActivityId, item.SelectUserList.ToList());
+                dictionary.Add(item.ActivityId, item.SelectUserList);
               }
             }
           }
@@ -795,7 +797,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
 
             if (!ListUtils.IsEmpty<UserMember>(item.SelectUserList))
             {
-              dictionary.Add(item.ActivityId, item.SelectUserList.ToList());
+              dictionary.Add(item.ActivityId, item.SelectUserList);
             }
 
           }
@@ -869,7 +871,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
         {
           ActInstId = ActivityInstanceID,
           Activity = _activity,
-          NextHandler = nextHandler?.ToDictionary(p => p.Key, p => (IList<UserMember>)p.Value),
+          NextHandler = nextHandler,
           PostId = postId,
           TargetStateKey = targetStateKey,
           Variables = variables,

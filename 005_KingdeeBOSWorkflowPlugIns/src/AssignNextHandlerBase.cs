@@ -560,7 +560,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
             {
                 if (activityId == item.ActivityId)
                 {
-                    members = item.UserList.ToList();
+                    members = item.UserList;
                     break;
                 }
             }

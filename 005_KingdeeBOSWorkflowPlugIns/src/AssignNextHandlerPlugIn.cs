@@ -23,6 +23,7 @@ using Kingdee.BOS.Workflow.Models.EnumStatus;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Workflow.ServiceHelper;
 using Kingdee.BOS.WorkflowMember;
+using Kingdee.BOS.Business.PlugIn;
 
 namespace Kingdee.BOS.Workflow.PlugIns
 {
@@ -76,7 +77,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
             base.OnInitialize(e);
             currentActivityId = ObjectUtils.Object2Int(e.Paramter.GetCustomParameter("CurrentActivityId"));
             this.isConsent = ObjectUtils.Object2Bool(e.Paramter.GetCustomParameter(Custom_IsConsent), false);
-            this.processType = ObjectUtils.Object2Int(e.Paramter.GetCustomParameter(Custom_ProcessType)) == (int)ProcessType.WFAssign ? ProcessType.WFAssign : ProcessType.Approve;
+            this.processType = ObjectUtils.Object2Int(e.Paramter.GetCustomParameter(Custom_ProcessType)) == (int)ProcessType.Workflow ? ProcessType.Workflow : ProcessType.Approvalflow;
             string strOriginalActivityUserIds = ObjectUtils.Object2String(e.Paramter.GetCustomParameter(Custom_OriginalUserIds));
             // Null when the parameter is absent, and GetOriginalActivityUserIds treats null as "no
             // original users".
@@ -109,7 +110,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
             {
                 _isRejectStartNode = Convert.ToBoolean(strStartNode);
             }
-            if (processType == ProcessType.Approve)
+            if (processType == ProcessType.Approvalflow)
             {
                 //审批过程驳回预设模型集合
                 if (!isConsent && rejectPolicy == RejectPolicy.Random)
@@ -135,7 +136,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
             // Builds dictNextPerson, which GetEntryData, SetEntryData and the pre-selection loop
             // below index by activity id; it has to exist before any of them run.
             InitNextPersonCollection();
-            if (processType == ProcessType.Approve)
+            if (processType == ProcessType.Approvalflow)
             {
                 //审批过程
                 string strResult = ObjectUtils.Object2String(e.Paramter.GetCustomParameter(Custom_SelectedNextPersonModel));
@@ -350,7 +351,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
                     }
                 }
             }
-            else if (processType == ProcessType.Approve)
+            else if (processType == ProcessType.Approvalflow)
             {
                 // 选中节点时
                 if (_selectedNextPersonModel != null && _selectedNextPersonModel.ModelList.Count > 0)
@@ -553,7 +554,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
             var rejectPolicy = GetRejectPolicy();
             GetEntryData(activityId, rejectPolicy);
             byte[] outputData = null;
-            if (this.processType == ProcessType.WFAssign)
+            if (this.processType == ProcessType.Workflow)
             {
                 NextPersonModel rejectActivityModel = null;
                 if (!Validate(activityId, ref rejectActivityModel, rejectPolicy))
@@ -966,14 +967,14 @@ namespace Kingdee.BOS.Workflow.PlugIns
                 return;
             }
             //更新提交模型
-            if (processType == ProcessType.Approve)
+            if (processType == ProcessType.Approvalflow)
             {
                 foreach (var m in m_NextPersonModelList.ModelList)
                 {
                     if (activityId == m.ActivityId)
                     {
                         var userList = m.UserList;
-                        dictNextPerson[activityId].InitUserMembers(m, userList.ToList());
+                        dictNextPerson[activityId].InitUserMembers(m, userList);
                         break;
                     }
                 }
@@ -1000,8 +1001,8 @@ namespace Kingdee.BOS.Workflow.PlugIns
                     // candidate of the same id.
                     if (activityId == RejectActivityModel.ActivityId)
                     {
-                        dictNextPerson[activityId].InitUserMembers(RejectActivityModel, RejectActivityModel.UserList.ToList());
-                        dictNextPerson[activityId].UpdateSelectUserMembers(RejectActivityModel.SelectUserList.ToList());
+                        dictNextPerson[activityId].InitUserMembers(RejectActivityModel, RejectActivityModel.UserList);
+                        dictNextPerson[activityId].UpdateSelectUserMembers(RejectActivityModel.SelectUserList);
                         return;
                     }
                     foreach (var m in m_NextPersonModelList.ModelList)
@@ -1009,8 +1010,8 @@ namespace Kingdee.BOS.Workflow.PlugIns
                         if (activityId == m.ActivityId)
                         {
                             var userList = m.UserList;
-                            dictNextPerson[activityId].InitUserMembers(m, userList.ToList());
-                            dictNextPerson[activityId].UpdateSelectUserMembers(m.SelectUserList.ToList());
+                            dictNextPerson[activityId].InitUserMembers(m, userList);
+                            dictNextPerson[activityId].UpdateSelectUserMembers(m.SelectUserList);
                             break;
                         }
                     }
@@ -1020,7 +1021,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
 
         protected virtual void SetPersonModelData(NextPersonModel nextPersonModel)
         {
-            if (!this.isConsent && this.processType == ProcessType.WFAssign)
+            if (!this.isConsent && this.processType == ProcessType.Workflow)
             {
                 this.RejectActivityModel = nextPersonModel;
             }
@@ -1096,7 +1097,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
                     }
                 }
                 var userList = nextPersonModel.UserList;
-                var model = new ActivityNextPersonCollection(nextPersonModel, actHandlerList, userList.ToList());
+                var model = new ActivityNextPersonCollection(nextPersonModel, actHandlerList, userList);
                 // A duplicate activity id in the candidate list throws here.
                 this.dictNextPerson.Add(nextPersonModel.ActivityId, model);
             }
@@ -1131,7 +1132,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
                         "ActualHandler", enable);
                 }
             }
-            if (!this.isConsent && processType == ProcessType.Approve)
+            if (!this.isConsent && processType == ProcessType.Approvalflow)
             {
                 bool isCountersign = IsCountersign(activityId);
                 if (isCountersign)
@@ -1216,7 +1217,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
             {
                 if (activityId == m.ActivityId)
                 {
-                    apv = m.UserList.ToList();
+                    apv = m.UserList;
                     break;
                 }
             }
@@ -1397,7 +1398,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
             // calls.
             if (!dictUserPost.TryGetValue(id, out List<KeyValuePair<int, string>> postList))
             {
-                postList = Kingdee.BOS.Workflow.ServiceHelper.WorkflowParticipantServiceHelper.GetUserPostList(View.Context, Convert.ToInt64(id));
+                postList = Kingdee.BOS.Workflow.ServiceHelper.WorkflowParticipantServiceHelper.GetUserPostList(View.Context, Convert.ToInt64(id))?.ToList();
                 dictUserPost.Add(id, postList);
             }
             return postList;

@@ -28,6 +28,7 @@ using Kingdee.BOS.Workflow.Models.Template.Config;
 using Kingdee.BOS.Workflow.PlugIns.PlugInHelper;
 using Kingdee.BOS.Workflow.ServiceHelper;
 using Kingdee.BOS.WorkflowMember;
+using Kingdee.BOS.Workflow.ActionEvents;
 
 namespace Kingdee.BOS.Workflow.PlugIns
 {
@@ -572,7 +573,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
                                 //将传入的OperateOption参数部分加入到Option中
                                 if (option != null)
                                 {
-                                    opt.MergeValue(option);
+                                    opt.Merge(option);
                                 }
                                 if (opt.ContainsVariable("IgnoreSaveWarning") && opt.GetVariableValue<bool>("IgnoreSaveWarning"))
                                 {
@@ -686,7 +687,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
                     nextActHandleDictionary = null; //不附值就行
                 }
             }
-            assignCtx.NextActHandler = nextActHandleDictionary?.ToDictionary(p => p.Key, p => (IList<UserMember>)p.Value);
+            assignCtx.NextActHandler = nextActHandleDictionary;
 
             if (this.GetAllowRejectReturn())
                 assignCtx.RejectReturn = Convert.ToBoolean(View.Model.GetValue(KEY_RejectReturn));

@@ -30,6 +30,7 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.WorkflowMember;
+using Kingdee.BOS.Workflow.ActionEvents;
 
 namespace Kingdee.BOS.Workflow.PlugIns
 {
@@ -589,7 +590,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
                                 OperateOption saveOption = OperateOption.Create();
                                 if (option != null)
                                 {
-                                    saveOption.MergeValue(option);
+                                    saveOption.Merge(option);
                                 }
                                 // 工作流传参--忽略知会执行保存异常受控配置对工作流的影响
                                 if (saveOption.ContainsVariable("IgnoreSaveWarning") &&
@@ -684,7 +685,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
                 }
             }
 
-            assignCtx.NextActHandler = nextActHandler?.ToDictionary(p => p.Key, p => (IList<UserMember>)p.Value);
+            assignCtx.NextActHandler = nextActHandler;
             if (this.GetAllowRejectReturn())
             {
                 assignCtx.RejectReturn = Convert.ToBoolean(View.Model.GetValue(KEY_RejectReturn));

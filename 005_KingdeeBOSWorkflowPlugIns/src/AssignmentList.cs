@@ -399,6 +399,14 @@ namespace Kingdee.BOS.Workflow.PlugIns
         }
 
         /// <summary>
+        /// Deals with the task under the status this list was opened with.
+        /// </summary>
+        protected void DealAssignment(string assignId)
+        {
+            DealAssignment(assignId, _assignSatus);
+        }
+
+        /// <summary>
         /// 处理任务方法
         /// </summary>
         /// <param name="assignId"></param>
@@ -840,11 +848,11 @@ namespace Kingdee.BOS.Workflow.PlugIns
 
                 if (Context.ClientType == ClientType.Mobile)
                 {
-                    formShowParam.FormId = processType == ProcessType.ApprovalChain ? "AP_ApprovalAssignHandleH5" : "WF_AssignmentApprovalH5";
+                    formShowParam.FormId = processType == ProcessType.Approvalflow ? "AP_ApprovalAssignHandleH5" : "WF_AssignmentApprovalH5";
                 }
                 else
                 {
-                    formShowParam.FormId = processType == ProcessType.ApprovalChain ? "AP_ApprovalAssignHandle" : WFDynamicFormConst.AssignmentApprovalForm;
+                    formShowParam.FormId = processType == ProcessType.Approvalflow ? "AP_ApprovalAssignHandle" : WFDynamicFormConst.AssignmentApprovalForm;
                 }
             }
             else
@@ -868,7 +876,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
         {
             var formShowParam = new DynamicFormShowParameter();
             //判断是否有审批链
-            if (batchAssignList[0].Assigns[0].ProcessType == (int)ProcessType.ApprovalChain)
+            if (batchAssignList[0].Assigns[0].ProcessType == (int)ProcessType.Approvalflow)
             {
                 formShowParam.FormId = "AF_ApprovalAssignBatchDeal";
             }

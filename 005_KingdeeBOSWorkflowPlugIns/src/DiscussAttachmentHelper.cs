@@ -393,7 +393,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
                 var thumbnailSizeArg = string.Empty;
                 int thumbnailMasterWidth = 0;
                 int thumbnailMasterHeight = 0;
-                ResizePicture.Convert(filePath, thumbnailFilePath, out thumbnailSizeArg, out thumbnailMasterWidth, out thumbnailMasterHeight);
+                ResizePicture.Convert(filePath, thumbnailFilePath, ref thumbnailSizeArg, out thumbnailMasterWidth, out thumbnailMasterHeight);
                 if (!File.Exists(thumbnailFilePath))
                 {
                     return string.Empty;

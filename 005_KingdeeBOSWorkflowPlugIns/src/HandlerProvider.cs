@@ -23,6 +23,7 @@ using System.Linq;
 using Kingdee.BOS.Workflow.PlugIns.PlugInHelper;
 using System.Web;
 using Kingdee.BOS.Orm;
+using Kingdee.BOS.Workflow.ActionEvents;
 
 namespace Kingdee.BOS.Workflow.PlugIns
 {
@@ -452,7 +453,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
             ProcessType processType = AssignmentServiceHelper.GetProcessTypeByAssginId(_userContext, assignId);
             // Withdrawing a completed task is allowed only for approval flows. Other process types
             // are refused before any lookup.
-            if (processType != ProcessType.Approval)
+            if (processType != ProcessType.Approvalflow)
             {
                 jsonObject.Add("Result", -1);
                 jsonObject.Add("Message", ResManager.LoadKDString("撤销已办任务，仅支持审批流！", "002406030017317", SubSystemType.BOS));
@@ -524,7 +525,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
             // The post choice is cleared, so the cancelled item carries no receiver post.
             approvalItem.ReceiverPostId = null;
 
-            ApprovalAssignResult approvalResult = ApprovalAssignResult.cancel;
+            ApprovalAssignResult approvalResult = ApprovalAssignResult.Cancel;
             // If the item's action list has no "cancel" action, one is added, so the ActionResult
             // set below refers to an action that exists in that list.
             AssignResult assignResult = approvalItem.Actions.FirstOrDefault(action => StringUtils.EqualsIgnoreCase(action.Id, approvalResult.ToString()));
@@ -590,7 +591,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
             var processType = AssignmentServiceHelper.GetProcessTypeByAssginId(context, assignId);
             // Only approval flows get next-node candidates. For any other process type the list is
             // empty.
-            if (processType == ProcessType.Approval)
+            if (processType == ProcessType.Approvalflow)
             {
                 activitys = wrapper.GetApprovalFlowNextActivities();
             }
@@ -634,7 +635,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
             ProcessType processType = AssignmentServiceHelper.GetProcessTypeByAssginId(ctx, assignId);
             //审批
             IOperationResult submitItem = null;
-            if (processType == ProcessType.Approval)
+            if (processType == ProcessType.Approvalflow)
             {
                 ApprovalAssignmentContext args = new ApprovalAssignmentContext();
 
@@ -643,7 +644,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
                 var _approvalResult = (ApprovalAssignResult)Enum.Parse(typeof(ApprovalAssignResult), appItemArgs.ActionResult);
                 // A reject without an explicit target goes back to the nearest earlier approval
                 // node found by CanReject. If none is found, target stays -1 and no target is set.
-                if (_approvalResult == ApprovalAssignResult.reject && target <= 0)
+                if (_approvalResult == ApprovalAssignResult.Reject && target <= 0)
                 {
                     string msg;
                     CanReject(ctx, assignId, out msg, out target);
@@ -659,7 +660,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
                     {
                         if (args.NextActHandler == null)
                         {
-                            args.NextActHandler = new Dictionary<int, IList<UserMember>>();
+                            args.NextActHandler = new Dictionary<int, List<UserMember>>();
                         }
                         args.NextActHandler.Add(target, null);
                     }

@@ -45,6 +45,8 @@ namespace Kingdee.BOS.Workflow.PlugIns
     using Kingdee.BOS.Workflow.Runtime;
     using Kingdee.BOS.Workflow.ServiceHelper;
     using Kingdee.BOS.Workflow.PlugIns.PlugInHelper;
+    using Kingdee.BOS.Workflow.ActionEvents;
+    using Kingdee.BOS.ApprovalFlow.Elements;
 
     [HotUpdate]
     public class ProcManageProcInst : AbstractListPlugIn
@@ -564,7 +566,7 @@ td,th {
                     }
                     // The returned flag is the value held before the confirm box, which only runs
                     // its callback later, so the click is not cancelled here.
-                    e.Cancel = ProcManageProcInst.ChangeProcInstStatus(View, procInsts, ProcInstanceStateType.ToPaused);
+                    e.Cancel = ProcManageProcInst.ChangeProcInstStatus(View, procInsts, ProcInstanceStateType.Pause);
                     break;
 
                 case "TBABORTGROUP":
@@ -572,11 +574,11 @@ td,th {
                     if (procInsts.Count == 0) return;
                     // Both abort buttons abort with unaudit of the linked bill; the next button
                     // aborts without unaudit.
-                    e.Cancel = ProcManageProcInst.ChangeProcInstStatus(View, procInsts, ProcInstanceStateType.ToAborted, true);
+                    e.Cancel = ProcManageProcInst.ChangeProcInstStatus(View, procInsts, ProcInstanceStateType.Abort, true);
                     break;
                 case "TBABORTWITHOUTUNAUDIT":
                     if (procInsts.Count == 0) return;
-                    e.Cancel = ProcManageProcInst.ChangeProcInstStatus(View, procInsts, ProcInstanceStateType.ToAborted, false);
+                    e.Cancel = ProcManageProcInst.ChangeProcInstStatus(View, procInsts, ProcInstanceStateType.Abort, false);
                     break;
 
                 case "TBRESUME":
@@ -584,7 +586,7 @@ td,th {
                     {
                         return;
                     }
-                    e.Cancel = ProcManageProcInst.ChangeProcInstStatus(View, procInsts, ProcInstanceStateType.ToStarted);
+                    e.Cancel = ProcManageProcInst.ChangeProcInstStatus(View, procInsts, ProcInstanceStateType.Resume);
                     break;
                 case "TBVIEWPROCESS":
                     if (ListView.CurrentSelectedRowInfo == null) return;
@@ -711,7 +713,7 @@ td,th {
                     };
                     // An abort may first ask for a disposition text, but only when the message
                     // setup and the list parameters call for it; otherwise it goes straight on.
-                    if (processType == ProcInstanceStateType.ToAborted && IsShowDispositionInput(view, withUnAudit))
+                    if (processType == ProcInstanceStateType.Abort && IsShowDispositionInput(view, withUnAudit))
                     {
                         var param = new DynamicFormShowParameter();
                         param.FormId = "WF_DispositionInput";
@@ -738,12 +740,12 @@ td,th {
         /// </summary>
         private static void ChangeProcInstStatusCore(IDynamicFormView view, List<string> procInsts, ProcInstStatusArgs procInstStatusArgs)
         {
-            if (procInstStatusArgs.ProcessType == ProcInstanceStateType.ToAborted && procInstStatusArgs.WithUnAudit)
+            if (procInstStatusArgs.ProcessType == ProcInstanceStateType.Abort && procInstStatusArgs.WithUnAudit)
             {
                 DoAbortProcessInstance(view, procInsts, procInstStatusArgs.Disposition);
                 return;
             }
-            if (procInstStatusArgs.ProcessType == ProcInstanceStateType.ToAborted)
+            if (procInstStatusArgs.ProcessType == ProcInstanceStateType.Abort)
             {
                 AbortProcInstWithOutUnAudit(view, procInsts, procInstStatusArgs.Disposition);
                 return;
@@ -771,7 +773,7 @@ td,th {
                 }
                 // Pausing never offers forwarding; resuming without a no-participant failure
                 // changes status directly.
-                if (procInstStatusArgs.ProcessType == ProcInstanceStateType.ToPaused || !FailedByNoMember)
+                if (procInstStatusArgs.ProcessType == ProcInstanceStateType.Pause || !FailedByNoMember)
                 {
                     DoChangeProcInstStatus(view, procInstAssigns, procInstStatusArgs);
                     return;
@@ -905,7 +907,7 @@ td,th {
             {
                 return;
             }
-            Dictionary<int, IList<UserMember>> nextActHandler = new Dictionary<int, IList<UserMember>>();
+            Dictionary<int, List<UserMember>> nextActHandler = new Dictionary<int, List<UserMember>>();
             List<UserMember> nextActVal = new List<UserMember>();
             foreach (var id in receiverIds)
             {
@@ -925,20 +927,20 @@ td,th {
             string processStatusName = "";
             switch (processType)
             {
-                case ProcInstanceStateType.ToStarted:
+                case ProcInstanceStateType.Resume:
                     processTypeName = ResManager.LoadKDString("挂起、暂停、阻塞", "002406030049082", SubSystemType.WF);
                     processStatusName = ResManager.LoadKDString("恢复", "002406030017755", SubSystemType.WF);
                     break;
-                case ProcInstanceStateType.ToPaused:
+                case ProcInstanceStateType.Pause:
                     processTypeName = ResManager.LoadKDString("运行中", "002406030017758", SubSystemType.WF);
                     processStatusName = ResManager.LoadKDString("暂停", "002406030017761", SubSystemType.WF);
                     break;
-                case ProcInstanceStateType.ToAborted:
+                case ProcInstanceStateType.Abort:
                     processTypeName = ResManager.LoadKDString("运行中、挂起、暂停", "002406030017764", SubSystemType.WF);
                     processStatusName = ResManager.LoadKDString("终止", "002406030017767", SubSystemType.WF);
                     break;
             }
-            if (processType == ProcInstanceStateType.ToPaused)
+            if (processType == ProcInstanceStateType.Pause)
             {
                 prompt = ResManager.LoadKDString("暂停操作仅针对运行中状态的流程实例有效，请确认是否继续暂停？", "002406030017770", SubSystemType.WF);
             }

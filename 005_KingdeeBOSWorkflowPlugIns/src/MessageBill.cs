@@ -22,7 +22,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
     [HotUpdate]
     public class MessageBill : AbstractBillPlugIn
     {
-        private BoxType _boxType = BoxType.InBox;
+        private BoxType _boxType = BoxType.Inbox;
         private string _CallFromBarItem = "TBVIEW";
         private MsgType _msgType = MsgType.EmailTask;
         private MessageSend _msgSend;
@@ -91,7 +91,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
             switch (e.BarItemKey.ToUpper())
             {
                 case "TBTRASHMOVETOINBOX":
-                    MoveMessage(this._boxType, BoxType.InBox);
+                    MoveMessage(this._boxType, BoxType.Inbox);
                     break;
                 case "TBINBOXMOVETOTRASH":
                     MoveMessage(this._boxType, BoxType.Trash);

@@ -18,6 +18,7 @@ using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Web.List;
 using Newtonsoft.Json;
+using Kingdee.BOS.Workflow.Models.EnumStatus;
 
 namespace Kingdee.BOS.Workflow.PlugIns
 {

@@ -14,6 +14,8 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Kingdee.BOS.Workflow.ActionEvents;
+using Kingdee.BOS.ApprovalFlow.Elements;
 
 namespace Kingdee.BOS.Workflow.PlugIns
 {

@@ -145,7 +145,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
                 // In edit mode, bill-approval processes open the AP handling form and all others
                 // open the generic approval form; otherwise a mobile client gets the H5 process
                 // form.
-                showParam.FormId = processType == ProcessType.BillApprove ? "AP_ApprovalAssignHandle" : WFDynamicFormConst.AssignmentApprovalForm;
+                showParam.FormId = processType == ProcessType.Approvalflow ? "AP_ApprovalAssignHandle" : WFDynamicFormConst.AssignmentApprovalForm;
             }
             else
             {

@@ -166,11 +166,11 @@ namespace Kingdee.BOS.Workflow.PlugIns
                 var processType = AssignmentServiceHelper.GetProcessTypeByAssginId(Context, assignId);
                 if (Context.ClientType == ClientType.Html5)
                 {
-                    showParam.FormId = processType == ProcessType.EnumProcess_ActiveApproval ? "AP_ApprovalAssignHandleH5" : "WF_AssignmentApprovalH5";
+                    showParam.FormId = processType == ProcessType.Approvalflow ? "AP_ApprovalAssignHandleH5" : "WF_AssignmentApprovalH5";
                 }
                 else
                 {
-                    showParam.FormId = processType == ProcessType.EnumProcess_ActiveApproval ? "AP_ApprovalAssignHandle" : WFDynamicFormConst.AssignmentApprovalForm;
+                    showParam.FormId = processType == ProcessType.Approvalflow ? "AP_ApprovalAssignHandle" : WFDynamicFormConst.AssignmentApprovalForm;
                 }
             }
 
@@ -381,7 +381,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
             var showParam = new DynamicFormShowParameter();
             // The form is chosen from the first task of the first group only. This assumes the
             // batch list is non-empty, which the caller ensures.
-            if (batchAssignList[0].Assigns[0].ProcessType == (int)ProcessType.EnumProcess_ActiveApproval)
+            if (batchAssignList[0].Assigns[0].ProcessType == (int)ProcessType.Approvalflow)
             {
                 showParam.FormId = "AF_ApprovalAssignBatchDeal";
             }

@@ -71,7 +71,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
                 switch (e.BarItemKey.ToUpper())
                 {
                     case "TBVIEW":
-                        this.ViewAssignment(selectedAssignId, ApprovalItemStatus.Forward);
+                        this.ViewAssignment(selectedAssignId, ApprovalItemStatus.Forwarded);
                         break;
                     case "TBCANCEL":
                         this.CancelForward(assignIds.ToArray());
@@ -109,7 +109,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
             {
                 // In edit mode an AP process opens its own handling form. Every other type opens
                 // the shared assignment approval form.
-                dynamicFormShowParameter.FormId = ((processTypeByAssginId == ProcessType.AP) ? "AP_ApprovalAssignHandle" : WFDynamicFormConst.AssignmentApprovalForm);
+                dynamicFormShowParameter.FormId = ((processTypeByAssginId == ProcessType.Approvalflow) ? "AP_ApprovalAssignHandle" : WFDynamicFormConst.AssignmentApprovalForm);
             }
             else
             {

@@ -26,6 +26,10 @@ using Kingdee.BOS.Workflow.Kernel;
 using Kingdee.BOS.Workflow.PlugIns.PlugInHelper;
 using Kingdee.BOS.Workflow.Models.ApprovalAssignment;
 using Kingdee.BOS.Workflow.Elements;
+using Kingdee.BOS.Workflow.ActionEvents;
+using Kingdee.BOS.Workflow.Extends.Elements;
+using Kingdee.BOS.ApprovalFlow.Elements;
+using Kingdee.BOS.Business.PlugIn;
 namespace Kingdee.BOS.Workflow.PlugIns
 {
     /// <summary>
@@ -218,7 +222,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
 
             ActionEvent interactiveActionEvent = null;
 
-            if (WorkflowAttributeHelper.HasInteractiveActionEvent(targetActivity, ref interactiveActionEvent))
+            if (WorkflowAttributeHelper.HasInteractiveActionEvent(targetActivity, out interactiveActionEvent))
             {
                 list.Add(targetActivity);
             }

@@ -13,6 +13,8 @@ using Kingdee.BOS.Workflow.ServiceHelper;
 using System.Collections.Generic;
 using System.Linq;
 using Kingdee.BOS.ServiceHelper;
+using Kingdee.BOS.Workflow.ActionEvents;
+using Kingdee.BOS.ApprovalFlow.Elements;
 
 namespace Kingdee.BOS.Workflow.PlugIns
 {

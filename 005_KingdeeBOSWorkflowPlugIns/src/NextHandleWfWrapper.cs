@@ -22,6 +22,8 @@ using Kingdee.BOS.Workflow.Models.ServiceArgs;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Workflow.Models.Assignment;
+using Kingdee.BOS.Workflow.ActionEvents;
+using Kingdee.BOS.ApprovalFlow.Elements;
 
 namespace Kingdee.BOS.Workflow.PlugIns
 {
@@ -406,7 +408,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
             }
             ActionEvent action = null;
             //获取找到的下下一步处理环节
-            if (WorkflowAttributeHelper.HasInteractiveActionEvent(targetActivity, ref action))
+            if (WorkflowAttributeHelper.HasInteractiveActionEvent(targetActivity, out action))
             {
                 // A step is offered as skippable only if it has an interactive action, but the
                 // walk may still pass through it when its own jump flag allows.

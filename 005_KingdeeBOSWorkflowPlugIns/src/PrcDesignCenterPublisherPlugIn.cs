@@ -282,7 +282,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
 			{
 				// GetTemplateModel returns null when the child view is gone; the Code access below
 				// assumes it is present.
-				WorkFlowTemplateModel workFlowTemplateModel = this.GetTemplateModel(verID, TemplateStatus.Enable);
+				WorkFlowTemplateModel workFlowTemplateModel = this.GetTemplateModel(verID, TemplateStatus.Activate);
 				IOperationResult operationResult = new OperationResult();
 				BusinessInfo tmplateBusinessInfo = this.GetTmplateBusinessInfo();
 				// Template metadata is only loaded here to confirm it exists; a missing definition

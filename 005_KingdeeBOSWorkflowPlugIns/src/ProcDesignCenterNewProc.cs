@@ -168,7 +168,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
 
                 switch ((ProcessType)_domainId)
                 {
-                    case ProcessType.WF:
+                    case ProcessType.Workflow:
 
                         View.GetControl("FStatusField").Visible = true;
                         View.SetFormTitle(new LocaleValue(ResManager.LoadKDString("新建工作流", "002406030017689", SubSystemType.WORKFLOW), Context.UserLocale.LCID));
@@ -509,7 +509,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
             try
             {
                 var context = this.View.Context;
-                var domainIcon = _domainId == (int)ProcessType.WF ? "Workflow" : "Approvalflow";
+                var domainIcon = _domainId == (int)ProcessType.Workflow ? "Workflow" : "Approvalflow";
                 // The offset string has no sign when it is positive, so "+" is added, e.g.
                 // 08:00:00 becomes +08:00:00.
                 var UtcOffset = context.CurrentUserTimeZone.UtcOffset.ToString();

@@ -93,7 +93,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
                     // Approval creation passes the workflow key on purpose: CheckRightForFunc
                     // treats both keys alike, so the same "new" permission item is checked for
                     // either process type.
-                    PopupNewProcessWindow("tbcreatewf", ProcessType.Approval);
+                    PopupNewProcessWindow("tbcreatewf", ProcessType.Approvalflow);
                     break;
                 case "tbpublish":
                     PopupPublishWindow();
@@ -189,7 +189,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
             }
             string fileName = Guid.NewGuid().ToString() + ".xlsx";
             string url = Path.Combine(fileTemFolderPath, fileName);
-            ProcManageProcDefExcelHelper.ExportModelList(modleList, url, ExcelSaveFileType.xlsx);
+            ProcManageProcDefExcelHelper.ExportModelList(modleList, url, ExcelSaveFileType.XLSX);
             // The browser downloads through a server-relative URL built from the encoded file
             // name, not from the physical path.
             string downloadUrl = PathUtils.GetServerPath(KeyConst.TEMPFILEPATH, PathUtils.UrlEncode(fileName));

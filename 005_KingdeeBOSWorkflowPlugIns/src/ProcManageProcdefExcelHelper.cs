@@ -13,6 +13,8 @@ using Kingdee.BOS.Log;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.WorkflowMember;
+using Kingdee.BOS.Workflow.ActionEvents;
+using Kingdee.BOS.Workflow.Extends.Elements;
 
 namespace Kingdee.BOS.Workflow.PlugIns
 {

@@ -32,6 +32,7 @@ using System.Linq;
 using System.Text;
 using System.Xml.Linq;
 using System.Xml.XPath;
+using Kingdee.BOS.Workflow.ActionEvents;
 
 namespace Kingdee.BOS.Workflow.PlugIns
 {
@@ -415,7 +416,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
             // The default number is "AF_" for approval flows and "WF_" for everything else, then
             // the model number and a counter, e.g. AF_PO01_1. Numbers already stored with that
             // prefix are skipped, compared without regard to case.
-            string str = string.Format("{0}_{1}_", (procType == EnumStatus.ProcessType.ApprovalFlow) ? "AF" : "WF", number);
+            string str = string.Format("{0}_{1}_", (procType == EnumStatus.ProcessType.Approvalflow) ? "AF" : "WF", number);
             string text = "SELECT FNUMBER FROM t_WF_Template  WHERE FNUMBER LIKE @Prefix ";
             // The prefix is sent as a parameter. A "_" or "%" inside the model number still acts
             // as a LIKE wildcard, which can only add extra matches and so only skip more
@@ -1009,7 +1010,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
             isDefaultVer = isSetDefVer;
             // This sets the in-memory model to enabled before the publish call, which receives the
             // same model.
-            this._wfMode.EnableStatus = EnumStatus.EnableStatus.Yes;
+            this._wfMode.EnableStatus = EnumStatus.EnableStatus.Enabled;
             return new WorkflowModelVersion
             {
                 CreateTime = systemDateTime,
@@ -1058,7 +1059,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
                 PrcID = this._wfMode.Id,
                 Version = wfVerMode.VersionId
             };
-            ((ViewCollection<PrcLaunchConfigModel, DynamicObject>)workFlowTemplateModel.PrcLaunchConfig).Add(item);
+            workFlowTemplateModel.PrcLaunchConfig.Add(item);
             this.SetUserAuth(wizardFormView, workFlowTemplateModel);
             this.SetRoleAuth(wizardFormView, workFlowTemplateModel);
             this.SetPostAuth(wizardFormView, workFlowTemplateModel);
@@ -1100,7 +1101,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
                         departmentAuthModel.DepartmentId = Convert.ToInt64(dynamicObject["Id"]);
                         departmentAuthModel.IsIncludeSub = isIncludeSub;
                         departmentAuthModel.Latitude = latitude;
-                        ((ViewCollection<DepartmentAuthModel, DynamicObject>)tmpmodel.DepartmentAuth).Add(departmentAuthModel);
+                        tmpmodel.DepartmentAuth.Add(departmentAuthModel);
                     }
                 }
             }
@@ -1119,7 +1120,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
                     {
                         StaffAuthModel staffAuthModel = new StaffAuthModel();
                         staffAuthModel.StaffId = Convert.ToInt64(dynamicObject["Id"]);
-                        ((ViewCollection<StaffAuthModel, DynamicObject>)tmpmodel.StaffAuth).Add(staffAuthModel);
+                        tmpmodel.StaffAuth.Add(staffAuthModel);
                     }
                 }
             }
@@ -1138,7 +1139,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
                     {
                         PostAuthModel postAuthModel = new PostAuthModel();
                         postAuthModel.PostId = Convert.ToInt64(dynamicObject["Id"]);
-                        ((ViewCollection<PostAuthModel, DynamicObject>)tmpmodel.PostAuth).Add(postAuthModel);
+                        tmpmodel.PostAuth.Add(postAuthModel);
                     }
                 }
             }
@@ -1157,7 +1158,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
                     {
                         RoleAuthModel roleAuthModel = new RoleAuthModel();
                         roleAuthModel.RoleId = Convert.ToInt64(dynamicObject["Id"]);
-                        ((ViewCollection<RoleAuthModel, DynamicObject>)tmpmodel.RoleAuth).Add(roleAuthModel);
+                        tmpmodel.RoleAuth.Add(roleAuthModel);
                     }
                 }
             }
@@ -1176,7 +1177,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
                     {
                         UserAuthModel userAuthModel = new UserAuthModel();
                         userAuthModel.UserId = Convert.ToInt64(dynamicObject["Id"]);
-                        ((ViewCollection<UserAuthModel, DynamicObject>)tmpmodel.UserAuth).Add(userAuthModel);
+                        tmpmodel.UserAuth.Add(userAuthModel);
                     }
                 }
             }

@@ -30,7 +30,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
 
                 int value = 0;
                 int.TryParse(args.Value.ToString(), out value);
-                args.FormateValue = EnumHelper.GetValueByKey<ScheduleMsgType>(value);
+                args.FormateValue = EnumHelper.GetEnumDescByKey<ScheduleMsgType>(value);
             }
         }
         public override void BarItemClick(BarItemClickEventArgs e)

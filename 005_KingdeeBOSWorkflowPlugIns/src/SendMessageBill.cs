@@ -20,6 +20,7 @@ using Kingdee.BOS.Workflow.ServiceHelper;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Kingdee.BOS.Model.Bill;
 
 namespace Kingdee.BOS.Workflow.PlugIns
 {

@@ -23,6 +23,7 @@ using Kingdee.BOS.Core.Interaction;
 using Kingdee.BOS.Core.Validation;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.ApprovalFlow.Elements;
 namespace Kingdee.BOS.Workflow.PlugIns
 {
     /// <summary>
@@ -387,7 +388,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
                     if (action == ApprovalAssignResult.Approval)
                     {
                         if(context.NextActHandler == null)
-                            context.NextActHandler = new Dictionary<int, IList<Kingdee.BOS.WorkflowMember.UserMember>>();
+                            context.NextActHandler = new Dictionary<int, List<Kingdee.BOS.WorkflowMember.UserMember>>();
                         context.NextActHandler.Add(target,null);
                     }
                     context.Target = target;

@@ -241,7 +241,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
       else
       {//待强行跳转任务，为表单设置具体的FormId值，显示时使用不同的表单进行显示
         var processType = AssignmentServiceHelper.GetProcessTypeByAssginId(view.Context, assignId);
-        if (processType == ProcessType.Approval)
+        if (processType == ProcessType.Approvalflow)
         {
           showParameter.FormId = "AP_ApprovalAssignHandle";
         }
@@ -682,7 +682,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
     #region 交互事件
     //执行操作结果返回值的显示Help与交互的共用逻辑
     public static bool CheckOperationResult(IDynamicFormView view, IOperationResult operationResult, OperateOption option,
-        Action<FormResult, IInteractionResult, OperateOption> redoAction)
+        Action<FormResult, IInteractionResult, OperateOption> redoAction = null)
     {
       return CheckOperationResult(view, operationResult, option, redoAction, null);
     }

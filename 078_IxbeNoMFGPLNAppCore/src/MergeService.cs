@@ -24,7 +24,7 @@ using IxbeNo.Core.BD.ServiceArgs;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.Common;
 using IxbeNo.Core.MFG.EnumConst;
-using IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.PLN.Reserved;
 using IxbeNo.Core.MFG.PLN.Reserved.ReserveArgs;

@@ -23,8 +23,9 @@ using IxbeNo.Core.MFG.PLN.MrpModel;
 using IxbeNo.MFG.App;
 using IxbeNo.MFG.App.Framework;
 using IxbeNo.MFG.App.Utils;
-using IxbeNo.MFG.Common.BusinessEntity.ENG.BomView;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
+using static IxbeNo.MFG.Common.BusinessEntity.ENG.BomView;
+using static IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
+using IxbeNo.MFG.Common.BusinessEntity.PLN;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel.MrpConfiguration;
 using IxbeNo.MFG.Contracts.PLN;
@@ -404,7 +405,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             DemandData demandRowView = (DemandData)mrpDemandContext.DemandDataEntity;
             MaterialData materialView = (MaterialData)mrpDemandContext.MaterialDataEntity;
             var globalContext = serviceProvider.GetService<MrpGlobalDataContext>();
-            var MrpPlanSchemeDataView = (MrpPlanSchemeDataView)globalContext.SchemaData;
+            var MrpPlanSchemeDataView = (PlanSchemaDataView)globalContext.SchemaData;
             var demandOrgId = demandRowView.DemandOrgId_Id;
 
             // For requirement-order demands, the planning area is looked up by the demand's supply
@@ -899,7 +900,7 @@ namespace IxbeNo.MFG.PLN.App.Core
         /// <param name="planSchemeDataView"></param>
         /// <param name="demandOrgId"></param>
         /// <returns></returns>
-        private List<long> GetValidSupplyOrgIds(MrpPlanSchemeDataView planSchemeDataView, long demandOrgId)
+        private List<long> GetValidSupplyOrgIds(PlanSchemaDataView planSchemeDataView, long demandOrgId)
         {
             var lstSupplyOrgIds = planSchemeDataView.PlanAreaOptionList.Where(o => o.DemandOrgId_Id == demandOrgId).Select(o => o.SupplyOrgId_Id).ToList();
             return lstSupplyOrgIds;
@@ -921,7 +922,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             MrpGlobalDataContext globalContext = serviceProvider.GetService<MrpGlobalDataContext>();
             List<long> validSupplyOrgIds = GetValidSupplyOrgIds(globalContext.SchemaDataView, demandSource.DemandOrgId_Id);
             var materialView = (MaterialData)(DynamicObject)mrpDemandContext.MaterialDataEntity;
-            var MrpPlanSchemeDataView = (MrpPlanSchemeDataView)(DynamicObject)globalContext.SchemaData;
+            var MrpPlanSchemeDataView = (PlanSchemaDataView)(DynamicObject)globalContext.SchemaData;
             var demandOrgId = demandSource.DemandOrgId_Id;
 
             // 构建配置子代供应的开关

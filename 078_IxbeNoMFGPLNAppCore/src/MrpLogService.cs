@@ -11,7 +11,7 @@ using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.DevUtils;
 using IxbeNo.Core.MFG.EnumConst;
-using IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
+using static IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
 using IxbeNo.Core.MFG.PLN.ParaOption;
 using IxbeNo.Core.MFG.PLN.ParaOption.OptionObject;
 using IxbeNo.MFG.Contracts.PLN;

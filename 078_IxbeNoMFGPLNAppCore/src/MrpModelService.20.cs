@@ -5,7 +5,7 @@ namespace IxbeNo.MFG.PLN.App.Core
     /// <summary>
     /// Declares no members of its own; everything it provides comes from IMrpModelService.
     /// </summary>
-    public class MrpModelService : IMrpModelService
+    public partial class MrpModelService : IMrpModelService
     {
     }
 }

@@ -9,7 +9,7 @@ using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.MFG.App;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.PlanSchemaDataView;
+using static IxbeNo.MFG.Common.BusinessEntity.PLN.PlanSchemaDataView;
 using IxbeNo.MFG.Contracts.PLN;
 using IxbeNo.MFG.Core.PLN.Common;
 

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Text;
 using Kingdee.BOS.App.Core.BusinessFlow.ReserveLogic;
 using Kingdee.BOS.App.Data;
-using Kingdee.BOS.Context;
+using static Kingdee.BOS.Context;
 using Kingdee.BOS.Core.BusinessFlow.ReserveLogic;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Metadata;

@@ -18,7 +18,7 @@ using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.BD.Contracts.SCM;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.Core.MFG.EnumConst.Enums.PLN_ReserveModel;
+using static IxbeNo.Core.MFG.EnumConst.Enums.PLN_ReserveModel;
 using IxbeNo.MFG.App;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
 using IxbeNo.MFG.Contracts.PLN.Reserve;

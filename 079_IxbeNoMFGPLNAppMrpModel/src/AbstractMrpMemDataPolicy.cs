@@ -5,7 +5,7 @@ using Kingdee.BOS.Core.Metadata.QueryElement;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.SqlParam;
+using Kingdee.BOS;
 using Kingdee.BOS.Util;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel;
 using IxbeNo.MFG.App;

@@ -1,3 +1,4 @@
+using IxbeNo.Core.MFG.Common;
 using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Core.DynamicForm;
@@ -1268,7 +1269,7 @@ namespace LowestBomCodeImpl
             //清空临时物料表
             sbProcSql.AppendLine(TruncateSqlChange(ctx, tempTableName["#TEMPITEMS"]));
             //插入嵌套序列表
-            sbProcSql.AppendLine(new InsertTmpItemsAction(ctx)
+            sbProcSql.AppendLine(new NestingCheckAction.InsertTmpItemsAction(ctx)
             {
                 SqlVarItemCollection = lowestBomCodeVariable.SqlVarItemCollection,
                 TmpTableNameCollection = tempTableName

@@ -15,7 +15,7 @@ using IxbeNo.Core.MFG.EntityHelper.DLinq;
 using IxbeNo.Core.MFG.PLN;
 using IxbeNo.Core.MFG.PLN.MrpEntity;
 using IxbeNo.Core.MFG.Utils;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
+using static IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
 using IxbeNo.MFG.Contracts.PLN;
 using IxbeNo.MFG.Contracts.PLN.Reserve;
 using IxbeNo.MFG.PLN.App.MrpModel.Util;

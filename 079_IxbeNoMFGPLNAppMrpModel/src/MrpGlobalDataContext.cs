@@ -1,3 +1,4 @@
+using IxbeNo.Core.MFG.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,9 +22,9 @@ using Kingdee.BOS.Util;
 using IxbeNo.MFG.PLN.App.MrpModel.MrpDynamicPolicy;
 using IxbeNo.Core.MFG.PLN.MrpEntity;
 using IxbeNo.Core.MFG.PLN.ParamOption;
-using IxbeNo.Core.MFG.EnumConst.Enums;
-using IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
-using IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpException;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
+using static IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpException;
 using IxbeNo.Core.MFG.ENG.ParamOption;
 using IxbeNo.Core.MFG.ENG.Calendar;
 using IxbeNo.MFG.PLN.App.MrpModel.Util;
@@ -402,11 +403,11 @@ namespace IxbeNo.MFG.PLN.App.MrpModel
         /// </summary>
         public DynamicObject SchemaData { get; private set; }
 
-        private MrpPlanSchemeDataView _schemaDataView;
+        private PlanSchemaDataView _schemaDataView;
         /// <summary>
         /// 计划方案视图数据
         /// </summary>
-        public MrpPlanSchemeDataView SchemaDataView
+        public PlanSchemaDataView SchemaDataView
         {
             get
             {
@@ -627,7 +628,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel
             if (this.SchemaData != null)
             {
                 //取需求单写回标识
-                IEnumerable<MrpPlanSchemeDataView.DSOption> dsOptions = this.SchemaDataView.DSOptionList.Where(c => c.IsSelect && c.FormType == "3");
+                IEnumerable<PlanSchemaDataView.DSOption> dsOptions = this.SchemaDataView.DSOptionList.Where(c => c.IsSelect && c.FormType == "3");
                 // Write-back is on only if at least one selected demand source option has FormType
                 // "3".
                 this.IsWriteOff = dsOptions.IsEmpty() ? false : true;

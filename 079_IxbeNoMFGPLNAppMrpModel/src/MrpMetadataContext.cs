@@ -327,7 +327,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel
             {
                 // Not cached like the other metadata: each get loads it again through the metadata
                 // service with the current context.
-                return AppServiceContext.MetaDataService.Load(this.Context, "ENG_BOM", true) as FormMetadata;
+                return AppServiceContext.MetadataService.Load(this.Context, "ENG_BOM", true) as FormMetadata;
             }
         }
 

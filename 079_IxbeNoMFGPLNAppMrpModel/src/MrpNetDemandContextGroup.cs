@@ -6,25 +6,17 @@ using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.PLN.MrpEntity;
-using IxbeNo.MFG.PLN.App.MrpModel.DataPolicy;
-using IxbeNo.MFG.PLN.App.MrpModel.Suggest;
-using IxbeNo.Core.MFG.PLN.PlnPolicy;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 using IxbeNo.Core.MFG.EntityHelper.DLinq;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.ServiceHelper;
-using IxbeNo.Core.MFG.PLN.Model;
-using IxbeNo.Core.MFG.BusinessConst;
 using IxbeNo.Core.MFG;
-using IxbeNo.MFG.PLN.Common.ServiceHelper;
 using IxbeNo.MFG.PLN.App.MrpModel.Util;
-using IxbeNo.Core.MFG.PLN.PlanOrder;
 using Kingdee.BOS.Core.CommonFilter;
 using IxbeNo.Core.MFG.Common;
 using IxbeNo.Core.MFG.EnumConst;
-using IxbeNo.Core.MFG.PLN.QueryService;
 using Kingdee.BOS.Core.List.PlugIn.Args;
 
 namespace IxbeNo.MFG.PLN.App.MrpModel

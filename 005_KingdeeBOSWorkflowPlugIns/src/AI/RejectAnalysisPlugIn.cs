@@ -183,7 +183,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.AI
             if (StringUtils.IsEmpty(pkValue))
             { return; }
 
-            WorkflowPlugInHelper.OpenBillWindow(this.View, formId, pkValue, Msg.MsgType.BOS, ShowType.Floating);
+            WorkflowPlugInHelper.OpenBillWindow(this.View, formId, pkValue, Kingdee.BOS.Msg.MsgType.BOS, ShowType.Floating);
         }
         #region Ai分析
         /// <summary>

@@ -212,7 +212,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Assignment
                     if (activityId != 0)
                     {
                         NextPersonModel nextPersonModel = null;
-                        if (!Validate(activityId, out nextPersonModel, rejectPolicy))
+                        if (!Validate(activityId, ref nextPersonModel, rejectPolicy))
                         {
                             return;
                         }
@@ -305,7 +305,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Assignment
                 if (activityId == nextPerson.ActivityId)
                 {
                     var userList = nextPerson.UserList;
-                    dictNextPerson[activityId].InitUserMembers(existUserParticipantType, userList.ToList());
+                    dictNextPerson[activityId].InitUserMembers(existUserParticipantType, userList);
                     break;
                 }
             }

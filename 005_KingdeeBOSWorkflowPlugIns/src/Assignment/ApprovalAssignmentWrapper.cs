@@ -61,7 +61,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Assignment
         {
             // The receiver post is cleared so a cancelled item no longer points at any post.
             approvalItem.ReceiverPostId = null;
-            var approvalResult = ApprovalAssignResult.Canceled;
+            var approvalResult = ApprovalAssignResult.Cancel;
             // The Canceled action is matched case-insensitively by id and added only if missing,
             // so repeated cancels do not add duplicate actions.
             var action = approvalItem.Actions.FirstOrDefault(item => StringUtils.EqualsIgnoreCase(item.Id, approvalResult.ToString()));

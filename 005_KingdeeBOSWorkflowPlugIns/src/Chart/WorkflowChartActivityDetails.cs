@@ -12,6 +12,7 @@ using Kingdee.BOS.JSON;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Kingdee.BOS.Workflow.ActionEvents;
 
 namespace Kingdee.BOS.Workflow.PlugIns.Chart
 {

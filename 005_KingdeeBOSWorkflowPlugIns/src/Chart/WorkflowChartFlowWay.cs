@@ -372,7 +372,7 @@ WHERE FPROCINSTID = @FPROCINSTID AND FACTIVITYID > 0 and FACTIONEVENTID = -1 ";
         {
             // Complate is shown as "1" to match the status value the grid uses for approved; every
             // other state passes its enum number.
-            if (mapStateResult == MapStateResult.Complate)
+            if (mapStateResult == MapStateResult.Completed)
                 return Convert.ToString(1);// EAS状态为1是审批通过；
             return Convert.ToString((int)mapStateResult);
         }

@@ -23,6 +23,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using Kingdee.BOS.ApprovalFlow.Elements;
 
 
 namespace Kingdee.BOS.Workflow.PlugIns.Chart

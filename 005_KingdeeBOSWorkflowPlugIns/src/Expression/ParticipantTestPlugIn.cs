@@ -25,6 +25,7 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.Workflow.PlugIns.Participant;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Kingdee.BOS.Workflow.Extends.Elements;
 
 namespace Kingdee.BOS.Workflow.PlugIns.Expression
 {

@@ -134,9 +134,9 @@ namespace Kingdee.BOS.Workflow.PlugIns.Expression
             // Each JArray item is read as [?, id, text]. Only originator, previous approver, start
             // user and approval-action executor variables are kept, because only those can be
             // simulated in the grid.
-            List<gl<String, String>> variables = (View.OpenParameter.GetCustomParameter("WFVariables") as JSONArray ?? new JSONArray())
+            var variables = (View.OpenParameter.GetCustomParameter("WFVariables") as JSONArray ?? new JSONArray())
                 .Select(r => r as JArray).Where(r => r != null)
-                .Select(r => new gl<string, string>(r[1].ToString(), r[2].ToString())).Where(r => r.id == "WF.Originator" || r.id == "WF.PreviousApprover" || r.id == "WF_UserName" || r.id.StartsWith("WF.GetApprovalActionExecutor(") || r.id.StartsWith("WF.GetApprovalActionExecutors(")).ToList();
+                .Select(r => new { id = r[1].ToString(), text = r[2].ToString() }).Where(r => r.id == "WF.Originator" || r.id == "WF.PreviousApprover" || r.id == "WF_UserName" || r.id.StartsWith("WF.GetApprovalActionExecutor(") || r.id.StartsWith("WF.GetApprovalActionExecutors(")).ToList();
 
             //写入到单据体
             Entity entity = View.BusinessInfo.GetEntity("F_KD_Entity");

@@ -25,6 +25,8 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Text;
+using Kingdee.BOS.Workflow.ActionEvents;
+using Kingdee.BOS.Workflow.Extends.Elements;
 
 namespace Kingdee.BOS.Workflow.PlugIns.MessageSet
 {
@@ -250,12 +252,12 @@ namespace Kingdee.BOS.Workflow.PlugIns.MessageSet
                 var reportLineMember = member as ReportLineMemeber;
                 // A member that still has NO_TYPE takes its type from the dynamic text data,
                 // matched by key. If there is no match it stays NO_TYPE.
-                if (reportLineMember != null && reportLineMember.ParticipantType == ParticipantType.NO_TYPE)
+                if (reportLineMember != null && reportLineMember.ParticipantType == ParticipantType.UnKnow)
                 {
                     reportLineMember.ParticipantType = GetParticipantTypeByKey(reportLineMember.Id);
                 }
                 var variableMember = member as VariableMember;
-                if (variableMember != null && variableMember.ParticipantType == ParticipantType.NO_TYPE)
+                if (variableMember != null && variableMember.ParticipantType == ParticipantType.UnKnow)
                 {
                     variableMember.ParticipantType = GetParticipantTypeByKey(variableMember.Id);
                 }
@@ -282,7 +284,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.MessageSet
                     return (ParticipantType)item[4];
                 }
             }
-            return ParticipantType.NO_TYPE;
+            return ParticipantType.UnKnow;
         }
 
         /// <summary>

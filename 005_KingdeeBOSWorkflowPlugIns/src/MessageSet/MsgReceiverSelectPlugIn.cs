@@ -27,6 +27,7 @@ using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.WorkflowMember;
+using Kingdee.BOS.Workflow.ActionEvents;
 
 namespace Kingdee.BOS.Workflow.PlugIns.MessageSet
 {
@@ -155,12 +156,12 @@ namespace Kingdee.BOS.Workflow.PlugIns.MessageSet
                 var reportMemer = member as ReportLineMemeber;
                 // Report-line and variable members left at ParticipantType.None get their type
                 // from the context data by matching their Id. If nothing matches, they stay None.
-                if (reportMemer != null && reportMemer.ParticipantType == EnumStatus.ParticipantType.None)
+                if (reportMemer != null && reportMemer.ParticipantType == EnumStatus.ParticipantType.UnKnow)
                 {
                     reportMemer.ParticipantType = GetParticipantTypeByKey(reportMemer.Id);
                 }
                 var variableMember = member as VariableMember;
-                if (variableMember != null && variableMember.ParticipantType == EnumStatus.ParticipantType.None)
+                if (variableMember != null && variableMember.ParticipantType == EnumStatus.ParticipantType.UnKnow)
                 {
                     variableMember.ParticipantType = GetParticipantTypeByKey(variableMember.Id);
                 }
@@ -188,7 +189,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.MessageSet
                     return (EnumStatus.ParticipantType) nodeGridData[4];
                 }
             }
-            return EnumStatus.ParticipantType.None;
+            return EnumStatus.ParticipantType.UnKnow;
         }
 
         /// <summary>

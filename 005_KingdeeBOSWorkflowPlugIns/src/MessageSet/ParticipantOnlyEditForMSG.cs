@@ -146,8 +146,8 @@ namespace Kingdee.BOS.Workflow.PlugIns.MessageSet
                 // A null result means no tree data is supplied for an unknown control key.
                 return null;
             }
-            ((Control)control).SetRootVisible(false);
-            ((Control)control).SetExpanded(true);
+            control.SetRootVisible(false);
+            control.SetExpanded(true);
 
             var treeNodes = new List<TreeNode>();
 
@@ -166,7 +166,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.MessageSet
             // list would throw here.
             if (treeNodes != null && treeNodes.Count > 0 && treeNodes[0].children != null)
             {
-                ((Control)control).SetNodesChecked(((TreeNodeBase<TreeNode>)treeNodes[0].children[0]).id);
+                control.SetNodesChecked(((TreeNodeBase<TreeNode>)treeNodes[0].children[0]).id);
             }
 
             return treeNodes;

@@ -30,6 +30,7 @@ using Kingdee.BOS.Business.Bill.Service.MobileService;
 using System.Diagnostics;
 using Kingdee.BOS.Contracts;
 using Newtonsoft.Json;
+using Kingdee.BOS.Business.PlugIn;
 
 namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 {

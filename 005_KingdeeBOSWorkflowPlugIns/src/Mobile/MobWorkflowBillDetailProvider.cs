@@ -1458,7 +1458,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
             }
             // With descending order the route list is reversed here and walked backwards below, so
             // route entries come out newest first.
-            if (WfUserSettingModel.ApprovalRouteSort == MobileApprovalRouteSortType.DateDesc)
+            if (WfUserSettingModel.ApprovalRouteSort == MobileApprovalRouteSortType.Desc)
             {
                 approvalRoutePath = approvalRoutePath.Reverse().ToList();
             }
@@ -1535,7 +1535,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
                         // reverse, fills the node's result and opinion; the rest are added as
                         // plain receivers.
                         var indexOfShow = completeActionInfos.Count - 1;
-                        if (WfUserSettingModel.ApprovalRouteSort == MobileApprovalRouteSortType.DateDesc)
+                        if (WfUserSettingModel.ApprovalRouteSort == MobileApprovalRouteSortType.Desc)
                         {
                             completeActionInfos.Reverse();
                             indexOfShow = 0;
@@ -1597,7 +1597,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
                     // has written an opinion counts as done even if not marked completed.
                     var actionDetailsOfCurr = activity.ActionDetails.Where(t => !t.IsCompleted && ObjectUtils.IsNullOrEmptyOrWhiteSpace(t.DisPosition));
                     var actionDetailsOfCompleted = activity.ActionDetails.Where(t => t.IsCompleted || !ObjectUtils.IsNullOrEmptyOrWhiteSpace(t.DisPosition)).ToArray();
-                    if (WfUserSettingModel.ApprovalRouteSort == MobileApprovalRouteSortType.DateDesc)
+                    if (WfUserSettingModel.ApprovalRouteSort == MobileApprovalRouteSortType.Desc)
                     {
                         actionDetailsOfCompleted = actionDetailsOfCompleted.Reverse().ToArray();
                     }
@@ -1605,7 +1605,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
                     var actionDetailOfCurrs = actionDetailsOfCurr as IList<ChartActionInfo> ?? actionDetailsOfCurr.ToList();
                     if (actionDetailOfCurrs != null)
                     {
-                        if (WfUserSettingModel.ApprovalRouteSort == MobileApprovalRouteSortType.DateDesc)
+                        if (WfUserSettingModel.ApprovalRouteSort == MobileApprovalRouteSortType.Desc)
                         {
                             actionDetailOfCurrs = actionDetailOfCurrs.Reverse().ToList();
                         }

@@ -40,6 +40,8 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using Kingdee.BOS.Workflow.ActionEvents;
+using Kingdee.BOS.Web.Import;
 
 namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 {
@@ -219,7 +221,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 			// Only approval flows compute next activities. For any other process type the returned
 			// list is empty.
 			ProcessType processType = AssignmentServiceHelper.GetProcessTypeByAssginId(_context, assignId);
-			if (processType == ProcessType.ApprovalFlow)
+			if (processType == ProcessType.Approvalflow)
 			{
 				activities = wrapper.GetApprovalFlowNextActivities();
 			}
@@ -301,7 +303,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 				}
 			}
 
-			if (processType == ProcessType.ApprovalFlow)
+			if (processType == ProcessType.Approvalflow)
 			{
 				ApprovalAssignmentContext approvalCtx = new ApprovalAssignmentContext();
 				approvalCtx.Option = arg.Option;
@@ -819,7 +821,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 			_formId = arg.FormId;
 			ProcessType processType = AssignmentServiceHelper.GetProcessTypeByAssginId(_context, firstAssignId);
 			// Reject is refused in approval-flow batches. It is checked before any bill is loaded.
-			if (processType == ProcessType.ApprovalFlow &&
+			if (processType == ProcessType.Approvalflow &&
 			    StringUtils.EqualsIgnoreCase(arg.ActionResult, ApprovalAssignResult.Reject.ToString()))
 			{
 				OperateResult rejectResult = new OperateResult
@@ -932,7 +934,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 				}
 
 				List<IOperationResult> batchResults;
-				if (procType == ProcessType.ApprovalFlow)
+				if (procType == ProcessType.Approvalflow)
 				{
 					ApprovalAssignmentContext assignContext = new ApprovalAssignmentContext
 					{
@@ -977,7 +979,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 			ProcessType procType = ProcessType.Workflow)
 		{
 			List<IOperationResult> results;
-			if (procType == ProcessType.ApprovalFlow)
+			if (procType == ProcessType.Approvalflow)
 			{
 				ApprovalAssignmentContext assignContext = new ApprovalAssignmentContext
 				{
@@ -1863,10 +1865,10 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 			{
 				// Staying on the detail page only asks the caller to refresh. It returns false
 				// because no new form was opened.
-				case MobileApprovalJumpType.StayBillDetail:
+				case MobileApprovalJumpType.Detail:
 					isRefresh = true;
 					return false;
-				case MobileApprovalJumpType.BackToTodoList:
+				case MobileApprovalJumpType.ToDoList:
 					// The to-do list is opened afresh unless the parent is already that list, in
 					// which case closing returns to it. A parent without open parameters also just
 					// closes.
@@ -1886,7 +1888,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 					}
 
 					break;
-				case MobileApprovalJumpType.NextTodo:
+				case MobileApprovalJumpType.Next:
 				{
 					IEntryState pageState = null;
 					string searchFilter = string.Empty;
@@ -1914,7 +1916,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 						if (pageState != null)
 						{
 							view.ConcurrentSession[ListFilterSessionKey] = listSession;
-							view.ReturnToParentWindow(MobileApprovalJumpType.NextTodo);
+							view.ReturnToParentWindow(MobileApprovalJumpType.Next);
 							view.Close();
 							return true;
 						}
@@ -1988,9 +1990,9 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 			layer.Put("menus", menus);
 			layer.Put("action", "autoback");
 			JSONObject defaultMenu = CreateMenuJson("default", ResManager.LoadKDString("默认返回方式", "002406030035381", SubSystemType.BOS));
-			JSONObject todoListMenu = CreateMenuJson(MobileApprovalJumpType.BackToTodoList.ToString(), ResManager.LoadKDString("返回待办列表", "002406030035338", SubSystemType.BOS));
-			JSONObject nextTodoMenu = CreateMenuJson(MobileApprovalJumpType.NextTodo.ToString(), ResManager.LoadKDString("下一条待办", "002406030035382", SubSystemType.BOS));
-			JSONObject stayDetailMenu = CreateMenuJson(MobileApprovalJumpType.StayBillDetail.ToString(), ResManager.LoadKDString("停留单据详情", "002406030035383", SubSystemType.BOS));
+			JSONObject todoListMenu = CreateMenuJson(MobileApprovalJumpType.ToDoList.ToString(), ResManager.LoadKDString("返回待办列表", "002406030035338", SubSystemType.BOS));
+			JSONObject nextTodoMenu = CreateMenuJson(MobileApprovalJumpType.Next.ToString(), ResManager.LoadKDString("下一条待办", "002406030035382", SubSystemType.BOS));
+			JSONObject stayDetailMenu = CreateMenuJson(MobileApprovalJumpType.Detail.ToString(), ResManager.LoadKDString("停留单据详情", "002406030035383", SubSystemType.BOS));
 			switch (jumpType)
 			{
 				case MobileApprovalJumpType.UserSelect:
@@ -2000,16 +2002,16 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 					menus.Add(nextTodoMenu);
 					layer.Remove("action");
 					break;
-				case MobileApprovalJumpType.BackToTodoList:
+				case MobileApprovalJumpType.ToDoList:
 					menus.Add(todoListMenu);
 					break;
 				case MobileApprovalJumpType.Default:
 					menus.Add(defaultMenu);
 					break;
-				case MobileApprovalJumpType.StayBillDetail:
+				case MobileApprovalJumpType.Detail:
 					menus.Add(stayDetailMenu);
 					break;
-				case MobileApprovalJumpType.NextTodo:
+				case MobileApprovalJumpType.Next:
 					menus.Add(nextTodoMenu);
 					break;
 				default:
@@ -2058,7 +2060,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 		{
 			object isClosed;
 			// Once the parent has recorded the detail as closed, later back events are ignored.
-			if (pageActiveMode != MobilePageActiveEventArgs.ActiveMode.Back || !backCloseTime.HasValue || backAction == null ||
+			if (pageActiveMode != MobilePageActiveEventArgs.ActiveMode.BACK || !backCloseTime.HasValue || backAction == null ||
 			    view == null || view.ConcurrentSession == null ||
 			    view.ConcurrentSession.TryGetValue(DetailIsClosedSessionKey, out isClosed))
 			{

@@ -10,6 +10,7 @@ using Kingdee.BOS.ServiceHelper.VelvaLia;
 using Kingdee.BOS.Util;
 using Kingdee.XT.Open;
 using Kingdee.XT.Open.Result;
+using Kingdee.BOS.Business.PlugIn;
 
 namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 {

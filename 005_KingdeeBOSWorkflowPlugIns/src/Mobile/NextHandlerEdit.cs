@@ -31,6 +31,7 @@ using System.ComponentModel;
 using System.Data;
 using System.Linq;
 using Kingdee.BOS.Mobile.PlugIn;
+using Kingdee.BOS.Web.Utils;
 
 namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 {
@@ -638,7 +639,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
                 var actHandlerList = personModel.ActHandlerList;
                 var userList = personModel.UserList;
                 AssignNextHandlerBase.ActivityNextPersonCollection nextPersonCollection = new
-                    AssignNextHandlerBase.ActivityNextPersonCollection(workflowThemeName, personModel.ActivityId, userParticipantType, actHandlerList, userList.ToList());
+                    AssignNextHandlerBase.ActivityNextPersonCollection(workflowThemeName, personModel.ActivityId, userParticipantType, actHandlerList, userList);
                 // When the next handler has been adjusted, preset selections are cleared so the
                 // approver chooses again.
                 if (_nextHandlerControl)
@@ -687,7 +688,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
                 Dictionary<string, List<IMember>> dictUserParticipantTypeName = GetUserParticipantType(nextPerson);
                 if (activityId == nextPerson.ActivityId)
                 {
-                    List<UserMember> otherUserMemberList = nextPerson.UserList.ToList();
+                    List<UserMember> otherUserMemberList = nextPerson.UserList;
                     // The participant types are worked out for each model before the id is
                     // compared, although only the matching step's result is used.
                     this._dictNextPerson[activityId].InitUserMembers(dictUserParticipantTypeName, otherUserMemberList);

@@ -143,7 +143,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
                 string actionResult = "";
 
                 // Redo counts as finished too, but its result is shown in red, not green.
-                if (info.ActivityStateType == Kernel.MapStateResult.Complished
+                if (info.ActivityStateType == Kernel.MapStateResult.Completed
                     || info.ActivityStateType == Kernel.MapStateResult.Redo)
                 {
                     #region 已完成的活动
@@ -158,7 +158,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
                     formatCondition.Add(new MobileFormatCondition()
                     {
                         Key = "FActionResult",
-                        ForeColor = info.ActivityStateType == Kernel.MapStateResult.Complished
+                        ForeColor = info.ActivityStateType == Kernel.MapStateResult.Completed
                         ? "255,97,197,73" : "255,255,116,116",
                         Row = row + 1
                     });

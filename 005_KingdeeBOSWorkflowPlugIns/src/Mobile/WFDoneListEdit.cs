@@ -117,7 +117,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
         /// <summary>
         /// 已办日期
         /// </summary>
-        protected string DoneDate = EnumStatus.MobileWorkFlowDoneListDate.Three.ToString();
+        protected string DoneDate = EnumStatus.MobileWorkFlowDoneListDate.ThreeMonth.ToString();
         /// <summary>
         /// 用于搜索的单据Sql文本集合
         /// </summary>
@@ -323,9 +323,9 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 
                     // The archived types switch to archive search. The bill type entry is hidden
                     // and the filter type area is shown instead.
-                    if (DoneType == EnumStatus.MobileWorkFlowDoneListType.Byfiled.ToString() ||
-                        DoneType == EnumStatus.MobileWorkFlowDoneListType.ForwardByfiled.ToString() ||
-                        DoneType == EnumStatus.MobileWorkFlowDoneListType.AddSignByfiled.ToString())
+                    if (DoneType == EnumStatus.MobileWorkFlowDoneListType.DoneHis.ToString() ||
+                        DoneType == EnumStatus.MobileWorkFlowDoneListType.ForwardHis.ToString() ||
+                        DoneType == EnumStatus.MobileWorkFlowDoneListType.AddSignHis.ToString())
                     {
                         IsBak = true;
                         SetControlVisible(FTYPEFILTERKEY, false, false, false);
@@ -571,9 +571,9 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
             var billTypes = new JSONArray();
 
             // 已办只有三种类型才有单据类型筛选
-            if (DoneType == EnumStatus.MobileWorkFlowDoneListType.Byfiled.ToString()
-                || DoneType == EnumStatus.MobileWorkFlowDoneListType.ForwardByfiled.ToString()
-                || DoneType == EnumStatus.MobileWorkFlowDoneListType.AddSignByfiled.ToString())
+            if (DoneType == EnumStatus.MobileWorkFlowDoneListType.DoneHis.ToString()
+                || DoneType == EnumStatus.MobileWorkFlowDoneListType.ForwardHis.ToString()
+                || DoneType == EnumStatus.MobileWorkFlowDoneListType.AddSignHis.ToString())
             {
                 billTypes = Kingdee.BOS.Workflow.ServiceHelper.MobileServiceHelper.GetMobileBillType(Context);
             }
@@ -998,7 +998,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
             {
                 data = WfProvider.GetDoneList(searchFilter, sortFilter, keyValues, pageState, ref TotalRowCount);
             }
-            if (DoneType == EnumStatus.MobileWorkFlowDoneListType.Byfiled.ToString())
+            if (DoneType == EnumStatus.MobileWorkFlowDoneListType.DoneHis.ToString())
             {
                 data = WfProvider.GetDoneListHis(searchFilter, sortFilter, keyValues, pageState, ref TotalRowCount);
             }
@@ -1006,7 +1006,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
             {
                 data = WfProvider.GetForwardList(searchFilter, sortFilter, keyValues, pageState, ref TotalRowCount);
             }
-            if (DoneType == EnumStatus.MobileWorkFlowDoneListType.ForwardByfiled.ToString())
+            if (DoneType == EnumStatus.MobileWorkFlowDoneListType.ForwardHis.ToString())
             {
                 data = WfProvider.GetForwardListHis(searchFilter, sortFilter, keyValues, pageState, ref TotalRowCount);
             }
@@ -1014,7 +1014,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
             {
                 data = WfProvider.GetAddSignList(searchFilter, sortFilter, keyValues, pageState, ref TotalRowCount);
             }
-            if (DoneType == EnumStatus.MobileWorkFlowDoneListType.AddSignByfiled.ToString())
+            if (DoneType == EnumStatus.MobileWorkFlowDoneListType.AddSignHis.ToString())
             {
                 data = WfProvider.GetAddSignListHis(searchFilter, sortFilter, keyValues, pageState, ref TotalRowCount);
             }
@@ -1088,9 +1088,9 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
             //新端加载归档
             if (IsShowBak && _isNewClient)
             {
-                SetDoneTypeFilterItem(EnumStatus.MobileWorkFlowDoneListType.Byfiled.ToString(), ResManager.LoadKDString("已办归档", "00215573030048255", SubSystemType.WF));
-                SetDoneTypeFilterItem(EnumStatus.MobileWorkFlowDoneListType.ForwardByfiled.ToString(), ResManager.LoadKDString("我转发归档", "00215573030048256", SubSystemType.WF));
-                SetDoneTypeFilterItem(EnumStatus.MobileWorkFlowDoneListType.AddSignByfiled.ToString(), ResManager.LoadKDString("我加签归档", "00215573030048257", SubSystemType.WF));
+                SetDoneTypeFilterItem(EnumStatus.MobileWorkFlowDoneListType.DoneHis.ToString(), ResManager.LoadKDString("已办归档", "00215573030048255", SubSystemType.WF));
+                SetDoneTypeFilterItem(EnumStatus.MobileWorkFlowDoneListType.ForwardHis.ToString(), ResManager.LoadKDString("我转发归档", "00215573030048256", SubSystemType.WF));
+                SetDoneTypeFilterItem(EnumStatus.MobileWorkFlowDoneListType.AddSignHis.ToString(), ResManager.LoadKDString("我加签归档", "00215573030048257", SubSystemType.WF));
             }
             var data = new JSONObject();
             data["kdid"] = FDONETYPELISTSKEY;
@@ -1119,12 +1119,12 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
             SetControlVisible(FDONEDATEFILTERKEY, true, false, true);
             // Archived types always carry a date range; an empty range falls back to three months.
             ListFilterData.DoneDate = ObjectUtils.IsNullOrEmpty(ListFilterData.DoneDate)
-                ? EnumStatus.MobileWorkFlowDoneListDate.Three.ToString()
+                ? EnumStatus.MobileWorkFlowDoneListDate.ThreeMonth.ToString()
                 : ListFilterData.DoneDate;
 
-            SetDoneDateFilterItem(EnumStatus.MobileWorkFlowDoneListDate.Three.ToString(), ResManager.LoadKDString("三个月", "00215573030048258", SubSystemType.WF));
-            SetDoneDateFilterItem(EnumStatus.MobileWorkFlowDoneListDate.Six.ToString(), ResManager.LoadKDString("半年", "00215573030048259", SubSystemType.WF));
-            SetDoneDateFilterItem(EnumStatus.MobileWorkFlowDoneListDate.One.ToString(), ResManager.LoadKDString("一年", "00215573030048260", SubSystemType.WF));
+            SetDoneDateFilterItem(EnumStatus.MobileWorkFlowDoneListDate.ThreeMonth.ToString(), ResManager.LoadKDString("三个月", "00215573030048258", SubSystemType.WF));
+            SetDoneDateFilterItem(EnumStatus.MobileWorkFlowDoneListDate.HalfYear.ToString(), ResManager.LoadKDString("半年", "00215573030048259", SubSystemType.WF));
+            SetDoneDateFilterItem(EnumStatus.MobileWorkFlowDoneListDate.Year.ToString(), ResManager.LoadKDString("一年", "00215573030048260", SubSystemType.WF));
             SetDoneDateFilterItem(EnumStatus.MobileWorkFlowDoneListDate.All.ToString(), ResManager.LoadKDString("全部", "002406030017356", SubSystemType.WF));
             var data = new JSONObject();
             data["kdid"] = FDONEDATELISTSKEY;
@@ -1204,8 +1204,8 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
                 // This fallback assumes the date dictionary has already been filled. It is cleared
                 // and filled only in BindDoneDateFilterList, so calling this method before that
                 // would throw KeyNotFoundException.
-                DoneDate = EnumStatus.MobileWorkFlowDoneListDate.Three.ToString();
-                name = Convert.ToString(DoneDateFilterDict[EnumStatus.MobileWorkFlowDoneListDate.Three.ToString()]["name"]);
+                DoneDate = EnumStatus.MobileWorkFlowDoneListDate.ThreeMonth.ToString();
+                name = Convert.ToString(DoneDateFilterDict[EnumStatus.MobileWorkFlowDoneListDate.ThreeMonth.ToString()]["name"]);
             }
             else
             {

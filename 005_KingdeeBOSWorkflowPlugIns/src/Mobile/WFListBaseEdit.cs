@@ -205,7 +205,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
             }
             else if (formId.IndexOf("My", StringComparison.OrdinalIgnoreCase) >= 0 || formId.IndexOf("Mine", StringComparison.OrdinalIgnoreCase) >= 0)
             {
-                WfListType = MobileWorkFlowListType.MineList;
+                WfListType = MobileWorkFlowListType.Mine;
             }
             else
             {
@@ -494,7 +494,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
             {
                 return;
             }
-            bool isAssignIdOpen = WfListType != MobileWorkFlowListType.MineList;
+            bool isAssignIdOpen = WfListType != MobileWorkFlowListType.Mine;
             string status = WfListType == MobileWorkFlowListType.Todo ? "0"
                 : WfListType == MobileWorkFlowListType.Done ? "1"
                 : Convert.ToString(Model.GetValue("FMsgStatusMine", rowIndex));

@@ -30,6 +30,7 @@ using Kingdee.BOS.VerificationHelper.Verifiers;
 using Kingdee.BOS.Web;
 using Kingdee.BOS.Workflow.Models.ServiceArgs;
 using Kingdee.BOS.Workflow.ServiceHelper;
+using Kingdee.BOS.Core.Metadata.FieldElement;
 
 namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 {

@@ -167,7 +167,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 
             OpenWFPageForMsgId(messageId);
             // The message is marked read on the server after the approval page is opened.
-            MessageServiceHelper.UpdateMessageStatus(this.Context, new string[] { messageId }, BoxType.In, 1);
+            MessageServiceHelper.UpdateMessageStatus(this.Context, new string[] { messageId }, BoxType.Inbox, 1);
             MessageServiceHelper.DeleteMsgInBroadCastMsg(this.Context, messageId);
             List<MobileFormatCondition> formatConditions = new List<MobileFormatCondition>();
             // Only this row's unread tag is hidden. The list is not refreshed, so the other rows
@@ -231,7 +231,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
             if (rowDataCollection.Count > 0)
             {
                 var checkedMessageIds = rowDataCollection.Select(x => x.PrimaryKeyValue).ToArray();
-                MessageServiceHelper.UpdateMessageStatus(this.Context, checkedMessageIds, BoxType.In, 1);
+                MessageServiceHelper.UpdateMessageStatus(this.Context, checkedMessageIds, BoxType.Inbox, 1);
                 View.Refresh();
             }
             else
@@ -252,7 +252,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
                     var checkedMessageIds = ListView.CurrentPageRowsInfo.Select(x => x.PrimaryKeyValue).ToArray();//选中行的消息ID                                                                                                                                                    
                     // This updates every in-box mobile message of the user on the server, not just
                     // the rows on the current page.
-                    MessageServiceHelper.UpdateAllMobileMessageStatus(this.Context, BoxType.In, 1);
+                    MessageServiceHelper.UpdateAllMobileMessageStatus(this.Context, BoxType.Inbox, 1);
                     View.Refresh();
                 }
 

@@ -66,11 +66,11 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
         /// <summary>
         /// 归档类型-归档类型
         /// </summary>
-        protected string DoneType = EnumStatus.MobileWorkFlowMineListType.MineList.ToString();
+        protected string DoneType = EnumStatus.MobileWorkFlowMineListType.Mine.ToString();
         /// <summary>
         /// 完成日期-日期类型
         /// </summary>
-        protected string DoneDate = EnumStatus.MobileWorkFlowDoneListDate.ThreeMonths.ToString();
+        protected string DoneDate = EnumStatus.MobileWorkFlowDoneListDate.ThreeMonth.ToString();
         /// <summary>
         /// 归档类型-归档列表过滤条件数据 key:类型 val:name
         /// </summary>
@@ -223,7 +223,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
                     // are rebuilt below for the new type because each query uses different
                     // columns.
                     SetDoneTypeFilterInfo();
-                    if (this.DoneType == EnumStatus.MobileWorkFlowMineListType.MineDone.ToString())
+                    if (this.DoneType == EnumStatus.MobileWorkFlowMineListType.MineHis.ToString())
                         this.View.GetControl(SearchBtnCtrlKey).SetValue(ResManager.LoadKDString("归档搜索", "00215573030048272"));
                     else
                         this.View.GetControl(SearchBtnCtrlKey).SetValue(ResManager.LoadKDString("搜索", "002406030037745"));
@@ -284,7 +284,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
             base.RefreshList();
             switch (WfListType)
             {
-                case EnumStatus.MobileWorkFlowListType.MineList:
+                case EnumStatus.MobileWorkFlowListType.Mine:
                     // Only the mine list kind is bound here. Other list kinds are left to the base
                     // refresh.
                     this.BindMobileListMine();
@@ -533,7 +533,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
         {
             switch (WfListType)
             {
-                case EnumStatus.MobileWorkFlowListType.MineList: // 我发起
+                case EnumStatus.MobileWorkFlowListType.Mine: // 我发起
                     this.InitDoneFilterArea(isResetFilter);
                     break;
                 default:
@@ -568,8 +568,8 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
             // The dictionary is rebuilt on each call, and the insertion order gives the order of
             // the options on the client.
             this.DoneTypeFilterDict.Clear();
-            this.SetDoneTypeFilterItem(EnumStatus.MobileWorkFlowMineListType.MineList.ToString(), ResManager.LoadKDString("我发起列表","00215573030048261"));
-            this.SetDoneTypeFilterItem(EnumStatus.MobileWorkFlowMineListType.MineDone.ToString(), ResManager.LoadKDString("我发起归档","00215573030048262"));
+            this.SetDoneTypeFilterItem(EnumStatus.MobileWorkFlowMineListType.Mine.ToString(), ResManager.LoadKDString("我发起列表","00215573030048261"));
+            this.SetDoneTypeFilterItem(EnumStatus.MobileWorkFlowMineListType.MineHis.ToString(), ResManager.LoadKDString("我发起归档","00215573030048262"));
             JSONObject data = new JSONObject();
             data["kdid"] = FDONETYPELISTSKEY;
             data["list"] = this.DoneTypeFilterDict.Values;
@@ -588,7 +588,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
             this.DoneDateFilterDict.Clear();
             // The in-progress list has no completion date, so the date filter is hidden and
             // cleared. The archive list defaults to three months when no range is set.
-            if (this.DoneType == EnumStatus.MobileWorkFlowMineListType.MineList.ToString())
+            if (this.DoneType == EnumStatus.MobileWorkFlowMineListType.Mine.ToString())
             {
                 SetControlVisible(FDONEDATEFILTERKEY, false, false, true);
                 this.ListFilterData.DoneDate = string.Empty;
@@ -596,12 +596,12 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
             }
             else {
                 SetControlVisible(FDONEDATEFILTERKEY, true, false, true);
-                this.ListFilterData.DoneDate = ObjectUtils.IsNullOrEmpty(this.ListFilterData.DoneDate) ? EnumStatus.MobileWorkFlowDoneListDate.ThreeMonths.ToString() : this.ListFilterData.DoneDate;
+                this.ListFilterData.DoneDate = ObjectUtils.IsNullOrEmpty(this.ListFilterData.DoneDate) ? EnumStatus.MobileWorkFlowDoneListDate.ThreeMonth.ToString() : this.ListFilterData.DoneDate;
             }
             
-            this.SetDoneDateFilterItem(EnumStatus.MobileWorkFlowDoneListDate.ThreeMonths.ToString(), ResManager.LoadKDString("三个月","00215573030048258"));
-            this.SetDoneDateFilterItem(EnumStatus.MobileWorkFlowDoneListDate.SixMonths.ToString(), ResManager.LoadKDString("半年","00215573030048259"));
-            this.SetDoneDateFilterItem(EnumStatus.MobileWorkFlowDoneListDate.OneYear.ToString(), ResManager.LoadKDString("一年","00215573030048260"));
+            this.SetDoneDateFilterItem(EnumStatus.MobileWorkFlowDoneListDate.ThreeMonth.ToString(), ResManager.LoadKDString("三个月","00215573030048258"));
+            this.SetDoneDateFilterItem(EnumStatus.MobileWorkFlowDoneListDate.HalfYear.ToString(), ResManager.LoadKDString("半年","00215573030048259"));
+            this.SetDoneDateFilterItem(EnumStatus.MobileWorkFlowDoneListDate.Year.ToString(), ResManager.LoadKDString("一年","00215573030048260"));
             this.SetDoneDateFilterItem(EnumStatus.MobileWorkFlowDoneListDate.All.ToString(), ResManager.LoadKDString("全部","002406030017356"));
             JSONObject data = new JSONObject();
             data["kdid"] = FDONEDATELISTSKEY;
@@ -619,7 +619,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
             // The in-progress list has no date range, so its begin and end dates are cleared. The
             // archive list keeps dates that are already in the model, and otherwise defaults to
             // the last three months up to today.
-            if (this.DoneType == EnumStatus.MobileWorkFlowMineListType.MineList.ToString())
+            if (this.DoneType == EnumStatus.MobileWorkFlowMineListType.Mine.ToString())
             {
                 this.SetControlVisible(FilterDateAreaCtrlKey, false, false, false);
                 this.ListFilterData.BeginDate = String.Empty;
@@ -654,8 +654,8 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
             {
                 // The fallback is also written back, so later queries and row bindings see the
                 // same type that the label shows.
-                this.DoneType = EnumStatus.MobileWorkFlowMineListType.MineList.ToString();
-                infoData = this.DoneTypeFilterDict[EnumStatus.MobileWorkFlowMineListType.MineList.ToString()];
+                this.DoneType = EnumStatus.MobileWorkFlowMineListType.Mine.ToString();
+                infoData = this.DoneTypeFilterDict[EnumStatus.MobileWorkFlowMineListType.Mine.ToString()];
             }
             string infoName = Convert.ToString(infoData["name"]);
             this.View.GetControl(FDONETYPEFILTERKEY).SetValue(infoName);
@@ -675,8 +675,8 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
             // already be filled, or the indexer throws.
             if (!this.DoneDateFilterDict.TryGetValue(this.DoneDate, out JSONObject infoData))
             {
-                this.DoneDate = EnumStatus.MobileWorkFlowDoneListDate.ThreeMonths.ToString();
-                infoData = this.DoneDateFilterDict[EnumStatus.MobileWorkFlowDoneListDate.ThreeMonths.ToString()];
+                this.DoneDate = EnumStatus.MobileWorkFlowDoneListDate.ThreeMonth.ToString();
+                infoData = this.DoneDateFilterDict[EnumStatus.MobileWorkFlowDoneListDate.ThreeMonth.ToString()];
             }
             string infoName = Convert.ToString(infoData["name"]);
             this.View.GetControl(FDONEDATEFILTERKEY).SetValue(infoName);
@@ -758,7 +758,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
             // The in-progress and archive queries return different column names. Row binding
             // chooses the matching columns from DoneType, so DoneType must not change while rows
             // are loading.
-            if (this.DoneType == EnumStatus.MobileWorkFlowMineListType.MineList.ToString())
+            if (this.DoneType == EnumStatus.MobileWorkFlowMineListType.Mine.ToString())
             {
                 list = this.GetMyList();
             }
@@ -817,7 +817,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
             var procInstId = obj["FProcInstId"] != null ? obj["FProcInstId"].ToString() : String.Empty;
             var objectTypeRefName = obj["FObjectTypeId_FName"] != null ? obj["FObjectTypeId_FName"].ToString() : String.Empty;
             // Archive rows carry FCreateTime in place of FProcInstCreateTime.
-            var createdTimeKey = (this.DoneType == EnumStatus.MobileWorkFlowMineListType.MineList.ToString()) ? "FProcInstCreateTime" : "FCreateTime";
+            var createdTimeKey = (this.DoneType == EnumStatus.MobileWorkFlowMineListType.Mine.ToString()) ? "FProcInstCreateTime" : "FCreateTime";
             var procInstCreateTime = obj[createdTimeKey] != null ? Convert.ToDateTime(obj[createdTimeKey]).ToString("yyyy-MM-dd") : String.Empty;
             // The number shown is FNumber cut at its last underscore, so "ABC_1" is shown as
             // "ABC". This relies on FNumber holding at least one underscore whenever it is not
@@ -889,7 +889,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
         private string GetReceiverNames(DynamicObject obj)
         {
             // Archive rows name the current receivers in a different column from in-progress rows.
-            var data = (this.DoneType == EnumStatus.MobileWorkFlowMineListType.MineList.ToString()) ? "FReceiverNames" : "FCurrentReceiverNames";
+            var data = (this.DoneType == EnumStatus.MobileWorkFlowMineListType.Mine.ToString()) ? "FReceiverNames" : "FCurrentReceiverNames";
             var receiverNames = obj[data] != null ? obj[data].ToString() : String.Empty;
             return receiverNames;
         }
@@ -900,7 +900,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
         private string GetActivityName(DynamicObject obj)
         {
             // Archive rows name the current activity in a different column from in-progress rows.
-            var data = (this.DoneType == EnumStatus.MobileWorkFlowMineListType.MineList.ToString()) ? "FActivityName" : "FCurrentActivityName";
+            var data = (this.DoneType == EnumStatus.MobileWorkFlowMineListType.Mine.ToString()) ? "FActivityName" : "FCurrentActivityName";
             var receiverNames = obj[data] != null ? obj[data].ToString() : String.Empty;
             return receiverNames;
         }

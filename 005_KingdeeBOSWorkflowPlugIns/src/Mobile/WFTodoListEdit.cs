@@ -363,7 +363,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
         protected override void AfterCloseApprovalDetailAction(FormResult formResult, int rowIndex)
         {
             base.AfterCloseApprovalDetailAction(formResult, rowIndex);
-            if (formResult == null || !EnumStatus.MobileApprovalJumpType.NextTodo.Equals(formResult.ReturnData))
+            if (formResult == null || !EnumStatus.MobileApprovalJumpType.Next.Equals(formResult.ReturnData))
             {
                 return;
             }

@@ -36,6 +36,7 @@ using Kingdee.BOS.Workflow.Models.NotePrint;
 using Kingdee.BOS.Workflow.Runtime;
 using Kingdee.BOS.Workflow.ServiceHelper;
 using DynamicFormShowParameter = Kingdee.BOS.Core.DynamicForm.DynamicFormShowParameter;
+using Kingdee.BOS.Business.PlugIn;
 
 #nullable disable
 
@@ -544,7 +545,7 @@ public class XWFBillDetailEdit : AbstractMobilePlugin
       baseTabMenuItem1.Type = "click";
       string statusString;
       this._billDetail.TryGetValue<string>("ProcInstStatus", string.Empty, out statusString);
-      if (this._showFlowBottomMenu && StringUtils.EqualsIgnoreCase(this._listFormId, "MOB_WFRunningList") && MobWorkflowBillDetailProvider.IsProcInstOriginator(this.Context, this._billDetail) && StringUtils.EqualsIgnoreCase(statusString, ProcessStateType.RUNNING.ToString()))
+      if (this._showFlowBottomMenu && StringUtils.EqualsIgnoreCase(this._listFormId, "MOB_WFRunningList") && MobWorkflowBillDetailProvider.IsProcInstOriginator(this.Context, this._billDetail) && StringUtils.EqualsIgnoreCase(statusString, ProcessStateType.Running.ToString()))
       {
         BaseTabMenu baseTabMenu = new BaseTabMenu()
         {
@@ -691,7 +692,7 @@ public class XWFBillDetailEdit : AbstractMobilePlugin
       bool useEsignature = false;
       if (esignatureResult != null)
         useEsignature = MobWorkflowBillDetailProvider.IsUseEsignature(esignatureResult, routerPath);
-      if (routerPath.ActivityStateType == MapStateResult.COMPLETED || routerPath.ActivityStateType == MapStateResult.NONAPPROVER || routerPath.ActivityStateType == MapStateResult.SEL_NONAPPROVER || routerPath.ActivityStateType == MapStateResult.JUMP)
+      if (routerPath.ActivityStateType == MapStateResult.Completed || routerPath.ActivityStateType == MapStateResult.NONAPPROVER || routerPath.ActivityStateType == MapStateResult.SEL_NONAPPROVER || routerPath.ActivityStateType == MapStateResult.JUMP)
       {
         ChartActionInfo actionInfo = null;
         // Activity 0 is the submission step. Only its first action detail is shown, and it is
@@ -816,7 +817,7 @@ public class XWFBillDetailEdit : AbstractMobilePlugin
       }
       // Activities that are not completed and not skipped as having no approver default to a
       // pending label, and take the activity's creation time when nobody has a completion time.
-      bool flag = routerPath.ActivityStateType != MapStateResult.COMPLETED && routerPath.ActivityStateType != MapStateResult.NONAPPROVER && routerPath.ActivityStateType != MapStateResult.SEL_NONAPPROVER;
+      bool flag = routerPath.ActivityStateType != MapStateResult.Completed && routerPath.ActivityStateType != MapStateResult.NONAPPROVER && routerPath.ActivityStateType != MapStateResult.SEL_NONAPPROVER;
       if (flag && string.IsNullOrWhiteSpace(actionResult))
         actionResult = ResManager.LoadKDString("待处理", "002406030037428", (SubSystemType) 2, new object[0]);
       if (flag && !nullable1.HasValue)
@@ -1656,9 +1657,9 @@ public class XWFBillDetailEdit : AbstractMobilePlugin
           MobileShowParameter mobileShowParameter = this.GetMobileShowParameter(e.Key);
           // The first QuickSubmitCount bottom-menu items are the quick-submit ones. The
           // RequireQuickSubmit parameter is added only when the clicked key falls in that range.
-          if (this._billDetail.Get<JSONObject>("Data").Get<bool>("QuickSubmit"))
+          if (this._billDetail.GetValue<JSONObject>("Data").GetValue<bool>("QuickSubmit"))
           {
-            int num = this._billDetail.Get<JSONObject>("Data").Get<int>("QuickSubmitCount");
+            int num = this._billDetail.GetValue<JSONObject>("Data").GetValue<int>("QuickSubmitCount");
             for (int index = 0; index < num && index < this._tabMenuList.Count; ++index)
             {
               if (this._tabMenuList[index].Key.Equals(e.Key))

@@ -193,7 +193,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
         private void InitReceiver(Context ctx, long userId)
         {
             // 设置处理人
-            string username = MobileServiceHelper.GetUserName(Context, userId);
+            string username = Kingdee.BOS.Workflow.ServiceHelper.MobileServiceHelper.GetUserName(Context, userId);
             User user = UserServiceHelper.GetUser(ctx, username);
             JSONObject item = new JSONObject();
             item["id"] = user.UserID;

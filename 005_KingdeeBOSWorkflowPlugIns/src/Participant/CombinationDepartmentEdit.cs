@@ -61,11 +61,11 @@ namespace Kingdee.BOS.Workflow.PlugIns.Participant
             {
                 // The enum is turned into the combo's string codes: Constant is "1" and Reference
                 // is "2".
-                if (departmentMember.DepartmentMemeberType == DepartmentMemeberType.Constant)
+                if (departmentMember.DepartmentMemeberType == DepartmentMemeberType.Const)
                 {
                     this.Model.SetValue("FDepartmentType", "1");
                 }
-                else if (departmentMember.DepartmentMemeberType == DepartmentMemeberType.Reference)
+                else if (departmentMember.DepartmentMemeberType == DepartmentMemeberType.Variable)
                 {
                     this.Model.SetValue("FDepartmentType", "2");
                 }
@@ -135,7 +135,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Participant
             // The row's type code decides the picker: Constant opens the department list and every
             // other value opens the context variable picker.
             var enumDepartmentType = (DepartmentMemeberType)Convert.ToInt32(this.Model.GetValue("FDepartmentType", e.Row));
-            if (enumDepartmentType == DepartmentMemeberType.Constant)
+            if (enumDepartmentType == DepartmentMemeberType.Const)
             {
                 this.DepartmentConstF7(e);
             }
@@ -247,7 +247,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Participant
                 formatStr = formatStr + "(" + subFormatter + ")";
             }
 
-            string modeTypeStr = (member.DepartmentMemeberType == DepartmentMemeberType.Constant) ? ResManager.LoadKDString("常量", "002406030017461", SubSystemType.WF) : ResManager.LoadKDString("变量", "002406030017464",SubSystemType.WF);
+            string modeTypeStr = (member.DepartmentMemeberType == DepartmentMemeberType.Const) ? ResManager.LoadKDString("常量", "002406030017461", SubSystemType.WF) : ResManager.LoadKDString("变量", "002406030017464",SubSystemType.WF);
             var latitude = GetEnumCaption();
 
             // For a variable the id is not a number, so no organisation prefix is added.

@@ -40,6 +40,13 @@ namespace Kingdee.BOS.Workflow.PlugIns.Participant
 		private IDynamicFormView _parentView;
 		private List<IMember> _members;
 
+		/// <summary>
+		/// Outside the designer (e.g. choosing the next handlers at run time) there is no design context.
+		/// </summary>
+		public ParticipantDesignManager(IDynamicFormView parentView) : this(parentView, null)
+		{
+		}
+
 		public ParticipantDesignManager(IDynamicFormView parentView, FlowDesignContextData flowDesignContextData, bool supportCombination = true)
 		{
 			_parentView = parentView;
@@ -276,22 +283,22 @@ namespace Kingdee.BOS.Workflow.PlugIns.Participant
 					typeMembers = typeMembers.Where(i => StringUtils.EqualsIgnoreCase(typeInfo.Id, i.ParticipantTypeId)).ToArray();
 				}
 
-				IDynamicFormView members = typeInfo.MemberHandler.GetMembersEditView(_parentView);
+				IDynamicFormView membersView = typeInfo.MemberHandler.GetMembersEditView(_parentView);
 
 				// The flag is set before SetReceivers so the member control does not refresh its
 				// parent while saved data is being shown.
-				if (members != null && members.Session != null)
+				if (membersView != null && membersView.Session != null)
 					// 回显数据时要明确参与人控件内不刷新父控件
-					members.Session["RefreshParentView"] = "false";
-				typeInfo.MemberHandler.SetReceivers(members, typeMembers);
+					membersView.Session["RefreshParentView"] = "false";
+				typeInfo.MemberHandler.SetReceivers(membersView, typeMembers);
 
 				// set方法内是否有sendAction视情况而定，所以包装成public方法来断定是否发送
-				if (members != null)
+				if (membersView != null)
 				{
 					// 发送完重置为空，防止给其他地方用到时认为是不用刷新，eg. 排他网关下属连线和参与人页面都是同一个redux模块，切换连线节点不刷新，导致数据未刷新
-					if (members.Session != null)
-						members.Session["RefreshParentView"] = null;
-					_parentView.SendDynamicFormAction(members);
+					if (membersView.Session != null)
+						membersView.Session["RefreshParentView"] = null;
+					_parentView.SendDynamicFormAction(membersView);
 				}
 			} // for
 

@@ -25,6 +25,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using Kingdee.BOS.Workflow.Extends.Elements;
 
 namespace Kingdee.BOS.Workflow.PlugIns.Participant
 {
@@ -719,7 +720,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Participant
             // dynamic one from the design context.
             DepartmentMemeberType type = (DepartmentMemeberType)Convert.ToInt32(Model.GetValue("FDepartmentType", e.Row));
 
-            if (type == DepartmentMemeberType.ConstDepartment)
+            if (type == DepartmentMemeberType.Const)
             {
                 DepartmentConstF7(e);
             }

@@ -163,14 +163,14 @@ namespace Kingdee.BOS.Workflow.PlugIns.Participant
             List<SqlParam> parameters;
             switch (referenceLatitude)
             {
-                case (int)Kingdee.BOS.Workflow.Models.Members.ReferenceLatitude.DirectSupervisor:
+                case (int)Kingdee.BOS.Workflow.Models.Members.ReferenceLatitude.DirectSuperior:
 
                     sql = $@"SELECT P.FSUPERIORPOST FROM T_ORG_POSTREPORTLINE P 
                         INNER JOIN TABLE(fn_StrSplit(@FID,',',1)) X ON P.FPOSTID = X.FID 
                         INNER JOIN t_Bas_AssistantDataEntry RL ON (P.FReportType = RL.FEntryId)
                         WHERE RL.FForbidStatus = 'A' AND P.FISVALID = '1' AND P.FREPORTTYPE =@FReportType";
                     break;
-                case (int)Kingdee.BOS.Workflow.Models.Members.ReferenceLatitude.Supervisor:
+                case (int)Kingdee.BOS.Workflow.Models.Members.ReferenceLatitude.IndirectSuperior:
                     // Two hops up: the superior of the starting post's superior. Both links must
                     // be valid and of the same report type.
                     sql = $@"SELECT p2.FSUPERIORPOST FROM T_ORG_POSTREPORTLINE p1 
@@ -180,18 +180,18 @@ namespace Kingdee.BOS.Workflow.PlugIns.Participant
                         WHERE RL.FForbidStatus = 'A' AND p1.FISVALID = '1' AND p2.FISVALID = '1' 
                         AND p1.FREPORTTYPE = @FReportType AND p2.FREPORTTYPE = @FReportType";
                     break;
-                case (int)Kingdee.BOS.Workflow.Models.Members.ReferenceLatitude.My:
+                case (int)Kingdee.BOS.Workflow.Models.Members.ReferenceLatitude.Self:
                     // 直接追加上
                     result.AddRange(postIds);
                     break;
-                case (int)Kingdee.BOS.Workflow.Models.Members.ReferenceLatitude.DirectStaff:
+                case (int)Kingdee.BOS.Workflow.Models.Members.ReferenceLatitude.DirectSubordinates:
                     // 直接下属
                     sql = $@"SELECT P.FPOSTID FROM T_ORG_POSTREPORTLINE P 
                         INNER JOIN TABLE(fn_StrSplit(@FID,',',1)) X ON P.FSUPERIORPOST = X.FID 
                         INNER JOIN t_Bas_AssistantDataEntry RL ON (P.FReportType = RL.FEntryId)
                         WHERE RL.FForbidStatus = 'A' AND P.FISVALID = '1' AND P.FREPORTTYPE =@FReportType";
                     break;
-                case (int)Kingdee.BOS.Workflow.Models.Members.ReferenceLatitude.Staff:
+                case (int)Kingdee.BOS.Workflow.Models.Members.ReferenceLatitude.IndirectSubordinates:
                     // 间接下属
                     sql = $@"SELECT p2.FPOSTID FROM T_ORG_POSTREPORTLINE p1 
                         INNER JOIN TABLE(fn_StrSplit(@FID,',',1)) X ON p1.FSUPERIORPOST = X.FID 
@@ -327,15 +327,15 @@ namespace Kingdee.BOS.Workflow.PlugIns.Participant
                 case Kingdee.BOS.Workflow.Models.Members.ReferenceLatitude.None:
                     // None and unknown values give an empty label, so the heading reads "name- ：".
                     return "";
-                case Kingdee.BOS.Workflow.Models.Members.ReferenceLatitude.DirectSupervisor:
+                case Kingdee.BOS.Workflow.Models.Members.ReferenceLatitude.DirectSuperior:
                     return ResManager.LoadKDString("直接上级", "00215573030043275", SubSystemType.BOS);
-                case Kingdee.BOS.Workflow.Models.Members.ReferenceLatitude.Supervisor:
+                case Kingdee.BOS.Workflow.Models.Members.ReferenceLatitude.IndirectSuperior:
                     return ResManager.LoadKDString("间接上级", "00215573030043276", SubSystemType.BOS);
-                case Kingdee.BOS.Workflow.Models.Members.ReferenceLatitude.My:
+                case Kingdee.BOS.Workflow.Models.Members.ReferenceLatitude.Self:
                     return ResManager.LoadKDString("本人", "00215573030043277", SubSystemType.BOS);
-                case Kingdee.BOS.Workflow.Models.Members.ReferenceLatitude.DirectStaff:
+                case Kingdee.BOS.Workflow.Models.Members.ReferenceLatitude.DirectSubordinates:
                     return ResManager.LoadKDString("直接下级", "00215573030043278", SubSystemType.BOS);
-                case Kingdee.BOS.Workflow.Models.Members.ReferenceLatitude.Staff:
+                case Kingdee.BOS.Workflow.Models.Members.ReferenceLatitude.IndirectSubordinates:
                     return ResManager.LoadKDString("间接下级", "00215573030043279", SubSystemType.BOS);
                 default:
                     return "";

@@ -19,6 +19,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Kingdee.BOS.Workflow.Extends.Elements;
 
 namespace Kingdee.BOS.Workflow.PlugIns.Participant
 {

@@ -71,13 +71,13 @@ namespace Kingdee.BOS.Workflow.PlugIns.Participant
                 return;
             }
 
-            View.GetControl<Container>("F_Tab_Emp").Visible = type == WFRoleMemberType.User;
+            View.GetControl<Container>("F_Tab_Emp").Visible = type == WFRoleMemberType.Emp;
             View.GetControl<Container>("F_Tab_Post").Visible = type == WFRoleMemberType.Post;
-            View.GetControl<Container>("F_Tab_Dept").Visible = type == WFRoleMemberType.Department;
+            View.GetControl<Container>("F_Tab_Dept").Visible = type == WFRoleMemberType.Dept;
             TabControl tabControl = View.GetControl<TabControl>("F_Tab");
-            // Tab index is the enum offset from User, so the tab order must follow the User, Post,
-            // Department order of the enum.
-            tabControl.SelectedIndex = type - WFRoleMemberType.User;
+            // Tab index is the enum offset from Emp, so the tab order must follow the Emp, Post,
+            // Dept order of the enum.
+            tabControl.SelectedIndex = type - WFRoleMemberType.Emp;
         }
     }
 }

@@ -27,7 +27,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Participant
                     {
                         // Only the list matching the role type is kept. The other two are emptied
                         // so stale members from an earlier type are not saved.
-                        case WFRoleMemberType.User:
+                        case WFRoleMemberType.Emp:
                             (row["WF_RolePost"] as DynamicObjectCollection).Clear();
                             (row["WF_RoleDept"] as DynamicObjectCollection).Clear();
                             break;
@@ -35,7 +35,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Participant
                             (row["WF_RoleEmp"] as DynamicObjectCollection).Clear();
                             (row["WF_RoleDept"] as DynamicObjectCollection).Clear();
                             break;
-                        case WFRoleMemberType.Department:
+                        case WFRoleMemberType.Dept:
                             (row["WF_RoleEmp"] as DynamicObjectCollection).Clear();
                             (row["WF_RolePost"] as DynamicObjectCollection).Clear();
                             break;

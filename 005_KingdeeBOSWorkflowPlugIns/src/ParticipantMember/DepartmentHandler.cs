@@ -318,7 +318,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.ParticipantMember
                     // Leader and DirectEmployee latitudes are accepted only for HR departments.
                     // Any other latitude passes for any department.
                     bool isHrDepartment = ServiceProvider.Participant.IsHRDepartment(view.Context, str);
-                    if (isHrDepartment || departmentLatitude != DepartmentLatitude.Leader && departmentLatitude != DepartmentLatitude.DirectEmployee)
+                    if (isHrDepartment || departmentLatitude != DepartmentLatitude.PersonsResponsible && departmentLatitude != DepartmentLatitude.DirectlyUnder)
                     {
                         ++num;
                         continue;

@@ -247,7 +247,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.ParticipantMember
                 ParticipantType designContextItemParticipantType = this._flowDesignContextData.GetDesignContextItemParticipantType(str);
                 // None means the selected context item has no participant type the handler
                 // supports.
-                if (designContextItemParticipantType == ParticipantType.None)
+                if (designContextItemParticipantType == ParticipantType.UnKnow)
                 {
                     view.ShowErrMessage(ResManager.LoadKDString("所选上下文的基础资料类型必须为用户、员工、岗位、联系对象", "002406030017527", SubSystemType.WF, new object[0]), ResManager.LoadKDString("参与人汇报关系：第", "002406030017515", SubSystemType.WF, new object[0]) + num.ToString() + ResManager.LoadKDString("行找不到所选上下文对应的基础资料类型，请重新选择!", "002406030017530", SubSystemType.WF, new object[0]), MessageBoxType.Advise);
                     return false;

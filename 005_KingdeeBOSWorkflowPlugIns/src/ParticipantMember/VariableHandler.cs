@@ -222,7 +222,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.ParticipantMember
 
                     // A variable whose context item maps to no supported participant type blocks
                     // saving, and only the first such row is reported.
-                    if (participantType == ParticipantType.None)
+                    if (participantType == ParticipantType.UnKnow)
                     {
                         view.ShowErrMessage(ResManager.LoadKDString("所选上下文的基础资料类型必须为用户、员工、岗位、部门、角色、联系对象", "002406030017536", SubSystemType.WF), ResManager.LoadKDString("参与人变量：第", "002406030017539", SubSystemType.WF) + index + ResManager.LoadKDString("行找不到参与人变量所选上下文对应的基础资料类型，请重新选择!", "002406030017542", SubSystemType.WF), MessageBoxType.Advise);
                         return false;

@@ -20,6 +20,7 @@ using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.WorkflowMember;
 using Kingdee.BOS.Workflow.PlugIns.PlugInHelper;
 using Kingdee.BOS.ServiceHelper;
+using Kingdee.BOS.Workflow.PlugIns.PlugInHelper.ParticipantMember;
 
 namespace Kingdee.BOS.Workflow.PlugIns.ParticipantMember
 {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Util;
+using Kingdee.BOS.Workflow.PlugIns.PlugInHelper.ParticipantMember;
 
 namespace Kingdee.BOS.Workflow.PlugIns.ParticipantMember
 {

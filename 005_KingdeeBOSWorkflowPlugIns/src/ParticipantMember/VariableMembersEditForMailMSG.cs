@@ -3,6 +3,7 @@ using System.ComponentModel;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Util;
+using Kingdee.BOS.Workflow.PlugIns.PlugInHelper.ParticipantMember;
 
 namespace Kingdee.BOS.Workflow.PlugIns.ParticipantMember
 {

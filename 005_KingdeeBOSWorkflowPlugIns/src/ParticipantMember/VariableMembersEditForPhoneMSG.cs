@@ -7,6 +7,7 @@ using Kingdee.BOS.JSON;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Workflow.PlugIns.PlugInHelper;
+using Kingdee.BOS.Workflow.PlugIns.PlugInHelper.ParticipantMember;
 
 namespace Kingdee.BOS.Workflow.PlugIns.ParticipantMember
 {

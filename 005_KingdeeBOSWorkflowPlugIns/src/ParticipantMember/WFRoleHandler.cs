@@ -10,6 +10,7 @@ using Kingdee.BOS.Workflow.Models.Members;
 using Kingdee.BOS.Workflow.PlugIns.PlugInHelper;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.WorkflowMember;
+using Kingdee.BOS.Workflow.PlugIns.PlugInHelper.ParticipantMember;
 
 namespace Kingdee.BOS.Workflow.PlugIns.ParticipantMember
 {

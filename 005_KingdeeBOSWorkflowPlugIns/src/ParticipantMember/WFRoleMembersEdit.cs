@@ -5,6 +5,7 @@ using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
 using Kingdee.BOS.Orm.DataEntity;
 using System.ComponentModel;
 using Kingdee.BOS.Util;
+using Kingdee.BOS.Workflow.PlugIns.PlugInHelper.ParticipantMember;
 
 namespace Kingdee.BOS.Workflow.PlugIns.ParticipantMember
 {
@@ -89,7 +90,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.ParticipantMember
             EntryGrid entryGrid = View.GetControl<EntryGrid>(MemberDefine.FWFRoles);
             for (int i = 0; i < count; i++)
             {
-                DynamicObject model = this.Model.GetValue(MemberDefine.FWFRole, i) as DynamicObject;
+                Kingdee.BOS.Orm.DataEntity.DynamicObject model = this.Model.GetValue(MemberDefine.FWFRole, i) as Kingdee.BOS.Orm.DataEntity.DynamicObject;
                 if (model != null
                     && model.Contains("ForbidStatus")) // 判断是否舍弃
                 {

@@ -52,21 +52,21 @@ namespace Kingdee.BOS.Workflow.PlugIns.PlugInHelper
         {
             if (string.IsNullOrWhiteSpace(formId))
             {
-                return ParticipantType.None;
+                return ParticipantType.UnKnow;
             }
             // 存在参与者
             string parTypeId = string.Empty;
             // Lookup ignores case, so "bd_customer" finds an entry registered as "BD_Customer".
             if (!_dicParticipantType.TryGetValue(formId, out parTypeId))
             {
-                return ParticipantType.None;
+                return ParticipantType.UnKnow;
             }
             // 是否为非多组织环境
             if (!ctx.IsMultiOrg && StringUtils.EqualsIgnoreCase(ParticipantType.Organization.ToString(), parTypeId))
             {
                 // Without multiple organizations, organization participants are hidden, whatever
                 // casing the stored type id uses.
-                return ParticipantType.None;
+                return ParticipantType.UnKnow;
             }
             // 返回指定类型否则继续使用基础资料
             ParticipantType result = ParticipantType.BaseProperty;
@@ -94,7 +94,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.PlugInHelper
             {
                 return ParticipantType.Supplier;
             }
-            return ParticipantType.None;
+            return ParticipantType.UnKnow;
         }
 
         /// <summary>

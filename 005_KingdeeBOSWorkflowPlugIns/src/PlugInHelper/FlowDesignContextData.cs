@@ -1284,16 +1284,16 @@ namespace Kingdee.BOS.Workflow.PlugIns.PlugInHelper
                                 //联系人这个要分开取，不然取公共联系人
                                 processContext.Key = baseDataField.Key + ".FSupplierContact";
                                 processContext.Value = baseDataField.Name[this._context.UserLocale.LCID] + ResManager.LoadKDString(".联系人", "002406030024312", SubSystemType.WORKFLOW);
-                                processContext.ParticipantType = ParticipantType.提供商联系;
+                                processContext.ParticipantType = ParticipantType.SupplierContact;
                                 this._basePropertyFieldContext.Add(processContext);
 
                                 ProcessContextKeyValuePair processContextUser = new ProcessContextKeyValuePair();
                                 processContextUser.Key = baseDataField.Key;
                                 processContextUser.Value = baseDataField.Name[this._context.UserLocale.LCID] + ResManager.LoadKDString(".供应商用户", "002406030044394", SubSystemType.WORKFLOW);
-                                processContextUser.ParticipantType = ParticipantType.提供商联系;
+                                processContextUser.ParticipantType = ParticipantType.SupplierContact;
                                 this._basePropertyFieldContext.Add(processContextUser);
 
-                                participantType = ParticipantType.提供商联系;
+                                participantType = ParticipantType.SupplierContact;
                             }
                             else
                             {
@@ -1401,11 +1401,11 @@ namespace Kingdee.BOS.Workflow.PlugIns.PlugInHelper
                         break;
                     // 客户联系人, and 提供商联系 in the default branch, get no ".联系人" entry here and keep
                     // the type resolved from the lookup form.
-                    case ParticipantType.客户联系人:
+                    case ParticipantType.CustomerContact:
                         break;
                     default:
                         {
-                            if (contactByFormId != ParticipantType.提供商联系)
+                            if (contactByFormId != ParticipantType.SupplierContact)
                             {
                                 ProcessContextKeyValuePair processContext = new ProcessContextKeyValuePair();
                                 processContext.Key = baseDataField.Key;

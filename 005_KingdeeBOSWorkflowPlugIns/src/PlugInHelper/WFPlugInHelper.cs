@@ -29,6 +29,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using Kingdee.BOS.Workflow.ActionEvents;
+using Kingdee.BOS.Workflow.Extends.Elements;
+using Kingdee.XT.Open;
 namespace Kingdee.BOS.Workflow.PlugIns.PlugInHelper
 {
     class VariableParticipantInfo

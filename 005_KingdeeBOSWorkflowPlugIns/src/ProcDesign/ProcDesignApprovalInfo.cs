@@ -27,6 +27,7 @@ using System.Data;
 using System.Linq;
 using System.Linq.Expressions;
 using Kingdee.BOS.Resource;
+using Kingdee.BOS.Workflow.ActionEvents;
 
 
 namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
@@ -62,7 +63,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
             if (actionEvent.VariableName != null)
             {
                 VariableView variable = WorkflowElementExtend.GetVariable(actionEvent.VariableName, varList);
-                if (variable == null || variable.Scope != VariableScope.Node)
+                if (variable == null || variable.Scope != VariableScope.Activity)
                 {
                     WorkflowElementExtend.SetVariable(actionEvent.VariableName, null);
                 }
@@ -330,10 +331,10 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
             switch (e.Key.ToUpper())
             {
                 case "FBILLTYPE":
-                    WorkflowPlugInHelper.CheckVariable(ref _formIdVar, valueAllowNull: false, _wfElement, e);
+                    WorkflowPlugInHelper.CheckVariable(ref _formIdVar, justActVar: false, _wfElement, e);
                     break;
                 case "FBILLID":
-                    WorkflowPlugInHelper.CheckVariable(ref _keyValueVar, valueAllowNull: false, _wfElement, e);
+                    WorkflowPlugInHelper.CheckVariable(ref _keyValueVar, justActVar: false, _wfElement, e);
                     break;
                 case "FASSIGNRESULT":
                     // Only the result variable may be left empty. The form id and key bindings
@@ -1271,7 +1272,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
             {
                 Id = "Dissent",
                 Name = LocaleValue.Parse("/2052/终止流程/1033/Terminate Flow/3076/終止流程"),
-                ApprovalType = AssignResultApprovalType.terminate,
+                ApprovalType = AssignResultApprovalType.Terminate,
                 ResultType = ApprovalAssignResult.Dissent,
                 OperationKey = "AbortWithUnAuditProcInst"
             };
@@ -1415,7 +1416,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
             dynamicFormShowParameter.FormId = "WF_D_OperationSelect";
             dynamicFormShowParameter.OpenStyle.ShowType = ShowType.Modal;
             dynamicFormShowParameter.CustomParams.Add("inputData", _wfElement.FormId);
-            dynamicFormShowParameter.CustomComplexParams.Add("processType", ProcessType.Approval);
+            dynamicFormShowParameter.CustomComplexParams.Add("processType", ProcessType.Approvalflow);
             View.ShowForm(dynamicFormShowParameter, delegate (FormResult returnData)
             {
                 OnOperationWindowReturn(fieldKey, returnData, row);
@@ -1468,7 +1469,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
 
         private void F7ProcessContext()
         {
-            List<VariableView> procVariables = _wfElement.VarList.FindAll((VariableView n) => n.Scope == VariableScope.Procdef);
+            List<VariableView> procVariables = _wfElement.VarList.FindAll((VariableView n) => n.Scope == VariableScope.Process);
             DynamicFormShowParameter dynamicFormShowParameter = new DynamicFormShowParameter();
             dynamicFormShowParameter.FormId = "WF_D_ProcessContext";
             dynamicFormShowParameter.CustomParams.Add("procVariables", JsonConvert.SerializeObject(procVariables));

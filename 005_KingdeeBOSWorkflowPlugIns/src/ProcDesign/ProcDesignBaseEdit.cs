@@ -23,6 +23,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using Kingdee.BOS.Workflow.ActionEvents;
+using Kingdee.BOS.Workflow.Extends.Elements;
 
 namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
 {
@@ -261,6 +263,20 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
             AddVariable();
             //构造节点设计时上下文数据
             _flowDesignContextData = new FlowDesignContextData(this.Context, _wfElement);
+        }
+
+        /// <summary>
+        /// An action page gets the built-in node variables (Disposition, PreviousApprover, and
+        /// RealApprover or CurrentApprover) that the designer offers, unless the node declares them.
+        /// </summary>
+        private void AddVariable()
+        {
+            ActionEventExtend actionEventExtend = _wfElement as ActionEventExtend;
+            if (actionEventExtend == null || actionEventExtend.ActionEvent == null)
+            {
+                return;
+            }
+            WorkflowDesignerContext.AddVariable(this.Context, actionEventExtend.ActionEvent, actionEventExtend.ActivityVariables);
         }
 
         // 禁选审批人b947f3c4-4236-4ba8-8d85-c671db3afe0e
@@ -604,19 +620,19 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
                     VariableValueType? type = default(VariableValueType?);
                     if (variable.VariableType == typeof(string))
                     {
-                        type = VariableValueType.TEXT;
+                        type = VariableValueType.Text;
                     }
                     else if (variable.VariableType == typeof(DateTime?))
                     {
-                        type = VariableValueType.DATE;
+                        type = VariableValueType.DateTime;
                     }
                     else if (variable.VariableType == typeof(decimal?))
                     {
-                        type = VariableValueType.NUMBER;
+                        type = VariableValueType.Number;
                     }
                     else if (variable.VariableType == typeof(bool?))
                     {
-                        type = VariableValueType.BOOL;
+                        type = VariableValueType.Boolean;
                     }
                     // Only string, DateTime?, decimal? and bool? are mapped; any other variable
                     // type leaves type null and .Value throws.
@@ -653,15 +669,15 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
             VariableValueType variableValueType = (VariableValueType)Convert.ToInt32(type);
             if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(e.NewValue))
             {
-                if (variableValueType == VariableValueType.DATE && !StringUtils.IsDate(e.NewValue.ToString()))
+                if (variableValueType == VariableValueType.DateTime && !StringUtils.IsDate(e.NewValue.ToString()))
                 {
                     View.ShowMessage(ResManager.LoadKDString("请填写正确的日期格式", "002406030017611", SubSystemType.WF), MessageBoxType.Notice);
                 }
-                else if (variableValueType == VariableValueType.NUMBER && !StringUtils.IsNumeric(e.NewValue.ToString()))
+                else if (variableValueType == VariableValueType.Number && !StringUtils.IsNumeric(e.NewValue.ToString()))
                 {
                     View.ShowMessage(ResManager.LoadKDString("请填写正确的数字", "002406030017614", SubSystemType.WF), MessageBoxType.Notice);
                 }
-                else if (variableValueType == VariableValueType.BOOL && !bool.TryParse(e.NewValue.ToString(), out _))
+                else if (variableValueType == VariableValueType.Boolean && !bool.TryParse(e.NewValue.ToString(), out _))
                 {
                     View.ShowMessage(ResManager.LoadKDString("请填写正确的布尔类型", "002406030017617", SubSystemType.WF), MessageBoxType.Notice);
                 }
@@ -742,12 +758,12 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
 
                 if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(fvardefault))
                 {
-                    if (variableValueType == VariableValueType.DATE && !StringUtils.IsDate(fvardefault.ToString()))
+                    if (variableValueType == VariableValueType.DateTime && !StringUtils.IsDate(fvardefault.ToString()))
                     {
                         View.ShowMessage(ResManager.LoadKDString("请填写正确的日期格式", "002406030017611", SubSystemType.WF), MessageBoxType.Notice);
                         return false;
                     }
-                    else if (variableValueType == VariableValueType.NUMBER)
+                    else if (variableValueType == VariableValueType.Number)
                     {
                         bool flag;
                         if (StringUtils.IsNumeric(fvardefault.ToString()))
@@ -768,7 +784,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
                             return false;
                         }
                     }
-                    else if (variableValueType == VariableValueType.BOOL && !bool.TryParse(fvardefault.ToString(), out _))
+                    else if (variableValueType == VariableValueType.Boolean && !bool.TryParse(fvardefault.ToString(), out _))
                     {
                         View.ShowMessage(ResManager.LoadKDString("请填写正确的布尔类型", "002406030017617", SubSystemType.WF), MessageBoxType.Notice);
                         return false;
@@ -786,16 +802,16 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
             Variable result = null;
             switch (type)
             {
-                case VariableValueType.TEXT:
+                case VariableValueType.Text:
                     result = new TextVariable();
                     break;
-                case VariableValueType.DATE:
+                case VariableValueType.DateTime:
                     result = new DateTimeVariable();
                     break;
-                case VariableValueType.NUMBER:
+                case VariableValueType.Number:
                     result = new NumberVariable();
                     break;
-                case VariableValueType.BOOL:
+                case VariableValueType.Boolean:
                     result = new BooleanVariable();
                     break;
             }

@@ -29,6 +29,9 @@ using Kingdee.BOS.WorkflowMember;
 using System.Threading;
 using Kingdee.BOS.Workflow.Model;
 using Kingdee.BOS.Workflow.Contracts;
+using Kingdee.BOS.Workflow.ActionEvents;
+using Kingdee.BOS.Workflow.Extends.Elements;
+using Kingdee.BOS.ApprovalFlow.Elements;
 
 namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
 {
@@ -1330,7 +1333,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
             {
                 assignResult.ApprovalType = AssignResultApprovalType.Agreeidea;
             }
-            else if (ApprovalAssignResult.Rejected.ToString().Equals(assignResult.Id))
+            else if (ApprovalAssignResult.Reject.ToString().Equals(assignResult.Id))
             {
                 assignResult.ApprovalType = AssignResultApprovalType.Counteridea;
             }

@@ -4,6 +4,7 @@ using Kingdee.BOS.Util;
 using Kingdee.BOS.Workflow.Elements;
 using Newtonsoft.Json;
 using System.Collections.Generic;
+using Kingdee.BOS.Workflow.ActionEvents;
 
 namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
 {

@@ -6,6 +6,7 @@ using Kingdee.BOS.Util;
 using Kingdee.BOS.Workflow.Elements;
 using Kingdee.BOS.Workflow.Models.EnumStatus;
 using Newtonsoft.Json;
+using Kingdee.BOS.Workflow.ActionEvents;
 
 namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
 {

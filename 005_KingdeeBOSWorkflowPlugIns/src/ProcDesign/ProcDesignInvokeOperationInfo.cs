@@ -12,6 +12,7 @@ using Kingdee.BOS.Util;
 using Kingdee.BOS.Workflow.Elements;
 using Kingdee.BOS.Workflow.PlugIns.PlugInHelper;
 using Newtonsoft.Json;
+using Kingdee.BOS.Workflow.ActionEvents;
 
 namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
 {
@@ -70,7 +71,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
                 var actVar = _action.VariableName.GetVariable(vars);
                 // The result variable must be a process-level variable; one that no longer exists
                 // or has another scope is unbound.
-                if (actVar == null || actVar.Scope != VariableScope.Procdef)
+                if (actVar == null || actVar.Scope != VariableScope.Process)
                     _action.VariableName.SetVariable(null);
             }
 

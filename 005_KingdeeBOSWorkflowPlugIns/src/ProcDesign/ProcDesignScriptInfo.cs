@@ -8,6 +8,7 @@ using Kingdee.BOS.Workflow.Elements;
 using Kingdee.BOS.Workflow.PlugIns.ProcDesign;
 using Kingdee.BOS.Workflow.ServiceHelper;
 using Newtonsoft.Json;
+using Kingdee.BOS.Workflow.ActionEvents;
 
 namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
 {

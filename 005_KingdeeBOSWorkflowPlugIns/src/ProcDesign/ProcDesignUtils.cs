@@ -10,6 +10,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Kingdee.BOS.Workflow.Assignment;
 using Kingdee.BOS.Workflow.Elements;
+using Kingdee.BOS.Workflow.ActionEvents;
+using Kingdee.BOS.Workflow.Extends.Elements;
 
 namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
 {
@@ -155,7 +157,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
             #region 默认动作
             var defaultActions = new List<AssignResult>()
             {
-                new AssignResult() { Id = "Consent", Name = LocaleValue.Parse("/2052/审核通过/1033/Approval Successful/3076/審核通過"), ApprovalType = AssignResultApprovalType.Agree, ResultType = ApprovalAssignResult.Agree},
+                new AssignResult() { Id = "Consent", Name = LocaleValue.Parse("/2052/审核通过/1033/Approval Successful/3076/審核通過"), ApprovalType = AssignResultApprovalType.Agree, ResultType = ApprovalAssignResult.Consent},
                 new AssignResult() { Id = "Reject", Name = LocaleValue.Parse("/2052/驳回重审/1033/Reject/3076/駁回重審"), ApprovalType = AssignResultApprovalType.Reject, ResultType = ApprovalAssignResult.Reject},
                 new AssignResult() { Id = "Dissent",
                     Name = LocaleValue.Parse("/2052/终止流程/1033/Terminate Flow/3076/終止流程"), ApprovalType = AssignResultApprovalType.Terminate, ResultType = ApprovalAssignResult.RejectTerminate, OperationKey = "AbortWithUnAuditProcInst" }

@@ -10,6 +10,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Kingdee.BOS.Core.Util;
+using Kingdee.BOS.Workflow.ActionEvents;
 
 namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
 {
@@ -296,7 +297,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
             return activityVariables;
         }
 
-        private static void AddVariable(Context context,ActionEvent action, List<VariableView> activityVariables)
+        internal static void AddVariable(Context context,ActionEvent action, List<VariableView> activityVariables)
         {
             // Each built-in is added only when no variable with that name exists, so a declared
             // variable with the same name is kept and no duplicate appears.

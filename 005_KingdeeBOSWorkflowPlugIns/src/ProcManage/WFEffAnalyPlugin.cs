@@ -23,6 +23,7 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Workflow.Contracts;
+using Kingdee.BOS.Workflow.Models.EnumStatus;
 
 namespace Kingdee.BOS.Workflow.PlugIns.ProcManage
 {

@@ -143,7 +143,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcTemplate
             if (enableStatus != null)
             {
                 var status = (TemplateStatus)Convert.ToInt32(enableStatus);
-                if (status == TemplateStatus.Enabled)
+                if (status == TemplateStatus.Activate)
                 {
                     e.Cancel = true;
                 }

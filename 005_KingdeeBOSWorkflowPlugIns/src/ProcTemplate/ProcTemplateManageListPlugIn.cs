@@ -85,8 +85,8 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcTemplate
                 {
                     // Only templates in Create or Disable status may be enabled. Every other
                     // status falls to the default branch and cancels.
-                    case TemplateStatus.Create:
-                    case TemplateStatus.Disable:
+                    case TemplateStatus.Created:
+                    case TemplateStatus.Forbid:
                         // The version check comes before the id check, so a template without a
                         // version stops the whole operation with one error.
                         if (!WorkflowTemplateServiceHelper.CheckTemplateVersion(this.Context, templateId))

@@ -35,6 +35,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Web;
+using Kingdee.BOS.Workflow.Models.EnumStatus;
 
 namespace Kingdee.BOS.Workflow.PlugIns.ProcTemplate
 {
@@ -871,7 +872,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcTemplate
             List<KeyValuePair<object, object>> array = null;
             IOperationResult result = new OperationResult();
             object templateId = this.View.Model.DataObject["Id"];
-            if (WorkflowTemplateServiceHelper.CheckId(this.View.Context, templateId, operationNumber, out result))
+            if (WorkflowTemplateServiceHelper.CheckId(this.View.Context, templateId, operationNumber, ref result))
             {
                 OperateOption opt = OperateOption.Create();
                 array = new List<KeyValuePair<object, object>>();
@@ -1020,7 +1021,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcTemplate
             object id = ((object[])e.Ids)[0];//只检查第一个模板
                                              //状态转换条件检查
             e.Cancel = !WorkflowTemplateServiceHelper.CheckId(this.View.Context, id,
-                e.Operation.FormOperation.Operation.ToString(), out result);
+                e.Operation.FormOperation.Operation.ToString(), ref result);
             //返回操作信息
             e.Result.MergeResult(result);
 

@@ -36,6 +36,7 @@ using TreeNode = Kingdee.BOS.Core.Metadata.TreeNode;
 using Kingdee.BOS.Workflow.Models.Template;
 using Kingdee.BOS.Workflow.Models.Template.Config;
 using Kingdee.BOS.Workflow.Models.EnumStatus;
+using Kingdee.BOS.Workflow.ActionEvents;
 
 namespace Kingdee.BOS.Workflow.PlugIns.ProcTemplate
 {

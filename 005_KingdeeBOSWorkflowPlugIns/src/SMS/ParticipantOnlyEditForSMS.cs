@@ -15,6 +15,7 @@ using Kingdee.BOS.Resource;
 using Newtonsoft.Json;
 using Kingdee.BOS.Workflow.PlugIns.PlugInHelper;
 using Kingdee.BOS.Workflow.PlugIns.Participant;
+using Kingdee.BOS.Workflow.ActionEvents;
 
 namespace Kingdee.BOS.Workflow.PlugIns.SMS
 {

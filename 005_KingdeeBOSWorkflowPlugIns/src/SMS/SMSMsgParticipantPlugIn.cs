@@ -22,6 +22,7 @@ using Kingdee.BOS.Workflow.Models.EnumStatus;
 using Kingdee.BOS.Core.Warn.Message;
 using Kingdee.BOS.Workflow.PlugIns.PlugInHelper;
 using Kingdee.BOS.Workflow.PlugIns.ProcDesign;
+using Kingdee.BOS.Workflow.ActionEvents;
 
 namespace Kingdee.BOS.Workflow.PlugIns.SMS
 {

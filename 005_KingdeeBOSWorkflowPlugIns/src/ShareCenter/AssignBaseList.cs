@@ -570,7 +570,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.ShareCenter
             DateTime closeTime = _nowTime;    // 任务终止或冻结时间
             decimal freezeDauration = Convert.ToDecimal(dataRow["FFreezeDuration"]);    // 冻结时间
             // Suspended or invalid tasks stop counting at their last freeze time.
-            if (assignStatus == (int)ASCAssignStatus.Suspended || assignStatus == (int)ASCAssignStatus.Invalid)    // 暂停/无效
+            if (assignStatus == (int)ASCAssignStatus.Suspend || assignStatus == (int)ASCAssignStatus.Invalid)    // 暂停/无效
             {
                 closeTime = Convert.ToDateTime(dataRow["FLastFreezeTime"]);
             }

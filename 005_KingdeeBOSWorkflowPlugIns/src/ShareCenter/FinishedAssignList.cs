@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Linq;
 using Kingdee.BOS.Core.List.PlugIn;
 using Kingdee.BOS.Core.List.PlugIn.Args;
+using Kingdee.BOS.Workflow.Models.EnumStatus;
 
 namespace Kingdee.BOS.Workflow.PlugIns.ShareCenter
 {

@@ -19,6 +19,7 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using Kingdee.BOS.Resource;
+using Kingdee.BOS.ApprovalFlow.Elements;
 
 namespace Kingdee.BOS.Workflow.PlugIns.WFTest
 {
@@ -154,7 +155,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.WFTest
         private static int GetActivityInstances(WorkflowChartMetaData chart, int activityId, int activityState)
         {
             var mapState = (MapStateResult)activityState;
-            if (mapState == MapStateResult.Running || mapState == MapStateResult.Complete || mapState == MapStateResult.FAULT || mapState == MapStateResult.Voided)
+            if (mapState == MapStateResult.Running || mapState == MapStateResult.Completed || mapState == MapStateResult.FAULT || mapState == MapStateResult.Voided)
             {
                 if (chart.DictActivityState.ContainsKey(activityId))
                 {
@@ -222,7 +223,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.WFTest
                     return true;
                 }
             }
-            else if (exist == MapStateResult.Complete)
+            else if (exist == MapStateResult.Completed)
             {
                 if (current == MapStateResult.Voided || current == MapStateResult.FAULT)
                 {

@@ -18,6 +18,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using Kingdee.BOS.Workflow.ActionEvents;
 
 namespace Kingdee.BOS.Workflow.PlugIns.Warn
 {
@@ -152,14 +153,14 @@ namespace Kingdee.BOS.Workflow.PlugIns.Warn
                     var reportLine = member as ReportLineMemeber;
                     // A report-line member with an Unknow type is resolved from the variable data
                     // before saving. If no row matches, it stays Unknow.
-                    if (reportLine != null && reportLine.ParticipantType == ParticipantType.Unknow)
+                    if (reportLine != null && reportLine.ParticipantType == ParticipantType.UnKnow)
                     {
                         reportLine.ParticipantType = getParticipantTypeByKey(reportLine.Id);
                     }
                     // 如果变量参与类型为未知时刷新其参与类型
                     var varReportLine = member as VariableMember;
                     // Variable members get the same resolution, using their Id as the key.
-                    if (varReportLine != null && varReportLine.ParticipantType == ParticipantType.Unknow)
+                    if (varReportLine != null && varReportLine.ParticipantType == ParticipantType.UnKnow)
                     {
                         varReportLine.ParticipantType = getParticipantTypeByKey(varReportLine.Id);
                     }
@@ -186,7 +187,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Warn
                     return (ParticipantType)item[4];
                 }
             }
-            return ParticipantType.Unknow;
+            return ParticipantType.UnKnow;
         }
 
         /// <summary>

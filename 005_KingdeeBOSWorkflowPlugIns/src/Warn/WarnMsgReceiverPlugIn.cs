@@ -23,6 +23,8 @@ using Kingdee.BOS.Workflow.PlugIns.MessageSet;
 using Kingdee.BOS.Workflow.PlugIns.PlugInHelper;
 using Kingdee.BOS.WorkflowMember;
 using Kingdee.BOS.JSON;
+using Kingdee.BOS.Workflow.ActionEvents;
+using Kingdee.BOS.Workflow.Extends.Elements;
 
 namespace Kingdee.BOS.Workflow.PlugIns.Warn
 {
@@ -326,12 +328,12 @@ namespace Kingdee.BOS.Workflow.PlugIns.Warn
                 // A member whose source type is still None gets its type looked up by id. This
                 // changes the member object itself, so the display text built afterwards sees the
                 // same members.
-                if (reportMem != null && reportMem.ParticipantType == ParticipantType.None)
+                if (reportMem != null && reportMem.ParticipantType == ParticipantType.UnKnow)
                 {
                     reportMem.ParticipantType = this.GetParticipantTypeByKey(reportMem.Id);
                 }
                 VariableMember varMem = mem as VariableMember;
-                if (varMem != null && varMem.ParticipantType == ParticipantType.None)
+                if (varMem != null && varMem.ParticipantType == ParticipantType.UnKnow)
                 {
                     varMem.ParticipantType = this.GetParticipantTypeByKey(varMem.Id);
                 }
@@ -360,7 +362,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Warn
                     return (ParticipantType)eachCon[4];
                 }
             }
-            return ParticipantType.None;
+            return ParticipantType.UnKnow;
         }
 
         /// <summary>

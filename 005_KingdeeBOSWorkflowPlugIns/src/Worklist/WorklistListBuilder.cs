@@ -192,7 +192,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Worklist
             ListShowParameter showParamter = new ListShowParameter();
             showParamter.FormId = WFBillConst.MessageInboxBill;
             showParamter.FilterSchemeId = host.InitSchemeId;
-            showParamter.CustomParams.Add("BoxType", BoxType.inBox.ToString());
+            showParamter.CustomParams.Add("BoxType", BoxType.Inbox.ToString());
 
             switch (cate)
             {
@@ -213,7 +213,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Worklist
         {
             ListShowParameter showParamter = new ListShowParameter();
             showParamter.FormId = WFBillConst.MessageOutboxBill;
-            showParamter.CustomParams.Add("BoxType", BoxType.outBox.ToString());
+            showParamter.CustomParams.Add("BoxType", BoxType.Outbox.ToString());
             switch (cate)
             {
                 case WorklistCategory.Message_Send_Common:
@@ -231,7 +231,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Worklist
             return new ListShowParameter()
             {
                 FormId = WFBillConst.MessageTrashBill,
-                CustomParams = { { "BoxType", BoxType.trash.ToString() } }
+                CustomParams = { { "BoxType", BoxType.Trash.ToString() } }
             };
         }
 

@@ -19,6 +19,7 @@ using Kingdee.BOS.Workflow.Models.Assignment;
 using CenterInfo = Kingdee.BOS.Workflow.Models.Assignment.CenterInfo;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.DataEntity;
+using Kingdee.BOS.Business.PlugIn.InfoComponent;
 
 namespace Kingdee.BOS.Workflow.PlugIns.Worklist
 {

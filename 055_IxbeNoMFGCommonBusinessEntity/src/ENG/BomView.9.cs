@@ -305,6 +305,12 @@ using Kingdee.BOS.Core.List.PlugIn.Args;
 
             // TreeEntity row properties are registered in BomView.11.cs (aliased, typed as BomView.10.cs reads them).
 
+
+     public decimal NETDEMANDRATE
+     {
+         get { return this.DataEntity["NETDEMANDRATE"] == null || this.DataEntity["NETDEMANDRATE"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["NETDEMANDRATE"]); }
+         set { this.DataEntity["NETDEMANDRATE"] = value; }
+     }
         }
         #endregion
 

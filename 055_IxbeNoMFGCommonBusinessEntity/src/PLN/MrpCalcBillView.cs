@@ -75,6 +75,78 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 set { this.DataEntity["RLEntryPkId"] = value; }
             }
 
+
+     public long AuxPropId
+     {
+         get { return this.DataEntity["AuxPropId"] == null || this.DataEntity["AuxPropId"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["AuxPropId"]); }
+         set { this.DataEntity["AuxPropId"] = value; }
+     }
+
+     public long BaseUnitId
+     {
+         get { return this.DataEntity["BaseUnitId"] == null || this.DataEntity["BaseUnitId"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["BaseUnitId"]); }
+         set { this.DataEntity["BaseUnitId"] = value; }
+     }
+
+     public long BomId
+     {
+         get { return this.DataEntity["BomId"] == null || this.DataEntity["BomId"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["BomId"]); }
+         set { this.DataEntity["BomId"] = value; }
+     }
+
+     public string ComputeId
+     {
+         get { return Convert.ToString(this.DataEntity["ComputeId"]); }
+         set { this.DataEntity["ComputeId"] = value; }
+     }
+
+     public long MaterialId
+     {
+         get { return this.DataEntity["MaterialId"] == null || this.DataEntity["MaterialId"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["MaterialId"]); }
+         set { this.DataEntity["MaterialId"] = value; }
+     }
+
+     public string MtoNo
+     {
+         get { return Convert.ToString(this.DataEntity["MtoNo"]); }
+         set { this.DataEntity["MtoNo"] = value; }
+     }
+
+     public string RelationBillNo
+     {
+         get { return Convert.ToString(this.DataEntity["RelationBillNo"]); }
+         set { this.DataEntity["RelationBillNo"] = value; }
+     }
+
+     public string RelationEntryId
+     {
+         get { return Convert.ToString(this.DataEntity["RelationEntryId"]); }
+         set { this.DataEntity["RelationEntryId"] = value; }
+     }
+
+     public string RelationFormId
+     {
+         get { return Convert.ToString(this.DataEntity["RelationFormId"]); }
+         set { this.DataEntity["RelationFormId"] = value; }
+     }
+
+     public string RelationInterId
+     {
+         get { return Convert.ToString(this.DataEntity["RelationInterId"]); }
+         set { this.DataEntity["RelationInterId"] = value; }
+     }
+
+     public DateTime StartDate
+     {
+         get { return this.DataEntity["StartDate"] == null || this.DataEntity["StartDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["StartDate"]); }
+         set { this.DataEntity["StartDate"] = value; }
+     }
+
+     public long SupplyOrgId_Id
+     {
+         get { return this.DataEntity["SupplyOrgId_Id"] == null || this.DataEntity["SupplyOrgId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["SupplyOrgId_Id"]); }
+         set { this.DataEntity["SupplyOrgId_Id"] = value; }
+     }
         }
 
         /// <summary>
@@ -104,6 +176,172 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                     return rows == null ? Enumerable.Empty<MrpAdjustData>() : rows.Select(r => new MrpAdjustData(r)).ToList();
                 }
             }
+
+     public long AuxPropId
+     {
+         get { return this.DataEntity["AuxPropId"] == null || this.DataEntity["AuxPropId"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["AuxPropId"]); }
+         set { this.DataEntity["AuxPropId"] = value; }
+     }
+
+     public decimal BaseBillQty
+     {
+         get { return this.DataEntity["BaseBillQty"] == null || this.DataEntity["BaseBillQty"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["BaseBillQty"]); }
+         set { this.DataEntity["BaseBillQty"] = value; }
+     }
+
+     public long BaseUnitId
+     {
+         get { return this.DataEntity["BaseUnitId"] == null || this.DataEntity["BaseUnitId"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["BaseUnitId"]); }
+         set { this.DataEntity["BaseUnitId"] = value; }
+     }
+
+     public long BomId
+     {
+         get { return this.DataEntity["BomId"] == null || this.DataEntity["BomId"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["BomId"]); }
+         set { this.DataEntity["BomId"] = value; }
+     }
+
+     public string ComputeId
+     {
+         get { return Convert.ToString(this.DataEntity["ComputeId"]); }
+         set { this.DataEntity["ComputeId"] = value; }
+     }
+
+     public long ERelationEntrySeq
+     {
+         get { return this.DataEntity["ERelationEntrySeq"] == null || this.DataEntity["ERelationEntrySeq"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["ERelationEntrySeq"]); }
+         set { this.DataEntity["ERelationEntrySeq"] = value; }
+     }
+
+     public long ExceptionGroup
+     {
+         get { return this.DataEntity["ExceptionGroup"] == null || this.DataEntity["ExceptionGroup"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["ExceptionGroup"]); }
+         set { this.DataEntity["ExceptionGroup"] = value; }
+     }
+
+     public string MTONO
+     {
+         get { return Convert.ToString(this.DataEntity["MTONO"]); }
+         set { this.DataEntity["MTONO"] = value; }
+     }
+
+     public long MaterialId
+     {
+         get { return this.DataEntity["MaterialId"] == null || this.DataEntity["MaterialId"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["MaterialId"]); }
+         set { this.DataEntity["MaterialId"] = value; }
+     }
+
+     public long OrgId
+     {
+         get { return this.DataEntity["OrgId"] == null || this.DataEntity["OrgId"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["OrgId"]); }
+         set { this.DataEntity["OrgId"] = value; }
+     }
+
+     public string RelationBillNo
+     {
+         get { return Convert.ToString(this.DataEntity["RelationBillNo"]); }
+         set { this.DataEntity["RelationBillNo"] = value; }
+     }
+
+     public string RelationEntryId
+     {
+         get { return Convert.ToString(this.DataEntity["RelationEntryId"]); }
+         set { this.DataEntity["RelationEntryId"] = value; }
+     }
+
+     public string RelationFormId_Id
+     {
+         get { return Convert.ToString(this.DataEntity["RelationFormId_Id"]); }
+         set { this.DataEntity["RelationFormId_Id"] = value; }
+     }
+
+     public string RelationInterId
+     {
+         get { return Convert.ToString(this.DataEntity["RelationInterId"]); }
+         set { this.DataEntity["RelationInterId"] = value; }
+     }
         }
+
+     public DateTime ComputeDate
+     {
+         get { return this.DataEntity["ComputeDate"] == null || this.DataEntity["ComputeDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["ComputeDate"]); }
+         set { this.DataEntity["ComputeDate"] = value; }
+     }
+
+     public string Description
+     {
+         get { return Convert.ToString(this.DataEntity["Description"]); }
+         set { this.DataEntity["Description"] = value; }
+     }
+
+     public long MrpModelId_Id
+     {
+         get { return this.DataEntity["MrpModelId_Id"] == null || this.DataEntity["MrpModelId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["MrpModelId_Id"]); }
+         set { this.DataEntity["MrpModelId_Id"] = value; }
+     }
+
+     public DateTime? StartDate
+     {
+         get { return this.DataEntity["StartDate"] == null || this.DataEntity["StartDate"] is DBNull ? (DateTime?)null : Convert.ToDateTime(this.DataEntity["StartDate"]); }
+         set { this.DataEntity["StartDate"] = value; }
+     }
+
+     public string Status
+     {
+         get { return Convert.ToString(this.DataEntity["Status"]); }
+         set { this.DataEntity["Status"] = value; }
+     }
+
+     public class DemandEntity_Src : DynamicObjectView
+     {
+         public DemandEntity_Src(DynamicObject obj) : base(obj) { }
+
+         public static implicit operator DemandEntity_Src(DynamicObject obj)
+         {
+             return obj == null ? null : new DemandEntity_Src(obj);
+         }
+
+         public static implicit operator DynamicObject(DemandEntity_Src view)
+         {
+             return view == null ? null : view.DataEntity;
+         }
+
+         public string DEMANDSRCBILLNO
+         {
+             get { return Convert.ToString(this.DataEntity["DEMANDSRCBILLNO"]); }
+             set { this.DataEntity["DEMANDSRCBILLNO"] = value; }
+         }
+
+         public string DemandSrcEntryId
+         {
+             get { return Convert.ToString(this.DataEntity["DemandSrcEntryId"]); }
+             set { this.DataEntity["DemandSrcEntryId"] = value; }
+         }
+
+         public string DemandSrcFormId
+         {
+             get { return Convert.ToString(this.DataEntity["DemandSrcFormId"]); }
+             set { this.DataEntity["DemandSrcFormId"] = value; }
+         }
+
+         public string DemandSrcInterId
+         {
+             get { return Convert.ToString(this.DataEntity["DemandSrcInterId"]); }
+             set { this.DataEntity["DemandSrcInterId"] = value; }
+         }
+
+         public long Id
+         {
+             get { return this.DataEntity["Id"] == null || this.DataEntity["Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["Id"]); }
+             set { this.DataEntity["Id"] = value; }
+         }
+
+         public decimal LinkQty
+         {
+             get { return this.DataEntity["LinkQty"] == null || this.DataEntity["LinkQty"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["LinkQty"]); }
+             set { this.DataEntity["LinkQty"] = value; }
+         }
+
+     }
     }
 }

@@ -161,6 +161,12 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 get { return this.DataEntity["AuxPropID"] == null || this.DataEntity["AuxPropID"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["AuxPropID"]); }
                 set { this.DataEntity["AuxPropID"] = value; }
             }
+
+     public string ComputeId
+     {
+         get { return Convert.ToString(this.DataEntity["ComputeId"]); }
+         set { this.DataEntity["ComputeId"] = value; }
+     }
         }
 
         public class DemandData : DynamicObjectView4Model
@@ -196,6 +202,419 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 get { return Convert.ToString(this.DataEntity["RelationInterId"]); }
                 set { this.DataEntity["RelationInterId"] = value; }
             }
+
+     public long AuxPropId_Id
+     {
+         get { return this.DataEntity["AuxPropId_Id"] == null || this.DataEntity["AuxPropId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["AuxPropId_Id"]); }
+         set { this.DataEntity["AuxPropId_Id"] = value; }
+     }
+
+     public decimal BaseDemandQty
+     {
+         get { return this.DataEntity["BaseDemandQty"] == null || this.DataEntity["BaseDemandQty"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["BaseDemandQty"]); }
+         set { this.DataEntity["BaseDemandQty"] = value; }
+     }
+
+     public decimal BaseDenominator
+     {
+         get { return this.DataEntity["BaseDenominator"] == null || this.DataEntity["BaseDenominator"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["BaseDenominator"]); }
+         set { this.DataEntity["BaseDenominator"] = value; }
+     }
+
+     public decimal BaseExecQty
+     {
+         get { return this.DataEntity["BaseExecQty"] == null || this.DataEntity["BaseExecQty"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["BaseExecQty"]); }
+         set { this.DataEntity["BaseExecQty"] = value; }
+     }
+
+     public decimal BaseFixScrapQty
+     {
+         get { return this.DataEntity["BaseFixScrapQty"] == null || this.DataEntity["BaseFixScrapQty"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["BaseFixScrapQty"]); }
+         set { this.DataEntity["BaseFixScrapQty"] = value; }
+     }
+
+     public decimal BaseGrossQty
+     {
+         get { return this.DataEntity["BaseGrossQty"] == null || this.DataEntity["BaseGrossQty"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["BaseGrossQty"]); }
+         set { this.DataEntity["BaseGrossQty"] = value; }
+     }
+
+     public decimal BaseNumerator
+     {
+         get { return this.DataEntity["BaseNumerator"] == null || this.DataEntity["BaseNumerator"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["BaseNumerator"]); }
+         set { this.DataEntity["BaseNumerator"] = value; }
+     }
+
+     public decimal BaseOrderQty
+     {
+         get { return this.DataEntity["BaseOrderQty"] == null || this.DataEntity["BaseOrderQty"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["BaseOrderQty"]); }
+         set { this.DataEntity["BaseOrderQty"] = value; }
+     }
+
+     public decimal BaseParentDemandQty
+     {
+         get { return this.DataEntity["BaseParentDemandQty"] == null || this.DataEntity["BaseParentDemandQty"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["BaseParentDemandQty"]); }
+         set { this.DataEntity["BaseParentDemandQty"] = value; }
+     }
+
+     public decimal BaseQty
+     {
+         get { return this.DataEntity["BaseQty"] == null || this.DataEntity["BaseQty"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["BaseQty"]); }
+         set { this.DataEntity["BaseQty"] = value; }
+     }
+
+     public long BaseUnitID_Id
+     {
+         get { return this.DataEntity["BaseUnitID_Id"] == null || this.DataEntity["BaseUnitID_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["BaseUnitID_Id"]); }
+         set { this.DataEntity["BaseUnitID_Id"] = value; }
+     }
+
+     public long BomEntryId
+     {
+         get { return this.DataEntity["BomEntryId"] == null || this.DataEntity["BomEntryId"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["BomEntryId"]); }
+         set { this.DataEntity["BomEntryId"] = value; }
+     }
+
+     public long BomId
+     {
+         get { return this.DataEntity["BomId"] == null || this.DataEntity["BomId"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["BomId"]); }
+         set { this.DataEntity["BomId"] = value; }
+     }
+
+     public long BomId_Id
+     {
+         get { return this.DataEntity["BomId_Id"] == null || this.DataEntity["BomId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["BomId_Id"]); }
+         set { this.DataEntity["BomId_Id"] = value; }
+     }
+
+     public string ComputeId
+     {
+         get { return Convert.ToString(this.DataEntity["ComputeId"]); }
+         set { this.DataEntity["ComputeId"] = value; }
+     }
+
+     public string DPlanDimKey
+     {
+         get { return Convert.ToString(this.DataEntity["DPlanDimKey"]); }
+         set { this.DataEntity["DPlanDimKey"] = value; }
+     }
+
+     public string DataSource
+     {
+         get { return Convert.ToString(this.DataEntity["DataSource"]); }
+         set { this.DataEntity["DataSource"] = value; }
+     }
+
+     public DateTime DemandDate
+     {
+         get { return this.DataEntity["DemandDate"] == null || this.DataEntity["DemandDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["DemandDate"]); }
+         set { this.DataEntity["DemandDate"] = value; }
+     }
+
+     public DynamicObjectViewCollection<MrpCalcBillView.DemandEntity_Src> DemandEntity_SrcList
+     {
+         get { return new DynamicObjectViewCollection<MrpCalcBillView.DemandEntity_Src>((this.DataEntity["DemandEntity_Src"] as DynamicObjectCollection) ?? new DynamicObjectCollection(null, this.DataEntity)); }
+     }
+
+     public long DemandOrgId_Id
+     {
+         get { return this.DataEntity["DemandOrgId_Id"] == null || this.DataEntity["DemandOrgId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["DemandOrgId_Id"]); }
+         set { this.DataEntity["DemandOrgId_Id"] = value; }
+     }
+
+     public decimal DemandQty
+     {
+         get { return this.DataEntity["DemandQty"] == null || this.DataEntity["DemandQty"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["DemandQty"]); }
+         set { this.DataEntity["DemandQty"] = value; }
+     }
+
+     public string DemandType
+     {
+         get { return Convert.ToString(this.DataEntity["DemandType"]); }
+         set { this.DataEntity["DemandType"] = value; }
+     }
+
+     public decimal ExecQty
+     {
+         get { return this.DataEntity["ExecQty"] == null || this.DataEntity["ExecQty"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["ExecQty"]); }
+         set { this.DataEntity["ExecQty"] = value; }
+     }
+
+     public long ExtendControl
+     {
+         get { return this.DataEntity["ExtendControl"] == null || this.DataEntity["ExtendControl"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["ExtendControl"]); }
+         set { this.DataEntity["ExtendControl"] = value; }
+     }
+
+     public decimal GrossQty
+     {
+         get { return this.DataEntity["GrossQty"] == null || this.DataEntity["GrossQty"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["GrossQty"]); }
+         set { this.DataEntity["GrossQty"] = value; }
+     }
+
+     public long Id
+     {
+         get { return this.DataEntity["Id"] == null || this.DataEntity["Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["Id"]); }
+         set { this.DataEntity["Id"] = value; }
+     }
+
+     public long InstockOrgId_Id
+     {
+         get { return this.DataEntity["InstockOrgId_Id"] == null || this.DataEntity["InstockOrgId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["InstockOrgId_Id"]); }
+         set { this.DataEntity["InstockOrgId_Id"] = value; }
+     }
+
+     public long MaterialId
+     {
+         get { return this.DataEntity["MaterialId"] == null || this.DataEntity["MaterialId"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["MaterialId"]); }
+         set { this.DataEntity["MaterialId"] = value; }
+     }
+
+     public long MaterialId_Id
+     {
+         get { return this.DataEntity["MaterialId_Id"] == null || this.DataEntity["MaterialId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["MaterialId_Id"]); }
+         set { this.DataEntity["MaterialId_Id"] = value; }
+     }
+
+     public string MaterialType
+     {
+         get { return Convert.ToString(this.DataEntity["MaterialType"]); }
+         set { this.DataEntity["MaterialType"] = value; }
+     }
+
+     public string MergeRowId
+     {
+         get { return Convert.ToString(this.DataEntity["MergeRowId"]); }
+         set { this.DataEntity["MergeRowId"] = value; }
+     }
+
+     public string MtoNo
+     {
+         get { return Convert.ToString(this.DataEntity["MtoNo"]); }
+         set { this.DataEntity["MtoNo"] = value; }
+     }
+
+     public decimal OrderQty
+     {
+         get { return this.DataEntity["OrderQty"] == null || this.DataEntity["OrderQty"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["OrderQty"]); }
+         set { this.DataEntity["OrderQty"] = value; }
+     }
+
+     public long OwnerId_Id
+     {
+         get { return this.DataEntity["OwnerId_Id"] == null || this.DataEntity["OwnerId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["OwnerId_Id"]); }
+         set { this.DataEntity["OwnerId_Id"] = value; }
+     }
+
+     public string OwnerTypeId
+     {
+         get { return Convert.ToString(this.DataEntity["OwnerTypeId"]); }
+         set { this.DataEntity["OwnerTypeId"] = value; }
+     }
+
+     public string ParentBillNo
+     {
+         get { return Convert.ToString(this.DataEntity["ParentBillNo"]); }
+         set { this.DataEntity["ParentBillNo"] = value; }
+     }
+
+     public long ParentBomId_Id
+     {
+         get { return this.DataEntity["ParentBomId_Id"] == null || this.DataEntity["ParentBomId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["ParentBomId_Id"]); }
+         set { this.DataEntity["ParentBomId_Id"] = value; }
+     }
+
+     public string ParentEntryId
+     {
+         get { return Convert.ToString(this.DataEntity["ParentEntryId"]); }
+         set { this.DataEntity["ParentEntryId"] = value; }
+     }
+
+     public string ParentFormId_Id
+     {
+         get { return Convert.ToString(this.DataEntity["ParentFormId_Id"]); }
+         set { this.DataEntity["ParentFormId_Id"] = value; }
+     }
+
+     public string ParentInterId
+     {
+         get { return Convert.ToString(this.DataEntity["ParentInterId"]); }
+         set { this.DataEntity["ParentInterId"] = value; }
+     }
+
+     public string ParentRowId
+     {
+         get { return Convert.ToString(this.DataEntity["ParentRowId"]); }
+         set { this.DataEntity["ParentRowId"] = value; }
+     }
+
+     public string PlanDimKey
+     {
+         get { return Convert.ToString(this.DataEntity["PlanDimKey"]); }
+         set { this.DataEntity["PlanDimKey"] = value; }
+     }
+
+     public DateTime PlanFinishDate
+     {
+         get { return this.DataEntity["PlanFinishDate"] == null || this.DataEntity["PlanFinishDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["PlanFinishDate"]); }
+         set { this.DataEntity["PlanFinishDate"] = value; }
+     }
+
+     public DateTime PlanStartDate
+     {
+         get { return this.DataEntity["PlanStartDate"] == null || this.DataEntity["PlanStartDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["PlanStartDate"]); }
+         set { this.DataEntity["PlanStartDate"] = value; }
+     }
+
+     public long Priority
+     {
+         get { return this.DataEntity["Priority"] == null || this.DataEntity["Priority"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["Priority"]); }
+         set { this.DataEntity["Priority"] = value; }
+     }
+
+     public decimal Qty
+     {
+         get { return this.DataEntity["Qty"] == null || this.DataEntity["Qty"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["Qty"]); }
+         set { this.DataEntity["Qty"] = value; }
+     }
+
+     public string RelationBillNo
+     {
+         get { return Convert.ToString(this.DataEntity["RelationBillNo"]); }
+         set { this.DataEntity["RelationBillNo"] = value; }
+     }
+
+     public long RelationEntrySeq
+     {
+         get { return this.DataEntity["RelationEntrySeq"] == null || this.DataEntity["RelationEntrySeq"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["RelationEntrySeq"]); }
+         set { this.DataEntity["RelationEntrySeq"] = value; }
+     }
+
+     public string ReleaseType
+     {
+         get { return Convert.ToString(this.DataEntity["ReleaseType"]); }
+         set { this.DataEntity["ReleaseType"] = value; }
+     }
+
+     public long ReplaceGroup
+     {
+         get { return this.DataEntity["ReplaceGroup"] == null || this.DataEntity["ReplaceGroup"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["ReplaceGroup"]); }
+         set { this.DataEntity["ReplaceGroup"] = value; }
+     }
+
+     public string ReserveType
+     {
+         get { return Convert.ToString(this.DataEntity["ReserveType"]); }
+         set { this.DataEntity["ReserveType"] = value; }
+     }
+
+     public string RowId
+     {
+         get { return Convert.ToString(this.DataEntity["RowId"]); }
+         set { this.DataEntity["RowId"] = value; }
+     }
+
+     public long SMId_Id
+     {
+         get { return this.DataEntity["SMId_Id"] == null || this.DataEntity["SMId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["SMId_Id"]); }
+         set { this.DataEntity["SMId_Id"] = value; }
+     }
+
+     public long SaleOrderEntryId
+     {
+         get { return this.DataEntity["SaleOrderEntryId"] == null || this.DataEntity["SaleOrderEntryId"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["SaleOrderEntryId"]); }
+         set { this.DataEntity["SaleOrderEntryId"] = value; }
+     }
+
+     public long SaleOrderEntrySeq
+     {
+         get { return this.DataEntity["SaleOrderEntrySeq"] == null || this.DataEntity["SaleOrderEntrySeq"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["SaleOrderEntrySeq"]); }
+         set { this.DataEntity["SaleOrderEntrySeq"] = value; }
+     }
+
+     public long SaleOrderId
+     {
+         get { return this.DataEntity["SaleOrderId"] == null || this.DataEntity["SaleOrderId"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["SaleOrderId"]); }
+         set { this.DataEntity["SaleOrderId"] = value; }
+     }
+
+     public string SaleOrderNo
+     {
+         get { return Convert.ToString(this.DataEntity["SaleOrderNo"]); }
+         set { this.DataEntity["SaleOrderNo"] = value; }
+     }
+
+     public decimal ScrapRate
+     {
+         get { return this.DataEntity["ScrapRate"] == null || this.DataEntity["ScrapRate"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["ScrapRate"]); }
+         set { this.DataEntity["ScrapRate"] = value; }
+     }
+
+     public DateTime SortDate
+     {
+         get { return this.DataEntity["SortDate"] == null || this.DataEntity["SortDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["SortDate"]); }
+         set { this.DataEntity["SortDate"] = value; }
+     }
+
+     public string SrcBillNo
+     {
+         get { return Convert.ToString(this.DataEntity["SrcBillNo"]); }
+         set { this.DataEntity["SrcBillNo"] = value; }
+     }
+
+     public string SrcEntryId
+     {
+         get { return Convert.ToString(this.DataEntity["SrcEntryId"]); }
+         set { this.DataEntity["SrcEntryId"] = value; }
+     }
+
+     public long SrcEntrySeq
+     {
+         get { return this.DataEntity["SrcEntrySeq"] == null || this.DataEntity["SrcEntrySeq"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["SrcEntrySeq"]); }
+         set { this.DataEntity["SrcEntrySeq"] = value; }
+     }
+
+     public string SrcFormId_Id
+     {
+         get { return Convert.ToString(this.DataEntity["SrcFormId_Id"]); }
+         set { this.DataEntity["SrcFormId_Id"] = value; }
+     }
+
+     public string SrcInterId
+     {
+         get { return Convert.ToString(this.DataEntity["SrcInterId"]); }
+         set { this.DataEntity["SrcInterId"] = value; }
+     }
+
+     public string SrcRowId
+     {
+         get { return Convert.ToString(this.DataEntity["SrcRowId"]); }
+         set { this.DataEntity["SrcRowId"] = value; }
+     }
+
+     public decimal SupRate
+     {
+         get { return this.DataEntity["SupRate"] == null || this.DataEntity["SupRate"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["SupRate"]); }
+         set { this.DataEntity["SupRate"] = value; }
+     }
+
+     public long SupplyOrgId_Id
+     {
+         get { return this.DataEntity["SupplyOrgId_Id"] == null || this.DataEntity["SupplyOrgId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["SupplyOrgId_Id"]); }
+         set { this.DataEntity["SupplyOrgId_Id"] = value; }
+     }
+
+     public long UnitId_Id
+     {
+         get { return this.DataEntity["UnitId_Id"] == null || this.DataEntity["UnitId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["UnitId_Id"]); }
+         set { this.DataEntity["UnitId_Id"] = value; }
+     }
+
+     public long WorkCalId_Id
+     {
+         get { return this.DataEntity["WorkCalId_Id"] == null || this.DataEntity["WorkCalId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["WorkCalId_Id"]); }
+         set { this.DataEntity["WorkCalId_Id"] = value; }
+     }
         }
 
         public class SupplyData : DynamicObjectView4Model
@@ -381,6 +800,102 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 get { return Convert.ToString(this.DataEntity["DataSource"]); }
                 set { this.DataEntity["DataSource"] = value; }
             }
+
+     public decimal BaseQty
+     {
+         get { return this.DataEntity["BaseQty"] == null || this.DataEntity["BaseQty"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["BaseQty"]); }
+         set { this.DataEntity["BaseQty"] = value; }
+     }
+
+     public long BaseUnitID
+     {
+         get { return this.DataEntity["BaseUnitID"] == null || this.DataEntity["BaseUnitID"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["BaseUnitID"]); }
+         set { this.DataEntity["BaseUnitID"] = value; }
+     }
+
+     public string ComputeId
+     {
+         get { return Convert.ToString(this.DataEntity["ComputeId"]); }
+         set { this.DataEntity["ComputeId"] = value; }
+     }
+
+     public DateTime EndDate
+     {
+         get { return this.DataEntity["EndDate"] == null || this.DataEntity["EndDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["EndDate"]); }
+         set { this.DataEntity["EndDate"] = value; }
+     }
+
+     public long EndDayId
+     {
+         get { return this.DataEntity["EndDayId"] == null || this.DataEntity["EndDayId"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["EndDayId"]); }
+         set { this.DataEntity["EndDayId"] = value; }
+     }
+
+     public long ExtendControl
+     {
+         get { return this.DataEntity["ExtendControl"] == null || this.DataEntity["ExtendControl"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["ExtendControl"]); }
+         set { this.DataEntity["ExtendControl"] = value; }
+     }
+
+     public long Id
+     {
+         get { return this.DataEntity["Id"] == null || this.DataEntity["Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["Id"]); }
+         set { this.DataEntity["Id"] = value; }
+     }
+
+     public long OrgId_Id
+     {
+         get { return this.DataEntity["OrgId_Id"] == null || this.DataEntity["OrgId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["OrgId_Id"]); }
+         set { this.DataEntity["OrgId_Id"] = value; }
+     }
+
+     public DateTime PlanStartDate
+     {
+         get { return this.DataEntity["PlanStartDate"] == null || this.DataEntity["PlanStartDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["PlanStartDate"]); }
+         set { this.DataEntity["PlanStartDate"] = value; }
+     }
+
+     public string RelationBillTypeId
+     {
+         get { return Convert.ToString(this.DataEntity["RelationBillTypeId"]); }
+         set { this.DataEntity["RelationBillTypeId"] = value; }
+     }
+
+     public string SPlanDimKey
+     {
+         get { return Convert.ToString(this.DataEntity["SPlanDimKey"]); }
+         set { this.DataEntity["SPlanDimKey"] = value; }
+     }
+
+     public DateTime? StartDate
+     {
+         get { return this.DataEntity["StartDate"] == null || this.DataEntity["StartDate"] is DBNull ? (DateTime?)null : Convert.ToDateTime(this.DataEntity["StartDate"]); }
+         set { this.DataEntity["StartDate"] = value; }
+     }
+
+     public long StartDayId
+     {
+         get { return this.DataEntity["StartDayId"] == null || this.DataEntity["StartDayId"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["StartDayId"]); }
+         set { this.DataEntity["StartDayId"] = value; }
+     }
+
+     public long SupplyDayId
+     {
+         get { return this.DataEntity["SupplyDayId"] == null || this.DataEntity["SupplyDayId"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["SupplyDayId"]); }
+         set { this.DataEntity["SupplyDayId"] = value; }
+     }
+
+     public decimal SupplyQty
+     {
+         get { return this.DataEntity["SupplyQty"] == null || this.DataEntity["SupplyQty"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["SupplyQty"]); }
+         set { this.DataEntity["SupplyQty"] = value; }
+     }
+
+     public decimal TotalQty
+     {
+         get { return this.DataEntity["TotalQty"] == null || this.DataEntity["TotalQty"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["TotalQty"]); }
+         set { this.DataEntity["TotalQty"] = value; }
+     }
         }
 
         public class PlanAreaData : DynamicObjectView4Model

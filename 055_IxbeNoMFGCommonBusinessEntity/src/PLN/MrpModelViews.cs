@@ -32,12 +32,57 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel
             set { this.DataEntity["Number"] = value; }
         }
 
+
+     public DynamicObjectViewCollection<MrpModelEntry> MrpModelEntryList
+     {
+         get { return new DynamicObjectViewCollection<MrpModelEntry>((this.DataEntity["MrpModelEntry"] as DynamicObjectCollection) ?? new DynamicObjectCollection(null, this.DataEntity)); }
+     }
+
+     public string MrpPlugIn
+     {
+         get { return Convert.ToString(this.DataEntity["MrpPlugIn"]); }
+         set { this.DataEntity["MrpPlugIn"] = value; }
+     }
+
+     public class MrpModelEntry : DynamicObjectView
+     {
+         public MrpModelEntry(DynamicObject obj) : base(obj) { }
+
+         public static implicit operator MrpModelEntry(DynamicObject obj)
+         {
+             return obj == null ? null : new MrpModelEntry(obj);
+         }
+
+         public static implicit operator DynamicObject(MrpModelEntry view)
+         {
+             return view == null ? null : view.DataEntity;
+         }
+
+         public string LogicUnitId
+         {
+             get { return Convert.ToString(this.DataEntity["LogicUnitId"]); }
+             set { this.DataEntity["LogicUnitId"] = value; }
+         }
+
+         public long LogicUnitId_Id
+         {
+             get { return this.DataEntity["LogicUnitId_Id"] == null || this.DataEntity["LogicUnitId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["LogicUnitId_Id"]); }
+             set { this.DataEntity["LogicUnitId_Id"] = value; }
+         }
+
+         public string Order
+         {
+             get { return Convert.ToString(this.DataEntity["Order"]); }
+             set { this.DataEntity["Order"] = value; }
+         }
+
+     }
     }
 
     /// <summary>
     /// An MRP logic unit (MRP_LOGICUNIT).
     /// </summary>
-    public class MrpLogicView : DynamicObjectView
+    public partial class MrpLogicView : DynamicObjectView
     {
         public MrpLogicView(DynamicObject obj) : base(obj) { }
 
@@ -84,5 +129,40 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel
             set { this.DataEntity["Number"] = value; }
         }
 
+
+     public string DstControlEntity
+     {
+         get { return Convert.ToString(this.DataEntity["DstControlEntity"]); }
+         set { this.DataEntity["DstControlEntity"] = value; }
+     }
+
+     public string DstFilter
+     {
+         get { return Convert.ToString(this.DataEntity["DstFilter"]); }
+         set { this.DataEntity["DstFilter"] = value; }
+     }
+
+     public string DstFormId_Id
+     {
+         get { return Convert.ToString(this.DataEntity["DstFormId_Id"]); }
+         set { this.DataEntity["DstFormId_Id"] = value; }
+     }
+
+     public DynamicObjectViewCollection<LinkEntity> LinkEntityList
+     {
+         get { return new DynamicObjectViewCollection<LinkEntity>((this.DataEntity["LinkEntity"] as DynamicObjectCollection) ?? new DynamicObjectCollection(null, this.DataEntity)); }
+     }
+
+     public string SrcControlEntity
+     {
+         get { return Convert.ToString(this.DataEntity["SrcControlEntity"]); }
+         set { this.DataEntity["SrcControlEntity"] = value; }
+     }
+
+     public string SrcFormId_Id
+     {
+         get { return Convert.ToString(this.DataEntity["SrcFormId_Id"]); }
+         set { this.DataEntity["SrcFormId_Id"] = value; }
+     }
     }
 }

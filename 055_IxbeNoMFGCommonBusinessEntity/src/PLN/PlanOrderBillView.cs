@@ -284,6 +284,261 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 set { this.DataEntity["Seq"] = value; }
             }
 
+
+     public long AuxPropIdChild_Id
+     {
+         get { return this.DataEntity["AuxPropIdChild_Id"] == null || this.DataEntity["AuxPropIdChild_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["AuxPropIdChild_Id"]); }
+         set { this.DataEntity["AuxPropIdChild_Id"] = value; }
+     }
+
+     public decimal FixScrap
+     {
+         get { return this.DataEntity["FixScrap"] == null || this.DataEntity["FixScrap"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["FixScrap"]); }
+         set { this.DataEntity["FixScrap"] = value; }
+     }
+
+     public long Id
+     {
+         get { return this.DataEntity["Id"] == null || this.DataEntity["Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["Id"]); }
+         set { this.DataEntity["Id"] = value; }
+     }
+
+     public decimal OffSetTime
+     {
+         get { return this.DataEntity["OffSetTime"] == null || this.DataEntity["OffSetTime"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["OffSetTime"]); }
+         set { this.DataEntity["OffSetTime"] = value; }
+     }
+
+     public string OffSetTimeType
+     {
+         get { return Convert.ToString(this.DataEntity["OffSetTimeType"]); }
+         set { this.DataEntity["OffSetTimeType"] = value; }
+     }
+
+     public long OperId
+     {
+         get { return this.DataEntity["OperId"] == null || this.DataEntity["OperId"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["OperId"]); }
+         set { this.DataEntity["OperId"] = value; }
+     }
+
+     public string OptQueue
+     {
+         get { return Convert.ToString(this.DataEntity["OptQueue"]); }
+         set { this.DataEntity["OptQueue"] = value; }
+     }
+
+     public string OwnerTypeId
+     {
+         get { return Convert.ToString(this.DataEntity["OwnerTypeId"]); }
+         set { this.DataEntity["OwnerTypeId"] = value; }
+     }
+
+     public int Priority
+     {
+         get { return this.DataEntity["Priority"] == null || this.DataEntity["Priority"] is DBNull ? default(int) : Convert.ToInt32(this.DataEntity["Priority"]); }
+         set { this.DataEntity["Priority"] = value; }
+     }
+
+     public long ProcessId_Id
+     {
+         get { return this.DataEntity["ProcessId_Id"] == null || this.DataEntity["ProcessId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["ProcessId_Id"]); }
+         set { this.DataEntity["ProcessId_Id"] = value; }
+     }
+
+     public string ProjectNo
+     {
+         get { return Convert.ToString(this.DataEntity["ProjectNo"]); }
+         set { this.DataEntity["ProjectNo"] = value; }
+     }
+
+     public long SMId_Id
+     {
+         get { return this.DataEntity["SMId_Id"] == null || this.DataEntity["SMId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["SMId_Id"]); }
+         set { this.DataEntity["SMId_Id"] = value; }
+     }
+
+     public long SupplyGroup
+     {
+         get { return this.DataEntity["SupplyGroup"] == null || this.DataEntity["SupplyGroup"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["SupplyGroup"]); }
+         set { this.DataEntity["SupplyGroup"] = value; }
+     }
+
+     public long WorkCalId_Id
+     {
+         get { return this.DataEntity["WorkCalId_Id"] == null || this.DataEntity["WorkCalId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["WorkCalId_Id"]); }
+         set { this.DataEntity["WorkCalId_Id"] = value; }
+     }
         }
+
+     public decimal BaseDemandQty
+     {
+         get { return this.DataEntity["BaseDemandQty"] == null || this.DataEntity["BaseDemandQty"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["BaseDemandQty"]); }
+         set { this.DataEntity["BaseDemandQty"] = value; }
+     }
+
+     public decimal BaseOrderQty
+     {
+         get { return this.DataEntity["BaseOrderQty"] == null || this.DataEntity["BaseOrderQty"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["BaseOrderQty"]); }
+         set { this.DataEntity["BaseOrderQty"] = value; }
+     }
+
+     public decimal BaseSugQty
+     {
+         get { return this.DataEntity["BaseSugQty"] == null || this.DataEntity["BaseSugQty"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["BaseSugQty"]); }
+         set { this.DataEntity["BaseSugQty"] = value; }
+     }
+
+     public string ComputeId
+     {
+         get { return Convert.ToString(this.DataEntity["ComputeId"]); }
+         set { this.DataEntity["ComputeId"] = value; }
+     }
+
+     public string ComputerNo
+     {
+         get { return Convert.ToString(this.DataEntity["ComputerNo"]); }
+         set { this.DataEntity["ComputerNo"] = value; }
+     }
+
+     public DateTime CreateDate
+     {
+         get { return this.DataEntity["CreateDate"] == null || this.DataEntity["CreateDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["CreateDate"]); }
+         set { this.DataEntity["CreateDate"] = value; }
+     }
+
+     public long CreatorId_Id
+     {
+         get { return this.DataEntity["CreatorId_Id"] == null || this.DataEntity["CreatorId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["CreatorId_Id"]); }
+         set { this.DataEntity["CreatorId_Id"] = value; }
+     }
+
+     public DateTime DemandDate
+     {
+         get { return this.DataEntity["DemandDate"] == null || this.DataEntity["DemandDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["DemandDate"]); }
+         set { this.DataEntity["DemandDate"] = value; }
+     }
+
+     public decimal DemandQty
+     {
+         get { return this.DataEntity["DemandQty"] == null || this.DataEntity["DemandQty"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["DemandQty"]); }
+         set { this.DataEntity["DemandQty"] = value; }
+     }
+
+     public string DemandType
+     {
+         get { return Convert.ToString(this.DataEntity["DemandType"]); }
+         set { this.DataEntity["DemandType"] = value; }
+     }
+
+     public string FBillTypeID_Id
+     {
+         get { return Convert.ToString(this.DataEntity["FBillTypeID_Id"]); }
+         set { this.DataEntity["FBillTypeID_Id"] = value; }
+     }
+
+     public long InStockOrgId_Id
+     {
+         get { return this.DataEntity["InStockOrgId_Id"] == null || this.DataEntity["InStockOrgId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["InStockOrgId_Id"]); }
+         set { this.DataEntity["InStockOrgId_Id"] = value; }
+     }
+
+     public long MaterialId_Id
+     {
+         get { return this.DataEntity["MaterialId_Id"] == null || this.DataEntity["MaterialId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["MaterialId_Id"]); }
+         set { this.DataEntity["MaterialId_Id"] = value; }
+     }
+
+     public long ModifierId_Id
+     {
+         get { return this.DataEntity["ModifierId_Id"] == null || this.DataEntity["ModifierId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["ModifierId_Id"]); }
+         set { this.DataEntity["ModifierId_Id"] = value; }
+     }
+
+     public DateTime ModifyDate
+     {
+         get { return this.DataEntity["ModifyDate"] == null || this.DataEntity["ModifyDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["ModifyDate"]); }
+         set { this.DataEntity["ModifyDate"] = value; }
+     }
+
+     public string OwnerTypeId
+     {
+         get { return Convert.ToString(this.DataEntity["OwnerTypeId"]); }
+         set { this.DataEntity["OwnerTypeId"] = value; }
+     }
+
+     public DynamicObjectViewCollection<PLSubHead> PLSubHeadList
+     {
+         get { return new DynamicObjectViewCollection<PLSubHead>((this.DataEntity["PLSubHead"] as DynamicObjectCollection) ?? new DynamicObjectCollection(null, this.DataEntity)); }
+     }
+
+     public string ProjectNo
+     {
+         get { return Convert.ToString(this.DataEntity["ProjectNo"]); }
+         set { this.DataEntity["ProjectNo"] = value; }
+     }
+
+     public string SaleOrderEntryId
+     {
+         get { return Convert.ToString(this.DataEntity["SaleOrderEntryId"]); }
+         set { this.DataEntity["SaleOrderEntryId"] = value; }
+     }
+
+     public int SaleOrderEntrySeq
+     {
+         get { return this.DataEntity["SaleOrderEntrySeq"] == null || this.DataEntity["SaleOrderEntrySeq"] is DBNull ? default(int) : Convert.ToInt32(this.DataEntity["SaleOrderEntrySeq"]); }
+         set { this.DataEntity["SaleOrderEntrySeq"] = value; }
+     }
+
+     public string SaleOrderId
+     {
+         get { return Convert.ToString(this.DataEntity["SaleOrderId"]); }
+         set { this.DataEntity["SaleOrderId"] = value; }
+     }
+
+     public string SaleOrderNo
+     {
+         get { return Convert.ToString(this.DataEntity["SaleOrderNo"]); }
+         set { this.DataEntity["SaleOrderNo"] = value; }
+     }
+
+     public long SupplierId_Id
+     {
+         get { return this.DataEntity["SupplierId_Id"] == null || this.DataEntity["SupplierId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["SupplierId_Id"]); }
+         set { this.DataEntity["SupplierId_Id"] = value; }
+     }
+
+     public class PLSubHead : DynamicObjectView
+     {
+         public PLSubHead(DynamicObject obj) : base(obj) { }
+
+         public static implicit operator PLSubHead(DynamicObject obj)
+         {
+             return obj == null ? null : new PLSubHead(obj);
+         }
+
+         public static implicit operator DynamicObject(PLSubHead view)
+         {
+             return view == null ? null : view.DataEntity;
+         }
+
+         public decimal BaseYieldQty
+         {
+             get { return this.DataEntity["BaseYieldQty"] == null || this.DataEntity["BaseYieldQty"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["BaseYieldQty"]); }
+             set { this.DataEntity["BaseYieldQty"] = value; }
+         }
+
+         public string MrpNote
+         {
+             get { return Convert.ToString(this.DataEntity["MrpNote"]); }
+             set { this.DataEntity["MrpNote"] = value; }
+         }
+
+         public decimal YieldRate
+         {
+             get { return this.DataEntity["YieldRate"] == null || this.DataEntity["YieldRate"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["YieldRate"]); }
+             set { this.DataEntity["YieldRate"] = value; }
+         }
+
+     }
     }
 }

@@ -262,6 +262,54 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             {
                 return view == null ? null : view.DataEntity;
             }
+
+     public long AuxPropId_Id
+     {
+         get { return this.DataEntity["AuxPropId_Id"] == null || this.DataEntity["AuxPropId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["AuxPropId_Id"]); }
+         set { this.DataEntity["AuxPropId_Id"] = value; }
+     }
+
+     public decimal BaseFirmQty
+     {
+         get { return this.DataEntity["BaseFirmQty"] == null || this.DataEntity["BaseFirmQty"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["BaseFirmQty"]); }
+         set { this.DataEntity["BaseFirmQty"] = value; }
+     }
+
+     public long BaseUnitID_Id
+     {
+         get { return this.DataEntity["BaseUnitID_Id"] == null || this.DataEntity["BaseUnitID_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["BaseUnitID_Id"]); }
+         set { this.DataEntity["BaseUnitID_Id"] = value; }
+     }
+
+     public decimal CopyBaseYieldQty
+     {
+         get { return this.DataEntity["CopyBaseYieldQty"] == null || this.DataEntity["CopyBaseYieldQty"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["CopyBaseYieldQty"]); }
+         set { this.DataEntity["CopyBaseYieldQty"] = value; }
+     }
+
+     public long Id
+     {
+         get { return this.DataEntity["Id"] == null || this.DataEntity["Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["Id"]); }
+         set { this.DataEntity["Id"] = value; }
+     }
+
+     public long MaterialId_Id
+     {
+         get { return this.DataEntity["MaterialId_Id"] == null || this.DataEntity["MaterialId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["MaterialId_Id"]); }
+         set { this.DataEntity["MaterialId_Id"] = value; }
+     }
+
+     public int Seq
+     {
+         get { return this.DataEntity["Seq"] == null || this.DataEntity["Seq"] is DBNull ? default(int) : Convert.ToInt32(this.DataEntity["Seq"]); }
+         set { this.DataEntity["Seq"] = value; }
+     }
+
+     public long UnitID_Id
+     {
+         get { return this.DataEntity["UnitID_Id"] == null || this.DataEntity["UnitID_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["UnitID_Id"]); }
+         set { this.DataEntity["UnitID_Id"] = value; }
+     }
         }
 
         public class MATERIAL : DynamicObjectView4Model

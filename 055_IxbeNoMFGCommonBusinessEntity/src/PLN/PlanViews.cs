@@ -160,6 +160,18 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 get { return Convert.ToString(this.DataEntity["FormId_Id"]); }
                 set { this.DataEntity["FormId_Id"] = value; }
             }
+
+     public string BillTypeId_Id
+     {
+         get { return Convert.ToString(this.DataEntity["BillTypeId_Id"]); }
+         set { this.DataEntity["BillTypeId_Id"] = value; }
+     }
+
+     public int Priority
+     {
+         get { return this.DataEntity["Priority"] == null || this.DataEntity["Priority"] is DBNull ? default(int) : Convert.ToInt32(this.DataEntity["Priority"]); }
+         set { this.DataEntity["Priority"] = value; }
+     }
         }
 
         public class StockOption : DynamicObjectView4Model
@@ -183,6 +195,12 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 get { return this.DataEntity["IsUsedStock"] == null || this.DataEntity["IsUsedStock"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["IsUsedStock"]); }
                 set { this.DataEntity["IsUsedStock"] = value; }
             }
+
+     public long StockId_Id
+     {
+         get { return this.DataEntity["StockId_Id"] == null || this.DataEntity["StockId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["StockId_Id"]); }
+         set { this.DataEntity["StockId_Id"] = value; }
+     }
         }
 
         public class PlanAreaOption : DynamicObjectView4Model
@@ -218,6 +236,12 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 get { DynamicObject o = this.DataEntity["DemandOrgId"] as DynamicObject; return o == null ? null : new IdView(o); }
                 set { this.DataEntity["DemandOrgId"] = value == null ? null : value.DataEntity; }
             }
+
+     public long SupplyOrgId
+     {
+         get { return this.DataEntity["SupplyOrgId"] == null || this.DataEntity["SupplyOrgId"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["SupplyOrgId"]); }
+         set { this.DataEntity["SupplyOrgId"] = value; }
+     }
         }
 
         public class DemandOption : DynamicObjectView4Model
@@ -241,6 +265,18 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 get { return this.DataEntity["IsSelect"] == null || this.DataEntity["IsSelect"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["IsSelect"]); }
                 set { this.DataEntity["IsSelect"] = value; }
             }
+
+     public string BillTypeId_Id
+     {
+         get { return Convert.ToString(this.DataEntity["BillTypeId_Id"]); }
+         set { this.DataEntity["BillTypeId_Id"] = value; }
+     }
+
+     public string FormId_Id
+     {
+         get { return Convert.ToString(this.DataEntity["FormId_Id"]); }
+         set { this.DataEntity["FormId_Id"] = value; }
+     }
         }
 
         public class CalcOption : DynamicObjectView4Model
@@ -300,6 +336,126 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 get { return this.DataEntity["IsPreciseSelBill"] == null || this.DataEntity["IsPreciseSelBill"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["IsPreciseSelBill"]); }
                 set { this.DataEntity["IsPreciseSelBill"] = value; }
             }
+
+     public bool AllowPartAhead
+     {
+         get { return this.DataEntity["AllowPartAhead"] == null || this.DataEntity["AllowPartAhead"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["AllowPartAhead"]); }
+         set { this.DataEntity["AllowPartAhead"] = value; }
+     }
+
+     public bool AllowPartDelay
+     {
+         get { return this.DataEntity["AllowPartDelay"] == null || this.DataEntity["AllowPartDelay"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["AllowPartDelay"]); }
+         set { this.DataEntity["AllowPartDelay"] = value; }
+     }
+
+     public int AllowStockAheadDay
+     {
+         get { return this.DataEntity["AllowStockAheadDay"] == null || this.DataEntity["AllowStockAheadDay"] is DBNull ? default(int) : Convert.ToInt32(this.DataEntity["AllowStockAheadDay"]); }
+         set { this.DataEntity["AllowStockAheadDay"] = value; }
+     }
+
+     public int AllowStockDelayDay
+     {
+         get { return this.DataEntity["AllowStockDelayDay"] == null || this.DataEntity["AllowStockDelayDay"] is DBNull ? default(int) : Convert.ToInt32(this.DataEntity["AllowStockDelayDay"]); }
+         set { this.DataEntity["AllowStockDelayDay"] = value; }
+     }
+
+     public string ConsumeType
+     {
+         get { return Convert.ToString(this.DataEntity["ConsumeType"]); }
+         set { this.DataEntity["ConsumeType"] = value; }
+     }
+
+     public bool CsdDemandPriority
+     {
+         get { return this.DataEntity["CsdDemandPriority"] == null || this.DataEntity["CsdDemandPriority"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["CsdDemandPriority"]); }
+         set { this.DataEntity["CsdDemandPriority"] = value; }
+     }
+
+     public bool CsdOrderStrategy
+     {
+         get { return this.DataEntity["CsdOrderStrategy"] == null || this.DataEntity["CsdOrderStrategy"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["CsdOrderStrategy"]); }
+         set { this.DataEntity["CsdOrderStrategy"] = value; }
+     }
+
+     public bool CsdSafeStockQty
+     {
+         get { return this.DataEntity["CsdSafeStockQty"] == null || this.DataEntity["CsdSafeStockQty"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["CsdSafeStockQty"]); }
+         set { this.DataEntity["CsdSafeStockQty"] = value; }
+     }
+
+     public bool CsdScrapRate
+     {
+         get { return this.DataEntity["CsdScrapRate"] == null || this.DataEntity["CsdScrapRate"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["CsdScrapRate"]); }
+         set { this.DataEntity["CsdScrapRate"] = value; }
+     }
+
+     public bool CsdStockQty
+     {
+         get { return this.DataEntity["CsdStockQty"] == null || this.DataEntity["CsdStockQty"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["CsdStockQty"]); }
+         set { this.DataEntity["CsdStockQty"] = value; }
+     }
+
+     public bool CsdSubsMtrl
+     {
+         get { return this.DataEntity["CsdSubsMtrl"] == null || this.DataEntity["CsdSubsMtrl"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["CsdSubsMtrl"]); }
+         set { this.DataEntity["CsdSubsMtrl"] = value; }
+     }
+
+     public bool CsdWillQty
+     {
+         get { return this.DataEntity["CsdWillQty"] == null || this.DataEntity["CsdWillQty"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["CsdWillQty"]); }
+         set { this.DataEntity["CsdWillQty"] = value; }
+     }
+
+     public bool CsdYieldRate
+     {
+         get { return this.DataEntity["CsdYieldRate"] == null || this.DataEntity["CsdYieldRate"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["CsdYieldRate"]); }
+         set { this.DataEntity["CsdYieldRate"] = value; }
+     }
+
+     public int DelayExtendDay
+     {
+         get { return this.DataEntity["DelayExtendDay"] == null || this.DataEntity["DelayExtendDay"] is DBNull ? default(int) : Convert.ToInt32(this.DataEntity["DelayExtendDay"]); }
+         set { this.DataEntity["DelayExtendDay"] = value; }
+     }
+
+     public bool FreeLinkByForecast
+     {
+         get { return this.DataEntity["FreeLinkByForecast"] == null || this.DataEntity["FreeLinkByForecast"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["FreeLinkByForecast"]); }
+         set { this.DataEntity["FreeLinkByForecast"] = value; }
+     }
+
+     public bool GrabReserveByPriority
+     {
+         get { return this.DataEntity["GrabReserveByPriority"] == null || this.DataEntity["GrabReserveByPriority"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["GrabReserveByPriority"]); }
+         set { this.DataEntity["GrabReserveByPriority"] = value; }
+     }
+
+     public int LeadExtendDay
+     {
+         get { return this.DataEntity["LeadExtendDay"] == null || this.DataEntity["LeadExtendDay"] is DBNull ? default(int) : Convert.ToInt32(this.DataEntity["LeadExtendDay"]); }
+         set { this.DataEntity["LeadExtendDay"] = value; }
+     }
+
+     public bool SimulateAdjust
+     {
+         get { return this.DataEntity["SimulateAdjust"] == null || this.DataEntity["SimulateAdjust"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["SimulateAdjust"]); }
+         set { this.DataEntity["SimulateAdjust"] = value; }
+     }
+
+     public bool SubsResFirstSupply
+     {
+         get { return this.DataEntity["SubsResFirstSupply"] == null || this.DataEntity["SubsResFirstSupply"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["SubsResFirstSupply"]); }
+         set { this.DataEntity["SubsResFirstSupply"] = value; }
+     }
+
+     public string SupplyOrder
+     {
+         get { return Convert.ToString(this.DataEntity["SupplyOrder"]); }
+         set { this.DataEntity["SupplyOrder"] = value; }
+     }
         }
 
         public class OtherOption : DynamicObjectView4Model
@@ -329,7 +485,343 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 get { return this.DataEntity["IsMRPOnly"] == null || this.DataEntity["IsMRPOnly"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["IsMRPOnly"]); }
                 set { this.DataEntity["IsMRPOnly"] = value; }
             }
+
+     public bool AutoAuditMTOINVCON
+     {
+         get { return this.DataEntity["AutoAuditMTOINVCON"] == null || this.DataEntity["AutoAuditMTOINVCON"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["AutoAuditMTOINVCON"]); }
+         set { this.DataEntity["AutoAuditMTOINVCON"] = value; }
+     }
+
+     public bool AutoCalcPriority
+     {
+         get { return this.DataEntity["AutoCalcPriority"] == null || this.DataEntity["AutoCalcPriority"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["AutoCalcPriority"]); }
+         set { this.DataEntity["AutoCalcPriority"] = value; }
+     }
+
+     public bool AutoCloseDelayFO
+     {
+         get { return this.DataEntity["AutoCloseDelayFO"] == null || this.DataEntity["AutoCloseDelayFO"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["AutoCloseDelayFO"]); }
+         set { this.DataEntity["AutoCloseDelayFO"] = value; }
+     }
+
+     public bool AutoMaintainLLC
+     {
+         get { return this.DataEntity["AutoMaintainLLC"] == null || this.DataEntity["AutoMaintainLLC"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["AutoMaintainLLC"]); }
+         set { this.DataEntity["AutoMaintainLLC"] = value; }
+     }
+
+     public bool DelNoApproveMTOINVCON
+     {
+         get { return this.DataEntity["DelNoApproveMTOINVCON"] == null || this.DataEntity["DelNoApproveMTOINVCON"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["DelNoApproveMTOINVCON"]); }
+         set { this.DataEntity["DelNoApproveMTOINVCON"] = value; }
+     }
+
+     public string ExceptionType
+     {
+         get { return Convert.ToString(this.DataEntity["ExceptionType"]); }
+         set { this.DataEntity["ExceptionType"] = value; }
+     }
+
+     public bool ForceOverlay
+     {
+         get { return this.DataEntity["ForceOverlay"] == null || this.DataEntity["ForceOverlay"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["ForceOverlay"]); }
+         set { this.DataEntity["ForceOverlay"] = value; }
+     }
+
+     public bool IsPlanSplit
+     {
+         get { return this.DataEntity["IsPlanSplit"] == null || this.DataEntity["IsPlanSplit"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["IsPlanSplit"]); }
+         set { this.DataEntity["IsPlanSplit"] = value; }
+     }
+
+     public bool MTOINVCONBuildZZDB
+     {
+         get { return this.DataEntity["MTOINVCONBuildZZDB"] == null || this.DataEntity["MTOINVCONBuildZZDB"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["MTOINVCONBuildZZDB"]); }
+         set { this.DataEntity["MTOINVCONBuildZZDB"] = value; }
+     }
+
+     public bool MTOINVEmptyMapAny
+     {
+         get { return this.DataEntity["MTOINVEmptyMapAny"] == null || this.DataEntity["MTOINVEmptyMapAny"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["MTOINVEmptyMapAny"]); }
+         set { this.DataEntity["MTOINVEmptyMapAny"] = value; }
+     }
+
+     public bool NoCheckBomIntegrity
+     {
+         get { return this.DataEntity["NoCheckBomIntegrity"] == null || this.DataEntity["NoCheckBomIntegrity"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["NoCheckBomIntegrity"]); }
+         set { this.DataEntity["NoCheckBomIntegrity"] = value; }
+     }
+
+     public bool NoDealException
+     {
+         get { return this.DataEntity["NoDealException"] == null || this.DataEntity["NoDealException"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["NoDealException"]); }
+         set { this.DataEntity["NoDealException"] = value; }
+     }
+
+     public bool OnlyDelCurrSchPORO
+     {
+         get { return this.DataEntity["OnlyDelCurrSchPORO"] == null || this.DataEntity["OnlyDelCurrSchPORO"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["OnlyDelCurrSchPORO"]); }
+         set { this.DataEntity["OnlyDelCurrSchPORO"] = value; }
+     }
+
+     public bool PurchasePlanOnly
+     {
+         get { return this.DataEntity["PurchasePlanOnly"] == null || this.DataEntity["PurchasePlanOnly"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["PurchasePlanOnly"]); }
+         set { this.DataEntity["PurchasePlanOnly"] = value; }
+     }
+
+     public long WriteOffScheme_Id
+     {
+         get { return this.DataEntity["WriteOffScheme_Id"] == null || this.DataEntity["WriteOffScheme_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["WriteOffScheme_Id"]); }
+         set { this.DataEntity["WriteOffScheme_Id"] = value; }
+     }
         }
+
+     public DynamicObjectViewCollection<DSSubEntity> DSSubEntityList
+     {
+         get { return new DynamicObjectViewCollection<DSSubEntity>((this.DataEntity["DSSubEntity"] as DynamicObjectCollection) ?? new DynamicObjectCollection(null, this.DataEntity)); }
+     }
+
+     public DynamicObjectViewCollection<DemandOption> DemandOptionList
+     {
+         get { return new DynamicObjectViewCollection<DemandOption>((this.DataEntity["DemandOption"] as DynamicObjectCollection) ?? new DynamicObjectCollection(null, this.DataEntity)); }
+     }
+
+     public long Id
+     {
+         get { return this.DataEntity["Id"] == null || this.DataEntity["Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["Id"]); }
+         set { this.DataEntity["Id"] = value; }
+     }
+
+     public bool IsProductLinePlan
+     {
+         get { return this.DataEntity["IsProductLinePlan"] == null || this.DataEntity["IsProductLinePlan"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["IsProductLinePlan"]); }
+         set { this.DataEntity["IsProductLinePlan"] = value; }
+     }
+
+     public DynamicObjectViewCollection<MergeOption> MergeOptionList
+     {
+         get { return new DynamicObjectViewCollection<MergeOption>((this.DataEntity["MergeOption"] as DynamicObjectCollection) ?? new DynamicObjectCollection(null, this.DataEntity)); }
+     }
+
+     public string Number
+     {
+         get { return Convert.ToString(this.DataEntity["Number"]); }
+         set { this.DataEntity["Number"] = value; }
+     }
+
+     public string PlanModel
+     {
+         get { return Convert.ToString(this.DataEntity["PlanModel"]); }
+         set { this.DataEntity["PlanModel"] = value; }
+     }
+
+     public DynamicObjectViewCollection<ReleaseOption> ReleaseOptionList
+     {
+         get { return new DynamicObjectViewCollection<ReleaseOption>((this.DataEntity["ReleaseOption"] as DynamicObjectCollection) ?? new DynamicObjectCollection(null, this.DataEntity)); }
+     }
+
+     public DynamicObjectViewCollection<StockOption> StockOptionList
+     {
+         get { return new DynamicObjectViewCollection<StockOption>((this.DataEntity["StockOption"] as DynamicObjectCollection) ?? new DynamicObjectCollection(null, this.DataEntity)); }
+     }
+
+     public DynamicObjectViewCollection<SupplyOption> SupplyOptionList
+     {
+         get { return new DynamicObjectViewCollection<SupplyOption>((this.DataEntity["SupplyOption"] as DynamicObjectCollection) ?? new DynamicObjectCollection(null, this.DataEntity)); }
+     }
+
+     public long UseOrgId_Id
+     {
+         get { return this.DataEntity["UseOrgId_Id"] == null || this.DataEntity["UseOrgId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["UseOrgId_Id"]); }
+         set { this.DataEntity["UseOrgId_Id"] = value; }
+     }
+
+     public class ReleaseOption : DynamicObjectView
+     {
+         public ReleaseOption(DynamicObject obj) : base(obj) { }
+
+         public static implicit operator ReleaseOption(DynamicObject obj)
+         {
+             return obj == null ? null : new ReleaseOption(obj);
+         }
+
+         public static implicit operator DynamicObject(ReleaseOption view)
+         {
+             return view == null ? null : view.DataEntity;
+         }
+
+         public string AutoAuditRO
+         {
+             get { return Convert.ToString(this.DataEntity["AutoAuditRO"]); }
+             set { this.DataEntity["AutoAuditRO"] = value; }
+         }
+
+         public string AutoRelease
+         {
+             get { return Convert.ToString(this.DataEntity["AutoRelease"]); }
+             set { this.DataEntity["AutoRelease"] = value; }
+         }
+
+         public string DefPurchaseDeptId
+         {
+             get { return Convert.ToString(this.DataEntity["DefPurchaseDeptId"]); }
+             set { this.DataEntity["DefPurchaseDeptId"] = value; }
+         }
+
+         public long DefPurchaseDeptId_Id
+         {
+             get { return this.DataEntity["DefPurchaseDeptId_Id"] == null || this.DataEntity["DefPurchaseDeptId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["DefPurchaseDeptId_Id"]); }
+             set { this.DataEntity["DefPurchaseDeptId_Id"] = value; }
+         }
+
+         public long DefPurchaseMan_Id
+         {
+             get { return this.DataEntity["DefPurchaseMan_Id"] == null || this.DataEntity["DefPurchaseMan_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["DefPurchaseMan_Id"]); }
+             set { this.DataEntity["DefPurchaseMan_Id"] = value; }
+         }
+
+         public string DefWorkShopId
+         {
+             get { return Convert.ToString(this.DataEntity["DefWorkShopId"]); }
+             set { this.DataEntity["DefWorkShopId"] = value; }
+         }
+
+         public bool IsPurchaseManByPlan
+         {
+             get { return this.DataEntity["IsPurchaseManByPlan"] == null || this.DataEntity["IsPurchaseManByPlan"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["IsPurchaseManByPlan"]); }
+             set { this.DataEntity["IsPurchaseManByPlan"] = value; }
+         }
+
+         public string MOBillTypeId_Id
+         {
+             get { return Convert.ToString(this.DataEntity["MOBillTypeId_Id"]); }
+             set { this.DataEntity["MOBillTypeId_Id"] = value; }
+         }
+
+         public string POBillTypeId_Id
+         {
+             get { return Convert.ToString(this.DataEntity["POBillTypeId_Id"]); }
+             set { this.DataEntity["POBillTypeId_Id"] = value; }
+         }
+
+         public string POReleaseStatus
+         {
+             get { return Convert.ToString(this.DataEntity["POReleaseStatus"]); }
+             set { this.DataEntity["POReleaseStatus"] = value; }
+         }
+
+         public string PrMaxEntryNo
+         {
+             get { return Convert.ToString(this.DataEntity["PrMaxEntryNo"]); }
+             set { this.DataEntity["PrMaxEntryNo"] = value; }
+         }
+
+         public string ProMaxEntryNo
+         {
+             get { return Convert.ToString(this.DataEntity["ProMaxEntryNo"]); }
+             set { this.DataEntity["ProMaxEntryNo"] = value; }
+         }
+
+         public string SubBillTypeId_Id
+         {
+             get { return Convert.ToString(this.DataEntity["SubBillTypeId_Id"]); }
+             set { this.DataEntity["SubBillTypeId_Id"] = value; }
+         }
+
+         public string SubMaxEntryNo
+         {
+             get { return Convert.ToString(this.DataEntity["SubMaxEntryNo"]); }
+             set { this.DataEntity["SubMaxEntryNo"] = value; }
+         }
+
+         public string TrunstBillTypeId_Id
+         {
+             get { return Convert.ToString(this.DataEntity["TrunstBillTypeId_Id"]); }
+             set { this.DataEntity["TrunstBillTypeId_Id"] = value; }
+         }
+
+         public string ValidDays
+         {
+             get { return Convert.ToString(this.DataEntity["ValidDays"]); }
+             set { this.DataEntity["ValidDays"] = value; }
+         }
+
+     }
+
+     public class MergeOption : DynamicObjectView
+     {
+         public MergeOption(DynamicObject obj) : base(obj) { }
+
+         public static implicit operator MergeOption(DynamicObject obj)
+         {
+             return obj == null ? null : new MergeOption(obj);
+         }
+
+         public static implicit operator DynamicObject(MergeOption view)
+         {
+             return view == null ? null : view.DataEntity;
+         }
+
+         public string AllowFOMerge
+         {
+             get { return Convert.ToString(this.DataEntity["AllowFOMerge"]); }
+             set { this.DataEntity["AllowFOMerge"] = value; }
+         }
+
+         public string AllowMergeAllSource
+         {
+             get { return Convert.ToString(this.DataEntity["AllowMergeAllSource"]); }
+             set { this.DataEntity["AllowMergeAllSource"] = value; }
+         }
+
+         public string AllowSOMerge
+         {
+             get { return Convert.ToString(this.DataEntity["AllowSOMerge"]); }
+             set { this.DataEntity["AllowSOMerge"] = value; }
+         }
+
+         public string FOMergeType
+         {
+             get { return Convert.ToString(this.DataEntity["FOMergeType"]); }
+             set { this.DataEntity["FOMergeType"] = value; }
+         }
+
+         public string POQMergeType
+         {
+             get { return Convert.ToString(this.DataEntity["POQMergeType"]); }
+             set { this.DataEntity["POQMergeType"] = value; }
+         }
+
+         public string SOMergeType
+         {
+             get { return Convert.ToString(this.DataEntity["SOMergeType"]); }
+             set { this.DataEntity["SOMergeType"] = value; }
+         }
+
+     }
+
+     public class DSSubEntity : DynamicObjectView
+     {
+         public DSSubEntity(DynamicObject obj) : base(obj) { }
+
+         public static implicit operator DSSubEntity(DynamicObject obj)
+         {
+             return obj == null ? null : new DSSubEntity(obj);
+         }
+
+         public static implicit operator DynamicObject(DSSubEntity view)
+         {
+             return view == null ? null : view.DataEntity;
+         }
+
+         public string CsdTimeFence
+         {
+             get { return Convert.ToString(this.DataEntity["CsdTimeFence"]); }
+             set { this.DataEntity["CsdTimeFence"] = value; }
+         }
+
+     }
     }
 
     /// <summary>
@@ -624,6 +1116,18 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 set { this.DataEntity["SupplyOrgId_Id"] = value; }
             }
         }
+
+     public DateTime DisableDate
+     {
+         get { return this.DataEntity["DisableDate"] == null || this.DataEntity["DisableDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["DisableDate"]); }
+         set { this.DataEntity["DisableDate"] = value; }
+     }
+
+     public DateTime EffectiveDate
+     {
+         get { return this.DataEntity["EffectiveDate"] == null || this.DataEntity["EffectiveDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["EffectiveDate"]); }
+         set { this.DataEntity["EffectiveDate"] = value; }
+     }
     }
 
     /// <summary>
@@ -989,6 +1493,114 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             get { return this.DataEntity["AuxPropId_Id"] == null || this.DataEntity["AuxPropId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["AuxPropId_Id"]); }
             set { this.DataEntity["AuxPropId_Id"] = value; }
         }
+
+     public decimal BaseDemandQty
+     {
+         get { return this.DataEntity["BaseDemandQty"] == null || this.DataEntity["BaseDemandQty"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["BaseDemandQty"]); }
+         set { this.DataEntity["BaseDemandQty"] = value; }
+     }
+
+     public decimal BaseFirmQty
+     {
+         get { return this.DataEntity["BaseFirmQty"] == null || this.DataEntity["BaseFirmQty"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["BaseFirmQty"]); }
+         set { this.DataEntity["BaseFirmQty"] = value; }
+     }
+
+     public string ComputeId
+     {
+         get { return Convert.ToString(this.DataEntity["ComputeId"]); }
+         set { this.DataEntity["ComputeId"] = value; }
+     }
+
+     public string ComputerNo
+     {
+         get { return Convert.ToString(this.DataEntity["ComputerNo"]); }
+         set { this.DataEntity["ComputerNo"] = value; }
+     }
+
+     public DateTime CreateDate
+     {
+         get { return this.DataEntity["CreateDate"] == null || this.DataEntity["CreateDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["CreateDate"]); }
+         set { this.DataEntity["CreateDate"] = value; }
+     }
+
+     public string CreateType
+     {
+         get { return Convert.ToString(this.DataEntity["CreateType"]); }
+         set { this.DataEntity["CreateType"] = value; }
+     }
+
+     public long CreatorId_Id
+     {
+         get { return this.DataEntity["CreatorId_Id"] == null || this.DataEntity["CreatorId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["CreatorId_Id"]); }
+         set { this.DataEntity["CreatorId_Id"] = value; }
+     }
+
+     public DateTime DemandDate
+     {
+         get { return this.DataEntity["DemandDate"] == null || this.DataEntity["DemandDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["DemandDate"]); }
+         set { this.DataEntity["DemandDate"] = value; }
+     }
+
+     public long DemandOrgId_Id
+     {
+         get { return this.DataEntity["DemandOrgId_Id"] == null || this.DataEntity["DemandOrgId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["DemandOrgId_Id"]); }
+         set { this.DataEntity["DemandOrgId_Id"] = value; }
+     }
+
+     public decimal DemandQty
+     {
+         get { return this.DataEntity["DemandQty"] == null || this.DataEntity["DemandQty"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["DemandQty"]); }
+         set { this.DataEntity["DemandQty"] = value; }
+     }
+
+     public string DocumentStatus
+     {
+         get { return Convert.ToString(this.DataEntity["DocumentStatus"]); }
+         set { this.DataEntity["DocumentStatus"] = value; }
+     }
+
+     public string FBillTypeID_Id
+     {
+         get { return Convert.ToString(this.DataEntity["FBillTypeID_Id"]); }
+         set { this.DataEntity["FBillTypeID_Id"] = value; }
+     }
+
+     public string IsClosed
+     {
+         get { return Convert.ToString(this.DataEntity["IsClosed"]); }
+         set { this.DataEntity["IsClosed"] = value; }
+     }
+
+     public long ModifierId_Id
+     {
+         get { return this.DataEntity["ModifierId_Id"] == null || this.DataEntity["ModifierId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["ModifierId_Id"]); }
+         set { this.DataEntity["ModifierId_Id"] = value; }
+     }
+
+     public DateTime ModifyDate
+     {
+         get { return this.DataEntity["ModifyDate"] == null || this.DataEntity["ModifyDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["ModifyDate"]); }
+         set { this.DataEntity["ModifyDate"] = value; }
+     }
+
+     public string MtoNo
+     {
+         get { return Convert.ToString(this.DataEntity["MtoNo"]); }
+         set { this.DataEntity["MtoNo"] = value; }
+     }
+
+     public decimal ReMainQty
+     {
+         get { return this.DataEntity["ReMainQty"] == null || this.DataEntity["ReMainQty"] is DBNull ? default(decimal) : Convert.ToDecimal(this.DataEntity["ReMainQty"]); }
+         set { this.DataEntity["ReMainQty"] = value; }
+     }
+
+     public string ReserveType
+     {
+         get { return Convert.ToString(this.DataEntity["ReserveType"]); }
+         set { this.DataEntity["ReserveType"] = value; }
+     }
     }
 
     /// <summary>

@@ -332,7 +332,31 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 get { return Convert.ToString(this.DataEntity["SupplyLot_Text"]); }
                 set { this.DataEntity["SupplyLot_Text"] = value; }
             }
+
+     public long ConsumPriority
+     {
+         get { return this.DataEntity["ConsumPriority"] == null || this.DataEntity["ConsumPriority"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["ConsumPriority"]); }
+         set { this.DataEntity["ConsumPriority"] = value; }
+     }
+
+     public string GenerateId
+     {
+         get { return Convert.ToString(this.DataEntity["GenerateId"]); }
+         set { this.DataEntity["GenerateId"] = value; }
+     }
         }
+
+     public string GenerateId
+     {
+         get { return Convert.ToString(this.DataEntity["GenerateId"]); }
+         set { this.DataEntity["GenerateId"] = value; }
+     }
+
+     public int Priority
+     {
+         get { return this.DataEntity["Priority"] == null || this.DataEntity["Priority"] is DBNull ? default(int) : Convert.ToInt32(this.DataEntity["Priority"]); }
+         set { this.DataEntity["Priority"] = value; }
+     }
     }
 
     /// <summary>

@@ -19,7 +19,7 @@ using Kingdee.BOS.Util;
 using IxbeNo.Core.BD;
 using IxbeNo.Core.BD.ServiceArgs;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 using IxbeNo.Core.MFG.PLN.ParamOption;
 using IxbeNo.Core.MFG.SCM.RsvService;
 using IxbeNo.MFG.App;

@@ -4,7 +4,7 @@ using Kingdee.BOS.Core.Validation;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using IxbeNo.Core.MFG.EnumConst;
-using IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
 
 namespace IxbeNo.MFG.PLN.App.Core.PlanOrder

@@ -3,7 +3,7 @@ using Kingdee.BOS;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Resource;
 using IxbeNo.Core.MFG.EnumConst;
-using IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 
 namespace IxbeNo.MFG.PLN.App.Core.PlanOrder
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Kingdee.BOS;
-using Kingdee.BOS.Context;
+using static Kingdee.BOS.Context;
 using IxbeNo.MFG.PLN.App.Core.PriorityCalc.CalAction;
 
 namespace IxbeNo.MFG.PLN.App.Core.PriorityCalc

@@ -21,7 +21,7 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 using IxbeNo.MFG.App;
 using IxbeNo.MFG.PLN.App.MrpModel.Util;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;

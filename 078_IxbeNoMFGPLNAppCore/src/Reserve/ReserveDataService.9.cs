@@ -14,7 +14,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve
     /// <summary>
     /// 预留数据服务。
     /// </summary>
-    public class ReserveDataService : AppServerObject
+    public partial class ReserveDataService : AppServerObject
     {
         public void UpdateReserveLinkIntFieldByMulTask(IEnumerable<DynamicObject> lstReserveLink)
         {

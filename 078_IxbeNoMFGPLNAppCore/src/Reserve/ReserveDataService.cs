@@ -12,7 +12,7 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
-using IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.MFG.App;
 using IxbeNo.MFG.App.Util;

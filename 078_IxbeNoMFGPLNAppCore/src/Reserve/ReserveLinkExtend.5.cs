@@ -1,6 +1,6 @@
 using Kingdee.BOS;
 using Kingdee.BOS.Core.Validation;
-using Kingdee.BOS.Context;
+using static Kingdee.BOS.Context;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;

@@ -19,7 +19,7 @@ using IxbeNo.Core.MFG.EntityHelper.DLinq;
 using IxbeNo.Core.MFG.PLN.Reserved;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.Reserve;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.ReserveLinkView;
+using static IxbeNo.MFG.Common.BusinessEntity.PLN.ReserveLinkView;
 
 namespace IxbeNo.MFG.PLN.App.Core.Reserve
 {

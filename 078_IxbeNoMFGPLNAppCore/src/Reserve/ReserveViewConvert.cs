@@ -4,7 +4,7 @@ using IxbeNo.Core.MFG.EnumConst;
 using IxbeNo.Core.MFG.PLN.Reserved;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.Common.BusinessEntity.CBO;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.ReserveViewDataView;
+using static IxbeNo.MFG.Common.BusinessEntity.PLN.ReserveViewDataView;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

@@ -4,13 +4,11 @@ using IxbeNo.Core.MFG.ENG.BomExpand.PlugIn.Args;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.App;
-using IxbeNo.MFG.Common.BusinessEntity.ENG.BomView;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.SupplyManagerView;
-using IxbeNo.MFG.PLN.Common.BusinessEntity.Utils;
+using static IxbeNo.MFG.Common.BusinessEntity.ENG.BomView;
+using static IxbeNo.MFG.Common.BusinessEntity.PLN.SupplyManagerView;
 using System.Collections.Generic;
 using System.Linq;
 using IxbeNo.Core.MFG.ENG.BomExpand.PlugIn;
-using IxbeNo.MFG.PLN.Common.BusinessEntity.MrpModel;
 
 namespace IxbeNo.MFG.PLN.App.MrpModel.MrpPlugIn
 {

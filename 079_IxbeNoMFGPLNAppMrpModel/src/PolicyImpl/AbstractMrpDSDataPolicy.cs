@@ -11,7 +11,6 @@ using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.ServiceHelper;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel;
 using IxbeNo.MFG.PLN.App.MrpModel.Util;
-using IxbeNo.MFG.Common.Param.PLN.MrpModel;
 using IxbeNo.Core.MFG.PLN.ParamOption;
 using IxbeNo.Core.MFG.EnumConst;
 

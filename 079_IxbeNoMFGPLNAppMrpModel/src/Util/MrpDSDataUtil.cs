@@ -266,7 +266,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.Util
             }
 
             // Only the first calc option of the scheme is read. It throws when the list is empty.
-            MrpPlanSchemeDataView.CalcOption calcOption = mrpGlobalDataContext.SchemaDataView.CalcOptionList.First();
+            PlanSchemaDataView.CalcOption calcOption = mrpGlobalDataContext.SchemaDataView.CalcOptionList.First();
             // When the supply order is ET and consumption is FIFO, stock is given the furthest
             // possible date.
             if (calcOption.SupplyOrder == ((int)Enu_SupplyOrder.ET).ToString("D") && calcOption.ConsumeType == ((int)Enu_ConsumeType.FIFO).ToString("D"))
@@ -294,7 +294,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.Util
             }
             else
             {
-                MrpPlanSchemeDataView.CalcOption calcOption = mrpGlobalDataContext.SchemaDataView.CalcOptionList.First();
+                PlanSchemaDataView.CalcOption calcOption = mrpGlobalDataContext.SchemaDataView.CalcOptionList.First();
                 if (calcOption.SupplyOrder == ((int)Enu_SupplyOrder.ET).ToString("D") && calcOption.ConsumeType == ((int)Enu_ConsumeType.FIFO).ToString("D"))
                 {
                     // With ET plus FIFO and the parameter off, every stock row gets this fixed

@@ -1,3 +1,4 @@
+using IxbeNo.Core.MFG.Utils;
 using Kingdee.BOS;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core.DependencyRules;

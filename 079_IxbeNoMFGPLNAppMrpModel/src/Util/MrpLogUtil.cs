@@ -1,5 +1,5 @@
 using IxbeNo.Core.MFG;
-using IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
+using static IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
 using IxbeNo.MFG.Contracts.PLN;
 using System.Linq;
 using System.Reflection;

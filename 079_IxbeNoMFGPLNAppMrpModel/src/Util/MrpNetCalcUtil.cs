@@ -13,7 +13,7 @@ using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.Common;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.EntityHelper.DLinq;
-using IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 using IxbeNo.Core.MFG.PLN.MrpEntity;
 using IxbeNo.Core.MFG.PLN.Reserved;
 using IxbeNo.MFG.App;
@@ -242,7 +242,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.Util
         /// <param name="planSchemeView"></param>
         /// <param name="materialDataRowView"></param>
         /// <returns></returns>
-        public static bool IsPOQMeger(MrpPlanSchemeDataView planSchemeView, MrpCalcBillView.MaterialData materialDataRowView)
+        public static bool IsPOQMeger(PlanSchemaDataView planSchemeView, MrpCalcBillView.MaterialData materialDataRowView)
         {
             var result = false;
             // The order policy is compared as its decimal enum text, because OrderPolicy holds the
@@ -499,7 +499,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.Util
             Dictionary<long/*替代组中最小的行内码*/, Dictionary<string/*替代关系行内码*/,
             Dictionary<string/*物料内码、物料的替代类型、批号、序列号*/, DynamicObject/*子项行数据*/>>> dicReplacementBomEntry =
                 new Dictionary<long, Dictionary<string, Dictionary<string, DynamicObject>>>();
-            FormMetadata BOMFormMeta = AppServiceContext.MetaDataService.Load(ctx, "ENG_BOM", true) as FormMetadata;
+            FormMetadata BOMFormMeta = AppServiceContext.MetadataService.Load(ctx, "ENG_BOM", true) as FormMetadata;
             BomView bomEditView = null;
             DynamicObject bomDyObj = null;
             // The run's BOM cache is tried first; only on a miss is the BOM loaded through the
@@ -521,7 +521,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.Util
             {
                 // An entry id missing from this BOM's tree is treated as a substitute child row.
                 // Its FID is looked up in t_eng_bomchild and used to reload the BOM.
-                if (!bomEditView.TreeEntityList.Any(p => ((BOS.Core.Util.IdView)p).Id == bomEntryId))
+                if (!bomEditView.TreeEntityList.Any(p => ((Kingdee.BOS.Core.Util.IdView)p).Id == bomEntryId))
                 {
                     //替代物料，并转换成顶层ID
                    string sql = "select FID from t_eng_bomchild where fentryid=@FID";

@@ -1,6 +1,6 @@
 using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
-using Kingdee.BOS.Context;
+using static Kingdee.BOS.Context;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;

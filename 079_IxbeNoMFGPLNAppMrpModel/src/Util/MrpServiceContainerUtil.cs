@@ -14,6 +14,7 @@ using IxbeNo.Core.MFG.PLN.Priority;
 using IxbeNo.Core.MFG.PLN.Reserved;
 using IxbeNo.Core.MFG.PLN.Reserved.ReserveArgs;
 using IxbeNo.MFG.App;
+using IxbeNo.MFG.Common.BusinessEntity.PLN;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel;
 using IxbeNo.MFG.Contracts.PLN.Reserve;
 using IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.ComStrategy.SubPolicy;
@@ -171,9 +172,9 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.Util
         /// </summary>
         /// <param name="mrpGlobalDataContext"></param>
         /// <returns></returns>
-        public static MrpPlanSchemeDataView GetSchemaDataView(this MrpGlobalDataContext mrpGlobalDataContext)
+        public static PlanSchemaDataView GetSchemaDataView(this MrpGlobalDataContext mrpGlobalDataContext)
         {
-            return new MrpPlanSchemeDataView(mrpGlobalDataContext.SchemaData);
+            return new PlanSchemaDataView(mrpGlobalDataContext.SchemaData);
         }
 
         /// <summary>

@@ -8,7 +8,6 @@ using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.SqlBuilder;
 using Kingdee.BOS.Util;
 using IxbeNo.MFG.App;
 
@@ -37,7 +36,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.Util
             // to be suffixed with the index. Renaming the shared instance would leak one run's
             // suffix into every later caller.
             FormMetadata metadata = AppMetadataContext.LoadWithNoVerCheck(ctx, "PLN_MRPCALCBILL");
-            FormMetadata newMetadata = (FormMetadata)BOS.Util.ObjectUtils.CreateCopy(metadata);
+            FormMetadata newMetadata = (FormMetadata)Kingdee.BOS.Util.ObjectUtils.CreateCopy(metadata);
 
             // The read of free rows and the insert or update that claims one must not interleave
             // with another caller. Otherwise two runs could both see the same FID as free.

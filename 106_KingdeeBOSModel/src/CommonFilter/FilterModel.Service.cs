@@ -1,4 +1,5 @@
-// Kingdee.BOS.Model (part 106): the rest of 031's ICommonFilterModelService on the common filter model, written from
+// Kingdee.BOS.Model (part 106): the rest of 031's ICommonFilterModelService (and ICommonFilterModel: the filter model is a
+// dynamic-form model, 106's DynamicFormModel, so its form's values and events are the model's) on the common filter model, written from
 // its callers (050 BaseFunction.GetSchemeFilter / BadDebtStencilEdit / SpecialStencilEdit / CommonFilterModel, 053
 // WorkbenchViewEditH5, 107 MoveReportView). The schemes come from the scheme service (ServiceFactory.GetSchemeDataService)
 // and are handed out as FilterScheme views; members that no caller uses and that need the filter form's client side
@@ -43,22 +44,27 @@ namespace Kingdee.BOS.Model.CommonFilter
 
         public ListRegularFilterParameter RegularFilterParameter { get; set; }
 
-        public event ModelDataChangedHandle ModelDataChanged;
+        /// <summary>The isolation organisation of the filter (0: none).</summary>
+        public long IsolationOrgId { get; set; }
 
-        public event ModelDataChangedHandle ModelFlexDataChanged;
+        /// <summary>The isolation organisations, comma-separated.</summary>
+        public string MutilIsolationOrgIds { get; set; }
 
-        public event ModelDataChangedHandle AfterFieldDataChanged;
+        public bool ForbidCheckOrgsPermission { get; set; }
 
-        public event ModelDataSummaryHandle ModelDataSummary;
-
-        public event EventHandler<ModelCanelUpdateValueEventArgs> ModelCanelUpdateValue;
+        /// <summary>The filter object's field of this name (null when there is none).</summary>
+        public IFilterField GetFilterField(string key)
+        {
+            return this.FilterObject.GetFilterField(key);
+        }
 
         public string GetFormatFormId()
         {
             return this.FormId;
         }
 
-        public virtual void SetBillBusinessInfo(BusinessInfo businessInfo)
+        /// <summary>The filtered bill's business info (the filter form's own stays).</summary>
+        public override void SetBillBusinessInfo(BusinessInfo businessInfo)
         {
             this.BillBusinessInfo = businessInfo;
         }
@@ -220,25 +226,6 @@ namespace Kingdee.BOS.Model.CommonFilter
         public virtual DynamicObject SaveSchemeToExportCenter(string getDataSql, string headSummarySql, Dictionary<string, string> entrySummarySql, List<SqlParam> sqlParams, int totalRowCount, int totalBillCount, DynamicFormOpenParameter openParameter, FilterParameter treeViewFilterParameter) { throw new NotSupportedException(); }
 
         public virtual BPFilterScheme LoadExportFilterScheme(string schemeId) { throw new NotSupportedException(); }
-
-        public virtual void PostBack(string key, object value, int row) { throw new NotSupportedException(); }
-
-        public virtual List<TreeNode> GetTreeViewData(string key, string parentNodeId) { throw new NotSupportedException(); }
-
-        public virtual Dictionary<string, List<FieldAuthResult>> GetAllowFieldList(string[] ids, FieldInv fieldInv) { throw new NotSupportedException(); }
-
-        public virtual void MoveToSpecifyRow(string key, int row, int newRow) { throw new NotSupportedException(); }
-
-        public virtual void AddRecentSearchDataLog(DynamicObject dynamicObj, BaseDataField baseDataField) { throw new NotSupportedException(); }
-
-        /// <summary>A filter model holds no files: nothing to start or finish.</summary>
-        public virtual void BeginFileUpload()
-        {
-        }
-
-        public virtual void EndFileUpload()
-        {
-        }
 
         private List<SchemeEntity> Schemes()
         {

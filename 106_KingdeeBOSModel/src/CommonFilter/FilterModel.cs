@@ -2,7 +2,8 @@
 // sort and column objects of a form, reads the form's saved schemes through the scheme service
 // (ServiceFactory.GetSchemeDataService) and turns the current conditions into a FilterParameter.
 // Written from its callers (059 CreditService.27.cs, 050 CommonFilterModel) and 031's
-// ICommonFilterModelService; only the members callers use.
+// ICommonFilterModelService; only the members callers use. It is a dynamic-form model (106 DynamicFormModel: context,
+// business info and form values come from there), so a list filter model can stand where an ICommonFilterModel is wanted.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,10 +14,11 @@ using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.ControlElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
+using Kingdee.BOS.Model.DynamicForm;
 
 namespace Kingdee.BOS.Model.CommonFilter
 {
-    public partial class FilterModel : ICommonFilterModelService
+    public partial class FilterModel : DynamicFormModel, ICommonFilterModelService, ICommonFilterModel
     {
         private readonly FilterObject _filterObject = new FilterObject();
         private BatchFilterObject _batchFilterObject;
@@ -24,20 +26,6 @@ namespace Kingdee.BOS.Model.CommonFilter
         private readonly ColumnObject _columnObject = new ColumnObject();
         private readonly SummaryObject _summaryObject = new SummaryObject();
         private List<SchemeEntity> _schemeList;
-
-        protected IResourceServiceProvider serviceProvider;
-
-        public Context Context { get; protected set; }
-
-        /// <summary>
-        /// The filter form's business info.
-        /// </summary>
-        public BusinessInfo BusinessInfo { get; protected set; }
-
-        /// <summary>
-        /// The business info of the bill (or report) being filtered, as given to SetContext.
-        /// </summary>
-        public BusinessInfo BillBusinessInfo { get; protected set; }
 
         /// <summary>
         /// Id of the form (list or report) whose schemes this model reads.
@@ -97,14 +85,6 @@ namespace Kingdee.BOS.Model.CommonFilter
             : this()
         {
             this.Context = ctx;
-        }
-
-        public virtual void SetContext(Context ctx, BusinessInfo businessInfo, IResourceServiceProvider provider)
-        {
-            this.Context = ctx;
-            this.BusinessInfo = businessInfo;
-            this.BillBusinessInfo = businessInfo;
-            this.serviceProvider = provider;
         }
 
         /// <summary>

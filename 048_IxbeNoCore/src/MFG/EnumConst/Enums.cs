@@ -330,6 +330,13 @@ namespace IxbeNo.Core.MFG.EnumConst
                 /// 委外订单
                 /// </summary>
                 KdSUBREQ = 7,
+                // 057 PlanSchemaEdit / MrpComputeWizardPlugIn: the same sources under their bill names
+                FORECAST = KdFO,
+                SALEORDER = KdSO,
+                MO = KdMO,
+                PLANORDER = KdPL,
+                REQORDER = KdRO,
+                SUBAPPLY = KdSUBREQ
             }
             /// <summary>
             /// 间接需求单据来源类型
@@ -1711,7 +1718,11 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// 组装委外
             /// </summary>
             ZUZBOM = 4,
-            STANDARD = TYBOM // the general-purpose BOM a material's default BOM is taken from
+            STANDARD = TYBOM, // the general-purpose BOM a material's default BOM is taken from
+            // 057: the manufacturing / subcontract BOM uses under other names
+            Produce = ZZBOM,
+            PRODUCTION = ZZBOM,
+            SUBCONTRACTING = WWBOM
         }
 
         /// <summary>
@@ -1964,7 +1975,10 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// </summary>
             KdEquipment = 5,
             Org = KdOrgan,
-            RsourceGroup = KdDepart // its id field is the workshop (FWorkShopID), a department (022 CreateLCProductAppService)
+            RsourceGroup = KdDepart, // its id field is the workshop (FWorkShopID), a department (022 CreateLCProductAppService)
+            // 057 PlanOrderSplitForm: the organisation's / the department's calendar
+            OrgCalendar = KdOrgan,
+            DeptCalendar = KdDepart
         }
 
         /// <summary>
@@ -4060,7 +4074,15 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// <summary>
             /// 直接下达生产订单带产线入参
             /// </summary>
-            ProductLine = 5
+            ProductLine = 5,
+            // 057: the same release targets under other names (production order, subcontract requisition, purchase, production line)
+            MoOrder = Mo,
+            ProOrder = Mo,
+            SubReqOrder = SubRequest,
+            SubOrder = SubRequest,
+            PurChaseOrder = PurChase,
+            Purchase = PurChase,
+            ProductionLine = ProductLine
         }
 
         /// <summary>

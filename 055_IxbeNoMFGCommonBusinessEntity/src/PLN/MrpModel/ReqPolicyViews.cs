@@ -94,6 +94,24 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel
                 get { return Convert.ToString(this.DataEntity["SrcFieldKey"]); }
                 set { this.DataEntity["SrcFieldKey"] = value; }
             }
+
+     public string DstEntityKey
+     {
+         get { return Convert.ToString(this.DataEntity["DstEntityKey"]); }
+         set { this.DataEntity["DstEntityKey"] = value; }
+     }
+
+     public string DstFieldKey
+     {
+         get { return Convert.ToString(this.DataEntity["DstFieldKey"]); }
+         set { this.DataEntity["DstFieldKey"] = value; }
+     }
+
+     public string SrcEntityKey
+     {
+         get { return Convert.ToString(this.DataEntity["SrcEntityKey"]); }
+         set { this.DataEntity["SrcEntityKey"] = value; }
+     }
         }
     }
 }

@@ -10,7 +10,7 @@ using Kingdee.BOS.Core.Report.PlugIn.Args;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
-using IxbeNo.MFG.PLN.App.Core.MrpModelService;
+using static IxbeNo.MFG.PLN.App.Core.MrpModelService;
 using IxbeNo.MFG.PLN.App.MrpModel.DynamicReport;
 using IxbeNo.MFG.PLN.App.Supply.Reports;
 

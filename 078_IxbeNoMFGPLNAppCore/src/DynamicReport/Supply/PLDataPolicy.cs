@@ -11,7 +11,7 @@ using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.MFG.PLN.App.Core.MrpModelService;
+using static IxbeNo.MFG.PLN.App.Core.MrpModelService;
 using IxbeNo.MFG.PLN.App.MrpModel.DynamicReport;
 using IxbeNo.MFG.PLN.App.Supply.Reports;
 

@@ -1,6 +1,6 @@
 using Kingdee.BOS;
 using Kingdee.BOS.BusinessEntity;
-using Kingdee.BOS.Context;
+using static Kingdee.BOS.Context;
 using Kingdee.BOS.Contracts.WorkFlow;
 using Kingdee.BOS.Contracts.Workflow;
 using Kingdee.BOS.Core;

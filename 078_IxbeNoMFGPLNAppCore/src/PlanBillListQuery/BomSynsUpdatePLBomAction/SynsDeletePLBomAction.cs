@@ -8,7 +8,7 @@ using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.PRD.ParamOption;
 using IxbeNo.MFG.App;
 using IxbeNo.MFG.App.UnifyService;
-using IxbeNo.MFG.Common.BusinessEntity.ENG.BomExpand.BomExpandView;
+using static IxbeNo.MFG.Common.BusinessEntity.ENG.BomExpand.BomExpandView;
 using IxbeNo.MFG.Common.BusinessEntity.ENG.BomExpand.BomExpandVo;
 using IxbeNo.MFG.Common.BusinessEntity.PPBOM;
 using IxbeNo.MFG.Common.Core.CommonSet;

@@ -11,7 +11,7 @@ using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.PRD.ParamOption;
 using IxbeNo.MFG.App;
-using IxbeNo.MFG.Common.BusinessEntity.ENG.BomExpand.BomExpandView;
+using static IxbeNo.MFG.Common.BusinessEntity.ENG.BomExpand.BomExpandView;
 
 namespace IxbeNo.MFG.PLN.App.Core.PlanBillListQuery.BomSynsUpdatePLBomAction
 {

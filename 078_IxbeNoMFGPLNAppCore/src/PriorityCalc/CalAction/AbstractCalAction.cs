@@ -1,5 +1,5 @@
 using Kingdee.BOS;
-using Kingdee.BOS.Context;
+using static Kingdee.BOS.Context;
 using Kingdee.BOS.Msg;
 
 namespace IxbeNo.MFG.PLN.App.Core.PriorityCalc.CalAction

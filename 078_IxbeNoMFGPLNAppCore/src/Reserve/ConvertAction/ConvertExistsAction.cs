@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Kingdee.BOS.Context;
+using static Kingdee.BOS.Context;
 using Kingdee.BOS.Core.BusinessPolicyModel;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Log;

@@ -9,7 +9,7 @@ using Kingdee.BOS.Util;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.Reserve;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.SCMView;
-using IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 using IxbeNo.MFG.PLN.App.Core.Reserve;
 using IxbeNo.Core.MFG.PLN.Reserved;
 using IxbeNo.Core.MFG.PLN.Reserved.PlugIn;

@@ -11,7 +11,7 @@ using IxbeNo.MFG.PLN.App.Core.Reserve.PlugIn;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
 using IxbeNo.Core.MFG.PLN.Reserved;
 using IxbeNo.Core.MFG.PLN.Reserved.PlugIn;
-using IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 
 namespace IxbeNo.MFG.PLN.App.Core.Reserve.ReleaseLinkAction
 {

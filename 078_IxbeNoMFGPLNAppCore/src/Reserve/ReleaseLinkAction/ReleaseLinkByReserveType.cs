@@ -11,7 +11,7 @@ using IxbeNo.MFG.App;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
 using System.Collections.Generic;
 using System.Linq;
-using IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 using IxbeNo.MFG.App.Core.PLN.Reserve;
 
 namespace IxbeNo.MFG.PLN.App.Core.Reserve.ReleaseLinkAction

@@ -12,7 +12,7 @@ using IxbeNo.Core.MFG.PLN.Reserved.PlugIn;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.Reserve;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Util;
-using IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 using Kingdee.BOS.Orm;
 using IxbeNo.Core.MFG.EntityHelper.DLinq;
 

@@ -6,7 +6,7 @@ using System.Linq;
 using Kingdee.BOS.Orm.DataEntity;
 using IxbeNo.Core.MFG.PLN.Reserved;
 using IxbeNo.Core.MFG.PLN.Reserved.PlugIn;
-using IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 using Kingdee.BOS;
 using Kingdee.BOS.Core.BusinessPolicyModel;
 using Kingdee.BOS.Orm;

@@ -19,7 +19,7 @@ using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.ENG.ParamOption;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.EnumConst;
-using IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
+using static IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
 using IxbeNo.MFG.App;
 using IxbeNo.MFG.Contracts.ENG;
 using IxbeNo.MFG.Contracts.PLN;

@@ -128,7 +128,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.LogicUnitImpl.Mrp
             indMoStatement.WhereCondition = string.Format(" where u1.fparentinterid=v1.fid and u1.fparententryid=v1.fentryid and u1.fparentformid='{0}' ", "PRD_MO");
             // Only entries whose request type is MPS are written back as the source of the demand
             // row.
-            indMoStatement.WhereCondition += string.Format(" and v1.freqtype='{0}' ", EnumConst.Enums.Enu_RequestType.MPS.ToString("D"));
+            indMoStatement.WhereCondition += string.Format(" and v1.freqtype='{0}' ", IxbeNo.Core.MFG.EnumConst.Enums.Enu_RequestType.MPS.ToString("D"));
 
             return indMoStatement.ToKSqlString();
         }

@@ -16,26 +16,17 @@ using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.EnumConst;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.EntityHelper.SqlMeta;
-using IxbeNo.Core.MFG.MFGHelpers;
-using IxbeNo.Core.MFG.MFGHelpers.CommonCacheVariables;
-using IxbeNo.Core.MFG.MFGHelpers.RemoteParameter;
-using IxbeNo.Core.MFG.MFGServices;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG;
 using IxbeNo.MFG.App;
-using IxbeNo.MFG.App.Core;
-using IxbeNo.MFG.App.MFGHelpers;
 using IxbeNo.MFG.App.SqlMetaImpl;
 using IxbeNo.MFG.App.SqlMetaImpl.SqlStatement;
-using IxbeNo.MFG.App.ServiceContext;
-using IxbeNo.MFG.ContractService;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
+using static IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
+using IxbeNo.MFG.Common.BusinessEntity.PLN;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel;
 using IxbeNo.MFG.ServiceHelper;
-using IxbeNo.MFG.PLN.App.MrpModel.DSTransaction;
 using IxbeNo.MFG.PLN.App.MrpModel.MrpDynamicPolicy;
 using IxbeNo.MFG.PLN.App.MrpModel.Util;
-using IxbeNo.MFG.PLN.App.MrpCalc.Lib;
 using Enu_ModelRunMode = IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_ModelRunMode;
 
 namespace IxbeNo.MFG.PLN.App.MrpModel.LogicUnitImpl.Mrp
@@ -351,7 +342,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.LogicUnitImpl.Mrp
         private string OverwriteSchemeInfo()
         {
             // 强制覆盖校验
-            MrpPlanSchemeDataView.CalcOption calcOption = MrpGlobalDataContext.SchemaDataView.CalcOptionList.First();
+            PlanSchemaDataView.CalcOption calcOption = MrpGlobalDataContext.SchemaDataView.CalcOptionList.First();
             // update sql, 强制覆盖为是时，按计算选项的值修改物料策略字段
             SqlUpdateStatement oSqlUpdateStatement = new SqlUpdateStatement(Context);
             oSqlUpdateStatement.MasterTable.Name = MrpGlobalDataContext.T_MRP_MATERIALDATA_C;
@@ -495,7 +486,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.LogicUnitImpl.Mrp
             HashSet<long> hasDemandOrgIds = new HashSet<long>();
             HashSet<long> hasSupplyOrgIds = new HashSet<long>();
             // 需求计划组织、供应计划组织必须在方案字段中选择
-            foreach (MrpPlanSchemeDataView.PlanAreaOption oPlanAreaView in this.MrpGlobalDataContext.SchemaDataView.PlanAreaOptionList)
+            foreach (PlanSchemaDataView.PlanAreaOption oPlanAreaView in this.MrpGlobalDataContext.SchemaDataView.PlanAreaOptionList)
             {
                 hasDemandOrgIds.Add(oPlanAreaView.DemandOrgId_Id);
                 hasSupplyOrgIds.Add(oPlanAreaView.SupplyOrgId_Id);
@@ -510,7 +501,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.LogicUnitImpl.Mrp
             // form "FormId|BillTypeId".
             if (!this.MrpGlobalDataContext.SchemaDataView.OtherOptionList.First().ForceOverlay || this.MrpGlobalDataContext.SchemaDataView.CalcOptionList.First().CsdWillQty)
             {
-                foreach (MrpPlanSchemeDataView.SupplyOption supplyOption in this.MrpGlobalDataContext.SchemaDataView.SupplyOptionList)
+                foreach (PlanSchemaDataView.SupplyOption supplyOption in this.MrpGlobalDataContext.SchemaDataView.SupplyOptionList)
                 {
                     if (supplyOption.IsSelect)
                     {
@@ -528,7 +519,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.LogicUnitImpl.Mrp
             //  遍历计算方案中的每个方案
             foreach (Kingdee.BOS.Orm.DataEntity.DynamicObject schemaInfo in planSchemes)
             {
-                MrpPlanSchemeDataView planSchemeView = (MrpPlanSchemeDataView)(DynamicObject)schemaInfo;
+                PlanSchemaDataView planSchemeView = (PlanSchemaDataView)(DynamicObject)schemaInfo;
                 //  判断是否影响生产开关
                 bool isSchemeStockValid = !planSchemeView.OtherOptionList.First().ForceOverlay  || 
                     planSchemeView.CalcOptionList.First().CsdStockQty;
@@ -536,7 +527,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.LogicUnitImpl.Mrp
                 bool isSchemeWillValid = !planSchemeView.OtherOptionList.First().ForceOverlay ||
                     planSchemeView.CalcOptionList.First().CsdWillQty;
                 
-                foreach (MrpPlanSchemeDataView.PlanAreaOption curOption in planSchemeView.PlanAreaOptionList)
+                foreach (PlanSchemaDataView.PlanAreaOption curOption in planSchemeView.PlanAreaOptionList)
                 {
                     // Sharing any demand planning organization with another run's scheme is always
                     // a conflict, whatever the options say.
@@ -546,7 +537,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.LogicUnitImpl.Mrp
                         return bSchemeConflict;
                     }
                 }
-                foreach (MrpPlanSchemeDataView.PlanAreaOption curOption in planSchemeView.PlanAreaOptionList)
+                foreach (PlanSchemaDataView.PlanAreaOption curOption in planSchemeView.PlanAreaOptionList)
                 {
                     // A shared supply organization is a conflict in two cases. The first is when
                     // both schemes take stock into account; a scheme counts as taking stock when
@@ -568,7 +559,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.LogicUnitImpl.Mrp
                             if (isCalcWillSchemeValid)
                             {
                                 //目前计划单算供应的时候非计划单，计划单都处理，但是当计算出来带出源计划方案如果还有一条，会导致重新，触发重新分配源计划方案取不到所以再最后进行判断
-                                foreach (MrpPlanSchemeDataView.SupplyOption supplyoption in planSchemeView.SupplyOptionList)
+                                foreach (PlanSchemaDataView.SupplyOption supplyoption in planSchemeView.SupplyOptionList)
                                 {
                                     if (supplyoption.IsSelect)
                                     {

@@ -10,9 +10,6 @@ using IxbeNo.Core.MFG.Utils;
 using BOSResManager = Kingdee.BOS.Resource.ResManager;
 using CommonBusinessEntity = IxbeNo.MFG.Common.BusinessEntity;
 using K3Contract = IxbeNo.MFG.Contracts;
-using IxbeNo.MFG.Contracts.MPS;
-using IxbeNo.MFG.Common.BusinessEntity.Enu;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.TraceryQueryPara;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.EnumConst;
 
@@ -68,7 +65,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.LogicUnitImpl.Mrp
         protected void ClearRelationExceptionInfo()
         {
             //边算边看模式，需要清除异常信息
-            if (this.MrpGlobalDataContext.RunMode != EnumConst.Enums.PLN_MrpModel.Enu_ModelRunMode.CalcAndViewMode
+            if (this.MrpGlobalDataContext.RunMode != IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_ModelRunMode.CalcAndViewMode
                 || !this.MrpMetadataContext.OnlySaveLastestExpMsg)
             {
                 return;

@@ -30,7 +30,7 @@ using IxbeNo.MFG.PLN.App.MrpModel.LogicUnit;
 using IxbeNo.Core.MFG.PLN.MrpModel;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.ParamOption;
-using static IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel.MrpPlanSchemeDataView;
+using static IxbeNo.MFG.Common.BusinessEntity.PLN.PlanSchemaDataView;
 using Enu_MrpLogClass = IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_MrpLogClass;
 using Enu_MrpLogDetailClass = IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_MrpLogDetailClass;
 
@@ -49,7 +49,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.LogicUnitImpl.Mrp
         /// </summary>
         protected override bool BeforeExecuteLogicUnit()
         {
-            return this.MrpGlobalDataContext.RunMode == EnumConst.Enums.PLN_MrpModel.Enu_ModelRunMode.NormalMode;
+            return this.MrpGlobalDataContext.RunMode == IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_ModelRunMode.NormalMode;
         }
 
         protected override void OnExecuteLogicUnit()
@@ -57,7 +57,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.LogicUnitImpl.Mrp
             //获取IOC容器对象
             this.MrpGlobalDataContext.Option.SetVariableValue(typeof(IExtenderProviderService).AssemblyQualifiedName, this.ExtendServiceProvider);
             //获取预测冲销启用参数
-            this.MrpGlobalDataContext.IsEnableMultiOrgWriteOff = Convert.ToBoolean(new K3.MFG.App.CommonService().GetSystemProfile<int>(this.Context, 0, "MFG_PLNParam", "IsEnableMultiOrgWriteOff"));
+            this.MrpGlobalDataContext.IsEnableMultiOrgWriteOff = Convert.ToBoolean(new IxbeNo.MFG.App.CommonService().GetSystemProfile<int>(this.Context, 0, "MFG_PLNParam", "IsEnableMultiOrgWriteOff"));
             // When multi-org write-off is disabled, an error is logged but the run goes on.
             if (!this.MrpGlobalDataContext.IsEnableMultiOrgWriteOff)
             {

@@ -264,7 +264,7 @@ WHERE T0.FDOCUMENTSTATUS IN ('A','D','Z') AND T1.FISSELECTED='1' ";
             object[] deleteIds = deleteBillIds.Distinct().Select(s => (object)s).ToArray();
 
 
-            FormMetadata mtoFormMetadata = AppServiceContext.MetaDataService.Load(this.Context, FormIdConst.PLN_MTOINVConvert, true) as FormMetadata;
+            FormMetadata mtoFormMetadata = AppServiceContext.MetadataService.Load(this.Context, FormIdConst.PLN_MTOINVConvert, true) as FormMetadata;
             OperateOption option = OperateOption.Create();
             // Warnings are ignored and validation is turned off on this option.
             OperateOptionUtils.SetIgnoreWarning(option, true);

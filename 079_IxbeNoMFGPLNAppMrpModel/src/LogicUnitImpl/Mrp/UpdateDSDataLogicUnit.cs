@@ -4,7 +4,6 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.LogicUnitImpl.Mrp
     using Kingdee.BOS.Resource;
     using IxbeNo.Core;
     using IxbeNo.Core.MFG;
-    using IxbeNo.Core.MFG.MRP.GlobalVariable;
     using IxbeNo.MFG.Contracts.PLN.Reserve;
 
     /// <summary>

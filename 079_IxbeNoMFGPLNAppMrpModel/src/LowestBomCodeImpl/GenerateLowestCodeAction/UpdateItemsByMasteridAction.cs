@@ -5,7 +5,6 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.LowestBomCodeImpl.GenerateLowestCodeAction
     using Kingdee.BOS.Util;
     using IxbeNo.Core.MFG.EntityHelper.SqlMeta;
     using IxbeNo.MFG.App.SqlMetaImpl.SqlStatement;
-    using IxbeNo.MFG.DependencyCore.Statement.Action;
     using System.Collections.Generic;
 
     /// <summary>

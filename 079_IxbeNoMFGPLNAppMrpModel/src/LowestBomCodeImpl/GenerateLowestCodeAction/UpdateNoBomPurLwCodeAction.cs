@@ -6,7 +6,6 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.LowestBomCodeImpl.GenerateLowestCodeAction
     using Kingdee.BOS.Resource;
     using IxbeNo.Core.MFG.EntityHelper.SqlMeta;
     using IxbeNo.MFG.App.SqlMetaImpl.SqlStatement;
-    using IxbeNo.MFG.DependencyCore.Statement.Action;
 
     /// <summary>
     /// 低位码运算完，把低位码为0的采购件物料的低位码重置为99

@@ -5,8 +5,6 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.LowestBomCodeImpl.NestingCheckAction
     using Kingdee.BOS.Util;
     using IxbeNo.Core.MFG.EntityHelper.SqlMeta;
     using IxbeNo.MFG.App.SqlMetaImpl.SqlStatement;
-    using IxbeNo.MFG.DependencyCore;
-    using IxbeNo.MFG.DependencyCore.Statement.Action;
     using System.Collections.Generic;
 
     /// <summary>

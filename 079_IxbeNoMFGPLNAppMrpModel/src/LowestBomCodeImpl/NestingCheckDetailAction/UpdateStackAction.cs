@@ -227,7 +227,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.LowestBomCodeImpl.NestingCheckDetailAction
             {
                 SqlVarEvalType = SqlVarEvalStatement.Enu_SqlVarEvalType.Select,
                 VarName = SqlVarItemCollection["lastitem"].VarName,
-                SelectStatement = new SqlSelectStatement()
+                SelectStatement = new SqlSelectStatement(ctx)
                 {
                     Fields = new SqlFieldItemCollection
                     {
@@ -253,7 +253,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.LowestBomCodeImpl.NestingCheckDetailAction
             {
                 SqlVarEvalType = SqlVarEvalStatement.Enu_SqlVarEvalType.Select,
                 VarName = SqlVarItemCollection["lastsubsgroup"].VarName,
-                SelectStatement = new SqlSelectStatement()
+                SelectStatement = new SqlSelectStatement(ctx)
                 {
                     Fields = new SqlFieldItemCollection
                     {
@@ -284,7 +284,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.LowestBomCodeImpl.NestingCheckDetailAction
             {
                 SqlVarEvalType = SqlVarEvalStatement.Enu_SqlVarEvalType.Select,
                 VarName = SqlVarItemCollection["lastmasterid"].VarName,
-                SelectStatement = new SqlSelectStatement()
+                SelectStatement = new SqlSelectStatement(ctx)
                 {
                     Fields = new SqlFieldItemCollection
                     {
@@ -375,7 +375,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.LowestBomCodeImpl.NestingCheckDetailAction
             {
                 SqlVarEvalType = SqlVarEvalStatement.Enu_SqlVarEvalType.Select,
                 VarName = SqlVarItemCollection["nextitem"].VarName,
-                SelectStatement = new SqlSelectStatement()
+                SelectStatement = new SqlSelectStatement(ctx)
                 {
                     Fields = new SqlFieldItemCollection
                     {
@@ -402,7 +402,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.LowestBomCodeImpl.NestingCheckDetailAction
             {
                 SqlVarEvalType = SqlVarEvalStatement.Enu_SqlVarEvalType.Select,
                 VarName = SqlVarItemCollection["nextmasterid"].VarName,
-                SelectStatement = new SqlSelectStatement()
+                SelectStatement = new SqlSelectStatement(ctx)
                 {
                     Fields = new SqlFieldItemCollection
                     {
@@ -440,7 +440,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.LowestBomCodeImpl.NestingCheckDetailAction
             {
                 SqlVarEvalType = SqlVarEvalStatement.Enu_SqlVarEvalType.Select,
                 VarName = SqlVarItemCollection["nextbom"].VarName,
-                SelectStatement = new SqlSelectStatement()
+                SelectStatement = new SqlSelectStatement(ctx)
                 {
                     Fields = new SqlFieldItemCollection
                     {
@@ -461,7 +461,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.LowestBomCodeImpl.NestingCheckDetailAction
             {
                 SqlVarEvalType = SqlVarEvalStatement.Enu_SqlVarEvalType.Select,
                 VarName = SqlVarItemCollection["nextsubs"].VarName,
-                SelectStatement = new SqlSelectStatement()
+                SelectStatement = new SqlSelectStatement(ctx)
                 {
                     Fields = new SqlFieldItemCollection
                     {
@@ -489,7 +489,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.LowestBomCodeImpl.NestingCheckDetailAction
             {
                 SqlVarEvalType = SqlVarEvalStatement.Enu_SqlVarEvalType.Select,
                 VarName = SqlVarItemCollection["nextsubsgroup"].VarName,
-                SelectStatement = new SqlSelectStatement()
+                SelectStatement = new SqlSelectStatement(ctx)
                 {
                     Fields = new SqlFieldItemCollection
                     {
@@ -574,7 +574,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.LowestBomCodeImpl.NestingCheckDetailAction
             {
                 VarName = SqlVarItemCollection["stackflag"].VarName,
                 SqlVarEvalType = SqlVarEvalStatement.Enu_SqlVarEvalType.Select,
-                SelectStatement = new SqlSelectStatement()
+                SelectStatement = new SqlSelectStatement(ctx)
                 {
                     Fields = new SqlFieldItemCollection()
                     {           
@@ -749,7 +749,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.LowestBomCodeImpl.NestingCheckDetailAction
             {
                 VarName = SqlVarItemCollection["stackflag"].VarName,
                 SqlVarEvalType = SqlVarEvalStatement.Enu_SqlVarEvalType.Select,
-                SelectStatement = new SqlSelectStatement()
+                SelectStatement = new SqlSelectStatement(ctx)
                 {
                     Fields = new SqlFieldItemCollection()
                     {           
@@ -1069,7 +1069,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.LowestBomCodeImpl.NestingCheckDetailAction
                   {
                       SqlVarEvalType = SqlVarEvalStatement.Enu_SqlVarEvalType.Select,
                       VarName = SqlVarItemCollection["lastitem"].VarName,
-                      SelectStatement = new SqlSelectStatement()
+                      SelectStatement = new SqlSelectStatement(ctx)
                       {
                           Fields = new SqlFieldItemCollection()
                             {
@@ -1096,7 +1096,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.LowestBomCodeImpl.NestingCheckDetailAction
                   {
                       SqlVarEvalType = SqlVarEvalStatement.Enu_SqlVarEvalType.Select,
                       VarName = SqlVarItemCollection["lastmasterid"].VarName,
-                      SelectStatement = new SqlSelectStatement()
+                      SelectStatement = new SqlSelectStatement(ctx)
                       {
                           Fields = new SqlFieldItemCollection()
                           {
@@ -1152,7 +1152,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.LowestBomCodeImpl.NestingCheckDetailAction
           {
             SqlVarEvalType = SqlVarEvalStatement.Enu_SqlVarEvalType.Select,
             VarName = SqlVarItemCollection["FLAG"].VarName,
-            SelectStatement = new SqlSelectStatement()
+            SelectStatement = new SqlSelectStatement(ctx)
             {
                 Fields = new SqlFieldItemCollection()
             {

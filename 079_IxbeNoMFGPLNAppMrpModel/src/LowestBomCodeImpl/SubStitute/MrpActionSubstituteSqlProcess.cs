@@ -1,16 +1,12 @@
 using Kingdee.BOS;
-using Kingdee.BOS.Core.Metadata.DataEntity;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.JSON;
 using IxbeNo.Core.MFG.EntityHelper.SqlMeta;
 using IxbeNo.Core.MFG.EntityHelper.SqlMeta.SqlStatement;
-using IxbeNo.Core.MFG.MRP.Model;
 using IxbeNo.Core.MFG.Utils;
-using IxbeNo.Core.MFG.Utils.SqlBuilder;
 using IxbeNo.MFG.App.SqlMetaImpl;
 using IxbeNo.MFG.App.SqlMetaImpl.SqlStatement;
 using IxbeNo.MFG.PLN.App.MrpModel.LowestBomCodeImpl.GenerateLowestCodeAction;
-using IxbeNo.MFG.PLN.Common.BusinessEntity.MrpModel;
 using System;
 using System.Collections.Generic;
 using System.Data;

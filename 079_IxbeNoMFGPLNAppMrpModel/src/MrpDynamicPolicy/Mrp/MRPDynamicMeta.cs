@@ -2,7 +2,6 @@ using Kingdee.BOS;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using IxbeNo.MFG.App;
-using IxbeNo.MFG.App.Utils;
 namespace IxbeNo.MFG.PLN.App.MrpModel.MrpDynamicPolicy.Mrp
 {
     /// <summary>

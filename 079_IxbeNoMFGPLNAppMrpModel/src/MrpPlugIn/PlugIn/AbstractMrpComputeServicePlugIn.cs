@@ -1,17 +1,12 @@
 using Kingdee.BOS;
 using IxbeNo.MFG.PLN.App.MrpModel.MrpPlugIn.PlugIn.Args;
-using IxbeNo.Core.MFG.PLN.PlnPolicy;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core;
 using IxbeNo.Core.MFG;
 using Kingdee.BOS.Orm.DataEntity;
 using IxbeNo.Core.MFG.PLN.MrpEntity;
-using IxbeNo.Core.MFG.General;
 using Kingdee.BOS.Core.DynamicForm;
-using IxbeNo.MFG.PLN.App.MrpModel.DataPolicy;
-using IxbeNo.MFG.PLN.Common.ServiceHelper;
-using IxbeNo.MFG.DependencyCore.ServiceHelper.Queue.DistributeMQ;
 
 namespace IxbeNo.MFG.PLN.App.MrpModel.MrpPlugIn.PlugIn
 {

@@ -7,7 +7,6 @@ using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.DynamicForm;
-using Kingdee.BOS.Core.DynamicForm.PlugIn.MobilePlugIn.Args;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Orm;
@@ -18,19 +17,12 @@ using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.EnumConst;
-using IxbeNo.Core.MFG.FormHelper;
 using IxbeNo.Core.MFG.PLN.Reserved;
 using IxbeNo.Core.MFG.PLN.Reserved.ReserveArgs;
-using IxbeNo.Core.MFG.PUR;
 using IxbeNo.MFG.App;
-using IxbeNo.MFG.App.MrpModel;
-using IxbeNo.MFG.App.PLN.MrpModel.Policy;
-using IxbeNo.MFG.App.PLN.MrpModel.Policy.Impl;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel;
 using IxbeNo.MFG.Contracts.PLN.Reserve;
 using IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl;
-using IxbeNo.MFG.PLN.App.MrpModel.PolicyModel.Impl;
-using IxbeNo.PLN.ServicesImpl.MrpModel.Policy.Impl.ComputeData;
 
 namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.DSData
 {

@@ -8,14 +8,12 @@ using IxbeNo.Core.MFG.EnumConst;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Core.BillFilter;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.DynamicForm;
 using IxbeNo.MFG.App;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Core.Metadata.EntityElement;
-using IxbeNo.MFG.App.MrpModel;
 
 namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.DSData
 {

@@ -12,7 +12,7 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 using IxbeNo.Core.MFG.PLN.Reserved;
 using IxbeNo.Core.MFG.PLN.Reserved.ReserveArgs;
 using IxbeNo.MFG.App;
@@ -69,7 +69,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.DSData
                 if (selBillInfo != null)
                 {
                     //有关联计划订单
-                    selBillLinkPlids = selBillInfo.Supply.Where(c => c.FormID == Common.Constant.FormIdConst.PLN_PLANORDER).ToList();
+                    selBillLinkPlids = selBillInfo.Supply.Where(c => c.FormID == IxbeNo.Core.MFG.EnumConst.FormIdConst.PLN_PLANORDER).ToList();
                     if (selBillLinkPlids != null && selBillLinkPlids.Count() != 0)
                     {
                         hasLink = true;
@@ -124,7 +124,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.DSData
             // size being reused for a very different one.
             if (selBillLinkPlids != null && !hasLink)
             {
-                sbPkIdSql.AppendFormat(@" and not exists(select 1 from T_PLN_RESERVELINKENTRY r where r.FSUPPLYFORMID='{0}' and r.FINTSUPPLYID=u1.{1})", Common.Constant.FormIdConst.PLN_PLANORDER, this.MrpGlobalDataContext.MrpDynamicMetaContainer.PlanOrderMetadata.BusinessInfo.GetForm().PkFieldName);
+                sbPkIdSql.AppendFormat(@" and not exists(select 1 from T_PLN_RESERVELINKENTRY r where r.FSUPPLYFORMID='{0}' and r.FINTSUPPLYID=u1.{1})", IxbeNo.Core.MFG.EnumConst.FormIdConst.PLN_PLANORDER, this.MrpGlobalDataContext.MrpDynamicMetaContainer.PlanOrderMetadata.BusinessInfo.GetForm().PkFieldName);
 
                 sbPkIdSql.AppendFormat(@" option(recompile)");
             }
@@ -171,13 +171,13 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.DSData
                     needDelPkId.Add(lPkId);
                 }
                 var fcobyentryid = item["fcobyentryid"].ToString();
-                releasePlanOrder.Add(new ReleaseRowInfo(Common.Constant.FormIdConst.PLN_PLANORDER, pkId, "", "FBillHead"));
+                releasePlanOrder.Add(new ReleaseRowInfo(IxbeNo.Core.MFG.EnumConst.FormIdConst.PLN_PLANORDER, pkId, "", "FBillHead"));
                 // A left join with no co-product entry yields null or 0. Only real entry ids get
                 // their own co-product release row.
                 if (!string.IsNullOrWhiteSpace(fcobyentryid)
                       && !fcobyentryid.Equals("0"))
                 {
-                    releasePlanOrder.Add(new ReleaseRowInfo(Common.Constant.FormIdConst.PLN_PLANORDER, pkId, fcobyentryid, "FEntityCoby"));
+                    releasePlanOrder.Add(new ReleaseRowInfo(IxbeNo.Core.MFG.EnumConst.FormIdConst.PLN_PLANORDER, pkId, fcobyentryid, "FEntityCoby"));
                 }
             }
             releaseLinkArg.SelectRows = releasePlanOrder;
@@ -268,7 +268,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.DSData
             sbPkIdSql.AppendFormat(@" t_pln_planorder u1 
 ");
             UpdateSql(sbPkIdSql);
-            sbPkIdSql.AppendFormat(@" and not exists(select 1 from T_PLN_RESERVELINKENTRY r where r.FSUPPLYFORMID='{0}' and r.FINTSUPPLYID=u1.{1})", Common.Constant.FormIdConst.PLN_PLANORDER, this.MrpGlobalDataContext.MrpDynamicMetaContainer.PlanOrderMetadata.BusinessInfo.GetForm().PkFieldName);
+            sbPkIdSql.AppendFormat(@" and not exists(select 1 from T_PLN_RESERVELINKENTRY r where r.FSUPPLYFORMID='{0}' and r.FINTSUPPLYID=u1.{1})", IxbeNo.Core.MFG.EnumConst.FormIdConst.PLN_PLANORDER, this.MrpGlobalDataContext.MrpDynamicMetaContainer.PlanOrderMetadata.BusinessInfo.GetForm().PkFieldName);
 
             List<long> noReservedRelationPL = new List<long>();
             using (var dr = AppServiceContext.DbUtils.ExecuteReader(Context, sbPkIdSql.ToString()))
@@ -319,7 +319,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.DSData
             if (selBillInfo != null)
             {
                 //有关联计划订单
-                selBillLinkPlids = selBillInfo.Supply.Where(c => c.FormID == Common.Constant.FormIdConst.PLN_PLANORDER).ToList();
+                selBillLinkPlids = selBillInfo.Supply.Where(c => c.FormID == IxbeNo.Core.MFG.EnumConst.FormIdConst.PLN_PLANORDER).ToList();
             }
             return selBillLinkPlids;
         }
@@ -413,7 +413,7 @@ INNER JOIN {paramWithCardinality} TT ON TT.FID=T0.FID
             // all. The summary count uses the requested ids, not the rows found.
             if (ListUtils.IsEmpty(dataPlanOrder)) { return; }
 
-            var mrpLogPlanOrder = AppServiceContext.MetaDataService.Load(Context, FormIdConst.PLN_MRPDELPLORECORD, true);
+            var mrpLogPlanOrder = AppServiceContext.MetadataService.Load(Context, FormIdConst.PLN_MRPDELPLORECORD, true);
             DynamicObjectType dotMrpLogPlanOrder = (mrpLogPlanOrder as FormMetadata).BusinessInfo.GetDynamicObjectType();
             List<DynamicObject> mrpLogList = new List<DynamicObject>();
             foreach (var item in dataPlanOrder)

@@ -1,5 +1,5 @@
 using Kingdee.BOS;
-using Kingdee.BOS.Context;
+using static Kingdee.BOS.Context;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.BusinessFlow.ReserveLogic;
 using Kingdee.BOS.Core.DynamicForm;
@@ -310,7 +310,7 @@ INNER JOIN {0} TT ON TT.FID=T0.FID
 
             #region 添加PLN_MRPDELRORECORD表数据
 
-            var delRecordInfo = AppServiceContext.MetaDataService.Load(Context, FormIdConst.PLN_MRPDELRORECORD, true) as FormMetadata;
+            var delRecordInfo = AppServiceContext.MetadataService.Load(Context, FormIdConst.PLN_MRPDELRORECORD, true) as FormMetadata;
             var delRecordType = delRecordInfo.BusinessInfo.GetDynamicObjectType();
             List<DynamicObject> lstNewObjs = new List<DynamicObject>();
             foreach (var item in objs)

@@ -5,7 +5,6 @@ using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Core.Metadata.DataEntity;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
@@ -16,11 +15,7 @@ using IxbeNo.Core.MFG.EnumConst;
 using IxbeNo.Core.MFG.PLN.Reserved;
 using IxbeNo.Core.MFG.PLN.Reserved.ReserveArgs;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel;
-using IxbeNo.MFG.Common.BusinessEntity.PUR;
-using IxbeNo.MFG.Contracts.PLN.Plan;
 using IxbeNo.MFG.Contracts.PLN.Reserve;
-using IxbeNo.MFG.PLN.App.MrpModel.PolicyModel.Impl;
-using IxbeNo.PLN.ServicesImpl.MrpModel.Policy.Impl.ComputeData;
 
 namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.DSData
 {

@@ -6,6 +6,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.DSData
     using IxbeNo.Core.MFG.EnumConst;
     using IxbeNo.Core.MFG.PLN.Reserved;
     using IxbeNo.MFG.App;
+    using IxbeNo.MFG.Common.BusinessEntity.PLN;
     using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel;
     using IxbeNo.MFG.PLN.App.MrpModel.Util;
     using System;
@@ -26,7 +27,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.DSData
         /// Taken from the global context when the policy starts. Every filter-string builder reads
         /// its options from here.
         /// </summary>
-        protected MrpPlanSchemeDataView psDataView;
+        protected PlanSchemaDataView psDataView;
 
         /// <summary> 按单据更新的实现方案集合 </summary>
         protected Dictionary<string, Action> dctFreeLinkFunc = new Dictionary<string, Action>();

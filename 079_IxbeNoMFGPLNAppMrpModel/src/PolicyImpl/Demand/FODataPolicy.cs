@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.EnumConst;
+using static IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel;
 using Kingdee.BOS.Core.Metadata.QueryElement;
 using Kingdee.BOS.Core.SqlBuilder;
@@ -14,7 +15,7 @@ using Kingdee.BOS.Core.Enums;
 using IxbeNo.Core.MFG.MRP.Base;
 using Kingdee.BOS;
 using IxbeNo.Core.MFG.MRP;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
+using static IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
 using Kingdee.BOS.Util;
 using IxbeNo.MFG.App;
 

@@ -4,6 +4,7 @@ using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Resource;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.EnumConst;
+using static IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
 using IxbeNo.Core.MFG.MRP.Base;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel;
 using System.Text;

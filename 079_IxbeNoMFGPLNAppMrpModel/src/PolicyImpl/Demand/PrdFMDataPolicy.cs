@@ -7,6 +7,7 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.EnumConst;
+using static IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel;
 using System;
 using System.Collections.Generic;

@@ -5,7 +5,7 @@ using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.EnumConst;
 using IxbeNo.Core.MFG.EntityHelper;
 using Kingdee.BOS.Core.Metadata.FieldElement;
-using IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
+using static IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
 using IxbeNo.MFG.App;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel;
 using Kingdee.BOS.Core.Metadata;

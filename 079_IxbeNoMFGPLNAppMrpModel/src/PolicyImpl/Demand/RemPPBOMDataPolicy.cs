@@ -2,7 +2,7 @@ using Kingdee.BOS.Core.Metadata.FieldElement;
 using IxbeNo.Core.MFG.EnumConst;
 using Kingdee.BOS;
 using Kingdee.BOS.Resource;
-using IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
+using static IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
 using IxbeNo.Core.MFG;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Core.Metadata.QueryElement;

@@ -3,7 +3,7 @@ using Kingdee.BOS.Resource;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.EnumConst;
 using Kingdee.BOS.Core.Metadata.FieldElement;
-using IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
+using static IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
 
 namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
 {

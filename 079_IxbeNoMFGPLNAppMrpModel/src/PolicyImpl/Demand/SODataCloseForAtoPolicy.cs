@@ -3,19 +3,14 @@ using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.EnumConst;
-using IxbeNo.Core.MFG.MRP.Model;
-using IxbeNo.Core.MFG.PLN.Consts;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
 using IxbeNo.MFG.PLN.App.MrpModel;
 using System.Linq;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.SqlBuilder;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel;
-using IxbeNo.MFG.PLN.App.MrpModel.ProuductData;
-using IxbeNo.MFG.PLN.App.MrpModel.Utils;
 using System.Text;
 using Kingdee.BOS.Core.Metadata.QueryElement;
-using Kingdee.BOS.Orm.MetaModel;
 using DemandData = IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView.DemandData;
 
 namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand

@@ -10,7 +10,7 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG;
-using IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
+using static IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
 using IxbeNo.MFG.App;
 
 namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand

@@ -1,30 +1,24 @@
 using Kingdee.BOS.Core.CommonFilter;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Core.Metadata.ConvertElement.ServicePlugIn;
-using Kingdee.BOS.Core.Metadata.DataEntity;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Core.Metadata.QueryElement;
-using Kingdee.BOS.Core.Metadata.ServiceElement;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Core.Validation;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Orm.Serialization;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.EnumConst;
-using IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
-using IxbeNo.Core.MFG.MRP;
-using IxbeNo.Core.MFG.MRP.ParamOption;
+using static IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
 using IxbeNo.Core.MFG.Utils;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpAnalysis;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
+using static IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
+using IxbeNo.MFG.Common.BusinessEntity.PLN;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel;
 using IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.ComStrategy.SubPolicy;
 using System.Collections.Generic;
@@ -204,7 +198,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
 			{
 				// FirstOrDefault on the option list is dereferenced directly, so the plan scheme
 				// is expected to carry at least one other-option row here.
-				DynamicObject dynamicObject = this.MrpGlobalDataContext.SchemaDataView.OtherOptionList.FirstOrDefault<MrpPlanSchemeDataView.OtherOption>().DataEntity["ATOSchemeId"] as DynamicObject;
+				DynamicObject dynamicObject = this.MrpGlobalDataContext.SchemaDataView.OtherOptionList.FirstOrDefault<PlanSchemaDataView.OtherOption>().DataEntity["ATOSchemeId"] as DynamicObject;
 				if (dynamicObject != null)
 				{
 					DynamicObjectCollection collection = dynamicObject["WriteOffParam"] as DynamicObjectCollection;

@@ -12,11 +12,9 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.EnumConst;
-using IxbeNo.Core.MFG.EnumConst.Enums;
-using IxbeNo.Core.MFG.Integration;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 using IxbeNo.MFG.App;
 using IxbeNo.MFG.ServiceHelper;
-using IxbeNo.MFG.ServiceHelper.PLN.PIS;
 
 namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
 {

@@ -10,8 +10,9 @@ using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.EnumConst;
-using IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
+using static IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
 using IxbeNo.MFG.App;
+using IxbeNo.MFG.Common.BusinessEntity.PLN;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel;
 using System;
 using System.Collections.Generic;
@@ -134,7 +135,7 @@ LEFT JOIN T_BD_STOCK TBSI ON TBSI.FSTOCKID=T1.FSTOCKINID
             }
 
             // These are the stock ids the scheme marks as used, even though the name says org ids.
-            var availableOrgIds = new HashSet<long>(this.MrpGlobalDataContext.SchemaDataView.StockOptionList.Where((MrpPlanSchemeDataView.StockOption w) => w.IsUsedStock).Select((MrpPlanSchemeDataView.StockOption s) => s.StockId_Id));
+            var availableOrgIds = new HashSet<long>(this.MrpGlobalDataContext.SchemaDataView.StockOptionList.Where((PlanSchemaDataView.StockOption w) => w.IsUsedStock).Select((PlanSchemaDataView.StockOption s) => s.StockId_Id));
 
             // Duplicate rows for one entry are collapsed by keeping the first.
             Dictionary<long, DynamicObject> objDic = (from g in dyObjs
@@ -159,13 +160,13 @@ LEFT JOIN T_BD_STOCK TBSI ON TBSI.FSTOCKID=T1.FSTOCKINID
                 {
                     long stockOrgId = current.GetDynamicValue<long>("FSTOCKORGID", 0L);
                     long stockOrgInId = current.GetDynamicValue<long>("FSTOCKORGINID", 0L);
-                    var planAreaOptions = this.MrpGlobalDataContext.SchemaDataView.PlanAreaOptionList.Where((MrpPlanSchemeDataView.PlanAreaOption w) => w.DemandOrgId_Id == stockOrgId).ToList<MrpPlanSchemeDataView.PlanAreaOption>();
+                    var planAreaOptions = this.MrpGlobalDataContext.SchemaDataView.PlanAreaOptionList.Where((PlanSchemaDataView.PlanAreaOption w) => w.DemandOrgId_Id == stockOrgId).ToList<PlanSchemaDataView.PlanAreaOption>();
 
                     // For a non-VMI cross-org transfer, the row is kept only when plan areas exist
                     // for the out org and none of them supplies from the in org; otherwise it is
                     // removed.
-                    if (!(!ListUtils.IsEmpty<MrpPlanSchemeDataView.PlanAreaOption>(planAreaOptions)
-                        && planAreaOptions.All((MrpPlanSchemeDataView.PlanAreaOption w) => w.SupplyOrgId_Id != stockOrgInId)))
+                    if (!(!ListUtils.IsEmpty<PlanSchemaDataView.PlanAreaOption>(planAreaOptions)
+                        && planAreaOptions.All((PlanSchemaDataView.PlanAreaOption w) => w.SupplyOrgId_Id != stockOrgInId)))
                     {
                         this.RelativeDataEntities.RemoveAt(i);
                         continue;

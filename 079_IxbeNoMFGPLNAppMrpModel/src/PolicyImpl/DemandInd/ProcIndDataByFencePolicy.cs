@@ -2,7 +2,6 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Util;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel;
-using IxbeNo.MFG.PLN.App.MrpModel.Param;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -6,7 +6,7 @@ using Kingdee.BOS.Core.Util;
 using Kingdee.BOS.Orm.DataEntity;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.MRP.Base;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
+using static IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel;
 using IxbeNo.MFG.Contracts.PLN.MrpModel;
 using System.Linq;

@@ -1,23 +1,14 @@
 using Kingdee.BOS;
-using Kingdee.BOS.Biz;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.QueryElement;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
-using IxbeNo.Core.MFG.MRP.ParamOption;
 using IxbeNo.Core.SCM;
 using IxbeNo.MFG.App;
-using IxbeNo.MFG.App.Core.MRP;
-using IxbeNo.MFG.App.Core.Utils.BomParamOption;
-using IxbeNo.MFG.App.Utils;
-using IxbeNo.MFG.Core.App.Core;
-using IxbeNo.MFG.Core.App.MRP.S2BalanceSet;
-using IxbeNo.MFG.PLN.App.MrpModel.DSPaln;
 using IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.DelayDemandStrategy;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.PLN;
-using IxbeNo.MFG.ServiceHelper.UTIL;
 
 using System;
 using System.Collections.Generic;
@@ -27,16 +18,10 @@ using System.Text;
 using IxbeNo.Core.MFG.EnumConst;
 using Kingdee.BOS.Resource;
 using IxbeNo.Core.MFG;
-using IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
-using IxbeNo.Core.MFG.Common.BusinessEntity.PDM;
-using IxbeNo.Core.MFG.BomParamOption;
-using IxbeNo.MFG.ServiceHelper.PLN.PIS;
-using IxbeNo.Core.MFG.ParamOption;
+using static IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
 using IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc;
-using IxbeNo.Core.MFG.UTIL;
-using IxbeNo.MFG.MFGResource;
 
 namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.MaterialScope
 {

@@ -3,7 +3,6 @@ using Kingdee.BOS;
 using Kingdee.BOS.Orm.DataEntity;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.PLN.MrpEntity;
-using IxbeNo.MFG.PLN.App.MrpModel.DataExchange.MrpPolicy;
 using IxbeNo.MFG.PLN.App.MrpModel.MrpPlugIn.PlugIn;
 
 namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc

@@ -6,22 +6,17 @@ using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Core.DTO;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.Common;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.EnumConst;
 using IxbeNo.Core.MFG.PLN.MrpEntity;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.ReserveLink;
 using IxbeNo.MFG.Contracts.PLN;
-using IxbeNo.MFG.Contracts.PLN.Policy;
 using IxbeNo.MFG.PLN.App.MrpModel.Util;
-using IxbeNo.MFG.App.CommonModel;
 using IxbeNo.MFG.App;
 using Kingdee.BOS.ServiceFacade.KDServiceFx;
-using Kingdee.BOS.DataStructure;
-using IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 using Kingdee.BOS.Core.Util;
 
 namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc

@@ -13,14 +13,14 @@ using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.Common;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.Core.MFG.EnumConst.Enums;
-using IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
 using IxbeNo.Core.MFG.PLN.MrpEntity;
 using IxbeNo.MFG.App;
 using IxbeNo.MFG.Common.BusinessEntity.BD;
 using IxbeNo.MFG.Common.BusinessEntity.ENG;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
+using static IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
 using IxbeNo.MFG.Contracts.PLN;
 using IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.PLReleaseTypeStrategy;
 using IxbeNo.MFG.PLN.App.MrpModel.Util;
@@ -87,11 +87,11 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc
             base.OnInitializeDataPolicy();
 
             dctReleaseTypeAlgCache = new Dictionary<string, AbstractReleaseTypeStrategy>();
-            dctReleaseTypeAlgCache[Enum.GetName(typeof(Enu_ReleaseType), Enu_ReleaseType.ReleaseToPurReq)] = new ReleaseToPurReq();
-            dctReleaseTypeAlgCache[Enum.GetName(typeof(Enu_ReleaseType), Enu_ReleaseType.ReleaseToMO)] = new ReleaseToMO();
-            dctReleaseTypeAlgCache[Enum.GetName(typeof(Enu_ReleaseType), Enu_ReleaseType.ReleaseToSubcon)] = new ReleaseToSubcon();
-            dctReleaseTypeAlgCache[Enum.GetName(typeof(Enu_ReleaseType), Enu_ReleaseType.ReleaseToTrust)] = new ReleaseToTrust();
-            dctReleaseTypeAlgCache[Enum.GetName(typeof(Enu_ReleaseType), Enu_ReleaseType.ReleaseToPrdLine)] = new ReleaseToPrdLine();
+            dctReleaseTypeAlgCache[Enum.GetName(typeof(Enu_ReleaseType), Enu_ReleaseType.PurChase)] = new ReleaseToPurReq();
+            dctReleaseTypeAlgCache[Enum.GetName(typeof(Enu_ReleaseType), Enu_ReleaseType.Mo)] = new ReleaseToMO();
+            dctReleaseTypeAlgCache[Enum.GetName(typeof(Enu_ReleaseType), Enu_ReleaseType.SubRequest)] = new ReleaseToSubcon();
+            dctReleaseTypeAlgCache[Enum.GetName(typeof(Enu_ReleaseType), Enu_ReleaseType.OrgEnTrust)] = new ReleaseToTrust();
+            dctReleaseTypeAlgCache[Enum.GetName(typeof(Enu_ReleaseType), Enu_ReleaseType.ProductLine)] = new ReleaseToPrdLine();
 
             //分录对应的行数据model
             materialRowModel = new DynamicRowModel(
@@ -214,7 +214,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc
                 // 采购量不等于0时，才生成净需求；
                 if (POQty > 0)
                 {
-                    SplitDemandInfoByDemandSplitSet(demandContextRow, listSupplyInfoRowData[index], POQty, Enu_ReleaseType.ReleaseToPurReq);
+                    SplitDemandInfoByDemandSplitSet(demandContextRow, listSupplyInfoRowData[index], POQty, Enu_ReleaseType.PurChase);
                 }
 
                 // Purchase and subcontract shares are each rounded on their own. The
@@ -225,7 +225,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc
                 // 委外量不等于0时，才生成净需求；
                 if (POSubs > 0)
                 {
-                    SplitDemandInfoByDemandSplitSet(demandContextRow, listSupplyInfoRowData[index], POSubs, Enu_ReleaseType.ReleaseToSubcon);
+                    SplitDemandInfoByDemandSplitSet(demandContextRow, listSupplyInfoRowData[index], POSubs, Enu_ReleaseType.SubRequest);
                 }
 
                 // 剩下的为自产量
@@ -245,7 +245,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc
         /// <param name="supplyInfoRow"></param>
         /// <param name="supplyQty"></param>
         protected virtual void SplitDemandInfoByDemandSplitSet(MrpDemandContext demandContextRow,
-            SUPPLYMANAGEENTRY supplyInfoRow, decimal supplyQty, Enu_ReleaseType releaseType = Enu_ReleaseType.ReleaseToMO)
+            SUPPLYMANAGEENTRY supplyInfoRow, decimal supplyQty, Enu_ReleaseType releaseType = Enu_ReleaseType.Mo)
         {
             // This reads the demand row of the first link that is still short. That row can belong
             // to a different owner context than demandContextRow.DemandDataEntity.
@@ -312,11 +312,11 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc
                 // 日常消耗计划单得不到下达方式，此时下达方式用算法跑出来的规则（IsNeedCreateNetDemand）
                 string releaseTypeByEntry = dyEntryObj.GetDynamicValue<string>("ReleaseType");
                 if (releaseTypeByEntry.Equals("A"))
-                    releaseType = Enu_ReleaseType.ReleaseToMO;
+                    releaseType = Enu_ReleaseType.Mo;
                 if (releaseTypeByEntry.Equals("B"))
-                    releaseType = Enu_ReleaseType.ReleaseToSubcon;
+                    releaseType = Enu_ReleaseType.SubRequest;
                 if (releaseTypeByEntry.Equals("C"))
-                    releaseType = Enu_ReleaseType.ReleaseToPurReq;
+                    releaseType = Enu_ReleaseType.PurChase;
 
                 CreateNetDemandData(demandContextRow, supplyInfoRow, dyEntryObj, splitSupplyQty, releaseType);
             }
@@ -580,7 +580,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc
         /// <param name="dBaseDemandQty"></param>
         /// <returns></returns>
         protected virtual void CreateNetDemandData(MrpDemandContext demandContextRow,
-            SUPPLYMANAGEENTRY supplyInfoRow, decimal dBaseDemandQty, Enu_ReleaseType releaseType = Enu_ReleaseType.ReleaseToMO)
+            SUPPLYMANAGEENTRY supplyInfoRow, decimal dBaseDemandQty, Enu_ReleaseType releaseType = Enu_ReleaseType.Mo)
         {
             CreateNetDemandData(demandContextRow, supplyInfoRow, null, dBaseDemandQty, releaseType);
         }
@@ -593,7 +593,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc
         /// <param name="demandSplitSet"></param>
         /// <param name="dBaseDemandQty"></param>
         protected virtual void CreateNetDemandData(MrpDemandContext demandContextRow,
-            SUPPLYMANAGEENTRY supplyInfoRow, DynamicObject demandSplitSet, decimal dBaseDemandQty, Enu_ReleaseType releaseType = Enu_ReleaseType.ReleaseToMO)
+            SUPPLYMANAGEENTRY supplyInfoRow, DynamicObject demandSplitSet, decimal dBaseDemandQty, Enu_ReleaseType releaseType = Enu_ReleaseType.Mo)
         {
             // This builds a new planned order from the plan-order metadata and leaves it with
             // exactly one sub-head.
@@ -717,7 +717,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc
             UpdateOwnerByCrossOrgTransfer(planOrderDataView, supplyInfoRow);
 
             // 需求有委托组织，且物料的受托加工生成订单为工单时，订单的货主=委托组织
-            if (releaseType == Enu_ReleaseType.ReleaseToTrust)
+            if (releaseType == Enu_ReleaseType.OrgEnTrust)
             {
                 planOrderDataView.OwnerTypeId = "BD_OwnerOrg";
                 planOrderDataView.OwnerId_Id = planOrderDataView.DataEntity.GetDynamicValue<long>("EntrustOrgId_Id");
@@ -729,14 +729,14 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc
             planOrderDataView.PlanerId_Id = mrpPlannerId;
 
             // 下达方式为采购（含CSP）、委外订单，根据物料-下达方式，计算采购员，并指派给计划单
-            if (releaseType == Enu_ReleaseType.ReleaseToSubcon || releaseType == Enu_ReleaseType.ReleaseToPurReq)
+            if (releaseType == Enu_ReleaseType.SubRequest || releaseType == Enu_ReleaseType.PurChase)
             {
                 long buyerId = 0;
                 MrpGlobalDataContext.MtrlPurchaserIds.TryGetValue(planOrderDataView.SupplyMaterialId_Id, out buyerId);
                 planOrderDataView.BuyerId_Id = buyerId;
 
                 // 采购需求且货主为供应商时，供应商带出货主
-                if (releaseType == Enu_ReleaseType.ReleaseToPurReq && planOrderDataView.OwnerTypeId == "BD_Supplier" && materialRowView.IsVmiBusiness)
+                if (releaseType == Enu_ReleaseType.PurChase && planOrderDataView.OwnerTypeId == "BD_Supplier" && materialRowView.IsVmiBusiness)
                 {
                     planOrderDataView.SupplierId_Id = planOrderDataView.OwnerId_Id;
                 }
@@ -825,7 +825,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc
             subHead.BaseYieldQty = planOrderDataView.BaseDemandQty;
 
             // 2.下达方式不是采购申请时，按BOM产出率计算订单数量
-            if (releaseType != Enu_ReleaseType.ReleaseToPurReq)
+            if (releaseType != Enu_ReleaseType.PurChase)
             {
                 CsdYieldRate(demandContextRow, planOrderDataView);
             }
@@ -851,10 +851,10 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc
         /// <param name="releaseType">下达类型</param>
         /// <returns></returns>
         protected virtual AbstractReleaseTypeStrategy CreateReleaseTypeAlgorithmStrategy(MrpDemandContext demandContextRow,
-            DynamicObject planOrderData, Enu_ReleaseType? releaseType = Enu_ReleaseType.ReleaseToMO)
+            DynamicObject planOrderData, Enu_ReleaseType? releaseType = Enu_ReleaseType.Mo)
         {
             if (!releaseType.HasValue)
-                releaseType = Enu_ReleaseType.ReleaseToMO;
+                releaseType = Enu_ReleaseType.Mo;
 
             // Strategies are cached per class instance and reused, so InitializeContext has to be
             // called again for each order.
@@ -1387,10 +1387,10 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc
                         {
                             // 自制用途
                             case Enu_BOMUse.Production:
-                                return Enu_ReleaseType.ReleaseToMO;
+                                return Enu_ReleaseType.Mo;
                             // 委外用途
                             case Enu_BOMUse.Subcontracting:
-                                return Enu_ReleaseType.ReleaseToSubcon;
+                                return Enu_ReleaseType.SubRequest;
                         }
                     }
                 }
@@ -1410,8 +1410,8 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc
         private Enu_ReleaseType GetReleaseType(MrpPlanOrderBillView planOrderDataView, DynamicObject materialData, SUPPLYMANAGEENTRY supplyEntryRow
             , Enu_ReleaseType releaseType)
         {
-            // 特殊处理，不能改为直接赋值 Enu_ReleaseType.ReleaseToPurReq
-            if (releaseType == Enu_ReleaseType.ReleaseToPurReq)
+            // 特殊处理，不能改为直接赋值 Enu_ReleaseType.PurChase
+            if (releaseType == Enu_ReleaseType.PurChase)
             {
                 return releaseType;
             }
@@ -1420,7 +1420,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc
             // purchase.
             if (mtrData.IsProductLine)
             {
-                return Enu_ReleaseType.ReleaseToPrdLine;
+                return Enu_ReleaseType.ProductLine;
             }
 
             long transferOrgId = planOrderDataView.DataEntity.GetDynamicValue<long>("EntrustOrgId_Id");
@@ -1461,18 +1461,18 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc
                 {
                     if (buyMaterialView.ConfigType.Equals("B"))
                     {
-                        return Enu_ReleaseType.ReleaseToSubcon;
+                        return Enu_ReleaseType.SubRequest;
                     }
                 }
                 else if (srcMaterialRowView.ConfigType.Equals("B"))
                 {
                     if (toTrust && buyMaterialView.ConfigType.Equals("A"))
                     {
-                        return Enu_ReleaseType.ReleaseToTrust;
+                        return Enu_ReleaseType.OrgEnTrust;
                     }
                     else if (buyMaterialView.ConfigType.Equals("B"))
                     {
-                        return Enu_ReleaseType.ReleaseToSubcon;
+                        return Enu_ReleaseType.SubRequest;
                     }
                 }
                 return releaseType;
@@ -1482,7 +1482,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc
             {
                 if (buyMaterialView.ConfigType.Equals("B"))
                 {
-                    return Enu_ReleaseType.ReleaseToSubcon;
+                    return Enu_ReleaseType.SubRequest;
                 }
                 return releaseType;
             }
@@ -1491,7 +1491,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc
             {
                 if (toTrust && srcMaterialRowView.ErpClsId.Equals("3") && buyMaterialView.ErpClsId.Equals("2"))
                 {
-                    return Enu_ReleaseType.ReleaseToTrust;
+                    return Enu_ReleaseType.OrgEnTrust;
                 }
             }
 
@@ -1502,15 +1502,15 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc
             {
                 if (toTrust)
                 {
-                    return Enu_ReleaseType.ReleaseToTrust;
+                    return Enu_ReleaseType.OrgEnTrust;
                 }
             }
             // 非手工指派且下达方式为生产时
-            if (!supplyEntryRow.CreatedByHand && releaseType == Enu_ReleaseType.ReleaseToMO)
+            if (!supplyEntryRow.CreatedByHand && releaseType == Enu_ReleaseType.Mo)
             {
                 if (toTrust)
                 {
-                    return Enu_ReleaseType.ReleaseToTrust;
+                    return Enu_ReleaseType.OrgEnTrust;
                 }
             }
             return releaseType;

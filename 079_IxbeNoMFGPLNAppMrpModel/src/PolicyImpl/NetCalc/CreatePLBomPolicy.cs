@@ -1,3 +1,4 @@
+using IxbeNo.Core.MFG.ENG.BomExpand.PlugIn;
 using Kingdee.BOS;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.Metadata;

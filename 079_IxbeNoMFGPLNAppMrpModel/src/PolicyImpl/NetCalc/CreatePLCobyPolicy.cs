@@ -9,7 +9,6 @@ using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.Common;
 using IxbeNo.Core.MFG.EnumConst;
-using IxbeNo.Core.MFG.MRP;
 using IxbeNo.Core.MFG.PLN.MrpEntity;
 using IxbeNo.MFG.App;
 using IxbeNo.MFG.Common.BusinessEntity.ENG;

@@ -3,9 +3,8 @@ using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Util;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.ServiceHelper;
-using IxbeNo.Core.MFG.DependencyAttribute.Constructor;
 using IxbeNo.Core.MFG.PLN.MrpEntity;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
+using static IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.Reserve;
 using IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.BalanceStrategy;
@@ -15,7 +14,6 @@ using System.Collections.Generic;
 using System.Linq;
 using IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.DemandQueue;
 using IxbeNo.Core.MFG.EnumConst;
-using IxbeNo.Core.MFG.MFGServiceHelper;
 
 namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc
 {

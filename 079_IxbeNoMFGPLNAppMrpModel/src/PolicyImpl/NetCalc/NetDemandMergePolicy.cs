@@ -5,7 +5,6 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.PLN.MrpEntity;
-using IxbeNo.MFG.Contracts.PLN.Enums;
 using IxbeNo.MFG.PLN.App.MrpModel.MrpPlugIn.PlugIn.Args;
 using IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.MergePolicy;
 using System.Collections.Generic;

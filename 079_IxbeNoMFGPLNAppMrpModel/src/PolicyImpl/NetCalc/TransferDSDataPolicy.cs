@@ -15,7 +15,7 @@ using IxbeNo.MFG.App;
 using IxbeNo.MFG.App.Util;
 using IxbeNo.MFG.Common.BusinessEntity.ENG.BomExpand;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
+using static IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
 using IxbeNo.MFG.Contracts;
 using IxbeNo.MFG.PLN.App.MrpModel.MrpDynamicPolicy;
 using IxbeNo.MFG.PLN.App.MrpModel.Util;
@@ -204,7 +204,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc
 			}
 		}
 
-		protected virtual DynamicObject CreateRelativeDemandData(MrpNetDemandContextGroup demandGroupRow, BomExpandView.BomExpandResult bomExpandRow, DynamicObject planOrderData, decimal dDemandQty, Enums.Enu_ReleaseType? releaseType)
+		protected virtual DynamicObject CreateRelativeDemandData(MrpNetDemandContextGroup demandGroupRow, BomExpandView.BomExpandResult bomExpandRow, DynamicObject planOrderData, decimal dDemandQty, IxbeNo.Core.MFG.EnumConst.Enums.Enu_ReleaseType? releaseType)
 		{
 			return MrpNetCalcUtil.CreateDemandDataByBomExpandResult(base.ExtendServiceProvider, demandGroupRow.MrpNetDemandContextRows, bomExpandRow, (PlanOrderBillView)planOrderData, this.FieldMapHandles, this.PLBomDemandFieldMapHandles, dDemandQty, releaseType, (string k) => this.GetDynamicFieldValue(k, demandGroupRow.HeadRow.OwnerDemandContext.MaterialDataEntity));
 		}

@@ -1,27 +1,19 @@
 using Kingdee.BOS;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.EntityElement;
-using Kingdee.BOS.DataEntity.Entity;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EnumConst;
-using IxbeNo.Core.MFG.MRP.DataEntity;
 using IxbeNo.Core.MFG.PLN.MrpEntity;
 using IxbeNo.MFG.App;
-using IxbeNo.MFG.App.Core.MRP.S2BalanceSet;
-using IxbeNo.MFG.PLN.App.MrpModel.BusinessLogic;
-using IxbeNo.MFG.PLN.App.MrpModel.DSPaln;
-using IxbeNo.MFG.PLN.App.MrpModel.ExtPlugIn.ArgObj;
 using IxbeNo.MFG.PLN.App.MrpModel.MrpPlugIn.PlugIn.Args;
 using IxbeNo.MFG.ServiceHelper;
-using IxbeNo.MFG.ServiceHelper.UTIL;
 using System.Collections.Generic;
 using IxbeNo.Core.MFG;
-using IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 using IxbeNo.Core.MFG.EntityHelper;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.DataEntity;
-using IxbeNo.Core.PLN.StateMachine;
 using Kingdee.BOS.Log;
 using IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.DelayDemandStrategy;
 

@@ -1,6 +1,6 @@
-using Kingdee.BOS.Context;
+using static Kingdee.BOS.Context;
 using Kingdee.BOS.Orm.DataEntity;
-using IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 using IxbeNo.Core.MFG.PLN.MrpEntity;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
 using IxbeNo.MFG.Contracts.PLN.Reserve;

@@ -5,7 +5,7 @@ using System;
 using System.Linq;
 using Kingdee.BOS.Resource;
 using IxbeNo.Core.MFG;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel.MrpPlanSchemeDataView;
+using static IxbeNo.MFG.Common.BusinessEntity.PLN.PlanSchemaDataView;
 using Kingdee.BOS.Util;
 using Enu_MrpLogDetailClass = IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_MrpLogDetailClass;
 

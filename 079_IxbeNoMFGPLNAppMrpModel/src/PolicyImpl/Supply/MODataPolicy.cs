@@ -21,19 +21,17 @@ using IxbeNo.MFG.App;
 using IxbeNo.MFG.App.Core;
 using IxbeNo.MFG.App.ServiceHelper;
 using IxbeNo.MFG.Contracts;
-using IxbeNo.MFG.Core.MRP;
 using IxbeNo.MFG.DependencyCore;
-using IxbeNo.MFG.PLN.App.MrpModel.Core;
 using IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand;
 using IxbeNo.MFG.PLN.App.MrpModel.Util;
 using IxbeNo.MFG.PLN.Common.BusinessEntity;
 using IxbeNo.MFG.PLN.Common.BusinessEntity.MrpModel;
 using Kingdee.BOS.Core.Pack;
 using IxbeNo.Core.MFG.ADO;
-using IxbeNo.Core.MFG.EnumConst.Enums;
-using IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel.MrpPlanSchemeDataView;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
+using static IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
+using static IxbeNo.MFG.Common.BusinessEntity.PLN.PlanSchemaDataView;
 
 namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Supply
 {

@@ -5,9 +5,9 @@ using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Orm.DataEntity;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.Core.MFG.EnumConst.Enums;
-using IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
+using static IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
 using IxbeNo.MFG.PLN.App.MrpModel.Util;
 using IxbeNo.MFG.PLN.Common.BusinessEntity.MrpModel;
 using Kingdee.BOS;
@@ -21,12 +21,10 @@ using IxbeNo.MFG.App;
 using IxbeNo.MFG.App.Core;
 using IxbeNo.MFG.App.ServiceHelper;
 using IxbeNo.MFG.Contracts;
-using IxbeNo.MFG.Core.MRP;
 using IxbeNo.MFG.DependencyCore;
-using IxbeNo.MFG.PLN.App.MrpModel.Core;
 using IxbeNo.MFG.PLN.Common.BusinessEntity;
 using Kingdee.BOS.Core.Pack;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel.MrpPlanSchemeDataView;
+using static IxbeNo.MFG.Common.BusinessEntity.PLN.PlanSchemaDataView;
 
 namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Supply
 {

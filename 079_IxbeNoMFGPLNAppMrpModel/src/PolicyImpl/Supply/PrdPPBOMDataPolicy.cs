@@ -1,9 +1,9 @@
 using System.Text;
 using Kingdee.BOS;
 using Kingdee.BOS.Core.Interaction;
-using IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel.MrpPlanSchemeDataView;
+using static IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
+using static IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
+using static IxbeNo.MFG.Common.BusinessEntity.PLN.PlanSchemaDataView;
 using IxbeNo.MFG.Contracts.PLN;
 
 namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Supply

@@ -1,7 +1,7 @@
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Resource;
-using IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
+using static IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
+using static IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
 
 namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Supply
 {

@@ -1,9 +1,9 @@
 using Kingdee.BOS;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel.MrpPlanSchemeDataView;
-using IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
+using static IxbeNo.MFG.Common.BusinessEntity.PLN.PlanSchemaDataView;
+using static IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
+using static IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
 using IxbeNo.MFG.Contracts.PLN;
 using System;
 

@@ -1,9 +1,9 @@
 using System.Linq;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel.MrpPlanSchemeDataView;
+using static IxbeNo.MFG.Common.BusinessEntity.PLN.PlanSchemaDataView;
 using System.Text;
 using Kingdee.BOS;
-using IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
+using static IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
+using static IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
 
 namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Supply
 {

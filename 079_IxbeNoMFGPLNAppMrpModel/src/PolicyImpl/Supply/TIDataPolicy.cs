@@ -11,12 +11,8 @@ using Kingdee.BOS.Core.Metadata.QueryElement;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
-using IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
-using IxbeNo.Core.MFG.MrpGlobal;
-using IxbeNo.Core.MFG.MrpGlobal.SourceDataContext;
-using IxbeNo.Core.MFG.MRP.ParamOption;
+using static IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
 using IxbeNo.Core.MFG.Utils;
-using IxbeNo.MFG.Contracts.PLN.MrpModel;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel;
 using IxbeNo.MFG.PLN.App.MrpModel.Util;
 

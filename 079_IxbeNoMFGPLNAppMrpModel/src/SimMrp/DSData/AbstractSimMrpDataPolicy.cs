@@ -7,8 +7,6 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.Core.MFG.MrpGlobal;
-using IxbeNo.Core.MFG.MRP.ParamOption;
 using IxbeNo.MFG.App;
 using IxbeNo.MFG.PLN.App.MrpModel.Util;
 

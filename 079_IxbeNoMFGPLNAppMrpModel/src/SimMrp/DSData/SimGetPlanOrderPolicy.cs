@@ -3,7 +3,6 @@ using System.Text;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Orm.DataEntity;
 using IxbeNo.MFG.App;
-using IxbeNo.Core.MFG.MRP.ParamOption;
 
 
 namespace IxbeNo.MFG.PLN.App.MrpModel.SimMrp.DSData

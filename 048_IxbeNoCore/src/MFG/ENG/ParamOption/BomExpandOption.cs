@@ -60,6 +60,23 @@ namespace IxbeNo.Core.MFG.ENG.ParamOption
     [Serializable]
     public class MemBomExpandOption : BomExpandOption
     {
+        /// <summary>The expansion mode (057 LowestBomCode: SmallLargeQty).</summary>
+        public IxbeNo.Core.MFG.EnumConst.Enums.BomExpand.Enu_BomExpandMode Mode { get; set; }
+
+        /// <summary>The system date of the run.</summary>
+        public DateTime SysDate { get; set; }
+
+        /// <summary>The date the BOM rows must be valid on.</summary>
+        public DateTime? ValidDate { get; set; }
+
+        /// <summary>Whether the materials' planning strategy is considered.</summary>
+        public bool CsdMtrlPlanStrategy { get; set; }
+
+        /// <summary>Whether expired child materials are removed.</summary>
+        public bool DeleteExpireMaterial { get; set; }
+
+        /// <summary>Whether forbidden BOMs are expanded.</summary>
+        public bool IsExpandForbidden { get; set; }
     }
 
     /// <summary>

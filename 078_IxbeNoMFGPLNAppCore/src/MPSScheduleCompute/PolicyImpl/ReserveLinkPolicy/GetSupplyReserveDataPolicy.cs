@@ -6,7 +6,7 @@ using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.MFG.App;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
 using IxbeNo.MFG.Contracts.PLN.Reserve;
-using IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 using System;
 using System.Collections.Generic;
 

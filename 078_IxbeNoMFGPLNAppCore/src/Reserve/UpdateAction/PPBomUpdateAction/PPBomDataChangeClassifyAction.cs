@@ -36,7 +36,7 @@ using IxbeNo.MFG.ServiceHelper.ENG;
 using IxbeNo.MFG.ENG.Common.Core;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.Core.ReserveLinkQuery;
-using IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.ReserveLink;
 using IxbeNo.MFG.PLN.App.MrpModel.Reserved;
 using Kingdee.BOS.Workflow.ServiceHelper;

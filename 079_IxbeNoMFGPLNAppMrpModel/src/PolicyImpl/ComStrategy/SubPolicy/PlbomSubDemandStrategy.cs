@@ -1,5 +1,4 @@
 using IxbeNo.Core.MFG;
-using IxbeNo.Core.MFG.Common.InnerService;
 using IxbeNo.Core.MFG.EntityHelper;
 
 using Kingdee.BOS;
@@ -11,10 +10,7 @@ using Kingdee.BOS.Util;
 
 using IxbeNo.MFG.App;
 using IxbeNo.MFG.Common.BusinessEntity.BD;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.MRP;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpDemandCalcView;
-using IxbeNo.MFG.Common.InnerService.PLN.MrpCalcBill;
+using static IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
 
 namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.ComStrategy.SubPolicy
 {

@@ -10,10 +10,8 @@ using Kingdee.BOS.Util;
 
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG;
-using IxbeNo.Core.MFG.Common.InnerService;
 using IxbeNo.MFG.App;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
-using IxbeNo.MFG.Common.InnerService.PLN.MrpCalcBill;
+using static IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
 using IxbeNo.MFG.Contracts.PRD;
 using IxbeNo.MFG.Contracts.SUB;
 using Kingdee.BOS.Core.Enums;

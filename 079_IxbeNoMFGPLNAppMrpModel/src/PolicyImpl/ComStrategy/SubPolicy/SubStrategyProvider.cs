@@ -1,8 +1,7 @@
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 
-using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
-using IxbeNo.MFG.Common.InnerService.PLN.MrpCalcBill;
+using static IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
 
 using System.Collections.Generic;
 

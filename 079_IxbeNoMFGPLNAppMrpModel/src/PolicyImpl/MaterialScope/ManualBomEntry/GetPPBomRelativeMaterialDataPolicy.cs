@@ -1,6 +1,5 @@
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
-using IxbeNo.MFG.App.ENG.BomExpand.BomSourceBuilder;
 using System.Collections.Generic;
 
 namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.MaterialScope.ManualBomEntry

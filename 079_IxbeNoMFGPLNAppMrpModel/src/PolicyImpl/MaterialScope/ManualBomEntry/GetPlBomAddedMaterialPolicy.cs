@@ -5,8 +5,6 @@ using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.MFG.PLN.Common.MrpModel.BusinessEntity;
-using IxbeNo.MFG.PLN.Common.MrpModel.BusinessEntity.Enums;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -11,7 +11,7 @@ using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.PLN.WriteOff.WriteOffArgs;
 using IxbeNo.MFG.App;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
+using static IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
 using System;
 using System.Collections.Generic;
 using System.Linq;

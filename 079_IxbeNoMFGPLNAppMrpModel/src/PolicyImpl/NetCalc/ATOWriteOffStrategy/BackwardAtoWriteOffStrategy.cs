@@ -3,7 +3,7 @@ using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.PLN.WriteOff.WriteOffArgs;
 using System.Collections.Generic;
 using IxbeNo.Core.MFG;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
+using static IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
 
 namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.ATOWriteOffStrategy
 {

@@ -5,7 +5,7 @@ using System;
 using System.Collections.Generic;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
+using static IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
 using System.Linq;
 
 namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.ATOWriteOffStrategy

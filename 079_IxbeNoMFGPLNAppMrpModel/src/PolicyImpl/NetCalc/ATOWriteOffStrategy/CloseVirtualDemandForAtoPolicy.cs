@@ -15,7 +15,6 @@ using IxbeNo.Core.MFG.ENG.ParamOption;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.Contracts.ENG;
-using IxbeNo.MFG.Contracts.Service.ServiceArgs;
 using IxbeNo.MFG.PLN.App.MrpModel.MrpPlugIn;
 using IxbeNo.MFG.App;
 

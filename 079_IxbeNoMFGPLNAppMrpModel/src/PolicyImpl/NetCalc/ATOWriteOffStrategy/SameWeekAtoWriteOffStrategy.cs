@@ -4,7 +4,7 @@ using IxbeNo.Core.MFG.PLN.WriteOff.WriteOffArgs;
 using System;
 using System.Collections.Generic;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
+using static IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
 
 namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.ATOWriteOffStrategy
 { 

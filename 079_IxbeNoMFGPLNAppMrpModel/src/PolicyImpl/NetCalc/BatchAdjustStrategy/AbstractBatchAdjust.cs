@@ -4,14 +4,10 @@ using Kingdee.BOS;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EnumConst;
-using IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 using IxbeNo.Core.MFG.PLN.MrpEntity;
-using IxbeNo.MFG.App.CommonModel;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.SingleBomReplace;
 using IxbeNo.MFG.Contracts.PLN;
-using IxbeNo.MFG.Contracts.PLN.Policy;
-using IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.BillGeneration.PublicOperation.SingleReplace;
 using IxbeNo.MFG.PLN.App.MrpModel.Util;
 
 namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.BatchAdjustStrategy

@@ -1,4 +1,4 @@
-using IxbeNo.MFG.Common.BusinessEntity.ENG.BomView;
+using static IxbeNo.MFG.Common.BusinessEntity.ENG.BomView;
 
 namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.DelayDemandStrategy;
 /// <summary>

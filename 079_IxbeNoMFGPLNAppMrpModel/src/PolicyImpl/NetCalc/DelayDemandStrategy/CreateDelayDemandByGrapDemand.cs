@@ -5,7 +5,7 @@ using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.Core.MFG.MFGErrorIdConst;
+using static IxbeNo.Core.MFG.MFGErrorIdConst;
 using IxbeNo.Core.MFG.PLN.MrpEntity;
 using IxbeNo.MFG.App;
 using IxbeNo.MFG.Contracts.PLN;

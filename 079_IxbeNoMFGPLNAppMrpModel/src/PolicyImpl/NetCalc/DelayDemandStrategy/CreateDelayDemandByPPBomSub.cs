@@ -13,9 +13,9 @@ using IxbeNo.Core.BD;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.PLN.MrpEntity;
 using IxbeNo.MFG.App;
-using IxbeNo.MFG.Common.BusinessEntity.ENG.BomView;
+using static IxbeNo.MFG.Common.BusinessEntity.ENG.BomView;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
+using static IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel;
 using IxbeNo.MFG.Contracts.PLN.Reserve;
 using IxbeNo.MFG.PLN.App.MrpModel.MrpDynamicPolicy;
@@ -325,7 +325,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.DelayDemandStrategy
             ppBomEntry["UseRate"] = 100 * (baseStdQty * ppBomEntry.GetDynamicValue<decimal>("BaseDenominator")) / (ppBomEntry.GetDynamicValue<decimal>("BaseNumerator") * baseQty);
             // The value is rounded to 10 decimals here, while RecalcPPBomEntryQtyField rounds to
             // 8, so the same share can differ in the last digits.
-            ppBomEntry["UseRate"] = BOS.MathUtil.Round(ppBomEntry.GetDynamicValue<decimal>("UseRate"), 10, RoundMode.AwayFromZero);
+            ppBomEntry["UseRate"] = Kingdee.BOS.MathUtil.Round(ppBomEntry.GetDynamicValue<decimal>("UseRate"), 10, RoundMode.AwayFromZero);
         }
 
         protected virtual void UpdateMainItemInfo(MrpDemandContext mrpDemandContextRow, IEnumerable<MrpSubstitutionData> mrpSubstitutionDataItems, DynamicObject ppbomData)
@@ -444,7 +444,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.DelayDemandStrategy
                             // rounded up to the substitute's base unit precision.
                             var keyItemQty = this.GetChildQtyByMain(keyItemrelationLink, keyTreeEntry, mainMaterialData.CsdScrap, keyItemMaterialData.CsdScrap, ppbomEntry);
                             var materialData = (MaterialData)MrpGlobalDataContext.MaterialDataObject(subReserveLinkView.Material_Id);
-                            subReserveLinkView.BaseDemandQty = BOS.MathUtil.Round(keyItemQty, (int)materialData.BaseUnitID.Precision, RoundMode.Ceiling);
+                            subReserveLinkView.BaseDemandQty = Kingdee.BOS.MathUtil.Round(keyItemQty, (int)materialData.BaseUnitID.Precision, RoundMode.Ceiling);
                         }
                     }
                 }
@@ -536,7 +536,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.DelayDemandStrategy
                             reserveLinkEntryView.BaseDemandQty = reserveLinkEntryView.BaseDemandQty > demandQty ? demandQty : reserveLinkEntryView.BaseDemandQty;
                             // Each non-last link is rounded up to the base unit precision. The
                             // running remainder absorbs the excess.
-                            reserveLinkEntryView.BaseDemandQty = BOS.MathUtil.Round(reserveLinkEntryView.BaseDemandQty, (int)mainMaterialData.BaseUnitID.Precision, RoundMode.Ceiling);
+                            reserveLinkEntryView.BaseDemandQty = Kingdee.BOS.MathUtil.Round(reserveLinkEntryView.BaseDemandQty, (int)mainMaterialData.BaseUnitID.Precision, RoundMode.Ceiling);
                             mainDemand += reserveLinkEntryView.BaseDemandQty;
                         }
                         demandQty = totalDemandQty - mainDemand;
@@ -664,7 +664,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.DelayDemandStrategy
                                 reserveLinkEntryView.BaseDemandQty = requireCapacity > demandQty ? demandQty : requireCapacity;
                             }
                             reserveLinkEntryView.BaseDemandQty = reserveLinkEntryView.BaseDemandQty > demandQty ? demandQty : reserveLinkEntryView.BaseDemandQty;
-                            reserveLinkEntryView.BaseDemandQty = BOS.MathUtil.Round(reserveLinkEntryView.BaseDemandQty, (int)subsMaterialData.BaseUnitID.Precision, RoundMode.Ceiling);
+                            reserveLinkEntryView.BaseDemandQty = Kingdee.BOS.MathUtil.Round(reserveLinkEntryView.BaseDemandQty, (int)subsMaterialData.BaseUnitID.Precision, RoundMode.Ceiling);
                             allocatedQty += reserveLinkEntryView.BaseDemandQty;
                         }
                     }
@@ -1283,7 +1283,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.DelayDemandStrategy
             // The substitute's share is its parent-equivalent quantity (std × denominator /
             // numerator) over the main row's. Example: substitute 30 at 1/1 against main 60 at
             // 2/1, so 30 / 120 = 25%. The result is capped at 100.
-            decimal useRate = BOS.MathUtil.Round(100 * (plBomEntryView.GetDynamicValue<decimal>("BaseStdQty") * plBomEntryView.GetDynamicValue<decimal>("BaseDenominator") / plBomEntryView.GetDynamicValue<decimal>("BaseNumerator")
+            decimal useRate = Kingdee.BOS.MathUtil.Round(100 * (plBomEntryView.GetDynamicValue<decimal>("BaseStdQty") * plBomEntryView.GetDynamicValue<decimal>("BaseDenominator") / plBomEntryView.GetDynamicValue<decimal>("BaseNumerator")
                                                  / (plBomMainEntryView.GetDynamicValue<decimal>("BaseStdQty") * plBomMainEntryView.GetDynamicValue<decimal>("BaseDenominator") / plBomMainEntryView.GetDynamicValue<decimal>("BaseNumerator"))), 8, RoundMode.AwayFromZero);
             // The cap keeps a substitute that was written off beyond the main row from taking more
             // than the whole group.
@@ -1360,7 +1360,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.DelayDemandStrategy
             // UseRate is the new standard quantity as a percent of the standard quantity before
             // the reserve-based recalculation. Example: 80 before and 60 after gives 75. A zero
             // prior standard quantity makes this divide by zero.
-            plBomEntryView["UseRate"] = BOS.MathUtil.Round(100 * (plBomEntryView.GetDynamicValue<decimal>("BaseStdQty") / stdQty), 8, RoundMode.AwayFromZero);
+            plBomEntryView["UseRate"] = Kingdee.BOS.MathUtil.Round(100 * (plBomEntryView.GetDynamicValue<decimal>("BaseStdQty") / stdQty), 8, RoundMode.AwayFromZero);
             //(P列：必备用量)
             plBomEntryView["BaseMustQty"] = plBomEntryView.GetDynamicValue<bool>("IsGetScrapd") ?
                                             plBomEntryView.GetDynamicValue<decimal>("BaseNeedQty") : plBomEntryView.GetDynamicValue<decimal>("BaseStdQty");

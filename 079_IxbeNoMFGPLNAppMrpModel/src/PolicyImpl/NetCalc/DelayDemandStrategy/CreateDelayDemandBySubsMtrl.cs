@@ -17,8 +17,6 @@ using IxbeNo.MFG.App;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel;
 using IxbeNo.MFG.Contracts.PLN.Reserve;
-using IxbeNo.MFG.PLN.App.MrpModel.Helper;
-using IxbeNo.MFG.PLN.App.MrpModel.Model;
 using IxbeNo.MFG.PLN.App.MrpModel.MrpDynamicPolicy;
 using IxbeNo.MFG.PLN.App.MrpModel.Util;
 using BOMCHILDLOTBASEDQTY = IxbeNo.MFG.Common.BusinessEntity.ENG.BomView.BOMCHILDLOTBASEDQTY;

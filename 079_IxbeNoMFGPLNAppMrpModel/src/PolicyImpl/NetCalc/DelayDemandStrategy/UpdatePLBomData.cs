@@ -1,11 +1,10 @@
 using Kingdee.BOS;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
-using IxbeNo.Core.MFG.DependencyAttribute.Constructor;
 using IxbeNo.Core.MFG.PLN.MrpEntity;
 using IxbeNo.MFG.App;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
+using static IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
 using IxbeNo.MFG.Contracts.PLN;
 using IxbeNo.MFG.PLN.App.MrpModel.Util;
 using System;

@@ -1,13 +1,9 @@
 using Kingdee.BOS;
 using Kingdee.BOS.Orm;
 using IxbeNo.Core.MFG;
-using IxbeNo.Core.MFG.DependencyAttribute.Constructor;
 using IxbeNo.Core.MFG.PLN.MrpEntity;
 using IxbeNo.Core.MFG.PLN.MrpModel;
-using IxbeNo.Core.MFG.PLN.MrpModel.MrpPlugIn;
 using IxbeNo.MFG.PLN.App.MrpModel.MrpPlugIn.PlugIn;
-using IxbeNo.Core.MFG.PLN.MrpModel.MrpPlugIn.PlugInEntity;
-using IxbeNo.Core.MFG.PLN.Util;
 using IxbeNo.MFG.Contracts.PLN.Reserve;
 
 namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.DemandQueue

@@ -1,4 +1,4 @@
-using IxbeNo.MFG.Common.BusinessEntity.ENG.BomView;
+using static IxbeNo.MFG.Common.BusinessEntity.ENG.BomView;
 using IxbeNo.MFG.PLN.App.MrpModel.Util;
 using System;
 

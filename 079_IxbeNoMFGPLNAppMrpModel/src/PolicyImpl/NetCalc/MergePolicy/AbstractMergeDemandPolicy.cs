@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using IxbeNo.Core.MFG.PLN.MrpEntity;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
+using static IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
 using IxbeNo.MFG.PLN.App.MrpModel.MrpPlugIn.PlugIn;
 using IxbeNo.Core.MFG;
 using Kingdee.BOS;

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
+using static IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
 using IxbeNo.Core.MFG.PLN.MrpEntity;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.MFG.PLN.App.MrpModel.Util;

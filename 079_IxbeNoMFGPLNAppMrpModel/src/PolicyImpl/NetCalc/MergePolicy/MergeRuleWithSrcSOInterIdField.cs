@@ -17,7 +17,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.MergePolicy
         {
             // Runs for lot-for-lot order policy or for materials not flagged as MRP combined
             // bills.
-            return this.MaterialRowView.OrderPolicy == EnumConst.Enums.Enu_OrderStrategy.LOT.ToString("D") || !this.MaterialRowView.IsMrpComBill;
+            return this.MaterialRowView.OrderPolicy == IxbeNo.Core.MFG.EnumConst.Enums.Enu_OrderStrategy.LOT.ToString("D") || !this.MaterialRowView.IsMrpComBill;
         }
 
         /// <summary>

@@ -11,15 +11,9 @@ using Kingdee.BOS.Util;
 
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.EnumConst;
-using IxbeNo.Core.MFG.MRP;
-using IxbeNo.Core.MFG.MRP.ParamOption;
-using IxbeNo.Core.MFG.MRP.PlanOrder;
-using IxbeNo.Core.MFG.MRP.ReqOrder;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.Core.SCM;
-using IxbeNo.MFG.App.ServiceHelper;
 using IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand;
-using IxbeNo.MFG.PLN.Common.BusinessEntity.SimMrp;
 
 namespace IxbeNo.MFG.PLN.App.MrpModel.SimMrp.PolicyImpl.Demand
 {
