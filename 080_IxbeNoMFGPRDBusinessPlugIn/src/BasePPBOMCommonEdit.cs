@@ -784,7 +784,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
 					long workShopId = 0;
 					if (this.View.BusinessInfo.GetForm().Id == "PRD_PPBOM")
 					{
-						workShopId = this.Model.GetValue<long>("FWorkshopID", -1, "FBillHead");
+						workShopId = this.Model.GetValue<long>("FWorkshopID", -1, entityKey: "FBillHead");
 					}
 					else if (this.View.BusinessInfo.GetForm().Id == "PRD_PPBOMChange")
 					{
@@ -946,8 +946,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
 			long moEntryId = 0;
 			if (this.View.BusinessInfo.GetForm().Id.Equals("PRD_PPBOM"))
 			{
-				moId = this.Model.GetValue<long>("FMoId", -1, "FBillHead");
-				moEntryId = this.Model.GetValue<long>("FMOEntryID", -1, "FBillHead");
+				moId = this.Model.GetValue<long>("FMoId", -1, entityKey: "FBillHead");
+				moEntryId = this.Model.GetValue<long>("FMOEntryID", -1, entityKey: "FBillHead");
 			}
 			else
 			{

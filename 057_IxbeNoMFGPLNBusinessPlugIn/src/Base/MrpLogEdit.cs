@@ -2242,7 +2242,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
             {
                 FormId = formId,
                 SelectItems = Kingdee.BOS.Core.Metadata.SelectorItemInfo.CreateItems("FID"),
-                FilterClauseWihtKey = string.Format(" {0}  = '{1}' AND {2} IN ('{3}','{4}','{5}')", "FComputerNo", EscapeSqlValue(this._mrpBillData.BillNo), "FReleaseStatus", (int)PLNReleaseStatus.TOBERELEASED, (int)PLNReleaseStatus.PARTIALRELEASED, (int)PLNReleaseStatus.OUTOFDATEINFORCE)
+                FilterClauseWihtKey = string.Format(" {0}  = '{1}' AND {2} IN ('{3}','{4}','{5}')", "FComputerNo", EscapeSqlValue(this._mrpBillData.BillNo), "FReleaseStatus", (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_PL_ReleaseStatus.KdPlan, (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_PL_ReleaseStatus.KdDemandConfirm, (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_PL_ReleaseStatus.KdSupplyConfirm)
             };
             var resultDataCollection = Kingdee.BOS.ServiceHelper.QueryServiceHelper.GetDynamicObjectCollection(
                 this.Context, parameterBuider, null);

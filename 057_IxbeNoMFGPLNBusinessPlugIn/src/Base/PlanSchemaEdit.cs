@@ -812,7 +812,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
         private void DSEntityIsSelectValueChanged(int rowIndex, bool newValueIsChecked)
         {
             // 给FORMID赋值            
-            Entity entity = this.View.BusinessInfo.GetEntryEntity("FDSEntity");
+            EntryEntity entity = this.View.BusinessInfo.GetEntryEntity("FDSEntity");
             DynamicObject row = this.Model.GetEntityDataObject(entity, rowIndex);
             string formType = ((DSOption)row).FormType;
             string billTypeId = ((DSOption)row).BillTypeId_Id;
@@ -1850,8 +1850,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
                     // form, so the bill types of one form stay together. Only a form that is not
                     // present at all is appended at the end.
                     int index = dataEntries.FindLastIndex(temp, onlyFormEqualityComparer);
-                    (temp as DSOption).IsSelect = false;
-                    (temp as DSOption).CsdNoApprove = false;
+                    ((DSOption)temp).IsSelect = false;
+                    ((DSOption)temp).CsdNoApprove = false;
                     if (index >= 0)
                     {
                         dataEntries.Insert(index + 1, temp);
@@ -1906,7 +1906,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
                     // This works the same way as the plan-source merge: a new bill type goes after
                     // the last row of its form, otherwise at the end.
                     int index = dataEntries.FindLastIndex(temp, onlyFormEqualityComparer);
-                    (temp as DemandOption).IsSelect = false;
+                    ((DemandOption)temp).IsSelect = false;
                     if (index >= 0)
                     {
                         dataEntries.Insert(index + 1, temp);
@@ -1958,8 +1958,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
                     // Supply rows reset both the selection and the submit flag for newly offered
                     // bill types.
                     int index = dataEntries.FindLastIndex(temp, onlyFormEqualityComparer);
-                    (temp as SupplyOption).IsSelect = false;
-                    (temp as SupplyOption).CsdNoApprove = false;
+                    ((SupplyOption)temp).IsSelect = false;
+                    ((SupplyOption)temp).CsdNoApprove = false;
                     if (index >= 0)
                     {
                         dataEntries.Insert(index + 1, temp);
@@ -2061,7 +2061,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
                     // The plan's stock set only grows by explicit choice.
                     if (!dataEntries.Contains(temp, equalityComparer))
                     {
-                        (temp as StockOption).IsUsedStock = false;
+                        ((StockOption)temp).IsUsedStock = false;
                         dataEntries.Add(temp);
                     }
                 }

@@ -63,7 +63,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
             // The loaded view is kept in a field because the picker callback later reads its
             // demand organisation and entry rows. That callback assumes this field still holds the
             // source chosen here.
-            selectedBaseView = BusinessDataServiceHelper.LoadSingle(this.Context, supplyManagerSelectedRowCollection.FirstOrDefault().PrimaryKeyValue, this.View.BillBusinessInfo.GetDynamicObjectType(), null) as SupplyManagerView;
+            selectedBaseView = (SupplyManagerView)BusinessDataServiceHelper.LoadSingle(this.Context, supplyManagerSelectedRowCollection.FirstOrDefault().PrimaryKeyValue, this.View.BillBusinessInfo.GetDynamicObjectType(), null);
             string forbidStatus = selectedBaseView.ForbidStatus;
             string documentStatus = selectedBaseView.DocumentStatus;
             // Forbid status "B" or any document status other than "C" stops the assignment here,

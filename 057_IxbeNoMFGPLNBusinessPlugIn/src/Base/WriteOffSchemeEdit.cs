@@ -254,7 +254,7 @@ public override void OnLoad(EventArgs e)
                 // single-organisation mode.
                 foreach (KeyValuePair<string, BarItem> pair in secOrgInfo.Menu.GetAllBarItems())
                 {
-                    pair.Value.Enabled = false;
+                    pair.Value.Enabled = 0;
                 }
             }
         }

@@ -582,10 +582,12 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
                 return;
             }
             Entity entity = View.BusinessInfo.GetEntity("FEntity");
-            if (!(Model.GetEntityDataObject(entity, e.Row) is PlanOrderBillView.PLBOMENTRY pLBOMENTRY))
+            DynamicObject bomRow = Model.GetEntityDataObject(entity, e.Row);
+            if (bomRow == null)
             {
                 return;
             }
+            PlanOrderBillView.PLBOMENTRY pLBOMENTRY = bomRow;
             long materialIdChild_Id = pLBOMENTRY.MaterialIdChild_Id;
             long bOMEntryID = pLBOMENTRY.BOMEntryID;
             if (bOMEntryID <= 0)

@@ -101,7 +101,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
             bomForwardSourceDynamicRow.BomId_Id = bomId;
             bomForwardSourceDynamicRow.MaterialId_Id = materialId;
             bomForwardSourceDynamicRow.TimeUnit = "1";
-            list.Add(bomForwardSourceDynamicRow);
+            list.Add(bomForwardSourceDynamicRow.DataEntity);
             return list;
         }
 

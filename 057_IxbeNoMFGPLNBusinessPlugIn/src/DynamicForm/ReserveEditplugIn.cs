@@ -409,7 +409,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                 {
                     continue;
                 }
-                var SupplyEntityData = demandDataView.BottomSubEntityList.DynamicObjects;
+                var SupplyEntityData = demandDataView.BottomSubEntityList.DataEntities;
                 //设置明确预留关系
                 foreach (var supplyViewData in supplyDataView)
                 {
@@ -1049,8 +1049,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
             foreach (DynamicObject bill in lstBillInfo)
             {
                 //一个联查行形成一个节点行
-                string rowId = SequentialGuid.NewGuid().ToString();
-                DynamicObject rowData = this.CreateTreeRow(bill, rowId, "", 0);
+                string nodeRowId = SequentialGuid.NewGuid().ToString();
+                DynamicObject rowData = this.CreateTreeRow(bill, nodeRowId, "", 0);
                 bomTreeData.Add(rowData);
             }
             //批量加载关联属性
@@ -1861,7 +1861,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                         // grid as changed.
                         if (willInItem.BaseSupplyQty > 0)
                         {
-                            demandIniData.BottomSubEntityList.DynamicObjects.Add(dynamicObj);
+                            demandIniData.BottomSubEntityList.DataEntities.Add(dynamicObj);
                         }
                         isReserveChange = true;
                     }
@@ -1897,7 +1897,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                     //移除
                     foreach (var item in lstRemoveRow)
                     {
-                        demandIniData.BottomSubEntityList.DynamicObjects.Remove(item);
+                        demandIniData.BottomSubEntityList.DataEntities.Remove(item);
                         isReserveChange = true;
                     }
                     //刷新当前需求行的预留数量

@@ -1915,7 +1915,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                     return true;
                 }
 
-                bool flag1 = Convert.ToInt32(prdDataObject["FMaterialType"]) == (int)GoodsType.ReturnType;
+                bool flag1 = Convert.ToInt32(prdDataObject["FMaterialType"]) == (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_BOMMaterialType.Return;
                 if (flag1)
                 {
                     return flag1;
@@ -1944,7 +1944,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                     return true;
                 }
 
-                bool flag2 = Convert.ToInt32(subDataObject["FMaterialType"]) == (int)GoodsType.ReturnType;
+                bool flag2 = Convert.ToInt32(subDataObject["FMaterialType"]) == (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_BOMMaterialType.Return;
                 if (flag2)
                 {
                     return flag2;
@@ -1973,7 +1973,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                     return true;
                 }
 
-                bool flag3 = Convert.ToInt32(subDataObject["FMaterialType"]) == (int)GoodsType.ReturnType;
+                bool flag3 = Convert.ToInt32(subDataObject["FMaterialType"]) == (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_BOMMaterialType.Return;
                 if (flag3)
                 {
                     return flag3;

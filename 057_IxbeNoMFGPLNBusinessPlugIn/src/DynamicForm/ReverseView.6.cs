@@ -277,7 +277,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                         DynamicObject insertRow = OrmUtils.Clone(item1.DataEntity, false, true) as DynamicObject;
                         if (item1.BaseSupplyQty > 0)
                         {
-                            demandView.BottomSubEntityList.DynamicObjects.Add(insertRow);
+                            demandView.BottomSubEntityList.DataEntities.Add(insertRow);
                         }
                         blnReverify = true;
                     }
@@ -319,7 +319,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                     }
                     foreach (var item1 in rowToDelete)
                     {
-                        demandView.BottomSubEntityList.DynamicObjects.Remove(item1);
+                        demandView.BottomSubEntityList.DataEntities.Remove(item1);
                         blnReverify = true;
                     }
                     // 更新需求行保留量 

@@ -20,6 +20,7 @@ using IxbeNo.MFG.ServiceHelper;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Core;
 using IxbeNo.Core.MFG.EntityHelper;
+using IxbeNo.MFG.PLN.Common.BusinessEntity;
 
 namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 {

@@ -102,7 +102,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                     if (showLessLInk)
                     {
                         DynamicObject item=OrmUtils.Clone(bottom.DataEntity,false,true) as DynamicObject;
-                        bottowEntity.BottomSubEntityList.DynamicObjects.Add(item);
+                        bottowEntity.BottomSubEntityList.DataEntities.Add(item);
                     }
                     else
                     {
@@ -113,7 +113,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                         {
                             DynamicObject item = OrmUtils.Clone(bottom.DataEntity, false, true) as DynamicObject;
                             item["BaseSupplyQty"] = bottom.BaseSupplyQty - bottom.LessReserveQty;
-                            bottowEntity.BottomSubEntityList.DynamicObjects.Add(item);
+                            bottowEntity.BottomSubEntityList.DataEntities.Add(item);
                         }
                     }
                 }
@@ -129,7 +129,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                 }
                 foreach (var data in delList)
                 {
-                    bottowEntity.BottomSubEntityList.DynamicObjects.Remove(data);
+                    bottowEntity.BottomSubEntityList.DataEntities.Remove(data);
                 }
                 // The reserved quantity is recalculated after the rows change, so it matches the
                 // chosen lines.
@@ -161,7 +161,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                 List<BottomSubEntity> matchSupplyEntry = GetMatchSupplyByDemandRow(demandEntryDataView);
                 if (!matchSupplyEntry.IsEmpty())
                 {
-                    DynamicObjectCollection supplyEntryData = demandEntryDataView.BottomSubEntityList.DynamicObjects;
+                    DynamicObjectCollection supplyEntryData = demandEntryDataView.BottomSubEntityList.DataEntities;
                     var ishandleReserve = true;
                     var materialInfo = demandRowData.GetDynamicValue<DynamicObject>("MaterialID", null);
                     if (!materialInfo.IsNullOrEmpty())

@@ -228,7 +228,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                 }
             }
             // Loads the referenced objects, such as material and unit, for the display rows.
-            DBServiceHelper.LoadReferenceObject(base.View.Context, entityDataObject.ToArray(), entity.DynamicObjectType, autoTransform: false);
+            DBServiceHelper.LoadReferenceObject(base.View.Context, entityDataObject.ToArray(), entity.DynamicObjectType);
         }
 
         private List<SupplyData> GetBills()

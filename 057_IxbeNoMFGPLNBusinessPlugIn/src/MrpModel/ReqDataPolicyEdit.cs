@@ -20,6 +20,7 @@ using System.ComponentModel;
 using System.Linq;
 using static IxbeNo.Core.MFG.EnumConst.Enums;
 using static IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel.ReqPolicyView;
+using LinkEntity = IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel.ReqPolicyView.LinkEntity;
 
 namespace IxbeNo.MFG.PLN.Business.PlugIn.MrpModel
 {

@@ -23,6 +23,7 @@ using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.BusinessCommon.BillPlugIn;
 using IxbeNo.MFG.Common.BusinessEntity;
 using static IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel.MrpPolicyView;
+using LinkEntity = IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel.MrpPolicyView.LinkEntity;
 using IxbeNo.MFG.ServiceHelper.PLN;
 
 namespace IxbeNo.MFG.PLN.Business.PlugIn.MrpModel

@@ -437,7 +437,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Base
                     SrcDateFieldKey = "FPlanStartDate",
                     IsForwardCalc = true,
                     CalRefIdFieldKey = "FWorkShopId",
-                    CalRefIdFieldType = Enu_CalendarOwnerLayerType.WorkCenterLayer,
+                    CalRefIdFieldType = Enu_CalendarOwnerLayerType.KdWorkcenter,
                     MainOrgFieldKey = "FSubOrgId",
                     MaterialFieldKey = "FMaterialId",
                     BaseQtyFieldKey = "FBaseQty",//生产数量换算为基本单位数量

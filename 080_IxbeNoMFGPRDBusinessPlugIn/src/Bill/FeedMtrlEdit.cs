@@ -1399,12 +1399,12 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             // A fixed rate always rewrites the issue-unit quantity; a floating rate does so only
             // when the IsCalStockQty parameter is on. Any other convert type leaves the target
             // untouched.
-            if (uconvert.ConvertType == UnitConvert.EnumConvertType.Fixed)
+            if (uconvert.ConvertType == UnitConvert.EnumConvertType.Steady)
             {
                 //固定换算时按源单位数量换算
                 this.Model.SetValue("FStockActualQty", uconvert.ConvertQtyEx(entity.ActualQty, ""), row);
             }
-            if (uconvert.ConvertType == UnitConvert.EnumConvertType.Float)
+            if (uconvert.ConvertType == UnitConvert.EnumConvertType.Unsteady)
             {
                 //浮动换算时按参数决定是否换算
                 if (isCalStockQty)
@@ -1412,12 +1412,12 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     this.Model.SetValue("FStockActualQty", uconvert.ConvertQtyEx(entity.ActualQty, ""), row);
                 }
             }
-            if (uconvert1.ConvertType == UnitConvert.EnumConvertType.Fixed)
+            if (uconvert1.ConvertType == UnitConvert.EnumConvertType.Steady)
             {
                 //固定换算时按源单位数量换算
                 this.Model.SetValue("FSecActualQty", uconvert1.ConvertQtyEx(entity.ActualQty, ""), row);
             }
-            if (uconvert1.ConvertType == UnitConvert.EnumConvertType.Float)
+            if (uconvert1.ConvertType == UnitConvert.EnumConvertType.Unsteady)
             {
                 //浮动换算时按参数决定是否换算
                 if (isCalStockQty)
@@ -1474,16 +1474,16 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 
             int row = this.Model.GetEntityDataObject(this.Model.BillBusinessInfo.GetEntity("FEntity")).IndexOf(dataEntity);
             this.isReValue = true;
-            if (uconvert1.ConvertType == UnitConvert.EnumConvertType.Fixed)
+            if (uconvert1.ConvertType == UnitConvert.EnumConvertType.Steady)
             {
                 //固定换算时按源单位数量换算
                 this.Model.SetValue("FActualQty", uconvert1.ConvertQtyEx(entity.StockActualQty, ""), row);
             }
-            if (uconvert.ConvertType == UnitConvert.EnumConvertType.Fixed)
+            if (uconvert.ConvertType == UnitConvert.EnumConvertType.Steady)
             {
                 this.Model.SetValue("FSecActualQty", uconvert.ConvertQtyEx(entity.StockActualQty, ""), row);
             }
-            if (uconvert.ConvertType == UnitConvert.EnumConvertType.Float)
+            if (uconvert.ConvertType == UnitConvert.EnumConvertType.Unsteady)
             {
                 //浮动换算时按参数决定是否换算
                 if (isCalStockQty)
@@ -1495,7 +1495,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             // quantity ends up derived from the actual quantity in the base unit rather than from
             // the stock quantity. The actual quantity read here is the value on the entity, which
             // the FActualQty assignment above has already updated.
-            if (uconvert2.ConvertType == UnitConvert.EnumConvertType.Fixed)
+            if (uconvert2.ConvertType == UnitConvert.EnumConvertType.Steady)
             {
                 this.Model.SetValue("FSecActualQty", uconvert2.ConvertQtyEx(entity.ActualQty, ""), row);
             }
@@ -1536,12 +1536,12 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             this.isReValue = true;
             // Only fixed rates are applied here; a floating rate leaves the base and stock
             // quantities as they were, whatever IsCalStockQty says.
-            if (uconvert.ConvertType == UnitConvert.EnumConvertType.Fixed)
+            if (uconvert.ConvertType == UnitConvert.EnumConvertType.Steady)
             {
                 //固定换算时按源单位数量换算
                 this.Model.SetValue("FActualQty", uconvert.ConvertQtyEx(entity.SecActualQty, ""), row);
             }
-            if (uconvert1.ConvertType == UnitConvert.EnumConvertType.Fixed)
+            if (uconvert1.ConvertType == UnitConvert.EnumConvertType.Steady)
             {
                 this.Model.SetValue("FStockActualQty", uconvert1.ConvertQtyEx(entity.SecActualQty, ""), row);
             }

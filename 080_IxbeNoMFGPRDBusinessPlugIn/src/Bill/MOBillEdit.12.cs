@@ -51,7 +51,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 
                 // The main-product row of the current row's group is looked up, so a co-product or
                 // by-product row opens the same material list as its main product.
-                DynamicObject viewDyObject = (dyCollection.Where(o => o.GetDynamicObjectItemValue<int>("Group", -1) == iGroupNo && o.GetDynamicObjectItemValue<int>("ProductType", 0) == (int)Enu_ProductType.Main)).FirstOrDefault();
+                DynamicObject viewDyObject = (dyCollection.Where(o => o.GetDynamicObjectItemValue<int>("Group", -1) == iGroupNo && o.GetDynamicObjectItemValue<int>("ProductType", 0) == (int)Enu_ProductType.KeyPart)).FirstOrDefault();
                 if (viewDyObject != null)
                 {
                     long moEntryId = viewDyObject.GetDynamicObjectItemValue<long>("Id", 0L);
@@ -267,11 +267,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             {
                 // Main-product rows always take the new default BOM. Other rows take it only when
                 // they are backflushed.
-                if (productType == Convert.ToInt32(Enu_ProductType.Main).ToString()) // 1 主产品
+                if (productType == Convert.ToInt32(Enu_ProductType.KeyPart).ToString()) // 1 主产品
                 {
                     this.View.Model.SetValue("FBomId", bomId, row);
                 }
-                else if (isBackFlush && productType != Convert.ToInt32(Enu_ProductType.Main).ToString())
+                else if (isBackFlush && productType != Convert.ToInt32(Enu_ProductType.KeyPart).ToString())
                 {
                     // 倒冲联副产品更新BomId
                     this.View.Model.SetValue("FBomId", bomId, row);
@@ -326,7 +326,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 
             if (bomId != curProBomId)
             {
-                if (productType == Convert.ToInt32(Enu_ProductType.Main).ToString()) // 1 主产品
+                if (productType == Convert.ToInt32(Enu_ProductType.KeyPart).ToString()) // 1 主产品
                 {
                     // This flag tells the BOM change handler not to copy the BOM's parent aux
                     // property back onto the row, because the aux property was the cause of this

@@ -299,7 +299,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             //产品类型
             int iProductType = this.View.Model.GetValue<int>("FProductType", rowIndex, 1, "FTreeEntity");
             //1代表是主产品
-            if (iProductType != (int)Enu_ProductType.MainProduct || this.View.Model.GetValue<long>("FBomId", rowIndex, 0L, "FTreeEntity") == 0)
+            if (iProductType != (int)Enu_ProductType.KeyPart || this.View.Model.GetValue<long>("FBomId", rowIndex, 0L, "FTreeEntity") == 0)
             {
                 return;
             }
@@ -396,7 +396,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             int iProductType = this.View.Model.GetValue<int>("FProductType", rowIndex, 1, "FTreeEntity");
             long materialId = this.View.Model.GetValue<long>("FMaterialId", rowIndex, 0L, "FTreeEntity");
             //1代表是主产品
-            if (iProductType != (int)Enu_ProductType.MainProduct || (materialId == 0 && DataEntityExtend.GetDynamicObjectItemValue<long>((this.View.Model.DataObject["TreeEntity"] as DynamicObjectCollection)[rowIndex], "MaterialId_Id", 0L) == 0))
+            if (iProductType != (int)Enu_ProductType.KeyPart || (materialId == 0 && DataEntityExtend.GetDynamicObjectItemValue<long>((this.View.Model.DataObject["TreeEntity"] as DynamicObjectCollection)[rowIndex], "MaterialId_Id", 0L) == 0))
             {
                 return;
             }
@@ -422,7 +422,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             int iProductType = this.View.Model.GetValue<int>("FProductType", rowIndex, 1, "FTreeEntity");
             long materialId = this.View.Model.GetValue<long>("FMaterialId", rowIndex, 0L, "FTreeEntity");
             //1代表是主产品
-            if (iProductType != (int)Enu_ProductType.MainProduct || (materialId == 0 && DataEntityExtend.GetDynamicObjectItemValue<long>((this.View.Model.DataObject["TreeEntity"] as DynamicObjectCollection)[rowIndex], "MaterialId_Id", 0L) == 0))
+            if (iProductType != (int)Enu_ProductType.KeyPart || (materialId == 0 && DataEntityExtend.GetDynamicObjectItemValue<long>((this.View.Model.DataObject["TreeEntity"] as DynamicObjectCollection)[rowIndex], "MaterialId_Id", 0L) == 0))
             {
                 return;
             }
@@ -653,7 +653,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             bool result = true;
             //产品类型
             var productType = (Enu_ProductType)this.View.Model.GetValue<int>("FProductType", rowIndex, 1, "FTreeEntity");
-            if (productType != Enu_ProductType.MainProduct)
+            if (productType != Enu_ProductType.KeyPart)
                 result = false;
             return result;
         }

@@ -208,7 +208,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     Enu_ProductType origType = (Enu_ProductType)MFGBillUtil.GetValue<int>(this.View.Model, "FProductType", i, 1, "FTreeEntity");
                     // Non-main rows of the group are always removed; the main product is removed
                     // only when bIsDelMaster is true.
-                    if (origType != Enu_ProductType.MAINPRODUCT)
+                    if (origType != Enu_ProductType.KeyPart)
                     {
                         this.Model.DeleteEntryRow("FTreeEntity", i);
                     }

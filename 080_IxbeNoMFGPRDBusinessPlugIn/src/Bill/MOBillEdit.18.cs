@@ -13,7 +13,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 {
 public partial class MOBillEdit
 {
-private Enu_MoBillType moBillType = Enu_MoBillType.Normal;
+private Enu_MoBillType moBillType = Enu_MoBillType.StdMoType;
 private Dictionary<long, List<string>> orgExcludeFieldOnPlanFinishDate = new Dictionary<long, List<string>>();
 private Dictionary<long, object[]> _bizRelationCache = new Dictionary<long, object[]>();
 private Dictionary<string, DynamicObject> _stockAndLocCache = new Dictionary<string, DynamicObject>();

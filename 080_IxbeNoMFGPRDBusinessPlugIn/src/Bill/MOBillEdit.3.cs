@@ -260,7 +260,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             // a material and a workshop or production organisation. Child rows never trigger this.
             View.RuleContainer.AddPluginRule<MoBillView.TreeEntity>("FTreeEntity", RaiseEventType.PropertyChanged,
             (Action<IDynamicFormView,object,IEnumerable<MoBillView.TreeEntity>>)CalcDateWithCalendar, (row) => {
-                return row.ProductType == ((int)MoProductType.MainPrd).ToString() &&
+                return row.ProductType == ((int)Enu_MO_PrdType.MainPrdType).ToString() &&
                  row.MaterialId_Id != default(long) && (row.Parent.WorkShopID_Id != default(long) || row.Parent.PrdOrgId_Id != default(long));
             }, "FWorkShopID",
             "FPrdOrgId",
@@ -270,7 +270,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             // has a variable lead time above zero. Element [0] assumes that planning row exists.
             View.RuleContainer.AddPluginRule<MoBillView.TreeEntity>("FTreeEntity", RaiseEventType.PropertyChanged,
             (Action<IDynamicFormView,object,IEnumerable<MoBillView.TreeEntity>>)CalcDateWithCalendar, (row) => {
-                return row.ProductType == ((int)MoProductType.MainPrd).ToString() &&
+                return row.ProductType == ((int)Enu_MO_PrdType.MainPrdType).ToString() &&
                  row.MaterialId_Id != default(long)
                  && Convert.ToInt32(row.MaterialId.MaterialPlanList.DynamicObjects.GetDynamicObjectColumnValues<Int32>("VarLeadTime")[0]) > 0
                  //WorkShopID_Id：车间  PrdOrgId_Id 生产组织
@@ -379,7 +379,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
         {
             // Main product rows keep their own BOM. Only child rows copy or clear it when the
             // backflush flag changes.
-            if (dataEntity["ProductType"].ToString().Equals(((int)MoProductType.MainPrd).ToString()))
+            if (dataEntity["ProductType"].ToString().Equals(((int)Enu_MO_PrdType.MainPrdType).ToString()))
             {
                 return;
             }

@@ -25,6 +25,7 @@ using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
 using IxbeNo.MFG.ServiceHelper.PRD;
 using static IxbeNo.Core.MFG.EnumConst.Enums;
+using static IxbeNo.MFG.Common.BusinessEntity.PRD.MoBillView;
 
 namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 {

@@ -51,7 +51,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     {
                         if (obj["Id"].ToString() == item.ToString())
                         {
-                            if ((Enu_ProductType)obj["FProductType"] == Enu_ProductType.Main)
+                            if ((Enu_ProductType)obj["FProductType"] == Enu_ProductType.KeyPart)
                             {
                                 this.SyncMasterProductChangedField("FStatus", index, true, true);
                             }
@@ -115,7 +115,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                         // Row 0 can always take an insert; a later row is blocked when it is a
                         // co-product, because a new row there would split a main product from its
                         // co-products.
-                        if (curRow >= 1 && this.View.Model.GetValue<int>("FProductType", curRow, (int)Enu_ProductType.Main, "FTreeEntity") != (int)Enu_ProductType.Main)
+                        if (curRow >= 1 && this.View.Model.GetValue<int>("FProductType", curRow, (int)Enu_ProductType.KeyPart, "FTreeEntity") != (int)Enu_ProductType.KeyPart)
                         {
                             e.Cancel = true;
                             this.View.ShowErrMessage(ResManager.LoadKDString("不允许在主产品及联副产品之间插入新行!", "015078000002342"
@@ -243,7 +243,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                                 && curStatus != ((int)MoStatus.Cloz).ToString()
                                 && curStatus != ((int)MoStatus.ForceCloz).ToString())
                             {
-                                if (newProdType.Equals(((int)Enu_ProductType.Main).ToString()))
+                                if (newProdType.Equals(((int)Enu_ProductType.KeyPart).ToString()))
                                 {
                                     isCanForceClose = true;
                                 }

@@ -33,6 +33,7 @@ using IxbeNo.MFG.Common.BusinessEntity.PLN;
 using IxbeNo.Core.BD;
 using IxbeNo.BD.ServiceHelper;
 using IxbeNo.Core.MFG.Utils;
+using static IxbeNo.MFG.Common.BusinessEntity.PRD.MoBillView;
 namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 {
     /// <summary>
@@ -199,7 +200,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             }
 
             // 检查分录是否有未保存
-            var list = (this.Model.DataObject["TreeEntity"] as DynamicObjectCollection).Where(dym => dym.GetDynamicObjectItemValue<long>("MaterialId_Id") > 0 && dym.GetDynamicObjectItemValue<string>("ProductType").Equals(((int)EnumProductType.MAIN).ToString())
+            var list = (this.Model.DataObject["TreeEntity"] as DynamicObjectCollection).Where(dym => dym.GetDynamicObjectItemValue<long>("MaterialId_Id") > 0 && dym.GetDynamicObjectItemValue<string>("ProductType").Equals(((int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_MO_PrdType.MainPrdType).ToString())
             ).ToList();
 
             foreach (var dym in list)
@@ -335,7 +336,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             }
             // The default is MAIN, so a row with no product type counts as a main product and
             // passes this check.
-            if (MFGBillUtil.GetValue<int>(this.View.Model, "FProductType", rowIndex, (int)(EnumProductType.MAIN), "FTreeEntity") != (int)(EnumProductType.MAIN))
+            if (MFGBillUtil.GetValue<int>(this.View.Model, "FProductType", rowIndex, (int)(IxbeNo.Core.MFG.EnumConst.Enums.Enu_MO_PrdType.MainPrdType), "FTreeEntity") != (int)(IxbeNo.Core.MFG.EnumConst.Enums.Enu_MO_PrdType.MainPrdType))
             {
                 this.View.ShowErrMessage(string.Empty, ResManager.LoadKDString("请选择主产品进行拆分行！", "015078000002353", SubSystemType.MFG));
                 return;

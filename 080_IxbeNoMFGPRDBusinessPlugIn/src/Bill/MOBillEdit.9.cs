@@ -337,7 +337,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 		// Main products are limited to producible materials. By-products and co-products are
 		// limited to co/by materials other than the main product of the same group.
 		Enu_ProductType ptype = (Enu_ProductType)MFGBillUtil.GetValue<int>(this.View.Model, "FProductType", eRow, 0, "FTreeEntity");
-            if (ptype == Enu_ProductType.MainProduct)
+            if (ptype == Enu_ProductType.KeyPart)
             {
                filter="(FIsProduce='1')";
             }

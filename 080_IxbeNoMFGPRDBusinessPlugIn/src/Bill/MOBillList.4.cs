@@ -198,7 +198,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                                     // and by-products) gets the same reason as its main entry. The
                                     // main row matches its own group, but it is skipped here
                                     // because its product type is the main type.
-                                    List<DynamicObject> noProductRows = entryData.Where(g => g.GetDynamicValue<int>("Group") == iGroupNo && g.GetDynamicValue<int>("ProductType") != (int)ProductType.MainPrd).ToList();
+                                    List<DynamicObject> noProductRows = entryData.Where(g => g.GetDynamicValue<int>("Group") == iGroupNo && g.GetDynamicValue<int>("ProductType") != (int)Enums.Enu_MO_PrdType.MainPrdType).ToList();
                                     noProductRows.ForEach(o => o.SetDynamicObjectItemValue("CloseReason", forceCloseReason));
                                 }
                             });
@@ -394,7 +394,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     }
                     // A co-product or by-product row shares its group with a main-product row. The
                     // material list belongs to that main row, so the lookup is redirected there.
-                    DynamicObject bomRow = dataSetEntitys.Where(o => o.GetDynamicObjectItemValue<int>("FGroup", -1) == iGroupNo && o.GetDynamicObjectItemValue<int>("FProductType") == (int)ProductType.MainPrd).FirstOrDefault();
+                    DynamicObject bomRow = dataSetEntitys.Where(o => o.GetDynamicObjectItemValue<int>("FGroup", -1) == iGroupNo && o.GetDynamicObjectItemValue<int>("FProductType") == (int)Enums.Enu_MO_PrdType.MainPrdType).FirstOrDefault();
 
                     if (bomRow != null)
                     {

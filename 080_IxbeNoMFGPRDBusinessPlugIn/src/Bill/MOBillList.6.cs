@@ -41,7 +41,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 
             var isHideFinalData = MFGBillUtil.GetUserParam<bool>(this.View, "SelectByBillId", false);
             //投料单等下推请领单进行排序
-            if (e.ConvertOperation == FormOperationEnum.Push && (e.TargetFormId.EqualsIgnoreCase(PkEnumConst.PRD_PickMtrl) || e.TargetFormId.EqualsIgnoreCase(PkEnumConst.PRD_FeedMtrl) || e.TargetFormId.EqualsIgnoreCase(PkEnumConst.PRD_ReturnMtrl) || e.TargetFormId == PkEnumConst.STK_TransferDirect || e.TargetFormId.EqualsIgnoreCase(PkEnumConst.QM_ReturnMtrAppQc)))
+            if (e.ConvertOperation == FormOperationEnum.Push && (e.TargetFormId.EqualsIgnoreCase(MFGFormIdConst.SubSys_PRD.PickMtrlBill) || e.TargetFormId.EqualsIgnoreCase(MFGFormIdConst.SubSys_PRD.FeedMtrlBill) || e.TargetFormId.EqualsIgnoreCase(MFGFormIdConst.SubSys_PRD.ReturnMtrlBill) || e.TargetFormId == MFGFormIdConst.SubSys_SCM.STK_TransferDirect || e.TargetFormId.EqualsIgnoreCase(MFGFormIdConst.SubSys_QM.ReturnMtrAppQc)))
             {
                 List<long> mos;
                 // The return value says whether the ids in mos are entry ids or header ids, and
@@ -69,7 +69,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 List<ListSelectedRow> listSelectedRows = new List<ListSelectedRow>();
                 foreach (var o in list)
                 {
-                    listSelectedRows.Add(new ListSelectedRow(o.GetDynamicValue<string>("FID", null), o.GetDynamicValue<string>("FENTRYID", null), 0, PkEnumConst.PRD_PPBOM) { EntryEntityKey = "FEntity" });
+                    listSelectedRows.Add(new ListSelectedRow(o.GetDynamicValue<string>("FID", null), o.GetDynamicValue<string>("FENTRYID", null), 0, MFGFormIdConst.SubSys_PRD.PPBOMBill) { EntryEntityKey = "FEntity" });
                 }
 
                 // The selection handed on to the conversion is replaced by material list entries
@@ -112,7 +112,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     // The split source fields are read again by entry id instead of from the list
                     // row, so the query returns them whatever columns the list happens to show.
                     QueryBuilderParemeter builderParemeter = new QueryBuilderParemeter() {
-                        FormId = PkEnumConst.PRD_MO,
+                        FormId = MFGFormIdConst.SubSys_PRD.MOBill,
                         SelectItems = SelectorItemInfo.CreateItems(new string[] { "FSRCSPLITBILLNO", "FSRCSPLITENTRYID" }),
                         FilterClauseWihtKey = $" FTreeEntity_FEntryId={Convert.ToInt64(selectedRowInfo.EntryPrimaryKeyValue)} "
                     };
@@ -141,7 +141,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     }
 
                     MFGBillUtil.ShowBillListByNumber(this.ListView, e.Row, "FTreeEntity_FEntryId",
-                        "FSRCSPLITID", formId, new Tuple<string, string>(PkEnumConst.PRD_MO, ""));
+                        "FSRCSPLITID", formId, new Tuple<string, string>(MFGFormIdConst.SubSys_PRD.MOBill, ""));
 
                 }
             }
@@ -166,7 +166,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 
                     var parame = new QueryBuilderParemeter
                     {
-                        FormId = PkEnumConst.PRD_MO,
+                        FormId = MFGFormIdConst.SubSys_PRD.MOBill,
                         SelectItems = SelectorItemInfo.CreateItems(selectorItems.ToArray()),
                         FilterClauseWihtKey = $" FTreeEntity_FEntryId={entryId} "
                     };
@@ -197,15 +197,15 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     switch (reqSrc)
                     {
                         case "1":
-                            billFormId = PkEnumConst.SAL_SaleOrder;
+                            billFormId = MFGFormIdConst.SubSys_SCM.SAL_ORDER;
                             billFormName = ResManager.LoadKDString("销售订单", "015078000038959", SubSystemType.MFG);
                             break;
                         case "2":
-                            billFormId = PkEnumConst.PLN_FORECAST;
+                            billFormId = MFGFormIdConst.SubSys_PLN.ForecastOrder;
                             billFormName = ResManager.LoadKDString("预测单", "015078000038960", SubSystemType.MFG);
                             break;
                         case "3":
-                            billFormId = PkEnumConst.PLN_REQUIREMENTORDER;
+                            billFormId = MFGFormIdConst.SubSys_PLN.RequirementOrderBill;
                             billFormName = ResManager.LoadKDString("组织间需求单", "015078000038961", SubSystemType.MFG);
                             break;
                         default:
@@ -373,13 +373,13 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 // 授权生产组织范围
                 else
                 {
-                    permOrgIdLst.AddRange(MFGServiceHelper.GetPermtedOrgList(base.Context, PkEnumConst.PRD_MO, "56a88bab7c106c", "104"));
+                    permOrgIdLst.AddRange(MFGServiceHelper.GetPermtedOrgList(base.Context, MFGFormIdConst.SubSys_PRD.MOBill, "56a88bab7c106c", "104"));
                 }
 
                 DynamicObjectCollection objCollection = null;
                 QueryBuilderParemeter parameter = new QueryBuilderParemeter()
                 {
-                    FormId = PkEnumConst.PRD_MO,
+                    FormId = MFGFormIdConst.SubSys_PRD.MOBill,
                     SelectItems = SelectorItemInfo.CreateItems("FID"),
                     FilterClauseWihtKey = $@" t0.FPrdOrgId IN ({string.Join(",", permOrgIdLst)}) and t0.FBILLTYPE IN ({strBillTypeIds}) and t0.FDocumentStatus != 'C' 
                             and t0.FDocumentStatus != 'Z' and t0.FCANCELSTATUS = 'A' "

@@ -90,7 +90,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 "FEntity",
                 RaiseEventType.ValueChanged,
                 this.CalcDateWithCalendar,
-                (row) => row.ProductType == ((int)Enu_MO_PrdType.Master).ToString() && row.MaterialId_Id != 0 && (((MOCHView)(DynamicObject)row.DataEntity.Parent).WorkShopID_Id != 0 || ((MOCHView)(DynamicObject)row.DataEntity.Parent).PrdOrgId_Id != 0),
+                (row) => row.ProductType == ((int)Enu_MO_PrdType.MainPrdType).ToString() && row.MaterialId_Id != 0 && (((MOCHView)(DynamicObject)row.DataEntity.Parent).WorkShopID_Id != 0 || ((MOCHView)(DynamicObject)row.DataEntity.Parent).PrdOrgId_Id != 0),
                 "FWorkShopID",
                 "FPrdOrgId",
                 "FMaterialId",
@@ -104,7 +104,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 RaiseEventType.ValueChanged,
                 this.CalcDateWithCalendar,
                 (row) => 
-                row.ProductType == ((int)Enu_MO_PrdType.Master).ToString() && 
+                row.ProductType == ((int)Enu_MO_PrdType.MainPrdType).ToString() && 
                 row.MaterialId_Id != 0 && 
                 Convert.ToInt32( row.MaterialId.MaterialPlanList.DynamicObjects.GetDynamicObjectColumnValues<int>("VarLeadTime")[0])>0 &&
                 (((MOCHView)(DynamicObject)row.DataEntity.Parent).WorkShopID_Id != 0 || ((MOCHView)(DynamicObject)row.DataEntity.Parent).PrdOrgId_Id != 0),
@@ -444,7 +444,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             DynamicObjectCollection enties = (DynamicObjectCollection)this.Model.DataObject["Entity"];
             DynamicObject entry = enties[e.Row];
             int productType = entry.GetDynamicObjectItemValue("ProductType", 0);
-            if (productType != (int)Enu_MO_PrdType.Master)
+            if (productType != (int)Enu_MO_PrdType.MainPrdType)
             {
                 return;
             }
@@ -538,7 +538,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
         {
             int rowCount = this.Model.GetEntryRowCount("FEntity");
             var enu_ChangeType = Enu_MOCHType.AddNew;
-            var enu_ProductType = Enu_MO_PrdType.Master;
+            var enu_ProductType = Enu_MO_PrdType.MainPrdType;
             var enu_reqStatus = Enu_MOREQ_Status.Create;
             for (int i = 0; i < rowCount; i++)
             {
@@ -560,12 +560,12 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                         MFGBillUtil.SetEnabled(this.View, "FUnitId", entry, false);
                     }
 
-                    if (enu_ProductType != Enu_MO_PrdType.Master)
+                    if (enu_ProductType != Enu_MO_PrdType.MainPrdType)
                     {
                         MFGBillUtil.SetEnabled(this.View, "FPlanStartDate", entry, false);
                         MFGBillUtil.SetEnabled(this.View, "FPlanFinishDate", entry, false);
 
-                        if (enu_ProductType == Enu_MO_PrdType.By)
+                        if (enu_ProductType == Enu_MO_PrdType.SidePrdType)
                         {
                             MFGBillUtil.SetEnabled(this.View, "FCostRate", entry, false);
                         }
@@ -599,12 +599,12 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 
                     this.SetFieldLock(i, enu_ProductType);
 
-                    if (enu_ProductType != Enu_MO_PrdType.Master)
+                    if (enu_ProductType != Enu_MO_PrdType.MainPrdType)
                     {
                         MFGBillUtil.SetEnabled(this.View, "FPlanStartDate", entry, false);
                         MFGBillUtil.SetEnabled(this.View, "FPlanFinishDate", entry, false);
 
-                        if (enu_ProductType == Enu_MO_PrdType.By)
+                        if (enu_ProductType == Enu_MO_PrdType.SidePrdType)
                         {
                             MFGBillUtil.SetEnabled(this.View, "FCostRate", entry, false);
                         }
@@ -616,7 +616,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                         MFGBillUtil.SetEnabled(this.View, "FCostRate", entry, false);
                         // A master row that has started or is semi-closed keeps its planned start
                         // date.
-                        if (enu_reqStatus == Enu_MOREQ_Status.Started || enu_reqStatus == Enu_MOREQ_Status.SemiClosed)
+                        if (enu_reqStatus == Enu_MOREQ_Status.KdStart || enu_reqStatus == Enu_MOREQ_Status.SemiClosed)
                         {
                             MFGBillUtil.SetEnabled(this.View, "FPlanStartDate", entry, false);
                         }
@@ -924,7 +924,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             string strFilter = string.Empty;
             Enu_ProductType enu_ProductType =
                 (Enu_ProductType)MFGBillUtil.GetValue<int>(this.View.Model, "FProductType", rowIndex, 0, "FEntity");
-            if (enu_ProductType != Enu_ProductType.Master)
+            if (enu_ProductType != Enu_ProductType.KeyPart)
             {
                 return strFilter;
             }
@@ -942,7 +942,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             string strFilter = string.Empty;
             Enu_ProductType enu_ProductType =
                 (Enu_ProductType)MFGBillUtil.GetValue<int>(this.View.Model, "FProductType", rowIndex, 0, "FEntity");
-            if (enu_ProductType != Enu_ProductType.Master)
+            if (enu_ProductType != Enu_ProductType.KeyPart)
             {
                 return strFilter;
             }
@@ -1137,7 +1137,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             }
 
             string prdType = this.View.GetValue<string>("FProductType", row.DataEntity);
-            if (prdType.Equals(((int)Enu_MO_PrdType.Master).ToString()))
+            if (prdType.Equals(((int)Enu_MO_PrdType.MainPrdType).ToString()))
             {
                 long materialid = this.View.GetValue<long>("FMaterialId", row.DataEntity);
                 string reqtype = this.View.GetValue<string>("FReqType", row.DataEntity);
@@ -1266,7 +1266,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 
             // Non-master product rows are locked last. This overrides whatever the plan strategy
             // enabled above.
-            if (_producttype != Enu_MO_PrdType.Master)
+            if (_producttype != Enu_MO_PrdType.MainPrdType)
             {
                 MFGBillUtil.SetEnabled(this.View, "FReqType", entry, false);
                 MFGBillUtil.SetEnabled(this.View, "FPriority", entry, false);
@@ -1300,9 +1300,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             }
 
             bool result = true;
-            Enu_ProductType productType = Enu_ProductType.Master;
-            productType = (Enu_ProductType)MFGBillUtil.GetValue<int>(this.View.Model, "FProductType", rowIndex, (int)Enu_ProductType.Master, "FEntity");
-            if (productType != Enu_ProductType.Master)
+            Enu_ProductType productType = Enu_ProductType.KeyPart;
+            productType = (Enu_ProductType)MFGBillUtil.GetValue<int>(this.View.Model, "FProductType", rowIndex, (int)Enu_ProductType.KeyPart, "FEntity");
+            if (productType != Enu_ProductType.KeyPart)
             {
                 result = false;
             }
@@ -1468,7 +1468,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
         private void SynMasterFieldToLC(DataChangedEventArgs e)
         {
             int rowindex = e.Row;
-            int groupid = MFGBillUtil.GetValue<int>(this.View.Model, "FGroup", rowindex, (int)Enu_MO_PrdType.Master, "FEntity");
+            int groupid = MFGBillUtil.GetValue<int>(this.View.Model, "FGroup", rowindex, (int)Enu_MO_PrdType.MainPrdType, "FEntity");
             int _count = this.Model.GetEntryRowCount("FEntity");
             string fieldname = e.Field.Key;
             object _fieldvalue = MFGBillUtil.GetValue<object>(this.View.Model, fieldname, rowindex);
@@ -1481,7 +1481,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 long moid = MFGBillUtil.GetValue<long>(this.View.Model, "FMoId", i);
                 // Only co-product and by-product rows in the same group, on the same order and
                 // with change type Modification receive the master's value.
-                if (MFGBillUtil.GetValue<int>(this.View.Model, "FGroup", i) == groupid && producttype != Enu_MO_PrdType.Master && ChangeType == Enu_MOCHType.Modification && _moid == moid)
+                if (MFGBillUtil.GetValue<int>(this.View.Model, "FGroup", i) == groupid && producttype != Enu_MO_PrdType.MainPrdType && ChangeType == Enu_MOCHType.Modification && _moid == moid)
                 {
                     if (i != rowindex)
                     {

@@ -15,9 +15,11 @@ using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
+using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.BusinessCommon;
+using IxbeNo.MFG.PRD.Common.BusinessEntity.PRD;
 using IxbeNo.MFG.ServiceHelper.PRD;
 
 namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
@@ -37,10 +39,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 }
                 // The conversion targets are read from the production material list, not from this
                 // form, so the analysis list offers the same targets as that list.
-                List<ConvertBillElement> bills = ConvertServiceHelper.GetConvertBills(this.Context, e.ConvertOperation, PRDHelper.PRD_PPBOM, true);
+                List<ConvertBillElement> bills = ConvertServiceHelper.GetConvertBills(this.Context, e.ConvertOperation, MFGFormIdConst.SubSys_PRD.PPBOMBill, true);
                 // Change, feeding and return documents are taken out of the offered targets.
                 List<ConvertBillElement> theList = (from element in bills
-                                                    where element.FormID.Equals(PRDHelper.PRD_PPBOMChange) || element.FormID.Equals(PRDHelper.PRD_FeedMtrl) || element.FormID.Equals(PRDHelper.PRD_ReturnMtrl)
+                                                    where element.FormID.Equals(MFGFormIdConst.SubSys_PRD.PPBOMChangeBill) || element.FormID.Equals(MFGFormIdConst.SubSys_PRD.FeedMtrlBill) || element.FormID.Equals(MFGFormIdConst.SubSys_PRD.ReturnMtrlBill)
                                                     select element).ToList();
                 theList.ForEach(re => { bills.Remove(re); });
                 // Any targets already present on the event are kept, and the remaining
@@ -79,7 +81,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 List<string> tragetLinkIdBillNo = selectRows.Select(x => x.BillNo).ToList();
                 // Each target is linked to the material entries found in the selected bills'
                 // detail rows, paired with the selected bill numbers.
-                bills.ForEach(o => e.AddReplaceRelation(PRDHelper.PRD_PPBOM, o.FormID, ppbomIds.Select(k => k.GetDynamicValue<string>("FPPBomEntryId", null)).ToList(), tragetLinkIdBillNo.Select(k => k.ToString()).ToList()));
+                bills.ForEach(o => e.AddReplaceRelation(MFGFormIdConst.SubSys_PRD.PPBOMBill, o.FormID, ppbomIds.Select(k => k.GetDynamicValue<string>("FPPBomEntryId", null)).ToList(), tragetLinkIdBillNo.Select(k => k.ToString()).ToList()));
                 // The merged list replaces the event's targets, so only it is shown.
                 e.Bills = list;
             }
@@ -92,8 +94,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             {
                 case FieldNameConst.FMOBILLNO:
                     // Opens the production order whose FMoId is on the clicked row's entry.
-                    MFGBillUtil.ShowBillListByNumber(ListView, e.Row, "FEntity_FENTRYID", "FMoId", PRDHelper.PRD_MO,
-                            new System.Tuple<string, string>(FormIdConst.PRD_MatchAnalyseBill, ""), "");
+                    MFGBillUtil.ShowBillListByNumber(ListView, e.Row, "FEntity_FENTRYID", "FMoId", MFGFormIdConst.SubSys_PRD.MOBill,
+                            new System.Tuple<string, string>(MFGFormIdConst.SubSys_PRD.PRD_MatchAnalyseBill, ""), "");
                      break;
                 default:
                     break;

@@ -112,7 +112,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             // otherwise. Its FROWID is a fresh sequential GUID that child rows store in
             // PARENTROWID to link to it.
             Enu_MoveMtrlBusinessType value = (Enu_MoveMtrlBusinessType)MFGBillUtil.GetValue<int>(base.View.Model, "FBUSINESSTYPE", -1, 0, null);
-            if (value == Enu_MoveMtrlBusinessType.MOVEMTRLORDERIN) {
+            if (value == Enu_MoveMtrlBusinessType.MoveIn) {
                 base.View.Model.SetValue("FROWTYPE", 2, e.Row);
             } else {
                 base.View.Model.SetValue("FROWTYPE", 1, e.Row);
@@ -406,7 +406,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
         {
             EntryEntity entryEntity = this.View.BusinessInfo.GetEntryEntity("FEntity");
             Enu_MoveMtrlBusinessType value = (Enu_MoveMtrlBusinessType)MFGBillUtil.GetValue<int>(this.View.Model, "FBUSINESSTYPE", -1, 0, null);
-            Enu_MoveMtrlEntryRowType enu_MoveMtrlEntryRowType = (value == Enu_MoveMtrlBusinessType.MOVEMTRLORDEROUT) ? Enu_MoveMtrlEntryRowType.TURNOUTROW : Enu_MoveMtrlEntryRowType.TURNINROW;
+            Enu_MoveMtrlEntryRowType enu_MoveMtrlEntryRowType = (value == Enu_MoveMtrlBusinessType.MoveOut) ? Enu_MoveMtrlEntryRowType.MoveOutRow : Enu_MoveMtrlEntryRowType.MoveInRow;
             DynamicObjectCollection entityDataObject = this.View.Model.GetEntityDataObject(entryEntity);
             foreach (DynamicObject dynamicObject in entityDataObject) {
                 Enu_MoveMtrlEntryRowType dynamicValue = (Enu_MoveMtrlEntryRowType)DataEntityExtend.GetDynamicValue<int>(dynamicObject, "ROWTYPE", 0);
@@ -434,7 +434,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 this.View.Model.CreateNewEntryRow(entryEntity, num);
             } else {
                 Enu_MoveMtrlEntryRowType value2 = (Enu_MoveMtrlEntryRowType)MFGBillUtil.GetValue<int>(this.View.Model, "FROWTYPE", entryCurrentRowIndex, 0, null);
-                if ((value == Enu_MoveMtrlBusinessType.MOVEMTRLORDEROUT && value2 == Enu_MoveMtrlEntryRowType.TURNOUTROW) || (value == Enu_MoveMtrlBusinessType.MOVEMTRLORDERIN && value2 == Enu_MoveMtrlEntryRowType.TURNINROW)) {
+                if ((value == Enu_MoveMtrlBusinessType.MoveOut && value2 == Enu_MoveMtrlEntryRowType.MoveOutRow) || (value == Enu_MoveMtrlBusinessType.MoveIn && value2 == Enu_MoveMtrlEntryRowType.MoveInRow)) {
                     num = entryCurrentRowIndex;
                 } else {
                     DynamicObjectCollection entityDataObject = this.View.Model.GetEntityDataObject(entryEntity);
@@ -486,7 +486,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             foreach (int num in selRows) {
                 list2.Add(num);
                 Enu_MoveMtrlEntryRowType value = (Enu_MoveMtrlEntryRowType)MFGBillUtil.GetValue<int>(this.View.Model, "FROWTYPE", num, 0, null);
-                if ((moveMtrlBusinessType == Enu_MoveMtrlBusinessType.MOVEMTRLORDEROUT && value == Enu_MoveMtrlEntryRowType.TURNOUTROW) || (moveMtrlBusinessType == Enu_MoveMtrlBusinessType.MOVEMTRLORDERIN && value == Enu_MoveMtrlEntryRowType.TURNINROW)) {
+                if ((moveMtrlBusinessType == Enu_MoveMtrlBusinessType.MoveOut && value == Enu_MoveMtrlEntryRowType.MoveOutRow) || (moveMtrlBusinessType == Enu_MoveMtrlBusinessType.MoveIn && value == Enu_MoveMtrlEntryRowType.MoveInRow)) {
                     string value2 = MFGBillUtil.GetValue<string>(this.View.Model, "FROWID", num, null, null);
                     for (int j = num + 1; j < entityDatas.Count; j++) {
                         if (entityDatas[j].GetDynamicValue<string>("PARENTROWID", null) != value2) {
@@ -577,7 +577,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             Enu_MoveMtrlBusinessType value = (Enu_MoveMtrlBusinessType)MFGBillUtil.GetValue<int>(this.View.Model, "FBUSINESSTYPE", -1, 0, null);
             Enu_MoveMtrlEntryRowType value2 = (Enu_MoveMtrlEntryRowType)MFGBillUtil.GetValue<int>(this.View.Model, "FROWTYPE", num, 0, null);
             int i = num;
-            if ((value == Enu_MoveMtrlBusinessType.MOVEMTRLORDEROUT && value2 == Enu_MoveMtrlEntryRowType.TURNOUTROW) || (value == Enu_MoveMtrlBusinessType.MOVEMTRLORDERIN && value2 == Enu_MoveMtrlEntryRowType.TURNINROW)) {
+            if ((value == Enu_MoveMtrlBusinessType.MoveOut && value2 == Enu_MoveMtrlEntryRowType.MoveOutRow) || (value == Enu_MoveMtrlBusinessType.MoveIn && value2 == Enu_MoveMtrlEntryRowType.MoveInRow)) {
                 int j;
                 // Example: parent at 1 with children at 2 and 3. Then i becomes 4, the first row
                 // after the group, or Count if the group runs to the end.
@@ -673,14 +673,14 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     // MOVEQTY and the children's summed CANMOVEQTY. Example: 10, 7 and 5 give 5.
                     // For transfer-out, the same 10 and 7 give 7. Any other business type leaves
                     // 0.
-                    if (moveMtrlBusinessType == Enu_MoveMtrlBusinessType.MOVEMTRLORDERIN) {
+                    if (moveMtrlBusinessType == Enu_MoveMtrlBusinessType.MoveIn) {
                         string dynamicValue2 = DataEntityExtend.GetDynamicValue<string>(dynamicObject, "OverControlMode", null);
                         if (dynamicValue2 == "2") {
                             moveQty = Math.Min(childMoveQty, childCanMoveQty);
                         } else {
                             moveQty = Math.Min(Math.Min(dynamicValue, childMoveQty), childCanMoveQty);
                         }
-                    } else if (moveMtrlBusinessType == Enu_MoveMtrlBusinessType.MOVEMTRLORDEROUT) {
+                    } else if (moveMtrlBusinessType == Enu_MoveMtrlBusinessType.MoveOut) {
                         moveQty = Math.Min(dynamicValue, childMoveQty);
                     }
                     this.View.Model.SetValue("FMOVEQTY", moveQty, entityDataObject.IndexOf(dynamicObject));
@@ -785,7 +785,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
         private string GetQtyFilterForMoveMtrl(Enu_MoveMtrlBusinessType moveMtrlBusinessType)
         {
             string result;
-            if (moveMtrlBusinessType == Enu_MoveMtrlBusinessType.MOVEMTRLORDEROUT) {
+            if (moveMtrlBusinessType == Enu_MoveMtrlBusinessType.MoveOut) {
                 result = " AND FBASEMUSTQTY-FBASESELPICKEDQTY+FBASEGOODRETURNQTY+FBASEINCDEFECTRETURNQTY>0";
             } else {
                 result = " AND FBASEWIPQTY>0";
@@ -802,7 +802,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             Enu_MoveMtrlMoveOutType value = (Enu_MoveMtrlMoveOutType)MFGBillUtil.GetValue<int>(this.View.Model, "FMOVEOUTTYPE", -1, 0, null);
             Enu_MoveMtrlMoveInType value2 = (Enu_MoveMtrlMoveInType)MFGBillUtil.GetValue<int>(this.View.Model, "FMOVEINTYPE", -1, 0, null);
             string result;
-            if (moveMtrlBusinessType == Enu_MoveMtrlBusinessType.MOVEMTRLORDEROUT) {
+            if (moveMtrlBusinessType == Enu_MoveMtrlBusinessType.MoveOut) {
                 Enu_MoveMtrlMoveOutType enu_MoveMtrlMoveOutType = value;
                 if (enu_MoveMtrlMoveOutType != Enu_MoveMtrlMoveOutType.CLEAR) {
                     if (enu_MoveMtrlMoveOutType != Enu_MoveMtrlMoveOutType.KITS) {
@@ -901,7 +901,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 long dynamicValue3 = DataEntityExtend.GetDynamicValue<long>(dynamicObject, "FOwnerID", 0L);
                 // A turn-in row restricts the owner only when the source owner is set. Other rows
                 // also accept candidates with owner 0.
-                if (value2 == Enu_MoveMtrlEntryRowType.TURNINROW) {
+                if (value2 == Enu_MoveMtrlEntryRowType.MoveInRow) {
                     if (dynamicValue3 > 0L) {
                         stringBuilder.AppendFormat(" AND FOWNERID={0}", dynamicValue3);
                     }
@@ -924,7 +924,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             Enu_MoveMtrlMoveOutType value2 = (Enu_MoveMtrlMoveOutType)MFGBillUtil.GetValue<int>(this.View.Model, "FMOVEOUTTYPE", -1, 0, null);
             Enu_MoveMtrlMoveInType value3 = (Enu_MoveMtrlMoveInType)MFGBillUtil.GetValue<int>(this.View.Model, "FMOVEINTYPE", -1, 0, null);
             if (MFGBillUtil.GetValue<decimal>(this.View.Model, "FMOVESETQTY", -1, default(decimal), null) == 0m) {
-                if ((value == Enu_MoveMtrlBusinessType.MOVEMTRLORDEROUT && value2 == Enu_MoveMtrlMoveOutType.QTYCONVERT) || (value == Enu_MoveMtrlBusinessType.MOVEMTRLORDERIN && value3 == Enu_MoveMtrlMoveInType.OTHER)) {
+                if ((value == Enu_MoveMtrlBusinessType.MoveOut && value2 == Enu_MoveMtrlMoveOutType.QTYCONVERT) || (value == Enu_MoveMtrlBusinessType.MoveIn && value3 == Enu_MoveMtrlMoveInType.OTHER)) {
                     result = false;
                     this.View.ShowErrMessage(ResManager.LoadKDString("当业务类型转出（或转入），转出（或转入）类型为“成套转出（或转入）”时，挪料套数不能为0！", "015078000018907", SubSystemType.MFG, new object[0]), "", MessageBoxType.Notice);
                 }

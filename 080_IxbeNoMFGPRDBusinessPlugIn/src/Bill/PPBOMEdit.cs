@@ -524,7 +524,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
         {
             base.BeforeF7Select(e);
             // 子项物料不能选择父项物料
-            if (e.FieldKey.Equals("FMaterialID2", StringComparison.OrdinalIgnoreCase) && MoBillType == Enu_MoBillType.CommonMO)
+            if (e.FieldKey.Equals("FMaterialID2", StringComparison.OrdinalIgnoreCase) && MoBillType == Enu_MoBillType.StdMoType)
             {
                 long masterMaterialId = MFGBillUtil.GetValue<long>(this.View.Model, "FMATERIALID");
                 e.ListFilterParameter.Filter = this.SqlAppendAnd(e.ListFilterParameter.Filter, this.GetExtFilter(masterMaterialId));
@@ -789,7 +789,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
         public override void BeforeSetItemValueByNumber(BeforeSetItemValueByNumberArgs e)
         {
             base.BeforeSetItemValueByNumber(e);
-            if (e.BaseDataFieldKey.Equals("FMaterialID2", StringComparison.OrdinalIgnoreCase) && MoBillType == Enu_MoBillType.CommonMO)
+            if (e.BaseDataFieldKey.Equals("FMaterialID2", StringComparison.OrdinalIgnoreCase) && MoBillType == Enu_MoBillType.StdMoType)
             {
                 long masterMaterialId = MFGBillUtil.GetValue<long>(this.View.Model, "FMATERIALID");
                 e.Filter = this.SqlAppendAnd(e.Filter, this.GetExtFilter(masterMaterialId));
@@ -934,7 +934,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
         {
             // A rework order must keep at least one material row. Ordinary orders may save with
             // none.
-            if (this.View.Model.GetEntryRowCount("FEntity") <= 0 && MoBillType == Enu_MoBillType.ReturnMO)
+            if (this.View.Model.GetEntryRowCount("FEntity") <= 0 && MoBillType == Enu_MoBillType.ReturnMoType)
             {
                 this.View.ShowErrMessage(ResManager.LoadKDString("返工生产订单的用料清单分录不能为空！", "015078000002380", SubSystemType.MFG));
                 return false;
@@ -1129,7 +1129,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     View.GetFieldEditor("FMaterialID2", index).Enabled = false;
                     // On a rework order, the row that consumes the order's own product also has
                     // its dosage type locked.
-                    if (MoBillType == Enu_MoBillType.ReturnMO &&
+                    if (MoBillType == Enu_MoBillType.ReturnMoType &&
                         MFGBillUtil.GetValue<long>(this.View.Model, "FMaterialID2", index) ==
                         MFGBillUtil.GetValue<long>(this.View.Model, "FMaterialID"))
                     {
@@ -1273,7 +1273,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
         private void BomExpand()
         {
             bool isSkipLayer = false;
-            if (this.MoBillType == Enu_MoBillType.ReturnMO)
+            if (this.MoBillType == Enu_MoBillType.ReturnMoType)
             {
                 isSkipLayer = true;
             }
@@ -2235,7 +2235,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
         /// <summary>
         /// 生产订单类型引用
         /// </summary>
-        protected Enu_MoBillType MoBillType = Enu_MoBillType.CommonMO;
+        protected Enu_MoBillType MoBillType = Enu_MoBillType.StdMoType;
 
         /// <summary>
         /// 分录供应组织过滤器

@@ -396,7 +396,7 @@ using static IxbeNo.Core.MFG.EnumConst.Enums;
                         {
                             scrapQty++;
                         }
-                        else if(moRptInspectTyp == Enu_MoRptInspectType.Rework)
+                        else if(moRptInspectTyp == Enu_MoRptInspectType.ReWork)
                         {
                             reworkQty++;
                         }

@@ -352,11 +352,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 return false;
             }
             bool result = true;
-            Enu_ProductType productType = Enu_ProductType.Main;
+            Enu_ProductType productType = Enu_ProductType.KeyPart;
             // A missing product type reads as zero, which counts as not main unless zero is the
             // main value.
             productType = (Enu_ProductType)MFGBillUtil.GetValue<int>(this.View.Model, "FProductType", rowIndex, 0, null);
-            if (productType != Enu_ProductType.Main)
+            if (productType != Enu_ProductType.KeyPart)
             {
                 result = false;
             }

@@ -372,7 +372,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                             switch (status)
                             {
                                 case Enu_MoRptInspectType.Qualified:
-                                case Enu_MoRptInspectType.Rework:
+                                case Enu_MoRptInspectType.ReWork:
                                     break;
 
                                 default:
@@ -404,7 +404,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                             {
                                 defectiveQtyGroup += 1m;
                             }
-                            if (status == Enu_MoRptInspectType.Rework && !ObjectUtils.IsNullOrEmptyOrWhiteSpace(serial))
+                            if (status == Enu_MoRptInspectType.ReWork && !ObjectUtils.IsNullOrEmptyOrWhiteSpace(serial))
                             {
                                 reworkQtyGroup += 1m;
                             }

@@ -1143,32 +1143,32 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			UnitConvert unitConvertRate3 = UnitConvertServiceHelper.GetUnitConvertRate(this.Context, getUnitConvertRateArgs);
 			// Applies the cap to the actual quantity first, so the quantities derived below use
 			// the capped value.
-			if (flag2 && flag4 && dynamicValue2 == "QueryStockUpdate" && (dynamicValue == 0L || unitConvertRate3.ConvertType == UnitConvert.EnumConvertType.Fixed))
+			if (flag2 && flag4 && dynamicValue2 == "QueryStockUpdate" && (dynamicValue == 0L || unitConvertRate3.ConvertType == UnitConvert.EnumConvertType.Steady))
 			{
 				this.SetActualQty(dataEntity, num, "FActualQty");
 			}
 			int num2 = this.Model.GetEntityDataObject(this.Model.BillBusinessInfo.GetEntity("FEntity")).IndexOf(dataEntity);
 			this.isReValue = true;
-			if (unitConvertRate.ConvertType == UnitConvert.EnumConvertType.Fixed)
+			if (unitConvertRate.ConvertType == UnitConvert.EnumConvertType.Steady)
 			{
 				this.Model.SetValue("FStockActualQty", unitConvertRate.ConvertQtyEx(entity.ActualQty, ""), num2);
 			}
-			if (unitConvertRate.ConvertType == UnitConvert.EnumConvertType.Float && flag)
+			if (unitConvertRate.ConvertType == UnitConvert.EnumConvertType.Unsteady && flag)
 			{
 				this.Model.SetValue("FStockActualQty", unitConvertRate.ConvertQtyEx(entity.ActualQty, ""), num2);
 			}
 			// With a floating stock-to-secondary rate in a QueryStock row, the secondary quantity
 			// entered by the user is kept as it is.
-			if (flag2 && unitConvertRate3.ConvertType == UnitConvert.EnumConvertType.Float && flag4 && dynamicValue2 == "QueryStockUpdate" && dynamicValue != 0L)
+			if (flag2 && unitConvertRate3.ConvertType == UnitConvert.EnumConvertType.Unsteady && flag4 && dynamicValue2 == "QueryStockUpdate" && dynamicValue != 0L)
 			{
 				this.isReValue = false;
 				return;
 			}
-			if (unitConvertRate2.ConvertType == UnitConvert.EnumConvertType.Fixed)
+			if (unitConvertRate2.ConvertType == UnitConvert.EnumConvertType.Steady)
 			{
 				this.Model.SetValue("FSecActualQty", unitConvertRate2.ConvertQtyEx(entity.ActualQty, ""), num2);
 			}
-			if (unitConvertRate2.ConvertType == UnitConvert.EnumConvertType.Float && flag)
+			if (unitConvertRate2.ConvertType == UnitConvert.EnumConvertType.Unsteady && flag)
 			{
 				this.Model.SetValue("FSecActualQty", unitConvertRate2.ConvertQtyEx(entity.ActualQty, ""), num2);
 			}
@@ -1226,19 +1226,19 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			UnitConvert unitConvertRate3 = UnitConvertServiceHelper.GetUnitConvertRate(this.Context, getUnitConvertRateArgs);
 			this.isReValue = true;
 			UnitConvert.EnumConvertType convertType = unitConvertRate.ConvertType;
-			if (convertType == UnitConvert.EnumConvertType.Fixed)
+			if (convertType == UnitConvert.EnumConvertType.Steady)
 			{
 				this.Model.SetValue("FActualQty", unitConvertRate.ConvertQtyEx(entity.StockActualQty, ""), num);
 			}
-			if (unitConvertRate2.ConvertType == UnitConvert.EnumConvertType.Float && flag)
+			if (unitConvertRate2.ConvertType == UnitConvert.EnumConvertType.Unsteady && flag)
 			{
 				this.Model.SetValue("FSecActualQty", unitConvertRate2.ConvertQtyEx(entity.StockActualQty, ""), num);
 			}
-			if (unitConvertRate2.ConvertType == UnitConvert.EnumConvertType.Fixed)
+			if (unitConvertRate2.ConvertType == UnitConvert.EnumConvertType.Steady)
 			{
 				this.Model.SetValue("FSecActualQty", unitConvertRate2.ConvertQtyEx(entity.StockActualQty, ""), num);
 			}
-			if (unitConvertRate3.ConvertType == UnitConvert.EnumConvertType.Fixed)
+			if (unitConvertRate3.ConvertType == UnitConvert.EnumConvertType.Steady)
 			{
 				this.Model.SetValue("FSecActualQty", unitConvertRate3.ConvertQtyEx(entity.ActualQty, ""), num);
 			}
@@ -1294,11 +1294,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			UnitConvert unitConvertRate2 = UnitConvertServiceHelper.GetUnitConvertRate(this.Context, getUnitConvertRateArgs);
 			int num2 = this.Model.GetEntityDataObject(this.Model.BillBusinessInfo.GetEntity("FEntity")).IndexOf(dataEntity);
 			this.isReValue = true;
-			if (unitConvertRate.ConvertType == UnitConvert.EnumConvertType.Fixed)
+			if (unitConvertRate.ConvertType == UnitConvert.EnumConvertType.Steady)
 			{
 				this.Model.SetValue("FActualQty", unitConvertRate.ConvertQtyEx(entity.SecActualQty, ""), num2);
 			}
-			if (unitConvertRate2.ConvertType == UnitConvert.EnumConvertType.Fixed)
+			if (unitConvertRate2.ConvertType == UnitConvert.EnumConvertType.Steady)
 			{
 				this.Model.SetValue("FStockActualQty", unitConvertRate2.ConvertQtyEx(entity.SecActualQty, ""), num2);
 			}
@@ -1317,11 +1317,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			{
 				return;
 			}
-			if (convertRateSC.ConvertType == UnitConvert.EnumConvertType.Fixed)
+			if (convertRateSC.ConvertType == UnitConvert.EnumConvertType.Steady)
 			{
 				return;
 			}
-			if (convertRateBC.ConvertType == UnitConvert.EnumConvertType.Float)
+			if (convertRateBC.ConvertType == UnitConvert.EnumConvertType.Unsteady)
 			{
 				return;
 			}
@@ -1340,11 +1340,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			{
 				return;
 			}
-			if (convertRateBS.ConvertType == UnitConvert.EnumConvertType.Float)
+			if (convertRateBS.ConvertType == UnitConvert.EnumConvertType.Unsteady)
 			{
 				return;
 			}
-			if (convertRateBC.ConvertType == UnitConvert.EnumConvertType.Fixed)
+			if (convertRateBC.ConvertType == UnitConvert.EnumConvertType.Steady)
 			{
 				return;
 			}
@@ -1535,7 +1535,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				getUnitConvertRateArgs2.SourceUnitId = entity2.StockUnitId_Id;
 				getUnitConvertRateArgs2.DestUnitId = entity2.SecUnitId_Id;
 				UnitConvert unitConvertRate2 = UnitConvertServiceHelper.GetUnitConvertRate(this.Context, getUnitConvertRateArgs2);
-				if (unitConvertRate2.ConvertType == UnitConvert.EnumConvertType.Fixed)
+				if (unitConvertRate2.ConvertType == UnitConvert.EnumConvertType.Steady)
 				{
 					// With a fixed stock-to-secondary rate, the divisor becomes the newly set
 					// actual quantity instead of the old one.

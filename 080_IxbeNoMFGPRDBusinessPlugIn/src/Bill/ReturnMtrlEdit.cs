@@ -927,7 +927,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     Enu_BOMChildType biType = GetMtrlType(ppbomEntryId);
                     // Return-type material allows any lot; other material is limited to lots
                     // traced to pick or feed bills.
-                    if (biType == Enu_BOMChildType.Return)
+                    if (biType == Enu_BOMChildType.KdBOMChildReturn)
                     {
                         return flag;
                     }
@@ -1478,14 +1478,14 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             // edit on the form would be ignored.
             this.isReValue = true;
             int index = this.Model.GetEntityDataObject(this.Model.BillBusinessInfo.GetEntity("FEntity")).IndexOf(dataEntity);
-            // Stock quantity is written unconditionally only for a multiplying conversion; for a
-            // dividing conversion it is recalculated only when the IsCalStockQty parameter is on,
+            // Stock quantity is written unconditionally only for a fixed (steady) conversion; for a
+            // floating (unsteady) conversion it is recalculated only when the IsCalStockQty parameter is on,
             // otherwise the user's stock quantity is left as entered.
-            if (convertInventoryQty.ConvertType == UnitConvert.EnumConvertType.EnumConvertTypeMulti)
+            if (convertInventoryQty.ConvertType == UnitConvert.EnumConvertType.Steady)
             {
                 this.View.Model.SetValue("FStockQty", convertInventoryQty.ConvertQtyEx(row.Qty), index);
             }
-            else if (convertInventoryQty.ConvertType == UnitConvert.EnumConvertType.EnumConvertTypeDivise)
+            else if (convertInventoryQty.ConvertType == UnitConvert.EnumConvertType.Unsteady)
             {
                 if (isCalStockQ)
                 {
@@ -1495,11 +1495,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 
             // Same rule for the secondary unit: multiply always, divide only when IsCalStockQty is
             // set, any other conversion type leaves FSecStockQty untouched.
-            if (convertSecInventoryQty.ConvertType == UnitConvert.EnumConvertType.EnumConvertTypeMulti)
+            if (convertSecInventoryQty.ConvertType == UnitConvert.EnumConvertType.Steady)
             {
                 this.View.Model.SetValue("FSecStockQty", convertSecInventoryQty.ConvertQtyEx(row.Qty), index);
             }
-            else if (convertSecInventoryQty.ConvertType == UnitConvert.EnumConvertType.EnumConvertTypeDivise)
+            else if (convertSecInventoryQty.ConvertType == UnitConvert.EnumConvertType.Unsteady)
             {
                 if (isCalStockQ)
                 {
@@ -1569,20 +1569,20 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 
             int index = this.Model.GetEntityDataObject(this.Model.BillBusinessInfo.GetEntity("FEntity")).IndexOf(dataEntity);
             this.isReValue = true;
-            // Going back from stock unit to base unit only happens for a multiplying conversion; a
-            // dividing one never rewrites FQty from here.
-            if (convertBaseUnitQty.ConvertType == UnitConvert.EnumConvertType.EnumConvertTypeMulti)
+            // Going back from stock unit to base unit only happens for a fixed conversion; a
+            // floating one never rewrites FQty from here.
+            if (convertBaseUnitQty.ConvertType == UnitConvert.EnumConvertType.Steady)
             {
                 this.View.Model.SetValue("FQty", convertBaseUnitQty.ConvertQtyEx(row.StockQty), index);
             }
             // FSecStockQty may be set twice in this method: first from StockQty via the
             // stock-to-secondary rate, then below from Qty via the base-to-secondary rate, and the
-            // later write wins when both are multiplying.
-            if (convertSecStockQty.ConvertType == UnitConvert.EnumConvertType.EnumConvertTypeMulti)
+            // later write wins when both are fixed.
+            if (convertSecStockQty.ConvertType == UnitConvert.EnumConvertType.Steady)
             {
                 this.View.Model.SetValue("FSecStockQty", convertSecStockQty.ConvertQtyEx(row.StockQty), index);
             }
-            else if (convertSecStockQty.ConvertType == UnitConvert.EnumConvertType.EnumConvertTypeDivise)
+            else if (convertSecStockQty.ConvertType == UnitConvert.EnumConvertType.Unsteady)
             {
                 if (isCalStockQ)
                 {
@@ -1592,7 +1592,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             // This uses row.Qty as read before the FQty write above, since row wraps the same data
             // entity and SetValue on FQty changes it; the order of these two blocks decides which
             // secondary quantity is kept.
-            if (convertSecInventoryQty.ConvertType == UnitConvert.EnumConvertType.EnumConvertTypeMulti)
+            if (convertSecInventoryQty.ConvertType == UnitConvert.EnumConvertType.Steady)
             {
                 this.View.Model.SetValue("FSecStockQty", convertSecInventoryQty.ConvertQtyEx(row.Qty), index);
             }
@@ -1636,13 +1636,13 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             int index = this.Model.GetEntityDataObject(this.Model.BillBusinessInfo.GetEntity("FEntity")).IndexOf(dataEntity);
             this.isReValue = true;
             // Editing the secondary quantity pushes values back to base and stock units only for
-            // multiplying conversions; dividing ones leave both untouched regardless of
+            // fixed conversions; floating ones leave both untouched regardless of
             // IsCalStockQty.
-            if (convertBaseUnitQty.ConvertType == UnitConvert.EnumConvertType.EnumConvertTypeMulti)
+            if (convertBaseUnitQty.ConvertType == UnitConvert.EnumConvertType.Steady)
             {
                 this.View.Model.SetValue("FQty", convertBaseUnitQty.ConvertQtyEx(row.SecStockQty), index);
             }
-            if (convertInventoryQty.ConvertType == UnitConvert.EnumConvertType.EnumConvertTypeMulti)
+            if (convertInventoryQty.ConvertType == UnitConvert.EnumConvertType.Steady)
             {
                 this.View.Model.SetValue("FStockQty", convertInventoryQty.ConvertQtyEx(row.SecStockQty), index);
             }

@@ -708,14 +708,14 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
             sb = new StringBuilder();
             // The workshop calendar is looked up first. The company calendar of the production
             // organisation is used only when the workshop has none.
-            var workCalendar = CalendarServiceHelper.GetWorkCalendarData(this.Context, workShopId, Enu_CalendarOwnerLayerType.Department);
+            var workCalendar = CalendarServiceHelper.GetWorkCalendarData(this.Context, workShopId, Enu_CalendarOwnerLayerType.KdDepart);
             if (ObjectUtils.IsNullOrEmptyOrWhiteSpace(workCalendar))
             {
                 if (prdOrgId <= 0)
                 {
                     sb.AppendLine(ResManager.LoadKDString("车间工作日历为空并且获取不到组织！", "0151515153530000013083", SubSystemType.MFG));
                 }
-                workCalendar = CalendarServiceHelper.GetWorkCalendarData(this.Context, prdOrgId, Enu_CalendarOwnerLayerType.Company);
+                workCalendar = CalendarServiceHelper.GetWorkCalendarData(this.Context, prdOrgId, Enu_CalendarOwnerLayerType.KdOrgan);
             }
             if (ObjectUtils.IsNullOrEmptyOrWhiteSpace(workCalendar))
             {

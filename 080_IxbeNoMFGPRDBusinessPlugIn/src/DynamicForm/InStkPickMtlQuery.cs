@@ -581,7 +581,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                 // otherwise shows nothing until a row is clicked.
                 View.Model.SetEntryCurrentRowIndex(fmoEntryEntityKey, 0);
                 var locFirstMoData = allMoEntryDatas.FirstOrDefault();//取基本信息
-                long moentryId = MFGBillUtil.GetValue<long>(locFirstMoData, "MainMoEntryID", 0);
+                long moentryId = locFirstMoData.GetDynamicValue<long>("MainMoEntryID", 0);
                 FillPPbomEntitys(moentryId, locFirstMoData);
             }
         }

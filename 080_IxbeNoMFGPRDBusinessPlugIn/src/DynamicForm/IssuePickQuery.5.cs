@@ -10,10 +10,11 @@ using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.BD;
 using IxbeNo.Core.MFG.EntityHelper;
-using BD = IxbeNo.MFG.Common.BusinessEntity.BD;
 
 namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 {
+    using BD = IxbeNo.MFG.Common.BusinessEntity.BD;
+
     public partial class IssuePickQuery : AbstractDynamicFormPlugIn
     {
 

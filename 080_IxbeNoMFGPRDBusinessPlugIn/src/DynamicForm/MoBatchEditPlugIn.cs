@@ -607,7 +607,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                       SrcDateFieldKey = "FPlanStartDate",// 开始日期
                       IsForwardCalc = true,// 正算
                       CalRefIdFieldKey = "FWorkShopId",// 工作中心
-                      CalRefIdFieldType = Enums.Enu_CalendarOwnerLayerType.WorkCenter,// 引用对象的类型
+                      CalRefIdFieldType = Enums.Enu_CalendarOwnerLayerType.KdWorkcenter,// 引用对象的类型
                       MainOrgFieldKey = "FPrdOrgId",// 生产组织
                       MaterialFieldKey = "FMaterialId",// 物料
                       BaseQtyFieldKey = "FBasePrdQty",// 基本单位数量

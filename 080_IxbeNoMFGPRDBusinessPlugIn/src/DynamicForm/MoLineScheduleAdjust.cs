@@ -50,7 +50,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
             // The option comes from the parent form. Without it the form shows an error and stays
             // empty, because the date range and the rows both depend on it.
             moLineScheduleAdjustOption = MFGBillUtil.GetParam<MoLineScheduleAdjustOption>(this.View, "moLineScheduleAdjustOption");
-            if (moLineScheduleAdjustOption.ParaIsNullOrEmptyOrWhiteSpace())
+            if (moLineScheduleAdjustOption.IsNullOrEmptyOrWhiteSpace())
             {
                 this.View.ShowErrMessage(ResManager.LoadKDString("未获取到父页面数据包！", "0151515153530000017212", Kingdee.BOS.Resource.SubSystemType.PRD, new object[0]), "", MessageBoxType.Advise);
                 return;
@@ -194,7 +194,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                                 //默认日产量
                                 var defaultQty = 0m;
                                 // Clearing the line leaves the current daily output unchanged.
-                                if (!lineObj.ObjIsNullOrEmptyOrWhiteSpace())
+                                if (!lineObj.IsNullOrEmptyOrWhiteSpace())
                                 {
                                     var coll = lineObj.GetDynamicObjectItemValue<DynamicObjectCollection>("LINEENTRY");
                                     if (filterPredicate == null)
@@ -216,7 +216,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                                     // When the chosen line has no matching entry, the material's
                                     // planned daily output is used instead, and 0 when that field
                                     // is empty.
-                                    if (lineDailyOutput.ObjIsNullOrEmptyOrWhiteSpace())
+                                    if (lineDailyOutput.IsNullOrEmptyOrWhiteSpace())
                                     {
                                         defaultQty = materialObj.GetDynamicObjectItemValue<DynamicObjectCollection>("MaterialPlan").FirstOrDefault().GetDynamicObjectItemValue("DailyOutQty", 0m);
                                     }

@@ -19,6 +19,7 @@ using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.PLN;
 using IxbeNo.MFG.ServiceHelper.PRD;
+using BottomSubEntity = IxbeNo.MFG.Common.BusinessEntity.PLN.ReserveViewDataView.BottomSubEntity;
 
 namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 {

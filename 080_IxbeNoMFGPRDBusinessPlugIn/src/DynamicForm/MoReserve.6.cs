@@ -63,14 +63,14 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                 foreach (DynamicObject item2 in entryDatas)
                 {
                     // 创建预留关系分录
-                    base.Model.CreateNewEntryRow("FReserveEntity", -1);
+                    base.Model.CreateNewEntryRow(this.reserveEntity, -1);
                     // This relies on CreateNewEntryRow with -1 appending the row and making it the
                     // current row, so the index points at the row just created. The same holds for
                     // the source grid below.
                     int index = this.View.Model.GetEntryCurrentRowIndex("FReserveEntity");
                     DynamicObject newReserveRow = this.View.Model.GetEntityDataObject(this.reserveEntity, index);
                     // 创建源数据预留关系分录
-                    base.Model.CreateNewEntryRow("FSrcReserveEntity", -1);
+                    base.Model.CreateNewEntryRow(this.srcReserveEntity, -1);
                     int index2 = this.View.Model.GetEntryCurrentRowIndex("FSrcReserveEntity");
                     DynamicObject newSrcReserveRow = this.View.Model.GetEntityDataObject(this.srcReserveEntity, index2);
 

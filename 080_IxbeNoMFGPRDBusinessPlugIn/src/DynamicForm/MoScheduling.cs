@@ -1116,7 +1116,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                     SrcDateFieldKey = "FPlanStartDatenew", //计划开工
                     IsForwardCalc = true, //正向
                     CalRefIdFieldKey = "FWorkShopID", //生产车间
-                    CalRefIdFieldType = Enu_CalendarOwnerLayerType.Workshop,
+                    CalRefIdFieldType = Enu_CalendarOwnerLayerType.KdDepart,
                     MainOrgFieldKey = "FPrdOrgId", //生产组织
                     MaterialFieldKey = "FMaterialId", //产品编码
                     BaseQtyFieldKey = "FBasePlanQty"	//计划生产基本数量
@@ -1774,11 +1774,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
         {
             sb = new StringBuilder();
             long chardId = this.Model.DataObject.GetDynamicValue<long>("WorkShopID_Id", -1);
-            DynamicObject chardCalData = CalendarServiceHelper.GetWorkCalendarData(this.Context, chardId, Enu_CalendarOwnerLayerType.Workshop);
+            DynamicObject chardCalData = CalendarServiceHelper.GetWorkCalendarData(this.Context, chardId, Enu_CalendarOwnerLayerType.KdDepart);
             if (chardCalData.IsNullOrEmptyOrWhiteSpace())
             {
                 long orgId = this.Model.DataObject.GetDynamicValue<long>("PrdOrgId_Id", -1);
-                chardCalData = CalendarServiceHelper.GetWorkCalendarData(this.Context, orgId, Enu_CalendarOwnerLayerType.PrdOrg);
+                chardCalData = CalendarServiceHelper.GetWorkCalendarData(this.Context, orgId, Enu_CalendarOwnerLayerType.KdOrgan);
                 if (chardCalData.IsNullOrEmptyOrWhiteSpace())
                 {
                     sb.AppendLine(ResManager.LoadKDString("未找到对应生产车间或生产组织的工作日历！", "015078000002320", SubSystemType.MFG));

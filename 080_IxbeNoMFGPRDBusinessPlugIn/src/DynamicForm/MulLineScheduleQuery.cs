@@ -23,6 +23,7 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EntityHelper;
+using IxbeNo.Core.MFG.EnumConst;
 using IxbeNo.Core.MFG.PLN.ParamOption;
 using IxbeNo.Core.MFG.PRD.MoSchedulDetail;
 using IxbeNo.Core.MFG.PRD.MOScheduling;

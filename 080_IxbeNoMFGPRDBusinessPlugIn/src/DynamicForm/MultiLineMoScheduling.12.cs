@@ -343,7 +343,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                 SrcDateFieldKey = "FPlanStartDatenew",
                 IsForwardCalc = true,
                 CalRefIdFieldKey = "FWorkShopID1",
-                CalRefIdFieldType = Enu_CalendarOwnerLayerType.WORKSHOP,
+                CalRefIdFieldType = Enu_CalendarOwnerLayerType.KdDepart,
                 MainOrgFieldKey = "FPrdOrgId",
                 MaterialFieldKey = "FMaterialId",
                 BaseQtyFieldKey = "FBasePlanQty"
@@ -382,7 +382,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
         private bool IsWorkDay(DateTime curDate, out StringBuilder sb, long workShopId)
         {
             sb = new StringBuilder();
-            var calendar = CalendarServiceHelper.GetWorkCalendarData(this.Context, workShopId, Enu_CalendarOwnerLayerType.WORKSHOP);
+            var calendar = CalendarServiceHelper.GetWorkCalendarData(this.Context, workShopId, Enu_CalendarOwnerLayerType.KdDepart);
             // Falls back to the organisation calendar when the workshop has none.
             if (ObjectUtils.IsNullOrEmptyOrWhiteSpace(calendar))
             {
@@ -393,7 +393,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                 {
                     sb.AppendLine(ResManager.LoadKDString("车间工作日历为空并且获取不到组织！", "0151515153530000013083", SubSystemType.MFG));
                 }
-                calendar = CalendarServiceHelper.GetWorkCalendarData(this.Context, orgId, Enu_CalendarOwnerLayerType.ORGANIZATION);
+                calendar = CalendarServiceHelper.GetWorkCalendarData(this.Context, orgId, Enu_CalendarOwnerLayerType.KdOrgan);
             }
             if (ObjectUtils.IsNullOrEmptyOrWhiteSpace(calendar))
             {

@@ -24,6 +24,7 @@ using Kingdee.BOS.Orm;
 using Kingdee.BOS.Core.Log;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.Core.MFG.Common;
+using SCHEDULETYPE = IxbeNo.FIN.Core.Object.ARAP.SCHEDULETYPE;
 
 namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 {

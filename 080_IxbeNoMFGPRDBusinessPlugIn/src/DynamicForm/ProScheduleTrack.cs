@@ -13,6 +13,7 @@ using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using IxbeNo.Core.MFG.EntityHelper;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
 using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.Orm.Metadata.DataEntity;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.ServiceHelper.PLN;
 using IxbeNo.Core.MFG.PLN.ParamOption;

@@ -15,6 +15,7 @@ using Kingdee.BOS.Core.Permission;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
@@ -65,7 +66,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
         public override void PreOpenForm(PreOpenFormEventArgs e)
         {
             base.PreOpenForm(e);
-            MFGLicenseVerifier.CheckDailyProduction(e.Context, ApplicationVersionType.Daily_300);
+            MFGLicenseVerifier.CheckDailyProduction(e.Context, 300);
         }
 
         /// <summary>
@@ -727,7 +728,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                     var parentAuxPropId = Convert.ToInt64(bomInfo["FParentAuxPropId"]);
 
                     //构造记录
-                    BomForwardSourceDynamicRow record = BomForwardSourceDynamicRow.CreateInstance() as BomForwardSourceDynamicRow;
+                    BomForwardSourceDynamicRow record = (BomForwardSourceDynamicRow)BomForwardSourceDynamicRow.CreateInstance();
                     record.MaterialId_Id = materialId;
                     record.BomId_Id = bomId;
                     // A need quantity of one is passed because the expansion here is used only for

@@ -217,7 +217,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill.CascadeAdjust
             base.AfterDoOperation(e);
             switch (e.Operation.Operation)
             {
-                case FormOperationEnum.Audit:
+                case nameof(FormOperationEnum.Audit):
                     if (e.OperationResult.IsSuccess)
                     {
                         // After a successful audit the cached reservation links are dropped, so

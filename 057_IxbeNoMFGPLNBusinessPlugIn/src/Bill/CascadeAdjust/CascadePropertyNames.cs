@@ -117,4 +117,12 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill.CascadeAdjust
         public const string StockLocId_Id = "StockLocId_Id";
         public const string SupplyEntityKey = "SupplyEntityKey";
     }
+
+    /// <summary>
+    /// Base data objects (material): the master id property, spelt as the data objects carry it.
+    /// </summary>
+    internal static class BaseDataEntityProp
+    {
+        public const string msterID = "msterID";
+    }
 }

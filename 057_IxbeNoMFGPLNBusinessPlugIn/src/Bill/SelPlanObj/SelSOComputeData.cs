@@ -7,6 +7,7 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
+using IxbeNo.MFG.Common.BusinessEntity.SCM;
 using IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm;
 using System.Data;
 using System.Linq;

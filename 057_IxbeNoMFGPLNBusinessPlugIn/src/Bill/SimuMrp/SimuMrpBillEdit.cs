@@ -255,11 +255,11 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill.SimuMrp
                     PlanSchemaDataView schemaData = (PlanSchemaDataView)this.GetSchemaData();
                     if (!ObjectUtils.IsNullOrEmpty(schemaData))
                     {
-                        var dsOptionList = schemaData.DSOptionList.DynamicObjects;
+                        var dsOptionList = schemaData.DSOptionList.DataEntities;
                         List<string> soBillTypes = dsOptionList.Where(c =>
                         {
                             PlanSchemaDataView.DSOption dSOption = (PlanSchemaDataView.DSOption)c;
-                            return dSOption.IsSelect && dSOption.FormType == Convert.ToString((int)DSInputBillType.SO);
+                            return dSOption.IsSelect && dSOption.FormType == Convert.ToString((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_DirectDemandSourceType.KdSO);
                         }).Select(c =>
                         {
                             PlanSchemaDataView.DSOption dSOption = (PlanSchemaDataView.DSOption)c;
@@ -268,7 +268,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill.SimuMrp
                         List<string> foBillTypes = dsOptionList.Where(c =>
                         {
                             PlanSchemaDataView.DSOption dSOption = (PlanSchemaDataView.DSOption)c;
-                            return dSOption.IsSelect && dSOption.FormType == Convert.ToString((int)DSInputBillType.FO);
+                            return dSOption.IsSelect && dSOption.FormType == Convert.ToString((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_DirectDemandSourceType.KdFO);
                         }).Select(c =>
                         {
                             PlanSchemaDataView.DSOption dSOption = (PlanSchemaDataView.DSOption)c;
@@ -352,7 +352,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill.SimuMrp
                     schemaData = (PlanSchemaDataView)this.GetSchemaData();
                     if (!ObjectUtils.IsNullOrEmpty(schemaData))
                     {
-                        var areaOptionList = schemaData.PlanAreaOptionList.DynamicObjects;
+                        var areaOptionList = schemaData.PlanAreaOptionList.DataEntities;
                         var orgList = areaOptionList.Select(s => s.GetDynamicValue<long>("DemandOrgId_Id", 0)).Distinct().ToList();
                         if (!ListUtils.IsEmpty(orgList))
                         {
@@ -379,11 +379,11 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill.SimuMrp
                     PlanSchemaDataView schemaData = (PlanSchemaDataView)this.GetSchemaData();
                     if (!ObjectUtils.IsNullOrEmpty(schemaData))
                     {
-                        var dsOptionList = schemaData.DSOptionList.DynamicObjects;
+                        var dsOptionList = schemaData.DSOptionList.DataEntities;
                         var soFormId = dsOptionList.Where(c =>
                         {
                             PlanSchemaDataView.DSOption dSOption = (PlanSchemaDataView.DSOption)c;
-                            return dSOption.IsSelect && dSOption.FormType == Convert.ToString((int)DSInputBillType.SO);
+                            return dSOption.IsSelect && dSOption.FormType == Convert.ToString((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_DirectDemandSourceType.KdSO);
                         }).Select(c =>
                         {
                             PlanSchemaDataView.DSOption dSOption = (PlanSchemaDataView.DSOption)c;
@@ -392,7 +392,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill.SimuMrp
                         var foFormId = dsOptionList.Where(c =>
                         {
                             PlanSchemaDataView.DSOption dSOption = (PlanSchemaDataView.DSOption)c;
-                            return dSOption.IsSelect && dSOption.FormType == Convert.ToString((int)DSInputBillType.FO);
+                            return dSOption.IsSelect && dSOption.FormType == Convert.ToString((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_DirectDemandSourceType.KdFO);
                         }).Select(c =>
                         {
                             PlanSchemaDataView.DSOption dSOption = (PlanSchemaDataView.DSOption)c;
@@ -484,11 +484,11 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill.SimuMrp
                         PlanSchemaDataView schemaData = (PlanSchemaDataView)this.GetSchemaData();
                         if (!ObjectUtils.IsNullOrEmpty(schemaData))
                         {
-                            var dsOptionList = schemaData.DSOptionList.DynamicObjects;
+                            var dsOptionList = schemaData.DSOptionList.DataEntities;
                             foBillType = dsOptionList.Where(c =>
                             {
                                 PlanSchemaDataView.DSOption dSOption = (PlanSchemaDataView.DSOption)c;
-                                return dSOption.IsSelect && dSOption.FormType == Convert.ToString((int)DSInputBillType.FO);
+                                return dSOption.IsSelect && dSOption.FormType == Convert.ToString((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_DirectDemandSourceType.KdFO);
                             }).Select(c =>
                             {
                                 PlanSchemaDataView.DSOption dSOption = (PlanSchemaDataView.DSOption)c;
@@ -512,11 +512,11 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill.SimuMrp
                         PlanSchemaDataView schemaData = (PlanSchemaDataView)this.GetSchemaData();
                         if (!ObjectUtils.IsNullOrEmpty(schemaData))
                         {
-                            var dsOptionList = schemaData.DSOptionList.DynamicObjects;
+                            var dsOptionList = schemaData.DSOptionList.DataEntities;
                             soBillType = dsOptionList.Where(c =>
                             {
                                 PlanSchemaDataView.DSOption dSOption = (PlanSchemaDataView.DSOption)c;
-                                return dSOption.IsSelect && dSOption.FormType == Convert.ToString((int)DSInputBillType.SO);
+                                return dSOption.IsSelect && dSOption.FormType == Convert.ToString((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_DirectDemandSourceType.KdSO);
                             }).Select(c =>
                             {
                                 PlanSchemaDataView.DSOption dSOption = (PlanSchemaDataView.DSOption)c;
@@ -886,11 +886,11 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill.SimuMrp
             string defaultSoBillType = PLNCommonServiceHelper.GetDefaultBillTypeID(this.Context, "SAL_SaleOrder");
             if (!ObjectUtils.IsNullOrEmpty(schemaData))
             {
-                var dsOptionList = schemaData.DSOptionList.DynamicObjects;
+                var dsOptionList = schemaData.DSOptionList.DataEntities;
                 soBillType = dsOptionList.Where(c =>
                 {
                     PlanSchemaDataView.DSOption dSOption = (PlanSchemaDataView.DSOption)c;
-                    return dSOption.IsSelect && dSOption.FormType == Convert.ToString((int)DSInputBillType.SO);
+                    return dSOption.IsSelect && dSOption.FormType == Convert.ToString((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_DirectDemandSourceType.KdSO);
                 }).Select(c =>
                 {
                     PlanSchemaDataView.DSOption dSOption = (PlanSchemaDataView.DSOption)c;
@@ -917,7 +917,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill.SimuMrp
                     foBillType = dsOptionList.Where(c =>
                     {
                         PlanSchemaDataView.DSOption dSOption = (PlanSchemaDataView.DSOption)c;
-                        return dSOption.IsSelect && dSOption.FormType == Convert.ToString((int)DSInputBillType.FO);
+                        return dSOption.IsSelect && dSOption.FormType == Convert.ToString((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_DirectDemandSourceType.KdFO);
                     }).Select(c =>
                     {
                         PlanSchemaDataView.DSOption dSOption = (PlanSchemaDataView.DSOption)c;
@@ -1000,12 +1000,12 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill.SimuMrp
             }
             else
             {
-                var dsOptionList = schemaData.DSOptionList.DynamicObjects;
+                var dsOptionList = schemaData.DSOptionList.DataEntities;
                 List<string> foBillType = new List<string>();
                 foBillType = dsOptionList.Where(c =>
                 {
                     PlanSchemaDataView.DSOption dSOption = (PlanSchemaDataView.DSOption)c;
-                    return dSOption.IsSelect && dSOption.FormType == Convert.ToString((int)DSInputBillType.FO);
+                    return dSOption.IsSelect && dSOption.FormType == Convert.ToString((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_DirectDemandSourceType.KdFO);
                 }).Select(c =>
                 {
                     PlanSchemaDataView.DSOption dSOption = (PlanSchemaDataView.DSOption)c;
@@ -1015,7 +1015,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill.SimuMrp
                 soBillType = dsOptionList.Where(c =>
                 {
                     PlanSchemaDataView.DSOption dSOption = (PlanSchemaDataView.DSOption)c;
-                    return dSOption.IsSelect && dSOption.FormType == Convert.ToString((int)DSInputBillType.SO);
+                    return dSOption.IsSelect && dSOption.FormType == Convert.ToString((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_DirectDemandSourceType.KdSO);
                 }).Select(c =>
                 {
                     PlanSchemaDataView.DSOption dSOption = (PlanSchemaDataView.DSOption)c;
@@ -1072,10 +1072,10 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill.SimuMrp
             if (planStratgy != null)
             {
                 // A material whose plan mode is missing is treated as MTS.
-                string planMode = ObjectUtils.IsNullOrEmpty(planStratgy["FPLANMODE"]) ? ((int)PLNPlanMode.MTS).ToString() : planStratgy["FPLANMODE"].ToString();
+                string planMode = ObjectUtils.IsNullOrEmpty(planStratgy["FPLANMODE"]) ? ((int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_PlanMode.KdMTS).ToString() : planStratgy["FPLANMODE"].ToString();
 
                 //按计划方式，是MTS则清空并锁定计划跟踪号，否则放开
-                if (planMode.Equals(((int)PLNPlanMode.MTS).ToString()))
+                if (planMode.Equals(((int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_PlanMode.KdMTS).ToString()))
                 {
                     this.View.Model.SetValue(mtoNoField, simuMrpObject, string.Empty);
                     MFGBillUtil.SetEnabled(this.View, "FMtoNo", simuMrpObject, false);
@@ -1124,11 +1124,11 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill.SimuMrp
                 if (!isSelect) continue;
 
                 int billTypeFormType = dsOption.GetDynamicValue<int>("FormType");
-                if (billTypeFormType == (int)DSInputBillType.SO)
+                if (billTypeFormType == (int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_DirectDemandSourceType.KdSO)
                 {
                     hasSo = true;
                 }
-                if (billTypeFormType == (int)DSInputBillType.FO)
+                if (billTypeFormType == (int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_DirectDemandSourceType.KdFO)
                 {
                     hasFo = true;
                 }

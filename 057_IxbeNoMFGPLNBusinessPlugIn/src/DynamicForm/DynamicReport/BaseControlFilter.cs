@@ -75,7 +75,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.DynamicReport
 
             // Only the default scheme gets a default organisation; a saved scheme keeps its own
             // stored value.
-            if (this.Model.SchemeEntity.Name.ToUpperInvariant() != "DEFAULT SCHEME" || !isSetDefValue)
+            if (((Kingdee.BOS.Core.CommonFilter.ICommonFilterModelService)this.Model).SchemeEntity.Name.ToUpperInvariant() != "DEFAULT SCHEME" || !isSetDefValue)
             {
                 return;
             }

@@ -152,7 +152,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.ExpMsgAdjust
             // pass from repeating this.
             if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(OpenSelectSechemeId))
             {
-                var filterInfo = Model.GetFilterParameter();
+                var filterInfo = ((ICommonFilterModelService)Model).GetFilterParameter();
                 if (View.ParentFormView != null)
                 {
                     View.ParentFormView.Session["returnData"] = filterInfo;
@@ -204,7 +204,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.ExpMsgAdjust
         {
             // Defaults are filled only for the default scheme; saved schemes keep their stored
             // values.
-            if (this.Model.SchemeEntity.Name.ToUpperInvariant() != "DEFAULT SCHEME") return;
+            if (((ICommonFilterModelService)this.Model).SchemeEntity.Name.ToUpperInvariant() != "DEFAULT SCHEME") return;
             // 默认MRP计算单，取最新结果
             var  mrpBillNo = MFGBillUtil.GetValue<string>(this.Model, "FMrpBillNo", -1, string.Empty);
             if (string.IsNullOrWhiteSpace(mrpBillNo))

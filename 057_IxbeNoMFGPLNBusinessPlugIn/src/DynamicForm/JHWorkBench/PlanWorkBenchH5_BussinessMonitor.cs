@@ -81,13 +81,13 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.JHWorkBench
                     break;
                 case "FLBLNUMPLANRUNTIMES":
                     {
-                        var formId = nameof(MFGMetaDataConst.MFG_TreeDFormTemplate);
+                        var formId = "MFG_TreeDFormTemplate";
                         JSONObject jsonObject = new JSONObject();
                         jsonObject.Add("ShowFirstPanel", "true");//构建表单是显示第一个页面签
                         // The run-log drill-down reuses the same today filter as the count label,
                         // so the list matches the number shown.
                         jsonObject.Add("MasterDataFilter", this._filterStr);
-                        jsonObject.Add("BillKey", nameof(MFGMetaDataConst.PLN_MRPLOG));
+                        jsonObject.Add("BillKey", IxbeNo.Core.MFG.MFGFormIdConst.SubSys_PLN.PlanMrpLogBill);
                         base.ShowDynamicForm(formId, jsonObject, ResManager.LoadKDString("运算日志查询", "0151515153521030049908", SubSystemType.MFG));
                     }
                     break;

@@ -26,6 +26,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using SubTreeEntity = IxbeNo.MFG.Common.BusinessEntity.SUB.SubReqBillView.TreeEntity;
+using MaterialProduce = IxbeNo.MFG.Common.BusinessEntity.PRD.MoBillSplitRowView.MaterialProduce;
 namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.PCPlatForm
 {
 	public partial class PCPlatForm : AbstractDynamicFormPlugIn

@@ -40,6 +40,7 @@ using IxbeNo.MFG.BusinessCommon;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.PLN;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
+using SCHEDULETYPE = IxbeNo.FIN.Core.Object.ARAP.SCHEDULETYPE;
 using IxbeNo.BD.ServiceHelper;
 
 namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm

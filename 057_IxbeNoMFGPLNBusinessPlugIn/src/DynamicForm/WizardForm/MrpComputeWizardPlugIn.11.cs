@@ -199,16 +199,16 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
 
                 long foEntryId = Convert.ToInt64(dynamic["FEntity_FEntryID"]);
 
-                idField.SetDynamicObjectItemValue(dataobj, dynamic["FFORMID"]);
-                entryIdField.SetDynamicObjectItemValue(dataobj, dynamic["FID"]);
-                billNoField.SetDynamicObjectItemValue(dataobj, dynamic["FBillNo"]);
-                metroidField.SetDynamicObjectItemValue(dataobj, foEntryId);
-                seqField.SetDynamicObjectItemValue(dataobj, dynamic["FEntity_FSeq"]);
-                mField.SetDynamicObjectItemValue(dataobj, dynamic["FMaterialID"]);
+                dataobj.SetDynamicObjectItemValue(idField, dynamic["FFORMID"]);
+                dataobj.SetDynamicObjectItemValue(entryIdField, dynamic["FID"]);
+                dataobj.SetDynamicObjectItemValue(billNoField, dynamic["FBillNo"]);
+                dataobj.SetDynamicObjectItemValue(metroidField, foEntryId);
+                dataobj.SetDynamicObjectItemValue(seqField, dynamic["FEntity_FSeq"]);
+                dataobj.SetDynamicObjectItemValue(mField, dynamic["FMaterialID"]);
                 // The demand date of the row is the forecast line's start date.
-                dateField.SetDynamicObjectItemValue(dataobj, dynamic["FStartDate"]);
-                qtyField.SetDynamicObjectItemValue(dataobj, dynamic["FQty"]);
-                uField.SetDynamicObjectItemValue(dataobj, dynamic["FUnitID"]);
+                dataobj.SetDynamicObjectItemValue(dateField, dynamic["FStartDate"]);
+                dataobj.SetDynamicObjectItemValue(qtyField, dynamic["FQty"]);
+                dataobj.SetDynamicObjectItemValue(uField, dynamic["FUnitID"]);
                 bool modified = false;
                 if (!ObjectUtils.IsNullOrEmpty(materialInfo))
                 {
@@ -220,21 +220,21 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
                     if (!ObjectUtils.IsNullOrEmpty(simBillData))
                     {
                         modified = true;
-                        priField.SetDynamicObjectItemValue(dataobj, simBillData.GetDynamicValue<int>("Priority", 0));
+                        dataobj.SetDynamicObjectItemValue(priField, simBillData.GetDynamicValue<int>("Priority", 0));
                     }
                 }
                 // Without a matching simulated entry, the priority stays the one stored on the
                 // forecast line.
                 if (!modified)
                 {
-                    priField.SetDynamicObjectItemValue(dataobj, dynamic["FPriority"]);
+                    dataobj.SetDynamicObjectItemValue(priField, dynamic["FPriority"]);
                 }
-                resverField.SetDynamicObjectItemValue(dataobj, dynamic["FReserveType"]);
-                bomField.SetDynamicObjectItemValue(dataobj, dynamic["FBomID"]);
+                dataobj.SetDynamicObjectItemValue(resverField, dynamic["FReserveType"]);
+                dataobj.SetDynamicObjectItemValue(bomField, dynamic["FBomID"]);
                 // The forecast organisation fills the demand organisation of the row.
-                demandOrgField.SetDynamicObjectItemValue(dataobj, dynamic["FForeOrgId"]);
-                supplyOrgField.SetDynamicObjectItemValue(dataobj, dynamic["FSupplyOrgId"]);
-                advConField.SetDynamicObjectItemValue(dataobj, dynamic["FAuxPropId"]);
+                dataobj.SetDynamicObjectItemValue(demandOrgField, dynamic["FForeOrgId"]);
+                dataobj.SetDynamicObjectItemValue(supplyOrgField, dynamic["FSupplyOrgId"]);
+                dataobj.SetDynamicObjectItemValue(advConField, dynamic["FAuxPropId"]);
                 orderDyn.Add(dataobj);
                 seq++;
             }

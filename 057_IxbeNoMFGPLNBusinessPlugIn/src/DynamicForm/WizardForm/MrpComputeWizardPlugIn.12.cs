@@ -45,7 +45,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
 			{
 				PlanSchemaDataView planSchemaDataView = (PlanSchemaDataView)PlanSchemaServiceHelper.LoadSchemaData(base.Context, planSchemeId);
 				List<object> demandSourceOptions = (from c in planSchemaDataView.DSOptionList
-				where c.IsSelect && c.FormType == PLNDemandSourceType.SaleOrder.ToString()
+				where c.IsSelect && c.FormType == ((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_DirectDemandSourceType.KdSO).ToString()
 				select c).Cast<object>().ToList<object>();
 				if (ListUtils.IsEmpty<object>(demandSourceOptions))
 				{

@@ -109,12 +109,13 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
                                 // 如果当前单据体没有明细行，默认新建一行
                                 if (rowIndex == 0)
                                 {
-                                    rowIndex = base.View.Model.CreateNewEntryRow(entryEntity, -1);
+                                    base.View.Model.CreateNewEntryRow(entryEntity, -1);
                                 }
                                 else
                                 {
-                                    rowIndex = base.View.Model.CreateNewEntryRow(entryEntity, rowIndex);
+                                    base.View.Model.CreateNewEntryRow(entryEntity, rowIndex);
                                 }
+                                rowIndex = base.View.Model.GetEntryRowCount(entryEntity.Key) - 1;
                                 // DataChanged is cleared before each SetValue so that rows filled
                                 // by the picker do not by themselves mark the wizard as edited.
                                 base.View.Model.DataChanged = false;
@@ -124,7 +125,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
                         }
                         else
                         {
-                            base.View.ShowMessage(base.View.GetService<INotificationService>().BuildSingleSubMessage(ResManager.LoadKDString("选中的计划区与已录计划区相同!", "015098000002881", SubSystemType.MFG, new object[0])), MessageBoxType.Advise, null, null, null);
+                            base.View.ShowMessage(ResManager.LoadKDString("选中的计划区与已录计划区相同!", "015098000002881", SubSystemType.MFG, new object[0]), MessageBoxType.Advise);
                         }
                     }
                 });

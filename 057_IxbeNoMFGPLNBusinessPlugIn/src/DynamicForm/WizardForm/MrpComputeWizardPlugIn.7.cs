@@ -288,7 +288,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
             // the dialog again.
             if (this._catchThreadException)
             {
-                this.Model.SetValue("FComputeStatus", ((int)Enu_PLN_MRPStatus.COMPUTERED).ToString());
+                this.Model.SetValue("FComputeStatus", ((int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_ComputeStatus.KdComputed).ToString());
                 e.Caption = ResManager.LoadKDString("计算出现错误,请查看日志...", "015098000002952", SubSystemType.MFG); //计算出现错误,请查看日志...
                 e.Value = 100;
 
@@ -338,7 +338,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
             if (e.Value >= 100)
             {
                 e.Caption = ResManager.LoadKDString("MRP计算完成，可以点击按钮进行结果查询！", "015098000002953", SubSystemType.MFG); //计算完成，可以点击按钮进行结果查询！
-                this.Model.SetValue("FComputeStatus", ((int)Enu_PLN_MRPStatus.COMPUTERED).ToString());
+                this.Model.SetValue("FComputeStatus", ((int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_ComputeStatus.KdComputed).ToString());
 
                 this.View.GetControl<Button>("FFinish").Enabled = true;
                 this.View.GetControl<Button>("FQueryMrpLog").Enabled = true;

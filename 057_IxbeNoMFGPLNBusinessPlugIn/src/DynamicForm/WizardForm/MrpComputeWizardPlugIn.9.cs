@@ -37,7 +37,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
 				return;
 			}
 			var commEntRow = from c in planSchemeData.DSOptionList
-							 where c.FormType == ((int)MRPFormType.ReOrder).ToString() && c.IsSelect
+							 where c.FormType == ((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_DirectDemandSourceType.KdWriteOff).ToString() && c.IsSelect
 							 select c;
 			// When reorder demand is selected, only the requirement-order button can be enabled,
 			// and the method returns before the plan, sales, forecast, production and
@@ -45,7 +45,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
 			if (commEntRow.ToList().Count > 0)
 			{
 				var poltEntRow = from c in planSchemeData.DSOptionList
-								 where c.FormType == ((int)MRPFormType.FixOrder).ToString() && c.IsSelect
+								 where c.FormType == ((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_DirectDemandSourceType.KdRO).ToString() && c.IsSelect
 								 select c;
 				if (this.writeOffScheme == null)
 				{
@@ -89,7 +89,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
 				// Without reorder demand, requirement orders follow only the fixed-order
 				// selection, and the checks for the other demand types still run after this.
 				var poltEntRow = from c in planSchemeData.DSOptionList
-								 where c.FormType == ((int)MRPFormType.FixOrder).ToString() && c.IsSelect
+								 where c.FormType == ((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_DirectDemandSourceType.KdRO).ToString() && c.IsSelect
 								 select c;
 				if (poltEntRow.ToList().Count > 0)
 				{
@@ -98,7 +98,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
 				}
 			}
 			var planOrderRow = from c in planSchemeData.DSOptionList
-							   where c.FormType == ((int)MRPFormType.PlanOrder).ToString() && c.IsSelect
+							   where c.FormType == ((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_DirectDemandSourceType.KdPL).ToString() && c.IsSelect
 							   select c;
 			if (planOrderRow.ToList().Count > 0)
 			{
@@ -106,7 +106,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
 				this.CalScopeFormIds.Add("PLN_PLANORDER");
 			}
 			var soRow = from c in planSchemeData.DSOptionList
-						where c.FormType == ((int)MRPFormType.SoOrder).ToString() && c.IsSelect
+						where c.FormType == ((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_DirectDemandSourceType.KdSO).ToString() && c.IsSelect
 						select c;
 			if (soRow.ToList().Count > 0)
 			{
@@ -114,7 +114,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
 				this.CalScopeFormIds.Add("SAL_SaleOrder");
 			}
 			var foRow = from c in planSchemeData.DSOptionList
-						where c.FormType == ((int)MRPFormType.ForecastOrder).ToString() && c.IsSelect
+						where c.FormType == ((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_DirectDemandSourceType.KdFO).ToString() && c.IsSelect
 						select c;
 			if (foRow.ToList().Count > 0)
 			{
@@ -122,7 +122,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
 				this.CalScopeFormIds.Add("PLN_FORECAST");
 			}
 			var moRow = from c in planSchemeData.DSOptionList
-						where c.FormType == ((int)MRPFormType.Mo).ToString() && c.IsSelect
+						where c.FormType == ((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_DirectDemandSourceType.KdMO).ToString() && c.IsSelect
 						select c;
 			if (moRow.ToList().Count > 0)
 			{
@@ -130,7 +130,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
 				this.CalScopeFormIds.Add("PRD_MO");
 			}
 			var subReq = from c in planSchemeData.DSOptionList
-						 where c.FormType == ((int)MRPFormType.SubReq).ToString() && c.IsSelect
+						 where c.FormType == ((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_DirectDemandSourceType.KdSUBREQ).ToString() && c.IsSelect
 						 select c;
 			if (subReq.ToList().Count > 0)
 			{

@@ -350,7 +350,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
             {
                 // This reads the customer values from the multi-select field. The customer filter
                 // uses MsterID, so every use-org copy of a customer counts.
-                List<long> customerIds = this.View.Model.GetValue<DynamicObjectCollection>("FCustomerIds", -1).GetDynamicObjectColumnValues("CustomerIds")
+                List<long> customerIds = this.View.Model.GetValue<DynamicObjectCollection>("FCustomerIds", -1).GetDynamicObjectColumnValues<DynamicObject>("CustomerIds")
                     .Select(o => o.GetDynamicValue("MsterID", 0L)).ToList();
                 option.CustomerIds = customerIds;
             }
@@ -1510,7 +1510,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
             
             if (!ListUtils.IsEmpty(this.View.Model.GetValue<DynamicObjectCollection>("FCustomerIds", -1)))
             {
-                List<long> customerIds = this.View.Model.GetValue<DynamicObjectCollection>("FCustomerIds", -1).GetDynamicObjectColumnValues("CustomerIds")
+                List<long> customerIds = this.View.Model.GetValue<DynamicObjectCollection>("FCustomerIds", -1).GetDynamicObjectColumnValues<DynamicObject>("CustomerIds")
                     .Select(o => o.GetDynamicValue("MsterID", 0L)).ToList();
                 option.CustomerIds = customerIds;
             }

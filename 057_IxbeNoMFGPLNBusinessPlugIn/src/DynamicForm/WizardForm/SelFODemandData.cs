@@ -109,13 +109,13 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
         {
             // 获取参与计算的毛需求单据
             List<object> dsOptionList = (from c in _psDataView.DSOptionList
-                                         where c.IsSelect && c.FormType == ((int)SourceFormType.Forecast).ToString()
+                                         where c.IsSelect && c.FormType == ((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_DirectDemandSourceType.KdFO).ToString()
                                          select c).ToList<object>();
 
             // When a sales-order write-off source is selected, the entry filter is built from the
             // cached write-off result instead of the selected bill types.
             bool isSalOrderPrg = (from c in _psDataView.DSOptionList
-                                  where c.IsSelect && c.FormType == ((int)SourceFormType.SalOrderPrg).ToString()
+                                  where c.IsSelect && c.FormType == ((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_DirectDemandSourceType.KdWriteOff).ToString()
                                   select c).Count<object>() > 0;
 
             List<long> orgs = (from c in _psDataView.PlanAreaOptionList select c.DemandOrgId.Id).ToList<long>();  // 计划对象列表
@@ -373,7 +373,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
             }
             else
             {
-                IEnumerable<string> billTypeIds = dsOptionList.Where(c => ((PlanSchemaDataView.DSOption)c).IsSelect && ((PlanSchemaDataView.DSOption)c).FormType == ((int)SourceFormType.Forecast).ToString()).Select(c => ((PlanSchemaDataView.DSOption)c).BillTypeId_Id);
+                IEnumerable<string> billTypeIds = dsOptionList.Where(c => ((PlanSchemaDataView.DSOption)c).IsSelect && ((PlanSchemaDataView.DSOption)c).FormType == ((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_DirectDemandSourceType.KdFO).ToString()).Select(c => ((PlanSchemaDataView.DSOption)c).BillTypeId_Id);
                 // The leading '' keeps the IN list syntactically valid when no forecast bill type
                 // is selected, so the list is never empty.
                 sblFilter.AppendLine(" and t1.FBILLTYPEID in (''");

@@ -17,6 +17,7 @@ using Kingdee.BOS.VerificationHelper;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.MFG.Common.BusinessEntity;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
+using IxbeNo.MFG.Common.BusinessEntity.SCM;
 using IxbeNo.MFG.PLN.Business.PlugIn.Bill.SelPlanObj;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.PLN;
@@ -77,10 +78,10 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
         /// <returns></returns>
         protected override ListShowParameter OnPrepareDynamicFormParameter()
         {
-            var selectOption = _psDataView.DSOptionList.Where(c => c.IsSelect && c.FormType == ((int)SourceSchemeFormType.SalOrder).ToString()).Select(c => (object)c).ToList();
+            var selectOption = _psDataView.DSOptionList.Where(c => c.IsSelect && c.FormType == ((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_DirectDemandSourceType.KdSO).ToString()).Select(c => (object)c).ToList();
             // When a sales receipt option is selected, the entry filter switches to write-off
             // results instead of bill type rules.
-            var showSaleReceive = _psDataView.DSOptionList.Where(c => c.IsSelect && c.FormType == ((int)SourceSchemeFormType.SalRecActualObj).ToString()).Select(c => c).Count() > 0 ? true : false;
+            var showSaleReceive = _psDataView.DSOptionList.Where(c => c.IsSelect && c.FormType == ((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_DirectDemandSourceType.KdWriteOff).ToString()).Select(c => c).Count() > 0 ? true : false;
 
             var demandOrgs = _psDataView.PlanAreaOptionList.Select(c => c.DemandOrgId_Id).ToList();
             var supplyOrgs = _psDataView.PlanAreaOptionList.Select(c => c.SupplyOrgId_Id).ToList();
@@ -270,7 +271,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
             }
             else
             {
-                var selTypeIds = dsOptionList.Where(c => ((PlanSchemaDataView.DSOption)c).IsSelect && ((PlanSchemaDataView.DSOption)c).FormType == ((int)SourceSchemeFormType.SalOrder).ToString()).Select(c => new { BillTypeId_Id = ((PlanSchemaDataView.DSOption)c).BillTypeId_Id, CsdNoApprove = ((PlanSchemaDataView.DSOption)c).CsdNoApprove }); ;
+                var selTypeIds = dsOptionList.Where(c => ((PlanSchemaDataView.DSOption)c).IsSelect && ((PlanSchemaDataView.DSOption)c).FormType == ((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_DirectDemandSourceType.KdSO).ToString()).Select(c => new { BillTypeId_Id = ((PlanSchemaDataView.DSOption)c).BillTypeId_Id, CsdNoApprove = ((PlanSchemaDataView.DSOption)c).CsdNoApprove }); ;
                 //计算已经审核单据、计算未审核单据
                 if (selTypeIds != null && selTypeIds.ToList().Count > 0)
                 {

@@ -10,6 +10,7 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.ServiceHelper;
 using IxbeNo.Core.MFG.EnumConst;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
+using IxbeNo.MFG.Common.BusinessEntity.SCM;
 using Kingdee.BOS;
 using IxbeNo.Core.MFG.EntityHelper;
 using Kingdee.BOS.Core.Metadata.FieldElement;
@@ -121,8 +122,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm.SelPlanObj
                         entryEntity.SeqDynamicProperty.SetValue(dyDemand, seq);
                     }
 
-                    // Every row taken from a forecast is marked as an MTS demand.
-                    dyDemand.SetDynamicObjectItemValue("DemandType", Enums.PLN_MrpModel.Enu_SimuMrpDemandType.MTS.ToString());
+                    // Every row taken from a forecast is a demand of an existing bill (type "B", as SimuMrpBillEdit reads it).
+                    dyDemand.SetDynamicObjectItemValue("DemandType", Enums.PLN_MrpModel.Enu_SimuMrpDemandType.B.ToString());
 
                     dyDemand.SetDynamicObjectItemValue("CustID_Id", foEntry.CustID_Id); 
                     dyDemand.SetDynamicObjectItemValue("DemandOrgId_Id", bill.ForeOrgId_Id);

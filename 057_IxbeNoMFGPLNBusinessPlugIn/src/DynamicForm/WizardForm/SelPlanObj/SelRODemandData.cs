@@ -143,7 +143,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm.SelPlanObj
 
 			// Orders already collected by the caller are left out of the lookup list, so the same
 			// requirement order cannot be picked twice.
-			List<string> ids = (_bills ?? new List<OriBillInfo>()).Where(c => c.FormID == CommonConstant.CAD_RequireOrder).Select(c => c.InterID).ToList();
+			List<string> ids = (_bills ?? new List<OriBillInfo>()).Where(c => c.FormID == IxbeNo.Core.MFG.MFGFormIdConst.SubSys_PLN.RequirementOrderBill).Select(c => c.InterID).ToList();
 			if (ids.Count > 0)
 			{
 				if (ids.Count < 50)
@@ -163,7 +163,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm.SelPlanObj
 				}
 			}
 
-			lp.FormId = CommonConstant.CAD_RequireOrder;
+			lp.FormId = IxbeNo.Core.MFG.MFGFormIdConst.SubSys_PLN.RequirementOrderBill;
 			lp.ListFilterParameter.Filter = str;
 			lp.ListType = (int)BaseDataShowType.BillList;
             lp.IsShowApproved = true;
@@ -228,14 +228,14 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm.SelPlanObj
             DynamicObjectCollection dyFeneDynamicObjectCollection = dataContext.View.Model.GetEntityDataObject(entryEntity);
 
             // Rows are appended in bill number order, whatever order the user picked them in.
-            List<DynamicObject> dataObjs = dataContext.SelDataEntities.OrderBy(o => (o as RequirementOrderBillView).BillNo).ToList();
+            List<DynamicObject> dataObjs = dataContext.SelDataEntities.OrderBy(o => ((RequirementOrderBillView)o).BillNo).ToList();
 
             // Numbering continues after the rows already in the grid; with 3 existing rows the
             // first new row gets 4.
             int seq = dyFeneDynamicObjectCollection.Count + 1;
             foreach (DynamicObject dataObj in dataObjs)
             {
-                RequirementOrderBillView roView = dataObj as RequirementOrderBillView;
+                RequirementOrderBillView roView = (RequirementOrderBillView)dataObj;
 
                 var row = new DynamicObject(entryEntity.DynamicObjectType);
 

@@ -35,7 +35,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm.SelPlanObj
         /// </summary>
         public SelSimBillDemandData(IDynamicFormView view, PlanSchemaDataView psDataView) : base(view)
         {
-            _formMetadata = MetaDataServiceHelper.Load(view.Context, PLNFormIdConst.PLN_SIMUMRPBILL) as FormMetadata;
+            _formMetadata = MetaDataServiceHelper.Load(view.Context, IxbeNo.Core.MFG.MFGFormIdConst.SubSys_PLN.PLN_SIMUMRPBILL) as FormMetadata;
             _psDataView = psDataView;
         }
 
@@ -45,7 +45,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm.SelPlanObj
         public SelSimBillDemandData(Context ctx,IDynamicFormView view, PlanSchemaDataView psDataView, bool isOnlyMpsMaterial,List<OriBillInfo> bills = null) : base(view)
         {
             _ctx = ctx;
-            _formMetadata = MetaDataServiceHelper.Load(view.Context, PLNFormIdConst.PLN_SIMUMRPBILL) as FormMetadata;
+            _formMetadata = MetaDataServiceHelper.Load(view.Context, IxbeNo.Core.MFG.MFGFormIdConst.SubSys_PLN.PLN_SIMUMRPBILL) as FormMetadata;
             _psDataView = psDataView;
             _isOnlyMpsMaterial = isOnlyMpsMaterial;
             // bills may be null; OnPrepareDynamicFormParameter treats null as an empty list.
@@ -58,7 +58,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm.SelPlanObj
         public SelSimBillDemandData(Context ctx,IDynamicFormView view, PlanSchemaDataView psDataView,bool isOnlyMpsMaterial,bool isOnlyShowUnCalc,List<OriBillInfo> bills = null) : base(view)
         {
             _ctx = ctx;
-            _formMetadata = MetaDataServiceHelper.Load(view.Context, PLNFormIdConst.PLN_SIMUMRPBILL) as FormMetadata;
+            _formMetadata = MetaDataServiceHelper.Load(view.Context, IxbeNo.Core.MFG.MFGFormIdConst.SubSys_PLN.PLN_SIMUMRPBILL) as FormMetadata;
             _psDataView = psDataView;
             _isOnlyMpsMaterial = isOnlyMpsMaterial;
             _bills = bills;
@@ -84,7 +84,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm.SelPlanObj
             
             // Only entries whose FormID is the simulated planning bill are excluded; a null bill
             // list is treated as empty, so nothing is excluded.
-            List<string> uncalcEntry = (_bills ?? new List<OriBillInfo>()).Where(c => c.FormID == PLNFormIdConst.PLN_SIMUMRPBILL).Select(c => c.EntryID).ToList();
+            List<string> uncalcEntry = (_bills ?? new List<OriBillInfo>()).Where(c => c.FormID == IxbeNo.Core.MFG.MFGFormIdConst.SubSys_PLN.PLN_SIMUMRPBILL).Select(c => c.EntryID).ToList();
             //外部指定的上面源头需求单据里面，就可能存在被本次求解为需求来源的情况
             if (uncalcEntry.Count > 0)
             {
@@ -109,7 +109,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm.SelPlanObj
 
             // The list opens with the requirement order form id, while the fields and filter come
             // from the simulated planning bill's metadata and entry ids.
-            showPara.FormId = PLNFormIdConst.PLN_REQUIREMENTORDER;
+            showPara.FormId = IxbeNo.Core.MFG.MFGFormIdConst.SubSys_PLN.RequirementOrderBill;
             showPara.ListFilterParameter.Filter = filterString;
             showPara.ListType = 3;
             showPara.IsShowApproved = true;

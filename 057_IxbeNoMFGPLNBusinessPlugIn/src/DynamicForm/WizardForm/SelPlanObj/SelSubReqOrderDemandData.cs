@@ -116,7 +116,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm.SelPlanObj
         {
             // Only selected data-source options of the subcontract requisition form type take
             // part.
-            var dsOptionList = _psDataView.DSOptionList.Where(c => c.IsSelect && c.FormType == ((int)FormDocumentType.SubReqOrder).ToString()).Select(c => (object)c).ToList();
+            var dsOptionList = _psDataView.DSOptionList.Where(c => c.IsSelect && c.FormType == ((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_DirectDemandSourceType.KdSUBREQ).ToString()).Select(c => (object)c).ToList();
             var orgs = _psDataView.PlanAreaOptionList.Select(c => c.DemandOrgId_Id).ToList();
             string filterString = string.Empty;
             var listArgs = new ListShowParameter();
@@ -169,7 +169,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm.SelPlanObj
                 return retBills;
             }
             var entry = $"{"FTreeEntity"}_{"FEntryId"}";
-            var dsOptionList = _psDataView.DSOptionList.Where(c => c.IsSelect && c.FormType == ((int)FormDocumentType.SubReqOrder).ToString()).Select(c => (object)c).ToList();
+            var dsOptionList = _psDataView.DSOptionList.Where(c => c.IsSelect && c.FormType == ((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_DirectDemandSourceType.KdSUBREQ).ToString()).Select(c => (object)c).ToList();
             var orgs = _psDataView.PlanAreaOptionList.Select(c => c.DemandOrgId_Id).ToList();
             var filterClauseWihtKey = $" {entry} in ({GetSubReqentryIdFilterString(dsOptionList, orgs, _isOnlyMpsMaterial)})  ";
             QueryBuilderParemeter queryBuilder = new QueryBuilderParemeter
@@ -343,7 +343,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm.SelPlanObj
             var IsOnlyNoCalDemandBill = this._view.Model.DataObject.GetDynamicObjectItemValue<bool>("IsOnlyNoCalDemandBill", false);
             // The options are filtered again by IsSelect and form type, so the method does not
             // depend on callers having filtered them already.
-            var cSDOptions = dsOptionList.Where(c => ((PlanSchemaDataView.DSOption)c).IsSelect && ((PlanSchemaDataView.DSOption)c).FormType == ((int)FormDocumentType.SubReqOrder).ToString()).Select(c => new { BillTypeId_Id = ((PlanSchemaDataView.DSOption)c).BillTypeId_Id, CsdNoApprove = ((PlanSchemaDataView.DSOption)c).CsdNoApprove }).ToList();
+            var cSDOptions = dsOptionList.Where(c => ((PlanSchemaDataView.DSOption)c).IsSelect && ((PlanSchemaDataView.DSOption)c).FormType == ((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_DirectDemandSourceType.KdSUBREQ).ToString()).Select(c => new { BillTypeId_Id = ((PlanSchemaDataView.DSOption)c).BillTypeId_Id, CsdNoApprove = ((PlanSchemaDataView.DSOption)c).CsdNoApprove }).ToList();
             StringBuilder sb = new StringBuilder();
             sb.AppendLine("select t1.fentryid from T_SUB_REQORDER reqOrder");
             sb.AppendLine("inner join T_SUB_REQORDERENTRY t1 on reqOrder.fid=t1.fid");
