@@ -1470,7 +1470,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
             }
             else
             {
-                downloadService.DownLoadAttachments(selectItems);
+                downloadService.DownLoadAttachments(selectItems, null);
             }
         }
 

@@ -1312,7 +1312,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
                 return null;
             try
             {
-                DynamicObject fluidSettings = BusinessDataServiceHelper.LoadSingle(this.Context, fluidForSettingsId, fluidSettingsMetadata.BusinessInfo);
+                DynamicObject fluidSettings = BusinessDataServiceHelper.LoadSingle(this.Context, fluidForSettingsId, fluidSettingsMetadata.BusinessInfo.GetDynamicObjectType());
                 // 审批子环节的流式布局不折叠
                 fluidSettings["Enable"] = false;
                 return fluidSettings;

@@ -186,7 +186,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
                     View.ShowErrMessage(detailMsg.ToString());
                     return;
                 }
-                var result = SystemParameterServiceHelper.Save(this.Context, View.BillBusinessInfo, View.Model.DataObject);
+                var result = SystemParameterServiceHelper.Save(this.Context, View.BillBusinessInfo, View.Model.DataObject, 0, 0, true);
                 if (result.IsSuccess)
                 {
                     View.ShowMessage(ResManager.LoadKDString("保存成功。", "00215573030043362", SubSystemType.WF));

@@ -103,7 +103,9 @@ namespace Kingdee.BOS.Core
         /// <summary>未开始（同Ready）</summary>
         NotStarted = Ready,
         /// <summary>启用（同ACTIVE）</summary>
-        Enable = ACTIVE
+        Enable = ACTIVE,
+        /// <summary>关闭（同Stop）</summary>
+        CLOSED = Stop
     }
 
     /// <summary>

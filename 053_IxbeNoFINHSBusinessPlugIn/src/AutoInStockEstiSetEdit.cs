@@ -11,6 +11,7 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using IxbeNo.FIN.Core;
+using IxbeNo.FIN.HS.Common.BusinessEntity.HS;
 
 namespace IxbeNo.FIN.HS.Business.PlugIn
 {

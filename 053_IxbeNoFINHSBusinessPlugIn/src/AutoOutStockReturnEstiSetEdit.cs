@@ -2,11 +2,11 @@ using Kingdee.BOS;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Resource;
-using IxbeNo.FIN.HS.Business.PlugIn.AutoInStockEsti;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using IxbeNo.FIN.HS.Common.BusinessEntity.HS;
 
 namespace IxbeNo.FIN.HS.Business.PlugIn
 {

@@ -24,6 +24,7 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.VerificationHelper;
+using Kingdee.BOS.VerificationHelper.Verifiers;
 using IxbeNo.FIN.Business.PlugIn;
 using IxbeNo.FIN.Core;
 using IxbeNo.FIN.Core.Object;

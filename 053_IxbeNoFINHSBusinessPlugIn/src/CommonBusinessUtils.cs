@@ -1252,7 +1252,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
         /// <summary>
         /// 隐藏进度条
         /// </summary>
-        public static void HideProgressBarPanel(IDynamicFormView view, string panelKey, int height)
+        public static void HideProgressBarPanel(IDynamicFormView view, string panelKey, int height = 0)
         {
             Panel panel = view.GetControl<Panel>(panelKey);
             if (panel == null)

@@ -8,12 +8,12 @@ using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Core.Enums;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.VerificationHelper;
+using Kingdee.BOS.VerificationHelper.Verifiers;
 using IxbeNo.BD.ServiceHelper;
 using IxbeNo.FIN.Core;
 using IxbeNo.FIN.HS.Common.Core;
 using IxbeNo.FIN.Business.PlugIn.CostRelated;
 using IxbeNo.FIN.Business.PlugIn.Filter;
-using IxbeNo.FIN.Core.List;
 using IxbeNo.FIN.ServiceHelper;
 using IxbeNo.FIN.HS.Common.BusinessEntity;
 using IxbeNo.FIN.Core.Object;
@@ -22,11 +22,7 @@ using Kingdee.BOS.Core.Metadata;
 using IxbeNo.Core.SCM;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using IxbeNo.FIN.HS.ServiceHelper;
-using IxbeNo.FIN.Business.PlugIn.Log;
-using IxbeNo.FIN.Core.Log;
 using Kingdee.BOS.Orm.DataEntity;
-using IxbeNo.FIN.Common.Core;
-using IxbeNo.FIN.Business.PlugIn.Core.ReportHelper;
 using Kingdee.BOS.Core.NetworkCtrl;
 
 namespace IxbeNo.FIN.HS.Business.PlugIn

@@ -31,7 +31,6 @@ using IxbeNo.FIN.HS.Common.BusinessEntity;
 using Kingdee.BOS.Orm.DataEntity;
 using IxbeNo.FIN.HS.ServiceHelper;
 using IxbeNo.FIN.ServiceHelper;
-using IxbeNo.Core.SCM.Common;
 
 using IxbeNo.FIN.Core;
 using IxbeNo.FIN.Core.Parameters;

@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using Kingdee.BOS.Core.Bill.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
-using Kingdee.BOS.Session;
 using Kingdee.BOS.Util;
 using IxbeNo.BD.ServiceHelper;
 using Kingdee.BOS;

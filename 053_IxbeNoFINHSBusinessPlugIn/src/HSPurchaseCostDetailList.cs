@@ -17,6 +17,7 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.VerificationHelper;
+using Kingdee.BOS.VerificationHelper.Verifiers;
 using IxbeNo.BD.ServiceHelper;
 using IxbeNo.FIN.ServiceHelper;
 using Kingdee.BOS.ServiceHelper;
@@ -63,7 +64,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                         // The licence check runs before any data is read.
                         LicenseVerifier.CheckViewOnlyOperation(this.Context, ResManager.LoadKDString("获取成本明细", "003043000022265", SubSystemType.FIN));
 
-                        ListSelectedRowCollection lstRows = this.View.SelectedRowsInfo;
+                        ListSelectedRowCollection lstRows = this.ListView.SelectedRowsInfo;
                         if (lstRows != null && lstRows.Count > 0)
                         {
                             this.UpdateCostDetail(lstRows);
@@ -72,7 +73,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                         {
                             // With no rows selected, the whole list is processed, and a
                             // confirmation is asked for only when it holds more than ten bills.
-                            var lstPkData = this.View.Model.GetPKData();
+                            var lstPkData = this.ListModel.GetPKData();
                             if (lstPkData.Count > 10)
                             {
                                 this.View.ShowMessage(ResManager.LoadKDString("确定要对当前列表所有单据获取成本明细？", "003043000039681", SubSystemType.FIN),
@@ -215,7 +216,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
         {
             // Reads every row loaded in the list, using the count of primary keys as the row
             // count.
-            var dctFidBillNo = this.View.Model.GetData(0, this.View.Model.GetPKData().Count, false);
+            var dctFidBillNo = this.ListModel.GetData(0, this.ListModel.GetPKData().Count, false);
 
             Dictionary<long, string> dct = new Dictionary<long, string>();
             foreach (var dynamicObject in dctFidBillNo)

@@ -10,6 +10,7 @@ using Kingdee.BOS.JSON;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.VerificationHelper;
+using Kingdee.BOS.VerificationHelper.Verifiers;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Core.Permission;

@@ -20,6 +20,7 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.VerificationHelper;
+using Kingdee.BOS.VerificationHelper.Verifiers;
 using IxbeNo.BD.ServiceHelper;
 using IxbeNo.FIN.Business.PlugIn;
 using IxbeNo.FIN.Core;

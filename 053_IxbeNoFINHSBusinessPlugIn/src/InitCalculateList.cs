@@ -17,6 +17,7 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.VerificationHelper;
+using Kingdee.BOS.VerificationHelper.Verifiers;
 using IxbeNo.BD.ServiceHelper;
 using IxbeNo.FIN.Business.PlugIn;
 using IxbeNo.FIN.Core;
@@ -301,7 +302,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
             base.PrepareFilterParameter(e);
             // A missing "FSelectAllOrg" custom filter value counts as false. Any value present
             // must convert to a boolean, or Convert.ToBoolean throws.
-            var obj = this.Model.FilterParameter.CustomFilter["FSelectAllOrg"];
+            var obj = this.ListModel.FilterParameter.CustomFilter["FSelectAllOrg"];
             bool isShowAll = false;
             if (obj != null)
             {

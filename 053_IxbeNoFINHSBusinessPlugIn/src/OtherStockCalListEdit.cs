@@ -23,6 +23,7 @@ using IxbeNo.FIN.HS.Common.BusinessEntity;
 using IxbeNo.FIN.HS.Common.Core;
 using Kingdee.BOS;
 using Kingdee.BOS.VerificationHelper;
+using Kingdee.BOS.VerificationHelper.Verifiers;
 using Kingdee.BOS.Core.Log;
 using IxbeNo.FIN.HS.ServiceHelper;
 using Kingdee.BOS.Resource;

@@ -13,7 +13,6 @@ using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using IxbeNo.FIN;
 using IxbeNo.FIN.Core;
-using IxbeNo.FIN.Business.PlugIn.Args;
 using Kingdee.BOS;
 using IxbeNo.FIN.ServiceHelper;
 using IxbeNo.FIN.HS.ServiceHelper;

@@ -10,6 +10,7 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.VerificationHelper;
+using Kingdee.BOS.VerificationHelper.Verifiers;
 using IxbeNo.Core.MFG.Common;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.FIN.Business.PlugIn.CostRelated;

@@ -41,5 +41,48 @@ namespace IxbeNo.MFG.Contracts
         Dictionary<string, UnitConvert> GetUnitConvertRates(Context ctx, List<string> lstRateKeys);
         bool DeleteWrokFlowByBIllId(Context ctx, string formId, List<object> lstBillId);
         List<long> ValidateMtrlHasAllocated(Context ctx, List<long> lstMtrl, long PrdOrgId);
+
+        // 080 (MFGServiceHelper): members 022 CommonService has, as 022 writes them
+        void DeleteBusinessConflictData(Context ctx, List<long> confilctEntryIds, string confilctFormId, string srcBillType);
+
+        DynamicObject DoFieldMapping(Context ctx, DynamicObject billLinkDataEntity, DynamicObject sourceDataEntity, DynamicObject targetDataEntity);
+
+        List<Kingdee.BOS.Core.NetworkCtrl.NetworkCtrlResult> DoStartNetworkCtrl(Context ctx, BusinessInfo businessInfo, Dictionary<object, string> lstBillIdNum);
+
+        List<Kingdee.BOS.Core.NetworkCtrl.NetworkCtrlResult> DoStartNetworkCtrlAll(Context ctx, BusinessInfo businessInfo, Kingdee.BOS.Core.Metadata.FormElement.FormOperation operation, Dictionary<object, string> lstBillIdNum);
+
+        Kingdee.BOS.Core.Metadata.ConvertElement.ConvertRuleElement GetConvertRule(IDynamicFormView view, string sourceFormId, string targetFormId);
+
+        DynamicObject GetFieldMapping(Context ctx, string mappingName);
+
+        DynamicObjectCollection GetMFGBusinessConflict(Context ctx, string bizBillType, string srcBillType);
+
+        DynamicObjectCollection GetMFGBusinessConflict(Context ctx, string bizBillType, string srcBillType, List<long> orgIds);
+
+        DynamicObject GetMaterialStockFromProduce(Context ctx, long useOrgId, long materialId);
+
+        DynamicObject GetMaterialStockFromStock(Context ctx, long useOrgId, long materialId);
+
+        List<string> GetNetworkCtrl(Context ctx, List<string> billIds, string netCtrlId);
+
+        List<long> GetOrgByBizRelationOrgs(Context ctx, long sourceOrgId, List<long> bizRelationshipTypeIds);
+
+        List<long> GetPermtedOrgList(Context ctx, string formId, string permItem, string orgFunctions);
+
+        Dictionary<DynamicObject, string> GetPlanDimensionString(Context ctx, string curMaterialName, string curAuxPtyName, string bomName, string strMtoNoName, List<DynamicObject> rowData);
+
+        string GetSrcSplitBillFormId(Context ctx, string srcBillNo, long srcEntryId);
+
+        List<DynamicObject> GetStockInfosByBizOrgRel(Context ctx, long orgId, long brTypePk, bool isPositive);
+
+        List<DynamicObject> GetUserLinkInfo(Context ctx, long userId);
+
+        void InsertBusinessConflictData(Context ctx, List<DynamicObject> savaData);
+
+        bool IsEnabledForbidOrgQuery(Context ctx);
+
+        Boolean IsMaterialInvptyAffectPlan(Context ctx, long masteriId, long useOrgId, long InvptyId, long materialId = 0);
+
+        void UpdateConsumeAndNoInStockQty(Context ctx, Dictionary<long, string> DctMoeIdBillTypeIds);
     }
 }

@@ -521,11 +521,12 @@ namespace Kingdee.BOS.Mobile.Web
         /// <param name="view"></param>
         /// <param name="billFormId"></param>
         /// <param name="billId"></param>
+        /// <param name="instId">指定打开哪个流程实例（空：按单据查当前流程实例）</param>
         /// <returns></returns>
-        public static bool ShowWFChart(IDynamicFormView view, string billFormId, string billId)
+        public static bool ShowWFChart(IDynamicFormView view, string billFormId, string billId, string instId = null)
         {
             string[] procIdArr;
-            string wfInstId = WorkflowChartServiceHelper.GetCurrentProcInstIdByBill(view.Context, billFormId, billId, out procIdArr);
+            string wfInstId = !string.IsNullOrWhiteSpace(instId) ? instId : WorkflowChartServiceHelper.GetCurrentProcInstIdByBill(view.Context, billFormId, billId, out procIdArr);
             if (string.IsNullOrWhiteSpace(wfInstId))
             {
                 var tip = ResManager.LoadKDString("未找到单据对应的流程实例，无流程图可供查看！", "00215432030033444", SubSystemType.MOB);

@@ -134,7 +134,19 @@ namespace IxbeNo.FIN.Core {
         /// <summary>
         /// 使用计算服务、不使用计算任务（标准接口）
         /// </summary>
-        SandardInteface = 8
+        SandardInteface = 8,
+        // 053 (StockCalEdit, OutStockAcctgEdit, OutStockParamEdit, Workbench): aliases where a member of that meaning stands,
+        // else next free numbers (no evidence)
+        BackgroundComputation = UseBackApp,
+        Queue = QueueCalModel,
+        QueueCalServiceType = QueueCalModel,
+        SynchronousComputation = 9,
+        UnitedComputation = 10,
+        AcctgCheck = 11,
+        IS_TO_CAL_SERVICE1 = 12,
+        BillWizard = 13,
+        Common = 14
+
     }
 
     /// <summary>
@@ -167,6 +179,17 @@ namespace IxbeNo.FIN.Core {
         CostCalCheck = 0x10,
         CostCal = 0x20,
         LevelCal = 0x40,
+        // 053 StockCalEdit / OutStockAcctgEdit: OutStockAcctg is the outstock carry-over above; the rest take the next free bits (no evidence)
+        OutStockAcctg = OutAcctg,
+        IsBuildingVouchers = 0x80,
+        IsExpenseAllocate = 0x100,
+        IsExpenseVoucher = 0x200,
+        IsSalAmountRecord = 0x400,
+        IsSalCostCalc = 0x800,
+        IsSalCostVoucher = 0x1000,
+        Compute = 0x2000,
+        Cost = 0x4000
+
     }
     /// <summary>
     /// 进度类型
@@ -278,7 +301,10 @@ namespace IxbeNo.FIN.Core {
         /// <summary>
         /// 期初核算维度调整
         /// </summary>
-        InitDimeAdj = 26
+        InitDimeAdj = 26,
+        // 053 AdjustmentBillEdit: 手工新增
+        ByHand = HandAdd
+
     }
 
     /// <summary>

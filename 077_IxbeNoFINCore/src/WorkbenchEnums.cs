@@ -13,7 +13,18 @@ namespace IxbeNo.FIN.Core
         Failure = 2,
         Exception = 3,
         Executing = 4,
-        Executioned = 5
+        Executioned = 5,
+        // 053 Workbench forms: the same states under other names; the rest next free numbers (no evidence)
+        Finish = Executioned,
+        Running = Executing,
+        Failed = Failure,
+        NotExecute = Nonexecution,
+        Predicting = 6,
+        NoAutoMate = 7,
+        Stop = 8,
+        End = 9,
+        PartSuccess = 10
+
     }
 
     public enum WorkbenchCheckStatus
@@ -25,7 +36,13 @@ namespace IxbeNo.FIN.Core
         [Description("未检测状态")]
         Nochecking = 0,
         [Description("检测中")]
-        Checking = 1
+        Checking = 1,
+        // 053 WorkbenchViewEditH5: the same states under other names
+        [Description("检测中")]
+        Running = Checking,
+        [Description("未检测状态")]
+        NotStart = Nochecking
+
     }
 
     public enum WorkbenchStatus

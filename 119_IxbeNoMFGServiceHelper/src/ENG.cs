@@ -26,7 +26,7 @@ namespace IxbeNo.MFG.ServiceHelper.ENG
     }
 
     /// <summary>物料清单</summary>
-    public static class BOGaldeRoHelper
+    public static partial class BOGaldeRoHelper
     {
         public static DynamicObject GetConfigBom(Context ctx, long bomId, ref DynamicObject standBom)
         {

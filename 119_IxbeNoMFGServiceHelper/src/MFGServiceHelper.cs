@@ -16,7 +16,7 @@ using IxbeNo.MFG.Contracts;
 namespace IxbeNo.MFG.ServiceHelper
 {
     /// <summary>制造通用服务</summary>
-    public static class MFGServiceHelper
+    public static partial class MFGServiceHelper
     {
         public static T GetSystemProfile<T>(Context ctx, long orgId, string category, string key, T defValue = default(T))
         {

@@ -88,7 +88,7 @@ namespace IxbeNo.MFG.ServiceHelper.PLN
     }
 
     /// <summary>预留查看</summary>
-    public static class ReserveViewServiceHelper
+    public static partial class ReserveViewServiceHelper
     {
         public static void WriteBackReserveTypeByMtrl(Context ctx, BusinessInfo businessinfo, string materialKey, string reserveTypeKey, List<ReleaseRowInfo> releaseRowInfos)
         {

@@ -9,7 +9,7 @@ using IxbeNo.MFG.Contracts.SUB;
 namespace IxbeNo.MFG.ServiceHelper.PRD
 {
     /// <summary>生产用料清单</summary>
-    public static class PPBOGaldeRoHelper
+    public static partial class PPBOGaldeRoHelper
     {
         /// <summary>生产订单分录 → 其生产用料清单分录</summary>
         public static List<long> GetPPBOMEntryIdesByMOEntryID(Context ctx, List<long> moEntryIds, bool isEntry)

@@ -72,8 +72,30 @@ namespace IxbeNo.BD.ServiceHelper
         }
     }
 
+    /// <summary>币别</summary>
+    public static class CurrencyServiceHelper
+    {
+        /// <summary>
+        /// 币别的舍入方式（T_BD_CURRENCY.FROUNDTYPE，编码同计量单位的取舍规则：1 四舍五入、2 只入不舍、3 只舍不入；
+        /// 无记录或未设置时为四舍五入）
+        /// </summary>
+        public static Kingdee.BOS.Core.Enums.BOSEnums.Enu_RoundType GetCurrencyRoundType(Context ctx, long currencyId)
+        {
+            SqlParam[] paras = new SqlParam[] { new SqlParam("@FCURRENCYID", KDDbType.Int64, currencyId) };
+            foreach (DynamicObject row in DBServiceHelper.ExecuteDynamicObject(ctx, "SELECT FROUNDTYPE FROM T_BD_CURRENCY WHERE FCURRENCYID = @FCURRENCYID", null, null, System.Data.CommandType.Text, paras))
+            {
+                int roundType;
+                if (int.TryParse(Convert.ToString(row["FROUNDTYPE"]), out roundType) && roundType >= 1 && roundType <= 3)
+                {
+                    return (Kingdee.BOS.Core.Enums.BOSEnums.Enu_RoundType)roundType;
+                }
+            }
+            return Kingdee.BOS.Core.Enums.BOSEnums.Enu_RoundType.KdRound;
+        }
+    }
+
     /// <summary>单位换算</summary>
-    public static class UnitConvertServiceHelper
+    public static partial class UnitConvertServiceHelper
     {
         public static UnitConvert GetUnitConvertRate(Context ctx, GetUnitConvertRateArgs args)
         {

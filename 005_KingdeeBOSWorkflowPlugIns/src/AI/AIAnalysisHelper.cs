@@ -96,7 +96,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.AI
             result.RequestData = CreateAIRequestData(args.Context, datas, args.RequestDataMaxLen);
             // The prompt text is wrapped and serialized to JSON, because that is the form the
             // agent plugin receives.
-            l<string> param = new l<string>(result.RequestData);
+            var param = new { input = result.RequestData };
             string aiRequestData = JsonConvert.SerializeObject(param);
 
             AIResult aIResult = null;

@@ -225,6 +225,24 @@ namespace Kingdee.BOS.Workflow.PlugIns.Expression
             }));
         }
         
+        /// <summary>
+        /// 测试参与人：解析打开参数里的参与人方案，逐个解析参与人，把每个参与人的测试结果提示出来
+        /// </summary>
+        private void DoTestParticipant()
+        {
+            if (string.IsNullOrWhiteSpace(ParticipantXml))
+                return;
+            var participant = new Kingdee.BOS.Workflow.WorkflowSerializer().Deserialize<ActionParticipant>(ParticipantXml);
+            if (participant == null)
+                return;
+            var sb = new System.Text.StringBuilder();
+            foreach (var result in GetMembersBySchemeType(participant).Select(TestMember))
+            {
+                sb.AppendLine(string.Format("{0} {1}: {2}", result.TypeName, result.Value, result.Remark));
+            }
+            this.View.ShowMessage(sb.ToString());
+        }
+
         private ParticipantTestResult TestMember(WorkflowMember.IMember member)
         {
             //通过工作流接口获取参与人列表，收集相关信息，比如找不到的原因

@@ -107,7 +107,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
             OQLFilter filter = OQLFilter.CreateHeadEntityFilter(
                 string.Format("FID in ({0})", string.Join(",", attIds.Where(IsSafeId).ToArray())));
             List<SelectorItemInfo> selectors = new List<SelectorItemInfo>();
-            var objectArray = Kingdee.BOS.ServiceHelper.BusinessDataServiceHelper.Load(this._view.Context, "BOS_Attachment", selectorItems: null, filter: filter);
+            var objectArray = Kingdee.BOS.ServiceHelper.BusinessDataServiceHelper.Load(this._view.Context, "BOS_Attachment", selector: null, ofilter: filter);
             if (objectArray != null && objectArray.Length > 0 && objectArray[0] != null)
             {
                 //找到当前文件，如果不是图片就直接下载，是图片就预览
@@ -200,7 +200,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
             OQLFilter filter = OQLFilter.CreateHeadEntityFilter(
                 string.Format("FID in ({0})", string.Join(",", attIds.Where(IsSafeId).ToArray())));
             List<SelectorItemInfo> selectors = new List<SelectorItemInfo>();
-            var objectArray = Kingdee.BOS.ServiceHelper.BusinessDataServiceHelper.Load(this._view.Context, "BOS_Attachment", selectorItems: null, filter: filter);
+            var objectArray = Kingdee.BOS.ServiceHelper.BusinessDataServiceHelper.Load(this._view.Context, "BOS_Attachment", selector: null, ofilter: filter);
             if (objectArray != null && objectArray.Length > 0 && objectArray[0] != null)
             {
                 //移动端这个不传图片列表，而是通过给它一个地址，然后它自己加载链接图片

@@ -466,7 +466,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
                         // trigger it; the first bar item's caption is used as the button name.
                         if (operObj != null && !imageArgDict.ContainsKey(operObj.Id))
                         {
-                            IDictionary<string, DynamicObject> billDataDict = new Dictionary<string, DynamicObject>();
+                            Dictionary<string, DynamicObject> billDataDict = new Dictionary<string, DynamicObject>();
                             // The bill data must have an Id value; a null Id throws here.
                             billDataDict.Add(billData["Id"].ToString(), billData);
                             ASCImageGetImagePageEventArgs imgArgs = helper.GetImageArgs(view, operObj, formId, billDataDict);

@@ -2171,7 +2171,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
                 _procInstId = WorkflowChartServiceHelper.GetCurrentProcInstIdByBill(View.Context, BillFormId, BillKeyValue, out path);
             }
 
-            ProcInstAssign procInst = ProcManageServiceHelper.GetProcInstStatus(Context, _procInstId);
+            ProcInstAssign procInst = ProcManageServiceHelper.GetProcInstStatus(Context, new[] { _procInstId })?.FirstOrDefault();
             if (procInst != null)
             {
                 BillDetail["ProcInstStatus"] = procInst.State.ToString();

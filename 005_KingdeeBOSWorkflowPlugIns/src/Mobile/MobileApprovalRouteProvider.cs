@@ -99,7 +99,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 			AssignmentServiceHelper.GetProcInstIdAndVersionId(View.Context, assignId, out procInstId,
 				out procVersionId);
 			if (!StringUtils.IsEmpty(procVersionId)) {
-				this._procInstAssign = ProcManageServiceHelper.GetProcInstStatus(View.Context, procVersionId);
+				this._procInstAssign = ProcManageServiceHelper.GetProcInstStatus(View.Context, new[] { procVersionId })?.FirstOrDefault();
 			}
 
 			return MobileServiceHelper.GetRouterPath(View.Context, assignId, 1);

@@ -643,7 +643,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
         {
             var field = View.BusinessInfo.GetField("FObjectStatusMine");
             var comboField = field as ComboField;
-            var comboFieldEditor = comboField.EnumObject as EnumObject;
+            var comboFieldEditor = (EnumObject)comboField.EnumObject;
             // Matching uses object.Equals, so a key whose type differs from the enum item's Value
             // does not match and gives an empty name.
             var editItem = comboFieldEditor.Items.FirstOrDefault(p => p.Value.Equals(key));

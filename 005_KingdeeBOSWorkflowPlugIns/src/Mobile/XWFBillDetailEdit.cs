@@ -416,7 +416,7 @@ public class XWFBillDetailEdit : AbstractMobilePlugin
       this._procInstId = this._pkValue;
     else if (!StringUtils.IsEmpty(this._pkValue))
       this._procInstId = AssignmentServiceHelper.GetPrcInstByAssignId(this.Context, this._pkValue);
-    ProcInstAssign procInstStatus = ProcManageServiceHelper.GetProcInstStatus(this.Context, this._procInstId);
+    ProcInstAssign procInstStatus = ProcManageServiceHelper.GetProcInstStatus(this.Context, new[] { this._procInstId })?.FirstOrDefault();
     if (procInstStatus == null)
       return;
     this._billDetail["ProcInstStatus"] = (object) procInstStatus.State.ToString();
@@ -515,7 +515,7 @@ public class XWFBillDetailEdit : AbstractMobilePlugin
       BaseTabMenu baseTabMenu2 = baseTabMenu1;
       baseTabMenuList2.Add(baseTabMenu2);
       this._tabMenuList = baseTabMenuList1;
-      string tabMenuString = BaseMenuManager.ParseToString((IList<BaseTabMenu>) this._tabMenuList);
+      string tabMenuString = BaseMenuManager.ParseToString(this._tabMenuList);
       this.View.GetControl("FTabMenuField").SetCustomPropertyValue("value", (object) tabMenuString);
     }
     else

@@ -67,7 +67,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 					// kdid names the layout control the client script fills in; the sender's id is
 					// resolved to a display name.
 					msgJsonObj["kdid"] = "FPASSROUNDLAYOUT";
-					msgJsonObj["sender"] = MobileServiceHelper.GetUserName(this.Context, messageDyn.SenderId);
+					msgJsonObj["sender"] = Kingdee.BOS.Workflow.ServiceHelper.MobileServiceHelper.GetUserName(this.Context, messageDyn.SenderId);
 					msgJsonObj["title"] = messageDyn.Title;
 					msgJsonObj["content"] = messageDyn.Content;
 					this.View.InvokeMobileClientJsMethod("MOB_XWFBillDetailTpl.loadBillPassRound", msgJsonObj);

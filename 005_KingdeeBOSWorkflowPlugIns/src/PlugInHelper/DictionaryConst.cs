@@ -26,7 +26,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.PlugInHelper
         private void RegParticipantType(Context ctx)
         {
             _dicParticipantType = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-            DynamicObject[] varMembers = BusinessDataServiceHelper.LoadFromCache(ctx, WFBillConst.VariableMember);
+            DynamicObject[] varMembers = BusinessDataServiceHelper.LoadFromCache(ctx, WFBillConst.VariableMember, null, null);
 
             string varKey, varValue;
             foreach (DynamicObject varMember in varMembers)

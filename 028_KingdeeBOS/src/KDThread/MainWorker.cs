@@ -78,6 +78,17 @@ namespace Kingdee.BOS.KDThread
             return typed == null ? default(T) : typed.Result;
         }
 
+        /// <summary>
+        /// 异常及其内部异常的消息，逐层另起一行写入sb（不含堆栈）
+        /// </summary>
+        public static void BuildExceptionMessage(Exception ex, System.Text.StringBuilder sb)
+        {
+            for (Exception e = ex; e != null && sb != null; e = e.InnerException)
+            {
+                sb.AppendLine().Append(e.Message);
+            }
+        }
+
         public static void BuildExcptionMessageWithStack(Exception ex, System.Text.StringBuilder sb)
         {
             for (Exception e = ex; e != null; e = e.InnerException)

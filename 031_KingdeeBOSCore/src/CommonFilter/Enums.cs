@@ -50,7 +50,13 @@ namespace Kingdee.BOS.Core.CommonFilter
         NOT_DEFAULT = 0,
         IS_DEFAULT = 1,
         DEFAULT_AND_ENTER = 3,
-        Default = IS_DEFAULT
+        Default = IS_DEFAULT,
+        /// <summary>是（同IS_DEFAULT）</summary>
+        YES = IS_DEFAULT,
+        // Named by 053's callers; the next free numbers, chosen without evidence.
+        SuperDefault = 4,
+        SYSDefaultScheme = 5,
+        DefualtSchemeUsable = 6
     }
     /// <summary>
     /// 列类型

@@ -856,6 +856,13 @@ namespace Kingdee.BOS.Core.DynamicForm
             return i;
         }
 
+        public DynamicObject GetEntryCurrentRow(string entryKey)
+        {
+            DynamicObject row;
+            int rowIndex;
+            return this.TryGetEntryCurrentRow(entryKey, out row, out rowIndex) ? row : null;
+        }
+
         public bool TryGetEntryCurrentRow(string entryKey, out DynamicObject row, out int rowIndex)
         {
             rowIndex = this.GetEntryCurrentRowIndex(entryKey);

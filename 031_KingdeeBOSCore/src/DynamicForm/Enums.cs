@@ -113,7 +113,9 @@ namespace Kingdee.BOS.Core.DynamicForm
         /// <summary>反开工. 62 is the next free number, chosen without evidence.</summary>
         UndoToStart = 62,
         /// <summary>新增（its own number, so ToString() gives "AddNew"）. 63 is the next free number, chosen without evidence.</summary>
-        AddNew = 63
+        AddNew = 63,
+        /// <summary>修改（同Edit）</summary>
+        Modify = Edit
     }
 
     /// <summary>

@@ -161,6 +161,11 @@ namespace Kingdee.BOS.Core.DynamicForm
         bool TryGetEntryCurrentRow(string entryKey, out DynamicObject row, out int rowIndex);
 
         /// <summary>
+        /// 单据体的当前行（同TryGetEntryCurrentRow；没有时为null）
+        /// </summary>
+        DynamicObject GetEntryCurrentRow(string entryKey);
+
+        /// <summary>
         /// 设置分录当前焦点字段
         /// </summary>
         /// <param name="entryKey">分录key</param>

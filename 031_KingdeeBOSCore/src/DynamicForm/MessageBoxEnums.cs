@@ -118,6 +118,10 @@ namespace Kingdee.BOS.Core.DynamicForm
 	    /// <summary>询问. 8 is the next free number, chosen without evidence.</summary>
 	    Question = 8,
 	    /// <summary>显示. 9 is the next free number, chosen without evidence.</summary>
-	    Display = 9
+	    Display = 9,
+	    /// <summary>普通文本. 10 is the next free number, chosen without evidence.</summary>
+	    Plain = 10,
+	    /// <summary>警告. 11 is the next free number, chosen without evidence.</summary>
+	    Warning = 11
 	}
 }

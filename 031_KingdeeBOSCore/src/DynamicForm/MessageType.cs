@@ -54,6 +54,13 @@ namespace Kingdee.BOS.Core.DynamicForm
         /// <summary>高亮. 18 is the next free number, chosen without evidence.</summary>
         Highlight = 18,
         /// <summary>无消息. 19 is the next free number, chosen without evidence.</summary>
-        NoMessage = 19
+        NoMessage = 19,
+        /// <summary>信息（同Info）</summary>
+        Information = Info,
+        // Named by 053's callers; the next free numbers, chosen without evidence.
+        Memo = 20,
+        Hit = 21,
+        InstantMessage = 22,
+        OnlyReferral = 23
     }
 }

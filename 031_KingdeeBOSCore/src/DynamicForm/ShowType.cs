@@ -117,6 +117,10 @@ namespace Kingdee.BOS.Core.DynamicForm
         /// <summary>移动端弹出. 41 is the next free number, chosen without evidence.</summary>
         MobilePopUp = 41,
         /// <summary>切出. 42 is the next free number, chosen without evidence.</summary>
-        SwitchOut = 42
+        SwitchOut = 42,
+        /// <summary>切换到页签. 43 is the next free number, chosen without evidence.</summary>
+        SwitchToTab = 43,
+        /// <summary>透明浮动. 44 is the next free number, chosen without evidence.</summary>
+        FloatTransparent = 44
 	}
 }

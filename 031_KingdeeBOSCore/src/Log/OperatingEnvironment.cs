@@ -86,6 +86,10 @@ namespace Kingdee.BOS.Core.Log
         /// <summary>界面（同Client）</summary>
         UI = Client,
         /// <summary>管理员（同BOSIDE）</summary>
-        Admin = BOSIDE
+        Admin = BOSIDE,
+        /// <summary>业务对象（同IntoBizObject）</summary>
+        Object = IntoBizObject,
+        /// <summary>Windows会话. 22 is the next free number, chosen without evidence.</summary>
+        Win_Session = 22
     }
 }

@@ -76,7 +76,11 @@ namespace Kingdee.BOS.Core.Metadata
         /// <summary>单据转换（BOTP）生成（同ConvertPush）</summary>
         BOTP = ConvertPush,
         /// <summary>显示. 16 is the next free number, chosen without evidence.</summary>
-        Show = 16
+        Show = 16,
+        /// <summary>新建（同Default）</summary>
+        CreateNew = Default,
+        /// <summary>生成多张单据. 17 is the next free number, chosen without evidence.</summary>
+        CreateMulitBill = 17
     }
 
     /// <summary>

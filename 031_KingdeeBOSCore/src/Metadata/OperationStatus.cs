@@ -16,6 +16,8 @@ namespace Kingdee.BOS.Core.Metadata
         EDIT = 2,
         DISASSEMBLY = 3,
         /// <summary>未设置. 4 is the next free number, chosen without evidence.</summary>
-        NOTSET = 4
+        NOTSET = 4,
+        /// <summary>新增或查看. 5 is the next free number, chosen without evidence.</summary>
+        ADDORVIEW = 5
     }
 }

@@ -28,6 +28,13 @@ namespace Kingdee.BOS.Core.NetworkCtrl
         /// <summary>流程定义（设计）. 11 is the next free number, chosen without evidence.</summary>
         BF_ProcDef = 11,
         /// <summary>流程实例. 12 is the next free number, chosen without evidence.</summary>
-        WF_NETCTRLTYPE_PROCINSTANCE = 12
+        WF_NETCTRLTYPE_PROCINSTANCE = 12,
+        // Named by 053's callers; the next free numbers, chosen without evidence.
+        LockCtrl = 13,
+        NoLockStart = 14,
+        Mutex = 15,
+        Global = 16,
+        CalcTypeAcctPFr = 17,
+        OperPresDelay = 18
     }
 }

@@ -25,6 +25,8 @@ namespace Kingdee.BOS.Core.Permission
         /// <summary>管理员（同AdminUser）</summary>
         Administrator = AdminUser,
         /// <summary>系统用户. 3 is the next free number, chosen without evidence.</summary>
-        SystemUser = 3
+        SystemUser = 3,
+        /// <summary>数据库用户. 4 is the next free number, chosen without evidence.</summary>
+        DbUser = 4
     }
 }

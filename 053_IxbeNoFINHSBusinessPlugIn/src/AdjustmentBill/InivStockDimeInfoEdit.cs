@@ -20,8 +20,6 @@ using IxbeNo.FIN.Business.PlugIn;
 using IxbeNo.FIN.Core;
 using IxbeNo.FIN.HS.ServiceHelper;
 using IxbeNo.FIN.ServiceHelper;
-using IxbeNo.FIN.Util;
-using IxbeNo.FIN.Util.ValidationEntity.HitCost;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -5,6 +5,7 @@ using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.VerificationHelper;
+using Kingdee.BOS.VerificationHelper.Verifiers;
 using IxbeNo.FIN.ServiceHelper;
 
 namespace IxbeNo.FIN.HS.Business.PlugIn.AuxPropCache

@@ -110,7 +110,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.BatchEstimate
                 // Ids are quoted and comma-joined for an SQL IN list; for example ids A and B give
                 // 'A','B'.
                 string text = string.Format("'{0}'", string.Join("','", billFroms));
-                DynamicObjectCollection billFormAndName = K3.FIN.HS.ServiceHelper.InStockEstimateServiceHelper.GetBillFormAndName(base.Context, text);
+                DynamicObjectCollection billFormAndName = IxbeNo.FIN.HS.ServiceHelper.InStockEstimateServiceHelper.GetBillFormAndName(base.Context, text);
                 // If no bill forms come back, the combo is still set, with an empty list.
                 if (billFormAndName!=null && billFormAndName.Count > 0)
                 {

@@ -232,7 +232,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.BatchEstimate
             if (e.Operation.Operation.ToUpperInvariant() == "BATCHUPDATECOST" || e.Operation.Operation.ToUpperInvariant() == "BATCHMODIFYBYBILLTYPE")
             {
                 // 授权方式为活跃用户数，服务器重启授权失效，需要加验证
-                Kingdee.BOS.VerificationHelper.LicenseVerifier.CheckViewOnlyOperation(Context, ResManager.LoadKDString("业务操作", "003043030051321", SubSystemType.FIN));
+                Kingdee.BOS.VerificationHelper.Verifiers.LicenseVerifier.CheckViewOnlyOperation(Context, ResManager.LoadKDString("业务操作", "003043030051321", SubSystemType.FIN));
                 e.OperationResult.IsShowMessage = true;
             }
         }

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Linq;
 using Kingdee.BOS;
 using Kingdee.BOS.Business.PlugIn;
-using Kingdee.BOS.Context;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.Bill.PlugIn;

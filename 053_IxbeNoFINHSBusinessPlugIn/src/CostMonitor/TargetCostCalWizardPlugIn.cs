@@ -30,12 +30,10 @@ using System.Collections.Concurrent;
 using IxbeNo.FIN.ServiceHelper;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.VerificationHelper;
+using Kingdee.BOS.VerificationHelper.Verifiers;
 using IxbeNo.FIN.Core.Object;
-using IxbeNo.FIN.Core.List;
-using Kingdee.BOS.Core.Metadata.BusinessFlowElement;
 using IxbeNo.FIN.Core;
 using IxbeNo.FIN.Business.PlugIn;
-using Kingdee.BOS.Core.Algo;
 using IxbeNo.FIN.Core.Util;
 using System.Linq;
 

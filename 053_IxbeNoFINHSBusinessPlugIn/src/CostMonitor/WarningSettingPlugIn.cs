@@ -6,6 +6,7 @@ using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.VerificationHelper;
+using Kingdee.BOS.VerificationHelper.Verifiers;
 using IxbeNo.FIN.Core.Util;
 using IxbeNo.FIN.ServiceHelper;
 using System;

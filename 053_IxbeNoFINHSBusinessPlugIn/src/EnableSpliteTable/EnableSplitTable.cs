@@ -13,6 +13,7 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.VerificationHelper;
+using Kingdee.BOS.VerificationHelper.Verifiers;
 using IxbeNo.FIN.Core;
 using IxbeNo.FIN.ServiceHelper;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;

@@ -9,6 +9,7 @@ using Kingdee.BOS.Core.List.PlugIn.Args;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.VerificationHelper;
+using Kingdee.BOS.VerificationHelper.Verifiers;
 using ServiceHelper = IxbeNo.FIN.HS.ServiceHelper.PruchaseExpenseServiceHelper;
 using System.ComponentModel;
 

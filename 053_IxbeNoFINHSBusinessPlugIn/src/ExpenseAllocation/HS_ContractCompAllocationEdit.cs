@@ -23,6 +23,7 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.VerificationHelper;
+using Kingdee.BOS.VerificationHelper.Verifiers;
 using IxbeNo.BD.ServiceHelper;
 using IxbeNo.FIN.Core;
 using IxbeNo.FIN.Core.Object.HSHookObject;

@@ -30,7 +30,6 @@ using Kingdee.BOS.Core.DynamicForm.Operation;
 using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.Core.Report.PlugIn;
 using Kingdee.BOS.Core.Report.PlugIn.Args;
-using Kingdee.BOS.Core.Operate.Option;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Contracts;
@@ -42,6 +41,7 @@ using IxbeNo.FIN.Business.PlugIn;
 using IxbeNo.FIN.HS.Common.BusinessEntity;
 using IxbeNo.FIN.HS.ServiceHelper;
 using Kingdee.BOS.VerificationHelper;
+using Kingdee.BOS.VerificationHelper.Verifiers;
 using Enu_RoundType = Kingdee.BOS.Core.Enums.BOSEnums.Enu_RoundType;
 using FieldFormatterUtil = Kingdee.BOS.Core.Util.FieldFormatterUtil;
 

@@ -10,6 +10,7 @@ using Kingdee.BOS.Core.List.PlugIn.Args;
 using Kingdee.BOS.Resource;
 using IxbeNo.FIN.HS.ServiceHelper;
 using Kingdee.BOS.VerificationHelper;
+using Kingdee.BOS.VerificationHelper.Verifiers;
 
 namespace IxbeNo.FIN.HS.Business.PlugIn.ExpenseAllocation
 {
@@ -35,8 +36,8 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ExpenseAllocation
 
                     // Organization isolation is replaced rather than merged, so only the given
                     // organizations are visible.
-                    this.Model.FilterParameter.IsolationOrgList.Clear();
-                    this.Model.FilterParameter.IsolationOrgList.AddRange(orgIds);
+                    this.ListModel.FilterParameter.IsolationOrgList.Clear();
+                    this.ListModel.FilterParameter.IsolationOrgList.AddRange(orgIds);
                     if (string.IsNullOrWhiteSpace(e.FilterString))
                     {
                         e.FilterString = string.Format(" FENTRYID in ({0})", string.Join(",", entryIds));

@@ -9,13 +9,11 @@ using Kingdee.BOS.Core.DependencyRules;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
-using Kingdee.BOS.Core.Filter;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using IxbeNo.BD.ServiceHelper;
-using IxbeNo.FIN.HS.Business.PlugIn.Util;
 using IxbeNo.FIN.HS.Common.BusinessEntity.Report;
 using IxbeNo.FIN.HS.ServiceHelper;
 

@@ -4,7 +4,6 @@ using IxbeNo.FIN.Business.PlugIn.Filter;
 using IxbeNo.FIN.Core;
 using IxbeNo.FIN.Core.Object;
 using IxbeNo.FIN.Core.Util;
-using IxbeNo.FIN.HS.Business.PlugIn.CommonBusiness;
 using IxbeNo.FIN.HS.Common.BusinessEntity;
 using IxbeNo.FIN.HS.Common.Core;
 using IxbeNo.FIN.HS.ServiceHelper;

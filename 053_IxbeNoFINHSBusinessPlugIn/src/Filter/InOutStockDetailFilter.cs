@@ -7,7 +7,6 @@ using Kingdee.BOS.Core.CommonFilter;
 using Kingdee.BOS.Core.DependencyRules;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
-using Kingdee.BOS.Core.Filter;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Model.CommonFilter;
 using Kingdee.BOS.Model.ReportFilter;
@@ -20,7 +19,6 @@ using IxbeNo.FIN.HS.Common.BusinessEntity.Report.SysReport;
 using IxbeNo.FIN.ServiceHelper;
 using IxbeNo.BD.ServiceHelper;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
-using IxbeNo.FIN.HS.Business.PlugIn.Util;
 using System.ComponentModel;
 
 namespace IxbeNo.FIN.HS.Business.PlugIn.Filter

@@ -136,7 +136,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.Filter
         /// 点击按钮
         /// </summary>
         /// <param name="e"></param>
-        public override void ButtonClick(BOS.Core.DynamicForm.PlugIn.Args.ButtonClickEventArgs e)
+        public override void ButtonClick(Kingdee.BOS.Core.DynamicForm.PlugIn.Args.ButtonClickEventArgs e)
         {
             base.ButtonClick(e);
             //如果没有触发被取消，才进行期间的判断

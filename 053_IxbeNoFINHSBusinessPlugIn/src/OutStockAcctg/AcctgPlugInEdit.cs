@@ -19,7 +19,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.OutStockAcctg
             {
                 // The user id 0 and the _SYS key make the settings shared rather than per user. If
                 // loading fails or returns null, the form keeps its new default data.
-                var data = K3.FIN.ServiceHelper.HS_UserParamterServiceHelper.Load(View.Context, View.BusinessInfo, 0, View.BusinessInfo.GetForm().Id, "AcctgPlugInEdit_SYS");
+                var data = Kingdee.BOS.ServiceHelper.UserParamterServiceHelper.Load(View.Context, View.BusinessInfo, 0, View.BusinessInfo.GetForm().Id, "AcctgPlugInEdit_SYS");
                 if (data != null)
                 {
                     View.Model.DataObject = data;
@@ -38,10 +38,10 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.OutStockAcctg
             {
                 // The save uses the same id 0 and key as the load, so the saved settings are what
                 // opens next time. A failed save shows no message.
-                bool result = K3.FIN.ServiceHelper.HS_UserParamterServiceHelper.Save(View.Context, View.BusinessInfo, View.Model.DataObject, View.BusinessInfo.GetForm().Id, 0, "AcctgPlugInEdit_SYS");
+                bool result = Kingdee.BOS.ServiceHelper.UserParamterServiceHelper.Save(View.Context, View.BusinessInfo, View.Model.DataObject, View.BusinessInfo.GetForm().Id, 0, "AcctgPlugInEdit_SYS");
                 if (result)
                 {
-                    View.ShowMessage(Kingdee.BOS.Resource.ResManager.LoadKDString("保存成功！", "003043000000697", BOS.Resource.SubSystemType.FINHSC), MessageBoxType.Notice);
+                    View.ShowMessage(Kingdee.BOS.Resource.ResManager.LoadKDString("保存成功！", "003043000000697", Kingdee.BOS.Resource.SubSystemType.FINHSC), MessageBoxType.Notice);
                 }
                 return;
             }

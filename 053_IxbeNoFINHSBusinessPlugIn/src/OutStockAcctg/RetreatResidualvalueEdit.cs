@@ -15,6 +15,7 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.VerificationHelper;
+using Kingdee.BOS.VerificationHelper.Verifiers;
 using IxbeNo.Core;
 using IxbeNo.FIN.Core;
 using IxbeNo.FIN.Business.PlugIn;

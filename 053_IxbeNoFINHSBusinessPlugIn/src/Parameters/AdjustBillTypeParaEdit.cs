@@ -1,5 +1,4 @@
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
-using Kingdee.BOS.Model.PermissionService.ButtionAnalyzeModel;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using System;

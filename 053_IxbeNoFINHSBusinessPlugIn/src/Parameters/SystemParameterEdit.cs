@@ -13,7 +13,6 @@ using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.VerificationHelper;
 using IxbeNo.BD.ServiceHelper;
-using IxbeNo.Core.CB.STD;
 using IxbeNo.FIN.Core;
 using IxbeNo.FIN.Core.Util;
 using IxbeNo.FIN.HS.Common.BusinessEntity;

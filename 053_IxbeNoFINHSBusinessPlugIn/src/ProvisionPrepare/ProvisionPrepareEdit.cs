@@ -194,7 +194,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ProvisionPrepare
                 case "FMATERIALID":
                     return CommonBusinessUtils.GetMaterialFilter(this.Context, AcctSysID, AcctOrgID);
                 case "FSTOCKID":
-                    return CommonBusinessUtils.GetStockFilter(AcctSysID, AcctOrgID);
+                    return CommonBusinessUtils.GetStockFilter(AcctSysID, AcctOrgID, 0, 0);
                 case "FACCTPOLICYID":
                     return CommonBusinessUtils.GetAcctPolicyFilterByAcctRange(this.Context, AcctSysID, AcctOrgID);
                 case "FLOTID":

@@ -11,6 +11,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.SuiteSonWeight
     using Kingdee.BOS.Resource;
     using Kingdee.BOS.ServiceHelper;
     using Kingdee.BOS.VerificationHelper;
+    using Kingdee.BOS.VerificationHelper.Verifiers;
     using IxbeNo.Core.MFG.Common;
     using IxbeNo.Core.MFG.Utils;
     using IxbeNo.FIN.Core;

@@ -9,6 +9,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.SuiteSonWeight
     using Kingdee.BOS.Core.Metadata;
     using Kingdee.BOS.Resource;
     using Kingdee.BOS.VerificationHelper;
+    using Kingdee.BOS.VerificationHelper.Verifiers;
     using IxbeNo.FIN.Business.PlugIn;
     using System;
     using System.Collections.Generic;

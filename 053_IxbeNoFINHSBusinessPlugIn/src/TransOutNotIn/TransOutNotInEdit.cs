@@ -6,6 +6,7 @@ using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.VerificationHelper;
+using Kingdee.BOS.VerificationHelper.Verifiers;
 using IxbeNo.Core.MFG.Common;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.FIN.Core;

@@ -5,7 +5,6 @@ using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.BusinessFlow;
-using Kingdee.BOS.Core.Form;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.CommonFilter;
 using Kingdee.BOS.Core.Interaction;

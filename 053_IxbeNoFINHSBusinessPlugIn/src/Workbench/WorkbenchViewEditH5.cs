@@ -21,6 +21,7 @@ using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.VerificationHelper;
+using Kingdee.BOS.VerificationHelper.Verifiers;
 using IxbeNo.Core.MFG.Common;
 using IxbeNo.FIN.Business.PlugIn;
 using IxbeNo.FIN.Core;

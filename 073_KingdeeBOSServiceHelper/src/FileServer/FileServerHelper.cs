@@ -30,6 +30,48 @@ namespace Kingdee.BOS.ServiceHelper.FileServer
     /// </summary>
     public class FileServerHelper
     {
+        /// <summary>
+        /// Online preview of attachments. Stand-in: the file server's preview page is not part of this program, so
+        /// the user is told which files cannot be previewed (005's approval forms call it; the result is not used).
+        /// </summary>
+        public static void PreviewFile(Kingdee.BOS.Core.FileServer.FilePreviewArgs args, List<Kingdee.BOS.Core.FileServer.FilePreviewInfo> files)
+        {
+            if (args == null || args.View == null || files == null || files.Count == 0)
+            {
+                return;
+            }
+            List<string> names = new List<string>();
+            foreach (Kingdee.BOS.Core.FileServer.FilePreviewInfo file in files)
+            {
+                names.Add(string.IsNullOrWhiteSpace(file.FileName) ? file.Id : file.FileName);
+            }
+            args.View.ShowMessage(string.Format("无法在线预览（未连接文件服务器）：{0}", string.Join(", ", names)));
+        }
+
+        /// <summary>
+        /// A download token for the mobile attachment handler ("...&token=" in its URL). Stand-in for the file
+        /// server's token service: the pairs, the expiry (now + minutes, UTC), the allowed request count and the
+        /// file-server flag, as JSON in URL-safe Base64.
+        /// </summary>
+        public static string CreateDownloadFileArgsTokenForMobile(Context ctx, Dictionary<string, object> kvpairs, int minutes, int requestCount, bool useFileServerUrl)
+        {
+            Kingdee.BOS.JSON.JSONObject token = new Kingdee.BOS.JSON.JSONObject();
+            Kingdee.BOS.JSON.JSONObject pairs = new Kingdee.BOS.JSON.JSONObject();
+            if (kvpairs != null)
+            {
+                foreach (KeyValuePair<string, object> pair in kvpairs)
+                {
+                    pairs.Put(pair.Key, pair.Value);
+                }
+            }
+            token.Put("args", pairs);
+            token.Put("expire", DateTime.UtcNow.AddMinutes(minutes).ToString("o"));
+            token.Put("requestCount", requestCount);
+            token.Put("useFileServerUrl", useFileServerUrl);
+            string base64 = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(token.ToString()));
+            return base64.TrimEnd('=').Replace('+', '-').Replace('/', '_');
+        }
+
         #region  元数据基础接口中没有的方法
         /// <summary>
         /// 通过ID获得文件

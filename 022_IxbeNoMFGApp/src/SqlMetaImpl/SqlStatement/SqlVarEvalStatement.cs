@@ -139,7 +139,14 @@ namespace IxbeNo.MFG.App.SqlMetaImpl.SqlStatement
             /// <summary>
             /// 通过查询语句赋值
             /// </summary>
-            kdSelectEval = 1
+            kdSelectEval = 1,
+            // The names 078/079 write for the same two kinds (they set VarName/Value, or fill SelectStatement).
+            Set = kdDirectEval,
+            set = kdDirectEval,
+            Var = kdDirectEval,
+            MathFunc = kdDirectEval,
+            Select = kdSelectEval,
+            VarEvalSubSelect = kdSelectEval
         }
     }
 }

@@ -194,6 +194,36 @@ namespace Kingdee.BOS.Core.DependencyRules
         /// <summary>执行BOS动作时. 33554432 is the next free bit, chosen without evidence.</summary>
         RaiseOnBosActionExecute = 33554432,
         /// <summary>全部事件（所有位）</summary>
-        All = -1
+        All = -1,
+        /// <summary>表单加载完成（同Load）</summary>
+        FormLoaded = Load,
+        /// <summary>单据加载完成（同Load）</summary>
+        BillLoaded = Load,
+        /// <summary>加载完成（同Load）</summary>
+        Loaded = Load,
+        /// <summary>加载数据（同Load）</summary>
+        LoadData = Load,
+        /// <summary>绑定数据后（同OnAfterBind）</summary>
+        AfterBindData = OnAfterBind,
+        /// <summary>字段数据绑定后（同OnAfterBind）</summary>
+        AfterFieldDataBind = OnAfterBind,
+        /// <summary>删除行后（同RowDeleted）</summary>
+        AfterDeleteRow = RowDeleted,
+        /// <summary>新建数据后（同Initialized）</summary>
+        AfterCreateNewData = Initialized,
+        /// <summary>内嵌视图初始化后（同Initialized）</summary>
+        OnInnerViewInitialized = Initialized,
+        /// <summary>按编码设值前（同BeforeUpdateValue）</summary>
+        BeforeSetItemValueByNumber = BeforeUpdateValue,
+        /// <summary>按编码设值后（同AfterSetValue）</summary>
+        AfterSetItemValueByNumber = AfterSetValue,
+        /// <summary>当前分录行改变后（同SelectRowChanged）</summary>
+        AfterEntryChanged = SelectRowChanged,
+        /// <summary>当前分录行改变前. 67108864 is the next free bit, chosen without evidence.</summary>
+        BeforeEntryChanged = 67108864,
+        /// <summary>F7字段点击. 134217728 is the next free bit, chosen without evidence.</summary>
+        F7FieldClick = 134217728,
+        /// <summary>创建者. 268435456 is the next free bit, chosen without evidence.</summary>
+        Creator = 268435456
     }
 }
