@@ -29,7 +29,7 @@ namespace IxbeNo.MFG.App
     /// MFGServiceFactory's table), the other modules' facades, and small helpers (data access,
     /// KSQL, cache, parameters).
     /// </summary>
-    public static class AppServiceContext
+    public static partial class AppServiceContext
     {
         /// <summary>A platform service by its contract.</summary>
         public static T GetService<T>()
@@ -121,7 +121,7 @@ namespace IxbeNo.MFG.App
         }
 
         /// <summary>Data access: the platform's DBUtils in the forms the MFG code calls.</summary>
-        public static class DbUtils
+        public static partial class DbUtils
         {
             public static int Execute(Context ctx, string strSQL, List<SqlParam> paramList)
             {
@@ -233,7 +233,7 @@ namespace IxbeNo.MFG.App
         }
 
         /// <summary>Parameters of MFG forms.</summary>
-        public static class Utils
+        public static partial class Utils
         {
             /// <summary>
             /// One parameter kept in the parameter text of a form operation ("name#$(!value" items joined

@@ -19,6 +19,9 @@ namespace Kingdee.BOS.Core
 
         public const string SubSystem_SystemManage = "SET";
 
+        /// <summary>工程数据参数的表单标识（系统参数的类别，079 CreatePLBomPolicy）</summary>
+        public const string MFG_EngParameter = "MFG_EngParameter";
+
         public static readonly string SubSystem_SysSetting = "6011";
 
         /// <summary>

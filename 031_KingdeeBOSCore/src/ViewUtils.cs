@@ -1,5 +1,11 @@
 using System;
+using System.Collections.Generic;
+using System.Dynamic;
+using System.Text;
+using System.Web;
+using Kingdee.BOS.Authentication;
 using Kingdee.BOS.Core.DynamicForm;
+using Kingdee.BOS.JSON;
 
 namespace Kingdee.BOS.Core
 {
@@ -190,6 +196,41 @@ namespace Kingdee.BOS.Core
                 view.Session = new System.Collections.Generic.Dictionary<string, object>();
             }
             view.Session[FormClosedCallBackDisabledKey] = true;
+        }
+
+        /// <summary>
+        /// The web client's entry URL that opens a form inside the current user's session, by the context's user token, in
+        /// the shape of 028's KDCasUtils.GetDFormEntryUrl: {site}/{entryPageId}/dform.aspx?formId=&amp;formType=&amp;pageId=&amp;usertoken=
+        /// &amp;EntryRole=&amp;custparam= (url-encoded base64 JSON of StartAppHomePageArgs), then the caller's other args as query
+        /// fields. customArgAction fills the args (formid, formtype, pageid, pkid, otherargs...); the site is the context's
+        /// ServerUrl when urlIsFullPath, else the URL is relative.
+        /// </summary>
+        public static string GetByUserTokenUDUrl(IDynamicFormView view, bool urlIsFullPath, string entryPageId, string entryRoleId, Func<dynamic, dynamic> customArgAction)
+        {
+            IDictionary<string, object> args = new ExpandoObject();
+            if (customArgAction != null)
+            {
+                args = (IDictionary<string, object>)customArgAction(args) ?? args;
+            }
+            Func<string, string> take = key =>
+            {
+                object value;
+                string text = args.TryGetValue(key, out value) && value != null ? Convert.ToString(value) : string.Empty;
+                args.Remove(key);
+                return text;
+            };
+            string formId = take("formid"), formType = take("formtype"), pageId = take("pageid");
+            StartAppHomePageArgs homePageArgs = new StartAppHomePageArgs { FormId = formId, FormType = formType, PkId = take("pkid"), CustomArgs = take("otherargs") };
+            string custParam = Convert.ToBase64String(Encoding.UTF8.GetBytes(KDObjectConverter.SerializeObject(homePageArgs)));
+            string site = urlIsFullPath && view.Context != null && !string.IsNullOrWhiteSpace(view.Context.ServerUrl) ? view.Context.ServerUrl.TrimEnd('/') : ".";
+            StringBuilder url = new StringBuilder(string.Format("{0}/{1}/dform.aspx?formId={2}&formType={3}&pageId={4}&usertoken={5}&EntryRole={6}&custparam={7}",
+                site, entryPageId, HttpUtility.UrlEncode(formId), HttpUtility.UrlEncode(formType), string.IsNullOrEmpty(pageId) ? Guid.NewGuid().ToString() : HttpUtility.UrlEncode(pageId),
+                HttpUtility.UrlEncode(view.Context == null ? string.Empty : view.Context.UserToken), HttpUtility.UrlEncode(entryRoleId), HttpUtility.UrlEncode(custParam)));
+            foreach (KeyValuePair<string, object> arg in args)
+            {
+                url.Append('&').Append(HttpUtility.UrlEncode(arg.Key)).Append('=').Append(HttpUtility.UrlEncode(Convert.ToString(arg.Value)));
+            }
+            return url.ToString();
         }
 
         private static bool IsConsole(IDynamicFormView view)

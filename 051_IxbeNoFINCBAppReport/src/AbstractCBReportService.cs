@@ -39,7 +39,6 @@ using IxbeNo.FIN.Core;
 using IxbeNo.FIN.Core.Object;
 using IxbeNo.FIN.Core.Parameters;
 using IxbeNo.FIN.CB.Common.BusinessEntity.FilterCondition;
-using IxbeNo.FIN.CB.Common.Core.ConstDefine;
 
 namespace IxbeNo.FIN.CB.App.Report
 {

@@ -11,7 +11,6 @@ using Kingdee.BOS;
 using Kingdee.BOS.App;
 using Kingdee.BOS.Util;
 using IxbeNo.FIN.App.Core;
-using IxbeNo.FIN.CB.Common.Core.ConstDefine;
 using System.Data;
 using IxbeNo.FIN.Contracts;
 using IxbeNo.FIN.CB.Common.BusinessEntity;
@@ -445,7 +444,7 @@ namespace IxbeNo.FIN.CB.App.Report
             BuildCostItemDic(CostItemIds);
             UpdateMainTableAmount(tempMainTable, tempDetailTable);
             UpdateMainTableCostItemAmount(tempMainTable, tempDetailTable);//更新主表成本项目
-            FlexParameters flexParam = new FlexParameters("1", FlexType.Material);
+            FlexParameters flexParam = new FlexParameters("1");
             CommonFunction.GetAuxPropShowValueUseCache(Context, flexParam, tempMainTable, "FAuxPropId", "FAIDPROPERTYFIELD_FNAME");
             SumSFCCostRow(tempMainTable, FilterCondition);
             UpdatePriceDigits();

@@ -13,7 +13,6 @@ using IxbeNo.FIN.App.Core;
 using IxbeNo.FIN.CB.Common.BusinessEntity;
 using IxbeNo.FIN.CB.Common.BusinessEntity.FilterCondition;
 using IxbeNo.FIN.CB.Common.Core;
-using IxbeNo.FIN.CB.Common.Core.MentuItemConst;
 using IxbeNo.FIN.Core;
 using IxbeNo.FIN.Core.Object.CostItemMatchSet;
 using System;
@@ -126,9 +125,9 @@ namespace IxbeNo.FIN.CB.App.Report
 
             // The cost item, child material and expense item columns are added only when the
             // display mode is not the plain cost view.
-            if (FilterCondition.ShowWay != CBCA_RptCostShowType.ShowCost)
+            if (FilterCondition.ShowWay != CBCA_RptCostShowType.ByNoCost)
             {
-                if (FilterCondition.ShowWay == CBCA_RptCostShowType.ShowByItem)
+                if (FilterCondition.ShowWay == CBCA_RptCostShowType.ByCostItem)
                 {
                     header.AddChild("FCOSTITEMID_FNUMBER", new LocaleValue(ResManager.LoadKDString("成本项目编码", "003215000010893", SubSystemType.FIN), LCID));
                     header.AddChild("FCOSTITEMID_FNAME", new LocaleValue(ResManager.LoadKDString("成本项目名称", "003215000010894", SubSystemType.FIN), LCID));
@@ -140,7 +139,7 @@ namespace IxbeNo.FIN.CB.App.Report
                 }
                 // Expense item columns appear either when detail by expense is requested or when
                 // the display is by expense.
-                if (FilterCondition.IsShowDetailByExpense || FilterCondition.ShowWay == CBCA_RptCostShowType.ShowByExpense)
+                if (FilterCondition.IsShowDetailByExpense || FilterCondition.ShowWay == CBCA_RptCostShowType.ByExpItem)
                 {
                     header.AddChild("FEXPENSEITEMFIELD_FNUMBER", new LocaleValue(ResManager.LoadKDString("费用项目编码", "003215000009082", SubSystemType.FIN), LCID));
                     header.AddChild("FEXPENSEITEMFIELD_FNAME", new LocaleValue(ResManager.LoadKDString("费用项目名称", "003215000009085", SubSystemType.FIN), LCID));
@@ -199,7 +198,7 @@ namespace IxbeNo.FIN.CB.App.Report
                               SqlStorageType.SqlDecimal, true);
             // The work-in-progress allocation standard column is shown only for the per-cost-item
             // display, and never when a standard cost calculation bill is being produced.
-            if (FilterCondition.ShowWay == CBCA_RptCostShowType.ShowByItem && !IsSFCostCalBill)
+            if (FilterCondition.ShowWay == CBCA_RptCostShowType.ByCostItem && !IsSFCostCalBill)
             {
                 header.AddChild("FALLOSTD_FNAME", new LocaleValue(ResManager.LoadKDString("在产品分配标准", "003215000022435", SubSystemType.FIN), LCID));
             }

@@ -19,8 +19,6 @@ using IxbeNo.Core.MFG.EnumConst;
 using IxbeNo.FIN.App.Core;
 using IxbeNo.FIN.CB.App.Core;
 using IxbeNo.FIN.CB.Common.BusinessEntity.FilterCondition;
-using IxbeNo.FIN.CB.Common.Constant.ReportConst;
-using IxbeNo.FIN.CB.Common.Constant.ReportConst.CostCalBillRpt;
 using IxbeNo.FIN.Core;
 using System;
 using System.Collections.Generic;

@@ -13,7 +13,6 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.BD;
-using IxbeNo.FIN.CB.App.Core.Report;
 using IxbeNo.FIN.CB.Common.BusinessEntity.FilterCondition;
 using IxbeNo.FIN.Core;
 using IxbeNo.FIN.Core.Object.CostItemMatchSet;

@@ -19,7 +19,6 @@ using Kingdee.BOS.Resource;
 using IxbeNo.FIN.App.Core;
 using IxbeNo.FIN.CB.Common.BusinessEntity;
 using IxbeNo.FIN.CB.Common.BusinessEntity.FilterCondition;
-using IxbeNo.FIN.CB.Common.Core.ConstDefine;
 using IxbeNo.FIN.Core;
 using IxbeNo.FIN.Core.Object.Acctg;
 using IxbeNo.FIN.Core.Parameters;

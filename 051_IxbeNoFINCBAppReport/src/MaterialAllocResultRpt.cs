@@ -18,10 +18,8 @@ using Kingdee.BOS.Util;
 using IxbeNo.FIN.App.Core;
 using IxbeNo.FIN.CB.App.Core;
 using IxbeNo.FIN.CB.Common.BusinessEntity;
-using IxbeNo.FIN.CB.Common.BusinessEntity.Enum;
 using IxbeNo.FIN.CB.Common.BusinessEntity.FilterCondition;
 using IxbeNo.FIN.CB.Common.Core;
-using IxbeNo.FIN.CB.Common.Core.ConstDefine;
 using IxbeNo.FIN.Core.Parameters;
 using IxbeNo.FIN.Core;
 

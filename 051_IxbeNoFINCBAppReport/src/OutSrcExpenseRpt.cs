@@ -13,7 +13,6 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using IxbeNo.FIN.App.Core;
 using IxbeNo.FIN.CB.App.Core;
-using IxbeNo.FIN.CB.App.Core.Utils;
 using IxbeNo.FIN.CB.Common.BusinessEntity;
 using IxbeNo.FIN.CB.Common.BusinessEntity.FilterCondition;
 using IxbeNo.FIN.CB.Common.Core;

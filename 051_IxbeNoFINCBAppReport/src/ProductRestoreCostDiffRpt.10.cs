@@ -9,25 +9,10 @@ using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Util;
 using IxbeNo.FIN.App.Core;
-using IxbeNo.FIN.CB.Common.App.DataSplit.CostCenterCostCompute;
-using IxbeNo.FIN.CB.Common.App.Utils.Factory;
-using IxbeNo.FIN.CB.Common.App.Utils.Report;
 using IxbeNo.FIN.CB.Common.BusinessEntity;
-using IxbeNo.FIN.CB.Common.BusinessEntity.BusinessServiceFactory;
-using IxbeNo.FIN.CB.Common.BusinessEntity.ExpenseCalculate;
 using IxbeNo.FIN.CB.Common.BusinessEntity.FilterCondition;
-using IxbeNo.FIN.CB.Common.BusinessEntity.ProOrderDiff;
-using IxbeNo.FIN.CB.Common.BusinessEntity.Report;
-using IxbeNo.FIN.CB.Common.BusinessEntity.Report.Res;
-using IxbeNo.FIN.CB.Common.BusinessEntity.SplitTable;
-using IxbeNo.FIN.CB.Common.Utils.CommonUtils;
-using IxbeNo.FIN.CB.Common.Utils.DbUtils;
 using IxbeNo.FIN.Core;
 using IxbeNo.FIN.Core.Object.Acctg;
-using IxbeNo.FIN.CB.Common.BusinessEntity.ReStoreCost;
-using IxbeNo.FIN.CB.Common.Utils.ReStoreCost;
-using IxbeNo.FIN.CB.App.Core.Report;
-using IxbeNo.FIN.CB.Contracts.Report;
 using IxbeNo.FIN.CB.Common.Core;
 using System.Transactions;
 #endregion
@@ -44,7 +29,7 @@ namespace IxbeNo.FIN.CB.App.Report
         {
             List<SqlObject> objList = new List<SqlObject>();
             StringBuilder sbSql = new StringBuilder();
-            bool blCanExpand = FilterCondition.ShowWay == CBCA_RptCostShowType_Restore.ExpandCostItem;
+            bool blCanExpand = FilterCondition.ShowWay == CBCA_RptCostShowType_Restore.ByCostItem;
 
             #region 临时表名
 

@@ -21,11 +21,6 @@ using Kingdee.BOS.Util;
 using IxbeNo.BD.Contracts;
 using IxbeNo.FIN;
 using IxbeNo.FIN.App.Core;
-using IxbeNo.FIN.Contracts.CB.CA;
-using IxbeNo.FIN.Contracts.CB.DM;
-using IxbeNo.FIN.Contracts.CB.PC;
-using IxbeNo.FIN.Contracts.Enums.HS;
-using IxbeNo.FIN.CB.App.Core.Linq2Sql;
 using IxbeNo.FIN.CB.Common.BusinessEntity.FilterCondition;
 using IxbeNo.FIN.Core;
 
@@ -91,7 +86,7 @@ namespace IxbeNo.FIN.CB.App.Report
             // In NoRestore mode the used-material rows are also matched on cost item. In other
             // modes one used-material row can feed every cost item of the same product, material
             // and expense type.
-            if (FilterCondition.ShowWay.Equals(CBCA_RptCostShowType.NoRestore))
+            if (FilterCondition.ShowWay == CBCA_RptCostShowType_Restore.ByCostItem)
                 wherecostid = " and t0.FCOSTITEMID=matu.FCOSTITEMID";
 
             sb.AppendFormat("/*dialect*/  MERGE INTO {0} t0 USING ( ", strTempTable);
@@ -229,7 +224,7 @@ namespace IxbeNo.FIN.CB.App.Report
             // Renames and zeroing run directly against the result table, after it is filled.
             List<string> updateSql = new List<string>();
             //要更名
-            if (FilterCondition.ShowWay == CBCA_RptCostShowType.Restore &&
+            if (FilterCondition.ShowWay == CBCA_RptCostShowType_Restore.ByExpItem &&
                 FilterCondition.IsShowMaterial)//物料要更名为 
             {
                 updateSql.Add(string.Format("UPDATE {0} SET FMATERIALFIELD_FNAME=N'{1}' WHERE FEXPTYPE='{2}' AND FLINEDATATYPE={3}", tableName, ResManager.LoadKDString("直接材料费小计", "003215000009725", SubSystemType.CB), (int)AuxValueType.RestoreRatio, (int)LineDataType.MaterialSubTotal));

@@ -18,7 +18,6 @@ using IxbeNo.FIN.App.Core;
 using IxbeNo.FIN.CB.Common.BusinessEntity;
 using IxbeNo.FIN.CB.Common.BusinessEntity.FilterCondition;
 using IxbeNo.FIN.CB.Contracts;
-using IxbeNo.FIN.CB.Report.BusinessEntity;
 using IxbeNo.FIN.Core;
 using IxbeNo.FIN.Core.Object.Acctg;
 using IxbeNo.FIN.CB.Common.Core;

@@ -29,11 +29,8 @@ using IxbeNo.FIN.CB.Common.BusinessEntity;
 using IxbeNo.FIN.Core.Object;
 using IxbeNo.FIN.Core.Object.Acctg;
 using IxbeNo.FIN.CB.Common.BusinessEntity.FilterCondition;
-using IxbeNo.FIN.CB.Common.Core.TmpTable;
 using IxbeNo.FIN.CB.Common.Core;
-using IxbeNo.FIN.CB.Common.Core.BusinessEntity;
 using IxbeNo.Core.FIN;
-using IxbeNo.FIN.App.Core.RPTParam;
 using Kingdee.BOS.Resource;
 using IxbeNo.FIN.CB.Contracts;
 
@@ -138,9 +135,9 @@ namespace IxbeNo.FIN.CB.App.Report
             insertSql.AppendFormat(" LEFT JOIN T_BD_EXPENSE_L EXPL ON EXP.FEXPID=EXPL.FEXPID AND EXPL.FLOCALEID={0} \n", this.LCID);
 
             insertSql.AppendFormat(" WHERE TMP.FLINEDATATYPE <> 0   and (TMP.FCURRCOSTAMOUNT<>0 or TMP.FDIFFCOSTAMOUNT<>0)  ");
-            if (this.FilterCondition.ShowWay != CBCA_RptCostShowType_Restore.Forward)
+            if (this.FilterCondition.ShowWay != CBCA_RptCostShowType_Restore.ByCostItem)
             {
-                if (this.FilterCondition.ShowWay != CBCA_RptCostShowType_Restore.Reverse || !this.FilterCondition.IsShowMaterial)
+                if (this.FilterCondition.ShowWay != CBCA_RptCostShowType_Restore.ByExpItem || !this.FilterCondition.IsShowMaterial)
                     insertSql.AppendFormat(" AND TMP.FLINEDATATYPE <> {0} ", (int)CBReportLineType.LineType_CostItem);
             }
             // 需要显示物料
@@ -149,7 +146,7 @@ namespace IxbeNo.FIN.CB.App.Report
 
             if (!this.FilterCondition.IsShowDetailByExpense)
             {
-                if (this.FilterCondition.ShowWay != CBCA_RptCostShowType_Restore.Reverse)
+                if (this.FilterCondition.ShowWay != CBCA_RptCostShowType_Restore.ByExpItem)
                     insertSql.AppendFormat(" AND TMP.FLINEDATATYPE <> {0} ", (int)CBReportLineType.LineType_ExpenseItem);
             }
 

@@ -9,7 +9,6 @@ using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Core.CostControl;
 using Kingdee.BOS.Core.Enums;
 using IxbeNo.FIN.CB.Common.BusinessEntity.FilterCondition;
 using IxbeNo.FIN.CB.Common.Core;
@@ -112,7 +111,7 @@ namespace IxbeNo.FIN.CB.App.Report
         {
             // The balancing by expense detail only applies when costs are shown by accounting
             // item. Any other display mode leaves the table as it is.
-            if (FilterCondition.ShowWay != CBCA_RptCostShowType_Restore.ByHsItem)
+            if (FilterCondition.ShowWay != CBCA_RptCostShowType_Restore.ByCostItem)
             {
                 return;
             }
@@ -193,7 +192,7 @@ namespace IxbeNo.FIN.CB.App.Report
             // When expense detail is shown, or the display is by product item, only the material
             // detail rows of expense type 1 are deleted. The basic rows are kept so they can be
             // totalled below. Otherwise the basic rows of that type are deleted as well.
-            if (FilterCondition.IsShowDetailByExpense || FilterCondition.ShowWay == CBCA_RptCostShowType_Restore.ByProItem)
+            if (FilterCondition.IsShowDetailByExpense || FilterCondition.ShowWay == CBCA_RptCostShowType_Restore.ByExpItem)
             {
                 sbsql.AppendFormat(" DELETE FROM {0} WHERE FEXPTYPE = 1 AND FLINEDATATYPE in ({1}) ", strTempTable, (int)DataTypeOption.MatItem);
             }
@@ -204,7 +203,7 @@ namespace IxbeNo.FIN.CB.App.Report
             dtrAcctInitBo.Add((new SqlObject(sbsql.ToString(), new List<SqlParam> { })));
 
             //按产品、费用项目汇总数据
-            if (FilterCondition.IsShowDetailByExpense || FilterCondition.ShowWay == CBCA_RptCostShowType_Restore.ByProItem)
+            if (FilterCondition.IsShowDetailByExpense || FilterCondition.ShowWay == CBCA_RptCostShowType_Restore.ByExpItem)
             {
                 sbsql.Clear();
                 sbsql.AppendFormat(" INSERT /*+append*/ INTO {0} (FPRODUCTID,FBASICUNITID,FCOSTITEMID,FCOSTITEMID_FNUMBER,FMATERIALID,FEXPTYPE,FEXPENSEITEMID,FLINEDATATYPE, \n", strTempTable);

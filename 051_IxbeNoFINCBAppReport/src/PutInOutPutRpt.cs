@@ -19,8 +19,6 @@ using Kingdee.BOS.Core.Report;
 using IxbeNo.FIN.App.Core;
 using IxbeNo.FIN.CB.Contracts;
 using IxbeNo.FIN.CB.App.Core;
-using IxbeNo.FIN.CB.App.Core.CostCal;
-using IxbeNo.FIN.CB.App.Core.CostCal.Scheme;
 using Kingdee.BOS.Core.CommonFilter;
 using SummaryField = Kingdee.BOS.Core.Report.SummaryField;
 #endregion

@@ -22,7 +22,6 @@ using IxbeNo.FIN.Core.Object.CostItemMatchSet;
 using IxbeNo.FIN.CB.Contracts;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Contracts;
-using IxbeNo.FIN.CB.Common.Core.ConstDefine;
 
 namespace IxbeNo.FIN.CB.App.Report
 {

@@ -2237,7 +2237,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 
             // The file extension follows the user's export setting, and xlsx is used when no
             // setting exists.
-            if (this.GetSaveType(ViewUtils.GetFormId(this.View)) == SaveFileType.xlsx)
+            if (this.GetSaveType(ViewUtils.GetFormId(this.View)) == SaveFileType.XLSX)
             {
                 filePath += ".xlsx";
                 fileVirtualpath += ".xlsx";
@@ -2251,7 +2251,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
             {
                 operation.BeginExport();
                 operation.DateSetToExcel(ds, true);
-                operation.EndExport(filePath, SaveFileType.xlsx);
+                operation.EndExport(filePath, SaveFileType.XLSX);
                 this.DownLoadFile(fileVirtualpath);
             }
         }
@@ -2378,7 +2378,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                     }
                 }
             }
-            return SaveFileType.xlsx;
+            return SaveFileType.XLSX;
         }
 
         private string GetValuebyKey(JSONArray jsonArray, string key)

@@ -21,6 +21,7 @@ using Kingdee.BOS.Util;
 using IxbeNo.FIN.Core;
 using IxbeNo.FIN.Core.Util;
 using IxbeNo.FIN.HS.Common.BusinessEntity;
+using IxbeNo.FIN.HS.Common.BusinessEntity.HS;
 using IxbeNo.FIN.HS.ServiceHelper;
 using IxbeNo.FIN.ServiceHelper;
 using Kingdee.BOS.Core.Bill.PlugIn;
@@ -1564,7 +1565,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                 if (this.Context.ClientType == ClientType.Mobile)
                 {
                     // 支持手机端
-                    this.View.AddAction("expandBizPanel", new JSONArray().Add("FTab_P3").Add(true));
+                    this.View.AddAction("expandBizPanel", new JSONArray { "FTab_P3", true });
                 }
             }
             else
@@ -1574,7 +1575,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                 if (this.Context.ClientType == ClientType.Mobile)
                 {
                     // 支持手机端
-                    this.View.AddAction("expandBizPanel", new JSONArray().Add("FTab_P3").Add(false));
+                    this.View.AddAction("expandBizPanel", new JSONArray { "FTab_P3", false });
                 }
             }
         }

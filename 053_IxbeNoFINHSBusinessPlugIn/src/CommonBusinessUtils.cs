@@ -1232,7 +1232,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
             IFormOperation operation = null;
             // Without a Modify operation on the form there is no lock to look up, so the method
             // returns quietly.
-            if (!View.TryGetFormOperation(FormOperationEnum.Modify, ref operation))
+            if (!View.TryGetFormOperation(FormOperationEnum.Modify, out operation))
             {
                 return;
             }

@@ -250,7 +250,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
             // Direct material is allowed only on rows whose cost center property is basic
             // production cost. On any other row, including a row with no property (-1), the change
             // is refused.
-            if (GetCostCenterPro(entryColls, e.Row) != (int)HSCostCenterPro.ProductionCost
+            if (GetCostCenterPro(entryColls, e.Row) != (int)CostCenterBizType.BasicProduction
                 && Convert.ToInt32(e.Value) == (int)ExpenseType.DirectMaterial)
             {
                 this.View.ShowMessage(ResManager.LoadKDString("非基本生产成本中心对应的费用类型不允许为直接材料！", "003043000011879", SubSystemType.BD));
@@ -710,7 +710,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                 }
                 else if(Convert.ToInt32(entryRow["EXPENSETYPE"]) == (int)ExpenseType.Expense
                     && (entryRow["EXPENSEITEMID"] as DynamicObjectCollection).Count == 0
-                    && GetCostCenterPro(entryColls, seqNum - 1) == (int)HSCostCenterPro.ProductionCost)
+                    && GetCostCenterPro(entryColls, seqNum - 1) == (int)CostCenterBizType.BasicProduction)
                 {
                     OperateResult result = new OperateResult();
                     result.SuccessStatus = false;

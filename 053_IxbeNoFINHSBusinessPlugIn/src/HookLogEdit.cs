@@ -36,7 +36,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
             int currentRowIndex = 0;
             DynamicObject currentEntity = null;
             // Without a current entry row there is nothing to open, so the click is ignored.
-            if (!(View.Model as IDynamicFormModel).TryGetEntryCurrentRow("FEntity", ref currentEntity, ref currentRowIndex))
+            if (!(View.Model as IDynamicFormModel).TryGetEntryCurrentRow("FEntity", out currentEntity, out currentRowIndex))
             {
                 return;
             }

@@ -1804,7 +1804,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn {
                     item.BillFormId = strCurBillForm;
                     item.BillFId = Convert.ToInt64(dyo["BILLIDKEY"]);
                     item.BillFEntryId = Convert.ToInt64(dyo["BILLENTRYID"]);
-                    item.AcctgPriceSource = AcctgPriceSource.ManualInput;
+                    item.AcctgPriceSource = AcctgPriceSource.HandModify_InStockEstimate;
                     item.CurrencyId = localCurrencyId;
                     if((dyo["ExchangeRate"] != null) && !string.IsNullOrWhiteSpace(dyo["ExchangeRate"].ToString()))
                         item.ExchangeRate = Convert.ToDecimal(dyo["ExchangeRate"]);

@@ -326,7 +326,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                     // When the parent form uses organisation filtering, the organisations come
                     // from the business object's permission. Otherwise they are all organisations
                     // related to the user.
-                    if (this.View.Model.IsUseOrgFilter(ref propertyKey, this.View.ParentFormView.BillBusinessInfo))
+                    if (this.View.Model.IsUseOrgFilter(out propertyKey, this.View.ParentFormView.BillBusinessInfo))
                     {
                         BusinessObject businessObject = new BusinessObject();
                         businessObject.Id = this.View.ParentFormView.BillBusinessInfo.GetForm().Id;
@@ -335,7 +335,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 
                         validOrgIds = PermissionServiceHelper.GetPermissionOrg(
                             base.Context,
-                            businessObject);
+                            businessObject, PermissionConst.View);
                     }
                     else
                     {

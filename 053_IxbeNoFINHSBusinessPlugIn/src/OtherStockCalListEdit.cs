@@ -1236,7 +1236,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                     EnumItem enumItem = new EnumItem();
                     enumItem.EnumId = item;
                     enumItem.Value = item;
-                    enumItem.Caption = new BOS.LocaleValue(item, Context.UserLocale.LCID);
+                    enumItem.Caption = new Kingdee.BOS.LocaleValue(item, Context.UserLocale.LCID);
                     items.Add(enumItem);
                 }
             }

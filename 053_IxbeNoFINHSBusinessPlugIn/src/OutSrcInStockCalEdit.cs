@@ -169,7 +169,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                     Int64.TryParse(customParameters.ToString(), out acctPolicyId);
                 }
                 //是否从会计工作台调用此界面（进入界面的效果不同）                
-                isFromWorkbench = this.View.OpenParameter.GetCustomParameter("isFromWorkbench", false);
+                isFromWorkbench = Convert.ToBoolean(this.View.OpenParameter.GetCustomParameter("isFromWorkbench", false));
 
             }
 
@@ -625,7 +625,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                 if (!type.Properties.Contains("FAuxPropId_Value"))
                 {
 
-                    type.RegisterProperty("FAuxPropId_Value", typeof(string), string.Empty);
+                    type.RegisterSimpleProperty("FAuxPropId_Value", typeof(string), string.Empty);
                     isNeedUpdMatAux = true;
                 }
             }
@@ -637,7 +637,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                     {
                         // Each auxiliary field gets its own export column, named FAuxPropId_ plus
                         // the field name, which matches the headers built in GetHeaders.
-                        type.RegisterProperty(string.Format("FAuxPropId_{0}", aux), typeof(string), string.Empty);
+                        type.RegisterSimpleProperty(string.Format("FAuxPropId_{0}", aux), typeof(string), string.Empty);
                         isNeedUpdMatAux = true;
                     }
                 }
@@ -2406,11 +2406,11 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                     {
                         //已引入的单据不可重算
                         this._fees[srcBillForm][rowSrcBillType].NeedUpdateProcessFee = false;
-                        this._fees[srcBillForm][rowSrcBillType].AcctgPriceSource = Core.AcctgPriceSource.HookedFee;
+                        this._fees[srcBillForm][rowSrcBillType].AcctgPriceSource = Core.AcctgPriceSource.InStockHook;
                     }
                     else
                     {
-                        this._fees[srcBillForm][rowSrcBillType].AcctgPriceSource = Core.AcctgPriceSource.OutSource;
+                        this._fees[srcBillForm][rowSrcBillType].AcctgPriceSource = Core.AcctgPriceSource.HandModify_WWInStockAcctg;
                     }
                     //增加退料数据编辑信息传递
                     string detKey = string.Format("{0}_{1}", srcBillForm, rowSrcBillType);

@@ -130,7 +130,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                                         }
                                         else
                                         {
-                                            base.View.ShowForm(base.ReportParam("HS_HSSummary", isOpenView: false));
+                                            base.View.ShowForm(base.ReportParam("HS_HSSummary", false));
                                         }
                                     }
                                     else

@@ -251,7 +251,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 		public override void AfterBindData(EventArgs e)
 		{
 			base.AfterBindData(e);
-			base.View.GetFieldEditor<DecimalFieldEditor>("FISDistributeValue", -1).Scale = (int)this.iDistributeDec;
+			base.View.GetFieldEditor<DecimalFieldEditor>("FISDistributeValue", -1).Scale = (short)this.iDistributeDec;
 			this.HideProgressBar();
 		}
 

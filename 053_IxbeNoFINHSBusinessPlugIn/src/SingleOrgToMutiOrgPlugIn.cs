@@ -1,5 +1,6 @@
 using Kingdee.BOS.Core.Organizations;
 using IxbeNo.BD.ServiceHelper;
+using IxbeNo.FIN.HS.ServiceHelper;
 using System.ComponentModel;
 
 namespace IxbeNo.FIN.HS.Business.PlugIn

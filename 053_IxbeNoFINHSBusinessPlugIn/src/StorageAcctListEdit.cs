@@ -652,13 +652,13 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
             foreach (var field in View.Model.BusinessInfo.Entrys[1].Fields)
             {
                 strColKey = field.Key;
-                View.GetFieldEditor(strColKey).Visible = false;
+                View.GetFieldEditor(strColKey, -1).Visible = false;
             }
 
             foreach (var col in lstColumnsKey)
             {
                 strColKey = col;
-                View.GetFieldEditor(strColKey).Visible = true;
+                View.GetFieldEditor(strColKey, -1).Visible = true;
             }
         }
         #endregion

@@ -1,3 +1,27 @@
+using IxbeNo.Core.MFG.Common;
+using IxbeNo.Core.MFG.EntityHelper;
+using IxbeNo.Core.MFG.EnumConst;
+using IxbeNo.Core.MFG.SFS.Utils;
+using IxbeNo.Core.MFG.Utils;
+using IxbeNo.MFG.Contracts.ENG;
+using IxbeNo.MFG.Contracts;
+using Kingdee.BOS.Computing;
+using Kingdee.BOS.Contracts;
+using Kingdee.BOS.Core.Bill;
+using Kingdee.BOS.Core.DynamicForm.Operation;
+using Kingdee.BOS.FileServer.Core.Object;
+using Kingdee.BOS.JSON;
+using Kingdee.BOS.Log;
+using Kingdee.BOS.Orm.Metadata.DataEntity;
+using Kingdee.BOS.Orm.Metadata;
+using Kingdee.BOS.Resource;
+using Kingdee.BOS.SQL;
+using Kingdee.BOS.Util;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Web;
 // Contracts that MFGServiceFactory's table names and that upper parts (022, 078, 079) call through
 // AppServiceContext.GetService<T>/GetMFGService<T>: their operations are added with the callers' part.
 using System;
@@ -18,7 +42,7 @@ using enumMoStatus = IxbeNo.Core.MFG.EnumConst.Enums.Enu_MOREQ_Status;
 
 namespace IxbeNo.MFG.Contracts
 {
-    public interface ICommonService
+    public partial interface ICommonService
     {
         List<DynamicObject> GetBaseBillInfo(Context ctx, string formId, List<Kingdee.BOS.Core.Metadata.SelectorItemInfo> selFields, string strFilter, string entityKey = "");
         long GetDefCurrencyAndExchangeTypeByBizOrgID(Context ctx, long subOrgId, long acctSystemId = 0);
@@ -84,5 +108,19 @@ namespace IxbeNo.MFG.Contracts
         Boolean IsMaterialInvptyAffectPlan(Context ctx, long masteriId, long useOrgId, long InvptyId, long materialId = 0);
 
         void UpdateConsumeAndNoInStockQty(Context ctx, Dictionary<long, string> DctMoeIdBillTypeIds);
+
+        // Called by 057 (its service helpers in 119); signatures as the callers use them.
+        void ClearMFGCacheData(Context ctx);
+        void DeleteAllBusinessConflictData(Context ctx, string confilctFormId, string srcBillType);
+        void DeleteAllBusinessConflictData(Context ctx, string confilctFormId, string srcBillType,long userId);
+        Kingdee.BOS.Core.Enums.BOSEnums.Enu_BaseDataPolicyType GetBaseDataPolicyType(Context ctx, string formId);
+        Dictionary<long, string> GetBillType(Context ctx, List<long> fIds, string formId);
+        List<long> GetCustIdsByCustMasterIds(Context ctx, List<long> custMasterIds);
+        void GetDecimalGcb(decimal dec1, decimal dec2, out long num1, out long num2);
+        Dictionary<long, long> GetMaterialMasterid(Context ctx, List<long> lstMaterialId);
+        List<string> GetNetWorkCtrlrecordsByFormId(Context ctx, string formId);
+        Dictionary<long, string> GetOrgName(Context ctx, List<long> orgIds);
+        List<DynamicObject> GetStockInfo(Context ctx, List<long> orgIds);
+        DynamicObject[] LoadWithCache(Context ctx, object[] pkIds, DynamicObjectType type, bool loadReferenceData = false, OperateOption option = null);
     }
 }

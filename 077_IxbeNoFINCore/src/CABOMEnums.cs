@@ -85,7 +85,13 @@ namespace IxbeNo.FIN.Core {
     public enum CBCA_RptCostShowType {
         ByExpItem=0,
         ByCostItem=1,
-        ByNoCost=2
+        ByNoCost=2,
+        // 051: Total = CostCalBillRpt.4.cs's own mode (按显示方式合计金额), value without evidence; the three modes of
+        // ProductPerRealCostDiffRpt take the numbers 0-2 of that report's FSHOWWAY combo, as the 051 helper read them
+        Total = 3,
+        Product_Expense = 0,
+        Product_CostItem_Expense = 1,
+        Product_CostItem_Expense_Material = 2
     }
 
     /// <summary>

@@ -11,7 +11,6 @@ using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using IxbeNo.MFG.Common.BusinessEntity;
-using IxbeNo.MFG.DependencyCore.BD.BusinessEntity;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
 using Kingdee.BOS.Core.Metadata.EntityElement;
@@ -29,9 +28,6 @@ using IxbeNo.Core.MFG.ENG.ParamOption;
 using IxbeNo.Core.MFG.ENG.Calendar;
 using IxbeNo.MFG.PLN.App.MrpModel.Util;
 using IxbeNo.MFG.PLN.App.MrpModel;
-using Kingdee.BOS.Workflow.Contracts.Validation;
-using Kingdee.BOS.Workflow.Contracts.Validation.Strategy;
-using IxbeNo.MFG.Common.PreciseBusLog;
 using IxbeNo.MFG.Common;
 using IxbeNo.MFG.App;
 using IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.MergePolicy;
@@ -996,13 +992,13 @@ namespace IxbeNo.MFG.PLN.App.MrpModel
             // 合并需求日期
             switch ((Enu_POQMergeType)Convert.ToInt32(mergeSchema.POQMergeType))
             {
-                case Enu_POQMergeType.AllDayMerged:
+                case Enu_POQMergeType.KdMergToFirstDay:
                     this._mergeDemandPolicies.Add(new MergeRuleWithPOQToFirstDay());
                     break;
-                case Enu_POQMergeType.AllDemandMerged:
+                case Enu_POQMergeType.KdMergToFirstDemand:
                     this._mergeDemandPolicies.Add(new MergeRuleWithPOQToFirstDemand());
                     break;
-                case Enu_POQMergeType.AllStartDayMerged:
+                case Enu_POQMergeType.KdMergToStartDay:
                     this._mergeDemandPolicies.Add(new MergeRuleWithPOQToStartDay());
                     break;
             }
@@ -1661,7 +1657,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel
         public void InitDSMatchOption()
         {
             DSMatchOption option = new DSMatchOption();
-            option.MatchType = Enu_AuxPropIdMatchType.MatchAll;
+            option.MatchType = Enu_AuxPropIdMatchType.KdAllFlexItem;
             option.AuxPropertyDefMetadata = AppServiceContext.MetadataService.Load(this.Context, "BD_FLEXAUXPROPERTY", true) as FormMetadata;
             option.AuxPropertyValueMetadata = AppServiceContext.MetadataService.Load(this.Context, "BD_FLEXSITEMDETAILV", true) as FormMetadata;
             //加载相关辅助属性设置信息

@@ -1,12 +1,12 @@
 using Kingdee.BOS;
 using Kingdee.BOS.Contracts;
-using Kingdee.BOS.Core.Cfg;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Util;
+using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.Common;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.EnumConst;
@@ -17,7 +17,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
-using IxbeNo.Core.MFG.MFGDataMapIdConst;
 namespace IxbeNo.MFG.PLN.App.MrpModel
 {
     /// <summary>
@@ -65,7 +64,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel
 
             // Auxiliary-property matching requires all properties to match; this option is kept
             // only for callers of the obsolete property.
-            DSMatchOption dsMatchOption = new DSMatchOption() { MatchType = Enums.Enu_AuxPropIdMatchType.AllMatch };
+            DSMatchOption dsMatchOption = new DSMatchOption() { MatchType = Enums.Enu_AuxPropIdMatchType.KdAllFlexItem };
             dsMatchOption.AuxPropertyDefMetadata = AppMetadataContext.LoadWithNoVerCheck(ctx, "BD_FLEXAUXPROPERTY");
             dsMatchOption.AuxPropertyValueMetadata = AppMetadataContext.LoadWithNoVerCheck(ctx, "BD_FLEXSITEMDETAILV");
             inst.DSMatchOption = dsMatchOption;
@@ -106,7 +105,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel
             #region 关联字段映射
             // Bill-field link mapping from BOM expansion to its result, loaded by bill id rather
             // than by data-policy id like the mappings above.
-            DynamicObject objBomToResult = MFGBillFieldLinkUtil.LoadDataMapObject(ctx, "MFG_BILLFIELDLINK", T_MFG_BILLLINK.BillId_ENG_BomExpandBill_B_R);
+            DynamicObject objBomToResult = MFGBillFieldLinkUtil.LoadDataMapObject(ctx, "MFG_BILLFIELDLINK", MFGDataMapIdConst.T_MFG_BILLLINK.BillId_ENG_BomExpandBill_B_R);
 
             inst.BomToResultMapHandle = MFGBillFieldLinkUtil.GetFieldMappingHandle(ctx, objBomToResult);
             inst.BomResult2SupplyFieldMapHandles = MrpDataPolicyUtil.GetFieldMappingHandle(ctx, objPLSupply, false);

@@ -76,7 +76,7 @@ namespace IxbeNo.MFG.ServiceHelper.ENG
     }
 
     /// <summary>BOM展开</summary>
-    public static class BomExpandServiceHelper
+    public static partial class BomExpandServiceHelper
     {
         /// <summary>内存中正向展开BOM</summary>
         public static DynamicObject ExpandBomForwardMen(Context ctx, List<DynamicObject> lstBomOpenSource, MemBomExpandOption option)
@@ -94,7 +94,7 @@ namespace IxbeNo.MFG.ServiceHelper.ENG
     }
 
     /// <summary>工作日历</summary>
-    public static class CalendarServiceHelper
+    public static partial class CalendarServiceHelper
     {
         public static DynamicObject GetWorkCalendarData(Context ctx, long lFId, Enu_CalendarOwnerLayerType iTypeCode)
         {

@@ -149,7 +149,7 @@ namespace IxbeNo.MFG.ServiceHelper
     }
 
     /// <summary>任务代理：后台任务的启动与进度</summary>
-    public static class TaskProxyServiceHelper
+    public static partial class TaskProxyServiceHelper
     {
         public static TaskProgressItem RegisterTaskProgress(Context ctx, string taskId)
         {

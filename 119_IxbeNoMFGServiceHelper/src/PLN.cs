@@ -14,7 +14,7 @@ using IxbeNo.MFG.Contracts.PLN.Reserve;
 namespace IxbeNo.MFG.ServiceHelper.PLN
 {
     /// <summary>MRP运算</summary>
-    public static class MrpComputeServiceHelper
+    public static partial class MrpComputeServiceHelper
     {
         /// <summary>预先加载MRP运算用的制造数据（打开制造单据时在后台发起）</summary>
         public static void AccelerateMrpCompute(Context ctx)
@@ -58,7 +58,7 @@ namespace IxbeNo.MFG.ServiceHelper.PLN
     }
 
     /// <summary>预留关系</summary>
-    public static class ReserveLinkServiceHelper
+    public static partial class ReserveLinkServiceHelper
     {
         public static DynamicObject[] GetAllRelationLink(Context ctx, List<OriBillInfo> billInfos)
         {

@@ -30,7 +30,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
 namespace IxbeNo.MFG.ServiceHelper.SUB
 {
     /// <summary>委外用料清单</summary>
-    public static class SUBPPBOGaldeRoHelper
+    public static partial class SUBPPBOGaldeRoHelper
     {
         /// <summary>委外订单分录 → 其委外用料清单分录</summary>
         public static List<long> GetPPBOMEntryIdesBySUBEntryID(Context ctx, List<long> subEntryIds, bool isEntry)

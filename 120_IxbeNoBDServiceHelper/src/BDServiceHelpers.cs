@@ -30,7 +30,7 @@ namespace IxbeNo.BD.ServiceHelper
     }
 
     /// <summary>物料</summary>
-    public static class MaterialServiceHelper
+    public static partial class MaterialServiceHelper
     {
         /// <summary>每个物料一行：[0] 物料内码, [1] 主档内码, [2] 使用组织</summary>
         public static List<long[]> GetMaterialMasterAndUserOrgId(Context ctx, List<long> materialIds)
@@ -112,7 +112,7 @@ namespace IxbeNo.BD.ServiceHelper
     }
 
     /// <summary>供应链为基础资料提供的服务</summary>
-    public static class SCGaldeRoHelperForBD
+    public static partial class SCGaldeRoHelperForBD
     {
         /// <summary>业务日期是否在组织的库存期间内（空：可用；否则为提示）</summary>
         public static string CheckFDateRange(Context ctx, long orgId, DateTime fDate, DateTime fCreateDate, bool isSave = false)

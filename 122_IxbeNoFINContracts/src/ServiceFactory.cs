@@ -33,6 +33,13 @@ namespace IxbeNo.FIN.Contracts
         Tuple<bool, string> GetAuxPropCacheTable(Context ctx);
     }
 
+    /// <summary>The cost (CB) services that inventory-costing screens and the cost reports ask for (051 CostCalBillHorizontalRpt.cs:430).</summary>
+    public interface ICBServiceForHS
+    {
+        /// <summary>Whether activity-based costing is enabled for the accounting system, org and policy.</summary>
+        bool CheckEnableActivityCost(Context ctx, long acctSystemId, long acctOrgId, long acctPolicyId);
+    }
+
     public static class ServiceFactory
     {
         public static ServicesContainer _mapServer;
@@ -42,6 +49,7 @@ namespace IxbeNo.FIN.Contracts
             _mapServer = new ServicesContainer();
             Register<ICommonService>("IxbeNo.FIN.App.Core.CommonService,IxbeNo.FIN.App.Core");
             Register<IAuxPropCacheService>("IxbeNo.FIN.App.Core.AuxPropCacheService,IxbeNo.FIN.App.Core");
+            Register<ICBServiceForHS>("IxbeNo.FIN.CB.App.Core.CBServiceForHS,IxbeNo.FIN.CB.App.Core");
         }
 
         private static void Register<T>(string implementation)

@@ -1,7 +1,8 @@
 // Assembly IxbeNo.FIN.CB.Common.BusinessEntity (in no part before): the cost reports' filter conditions, as 051's report
 // services fill them from the report filter (custom filter values) and read them while building their SQL. Property types
 // are those the callers assign and compare; NumberNameId (077) holds a base data object's id, number and name. The base
-// class stands in the parent namespace: two of its users import only that one.
+// class stands in the parent namespace: two of its users import only that one; it derives from 077's ARAP
+// AbstractFilterCondition (IxbeNo.FIN.Core.ARAP.FilterCondition), which holds the same system/org/policy ids (joined, S5).
 using System;
 using System.Collections.Generic;
 using Kingdee.BOS.Orm.DataEntity;
@@ -11,15 +12,12 @@ using IxbeNo.FIN.Core.Parameters;
 namespace IxbeNo.FIN.CB.Common.BusinessEntity
 {
     /// <summary>The accounting dimension every cost report is filtered by: system, accounting org, policy (and its currency).</summary>
-    public abstract class AbstractFilterCondition
+    public abstract class AbstractFilterCondition : IxbeNo.FIN.Core.ARAP.FilterCondition.AbstractFilterCondition
     {
-        public long AcntSystemId { get; set; }
-        public long AcntOrgId { get; set; }
-        public long AcntPolicyId { get; set; }
         public long CurrencyId { get; set; }
 
         /// <summary>Whether the dimension is chosen (system, org and policy all set).</summary>
-        public virtual bool IsValid()
+        public override bool IsValid()
         {
             return this.AcntSystemId > 0 && this.AcntOrgId > 0 && this.AcntPolicyId > 0;
         }

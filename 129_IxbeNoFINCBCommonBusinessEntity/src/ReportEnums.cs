@@ -39,3 +39,21 @@ namespace IxbeNo.FIN.CB.Common.BusinessEntity
         VerticalShow = 1
     }
 }
+
+namespace IxbeNo.FIN.CB.BusinessEntity.Enums
+{
+    /// <summary>
+    /// The initial-balance flag of the cost bills' FENDINITKEY (PutInOutPutRpt.cs:586 compares it with INIT as text): 0, the
+    /// initialisation record. The namespace is the one PutInOutPutRpt imports; it stands in this CB business-entity assembly.
+    /// </summary>
+    public enum ENUM_INIT
+    {
+        INIT = 0
+    }
+
+    /// <summary>The end-of-initialisation value of FENDINITKEY: 1, as ProductPerRealCostDiffRpt writes FENDINITKEY='1' (PutInOutPutRpt.cs:775).</summary>
+    public enum ENUM_END
+    {
+        END = 1
+    }
+}

@@ -10,7 +10,7 @@ namespace IxbeNo.MFG.App
     /// Approved BOM versions of a material in a use organization, kept in the MFG cache; the BOM
     /// cache commands of the common service clear it.
     /// </summary>
-    public static class MFGBomHelperUtil
+    public static partial class MFGBomHelperUtil
     {
         private const string CacheKeyPrefix = "MFG_APPROVEDBOM|";
 

@@ -15,7 +15,7 @@ namespace IxbeNo.MFG.App.Util
     /// <summary>
     /// 生产通用工具
     /// </summary>
-    public static class PLNCommonUtil
+    public static partial class PLNCommonUtil
     {
         /// <summary>
         /// 复制实体数据

@@ -689,6 +689,14 @@ namespace Kingdee.BOS.Core.Enums
             Factory = FactoryOrg,
             /// <summary>库存职能（同StockOrg）</summary>
             Inventory = StockOrg,
+            /// <summary>采购职能（同PurchaseOrg; 079 WORDataPolicy; chosen by the name)</summary>
+            PUR = PurchaseOrg,
+            /// <summary>销售职能（同SaleOrg; 079 WORDataPolicy: the distribution centre; chosen by the name)</summary>
+            SAL = SaleOrg,
+            /// <summary>供应职能（同FactoryOrg; 079 SODataPolicy: the supply organisation under plan control; chosen here)</summary>
+            GYS_Func = FactoryOrg,
+            /// <summary>采购机构（同PurchaseOrg; 079 SODataPolicy: the purchase-only organisation)</summary>
+            Purchase_Institution = PurchaseOrg,
         }
 
         /// <summary>权限分配组织</summary>

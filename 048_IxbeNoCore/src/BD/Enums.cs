@@ -188,7 +188,10 @@ namespace IxbeNo.Core.BD
             LotInvPty = LotNo,
             LotUnitPriceEffect = LotNo,
             // The article-number dimension: no evidence for its value, the next free number.
-            ArtNumID = 10008
+            ArtNumID = 10008,
+            InterecdItem = 10009, // 079 (AbstractPPBomSubStrategy.cs:1242); no value for it in the tree: the next free number
+            WIP = 10010, // 079 (MrpNetCalcUtil.cs:579); no value for it in the tree: the next free number
+            PLAN = 10011, // 057 (ReverseView.5.cs:184); value without evidence: the next free number
         }
         /// <summary>
         /// 属性互检启用状态
@@ -210,7 +213,9 @@ namespace IxbeNo.Core.BD
             /// <summary>
             /// 成本
             /// </summary>
-            IsAffectCost = 4
+            IsAffectCost = 4,
+            CanCalc = 5, // 079 (MrpNetCalcUtil.cs:579); no value for it in the tree: the next free number
+            EnableInv_Plan = 6, // 079 (AbstractPPBomSubStrategy.cs:1242); no value for it in the tree: the next free number
         }       
 
         /// <summary>

@@ -1,3 +1,4 @@
+using System;
 using Kingdee.BOS;
 
 namespace IxbeNo.Core.MFG
@@ -14,6 +15,15 @@ namespace IxbeNo.Core.MFG
         public static void ThrowError(ErrorId errorId, params object[] args)
         {
             throw new KDBusinessException(errorId.Code, errorId.GetFormatMessage(args));
+        }
+
+        /// <summary>
+        /// Throws the error with a message put before the error's own text (079 MrpServiceContainerUtil.cs:217: the MRP
+        /// run stops with "MRP计算操作已终止..." followed by the cause).
+        /// </summary>
+        public static void ThrowMessageError(ErrorId errorId, string message, params object[] args)
+        {
+            throw new KDBusinessException(errorId.Code, message + Environment.NewLine + errorId.GetFormatMessage(args));
         }
     }
 }

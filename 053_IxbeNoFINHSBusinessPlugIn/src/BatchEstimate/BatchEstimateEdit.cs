@@ -599,7 +599,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.BatchEstimate
                     {
                         // The filter is built from the expense item already chosen on this expense
                         // row.
-                        long expenseItemId = CommonBusinessUtils.GetSelectedExpItemId(View, iRow, "FSUBENTITY", "EXPENSEID");  
+                        List<long> expenseItemId = CommonBusinessUtils.GetSelectedExpItemId(View, iRow, "FSUBENTITY", "EXPENSEID");  
                         sbFilter.Append(CommonBusinessUtils.GetExpenseItemFilter(expenseItemId));
                         break;
                     }

@@ -514,7 +514,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.CostMonitor
         {
             this.View.GetControl("FProgressBar").InvokeControlMethod("SetCurrentValue", new object[] { 0 });
             // Polls OnQueryProgressValue every 3 seconds, starting from a value reset to 0.
-            this.View.GetControl<ProgressBar>("FProgressBar").Start(queryInterval: 3);
+            this.View.GetControl<ProgressBar>("FProgressBar").Start(3);
             this.View.GetControl<ProgressBar>("FProgressBar").SetFoldingStyle(true);
         }
         #endregion

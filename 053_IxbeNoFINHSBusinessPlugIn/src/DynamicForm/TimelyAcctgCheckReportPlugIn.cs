@@ -8,6 +8,7 @@ using Kingdee.BOS.Core.Enums;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
+using Kingdee.BOS.ProductModel;
 using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.Core.Util;
 using Kingdee.BOS.Orm;

@@ -16,6 +16,7 @@ using Kingdee.BOS.VerificationHelper;
 using Kingdee.BOS.VerificationHelper.Verifiers;
 using IxbeNo.FIN.Core;
 using IxbeNo.FIN.ServiceHelper;
+using IxbeNo.FIN.HS.Common.Core;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;

@@ -67,7 +67,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ExpenseAllocation
                 // rows were picked.
                 List<long> ids = ListView.SelectedRowsInfo.Select(i => Convert.ToInt64(i.PrimaryKeyValue)).Distinct().ToList();
                 // 执行取消操作
-                IOperationResult result = ServiceHelper.UnAllocationContractCompCostAmount(this.Context, ids);
+                IOperationResult result = IxbeNo.FIN.HS.ServiceHelper.PruchaseExpenseServiceHelper.UnAllocationContractCompCostAmount(this.Context, ids);
                 // 解构返回结果
                 if (result.OperateResult.Count == 1)
                 {

@@ -51,5 +51,13 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.Filter
                 this.SetDefaultFilterScheme();
             }
         }
+
+        /// <summary>
+        /// 固定的采购费用明细方案客户不允许修改：打开时换成表单的默认方案（用户自己的优先）
+        /// </summary>
+        private void SetDefaultFilterScheme()
+        {
+            ((FilterModel)(object)this.Model).LoadDefaultScheme();
+        }
     }
 }

@@ -85,7 +85,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.Filter
 				commonFilterModelService.ColumnObject.AddField(columnfield);
 			});
 			commonFilterModelService.ColumnObject.SetFieldList(commonFilterModelService.ColumnObject.AllFieldList);
-			showHideFieldsJson = commonFilterModelService.ColumnObject.GetAllFieldList(blnVisibleFlag: true);
+			showHideFieldsJson = commonFilterModelService.ColumnObject.GetAllFieldList(true);
 			control.SetShowHideFields(showHideFieldsJson);
 		}
 

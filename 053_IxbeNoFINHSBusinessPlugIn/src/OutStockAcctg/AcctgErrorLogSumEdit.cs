@@ -164,9 +164,9 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.OutStockAcctg
                                 taskProxyItem.Parameters = list.ToArray();
                                 taskProxyItem.ClassName = "IxbeNo.FIN.HS.App.Core.AcctgCheck.AcctgErrorLogService,IxbeNo.FIN.HS.App.Core";
                                 taskProxyItem.MethodName = "AnalyzeAcctgTableOption";
-                                // Passing isCancel true lets the user cancel. The notice shows
+                                // The loading form is modal (true). The notice shows
                                 // once the loading form calls back.
-                                FormUtils.ShowLoadingForm(View, taskProxyItem, null, isCancel: true, delegate
+                                FormUtils.ShowLoadingForm(View, taskProxyItem, null, true, delegate
                                 {
                                     View.ShowMessage(ResManager.LoadKDString("统计信息更新完成！", "003043000025165", SubSystemType.FINHSC), MessageBoxType.Notice);
                                 });
@@ -268,7 +268,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.OutStockAcctg
             }
             // Only the check item ids were set, so the reference objects are loaded to fill in
             // names before the view refreshes.
-            DBServiceHelper.LoadReferenceObject(base.Context, value.ToArray(), entity.DynamicObjectType, IfUseUILocal: false);
+            DBServiceHelper.LoadReferenceObject(base.Context, value.ToArray(), entity.DynamicObjectType);
             View.Model.EndIniti();
             View.UpdateView("FEntity");
         }
@@ -404,7 +404,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.OutStockAcctg
             taskProxyItem.Parameters = list.ToArray();
             taskProxyItem.ClassName = "IxbeNo.FIN.HS.App.Core.AcctgCheck.AcctgErrorLogService,IxbeNo.FIN.HS.App.Core";
             taskProxyItem.MethodName = "ExecuteCheckRepair";
-            FormUtils.ShowLoadingForm(View, taskProxyItem, null, isCancel: true, delegate (IOperationResult result)
+            FormUtils.ShowLoadingForm(View, taskProxyItem, null, true, delegate (IOperationResult result)
             {
                 // Success only says the data was repaired; costing still has to be run again to
                 // take the repair into account.

@@ -28,7 +28,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.SuiteSonWeight
         {
             get
             {
-                return base.View.Model.GetBaseDataID("FACCTGSYSTEMID", 0L);
+                return base.View.Model.GetBaseDataID("FACCTGSYSTEMID", 0);
             }
             private set
             {
@@ -40,7 +40,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.SuiteSonWeight
         {
             get
             {
-                return base.View.Model.GetBaseDataID("FACCTGORGID", 0L);
+                return base.View.Model.GetBaseDataID("FACCTGORGID", 0);
             }
             private set
             {
@@ -52,7 +52,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.SuiteSonWeight
         {
             get
             {
-                return base.View.Model.GetBaseDataID("FACCTPOLICYID", 0L);
+                return base.View.Model.GetBaseDataID("FACCTPOLICYID", 0);
             }
             private set
             {
@@ -66,7 +66,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.SuiteSonWeight
         {
             get
             {
-                return base.View.Model.GetBaseDataID("FCURRENCYID", 0L);
+                return base.View.Model.GetBaseDataID("FCURRENCYID", 0);
             }
         }
 

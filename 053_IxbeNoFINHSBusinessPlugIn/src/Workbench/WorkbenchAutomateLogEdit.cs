@@ -108,7 +108,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.Workbench
                     if (autoStatus == WorkbenchAutoMateStatus.Finish.ToString("D"))
                     {
                         var compStatus = Convert.ToString(item["CompStatus"]);
-                        if (compStatus == WorkbenchStatus.Pass.ToString("D") || compStatus == WorkbenchStatus.Ignore.ToString("D"))
+                        if (compStatus == WorkbenchStatus.Completed.ToString("D") || compStatus == WorkbenchStatus.CompletedByManmade.ToString("D"))
                         {
                             autoMateLog = ResManager.LoadKDString("检查结果已完成，无需执行", "0034861000022402", SubSystemType.FIN);
                         }

@@ -406,7 +406,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.Workbench {
                     }
                     entry.ButtonWidth = 100;
 
-                    WorkbenchStatus doStatus = WorkbenchStatus.FirstDo;
+                    WorkbenchStatus doStatus = WorkbenchStatus.NotStarted;
                     WorkbenchCheckStatus checkStatus = WorkbenchCheckStatus.NotStart;
                     WorkbenchAutoMateStatus automateStatus = WorkbenchAutoMateStatus.NotExecute;
                     if (result.ContainsKey(key)) {
@@ -431,16 +431,16 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.Workbench {
                             }
                             this.billResultDic[key] = null;
                         }
-                        if (doStatus == WorkbenchStatus.Succeed || doStatus == WorkbenchStatus.Complete) {
+                        if (doStatus == WorkbenchStatus.Completed || doStatus == WorkbenchStatus.CompletedByManmade) {
                             // 已完成
                             entry.ButtonColor = "#26B175";
                             entry.IsFinishedStep = true;
                             entry.StudyTimeColor = "#C9C9C9";
                             this.compCount++;
-                        } else if (doStatus == WorkbenchStatus.Check) {
+                        } else if (doStatus == WorkbenchStatus.Unconfirmed) {
                             // 待确认
                             entry.ButtonColor = "#ED812B";
-                        } else if (doStatus == WorkbenchStatus.Failed) {
+                        } else if (doStatus == WorkbenchStatus.NotPass) {
                             // 未通过
                             entry.ButtonColor = "#FF0000";
                         }
@@ -454,7 +454,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.Workbench {
                     } else {
                         entry.ButtonColor = "#BEBEBE";
                         entry.StudyTime = "";
-                        entry.ButtonInitText = this.GetEnumDescription(WorkbenchStatus.FirstDo, checkStatus);
+                        entry.ButtonInitText = this.GetEnumDescription(WorkbenchStatus.NotStarted, checkStatus);
                         entry.IsFinishedStep = false;
                     }
 
@@ -468,7 +468,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.Workbench {
                     result = new Dictionary<string, DynamicObject>();
                 }
                 foreach (InitGuideWorkbenchStepInfo step in checkItems) {
-                    WorkbenchStatus doStatus = WorkbenchStatus.FirstDo;
+                    WorkbenchStatus doStatus = WorkbenchStatus.NotStarted;
                     WorkbenchCheckStatus checkStatus = WorkbenchCheckStatus.NotStart;
                     WorkbenchAutoMateStatus automateStatus = WorkbenchAutoMateStatus.NotExecute;
                     if (result.ContainsKey(step.StepName)) {
@@ -491,16 +491,16 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.Workbench {
                             }
                             this.billResultDic[step.StepName] = null;
                         }
-                        if (doStatus == WorkbenchStatus.Succeed || doStatus == WorkbenchStatus.Complete) {
+                        if (doStatus == WorkbenchStatus.Completed || doStatus == WorkbenchStatus.CompletedByManmade) {
                             // 已完成
                             step.ButtonColor = "#26B175";
                             step.IsFinishedStep = true;
                             step.StudyTimeColor = "#C9C9C9";
                             this.compCount++;
-                        } else if (doStatus == WorkbenchStatus.Check) {
+                        } else if (doStatus == WorkbenchStatus.Unconfirmed) {
                             // 待确认
                             step.ButtonColor = "#ED812B";
-                        } else if (doStatus == WorkbenchStatus.Failed) {
+                        } else if (doStatus == WorkbenchStatus.NotPass) {
                             // 未通过
                             step.ButtonColor = "#FF0000";
                         }
@@ -511,7 +511,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.Workbench {
                     } else {
                         step.ButtonColor = "#BEBEBE";
                         step.StudyTime = "";
-                        step.ButtonInitText = this.GetEnumDescription(WorkbenchStatus.FirstDo, checkStatus);
+                        step.ButtonInitText = this.GetEnumDescription(WorkbenchStatus.NotStarted, checkStatus);
                         step.IsFinishedStep = false;
                     }
                     statusDic[step.StepName] = doStatus;
@@ -528,17 +528,17 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.Workbench {
         public virtual string GetEnumDescription(WorkbenchStatus compStatus, WorkbenchCheckStatus checkStatus) {
             string statusDesc = string.Empty;
             switch (compStatus) {
-                case WorkbenchStatus.FirstDo:
+                case WorkbenchStatus.NotStarted:
                     statusDesc = ResManager.LoadKDString("未开始", "0032851000023510", SubSystemType.FIN);
                     break;
-                case WorkbenchStatus.Check:
+                case WorkbenchStatus.Unconfirmed:
                     statusDesc = ResManager.LoadKDString("待确认", "0032851000023509", SubSystemType.FIN);
                     break;
-                case WorkbenchStatus.Failed:
+                case WorkbenchStatus.NotPass:
                     statusDesc = ResManager.LoadKDString("未通过", "0032851000037818", SubSystemType.FIN);
                     break;
-                case WorkbenchStatus.Succeed:
-                case WorkbenchStatus.Complete:
+                case WorkbenchStatus.Completed:
+                case WorkbenchStatus.CompletedByManmade:
                     statusDesc = ResManager.LoadKDString("已完成", "0032851000023508", SubSystemType.FIN);
                     break;
                 default:
@@ -744,7 +744,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.Workbench {
                         }
                         string taskId = e.Key;
                         switch (status) {
-                            case WorkbenchStatus.Check:
+                            case WorkbenchStatus.Unconfirmed:
                                 string messageInfo = string.Format(ResManager.LoadKDString("是否将任务“{0}”标记为已完成？", "0034861000023074", SubSystemType.FIN), busName);
                                 DynamicFormShowParameter formParameter = new DynamicFormShowParameter();
                                 formParameter.FormId = "HS_WorkbenchMessage";
@@ -772,8 +772,8 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.Workbench {
                                     }
                                 });
                                 break;
-                            case WorkbenchStatus.Complete:
-                            case WorkbenchStatus.Succeed:
+                            case WorkbenchStatus.CompletedByManmade:
+                            case WorkbenchStatus.Completed:
                                 string messageInfoReAudit = string.Format(ResManager.LoadKDString("当前任务重新检查后，后续任务也将会重置状态，请确认是否将任务“{0}”重新检查？", "0034861000023077", SubSystemType.FIN), busName);
                                 DynamicFormShowParameter formParameterReAudit = new DynamicFormShowParameter();
                                 formParameterReAudit.FormId = "HS_WorkbenchMessage";
@@ -797,7 +797,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.Workbench {
                                     }
                                 });
                                 break;
-                            case WorkbenchStatus.Failed:
+                            case WorkbenchStatus.NotPass:
                                 string messageInforadio = string.Format(ResManager.LoadKDString("请确认是否将任务“{0}”重新检查？", "0034861000023301", SubSystemType.FIN), busName);
                                 DynamicFormShowParameter formParameterradio = new DynamicFormShowParameter();
                                 formParameterradio.FormId = "HS_WorkbenchMessage";
@@ -908,7 +908,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.Workbench {
 
             // Steps that are failed or waiting for confirmation rerun their check when the opened
             // form closes, so fixes made there show at once.
-            if (status == WorkbenchStatus.Failed || status == WorkbenchStatus.Check) {
+            if (status == WorkbenchStatus.NotPass || status == WorkbenchStatus.Unconfirmed) {
                 this.View.ShowForm(formShowParameter, result => {
                     OperateOption Operater = OperateOption.Create();
                     Operater.SetVariableValue("BusinessObjectId", busKey);
@@ -933,7 +933,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.Workbench {
             formShowParameter.CustomComplexParams.Add("finOrgID", this.outacctg.AcctgOrg.Id);
             formShowParameter.CustomComplexParams.Add("acctPolicyId", this.outacctg.AcctPolicy.Id);
             formShowParameter.CustomComplexParams.Add("isFromWorkBench", true);
-            if (status == WorkbenchStatus.Failed || status == WorkbenchStatus.Check) {
+            if (status == WorkbenchStatus.NotPass || status == WorkbenchStatus.Unconfirmed) {
                 this.View.ShowForm(formShowParameter, result => {
                     OperateOption Operater = OperateOption.Create();
                     Operater.SetVariableValue("BusinessObjectId", busKey);
@@ -955,7 +955,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.Workbench {
             formShowParameter.ParentPageId = this.View.PageId;
             formShowParameter.FormId = formId;
             formShowParameter.OpenStyle.ShowType = this.showTypeDefault;
-            if (status == WorkbenchStatus.Failed || status == WorkbenchStatus.Check) {
+            if (status == WorkbenchStatus.NotPass || status == WorkbenchStatus.Unconfirmed) {
                 this.View.ShowForm(formShowParameter, result => {
                     OperateOption Operater = OperateOption.Create();
                     Operater.SetVariableValue("BusinessObjectId", busKey);
@@ -1161,16 +1161,16 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.Workbench {
                                 }
                                 this.billResultDic[stepname] = null;
                             }
-                            if (doStatus == WorkbenchStatus.Succeed || doStatus == WorkbenchStatus.Complete) {
+                            if (doStatus == WorkbenchStatus.Completed || doStatus == WorkbenchStatus.CompletedByManmade) {
                                 // 已完成
                                 entry.ButtonColor = "#26B175";
                                 entry.IsFinishedStep = true;
                                 entry.StudyTimeColor = "#C9C9C9";
                                 this.compCount++;
-                            } else if (doStatus == WorkbenchStatus.Check) {
+                            } else if (doStatus == WorkbenchStatus.Unconfirmed) {
                                 // 待确认
                                 entry.ButtonColor = "#ED812B";
-                            } else if (doStatus == WorkbenchStatus.Failed) {
+                            } else if (doStatus == WorkbenchStatus.NotPass) {
                                 // 未通过
                                 entry.ButtonColor = "#FF0000";
                             }

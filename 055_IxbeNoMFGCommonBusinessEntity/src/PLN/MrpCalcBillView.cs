@@ -28,6 +28,11 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
         {
             public MrpAdjustData(DynamicObject obj) : base(obj) { }
 
+            public static implicit operator DynamicObject(MrpAdjustData view) // 079 MrpAdjustUtil.cs:603
+            {
+                return view == null ? null : view.DataEntity;
+            }
+
             public static implicit operator MrpAdjustData(DynamicObject obj)
             {
                 return obj == null ? null : new MrpAdjustData(obj);
@@ -51,9 +56,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 set { this.DataEntity["BaseAdjQty"] = value; }
             }
 
-            public int AdjDays
+            public long AdjDays
             {
-                get { return this.DataEntity["AdjDays"] == null ? default(int) : Convert.ToInt32(this.DataEntity["AdjDays"]); }
+                get { return this.DataEntity["AdjDays"] == null || this.DataEntity["AdjDays"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["AdjDays"]); }
                 set { this.DataEntity["AdjDays"] = value; }
             }
 
@@ -136,9 +141,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
          set { this.DataEntity["RelationInterId"] = value; }
      }
 
-     public DateTime StartDate
+     public DateTime? StartDate
      {
-         get { return this.DataEntity["StartDate"] == null || this.DataEntity["StartDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["StartDate"]); }
+         get { return this.DataEntity["StartDate"] == null || this.DataEntity["StartDate"] is DBNull ? (DateTime?)null : Convert.ToDateTime(this.DataEntity["StartDate"]); }
          set { this.DataEntity["StartDate"] = value; }
      }
 
@@ -168,12 +173,13 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             }
 
 
-            public IEnumerable<MrpAdjustData> MrpAdjustDataList
+            // a live list over the rows (079 MrpAdjustUtil and 078 MrpAdjustService remove rows through it)
+            public DynamicObjectViewCollection<MrpAdjustData> MrpAdjustDataList
             {
                 get
                 {
                     DynamicObjectCollection rows = this.DataEntity["MrpAdjustData"] as DynamicObjectCollection;
-                    return rows == null ? Enumerable.Empty<MrpAdjustData>() : rows.Select(r => new MrpAdjustData(r)).ToList();
+                    return new DynamicObjectViewCollection<MrpAdjustData>(rows ?? new DynamicObjectCollection(null));
                 }
             }
 
@@ -330,9 +336,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
              set { this.DataEntity["DemandSrcInterId"] = value; }
          }
 
-         public long Id
+         public string Id
          {
-             get { return this.DataEntity["Id"] == null || this.DataEntity["Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["Id"]); }
+             get { return Convert.ToString(this.DataEntity["Id"]); }
              set { this.DataEntity["Id"] = value; }
          }
 

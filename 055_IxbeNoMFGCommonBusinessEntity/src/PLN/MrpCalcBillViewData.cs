@@ -275,10 +275,10 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
          set { this.DataEntity["BomEntryId"] = value; }
      }
 
-     public long BomId
+     public NameNumberMasterIdView BomId
      {
-         get { return this.DataEntity["BomId"] == null || this.DataEntity["BomId"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["BomId"]); }
-         set { this.DataEntity["BomId"] = value; }
+         get { DynamicObject o = this.DataEntity["BomId"] as DynamicObject; return o == null ? null : new NameNumberMasterIdView(o); }
+         set { this.DataEntity["BomId"] = value == null ? null : value.DataEntity; }
      }
 
      public long BomId_Id
@@ -305,9 +305,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
          set { this.DataEntity["DataSource"] = value; }
      }
 
-     public DateTime DemandDate
+     public DateTime? DemandDate
      {
-         get { return this.DataEntity["DemandDate"] == null || this.DataEntity["DemandDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["DemandDate"]); }
+         get { return this.DataEntity["DemandDate"] == null || this.DataEntity["DemandDate"] is DBNull ? (DateTime?)null : Convert.ToDateTime(this.DataEntity["DemandDate"]); }
          set { this.DataEntity["DemandDate"] = value; }
      }
 
@@ -352,9 +352,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
          set { this.DataEntity["GrossQty"] = value; }
      }
 
-     public long Id
+     public string Id
      {
-         get { return this.DataEntity["Id"] == null || this.DataEntity["Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["Id"]); }
+         get { return Convert.ToString(this.DataEntity["Id"]); }
          set { this.DataEntity["Id"] = value; }
      }
 
@@ -364,10 +364,10 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
          set { this.DataEntity["InstockOrgId_Id"] = value; }
      }
 
-     public long MaterialId
+     public NameNumberMasterIdView MaterialId
      {
-         get { return this.DataEntity["MaterialId"] == null || this.DataEntity["MaterialId"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["MaterialId"]); }
-         set { this.DataEntity["MaterialId"] = value; }
+         get { DynamicObject o = this.DataEntity["MaterialId"] as DynamicObject; return o == null ? null : new NameNumberMasterIdView(o); }
+         set { this.DataEntity["MaterialId"] = value == null ? null : value.DataEntity; }
      }
 
      public long MaterialId_Id
@@ -454,15 +454,15 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
          set { this.DataEntity["PlanDimKey"] = value; }
      }
 
-     public DateTime PlanFinishDate
+     public DateTime? PlanFinishDate
      {
-         get { return this.DataEntity["PlanFinishDate"] == null || this.DataEntity["PlanFinishDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["PlanFinishDate"]); }
+         get { return this.DataEntity["PlanFinishDate"] == null || this.DataEntity["PlanFinishDate"] is DBNull ? (DateTime?)null : Convert.ToDateTime(this.DataEntity["PlanFinishDate"]); }
          set { this.DataEntity["PlanFinishDate"] = value; }
      }
 
-     public DateTime PlanStartDate
+     public DateTime? PlanStartDate
      {
-         get { return this.DataEntity["PlanStartDate"] == null || this.DataEntity["PlanStartDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["PlanStartDate"]); }
+         get { return this.DataEntity["PlanStartDate"] == null || this.DataEntity["PlanStartDate"] is DBNull ? (DateTime?)null : Convert.ToDateTime(this.DataEntity["PlanStartDate"]); }
          set { this.DataEntity["PlanStartDate"] = value; }
      }
 
@@ -550,9 +550,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
          set { this.DataEntity["ScrapRate"] = value; }
      }
 
-     public DateTime SortDate
+     public DateTime? SortDate
      {
-         get { return this.DataEntity["SortDate"] == null || this.DataEntity["SortDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["SortDate"]); }
+         get { return this.DataEntity["SortDate"] == null || this.DataEntity["SortDate"] is DBNull ? (DateTime?)null : Convert.ToDateTime(this.DataEntity["SortDate"]); }
          set { this.DataEntity["SortDate"] = value; }
      }
 
@@ -717,9 +717,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 set { this.DataEntity["BaseUnitID_Id"] = value; }
             }
 
-            public DateTime SupplyDate
+            public DateTime? SupplyDate
             {
-                get { return this.DataEntity["SupplyDate"] == null || this.DataEntity["SupplyDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["SupplyDate"]); }
+                get { return this.DataEntity["SupplyDate"] == null || this.DataEntity["SupplyDate"] is DBNull ? (DateTime?)null : Convert.ToDateTime(this.DataEntity["SupplyDate"]); }
                 set { this.DataEntity["SupplyDate"] = value; }
             }
 
@@ -783,15 +783,15 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 set { this.DataEntity["UnitId_Id"] = value; }
             }
 
-            public DateTime PlanFinishDate
+            public DateTime? PlanFinishDate
             {
-                get { return this.DataEntity["PlanFinishDate"] == null || this.DataEntity["PlanFinishDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["PlanFinishDate"]); }
+                get { return this.DataEntity["PlanFinishDate"] == null || this.DataEntity["PlanFinishDate"] is DBNull ? (DateTime?)null : Convert.ToDateTime(this.DataEntity["PlanFinishDate"]); }
                 set { this.DataEntity["PlanFinishDate"] = value; }
             }
 
-            public int Priority
+            public long Priority
             {
-                get { return this.DataEntity["Priority"] == null || this.DataEntity["Priority"] is DBNull ? default(int) : Convert.ToInt32(this.DataEntity["Priority"]); }
+                get { return this.DataEntity["Priority"] == null || this.DataEntity["Priority"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["Priority"]); }
                 set { this.DataEntity["Priority"] = value; }
             }
 
@@ -807,10 +807,10 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
          set { this.DataEntity["BaseQty"] = value; }
      }
 
-     public long BaseUnitID
+     public IxbeNo.MFG.Common.BusinessEntity.PRD.MoBillSplitRowView.UNIT BaseUnitID
      {
-         get { return this.DataEntity["BaseUnitID"] == null || this.DataEntity["BaseUnitID"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["BaseUnitID"]); }
-         set { this.DataEntity["BaseUnitID"] = value; }
+         get { DynamicObject o = this.DataEntity["BaseUnitID"] as DynamicObject; return o == null ? null : new IxbeNo.MFG.Common.BusinessEntity.PRD.MoBillSplitRowView.UNIT(o); }
+         set { this.DataEntity["BaseUnitID"] = value == null ? null : value.DataEntity; }
      }
 
      public string ComputeId
@@ -819,9 +819,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
          set { this.DataEntity["ComputeId"] = value; }
      }
 
-     public DateTime EndDate
+     public DateTime? EndDate
      {
-         get { return this.DataEntity["EndDate"] == null || this.DataEntity["EndDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["EndDate"]); }
+         get { return this.DataEntity["EndDate"] == null || this.DataEntity["EndDate"] is DBNull ? (DateTime?)null : Convert.ToDateTime(this.DataEntity["EndDate"]); }
          set { this.DataEntity["EndDate"] = value; }
      }
 
@@ -837,9 +837,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
          set { this.DataEntity["ExtendControl"] = value; }
      }
 
-     public long Id
+     public string Id
      {
-         get { return this.DataEntity["Id"] == null || this.DataEntity["Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["Id"]); }
+         get { return Convert.ToString(this.DataEntity["Id"]); }
          set { this.DataEntity["Id"] = value; }
      }
 
@@ -849,9 +849,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
          set { this.DataEntity["OrgId_Id"] = value; }
      }
 
-     public DateTime PlanStartDate
+     public DateTime? PlanStartDate
      {
-         get { return this.DataEntity["PlanStartDate"] == null || this.DataEntity["PlanStartDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["PlanStartDate"]); }
+         get { return this.DataEntity["PlanStartDate"] == null || this.DataEntity["PlanStartDate"] is DBNull ? (DateTime?)null : Convert.ToDateTime(this.DataEntity["PlanStartDate"]); }
          set { this.DataEntity["PlanStartDate"] = value; }
      }
 

@@ -15,6 +15,11 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel
     {
         public MrpModelView(DynamicObject obj) : base(obj) { }
 
+        public static implicit operator DynamicObject(MrpModelView view) // 079 MrpModelUtil.cs:136
+        {
+            return view == null ? null : view.DataEntity;
+        }
+
         public static implicit operator MrpModelView(DynamicObject obj)
         {
             return obj == null ? null : new MrpModelView(obj);
@@ -58,10 +63,10 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel
              return view == null ? null : view.DataEntity;
          }
 
-         public string LogicUnitId
+         public MrpLogicView LogicUnitId
          {
-             get { return Convert.ToString(this.DataEntity["LogicUnitId"]); }
-             set { this.DataEntity["LogicUnitId"] = value; }
+             get { DynamicObject o = this.DataEntity["LogicUnitId"] as DynamicObject; return o == null ? null : new MrpLogicView(o); }
+             set { this.DataEntity["LogicUnitId"] = value == null ? null : value.DataEntity; }
          }
 
          public long LogicUnitId_Id

@@ -265,9 +265,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 set { this.DataEntity["ReserveType"] = value; }
             }
 
-            public DateTime StartDate
+            public DateTime? StartDate
             {
-                get { return this.DataEntity["StartDate"] == null || this.DataEntity["StartDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["StartDate"]); }
+                get { return this.DataEntity["StartDate"] == null || this.DataEntity["StartDate"] is DBNull ? (DateTime?)null : Convert.ToDateTime(this.DataEntity["StartDate"]); }
                 set { this.DataEntity["StartDate"] = value; }
             }
 
@@ -440,9 +440,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             return view == null ? null : view.DataEntity;
         }
 
-        public DateTime ApproveDate
+        public DateTime? ApproveDate
         {
-            get { return this.DataEntity["ApproveDate"] == null || this.DataEntity["ApproveDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["ApproveDate"]); }
+            get { return this.DataEntity["ApproveDate"] == null || this.DataEntity["ApproveDate"] is DBNull ? (DateTime?)null : Convert.ToDateTime(this.DataEntity["ApproveDate"]); }
             set { this.DataEntity["ApproveDate"] = value; }
         }
 
@@ -542,9 +542,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             set { this.DataEntity["DataSource"] = value; }
         }
 
-        public DateTime DemandDate
+        public DateTime? DemandDate
         {
-            get { return this.DataEntity["DemandDate"] == null || this.DataEntity["DemandDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["DemandDate"]); }
+            get { return this.DataEntity["DemandDate"] == null || this.DataEntity["DemandDate"] is DBNull ? (DateTime?)null : Convert.ToDateTime(this.DataEntity["DemandDate"]); }
             set { this.DataEntity["DemandDate"] = value; }
         }
 
@@ -614,9 +614,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             set { this.DataEntity["ModifierId_Id"] = value; }
         }
 
-        public DateTime ModifyDate
+        public DateTime? ModifyDate
         {
-            get { return this.DataEntity["ModifyDate"] == null || this.DataEntity["ModifyDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["ModifyDate"]); }
+            get { return this.DataEntity["ModifyDate"] == null || this.DataEntity["ModifyDate"] is DBNull ? (DateTime?)null : Convert.ToDateTime(this.DataEntity["ModifyDate"]); }
             set { this.DataEntity["ModifyDate"] = value; }
         }
 
@@ -684,9 +684,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             set { this.DataEntity["ReleaseType"] = value; }
         }
 
-        public string SaleOrderEntryId
+        public long SaleOrderEntryId
         {
-            get { return Convert.ToString(this.DataEntity["SaleOrderEntryId"]); }
+            get { return this.DataEntity["SaleOrderEntryId"] == null || this.DataEntity["SaleOrderEntryId"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["SaleOrderEntryId"]); }
             set { this.DataEntity["SaleOrderEntryId"] = value; }
         }
 
@@ -696,9 +696,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             set { this.DataEntity["SaleOrderEntrySeq"] = value; }
         }
 
-        public string SaleOrderId
+        public long SaleOrderId
         {
-            get { return Convert.ToString(this.DataEntity["SaleOrderId"]); }
+            get { return this.DataEntity["SaleOrderId"] == null || this.DataEntity["SaleOrderId"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["SaleOrderId"]); }
             set { this.DataEntity["SaleOrderId"] = value; }
         }
 
@@ -833,15 +833,15 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 set { this.DataEntity["CopyType"] = value; }
             }
 
-            public DateTime DemandDate
+            public DateTime? DemandDate
             {
-                get { return this.DataEntity["DemandDate"] == null || this.DataEntity["DemandDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["DemandDate"]); }
+                get { return this.DataEntity["DemandDate"] == null || this.DataEntity["DemandDate"] is DBNull ? (DateTime?)null : Convert.ToDateTime(this.DataEntity["DemandDate"]); }
                 set { this.DataEntity["DemandDate"] = value; }
             }
 
-            public DateTime FirmFinishDate
+            public DateTime? FirmFinishDate
             {
-                get { return this.DataEntity["FirmFinishDate"] == null || this.DataEntity["FirmFinishDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["FirmFinishDate"]); }
+                get { return this.DataEntity["FirmFinishDate"] == null || this.DataEntity["FirmFinishDate"] is DBNull ? (DateTime?)null : Convert.ToDateTime(this.DataEntity["FirmFinishDate"]); }
                 set { this.DataEntity["FirmFinishDate"] = value; }
             }
 

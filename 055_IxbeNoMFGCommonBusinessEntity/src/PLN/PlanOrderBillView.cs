@@ -333,9 +333,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
          set { this.DataEntity["OwnerTypeId"] = value; }
      }
 
-     public int Priority
+     public long Priority
      {
-         get { return this.DataEntity["Priority"] == null || this.DataEntity["Priority"] is DBNull ? default(int) : Convert.ToInt32(this.DataEntity["Priority"]); }
+         get { return this.DataEntity["Priority"] == null || this.DataEntity["Priority"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["Priority"]); }
          set { this.DataEntity["Priority"] = value; }
      }
 
@@ -412,9 +412,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
          set { this.DataEntity["CreatorId_Id"] = value; }
      }
 
-     public DateTime DemandDate
+     public DateTime? DemandDate
      {
-         get { return this.DataEntity["DemandDate"] == null || this.DataEntity["DemandDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["DemandDate"]); }
+         get { return this.DataEntity["DemandDate"] == null || this.DataEntity["DemandDate"] is DBNull ? (DateTime?)null : Convert.ToDateTime(this.DataEntity["DemandDate"]); }
          set { this.DataEntity["DemandDate"] = value; }
      }
 
@@ -477,9 +477,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
          set { this.DataEntity["ProjectNo"] = value; }
      }
 
-     public string SaleOrderEntryId
+     public long SaleOrderEntryId
      {
-         get { return Convert.ToString(this.DataEntity["SaleOrderEntryId"]); }
+         get { return this.DataEntity["SaleOrderEntryId"] == null || this.DataEntity["SaleOrderEntryId"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["SaleOrderEntryId"]); }
          set { this.DataEntity["SaleOrderEntryId"] = value; }
      }
 
@@ -489,9 +489,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
          set { this.DataEntity["SaleOrderEntrySeq"] = value; }
      }
 
-     public string SaleOrderId
+     public long SaleOrderId
      {
-         get { return Convert.ToString(this.DataEntity["SaleOrderId"]); }
+         get { return this.DataEntity["SaleOrderId"] == null || this.DataEntity["SaleOrderId"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["SaleOrderId"]); }
          set { this.DataEntity["SaleOrderId"] = value; }
      }
 

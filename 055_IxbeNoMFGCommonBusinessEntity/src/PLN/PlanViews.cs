@@ -167,9 +167,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
          set { this.DataEntity["BillTypeId_Id"] = value; }
      }
 
-     public int Priority
+     public long Priority
      {
-         get { return this.DataEntity["Priority"] == null || this.DataEntity["Priority"] is DBNull ? default(int) : Convert.ToInt32(this.DataEntity["Priority"]); }
+         get { return this.DataEntity["Priority"] == null || this.DataEntity["Priority"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["Priority"]); }
          set { this.DataEntity["Priority"] = value; }
      }
         }
@@ -231,16 +231,16 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 set { this.DataEntity["SupplyOrgId_Id"] = value; }
             }
 
-            public IdView DemandOrgId
+            public IxbeNo.MFG.Common.BusinessEntity.PRD.MoBillSplitRowView.ORG_Organizations DemandOrgId
             {
-                get { DynamicObject o = this.DataEntity["DemandOrgId"] as DynamicObject; return o == null ? null : new IdView(o); }
+                get { DynamicObject o = this.DataEntity["DemandOrgId"] as DynamicObject; return o == null ? null : new IxbeNo.MFG.Common.BusinessEntity.PRD.MoBillSplitRowView.ORG_Organizations(o); }
                 set { this.DataEntity["DemandOrgId"] = value == null ? null : value.DataEntity; }
             }
 
-     public long SupplyOrgId
+     public IxbeNo.MFG.Common.BusinessEntity.PRD.MoBillSplitRowView.ORG_Organizations SupplyOrgId
      {
-         get { return this.DataEntity["SupplyOrgId"] == null || this.DataEntity["SupplyOrgId"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["SupplyOrgId"]); }
-         set { this.DataEntity["SupplyOrgId"] = value; }
+         get { DynamicObject o = this.DataEntity["SupplyOrgId"] as DynamicObject; return o == null ? null : new IxbeNo.MFG.Common.BusinessEntity.PRD.MoBillSplitRowView.ORG_Organizations(o); }
+         set { this.DataEntity["SupplyOrgId"] = value == null ? null : value.DataEntity; }
      }
         }
 
@@ -445,9 +445,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
          set { this.DataEntity["SimulateAdjust"] = value; }
      }
 
-     public bool SubsResFirstSupply
+     public string SubsResFirstSupply
      {
-         get { return this.DataEntity["SubsResFirstSupply"] == null || this.DataEntity["SubsResFirstSupply"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["SubsResFirstSupply"]); }
+         get { return Convert.ToString(this.DataEntity["SubsResFirstSupply"]); }
          set { this.DataEntity["SubsResFirstSupply"] = value; }
      }
 
@@ -651,22 +651,22 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
              return view == null ? null : view.DataEntity;
          }
 
-         public string AutoAuditRO
+         public bool AutoAuditRO
          {
-             get { return Convert.ToString(this.DataEntity["AutoAuditRO"]); }
+             get { return this.DataEntity["AutoAuditRO"] == null || this.DataEntity["AutoAuditRO"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["AutoAuditRO"]); }
              set { this.DataEntity["AutoAuditRO"] = value; }
          }
 
-         public string AutoRelease
+         public bool AutoRelease
          {
-             get { return Convert.ToString(this.DataEntity["AutoRelease"]); }
+             get { return this.DataEntity["AutoRelease"] == null || this.DataEntity["AutoRelease"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["AutoRelease"]); }
              set { this.DataEntity["AutoRelease"] = value; }
          }
 
-         public string DefPurchaseDeptId
+         public NameNumberMasterIdView DefPurchaseDeptId
          {
-             get { return Convert.ToString(this.DataEntity["DefPurchaseDeptId"]); }
-             set { this.DataEntity["DefPurchaseDeptId"] = value; }
+             get { DynamicObject o = this.DataEntity["DefPurchaseDeptId"] as DynamicObject; return o == null ? null : new NameNumberMasterIdView(o); }
+             set { this.DataEntity["DefPurchaseDeptId"] = value == null ? null : value.DataEntity; }
          }
 
          public long DefPurchaseDeptId_Id
@@ -681,10 +681,10 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
              set { this.DataEntity["DefPurchaseMan_Id"] = value; }
          }
 
-         public string DefWorkShopId
+         public NameNumberMasterIdView DefWorkShopId
          {
-             get { return Convert.ToString(this.DataEntity["DefWorkShopId"]); }
-             set { this.DataEntity["DefWorkShopId"] = value; }
+             get { DynamicObject o = this.DataEntity["DefWorkShopId"] as DynamicObject; return o == null ? null : new NameNumberMasterIdView(o); }
+             set { this.DataEntity["DefWorkShopId"] = value == null ? null : value.DataEntity; }
          }
 
          public bool IsPurchaseManByPlan
@@ -711,15 +711,15 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
              set { this.DataEntity["POReleaseStatus"] = value; }
          }
 
-         public string PrMaxEntryNo
+         public int PrMaxEntryNo
          {
-             get { return Convert.ToString(this.DataEntity["PrMaxEntryNo"]); }
+             get { return this.DataEntity["PrMaxEntryNo"] == null || this.DataEntity["PrMaxEntryNo"] is DBNull ? default(int) : Convert.ToInt32(this.DataEntity["PrMaxEntryNo"]); }
              set { this.DataEntity["PrMaxEntryNo"] = value; }
          }
 
-         public string ProMaxEntryNo
+         public int ProMaxEntryNo
          {
-             get { return Convert.ToString(this.DataEntity["ProMaxEntryNo"]); }
+             get { return this.DataEntity["ProMaxEntryNo"] == null || this.DataEntity["ProMaxEntryNo"] is DBNull ? default(int) : Convert.ToInt32(this.DataEntity["ProMaxEntryNo"]); }
              set { this.DataEntity["ProMaxEntryNo"] = value; }
          }
 
@@ -729,9 +729,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
              set { this.DataEntity["SubBillTypeId_Id"] = value; }
          }
 
-         public string SubMaxEntryNo
+         public int SubMaxEntryNo
          {
-             get { return Convert.ToString(this.DataEntity["SubMaxEntryNo"]); }
+             get { return this.DataEntity["SubMaxEntryNo"] == null || this.DataEntity["SubMaxEntryNo"] is DBNull ? default(int) : Convert.ToInt32(this.DataEntity["SubMaxEntryNo"]); }
              set { this.DataEntity["SubMaxEntryNo"] = value; }
          }
 
@@ -741,9 +741,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
              set { this.DataEntity["TrunstBillTypeId_Id"] = value; }
          }
 
-         public string ValidDays
+         public int ValidDays
          {
-             get { return Convert.ToString(this.DataEntity["ValidDays"]); }
+             get { return this.DataEntity["ValidDays"] == null || this.DataEntity["ValidDays"] is DBNull ? default(int) : Convert.ToInt32(this.DataEntity["ValidDays"]); }
              set { this.DataEntity["ValidDays"] = value; }
          }
 
@@ -763,21 +763,21 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
              return view == null ? null : view.DataEntity;
          }
 
-         public string AllowFOMerge
+         public bool AllowFOMerge
          {
-             get { return Convert.ToString(this.DataEntity["AllowFOMerge"]); }
+             get { return this.DataEntity["AllowFOMerge"] == null || this.DataEntity["AllowFOMerge"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["AllowFOMerge"]); }
              set { this.DataEntity["AllowFOMerge"] = value; }
          }
 
-         public string AllowMergeAllSource
+         public bool AllowMergeAllSource
          {
-             get { return Convert.ToString(this.DataEntity["AllowMergeAllSource"]); }
+             get { return this.DataEntity["AllowMergeAllSource"] == null || this.DataEntity["AllowMergeAllSource"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["AllowMergeAllSource"]); }
              set { this.DataEntity["AllowMergeAllSource"] = value; }
          }
 
-         public string AllowSOMerge
+         public bool AllowSOMerge
          {
-             get { return Convert.ToString(this.DataEntity["AllowSOMerge"]); }
+             get { return this.DataEntity["AllowSOMerge"] == null || this.DataEntity["AllowSOMerge"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["AllowSOMerge"]); }
              set { this.DataEntity["AllowSOMerge"] = value; }
          }
 
@@ -815,9 +815,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
              return view == null ? null : view.DataEntity;
          }
 
-         public string CsdTimeFence
+         public bool CsdTimeFence
          {
-             get { return Convert.ToString(this.DataEntity["CsdTimeFence"]); }
+             get { return this.DataEntity["CsdTimeFence"] == null || this.DataEntity["CsdTimeFence"] is DBNull ? default(bool) : Convert.ToBoolean(this.DataEntity["CsdTimeFence"]); }
              set { this.DataEntity["CsdTimeFence"] = value; }
          }
 
@@ -1285,9 +1285,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 set { this.DataEntity["StockPlaceId_Id"] = value; }
             }
 
-            public DateTime SupplyDate
+            public DateTime? SupplyDate
             {
-                get { return this.DataEntity["SupplyDate"] == null || this.DataEntity["SupplyDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["SupplyDate"]); }
+                get { return this.DataEntity["SupplyDate"] == null || this.DataEntity["SupplyDate"] is DBNull ? (DateTime?)null : Convert.ToDateTime(this.DataEntity["SupplyDate"]); }
                 set { this.DataEntity["SupplyDate"] = value; }
             }
 
@@ -1303,9 +1303,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 set { this.DataEntity["UnitId_Id"] = value; }
             }
 
-            public int SupplyPriority
+            public long SupplyPriority
             {
-                get { return this.DataEntity["SupplyPriority"] == null || this.DataEntity["SupplyPriority"] is DBNull ? default(int) : Convert.ToInt32(this.DataEntity["SupplyPriority"]); }
+                get { return this.DataEntity["SupplyPriority"] == null || this.DataEntity["SupplyPriority"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["SupplyPriority"]); }
                 set { this.DataEntity["SupplyPriority"] = value; }
             }
         }
@@ -1464,9 +1464,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             set { this.DataEntity["SupplyMaterialId_Id"] = value; }
         }
 
-        public DateTime FirmFinishDate
+        public DateTime? FirmFinishDate
         {
-            get { return this.DataEntity["FirmFinishDate"] == null || this.DataEntity["FirmFinishDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["FirmFinishDate"]); }
+            get { return this.DataEntity["FirmFinishDate"] == null || this.DataEntity["FirmFinishDate"] is DBNull ? (DateTime?)null : Convert.ToDateTime(this.DataEntity["FirmFinishDate"]); }
             set { this.DataEntity["FirmFinishDate"] = value; }
         }
 
@@ -1482,9 +1482,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             set { this.DataEntity["SupplyOrgId_Id"] = value; }
         }
 
-        public int Priority
+        public long Priority
         {
-            get { return this.DataEntity["Priority"] == null || this.DataEntity["Priority"] is DBNull ? default(int) : Convert.ToInt32(this.DataEntity["Priority"]); }
+            get { return this.DataEntity["Priority"] == null || this.DataEntity["Priority"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["Priority"]); }
             set { this.DataEntity["Priority"] = value; }
         }
 
@@ -1536,9 +1536,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
          set { this.DataEntity["CreatorId_Id"] = value; }
      }
 
-     public DateTime DemandDate
+     public DateTime? DemandDate
      {
-         get { return this.DataEntity["DemandDate"] == null || this.DataEntity["DemandDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["DemandDate"]); }
+         get { return this.DataEntity["DemandDate"] == null || this.DataEntity["DemandDate"] is DBNull ? (DateTime?)null : Convert.ToDateTime(this.DataEntity["DemandDate"]); }
          set { this.DataEntity["DemandDate"] = value; }
      }
 

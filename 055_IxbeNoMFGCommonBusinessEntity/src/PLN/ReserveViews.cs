@@ -20,6 +20,12 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
 
         public ReserveLinkView(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
 
+        /// <summary>The link row as an id view (079 NetCalcLogicUnit.cs:1120 reads its Id so).</summary>
+        public static explicit operator IdView(ReserveLinkView view)
+        {
+            return view == null ? null : new IdView(view.DataEntity);
+        }
+
         public static implicit operator ReserveLinkView(DynamicObject obj)
         {
             return obj == null ? null : new ReserveLinkView(obj);
@@ -196,6 +202,12 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             public Entity(DynamicObject obj) : base(obj) { }
 
             public Entity(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
+
+            /// <summary>The row as an id view (079 NetCalcLogicUnit.cs:1121).</summary>
+            public static explicit operator IdView(Entity view)
+            {
+                return view == null ? null : new IdView(view.DataEntity);
+            }
 
             public static implicit operator Entity(DynamicObject obj)
             {

@@ -6,7 +6,7 @@ namespace IxbeNo.MFG.Contracts.Common
     {
     }
 
-    public interface ILicenseVerifierService
+    public partial interface ILicenseVerifierService
     {
     }
 }

@@ -1,3 +1,29 @@
+using IxbeNo.Core.MFG.EnumConst;
+using IxbeNo.Core.MFG.PLN.Priority;
+using IxbeNo.Core.MFG.PLN.Reserved.ReserveArgs;
+using IxbeNo.Core.MFG.PLN.Reserved;
+using IxbeNo.Core.MFG.PRD.BackFlush;
+using IxbeNo.Core.MFG.PRD.PickedMtrl;
+using IxbeNo.Core.MFG.SUB;
+using IxbeNo.Core.MFG;
+using IxbeNo.MFG.Contracts.ENG;
+using IxbeNo.MFG.Contracts.PLN.Reserve;
+using IxbeNo.MFG.Contracts.PLN;
+using IxbeNo.MFG.Contracts.QM;
+using IxbeNo.MFG.Contracts.SFC;
+using IxbeNo.MFG.Contracts.SUB;
+using Kingdee.BOS.Contracts;
+using Kingdee.BOS.Core.Bill;
+using Kingdee.BOS.Core.BusinessFlow.ReserveLogic;
+using Kingdee.BOS.Core.List;
+using Kingdee.BOS.Core.Log;
+using Kingdee.BOS.Core.Metadata;
+using Kingdee.BOS.Core;
+using Kingdee.BOS.Orm.Metadata.DataEntity;
+using Kingdee.BOS.Util;
+using System.Collections;
+using System.Linq;
+using System.Web;
 // Contracts that MFGServiceFactory's table names and that upper parts (022, 078, 079) call through
 // AppServiceContext.GetService<T>/GetMFGService<T>: their operations are added with the callers' part.
 using System;
@@ -13,7 +39,7 @@ using static IxbeNo.Core.MFG.EnumConst.Enums;
 
 namespace IxbeNo.MFG.Contracts.ENG
 {
-    public interface IBOGaldeRo
+    public partial interface IBOGaldeRo
     {
         List<long> GetAllBomIdByAuxProp(Context ctx, long lMaterialMasterId, long lOrgId, long auxpropid, bool isShowApproved, bool isShowUsed);
         List<long> GetAllBomIdByAuxProp(Context ctx, long lMaterialMasterId, long lOrgId, DynamicObject auxpropData, bool isShowApproved, bool isShowUsed);
@@ -30,12 +56,21 @@ namespace IxbeNo.MFG.Contracts.ENG
         List<long> GetBomIdByMtrlAndUseOrgIds(Context ctx, Dictionary<long, long> dicMtrlAndUseOrgIds);
         void UpdateSkipBatch(Context ctx, List<long> virMtrlIds, List<long> nonVirMtrlIds);
         IEnumerable<DynamicObject> GetHightVersionBom(Context ctx, List<Tuple<long, long, long>> masterOrgIds);
+
+        // Called by 057 (its service helpers in 119); signatures as the callers use them.
+        void CalMtrlAccuLeadTime(Context ctx);
+        List<long> GetApprovedBomIdByOrgId(Context ctx, long lMaterialMasterId, long lOrgId, long auxpropid);
+        List<long> GetApprovedBomIdByOrgId(Context ctx, long lMaterialMasterId, long lOrgId, DynamicObject auxpropData);
+        List<DynamicObject> GetBOM(Context ctx, List<SelectorItemInfo> selectFieldList, OQLFilter oqlFilter);
+        long GetHightVersionBomKey(Context ctx, long masterId, long orgId, long auxPropId);
     }
 
     public interface IBomExpandMegaldeRo
     {
         void ClearBomExpandResult(Context ctx, MemBomExpandOption option);
         DynamicObject ExpandBomForward(Context ctx, List<DynamicObject> lstBomOpenSource, MemBomExpandOption option);
+        // Called by 079 (GetRelativeMaterialDataPolicy.cs:114): the forward expansion without the full result detail.
+        DynamicObject ExpandBomSimpleForward(Context ctx, List<DynamicObject> srcData, MemBomExpandOption option);
     }
 
     public interface IBomQueryService
@@ -49,7 +84,7 @@ namespace IxbeNo.MFG.Contracts.ENG
         List<DynamicObject> GetBomQueryBackwardResultMem(Context ctx, List<DynamicObject> sourceData, MemBomExpandOption option);
     }
 
-    public interface ICalendarService
+    public partial interface ICalendarService
     {
         Dictionary<long, CalendarCalcResultRowInfo> CalculateWorkCalendarDate(Context ctx, List<CalendarCalcRowInfo> rows);
         DynamicObject GetWorkCalendarData(Context ctx, long lFId, Enu_CalendarOwnerLayerType iTypeCode);
@@ -62,7 +97,7 @@ namespace IxbeNo.MFG.Contracts.ENG
         int GetMaterialNoQCLead(Context ctx, DynamicObject material, decimal baseQty);
     }
 
-    public interface IRouteService
+    public partial interface IRouteService
     {
         List<Tuple<long, long, long, long>> GetDefaultRouteKeys(Context ctx, List<Tuple<long, long, long>> mtrlInfos, DateTime startDate, string produceType);
     }

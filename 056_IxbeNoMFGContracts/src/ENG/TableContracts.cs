@@ -123,11 +123,11 @@ namespace IxbeNo.MFG.Contracts.ENG
     {
     }
 
-    public interface ISubStituteService
+    public partial interface ISubStituteService
     {
     }
 
-    public interface ISubStituteViewService
+    public partial interface ISubStituteViewService
     {
     }
 

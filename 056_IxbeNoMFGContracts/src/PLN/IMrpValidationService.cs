@@ -1,3 +1,8 @@
+using Kingdee.BOS.Core.Metadata;
+using Kingdee.BOS.Orm.Metadata.DataEntity;
+using System.Collections.Generic;
+using System.Linq;
+using System;
 using Kingdee.BOS;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Orm;

@@ -1,3 +1,8 @@
+using Kingdee.BOS.Core.Metadata;
+using Kingdee.BOS.Orm.Metadata.DataEntity;
+using Kingdee.BOS.Orm;
+using System.Linq;
+using System;
 using System.Collections.Generic;
 using System.ServiceModel;
 using Kingdee.BOS;
@@ -98,5 +103,8 @@ namespace IxbeNo.MFG.Contracts.PLN
 		[OperationContract]
 		[FaultContract(typeof(Kingdee.BOS.Rpc.ServiceFault))]
 		IOperationResult UnLockPlanArea(Context ctx, List<long> planAreaIds);
+
+		// Called by 057 (its service helpers in 119); signatures as the callers use them.
+		bool IsPAConstainsSelectIds(Context ctx, BusinessInfo businessInfo, DynamicObject dataObject, List<long> selectIds);
 	}
 }

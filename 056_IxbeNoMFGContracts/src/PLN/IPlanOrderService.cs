@@ -1,3 +1,8 @@
+using Kingdee.BOS.Core.DynamicForm;
+using Kingdee.BOS.Core.Metadata;
+using Kingdee.BOS.Orm.Metadata.DataEntity;
+using Kingdee.BOS.Orm;
+using System.Linq;
 using System;
 using System.Collections.Generic;
 using Kingdee.BOS;
@@ -83,5 +88,8 @@ namespace IxbeNo.MFG.Contracts.PLN
 		/// <param name="billFormId">发料通知单/产品入库单 = PRD_LogisticsAssign/PRD_DeliveryNotice</param>
 		/// <returns></returns>
 		string GetDefaultReleaseBillType(Context ctx, string billFormId);
+
+		// Called by 057 (its service helpers in 119); signatures as the callers use them.
+		DynamicObject BuildDataModel(Context ctx, DynamicObject planOrder);
 	}
 }

@@ -1,3 +1,12 @@
+using Kingdee.BOS.Core.DynamicForm;
+using Kingdee.BOS.Core.Metadata;
+using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.Orm.Metadata.DataEntity;
+using Kingdee.BOS.Orm;
+using Kingdee.BOS;
+using System.Collections.Generic;
+using System.Linq;
+using System;
 // Contracts that MFGServiceFactory's table names (contract -> implementation class) and that no
 // code in the tree calls through: each stands with no operations until a caller needs one.
 namespace IxbeNo.MFG.Contracts.PRD
@@ -6,51 +15,51 @@ namespace IxbeNo.MFG.Contracts.PRD
     {
     }
 
-    public interface ICVAService
+    public partial interface ICVAService
     {
     }
 
-    public interface IIssueMtrlQueryService
+    public partial interface IIssueMtrlQueryService
     {
     }
 
-    public interface IMoDirectSendingService
+    public partial interface IMoDirectSendingService
     {
     }
 
-    public interface IMoExecuteRobotService
+    public partial interface IMoExecuteRobotService
     {
     }
 
-    public interface IMoPriorityCalcService
+    public partial interface IMoPriorityCalcService
     {
     }
 
-    public interface IMoReserveService
+    public partial interface IMoReserveService
     {
     }
 
-    public interface IMoSchedulDetailService
+    public partial interface IMoSchedulDetailService
     {
     }
 
-    public interface IMoScheduleService
+    public partial interface IMoScheduleService
     {
     }
 
-    public interface IMoSchedulingService
+    public partial interface IMoSchedulingService
     {
     }
 
-    public interface IMoveMtrlService
+    public partial interface IMoveMtrlService
     {
     }
 
-    public interface IMulScheduleIssueService
+    public partial interface IMulScheduleIssueService
     {
     }
 
-    public interface IMultiLineMoScheduleService
+    public partial interface IMultiLineMoScheduleService
     {
     }
 
@@ -58,31 +67,38 @@ namespace IxbeNo.MFG.Contracts.PRD
     {
     }
 
-    public interface IPRDCommonService
+    public partial interface IPRDCommonService
     {
     }
 
-    public interface IPRDInStkPickMtlService
+    public partial interface IPRDInStkPickMtlService
     {
     }
 
-    public interface IPRDMonEndTransferService
+    public partial interface IPRDMonEndTransferService
     {
     }
 
-    public interface IPRDSystemParaService
+    public partial interface IPRDSystemParaService
     {
+
+        // Called by 057 (its service helpers in 119); signatures as the callers use them.
+        DynamicObjectCollection GetBillTypeUserParam(Context ctx, string formId);
     }
 
     public interface IPRDWIPConsumeService
     {
     }
 
-    public interface IPrepareMtrlService
+    public partial interface IPrepareMtrlService
     {
+
+        // Called by 057 (its service helpers in 119); signatures as the callers use them.
+        void CleanPRDMatchLog(Context ctx, List<long> moEntryIds);
+        void CleanSUBMatchLog(Context ctx, List<long> subReqEntryIds);
     }
 
-    public interface IProScheduleTrackService
+    public partial interface IProScheduleTrackService
     {
     }
 
@@ -90,27 +106,27 @@ namespace IxbeNo.MFG.Contracts.PRD
     {
     }
 
-    public interface IScheduleReserveService
+    public partial interface IScheduleReserveService
     {
     }
 
-    public interface ISetOfFeedMtrService
+    public partial interface ISetOfFeedMtrService
     {
     }
 
-    public interface ISetOfPickMtrService
+    public partial interface ISetOfPickMtrService
     {
     }
 
-    public interface ISrcOrderScheduleService
+    public partial interface ISrcOrderScheduleService
     {
     }
 
-    public interface ITraceMtrlQueryService
+    public partial interface ITraceMtrlQueryService
     {
     }
 
-    public interface IWholeSetReturnMtrlService
+    public partial interface IWholeSetReturnMtrlService
     {
     }
 }

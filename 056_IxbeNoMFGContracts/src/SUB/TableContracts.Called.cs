@@ -1,3 +1,27 @@
+using IxbeNo.Core.MFG.Common;
+using IxbeNo.Core.MFG.EntityHelper;
+using IxbeNo.Core.MFG.EnumConst;
+using IxbeNo.Core.MFG.PLN.ParamOption;
+using IxbeNo.Core.MFG.PLN.Reserved;
+using IxbeNo.Core.MFG;
+using IxbeNo.MFG.Contracts.ENG;
+using IxbeNo.MFG.Contracts.PLN.Reserve;
+using IxbeNo.MFG.Contracts.PLN;
+using IxbeNo.MFG.Contracts;
+using Kingdee.BOS.Contracts;
+using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
+using Kingdee.BOS.Core.Metadata.ConvertElement;
+using Kingdee.BOS.Core.Validation;
+using Kingdee.BOS.KDThread;
+using Kingdee.BOS.Log;
+using Kingdee.BOS.Resource;
+using Kingdee.BOS.Serialization;
+using Kingdee.BOS.Util;
+using System.Text;
+using System.Transactions;
+using Kingdee.BOS.Core.Metadata;
+using Kingdee.BOS.Orm.Metadata.DataEntity;
+using System.Linq;
 // Contracts that MFGServiceFactory's table names and that upper parts (022, 078, 079) call through
 // AppServiceContext.GetService<T>/GetMFGService<T>: their operations are added with the callers' part.
 using System;
@@ -41,10 +65,21 @@ namespace IxbeNo.MFG.Contracts.SUB
         void RefreshInvetoryDatas(Context ctx, List<DynamicObject> ppBomDatas);
         List<PickedMtrlParam> GetBasePickedPcs(Context ctx, List<long> lstRoEntryId, Enu_ROPMCtrlItem CtrlItem);
         void UpdatePpBomInfo(Context ctx, List<long> subReqEntryIds);
+
+        // Called by 057 (its service helpers in 119); signatures as the callers use them.
+        long GetPPBOMPKeyBySUBEntryID(Context ctx, long subReqEntryId);
     }
 
     public interface ISUBPPBOMCalQtyService
     {
+
+        // Called by 057 (its service helpers in 119); signatures as the callers use them.
+        decimal CalConsumeQty(Context ctx, DynamicObject subPPBom, int rowIndex);
+        decimal CalMustQty(Context ctx, DynamicObject subPPBom, int rowIndex);
+        decimal CalNeedQty(Context ctx, DynamicObject subPPBom, int rowIndex);
+        decimal CalNoPickedQty(Context ctx, DynamicObject subPPBom, int rowIndex);
+        decimal CalStdQty(Context ctx, DynamicObject subPPBom, int rowIndex);
+        decimal CalWipQty(Context ctx, DynamicObject subPPBom, int rowIndex);
     }
 
     public interface ISUBPickMtrlService
@@ -72,5 +107,10 @@ namespace IxbeNo.MFG.Contracts.SUB
         void AutoSplitSubReqOrder(Context ctx, long reqOrderId, long rowId);
         void UpdateNoStockInQtyInDB(Context ctx, List<long> instockEntryIds);
         Dictionary<long, string> GetRoTypeByRoId(Context ctx, List<long> roIds);
+
+        // Called by 057 (its service helpers in 119); signatures as the callers use them.
+        void ClearForceCloseReason(Context ctx, List<long> subReqEntryIds);
+        Dictionary<long, IGrouping<long, DynamicObject>> GetRoChNotAuditDatas(Context ctx, List<long> subReqIds);
+        DynamicObjectCollection GetSubReqOrderEntrySelQty(Context ctx, long subReqEntryId);
     }
 }

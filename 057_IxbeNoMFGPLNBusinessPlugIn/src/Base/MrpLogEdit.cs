@@ -2154,7 +2154,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
 
             // The service returns the target ids for this run's bill number and detail class. The
             // added 0 keeps the id table from being empty.
-            var requisitionIdList = MRPLogServiceHelper.GetAutoReleaseTargetBillInfo(this.Context, this._mrpBillData.BillNo, IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_MrpLogDetailClass.ApplyForMaterial);
+            var requisitionIdList = MRPLogServiceHelper.GetAutoReleaseTargetBillInfo(this.Context, this._mrpBillData.BillNo, IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_MrpLogDetailClass.KdReleasePrInfo);
             requisitionIdList.Add(0);
 
             string filter = string.Empty;
@@ -2181,7 +2181,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
                 return;
             //自动下达的委外订单
             var formId = "SUB_SUBREQORDER";
-            var returnProduceMoIdList = MRPLogServiceHelper.GetAutoReleaseTargetBillInfo(this.Context, this._mrpBillData.BillNo, IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_MrpLogDetailClass.ReturnProdMoBill);
+            var returnProduceMoIdList = MRPLogServiceHelper.GetAutoReleaseTargetBillInfo(this.Context, this._mrpBillData.BillNo, IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_MrpLogDetailClass.KdReleaseReProductMoInfo);
             returnProduceMoIdList.Add(0);
 
             string filter = string.Empty;
@@ -2210,7 +2210,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
             var formId = "PRD_MO";
             // The MO detail class selects the released production orders, which are joined on
             // FTreeEntity entry ids.
-            var moIdList = MRPLogServiceHelper.GetAutoReleaseTargetBillInfo(this.Context, this._mrpBillData.BillNo, IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_MrpLogDetailClass.MO); //生成订单
+            var moIdList = MRPLogServiceHelper.GetAutoReleaseTargetBillInfo(this.Context, this._mrpBillData.BillNo, IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_MrpLogDetailClass.KdReleaseMoInfo); //生成订单
             moIdList.Add(0);
 
             string filter = string.Empty;

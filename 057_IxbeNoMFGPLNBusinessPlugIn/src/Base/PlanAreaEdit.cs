@@ -153,7 +153,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
                 // In single-org the org is always locked. A production area fills it with the
                 // current org because there is no other choice.
                 MFGBillUtil.LockField(base.View, "FProductOrgId", false, e.Row);
-                if (MFGBillUtil.GetValue<int>(this.View.Model, "FType", -1, 0, null) == Convert.ToInt16(Enums.Enu_PlanAreaType.Production))
+                if (MFGBillUtil.GetValue<int>(this.View.Model, "FType", -1, 0, null) == Convert.ToInt16(Enums.Enu_PlanAreaType.KdPrd))
                 {
                     this.View.Model.SetValue("FProductOrgId", this.Context.CurrentOrganizationInfo.ID, e.Row);
                 }
@@ -287,7 +287,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
             {
                 MFGBillUtil.LockField(base.View, "FProductOrgId", false, i);
             }
-            if (MFGBillUtil.GetValue<int>(this.View.Model, "FType", -1, 0, null) == Convert.ToInt16(Enums.Enu_PlanAreaType.Production) && MFGBillUtil.GetValue<int>(this.View.Model, "FProductOrgId", 0, 0, null) == 0)
+            if (MFGBillUtil.GetValue<int>(this.View.Model, "FType", -1, 0, null) == Convert.ToInt16(Enums.Enu_PlanAreaType.KdPrd) && MFGBillUtil.GetValue<int>(this.View.Model, "FProductOrgId", 0, 0, null) == 0)
             {
                 this.View.Model.SetValue("FProductOrgId", this.Context.CurrentOrganizationInfo.ID, 0);
             }

@@ -94,7 +94,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
                         }
                     }
                     break;
-                case Enu_ReleaseType.OutSourcing:
+                case Enu_ReleaseType.OrgEnTrust:
                     if (!ObjectUtils.IsNullOrEmpty(productmaterial))
                     {
                         DynamicObject orgTrustbillType = (DynamicObject)productmaterial["OrgTrustBillType"];
@@ -104,7 +104,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
                         }
                     }
                     break;
-                case Enu_ReleaseType.Subcontracting:// 委外：取物料委外投放设置下的委外投放单据类型缺省值
+                case Enu_ReleaseType.SubRequest:// 委外：取物料委外投放设置下的委外投放单据类型缺省值
                     DynamicObject outsourcingSet = null;
                     if (!ObjectUtils.IsNullOrEmpty(supplyMater)
                         && supplyMater["MaterialSubcon"] != null
@@ -193,9 +193,9 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
             // for example when there is no supply organization.
             this.Model.SetValue("FOwnerTypeId", "BD_OwnerOrg");
             // ReleaseType is compared as a string against the enum's integer value, for example
-            // "2" if OutSourcing is 2. For that type the demand organization owns the goods; any
+            // "4" for OrgEnTrust. For that type the demand organization owns the goods; any
             // other type uses the supply organization.
-            if (planOrder.ReleaseType.Equals(((int)Enu_ReleaseType.OutSourcing).ToString()))
+            if (planOrder.ReleaseType.Equals(((int)Enu_ReleaseType.OrgEnTrust).ToString()))
             {
                 this.Model.SetValue("FOwnerId", planOrder.DemandOrgId_Id);
                 return;

@@ -63,7 +63,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
 			case Enu_ReleaseType.CI:
 				bizType = Enu_BOMUse.C;
 				break;
-			case Enu_ReleaseType.WW:
+			case Enu_ReleaseType.SubRequest:
 				bizType = Enu_BOMUse.X;
 				break;
 			}
@@ -114,7 +114,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
 					// For a CG order whose material did not change, the BOM already on the form is
 					// kept (0 when none). A changed material, or any other release type, always
 					// asks for the default BOM again.
-					if (!isMaterialChanged && enu_ReleaseType.Equals(Enu_ReleaseType.CG))
+					if (!isMaterialChanged && enu_ReleaseType.Equals(Enu_ReleaseType.PurChase))
 					{
 						num = DataEntityExtend.GetDynamicValue<long>(value2, "Id", 0L);
 					}
@@ -168,7 +168,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
 			case Enu_ReleaseType.CI:
 				bizType = Enu_BOMUse.C;
 				break;
-			case Enu_ReleaseType.WW:
+			case Enu_ReleaseType.SubRequest:
 				bizType = Enu_BOMUse.X;
 				break;
 			}
@@ -370,10 +370,10 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
 			Enu_ReleaseType enu_ReleaseType2 = enu_ReleaseType;
 			switch (enu_ReleaseType2)
 			{
-			case Enu_ReleaseType.CG:
+			case Enu_ReleaseType.PurChase:
 				text = string.Format(" FSUPPLYCLASSIFY IN ('{0}','{1}') ", "ZH", "CG");
 				break;
-			case Enu_ReleaseType.WW:
+			case Enu_ReleaseType.SubRequest:
 				text = string.Format(" FSUPPLYCLASSIFY IN ('{0}','{1}') ", "ZH", "WW");
 				break;
 			}

@@ -194,7 +194,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
             Enum.TryParse(releaseType, out Enu_ReleaseType verificationType);
             switch (verificationType)
             {
-                case Enu_ReleaseType.OutSource:
+                case Enu_ReleaseType.PurChase:
                     validationFieldKey = "PurRate";
                     break;
                 case Enu_ReleaseType.MoOrder:
@@ -230,7 +230,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
             Enum.TryParse(releaseType, out Enu_ReleaseType verificationType);
             switch (verificationType)
             {
-                case Enu_ReleaseType.OutSource:
+                case Enu_ReleaseType.PurChase:
                     filter = "FBOMCATEGORY='1'";
                     break;
                 case Enu_ReleaseType.MoOrder:
@@ -275,7 +275,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
                 case Enu_ReleaseType.ProductByFeed:
                     function = "104";
                     break;
-                case Enu_ReleaseType.OutSource:
+                case Enu_ReleaseType.PurChase:
                     function = "102";
                     break;
                 default:
@@ -479,7 +479,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
             // display-list check below is skipped.
             if (materialObject == null)
             {
-                this.Model.SetValue("FReleaseType", ((int)Enu_ReleaseType.NotSet).ToString());
+                this.Model.SetValue("FReleaseType", ((int)Enu_ReleaseType.KdNone).ToString());
                 return;
             }
             // These assume the material has at least one MaterialBase and one MaterialProduce row.
@@ -497,7 +497,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
             // these blocks sets the precedence.
             if (suppyFunctions.Contains("102") && erpClsId == 1)
             {
-                this.Model.SetValue("FReleaseType", Enu_ReleaseType.OutSource.ToString("d"));
+                this.Model.SetValue("FReleaseType", Enu_ReleaseType.PurChase.ToString("d"));
             }
             List<long> configTypeIds = new List<long>() { 9, 12 };
             if (suppyFunctions.Contains("104"))

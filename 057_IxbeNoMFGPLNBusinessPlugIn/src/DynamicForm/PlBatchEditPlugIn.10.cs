@@ -36,6 +36,19 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 
 		private Dictionary<string, string> _dicOperationMap = new Dictionary<string, string>();
 
+		/// <summary>
+		/// Toolbar key -> the operation its action runs (built as RoBatchEditPlugIn builds its map).
+		/// </summary>
+		private void BulidBarKeyMap()
+		{
+			_dicOperationMap["tbBatchBillClose"] = "HandClose";//手工关闭
+			_dicOperationMap["tbBatchBillUnClose"] = "HandUnClose";//手工反关闭
+			_dicOperationMap["tbBatchDemandConfirm"] = "DemandConfirm";
+			_dicOperationMap["tbBatchReDemandConfirm"] = "ReDemandConfirm";
+			_dicOperationMap["tbBatchSupplyConfirm"] = "SupplyConfirm";
+			_dicOperationMap["tbBatchReSupplyConfirm"] = "ReSupplyConfirm";
+		}
+
 		private Dictionary<long, long> LastAuxPropIdMaps = new Dictionary<long, long>();
 
 		/// <summary>

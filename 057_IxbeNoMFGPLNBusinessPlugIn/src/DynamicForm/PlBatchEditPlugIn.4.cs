@@ -49,7 +49,7 @@ public partial class PlBatchEditPlugIn : AbstractBatchEditPlugin
         }
         long nItemId = Convert.ToInt64(dynamicObject["SupplyMaterialId_Id"]);
         string releaseTypeText = dynamicObject["ReleaseType"].ToString();
-        Enums.Enu_BOMUse bomUse = Enums.Enu_BOMUse.Undefined;
+        Enums.Enu_BOMUse bomUse = Enums.Enu_BOMUse.KdNone;
         if (!Enum.TryParse<Enums.Enu_ReleaseType>(releaseTypeText, out var releaseType))
         {
             return;
@@ -58,16 +58,16 @@ public partial class PlBatchEditPlugIn : AbstractBatchEditPlugin
         // releases look up a backflush BOM. Any other type keeps Undefined.
         switch (releaseType)
         {
-        case Enums.Enu_ReleaseType.PROD:
+        case Enums.Enu_ReleaseType.Mo:
         case Enums.Enu_ReleaseType.ATO:
         case Enums.Enu_ReleaseType.PACK:
-            bomUse = Enums.Enu_BOMUse.Make;
+            bomUse = Enums.Enu_BOMUse.ZZBOM;
             break;
-        case Enums.Enu_ReleaseType.SUBCON:
+        case Enums.Enu_ReleaseType.SubRequest:
             bomUse = Enums.Enu_BOMUse.Backflush;
             break;
         }
-        if (nItemId == 0L || releaseTypeText.Equals(Enums.Enu_ReleaseType.PUR))
+        if (nItemId == 0L || releaseTypeText.Equals(Enums.Enu_ReleaseType.PurChase))
         {
             return;
         }
@@ -400,7 +400,7 @@ public partial class PlBatchEditPlugIn : AbstractBatchEditPlugin
         View.StyleManager.SetEnabled("FReleaseBillType", dynamicObject, "LOCKRELEASEBILLTYPE", value: true);
         switch (releaseType)
         {
-        case Enums.Enu_ReleaseType.PROD:
+        case Enums.Enu_ReleaseType.Mo:
             // When the material has no production data, the current bill type is kept rather than
             // cleared.
             if (!ObjectUtils.IsNullOrEmpty(materialProduce))
@@ -430,7 +430,7 @@ public partial class PlBatchEditPlugIn : AbstractBatchEditPlugin
                 }
             }
             break;
-        case Enums.Enu_ReleaseType.SUBCON:
+        case Enums.Enu_ReleaseType.SubRequest:
             if (!ObjectUtils.IsNullOrEmpty(materialSubcon))
             {
                 DynamicObject subBillType = (DynamicObject)materialSubcon["SubBillType"];
@@ -444,7 +444,7 @@ public partial class PlBatchEditPlugIn : AbstractBatchEditPlugin
                 }
             }
             break;
-        case Enums.Enu_ReleaseType.PUR:
+        case Enums.Enu_ReleaseType.PurChase:
             // Purchase releases always use the bill type number held in purBillType, whatever the
             // material says.
             View.Model.SetItemValueByNumber("FReleaseBillType", purBillType, entityDataObject.IndexOf(dynamicObject));

@@ -192,7 +192,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 
                         filterStr += $" And {"FNUMBER"} IN ('{string.Join("','", billTypes.Select(o => o.Number))}')";
                         break;
-                    case Enu_ReleaseType.Entrust:
+                    case Enu_ReleaseType.OrgEnTrust:
                         filterStr = string.Format("FBILLFORMID='{0}'", "PRD_MO");
                         foreach (var unit in prdBillTypes)
                         {
@@ -206,12 +206,12 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                         }
                         filterStr += $" And {"FNUMBER"} IN ('{string.Join("','", billTypes.Select(o => o.Number))}')";
                         break;
-                    case Enu_ReleaseType.Outsourcing:
+                    case Enu_ReleaseType.SubRequest:
                         filterStr = string.Format("FBILLFORMID='{0}'", "SUB_SUBREQORDER");
                         filterStr += $" And {"FNUMBER"} IN ('{string.Join("','", subBillTypes.Select(o => o.Number))}')";
                         break;
                     // PR filters only by form id, so every requisition bill type is allowed.
-                    case Enu_ReleaseType.PR:
+                    case Enu_ReleaseType.PurChase:
                         filterStr = string.Format("FBILLFORMID='{0}'", "PUR_Requisition");
                         break;
                     default:

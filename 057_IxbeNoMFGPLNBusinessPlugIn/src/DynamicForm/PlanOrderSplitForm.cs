@@ -343,12 +343,12 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                 // production types against the production department calendar, and all others
                 // against the supply organisation calendar. This calendar choice differs from the
                 // one in ResetFinishDate.
-                if (planOrder.ReleaseType.Equals(((int)Enums.Enu_ReleaseType.WW).ToString("D")))
+                if (planOrder.ReleaseType.Equals(((int)Enums.Enu_ReleaseType.SubRequest).ToString("D")))
                 {
                     baseId = planOrder.PurDeptId_Id;
                     calendarOwnerLayerType = Enums.Enu_CalendarOwnerLayerType.DeptCalendar;
                 }
-                else if (planOrder.ReleaseType.Equals(((int)Enums.Enu_ReleaseType.SC).ToString("D")) || planOrder.ReleaseType.Equals(((int)Enums.Enu_ReleaseType.SCLSCDJH).ToString("D")))
+                else if (planOrder.ReleaseType.Equals(((int)Enums.Enu_ReleaseType.Mo).ToString("D")) || planOrder.ReleaseType.Equals(((int)Enums.Enu_ReleaseType.SCLSCDJH).ToString("D")))
                 {
                     baseId = planOrder.PrdDeptId_Id;
                     calendarOwnerLayerType = Enums.Enu_CalendarOwnerLayerType.DeptCalendar;

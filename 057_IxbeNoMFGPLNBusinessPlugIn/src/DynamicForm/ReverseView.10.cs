@@ -292,7 +292,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                 return 0;
             }
             // 用量类型  1:固定用量  2:单位用量
-            if (childRow.DosageType == Enu_BOMDosageType.固定用量.ToString("D"))
+            if (childRow.DosageType == Enu_BOMDosageType.Fixed.ToString("D"))
             {
                 // 在计算时 固定用量忽略良品率
                 needQty = 1;

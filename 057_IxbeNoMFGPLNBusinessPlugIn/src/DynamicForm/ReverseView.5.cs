@@ -181,7 +181,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                     {
                         #region 判断销售订单BOM版本是否有效
                         var isStockInvPty = MaterialServiceHelper.GetMtrlStockInvpty(base.Context, materialId,
-                            Enu_MtrlInvpty.PLAN, Enu_MtrlInvptyEnableType.ENABLE);
+                            Enu_MtrlInvpty.PLAN, Enu_MtrlInvptyEnableType.IsNable);
                         // A material whose BOM version affects planning must name a BOM on the
                         // sales order. Otherwise the row is dropped and the screen closes after
                         // the message.

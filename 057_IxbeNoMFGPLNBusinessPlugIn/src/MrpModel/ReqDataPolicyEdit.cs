@@ -219,7 +219,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.MrpModel
                 LinkEntity entryRow = (LinkEntity)entryRows[iRow];
                 // Only rows whose map type is Source are matched. "D" formats the enum as its
                 // number, so this compares against the stored numeric string.
-                if (entryRow.MapType != Enu_BillLinkMapType.Source.ToString("D"))
+                if (entryRow.MapType != Enu_BillLinkMapType.KdDefault.ToString("D"))
                 { // 非一样的不匹配
                     continue;
                 }

@@ -214,7 +214,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.MrpModel
                 LinkEntity singleRowData = (LinkEntity)entryRowData[iRow];
                 // Only rows whose map type is field mapping are auto-mapped. The enum is compared
                 // as its numeric string, formatted with "D".
-                if (!Equals(singleRowData.MapType, IxbeNo.Core.MFG.EnumConst.Enums.Enu_BillLinkMapType.字段映射.ToString("D")))
+                if (!Equals(singleRowData.MapType, IxbeNo.Core.MFG.EnumConst.Enums.Enu_BillLinkMapType.KdDefault.ToString("D")))
                 {
                     continue;
                 }

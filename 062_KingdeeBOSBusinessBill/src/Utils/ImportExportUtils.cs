@@ -1,8 +1,17 @@
+using Kingdee.BOS.Business.Bill.Utils.Args;
+using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.DynamicForm;
+using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.Core.Objects.InputOutput;
 using Kingdee.BOS.ServiceHelper;
+using Kingdee.BOS.ServiceHelper.Excel;
 using Kingdee.BOS.ServiceHelper.OSS;
+using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.Util;
 using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
 
 namespace Kingdee.BOS.Business.Bill.Utils
 {
@@ -101,5 +110,49 @@ namespace Kingdee.BOS.Business.Bill.Utils
                 ((IDynamicFormViewService)view).ClearViewCloseHandler();
             }
         }
+
+        /// <summary>
+        /// 自定义引出: the header rows (one per list in args.Headers, each cell the field's Caption)
+        /// then one row per data object, its values read by the first header row's FieldName;
+        /// the file goes to args.Directory (default the temp-file folder) and is offered for download.
+        /// </summary>
+        public static void DoCustomExport(this IDynamicFormView view, DoCustomExportArgs args)
+        {
+            List<ExcelField> fields = args.Headers.Count > 0 ? args.Headers[0] : new List<ExcelField>();
+            DataTable table = new DataTable();
+            foreach (ExcelField field in fields)
+            {
+                table.Columns.Add(field.FieldName, typeof(object));
+            }
+            foreach (DynamicObject data in args.DataSource)
+            {
+                DataRow row = table.NewRow();
+                foreach (ExcelField field in fields)
+                {
+                    if (data.DynamicObjectType.Properties.ContainsKey(field.FieldName))
+                    {
+                        row[field.FieldName] = data[field.FieldName] ?? DBNull.Value;
+                    }
+                }
+                table.Rows.Add(row);
+            }
+            string fileName = string.IsNullOrWhiteSpace(args.FileName)
+                ? string.Format("{0}_{1}", view.BillBusinessInfo.GetForm().Id, DateTime.Now.ToString("yyyyMMddHHmmssff"))
+                : args.FileName;
+            fileName = PathUtils.GetValidFileName(fileName) + ".xlsx";
+            string directory = string.IsNullOrWhiteSpace(args.Directory) ? KeyConst.TEMPFILEPATH : args.Directory;
+            using (ExcelOperation operation = new ExcelOperation(view))
+            {
+                operation.BeginExport();
+                for (int i = 0; i < args.Headers.Count; i++)
+                {
+                    operation.FillColumnName(args.Headers[i].Select(f => f.Caption).ToList(), i);
+                }
+                operation.ExportToFile(table);
+                operation.EndExport(PathUtils.GetPhysicalPath(directory, fileName), SaveFileType.XLSX);
+                operation.DownLoadFile(PathUtils.GetServerPath(directory, PathUtils.UrlEncode(fileName)));
+            }
+        }
+
     }
 }

@@ -10,25 +10,15 @@ using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
-using Kingdee.BOS.Core.Engine;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.List.PlugIn;
 using Kingdee.BOS.Core.List.PlugIn.Args;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.ConvertElement.ServiceArgs;
 using Kingdee.BOS.Core.Metadata.FieldElement;
-using Kingdee.BOS.Core.Metadata.MobileElement;
-using Kingdee.BOS.Core.NotifyMessage;
 using Kingdee.BOS.Core.Permission;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.DataEntity.Metadata;
-using Kingdee.BOS.DataEntity.Metadata.BusinessEntity.Attribute;
-using Kingdee.BOS.DataEntity.Metadata.BusinessEntity.Element;
-using Kingdee.BOS.DataEntity.Metadata.BusinessEntity.Extended;
-using Kingdee.BOS.DataEntity.Metadata.BusinessEntity.StateMachine;
-using Kingdee.BOS.DataEntity.Metadata.Enums;
-using Kingdee.BOS.DataEntity.Metadata.PolicyEngine;
-using Kingdee.BOS.DataEntity.Metadata.TreeEntity;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.KDThread;
 using Kingdee.BOS.Orm.DataEntity;
@@ -36,24 +26,16 @@ using Kingdee.BOS.ServiceFacade.KDServiceFx;
 using Kingdee.BOS.Util;
 using IxbeNo.MFG.App;
 using static IxbeNo.MFG.App.AppServiceContext;
-using IxbeNo.MFG.App.Justice.Context;
-using IxbeNo.MFG.App.Justice.Judge;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
 using static IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel;
-using IxbeNo.MFG.DependencyCore;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.PLN;
-using IxbeNo.MFG.Contracts.APP;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.EnumConst;
-using IxbeNo.Core.MFG.MFGCommon;
-using IxbeNo.Core.MFG.MFGCommon.ReservedDataCommon;
-using IxbeNo.Core.MFG.MFGParameters;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.PLN.App.MrpModel.MrpDynamicPolicy.Mrp;
 using IxbeNo.MFG.PLN.App.MrpModel.MrpDynamicPolicy.SimMrp;
-using IxbeNo.MFG.PLN.App.MrpModel.MrpDynamicPolicy.SimMrpSmall;
 using IxbeNo.MFG.PLN.App.MrpModel.Util;
 using IxbeNo.Core.MFG.EntityHelper;
 
@@ -209,7 +191,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.MrpDynamicPolicy
                 // is used.
                 if (workCalID <= 0)
                 {
-                    workCalID = MrpDSDataUtil.FindWorkCalId(mrpGlobalDataContext, demandDataRow.DemandOrgId_Id, (int)MFGProductModefyEnu.OrgType);
+                    workCalID = MrpDSDataUtil.FindWorkCalId(mrpGlobalDataContext, demandDataRow.DemandOrgId_Id, (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_CalendarOwnerLayerType.KdOrgan);
                 }
                 // Counts back over working days without ceiling, then clamps to the start date in
                 // a real run.
@@ -260,18 +242,18 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.MrpDynamicPolicy
             // fallback only when the department has none.
             if (planOrderDataRow.PrdDeptId_Id > 0L)
             {
-                supplyWorkCalId = MrpDSDataUtil.FindWorkCalId(mrpGlobalDataContext, planOrderDataRow.PrdDeptId_Id, (int)MFGProductModefyEnu.ForDepartType);
+                supplyWorkCalId = MrpDSDataUtil.FindWorkCalId(mrpGlobalDataContext, planOrderDataRow.PrdDeptId_Id, (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_CalendarOwnerLayerType.KdDepart);
             }
             if (supplyWorkCalId == 0L)
             {
-                supplyWorkCalId = MrpDSDataUtil.FindWorkCalId(mrpGlobalDataContext, planOrderDataRow.SupplyOrgId_Id, (int)MFGProductModefyEnu.OrgType);
+                supplyWorkCalId = MrpDSDataUtil.FindWorkCalId(mrpGlobalDataContext, planOrderDataRow.SupplyOrgId_Id, (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_CalendarOwnerLayerType.KdOrgan);
             }
             workCalId = supplyWorkCalId;
             // Across organizations the demand date follows the demand organization's calendar,
             // while start and finish stay on the supply calendar.
             if (planOrderDataRow.SupplyOrgId_Id != planOrderDataRow.DemandOrgId_Id)
             {
-                workCalId = MrpDSDataUtil.FindWorkCalId(mrpGlobalDataContext, planOrderDataRow.DemandOrgId_Id, (int)MFGProductModefyEnu.OrgType);
+                workCalId = MrpDSDataUtil.FindWorkCalId(mrpGlobalDataContext, planOrderDataRow.DemandOrgId_Id, (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_CalendarOwnerLayerType.KdOrgan);
             }
             DateTime sysDate = mrpGlobalDataContext.SysDateTime;
             // The time part is dropped so comparisons with today are by day.
@@ -390,11 +372,11 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.MrpDynamicPolicy
             // organization's.
             if (departId > 0)
             {
-                startTime = MFGCalendarHelperUtil.GetWorkDate(ctx, finishDate, -leadTimes, departId, (int)MFGProductModefyEnu.ForDepartType, true);
+                startTime = MFGCalendarHelperUtil.GetWorkDate(ctx, finishDate, -leadTimes, departId, (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_CalendarOwnerLayerType.KdDepart, true);
             }
             else
             {
-                startTime = MFGCalendarHelperUtil.GetWorkDate(ctx, finishDate, -leadTimes, demandOrgId, (int)MFGProductModefyEnu.OrgType, true);
+                startTime = MFGCalendarHelperUtil.GetWorkDate(ctx, finishDate, -leadTimes, demandOrgId, (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_CalendarOwnerLayerType.KdOrgan, true);
             }
             return startTime;
         }

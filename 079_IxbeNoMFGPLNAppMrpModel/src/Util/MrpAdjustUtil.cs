@@ -1064,7 +1064,7 @@ FROM { mrpGlobalDataContext.T_MRP_MATERIALDATA} T1 INNER JOIN {materialInfos} TT
                 return;
             }
             // 未满足而允许建议
-            if (adjustContext.AdjustMenuType == Enu_MrpAdjustMenu.Normal)
+            if (adjustContext.AdjustMenuType == Enu_MrpAdjustMenu.KdNone)
             {
                 return;
             }
@@ -1236,13 +1236,13 @@ FROM { mrpGlobalDataContext.T_MRP_MATERIALDATA} T1 INNER JOIN {materialInfos} TT
             if (days > 0)
             {
                 // 供应剩余量在工作日日历上的日期晚于需求日期, 延后
-                _adjustMeunMenuType = Enu_MrpAdjustMenu.Delay;
+                _adjustMeunMenuType = Enu_MrpAdjustMenu.KdDelay;
                 tempAheadOrDelayGraceDays = Convert.ToInt64(mrpDemandContext.MaterialDataEntity["DelayGraceDays"]);
             }
             else
             {
                 // 供应剩余量在工作日日历上的日期早于需求日期，提前
-                _adjustMeunMenuType = Enu_MrpAdjustMenu.Ahead;
+                _adjustMeunMenuType = Enu_MrpAdjustMenu.KdAhead;
                 tempAheadOrDelayGraceDays = Convert.ToInt64(mrpDemandContext.MaterialDataEntity["AheadGraceDays"]);
             }
 
@@ -1446,7 +1446,7 @@ FROM { mrpGlobalDataContext.T_MRP_MATERIALDATA} T1 INNER JOIN {materialInfos} TT
         {
             DynamicObject date = null;
             // 需求组织 的日历 获取指定日期的数据
-            if (!calObj.TryGetWorkDateEntityRow(demandDate, ref date))
+            if (!calObj.TryGetWorkDateEntityRow(demandDate, out date))
             {
                 return null;
             }
@@ -1486,7 +1486,7 @@ FROM { mrpGlobalDataContext.T_MRP_MATERIALDATA} T1 INNER JOIN {materialInfos} TT
             // 判定最终的供应调整建议类型
             switch (adjustContext.AdjustMenuType)
             {
-                case Enu_MrpAdjustMenu.Ahead:
+                case Enu_MrpAdjustMenu.KdAhead:
                     // 计算提前落在工作日历不允许部分调整的日期
                     if (dLinkQty == baseZQL
                         || !materialRow.AllowPartAhead)
@@ -1502,7 +1502,7 @@ FROM { mrpGlobalDataContext.T_MRP_MATERIALDATA} T1 INNER JOIN {materialInfos} TT
                         adjustData.BaseAdjQty = dLinkQty;
                     }
                     break;
-                case Enu_MrpAdjustMenu.Delay:
+                case Enu_MrpAdjustMenu.KdDelay:
                     // 计算延后落在工作日历不允许部分调整的日期
                     if (dLinkQty == baseZQL
                         || !materialRow.AllowPartDelay)

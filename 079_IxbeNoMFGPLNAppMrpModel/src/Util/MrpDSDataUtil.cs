@@ -12,43 +12,29 @@ using Kingdee.BOS.Core.Enums;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.EntityElement;
-using Kingdee.BOS.Core.Metadata.MulLanguageText;
-using Kingdee.BOS.Core.MobileList;
 using Kingdee.BOS.Core.SqlBuilder;
-using Kingdee.BOS.Core.SqlBuilder.Enums;
 using Kingdee.BOS.Core.Util;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Orm.Metadata.EntityElement;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.BD;
-using IxbeNo.Core.FIN.CommonUtil;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.ENG;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.EnumConst;
-using IxbeNo.Core.MFG.ERP.Coordinate;
 using IxbeNo.Core.MFG.PLN;
 using IxbeNo.Core.MFG.PLN.MrpEntity;
 using IxbeNo.Core.SCM;
-using IxbeNo.Core.SCM.PLN;
 using IxbeNo.MFG;
 using IxbeNo.MFG.App;
-using IxbeNo.MFG.App.ECN;
-using IxbeNo.MFG.App.Log;
 using IxbeNo.MFG.App.Util;
 using IxbeNo.MFG.Common.BusinessEntity.BD;
 using IxbeNo.MFG.Common.BusinessEntity.ENG;
-using IxbeNo.MFG.Common.BusinessEntity.ENG.PIPrecision;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpForecastView;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.OptMrpModel.ConstraintSetPriority;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.OptMrpModel.SplitConstraint;
 using IxbeNo.MFG.Contracts;
 using IxbeNo.MFG.Contracts.PLN;
-using IxbeNo.MFG.DependencyCore;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -191,7 +177,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.Util
             {
                 item.SupplyDayId = ((WorkCalCustomBillView.WorkCalData)supplyDateRow).InterId;
                 item.StartDayId = item.SupplyDayId - materialDataForDSView.AllowStockAheadDay;
-                if (calendarCacheObject.TryGetDateEntityRowByInterId(item.StartDayId, ref dynamicObject))
+                if (calendarCacheObject.TryGetDateEntityRowByInterId(item.StartDayId, out dynamicObject))
                 {
                     // Only the day part comes from the calendar row. The time of day of the supply
                     // date is kept on both window edges.
@@ -206,7 +192,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.Util
 
                 }
                 item.EndDayId = item.SupplyDayId + materialDataForDSView.AllowStockDelayDay;
-                if (calendarCacheObject.TryGetDateEntityRowByInterId(item.EndDayId, ref endRow))
+                if (calendarCacheObject.TryGetDateEntityRowByInterId(item.EndDayId, out endRow))
                 {
 
                     item.EndDate = ((WorkCalCustomBillView.WorkCalData)endRow).Day.Value.Date + item.SupplyDate.Value.TimeOfDay;
@@ -535,7 +521,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.Util
                 // In an MRP-only run, materials with the MPS strategy are the ones excluded, again
                 // unless the demand has one of those attributes. A run that is neither MPS-only
                 // nor MRP-only includes everything.
-                if (materialRowView.PlanningStrategy != ((int)Enu_PlanStrategy.MPS).ToString("D") &&
+                if (materialRowView.PlanningStrategy != ((int)Enu_PlanStrategy.KdMPS).ToString("D") &&
                      (!MrpNetCalcUtil.HasDemandExtendAttribute(demandRowView, Enu_MrpDemandExtendControl.ProMaterialFlag)) &&
                      (!MrpNetCalcUtil.HasDemandExtendAttribute(demandRowView, Enu_MrpDemandExtendControl.IsSafeDmd)))
                 {
@@ -877,10 +863,10 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.Util
                 int.TryParse(materialData.ErpClsId, out nErpCls);
                 switch (nErpCls)
                 {
-                    case (int)Enu_ErpClsId.Purchase:
+                    case (int)IxbeNo.Core.BD.Enums.Enu_MtrlErpClsID.WG:
                         unitid = materialData.PurUnitId;
                         break;
-                    case (int)Enu_ErpClsId.Support:
+                    case (int)IxbeNo.Core.BD.Enums.Enu_MtrlErpClsID.WW:
                         unitid = materialData.SubUnitId;
                         break;
                     default:
@@ -898,10 +884,10 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.Util
             int.TryParse(strErpClsId, out nErpCls);
             switch (nErpCls)
             {
-                case (int)Enu_ErpClsId.Purchase:
+                case (int)IxbeNo.Core.BD.Enums.Enu_MtrlErpClsID.WG:
                     unitid = mrpMaterialData.MaterialPurchaseList.FirstOrDefault().PurchaseUnitID_Id;
                     break;
-                case (int)Enu_ErpClsId.Support:
+                case (int)IxbeNo.Core.BD.Enums.Enu_MtrlErpClsID.WW:
                     unitid = mrpMaterialData.MaterialSubconList.FirstOrDefault().SubconUnitId_Id;
                     break;
                 default:
@@ -1494,7 +1480,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.Util
             }
 
             List<SqlParam> parameters = new List<SqlParam>();
-            SqlParam parameter1 = new SqlParam("@FID", KDDbType.udt_Int64List, lstMaterialId.Distinct().ToArray());
+            SqlParam parameter1 = new SqlParam("@FID", KDDbType.udt_inttable, lstMaterialId.Distinct().ToArray());
             parameters.Add(parameter1);
             // The id list is passed as a table-valued parameter and joined as a table.
             string sTempWhereID = StringUtils.GetSqlWithCardinality(lstMaterialId.Distinct().Count<long>(), "@FID", 1);
@@ -1533,7 +1519,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.Util
             }
 
             List<SqlParam> parameters = new List<SqlParam>();
-            SqlParam parameter1 = new SqlParam("@FID", KDDbType.udt_Int64List, lstMaterialId.Distinct().ToArray());
+            SqlParam parameter1 = new SqlParam("@FID", KDDbType.udt_inttable, lstMaterialId.Distinct().ToArray());
             parameters.Add(parameter1);
             string sTempWhereID = StringUtils.GetSqlWithCardinality(lstMaterialId.Distinct().Count<long>(), "@FID", 1);
 
@@ -1609,7 +1595,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.Util
             MrpCalcBillView.MaterialData mtrlDataObj = mrpGlobalDataContext.MaterialDataObject(plBomRowView.MaterialIdChild_Id);
             if (mtrlDataObj != null)
             {
-                if (mtrlDataObj.PlanMode == ((int)Enu_PlanMode.MTO).ToString("D")
+                if (mtrlDataObj.PlanMode == ((int)Enu_PlanMode.KdMTO).ToString("D")
                     || mtrlDataObj.PlanMode == ((int)Enu_PlanMode.ATO).ToString("D"))
                 {
                     plBomRowView.MTONo = planOrderDataView.MtoNo;
@@ -1647,7 +1633,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.Util
             MrpMaterialDataForDSView mtrlDataObj = mrpGlobalDataContext.DSMaterialItems[plBomRowView.MaterialIdChild_Id];
             if (mtrlDataObj != null)
             {
-                if (mtrlDataObj.PlanMode == ((int)Enu_PlanMode.MTO).ToString("D")
+                if (mtrlDataObj.PlanMode == ((int)Enu_PlanMode.KdMTO).ToString("D")
                     || mtrlDataObj.PlanMode == ((int)Enu_PlanMode.ATO).ToString("D"))
                 {
                     plBomRowView.MTONo = planOrderDataView.MtoNo;

@@ -495,7 +495,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.Util
         /// <param name="billLinkDataEntity"></param>
         /// <param name="isMulTargetSource"></param>
         /// <returns></returns>
-        public static List<FieldMapHandle> GetFieldMappingHandle(Context ctx, DynamicObject billLinkDataEntity, bool isMulTargetSource)
+        public static List<FieldMapHandle> GetFieldMappingHandle(Context ctx, DynamicObject billLinkDataEntity, bool isMulTargetSource = false)
         {
             // Builds one reusable handle per mapping row. A true isMulTargetSource gives handles
             // that read from an entity-keyed dictionary of row models. A false value gives

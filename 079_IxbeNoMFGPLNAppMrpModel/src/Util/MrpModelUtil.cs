@@ -83,7 +83,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.Util
             mrpCalcData.BillNo = "DS000001";
             // The bill starts in Create status. InitDSDataEnv later switches it to Execute before
             // it is saved.
-            mrpCalcData.Status = ((int)Enu_MrpCalcBillStatus.Create).ToString("D");
+            mrpCalcData.Status = ((int)Enu_MrpCalcBillStatus.KdReady).ToString("D");
             
 
             #endregion
@@ -438,7 +438,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.Util
             }
             mrpCalcData.FFormId = "PLN_MRPCALCBILL";
             // The status is set to Execute before the run starts.
-            mrpCalcData.Status = ((int)Enu_MrpCalcBillStatus.Execute).ToString("D");
+            mrpCalcData.Status = ((int)Enu_MrpCalcBillStatus.KdRunning).ToString("D");
             #endregion
         }
 
@@ -465,7 +465,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.Util
             //当前的结束时间设置始终为系统的最大时间
             mrpCalcData.EndDate = Kingdee.BOS.KDTimeZone.MaxSystemDateTime;
             mrpCalcData.FFormId = "PLN_MRPCALCBILL";
-            mrpCalcData.Status = ((int)Enu_MrpCalcBillStatus.Execute).ToString("D");
+            mrpCalcData.Status = ((int)Enu_MrpCalcBillStatus.KdRunning).ToString("D");
 
             IServiceContainer serviceContainer = serviceProvider.GetService<IServiceContainer>();// 能够获取的服务容器
             // The Context is registered so that services resolved later can read it from the
@@ -476,7 +476,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.Util
             MrpGlobalDataContext mrpGlobalDataContext = new MrpGlobalDataContext(ctx, mrpDataObject, sysDate, option);
             mrpGlobalDataContext.SetSchemeData(schemaDataObject);
             // The run mode is MRP even for the DS path.
-            mrpGlobalDataContext.RunMode = Enu_ModelRunMode.MRP;
+            mrpGlobalDataContext.RunMode = Enu_ModelRunMode.KdRunMrp;
             serviceContainer.AddService(typeof(MrpGlobalDataContext), mrpGlobalDataContext);
             serviceContainer.AddService(typeof(IBomCheckService), AppServiceContext.GetMFGService<IBomCheckService>());
             serviceContainer.AddService(typeof(IPriorityCalcService), AppServiceContext.GetMFGService<IPriorityCalcService>());

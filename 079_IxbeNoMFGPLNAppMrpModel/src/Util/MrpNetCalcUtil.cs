@@ -219,10 +219,10 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.Util
                 {
                     switch (iType)
                     {
-                        case ((int)BSRV.ServiceConst.RoundType.Discard): //舍去
+                        case ((int)Kingdee.BOS.Core.Enums.BOSEnums.Enu_RoundType.Discard): //舍去
                             roundMode = RoundMode.PINTAI_DOWN;
                             break;
-                        case ((int)BSRV.ServiceConst.RoundType.RoundUp): //进入
+                        case ((int)Kingdee.BOS.Core.Enums.BOSEnums.Enu_RoundType.RoundUp): //进入
                             roundMode = RoundMode.PINTAI_UP;
                             break;
                         default://BSRV.ServiceConst.RoundType.CenterPoint   四舍五入
@@ -1144,11 +1144,11 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.Util
             DynamicObject workDateEntityRow = null;
             // The demand date is mapped to a calendar row. Moving back offsetTime row ids gives
             // the parent start. Example: InterId 120, offset 5 gives the row with InterId 115.
-            calCalendarCache.TryGetWorkDateEntityRow(demandRowView.DemandDate, ref workDateEntityRow, true);
+            calCalendarCache.TryGetWorkDateEntityRow(demandRowView.DemandDate, out workDateEntityRow, true);
             WorkCalCustomBillView.WorkCalData workDateObject = (WorkCalCustomBillView.WorkCalData)workDateEntityRow;
             var parentInterId = workDateObject.InterId - offsetTime;
             DynamicObject offsetWorkDateEntityRow = null;
-            calCalendarCache.TryGetDateEntityRowByInterId(parentInterId, ref offsetWorkDateEntityRow);
+            calCalendarCache.TryGetDateEntityRowByInterId(parentInterId, out offsetWorkDateEntityRow);
             WorkCalCustomBillView.WorkCalData offsetWorkDateObj = (WorkCalCustomBillView.WorkCalData)offsetWorkDateEntityRow;
             return offsetWorkDateObj.Day;
         }
@@ -1358,7 +1358,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.Util
                     }
                     if (bomExpandRow.ISSkip)
                     {
-                        dv.AddDemandExtendAttribute(MrpDemandExtendControl.IsSkip);
+                        dv.AddDemandExtendAttribute(MrpDemandExtendControl.KdISSkip);
                     }
                     //提取选项【虚拟物料不产生独立需求】选中，且顶层物料（行路径中第1层物料）是虚拟物料（选中）
                     if (mrpGlobalDataContext.VirtualMtrlNoDemand && bomExpandRow.PathEntryId.Contains(","))
@@ -1547,7 +1547,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.Util
             var parentDemandRow = (MrpCalcBillView.DemandData)demandContextRow.DemandDataEntity;
             // Every row made here is an expansion row, so the parent-demand flag is always set.
             childDemandView.AddDemandExtendAttribute(MrpDemandExtendControl.HasParentDemand);//展开行，都会有父级需求
-            if (materialRowView.ErpClsId == Enu_MaterialType.VIRTUAL.ToString("D"))
+            if (materialRowView.ErpClsId == Enu_MaterialType.KdXN.ToString("D"))
             {
                 childDemandView.AddDemandExtendAttribute(MrpDemandExtendControl.VirtualMtrl); //虚拟件
             }
@@ -1627,8 +1627,8 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.Util
             //需求行的计划跟踪号为空时，按物料计划模式取计划订单的计划跟踪号
             if (childDemandView.MtoNo.IsNullOrEmptyOrWhiteSpace() && !planOrderDataView.MtoNo.IsNullOrEmptyOrWhiteSpace())
             {
-                if (materialRowView.PlanMode == Enu_PlanMode.MTS.ToString("D") ||
-                    materialRowView.PlanMode == Enu_PlanMode.MTO.ToString("D"))
+                if (materialRowView.PlanMode == Enu_PlanMode.KdMTS.ToString("D") ||
+                    materialRowView.PlanMode == Enu_PlanMode.KdMTO.ToString("D"))
                 {
                     childDemandView.MtoNo = planOrderDataView.MtoNo;
                 }

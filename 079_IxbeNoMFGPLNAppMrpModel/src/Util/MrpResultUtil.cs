@@ -99,7 +99,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.Util
             DynamicObject firstItem2 = dysubCol.FirstOrDefault();
             switch (release_type)
             {
-                case IxbeNo.Core.MFG.EnumConst.Enums.Enu_ReleaseType.MO: // 生产任务
+                case IxbeNo.Core.MFG.EnumConst.Enums.Enu_ReleaseType.Mo: // 生产任务
                     if (!ObjectUtils.IsNullOrEmpty(firstItem1))
                     {
                         string moBillTypeId = firstItem1["ProduceBillType_Id"].ToString();
@@ -107,21 +107,21 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.Util
                     }
 
                     break;
-                case IxbeNo.Core.MFG.EnumConst.Enums.Enu_ReleaseType.Trunst: //委外任务
+                case IxbeNo.Core.MFG.EnumConst.Enums.Enu_ReleaseType.OrgEnTrust: //委外任务
                     if (!ObjectUtils.IsNullOrEmpty(firstItem1))
                     {
                         string defaultOTrustBillId = firstItem1["OrgTrustBillType_Id"].ToString();
                         strReleaseBillType = ObjectUtils.IsNullOrEmptyOrWhiteSpace(defaultOTrustBillId) ? "" : defaultOTrustBillId;
                     }
                     break;
-                case IxbeNo.Core.MFG.EnumConst.Enums.Enu_ReleaseType.SUB: // 委外订单
+                case IxbeNo.Core.MFG.EnumConst.Enums.Enu_ReleaseType.SubRequest: // 委外订单
                     if (!ObjectUtils.IsNullOrEmpty(firstItem2))
                     {
                         string defaultSubBillId = firstItem2["SubBillType_Id"].ToString();
                         strReleaseBillType = ObjectUtils.IsNullOrEmptyOrWhiteSpace(defaultSubBillId) ? "" : defaultSubBillId;
                     }
                     break;
-                case IxbeNo.Core.MFG.EnumConst.Enums.Enu_ReleaseType.PO: // 采购订单           
+                case IxbeNo.Core.MFG.EnumConst.Enums.Enu_ReleaseType.PurChase: // 采购订单           
                     DynamicObjectCollection purchaseCol = materialObj["MaterialPurchase"] as DynamicObjectCollection;
                     DynamicObject purchaseItem = purchaseCol.FirstOrDefault();
                     // Unlike the other cases there is no empty check on the purchase row, and
@@ -150,7 +150,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.Util
             Enum.TryParse(strReleaseType, out IxbeNo.Core.MFG.EnumConst.Enums.Enu_ReleaseType release_type);
             switch (release_type)
             {
-                case IxbeNo.Core.MFG.EnumConst.Enums.Enu_ReleaseType.MO: // 生产任务
+                case IxbeNo.Core.MFG.EnumConst.Enums.Enu_ReleaseType.Mo: // 生产任务
                     // Each scheme field is taken only when not empty; otherwise the result stays
                     // the empty string and the order gets no bill type.
                     if (!ObjectUtils.IsNullOrEmpty(releaseData.MOBillTypeId_Id))
@@ -158,19 +158,19 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.Util
                         releaseBillType = releaseData.MOBillTypeId_Id;
                     }
                     break;
-                case IxbeNo.Core.MFG.EnumConst.Enums.Enu_ReleaseType.Trunst: // 委外任务
+                case IxbeNo.Core.MFG.EnumConst.Enums.Enu_ReleaseType.OrgEnTrust: // 委外任务
                     if (!ObjectUtils.IsNullOrEmpty(releaseData.TrunstBillTypeId_Id))
                     {
                         releaseBillType = releaseData.TrunstBillTypeId_Id;
                     }
                     break;
-                case IxbeNo.Core.MFG.EnumConst.Enums.Enu_ReleaseType.SUB: // 委外订单
+                case IxbeNo.Core.MFG.EnumConst.Enums.Enu_ReleaseType.SubRequest: // 委外订单
                     if (!ObjectUtils.IsNullOrEmpty(releaseData.SubBillTypeId_Id))
                     {
                         releaseBillType = releaseData.SubBillTypeId_Id;
                     }
                     break;
-                case IxbeNo.Core.MFG.EnumConst.Enums.Enu_ReleaseType.PO: // 采购订单      
+                case IxbeNo.Core.MFG.EnumConst.Enums.Enu_ReleaseType.PurChase: // 采购订单      
                     if (!ObjectUtils.IsNullOrEmpty(releaseData.POBillTypeId_Id))
                     {
                         releaseBillType = releaseData.POBillTypeId_Id;

@@ -32,6 +32,7 @@ using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.ENG;
 using IxbeNo.MFG.ServiceHelper.PRD;
+using IxbeNo.MFG.ServiceHelper.QM;
 namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 {
 	public class InStockEdit : BaseControlEdit
@@ -352,10 +353,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             }
 
             bool isMaster = true;
-            Enu_ProductType productType = Enu_ProductType.Z;
+            Enu_ProductType productType = Enu_ProductType.KeyPart;
 
             productType = (Enu_ProductType)this.Model.GetValue<int>("FProductType", rowIndex);
-            if (productType != Enu_ProductType.Z)
+            if (productType != Enu_ProductType.KeyPart)
             {
                 isMaster = false;
             }
@@ -1607,7 +1608,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			int productType = MFGBillUtil.GetValue<int>(this.View.Model, "FProductType", currentBatchFillIndex, 0);
 			// Co-product rows fill from their main product's order entry (FMOMAINENTRYID), not
 			// their own.
-			if (productType == (int)Enu_ProductType.Z) // 主产品
+			if (productType == (int)Enu_ProductType.KeyPart) // 主产品
 			{
 				isMainProduct = true;
 			}
@@ -1886,7 +1887,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             long orgId = MFGBillUtil.GetValue<long>(this.Model, "FStockOrgId", 0); // 依据库存组织取
             long[] materialMasterIdAndOrgId = MaterialServiceHelper.GetMaterialMasterAndUserOrgId(this.Context, materialId);
             // 获取默认BOMID
-            long defaultBomId = BOGaldeRoHelper.GetDefaultBomKey(this.View.Context, materialMasterIdAndOrgId[0], orgId, NewAuxpropData, Enums.Enu_BOMUse.Production);
+            long defaultBomId = BOGaldeRoHelper.GetDefaultBomKey(this.View.Context, materialMasterIdAndOrgId[0], orgId, NewAuxpropData, Enums.Enu_BOMUse.PRODUCTION);
 
             long oldBomId = MFGBillUtil.GetValue<long>(this.View.Model, "FBomId", row);
 

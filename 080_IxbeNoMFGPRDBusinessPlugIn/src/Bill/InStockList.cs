@@ -5,6 +5,7 @@ using System.Linq;
 using Kingdee.BOS.Core.List.PlugIn;
 using Kingdee.BOS.Core.Metadata;
 using IxbeNo.MFG.ServiceHelper.PRD;
+using IxbeNo.MFG.ServiceHelper.QM;
 using System.Data;
 using Kingdee.BOS.Core.List.PlugIn.Args;
 using IxbeNo.Core.MFG.EntityHelper;

@@ -37,6 +37,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using IxbeNo.MFG.BusinessCommon;
+using IxbeNo.MFG.PRD.Common.EnumConst.PRD;
 
 /*******************************************************************
  * 
@@ -262,7 +263,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 listShowParameter.CustomComplexParams.Add("filter", string.Format(" FID={0} ", this.Model.DataObject["Id"]));
                 listShowParameter.CustomComplexParams.Add("filterMoIds", moIds);
                 listShowParameter.CustomComplexParams.Add("filterMOBillNos", billNos);
-                listShowParameter.CustomComplexParams.Add(FormConst.ShowFilterRow, true);
+                listShowParameter.CustomComplexParams.Add(Kingdee.BOS.Core.FormConst.ShowFilterRow, true);
                 listShowParameter.IsShowQuickFilter = false;
                 this.View.ShowForm(listShowParameter);
             }
@@ -467,7 +468,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             // The default BOM is taken for production use when the order type is A, and purchase
             // use otherwise, including when no type is set. Auxiliary property 0 is used.
             var bomId =
-                BOGaldeRoHelper.GetDefaultBomKey(this.View.Context, masterOrgId[0], fprdOrgId, 0, orderType == OrderType.A.ToString() ? Enums.Enu_BOMUse.PRD : Enums.Enu_BOMUse.PUR);
+                BOGaldeRoHelper.GetDefaultBomKey(this.View.Context, masterOrgId[0], fprdOrgId, 0, orderType == OrderType.A.ToString() ? Enums.Enu_BOMUse.ZZBOM : Enums.Enu_BOMUse.WWBOM);
             this.Model.SetValue("FOrderBomId", bomId, e.Row);
         }
 

@@ -54,7 +54,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			string text = this.Model.GetValue("FSelOrderType", e.Row).ConvertTo<string>(null);
 			// Order type "A" looks up the production default. Any other value, including null,
 			// looks up the subcontract default.
-			Enums.Enu_BOMUse enu_BOMUse = (text == "A") ? Enums.Enu_BOMUse.生产 : Enums.Enu_BOMUse.委外;
+			Enums.Enu_BOMUse enu_BOMUse = (text == "A") ? Enums.Enu_BOMUse.ZZBOM : Enums.Enu_BOMUse.WWBOM;
 			// The lookup uses the material's master id, the header production org, and the row's
 			// auxiliary property.
 			long defaultBomKey = BOGaldeRoHelper.GetDefaultBomKey(base.View.Context, materialMasterAndUserOrgId[0], value, dynamicObject3, enu_BOMUse);

@@ -23,6 +23,7 @@ using IxbeNo.Core.SCM;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.PLN;
 using IxbeNo.MFG.ServiceHelper.PRD;
+using IxbeNo.MFG.ServiceHelper.QM;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

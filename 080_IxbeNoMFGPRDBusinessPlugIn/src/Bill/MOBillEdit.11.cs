@@ -53,7 +53,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             foreach (var data in listMaterialMasterAndUserOrgId)
             {
                 dicMaterialBOMId[data[0]] = BOGaldeRoHelper.GetDefaultBomKey(
-                    this.View.Context, data[1], prdOrgId, 0, Enu_BOMUse.Product);
+                    this.View.Context, data[1], prdOrgId, 0, Enu_BOMUse.ZZBOM);
             }
 
             if (moBillType == Enu_MoBillType.Enu_EntrustPickMto)

@@ -289,7 +289,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
         /// </summary>
         protected virtual long GetDefaultBomKey(long masterOrgId, long prdOrgId, long auxpropId)
         {
-            var bomId = BOGaldeRoHelper.GetDefaultBomKey(this.View.Context, masterOrgId, prdOrgId, auxpropId, Enu_BOMUse.PRD);
+            var bomId = BOGaldeRoHelper.GetDefaultBomKey(this.View.Context, masterOrgId, prdOrgId, auxpropId, Enu_BOMUse.ZZBOM);
             return bomId;
         }
 
@@ -298,7 +298,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
         /// </summary>
         protected virtual long GetDefaultBomKey(long masterOrgId, long prdOrgId, DynamicObject newAuxpropData)
         {
-            var bomId = BOGaldeRoHelper.GetDefaultBomKey(this.View.Context, masterOrgId, prdOrgId, newAuxpropData, Enu_BOMUse.PRD);
+            var bomId = BOGaldeRoHelper.GetDefaultBomKey(this.View.Context, masterOrgId, prdOrgId, newAuxpropData, Enu_BOMUse.ZZBOM);
             return bomId;
         }
 

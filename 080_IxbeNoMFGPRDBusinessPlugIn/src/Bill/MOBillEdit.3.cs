@@ -272,7 +272,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             (Action<IDynamicFormView,object,IEnumerable<MoBillView.TreeEntity>>)CalcDateWithCalendar, (row) => {
                 return row.ProductType == ((int)Enu_MO_PrdType.MainPrdType).ToString() &&
                  row.MaterialId_Id != default(long)
-                 && Convert.ToInt32(row.MaterialId.MaterialPlanList.DynamicObjects.GetDynamicObjectColumnValues<Int32>("VarLeadTime")[0]) > 0
+                 && Convert.ToInt32(row.MaterialId.MaterialPlanList.DataEntities.GetDynamicObjectColumnValues<Int32>("VarLeadTime")[0]) > 0
                  //WorkShopID_Id：车间  PrdOrgId_Id 生产组织
                  && (row.Parent.WorkShopID_Id != default(long) || row.Parent.PrdOrgId_Id != default(long));
             }, "FBaseUnitQty"

@@ -20,6 +20,7 @@ using IxbeNo.Core.MFG.EnumConst;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.BusinessCommon.BusinessFlow;
 using IxbeNo.MFG.ServiceHelper.PRD;
+using MoStatus = IxbeNo.Core.MFG.EnumConst.Enums.Enu_MOREQ_Status;
 
 namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 {
@@ -240,8 +241,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                             string newProdType = this.View.Model.GetValue<string>("FProductType", curRow, null);
                             string curStatus = this.View.Model.GetValue<int>("FStatus", curRow, 0, "FTreeEntity").ToString();
                             if (docStatus == "C"
-                                && curStatus != ((int)MoStatus.Cloz).ToString()
-                                && curStatus != ((int)MoStatus.ForceCloz).ToString())
+                                && curStatus != ((int)MoStatus.KdClose).ToString()
+                                && curStatus != ((int)MoStatus.KdCloseAccount).ToString())
                             {
                                 if (newProdType.Equals(((int)Enu_ProductType.KeyPart).ToString()))
                                 {
@@ -506,7 +507,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     {
                         foreach (int curRow in selectRows)
                         {
-                            if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(this.View.Model.GetValue("FCloseReason", curRow)) && Convert.ToInt16(this.View.Model.GetValue("FStatus", curRow)) != (int)MoStatus.Cloz)
+                            if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(this.View.Model.GetValue("FCloseReason", curRow)) && Convert.ToInt16(this.View.Model.GetValue("FStatus", curRow)) != (int)MoStatus.KdClose)
                             {
                                 this.View.Model.SetValue("FCloseReason", "", curRow);
                                 this.SyncMasterProductChangedField("FCloseReason", curRow, true, true);
@@ -553,7 +554,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                         {
                             foreach (int curRow in selectRows)
                             {
-                                if (Convert.ToInt16(this.View.Model.GetValue("FStatus", curRow)) == (int)MoStatus.Cloz)
+                                if (Convert.ToInt16(this.View.Model.GetValue("FStatus", curRow)) == (int)MoStatus.KdClose)
                                 {
                                     this.View.Model.SetValue("FCloseReason", forceCloseReason, curRow);
                                     this.SyncMasterProductChangedField("FCloseReason", curRow, true, true);

@@ -29,6 +29,7 @@ using Kingdee.BOS.Core.Validation;
 using Kingdee.BOS.Core.DynamicForm.Operation;
 using Kingdee.BOS.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.PRD;
+using IxbeNo.MFG.ServiceHelper.SFC;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
 using IxbeNo.Core.BD;
 using IxbeNo.BD.ServiceHelper;

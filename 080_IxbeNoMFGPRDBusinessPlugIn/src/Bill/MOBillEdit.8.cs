@@ -151,7 +151,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
       this.GetBillType();
       // Scheduling is synced only for bill types other than ProductMoBill, and only for
       // product-type "1" lines.
-      if (this.moBillType == Enums.Enu_MoBillType.ProductMoBill)
+      if (this.moBillType == Enums.Enu_MoBillType.StdMoType)
         return;
       int index = ((Collection<DynamicObject>) this.Model.GetEntityDataObject(this.Model.BillBusinessInfo.GetEntity("FTreeEntity"))).IndexOf(dataEntity);
       DynamicObject material = MFGBillUtil.GetValue<DynamicObject>(this.View.Model, "FMaterialId", index, (DynamicObject) null, (string) null);

@@ -20,6 +20,7 @@ using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.ENG;
 using IxbeNo.MFG.ServiceHelper.PRD;
+using IxbeNo.Core.SCM.STK.SP;
 
 namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 {

@@ -16,6 +16,7 @@ using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.MFG.ServiceHelper.PRD;
+using IxbeNo.MFG.ServiceHelper.SFC;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

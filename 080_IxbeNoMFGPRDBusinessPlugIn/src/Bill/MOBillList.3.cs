@@ -19,6 +19,7 @@ using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.PRD;
+using MOStatus = IxbeNo.Core.MFG.EnumConst.Enums.Enu_MOREQ_Status;
 
 namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 {
@@ -204,7 +205,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                             {
                                 continue;
                             }
-                            if (row.GetDynamicValue<string>("ProductType") != "1" || row.GetDynamicValue<int>("Status") == (int)MOStatus.Closed || row.GetDynamicValue<int>("Status") == (int)MOStatus.FinallyClose)
+                            if (row.GetDynamicValue<string>("ProductType") != "1" || row.GetDynamicValue<int>("Status") == (int)MOStatus.KdClose || row.GetDynamicValue<int>("Status") == (int)MOStatus.KdCloseAccount)
                             {
                                 hasRight = false;
                                 break;

@@ -25,6 +25,7 @@ using IxbeNo.MFG.ServiceHelper.PRD;
 using IxbeNo.MFG.BusinessCommon;
 using IxbeNo.MFG.BusinessCommon.BusinessFlow;
 using Kingdee.BOS.Core.List.PlugIn.Args;
+using MOStatus = IxbeNo.Core.MFG.EnumConst.Enums.Enu_MOREQ_Status;
 
 namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 {
@@ -190,7 +191,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                                 // Only entries that were selected and that actually ended up
                                 // closed get the reason. Entries whose status did not change keep
                                 // their existing reason.
-                                if (moEntryIds.ContainsKey(t.GetDynamicValue<long>("Id")) && t.GetDynamicValue<int>("Status") == (int)MOStatus.CLOSE)
+                                if (moEntryIds.ContainsKey(t.GetDynamicValue<long>("Id")) && t.GetDynamicValue<int>("Status") == (int)MOStatus.KdClose)
                                 {
                                     t.SetDynamicObjectItemValue("CloseReason", forceCloseReason);
                                     int iGroupNo = t.GetDynamicValue<int>("Group");

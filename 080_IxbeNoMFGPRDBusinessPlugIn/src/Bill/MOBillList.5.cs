@@ -23,6 +23,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using IxbeNo.Core.SCM.STK.SP;
 
 namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 {
@@ -227,7 +228,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     }
                     if (!seqStr.IsNullOrEmptyOrWhiteSpace())
                     {
-                        View.ShowErrMessage(string.Format(ResManager.LoadKDString("行号为{0}的分录关联了下级生产/委外订单{1}，不允许生成下级订单!", "015078000029039", SubSystemType.MFG), seqStr.ToString(), billnoStr.ToString()), EnumConst.Consts.ERROR_TITLE);
+                        View.ShowErrMessage(string.Format(ResManager.LoadKDString("行号为{0}的分录关联了下级生产/委外订单{1}，不允许生成下级订单!", "015078000029039", SubSystemType.MFG), seqStr.ToString(), billnoStr.ToString()), Consts.ERROR_TITLE);
                         return false;
                     }
                 }

@@ -18,9 +18,11 @@ using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.BusinessCommon;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.PRD;
+using IxbeNo.MFG.ServiceHelper.QM;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using IxbeNo.MFG.PRD.Common.EnumConst.PRD;
 
 namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 {

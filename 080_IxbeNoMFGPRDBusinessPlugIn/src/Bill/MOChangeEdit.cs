@@ -35,6 +35,7 @@ using IxbeNo.MFG.Common.BusinessEntity.PRD;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.ENG;
 using IxbeNo.MFG.ServiceHelper.PLN;
+using IxbeNo.MFG.ServiceHelper.SFC;
 using static IxbeNo.Core.MFG.EnumConst.Enums;
 using Convert = System.Convert;
 using MaterialServiceHelper = IxbeNo.BD.ServiceHelper.MaterialServiceHelper;
@@ -106,7 +107,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 (row) => 
                 row.ProductType == ((int)Enu_MO_PrdType.MainPrdType).ToString() && 
                 row.MaterialId_Id != 0 && 
-                Convert.ToInt32( row.MaterialId.MaterialPlanList.DynamicObjects.GetDynamicObjectColumnValues<int>("VarLeadTime")[0])>0 &&
+                Convert.ToInt32( row.MaterialId.MaterialPlanList.DataEntities.GetDynamicObjectColumnValues<int>("VarLeadTime")[0])>0 &&
                 (((MOCHView)(DynamicObject)row.DataEntity.Parent).WorkShopID_Id != 0 || ((MOCHView)(DynamicObject)row.DataEntity.Parent).PrdOrgId_Id != 0),
                 "FBaseQty");
 
@@ -539,7 +540,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             int rowCount = this.Model.GetEntryRowCount("FEntity");
             var enu_ChangeType = Enu_MOCHType.AddNew;
             var enu_ProductType = Enu_MO_PrdType.MainPrdType;
-            var enu_reqStatus = Enu_MOREQ_Status.Create;
+            var enu_reqStatus = Enu_MOREQ_Status.KdPlan;
             for (int i = 0; i < rowCount; i++)
             {
                 enu_ChangeType = (Enu_MOCHType)this.View.Model.GetValue<int>("FChangeType", i, 0);
@@ -577,7 +578,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     }
                 }
 
-                if (enu_ChangeType == Enu_MOCHType.ChangeContent)
+                if (enu_ChangeType == Enu_MOCHType.Change)
                 {
                     // Content-change rows are fully locked, with no field exempt.
                     MFGBillUtil.LockEntityRow(
@@ -587,7 +588,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                         new List<string>());
                 }
 
-                if (enu_ChangeType == Enu_MOCHType.Modification)
+                if (enu_ChangeType == Enu_MOCHType.Changed)
                 {
                     MFGBillUtil.SetEnabled(this.View, "FMaterialId", entry, false);
                     MFGBillUtil.SetEnabled(this.View, "FMoNo", entry, false);
@@ -646,7 +647,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 
             for (int i = 0; i < rowCount; i++)
             {
-                if (MFGBillUtil.GetValue<int>(this.View.Model, "FChangeType", i, 0) == (int)Enu_MOCHType.Modification)
+                if (MFGBillUtil.GetValue<int>(this.View.Model, "FChangeType", i, 0) == (int)Enu_MOCHType.Changed)
                 {
                     // Modification rows are highlighted in pale yellow.
                     noReserveRows.Add(new KeyValuePair<int, string>(i, "#FFFFC0"));
@@ -1481,7 +1482,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 long moid = MFGBillUtil.GetValue<long>(this.View.Model, "FMoId", i);
                 // Only co-product and by-product rows in the same group, on the same order and
                 // with change type Modification receive the master's value.
-                if (MFGBillUtil.GetValue<int>(this.View.Model, "FGroup", i) == groupid && producttype != Enu_MO_PrdType.MainPrdType && ChangeType == Enu_MOCHType.Modification && _moid == moid)
+                if (MFGBillUtil.GetValue<int>(this.View.Model, "FGroup", i) == groupid && producttype != Enu_MO_PrdType.MainPrdType && ChangeType == Enu_MOCHType.Changed && _moid == moid)
                 {
                     if (i != rowindex)
                     {

@@ -1,6 +1,7 @@
 using System.ComponentModel;
 
 using Kingdee.BOS.Core.Bill.PlugIn.Args;
+using IxbeNo.MFG.App;
 
 namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 {

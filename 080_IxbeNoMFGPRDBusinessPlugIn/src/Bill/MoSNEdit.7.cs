@@ -13,6 +13,7 @@ using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.ServiceHelper.PRD;
+using IxbeNo.MFG.ServiceHelper.QM;
 namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 {
     public partial class MoSNEdit : BaseControlEdit

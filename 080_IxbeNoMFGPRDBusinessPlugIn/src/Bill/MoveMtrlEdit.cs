@@ -805,7 +805,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             if (moveMtrlBusinessType == Enu_MoveMtrlBusinessType.MoveOut) {
                 Enu_MoveMtrlMoveOutType enu_MoveMtrlMoveOutType = value;
                 if (enu_MoveMtrlMoveOutType != Enu_MoveMtrlMoveOutType.CLEAR) {
-                    if (enu_MoveMtrlMoveOutType != Enu_MoveMtrlMoveOutType.KITS) {
+                    if (enu_MoveMtrlMoveOutType != Enu_MoveMtrlMoveOutType.SetMtrlOut) {
                         if (enu_MoveMtrlMoveOutType != Enu_MoveMtrlMoveOutType.QTYCONVERT) {
                             result = "";
                         } else {

@@ -297,11 +297,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             // lock material, number, unit and insert row, and the MTO number stays editable only
             // when the plan mode is not "0".
             int count = this.Model.GetEntryRowCount("FEntity");
-            Enu_CHType changeType = Enu_CHType.AddBeginStatus;
+            Enu_CHType changeType = Enu_CHType.AddNew;
             for (int i = 0; i < count; i++)
             {
                 changeType = (Enu_CHType)MFGBillUtil.GetValue<int>(this.View.Model, "FChangeType", i, 0, null);
-                if (changeType == Enu_CHType.AddBeginStatus)
+                if (changeType == Enu_CHType.AddNew)
                 {
                     bool fromDatabase = this.Model.GetEntityDataObject(this.Model.BillBusinessInfo.GetEntity("FEntity"), i).DataEntityState.FromDatabase;
                     // A row that is new in the grid, or a bill in status "Z", keeps material and
@@ -312,11 +312,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                         this.View.GetFieldEditor("FUnitID2", i).Enabled = false;
                     }
                 }
-                else if (changeType == Enu_CHType.ChangeBefore)
+                else if (changeType == Enu_CHType.Change)
                 {
                     MFGBillUtil.LockEntityRow(this.View, i, "FEntity", new List<string>());
                 }
-                else if (changeType == Enu_CHType.ChangeAfter)
+                else if (changeType == Enu_CHType.Changed)
                 {
                     this.View.GetFieldEditor("FMaterialID2", i).Enabled = false;
                     this.View.GetFieldEditor("FPPBOMNo", i).Enabled = false;
@@ -444,14 +444,14 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                             long srcPPBOMID = MFGBillUtil.GetValue<long>(this.View.Model, "FSrcPPBOMID", currentRow, 0, null);
                             // Material is filled only from an added row that came from a
                             // replacement (SrcPPBOMID not 0), and only into such rows.
-                            if (changeType != Enu_CHType.AddBeginStatus || srcPPBOMID == 0)
+                            if (changeType != Enu_CHType.AddNew || srcPPBOMID == 0)
                             {
                                 this.View.ShowMessage(ResManager.LoadKDString("焦点所在行的子项明细分录变更类型不为新增且不是替换物料，不允许批量填充", "015078000038965", SubSystemType.MFG, new object[0]), Kingdee.BOS.Core.DynamicForm.MessageBoxType.Notice);
                                 return;
                             }
                             lastFMaterialID2 = MFGBillUtil.GetValue<long>(this.View.Model, "FMaterialID2", currentRow, 0, null);
                             entryData = entityData.Where(w => w.GetDynamicValue<int>("Seq", 0) > currentBatchFillSeq 
-                            && w.GetDynamicValue<int>("ChangeType", 0) == (int)Enu_CHType.AddBeginStatus && w.GetDynamicValue<long>("SrcPPBOMID", 0)!=0).ToList();
+                            && w.GetDynamicValue<int>("ChangeType", 0) == (int)Enu_CHType.AddNew && w.GetDynamicValue<long>("SrcPPBOMID", 0)!=0).ToList();
                         }
                         else if (StringUtils.EqualsIgnoreCase(barItemKey, "FPPBOMNo"))
                         {
@@ -463,12 +463,12 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                             // Material list numbers go only to added rows without a replacement
                             // source.
                             entryData = entityData.Where(w => w.GetDynamicValue<int>("Seq", 0) > currentBatchFillSeq 
-                             && w.GetDynamicValue<int>("ChangeType", 0) == (int)Enu_CHType.AddBeginStatus && w.GetDynamicValue<long>("SrcPPBOMID", 0) == 0).ToList();
+                             && w.GetDynamicValue<int>("ChangeType", 0) == (int)Enu_CHType.AddNew && w.GetDynamicValue<long>("SrcPPBOMID", 0) == 0).ToList();
                         }
                         else
                         {
                             // For numeric columns, only a change-before focus row is rejected.
-                            if (changeType == Enu_CHType.ChangeBefore)   // 焦点所在行的子项明细分录变更类型是变更前，不允许批量填充                             
+                            if (changeType == Enu_CHType.Change)   // 焦点所在行的子项明细分录变更类型是变更前，不允许批量填充                             
                             {
                                 this.View.ShowMessage(ResManager.LoadKDString("焦点所在行的子项明细分录变更类型是变更前，不允许批量填充", "015078000039200", SubSystemType.MFG, new object[0]), Kingdee.BOS.Core.DynamicForm.MessageBoxType.Notice);
                                 return;
@@ -927,7 +927,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             decimal mustQty = ppBomEntryData.GetDynamicObjectItemValue<decimal>("MustQty", 0);
             this.isValidateEmptyRow = this.ValidateEmptyRow();
             // Only rows of the added type are expanded.
-            if (changeType != Enu_CHType.AddBeginStatus)
+            if (changeType != Enu_CHType.AddNew)
             {
                 this.View.ShowMessage(ResManager.LoadKDString("变更类型的分录不允许展开!", "015078000015044", SubSystemType.MFG, new object[0]), MessageBoxType.Notice);
                 return;
@@ -1257,7 +1257,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 // Only rows that are not of the added type come from an existing material list
                 // entry. Entries with id or sequence 0 are ignored, and the first sequence seen
                 // per entry is kept.
-                if (changeType != (int)Enu_CHType.AddBeginStatus)
+                if (changeType != (int)Enu_CHType.AddNew)
                 {
                     long masterEntryId = MFGBillUtil.GetValue<long>(this.Model, "FPPBOMEntryId", row, 0, "FEntity");
                     int masterSeq = MFGBillUtil.GetValue<int>(this.Model, "FPPBOMEntrySeq", row, 0, "FEntity");
@@ -2308,10 +2308,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             {
                 return;
             }
-            Enu_CHType subMtrlChgType = Enu_CHType.AddBeginStatus;
+            Enu_CHType subMtrlChgType = Enu_CHType.AddNew;
             subMtrlChgType = (Enu_CHType)MFGBillUtil.GetValue<int>(this.View.Model, "FChangeType", e.Row, 0, null);
             // 如果子项是新增状态，则设置子项相关库存信息
-            if (subMtrlChgType == Enu_CHType.AddBeginStatus)
+            if (subMtrlChgType == Enu_CHType.AddNew)
             {
                 int issueType = MFGBillUtil.GetValue<int>(this.View.Model, "FIssueType", e.Row, 0, null);
                 // 调拨领料、调拨倒冲

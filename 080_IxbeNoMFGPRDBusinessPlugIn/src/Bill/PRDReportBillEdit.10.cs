@@ -16,6 +16,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
     using IxbeNo.MFG.BusinessCommon.BillPlugIn;
     using IxbeNo.MFG.ServiceHelper;
     using IxbeNo.MFG.ServiceHelper.PRD;
+    using IxbeNo.MFG.ServiceHelper.QM;
 using static IxbeNo.Core.MFG.EnumConst.Enums;
     /// <summary>
     /// 生产汇报单编辑插件
@@ -388,7 +389,7 @@ using static IxbeNo.Core.MFG.EnumConst.Enums;
                         {
                             quaQty++;
                         }
-                        else if (moRptInspectTyp == Enu_MoRptInspectType.Failed)
+                        else if (moRptInspectTyp == Enu_MoRptInspectType.UnQualified)
                         {
                             failQty++;
                         }
@@ -400,7 +401,7 @@ using static IxbeNo.Core.MFG.EnumConst.Enums;
                         {
                             reworkQty++;
                         }
-                        else if (moRptInspectTyp == Enu_MoRptInspectType.Recreafte)
+                        else if (moRptInspectTyp == Enu_MoRptInspectType.ReMade)
                         {
                             recreafteQty++;
                         }

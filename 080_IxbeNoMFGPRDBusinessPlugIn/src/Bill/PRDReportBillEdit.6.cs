@@ -381,8 +381,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                                     // with QC quantity 1 and counted as qualified. This assumes
                                     // result 1 means Qualified. Qualified and Rework rows are not
                                     // touched here and are counted by the ifs below.
-                                    if (status != Enu_MoRptInspectType.Scrap && status != Enu_MoRptInspectType.Restock
-                                        && status != Enu_MoRptInspectType.Defective && !ObjectUtils.IsNullOrEmptyOrWhiteSpace(serial))
+                                    if (status != Enu_MoRptInspectType.Scrap && status != Enu_MoRptInspectType.ReMade
+                                        && status != Enu_MoRptInspectType.UnQualified && !ObjectUtils.IsNullOrEmptyOrWhiteSpace(serial))
                                     {
                                         isCal = false;
                                         ((IDynamicFormModel)base.View.Model).SetValue("FInspectResult", (object)1, j);
@@ -400,7 +400,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                             {
                                 reportQtyGroup += 1m;
                             }
-                            if (status == Enu_MoRptInspectType.Defective && !ObjectUtils.IsNullOrEmptyOrWhiteSpace(serial))
+                            if (status == Enu_MoRptInspectType.UnQualified && !ObjectUtils.IsNullOrEmptyOrWhiteSpace(serial))
                             {
                                 defectiveQtyGroup += 1m;
                             }
@@ -412,7 +412,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                             {
                                 scrapQtyGroup += 1m;
                             }
-                            if (status == Enu_MoRptInspectType.Restock && !ObjectUtils.IsNullOrEmptyOrWhiteSpace(serial))
+                            if (status == Enu_MoRptInspectType.ReMade && !ObjectUtils.IsNullOrEmptyOrWhiteSpace(serial))
                             {
                                 restockQtyGroup += 1m;
                             }

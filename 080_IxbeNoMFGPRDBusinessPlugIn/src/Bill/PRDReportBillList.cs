@@ -15,6 +15,7 @@ using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.Utils;
+using IxbeNo.MFG.ServiceHelper.QM;
 using System;
 using System.Collections.Generic;
 using System.Linq;

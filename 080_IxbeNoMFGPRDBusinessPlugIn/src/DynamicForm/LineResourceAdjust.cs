@@ -17,6 +17,7 @@ using IxbeNo.MFG.ServiceHelper.PRD;
 using System;
 using System.ComponentModel;
 using System.Linq;
+using IxbeNo.Core.MFG.PRD.Line;
 
 namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 {

@@ -32,6 +32,7 @@ using IxbeNo.Core.MFG.PRD.ParamOption;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.PRD;
+using IxbeNo.MFG.ServiceHelper.SFC;
 namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 {
     /// <summary>

@@ -150,10 +150,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
             // stops and lists their sequence numbers.
             if (!isInteractiveSend)
             {
-                this.View.ShowErrMessage($"第{String.Join(",", snRows.Select(o => o.EntrySeq).ToList())}行物料启用序列号管理，请选择交互式直送");
+                this.View.ShowErrMessage($"第{String.Join(",", snRows.Select(o => ((dynamic)o).EntrySeq).ToList())}行物料启用序列号管理，请选择交互式直送");
                 return;
             }
-            var snMaterials = snRows.Select(o => (long)o.EntryMaterialId).ToList();
+            var snMaterials = snRows.Select(o => (long)((dynamic)o).EntryMaterialId).ToList();
             // The split parameters are opened in order, one receipt per call, so serial numbers
             // can be entered for each serial-tracked material.
             var orderedBillParams = SplitBuildBillParamOnStockIn(formParam, snMaterials, rowInfo);
@@ -287,7 +287,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
             // stops the whole operation.
             if (!ListUtils.IsEmpty(snRows))
             {
-                this.View.ShowErrMessage($"第{String.Join(",", snRows.Select(o => o.EntrySeq).ToList())}行物料启用序列号管理，请选择交互式直送");
+                this.View.ShowErrMessage($"第{String.Join(",", snRows.Select(o => ((dynamic)o).EntrySeq).ToList())}行物料启用序列号管理，请选择交互式直送");
                 return;
             }
             var DataObject = this.View.Model.DataObject;

@@ -27,6 +27,7 @@ using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.PLN;
 using IxbeNo.MFG.ServiceHelper.PRD;
+using IxbeNo.MFG.ServiceHelper.SFC;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

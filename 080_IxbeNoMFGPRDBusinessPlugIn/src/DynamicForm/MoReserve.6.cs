@@ -14,6 +14,7 @@ using IxbeNo.Core.SCM;
 using IxbeNo.Core.SCM.PUR;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.PRD;
+using IxbeNo.MFG.ServiceHelper.QM;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -33,6 +33,7 @@ using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.ENG;
 using IxbeNo.MFG.ServiceHelper.PRD;
 using static IxbeNo.Core.MFG.EnumConst.Enums;
+using WorkCalData = IxbeNo.MFG.Common.BusinessEntity.ENG.WorkCalDataView.WorkCalData;
 
 namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 {

@@ -23,6 +23,8 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using System.ComponentModel;
+using IxbeNo.MFG.PRD.Common.EnumConst.PRD;
+using BillStatus = IxbeNo.Core.MFG.EnumConst.Enums.Enu_MOREQ_Status;
 namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 {
     /// <summary>
@@ -401,7 +403,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
             List<long> workShopIds = SplitBaseData("FHeadWorkShopID");
             StringBuilder filterBuilder = new StringBuilder();
             //  产品类型为主产品 and 单据状态为已审核 and 未作废 and 未挂起 and 状态为计划确认、开工、下达
-            filterBuilder.AppendLine(string.Format(" FProductType='1' AND FDocumentStatus = '{0}' AND FCancelStatus = 'A' AND FIsSuspend ='0' AND FStatus in ('{1}','{2}','{3}')   AND FPRDORGID = {4} ", BillDocumentStatus.C, (int)BillStatus.Confirmed, (int)BillStatus.StartWorking, (int)BillStatus.Released, prdOrgId));
+            filterBuilder.AppendLine(string.Format(" FProductType='1' AND FDocumentStatus = '{0}' AND FCancelStatus = 'A' AND FIsSuspend ='0' AND FStatus in ('{1}','{2}','{3}')   AND FPRDORGID = {4} ", BillDocumentStatus.C, (int)BillStatus.KdPlanConfirm, (int)BillStatus.KdStart, (int)BillStatus.KdRelease, prdOrgId));
             // Without workshops the list is not limited by workshop.
             if (!ListUtils.IsEmpty(workShopIds))
             {

@@ -21,7 +21,7 @@ namespace IxbeNo.BD.Contracts.SCM
     {
     }
 
-    public interface ISCGaldeRoForBD
+    public partial interface ISCGaldeRoForBD
     {
         /// <summary>The message when the date is outside the organisation's open stock period; empty when it is inside (058 SCGaldeRoForBD).</summary>
         string CheckFDateRange(Context ctx, long orgId, DateTime fDate, DateTime fCreateDate, bool isSave = false);

@@ -31,6 +31,8 @@ namespace IxbeNo.Core.MFG.PRD.MOScheduling
         /// </summary>
         public long workShopId { get; set; }
 
+        public List<long> workShopIds { get; set; } // 080 MultiLineMoScheduling: the workshops (lines) scheduled together
+
         /// <summary>
         /// 传入生产组织ID
         /// </summary>

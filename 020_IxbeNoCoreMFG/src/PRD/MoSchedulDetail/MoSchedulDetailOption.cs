@@ -21,6 +21,8 @@ namespace IxbeNo.Core.MFG.PRD.MoSchedulDetail
 
         public DateTime ScheduleDeadLine { get; set; }
 
+        public DateTime ScheduleDate { get; set; } // 080 MoSchedulDetailRpt: the schedule start date (FScheduleStartDate)
+
         public string InstockQtyBasisOfValue { get; set; }
     }
 }

@@ -28,5 +28,7 @@ namespace IxbeNo.Core.MFG.PRD.SrcOrderSchedule
         public bool IsCanModify { get; set; }
 
         public Entity DailyScheduleDetailEntity { get; set; }
+
+        public System.Collections.Generic.List<long> LineIds { get; set; } // 080 MulLineScheduleQuery / LineResourceAdjust: the production lines shown
     }
 }

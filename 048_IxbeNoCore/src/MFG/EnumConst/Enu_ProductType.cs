@@ -13,6 +13,7 @@ namespace IxbeNo.Core.MFG.EnumConst
         CoProduct = 2,
 
         /// <summary>副产品</summary>
-        ByProduct = 3
+        ByProduct = 3,
+        BACKWASH = 4, // 080 (MOBillEdit.14.cs:252); value without evidence: the next free number
     }
 }

@@ -10,6 +10,18 @@ namespace IxbeNo.Core.MFG.EnumConst
     /// </summary>
     public class Enums : BOSEnums
     {
+        // 080 PRDReportBillEdit.10.cs:119-154 (under using static Enums). Values without evidence.
+        /// <summary>序列号等文本字段的录入方式</summary>
+        public enum TextEditStyle
+        {
+            /// <summary>不控制：录入与选择都可</summary>
+            NoControl = 0,
+            /// <summary>只能扫码（文本录入，无选择按钮）</summary>
+            Barcode = 1,
+            /// <summary>选择或扫码</summary>
+            ChoseAnd_Barcode = 2
+        }
+
         /// <summary>
         /// Enums for reservation (reserve) links between demand, supply and stock.
         /// </summary>
@@ -35,7 +47,11 @@ namespace IxbeNo.Core.MFG.EnumConst
                 /// <summary>
                 /// 保留关系由库存单据释放创建
                 /// </summary>
-                KdManualByLockStock = 4
+                KdManualByLockStock = 4,
+                AutoBuild = 5, // 079 (DeleteReserveLinkPolicy.cs:132); no value for it in the tree: the next free number
+                CARRYORDER = 6, // 079 (DefaultNetCalc.cs:1331); no value for it in the tree: the next free number
+                DemandStrongRule = 7, // 079 (DeleteReserveLinkPolicy.cs:132); no value for it in the tree: the next free number
+                ReserveBuild = 8, // 079 (NetCalcCsdSubsItem.cs:160); no value for it in the tree: the next free number
             }
 
             /// <summary>
@@ -104,7 +120,8 @@ namespace IxbeNo.Core.MFG.EnumConst
                 /// </summary>
                 KdAsAllDirect = 5,
                 // Default of optional parameters in IxbeNo.MFG.Contracts; no value for it is in the tree: the next free number, chosen without evidence.
-                None = 6
+                None = 6,
+                DestBill = 7, // 080 (TraceMtrlForPcPlatformEdit.cs:375); value without evidence: the next free number
             }
             /// <summary>
             /// 预留转MRP的预留关系状态
@@ -147,7 +164,10 @@ namespace IxbeNo.Core.MFG.EnumConst
                 /// of the members.
                 /// </summary>
                 KdWeaked = 1,
-                KdNoLink = 2
+                KdNoLink = 2,
+                Enu_NoReserve = 4, // 079 (UpdatePLBomData.cs:43); no value for it in the tree: the next free number
+                NotRequiredReserve = 5, // 079 (AbstractDemandDataPolicy.cs:361); no value for it in the tree: the next free number
+                ENGREVERSE = 6, // 057 (ReverseView.12.cs:118); value without evidence: the next free number
             }
         }
 
@@ -169,7 +189,12 @@ namespace IxbeNo.Core.MFG.EnumConst
                 /// <summary>
                 /// 内存模式
                 /// </summary>
-                KdMemoryOnly = 1
+                KdMemoryOnly = 1,
+                Expand = 2, // 079 (CreateDelayDemandByVirtualMtrl.cs:727); no value for it in the tree: the next free number
+                PlanToBoms = 3, // 079 (CreatePLBomPolicy.cs:114); no value for it in the tree: the next free number
+                SingleMaterialExpand = 4, // 079 (GetRelativeMaterialDataPolicy.cs:76); no value for it in the tree: the next free number
+                Real = 5, // 057 (MrpComputeWizardPlugIn.4.cs:312); value without evidence: the next free number
+                SmallLargeQty = 6, // 057 (LowestBomCode.cs:1217); value without evidence: the next free number
             }
 
             /// <summary>
@@ -223,6 +248,12 @@ namespace IxbeNo.Core.MFG.EnumConst
                 /// </summary>
                 KdOwnerIdIsDefaultPl = 128,
                 NoUseSubComponent = 256, // no evidence for its value: the next free number. (flags)
+                AcceptVirtualMtrl = 512, // 079 (CreateDelayDemandByVirtualMtrl.cs:168); no value for it in the tree: the next free bit
+                BuyMgr = 1024, // 079 (MrpDSDataUtil.cs:931); no value for it in the tree: the next free bit
+                FilterParentRow = 2048, // 079 (CreatePLBomPolicy.cs:262); no value for it in the tree: the next free bit
+                IsNoPickMtrl = 4096, // 079 (MrpNetCalcUtil.cs:1368); no value for it in the tree: the next free bit
+                IsOuted = 8192, // 079 (MrpNetCalcUtil.cs:1373); no value for it in the tree: the next free bit
+                UnNeedStatisticsRow = 16384, // 079 (CreatePLBomPolicy.cs:290); no value for it in the tree: the next free bit
             }
         }
 
@@ -247,7 +278,11 @@ namespace IxbeNo.Core.MFG.EnumConst
                 /// <summary>
                 /// 按日期倒序消耗
                 /// </summary>
-                KdForDateDesc = 2
+                KdForDateDesc = 2,
+                ConsumeFuSource = 3, // 079 (DefaultNetCalc.cs:1022); no value for it in the tree: the next free number
+                FIFO = 4, // 079 (MrpDSDataUtil.cs:272); no value for it in the tree: the next free number
+                FirstConsume = 5, // 079 (DefaultNetCalc.cs:1230); no value for it in the tree: the next free number
+                Intelligent = 6, // 079 (NetCalcCsdSubsItem.cs:747); no value for it in the tree: the next free number
             }
 
             /// <summary>
@@ -291,6 +326,7 @@ namespace IxbeNo.Core.MFG.EnumConst
                 /// 根据物料ID按日合并
                 /// </summary>
                 KdMergeByMaterialId = 5,
+                FOInClude = 6, // 079 (MrpGlobalDataContext.cs:975); no value for it in the tree: the next free number
             }
 
             /// <summary>
@@ -336,7 +372,12 @@ namespace IxbeNo.Core.MFG.EnumConst
                 MO = KdMO,
                 PLANORDER = KdPL,
                 REQORDER = KdRO,
-                SUBAPPLY = KdSUBREQ
+                SUBAPPLY = KdSUBREQ,
+                STK_TRANSFERAPPLY = 8, // 057 (PlanSchemaEdit.cs:858); value without evidence: the next free number
+                BOM = 9, // 057 (PlanSchemaEdit.cs:863); value without evidence: the next free number
+                COMPROMISE = 10, // 057 (PlanSchemaEdit.cs:867); value without evidence: the next free number
+                PUR_PURCHASEAPPLY = 11, // 057 (PlanSchemaEdit.cs:872); value without evidence: the next free number
+                STK_TRANSFERDIRECT = 12, // 057 (PlanSchemaEdit.cs:883); value without evidence: the next free number
             }
             /// <summary>
             /// 间接需求单据来源类型
@@ -433,7 +474,28 @@ namespace IxbeNo.Core.MFG.EnumConst
                 /// <summary>
                 /// 按照模拟数据库运算
                 /// </summary>
-                KdRunSim = 2
+                KdRunSim = 2,
+                ByWeek = 3, // 079 (PrdPPBOMDataPolicy.cs:138); no value for it in the tree: the next free number
+                CalcAndViewMode = 4, // 079 (GetSupplyDataLogicUnit.cs:68); no value for it in the tree: the next free number
+                Develop = 5, // 079 (MrpCommonPolicy.cs:64); no value for it in the tree: the next free number
+                FULL = 6, // 079 (WORDataPolicy.cs:137); no value for it in the tree: the next free number
+                GrossRequirement = 7, // 079 (GetRelativeMaterialDataPolicy.cs:69); no value for it in the tree: the next free number
+                KdTrial = 8, // 079 (NetCalcLogicUnit.cs:778); no value for it in the tree: the next free number
+                KeepAll = 9, // 079 (PrdPPBOMDataCloseForAtoPolicy.cs:28); no value for it in the tree: the next free number
+                KeepChanged = 10, // 079 (ReserveBillDataPolicy.cs:53); no value for it in the tree: the next free number
+                LJ = 11, // 079 (FODataPolicy.cs:86); no value for it in the tree: the next free number
+                Mps = 12, // 079 (AbstractGetBomAddedMtrlPolicy.cs:162); no value for it in the tree: the next free number
+                NORMAL = 13, // 079 (WORDataPolicy.cs:181); no value for it in the tree: the next free number
+                NetRequirement = 14, // 079 (MrpGlobalDataContext.cs:104); no value for it in the tree: the next free number
+                NormalMode = 15, // 079 (InitializeLogicUnit.cs:52); no value for it in the tree: the next free number
+                Plan = 16, // 079 (RODataPolicy.cs:53); no value for it in the tree: the next free number
+                PlanArray = 17, // 079 (FOIndDataPolicy.cs:44); no value for it in the tree: the next free number
+                RopPlan = 18, // 079 (SafeStockDataPolicy.cs:202); no value for it in the tree: the next free number
+                SingleRun = 19, // 079 (SubPPBOMDataPolicy.cs:153); no value for it in the tree: the next free number
+                TarGetSupply = 20, // 079 (SODataPolicy.cs:83); no value for it in the tree: the next free number
+                View = 21, // 079 (MrpGlobalDataContext.cs:1042); no value for it in the tree: the next free number
+                batchPlan = 22, // 079 (AbstractDemandIndDataPolicy.cs:106); no value for it in the tree: the next free number
+                realtimePlan = 23, // 079 (GetSubPPBomAddedMtrlPolicy.cs:95); no value for it in the tree: the next free number
             }
 
             /// <summary>
@@ -458,7 +520,7 @@ namespace IxbeNo.Core.MFG.EnumConst
                 /// </summary>
                 KdSuccess = 3,
                 // Default of optional parameters in IxbeNo.MFG.Contracts; no value for it is in the tree: the next free number, chosen without evidence.
-                D = 4
+                D = 4,
             }
 
             /// <summary>
@@ -615,7 +677,44 @@ namespace IxbeNo.Core.MFG.EnumConst
                 /// <summary>
                 /// Bit 16384, the highest bit in use.
                 /// </summary>
-                KdISOrderSub = 16384L
+                KdISOrderSub = 16384L,
+                AcceptPlanOrderVirtUMtrl = 32768L, // 079 (CreateDelayDemandByVirtualMtrl.cs:577); no value for it in the tree: the next free bit
+                AcceptVirtUMtrl = 65536L, // 079 (CreateDelayDemandByVirtualMtrl.cs:576); no value for it in the tree: the next free bit
+                AllowModifyDemandQty = 131072L, // 079 (MrpNetDataManage.cs:227); no value for it in the tree: the next free bit
+                AllowModifyDemandType = 262144L, // 079 (MrpNetDataManage.cs:226); no value for it in the tree: the next free bit
+                AutoRule48 = 524288L, // 079 (MrpNetCalcUtil.cs:1357); no value for it in the tree: the next free bit
+                BOMExpanded = 1048576L, // 079 (CreateDelayDemandByVirtualMtrl.cs:1240); no value for it in the tree: the next free bit
+                BOS_Reserved_Bit11 = 2097152L, // 079 (NetCalcCsdSubsItem.cs:971); no value for it in the tree: the next free bit
+                BOS_Reserved_Bit8 = 4194304L, // 079 (NetCalcCsdSubsItem.cs:50); no value for it in the tree: the next free bit
+                BaseOnVirtual = 8388608L, // 079 (MrpNetCalcUtil.cs:1366); no value for it in the tree: the next free bit
+                CSDSubsMtrl = 16777216L, // 079 (NetCalcLogicUnit.cs:666); no value for it in the tree: the next free bit
+                DelayAction = 33554432L, // 079 (MrpDynamicPolicyFactory.cs:148); no value for it in the tree: the next free bit
+                Enu_DelayDemand_11 = 67108864L, // 079 (UpdatePLBomData.cs:45); no value for it in the tree: the next free bit
+                FixSupMngPolicyMarker = 134217728L, // 079 (CreateNetDemandPolicy.cs:339); no value for it in the tree: the next free bit
+                HASREPLACEMARK = 268435456L, // 079 (DemandQueueBuilder.cs:356); no value for it in the tree: the next free bit
+                HasParentDemand = 536870912L, // 079 (MrpNetCalcUtil.cs:1549); no value for it in the tree: the next free bit
+                HasSupplyOrg = 1073741824L, // 079 (CreateDelayDemandByGrapDemand.cs:526); no value for it in the tree: the next free bit
+                HiddenPlanOrderMaker = 2147483648L, // 079 (CreateNetDemandPolicy.cs:778); no value for it in the tree: the next free bit
+                InDate = 4294967296L, // 079 (CreateDelayDemandByGrapDemand.cs:386); no value for it in the tree: the next free bit
+                IsDemandMaster = 8589934592L, // 079 (AbstractPPBomSubStrategy.cs:1175); no value for it in the tree: the next free bit
+                IsSafeDmd = 17179869184L, // 079 (MrpDSDataUtil.cs:528); no value for it in the tree: the next free bit
+                IsSubsKeyItem = 34359738368L, // 079 (MrpNetCalcUtil.cs:1351); no value for it in the tree: the next free bit
+                MrpDemandExtendControlModified_DelayDemandMainLink = 68719476736L, // 079 (CreateDelayDemandBySubsMtrl.cs:85); no value for it in the tree: the next free bit
+                MrpDemandExtendControlModified_DelayDemandModifiedPlanOrderInfo = 137438953472L, // 079 (CreateDelayDemandBySubsMtrl.cs:319); no value for it in the tree: the next free bit
+                MrpDemandExtendControlModified_DelayDemandPLanOrdeKeyItem = 274877906944L, // 079 (CreateDelayDemandBySubsMtrl.cs:182); no value for it in the tree: the next free bit
+                NoSubMtr = 549755813888L, // 079 (CreateNetDemandPolicy.cs:780); no value for it in the tree: the next free bit
+                NonInOrg = 1099511627776L, // 079 (CreateDelayDemandByGrapDemand.cs:355); no value for it in the tree: the next free bit
+                Order = 2199023255552L, // 079 (AbstractDemandDataPolicy.cs:360); no value for it in the tree: the next free bit
+                PlanToProduce = 4398046511104L, // 079 (MrpNetDataManage.cs:225); no value for it in the tree: the next free bit
+                ProMaterialFlag = 8796093022208L, // 079 (MrpDSDataUtil.cs:527); no value for it in the tree: the next free bit
+                SpecifiedBom = 17592186044416L, // 079 (MrpNetCalcUtil.cs:1457); no value for it in the tree: the next free bit
+                Subs = 35184372088832L, // 079 (CreateDelayDemandByPPBomSub.cs:191); no value for it in the tree: the next free bit
+                SupplierTransparencySearch = 70368744177664L, // 079 (AbstractDemandDataPolicy.cs:263); no value for it in the tree: the next free bit
+                SupplyAdmin = 140737488355328L, // 079 (SafeStockDataPolicy.cs:117); no value for it in the tree: the next free bit
+                SupplyOrg = 281474976710656L, // 079 (AbstractDemandDataPolicy.cs:421); no value for it in the tree: the next free bit
+                SupplyOrgIdNotEq = 562949953421312L, // 079 (MrpNetCalcUtil.cs:1124); no value for it in the tree: the next free bit
+                VirtualMtrl = 1125899906842624L, // 079 (MrpNetCalcUtil.cs:1552); no value for it in the tree: the next free bit
+                VirtualMtrlExpanded = 2251799813685248L, // 079 (CreateDelayDemandByVirtualMtrl.cs:1101); no value for it in the tree: the next free bit
             }
             /// <summary>
             /// MRP日志种类的枚举
@@ -669,7 +768,42 @@ namespace IxbeNo.Core.MFG.EnumConst
                 ///  </summary>
                 kdMtoInvConvertInfo = 10,
                 // Default of optional parameters in IxbeNo.MFG.Contracts; no value for it is in the tree: the next free number, chosen without evidence.
-                MRP_Normal = 11
+                MRP_Normal = 11,
+                AllMrpLog = 12, // 079 (SODataPolicy.cs:199); no value for it in the tree: the next free number
+                BomView = 13, // 079 (InitializeLogicUnit.cs:111); no value for it in the tree: the next free number
+                Cal = 14, // 079 (InitializeLogicUnit.cs:163); no value for it in the tree: the next free number
+                CreateOptimizeArithmeticUnit = 15, // 079 (MrpModelUtil.cs:247); no value for it in the tree: the next free number
+                DataQuality = 16, // 079 (NetCalcLogicUnit.cs:868); no value for it in the tree: the next free number
+                Demand = 17, // 079 (WORDataPolicy.cs:345); no value for it in the tree: the next free number
+                Error = 18, // 079 (InitializeLogicUnit.cs:64); no value for it in the tree: the next free number
+                FatalErrorClass = 19, // 079 (CreateNetDemandPolicy.cs:1531); no value for it in the tree: the next free number
+                GenerateOrder = 20, // 079 (CompleteMrpLogicUnit.cs:73); no value for it in the tree: the next free number
+                HeadClass_01 = 21, // 079 (AbstractPPBomSubStrategy.cs:1514); no value for it in the tree: the next free number
+                Hint = 22, // 079 (CreateDelayDemandByGrapDemand.cs:563); no value for it in the tree: the next free number
+                Information = 23, // 079 (AbstractDemandDataPolicy.cs:527); no value for it in the tree: the next free number
+                MatchingResult = 24, // 079 (CompleteMrpLogicUnit.cs:70); no value for it in the tree: the next free number
+                MaterialResult = 25, // 079 (CompleteMrpLogicUnit.cs:1492); no value for it in the tree: the next free number
+                Message = 26, // 079 (CreateNetDemandPolicy.cs:506); no value for it in the tree: the next free number
+                MrpAndPlanOrder = 27, // 079 (MrpCommonPolicy.cs:66); no value for it in the tree: the next free number
+                MrpCalcTotalLog = 28, // 079 (AbstractSusDemandStrategy.cs:190); no value for it in the tree: the next free number
+                MrpCompLog = 29, // 079 (AtoWriteOffPolicy.cs:131); no value for it in the tree: the next free number
+                NonCalc = 30, // 079 (WORDataPolicy.cs:340); no value for it in the tree: the next free number
+                Normal = 31, // 079 (TakeSnapshotMrpLogicUnit.cs:153); no value for it in the tree: the next free number
+                OperationProgress = 32, // 079 (NetCalcLogicUnit.cs:196); no value for it in the tree: the next free number
+                PLN_Mrp_Process = 33, // 079 (MrpLogUtil.cs:21); no value for it in the tree: the next free number
+                Progress = 34, // 079 (DeleteROPolicy.cs:342); no value for it in the tree: the next free number
+                ROP = 35, // 079 (CreateROPNetDemandPolicy.cs:56); no value for it in the tree: the next free number
+                Record = 36, // 079 (DemandQueueBuilder.cs:1121); no value for it in the tree: the next free number
+                SimMrpExceptionLog = 37, // 079 (SimMrpCompleteMrpLogicUnit.cs:363); no value for it in the tree: the next free number
+                Supply = 38, // 079 (AbstractSupplyDataPolicy.cs:244); no value for it in the tree: the next free number
+                SysInfoClass = 39, // 079 (PODataPolicy.cs:95); no value for it in the tree: the next free number
+                SystemLog = 40, // 079 (MrpDSDataUtil.cs:150); no value for it in the tree: the next free number
+                TrixAdjustData = 41, // 079 (MrpAdjustUtil.cs:438); no value for it in the tree: the next free number
+                Warning = 42, // 079 (AbstractDemandDataPolicy.cs:311); no value for it in the tree: the next free number
+                YWRZ = 43, // 079 (ReleaseOrderLogicUnit.cs:236); no value for it in the tree: the next free number
+                ZDRZ = 44, // 079 (ReleaseOrderLogicUnit.cs:359); no value for it in the tree: the next free number
+                可见日志 = 45, // 079 (MrpNetCalcUtil.cs:1139); no value for it in the tree: the next free number
+                Data = 46, // 079 (DeletePLPolicy.cs:440); no value for it in the tree: the next free number
             }
 
             /// <summary>
@@ -897,7 +1031,64 @@ namespace IxbeNo.Core.MFG.EnumConst
                 /// </summary>
                 KdDeleteROInfo = '3',
                 // Default of optional parameters in IxbeNo.MFG.Contracts; no value for it is in the tree: the next free number, chosen without evidence.
-                DebugLog = (char)123
+                DebugLog = (char)123,
+                AddAndMinus = 123, // 079 (InitializeLogicUnit.cs:163); no value for it in the tree: the next free number
+                AllMrpDetailLog = 124, // 079 (SODataPolicy.cs:199); no value for it in the tree: the next free number
+                BomInvalid = 125, // 079 (AbstractDemandDataPolicy.cs:311); no value for it in the tree: the next free number
+                CalBill_CreateOptimizeArithmeticError_ComputeFailMsg = 128, // 079 (MrpModelUtil.cs:247); no value for it in the tree: the next free number
+                CustomBill = 129, // 079 (DefaultDataPolicy.cs:47); no value for it in the tree: the next free number
+                DelInfo = 130, // 079 (TakeSnapshotMrpLogicUnit.cs:683); no value for it in the tree: the next free number
+                DeleteROPolicy = 131, // 079 (DeleteROPolicy.cs:343); no value for it in the tree: the next free number
+                DemandReplaceNested = 132, // 079 (DemandQueueBuilder.cs:1121); no value for it in the tree: the next free number
+                DetailClass_83 = 133, // 079 (AbstractPPBomSubStrategy.cs:1514); no value for it in the tree: the next free number
+                ExistingMftOrder = 134, // 079 (AbstractDemandDataPolicy.cs:532); no value for it in the tree: the next free number
+                ExistingPlanOrder = 135, // 079 (AbstractDemandDataPolicy.cs:530); no value for it in the tree: the next free number
+                ExistingPurOrder = 136, // 079 (AbstractDemandDataPolicy.cs:533); no value for it in the tree: the next free number
+                ExistingPurRequest = 137, // 079 (AbstractDemandDataPolicy.cs:531); no value for it in the tree: the next free number
+                FailToGeneratePlanOrder = 139, // 079 (CreateNetDemandPolicy.cs:1531); no value for it in the tree: the next free number
+                GenerateAlanOrderMainMaterialMessage = 140, // 079 (CreateNetDemandPolicy.cs:506); no value for it in the tree: the next free number
+                Generate_InterOrgReqOrder = 141, // 079 (CompleteMrpLogicUnit.cs:74); no value for it in the tree: the next free number
+                Generate_PlanOrder = 142, // 079 (CompleteMrpLogicUnit.cs:71); no value for it in the tree: the next free number
+                InvalidBOM = 144, // 079 (CreateDelayDemandByGrapDemand.cs:563); no value for it in the tree: the next free number
+                LackInfo = 145, // 079 (AbstractSusDemandStrategy.cs:190); no value for it in the tree: the next free number
+                MatchAtoScheme = 146, // 079 (AtoWriteOffPolicy.cs:131); no value for it in the tree: the next free number
+                MaterialNotFindLowestBomcode_107 = 147, // 079 (MrpCommonPolicy.cs:66); no value for it in the tree: the next free number
+                Material_Forecast_RequireCount = 148, // 079 (CompleteMrpLogicUnit.cs:1501); no value for it in the tree: the next free number
+                Material_InventorySafe_RequireCount = 149, // 079 (CompleteMrpLogicUnit.cs:1503); no value for it in the tree: the next free number
+                Material_MO_RequireCount = 150, // 079 (CompleteMrpLogicUnit.cs:1502); no value for it in the tree: the next free number
+                Material_SO_RequireCount = 151, // 079 (CompleteMrpLogicUnit.cs:1500); no value for it in the tree: the next free number
+                MftPlanCalcDetailLog = 152, // 079 (SODataPolicy.cs:56); no value for it in the tree: the next free number
+                MrpCalcCheckPoint = 155, // 079 (NetCalcLogicUnit.cs:196); no value for it in the tree: the next free number
+                MrpCalcCheckPointNotActiveBom = 156, // 079 (NetCalcLogicUnit.cs:868); no value for it in the tree: the next free number
+                MrpCalcCheckPointPlanArea = 157, // 079 (NetCalcLogicUnit.cs:204); no value for it in the tree: the next free number
+                MrpLogDetailClass_Supply_REMLinePlan = 159, // 079 (REMProdSubDayPlanDataPolicy.cs:18); no value for it in the tree: the next free number
+                MrpModel_MrpErrorInfo2 = 161, // 079 (WORDataPolicy.cs:184); no value for it in the tree: the next free number
+                MrpMsgDetailLog = 162, // 079 (MrpDSDataUtil.cs:150); no value for it in the tree: the next free number
+                NestDownLLc = 163, // 079 (InitializeLogicUnit.cs:111); no value for it in the tree: the next free number
+                NoParticipateSimMrp = 164, // 079 (SimMrpCompleteMrpLogicUnit.cs:363); no value for it in the tree: the next free number
+                NoRopReOrderInfo = 165, // 079 (CreateROPNetDemandPolicy.cs:56); no value for it in the tree: the next free number
+                OtherInfo = 166, // 079 (TakeSnapshotMrpLogicUnit.cs:153); no value for it in the tree: the next free number
+                Others = 168, // 079 (InitializeLogicUnit.cs:64); no value for it in the tree: the next free number
+                PLN_Mrp_3 = 171, // 079 (MrpLogUtil.cs:21); no value for it in the tree: the next free number
+                ReleaseResultSavingProgress = 177, // 079 (MrpAdjustUtil.cs:438); no value for it in the tree: the next free number
+                SJQRKCCDJXZDRZ = 180, // 079 (ReleaseOrderLogicUnit.cs:359); no value for it in the tree: the next free number
+                SO_ORDERLINE = 181, // 079 (ReserveBillDataPolicy.cs:36); no value for it in the tree: the next free number
+                ShowWarnMes = 182, // 079 (TakeSnapshotMrpLogicUnit.cs:387); no value for it in the tree: the next free number
+                SubExConsumeDetailLog = 184, // 079 (SUBExConsumeDataPolicy.cs:43); no value for it in the tree: the next free number
+                SupplyDefInfoClass = 187, // 079 (PODataPolicy.cs:95); no value for it in the tree: the next free number
+                Supply_CustomData = 195, // 079 (DefaultDataPolicy.cs:30); no value for it in the tree: the next free number
+                TargetForm_Control = 199, // 079 (RopMtrlSafeStockDataPolicy.cs:25); no value for it in the tree: the next free number
+                WORDataPolicy_FORECAST = 201, // 079 (WORDataPolicy.cs:328); no value for it in the tree: the next free number
+                WORDataPolicy_PURORDER = 202, // 079 (WORDataPolicy.cs:343); no value for it in the tree: the next free number
+                WORDataPolicy_REQU = 203, // 079 (WORDataPolicy.cs:338); no value for it in the tree: the next free number
+                WORDataPolicy_SaleOrder = 204, // 079 (WORDataPolicy.cs:333); no value for it in the tree: the next free number
+                WORDataPolicy_WOR = 205, // 079 (WORDataPolicy.cs:322); no value for it in the tree: the next free number
+                YWRZZDTFCGSQD = 206, // 079 (ReleaseOrderLogicUnit.cs:236); no value for it in the tree: the next free number
+                YWRZZDTFSBJHDD = 207, // 079 (ReleaseOrderLogicUnit.cs:254); no value for it in the tree: the next free number
+                YWRZZDTFSCDD = 208, // 079 (ReleaseOrderLogicUnit.cs:246); no value for it in the tree: the next free number
+                YWRZZDTFWWDD = 209, // 079 (ReleaseOrderLogicUnit.cs:241); no value for it in the tree: the next free number
+                物料需求供应运算过程_未知异常 = 210, // 079 (MrpNetCalcUtil.cs:1140); no value for it in the tree: the next free number
+                RemoveOrder = 211, // 079 (DeletePLPolicy.cs:440); no value for it in the tree: the next free number
             }
 
             /// <summary>
@@ -942,7 +1133,10 @@ namespace IxbeNo.Core.MFG.EnumConst
                 /// <summary>
                 /// 是供应物料
                 /// </summary>
-                KdIsSupplyMtrl = 64L
+                KdIsSupplyMtrl = 64L,
+                MTLGENATTR_ISDEMANDORG = 128L, // 079 (AbstractMaterialDataPolicy.cs:224); no value for it in the tree: the next free bit
+                MTLGENATTR_ISSUPPLYORG = 256L, // 079 (AbstractMaterialDataPolicy.cs:230); no value for it in the tree: the next free bit
+                PLANMATERIALATTR_WITHPLAN = 512L, // 079 (AbstractMaterialDataPolicy.cs:130); no value for it in the tree: the next free bit
             }
             /// <summary>
             /// This enum carries no [Flags] attribute, but its values 1 and 2 are distinct bits.
@@ -962,7 +1156,13 @@ namespace IxbeNo.Core.MFG.EnumConst
                 /// <summary>
                 /// 是否已经生成了逆向UM
                 /// </summary>
-                KdIsROPCreate=2L
+                KdIsROPCreate=2L,
+                DemandConVerted = 4L, // 079 (CreateROPNetDemandPolicy.cs:170); no value for it in the tree: the next free bit
+                Enu_IsBatchAdjust_1 = 8L, // 079 (DemandBatchAdjustPolicy.cs:100); no value for it in the tree: the next free bit
+                Enu_IsCanBeMerged = 16L, // 079 (CreateMrpResultPolicy.cs:99); no value for it in the tree: the next free bit
+                Enu_IsSumSameMrpPlOrder_2 = 32L, // 079 (DemandBatchAdjustPolicy.cs:105); no value for it in the tree: the next free bit
+                ErrorStrategy = 64L, // 079 (AbstractBatchAdjust.cs:91); no value for it in the tree: the next free bit
+                RopVirtual = 128L, // 079 (DefaultNetCalc.cs:1293); no value for it in the tree: the next free bit
             }
 
             /// <summary>
@@ -1006,7 +1206,9 @@ namespace IxbeNo.Core.MFG.EnumConst
                 /// 0x20 is 32. Bits 8 and 16 are unused here, so this flag does not overlap either
                 /// composite mask.
                 /// </summary>
-                KdIsDSOrgSupply = 0x20L
+                KdIsDSOrgSupply = 0x20L,
+                BOS_Reserved_Bit3 = 64L, // 079 (NetCalcCsdSubsItem.cs:230); no value for it in the tree: the next free bit
+                Enu_None_0 = 128L, // 079 (DemandBatchAdjustPolicy.cs:161); no value for it in the tree: the next free bit
             }
 
 
@@ -1039,7 +1241,7 @@ namespace IxbeNo.Core.MFG.EnumConst
                 // 合并到所有需求的最早需求日
                 KdMergToFirstDemand = 2,
                 // 合并到所有需求的开始范围内
-                KdMergToStartDay = 3
+                KdMergToStartDay = 3,
             };
 
             /// <summary>
@@ -1079,6 +1281,7 @@ namespace IxbeNo.Core.MFG.EnumConst
                 /// 按计划员计算
                 /// </summary>
                 KdCentralPlan = 2,
+                PlanByProduct = 3, // 079 (MrpNetCalcUtil.cs:1446); no value for it in the tree: the next free number
             }
 
             /// <summary>
@@ -1101,7 +1304,11 @@ namespace IxbeNo.Core.MFG.EnumConst
                 /// <summary>
                 /// 手工创建的强制关系
                 /// </summary>
-                KdFreeNothing = 3
+                KdFreeNothing = 3,
+                DeleteForBigMRP = 4, // 079 (DeleteReserveLinkPolicy.cs:35); no value for it in the tree: the next free number
+                Free = 5, // 079 (GetDSBySelBillPolicy.cs:37); no value for it in the tree: the next free number
+                NoLink = 6, // 079 (WORDataPolicy.cs:416); no value for it in the tree: the next free number
+                NoLinkPart = 7, // 079 (WORDataPolicy.cs:417); no value for it in the tree: the next free number
             }
 
             /// <summary>
@@ -1204,7 +1411,9 @@ namespace IxbeNo.Core.MFG.EnumConst
                 /// <summary>
                 /// 按单据优先
                 /// </summary>
-                KdForBillPriority = 2
+                KdForBillPriority = 2,
+                ET = 3, // 079 (MrpDSDataUtil.cs:272); no value for it in the tree: the next free number
+                FirstOut = 4, // 079 (DefaultNetCalc.cs:1016); no value for it in the tree: the next free number
             }
 
             /// <summary>
@@ -1302,7 +1511,7 @@ namespace IxbeNo.Core.MFG.EnumConst
                 /// <summary>
                 /// 取消菜单
                 /// </summary>
-                KdCancel = 0
+                KdCancel = 0,
             }
 
 
@@ -1339,7 +1548,14 @@ namespace IxbeNo.Core.MFG.EnumConst
                 /// <summary>
                 /// 需求单据部分取消
                 /// </summary>
-                KdPartCancel = 21
+                KdPartCancel = 21,
+                CancelSupply = 22, // 079 (MrpAdjustUtil.cs:602); no value for it in the tree: the next free number
+                DelayFinish = 23, // 079 (MrpAdjustUtil.cs:1000); no value for it in the tree: the next free number
+                DelayStart = 24, // 079 (MrpAdjustUtil.cs:1085); no value for it in the tree: the next free number
+                NoDataException = 25, // 079 (MrpAdjustUtil.cs:1522); no value for it in the tree: the next free number
+                RemindFinish = 26, // 079 (MrpAdjustUtil.cs:1495); no value for it in the tree: the next free number
+                RemindStart = 27, // 079 (MrpAdjustUtil.cs:1084); no value for it in the tree: the next free number
+                StockInSupply = 28, // 079 (MrpAdjustUtil.cs:115); no value for it in the tree: the next free number
             }
 
 
@@ -1378,7 +1594,12 @@ namespace IxbeNo.Core.MFG.EnumConst
                 /// <summary>
                 /// 物料库存量小于安全库存的错误信息
                 /// </summary>
-                KdInvQtyLessThanSSQErrorCode = 96
+                KdInvQtyLessThanSSQErrorCode = 96,
+                BomInvalid = 97, // 079 (MrpDynamicPolicyFactory.cs:255); no value for it in the tree: the next free number
+                CancelSupply = 98, // 079 (MrpAdjustUtil.cs:1106); no value for it in the tree: the next free number
+                DSData_PlanFinishDate = 99, // 079 (AbstractSupplyDataPolicy.cs:214); no value for it in the tree: the next free number
+                DSData_PlanStartDate = 100, // 079 (AbstractSupplyDataPolicy.cs:218); no value for it in the tree: the next free number
+                PlanStartTimeBeforeToday = 101, // 079 (MrpDynamicPolicyFactory.cs:347); no value for it in the tree: the next free number
             }
 
 
@@ -1412,7 +1633,11 @@ namespace IxbeNo.Core.MFG.EnumConst
                 /// <summary>
                 /// 库存类型错误信息
                 /// </summary>
-                KdInvQtyErrorCode = 96
+                KdInvQtyErrorCode = 96,
+                BomInvalid = 97, // 079 (MrpDynamicPolicyFactory.cs:255); no value for it in the tree: the next free number
+                MRP_DSCalc = 98, // 079 (AbstractSupplyDataPolicy.cs:214); no value for it in the tree: the next free number
+                PlanStartTimeBeforeToday = 99, // 079 (MrpDynamicPolicyFactory.cs:347); no value for it in the tree: the next free number
+                STrixon = 100, // 079 (MrpAdjustUtil.cs:1095); no value for it in the tree: the next free number
             }
 
         }
@@ -1521,7 +1746,8 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// <summary>
             /// 匹配价格辅助属性
             /// </summary>
-            KdPriceFlexItem = 3
+            KdPriceFlexItem = 3,
+            Handle = 4, // 079 (MergeRuleWithPOQBase.cs:77); no value for it in the tree: the next free number
         }
 
         /// <summary>
@@ -1586,7 +1812,8 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// <summary>
             /// 替代料
             /// </summary>
-            KdBOMChildReplace = 3
+            KdBOMChildReplace = 3,
+            VariationRatio = 4, // 079 (CreateDelayDemandByVirtualMtrl.cs:1012); no value for it in the tree: the next free number
         }
 
         /// <summary>
@@ -1609,7 +1836,9 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// <summary>
             /// 批量
             /// </summary>
-            LotBased = 3
+            LotBased = 3,
+            ChangeRate = 4, // 079 (CreateDelayDemandByVirtualMtrl.cs:1202); no value for it in the tree: the next free number
+            SegmentLotSize = 5, // 079 (CreateDelayDemandBySubsMtrl.cs:1377); no value for it in the tree: the next free number
         }
 
         /// <summary>
@@ -1633,7 +1862,9 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// 替代料BOM 
             /// </summary>
             Replace = 3,
-            Virtual = 4 // no evidence for its value: the next free number.
+            Virtual = 4, // no evidence for its value: the next free number.
+            KEEPPART = 5, // 079 (DemandQueueBuilder.cs:939); no value for it in the tree: the next free number
+            ZJHC_2 = 6, // 079 (CreatePLBomPolicy.cs:296); no value for it in the tree: the next free number
         }
 
         /// <summary>
@@ -1722,7 +1953,18 @@ namespace IxbeNo.Core.MFG.EnumConst
             // 057: the manufacturing / subcontract BOM uses under other names
             Produce = ZZBOM,
             PRODUCTION = ZZBOM,
-            SUBCONTRACTING = WWBOM
+            SUBCONTRACTING = WWBOM,
+            BD_MAIN = 100, // 057 (PlBatchEditPlugIn.7.cs:343); value without evidence: the next free number
+            Backflush = 101, // 057 (PlBatchEditPlugIn.4.cs:67); value without evidence: the next free number
+            C = 102, // 057 (PlanOrderEdit.6.cs:64); value without evidence: the next free number
+            X = 103, // 057 (PlanOrderEdit.6.cs:67); value without evidence: the next free number
+            Z = 104, // 057 (PlanOrderEdit.6.cs:52); value without evidence: the next free number
+            Design = 105, // 057 (FOChangeEdit.cs:230); value without evidence: the next free number
+            Process = 106, // 057 (FOChangeEdit.cs:234); value without evidence: the next free number
+            SimuBom = 107, // 057 (SimuMrpBillEdit.cs:1924); value without evidence: the next free number
+            ENG = 108, // 080 (MatchAnalyseBillEdit.cs:429); value without evidence: the next free number
+            FMO = 109, // 080 (PrepareMtrlBillEdit.cs:226); value without evidence: the next free number
+            Master = 110, // 080 (MOChangeEdit.cs); value without evidence: the next free number
         }
 
         /// <summary>
@@ -1978,7 +2220,13 @@ namespace IxbeNo.Core.MFG.EnumConst
             RsourceGroup = KdDepart, // its id field is the workshop (FWorkShopID), a department (022 CreateLCProductAppService)
             // 057 PlanOrderSplitForm: the organisation's / the department's calendar
             OrgCalendar = KdOrgan,
-            DeptCalendar = KdDepart
+            DeptCalendar = KdDepart,
+            MainOrgId1 = 6, // 057 (PlanOrderEdit.6.cs:267); value without evidence: the next free number
+            MainOrgId2 = 7, // 057 (PlanOrderEdit.6.cs:298); value without evidence: the next free number
+            United = 8, // 057 (PlBatchEditPlugIn.7.cs:101); value without evidence: the next free number
+            AFFAIRENTRY = 9, // 080 (MoBillSplit.cs); value without evidence: the next free number
+            BillOrgLayer = 10, // 080 (MatchAnalyseBillEdit.cs:1051); value without evidence: the next free number
+            Station = 11, // 080 (MOChangeEdit.cs); value without evidence: the next free number
         }
 
         /// <summary>
@@ -2343,7 +2591,20 @@ namespace IxbeNo.Core.MFG.EnumConst
             KdUnIssueMtrl = 7,
             NoPrepare = KdUnIssueMtrl, // not issued
             External = 8, // no evidence for its value: the next free number.
-            SubContractor = 9 // no evidence for its value: the next free number.
+            SubContractor = 9, // no evidence for its value: the next free number.
+            Batch = 10, // 079 (CreatePLBomPolicy.cs:325); no value for it in the tree: the next free number
+            Buy = 11, // 079 (CreatePLBomPolicy.cs:329); no value for it in the tree: the next free number
+            Inner = 12, // 079 (CreatePLBomPolicy.cs:329); no value for it in the tree: the next free number
+            NoIssue = 13, // 079 (CreateDelayDemandByVirtualMtrl.cs:185); no value for it in the tree: the next free number
+            PreferIssue = 14, // 079 (CreateDelayDemandByVirtualMtrl.cs:190); no value for it in the tree: the next free number
+            PreferMovement = 15, // 079 (CreateDelayDemandByVirtualMtrl.cs:189); no value for it in the tree: the next free number
+            TransferBackflush = 16, // 079 (AbstractDelayDemandStrategy.cs:229); no value for it in the tree: the next free number
+            TransferPick = 17, // 079 (AbstractDelayDemandStrategy.cs:229); no value for it in the tree: the next free number
+            DIRECT = 18, // 080 (PPBOMEdit.cs:1109); value without evidence: the next free number
+            TRANSFER = 19, // 080 (PPBOMEdit.cs:1110); value without evidence: the next free number
+            PICKMTRL = 20, // 080 (PPBOMEdit.cs:1975); value without evidence: the next free number
+            BACKFLUSH = 21, // 080 (PPBOMEdit.cs:1976); value without evidence: the next free number
+            REPLACE = 22, // 080 (PPBOMEdit.cs:696); value without evidence: the next free number
         }
 
         /// <summary>
@@ -2366,7 +2627,8 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// <summary>
             /// 数据发生变化的单据类型
             /// </summary>
-            Changed = 3
+            Changed = 3,
+            ForceClose = 4, // 080 (MOChangeEdit.cs:627); value without evidence: the next free number
         }
 
         /// <summary>
@@ -2460,7 +2722,8 @@ namespace IxbeNo.Core.MFG.EnumConst
             Down = KdRelease,
             Run = KdStart,
             Done = KdFinish,
-            Close = KdClose
+            Close = KdClose,
+            SemiClosed = 8, // 080 (MOChangeEdit.cs:620); value without evidence: the next free number
         }
 
         /// <summary>
@@ -2483,7 +2746,8 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// <summary>
             /// 主产品的附产品
             /// </summary>
-            SidePrdType = 3
+            SidePrdType = 3,
+            MO = 4, // 057 (FOChangeEdit.cs:691); value without evidence: the next free number
         }
 
         /// <summary>
@@ -2657,7 +2921,10 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// 逆向生产订单
             /// </summary>
             ReturnMoType=2,
-            BFE001 = ReturnMoType // the rework order type (022 Common2MOConvert: 返修)
+            BFE001 = ReturnMoType, // the rework order type (022 Common2MOConvert: 返修)
+            CallbackOrder = 3, // 080 (MOBillEdit.12.cs:411); value without evidence: the next free number
+            Enu_EntrustPickMto = 4, // 080 (MOBillEdit.11.cs:59); value without evidence: the next free number
+            JointMO = 5, // 080 (PPBOMChangeEdit.cs:1639); value without evidence: the next free number
         }
 
 
@@ -2695,6 +2962,7 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// 返修
             /// </summary>
             ReMade = 5,
+            Inspected = 6, // 080 (PRDReportBillEdit.12.cs:138); value without evidence: the next free number
 
 
         }
@@ -2777,7 +3045,10 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// <summary>
             /// Value 3. The move-out enum uses the same numbers for its set-material reason.
             /// </summary>
-            SetMtrlIn = 3
+            SetMtrlIn = 3,
+            CLEAR = 4, // 080 (MoveMtrlEdit.cs:822); value without evidence: the next free number
+            REVERSELOCK = 5, // 080 (MoveMtrlEdit.cs:823); value without evidence: the next free number
+            OTHER = 6, // 080 (MoveMtrlEdit.cs:824); value without evidence: the next free number
         }
 
         /// <summary>
@@ -2800,7 +3071,9 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// <summary>
             /// Value 3.
             /// </summary>
-            SetMtrlOut = 3
+            SetMtrlOut = 3,
+            CLEAR = 4, // 080 (MoveMtrlEdit.cs:807); value without evidence: the next free number
+            QTYCONVERT = 5, // 080 (MoveMtrlEdit.cs:809); value without evidence: the next free number
         }
 
         /// <summary>
@@ -2842,7 +3115,9 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// <summary>
             /// 执行逻辑后
             /// </summary>
-            AfterExecuteLogicUnit = 2
+            AfterExecuteLogicUnit = 2,
+            AfterDataPolicyExecute = 3, // 079 (AbstractMrpLogicUnit.cs:113); no value for it in the tree: the next free number
+            AfterOverdueSupplyProcessed = 4, // 079 (GetSupplyBillListServicePlugIn.cs:37); no value for it in the tree: the next free number
         }
 
         /// <summary>
@@ -2901,7 +3176,7 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// <summary>
             /// Value 3.
             /// </summary>
-            KdMonth = 3
+            KdMonth = 3,
         }
 
         /// <summary>
@@ -2924,7 +3199,20 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// <summary>
             /// Value 3.
             /// </summary>
-            KdROP = 3
+            KdROP = 3,
+            CTO = 4, // 079 (SafeStockDataPolicy.cs:205); no value for it in the tree: the next free number
+            Enu_FixDemanCycle = 5, // 079 (DemandBatchAdjustPolicy.cs:44); no value for it in the tree: the next free number
+            Enu_FixLotNum = 6, // 079 (DemandBatchAdjustPolicy.cs:127); no value for it in the tree: the next free number
+            Enu_FixOrderCycle = 7, // 079 (DemandBatchAdjustPolicy.cs:47); no value for it in the tree: the next free number
+            Enu_MaxMin = 8, // 079 (DemandBatchAdjustPolicy.cs:50); no value for it in the tree: the next free number
+            LOT = 9, // 079 (MergeRuleWithSrcFOEntryIdField.cs:30); no value for it in the tree: the next free number
+            MTS = 10, // 079 (SafeStockDataPolicy.cs:216); no value for it in the tree: the next free number
+            OP_ATO = 11, // 079 (AbstractMaterialDataPolicy.cs:373); no value for it in the tree: the next free number
+            OP_ETO = 12, // 079 (AbstractMaterialDataPolicy.cs:374); no value for it in the tree: the next free number
+            OP_MTO = 13, // 079 (AbstractMaterialDataPolicy.cs:372); no value for it in the tree: the next free number
+            OP_ROP = 14, // 079 (AbstractMaterialDataPolicy.cs:367); no value for it in the tree: the next free number
+            OnlyForDemands = 15, // 079 (MrpAdjustUtil.cs:655); no value for it in the tree: the next free number
+            POQMerge = 16, // 079 (MrpNetCalcUtil.cs:250); no value for it in the tree: the next free number
         }
  
         /// <summary>
@@ -3081,7 +3369,10 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// 控制是否物料货主初始化
             /// </summary>
             KdIsDefaultOwnerPl = 4L,
-            Planner = 8L // no evidence for its value: the next free number. (flags)
+            Planner = 8L, // no evidence for its value: the next free number. (flags)
+            AcceptVirtUMtrl = 16L, // 079 (CreateDelayDemandByVirtualMtrl.cs:113); no value for it in the tree: the next free bit
+            GetVirtableUPartMtrl = 32L, // 079 (CreateDelayDemandByVirtualMtrl.cs:783); no value for it in the tree: the next free bit
+            SplitedQuery_1 = 64L, // 079 (CreatePLBomPolicy.cs:398); no value for it in the tree: the next free bit
         }
 
 
@@ -3101,7 +3392,8 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// <summary>
             /// 表示间接独立需求阶梯式计划
             /// </summary>
-            KdIHT = 2
+            KdIHT = 2,
+            ATO = 3, // 079 (MrpDSDataUtil.cs:1613); no value for it in the tree: the next free number
         }
 
         /// <summary>
@@ -3128,7 +3420,9 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// <summary>
             /// 合并产生
             /// </summary>
-            KdCreateByMerge = 4
+            KdCreateByMerge = 4,
+            MRP = 5, // 079 (CreateNetDemandPolicy.cs:661); no value for it in the tree: the next free number
+            MrpCompute = 6, // 079 (ReleaseOrderLogicUnit.cs:276); no value for it in the tree: the next free number
         }
 
 
@@ -3148,7 +3442,9 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// <summary>
             /// Value 2. This is the only enum here whose "none" member is not zero.
             /// </summary>
-            KdNone = 2
+            KdNone = 2,
+            ByForecast = 3, // 079 (DeleteReserveLinkPolicy.cs:137); no value for it in the tree: the next free number
+            NotForPlan = 4, // 079 (CreateNetDemandPolicy.cs:422); no value for it in the tree: the next free number
         }
 
         /// <summary>
@@ -4082,7 +4378,40 @@ namespace IxbeNo.Core.MFG.EnumConst
             SubOrder = SubRequest,
             PurChaseOrder = PurChase,
             Purchase = PurChase,
-            ProductionLine = ProductLine
+            ProductionLine = ProductLine,
+            Confirmed = 6, // 079 (CreateROPNetDemandPolicy.cs:205); no value for it in the tree: the next free number
+            FirmPlanned = 7, // 079 (CreateROPNetDemandPolicy.cs:201); no value for it in the tree: the next free number
+            Firmed = 8, // 079 (CreateROPNetDemandPolicy.cs:209); no value for it in the tree: the next free number
+            Instock = 9, // 079 (MrpDSDataUtil.cs:475); no value for it in the tree: the next free number
+            MRPReleaseType = 10, // 079 (SODataPolicy.cs:263); no value for it in the tree: the next free number
+            MTO = 11, // 079 (WORDataPolicy.cs:230); no value for it in the tree: the next free number
+            New = 12, // 079 (CreatePLCobyPolicy.cs:59); no value for it in the tree: the next free number
+            NoPlan = 13, // 079 (MrpDSDataUtil.cs:478); no value for it in the tree: the next free number
+            NotSubOrderPo = 14, // 079 (MrpNetCalcUtil.cs:288); no value for it in the tree: the next free number
+            O = 15, // 079 (ReleaseOrderLogicUnit.cs:98); no value for it in the tree: the next free number
+            Outside = 16, // 079 (CreateDelayDemandByVirtualMtrl.cs:911); no value for it in the tree: the next free number
+            Plan = 18, // 079 (MrpDSDataUtil.cs:472); no value for it in the tree: the next free number
+            SubPurchase = 20, // 079 (MrpNetCalcUtil.cs:301); no value for it in the tree: the next free number
+            WBTZ_81 = 22, // 079 (CreatePLBomPolicy.cs:162); no value for it in the tree: the next free number
+            ATO = 23, // 057 (PlBatchEditPlugIn.4.cs:62); value without evidence: the next free number
+            PACK = 24, // 057 (PlBatchEditPlugIn.4.cs:63); value without evidence: the next free number
+            Assemble = 25, // 057 (PlBatchEditPlugIn_.cs:177); value without evidence: the next free number
+            JI = 26, // 057 (PlanOrderEdit.6.cs:61); value without evidence: the next free number
+            ZI = 27, // 057 (PlanOrderEdit.6.cs:62); value without evidence: the next free number
+            CI = 28, // 057 (PlanOrderEdit.6.cs:63); value without evidence: the next free number
+            Happened = 29, // 057 (MasterPlanApproval.cs:994); value without evidence: the next free number
+            VirtualMaterial = 30, // 057 (MasterPlanApproval.cs:988); value without evidence: the next free number
+            ProductEnu = 31, // 057 (PlanOrderEdit.4.cs:326); value without evidence: the next free number
+            ReleaseEnu = 32, // 057 (PlanOrderEdit.4.cs:341); value without evidence: the next free number
+            OutstockEnu = 33, // 057 (PlanOrderEdit.4.cs:355); value without evidence: the next free number
+            InstockEnu = 34, // 057 (PlanOrderEdit.4.cs:361); value without evidence: the next free number
+            ManProdOrderONLY = 35, // 057 (PlBatchEditPlugIn.6.cs:461); value without evidence: the next free number
+            ReworkOrder = 36, // 057 (PlBatchEditPlugIn.6.cs:460); value without evidence: the next free number
+            ProductByFill = 37, // 057 (PlanOrderEdit.7.cs:206); value without evidence: the next free number
+            ProductByFeed = 38, // 057 (PlanOrderEdit.7.cs:209); value without evidence: the next free number
+            SMTProduction = 39, // 057 (PlanOrderEdit.5.cs:145); value without evidence: the next free number
+            SCLSCDJH = 40, // 057 (PlanOrderSplitForm.cs:351); value without evidence: the next free number
+            PPBOM = 41, // 079 (FODataPolicy.cs:299: a store-out organisation releases the demand as PPBOM); no value for it in the tree: the next free number
         }
 
         /// <summary>
@@ -4110,7 +4439,13 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// <summary>
             /// 替代方式=KdSingle and 替代类型=KdFixed
             /// </summary>
-            kdSingleAndFixed = 4
+            kdSingleAndFixed = 4,
+            BreakRelationMaterial = 5, // 079 (NetCalcLogicUnit.cs:673); no value for it in the tree: the next free number
+            ByRate = 6, // 079 (AbstractPPBomSubStrategy.cs:855); no value for it in the tree: the next free number
+            FixedPriority = 7, // 079 (NetCalcCsdSubsItem.cs:1251); no value for it in the tree: the next free number
+            NOTSUBS = 8, // 079 (NetCalcCsdSubsItem.cs:1236); no value for it in the tree: the next free number
+            UnFixed = 9, // 079 (NetCalcCsdSubsItem.cs:1292); no value for it in the tree: the next free number
+            Unknow = 10, // 079 (CreateNetDemandPolicy.cs:165); no value for it in the tree: the next free number
         }
 
         /// <summary>
@@ -4133,7 +4468,12 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// <summary>
             /// 替代方式=KdSpecified时，存储替代料标准用量的比率
             /// </summary>
-            zenvaTraDemandRate = 3
+            zenvaTraDemandRate = 3,
+            MainReplace = 4, // 079 (CreateNetDemandPolicy.cs:166); no value for it in the tree: the next free number
+            NetDemandRate = 5, // 079 (AbstractPPBomSubStrategy.cs:881); no value for it in the tree: the next free number
+            ProportionSplit = 6, // 079 (NetCalcCsdSubsItem.cs:1273); no value for it in the tree: the next free number
+            SubFixed = 7, // 079 (NetCalcCsdSubsItem.cs:1257); no value for it in the tree: the next free number
+            SubSingle = 8, // 079 (NetCalcCsdSubsItem.cs:92); no value for it in the tree: the next free number
         }
         /// <summary>
         /// 需求的类型
@@ -4151,7 +4491,8 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// <summary>
             /// 独立需求
             /// </summary>
-            KdIndependRequest = 2
+            KdIndependRequest = 2,
+            MPS = 3, // 079 (GetDemandDataLogicUnit.cs:131); no value for it in the tree: the next free number
         }
 
         /// <summary>
@@ -4398,7 +4739,22 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// 损耗率
             /// </summary>
             kdByDivide = 2,
-            FowardCalc = kdByDivide // divides by (1 - rate/100), as 022 CreatePlBomUtil computes it
+            FowardCalc = kdByDivide, // divides by (1 - rate/100), as 022 CreatePlBomUtil computes it
+            Add = 3, // 079 (CreatePLBomPolicy.cs:504); no value for it in the tree: the next free number
+            BasicQuantity = 4, // 079 (DemandQueueBuilder.cs:785); no value for it in the tree: the next free number
+            Bill = 5, // 079 (CreateDelayDemandByGrapDemand.cs:205); no value for it in the tree: the next free number
+            Download = 6, // 079 (AbstractDelayDemandStrategy.cs:360); no value for it in the tree: the next free number
+            ERP = 7, // 079 (CreateDelayDemandBySubsMtrl.cs:1348); no value for it in the tree: the next free number
+            FixScrapRate = 8, // 079 (MrpDSDataUtil.cs:648); no value for it in the tree: the next free number
+            Loss = 9, // 079 (CreateDelayDemandByPPBomSub.cs:1151); no value for it in the tree: the next free number
+            Plan = 10, // 079 (CreateDelayDemandBySubsMtrl.cs:1322); no value for it in the tree: the next free number
+            Scrap = 11, // 079 (CreateDelayDemandByPPBomSub.cs:1158); no value for it in the tree: the next free number
+            Sum = 12, // 079 (CreateDelayDemandByVirtualMtrl.cs:401); no value for it in the tree: the next free number
+            BaseRate = 13, // 057 (CascadeDataManage.cs:629); value without evidence: the next free number
+            STScrapRateType = 14, // 057 (PPBomAdjustEdit.cs:833); value without evidence: the next free number
+            Yield = 15, // 057 (CascadeUpdateBill.cs:685); value without evidence: the next free number
+            倒扣 = 16, // 057 (ReverseView.10.cs:315); value without evidence: the next free number
+            正扣 = 17, // 057 (ReverseView.10.cs:341); value without evidence: the next free number
         }
 
         /// <summary>
@@ -4572,7 +4928,8 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// <summary>
             /// 跨仓调拨
             /// </summary>
-            KdCrossOrgTransfer = 3
+            KdCrossOrgTransfer = 3,
+            InternalTransfer = 4, // 079 (CreateNetDemandPolicy.cs:1161); no value for it in the tree: the next free number
         }
 
         /// <summary>
@@ -4694,7 +5051,9 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// <summary>
             /// 按减少
             /// </summary>
-            KdSubtractLoss = 2
+            KdSubtractLoss = 2,
+            LExtent = 3, // 057 (PlanOrderEdit.8.cs:337); value without evidence: the next free number
+            ONE = 4, // 057 (PlBatchEditPlugIn.4.cs:354); value without evidence: the next free number
         }
 
         /// <summary>
@@ -5090,6 +5449,32 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// Value "C".
             /// </summary>
             public const string kdSingleton = "C"; // '单点执行
+        }
+            /// <summary>
+        /// Close status code written into SQL by its name (079 GetIndMaterialDataPolicy.cs:201, "fclosestatus='A'"): A = not closed.
+        /// </summary>
+        public enum Enu_ClosedStatus
+        {
+            A = 0,
+            B = 1
+        }
+
+        /// <summary>
+        /// Cancel status code written into SQL by its name (079 GetIndMaterialDataPolicy.cs:201, "fcancelstatus='A'"): A = not cancelled.
+        /// </summary>
+        public enum Enu_ClientStatus
+        {
+            A = 0,
+            B = 1
+        }
+
+        /// <summary>
+        /// Demand source of an MRP calculation, compared as its number with PlanSchemaDataView.DSOption FormType
+        /// (079 GetIndMaterialDataPolicy.cs:61); no value for it in the tree: chosen without evidence.
+        /// </summary>
+        public enum Enu_MrpCalcDemSource
+        {
+            MPS_MPSSplit = 1
         }
     }
 }

@@ -11,6 +11,16 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel
 {
     public partial class MrpLogicView
     {
+        /// <summary>The logic unit's class list, separated by ';' (079 MrpModelUtil.cs:227).</summary>
+        public string LogicUnit
+        {
+            get { return Convert.ToString(this.DataEntity["LogicUnit"]); }
+            set { this.DataEntity["LogicUnit"] = value; }
+        }
+    }
+
+    public partial class MrpLogicView
+    {
         public DynamicObjectViewCollection<LogicUnitEntry> LogicUnitEntryList
         {
             get { return new DynamicObjectViewCollection<LogicUnitEntry>((this.DataEntity["LogicUnitEntry"] as DynamicObjectCollection) ?? new DynamicObjectCollection(null, this.DataEntity)); }
@@ -156,9 +166,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel
             set { this.DataEntity["DemandBillNO"] = value; }
         }
 
-        public DateTime DemandDate
+        public DateTime? DemandDate
         {
-            get { return this.DataEntity["DemandDate"] == null || this.DataEntity["DemandDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["DemandDate"]); }
+            get { return this.DataEntity["DemandDate"] == null || this.DataEntity["DemandDate"] is DBNull ? (DateTime?)null : Convert.ToDateTime(this.DataEntity["DemandDate"]); }
             set { this.DataEntity["DemandDate"] = value; }
         }
 
@@ -379,9 +389,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel
                 set { this.DataEntity["SupplyBomID_Id"] = value; }
             }
 
-            public DateTime SupplyDate
+            public DateTime? SupplyDate
             {
-                get { return this.DataEntity["SupplyDate"] == null || this.DataEntity["SupplyDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["SupplyDate"]); }
+                get { return this.DataEntity["SupplyDate"] == null || this.DataEntity["SupplyDate"] is DBNull ? (DateTime?)null : Convert.ToDateTime(this.DataEntity["SupplyDate"]); }
                 set { this.DataEntity["SupplyDate"] = value; }
             }
 
@@ -439,9 +449,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel
                 set { this.DataEntity["SupplyOrgId_Id"] = value; }
             }
 
-            public int SupplyPriority
+            public long SupplyPriority
             {
-                get { return this.DataEntity["SupplyPriority"] == null || this.DataEntity["SupplyPriority"] is DBNull ? default(int) : Convert.ToInt32(this.DataEntity["SupplyPriority"]); }
+                get { return this.DataEntity["SupplyPriority"] == null || this.DataEntity["SupplyPriority"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["SupplyPriority"]); }
                 set { this.DataEntity["SupplyPriority"] = value; }
             }
 

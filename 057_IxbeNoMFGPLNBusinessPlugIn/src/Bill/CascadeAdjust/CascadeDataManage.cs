@@ -305,7 +305,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill.CascadeAdjust
         {
             if (ListUtils.IsEmpty(billPkInfo))
                 return;
-            DynamicObject[] dyLinkInfo = ReserveLinkServiceHelper.GetReserveLinkByType(_ctx, (billPkInfo.Select(p => { return p.BillInfo; })).ToList(), Enums.PLN_ReserveModel.Enu_ReserveQueryType.Supply);
+            DynamicObject[] dyLinkInfo = ReserveLinkServiceHelper.GetReserveLinkByType(_ctx, (billPkInfo.Select(p => { return p.BillInfo; })).ToList(), Enums.PLN_ReserveModel.Enu_ReserveQueryType.KdSupply);
             if (ListUtils.IsEmpty(dyLinkInfo))
             {
                 // With no relations found the old supply cache stays as it was.

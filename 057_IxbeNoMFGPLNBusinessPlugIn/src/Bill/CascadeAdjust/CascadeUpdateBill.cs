@@ -11,6 +11,7 @@ using IxbeNo.Core.BD;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.BizService.ServiceExpr;
 using static IxbeNo.Core.MFG.EnumConst.Enums;
+using IxbeNo.Core.MFG.EnumConst;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.PLN.Reserved;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
@@ -219,7 +220,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill.CascadeAdjust
                     }
                     // The parent's adjusted quantity is turned into the child's need through the
                     // reserve link's expansion, which includes scrap.
-                    decimal realBaseAdjQty = ReserveLinkServiceHelper.GetParentExpandNeedQty(this._view.Context, baseAdjQty, reserveLinkView);
+                    decimal realBaseAdjQty = ReserveLinkServiceHelper.GetParentExpandNeedQty(this._view.Context, baseAdjQty, reserveLinkView, DataEntityExtend.GetDynamicValue<decimal>(objRowData, PLNFormDataProp.YieldRate, 100));
                     //仅存在固定损耗的情况下，所有供应行的生成数量为0
                     if (realBaseAdjQty == reserveLinkView.BaseFixScrapQty &&
                         reserveLinkView.BaseFixScrapQty > 0)
@@ -696,7 +697,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill.CascadeAdjust
             decimal denominator = parentNewBaseQty * scrapFactor * DataEntityExtend.GetDynamicValue<decimal>(ppbomData, "SupRate", 0) / 100;
             long baseNumerator = 1;
             long baseDenominator = 1;
-            MFGServiceHelper.GetDecimalGcb(this._view.Context, numerator, denominator, ref baseNumerator, ref baseDenominator);
+            MFGServiceHelper.GetDecimalGcb(this._view.Context, numerator, denominator, out baseNumerator, out baseDenominator);
             adjRow[BillEntryPlnPackageProp.ABaseAdjustQty] = ppbomNewBaseQty;
             adjRow[BillEntryPlnPackageProp.BaseNumerator] = (decimal)baseNumerator;
             adjRow[BillEntryPlnPackageProp.Basedenominator] = (decimal)baseDenominator;
@@ -845,7 +846,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill.CascadeAdjust
                         this._view.ShowErrMessage(ResManager.LoadKDString("构建级联调整的预留关系己不存在，无法进行级联变更，请刷新！", "015098000037241", SubSystemType.MFG));
                         return lstUpdate;
                     }
-                    decimal realBaseAdjQty = ReserveLinkServiceHelper.GetParentExpandNeedQty(this._view.Context, baseAdjQty, reserveLinkView);
+                    decimal realBaseAdjQty = ReserveLinkServiceHelper.GetParentExpandNeedQty(this._view.Context, baseAdjQty, reserveLinkView, DataEntityExtend.GetDynamicValue<decimal>(objRowData, PLNFormDataProp.YieldRate, 100));
                     //仅存在固定损耗的情况下，所有供应行的生成数量为0
                     if (realBaseAdjQty == reserveLinkView.BaseFixScrapQty &&
                         reserveLinkView.BaseFixScrapQty > 0)

@@ -237,7 +237,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.DynamicReport
                     ExcelOperation excelOpration = new ExcelOperation(subBusinessInfo);
                     excelOpration.BeginExport();
                     excelOpration.ExportToFile(exportDataSet, string.Empty);
-                    excelOpration.EndExport(path, SaveFileType.Xlsx);
+                    excelOpration.EndExport(path, SaveFileType.XLSX);
                     DynamicFormShowParameter downLoadParam = new DynamicFormShowParameter();
                     downLoadParam.FormId = "BOS_FileDownLoad";
                     downLoadParam.OpenStyle.ShowType = ShowType.Direct;

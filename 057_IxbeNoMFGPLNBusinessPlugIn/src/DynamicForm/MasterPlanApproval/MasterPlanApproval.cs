@@ -988,7 +988,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.MasterPlanApproval
                     curReleaseType = Enums.Enu_ReleaseType.VirtualMaterial.ToString("D");
                     break;
                 case 3:
-                    curReleaseType = Enums.Enu_ReleaseType.OutSource.ToString("D");
+                    curReleaseType = Enums.Enu_ReleaseType.PurChase.ToString("D");
                     break;
                 default:
                     curReleaseType = Enums.Enu_ReleaseType.Happened.ToString("D");

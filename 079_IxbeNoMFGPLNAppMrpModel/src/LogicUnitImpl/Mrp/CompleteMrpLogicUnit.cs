@@ -286,7 +286,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.LogicUnitImpl.Mrp
             List<SqlParam> lstSqlParam = new List<SqlParam>();
             SqlParam paramId = new SqlParam("@fcomputeid", KDDbType.String, this.MrpGlobalDataContext.ComputeId);
             // 更新主表结果状态
-            lstSqlParam.Add(new SqlParam("@FStatus", KDDbType.String, Enu_MrpCalcBillStatus.Calculated.ToString("D")));
+            lstSqlParam.Add(new SqlParam("@FStatus", KDDbType.String, Enu_MrpCalcBillStatus.KdSuccess.ToString("D")));
             lstSqlParam.Add(paramId);
             lstData.Add(new KeyValuePair<string, List<SqlParam>>(
                 string.Format(" update {0} set FStatus=@FStatus where fid=@fcomputeid ", MrpGlobalDataContext.T_MRP_COMPUTEBILL), lstSqlParam));

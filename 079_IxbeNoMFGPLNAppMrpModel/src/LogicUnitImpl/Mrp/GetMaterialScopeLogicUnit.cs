@@ -197,7 +197,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.LogicUnitImpl.Mrp
         private void InitializeLowLevelCode()
         {
             // 模拟运算不需要处理低阶码
-            if (MrpGlobalDataContext.RunMode == Enu_ModelRunMode.ImitateRunMode)
+            if (MrpGlobalDataContext.RunMode == Enu_ModelRunMode.KdRunSim)
             {
                 return;
             }
@@ -377,7 +377,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.LogicUnitImpl.Mrp
         private void CheckMaterialConflictInfo()
         {
             // 模拟运算时不检查冲突
-            if (MrpGlobalDataContext.RunMode == Enu_ModelRunMode.ImitateRunMode)
+            if (MrpGlobalDataContext.RunMode == Enu_ModelRunMode.KdRunSim)
             { 
                 return;
             }

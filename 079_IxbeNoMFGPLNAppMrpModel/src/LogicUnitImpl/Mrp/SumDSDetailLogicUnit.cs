@@ -1,3 +1,4 @@
+using IxbeNo.Core.MFG.EnumConst;
 using System;
 using System.Collections.Generic;
 using System.Linq;

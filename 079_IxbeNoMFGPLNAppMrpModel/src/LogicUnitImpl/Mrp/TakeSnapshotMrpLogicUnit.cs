@@ -28,7 +28,6 @@ using IxbeNo.MFG.App;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel;
 using IxbeNo.MFG.Contracts.PLN;
 using IxbeNo.MFG.Contracts.PLN.Reserve;
-using IxbeNo.MFG.PLN.DependencyCore.Reserve;
 using MrpModelEnum = IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
 
 namespace IxbeNo.MFG.PLN.App.MrpModel.LogicUnitImpl.Mrp
@@ -157,7 +156,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.LogicUnitImpl.Mrp
                 // on the bills that this call saved.
                 object[] ids = saveData.Select(s => s["Id"]).ToArray();
                 //提交
-                operationResult = AppServiceContext.SubmitService.Submit(Context, mtoFormMetadata.BusinessInfo, ids, OperationConst.Submit, operateOption);
+                operationResult = AppServiceContext.SubmitService.Submit(Context, mtoFormMetadata.BusinessInfo, ids, Consts_OperationNumber.Submit, operateOption);
                 // A failed submit stops before the audit and writes no message.
                 if (!operationResult.IsSuccess)
                 {
@@ -173,7 +172,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.LogicUnitImpl.Mrp
                     data.Add(new KeyValuePair<object, object>(t, ""));
                 }
                 //审核
-                operationResult = AppServiceContext.SetStatusService.SetBillStatus(Context, mtoFormMetadata.BusinessInfo, data, paramList, OperationConst.Audit, operateOption);
+                operationResult = AppServiceContext.SetStatusService.SetBillStatus(Context, mtoFormMetadata.BusinessInfo, data, paramList, Consts_OperationNumber.Audit, operateOption);
                 // Only a failed audit writes a message; WriteMtoTZResultMsg returns at once on
                 // success.
                 this.WriteMtoTZResultMsg(operationResult);

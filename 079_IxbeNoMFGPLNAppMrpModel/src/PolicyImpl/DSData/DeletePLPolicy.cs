@@ -1,6 +1,6 @@
+using IxbeNo.Core.MFG.EnumConst;
 using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
-using Kingdee.BOS.Contracts.WorkFlow;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.BusinessFlow.ReserveLogic;
 using Kingdee.BOS.Core.DynamicForm;
@@ -16,11 +16,8 @@ using static IxbeNo.Core.MFG.EnumConst.Enums;
 using IxbeNo.Core.MFG.PLN.Reserved;
 using IxbeNo.Core.MFG.PLN.Reserved.ReserveArgs;
 using IxbeNo.MFG.App;
-using IxbeNo.MFG.App.MrpModel.ParameterImpl;
-using IxbeNo.MFG.App.MrpModel.PolicyInterface;
 using IxbeNo.MFG.App.Util;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.Reserved;
 using IxbeNo.MFG.Contracts;
 using IxbeNo.MFG.Contracts.PLN;
 using IxbeNo.MFG.Contracts.PLN.Reserve;
@@ -437,7 +434,7 @@ INNER JOIN {paramWithCardinality} TT ON TT.FID=T0.FID
             DynamicObject[] lstMrpLog = mrpLogList.ToArray();
             // The log records are saved in batches before the summary message is written.
             MrpModelUtil.SplitSaveData(Context, lstMrpLog, dotMrpLogPlanOrder);
-            log.WriteLog(message, Enu_MrpLogClass.Data, Enu_MrpLogDetailClass.RemoveOrder);
+            log.WriteLog(message, PLN_MrpModel.Enu_MrpLogClass.Data, PLN_MrpModel.Enu_MrpLogDetailClass.RemoveOrder);
             #endregion
         }
 

@@ -1,3 +1,4 @@
+using IxbeNo.Core.MFG.EnumConst;
 using Kingdee.BOS;
 using static Kingdee.BOS.Context;
 using Kingdee.BOS.Core;

@@ -186,7 +186,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.DSData
 			StringBuilder strSql = new StringBuilder();
 			// Selects rows of link types 0, 1 and 2 under weak reserve or weak reference links for
 			// materials in this compute run.
-			strSql.AppendFormat("select v1.fid,v2.fentryid from t_pln_reservelink v1 inner join {0} t0 on t0.FMATERIALID = v1.FMATERIALID ", MrpGlobalDataContext.T_MRP_MATERIALDATA).AppendFormat(" and t0.fcomputeid='{0}' ", MrpGlobalDataContext.ComputeId).AppendLine(" INNER JOIN t_pln_reservelinkentry v2 on v1.fid=v2.fid and v2.flinktype in ('0','1','2') ").AppendFormat(" where (v1.freservetype='{0}' or v1.freservetype='{1}') ", Enums.PLN_ReserveModel.Enu_ReserveType.WeakReserve.ToString("D"), Enums.PLN_ReserveModel.Enu_ReserveType.WeakReference.ToString("D"));
+			strSql.AppendFormat("select v1.fid,v2.fentryid from t_pln_reservelink v1 inner join {0} t0 on t0.FMATERIALID = v1.FMATERIALID ", MrpGlobalDataContext.T_MRP_MATERIALDATA).AppendFormat(" and t0.fcomputeid='{0}' ", MrpGlobalDataContext.ComputeId).AppendLine(" INNER JOIN t_pln_reservelinkentry v2 on v1.fid=v2.fid and v2.flinktype in ('0','1','2') ").AppendFormat(" where (v1.freservetype='{0}' or v1.freservetype='{1}') ", Enums.PLN_ReserveModel.Enu_ReserveType.KdWeaked.ToString("D"), Enums.PLN_ReserveModel.Enu_ReserveType.KdWeaked.ToString("D"));
 			if (!ObjectUtils.IsNullOrEmpty(srcFormId))
 			{
 				strSql.AppendFormat(" and v1.FSRCFORMID = '{0}' ", srcFormId);
@@ -315,7 +315,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.DSData
 			StringBuilder strSql = new StringBuilder();
 			// Finds weak reservations whose demand is a safety stock bill or inventory, for
 			// materials in this compute run.
-			strSql.AppendFormat("select v1.fid from t_pln_reservelink v1 inner join {0} t0 on t0.FMATERIALID = v1.FMATERIALID ", MrpGlobalDataContext.T_MRP_MATERIALDATA).AppendFormat(" and t0.fcomputeid='{0}' ", MrpGlobalDataContext.ComputeId).AppendFormat(" where v1.freservetype='{0}' and (v1.fdemandformid = '{1}' or v1.fdemandformid = '{2}') ", Enums.PLN_ReserveModel.Enu_ReserveType.WeakReserve.ToString("D"), "BD_SAFESTOCKBILL", "STK_Inventory");
+			strSql.AppendFormat("select v1.fid from t_pln_reservelink v1 inner join {0} t0 on t0.FMATERIALID = v1.FMATERIALID ", MrpGlobalDataContext.T_MRP_MATERIALDATA).AppendFormat(" and t0.fcomputeid='{0}' ", MrpGlobalDataContext.ComputeId).AppendFormat(" where v1.freservetype='{0}' and (v1.fdemandformid = '{1}' or v1.fdemandformid = '{2}') ", Enums.PLN_ReserveModel.Enu_ReserveType.KdWeaked.ToString("D"), "BD_SAFESTOCKBILL", "STK_Inventory");
 			if (MrpGlobalDataContext.IsMrpPlan && !MrpGlobalDataContext.IsMpsPlan)
 			{
 				strSql.AppendFormat(" and t0.fplanningstrategy <> '{0}' ", Enums.Enu_PlanStrategy.ByForecast.ToString("D"));

@@ -44,7 +44,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.DSData
             this.isOnlyMrpMaterial = this.MrpGlobalDataContext.IsMrpPlanOnly;
 
             // This entry does not depend on the two flags below, so it is always present.
-            this.dctFreeLinkFunc[Enums.PLN_MrpModel.Enu_ReserveLinkFreeType.DeleteNothingAndUpdateSafe.ToString("D")] = this.DeleteNothingBran;//无策略不需要释放，但是需要重新计算安全库存
+            this.dctFreeLinkFunc[Enums.PLN_MrpModel.Enu_ReserveLinkFreeType.KdFreeNothing.ToString("D")] = this.DeleteNothingBran;//无策略不需要释放，但是需要重新计算安全库存
             // The two flags choose one of four handler pairs. Both DeleteAllExceptManual and
             // DeleteAllWeakedAndUpdateSafe are always registered, keyed by the enum's numeric
             // string.
@@ -52,26 +52,26 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.DSData
             {
                 if (this.freeLinkByForecast)
                 {
-                    this.dctFreeLinkFunc[Enums.PLN_MrpModel.Enu_ReserveLinkFreeType.DeleteAllExceptManual.ToString("D")] = this.DeleteAllExceptManualByBillByForecastBran;//按需求和预测
-                    this.dctFreeLinkFunc[Enums.PLN_MrpModel.Enu_ReserveLinkFreeType.DeleteAllWeakedAndUpdateSafe.ToString("D")] = this.DeleteAllWeakedByBillByForecastBran;//按需求和预测
+                    this.dctFreeLinkFunc[Enums.PLN_MrpModel.Enu_ReserveLinkFreeType.KdFreeAllExceptManual.ToString("D")] = this.DeleteAllExceptManualByBillByForecastBran;//按需求和预测
+                    this.dctFreeLinkFunc[Enums.PLN_MrpModel.Enu_ReserveLinkFreeType.KdFreeAllWeaked.ToString("D")] = this.DeleteAllWeakedByBillByForecastBran;//按需求和预测
                 }
                 else
                 {
-                    this.dctFreeLinkFunc[Enums.PLN_MrpModel.Enu_ReserveLinkFreeType.DeleteAllExceptManual.ToString("D")] = this.DeleteAllExceptManualByBillBran;//按需求不按预测
-                    this.dctFreeLinkFunc[Enums.PLN_MrpModel.Enu_ReserveLinkFreeType.DeleteAllWeakedAndUpdateSafe.ToString("D")] = this.DeleteAllWeakedByBillBran;//按需求不按预测
+                    this.dctFreeLinkFunc[Enums.PLN_MrpModel.Enu_ReserveLinkFreeType.KdFreeAllExceptManual.ToString("D")] = this.DeleteAllExceptManualByBillBran;//按需求不按预测
+                    this.dctFreeLinkFunc[Enums.PLN_MrpModel.Enu_ReserveLinkFreeType.KdFreeAllWeaked.ToString("D")] = this.DeleteAllWeakedByBillBran;//按需求不按预测
                 }
             }
             else
             {
                 if (this.freeLinkByForecast)
                 {
-                    this.dctFreeLinkFunc[Enums.PLN_MrpModel.Enu_ReserveLinkFreeType.DeleteAllExceptManual.ToString("D")] = this.DeleteAllExceptManualByForecastBran;//不按需求只按预测
-                    this.dctFreeLinkFunc[Enums.PLN_MrpModel.Enu_ReserveLinkFreeType.DeleteAllWeakedAndUpdateSafe.ToString("D")] = this.DeleteAllWeakedByForecastBran;//不按需求只按预测
+                    this.dctFreeLinkFunc[Enums.PLN_MrpModel.Enu_ReserveLinkFreeType.KdFreeAllExceptManual.ToString("D")] = this.DeleteAllExceptManualByForecastBran;//不按需求只按预测
+                    this.dctFreeLinkFunc[Enums.PLN_MrpModel.Enu_ReserveLinkFreeType.KdFreeAllWeaked.ToString("D")] = this.DeleteAllWeakedByForecastBran;//不按需求只按预测
                 }
                 else
                 {
-                    this.dctFreeLinkFunc[Enums.PLN_MrpModel.Enu_ReserveLinkFreeType.DeleteAllExceptManual.ToString("D")] = this.DeleteAllExceptManualBran;//不按需求不按预测
-                    this.dctFreeLinkFunc[Enums.PLN_MrpModel.Enu_ReserveLinkFreeType.DeleteAllWeakedAndUpdateSafe.ToString("D")] = this.DeleteAllWeakedBran;//不按需求不按预测
+                    this.dctFreeLinkFunc[Enums.PLN_MrpModel.Enu_ReserveLinkFreeType.KdFreeAllExceptManual.ToString("D")] = this.DeleteAllExceptManualBran;//不按需求不按预测
+                    this.dctFreeLinkFunc[Enums.PLN_MrpModel.Enu_ReserveLinkFreeType.KdFreeAllWeaked.ToString("D")] = this.DeleteAllWeakedBran;//不按需求不按预测
                 }
             }
         }

@@ -220,7 +220,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
                 return;
             }
             // 如果是模拟MRP，直接返回
-            if (this.MrpGlobalDataContext.RunMode == Enu_ModelRunMode.Simulation)
+            if (this.MrpGlobalDataContext.RunMode == Enu_ModelRunMode.KdRunSim)
             {
                 return;
             }

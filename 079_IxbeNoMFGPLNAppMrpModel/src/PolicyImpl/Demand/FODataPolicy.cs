@@ -12,9 +12,7 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Core.Enums;
-using IxbeNo.Core.MFG.MRP.Base;
 using Kingdee.BOS;
-using IxbeNo.Core.MFG.MRP;
 using static IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
 using Kingdee.BOS.Util;
 using IxbeNo.MFG.App;
@@ -36,7 +34,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
         {
             get
             {
-                return Enu_MrpLogDetailClass.FO;
+                return Enu_MrpLogDetailClass.KdCalcIndFoInfo;
             }
         }
 
@@ -92,7 +90,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
             bool isEnableWriteOff = this.MrpGlobalDataContext.IsEnableMultiOrgWriteOff;
             // isWriteOff is true when any selected demand option has the FN form type; it is kept
             // as a field because OnPrepareQueryObject reads it later.
-            isWriteOff = this.MrpGlobalDataContext.SchemaDataView.DSOptionList.Where(c => c.IsSelect && c.FormType == ((int)Enu_MrpFormType.FN).ToString()).ToList().Count > 0;
+            isWriteOff = this.MrpGlobalDataContext.SchemaDataView.DSOptionList.Where(c => c.IsSelect && c.FormType == ((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_DirectDemandSourceType.KdWriteOff).ToString()).ToList().Count > 0;
             // The policy runs only with multi-org write-off enabled, an FN option selected and no
             // ATO material in the run.
             return isEnableWriteOff && isWriteOff && !this.MrpGlobalDataContext.IsHasAtoMaterial;
@@ -296,7 +294,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
                 }
                 else if (MrpGlobalDataContext.HasOrgFunc(Context, supplyOrgId, BusinessInfoConst.IsStoreOut))
                 {
-                    demandData.ReleaseType = Enu_ReleaseType.PPBOM.ToString("D");
+                    demandData.ReleaseType = Enums.Enu_ReleaseType.PPBOM.ToString("D");
                     demandData.BomId_Id = 0;
                 }
             }

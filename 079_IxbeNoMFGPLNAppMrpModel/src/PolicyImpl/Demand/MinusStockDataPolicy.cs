@@ -54,7 +54,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
         /// </summary>
         protected override Enu_MrpLogDetailClass DetialClass
         {
-            get { return Enu_MrpLogDetailClass.MinusStock; }
+            get { return Enu_MrpLogDetailClass.KdCalcDemMinusStock; }
         }
         /// <summary>
         /// 是否使用物料主表Id

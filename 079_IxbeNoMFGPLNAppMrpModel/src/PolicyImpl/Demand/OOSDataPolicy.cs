@@ -5,7 +5,6 @@ using Kingdee.BOS.Resource;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.EnumConst;
 using static IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
-using IxbeNo.Core.MFG.MRP.Base;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel;
 using System.Text;
 
@@ -27,7 +26,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
         {
             get
             {
-                return Enu_MrpLogDetailClass.OutSource;
+                return Enu_MrpLogDetailClass.KdCalcDemOOS;
             }
         }
 

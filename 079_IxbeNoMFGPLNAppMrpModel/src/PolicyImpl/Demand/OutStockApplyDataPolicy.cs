@@ -48,7 +48,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
         /// </summary>
         protected override Enu_MrpLogDetailClass DetialClass
         {
-            get { return Enu_MrpLogDetailClass.OutStockRequireBill; }
+            get { return Enu_MrpLogDetailClass.KdCalcDemOSA; }
         }
 
         /// <summary>

@@ -15,7 +15,6 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using IxbeNo.MFG.App;
-using IxbeNo.Core.MFG.MRP.Base;
 
 namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
 {
@@ -35,7 +34,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
         {
             get
             {
-                return Enu_MrpLogDetailClass.PrdFM;
+                return Enu_MrpLogDetailClass.KdCalcDemPrdFM;
             }
         }
 
@@ -87,8 +86,8 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
                 , entityTable.TableNameAs
                 , moEntryIdField.FieldName)
                 .AppendFormat(" and moe_a.fstatus>'{0}' and moe_a.fstatus<'{1}' "
-                , (int)BillAppStatusEnum.NotPublish   //至少是已下达的
-                , (int)BillAppStatusEnum.Closed);//未关闭
+                , (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_MOREQ_Status.KdPlanConfirm   //至少是已下达的
+                , (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_MOREQ_Status.KdClose);//未关闭
 
             // Only production orders with cancel status 'A' are kept.
             sb.AppendFormat(" inner join t_prd_mo mo on moe_a.fid=mo.fid and mo.fcancelstatus='{0}' "

@@ -47,7 +47,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
         /// </summary>
         protected override Enu_MrpLogDetailClass DetialClass
         {
-            get { return Enu_MrpLogDetailClass.PPBOM; }
+            get { return Enu_MrpLogDetailClass.KdCalcDemPPBomInfo; }
         }
         /// <summary>
         /// 需求产品字段

@@ -28,7 +28,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
 
         protected override Enu_MrpLogDetailClass DetialClass
         {
-            get { return Enu_MrpLogDetailClass.PrdRM; }
+            get { return Enu_MrpLogDetailClass.KdCalcDemPrdRM; }
         }
 
         protected override BaseDataField MaterialField

@@ -110,7 +110,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
 
         protected override void PreprocessDataObject(DynamicObject dataEntity, ref bool bCancel)
         {
-            DemandData demandData = dataEntity as DemandData;
+            DemandData demandData = (DemandData)dataEntity;
             // Every base quantity is set to the executed quantity before base processing, so the
             // base sees the issued amount and not the ordered one.
             demandData.BaseGrossQty = demandData.BaseQty = demandData.BaseDemandQty = demandData.BaseOrderQty = demandData.BaseExecQty;

@@ -40,7 +40,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
         {
             get
             {
-                return Enu_MrpLogDetailClass.RQ_ORDER;
+                return Enu_MrpLogDetailClass.KdCalcDemRO;
             }
         }
 

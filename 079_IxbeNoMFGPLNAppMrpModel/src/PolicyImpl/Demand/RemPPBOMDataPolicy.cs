@@ -35,7 +35,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
         {
             get
             {
-                return Enu_MrpLogDetailClass.Rem_PRD_PPBOM;
+                return Enu_MrpLogDetailClass.KdCalcDemRemPPbom;
             }
         }        
         protected override BaseDataField MaterialField

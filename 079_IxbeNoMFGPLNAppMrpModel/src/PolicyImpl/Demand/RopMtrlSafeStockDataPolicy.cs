@@ -44,7 +44,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
 
         protected override void PreprocessDataObject(DynamicObject dataEntity, ref bool bCancel)
         {
-            DemandData demandData = dataEntity as DemandData;
+            DemandData demandData = (DemandData)dataEntity;
             // The quantity is set to 1 only during base processing, likely so that rows are not
             // dropped as zero demand. It is then reset to 0, so no quantity is demanded.
             demandData.BaseDemandQty = 1;

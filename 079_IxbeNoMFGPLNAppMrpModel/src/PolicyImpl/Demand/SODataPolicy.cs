@@ -11,26 +11,17 @@ using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.EnumConst;
 using static IxbeNo.Core.MFG.EnumConst.Enums;
 using static IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
-using IxbeNo.Core.MFG.MRP;
-using IxbeNo.Core.MFG.MRP.Model;
-using IxbeNo.Core.MFG.PLN.Consts;
 using IxbeNo.MFG.App;
-using IxbeNo.MFG.App.Core;
-using IxbeNo.MFG.App.Utils;
-using IxbeNo.MFG.App.Utils.PLN;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel;
 using IxbeNo.MFG.Contracts;
 using IxbeNo.MFG.Contracts.PLN;
 using IxbeNo.MFG.PLN.App.MrpModel;
-using IxbeNo.MFG.PLN.App.MrpModel.Utils;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Text;
-using Kingdee.BOS.Orm.MetaModel;
-using IxbeNo.MFG.PLN.App.MrpModel.ProuductData;
 using KDField = Kingdee.BOS.Core.Metadata.FieldElement.Field;
 using DemandData = IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView.DemandData;
 using MaterialData = IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView.MaterialData;
@@ -190,8 +181,8 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
             //配置类物料，又不是模拟运算，又没有录入标准BOM（多个BOM均有效，但是都没有标准的）的行，则不参与本次MRP
             //因为使用了V4.6的方案类型的算法，导致到时候到底最后取哪个DS行的物料进行展BOM，不确定；配置历史数据也可能是如此，所以预处理就能够提示出来，不参与计算
             //模拟运算还不确定是否需要提示，因为到时候无法指定具体的方案
-            if (this.MrpGlobalDataContext.RunMode == Enu_ModelRunMode.MrpCal
-                && materialData.ErpClsId == ((int)BOSEnums.Enu_MaterialType.MATERIAL_CONFIGERABLEPRODUCT).ToString("D") //配置类
+            if (this.MrpGlobalDataContext.RunMode == Enu_ModelRunMode.KdRunMrp
+                && materialData.ErpClsId == ((int)BOSEnums.Enu_MaterialType.KdPZ).ToString("D") //配置类
                 && tempData.BomId_Id <= 0 //没有录入标准BOM
                 )
             {
@@ -253,12 +244,12 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
                 // Organisations with the GYS function take the scheme's planning attribute;
                 // purchase-only organisations are forced to the MRP release type with no BOM; any
                 // other organisation leaves the release type unchanged.
-                if (this.MrpGlobalDataContext.HasOrgFunc(Context, supplyOrgId, OrgFuncs.GYS_Func))
+                if (this.MrpGlobalDataContext.HasOrgFunc(Context, supplyOrgId, BOSEnums.Enu_OrgFuncs.GYS_Func))
                 {
                     //供应组织勾选[计划管控]才需询该方案的物料计划属性
                     base.ProcessDemandReleaseType(dataEntity, materialRowView);
                 }
-                else if (this.MrpGlobalDataContext.HasOrgFunc(Context, supplyOrgId, OrgFuncs.Purchase_Institution))
+                else if (this.MrpGlobalDataContext.HasOrgFunc(Context, supplyOrgId, BOSEnums.Enu_OrgFuncs.Purchase_Institution))
                 {
                     tempData.ReleaseType = Enu_ReleaseType.MRPReleaseType.ToString("D");
                     tempData.BomId_Id = 0;

@@ -7,7 +7,6 @@ using IxbeNo.Core.MFG;
 using static IxbeNo.Core.MFG.EnumConst.Enums;
 using static IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.Core.MFG.Utils.Parameters;
 using IxbeNo.MFG.App;
 using static IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel;
@@ -88,8 +87,8 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
 
         protected override void PreprocessDataObject(DynamicObject dataEntity, ref bool bCancel)
         {
-            DemandData demandData = dataEntity as DemandData;
-            var materialData = MrpGlobalDataContext.DSMaterialItems[demandData.MaterialId_Id] as MrpMaterialDataForDSView;
+            DemandData demandData = (DemandData)dataEntity;
+            var materialData = (MrpMaterialDataForDSView)MrpGlobalDataContext.DSMaterialItems[demandData.MaterialId_Id];
             // 采购服务 BD_MATERIAL.FErpClsID=13 不生成需求
             if (materialData.ErpClsId.Equals("13"))
             {
@@ -122,7 +121,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
 
             base.PreprocessDataObject(dataEntity, ref bCancel);
 
-            DemandData demandData2 = dataEntity as DemandData;
+            DemandData demandData2 = (DemandData)dataEntity;
             if (StringUtils.EqualsIgnoreCase(this.SafeStockPriority, "H"))
             {
                 // "H" compares case-insensitively and gives priority 100. Any other value gives
@@ -140,7 +139,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
 
             if (this.MrpMetadataContext.SafeStockNeedLeadDate)
             {
-                MaterialData materialData2 = this.MrpGlobalDataContext.MaterialDataObject(demandData2.MaterialId_Id) as MaterialData;
+                MaterialData materialData2 = (MaterialData)this.MrpGlobalDataContext.MaterialDataObject(demandData2.MaterialId_Id);
                 if (!ObjectUtils.IsNullOrEmpty(materialData2))
                 {
                     // 基本前置期
@@ -161,7 +160,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
                     // then the demand org's. A result of 0 means none was found.
                     if (demandData2.WorkCalId_Id > 0)
                     {
-                        workCalId = MrpDSDataUtil.FindWorkCalId(this.MrpGlobalDataContext, demandData2.WorkCalId_Id, (int)enumMrpOrgType.OrgTypeDemandOrg);
+                        workCalId = MrpDSDataUtil.FindWorkCalId(this.MrpGlobalDataContext, demandData2.WorkCalId_Id, (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_CalendarOwnerLayerType.KdOrgan);
                     }
                     else
                     {
@@ -170,10 +169,10 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
                     if (workCalId == 0)
                     {
                         // 采供关系 > 调度需求组织 > 默认
-                        workCalId = MrpDSDataUtil.FindWorkCalId(this.MrpGlobalDataContext, demandData2.SupplyOrgId_Id, (int)enumMrpOrgType.OrgTypeSupplyOrg);
+                        workCalId = MrpDSDataUtil.FindWorkCalId(this.MrpGlobalDataContext, demandData2.SupplyOrgId_Id, (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_CalendarOwnerLayerType.KdOrgan);
                         if (workCalId == 0)
                         {
-                            workCalId = MrpDSDataUtil.FindWorkCalId(this.MrpGlobalDataContext, demandData2.DemandOrgId_Id, (int)enumMrpOrgType.OrgTypeSupplyOrg);
+                            workCalId = MrpDSDataUtil.FindWorkCalId(this.MrpGlobalDataContext, demandData2.DemandOrgId_Id, (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_CalendarOwnerLayerType.KdOrgan);
                         }
                     }
                     // The date moves only for a non-zero offset, a calendar that was found and a

@@ -46,7 +46,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
 		{
 			get
 			{
-				return Enu_MrpLogDetailClass.CASUBPPBOM;
+				return Enu_MrpLogDetailClass.KdCalcDemSubPPBomInfo;
 			}
 		}
 

@@ -26,7 +26,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
 
         protected override Enu_MrpLogDetailClass DetialClass
         {
-            get { return Enu_MrpLogDetailClass.Transfer; }
+            get { return Enu_MrpLogDetailClass.KdCalcDemTD; }
         }
 
         /// <summary>

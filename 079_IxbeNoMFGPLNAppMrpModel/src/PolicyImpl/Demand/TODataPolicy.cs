@@ -25,7 +25,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
     public class TODataPolicy : AbstractDemandDataPolicy
     {
         protected override string LogKeyString => ResManager.LoadKDString("分布式调出单", "015095000003072", SubSystemType.MFG);
-        protected override Enums.PLN_MrpModel.Enu_MrpLogDetailClass DetialClass => Enums.PLN_MrpModel.Enu_MrpLogDetailClass.TODataPolicy;
+        protected override Enums.PLN_MrpModel.Enu_MrpLogDetailClass DetialClass => Enums.PLN_MrpModel.Enu_MrpLogDetailClass.KdCalcDemTO;
 
         /// <summary>
         /// 需求组织字段

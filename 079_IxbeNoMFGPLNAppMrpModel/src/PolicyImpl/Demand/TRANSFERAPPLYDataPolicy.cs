@@ -40,7 +40,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
         {
             get
             {
-                return Enu_MrpLogDetailClass.TRANSFERAPPLYBILLDEMAND;
+                return Enu_MrpLogDetailClass.KdCalcDemTFA;
             }
         }
         /// <summary>

@@ -27,7 +27,6 @@ using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel;
 using static IxbeNo.MFG.Common.BusinessEntity.PLN.PlanSchemaDataView;
 using IxbeNo.MFG.Contracts;
 using IxbeNo.MFG.Contracts.PLN;
-using IxbeNo.MFG.Contracts.PLN.MrpModel;
 using IxbeNo.MFG.Contracts.PLN.Reserve;
 using IxbeNo.MFG.Contracts.PLN.WriteOff;
 namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
@@ -141,7 +140,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
 
             bool isEnableOrgWriteOff = this.MrpGlobalDataContext.IsEnableMultiOrgWriteOff;
             //是否启用了按组织间冲销策略
-            bool isNeedOrgWriteOff = this.MrpGlobalDataContext.SchemaDataView.DSOptionList.Where(c => c.IsSelect && c.FormType == ((int)BillAppType.WOR).ToString()).ToList().Count > 0;
+            bool isNeedOrgWriteOff = this.MrpGlobalDataContext.SchemaDataView.DSOptionList.Where(c => c.IsSelect && c.FormType == ((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_DirectDemandSourceType.KdWriteOff).ToString()).ToList().Count > 0;
 
             //如果需求方案勾选了组织间冲销,但是没有启用泛组织,不执行
             if (isNeedOrgWriteOff && !isEnableOrgWriteOff)
@@ -178,7 +177,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
                 {
                     var curMatView = (MaterialData)MrpGlobalDataContext.DSMaterialItems[demandData.MaterialId_Id];
                     //如果是销售配置类物料,没有选中BOM,需要给出提示信息,如果是配置明细的那行,在转需求的时候已经过滤掉没有BOM的行,添加提示信息只针对主物料行
-                    if (MrpGlobalDataContext.RunMode == Enu_ModelRunMode.NORMAL && curMatView.ErpClsId == ((int)Enu_MaterialType.SalsConfig).ToString() && demandData.BomId_Id <= 0)
+                    if (MrpGlobalDataContext.RunMode == Enu_ModelRunMode.NORMAL && curMatView.ErpClsId == ((int)IxbeNo.Core.BD.Enums.Enu_MtrlErpClsID.PZ).ToString() && demandData.BomId_Id <= 0)
                     {
                         bCancel = true;
                         ExtendServiceProvider.GetService<IMrpLogService>().WriteLog(string.Format(ResManager.LoadKDString("销售订单{0}第{1}行配置类物料{2}没有录入标准BOM，不参与本次MRP计算", "015095000003395", SubSystemType.MFG), demandData.RelationBillNo, demandData.RelationEntrySeq, curMatView.MaterialNumber), Enu_MrpLogClass.Error, Enu_MrpLogDetailClass.MrpModel_MrpErrorInfo2, false);
@@ -220,12 +219,12 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
                 if (supplyOrgId > 0)
                 {
                     //如果是工厂组织,不改变原下达类型
-                    if (this.MrpGlobalDataContext.HasOrgFunc(this.Context, supplyOrgId, Enu_OrgFuncs.PUR))
+                    if (this.MrpGlobalDataContext.HasOrgFunc(this.Context, supplyOrgId, BOSEnums.Enu_OrgFuncs.PUR))
                     {
                         base.ProcessDemandReleaseType(dataEntity,materialRowView);
                         return;
                     }
-                    else if (this.MrpGlobalDataContext.HasOrgFunc(this.Context, supplyOrgId, Enu_OrgFuncs.SAL)) //如果是配送中心,则相当于MTO策略处理
+                    else if (this.MrpGlobalDataContext.HasOrgFunc(this.Context, supplyOrgId, BOSEnums.Enu_OrgFuncs.SAL)) //如果是配送中心,则相当于MTO策略处理
                     {
                         demandData.ReleaseType = ((int)(Enu_ReleaseType.MTO)).ToString();
                         demandData.BomId_Id = 0;

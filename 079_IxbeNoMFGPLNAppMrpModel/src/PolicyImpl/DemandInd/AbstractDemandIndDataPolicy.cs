@@ -3,7 +3,6 @@ using Kingdee.BOS.Core.Metadata.EntityElement;
 using IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Core.Metadata.QueryElement;
-using IxbeNo.MFG.Common.BusinessEntity.MFG.EnumConst;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
@@ -100,7 +99,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.DemandInd
         {
             // 是否选择销售备货 单据类型：保存，需求来源非物料，需求规划范围设置了维度范围、需求规划范围是否勾选计算维度、
             var existsDemandInByInventoryOption = this.MrpGlobalDataContext.SchemaDataView.DSOptionList
-                .Where(c => c.IsSelect && c.FormType == ((int)EnumComputedSrcType.销售订单).ToString()).ToList().Count > 0;
+                .Where(c => c.IsSelect && c.FormType == ((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_DirectDemandSourceType.KdSO).ToString()).ToList().Count > 0;
 
             // 计算前：补充维度范围【规划范围中的需求维度勾选了“计算选项”且需求范围选择单据类型时，可继续补充维度范围】
             return ((this.MrpGlobalDataContext.ComputeDataObjects.Count > 0 && this.MrpGlobalDataContext.RunMode == IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_ModelRunMode.batchPlan)

@@ -1,3 +1,4 @@
+using IxbeNo.Core.MFG.EnumConst;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Metadata.QueryElement;
@@ -5,10 +6,8 @@ using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Core.Util;
 using Kingdee.BOS.Orm.DataEntity;
 using IxbeNo.Core.MFG;
-using IxbeNo.Core.MFG.MRP.Base;
 using static IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel;
-using IxbeNo.MFG.Contracts.PLN.MrpModel;
 using System.Linq;
 using System.Text;
 
@@ -110,7 +109,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.DemandInd
         {
             base.OnPrepareQueryParameter(para);
             // Set after the base call so the left join default overrides whatever the base chose.
-            para.DefaultJoinOption = QueryBuilderParemeter.JoinOption.LEFTJOIN;
+            para.DefaultJoinOption = QueryBuilderParemeter.JoinOption.LeftJoin;
         }
 
         protected override string OnPrepareMaterialControlFilter(QueryInfo queryInfo, string materialTableNameAs)

@@ -264,9 +264,9 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.MaterialScope
                 DynamicObject calendarEndRow = null;
                 DynamicObject calendarSysRow = null;
 
-                calendarCacheObj.TryGetWorkDateEntityRow(MrpGlobalDataContext.StartDate, ref calendarBeginRow, true);
-                calendarCacheObj.TryGetWorkDateEntityRow(MrpGlobalDataContext.EndDate, ref calendarEndRow, true);
-                calendarCacheObj.TryGetWorkDateEntityRow(MrpGlobalDataContext.SysDateTime, ref calendarSysRow, true);
+                calendarCacheObj.TryGetWorkDateEntityRow(MrpGlobalDataContext.StartDate, out calendarBeginRow, true);
+                calendarCacheObj.TryGetWorkDateEntityRow(MrpGlobalDataContext.EndDate, out calendarEndRow, true);
+                calendarCacheObj.TryGetWorkDateEntityRow(MrpGlobalDataContext.SysDateTime, out calendarSysRow, true);
                 // If the system date is not a work day, the plain date row is accepted; only a
                 // date absent from the calendar altogether is logged, and the calendar-day values
                 // above are kept.
@@ -332,9 +332,9 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.MaterialScope
             List<string> lstOrderPolicy = new List<string>();
             // The strategy values are quoted enum numbers, matching how FPlanningStrategy is
             // compared in SQL.
-            lstOrderPolicy.Add(string.Format("'{0}'", Enu_PlanStrategy.PS_MPS.ToString("D")));
-            lstOrderPolicy.Add(string.Format("'{0}'", Enu_PlanStrategy.PS_MRP.ToString("D")));
-            lstOrderPolicy.Add(string.Format("'{0}'", Enu_PlanStrategy.PS_NONE.ToString("D")));
+            lstOrderPolicy.Add(string.Format("'{0}'", Enu_PlanStrategy.KdMPS.ToString("D")));
+            lstOrderPolicy.Add(string.Format("'{0}'", Enu_PlanStrategy.KdMRP.ToString("D")));
+            lstOrderPolicy.Add(string.Format("'{0}'", Enu_PlanStrategy.KdNone.ToString("D")));
 
             StringBuilder fsb = new StringBuilder();
             Field planField = TargetFormMetadata.BusinessInfo.GetField("FPlanningStrategy");
@@ -343,7 +343,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.MaterialScope
                 planEntityTable.TableNameAs, String.Join(",", lstOrderPolicy));
             // Order policy is filtered only in an MRP run; other run modes select on planning
             // strategy alone.
-            if (MrpGlobalDataContext.RunMode == Enu_ModelRunMode.MRPRun)
+            if (MrpGlobalDataContext.RunMode == Enu_ModelRunMode.KdRunMrp)
             {
                 fsb.AppendLine(GetMaterialOrderPolicyFilterString(planEntityTable));
             }

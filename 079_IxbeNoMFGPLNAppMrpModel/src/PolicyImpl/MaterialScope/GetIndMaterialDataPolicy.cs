@@ -48,7 +48,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.MaterialScope
             base.OnInitializeDataPolicy();
 
             // 获取订货策略 None
-            this.planStrategyNone = Enums.Enu_PlanStrategy.None.ToString("D");
+            this.planStrategyNone = Enums.Enu_PlanStrategy.KdNone.ToString("D");
 
             //是否同时勾选MPS计划和MRP计划
             this.isMpsAndMrp = this.MrpGlobalDataContext.IsMrpPlan && this.MrpGlobalDataContext.IsMpsPlan;

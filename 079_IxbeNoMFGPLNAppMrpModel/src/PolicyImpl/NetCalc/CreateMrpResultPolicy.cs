@@ -64,7 +64,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc
         {
             // The plan model enumeration is compared through its numeric string form, as the
             // schema stores it.
-            this.KdCooperatePlan = this.MrpGlobalDataContext.SchemaDataView.PlanModel == Enums.PLN_MrpModel.Enu_PlanModel.Enu_CooperatePlan.ToString("D");
+            this.KdCooperatePlan = this.MrpGlobalDataContext.SchemaDataView.PlanModel == Enums.PLN_MrpModel.Enu_PlanModel.KdCooperatePlan.ToString("D");
 
             base.OnInitializeDataPolicy();
         }

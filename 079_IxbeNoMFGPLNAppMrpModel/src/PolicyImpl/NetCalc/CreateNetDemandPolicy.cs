@@ -1,3 +1,4 @@
+using ORG_Organizations = IxbeNo.MFG.Common.BusinessEntity.PRD.MoveMtrlBillView.ORG_Organizations;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -190,7 +191,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc
             {
                 // 按供应优先级分配
                 decimal splitSupplyQty = MathUtil.Round(
-                    dShortQty * listSupplyInfoRowData[index].FSUPRate / totalSupplyPriority, materialRowView.BaseUnitID.Precision);
+                    dShortQty * listSupplyInfoRowData[index].FSUPRate / totalSupplyPriority, (int)materialRowView.BaseUnitID.Precision);
                 // 最后一个分解取剩余的全部需求
                 if (index == listSupplyInfoRowData.Count - 1)
                 {
@@ -209,7 +210,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc
 
                 //采购生产比例拆分
                 decimal POQty = MathUtil.Round(
-                    splitSupplyQty * listSupplyInfoRowData[index].PurRate, materialRowView.BaseUnitID.Precision);
+                    splitSupplyQty * listSupplyInfoRowData[index].PurRate, (int)materialRowView.BaseUnitID.Precision);
 
                 // 采购量不等于0时，才生成净需求；
                 if (POQty > 0)
@@ -221,7 +222,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc
                 // own-production remainder below absorbs their rounding, so the three parts always
                 // sum to splitSupplyQty.
                 decimal POSubs = MathUtil.Round(
-                    splitSupplyQty * listSupplyInfoRowData[index].SubRate, materialRowView.BaseUnitID.Precision);
+                    splitSupplyQty * listSupplyInfoRowData[index].SubRate, (int)materialRowView.BaseUnitID.Precision);
                 // 委外量不等于0时，才生成净需求；
                 if (POSubs > 0)
                 {
@@ -298,7 +299,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc
                 decimal splitRate = dyEntryObj.GetDynamicValue("SplitRate", 0m);
                 // 按比例分配
                 decimal splitSupplyQty = MathUtil.Round(
-                    supplyQty * splitRate / totalSplitRate, materialRowView.BaseUnitID.Precision);
+                    supplyQty * splitRate / totalSplitRate, (int)materialRowView.BaseUnitID.Precision);
                 // 最后一个分解取剩余的全部需求
                 if (i == tagetEntryDatas.Count - 1)
                 {
@@ -1386,10 +1387,10 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc
                         switch (bomUse)
                         {
                             // 自制用途
-                            case Enu_BOMUse.Production:
+                            case Enu_BOMUse.PRODUCTION:
                                 return Enu_ReleaseType.Mo;
                             // 委外用途
-                            case Enu_BOMUse.Subcontracting:
+                            case Enu_BOMUse.SUBCONTRACTING:
                                 return Enu_ReleaseType.SubRequest;
                         }
                     }

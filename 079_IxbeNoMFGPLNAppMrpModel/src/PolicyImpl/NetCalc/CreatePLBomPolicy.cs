@@ -1,3 +1,4 @@
+using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.ENG.BomExpand.PlugIn;
 using Kingdee.BOS;
 using Kingdee.BOS.Core;
@@ -20,7 +21,6 @@ using IxbeNo.MFG.Common.BusinessEntity.PLN;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel;
 using IxbeNo.MFG.Contracts;
 using IxbeNo.MFG.Contracts.ENG;
-using IxbeNo.MFG.DependencyCore;
 using IxbeNo.MFG.PLN;
 using IxbeNo.MFG.PLN.App.MrpModel.MrpPlugIn;
 using IxbeNo.MFG.PLN.App.MrpModel.Util;
@@ -491,13 +491,13 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc
                 }
                 return;
             }
-            Enu_ScrapRateType enu_ScrapRateType = Enu_ScrapRateType.Multi;
+            Enu_ScrapRateType enu_ScrapRateType = Enu_ScrapRateType.kdByMultiply;
             // The loss formula is read once per supply organisation and cached for the life of
             // this policy instance. A setting that is not stored falls back to Multi.
             if(!this.DicSysParaLossFormula.TryGetValue((long)planOrderDataView.SupplyOrgId_Id, out enu_ScrapRateType))
             {
                 enu_ScrapRateType = (Enu_ScrapRateType)AppServiceContext.GetMFGService<ICommonService>().GetSystemProfile<int>(
-                base.Context, planOrderDataView.SupplyOrgId_Id, FormConst.MFG_EngParameter, "LossFormula", (int)Enu_ScrapRateType.Multi);
+                base.Context, planOrderDataView.SupplyOrgId_Id, FormConst.MFG_EngParameter, "LossFormula", (int)Enu_ScrapRateType.kdByMultiply);
                 DicSysParaLossFormula[(long)planOrderDataView.SupplyOrgId_Id]  = enu_ScrapRateType;
             }
             

@@ -5,7 +5,6 @@ using Kingdee.BOS.Orm.DataEntity;
 using IxbeNo.Core.MFG.EnumConst;
 using static IxbeNo.Core.MFG.EnumConst.Enums;
 using static IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
-using IxbeNo.Core.MFG.EnumConst.PLN;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.PLN.MrpEntity;
 using IxbeNo.Core.MFG.Utils;
@@ -17,7 +16,6 @@ using Kingdee.BOS;
 using IxbeNo.MFG.PLN.App.MrpModel.Util;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
 using Kingdee.BOS.Core.DynamicForm;
-using Kingdee.BOS.Orm.Metadata.EntityElement;
 using Kingdee.BOS.ServiceHelper;
 
 namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc
@@ -273,7 +271,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc
             long fixLeadTime = Convert.ToInt64(Math.Ceiling(materialRow.FixLeadTime / (decimal)materialRow.FixLeadTimeType.ToEnumValue(1)));
             //按工作日历进行推算
             long WorkCalId = MrpDSDataUtil.FindWorkCalId(MrpGlobalDataContext, materialRow.UseOrgId_Id, 1);
-            var plancalculateDate = this.Context.GetWorkDate(demandDateTime, fixLeadTime, WorkCalId, materialRow.StartDate, false);
+            var plancalculateDate = MFGCalendarHelperUtil.GetWorkDate(this.Context, demandDateTime, fixLeadTime, WorkCalId, materialRow.StartDate, false);
 
             // 再度确认，如果当前天为2023-01-13（当前日期），物料可用时间设置了2023-01-15 ，那么按照天数计数时将会被推到2023-01-12，明显小于可用日期起始日期，因此此时推到可用时间起始日期进行处理
             if (plancalculateDate < materialRow.StartDate)

@@ -191,7 +191,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc
 					decimal dDemandQty = materialData.CsdScrap ? bomExpandResult.BaseActualQty : bomExpandResult.BaseQty;
 					// Return-type children come back as supply rather than demand, and always use
 					// BaseQty regardless of the scrap setting.
-					if (bomExpandResult.MaterialType == Enums.Enu_BOMChildType.Return.ToString("D"))
+					if (bomExpandResult.MaterialType == IxbeNo.Core.MFG.EnumConst.Enums.Enu_BOMChildType.KdBOMChildReturn.ToString("D"))
 					{
 						dDemandQty = bomExpandResult.BaseQty;
 						this.AddRelativeDSData(lstRelativeSupplyData, this.CreateRelativeSupplyData(demandGroupRow, bomExpandResult, demandGroupRow.PlanOrderItem, dDemandQty));

@@ -198,7 +198,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Supply
                 MrpDSDataUtil.UpdateSupplyYieldRate(Context, supplyRow.DataEntity, itemMaterialRow.DataEntity);
 
                 // 仅该运行模式下更新日期范围并判断计划员异常
-                if (this.MrpGlobalDataContext.RunMode == Enu_ModelRunMode.MrpDSCalcMode)
+                if (this.MrpGlobalDataContext.RunMode == Enu_ModelRunMode.KdRunDSData)
                 {
                     MrpDSDataUtil.UpdateSupplyDateScope(Context, supplyRow.DataEntity, itemMaterialRow.DataEntity, ExtendServiceProvider);
 

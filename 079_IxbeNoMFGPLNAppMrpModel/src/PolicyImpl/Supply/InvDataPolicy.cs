@@ -52,7 +52,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Supply
         /// </summary>
         protected override Enu_MrpLogDetailClass DetialClass
         {
-            get { return Enu_MrpLogDetailClass.Inv; }
+            get { return Enu_MrpLogDetailClass.KdCalcSupplyInv; }
         }
 
         /// <summary>
@@ -240,7 +240,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Supply
         /// </summary>
         protected override void PreprocessDataObject(DynamicObject dataEntity, ref bool bCancel)
         {
-            SupplyData item = dataEntity as SupplyData;
+            SupplyData item = (SupplyData)dataEntity;
 
             MaterialData materialData = null;
 
@@ -249,14 +249,14 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Supply
             if (this.MrpGlobalDataContext.bMtrlShare)
             {
                 // This indexer lookup assumes the id is present in DSMaterialItems.
-                materialData = (this.MrpGlobalDataContext.DSMaterialItems[item.MaterialId_Id] as MaterialData);
+                materialData = ((MaterialData)this.MrpGlobalDataContext.DSMaterialItems[item.MaterialId_Id]);
             }
             else
             {
                 long key = 0L;
                 if (this.MrpGlobalDataContext.MaterialDataPkIdsEx.TryGetValue(string.Format("{0}_{1}", item.MaterialId_Id, item.SupplyOrgId_Id), out key))
                 {
-                    materialData = (this.MrpGlobalDataContext.DSMaterialItems[key] as MaterialData);
+                    materialData = ((MaterialData)this.MrpGlobalDataContext.DSMaterialItems[key]);
                 }
             }
 

@@ -18,16 +18,10 @@ using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.EnumConst;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.App;
-using IxbeNo.MFG.App.Core;
-using IxbeNo.MFG.App.ServiceHelper;
 using IxbeNo.MFG.Contracts;
-using IxbeNo.MFG.DependencyCore;
 using IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand;
 using IxbeNo.MFG.PLN.App.MrpModel.Util;
 using IxbeNo.MFG.PLN.Common.BusinessEntity;
-using IxbeNo.MFG.PLN.Common.BusinessEntity.MrpModel;
-using Kingdee.BOS.Core.Pack;
-using IxbeNo.Core.MFG.ADO;
 using static IxbeNo.Core.MFG.EnumConst.Enums;
 using static IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
 using static IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
@@ -59,7 +53,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Supply
         /// </summary>
         protected override Enu_MrpLogDetailClass DetialClass
         {
-            get { return Enu_MrpLogDetailClass.Mo; }
+            get { return Enu_MrpLogDetailClass.KdCalcSupplyMO; }
         }
 
         /// <summary>
@@ -105,7 +99,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Supply
                     // The enum is compared as a quoted string, e.g. Normal cast to int then
                     // wrapped in quotes.
                     return string.Format(" or {0}.{1}>'{2}' ", statusFieldTable.TableNameAs
-                        , statusField.FieldName, (int)StatusEnum.Normal);
+                        , statusField.FieldName, (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_MOREQ_Status.KdPlan);
                 }
                 return base.PlanConfirmFilterString;
             }

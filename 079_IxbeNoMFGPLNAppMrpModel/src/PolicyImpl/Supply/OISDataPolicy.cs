@@ -36,7 +36,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Supply
 
         protected override Enu_MrpLogDetailClass DetialClass
         {
-            get { return Enu_MrpLogDetailClass.Supply_Stock; }
+            get { return Enu_MrpLogDetailClass.KdCalcSupplyOIS; }
         }
 
         protected override Field SupplyOrgField

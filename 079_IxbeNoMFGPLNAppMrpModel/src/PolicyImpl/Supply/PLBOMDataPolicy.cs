@@ -45,7 +45,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Supply
         /// </summary>
         protected override Enu_MrpLogDetailClass DetialClass
         {
-            get { return Enu_MrpLogDetailClass.ReturnPlOrder; }
+            get { return Enu_MrpLogDetailClass.KdCalcSupplyPLBOM; }
         }
 
         /// <summary>
@@ -86,7 +86,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Supply
         {
             base.PreprocessDataObject(dataEntity, ref bCancel);
             //返还件获取的是BOM的明细数据,与单据的FEntity不同
-            SupplyData item = dataEntity as SupplyData;
+            SupplyData item = (SupplyData)dataEntity;
             // Set after the base call so the base cannot overwrite it; the relation must point at
             // the bill's FEntity rather than the BOM detail the data came from.
             item.RelationEntityKey = "FEntity";

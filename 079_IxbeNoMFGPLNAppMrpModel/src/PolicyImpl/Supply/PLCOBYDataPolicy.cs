@@ -9,7 +9,6 @@ using static IxbeNo.Core.MFG.EnumConst.Enums;
 using static IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
 using static IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
 using IxbeNo.MFG.PLN.App.MrpModel.Util;
-using IxbeNo.MFG.PLN.Common.BusinessEntity.MrpModel;
 using Kingdee.BOS;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
@@ -18,12 +17,8 @@ using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EnumConst;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.App;
-using IxbeNo.MFG.App.Core;
-using IxbeNo.MFG.App.ServiceHelper;
 using IxbeNo.MFG.Contracts;
-using IxbeNo.MFG.DependencyCore;
 using IxbeNo.MFG.PLN.Common.BusinessEntity;
-using Kingdee.BOS.Core.Pack;
 using static IxbeNo.MFG.Common.BusinessEntity.PLN.PlanSchemaDataView;
 
 namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Supply
@@ -51,7 +46,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Supply
         /// </summary>
         protected override Enu_MrpLogDetailClass DetialClass
         {
-            get { return Enu_MrpLogDetailClass.ByProductPlanOrder; }
+            get { return Enu_MrpLogDetailClass.KdCalcSupplyPLCOBY; }
         }
 
         /// <summary>
@@ -87,7 +82,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Supply
                     // Rows whose release status exceeds NoConfirm count as confirmed; absent the
                     // field, the base filter is used.
                     return string.Format(" or {0}.{1}>'{2}' ", relseaStatusFieldTable.TableNameAs
-                        , relseaStatusField.FieldName, (int)PlanConfirmEnum.NoConfirm);
+                        , relseaStatusField.FieldName, (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_PL_ReleaseStatus.KdPlan);
                 }
                 return base.PlanConfirmFilterString;
             }
@@ -100,7 +95,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Supply
         {
             base.PreprocessDataObject(dataEntity, ref bCancel);
             //联副产品获取的是BOM的联副产品明细数据,与单据的FEntity不同
-            SupplyData item = dataEntity as SupplyData;
+            SupplyData item = (SupplyData)dataEntity;
             // Set after the base call so the relation points at the co-product entity FEntityCoby
             // and is not overwritten by the base.
             item.RelationEntityKey = "FEntityCoby";

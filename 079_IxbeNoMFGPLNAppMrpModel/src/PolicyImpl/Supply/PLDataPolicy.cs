@@ -4,13 +4,11 @@ using Kingdee.BOS.Core.Metadata.QueryElement;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Orm.DataEntity;
 using IxbeNo.Core.MFG;
-using IxbeNo.Core.MFG.ADO;
 using IxbeNo.Core.MFG.EntityHelper;
 using static IxbeNo.Core.MFG.EnumConst.Enums;
 using static IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
 using static IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
 using IxbeNo.MFG.PLN.App.MrpModel.Util;
-using IxbeNo.MFG.PLN.Common.BusinessEntity.MrpModel;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -26,13 +24,9 @@ using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EnumConst;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.App;
-using IxbeNo.MFG.App.Core;
-using IxbeNo.MFG.App.ServiceHelper;
 using static IxbeNo.MFG.Common.BusinessEntity.PLN.PlanSchemaDataView;
 using IxbeNo.MFG.Contracts;
-using IxbeNo.MFG.DependencyCore;
 using IxbeNo.MFG.PLN.Common.BusinessEntity;
-using Kingdee.BOS.Core.Pack;
 using IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand;
 
 namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Supply
@@ -60,7 +54,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Supply
         /// </summary>
         protected override Enu_MrpLogDetailClass DetialClass
         {
-            get { return Enu_MrpLogDetailClass.PlanOrder; }
+            get { return Enu_MrpLogDetailClass.KdCalcSupplyPL; }
         }
 
         /// <summary>
@@ -104,7 +98,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Supply
                     // Rows released beyond NoConfirm count as confirmed; without FReleaseStatus in
                     // the query the base filter is kept.
                     return string.Format(" or {0}.{1}>'{2}' ", relseaStatusFieldTable.TableNameAs
-                        , relseaStatusField.FieldName, (int)PlanConfirmEnum.NoConfirm);
+                        , relseaStatusField.FieldName, (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_PL_ReleaseStatus.KdPlan);
                 }
                 return base.PlanConfirmFilterString;
             }

@@ -15,7 +15,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Supply
         /// <summary> 存放数据时的关联单据头日志Key </summary>
         protected override string LogKeyString => ResManager.LoadKDString("采购订单", "015095000003083", Kingdee.BOS.Resource.SubSystemType.MFG, new object[0]);
         /// <summary> 本策略对应的日志明细 </summary>
-        protected override Enu_MrpLogDetailClass DetialClass => Enu_MrpLogDetailClass.SupplyPoClass;
+        protected override Enu_MrpLogDetailClass DetialClass => Enu_MrpLogDetailClass.KdCalcSupplyPO;
         /// <summary> 供应组织属性 </summary>
         protected override Kingdee.BOS.Core.Metadata.FieldElement.Field SupplyOrgField => TargetFormMetadata.BusinessInfo.GetField("FPurchaseOrgId");
         /// <summary> 是否使用供应方案的单据过滤 </summary>

@@ -15,7 +15,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Supply
         protected override string LogKeyString => ResManager.LoadKDString("生产线独立需求", "015095000018185", Kingdee.BOS.Resource.SubSystemType.MFG);
 
         /// <summary> 本策略对应的日志明细 </summary>
-        protected override Enu_MrpLogDetailClass DetialClass => Enu_MrpLogDetailClass.MrpLogDetailClass_Supply_REMIProdLinePlan_13;
+        protected override Enu_MrpLogDetailClass DetialClass => Enu_MrpLogDetailClass.kdCalSupplyRemIndRP;
         /// <summary>
         /// 是否使用数据获取：True:将使用数据获取;False:将不参与数据获取
         /// 子类重写此方法获取True，否则方案包含的此类单据不参与计算

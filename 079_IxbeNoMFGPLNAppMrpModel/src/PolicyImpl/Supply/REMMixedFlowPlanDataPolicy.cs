@@ -15,7 +15,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Supply
         protected override string LogKeyString => ResManager.LoadKDString("生产线混流计划", "015095000018186", Kingdee.BOS.Resource.SubSystemType.MFG);
 
         /// <summary> 本策略对应的日志明细 </summary>
-        protected override Enu_MrpLogDetailClass DetialClass => Enu_MrpLogDetailClass.MrpLogDetailClass_Supply_REMMixedFlowPlan_14;
+        protected override Enu_MrpLogDetailClass DetialClass => Enu_MrpLogDetailClass.kdCalSupplyRemMixFP;
 
         /// <summary>
         /// 是否使用数据获取：True:将使用数据获取;False:将不参与数据获取

@@ -19,7 +19,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Supply
         protected override string LogKeyString => ResManager.LoadKDString("组织间需求单", "015095000003066", Kingdee.BOS.Resource.SubSystemType.MFG);
 
         /// <summary> 本策略对应的日志明细 </summary>
-        protected override Enu_MrpLogDetailClass DetialClass => Enu_MrpLogDetailClass.SupplyRoClass;
+        protected override Enu_MrpLogDetailClass DetialClass => Enu_MrpLogDetailClass.KdCalcSupplyRO;
 
         /// <summary> 供应组织属性 </summary>
         protected override Kingdee.BOS.Core.Metadata.FieldElement.Field SupplyOrgField => TargetFormMetadata.BusinessInfo.GetField("FDemandOrgId");

@@ -16,7 +16,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Supply
         protected override string LogKeyString => Kingdee.BOS.Resource.ResManager.LoadKDString("委外用料清单(返还件型)", "015095000003087", Kingdee.BOS.Resource.SubSystemType.MFG, new object[0]);
 
         /// <summary> 本策略对应的日志明细 </summary>
-        protected override Enu_MrpLogDetailClass DetialClass => Enu_MrpLogDetailClass.SupplySubPPBomClass;
+        protected override Enu_MrpLogDetailClass DetialClass => Enu_MrpLogDetailClass.KdCalcSupplySubPPBOM;
 
         /// <summary> 物料标识，用料清单专用 </summary>
         protected override Kingdee.BOS.Core.Metadata.FieldElement.BaseDataField MaterialField => TargetFormMetadata.BusinessInfo.GetField("FMaterialID2") as Kingdee.BOS.Core.Metadata.FieldElement.BaseDataField;

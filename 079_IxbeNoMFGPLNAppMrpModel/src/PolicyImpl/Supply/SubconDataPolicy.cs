@@ -16,7 +16,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Supply
         protected override string LogKeyString => ResManager.LoadKDString("委外订单", "015095000003520", Kingdee.BOS.Resource.SubSystemType.MFG, new object[0]);
 
         /// <summary> 本策略对应的日志明细 </summary>
-        protected override Enu_MrpLogDetailClass DetialClass => Enu_MrpLogDetailClass.SupplySubconClass;
+        protected override Enu_MrpLogDetailClass DetialClass => Enu_MrpLogDetailClass.KdCalcSupplySubcon;
 
         /// <summary> 供应组织属性 </summary>
         protected override Kingdee.BOS.Core.Metadata.FieldElement.Field SupplyOrgField => TargetFormMetadata.BusinessInfo.GetField("FSubOrgId");

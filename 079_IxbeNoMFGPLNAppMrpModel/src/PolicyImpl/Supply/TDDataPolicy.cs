@@ -17,7 +17,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Supply
         protected override string LogKeyString => Kingdee.BOS.Resource.ResManager.LoadKDString("直接调拨单", "015095000003071", Kingdee.BOS.Resource.SubSystemType.MFG);
 
         /// <summary> 本策略对应的日志明细 </summary>
-        protected override Enu_MrpLogDetailClass DetialClass => Enu_MrpLogDetailClass.SupplyTdClass;
+        protected override Enu_MrpLogDetailClass DetialClass => Enu_MrpLogDetailClass.KdCalcSupplyTD;
 
         /// <summary> 供应组织属性 </summary>
         protected override Kingdee.BOS.Core.Metadata.FieldElement.Field SupplyOrgField => TargetFormMetadata.BusinessInfo.GetField("FStockOrgId");

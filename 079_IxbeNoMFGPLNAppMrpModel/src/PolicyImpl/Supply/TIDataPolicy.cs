@@ -35,7 +35,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Supply
 
         protected override IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_MrpLogDetailClass DetialClass
         {
-            get { return Enu_MrpLogDetailClass.OtherOrder; }
+            get { return Enu_MrpLogDetailClass.KdCalcSupplyTI; }
         }
 
         protected override Field SupplyOrgField

@@ -12,6 +12,15 @@ namespace Kingdee.BOS.Orm.DataEntity
         IDataEntityType GetDataEntityType();
     }
 
+    public static class DataEntityBaseExtension
+    {
+        /// <summary>A copy of the entity with all it holds (OrmUtils.Clone).</summary>
+        public static object Clone(this IDataEntityBase dataEntity, bool onlyDbProperty, bool clearPrimaryKeyValue)
+        {
+            return OrmUtils.Clone(dataEntity, onlyDbProperty, clearPrimaryKeyValue);
+        }
+    }
+
     /// <summary>A value kept per language (LCID).</summary>
     public interface ILocaleValue : IEnumerable<KeyValuePair<int, string>>
     {

@@ -193,7 +193,7 @@ namespace Kingdee.BOS.Orm.DataEntity
         }
 
         /// <summary>Stable sort of the rows behind the views by a key of the view (comparer null: the default order).</summary>
-        public void Sort<TKey>(Func<T, TKey> keySelector, IComparer<TKey> comparer)
+        public void Sort<TKey>(Func<T, TKey> keySelector, IComparer<TKey> comparer = null)
         {
             this._collection.Sort(row => keySelector(this.ViewOf(row)), comparer);
         }

@@ -115,6 +115,12 @@ namespace IxbeNo.Core.MFG.ENG.BomExpand
         }
 
         // handle obj/dataentity transform
+        /// <summary>The row's data object (079 hands a row where a DynamicObject is asked: CreatePLBomPolicy.cs:438).</summary>
+        public static implicit operator DynamicObject(BomForwardSourceDynamicRow row)
+        {
+            return row == null ? null : row.DataEntity;
+        }
+
         public static implicit operator BomForwardSourceDynamicRow(DynamicObject obj)
         {
             // A null DynamicObject converts to a null wrapper rather than a wrapper around null,

@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using Kingdee.BOS.Orm.DataEntity;
+using IxbeNo.Core.MFG.ENG.BomExpand.PlugIn;
 using Kingdee.BOS.Orm;
 
 namespace IxbeNo.Core.MFG.ENG.ParamOption
@@ -77,6 +80,29 @@ namespace IxbeNo.Core.MFG.ENG.ParamOption
 
         /// <summary>Whether forbidden BOMs are expanded.</summary>
         public bool IsExpandForbidden { get; set; }
+
+        public bool IsExpandSubMtrl { get; set; } // 080 SrcOrderScheduleQuery
+
+        // 079 (MRP data policies: GetRelativeMaterialDataPolicy.cs:89, CloseVirtualDemandForAtoPolicy.cs:85-88,
+        // CreateDelayDemandByVirtualMtrl.cs:715-728) hand the run's caches and switches to the in-memory expansion.
+        public bool AutoDelNonMpsMtrl { get; set; }
+
+        public bool IsKeepNumeratorUnchange { get; set; }
+
+        public bool IsStandReplaceGroup { get; set; }
+
+        /// <summary>Workshop of an issuing organisation's material, by "org_material" key.</summary>
+        public Dictionary<string, long> IssueOrgMtrlWorkShopMaps { get; set; }
+
+        /// <summary>BOM data rows of the run, by BOM id.</summary>
+        public Dictionary<long, DynamicObject> BomBillDataViewCacheGroups { get; set; }
+
+        public IEnumerable<AbstractBomExpandMegaldeRoPlugIn> BomExpandPlugIns { get; private set; }
+
+        public void SetBomExpandPlugIn(IEnumerable<AbstractBomExpandMegaldeRoPlugIn> plugIns)
+        {
+            this.BomExpandPlugIns = plugIns;
+        }
     }
 
     /// <summary>

@@ -27,5 +27,20 @@ namespace IxbeNo.Core.SCM.STK.SP
         /// 生产车间ID
         /// </summary>
         public long workShopId;
+        // 080 MOBillEdit.cs (the MO rows handed to the BOM selection through SelBOMParamByMO.SpMoEntryLst)
+        public int productType;
+        public long auxPropId;
+        public long unitId;
+        public string mtoNo;
+        public int priority;
+        public long entryId;
+        public int seq;
+        public string ownerTypeId;
+        public long ownerId;
+        public long saleOrderEntryId;
+        public string saleOrderEntrySeq;
+        public long saleOrderId;
+        public string saleOrderNo;
+        public string reqSrc;
     }
 }

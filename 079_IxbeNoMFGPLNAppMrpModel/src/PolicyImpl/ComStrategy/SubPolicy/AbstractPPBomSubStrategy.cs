@@ -1545,15 +1545,15 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.ComStrategy.SubPolicy
                 {
                     switch (sRoundtype)
                     {
-                        case (int)Enu_RoundType.RoundUp:
+                        case (int)Kingdee.BOS.Core.Enums.BOSEnums.Enu_RoundType.RoundUp:
                             roundMode = RoundMode.Ceiling;
                             break;
 
-                        case (int)Enu_RoundType.Trim:
+                        case (int)Kingdee.BOS.Core.Enums.BOSEnums.Enu_RoundType.Discard:
                             roundMode = RoundMode.Integer;
                             break;
 
-                        case (int)Enu_RoundType.Rounding:
+                        case (int)Kingdee.BOS.Core.Enums.BOSEnums.Enu_RoundType.Round:
                         default:
                             roundMode = RoundMode.RoundOff;
                             break;

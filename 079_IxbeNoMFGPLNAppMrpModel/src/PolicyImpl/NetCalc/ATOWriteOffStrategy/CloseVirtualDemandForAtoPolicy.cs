@@ -103,7 +103,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.ATOWriteOffStrategy
                 string frelationformid=dataRow.GetDynamicValue<string>("frelationformid",null);
                 if (this.lstDemandType.Contains(frelationformid))
                 {
-                    BomForwardSourceDynamicRow bomforwardsource = BomForwardSourceDynamicRow.CreateInstance() as BomForwardSourceDynamicRow;
+                    BomForwardSourceDynamicRow bomforwardsource = (BomForwardSourceDynamicRow)BomForwardSourceDynamicRow.CreateInstance();
                     bomforwardsource.BomId_Id = dataRow.GetDynamicValue<long>("fbomid", 0);
                     bomforwardsource.AuxPropId = dataRow.GetDynamicValue<long>("fauxpropid", 0);
                     bomforwardsource.MaterialId_Id = materialId;

@@ -144,14 +144,14 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.BatchAdjustStrategy
                 // are grouped.
                 return MinDate;
             }
-            if (materialRowView.OrderIntervalTimeType == Enu_OrderIntervalTimeUnit.DAY.ToString("D"))
+            if (materialRowView.OrderIntervalTimeType == Enu_OrderIntervalTimeUnit.KdDay.ToString("D"))
             {
                 // Days are counted as working days of the material's calendar; subtracting 1 makes
                 // the start day the first of the interval, e.g. 3 means the start plus two more
                 // working days.
-                dtEndDate = calendarCacheObject.GetWorkDate(MinDate, intervalTime - 1);
+                dtEndDate = calendarCacheObject.GetWorkDate(MinDate, intervalTime - 1, false);
             }
-            else if (materialRowView.OrderIntervalTimeType == Enu_OrderIntervalTimeUnit.WEEK.ToString("D"))
+            else if (materialRowView.OrderIntervalTimeType == Enu_OrderIntervalTimeUnit.KdWeek.ToString("D"))
             {
                 //将dt转换成上周六 本来可以是下周六的
                 int dayOfWeek = dtDate.DayOfWeekMFG();

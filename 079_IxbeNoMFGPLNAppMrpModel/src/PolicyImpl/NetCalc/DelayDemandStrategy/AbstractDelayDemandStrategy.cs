@@ -365,7 +365,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.DelayDemandStrategy
 
                 decimal dRateScalResult = 1;
                 decimal dDoubleResult = 0;
-                if (dScrapRateType == Enu_ScrapRateType.Divst)
+                if (dScrapRateType == Enu_ScrapRateType.kdByDivide)
                 {
                     // 分比（除）
                     dRateScalResult = 1 - plBomEntryView.ScrapRate / 100;
@@ -430,7 +430,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.DelayDemandStrategy
 
             var materialView = (MaterialData)this.MrpGlobalDataContext.MaterialDataObject(plBomEntryView.MaterialIdChild_Id);
 
-            if (scrapRateType == Enu_ScrapRateType.Divst)
+            if (scrapRateType == Enu_ScrapRateType.kdByDivide)
             {
                 decimal rateScalResult = 1 - plBomEntryView.ScrapRate / 100;
                 // This is the inverse of the divisive formula, rounded down so that recomputing
@@ -499,7 +499,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.DelayDemandStrategy
                 scrapRateType = mrpDemandContext.ScrapRateType;
             }
             var materialView = (MaterialData)this.MrpGlobalDataContext.MaterialDataObject(plBomEntryView.MaterialIdChild_Id);
-            if (scrapRateType == Enu_ScrapRateType.Divst)
+            if (scrapRateType == Enu_ScrapRateType.kdByDivide)
             {
                 decimal rateScalResult = 1 - plBomEntryView.ScrapRate / 100;
                 result = MrpNetCalcUtil.RoundQty(dBaseStdQty / rateScalResult + plBomEntryView.BaseFixScrapQTY, materialView.BaseUnitID.Precision, Enu_RoundType.RoundUp.ToString("D"));
@@ -626,7 +626,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.DelayDemandStrategy
             // throws here.
             scrapRateType = mrpDemandContext.ScrapRateType;
             decimal scalResult = 1;
-            if (scrapRateType == Enu_ScrapRateType.Divst)
+            if (scrapRateType == Enu_ScrapRateType.kdByDivide)
             {
                 scalResult = 1 - plBomEntryView.ScrapRate / 100;
             }
@@ -640,7 +640,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.DelayDemandStrategy
             {
                 plBomEntryView.BaseNeedQty = MrpNetCalcUtil.RoundQty(qty, materialView.BaseUnitID.Precision, Enu_RoundType.RoundUp.ToString("D"));
                 decimal standQty = 0;
-                if (scrapRateType == Enu_ScrapRateType.Divst) // 分比除
+                if (scrapRateType == Enu_ScrapRateType.kdByDivide) // 分比除
                 {
                     plBomEntryView.BaseNeedQty = MrpNetCalcUtil.RoundQty(qty, materialView.BaseUnitID.Precision, Enu_RoundType.RoundUp.ToString("D"));
                     // The standard quantity is derived back from the linked need. A fixed scrap
@@ -664,7 +664,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.DelayDemandStrategy
                 // on top.
                 plBomEntryView.BaseStdQty = qty;
                 decimal needQty = 0;
-                if (scrapRateType == Enu_ScrapRateType.Divst) // 分比除
+                if (scrapRateType == Enu_ScrapRateType.kdByDivide) // 分比除
                 {
                     needQty = plBomEntryView.BaseStdQty / scalResult + plBomEntryView.BaseFixScrapQTY;
                 }

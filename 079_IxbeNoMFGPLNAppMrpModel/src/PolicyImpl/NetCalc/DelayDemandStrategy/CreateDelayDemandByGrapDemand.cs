@@ -388,7 +388,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.DelayDemandStrategy
                 // These two sources are given a weak reservation, so ProcessDemandReserveType
                 // later keeps this value instead of taking the material's type.
                 if (StringUtils.EqualsIgnoreCase(demandDataRow.RelationFormId_Id, "BD_SAFESTOCKBILL") || StringUtils.EqualsIgnoreCase(demandDataRow.RelationFormId_Id, "STK_Inventory"))
-                    demandDataRow.ReserveType = Enu_ReserveType.Weak.ToString("D");
+                    demandDataRow.ReserveType = Enu_ReserveType.KdWeaked.ToString("D");
             }
         }
         private void UpdateDemandNullValue(MrpCalcBillView.DemandData demandDataRow)

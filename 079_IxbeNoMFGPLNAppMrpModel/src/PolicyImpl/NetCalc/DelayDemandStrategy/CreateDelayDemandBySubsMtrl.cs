@@ -351,7 +351,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.DelayDemandStrategy
 
             //设置替代料单位用量【计划单】
             //开发P201-1严谨判断替代料基于主料本级用量时的计算逻辑
-            subsKeyItemPLBomEntryView.MaterialType = ((int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_BOMMaterialType.Substitute).ToString("D");
+            subsKeyItemPLBomEntryView.MaterialType = ((int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_BOMMaterialType.Replace).ToString("D");
 
             #region 合并替代料需求到计划订单行
             // An existing substitute line matches on the same "PathEntryId,BOMEntryID" key and the
@@ -506,7 +506,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.DelayDemandStrategy
 
                 //设置替代料单位用量【计划单】
                 //开发P201-1严谨判断替代料基于主料本级用量时的计算逻辑
-                newPLbomentryRow.MaterialType = ((int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_BOMMaterialType.Substitute).ToString("D");
+                newPLbomentryRow.MaterialType = ((int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_BOMMaterialType.Replace).ToString("D");
                 // The use rate is copied from the key substitute line so that all lines in the
                 // group share one use rate.
                 newPLbomentryRow.UseRate = subsKeyItemPLBomEntryView.UseRate;
@@ -1338,7 +1338,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.DelayDemandStrategy
             {
                 var material = this.MrpGlobalDataContext.MaterialDataObject(entry.MaterialIdChild_Id);
                 var materialView = (MaterialData)material;
-                if (materialView.ErpClsId == ((int)Kingdee.BOS.Core.Enums.BOSEnums.Enu_MaterialType.Virtual).ToString("D"))
+                if (materialView.ErpClsId == ((int)Kingdee.BOS.Core.Enums.BOSEnums.Enu_MaterialType.KdXN).ToString("D"))
                 {
                     if (!materialView.CsdScrap)
                     {
@@ -1643,7 +1643,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.DelayDemandStrategy
         {
             string subPathKey = GetPlbomPathKey(subPlbomentry);
             return planOrderView.PLBOMENTRYList.FirstOrDefault(p => subPathKey.Equals(GetPlbomPathKey(p))
-                && p.MaterialType == ((int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_BOMMaterialType.Substitute).ToString("D"));
+                && p.MaterialType == ((int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_BOMMaterialType.Replace).ToString("D"));
         }
 
         /// <summary>

@@ -174,7 +174,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.DelayDemandStrategy
             }
 
             // 根据物料类型判断需求数量是否赋值
-            if (bomExpandRow.MaterialType == ((int)Enu_BOMMaterialType.VirtualMtrl).ToString("D"))
+            if (bomExpandRow.MaterialType == ((int)Enu_BOMMaterialType.Virtual).ToString("D"))
             {
                 // 虚拟件时需求数量为0
                 planBomRowView.BaseMustQty = planBomRowView.BaseNeedQty = decimal.Zero;
@@ -285,7 +285,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.DelayDemandStrategy
             decimal dec6 = 0;
             // Changes the base ratio into component business unit per parent business unit, using
             // the two conversion rates.
-            commonService.GetNumeratorDenominator(plBomRowView.BaseNumerator, plBomRowView.BASEDENOMINATOR, enterStockInvUnitConvert, enterProdInvUnitConvert, ref dec5, ref dec6);
+            commonService.GetNumeratorDenominator(plBomRowView.BaseNumerator, plBomRowView.BASEDENOMINATOR, enterStockInvUnitConvert, enterProdInvUnitConvert, out dec5, out dec6);
 
             // 将 dec5/dec6 转换以 子件单位/父件单位 即做出来的数量
             decimal dec7, dec8;
@@ -820,7 +820,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.DelayDemandStrategy
                 return;
             }
 
-            if (lossFormular == Enu_ScrapRateType.Mult)
+            if (lossFormular == Enu_ScrapRateType.kdByMultiply)
             {
                 // 子件是否来于下挂且带损耗：子件标准用量=（父件需求量-父件固定损耗） * （1-损耗率）
                 currDemandPLBomEntryView.BaseStdQty = (currDemandPLBomEntryView.BaseNeedQty - currDemandPLBomEntryView.FixScrap) * (1 - currDemandPLBomEntryView.ScrapRate / 100);

@@ -30,7 +30,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.MergePolicy
 
             var demand = (DemandData)DemandDataEntities.FirstOrDefault().OwnerDemandContext.DemandDataEntity;
             //如果是独立需求则不参加合并
-            if (MrpNetCalcUtil.HasDemandExtendAttribute(demand, IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_MrpDemandExtendControl.IndependentDemand))
+            if (MrpNetCalcUtil.HasDemandExtendAttribute(demand, IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_MrpDemandExtendControl.KdIndependDemand))
             {
                 return;
             }

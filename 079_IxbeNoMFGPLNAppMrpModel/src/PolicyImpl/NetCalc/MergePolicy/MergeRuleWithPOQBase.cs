@@ -263,7 +263,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.MergePolicy
 
             CalendarCacheObject workCalendar = MFGCalendarHelperUtil.LoadCalendarCacheObject(this.Context, this.MaterialRowView.WorkCalId, false); 
             var intervalVal = (long)this.MaterialRowView.OrderIntervalTime;
-            if (this.MaterialRowView.OrderIntervalTimeType == Enu_OrderIntervalTimeUnit.Day
+            if (this.MaterialRowView.OrderIntervalTimeType == Enu_OrderIntervalTimeUnit.KdDay
                 .ToString("D"))
             {
                 // Day unit: the end is counted in working days on the material's calendar. The
@@ -271,7 +271,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.MergePolicy
                 // interval of 3 from Monday with no holidays ends on Wednesday.
                 result = workCalendar.GetWorkDate(MinDate, (intervalVal - 1), false);
             }
-            else if (this.MaterialRowView.OrderIntervalTimeType == Enu_OrderIntervalTimeUnit.Week.ToString("D"))
+            else if (this.MaterialRowView.OrderIntervalTimeType == Enu_OrderIntervalTimeUnit.KdWeek.ToString("D"))
             {
                 // Week unit: the date is moved back to the start of its week as defined by
                 // DayOfWeekMFG. Whole weeks are then added. For example, an interval of 2 gives

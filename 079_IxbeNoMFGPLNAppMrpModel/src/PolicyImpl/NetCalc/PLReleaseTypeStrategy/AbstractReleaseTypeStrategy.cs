@@ -88,7 +88,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.PLReleaseTypeStrategy
             }
             this.DemandMaterialRowView = (MrpCalcBillView.MaterialData)demandContextRow.MaterialDataEntity;
             //单据类型：按计划策略区分
-            this.PlanOrderDataView.FBillTypeID_Id = this.DemandMaterialRowView.PlanningStrategy == Enums.Enu_PlanStrategy.MPS.ToString("D")
+            this.PlanOrderDataView.FBillTypeID_Id = this.DemandMaterialRowView.PlanningStrategy == Enums.Enu_PlanStrategy.KdMPS.ToString("D")
                 ? "4c1b07214adb4651aa2437ef48738af9"
                 : "77ddfb5c4daa44d288b4e9efbd768e94";
             //共享或供需组织相同时，供应方物料即需求方物料

@@ -18,7 +18,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.PLReleaseTypeStrategy
         protected override void OnExecuteSubLogicUnit()
         {
             #region 属性处理
-            this.PlanOrderDataView.ReleaseType = Enums.Enu_ReleaseType.Release2MO.ToString("D");//下达类型为自制
+            this.PlanOrderDataView.ReleaseType = Enums.Enu_ReleaseType.Mo.ToString("D");//下达类型为自制
             this.PlanOrderDataView.UnitID_Id = this.DemandMaterialRowView.PrdUnitId;//计划订单单位取自制单位
             this.PlanOrderDataView.SupplierId_Id = 0;//供应商清空
             #endregion

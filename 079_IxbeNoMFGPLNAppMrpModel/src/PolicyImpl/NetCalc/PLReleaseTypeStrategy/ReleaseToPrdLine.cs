@@ -15,7 +15,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.PLReleaseTypeStrategy
             #region 属性处理
             // Base logic runs first so that the release type set here overrides Release2MO.
             base.OnExecuteSubLogicUnit();
-            this.PlanOrderDataView.ReleaseType = Enums.Enu_ReleaseType.Release2PrdLine.ToString("D");//下达类型为生产线
+            this.PlanOrderDataView.ReleaseType = Enums.Enu_ReleaseType.ProductLine.ToString("D");//下达类型为生产线
             #endregion
         }
     }

@@ -17,7 +17,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.PLReleaseTypeStrategy
         protected override void OnExecuteSubLogicUnit()
         {
             #region 属性处理
-            this.PlanOrderDataView.ReleaseType = Enums.Enu_ReleaseType.Release2PurReq.ToString("D");//下达类型为采购
+            this.PlanOrderDataView.ReleaseType = Enums.Enu_ReleaseType.PurChase.ToString("D");//下达类型为采购
             this.PlanOrderDataView.UnitID_Id = this.DemandMaterialRowView.PurUnitId;//计划订单单位取采购单位
             // A purchase request carries no production department, so any value set earlier is
             // cleared.

@@ -14,7 +14,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.PLReleaseTypeStrategy
         protected override void OnExecuteSubLogicUnit()
         {
             #region 属性处理
-            this.PlanOrderDataView.ReleaseType = Enums.Enu_ReleaseType.Release2Subcon.ToString("D");//下达类型为委外
+            this.PlanOrderDataView.ReleaseType = Enums.Enu_ReleaseType.SubRequest.ToString("D");//下达类型为委外
             this.PlanOrderDataView.UnitID_Id = this.DemandMaterialRowView.SubUnitId;//计划订单单位取委外单位
             // Subcontracting clears the production department the same way purchasing does.
             this.PlanOrderDataView.PrdDeptId_Id = 0;//生产部门清空

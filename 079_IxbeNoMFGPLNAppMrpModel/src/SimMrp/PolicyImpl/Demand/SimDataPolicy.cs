@@ -49,7 +49,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.SimMrp.PolicyImpl.Demand
 			{
 				get
 				{
-					return Enums.PLN_MrpModel.Enu_MrpLogDetailClass.SimDemand;
+					return Enums.PLN_MrpModel.Enu_MrpLogDetailClass.KdCalcIndSimInfo;
 				}
 			}
 

@@ -1,0 +1,255 @@
+// AppServiceContext members the MRP model (079) calls: the MFG common service, data-access call forms, the material stock
+// dimension (120's base-data helper), the form user parameter and the reserve-link option the reserve service reads.
+using System.Collections.Generic;
+using System.Linq;
+using Kingdee.BOS;
+using Kingdee.BOS.App.Data;
+using Kingdee.BOS.Contracts;
+using Kingdee.BOS.Core.Metadata;
+using Kingdee.BOS.Orm;
+using Kingdee.BOS.Orm.DataEntity;
+using IxbeNo.Core.MFG;
+using IxbeNo.MFG.Contracts;
+using static IxbeNo.Core.BD.Enums;
+
+namespace IxbeNo.MFG.App
+{
+    public static partial class AppServiceContext
+    {
+        public static ICommonService CommonService { get { return GetMFGService<ICommonService>(); } }
+
+        public static partial class DbUtils
+        {
+            public static int Execute(Context ctx, string strSQL)
+            {
+                return DBUtils.Execute(ctx, strSQL);
+            }
+
+            /// <summary>The statement with its parameters, waiting at most timeout seconds.</summary>
+            public static int Execute(Context ctx, string strSQL, List<SqlParam> paramList, int timeout)
+            {
+                return DBUtils.ExecuteWithTime(ctx, strSQL, paramList, timeout);
+            }
+
+            public static int ExecuteBatch(Context ctx, List<string> sqlList)
+            {
+                return DBUtils.ExecuteBatch(ctx, sqlList);
+            }
+
+            /// <summary>Each statement (key) with its parameters (value), in order, in one transaction.</summary>
+            public static int ExecuteBatch(Context ctx, List<KeyValuePair<string, List<SqlParam>>> sqlList)
+            {
+                return sqlList == null ? 0 : DBUtils.ExecuteBatch(ctx, sqlList.Select(p => new SqlObject(p.Key, p.Value ?? new List<SqlParam>())).ToList());
+            }
+
+            /// <summary>Drops the work tables (their rows go with them).</summary>
+            public static void TruncateAndDropTmpTbl(Context ctx, IList<string> tableNames)
+            {
+                if (tableNames == null)
+                {
+                    return;
+                }
+                foreach (string tableName in tableNames.Where(t => !string.IsNullOrWhiteSpace(t)).Distinct())
+                {
+                    DBUtils.DropSessionTemplateTable(ctx, tableName);
+                }
+            }
+        }
+
+        public static partial class Utils
+        {
+            /// <summary>
+            /// The in-memory rows of a reserve query work table (FFormId, FInterId, FEntryId: the bill rows whose reserve links are
+            /// looked up), named as the table so DBUtils.BulkInserts writes them into it.
+            /// </summary>
+            public static System.Data.DataTable CreateReserveMemTable(string tableName)
+            {
+                System.Data.DataTable table = new System.Data.DataTable(tableName);
+                table.Columns.Add("FFormId", typeof(string));
+                table.Columns.Add("FInterId", typeof(string));
+                table.Columns.Add("FEntryId", typeof(string));
+                return table;
+            }
+        }
+
+        /// <summary>Base data: the material's stock dimensions (120 MaterialServiceHelper).</summary>
+        public static class MaterialService
+        {
+            public static bool GetMtrlStockInvpty(Context ctx, long materialId, Enu_MtrlInvpty invpty, Enu_MtrlInvptyEnableType enableType)
+            {
+                return IxbeNo.BD.ServiceHelper.MaterialServiceHelper.GetMtrlStockInvpty(ctx, materialId, invpty, enableType);
+            }
+        }
+
+        /// <summary>Base data: auxiliary properties (flex values, T_BD_FLEXSITEMDETAILV, one column "FF" + property id).</summary>
+        public static class AuxService
+        {
+            /// <summary>The values ("FF&lt;id&gt;=value", by property id) the aux. property set holds for the given (plan-affecting) properties.</summary>
+            public static List<string> GetAuxKeysByAuxPropId(Context ctx, long auxPropId, IEnumerable<long> planAuxPropIds)
+            {
+                List<string> keys = new List<string>();
+                if (auxPropId == 0 || planAuxPropIds == null)
+                {
+                    return keys;
+                }
+                Dictionary<string, string> values = new Dictionary<string, string>(System.StringComparer.OrdinalIgnoreCase);
+                using (System.Data.IDataReader reader = DbUtils.ExecuteReader(ctx, "SELECT * FROM T_BD_FLEXSITEMDETAILV WHERE FID = @FID",
+                    new List<SqlParam> { new SqlParam("@FID", KDDbType.Int64, auxPropId) }))
+                {
+                    if (reader.Read())
+                    {
+                        for (int i = 0; i < reader.FieldCount; i++)
+                        {
+                            values[reader.GetName(i)] = System.Convert.ToString(reader.GetValue(i)).Trim();
+                        }
+                    }
+                }
+                if (values.Count == 0)
+                {
+                    return keys;
+                }
+                foreach (long id in planAuxPropIds.Distinct().OrderBy(i => i))
+                {
+                    string column = "FF" + id;
+                    string value;
+                    values.TryGetValue(column, out value);
+                    keys.Add(column + "=" + (value ?? string.Empty));
+                }
+                return keys;
+            }
+        }
+
+        /// <summary>Form parameters.</summary>
+        public static class ParagaldeRo
+        {
+            /// <summary>The current user's parameter of the form (its parameter form paramFormId); null when there is none.</summary>
+            public static DynamicObject TryGetUserParam(Context ctx, string formId, string paramFormId)
+            {
+                FormMetadata meta = MetadataService.Load(ctx, paramFormId, true) as FormMetadata;
+                if (meta == null)
+                {
+                    return null;
+                }
+                return GetService<IUserParameterService>().Load(ctx, meta.BusinessInfo, ctx.UserId, formId);
+            }
+        }
+
+        /// <summary>
+        /// The option the reserve service's MRP reserve-data reads take (078 ReserveLinkService.10.cs GetAccurateReserveData):
+        /// the reserve-link rows by demand bill row ("demand"), by source bill row + BOM entry ("dicSrcBEntryNoDForm") and by
+        /// source bill row + material master ("dicSrcMMIdNoDForm"), with isUseAllReserveLink set.
+        /// </summary>
+        public static OperateOption CreateReserveOption(List<DynamicObject> reserveLinks)
+        {
+            Dictionary<string, List<DynamicObject>> demand = new Dictionary<string, List<DynamicObject>>();
+            Dictionary<string, List<DynamicObject>> bySrcBomEntry = new Dictionary<string, List<DynamicObject>>();
+            Dictionary<string, List<DynamicObject>> bySrcMaterial = new Dictionary<string, List<DynamicObject>>();
+            foreach (DynamicObject link in reserveLinks ?? new List<DynamicObject>())
+            {
+                Add(demand, MFGFormBusinessUtil.GetBillPkKey(Text(link, "DemandFormID_Id"), Text(link, "DemandInterID"), Text(link, "DemandEntryID")), link);
+                string srcKey = Text(link, "SrcFormID_Id");
+                if (string.IsNullOrWhiteSpace(srcKey))
+                {
+                    continue;
+                }
+                srcKey = MFGFormBusinessUtil.GetBillPkKey(srcKey, Text(link, "SrcInterID"), Text(link, "SrcEntryID"));
+                Add(bySrcBomEntry, srcKey + "#" + Text(link, "BomEntryId"), link);
+                DynamicObject material = link.DynamicObjectType.Properties.ContainsKey("Material") ? link["Material"] as DynamicObject : null;
+                if (material != null && material.DynamicObjectType.Properties.ContainsKey("msterID"))
+                {
+                    Add(bySrcMaterial, srcKey + "#" + Text(material, "msterID"), link);
+                }
+            }
+            OperateOption option = OperateOption.Create();
+            option.SetVariableValue("isUseAllReserveLink", true);
+            option.SetVariableValue("demand", demand);
+            option.SetVariableValue("dicSrcBEntryNoDForm", bySrcBomEntry);
+            option.SetVariableValue("dicSrcMMIdNoDForm", bySrcMaterial);
+            return option;
+        }
+
+        /// <summary>The tables of the metadata's entities with their split tables ("{table}_{suffix}").</summary>
+        public static List<string> GetMetadataTableNames(FormMetadata meta)
+        {
+            List<string> tables = new List<string>();
+            foreach (Kingdee.BOS.Core.Metadata.EntityElement.Entity entity in meta.BusinessInfo.Entrys)
+            {
+                if (string.IsNullOrWhiteSpace(entity.TableName))
+                {
+                    continue;
+                }
+                tables.Add(entity.TableName);
+                tables.AddRange(entity.SplitTables.Select(t => string.Format("{0}_{1}", entity.TableName, t.Suffix)));
+            }
+            return tables.Distinct(System.StringComparer.OrdinalIgnoreCase).ToList();
+        }
+
+        /// <summary>
+        /// Creates the tables of a copy of a form's metadata whose table names were changed (the run's own tables):
+        /// each one empty and shaped as the form's own table of the same entity; tables that exist are left as they are.
+        /// </summary>
+        public static void CreatFormMetadataTable(Context ctx, FormMetadata meta)
+        {
+            FormMetadata form = AppMetadataContext.LoadWithNoVerCheck(ctx, meta.Id);
+            Dictionary<string, string> original = new Dictionary<string, string>(System.StringComparer.OrdinalIgnoreCase);
+            foreach (Kingdee.BOS.Core.Metadata.EntityElement.Entity entity in form.BusinessInfo.Entrys)
+            {
+                original[entity.Key] = entity.TableName;
+            }
+            foreach (Kingdee.BOS.Core.Metadata.EntityElement.Entity entity in meta.BusinessInfo.Entrys)
+            {
+                string source;
+                if (string.IsNullOrWhiteSpace(entity.TableName) || !original.TryGetValue(entity.Key, out source)
+                    || string.IsNullOrWhiteSpace(source) || string.Equals(source, entity.TableName, System.StringComparison.OrdinalIgnoreCase))
+                {
+                    continue;
+                }
+                CreateTableLike(ctx, entity.TableName, source);
+                foreach (var split in entity.SplitTables)
+                {
+                    CreateTableLike(ctx, string.Format("{0}_{1}", entity.TableName, split.Suffix), string.Format("{0}_{1}", source, split.Suffix));
+                }
+            }
+        }
+
+        /// <summary>A copy of the form's metadata whose entity tables carry the suffix, with those tables created.</summary>
+        public static FormMetadata CreateMetaDataWithDynamicTable(Context ctx, string formId, string tableSuffix)
+        {
+            FormMetadata meta = (FormMetadata)Kingdee.BOS.Util.ObjectUtils.CreateCopy(AppMetadataContext.LoadWithNoVerCheck(ctx, formId));
+            foreach (Kingdee.BOS.Core.Metadata.EntityElement.Entity entity in meta.BusinessInfo.Entrys)
+            {
+                if (!string.IsNullOrWhiteSpace(entity.TableName))
+                {
+                    entity.TableName = entity.TableName + tableSuffix;
+                }
+            }
+            meta.BusinessInfo.GetDynamicObjectType(true);
+            CreatFormMetadataTable(ctx, meta);
+            return meta;
+        }
+
+        private static void CreateTableLike(Context ctx, string table, string source)
+        {
+            if (DBUtils.IsExistTable(ctx, table) || !DBUtils.IsExistTable(ctx, source))
+            {
+                return;
+            }
+            DBUtils.Execute(ctx, string.Format("CREATE TABLE {0} AS SELECT * FROM {1} WHERE 1 = 0", table, source));
+        }
+
+        private static string Text(DynamicObject obj, string property)
+        {
+            return obj.DynamicObjectType.Properties.ContainsKey(property) ? System.Convert.ToString(obj[property]) : string.Empty;
+        }
+
+        private static void Add(Dictionary<string, List<DynamicObject>> dic, string key, DynamicObject row)
+        {
+            List<DynamicObject> rows;
+            if (!dic.TryGetValue(key, out rows))
+            {
+                dic[key] = rows = new List<DynamicObject>();
+            }
+            rows.Add(row);
+        }
+    }
+}
