@@ -264,7 +264,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.MrpDynamicPolicy
             {
                 // The finish date moves forward onto a working day of the supply calendar; with no
                 // calendar found it stays as is.
-                planOrderDataRow.PlanFinishDate = MFGCalendarHelperUtil.GetWorkDate(ctx, planOrderDataRow.PlanFinishDate.Value, 0L, supplyWorkCalId, supplyWorkDate, is_ceiling: true);
+                planOrderDataRow.PlanFinishDate = MFGCalendarHelperUtil.GetWorkDate(ctx, planOrderDataRow.PlanFinishDate.Value, 0L, supplyWorkCalId, supplyWorkDate, bGetPreDay: false);
             }
             decimal checkTimes = default(decimal);
             checkTimes = materialDataRow.CheckLeadTime / (decimal)materialDataRow.CheckLeadTimeType.ToEnumValue(1);
@@ -285,7 +285,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.MrpDynamicPolicy
             {
                 // Normal case: the start is found by counting lead-time working days back from the
                 // finish on the supply calendar.
-                planOrderDataRow.PlanStartDate = MFGCalendarHelperUtil.GetWorkDate(ctx, planOrderDataRow.PlanFinishDate.Value, -leadTimes, supplyWorkCalId, materialDataRow.StartDate, is_ceiling: true);
+                planOrderDataRow.PlanStartDate = MFGCalendarHelperUtil.GetWorkDate(ctx, planOrderDataRow.PlanFinishDate.Value, -leadTimes, supplyWorkCalId, materialDataRow.StartDate, bGetPreDay: false);
             }
             if (!mrpGlobalDataContext.IsSimMrp)
             {

@@ -815,7 +815,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.Util
         public static void SplitSaveData(Context ctx, IEnumerable<DynamicObject> saveItems, DynamicObjectType dt)
         {
             // Saving is delegated to MFGDataManagerUtil.
-            MFGDataManagerUtil.SplitSaveData(ctx, saveItems, dt);
+            MFGDataManagerUtil.SplitSaveData(ctx, saveItems, dt, true);
         }
 
         /// <summary>

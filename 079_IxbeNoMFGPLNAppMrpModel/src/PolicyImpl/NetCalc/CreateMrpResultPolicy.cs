@@ -239,7 +239,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc
 
             // Copying from the first line fills every field not overwritten below, so non-summed
             // fields such as material and organisation come from that line only.
-            PLNCommonUtil.CopyData(mrpPlfirstView.DataEntity, plFirstNetDemandView.DataEntity);
+            PLNCommonUtil.CopyData(mrpPlfirstView.DataEntity, plFirstNetDemandView.DataEntity, (Func<string, string, bool>)null);
             // The earliest demand date among merged lines becomes the demand date and both finish
             // dates. For example, lines due on the 5th and the 3rd give the 3rd.
             plFirstNetDemandView.DemandDate = mrpPlanOrderItems.Min(o => ((MrpPlanOrderBillView)o).DemandDate);
