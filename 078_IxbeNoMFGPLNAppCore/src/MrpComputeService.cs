@@ -1441,5 +1441,14 @@ INNER JOIN " + StringUtils.GetSqlWithCardinality(filterIds.Count, "@filterIds", 
             return writeOffScheme;
         }
         #endregion
-    }
+    
+        /// <summary>
+        /// Builds the MRP metadata context (forms, parameters) ahead of the first computation; the
+        /// filters of the plan work bench queue it when they open.
+        /// </summary>
+        public void AccelerateMrpCompute(Context ctx)
+        {
+            MrpMetadataContext.Instance(ctx);
+        }
+}
 }

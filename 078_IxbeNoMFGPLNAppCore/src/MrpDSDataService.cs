@@ -664,7 +664,7 @@ namespace IxbeNo.MFG.PLN.App.Core
         /// <param name="dstMtoNo"></param>
         /// <param name="matchType"></param>
         /// <returns></returns>
-        public bool IsMtoNoMatch(Context ctx, long lMaterialId, string srcMtoNo, string dstMtoNo, Enu_InvPtyMatchType matchType = Enu_InvPtyMatchType.Plan)
+        public bool IsMtoNoMatch(Context ctx, long lMaterialId, string srcMtoNo, string dstMtoNo, Enu_InvPtyMatchType matchType = Enu_InvPtyMatchType.KdPlanFlexItem)
         {
             // Null and blank project numbers are normalised to empty, so they count as equal to
             // each other.
@@ -687,13 +687,13 @@ namespace IxbeNo.MFG.PLN.App.Core
             var sqlFilter = string.Empty;
             switch (matchType)
             {
-                case Enu_InvPtyMatchType.Plan:
+                case Enu_InvPtyMatchType.KdPlanFlexItem:
                     sqlFilter = " and FISAFFECTPLAN='1' ";
                     break;
-                case Enu_InvPtyMatchType.Cost:
+                case Enu_InvPtyMatchType.KdCostFlexItem:
                     sqlFilter = " and FISAFFECTCOST='1' ";
                     break;
-                case Enu_InvPtyMatchType.Price:
+                case Enu_InvPtyMatchType.KdPriceFlexItem:
                     sqlFilter = " and FISAFFECTPRICE='1' ";
                     break;
             }
@@ -723,7 +723,7 @@ namespace IxbeNo.MFG.PLN.App.Core
         /// <param name="lDstBomId">目标BOM版本（即供应物料分录对应的BOM版本）</param>
         /// <param name="matchType"></param>
         /// <returns></returns>
-        public bool IsBomIdMatch(Context ctx, long lMaterialId, long lSrcBomId, long lDstBomId, Enu_InvPtyMatchType matchType = Enu_InvPtyMatchType.Plan)
+        public bool IsBomIdMatch(Context ctx, long lMaterialId, long lSrcBomId, long lDstBomId, Enu_InvPtyMatchType matchType = Enu_InvPtyMatchType.KdPlanFlexItem)
         {
             #region 当BOM版本相等时，返回匹配
             if (lSrcBomId == lDstBomId)
@@ -735,13 +735,13 @@ namespace IxbeNo.MFG.PLN.App.Core
             var sqlFilter = string.Empty;
             switch (matchType)
             {
-                case Enu_InvPtyMatchType.Plan:
+                case Enu_InvPtyMatchType.KdPlanFlexItem:
                     sqlFilter = " and FISAFFECTPLAN='1' ";
                     break;
-                case Enu_InvPtyMatchType.Cost:
+                case Enu_InvPtyMatchType.KdCostFlexItem:
                     sqlFilter = " and FISAFFECTCOST='1' ";
                     break;
-                case Enu_InvPtyMatchType.Price:
+                case Enu_InvPtyMatchType.KdPriceFlexItem:
                     sqlFilter = " and FISAFFECTPRICE='1' ";
                     break;
             }

@@ -44,12 +44,27 @@ namespace IxbeNo.MFG.PLN.App.Core
             throw new MFGServiceException("PLN_26990000", "PLN", ResManager.LoadKDString("请在子类实现该方法", "0151515030009140", 7), new object[0]);
         }
 
-        public void WriteLog(string message, Enu_MrpLogClass logClass = Enu_MrpLogClass.Info, Enu_MrpLogDetailClass logDetailClass = Enu_MrpLogDetailClass.MRP_CALCULATION, bool isSuperLink = false)
+        public void WriteLog(string message, Enu_MrpLogClass logClass = Enu_MrpLogClass.Information, Enu_MrpLogDetailClass logDetailClass = Enu_MrpLogDetailClass.DebugLog, bool isSuperLink = false)
         {
             throw new MFGServiceException("PLN_26990000", "PLN", ResManager.LoadKDString("请在子类实现该方法", "0151515030009140", 7), new object[0]);
         }
 
         public void Flush()
+        {
+            throw new MFGServiceException("PLN_26990000", "PLN", ResManager.LoadKDString("请在子类实现该方法", "0151515030009140", 7), new object[0]);
+        }
+
+        public void SetLogInfoByMRPContext(OperateOption option)
+        {
+            throw new MFGServiceException("PLN_26990000", "PLN", ResManager.LoadKDString("请在子类实现该方法", "0151515030009140", 7), new object[0]);
+        }
+
+        public void WriteLog(string message, System.DateTime logDateTime, Enu_MrpLogClass logClass = Enu_MrpLogClass.MRP_Normal, Enu_MrpLogDetailClass logDetailClass = Enu_MrpLogDetailClass.DebugLog, bool isSuperLink = false)
+        {
+            throw new MFGServiceException("PLN_26990000", "PLN", ResManager.LoadKDString("请在子类实现该方法", "0151515030009140", 7), new object[0]);
+        }
+
+        public void UpdateLog(string message, Enu_MrpLogClass logClass = Enu_MrpLogClass.MRP_Normal, Enu_MrpLogDetailClass logDetailClass = Enu_MrpLogDetailClass.DebugLog, bool isSuperLink = false)
         {
             throw new MFGServiceException("PLN_26990000", "PLN", ResManager.LoadKDString("请在子类实现该方法", "0151515030009140", 7), new object[0]);
         }
@@ -104,7 +119,7 @@ namespace IxbeNo.MFG.PLN.App.Core
         /// Unlike the other writer members, this does not throw, so callers can invoke it safely on
         /// this class.
         /// </summary>
-        public void UpdateLogStatus(Enu_MrpCalcBillStatus logStatus = Enu_MrpCalcBillStatus.X)
+        public void UpdateLogStatus(Enu_MrpCalcBillStatus logStatus = Enu_MrpCalcBillStatus.D)
         {
         }
     }

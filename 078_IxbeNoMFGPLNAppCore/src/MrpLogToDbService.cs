@@ -235,7 +235,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 		{
 			this.LogGroupIndex = new ConcurrentDictionary<Enu_MrpLogClass, int>();
 			this.LogGroupString = new ConcurrentDictionary<Enu_MrpLogClass, string>();
-			this.LogGroupString.AddOrUpdate(Enu_MrpLogClass.SystemRunInfo, ResManager.LoadKDString("系统运行信息", "015094000003097", SubSystemType.MFG), (k, v) => v);
+			this.LogGroupString.AddOrUpdate(Enu_MrpLogClass.KdSystemInfo, ResManager.LoadKDString("系统运行信息", "015094000003097", SubSystemType.MFG), (k, v) => v);
 			this.LogGroupString.AddOrUpdate(Enu_MrpLogClass.BOMIntegrityCheck, ResManager.LoadKDString("BOM完整性检查", "015094000003098", SubSystemType.MFG), (k, v) => v);
 			this.LogGroupString.AddOrUpdate(Enu_MrpLogClass.LLCIntegrityCheck, ResManager.LoadKDString("低位码嵌套检查", "015094000003099", SubSystemType.MFG), (k, v) => v);
 			this.LogGroupString.AddOrUpdate(Enu_MrpLogClass.ExceptionMsg, ResManager.LoadKDString("例外信息", "015094000013599", SubSystemType.MFG), (k, v) => v);
@@ -302,7 +302,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 			serializer.Serialize(stringStream, logObj);
 			// 写入日志
 			string message = stringStream.GetStringBuilder().ToString();
-			this.WriteLog(message, Enu_MrpLogClass.SystemRunInfo);
+			this.WriteLog(message, Enu_MrpLogClass.KdSystemInfo);
 		}
 
 		/// <summary>
@@ -314,7 +314,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 		{
 			DcxmlSerializer dcxmlSerializer = new DcxmlSerializer(binder);
 			string message = dcxmlSerializer.SerializeToString(logData, null);
-			this.WriteLog(message, Enu_MrpLogClass.SystemRunInfo);
+			this.WriteLog(message, Enu_MrpLogClass.KdSystemInfo);
 
 		}
 
@@ -326,8 +326,8 @@ namespace IxbeNo.MFG.PLN.App.Core
 		/// <param name="logDetailClass">详情</param>
 		public void WriteLog(
 			string message,
-			Enu_MrpLogClass logClass = Enu_MrpLogClass.SystemRunInfo,
-			Enu_MrpLogDetailClass logDetailClass = Enu_MrpLogDetailClass.DefaultLogDetailClass,
+			Enu_MrpLogClass logClass = Enu_MrpLogClass.KdSystemInfo,
+			Enu_MrpLogDetailClass logDetailClass = Enu_MrpLogDetailClass.DebugLog,
 			bool isSuperLink = false)
 		{
 			// 检查参数
@@ -348,8 +348,8 @@ namespace IxbeNo.MFG.PLN.App.Core
 		/// <param name="logDetailClass">详情</param>
 		public void UpdateLog(
 			string message,
-			Enu_MrpLogClass logClass = Enu_MrpLogClass.SystemRunInfo,
-			Enu_MrpLogDetailClass logDetailClass = Enu_MrpLogDetailClass.DefaultLogDetailClass,
+			Enu_MrpLogClass logClass = Enu_MrpLogClass.KdSystemInfo,
+			Enu_MrpLogDetailClass logDetailClass = Enu_MrpLogDetailClass.DebugLog,
 			bool isSuperLink = false)
 		{
 			// 检查参数
@@ -505,7 +505,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 		/// 更新最后的运行结果状态
 		/// </summary>
 		/// <param name="logStatus">运行状态</param>
-		public void UpdateLogStatus(Enu_MrpCalcBillStatus logStatus = Enu_MrpCalcBillStatus.Baseline)
+		public void UpdateLogStatus(Enu_MrpCalcBillStatus logStatus = Enu_MrpCalcBillStatus.D)
 		{
 			// Only the in-memory status changes here. It is written to the database on the next
 			// Flush.
@@ -1173,8 +1173,8 @@ namespace IxbeNo.MFG.PLN.App.Core
 		public void WriteLog(
 			string message,
 			DateTime logDateTime,
-			Enu_MrpLogClass logClass = Enu_MrpLogClass.SystemRunInfo,
-			Enu_MrpLogDetailClass logDetailClass = Enu_MrpLogDetailClass.DefaultLogDetailClass,
+			Enu_MrpLogClass logClass = Enu_MrpLogClass.KdSystemInfo,
+			Enu_MrpLogDetailClass logDetailClass = Enu_MrpLogDetailClass.DebugLog,
 			bool isSuperLink = false)
 		{
 			// 检查参数

@@ -82,11 +82,11 @@ namespace IxbeNo.MFG.PLN.App.Core
 
         public void WriteLog(DynamicObject logData, DcxmlBinder binder) { }
 
-        public void WriteLog(string message, DateTime logDateTime, Enu_MrpLogClass logClass = Enu_MrpLogClass.Information, Enu_MrpLogDetailClass logDetailClass = Enu_MrpLogDetailClass.MRPModeOfMRPCache, bool isSuperLink = false) { }
+        public void WriteLog(string message, DateTime logDateTime, Enu_MrpLogClass logClass = Enu_MrpLogClass.Information, Enu_MrpLogDetailClass logDetailClass = Enu_MrpLogDetailClass.DebugLog, bool isSuperLink = false) { }
 
-        public void WriteLog(string message, Enu_MrpLogClass logClass = Enu_MrpLogClass.Information, Enu_MrpLogDetailClass logDetailClass = Enu_MrpLogDetailClass.MRPModeOfMRPCache, bool isSuperLink = false) { }
+        public void WriteLog(string message, Enu_MrpLogClass logClass = Enu_MrpLogClass.Information, Enu_MrpLogDetailClass logDetailClass = Enu_MrpLogDetailClass.DebugLog, bool isSuperLink = false) { }
 
-        public void UpdateLogStatus(Enu_MrpCalcBillStatus logStatus = Enu_MrpCalcBillStatus.Done) { }
+        public void UpdateLogStatus(Enu_MrpCalcBillStatus logStatus = Enu_MrpCalcBillStatus.D) { }
 
         public void Flush() { }
 
@@ -140,7 +140,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             return null;
         }
 
-        public void UpdateLog(string message, Enu_MrpLogClass logClass = Enu_MrpLogClass.Information, Enu_MrpLogDetailClass logDetailClass = Enu_MrpLogDetailClass.MRPModeOfMRPCache, bool isSuperLink = false) { }
+        public void UpdateLog(string message, Enu_MrpLogClass logClass = Enu_MrpLogClass.Information, Enu_MrpLogDetailClass logDetailClass = Enu_MrpLogDetailClass.DebugLog, bool isSuperLink = false) { }
 
         public void SetLogInfoByMRPContext(OperateOption option) { }
     }

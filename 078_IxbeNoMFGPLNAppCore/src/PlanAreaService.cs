@@ -306,7 +306,7 @@ namespace IxbeNo.MFG.PLN.App.Core
         /// <param name="billStatus">单据状态</param>
         /// <param name="forbidStatus">禁用状态</param>
         /// <returns>过滤后的计划范围列表</returns>
-        public virtual IOperationResult GetPlanWorkshopList(Context ctx, ShowPlanAreaGraphOption showOption, BOSEnums.Enu_BillStatus billStatus = BOSEnums.Enu_BillStatus.Audit, BOSEnums.Enu_ForbidStatus forbidStatus = BOSEnums.Enu_ForbidStatus.A)
+        public virtual IOperationResult GetPlanWorkshopList(Context ctx, ShowPlanAreaGraphOption showOption, BOSEnums.Enu_BillStatus billStatus = BOSEnums.Enu_BillStatus.KdApproved, BOSEnums.Enu_ForbidStatus forbidStatus = BOSEnums.Enu_ForbidStatus.KdNormal)
         {
             IOperationResult operationResult = new OperationResult();
             List<SqlParam> sqlParams = new List<SqlParam>();
@@ -1072,5 +1072,34 @@ namespace IxbeNo.MFG.PLN.App.Core
             strResult = string.Format("delete  from {0}", tableName);
             return string.Format("execute immediate '{0}';", strResult.TrimEnd(new[] { ';' }));
         }
-    }
+    
+        /// <summary>
+        /// True when none of the selected plan areas is already on the wizard's FEntityPWS entry
+        /// (field FPlanArea), so the caller may add them all.
+        /// </summary>
+        public bool IsPAConstainsSelectIds(Context ctx, BusinessInfo businessInfo, DynamicObject dataObject, List<long> selectIds)
+        {
+            if (ListUtils.IsEmpty(selectIds))
+            {
+                return true;
+            }
+            Entity entity = businessInfo.GetEntity("FEntityPWS");
+            Field field = businessInfo.GetField("FPlanArea");
+            DynamicObjectCollection rows = entity.DynamicProperty.GetValue(dataObject) as DynamicObjectCollection;
+            if (rows == null || field == null)
+            {
+                return true;
+            }
+            HashSet<long> existIds = new HashSet<long>();
+            foreach (DynamicObject row in rows)
+            {
+                DynamicObject planArea = field.DynamicProperty.GetValue(row) as DynamicObject;
+                if (planArea != null)
+                {
+                    existIds.Add(Convert.ToInt64(planArea["Id"]));
+                }
+            }
+            return !selectIds.Any(existIds.Contains);
+        }
+}
 }

@@ -349,5 +349,31 @@ namespace IxbeNo.MFG.PLN.App.Core
             }
             return string.Join(",", paramNames);
         }
-    }
+    
+        /// <summary>
+        /// The ids (as strings) of the given plan orders that wait for approval (FDOCUMENTSTATUS 'B').
+        /// </summary>
+        public List<string> GetApprovePoId(Context ctx, List<long> lstPoId)
+        {
+            List<string> result = new List<string>();
+            if (ListUtils.IsEmpty(lstPoId))
+            {
+                return result;
+            }
+            List<SqlParam> sqlParams = new List<SqlParam>();
+            List<string> names = new List<string>();
+            for (int i = 0; i < lstPoId.Count; i++)
+            {
+                names.Add("@FID" + i);
+                sqlParams.Add(new SqlParam("@FID" + i, KDDbType.Int64, lstPoId[i]));
+            }
+            sqlParams.Add(new SqlParam("@FDOCSTATUS", KDDbType.String, "B"));
+            string sql = string.Format("SELECT FID FROM T_PLN_PLANORDER WHERE FDOCUMENTSTATUS = @FDOCSTATUS AND FID IN ({0})", string.Join(",", names));
+            foreach (DynamicObject row in AppServiceContext.DBService.ExecuteDynamicObject(ctx, sql, null, null, System.Data.CommandType.Text, sqlParams.ToArray()))
+            {
+                result.Add(Convert.ToString(row["FID"]));
+            }
+            return result;
+        }
+}
 }

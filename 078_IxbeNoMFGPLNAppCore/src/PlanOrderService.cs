@@ -1372,5 +1372,13 @@ INNER JOIN {0} TT ON TT.FID=TMP.FMATERIALID ", sqlString);
 			// parent units.
 			plBomRow.Denominator = pUC.ConvertQty(plBomRow.BASEDENOMINATOR, "");
 		}
-	}
+	
+		/// <summary>
+		/// The data model of the plan order split form for one plan order (SplitService.BuildSplitDataModel).
+		/// </summary>
+		public DynamicObject BuildDataModel(Context ctx, DynamicObject planOrder)
+		{
+			return new SplitService().BuildSplitDataModel(ctx, planOrder);
+		}
+}
 }

@@ -1,3 +1,4 @@
+using Kingdee.BOS;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -37,7 +38,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 
             // Oracle needs a statement terminator after each MERGE in the batch; other databases
             // get an empty suffix.
-            string charSemicolon = ctx.DatabaseType == BOS.DatabaseType.Oracle ? ";" : "";
+            string charSemicolon = ctx.DatabaseType == Kingdee.BOS.DatabaseType.Oracle ? ";" : "";
             StringBuilder sb = new StringBuilder();
 
             #region

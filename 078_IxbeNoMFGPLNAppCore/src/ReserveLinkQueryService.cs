@@ -1279,7 +1279,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             }
         }
 
-        public DynamicObject[] GetReserveLinkByType(Context ctx, IEnumerable<OriBillInfo> srcBillInfo, Enu_ReserveQueryType sourceType = Enu_ReserveQueryType.General)
+        public DynamicObject[] GetReserveLinkByType(Context ctx, IEnumerable<OriBillInfo> srcBillInfo, Enu_ReserveQueryType sourceType = Enu_ReserveQueryType.None)
         {
             ReserveDataService service = new ReserveDataService(ctx);
             FormMetadata formMetadata = (FormMetadata)AppServiceContext.MetadataService.Load(ctx, "PLN_RESERVELINK", true);

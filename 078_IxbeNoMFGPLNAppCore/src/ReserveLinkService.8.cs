@@ -218,7 +218,7 @@ namespace IxbeNo.MFG.PLN.App.Core
         /// <param name="parentSupplyLinkData"></param>
         /// <param name="reserveDicOption"></param>
         /// <param name="serviceProvider"></param>
-        private void UpdateDemandDateByReserveLink(Context ctx, Common.BusinessEntity.PLN.MrpCalcBillView.DemandData demandRowView, List<DynamicObject> parentSupplyLinkData, OperateOption reserveDicOption, IExtendServiceProvider serviceProvider)
+        private void UpdateDemandDateByReserveLink(Context ctx, IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView.DemandData demandRowView, List<DynamicObject> parentSupplyLinkData, OperateOption reserveDicOption, IExtendServiceProvider serviceProvider)
         {
             if (ListUtils.IsEmpty(parentSupplyLinkData))
             {
@@ -254,7 +254,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             }
             var PPBomItem = parentPPBomPlanDataDic[kayPkStr];
             var demandMaterialId = PPBomItem.GetDynamicValue<long>("FMATERIALID", 0);
-            Common.BusinessEntity.PLN.MrpCalcBillView.MaterialData demandMaterialData = (Common.BusinessEntity.PLN.MrpCalcBillView.MaterialData)(DynamicObject)mrpGlobalDataContext.MaterialDataObject(demandMaterialId);
+            IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView.MaterialData demandMaterialData = (IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView.MaterialData)(DynamicObject)mrpGlobalDataContext.MaterialDataObject(demandMaterialId);
             if (demandMaterialData == null)
             {
                 return;
@@ -299,7 +299,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             // much as the parent start moved.
             var newDemandDate = MFGCalendarHelperUtil.GetWorkDate(ctx, needDate, leadTimeByHoursUIType, demandRowView.DemandOrgId_Id, 1, true);
             //强制物料起始日期之后
-            var demandMaterial = (Common.BusinessEntity.PLN.MrpCalcBillView.MaterialData)(DynamicObject)mrpGlobalDataContext.MaterialDataObject(demandRowView.MaterialId_Id);
+            var demandMaterial = (IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView.MaterialData)(DynamicObject)mrpGlobalDataContext.MaterialDataObject(demandRowView.MaterialId_Id);
             // The new date is clamped so it never falls before the material start date.
             // StartDate.Value throws if the material has no start date.
             if (newDemandDate < demandMaterial.StartDate.Value)
@@ -319,7 +319,7 @@ namespace IxbeNo.MFG.PLN.App.Core
         /// <param name="LinkData"></param>
         /// <param name="serviceProvider"></param>
         private void UpdateLinkDemandDateByDemandRow(
-            Common.BusinessEntity.PLN.MrpCalcBillView.DemandData demandRowView,
+            IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView.DemandData demandRowView,
             List<DynamicObject> LinkData,
             IExtendServiceProvider serviceProvider)
         {
@@ -377,7 +377,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             MrpGlobalDataContext mrpGlobalDataContext = serviceProvider.GetService<MrpGlobalDataContext>();
             MrpMetadataContext mrpMetadataContext = serviceProvider.GetService<MrpMetadataContext>();
             DemandData demandRowView = (DemandData)mrpDemandContext.DemandDataEntity;
-            Common.BusinessEntity.PLN.MrpCalcBillView.MaterialData demandMaterialData = (Common.BusinessEntity.PLN.MrpCalcBillView.MaterialData)mrpDemandContext.MaterialDataEntity;
+            IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView.MaterialData demandMaterialData = (IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView.MaterialData)mrpDemandContext.MaterialDataEntity;
             List<SupplyRowInfo> parentBillReserveInfo = new List<SupplyRowInfo>();
             List<SqlParam> listSqlParam = new List<SqlParam>();
             decimal dSurplusQty = demandRowView.BaseOrderQty;

@@ -144,7 +144,7 @@ namespace IxbeNo.MFG.PLN.App.Core
                         // Exceptions become a validation error on the result rather than being
                         // rethrown to the caller.
                         result.IsSuccess = false;
-                        result.ValidationErrors.Add(new BOS.Core.Validation.ValidationErrorInfo("FID", "FID", 0, 0, "FID", ex.Message, ResManager.LoadKDString("模拟计算", "0151515153517000020901", SubSystemType.MFG), BOS.Core.Validation.ErrorLevel.Error));
+                        result.ValidationErrors.Add(new Kingdee.BOS.Core.Validation.ValidationErrorInfo("FID", "FID", 0, 0, "FID", ex.Message, ResManager.LoadKDString("模拟计算", "0151515153517000020901", SubSystemType.MFG), Kingdee.BOS.Core.Validation.ErrorLevel.Error));
                     }
                 }
 

@@ -11,7 +11,6 @@ using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.PLN.Extend.DynamicReport;
 using Kingdee.BOS;
 using IxbeNo.Core.XPLN.MrpReq;
-using IxbeNo.MFG.PLN.App.Core.Common;
 using IxbeNo.Core.MFG.EntityHelper.BomPenetrateEntity;
 using IxbeNo.Core.MFG.ENG.ParamOption;
 

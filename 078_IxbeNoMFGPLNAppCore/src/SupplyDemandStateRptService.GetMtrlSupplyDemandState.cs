@@ -17,7 +17,6 @@ using IxbeNo.Core.MFG.PLN.Extend.DynamicReport;
 using IxbeNo.Core.MFG.QM.ParamOption;
 using IxbeNo.MFG.App;
 using IxbeNo.MFG.Contracts.PLN;
-using IxbeNo.MFG.PLN.App.Core.Common;
 using IxbeNo.MFG.PLN.App.Core.DynamicReport;
 using System;
 using System.Collections.Generic;

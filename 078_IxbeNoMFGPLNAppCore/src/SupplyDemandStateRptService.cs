@@ -117,7 +117,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             field.Entity = entity;
             field.EntityKey = entityKey;
             field.Id = zonField.Guid;
-            field.Name = new BOS.LocaleValue(zonField.Title, ctx.UserLocale.LCID);
+            field.Name = new Kingdee.BOS.LocaleValue(zonField.Title, ctx.UserLocale.LCID);
             field.PropertyName = zonField.PropertyKey;
             field.Key = zonField.Key;
             int listTabIndex = 1, tabIndex = 1;

@@ -1,5 +1,5 @@
 // Assembly IxbeNo.BD.Contracts: the base-data flex (auxiliary property / stock location) service as the
-// stock and cost reports call it (its implementation is in no part; ServiceFactory has no row for it).
+// stock and cost reports call it (implemented by 160 IxbeNo.BD.App.Core, mapped in ServiceFactory).
 using System.Collections.Generic;
 using Kingdee.BOS;
 using Kingdee.BOS.Orm.DataEntity;
@@ -18,7 +18,7 @@ namespace IxbeNo.BD.Contracts
 
     /// <summary>
     /// The finance split tables (balance/sequence tables split by accounting period), as the stock reports
-    /// call them (its implementation is in no part).
+    /// call them (implemented by 160 IxbeNo.BD.App.Core).
     /// </summary>
     public interface IFINSplitTableService
     {

@@ -26,7 +26,7 @@ namespace IxbeNo.BD.Contracts
     }
 
     /// <summary>
-    /// Common services of the base-data application (its implementation is in no part).
+    /// Common services of the base-data application (implemented by 160 IxbeNo.BD.App.Core).
     /// </summary>
     public interface IBDCommonService
     {

@@ -1,7 +1,7 @@
 // Assembly IxbeNo.BD.Contracts: resolves this assembly's service contracts to the classes that
 // implement them (by "Type, Assembly" name, through 028's ServicesContainer as 063's ServiceFactory
-// does). Contracts whose implementation is in no part (IUnitConvertService, IBDCommonService,
-// IFINServiceForMFG) have no row: asking for them throws "service not registered".
+// does). Contracts whose implementation is in no part (IUnitConvertService, IFINServiceForMFG) have
+// no row: asking for them throws "service not registered".
 using System;
 using Kingdee.BOS;
 using IxbeNo.BD.Contracts.MFG;
@@ -23,6 +23,10 @@ namespace IxbeNo.BD.Contracts
             _mapServer.Add(typeof(ISCGaldeRoForFIN).AssemblyQualifiedName, "IxbeNo.SCM.App.Core.SCGaldeRoForFIN,IxbeNo.SCM.App.Core");
             _mapServer.Add(typeof(ISCGaldeRoForMFG).AssemblyQualifiedName, "IxbeNo.SCM.App.Core.SCGaldeRoForMFG,IxbeNo.SCM.App.Core");
             _mapServer.Add(typeof(ISCMCREServiceForBD).AssemblyQualifiedName, "IxbeNo.SCM.App.Credit.Core.SCMCREServiceForBD,IxbeNo.SCM.App.Credit.Core");
+            _mapServer.Add(typeof(IBDCommonService).AssemblyQualifiedName, "IxbeNo.BD.App.Core.BDCommonService,IxbeNo.BD.App.Core");
+            _mapServer.Add(typeof(IBDFlexService).AssemblyQualifiedName, "IxbeNo.BD.App.Core.BDFlexService,IxbeNo.BD.App.Core");
+            _mapServer.Add(typeof(IxbeNo.BD.Contracts.FIN.IFINServiceForCommon).AssemblyQualifiedName, "IxbeNo.BD.App.Core.FIN.FINServiceForCommon,IxbeNo.BD.App.Core");
+            _mapServer.Add(typeof(IFINSplitTableService).AssemblyQualifiedName, "IxbeNo.BD.App.Core.FIN.FINSplitTableService,IxbeNo.BD.App.Core");
         }
 
         public static T GetService<T>(Context ctx)

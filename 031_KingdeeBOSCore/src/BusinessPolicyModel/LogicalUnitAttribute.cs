@@ -14,6 +14,15 @@ namespace Kingdee.BOS.Core.BusinessPolicyModel
         {
 
         }
+
+        /// <summary>The input must be given (the logic units name it as a named argument).</summary>
+        public bool IsRequired { get; set; }
+
+        /// <summary>The input is taken from the source data.</summary>
+        public bool IsFromSrcData { get; set; }
+
+        /// <summary>The property is an input and an output of the unit.</summary>
+        public bool IsInOut { get; set; }
     }
 
     /// <summary>

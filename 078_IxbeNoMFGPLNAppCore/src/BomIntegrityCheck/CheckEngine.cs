@@ -65,7 +65,7 @@ namespace IxbeNo.MFG.PLN.App.Core.BomIntegrityCheck
             
             // The units resolve Context, CheckOption and the register from this container, so
             // these must be added before RegisterLogicUnits.
-            container.AddService(typeof(BOS.Context), this.Context);
+            container.AddService(typeof(Kingdee.BOS.Context), this.Context);
             container.AddService(typeof(CheckOption), this.CheckOption);
             if (this.Register == null)
             {

@@ -19,7 +19,6 @@ using IxbeNo.MFG.App.Utils;
 using IxbeNo.MFG.BusinessEntity.ENG;
 using IxbeNo.MFG.ENG.BusinessEntity.BaseData;
 using IxbeNo.MFG.ENG.Common.Core;
-using IxbeNo.MFG.Enums;
 using IxbeNo.MFG.PLN.App.MrpModel;
 using IxbeNo.MFG.PLN.Common.BusinessEntity.Bill;
 using IxbeNo.MFG.PLN.Common.BusinessEntity.MaterialDailyBalSum;

@@ -43,5 +43,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MtrlDSDataSumCalc
         {
             return false;
         }
+
+        public abstract void Do();
     }
 }

@@ -106,10 +106,10 @@ namespace IxbeNo.MFG.PLN.App.Core.MtrlDSDataSumCalc
                 // register, and the error is logged.
                 this.Register = new CalcImplClassRegister(this.Context);
 
-                BOS.Log.LoggerWithContext.Error(ctx, "IxbeNo.MFG.PLN.App.Core.MtrlDSDataSumCalc.CalcEngineConstructOption", ex.Message, ex);
+                Kingdee.BOS.Log.LoggerWithContext.Error(ctx, "IxbeNo.MFG.PLN.App.Core.MtrlDSDataSumCalc.CalcEngineConstructOption", ex.Message, ex);
             }
             // This constructor always builds a non-simulation context.
-            this.CalcDataContext = new CalcDataContext(ctx, this.ComputeId, isSimMrp: false, BOS.Orm.OperateOption.Create());
+            this.CalcDataContext = new CalcDataContext(ctx, this.ComputeId, isSimMrp: false, Kingdee.BOS.Orm.OperateOption.Create());
             this.Initialize();
         }
 
@@ -136,10 +136,10 @@ namespace IxbeNo.MFG.PLN.App.Core.MtrlDSDataSumCalc
             {
                 this.Register = new CalcImplClassRegister(this.Context);
                 
-                BOS.Log.LoggerWithContext.Error(ctx, "IxbeNo.MFG.PLN.App.Core.MtrlDSDataSumCalc.CalcEngineConstructOption", ex.Message, ex);
+                Kingdee.BOS.Log.LoggerWithContext.Error(ctx, "IxbeNo.MFG.PLN.App.Core.MtrlDSDataSumCalc.CalcEngineConstructOption", ex.Message, ex);
             }
             // Also never simulation. TaskId is kept for progress lookup in Run.
-            this.CalcDataContext = new CalcDataContext(ctx, this.ComputeId, isSimMrp: false, BOS.Orm.OperateOption.Create());
+            this.CalcDataContext = new CalcDataContext(ctx, this.ComputeId, isSimMrp: false, Kingdee.BOS.Orm.OperateOption.Create());
             this.Initialize();
         }
 
@@ -170,7 +170,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MtrlDSDataSumCalc
             {
                 this.Register = new CalcImplClassRegister(this.Context);
                 
-                BOS.Log.LoggerWithContext.Error(ctx, "IxbeNo.MFG.PLN.App.Core.MtrlDSDataSumCalc.CalcEngineConstructOption", ex.Message, ex);
+                Kingdee.BOS.Log.LoggerWithContext.Error(ctx, "IxbeNo.MFG.PLN.App.Core.MtrlDSDataSumCalc.CalcEngineConstructOption", ex.Message, ex);
             }
             this.CalcDataContext = new CalcDataContext(ctx, this.ComputeId, isSimMrp: isSimMrp, option);
             this.Initialize();
@@ -188,7 +188,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MtrlDSDataSumCalc
             serviceContainer.AddService(typeof(Context), Context);
             serviceContainer.AddService(typeof(CalcDataContext), CalcDataContext);
             
-            var metaDataService = BOS.Contracts.ServiceFactory.GetMetaDataService(Context);
+            var metaDataService = Kingdee.BOS.Contracts.ServiceFactory.GetMetaDataService(Context);
             serviceContainer.AddService(typeof(IMetaDataService), metaDataService);
 
             var metaDataMgr = new DynamicMetaDataManager(ExtendServiceProvider);

@@ -24,7 +24,7 @@ namespace IxbeNo.MFG.PLN.App.Core.PlanOrder
     public class Release : AbstractPlanOrderAction
     {
         #region constructor
-        public Release(K3.Core.MFG.PLN.ParamOption.ReleaseOption option) : base(option.ActionOption)
+        public Release(IxbeNo.Core.MFG.PLN.ParamOption.ReleaseOption option) : base(option.ActionOption)
         {
             ReleaseOption = option;
             // Automatic release never uses locking, overriding the "StartNetCtrl" option.
@@ -82,7 +82,7 @@ namespace IxbeNo.MFG.PLN.App.Core.PlanOrder
         /// <param name="releaseType"></param>
         /// <param name="option"></param>
         /// <returns></returns>
-        private IOperationResult ReleaseSingleType(Context ctx, IEnumerable<DynamicObject> plItems, K3.Core.MFG.EnumConst.Enums.Enu_ReleaseType releaseType, ReleaseOption option)
+        private IOperationResult ReleaseSingleType(Context ctx, IEnumerable<DynamicObject> plItems, IxbeNo.Core.MFG.EnumConst.Enums.Enu_ReleaseType releaseType, ReleaseOption option)
         {
             // The factory chooses the release implementation for the given release type.
             var plAction = ReleaseFactory.CreateReleaseAction(releaseType);

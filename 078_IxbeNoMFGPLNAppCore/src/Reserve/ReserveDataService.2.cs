@@ -125,7 +125,7 @@ namespace  IxbeNo.MFG.PLN.App.Core.Reserve
         /// <param name="sourceType">查询类型</param>
         /// <returns></returns>
         public DynamicObject[] GetReserveLinkByType(IEnumerable<Kingdee.BOS.Core.BusinessFlow.ReserveLogic.OriBillInfo> srcBillInfo,
-            Kingdee.BOS.Core.Metadata.BusinessInfo linkBusinessInfo, Enu_ReserveQueryType sourceType = Enu_ReserveQueryType.DemandType)
+            Kingdee.BOS.Core.Metadata.BusinessInfo linkBusinessInfo, Enu_ReserveQueryType sourceType = Enu_ReserveQueryType.KdSrcDemand)
         {
             List<object> pkIds = new List<object>();
             // Grouping on the full key de-duplicates the input. Unlike the demand lookup, values
@@ -171,28 +171,28 @@ namespace  IxbeNo.MFG.PLN.App.Core.Reserve
                 // SupplySubEntryType matches parent keys.
                 switch (sourceType)
                 {
-                    case Enu_ReserveQueryType.DemandType:
+                    case Enu_ReserveQueryType.KdSrcDemand:
                         querySB.AppendFormat("select DISTINCT a.FId from {0} a ", TABLE_PLN_RESERVELINK);
                         querySB.AppendFormat(" inner join {0} b ", tempTable);
                         querySB.AppendLine(" on a.fsrcformid=b.FFormId");
                         querySB.AppendLine(" and a.fsrcinterid=b.FInterId");
                         querySB.AppendLine(" and a.fsrcentryid=b.FEntryId ;");
                         break;
-                    case Enu_ReserveQueryType.SupplyType:
+                    case Enu_ReserveQueryType.KdDemand:
                         querySB.AppendFormat("select DISTINCT a.FId from {0} a ", TABLE_PLN_RESERVELINK);
                         querySB.AppendFormat(" inner join {0} b ", tempTable);
                         querySB.AppendLine(" on a.FDEMANDFORMID=b.FFormId");
                         querySB.AppendLine(" and a.FDEMANDINTERID=b.FInterId");
                         querySB.AppendLine(" and a.FDEMANDENTRYID=b.FEntryId ;");
                         break;
-                    case Enu_ReserveQueryType.DemandSubEntryType:
+                    case Enu_ReserveQueryType.KdSupply:
                         querySB.AppendFormat("select DISTINCT a.FId from {0} a ", TABLE_PLN_RESERVELINKENTRY);
                         querySB.AppendFormat(" inner join {0} b ", tempTable);
                         querySB.AppendLine(" on a.FSUPPLYFORMID=b.FFormId");
                         querySB.AppendLine(" and a.FSUPPLYINTERID=b.FInterId");
                         querySB.AppendLine(" and a.FSUPPLYENTRYID=b.FEntryId ;");
                         break;
-                    case Enu_ReserveQueryType.SupplySubEntryType:
+                    case Enu_ReserveQueryType.KdParentDemand:
                         querySB.AppendFormat("select DISTINCT a.FId from {0} a ", TABLE_PLN_RESERVELINK);
                         querySB.AppendFormat(" inner join {0} b ", tempTable);
                         querySB.AppendLine(" on a.FPARENTFORMID=b.FFormId");

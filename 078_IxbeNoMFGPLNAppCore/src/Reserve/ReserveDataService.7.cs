@@ -13,7 +13,6 @@ using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.EnumConst;
 using static IxbeNo.Core.MFG.EnumConst.Enums;
 using static IxbeNo.Core.MFG.EnumConst.Enums.PLN_ReserveModel;
-using IxbeNo.Core.MFG.EnumConst.Enums.Reserve;
 using IxbeNo.Core.MFG.PLN.Reserved;
 using IxbeNo.MFG.App;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;

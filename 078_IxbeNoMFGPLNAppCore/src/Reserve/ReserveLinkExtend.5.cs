@@ -44,7 +44,7 @@ using IxbeNo.MFG.PLN.ServiceHelper.Reserve;
 using Kingdee.BOS.Core.Metadata;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.EntityHelper.DLinq;
-using BOS.Core.CommonBizObjectService;
+using Kingdee.BOS.Core.CommonBizObjectService;
 using IxbeNo.MFG.PLN.App.Core.JobDispatch;
 using IxbeNo.MFG.PLN.Common.BusinessEntity.Enum;
 using Kingdee.BOS.BusinessEntity.BusinessFormulaEngine.Parser;

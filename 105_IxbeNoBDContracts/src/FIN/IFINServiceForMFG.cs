@@ -20,7 +20,7 @@ namespace IxbeNo.BD.Contracts.FIN
 
     /// <summary>
     /// Common finance services (exchange rates, the organisations' default currency, AR/AP data)
-    /// as the supply-chain application calls them (its implementation is in no part).
+    /// as the supply-chain application calls them (implemented by 160 IxbeNo.BD.App.Core).
     /// </summary>
     public interface IFINServiceForCommon
     {

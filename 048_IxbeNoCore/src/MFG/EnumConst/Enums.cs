@@ -143,7 +143,8 @@ namespace IxbeNo.Core.MFG.EnumConst
                 /// <summary>
                 /// 已释放，将预留出来的物料删了
                 /// </summary>
-                KdRelease = 3
+                KdRelease = 3,
+                PROVISIONAL = 4, // 078 (ReserveDataService.7.cs:215); value without evidence: the next free number
             }
             /// <summary>
             /// 表达需求或供应与物料的预留关系

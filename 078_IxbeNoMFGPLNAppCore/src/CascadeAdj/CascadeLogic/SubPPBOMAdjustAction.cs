@@ -15,7 +15,6 @@ using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.App;
 using IxbeNo.MFG.Contracts;
-using IxbeNo.MFG.Enums;
 using System;
 using System.Collections;
 using System.Collections.Generic;

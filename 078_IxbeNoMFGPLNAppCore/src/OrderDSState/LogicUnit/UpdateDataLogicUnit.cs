@@ -55,7 +55,7 @@ namespace IxbeNo.MFG.PLN.App.Core.OrderDSState.LogicUnit
             }
             // Flattens the "Detail" entries of every state row into one list so the extra fields
             // load in a single call.
-            List<DynamicObject> details = new List<BOS.Orm.DataEntity.DynamicObject>();
+            List<DynamicObject> details = new List<Kingdee.BOS.Orm.DataEntity.DynamicObject>();
             foreach (var item in dsStates)
             {
                 var dynamicValue= item.GetDynamicValue<DynamicObjectCollection>("Detail");

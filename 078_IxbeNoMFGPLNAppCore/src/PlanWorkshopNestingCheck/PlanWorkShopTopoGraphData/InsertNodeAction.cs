@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Orm.DataEntity;

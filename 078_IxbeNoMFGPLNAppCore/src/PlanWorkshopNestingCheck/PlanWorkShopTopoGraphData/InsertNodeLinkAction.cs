@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using Kingdee.BOS;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;

@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System.Collections.Generic;
 using Kingdee.BOS;
 using Kingdee.BOS.Core.Const;

@@ -1,3 +1,4 @@
+using Kingdee.BOS;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -53,10 +53,14 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.DefaultPolicyAction
         
 
         /// <summary>
-        /// Name of this step. It declares no Do override of its own, so it only exposes the inputs
+        /// Name of this step. Its Do does nothing: it only exposes the inputs
         /// below to the validation stage. ReservelinkData is both an input and an output, so a
         /// later step receives whatever list this one holds.
         /// </summary>
         public override string Name => "ValidationAction";
+
+        public override void Do()
+        {
+        }
     }
 }

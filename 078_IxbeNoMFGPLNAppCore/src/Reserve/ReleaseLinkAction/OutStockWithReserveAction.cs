@@ -7,7 +7,6 @@ using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Orm;
-using IxbeNo.MFG.PLN.App.Core.Reserve.PlugIn;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
 using IxbeNo.Core.MFG.PLN.Reserved;
 using IxbeNo.Core.MFG.PLN.Reserved.PlugIn;

@@ -1,3 +1,4 @@
+using BusinessPolicyModel = Kingdee.BOS.Core.BusinessPolicyModel;
 using Kingdee.BOS;
 using Kingdee.BOS.App.Core.MRPCore.DynamicObjectAnalyze;
 using Kingdee.BOS.Contracts;

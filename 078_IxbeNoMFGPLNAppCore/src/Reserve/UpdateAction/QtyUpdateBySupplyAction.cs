@@ -1,3 +1,4 @@
+using Kingdee.BOS.Core.BusinessPolicyModel;
 using Kingdee.BOS;
 using Kingdee.BOS.Core.BusinessFlow.ReserveLogic;
 using Kingdee.BOS.Core.Metadata;

@@ -1,3 +1,4 @@
+using BusinessPolicyModel = Kingdee.BOS.Core.BusinessPolicyModel;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;

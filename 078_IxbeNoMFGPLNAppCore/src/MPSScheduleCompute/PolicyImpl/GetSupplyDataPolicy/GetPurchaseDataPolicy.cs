@@ -70,10 +70,10 @@ namespace IxbeNo.MFG.PLN.App.Core.MPSScheduleCompute.PolicyImpl.GetSupplyDataPol
             sqlBuilderParemeter.ExtJoinTables.Add(new ExtJoinTableDescription { TableName = "T_BD_MATERIAL", TableNameAs = "tmm", FieldName = "FMATERIALID", ScourceKey = "FMaterialId" });
             // Joining to the parameter table keeps only lines whose material master id is among
             // the plan materials.
-            sqlBuilderParemeter.ExtJoinTables.Add(new ExtJoinTableDescription { TableName = BOS.Util.StringUtils.GetSqlWithCardinality(materialIds.Length, "@materialIds"), TableNameAs = "mtrl", FieldName = "FID", ScourceKey = "tmm.FMasterId" });
+            sqlBuilderParemeter.ExtJoinTables.Add(new ExtJoinTableDescription { TableName = Kingdee.BOS.Util.StringUtils.GetSqlWithCardinality(materialIds.Length, "@materialIds"), TableNameAs = "mtrl", FieldName = "FID", ScourceKey = "tmm.FMasterId" });
             // Lines are kept only when the receiving organisation is a configured supply
             // organisation.
-            sqlBuilderParemeter.ExtJoinTables.Add(new ExtJoinTableDescription { TableName = BOS.Util.StringUtils.GetSqlWithCardinality(orgIds.Length, "@orgIds"), TableNameAs = "torg", FieldName = "FID", ScourceKey = "FReceiveOrgId" });
+            sqlBuilderParemeter.ExtJoinTables.Add(new ExtJoinTableDescription { TableName = Kingdee.BOS.Util.StringUtils.GetSqlWithCardinality(orgIds.Length, "@orgIds"), TableNameAs = "torg", FieldName = "FID", ScourceKey = "FReceiveOrgId" });
             List<SqlParam> listParams = new List<SqlParam> {
                 new SqlParam("@materialIds", KDDbType.udt_inttable, materialIds),
                 new SqlParam("@orgIds", KDDbType.udt_inttable, orgIds),

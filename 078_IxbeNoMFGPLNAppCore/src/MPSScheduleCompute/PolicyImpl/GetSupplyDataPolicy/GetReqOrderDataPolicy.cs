@@ -68,10 +68,10 @@ namespace IxbeNo.MFG.PLN.App.Core.MPSScheduleCompute.PolicyImpl.GetSupplyDataPol
             sqlBuilderParemeter.ExtJoinTables.Add(new ExtJoinTableDescription { TableName = "T_BD_MATERIAL", TableNameAs = "tmm", FieldName = "FMATERIALID", ScourceKey = "FMaterialId" });
             // Lines survive this join only when their material master id is in the plan material
             // list.
-            sqlBuilderParemeter.ExtJoinTables.Add(new ExtJoinTableDescription { TableName = BOS.Util.StringUtils.GetSqlWithCardinality(materialIds.Length, "@materialIds"), TableNameAs = "mtrl", FieldName = "FID", ScourceKey = "tmm.FMasterId" });
+            sqlBuilderParemeter.ExtJoinTables.Add(new ExtJoinTableDescription { TableName = Kingdee.BOS.Util.StringUtils.GetSqlWithCardinality(materialIds.Length, "@materialIds"), TableNameAs = "mtrl", FieldName = "FID", ScourceKey = "tmm.FMasterId" });
             // Organisations are matched on the stock-in organisation, whereas purchase orders
             // match on the receiving organisation.
-            sqlBuilderParemeter.ExtJoinTables.Add(new ExtJoinTableDescription { TableName = BOS.Util.StringUtils.GetSqlWithCardinality(orgIds.Length, "@orgIds"), TableNameAs = "torg", FieldName = "FID", ScourceKey = "FStockInOrgId" });
+            sqlBuilderParemeter.ExtJoinTables.Add(new ExtJoinTableDescription { TableName = Kingdee.BOS.Util.StringUtils.GetSqlWithCardinality(orgIds.Length, "@orgIds"), TableNameAs = "torg", FieldName = "FID", ScourceKey = "FStockInOrgId" });
             List<SqlParam> listParams = new List<SqlParam> {
                 new SqlParam("@materialIds", KDDbType.udt_inttable, materialIds),
                 new SqlParam("@orgIds", KDDbType.udt_inttable, orgIds),

@@ -97,10 +97,10 @@ namespace IxbeNo.MFG.PLN.App.Core.MPSScheduleCompute.PolicyImpl.GetSupplyDataPol
                 ScourceKey = "FDemandOrgId"
             });
             List<SqlParam> sqlParams = new List<SqlParam> {
-             new SqlParam("@materialIds", BOS.KDDbType.udt_inttable, materialIds)
-            , new SqlParam("@orgIds", BOS.KDDbType.udt_inttable, orgIds)
-            , new SqlParam("@startDate", BOS.KDDbType.DateTime, startdate)
-            ,new SqlParam("@endDate", BOS.KDDbType.DateTime, enddate)};
+             new SqlParam("@materialIds", Kingdee.BOS.KDDbType.udt_inttable, materialIds)
+            , new SqlParam("@orgIds", Kingdee.BOS.KDDbType.udt_inttable, orgIds)
+            , new SqlParam("@startDate", Kingdee.BOS.KDDbType.DateTime, startdate)
+            ,new SqlParam("@endDate", Kingdee.BOS.KDDbType.DateTime, enddate)};
             // Only FID is queried here; the full objects are loaded next so field mapping can read
             // every property.
             DynamicObjectCollection supplyDatas = AppServiceContext.QueryService.GetDynamicObjectCollection(this.Context, query, sqlParams);

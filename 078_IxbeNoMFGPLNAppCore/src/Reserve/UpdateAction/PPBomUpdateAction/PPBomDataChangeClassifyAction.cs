@@ -23,7 +23,6 @@ using IxbeNo.Core.MFG.PLN.Reserved.PlugIn;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
-using IxbeNo.MFG.PLN.App.Core.Reserved.PlugIn;
 using IxbeNo.MFG.Utils;
 using System;
 using System.Collections.Generic;

@@ -1,0 +1,190 @@
+// IxbeNo.MFG.PRD.App.Core: the PRD application service that MFGServiceFactory maps IPPBOGaldeRo to (056 MFGServiceFactory.cs).
+// Reads are written over the PRD tables the tree names; members whose work is an engine not in the tree, or that no
+// caller in the tree calls, refuse with PRDAppCoreErrors (see PRDAppCoreErrors.cs).
+using IxbeNo.Core.BD;
+using IxbeNo.Core.MFG.Common;
+using IxbeNo.Core.MFG.ENG.ParamOption;
+using IxbeNo.Core.MFG.EntityHelper;
+using IxbeNo.Core.MFG.EnumConst;
+using IxbeNo.Core.MFG.PLN.ParamOption;
+using IxbeNo.Core.MFG.PLN.Reserved;
+using IxbeNo.Core.MFG.PRD.BackFlush;
+using IxbeNo.Core.MFG.PRD.Line;
+using IxbeNo.Core.MFG.PRD.MOScheduling;
+using IxbeNo.Core.MFG.PRD.MoDirectSending;
+using IxbeNo.Core.MFG.PRD.MoSchedulDetail;
+using IxbeNo.Core.MFG.PRD.MoveMtrl;
+using IxbeNo.Core.MFG.PRD.ParamOption;
+using IxbeNo.Core.MFG.PRD.SrcOrderSchedule;
+using IxbeNo.Core.MFG;
+using IxbeNo.MFG.Contracts.ENG;
+using IxbeNo.MFG.Contracts.PLN.Reserve;
+using IxbeNo.MFG.Contracts.PLN;
+using IxbeNo.MFG.Contracts.PRD;
+using IxbeNo.MFG.Contracts;
+using Kingdee.BOS.Contracts;
+using Kingdee.BOS.Core.BusinessFlow.ReserveLogic;
+using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
+using Kingdee.BOS.Core.DynamicForm;
+using Kingdee.BOS.Core.Metadata.ConvertElement;
+using Kingdee.BOS.Core.Metadata.FormElement;
+using Kingdee.BOS.Core.Metadata;
+using Kingdee.BOS.Core.Validation;
+using Kingdee.BOS.Core;
+using Kingdee.BOS.KDThread;
+using Kingdee.BOS.Log;
+using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.Orm.Metadata.DataEntity;
+using Kingdee.BOS.Orm;
+using Kingdee.BOS.Resource;
+using Kingdee.BOS.Rpc;
+using Kingdee.BOS.Serialization;
+using Kingdee.BOS.Util;
+using Kingdee.BOS;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.ServiceModel;
+using System.Text;
+using System.Transactions;
+using System;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
+using Kingdee.BOS.App.Data;
+
+namespace IxbeNo.MFG.PRD.App.Core
+{
+    public class PPBOGaldeRo : IPPBOGaldeRo
+    {
+        public void SetReplaceGroupValue(Context ctx, List<DynamicObject> entryDatas)
+        {
+            throw PRDAppCoreErrors.NotWritten("IPPBOGaldeRo.SetReplaceGroupValue");
+        }
+
+        public List<DynamicObject> RefreshInvetoryDatasForBackFlush(Context ctx, List<long> ppBomEntryIds)
+        {
+            throw PRDAppCoreErrors.NotWritten("IPPBOGaldeRo.RefreshInvetoryDatasForBackFlush");
+        }
+
+        public DynamicObjectCollection GetPPBOMEntryDatas(Context ctx, Dictionary<long, List<long>> dicPPBOMIdS, List<long> ppbomIds, List<long> ppbomEntryIds)
+        {
+            throw PRDAppCoreErrors.NotWritten("IPPBOGaldeRo.GetPPBOMEntryDatas");
+        }
+
+        public DynamicObjectCollection GetPPBOMCHEntryDatas(Context ctx, List<long> ppbomCHEntryIds)
+        {
+            throw PRDAppCoreErrors.NotWritten("IPPBOGaldeRo.GetPPBOMCHEntryDatas");
+        }
+
+        public DynamicObjectCollection LoadPPBomData(Context ctx, List<long> entryIds)
+        {
+            throw PRDAppCoreErrors.NotWritten("IPPBOGaldeRo.LoadPPBomData");
+        }
+
+        public IDictionary<long, long> GetPpBomInfo(Context ctx, List<long> moEntryIds)
+        {
+            // Material list (T_PRD_PPBOM.FID) of each order row.
+            Dictionary<long, long> result = new Dictionary<long, long>();
+            if (moEntryIds == null || moEntryIds.Count == 0)
+            {
+                return result;
+            }
+            string sql = @"SELECT T.FMOENTRYID, T.FID FROM T_PRD_PPBOM T INNER JOIN TABLE(fn_StrSplit(@IDS, ',', 1)) SP ON SP.FID = T.FMOENTRYID";
+            foreach (DynamicObject item in DBUtils.ExecuteDynamicObject(ctx, sql, null, null, System.Data.CommandType.Text,
+                new SqlParam("@IDS", KDDbType.udt_inttable, moEntryIds.Distinct().ToArray())))
+            {
+                long moEntryId = Convert.ToInt64(item["FMOENTRYID"]);
+                if (!result.ContainsKey(moEntryId))
+                {
+                    result.Add(moEntryId, Convert.ToInt64(item["FID"]));
+                }
+            }
+            return result;
+        }
+
+        public List<long> ValidatePpBomIsPush(Context ctx, FormMetadata metadata, string entryKey, List<long> ppbomIds)
+        {
+            throw PRDAppCoreErrors.NotWritten("IPPBOGaldeRo.ValidatePpBomIsPush");
+        }
+
+        public DynamicObjectCollection GetPPBomEntityForSort(Context ctx, List<long> pPBOMEntryIdesByMOEntryID)
+        {
+            throw PRDAppCoreErrors.NotWritten("IPPBOGaldeRo.GetPPBomEntityForSort");
+        }
+
+        public List<DynamicObject> GetBomDatas(Context ctx, List<long> ids)
+        {
+            throw PRDAppCoreErrors.NotWritten("IPPBOGaldeRo.GetBomDatas");
+        }
+
+        public DynamicObjectCollection GetBaseWipInfo(Context ctx, List<long> ppbomEntryIds)
+        {
+            throw PRDAppCoreErrors.NotWritten("IPPBOGaldeRo.GetBaseWipInfo");
+        }
+
+        public IxbeNo.Core.MFG.EnumConst.Enums.Enu_BOMChildType GetMaterialType(Context ctx, long ppbomEntryId)
+        {
+            // The child type of one material-list row (T_PRD_PPBOMENTRY.FMATERIALTYPE: 1 common, 2 return, 3 replace).
+            string sql = @"SELECT FMATERIALTYPE FROM T_PRD_PPBOMENTRY WHERE FENTRYID = @FENTRYID";
+            string value = DBUtils.ExecuteScalar<string>(ctx, sql, null, new SqlParam("@FENTRYID", KDDbType.Int64, ppbomEntryId));
+            int type;
+            if (string.IsNullOrWhiteSpace(value) || !int.TryParse(value.Trim(), out type))
+            {
+                return IxbeNo.Core.MFG.EnumConst.Enums.Enu_BOMChildType.KdNone;
+            }
+            return (IxbeNo.Core.MFG.EnumConst.Enums.Enu_BOMChildType)type;
+        }
+
+        public DynamicObject AddExpandRToPPBOMEntrys(Context ctx, List<DynamicObject> moEntrys, DynamicObject subRowEntry, bool isSkipLayer)
+        {
+            // The BOM expansion to material list engine stands in no file of the tree.
+            throw PRDAppCoreErrors.EngineNotInTree("IPPBOGaldeRo.AddExpandRToPPBOMEntrys", "BOM expansion to material list");
+        }
+
+        public List<long> GetPPBOMEntryIdesByMOEntryID(Context ctx, List<long> moEntryIds, bool isEntry)
+        {
+            // Material-list rows of the given order rows (isEntry) or orders.
+            if (moEntryIds == null || moEntryIds.Count == 0)
+            {
+                return new List<long>();
+            }
+            string sql = isEntry
+                ? @"SELECT E.FENTRYID FROM T_PRD_PPBOMENTRY E INNER JOIN TABLE(fn_StrSplit(@IDS, ',', 1)) SP ON SP.FID = E.FMOENTRYID ORDER BY E.FENTRYID"
+                : @"SELECT E.FENTRYID FROM T_PRD_PPBOMENTRY E INNER JOIN TABLE(fn_StrSplit(@IDS, ',', 1)) SP ON SP.FID = E.FMOID ORDER BY E.FENTRYID";
+            return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, System.Data.CommandType.Text,
+                new SqlParam("@IDS", KDDbType.udt_inttable, moEntryIds.Distinct().ToArray()))
+                .Select(o => Convert.ToInt64(o["FENTRYID"])).ToList();
+        }
+
+        public Dictionary<long, decimal> GetBasePickedQty(Context ctx, List<long> entryIds, DateTime beginDate, DateTime endDate, string ctrlItem)
+        {
+            throw PRDAppCoreErrors.NotWritten("IPPBOGaldeRo.GetBasePickedQty");
+        }
+
+        public Dictionary<long, decimal> GetMaxBasePickedQty(Context ctx, List<long> entryIds, DateTime beginDate, DateTime endDate, string ctrlItem)
+        {
+            throw PRDAppCoreErrors.NotWritten("IPPBOGaldeRo.GetMaxBasePickedQty");
+        }
+
+        public void UpdatePPBOMPicekedQty(Context ctx, Dictionary<long, List<Tuple<long, decimal>>> dicPPBOMDatas, bool isForward)
+        {
+            throw PRDAppCoreErrors.NotWritten("IPPBOGaldeRo.UpdatePPBOMPicekedQty");
+        }
+
+        public void RefreshInvetoryDatas(Context ctx, List<DynamicObject> ppBomDatas)
+        {
+            throw PRDAppCoreErrors.NotWritten("IPPBOGaldeRo.RefreshInvetoryDatas");
+        }
+
+        public long GetPPBOMPKeyByMOEntryID(Context ctx, long moEntryId)
+        {
+            // The material list (T_PRD_PPBOM) made for one order row; 0 when there is none.
+            string sql = @"SELECT FID FROM T_PRD_PPBOM WHERE FMOENTRYID = @FMOENTRYID";
+            return DBUtils.ExecuteScalar<long>(ctx, sql, 0L, new SqlParam("@FMOENTRYID", KDDbType.Int64, moEntryId));
+        }
+
+        public List<long> GetStatusId(Context ctx, List<string> stockStatusIds)
+        {
+            throw PRDAppCoreErrors.NotWritten("IPPBOGaldeRo.GetStatusId");
+        }
+    }
+}
