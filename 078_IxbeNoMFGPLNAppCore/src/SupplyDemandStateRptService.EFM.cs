@@ -104,16 +104,13 @@ namespace IxbeNo.MFG.PLN.App.Core
                         }
                         if (targetField is BaseDataField || targetField is RelatedFlexGroupField)
                         {
-                            if (efmOption.IsClearOldValue || ObjectUtils.IsNullOrEmpty(dtl[targetField.PropertyName + "_Id"]))
+                            dtl[targetField.PropertyName + "_Id"] = billObj[fldKey];
+                            if (targetField is LotField)
                             {
-                                dtl[targetField.PropertyName + "_Id"] = billObj[fldKey];
-                                if (targetField is LotField)
-                                {
-                                    dtl[targetField.PropertyName + "_Text"] = billObj[cfld.Key + "_Text"];
-                                }
+                                dtl[targetField.PropertyName + "_Text"] = billObj[cfld.Key + "_Text"];
                             }
                         }
-                        else if (efmOption.IsClearOldValue || ObjectUtils.IsNullOrEmpty(dtl[targetField.PropertyName]))
+                        else
                         {
                             dtl[targetField.PropertyName] = billObj[fldKey];
                         }
