@@ -42,6 +42,18 @@ namespace IxbeNo.MFG.App
                 return sqlList == null ? 0 : DBUtils.ExecuteBatch(ctx, sqlList.Select(p => new SqlObject(p.Key, p.Value ?? new List<SqlParam>())).ToList());
             }
 
+            /// <summary>The rows of the DataTable into the table its TableName names.</summary>
+            public static void BulkInserts(Context ctx, System.Data.DataTable table)
+            {
+                DBUtils.BulkInserts(ctx, table);
+            }
+
+            /// <summary>The DELETE statement of the table's rows that the condition (" WHERE ...", may name the table) picks.</summary>
+            public static string GetDeleteBigDataSql(Context ctx, string tableName, string whereSql)
+            {
+                return string.Format("DELETE FROM {0} {1}", tableName, whereSql ?? string.Empty);
+            }
+
             /// <summary>Drops the work tables (their rows go with them).</summary>
             public static void TruncateAndDropTmpTbl(Context ctx, IList<string> tableNames)
             {
@@ -70,6 +82,17 @@ namespace IxbeNo.MFG.App
                 table.Columns.Add("FEntryId", typeof(string));
                 return table;
             }
+        }
+
+        public static partial class ENGService
+        {
+            public static IxbeNo.MFG.Contracts.ENG.IBOGaldeRo BOGaldeRo { get { return GetMFGService<IxbeNo.MFG.Contracts.ENG.IBOGaldeRo>(); } }
+        }
+
+        /// <summary>Planning services.</summary>
+        public static class PLNService
+        {
+            public static IxbeNo.MFG.Contracts.PLN.Reserve.IReserveLinkService ReserveLinkService { get { return GetMFGService<IxbeNo.MFG.Contracts.PLN.Reserve.IReserveLinkService>(); } }
         }
 
         /// <summary>Base data: the material's stock dimensions (120 MaterialServiceHelper).</summary>

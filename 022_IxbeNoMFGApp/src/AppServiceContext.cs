@@ -90,7 +90,7 @@ namespace IxbeNo.MFG.App
         }
 
         /// <summary>Engineering services.</summary>
-        public static class ENGService
+        public static partial class ENGService
         {
             public static IxbeNo.MFG.Contracts.ENG.ICalendarService CalendarService { get { return GetMFGService<IxbeNo.MFG.Contracts.ENG.ICalendarService>(); } }
             public static IBomQueryService BomQueryService { get { return GetMFGService<IBomQueryService>(); } }

@@ -86,7 +86,7 @@ namespace IxbeNo.MFG.PLN.App.Core
                 return result;
             }
             //构建分析类
-            CascadeCalDataManage calDataManage = new CascadeCalDataManage(ctx, lstAllLinks);
+            CascadeCalDataManage calDataManage = new CascadeCalDataManage(ctx, lstAllLinks, false);
 
             #region 获取调整单中级联调整的数据
             FormMetadata ppbomAdjMeta = AppServiceContext.MetadataService.Load(ctx, "PLN_PPBOMADJUST") as FormMetadata;
@@ -758,8 +758,8 @@ namespace IxbeNo.MFG.PLN.App.Core
             CalendarCacheObject cachedObject = MFGCalendarHelperUtil.LoadCalendarCacheObject(ctx, calendar.Id, false);
             // 计划开工日期、父项物料需求日期
             DynamicObject workDataDyo = null, parentDateyo = null;
-            cachedObject.TryGetWorkDateEntityRow(planStartDatae.Date, ref workDataDyo);
-            cachedObject.TryGetWorkDateEntityRow(parentDate, ref parentDateyo);
+            cachedObject.TryGetWorkDateEntityRow(planStartDatae.Date, out workDataDyo);
+            cachedObject.TryGetWorkDateEntityRow(parentDate, out parentDateyo);
             if (ObjectUtils.IsNullOrEmpty(workDataDyo) || ObjectUtils.IsNullOrEmpty(parentDateyo))
             {
                 return transDate;
@@ -768,12 +768,12 @@ namespace IxbeNo.MFG.PLN.App.Core
             long currInterTisk = ((WorkCalCustomBillView.WorkCalData)workDataDyo).InterId;
             long parentInterTisk = ((WorkCalCustomBillView.WorkCalData)parentDateyo).InterId;
             long diff = currInterTisk - parentInterTisk;
-            if (cachedObject.TryGetWorkDateEntityRow(demandBillData.GetDynamicValue<DateTime>("DemandDate", default(DateTime)), ref workDataDyo))
+            if (cachedObject.TryGetWorkDateEntityRow(demandBillData.GetDynamicValue<DateTime>("DemandDate", default(DateTime)), out workDataDyo))
             {
                 WorkCalCustomBillView.WorkCalData wdata = (WorkCalCustomBillView.WorkCalData)workDataDyo;
                 long dInterId = wdata.InterId + diff;
                 DynamicObject dateEntity = null;
-                cachedObject.TryGetDateEntityRowByInterId(dInterId, ref dateEntity);
+                cachedObject.TryGetDateEntityRowByInterId(dInterId, out dateEntity);
                 WorkCalCustomBillView.WorkCalData txData = (WorkCalCustomBillView.WorkCalData)dateEntity;
                 // The time of day comes from the new plan start, but the next line keeps only the
                 // date, clamped so it is never before the system date.
@@ -847,7 +847,7 @@ where t1.FSTABLENAME='T_PUR_ReqEntry'", IdSqlIn);
             DynamicObject calendar = null;
             ICalendarService calendarService = AppServiceContext.GetMFGService<ICalendarService>();
             calendar = calendarService.GetWorkCalendarData(ctx, demandBillData.GetDynamicValue<long>("DemandOrgId_Id", 0),
-                                                           Enums.Enu_CalendarOwnerLayerType.Organization);
+                                                           Enums.Enu_CalendarOwnerLayerType.KdOrgan);
             return calendar;
         }
 

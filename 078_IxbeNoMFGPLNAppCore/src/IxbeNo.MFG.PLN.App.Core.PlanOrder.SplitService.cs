@@ -371,7 +371,7 @@ INNER JOIN {0} TT ON TT.FID=T11.FENTRYID
             else
             {
                 // 不为空时，先取部门，若部门没取出来，再取回组织
-                getWorkCalendar = calendarService.GetWorkCalendarData(ctx, newItem.PrdDeptId_Id, Enu_CalendarOwnerLayerType.Dept);
+                getWorkCalendar = calendarService.GetWorkCalendarData(ctx, newItem.PrdDeptId_Id, Enu_CalendarOwnerLayerType.KdDepart);
 
                 if (getWorkCalendar == null)
                 {
@@ -394,7 +394,7 @@ INNER JOIN {0} TT ON TT.FID=T11.FENTRYID
                 DynamicObject curWorkDateItem = null;
                 // The demand date is the work day found for the start date, keeping the start
                 // date's time of day. If no work day is found, the cloned demand date stays.
-                if (workDateCache.TryGetWorkDateEntityRow(newItem.FirmStartDate, ref curWorkDateItem, true))
+                if (workDateCache.TryGetWorkDateEntityRow(newItem.FirmStartDate, out curWorkDateItem, true))
                 {
                     bomRow.DemandDate = ((WorkCalCustomBillView.WorkCalData)curWorkDateItem).Day.Value.Date + newItem.FirmStartDate.Value.TimeOfDay;
 
@@ -408,7 +408,7 @@ INNER JOIN {0} TT ON TT.FID=T11.FENTRYID
                         var nextInterId = curWorkDateItem.GetDynamicValue<long>("InterId", 0) + offsetDay;
 
                         DynamicObject nextWorkDateItem = null;
-                        workDateCache.TryGetDateEntityRowByInterId(nextInterId, ref nextWorkDateItem);
+                        workDateCache.TryGetDateEntityRowByInterId(nextInterId, out nextWorkDateItem);
                         
                         bomRow.DemandDate = ((WorkCalCustomBillView.WorkCalData)nextWorkDateItem).Day.Value.Date + newItem.FirmStartDate.Value.TimeOfDay;
                         // The demand date is clamped to lie between today and the order's firm

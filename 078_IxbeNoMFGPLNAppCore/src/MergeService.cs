@@ -141,7 +141,7 @@ namespace IxbeNo.MFG.PLN.App.Core
         {
             Option = option;
             OperationResult = new OperationResult();
-            TaskProgressItem item = AppServiceContext.GetService<IxbeNo.MFG.Contracts.ITaskProgressService>().GetTaskProgress(ctx, taskId);
+            TaskProgressItem item = AppServiceContext.GetService<IxbeNo.Core.MFG.Common.ITaskProgressService>().GetTaskProgress(ctx, taskId);
             if (item.IsNullOrEmpty()) { item = new TaskProgressItem(); }
             item.ProgressValue = 5;
             if (option != null)
@@ -154,7 +154,7 @@ namespace IxbeNo.MFG.PLN.App.Core
                     ActionItems = actionItems;
                     // Indexes the source orders by primary key so FinalSaveData can find them from
                     // the link source IDs; duplicate keys would make ToDictionary throw.
-                    ActionDicItems = ActionItems.ToDictionary(o => o.GetPrimaryKeyValue<long>(true));
+                    ActionDicItems = ActionItems.ToDictionary(o => Convert.ToInt64(o.GetPrimaryKeyValue(true)));
                 }
             }
             if (ActionItems.IsEmpty()) return OperationResult;
@@ -300,7 +300,7 @@ namespace IxbeNo.MFG.PLN.App.Core
                 List<DynamicObject> nextItems = new List<DynamicObject>();
                 for (int i = 0; i < PurOrders.Count; i++)
                 {
-                    ListSelectedRow listRow = new ListSelectedRow(PurOrders[i].GetPrimaryKeyValue<long>(true).ToString(), "", 0, "PLN_PLANORDER");
+                    ListSelectedRow listRow = new ListSelectedRow(Convert.ToString(PurOrders[i].GetPrimaryKeyValue(true)), "", 0, "PLN_PLANORDER");
                     listRow.BillNo = PurOrders[i].GetDynamicValue<string>("BillNo",null);
                     listRow.BillTypeID = PurOrders[i]["FBillTypeID_Id"].ToString();
                     rows.Add(listRow);
@@ -584,11 +584,11 @@ namespace IxbeNo.MFG.PLN.App.Core
                         OrderQty = 1;
                     }
                     long numerator = 0, denominator = 0;
-                    commonOption.GetDecimalGcb(bomEntry.BaseStdQty, firmQty, ref numerator, ref denominator);
+                    commonOption.GetDecimalGcb(bomEntry.BaseStdQty, firmQty, out numerator, out denominator);
                     bomEntry.BaseNumerator = numerator;
                     bomEntry.BASEDENOMINATOR = denominator;
                     bomEntry.STDQty = convertRate.ConvertQty(bomEntry.BaseStdQty, "");
-                    commonOption.GetDecimalGcb(bomEntry.STDQty, OrderQty, ref numerator, ref denominator);
+                    commonOption.GetDecimalGcb(bomEntry.STDQty, OrderQty, out numerator, out denominator);
                     bomEntry.Numerator = numerator;
                     bomEntry.Denominator = denominator;
                     // Rows of material type "2" carry no need or must quantity.
@@ -694,7 +694,7 @@ WHEN MATCHED THEN UPDATE SET
                         releaseBillType = materailSubcon["SubBillType_Id"].ToString();
                     }
                     break;
-                case Enu_ReleaseType.REQUISITION:
+                case Enu_ReleaseType.PurChase:
                     //请购申请单采用系统默认的单据类型
                     releaseBillType = GetDefaultReleaseBillType(ctx, "PUR_Requisition");
                     break;

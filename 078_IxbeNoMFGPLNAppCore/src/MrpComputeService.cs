@@ -74,7 +74,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             // Any MRP or MPS bill with Computing status counts as running. A bill left in that
             // status after a crash keeps this returning true.
             var dyRstList = AppServiceContext.DBService.ExecuteDynamicObject(ctx,
-               string.Format("select fid from t_mrp_computebill where fstatus='{0}' and (fbillno like 'MRP%' or fbillno like 'MPS%') ", MrpCalcBillStatus.Computing.ToString("D")));
+               string.Format("select fid from t_mrp_computebill where fstatus='{0}' and (fbillno like 'MRP%' or fbillno like 'MPS%') ", MrpCalcBillStatus.KdRunning.ToString("D")));
             return dyRstList != null && dyRstList.Count > 0; // MRP在计算
         }
         #endregion
@@ -183,7 +183,7 @@ namespace IxbeNo.MFG.PLN.App.Core
                 //规划结果更新到数据库
                 if (mrpLog != null)
                 {
-                    mrpLog.UpdateLogStatus(MrpCalcBillStatus.Completed);
+                    mrpLog.UpdateLogStatus(MrpCalcBillStatus.KdSuccess);
                     mrpLog.Flush();
                 }
 
@@ -201,7 +201,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 
                 if (mrpLog != null)
                 {
-                    mrpLog.UpdateLogStatus(MrpCalcBillStatus.ComputeError);
+                    mrpLog.UpdateLogStatus(MrpCalcBillStatus.KdFailed);
                     mrpLog.WriteLog(
                         MFGExceptionUtil.FormatException(ex),
                         MrpLogClass.Error,
@@ -347,7 +347,7 @@ order by T1.fcomputedate desc";
 
             List<SqlParam> para = new List<SqlParam>()
             {
-                new SqlParam("@Fstatus", KDDbType.String, MrpCalcBillStatus.Completed.ToString("D")),
+                new SqlParam("@Fstatus", KDDbType.String, MrpCalcBillStatus.KdSuccess.ToString("D")),
                 // 增加用组织过滤
                 new SqlParam("@fuseOrgId", KDDbType.Int64, ctx.CurrentOrganizationInfo.ID),
                 new SqlParam("@fcurUseOrgId", KDDbType.Int64, ctx.CurrentOrganizationInfo.ID)
@@ -1129,7 +1129,7 @@ INNER JOIN " + StringUtils.GetSqlWithCardinality(filterIds.Count, "@filterIds", 
 
             DBUtils.Execute(ctx,
                 string.Format("update t_mrp_computebill set fstatus='{0}' where fid=@FID",
-                    MrpCalcBillStatus.ComputeError.ToString("D")),
+                    MrpCalcBillStatus.KdFailed.ToString("D")),
                 new List<SqlParam>() { new SqlParam("@FID", KDDbType.String, globalDataContext.ComputeId) }); // MRP计算【计算中断】
         }
 
@@ -1289,12 +1289,12 @@ INNER JOIN " + StringUtils.GetSqlWithCardinality(filterIds.Count, "@filterIds", 
                         if (isUnshippedQtyOnly)
                         {
                             //暂时只修正老入口开启多组织逻辑
-                            ServiceHelper.GetService<INewWriteOffService>().AutoWriteOff(ctx, scheme, endDate, startDate,
+                            Kingdee.BOS.App.ServiceHelper.GetService<INewWriteOffService>().AutoWriteOff(ctx, scheme, endDate, startDate,
                                 DateTime.Now.AddDays(-(DateTime.Now.Day - 1)));
                         }
                         else
                         {
-                            ServiceHelper.GetService<INewWriteOffService>().AutoWriteOff(ctx, scheme, endDate, startDate);
+                            Kingdee.BOS.App.ServiceHelper.GetService<INewWriteOffService>().AutoWriteOff(ctx, scheme, endDate, startDate);
                         }
 
                     }
@@ -1356,14 +1356,14 @@ INNER JOIN " + StringUtils.GetSqlWithCardinality(filterIds.Count, "@filterIds", 
             // roIdEntry stays null and no requirement-order rows are added.
             if (isEnableMultiOrgWriteOff)
             {
-                soIdEntry = ServiceHelper.GetService<IMrpWizardService>().GetSoEntryIdByFilter(ctx, lstSo, lstDemandOrg, lstSupplyOrg, isMpsBill, true, true, wirteOffSchemeId);
-                foIdEntry = ServiceHelper.GetService<IMrpWizardService>().GetFoEntryIdByFilter(ctx, lstFo, lstDemandOrg, isMpsBill, true,true, wirteOffSchemeId);
-                roIdEntry = ServiceHelper.GetService<IMrpWizardService>().GetRoEntryIdByFilter(ctx, lstRo, lstDemandOrg, isMpsBill, true,true, wirteOffSchemeId);
+                soIdEntry = Kingdee.BOS.App.ServiceHelper.GetService<IMrpWizardService>().GetSoEntryIdByFilter(ctx, lstSo, lstDemandOrg, lstSupplyOrg, isMpsBill, true, true, wirteOffSchemeId);
+                foIdEntry = Kingdee.BOS.App.ServiceHelper.GetService<IMrpWizardService>().GetFoEntryIdByFilter(ctx, lstFo, lstDemandOrg, isMpsBill, true,true, wirteOffSchemeId);
+                roIdEntry = Kingdee.BOS.App.ServiceHelper.GetService<IMrpWizardService>().GetRoEntryIdByFilter(ctx, lstRo, lstDemandOrg, isMpsBill, true,true, wirteOffSchemeId);
             }
             else
             {
-                soIdEntry = ServiceHelper.GetService<IMrpWizardService>().GetSoEntryIdByFilter(ctx, lstSo, lstDemandOrg, lstSupplyOrg, isMpsBill, true, false, 0);
-                foIdEntry = ServiceHelper.GetService<IMrpWizardService>().GetFoEntryIdByFilter(ctx, lstFo, lstDemandOrg, isMpsBill, true,false, 0);
+                soIdEntry = Kingdee.BOS.App.ServiceHelper.GetService<IMrpWizardService>().GetSoEntryIdByFilter(ctx, lstSo, lstDemandOrg, lstSupplyOrg, isMpsBill, true, false, 0);
+                foIdEntry = Kingdee.BOS.App.ServiceHelper.GetService<IMrpWizardService>().GetFoEntryIdByFilter(ctx, lstFo, lstDemandOrg, isMpsBill, true,false, 0);
             }
             
             List<long> soEntryIds = new List<long>();

@@ -74,7 +74,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             // 获取任务组件
             if (option.Option.TryGetVariableValue<string>("taskId", out strTaskId))
             {
-                var taskProgressContract = AppServiceContext.GetService<IxbeNo.MFG.Contracts.ITaskProgressService>();
+                var taskProgressContract = AppServiceContext.GetService<IxbeNo.Core.MFG.Common.ITaskProgressService>();
 
                 // 重新设置进度条任务ID
                 option.Option.SetVariableValue<string>("taskId", strTaskId);
@@ -430,7 +430,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 
                         // Non-MTO materials skip the project check. MTO materials need IsMtoMatch
                         // to pass.
-                        if (isMatch && (materialView.PlanMode != Enu_PlanMode.MTO.ToString("D") || MrpNetCalcUtil.IsMtoMatch(globalContext, demandRowView.RelationFormId_Id, demandRowView.MtoNo, supplyRowView.RelationFormId_Id, supplyRowView.MtoNo)))
+                        if (isMatch && (materialView.PlanMode != Enu_PlanMode.KdMTO.ToString("D") || MrpNetCalcUtil.IsMtoMatch(globalContext, demandRowView.RelationFormId_Id, demandRowView.MtoNo, supplyRowView.RelationFormId_Id, supplyRowView.MtoNo)))
                         {
                             lstCurDemandSupplyData.Add(supplyItem);
                         }
@@ -550,13 +550,13 @@ namespace IxbeNo.MFG.PLN.App.Core
                 var sqlFilter = "";
                 switch (option.MatchType)
                 {
-                    case Enu_AuxPropIdMatchType.Plan:
+                    case Enu_AuxPropIdMatchType.KdPlanFlexItem:
                         sqlFilter = " and FISAFFECTPLAN='1' ";
                         break;
-                    case Enu_AuxPropIdMatchType.Cost:
+                    case Enu_AuxPropIdMatchType.KdCostFlexItem:
                         sqlFilter = " and FISAFFECTCOST='1' ";
                         break;
-                    case Enu_AuxPropIdMatchType.Price:
+                    case Enu_AuxPropIdMatchType.KdPriceFlexItem:
                         sqlFilter = " and FISAFFECTPRICE='1' ";
                         break;
                 }
@@ -955,7 +955,7 @@ namespace IxbeNo.MFG.PLN.App.Core
                         }
 
                         // 过滤掉项目号不符合的供应数据
-                        if (materialView.PlanMode == Enu_PlanMode.MTO.ToString("D") && !MrpNetCalcUtil.IsMtoMatch(globalContext, demandSource.RelationFormId_Id, demandSource.MtoNo, rowSupplySource.RelationFormId_Id, rowSupplySource.MtoNo))
+                        if (materialView.PlanMode == Enu_PlanMode.KdMTO.ToString("D") && !MrpNetCalcUtil.IsMtoMatch(globalContext, demandSource.RelationFormId_Id, demandSource.MtoNo, rowSupplySource.RelationFormId_Id, rowSupplySource.MtoNo))
                         {
                             continue;
                         }

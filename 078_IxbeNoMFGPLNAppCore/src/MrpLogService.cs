@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Kingdee.BOS;
-using Kingdee.BOS.Core.BusinessDAL.DbProvide;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm;
@@ -9,15 +8,10 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.Serialization;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
-using IxbeNo.Core.DevUtils;
 using IxbeNo.Core.MFG.EnumConst;
 using static IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel;
-using IxbeNo.Core.MFG.PLN.ParaOption;
-using IxbeNo.Core.MFG.PLN.ParaOption.OptionObject;
 using IxbeNo.MFG.Contracts.PLN;
 using IxbeNo.MFG.Core;
-using IxbeNo.MFG.Core.Utils;
-using IxbeNo.MFG.Log;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.ServiceHelper.PLN;
 
@@ -31,42 +25,42 @@ namespace IxbeNo.MFG.PLN.App.Core
         /// </summary>
         public void Initialize(OperateOption option)
         {
-            throw new MFGServiceException("PLN_26990000", "PLN", ResManager.LoadKDString("请在子类实现该方法", "0151515030009140", 7), new object[0]);
+            throw new MFGServiceException("PLN_26990000", "PLN", ResManager.LoadKDString("请在子类实现该方法", "0151515030009140", SubSystemType.MFG), new object[0]);
         }
 
         public void WriteLog(object logObj)
         {
-            throw new MFGServiceException("PLN_26990000", "PLN", ResManager.LoadKDString("请在子类实现该方法", "0151515030009140", 7), new object[0]);
+            throw new MFGServiceException("PLN_26990000", "PLN", ResManager.LoadKDString("请在子类实现该方法", "0151515030009140", SubSystemType.MFG), new object[0]);
         }
 
         public void WriteLog(DynamicObject logData, DcxmlBinder binder)
         {
-            throw new MFGServiceException("PLN_26990000", "PLN", ResManager.LoadKDString("请在子类实现该方法", "0151515030009140", 7), new object[0]);
+            throw new MFGServiceException("PLN_26990000", "PLN", ResManager.LoadKDString("请在子类实现该方法", "0151515030009140", SubSystemType.MFG), new object[0]);
         }
 
         public void WriteLog(string message, Enu_MrpLogClass logClass = Enu_MrpLogClass.Information, Enu_MrpLogDetailClass logDetailClass = Enu_MrpLogDetailClass.DebugLog, bool isSuperLink = false)
         {
-            throw new MFGServiceException("PLN_26990000", "PLN", ResManager.LoadKDString("请在子类实现该方法", "0151515030009140", 7), new object[0]);
+            throw new MFGServiceException("PLN_26990000", "PLN", ResManager.LoadKDString("请在子类实现该方法", "0151515030009140", SubSystemType.MFG), new object[0]);
         }
 
         public void Flush()
         {
-            throw new MFGServiceException("PLN_26990000", "PLN", ResManager.LoadKDString("请在子类实现该方法", "0151515030009140", 7), new object[0]);
+            throw new MFGServiceException("PLN_26990000", "PLN", ResManager.LoadKDString("请在子类实现该方法", "0151515030009140", SubSystemType.MFG), new object[0]);
         }
 
         public void SetLogInfoByMRPContext(OperateOption option)
         {
-            throw new MFGServiceException("PLN_26990000", "PLN", ResManager.LoadKDString("请在子类实现该方法", "0151515030009140", 7), new object[0]);
+            throw new MFGServiceException("PLN_26990000", "PLN", ResManager.LoadKDString("请在子类实现该方法", "0151515030009140", SubSystemType.MFG), new object[0]);
         }
 
         public void WriteLog(string message, System.DateTime logDateTime, Enu_MrpLogClass logClass = Enu_MrpLogClass.MRP_Normal, Enu_MrpLogDetailClass logDetailClass = Enu_MrpLogDetailClass.DebugLog, bool isSuperLink = false)
         {
-            throw new MFGServiceException("PLN_26990000", "PLN", ResManager.LoadKDString("请在子类实现该方法", "0151515030009140", 7), new object[0]);
+            throw new MFGServiceException("PLN_26990000", "PLN", ResManager.LoadKDString("请在子类实现该方法", "0151515030009140", SubSystemType.MFG), new object[0]);
         }
 
         public void UpdateLog(string message, Enu_MrpLogClass logClass = Enu_MrpLogClass.MRP_Normal, Enu_MrpLogDetailClass logDetailClass = Enu_MrpLogDetailClass.DebugLog, bool isSuperLink = false)
         {
-            throw new MFGServiceException("PLN_26990000", "PLN", ResManager.LoadKDString("请在子类实现该方法", "0151515030009140", 7), new object[0]);
+            throw new MFGServiceException("PLN_26990000", "PLN", ResManager.LoadKDString("请在子类实现该方法", "0151515030009140", SubSystemType.MFG), new object[0]);
         }
 
         /// <summary>

@@ -181,7 +181,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 				logModel.ForbidStatus = 'A'.ToString();
 				// A new log starts in the Doing status. UpdateLogStatus sets the final status
 				// later.
-				LogObject["Status"] = Convert.ToString((int)Enu_MrpCalcBillStatus.Doing);
+				LogObject["Status"] = Convert.ToString((int)Enu_MrpCalcBillStatus.KdRunning);
 				LogObject["IsFullCal"] = IsFullCal;
 				LogObject["ClearRLException"] = ClearRLException;
 				LogObject["IsPreciseSelBill"] = IsPreciseSelBill;
@@ -236,16 +236,16 @@ namespace IxbeNo.MFG.PLN.App.Core
 			this.LogGroupIndex = new ConcurrentDictionary<Enu_MrpLogClass, int>();
 			this.LogGroupString = new ConcurrentDictionary<Enu_MrpLogClass, string>();
 			this.LogGroupString.AddOrUpdate(Enu_MrpLogClass.KdSystemInfo, ResManager.LoadKDString("系统运行信息", "015094000003097", SubSystemType.MFG), (k, v) => v);
-			this.LogGroupString.AddOrUpdate(Enu_MrpLogClass.BOMIntegrityCheck, ResManager.LoadKDString("BOM完整性检查", "015094000003098", SubSystemType.MFG), (k, v) => v);
-			this.LogGroupString.AddOrUpdate(Enu_MrpLogClass.LLCIntegrityCheck, ResManager.LoadKDString("低位码嵌套检查", "015094000003099", SubSystemType.MFG), (k, v) => v);
-			this.LogGroupString.AddOrUpdate(Enu_MrpLogClass.ExceptionMsg, ResManager.LoadKDString("例外信息", "015094000013599", SubSystemType.MFG), (k, v) => v);
-			this.LogGroupString.AddOrUpdate(Enu_MrpLogClass.DemandOriginalBillInfo, ResManager.LoadKDString("独立需求单据信息", "015094000003101", SubSystemType.MFG), (k, v) => v);
-			this.LogGroupString.AddOrUpdate(Enu_MrpLogClass.DemandBillInfo, ResManager.LoadKDString("需求单据信息", "015094000003102", SubSystemType.MFG), (k, v) => v);
-			this.LogGroupString.AddOrUpdate(Enu_MrpLogClass.SupplyBillInfo, ResManager.LoadKDString("供给单据信息", "015094000003103", SubSystemType.MFG), (k, v) => v);
-			this.LogGroupString.AddOrUpdate(Enu_MrpLogClass.PlanOrderInfo, ResManager.LoadKDString("计划订单信息", "015094000003104", SubSystemType.MFG), (k, v) => v);
-			this.LogGroupString.AddOrUpdate(Enu_MrpLogClass.TargetBillInfo, ResManager.LoadKDString("目标单据信息", "015094000003105", SubSystemType.MFG), (k, v) => v);
-			this.LogGroupString.AddOrUpdate(Enu_MrpLogClass.Ioa, ResManager.LoadKDString("组织间需求单信息", "015094000003405", SubSystemType.MFG), (k, v) => v);
-			this.LogGroupString.AddOrUpdate(Enu_MrpLogClass.MTO, ResManager.LoadKDString("MTO库存调整单信息", "0151515153522000027059", SubSystemType.MFG), (k, v) => v);
+			this.LogGroupString.AddOrUpdate(Enu_MrpLogClass.KdBomIntegrityCheckInfo, ResManager.LoadKDString("BOM完整性检查", "015094000003098", SubSystemType.MFG), (k, v) => v);
+			this.LogGroupString.AddOrUpdate(Enu_MrpLogClass.KdLowestBomCodeCheckInfo, ResManager.LoadKDString("低位码嵌套检查", "015094000003099", SubSystemType.MFG), (k, v) => v);
+			this.LogGroupString.AddOrUpdate(Enu_MrpLogClass.KdExcptionInfo, ResManager.LoadKDString("例外信息", "015094000013599", SubSystemType.MFG), (k, v) => v);
+			this.LogGroupString.AddOrUpdate(Enu_MrpLogClass.KdIndDemandBillInfo, ResManager.LoadKDString("独立需求单据信息", "015094000003101", SubSystemType.MFG), (k, v) => v);
+			this.LogGroupString.AddOrUpdate(Enu_MrpLogClass.KdDemandBillInfo, ResManager.LoadKDString("需求单据信息", "015094000003102", SubSystemType.MFG), (k, v) => v);
+			this.LogGroupString.AddOrUpdate(Enu_MrpLogClass.KdSupplyDemandInfo, ResManager.LoadKDString("供给单据信息", "015094000003103", SubSystemType.MFG), (k, v) => v);
+			this.LogGroupString.AddOrUpdate(Enu_MrpLogClass.KdPlanOrderInfo, ResManager.LoadKDString("计划订单信息", "015094000003104", SubSystemType.MFG), (k, v) => v);
+			this.LogGroupString.AddOrUpdate(Enu_MrpLogClass.KdTargetBillInto, ResManager.LoadKDString("目标单据信息", "015094000003105", SubSystemType.MFG), (k, v) => v);
+			this.LogGroupString.AddOrUpdate(Enu_MrpLogClass.KdRequirementOrderInfo, ResManager.LoadKDString("组织间需求单信息", "015094000003405", SubSystemType.MFG), (k, v) => v);
+			this.LogGroupString.AddOrUpdate(Enu_MrpLogClass.kdMtoInvConvertInfo, ResManager.LoadKDString("MTO库存调整单信息", "0151515153522000027059", SubSystemType.MFG), (k, v) => v);
 		}
 
 		/// <summary>

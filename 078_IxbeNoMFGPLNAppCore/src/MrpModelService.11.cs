@@ -11,10 +11,8 @@ using Kingdee.BOS.Util;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Orm;
 
-using IxbeNo.MFG.DependencyCore.Injector;
 using IxbeNo.MFG.ServiceHelper;
 using IxbeNo.MFG.Contracts.PLN;
-using IxbeNo.MFG.PLN.App.Core.MrpModelPolicyService;
 
 namespace IxbeNo.MFG.PLN.App.Core
 {

@@ -23,11 +23,7 @@ using IxbeNo.Core.MFG.EnumConst;
 using IxbeNo.MFG.Common.BusinessEntity;
 using IxbeNo.MFG.Contracts;
 using IxbeNo.MFG.Contracts.PLN;
-using IxbeNo.MFG.Core.Utils;
-using IxbeNo.MFG.DependencyCore;
-using IxbeNo.MFG.ENG.Common.Core;
 using IxbeNo.MFG.PLN.Common.BusinessEntity;
-using IxbeNo.MFG.PLN.Common.Core.MrpModel;
 
 namespace IxbeNo.MFG.PLN.App.Core
 {

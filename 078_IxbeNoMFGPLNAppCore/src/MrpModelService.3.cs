@@ -1,11 +1,9 @@
 using Kingdee.BOS.Core.SqlBuilder;
-using Kingdee.BOS.Data;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using IxbeNo.MFG.Contracts.PLN;
 using IxbeNo.MFG.PLN.App.MrpModel;
-using IxbeNo.MFG.PLN.MRP.MrpModel;
 using IxbeNo.MFG.ServiceHelper;
 using System;
 using System.Collections.Generic;

@@ -5,12 +5,9 @@ using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Metadata.EntityElement;
-using Kingdee.BOS.Metadata.FormElement;
 using Kingdee.BOS.Util;
 using IxbeNo.MFG.Contracts.PLN;
 using Kingdee.BOS.Orm.DataEntity;
-using IxbeNo.MFG.PLN.App.MrpModel.MinusStock;
 using IxbeNo.MFG.PLN.App.MrpModel;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.ServiceHelper;
@@ -18,10 +15,8 @@ using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Orm.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Metadata.EntityElement;
-using Kingdee.BOS.Core.Metadata.ElementService;
 
 namespace IxbeNo.MFG.PLN.App.Core
 {

@@ -1,11 +1,9 @@
 using Kingdee.BOS;
 using Kingdee.BOS.Orm.DataEntity;
 using IxbeNo.Core.MFG;
-using IxbeNo.MFG.Common.Contracts;
 using IxbeNo.MFG.Contracts;
 using IxbeNo.MFG.Contracts.PLN;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Orm.DataModel;
 using IxbeNo.MFG.App;
 
 namespace IxbeNo.MFG.PLN.App.Core

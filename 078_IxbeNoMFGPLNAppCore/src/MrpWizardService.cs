@@ -6,6 +6,7 @@ using System.Text;
 using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Contracts;
+using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.MFG.App;
@@ -23,7 +24,7 @@ namespace IxbeNo.MFG.PLN.App.Core
         public DynamicObjectCollection GetFoEntryIdByFilter(Context ctx, List<object> dsOptionList,
             List<long> orgs, bool isOnlyMpsMaterial, bool isFromWriteOff, bool isEnableMultiOrgWriteOff, long writeOffSchemeId)
         {
-            var foFormBillTypeIds = dsOptionList.Where(c => ((DSOption)c).IsSelect && ((DSOption)c).FormType == ((int)DataEntityType.Forecast).ToString())
+            var foFormBillTypeIds = dsOptionList.Where(c => ((DSOption)c).IsSelect && ((DSOption)c).FormType == ((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_DirectDemandSourceType.FORECAST).ToString())
                 .Select(c => ((DSOption)c).BillTypeId_Id);
             var sqlParams = new List<SqlParam>();
             var foSql = new StringBuilder();
@@ -120,7 +121,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             List<long> supplyOrgs, bool isOnlyMpsMaterial, bool isFromWriteOff, bool isEnableMultiOrgWriteOff, long writeOffSchemeId)
         {
             var soBillTypeIdsAndApproveStatus = dsOptionList
-                .Where(c => ((DSOption)c).IsSelect && ((DSOption)c).FormType == ((int)DataEntityType.SaleOrder).ToString())
+                .Where(c => ((DSOption)c).IsSelect && ((DSOption)c).FormType == ((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_DirectDemandSourceType.SALEORDER).ToString())
                 .Select(c => new { ((DSOption)c).BillTypeId_Id, ((DSOption)c).CsdNoApprove });
             var soNoApproveBillTypeIds = soBillTypeIdsAndApproveStatus.Where(p => p.CsdNoApprove == true).Select(p => p.BillTypeId_Id).ToList();
             var soApproveBillTypeIds = soBillTypeIdsAndApproveStatus.Where(p => p.CsdNoApprove == false).Select(p => p.BillTypeId_Id).ToList();
@@ -229,7 +230,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             bool isOnlyMpsMaterial, bool isFromWriteOff, bool isEnableMultiOrgWriteOff, long writeOffSchemeId)
         {
             var roBillTypeIdsAndApproveStatus = dsOptionList
-                .Where(c => ((DSOption)c).IsSelect && ((DSOption)c).FormType == ((int)DataEntityType.RequirementOrder).ToString())
+                .Where(c => ((DSOption)c).IsSelect && ((DSOption)c).FormType == ((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_DirectDemandSourceType.REQORDER).ToString())
                 .Select(c => new { ((DSOption)c).BillTypeId_Id, ((DSOption)c).CsdNoApprove });
             var roNoApproveBillTypeIds = roBillTypeIdsAndApproveStatus.Where(p => p.CsdNoApprove == true).Select(p => p.BillTypeId_Id).ToList();
             var roApproveBillTypeIds = roBillTypeIdsAndApproveStatus.Where(p => p.CsdNoApprove == false).Select(p => p.BillTypeId_Id).ToList();
@@ -319,7 +320,7 @@ namespace IxbeNo.MFG.PLN.App.Core
         public DynamicObjectCollection GetPlIdByFilter(Context ctx, List<object> dsOptionList, List<long> orgs, bool isOnlyMpsMaterial)
         {
             var plBillTypeIdsAndApproveStatus = dsOptionList
-                .Where(c => ((DSOption)c).IsSelect && ((DSOption)c).FormType == ((int)DataEntityType.PlanOrder).ToString())
+                .Where(c => ((DSOption)c).IsSelect && ((DSOption)c).FormType == ((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_DirectDemandSourceType.PLANORDER).ToString())
                 .Select(c => new { ((DSOption)c).BillTypeId_Id, ((DSOption)c).CsdNoApprove });
             var plNoApproveBillTypeIds = plBillTypeIdsAndApproveStatus.Where(p => p.CsdNoApprove == true).Select(p => p.BillTypeId_Id).ToList();
             var plApproveBillTypeIds = plBillTypeIdsAndApproveStatus.Where(p => p.CsdNoApprove == false).Select(p => p.BillTypeId_Id).ToList();
@@ -367,7 +368,7 @@ namespace IxbeNo.MFG.PLN.App.Core
         public DynamicObjectCollection GetPlIdByFilter4List(Context ctx, List<object> dsOptionList, List<long> orgs, bool isOnlyMpsMaterial)
         {
             var plBillTypeIdsAndApproveStatus = dsOptionList
-                .Where(c => ((DSOption)c).IsSelect && ((DSOption)c).FormType == ((int)DataEntityType.PlanOrder).ToString())
+                .Where(c => ((DSOption)c).IsSelect && ((DSOption)c).FormType == ((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_DirectDemandSourceType.PLANORDER).ToString())
                 .Select(c => new { ((DSOption)c).BillTypeId_Id, ((DSOption)c).CsdNoApprove });
             var plNoApproveBillTypeIds = plBillTypeIdsAndApproveStatus.Where(p => p.CsdNoApprove == true).Select(p => p.BillTypeId_Id).ToList();
             var plApproveBillTypeIds = plBillTypeIdsAndApproveStatus.Where(p => p.CsdNoApprove == false).Select(p => p.BillTypeId_Id).ToList();

@@ -345,7 +345,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             calItem = calSrv.GetWorkCalendarData(ctx, judgeDptId, calendarType);
             if (calItem == null)
             {
-                calItem = calSrv.GetWorkCalendarData(ctx, mainOrgId, Enu_CalendarOwnerLayerType.Layer_Org);
+                calItem = calSrv.GetWorkCalendarData(ctx, mainOrgId, Enu_CalendarOwnerLayerType.KdOrgan);
             }
             return null != calItem;
         }

@@ -1084,7 +1084,7 @@ namespace IxbeNo.MFG.PLN.App.Core
                 return true;
             }
             Entity entity = businessInfo.GetEntity("FEntityPWS");
-            Field field = businessInfo.GetField("FPlanArea");
+            Kingdee.BOS.Core.Metadata.FieldElement.Field field = businessInfo.GetField("FPlanArea");
             DynamicObjectCollection rows = entity.DynamicProperty.GetValue(dataObject) as DynamicObjectCollection;
             if (rows == null || field == null)
             {

@@ -236,7 +236,7 @@ namespace IxbeNo.MFG.PLN.App.Core
                 decimal averaN = GetAveraN(ctx, foreCastOrgId, startDate, endDate, averaType, averaCycle);
                 // dayAlign is the inclusive calendar span of the whole row, used as the
                 // denominator for each period's share.
-                long dayAlign = MFGCalendarHelperUtil.GetCalendarDateSpan(ctx, startDate, endDate, foreCastOrgId) + 1;
+                long dayAlign = MFGCalendarHelperUtil.GetCalendarDateSpan(ctx, startDate, endDate, foreCastOrgId, (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_CalendarOwnerLayerType.KdOrgan) + 1;
                 // averaCal is the rounded per-day share; when what remains is no more than one
                 // day's worth, it all goes into the current period.
                 decimal averaCal = UnitConvert.RoundQty(baseQty / dayAlign, precision, roundType);
@@ -276,7 +276,7 @@ namespace IxbeNo.MFG.PLN.App.Core
                             avEndDate = ToWorkDate(ctx, foreCastOrgId, avEndDate);
                         }
                     }
-                    long dayspan = MFGCalendarHelperUtil.GetCalendarDateSpan(ctx, avStartDate, avEndDate, foreCastOrgId) + 1;
+                    long dayspan = MFGCalendarHelperUtil.GetCalendarDateSpan(ctx, avStartDate, avEndDate, foreCastOrgId, (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_CalendarOwnerLayerType.KdOrgan) + 1;
 
                     if (baseQty <= averaCal || i == averaN)
                     {
@@ -617,13 +617,13 @@ namespace IxbeNo.MFG.PLN.App.Core
                 case "D":
                     // Span counts are inclusive, hence the +1; a start equal to the end counts as
                     // one period.
-                    averaN = MFGCalendarHelperUtil.GetCalendarDateSpan(ctx, startDate, endDate, orgId) + 1; // 天
+                    averaN = MFGCalendarHelperUtil.GetCalendarDateSpan(ctx, startDate, endDate, orgId, (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_CalendarOwnerLayerType.KdOrgan) + 1; // 天
                     break;
                 case "W":
-                    averaN = MFGCalendarHelperUtil.GetCalendarWeekSpan(ctx, startDate, endDate, orgId) + 1; // 周
+                    averaN = MFGCalendarHelperUtil.GetCalendarWeekSpan(ctx, startDate, endDate, orgId, (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_CalendarOwnerLayerType.KdOrgan) + 1; // 周
                     break;
                 case "M":
-                    averaN = MFGCalendarHelperUtil.GetCalendarMonthSpan(ctx, startDate, endDate, orgId) + 1; // 月
+                    averaN = MFGCalendarHelperUtil.GetCalendarMonthSpan(ctx, startDate, endDate, orgId, (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_CalendarOwnerLayerType.KdOrgan) + 1; // 月
                     break;
                 default:
                     break;
@@ -668,7 +668,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             weekId = weekId + averaCycle.ToString().ToInt() - 1;
             DynamicObject startWeek = null;
             DynamicObject endWeek = null;
-            MFGCalendarHelperUtil.GetDateScopeByWeekId(ctx, weekId,calId, ref startWeek, ref endWeek);
+            MFGCalendarHelperUtil.GetDateScopeByWeekId(ctx, weekId,calId, out startWeek, out endWeek);
             if (endWeek!=null)
             {
                 endDate = Convert.ToDateTime(endWeek["PreDay"]);
@@ -691,7 +691,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             monthId = monthId + averaCycle.ToString().ToInt() - 1;
             DynamicObject startMonth = null;
             DynamicObject endMonth = null;
-            MFGCalendarHelperUtil.GetDateScopeByMonthId(ctx, monthId, calId, ref startMonth, ref endMonth);
+            MFGCalendarHelperUtil.GetDateScopeByMonthId(ctx, monthId, calId, out startMonth, out endMonth);
             if (endMonth != null)
             {
                 endDate = Convert.ToDateTime(endMonth["PreDay"]);
@@ -707,15 +707,15 @@ namespace IxbeNo.MFG.PLN.App.Core
             switch (averaType)
             {
                 case "D":
-                    averaRate = MFGCalendarHelperUtil.GetCalendarDateSpan(ctx, startDate, endDate, orgId) + 1; // 天
+                    averaRate = MFGCalendarHelperUtil.GetCalendarDateSpan(ctx, startDate, endDate, orgId, (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_CalendarOwnerLayerType.KdOrgan) + 1; // 天
                     averaN = Math.Ceiling(averaRate / averaCycle);
                     break;
                 case "W":
-                    averaRate = MFGCalendarHelperUtil.GetCalendarWeekSpan(ctx, startDate, endDate, orgId) + 1; // 周
+                    averaRate = MFGCalendarHelperUtil.GetCalendarWeekSpan(ctx, startDate, endDate, orgId, (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_CalendarOwnerLayerType.KdOrgan) + 1; // 周
                     averaN = Math.Ceiling(averaRate / averaCycle);
                     break;
                 case "M":
-                    averaRate = MFGCalendarHelperUtil.GetCalendarMonthSpan(ctx, startDate, endDate, orgId) + 1; // 月
+                    averaRate = MFGCalendarHelperUtil.GetCalendarMonthSpan(ctx, startDate, endDate, orgId, (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_CalendarOwnerLayerType.KdOrgan) + 1; // 月
                     averaN = Math.Ceiling(averaRate / averaCycle);// 均化几次
                     break;
                 default:

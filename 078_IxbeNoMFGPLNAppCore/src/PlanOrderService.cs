@@ -409,14 +409,14 @@ namespace IxbeNo.MFG.PLN.App.Core
 			DateTime workDate = DateTime.MinValue;
 
 			var calendarService = AppServiceContext.GetMFGService<ICalendarService>();
-			DynamicObject workCalendarList = calendarService.GetWorkCalendarData(ctx, orgId, Enu_CalendarOwnerLayerType.OrgLayer);
+			DynamicObject workCalendarList = calendarService.GetWorkCalendarData(ctx, orgId, Enu_CalendarOwnerLayerType.KdOrgan);
 			CalendarCacheObject cacheObj = new CalendarCacheObject();
 			cacheObj.ParseCalendarData(workCalendarList);
 
 			DynamicObject workCalDateRow = null;
 			// If no working day is found, DateTime.MinValue is returned. Callers must treat that
 			// value as "not found".
-			if (cacheObj.TryGetWorkDateEntityRow(firmStartDate, ref workCalDateRow, true))
+			if (cacheObj.TryGetWorkDateEntityRow(firmStartDate, out workCalDateRow, true))
 			{
 				// The working day replaces the date part, and the original time of day is kept.
 				workDate = ((WorkCalCustomBillView.WorkCalData)workCalDateRow).Day.Value.Date + firmStartDate.TimeOfDay;//工作日加上开工时间
@@ -838,7 +838,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 			{
 				// 生产车间指定的工作日历
 				workCalendarList = calendarService.GetWorkCalendarData(ctx,
-				plOrderItem.PrdDeptId_Id, Enu_CalendarOwnerLayerType.DepartmentLayer);
+				plOrderItem.PrdDeptId_Id, Enu_CalendarOwnerLayerType.KdDepart);
 			}
 
 			// The department calendar is tried first, then the supply organization's calendar.
@@ -847,7 +847,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 			{
 				// 供应组织指定的工作日历
 				workCalendarList = calendarService.GetWorkCalendarData(ctx,
-				supplyOrgId, Enu_CalendarOwnerLayerType.OrgLayer);
+				supplyOrgId, Enu_CalendarOwnerLayerType.KdOrgan);
 			}
 
 			if (ObjectUtils.IsNullOrEmpty(workCalendarList))
@@ -959,7 +959,7 @@ INNER JOIN {0} TT ON TT.FID=TMP.FMATERIALID ", sqlString);
 			DynamicObject workCalDateRow = null;
 
 			// The start date is moved to a working day before the lead time is added.
-			cal.TryGetWorkDateEntityRow(plOrderItem.FirmStartDate, ref workCalDateRow, true);
+			cal.TryGetWorkDateEntityRow(plOrderItem.FirmStartDate, out workCalDateRow, true);
 
 			var demandWorkDay = (WorkCalCustomBillView.WorkCalData)workCalDateRow;
 
@@ -975,7 +975,7 @@ INNER JOIN {0} TT ON TT.FID=TMP.FMATERIALID ", sqlString);
 			// plus a lead time of 4 gives the working day at index 204.
 			var calDate = demandWorkDay.InterId + mtrlLeadTime;
 			DynamicObject reqWorkDateInfo = null;
-			cal.TryGetDateEntityRowByInterId(calDate, ref reqWorkDateInfo);
+			cal.TryGetDateEntityRowByInterId(calDate, out reqWorkDateInfo);
 
 			// If the start plus the lead time runs past the end of the calendar, no date can be
 			// given and saving fails.
@@ -1032,16 +1032,16 @@ INNER JOIN {0} TT ON TT.FID=TMP.FMATERIALID ", sqlString);
 			DateTime date = AppServiceContext.GetSysDate(ctx).Date;
 			var calendarObj = MFGCalendarHelperUtil.LoadCalendarCacheObject(ctx, workCalObj.Id, false);
 			DynamicObject firmStartDate = null, curStartDate = null, firmFinishDate = null, curDate = null;
-			calendarObj.TryGetWorkDateEntityRow(curNeedDate.Value, ref firmStartDate, true); // 确认开工日期
-			calendarObj.TryGetWorkDateEntityRow(fctStartDate, ref curStartDate, true);          // 当前开工日期
-			calendarObj.TryGetWorkDateEntityRow(fctFinishDate, ref firmFinishDate, true);       // 确认完工日期
-			calendarObj.TryGetWorkDateEntityRow(date, ref curDate, true);                       // 当前日期
+			calendarObj.TryGetWorkDateEntityRow(curNeedDate.Value, out firmStartDate, true); // 确认开工日期
+			calendarObj.TryGetWorkDateEntityRow(fctStartDate, out curStartDate, true);          // 当前开工日期
+			calendarObj.TryGetWorkDateEntityRow(fctFinishDate, out firmFinishDate, true);       // 确认完工日期
+			calendarObj.TryGetWorkDateEntityRow(date, out curDate, true);                       // 当前日期
 
 			// If no working day is found searching in the first direction, the search is repeated
 			// in the other direction, so today still maps to a calendar row.
 			if (ObjectUtils.IsNullOrEmpty(curDate))
 			{
-				calendarObj.TryGetWorkDateEntityRow(date, ref curDate, false);
+				calendarObj.TryGetWorkDateEntityRow(date, out curDate, false);
 			}
 
 			// If any of the four dates cannot be placed on the calendar, the demand dates are left
@@ -1159,12 +1159,12 @@ INNER JOIN {0} TT ON TT.FID=TMP.FMATERIALID ", sqlString);
 						{
 							DateTime originalDate = Convert.ToDateTime(originalRow["FDemandDateChild"]);
 							DynamicObject requireWorkDate = null;
-							if (calendarObj.TryGetWorkDateEntityRow(originalDate, ref requireWorkDate, true))
+							if (calendarObj.TryGetWorkDateEntityRow(originalDate, out requireWorkDate, true))
 							{
 								var requireWorkTime = (WorkCalCustomBillView.WorkCalData)requireWorkDate;
 								var requireInterId = requireWorkTime.InterId + bdtInterId;
 								DynamicObject requireOriginalDate = null;
-								calendarObj.TryGetDateEntityRowByInterId(requireInterId, ref requireOriginalDate);
+								calendarObj.TryGetDateEntityRowByInterId(requireInterId, out requireOriginalDate);
 								// Only the calendar day is taken from the shifted date. The row's
 								// existing time of day is kept.
 								plBom.DemandDate = ((WorkCalCustomBillView.WorkCalData)requireOriginalDate).Day.Value.Date + plBom.DemandDate.Value.TimeOfDay;
@@ -1183,11 +1183,11 @@ INNER JOIN {0} TT ON TT.FID=TMP.FMATERIALID ", sqlString);
 						{
 							DateTime originalDate = Convert.ToDateTime(originalRow["FDemandDateChild"]);
 							DynamicObject requireWorkDate = null;
-							if (calendarObj.TryGetWorkDateEntityRow(originalDate, ref requireWorkDate, true))
+							if (calendarObj.TryGetWorkDateEntityRow(originalDate, out requireWorkDate, true))
 							{
 								var BOMInterID = ((WorkCalCustomBillView.WorkCalData)requireWorkDate).InterId + bdtInterId;
 								DynamicObject requireOriginalDate = null;
-								calendarObj.TryGetDateEntityRowByInterId(BOMInterID, ref requireOriginalDate);
+								calendarObj.TryGetDateEntityRowByInterId(BOMInterID, out requireOriginalDate);
 								plBom.DemandDate = ((WorkCalCustomBillView.WorkCalData)requireOriginalDate).Day.Value.Date + plBom.DemandDate.Value.TimeOfDay;
 							}
 						}
@@ -1209,12 +1209,12 @@ INNER JOIN {0} TT ON TT.FID=TMP.FMATERIALID ", sqlString);
 
 			if (plItem.PrdDeptId_Id != 0)
 			{
-				wCalObj = calendarService.GetWorkCalendarData(ctx, plItem.PrdDeptId_Id, Enu_CalendarOwnerLayerType.DepartmentLayer);
+				wCalObj = calendarService.GetWorkCalendarData(ctx, plItem.PrdDeptId_Id, Enu_CalendarOwnerLayerType.KdDepart);
 			}
 
 			if (wCalObj == null)
 			{
-				wCalObj = calendarService.GetWorkCalendarData(ctx, plItem.SupplyOrgId_Id, Enu_CalendarOwnerLayerType.OrgLayer);
+				wCalObj = calendarService.GetWorkCalendarData(ctx, plItem.SupplyOrgId_Id, Enu_CalendarOwnerLayerType.KdOrgan);
 			}
 
 			return wCalObj;

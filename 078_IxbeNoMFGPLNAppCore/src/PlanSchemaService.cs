@@ -47,13 +47,13 @@ namespace IxbeNo.MFG.PLN.App.Core
             
             // The order of these calls sets the row order of the demand entry, and callers iterate
             // it in that order.
-            this.AddDirectDemandBillTypes(ctx, entryDataEntities, Enu_DirectDemandSourceType.Forecast, "PLN_FORECAST", _cachedBillTypeInfo: dyBillTypeInfo);
-            this.AddDirectDemandBillTypes(ctx, entryDataEntities, Enu_DirectDemandSourceType.SaleOrder, "SAL_SaleOrder", _cachedBillTypeInfo: dyBillTypeInfo);
+            this.AddDirectDemandBillTypes(ctx, entryDataEntities, Enu_DirectDemandSourceType.FORECAST, "PLN_FORECAST", _cachedBillTypeInfo: dyBillTypeInfo);
+            this.AddDirectDemandBillTypes(ctx, entryDataEntities, Enu_DirectDemandSourceType.SALEORDER, "SAL_SaleOrder", _cachedBillTypeInfo: dyBillTypeInfo);
             this.AddDirectDemandBillTypes(ctx, entryDataEntities, Enu_DirectDemandSourceType.AssignBalanceResult, "PLN_WriteOffResult", _cachedBillTypeInfo: dyBillTypeInfo);
-            this.AddDirectDemandBillTypes(ctx, entryDataEntities, Enu_DirectDemandSourceType.PlanOrder, "PLN_PLANORDER", _cachedBillTypeInfo: dyBillTypeInfo);
-            this.AddDirectDemandBillTypes(ctx, entryDataEntities, Enu_DirectDemandSourceType.RequirementOrder, "PLN_REQUIREMENTORDER", _cachedBillTypeInfo: dyBillTypeInfo);  
-            this.AddDirectDemandBillTypes(ctx, entryDataEntities, Enu_DirectDemandSourceType.ProductionOrder, "PRD_MO", _cachedBillTypeInfo: dyBillTypeInfo);
-            this.AddDirectDemandBillTypes(ctx, entryDataEntities, Enu_DirectDemandSourceType.SubReqOrder, "SUB_SUBREQORDER", _cachedBillTypeInfo: dyBillTypeInfo);
+            this.AddDirectDemandBillTypes(ctx, entryDataEntities, Enu_DirectDemandSourceType.PLANORDER, "PLN_PLANORDER", _cachedBillTypeInfo: dyBillTypeInfo);
+            this.AddDirectDemandBillTypes(ctx, entryDataEntities, Enu_DirectDemandSourceType.KdRO, "PLN_REQUIREMENTORDER", _cachedBillTypeInfo: dyBillTypeInfo);  
+            this.AddDirectDemandBillTypes(ctx, entryDataEntities, Enu_DirectDemandSourceType.KdMO, "PRD_MO", _cachedBillTypeInfo: dyBillTypeInfo);
+            this.AddDirectDemandBillTypes(ctx, entryDataEntities, Enu_DirectDemandSourceType.KdSUBREQ, "SUB_SUBREQORDER", _cachedBillTypeInfo: dyBillTypeInfo);
             // Fills in the referenced form and bill type objects from the ids just set, so callers
             // can read their names and properties.
             AppServiceContext.DBService.LoadReferenceObject(ctx, entryDataEntities.ToArray(), entryEntity.DynamicObjectType, false);
@@ -78,9 +78,9 @@ namespace IxbeNo.MFG.PLN.App.Core
             int stockPointMode = AppServiceContext.GetMFGService<ICommonService>().
                                 GetSystemProfile<int>(ctx, ctx.CurrentOrganizationInfo.ID, "STK_StockParameter", "UpdateStockPoint", 1);
 
-            this.AddIndirectDemandBillTypes(entryDataEntities, Enu_IndirectDemandSourceType.SubReqOrder, "SUB_SUBREQORDER", dyBillTypeInfo);
-            this.AddIndirectDemandBillTypes(entryDataEntities, Enu_IndirectDemandSourceType.ProductionOrder, "PRD_MO", dyBillTypeInfo);
-            this.AddIndirectDemandBillTypes(entryDataEntities, Enu_IndirectDemandSourceType.PlanOrder, "PLN_PLANORDER", dyBillTypeInfo);
+            this.AddIndirectDemandBillTypes(entryDataEntities, Enu_IndirectDemandSourceType.KdSubReqOrder, "SUB_SUBREQORDER", dyBillTypeInfo);
+            this.AddIndirectDemandBillTypes(entryDataEntities, Enu_IndirectDemandSourceType.KdMO, "PRD_MO", dyBillTypeInfo);
+            this.AddIndirectDemandBillTypes(entryDataEntities, Enu_IndirectDemandSourceType.KdPL, "PLN_PLANORDER", dyBillTypeInfo);
 
             // Urgent requirement plans are only offered when the environment is
             // multi-organization.
@@ -93,18 +93,18 @@ namespace IxbeNo.MFG.PLN.App.Core
             // 新增3.7版产用核算模式时的领退数据
             if (stockPointMode == 2)
             {
-                this.AddIndirectDemandBillTypes(entryDataEntities, Enu_IndirectDemandSourceType.ReturnMaterial, "PRD_ReturnMtrl", dyBillTypeInfo);
+                this.AddIndirectDemandBillTypes(entryDataEntities, Enu_IndirectDemandSourceType.KdReturnMtrlBill, "PRD_ReturnMtrl", dyBillTypeInfo);
                 this.AddIndirectDemandBillTypes(entryDataEntities, Enu_IndirectDemandSourceType.Picking, "PRD_FeedMtrl", dyBillTypeInfo);
-                this.AddIndirectDemandBillTypes(entryDataEntities, Enu_IndirectDemandSourceType.MisDelivery, "STK_MisDelivery", dyBillTypeInfo);
-                this.AddIndirectDemandBillTypes(entryDataEntities, Enu_IndirectDemandSourceType.TransferOut, "STK_TRANSFEROUT", dyBillTypeInfo);                
+                this.AddIndirectDemandBillTypes(entryDataEntities, Enu_IndirectDemandSourceType.KdStkMisDelivery, "STK_MisDelivery", dyBillTypeInfo);
+                this.AddIndirectDemandBillTypes(entryDataEntities, Enu_IndirectDemandSourceType.KdStkTransferOut, "STK_TRANSFEROUT", dyBillTypeInfo);                
                 this.AddIndirectDemandBillTypes(entryDataEntities,Enu_IndirectDemandSourceType.PickMtrlOfPOToSubReqOrder, "SUB_FEEDMTRL", dyBillTypeInfo);
-                this.AddIndirectDemandBillTypes(entryDataEntities,Enu_IndirectDemandSourceType.ReturnMtrlOfPOToSubReqOrder, "SUB_RETURNMTRL", dyBillTypeInfo);
-                this.AddIndirectDemandBillTypes(entryDataEntities,Enu_IndirectDemandSourceType.TransferDireary, "STK_TransferDirect", dyBillTypeInfo);
+                this.AddIndirectDemandBillTypes(entryDataEntities,Enu_IndirectDemandSourceType.KdSubReturnMtrlBill, "SUB_RETURNMTRL", dyBillTypeInfo);
+                this.AddIndirectDemandBillTypes(entryDataEntities,Enu_IndirectDemandSourceType.KdTransferDirect, "STK_TransferDirect", dyBillTypeInfo);
             }
-            this.AddIndirectDemandBillTypes(entryDataEntities, Enu_IndirectDemandSourceType.IndepenReqPlan, "REM_IndepenReqPlan", dyBillTypeInfo);
-            this.AddIndirectDemandBillTypes(entryDataEntities, Enu_IndirectDemandSourceType.MixedFlowPlan, "REM_MixedFlowPlan", dyBillTypeInfo);
-            this.AddIndirectDemandBillTypes(entryDataEntities, Enu_IndirectDemandSourceType.ProdSubDayPlan, "REM_ProdSubDayPlan", dyBillTypeInfo);
-            this.AddIndirectDemandBillTypes(entryDataEntities, Enu_IndirectDemandSourceType.TransferRequestOrder, "STK_TRANSFERAPPLY", dyBillTypeInfo);
+            this.AddIndirectDemandBillTypes(entryDataEntities, Enu_IndirectDemandSourceType.kdREMIndepenReqPlan, "REM_IndepenReqPlan", dyBillTypeInfo);
+            this.AddIndirectDemandBillTypes(entryDataEntities, Enu_IndirectDemandSourceType.kdREMMixedFlowPlan, "REM_MixedFlowPlan", dyBillTypeInfo);
+            this.AddIndirectDemandBillTypes(entryDataEntities, Enu_IndirectDemandSourceType.kdREMProdSubDayPlan, "REM_ProdSubDayPlan", dyBillTypeInfo);
+            this.AddIndirectDemandBillTypes(entryDataEntities, Enu_IndirectDemandSourceType.kdSTK_TRANSFERAPPLY, "STK_TRANSFERAPPLY", dyBillTypeInfo);
             this.AddIndirectDemandBillTypes(entryDataEntities, Enu_IndirectDemandSourceType.MaterialRequisition, "STK_OutStockApply", dyBillTypeInfo);
             this.AddIndirectDemandBillTypes(entryDataEntities, Enu_IndirectDemandSourceType.OperationRework, "SUB_EXCONSUME", dyBillTypeInfo);
 
@@ -136,21 +136,21 @@ namespace IxbeNo.MFG.PLN.App.Core
                 this.AddSupplyBillTypes(ctx, entryDataEntities, Enu_SupplySourceType.UrgentRequirementPlan, "PLN_REQUIREMENTORDER", 30, dyBillTypeInfo);
             }
 
-            this.AddSupplyBillTypes(ctx, entryDataEntities, Enu_SupplySourceType.Requisition, "PUR_Requisition", 50, dyBillTypeInfo);
-            this.AddSupplyBillTypes(ctx, entryDataEntities, Enu_SupplySourceType.PurchaseOrder, "PUR_PurchaseOrder", 60, dyBillTypeInfo);
-            this.AddSupplyBillTypes(ctx, entryDataEntities, Enu_SupplySourceType.SubReqOrder, "SUB_SUBREQORDER", 80, dyBillTypeInfo);
-            this.AddSupplyBillTypes(ctx, entryDataEntities, Enu_SupplySourceType.ProductionOrder, "PRD_MO", 90, dyBillTypeInfo);
-            this.AddSupplyBillTypes(ctx, entryDataEntities, Enu_SupplySourceType.PlanOrder, "PLN_PLANORDER", 30, dyBillTypeInfo);
+            this.AddSupplyBillTypes(ctx, entryDataEntities, Enu_SupplySourceType.KdPR, "PUR_Requisition", 50, dyBillTypeInfo);
+            this.AddSupplyBillTypes(ctx, entryDataEntities, Enu_SupplySourceType.KdPO, "PUR_PurchaseOrder", 60, dyBillTypeInfo);
+            this.AddSupplyBillTypes(ctx, entryDataEntities, Enu_SupplySourceType.KdSubReqOrder, "SUB_SUBREQORDER", 80, dyBillTypeInfo);
+            this.AddSupplyBillTypes(ctx, entryDataEntities, Enu_SupplySourceType.KdMO, "PRD_MO", 90, dyBillTypeInfo);
+            this.AddSupplyBillTypes(ctx, entryDataEntities, Enu_SupplySourceType.KdPL, "PLN_PLANORDER", 30, dyBillTypeInfo);
 
             if (stockPointMode == 2)
             {
-                this.AddSupplyBillTypes(ctx, entryDataEntities, Enu_SupplySourceType.MisDelivery, "STK_MISCELLANEOUS", 20, dyBillTypeInfo);
+                this.AddSupplyBillTypes(ctx, entryDataEntities, Enu_SupplySourceType.KdStkMisCellaneous, "STK_MISCELLANEOUS", 20, dyBillTypeInfo);
                 this.AddSupplyBillTypes(ctx, entryDataEntities, Enu_SupplySourceType.TransferInOut, "STK_TRANSFERIN", 10, dyBillTypeInfo);
-                this.AddSupplyBillTypes(ctx, entryDataEntities, Enu_SupplySourceType.TransferDireary, "STK_TransferDirect", 10, dyBillTypeInfo);
+                this.AddSupplyBillTypes(ctx, entryDataEntities, Enu_SupplySourceType.KdTransferDirect, "STK_TransferDirect", 10, dyBillTypeInfo);
             }
-            this.AddSupplyBillTypes(ctx, entryDataEntities, Enu_SupplySourceType.IndepenReqPlan, "REM_IndepenReqPlan", 87, dyBillTypeInfo);
-            this.AddSupplyBillTypes(ctx, entryDataEntities, Enu_SupplySourceType.MixedFlowPlan, "REM_MixedFlowPlan", 88, dyBillTypeInfo);
-            this.AddSupplyBillTypes(ctx, entryDataEntities, Enu_SupplySourceType.ProdSubDayPlan, "REM_ProdSubDayPlan", 89, dyBillTypeInfo);
+            this.AddSupplyBillTypes(ctx, entryDataEntities, Enu_SupplySourceType.kdREMIndepenReqPlan, "REM_IndepenReqPlan", 87, dyBillTypeInfo);
+            this.AddSupplyBillTypes(ctx, entryDataEntities, Enu_SupplySourceType.kdREMMixedFlowPlan, "REM_MixedFlowPlan", 88, dyBillTypeInfo);
+            this.AddSupplyBillTypes(ctx, entryDataEntities, Enu_SupplySourceType.kdREMProdSubDayPlan, "REM_ProdSubDayPlan", 89, dyBillTypeInfo);
 
             AppServiceContext.DBService.LoadReferenceObject(ctx, entryDataEntities.ToArray(), entryEntity.DynamicObjectType, false);
             return entryDataEntities;

@@ -349,7 +349,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 				}
 				if (num == 0L)
 				{
-					num = iBOGaldeRo.GetHightVersionBomKey(ctx, materialView.MsterID, item2);
+					num = iBOGaldeRo.GetHightVersionBomKey(ctx, materialView.MsterID, item2, 0L);
 				}
 				if (num != 0L)
 				{
@@ -1356,7 +1356,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 					{
 						detailEntity.CurrentBillStatus = ((object)dynamicObject["DocumentStatus"]).ToString();
 						DynamicProperty value = null;
-						if (dynamicObject.DynamicObjectType.Properties.TryGetValue("Seq", ref value))
+						if (dynamicObject.DynamicObjectType.Properties.TryGetValue("Seq", out value))
 						{
 							detailEntity.BillSeqNo = Convert.ToInt64(value.GetValue(dynamicObject));
 							// The sequence number is appended to the bill number for display, for

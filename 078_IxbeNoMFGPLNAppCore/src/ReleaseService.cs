@@ -164,7 +164,7 @@ namespace IxbeNo.MFG.PLN.App.Core
                     Enums.Enu_ReleaseType releaseType = (Enums.Enu_ReleaseType)Convert.ToInt32(releaseTypeGroup.Key);
                     switch (releaseType)
                     {
-                        case Enums.Enu_ReleaseType.MO:
+                        case Enums.Enu_ReleaseType.Mo:
                         case Enums.Enu_ReleaseType.REM:
                             {
                                 // Returns the organizations in which the user holds the given
@@ -201,7 +201,7 @@ namespace IxbeNo.MFG.PLN.App.Core
                                 }
                                 break;
                             }
-                        case Enums.Enu_ReleaseType.SUB:
+                        case Enums.Enu_ReleaseType.SubRequest:
                             {
                                 List<long> permissionOrg2 = AppServiceContext.GetService<IPermissionService>().GetPermissionOrg(ctx, new BusinessObject
                                 {
@@ -229,7 +229,7 @@ namespace IxbeNo.MFG.PLN.App.Core
                                 }
                                 break;
                             }
-                        case Enums.Enu_ReleaseType.PUR:
+                        case Enums.Enu_ReleaseType.PurChase:
                             {
                                 List<long> permissionOrg3 = AppServiceContext.GetService<IPermissionService>().GetPermissionOrg(ctx, new BusinessObject
                                 {
@@ -266,13 +266,13 @@ namespace IxbeNo.MFG.PLN.App.Core
                     int i = 10000;
                     switch (releaseType)
                     {
-                        case Enums.Enu_ReleaseType.PUR:
+                        case Enums.Enu_ReleaseType.PurChase:
                             i = AppServiceContext.Utils.GetMfgCommonParamByMeta<int>(ctx, "MFG_COMMONPARAMSET", "POReaBatchSize", "PO2PRBatchSize", 10000);
                             break;
-                        case Enums.Enu_ReleaseType.MO:
+                        case Enums.Enu_ReleaseType.Mo:
                             i = AppServiceContext.Utils.GetMfgCommonParamByMeta<int>(ctx, "MFG_COMMONPARAMSET", "POReaBatchSize", "PO2MOBatchSize", 1000);
                             break;
-                        case Enums.Enu_ReleaseType.SUB:
+                        case Enums.Enu_ReleaseType.SubRequest:
                             i = AppServiceContext.Utils.GetMfgCommonParamByMeta<int>(ctx, "MFG_COMMONPARAMSET", "POReaBatchSize", "PO2ROBatchSize", 1000);
                             break;
                     }

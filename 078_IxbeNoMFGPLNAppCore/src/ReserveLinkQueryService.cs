@@ -309,13 +309,13 @@ namespace IxbeNo.MFG.PLN.App.Core
                 return null;
             }
 
-            Dictionary<string, string> parameter = new Dictionary<string, string>(new IgnoreCaseStringComparer());
+            Dictionary<string, string> parameter = new Dictionary<string, string>(new IxbeNo.Core.MFG.Utils.IgnoreCaseStringComparer());
             bool isConsign = AppServiceContext.CommonService.GetSystemProfile<bool>(ctx,0, "MFG_PLNParam", "IsConsign", false);
             // The consign flag is passed in quoted, as '1' or '0', because it is substituted
             // straight into SQL text.
             parameter["MRP.IsConsign"] = string.Format("'{0}'", isConsign ? "1" : "0");
             lstFields = MrpModel.Util.MrpDataPolicyUtil.GetMappingTargetFields(ctx, dataPolicys.FirstOrDefault(),
-                parameter: parameter, parameHander: (para, strDstKey) =>
+                null, dctParamCache: parameter, procVarFunc: (para, strDstKey) =>
                 {
                     return Regex.Replace(strDstKey, @"#[\w\W]+#", "null");
                 });
@@ -423,10 +423,10 @@ namespace IxbeNo.MFG.PLN.App.Core
             else
             {
                 bool isConsign = AppServiceContext.CommonService.GetSystemProfile<bool>(ctx, 0, "MFG_PLNParam", "IsConsign", false);
-                Dictionary<string, string> parameter = new Dictionary<string, string>(new IgnoreCaseStringComparer());
+                Dictionary<string, string> parameter = new Dictionary<string, string>(new IxbeNo.Core.MFG.Utils.IgnoreCaseStringComparer());
                 parameter["MRP.IsConsign"] = string.Format("'{0}'", isConsign ? "1" : "0");
                 dstFields = MrpDataPolicyUtil.GetMappingTargetFields(ctx, mapping,
-                    lstExceptField, parameter, parameHander: (para, strDstKey) =>
+                    lstExceptField, parameter, procVarFunc: (para, strDstKey) =>
                     {
                         return Regex.Replace(strDstKey, @"#[\w\W]+#", "null");
                     });

@@ -8,7 +8,6 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.PLN.Reserved;
-using IxbeNo.Core.MFG.PLN.Reserved.Constants;
 using IxbeNo.MFG.Contracts.PLN.Reserve;
 using IxbeNo.MFG.PLN.App.Core.Reserve;
 using System;

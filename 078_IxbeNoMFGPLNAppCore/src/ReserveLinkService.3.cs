@@ -75,7 +75,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 
             // Read once here and passed only to the delete path; the undo path does not depend on
             // whether reservation is enabled.
-            var enableReserve = ServiceHelper.GetService<ISystemParameterService>().GetParamter
+            var enableReserve = Kingdee.BOS.App.ServiceHelper.GetService<ISystemParameterService>().GetParamter
             (ctx, 0, 0, "MFG_PLNParam", "IsEnableReserve", 0);
             var releaseServiceMeta = businessFlowReserveArgs.ReserveServiceMetaData as ReleaseReserveLinkBusinessServiceMeta;
             // A null or non-release meta throws here; ReleaseType "0" is undo-convert, "1" is

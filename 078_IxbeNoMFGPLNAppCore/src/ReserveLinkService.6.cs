@@ -12,9 +12,7 @@ using Kingdee.BOS.Core.Enums;
 using Kingdee.BOS.Core.Util;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Orm.Metadata.BusinessEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Orm.Model;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.EntityHelper;
@@ -27,12 +25,9 @@ using IxbeNo.MFG.Common.BusinessEntity.PLN;
 using static IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel;
 using IxbeNo.MFG.Contracts.PLN.Reserve;
-using IxbeNo.MFG.PLN.App.AppServiceContext;
-using IxbeNo.MFG.PLN.App.AppServiceContext.View;
 using IxbeNo.MFG.PLN.App.Core.Reserve;
 using IxbeNo.MFG.PLN.App.MrpModel;
 using IxbeNo.MFG.PLN.App.MrpModel.Util;
-using IxbeNo.MFG.PLN.Common.Core.Utils;
 
 namespace IxbeNo.MFG.PLN.App.Core
 {

@@ -193,7 +193,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             }
             if (!ListUtils.IsEmpty(lstFid))
             {
-                FormMetadata meta = AppServiceContext.MetaDataService.Load(ctx, "SIM_PLANORDER") as FormMetadata;
+                FormMetadata meta = AppServiceContext.MetadataService.Load(ctx, "SIM_PLANORDER") as FormMetadata;
                 
                 // Deletes go straight to the data without the cache, so cached copies cannot keep
                 // deleted simulation rows alive.
@@ -211,7 +211,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             }
             if (!ListUtils.IsEmpty(lstFid))
             {
-                FormMetadata meta = AppServiceContext.MetaDataService.Load(ctx, "SIM_REQUIREMENTORDER") as FormMetadata;
+                FormMetadata meta = AppServiceContext.MetadataService.Load(ctx, "SIM_REQUIREMENTORDER") as FormMetadata;
                 
                 MFGDataManagerUtil.DeleteDataNoCache(ctx, lstFid.ToArray(), meta.BusinessInfo.GetDynamicObjectType());
             }
@@ -229,7 +229,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             }
             if (!ListUtils.IsEmpty(lstFid))
             {
-                FormMetadata meta = AppServiceContext.MetaDataService.Load(ctx, "SIM_RESERVELINK") as FormMetadata;
+                FormMetadata meta = AppServiceContext.MetadataService.Load(ctx, "SIM_RESERVELINK") as FormMetadata;
                 
                 MFGDataManagerUtil.DeleteDataNoCache(ctx, lstFid.ToArray(), meta.BusinessInfo.GetDynamicObjectType());
             }
@@ -267,7 +267,7 @@ namespace IxbeNo.MFG.PLN.App.Core
                 }
                 if (!ListUtils.IsEmpty(lstFid))
                 {
-                    FormMetadata meta = AppServiceContext.MetaDataService.Load(ctx, "SIM_PLANORDER") as FormMetadata;
+                    FormMetadata meta = AppServiceContext.MetadataService.Load(ctx, "SIM_PLANORDER") as FormMetadata;
                     AppServiceContext.DeleteService.Delete(ctx, lstFid.ToArray(), meta.BusinessInfo.GetDynamicObjectType());
                 }
                 lstFid = new List<object>();
@@ -281,7 +281,7 @@ namespace IxbeNo.MFG.PLN.App.Core
                 }
                 if (!ListUtils.IsEmpty(lstFid))
                 {
-                    FormMetadata meta = AppServiceContext.MetaDataService.Load(ctx, "SIM_REQUIREMENTORDER") as FormMetadata;
+                    FormMetadata meta = AppServiceContext.MetadataService.Load(ctx, "SIM_REQUIREMENTORDER") as FormMetadata;
                     AppServiceContext.DeleteService.Delete(ctx, lstFid.ToArray(), meta.BusinessInfo.GetDynamicObjectType());
                 }
 
@@ -296,7 +296,7 @@ namespace IxbeNo.MFG.PLN.App.Core
                 }
                 if (!ListUtils.IsEmpty(lstFid))
                 {
-                    FormMetadata meta = AppServiceContext.MetaDataService.Load(ctx, "SIM_RESERVELINK") as FormMetadata;
+                    FormMetadata meta = AppServiceContext.MetadataService.Load(ctx, "SIM_RESERVELINK") as FormMetadata;
                     AppServiceContext.DeleteService.Delete(ctx, lstFid.ToArray(), meta.BusinessInfo.GetDynamicObjectType());
                 }
 

@@ -86,23 +86,23 @@ namespace IxbeNo.MFG.PLN.App.Core
                 this.AddSupplyBillTypes(ctx, datas, Enu_SupplySourceType.RequestSupply, "PLN_REQUIREMENTORDER", 30, dic);
             }
 
-            this.AddSupplyBillTypes(ctx, datas, Enu_SupplySourceType.PurReq, "PUR_Requisition", 50, dic);
-            this.AddSupplyBillTypes(ctx, datas, Enu_SupplySourceType.PurOrder, "PUR_PurchaseOrder", 60, dic);
-            this.AddSupplyBillTypes(ctx, datas, Enu_SupplySourceType.SubOrder, "SUB_SUBREQORDER", 80, dic);
-            this.AddSupplyBillTypes(ctx, datas, Enu_SupplySourceType.ProduceOrder, "PRD_MO", 90, dic);
-            this.AddSupplyBillTypes(ctx, datas, Enu_SupplySourceType.PlanOrder, "PLN_PLANORDER", 30, dic);
+            this.AddSupplyBillTypes(ctx, datas, Enu_SupplySourceType.KdPR, "PUR_Requisition", 50, dic);
+            this.AddSupplyBillTypes(ctx, datas, Enu_SupplySourceType.KdPO, "PUR_PurchaseOrder", 60, dic);
+            this.AddSupplyBillTypes(ctx, datas, Enu_SupplySourceType.KdSubReqOrder, "SUB_SUBREQORDER", 80, dic);
+            this.AddSupplyBillTypes(ctx, datas, Enu_SupplySourceType.KdMO, "PRD_MO", 90, dic);
+            this.AddSupplyBillTypes(ctx, datas, Enu_SupplySourceType.KdPL, "PLN_PLANORDER", 30, dic);
 
             //增加其他入库单和库存调拨单据
             if (stockPoint == 2)
             {
-                this.AddSupplyBillTypes(ctx, datas, Enu_SupplySourceType.MisDelivery, "STK_MISCELLANEOUS", 20, dic);
-                this.AddSupplyBillTypes(ctx, datas, Enu_SupplySourceType.TransferIn, "STK_TRANSFERIN", 10, dic);
-                this.AddSupplyBillTypes(ctx, datas, Enu_SupplySourceType.TransferDirect, "STK_TransferDirect", 10, dic);
+                this.AddSupplyBillTypes(ctx, datas, Enu_SupplySourceType.KdStkMisCellaneous, "STK_MISCELLANEOUS", 20, dic);
+                this.AddSupplyBillTypes(ctx, datas, Enu_SupplySourceType.KdStkTransferIn, "STK_TRANSFERIN", 10, dic);
+                this.AddSupplyBillTypes(ctx, datas, Enu_SupplySourceType.KdTransferDirect, "STK_TransferDirect", 10, dic);
             }
 
-            this.AddSupplyBillTypes(ctx, datas, Enu_SupplySourceType.IndepenReqPlan, "REM_IndepenReqPlan", 87, dic);
-            this.AddSupplyBillTypes(ctx, datas, Enu_SupplySourceType.MixedFlowPlan, "REM_MixedFlowPlan", 88, dic);
-            this.AddSupplyBillTypes(ctx, datas, Enu_SupplySourceType.ProdSubDayPlan, "REM_ProdSubDayPlan", 89, dic);
+            this.AddSupplyBillTypes(ctx, datas, Enu_SupplySourceType.kdREMIndepenReqPlan, "REM_IndepenReqPlan", 87, dic);
+            this.AddSupplyBillTypes(ctx, datas, Enu_SupplySourceType.kdREMMixedFlowPlan, "REM_MixedFlowPlan", 88, dic);
+            this.AddSupplyBillTypes(ctx, datas, Enu_SupplySourceType.kdREMProdSubDayPlan, "REM_ProdSubDayPlan", 89, dic);
 
             // Reference fields on the built rows are loaded in one batch after all rows exist, so
             // rows added after this call would lack their referenced data.
@@ -265,7 +265,7 @@ SELECT FID FROM T_BD_MATERIALGROUP WHERE FFULLPARENTID LIKE '%.{0}%'
                     throw new KDBusinessException("DToSExpr", string.Format("Only numerical fields are supported.{0} is invalid", field.Key));
                 }
 
-                AbstractModelExpression expression = new K3.Core.MFG.ENG.ProductModel.Expression.Express();
+                AbstractModelExpression expression = new IxbeNo.Core.MFG.ENG.ProductModel.Expression.Express();
                 expression.Expression = pair.Key;
 
                 // Rows with no entry in detailDataMaps keep their existing value.

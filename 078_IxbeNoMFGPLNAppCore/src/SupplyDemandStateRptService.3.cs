@@ -86,7 +86,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 				queryBuilderParemeterEntry.ExtJoinTables.Add(extJoin1);
 				var parameters1 = new List<SqlParam>();
 				parameters1.Add(new SqlParam("@EntryIds", Kingdee.BOS.KDDbType.Int32Array, extIds));
-				var billInfo = K3.MFG.App.AppServiceContext.QueryService.GetDynamicObjectCollection(ctx, queryBuilderParemeterEntry, parameters1);
+				var billInfo = IxbeNo.MFG.App.AppServiceContext.QueryService.GetDynamicObjectCollection(ctx, queryBuilderParemeterEntry, parameters1);
 				// When several rows share an entry id, only the first is kept.
 				dicEntryBillInfo = billInfo.GroupBy(g => g.GetDynamicValue<string>(billProps.Item2)).ToDictionary(d => d.Key, d => d.First());
 
@@ -97,7 +97,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 			// selected here. Entry fields are dropped.
 			if (!fids.IsEmpty())
 			{
-				var metaData = K3.MFG.App.AppServiceContext.MetadataService.Load(ctx, billProps.Item1) as FormMetadata;
+				var metaData = IxbeNo.MFG.App.AppServiceContext.MetadataService.Load(ctx, billProps.Item1) as FormMetadata;
 				var selectKeys = new List<string>();
 				var pkKey = billFieldKeys.Last();
 				foreach (var item in billFieldKeys)
@@ -128,7 +128,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 				queryBuilderParemeter.ExtJoinTables.Add(extJoin);
 				var parameters = new List<SqlParam>();
 				parameters.Add(new SqlParam("@FIds", Kingdee.BOS.KDDbType.Int32Array, extIds));
-				var headerBillInfo = K3.MFG.App.AppServiceContext.QueryService.GetDynamicObjectCollection(ctx, queryBuilderParemeter, parameters);
+				var headerBillInfo = IxbeNo.MFG.App.AppServiceContext.QueryService.GetDynamicObjectCollection(ctx, queryBuilderParemeter, parameters);
 				// When several rows share a header id, only the first is kept.
 				dicBillInfo = headerBillInfo.GroupBy(g => g.GetDynamicValue<string>(pkKey)).ToDictionary(d => d.Key, d => d.First());
 			}
@@ -208,7 +208,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 			{
 				#region 获取组织下物料的最新版本BOMID
 				// 按版本取最新的有效BOM
-				var bomObject = K3.MFG.App.AppServiceContext.GetService<IBOGaldeRo>().GetSimpleHighVersionBom(ctx, mo.Item2, mo.Item3, 0);
+				var bomObject = IxbeNo.MFG.App.AppServiceContext.GetService<IBOGaldeRo>().GetSimpleHighVersionBom(ctx, mo.Item2, mo.Item3, 0);
 				// A material with no valid BOM gets no row, so the result can be shorter than
 				// mtrlOrg.
 				if (ObjectUtils.IsNullOrEmpty(bomObject)) { continue; }

@@ -53,7 +53,7 @@ namespace IxbeNo.MFG.PLN.App.Core
                     newdynamic.SetDynamicObjectItemValue("IsSelect", true);
                     newdynamic.SetDynamicObjectItemValue("FormId_Id", formId);
                     // Planned-order supply rows are flagged CsdNoApprove by default.
-                    if(supplySourceType == Enu_SupplySourceType.FPLANORDER)
+                    if(supplySourceType == Enu_SupplySourceType.KdPL)
                     {
                         newdynamic.SetDynamicObjectItemValue("CsdNoApprove", true);
                     }

@@ -3,15 +3,11 @@ using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
-using IxbeNo.Core.App.InvAgingAnalysis;
 using IxbeNo.Core.MFG.PLN.DynamicReport;
 using IxbeNo.MFG.Contracts.PLN;
 using IxbeNo.MFG.PLN.App.Core.DynamicReport;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.Core.MFG.PLN.Extend.DynamicReport;
 using Kingdee.BOS;
-using IxbeNo.Core.XPLN.MrpReq;
-using IxbeNo.Core.MFG.EntityHelper.BomPenetrateEntity;
 using IxbeNo.Core.MFG.ENG.ParamOption;
 
 

@@ -74,5 +74,17 @@ namespace Kingdee.BOS
         AsciiString = AnsiString,
         /// <summary>A table-valued parameter (same as Udt).</summary>
         Structured = Udt,
+        /// <summary>A list of long ids (same as Int64Array; 078's id lists).</summary>
+        Int64AndId = Int64Array,
+        /// <summary>A list of long ids (same as Int64Array).</summary>
+        Int64Stream = Int64Array,
+        /// <summary>A list of long ids (same as Int64Array).</summary>
+        Int64TVPType = Int64Array,
+        /// <summary>A list of long ids (same as Int64Array).</summary>
+        Int64TalbeType = Int64Array,
+        /// <summary>A list of texts (same as StringArray; 078's fn_StrSplit lists).</summary>
+        String_2 = StringArray,
+        /// <summary>A list of texts (same as StringArray).</summary>
+        String_3 = StringArray,
     }
 }

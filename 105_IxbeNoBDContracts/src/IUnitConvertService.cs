@@ -1,5 +1,5 @@
-// Assembly IxbeNo.BD.Contracts: the unit-conversion service of the base-data application (its
-// implementation is in no part); members as 022 and 058 call them.
+// Assembly IxbeNo.BD.Contracts: the unit-conversion service of the base-data application (implemented
+// by 160 IxbeNo.BD.App.Core); members as 022 and 058 call them.
 using System.Collections.Generic;
 using Kingdee.BOS;
 using Kingdee.BOS.Core;
@@ -38,7 +38,7 @@ namespace IxbeNo.BD.Contracts
     }
 
     /// <summary>
-    /// Supplier/customer services of the base-data application (its implementation is in no part).
+    /// Supplier/customer services of the base-data application (implemented by 160 IxbeNo.BD.App.Core).
     /// </summary>
     public interface ISupplierCustomerService
     {

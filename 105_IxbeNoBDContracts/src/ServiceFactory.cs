@@ -1,7 +1,6 @@
 // Assembly IxbeNo.BD.Contracts: resolves this assembly's service contracts to the classes that
 // implement them (by "Type, Assembly" name, through 028's ServicesContainer as 063's ServiceFactory
-// does). Contracts whose implementation is in no part (IUnitConvertService, IFINServiceForMFG) have
-// no row: asking for them throws "service not registered".
+// does).
 using System;
 using Kingdee.BOS;
 using IxbeNo.BD.Contracts.MFG;
@@ -27,6 +26,10 @@ namespace IxbeNo.BD.Contracts
             _mapServer.Add(typeof(IBDFlexService).AssemblyQualifiedName, "IxbeNo.BD.App.Core.BDFlexService,IxbeNo.BD.App.Core");
             _mapServer.Add(typeof(IxbeNo.BD.Contracts.FIN.IFINServiceForCommon).AssemblyQualifiedName, "IxbeNo.BD.App.Core.FIN.FINServiceForCommon,IxbeNo.BD.App.Core");
             _mapServer.Add(typeof(IFINSplitTableService).AssemblyQualifiedName, "IxbeNo.BD.App.Core.FIN.FINSplitTableService,IxbeNo.BD.App.Core");
+            _mapServer.Add(typeof(IUnitConvertService).AssemblyQualifiedName, "IxbeNo.BD.App.Core.UnitConvertService,IxbeNo.BD.App.Core");
+            _mapServer.Add(typeof(ISupplierCustomerService).AssemblyQualifiedName, "IxbeNo.BD.App.Core.SupplierCustomerService,IxbeNo.BD.App.Core");
+            _mapServer.Add(typeof(IxbeNo.BD.Contracts.FIN.IFINServiceForMFG).AssemblyQualifiedName, "IxbeNo.BD.App.Core.FIN.FINServiceForMFG,IxbeNo.BD.App.Core");
+            _mapServer.Add(typeof(IxbeNo.BD.Contracts.FIN.IFINServiceForSCM).AssemblyQualifiedName, "IxbeNo.BD.App.Core.FIN.FINServiceForSCM,IxbeNo.BD.App.Core");
         }
 
         public static T GetService<T>(Context ctx)

@@ -59,7 +59,7 @@ namespace Enterprise.Tests
             var (path, form) = served.Result;
             Assert.Equal("/Kingdee.BOS.MC.ServiceFacade.ServicesStub.ManagementCenterService.RegistBusinessAppServer.common.kdsvc", path);
             Assert.Equal(new[] { "\"PC-1\"", "\"127.0.0.1\"", "\"http://127.0.0.1/k3cloud/\"" }, new[] { form["ap0"], form["ap1"], form["ap2"] });
-            Assert.True(result.Successful);
+            Assert.True(result.Successful, result.Result);
             Assert.Equal("registered", result.Message);
             Assert.Equal("app-7", result.Result);
         }

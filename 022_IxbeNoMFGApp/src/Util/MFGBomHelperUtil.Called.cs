@@ -22,6 +22,12 @@ ORDER BY B.FID DESC";
                 new SqlParam("@FOrgId", KDDbType.Int64, lOrgId));
         }
 
+        /// <summary>The default BOM of the material (master id) in the organisation: its newest approved one; 0 when none.</summary>
+        public static long GetDefaultBomIdByOrgId(Context ctx, long lMaterialMasterId, long lOrgId)
+        {
+            return GetApprovedBomIdByOrgId(ctx, lMaterialMasterId, lOrgId, 0L).FirstOrDefault();
+        }
+
         /// <summary>
         /// Numbers the replace groups (多能抉择组) of BOM child rows 1..n in row order (Seq when the rows have it): rows that share
         /// a replace group keep sharing one number, a row without one (0) gets a group of its own.

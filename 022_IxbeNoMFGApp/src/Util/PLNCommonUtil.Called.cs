@@ -10,6 +10,12 @@ namespace IxbeNo.MFG.App.Util
 {
     public static partial class PLNCommonUtil
     {
+        /// <summary>Option variable: who called the reserve-link service (078's business services and converts set it).</summary>
+        public const string ReserveCallSourceKey = "ReserveCallSource";
+
+        /// <summary>Option variable: the form of the stock bill whose reserve links are released.</summary>
+        public const string ReserveCallStockBillFormKey = "ReserveCallStockBillForm";
+
         /// <summary>Logs who called the reserve-link service and for which bill rows.</summary>
         public static void RecordReserveLinkCallLog(Context ctx, string caller, ReserveArgs<ReleaseRowInfo> args, OperateOption option)
         {

@@ -68,6 +68,14 @@ namespace Kingdee.BOS.Util
         }
 
         /// <summary>
+        /// 判断集合是否不为空（非null且有元素）
+        /// </summary>
+        public static bool IsNotEmpty<T>(this IEnumerable<T> col)
+        {
+            return !IsEmpty(col);
+        }
+
+        /// <summary>
         /// 判断集合是否为空或null
         /// </summary>
         /// <typeparam name="T"></typeparam>

@@ -197,6 +197,15 @@ namespace Kingdee.BOS.Util
         }
 
         /// <summary>
+        /// The list table of GetSqlWithCardinality over the values, with the list parameter that carries them (an array of
+        /// the values' kind, KDDbType.ParameterCommon).
+        /// </summary>
+        public static Tuple<string, SqlParam> GetSqlWithCardinalityAndParam(object[] values, string paramName, int startIndex = 1, bool includeComma = true)
+        {
+            return Tuple.Create(GetSqlWithCardinality(values == null ? 0 : values.Length, paramName, startIndex, includeComma), new SqlParam(paramName, KDDbType.ParameterCommon, values));
+        }
+
+        /// <summary>
         /// 8位随机字母数字串（如用作临时参数名的后缀）
         /// </summary>
         public static string GetRandomString()

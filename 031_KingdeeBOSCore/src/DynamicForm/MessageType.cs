@@ -61,6 +61,8 @@ namespace Kingdee.BOS.Core.DynamicForm
         Memo = 20,
         Hit = 21,
         InstantMessage = 22,
-        OnlyReferral = 23
+        OnlyReferral = 23,
+        /// <summary>下达成功（同Success; 078's plan-order release)</summary>
+        ReleaseSucceed = Success
     }
 }

@@ -697,6 +697,10 @@ namespace Kingdee.BOS.Core.Enums
             GYS_Func = FactoryOrg,
             /// <summary>采购机构（同PurchaseOrg; 079 SODataPolicy: the purchase-only organisation)</summary>
             Purchase_Institution = PurchaseOrg,
+            /// <summary>生产部门（同FactoryOrg; 078 SODataPolicy's production organisations; chosen here)</summary>
+            Enu_OrgFuncs_ManuDepartment = FactoryOrg,
+            /// <summary>采购部门（同PurchaseOrg; 078 SODataPolicy's purchase organisations)</summary>
+            Enu_OrgFuncs_PurDept = PurchaseOrg,
         }
 
         /// <summary>权限分配组织</summary>
@@ -890,6 +894,8 @@ namespace Kingdee.BOS.Core.Enums
             KdToEven,
             /// <summary>四舍五入（同KdRound）</summary>
             RoundHALF_UP = KdRound,
+            /// <summary>四舍五入（同KdRound）</summary>
+            RoundHalfUp = KdRound,
             /// <summary>四舍五入（同KdRound）</summary>
             Round = KdRound,
             /// <summary>进位（同KdCeiling）</summary>

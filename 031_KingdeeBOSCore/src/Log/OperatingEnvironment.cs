@@ -90,6 +90,10 @@ namespace Kingdee.BOS.Core.Log
         /// <summary>业务对象（同IntoBizObject）</summary>
         Object = IntoBizObject,
         /// <summary>Windows会话. 22 is the next free number, chosen without evidence.</summary>
-        Win_Session = 22
+        Win_Session = 22,
+        /// <summary>后台调度（同BackgroundService）</summary>
+        BackSchedule = BackgroundService,
+        /// <summary>平台（同System; 078's log of a platform-side BOM update; chosen here)</summary>
+        PlatForm = System
     }
 }

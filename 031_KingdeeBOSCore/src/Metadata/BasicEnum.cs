@@ -255,7 +255,9 @@ namespace Kingdee.BOS.Core.Metadata
         /// <summary>基础. 4 is the next free number, chosen without evidence.</summary>
         Base = 4,
         /// <summary>按单据. 5 is the next free number, chosen without evidence.</summary>
-        ByBill = 5
+        ByBill = 5,
+        /// <summary>共享（同Share: one record for all organisations, 078 PlanWorkBenchService)</summary>
+        COMMON = Share
     }
     #endregion
 }

@@ -35,6 +35,8 @@ namespace Kingdee.BOS.Core.NetworkCtrl
         Mutex = 15,
         Global = 16,
         CalcTypeAcctPFr = 17,
-        OperPresDelay = 18
+        OperPresDelay = 18,
+        /// <summary>操作互斥（同BusinessObjOperateMutex: 078 names a form and its operation; chosen here)</summary>
+        Command = BusinessObjOperateMutex
     }
 }

@@ -52,6 +52,8 @@ namespace Kingdee.BOS.Core.Validation
         /// <summary>反审核. 17 is the next free number, chosen without evidence.</summary>
         UnAudit = 17,
         /// <summary>操作校验. 18 is the next free number, chosen without evidence.</summary>
-        OperateValidate = 18
+        OperateValidate = 18,
+        /// <summary>提交之后 (078). 19 is the next free number, chosen without evidence.</summary>
+        AfterSubmit = 19
     }
 }

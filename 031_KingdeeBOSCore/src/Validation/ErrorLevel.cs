@@ -28,6 +28,12 @@ namespace Kingdee.BOS.Core.Validation
         /// <summary>
         /// 提示. 5 is the next free number, chosen without evidence.
         /// </summary>
-        Prompt = 5
+        Prompt = 5,
+        /// <summary>警告（同Warning）</summary>
+        WARMING = Warning,
+        /// <summary>一般错误（同Error）</summary>
+        CommonError = Error,
+        /// <summary>成功 (078 keeps the entries that are not successes). 6 is the next free number, chosen without evidence.</summary>
+        Success = 6
     }
 }

@@ -111,6 +111,13 @@ namespace IxbeNo.MFG.Common.BusinessEntity.BD
         /// </summary>
         public partial class MaterialQM : IdView
         {
+            // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+            public string FirstQCControlType
+            {
+                get { return System.Convert.ToString(this.DataEntity["FirstQCControlType"]); }
+                set { this.DataEntity["FirstQCControlType"] = value; }
+            }
+
             /// <summary>
             /// 属性描述：进货检验
             /// </summary>

@@ -14,6 +14,25 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
     /// </summary>
     public partial class MrpCalcBillView : DynamicObjectView
     {
+        // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+        public string ExceptionDataList
+        {
+            get { return System.Convert.ToString(this.DataEntity["ExceptionDataList"]); }
+            set { this.DataEntity["ExceptionDataList"] = value; }
+        }
+
+        public string MaterialDataList
+        {
+            get { return System.Convert.ToString(this.DataEntity["MaterialDataList"]); }
+            set { this.DataEntity["MaterialDataList"] = value; }
+        }
+
+        public string MrpProgressDataList
+        {
+            get { return System.Convert.ToString(this.DataEntity["MrpProgressDataList"]); }
+            set { this.DataEntity["MrpProgressDataList"] = value; }
+        }
+
         public MrpCalcBillView(DynamicObject obj) : base(obj) { }
 
         public static implicit operator MrpCalcBillView(DynamicObject obj)
@@ -26,6 +45,13 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
         /// </summary>
         public class MrpAdjustData : DynamicObjectView
         {
+            // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+            public long Id
+            {
+                get { return this.DataEntity["Id"] == null || this.DataEntity["Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["Id"]); }
+                set { this.DataEntity["Id"] = value; }
+            }
+
             public MrpAdjustData(DynamicObject obj) : base(obj) { }
 
             public static implicit operator DynamicObject(MrpAdjustData view) // 079 MrpAdjustUtil.cs:603
@@ -159,6 +185,13 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
         /// </summary>
         public class ExceptionData : DynamicObjectView
         {
+            // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+            public long Id
+            {
+                get { return this.DataEntity["Id"] == null || this.DataEntity["Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["Id"]); }
+                set { this.DataEntity["Id"] = value; }
+            }
+
             public ExceptionData(DynamicObject obj) : base(obj) { }
 
             public static implicit operator ExceptionData(DynamicObject obj)

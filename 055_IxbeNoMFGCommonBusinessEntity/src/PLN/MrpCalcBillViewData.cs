@@ -171,6 +171,25 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
 
         public class DemandData : DynamicObjectView4Model
         {
+            // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+            public string BaseUnitID
+            {
+                get { return System.Convert.ToString(this.DataEntity["BaseUnitID"]); }
+                set { this.DataEntity["BaseUnitID"] = value; }
+            }
+
+            public string DosageType
+            {
+                get { return System.Convert.ToString(this.DataEntity["DosageType"]); }
+                set { this.DataEntity["DosageType"] = value; }
+            }
+
+            public long OrgId_Id
+            {
+                get { return this.DataEntity["OrgId_Id"] == null || this.DataEntity["OrgId_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["OrgId_Id"]); }
+                set { this.DataEntity["OrgId_Id"] = value; }
+            }
+
             public DemandData(DynamicObject obj) : base(obj) { }
 
             public DemandData(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
@@ -619,6 +638,19 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
 
         public class SupplyData : DynamicObjectView4Model
         {
+            // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+            public string BomId
+            {
+                get { return System.Convert.ToString(this.DataEntity["BomId"]); }
+                set { this.DataEntity["BomId"] = value; }
+            }
+
+            public long SubsPriority
+            {
+                get { return this.DataEntity["SubsPriority"] == null || this.DataEntity["SubsPriority"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["SubsPriority"]); }
+                set { this.DataEntity["SubsPriority"] = value; }
+            }
+
             public SupplyData(DynamicObject obj) : base(obj) { }
 
             public SupplyData(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
@@ -900,6 +932,13 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
 
         public class PlanAreaData : DynamicObjectView4Model
         {
+            // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+            public long Id
+            {
+                get { return this.DataEntity["Id"] == null || this.DataEntity["Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["Id"]); }
+                set { this.DataEntity["Id"] = value; }
+            }
+
             public PlanAreaData(DynamicObject obj) : base(obj) { }
 
             public PlanAreaData(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }

@@ -14,6 +14,73 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
     /// </summary>
     public partial class PlanOrderBillView : DynamicObjectView
     {
+        // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+        public System.DateTime? ApproveDate
+        {
+            get { return this.DataEntity["ApproveDate"] == null || this.DataEntity["ApproveDate"] is System.DBNull ? (System.DateTime?)null : System.Convert.ToDateTime(this.DataEntity["ApproveDate"]); }
+            set { this.DataEntity["ApproveDate"] = value; }
+        }
+
+        public long ApproverId_Id
+        {
+            get { return this.DataEntity["ApproverId_Id"] == null || this.DataEntity["ApproverId_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["ApproverId_Id"]); }
+            set { this.DataEntity["ApproverId_Id"] = value; }
+        }
+
+        public string BaseUnitId
+        {
+            get { return System.Convert.ToString(this.DataEntity["BaseUnitId"]); }
+            set { this.DataEntity["BaseUnitId"] = value; }
+        }
+
+        public string DataSource
+        {
+            get { return System.Convert.ToString(this.DataEntity["DataSource"]); }
+            set { this.DataEntity["DataSource"] = value; }
+        }
+
+        public string FBillHead_LinkList
+        {
+            get { return System.Convert.ToString(this.DataEntity["FBillHead_LinkList"]); }
+            set { this.DataEntity["FBillHead_LinkList"] = value; }
+        }
+
+        public string FirmFinishDateProperty
+        {
+            get { return System.Convert.ToString(this.DataEntity["FirmFinishDateProperty"]); }
+            set { this.DataEntity["FirmFinishDateProperty"] = value; }
+        }
+
+        public string FirmStartDateProperty
+        {
+            get { return System.Convert.ToString(this.DataEntity["FirmStartDateProperty"]); }
+            set { this.DataEntity["FirmStartDateProperty"] = value; }
+        }
+
+        public decimal OrderQty
+        {
+            get { return this.DataEntity["OrderQty"] == null || this.DataEntity["OrderQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["OrderQty"]); }
+            set { this.DataEntity["OrderQty"] = value; }
+        }
+
+        public long PlanerId_Id
+        {
+            get { return this.DataEntity["PlanerId_Id"] == null || this.DataEntity["PlanerId_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["PlanerId_Id"]); }
+            set { this.DataEntity["PlanerId_Id"] = value; }
+        }
+
+        public decimal SugQty
+        {
+            get { return this.DataEntity["SugQty"] == null || this.DataEntity["SugQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["SugQty"]); }
+            set { this.DataEntity["SugQty"] = value; }
+        }
+
+        public string UnitID
+        {
+            get { return System.Convert.ToString(this.DataEntity["UnitID"]); }
+            set { this.DataEntity["UnitID"] = value; }
+        }
+
         public PlanOrderBillView(DynamicObject obj) : base(obj) { }
 
         public static implicit operator PlanOrderBillView(DynamicObject obj)
@@ -55,6 +122,25 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
         /// </summary>
         public partial class PLBOMENTRY : DynamicObjectView
         {
+            // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+            public string AddPlBomExtendAttribute
+            {
+                get { return System.Convert.ToString(this.DataEntity["AddPlBomExtendAttribute"]); }
+                set { this.DataEntity["AddPlBomExtendAttribute"] = value; }
+            }
+
+            public long Lot_Id
+            {
+                get { return this.DataEntity["Lot_Id"] == null || this.DataEntity["Lot_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["Lot_Id"]); }
+                set { this.DataEntity["Lot_Id"] = value; }
+            }
+
+            public string Lot_Text
+            {
+                get { return System.Convert.ToString(this.DataEntity["Lot_Text"]); }
+                set { this.DataEntity["Lot_Text"] = value; }
+            }
+
             public PLBOMENTRY(DynamicObject obj) : base(obj) { }
 
             public static implicit operator PLBOMENTRY(DynamicObject obj)
@@ -509,6 +595,19 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
 
      public class PLSubHead : DynamicObjectView
      {
+         // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+         public long Id
+         {
+             get { return this.DataEntity["Id"] == null || this.DataEntity["Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["Id"]); }
+             set { this.DataEntity["Id"] = value; }
+         }
+
+         public string ReleaseBillType_Id
+         {
+             get { return System.Convert.ToString(this.DataEntity["ReleaseBillType_Id"]); }
+             set { this.DataEntity["ReleaseBillType_Id"] = value; }
+         }
+
          public PLSubHead(DynamicObject obj) : base(obj) { }
 
          public static implicit operator PLSubHead(DynamicObject obj)

@@ -249,6 +249,103 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
 
         public class PLCOBYENTRY : DynamicObjectView4Model
         {
+            // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+            public decimal BaseDemandQty
+            {
+                get { return this.DataEntity["BaseDemandQty"] == null || this.DataEntity["BaseDemandQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["BaseDemandQty"]); }
+                set { this.DataEntity["BaseDemandQty"] = value; }
+            }
+
+            public decimal BaseOrderQty
+            {
+                get { return this.DataEntity["BaseOrderQty"] == null || this.DataEntity["BaseOrderQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["BaseOrderQty"]); }
+                set { this.DataEntity["BaseOrderQty"] = value; }
+            }
+
+            public string BaseUnitID
+            {
+                get { return System.Convert.ToString(this.DataEntity["BaseUnitID"]); }
+                set { this.DataEntity["BaseUnitID"] = value; }
+            }
+
+            public decimal CobyBaseQty
+            {
+                get { return this.DataEntity["CobyBaseQty"] == null || this.DataEntity["CobyBaseQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["CobyBaseQty"]); }
+                set { this.DataEntity["CobyBaseQty"] = value; }
+            }
+
+            public long CobyEntryId
+            {
+                get { return this.DataEntity["CobyEntryId"] == null || this.DataEntity["CobyEntryId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["CobyEntryId"]); }
+                set { this.DataEntity["CobyEntryId"] = value; }
+            }
+
+            public string CopyType
+            {
+                get { return System.Convert.ToString(this.DataEntity["CopyType"]); }
+                set { this.DataEntity["CopyType"] = value; }
+            }
+
+            public System.DateTime? DemandDate
+            {
+                get { return this.DataEntity["DemandDate"] == null || this.DataEntity["DemandDate"] is System.DBNull ? (System.DateTime?)null : System.Convert.ToDateTime(this.DataEntity["DemandDate"]); }
+                set { this.DataEntity["DemandDate"] = value; }
+            }
+
+            public decimal DemandQty
+            {
+                get { return this.DataEntity["DemandQty"] == null || this.DataEntity["DemandQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["DemandQty"]); }
+                set { this.DataEntity["DemandQty"] = value; }
+            }
+
+            public System.DateTime? FirmFinishDate
+            {
+                get { return this.DataEntity["FirmFinishDate"] == null || this.DataEntity["FirmFinishDate"] is System.DBNull ? (System.DateTime?)null : System.Convert.ToDateTime(this.DataEntity["FirmFinishDate"]); }
+                set { this.DataEntity["FirmFinishDate"] = value; }
+            }
+
+            public decimal FirmQty
+            {
+                get { return this.DataEntity["FirmQty"] == null || this.DataEntity["FirmQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["FirmQty"]); }
+                set { this.DataEntity["FirmQty"] = value; }
+            }
+
+            public System.DateTime? FirmStartDate
+            {
+                get { return this.DataEntity["FirmStartDate"] == null || this.DataEntity["FirmStartDate"] is System.DBNull ? (System.DateTime?)null : System.Convert.ToDateTime(this.DataEntity["FirmStartDate"]); }
+                set { this.DataEntity["FirmStartDate"] = value; }
+            }
+
+            public decimal KeyBaseQty
+            {
+                get { return this.DataEntity["KeyBaseQty"] == null || this.DataEntity["KeyBaseQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["KeyBaseQty"]); }
+                set { this.DataEntity["KeyBaseQty"] = value; }
+            }
+
+            public string MaterialId
+            {
+                get { return System.Convert.ToString(this.DataEntity["MaterialId"]); }
+                set { this.DataEntity["MaterialId"] = value; }
+            }
+
+            public decimal OrderQty
+            {
+                get { return this.DataEntity["OrderQty"] == null || this.DataEntity["OrderQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["OrderQty"]); }
+                set { this.DataEntity["OrderQty"] = value; }
+            }
+
+            public string OutPutOptQueue
+            {
+                get { return System.Convert.ToString(this.DataEntity["OutPutOptQueue"]); }
+                set { this.DataEntity["OutPutOptQueue"] = value; }
+            }
+
+            public string UnitID
+            {
+                get { return System.Convert.ToString(this.DataEntity["UnitID"]); }
+                set { this.DataEntity["UnitID"] = value; }
+            }
+
             public PLCOBYENTRY(DynamicObject obj) : base(obj) { }
 
             public PLCOBYENTRY(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
@@ -405,6 +502,13 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
 
         public class Organization : DynamicObjectView4Model
         {
+            // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+            public string Name
+            {
+                get { return System.Convert.ToString(this.DataEntity["Name"]); }
+                set { this.DataEntity["Name"] = value; }
+            }
+
             public Organization(DynamicObject obj) : base(obj) { }
 
             public Organization(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }

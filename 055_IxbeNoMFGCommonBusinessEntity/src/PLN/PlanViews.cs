@@ -16,6 +16,25 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
     /// </summary>
     public class PlanSchemaDataView : DynamicObjectView4Model
     {
+        // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+        public string ComputeId
+        {
+            get { return System.Convert.ToString(this.DataEntity["ComputeId"]); }
+            set { this.DataEntity["ComputeId"] = value; }
+        }
+
+        public string FFormId
+        {
+            get { return System.Convert.ToString(this.DataEntity["FFormId"]); }
+            set { this.DataEntity["FFormId"] = value; }
+        }
+
+        public string MsterID
+        {
+            get { return System.Convert.ToString(this.DataEntity["MsterID"]); }
+            set { this.DataEntity["MsterID"] = value; }
+        }
+
         public PlanSchemaDataView(DynamicObject obj) : base(obj) { }
 
         public PlanSchemaDataView(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
@@ -246,6 +265,13 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
 
         public class DemandOption : DynamicObjectView4Model
         {
+            // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+            public string FormType
+            {
+                get { return System.Convert.ToString(this.DataEntity["FormType"]); }
+                set { this.DataEntity["FormType"] = value; }
+            }
+
             public DemandOption(DynamicObject obj) : base(obj) { }
 
             public DemandOption(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
@@ -1316,6 +1342,13 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
     /// </summary>
     public class WriteOffWizardView : DynamicObjectView4Model
     {
+        // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+        public string EntityResultList
+        {
+            get { return System.Convert.ToString(this.DataEntity["EntityResultList"]); }
+            set { this.DataEntity["EntityResultList"] = value; }
+        }
+
         public WriteOffWizardView(DynamicObject obj) : base(obj) { }
 
         public WriteOffWizardView(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
@@ -1390,6 +1423,25 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
     /// </summary>
     public class RequirementOrderBillView : DynamicObjectView4Model
     {
+        // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+        public string BomId
+        {
+            get { return System.Convert.ToString(this.DataEntity["BomId"]); }
+            set { this.DataEntity["BomId"] = value; }
+        }
+
+        public string Description
+        {
+            get { return System.Convert.ToString(this.DataEntity["Description"]); }
+            set { this.DataEntity["Description"] = value; }
+        }
+
+        public long InStockOrgId_Id
+        {
+            get { return this.DataEntity["InStockOrgId_Id"] == null || this.DataEntity["InStockOrgId_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["InStockOrgId_Id"]); }
+            set { this.DataEntity["InStockOrgId_Id"] = value; }
+        }
+
         public RequirementOrderBillView(DynamicObject obj) : base(obj) { }
 
         public RequirementOrderBillView(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
@@ -1634,6 +1686,13 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
     /// </summary>
     public class MrpWizardView : DynamicObjectView4Model
     {
+        // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+        public string SelBillDataList
+        {
+            get { return System.Convert.ToString(this.DataEntity["SelBillDataList"]); }
+            set { this.DataEntity["SelBillDataList"] = value; }
+        }
+
         public MrpWizardView(DynamicObject obj) : base(obj) { }
 
         public MrpWizardView(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
@@ -1836,6 +1895,175 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
 
         public class DetailEntity : DynamicObjectView4Model
         {
+            // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+            public string AdjustDetailMessage
+            {
+                get { return System.Convert.ToString(this.DataEntity["AdjustDetailMessage"]); }
+                set { this.DataEntity["AdjustDetailMessage"] = value; }
+            }
+
+            public string AdjustType
+            {
+                get { return System.Convert.ToString(this.DataEntity["AdjustType"]); }
+                set { this.DataEntity["AdjustType"] = value; }
+            }
+
+            public long AuxpropId_Id
+            {
+                get { return this.DataEntity["AuxpropId_Id"] == null || this.DataEntity["AuxpropId_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["AuxpropId_Id"]); }
+                set { this.DataEntity["AuxpropId_Id"] = value; }
+            }
+
+            public decimal BaseDemandQty
+            {
+                get { return this.DataEntity["BaseDemandQty"] == null || this.DataEntity["BaseDemandQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["BaseDemandQty"]); }
+                set { this.DataEntity["BaseDemandQty"] = value; }
+            }
+
+            public decimal BaseInitInvQty
+            {
+                get { return this.DataEntity["BaseInitInvQty"] == null || this.DataEntity["BaseInitInvQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["BaseInitInvQty"]); }
+                set { this.DataEntity["BaseInitInvQty"] = value; }
+            }
+
+            public decimal BaseNeedQty
+            {
+                get { return this.DataEntity["BaseNeedQty"] == null || this.DataEntity["BaseNeedQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["BaseNeedQty"]); }
+                set { this.DataEntity["BaseNeedQty"] = value; }
+            }
+
+            public decimal BaseSugOrderQty
+            {
+                get { return this.DataEntity["BaseSugOrderQty"] == null || this.DataEntity["BaseSugOrderQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["BaseSugOrderQty"]); }
+                set { this.DataEntity["BaseSugOrderQty"] = value; }
+            }
+
+            public long BaseUnitID_Id
+            {
+                get { return this.DataEntity["BaseUnitID_Id"] == null || this.DataEntity["BaseUnitID_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["BaseUnitID_Id"]); }
+                set { this.DataEntity["BaseUnitID_Id"] = value; }
+            }
+
+            public decimal BaseWillInQty
+            {
+                get { return this.DataEntity["BaseWillInQty"] == null || this.DataEntity["BaseWillInQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["BaseWillInQty"]); }
+                set { this.DataEntity["BaseWillInQty"] = value; }
+            }
+
+            public decimal BaseWillInvQty
+            {
+                get { return this.DataEntity["BaseWillInvQty"] == null || this.DataEntity["BaseWillInvQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["BaseWillInvQty"]); }
+                set { this.DataEntity["BaseWillInvQty"] = value; }
+            }
+
+            public long BillEntryId
+            {
+                get { return this.DataEntity["BillEntryId"] == null || this.DataEntity["BillEntryId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["BillEntryId"]); }
+                set { this.DataEntity["BillEntryId"] = value; }
+            }
+
+            public long BillInterId
+            {
+                get { return this.DataEntity["BillInterId"] == null || this.DataEntity["BillInterId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["BillInterId"]); }
+                set { this.DataEntity["BillInterId"] = value; }
+            }
+
+            public string BillNo
+            {
+                get { return System.Convert.ToString(this.DataEntity["BillNo"]); }
+                set { this.DataEntity["BillNo"] = value; }
+            }
+
+            public string BillSeqNo
+            {
+                get { return System.Convert.ToString(this.DataEntity["BillSeqNo"]); }
+                set { this.DataEntity["BillSeqNo"] = value; }
+            }
+
+            public long BizOrgId_Id
+            {
+                get { return this.DataEntity["BizOrgId_Id"] == null || this.DataEntity["BizOrgId_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["BizOrgId_Id"]); }
+                set { this.DataEntity["BizOrgId_Id"] = value; }
+            }
+
+            public long BomId_Id
+            {
+                get { return this.DataEntity["BomId_Id"] == null || this.DataEntity["BomId_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["BomId_Id"]); }
+                set { this.DataEntity["BomId_Id"] = value; }
+            }
+
+            public string CurrentBillStatus
+            {
+                get { return System.Convert.ToString(this.DataEntity["CurrentBillStatus"]); }
+                set { this.DataEntity["CurrentBillStatus"] = value; }
+            }
+
+            public string DimensionKey
+            {
+                get { return System.Convert.ToString(this.DataEntity["DimensionKey"]); }
+                set { this.DataEntity["DimensionKey"] = value; }
+            }
+
+            public string EntryKey
+            {
+                get { return System.Convert.ToString(this.DataEntity["EntryKey"]); }
+                set { this.DataEntity["EntryKey"] = value; }
+            }
+
+            public long MaterialId_Id
+            {
+                get { return this.DataEntity["MaterialId_Id"] == null || this.DataEntity["MaterialId_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["MaterialId_Id"]); }
+                set { this.DataEntity["MaterialId_Id"] = value; }
+            }
+
+            public string MtoNo
+            {
+                get { return System.Convert.ToString(this.DataEntity["MtoNo"]); }
+                set { this.DataEntity["MtoNo"] = value; }
+            }
+
+            public string PlanOrderStatus
+            {
+                get { return System.Convert.ToString(this.DataEntity["PlanOrderStatus"]); }
+                set { this.DataEntity["PlanOrderStatus"] = value; }
+            }
+
+            public string Proprity
+            {
+                get { return System.Convert.ToString(this.DataEntity["Proprity"]); }
+                set { this.DataEntity["Proprity"] = value; }
+            }
+
+            public string SRCBILLNO
+            {
+                get { return System.Convert.ToString(this.DataEntity["SRCBILLNO"]); }
+                set { this.DataEntity["SRCBILLNO"] = value; }
+            }
+
+            public string SRCENTRYID
+            {
+                get { return System.Convert.ToString(this.DataEntity["SRCENTRYID"]); }
+                set { this.DataEntity["SRCENTRYID"] = value; }
+            }
+
+            public long SRCFORMID_Id
+            {
+                get { return this.DataEntity["SRCFORMID_Id"] == null || this.DataEntity["SRCFORMID_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["SRCFORMID_Id"]); }
+                set { this.DataEntity["SRCFORMID_Id"] = value; }
+            }
+
+            public string SRCINTERID
+            {
+                get { return System.Convert.ToString(this.DataEntity["SRCINTERID"]); }
+                set { this.DataEntity["SRCINTERID"] = value; }
+            }
+
+            public string SupplyOrDemand
+            {
+                get { return System.Convert.ToString(this.DataEntity["SupplyOrDemand"]); }
+                set { this.DataEntity["SupplyOrDemand"] = value; }
+            }
+
             public DetailEntity(DynamicObject obj) : base(obj) { }
 
             public DetailEntity(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }

@@ -16,6 +16,37 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
     /// </summary>
     public class ReserveLinkView : DynamicObjectView4Model
     {
+        // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+        public string BaseDemandUnitId
+        {
+            get { return System.Convert.ToString(this.DataEntity["BaseDemandUnitId"]); }
+            set { this.DataEntity["BaseDemandUnitId"] = value; }
+        }
+
+        public string Create
+        {
+            get { return System.Convert.ToString(this.DataEntity["Create"]); }
+            set { this.DataEntity["Create"] = value; }
+        }
+
+        public string CreateDemandSplictRow
+        {
+            get { return System.Convert.ToString(this.DataEntity["CreateDemandSplictRow"]); }
+            set { this.DataEntity["CreateDemandSplictRow"] = value; }
+        }
+
+        public string FFormId
+        {
+            get { return System.Convert.ToString(this.DataEntity["FFormId"]); }
+            set { this.DataEntity["FFormId"] = value; }
+        }
+
+        public long SrcFomIdPriority
+        {
+            get { return this.DataEntity["SrcFomIdPriority"] == null || this.DataEntity["SrcFomIdPriority"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["SrcFomIdPriority"]); }
+            set { this.DataEntity["SrcFomIdPriority"] = value; }
+        }
+
         public ReserveLinkView(DynamicObject obj) : base(obj) { }
 
         public ReserveLinkView(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
@@ -199,6 +230,79 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
 
         public class Entity : DynamicObjectView4Model
         {
+            // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+            public string LinkType
+            {
+                get { return System.Convert.ToString(this.DataEntity["LinkType"]); }
+                set { this.DataEntity["LinkType"] = value; }
+            }
+
+            public System.DateTime? ReleaseDate
+            {
+                get { return this.DataEntity["ReleaseDate"] == null || this.DataEntity["ReleaseDate"] is System.DBNull ? (System.DateTime?)null : System.Convert.ToDateTime(this.DataEntity["ReleaseDate"]); }
+                set { this.DataEntity["ReleaseDate"] = value; }
+            }
+
+            public long ReserveBillEntryID
+            {
+                get { return this.DataEntity["ReserveBillEntryID"] == null || this.DataEntity["ReserveBillEntryID"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["ReserveBillEntryID"]); }
+                set { this.DataEntity["ReserveBillEntryID"] = value; }
+            }
+
+            public long ReserveBillInterID
+            {
+                get { return this.DataEntity["ReserveBillInterID"] == null || this.DataEntity["ReserveBillInterID"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["ReserveBillInterID"]); }
+                set { this.DataEntity["ReserveBillInterID"] = value; }
+            }
+
+            public string ReserveBillNO
+            {
+                get { return System.Convert.ToString(this.DataEntity["ReserveBillNO"]); }
+                set { this.DataEntity["ReserveBillNO"] = value; }
+            }
+
+            public decimal SecQty
+            {
+                get { return this.DataEntity["SecQty"] == null || this.DataEntity["SecQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["SecQty"]); }
+                set { this.DataEntity["SecQty"] = value; }
+            }
+
+            public long StockEntryId
+            {
+                get { return this.DataEntity["StockEntryId"] == null || this.DataEntity["StockEntryId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["StockEntryId"]); }
+                set { this.DataEntity["StockEntryId"] = value; }
+            }
+
+            public string StockFormId_Id
+            {
+                get { return System.Convert.ToString(this.DataEntity["StockFormId_Id"]); }
+                set { this.DataEntity["StockFormId_Id"] = value; }
+            }
+
+            public long StockInterId
+            {
+                get { return this.DataEntity["StockInterId"] == null || this.DataEntity["StockInterId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["StockInterId"]); }
+                set { this.DataEntity["StockInterId"] = value; }
+            }
+
+            public long SupplyPriority
+            {
+                get { return this.DataEntity["SupplyPriority"] == null || this.DataEntity["SupplyPriority"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["SupplyPriority"]); }
+                set { this.DataEntity["SupplyPriority"] = value; }
+            }
+
+            public string SupplyProjectNO
+            {
+                get { return System.Convert.ToString(this.DataEntity["SupplyProjectNO"]); }
+                set { this.DataEntity["SupplyProjectNO"] = value; }
+            }
+
+            public decimal YieldRate
+            {
+                get { return this.DataEntity["YieldRate"] == null || this.DataEntity["YieldRate"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["YieldRate"]); }
+                set { this.DataEntity["YieldRate"] = value; }
+            }
+
             public Entity(DynamicObject obj) : base(obj) { }
 
             public Entity(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
@@ -1832,6 +1936,121 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
     /// </summary>
     public class ReserveBillView : DynamicObjectView4Model
     {
+        // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+        public System.DateTime? ApproveDate
+        {
+            get { return this.DataEntity["ApproveDate"] == null || this.DataEntity["ApproveDate"] is System.DBNull ? (System.DateTime?)null : System.Convert.ToDateTime(this.DataEntity["ApproveDate"]); }
+            set { this.DataEntity["ApproveDate"] = value; }
+        }
+
+        public long ApproverId_Id
+        {
+            get { return this.DataEntity["ApproverId_Id"] == null || this.DataEntity["ApproverId_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["ApproverId_Id"]); }
+            set { this.DataEntity["ApproverId_Id"] = value; }
+        }
+
+        public string BillNo
+        {
+            get { return System.Convert.ToString(this.DataEntity["BillNo"]); }
+            set { this.DataEntity["BillNo"] = value; }
+        }
+
+        public System.DateTime? CreateDate
+        {
+            get { return this.DataEntity["CreateDate"] == null || this.DataEntity["CreateDate"] is System.DBNull ? (System.DateTime?)null : System.Convert.ToDateTime(this.DataEntity["CreateDate"]); }
+            set { this.DataEntity["CreateDate"] = value; }
+        }
+
+        public long CreatorId_Id
+        {
+            get { return this.DataEntity["CreatorId_Id"] == null || this.DataEntity["CreatorId_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["CreatorId_Id"]); }
+            set { this.DataEntity["CreatorId_Id"] = value; }
+        }
+
+        public System.DateTime? DemandDate
+        {
+            get { return this.DataEntity["DemandDate"] == null || this.DataEntity["DemandDate"] is System.DBNull ? (System.DateTime?)null : System.Convert.ToDateTime(this.DataEntity["DemandDate"]); }
+            set { this.DataEntity["DemandDate"] = value; }
+        }
+
+        public long DemandOrgID_Id
+        {
+            get { return this.DataEntity["DemandOrgID_Id"] == null || this.DataEntity["DemandOrgID_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["DemandOrgID_Id"]); }
+            set { this.DataEntity["DemandOrgID_Id"] = value; }
+        }
+
+        public string DocumentStatus
+        {
+            get { return System.Convert.ToString(this.DataEntity["DocumentStatus"]); }
+            set { this.DataEntity["DocumentStatus"] = value; }
+        }
+
+        public string EntityList
+        {
+            get { return System.Convert.ToString(this.DataEntity["EntityList"]); }
+            set { this.DataEntity["EntityList"] = value; }
+        }
+
+        public string FCancelStatus
+        {
+            get { return System.Convert.ToString(this.DataEntity["FCancelStatus"]); }
+            set { this.DataEntity["FCancelStatus"] = value; }
+        }
+
+        public string FFormId
+        {
+            get { return System.Convert.ToString(this.DataEntity["FFormId"]); }
+            set { this.DataEntity["FFormId"] = value; }
+        }
+
+        public long Id
+        {
+            get { return this.DataEntity["Id"] == null || this.DataEntity["Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["Id"]); }
+            set { this.DataEntity["Id"] = value; }
+        }
+
+        public long MaterialId_Id
+        {
+            get { return this.DataEntity["MaterialId_Id"] == null || this.DataEntity["MaterialId_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["MaterialId_Id"]); }
+            set { this.DataEntity["MaterialId_Id"] = value; }
+        }
+
+        public long ModifierId_Id
+        {
+            get { return this.DataEntity["ModifierId_Id"] == null || this.DataEntity["ModifierId_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["ModifierId_Id"]); }
+            set { this.DataEntity["ModifierId_Id"] = value; }
+        }
+
+        public System.DateTime? ModifyDate
+        {
+            get { return this.DataEntity["ModifyDate"] == null || this.DataEntity["ModifyDate"] is System.DBNull ? (System.DateTime?)null : System.Convert.ToDateTime(this.DataEntity["ModifyDate"]); }
+            set { this.DataEntity["ModifyDate"] = value; }
+        }
+
+        public System.DateTime? ReserveEndDate
+        {
+            get { return this.DataEntity["ReserveEndDate"] == null || this.DataEntity["ReserveEndDate"] is System.DBNull ? (System.DateTime?)null : System.Convert.ToDateTime(this.DataEntity["ReserveEndDate"]); }
+            set { this.DataEntity["ReserveEndDate"] = value; }
+        }
+
+        public long SourceEntryId
+        {
+            get { return this.DataEntity["SourceEntryId"] == null || this.DataEntity["SourceEntryId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["SourceEntryId"]); }
+            set { this.DataEntity["SourceEntryId"] = value; }
+        }
+
+        public string SourceFormId_Id
+        {
+            get { return System.Convert.ToString(this.DataEntity["SourceFormId_Id"]); }
+            set { this.DataEntity["SourceFormId_Id"] = value; }
+        }
+
+        public long SourceInterId
+        {
+            get { return this.DataEntity["SourceInterId"] == null || this.DataEntity["SourceInterId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["SourceInterId"]); }
+            set { this.DataEntity["SourceInterId"] = value; }
+        }
+
         public ReserveBillView(DynamicObject obj) : base(obj) { }
 
         public ReserveBillView(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
@@ -1848,6 +2067,49 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
 
         public class Entity : DynamicObjectView4Model
         {
+            // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+            public decimal BaseReserveQty
+            {
+                get { return this.DataEntity["BaseReserveQty"] == null || this.DataEntity["BaseReserveQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["BaseReserveQty"]); }
+                set { this.DataEntity["BaseReserveQty"] = value; }
+            }
+
+            public long Id
+            {
+                get { return this.DataEntity["Id"] == null || this.DataEntity["Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["Id"]); }
+                set { this.DataEntity["Id"] = value; }
+            }
+
+            public decimal ReserveQty
+            {
+                get { return this.DataEntity["ReserveQty"] == null || this.DataEntity["ReserveQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["ReserveQty"]); }
+                set { this.DataEntity["ReserveQty"] = value; }
+            }
+
+            public long StockEntryId
+            {
+                get { return this.DataEntity["StockEntryId"] == null || this.DataEntity["StockEntryId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["StockEntryId"]); }
+                set { this.DataEntity["StockEntryId"] = value; }
+            }
+
+            public string StockFormId
+            {
+                get { return System.Convert.ToString(this.DataEntity["StockFormId"]); }
+                set { this.DataEntity["StockFormId"] = value; }
+            }
+
+            public long StockInterId
+            {
+                get { return this.DataEntity["StockInterId"] == null || this.DataEntity["StockInterId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["StockInterId"]); }
+                set { this.DataEntity["StockInterId"] = value; }
+            }
+
+            public string SupplyLot_Text
+            {
+                get { return System.Convert.ToString(this.DataEntity["SupplyLot_Text"]); }
+                set { this.DataEntity["SupplyLot_Text"] = value; }
+            }
+
             public Entity(DynamicObject obj) : base(obj) { }
 
             public Entity(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }

@@ -11,6 +11,133 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
     /// </summary>
     public class ReserveLinkConvertLogView : IdView
     {
+        // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+        public decimal ConvertQty
+        {
+            get { return this.DataEntity["ConvertQty"] == null || this.DataEntity["ConvertQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["ConvertQty"]); }
+            set { this.DataEntity["ConvertQty"] = value; }
+        }
+
+        public string ConvertType
+        {
+            get { return System.Convert.ToString(this.DataEntity["ConvertType"]); }
+            set { this.DataEntity["ConvertType"] = value; }
+        }
+
+        public long DemandEntryId
+        {
+            get { return this.DataEntity["DemandEntryId"] == null || this.DataEntity["DemandEntryId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["DemandEntryId"]); }
+            set { this.DataEntity["DemandEntryId"] = value; }
+        }
+
+        public string DemandFormId
+        {
+            get { return System.Convert.ToString(this.DataEntity["DemandFormId"]); }
+            set { this.DataEntity["DemandFormId"] = value; }
+        }
+
+        public long DemandInterId
+        {
+            get { return this.DataEntity["DemandInterId"] == null || this.DataEntity["DemandInterId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["DemandInterId"]); }
+            set { this.DataEntity["DemandInterId"] = value; }
+        }
+
+        public string ID
+        {
+            get { return System.Convert.ToString(this.DataEntity["ID"]); }
+            set { this.DataEntity["ID"] = value; }
+        }
+
+        public long ParentDemandEntryId
+        {
+            get { return this.DataEntity["ParentDemandEntryId"] == null || this.DataEntity["ParentDemandEntryId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["ParentDemandEntryId"]); }
+            set { this.DataEntity["ParentDemandEntryId"] = value; }
+        }
+
+        public string ParentDemandFormId
+        {
+            get { return System.Convert.ToString(this.DataEntity["ParentDemandFormId"]); }
+            set { this.DataEntity["ParentDemandFormId"] = value; }
+        }
+
+        public long ParentDemandInterId
+        {
+            get { return this.DataEntity["ParentDemandInterId"] == null || this.DataEntity["ParentDemandInterId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["ParentDemandInterId"]); }
+            set { this.DataEntity["ParentDemandInterId"] = value; }
+        }
+
+        public long ReserveBillEntryId
+        {
+            get { return this.DataEntity["ReserveBillEntryId"] == null || this.DataEntity["ReserveBillEntryId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["ReserveBillEntryId"]); }
+            set { this.DataEntity["ReserveBillEntryId"] = value; }
+        }
+
+        public string SrcBillNo
+        {
+            get { return System.Convert.ToString(this.DataEntity["SrcBillNo"]); }
+            set { this.DataEntity["SrcBillNo"] = value; }
+        }
+
+        public long SrcDemandEntryId
+        {
+            get { return this.DataEntity["SrcDemandEntryId"] == null || this.DataEntity["SrcDemandEntryId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["SrcDemandEntryId"]); }
+            set { this.DataEntity["SrcDemandEntryId"] = value; }
+        }
+
+        public string SrcDemandFormId
+        {
+            get { return System.Convert.ToString(this.DataEntity["SrcDemandFormId"]); }
+            set { this.DataEntity["SrcDemandFormId"] = value; }
+        }
+
+        public long SrcDemandInterId
+        {
+            get { return this.DataEntity["SrcDemandInterId"] == null || this.DataEntity["SrcDemandInterId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["SrcDemandInterId"]); }
+            set { this.DataEntity["SrcDemandInterId"] = value; }
+        }
+
+        public string SrcFormId
+        {
+            get { return System.Convert.ToString(this.DataEntity["SrcFormId"]); }
+            set { this.DataEntity["SrcFormId"] = value; }
+        }
+
+        public long SrcInterId
+        {
+            get { return this.DataEntity["SrcInterId"] == null || this.DataEntity["SrcInterId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["SrcInterId"]); }
+            set { this.DataEntity["SrcInterId"] = value; }
+        }
+
+        public long TargetEntryId
+        {
+            get { return this.DataEntity["TargetEntryId"] == null || this.DataEntity["TargetEntryId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["TargetEntryId"]); }
+            set { this.DataEntity["TargetEntryId"] = value; }
+        }
+
+        public string TargetFormId
+        {
+            get { return System.Convert.ToString(this.DataEntity["TargetFormId"]); }
+            set { this.DataEntity["TargetFormId"] = value; }
+        }
+
+        public long TargetInterId
+        {
+            get { return this.DataEntity["TargetInterId"] == null || this.DataEntity["TargetInterId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["TargetInterId"]); }
+            set { this.DataEntity["TargetInterId"] = value; }
+        }
+
+        public System.DateTime? UpateTime
+        {
+            get { return this.DataEntity["UpateTime"] == null || this.DataEntity["UpateTime"] is System.DBNull ? (System.DateTime?)null : System.Convert.ToDateTime(this.DataEntity["UpateTime"]); }
+            set { this.DataEntity["UpateTime"] = value; }
+        }
+
+        public long srcEntryId
+        {
+            get { return this.DataEntity["srcEntryId"] == null || this.DataEntity["srcEntryId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["srcEntryId"]); }
+            set { this.DataEntity["srcEntryId"] = value; }
+        }
+
         public static readonly DynamicObjectType DynamicObjectType = new DynamicObjectType("ReserveLinkConvertLog", IdView.IdViewType, null, DataEntityTypeFlag.Class, new DataEntityTypeAttribute() { Alias = "T_PLN_LINKCONVERTLOG" });
 
         public ReserveLinkConvertLogView(DynamicObject obj) : base(obj) { }
@@ -22,6 +149,115 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
     /// </summary>
     public class ReserveWarningViewWithDb : IdView
     {
+        // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+        public System.DateTime? CreateTime
+        {
+            get { return this.DataEntity["CreateTime"] == null || this.DataEntity["CreateTime"] is System.DBNull ? (System.DateTime?)null : System.Convert.ToDateTime(this.DataEntity["CreateTime"]); }
+            set { this.DataEntity["CreateTime"] = value; }
+        }
+
+        public string DemandBillNo
+        {
+            get { return System.Convert.ToString(this.DataEntity["DemandBillNo"]); }
+            set { this.DataEntity["DemandBillNo"] = value; }
+        }
+
+        public System.DateTime? DemandDate
+        {
+            get { return this.DataEntity["DemandDate"] == null || this.DataEntity["DemandDate"] is System.DBNull ? (System.DateTime?)null : System.Convert.ToDateTime(this.DataEntity["DemandDate"]); }
+            set { this.DataEntity["DemandDate"] = value; }
+        }
+
+        public long DemandEntryId
+        {
+            get { return this.DataEntity["DemandEntryId"] == null || this.DataEntity["DemandEntryId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["DemandEntryId"]); }
+            set { this.DataEntity["DemandEntryId"] = value; }
+        }
+
+        public string DemandEntrySeqNo
+        {
+            get { return System.Convert.ToString(this.DataEntity["DemandEntrySeqNo"]); }
+            set { this.DataEntity["DemandEntrySeqNo"] = value; }
+        }
+
+        public string DemandFormId
+        {
+            get { return System.Convert.ToString(this.DataEntity["DemandFormId"]); }
+            set { this.DataEntity["DemandFormId"] = value; }
+        }
+
+        public long DemandInterId
+        {
+            get { return this.DataEntity["DemandInterId"] == null || this.DataEntity["DemandInterId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["DemandInterId"]); }
+            set { this.DataEntity["DemandInterId"] = value; }
+        }
+
+        public string ID
+        {
+            get { return System.Convert.ToString(this.DataEntity["ID"]); }
+            set { this.DataEntity["ID"] = value; }
+        }
+
+        public string MaterialId
+        {
+            get { return System.Convert.ToString(this.DataEntity["MaterialId"]); }
+            set { this.DataEntity["MaterialId"] = value; }
+        }
+
+        public string SupplyBillNo
+        {
+            get { return System.Convert.ToString(this.DataEntity["SupplyBillNo"]); }
+            set { this.DataEntity["SupplyBillNo"] = value; }
+        }
+
+        public System.DateTime? SupplyDate
+        {
+            get { return this.DataEntity["SupplyDate"] == null || this.DataEntity["SupplyDate"] is System.DBNull ? (System.DateTime?)null : System.Convert.ToDateTime(this.DataEntity["SupplyDate"]); }
+            set { this.DataEntity["SupplyDate"] = value; }
+        }
+
+        public long SupplyEntryId
+        {
+            get { return this.DataEntity["SupplyEntryId"] == null || this.DataEntity["SupplyEntryId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["SupplyEntryId"]); }
+            set { this.DataEntity["SupplyEntryId"] = value; }
+        }
+
+        public string SupplyEntrySeqNo
+        {
+            get { return System.Convert.ToString(this.DataEntity["SupplyEntrySeqNo"]); }
+            set { this.DataEntity["SupplyEntrySeqNo"] = value; }
+        }
+
+        public string SupplyFormId
+        {
+            get { return System.Convert.ToString(this.DataEntity["SupplyFormId"]); }
+            set { this.DataEntity["SupplyFormId"] = value; }
+        }
+
+        public long SupplyInterId
+        {
+            get { return this.DataEntity["SupplyInterId"] == null || this.DataEntity["SupplyInterId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["SupplyInterId"]); }
+            set { this.DataEntity["SupplyInterId"] = value; }
+        }
+
+        public decimal SupplyQty
+        {
+            get { return this.DataEntity["SupplyQty"] == null || this.DataEntity["SupplyQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["SupplyQty"]); }
+            set { this.DataEntity["SupplyQty"] = value; }
+        }
+
+        public string TranId
+        {
+            get { return System.Convert.ToString(this.DataEntity["TranId"]); }
+            set { this.DataEntity["TranId"] = value; }
+        }
+
+        public string UnitId
+        {
+            get { return System.Convert.ToString(this.DataEntity["UnitId"]); }
+            set { this.DataEntity["UnitId"] = value; }
+        }
+
         public static readonly DynamicObjectType DynamicObjectType = new DynamicObjectType("ReserveWarning", IdView.IdViewType, null, DataEntityTypeFlag.Class, new DataEntityTypeAttribute() { Alias = "T_PLN_RESERVEWARNING" });
 
         /// <summary>A new row of the warning type.</summary>
@@ -31,6 +267,139 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
     /// <summary>A write-off result row (078 WriteOffService builds it over the result form's type).</summary>
     public class WriteOffResultView : DynamicObjectView
     {
+        // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+        public long BaseUnitId_Id
+        {
+            get { return this.DataEntity["BaseUnitId_Id"] == null || this.DataEntity["BaseUnitId_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["BaseUnitId_Id"]); }
+            set { this.DataEntity["BaseUnitId_Id"] = value; }
+        }
+
+        public long CustId_Id
+        {
+            get { return this.DataEntity["CustId_Id"] == null || this.DataEntity["CustId_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["CustId_Id"]); }
+            set { this.DataEntity["CustId_Id"] = value; }
+        }
+
+        public decimal DeliCommitQty
+        {
+            get { return this.DataEntity["DeliCommitQty"] == null || this.DataEntity["DeliCommitQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["DeliCommitQty"]); }
+            set { this.DataEntity["DeliCommitQty"] = value; }
+        }
+
+        public System.DateTime? DemandDate
+        {
+            get { return this.DataEntity["DemandDate"] == null || this.DataEntity["DemandDate"] is System.DBNull ? (System.DateTime?)null : System.Convert.ToDateTime(this.DataEntity["DemandDate"]); }
+            set { this.DataEntity["DemandDate"] = value; }
+        }
+
+        public string DocumentStatus
+        {
+            get { return System.Convert.ToString(this.DataEntity["DocumentStatus"]); }
+            set { this.DataEntity["DocumentStatus"] = value; }
+        }
+
+        public decimal ExcuteQty
+        {
+            get { return this.DataEntity["ExcuteQty"] == null || this.DataEntity["ExcuteQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["ExcuteQty"]); }
+            set { this.DataEntity["ExcuteQty"] = value; }
+        }
+
+        public string FFormId
+        {
+            get { return System.Convert.ToString(this.DataEntity["FFormId"]); }
+            set { this.DataEntity["FFormId"] = value; }
+        }
+
+        public long FoEntryId
+        {
+            get { return this.DataEntity["FoEntryId"] == null || this.DataEntity["FoEntryId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["FoEntryId"]); }
+            set { this.DataEntity["FoEntryId"] = value; }
+        }
+
+        public int FoEntrySeq
+        {
+            get { return this.DataEntity["FoEntrySeq"] == null || this.DataEntity["FoEntrySeq"] is System.DBNull ? default(int) : System.Convert.ToInt32(this.DataEntity["FoEntrySeq"]); }
+            set { this.DataEntity["FoEntrySeq"] = value; }
+        }
+
+        public string FoId
+        {
+            get { return System.Convert.ToString(this.DataEntity["FoId"]); }
+            set { this.DataEntity["FoId"] = value; }
+        }
+
+        public string FoNo
+        {
+            get { return System.Convert.ToString(this.DataEntity["FoNo"]); }
+            set { this.DataEntity["FoNo"] = value; }
+        }
+
+        public long MaterialId_Id
+        {
+            get { return this.DataEntity["MaterialId_Id"] == null || this.DataEntity["MaterialId_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["MaterialId_Id"]); }
+            set { this.DataEntity["MaterialId_Id"] = value; }
+        }
+
+        public string SoDocumentStatus
+        {
+            get { return System.Convert.ToString(this.DataEntity["SoDocumentStatus"]); }
+            set { this.DataEntity["SoDocumentStatus"] = value; }
+        }
+
+        public long SoEntryId
+        {
+            get { return this.DataEntity["SoEntryId"] == null || this.DataEntity["SoEntryId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["SoEntryId"]); }
+            set { this.DataEntity["SoEntryId"] = value; }
+        }
+
+        public int SoEntrySeq
+        {
+            get { return this.DataEntity["SoEntrySeq"] == null || this.DataEntity["SoEntrySeq"] is System.DBNull ? default(int) : System.Convert.ToInt32(this.DataEntity["SoEntrySeq"]); }
+            set { this.DataEntity["SoEntrySeq"] = value; }
+        }
+
+        public string SoId
+        {
+            get { return System.Convert.ToString(this.DataEntity["SoId"]); }
+            set { this.DataEntity["SoId"] = value; }
+        }
+
+        public string SoNo
+        {
+            get { return System.Convert.ToString(this.DataEntity["SoNo"]); }
+            set { this.DataEntity["SoNo"] = value; }
+        }
+
+        public decimal UnWriteOffQty
+        {
+            get { return this.DataEntity["UnWriteOffQty"] == null || this.DataEntity["UnWriteOffQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["UnWriteOffQty"]); }
+            set { this.DataEntity["UnWriteOffQty"] = value; }
+        }
+
+        public decimal UnWriteOffSoQty
+        {
+            get { return this.DataEntity["UnWriteOffSoQty"] == null || this.DataEntity["UnWriteOffSoQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["UnWriteOffSoQty"]); }
+            set { this.DataEntity["UnWriteOffSoQty"] = value; }
+        }
+
+        public System.DateTime? WriteOffDate
+        {
+            get { return this.DataEntity["WriteOffDate"] == null || this.DataEntity["WriteOffDate"] is System.DBNull ? (System.DateTime?)null : System.Convert.ToDateTime(this.DataEntity["WriteOffDate"]); }
+            set { this.DataEntity["WriteOffDate"] = value; }
+        }
+
+        public long WriteOffOrgId_Id
+        {
+            get { return this.DataEntity["WriteOffOrgId_Id"] == null || this.DataEntity["WriteOffOrgId_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["WriteOffOrgId_Id"]); }
+            set { this.DataEntity["WriteOffOrgId_Id"] = value; }
+        }
+
+        public decimal WriteOffQty
+        {
+            get { return this.DataEntity["WriteOffQty"] == null || this.DataEntity["WriteOffQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["WriteOffQty"]); }
+            set { this.DataEntity["WriteOffQty"] = value; }
+        }
+
         public WriteOffResultView(DynamicObject obj) : base(obj) { }
     }
 }

@@ -16,6 +16,31 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PRD
     /// </summary>
     public class MoBillView : DynamicObjectView4Model
     {
+        // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+        public string BillType_Id
+        {
+            get { return System.Convert.ToString(this.DataEntity["BillType_Id"]); }
+            set { this.DataEntity["BillType_Id"] = value; }
+        }
+
+        public string DocumentStatus
+        {
+            get { return System.Convert.ToString(this.DataEntity["DocumentStatus"]); }
+            set { this.DataEntity["DocumentStatus"] = value; }
+        }
+
+        public long ENTrustOrgId_Id
+        {
+            get { return this.DataEntity["ENTrustOrgId_Id"] == null || this.DataEntity["ENTrustOrgId_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["ENTrustOrgId_Id"]); }
+            set { this.DataEntity["ENTrustOrgId_Id"] = value; }
+        }
+
+        public bool IsEntrust
+        {
+            get { return this.DataEntity["IsEntrust"] == null || this.DataEntity["IsEntrust"] is System.DBNull ? default(bool) : System.Convert.ToBoolean(this.DataEntity["IsEntrust"]); }
+            set { this.DataEntity["IsEntrust"] = value; }
+        }
+
         public MoBillView(DynamicObject obj) : base(obj) { }
 
         public MoBillView(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
@@ -85,6 +110,217 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PRD
 
         public class TreeEntity : DynamicObjectView4Model
         {
+            // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+            public long AuxPropId_Id
+            {
+                get { return this.DataEntity["AuxPropId_Id"] == null || this.DataEntity["AuxPropId_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["AuxPropId_Id"]); }
+                set { this.DataEntity["AuxPropId_Id"] = value; }
+            }
+
+            public decimal BaseNoStockInQty
+            {
+                get { return this.DataEntity["BaseNoStockInQty"] == null || this.DataEntity["BaseNoStockInQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["BaseNoStockInQty"]); }
+                set { this.DataEntity["BaseNoStockInQty"] = value; }
+            }
+
+            public decimal BaseStockInScrapQty
+            {
+                get { return this.DataEntity["BaseStockInScrapQty"] == null || this.DataEntity["BaseStockInScrapQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["BaseStockInScrapQty"]); }
+                set { this.DataEntity["BaseStockInScrapQty"] = value; }
+            }
+
+            public string CheckProduct
+            {
+                get { return System.Convert.ToString(this.DataEntity["CheckProduct"]); }
+                set { this.DataEntity["CheckProduct"] = value; }
+            }
+
+            public long CopyEntryId
+            {
+                get { return this.DataEntity["CopyEntryId"] == null || this.DataEntity["CopyEntryId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["CopyEntryId"]); }
+                set { this.DataEntity["CopyEntryId"] = value; }
+            }
+
+            public decimal CostRate
+            {
+                get { return this.DataEntity["CostRate"] == null || this.DataEntity["CostRate"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["CostRate"]); }
+                set { this.DataEntity["CostRate"] = value; }
+            }
+
+            public string CreateType
+            {
+                get { return System.Convert.ToString(this.DataEntity["CreateType"]); }
+                set { this.DataEntity["CreateType"] = value; }
+            }
+
+            public string FTREEENTITY_LinkList
+            {
+                get { return System.Convert.ToString(this.DataEntity["FTREEENTITY_LinkList"]); }
+                set { this.DataEntity["FTREEENTITY_LinkList"] = value; }
+            }
+
+            public System.DateTime? FinishDate
+            {
+                get { return this.DataEntity["FinishDate"] == null || this.DataEntity["FinishDate"] is System.DBNull ? (System.DateTime?)null : System.Convert.ToDateTime(this.DataEntity["FinishDate"]); }
+                set { this.DataEntity["FinishDate"] = value; }
+            }
+
+            public string FirstInspectStatus
+            {
+                get { return System.Convert.ToString(this.DataEntity["FirstInspectStatus"]); }
+                set { this.DataEntity["FirstInspectStatus"] = value; }
+            }
+
+            public string FirstQCControlType
+            {
+                get { return System.Convert.ToString(this.DataEntity["FirstQCControlType"]); }
+                set { this.DataEntity["FirstQCControlType"] = value; }
+            }
+
+            public string Group
+            {
+                get { return System.Convert.ToString(this.DataEntity["Group"]); }
+                set { this.DataEntity["Group"] = value; }
+            }
+
+            public string ISENABLESCHEDULE
+            {
+                get { return System.Convert.ToString(this.DataEntity["ISENABLESCHEDULE"]); }
+                set { this.DataEntity["ISENABLESCHEDULE"] = value; }
+            }
+
+            public bool IsFirstInspect
+            {
+                get { return this.DataEntity["IsFirstInspect"] == null || this.DataEntity["IsFirstInspect"] is System.DBNull ? default(bool) : System.Convert.ToBoolean(this.DataEntity["IsFirstInspect"]); }
+                set { this.DataEntity["IsFirstInspect"] = value; }
+            }
+
+            public string MTONo
+            {
+                get { return System.Convert.ToString(this.DataEntity["MTONo"]); }
+                set { this.DataEntity["MTONo"] = value; }
+            }
+
+            public decimal NoStockInQty
+            {
+                get { return this.DataEntity["NoStockInQty"] == null || this.DataEntity["NoStockInQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["NoStockInQty"]); }
+                set { this.DataEntity["NoStockInQty"] = value; }
+            }
+
+            public string OperId
+            {
+                get { return System.Convert.ToString(this.DataEntity["OperId"]); }
+                set { this.DataEntity["OperId"] = value; }
+            }
+
+            public string OutPutOptQueue
+            {
+                get { return System.Convert.ToString(this.DataEntity["OutPutOptQueue"]); }
+                set { this.DataEntity["OutPutOptQueue"] = value; }
+            }
+
+            public string ParentRowId
+            {
+                get { return System.Convert.ToString(this.DataEntity["ParentRowId"]); }
+                set { this.DataEntity["ParentRowId"] = value; }
+            }
+
+            public System.DateTime? PlanConfirmDate
+            {
+                get { return this.DataEntity["PlanConfirmDate"] == null || this.DataEntity["PlanConfirmDate"] is System.DBNull ? (System.DateTime?)null : System.Convert.ToDateTime(this.DataEntity["PlanConfirmDate"]); }
+                set { this.DataEntity["PlanConfirmDate"] = value; }
+            }
+
+            public long ProcessId_Id
+            {
+                get { return this.DataEntity["ProcessId_Id"] == null || this.DataEntity["ProcessId_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["ProcessId_Id"]); }
+                set { this.DataEntity["ProcessId_Id"] = value; }
+            }
+
+            public string ProjectNo
+            {
+                get { return System.Convert.ToString(this.DataEntity["ProjectNo"]); }
+                set { this.DataEntity["ProjectNo"] = value; }
+            }
+
+            public long RoutingId_Id
+            {
+                get { return this.DataEntity["RoutingId_Id"] == null || this.DataEntity["RoutingId_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["RoutingId_Id"]); }
+                set { this.DataEntity["RoutingId_Id"] = value; }
+            }
+
+            public string RowId
+            {
+                get { return System.Convert.ToString(this.DataEntity["RowId"]); }
+                set { this.DataEntity["RowId"] = value; }
+            }
+
+            public long SrcBillEntryId
+            {
+                get { return this.DataEntity["SrcBillEntryId"] == null || this.DataEntity["SrcBillEntryId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["SrcBillEntryId"]); }
+                set { this.DataEntity["SrcBillEntryId"] = value; }
+            }
+
+            public long SrcBillId
+            {
+                get { return this.DataEntity["SrcBillId"] == null || this.DataEntity["SrcBillId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["SrcBillId"]); }
+                set { this.DataEntity["SrcBillId"] = value; }
+            }
+
+            public string Status
+            {
+                get { return System.Convert.ToString(this.DataEntity["Status"]); }
+                set { this.DataEntity["Status"] = value; }
+            }
+
+            public long StockId_Id
+            {
+                get { return this.DataEntity["StockId_Id"] == null || this.DataEntity["StockId_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["StockId_Id"]); }
+                set { this.DataEntity["StockId_Id"] = value; }
+            }
+
+            public decimal StockInFailAuxQty
+            {
+                get { return this.DataEntity["StockInFailAuxQty"] == null || this.DataEntity["StockInFailAuxQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["StockInFailAuxQty"]); }
+                set { this.DataEntity["StockInFailAuxQty"] = value; }
+            }
+
+            public decimal StockInQuaAuxQty
+            {
+                get { return this.DataEntity["StockInQuaAuxQty"] == null || this.DataEntity["StockInQuaAuxQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["StockInQuaAuxQty"]); }
+                set { this.DataEntity["StockInQuaAuxQty"] = value; }
+            }
+
+            public decimal StockInQuaQty
+            {
+                get { return this.DataEntity["StockInQuaQty"] == null || this.DataEntity["StockInQuaQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["StockInQuaQty"]); }
+                set { this.DataEntity["StockInQuaQty"] = value; }
+            }
+
+            public decimal StockInScrapQty
+            {
+                get { return this.DataEntity["StockInScrapQty"] == null || this.DataEntity["StockInScrapQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["StockInScrapQty"]); }
+                set { this.DataEntity["StockInScrapQty"] = value; }
+            }
+
+            public string StockInUlRatio
+            {
+                get { return System.Convert.ToString(this.DataEntity["StockInUlRatio"]); }
+                set { this.DataEntity["StockInUlRatio"] = value; }
+            }
+
+            public long StockLocId_Id
+            {
+                get { return this.DataEntity["StockLocId_Id"] == null || this.DataEntity["StockLocId_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["StockLocId_Id"]); }
+                set { this.DataEntity["StockLocId_Id"] = value; }
+            }
+
+            public decimal YieldRate
+            {
+                get { return this.DataEntity["YieldRate"] == null || this.DataEntity["YieldRate"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["YieldRate"]); }
+                set { this.DataEntity["YieldRate"] = value; }
+            }
+
             public TreeEntity(DynamicObject obj) : base(obj) { }
 
             public TreeEntity(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }

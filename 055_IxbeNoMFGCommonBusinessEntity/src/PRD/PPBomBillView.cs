@@ -15,6 +15,49 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PRD
     /// </summary>
     public class PPBomBillView : DynamicObjectView4Model
     {
+        // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+        public decimal BaseQty
+        {
+            get { return this.DataEntity["BaseQty"] == null || this.DataEntity["BaseQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["BaseQty"]); }
+            set { this.DataEntity["BaseQty"] = value; }
+        }
+
+        public string DocumentStatus
+        {
+            get { return System.Convert.ToString(this.DataEntity["DocumentStatus"]); }
+            set { this.DataEntity["DocumentStatus"] = value; }
+        }
+
+        public long FBOMID_Id
+        {
+            get { return this.DataEntity["FBOMID_Id"] == null || this.DataEntity["FBOMID_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["FBOMID_Id"]); }
+            set { this.DataEntity["FBOMID_Id"] = value; }
+        }
+
+        public string MOStatus
+        {
+            get { return System.Convert.ToString(this.DataEntity["MOStatus"]); }
+            set { this.DataEntity["MOStatus"] = value; }
+        }
+
+        public long ParentOwnerId_Id
+        {
+            get { return this.DataEntity["ParentOwnerId_Id"] == null || this.DataEntity["ParentOwnerId_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["ParentOwnerId_Id"]); }
+            set { this.DataEntity["ParentOwnerId_Id"] = value; }
+        }
+
+        public string ParentOwnerTypeId
+        {
+            get { return System.Convert.ToString(this.DataEntity["ParentOwnerTypeId"]); }
+            set { this.DataEntity["ParentOwnerTypeId"] = value; }
+        }
+
+        public long PrdOrgId_Id
+        {
+            get { return this.DataEntity["PrdOrgId_Id"] == null || this.DataEntity["PrdOrgId_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["PrdOrgId_Id"]); }
+            set { this.DataEntity["PrdOrgId_Id"] = value; }
+        }
+
         public PPBomBillView(DynamicObject obj) : base(obj) { }
 
         public PPBomBillView(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
@@ -128,6 +171,289 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PRD
         /// </summary>
         public class PPBomEntry : DynamicObjectView4Model
         {
+            // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+            public decimal BOMDenominator
+            {
+                get { return this.DataEntity["BOMDenominator"] == null || this.DataEntity["BOMDenominator"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["BOMDenominator"]); }
+                set { this.DataEntity["BOMDenominator"] = value; }
+            }
+
+            public long BOMEntryID
+            {
+                get { return this.DataEntity["BOMEntryID"] == null || this.DataEntity["BOMEntryID"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["BOMEntryID"]); }
+                set { this.DataEntity["BOMEntryID"] = value; }
+            }
+
+            public decimal BOMNumerator
+            {
+                get { return this.DataEntity["BOMNumerator"] == null || this.DataEntity["BOMNumerator"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["BOMNumerator"]); }
+                set { this.DataEntity["BOMNumerator"] = value; }
+            }
+
+            public string BackFlushType
+            {
+                get { return System.Convert.ToString(this.DataEntity["BackFlushType"]); }
+                set { this.DataEntity["BackFlushType"] = value; }
+            }
+
+            public decimal BaseBOMNumerator
+            {
+                get { return this.DataEntity["BaseBOMNumerator"] == null || this.DataEntity["BaseBOMNumerator"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["BaseBOMNumerator"]); }
+                set { this.DataEntity["BaseBOMNumerator"] = value; }
+            }
+
+            public decimal BaseBomDenominator
+            {
+                get { return this.DataEntity["BaseBomDenominator"] == null || this.DataEntity["BaseBomDenominator"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["BaseBomDenominator"]); }
+                set { this.DataEntity["BaseBomDenominator"] = value; }
+            }
+
+            public decimal BaseFixScrapQTY
+            {
+                get { return this.DataEntity["BaseFixScrapQTY"] == null || this.DataEntity["BaseFixScrapQTY"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["BaseFixScrapQTY"]); }
+                set { this.DataEntity["BaseFixScrapQTY"] = value; }
+            }
+
+            public decimal BaseMustQty
+            {
+                get { return this.DataEntity["BaseMustQty"] == null || this.DataEntity["BaseMustQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["BaseMustQty"]); }
+                set { this.DataEntity["BaseMustQty"] = value; }
+            }
+
+            public decimal BaseNeedQty
+            {
+                get { return this.DataEntity["BaseNeedQty"] == null || this.DataEntity["BaseNeedQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["BaseNeedQty"]); }
+                set { this.DataEntity["BaseNeedQty"] = value; }
+            }
+
+            public decimal BaseNoPickedQty
+            {
+                get { return this.DataEntity["BaseNoPickedQty"] == null || this.DataEntity["BaseNoPickedQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["BaseNoPickedQty"]); }
+                set { this.DataEntity["BaseNoPickedQty"] = value; }
+            }
+
+            public decimal BasePickedQty
+            {
+                get { return this.DataEntity["BasePickedQty"] == null || this.DataEntity["BasePickedQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["BasePickedQty"]); }
+                set { this.DataEntity["BasePickedQty"] = value; }
+            }
+
+            public decimal BaseStdQty
+            {
+                get { return this.DataEntity["BaseStdQty"] == null || this.DataEntity["BaseStdQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["BaseStdQty"]); }
+                set { this.DataEntity["BaseStdQty"] = value; }
+            }
+
+            public long BaseUnitID_Id
+            {
+                get { return this.DataEntity["BaseUnitID_Id"] == null || this.DataEntity["BaseUnitID_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["BaseUnitID_Id"]); }
+                set { this.DataEntity["BaseUnitID_Id"] = value; }
+            }
+
+            public decimal BaseWipQty
+            {
+                get { return this.DataEntity["BaseWipQty"] == null || this.DataEntity["BaseWipQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["BaseWipQty"]); }
+                set { this.DataEntity["BaseWipQty"] = value; }
+            }
+
+            public decimal Denominator
+            {
+                get { return this.DataEntity["Denominator"] == null || this.DataEntity["Denominator"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["Denominator"]); }
+                set { this.DataEntity["Denominator"] = value; }
+            }
+
+            public string FEntity_LinkList
+            {
+                get { return System.Convert.ToString(this.DataEntity["FEntity_LinkList"]); }
+                set { this.DataEntity["FEntity_LinkList"] = value; }
+            }
+
+            public long GroupByOwnerID_Id
+            {
+                get { return this.DataEntity["GroupByOwnerID_Id"] == null || this.DataEntity["GroupByOwnerID_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["GroupByOwnerID_Id"]); }
+                set { this.DataEntity["GroupByOwnerID_Id"] = value; }
+            }
+
+            public bool IsKeyItem
+            {
+                get { return this.DataEntity["IsKeyItem"] == null || this.DataEntity["IsKeyItem"] is System.DBNull ? default(bool) : System.Convert.ToBoolean(this.DataEntity["IsKeyItem"]); }
+                set { this.DataEntity["IsKeyItem"] = value; }
+            }
+
+            public long Lot_Id
+            {
+                get { return this.DataEntity["Lot_Id"] == null || this.DataEntity["Lot_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["Lot_Id"]); }
+                set { this.DataEntity["Lot_Id"] = value; }
+            }
+
+            public string Lot_Text
+            {
+                get { return System.Convert.ToString(this.DataEntity["Lot_Text"]); }
+                set { this.DataEntity["Lot_Text"] = value; }
+            }
+
+            public string MEMO
+            {
+                get { return System.Convert.ToString(this.DataEntity["MEMO"]); }
+                set { this.DataEntity["MEMO"] = value; }
+            }
+
+            public long MOType_Id
+            {
+                get { return this.DataEntity["MOType_Id"] == null || this.DataEntity["MOType_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["MOType_Id"]); }
+                set { this.DataEntity["MOType_Id"] = value; }
+            }
+
+            public DynamicObject MaterialID
+            {
+                get { return this.DataEntity["MaterialID"] as DynamicObject; }
+                set { this.DataEntity["MaterialID"] = value; }
+            }
+
+            public long MaterialID_Id
+            {
+                get { return this.DataEntity["MaterialID_Id"] == null || this.DataEntity["MaterialID_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["MaterialID_Id"]); }
+                set { this.DataEntity["MaterialID_Id"] = value; }
+            }
+
+            public string MaterialType
+            {
+                get { return System.Convert.ToString(this.DataEntity["MaterialType"]); }
+                set { this.DataEntity["MaterialType"] = value; }
+            }
+
+            public string MoBillNo
+            {
+                get { return System.Convert.ToString(this.DataEntity["MoBillNo"]); }
+                set { this.DataEntity["MoBillNo"] = value; }
+            }
+
+            public long MoEntryId
+            {
+                get { return this.DataEntity["MoEntryId"] == null || this.DataEntity["MoEntryId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["MoEntryId"]); }
+                set { this.DataEntity["MoEntryId"] = value; }
+            }
+
+            public int MoEntrySeq
+            {
+                get { return this.DataEntity["MoEntrySeq"] == null || this.DataEntity["MoEntrySeq"] is System.DBNull ? default(int) : System.Convert.ToInt32(this.DataEntity["MoEntrySeq"]); }
+                set { this.DataEntity["MoEntrySeq"] = value; }
+            }
+
+            public string MoId
+            {
+                get { return System.Convert.ToString(this.DataEntity["MoId"]); }
+                set { this.DataEntity["MoId"] = value; }
+            }
+
+            public decimal MustQty
+            {
+                get { return this.DataEntity["MustQty"] == null || this.DataEntity["MustQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["MustQty"]); }
+                set { this.DataEntity["MustQty"] = value; }
+            }
+
+            public decimal NeedQty
+            {
+                get { return this.DataEntity["NeedQty"] == null || this.DataEntity["NeedQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["NeedQty"]); }
+                set { this.DataEntity["NeedQty"] = value; }
+            }
+
+            public decimal NoPickedQty
+            {
+                get { return this.DataEntity["NoPickedQty"] == null || this.DataEntity["NoPickedQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["NoPickedQty"]); }
+                set { this.DataEntity["NoPickedQty"] = value; }
+            }
+
+            public decimal Numerator
+            {
+                get { return this.DataEntity["Numerator"] == null || this.DataEntity["Numerator"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["Numerator"]); }
+                set { this.DataEntity["Numerator"] = value; }
+            }
+
+            public string ParentRowId
+            {
+                get { return System.Convert.ToString(this.DataEntity["ParentRowId"]); }
+                set { this.DataEntity["ParentRowId"] = value; }
+            }
+
+            public long PathEntryID
+            {
+                get { return this.DataEntity["PathEntryID"] == null || this.DataEntity["PathEntryID"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["PathEntryID"]); }
+                set { this.DataEntity["PathEntryID"] = value; }
+            }
+
+            public decimal PickedQty
+            {
+                get { return this.DataEntity["PickedQty"] == null || this.DataEntity["PickedQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["PickedQty"]); }
+                set { this.DataEntity["PickedQty"] = value; }
+            }
+
+            public string ProjectNO
+            {
+                get { return System.Convert.ToString(this.DataEntity["ProjectNO"]); }
+                set { this.DataEntity["ProjectNO"] = value; }
+            }
+
+            public string RowExpandType
+            {
+                get { return System.Convert.ToString(this.DataEntity["RowExpandType"]); }
+                set { this.DataEntity["RowExpandType"] = value; }
+            }
+
+            public int Seq
+            {
+                get { return this.DataEntity["Seq"] == null || this.DataEntity["Seq"] is System.DBNull ? default(int) : System.Convert.ToInt32(this.DataEntity["Seq"]); }
+                set { this.DataEntity["Seq"] = value; }
+            }
+
+            public long SrcTransOrgId_Id
+            {
+                get { return this.DataEntity["SrcTransOrgId_Id"] == null || this.DataEntity["SrcTransOrgId_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["SrcTransOrgId_Id"]); }
+                set { this.DataEntity["SrcTransOrgId_Id"] = value; }
+            }
+
+            public long SrcTransStockId_Id
+            {
+                get { return this.DataEntity["SrcTransStockId_Id"] == null || this.DataEntity["SrcTransStockId_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["SrcTransStockId_Id"]); }
+                set { this.DataEntity["SrcTransStockId_Id"] = value; }
+            }
+
+            public long SrcTransStockLocId_Id
+            {
+                get { return this.DataEntity["SrcTransStockLocId_Id"] == null || this.DataEntity["SrcTransStockLocId_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["SrcTransStockLocId_Id"]); }
+                set { this.DataEntity["SrcTransStockLocId_Id"] = value; }
+            }
+
+            public decimal StdQty
+            {
+                get { return this.DataEntity["StdQty"] == null || this.DataEntity["StdQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["StdQty"]); }
+                set { this.DataEntity["StdQty"] = value; }
+            }
+
+            public long StockID_Id
+            {
+                get { return this.DataEntity["StockID_Id"] == null || this.DataEntity["StockID_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["StockID_Id"]); }
+                set { this.DataEntity["StockID_Id"] = value; }
+            }
+
+            public long StockLocID_Id
+            {
+                get { return this.DataEntity["StockLocID_Id"] == null || this.DataEntity["StockLocID_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["StockLocID_Id"]); }
+                set { this.DataEntity["StockLocID_Id"] = value; }
+            }
+
+            public long UnitID_Id
+            {
+                get { return this.DataEntity["UnitID_Id"] == null || this.DataEntity["UnitID_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["UnitID_Id"]); }
+                set { this.DataEntity["UnitID_Id"] = value; }
+            }
+
+            public decimal WipQty
+            {
+                get { return this.DataEntity["WipQty"] == null || this.DataEntity["WipQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["WipQty"]); }
+                set { this.DataEntity["WipQty"] = value; }
+            }
+
             public PPBomEntry(DynamicObject obj) : base(obj) { }
 
             public PPBomEntry(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }

@@ -16,6 +16,43 @@ namespace IxbeNo.MFG.Common.BusinessEntity.SUB
     /// </summary>
     public class SubReqBillView : DynamicObjectView4Model
     {
+        // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+        public string BillNo
+        {
+            get { return System.Convert.ToString(this.DataEntity["BillNo"]); }
+            set { this.DataEntity["BillNo"] = value; }
+        }
+
+        public string BillType_Id
+        {
+            get { return System.Convert.ToString(this.DataEntity["BillType_Id"]); }
+            set { this.DataEntity["BillType_Id"] = value; }
+        }
+
+        public string DocumentStatus
+        {
+            get { return System.Convert.ToString(this.DataEntity["DocumentStatus"]); }
+            set { this.DataEntity["DocumentStatus"] = value; }
+        }
+
+        public long Id
+        {
+            get { return this.DataEntity["Id"] == null || this.DataEntity["Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["Id"]); }
+            set { this.DataEntity["Id"] = value; }
+        }
+
+        public long SubOrgId_Id
+        {
+            get { return this.DataEntity["SubOrgId_Id"] == null || this.DataEntity["SubOrgId_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["SubOrgId_Id"]); }
+            set { this.DataEntity["SubOrgId_Id"] = value; }
+        }
+
+        public string TreeEntityList
+        {
+            get { return System.Convert.ToString(this.DataEntity["TreeEntityList"]); }
+            set { this.DataEntity["TreeEntityList"] = value; }
+        }
+
         public SubReqBillView(DynamicObject obj) : base(obj) { }
 
         public SubReqBillView(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
@@ -32,6 +69,217 @@ namespace IxbeNo.MFG.Common.BusinessEntity.SUB
 
         public class TreeEntity : DynamicObjectView4Model
         {
+            // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+            public long AuxPropID_Id
+            {
+                get { return this.DataEntity["AuxPropID_Id"] == null || this.DataEntity["AuxPropID_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["AuxPropID_Id"]); }
+                set { this.DataEntity["AuxPropID_Id"] = value; }
+            }
+
+            public decimal BaseNoStockInQty
+            {
+                get { return this.DataEntity["BaseNoStockInQty"] == null || this.DataEntity["BaseNoStockInQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["BaseNoStockInQty"]); }
+                set { this.DataEntity["BaseNoStockInQty"] = value; }
+            }
+
+            public string BaseStockInLimitH
+            {
+                get { return System.Convert.ToString(this.DataEntity["BaseStockInLimitH"]); }
+                set { this.DataEntity["BaseStockInLimitH"] = value; }
+            }
+
+            public string BaseStockInLimitL
+            {
+                get { return System.Convert.ToString(this.DataEntity["BaseStockInLimitL"]); }
+                set { this.DataEntity["BaseStockInLimitL"] = value; }
+            }
+
+            public decimal BaseStockInQty
+            {
+                get { return this.DataEntity["BaseStockInQty"] == null || this.DataEntity["BaseStockInQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["BaseStockInQty"]); }
+                set { this.DataEntity["BaseStockInQty"] = value; }
+            }
+
+            public long BomId_Id
+            {
+                get { return this.DataEntity["BomId_Id"] == null || this.DataEntity["BomId_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["BomId_Id"]); }
+                set { this.DataEntity["BomId_Id"] = value; }
+            }
+
+            public long CopyEntryId
+            {
+                get { return this.DataEntity["CopyEntryId"] == null || this.DataEntity["CopyEntryId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["CopyEntryId"]); }
+                set { this.DataEntity["CopyEntryId"] = value; }
+            }
+
+            public decimal CostRate
+            {
+                get { return this.DataEntity["CostRate"] == null || this.DataEntity["CostRate"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["CostRate"]); }
+                set { this.DataEntity["CostRate"] = value; }
+            }
+
+            public string CreateType
+            {
+                get { return System.Convert.ToString(this.DataEntity["CreateType"]); }
+                set { this.DataEntity["CreateType"] = value; }
+            }
+
+            public string FTreeEntity_LinkList
+            {
+                get { return System.Convert.ToString(this.DataEntity["FTreeEntity_LinkList"]); }
+                set { this.DataEntity["FTreeEntity_LinkList"] = value; }
+            }
+
+            public System.DateTime? FinishDate
+            {
+                get { return this.DataEntity["FinishDate"] == null || this.DataEntity["FinishDate"] is System.DBNull ? (System.DateTime?)null : System.Convert.ToDateTime(this.DataEntity["FinishDate"]); }
+                set { this.DataEntity["FinishDate"] = value; }
+            }
+
+            public string Group
+            {
+                get { return System.Convert.ToString(this.DataEntity["Group"]); }
+                set { this.DataEntity["Group"] = value; }
+            }
+
+            public string ISENABLESCHEDULE
+            {
+                get { return System.Convert.ToString(this.DataEntity["ISENABLESCHEDULE"]); }
+                set { this.DataEntity["ISENABLESCHEDULE"] = value; }
+            }
+
+            public long Id
+            {
+                get { return this.DataEntity["Id"] == null || this.DataEntity["Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["Id"]); }
+                set { this.DataEntity["Id"] = value; }
+            }
+
+            public long MaterialId_Id
+            {
+                get { return this.DataEntity["MaterialId_Id"] == null || this.DataEntity["MaterialId_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["MaterialId_Id"]); }
+                set { this.DataEntity["MaterialId_Id"] = value; }
+            }
+
+            public decimal NoStockInQty
+            {
+                get { return this.DataEntity["NoStockInQty"] == null || this.DataEntity["NoStockInQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["NoStockInQty"]); }
+                set { this.DataEntity["NoStockInQty"] = value; }
+            }
+
+            public string OperId
+            {
+                get { return System.Convert.ToString(this.DataEntity["OperId"]); }
+                set { this.DataEntity["OperId"] = value; }
+            }
+
+            public string ParentRowId
+            {
+                get { return System.Convert.ToString(this.DataEntity["ParentRowId"]); }
+                set { this.DataEntity["ParentRowId"] = value; }
+            }
+
+            public System.DateTime? PlanConfirmDate
+            {
+                get { return this.DataEntity["PlanConfirmDate"] == null || this.DataEntity["PlanConfirmDate"] is System.DBNull ? (System.DateTime?)null : System.Convert.ToDateTime(this.DataEntity["PlanConfirmDate"]); }
+                set { this.DataEntity["PlanConfirmDate"] = value; }
+            }
+
+            public long ProcessId_Id
+            {
+                get { return this.DataEntity["ProcessId_Id"] == null || this.DataEntity["ProcessId_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["ProcessId_Id"]); }
+                set { this.DataEntity["ProcessId_Id"] = value; }
+            }
+
+            public string ProductType
+            {
+                get { return System.Convert.ToString(this.DataEntity["ProductType"]); }
+                set { this.DataEntity["ProductType"] = value; }
+            }
+
+            public string ProjectNo
+            {
+                get { return System.Convert.ToString(this.DataEntity["ProjectNo"]); }
+                set { this.DataEntity["ProjectNo"] = value; }
+            }
+
+            public string RowId
+            {
+                get { return System.Convert.ToString(this.DataEntity["RowId"]); }
+                set { this.DataEntity["RowId"] = value; }
+            }
+
+            public int Seq
+            {
+                get { return this.DataEntity["Seq"] == null || this.DataEntity["Seq"] is System.DBNull ? default(int) : System.Convert.ToInt32(this.DataEntity["Seq"]); }
+                set { this.DataEntity["Seq"] = value; }
+            }
+
+            public long SrcBillEntryId
+            {
+                get { return this.DataEntity["SrcBillEntryId"] == null || this.DataEntity["SrcBillEntryId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["SrcBillEntryId"]); }
+                set { this.DataEntity["SrcBillEntryId"] = value; }
+            }
+
+            public long SrcBillId
+            {
+                get { return this.DataEntity["SrcBillId"] == null || this.DataEntity["SrcBillId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["SrcBillId"]); }
+                set { this.DataEntity["SrcBillId"] = value; }
+            }
+
+            public string Status
+            {
+                get { return System.Convert.ToString(this.DataEntity["Status"]); }
+                set { this.DataEntity["Status"] = value; }
+            }
+
+            public long StockID_Id
+            {
+                get { return this.DataEntity["StockID_Id"] == null || this.DataEntity["StockID_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["StockID_Id"]); }
+                set { this.DataEntity["StockID_Id"] = value; }
+            }
+
+            public string StockInLimitH
+            {
+                get { return System.Convert.ToString(this.DataEntity["StockInLimitH"]); }
+                set { this.DataEntity["StockInLimitH"] = value; }
+            }
+
+            public string StockInLimitL
+            {
+                get { return System.Convert.ToString(this.DataEntity["StockInLimitL"]); }
+                set { this.DataEntity["StockInLimitL"] = value; }
+            }
+
+            public long StockInOrgId_Id
+            {
+                get { return this.DataEntity["StockInOrgId_Id"] == null || this.DataEntity["StockInOrgId_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["StockInOrgId_Id"]); }
+                set { this.DataEntity["StockInOrgId_Id"] = value; }
+            }
+
+            public decimal StockInQty
+            {
+                get { return this.DataEntity["StockInQty"] == null || this.DataEntity["StockInQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["StockInQty"]); }
+                set { this.DataEntity["StockInQty"] = value; }
+            }
+
+            public long StockLOCID_Id
+            {
+                get { return this.DataEntity["StockLOCID_Id"] == null || this.DataEntity["StockLOCID_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["StockLOCID_Id"]); }
+                set { this.DataEntity["StockLOCID_Id"] = value; }
+            }
+
+            public decimal YieldRate
+            {
+                get { return this.DataEntity["YieldRate"] == null || this.DataEntity["YieldRate"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["YieldRate"]); }
+                set { this.DataEntity["YieldRate"] = value; }
+            }
+
+            public string mtono
+            {
+                get { return System.Convert.ToString(this.DataEntity["mtono"]); }
+                set { this.DataEntity["mtono"] = value; }
+            }
+
             public TreeEntity(DynamicObject obj) : base(obj) { }
 
             public TreeEntity(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }

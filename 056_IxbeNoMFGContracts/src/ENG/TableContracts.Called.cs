@@ -73,7 +73,7 @@ namespace IxbeNo.MFG.Contracts.ENG
         DynamicObject ExpandBomSimpleForward(Context ctx, List<DynamicObject> srcData, MemBomExpandOption option);
     }
 
-    public interface IBomQueryService
+    public partial interface IBomQueryService
     {
         List<DynamicObject> GetBomCobyData(Context ctx, List<long> lstBomId);
         List<DynamicObject> GetBomCobyDataContainNote(Context ctx, List<long> lstBomId);
@@ -102,7 +102,7 @@ namespace IxbeNo.MFG.Contracts.ENG
         List<Tuple<long, long, long, long>> GetDefaultRouteKeys(Context ctx, List<Tuple<long, long, long>> mtrlInfos, DateTime startDate, string produceType);
     }
 
-    public interface IWorkCenterService
+    public partial interface IWorkCenterService
     {
     }
 }

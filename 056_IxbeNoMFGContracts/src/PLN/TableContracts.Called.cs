@@ -120,7 +120,7 @@ namespace IxbeNo.MFG.Contracts.PLN
         IOperationResult RunCompute(Context context, MPSComputeOption option);
     }
 
-    public interface IMRPCalDataAnalysisService
+    public partial interface IMRPCalDataAnalysisService
     {
 
         // Called by 057 (its service helpers in 119); signatures as the callers use them.
@@ -133,7 +133,7 @@ namespace IxbeNo.MFG.Contracts.PLN
         void ClearMtrlSubSugInfo(Context ctx);
     }
 
-    public interface IMRPOrderDSQueryService
+    public partial interface IMRPOrderDSQueryService
     {
 
         // Called by 057 (its service helpers in 119); signatures as the callers use them.
@@ -178,7 +178,7 @@ namespace IxbeNo.MFG.Contracts.PLN
     {
     }
 
-    public interface IMrpComputeService
+    public partial interface IMrpComputeService
     {
         void AccelerateMrpCompute(Kingdee.BOS.Context ctx);
         string GetMrpComputeIdByBillNo(Kingdee.BOS.Context ctx, string mrpBillNo);

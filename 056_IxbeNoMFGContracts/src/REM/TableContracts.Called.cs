@@ -2,7 +2,7 @@
 // AppServiceContext.GetService<T>/GetMFGService<T>: their operations are added with the callers' part.
 namespace IxbeNo.MFG.Contracts.REM
 {
-    public interface IREMCommonService
+    public partial interface IREMCommonService
     {
     }
 }

@@ -70,7 +70,7 @@ namespace IxbeNo.MFG.Contracts.SUB
         long GetPPBOMPKeyBySUBEntryID(Context ctx, long subReqEntryId);
     }
 
-    public interface ISUBPPBOMCalQtyService
+    public partial interface ISUBPPBOMCalQtyService
     {
 
         // Called by 057 (its service helpers in 119); signatures as the callers use them.

@@ -170,7 +170,7 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
       this.DataPreparation(operationItems);
       this.DsMatchOption = new DSMatchOption()
       {
-        MatchType = Enu_AuxPropIdMatchType.Exact,
+        MatchType = Enu_AuxPropIdMatchType.KdAllFlexItem,
         AuxPropertyDefMetadata = AppServiceContext.MetadataService.Load(this.Context, "BD_FLEXAUXPROPERTY", true) as FormMetadata,
         AuxPropertyValueMetadata = AppServiceContext.MetadataService.Load(this.Context, "BD_FLEXSITEMDETAILV", true) as FormMetadata
       };
@@ -385,9 +385,9 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
         if (billView.MaterialId_Id == args.MtrlId && billView.DemandOrgId_Id == args.DestOrgId && billView.SupplyOrgId_Id == args.SrcOrgId)
         {
           long bomId = ObjectUtils.IsNullOrEmpty((object) billView.BomId) ? 0L : billView.BomId.MsterID;
-          if (service.IsBomIdMatch(this.Context, args.MtrlMasterId, args.BomId, bomId, Enu_InvPtyMatchType.Exact))
+          if (service.IsBomIdMatch(this.Context, args.MtrlMasterId, args.BomId, bomId, Enu_InvPtyMatchType.KdAllFlexItem))
           {
-            if (service.IsMtoNoMatch(this.Context, args.MtrlMasterId, args.MtoNo, billView.MtoNo, Enu_InvPtyMatchType.Exact) && service.IsAuxPropIdMatch(this.Context, args.MtrlMasterId, args.AuxPropId, billView.AuxPropId_Id, this.DsMatchOption))
+            if (service.IsMtoNoMatch(this.Context, args.MtrlMasterId, args.MtoNo, billView.MtoNo, Enu_InvPtyMatchType.KdAllFlexItem) && service.IsAuxPropIdMatch(this.Context, args.MtrlMasterId, args.AuxPropId, billView.AuxPropId_Id, this.DsMatchOption))
             {
               decimal reMainBaseQty = billView.ReMainBaseQty;
               if (!source1.Contains<long>(((RequirementOrderBillView) roBill).Id))

@@ -150,7 +150,7 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
         {
             base.DoActionBatch(e);
             // 判断预测预留参数总开关是否开启，未开启则返回
-            var reservePara = MFGServiceFactory.GetService<ICommonService>(Context).GetSystemProfile<int>(Context, 0L, "MFG_PLNParam", "IsEnableReserve", 0);
+            var reservePara = IxbeNo.MFG.Contracts.MFGServiceFactory.GetService<IxbeNo.MFG.Contracts.ICommonService>(Context).GetSystemProfile<int>(Context, 0L, "MFG_PLNParam", "IsEnableReserve", 0);
             // The service does nothing unless the IsEnableReserve planning parameter is non-zero.
             // A missing value counts as 0.
             if (Convert.ToInt32(reservePara) == 0)
@@ -274,7 +274,7 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
                 // release.
                 if (ListUtils.IsEmpty(releaseArgs.SelectRows)) return; // 说明当前没有对应的单据
                 // 同时操作下释放时机服务的设置
-                MFGServiceFactory.GetService<IReserveLinkService>(this.Context).ReleaseReserveLinkByOutStock(this.Context, releaseArgs, this.Option); // 根据下游单据释放预留
+                IxbeNo.MFG.Contracts.MFGServiceFactory.GetService<IReserveLinkService>(this.Context).ReleaseReserveLinkByOutStock(this.Context, releaseArgs, this.Option); // 根据下游单据释放预留
             }
             // This runs after either release branch, and even when ReleaseType is neither "0" nor
             // "1". On a Save it also frees reservations held by rows deleted in that save. It does
@@ -685,7 +685,7 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
         {
             // 执行保存操作前，第一件要做的就是让单据认识到要保存的所有的数据情况
             // 利用GetDynamicObjectType();来调用引擎，来计算出哪些数据呗增删改查
-            ISaveDataSet saveModelDataSet = MFGDataManagerUtil.GetSaveDataSet(Context, lstUpdateSave, this.BusinessInfo.GetDynamicObjectType(), false);
+            Kingdee.BOS.Orm.Drivers.ISaveDataSet saveModelDataSet = MFGDataManagerUtil.GetSaveDataSet(Context, lstUpdateSave, this.BusinessInfo.GetDynamicObjectType(), false);
             // This can return null when nothing was deleted. Callers must check for empty, not
             // just for a count.
             var deleteRows = saveModelDataSet.Tables[opEntry.TableName].DeleteRows;

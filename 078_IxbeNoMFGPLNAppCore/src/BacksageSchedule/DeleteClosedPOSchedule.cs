@@ -156,10 +156,10 @@ namespace IxbeNo.MFG.PLN.App.Core.BacksageSchedule
 			{
 				return;
 			}
-			FormMetadata formMetadata = AppServiceContext.MetaDataService.Load(ctx, "PLN_PLANORDER") as FormMetadata;
+			FormMetadata formMetadata = AppServiceContext.MetadataService.Load(ctx, "PLN_PLANORDER") as FormMetadata;
 			OperateOption option = OperateOption.Create();
 			OperateOptionUtils.SetIgnoreWarning(option, ignoreWarning: true);
-			OperateOptionUtils.SetValidateFlag(option, validate: false);
+			OperateOptionUtils.SetValidateFlag(option, validateFlag: false);
 			IDeleteService service2 = AppServiceContext.GetService<IDeleteService>();
 			// The option built above with ignore-warning and no-validate is never passed to
 			// Delete.
@@ -173,7 +173,7 @@ namespace IxbeNo.MFG.PLN.App.Core.BacksageSchedule
 		protected FilterObject GetFilterObject2(Context ctx, string formId, string schemeId)
 		{
 			FilterObject filterObject = new FilterObject();
-			ICommonFilterService service = ServiceHelper.GetService<ICommonFilterService>();
+			ICommonFilterService service = Kingdee.BOS.App.ServiceHelper.GetService<ICommonFilterService>();
 			FormMetadata formMetadata = AppServiceContext.MetadataService.Load(ctx, formId) as FormMetadata;
 			FilterMetaData filterMetaData = service.GetFilterMetaData(ctx, "");
 			filterObject.FilterMetaData = filterMetaData;

@@ -78,7 +78,7 @@ namespace IxbeNo.MFG.PLN.App.Core.BacksageSchedule
 						}
 						if (!ListUtils.IsEmpty(list))
 						{
-							AppServiceContext.GetService<IMrpComputeService>().CleareBigDataMrpSnapshot(ctx, list, isDel: true);
+							AppServiceContext.GetService<IMrpComputeService>().CleareBigDataMrpSnapshot(ctx, list, isNeedDeleteMrpLog: true);
 						}
 						// The link-convert log is truncated whenever reservation is not enabled,
 						// even if no logs were deleted.

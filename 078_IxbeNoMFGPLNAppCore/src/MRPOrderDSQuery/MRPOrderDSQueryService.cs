@@ -10,7 +10,6 @@ using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.Common;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.PLN.ParamOption;
-using IxbeNo.Core.MFG.PLN.SupplyDemand;
 using IxbeNo.MFG.App;
 using IxbeNo.MFG.App.Util;
 using IxbeNo.MFG.Contracts;

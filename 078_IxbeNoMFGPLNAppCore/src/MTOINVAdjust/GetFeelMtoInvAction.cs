@@ -469,9 +469,9 @@ namespace IxbeNo.MFG.PLN.App.Core.MTOINVAdjust
                                 break;
                             }
                             DynamicObject sn = new DynamicObject(serialEnt.DynamicObjectType);
-                            DataEntityExtend.SetDynamicObjectItemValue<int>(sn, "Seq", ++snSeq);
-                            DataEntityExtend.SetDynamicObjectItemValue<string>(sn, "SerialNo", DataEntityExtend.GetDynamicValue<string>(snItem, "FSNNUMBER", null));
-                            DataEntityExtend.SetDynamicObjectItemValue<long>(sn, "SerialId_Id", DataEntityExtend.GetDynamicValue<long>(snItem, "FSERIALID", 0L));
+                            DataEntityExtend.SetDynamicObjectItemValue(sn, "Seq", ++snSeq);
+                            DataEntityExtend.SetDynamicObjectItemValue(sn, "SerialNo", DataEntityExtend.GetDynamicValue<string>(snItem, "FSNNUMBER", null));
+                            DataEntityExtend.SetDynamicObjectItemValue(sn, "SerialId_Id", DataEntityExtend.GetDynamicValue<long>(snItem, "FSERIALID", 0L));
                             sberials.Add(sn);
                             qty -= 1L;
                         }

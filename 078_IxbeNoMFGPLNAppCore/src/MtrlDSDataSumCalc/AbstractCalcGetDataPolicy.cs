@@ -6,10 +6,7 @@ using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
-using IxbeNo.Core.MFG.BPI.ADD;
-using IxbeNo.MFG.App.Utils;
 
-using IxbeNo.MFG.DependencyCore;
 
 namespace IxbeNo.MFG.PLN.App.Core.MtrlDSDataSumCalc
 {

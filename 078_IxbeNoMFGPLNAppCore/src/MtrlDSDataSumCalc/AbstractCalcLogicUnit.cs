@@ -10,30 +10,18 @@ using Kingdee.BOS.Core.Metadata.FieldElement;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.EnumConst;
 using IxbeNo.MFG.App;
-using IxbeNo.MFG.App.Utils;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Contracts;
-using IxbeNo.MFG.Common.BusinessEntity.PlnReserve;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Core.Metadata.EntityElement;
-using IxbeNo.MFG.PLN.App.MrpModel.Core;
-using IxbeNo.MFG.App.Core.ConvertService.Model;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
 using IxbeNo.Core.SCM;
-using IxbeNo.MFG.App.Core.ConvertService;
-using IxbeNo.MFG.App.Core.ConvertService.Core;
-using IxbeNo.MFG.Common.BusinessEntity.ENG.CommonModel;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Resource;
-using IxbeNo.MFG.App.Service.AbsMeta.FormOpt;
 using IxbeNo.MFG.PLN.App.Core.MtrlDSDataSumCalc.DynamicMetaData;
 using IxbeNo.MFG.PLN.App.Core.MtrlDSDataSumCalc.CalcContext;
-using IxbeNo.Core.MFG.Common.ParamOption;
-using Kingdee.BOS.App.Core.Cache.DynamicForm;
-using IxbeNo.MFG.PLN.PlnModelService.DependencyInject;
 using IxbeNo.MFG.PLN.App.Core.MtrlDSDataSumCalc.CalcUtil;
 
-using IxbeNo.MFG.DependencyCore;
 
 namespace IxbeNo.MFG.PLN.App.Core.MtrlDSDataSumCalc
 {

@@ -10,26 +10,14 @@ using Kingdee.BOS.Orm;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG;
-using IxbeNo.Core.MFG.BPI.ADD;
 using IxbeNo.Core.MFG.Common;
 using IxbeNo.Core.MFG.EnumConst;
 using IxbeNo.Core.MFG.PLN;
 using IxbeNo.MFG.App;
 using IxbeNo.MFG.App.Framework;
-using IxbeNo.MFG.App.Utils;
-using IxbeNo.MFG.Common.BusinessEntity.PlnReserve;
-using IxbeNo.MFG.Common.ENG.Core;
-using IxbeNo.MFG.Common.ENG.Core.Model.BOMModel;
-using IxbeNo.MFG.EntityConst.PLN;
 using IxbeNo.MFG.Contracts;
-using IxbeNo.MFG.App.Service.AbsMeta.FormOpt;
-using IxbeNo.Core.MFG.Common.ParamOption;
-using IxbeNo.Core.MFG.Common.BusinessEntity.PLN;
 using IxbeNo.MFG.PLN.App.Core.MtrlDSDataSumCalc.DynamicMetaData;
-using IxbeNo.MFG.PLN.PlnModelService.DependencyInject;
 using IxbeNo.MFG.PLN.App.Core.MtrlDSDataSumCalc.CalcContext;
-using IxbeNo.Core.MFG.Common.BusinessEntity.PLN.MaterialPlanData;
-using IxbeNo.MFG.DependencyCore;
 
 namespace IxbeNo.MFG.PLN.App.Core.MtrlDSDataSumCalc
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Kingdee.BOS;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.MFG.App;
-using IxbeNo.MFG.Common.ParamOption;
 
 namespace IxbeNo.MFG.PLN.App.Core.OrderDSState
 {

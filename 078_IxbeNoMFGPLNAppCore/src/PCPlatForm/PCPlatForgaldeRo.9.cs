@@ -6,22 +6,10 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EnumConst;
 using IxbeNo.Core.MFG.ENG;
-using IxbeNo.Core.MFG.SubC.SubReqOrder;
-using IxbeNo.Core.PLN;
-using IxbeNo.Core.PLN.PlanOrder;
-using IxbeNo.Core.PLN.ProduceOrder;
-using IxbeNo.Core.PUR;
-using IxbeNo.Core.PUR.PurchaseOrder;
-using IxbeNo.Core.PUR.PurchaseReceive;
-using IxbeNo.Core.PUR.Requisition;
-using IxbeNo.Core.SCM.OFS;
 using IxbeNo.Core.SCM.STK;
 using IxbeNo.MFG.App;
-using IxbeNo.MFG.App.PCPlatForm;
 using IxbeNo.MFG.Contracts.PLN;
-using IxbeNo.MFG.PCPlatForm;
 using IxbeNo.MFG.PLN.App.MrpModel;
-using IxbeNo.MFG.PLN.App.Services;
 
 namespace IxbeNo.MFG.PLN.App.Core.PCPlatForm
 {

@@ -593,7 +593,7 @@ namespace IxbeNo.MFG.PLN.App.Core.PlanBillListQuery
         /// <param name="dicSuccDatas"></param>
         private void WriteLog(Context ctx, Dictionary<string, List<string>> dicSuccDatas)
         {
-            ILogService logService = ServiceFactory.GetLogService(ctx);
+            ILogService logService = Kingdee.BOS.Contracts.ServiceFactory.GetLogService(ctx);
             List<LogObject> logObject = new List<LogObject>();
             foreach (KeyValuePair<string, List<string>> entryData in dicSuccDatas)
             {

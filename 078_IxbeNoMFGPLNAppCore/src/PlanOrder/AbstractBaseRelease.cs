@@ -300,7 +300,7 @@ namespace IxbeNo.MFG.PLN.App.Core.PlanOrder
         {
             DateTime workDate = date;
             ICalendarService calendarService = AppServiceContext.GetMFGService<ICalendarService>();
-            DynamicObject calendarData = calendarService.GetWorkCalendarData(ctx, orgId);
+            DynamicObject calendarData = calendarService.GetWorkCalendarData(ctx, orgId, IxbeNo.Core.MFG.EnumConst.Enums.Enu_CalendarOwnerLayerType.KdOrgan);
             CalendarCacheObject cacheObject = new CalendarCacheObject();
             cacheObject.ParseCalendarData(calendarData);
             if (!this.CheckWorkDate(cacheObject, date))
@@ -308,7 +308,7 @@ namespace IxbeNo.MFG.PLN.App.Core.PlanOrder
                 // Used only when the date is not a working day or is missing from the calendar.
                 // Value assumes the calendar can give a working date, and throws if it returns
                 // null.
-                workDate = cacheObject.GetWorkDate(date).Value.Date;
+                workDate = cacheObject.GetWorkDate(date, 0, false).Value.Date;
             }
 
             return workDate;

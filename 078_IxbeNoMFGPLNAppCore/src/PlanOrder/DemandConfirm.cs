@@ -30,7 +30,7 @@ namespace IxbeNo.MFG.PLN.App.Core.PlanOrder
         protected override void Excute(Context ctx)
         {
             // Metadata is loaded with the plan order form id regardless of the items passed in.
-            FormMetadata formMetadata = (FormMetadata)AppServiceContext.MetadataService.Load(ctx, FormIdConst.PLN_PLANORDER, true);
+            FormMetadata formMetadata = (FormMetadata)AppServiceContext.MetadataService.Load(ctx, IxbeNo.Core.MFG.EnumConst.FormIdConst.PLN_PLANORDER, true);
             //执行需求确认过程
             List<object> priKeyValues = new List<object>();
             List<KeyValuePair<object, object>> options = new List<KeyValuePair<object, object>>();

@@ -29,7 +29,7 @@ namespace IxbeNo.MFG.PLN.App.Core.PlanOrder
                 // An Id of 0 means no workshop is selected. Only plain production is compared, by
                 // its numeric enum text, so repetitive production is not checked here.
                 if (billView.PrdDeptId_Id == 0 &&
-                    billView.ReleaseType.Equals(Enu_ReleaseType.生产.ToString("D")))
+                    billView.ReleaseType.Equals(Enu_ReleaseType.Mo.ToString("D")))
                 {
                     var error = new ValidationErrorInfo(
                         "",

@@ -1,7 +1,6 @@
 using Kingdee.BOS;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.DynamicForm;
-using Kingdee.BOS.Core.DynamicForm.Parameter;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Orm.DataEntity;
@@ -14,7 +13,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Kingdee.BOS.Resource;
 using IxbeNo.Core.MFG.EnumConst;
-using Kingdee.BOS.App.Core.Utils;
 
 namespace IxbeNo.MFG.PLN.App.Core.PlanOrder
 {

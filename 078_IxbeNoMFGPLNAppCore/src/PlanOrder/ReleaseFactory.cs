@@ -25,14 +25,14 @@ namespace IxbeNo.MFG.PLN.App.Core.PlanOrder
             {
                 // Production and repetitive production share one action, so both release into the
                 // same kind of document.
-                case Enu_ReleaseType.生产:
-                case Enu_ReleaseType.重复生产:
+                case Enu_ReleaseType.Mo:
+                case Enu_ReleaseType.ProductLine:
                     release = new ReleaseMo();
                     break;
-                case Enu_ReleaseType.采购:
+                case Enu_ReleaseType.PurChase:
                     release = new ReleasePurchase();
                     break;
-                case Enu_ReleaseType.委外:
+                case Enu_ReleaseType.SubRequest:
                     release = new ReleaseSubRequest();
                     break;
                 // Any other release type throws, so callers never receive a null action.

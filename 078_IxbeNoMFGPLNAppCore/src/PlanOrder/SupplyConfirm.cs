@@ -30,7 +30,7 @@ namespace IxbeNo.MFG.PLN.App.Core.PlanOrder
         protected override void Excute(Context ctx)
         {
             // Metadata for the plan order form is used to set the bill status.
-            FormMetadata formMetadata = (FormMetadata)AppServiceContext.MetadataService.Load(ctx, FormIdConst.PLN_PLANORDER, true);
+            FormMetadata formMetadata = (FormMetadata)AppServiceContext.MetadataService.Load(ctx, IxbeNo.Core.MFG.EnumConst.FormIdConst.PLN_PLANORDER, true);
             //执行审核过程
             List<KeyValuePair<object, object>> options = new List<KeyValuePair<object, object>>();
             foreach (var dyItem in this.ActionItems)

@@ -306,6 +306,15 @@ namespace IxbeNo.MFG.PLN.App.Core.PlanWorkshopNestingCheck
         public IxbeNo.Core.MFG.EntityHelper.SqlMeta.SqlVarItemCollection SqlVarItemCollection { get; set; }
         public Dictionary<string, string> TmpTableNameCollection { get; set; }
         public int RelationType { get; set; }
+
+        /// <summary>
+        /// Values of RelationType (FRELATIONTYPE): 0 a plain relation (PlanAreaService reads FRELATIONTYPE=0), 1 a relation found in a loop.
+        /// </summary>
+        public static class Enu_PlanWsRelationType
+        {
+            public const int Normal = 0;
+            public const int Loop = 1;
+        }
         #endregion
 
         public override void InitializeStatement()

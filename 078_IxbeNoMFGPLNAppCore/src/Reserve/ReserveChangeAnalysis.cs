@@ -87,9 +87,9 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve
         public ReserveChangeAnalysis(Context ctx, IEnumerable<ReserveChangeRow> bizChangeRows)
         {
             _ctx = ctx;
-            metaService = ServiceHelper.GetService<IMetaDataService>();
+            metaService = Kingdee.BOS.App.ServiceHelper.GetService<IMetaDataService>();
             dataService = new ReserveDataService(_ctx);
-            commonService = ServiceHelper.GetService<ICommonService>();
+            commonService = Kingdee.BOS.App.ServiceHelper.GetService<ICommonService>();
             _bizChangeRows = bizChangeRows;
         }
 
@@ -177,7 +177,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve
                 var materialAffectPlan = GetMaterialAffectPlan(row.OldBillFieldInfo.MaterialId);
                 // The flag checks run in order BOM, tracking number, auxiliary property; the first
                 // difference found adds the row and moves on, so a row is never added twice.
-                if ((materialAffectPlan & Enums.Enu_AffectPlanType.BomAffPlan) == Enums.Enu_AffectPlanType.BomAffPlan)
+                if ((materialAffectPlan & Enums.Enu_AffectPlanType.BomId) == Enums.Enu_AffectPlanType.BomId)
                 {
 
                     if (!row.OldBillFieldInfo.BomId.Equals(row.NewBillFieldInfo.BomId))
@@ -186,7 +186,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve
                         continue;
                     }
                 }
-                if ((materialAffectPlan & Enums.Enu_AffectPlanType.MtoNoAffPlan) == Enums.Enu_AffectPlanType.MtoNoAffPlan)
+                if ((materialAffectPlan & Enums.Enu_AffectPlanType.MtoNo) == Enums.Enu_AffectPlanType.MtoNo)
                 {
                     if (!row.OldBillFieldInfo.MtoNo.Equals(row.NewBillFieldInfo.MtoNo))
                     {
@@ -194,7 +194,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve
                         continue;
                     }
                 }
-                if ((materialAffectPlan & Enums.Enu_AffectPlanType.AuxpropdescAffPlan) == Enums.Enu_AffectPlanType.AuxpropdescAffPlan)
+                if ((materialAffectPlan & Enums.Enu_AffectPlanType.AuxId) == Enums.Enu_AffectPlanType.AuxId)
                 {
                     if (!row.OldBillFieldInfo.AuxProId.Equals(row.NewBillFieldInfo.AuxProId))
                     {
@@ -257,7 +257,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve
                 var materials = GetMaterial(new object[] { materialId });
                 if (materials.IsEmpty())
                 {
-                    materalAffectPlan[materialId] = Enums.Enu_AffectPlanType.NONE;
+                    materalAffectPlan[materialId] = Enums.Enu_AffectPlanType.None;
                 }
                 else
                 {

@@ -86,3 +86,50 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.UnConvertAction
         }
     }
 }
+
+namespace IxbeNo.MFG.PLN.App.Core.Reserve.UpdateAction
+{
+    /// <summary>
+    /// A six-part join key compared by value (source form, bill, entry and demand form, bill, entry).
+    /// </summary>
+    internal sealed class kv<T1, T2, T3, T4, T5, T6> : IEquatable<kv<T1, T2, T3, T4, T5, T6>>
+    {
+        private readonly Tuple<T1, T2, T3, T4, T5, T6> _key;
+
+        public kv(T1 item1, T2 item2, T3 item3, T4 item4, T5 item5, T6 item6)
+        {
+            _key = Tuple.Create(item1, item2, item3, item4, item5, item6);
+        }
+
+        public bool Equals(kv<T1, T2, T3, T4, T5, T6> other)
+        {
+            return other != null && _key.Equals(other._key);
+        }
+
+        public override bool Equals(object obj)
+        {
+            return Equals(obj as kv<T1, T2, T3, T4, T5, T6>);
+        }
+
+        public override int GetHashCode()
+        {
+            return _key.GetHashCode();
+        }
+    }
+
+    /// <summary>
+    /// A reserve link with the source-demand change row matched to it (QtyUpdateBySrcDemandAtcion).
+    /// </summary>
+    internal sealed class pi<TLink, TChange>
+    {
+        public TLink link { get; }
+
+        public TChange srcDemandUpdateInfo { get; }
+
+        public pi(TLink link, TChange srcDemandUpdateInfo)
+        {
+            this.link = link;
+            this.srcDemandUpdateInfo = srcDemandUpdateInfo;
+        }
+    }
+}

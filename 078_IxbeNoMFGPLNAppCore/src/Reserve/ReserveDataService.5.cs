@@ -421,7 +421,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve
         /// <returns></returns>
         public Enu_AffectPlanType GetMaterialAffectPlanType(DynamicObject material)
         {
-            Enu_AffectPlanType affectPlanStatus = Enu_AffectPlanType.NotAffectPlan;
+            Enu_AffectPlanType affectPlanStatus = Enu_AffectPlanType.None;
             DynamicObjectCollection dycMaterialInvPty = material["MaterialInvPty"] as DynamicObjectCollection;
             List<DynamicObject> matInvPtyEnables =
                 dycMaterialInvPty.Where(p => p.GetDynamicObjectItemValue<bool>("IsAffectPlan", false) &&
@@ -445,7 +445,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve
                                              p.GetDynamicObjectItemValue<bool>("IsAffectPlan", false)).ToList();
             if (!ListUtils.IsEmpty(auxPtyEnables))
             {
-                affectPlanStatus = affectPlanStatus | Enu_AffectPlanType.AuxPty;
+                affectPlanStatus = affectPlanStatus | Enu_AffectPlanType.AuxId;
             }
             return affectPlanStatus;
         }

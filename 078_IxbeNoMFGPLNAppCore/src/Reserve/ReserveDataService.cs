@@ -17,7 +17,6 @@ using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.MFG.App;
 using IxbeNo.MFG.App.Util;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.ReserveCore;
 using IxbeNo.MFG.Contracts.PLN.Reserve;
 using System;
 using System.Collections.Generic;

@@ -462,7 +462,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve
                     {
                         // 如果释放小于分配数量
                         entryLink.Key.BaseSupplyQty = entryLink.Key.BaseSupplyQty - roReleaseQty;
-                        dataService.SubSecQty(entryLink.Key, ref releaseSecQty);
+                        dataService.SubSecQty(entryLink.Key, ref releaseSecQty, false);
                         decimal OwnerReleaseQty = dataService.GetParentSubQty(roMoQty, entryLink.Key.BaseSupplyQty, entryLink.Value, entryLink.Key.YieldRate);
                         // Keep the requirement-order row with what is left and release the parent
                         // link by the share that was taken off it. The parent amount comes from

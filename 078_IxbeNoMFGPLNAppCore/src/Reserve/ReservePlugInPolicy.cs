@@ -1,4 +1,3 @@
-using Kingdee.BOS.Core.BusinessPolicy;
 using Kingdee.BOS.Core.BusinessPolicyModel;
 using IxbeNo.Core.MFG.PLN.Reserved;
 using IxbeNo.MFG.PLN.App.Core.Reserve.PlugInPolicyAction;

@@ -3,7 +3,6 @@ using Kingdee.BOS.Orm.DataEntity;
 using IxbeNo.Core.MFG.EnumConst;
 using IxbeNo.Core.MFG.PLN.Reserved;
 using IxbeNo.Core.MFG.Utils;
-using IxbeNo.MFG.Common.BusinessEntity.CBO;
 using static IxbeNo.MFG.Common.BusinessEntity.PLN.ReserveViewDataView;
 using System;
 using System.Collections.Concurrent;
@@ -166,7 +165,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve
                 // 获取供给的优先级
                 reserveLinkSupplyRow.SupplyPriority = dataService.GetSupplyPriority(reserveLinkSupplyRow.SupplyBillInfo.FormID);
                 // 预留连结类型
-                reserveLinkSupplyRow.LinkType = IxbeNo.Core.MFG.EnumConst.Enums.PLN_ReserveModel.Enu_ReserveBuildType.Manual;
+                reserveLinkSupplyRow.LinkType = IxbeNo.Core.MFG.EnumConst.Enums.PLN_ReserveModel.Enu_ReserveBuildType.KdByManual;
                 // 将一个预留链接行 对象数据供给连接行的集合中
                 list.Add(reserveLinkSupplyRow);
             }

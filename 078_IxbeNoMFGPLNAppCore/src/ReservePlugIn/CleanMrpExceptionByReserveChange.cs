@@ -3,19 +3,12 @@ using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
-using Kingdee.BOS.MFG.EnumConst;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG;
-using IxbeNo.Core.MFG.Common.BusinessEntity;
 using IxbeNo.Core.MFG.EnumConst;
-using IxbeNo.Core.MFG.MRP;
 using IxbeNo.Core.MFG.PLN.Reserved.PlugIn.Args;
-using IxbeNo.MFG.App.Core;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel;
-using IxbeNo.MFG.Common.Utils;
-using IxbeNo.MFG.PLN.Common.Utils;
-using IxbeNo.MFG.PLN.Utils;
 
 
 namespace IxbeNo.MFG.PLN.App.Core.ReservePlugIn

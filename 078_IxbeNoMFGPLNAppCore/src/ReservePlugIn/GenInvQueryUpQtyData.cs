@@ -8,10 +8,7 @@ using Kingdee.BOS.Orm.DataEntity;
 using IxbeNo.Core.MFG.PLN.Reserved.PlugIn;
 using IxbeNo.Core.MFG.PLN.Reserved.PlugIn.Args;
 using IxbeNo.MFG.App;
-using IxbeNo.Core.MFG.Contracts;
-using Kingdee.BOS.Orm.DynamicObjectEx;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.Core.Contracts;
 using IxbeNo.Core.SCM;
 using Kingdee.BOS.Util;
 namespace IxbeNo.MFG.PLN.App.Core.ReservePlugIn

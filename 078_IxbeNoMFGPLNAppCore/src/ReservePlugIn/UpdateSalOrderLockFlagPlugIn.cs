@@ -4,13 +4,10 @@ using Kingdee.BOS.Orm.DataEntity;
 using IxbeNo.Core.MFG.PLN.Reserved.PlugIn;
 using IxbeNo.Core.MFG.PLN.Reserved.PlugIn.Args;
 using IxbeNo.MFG.App;
-using IxbeNo.Core.MFG.Common.ParamOption;
 using IxbeNo.Core.MFG.PLN.ParamOption;
 using IxbeNo.Core.MFG.Utils;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.BusinessEntity.KSQLSplitService;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.Core.MFG.Contracts;
 
 namespace IxbeNo.MFG.PLN.App.Core.ReservePlugIn
 {

@@ -306,7 +306,7 @@ namespace IxbeNo.MFG.PLN.App.Core.SchSelPolicy
         {
             FilterObject filterObject = new FilterObject();
 
-            ICommonFilterService commonFilterService = ServiceHelper.GetService<ICommonFilterService>();
+            ICommonFilterService commonFilterService = Kingdee.BOS.App.ServiceHelper.GetService<ICommonFilterService>();
             FormMetadata metaData = AppServiceContext.MetadataService.Load(ctx, formId) as FormMetadata;
             // Filter metadata is requested with an empty form id. Fields are added one by one from
             // the bill's query info below.

@@ -29,6 +29,8 @@ namespace Kingdee.BOS.App.Data
         private static readonly Regex StrSplitTable = new Regex(@"\bTABLE\s*\(\s*fn_StrSplit\s*\(\s*(@\w+)\s*,\s*'[^']*'\s*,\s*\d+\s*\)\s*\)", RegexOptions.IgnoreCase);
         // KSQL's date-time literal {ts'yyyy-MM-dd HH:mm:ss'} -> TIMESTAMP 'yyyy-MM-dd HH:mm:ss'.
         private static readonly Regex TimestampLiteral = new Regex(@"\{\s*ts\s*('(?:[^']|'')*')\s*\}", RegexOptions.IgnoreCase);
+        // T-SQL's "SELECT [DISTINCT] TOP n ..." -> "SELECT [DISTINCT] ... LIMIT n", the LIMIT at the end of that select's level.
+        private static readonly Regex SelectTop = new Regex(@"\bSELECT\s+(DISTINCT\s+)?TOP\s*(?:\(\s*(\d+)\s*\)|(\d+))\s+", RegexOptions.IgnoreCase);
         private static readonly Regex AddColumns = new Regex(@"^(\s*ALTER\s+TABLE\s+\w+\s+ADD)\s*\(", RegexOptions.IgnoreCase);
         private static readonly Regex DollarTag = new Regex(@"\$\w*\$");
         private static readonly Regex Literal = new Regex(@"'(?:[^']|'')*'");
@@ -95,6 +97,7 @@ namespace Kingdee.BOS.App.Data
             sql = DeleteWithoutFrom.Replace(sql, "$1 FROM $2");
             sql = StrSplitTable.Replace(sql, "(SELECT unnest($1) AS FID)");
             sql = TimestampLiteral.Replace(sql, "TIMESTAMP $1");
+            sql = TopToLimit(sql);
             sql = RewriteCalls(sql, ToDecimalCall, args => "CAST(" + args[0].Trim() + " AS DECIMAL" + (args.Count >= 3 ? "(" + args[1].Trim() + "," + args[2].Trim() + ")" : "") + ")");
             sql = RewriteCalls(sql, ConvertCall, args => args.Count < 2 ? null : "CAST(" + args[1].Trim() + " AS " + args[0].Trim() + ")");
             Match add = AddColumns.Match(sql);
@@ -168,6 +171,37 @@ namespace Kingdee.BOS.App.Data
                 }
             }
             return sql;
+        }
+
+        /// <summary>
+        /// Each "SELECT [DISTINCT] TOP n" outside quotes (the last first, so sub-queries go before the queries around them)
+        /// loses its TOP n, and " LIMIT n" is put where its level ends: before the parenthesis closing its sub-query, or at the end.
+        /// </summary>
+        private static string TopToLimit(string sql)
+        {
+            while (true)
+            {
+                MatchCollection literals = Literal.Matches(sql);
+                Match top = null;
+                foreach (Match m in SelectTop.Matches(sql))
+                {
+                    bool quoted = false;
+                    foreach (Match literal in literals)
+                    {
+                        quoted |= m.Index > literal.Index && m.Index < literal.Index + literal.Length;
+                    }
+                    top = quoted ? top : m;
+                }
+                if (top == null)
+                {
+                    return sql;
+                }
+                int end = FindClose("(" + sql.Substring(top.Index + top.Length), 0);
+                end = end < 0 ? sql.Length : top.Index + top.Length + end - 1;
+                string rows = top.Groups[2].Success ? top.Groups[2].Value : top.Groups[3].Value;
+                sql = sql.Substring(0, top.Index) + "SELECT " + top.Groups[1].Value + sql.Substring(top.Index + top.Length, end - top.Index - top.Length).TrimEnd()
+                    + " LIMIT " + rows + " " + sql.Substring(end);
+            }
         }
 
         /// <summary>The index of the parenthesis closing the one at open (quotes skipped), or -1.</summary>

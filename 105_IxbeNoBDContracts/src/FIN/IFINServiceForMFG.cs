@@ -1,5 +1,5 @@
-// Assembly IxbeNo.BD.Contracts: the finance application's services for manufacturing (their
-// implementation is in no part); members as 022 calls them.
+// Assembly IxbeNo.BD.Contracts: the finance application's services for manufacturing (implemented
+// by 160 IxbeNo.BD.App.Core); members as 022 calls them.
 using System;
 using System.Collections.Generic;
 using Kingdee.BOS;
@@ -44,7 +44,7 @@ namespace IxbeNo.BD.Contracts.FIN
     }
 
     /// <summary>
-    /// Finance services for the supply chain (its implementation is in no part).
+    /// Finance services for the supply chain (implemented by 160 IxbeNo.BD.App.Core).
     /// </summary>
     public interface IFINServiceForSCM
     {

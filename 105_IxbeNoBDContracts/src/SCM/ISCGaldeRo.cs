@@ -15,6 +15,10 @@ namespace IxbeNo.BD.Contracts.SCM
         Dictionary<long, DateTime> GetStockStartDates(Context ctx, List<long> orgIds);
 
         bool IsUpdateStockPointApprove(Context ctx, long orgId, long updatePoint = 2);
+
+        // Called by 078 (ReserveLinkQueryService.cs:1447, ReserveLinkService.4.cs:143); 058 SCGaldeRoForMFG implements them.
+        void BatchUpdateLockQtyAndLockFlag(Context ctx, List<long> entryIds);
+        void ClearAllLockInfoToOrder(Context ctx);
     }
 
     public interface ISCGaldeRoForBBC

@@ -146,7 +146,11 @@ namespace IxbeNo.MFG.App.SqlMetaImpl.SqlStatement
             Var = kdDirectEval,
             MathFunc = kdDirectEval,
             Select = kdSelectEval,
-            VarEvalSubSelect = kdSelectEval
+            VarEvalSubSelect = kdSelectEval,
+            // 078's names for the query kind (they fill SelectStatement: VarSetLevelSeqAction, VarSetTmpLevelSeq, VarSetUpdateCountAction).
+            Cursor = kdSelectEval,
+            QueryAssign = kdSelectEval,
+            SelectCount = kdSelectEval
         }
     }
 }

@@ -52,6 +52,14 @@ namespace IxbeNo.Core.MFG.EnumConst
                 CARRYORDER = 6, // 079 (DefaultNetCalc.cs:1331); no value for it in the tree: the next free number
                 DemandStrongRule = 7, // 079 (DeleteReserveLinkPolicy.cs:132); no value for it in the tree: the next free number
                 ReserveBuild = 8, // 079 (NetCalcCsdSubsItem.cs:160); no value for it in the tree: the next free number
+                Enu_PPBomInput = 9, // 078 (CascadeAdj/CascadeUpdateReserveLinkAction.cs:587); value without evidence: the next free number
+                Enum_DirectReserve = 10, // 078 (ReserveLinkService.3.cs:311); value without evidence: the next free number
+                Normal = 11, // 078 (Reserve/ReserveBillConvert.cs:184); value without evidence: the next free number
+                PurchaseOrder = 12, // 078 (ReserveLinkService.7.cs:126); value without evidence: the next free number
+                TrackingLink = 13, // 078 (ReserveLinkService.10.cs:397); value without evidence: the next free number
+                Weak = 14, // 078 (ReserveLinkService.5.cs:137); value without evidence: the next free number
+                isManualBom = 15, // 078 (ReserveLinkService.10.cs:392); value without evidence: the next free number
+                isManualReserve = 16, // 078 (ReserveLinkService.10.cs:392); value without evidence: the next free number
             }
 
             /// <summary>
@@ -122,6 +130,9 @@ namespace IxbeNo.Core.MFG.EnumConst
                 // Default of optional parameters in IxbeNo.MFG.Contracts; no value for it is in the tree: the next free number, chosen without evidence.
                 None = 6,
                 DestBill = 7, // 080 (TraceMtrlForPcPlatformEdit.cs:375); value without evidence: the next free number
+                AllLink = 8, // 078 (ReserveLinkService.cs:276); value without evidence: the next free number
+                AllType = 9, // 078 (Reserve/ReserveDataService.2.cs:205); value without evidence: the next free number
+                ReservedLinkViewData = 10, // 078 (Reserve/ReleaseLinkAction/ReleaseLinkByReserveType.cs:127); value without evidence: the next free number
             }
             /// <summary>
             /// 预留转MRP的预留关系状态
@@ -145,6 +156,21 @@ namespace IxbeNo.Core.MFG.EnumConst
                 /// </summary>
                 KdRelease = 3,
                 PROVISIONAL = 4, // 078 (ReserveDataService.7.cs:215); value without evidence: the next free number
+                AlreadyReserve = 5, // 078 (Reserve/ReserveBillConvert.cs:201); value without evidence: the next free number
+                Available = 6, // 078 (Reserve/ReleaseLinkAction/OutStockWithNoReserveAction.cs:179); value without evidence: the next free number
+                C = 7, // 078 (Reserve/DefaultPolicyAction/DeleteReserveLinkAction.cs:148); value without evidence: the next free number
+                Delete = 8, // 078 (Reserve/ReleaseLinkAction/OutStockWithReserveAction.cs:227); value without evidence: the next free number
+                Enu_Reserved = 9, // 078 (Reserve/UpdateAction/PPBomUpdateAction/PPBomDataChangeClassifyAction.cs:194); value without evidence: the next free number
+                ForceRelease = 10, // 078 (Reserve/UpdateAction/QtyUpdateBySrcDemandAtcion.cs:159); value without evidence: the next free number
+                NoRelease = 11, // 078 (Reserve/ReleaseLinkAction/GetDSBySelBillAction.cs:145); value without evidence: the next free number
+                NotReserve = 12, // 078 (Reserve/ReleaseLinkAction/ReleaseLinkBySrcDemandAction.cs:167); value without evidence: the next free number
+                PartReserve = 13, // 078 (Reserve/ReleaseLinkAction/ReleaseLinkSupplyAction.cs:119); value without evidence: the next free number
+                Reserving = 14, // 078 (Reserve/ReleaseLinkAction/ReleaseLinkEntryAction.cs:83); value without evidence: the next free number
+                SKAllocated = 15, // 078 (Reserve/ReleaseLinkAction/ReleaseLinkByInvAction.cs:201); value without evidence: the next free number
+                SemiReserved = 16, // 078 (Reserve/ReleaseLinkAction/ReleaseWeakLinkSupply.cs:221); value without evidence: the next free number
+                UnReserve = 17, // 078 (Reserve/ReleaseLinkAction/ReleaseLinkDemandAction.cs:182); value without evidence: the next free number
+                noCreateOrder = 18, // 078 (Reserve/UnConvertAction/ReductionIndMoAction.cs:137); value without evidence: the next free number
+                noReserve = 19, // 078 (Reserve/DefaultPolicyReserveBillAction/ReserveLinkEditAction.cs:333); value without evidence: the next free number
             }
             /// <summary>
             /// 表达需求或供应与物料的预留关系
@@ -169,6 +195,11 @@ namespace IxbeNo.Core.MFG.EnumConst
                 Enu_NoReserve = 4, // 079 (UpdatePLBomData.cs:43); no value for it in the tree: the next free number
                 NotRequiredReserve = 5, // 079 (AbstractDemandDataPolicy.cs:361); no value for it in the tree: the next free number
                 ENGREVERSE = 6, // 057 (ReverseView.12.cs:118); value without evidence: the next free number
+                LessCloth = 7, // 078 (Reserve/ReserveBillConvert.cs:112); value without evidence: the next free number
+                LessReserve = 8, // 078 (Reserve/ReleaseLinkAction/ReleaseLinkByInvAction.cs:185); value without evidence: the next free number
+                NoTrackReserve = 9, // 078 (Reserve/ReserveBillConvert.cs:112); value without evidence: the next free number
+                PreReserve = 10, // 078 (Reserve/ReleaseLinkAction/ReleaseLinkByReserveType.cs:79); value without evidence: the next free number
+                Releasereserved = 11, // 078 (Reserve/ReleaseLinkAction/GetDSBySelBillAction.cs:92); value without evidence: the next free number
             }
         }
 
@@ -196,6 +227,7 @@ namespace IxbeNo.Core.MFG.EnumConst
                 SingleMaterialExpand = 4, // 079 (GetRelativeMaterialDataPolicy.cs:76); no value for it in the tree: the next free number
                 Real = 5, // 057 (MrpComputeWizardPlugIn.4.cs:312); value without evidence: the next free number
                 SmallLargeQty = 6, // 057 (LowestBomCode.cs:1217); value without evidence: the next free number
+                Direct = 7, // 078 (PlanOrderService.cs:816); value without evidence: the next free number
             }
 
             /// <summary>
@@ -255,6 +287,7 @@ namespace IxbeNo.Core.MFG.EnumConst
                 IsNoPickMtrl = 4096, // 079 (MrpNetCalcUtil.cs:1368); no value for it in the tree: the next free bit
                 IsOuted = 8192, // 079 (MrpNetCalcUtil.cs:1373); no value for it in the tree: the next free bit
                 UnNeedStatisticsRow = 16384, // 079 (CreatePLBomPolicy.cs:290); no value for it in the tree: the next free bit
+                FixScrapRow = 32768, // 078 (PlanOrderService.cs:604); value without evidence: the next free bit
             }
         }
 
@@ -379,6 +412,7 @@ namespace IxbeNo.Core.MFG.EnumConst
                 COMPROMISE = 10, // 057 (PlanSchemaEdit.cs:867); value without evidence: the next free number
                 PUR_PURCHASEAPPLY = 11, // 057 (PlanSchemaEdit.cs:872); value without evidence: the next free number
                 STK_TRANSFERDIRECT = 12, // 057 (PlanSchemaEdit.cs:883); value without evidence: the next free number
+                AssignBalanceResult = 13, // 078 (PlanSchemaService.cs:52); value without evidence: the next free number
             }
             /// <summary>
             /// 间接需求单据来源类型
@@ -457,6 +491,11 @@ namespace IxbeNo.Core.MFG.EnumConst
                 /// 委外领料记录
                 /// </summary>
                 kdSUB_EXCONSUME = 19,
+                MaterialRequisition = 20, // 078 (PlanSchemaService.cs:108); value without evidence: the next free number
+                OperationRework = 21, // 078 (PlanSchemaService.cs:109); value without evidence: the next free number
+                PickMtrlOfPOToSubReqOrder = 22, // 078 (PlanSchemaService.cs:100); value without evidence: the next free number
+                Picking = 23, // 078 (PlanSchemaService.cs:97); value without evidence: the next free number
+                UrgentRequirementPlan = 24, // 078 (PlanSchemaService.cs:89); value without evidence: the next free number
             }
 
             /// <summary>
@@ -716,6 +755,13 @@ namespace IxbeNo.Core.MFG.EnumConst
                 SupplyOrgIdNotEq = 562949953421312L, // 079 (MrpNetCalcUtil.cs:1124); no value for it in the tree: the next free bit
                 VirtualMtrl = 1125899906842624L, // 079 (MrpNetCalcUtil.cs:1552); no value for it in the tree: the next free bit
                 VirtualMtrlExpanded = 2251799813685248L, // 079 (CreateDelayDemandByVirtualMtrl.cs:1101); no value for it in the tree: the next free bit
+                AccurateReserveLink = 4503599627370496L, // 078 (ReserveLinkService.9.cs:326); value without evidence: the next free bit
+                AssignQtyHasToParent = 9007199254740992L, // 078 (ReserveLinkService.10.cs:71); value without evidence: the next free bit
+                BomBuildSrc = 18014398509481984L, // 078 (ReserveLinkService.7.cs:261); value without evidence: the next free bit
+                CsdFormulaSubs = 36028797018963968L, // 078 (MrpDSDataService.cs:833); value without evidence: the next free bit
+                IsFixScrapAtPoOrHistory = 72057594037927936L, // 078 (ReserveLinkService.8.cs:413); value without evidence: the next free bit
+                NoSupplyOneself = 144115188075855872L, // 078 (MrpDSDataService.cs:1480); value without evidence: the next free bit
+                ReserveSrcPHSource = 288230376151711744L, // 078 (ReserveLinkService.7.cs:286); value without evidence: the next free bit
             }
             /// <summary>
             /// MRP日志种类的枚举
@@ -1090,6 +1136,11 @@ namespace IxbeNo.Core.MFG.EnumConst
                 YWRZZDTFWWDD = 209, // 079 (ReleaseOrderLogicUnit.cs:241); no value for it in the tree: the next free number
                 物料需求供应运算过程_未知异常 = 210, // 079 (MrpNetCalcUtil.cs:1140); no value for it in the tree: the next free number
                 RemoveOrder = 211, // 079 (DeletePLPolicy.cs:440); no value for it in the tree: the next free number
+                ERROREND = (char)212, // 078 (MrpComputeService.cs:208); value without evidence: the next free number
+                Error_000083 = (char)213, // 078 (MrpDSDataService.cs:1313); value without evidence: the next free number
+                LogPPBOM = (char)214, // 078 (MrpLogToDbService.cs:658); value without evidence: the next free number
+                LogREQ = (char)215, // 078 (MrpLogToDbService.cs:661); value without evidence: the next free number
+                LogSUBREQ = (char)216, // 078 (MrpLogToDbService.cs:664); value without evidence: the next free number
             }
 
             /// <summary>
@@ -1474,7 +1525,10 @@ namespace IxbeNo.Core.MFG.EnumConst
                 /// <summary>
                 /// 生产委外日计划
                 /// </summary>
-                kdREMProdSubDayPlan = 12
+                kdREMProdSubDayPlan = 12,
+                RequestSupply = 13, // 078 (SupplyDemandStateRptService.10.cs:86); value without evidence: the next free number
+                TransferInOut = 14, // 078 (PlanSchemaService.cs:148); value without evidence: the next free number
+                UrgentRequirementPlan = 15, // 078 (PlanSchemaService.cs:136); value without evidence: the next free number
             }
         }
 
@@ -1557,6 +1611,8 @@ namespace IxbeNo.Core.MFG.EnumConst
                 RemindFinish = 26, // 079 (MrpAdjustUtil.cs:1495); no value for it in the tree: the next free number
                 RemindStart = 27, // 079 (MrpAdjustUtil.cs:1084); no value for it in the tree: the next free number
                 StockInSupply = 28, // 079 (MrpAdjustUtil.cs:115); no value for it in the tree: the next free number
+                Modify = 29, // 078 (PlanPlatForm/PlanPlatForgaldeRo.cs:744); value without evidence: the next free number
+                Release = 30, // 078 (PlanPlatForm/PlanPlatForgaldeRo.cs:741); value without evidence: the next free number
             }
 
 
@@ -1639,6 +1695,8 @@ namespace IxbeNo.Core.MFG.EnumConst
                 MRP_DSCalc = 98, // 079 (AbstractSupplyDataPolicy.cs:214); no value for it in the tree: the next free number
                 PlanStartTimeBeforeToday = 99, // 079 (MrpDynamicPolicyFactory.cs:347); no value for it in the tree: the next free number
                 STrixon = 100, // 079 (MrpAdjustUtil.cs:1095); no value for it in the tree: the next free number
+                MtrlDs = 101, // 078 (MtrlDSDataSumCalc/LogicUnitImpl/CollectMrpExceptionLogicUnit.cs:414); value without evidence: the next free number
+                NetAdjust = 102, // 078 (MRPOrderDSQuery/OrderEntry/BuildDataAction.cs:341); value without evidence: the next free number
             }
 
         }
@@ -1724,7 +1782,9 @@ namespace IxbeNo.Core.MFG.EnumConst
             APT_MTONo = MtoNo,
             APT_MtrlAttrItem = AuxId,
             APT_Batch = 8, // no evidence for its value: the next free number. (flags)
-            APT_Serial = 16 // no evidence for its value: the next free number. (flags)
+            APT_Serial = 16, // no evidence for its value: the next free number. (flags)
+            AvailableInvPty = 32, // 078 (Reserve/ReserveDataService.5.cs:435); value without evidence: the next free bit
+            OnWayInvPty = 64, // 078 (Reserve/ReserveDataService.5.cs:439); value without evidence: the next free bit
         }
 
         /// <summary>
@@ -1840,6 +1900,9 @@ namespace IxbeNo.Core.MFG.EnumConst
             LotBased = 3,
             ChangeRate = 4, // 079 (CreateDelayDemandByVirtualMtrl.cs:1202); no value for it in the tree: the next free number
             SegmentLotSize = 5, // 079 (CreateDelayDemandBySubsMtrl.cs:1377); no value for it in the tree: the next free number
+            INTEGER = 6, // 078 (Reserve/ReserveDataService.7.cs:282); value without evidence: the next free number
+            Quantitative = 7, // 078 (Reserve/PPBomCreateAction/AbsPPBomCreateLinkAction.cs:861); value without evidence: the next free number
+            SUBSTITUTE = 8, // 078 (ReserveLinkService.10.cs:436); value without evidence: the next free number
         }
 
         /// <summary>
@@ -2554,7 +2617,8 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// <summary>
             /// 匹配价格辅助属性
             /// </summary>
-            KdPriceFlexItem = 3
+            KdPriceFlexItem = 3,
+            PartMatch = 4, // 078 (WriteOffService.cs:435); value without evidence: the next free number
         }
 
         /// <summary>
@@ -2606,6 +2670,8 @@ namespace IxbeNo.Core.MFG.EnumConst
             PICKMTRL = 20, // 080 (PPBOMEdit.cs:1975); value without evidence: the next free number
             BACKFLUSH = 21, // 080 (PPBOMEdit.cs:1976); value without evidence: the next free number
             REPLACE = 22, // 080 (PPBOMEdit.cs:696); value without evidence: the next free number
+            AGENT = 23, // 078 (PlanOrder/ReleaseSubRequest.cs:783); value without evidence: the next free number
+            STATION = 24, // 078 (PlanOrder/ReleaseSubRequest.cs:783); value without evidence: the next free number
         }
 
         /// <summary>
@@ -3374,6 +3440,8 @@ namespace IxbeNo.Core.MFG.EnumConst
             AcceptVirtUMtrl = 16L, // 079 (CreateDelayDemandByVirtualMtrl.cs:113); no value for it in the tree: the next free bit
             GetVirtableUPartMtrl = 32L, // 079 (CreateDelayDemandByVirtualMtrl.cs:783); no value for it in the tree: the next free bit
             SplitedQuery_1 = 64L, // 079 (CreatePLBomPolicy.cs:398); no value for it in the tree: the next free bit
+            ReplacePartRow = 128L, // 078 (PlanOrderService.cs:606); value without evidence: the next free bit
+            SubBomRow = 256L, // 078 (PlanOrderService.cs:602); value without evidence: the next free bit
         }
 
 
@@ -3424,6 +3492,7 @@ namespace IxbeNo.Core.MFG.EnumConst
             KdCreateByMerge = 4,
             MRP = 5, // 079 (CreateNetDemandPolicy.cs:661); no value for it in the tree: the next free number
             MrpCompute = 6, // 079 (ReleaseOrderLogicUnit.cs:276); no value for it in the tree: the next free number
+            Generate = 7, // 078 (MPSScheduleCompute/MPSLogicUnitImpl/BuildScheduleLogicUnit.cs:1176); value without evidence: the next free number
         }
 
 
@@ -4413,6 +4482,16 @@ namespace IxbeNo.Core.MFG.EnumConst
             SMTProduction = 39, // 057 (PlanOrderEdit.5.cs:145); value without evidence: the next free number
             SCLSCDJH = 40, // 057 (PlanOrderSplitForm.cs:351); value without evidence: the next free number
             PPBOM = 41, // 079 (FODataPolicy.cs:299: a store-out organisation releases the demand as PPBOM); no value for it in the tree: the next free number
+            COMMISSION = 42, // 078 (PlanOrder/AbstractBaseRelease.cs:385); value without evidence: the next free number
+            EntrustReservation = 43, // 078 (PlanOrder/ReleaseMo.cs:1430); value without evidence: the next free number
+            INPRODUCE = 44, // 078 (MergeService.cs:678); value without evidence: the next free number
+            INPRODUCEBYECN = 45, // 078 (MergeService.cs:701); value without evidence: the next free number
+            INSUBCON = 46, // 078 (MergeService.cs:691); value without evidence: the next free number
+            INTRUSTPRODUCE = 47, // 078 (MergeService.cs:685); value without evidence: the next free number
+            PRODUCT = 48, // 078 (PlanOrder/AbstractBaseRelease.cs:393); value without evidence: the next free number
+            Plan_Order = 49, // 078 (MPSScheduleCompute/MPSLogicUnitImpl/BuildScheduleLogicUnit.cs:1162); value without evidence: the next free number
+            REM = 50, // 078 (ReleaseService.cs:168); value without evidence: the next free number
+            SelfCombine = 51, // 078 (ReleaseService.cs:52); value without evidence: the next free number
         }
 
         /// <summary>
@@ -4447,6 +4526,7 @@ namespace IxbeNo.Core.MFG.EnumConst
             NOTSUBS = 8, // 079 (NetCalcCsdSubsItem.cs:1236); no value for it in the tree: the next free number
             UnFixed = 9, // 079 (NetCalcCsdSubsItem.cs:1292); no value for it in the tree: the next free number
             Unknow = 10, // 079 (CreateNetDemandPolicy.cs:165); no value for it in the tree: the next free number
+            Replace = 11, // 078 (MrpDSDataService.cs:842); value without evidence: the next free number
         }
 
         /// <summary>
@@ -4756,6 +4836,14 @@ namespace IxbeNo.Core.MFG.EnumConst
             Yield = 15, // 057 (CascadeUpdateBill.cs:685); value without evidence: the next free number
             倒扣 = 16, // 057 (ReverseView.10.cs:315); value without evidence: the next free number
             正扣 = 17, // 057 (ReverseView.10.cs:341); value without evidence: the next free number
+            BeforUseQtyBom = 18, // 078 (CascadeAdj/CascadeCalcLogic/CascadeCalDataManage.cs:764); value without evidence: the next free number
+            BothSide = 19, // 078 (ReserveLinkService.10.cs:468); value without evidence: the next free number
+            DIVISION_BYa1 = 20, // 078 (Reserve/ReserveDataService.7.cs:306); value without evidence: the next free number
+            DenominatorScrapRate = 21, // 078 (CascadeAdjustService.cs:583); value without evidence: the next free number
+            Enu_ScrapRateType2 = 22, // 078 (Reserve/PPBomCreateAction/AbsPPBomCreateLinkAction.cs:878); value without evidence: the next free number
+            MULTIPLY_BY1 = 23, // 078 (Reserve/ReserveDataService.7.cs:382); value without evidence: the next free number
+            MergeBilateralSuffering = 24, // 078 (PlanOrderService.cs:1296); value without evidence: the next free number
+            StandScrapRate = 25, // 078 (CascadeAdjustService.cs:557); value without evidence: the next free number
         }
 
         /// <summary>
@@ -4931,6 +5019,8 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// </summary>
             KdCrossOrgTransfer = 3,
             InternalTransfer = 4, // 079 (CreateNetDemandPolicy.cs:1161); no value for it in the tree: the next free number
+            DemandOrg = 5, // 078 (MPSScheduleCompute/MPSLogicUnitImpl/BuildScheduleLogicUnit.cs:1084); value without evidence: the next free number
+            SupplyOrg = 6, // 078 (MPSScheduleCompute/MPSLogicUnitImpl/BuildScheduleLogicUnit.cs:1080); value without evidence: the next free number
         }
 
         /// <summary>
@@ -5055,6 +5145,10 @@ namespace IxbeNo.Core.MFG.EnumConst
             KdSubtractLoss = 2,
             LExtent = 3, // 057 (PlanOrderEdit.8.cs:337); value without evidence: the next free number
             ONE = 4, // 057 (PlBatchEditPlugIn.4.cs:354); value without evidence: the next free number
+            COMMON = 5, // 078 (IxbeNo.MFG.PLN.App.Core.PlanOrder.SplitService.cs:484); value without evidence: the next free number
+            Formula_1 = 6, // 078 (MasterPlanApproval/MasterPlanApprovalAction/MPAUpdateDataAction.cs:191); value without evidence: the next free number
+            Loss_FormulaOne = 7, // 078 (PlanBillListQuery/BomSynsUpdatePLBomAction/AbstractUpdatePLBomAction.cs:338); value without evidence: the next free number
+            OLDSCRAPRATE = 8, // 078 (MergeService.cs:606); value without evidence: the next free number
         }
 
         /// <summary>
@@ -5100,7 +5194,14 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// <summary>
             /// 抢料预留
             /// </summary>
-            GrabOther = 3
+            GrabOther = 3,
+            AddWriteDown = 4, // 078 (AppBusinessService/WriteDownHelper/TransferOutWriteDownHelper.cs:91); value without evidence: the next free number
+            DirectProductLinkage = 5, // 078 (AppBusinessService/ROWriteDownBusinessService.cs:412); value without evidence: the next free number
+            Driver = 6, // 078 (AppBusinessService/WriteDownHelper/SaleOutStockWriteDownHelper.cs:132); value without evidence: the next free number
+            HeadToEnd = 7, // 078 (AppBusinessService/WriteDownHelper/SCMInStockWriteDownHelper.cs:164); value without evidence: the next free number
+            Normal = 8, // 078 (AppBusinessService/ROWriteDownBusinessService.cs:397); value without evidence: the next free number
+            Reserve = 9, // 078 (AppBusinessService/ROWriteDownBusinessService.cs:434); value without evidence: the next free number
+            WriteDownRO = 10, // 078 (AppBusinessService/WriteDownHelper/InStockWriteDownHelper.cs:138); value without evidence: the next free number
         }
 
         /// <summary>

@@ -106,6 +106,31 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel
 
     public class MrpReserveLinkView : DynamicObjectView
     {
+        // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+        public string BaseDemandUnitId
+        {
+            get { return System.Convert.ToString(this.DataEntity["BaseDemandUnitId"]); }
+            set { this.DataEntity["BaseDemandUnitId"] = value; }
+        }
+
+        public decimal BaseOpenStockQty
+        {
+            get { return this.DataEntity["BaseOpenStockQty"] == null || this.DataEntity["BaseOpenStockQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["BaseOpenStockQty"]); }
+            set { this.DataEntity["BaseOpenStockQty"] = value; }
+        }
+
+        public string Material
+        {
+            get { return System.Convert.ToString(this.DataEntity["Material"]); }
+            set { this.DataEntity["Material"] = value; }
+        }
+
+        public string PkId
+        {
+            get { return System.Convert.ToString(this.DataEntity["PkId"]); }
+            set { this.DataEntity["PkId"] = value; }
+        }
+
         public MrpReserveLinkView(DynamicObject obj) : base(obj) { }
 
         public static implicit operator MrpReserveLinkView(DynamicObject obj)
@@ -311,6 +336,31 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel
 
         public class Entity : DynamicObjectView
         {
+            // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+            public long ConsumPriority
+            {
+                get { return this.DataEntity["ConsumPriority"] == null || this.DataEntity["ConsumPriority"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["ConsumPriority"]); }
+                set { this.DataEntity["ConsumPriority"] = value; }
+            }
+
+            public decimal GenerateId
+            {
+                get { return this.DataEntity["GenerateId"] == null || this.DataEntity["GenerateId"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["GenerateId"]); }
+                set { this.DataEntity["GenerateId"] = value; }
+            }
+
+            public long Id
+            {
+                get { return this.DataEntity["Id"] == null || this.DataEntity["Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["Id"]); }
+                set { this.DataEntity["Id"] = value; }
+            }
+
+            public string SupplyBillNO
+            {
+                get { return System.Convert.ToString(this.DataEntity["SupplyBillNO"]); }
+                set { this.DataEntity["SupplyBillNO"] = value; }
+            }
+
             public Entity(DynamicObject obj) : base(obj) { }
 
             public static implicit operator Entity(DynamicObject obj)

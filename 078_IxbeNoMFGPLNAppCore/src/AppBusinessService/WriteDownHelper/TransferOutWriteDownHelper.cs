@@ -3,7 +3,6 @@ using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.MFG.App;
-using IxbeNo.MFG.Utils.CommonExcuteService.WriteDown;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.EnumConst;
 using System;
@@ -11,7 +10,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Text;
-using IxbeNo.Core.MFG.ParamOption;
 using IxbeNo.Core.MFG.Common;
 
 namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService.WriteDownHelper

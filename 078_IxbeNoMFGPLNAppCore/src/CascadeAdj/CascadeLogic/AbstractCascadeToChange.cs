@@ -5,6 +5,7 @@ using Kingdee.BOS;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.Operation;
+using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Metadata.ConvertElement;
 using Kingdee.BOS.Core.Validation;
 using Kingdee.BOS.Orm;

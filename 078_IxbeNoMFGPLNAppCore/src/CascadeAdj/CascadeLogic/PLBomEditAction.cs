@@ -15,19 +15,12 @@ using IxbeNo.Core.BD;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.EnumConst;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.Core.MFG.Enums;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.App;
-using IxbeNo.MFG.App.Core;
-using IxbeNo.MFG.PLN.App.Core.CascadeAdj.Common;
 using IxbeNo.MFG.ServiceHelper;
-using IxbeNo.MFG.ServiceHelper.PLN.CascadeAdj;
 using System.Collections.Generic;
 using System.Linq;
-using IxbeNo.MFG.ServiceHelper.ENG.BOM;
 using Kingdee.BOS.Util;
-using IxbeNo.MFG.PLN.App.Core.MrpModel;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.MRPRun.CascadeAdj;
 using IxbeNo.MFG.PLN.App.Core.CascadeAdj;
 
 namespace IxbeNo.MFG.PLN.App.Core.CascadeAdj.CascadeLogic
@@ -164,7 +157,7 @@ namespace IxbeNo.MFG.PLN.App.Core.CascadeAdj.CascadeLogic
                         decimal newStdQty = ajdRow.GetDynamicValue<decimal>("ABaseAdjustQty");
                         var newNumerator = 1L;
                         var newDemoninator = 1L;
-                        AppServiceContext.CommonService.GetDecimalGcb(newStdQty, decStdQty, ref newNumerator, ref newDemoninator);
+                        AppServiceContext.CommonService.GetDecimalGcb(newStdQty, decStdQty, out newNumerator, out newDemoninator);
 
                         // The new quantity replaces the base standard quantity and the ratio is
                         // rewritten from it. MustQty and NeedQty are not recalculated on this

@@ -8,7 +8,6 @@ using Kingdee.BOS.Core.Metadata;
 
 using IxbeNo.MFG.Contracts.PRD;
 using System.Collections;
-using Kingdee.BOS.Core.Metadata.ElementSubClass;
 using IxbeNo.Core.BD;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Core.Bill;

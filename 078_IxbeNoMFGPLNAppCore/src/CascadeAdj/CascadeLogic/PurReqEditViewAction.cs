@@ -9,8 +9,6 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.MFG.App;
-using IxbeNo.MFG.App.BSAssistantService;
-using IxbeNo.MFG.PLN.Common.BusinessEntity.CommonParam;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -9,7 +9,6 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.Core.MFG.GeneralTemplate.App;
 using IxbeNo.MFG.App;
 using KDSystem = Kingdee.BOS.Resource.SubSystemType;
 

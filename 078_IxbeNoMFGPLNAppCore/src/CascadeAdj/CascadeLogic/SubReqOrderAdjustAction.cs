@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Kingdee.BOS.BusinessEntity.BillType;
 using Kingdee.BOS.Core.DynamicForm;
-using Kingdee.BOS.Core.EntityDataModel;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm;
@@ -75,10 +74,10 @@ namespace IxbeNo.MFG.PLN.App.Core.CascadeAdj.CascadeLogic
 				// The indexer throws if an adjustment row points at an order id that did not load,
 				// so every ARelationInterId must match an existing order.
 				subReq = dicSubReqInfos[did];
-				string billTypeId = subReq.GetDynamicValue("BillType_Id", null);
+				string billTypeId = subReq.GetDynamicValue<string>("BillType_Id", null);
 				//过滤
 				//已审核且单据类型不在计划入参中的单据才走变更单
-				if (subReq.GetDynamicValue("DocumentStatus", null).EqualsIgnoreCase("C")
+				if (subReq.GetDynamicValue<string>("DocumentStatus", null).EqualsIgnoreCase("C")
 					&& !lstAllowBillType.Any(p => p.Id.EqualsIgnoreCase(billTypeId)))
 				{
 					lstAdjData.Add(billrow);
@@ -109,7 +108,7 @@ namespace IxbeNo.MFG.PLN.App.Core.CascadeAdj.CascadeLogic
 				return;
 			}
 			//把调整行转成字典
-			Dictionary<string, DynamicObject> adjRows = lstAjdRows.ToDictionary(p => p.GetDynamicValue("ARelationInterId", null) + "_" + p.GetDynamicValue("ARelationEntryId", null));
+			Dictionary<string, DynamicObject> adjRows = lstAjdRows.ToDictionary(p => p.GetDynamicValue<string>("ARelationInterId", null) + "_" + p.GetDynamicValue<string>("ARelationEntryId", null));
 			foreach (DynamicObject changeBill in lstChangeBillData)
 			{
 				//先处理改单的调整
@@ -121,18 +120,18 @@ namespace IxbeNo.MFG.PLN.App.Core.CascadeAdj.CascadeLogic
 				foreach (DynamicObject entityRow in lstInfo)
 				{
 					//变更类型
-					var changeType = entityRow.GetDynamicValue("ChangeType", null);
+					var changeType = entityRow.GetDynamicValue<string>("ChangeType", null);
 					//新增行跳过
 					if (changeType.EqualsIgnoreCase("1"))
 					{
 						continue;
 					}
-					string source = string.Format("{0}_{1}", entityRow.GetDynamicValue("SubReqId", null), entityRow.GetDynamicValue("SubReqEntryId", null));
+					string source = string.Format("{0}_{1}", entityRow.GetDynamicValue<string>("SubReqId", null), entityRow.GetDynamicValue<string>("SubReqEntryId", null));
 					DynamicObject adjrow = null;
 					if (adjRows.TryGetValue(source, out adjrow))
 					{
 						//调整类型
-						string adjType = adjrow.GetDynamicValue("AdjType", null);
+						string adjType = adjrow.GetDynamicValue<string>("AdjType", null);
 						if (adjType == "C")
 						{
 							//变更类型为2的行直接删除该行分录，否则将改单的变更类型改为删除
@@ -222,20 +221,20 @@ namespace IxbeNo.MFG.PLN.App.Core.CascadeAdj.CascadeLogic
 				return;
 			}
 			//把调整行转成字典
-			Dictionary<string, DynamicObject> adjRows = lstAjdRows.ToDictionary(p => p.GetDynamicValue("ARelationInterId", null) + "_" + p.GetDynamicValue("ARelationEntryId", null));
+			Dictionary<string, DynamicObject> adjRows = lstAjdRows.ToDictionary(p => p.GetDynamicValue<string>("ARelationInterId", null) + "_" + p.GetDynamicValue<string>("ARelationEntryId", null));
 			foreach (DynamicObject dataRow in operationResult.SuccessDataEnity)
 			{
 				var entity = dataRow["Entity"] as DynamicObjectCollection;
 				foreach (DynamicObject entityRow in entity)
 				{
 
-					var source = string.Format("{0}_{1}", entityRow.GetDynamicValue("SubReqId", null), entityRow.GetDynamicValue("SubReqEntryId", null));
+					var source = string.Format("{0}_{1}", entityRow.GetDynamicValue<string>("SubReqId", null), entityRow.GetDynamicValue<string>("SubReqEntryId", null));
 					DynamicObject adjrow = null;
 					if (adjRows.TryGetValue(source, out adjrow))
 					{
 						// Stores the change bill number and line sequence, for example "BN001/3",
 						// so the adjustment row points at the change line that handles it.
-						adjrow["AdjBillInfo"] = dataRow.GetDynamicValue("BillNo", null) + "/" + entityRow.GetDynamicValue("Seq", null);
+						adjrow["AdjBillInfo"] = dataRow.GetDynamicValue<string>("BillNo", null) + "/" + entityRow.GetDynamicValue<string>("Seq", null);
 						adjrow["ChangeFormId_Id"] = this.ChangeBillFormdId;
 						adjrow["ChangeBillId"] = dataRow["Id"];
 						adjrow["ChangeEntryId"] = entityRow["Id"];

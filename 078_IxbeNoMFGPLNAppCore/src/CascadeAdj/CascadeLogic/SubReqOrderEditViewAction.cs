@@ -2,7 +2,6 @@ using Kingdee.BOS;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Kingdee.BOS.BusinessEntity.BillAssociation;
 using Kingdee.BOS.BusinessEntity.BillType;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.Bill;
@@ -15,10 +14,8 @@ using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.ServiceHelper;
-using IxbeNo.Core.Argument;
 using IxbeNo.MFG.App;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.Core.MFG.Plugin.DynamicForm;
 using IxbeNo.MFG.ServiceHelper;
 namespace IxbeNo.MFG.PLN.App.Core.CascadeAdj.CascadeLogic
 {
@@ -65,10 +62,10 @@ namespace IxbeNo.MFG.PLN.App.Core.CascadeAdj.CascadeLogic
 				long did = billrow.GetDynamicValue("ARelationInterId", 0L);
 				// The indexer throws if the adjustment references an order that did not load.
 				subReq = dicSubReqInfos[did];
-				string billTypeId = subReq.GetDynamicValue("BillType_Id", null);
+				string billTypeId = subReq.GetDynamicValue<string>("BillType_Id", null);
 				//过滤
 				//未审核且单据类型不在计划入参中的单据
-				if (!subReq.GetDynamicValue("DocumentStatus", null).EqualsIgnoreCase("C")
+				if (!subReq.GetDynamicValue<string>("DocumentStatus", null).EqualsIgnoreCase("C")
 					&& !lstAllowBillType.Any(p => p.Id.EqualsIgnoreCase(billTypeId)))
 				{
 					lstAdjData.Add(billrow);
@@ -102,7 +99,7 @@ namespace IxbeNo.MFG.PLN.App.Core.CascadeAdj.CascadeLogic
 
 				var entity = model["TreeEntity"] as DynamicObjectCollection;//对应子项订单单据的单据体
 				var entityDict = entity.ToDictionary(p => p.GetDynamicValue("Id", 0L));
-				string adjType = adjust.GetDynamicValue("AdjType", null);//调整类型
+				string adjType = adjust.GetDynamicValue<string>("AdjType", null);//调整类型
 				long entryId = adjust.GetDynamicValue("ARelationEntryId", 0L);//对应单据体行ID
 				// Throws if the adjusted entry id is not present in the view's tree entity.
 				var entityRow = entityDict[entryId];//单据体当前行

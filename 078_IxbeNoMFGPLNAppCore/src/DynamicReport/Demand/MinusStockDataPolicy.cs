@@ -12,11 +12,8 @@ using Kingdee.BOS.Util;
 using Kingdee.BOS.Core.Metadata.ConvertElement.ServiceArgs;
 using Kingdee.BOS.Core.Metadata;
 using IxbeNo.Core.MFG.EnumConst;
-using IxbeNo.Core.MFG.MRP.ParamOption;
 using Kingdee.BOS.Core.CommonFilter;
-using IxbeNo.Core.MFG.Common.CommonFilter;
 using IxbeNo.MFG.App;
-using IxbeNo.Core.MFG.UTIL;
 using IxbeNo.Core.MFG.EntityHelper;
 
 namespace IxbeNo.MFG.PLN.App.Core.DynamicReport.Demand

@@ -14,15 +14,7 @@ using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.MFG.App;
-using IxbeNo.MFG.App.Core;
-using IxbeNo.MFG.App.Const;
-using IxbeNo.MFG.App.Core.DynamicReport.Prd;
 using IxbeNo.MFG.PLN.App.MrpModel;
-using IxbeNo.MFG.Contracts.App.Report;
-using Kingdee.BOS.App.Param;
-using IxbeNo.MFG.PLN.App.Core.DynamicReport.Pur;
-using IxbeNo.MFG.Common.BusinessEntity.Prd;
-using IxbeNo.MFG.Common.BusinessEntity.Pur;
 
 
 namespace IxbeNo.MFG.PLN.App.Core.DynamicReport.Demand

@@ -2,8 +2,6 @@ using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Metadata.QueryElement;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Util;
-using IxbeNo.MFG.App.Core;
-using IxbeNo.MFG.Contracts.App.Report;
 using IxbeNo.MFG.PLN.App.MrpModel;
 using System;
 using System.Collections.Generic;

@@ -5,9 +5,6 @@ using Kingdee.BOS.Core.Metadata.QueryElement;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Util;
 using IxbeNo.MFG.App;
-using IxbeNo.MFG.App.Const;
-using IxbeNo.MFG.App.Core;
-using IxbeNo.MFG.Contracts.App.Report;
 using IxbeNo.MFG.PLN.App.MrpModel;
 using String = System.String;
 

@@ -1,7 +1,5 @@
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Util;
-using IxbeNo.MFG.App.Core;
-using IxbeNo.MFG.Contracts.App.Report;
 using IxbeNo.MFG.PLN.App.MrpModel;
 using System;
 using System.Collections.Generic;

@@ -6,7 +6,6 @@ using Kingdee.BOS.Core.Metadata.ControlElement;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.MFG.PLN.Common.App.Core;
 using System.Collections.Generic;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using IxbeNo.Core.MFG;

@@ -5,7 +5,6 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.MFG.App;
-using IxbeNo.MFG.PLN.Common.App.Core;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -4,7 +4,6 @@ using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.MFG.PLN.Common.App.Core;
 using System.Collections.Generic;
 
 namespace IxbeNo.MFG.PLN.App.Core.DynamicReport.Demand

@@ -9,8 +9,6 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using static IxbeNo.MFG.PLN.App.Core.MrpModelService;
-using IxbeNo.MFG.PLN.App.MrpModel.DynamicReport;
-using IxbeNo.MFG.PLN.App.Supply.Reports;
 
 namespace IxbeNo.MFG.PLN.App.Core.DynamicReport.Supply
 {

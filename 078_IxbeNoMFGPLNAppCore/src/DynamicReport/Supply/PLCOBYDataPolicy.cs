@@ -8,8 +8,6 @@ using Kingdee.BOS.Core.Report.PlugIn.Args;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using static IxbeNo.MFG.PLN.App.Core.MrpModelService;
-using IxbeNo.MFG.PLN.App.MrpModel.DynamicReport;
-using IxbeNo.MFG.PLN.App.Supply.Reports;
 
 namespace IxbeNo.MFG.PLN.App.Core.DynamicReport.Supply
 {

@@ -12,8 +12,6 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EntityHelper;
 using static IxbeNo.MFG.PLN.App.Core.MrpModelService;
-using IxbeNo.MFG.PLN.App.MrpModel.DynamicReport;
-using IxbeNo.MFG.PLN.App.Supply.Reports;
 
 namespace IxbeNo.MFG.PLN.App.Core.DynamicReport.Supply
 {

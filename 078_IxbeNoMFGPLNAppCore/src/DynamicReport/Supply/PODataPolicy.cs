@@ -7,8 +7,6 @@ using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.Core.Report.PlugIn.Args;
 using Kingdee.BOS.Orm.DataEntity;
 using static IxbeNo.MFG.PLN.App.Core.MrpModelService;
-using IxbeNo.MFG.PLN.App.MrpModel.DynamicReport;
-using IxbeNo.MFG.PLN.App.Supply.Reports;
 
 namespace IxbeNo.MFG.PLN.App.Core.DynamicReport.Supply
 {

@@ -90,25 +90,25 @@ namespace IxbeNo.MFG.PLN.App.Core.DynamicReport.Supply
                 // Items are appended to the base list, so the base columns stay first and every
                 // alias here must match the shared result layout.
                 List<string> items = base.SelectedItems;
-                items.Add(string.Format("{0} AS {1}", "FBillNo", this.ResultStandar.BillNo));
+                items.Add(string.Format("{0} AS {1}", "FBillNo", ResultStandar.BillNo));
 
                 //单据需要单据行分录处理，filed,别名
-                items.Add(string.Format("{0} AS {1}", "FEntity_FSeq", this.ResultStandar.Seq));
-                items.Add(string.Format("{0} AS {1}", "FID", this.ResultStandar.Id));
-                items.Add(string.Format("{0} AS {1}", "FEntity_FEntryID", this.ResultStandar.EntryId));
-                items.Add(string.Format("{0} AS {1}", "FMtoNo", this.ResultStandar.MtoNo));
-                items.Add(string.Format("{0} AS {1}", "FBOMNoId", this.ResultStandar.BomId));
-                items.Add(string.Format("{0} AS {1}", "FAuxpropId", this.ResultStandar.AuxPropId));
-                items.Add(string.Format("{0} AS {1}", "FBaseUnitId", this.ResultStandar.BaseUnitId));
-                items.Add(string.Format("{0} AS {1}", "FDocumentStatus", this.ResultStandar.DocumentStatus));
+                items.Add(string.Format("{0} AS {1}", "FEntity_FSeq", ResultStandar.Seq));
+                items.Add(string.Format("{0} AS {1}", "FID", ResultStandar.Id));
+                items.Add(string.Format("{0} AS {1}", "FEntity_FEntryID", ResultStandar.EntryId));
+                items.Add(string.Format("{0} AS {1}", "FMtoNo", ResultStandar.MtoNo));
+                items.Add(string.Format("{0} AS {1}", "FBOMNoId", ResultStandar.BomId));
+                items.Add(string.Format("{0} AS {1}", "FAuxpropId", ResultStandar.AuxPropId));
+                items.Add(string.Format("{0} AS {1}", "FBaseUnitId", ResultStandar.BaseUnitId));
+                items.Add(string.Format("{0} AS {1}", "FDocumentStatus", ResultStandar.DocumentStatus));
                 //别名
-                items.Add(string.Format("{0} AS {1}", "FREQSTOCKBASEQTY", this.ResultStandar.BusinessQty));
+                items.Add(string.Format("{0} AS {1}", "FREQSTOCKBASEQTY", ResultStandar.BusinessQty));
                 // Executed quantity is fixed at zero for requisitions; only the open balance
                 // counts as supply.
-                items.Add(string.Format("{0} AS {1}", "0", this.ResultStandar.ExcuteQty));
+                items.Add(string.Format("{0} AS {1}", "0", ResultStandar.ExcuteQty));
                 // Open supply is the requested stock quantity less what has already been ordered,
                 // e.g. 100 requested and 30 ordered leaves 70.
-                items.Add(string.Format("{0} AS {1}", "FREQSTOCKBASEQTY - FORDERSTOCKJNBASEQTY", this.ResultStandar.SupplyQty));
+                items.Add(string.Format("{0} AS {1}", "FREQSTOCKBASEQTY - FORDERSTOCKJNBASEQTY", ResultStandar.SupplyQty));
 
                 return items;
             }

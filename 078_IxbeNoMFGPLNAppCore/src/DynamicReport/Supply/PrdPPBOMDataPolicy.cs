@@ -107,21 +107,21 @@ namespace IxbeNo.MFG.PLN.App.Core.DynamicReport.Supply
             {
                 // Base columns stay first; aliases must follow the shared result layout.
                 List<string> items = base.SelectedItems;
-                items.Add(string.Format("{0} AS {1}", "FBillNo", this.ResultStandar.BillNo));
+                items.Add(string.Format("{0} AS {1}", "FBillNo", ResultStandar.BillNo));
 
                 //单据需要单据行分录处理，filed,别名
-                items.Add(string.Format("{0} AS {1}", "FEntity_FSeq", this.ResultStandar.Seq));
-                items.Add(string.Format("{0} AS {1}", "FID", this.ResultStandar.Id));
-                items.Add(string.Format("{0} AS {1}", "FEntity_FEntryID", this.ResultStandar.EntryId));
-                items.Add(string.Format("{0} AS {1}", "FMTONO", this.ResultStandar.MtoNo));
-                items.Add(string.Format("{0} AS {1}", "FBomId2", this.ResultStandar.BomId));
-                items.Add(string.Format("{0} AS {1}", "FAuxPropID", this.ResultStandar.AuxPropId));
-                items.Add(string.Format("{0} AS {1}", "FBaseUnitID1", this.ResultStandar.BaseUnitId));
-                items.Add(string.Format("{0} AS {1}", "FDocumentStatus", this.ResultStandar.DocumentStatus));
+                items.Add(string.Format("{0} AS {1}", "FEntity_FSeq", ResultStandar.Seq));
+                items.Add(string.Format("{0} AS {1}", "FID", ResultStandar.Id));
+                items.Add(string.Format("{0} AS {1}", "FEntity_FEntryID", ResultStandar.EntryId));
+                items.Add(string.Format("{0} AS {1}", "FMTONO", ResultStandar.MtoNo));
+                items.Add(string.Format("{0} AS {1}", "FBomId2", ResultStandar.BomId));
+                items.Add(string.Format("{0} AS {1}", "FAuxPropID", ResultStandar.AuxPropId));
+                items.Add(string.Format("{0} AS {1}", "FBaseUnitID1", ResultStandar.BaseUnitId));
+                items.Add(string.Format("{0} AS {1}", "FDocumentStatus", ResultStandar.DocumentStatus));
                 //别名
-                items.Add(string.Format("{0} AS {1}", "FBasePickedQty-FBaseGoodReturnQty-FBaseIncDefectReturnQty-FBasePrcDefectReturnQty", this.ResultStandar.BusinessQty));
-                items.Add(string.Format("{0} AS {1}", "0", this.ResultStandar.ExcuteQty));
-                items.Add(string.Format("{0} AS {1}", "FBasePickedQty-FBaseGoodReturnQty-FBaseIncDefectReturnQty-FBasePrcDefectReturnQty", this.ResultStandar.SupplyQty));
+                items.Add(string.Format("{0} AS {1}", "FBasePickedQty-FBaseGoodReturnQty-FBaseIncDefectReturnQty-FBasePrcDefectReturnQty", ResultStandar.BusinessQty));
+                items.Add(string.Format("{0} AS {1}", "0", ResultStandar.ExcuteQty));
+                items.Add(string.Format("{0} AS {1}", "FBasePickedQty-FBaseGoodReturnQty-FBaseIncDefectReturnQty-FBasePrcDefectReturnQty", ResultStandar.SupplyQty));
 
                 return items;
             }

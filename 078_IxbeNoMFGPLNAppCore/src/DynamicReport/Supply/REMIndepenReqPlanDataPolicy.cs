@@ -72,23 +72,23 @@ namespace IxbeNo.MFG.PLN.App.Core.DynamicReport.Supply
             {
                 // Base columns stay first; aliases must follow the shared result layout.
                 List<string> items = base.SelectedItems;
-                items.Add(string.Format("{0} AS {1}", "FBillNo", this.ResultStandar.BillNo));
+                items.Add(string.Format("{0} AS {1}", "FBillNo", ResultStandar.BillNo));
 
                 //单据需要单据行分录处理，filed,别名
-                items.Add(string.Format("{0} AS {1}", "''", this.ResultStandar.Seq));
-                items.Add(string.Format("{0} AS {1}", "FID", this.ResultStandar.Id));
-                items.Add(string.Format("{0} AS {1}", "0", this.ResultStandar.EntryId));
-                items.Add(string.Format("{0} AS {1}", "FPlanTraceNo", this.ResultStandar.MtoNo));
-                items.Add(string.Format("{0} AS {1}", "FBomId", this.ResultStandar.BomId));
-                items.Add(string.Format("{0} AS {1}", "FSecondaryAttri", this.ResultStandar.AuxPropId));
-                items.Add(string.Format("{0} AS {1}", "FBaseUnitId", this.ResultStandar.BaseUnitId));
-                items.Add(string.Format("{0} AS {1}", "FDocumentStatus", this.ResultStandar.DocumentStatus));
+                items.Add(string.Format("{0} AS {1}", "''", ResultStandar.Seq));
+                items.Add(string.Format("{0} AS {1}", "FID", ResultStandar.Id));
+                items.Add(string.Format("{0} AS {1}", "0", ResultStandar.EntryId));
+                items.Add(string.Format("{0} AS {1}", "FPlanTraceNo", ResultStandar.MtoNo));
+                items.Add(string.Format("{0} AS {1}", "FBomId", ResultStandar.BomId));
+                items.Add(string.Format("{0} AS {1}", "FSecondaryAttri", ResultStandar.AuxPropId));
+                items.Add(string.Format("{0} AS {1}", "FBaseUnitId", ResultStandar.BaseUnitId));
+                items.Add(string.Format("{0} AS {1}", "FDocumentStatus", ResultStandar.DocumentStatus));
                 //别名
-                items.Add(string.Format("{0} AS {1}", "FBaseNeedQty", this.ResultStandar.BusinessQty));
-                items.Add(string.Format("{0} AS {1}", "0", this.ResultStandar.ExcuteQty));
+                items.Add(string.Format("{0} AS {1}", "FBaseNeedQty", ResultStandar.BusinessQty));
+                items.Add(string.Format("{0} AS {1}", "0", ResultStandar.ExcuteQty));
                 // Open supply is the need quantity less what has already been arranged, e.g. 80
                 // needed and 20 arranged leaves 60.
-                items.Add(string.Format("{0} AS {1}", "FBaseNeedQty-FBaseArrangeFrancisQty", this.ResultStandar.SupplyQty));
+                items.Add(string.Format("{0} AS {1}", "FBaseNeedQty-FBaseArrangeFrancisQty", ResultStandar.SupplyQty));
 
                 return items;
             }

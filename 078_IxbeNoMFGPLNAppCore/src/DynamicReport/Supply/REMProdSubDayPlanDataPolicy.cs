@@ -63,23 +63,23 @@ namespace IxbeNo.MFG.PLN.App.Core.DynamicReport.Supply
             {
                 // Base columns stay first; aliases must follow the shared result layout.
                 List<string> items = base.SelectedItems;
-                items.Add(string.Format("{0} AS {1}", "FBillNo", this.ResultStandar.BillNo));
+                items.Add(string.Format("{0} AS {1}", "FBillNo", ResultStandar.BillNo));
 
                 //单据需要单据行分录处理，filed,别名
-                items.Add(string.Format("{0} AS {1}", "FEntity_FSEQ", this.ResultStandar.Seq));
-                items.Add(string.Format("{0} AS {1}", "FID", this.ResultStandar.Id));
-                items.Add(string.Format("{0} AS {1}", "FEntity_FEntryID", this.ResultStandar.EntryId));
-                items.Add(string.Format("{0} AS {1}", "FPlanTraceNo", this.ResultStandar.MtoNo));
-                items.Add(string.Format("{0} AS {1}", "FBomId", this.ResultStandar.BomId));
-                items.Add(string.Format("{0} AS {1}", "FAuxProperty", this.ResultStandar.AuxPropId));
-                items.Add(string.Format("{0} AS {1}", "FBaseUnitID", this.ResultStandar.BaseUnitId));
-                items.Add(string.Format("{0} AS {1}", "FDocumentStatus", this.ResultStandar.DocumentStatus));
+                items.Add(string.Format("{0} AS {1}", "FEntity_FSEQ", ResultStandar.Seq));
+                items.Add(string.Format("{0} AS {1}", "FID", ResultStandar.Id));
+                items.Add(string.Format("{0} AS {1}", "FEntity_FEntryID", ResultStandar.EntryId));
+                items.Add(string.Format("{0} AS {1}", "FPlanTraceNo", ResultStandar.MtoNo));
+                items.Add(string.Format("{0} AS {1}", "FBomId", ResultStandar.BomId));
+                items.Add(string.Format("{0} AS {1}", "FAuxProperty", ResultStandar.AuxPropId));
+                items.Add(string.Format("{0} AS {1}", "FBaseUnitID", ResultStandar.BaseUnitId));
+                items.Add(string.Format("{0} AS {1}", "FDocumentStatus", ResultStandar.DocumentStatus));
                 //别名
-                items.Add(string.Format("{0} AS {1}", "FBasePlanQty", this.ResultStandar.BusinessQty));
-                items.Add(string.Format("{0} AS {1}", "0", this.ResultStandar.ExcuteQty));
+                items.Add(string.Format("{0} AS {1}", "FBasePlanQty", ResultStandar.BusinessQty));
+                items.Add(string.Format("{0} AS {1}", "0", ResultStandar.ExcuteQty));
                 // Open supply is planned quantity less rushed-back quantity, e.g. 30 planned and
                 // 10 rushed back leaves 20.
-                items.Add(string.Format("{0} AS {1}", "FBasePlanQty-FBaseRushBackQty", this.ResultStandar.SupplyQty));
+                items.Add(string.Format("{0} AS {1}", "FBasePlanQty-FBaseRushBackQty", ResultStandar.SupplyQty));
                 
                 return items;
             }

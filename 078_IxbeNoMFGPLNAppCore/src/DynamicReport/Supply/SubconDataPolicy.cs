@@ -102,23 +102,23 @@ namespace IxbeNo.MFG.PLN.App.Core.DynamicReport.Supply
             {
                 // Base columns stay first; aliases must follow the shared result layout.
                 List<string> items = base.SelectedItems;
-                items.Add(string.Format("{0} AS {1}", "FBillNo", this.ResultStandar.BillNo));
+                items.Add(string.Format("{0} AS {1}", "FBillNo", ResultStandar.BillNo));
 
                 //单据需要单据行分录处理，filed,别名
-                items.Add(string.Format("{0} AS {1}", "FTreeEntity_FSeq", this.ResultStandar.Seq));
-                items.Add(string.Format("{0} AS {1}", "FID", this.ResultStandar.Id));
-                items.Add(string.Format("{0} AS {1}", "FTreeEntity_FEntryId", this.ResultStandar.EntryId));
-                items.Add(string.Format("{0} AS {1}", "FMTONO", this.ResultStandar.MtoNo));
-                items.Add(string.Format("{0} AS {1}", "FBomId", this.ResultStandar.BomId));
-                items.Add(string.Format("{0} AS {1}", "FAuxPropID", this.ResultStandar.AuxPropId));
-                items.Add(string.Format("{0} AS {1}", "FBaseUnitId", this.ResultStandar.BaseUnitId));
-                items.Add(string.Format("{0} AS {1}", "FDocumentStatus", this.ResultStandar.DocumentStatus));
+                items.Add(string.Format("{0} AS {1}", "FTreeEntity_FSeq", ResultStandar.Seq));
+                items.Add(string.Format("{0} AS {1}", "FID", ResultStandar.Id));
+                items.Add(string.Format("{0} AS {1}", "FTreeEntity_FEntryId", ResultStandar.EntryId));
+                items.Add(string.Format("{0} AS {1}", "FMTONO", ResultStandar.MtoNo));
+                items.Add(string.Format("{0} AS {1}", "FBomId", ResultStandar.BomId));
+                items.Add(string.Format("{0} AS {1}", "FAuxPropID", ResultStandar.AuxPropId));
+                items.Add(string.Format("{0} AS {1}", "FBaseUnitId", ResultStandar.BaseUnitId));
+                items.Add(string.Format("{0} AS {1}", "FDocumentStatus", ResultStandar.DocumentStatus));
                 //别名
-                items.Add(string.Format("{0} AS {1}", "FBaseUnitQty", this.ResultStandar.BusinessQty));
-                items.Add(string.Format("{0} AS {1}", "0", this.ResultStandar.ExcuteQty));
+                items.Add(string.Format("{0} AS {1}", "FBaseUnitQty", ResultStandar.BusinessQty));
+                items.Add(string.Format("{0} AS {1}", "0", ResultStandar.ExcuteQty));
                 // Open supply is yield quantity less quantity already chosen for purchase, e.g.
                 // 120 yield and 50 chosen leaves 70. It differs from the business quantity column.
-                items.Add(string.Format("{0} AS {1}", "FBaseYieldQty-FBasePurSelQty", this.ResultStandar.SupplyQty));
+                items.Add(string.Format("{0} AS {1}", "FBaseYieldQty-FBasePurSelQty", ResultStandar.SupplyQty));
                 return items;
             }
         }

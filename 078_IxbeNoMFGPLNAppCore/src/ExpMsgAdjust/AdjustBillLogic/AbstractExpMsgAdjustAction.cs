@@ -499,7 +499,7 @@ namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic
             // Primary keys are assigned before saving. SplitSaveData is then given records that
             // already carry their ids.
             AppServiceContext.DBService.AutoSetPrimaryKey(this._context, lstRecord.ToArray(), objType);
-            MFGDataManagerUtil.SplitSaveData(this._context, lstRecord, objType);
+            MFGDataManagerUtil.SplitSaveData(this._context, lstRecord, objType, true);
 
         }
         /// <summary>

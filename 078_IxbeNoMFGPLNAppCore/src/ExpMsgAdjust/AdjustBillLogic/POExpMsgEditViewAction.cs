@@ -223,7 +223,7 @@ namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic
             if (ListUtils.IsEmpty(lstData))
             { return; }
 
-            IBusinessFlowTrackerService service = ServiceHelper.GetService<IBusinessFlowTrackerService>();
+            IBusinessFlowTrackerService service = Kingdee.BOS.App.ServiceHelper.GetService<IBusinessFlowTrackerService>();
             service.Audit(this._context, lstData.ToArray(), this.billMetaData.BusinessInfo, OperateOption.Create());
         } 
 

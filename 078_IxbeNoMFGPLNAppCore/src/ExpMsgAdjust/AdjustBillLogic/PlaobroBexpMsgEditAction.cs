@@ -16,6 +16,7 @@ using IxbeNo.MFG.App;
 using IxbeNo.MFG.Contracts.PLN;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
 using IxbeNo.Core.MFG.EnumConst;
+using Enums = IxbeNo.Core.MFG.EnumConst.Enums;
 
 namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic
 {

@@ -1,17 +1,11 @@
 using Kingdee.BOS.Core.DynamicForm.Operation;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
-using IxbeNo.MFG.Contracts.PLN.ExpMsgAdjust;
 using IxbeNo.Core.MFG.EntityHelper;
 using Kingdee.BOS;
-using IxbeNo.MFG.Contracts.PLN.ExpMsgAdjustPara;
-using IxbeNo.Core.MFG.Const;
-using IxbeNo.Core.MFG.Common.BusinessEntity.PLN;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Contracts;
-using IxbeNo.MFG.PLN.Common.Core.ExpMsgAdjust;
 using Kingdee.BOS.Util;
-using IxbeNo.MFG.Common.BusinessEntity.Enums;
 namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustEntry
 {
     /// <summary>

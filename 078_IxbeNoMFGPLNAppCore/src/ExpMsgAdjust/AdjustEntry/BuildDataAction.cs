@@ -952,7 +952,7 @@ WHERE
                     // for example ExpMsg from DExpMsg. Reference objects are skipped and reloaded
                     // later by id.
                     var drPropertyName = $"D{p.Name}";
-                    if (dEntry.DynamicObjectType.Properties.TryGetValue(drPropertyName, ref entryPro))
+                    if (dEntry.DynamicObjectType.Properties.TryGetValue(drPropertyName, out entryPro))
                     {
                         var value = entryPro.GetValue(dEntry);
                         if (p.PropertyType.Name.Equals("Boolean"))

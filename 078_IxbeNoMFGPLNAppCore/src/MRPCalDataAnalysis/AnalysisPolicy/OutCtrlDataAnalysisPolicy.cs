@@ -4,18 +4,12 @@ using Kingdee.BOS.Authentication;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Orm.DataEntity.ComplexQueryEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.EnumConst;
 using IxbeNo.Core.MFG.Utils;
-using IxbeNo.MFG.App.Core.MRP.AnalysisPolicy;
-using IxbeNo.MFG.PLN.App.Core.MRP.Analysis.Helper;
-using IxbeNo.MFG.PLN.App.Core.MRP.Utils;
-using IxbeNo.MFG.PLN.BusinessEntity.MOTask;
-using IxbeNo.MFG.PLN.BusinessEntity.MRP;
 using System;
 using System.Collections.Generic;
 

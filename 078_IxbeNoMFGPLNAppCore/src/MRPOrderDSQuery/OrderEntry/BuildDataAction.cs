@@ -21,8 +21,6 @@ using Kingdee.BOS.Core.Metadata.FormElement;
 using IxbeNo.MFG.App;
 
 using IxbeNo.MFG.Contracts.PLN;
-using IxbeNo.MFG.App.PLN.RPTService.SupplyDemandStateRpt;
-using IxbeNo.MFG.PLN.App.Core.MRPOrderDSQuery.OrderEntry.Model;
 using IxbeNo.Core.MFG.EnumConst;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.PLN.ParamOption;

@@ -3,7 +3,6 @@ using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.SqlBuilder;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.MFG.App;
@@ -361,7 +360,7 @@ INNER JOIN {0} TT ON TT.FID=T1.FID
                 // The primary key and any column the source row lacks are skipped; names are
                 // compared upper-cased against the exclusion list.
                 if (dyPro.Equals(entry.DynamicObjectType.PrimaryKey)
-                    || !sEntry.DynamicObjectType.Properties.TryGetValue(dyPro.Name, ref proSEntry)
+                    || !sEntry.DynamicObjectType.Properties.TryGetValue(dyPro.Name, out proSEntry)
                     || excFiels.Contains(dyPro.Name.ToUpperInvariant()))
                     continue;
                 var val = proSEntry.GetValue(sEntry);

@@ -42,7 +42,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MRPPeriodPlan.DataPolicy
             Dictionary<string, List<DynamicObject>> dicRlDatas = bdOption.ReservelinkDatas.OrderBy(o => o.GetDynamicValue<string>("FMATERIALNUMBER")).GroupBy(g => $"{g.GetDynamicValue<long>("FMASTERID")}|{g.GetDynamicValue<long>("FMBOMID")}|{g.GetDynamicValue<string>("FAUXPROPNAME").StringNullTrim()}|{g.GetDynamicValue<string>("FMTONO").StringNullTrim()}").ToDictionary(d => d.Key, v => v.ToList());
 
             // 2. 动态显示，单据体
-            FormMetadata fmData = AppServiceContext.MetaDataService.Load(ctx, "PLN_MRPPeriodPlan", true) as FormMetadata;
+            FormMetadata fmData = AppServiceContext.MetadataService.Load(ctx, "PLN_MRPPeriodPlan", true) as FormMetadata;
             Entity multiEntry = fmData.BusinessInfo.GetEntity("FEntity");
 
             // 3. 遍历每组物料需求数据

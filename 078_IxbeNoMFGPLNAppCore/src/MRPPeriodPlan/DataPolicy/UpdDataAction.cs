@@ -414,7 +414,7 @@ FROM T_MRP_EXCEPTIONDATA T1
         /// <param name="bdOption"></param>
         public virtual void LoadReferencePrepertys(Context ctx, MRPPeriodPlanOption mppOption, BuildDataOption bdOption)
         {
-            FormMetadata rptMdata = MfgApp.AppServiceContext.MetaDataService.Load(ctx, "PLN_MRPPeriodPlan") as FormMetadata;
+            FormMetadata rptMdata = MfgApp.AppServiceContext.MetadataService.Load(ctx, "PLN_MRPPeriodPlan") as FormMetadata;
             Entity rptEntity = rptMdata.BusinessInfo.GetEntity("FEntity");
             // Reference objects are loaded so that MaterialId and its stock and plan
             // sub-collections can be read below.

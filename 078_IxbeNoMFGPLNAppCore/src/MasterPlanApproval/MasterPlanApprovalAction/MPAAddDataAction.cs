@@ -46,7 +46,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MasterPlanApproval.MasterPlanApprovalAction
                 // Throws if the material has no MaterialPlan row, since dynamicObject4 is used
                 // unchecked; planningStrategy is read but not used below.
                 DynamicObject dynamicObject4 = (dynamicObject3["MaterialPlan"] as DynamicObjectCollection).FirstOrDefault();
-                string planningStrategy = dynamicObject4.GetDynamicValue("PlanningStrategy", null);
+                string planningStrategy = dynamicObject4.GetDynamicValue<string>("PlanningStrategy", null);
                 view.Model.CreateNewData();
                 view.Model.DataObject["FFormId"] = "PLN_PLANORDER";
                 // Fixed bill type id for planned orders created by master planning.
@@ -115,10 +115,10 @@ namespace IxbeNo.MFG.PLN.App.Core.MasterPlanApproval.MasterPlanApprovalAction
                     reserveRow.SupplyFormID_Id = "PLN_PLANORDER";
                     // Read after save expectations: Id and BillNo are taken from the order object
                     // as it stands, so they are empty if it has not been saved yet.
-                    reserveRow.SupplyInterID = row.GetDynamicValue("Id", null);
+                    reserveRow.SupplyInterID = row.GetDynamicValue<string>("Id", null);
                     reserveRow.SupplyEntryID = string.Empty;
                     reserveRow.DataEntity["IntSupplyId"] = row.GetDynamicValue("Id", 0L);
-                    reserveRow.SupplyBillNO = row.GetDynamicValue("BillNo", null);// ~ 单据编号
+                    reserveRow.SupplyBillNO = row.GetDynamicValue<string>("BillNo", null);// ~ 单据编号
                     reserveRow.BaseSupplyQty = row.GetDynamicValue("BaseFirmQty", 0.00M);//~基本计划量
                     reserveRow.LinkType = "0";
                     reserveRow.BaseSupplyUnitID_Id = row.GetDynamicValue("BaseUnitId_Id", 0L);//~ 基本单位ID.
@@ -132,7 +132,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MasterPlanApproval.MasterPlanApprovalAction
                     reserveRow.SupplyStockLocID_Id = 0;//~库位
                     reserveRow.SupplyLot_Id = 0;//~批号                    
                     reserveRow.SupplyLot_Text = "";//~批号文本
-                    reserveRow.SupplyMtoNO = row.GetDynamicValue("MtoNo", null);
+                    reserveRow.SupplyMtoNO = row.GetDynamicValue<string>("MtoNo", null);
                     reserveRow.SupplyBomID_Id = row.GetDynamicValue("BomId_Id", 0L);
                     reserveRow.SupplyAuxpropID_Id = row.GetDynamicValue("AuxPropId_Id", 0L);//~ 辅助属性.
                     var pLSubHead = row["PLSubHead"] as DynamicObjectCollection;

@@ -2,17 +2,14 @@ using Kingdee.BOS;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Orm;
-using Kingdee.BOS.Orm.BusinessEntity;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
-using IxbeNo.Core.Common.BusinessEntity;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.PLN.MasterPlanApproval;
 using System.Collections.Generic;
 using System.Linq;
 using IxbeNo.MFG.App;
 using Kingdee.BOS.App.Data;
-using Kingdee.BOS.App.Core.DynamicForm.Operation;
 
 namespace IxbeNo.MFG.PLN.App.Core.MasterPlanApproval.MasterPlanApprovalAction
 {

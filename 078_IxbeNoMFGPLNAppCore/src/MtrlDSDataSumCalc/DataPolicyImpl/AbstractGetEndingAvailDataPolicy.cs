@@ -1,7 +1,6 @@
 using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Core.SqlBuilder;
-using Kingdee.BOS.Core.Utils;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using IxbeNo.MFG.PLN.App.Core.MtrlDSDataSumCalc.CalcUtil;

@@ -7,9 +7,7 @@ using System.Text;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.App.Data;
-using Kingdee.BOS.Enu;
 using Kingdee.BOS.Orm;
-using Kingdee.BOS.SqlBuilder;
 using Kingdee.BOS.Util;
 using System.Transactions;
 

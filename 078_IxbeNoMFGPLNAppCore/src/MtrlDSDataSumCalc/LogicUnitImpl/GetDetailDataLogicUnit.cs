@@ -9,7 +9,6 @@ using IxbeNo.MFG.PLN.App.Core.MtrlDSDataSumCalc.CalcContext;
 using IxbeNo.MFG.PLN.App.Core.MtrlDSDataSumCalc.CalcUtil;
 using IxbeNo.MFG.PLN.App.Core.MtrlDSDataSumCalc.DynamicMetaData;
 using IxbeNo.MFG.PLN.App.Core.MtrlDSDataSumCalc.EnumConst;
-using IxbeNo.MFG.PLN.Common.Core.App.MrpModel;
 
 namespace IxbeNo.MFG.PLN.App.Core.MtrlDSDataSumCalc.LogicUnitImpl
 {

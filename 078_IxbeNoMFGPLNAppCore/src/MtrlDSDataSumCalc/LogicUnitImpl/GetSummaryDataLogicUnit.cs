@@ -1,9 +1,7 @@
 using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Orm.DataEntity;
-using IxbeNo.MFG.PLN.App.Core.IMRP.LTCalc.Validator;
 using IxbeNo.MFG.PLN.App.Core.MtrlDSDataSumCalc.CalcUtil;
-using IxbeNo.MFG.PLN.Common.Core.ParamOption;
 using System.Collections.Generic;
 using System.Data;
 using System.Text;

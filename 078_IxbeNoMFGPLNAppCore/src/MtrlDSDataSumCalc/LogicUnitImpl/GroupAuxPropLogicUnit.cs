@@ -6,7 +6,6 @@ using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.PLN.App.Core.MtrlDSDataSumCalc.CalcUtil;
-using IxbeNo.MFG.PLN.Common.BusinessEntity.MtrlDSDataSumCalcResult;
 using System;
 using System.Collections.Generic;
 using System.Data;

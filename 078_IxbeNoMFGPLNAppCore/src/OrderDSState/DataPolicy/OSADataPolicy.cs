@@ -4,7 +4,6 @@ using System.Transactions;
 using Kingdee.BOS;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.ConvertElement.ServiceArgs;
-using Kingdee.BOS.Core.Metadata.DataEntity;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.JSON;
@@ -12,16 +11,11 @@ using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.BD;
-using IxbeNo.Core.Cache.MetaData;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.Utils;
-using IxbeNo.Core.Servicehelper.Bill;
-using IxbeNo.Core.Servicehelper.Common;
-using IxbeNo.Core.Servicehelper.NewClient;
 using IxbeNo.MFG.App;
 using IxbeNo.MFG.Contracts.PLN;
-using IxbeNo.MFG.Contracts.PLN.ParamOption;
 using IxbeNo.MFG.PLN.App.MrpModel;
 
 namespace IxbeNo.MFG.PLN.App.Core.OrderDSState.DataPolicy

@@ -1,12 +1,9 @@
 using System.Collections.Generic;
 using Kingdee.BOS.Core.DynamicForm;
-using Kingdee.BOS.Core.FieldAppearance;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.MFG.Common.ParamOption;
-using IxbeNo.MFG.Common.Utils;
 using IxbeNo.MFG.Contracts.PLN;
 using IxbeNo.MFG.App;
 

@@ -2,16 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Kingdee.BOS;
-using Kingdee.BOS.BusinessEntity.Metadata;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Core.Metadata.CodeRuleElement;
 using Kingdee.BOS.Core.Metadata.ConvertElement.ServiceArgs;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Metadata.FormElement;
-using Kingdee.BOS.Core.Print;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.DataEntity;
 using Kingdee.BOS.JSON;
@@ -20,8 +17,6 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.BD.ServiceHelper;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.Core.MFG.PLN.PLNOrder;
-using IxbeNo.Core.MFG.PLN.PLNOrder.ReqOrder;
 
 namespace IxbeNo.MFG.PLN.App.Core.OrderDSState.DataPolicy
 {

@@ -15,10 +15,7 @@ using IxbeNo.Core.MFG.PLN.ParamOption;
 using IxbeNo.MFG.App;
 using IxbeNo.MFG.App.Framework;
 using IxbeNo.MFG.Contracts.PLN;
-using IxbeNo.MFG.Contracts.Primitives;
 using IxbeNo.MFG.PLN.App.Core.OrderDSState.DataPolicy;
-using IxbeNo.MFG.PLN.App.PLNResultUtility;
-using IxbeNo.MFG.PLN.Common.Contracts;
 
 namespace IxbeNo.MFG.PLN.App.Core.OrderDSState.LogicUnit
 {

@@ -4,7 +4,6 @@ using IxbeNo.MFG.App;
 using IxbeNo.MFG.Contracts.PLN;
 using System.Collections.Generic;
 using System.Linq;
-using IxbeNo.MFG.App.Utils;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata;
 using IxbeNo.Core.MFG.EntityHelper;

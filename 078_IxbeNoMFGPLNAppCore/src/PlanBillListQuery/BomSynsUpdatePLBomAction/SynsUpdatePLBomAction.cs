@@ -473,7 +473,7 @@ namespace IxbeNo.MFG.PLN.App.Core.PlanBillListQuery.BomSynsUpdatePLBomAction
 
             // The base pair is passed in, and the resulting pair is returned by ref as the values
             // later stored in Numerator and Denominator.
-            AppServiceContext.CommonService.GetPureDecimalGcb(newBaseNeedQty, bomBaseNeedQty, ref bomActualQty, ref bomLostRate);
+            AppServiceContext.CommonService.GetPureDecimalGcb(newBaseNeedQty, bomBaseNeedQty, out bomActualQty, out bomLostRate);
             // Both converters use the child material's base unit to its own unit, so the pair is
             // expressed in the child's unit.
             UnitConvert bomNumeratorConvert = GetUnitRateConvert(parameter.plData, expandResult, true);

@@ -9,7 +9,6 @@ using IxbeNo.MFG.App.ServiceValidator;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Core.Util;
-using IxbeNo.Core.Common.Logger;
 
 namespace IxbeNo.MFG.PLN.App.Core.PlanOrder.Merge
 {

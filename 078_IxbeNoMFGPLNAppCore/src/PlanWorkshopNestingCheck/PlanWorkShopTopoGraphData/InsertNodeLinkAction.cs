@@ -3,7 +3,6 @@ using Kingdee.BOS;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using IxbeNo.Core.MFG.EntityHelper.SqlMeta;
-using IxbeNo.Core.MFG.EntityHelper.SqlMeta.Action;
 using IxbeNo.MFG.App.SqlMetaImpl.SqlStatement;
 using System.Collections.Generic;
 

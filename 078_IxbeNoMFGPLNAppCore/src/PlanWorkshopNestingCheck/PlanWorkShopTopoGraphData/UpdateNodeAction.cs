@@ -7,7 +7,6 @@ using Kingdee.BOS.Resource;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.App;
 using IxbeNo.Core.MFG.EntityHelper.SqlMeta;
-using IxbeNo.Core.MFG.EntityHelper.SqlMeta.Action;
 using IxbeNo.MFG.App.SqlMetaImpl.SqlStatement;
 
 

@@ -7,7 +7,6 @@ using Kingdee.BOS.Resource;
 using IxbeNo.Core.MFG.EntityHelper.SqlMeta;
 using IxbeNo.MFG.App;
 using IxbeNo.MFG.App.SqlMetaImpl.SqlStatement;
-using IxbeNo.Core.MFG.EntityHelper.SqlMeta.Action;
 
 
 namespace IxbeNo.MFG.PLN.App.Core.PlanWorkshopNestingCheck.PlanWorkShopTopoGraphData

@@ -6,7 +6,6 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.PLN.Reserved;
 using IxbeNo.Core.MFG.PLN.Reserved.PlugIn;
-using IxbeNo.Core.SCM.MutilTransactionMarking;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.Reserve;
 using System;

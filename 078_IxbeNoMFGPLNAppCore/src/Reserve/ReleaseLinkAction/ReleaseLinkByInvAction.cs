@@ -188,7 +188,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.ReleaseLinkAction
                     if (row.BaseQty > 0 && this.IsReleaseStrongReserve)
                     {
                         // 是否还存在库存数量
-                        this.ReleaseLinkInv(row, Enums.PLN_ReserveModel.Enu_ReserveType.StrongReserve);
+                        this.ReleaseLinkInv(row, Enums.PLN_ReserveModel.Enu_ReserveType.KdStrong);
                     }
                 }
             }
@@ -220,7 +220,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.ReleaseLinkAction
                 {
                     lessLink.Add(item);
                 }
-                else if (item.ReserveType == ((int)Enums.PLN_ReserveModel.Enu_ReserveType.StrongReserve).ToString())
+                else if (item.ReserveType == ((int)Enums.PLN_ReserveModel.Enu_ReserveType.KdStrong).ToString())
                 {
                     strongLink.Add(item);
                 }

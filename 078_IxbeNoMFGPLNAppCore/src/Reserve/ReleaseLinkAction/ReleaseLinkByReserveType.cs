@@ -12,7 +12,6 @@ using IxbeNo.MFG.Common.BusinessEntity.PLN;
 using System.Collections.Generic;
 using System.Linq;
 using static IxbeNo.Core.MFG.EnumConst.Enums;
-using IxbeNo.MFG.App.Core.PLN.Reserve;
 
 namespace IxbeNo.MFG.PLN.App.Core.Reserve.ReleaseLinkAction
 {

@@ -122,19 +122,19 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.UnConvertAction
                 Enu_ReserveLinkConverType converType = (Enu_ReserveLinkConverType)System.Convert.ToInt32(log.ConvertType);
                 switch (converType)
                 {
-                    case Enu_ReserveLinkConverType.Enu_SupplyConvert:
+                    case Enu_ReserveLinkConverType.KdSupply:
                         //事件参数-供应替换
                         SupplyConvert.Add(log);
                         break;
-                    case Enu_ReserveLinkConverType.Enu_RelativeDemandConvert:
+                    case Enu_ReserveLinkConverType.KdRelativeDemand:
                         //事件参数-关联需求替换
                         RelativeDemandConvert.Add(log);
                         break;
-                    case Enu_ReserveLinkConverType.Enu_SrcDemandConvert:
+                    case Enu_ReserveLinkConverType.KdIndependDemand:
                         //事件参数-源需求和源需求转供应替换
                         SrcDemandConvert.Add(log);
                         break;
-                    case Enu_ReserveLinkConverType.Enu_SrcDemandConvert_Supply:
+                    case Enu_ReserveLinkConverType.KdOriginalConvert:
                         //事件参数-生产订单替换独立需求
                         if (StringUtils.EqualsIgnoreCase(log.SrcFormId, "PRD_MO"))
                         {

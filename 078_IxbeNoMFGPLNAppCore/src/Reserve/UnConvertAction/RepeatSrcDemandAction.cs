@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Kingdee.BOS;
 using Kingdee.BOS.Core.BusinessFlow.ReserveLogic;
-using Kingdee.BOS.Core.BusinessFlow.ReserveLogic.ReserveActions;
 using Kingdee.BOS.Core.BusinessPolicyModel;
 using Kingdee.BOS.Core.Enums;
 using Kingdee.BOS.Core.Metadata;

@@ -269,7 +269,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.UpdateAction
                             // into pending confirmation (Noding) status, and that status is added
                             // to the output list.
                             var lstStatus = this.DataService.GetReserveBillSatatusInfo(
-                                removeRows.Select(p => p.DataEntity).ToList(), K3.Core.MFG.EnumConst.Enums.PLN_ReserveModel.Enu_ReserveStatus.Noding).ToList();
+                                removeRows.Select(p => p.DataEntity).ToList(), IxbeNo.Core.MFG.EnumConst.Enums.PLN_ReserveModel.Enu_ReserveStatus.Noding).ToList();
 
                             /// 要存下来
                             ReserveBillEntryStatus.AddRange(lstStatus);
@@ -460,7 +460,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.UpdateAction
                     if (!ListUtils.IsEmpty(removeRows))
                     {
                         var lstStatus = this.DataService.GetReserveBillSatatusInfo(
-                            removeRows.Select(p => p.DataEntity).ToList(), K3.Core.MFG.EnumConst.Enums.PLN_ReserveModel.Enu_ReserveStatus.Noding).ToList();
+                            removeRows.Select(p => p.DataEntity).ToList(), IxbeNo.Core.MFG.EnumConst.Enums.PLN_ReserveModel.Enu_ReserveStatus.Noding).ToList();
                         /// 要存下来
                         ReserveBillEntryStatus.AddRange(lstStatus);
                     }
@@ -542,7 +542,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.UpdateAction
                     if (!ListUtils.IsEmpty(removeRows))
                     {
                         var lstStatus = this.DataService.GetReserveBillSatatusInfo(
-                            removeRows.Select(p => p.DataEntity).ToList(), K3.Core.MFG.EnumConst.Enums.PLN_ReserveModel.Enu_ReserveStatus.Noding).ToList();
+                            removeRows.Select(p => p.DataEntity).ToList(), IxbeNo.Core.MFG.EnumConst.Enums.PLN_ReserveModel.Enu_ReserveStatus.Noding).ToList();
                         /// 要存下来
                         ReserveBillEntryStatus.AddRange(lstStatus);
                     }
@@ -572,7 +572,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.UpdateAction
                 List<DynamicObject> removeBills = removeRows.Select(p => p.DataEntity).ToList();
 
                 var lstStatus = this.DataService.GetReserveBillSatatusInfo(
-                                removeBills, K3.Core.MFG.EnumConst.Enums.PLN_ReserveModel.Enu_ReserveStatus.Noding).ToList();
+                                removeBills, IxbeNo.Core.MFG.EnumConst.Enums.PLN_ReserveModel.Enu_ReserveStatus.Noding).ToList();
                 /// 要存下来
                 ReserveBillEntryStatus.AddRange(lstStatus);
             }

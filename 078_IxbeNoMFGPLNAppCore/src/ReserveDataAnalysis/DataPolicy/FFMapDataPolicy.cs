@@ -6,7 +6,6 @@ using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.PLN;
 using IxbeNo.Core.MFG.PLN.ParamOption;
 using IxbeNo.MFG.App;
-using IxbeNo.MFG.DependencyCore;
 
 namespace IxbeNo.MFG.PLN.App.Core.ReserveDataAnalysis.DataPolicy
 {

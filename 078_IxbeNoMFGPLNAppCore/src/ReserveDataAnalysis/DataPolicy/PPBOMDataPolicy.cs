@@ -3,7 +3,6 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.MFG.App;
-using IxbeNo.MFG.PLN.App.Core.ReserveDataAnalysis.DataModel;
 
 namespace IxbeNo.MFG.PLN.App.Core.ReserveDataAnalysis.DataPolicy
 {

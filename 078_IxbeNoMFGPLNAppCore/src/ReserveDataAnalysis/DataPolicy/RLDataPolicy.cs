@@ -3,7 +3,6 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.MFG.App;
-using IxbeNo.MFG.PLN.App.Core.ReserveDataAnalysis.DataModel;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;

@@ -5,7 +5,6 @@ using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 
 using IxbeNo.MFG.App;
-using IxbeNo.MFG.App.Core;
 using IxbeNo.MFG.PLN.App.Core.ReserveDataAnalysis.DataPolicy;
 using IxbeNo.Core.MFG.PLN.ParamOption;
 using IxbeNo.MFG.Contracts;

@@ -11,10 +11,8 @@ using Kingdee.BOS.Orm;
 using Kingdee.BOS.JSON;
 
 using IxbeNo.MFG.App;
-using IxbeNo.MFG.App.Core;
 using IxbeNo.MFG.PLN.App.Core.ReserveDataAnalysis.DataPolicy;
 using IxbeNo.Core.MFG.PLN.ParamOption;
-using IxbeNo.Core.MFG.EntityConst;
 
 
 namespace IxbeNo.MFG.PLN.App.Core.ReserveDataAnalysis.LogicUnit

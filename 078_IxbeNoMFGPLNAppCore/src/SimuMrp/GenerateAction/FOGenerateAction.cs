@@ -67,9 +67,9 @@ namespace IxbeNo.MFG.PLN.App.Core.SimuMrp.GenerateAction
             // The organisation is set first and its update service is invoked, because that fills
             // other defaults; the bill type and the base mapping are applied after it, so they can
             // overwrite those defaults.
-            targetBillView.Model.SetItemValueByID("FForeOrgId", simuDemandRow.GetDynamicValue<long>("DemandOrgId_Id", 0L));
-            targetBillView.InvokeFieldUpdateService("FForeOrgId"); //会引发其他字段的默认值
-            targetBillView.Model.SetItemValueByID("FBillTypeID", simuDemandRow.GetDynamicValue<string>("BillTypeId_Id", null));
+            targetBillView.Model.SetItemValueByID("FForeOrgId", simuDemandRow.GetDynamicValue<long>("DemandOrgId_Id", 0L), -1);
+            targetBillView.InvokeFieldUpdateService("FForeOrgId", -1); //会引发其他字段的默认值
+            targetBillView.Model.SetItemValueByID("FBillTypeID", simuDemandRow.GetDynamicValue<string>("BillTypeId_Id", null), -1);
             string parentBillNo = string.Empty;
             // The source plan's bill number goes into the description; a row without a parent
             // gives an empty number in the text.

@@ -12,7 +12,6 @@ using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.PLN.WriteOff;
 using IxbeNo.Core.MFG.PLN.WriteOff.PlugIn;
 using IxbeNo.MFG.App;
-using IxbeNo.MFG.GlobalConst;
 using IxbeNo.MFG.PLN.App.Core.WriteOff.DefaultPolicy.TableManager;
 using IxbeNo.MFG.ServiceHelper;
 using System;

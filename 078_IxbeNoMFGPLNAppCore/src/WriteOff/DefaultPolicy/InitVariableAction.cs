@@ -6,7 +6,6 @@ using Kingdee.BOS.Orm;
 using IxbeNo.Core.MFG.PLN.WriteOff;
 using IxbeNo.Core.MFG.PLN.WriteOff.PlugIn;
 using IxbeNo.MFG.App;
-using IxbeNo.MFG.GlobalConst;
 using IxbeNo.MFG.PLN.App.Core.WriteOff.DefaultPolicy.MatchStrategy;
 using IxbeNo.MFG.PLN.App.Core.WriteOff.DefaultPolicy.TableManager;
 

@@ -10,13 +10,11 @@ using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Resource;
-using Kingdee.BOS.SqlBuilder;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.BD;
 using IxbeNo.Core.BD.ServiceArgs;
 using IxbeNo.Core.MFG.PLN.WriteOff;
 using IxbeNo.Core.MFG.PLN.WriteOff.PlugIn;
-using IxbeNo.Core.MFG.PLN.WriteOff.WriteOffModel;
 using IxbeNo.MFG.App;
 
 namespace IxbeNo.MFG.PLN.App.Core.WriteOff.DefaultPolicy

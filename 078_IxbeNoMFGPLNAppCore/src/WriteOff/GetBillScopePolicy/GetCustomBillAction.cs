@@ -7,7 +7,6 @@ using IxbeNo.Core.MFG.PLN.WriteOff;
 using IxbeNo.Core.MFG.PLN.WriteOff.PlugIn;
 using IxbeNo.MFG.PLN.App.Core.WriteOff.GetBillScopePolicy.DataPolicy;
 using Kingdee.BOS.Orm.DataEntity;
-using IxbeNo.MFG.PLN.Common.Core;
 
 namespace IxbeNo.MFG.PLN.App.Core.WriteOff.GetBillScopePolicy
 {

@@ -116,7 +116,7 @@ namespace IxbeNo.MFG.PLN.App.Core.WriteOff.GetBillScopePolicy
         {
             // Variable names are matched without regard to case when the SQL templates are filled
             // in.
-            Dictionary<string, string> sqlVarDict = new Dictionary<string, string>(new IgnoreCaseStringComparer());
+            Dictionary<string, string> sqlVarDict = new Dictionary<string, string>(new IxbeNo.Core.MFG.Utils.IgnoreCaseStringComparer());
             // 核销是否是委外的影响
             bool isConsign = AppServiceContext.CommonService.GetSystemProfile<bool>(Context, 0, "MFG_PLNParam", "IsConsign", false);
 

@@ -1,6 +1,5 @@
 using Kingdee.BOS;
 using Kingdee.BOS.Core.DynamicForm;
-using Kingdee.BOS.Core.Metadata.ElementEntity;
 using Kingdee.BOS.Core.Validation;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;

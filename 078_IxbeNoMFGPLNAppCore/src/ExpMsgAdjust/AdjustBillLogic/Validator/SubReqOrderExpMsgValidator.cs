@@ -5,8 +5,6 @@ using Kingdee.BOS.Core.Validation;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.MFG.Contracts.PLN.ExpMsgAdjust;
-using IxbeNo.MFG.PLN.Common.Core.ExpMsgAdjust;
 using IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustEntry;
 using Kingdee.BOS;
 using Kingdee.BOS.Log;

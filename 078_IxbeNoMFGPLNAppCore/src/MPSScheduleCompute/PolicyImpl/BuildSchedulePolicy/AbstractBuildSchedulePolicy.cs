@@ -22,11 +22,17 @@ namespace IxbeNo.MFG.PLN.App.Core.MPSScheduleCompute.PolicyImpl.BuildSchedulePol
         /// </summary>
         protected DynamicObjectCollection MaterialRegion { get; private set; }
 
+        /// <summary>
+        /// 组织区域
+        /// </summary>
+        protected DynamicObjectCollection orgRegion { get; private set; }
+
         public override void Init(Context ctx, MPSComputeOption option)
         {
             base.Init(ctx, option);
             computeDemand = option.ComputeDatas;
             MaterialRegion = option.ComputeBillObject.GetDynamicValue<DynamicObjectCollection>("MaterialData", null);
+            orgRegion = option.ComputeBillObject.GetDynamicValue<DynamicObjectCollection>("OrgEntrys", null);
         }
     }
 }

@@ -46,12 +46,12 @@ namespace IxbeNo.MFG.PLN.App.Core.MPSScheduleCompute.PolicyImpl.BuildSchedulePol
 
             foreach (long subItem in workshopOrgDic.Keys)
             {
-                var workShopCalInfo = AppServiceContext.ENGService.CalendarService.GetWorkCalendarData(Context, subItem, Enums.Enu_CalendarOwnerLayerType.WorkShop);
+                var workShopCalInfo = AppServiceContext.ENGService.CalendarService.GetWorkCalendarData(Context, subItem, Enums.Enu_CalendarOwnerLayerType.KdDepart);
                 var orgId = workshopOrgDic[subItem];
                 // No workshop calendar: use the owning organisation's calendar instead.
                 if (workShopCalInfo.IsNullOrEmptyOrWhiteSpace())
                 {
-                    workShopCalInfo = AppServiceContext.ENGService.CalendarService.GetWorkCalendarData(Context, orgId, Enums.Enu_CalendarOwnerLayerType.Organization);
+                    workShopCalInfo = AppServiceContext.ENGService.CalendarService.GetWorkCalendarData(Context, orgId, Enums.Enu_CalendarOwnerLayerType.KdOrgan);
                 }
                 if (!workShopCalInfo.IsNullOrEmptyOrWhiteSpace())
                 {

@@ -7,8 +7,6 @@ using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.MFG.App;
-using IxbeNo.MFG.App.Core.MPSScheduleCompute.ParameterImpl;
-using IxbeNo.MFG.App.Core.MPSScheduleCompute.PolicyImpl.NetDemandDataPolicy;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
 using System;
 using System.Collections.Generic;

@@ -2,8 +2,6 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.MFG.App.Core.MPSScheduleCompute.Caches;
-using IxbeNo.MFG.App.Core.MPSScheduleCompute.ParameterImpl.POCO;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
 using System;
 using System.Collections.Generic;

@@ -16,6 +16,7 @@ using IxbeNo.Core.MFG.App.ParameterServices.CommonFilter;
 using IxbeNo.Core.MFG.Common;
 using IxbeNo.Core.MFG.Common.MulBaseQuery;
 using IxbeNo.Core.MFG.ENG.ENGCommon;
+using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.EnumConst;
 using IxbeNo.Core.MFG.PLN.Reserved;
 using IxbeNo.Core.MFG.PLN.Reserved.ReserveArgs;

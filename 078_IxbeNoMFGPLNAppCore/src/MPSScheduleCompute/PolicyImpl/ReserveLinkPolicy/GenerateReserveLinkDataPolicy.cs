@@ -6,7 +6,6 @@ using IxbeNo.Core.MFG.Common;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.MFG.App;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
-using IxbeNo.MFG.PLN.App.Core.MPSScheduleCompute.PolicyImpl.AuxIDS;
 using System.Collections.Generic;
 
 namespace IxbeNo.MFG.PLN.App.Core.MPSScheduleCompute.PolicyImpl.ReserveLinkPolicy

@@ -36,7 +36,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MPSScheduleCompute.PolicyImpl.ReserveLinkPolic
 				oriBillInfos.Add(oriBillInfo);
             }
             var service = AppServiceContext.GetService<IReserveLinkQueryService>();
-            var reserveLinkDatas = service.GetReserveLinkByType(this.Context, oriBillInfos, PLN_ReserveModel.Enu_ReserveQueryType.Demand);
+            var reserveLinkDatas = service.GetReserveLinkByType(this.Context, oriBillInfos, PLN_ReserveModel.Enu_ReserveQueryType.KdDemand);
 			if (!ListUtils.IsEmpty(reserveLinkDatas))
 			{
 				this.Option.ReserveLinkDatas = reserveLinkDatas.ToList();

@@ -34,7 +34,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MPSScheduleCompute.PolicyImpl.ReserveLinkPolic
 				oriBillInfos.Add(oriBillInfo);
             }
             var service = AppServiceContext.GetService<IReserveLinkQueryService>();
-            var reserveLinkDatas = service.GetReserveLinkByType(this.Context, oriBillInfos, PLN_ReserveModel.Enu_ReserveQueryType.Supply);
+            var reserveLinkDatas = service.GetReserveLinkByType(this.Context, oriBillInfos, PLN_ReserveModel.Enu_ReserveQueryType.KdSupply);
 			// Sums per supply key let several reservations against one supply row be deducted
 			// together.
 			Dictionary<string/*按供应的单据类型_单据内码_行内码*/, decimal /*已预留总数量*/> dicReserve = new Dictionary<string, decimal>();

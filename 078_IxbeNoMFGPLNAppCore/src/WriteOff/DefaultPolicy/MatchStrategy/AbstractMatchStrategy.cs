@@ -1,7 +1,5 @@
 using Kingdee.BOS;
 using Kingdee.BOS.Log;
-using IxbeNo.Core.MFG.PLN.WriteOff.Strategy.EventArgs;
-using IxbeNo.Core.MFG.PLN.WriteOff.WriteOffModel;
 
 namespace IxbeNo.MFG.PLN.App.Core.WriteOff.DefaultPolicy.MatchStrategy
 {

@@ -5,11 +5,8 @@ using System.Linq;
 using System.Text;
 using Kingdee.BOS;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.SqlBuilder;
 using Kingdee.BOS.Util;
 using IxbeNo.MFG.App;
-using IxbeNo.Core.MFG.PLN.WriteOff.WriteOffModel;
-using IxbeNo.Core.MFG.PLN.WriteOff.Strategy.EventArgs;
 
 namespace IxbeNo.MFG.PLN.App.Core.WriteOff.DefaultPolicy.MatchStrategy
 {

@@ -1,6 +1,4 @@
 using System;
-using IxbeNo.Core.MFG.PLN.WriteOff.WriteOffModel;
-using IxbeNo.Core.MFG.PLN.WriteOff.Strategy.EventArgs;
 
 namespace IxbeNo.MFG.PLN.App.Core.WriteOff.DefaultPolicy.MatchStrategy
 {

@@ -58,7 +58,7 @@ namespace IxbeNo.MFG.PLN.App.Core.WriteOff.GetBillScopePolicy.DataPolicy
                 string strDstKey = link.DstFieldKey;
                 // Excluded source keys are matched case-insensitively, so "FBillNo" and "FBILLNO"
                 // are both skipped.
-                if (lstExceptKeys.Contains(link.SrcFieldKey, new IgnoreCaseStringComparer())) { continue; }
+                if (lstExceptKeys.Contains(link.SrcFieldKey, new IxbeNo.Core.MFG.Utils.IgnoreCaseStringComparer())) { continue; }
                 var dpSource = GetFieldDynamicProperty(link.SrcFieldKey, srcMetadata.BusinessInfo, link.SrcEntityKey);
                 // Source fields that resolve to no property are dropped, because the alias after
                 // "as" would have no name.
