@@ -125,9 +125,9 @@ namespace IxbeNo.FIN.CB.App.Report
 
             // The cost item, child material and expense item columns are added only when the
             // display mode is not the plain cost view.
-            if (FilterCondition.ShowWay != CBCA_RptCostShowType.ByNoCost)
+            if (FilterCondition.ShowWay != CBCA_RptCostShowType.ShowCost)
             {
-                if (FilterCondition.ShowWay == CBCA_RptCostShowType.ByCostItem)
+                if (FilterCondition.ShowWay == CBCA_RptCostShowType.ShowByItem)
                 {
                     header.AddChild("FCOSTITEMID_FNUMBER", new LocaleValue(ResManager.LoadKDString("成本项目编码", "003215000010893", SubSystemType.FIN), LCID));
                     header.AddChild("FCOSTITEMID_FNAME", new LocaleValue(ResManager.LoadKDString("成本项目名称", "003215000010894", SubSystemType.FIN), LCID));
@@ -139,7 +139,7 @@ namespace IxbeNo.FIN.CB.App.Report
                 }
                 // Expense item columns appear either when detail by expense is requested or when
                 // the display is by expense.
-                if (FilterCondition.IsShowDetailByExpense || FilterCondition.ShowWay == CBCA_RptCostShowType.ByExpItem)
+                if (FilterCondition.IsShowDetailByExpense || FilterCondition.ShowWay == CBCA_RptCostShowType.ShowByExpense)
                 {
                     header.AddChild("FEXPENSEITEMFIELD_FNUMBER", new LocaleValue(ResManager.LoadKDString("费用项目编码", "003215000009082", SubSystemType.FIN), LCID));
                     header.AddChild("FEXPENSEITEMFIELD_FNAME", new LocaleValue(ResManager.LoadKDString("费用项目名称", "003215000009085", SubSystemType.FIN), LCID));
@@ -198,7 +198,7 @@ namespace IxbeNo.FIN.CB.App.Report
                               SqlStorageType.SqlDecimal, true);
             // The work-in-progress allocation standard column is shown only for the per-cost-item
             // display, and never when a standard cost calculation bill is being produced.
-            if (FilterCondition.ShowWay == CBCA_RptCostShowType.ByCostItem && !IsSFCostCalBill)
+            if (FilterCondition.ShowWay == CBCA_RptCostShowType.ShowByItem && !IsSFCostCalBill)
             {
                 header.AddChild("FALLOSTD_FNAME", new LocaleValue(ResManager.LoadKDString("在产品分配标准", "003215000022435", SubSystemType.FIN), LCID));
             }

@@ -75,7 +75,7 @@ namespace IxbeNo.FIN.CB.App.Report
 
             // In the accounting cost view, cost item, material and expense rows are all skipped,
             // and only order totals are added.
-            if (FilterCondition.ShowWay != CBCA_RptCostShowType.ByNoCost)
+            if (FilterCondition.ShowWay != CBCA_RptCostShowType.AccountingCost)
             {
                 // 显示材料和其他费用明细 && 按显示方式合计金额（月初、本期、累计）时，不显示科目行，以下要执行两个 FIsShowMaterial为true，时显示材料明细行，此时不显示科目行
                 if (!(FilterCondition.ShowWay == CBCA_RptCostShowType.Total && FilterCondition.IsShowMaterial))

@@ -137,7 +137,7 @@ namespace IxbeNo.FIN.CB.App.Report
 
             // The detail is broken down either by cost item or, otherwise, by expense item. Each
             // branch fills the same set of string slots used below.
-            if (FilterCondition.ShowWay == CBCA_RptCostShowType.ByCostItem) 
+            if (FilterCondition.ShowWay == CBCA_RptCostShowType.FCostItem) 
             {//按费用项目
                 selectalias = ",FCostItemId,FCOSTITEMID_FNUMBER,FCOSTITEMID_FNAME,FProductUseCost,FSumProductUseCost,FALLOSTD_FNAME";
                 // masResult repeats once for each joined detail row, so max() returns that order's

@@ -26,7 +26,7 @@ namespace IxbeNo.FIN.CB.App.Report
             SqlParam paraTab = null;
             // Both branches delete the existing '11' rows of the expense type before the '111'
             // rows are summed up into new '11' rows, so the roll-up never adds to old totals.
-            if (FilterCondition.ShowWay == CBCA_RptCostShowType.ByCostItem)
+            if (FilterCondition.ShowWay == CBCA_RptCostShowType.Item)
             {
                 strTabWhere = "FEXPTYPE=@FEXPTYPE";
                 string strSql = string.Format("delete from {0} where {1} and FBillNoSeq='11'", strTempTable,strTabWhere);
@@ -90,7 +90,7 @@ namespace IxbeNo.FIN.CB.App.Report
             string strResourcesOrder = string.Empty;
             //拼接材料
             StringBuilder unionSql = new StringBuilder();
-            if (FilterCondition.ShowWay == CBCA_RptCostShowType.ByCostItem)
+            if (FilterCondition.ShowWay == CBCA_RptCostShowType.Item)
             {
                 strUnionFields = @",FCostItemId,FCOSTITEMID_FNUMBER,FEXPTYPE,FBeginQty,FBeginAmount,FCurrInputQty,FCurrInputAmount,FAdjCurrInputQty,FAdjCurrInputAmount,FSumCurrInputQty,FSumCurrInputAmount
                               ,FSumInputQty,FSumInputAmount,FEndQty,FEndAmount,FCompleteQty,FProductUseQty,FProductUseCost,FCompleteAmount,FSumQualifiedInQty,FSumQualifiedInAmount
@@ -186,7 +186,7 @@ namespace IxbeNo.FIN.CB.App.Report
             // In cost-item mode a material row is kept only when a level '1' row exists for the
             // same FID and cost item; the item filter was already applied when those rows were
             // built.
-            if (FilterCondition.ShowWay == CBCA_RptCostShowType.ByCostItem)
+            if (FilterCondition.ShowWay == CBCA_RptCostShowType.Item)
             {
                 //上面已经过滤了条目
                 unionSql.AppendLine("where product.FID = temp.FID and materDetail.FCostItemId=temp.FCostItemId and temp.FBillNoSeq = '1' )");
@@ -222,7 +222,7 @@ namespace IxbeNo.FIN.CB.App.Report
             string strSelectFields = string.Empty;
             string strResourcesForm = string.Empty;
             string strResourcesOrder = string.Empty;
-             if (FilterCondition.ShowWay == CBCA_RptCostShowType.ByCostItem)
+             if (FilterCondition.ShowWay == CBCA_RptCostShowType.Item)
             {
                 strSelectFields = @",FCostItemId,FCOSTITEMID_FNUMBER,FEXPTYPE";
                 strResourcesForm = @",masDetail.FCostItemId,costitem.FNUMBER as FCOSTITEMID_FNUMBER,masResult.FEXPTYPE";
@@ -265,7 +265,7 @@ namespace IxbeNo.FIN.CB.App.Report
             unionSql.AppendFormat("   left join {0} exp_L on exp_L.FEXPID=exp.FEXPID and exp_L.FLOCALEID={1} \n", "T_BD_EXPENSE_L", this.Context.UserLocale.LCID);
             // The cost item table is joined only in cost-item mode, because only that mode selects
             // costitem.FNUMBER.
-            if (FilterCondition.ShowWay == CBCA_RptCostShowType.ByCostItem)
+            if (FilterCondition.ShowWay == CBCA_RptCostShowType.Item)
             {
                 unionSql.AppendFormat("inner join {0} costitem on masDetail.FCOSTITEMID=costitem.FCOSTITEMID \n", "T_HS_COSTITEM");
             }
@@ -274,7 +274,7 @@ namespace IxbeNo.FIN.CB.App.Report
                                       {new SqlParam("@FAMOUNTDIGITS", DbType.Int32, this.FilterCondition.AmountDigits)};
             // The cost-item mode filter matches the level '1' rows on both FID and cost item;
             // expense-type mode matches on FID and appends the expense-item conditions.
-            if (FilterCondition.ShowWay == CBCA_RptCostShowType.ByCostItem)
+            if (FilterCondition.ShowWay == CBCA_RptCostShowType.Item)
             {
                 //上面已经过滤了条目
                 unionSql.AppendLine("where product.FID = temp.FID and masDetail.FCostItemId=temp.FCostItemId and temp.FBillNoSeq = '1' )");
@@ -291,7 +291,7 @@ namespace IxbeNo.FIN.CB.App.Report
             unionSql.AppendFormat(" masResult.FMATERIALID,masDetail.FExpensesItemId,exp.FNUMBER,exp_L.FNAME", new object[0]);
             sqlobjs.Add(new SqlObject(unionSql.ToString(), para));
             //间接费用中计算材料行
-            if (FilterCondition.ShowWay == CBCA_RptCostShowType.ByExpItem && FilterCondition.IsShowMaterial)
+            if (FilterCondition.ShowWay == CBCA_RptCostShowType.Expense && FilterCondition.IsShowMaterial)
             {
                 IndirectMaterialCal(sqlobjs, strTempTable);
             }

@@ -29,7 +29,7 @@ namespace IxbeNo.FIN.CB.App.Report
         {
             List<SqlObject> objList = new List<SqlObject>();
             StringBuilder sbSql = new StringBuilder();
-            bool blCanExpand = FilterCondition.ShowWay == CBCA_RptCostShowType_Restore.ByCostItem;
+            bool blCanExpand = FilterCondition.ShowWay == CBCA_RptCostShowType_Restore.ExpandCostItem;
 
             #region 临时表名
 

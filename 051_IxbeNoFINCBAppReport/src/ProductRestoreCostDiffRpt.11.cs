@@ -431,7 +431,7 @@ namespace IxbeNo.FIN.CB.App.Report
         {
             // Material summary rows are built only in normal display with materials shown.
             // Otherwise no statement is added.
-            if (FilterCondition.ShowWay != CBCA_RptCostShowType_Restore.ByExpItem || !FilterCondition.IsShowMaterial)
+            if (FilterCondition.ShowWay != CBCA_RptCostShowType_Restore.Normal || !FilterCondition.IsShowMaterial)
             {
                 return;
             }

@@ -29,7 +29,7 @@ namespace IxbeNo.FIN.CB.App.Report
             // In the cost-item view each cost item stays a separate row. Otherwise the cost item
             // is written as 0 with a blank number, and amounts are summed across cost items
             // because they are left out of the GROUP BY.
-            bool flag = FilterCondition.ShowWay == CBCA_RptCostShowType_Restore.ByCostItem;
+            bool flag = FilterCondition.ShowWay == CBCA_RptCostShowType_Restore.Cost;
             StringBuilder sb = new StringBuilder();
             // The select list below must follow the column order of GetInsertSqlByAmount. It
             // includes the two amount columns that GetInsertSql does not have.
@@ -72,7 +72,7 @@ namespace IxbeNo.FIN.CB.App.Report
 
         private void InsertCalMaterialDetailToTable(List<SqlObject> sqlobjs, string strTempTable, string strProductRangeTable, string strCalProductRangeTable, string strCostCenterProductTable)
         {
-            bool flag = FilterCondition.ShowWay == CBCA_RptCostShowType_Restore.ByCostItem;
+            bool flag = FilterCondition.ShowWay == CBCA_RptCostShowType_Restore.Cost;
             StringBuilder sb = new StringBuilder();
             // Sets FNeedRestore on detail rows whose material also appears as a product in the
             // same temp table, which marks it as a semi-finished item to break down further. Only

@@ -86,7 +86,7 @@ namespace IxbeNo.FIN.CB.App.Report
             // In NoRestore mode the used-material rows are also matched on cost item. In other
             // modes one used-material row can feed every cost item of the same product, material
             // and expense type.
-            if (FilterCondition.ShowWay == CBCA_RptCostShowType_Restore.ByCostItem)
+            if (FilterCondition.ShowWay.Equals(CBCA_RptCostShowType_Restore.NoRestore))
                 wherecostid = " and t0.FCOSTITEMID=matu.FCOSTITEMID";
 
             sb.AppendFormat("/*dialect*/  MERGE INTO {0} t0 USING ( ", strTempTable);
@@ -224,7 +224,7 @@ namespace IxbeNo.FIN.CB.App.Report
             // Renames and zeroing run directly against the result table, after it is filled.
             List<string> updateSql = new List<string>();
             //要更名
-            if (FilterCondition.ShowWay == CBCA_RptCostShowType_Restore.ByExpItem &&
+            if (FilterCondition.ShowWay == CBCA_RptCostShowType_Restore.Restore &&
                 FilterCondition.IsShowMaterial)//物料要更名为 
             {
                 updateSql.Add(string.Format("UPDATE {0} SET FMATERIALFIELD_FNAME=N'{1}' WHERE FEXPTYPE='{2}' AND FLINEDATATYPE={3}", tableName, ResManager.LoadKDString("直接材料费小计", "003215000009725", SubSystemType.CB), (int)AuxValueType.RestoreRatio, (int)LineDataType.MaterialSubTotal));

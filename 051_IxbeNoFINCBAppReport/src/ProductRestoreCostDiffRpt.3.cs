@@ -135,9 +135,9 @@ namespace IxbeNo.FIN.CB.App.Report
             insertSql.AppendFormat(" LEFT JOIN T_BD_EXPENSE_L EXPL ON EXP.FEXPID=EXPL.FEXPID AND EXPL.FLOCALEID={0} \n", this.LCID);
 
             insertSql.AppendFormat(" WHERE TMP.FLINEDATATYPE <> 0   and (TMP.FCURRCOSTAMOUNT<>0 or TMP.FDIFFCOSTAMOUNT<>0)  ");
-            if (this.FilterCondition.ShowWay != CBCA_RptCostShowType_Restore.ByCostItem)
+            if (this.FilterCondition.ShowWay != CBCA_RptCostShowType_Restore.Forward)
             {
-                if (this.FilterCondition.ShowWay != CBCA_RptCostShowType_Restore.ByExpItem || !this.FilterCondition.IsShowMaterial)
+                if (this.FilterCondition.ShowWay != CBCA_RptCostShowType_Restore.Reverse || !this.FilterCondition.IsShowMaterial)
                     insertSql.AppendFormat(" AND TMP.FLINEDATATYPE <> {0} ", (int)CBReportLineType.LineType_CostItem);
             }
             // 需要显示物料
@@ -146,7 +146,7 @@ namespace IxbeNo.FIN.CB.App.Report
 
             if (!this.FilterCondition.IsShowDetailByExpense)
             {
-                if (this.FilterCondition.ShowWay != CBCA_RptCostShowType_Restore.ByExpItem)
+                if (this.FilterCondition.ShowWay != CBCA_RptCostShowType_Restore.Reverse)
                     insertSql.AppendFormat(" AND TMP.FLINEDATATYPE <> {0} ", (int)CBReportLineType.LineType_ExpenseItem);
             }
 

@@ -109,7 +109,7 @@ namespace IxbeNo.FIN.CB.App.Report
         {
             // In product view, when material is shown and restore data is saved from the
             // calculation, no cost item merge rows are created.
-            if (this.FilterCondition.ShowWay == CBCA_RptCostShowType_Restore.ByExpItem
+            if (this.FilterCondition.ShowWay == CBCA_RptCostShowType_Restore.Product
     && this.FilterCondition.IsShowMaterial && SaveRestoreFromCalData)
             {
                 return;
@@ -119,7 +119,7 @@ namespace IxbeNo.FIN.CB.App.Report
             List<SqlObject> list = new List<SqlObject>();
             // With detail material in cost object view, rows are grouped by expense item and the
             // expense type is written as 0. Otherwise they are grouped by expense type.
-            bool isShowMat = (this.FilterCondition.ShowWay == CBCA_RptCostShowType_Restore.ByCostItem && this.FilterCondition.IsShowDetailMaterial);
+            bool isShowMat = (this.FilterCondition.ShowWay == CBCA_RptCostShowType_Restore.CostObj && this.FilterCondition.IsShowDetailMaterial);
             StringBuilder sbSql = new StringBuilder();
             sbSql.AppendFormat(" INSERT /*+append*/ INTO {0} (FPRODUCTID,FBASICUNITID,FCOSTITEMID,FCOSTITEMID_FNUMBER,FMATERIALID,FEXPTYPE,FEXPENSEITEMID,FLINEDATATYPE, \n", strTempTable);
             sbSql.AppendFormat(" FCURRUSEDHOUR,FCURRPRICE,FCURRCOSTAMOUNT,FCURRAMOUNT,  \n");
@@ -194,7 +194,7 @@ namespace IxbeNo.FIN.CB.App.Report
         {
             // Balancing against cost item summary rows applies only to the cost object view. Other
             // views leave the table unchanged here.
-            if (this.FilterCondition.ShowWay != CBCA_RptCostShowType_Restore.ByCostItem)
+            if (this.FilterCondition.ShowWay != CBCA_RptCostShowType_Restore.CostObj)
             {
                 return;
             }
@@ -277,7 +277,7 @@ namespace IxbeNo.FIN.CB.App.Report
 
             //方案或计划多列
             ///竖向调材料与其它对象之间差异(将材料物料差异平铺到其它相关行)
-            if (this.FilterCondition.ShowWay == CBCA_RptCostShowType_Restore.ByCostItem)
+            if (this.FilterCondition.ShowWay == CBCA_RptCostShowType_Restore.CostObj)
             {
                 //根据上面各个物料的部门月结审核的金额调整，纵向调整一下核算 和 调整的差异（汇总物料的核算金额和汇总物料的差异金额）
                 sbSql.Clear();
@@ -353,7 +353,7 @@ namespace IxbeNo.FIN.CB.App.Report
 
 
             }
-            else if (FilterCondition.ShowWay == CBCA_RptCostShowType_Restore.ByExpItem)///竖向调材料与其它对象之间差异(将材料物料差异平铺到其它相关行)
+            else if (FilterCondition.ShowWay == CBCA_RptCostShowType_Restore.Product)///竖向调材料与其它对象之间差异(将材料物料差异平铺到其它相关行)
             {
                 //根据上面各个物料的部门月结审核的金额调整，纵向调整一下核算=产品过滤核算金额 和 调整的差异
                 sbSql.Clear();

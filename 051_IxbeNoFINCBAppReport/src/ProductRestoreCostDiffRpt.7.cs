@@ -111,7 +111,7 @@ namespace IxbeNo.FIN.CB.App.Report
         {
             // The balancing by expense detail only applies when costs are shown by accounting
             // item. Any other display mode leaves the table as it is.
-            if (FilterCondition.ShowWay != CBCA_RptCostShowType_Restore.ByCostItem)
+            if (FilterCondition.ShowWay != CBCA_RptCostShowType_Restore.ByHsItem)
             {
                 return;
             }
@@ -192,7 +192,7 @@ namespace IxbeNo.FIN.CB.App.Report
             // When expense detail is shown, or the display is by product item, only the material
             // detail rows of expense type 1 are deleted. The basic rows are kept so they can be
             // totalled below. Otherwise the basic rows of that type are deleted as well.
-            if (FilterCondition.IsShowDetailByExpense || FilterCondition.ShowWay == CBCA_RptCostShowType_Restore.ByExpItem)
+            if (FilterCondition.IsShowDetailByExpense || FilterCondition.ShowWay == CBCA_RptCostShowType_Restore.ByProItem)
             {
                 sbsql.AppendFormat(" DELETE FROM {0} WHERE FEXPTYPE = 1 AND FLINEDATATYPE in ({1}) ", strTempTable, (int)DataTypeOption.MatItem);
             }
@@ -203,7 +203,7 @@ namespace IxbeNo.FIN.CB.App.Report
             dtrAcctInitBo.Add((new SqlObject(sbsql.ToString(), new List<SqlParam> { })));
 
             //按产品、费用项目汇总数据
-            if (FilterCondition.IsShowDetailByExpense || FilterCondition.ShowWay == CBCA_RptCostShowType_Restore.ByExpItem)
+            if (FilterCondition.IsShowDetailByExpense || FilterCondition.ShowWay == CBCA_RptCostShowType_Restore.ByProItem)
             {
                 sbsql.Clear();
                 sbsql.AppendFormat(" INSERT /*+append*/ INTO {0} (FPRODUCTID,FBASICUNITID,FCOSTITEMID,FCOSTITEMID_FNUMBER,FMATERIALID,FEXPTYPE,FEXPENSEITEMID,FLINEDATATYPE, \n", strTempTable);

@@ -245,7 +245,7 @@ namespace IxbeNo.FIN.CB.App.Report
             string selectEvenmentType = string.Empty;
             // With the item view, the cost item column is added to the insert, to both selects and
             // to every GROUP BY. The four strings must change together.
-            if ((FilterCondition.ShowWay).Equals(CBCA_RptCostShowType_Restore.ByCostItem))
+            if ((FilterCondition.ShowWay).Equals(CBCA_RptCostShowType_Restore.FBillItemView))
             {
                 filterShowWayCol = ",FCOSTITEMID";
                 filterShowWayCol2 = " ,materDetail.FCOSTITEMID";

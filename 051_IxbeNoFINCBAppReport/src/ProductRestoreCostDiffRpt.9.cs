@@ -47,7 +47,7 @@ namespace IxbeNo.FIN.CB.App.Report
         private void InsertCostItemToTable(List<SqlObject> sqlobjs, string strTempTable, string strProductRangeTable)
         {
             // 不是成本项目
-            if (FilterCondition.ShowWay != CBCA_RptCostShowType_Restore.ByCostItem)
+            if (FilterCondition.ShowWay != CBCA_RptCostShowType_Restore.CostItem)
             {
                 return;
             }
@@ -166,7 +166,7 @@ GROUP BY TMP.FPRODUCTID,baseunit.FBaseUnitId,TMP.FCOSTITEMID,TMP.FCOSTITEMID_FNU
         {
             // This runs only when the report shows material-cost types and the material display
             // option is on.
-            if (FilterCondition.ShowWay != CBCA_RptCostShowType_Restore.ByExpItem || !this.FilterCondition.IsShowMaterial)
+            if (FilterCondition.ShowWay != CBCA_RptCostShowType_Restore.MatCostType || !this.FilterCondition.IsShowMaterial)
             {
                 return;
             }
@@ -271,7 +271,7 @@ GROUP BY TMP.FPRODUCTID,baseunit.FBaseUnitId,TMP.FEXPTYPE ");
         {
             // Set only for the cost-item layout. It changes what the inner selects, the GROUP BY
             // and the outer grouping produce, so all three must stay aligned.
-            bool isSplitByCostItem = FilterCondition.ShowWay == CBCA_RptCostShowType_Restore.ByCostItem;
+            bool isSplitByCostItem = FilterCondition.ShowWay == CBCA_RptCostShowType_Restore.CostItem;
             string strCostInfoTable = ProductResDiffRptPara.S_CB_PROORDERINFO;
             string strSCostMatterialTable = ProductResDiffRptPara.S_CB_CostMatterial;
             string strSCostMatterialDetailTable = ProductResDiffRptPara.S_CB_CostMatterialDetail;

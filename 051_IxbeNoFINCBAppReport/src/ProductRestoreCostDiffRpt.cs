@@ -302,7 +302,7 @@ namespace IxbeNo.FIN.CB.App.Report
 
             // In material and expense mode without material rows, lines are rolled up to expense
             // per product.
-            if (this.FilterCondition.ShowWay == CBCA_RptCostShowType_Restore.ByExpItem && !this.FilterCondition.IsShowMaterial)
+            if (this.FilterCondition.ShowWay == CBCA_RptCostShowType_Restore.MatExpense && !this.FilterCondition.IsShowMaterial)
             {
                 //按照费用汇总到产品级别
                 this.MergerByExp(tabletmpProdInfomation);
@@ -365,7 +365,7 @@ namespace IxbeNo.FIN.CB.App.Report
             reportHeaders.AddChild("FPRODUCTID_FNAME", new LocaleValue(ResManager.LoadKDString("产品名称", "003215000008947", SubSystemType.CB), base.LCID));
             reportHeaders.AddChild("FSPECIFICATION", new LocaleValue(ResManager.LoadKDString("规格型号", "003215000008950", SubSystemType.CB), base.LCID));
             reportHeaders.AddChild("FBASICUNITFIELD_FNAME", new LocaleValue(ResManager.LoadKDString("基本单位", "003215000009073", SubSystemType.CB), base.LCID));
-            if (this.FilterCondition.ShowWay == CBCA_RptCostShowType_Restore.ByCostItem)
+            if (this.FilterCondition.ShowWay == CBCA_RptCostShowType_Restore.CostItem)
             {
                 reportHeaders.AddChild("FEXPTYPENAME", new LocaleValue(ResManager.LoadKDString("费用类型", "003215000017885", SubSystemType.CB), base.LCID));
                 reportHeaders.AddChild("FCOSTITEMID_FNUMBER", new LocaleValue(ResManager.LoadKDString("成本项目编码", "003215000010893", SubSystemType.CB), base.LCID));
@@ -376,7 +376,7 @@ namespace IxbeNo.FIN.CB.App.Report
                 reportHeaders.AddChild("FMATERIALFIELD_FNUMBER", new LocaleValue(ResManager.LoadKDString("子项物料编码", "003215000009712", SubSystemType.CB), base.LCID));
                 reportHeaders.AddChild("FMATERIALFIELD_FNAME", new LocaleValue(ResManager.LoadKDString("子项物料名称", "003215000009713", SubSystemType.CB), base.LCID));
             }
-            if (this.FilterCondition.IsShowDetailByExpense || this.FilterCondition.ShowWay == CBCA_RptCostShowType_Restore.ByExpItem)
+            if (this.FilterCondition.IsShowDetailByExpense || this.FilterCondition.ShowWay == CBCA_RptCostShowType_Restore.MatExpense)
             {
                 reportHeaders.AddChild("FEXPENSEITEMFIELD_FNUMBER", new LocaleValue(ResManager.LoadKDString("费用项目编码", "003215000009082", SubSystemType.CB), base.LCID));
                 reportHeaders.AddChild("FEXPENSEITEMFIELD_FNAME", new LocaleValue(ResManager.LoadKDString("费用项目名称", "003215000009085", SubSystemType.CB), base.LCID));

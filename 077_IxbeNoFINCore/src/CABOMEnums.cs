@@ -91,7 +91,15 @@ namespace IxbeNo.FIN.Core {
         Total = 3,
         Product_Expense = 0,
         Product_CostItem_Expense = 1,
-        Product_CostItem_Expense_Material = 2
+        Product_CostItem_Expense_Material = 2,
+        // 051 CostCalBillRpt.2/.4/.5/.6: each its own display mode; values without evidence (next free numbers)
+        ShowCost = 4,
+        ShowByItem = 5,
+        ShowByExpense = 6,
+        AccountingCost = 7,
+        FCostItem = 8,
+        Item = 9,
+        Expense = 10
     }
 
     /// <summary>
@@ -99,7 +107,25 @@ namespace IxbeNo.FIN.Core {
     /// </summary>
     public enum CBCA_RptCostShowType_Restore {
         ByExpItem=0,
-        ByCostItem = 1
+        ByCostItem = 1,
+        // 051 ProductRestoreCostDiffRpt*: each its own display mode; values without evidence (next free numbers)
+        Forward = 2,
+        Reverse = 3,
+        CostObj = 4,
+        Product = 5,
+        MatExpense = 6,
+        MatCostType = 7,
+        ByHsItem = 8,
+        ByProItem = 9,
+        FBillItemView = 10,
+        ExpandCostItem = 11,
+        Normal = 12,
+        Cost = 13,
+        NoRestore = 14,
+        Restore = 15,
+        // alias: the same mode as ByCostItem (spelling variant) - .9.cs InsertCostItemToTable guards on CostItem where its
+        // twin .11.cs InsertCalCostItemToTable guards on ByCostItem, both "only when shown by cost item"
+        CostItem = ByCostItem
     }
     #endregion
     #region 费用分配

@@ -592,23 +592,23 @@ namespace IxbeNo.MFG.PLN.App.Core
             writeOffArgs.WriteOffPolicy = (int)Convert.ToInt16(writeOffParam["WriteOffPolicy"]);
             switch (writeOffArgs.WriteOffPolicy)
             {
-                case (int)WriteOffPolicy.FToB:
+                case (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_WriteOffPolicy.KdFoward:
                     {
                         writeOffArgs.ForwardDays = Convert.ToInt16(writeOffParam["FDayF"]);
                         break;
                     }
-                case (int)WriteOffPolicy.BToF:
+                case (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_WriteOffPolicy.KdBackward:
                     {
                         writeOffArgs.BackwardDays = Convert.ToInt16(writeOffParam["BDayB"]);
                         break;
                     }
-                case (int)WriteOffPolicy.FLToB:
+                case (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_WriteOffPolicy.KdForwardFirst:
                     {
                         writeOffArgs.ForwardDays = Convert.ToInt16(writeOffParam["FDayFB"]);
                         writeOffArgs.BackwardDays = Convert.ToInt16(writeOffParam["BDayFB"]);
                         break;
                     }
-                case (int)WriteOffPolicy.BLToF:
+                case (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_WriteOffPolicy.KdBackWardFirst:
                     {
                         writeOffArgs.ForwardDays = Convert.ToInt16(writeOffParam["FDayBF"]);
                         writeOffArgs.BackwardDays = Convert.ToInt16(writeOffParam["BDayBF"]);

@@ -104,7 +104,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             // For constant-dosage rows the parent quantity and the yield rate are ignored: the
             // child need is one parent unit at full yield, so it does not scale with the parent
             // quantity.
-            if (demandData.DosageType == ((int)Enu_BOMDosageType.Const).ToString("D"))
+            if (demandData.DosageType == ((int)Enums.Enu_BOMDosageType.Fixed).ToString("D"))
             {
                 parentExpandNeedQty = 1;
                 yieldRate = 100;
@@ -143,7 +143,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             // yield 100, scrap 10, fixed scrap 0. Yield mode gives 10*2*100/(1*100*0.9) = 22.22;
             // the other mode gives 20*1.1 = 22. A scrap rate of 100 in yield mode makes the
             // divisor zero.
-            if (mrpDemandContext.ScrapRateType == Enu_ScrapRateType.Yield)
+            if (mrpDemandContext.ScrapRateType == Enums.Enu_ScrapRateType.kdByDivide)
             {
                 parentExpandNeedQty = parentExpandNeedQty * demandData.BaseNumerator * supRate
                 / (demandData.BaseDenominator * yieldRate * (1 - demandData.ScrapRate / 100)) + demandData.BaseFixScrapQty;

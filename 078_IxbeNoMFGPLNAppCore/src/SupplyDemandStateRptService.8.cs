@@ -93,14 +93,14 @@ namespace IxbeNo.MFG.PLN.App.Core
                 // buckets and the last day setting, and month buckets receive the week buckets and
                 // the last week setting, so each level continues from where the previous one ends.
                 // Because of this, the day, week and month passes must run in that order.
-                ProcessDayZone(timeSlotWithWorkShopDays, daySet, isCrossYear, ref dayTimeZoneFields, ref col, isReport: true);
+                ProcessDayZone(timeSlotWithWorkShopDays, daySet, isCrossYear, ref dayTimeZoneFields, ref col, isCount: true);
             }
 
             foreach (var weekSet in weekSetting)
             {
                 // 上一周期时区设置
                 ProcessWeekZone(timeSlotWithWorkShopDays, weekSet, isCrossYear, dayTimeZoneFields,
-                    daySetting.LastOrDefault(), ref weekTimeZoneFields, ref col, isReport: true);
+                    daySetting.LastOrDefault(), ref weekTimeZoneFields, ref col, isCount: true);
 
                 // 调整第一个，为避免交叉情况，周期和月周期相互重叠
                 var firstWeeks = weekTimeZoneFields.FirstOrDefault();
@@ -122,7 +122,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             {
                 // 上一周期时区
                 ProcessMonthZone(timeSlotWithWorkShopDays, monthSet, isCrossYear, weekTimeZoneFields,
-                    weekSetting.LastOrDefault(), ref monthTimeZoneFields, ref col, isReport: true);
+                    weekSetting.LastOrDefault(), ref monthTimeZoneFields, ref col, isCount: true);
 
                 // 调整第一个，为避免交叉情况，周期和月周期相互重叠
                 var firstMonth = monthTimeZoneFields.FirstOrDefault();
@@ -261,21 +261,21 @@ namespace IxbeNo.MFG.PLN.App.Core
             #region 计算获取每一个区间段
             foreach (var daySet in daySetting)
             {
-                ProcessDayZone(allAvialWorkDays, daySet, isCrossYear, ref dayTimeZoneFields, ref col, isReport: true);
+                ProcessDayZone(allAvialWorkDays, daySet, isCrossYear, ref dayTimeZoneFields, ref col, isCount: true);
             }
 
             foreach (var weekSet in weekSetting)
             {
                 // 上一周期时区设置
                 ProcessWeekZone(allAvialWorkDays, weekSet, isCrossYear, dayTimeZoneFields,
-                    daySetting.LastOrDefault(), ref weekTimeZoneFields, ref col, isReport: true);
+                    daySetting.LastOrDefault(), ref weekTimeZoneFields, ref col, isCount: true);
             }
 
             foreach (var monthSet in monthSetting)
             {
                 // 上一周期时区
                 ProcessMonthZone(allAvialWorkDays, monthSet, isCrossYear, weekTimeZoneFields,
-                    weekSetting.LastOrDefault(), ref monthTimeZoneFields, ref col, isReport: true);
+                    weekSetting.LastOrDefault(), ref monthTimeZoneFields, ref col, isCount: true);
             }
             #endregion
 

@@ -416,7 +416,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             var frs = foEntityData.Where(c => Convert.ToInt64((c["FoMaterialId"]as DynamicObject)["msterID"]) == Convert.ToInt64((soItem["SoMaterialId"]as DynamicObject)["msterID"]) && Convert.ToDateTime(c["StartDate"]) <= Convert.ToDateTime(soItem["PlanDate"]) && Convert.ToDecimal(c["FoQty"]) - Convert.ToDecimal(c["FoWriteOffQty"]) - Convert.ToDecimal(c["OrderQty"]) > 0).OrderByDescending(c => Convert.ToDateTime(c["StartDate"]));
             IMrpDSDataService mrpDSDataService = AppServiceContext.GetService<IMrpDSDataService>();
             DSMatchOption matchOption = new DSMatchOption();
-            matchOption.MatchType = (Enu_AuxPropIdMatchType)ENumAuxPropIdMatchType.AnyMatch;
+            matchOption.MatchType = Enu_AuxPropIdMatchType.KdAllFlexItem;
             matchOption.AuxPropertyDefMetadata = AppServiceContext.MetadataService.Load(ctx, "BD_FLEXAUXPROPERTY") as FormMetadata;
             matchOption.AuxPropertyValueMetadata = AppServiceContext.MetadataService.Load(ctx, FormIdConst.BD_FLEXSITEMDETAILV) as FormMetadata;
             List<ReserveChangeRow> changeRows = new List<ReserveChangeRow>();
@@ -563,7 +563,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             var frs = foEntityData.Where(c => Convert.ToInt64((c["FoMaterialId"]as DynamicObject)["msterID"]) == Convert.ToInt64((soItem["SoMaterialId"]as DynamicObject)["msterID"]) && Convert.ToDateTime(c["EndDate"]) >= Convert.ToDateTime(soItem["PlanDate"]) && Convert.ToDecimal(c["FoQty"]) - Convert.ToDecimal(c["FoWriteOffQty"]) - Convert.ToDecimal(c["OrderQty"]) > 0).OrderBy(c => Convert.ToDateTime(c["StartDate"]));
             IMrpDSDataService mrpDSDataService = AppServiceContext.GetService<IMrpDSDataService>();
             DSMatchOption matchOption = new DSMatchOption();
-            matchOption.MatchType = (Enu_AuxPropIdMatchType)ENumAuxPropIdMatchType.AnyMatch;
+            matchOption.MatchType = Enu_AuxPropIdMatchType.KdAllFlexItem;
             matchOption.AuxPropertyDefMetadata = AppServiceContext.MetadataService.Load(ctx, "BD_FLEXAUXPROPERTY") as FormMetadata;
             matchOption.AuxPropertyValueMetadata = AppServiceContext.MetadataService.Load(ctx, FormIdConst.BD_FLEXSITEMDETAILV) as FormMetadata;
 
@@ -832,7 +832,7 @@ t0.fbaseunitqty OrderQty");
             resultData.WriteOffDate = Convert.ToDateTime(createDate);
             resultData.WriteOffQty = writeOffQty;
             resultData.WriteOffOrgId_Id = ctx.CurrentOrganizationInfo.ID;
-            resultData.DocumentStatus = Convert.ToString(BillStatus.C);
+            resultData.DocumentStatus = Convert.ToString((char)Kingdee.BOS.Core.Enums.BOSEnums.Enu_BillStatus.C);
             resultData.FFormId = "PLN_WriteOffResult";
         }
 
@@ -857,7 +857,7 @@ t0.fbaseunitqty OrderQty");
             resultData.FoEntryId = Convert.ToInt64(item["FoEntryId"]);
             resultData.FoEntrySeq = Convert.ToInt64(item["FoEntrySeq"]);
             resultData.ExcuteQty = Convert.ToDecimal(item["OrderQty"]);
-            resultData.DocumentStatus = Convert.ToString(BillStatus.C);
+            resultData.DocumentStatus = Convert.ToString((char)Kingdee.BOS.Core.Enums.BOSEnums.Enu_BillStatus.C);
             resultData.WriteOffOrgId_Id = ctx.CurrentOrganizationInfo.ID;
             resultData.FFormId = "PLN_WriteOffResult";
         }

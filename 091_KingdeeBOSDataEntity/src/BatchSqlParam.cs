@@ -69,6 +69,12 @@ namespace Kingdee.BOS
             this._setExpressions.Add(new BatchSqlExpression(dtColumnName, dbType, tableColumnName, null));
         }
 
+        /// <summary>The table column takes the expression made of expressionFormat, {0} standing for the DataTable column's value (e.g. "FQTY-{0}").</summary>
+        public void AddSetExpression(string dtColumnName, KDDbType dbType, string tableColumnName, string expressionFormat)
+        {
+            this._setExpressions.Add(new BatchSqlExpression(dtColumnName, dbType, tableColumnName, null) { ExpressionFormat = expressionFormat });
+        }
+
         /// <summary>The table column (of the table itself) equals the DataTable column.</summary>
         public void AddWhereExpression(string dtColumnName, KDDbType dbType, string tableColumnName)
         {
@@ -109,5 +115,8 @@ namespace Kingdee.BOS
         public string TableColumnName { get; private set; }
 
         public string TableAlias { get; private set; }
+
+        /// <summary>A set expression's format ({0} = the DataTable value); null: the value itself.</summary>
+        public string ExpressionFormat { get; set; }
     }
 }

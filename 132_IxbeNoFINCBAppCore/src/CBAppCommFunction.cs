@@ -221,14 +221,15 @@ namespace IxbeNo.FIN.CB.App.Core
             {
                 return;
             }
-            string orgs = string.Join(",", orgIds);
+            // The org ids go in as one list parameter (KSQL's fn_StrSplit list table, which 094's DBUtils binds on PostgreSQL).
             StringBuilder sql = new StringBuilder();
             sql.AppendFormat(" MERGE INTO {0} t0 USING (SELECT DISTINCT MO.FBILLNO, MOENTRY.FSEQ FROM T_PRD_MO MO", tableName);
             sql.Append(" INNER JOIN T_PRD_MOENTRY MOENTRY ON MO.FID = MOENTRY.FID");
-            sql.AppendFormat(" WHERE MO.FISENTRUST = '1' AND MO.FENTRUSTORGID IN ({0}) AND MO.FPRDORGID NOT IN ({0})) t1", orgs);
+            sql.Append(" WHERE MO.FISENTRUST = '1' AND MO.FENTRUSTORGID IN (SELECT SP1.FID FROM TABLE(fn_StrSplit(@ORGIDS, ',', 1)) SP1)");
+            sql.Append(" AND MO.FPRDORGID NOT IN (SELECT SP2.FID FROM TABLE(fn_StrSplit(@ORGIDS, ',', 1)) SP2)) t1");
             sql.Append(" ON (t1.FBILLNO = t0.FPROORDERNO AND t1.FSEQ = t0.FPROORDERSEQ)");
             sql.Append(" WHEN MATCHED THEN UPDATE SET FDEPTFIELD = 0");
-            DBUtils.Execute(ctx, sql.ToString());
+            DBUtils.Execute(ctx, sql.ToString(), new SqlParam("@ORGIDS", KDDbType.udt_inttable, orgIds.Distinct().ToArray()));
         }
     }
 }

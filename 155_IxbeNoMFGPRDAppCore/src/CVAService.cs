@@ -62,12 +62,48 @@ namespace IxbeNo.MFG.PRD.App.Core
 
         public IOperationResult GetProMaterialIds(Context ctx, List<string> moEntryIds)
         {
-            throw PRDAppCoreErrors.NotWritten("ICVAService.GetProMaterialIds");
+            // The child materials (material-list rows) of the order entries, for the "sub-items with order" filter of
+            // 080 CVAEdit.GetProMaterialIds, which reads FuncResult as List<long>.
+            IOperationResult result = new OperationResult();
+            List<long> materialIds = new List<long>();
+            result.FuncResult = materialIds;
+            List<long> ids = (moEntryIds ?? new List<string>()).Select(o => { long id; return long.TryParse(o, out id) ? id : 0L; }).Where(o => o > 0).Distinct().ToList();
+            if (ids.Count == 0)
+            {
+                return result;
+            }
+            string sql = @"SELECT DISTINCT E.FMATERIALID FROM T_PRD_PPBOMENTRY E INNER JOIN TABLE(fn_StrSplit(@IDS, ',', 1)) SP ON SP.FID = E.FMOENTRYID";
+            foreach (DynamicObject item in DBUtils.ExecuteDynamicObject(ctx, sql, null, null, System.Data.CommandType.Text,
+                new SqlParam("@IDS", KDDbType.udt_inttable, ids.ToArray())))
+            {
+                materialIds.Add(Convert.ToInt64(item["FMATERIALID"]));
+            }
+            return result;
         }
 
         public Dictionary<long, long> GetDesOrgMaterialIds(Context ctx, List<long> matarial, long prdOrgId, long stockOrgId)
         {
-            throw PRDAppCoreErrors.NotWritten("ICVAService.GetDesOrgMaterialIds");
+            // Each production-org material mapped to the material of the same master in the stock org (080 CVAEdit uses
+            // the values as the stock entity's material filter).
+            Dictionary<long, long> result = new Dictionary<long, long>();
+            if (matarial == null || matarial.Count == 0)
+            {
+                return result;
+            }
+            string sql = @"SELECT M.FMATERIALID, D.FMATERIALID AS FDESMATERIALID FROM T_BD_MATERIAL M
+INNER JOIN T_BD_MATERIAL D ON D.FMASTERID = M.FMASTERID AND D.FUSEORGID = @STOCKORGID
+INNER JOIN TABLE(fn_StrSplit(@IDS, ',', 1)) SP ON SP.FID = M.FMATERIALID";
+            foreach (DynamicObject item in DBUtils.ExecuteDynamicObject(ctx, sql, null, null, System.Data.CommandType.Text,
+                new SqlParam("@STOCKORGID", KDDbType.Int64, stockOrgId),
+                new SqlParam("@IDS", KDDbType.udt_inttable, matarial.Distinct().ToArray())))
+            {
+                long id = Convert.ToInt64(item["FMATERIALID"]);
+                if (!result.ContainsKey(id))
+                {
+                    result.Add(id, Convert.ToInt64(item["FDESMATERIALID"]));
+                }
+            }
+            return result;
         }
 
         public IOperationResult GetMOEntityData(Context ctx, CVAFilterOption filterOption)

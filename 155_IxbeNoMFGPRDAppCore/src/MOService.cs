@@ -380,7 +380,7 @@ namespace IxbeNo.MFG.PRD.App.Core
 
         public void ClearForceCloseReason(Context ctx, List<long> moEntryid)
         {
-            throw PRDAppCoreErrors.NotWritten("IMOService.ClearForceCloseReason");
+            throw PRDAppCoreErrors.NotInTree("IMOService.ClearForceCloseReason", "the order entry's force-close-reason column");
         }
 
         public IOperationResult DeleteLCProdcut(Context ctx, List<long> moIds, List<long> moEntryIds)
@@ -415,7 +415,19 @@ namespace IxbeNo.MFG.PRD.App.Core
 
         public Dictionary<long, IGrouping<long, DynamicObject>> GetMoChNotAuditDatas(Context ctx, List<long> moEntryIds)
         {
-            throw PRDAppCoreErrors.NotWritten("IMOService.GetMoChNotAuditDatas");
+            // The order-change bills not yet audited (document status other than "C") on these order entries, grouped by
+            // order entry (080 MoBillSplit / MOBillEdit.7 and 057 PCPlatForm list their FBILLNO); tables as 020 CONST_PRD_MOChange names them.
+            if (moEntryIds == null || moEntryIds.Count == 0)
+            {
+                return new Dictionary<long, IGrouping<long, DynamicObject>>();
+            }
+            string sql = @"SELECT CE.FMOENTRYID, C.FID, C.FBILLNO, C.FDOCUMENTSTATUS FROM T_PRD_MOCHANGE C
+INNER JOIN T_PRD_MOCHANGEENTRY CE ON CE.FID = C.FID
+INNER JOIN TABLE(fn_StrSplit(@IDS, ',', 1)) SP ON SP.FID = CE.FMOENTRYID
+WHERE C.FDOCUMENTSTATUS <> 'C'";
+            return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, System.Data.CommandType.Text,
+                new SqlParam("@IDS", KDDbType.udt_inttable, moEntryIds.Distinct().ToArray()))
+                .GroupBy(o => Convert.ToInt64(o["FMOENTRYID"])).ToDictionary(g => g.Key, g => g);
         }
 
         public DynamicObjectCollection GetBillTypeUnAudit(Context ctx, string formId)

@@ -72,6 +72,7 @@ namespace IxbeNo.MFG.PRD.App.Core
             {
                 return new List<long>();
             }
+            // FMOENTRYID: column chosen without evidence.
             string sql = bEntryKey
                 ? @"SELECT E.FENTRYID FROM T_PRD_MORPTENTRY E INNER JOIN TABLE(fn_StrSplit(@IDS, ',', 1)) SP ON SP.FID = E.FMOENTRYID ORDER BY E.FENTRYID"
                 : @"SELECT E.FENTRYID FROM T_PRD_MORPTENTRY E INNER JOIN TABLE(fn_StrSplit(@IDS, ',', 1)) SP ON SP.FID = E.FMOID ORDER BY E.FENTRYID";

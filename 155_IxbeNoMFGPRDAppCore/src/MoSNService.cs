@@ -57,12 +57,45 @@ namespace IxbeNo.MFG.PRD.App.Core
     {
         public DynamicObjectCollection GetMoSerialNos(Context ctx, List<long> listMatId, List<string> listSerialNo)
         {
-            throw PRDAppCoreErrors.NotWritten("IMoSNService.GetMoSerialNos");
+            // The numbers already on order entries (T_PRD_MOSNDETAIL) of these materials, with the entry status, the
+            // order's bill type and the stock-in entry that took the number (080 MoSNEdit.4/.6 read FENTRYID, FSERIALNO,
+            // FMATERIALID, FSTATUS, FBILLTYPE, FINSENTRYID). Cancelled orders hold no number (080 MoSNEdit.2 GetCanSelectSerialFilter).
+            if (listMatId == null || listMatId.Count == 0 || listSerialNo == null || listSerialNo.Count == 0)
+            {
+                return new DynamicObjectCollection(null);
+            }
+            // FMOENTRYID of T_PRD_INSTOCKENTRY and FENTRYID/FSERIALNO of T_PRD_INSTOCKMTRLSERIAL: columns chosen without evidence.
+            string sql = @"SELECT MOSND.FENTRYID, MOSND.FSERIALNO, MOSND.FSERIALID, MOE.FMATERIALID, MOEA.FSTATUS, MO.FBILLTYPE,
+    ISNULL((SELECT MAX(IE.FENTRYID) FROM T_PRD_INSTOCKMTRLSERIAL ISS INNER JOIN T_PRD_INSTOCKENTRY IE ON IE.FENTRYID = ISS.FENTRYID
+        WHERE IE.FMOENTRYID = MOSND.FENTRYID AND ISS.FSERIALNO = MOSND.FSERIALNO), 0) AS FINSENTRYID
+FROM T_PRD_MOSNDETAIL MOSND
+INNER JOIN T_PRD_MOENTRY MOE ON MOSND.FENTRYID = MOE.FENTRYID
+INNER JOIN T_PRD_MOENTRY_A MOEA ON MOEA.FENTRYID = MOE.FENTRYID
+INNER JOIN T_PRD_MO MO ON MOE.FID = MO.FID
+INNER JOIN TABLE(fn_StrSplit(@MATIDS, ',', 1)) SM ON SM.FID = MOE.FMATERIALID
+INNER JOIN TABLE(fn_StrSplit(@SNS, ',', 2)) SS ON SS.FID = MOSND.FSERIALNO
+WHERE MO.FCANCELSTATUS = 'A'";
+            return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, System.Data.CommandType.Text,
+                new SqlParam("@MATIDS", KDDbType.udt_inttable, listMatId.Distinct().ToArray()),
+                new SqlParam("@SNS", KDDbType.udt_varchartable, listSerialNo.Distinct().ToArray()));
         }
 
         public DynamicObjectCollection GetSnManageInfo(Context ctx, List<long> materialIds, List<long> orgIds)
         {
-            throw PRDAppCoreErrors.NotWritten("IMoSNService.GetSnManageInfo");
+            // Serial management flag of each material master in the organisations (080 MoSNEdit.2 and PRDReportBillEdit.5
+            // group by FMASTERID and read FISSNMANAGE: "1" serial-managed); the flag stands on T_BD_MATERIALSTOCK (058 SerialService).
+            if (materialIds == null || materialIds.Count == 0 || orgIds == null || orgIds.Count == 0)
+            {
+                return new DynamicObjectCollection(null);
+            }
+            string sql = @"SELECT M.FMASTERID, M.FMATERIALID, M.FUSEORGID, MS.FISSNMANAGE
+FROM T_BD_MATERIAL M
+INNER JOIN T_BD_MATERIALSTOCK MS ON MS.FMATERIALID = M.FMATERIALID
+INNER JOIN TABLE(fn_StrSplit(@MATIDS, ',', 1)) SM ON SM.FID = M.FMASTERID
+INNER JOIN TABLE(fn_StrSplit(@ORGIDS, ',', 1)) SO ON SO.FID = M.FUSEORGID";
+            return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, System.Data.CommandType.Text,
+                new SqlParam("@MATIDS", KDDbType.udt_inttable, materialIds.Distinct().ToArray()),
+                new SqlParam("@ORGIDS", KDDbType.udt_inttable, orgIds.Distinct().ToArray()));
         }
 
         public void DeleteSerialIdForCloseNoSave(Context ctx, Dictionary<long, List<string>> serialNos, long orgId)
@@ -77,7 +110,7 @@ namespace IxbeNo.MFG.PRD.App.Core
 
         public DynamicObjectCollection GetMoSNInfo(Context ctx, List<long> entryIds)
         {
-            throw PRDAppCoreErrors.NotWritten("IMoSNService.GetMoSNInfo");
+            throw PRDAppCoreErrors.NotInTree("IMoSNService.GetMoSNInfo", "the report-row columns its callers read beside the order serials (FRPTENTRYID, FRESENTRYID)");
         }
 
         public DynamicObjectCollection GetMoSerialNosByMtrl(Context ctx, long materialId)

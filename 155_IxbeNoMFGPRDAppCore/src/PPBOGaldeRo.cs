@@ -108,7 +108,15 @@ namespace IxbeNo.MFG.PRD.App.Core
 
         public DynamicObjectCollection GetPPBomEntityForSort(Context ctx, List<long> pPBOMEntryIdesByMOEntryID)
         {
-            throw PRDAppCoreErrors.NotWritten("IPPBOGaldeRo.GetPPBomEntityForSort");
+            // Keys and sequence of the material-list rows (080 MOBillEdit.4 / MOBillList.6 sort by FMOID, FMOENTRYID, FSEQ
+            // and select by FID, FENTRYID).
+            if (pPBOMEntryIdesByMOEntryID == null || pPBOMEntryIdesByMOEntryID.Count == 0)
+            {
+                return new DynamicObjectCollection(null);
+            }
+            string sql = @"SELECT E.FID, E.FENTRYID, E.FMOID, E.FMOENTRYID, E.FSEQ FROM T_PRD_PPBOMENTRY E INNER JOIN TABLE(fn_StrSplit(@IDS, ',', 1)) SP ON SP.FID = E.FENTRYID";
+            return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, System.Data.CommandType.Text,
+                new SqlParam("@IDS", KDDbType.udt_inttable, pPBOMEntryIdesByMOEntryID.Distinct().ToArray()));
         }
 
         public List<DynamicObject> GetBomDatas(Context ctx, List<long> ids)
@@ -184,7 +192,21 @@ namespace IxbeNo.MFG.PRD.App.Core
 
         public List<long> GetStatusId(Context ctx, List<string> stockStatusIds)
         {
-            throw PRDAppCoreErrors.NotWritten("IPPBOGaldeRo.GetStatusId");
+            // The stock statuses of the given status types (057 PPBomAdjustEdit, 080 PPBOMEdit pass a stock's
+            // FSTOCKSTATUSTYPE items and filter FStockStatusId IN the answer); T_BD_STOCKSTATUS.FTYPE as 058 CommonService reads it.
+            List<long> result = new List<long>();
+            List<string> types = (stockStatusIds ?? new List<string>()).Where(o => !string.IsNullOrWhiteSpace(o)).Distinct().ToList();
+            if (types.Count == 0)
+            {
+                return result;
+            }
+            string sql = @"SELECT T.FSTOCKSTATUSID FROM T_BD_STOCKSTATUS T INNER JOIN TABLE(fn_StrSplit(@TYPES, ',', 2)) SP ON SP.FID = T.FTYPE ORDER BY T.FSTOCKSTATUSID";
+            foreach (DynamicObject item in DBUtils.ExecuteDynamicObject(ctx, sql, null, null, System.Data.CommandType.Text,
+                new SqlParam("@TYPES", KDDbType.udt_varchartable, types.ToArray())))
+            {
+                result.Add(Convert.ToInt64(item["FSTOCKSTATUSID"]));
+            }
+            return result;
         }
     }
 }

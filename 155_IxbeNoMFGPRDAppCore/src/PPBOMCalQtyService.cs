@@ -74,8 +74,16 @@ namespace IxbeNo.MFG.PRD.App.Core
 
         public decimal CalMustQty(Context ctx, DynamicObject ppBom, int rowIndex)
         {
-            // The material-list quantity calculation engine stands in no file of the tree.
-            throw PRDAppCoreErrors.EngineNotInTree("IPPBOMCalQtyService.CalMustQty", "material-list quantity calculation");
+            // The rule of 022 CreatePlBomUtil.SetPlBomDefaultRow for a planned-order row, on a material-list row:
+            // the must quantity is the standard quantity, the need quantity when scrap is taken, and 0 for
+            // component type "2". The callers (057 PCPlatForm) write StdQty and NeedQty to the row first.
+            DynamicObjectCollection entryRows = ppBom.GetDynamicValue<DynamicObjectCollection>("PPBomEntry", null);
+            DynamicObject row = entryRows[rowIndex];
+            if (Convert.ToString(row["MaterialType"]) == "2")
+            {
+                return 0m;
+            }
+            return row.GetDynamicValue<bool>("IsGetScrapd", false) ? row.GetDynamicValue<decimal>("NeedQty", 0m) : row.GetDynamicValue<decimal>("StdQty", 0m);
         }
 
         public decimal CalNeedQty(Context ctx, DynamicObject ppBom, int rowIndex)

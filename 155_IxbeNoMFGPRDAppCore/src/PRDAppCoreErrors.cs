@@ -19,6 +19,12 @@ namespace IxbeNo.MFG.PRD.App.Core
             return new NotSupportedException(string.Format("{0}: no caller in the tree calls this member, so it has no body.", member));
         }
 
+        /// <summary>A called member whose table layout or rule stands in no file of the tree.</summary>
+        public static NotSupportedException NotInTree(string member, string what)
+        {
+            return new NotSupportedException(string.Format("{0}: {1} stands in no file of the tree, so IxbeNo.MFG.PRD.App.Core has no body for it.", member, what));
+        }
+
         /// <summary>A called member whose body is not written yet.</summary>
         public static NotSupportedException NotWritten(string member)
         {

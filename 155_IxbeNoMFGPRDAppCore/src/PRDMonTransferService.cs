@@ -57,17 +57,28 @@ namespace IxbeNo.MFG.PRD.App.Core
     {
         public DynamicObjectCollection GetEntryIsForTansfer(Context ctx, List<long> entryIds)
         {
-            throw PRDAppCoreErrors.NotWritten("IPRDMonEndTransferService.GetEntryIsForTansfer");
+            throw PRDAppCoreErrors.NotInTree("IPRDMonEndTransferService.GetEntryIsForTansfer", "the month-end transfer bill's table layout");
         }
 
         public DynamicObjectCollection GetSourceAndTargetIdsByPickEntryIds(Context ctx, List<long> pickEntryIds)
         {
-            throw PRDAppCoreErrors.NotWritten("IPRDMonEndTransferService.GetSourceAndTargetIdsByPickEntryIds");
+            // Material-list row and source row of each pick row made from a PRD_MonEndTransfer row (080 PickMtrlEdit reads
+            // PPBOMENTRYID and SRCBIZENTRYID); as MoveMtrlService.GetSourceAndTargetIdsByPickMtrl does for moves.
+            if (pickEntryIds == null || pickEntryIds.Count == 0)
+            {
+                return new DynamicObjectCollection(null);
+            }
+            string sql = @"SELECT E.FENTRYID, E.FPPBOMENTRYID AS PPBOMENTRYID, A.FSRCBIZENTRYID AS SRCBIZENTRYID FROM T_PRD_PICKMTRLDATA E
+INNER JOIN T_PRD_PICKMTRLDATA_A A ON A.FENTRYID = E.FENTRYID
+INNER JOIN TABLE(fn_StrSplit(@IDS, ',', 1)) SP ON SP.FID = E.FENTRYID
+WHERE UPPER(A.FSRCBIZBILLTYPE) = 'PRD_MONENDTRANSFER' ORDER BY E.FENTRYID";
+            return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, System.Data.CommandType.Text,
+                new SqlParam("@IDS", KDDbType.udt_inttable, pickEntryIds.Distinct().ToArray()));
         }
 
         public Dictionary<long, decimal> GetRealQty(Context ctx, List<long> moids, List<long> ppBomEntryIds, DateTime transDate)
         {
-            throw PRDAppCoreErrors.NotWritten("IPRDMonEndTransferService.GetRealQty");
+            throw PRDAppCoreErrors.NotInTree("IPRDMonEndTransferService.GetRealQty", "the month-end transfer bill's table layout");
         }
     }
 }

@@ -61,6 +61,7 @@ namespace IxbeNo.MFG.PRD.App.Core
             {
                 return new DynamicObjectCollection(null);
             }
+            // FMOENTRYID: column chosen without evidence.
             string sql = @"SELECT E.FENTRYID, E.FID, E.FMOENTRYID FROM T_PRD_RETURNMTRLENTRY E INNER JOIN TABLE(fn_StrSplit(@IDS, ',', 1)) SP ON SP.FID = E.FMOENTRYID";
             return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, System.Data.CommandType.Text,
                 new SqlParam("@IDS", KDDbType.udt_inttable, moEntryIdList.Distinct().ToArray()));

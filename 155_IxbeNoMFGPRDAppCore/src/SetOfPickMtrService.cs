@@ -62,7 +62,7 @@ namespace IxbeNo.MFG.PRD.App.Core
 
         public Dictionary<long, decimal> GetDefaultReinforceQty(Context ctx, List<long> moEntryIdLst)
         {
-            throw PRDAppCoreErrors.NotWritten("ISetOfPickMtrService.GetDefaultReinforceQty");
+            throw PRDAppCoreErrors.NotInTree("ISetOfPickMtrService.GetDefaultReinforceQty", "the rule for the default top-up sets of a whole-set pick");
         }
 
         public List<DynamicObject> GetPpBomInfo(Context ctx, List<long> moEntryIdLst)

@@ -197,6 +197,15 @@ namespace Kingdee.BOS.Util
         }
 
         /// <summary>
+        /// With onlyParName the list table is the bare table function over the parameter, TABLE(fn_StrSplit(@p, ',', startIndex)),
+        /// used as a table name (its rows' column FID); else as the overload above.
+        /// </summary>
+        public static string GetSqlWithCardinality(this int cardinality, string paramName, bool onlyParName, int startIndex = 1)
+        {
+            return onlyParName ? string.Format("TABLE(fn_StrSplit({0}, ',', {1}))", paramName, startIndex) : GetSqlWithCardinality(cardinality, paramName, startIndex);
+        }
+
+        /// <summary>
         /// The list table of GetSqlWithCardinality over the values, with the list parameter that carries them (an array of
         /// the values' kind, KDDbType.ParameterCommon).
         /// </summary>

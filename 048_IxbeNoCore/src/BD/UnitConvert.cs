@@ -20,7 +20,11 @@ namespace IxbeNo.Core.BD
         public enum EnumConvertType
         {
             Steady,
-            Unsteady
+            Unsteady,
+            // 078 CascadeAdj (PurReqEditAction.cs:205, SOAdjustAction.cs:244, POAdjustAction.cs:278); values without evidence: the next free numbers
+            Depend = 2,
+            ConvertMulit = 3,
+            LogicUnitConvert = 4
         }
 
         /// <summary>

@@ -1936,6 +1936,19 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
     /// </summary>
     public class ReserveBillView : DynamicObjectView4Model
     {
+        // 078 (S5, server B): ReleaseLinkByInvAction.cs:273
+        public long UseObjId_Id
+        {
+            get { return this.DataEntity["UseObjId_Id"] == null || this.DataEntity["UseObjId_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["UseObjId_Id"]); }
+            set { this.DataEntity["UseObjId_Id"] = value; }
+        }
+
+        public string UseObjTypeId
+        {
+            get { return System.Convert.ToString(this.DataEntity["UseObjTypeId"]); }
+            set { this.DataEntity["UseObjTypeId"] = value; }
+        }
+
         // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
         public System.DateTime? ApproveDate
         {

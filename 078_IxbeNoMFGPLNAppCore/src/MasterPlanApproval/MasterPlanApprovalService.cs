@@ -421,7 +421,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MasterPlanApproval
         /// <summary>
         /// 月度区间切片处理：按月维度处理 
         /// </summary>
-        private void ProcessMonthZone(List<DateTime> timeInfo, PLNTimeZoneSetting zoneSetting, bool isOverOneYear, 
+        internal void ProcessMonthZone(List<DateTime> timeInfo, PLNTimeZoneSetting zoneSetting, bool isOverOneYear, 
             List<PLNTimeZoneField> frontFileds, PLNTimeZoneSetting frontZoneSetting,
             ref List<PLNTimeZoneField> result, ref int refIndex, bool isCount = true)
         {
@@ -505,7 +505,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MasterPlanApproval
         /// <param name="zoneSetting">时间区间配置</param>
         /// <param name="zonField">数据字段</param>
         /// <param name="isOverOneYear">跨度是否超过一年</param>
-        private void BuildTitle(PLNTimeZoneSetting zoneSetting, PLNTimeZoneField zonField, bool isOverOneYear)
+        internal void BuildTitle(PLNTimeZoneSetting zoneSetting, PLNTimeZoneField zonField, bool isOverOneYear)
         {
             #region 日区间构建title
             // Column widths grow with title length: 60/80 for a single day, 120/160 for a day

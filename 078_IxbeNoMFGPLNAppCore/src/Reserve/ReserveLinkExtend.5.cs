@@ -544,7 +544,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve
                     // 释放小于本条
                     relationResult[entryRow] = entryRow.BaseSupplyQty;
                     entryRow.BaseSupplyQty = entryRow.BaseSupplyQty - roReleaseQty;
-                    dataService.SubSecQty(entryRow, ref releaseSecQty);
+                    dataService.SubSecQty(entryRow, ref releaseSecQty, false);
                     roReleaseQty = 0;
                 }
                 // 计算 releaseQty 是没有无计划折算之前的分子（分母）数量

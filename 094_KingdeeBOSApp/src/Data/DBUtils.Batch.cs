@@ -36,7 +36,7 @@ namespace Kingdee.BOS.App.Data
             {
                 sql.Append(" ").Append(param.TableAliases);
             }
-            sql.Append(" SET ").Append(string.Join(", ", param.SetExpressions.Select((e, i) => e.TableColumnName + " = @S" + i)));
+            sql.Append(" SET ").Append(string.Join(", ", param.SetExpressions.Select((e, i) => e.TableColumnName + " = " + (e.ExpressionFormat == null ? "@S" + i : string.Format(e.ExpressionFormat, "@S" + i)))));
             return ExecutePerRow(ctx, param, sql, whereSql, param.SetExpressions.Select((e, i) => new KeyValuePair<string, BatchSqlExpression>("@S" + i, e)));
         }
 

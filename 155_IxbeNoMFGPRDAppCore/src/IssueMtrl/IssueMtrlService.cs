@@ -57,17 +57,47 @@ namespace IxbeNo.MFG.PRD.App.Core.IssueMtrl
     {
         public DynamicObjectCollection GetStockDatas(Context ctx, List<long> isktIds)
         {
-            throw PRDAppCoreErrors.NotWritten("IIssueMtrlQueryService.GetStockDatas");
+            // The warehouses' negative-stock setting (080 IssuePickQuery groups by FSTOCKID and reads FALLOWMINUSQTY; 0 = not allowed).
+            if (isktIds == null || isktIds.Count == 0)
+            {
+                return new DynamicObjectCollection(null);
+            }
+            string sql = @"SELECT TSK.FSTOCKID, TSK.FALLOWMINUSQTY FROM T_BD_STOCK TSK INNER JOIN TABLE(fn_StrSplit(@IDS, ',', 1)) SP ON SP.FID = TSK.FSTOCKID";
+            return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, System.Data.CommandType.Text,
+                new SqlParam("@IDS", KDDbType.udt_inttable, isktIds.Distinct().ToArray()));
         }
 
         public DynamicObjectCollection GetReserveLinkDatas(Context ctx, List<string> inventoryIds)
         {
-            throw PRDAppCoreErrors.NotWritten("IIssueMtrlQueryService.GetReserveLinkDatas");
+            // The reserve links whose supply is one of these inventory rows (080 IssuePickQuery reads FSUPPLYINTERID);
+            // tables and columns as 058 BillLotPicker reads them.
+            List<string> ids = (inventoryIds ?? new List<string>()).Where(o => !string.IsNullOrWhiteSpace(o)).Distinct().ToList();
+            if (ids.Count == 0)
+            {
+                return new DynamicObjectCollection(null);
+            }
+            string sql = @"SELECT T1.FDEMANDFORMID, T1.FDEMANDENTRYID, T1.FDEMANDBILLNO, T1.FRESERVETYPE, T2.FENTRYID, T2.FSUPPLYINTERID, T2.FLINKTYPE, T2.FBASEQTY
+FROM T_PLN_RESERVELINK T1 INNER JOIN T_PLN_RESERVELINKENTRY T2 ON T1.FID = T2.FID
+INNER JOIN TABLE(fn_StrSplit(@IDS, ',', 2)) SP ON SP.FID = T2.FSUPPLYINTERID
+WHERE T2.FSUPPLYFORMID = 'STK_Inventory'";
+            return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, System.Data.CommandType.Text,
+                new SqlParam("@IDS", KDDbType.udt_varchartable, ids.ToArray()));
         }
 
         public DynamicObjectCollection GetSourceAndTargetIdsByPickEntryIds(Context ctx, List<long> pickEntryIds)
         {
-            throw PRDAppCoreErrors.NotWritten("IIssueMtrlQueryService.GetSourceAndTargetIdsByPickEntryIds");
+            // Material-list row and source row of each pick row made from a PRD_ISSUEMTRNOTICE row (080 PickMtrlEdit/PickMtrlList reads
+            // PPBOMENTRYID and SRCBIZENTRYID); as MoveMtrlService.GetSourceAndTargetIdsByPickMtrl does for moves.
+            if (pickEntryIds == null || pickEntryIds.Count == 0)
+            {
+                return new DynamicObjectCollection(null);
+            }
+            string sql = @"SELECT E.FENTRYID, E.FPPBOMENTRYID AS PPBOMENTRYID, A.FSRCBIZENTRYID AS SRCBIZENTRYID FROM T_PRD_PICKMTRLDATA E
+INNER JOIN T_PRD_PICKMTRLDATA_A A ON A.FENTRYID = E.FENTRYID
+INNER JOIN TABLE(fn_StrSplit(@IDS, ',', 1)) SP ON SP.FID = E.FENTRYID
+WHERE UPPER(A.FSRCBIZBILLTYPE) = 'PRD_ISSUEMTRNOTICE' ORDER BY E.FENTRYID";
+            return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, System.Data.CommandType.Text,
+                new SqlParam("@IDS", KDDbType.udt_inttable, pickEntryIds.Distinct().ToArray()));
         }
 
         public DynamicObjectCollection GetPPBOMTabByPPBOMEntryIds(Context ctx, List<long> ppbomEntryIds, string entryKey)
@@ -77,12 +107,31 @@ namespace IxbeNo.MFG.PRD.App.Core.IssueMtrl
 
         public DynamicObjectCollection GetPickEntryIdsByPrdEntryIds(Context ctx, List<long> prdEntryList)
         {
-            throw PRDAppCoreErrors.NotWritten("IIssueMtrlQueryService.GetPickEntryIdsByPrdEntryIds");
+            // Pick rows made from the given issue-notice rows (080 IssueMtrlNoticeList/Edit read FENTRYID for the track result);
+            // as PickMtrlService.GetPickEntryIdsByPrdEntryIdsForTransfer does for month-end transfer rows.
+            if (prdEntryList == null || prdEntryList.Count == 0)
+            {
+                return new DynamicObjectCollection(null);
+            }
+            string sql = @"SELECT A.FENTRYID, A.FSRCBIZENTRYID FROM T_PRD_PICKMTRLDATA_A A INNER JOIN TABLE(fn_StrSplit(@IDS, ',', 1)) SP ON SP.FID = A.FSRCBIZENTRYID WHERE UPPER(A.FSRCBIZBILLTYPE) = 'PRD_ISSUEMTRNOTICE'";
+            return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, System.Data.CommandType.Text,
+                new SqlParam("@IDS", KDDbType.udt_inttable, prdEntryList.Distinct().ToArray()));
         }
 
         public DynamicObjectCollection GetPickDataByNoticeEntryIds(Context ctx, List<long> entryPkids)
         {
-            throw PRDAppCoreErrors.NotWritten("IIssueMtrlQueryService.GetPickDataByNoticeEntryIds");
+            // Pick rows of the given material-list rows that no issue notice made (080 IssueMtrlNoticeList groups them by
+            // FPPBOMENTRYID and sums FBASEACTUALQTY when it recomputes the applied quantity).
+            if (entryPkids == null || entryPkids.Count == 0)
+            {
+                return new DynamicObjectCollection(null);
+            }
+            string sql = @"SELECT E.FENTRYID, E.FID, E.FPPBOMENTRYID, E.FBASEACTUALQTY FROM T_PRD_PICKMTRLDATA E
+LEFT JOIN T_PRD_PICKMTRLDATA_A A ON A.FENTRYID = E.FENTRYID
+INNER JOIN TABLE(fn_StrSplit(@IDS, ',', 1)) SP ON SP.FID = E.FPPBOMENTRYID
+WHERE UPPER(COALESCE(A.FSRCBIZBILLTYPE, ' ')) <> 'PRD_ISSUEMTRNOTICE'";
+            return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, System.Data.CommandType.Text,
+                new SqlParam("@IDS", KDDbType.udt_inttable, entryPkids.Distinct().ToArray()));
         }
 
         public DynamicObjectCollection GetPpBomEntryData(Context ctx, List<long> entryPkids)
@@ -92,7 +141,18 @@ namespace IxbeNo.MFG.PRD.App.Core.IssueMtrl
 
         public List<DynamicObject> GetPickMtrlDatasByIssueEntryId(Context ctx, List<long> sumEntryIds)
         {
-            throw PRDAppCoreErrors.NotWritten("IIssueMtrlQueryService.GetPickMtrlDatasByIssueEntryId");
+            // Pick rows made from the given issue-notice rows (080 IssueMtrlNoticeList groups them by FSRCBIZENTRYID and
+            // sums FBASEACTUALQTY).
+            if (sumEntryIds == null || sumEntryIds.Count == 0)
+            {
+                return new List<DynamicObject>();
+            }
+            string sql = @"SELECT E.FENTRYID, E.FID, E.FPPBOMENTRYID, A.FSRCBIZENTRYID, E.FBASEACTUALQTY FROM T_PRD_PICKMTRLDATA E
+INNER JOIN T_PRD_PICKMTRLDATA_A A ON A.FENTRYID = E.FENTRYID
+INNER JOIN TABLE(fn_StrSplit(@IDS, ',', 1)) SP ON SP.FID = A.FSRCBIZENTRYID
+WHERE UPPER(A.FSRCBIZBILLTYPE) = 'PRD_ISSUEMTRNOTICE'";
+            return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, System.Data.CommandType.Text,
+                new SqlParam("@IDS", KDDbType.udt_inttable, sumEntryIds.Distinct().ToArray())).ToList();
         }
 
         public void RecomputeIssueActPickedQty(Context ctx, List<long> updatePkIds, List<long> sumEntryIds)

@@ -67,7 +67,19 @@ namespace IxbeNo.MFG.PRD.App.Core.MoRerserve
 
         public DynamicObjectCollection GetReserveLinkDatas(Context ctx, List<string> strPPbomeEntryIds)
         {
-            throw PRDAppCoreErrors.NotWritten("IMoReserveService.GetReserveLinkDatas");
+            // The reserve links whose demand is one of these material-list rows (080 MoReserve groups by FDEMANDENTRYID and
+            // sums FBASEQTY); tables and columns as 058 BillLotPicker reads them.
+            List<string> ids = (strPPbomeEntryIds ?? new List<string>()).Where(o => !string.IsNullOrWhiteSpace(o)).Distinct().ToList();
+            if (ids.Count == 0)
+            {
+                return new DynamicObjectCollection(null);
+            }
+            string sql = @"SELECT T1.FDEMANDFORMID, T1.FDEMANDENTRYID, T1.FRESERVETYPE, T2.FENTRYID, T2.FSUPPLYFORMID, T2.FSUPPLYINTERID, T2.FLINKTYPE, T2.FBASEQTY
+FROM T_PLN_RESERVELINK T1 INNER JOIN T_PLN_RESERVELINKENTRY T2 ON T1.FID = T2.FID
+INNER JOIN TABLE(fn_StrSplit(@IDS, ',', 2)) SP ON SP.FID = T1.FDEMANDENTRYID
+WHERE T1.FDEMANDFORMID = 'PRD_PPBOM'";
+            return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, System.Data.CommandType.Text,
+                new SqlParam("@IDS", KDDbType.udt_varchartable, ids.ToArray()));
         }
 
         public Dictionary<long, UnitConvert> GetPPUnitConvertRateList(Context ctx, List<DynamicObject> datas, bool isBase)

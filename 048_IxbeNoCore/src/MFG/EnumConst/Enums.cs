@@ -134,6 +134,14 @@ namespace IxbeNo.Core.MFG.EnumConst
                 AllType = 9, // 078 (Reserve/ReserveDataService.2.cs:205); value without evidence: the next free number
                 ReservedLinkViewData = 10, // 078 (Reserve/ReleaseLinkAction/ReleaseLinkByReserveType.cs:127); value without evidence: the next free number
             }
+            /// <summary>The kind of a reserve link row (078 GetDSBySelBillAction.cs:109/122, OutStockOnReserveUnEnable.cs:180 compare it, cast to int, with ReserveLinkView.Entity.LinkType). Values without evidence.</summary>
+            public enum ReserveLinkType
+            {
+                Direct = 0,
+                Virtual = 1,
+                WeekPlanLink = 2
+            }
+
             /// <summary>
             /// 预留转MRP的预留关系状态
             /// </summary>
@@ -171,6 +179,7 @@ namespace IxbeNo.Core.MFG.EnumConst
                 UnReserve = 17, // 078 (Reserve/ReleaseLinkAction/ReleaseLinkDemandAction.cs:182); value without evidence: the next free number
                 noCreateOrder = 18, // 078 (Reserve/UnConvertAction/ReductionIndMoAction.cs:137); value without evidence: the next free number
                 noReserve = 19, // 078 (Reserve/DefaultPolicyReserveBillAction/ReserveLinkEditAction.cs:333); value without evidence: the next free number
+                Noding = 20, // 078 (Reserve/UpdateAction/QtyUpdateBySupplyAction.cs:272); value without evidence: the next free number
             }
             /// <summary>
             /// 表达需求或供应与物料的预留关系
@@ -4449,9 +4458,11 @@ namespace IxbeNo.Core.MFG.EnumConst
             PurChaseOrder = PurChase,
             Purchase = PurChase,
             ProductionLine = ProductLine,
-            Confirmed = 6, // 079 (CreateROPNetDemandPolicy.cs:205); no value for it in the tree: the next free number
-            FirmPlanned = 7, // 079 (CreateROPNetDemandPolicy.cs:201); no value for it in the tree: the next free number
-            Firmed = 8, // 079 (CreateROPNetDemandPolicy.cs:209); no value for it in the tree: the next free number
+            // 079 CreateROPNetDemandPolicy.cs:190-207 picks these by material type: self-made/virtual/configured -> FirmPlanned,
+            // outsourced (031 BOSEnums.cs:533, 3) -> Confirmed, bought-in -> Firmed; release code handles only Mo/SubRequest/PurChase
+            Confirmed = SubRequest,
+            FirmPlanned = Mo,
+            Firmed = PurChase,
             Instock = 9, // 079 (MrpDSDataUtil.cs:475); no value for it in the tree: the next free number
             MRPReleaseType = 10, // 079 (SODataPolicy.cs:263); no value for it in the tree: the next free number
             MTO = 11, // 079 (WORDataPolicy.cs:230); no value for it in the tree: the next free number

@@ -241,12 +241,12 @@ namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic
 
             // 获取 车间领料损耗数量计算公式
             Enums.Enu_SysParaLossFormula engptionForWHPionLossFormula
-                = (Enums.Enu_SysParaLossFormula)AppServiceContext.CommonService.GetSystemProfile(this._context, orgId, "MFG_EngParameter", "LossFormula", (int)Enums.Enu_SysParaLossFormula.Formula1);
+                = (Enums.Enu_SysParaLossFormula)AppServiceContext.CommonService.GetSystemProfile(this._context, orgId, "MFG_EngParameter", "LossFormula", (int)Enums.Enu_SysParaLossFormula.Formula_1);
 
-            // Formula1 adds scrap on top, e.g. 100 with a 5% scrap rate gives 105; the other
+            // Formula_1 adds scrap on top, e.g. 100 with a 5% scrap rate gives 105; the other
             // formula divides by (1 - rate), giving about 105.26. Both then add the fixed scrap
             // quantity. A scrap rate of 100 in the second formula divides by zero.
-            if (engptionForWHPionLossFormula == Enums.Enu_SysParaLossFormula.Formula1)
+            if (engptionForWHPionLossFormula == Enums.Enu_SysParaLossFormula.Formula_1)
             {
                 plBomEntry.BaseNeedQty = (planQty * plBomEntry.UseRate * plBomEntry.BaseNumerator * (plBomEntry.ScrapRate / 100 + 1)) / (100 * plBomEntry.BASEDENOMINATOR) + plBomEntry.BaseFixScrapQTY;
             }

@@ -383,7 +383,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.ConvertAction
             logEntity.TargetFormId = convertRow.SupplyBillInfo.FormID;
             logEntity.TargetInterId = convertRow.SupplyBillInfo.InterID;
             logEntity.TargetEntryId = convertRow.SupplyBillInfo.EntryID;
-            logEntity.ConvertType = ReserveLinkConvertType.Supply.ToString();
+            logEntity.ConvertType = ((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_ReserveModel.Enu_ReserveLinkConverType.KdSupply).ToString();
             logEntity.ReserveBillEntryId = supplyRow.ReserveBillEntryID;
             logEntity.ConvertQty = convertQty;
             this.linkConvertLogs.Add(logEntity);

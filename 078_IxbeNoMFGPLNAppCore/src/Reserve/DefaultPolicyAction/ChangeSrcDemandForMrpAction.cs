@@ -281,7 +281,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.DefaultPolicyAction
             // 算损耗
             parentExpandNeedQty = parentExpandNeedQty * 100 / yieldRate;
             // 检查用量类型
-            if (demandLinkView.DosageType == Enu_BOMDosageType.StandardQty.ToString("D"))
+            if (demandLinkView.DosageType == Enums.Enu_BOMDosageType.Fixed.ToString("D"))
             {
                 // 标准用量类型下固定这个计算值，避免其他计算值的影响
                 parentExpandNeedQty = 1;
@@ -303,7 +303,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.DefaultPolicyAction
             var scrapType = DataService.GetScrapRateType(demandLinkView.DemandOrgID_Id);
 
             // 将汇总父项的头表中固定损耗数量相加
-            if (scrapType == Enu_ScrapRateType.WholeOutScrap)
+            if (scrapType == Enums.Enu_ScrapRateType.kdByDivide)
             {
                 // 损耗外加
                 parentExpandNeedQty = parentExpandNeedQty / (1 - demandLinkView.ScrapRate / 100)

@@ -147,7 +147,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.ReleaseLinkAction
                     return;
                 }
                 List<ReserveLinkView> manualLinks = relationLinks.SelectMany(p => p.EntityList, (p, c) => new { p, c })
-                    .Where(a => a.c.LinkType == ReserveTypeEnum.ManuReserve.ToString() || a.c.LinkType == ReserveTypeEnum.CustomReserve.ToString())
+                    .Where(a => a.c.LinkType == ((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_ReserveModel.Enu_ReserveBuildType.KdByManual).ToString() || a.c.LinkType == ((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_ReserveModel.Enu_ReserveBuildType.KdManualByLockStock).ToString())
                     .Select(a => a.p).ToList();
                 GetDemandRowByManuLinks(manualLinks);
                 List<ReserveLinkView> delLinks = relationLinks.Except(manualLinks).ToList();
@@ -220,8 +220,8 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.ReleaseLinkAction
                 link.DemandEntryID = "";
                 link.DemandBillNO = "";
 
-                List<ReserveLinkView.Entity> lstRemoveEntry = link.EntityList.Where(p => p.LinkType != ReserveTypeEnum.ManuReserve.ToString()
-                    && p.LinkType != ReserveTypeEnum.CustomReserve.ToString()).ToList();
+                List<ReserveLinkView.Entity> lstRemoveEntry = link.EntityList.Where(p => p.LinkType != ((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_ReserveModel.Enu_ReserveBuildType.KdByManual).ToString()
+                    && p.LinkType != ((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_ReserveModel.Enu_ReserveBuildType.KdManualByLockStock).ToString()).ToList();
                 removeRows.AddRange(lstRemoveEntry);
                 ReleaseRelationDemandByQty(link, lstRemoveEntry);
                 foreach (var entryItem in lstRemoveEntry)

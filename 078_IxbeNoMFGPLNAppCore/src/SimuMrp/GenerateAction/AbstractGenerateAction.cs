@@ -359,7 +359,7 @@ namespace IxbeNo.MFG.PLN.App.Core.SimuMrp.GenerateAction
                    targetBillMeta.BusinessInfo,
                    lstTargetBill.ToArray(),
                    null,
-                   operateNumber: string.Empty);
+                   operationNumber: string.Empty);
 
             return result;
         }

@@ -177,12 +177,12 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.ReleaseLinkAction.OutStockAction
             List<Tuple<ReserveLinkView, ReserveLinkView.Entity>> unLockSortByDateTemp = ReserveLinkDataInDb.SelectMany(p => p.EntityList
             , (lk, lkEn) => new { p = lk, c = lkEn }
             ).Where(p => p.p.SrcFormID_Id == outStockInfo.SrcBillInfo.FormID && p.p.SrcInterID == outStockInfo.SrcBillInfo.InterID && p.p.SrcEntryID == outStockInfo.SrcBillInfo.EntryID && p.p.DemandFormID_Id == outStockInfo.SrcBillInfo.FormID && p.p.DemandInterID == outStockInfo.SrcBillInfo.InterID 
-            && p.p.DemandEntryID == outStockInfo.SrcBillInfo.EntryID && p.c.SupplyFormID_Id == outStockInfo.InventoryInfo.FormID && p.c.SupplyInterID == outStockInfo.InventoryInfo.InterID && p.c.LinkType == ReserveLinkType.Virtual.ToString() && p.c.ReleaseDate != null).OrderBy(p => p.c.ReleaseDate).Select(a => new Tuple<ReserveLinkView, ReserveLinkView.Entity>(a.p, a.c)).ToList();
+            && p.p.DemandEntryID == outStockInfo.SrcBillInfo.EntryID && p.c.SupplyFormID_Id == outStockInfo.InventoryInfo.FormID && p.c.SupplyInterID == outStockInfo.InventoryInfo.InterID && p.c.LinkType == ((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_ReserveModel.ReserveLinkType.Virtual).ToString() && p.c.ReleaseDate != null).OrderBy(p => p.c.ReleaseDate).Select(a => new Tuple<ReserveLinkView, ReserveLinkView.Entity>(a.p, a.c)).ToList();
            // Undated entries are appended after all dated ones, so they are released last.
            List<Tuple<ReserveLinkView, ReserveLinkView.Entity>>  unLockSortByDate = ReserveLinkDataInDb.SelectMany(p => p.EntityList
             , (lk, lkEn) => new { p = lk, c = lkEn }
             ).Where(p => p.p.SrcFormID_Id == outStockInfo.SrcBillInfo.FormID && p.p.SrcInterID == outStockInfo.SrcBillInfo.InterID && p.p.SrcEntryID == outStockInfo.SrcBillInfo.EntryID && p.p.DemandFormID_Id == outStockInfo.SrcBillInfo.FormID && p.p.DemandInterID == outStockInfo.SrcBillInfo.InterID
-            && p.p.DemandEntryID == outStockInfo.SrcBillInfo.EntryID && p.c.SupplyFormID_Id == outStockInfo.InventoryInfo.FormID && p.c.SupplyInterID == outStockInfo.InventoryInfo.InterID && p.c.LinkType == ReserveLinkType.Virtual.ToString() && p.c.ReleaseDate == null).Select(a => new Tuple<ReserveLinkView, ReserveLinkView.Entity>(a.p, a.c)).ToList();
+            && p.p.DemandEntryID == outStockInfo.SrcBillInfo.EntryID && p.c.SupplyFormID_Id == outStockInfo.InventoryInfo.FormID && p.c.SupplyInterID == outStockInfo.InventoryInfo.InterID && p.c.LinkType == ((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_ReserveModel.ReserveLinkType.Virtual).ToString() && p.c.ReleaseDate == null).Select(a => new Tuple<ReserveLinkView, ReserveLinkView.Entity>(a.p, a.c)).ToList();
             unLockSortByDateTemp.AddRange(unLockSortByDate);
             if (ListUtils.IsEmpty(unLockSortByDateTemp))
             {
