@@ -976,12 +976,12 @@ namespace IxbeNo.MFG.PLN.App.Core
                         // variant checks run.
                         if (IsRoConditionMatch(demandSource, rowSupplySource)
                             && IsSupplyOrgCondition(mrpDemandContext, rowSupplySource, bMtrlMatchSubsInfo, validSupplyOrgIds, metadataContext)
-                            && IsMtoNoMatch(globalContext, mrpDemandContext, ((DynamicObjectView)rowSupplySource), serviceProvider, bMtrlMatchSubsInfo))
+                            && IsMtoNoMatch(globalContext, mrpDemandContext, ((DynamicObject)rowSupplySource), serviceProvider, bMtrlMatchSubsInfo))
                         {
                             // A BOM or variant mismatch does not drop the row at once. It is kept
                             // as a substitute when it fits the order-linked substitution entries,
                             // and dropped only when those do not match either.
-                            if (!IsPlanBomMatch(ctx, mrpDemandContext, ((DynamicObjectView)rowSupplySource), serviceProvider, bMtrlMatchSubsInfo) || !IsPlanAuxDimMatch(ctx, mrpDemandContext, ((DynamicObjectView)rowSupplySource), ref supplySubsEntryData, bMtrlMatchSubsInfo, serviceProvider))
+                            if (!IsPlanBomMatch(ctx, mrpDemandContext, ((DynamicObject)rowSupplySource), serviceProvider, bMtrlMatchSubsInfo) || !IsPlanAuxDimMatch(ctx, mrpDemandContext, ((DynamicObject)rowSupplySource), ref supplySubsEntryData, bMtrlMatchSubsInfo, serviceProvider))
                             {
                                 // 匹配配置的供应关系
                                 if (!IsOrderSubMatch(ctx, mrpDemandContext, matchSubsData, supplyItem, serviceProvider))

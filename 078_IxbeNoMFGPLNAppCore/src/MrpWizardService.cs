@@ -12,7 +12,6 @@ using Kingdee.BOS.Util;
 using IxbeNo.MFG.App;
 using static IxbeNo.MFG.Common.BusinessEntity.PLN.PlanSchemaDataView;
 using IxbeNo.MFG.Contracts.PLN;
-using IxbeNo.MFG.Core.PLN.Common;
 
 namespace IxbeNo.MFG.PLN.App.Core
 {

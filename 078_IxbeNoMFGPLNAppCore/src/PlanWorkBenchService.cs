@@ -1292,7 +1292,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 						{
 							// For an exception group, each adjustment entry is rendered. Otherwise
 							// the exception itself is rendered once for each adjustment.
-							text2 = (item5.ExceptionType.Equals(Enums.PLN_MrpException.MrpExceptionGroup.ToString("d")) ? MFGReportUtil.GetExceptionShowForReport(item6.DataEntity, out text, true) : MFGReportUtil.GetExceptionShowForReport(item5.DataEntity, out text, false));
+							text2 = (item5.ExceptionType.Equals(Enums.PLN_MrpException.MrpExceptionGroup.KdSupplyAdjust.ToString("d")) ? MFGReportUtil.GetExceptionShowForReport(item6.DataEntity, out text, true) : MFGReportUtil.GetExceptionShowForReport(item5.DataEntity, out text, false));
 							list2.Add(text2);
 						}
 					}

@@ -19,6 +19,7 @@ using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel;
 using IxbeNo.MFG.Contracts.PLN.Reserve;
 using IxbeNo.MFG.PLN.App.MrpModel;
 using IxbeNo.MFG.PLN.App.MrpModel.Util;
+using IxbeNo.MFG.Common.BusinessEntity.PLN;
 
 namespace IxbeNo.MFG.PLN.App.Core
 {

@@ -10,7 +10,6 @@ using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.MFG.App;
-using IxbeNo.MFG.App.Core;
 using IxbeNo.MFG.Contracts.PLN;
 using System;
 using System.Collections.Generic;

@@ -215,7 +215,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 				#endregion
 
 				#region 构建展开的源单行
-				var sourceRow = BomForwardSourceDynamicRow.CreateInstance() as BomForwardSourceDynamicRow;
+				var sourceRow = (BomForwardSourceDynamicRow)BomForwardSourceDynamicRow.CreateInstance();
 				sourceRow.BomId_Id = bomObject.GetDynamicValue<long>("Id");				// 展开的BOMID
 				sourceRow.SrcInterId = 0;					//源单内码
 				sourceRow.SrcEntryId = 0;					//源单行内码

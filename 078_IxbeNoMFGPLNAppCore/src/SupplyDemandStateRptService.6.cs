@@ -138,7 +138,7 @@ namespace IxbeNo.MFG.PLN.App.Core
                     // Net-adjust exceptions get their text from the adjust data; other types are
                     // looked up in the enum text table, and an unknown type leaves the message
                     // empty so it is skipped.
-                    if (exType.Equals(((Enum)Enums.PLN_MrpException.MrpExceptionGroup).ToString("d")))
+                    if (exType.Equals(Enums.PLN_MrpException.MrpExceptionGroup.KdSupplyAdjust.ToString("d")))
                     {
                         message = RptUtils.GetAdjustShow(m);
                     }

@@ -1,5 +1,4 @@
 using Kingdee.BOS;
-using Kingdee.BOS.Abstraction.DependencyInjection;
 using Kingdee.BOS.App.Core;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core.DynamicForm;
@@ -18,12 +17,7 @@ using IxbeNo.Core.MFG.PLN.DynamicReport;
 using IxbeNo.MFG.App;
 using IxbeNo.MFG.Common.BusinessEntity.BD;
 using IxbeNo.MFG.Contracts.PLN;
-using IxbeNo.MFG.ENG.Common.Core;
-using IxbeNo.MFG.ENG.Metadata.ParamOption;
 using IxbeNo.MFG.PLN.Common.BusinessEntity;
-using IxbeNo.MFG.PLN.Common.Core;
-using IxbeNo.MFG.PLN.MRP.App.Core;
-using IxbeNo.MFG.PLN.PlanArgsOption;
 using System;
 using System.Collections.Generic;
 using System.Data;

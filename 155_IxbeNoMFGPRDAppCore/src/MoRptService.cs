@@ -57,12 +57,12 @@ namespace IxbeNo.MFG.PRD.App.Core
     {
         public DynamicObjectCollection GetSerialStatusByMaAndOrg(Context ctx, List<long> orgIds, List<long> materialMasterIds)
         {
-            throw PRDAppCoreErrors.NotWritten("IMoRptService.GetSerialStatusByMaAndOrg");
+            return GetSerialStatusRows(ctx, false, orgIds, materialMasterIds, null);
         }
 
         public DynamicObjectCollection GetSerialStatusFromArchivedSerialByMaOrg(Context ctx, List<long> orgIds, List<long> materialMasterIds)
         {
-            throw PRDAppCoreErrors.NotWritten("IMoRptService.GetSerialStatusFromArchivedSerialByMaOrg");
+            return GetSerialStatusRows(ctx, true, orgIds, materialMasterIds, null);
         }
 
         public List<long> GetMoRptEntryIdsByMoEntryId(Context ctx, List<long> tragetLinkId, bool bEntryKey)
@@ -88,12 +88,12 @@ namespace IxbeNo.MFG.PRD.App.Core
 
         public DynamicObjectCollection GetSerialStatus(Context ctx, List<long> orgIds, List<string> serialList, List<long> matIds)
         {
-            throw PRDAppCoreErrors.NotWritten("IMoRptService.GetSerialStatus");
+            return GetSerialStatusRows(ctx, false, orgIds, matIds, serialList ?? new List<string>());
         }
 
         public DynamicObjectCollection GetSerialStatusFromArchivedSerial(Context ctx, List<long> orgIds, List<string> serialList, List<long> matIds)
         {
-            throw PRDAppCoreErrors.NotWritten("IMoRptService.GetSerialStatusFromArchivedSerial");
+            return GetSerialStatusRows(ctx, true, orgIds, matIds, serialList ?? new List<string>());
         }
 
         public DynamicObjectCollection GetSerialInfoForPrdTrace(Context ctx, List<long> orgIds, List<string> serialNos, List<long> materialMasterIds)
@@ -114,6 +114,43 @@ namespace IxbeNo.MFG.PRD.App.Core
         public DynamicObjectCollection GetMoRptSerialNosByMtrl(Context ctx, long materialId)
         {
             throw PRDAppCoreErrors.NotWritten("IMoRptService.GetMoRptSerialNosByMtrl");
+        }
+    
+
+        /// <summary>
+        /// Serial master rows of the materials in the organisations (080 MoSNEdit.4/.6, PRDReportBillEdit.8/.12 read FSERIALID,
+        /// FNUMBER, FMATERIALID, FORGID, FSTOCKSTATUS, FBILLFORMID), from the live serial tables or their archive (_A) tables,
+        /// which 058 SerialService moves rows between. FBILLFORMID is the form of the serial's latest bill trace, taken as
+        /// 058 UpdateAcctQtyService takes the latest trace (MAX FBILLTRACEID per FSERIALID). serialNos null: every number.
+        /// </summary>
+        private static DynamicObjectCollection GetSerialStatusRows(Context ctx, bool archived, List<long> orgIds, List<long> materialIds, List<string> serialNos)
+        {
+            List<string> numbers = serialNos == null ? null : serialNos.Where(o => !string.IsNullOrWhiteSpace(o)).Distinct().ToList();
+            if (orgIds == null || orgIds.Count == 0 || materialIds == null || materialIds.Count == 0 || (numbers != null && numbers.Count == 0))
+            {
+                return new DynamicObjectCollection(null);
+            }
+            string master = archived ? "T_BD_SERIALMASTER_A" : "T_BD_SERIALMASTER";
+            string org = archived ? "T_BD_SERIALMASTERORG_A" : "T_BD_SERIALMASTERORG";
+            string trace = archived ? "T_BD_SERIALBILLTRACE_A" : "T_BD_SERIALBILLTRACE";
+            string sql = string.Format(@"SELECT T0.FSERIALID, T0.FNUMBER, T0.FMATERIALID, T1.FORGID, T1.FSTOCKSTATUS, TR.FBILLFORMID
+FROM {0} T0 INNER JOIN {1} T1 ON T1.FSERIALID = T0.FSERIALID
+LEFT JOIN (SELECT MAX(FBILLTRACEID) AS FBILLTRACEID, FSERIALID FROM {2} GROUP BY FSERIALID) TMAX ON TMAX.FSERIALID = T0.FSERIALID
+LEFT JOIN {2} TR ON TR.FBILLTRACEID = TMAX.FBILLTRACEID
+INNER JOIN TABLE(fn_StrSplit(@ORGIDS, ',', 1)) SO ON SO.FID = T1.FORGID
+INNER JOIN TABLE(fn_StrSplit(@MATIDS, ',', 1)) SM ON SM.FID = T0.FMATERIALID{3}", master, org, trace,
+                numbers == null ? "" : @"
+INNER JOIN TABLE(fn_StrSplit(@SNS, ',', 2)) SS ON SS.FID = T0.FNUMBER");
+            List<SqlParam> paras = new List<SqlParam>
+            {
+                new SqlParam("@ORGIDS", KDDbType.udt_inttable, orgIds.Distinct().ToArray()),
+                new SqlParam("@MATIDS", KDDbType.udt_inttable, materialIds.Distinct().ToArray())
+            };
+            if (numbers != null)
+            {
+                paras.Add(new SqlParam("@SNS", KDDbType.udt_varchartable, numbers.ToArray()));
+            }
+            return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, System.Data.CommandType.Text, paras.ToArray());
         }
     }
 }

@@ -121,7 +121,15 @@ namespace IxbeNo.MFG.PRD.App.Core
 
         public List<DynamicObject> GetBomDatas(Context ctx, List<long> ids)
         {
-            throw PRDAppCoreErrors.NotWritten("IPPBOGaldeRo.GetBomDatas");
+            // The child material of each BOM entry on a material-list row's path (080 PPBOMList / PPBOMEdit group by
+            // BOMENTRYID and read MTRLID as the top / parent material of expanded rows).
+            if (ids == null || ids.Count == 0)
+            {
+                return new List<DynamicObject>();
+            }
+            string sql = @"SELECT C.FENTRYID AS BOMENTRYID, C.FID AS BOMID, C.FMATERIALID AS MTRLID FROM T_ENG_BOMCHILD C INNER JOIN TABLE(fn_StrSplit(@IDS, ',', 1)) SP ON SP.FID = C.FENTRYID";
+            return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, System.Data.CommandType.Text,
+                new SqlParam("@IDS", KDDbType.udt_inttable, ids.Distinct().ToArray())).ToList();
         }
 
         public DynamicObjectCollection GetBaseWipInfo(Context ctx, List<long> ppbomEntryIds)

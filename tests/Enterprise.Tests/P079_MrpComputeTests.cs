@@ -1,79 +1,94 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.Serialization;
 using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
+using IxbeNo.Core.MFG.PLN.MrpEntity;
+using IxbeNo.MFG.App.Framework;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
-using IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.BatchAdjustStrategy;
+using IxbeNo.MFG.PLN.App.MrpModel;
+using IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc;
 using Xunit;
+using static IxbeNo.Core.MFG.EnumConst.Enums;
 
 namespace Enterprise.Tests
 {
     public class P079_MrpComputeTests
     {
         [Fact]
-        public void TheFixedOrderQuantityStrategySizesThePlanOrdersOfTheNetDemands()
+        public void TheNetCalculationLotSizesThePlanOrdersOfTheNetDemands()
         {
             // KDDBConnectionString (App.config) names the local PostgreSQL database kdtest.
-            FreshDomain.Run(SizeThePlanOrders);
+            FreshDomain.Run(RunTheBatchAdjustPolicy);
         }
 
-        // The lot-sizing step of the MRP net calculation (FOQ: an order is a whole number of the material's
-        // economic order quantity), reached as the net calculation reaches it: once per plan order.
-        class FixedOrderQuantity : FOQBatchAdjust
-        {
-            public void Size(MrpPlanOrderBillView planOrder)
-            {
-                this.CalcPlanOrderQty(null, planOrder);
-            }
-        }
-
-        static void SizeThePlanOrders()
+        static void RunTheBatchAdjustPolicy()
         {
             var ctx = new Context();
             DropTables(ctx);
-            DBUtils.Execute(ctx, "CREATE TABLE T_P079_MATERIAL (FMATERIALID INT NOT NULL, FEOQ DECIMAL(23,10), FPRECISION INT)");
-            DBUtils.Execute(ctx, "CREATE TABLE T_P079_NETDEMAND (FID INT NOT NULL, FMATERIALID INT, FQTY DECIMAL(23,10), FYIELDRATE DECIMAL(23,10))");
-            DBUtils.Execute(ctx, "CREATE TABLE T_P079_PLANORDER (FID INT NOT NULL, FMATERIALID INT, FFIRMQTY DECIMAL(23,10), FYIELDQTY DECIMAL(23,10), FSUPPLYQTY DECIMAL(23,10))");
+            // The MRP run's material rows (order policy, "consider order strategy", EOQ, MOQ, increment, yield rate and the
+            // base unit's precision, held here so the test shares no T_BD_UNIT with other tests) and its net demands.
+            DBUtils.Execute(ctx, "CREATE TABLE T_MRP_MATERIALDATA (FMATERIALID INT, FMASTERID INT, FORDERPOLICY VARCHAR(10), FCSDORDERSTRATEGY CHAR(1), FEOQ DECIMAL(23,10), FMINPOQTY DECIMAL(23,10), FINCREASEQTY DECIMAL(23,10), FYIELDRATE DECIMAL(23,10), FPRECISION INT)");
+            DBUtils.Execute(ctx, "CREATE TABLE T_MRP_DEMANDDATA (FENTRYID INT, FMATERIALID INT, FNETQTY DECIMAL(23,10))");
             try
             {
-                DBUtils.Execute(ctx, "INSERT INTO T_P079_MATERIAL VALUES (1001, 25, 0)");
-                DBUtils.Execute(ctx, "INSERT INTO T_P079_MATERIAL VALUES (1002, 12, 2)");
-                DBUtils.Execute(ctx, "INSERT INTO T_P079_NETDEMAND VALUES (1, 1001, 60, 96)");
-                DBUtils.Execute(ctx, "INSERT INTO T_P079_NETDEMAND VALUES (2, 1002, 24, 100)");
+                string foq = ((int)Enu_OrderStrategy.Enu_FixDemanCycle).ToString();
+                // 1001 is lot-sized to whole EOQs of 25; 1002 has the same policy but does not consider order strategy.
+                DBUtils.Execute(ctx, "INSERT INTO T_MRP_MATERIALDATA VALUES (1001, 1001, '" + foq + "', '1', 25, 0, 0, 80, 0)");
+                DBUtils.Execute(ctx, "INSERT INTO T_MRP_MATERIALDATA VALUES (1002, 1002, '" + foq + "', '0', 25, 0, 0, 100, 2)");
+                DBUtils.Execute(ctx, "INSERT INTO T_MRP_DEMANDDATA VALUES (1, 1001, 60)");
+                DBUtils.Execute(ctx, "INSERT INTO T_MRP_DEMANDDATA VALUES (2, 1001, 20)");
+                DBUtils.Execute(ctx, "INSERT INTO T_MRP_DEMANDDATA VALUES (3, 1002, 60)");
 
-                var materials = DBUtils.ExecuteDynamicObject(ctx, "SELECT FMATERIALID, FEOQ, FPRECISION FROM T_P079_MATERIAL")
-                    .ToDictionary(r => Convert.ToInt64(r["FMATERIALID"]));
-                foreach (DynamicObject demand in DBUtils.ExecuteDynamicObject(ctx, "SELECT FID, FMATERIALID, FQTY, FYIELDRATE FROM T_P079_NETDEMAND ORDER BY FID"))
+                // The run's services as MrpComputeService registers them. Both contexts' constructors load form metadata
+                // (MRP calc bill, material, plan scheme) that the local database does not hold, so they are made bare and
+                // filled with what this step reads: the material rows (InitalMaterialData) and the planning parameters
+                // (IsEnablePlanDimMinPoQty left off).
+                var global = (MrpGlobalDataContext)FormatterServices.GetUninitializedObject(typeof(MrpGlobalDataContext));
+                var provider = new BizServiceContainer();
+                provider.AddService(typeof(Context), ctx);
+                provider.AddService(typeof(MrpMetadataContext), Activator.CreateInstance(typeof(MrpMetadataContext), true));
+                provider.AddService(typeof(MrpGlobalDataContext), global);
+
+                Dictionary<long, DynamicObject> materials = DBUtils.ExecuteDynamicObject(ctx,
+                        "SELECT FMATERIALID, FMASTERID, FORDERPOLICY, FCSDORDERSTRATEGY, FEOQ, FMINPOQTY, FINCREASEQTY, FYIELDRATE, FPRECISION FROM T_MRP_MATERIALDATA")
+                    .ToDictionary(r => Convert.ToInt64(r["FMATERIALID"]), NewMaterial);
+                global.InitalMaterialData(materials.Values);
+
+                var policy = new DemandBatchAdjustPolicy();
+                policy.InitializeContext(new MrpDataPolicyContext(), provider);
+                var planOrders = new Dictionary<int, MrpPlanOrderBillView>();
+                // One demand dimension a material; within it each demand row in turn, as NetCalcLogicUnit.DoFirstSingleDataPolicy runs it.
+                foreach (var dim in DBUtils.ExecuteDynamicObject(ctx, "SELECT FENTRYID, FMATERIALID, FNETQTY FROM T_MRP_DEMANDDATA ORDER BY FENTRYID")
+                    .GroupBy(r => Convert.ToInt64(r["FMATERIALID"])))
                 {
-                    DynamicObject material = materials[Convert.ToInt64(demand["FMATERIALID"])];
-                    MrpPlanOrderBillView planOrder = NewPlanOrder(Convert.ToDecimal(demand["FQTY"]), Convert.ToDecimal(demand["FYIELDRATE"]));
-                    new FixedOrderQuantity { MaterialDataView = NewMaterial(Convert.ToDecimal(material["FEOQ"]), Convert.ToInt64(material["FPRECISION"])) }
-                        .Size(planOrder);
-
-                    DBUtils.Execute(ctx, "INSERT INTO T_P079_PLANORDER (FID, FMATERIALID, FFIRMQTY, FYIELDQTY, FSUPPLYQTY) VALUES (@FID, @FMATERIALID, @FFIRMQTY, @FYIELDQTY, @FSUPPLYQTY)",
-                        new List<SqlParam>
-                        {
-                            new SqlParam("@FID", KDDbType.Int32, Convert.ToInt32(demand["FID"])),
-                            new SqlParam("@FMATERIALID", KDDbType.Int32, Convert.ToInt32(demand["FMATERIALID"])),
-                            new SqlParam("@FFIRMQTY", KDDbType.Decimal, planOrder.BaseFirmQty),
-                            new SqlParam("@FYIELDQTY", KDDbType.Decimal, planOrder.PLSubHeadList.First().BaseYieldQty),
-                            new SqlParam("@FSUPPLYQTY", KDDbType.Decimal, planOrder.BaseSupplyQty),
-                        });
+                    var demandRows = new List<MrpDemandContext>();
+                    foreach (DynamicObject demand in dim)
+                    {
+                        var demandRow = new MrpDemandContext(0) { MaterialDataEntity = materials[dim.Key], DemandDataEntity = demand };
+                        // The plan order CreateNetDemandPolicy makes for the net demand: firm = demand, yield at the material's rate.
+                        MrpPlanOrderBillView planOrder = NewPlanOrder(dim.Key, Convert.ToDecimal(demand["FNETQTY"]), Convert.ToDecimal(materials[dim.Key]["YieldRate"]));
+                        demandRow.MrpNetDemandContextList.Add(new MrpNetDemandContext(demandRow) { NetDemandQty = planOrder.BaseDemandQty, MrpPlanOrder = planOrder });
+                        demandRows.Add(demandRow);
+                        planOrders[Convert.ToInt32(demand["FENTRYID"])] = planOrder;
+                    }
+                    var dimContext = new MrpDemandDimContext(demandRows);
+                    foreach (MrpDemandContext demandRow in demandRows)
+                    {
+                        dimContext.MrpDemandContext = demandRow;
+                        policy.MrpDemandDimContext = dimContext;
+                        policy.Execute();
+                    }
                 }
 
-                var orders = DBUtils.ExecuteDynamicObject(ctx, "SELECT FID, FFIRMQTY, FYIELDQTY, FSUPPLYQTY FROM T_P079_PLANORDER ORDER BY FID").ToList();
-                Assert.Equal(2, orders.Count);
-                // 60 of an EOQ-25 material: ceiling(2.4) * 25 = 75; 96 % yield gives 72, of which 12 go beyond the demand.
-                Assert.Equal(75m, Convert.ToDecimal(orders[0]["FFIRMQTY"]));
-                Assert.Equal(72m, Convert.ToDecimal(orders[0]["FYIELDQTY"]));
-                Assert.Equal(12m, Convert.ToDecimal(orders[0]["FSUPPLYQTY"]));
-                // A demand that is already a whole number of batches stays as it is, and supplies nothing beyond it.
-                Assert.Equal(24m, Convert.ToDecimal(orders[1]["FFIRMQTY"]));
-                Assert.Equal(24m, Convert.ToDecimal(orders[1]["FYIELDQTY"]));
-                Assert.Equal(0m, Convert.ToDecimal(orders[1]["FSUPPLYQTY"]));
+                // 60 of an EOQ-25 material: ceiling(2.4) * 25 = 75, of which 80 % (60) is yielded; 20 rounds up to one lot of 25.
+                Assert.Equal(new[] { 75m, 60m, 0m }, Quantities(planOrders[1]));
+                Assert.Equal(new[] { 25m, 20m, 0m }, Quantities(planOrders[2]));
+                // A material that does not consider order strategy keeps its net demand as it is.
+                Assert.Equal(new[] { 60m, 60m, 0m }, Quantities(planOrders[3]));
             }
             finally
             {
@@ -81,46 +96,62 @@ namespace Enterprise.Tests
             }
         }
 
-        static void DropTables(Context ctx)
+        static decimal[] Quantities(MrpPlanOrderBillView planOrder)
         {
-            DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_P079_PLANORDER");
-            DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_P079_NETDEMAND");
-            DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_P079_MATERIAL");
+            return new[] { planOrder.BaseFirmQty, planOrder.PLSubHeadList.First().BaseYieldQty, planOrder.BaseSupplyQty };
         }
 
-        // The MRP material row as the net calculation holds it: its EOQ and its base unit (with the unit's precision).
-        static MrpCalcBillView.MaterialData NewMaterial(decimal eoq, long precision)
+        static void DropTables(Context ctx)
+        {
+            DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_MRP_DEMANDDATA");
+            DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_MRP_MATERIALDATA");
+        }
+
+        // A T_MRP_MATERIALDATA row as the net calculation holds it (FMaterialEntity), with its base unit reference.
+        static DynamicObject NewMaterial(DynamicObject row)
         {
             var unitType = new DynamicObjectType("P079Unit");
             unitType.RegisterSimpleProperty("Precision", typeof(long));
             var materialType = new DynamicObjectType("P079Material");
-            materialType.RegisterSimpleProperty("EOQ", typeof(decimal));
+            foreach (string name in new[] { "MaterialId", "MasterId", "UseOrgId_Id" })
+                materialType.RegisterSimpleProperty(name, typeof(long));
+            materialType.RegisterSimpleProperty("OrderPolicy", typeof(string));
+            materialType.RegisterSimpleProperty("CsdOrderStrategy", typeof(bool));
+            foreach (string name in new[] { "EOQ", "MinPOQty", "IncreaseQty", "YieldRate" })
+                materialType.RegisterSimpleProperty(name, typeof(decimal));
             materialType.RegisterComplexProperty("BaseUnitID", unitType);
             var unit = new DynamicObject(unitType);
-            unit["Precision"] = precision;
+            unit["Precision"] = Convert.ToInt64(row["FPRECISION"]);
             var material = new DynamicObject(materialType);
-            material["EOQ"] = eoq;
+            material["MaterialId"] = Convert.ToInt64(row["FMATERIALID"]);
+            material["MasterId"] = Convert.ToInt64(row["FMASTERID"]);
+            material["OrderPolicy"] = Convert.ToString(row["FORDERPOLICY"]).Trim();
+            material["CsdOrderStrategy"] = Convert.ToString(row["FCSDORDERSTRATEGY"]) == "1";
+            material["EOQ"] = Convert.ToDecimal(row["FEOQ"]);
+            material["MinPOQty"] = Convert.ToDecimal(row["FMINPOQTY"]);
+            material["IncreaseQty"] = Convert.ToDecimal(row["FINCREASEQTY"]);
+            material["YieldRate"] = Convert.ToDecimal(row["FYIELDRATE"]);
             material["BaseUnitID"] = unit;
-            return new MrpCalcBillView.MaterialData(material);
+            return material;
         }
 
-        // A plan order made for a net demand: firm quantity = demand quantity, with its one sub-head row holding the yield rate.
-        static MrpPlanOrderBillView NewPlanOrder(decimal demandQty, decimal yieldRate)
+        static MrpPlanOrderBillView NewPlanOrder(long materialId, decimal demandQty, decimal yieldRate)
         {
             var subHeadType = new DynamicObjectType("P079PLSubHead");
             subHeadType.RegisterSimpleProperty("YieldRate", typeof(decimal));
             subHeadType.RegisterSimpleProperty("BaseYieldQty", typeof(decimal));
             var planOrderType = new DynamicObjectType("P079PlanOrder");
+            planOrderType.RegisterSimpleProperty("SupplyMaterialId_Id", typeof(long));
+            planOrderType.RegisterSimpleProperty("ExtendControl", typeof(long));
             foreach (string name in new[] { "BaseDemandQty", "BaseFirmQty", "BaseSugQty", "BaseOrderQty", "BaseSupplyQty" })
-            {
                 planOrderType.RegisterSimpleProperty(name, typeof(decimal));
-            }
             planOrderType.RegisterCollectionProperty("PLSubHead", subHeadType);
             var planOrder = new DynamicObject(planOrderType);
-            planOrder["BaseDemandQty"] = demandQty;
-            planOrder["BaseFirmQty"] = demandQty;
+            planOrder["SupplyMaterialId_Id"] = materialId;
+            planOrder["BaseDemandQty"] = planOrder["BaseFirmQty"] = demandQty;
             var subHead = new DynamicObject(subHeadType);
             subHead["YieldRate"] = yieldRate;
+            subHead["BaseYieldQty"] = demandQty * yieldRate / 100;
             ((DynamicObjectCollection)planOrder["PLSubHead"]).Add(subHead);
             return new MrpPlanOrderBillView(planOrder);
         }

@@ -8,8 +8,6 @@ using Kingdee.BOS.KDThread;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Orm.Metadata.FieldElement;
-using Kingdee.BOS.Orm.Utils;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.BD;
 using IxbeNo.Core.BD.ServiceArgs;

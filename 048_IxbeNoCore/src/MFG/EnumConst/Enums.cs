@@ -3277,10 +3277,13 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// </summary>
             KdROP = 3,
             CTO = 4, // 079 (SafeStockDataPolicy.cs:205); no value for it in the tree: the next free number
-            Enu_FixDemanCycle = 5, // 079 (DemandBatchAdjustPolicy.cs:44); no value for it in the tree: the next free number
-            Enu_FixLotNum = 6, // 079 (DemandBatchAdjustPolicy.cs:127); no value for it in the tree: the next free number
-            Enu_FixOrderCycle = 7, // 079 (DemandBatchAdjustPolicy.cs:47); no value for it in the tree: the next free number
-            Enu_MaxMin = 8, // 079 (DemandBatchAdjustPolicy.cs:50); no value for it in the tree: the next free number
+            // 079's DemandBatchAdjustPolicy keys its adjusters by these names (Enum.GetName of the material's stored
+            // order policy): FixLotNum -> LFL, FixDemanCycle -> FOQ, FixOrderCycle -> POQ, MaxMin -> LFL beside the
+            // reorder point; so they are the same policies as KdLFL, KdFOQ, KdPOQ and KdROP.
+            Enu_FixDemanCycle = KdFOQ,
+            Enu_FixLotNum = KdLFL,
+            Enu_FixOrderCycle = KdPOQ,
+            Enu_MaxMin = KdROP,
             LOT = 9, // 079 (MergeRuleWithSrcFOEntryIdField.cs:30); no value for it in the tree: the next free number
             MTS = 10, // 079 (SafeStockDataPolicy.cs:216); no value for it in the tree: the next free number
             OP_ATO = 11, // 079 (AbstractMaterialDataPolicy.cs:373); no value for it in the tree: the next free number

@@ -4,20 +4,12 @@ using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.SqlBuilder;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EnumConst;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.MFG.App;
-using IxbeNo.MFG.Common.BusinessEntity.DEV;
-using IxbeNo.MFG.Common.BusinessEntity.Metadata.SetItemElement;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.Reserve;
-using IxbeNo.MFG.Common.BusinessEntity.ST;
-using IxbeNo.MFG.ENG.Common;
-using IxbeNo.MFG.PLN.Common.Core.MRP;
-using IxbeNo.MFG.PLN.Common.Core.MRP.Entity;
-using IxbeNo.MFG.PLN.Common.Core.PLN;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -112,7 +104,7 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService.WriteDownHelper
                     {
                         foreach (var obj in tempLinks)
                         {
-                            var item = obj as ReserveLinkView;
+                            var item = (ReserveLinkView)obj;
                             foreach (var entity in item.EntityList)
                             {
                                 // Only supplies that are requirement orders are written down;

@@ -2,7 +2,6 @@ using Kingdee.BOS;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.MFG.App;
-using IxbeNo.MFG.PLN.App.Core.BomIntegrityCheck.DataPolicy;
 using IxbeNo.MFG.PLN.App.Core.BomIntegrityCheck.Options;
 using System;
 using System.Collections.Generic;

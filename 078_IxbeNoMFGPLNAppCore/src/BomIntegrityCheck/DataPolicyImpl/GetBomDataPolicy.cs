@@ -3,7 +3,6 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.MFG.App;
-using IxbeNo.MFG.PLN.App.Core.BomIntegrityCheck.DataPolicy;
 using IxbeNo.MFG.PLN.App.Core.BomIntegrityCheck.Options;
 using System;
 using System.Collections.Generic;

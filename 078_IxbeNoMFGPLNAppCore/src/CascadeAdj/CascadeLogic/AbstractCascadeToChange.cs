@@ -12,7 +12,6 @@ using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.MFG.App;
-using IxbeNo.MFG.PLN.App.Core.CascadeAdj.ParamsObj;
 
 namespace IxbeNo.MFG.PLN.App.Core.CascadeAdj.CascadeLogic
 {

@@ -10,8 +10,6 @@ using Kingdee.BOS.Util;
 using IxbeNo.Core.BD;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.MFG.App;
-using IxbeNo.MFG.App.BSAssistantService;
-using IxbeNo.MFG.PLN.Common.BusinessEntity.CommonParam;
 using System;
 using System.Collections.Generic;
 using System.Linq;

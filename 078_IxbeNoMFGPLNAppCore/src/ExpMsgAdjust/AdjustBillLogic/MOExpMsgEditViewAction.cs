@@ -7,7 +7,6 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.MFG.App;
-using IxbeNo.MFG.PLN.App.Core.BEOperationLogService;
 using IxbeNo.MFG.PLN.Common.BusinessEntity;
 using System;
 using System.Collections.Generic;

@@ -4,7 +4,6 @@ using Kingdee.BOS.KDThread;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
-using IxbeNo.Core.Common;
 using IxbeNo.Core.MFG.EntityHelper.SqlMeta;
 using IxbeNo.MFG.App.SqlMetaImpl.SqlStatement;
 using System.Collections.Generic;

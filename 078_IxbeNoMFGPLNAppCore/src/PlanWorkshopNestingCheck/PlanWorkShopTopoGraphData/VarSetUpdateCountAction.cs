@@ -6,7 +6,6 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using IxbeNo.Core.MFG.EntityHelper.SqlMeta;
 using IxbeNo.MFG.App;
-using IxbeNo.Core.MFG.EntityHelper.SqlMeta.Action;
 using IxbeNo.MFG.App.SqlMetaImpl.SqlStatement;
 
 

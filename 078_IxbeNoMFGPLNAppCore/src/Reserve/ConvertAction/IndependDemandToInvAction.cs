@@ -319,7 +319,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.ConvertAction
                 var orderRow = new ReserveBillView.Entity(document.entryRow);
 
                 // 新增预留关系
-                if (orderRow.ReserveStatus == ((int)ReserveStatus.Reservered).ToString())
+                if (orderRow.ReserveStatus == ((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_ReserveModel.Enu_ReserveStatus.KdReserve).ToString())
                 {
                     var link = this.ConvertBillToLink(orderHeader, orderRow);
                     // The demand quantity equals the sum of the supply quantities, because the
@@ -336,7 +336,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.ConvertAction
                 var linkRowIds = item.link.EntityList.Select(p => p.ReserveBillEntryID).ToList();
 
                 // 存在的预留关系
-                if (item.billEntryRow.ReserveStatus == ((int)ReserveStatus.Reservered).ToString())
+                if (item.billEntryRow.ReserveStatus == ((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_ReserveModel.Enu_ReserveStatus.KdReserve).ToString())
                 {
                     // 不存在的预留关系行
                     if (!linkRowIds.Contains(item.billEntryRow.Id.ToString()))
@@ -503,7 +503,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.ConvertAction
             link.BomEntryId = 0;
             link.BaseFixScrapQty = 0;
             link.ScrapRate = 0;
-            link.DosageType = ((int)ProductBomMaterialQtyStyle.FixDosageQty).ToString();
+            link.DosageType = ((int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_BOMDosageType.Fixed).ToString();
             link.BaseNumerator = 1;
             link.BaseDenominator = 1;
             link.SupRate = 100;
@@ -756,7 +756,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.ConvertAction
             entryRowView.BaseReserveQty = ((ReserveLinkSupplyRow)supplyRow).BaseSupplyQty;
 
             // 预留状态
-            entryRowView.ReserveStatus = ((int)ReserveStatus.Reservered).ToString();
+            entryRowView.ReserveStatus = ((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_ReserveModel.Enu_ReserveStatus.KdReserve).ToString();
 
             entryRowView.SupplyStockID_Id = ((ReserveLinkSupplyRow)supplyRow).SupplyStockID;
             entryRowView.SupplyStockLocID_Id = ((ReserveLinkSupplyRow)supplyRow).SupplyStockLocID;

@@ -28,6 +28,7 @@ using IxbeNo.Core.MFG.UnsolvedLogic;
 using IxbeNo.Core.MFG.ENG;
 using Kingdee.BOS.DataEntity.Metadata.DataEntity;
 using IxbeNo.Core.MFG.EntityHelper.DLinq;
+using IxbeNo.MFG.Common.BusinessEntity.PLN;
 
 
 namespace IxbeNo.MFG.PLN.App.Core.Reserve.DefaultPolicyAction

@@ -1472,21 +1472,21 @@ namespace IxbeNo.MFG.PLN.App.Core.SimuMrp.OrderEntry
             long rWsOrgId = childEntry.GetDynamicValue<long>("WorkShopId_Id", 0);
             if (rWsOrgId > 0)
             {
-                workCalendarId = MFGCalendarHelperUtil.GetWorkCalId(ctx, rWsOrgId, (int)ResourceCalType.WorkCenterCalendar);
+                workCalendarId = MFGCalendarHelperUtil.GetWorkCalId(ctx, rWsOrgId, (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_CalendarOwnerLayerType.KdDepart);
             }
 
             // 单据行 供应组织 -> 指定的工作日历
             long rSupplyOrgId = childEntry.GetDynamicValue<long>("SupplyOrgId_Id", 0);
             if (workCalendarId == 0 && rSupplyOrgId > 0)
             {
-                workCalendarId = MFGCalendarHelperUtil.GetWorkCalId(ctx, rSupplyOrgId, (int)ResourceCalType.UseDefinedCalendar);
+                workCalendarId = MFGCalendarHelperUtil.GetWorkCalId(ctx, rSupplyOrgId, (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_CalendarOwnerLayerType.KdOrgan);
             }
 
             // 物料的 使用组织 -> 指定的工作日历
             long useOrgId = material.GetDynamicValue<long>("UseOrgId_Id", 0);
             if (workCalendarId == 0 && useOrgId > 0 && useOrgId != rSupplyOrgId)
             {
-                workCalendarId = MFGCalendarHelperUtil.GetWorkCalId(ctx, useOrgId, (int)ResourceCalType.UseDefinedCalendar);
+                workCalendarId = MFGCalendarHelperUtil.GetWorkCalId(ctx, useOrgId, (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_CalendarOwnerLayerType.KdOrgan);
             }
 
             // Without a calendar, neither date is changed.
