@@ -57,7 +57,15 @@ namespace IxbeNo.MFG.PRD.App.Core
     {
         public DynamicObjectCollection GetMaterialAndBomIdByMoEntryIds(Context ctx, List<long> parentRowMoEntryIds)
         {
-            throw PRDAppCoreErrors.NotWritten("IMoveMtrlService.GetMaterialAndBomIdByMoEntryIds");
+            // Product and BOM of the parent order rows (080 BulkMoveMtrl filters the order list on FMaterialId / FBomId).
+            if (parentRowMoEntryIds == null || parentRowMoEntryIds.Count == 0)
+            {
+                return new DynamicObjectCollection(null);
+            }
+            string sql = @"SELECT E.FENTRYID, E.FMATERIALID AS FMaterialId, E.FBOMID AS FBomId FROM T_PRD_MOENTRY E
+INNER JOIN TABLE(fn_StrSplit(@IDS, ',', 1)) SP ON SP.FID = E.FENTRYID";
+            return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, System.Data.CommandType.Text,
+                new SqlParam("@IDS", KDDbType.udt_inttable, parentRowMoEntryIds.Distinct().ToArray()));
         }
 
         public DynamicObjectCollection GetSourceAndTargetIdsByReturnEntryIds(Context ctx, List<long> returnEntryIds)
@@ -77,7 +85,24 @@ WHERE UPPER(A.FSRCBIZBILLTYPE) = 'PRD_MOVEMTRL' ORDER BY E.FENTRYID";
 
         public List<long> GetPPBOMEntryIdsByMoveMtrlEntryID(Context ctx, List<long> tragetLinkId, bool isSelectAll)
         {
-            throw PRDAppCoreErrors.NotWritten("IMoveMtrlService.GetPPBOMEntryIdsByMoveMtrlEntryID");
+            // Material-list rows behind the selected move rows (080 MoveMtrlList / MoveMtrlEdit put them in as push-down sources).
+            // isSelectAll is what GetSelectRowsKeyList returned: true when the ids are entry ids, false when they are bill ids
+            // (guess: flag read after 054 AbstractMFGListPlugIn.GetSelectRowsKeyList, the contract's name says the opposite).
+            List<long> ppbomEntryIds = new List<long>();
+            if (tragetLinkId == null || tragetLinkId.Count == 0)
+            {
+                return ppbomEntryIds;
+            }
+            string sql = string.Format(@"SELECT DISTINCT E.FPPBOMENTRYID FROM T_PRD_MOVEMTRLENTRY E
+INNER JOIN TABLE(fn_StrSplit(@IDS, ',', 1)) SP ON SP.FID = E.{0} WHERE E.FPPBOMENTRYID > 0", isSelectAll ? "FENTRYID" : "FID");
+            using (IDataReader reader = DBUtils.ExecuteReader(ctx, sql, new List<SqlParam> { new SqlParam("@IDS", KDDbType.udt_inttable, tragetLinkId.Distinct().ToArray()) }))
+            {
+                while (reader.Read())
+                {
+                    ppbomEntryIds.Add(Convert.ToInt64(reader[0]));
+                }
+            }
+            return ppbomEntryIds;
         }
 
         public DynamicObjectCollection GetSourceAndTargetIdsByPickMtrl(Context ctx, List<long> ids, bool selectRowsKeyOrBill)

@@ -82,7 +82,8 @@ namespace IxbeNo.MFG.PRD.App.Core
 
         public IDictionary<long, long> GetPpBomInfo(Context ctx, List<long> moEntryIds)
         {
-            // Material list (T_PRD_PPBOM.FID) of each order row.
+            // Order row of each material list (T_PRD_PPBOM.FID -> FMOENTRYID): 080 MOBillEdit passes the keys on as
+            // material-list ids and reads the values as order rows.
             Dictionary<long, long> result = new Dictionary<long, long>();
             if (moEntryIds == null || moEntryIds.Count == 0)
             {
@@ -92,10 +93,10 @@ namespace IxbeNo.MFG.PRD.App.Core
             foreach (DynamicObject item in DBUtils.ExecuteDynamicObject(ctx, sql, null, null, System.Data.CommandType.Text,
                 new SqlParam("@IDS", KDDbType.udt_inttable, moEntryIds.Distinct().ToArray())))
             {
-                long moEntryId = Convert.ToInt64(item["FMOENTRYID"]);
-                if (!result.ContainsKey(moEntryId))
+                long ppbomId = Convert.ToInt64(item["FID"]);
+                if (!result.ContainsKey(ppbomId))
                 {
-                    result.Add(moEntryId, Convert.ToInt64(item["FID"]));
+                    result.Add(ppbomId, Convert.ToInt64(item["FMOENTRYID"]));
                 }
             }
             return result;
@@ -134,7 +135,17 @@ namespace IxbeNo.MFG.PRD.App.Core
 
         public DynamicObjectCollection GetBaseWipInfo(Context ctx, List<long> ppbomEntryIds)
         {
-            throw PRDAppCoreErrors.NotWritten("IPPBOGaldeRo.GetBaseWipInfo");
+            // Remaining work-in-process (base unit) of material-list rows; 080 MOMonEndTransferEdit checks the quantity to
+            // transfer against FREMAINQTY. Guess: the WIP kept in T_PRD_PPBOMENTRY_Q.FBASEWIPQTY (written by 022
+            // AbstractWIPConsumeService) stands for the remaining WIP the caller's message spells out.
+            if (ppbomEntryIds == null || ppbomEntryIds.Count == 0)
+            {
+                return new DynamicObjectCollection(null);
+            }
+            string sql = @"SELECT Q.FENTRYID, Q.FBASEWIPQTY, Q.FBASEWIPQTY AS FREMAINQTY FROM T_PRD_PPBOMENTRY_Q Q
+INNER JOIN TABLE(fn_StrSplit(@IDS, ',', 1)) SP ON SP.FID = Q.FENTRYID";
+            return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, System.Data.CommandType.Text,
+                new SqlParam("@IDS", KDDbType.udt_inttable, ppbomEntryIds.Distinct().ToArray()));
         }
 
         public IxbeNo.Core.MFG.EnumConst.Enums.Enu_BOMChildType GetMaterialType(Context ctx, long ppbomEntryId)
