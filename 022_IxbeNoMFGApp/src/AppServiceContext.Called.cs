@@ -1,10 +1,12 @@
 // AppServiceContext members the MRP model (079) calls: the MFG common service, data-access call forms, the material stock
-// dimension (120's base-data helper), the form user parameter and the reserve-link option the reserve service reads.
+// dimension (120's base-data helper), the form user parameter and the reserve-link option the reserve service reads;
+// for 078: aux. property value names and the form data model its adjustments fill.
 using System.Collections.Generic;
 using System.Linq;
 using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Contracts;
+using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
@@ -115,18 +117,7 @@ namespace IxbeNo.MFG.App
                 {
                     return keys;
                 }
-                Dictionary<string, string> values = new Dictionary<string, string>(System.StringComparer.OrdinalIgnoreCase);
-                using (System.Data.IDataReader reader = DbUtils.ExecuteReader(ctx, "SELECT * FROM T_BD_FLEXSITEMDETAILV WHERE FID = @FID",
-                    new List<SqlParam> { new SqlParam("@FID", KDDbType.Int64, auxPropId) }))
-                {
-                    if (reader.Read())
-                    {
-                        for (int i = 0; i < reader.FieldCount; i++)
-                        {
-                            values[reader.GetName(i)] = System.Convert.ToString(reader.GetValue(i)).Trim();
-                        }
-                    }
-                }
+                Dictionary<string, string> values = ReadAuxValues(ctx, auxPropId);
                 if (values.Count == 0)
                 {
                     return keys;
@@ -140,6 +131,102 @@ namespace IxbeNo.MFG.App
                 }
                 return keys;
             }
+
+            /// <summary>
+            /// The display name of the aux. property value auxPropId over the given properties (T_BD_FLEXAUXPROPERTY ids, in id
+            /// order): per property the name of its value — assistant data (value type 1) its text in the login language, base
+            /// data (value type 0) the name of the record of its value source form, other values as stored — the non-blank ones
+            /// joined by "/" (the joiner of 121's aux. property display text; chosen without evidence). Empty when there is none.
+            /// </summary>
+            public static string GetAuxName(Context ctx, long auxPropId, IEnumerable<long> auxPropertyIds)
+            {
+                if (auxPropId == 0 || auxPropertyIds == null)
+                {
+                    return string.Empty;
+                }
+                Dictionary<string, string> values = ReadAuxValues(ctx, auxPropId);
+                List<string> names = new List<string>();
+                foreach (long id in auxPropertyIds.Distinct().OrderBy(i => i))
+                {
+                    string value;
+                    if (!values.TryGetValue("FF" + id, out value) || string.IsNullOrWhiteSpace(value) || value == "0")
+                    {
+                        continue;
+                    }
+                    DynamicObjectCollection props = DbUtils.ExecuteDynamicObject(ctx, "SELECT FVALUETYPE, FVALUESOURCE FROM T_BD_FLEXAUXPROPERTY WHERE FID = @FID",
+                        new SqlParam("@FID", KDDbType.Int64, id));
+                    string valueType = props.Count == 0 ? string.Empty : System.Convert.ToString(props[0]["FVALUETYPE"]).Trim();
+                    string name = value;
+                    if (valueType == "1")
+                    {
+                        name = DbUtils.ExecuteScalar<string>(ctx, "SELECT FDATAVALUE FROM T_BAS_ASSISTANTDATAENTRY_L WHERE FENTRYID = @Id AND FLOCALEID = @LocaleId", value,
+                            new SqlParam("@Id", KDDbType.String, value), new SqlParam("@LocaleId", KDDbType.Int32, ctx.LogLocale.LCID));
+                    }
+                    else if (valueType == "0")
+                    {
+                        name = GetBaseDataName(ctx, System.Convert.ToString(props[0]["FVALUESOURCE"]).Trim(), value) ?? value;
+                    }
+                    if (!string.IsNullOrWhiteSpace(name))
+                    {
+                        names.Add(name.Trim());
+                    }
+                }
+                return string.Join("/", names);
+            }
+
+            /// <summary>The name of the record id of the base data form formId (its name field, in the login language when multi-language); null when not found.</summary>
+            private static string GetBaseDataName(Context ctx, string formId, string id)
+            {
+                FormMetadata meta = string.IsNullOrWhiteSpace(formId) ? null : MetadataService.Load(ctx, formId, true) as FormMetadata;
+                if (meta == null)
+                {
+                    return null;
+                }
+                string nameKey = meta.BusinessInfo.GetForm().NameFieldKey;
+                Kingdee.BOS.Core.Metadata.FieldElement.Field field = string.IsNullOrWhiteSpace(nameKey) ? null : meta.BusinessInfo.GetField(nameKey);
+                Kingdee.BOS.Core.Metadata.EntityElement.Entity head = meta.BusinessInfo.GetEntity(0);
+                if (field == null || head == null || string.IsNullOrWhiteSpace(head.TableName) || string.IsNullOrWhiteSpace(head.EntryPkFieldName))
+                {
+                    return null;
+                }
+                bool multiLang = field is Kingdee.BOS.Core.Metadata.FieldElement.MultiLangTextField;
+                string sql = string.Format("SELECT {0} FROM {1} WHERE {2} = @Id{3}", field.FieldName, multiLang ? head.TableName + "_L" : head.TableName,
+                    head.EntryPkFieldName, multiLang ? " AND FLOCALEID = @LocaleId" : string.Empty);
+                return DbUtils.ExecuteScalar<string>(ctx, sql, null, new SqlParam("@Id", KDDbType.Int64, System.Convert.ToInt64(id)),
+                    new SqlParam("@LocaleId", KDDbType.Int32, ctx.LogLocale.LCID));
+            }
+
+            /// <summary>The columns of the aux. property value's row of T_BD_FLEXSITEMDETAILV (trimmed text, by column name).</summary>
+            private static Dictionary<string, string> ReadAuxValues(Context ctx, long auxPropId)
+            {
+                Dictionary<string, string> values = new Dictionary<string, string>(System.StringComparer.OrdinalIgnoreCase);
+                using (System.Data.IDataReader reader = DbUtils.ExecuteReader(ctx, "SELECT * FROM T_BD_FLEXSITEMDETAILV WHERE FID = @FID",
+                    new List<SqlParam> { new SqlParam("@FID", KDDbType.Int64, auxPropId) }))
+                {
+                    if (reader.Read())
+                    {
+                        for (int i = 0; i < reader.FieldCount; i++)
+                        {
+                            values[reader.GetName(i)] = System.Convert.ToString(reader.GetValue(i)).Trim();
+                        }
+                    }
+                }
+                return values;
+            }
+        }
+
+        /// <summary>
+        /// A form data model (106's, as 098's DynamicFormModelProxy) of the business info holding billData, with the default
+        /// value calculator; action, when given, runs on it before it is returned.
+        /// </summary>
+        public static AbstractDynamicFormModel CreateDynamicFormModel(Context ctx, BusinessInfo businessInfo, DynamicObject billData, System.Action<AbstractDynamicFormModel> action = null)
+        {
+            AbstractDynamicFormModel model = MFGBaseDataHelperUtil.CreateBillModelProxy(ctx, businessInfo, billData);
+            if (action != null)
+            {
+                action(model);
+            }
+            return model;
         }
 
         /// <summary>Form parameters.</summary>

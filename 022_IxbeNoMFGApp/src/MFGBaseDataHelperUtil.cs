@@ -22,7 +22,7 @@ namespace IxbeNo.MFG.App
     /// <summary>
     /// 单据动态加载加载类单例
     /// </summary>
-    public static class MFGBaseDataHelperUtil
+    public static partial class MFGBaseDataHelperUtil
     {
         /// <summary>
         /// 加载一个新的FormMetadata的实例

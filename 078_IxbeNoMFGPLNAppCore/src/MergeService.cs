@@ -11,7 +11,6 @@ using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Metadata.ConvertElement;
 using Kingdee.BOS.Core.Metadata.ConvertElement.ServiceArgs;
 using Kingdee.BOS.Core.Metadata.FieldElement;
-using Kingdee.BOS.Core.Metadata.OperationElement;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Validation;
 using Kingdee.BOS.Orm;

@@ -22,12 +22,10 @@ using IxbeNo.Core.MFG.PLN.MrpEntity;
 using IxbeNo.Core.MFG.PLN.MrpModel;
 using IxbeNo.MFG.App;
 using IxbeNo.MFG.App.Framework;
-using IxbeNo.MFG.App.Utils;
 using static IxbeNo.MFG.Common.BusinessEntity.ENG.BomView;
 using static IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel.MrpConfiguration;
 using IxbeNo.MFG.Contracts.PLN;
 using IxbeNo.MFG.PLN.App.MrpModel;
 using IxbeNo.MFG.PLN.App.MrpModel.MrpPlugIn;
@@ -648,8 +646,8 @@ namespace IxbeNo.MFG.PLN.App.Core
             #endregion
             // Both keys are written with the same object. The per-material key therefore also
             // holds a pair verdict, but readers of that key look only at HasAffectedAuxProperty.
-            AppServiceContext.MFGCacheManager.LoadData(ctx, cacheInfo.ToString(), cacheInfo);
-            AppServiceContext.MFGCacheManager.LoadData(ctx, cacheInfo.GetAffectedCacheKey(), cacheInfo);
+            AppServiceContext.MFGCacheManager.SetData(ctx, cacheInfo.ToString(), cacheInfo);
+            AppServiceContext.MFGCacheManager.SetData(ctx, cacheInfo.GetAffectedCacheKey(), cacheInfo);
             return cacheInfo.IsMatch;
 
         }

@@ -480,7 +480,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 			List<string> selectFields = new List<string> { "FID" };
 
 			//回写记录子单据体对象
-			DynamicObjectCollection dyWritedownRecordCollection = AppServiceContext.ViewService.Load(ctx, writedownRecordformData.BusinessInfo.GetSubBusinessInfo(selectFields).GetDynamicObjectType(), parameter);
+			DynamicObject[] dyWritedownRecordCollection = AppServiceContext.ViewService.Load(ctx, writedownRecordformData.BusinessInfo.GetSubBusinessInfo(selectFields).GetDynamicObjectType(), parameter);
 
 			// The first property of the loaded sub-object is FID, the only field selected.
 			IEnumerable<long> writedownRecordIds = dyWritedownRecordCollection.Select(s => Convert.ToInt64(s.DynamicObjectType.Properties[0].GetValue(s)));

@@ -9,70 +9,41 @@ using Kingdee.BOS;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Orm;
-using Kingdee.BOS.MFG.EnumConst;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Core.Log;
 using Kingdee.BOS.App.Core;
-using Kingdee.BOS.Job;
 using Kingdee.BOS.Log;
-using Kingdee.BOS.App.Core.BusinessFlow;
-using Kingdee.BOS.App.Core.Messages.Client;
-using Kingdee.BOS.Core.BusinessFlow.ChangeControl;
-using Kingdee.BOS.BusinessEntity.ChangeControl;
-using Kingdee.BOS.App.Core.Messages.Connection;
 using Kingdee.BOS.Core.BusinessFlow;
 using Kingdee.BOS.Core.BusinessFlow.ReserveLogic;
-using Kingdee.BOS.Core.BusinessFlow.ConvertRule;
 using Kingdee.BOS.Core.DynamicForm;
-using Kingdee.BOS.Core.Validation.CommonValidator;
-using Kingdee.BOS.Core.Enums.Authorization;
 using Kingdee.BOS.Core.Permission;
 using Kingdee.BOS.Core;
-using IxbeNo.Core.MFG.MEBD;
-using IxbeNo.Core.MFG.MEBD.DynamicObjectExtService;
 using IxbeNo.Core.MFG.PLN.Reserved;
 using IxbeNo.Core.MFG.PLN.Reserved.ReserveArgs;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.Core.MFG.Common.ConvertElement;
 using IxbeNo.Core.MFG.PLN.MrpEntity;
 using IxbeNo.MFG.PLN.App.MrpModel;
-using IxbeNo.MFG.PLN.Common.Utils;
-using Kingdee.BOS.Flex.BusinessEntity;
-using IxbeNo.MFG.PLN.Utils;
 using Kingdee.BOS.Serialization;
-using IxbeNo.MFG.Utils.SqlBuilderUtil;
-using IxbeNo.MFG.BusinessEntity.PLN;
-using IxbeNo.Core.MFG.PLN.DataEntity;
 using IxbeNo.Core.MFG.ENG;
 using IxbeNo.Core.MFG.ENG.ParamOption;
 using IxbeNo.Core.MFG.EnumConst;
 using System.Transactions;
-using IxbeNo.MFG.Common.Utils;
 using IxbeNo.Core.MFG.Utils;
-using IxbeNo.MFG.PLN.App.Utils;
 using IxbeNo.MFG.ServiceHelper;
-using IxbeNo.Core.MFG.Enums;
 using Kingdee.BOS.Core.CommonFilter;
-using IxbeNo.Core.MFG.PLN.Reserved.ReserveArgs.LinkParam;
-using IxbeNo.Core.MFG.PLN.Stock;
 using IxbeNo.Core.MFG.PLN.Reserved.PlugIn;
 using IxbeNo.Core.MFG.PLN.Reserved.PlugIn.Args;
-using IxbeNo.MFG.PLN.App.ReserveLog;
-using IxbeNo.FIN.Core;
 using static IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
-using IxbeNo.Core.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
-using IxbeNo.Core.MFG.Common.BusinessEntity.PLN;
 using static IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView;
 using IxbeNo.Core.MFG.PLN.MrpEntity;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel;
 using IxbeNo.MFG.Contracts.PLN.Reserve;
 using IxbeNo.MFG.Contracts.PLN;
 using IxbeNo.MFG.App;
-using IxbeNo.MFG.App.Core;
 
 
 namespace IxbeNo.MFG.PLN.App.Core
@@ -163,7 +134,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             }
             // Rounding happens after the fixed scrap is added, so the returned value is the final
             // base-unit quantity.
-            parentExpandNeedQty = MathUtil.Round(parentExpandNeedQty, demandData.BaseUnitID.Precision);
+            parentExpandNeedQty = MathUtil.Round(parentExpandNeedQty, (int)demandData.BaseUnitID.Precision);
             return parentExpandNeedQty;
         }
 

@@ -6,7 +6,6 @@ using Kingdee.BOS.Core.Enums;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Orm.Utils;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.EnumConst;

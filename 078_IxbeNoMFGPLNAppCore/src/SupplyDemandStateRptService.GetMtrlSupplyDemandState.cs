@@ -8,12 +8,8 @@ using Kingdee.BOS.Orm.Metadata;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.Util;
-using IxbeNo.Core.App.InvAgingAnalysis;
-using IxbeNo.Core.MFG.BD.ServiceHelper;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.Core.MFG.EntityHelper.BomPenetrateEntity;
 using IxbeNo.Core.MFG.PLN.DynamicReport;
-using IxbeNo.Core.MFG.PLN.Extend.DynamicReport;
 using IxbeNo.Core.MFG.QM.ParamOption;
 using IxbeNo.MFG.App;
 using IxbeNo.MFG.Contracts.PLN;
@@ -314,7 +310,7 @@ namespace IxbeNo.MFG.PLN.App.Core
                                     // Stock rows must carry one of the group's aux-property ids.
                                     // When the material's BOM affects planning, the row's BOM must
                                     // also be one of this key's BOMs.
-                                    if (auxIdList.Contains(tempauxPropId))//受辅助属性值影响
+                                    if (parMtrlIds.Contains(tempauxPropId))//受辅助属性值影响
                                     {
                                         if (bomIds.Contains(bomId) || !affectPlan)//如果受bom影响则需要匹配bomId，不受影响则不用
                                         {
@@ -336,7 +332,7 @@ namespace IxbeNo.MFG.PLN.App.Core
                                 {
                                     var tempauxPropId = row.GetDynamicValue<long>(ResultStandar.AuxPropId);
                                     var bomId = row.GetDynamicValue<long>(ResultStandar.BomId);
-                                    if (auxIdList.Contains(tempauxPropId))//受辅助属性值影响
+                                    if (parMtrlIds.Contains(tempauxPropId))//受辅助属性值影响
                                     {
                                         if (bomIds.Contains(bomId) || !affectPlan)//如果受bom影响则需要匹配bomId，不受影响则不用
                                         {
@@ -392,7 +388,7 @@ namespace IxbeNo.MFG.PLN.App.Core
                                         var tempauxPropId = demRow.GetDynamicValue<long>(ResultStandar.AuxPropId);
                                         var bomId = demRow.GetDynamicValue<long>(ResultStandar.BomId);
                                         //符合辅助属性、与bom信息
-                                        if ((bomIds.Contains(bomId) || !affectPlan) && auxIdList.Contains(tempauxPropId))
+                                        if ((bomIds.Contains(bomId) || !affectPlan) && parMtrlIds.Contains(tempauxPropId))
                                         {
                                             // An empty entry id is replaced by "0" so the
                                             // "FormId||Id||EntryId" key has the same shape as the
@@ -469,7 +465,7 @@ namespace IxbeNo.MFG.PLN.App.Core
                                         {
                                             var tempauxPropId = supRow.GetDynamicValue<long>(ResultStandar.AuxPropId);
                                             var bomId = supRow.GetDynamicValue<long>(ResultStandar.BomId);
-                                            if ((bomIds.Contains(bomId) || !affectPlan) && auxIdList.Contains(tempauxPropId))
+                                            if ((bomIds.Contains(bomId) || !affectPlan) && parMtrlIds.Contains(tempauxPropId))
                                             {
                                                 var supFormId = supRow.GetDynamicValue<string>(ResultStandar.FormId);
                                                 var supEntryId = ObjectUtils.IsNullOrEmptyOrWhiteSpace(supRow.GetDynamicValue<string>(ResultStandar.EntryId)) ? "0" : supRow.GetDynamicValue<string>(ResultStandar.EntryId);

@@ -23,7 +23,6 @@ using IxbeNo.Core.MFG.EnumConst;
 using static IxbeNo.Core.MFG.EnumConst.Enums;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.Common;
-using IxbeNo.Core.MFG.Common.BusinessEntity.MergeTableInfo;
 using IxbeNo.Core.MFG.PLN.ParamOption;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.Core.MFG.PLN.Reserved;

@@ -6,7 +6,9 @@ using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.DbSchema;
+using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.Orm.Drivers;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Util;
 
@@ -14,8 +16,9 @@ namespace Kingdee.BOS.App.Core
 {
     /// <summary>
     /// 数据库服务: the application server's batch execution and id source, over the data layer (DBUtils). It is the
-    /// IDBService that 063's ServiceFactory names; members the data layer has no counterpart for (sequences, schema
-    /// reading, reference loading, optimisation) are not supported.
+    /// IDBService that 063's ServiceFactory names; keys and references of data entities go through table sequences and
+    /// the ORM's data manager; members the data layer has no counterpart for (base-data sequences, schema reading,
+    /// optimisation) are not supported.
     /// </summary>
     public class DBService : IDBService
     {
@@ -221,11 +224,135 @@ namespace Kingdee.BOS.App.Core
 
         public bool IsExistView(Context ctx, string ViewName) { throw new NotSupportedException(); }
 
-        public void AutoSetPrimaryKey(Context ctx, DynamicObject[] obj, DynamicObjectType dynamicObjectType) { throw new NotSupportedException(); }
+        /// <summary>
+        /// Gives each object of the type, and each row of its collection properties (all levels), whose primary key is empty
+        /// (null, blank or 0) a new key: a number from the sequence of its table (see GetSequenceInt64; the table is the
+        /// type's DataEntityTypeAttribute alias, else its name, as the ORM's data manager names it) or a new string key.
+        /// A row keyed in the same column as its owner takes the owner's key when saved and is left as it is.
+        /// </summary>
+        public void AutoSetPrimaryKey(Context ctx, DynamicObject[] obj, DynamicObjectType dynamicObjectType)
+        {
+            this.SetPrimaryKeys(ctx, obj == null ? new List<DynamicObject>() : obj.Where(o => o != null).ToList(), dynamicObjectType, null);
+        }
+
+        private void SetPrimaryKeys(Context ctx, List<DynamicObject> rows, DynamicObjectType type, DynamicSimpleProperty ownerPk)
+        {
+            if (rows.Count == 0 || type == null)
+            {
+                return;
+            }
+            DynamicSimpleProperty pk = type.PrimaryKey;
+            if (pk != null && !(ownerPk != null && string.Equals(pk.Alias, ownerPk.Alias, StringComparison.OrdinalIgnoreCase)))
+            {
+                List<DynamicObject> keyless = rows.Where(r => IsEmptyKey(pk.GetValue(r))).ToList();
+                if (keyless.Count > 0)
+                {
+                    Type keyType = Nullable.GetUnderlyingType(pk.PropertyType) ?? pk.PropertyType;
+                    if (keyType == typeof(string))
+                    {
+                        string[] keys = this.GetSequenceString(keyless.Count);
+                        for (int i = 0; i < keyless.Count; i++)
+                        {
+                            pk.SetValue(keyless[i], keys[i]);
+                        }
+                    }
+                    else
+                    {
+                        List<long> keys = this.GetSequenceInt64(ctx, TableOf(type), keyless.Count).ToList();
+                        for (int i = 0; i < keyless.Count; i++)
+                        {
+                            pk.SetValue(keyless[i], Convert.ChangeType(keys[i], keyType));
+                        }
+                    }
+                }
+            }
+            foreach (DynamicCollectionProperty collection in type.Properties.OfType<DynamicCollectionProperty>())
+            {
+                List<DynamicObject> children = rows.SelectMany(r => (collection.GetValue(r) as IEnumerable<DynamicObject>) ?? new DynamicObject[0])
+                    .Where(c => c != null).ToList();
+                this.SetPrimaryKeys(ctx, children, collection.CollectionItemPropertyType, pk);
+            }
+        }
+
+        /// <summary>The table of a dynamic type: its DataEntityTypeAttribute alias, else its name.</summary>
+        private static string TableOf(DynamicObjectType type)
+        {
+            DataEntityTypeAttribute entity = type.GetCustomAttributes(typeof(DataEntityTypeAttribute), true).OfType<DataEntityTypeAttribute>().FirstOrDefault();
+            return entity != null && !string.IsNullOrWhiteSpace(entity.Alias) ? entity.Alias : type.Name;
+        }
+
+        private static bool IsEmptyKey(object key)
+        {
+            if (key == null || key is DBNull)
+            {
+                return true;
+            }
+            if (key is string)
+            {
+                return string.IsNullOrWhiteSpace((string)key) || ((string)key).Trim() == "0";
+            }
+            try
+            {
+                return Convert.ToDecimal(key) == 0m;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
 
         public void VerifyAndCreateSequence(Context ctx, string tableName, bool bIsInt32) { throw new NotSupportedException(); }
 
-        public void LoadReferenceObject(Context ctx, DynamicObject[] dataEntities, DynamicObjectType dt, bool bLoadOnlyDbProperty = true) { throw new NotSupportedException(); }
+        /// <summary>
+        /// Fills the reference properties of the objects (and of their collection rows, all levels): a complex property X
+        /// left empty whose key stands in the simple property X_Id (the form models' naming) gets the record of that key,
+        /// read through the ORM's data manager from the referenced type's tables. Keys not found leave it empty.
+        /// </summary>
+        public void LoadReferenceObject(Context ctx, DynamicObject[] dataEntities, DynamicObjectType dt, bool bLoadOnlyDbProperty = true)
+        {
+            this.LoadReferences(ctx, dataEntities == null ? new List<DynamicObject>() : dataEntities.Where(o => o != null).ToList(), dt);
+        }
+
+        private void LoadReferences(Context ctx, List<DynamicObject> rows, DynamicObjectType type)
+        {
+            if (rows.Count == 0 || type == null)
+            {
+                return;
+            }
+            foreach (DynamicComplexProperty reference in type.Properties.OfType<DynamicComplexProperty>())
+            {
+                DynamicProperty idProperty;
+                if (reference.ComplexPropertyType == null || reference.ComplexPropertyType.PrimaryKey == null
+                    || !type.Properties.TryGetValue(reference.Name + "_Id", out idProperty))
+                {
+                    continue;
+                }
+                List<DynamicObject> open = rows.Where(r => reference.GetValue(r) == null && !IsEmptyKey(idProperty.GetValue(r))).ToList();
+                if (open.Count == 0)
+                {
+                    continue;
+                }
+                IDataManager manager = DataManagerUtils.GetDataManager(reference.ComplexPropertyType, new OLEDbDriver(ctx));
+                Dictionary<string, DynamicObject> found = new Dictionary<string, DynamicObject>();
+                foreach (DynamicObject item in manager.Read(open.Select(r => idProperty.GetValue(r)).Distinct().ToArray()).OfType<DynamicObject>())
+                {
+                    found[Convert.ToString(reference.ComplexPropertyType.PrimaryKey.GetValue(item))] = item;
+                }
+                foreach (DynamicObject row in open)
+                {
+                    DynamicObject item;
+                    if (found.TryGetValue(Convert.ToString(idProperty.GetValue(row)), out item))
+                    {
+                        reference.SetValue(row, item);
+                    }
+                }
+            }
+            foreach (DynamicCollectionProperty collection in type.Properties.OfType<DynamicCollectionProperty>())
+            {
+                this.LoadReferences(ctx, rows.SelectMany(r => (collection.GetValue(r) as IEnumerable<DynamicObject>) ?? new DynamicObject[0])
+                    .Where(c => c != null).ToList(), collection.CollectionItemPropertyType);
+            }
+        }
 
         public void LoadReferenceObjectNoCache(Context ctx, DynamicObject[] dataEntities, DynamicObjectType dt, bool bLoadOnlyDbProperty) { throw new NotSupportedException(); }
 

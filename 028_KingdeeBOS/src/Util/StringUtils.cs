@@ -60,6 +60,15 @@ namespace Kingdee.BOS.Util
         }
 
         /// <summary>
+        /// 数字文本转为整数，小数部分舍去（078 PlanForecastService 以 decimal 的文本 "3.0000000000" 调用）；空或非数字得到0
+        /// </summary>
+        public static int ToInt(this string value)
+        {
+            decimal number;
+            return decimal.TryParse(value, out number) ? (int)decimal.Truncate(number) : 0;
+        }
+
+        /// <summary>
         /// 按分隔符拆成整数列表（去掉空项）；null得到空列表
         /// </summary>
         public static System.Collections.Generic.List<int> ToIntList(this string value, char separator)

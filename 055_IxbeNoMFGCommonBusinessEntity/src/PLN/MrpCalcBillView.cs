@@ -15,22 +15,19 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
     public partial class MrpCalcBillView : DynamicObjectView
     {
         // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
-        public string ExceptionDataList
+        public DynamicObjectViewCollection<ExceptionData> ExceptionDataList
         {
-            get { return System.Convert.ToString(this.DataEntity["ExceptionDataList"]); }
-            set { this.DataEntity["ExceptionDataList"] = value; }
+            get { return new DynamicObjectViewCollection<ExceptionData>((this.DataEntity["ExceptionData"] as DynamicObjectCollection) ?? new DynamicObjectCollection(null, this.DataEntity)); }
         }
 
-        public string MaterialDataList
+        public DynamicObjectViewCollection<DynamicObjectView> MaterialDataList
         {
-            get { return System.Convert.ToString(this.DataEntity["MaterialDataList"]); }
-            set { this.DataEntity["MaterialDataList"] = value; }
+            get { return new DynamicObjectViewCollection<DynamicObjectView>((this.DataEntity["MaterialData"] as DynamicObjectCollection) ?? new DynamicObjectCollection(null, this.DataEntity)); }
         }
 
-        public string MrpProgressDataList
+        public DynamicObjectViewCollection<DynamicObjectView> MrpProgressDataList
         {
-            get { return System.Convert.ToString(this.DataEntity["MrpProgressDataList"]); }
-            set { this.DataEntity["MrpProgressDataList"] = value; }
+            get { return new DynamicObjectViewCollection<DynamicObjectView>((this.DataEntity["MrpProgressData"] as DynamicObjectCollection) ?? new DynamicObjectCollection(null, this.DataEntity)); }
         }
 
         public MrpCalcBillView(DynamicObject obj) : base(obj) { }
@@ -46,9 +43,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
         public class MrpAdjustData : DynamicObjectView
         {
             // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
-            public long Id
+            public string Id
             {
-                get { return this.DataEntity["Id"] == null || this.DataEntity["Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["Id"]); }
+                get { return System.Convert.ToString(this.DataEntity["Id"]); }
                 set { this.DataEntity["Id"] = value; }
             }
 
@@ -186,9 +183,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
         public class ExceptionData : DynamicObjectView
         {
             // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
-            public long Id
+            public string Id
             {
-                get { return this.DataEntity["Id"] == null || this.DataEntity["Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["Id"]); }
+                get { return System.Convert.ToString(this.DataEntity["Id"]); }
                 set { this.DataEntity["Id"] = value; }
             }
 

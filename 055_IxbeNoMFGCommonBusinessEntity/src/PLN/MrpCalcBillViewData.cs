@@ -172,10 +172,10 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
         public class DemandData : DynamicObjectView4Model
         {
             // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
-            public string BaseUnitID
+            public IxbeNo.MFG.Common.BusinessEntity.PRD.MoBillSplitRowView.UNIT BaseUnitID
             {
-                get { return System.Convert.ToString(this.DataEntity["BaseUnitID"]); }
-                set { this.DataEntity["BaseUnitID"] = value; }
+                get { return this.DataEntity["BaseUnitID"] as DynamicObject; }
+                set { this.DataEntity["BaseUnitID"] = value == null ? null : value.DataEntity; }
             }
 
             public string DosageType
@@ -639,10 +639,10 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
         public class SupplyData : DynamicObjectView4Model
         {
             // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
-            public string BomId
+            public PlanOrderBillView.BOM BomId
             {
-                get { return System.Convert.ToString(this.DataEntity["BomId"]); }
-                set { this.DataEntity["BomId"] = value; }
+                get { return this.DataEntity["BomId"] as DynamicObject; }
+                set { this.DataEntity["BomId"] = value == null ? null : value.DataEntity; }
             }
 
             public long SubsPriority
@@ -933,9 +933,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
         public class PlanAreaData : DynamicObjectView4Model
         {
             // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
-            public long Id
+            public string Id
             {
-                get { return this.DataEntity["Id"] == null || this.DataEntity["Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["Id"]); }
+                get { return System.Convert.ToString(this.DataEntity["Id"]); }
                 set { this.DataEntity["Id"] = value; }
             }
 

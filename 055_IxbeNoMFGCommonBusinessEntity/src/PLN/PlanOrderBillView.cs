@@ -27,10 +27,10 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             set { this.DataEntity["ApproverId_Id"] = value; }
         }
 
-        public string BaseUnitId
+        public IxbeNo.MFG.Common.BusinessEntity.PRD.MoBillSplitRowView.UNIT BaseUnitId
         {
-            get { return System.Convert.ToString(this.DataEntity["BaseUnitId"]); }
-            set { this.DataEntity["BaseUnitId"] = value; }
+            get { return this.DataEntity["BaseUnitId"] as DynamicObject; }
+            set { this.DataEntity["BaseUnitId"] = value == null ? null : value.DataEntity; }
         }
 
         public string DataSource
@@ -39,23 +39,43 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             set { this.DataEntity["DataSource"] = value; }
         }
 
-        public string FBillHead_LinkList
+        /// <summary>The head's link rows (entity FBillHead_Link; 078 reads, clears and walks them).</summary>
+        public DynamicObjectViewCollection<FBillHead_Link> FBillHead_LinkList
         {
-            get { return System.Convert.ToString(this.DataEntity["FBillHead_LinkList"]); }
-            set { this.DataEntity["FBillHead_LinkList"] = value; }
+            get { return new DynamicObjectViewCollection<FBillHead_Link>((this.DataEntity["FBillHead_Link"] as DynamicObjectCollection) ?? new DynamicObjectCollection(null, this.DataEntity)); }
         }
 
-        public string FirmFinishDateProperty
+        /// <summary>A link row of the head (source bill SBillId, source row SId).</summary>
+        public class FBillHead_Link : DynamicObjectView
         {
-            get { return System.Convert.ToString(this.DataEntity["FirmFinishDateProperty"]); }
-            set { this.DataEntity["FirmFinishDateProperty"] = value; }
+            public FBillHead_Link(DynamicObject obj) : base(obj) { }
+
+            public static implicit operator FBillHead_Link(DynamicObject obj)
+            {
+                return obj == null ? null : new FBillHead_Link(obj);
+            }
+
+            /// <summary>The source bill's id (as the generated link views of 055 hold it: text).</summary>
+            public string SBillId
+            {
+                get { return System.Convert.ToString(this.DataEntity["SBillId"]); }
+                set { this.DataEntity["SBillId"] = value; }
+            }
+
+            /// <summary>The source row's id.</summary>
+            public string SId
+            {
+                get { return System.Convert.ToString(this.DataEntity["SId"]); }
+                set { this.DataEntity["SId"] = value; }
+            }
         }
 
-        public string FirmStartDateProperty
-        {
-            get { return System.Convert.ToString(this.DataEntity["FirmStartDateProperty"]); }
-            set { this.DataEntity["FirmStartDateProperty"] = value; }
-        }
+        /// <summary>The planned order's fields named in validation errors (078 Merge/StatusValidator.cs reads their Name).</summary>
+        private static readonly Kingdee.BOS.Orm.Metadata.DataEntity.DynamicObjectType PlanOrderFieldsType = new Kingdee.BOS.Orm.Metadata.DataEntity.DynamicObjectType("PlanOrderBillView");
+
+        public static readonly Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty FirmFinishDateProperty = PlanOrderFieldsType.RegisterSimpleProperty("FirmFinishDate", typeof(System.DateTime?));
+
+        public static readonly Kingdee.BOS.Orm.Metadata.DataEntity.DynamicProperty FirmStartDateProperty = PlanOrderFieldsType.RegisterSimpleProperty("FirmStartDate", typeof(System.DateTime?));
 
         public decimal OrderQty
         {
@@ -75,10 +95,10 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             set { this.DataEntity["SugQty"] = value; }
         }
 
-        public string UnitID
+        public IxbeNo.MFG.Common.BusinessEntity.PRD.MoBillSplitRowView.UNIT UnitID
         {
-            get { return System.Convert.ToString(this.DataEntity["UnitID"]); }
-            set { this.DataEntity["UnitID"] = value; }
+            get { return this.DataEntity["UnitID"] as DynamicObject; }
+            set { this.DataEntity["UnitID"] = value == null ? null : value.DataEntity; }
         }
 
         public PlanOrderBillView(DynamicObject obj) : base(obj) { }
@@ -123,12 +143,6 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
         public partial class PLBOMENTRY : DynamicObjectView
         {
             // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
-            public string AddPlBomExtendAttribute
-            {
-                get { return System.Convert.ToString(this.DataEntity["AddPlBomExtendAttribute"]); }
-                set { this.DataEntity["AddPlBomExtendAttribute"] = value; }
-            }
-
             public long Lot_Id
             {
                 get { return this.DataEntity["Lot_Id"] == null || this.DataEntity["Lot_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["Lot_Id"]); }
@@ -540,9 +554,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
          set { this.DataEntity["ModifierId_Id"] = value; }
      }
 
-     public DateTime ModifyDate
+     public DateTime? ModifyDate
      {
-         get { return this.DataEntity["ModifyDate"] == null || this.DataEntity["ModifyDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["ModifyDate"]); }
+         get { return this.DataEntity["ModifyDate"] == null || this.DataEntity["ModifyDate"] is System.DBNull ? (System.DateTime?)null : System.Convert.ToDateTime(this.DataEntity["ModifyDate"]); }
          set { this.DataEntity["ModifyDate"] = value; }
      }
 

@@ -262,10 +262,10 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 set { this.DataEntity["BaseOrderQty"] = value; }
             }
 
-            public string BaseUnitID
+            public IxbeNo.MFG.Common.BusinessEntity.PRD.MoBillSplitRowView.UNIT BaseUnitID
             {
-                get { return System.Convert.ToString(this.DataEntity["BaseUnitID"]); }
-                set { this.DataEntity["BaseUnitID"] = value; }
+                get { return this.DataEntity["BaseUnitID"] as DynamicObject; }
+                set { this.DataEntity["BaseUnitID"] = value == null ? null : value.DataEntity; }
             }
 
             public decimal CobyBaseQty
@@ -322,10 +322,10 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 set { this.DataEntity["KeyBaseQty"] = value; }
             }
 
-            public string MaterialId
+            public MATERIAL MaterialId
             {
-                get { return System.Convert.ToString(this.DataEntity["MaterialId"]); }
-                set { this.DataEntity["MaterialId"] = value; }
+                get { return this.DataEntity["MaterialId"] as DynamicObject; }
+                set { this.DataEntity["MaterialId"] = value == null ? null : value.DataEntity; }
             }
 
             public decimal OrderQty
@@ -340,10 +340,10 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 set { this.DataEntity["OutPutOptQueue"] = value; }
             }
 
-            public string UnitID
+            public IxbeNo.MFG.Common.BusinessEntity.PRD.MoBillSplitRowView.UNIT UnitID
             {
-                get { return System.Convert.ToString(this.DataEntity["UnitID"]); }
-                set { this.DataEntity["UnitID"] = value; }
+                get { return this.DataEntity["UnitID"] as DynamicObject; }
+                set { this.DataEntity["UnitID"] = value == null ? null : value.DataEntity; }
             }
 
             public PLCOBYENTRY(DynamicObject obj) : base(obj) { }
@@ -425,6 +425,12 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 return view == null ? null : view.DataEntity;
             }
 
+            /// <summary>The material as the platform's name/number/master-id view (078 SplitService.cs:310 casts it so).</summary>
+            public static explicit operator NameNumberMasterIdView(MATERIAL view)
+            {
+                return view == null ? null : new NameNumberMasterIdView(view.DataEntity);
+            }
+
             public long MsterID
             {
                 get { return this.DataEntity["msterID"] == null || this.DataEntity["msterID"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["msterID"]); }
@@ -493,6 +499,12 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 return view == null ? null : view.DataEntity;
             }
 
+            public long PurchaserId_Id
+            {
+                get { return this.DataEntity["PurchaserId_Id"] == null || this.DataEntity["PurchaserId_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["PurchaserId_Id"]); }
+                set { this.DataEntity["PurchaserId_Id"] = value; }
+            }
+
             public long DefaultVendor_Id
             {
                 get { return this.DataEntity["DefaultVendor_Id"] == null || this.DataEntity["DefaultVendor_Id"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["DefaultVendor_Id"]); }
@@ -503,9 +515,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
         public class Organization : DynamicObjectView4Model
         {
             // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
-            public string Name
+            public LocaleValue Name
             {
-                get { return System.Convert.ToString(this.DataEntity["Name"]); }
+                get { return this.DataEntity["Name"] as LocaleValue; }
                 set { this.DataEntity["Name"] = value; }
             }
 
@@ -538,6 +550,12 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             public static implicit operator DynamicObject(BOM view)
             {
                 return view == null ? null : view.DataEntity;
+            }
+
+            public long MsterID
+            {
+                get { return this.DataEntity["msterID"] == null || this.DataEntity["msterID"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["msterID"]); }
+                set { this.DataEntity["msterID"] = value; }
             }
 
             public decimal YIELDRATE

@@ -29,9 +29,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             set { this.DataEntity["FFormId"] = value; }
         }
 
-        public string MsterID
+        public long MsterID
         {
-            get { return System.Convert.ToString(this.DataEntity["MsterID"]); }
+            get { return this.DataEntity["MsterID"] == null || this.DataEntity["MsterID"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["MsterID"]); }
             set { this.DataEntity["MsterID"] = value; }
         }
 
@@ -1343,10 +1343,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
     public class WriteOffWizardView : DynamicObjectView4Model
     {
         // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
-        public string EntityResultList
+        public DynamicObjectViewCollection<EntityResult> EntityResultList
         {
-            get { return System.Convert.ToString(this.DataEntity["EntityResultList"]); }
-            set { this.DataEntity["EntityResultList"] = value; }
+            get { return new DynamicObjectViewCollection<EntityResult>((this.DataEntity["EntityResult"] as DynamicObjectCollection) ?? new DynamicObjectCollection(null, this.DataEntity)); }
         }
 
         public WriteOffWizardView(DynamicObject obj) : base(obj) { }
@@ -1377,6 +1376,91 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             public static implicit operator DynamicObject(EntityResult view)
             {
                 return view == null ? null : view.DataEntity;
+            }
+
+            // Session 6, server B: the result row 078 WriteOffService.cs fills from a write-off result (same types).
+            public string SoNoR
+            {
+                get { return System.Convert.ToString(this.DataEntity["SoNoR"]); }
+                set { this.DataEntity["SoNoR"] = value; }
+            }
+
+            public long SoEntrySeqR
+            {
+                get { return this.DataEntity["SoEntrySeqR"] == null || this.DataEntity["SoEntrySeqR"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["SoEntrySeqR"]); }
+                set { this.DataEntity["SoEntrySeqR"] = value; }
+            }
+
+            public long CustIdR_Id
+            {
+                get { return this.DataEntity["CustIdR_Id"] == null || this.DataEntity["CustIdR_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["CustIdR_Id"]); }
+                set { this.DataEntity["CustIdR_Id"] = value; }
+            }
+
+            public string FoNoR
+            {
+                get { return System.Convert.ToString(this.DataEntity["FoNoR"]); }
+                set { this.DataEntity["FoNoR"] = value; }
+            }
+
+            public long FoEntrySeqR
+            {
+                get { return this.DataEntity["FoEntrySeqR"] == null || this.DataEntity["FoEntrySeqR"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["FoEntrySeqR"]); }
+                set { this.DataEntity["FoEntrySeqR"] = value; }
+            }
+
+            public long MaterialIdR_Id
+            {
+                get { return this.DataEntity["MaterialIdR_Id"] == null || this.DataEntity["MaterialIdR_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["MaterialIdR_Id"]); }
+                set { this.DataEntity["MaterialIdR_Id"] = value; }
+            }
+
+            public string SoDocumentStatusR
+            {
+                get { return System.Convert.ToString(this.DataEntity["SoDocumentStatusR"]); }
+                set { this.DataEntity["SoDocumentStatusR"] = value; }
+            }
+
+            public long BaseUnitIdR_Id
+            {
+                get { return this.DataEntity["BaseUnitIdR_Id"] == null || this.DataEntity["BaseUnitIdR_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["BaseUnitIdR_Id"]); }
+                set { this.DataEntity["BaseUnitIdR_Id"] = value; }
+            }
+
+            public decimal WriteOffQtyR
+            {
+                get { return this.DataEntity["WriteOffQtyR"] == null || this.DataEntity["WriteOffQtyR"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["WriteOffQtyR"]); }
+                set { this.DataEntity["WriteOffQtyR"] = value; }
+            }
+
+            public decimal UnWriteOffSoQtyR
+            {
+                get { return this.DataEntity["UnWriteOffSoQtyR"] == null || this.DataEntity["UnWriteOffSoQtyR"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["UnWriteOffSoQtyR"]); }
+                set { this.DataEntity["UnWriteOffSoQtyR"] = value; }
+            }
+
+            public decimal UnWriteOffFoQtyR
+            {
+                get { return this.DataEntity["UnWriteOffFoQtyR"] == null || this.DataEntity["UnWriteOffFoQtyR"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["UnWriteOffFoQtyR"]); }
+                set { this.DataEntity["UnWriteOffFoQtyR"] = value; }
+            }
+
+            public decimal ExcuteQtyR
+            {
+                get { return this.DataEntity["ExcuteQtyR"] == null || this.DataEntity["ExcuteQtyR"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["ExcuteQtyR"]); }
+                set { this.DataEntity["ExcuteQtyR"] = value; }
+            }
+
+            public DateTime? DemandDateR
+            {
+                get { return this.DataEntity["DemandDateR"] == null || this.DataEntity["DemandDateR"] is System.DBNull ? (DateTime?)null : System.Convert.ToDateTime(this.DataEntity["DemandDateR"]); }
+                set { this.DataEntity["DemandDateR"] = value; }
+            }
+
+            public decimal DeliCommitQtyR
+            {
+                get { return this.DataEntity["DeliCommitQtyR"] == null || this.DataEntity["DeliCommitQtyR"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["DeliCommitQtyR"]); }
+                set { this.DataEntity["DeliCommitQtyR"] = value; }
             }
         }
     }
@@ -1424,10 +1508,10 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
     public class RequirementOrderBillView : DynamicObjectView4Model
     {
         // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
-        public string BomId
+        public PlanOrderBillView.BOM BomId
         {
-            get { return System.Convert.ToString(this.DataEntity["BomId"]); }
-            set { this.DataEntity["BomId"] = value; }
+            get { return this.DataEntity["BomId"] as DynamicObject; }
+            set { this.DataEntity["BomId"] = value == null ? null : value.DataEntity; }
         }
 
         public string Description
@@ -1687,10 +1771,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
     public class MrpWizardView : DynamicObjectView4Model
     {
         // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
-        public string SelBillDataList
+        public DynamicObjectViewCollection<SelBillData> SelBillDataList
         {
-            get { return System.Convert.ToString(this.DataEntity["SelBillDataList"]); }
-            set { this.DataEntity["SelBillDataList"] = value; }
+            get { return new DynamicObjectViewCollection<SelBillData>((this.DataEntity["SelBillData"] as DynamicObjectCollection) ?? new DynamicObjectCollection(null, this.DataEntity)); }
         }
 
         public MrpWizardView(DynamicObject obj) : base(obj) { }
@@ -1749,9 +1832,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             set { this.DataEntity["BillNo"] = value; }
         }
 
-        public DateTime FEndDate
+        public DateTime? FEndDate
         {
-            get { return this.DataEntity["FEndDate"] == null || this.DataEntity["FEndDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["FEndDate"]); }
+            get { return this.DataEntity["FEndDate"] == null || this.DataEntity["FEndDate"] is System.DBNull ? (System.DateTime?)null : System.Convert.ToDateTime(this.DataEntity["FEndDate"]); }
             set { this.DataEntity["FEndDate"] = value; }
         }
 
@@ -1956,15 +2039,15 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 set { this.DataEntity["BaseWillInvQty"] = value; }
             }
 
-            public long BillEntryId
+            public string BillEntryId
             {
-                get { return this.DataEntity["BillEntryId"] == null || this.DataEntity["BillEntryId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["BillEntryId"]); }
+                get { return System.Convert.ToString(this.DataEntity["BillEntryId"]); }
                 set { this.DataEntity["BillEntryId"] = value; }
             }
 
-            public long BillInterId
+            public string BillInterId
             {
-                get { return this.DataEntity["BillInterId"] == null || this.DataEntity["BillInterId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["BillInterId"]); }
+                get { return System.Convert.ToString(this.DataEntity["BillInterId"]); }
                 set { this.DataEntity["BillInterId"] = value; }
             }
 
@@ -1974,9 +2057,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 set { this.DataEntity["BillNo"] = value; }
             }
 
-            public string BillSeqNo
+            public long BillSeqNo
             {
-                get { return System.Convert.ToString(this.DataEntity["BillSeqNo"]); }
+                get { return this.DataEntity["BillSeqNo"] == null || this.DataEntity["BillSeqNo"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["BillSeqNo"]); }
                 set { this.DataEntity["BillSeqNo"] = value; }
             }
 
@@ -2028,9 +2111,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 set { this.DataEntity["PlanOrderStatus"] = value; }
             }
 
-            public string Proprity
+            public long Proprity
             {
-                get { return System.Convert.ToString(this.DataEntity["Proprity"]); }
+                get { return this.DataEntity["Proprity"] == null || this.DataEntity["Proprity"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["Proprity"]); }
                 set { this.DataEntity["Proprity"] = value; }
             }
 
@@ -2046,9 +2129,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 set { this.DataEntity["SRCENTRYID"] = value; }
             }
 
-            public long SRCFORMID_Id
+            public string SRCFORMID_Id
             {
-                get { return this.DataEntity["SRCFORMID_Id"] == null || this.DataEntity["SRCFORMID_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["SRCFORMID_Id"]); }
+                get { return System.Convert.ToString(this.DataEntity["SRCFORMID_Id"]); }
                 set { this.DataEntity["SRCFORMID_Id"] = value; }
             }
 
@@ -2084,9 +2167,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 set { this.DataEntity["BillFormId_Id"] = value; }
             }
 
-            public DateTime BizDate
+            public DateTime? BizDate
             {
-                get { return this.DataEntity["BizDate"] == null || this.DataEntity["BizDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["BizDate"]); }
+                get { return this.DataEntity["BizDate"] == null || this.DataEntity["BizDate"] is System.DBNull ? (System.DateTime?)null : System.Convert.ToDateTime(this.DataEntity["BizDate"]); }
                 set { this.DataEntity["BizDate"] = value; }
             }
 

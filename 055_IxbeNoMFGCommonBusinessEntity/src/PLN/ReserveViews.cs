@@ -17,22 +17,37 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
     public class ReserveLinkView : DynamicObjectView4Model
     {
         // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
-        public string BaseDemandUnitId
+        public IxbeNo.MFG.Common.BusinessEntity.PRD.MoBillSplitRowView.UNIT BaseDemandUnitId
         {
-            get { return System.Convert.ToString(this.DataEntity["BaseDemandUnitId"]); }
-            set { this.DataEntity["BaseDemandUnitId"] = value; }
+            get { return this.DataEntity["BaseDemandUnitId"] as DynamicObject; }
+            set { this.DataEntity["BaseDemandUnitId"] = value == null ? null : value.DataEntity; }
         }
 
-        public string Create
+        /// <summary>The demand head 078 ReserveDataService.GetDemandBillInfo fills (the members it sets).</summary>
+        private static readonly Kingdee.BOS.Orm.Metadata.DataEntity.DynamicObjectType DemandLinkType = CreateDemandLinkType();
+
+        private static Kingdee.BOS.Orm.Metadata.DataEntity.DynamicObjectType CreateDemandLinkType()
         {
-            get { return System.Convert.ToString(this.DataEntity["Create"]); }
-            set { this.DataEntity["Create"] = value; }
+            var dt = new Kingdee.BOS.Orm.Metadata.DataEntity.DynamicObjectType("ReserveLink");
+            dt.RegisterSimpleProperty("Id", typeof(long), 0L);
+            foreach (string name in new[] { "DemandFormID_Id", "DemandInterID", "DemandEntryID", "DemandBillNO", "ReserveType" })
+            {
+                dt.RegisterSimpleProperty(name, typeof(string), "");
+            }
+            foreach (string name in new[] { "Material_Id", "DemandOrgID_Id", "Priority", "BaseDemandUnitId_Id" })
+            {
+                dt.RegisterSimpleProperty(name, typeof(long), 0L);
+            }
+            dt.RegisterSimpleProperty("DemandDate", typeof(DateTime?), null);
+            dt.RegisterSimpleProperty("BaseDemandQty", typeof(decimal), 0m);
+            dt.RegisterCollectionProperty("Entity", new Kingdee.BOS.Orm.Metadata.DataEntity.DynamicObjectType("ReserveLinkEntry"));
+            return dt;
         }
 
-        public string CreateDemandSplictRow
+        /// <summary>A new, empty demand link (078 ReserveDataService.5.cs fills it from a query row).</summary>
+        public static ReserveLinkView Create()
         {
-            get { return System.Convert.ToString(this.DataEntity["CreateDemandSplictRow"]); }
-            set { this.DataEntity["CreateDemandSplictRow"] = value; }
+            return new ReserveLinkView(new DynamicObject(DemandLinkType));
         }
 
         public string FFormId
@@ -162,9 +177,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             set { this.DataEntity["DemandOrgID_Id"] = value; }
         }
 
-        public DateTime DemandDate
+        public DateTime? DemandDate
         {
-            get { return this.DataEntity["DemandDate"] == null || this.DataEntity["DemandDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["DemandDate"]); }
+            get { return this.DataEntity["DemandDate"] == null || this.DataEntity["DemandDate"] is System.DBNull ? (System.DateTime?)null : System.Convert.ToDateTime(this.DataEntity["DemandDate"]); }
             set { this.DataEntity["DemandDate"] = value; }
         }
 
@@ -243,15 +258,15 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 set { this.DataEntity["ReleaseDate"] = value; }
             }
 
-            public long ReserveBillEntryID
+            public string ReserveBillEntryID
             {
-                get { return this.DataEntity["ReserveBillEntryID"] == null || this.DataEntity["ReserveBillEntryID"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["ReserveBillEntryID"]); }
+                get { return System.Convert.ToString(this.DataEntity["ReserveBillEntryID"]); }
                 set { this.DataEntity["ReserveBillEntryID"] = value; }
             }
 
-            public long ReserveBillInterID
+            public string ReserveBillInterID
             {
-                get { return this.DataEntity["ReserveBillInterID"] == null || this.DataEntity["ReserveBillInterID"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["ReserveBillInterID"]); }
+                get { return System.Convert.ToString(this.DataEntity["ReserveBillInterID"]); }
                 set { this.DataEntity["ReserveBillInterID"] = value; }
             }
 
@@ -267,9 +282,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 set { this.DataEntity["SecQty"] = value; }
             }
 
-            public long StockEntryId
+            public string StockEntryId
             {
-                get { return this.DataEntity["StockEntryId"] == null || this.DataEntity["StockEntryId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["StockEntryId"]); }
+                get { return System.Convert.ToString(this.DataEntity["StockEntryId"]); }
                 set { this.DataEntity["StockEntryId"] = value; }
             }
 
@@ -279,9 +294,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 set { this.DataEntity["StockFormId_Id"] = value; }
             }
 
-            public long StockInterId
+            public string StockInterId
             {
-                get { return this.DataEntity["StockInterId"] == null || this.DataEntity["StockInterId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["StockInterId"]); }
+                get { return System.Convert.ToString(this.DataEntity["StockInterId"]); }
                 set { this.DataEntity["StockInterId"] = value; }
             }
 
@@ -401,9 +416,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 set { this.DataEntity["SupplyBillNO"] = value; }
             }
 
-            public DateTime SupplyDate
+            public DateTime? SupplyDate
             {
-                get { return this.DataEntity["SupplyDate"] == null || this.DataEntity["SupplyDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["SupplyDate"]); }
+                get { return this.DataEntity["SupplyDate"] == null || this.DataEntity["SupplyDate"] is System.DBNull ? (System.DateTime?)null : System.Convert.ToDateTime(this.DataEntity["SupplyDate"]); }
                 set { this.DataEntity["SupplyDate"] = value; }
             }
 
@@ -468,9 +483,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
          set { this.DataEntity["GenerateId"] = value; }
      }
 
-     public int Priority
+     public long Priority
      {
-         get { return this.DataEntity["Priority"] == null || this.DataEntity["Priority"] is DBNull ? default(int) : Convert.ToInt32(this.DataEntity["Priority"]); }
+         get { return this.DataEntity["Priority"] == null || this.DataEntity["Priority"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["Priority"]); }
          set { this.DataEntity["Priority"] = value; }
      }
     }
@@ -1117,9 +1132,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 set { this.DataEntity["DemandOrgID_Id"] = value; }
             }
 
-            public DateTime DemandDate
+            public DateTime? DemandDate
             {
-                get { return this.DataEntity["DemandDate"] == null || this.DataEntity["DemandDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["DemandDate"]); }
+                get { return this.DataEntity["DemandDate"] == null || this.DataEntity["DemandDate"] is System.DBNull ? (System.DateTime?)null : System.Convert.ToDateTime(this.DataEntity["DemandDate"]); }
                 set { this.DataEntity["DemandDate"] = value; }
             }
 
@@ -1937,6 +1952,13 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
     public class ReserveBillView : DynamicObjectView4Model
     {
         // 078 (S5, server B): ReleaseLinkByInvAction.cs:273
+        /// <summary>Days a demand may take supply early (078 ReleaseLinkByInvAction.cs:276 adds them to today).</summary>
+        public int EarlyDay
+        {
+            get { return this.DataEntity["EarlyDay"] == null || this.DataEntity["EarlyDay"] is System.DBNull ? default(int) : System.Convert.ToInt32(this.DataEntity["EarlyDay"]); }
+            set { this.DataEntity["EarlyDay"] = value; }
+        }
+
         public long UseObjId_Id
         {
             get { return this.DataEntity["UseObjId_Id"] == null || this.DataEntity["UseObjId_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["UseObjId_Id"]); }
@@ -1998,10 +2020,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             set { this.DataEntity["DocumentStatus"] = value; }
         }
 
-        public string EntityList
+        public DynamicObjectViewCollection<Entity> EntityList
         {
-            get { return System.Convert.ToString(this.DataEntity["EntityList"]); }
-            set { this.DataEntity["EntityList"] = value; }
+            get { return new DynamicObjectViewCollection<Entity>((this.DataEntity["Entity"] as DynamicObjectCollection) ?? new DynamicObjectCollection(null, this.DataEntity)); }
         }
 
         public string FCancelStatus
@@ -2046,9 +2067,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             set { this.DataEntity["ReserveEndDate"] = value; }
         }
 
-        public long SourceEntryId
+        public string SourceEntryId
         {
-            get { return this.DataEntity["SourceEntryId"] == null || this.DataEntity["SourceEntryId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["SourceEntryId"]); }
+            get { return System.Convert.ToString(this.DataEntity["SourceEntryId"]); }
             set { this.DataEntity["SourceEntryId"] = value; }
         }
 
@@ -2058,9 +2079,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             set { this.DataEntity["SourceFormId_Id"] = value; }
         }
 
-        public long SourceInterId
+        public string SourceInterId
         {
-            get { return this.DataEntity["SourceInterId"] == null || this.DataEntity["SourceInterId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["SourceInterId"]); }
+            get { return System.Convert.ToString(this.DataEntity["SourceInterId"]); }
             set { this.DataEntity["SourceInterId"] = value; }
         }
 
@@ -2099,9 +2120,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 set { this.DataEntity["ReserveQty"] = value; }
             }
 
-            public long StockEntryId
+            public string StockEntryId
             {
-                get { return this.DataEntity["StockEntryId"] == null || this.DataEntity["StockEntryId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["StockEntryId"]); }
+                get { return System.Convert.ToString(this.DataEntity["StockEntryId"]); }
                 set { this.DataEntity["StockEntryId"] = value; }
             }
 
@@ -2111,9 +2132,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 set { this.DataEntity["StockFormId"] = value; }
             }
 
-            public long StockInterId
+            public string StockInterId
             {
-                get { return this.DataEntity["StockInterId"] == null || this.DataEntity["StockInterId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["StockInterId"]); }
+                get { return System.Convert.ToString(this.DataEntity["StockInterId"]); }
                 set { this.DataEntity["StockInterId"] = value; }
             }
 
@@ -2251,9 +2272,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 set { this.DataEntity["SupplyQty"] = value; }
             }
 
-            public DateTime SupplyDate
+            public DateTime? SupplyDate
             {
-                get { return this.DataEntity["SupplyDate"] == null || this.DataEntity["SupplyDate"] is DBNull ? default(DateTime) : Convert.ToDateTime(this.DataEntity["SupplyDate"]); }
+                get { return this.DataEntity["SupplyDate"] == null || this.DataEntity["SupplyDate"] is System.DBNull ? (System.DateTime?)null : System.Convert.ToDateTime(this.DataEntity["SupplyDate"]); }
                 set { this.DataEntity["SupplyDate"] = value; }
             }
 

@@ -24,9 +24,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             set { this.DataEntity["ConvertType"] = value; }
         }
 
-        public long DemandEntryId
+        public string DemandEntryId
         {
-            get { return this.DataEntity["DemandEntryId"] == null || this.DataEntity["DemandEntryId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["DemandEntryId"]); }
+            get { return System.Convert.ToString(this.DataEntity["DemandEntryId"]); }
             set { this.DataEntity["DemandEntryId"] = value; }
         }
 
@@ -36,9 +36,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             set { this.DataEntity["DemandFormId"] = value; }
         }
 
-        public long DemandInterId
+        public string DemandInterId
         {
-            get { return this.DataEntity["DemandInterId"] == null || this.DataEntity["DemandInterId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["DemandInterId"]); }
+            get { return System.Convert.ToString(this.DataEntity["DemandInterId"]); }
             set { this.DataEntity["DemandInterId"] = value; }
         }
 
@@ -48,9 +48,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             set { this.DataEntity["ID"] = value; }
         }
 
-        public long ParentDemandEntryId
+        public string ParentDemandEntryId
         {
-            get { return this.DataEntity["ParentDemandEntryId"] == null || this.DataEntity["ParentDemandEntryId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["ParentDemandEntryId"]); }
+            get { return System.Convert.ToString(this.DataEntity["ParentDemandEntryId"]); }
             set { this.DataEntity["ParentDemandEntryId"] = value; }
         }
 
@@ -60,15 +60,15 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             set { this.DataEntity["ParentDemandFormId"] = value; }
         }
 
-        public long ParentDemandInterId
+        public string ParentDemandInterId
         {
-            get { return this.DataEntity["ParentDemandInterId"] == null || this.DataEntity["ParentDemandInterId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["ParentDemandInterId"]); }
+            get { return System.Convert.ToString(this.DataEntity["ParentDemandInterId"]); }
             set { this.DataEntity["ParentDemandInterId"] = value; }
         }
 
-        public long ReserveBillEntryId
+        public string ReserveBillEntryId
         {
-            get { return this.DataEntity["ReserveBillEntryId"] == null || this.DataEntity["ReserveBillEntryId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["ReserveBillEntryId"]); }
+            get { return System.Convert.ToString(this.DataEntity["ReserveBillEntryId"]); }
             set { this.DataEntity["ReserveBillEntryId"] = value; }
         }
 
@@ -78,9 +78,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             set { this.DataEntity["SrcBillNo"] = value; }
         }
 
-        public long SrcDemandEntryId
+        public string SrcDemandEntryId
         {
-            get { return this.DataEntity["SrcDemandEntryId"] == null || this.DataEntity["SrcDemandEntryId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["SrcDemandEntryId"]); }
+            get { return System.Convert.ToString(this.DataEntity["SrcDemandEntryId"]); }
             set { this.DataEntity["SrcDemandEntryId"] = value; }
         }
 
@@ -90,9 +90,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             set { this.DataEntity["SrcDemandFormId"] = value; }
         }
 
-        public long SrcDemandInterId
+        public string SrcDemandInterId
         {
-            get { return this.DataEntity["SrcDemandInterId"] == null || this.DataEntity["SrcDemandInterId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["SrcDemandInterId"]); }
+            get { return System.Convert.ToString(this.DataEntity["SrcDemandInterId"]); }
             set { this.DataEntity["SrcDemandInterId"] = value; }
         }
 
@@ -102,15 +102,15 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             set { this.DataEntity["SrcFormId"] = value; }
         }
 
-        public long SrcInterId
+        public string SrcInterId
         {
-            get { return this.DataEntity["SrcInterId"] == null || this.DataEntity["SrcInterId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["SrcInterId"]); }
+            get { return System.Convert.ToString(this.DataEntity["SrcInterId"]); }
             set { this.DataEntity["SrcInterId"] = value; }
         }
 
-        public long TargetEntryId
+        public string TargetEntryId
         {
-            get { return this.DataEntity["TargetEntryId"] == null || this.DataEntity["TargetEntryId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["TargetEntryId"]); }
+            get { return System.Convert.ToString(this.DataEntity["TargetEntryId"]); }
             set { this.DataEntity["TargetEntryId"] = value; }
         }
 
@@ -120,9 +120,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             set { this.DataEntity["TargetFormId"] = value; }
         }
 
-        public long TargetInterId
+        public string TargetInterId
         {
-            get { return this.DataEntity["TargetInterId"] == null || this.DataEntity["TargetInterId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["TargetInterId"]); }
+            get { return System.Convert.ToString(this.DataEntity["TargetInterId"]); }
             set { this.DataEntity["TargetInterId"] = value; }
         }
 
@@ -132,15 +132,20 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             set { this.DataEntity["UpateTime"] = value; }
         }
 
-        public long srcEntryId
+        public string srcEntryId
         {
-            get { return this.DataEntity["srcEntryId"] == null || this.DataEntity["srcEntryId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["srcEntryId"]); }
+            get { return System.Convert.ToString(this.DataEntity["srcEntryId"]); }
             set { this.DataEntity["srcEntryId"] = value; }
         }
 
         public static readonly DynamicObjectType DynamicObjectType = new DynamicObjectType("ReserveLinkConvertLog", IdView.IdViewType, null, DataEntityTypeFlag.Class, new DataEntityTypeAttribute() { Alias = "T_PLN_LINKCONVERTLOG" });
 
         public ReserveLinkConvertLogView(DynamicObject obj) : base(obj) { }
+
+        public static implicit operator ReserveLinkConvertLogView(DynamicObject obj)
+        {
+            return obj == null ? null : new ReserveLinkConvertLogView(obj);
+        }
     }
 
     /// <summary>
@@ -168,15 +173,15 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             set { this.DataEntity["DemandDate"] = value; }
         }
 
-        public long DemandEntryId
+        public string DemandEntryId
         {
-            get { return this.DataEntity["DemandEntryId"] == null || this.DataEntity["DemandEntryId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["DemandEntryId"]); }
+            get { return System.Convert.ToString(this.DataEntity["DemandEntryId"]); }
             set { this.DataEntity["DemandEntryId"] = value; }
         }
 
-        public string DemandEntrySeqNo
+        public int DemandEntrySeqNo
         {
-            get { return System.Convert.ToString(this.DataEntity["DemandEntrySeqNo"]); }
+            get { return this.DataEntity["DemandEntrySeqNo"] == null || this.DataEntity["DemandEntrySeqNo"] is System.DBNull ? default(int) : System.Convert.ToInt32(this.DataEntity["DemandEntrySeqNo"]); }
             set { this.DataEntity["DemandEntrySeqNo"] = value; }
         }
 
@@ -186,9 +191,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             set { this.DataEntity["DemandFormId"] = value; }
         }
 
-        public long DemandInterId
+        public string DemandInterId
         {
-            get { return this.DataEntity["DemandInterId"] == null || this.DataEntity["DemandInterId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["DemandInterId"]); }
+            get { return System.Convert.ToString(this.DataEntity["DemandInterId"]); }
             set { this.DataEntity["DemandInterId"] = value; }
         }
 
@@ -198,9 +203,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             set { this.DataEntity["ID"] = value; }
         }
 
-        public string MaterialId
+        public long MaterialId
         {
-            get { return System.Convert.ToString(this.DataEntity["MaterialId"]); }
+            get { return this.DataEntity["MaterialId"] == null || this.DataEntity["MaterialId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["MaterialId"]); }
             set { this.DataEntity["MaterialId"] = value; }
         }
 
@@ -216,15 +221,15 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             set { this.DataEntity["SupplyDate"] = value; }
         }
 
-        public long SupplyEntryId
+        public string SupplyEntryId
         {
-            get { return this.DataEntity["SupplyEntryId"] == null || this.DataEntity["SupplyEntryId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["SupplyEntryId"]); }
+            get { return System.Convert.ToString(this.DataEntity["SupplyEntryId"]); }
             set { this.DataEntity["SupplyEntryId"] = value; }
         }
 
-        public string SupplyEntrySeqNo
+        public int SupplyEntrySeqNo
         {
-            get { return System.Convert.ToString(this.DataEntity["SupplyEntrySeqNo"]); }
+            get { return this.DataEntity["SupplyEntrySeqNo"] == null || this.DataEntity["SupplyEntrySeqNo"] is System.DBNull ? default(int) : System.Convert.ToInt32(this.DataEntity["SupplyEntrySeqNo"]); }
             set { this.DataEntity["SupplyEntrySeqNo"] = value; }
         }
 
@@ -234,9 +239,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             set { this.DataEntity["SupplyFormId"] = value; }
         }
 
-        public long SupplyInterId
+        public string SupplyInterId
         {
-            get { return this.DataEntity["SupplyInterId"] == null || this.DataEntity["SupplyInterId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["SupplyInterId"]); }
+            get { return System.Convert.ToString(this.DataEntity["SupplyInterId"]); }
             set { this.DataEntity["SupplyInterId"] = value; }
         }
 
@@ -252,9 +257,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             set { this.DataEntity["TranId"] = value; }
         }
 
-        public string UnitId
+        public long UnitId
         {
-            get { return System.Convert.ToString(this.DataEntity["UnitId"]); }
+            get { return this.DataEntity["UnitId"] == null || this.DataEntity["UnitId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["UnitId"]); }
             set { this.DataEntity["UnitId"] = value; }
         }
 
@@ -316,15 +321,15 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             set { this.DataEntity["FoEntryId"] = value; }
         }
 
-        public int FoEntrySeq
+        public long FoEntrySeq
         {
-            get { return this.DataEntity["FoEntrySeq"] == null || this.DataEntity["FoEntrySeq"] is System.DBNull ? default(int) : System.Convert.ToInt32(this.DataEntity["FoEntrySeq"]); }
+            get { return this.DataEntity["FoEntrySeq"] == null || this.DataEntity["FoEntrySeq"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["FoEntrySeq"]); }
             set { this.DataEntity["FoEntrySeq"] = value; }
         }
 
-        public string FoId
+        public long FoId
         {
-            get { return System.Convert.ToString(this.DataEntity["FoId"]); }
+            get { return this.DataEntity["FoId"] == null || this.DataEntity["FoId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["FoId"]); }
             set { this.DataEntity["FoId"] = value; }
         }
 
@@ -352,15 +357,15 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             set { this.DataEntity["SoEntryId"] = value; }
         }
 
-        public int SoEntrySeq
+        public long SoEntrySeq
         {
-            get { return this.DataEntity["SoEntrySeq"] == null || this.DataEntity["SoEntrySeq"] is System.DBNull ? default(int) : System.Convert.ToInt32(this.DataEntity["SoEntrySeq"]); }
+            get { return this.DataEntity["SoEntrySeq"] == null || this.DataEntity["SoEntrySeq"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["SoEntrySeq"]); }
             set { this.DataEntity["SoEntrySeq"] = value; }
         }
 
-        public string SoId
+        public long SoId
         {
-            get { return System.Convert.ToString(this.DataEntity["SoId"]); }
+            get { return this.DataEntity["SoId"] == null || this.DataEntity["SoId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["SoId"]); }
             set { this.DataEntity["SoId"] = value; }
         }
 

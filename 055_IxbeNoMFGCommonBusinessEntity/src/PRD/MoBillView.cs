@@ -16,6 +16,31 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PRD
     /// </summary>
     public class MoBillView : DynamicObjectView4Model
     {
+        /// <summary>A link row (entity FTREEENTITY_Link: source bill SBillId, source row SId), as the other bills' link views.</summary>
+        public class FTREEENTITY_Link : DynamicObjectView
+        {
+            public FTREEENTITY_Link(DynamicObject obj) : base(obj) { }
+
+            public static implicit operator FTREEENTITY_Link(DynamicObject obj)
+            {
+                return obj == null ? null : new FTREEENTITY_Link(obj);
+            }
+
+            /// <summary>The source bill's id (as the generated link views of 055 hold it: text).</summary>
+            public string SBillId
+            {
+                get { return System.Convert.ToString(this.DataEntity["SBillId"]); }
+                set { this.DataEntity["SBillId"] = value; }
+            }
+
+            /// <summary>The source row's id.</summary>
+            public string SId
+            {
+                get { return System.Convert.ToString(this.DataEntity["SId"]); }
+                set { this.DataEntity["SId"] = value; }
+            }
+        }
+
         // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
         public string BillType_Id
         {
@@ -129,9 +154,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PRD
                 set { this.DataEntity["BaseStockInScrapQty"] = value; }
             }
 
-            public string CheckProduct
+            public bool CheckProduct
             {
-                get { return System.Convert.ToString(this.DataEntity["CheckProduct"]); }
+                get { return this.DataEntity["CheckProduct"] == null || this.DataEntity["CheckProduct"] is System.DBNull ? default(bool) : System.Convert.ToBoolean(this.DataEntity["CheckProduct"]); }
                 set { this.DataEntity["CheckProduct"] = value; }
             }
 
@@ -153,10 +178,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PRD
                 set { this.DataEntity["CreateType"] = value; }
             }
 
-            public string FTREEENTITY_LinkList
+            public DynamicObjectViewCollection<FTREEENTITY_Link> FTREEENTITY_LinkList
             {
-                get { return System.Convert.ToString(this.DataEntity["FTREEENTITY_LinkList"]); }
-                set { this.DataEntity["FTREEENTITY_LinkList"] = value; }
+                get { return new DynamicObjectViewCollection<FTREEENTITY_Link>((this.DataEntity["FTREEENTITY_Link"] as DynamicObjectCollection) ?? new DynamicObjectCollection(null, this.DataEntity)); }
             }
 
             public System.DateTime? FinishDate
@@ -177,15 +201,15 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PRD
                 set { this.DataEntity["FirstQCControlType"] = value; }
             }
 
-            public string Group
+            public long Group
             {
-                get { return System.Convert.ToString(this.DataEntity["Group"]); }
+                get { return this.DataEntity["Group"] == null || this.DataEntity["Group"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["Group"]); }
                 set { this.DataEntity["Group"] = value; }
             }
 
-            public string ISENABLESCHEDULE
+            public bool ISENABLESCHEDULE
             {
-                get { return System.Convert.ToString(this.DataEntity["ISENABLESCHEDULE"]); }
+                get { return this.DataEntity["ISENABLESCHEDULE"] == null || this.DataEntity["ISENABLESCHEDULE"] is System.DBNull ? default(bool) : System.Convert.ToBoolean(this.DataEntity["ISENABLESCHEDULE"]); }
                 set { this.DataEntity["ISENABLESCHEDULE"] = value; }
             }
 
@@ -207,9 +231,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PRD
                 set { this.DataEntity["NoStockInQty"] = value; }
             }
 
-            public string OperId
+            public long OperId
             {
-                get { return System.Convert.ToString(this.DataEntity["OperId"]); }
+                get { return this.DataEntity["OperId"] == null || this.DataEntity["OperId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["OperId"]); }
                 set { this.DataEntity["OperId"] = value; }
             }
 
@@ -303,9 +327,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PRD
                 set { this.DataEntity["StockInScrapQty"] = value; }
             }
 
-            public string StockInUlRatio
+            public decimal StockInUlRatio
             {
-                get { return System.Convert.ToString(this.DataEntity["StockInUlRatio"]); }
+                get { return this.DataEntity["StockInUlRatio"] == null || this.DataEntity["StockInUlRatio"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["StockInUlRatio"]); }
                 set { this.DataEntity["StockInUlRatio"] = value; }
             }
 

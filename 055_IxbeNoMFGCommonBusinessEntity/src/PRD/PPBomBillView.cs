@@ -15,6 +15,31 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PRD
     /// </summary>
     public class PPBomBillView : DynamicObjectView4Model
     {
+        /// <summary>A link row (entity FEntity_Link: source bill SBillId, source row SId), as the other bills' link views.</summary>
+        public class FEntity_Link : DynamicObjectView
+        {
+            public FEntity_Link(DynamicObject obj) : base(obj) { }
+
+            public static implicit operator FEntity_Link(DynamicObject obj)
+            {
+                return obj == null ? null : new FEntity_Link(obj);
+            }
+
+            /// <summary>The source bill's id (as the generated link views of 055 hold it: text).</summary>
+            public string SBillId
+            {
+                get { return System.Convert.ToString(this.DataEntity["SBillId"]); }
+                set { this.DataEntity["SBillId"] = value; }
+            }
+
+            /// <summary>The source row's id.</summary>
+            public string SId
+            {
+                get { return System.Convert.ToString(this.DataEntity["SId"]); }
+                set { this.DataEntity["SId"] = value; }
+            }
+        }
+
         // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
         public decimal BaseQty
         {
@@ -68,9 +93,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PRD
             set { this.DataEntity["BillNo"] = value; }
         }
 
-        public string MoId
+        public long MoId
         {
-            get { return this.DataEntity["MoId"] == null || this.DataEntity["MoId"] is DBNull ? null : Convert.ToString(this.DataEntity["MoId"]); }
+            get { return this.DataEntity["MoId"] == null || this.DataEntity["MoId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["MoId"]); }
             set { this.DataEntity["MoId"] = value; }
         }
 
@@ -94,7 +119,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PRD
 
         public string MOType_Id
         {
-            get { return this.DataEntity["MOType_Id"] == null || this.DataEntity["MOType_Id"] is DBNull ? null : Convert.ToString(this.DataEntity["MOType_Id"]); }
+            get { return System.Convert.ToString(this.DataEntity["MOType_Id"]); }
             set { this.DataEntity["MOType_Id"] = value; }
         }
 
@@ -157,13 +182,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PRD
         }
 
 
-        public IEnumerable<PPBomEntry> PPBomEntryList
+        public DynamicObjectViewCollection<PPBomEntry> PPBomEntryList
         {
-            get
-            {
-                DynamicObjectCollection rows = this.DataEntity["PPBomEntry"] as DynamicObjectCollection;
-                return rows == null ? Enumerable.Empty<PPBomEntry>() : rows.Select(r => new PPBomEntry(r)).ToList();
-            }
+            get { return new DynamicObjectViewCollection<PPBomEntry>((this.DataEntity["PPBomEntry"] as DynamicObjectCollection) ?? new DynamicObjectCollection(null, this.DataEntity)); }
         }
 
         /// <summary>
@@ -262,10 +283,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PRD
                 set { this.DataEntity["Denominator"] = value; }
             }
 
-            public string FEntity_LinkList
+            public DynamicObjectViewCollection<FEntity_Link> FEntity_LinkList
             {
-                get { return System.Convert.ToString(this.DataEntity["FEntity_LinkList"]); }
-                set { this.DataEntity["FEntity_LinkList"] = value; }
+                get { return new DynamicObjectViewCollection<FEntity_Link>((this.DataEntity["FEntity_Link"] as DynamicObjectCollection) ?? new DynamicObjectCollection(null, this.DataEntity)); }
             }
 
             public long GroupByOwnerID_Id
@@ -298,16 +318,16 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PRD
                 set { this.DataEntity["MEMO"] = value; }
             }
 
-            public long MOType_Id
+            public string MOType_Id
             {
-                get { return this.DataEntity["MOType_Id"] == null || this.DataEntity["MOType_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["MOType_Id"]); }
+                get { return System.Convert.ToString(this.DataEntity["MOType_Id"]); }
                 set { this.DataEntity["MOType_Id"] = value; }
             }
 
-            public DynamicObject MaterialID
+            public IxbeNo.MFG.Common.BusinessEntity.PRD.MoBillSplitRowView.MATERIAL MaterialID
             {
-                get { return this.DataEntity["MaterialID"] as DynamicObject; }
-                set { this.DataEntity["MaterialID"] = value; }
+                get { return this.DataEntity["MaterialID"] is DynamicObject o ? new IxbeNo.MFG.Common.BusinessEntity.PRD.MoBillSplitRowView.MATERIAL(o) : null; }
+                set { this.DataEntity["MaterialID"] = value == null ? null : value.DataEntity; }
             }
 
             public long MaterialID_Id
@@ -340,9 +360,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PRD
                 set { this.DataEntity["MoEntrySeq"] = value; }
             }
 
-            public string MoId
+            public long MoId
             {
-                get { return System.Convert.ToString(this.DataEntity["MoId"]); }
+                get { return this.DataEntity["MoId"] == null || this.DataEntity["MoId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["MoId"]); }
                 set { this.DataEntity["MoId"] = value; }
             }
 
@@ -376,9 +396,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PRD
                 set { this.DataEntity["ParentRowId"] = value; }
             }
 
-            public long PathEntryID
+            public string PathEntryID
             {
-                get { return this.DataEntity["PathEntryID"] == null || this.DataEntity["PathEntryID"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["PathEntryID"]); }
+                get { return System.Convert.ToString(this.DataEntity["PathEntryID"]); }
                 set { this.DataEntity["PathEntryID"] = value; }
             }
 
@@ -394,9 +414,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PRD
                 set { this.DataEntity["ProjectNO"] = value; }
             }
 
-            public string RowExpandType
+            public int RowExpandType
             {
-                get { return System.Convert.ToString(this.DataEntity["RowExpandType"]); }
+                get { return this.DataEntity["RowExpandType"] == null || this.DataEntity["RowExpandType"] is System.DBNull ? default(int) : System.Convert.ToInt32(this.DataEntity["RowExpandType"]); }
                 set { this.DataEntity["RowExpandType"] = value; }
             }
 
@@ -602,9 +622,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PRD
                 set { this.DataEntity["ReplacePolicy"] = value; }
             }
 
-            public int ReplacePriority
+            public long ReplacePriority
             {
-                get { return this.DataEntity["ReplacePriority"] == null || this.DataEntity["ReplacePriority"] is DBNull ? default(int) : Convert.ToInt32(this.DataEntity["ReplacePriority"]); }
+                get { return this.DataEntity["ReplacePriority"] == null || this.DataEntity["ReplacePriority"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["ReplacePriority"]); }
                 set { this.DataEntity["ReplacePriority"] = value; }
             }
 

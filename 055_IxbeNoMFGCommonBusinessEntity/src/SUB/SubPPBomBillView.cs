@@ -13,6 +13,31 @@ namespace IxbeNo.MFG.Common.BusinessEntity.SUB
     /// </summary>
     public class SubPPBomBillView : DynamicObjectView
     {
+        /// <summary>A link row (entity FEntity_Link: source bill SBillId, source row SId), as the other bills' link views.</summary>
+        public class FEntity_Link : DynamicObjectView
+        {
+            public FEntity_Link(DynamicObject obj) : base(obj) { }
+
+            public static implicit operator FEntity_Link(DynamicObject obj)
+            {
+                return obj == null ? null : new FEntity_Link(obj);
+            }
+
+            /// <summary>The source bill's id (as the generated link views of 055 hold it: text).</summary>
+            public string SBillId
+            {
+                get { return System.Convert.ToString(this.DataEntity["SBillId"]); }
+                set { this.DataEntity["SBillId"] = value; }
+            }
+
+            /// <summary>The source row's id.</summary>
+            public string SId
+            {
+                get { return System.Convert.ToString(this.DataEntity["SId"]); }
+                set { this.DataEntity["SId"] = value; }
+            }
+        }
+
         // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
         public long BOMID_Id
         {
@@ -92,15 +117,15 @@ namespace IxbeNo.MFG.Common.BusinessEntity.SUB
             set { this.DataEntity["SubReqEntrySeq"] = value; }
         }
 
-        public string SubReqId
+        public long SubReqId
         {
-            get { return System.Convert.ToString(this.DataEntity["SubReqId"]); }
+            get { return this.DataEntity["SubReqId"] == null || this.DataEntity["SubReqId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["SubReqId"]); }
             set { this.DataEntity["SubReqId"] = value; }
         }
 
-        public long SubReqType_Id
+        public string SubReqType_Id
         {
-            get { return this.DataEntity["SubReqType_Id"] == null || this.DataEntity["SubReqType_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["SubReqType_Id"]); }
+            get { return System.Convert.ToString(this.DataEntity["SubReqType_Id"]); }
             set { this.DataEntity["SubReqType_Id"] = value; }
         }
 
@@ -124,13 +149,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.SUB
         }
 
 
-        public IEnumerable<PPBomEntry> PPBomEntryList
+        public DynamicObjectViewCollection<PPBomEntry> PPBomEntryList
         {
-            get
-            {
-                DynamicObjectCollection rows = this.DataEntity["PPBomEntry"] as DynamicObjectCollection;
-                return rows == null ? Enumerable.Empty<PPBomEntry>() : rows.Select(r => new PPBomEntry(r)).ToList();
-            }
+            get { return new DynamicObjectViewCollection<PPBomEntry>((this.DataEntity["PPBomEntry"] as DynamicObjectCollection) ?? new DynamicObjectCollection(null, this.DataEntity)); }
         }
 
         /// <summary>
@@ -277,10 +298,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.SUB
                 set { this.DataEntity["DosageType"] = value; }
             }
 
-            public string FEntity_LinkList
+            public DynamicObjectViewCollection<FEntity_Link> FEntity_LinkList
             {
-                get { return System.Convert.ToString(this.DataEntity["FEntity_LinkList"]); }
-                set { this.DataEntity["FEntity_LinkList"] = value; }
+                get { return new DynamicObjectViewCollection<FEntity_Link>((this.DataEntity["FEntity_Link"] as DynamicObjectCollection) ?? new DynamicObjectCollection(null, this.DataEntity)); }
             }
 
             public decimal FixScrapQty
@@ -343,10 +363,10 @@ namespace IxbeNo.MFG.Common.BusinessEntity.SUB
                 set { this.DataEntity["MTONO"] = value; }
             }
 
-            public DynamicObject MaterialID
+            public IxbeNo.MFG.Common.BusinessEntity.PRD.MoBillSplitRowView.MATERIAL MaterialID
             {
-                get { return this.DataEntity["MaterialID"] as DynamicObject; }
-                set { this.DataEntity["MaterialID"] = value; }
+                get { return this.DataEntity["MaterialID"] is DynamicObject o ? new IxbeNo.MFG.Common.BusinessEntity.PRD.MoBillSplitRowView.MATERIAL(o) : null; }
+                set { this.DataEntity["MaterialID"] = value == null ? null : value.DataEntity; }
             }
 
             public long MaterialID_Id
@@ -409,9 +429,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.SUB
                 set { this.DataEntity["ParentRowId"] = value; }
             }
 
-            public long PathEntryID
+            public string PathEntryID
             {
-                get { return this.DataEntity["PathEntryID"] == null || this.DataEntity["PathEntryID"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["PathEntryID"]); }
+                get { return System.Convert.ToString(this.DataEntity["PathEntryID"]); }
                 set { this.DataEntity["PathEntryID"] = value; }
             }
 
@@ -457,9 +477,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.SUB
                 set { this.DataEntity["ReplaceType"] = value; }
             }
 
-            public string RowExpandType
+            public int RowExpandType
             {
-                get { return System.Convert.ToString(this.DataEntity["RowExpandType"]); }
+                get { return this.DataEntity["RowExpandType"] == null || this.DataEntity["RowExpandType"] is System.DBNull ? default(int) : System.Convert.ToInt32(this.DataEntity["RowExpandType"]); }
                 set { this.DataEntity["RowExpandType"] = value; }
             }
 
@@ -535,15 +555,15 @@ namespace IxbeNo.MFG.Common.BusinessEntity.SUB
                 set { this.DataEntity["SubReqEntrySeq"] = value; }
             }
 
-            public string SubReqId
+            public long SubReqId
             {
-                get { return System.Convert.ToString(this.DataEntity["SubReqId"]); }
+                get { return this.DataEntity["SubReqId"] == null || this.DataEntity["SubReqId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["SubReqId"]); }
                 set { this.DataEntity["SubReqId"] = value; }
             }
 
-            public long SubReqType_Id
+            public string SubReqType_Id
             {
-                get { return this.DataEntity["SubReqType_Id"] == null || this.DataEntity["SubReqType_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["SubReqType_Id"]); }
+                get { return System.Convert.ToString(this.DataEntity["SubReqType_Id"]); }
                 set { this.DataEntity["SubReqType_Id"] = value; }
             }
 

@@ -16,6 +16,31 @@ namespace IxbeNo.MFG.Common.BusinessEntity.SUB
     /// </summary>
     public class SubReqBillView : DynamicObjectView4Model
     {
+        /// <summary>A link row (entity FTreeEntity_Link: source bill SBillId, source row SId), as the other bills' link views.</summary>
+        public class FTreeEntity_Link : DynamicObjectView
+        {
+            public FTreeEntity_Link(DynamicObject obj) : base(obj) { }
+
+            public static implicit operator FTreeEntity_Link(DynamicObject obj)
+            {
+                return obj == null ? null : new FTreeEntity_Link(obj);
+            }
+
+            /// <summary>The source bill's id (as the generated link views of 055 hold it: text).</summary>
+            public string SBillId
+            {
+                get { return System.Convert.ToString(this.DataEntity["SBillId"]); }
+                set { this.DataEntity["SBillId"] = value; }
+            }
+
+            /// <summary>The source row's id.</summary>
+            public string SId
+            {
+                get { return System.Convert.ToString(this.DataEntity["SId"]); }
+                set { this.DataEntity["SId"] = value; }
+            }
+        }
+
         // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
         public string BillNo
         {
@@ -47,10 +72,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.SUB
             set { this.DataEntity["SubOrgId_Id"] = value; }
         }
 
-        public string TreeEntityList
+        public DynamicObjectViewCollection<TreeEntity> TreeEntityList
         {
-            get { return System.Convert.ToString(this.DataEntity["TreeEntityList"]); }
-            set { this.DataEntity["TreeEntityList"] = value; }
+            get { return new DynamicObjectViewCollection<TreeEntity>((this.DataEntity["TreeEntity"] as DynamicObjectCollection) ?? new DynamicObjectCollection(null, this.DataEntity)); }
         }
 
         public SubReqBillView(DynamicObject obj) : base(obj) { }
@@ -82,15 +106,15 @@ namespace IxbeNo.MFG.Common.BusinessEntity.SUB
                 set { this.DataEntity["BaseNoStockInQty"] = value; }
             }
 
-            public string BaseStockInLimitH
+            public decimal BaseStockInLimitH
             {
-                get { return System.Convert.ToString(this.DataEntity["BaseStockInLimitH"]); }
+                get { return this.DataEntity["BaseStockInLimitH"] == null || this.DataEntity["BaseStockInLimitH"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["BaseStockInLimitH"]); }
                 set { this.DataEntity["BaseStockInLimitH"] = value; }
             }
 
-            public string BaseStockInLimitL
+            public decimal BaseStockInLimitL
             {
-                get { return System.Convert.ToString(this.DataEntity["BaseStockInLimitL"]); }
+                get { return this.DataEntity["BaseStockInLimitL"] == null || this.DataEntity["BaseStockInLimitL"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["BaseStockInLimitL"]); }
                 set { this.DataEntity["BaseStockInLimitL"] = value; }
             }
 
@@ -124,10 +148,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.SUB
                 set { this.DataEntity["CreateType"] = value; }
             }
 
-            public string FTreeEntity_LinkList
+            public DynamicObjectViewCollection<FTreeEntity_Link> FTreeEntity_LinkList
             {
-                get { return System.Convert.ToString(this.DataEntity["FTreeEntity_LinkList"]); }
-                set { this.DataEntity["FTreeEntity_LinkList"] = value; }
+                get { return new DynamicObjectViewCollection<FTreeEntity_Link>((this.DataEntity["FTreeEntity_Link"] as DynamicObjectCollection) ?? new DynamicObjectCollection(null, this.DataEntity)); }
             }
 
             public System.DateTime? FinishDate
@@ -136,15 +159,15 @@ namespace IxbeNo.MFG.Common.BusinessEntity.SUB
                 set { this.DataEntity["FinishDate"] = value; }
             }
 
-            public string Group
+            public long Group
             {
-                get { return System.Convert.ToString(this.DataEntity["Group"]); }
+                get { return this.DataEntity["Group"] == null || this.DataEntity["Group"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["Group"]); }
                 set { this.DataEntity["Group"] = value; }
             }
 
-            public string ISENABLESCHEDULE
+            public bool ISENABLESCHEDULE
             {
-                get { return System.Convert.ToString(this.DataEntity["ISENABLESCHEDULE"]); }
+                get { return this.DataEntity["ISENABLESCHEDULE"] == null || this.DataEntity["ISENABLESCHEDULE"] is System.DBNull ? default(bool) : System.Convert.ToBoolean(this.DataEntity["ISENABLESCHEDULE"]); }
                 set { this.DataEntity["ISENABLESCHEDULE"] = value; }
             }
 
@@ -166,9 +189,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.SUB
                 set { this.DataEntity["NoStockInQty"] = value; }
             }
 
-            public string OperId
+            public long OperId
             {
-                get { return System.Convert.ToString(this.DataEntity["OperId"]); }
+                get { return this.DataEntity["OperId"] == null || this.DataEntity["OperId"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["OperId"]); }
                 set { this.DataEntity["OperId"] = value; }
             }
 
@@ -238,15 +261,15 @@ namespace IxbeNo.MFG.Common.BusinessEntity.SUB
                 set { this.DataEntity["StockID_Id"] = value; }
             }
 
-            public string StockInLimitH
+            public decimal StockInLimitH
             {
-                get { return System.Convert.ToString(this.DataEntity["StockInLimitH"]); }
+                get { return this.DataEntity["StockInLimitH"] == null || this.DataEntity["StockInLimitH"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["StockInLimitH"]); }
                 set { this.DataEntity["StockInLimitH"] = value; }
             }
 
-            public string StockInLimitL
+            public decimal StockInLimitL
             {
-                get { return System.Convert.ToString(this.DataEntity["StockInLimitL"]); }
+                get { return this.DataEntity["StockInLimitL"] == null || this.DataEntity["StockInLimitL"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["StockInLimitL"]); }
                 set { this.DataEntity["StockInLimitL"] = value; }
             }
 

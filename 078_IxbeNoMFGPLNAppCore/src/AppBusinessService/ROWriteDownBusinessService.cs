@@ -2,7 +2,6 @@ using Kingdee.BOS;
 using Kingdee.BOS.App.Core;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Core;
-using Kingdee.BOS.Core.BusinessPlugIn;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.BusinessService;
@@ -21,7 +20,6 @@ using IxbeNo.Core.BD.ServiceArgs;
 using IxbeNo.Core.MFG.EntityHelper;
 using static IxbeNo.Core.MFG.EnumConst.Enums;
 using IxbeNo.Core.MFG.PLN.ParamOption;
-using IxbeNo.Core.MFG.SCM.RsvService;
 using IxbeNo.MFG.App;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
 using IxbeNo.MFG.Contracts.PLN;
@@ -499,12 +497,12 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
         }
       }
       if (this.IsRoCrossOrgSupply)
-        this.WriteDownHelper.RepairCurrentBills(this.Context, this.LinkRoRows, this.SrcOrgField, this.DestOrgField, (IEnumerable<DynamicObject>) operationItems);
+        this.WriteDownHelper.RepairCurrentBills(this.Context, this.LinkRoRows, this.SrcOrgField, this.DestOrgField, operationItems);
       if (this.IsSaveOperation)
         this.ClearAllExistsWriteDownRow((IEnumerable<DynamicObject>) operationItems);
       this.destOrgMtrlIds = this.GetMtrlIdByOrg(this.Context, (IEnumerable<DynamicObject>) operationItems);
       List<GetReserveArgs> getReserveArgs = this.BuildReserveArgs((IEnumerable<DynamicObject>) operationItems);
-      this.ReserveROInfos = this.WriteDownHelper.GetReserveWriteDownInfo(this.Context, (IEnumerable<GetReserveArgs>) getReserveArgs);
+      this.ReserveROInfos = this.WriteDownHelper.GetReserveWriteDownInfo(this.Context, getReserveArgs);
       this.ROBills = this.GetAllWriteDownRoBills((IEnumerable<GetReserveArgs>) getReserveArgs);
     }
 

@@ -15,35 +15,17 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
-using IxbeNo.BD.Contracts.ProcessRouteService;
-using IxbeNo.Core.MFG.Common.BusinessEntity;
-using IxbeNo.Core.MFG.Common.OperationProcess;
 using IxbeNo.Core.MFG.EnumConst;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.PLN;
-using IxbeNo.Core.MFG.PLN.LogModel;
-using IxbeNo.Core.MFG.PLN.Model;
-using IxbeNo.Core.MFG.PLN.Model.PlanAdjust;
-using IxbeNo.Core.MFG.PLN.NPR;
-using IxbeNo.Core.MFG.PLN.PlanBase;
 using IxbeNo.Core.MFG.PLN.Reserved;
-using IxbeNo.Core.MFG.SuggestLog;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.App;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.PlanBase;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.Reserve;
-using IxbeNo.MFG.Common.ServiceArgs.PLN;
 using IxbeNo.MFG.Contracts.PLN.Reserve;
 using IxbeNo.MFG.PLN.App.Core.CascadeAdj.CascadeCalcLogic;
-using IxbeNo.MFG.PLN.App.Core.CascadeAdjust;
-using IxbeNo.MFG.PLN.App.Core.DDMRP;
-using IxbeNo.MFG.PLN.App.Core.NPR;
-using IxbeNo.MFG.PLN.App.Core.PlanAdjust.Helper;
-using IxbeNo.MFG.PLN.App.Core.PlanBase;
 using IxbeNo.MFG.PLN.App.Core.Reserve;
-using IxbeNo.MFG.PLN.App.Core.Reserve.ServicePara;
-using IxbeNo.MFG.PLN.App.Core.SingleOrderPlan;
 
 namespace IxbeNo.MFG.PLN.App.Core.CascadeAdj
 {

@@ -10,7 +10,6 @@ using IxbeNo.MFG.App;
 using IxbeNo.MFG.Contracts;
 using IxbeNo.Core.MFG;
 using Kingdee.BOS.Core.DynamicForm;
-using Kingdee.BOS.App.Core.Utils;
 using IxbeNo.Core.MFG.PLN;
 using IxbeNo.Core.MFG.PLN.ParamOption;
 using Kingdee.BOS.App.Core.Validation;

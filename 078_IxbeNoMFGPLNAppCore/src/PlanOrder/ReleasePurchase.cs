@@ -15,14 +15,11 @@ using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.PLN.Reserved;
 using IxbeNo.Core.MFG.PLN.Reserved.ReserveArgs;
 using IxbeNo.MFG.App;
-using IxbeNo.MFG.App.Utils;
 using IxbeNo.MFG.Common.BusinessEntity;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
 using IxbeNo.MFG.Common.BusinessEntity.SCM;
 using IxbeNo.MFG.Common.BusinessEntity.SCM.Requisition;
 using IxbeNo.MFG.Contracts;
-using IxbeNo.MFG.PLN.Common.BusinessEntity.MrpModel;
-using IxbeNo.MFG.PLN.Common.Core;
 
 namespace IxbeNo.MFG.PLN.App.Core.PlanOrder
 {
@@ -54,7 +51,7 @@ namespace IxbeNo.MFG.PLN.App.Core.PlanOrder
             #region 构造选中的行
 
             var listSelectedRows = new List<ListSelectedRow>();
-            releaseItems.ForEach(row =>
+            releaseItems.ToList().ForEach(row =>
             {
                 // Each planned order is selected as a whole bill with entry id "0", since the
                 // planned order is pushed at header level.

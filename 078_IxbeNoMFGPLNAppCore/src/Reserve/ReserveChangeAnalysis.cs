@@ -6,7 +6,6 @@ using Kingdee.BOS.App;
 using Kingdee.BOS.Util;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Contracts;
-using IxbeNo.Core.MFG.MRP.Reserved;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
 using Kingdee.BOS.Core.Metadata;

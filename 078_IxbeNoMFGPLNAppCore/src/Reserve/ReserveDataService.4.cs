@@ -313,7 +313,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve
                         }
                         // The link's source line is gathered as the starting point for the tree
                         // walk if a root form is found.
-                        supplyBillInfo.Add(new ReserveLogic.OriBillInfo(srcFormId, srcInterId, srcEntryId));//收集额外关联信息
+                        supplyBillInfo.Add(new OriBillInfo(srcFormId, srcInterId, srcEntryId));//收集额外关联信息
                     }
                 }
                 if (haveRootSoruce)

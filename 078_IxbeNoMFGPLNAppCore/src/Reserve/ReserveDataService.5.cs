@@ -13,7 +13,6 @@ using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Metadata.QueryElement;
-using Kingdee.BOS.Core.Query;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.KDThread;
 using Kingdee.BOS.Log;

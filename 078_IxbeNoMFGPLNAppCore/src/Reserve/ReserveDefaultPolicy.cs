@@ -1,4 +1,3 @@
-using IxbeNo.Core.MFG.PLN.DTO;
 using IxbeNo.Core.MFG.PLN.Reserved;
 using IxbeNo.MFG.PLN.App.Core.Reserve.ConvertAction;
 using IxbeNo.MFG.PLN.App.Core.Reserve.DefaultPolicyAction;
@@ -10,7 +9,6 @@ using IxbeNo.MFG.PLN.App.Core.Reserve.UnConvertAction;
 using IxbeNo.MFG.PLN.App.Core.Reserve.UpdateAction;
 using IxbeNo.MFG.PLN.App.Core.Reserve.UpdateAction.PPBomUpdateAction;
 using IxbeNo.MFG.PLN.App.Core.Reserve.WarningAction;
-using IxbeNo.MFG.PLN.App.Core.Reserve.WriteOffAction;
 using Kingdee.BOS.Core.BusinessPolicyModel;
 
 namespace IxbeNo.MFG.PLN.App.Core.Reserve

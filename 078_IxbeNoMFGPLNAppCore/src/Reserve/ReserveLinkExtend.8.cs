@@ -153,7 +153,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve
                 return defValue;
             }
         }
-        internal static T GetMapFieldValue<T>(IBOSDynamicRow row, string searchKey, T defValue = default(T))
+        internal static T GetMapFieldValue<T>(this IBOSDynamicRow row, string searchKey, T defValue = default(T))
         {
             object fieldOValue = null;
             try

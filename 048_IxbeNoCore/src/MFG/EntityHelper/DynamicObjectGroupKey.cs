@@ -29,6 +29,12 @@ namespace IxbeNo.Core.MFG.EntityHelper
             }).ToArray();
         }
 
+        /// <summary>Keys named by the rows' own property names (078 MergeService.cs passes the rows' type).</summary>
+        public DynamicObjectGroupKey(string[] keyFields, Kingdee.BOS.Orm.Metadata.DataEntity.DynamicObjectType dt)
+        {
+            this._propertyNames = keyFields.ToArray();
+        }
+
         public Key GetKey(DynamicObject row)
         {
             object[] values = new object[this._propertyNames.Length];

@@ -107,10 +107,10 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel
     public class MrpReserveLinkView : DynamicObjectView
     {
         // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
-        public string BaseDemandUnitId
+        public IxbeNo.MFG.Common.BusinessEntity.PRD.MoBillSplitRowView.UNIT BaseDemandUnitId
         {
-            get { return System.Convert.ToString(this.DataEntity["BaseDemandUnitId"]); }
-            set { this.DataEntity["BaseDemandUnitId"] = value; }
+            get { return this.DataEntity["BaseDemandUnitId"] as DynamicObject; }
+            set { this.DataEntity["BaseDemandUnitId"] = value == null ? null : value.DataEntity; }
         }
 
         public decimal BaseOpenStockQty
@@ -119,10 +119,10 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel
             set { this.DataEntity["BaseOpenStockQty"] = value; }
         }
 
-        public string Material
+        public PlanOrderBillView.MATERIAL Material
         {
-            get { return System.Convert.ToString(this.DataEntity["Material"]); }
-            set { this.DataEntity["Material"] = value; }
+            get { return this.DataEntity["Material"] as DynamicObject; }
+            set { this.DataEntity["Material"] = value == null ? null : value.DataEntity; }
         }
 
         public string PkId
@@ -280,9 +280,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel
             set { this.DataEntity["ParentInterID"] = value; }
         }
 
-        public int Priority
+        public long Priority
         {
-            get { return this.DataEntity["Priority"] == null || this.DataEntity["Priority"] is DBNull ? default(int) : Convert.ToInt32(this.DataEntity["Priority"]); }
+            get { return this.DataEntity["Priority"] == null || this.DataEntity["Priority"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["Priority"]); }
             set { this.DataEntity["Priority"] = value; }
         }
 
@@ -343,9 +343,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel
                 set { this.DataEntity["ConsumPriority"] = value; }
             }
 
-            public decimal GenerateId
+            public string GenerateId
             {
-                get { return this.DataEntity["GenerateId"] == null || this.DataEntity["GenerateId"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["GenerateId"]); }
+                get { return System.Convert.ToString(this.DataEntity["GenerateId"]); }
                 set { this.DataEntity["GenerateId"] = value; }
             }
 

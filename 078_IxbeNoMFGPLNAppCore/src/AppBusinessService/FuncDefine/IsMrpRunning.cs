@@ -68,7 +68,7 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService.FuncDefine
         {
             bool isMrpRunning = false;
             // Only the row's model is used, to reach a database context for the query.
-            IBOSDynamicRow rows = m_obj.ActiveObject;
+            IBOSDynamicRow rows = (m_obj as IDictionary<string, object>)["ActiveObject"] as IBOSDynamicRow;
             IDynamicFormModel model = rows.Model;
             // Any row marked as used means a run is in progress; TOP 1 stops at the first match.
             string formSql = " SELECT TOP 1 1 FROM T_MRP_MRPTABLEMANAGE WHERE FISUSED='1' ";

@@ -15,18 +15,11 @@ using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Permission;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Core.Validation;
-using Kingdee.BOS.DataTransferObject.MultiLanguageText;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
-using Kingdee.BOS.Orm.Metadata.RelationMapElement;
 using Kingdee.BOS.Util;
-using IxbeNo.BD.Contracts.Model.Base;
-using IxbeNo.Core.BD.Integration.Pojo;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.Core.MFG.Enums;
-using IxbeNo.Core.MFG.ENU;
-using IxbeNo.Core.MFG.Integration.Pojo;
 using IxbeNo.MFG.App;
 using IxbeNo.MFG.PLN.Common.BusinessEntity;
 

@@ -1,6 +1,5 @@
 using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
-using Kingdee.BOS.Core.Args;
 using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Metadata;

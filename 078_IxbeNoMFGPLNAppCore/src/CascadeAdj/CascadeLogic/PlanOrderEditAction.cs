@@ -16,8 +16,6 @@ using IxbeNo.Core.BD;
 using IxbeNo.MFG.App;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
 using IxbeNo.MFG.Contracts.PLN;
-using IxbeNo.MFG.PLN.Common.Business.CascaseAdjust;
-using IxbeNo.MFG.PLN.Common.Business.PlanOrder;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.EnumConst;
 using System;

@@ -20,10 +20,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using IxbeNo.MFG.App.Core.CascadeAdj.CascadeProxy.CascadeAdjConvert;
 using IxbeNo.MFG.Contracts.SUB;
-using IxbeNo.MFG.PLN.App.Core.CascadeAdj.Request;
-using IxbeNo.MFG.PLN.App.Core.CascadeAdj.Rule;
 
 namespace IxbeNo.MFG.PLN.App.Core.CascadeAdj.CascadeLogic
 {

@@ -7,20 +7,12 @@ using IxbeNo.MFG.App;
 using Kingdee.BOS.Orm.DataEntity;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.Core.MFG.EntityHelper;
-using IxbeNo.Core.MFG.ParamOption;
 using Kingdee.BOS.Util;
-using IxbeNo.Core.Mfg.ENG.ParamOption;
 using IxbeNo.Core.MFG.PLN;
 using IxbeNo.Core.MFG.PLN.ParamOption;
-using IxbeNo.MFG.PLN.Common.BusinessEntity.PLN.MRPResult;
 using Kingdee.BOS.DataEntity.Metadata;
-using IxbeNo.Core.MFG.Common.AbstractInf.Interface;
-using Kingdee.BOS.Orm.Utils;
-using Kingdee.BOS.Contract.QueryService;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Validation;
-using IxbeNo.Core.MFG.ENG.ManWorkSheet;
-using IxbeNo.MFG.PLN.Common.BusinessEntity.PLN.NetWorkStates;
 namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic
 {
     /// <summary>

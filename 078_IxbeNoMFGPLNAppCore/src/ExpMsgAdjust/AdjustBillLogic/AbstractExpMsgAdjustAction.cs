@@ -18,17 +18,11 @@ using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG.App;
-using IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.MrpDataManager;
-using IxbeNo.MFG.PLN.Common.Core.ExpMsgAdjust;
 using System;
 using System.Collections.Generic;
 using System.Data.Common;
 using System.Linq;
-using IxbeNo.MFG.Common.BusinessEntity.ENG.BOMMANAGE;
-using IxbeNo.MFG.Common.BusinessEntity.ENG.ROUTEMANAGE;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
-using IxbeNo.MFG.PLN.Common.BusinessEntity.ExpMsgAdjust;
-using IxbeNo.MFG.PLN.Common.BusinessEntity.MrpModel;
 
 namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic
 {

@@ -8,8 +8,6 @@ using Kingdee.BOS.Util;
 using IxbeNo.Core.BD;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.MFG.App;
-using IxbeNo.MFG.App.Utils;
-using IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic.Model;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -98,7 +98,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MtrlDSDataSumCalc.DynamicMetaData
             {
                 // Only a brand-new slot needs its tables created. Reused ones already exist, or
                 // are rebuilt by the upgrade step.
-                AlertTableUtil.UpdateFormMetadataTable(Context, newMetadata);
+                AppServiceContext.MetadataService.UpdateFormMetadataTable(Context, newMetadata);
             }
             if (upgradeFlag)
             {
@@ -194,7 +194,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MtrlDSDataSumCalc.DynamicMetaData
             tableService.DropTable(Context, tableNames);
 
             //重新创建表
-            AlertTableUtil.UpdateFormMetadataTable(Context, newMetadata);
+            AppServiceContext.MetadataService.UpdateFormMetadataTable(Context, newMetadata);
 
             //更新元数据版本
             {

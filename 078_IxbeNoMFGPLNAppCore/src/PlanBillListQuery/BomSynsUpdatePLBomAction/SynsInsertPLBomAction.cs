@@ -100,7 +100,7 @@ namespace IxbeNo.MFG.PLN.App.Core.PlanBillListQuery.BomSynsUpdatePLBomAction
                 // Level 0 is the planned order's own product, never a component row.
                 if (item.BomLevel != 0)
                 {
-                    string str_BomEntryId = item.BomEntryId;
+                    string str_BomEntryId = Convert.ToString(item.BomEntryId);
                     string str_PathEntryId = item.PathEntryId;
                     long materialId = item.MaterialId_Id;
                     string materialNumber = item.MaterialId.DataEntity.GetDynamicValue<string>("NUMBER", null);

@@ -11,7 +11,6 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.ConvertAction
     using Kingdee.BOS.Orm;
     using Kingdee.BOS.Orm.DataEntity;
     using Kingdee.BOS.Orm.Metadata.DataEntity;
-    using Kingdee.BOS.WorkflowEngine.Maintain;
     using Kingdee.BOS.Contracts;
     using Kingdee.BOS.Util;
     using Kingdee.BOS.Core;
@@ -24,8 +23,6 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.ConvertAction
     using IxbeNo.Core.MFG.PLN.Reserved.PlugIn;
     using IxbeNo.MFG.Common.BusinessEntity.PLN;
     using IxbeNo.MFG.Common.BusinessEntity.PLN.Reserve;
-    using IxbeNo.Core.MFG.MRP.Utils;
-    using IxbeNo.Core.MFG.PLN.Reserved.ReserveLogic;
     /// <summary>
     /// 预留或者反预留转换预留数据分类Action
     /// </summary>

@@ -456,7 +456,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.ConvertAction
 
                     foreach (var linkData in linkDatas)
                     {
-                        var demandSplictRow = linkData.CreateDemandSplictRow(convertRow);
+                        var demandSplictRow = ReserveLinkExtend.CreateDemandSplictRow(linkData, convertRow);
                         // The supply quantity on the convert row is used up in place across the
                         // links. Example: supply 50 against links of 20 and 40 gives splits of 20
                         // and then 30, and the convert row ends at 0.
@@ -491,7 +491,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.ConvertAction
 
                     foreach (var linkData in linkDataDemands)
                     {
-                        var demandSplictRow = linkData.CreateDemandSplictRow(convertRow);
+                        var demandSplictRow = ReserveLinkExtend.CreateDemandSplictRow(linkData, convertRow);
                         if (convertRow.BaseSupplyQty <= linkData.BaseDemandQty)
                         {
                             demandSplictRow.NewDemandQty = convertRow.BaseSupplyQty;

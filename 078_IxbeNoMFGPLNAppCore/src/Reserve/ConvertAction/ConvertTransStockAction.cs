@@ -10,15 +10,10 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.EntityHelper.DLinq;
-using IxbeNo.Core.MFG.ENG.BomElement;
-using IxbeNo.Core.MFG.PLN.ConfigControl.MrpParaHelper;
 using IxbeNo.Core.MFG.PLN.Reserved;
 using IxbeNo.Core.MFG.PLN.Reserved.PlugIn;
-using IxbeNo.Core.MFG.SCM.Action;
-using IxbeNo.Core.MFG.SCM.Const;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.Reserve;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.Reserve.Reason;
 using IxbeNo.MFG.PLN.App.MrpModel;
 
 namespace IxbeNo.MFG.PLN.App.Core.Reserve.ConvertAction

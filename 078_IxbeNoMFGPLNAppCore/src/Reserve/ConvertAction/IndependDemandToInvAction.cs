@@ -5,7 +5,6 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.ConvertAction
     using Kingdee.BOS.Core;
     using Kingdee.BOS.Core.BusinessFlow.ReserveLogic;
     using Kingdee.BOS.Core.BusinessPolicyModel;
-    using Kingdee.BOS.Core.DependencyManager;
     using Kingdee.BOS.Core.DynamicForm;
     using Kingdee.BOS.Core.Metadata;
     using Kingdee.BOS.Core.Metadata.FormElement;
@@ -509,7 +508,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.ConvertAction
             link.SupRate = 100;
 
             // 默认预留类型为手工预留
-            link.ReserveType = ((int)ReserveType.Manual).ToString();
+            link.ReserveType = ((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_ReserveModel.Enu_ReserveType.KdStrong).ToString();
             // A fixed priority of 99 is used for every link made here.
             link.Priority = (long)99;
             var entryLink = this.ConvertBillEntryToLinkEntry(bill, billEntryRow);
@@ -584,7 +583,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.ConvertAction
             newEntryView.ReserveBillNO = bill.BillNo;
             newEntryView.ReserveBillEntryID = entryRow.Id.ToString();
 
-            newEntryView.LinkType = ((int)ReservationLinkType.Reserve).ToString();
+            newEntryView.LinkType = ((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_ReserveModel.Enu_ReserveBuildType.KdByManual).ToString();
         }
 
         /// <summary>

@@ -11,7 +11,6 @@ using Kingdee.BOS.Util;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.Common;
-using IxbeNo.MFG.PLN.App.MrpModel.BusinessEntity;
 using Kingdee.BOS.App.Core.PlugInProxy;
 using IxbeNo.Core.MFG.PLN.Reserved;
 using IxbeNo.Core.MFG.PLN.Reserved.PlugIn;

@@ -17,16 +17,11 @@ using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.EnumConst;
 using IxbeNo.Core.MFG.PLN.Reserved;
 using IxbeNo.Core.MFG.PLN.Reserved.PlugIn;
-using IxbeNo.Core.MFG.PLN.Reserved.PolicyModel;
-using IxbeNo.Core.MFG.UnSolved;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel;
 using Kingdee.BOS.Orm.DataEntity;
 using IxbeNo.MFG.PLN.App.MrpModel;
-using Kingdee.BOS.Contracts.Log;
 using Kingdee.BOS.Log;
-using IxbeNo.Core.MFG.UnsolvedLogic;
 using IxbeNo.Core.MFG.ENG;
-using Kingdee.BOS.DataEntity.Metadata.DataEntity;
 using IxbeNo.Core.MFG.EntityHelper.DLinq;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
 

@@ -8,18 +8,13 @@ using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.Reserve;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.SCMView;
 using static IxbeNo.Core.MFG.EnumConst.Enums;
 using IxbeNo.MFG.PLN.App.Core.Reserve;
 using IxbeNo.Core.MFG.PLN.Reserved;
 using IxbeNo.Core.MFG.PLN.Reserved.PlugIn;
-using IxbeNo.MFG.PLN.App.Core.Reserve.Common.K3.MFG.PLN.App.Core.Core.Reserve;
-using IxbeNo.MFG.PLN.App.Core.Reserve.Common;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.BusinessFlow.ReserveLogic;
 using Kingdee.BOS.Core.BusinessPolicyModel;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.SCMView.BillTypeView;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.SCMView.BillTypeView.Form;
 using Kingdee.BOS.Core.Metadata;
 
 namespace IxbeNo.MFG.PLN.App.Core.Reserve.DefaultPolicyReserveBillAction

@@ -1,5 +1,4 @@
 using Kingdee.BOS;
-using Kingdee.BOS.Business.PlugIn;
 using Kingdee.BOS.Core.BusinessFlow.ReserveLogic;
 using Kingdee.BOS.Core.BusinessPolicyModel;
 using Kingdee.BOS.Core.Metadata;

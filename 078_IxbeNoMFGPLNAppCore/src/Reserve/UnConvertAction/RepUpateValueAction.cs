@@ -4,14 +4,7 @@ using System.Linq;
 using Kingdee.BOS;
 using Kingdee.BOS.Core.BusinessFlow.ReserveLogic;
 using Kingdee.BOS.Core.BusinessPolicyModel;
-using Kingdee.BOS.Core.List.ListConvertPolicy;
 using Kingdee.BOS.Core.Metadata;
-using Kingdee.BOS.Core.Metadata.Initialize;
-using Kingdee.BOS.Core.Metadata.ReserveLinkElement.Model;
-using Kingdee.BOS.Core.Metadata.ReserveLinkElement.Model.Convert;
-using Kingdee.BOS.Core.Metadata.ReserveLinkElement.Model.Helper;
-using Kingdee.BOS.Core.Metadata.ReserveLinkElement.Model.Serializer;
-using Kingdee.BOS.Core.NotificationRule;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.Log;
@@ -22,7 +15,6 @@ using IxbeNo.Core.MFG.PLN.Reserved;
 using IxbeNo.Core.MFG.PLN.Reserved.PlugIn;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
 using IxbeNo.MFG.PLN.App.Core.Reserve.ConvertAction;
-using IxbeNo.MFG.PLN.App.Core.Reserve.ConvertRule;
 using IxbeNo.MFG.PLN.App.Core.Reserve.UnConvertAction;
 
 namespace IxbeNo.MFG.PLN.App.Core.Reserve.UnConvertAction

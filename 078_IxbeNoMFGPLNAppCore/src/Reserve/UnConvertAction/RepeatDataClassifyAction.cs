@@ -11,10 +11,8 @@ using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.PLN;
 using IxbeNo.Core.MFG.PLN.Reserved;
 using IxbeNo.Core.MFG.PLN.Reserved.PlugIn;
-using IxbeNo.Core.MFG.PLN.Supply;
 using IxbeNo.MFG.Common.BusinessEntity;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
-using IxbeNo.MFG.PLN.App.Core.PlanStrageny.DemandStrageny;
 using IxbeNo.MFG.PLN.App.Core.Reserve.UnConvertAction;
 using System;
 using System.Collections.Generic;
@@ -137,7 +135,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.UnConvertAction
             }
             // ConvertType is stored as the numeric text of the enum, so the enum value is cast to
             // int and then formatted before the comparison.
-            var repSrcDemandSups = LinkConvertLogInDb.Where(p => p.ConvertType == ((int)RelationConvertType.RepeatDemand).ToString()).ToList();
+            var repSrcDemandSups = LinkConvertLogInDb.Where(p => p.ConvertType == ((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_ReserveModel.Enu_ReserveLinkConverType.KdRelativeDemand).ToString()).ToList();
             // A row matches a log entry only when all six keys are equal: source form, source ID
             // and source entry, and supply form, supply ID and supply entry. Several log entries
             // can match one row, so Distinct keeps each row once.
@@ -157,7 +155,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.UnConvertAction
             {
                 // Only the rows left after both earlier filters are checked against the
                 // repeated-supply history.
-                var repSupplyDemands = LinkConvertLogInDb.Where(p => p.ConvertType == ((int)RelationConvertType.RepeatSupply).ToString()).ToList();
+                var repSupplyDemands = LinkConvertLogInDb.Where(p => p.ConvertType == ((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_ReserveModel.Enu_ReserveLinkConverType.KdSupply).ToString()).ToList();
                 var repOtherDemandConvert = supplyConvert.Join(repSupplyDemands, p => new { src = p.SrcBillInfo.FormID, srcInterId = p.SrcBillInfo.InterID, srcEntryID = p.SrcBillInfo.EntryID, supply = p.SupplyBillInfo.FormID, supplyInterId = p.SupplyBillInfo.InterID, supplyEntryId = p.SupplyBillInfo.EntryID }, c => new { src = c.SrcFormId, srcInterId = c.SrcInterId, srcEntryID = c.srcEntryId, supply = c.TargetFormId, supplyInterId = c.TargetInterId, supplyEntryId = c.TargetEntryId }, (p, c) => { return p; }).Distinct().ToList();
                 //重复的供应->供应 保存到重复的需求里面去 跳过重复的数据只能换供应
                 if(!ListUtils.IsEmpty(repOtherDemandConvert))

@@ -3,7 +3,6 @@ using Kingdee.BOS;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Orm.Metadata.EntityElement;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG;
 using IxbeNo.Core.MFG.EntityHelper.DLinq;
@@ -75,7 +74,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.UnConvertAction
             var convertRow = RepSupplyConvert.Where(p => StringUtils.EqualsIgnoreCase(p.SrcBillInfo.FormID, "PLN_PLANORDER")).ToList();
 
             var commonConvert = RepSupplyConvert.Except(convertRow).ToList();
-            var originalconvetType = ((int)ConvertType.Convert).ToString();
+            var originalconvetType = ((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_ReserveModel.Enu_ReserveLinkConverType.KdOriginalConvert).ToString();
             var logdic = LinkConvertLogInDb.Where(p => StringUtils.EqualsIgnoreCase(p.ConvertType, originalconvetType)).ToList();
 
             //key: SrcFormId# SrcInterId# SrcEntryId# TargetFormId# TargetInterId# TargetEntryId
@@ -93,7 +92,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.UnConvertAction
             // RepeatSupplyInUnConvert.
             ReserveLinkDataInDb.Sort(sortLinkString);
 
-            var convetType = ((int)ConvertType.Normal).ToString();
+            var convetType = ((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_ReserveModel.Enu_ReserveLinkConverType.KdSupply).ToString();
             var dataIDLogList = LinkConvertLogInDb.Where(p => StringUtils.EqualsIgnoreCase(p.ConvertType, convetType)).ToList();
             var lstLogAllDataInterID = dataIDLogList.Where(p => StringUtils.EqualsIgnoreCase(p.DemandFormId, "PLN_REQUIREMENTORDER")).Select(p => Convert.ToInt64(p.DemandInterId)).ToList();
             var lstLogAllDataBillInfo = this.DataService.GetRoBillInfo(lstLogAllDataInterID);
@@ -239,7 +238,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.UnConvertAction
             {
                 return;
             }
-            var typePlanOrder = ((int)ConvertType.Convert).ToString();
+            var typePlanOrder = ((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_ReserveModel.Enu_ReserveLinkConverType.KdOriginalConvert).ToString();
             Dictionary<string, ReserveLinkConvertLogView> plannerLog = new Dictionary<string, ReserveLinkConvertLogView>();
             foreach (var row in this.LinkConvertLogInDb)
             {

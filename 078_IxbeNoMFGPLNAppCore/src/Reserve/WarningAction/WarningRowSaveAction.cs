@@ -11,15 +11,10 @@ using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.PLN.Reserved;
-using IxbeNo.Core.MFG.PLN.Reserved.FormOps;
 using IxbeNo.Core.MFG.PLN.Reserved.PlugIn;
-using IxbeNo.Core.MFG.UtilityService.Networking.Structs;
 using IxbeNo.Core.SCM.PUR;
-using IxbeNo.Core.ENG.ECN.App;
 using IxbeNo.MFG.App;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
-using IxbeNo.MFG.Contracts.BaseInformation.ARM;
-using IxbeNo.MFG.Contracts.PLN.BusinessPara;
 using Kingdee.BOS.Contracts;
 using IxbeNo.MFG.Contracts.PLN;
 

@@ -61,6 +61,12 @@ namespace Kingdee.BOS.Orm.DataEntity
             get { return this._collection; }
         }
 
+        /// <summary>The rows behind the views (the name 078's reserve-link code reads; the same list as DataEntities).</summary>
+        public DynamicObjectCollection DynamicObjects
+        {
+            get { return this._collection; }
+        }
+
         protected virtual T CreateView(DynamicObject item)
         {
             return CreateViewInstance(item);

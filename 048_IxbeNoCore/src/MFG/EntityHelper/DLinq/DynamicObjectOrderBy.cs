@@ -34,6 +34,31 @@ namespace IxbeNo.Core.MFG.EntityHelper.DLinq
             return rows.OrderBy(r => r, new RowComparer<T>(keys, valueComparer, valueGetter)).ToList();
         }
 
+        /// <summary>
+        /// As OrderBy2; a property named in valueMaps (e.g. "DObjectTypeId" -> "Name", 078 ExpMsgAdjust BuildDataAction.cs)
+        /// holds a referenced object and sorts by that object's mapped property, as text.
+        /// </summary>
+        public static IEnumerable<T> OrderBy3<T>(this IEnumerable<T> source, string orderBy, Dictionary<string, string> valueMaps) where T : DynamicObject
+        {
+            return source.OrderBy2(orderBy, null, (property, row) =>
+            {
+                object value = property.GetValue(row);
+                string mapName;
+                if (valueMaps == null || !valueMaps.TryGetValue(property.Name, out mapName))
+                {
+                    return value;
+                }
+                DynamicObject refObj = value as DynamicObject;
+                DynamicProperty mapProperty;
+                if (refObj == null || !refObj.DynamicObjectType.Properties.TryGetValue(mapName, out mapProperty))
+                {
+                    return null;
+                }
+                object mapped = mapProperty.GetValue(refObj);
+                return mapped == null ? null : mapped.ToString();
+            });
+        }
+
         private class RowComparer<T> : IComparer<T> where T : DynamicObject
         {
             private readonly List<KeyValuePair<string, bool>> keys;

@@ -6,7 +6,6 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.MFG.App;
-using IxbeNo.MFG.App.Core;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -43,7 +42,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MPSScheduleCompute.PolicyImpl.GetSupplyDataPol
             DateTime begDate = Option.ComputeBillObject.GetDynamicValue<DateTime>("StartDate");
             DateTime endDate = Option.ComputeBillObject.GetDynamicValue<DateTime>("EndDate");
             FormMetadata sourceMeta = AppServiceContext.MetadataService.Load(Context, "SUB_SUBREQORDER") as FormMetadata;
-            BusinessInfo sourceBiz = sourceMeta.BusinessInfo.GetQueryInfo();
+            var sourceBiz = sourceMeta.BusinessInfo.GetQueryInfo();
             // 转换规则
             ConvertRuleMetaData metaCR = AppServiceContext.ConvertService.GetConvertRule(Context, "PLN_SUBREQ2MPSBILL");
             // Both the field mapping and the custom filter come from this rule, so nothing is

@@ -1,10 +1,8 @@
 using Kingdee.BOS;
-using Kingdee.BOS.Business.MutexControl.Util;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.BusinessFlow.ReserveLogic;
 using Kingdee.BOS.Core.BusinessPolicyModel;
-using Kingdee.BOS.Core.BusinessPolicyParser.DataEntity;
 using Kingdee.BOS.Core.Enums;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Log;
@@ -13,8 +11,6 @@ using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.Util;
-using Kingdee.BOS.Workflow.ViewInteraction;
-using IxbeNo.Core.MFG.ADM;
 using IxbeNo.Core.MFG.EnumConst;
 using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.PLN.PLNStruct;
@@ -23,24 +19,14 @@ using IxbeNo.Core.MFG.PLN.Reserved.PlugIn;
 using IxbeNo.Core.MFG.Utils;
 using IxbeNo.MFG;
 using IxbeNo.MFG.Common.BusinessEntity.PLN;
-using IxbeNo.MFG.Utils;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using IxbeNo.MFG.Common.BusinessEntity.PLN.Reserve;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.ReserveLinkService;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.ReserveModel;
 using IxbeNo.MFG.ServiceHelper.ENG;
-using IxbeNo.MFG.ENG.Common.Core;
 using IxbeNo.MFG.ServiceHelper;
-using IxbeNo.MFG.ServiceHelper.Core.ReserveLinkQuery;
 using static IxbeNo.Core.MFG.EnumConst.Enums;
-using IxbeNo.MFG.Common.BusinessEntity.PLN.ReserveLink;
-using IxbeNo.MFG.PLN.App.MrpModel.Reserved;
-using Kingdee.BOS.Workflow.ServiceHelper;
-using IxbeNo.MFG.Common.CommonFunction;
-using Kingdee.BOS.Orm.MetaElement;
 
 namespace IxbeNo.MFG.PLN.App.Core.Reserve.UpdateAction.PPBomUpdateAction
 {
