@@ -31,9 +31,10 @@ namespace IxbeNo.MFG.App
     /// </summary>
     public static partial class AppServiceContext
     {
-        /// <summary>A platform service by its contract.</summary>
+        /// <summary>A platform service by its contract (MFG contracts too: MFGServiceFactory's rows stand in the same table).</summary>
         public static T GetService<T>()
         {
+            MFGServiceFactory.RegisterService();
             return Kingdee.BOS.App.ServiceHelper.GetService<T>();
         }
 

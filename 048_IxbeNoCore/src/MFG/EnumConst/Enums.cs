@@ -205,7 +205,7 @@ namespace IxbeNo.Core.MFG.EnumConst
                 NotRequiredReserve = 5, // 079 (AbstractDemandDataPolicy.cs:361); no value for it in the tree: the next free number
                 ENGREVERSE = 6, // 057 (ReverseView.12.cs:118); value without evidence: the next free number
                 LessCloth = 7, // 078 (Reserve/ReserveBillConvert.cs:112); value without evidence: the next free number
-                LessReserve = 8, // 078 (Reserve/ReleaseLinkAction/ReleaseLinkByInvAction.cs:185); value without evidence: the next free number
+                LessReserve = KdWeaked, // 078 (Reserve/ReleaseLinkAction/ReleaseLinkByInvAction.cs:185/219): links are written with 1 for a weak reserve; the weak (less) reserve it releases is that value
                 NoTrackReserve = 9, // 078 (Reserve/ReserveBillConvert.cs:112); value without evidence: the next free number
                 PreReserve = 10, // 078 (Reserve/ReleaseLinkAction/ReleaseLinkByReserveType.cs:79); value without evidence: the next free number
                 Releasereserved = 11, // 078 (Reserve/ReleaseLinkAction/GetDSBySelBillAction.cs:92); value without evidence: the next free number
