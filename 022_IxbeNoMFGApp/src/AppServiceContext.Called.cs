@@ -246,23 +246,45 @@ namespace IxbeNo.MFG.App
 
         /// <summary>
         /// The option the reserve service's MRP reserve-data reads take (078 ReserveLinkService.10.cs GetAccurateReserveData):
-        /// the reserve-link rows by demand bill row ("demand"), by source bill row + BOM entry ("dicSrcBEntryNoDForm") and by
-        /// source bill row + material master ("dicSrcMMIdNoDForm"), with isUseAllReserveLink set.
+        /// the reserve-link rows by demand bill row ("demand"), by source bill row + BOM entry ("dicSrcBEntryNoDForm", also read as
+        /// "srcBomentry": the same key), by source bill row + material master ("dicSrcMMIdNoDForm"), by the supply bill row of
+        /// an entry ("supply"; ReserveLinkService.8.cs looks a demand's parent bill up there) and by source bill row + supply
+        /// bill row ("srcSupply"), with isUseAllReserveLink set.
         /// </summary>
         public static OperateOption CreateReserveOption(List<DynamicObject> reserveLinks)
         {
             Dictionary<string, List<DynamicObject>> demand = new Dictionary<string, List<DynamicObject>>();
             Dictionary<string, List<DynamicObject>> bySrcBomEntry = new Dictionary<string, List<DynamicObject>>();
             Dictionary<string, List<DynamicObject>> bySrcMaterial = new Dictionary<string, List<DynamicObject>>();
+            Dictionary<string, List<DynamicObject>> supply = new Dictionary<string, List<DynamicObject>>();
+            Dictionary<string, List<DynamicObject>> bySrcSupply = new Dictionary<string, List<DynamicObject>>();
             foreach (DynamicObject link in reserveLinks ?? new List<DynamicObject>())
             {
                 Add(demand, MFGFormBusinessUtil.GetBillPkKey(Text(link, "DemandFormID_Id"), Text(link, "DemandInterID"), Text(link, "DemandEntryID")), link);
                 string srcKey = Text(link, "SrcFormID_Id");
+                if (!string.IsNullOrWhiteSpace(srcKey))
+                {
+                    srcKey = MFGFormBusinessUtil.GetBillPkKey(srcKey, Text(link, "SrcInterID"), Text(link, "SrcEntryID"));
+                }
+                DynamicObjectCollection entries = link.DynamicObjectType.Properties.ContainsKey("Entity") ? link["Entity"] as DynamicObjectCollection : null;
+                foreach (DynamicObject entry in (IEnumerable<DynamicObject>)entries ?? new DynamicObject[0])
+                {
+                    string supplyForm = Text(entry, "SupplyFormID_Id");
+                    if (string.IsNullOrWhiteSpace(supplyForm))
+                    {
+                        continue;
+                    }
+                    string supplyKey = MFGFormBusinessUtil.GetBillPkKey(supplyForm, Text(entry, "SupplyInterID"), Text(entry, "SupplyEntryID"));
+                    AddOnce(supply, supplyKey, link);
+                    if (!string.IsNullOrWhiteSpace(srcKey))
+                    {
+                        AddOnce(bySrcSupply, srcKey + "#" + supplyKey, link);
+                    }
+                }
                 if (string.IsNullOrWhiteSpace(srcKey))
                 {
                     continue;
                 }
-                srcKey = MFGFormBusinessUtil.GetBillPkKey(srcKey, Text(link, "SrcInterID"), Text(link, "SrcEntryID"));
                 Add(bySrcBomEntry, srcKey + "#" + Text(link, "BomEntryId"), link);
                 DynamicObject material = link.DynamicObjectType.Properties.ContainsKey("Material") ? link["Material"] as DynamicObject : null;
                 if (material != null && material.DynamicObjectType.Properties.ContainsKey("msterID"))
@@ -275,6 +297,9 @@ namespace IxbeNo.MFG.App
             option.SetVariableValue("demand", demand);
             option.SetVariableValue("dicSrcBEntryNoDForm", bySrcBomEntry);
             option.SetVariableValue("dicSrcMMIdNoDForm", bySrcMaterial);
+            option.SetVariableValue("srcBomentry", bySrcBomEntry);
+            option.SetVariableValue("supply", supply);
+            option.SetVariableValue("srcSupply", bySrcSupply);
             return option;
         }
 
@@ -350,6 +375,16 @@ namespace IxbeNo.MFG.App
         private static string Text(DynamicObject obj, string property)
         {
             return obj.DynamicObjectType.Properties.ContainsKey(property) ? System.Convert.ToString(obj[property]) : string.Empty;
+        }
+
+        /// <summary>As Add, a link listed once under a key (several of its entries may name the same supply row).</summary>
+        private static void AddOnce(Dictionary<string, List<DynamicObject>> dic, string key, DynamicObject row)
+        {
+            List<DynamicObject> rows;
+            if (!dic.TryGetValue(key, out rows) || !rows.Contains(row))
+            {
+                Add(dic, key, row);
+            }
         }
 
         private static void Add(Dictionary<string, List<DynamicObject>> dic, string key, DynamicObject row)

@@ -19,7 +19,10 @@ namespace Kingdee.BOS.App.Core
 {
     public class MetaDataService : IMetaDataService
     {
-        /// <summary>The stored metadata of the form (runtime or design form); null when no form has this id.</summary>
+        /// <summary>
+        /// The stored metadata of the form (runtime or design form); null when no form has this id. A runtime form comes with
+        /// its data types built (each entity's DynamicObjectType, each field's DynamicProperty), as readers take them at once.
+        /// </summary>
         public AbstractBusinessMetadata Load(Context ctx, string id, bool bRuntime = true)
         {
             string xml = DBUtils.ExecuteScalar<string>(ctx, "SELECT FKERNELXML FROM T_META_OBJECTTYPE WHERE FID = @FID", null, new SqlParam("@FID", KDDbType.String, id));
@@ -27,7 +30,13 @@ namespace Kingdee.BOS.App.Core
             {
                 return null;
             }
-            return (AbstractBusinessMetadata)new DcxmlSerializer(new StoredMetadataBinder { IsRuntime = bRuntime }).DeserializeFromString(xml, null);
+            AbstractBusinessMetadata metadata = (AbstractBusinessMetadata)new DcxmlSerializer(new StoredMetadataBinder { IsRuntime = bRuntime }).DeserializeFromString(xml, null);
+            FormMetadata form = metadata as FormMetadata;
+            if (bRuntime && form != null && form.BusinessInfo != null)
+            {
+                form.BusinessInfo.GetDynamicObjectType();
+            }
+            return metadata;
         }
 
         /// <summary>Binds by type code through the domain model, else by element name among Kingdee.BOS.Core's classes.</summary>

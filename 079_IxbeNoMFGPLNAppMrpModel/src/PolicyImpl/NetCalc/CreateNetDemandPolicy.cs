@@ -121,7 +121,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc
         /// <returns></returns>
         protected override List<FieldMapHandle> CreateFieldMapHandle(DynamicObject fieldMapDataObject)
         {
-            return MrpDataPolicyUtil.GetFieldMappingHandle(Context, FieldMapDataObject);
+            return MrpDataPolicyUtil.GetFieldMappingHandle(Context, FieldMapDataObject, true);
         }
 
         /// <summary>
