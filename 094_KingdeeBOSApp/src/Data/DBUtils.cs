@@ -403,6 +403,14 @@ namespace Kingdee.BOS.App.Data
             }
             if (value != null && !(value is string) && !(value is byte[]) && value is IEnumerable)
             {
+                if (param.KDDbType == KDDbType.Int64 || param.KDDbType == KDDbType.Int32 || param.KDDbType == KDDbType.Int16)
+                {
+                    // A list given to a plain whole-number parameter is a bigint[] (as Int64Array), what the KSQL
+                    // TABLE(fn_StrSplit(@P, ',', 1)) reading it expects.
+                    p.NpgsqlDbType = NpgsqlDbType.Array | NpgsqlDbType.Bigint;
+                    p.Value = ToArray(value, x => Convert.ToInt64(x));
+                    return p;
+                }
                 // A list given to a plain string parameter is one comma-separated text.
                 value = string.Join(",", ((IEnumerable)value).Cast<object>());
             }

@@ -51,6 +51,68 @@ namespace Kingdee.BOS.App.Core.Query
             return page;
         }
 
+        /// <summary>
+        /// The query BuildQuerySql makes, in its clauses (each without its keyword): select list, tables with their joins, the
+        /// where conditions ANDed as there, order by, and the builder's table aliases; callers add to them and run
+        /// ToSqlQueryString. The builder's own parameters are not carried (a QueryObject holds none).
+        /// </summary>
+        public QueryObject GetQueryObject(Context ctx, QueryBuilderParemeter para)
+        {
+            ClauseBuilder builder = new ClauseBuilder(ctx, LoadInfo(ctx, para).GetQueryInfo(), para.FilterClauseWihtKey, para.OrderByClauseWihtKey, para.SelectItems);
+            builder.BuildSqlForQuery();
+            List<string> conditions = new List<string>();
+            if (!string.IsNullOrEmpty(builder.WhereConditionString))
+            {
+                conditions.Add(builder.WhereConditionString);
+            }
+            foreach (string condition in new[] { builder.FilterClauseString, builder.DynamicFilterPermissionString, builder.DataRuleFilterString })
+            {
+                if (!string.IsNullOrEmpty(condition))
+                {
+                    conditions.Add("(" + condition + ")");
+                }
+            }
+            QueryObject query = new QueryObject();
+            query.SQLSelect = builder.SQLSelect;
+            query.SQLFields = builder.SQLFields;
+            query.SQLFrom = builder.SQLFrom;
+            query.SQLWhere = string.Join(" AND ", conditions);
+            query.SQLOrderBy = builder.OrderByClauseString;
+            query.IsDistincted = para.IsDistincted;
+            query.TopRowCount = para.TopRowCount;
+            query.DicTableAlias = builder.TableAliases;
+            return query;
+        }
+
+        /// <summary>DynamicSqlBuilder with its table aliases readable.</summary>
+        private class ClauseBuilder : DynamicSqlBuilder
+        {
+            public ClauseBuilder(Context context, Kingdee.BOS.Core.Metadata.QueryElement.QueryInfo queryInfo, string filterCondition, string orderByCondition, List<SelectorItemInfo> selectedFields)
+                : base(context, queryInfo, filterCondition, orderByCondition, selectedFields)
+            {
+            }
+
+            public Dictionary<string, string> TableAliases { get { return this.DicTableAlias; } }
+        }
+
+        private static BusinessInfo LoadInfo(Context ctx, QueryBuilderParemeter para)
+        {
+            BusinessInfo info = para.BusinessInfo;
+            if (info == null)
+            {
+                IMetaDataService metaDataService = ServiceFactory.GetMetaDataService(ctx);
+                try
+                {
+                    info = ((FormMetadata)metaDataService.Load(ctx, para.FormId)).BusinessInfo;
+                }
+                finally
+                {
+                    ServiceFactory.CloseService(metaDataService);
+                }
+            }
+            return info;
+        }
+
         private string BuildQuerySql(Context ctx, QueryBuilderParemeter para, List<SqlParam> parameters)
         {
             BusinessInfo info = para.BusinessInfo;
@@ -82,7 +144,6 @@ namespace Kingdee.BOS.App.Core.Query
         }
 
         // The members below have no caller in the parts that build; they say so when called.
-        public QueryObject GetQueryObject(Context ctx, QueryBuilderParemeter para) { throw NotInBuild("GetQueryObject"); }
         public DynamicObjectCollection GetQuickLookupList(Context ctx, QuickLookupParemeter para, List<SqlParam> paramList = null) { throw NotInBuild("GetQuickLookupList"); }
         public DynamicObjectCollection GetMemberwiseDynamicObject(Context ctx, QueryBuilderParemeter para, List<SqlParam> paramList = null) { throw NotInBuild("GetMemberwiseDynamicObject"); }
         public DataTable GetDataTable(Context ctx, QueryBuilderParemeter para, List<SqlParam> paramList = null) { throw NotInBuild("GetDataTable"); }
