@@ -354,7 +354,7 @@ namespace Kingdee.BOS.App.Core
             }
         }
 
-        public void LoadReferenceObjectNoCache(Context ctx, DynamicObject[] dataEntities, DynamicObjectType dt, bool bLoadOnlyDbProperty) { throw new NotSupportedException(); }
+        public void LoadReferenceObjectNoCache(Context ctx, DynamicObject[] dataEntities, DynamicObjectType dt, bool bLoadOnlyDbProperty) { this.LoadReferenceObject(ctx, dataEntities, dt, bLoadOnlyDbProperty); } // LoadReferenceObject keeps no cache either
 
         public DynamicObjectCollection ExecuteDynamicObjectInQuery(Context ctx, string strSQL, string strTempTableName, Array fIds, IDataEntityType dt = null, IDictionary<string, Type> propertyTypeMaps = null, CommandType cmdType = CommandType.Text, params SqlParam[] paramList) { throw new NotSupportedException(); }
 

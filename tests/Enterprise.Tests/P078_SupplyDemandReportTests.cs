@@ -1,0 +1,159 @@
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Linq;
+using Kingdee.BOS;
+using Kingdee.BOS.App.Data;
+using Kingdee.BOS.Core.DynamicForm;
+using Kingdee.BOS.Core.Metadata;
+using Kingdee.BOS.Core.Metadata.ControlElement;
+using Kingdee.BOS.Core.Metadata.ElementMetadata;
+using Kingdee.BOS.Core.Metadata.EntityElement;
+using Kingdee.BOS.Core.Metadata.FieldElement;
+using Kingdee.BOS.Core.Metadata.FormElement;
+using Kingdee.BOS.Serialization;
+using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.Orm.Metadata.DataEntity;
+using IxbeNo.Core.MFG.PLN.DynamicReport;
+using IxbeNo.MFG.ServiceHelper.PLN;
+using Xunit;
+
+// Needs ProjectReferences to 078_IxbeNoMFGPLNAppCore (the report service) and 119_IxbeNoMFGServiceHelper (057's way to it).
+namespace Enterprise.Tests
+{
+    public class P078_SupplyDemandReportTests
+    {
+        [Fact]
+        public void TheSupplyDemandReportShowsAMaterialsStockDemandAndSupplyPerPeriod()
+        {
+            // KDDBConnectionString (App.config) names the local PostgreSQL database kdtest.
+            FreshDomain.Run(RunTheReport);
+        }
+
+        static void RunTheReport()
+        {
+            // Under Mono the first touch of System.Web swaps this domain's configuration system and drops appSettings (see P010).
+            string connection = ConfigurationManager.AppSettings["KDDBConnectionString"];
+            if (!System.Web.Hosting.HostingEnvironment.IsHosted)
+                ConfigurationManager.AppSettings.Set("KDDBConnectionString", connection);
+            var ctx = new Context();
+            DropTables(ctx);
+            try
+            {
+                // Material P078-M1 (id 1001, its own master) of organization 1, bought (ERP class 1), approved and in use.
+                Table(ctx, "T_BD_MATERIAL (FMATERIALID BIGINT, FMASTERID BIGINT, FUSEORGID BIGINT, FNUMBER VARCHAR(80), FDOCUMENTSTATUS CHAR(1), FFORBIDSTATUS CHAR(1))", "(1001, 1001, 1, 'P078-M1', 'C', 'A')");
+                Table(ctx, "T_BD_MATERIALBASE (FMATERIALID BIGINT, FERPCLSID VARCHAR(20), FBASEUNITID BIGINT)", "(1001, '1', 10)");
+                // No tracking number, BOM or aux property affects its planning.
+                Table(ctx, "T_BD_MATERIALINVPTY (FMATERIALID BIGINT, FINVPTYID BIGINT, FISENABLE CHAR(1), FISAFFECTPLAN CHAR(1))", null);
+                Table(ctx, "T_BD_MATERIALAUXPTY (FMATERIALID BIGINT, FAUXPROPERTYID BIGINT, FISAFFECTPLAN CHAR(1))", null);
+                // 100 in stock 5 (stock status 7, available to MRP); none of it reserved.
+                Table(ctx, "T_STK_INVENTORY (FID VARCHAR(36), FMATERIALID BIGINT, FSTOCKORGID BIGINT, FSTOCKID BIGINT, FSTOCKSTATUSID BIGINT, FBASEQTY DECIMAL(23,10), FMTONO VARCHAR(80), FBOMID BIGINT, FAUXPROPID BIGINT, FBASEUNITID BIGINT)", "('INV1', 1001, 1, 5, 7, 100, ' ', 0, 0, 10)");
+                Table(ctx, "T_BD_STOCK (FSTOCKID BIGINT, FMASTERID BIGINT)", "(5, 5)");
+                Table(ctx, "T_BD_STOCK_L (FSTOCKID BIGINT, FLOCALEID INT, FNAME VARCHAR(80))", "(5, 2052, 'Stock 5')");
+                Table(ctx, "T_BD_STOCKSTATUS (FSTOCKSTATUSID BIGINT, FAVAILABLEMRP CHAR(1))", "(7, '1')");
+                Table(ctx, "T_META_OBJECTTYPE (FID VARCHAR(36), FKERNELXML TEXT)", null);
+                // Stock on hand as a form (the negative-stock demand policy queries it).
+                StoreForm(ctx, "STK_Inventory", "T_STK_INVENTORY", "FMaterialId:l FStockOrgId:l FStockId:l FMtoNo:s FBomId:l FAuxPropId:l FBaseUnitId:l FBaseQty:d");
+                // The MRP data models the policies read their filters from (MFGBillFieldLinkUtil): negative stock only.
+                StoreForm(ctx, "MFG_BILLFIELDLINK", "T_P078_BILLFIELDLINK", "FBillNo:s");
+                StoreForm(ctx, "MRP_BUSINESSMODEL", "T_P078_BUSINESSMODEL", "FNumber:s");
+                StoreForm(ctx, "MRP_LOGICUNIT", "T_P078_LOGICUNIT", "FNumber:s");
+                StoreForm(ctx, "MRP_DATAPOLICY", "T_P078_DATAPOLICY", "FNumber:s FDstFilter:s");
+                DBUtils.Execute(ctx, "INSERT INTO T_P078_DATAPOLICY VALUES (1, 'MRP_DP_MIS_D', 'FBaseQty<0')");
+                // The report's detail form (custom field maps are read from its operations: none here).
+                StoreForm(ctx, "PLN_SupplyDemandStateDetail", "T_P078_SDDETAIL", "FBillNo:s");
+                // Its base unit 10: two decimals, rounded half up.
+                StoreForm(ctx, "BD_UNIT", "T_BD_UNIT", "FUNITID:l FPRECISION:l FROUNDTYPE:l");
+                DBUtils.Execute(ctx, "INSERT INTO T_BD_UNIT VALUES (10, 10, 2, 1)");
+                Table(ctx, "T_PLN_RESERVELINK (FID BIGINT)", null);
+                Table(ctx, "T_PLN_RESERVELINKENTRY (FID BIGINT, FENTRYID BIGINT, FSUPPLYINTERID VARCHAR(36), FSUPPLYFORMID VARCHAR(36), FBASEQTY DECIMAL(23,10))", null);
+                var param = new DemandSupplyStateQueryParam { BeginDate = new DateTime(2026, 1, 1), EndDate = new DateTime(2026, 1, 31), NoIncludeSS = true, SynQuery = true, ShowNoDemandMtrl = true };
+                param.OrgIds.Add(1);
+                param.MaterialNumbers.Add("P078-M1");
+                param.ClsIds.Add("1");
+                param.TimeZoneField.Add(new PLNTimeZoneField { Seq = 1, PropertyKey = "F1", Guid = "G1", BeginDate = new DateTime(2026, 1, 1), EndDate = new DateTime(2026, 1, 16) });
+                param.TimeZoneField.Add(new PLNTimeZoneField { Seq = 2, PropertyKey = "F2", Guid = "G2", BeginDate = new DateTime(2026, 1, 16), EndDate = new DateTime(2026, 2, 1) });
+
+                // The report as 057's SupplyDemandStateSummary.FillEntry runs a synchronous query: through 119's helper, which takes
+                // ISupplyDemandStateRptService from 056's MFGServiceFactory (mapped to 078's SupplyDemandStateRptService).
+                IOperationResult result = SupplyDemandStateRptServiceHelper.GetMtrlSupplyDemandState(ctx, param, Row("Summary", "RowId", "Seq", "Type", "MaterialId_Id", "MaterialType", "AuxPropId", "BaseUnitId_Id", "MtoNo", "BOM", "Inventory", "SafetyStock", "BaseMaxStockQty", "SumQty", "F1", "F2"), Row("Detail", "RowId", "SupplyDemand", "BillFormId_Id", "InterId", "EntryId", "BillNo", "FDate:t", "DMaterialId_Id:l", "DBaseUnitId_Id:l", "Seq:l",
+                    "ReservedQty:d", "NoExcutedQty:d", "SNoExcutedQty:d", "NoReservedQty:d", "OpenningInv:d", "EnddingInv:d"), "P078");
+                Assert.True(result.FuncResult != null, string.Join("\n", result.OperateResult.Select(r => r.Message)));
+                var data = (Tuple<List<DynamicObject>, Dictionary<string, List<DynamicObject>>>)result.FuncResult;
+
+                // One group of three rows for the material: demand (D), supply (S) and balance (I) per period.
+                Assert.Equal(new[] { "D", "S", "I" }, data.Item1.Select(r => (string)r["Type"]));
+                Assert.Single(data.Item1.Select(r => (string)r["RowId"]).Distinct());
+                DynamicObject demand = data.Item1[0], supply = data.Item1[1], balance = data.Item1[2];
+                Assert.Equal(1001L, Convert.ToInt64(demand["MaterialId_Id"]));
+                Assert.Equal(10L, Convert.ToInt64(demand["BaseUnitId_Id"]));
+                Assert.Equal("100.00", demand["Inventory"]);
+                Assert.Equal(new[] { "0.00", "0.00", "0.00" }, new[] { demand["F1"], demand["F2"], demand["SumQty"] });
+                // The stock is the first period's supply ("total/of it stock on hand"), in the unit's two decimals.
+                Assert.Equal(new[] { "100.00/100.00", "0.00", "100.00" }, new[] { supply["F1"], supply["F2"], supply["SumQty"] });
+                Assert.Equal(new[] { "100.00", "100.00" }, new[] { balance["F1"], balance["F2"] });
+
+                // Its detail: the stock line, all of it unreserved.
+                DynamicObject detail = Assert.Single(data.Item2[(string)demand["RowId"]]);
+                Assert.Equal("I", detail["SupplyDemand"]);
+                Assert.Equal("STK_Inventory", detail["BillFormId_Id"]);
+                Assert.Equal("INV1", detail["InterId"]);
+                Assert.Equal(100m, (decimal)detail["SNoExcutedQty"]);
+                Assert.Equal(100m, (decimal)detail["NoReservedQty"]);
+            }
+            finally
+            {
+                DropTables(ctx);
+            }
+        }
+
+        // A form with its head table stored as the metadata service reads it (see P015); fields "Key:s|d|l|t" (text, decimal, integer, date).
+        static void StoreForm(Context ctx, string formId, string table, string fields)
+        {
+            var info = new BusinessInfo();
+            info.Add(new Form(Appearance.FORM_KEY) { Id = formId, ElementType = 100, PkFieldName = "FID" });
+            info.Add(new HeadEntity("FBillHead") { TableName = table });
+            string columns = "FID BIGINT";
+            foreach (string spec in fields.Split(' '))
+            {
+                string key = spec.Split(':')[0], kind = spec.Split(':')[1];
+                Field field = kind == "d" ? new DecimalField() : kind == "l" ? new IntegerField() : kind == "t" ? new DateField() : (Field)new TextField();
+                field.Key = key;
+                field.FieldName = key.ToUpperInvariant();
+                field.PropertyName = key.Substring(1);
+                field.EntityKey = "FBillHead";
+                info.Add(field);
+                columns += ", " + field.FieldName + (kind == "d" ? " DECIMAL(23,10)" : kind == "l" ? " BIGINT" : kind == "t" ? " TIMESTAMP" : " VARCHAR(255)");
+            }
+            DBUtils.Execute(ctx, "CREATE TABLE IF NOT EXISTS " + table + " (" + columns + ")");
+            string xml = new DcxmlSerializer(new DomainModleDcxmlBinder(new DomainModel())).SerializeToString(new FormMetadata(info, new List<LayoutInfo>()));
+            DBUtils.Execute(ctx, "INSERT INTO T_META_OBJECTTYPE (FID, FKERNELXML) VALUES (@id, @xml)",
+                new List<SqlParam> { new SqlParam("@id", KDDbType.String, formId), new SqlParam("@xml", KDDbType.String, xml) });
+        }
+
+        static DynamicObjectType Row(string name, params string[] properties)
+        {
+            var type = new DynamicObjectType(name);
+            foreach (string property in properties)
+            {
+                string kind = property.Contains(':') ? property.Split(':')[1] : "s";
+                type.RegisterSimpleProperty(property.Split(':')[0], kind == "d" ? typeof(decimal) : kind == "l" ? typeof(long) : kind == "t" ? typeof(DateTime) : typeof(string));
+            }
+            return type;
+        }
+
+        static void Table(Context ctx, string definition, string rows)
+        {
+            DBUtils.Execute(ctx, "CREATE TABLE " + definition);
+            if (rows != null)
+                DBUtils.Execute(ctx, "INSERT INTO " + definition.Substring(0, definition.IndexOf(' ')) + " VALUES " + rows);
+        }
+
+        static void DropTables(Context ctx)
+        {
+            foreach (string table in new[] { "T_META_OBJECTTYPE", "T_BD_MATERIAL", "T_BD_MATERIALBASE", "T_BD_MATERIALINVPTY", "T_BD_MATERIALAUXPTY", "T_STK_INVENTORY", "T_BD_STOCK", "T_BD_STOCK_L",
+                "T_BD_STOCKSTATUS", "T_P078_BILLFIELDLINK", "T_P078_BUSINESSMODEL", "T_P078_LOGICUNIT", "T_P078_DATAPOLICY", "T_P078_SDDETAIL", "T_BD_UNIT", "T_PLN_RESERVELINK", "T_PLN_RESERVELINKENTRY" })
+                DBUtils.Execute(ctx, "DROP TABLE IF EXISTS " + table);
+        }
+    }
+}
