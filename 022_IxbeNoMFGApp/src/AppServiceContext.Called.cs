@@ -369,7 +369,7 @@ namespace IxbeNo.MFG.App
             {
                 return;
             }
-            DBUtils.Execute(ctx, string.Format("CREATE TABLE {0} AS SELECT * FROM {1} WHERE 1 = 0", table, source));
+            DBUtils.Execute(ctx, string.Format("CREATE TABLE {0} (LIKE {1} INCLUDING DEFAULTS)", table, source));
         }
 
         private static string Text(DynamicObject obj, string property)

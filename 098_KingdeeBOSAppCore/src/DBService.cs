@@ -18,7 +18,7 @@ namespace Kingdee.BOS.App.Core
     /// 数据库服务: the application server's batch execution and id source, over the data layer (DBUtils). It is the
     /// IDBService that 063's ServiceFactory names; keys and references of data entities go through table sequences and
     /// the ORM's data manager; members the data layer has no counterpart for (base-data sequences, schema reading,
-    /// optimisation) are not supported.
+    /// reindexing by itself) are not supported.
     /// </summary>
     public class DBService : IDBService
     {
@@ -360,7 +360,20 @@ namespace Kingdee.BOS.App.Core
 
         public string GetPrimaryKey(Context ctx, string tableName) { throw new NotSupportedException(); }
 
-        public DbOptimization GetTableOptimizationSql(Context ctx, HashSet<string> tabNames, bool indexFlag = false, bool statsFlag = false, bool fragmentflag = false) { throw new NotSupportedException(); }
+        /// <summary>
+        /// The statements that refresh the tables' statistics (PostgreSQL ANALYZE) and rebuild their indexes (REINDEX TABLE), as
+        /// asked; PostgreSQL has no index reorganising, so that list stays empty. A name that is not a plain table name is left out.
+        /// </summary>
+        public DbOptimization GetTableOptimizationSql(Context ctx, HashSet<string> tabNames, bool indexFlag = false, bool statsFlag = false, bool fragmentflag = false)
+        {
+            List<string> tables = (tabNames ?? new HashSet<string>()).Where(t => t != null && System.Text.RegularExpressions.Regex.IsMatch(t, "^[A-Za-z_][A-Za-z0-9_]*$")).ToList();
+            return new DbOptimization
+            {
+                StatisticsSql = statsFlag ? tables.ConvertAll(t => "ANALYZE " + t) : new List<string>(),
+                ReindexSql = indexFlag ? tables.ConvertAll(t => "REINDEX TABLE " + t) : new List<string>(),
+                FramentReorgnizeSql = new List<string>()
+            };
+        }
 
         public void Reindex(Context ctx, List<string> tableNames) { throw new NotSupportedException(); }
 

@@ -11,6 +11,8 @@ using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.ElementMetadata;
+using Kingdee.BOS.Core.Metadata.FieldElement;
+using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Serialization;
@@ -34,9 +36,55 @@ namespace Kingdee.BOS.App.Core
             FormMetadata form = metadata as FormMetadata;
             if (bRuntime && form != null && form.BusinessInfo != null)
             {
+                this.BindLookUpObjects(ctx, form.BusinessInfo);
                 form.BusinessInfo.GetDynamicObjectType();
             }
             return metadata;
+        }
+
+        [ThreadStatic]
+        private static HashSet<string> loadingLookUps;
+
+        /// <summary>
+        /// A base-data field names its form (LookUpObjectID) in the stored text: at a runtime load it gets that form as its
+        /// lookup object (head table, primary key, master id field) and the form's data type as its reference type, as the
+        /// SQL builder and the ORM read them. A form already being bound higher up (a form that looks itself up) is left.
+        /// </summary>
+        private void BindLookUpObjects(Context ctx, BusinessInfo info)
+        {
+            if (loadingLookUps == null)
+            {
+                loadingLookUps = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            }
+            loadingLookUps.Add(info.GetForm().Id ?? string.Empty);
+            try
+            {
+                foreach (BaseDataField field in info.GetFieldList().OfType<BaseDataField>())
+                {
+                    if (field.LookUpObject != null || string.IsNullOrWhiteSpace(field.LookUpObjectID) || loadingLookUps.Contains(field.LookUpObjectID))
+                    {
+                        continue;
+                    }
+                    FormMetadata refForm = this.Load(ctx, field.LookUpObjectID) as FormMetadata;
+                    if (refForm == null)
+                    {
+                        continue;
+                    }
+                    Form refHead = refForm.BusinessInfo.GetForm();
+                    field.LookUpObject = new LookUpObject
+                    {
+                        FormId = refHead.Id,
+                        TableName = refForm.BusinessInfo.GetEntity(0).TableName,
+                        PkFieldName = refHead.PkFieldName,
+                        MasterIdFieldName = refHead.MasterPKFieldName
+                    };
+                    field.RefFormDynamicObjectType = refForm.BusinessInfo.GetDynamicObjectType();
+                }
+            }
+            finally
+            {
+                loadingLookUps.Remove(info.GetForm().Id ?? string.Empty);
+            }
         }
 
         /// <summary>Binds by type code through the domain model, else by element name among Kingdee.BOS.Core's classes.</summary>

@@ -20,10 +20,10 @@ namespace Kingdee.BOS.App.Core
 {
     public class ViewService : IViewService
     {
-        /// <summary>The objects of the type with the given keys (keys not found are left out; no key gives none).</summary>
+        /// <summary>The objects of the type with the given keys, their references filled (keys not found are left out; no key gives none).</summary>
         public DynamicObject[] Load(Context ctx, object[] pkArray, DynamicObjectType type)
         {
-            return Read(ctx, pkArray, type, null);
+            return this.LoadWithCache(ctx, pkArray, type, true);
         }
 
         public DynamicObject[] Load4Private(Context ctx, object[] pkArray, DynamicObjectType type)

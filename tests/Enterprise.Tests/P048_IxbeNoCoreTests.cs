@@ -56,7 +56,7 @@ namespace Enterprise.Tests
         {
             SqlTableItemCollection tables = new SqlTableItemCollection
             {
-                new SqlTableItem { Name = "T_ENG_BOMCHILD", AliasName = "c", JoinTypeString = "left join", JoinOnString = "c.FID = b.FID" },
+                new SqlTableItem { Name = "T_ENG_BOMCHILD", AliasName = "c", JoinTypeString = "left join", JoinOnString = "on c.FID = b.FID" },
                 new SqlTableItem { Name = "T_ENG_BOM", AliasName = "b", IsMasterTable = true },
             };
             string from = string.Join(" ", tables.ToFromSqlString().Split(new[] { ' ', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries));

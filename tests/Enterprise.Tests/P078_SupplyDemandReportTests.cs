@@ -48,12 +48,17 @@ namespace Enterprise.Tests
                 Table(ctx, "T_BD_MATERIALAUXPTY (FMATERIALID BIGINT, FAUXPROPERTYID BIGINT, FISAFFECTPLAN CHAR(1))", null);
                 // 100 in stock 5 (stock status 7, available to MRP); none of it reserved.
                 Table(ctx, "T_STK_INVENTORY (FID VARCHAR(36), FMATERIALID BIGINT, FSTOCKORGID BIGINT, FSTOCKID BIGINT, FSTOCKSTATUSID BIGINT, FBASEQTY DECIMAL(23,10), FMTONO VARCHAR(80), FBOMID BIGINT, FAUXPROPID BIGINT, FBASEUNITID BIGINT)", "('INV1', 1001, 1, 5, 7, 100, ' ', 0, 0, 10)");
-                Table(ctx, "T_BD_STOCK (FSTOCKID BIGINT, FMASTERID BIGINT)", "(5, 5)");
-                Table(ctx, "T_BD_STOCK_L (FSTOCKID BIGINT, FLOCALEID INT, FNAME VARCHAR(80))", "(5, 2052, 'Stock 5')");
+                // 30 short in stock 6: a negative stock line is a demand (MinusStockDataPolicy, filter 'FBaseQty<0' of MRP_DP_MIS_D below).
+                DBUtils.Execute(ctx, "INSERT INTO T_STK_INVENTORY VALUES ('INV2', 1001, 1, 6, 7, -30, ' ', 0, 0, 10)");
+                Table(ctx, "T_BD_STOCK (FSTOCKID BIGINT, FMASTERID BIGINT)", "(5, 5), (6, 6)");
+                Table(ctx, "T_BD_STOCK_L (FSTOCKID BIGINT, FLOCALEID INT, FNAME VARCHAR(80))", "(5, 2052, 'Stock 5'), (6, 2052, 'Stock 6')");
                 Table(ctx, "T_BD_STOCKSTATUS (FSTOCKSTATUSID BIGINT, FAVAILABLEMRP CHAR(1))", "(7, '1')");
                 Table(ctx, "T_META_OBJECTTYPE (FID VARCHAR(36), FKERNELXML TEXT)", null);
                 // Stock on hand as a form (the negative-stock demand policy queries it).
-                StoreForm(ctx, "STK_Inventory", "T_STK_INVENTORY", "FMaterialId:l FStockOrgId:l FStockId:l FMtoNo:s FBomId:l FAuxPropId:l FBaseUnitId:l FBaseQty:d");
+                StoreForm(ctx, "STK_Inventory", "T_STK_INVENTORY", "FMaterialId:@BD_MATERIAL FStockOrgId:l FStockId:@BD_STOCK FMtoNo:s FBomId:l FAuxPropId:l FBaseUnitId:l FBaseQty:d");
+                // The base data it looks up: the material's master id and the stock's name (the demand's bill number).
+                StoreForm(ctx, "BD_MATERIAL", "T_BD_MATERIAL", "FMasterId:l FNumber:s", "FMATERIALID");
+                StoreForm(ctx, "BD_STOCK", "T_BD_STOCK", "FMasterId:l FName:n", "FSTOCKID");
                 // The MRP data models the policies read their filters from (MFGBillFieldLinkUtil): negative stock only.
                 StoreForm(ctx, "MFG_BILLFIELDLINK", "T_P078_BILLFIELDLINK", "FBillNo:s");
                 StoreForm(ctx, "MRP_BUSINESSMODEL", "T_P078_BUSINESSMODEL", "FNumber:s");
@@ -65,14 +70,16 @@ namespace Enterprise.Tests
                 // Its base unit 10: two decimals, rounded half up.
                 StoreForm(ctx, "BD_UNIT", "T_BD_UNIT", "FUNITID:l FPRECISION:l FROUNDTYPE:l");
                 DBUtils.Execute(ctx, "INSERT INTO T_BD_UNIT VALUES (10, 10, 2, 1)");
-                Table(ctx, "T_PLN_RESERVELINK (FID BIGINT)", null);
-                Table(ctx, "T_PLN_RESERVELINKENTRY (FID BIGINT, FENTRYID BIGINT, FSUPPLYINTERID VARCHAR(36), FSUPPLYFORMID VARCHAR(36), FBASEQTY DECIMAL(23,10))", null);
-                var param = new DemandSupplyStateQueryParam { BeginDate = new DateTime(2026, 1, 1), EndDate = new DateTime(2026, 1, 31), NoIncludeSS = true, SynQuery = true, ShowNoDemandMtrl = true };
+                Table(ctx, "T_PLN_RESERVELINK (FID BIGINT, FDEMANDFORMID VARCHAR(36), FDEMANDINTERID VARCHAR(36), FDEMANDENTRYID VARCHAR(36), FSRCFORMID VARCHAR(36), FSRCINTERID VARCHAR(36), FSRCENTRYID VARCHAR(36), FSRCBILLNO VARCHAR(80))", null);
+                Table(ctx, "T_PLN_RESERVELINKENTRY (FID BIGINT, FENTRYID BIGINT, FSUPPLYINTERID VARCHAR(36), FSUPPLYFORMID VARCHAR(36), FSUPPLYENTRYID VARCHAR(36), FBASEQTY DECIMAL(23,10))", null);
+                // Two periods of about a month from yesterday: negative stock is a demand of the day before the system date.
+                DateTime day = DateTime.Today.AddDays(-1);
+                var param = new DemandSupplyStateQueryParam { BeginDate = day, EndDate = day.AddDays(30), NoIncludeSS = true, SynQuery = true, ShowNoDemandMtrl = true };
                 param.OrgIds.Add(1);
                 param.MaterialNumbers.Add("P078-M1");
                 param.ClsIds.Add("1");
-                param.TimeZoneField.Add(new PLNTimeZoneField { Seq = 1, PropertyKey = "F1", Guid = "G1", BeginDate = new DateTime(2026, 1, 1), EndDate = new DateTime(2026, 1, 16) });
-                param.TimeZoneField.Add(new PLNTimeZoneField { Seq = 2, PropertyKey = "F2", Guid = "G2", BeginDate = new DateTime(2026, 1, 16), EndDate = new DateTime(2026, 2, 1) });
+                param.TimeZoneField.Add(new PLNTimeZoneField { Seq = 1, PropertyKey = "F1", Guid = "G1", BeginDate = day, EndDate = day.AddDays(15) });
+                param.TimeZoneField.Add(new PLNTimeZoneField { Seq = 2, PropertyKey = "F2", Guid = "G2", BeginDate = day.AddDays(15), EndDate = day.AddDays(31) });
 
                 // The report as 057's SupplyDemandStateSummary.FillEntry runs a synchronous query: through 119's helper, which takes
                 // ISupplyDemandStateRptService from 056's MFGServiceFactory (mapped to 078's SupplyDemandStateRptService).
@@ -88,18 +95,22 @@ namespace Enterprise.Tests
                 Assert.Equal(1001L, Convert.ToInt64(demand["MaterialId_Id"]));
                 Assert.Equal(10L, Convert.ToInt64(demand["BaseUnitId_Id"]));
                 Assert.Equal("100.00", demand["Inventory"]);
-                Assert.Equal(new[] { "0.00", "0.00", "0.00" }, new[] { demand["F1"], demand["F2"], demand["SumQty"] });
-                // The stock is the first period's supply ("total/of it stock on hand"), in the unit's two decimals.
+                // The 30 short is the first period's demand; the stock is its supply ("total/of it stock on hand"), in the unit's two decimals.
+                Assert.Equal(new[] { "30.00", "0.00", "30.00" }, new[] { demand["F1"], demand["F2"], demand["SumQty"] });
                 Assert.Equal(new[] { "100.00/100.00", "0.00", "100.00" }, new[] { supply["F1"], supply["F2"], supply["SumQty"] });
-                Assert.Equal(new[] { "100.00", "100.00" }, new[] { balance["F1"], balance["F2"] });
+                Assert.Equal(new[] { "70.00", "70.00" }, new[] { balance["F1"], balance["F2"] });
 
-                // Its detail: the stock line, all of it unreserved.
-                DynamicObject detail = Assert.Single(data.Item2[(string)demand["RowId"]]);
-                Assert.Equal("I", detail["SupplyDemand"]);
+                // Its details: the stock line, all of it unreserved, and the demand line of stock 6 (its name in the bill number column).
+                List<DynamicObject> details = data.Item2[(string)demand["RowId"]];
+                Assert.Equal(2, details.Count);
+                DynamicObject detail = details.Single(d => (string)d["SupplyDemand"] == "I");
                 Assert.Equal("STK_Inventory", detail["BillFormId_Id"]);
                 Assert.Equal("INV1", detail["InterId"]);
                 Assert.Equal(100m, (decimal)detail["SNoExcutedQty"]);
                 Assert.Equal(100m, (decimal)detail["NoReservedQty"]);
+                DynamicObject shortage = details.Single(d => (string)d["SupplyDemand"] == "D");
+                Assert.Equal(new object[] { "STK_Inventory", "INV2", "Stock 6", day }, new[] { shortage["BillFormId_Id"], shortage["InterId"], shortage["BillNo"], shortage["FDate"] });
+                Assert.Equal(new[] { 30m, 100m, 70m }, new[] { (decimal)shortage["NoExcutedQty"], (decimal)shortage["OpenningInv"], (decimal)shortage["EnddingInv"] });
             }
             finally
             {
@@ -107,23 +118,25 @@ namespace Enterprise.Tests
             }
         }
 
-        // A form with its head table stored as the metadata service reads it (see P015); fields "Key:s|d|l|t" (text, decimal, integer, date).
-        static void StoreForm(Context ctx, string formId, string table, string fields)
+        // A form with its head table stored as the metadata service reads it (see P015); fields "Key:s|d|l|t|n|@FormId" (text, decimal,
+        // integer, date, text by language in the table's _L table, base data of that form).
+        static void StoreForm(Context ctx, string formId, string table, string fields, string pk = "FID")
         {
             var info = new BusinessInfo();
-            info.Add(new Form(Appearance.FORM_KEY) { Id = formId, ElementType = 100, PkFieldName = "FID" });
+            info.Add(new Form(Appearance.FORM_KEY) { Id = formId, ElementType = 100, PkFieldName = pk });
             info.Add(new HeadEntity("FBillHead") { TableName = table });
-            string columns = "FID BIGINT";
+            string columns = pk + " BIGINT";
             foreach (string spec in fields.Split(' '))
             {
                 string key = spec.Split(':')[0], kind = spec.Split(':')[1];
-                Field field = kind == "d" ? new DecimalField() : kind == "l" ? new IntegerField() : kind == "t" ? new DateField() : (Field)new TextField();
+                Field field = kind == "d" ? new DecimalField() : kind == "l" ? new IntegerField() : kind == "t" ? new DateField() : kind == "n" ? new MultiLangTextField()
+                    : kind[0] == '@' ? new BaseDataField { LookUpObjectID = kind.Substring(1) } : (Field)new TextField();
                 field.Key = key;
                 field.FieldName = key.ToUpperInvariant();
                 field.PropertyName = key.Substring(1);
                 field.EntityKey = "FBillHead";
                 info.Add(field);
-                columns += ", " + field.FieldName + (kind == "d" ? " DECIMAL(23,10)" : kind == "l" ? " BIGINT" : kind == "t" ? " TIMESTAMP" : " VARCHAR(255)");
+                columns += ", " + field.FieldName + (kind == "d" ? " DECIMAL(23,10)" : kind == "l" || kind[0] == '@' ? " BIGINT" : kind == "t" ? " TIMESTAMP" : " VARCHAR(255)");
             }
             DBUtils.Execute(ctx, "CREATE TABLE IF NOT EXISTS " + table + " (" + columns + ")");
             string xml = new DcxmlSerializer(new DomainModleDcxmlBinder(new DomainModel())).SerializeToString(new FormMetadata(info, new List<LayoutInfo>()));

@@ -9,7 +9,7 @@ namespace Kingdee.BOS.Scripting
     /// <summary>
     /// Python脚本作用域的存储：平台扩展的内置函数（DlrInvoke类取其执行器，DelegateAppend类取其委托）
     /// 和内置函数名从内置模块取；脚本中赋值的变量先交给表达式上下文，上下文不接受的留在作用域自己的变量中；
-    /// 其余名称从上下文取。
+    /// 其余名称从上下文取（Python自身的 __名称__ 除外）。
     /// </summary>
     internal class PyDynamicMetaObject : DynamicObject
     {
@@ -41,6 +41,12 @@ namespace Kingdee.BOS.Scripting
             if (this.builtinNames.Contains(name) && this.builtinModule != null && this.builtinModule.TryGetVariable(name, out result))
             {
                 return true;
+            }
+            if (name.Length > 4 && name.StartsWith("__") && name.EndsWith("__"))
+            {
+                // Python's own names (__builtins__, __name__ ...) are the engine's: not found here, the engine takes its own.
+                result = null;
+                return false;
             }
             return this.context != null && this.context.TryGetValue(name, out result);
         }

@@ -1172,7 +1172,7 @@ namespace Kingdee.BOS.Core.SqlBuilder
             }
 
             if (field != null)
-                this.QueryInfo.SelectFields.Add(field);
+                this.QueryInfo.AddSelectedField(field);
             return field;
         }
 

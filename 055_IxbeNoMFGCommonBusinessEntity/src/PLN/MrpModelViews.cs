@@ -75,9 +75,10 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel
              set { this.DataEntity["LogicUnitId_Id"] = value; }
          }
 
-         public string Order
+         /// <summary>The row's sequence number (079 MrpModelUtil runs the rows in its ascending order).</summary>
+         public int Order
          {
-             get { return Convert.ToString(this.DataEntity["Order"]); }
+             get { return this.DataEntity["Order"] == null || this.DataEntity["Order"] is DBNull ? default(int) : Convert.ToInt32(this.DataEntity["Order"]); }
              set { this.DataEntity["Order"] = value; }
          }
 

@@ -181,8 +181,13 @@ namespace Kingdee.BOS.Orm
             return new SqlParam(name, KDDbType.StringArray, keys.Select(k => Convert.ToString(k)).ToArray());
         }
 
+        /// <summary>The value as a parameter of the property's column type; a bool stored in a text column is written "1"/"0", as reads take it back.</summary>
         private static SqlParam ValueParam(string name, DynamicSimpleProperty property, object value)
         {
+            if (value is bool && (property.DbType == DbType.String || property.DbType == DbType.StringFixedLength || property.DbType == DbType.AnsiString || property.DbType == DbType.AnsiStringFixedLength))
+            {
+                value = (bool)value ? "1" : "0";
+            }
             return new SqlParam(name, (KDDbType)property.DbType, value ?? DBNull.Value);
         }
 
@@ -437,9 +442,11 @@ namespace Kingdee.BOS.Orm
                 }
                 if (isNew || p > 0)
                 {
-                    List<SqlParam> all = new List<SqlParam>(values) { keyParam };
+                    // A column without a value takes the column's default (the product's tables give text ' ' and numbers 0), not NULL.
+                    List<SqlParam> all = values.Where(v => !(v.Value is DBNull)).ToList();
+                    all.Add(keyParam);
                     statements.Add(new KeyValuePair<string, List<SqlParam>>(string.Format("INSERT INTO {0} ({1}) VALUES ({2})", map.Parts[p].Key,
-                        string.Join(", ", columns.Concat(new[] { map.Pk.Alias })), string.Join(", ", values.Select(v => v.Name).Concat(new[] { "@PK" }))), all));
+                        string.Join(", ", columns.Concat(new[] { map.Pk.Alias })), string.Join(", ", values.Select(v => v.Value is DBNull ? "DEFAULT" : v.Name).Concat(new[] { "@PK" }))), all));
                 }
                 else if (columns.Count > 0)
                 {

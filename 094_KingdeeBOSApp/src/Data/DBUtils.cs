@@ -325,6 +325,7 @@ namespace Kingdee.BOS.App.Data
             try
             {
                 conn.Open();
+                PrepareDatabase(conn, connectionString);
             }
             catch
             {
@@ -332,6 +333,46 @@ namespace Kingdee.BOS.App.Data
                 throw;
             }
             return conn;
+        }
+
+        private static readonly HashSet<string> preparedDatabases = new HashSet<string>();
+
+        /// <summary>
+        /// Once per database in a process: the platform's SQL compares text keys with whole numbers as its databases do
+        /// (implicitly, blank text as 0, e.g. "u1.FPARENTINTERID = v1.FID" with a text column); PostgreSQL has no such
+        /// comparison, so = and &lt;&gt; of (text, bigint) and (bigint, text) are made in the current schema when missing.
+        /// </summary>
+        private static void PrepareDatabase(NpgsqlConnection conn, string connectionString)
+        {
+            lock (preparedDatabases)
+            {
+                if (preparedDatabases.Contains(connectionString))
+                {
+                    return;
+                }
+                using (NpgsqlCommand cmd = conn.CreateCommand())
+                {
+                    cmd.CommandText = @"DO $ksql$ BEGIN
+IF NOT EXISTS (SELECT 1 FROM pg_operator o JOIN pg_namespace n ON n.oid = o.oprnamespace WHERE o.oprname = '<>' AND o.oprleft = 'bigint'::regtype AND o.oprright = 'text'::regtype AND n.nspname = current_schema()) THEN
+CREATE OR REPLACE FUNCTION ksql_text_number(text) RETURNS numeric LANGUAGE sql IMMUTABLE AS $f$ SELECT CAST(COALESCE(NULLIF(TRIM($1), ''), '0') AS numeric) $f$;
+CREATE OR REPLACE FUNCTION ksql_eq_text_int8(text, bigint) RETURNS boolean LANGUAGE sql IMMUTABLE AS $f$ SELECT ksql_text_number($1) = $2 $f$;
+CREATE OR REPLACE FUNCTION ksql_eq_int8_text(bigint, text) RETURNS boolean LANGUAGE sql IMMUTABLE AS $f$ SELECT $1 = ksql_text_number($2) $f$;
+CREATE OR REPLACE FUNCTION ksql_ne_text_int8(text, bigint) RETURNS boolean LANGUAGE sql IMMUTABLE AS $f$ SELECT ksql_text_number($1) <> $2 $f$;
+CREATE OR REPLACE FUNCTION ksql_ne_int8_text(bigint, text) RETURNS boolean LANGUAGE sql IMMUTABLE AS $f$ SELECT $1 <> ksql_text_number($2) $f$;
+IF NOT EXISTS (SELECT 1 FROM pg_operator o JOIN pg_namespace n ON n.oid = o.oprnamespace WHERE o.oprname = '=' AND o.oprleft = 'text'::regtype AND o.oprright = 'bigint'::regtype AND n.nspname = current_schema()) THEN
+CREATE OPERATOR = (LEFTARG = text, RIGHTARG = bigint, FUNCTION = ksql_eq_text_int8); END IF;
+IF NOT EXISTS (SELECT 1 FROM pg_operator o JOIN pg_namespace n ON n.oid = o.oprnamespace WHERE o.oprname = '=' AND o.oprleft = 'bigint'::regtype AND o.oprright = 'text'::regtype AND n.nspname = current_schema()) THEN
+CREATE OPERATOR = (LEFTARG = bigint, RIGHTARG = text, FUNCTION = ksql_eq_int8_text); END IF;
+IF NOT EXISTS (SELECT 1 FROM pg_operator o JOIN pg_namespace n ON n.oid = o.oprnamespace WHERE o.oprname = '<>' AND o.oprleft = 'text'::regtype AND o.oprright = 'bigint'::regtype AND n.nspname = current_schema()) THEN
+CREATE OPERATOR <> (LEFTARG = text, RIGHTARG = bigint, FUNCTION = ksql_ne_text_int8); END IF;
+CREATE OPERATOR <> (LEFTARG = bigint, RIGHTARG = text, FUNCTION = ksql_ne_int8_text);
+END IF;
+EXCEPTION WHEN duplicate_function OR duplicate_object OR unique_violation THEN NULL;
+END $ksql$";
+                    cmd.ExecuteNonQuery();
+                }
+                preparedDatabases.Add(connectionString);
+            }
         }
 
         private static DbCommand CreateCommand(DbConnection conn, string strSQL, IEnumerable<SqlParam> paramList, CommandType cmdtype)
@@ -383,9 +424,13 @@ namespace Kingdee.BOS.App.Data
                     return p;
                 case KDDbType.Object:
                 case KDDbType.Udt:
-                    break;
+                    if (!(value is IEnumerable) || value is string || value is byte[])
+                    {
+                        break;
+                    }
+                    goto case KDDbType.ParameterCommon;
                 case KDDbType.ParameterCommon:
-                    // A list as an array of its items' kind: whole numbers as bigint[], anything else as varchar[].
+                    // A list (here or given as an object) as an array of its items' kind: whole numbers as bigint[], anything else as varchar[].
                     if (value is IEnumerable && !(value is string) && ((IEnumerable)value).Cast<object>().All(x => x is long || x is int || x is short))
                     {
                         p.NpgsqlDbType = NpgsqlDbType.Array | NpgsqlDbType.Bigint;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 
@@ -31,6 +32,15 @@ namespace Kingdee.BOS.App.Data
         private static readonly Regex TimestampLiteral = new Regex(@"\{\s*ts\s*('(?:[^']|'')*')\s*\}", RegexOptions.IgnoreCase);
         // T-SQL's "SELECT [DISTINCT] TOP n ..." -> "SELECT [DISTINCT] ... LIMIT n", the LIMIT at the end of that select's level.
         private static readonly Regex SelectTop = new Regex(@"\bSELECT\s+(DISTINCT\s+)?TOP\s*(?:\(\s*(\d+)\s*\)|(\d+))\s+", RegexOptions.IgnoreCase);
+        // The platform procedure "EXEC p_AlterColumn '<table>', '<column>', '<type>', 'NULL'|'NOT NULL', '<flags>', '<default literal>'"
+        // -> ALTER TABLE ... ALTER COLUMN: its type, its nullability and, when one is given, its default.
+        private static readonly Regex AlterColumnCall = new Regex(@"^\s*EXEC\s+p_AlterColumn\s+'(\w+)'\s*,\s*'(\w+)'\s*,\s*'([^']+)'\s*,\s*'(NULL|NOT\s+NULL)'\s*,\s*'[^']*'\s*,\s*'((?:[^']|'')*)'\s*$", RegexOptions.IgnoreCase);
+        // T-SQL's MERGE names the target's columns with its alias in "WHEN MATCHED THEN UPDATE SET TM.FCOL = ..."; PostgreSQL's takes them bare.
+        private static readonly Regex MergeTarget = new Regex(@"^\s*(?:/\*.*?\*/\s*)?MERGE\s+INTO\s+\w+\s+(?:AS\s+)?(?!USING\b)(\w+)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+        private static readonly Regex WhenMatched = new Regex(@"\bWHEN\s+MATCHED\b", RegexOptions.IgnoreCase);
+        private static readonly Regex BatchBlock = new Regex(@"^\s*BEGIN\s+(?!TRAN(?:SACTION)?\b|WORK\b)(.*?)\bEND\s*;?\s*$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+        private static readonly Regex SetOperator = new Regex(@"\b(?:UNION|EXCEPT|INTERSECT)\b", RegexOptions.IgnoreCase);
+        private static readonly Regex SetOperatorBefore = new Regex(@"\b(?:UNION(?:\s+ALL)?|EXCEPT|INTERSECT)\s*$", RegexOptions.IgnoreCase);
         private static readonly Regex AddColumns = new Regex(@"^(\s*ALTER\s+TABLE\s+\w+\s+ADD)\s*\(", RegexOptions.IgnoreCase);
         private static readonly Regex DollarTag = new Regex(@"\$\w*\$");
         private static readonly Regex Literal = new Regex(@"'(?:[^']|'')*'");
@@ -44,6 +54,7 @@ namespace Kingdee.BOS.App.Data
             Word(@"\bIMAGE\b", "BYTEA"),
             Word(@"\bXMLTYPE\b", "TEXT"),
             Word(@"\s+(?:NON)?CLUSTERED\b", ""),
+            Word(@"\s+WITH\s*\(\s*NOLOCK\s*\)", ""),
             Word(@"\bGETDATE\s*\(\s*\)", "CURRENT_TIMESTAMP"),
             Word(@"\bNEWID\s*\(\s*\)", "CAST(gen_random_uuid() AS VARCHAR(36))"),
             Word(@"\bLEN\s*\(", "LENGTH("),
@@ -65,6 +76,12 @@ namespace Kingdee.BOS.App.Data
             if (string.IsNullOrEmpty(sql))
             {
                 return sql;
+            }
+            Match block = BatchBlock.Match(sql);
+            if (block.Success)
+            {
+                // A batch block "begin <statement>; ... end;" is its statements: PostgreSQL has no such block outside DO.
+                sql = block.Groups[1].Value;
             }
             List<string> statements = SplitTopLevel(sql, ';');
             for (int i = 0; i < statements.Count; i++)
@@ -93,6 +110,24 @@ namespace Kingdee.BOS.App.Data
                 string query = Literal.Replace(sql.Substring(head.Index + head.Length, close - head.Index - head.Length), m => "UPPER(" + m.Value + ")");
                 conditions.Add((head.Groups[1].Success ? "NOT " : "") + "EXISTS (" + Words2Pg(query) + ")");
                 sql = sql.Substring(close + 1);
+            }
+            Match alter = AlterColumnCall.Match(sql);
+            if (alter.Success)
+            {
+                // The flags argument is not read (value without evidence of its letters' meaning): type, nullability and a
+                // given default are always set.
+                string column = " ALTER COLUMN " + alter.Groups[2].Value;
+                string defaultValue = alter.Groups[5].Value.Replace("''", "'");
+                sql = "ALTER TABLE " + alter.Groups[1].Value + column + " TYPE " + alter.Groups[3].Value + "," + column
+                    + (alter.Groups[4].Value.ToUpperInvariant() == "NULL" ? " DROP NOT NULL" : " SET NOT NULL")
+                    + (defaultValue.Length == 0 ? "" : "," + column + " SET DEFAULT " + defaultValue);
+            }
+            Match merge = MergeTarget.Match(sql);
+            Match matched = merge.Success ? WhenMatched.Match(sql) : Match.Empty;
+            if (matched.Success)
+            {
+                Regex assigned = new Regex(@"((?:\bSET|,)\s*)" + merge.Groups[1].Value + @"\.(?=\w+\s*=)", RegexOptions.IgnoreCase);
+                sql = sql.Substring(0, matched.Index) + assigned.Replace(sql.Substring(matched.Index), "$1");
             }
             sql = DeleteWithoutFrom.Replace(sql, "$1 FROM $2");
             sql = StrSplitTable.Replace(sql, "(SELECT unnest($1) AS FID)");
@@ -198,10 +233,44 @@ namespace Kingdee.BOS.App.Data
                 }
                 int end = FindClose("(" + sql.Substring(top.Index + top.Length), 0);
                 end = end < 0 ? sql.Length : top.Index + top.Length + end - 1;
+                // A branch of a UNION/EXCEPT/INTERSECT ends at the next set operator of its level, and is put in parentheses:
+                // PostgreSQL would read a bare LIMIT there as the whole set's.
+                Match setOperator = SetOperator.Match(sql, top.Index + top.Length);
+                while (setOperator.Success && setOperator.Index < end && (Depth(sql, top.Index + top.Length, setOperator.Index) != 0
+                    || literals.Cast<Match>().Any(l => setOperator.Index > l.Index && setOperator.Index < l.Index + l.Length)))
+                {
+                    setOperator = setOperator.NextMatch();
+                }
+                bool branch = SetOperatorBefore.IsMatch(sql.Substring(0, top.Index)) || (setOperator.Success && setOperator.Index < end);
+                end = setOperator.Success && setOperator.Index < end ? setOperator.Index : end;
                 string rows = top.Groups[2].Success ? top.Groups[2].Value : top.Groups[3].Value;
-                sql = sql.Substring(0, top.Index) + "SELECT " + top.Groups[1].Value + sql.Substring(top.Index + top.Length, end - top.Index - top.Length).TrimEnd()
-                    + " LIMIT " + rows + " " + sql.Substring(end);
+                sql = sql.Substring(0, top.Index) + (branch ? "(" : "") + "SELECT " + top.Groups[1].Value + sql.Substring(top.Index + top.Length, end - top.Index - top.Length).TrimEnd()
+                    + " LIMIT " + rows + (branch ? ")" : "") + " " + sql.Substring(end);
             }
+        }
+
+        /// <summary>The parentheses opened (less those closed) between from and to, quotes skipped.</summary>
+        private static int Depth(string sql, int from, int to)
+        {
+            int depth = 0;
+            for (int i = from; i < to; i++)
+            {
+                char c = sql[i];
+                if (c == '\'')
+                {
+                    int close = sql.IndexOf('\'', i + 1);
+                    i = close < 0 ? to : close;
+                }
+                else if (c == '(')
+                {
+                    depth++;
+                }
+                else if (c == ')')
+                {
+                    depth--;
+                }
+            }
+            return depth;
         }
 
         /// <summary>The index of the parenthesis closing the one at open (quotes skipped), or -1.</summary>

@@ -8,6 +8,7 @@ using Kingdee.BOS.Contracts;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.SqlBuilder;
 using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.Util;
 
 namespace Kingdee.BOS.App.Core.Query
 {
@@ -84,15 +85,87 @@ namespace Kingdee.BOS.App.Core.Query
             return query;
         }
 
-        /// <summary>DynamicSqlBuilder with its table aliases readable.</summary>
+        /// <summary>
+        /// DynamicSqlBuilder over the parameter's select items, with its table aliases readable: each item is written as
+        /// "&lt;column, base-data property, expression or constant&gt; As &lt;its name&gt;" (an item without "as" keeps the field's column
+        /// name, a base-data property "Field_Property", a constant or expression the name its item made; a field or property that
+        /// the form does not know is left out, as the builder leaves out an unknown key). Fields named by
+        /// properties and expressions are resolved here, before the builder writes its joins; a base-data property that
+        /// the field does not list is read from the base-data form's metadata.
+        /// </summary>
         private class ClauseBuilder : DynamicSqlBuilder
         {
+            private readonly List<KeyValuePair<string, string>> selectList = new List<KeyValuePair<string, string>>();
+
             public ClauseBuilder(Context context, Kingdee.BOS.Core.Metadata.QueryElement.QueryInfo queryInfo, string filterCondition, string orderByCondition, List<SelectorItemInfo> selectedFields)
                 : base(context, queryInfo, filterCondition, orderByCondition, selectedFields)
             {
+                HashSet<string> names = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+                foreach (SelectorItemInfo item in selectedFields)
+                {
+                    string column;
+                    string name = item.PropertyName;
+                    if (item is SelectorConstItemInfo)
+                    {
+                        column = item.Key;
+                    }
+                    else if (item is SelectorDialectItemInfo)
+                    {
+                        column = ((SelectorDialectItemInfo)item).GetSelectString();
+                    }
+                    else if (item is SelectorExprItemInfo)
+                    {
+                        column = this.GetRealExpress(item.Key);
+                    }
+                    else if (item is SelectorRefItemInfo)
+                    {
+                        column = this.GetRealName(item.GetSelectFieldKey());
+                        if (this.QueryInfo.GetSelectField(item.GetSelectFieldKey()) == null)
+                        {
+                            continue;
+                        }
+                    }
+                    else
+                    {
+                        Kingdee.BOS.Core.Metadata.QueryElement.SelectField field = this.QueryInfo.GetSelectField(item.Key);
+                        if (field == null)
+                        {
+                            continue;
+                        }
+                        column = field.GetSelectFieldNameNoAs();
+                        if (StringUtils.EqualsIgnoreCase(name, item.Key))
+                        {
+                            name = field.FieldName;
+                        }
+                    }
+                    if (names.Add(name))
+                    {
+                        this.selectList.Add(new KeyValuePair<string, string>(column, name));
+                    }
+                }
             }
 
             public Dictionary<string, string> TableAliases { get { return this.DicTableAlias; } }
+
+            protected override void BuildSQLSelect()
+            {
+                this.SQLSelect = string.Join(",", this.selectList.ConvertAll(p => p.Key + " As " + p.Value));
+                this.SQLFields = string.Join(",", this.selectList.ConvertAll(p => p.Value));
+            }
+
+            protected override BusinessInfo LoadRefBusinessInfo(string refFormId)
+            {
+                IMetaDataService metaDataService = ServiceFactory.GetMetaDataService(this.Context);
+                try
+                {
+                    FormMetadata metadata = metaDataService.Load(this.Context, refFormId) as FormMetadata;
+                    return metadata == null ? null : metadata.BusinessInfo;
+                }
+                finally
+                {
+                    ServiceFactory.CloseService(metaDataService);
+                }
+            }
         }
 
         private static BusinessInfo LoadInfo(Context ctx, QueryBuilderParemeter para)
@@ -128,7 +201,7 @@ namespace Kingdee.BOS.App.Core.Query
                     ServiceFactory.CloseService(metaDataService);
                 }
             }
-            DynamicSqlBuilder builder = new DynamicSqlBuilder(ctx, info.GetQueryInfo(), para.FilterClauseWihtKey, para.OrderByClauseWihtKey, para.SelectItems);
+            DynamicSqlBuilder builder = new ClauseBuilder(ctx, info.GetQueryInfo(), para.FilterClauseWihtKey, para.OrderByClauseWihtKey, para.SelectItems);
             string sql = builder.BuildSqlForQuery();
             if (string.IsNullOrEmpty(sql))
             {

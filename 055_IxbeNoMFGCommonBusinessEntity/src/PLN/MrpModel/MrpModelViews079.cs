@@ -52,9 +52,10 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel
                 set { this.DataEntity["DataPolicyId_Id"] = value; }
             }
 
-            public string Order
+            /// <summary>The row's sequence number (079 MrpModelUtil runs the rows in its ascending order).</summary>
+            public int Order
             {
-                get { return Convert.ToString(this.DataEntity["Order"]); }
+                get { return this.DataEntity["Order"] == null || this.DataEntity["Order"] is DBNull ? default(int) : Convert.ToInt32(this.DataEntity["Order"]); }
                 set { this.DataEntity["Order"] = value; }
             }
 
@@ -613,10 +614,26 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel
             set { this.DataEntity["StartDate"] = value; }
         }
 
+        /// <summary>
+        /// The supply source's id. The view wraps the scope query's rows (SupplyManagerId is the id) and the calc bill's
+        /// material rows (SupplyManagerId is the base-data object, SupplyManagerId_Id its id): the id property is read where the row has it.
+        /// </summary>
         public long SupplyManagerId
         {
-            get { return this.DataEntity["SupplyManagerId"] == null || this.DataEntity["SupplyManagerId"] is DBNull ? default(long) : Convert.ToInt64(this.DataEntity["SupplyManagerId"]); }
-            set { this.DataEntity["SupplyManagerId"] = value; }
+            get
+            {
+                object value;
+                if (!this.DataEntity.TryGetValue("SupplyManagerId_Id", out value))
+                {
+                    value = this.DataEntity["SupplyManagerId"];
+                }
+                return value == null || value is DBNull ? default(long) : Convert.ToInt64(value);
+            }
+            set
+            {
+                object id;
+                this.DataEntity[this.DataEntity.TryGetValue("SupplyManagerId_Id", out id) ? "SupplyManagerId_Id" : "SupplyManagerId"] = value;
+            }
         }
 
         public long WorkCalId

@@ -97,7 +97,7 @@ namespace IxbeNo.Core.MFG.EntityHelper.SqlMeta
         public string JoinTypeString { get; set; }
 
         /// <summary>
-        /// The join condition (without "on")
+        /// The join condition with its own "on", as written after the table (e.g. "on t1.FID=t2.FID")
         /// </summary>
         public string JoinOnString { get; set; }
 
@@ -129,7 +129,7 @@ namespace IxbeNo.Core.MFG.EntityHelper.SqlMeta
                 {
                     continue;
                 }
-                sb.AppendFormat(" {0} {1} on {2} \r\n", item.JoinTypeString, item, string.IsNullOrWhiteSpace(item.JoinOnString) ? "1=1" : item.JoinOnString);
+                sb.AppendFormat(" {0} {1} {2} \r\n", item.JoinTypeString, item, item.JoinOnString);
             }
             return sb.ToString();
         }
