@@ -1,12 +1,14 @@
 // Stand-in for the ENG application server's work-calendar service (IxbeNo.MFG.ENG.App.Core is not in the tree; 056's
 // MFGServiceFactory maps ICalendarService to this class). It reads the work calendars stored in T_ENG_WORKCAL (one per
-// owner: FCALUSERTYPE/FCALUSERID, approved and in use) and their days in T_ENG_WORKCALFULLDATA (FDAY, FISWORKTIME), the
-// tables 078's reports read. Only organisations' calendars are read ('ORG_Organizations', as 078 names them).
+// owner: FCALUSERTYPE/FCALUSERID, approved and in use), the table 078's reports read, and moves dates by working days through
+// 022's calendar helper (the stored ENG_WorkCalCustom form). Only organisations' calendars are read ('ORG_Organizations', as
+// 078 names them).
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using IxbeNo.Core.MFG.ENG.Calendar;
 using IxbeNo.Core.MFG.EnumConst;
+using IxbeNo.MFG.App;
 using IxbeNo.MFG.Contracts.ENG;
 using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
@@ -42,11 +44,11 @@ namespace IxbeNo.MFG.ENG.App.Core
         }
 
         /// <summary>
-        /// Each row's date moved by its DayInterval working days of its calendar (later when IsForwardCalc, else earlier; 0 moves
-        /// a day off work to the next working day that way). The calendar is the row's CalId, else its owner's (CalRefId of
-        /// CalRefIdType), else its main organisation's; without one the days are calendar days, as the calendar helpers take
-        /// a date without a calendar. A date earlier than the system date becomes the system date when the row asks so. A
-        /// calendar that ends before the count is reached fails that row.
+        /// Each row's date moved by its DayInterval working days of its calendar (later when IsForwardCalc, else earlier; a day
+        /// off work counts from the next working day that way), through 022's calendar helper over the stored work calendar.
+        /// The calendar is the row's CalId, else its owner's (CalRefId of CalRefIdType), else its main organisation's; without
+        /// one the days are calendar days, as the calendar helpers take a date without a calendar. A date earlier than the
+        /// system date becomes the system date when the row asks so. A date the calendar does not hold fails that row.
         /// </summary>
         public Dictionary<long, CalendarCalcResultRowInfo> CalculateWorkCalendarDate(Context ctx, List<CalendarCalcRowInfo> rows)
         {
@@ -56,7 +58,6 @@ namespace IxbeNo.MFG.ENG.App.Core
                 return results;
             }
             WorkCalTreeData tree = null;
-            Dictionary<long, List<DateTime>> workDays = new Dictionary<long, List<DateTime>>();
             foreach (CalendarCalcRowInfo row in rows)
             {
                 long calId = row.CalId;
@@ -76,14 +77,7 @@ namespace IxbeNo.MFG.ENG.App.Core
                 }
                 else
                 {
-                    List<DateTime> days;
-                    if (!workDays.TryGetValue(calId, out days))
-                    {
-                        days = DBUtils.ExecuteDynamicObject(ctx, "SELECT FDAY FROM T_ENG_WORKCALFULLDATA WHERE FID = @FID AND FISWORKTIME = '1' ORDER BY FDAY", null, null, System.Data.CommandType.Text,
-                            new SqlParam("@FID", KDDbType.Int64, calId)).Select(d => Convert.ToDateTime(d["FDAY"]).Date).Distinct().ToList();
-                        workDays[calId] = days;
-                    }
-                    date = MoveByWorkDays(days, row.DateTime, row.DayInterval, step);
+                    date = MFGCalendarHelperUtil.GetWorkDate(ctx, row.DateTime, step * row.DayInterval, calId, null, step < 0);
                 }
                 if (date == null)
                 {
@@ -103,25 +97,6 @@ namespace IxbeNo.MFG.ENG.App.Core
                 results[row.RefRowIndex] = result;
             }
             return results;
-        }
-
-        /// <summary>The working day count days from the date's day (its time of day kept); null when the calendar runs out.</summary>
-        private static DateTime? MoveByWorkDays(List<DateTime> days, DateTime date, int count, int step)
-        {
-            int index = days.BinarySearch(date.Date);
-            if (index < 0)
-            {
-                // Off work: the next working day that way counts as the first one.
-                index = ~index;
-                index = step > 0 ? index : index - 1;
-                count = Math.Max(count - 1, 0);
-            }
-            index += step * count;
-            if (index < 0 || index >= days.Count)
-            {
-                return null;
-            }
-            return days[index] + date.TimeOfDay;
         }
 
         // The members below have no caller on the paths that run here; they say so when called.
