@@ -202,7 +202,7 @@ namespace IxbeNo.MFG.App
         /// </summary>
         /// <param name="inStockOrgIds">入库组织</param>
         /// <returns></returns>
-        private List<DynamicObject> GetInstockDatas(Context ctx, List<long> inStockOrgIds)
+        public List<DynamicObject> GetInstockDatas(Context ctx, List<long> inStockOrgIds, string instockDateRange = "1")
         {
             List<DynamicObject> instockObjs = new List<DynamicObject>();
             if (inStockOrgIds.IsEmpty())
@@ -221,7 +221,7 @@ namespace IxbeNo.MFG.App
             // Only receipts whose production order line is in status 3, 4 or 5 are considered.
             builder.AppendLine("  INNER JOIN T_PRD_MOENTRY_A TRA ON TRA.FENTRYID=INSE.FMOENTRYID AND TRA.FSTATUS IN ('3','4','5') ");
             //获取满足入库单据日期条件
-            string rangeDate = this.GetInstockDateRange(ctx, "1");
+            string rangeDate = this.GetInstockDateRange(ctx, instockDateRange);
             if (!rangeDate.IsNullOrEmptyOrWhiteSpace())
             {
                 builder.AppendFormat(" WHERE {0}", rangeDate).AppendLine();

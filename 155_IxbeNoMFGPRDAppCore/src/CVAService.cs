@@ -57,7 +57,9 @@ namespace IxbeNo.MFG.PRD.App.Core
     {
         public IOperationResult GetStockEntityData(Context ctx, CVAFilterOption filterOption)
         {
-            throw PRDAppCoreErrors.NotWritten("ICVAService.GetStockEntityData");
+            // 080's CVAEdit reads stock, count, variance, available and to-amortise quantities of a backflush variance row;
+            // computing them is the variance-analysis engine, in no part.
+            throw PRDAppCoreErrors.EngineNotInTree("ICVAService.GetStockEntityData", "backflush variance analysis");
         }
 
         public IOperationResult GetProMaterialIds(Context ctx, List<string> moEntryIds)
@@ -108,12 +110,26 @@ INNER JOIN TABLE(fn_StrSplit(@IDS, ',', 1)) SP ON SP.FID = M.FMATERIALID";
 
         public IOperationResult GetMOEntityData(Context ctx, CVAFilterOption filterOption)
         {
-            throw PRDAppCoreErrors.NotWritten("ICVAService.GetMOEntityData");
+            throw PRDAppCoreErrors.EngineNotInTree("ICVAService.GetMOEntityData", "backflush variance analysis");
         }
 
         public DynamicObjectCollection GetTargetBills(Context ctx, List<long> mtlIds)
         {
-            throw PRDAppCoreErrors.NotWritten("ICVAService.GetTargetBills");
+            // The feed and return rows already made from the given variance rows (source PRD_CVA, as the pick and return rows
+            // name their source business rows); 080's CVAEdit refuses to build again when there are any (FBILLNO).
+            if (mtlIds == null || mtlIds.Count == 0)
+            {
+                return new DynamicObjectCollection(null);
+            }
+            string sql = @"SELECT F.FBILLNO, A.FENTRYID FROM T_PRD_FEEDMTRLDATA_A A INNER JOIN T_PRD_FEEDMTRLDATA E ON E.FENTRYID = A.FENTRYID
+            INNER JOIN T_PRD_FEEDMTRL F ON F.FID = E.FID INNER JOIN TABLE(fn_StrSplit(@IDS, ',', 1)) SP ON SP.FID = A.FSRCBIZENTRYID
+            WHERE UPPER(A.FSRCBIZBILLTYPE) = 'PRD_CVA'
+            UNION ALL
+            SELECT R.FBILLNO, A.FENTRYID FROM T_PRD_RETURNMTRLENTRY_A A INNER JOIN T_PRD_RETURNMTRLENTRY E ON E.FENTRYID = A.FENTRYID
+            INNER JOIN T_PRD_RETURNMTRL R ON R.FID = E.FID INNER JOIN TABLE(fn_StrSplit(@IDS, ',', 1)) SP ON SP.FID = A.FSRCBIZENTRYID
+            WHERE UPPER(A.FSRCBIZBILLTYPE) = 'PRD_CVA'";
+            return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, System.Data.CommandType.Text,
+                new SqlParam("@IDS", KDDbType.udt_inttable, mtlIds.Distinct().ToArray()));
         }
 
         public IOperationResult BuildFeedMtrlBill(Context ctx, CVAConvertOption convertOption)

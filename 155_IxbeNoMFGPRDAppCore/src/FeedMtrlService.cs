@@ -69,22 +69,29 @@ namespace IxbeNo.MFG.PRD.App.Core
 
         public DynamicObjectCollection GetFeedEntryIdsByPrdEntryIdsForTransfer(Context ctx, List<long> prdEntryList)
         {
-            throw PRDAppCoreErrors.NotWritten("IFeedMtrlService.GetFeedEntryIdsByPrdEntryIdsForTransfer");
+            // Feed rows made by the given month-end transfer rows (source PRD_MonEndTransfer), as the pick and return services read theirs.
+            if (prdEntryList == null || prdEntryList.Count == 0)
+            {
+                return new DynamicObjectCollection(null);
+            }
+            string sql = @"SELECT A.FENTRYID, A.FSRCBIZENTRYID FROM T_PRD_FEEDMTRLDATA_A A INNER JOIN TABLE(fn_StrSplit(@IDS, ',', 1)) SP ON SP.FID = A.FSRCBIZENTRYID WHERE A.FSRCBIZBILLTYPE = 'PRD_MonEndTransfer'";
+            return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, System.Data.CommandType.Text,
+                new SqlParam("@IDS", KDDbType.udt_inttable, prdEntryList.Distinct().ToArray()));
         }
 
         public List<DynamicObject> GetPPBOMDatasByFeedData(Context ctx, List<DynamicObject> listBaseDatas, DynamicObject dataObject)
         {
-            throw PRDAppCoreErrors.NotWritten("IFeedMtrlService.GetPPBOMDatasByFeedData");
+            return PRDBills.PPBomHeadsByOrderRows(ctx, listBaseDatas, dataObject).ToList();
         }
 
         public DynamicObjectCollection GetFeedMtrlSerialInfo(Context ctx, List<long> entryId)
         {
-            throw PRDAppCoreErrors.NotWritten("IFeedMtrlService.GetFeedMtrlSerialInfo");
+            throw PRDAppCoreErrors.NotInTree("IFeedMtrlService.GetFeedMtrlSerialInfo", PRDAppCoreErrors.SerialCallersNotInTree);
         }
 
         public DynamicObjectCollection GetFeedMtrlUnAppSerialInfo(Context ctx, List<long> srcEntryId)
         {
-            throw PRDAppCoreErrors.NotWritten("IFeedMtrlService.GetFeedMtrlUnAppSerialInfo");
+            throw PRDAppCoreErrors.NotInTree("IFeedMtrlService.GetFeedMtrlUnAppSerialInfo", PRDAppCoreErrors.SerialCallersNotInTree);
         }
     }
 }

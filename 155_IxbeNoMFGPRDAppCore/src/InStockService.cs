@@ -69,27 +69,38 @@ namespace IxbeNo.MFG.PRD.App.Core
 
         public DynamicObjectCollection GetDatasByMOSendRowIds(Context ctx, List<string> sourceRowIds)
         {
-            throw PRDAppCoreErrors.NotWritten("IInStockService.GetDatasByMOSendRowIds");
+            // In-stock rows made by the direct-sending rows (080 MoDirectSending reads FSENDROWID, FSRCENTRYID, FINSTOCKTYPE,
+            // FBASEPRDREALQTY). The send-row column on the in-stock row is named after the key the caller reads; a guess.
+            if (sourceRowIds == null || sourceRowIds.Count == 0)
+            {
+                return new DynamicObjectCollection(null);
+            }
+            string sql = @"SELECT E.FENTRYID, E.FSENDROWID, E.FSRCENTRYID, E.FINSTOCKTYPE, E.FBASEPRDREALQTY FROM T_PRD_INSTOCKENTRY E
+            INNER JOIN TABLE(fn_StrSplit(@IDS, ',', 3)) SP ON SP.FID = E.FSENDROWID ORDER BY E.FENTRYID";
+            return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, System.Data.CommandType.Text,
+                new SqlParam("@IDS", KDDbType.udt_varchartable, sourceRowIds.Where(o => !string.IsNullOrWhiteSpace(o)).Distinct().ToArray()));
         }
 
         public List<string> GetCanScanSerials(Context ctx, DynamicObject instockEntry, DynamicObject moBillTypePara)
         {
-            throw PRDAppCoreErrors.NotWritten("IInStockService.GetCanScanSerials");
+            // 080's InStockEdit checks scanned numbers against those confirmed upstream on the order or its reports for the row's
+            // in-stock type; the report's serial table and that type rule stand in no file.
+            throw PRDAppCoreErrors.NotInTree("IInStockService.GetCanScanSerials", "the report's serial table and the rule that matches a serial to the in-stock row's type");
         }
 
         public DynamicObjectCollection GetMoRptToInStkSNInfo(Context ctx, List<long> entryIds, List<string> instockTypes)
         {
-            throw PRDAppCoreErrors.NotWritten("IInStockService.GetMoRptToInStkSNInfo");
+            throw PRDAppCoreErrors.NotInTree("IInStockService.GetMoRptToInStkSNInfo", PRDAppCoreErrors.SerialCallersNotInTree);
         }
 
         public DynamicObjectCollection GetMoRptToInStkSNInfo(Context ctx, List<long> entryIds)
         {
-            throw PRDAppCoreErrors.NotWritten("IInStockService.GetMoRptToInStkSNInfo");
+            throw PRDAppCoreErrors.NotInTree("IInStockService.GetMoRptToInStkSNInfo", PRDAppCoreErrors.SerialCallersNotInTree);
         }
 
         public DynamicObjectCollection GetMoToInStkSNInfo(Context ctx, List<long> entryIds)
         {
-            throw PRDAppCoreErrors.NotWritten("IInStockService.GetMoToInStkSNInfo");
+            throw PRDAppCoreErrors.NotInTree("IInStockService.GetMoToInStkSNInfo", PRDAppCoreErrors.SerialCallersNotInTree);
         }
     }
 }

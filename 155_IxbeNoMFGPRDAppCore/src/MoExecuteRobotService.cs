@@ -57,17 +57,30 @@ namespace IxbeNo.MFG.PRD.App.Core
     {
         public List<DynamicObject> GetInstockDatas(Context ctx, MoExecuteRobotOption option)
         {
-            throw PRDAppCoreErrors.NotWritten("IMoExecuteRobotService.GetInstockDatas");
+            // The audited in-stock rows to backflush of the organisations in the date range: 022's backflush schedule reads them
+            // (PrdMoBackFlushImpPlanService.GetInstockDatas), the robot hands on its own range.
+            return new IxbeNo.MFG.App.PrdMoBackFlushImpPlanService().GetInstockDatas(ctx, option.instockIds ?? new List<long>(), option.instockDateRange) ?? new List<DynamicObject>();
         }
 
         public List<DynamicObject> GetMoDatas(Context ctx, MoExecuteRobotOption option)
         {
-            throw PRDAppCoreErrors.NotWritten("IMoExecuteRobotService.GetMoDatas");
+            // The order rows to finish in the organisations by the quantity rule: 022's backflush schedule reads them.
+            return new IxbeNo.MFG.App.PrdMoBackFlushImpPlanService().GetMoDatas(ctx, option.prdOrgIds ?? new List<long>(), option.qtyRange) ?? new List<DynamicObject>();
         }
 
         public List<DynamicObject> GetMoCloseDatas(Context ctx, MoExecuteRobotOption option)
         {
-            throw PRDAppCoreErrors.NotWritten("IMoExecuteRobotService.GetMoCloseDatas");
+            // The order rows to close in the organisations by the quantity rule (022's backflush schedule reads them), kept to the
+            // robot's row states (comma list) when it names some.
+            List<DynamicObject> rows = new IxbeNo.MFG.App.PrdMoBackFlushImpPlanService().GetMoCloseDatas(ctx, option.cPrgOrgIds ?? new List<long>(), option.cQtyRange) ?? new List<DynamicObject>();
+            List<string> states = (option.moStatus ?? "").Split(',').Select(o => o.Trim()).Where(o => o.Length > 0).ToList();
+            if (states.Count == 0 || rows.Count == 0)
+            {
+                return rows;
+            }
+            HashSet<long> kept = new HashSet<long>(new MOService().GetMoEntryStatus(ctx, rows.Select(r => Convert.ToInt64(r["FENTRYID"])).ToList())
+                .Where(o => states.Contains(Convert.ToString(o["FSTATUS"]))).Select(o => Convert.ToInt64(o["FENTRYID"])));
+            return rows.Where(r => kept.Contains(Convert.ToInt64(r["FENTRYID"]))).ToList();
         }
     }
 }

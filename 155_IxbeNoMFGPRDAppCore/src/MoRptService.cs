@@ -83,7 +83,8 @@ namespace IxbeNo.MFG.PRD.App.Core
 
         public DynamicObjectCollection GetSerialInfoFromPrdSerialMaster(Context ctx, List<long> orgIds, List<long> materialMasterIds)
         {
-            throw PRDAppCoreErrors.NotWritten("IMoRptService.GetSerialInfoFromPrdSerialMaster");
+            // 080 reads the production-trace serial master (FNUMBER, FMATERIALID, FORGID); its table stands in no file.
+            throw PRDAppCoreErrors.NotInTree("IMoRptService.GetSerialInfoFromPrdSerialMaster", "the production-trace serial master table");
         }
 
         public DynamicObjectCollection GetSerialStatus(Context ctx, List<long> orgIds, List<string> serialList, List<long> matIds)
@@ -98,22 +99,24 @@ namespace IxbeNo.MFG.PRD.App.Core
 
         public DynamicObjectCollection GetSerialInfoForPrdTrace(Context ctx, List<long> orgIds, List<string> serialNos, List<long> materialMasterIds)
         {
-            throw PRDAppCoreErrors.NotWritten("IMoRptService.GetSerialInfoForPrdTrace");
+            throw PRDAppCoreErrors.NotInTree("IMoRptService.GetSerialInfoForPrdTrace", "the production-trace serial master table");
         }
 
         public DynamicObjectCollection GetMoRptSerialNos(Context ctx, List<long> materialIDList, List<string> serialNos)
         {
-            throw PRDAppCoreErrors.NotWritten("IMoRptService.GetMoRptSerialNos");
+            // 080's PRDReportBillEdit reads the numbers already on reports (FMATERIALID, FINSPECTRESULT, FSTATUS); the report's
+            // serial table stands in no file.
+            throw PRDAppCoreErrors.NotInTree("IMoRptService.GetMoRptSerialNos", "the report's serial table");
         }
 
         public DynamicObjectCollection GetSerialNosByMtrl(Context ctx, List<long> materialId, List<long> orgId, List<string> stackStatus)
         {
-            throw PRDAppCoreErrors.NotWritten("IMoRptService.GetSerialNosByMtrl");
+            throw PRDAppCoreErrors.NotInTree("IMoRptService.GetSerialNosByMtrl", PRDAppCoreErrors.SerialCallersNotInTree);
         }
 
         public DynamicObjectCollection GetMoRptSerialNosByMtrl(Context ctx, long materialId)
         {
-            throw PRDAppCoreErrors.NotWritten("IMoRptService.GetMoRptSerialNosByMtrl");
+            throw PRDAppCoreErrors.NotInTree("IMoRptService.GetMoRptSerialNosByMtrl", PRDAppCoreErrors.SerialCallersNotInTree);
         }
     
 

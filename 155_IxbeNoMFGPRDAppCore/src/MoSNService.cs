@@ -100,12 +100,41 @@ INNER JOIN TABLE(fn_StrSplit(@ORGIDS, ',', 1)) SO ON SO.FID = M.FUSEORGID";
 
         public void DeleteSerialIdForCloseNoSave(Context ctx, Dictionary<long, List<string>> serialNos, long orgId)
         {
-            throw PRDAppCoreErrors.NotWritten("IMoSNService.DeleteSerialIdForCloseNoSave");
+            // 080's MoSNEdit / PRDReportBillEdit close without saving: the numbers they made in the serial master (keyed by
+            // material master id, for serial-managed materials) go again, unless a bill already traces them (T_BD_SERIALBILLTRACE).
+            if (serialNos == null)
+            {
+                return;
+            }
+            foreach (KeyValuePair<long, List<string>> item in serialNos)
+            {
+                List<string> numbers = (item.Value ?? new List<string>()).Where(o => !string.IsNullOrWhiteSpace(o)).Distinct().ToList();
+                if (numbers.Count == 0)
+                {
+                    continue;
+                }
+                string select = @"SELECT T0.FSERIALID FROM T_BD_SERIALMASTER T0 INNER JOIN T_BD_SERIALMASTERORG T1 ON T1.FSERIALID = T0.FSERIALID
+            INNER JOIN TABLE(fn_StrSplit(@SNS, ',', 2)) SS ON SS.FID = T0.FNUMBER
+            WHERE T0.FMATERIALID = @MATID AND T1.FORGID = @ORGID AND NOT EXISTS (SELECT 1 FROM T_BD_SERIALBILLTRACE TR WHERE TR.FSERIALID = T0.FSERIALID)";
+                long[] ids = DBUtils.ExecuteDynamicObject(ctx, select, null, null, System.Data.CommandType.Text,
+                    new SqlParam("@SNS", KDDbType.udt_varchartable, numbers.ToArray()), new SqlParam("@MATID", KDDbType.Int64, item.Key),
+                    new SqlParam("@ORGID", KDDbType.Int64, orgId)).Select(o => Convert.ToInt64(o["FSERIALID"])).ToArray();
+                if (ids.Length == 0)
+                {
+                    continue;
+                }
+                foreach (string table in new[] { "T_BD_SERIALMASTERORG", "T_BD_SERIALMASTER" })
+                {
+                    DBUtils.Execute(ctx, string.Format("DELETE FROM {0} WHERE FSERIALID IN (SELECT SP.FID FROM TABLE(fn_StrSplit(@IDS, ',', 1)) SP)", table),
+                        new List<SqlParam> { new SqlParam("@IDS", KDDbType.udt_inttable, ids) });
+                }
+            }
         }
 
         public void DeleteSerialIdForPrdCloseNoSave(Context ctx, Dictionary<long, List<string>> serialNos, long orgId)
         {
-            throw PRDAppCoreErrors.NotWritten("IMoSNService.DeleteSerialIdForPrdCloseNoSave");
+            // As DeleteSerialIdForCloseNoSave, for the production-trace numbers; their serial master table stands in no file.
+            throw PRDAppCoreErrors.NotInTree("IMoSNService.DeleteSerialIdForPrdCloseNoSave", "the production-trace serial master table");
         }
 
         public DynamicObjectCollection GetMoSNInfo(Context ctx, List<long> entryIds)
@@ -115,7 +144,7 @@ INNER JOIN TABLE(fn_StrSplit(@ORGIDS, ',', 1)) SO ON SO.FID = M.FUSEORGID";
 
         public DynamicObjectCollection GetMoSerialNosByMtrl(Context ctx, long materialId)
         {
-            throw PRDAppCoreErrors.NotWritten("IMoSNService.GetMoSerialNosByMtrl");
+            throw PRDAppCoreErrors.NotInTree("IMoSNService.GetMoSerialNosByMtrl", PRDAppCoreErrors.SerialCallersNotInTree);
         }
     }
 }

@@ -123,7 +123,9 @@ WHERE UPPER(A.FSRCBIZBILLTYPE) = 'PRD_MOVEMTRL' ORDER BY E.FENTRYID", selectRows
 
         public void RefreshCanMoveQtyAndMoveQty(Context ctx, DynamicObject dataObject)
         {
-            throw PRDAppCoreErrors.NotWritten("IMoveMtrlService.RefreshCanMoveQtyAndMoveQty");
+            // The movable quantity of a move bill's rows follows from the stock at its WIP places; recomputing it is the stock
+            // availability engine, in no part.
+            throw PRDAppCoreErrors.EngineNotInTree("IMoveMtrlService.RefreshCanMoveQtyAndMoveQty", "stock availability recomputation");
         }
 
         public IOperationResult DoMoveMtrlWithReturn(Context ctx, DynamicObject dataObject, BulkMoveMtrlParam bulkMoveMtrlParam)

@@ -57,27 +57,40 @@ namespace IxbeNo.MFG.PRD.App.Core
     {
         public void SetReplaceGroupValue(Context ctx, List<DynamicObject> entryDatas)
         {
-            throw PRDAppCoreErrors.NotWritten("IPPBOGaldeRo.SetReplaceGroupValue");
+            // 022's MFGBomHelperUtil numbers the replace groups of BOM-like rows (ReplaceGroup); material-list rows are numbered the same way.
+            IxbeNo.MFG.App.MFGBomHelperUtil.SetReplaceGroupValue(ctx, entryDatas);
         }
 
         public List<DynamicObject> RefreshInvetoryDatasForBackFlush(Context ctx, List<long> ppBomEntryIds)
         {
-            throw PRDAppCoreErrors.NotWritten("IPPBOGaldeRo.RefreshInvetoryDatasForBackFlush");
+            throw PRDAppCoreErrors.EngineNotInTree("IPPBOGaldeRo.RefreshInvetoryDatasForBackFlush", "stock availability recomputation");
         }
 
         public DynamicObjectCollection GetPPBOMEntryDatas(Context ctx, Dictionary<long, List<long>> dicPPBOMIdS, List<long> ppbomIds, List<long> ppbomEntryIds)
         {
-            throw PRDAppCoreErrors.NotWritten("IPPBOGaldeRo.GetPPBOMEntryDatas");
+            // 080's PPBOMMQModify adds the answer's rows straight into its own entity; how material-list rows map onto that
+            // form's rows stands in no file.
+            throw PRDAppCoreErrors.NotInTree("IPPBOGaldeRo.GetPPBOMEntryDatas", "the mapping of material-list rows onto the quantity-modify form's rows");
         }
 
         public DynamicObjectCollection GetPPBOMCHEntryDatas(Context ctx, List<long> ppbomCHEntryIds)
         {
-            throw PRDAppCoreErrors.NotWritten("IPPBOGaldeRo.GetPPBOMCHEntryDatas");
+            // As GetPPBOMEntryDatas, from material-list change rows.
+            throw PRDAppCoreErrors.NotInTree("IPPBOGaldeRo.GetPPBOMCHEntryDatas", "the mapping of material-list change rows onto the quantity-modify form's rows");
         }
 
         public DynamicObjectCollection LoadPPBomData(Context ctx, List<long> entryIds)
         {
-            throw PRDAppCoreErrors.NotWritten("IPPBOGaldeRo.LoadPPBomData");
+            // The whole material lists (PRD_PPBOM bills) of the given order rows (T_PRD_PPBOM.FMOENTRYID); 080's
+            // PrepareMtrlBillEdit views each as a PPBomBillView.
+            if (entryIds == null || entryIds.Count == 0)
+            {
+                return new DynamicObjectCollection(null);
+            }
+            string sql = @"SELECT T.FID FROM T_PRD_PPBOM T INNER JOIN TABLE(fn_StrSplit(@IDS, ',', 1)) SP ON SP.FID = T.FMOENTRYID ORDER BY T.FID";
+            List<long> ids = DBUtils.ExecuteDynamicObject(ctx, sql, null, null, System.Data.CommandType.Text,
+                new SqlParam("@IDS", KDDbType.udt_inttable, entryIds.Distinct().ToArray())).Select(o => Convert.ToInt64(o["FID"])).ToList();
+            return PRDBills.Load(ctx, "PRD_PPBOM", ids);
         }
 
         public IDictionary<long, long> GetPpBomInfo(Context ctx, List<long> moEntryIds)
@@ -104,7 +117,18 @@ namespace IxbeNo.MFG.PRD.App.Core
 
         public List<long> ValidatePpBomIsPush(Context ctx, FormMetadata metadata, string entryKey, List<long> ppbomIds)
         {
-            throw PRDAppCoreErrors.NotWritten("IPPBOGaldeRo.ValidatePpBomIsPush");
+            // The material lists that already have rows pushed on to pick, feed or return bills (their rows' FPPBOMENTRYID, as
+            // 155's other pick/feed/return reads join them): 080's MOBillEdit refuses to delete the order rows of these.
+            if (ppbomIds == null || ppbomIds.Count == 0)
+            {
+                return new List<long>();
+            }
+            string sql = @"SELECT DISTINCT E.FID FROM T_PRD_PPBOMENTRY E INNER JOIN TABLE(fn_StrSplit(@IDS, ',', 1)) SP ON SP.FID = E.FID
+            WHERE EXISTS (SELECT 1 FROM T_PRD_PICKMTRLDATA P WHERE P.FPPBOMENTRYID = E.FENTRYID)
+            OR EXISTS (SELECT 1 FROM T_PRD_FEEDMTRLDATA F WHERE F.FPPBOMENTRYID = E.FENTRYID)
+            OR EXISTS (SELECT 1 FROM T_PRD_RETURNMTRLENTRY R WHERE R.FPPBOMENTRYID = E.FENTRYID)";
+            return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, System.Data.CommandType.Text,
+                new SqlParam("@IDS", KDDbType.udt_inttable, ppbomIds.Distinct().ToArray())).Select(o => Convert.ToInt64(o["FID"])).ToList();
         }
 
         public DynamicObjectCollection GetPPBomEntityForSort(Context ctx, List<long> pPBOMEntryIdesByMOEntryID)
@@ -184,22 +208,24 @@ INNER JOIN TABLE(fn_StrSplit(@IDS, ',', 1)) SP ON SP.FID = Q.FENTRYID";
 
         public Dictionary<long, decimal> GetBasePickedQty(Context ctx, List<long> entryIds, DateTime beginDate, DateTime endDate, string ctrlItem)
         {
-            throw PRDAppCoreErrors.NotWritten("IPPBOGaldeRo.GetBasePickedQty");
+            // Reached only through 022's MFGServiceImpl pass-through for finance; what the control item (ctrlItem) selects stands in no file.
+            throw PRDAppCoreErrors.NotInTree("IPPBOGaldeRo.GetBasePickedQty", "the finance control item (ctrlItem) that selects which picks count");
         }
 
         public Dictionary<long, decimal> GetMaxBasePickedQty(Context ctx, List<long> entryIds, DateTime beginDate, DateTime endDate, string ctrlItem)
         {
-            throw PRDAppCoreErrors.NotWritten("IPPBOGaldeRo.GetMaxBasePickedQty");
+            throw PRDAppCoreErrors.NotInTree("IPPBOGaldeRo.GetMaxBasePickedQty", "the finance control item (ctrlItem) and the maximum rule over picked quantities");
         }
 
         public void UpdatePPBOMPicekedQty(Context ctx, Dictionary<long, List<Tuple<long, decimal>>> dicPPBOMDatas, bool isForward)
         {
-            throw PRDAppCoreErrors.NotWritten("IPPBOGaldeRo.UpdatePPBOMPicekedQty");
+            // Reached only through 022's MFGServiceImpl pass-through for finance; what the keys and pairs of dicPPBOMDatas stand for stands in no file.
+            throw PRDAppCoreErrors.NotInTree("IPPBOGaldeRo.UpdatePPBOMPicekedQty", "the meaning of dicPPBOMDatas' keys and pairs");
         }
 
         public void RefreshInvetoryDatas(Context ctx, List<DynamicObject> ppBomDatas)
         {
-            throw PRDAppCoreErrors.NotWritten("IPPBOGaldeRo.RefreshInvetoryDatas");
+            throw PRDAppCoreErrors.EngineNotInTree("IPPBOGaldeRo.RefreshInvetoryDatas", "stock availability recomputation");
         }
 
         public long GetPPBOMPKeyByMOEntryID(Context ctx, long moEntryId)

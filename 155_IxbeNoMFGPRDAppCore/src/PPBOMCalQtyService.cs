@@ -63,7 +63,10 @@ namespace IxbeNo.MFG.PRD.App.Core
 
         public DynamicObject LoadMoData(Context ctx, long moEntryId)
         {
-            throw PRDAppCoreErrors.NotWritten("IPPBOMCalQtyService.LoadMoData");
+            // One order row as 080's PPBOMEdit reads it (the order's bill type FBILLTYPE and the row's product type), keyed by the row.
+            string sql = @"SELECT E.FENTRYID, E.FID, M.FBILLNO, M.FBILLTYPE, M.FPRDORGID, E.FPRODUCTTYPE AS PRODUCTTYPE, E.FMATERIALID, E.FQTY, E.FBASEUNITQTY, A.FSTATUS
+            FROM T_PRD_MOENTRY E INNER JOIN T_PRD_MO M ON M.FID = E.FID INNER JOIN T_PRD_MOENTRY_A A ON A.FENTRYID = E.FENTRYID WHERE E.FENTRYID = @FENTRYID";
+            return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, System.Data.CommandType.Text, new SqlParam("@FENTRYID", KDDbType.Int64, moEntryId)).FirstOrDefault();
         }
 
         public decimal CalConsumeQty(Context ctx, DynamicObject ppBom, int rowIndex)

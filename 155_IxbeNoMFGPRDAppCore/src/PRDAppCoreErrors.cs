@@ -7,6 +7,12 @@ namespace IxbeNo.MFG.PRD.App.Core
 {
     public static class PRDAppCoreErrors
     {
+        /// <summary>
+        /// What the serial-number reads lack: they are reached only through 022's MFGServiceImpl, which hands them on for
+        /// BD's serial services, and the callers of those (the ones that read the rows) are in no part.
+        /// </summary>
+        public const string SerialCallersNotInTree = "the columns that the serial-number callers read (reached only through 022's pass-through for BD's serial services, whose callers are in no part)";
+
         /// <summary>The member's work is an engine that no file of the tree holds.</summary>
         public static NotSupportedException EngineNotInTree(string member, string engine)
         {
@@ -23,12 +29,6 @@ namespace IxbeNo.MFG.PRD.App.Core
         public static NotSupportedException NotInTree(string member, string what)
         {
             return new NotSupportedException(string.Format("{0}: {1} stands in no file of the tree, so IxbeNo.MFG.PRD.App.Core has no body for it.", member, what));
-        }
-
-        /// <summary>A called member whose body is not written yet.</summary>
-        public static NotSupportedException NotWritten(string member)
-        {
-            return new NotSupportedException(string.Format("{0}: not written yet in IxbeNo.MFG.PRD.App.Core.", member));
         }
     }
 }

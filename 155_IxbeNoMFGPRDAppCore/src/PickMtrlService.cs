@@ -57,7 +57,17 @@ namespace IxbeNo.MFG.PRD.App.Core
     {
         public DynamicObjectCollection GetPickEntryIdsByPMFID(Context ctx, List<string> prepareMtrlFIDLst)
         {
-            throw PRDAppCoreErrors.NotWritten("IPickMtrlService.GetPickEntryIdsByPMFID");
+            // Pick rows made from the given prepare-material bills (source type PRD_PREPAREMTRL; the bills are named by id, or by
+            // bill number as 080's PrepareMtrlBillList hands its replace relations on), read back as FENTRYID.
+            if (prepareMtrlFIDLst == null || prepareMtrlFIDLst.Count == 0)
+            {
+                return new DynamicObjectCollection(null);
+            }
+            string sql = @"SELECT A.FENTRYID FROM T_PRD_PICKMTRLDATA_A A INNER JOIN TABLE(fn_StrSplit(@IDS, ',', 3)) SP
+            ON SP.FID = A.FSRCBIZBILLNO OR SP.FID = CAST(A.FSRCBIZINTERID AS VARCHAR(40))
+            WHERE UPPER(A.FSRCBIZBILLTYPE) = 'PRD_PREPAREMTRL' ORDER BY A.FENTRYID";
+            return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, System.Data.CommandType.Text,
+                new SqlParam("@IDS", KDDbType.udt_varchartable, prepareMtrlFIDLst.Distinct().ToArray()));
         }
 
         public List<long> GetPickEntryIdsBySrcBizEntryID(Context ctx, List<long> moveMtrlEntryIds)
@@ -87,32 +97,58 @@ namespace IxbeNo.MFG.PRD.App.Core
 
         public DynamicObjectCollection GetDatasByMOSendRowIds(Context ctx, List<string> sourceRowIds)
         {
-            throw PRDAppCoreErrors.NotWritten("IPickMtrlService.GetDatasByMOSendRowIds");
+            // Pick rows made by the direct-sending rows (080 MoDirectSending reads FSENDROWID, FSRCENTRYID, FPPBomEntryId,
+            // FBASEACTUALQTY, EntrySeq). The send-row column on the pick row is named after the key the caller reads; a guess.
+            if (sourceRowIds == null || sourceRowIds.Count == 0)
+            {
+                return new DynamicObjectCollection(null);
+            }
+            string sql = @"SELECT E.FENTRYID, E.FSEQ AS ENTRYSEQ, E.FSENDROWID, E.FSRCENTRYID, E.FPPBOMENTRYID, E.FBASEACTUALQTY FROM T_PRD_PICKMTRLDATA E
+            INNER JOIN TABLE(fn_StrSplit(@IDS, ',', 3)) SP ON SP.FID = E.FSENDROWID ORDER BY E.FENTRYID";
+            return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, System.Data.CommandType.Text,
+                new SqlParam("@IDS", KDDbType.udt_varchartable, sourceRowIds.Where(o => !string.IsNullOrWhiteSpace(o)).Distinct().ToArray()));
         }
 
         public DynamicObject RefreshInvetoryDatasForUnSave(Context ctx, DynamicObject dataObject)
         {
-            throw PRDAppCoreErrors.NotWritten("IPickMtrlService.RefreshInvetoryDatasForUnSave");
+            throw PRDAppCoreErrors.EngineNotInTree("IPickMtrlService.RefreshInvetoryDatasForUnSave", "stock availability recomputation");
         }
 
         public DynamicObjectCollection GetInvDatas(Context ctx, PickMtrlInventoryRefreashOption pickMtrlInventoryRefreashOption)
         {
-            throw PRDAppCoreErrors.NotWritten("IPickMtrlService.GetInvDatas");
+            // The inventory rows (T_STK_INVENTORY, whose material is the master material, as 058 reads it) of the stock
+            // organisation for the given materials, keyed as 080's PickMtrlEdit matches them: the material of the organisation,
+            // the BOM's master, lot number, stock place, owner, keeper, status and dates, base and secondary quantities.
+            if (pickMtrlInventoryRefreashOption == null || pickMtrlInventoryRefreashOption.materialId == null || pickMtrlInventoryRefreashOption.materialId.Count == 0)
+            {
+                return new DynamicObjectCollection(null);
+            }
+            string sql = @"SELECT M.FMATERIALID AS MATERIALID_ID, INV.FBOMID AS BOMID_ID, INV.FAUXPROPID AS AUXPROPID_ID, INV.FMTONO AS MTONO,
+            COALESCE(L.FNUMBER, ' ') AS LOT_TEXT, INV.FSTOCKID AS INVSTOCKID_ID, INV.FSTOCKLOCID AS STOCKLOCID_ID, INV.FOWNERID AS OWNERID_ID,
+            INV.FOWNERTYPEID AS OWNERTYPEID, INV.FKEEPERID AS KEEPERID_ID, INV.FKEEPERTYPEID AS KEEPERTYPEID, INV.FSTOCKSTATUSID AS STOCKSTATUSID_ID,
+            INV.FPRODUCEDATE AS PRODUCEDATE, INV.FEXPIRYDATE AS EXPIRYDATE, INV.FBASEQTY AS BASESTOCKQTY, INV.FSECQTY AS SECQTY
+            FROM T_STK_INVENTORY INV INNER JOIN T_BD_MATERIAL M ON M.FMASTERID = INV.FMATERIALID AND M.FUSEORGID = INV.FSTOCKORGID
+            INNER JOIN TABLE(fn_StrSplit(@IDS, ',', 1)) SP ON SP.FID = M.FMATERIALID
+            LEFT JOIN T_BD_LOTMASTER L ON L.FLOTID = INV.FLOT
+            WHERE INV.FSTOCKORGID = @ORGID";
+            return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, System.Data.CommandType.Text,
+                new SqlParam("@IDS", KDDbType.udt_inttable, pickMtrlInventoryRefreashOption.materialId.Distinct().ToArray()),
+                new SqlParam("@ORGID", KDDbType.Int64, pickMtrlInventoryRefreashOption.stockOrgId));
         }
 
         public void RefreshInvetoryDatas(Context ctx, List<DynamicObject> d)
         {
-            throw PRDAppCoreErrors.NotWritten("IPickMtrlService.RefreshInvetoryDatas");
+            throw PRDAppCoreErrors.EngineNotInTree("IPickMtrlService.RefreshInvetoryDatas", "stock availability recomputation");
         }
 
         public DynamicObjectCollection GetPickMtrlSerialInfo(Context ctx, List<long> entryId)
         {
-            throw PRDAppCoreErrors.NotWritten("IPickMtrlService.GetPickMtrlSerialInfo");
+            throw PRDAppCoreErrors.NotInTree("IPickMtrlService.GetPickMtrlSerialInfo", PRDAppCoreErrors.SerialCallersNotInTree);
         }
 
         public DynamicObjectCollection GetPickMtrlUnAppSerialInfo(Context ctx, List<long> srcEntryId)
         {
-            throw PRDAppCoreErrors.NotWritten("IPickMtrlService.GetPickMtrlUnAppSerialInfo");
+            throw PRDAppCoreErrors.NotInTree("IPickMtrlService.GetPickMtrlUnAppSerialInfo", PRDAppCoreErrors.SerialCallersNotInTree);
         }
     }
 }

@@ -63,12 +63,14 @@ namespace IxbeNo.MFG.PRD.App.Core
 
         public DynamicObjectCollection GetPPBOMEntryIdesByPMFID(Context ctx, List<long> targetBill)
         {
-            throw PRDAppCoreErrors.NotWritten("IPrepareMtrlService.GetPPBOMEntryIdesByPMFID");
+            // The material-list rows a prepare-material bill was made from; the prepare-material bill's tables stand in no file.
+            throw PRDAppCoreErrors.NotInTree("IPrepareMtrlService.GetPPBOMEntryIdesByPMFID", "the prepare-material bill's tables");
         }
 
         public List<string> GetBillNoList(Context ctx, List<long> targetBill)
         {
-            throw PRDAppCoreErrors.NotWritten("IPrepareMtrlService.GetBillNoList");
+            // The bill numbers of prepare-material bills; the prepare-material bill's tables stand in no file.
+            throw PRDAppCoreErrors.NotInTree("IPrepareMtrlService.GetBillNoList", "the prepare-material bill's tables");
         }
 
         public void AsyncMatchAnalyse(Context ctx, DynamicObject dataObject, OperationResult operateResult, OperateOption threadOption)
@@ -79,12 +81,26 @@ namespace IxbeNo.MFG.PRD.App.Core
 
         public void CleanPRDMatchLog(Context ctx, List<long> moEntryIds)
         {
-            throw PRDAppCoreErrors.NotWritten("IPrepareMtrlService.CleanPRDMatchLog");
+            // Clears the kit-matching results of order rows: the columns 078's PCPlatForm query reads from T_PRD_MOENTRY_D
+            // (FCOMPLETECON, FINVMATCHQTY, FMATCHQTY, FMATCHDATE) and 057's PCPlatForm resets on its grid.
+            ClearMatchResults(ctx, "T_PRD_MOENTRY_D", moEntryIds);
         }
 
         public void CleanSUBMatchLog(Context ctx, List<long> subReqEntryIds)
         {
-            throw PRDAppCoreErrors.NotWritten("IPrepareMtrlService.CleanSUBMatchLog");
+            // As CleanPRDMatchLog, on subcontract order rows (T_SUB_REQORDERENTRY_C, as 078 reads them).
+            ClearMatchResults(ctx, "T_SUB_REQORDERENTRY_C", subReqEntryIds);
+        }
+
+        private static void ClearMatchResults(Context ctx, string table, List<long> entryIds)
+        {
+            if (entryIds == null || entryIds.Count == 0)
+            {
+                return;
+            }
+            string sql = string.Format(@"UPDATE {0} SET FCOMPLETECON = ' ', FINVMATCHQTY = 0, FMATCHQTY = 0, FMATCHDATE = NULL
+WHERE FENTRYID IN (SELECT SP.FID FROM TABLE(fn_StrSplit(@IDS, ',', 1)) SP)", table);
+            DBUtils.Execute(ctx, sql, new List<SqlParam> { new SqlParam("@IDS", KDDbType.udt_inttable, entryIds.Distinct().ToArray()) });
         }
     }
 }

@@ -94,22 +94,24 @@ namespace IxbeNo.MFG.PRD.App.Core
 
         public DynamicObjectCollection GetPPBOMDatasByReturnData(Context ctx, List<DynamicObject> selectMoDatas, DynamicObject dataObject)
         {
-            throw PRDAppCoreErrors.NotWritten("IReturnMtrService.GetPPBOMDatasByReturnData");
+            return PRDBills.PPBomHeadsByOrderRows(ctx, selectMoDatas, dataObject);
         }
 
         public DynamicObjectCollection GetReturnMtrlSerialInfo(Context ctx, List<long> entryId)
         {
-            throw PRDAppCoreErrors.NotWritten("IReturnMtrService.GetReturnMtrlSerialInfo");
+            throw PRDAppCoreErrors.NotInTree("IReturnMtrService.GetReturnMtrlSerialInfo", PRDAppCoreErrors.SerialCallersNotInTree);
         }
 
         public IEnumerable<DynamicObject> GetReturnMtrlStkAppSNInfo(Context ctx, List<long> entryId)
         {
-            throw PRDAppCoreErrors.NotWritten("IReturnMtrService.GetReturnMtrlStkAppSNInfo");
+            // 080's ReturnMtrlEdit reads the serial numbers of a return-material inspection request row (QM_ReturnMtrAppQc:
+            // FENTRYID, FSERIALNO, FINSPECTRESULT, FREENTRYID); the request's serial table stands in no file.
+            throw PRDAppCoreErrors.NotInTree("IReturnMtrService.GetReturnMtrlStkAppSNInfo", "the serial table of the return-material inspection request (QM_ReturnMtrAppQc)");
         }
 
         public DynamicObjectCollection GetReturnMtrlStkAppValidateSnInfo(Context ctx, List<long> entryId)
         {
-            throw PRDAppCoreErrors.NotWritten("IReturnMtrService.GetReturnMtrlStkAppValidateSnInfo");
+            throw PRDAppCoreErrors.NotInTree("IReturnMtrService.GetReturnMtrlStkAppValidateSnInfo", PRDAppCoreErrors.SerialCallersNotInTree);
         }
     }
 }

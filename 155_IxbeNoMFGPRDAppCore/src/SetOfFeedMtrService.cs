@@ -57,12 +57,39 @@ namespace IxbeNo.MFG.PRD.App.Core
     {
         public DynamicObjectCollection GetPpBomInfo(Context ctx, List<long> moEntryIds, bool backFlushSupport)
         {
-            throw PRDAppCoreErrors.NotWritten("ISetOfFeedMtrService.GetPpBomInfo");
+            // The material lists of the order rows that have rows to feed: picked rows (issue types 1 and 3, Enu_IssueType), and
+            // backflushed ones (2 and 4) when backflush is supported; 080's SetOfFeedMtr reads FID, FBILLNO and FSUPPLYORG.
+            return PPBomRowsByIssueType(ctx, moEntryIds, backFlushSupport ? new[] { "1", "2", "3", "4" } : new[] { "1", "3" }, true);
         }
 
         public IOperationResult GetMoOrderInfo(Context ctx, List<long> moEntryIdLst)
         {
-            throw PRDAppCoreErrors.NotWritten("ISetOfFeedMtrService.GetMoOrderInfo");
+            // 080's SetOfFeedMtr adds the answer's rows straight into its FEntity; how order rows map onto that form's rows stands in no file.
+            throw PRDAppCoreErrors.NotInTree("ISetOfFeedMtrService.GetMoOrderInfo", "the mapping of order rows onto the set-feed form's rows");
+        }
+
+        /// <summary>
+        /// Material-list rows of the order rows (T_PRD_PPBOM by FMOENTRYID), of the given issue types when any, one row per
+        /// material list when distinct. FISSUETYPE and FSUPPLYORG are named after the keys the callers read (a guess).
+        /// </summary>
+        internal static DynamicObjectCollection PPBomRowsByIssueType(Context ctx, List<long> moEntryIds, string[] issueTypes, bool distinct)
+        {
+            if (moEntryIds == null || moEntryIds.Count == 0)
+            {
+                return new DynamicObjectCollection(null);
+            }
+            string sql = string.Format(@"SELECT {0} FROM T_PRD_PPBOM PP INNER JOIN T_PRD_PPBOMENTRY E ON E.FID = PP.FID
+INNER JOIN TABLE(fn_StrSplit(@IDS, ',', 1)) SP ON SP.FID = PP.FMOENTRYID{1} ORDER BY PP.FID{2}",
+                distinct ? "DISTINCT PP.FID, PP.FBILLNO, E.FSUPPLYORG"
+                    : "PP.FID, PP.FBILLNO, PP.FMOENTRYID, E.FENTRYID, E.FSEQ, E.FMATERIALID, E.FISSUETYPE, E.FMATERIALTYPE, E.FREPLACEGROUP, E.FSUPPLYORG",
+                issueTypes == null ? "" : @"
+INNER JOIN TABLE(fn_StrSplit(@TYPES, ',', 2)) ST ON ST.FID = E.FISSUETYPE", distinct ? "" : ", E.FSEQ");
+            List<SqlParam> paras = new List<SqlParam> { new SqlParam("@IDS", KDDbType.udt_inttable, moEntryIds.Distinct().ToArray()) };
+            if (issueTypes != null)
+            {
+                paras.Add(new SqlParam("@TYPES", KDDbType.udt_varchartable, issueTypes));
+            }
+            return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, System.Data.CommandType.Text, paras.ToArray());
         }
     }
 }

@@ -57,7 +57,8 @@ namespace IxbeNo.MFG.PRD.App.Core
     {
         public IOperationResult GetMoOrderInfo(Context ctx, List<long> moEntryIdLst)
         {
-            throw PRDAppCoreErrors.NotWritten("ISetOfPickMtrService.GetMoOrderInfo");
+            // 080's WholeSetPickMtrl adds the answer's rows into its own entity; how order rows map onto that form's rows stands in no file.
+            throw PRDAppCoreErrors.NotInTree("ISetOfPickMtrService.GetMoOrderInfo", "the mapping of order rows onto the set-pick form's rows");
         }
 
         public Dictionary<long, decimal> GetDefaultReinforceQty(Context ctx, List<long> moEntryIdLst)
@@ -67,7 +68,9 @@ namespace IxbeNo.MFG.PRD.App.Core
 
         public List<DynamicObject> GetPpBomInfo(Context ctx, List<long> moEntryIdLst)
         {
-            throw PRDAppCoreErrors.NotWritten("ISetOfPickMtrService.GetPpBomInfo");
+            // The material-list rows of the order rows (080's WholeSetPickMtrl reads FBILLNO, FSEQ, FISSUETYPE, FMATERIALTYPE,
+            // FREPLACEGROUP, FSUPPLYORG and filters them itself).
+            return SetOfFeedMtrService.PPBomRowsByIssueType(ctx, moEntryIdLst, null, false).ToList();
         }
     }
 }

@@ -57,12 +57,15 @@ namespace IxbeNo.MFG.PRD.App.Core
     {
         public IOperationResult GetMoOrderInfo(Context ctx, List<long> moEntryIdLst)
         {
-            throw PRDAppCoreErrors.NotWritten("IWholeSetReturnMtrlService.GetMoOrderInfo");
+            // 080's WholeSetReturnMtrl adds the answer's rows into its own entity; how order rows map onto that form's rows stands in no file.
+            throw PRDAppCoreErrors.NotInTree("IWholeSetReturnMtrlService.GetMoOrderInfo", "the mapping of order rows onto the set-return form's rows");
         }
 
         public List<DynamicObject> GetPpBomInfo(Context ctx, List<long> moEntryIds, bool supportBackFlush, bool supportReturnMtrl)
         {
-            throw PRDAppCoreErrors.NotWritten("IWholeSetReturnMtrlService.GetPpBomInfo");
+            // 080's WholeSetReturnMtrl reads each row's return-inspection flag (FCHECKRETURNMTRL) beside FENTRYID and FSUPPLYORG;
+            // where that flag stands, and what SupportReturnMtrl selects, stands in no file.
+            throw PRDAppCoreErrors.NotInTree("IWholeSetReturnMtrlService.GetPpBomInfo", "the return-inspection flag FCHECKRETURNMTRL and the rule of SupportReturnMtrl");
         }
     }
 }

@@ -57,12 +57,14 @@ namespace IxbeNo.MFG.PRD.App.Core.InStkPickMtrl
     {
         public IOperationResult GetInstkPickMtlPPBomData(Context ctx, InStkPickMtlOption param)
         {
-            throw PRDAppCoreErrors.NotWritten("IPRDInStkPickMtlService.GetInstkPickMtlPPBomData");
+            // 080's InStkPickMtlQuery takes the answer's rows into its own entities (FMOEntryList, FMoEntryChildList...); how the
+            // rows map onto them stands in no file.
+            throw PRDAppCoreErrors.NotInTree("IPRDInStkPickMtlService.GetInstkPickMtlPPBomData", "the mapping of order and material-list rows onto the in-stock pick query's rows");
         }
 
         public IOperationResult GetInstkPickMtlData(Context ctx, InStkPickMtlOption param)
         {
-            throw PRDAppCoreErrors.NotWritten("IPRDInStkPickMtlService.GetInstkPickMtlData");
+            throw PRDAppCoreErrors.NotInTree("IPRDInStkPickMtlService.GetInstkPickMtlData", "the mapping of in-stock and pick rows onto the in-stock pick query's rows");
         }
     }
 }

@@ -102,7 +102,9 @@ WHERE UPPER(A.FSRCBIZBILLTYPE) = 'PRD_ISSUEMTRNOTICE' ORDER BY E.FENTRYID";
 
         public DynamicObjectCollection GetPPBOMTabByPPBOMEntryIds(Context ctx, List<long> ppbomEntryIds, string entryKey)
         {
-            throw PRDAppCoreErrors.NotWritten("IIssueMtrlQueryService.GetPPBOMTabByPPBOMEntryIds");
+            // The material-list rows behind issue-notice detail rows (FENTRYID, FPPBOMENTRYID); only the notice's sum table
+            // (T_PRD_ISSUEMTRNOTICESUMINFO) is named in the tree, its detail table is not.
+            throw PRDAppCoreErrors.NotInTree("IIssueMtrlQueryService.GetPPBOMTabByPPBOMEntryIds", "the issue notice's detail table");
         }
 
         public DynamicObjectCollection GetPickEntryIdsByPrdEntryIds(Context ctx, List<long> prdEntryList)
@@ -136,7 +138,19 @@ WHERE UPPER(COALESCE(A.FSRCBIZBILLTYPE, ' ')) <> 'PRD_ISSUEMTRNOTICE'";
 
         public DynamicObjectCollection GetPpBomEntryData(Context ctx, List<long> entryPkids)
         {
-            throw PRDAppCoreErrors.NotWritten("IIssueMtrlQueryService.GetPpBomEntryData");
+            // The must, selected-picked and returned base quantities of material-list rows, which 080's IssueMtrlNoticeList /
+            // Edit group by FPPBOMENTRYID when they recompute the applied quantity (columns as 078 reads T_PRD_PPBOMENTRY(_Q);
+            // FBASESELPICKEDQTY is taken to stand beside FBASEPICKEDQTY on _Q, a guess).
+            if (entryPkids == null || entryPkids.Count == 0)
+            {
+                return new DynamicObjectCollection(null);
+            }
+            string sql = @"SELECT E.FENTRYID AS FPPBOMENTRYID, E.FID, E.FMATERIALID, E.FBASEMUSTQTY, Q.FBASESELPICKEDQTY, Q.FBASEPICKEDQTY,
+            Q.FBASEGOODRETURNQTY, Q.FBASEINCDEFECTRETURNQTY, Q.FBASERETURNQTY
+            FROM T_PRD_PPBOMENTRY E INNER JOIN T_PRD_PPBOMENTRY_Q Q ON Q.FENTRYID = E.FENTRYID
+            INNER JOIN TABLE(fn_StrSplit(@IDS, ',', 1)) SP ON SP.FID = E.FENTRYID";
+            return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, System.Data.CommandType.Text,
+                new SqlParam("@IDS", KDDbType.udt_inttable, entryPkids.Distinct().ToArray()));
         }
 
         public List<DynamicObject> GetPickMtrlDatasByIssueEntryId(Context ctx, List<long> sumEntryIds)
@@ -157,17 +171,20 @@ WHERE UPPER(A.FSRCBIZBILLTYPE) = 'PRD_ISSUEMTRNOTICE'";
 
         public void RecomputeIssueActPickedQty(Context ctx, List<long> updatePkIds, List<long> sumEntryIds)
         {
-            throw PRDAppCoreErrors.NotWritten("IIssueMtrlQueryService.RecomputeIssueActPickedQty");
+            // Writes the picked quantities back onto the issue notice's rows; the notice's detail table stands in no file.
+            throw PRDAppCoreErrors.NotInTree("IIssueMtrlQueryService.RecomputeIssueActPickedQty", "the issue notice's detail table");
         }
 
         public void UpdateIssueMtrlPickStaus(Context ctx, List<long> updatePkIds)
         {
-            throw PRDAppCoreErrors.NotWritten("IIssueMtrlQueryService.UpdateIssueMtrlPickStaus");
+            // Sets the issue notice's pick state; the notice's head table and the state rule stand in no file.
+            throw PRDAppCoreErrors.NotInTree("IIssueMtrlQueryService.UpdateIssueMtrlPickStaus", "the issue notice's head table and its pick-state rule");
         }
 
         public void WriteBackWhenDeleteEntry(Context ctx, List<DynamicObject> delEntryDatas)
         {
-            throw PRDAppCoreErrors.NotWritten("IIssueMtrlQueryService.WriteBackWhenDeleteEntry");
+            // Writes a deleted notice row's applied quantity back to its source; which quantity it writes back stands in no file.
+            throw PRDAppCoreErrors.NotInTree("IIssueMtrlQueryService.WriteBackWhenDeleteEntry", "the quantity a deleted issue-notice row writes back to its source");
         }
     }
 }

@@ -57,17 +57,32 @@ namespace IxbeNo.MFG.PRD.App.Core.MoBatchEdit
     {
         public List<DynamicObject> GetMoOrderInfo(Context ctx, List<long> moEntryIds)
         {
-            throw PRDAppCoreErrors.NotWritten("IMoBatchEditService.GetMoOrderInfo");
+            // 080's MoBatchEdit adds the answer's rows into its own entity; how order rows map onto that form's rows stands in no file.
+            throw PRDAppCoreErrors.NotInTree("IMoBatchEditService.GetMoOrderInfo", "the mapping of order rows onto the batch-edit form's rows");
         }
 
         public Dictionary<long, DynamicObject> GetMoHeadInfo(Context ctx, List<long> moEntryIds)
         {
-            throw PRDAppCoreErrors.NotWritten("IMoBatchEditService.GetMoHeadInfo");
+            // The order head of each order row, keyed by the row (080's MoBatchEditPlugIn reads FID, FBILLNO).
+            Dictionary<long, DynamicObject> result = new Dictionary<long, DynamicObject>();
+            if (moEntryIds == null || moEntryIds.Count == 0)
+            {
+                return result;
+            }
+            string sql = @"SELECT E.FENTRYID, M.FID, M.FBILLNO, M.FBILLTYPE, M.FPRDORGID, M.FDOCUMENTSTATUS FROM T_PRD_MOENTRY E INNER JOIN T_PRD_MO M ON M.FID = E.FID
+            INNER JOIN TABLE(fn_StrSplit(@IDS, ',', 1)) SP ON SP.FID = E.FENTRYID";
+            foreach (DynamicObject item in DBUtils.ExecuteDynamicObject(ctx, sql, null, null, System.Data.CommandType.Text,
+                new SqlParam("@IDS", KDDbType.udt_inttable, moEntryIds.Distinct().ToArray())))
+            {
+                result[Convert.ToInt64(item["FENTRYID"])] = item;
+            }
+            return result;
         }
 
         public IOperationResult UpdateMoInfo(Context ctx, List<DynamicObject> moInfos)
         {
-            throw PRDAppCoreErrors.NotWritten("IMoBatchEditService.UpdateMoInfo");
+            // Writes the batch-edit rows back onto their orders; which edit fields go to which order columns stands in no file.
+            throw PRDAppCoreErrors.NotInTree("IMoBatchEditService.UpdateMoInfo", "which batch-edit fields are written to which order columns");
         }
     }
 }

@@ -57,7 +57,9 @@ namespace IxbeNo.MFG.PRD.App.Core.MoBillListQuery
     {
         public IOperationResult GetMoBillListData(Context ctx, List<long> bomIds, List<long> userOrgIds)
         {
-            throw PRDAppCoreErrors.NotWritten("IMoBillListQueryService.GetMoBillListData");
+            // 080's MoBillListQuery adds the answer's rows into its FEntity; which orders of the BOMs it lists and how they map
+            // onto that form's rows stands in no file.
+            throw PRDAppCoreErrors.NotInTree("IMoBillListQueryService.GetMoBillListData", "the mapping of orders onto the order-list query form's rows");
         }
 
         public void SynsUpDatePPBom(Context ctx, string operation, SynsUpdatePPBomOption updatePPBomOption, IOperationResult result)

@@ -78,7 +78,9 @@ namespace IxbeNo.MFG.PRD.App.Core.MoBillSplit
 
         public List<DynamicObject> GetMoOrderInfo(Context ctx, List<string> moEntryIds, string fieldKey)
         {
-            throw PRDAppCoreErrors.NotWritten("IMoBillSplitService.GetMoOrderInfo");
+            // 080's MoBillSplit fills the split form's entity (fieldKey) from the answer; how order rows map onto those rows
+            // stands in no file.
+            throw PRDAppCoreErrors.NotInTree("IMoBillSplitService.GetMoOrderInfo", "the mapping of order rows onto the split form's rows");
         }
     }
 }

@@ -57,7 +57,9 @@ namespace IxbeNo.MFG.PRD.App.Core.MoDirectSending
     {
         public List<DynamicObject> GetPickMtrlEntryItems(Context ctx, QueryPickParam queryParam)
         {
-            throw PRDAppCoreErrors.NotWritten("IMoDirectSendingService.GetPickMtrlEntryItems");
+            // 080's MoDirectSending takes the answer as its pick rows (RowId, RowType, PPBOMEntryId); how material-list rows map
+            // onto the direct-sending form's rows stands in no file.
+            throw PRDAppCoreErrors.NotInTree("IMoDirectSendingService.GetPickMtrlEntryItems", "the mapping of material-list rows onto the direct-sending form's pick rows");
         }
 
         public IOperationResult BuildPickMtrlAction(Context ctx, BuildBillParam paraBuildBill)

@@ -57,12 +57,27 @@ namespace IxbeNo.MFG.PRD.App.Core.MoRerserve
     {
         public DynamicObjectCollection GetMrpPPBomDatas(Context ctx, List<DynamicObject> isSelectPPBOMDatas)
         {
-            throw PRDAppCoreErrors.NotWritten("IMoReserveService.GetMrpPPBomDatas");
+            // 080's MoReserve refuses material-list rows that a running MRP computation holds (FRELATIONFORMID/INTERID/ENTRYID);
+            // the record of the bills a running computation holds stands in no file.
+            throw PRDAppCoreErrors.NotInTree("IMoReserveService.GetMrpPPBomDatas", "the record of the bills a running MRP computation holds");
         }
 
         public DynamicObjectCollection GetPPBomEntryDatas(Context ctx, List<long> ppbomEntryIds)
         {
-            throw PRDAppCoreErrors.NotWritten("IMoReserveService.GetPPBomEntryDatas");
+            // The picked and returned quantities and the reserve type of material-list rows, with the quantity fields of the row
+            // (080's MoReserve groups by PPBOMENTRYID; columns as 078 reads T_PRD_PPBOMENTRY(_Q), FRESERVETYPE named after the
+            // rows' ReserveType, a guess).
+            if (ppbomEntryIds == null || ppbomEntryIds.Count == 0)
+            {
+                return new DynamicObjectCollection(null);
+            }
+            string sql = @"SELECT E.FENTRYID AS PPBOMENTRYID, E.FID AS PPBOMID, E.FMOENTRYID, E.FMATERIALID, E.FNUMERATOR, E.FDENOMINATOR, E.FSCRAPRATE,
+            E.FFIXSCRAPQTY, E.FUSERATE, E.FMUSTQTY, E.FBASEMUSTQTY, Q.FPICKEDQTY AS PICKEDQTY, Q.FGOODRETURNQTY AS GOODRETURNQTY,
+            Q.FINCDEFECTRETURNQTY AS INCDEFECTRETURNQTY, Q.FRETURNQTY AS RETURNQTY, E.FRESERVETYPE AS RESERVETYPE
+            FROM T_PRD_PPBOMENTRY E INNER JOIN T_PRD_PPBOMENTRY_Q Q ON Q.FENTRYID = E.FENTRYID
+            INNER JOIN TABLE(fn_StrSplit(@IDS, ',', 1)) SP ON SP.FID = E.FENTRYID";
+            return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, System.Data.CommandType.Text,
+                new SqlParam("@IDS", KDDbType.udt_inttable, ppbomEntryIds.Distinct().ToArray()));
         }
 
         public DynamicObjectCollection GetReserveLinkDatas(Context ctx, List<string> strPPbomeEntryIds)
@@ -84,7 +99,27 @@ WHERE T1.FDEMANDFORMID = 'PRD_PPBOM'";
 
         public Dictionary<long, UnitConvert> GetPPUnitConvertRateList(Context ctx, List<DynamicObject> datas, bool isBase)
         {
-            throw PRDAppCoreErrors.NotWritten("IMoReserveService.GetPPUnitConvertRateList");
+            // The unit conversion of each material-list row (keyed by PPBOMENTRYID) between its unit (PUnitID) and its base unit:
+            // to the base unit when isBase, from it otherwise (080's MoReserve converts must quantities to base and reserved
+            // base quantities back); the rates come from BD's unit-convert service, as 022's backflush reads them.
+            List<IxbeNo.Core.BD.ServiceArgs.GetUnitConvertRateArgs> args = new List<IxbeNo.Core.BD.ServiceArgs.GetUnitConvertRateArgs>();
+            foreach (DynamicObject row in datas ?? new List<DynamicObject>())
+            {
+                long unitId = RowLong(row, "PUnitID_Id");
+                long baseUnitId = RowLong(row, "BaseUnitID_Id");
+                if (unitId == 0 || baseUnitId == 0)
+                {
+                    continue;
+                }
+                args.Add(new IxbeNo.Core.BD.ServiceArgs.GetUnitConvertRateArgs
+                {
+                    PrimaryKey = RowLong(row, "PPBOMENTRYID"),
+                    MaterialId = RowLong(row, "PMtrlId_Id"),
+                    SourceUnitId = isBase ? unitId : baseUnitId,
+                    DestUnitId = isBase ? baseUnitId : unitId
+                });
+            }
+            return args.Count == 0 ? new Dictionary<long, UnitConvert>() : IxbeNo.MFG.App.AppServiceContext.BDService.GetUnitConvertRateList(ctx, args);
         }
 
         public decimal CalMustQty(Context ctx, DynamicObject ppbomEntry, decimal qty)
@@ -95,27 +130,70 @@ WHERE T1.FDEMANDFORMID = 'PRD_PPBOM'";
 
         public DynamicObjectCollection GetNeedDatasBySupplyData(Context ctx, List<DynamicObject> supplyDatas)
         {
-            throw PRDAppCoreErrors.NotWritten("IMoReserveService.GetNeedDatasBySupplyData");
+            // The demands reserved on the given supply rows (SupplyFormID_Id, SUPPLYINTERID, SupplyEntryId): 080's MoReserve
+            // matches FSUPPLYFORMID & FSUPPLYINTERID & FSUPPLYENTRYID and reads FDEMANDENTRYID.
+            List<DynamicObject> rows = supplyDatas ?? new List<DynamicObject>();
+            HashSet<string> keys = new HashSet<string>(rows.Select(r => Convert.ToString(r["SupplyFormID_Id"]) + "&" + Convert.ToString(r["SUPPLYINTERID"]) + "&" + Convert.ToString(r["SupplyEntryId"])));
+            string[] entryIds = rows.Select(r => Convert.ToString(r["SupplyEntryId"])).Where(o => !string.IsNullOrWhiteSpace(o)).Distinct().ToArray();
+            DynamicObjectCollection result = new DynamicObjectCollection(null);
+            if (entryIds.Length == 0)
+            {
+                return result;
+            }
+            string sql = @"SELECT T1.FID, T1.FDEMANDFORMID, T1.FDEMANDINTERID, T1.FDEMANDENTRYID, T2.FSUPPLYFORMID, T2.FSUPPLYINTERID, T2.FSUPPLYENTRYID, T2.FBASEQTY
+            FROM T_PLN_RESERVELINK T1 INNER JOIN T_PLN_RESERVELINKENTRY T2 ON T1.FID = T2.FID
+            INNER JOIN TABLE(fn_StrSplit(@IDS, ',', 2)) SP ON SP.FID = T2.FSUPPLYENTRYID";
+            foreach (DynamicObject item in DBUtils.ExecuteDynamicObject(ctx, sql, null, null, System.Data.CommandType.Text,
+                new SqlParam("@IDS", KDDbType.udt_varchartable, entryIds)))
+            {
+                if (keys.Contains(Convert.ToString(item["FSUPPLYFORMID"]) + "&" + Convert.ToString(item["FSUPPLYINTERID"]) + "&" + Convert.ToString(item["FSUPPLYENTRYID"])))
+                {
+                    result.Add(item);
+                }
+            }
+            return result;
         }
 
         public List<DynamicObject> GetReserveLinkDatasBySupplyData(Context ctx, List<DynamicObject> supplyDatas, List<DynamicObject> ppbomDatas)
         {
-            throw PRDAppCoreErrors.NotWritten("IMoReserveService.GetReserveLinkDatasBySupplyData");
+            // The reserve-link bills (PLN_RESERVELINK, read whole: 080's MoReserve reads their heads' bill numbers and their
+            // Entity rows) that reserve the selected supply rows for the selected material-list rows.
+            List<long> linkIds = GetNeedDatasBySupplyData(ctx, supplyDatas)
+                .Where(o => string.Equals(Convert.ToString(o["FDEMANDFORMID"]), "PRD_PPBOM", StringComparison.OrdinalIgnoreCase))
+                .Where(o => (ppbomDatas ?? new List<DynamicObject>()).Any(p => Convert.ToString(p["PPBOMENTRYID"]) == Convert.ToString(o["FDEMANDENTRYID"])))
+                .Select(o => Convert.ToInt64(o["FID"])).Distinct().ToList();
+            return PRDBills.Load(ctx, "PLN_RESERVELINK", linkIds).ToList();
         }
 
         public void UpdatePPBomReserveType(Context ctx, List<long> ppbomEntryIds)
         {
-            throw PRDAppCoreErrors.NotWritten("IMoReserveService.UpdatePPBomReserveType");
+            // The material-list rows take the reserve type of their reserve link (demand PRD_PPBOM), after 080's MoReserve has
+            // changed the links (FRESERVETYPE on the rows: named after their ReserveType, a guess).
+            List<string> ids = (ppbomEntryIds ?? new List<long>()).Distinct().Select(o => o.ToString()).ToList();
+            foreach (DynamicObject link in GetReserveLinkDatas(ctx, ids).GroupBy(o => Convert.ToString(o["FDEMANDENTRYID"])).Select(g => g.First()))
+            {
+                DBUtils.Execute(ctx, "UPDATE T_PRD_PPBOMENTRY SET FRESERVETYPE = @TYPE WHERE FENTRYID = @ID",
+                    new SqlParam("@TYPE", KDDbType.String, Convert.ToString(link["FRESERVETYPE"])),
+                    new SqlParam("@ID", KDDbType.Int64, Convert.ToInt64(link["FDEMANDENTRYID"])));
+            }
         }
 
         public IOperationResult GetMoDatas(Context ctx, PrdReserveOption prdOption)
         {
-            throw PRDAppCoreErrors.NotWritten("IMoReserveService.GetMoDatas");
+            // 080's MoReserve adds the answer's rows straight into its FPrdEntity; how order rows map onto that form's rows stands
+            // in no file.
+            throw PRDAppCoreErrors.NotInTree("IMoReserveService.GetMoDatas", "the mapping of order rows onto the reserve form's rows");
         }
 
         public IOperationResult GetPPBomDatas(Context ctx, PrdReserveOption prdOption)
         {
-            throw PRDAppCoreErrors.NotWritten("IMoReserveService.GetPPBomDatas");
+            throw PRDAppCoreErrors.NotInTree("IMoReserveService.GetPPBomDatas", "the mapping of material-list rows onto the reserve form's rows");
+        }
+
+        // A long of a row, 0 when the row's type has no such property or it is empty.
+        private static long RowLong(DynamicObject row, string name)
+        {
+            return row.DynamicObjectType.Properties.ContainsKey(name) && row[name] != null ? Convert.ToInt64(row[name]) : 0L;
         }
     }
 }

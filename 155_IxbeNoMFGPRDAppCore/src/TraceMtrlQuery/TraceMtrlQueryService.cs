@@ -63,12 +63,14 @@ namespace IxbeNo.MFG.PRD.App.Core.TraceMtrlQuery
 
         public IOperationResult GetTraceMtrlEntityData(Context ctx, long id, string billNo)
         {
-            throw PRDAppCoreErrors.NotWritten("ITraceMtrlQueryService.GetTraceMtrlEntityData");
+            // 080's TraceMaterialQuery reads a lack-analysis bill's purchase and demand trace rows; the lack-analysis bill's tables
+            // stand in no file.
+            throw PRDAppCoreErrors.NotInTree("ITraceMtrlQueryService.GetTraceMtrlEntityData", "the lack-analysis bill's tables");
         }
 
         public void UpdateLackBillPushFlag(Context ctx, string billNo)
         {
-            throw PRDAppCoreErrors.NotWritten("ITraceMtrlQueryService.UpdateLackBillPushFlag");
+            throw PRDAppCoreErrors.NotInTree("ITraceMtrlQueryService.UpdateLackBillPushFlag", "the lack-analysis bill's tables");
         }
     }
 }
