@@ -1,7 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using Castle.DynamicProxy;
 using Kingdee.BOS;
+using Kingdee.BOS.App.Data;
+using Kingdee.BOS.Core.Bill;
+using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
@@ -9,6 +13,7 @@ using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.List.PlugIn;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Xunit;
 
 namespace Enterprise.Tests
@@ -81,6 +86,93 @@ namespace Enterprise.Tests
             Assert.Same(backFlushData, delete.Option.GetVariableValue<Dictionary<string, DynamicObjectCollection>>("DicBackFlushEntryData"));
             Assert.False(delete.Cancel);
             Assert.False(save.Option.ContainsVariable("DicBackFlushEntryData"));
+        }
+
+        // A production order as its edit form's model sees it: the bill type field answers, the form keys on FID.
+        [Serializable]
+        private sealed class OrderAnswers : IInterceptor
+        {
+            public Context Context;
+            public string BillTypeId;
+            public object Model;
+            public BusinessInfo Info;
+
+            public void Intercept(IInvocation invocation)
+            {
+                switch (invocation.Method.Name)
+                {
+                    case "get_Context": invocation.ReturnValue = this.Context; return;
+                    case "get_Model": invocation.ReturnValue = this.Model; return;
+                    case "get_BusinessInfo": invocation.ReturnValue = this.Info; return;
+                    case "GetValue":
+                        if (Convert.ToString(invocation.Arguments[0]) == "FBillType")
+                        {
+                            DynamicObjectType type = new DynamicObjectType("BillType");
+                            type.RegisterSimpleProperty("Id", typeof(string));
+                            DynamicObject billType = new DynamicObject(type);
+                            billType["Id"] = this.BillTypeId;
+                            invocation.ReturnValue = billType;
+                            return;
+                        }
+                        break;
+                }
+                Type t = invocation.Method.ReturnType;
+                invocation.ReturnValue = t.IsValueType && t != typeof(void) ? Activator.CreateInstance(t) : null;
+            }
+        }
+
+        [Fact]
+        public void TheOrderEditCopiesAnOrderOfAUsableBillTypeAndRefusesOneOfAForbiddenType()
+        {
+            // Own domain: the service container touches System.Web (see P155_PRDAppServiceTests).
+            FreshDomain.Run(CopyOrders);
+        }
+
+        static void CopyOrders()
+        {
+            string connection = ConfigurationManager.AppSettings["KDDBConnectionString"];
+            if (!System.Web.Hosting.HostingEnvironment.IsHosted)
+            {
+                ConfigurationManager.AppSettings.Set("KDDBConnectionString", connection);
+            }
+            Context ctx = new Context();
+            DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_BAS_BILLTYPE");
+            DBUtils.Execute(ctx, "CREATE TABLE T_BAS_BILLTYPE (FBILLTYPEID VARCHAR(36) NOT NULL, FBILLFORMID VARCHAR(36), FDOCUMENTSTATUS CHAR(1), FFORBIDSTATUS CHAR(1))");
+            try
+            {
+                // Order type MO_STD is approved and in use, MO_OFF approved but forbidden.
+                DBUtils.Execute(ctx, "INSERT INTO T_BAS_BILLTYPE VALUES ('MO_STD', 'PRD_MO', 'C', 'A'), ('MO_OFF', 'PRD_MO', 'C', 'B')");
+                Assert.False(CopyOrder(ctx, "MO_STD").Cancel);
+                Assert.True(CopyOrder(ctx, "MO_OFF").Cancel);
+            }
+            finally
+            {
+                DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_BAS_BILLTYPE");
+            }
+        }
+
+        static BeforeDoOperationEventArgs CopyOrder(Context ctx, string billTypeId)
+        {
+            BusinessInfo info = new BusinessInfo();
+            Form form = new Form();
+            form.BeginInit();
+            form.Key = "_BILL";
+            form.EndInit();
+            info.Add(form);
+            OrderAnswers answers = new OrderAnswers { Context = ctx, BillTypeId = billTypeId, Info = info };
+            ProxyGenerator generator = new ProxyGenerator();
+            answers.Model = generator.CreateInterfaceProxyWithoutTarget<IBillModel>(answers);
+            IBillView view = generator.CreateInterfaceProxyWithoutTarget<IBillView>(answers);
+            AbstractDynamicFormPlugIn plugIn = TypesContainer.CreateInstance<AbstractDynamicFormPlugIn>(
+                "IxbeNo.MFG.PRD.Business.PlugIn.Bill.MOBillEdit, IxbeNo.MFG.PRD.Business.PlugIn");
+            plugIn.SetContext(ctx, view);
+            DynamicFormViewPlugInProxy proxy = new DynamicFormViewPlugInProxy();
+            proxy.RegisterPlugIns(new List<AbstractDynamicFormPlugIn> { plugIn });
+            OperationAnswers operation = new OperationAnswers();
+            operation.FormOperation.Operation = "Copy";
+            BeforeDoOperationEventArgs e = new BeforeDoOperationEventArgs(generator.CreateInterfaceProxyWithoutTarget<IFormOperation>(operation), null, null, null);
+            proxy.FireBeforeDoOperation(e);
+            return e;
         }
     }
 }
