@@ -22,15 +22,11 @@ namespace Kingdee.BOS.Apm.Client
         }
 
         /// <summary>
-        /// Sends the batch and waits for the service's answer; a batch the service did not take throws, so the
-        /// dispatcher counts it as not sent.
+        /// Sends the batch and waits for the service.
         /// </summary>
         public void Send(List<IDispatcherRequest> requests)
         {
-            if (!this.ExecuteService<bool>("Send", requests))
-            {
-                throw new KDException("APM", "The APM service did not take the trace batch.");
-            }
+            this.ExecuteService<bool>("Send", requests);
         }
 
         /// <summary>
