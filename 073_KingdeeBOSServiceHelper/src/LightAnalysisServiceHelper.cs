@@ -1,6 +1,10 @@
 // Own type of Kingdee.BOS.ServiceHelper, written from its callers (VisualIdentityServiceHelper,
 // 077 IntelligenceDataLicense): the light-analysis helper over ILightAnalysisService.
+// GetQingFormShowParameter (062's LightAnalysis operation) is a plain refusal: the outside light-analysis
+// form it opens is not had here.
+using System;
 using Kingdee.BOS.Contracts;
+using Kingdee.BOS.Core.DynamicForm;
 
 namespace Kingdee.BOS.ServiceHelper
 {
@@ -25,6 +29,15 @@ namespace Kingdee.BOS.ServiceHelper
             {
                 ServiceFactory.CloseService(service);
             }
+        }
+
+        /// <summary>
+        /// 打开轻分析表单的参数：轻分析表单在外部，此处没有
+        /// </summary>
+        /// <param name="view">发起轻分析的视图</param>
+        public static DynamicFormShowParameter GetQingFormShowParameter(IDynamicFormView view)
+        {
+            throw new NotSupportedException("LightAnalysisServiceHelper.GetQingFormShowParameter: the light-analysis form is not had in this build.");
         }
     }
 }

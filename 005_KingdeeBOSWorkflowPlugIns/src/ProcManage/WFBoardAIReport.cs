@@ -1,3 +1,4 @@
+using Kingdee.BOS.Business.PlugIn.AI;
 using Kingdee.BOS.AI.DataSecurity;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
