@@ -1,8 +1,15 @@
+using System;
 using System.Collections.Generic;
+using Castle.DynamicProxy;
 using Kingdee.BOS;
+using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
+using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
 using Kingdee.BOS.Core.List;
+using Kingdee.BOS.Core.Metadata.FieldElement;
+using Kingdee.BOS.Core.Permission;
+using Kingdee.BOS.JSON;
 using Xunit;
 
 namespace Enterprise.Tests
@@ -28,6 +35,76 @@ namespace Enterprise.Tests
 
             Assert.False(memberList.IsIsolationOrg);
             Assert.True(otherList.IsIsolationOrg);
+        }
+
+        // The efficiency-analysis form as its plug-in sees it: the model keeps the values set and grants the
+        // permission items asked; the view hands out its combo editor and records what it is told to show or do.
+        private sealed class EffAnalyForm : IInterceptor
+        {
+            public object Model;
+            public object State;
+            public readonly Dictionary<string, object> Values = new Dictionary<string, object>();
+            public readonly List<string> Calls = new List<string>();
+
+            public void Intercept(IInvocation invocation)
+            {
+                object[] args = invocation.Arguments;
+                switch (invocation.Method.Name)
+                {
+                    case "get_Model": invocation.ReturnValue = this.Model; return;
+                    case "SetValue": this.Values[(string)args[0]] = args[1]; return;
+                    case "GetValue": this.Values.TryGetValue((string)args[0], out object value); invocation.ReturnValue = value; return;
+                    case "FuncPermissionAuth":
+                        this.Calls.Add("permission " + args[1]);
+                        invocation.ReturnValue = new List<PermissionAuthResult> { new PermissionAuthResult { Id = "", Passed = true } };
+                        return;
+                    case "GetControl":
+                        Control control = (Control)Activator.CreateInstance(invocation.Method.ReturnType);
+                        control.Initializtion((IDynamicFormState)this.State, new FieldAppearance { Key = (string)args[0] }, null);
+                        invocation.ReturnValue = control;
+                        return;
+                    case "SetControlProperty": this.Calls.Add(args[0] + "." + args[1] + " " + ((JSONArray)args[2]).Count); return;
+                    case "ShowForm": this.Calls.Add("ShowForm " + ((DynamicFormShowParameter)args[0]).FormId); return;
+                    case "ShowMessage":
+                    case "ShowErrMessage":
+                    case "Refresh": this.Calls.Add(invocation.Method.Name); return;
+                }
+                Type t = invocation.Method.ReturnType;
+                invocation.ReturnValue = t.IsValueType && t != typeof(void) ? Activator.CreateInstance(t) : null;
+            }
+        }
+
+        /// <summary>
+        /// The process-efficiency analysis plug-in, created by class name: the form opens on the last 90 days by
+        /// process, and both AI entries stop at the AI privacy consent, which is never given here, after their
+        /// permission check passed: no AI form opens, nothing is shown; the form's other buttons still work.
+        /// </summary>
+        [Fact]
+        public void TheEfficiencyAnalysisRunsWithItsAIEntriesClosed()
+        {
+            EffAnalyForm form = new EffAnalyForm();
+            ProxyGenerator generator = new ProxyGenerator();
+            form.Model = generator.CreateInterfaceProxyWithoutTarget<IDynamicFormModel>(form);
+            form.State = generator.CreateInterfaceProxyWithoutTarget<IDynamicFormState>(form);
+            IDynamicFormView view = generator.CreateInterfaceProxyWithoutTarget<IDynamicFormView>(form);
+            AbstractDynamicFormPlugIn plugIn = TypesContainer.CreateInstance<AbstractDynamicFormPlugIn>(
+                "Kingdee.BOS.Workflow.PlugIns.ProcManage.WFEffAnalyPlugin, Kingdee.BOS.Workflow.PlugIns");
+            plugIn.SetContext(new Context(), view);
+            DynamicFormModelPlugInProxy modelPlugIns = new DynamicFormModelPlugInProxy();
+            modelPlugIns.RegisterPlugIns(new List<AbstractDynamicFormPlugIn> { plugIn });
+            DynamicFormViewPlugInProxy viewPlugIns = new DynamicFormViewPlugInProxy();
+            viewPlugIns.RegisterPlugIns(new List<AbstractDynamicFormPlugIn> { plugIn });
+
+            modelPlugIns.FireAfterCreateNewData(EventArgs.Empty);
+            Assert.Equal(90, ((DateTime)form.Values["FEndDate"] - (DateTime)form.Values["FBeginDate"]).Days);
+            Assert.Equal("0", form.Values["FAnalyType"]);
+            Assert.Equal(new[] { "FAnalyType.store 3" }, form.Calls);
+
+            form.Calls.Clear();
+            viewPlugIns.FireAfterBarItemClick(new AfterBarItemClickEventArgs("", "", "tbAIAnaly"));
+            viewPlugIns.FireAfterBarItemClick(new AfterBarItemClickEventArgs("", "", "tbAIDispositionAnalysis"));
+            viewPlugIns.FireAfterBarItemClick(new AfterBarItemClickEventArgs("", "", "tbRefresh"));
+            Assert.Equal(new[] { "permission 67356f4616bc74", "permission 67356f7016bc76", "Refresh" }, form.Calls);
         }
     }
 

@@ -97,5 +97,24 @@ namespace Enterprise.Tests
             Assert.True(recorder.DataChanged);
             Assert.Contains("FEntity", recorder.Updated);
         }
+
+        /// <summary>
+        /// The light-analysis operation, made from its service class name: the outside light-analysis form it
+        /// opens is not had, so the operation shows that as a warning and reports itself not done.
+        /// </summary>
+        [Fact]
+        public void LightAnalysisWarnsThatItsFormIsNotHadAndFails()
+        {
+            BillViewRecorder recorder = new BillViewRecorder();
+            IDynamicFormView view = new ProxyGenerator().CreateInterfaceProxyWithoutTarget<IDynamicFormView>(recorder);
+            IFormOperation service = new FormOperation
+            {
+                ServiceClass = "Kingdee.BOS.Business.Bill.Operation.LightAnalysis, Kingdee.BOS.Business.Bill"
+            }.CreateOperationService();
+            service.Initialize(view);
+
+            Assert.False(service.Execute());
+            Assert.Contains("light-analysis form is not had", Assert.Single(recorder.Warnings));
+        }
     }
 }

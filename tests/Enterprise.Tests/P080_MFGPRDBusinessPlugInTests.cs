@@ -83,4 +83,61 @@ namespace Enterprise.Tests
             Assert.False(save.Option.ContainsVariable("DicBackFlushEntryData"));
         }
     }
+
+    public class P080_SchedulingMatchEditTests
+    {
+        // The daily schedule-matching form as its plug-in sees it: the model keeps the values set; the view
+        // records the error messages it shows.
+        private sealed class MatchForm : IInterceptor
+        {
+            public object Model;
+            public readonly Dictionary<string, object> Values = new Dictionary<string, object>();
+            public readonly List<string> Errors = new List<string>();
+
+            public void Intercept(IInvocation invocation)
+            {
+                object[] args = invocation.Arguments;
+                switch (invocation.Method.Name)
+                {
+                    case "get_Model": invocation.ReturnValue = this.Model; return;
+                    case "get_Context": invocation.ReturnValue = new Context(); return;
+                    case "SetValue": this.Values[(string)args[0]] = args[1]; return;
+                    case "GetValue": invocation.ReturnValue = this.Values[(string)args[0]]; return;
+                    case "ShowErrMessage": this.Errors.Add((string)args[0]); return;
+                }
+                Type t = invocation.Method.ReturnType;
+                invocation.ReturnValue = t.IsValueType && t != typeof(void) ? Activator.CreateInstance(t) : null;
+            }
+        }
+
+        /// <summary>
+        /// The daily schedule-matching form, created by class name: it opens on a window two days before and one
+        /// day after its default dates; its match is for licensed users only, and with no licence here every user
+        /// is view-only, so the confirm button only shows the licence message.
+        /// </summary>
+        [Fact]
+        public void TheScheduleMatchingFormWidensItsDatesAndLeavesTheMatchToLicensedUsers()
+        {
+            MatchForm form = new MatchForm();
+            ProxyGenerator generator = new ProxyGenerator();
+            form.Model = generator.CreateInterfaceProxyWithoutTarget<IDynamicFormModel>(form);
+            IDynamicFormView view = generator.CreateInterfaceProxyWithoutTarget<IDynamicFormView>(form);
+            AbstractDynamicFormPlugIn plugIn = TypesContainer.CreateInstance<AbstractDynamicFormPlugIn>(
+                "IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm.SchedulingMatchEdit, IxbeNo.MFG.PRD.Business.PlugIn");
+            plugIn.SetContext(new Context(), view);
+            DynamicFormViewPlugInProxy proxy = new DynamicFormViewPlugInProxy();
+            proxy.RegisterPlugIns(new List<AbstractDynamicFormPlugIn> { plugIn });
+            form.Values["FBeginDate"] = new DateTime(2024, 3, 10);
+            form.Values["FEndDate1"] = new DateTime(2024, 3, 20);
+
+            proxy.FireBeforeBindData(EventArgs.Empty);
+            Assert.Equal(new DateTime(2024, 3, 8), form.Values["FBeginDate"]);
+            Assert.Equal(new DateTime(2024, 3, 21), form.Values["FEndDate1"]);
+
+            ButtonClickEventArgs confirm = new ButtonClickEventArgs("FComfirm", "");
+            proxy.FireButtonClick(confirm);
+            Assert.True(confirm.Cancel);
+            Assert.Single(form.Errors);
+        }
+    }
 }
