@@ -55,7 +55,7 @@ namespace Kingdee.BOS.AI
             UtteranceResult = GetUtteranceResult(sContent, sSessionId);
 
             // 检查返回结果是否有效
-            if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(UtteranceResult.ErrorCode))
+            if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(UtteranceResult.ErrorCode) && UtteranceResult.ErrorCode != "0")
             {
                 return this.SetErrorResultInfo(resultInfo, UtteranceResult.ErrorCode + UtteranceResult.ErrorMsg);
             }

@@ -2,6 +2,7 @@ namespace Kingdee.BOS {
     /// <summary>
     /// 轻应用上下文
     /// </summary>
+    [System.Serializable]
     public class LightAppContext {
         /// <summary>
         /// 鉴权ticket

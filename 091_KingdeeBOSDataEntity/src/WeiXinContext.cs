@@ -3,6 +3,7 @@ namespace Kingdee.BOS
     /// <summary>
     /// 微信调用信息
     /// </summary>
+    [System.Serializable]
     public class WeiXinContext
     {
         /// <summary>

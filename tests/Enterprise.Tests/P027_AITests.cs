@@ -6,6 +6,8 @@ using System.Text;
 using System.Threading;
 using Kingdee.BOS;
 using Kingdee.BOS.AI;
+using Kingdee.BOS.BusinessEntity;
+using Kingdee.BOS.Core.Robot;
 using Xunit;
 
 namespace Enterprise.Tests
@@ -15,8 +17,32 @@ namespace Enterprise.Tests
         [Fact]
         public void AnUtteranceGoesWithItsTokenToTheUnitServerNamedBySettingsAndItsErrorComesBack()
         {
-            // The AI service (an outside server) is played on loopback: it hands out a token, then
-            // answers the utterance with an error.
+            string seenToken, seenBody;
+            var result = DoBaiduUnit("{\"error_code\":282004,\"error_msg\":\"invalid parameter\"}", out seenToken, out seenBody);
+
+            Assert.False(result.Successful);
+            Assert.Equal("282004invalid parameter", result.Message);
+            Assert.Equal("tok27", seenToken);
+            Assert.Contains("\"query\":\"stock of \\\"A1\\\"\"", seenBody);
+            Assert.Contains("\"session_id\":\"s-27\"", seenBody);
+        }
+
+        [Fact]
+        public void AnAnswerWithErrorCodeZeroGoesOnToItsAction()
+        {
+            // A satisfied action with no main_exe and no keyword slot: the action is read and its
+            // keyword looked for.
+            string seenToken, seenBody;
+            var result = DoBaiduUnit("{\"error_code\":0,\"result\":{\"session_id\":\"s-27\",\"action_list\":[{\"action_id\":\"a1\",\"action_type\":{\"act_type\":\"satisfy\"}}],\"schema\":{}}}", out seenToken, out seenBody);
+
+            Assert.False(result.Successful);
+            Assert.Equal("系统出现问题，Unit场景中配置的关键字和系统不一致请核实。", result.Message);
+        }
+
+        // The AI service (an outside server) is played on loopback: it hands out a token, then
+        // answers the utterance with the given text.
+        private static ResultInfo<RobotReplyMessage> DoBaiduUnit(string unitAnswer, out string seenToken, out string seenBody)
+        {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
@@ -24,7 +50,7 @@ namespace Enterprise.Tests
             var listener = new HttpListener();
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/unit/");
             listener.Start();
-            string seenToken = null, seenBody = null;
+            string token = null, body = null;
             var worker = new Thread(() =>
             {
                 for (int i = 0; i < 2; i++)
@@ -38,9 +64,9 @@ namespace Enterprise.Tests
                     }
                     else
                     {
-                        seenToken = c.Request.QueryString["access_token"];
-                        using (var r = new StreamReader(c.Request.InputStream, Encoding.UTF8)) seenBody = r.ReadToEnd();
-                        answer = "{\"error_code\":282004,\"error_msg\":\"invalid parameter\"}";
+                        token = c.Request.QueryString["access_token"];
+                        using (var r = new StreamReader(c.Request.InputStream, Encoding.UTF8)) body = r.ReadToEnd();
+                        answer = unitAnswer;
                     }
                     byte[] bytes = Encoding.UTF8.GetBytes(answer);
                     c.Response.OutputStream.Write(bytes, 0, bytes.Length);
@@ -55,12 +81,10 @@ namespace Enterprise.Tests
             try
             {
                 var result = AIHelper.DoBaiduUnit(new Context(), "stock of \"A1\"", "s-27");
-
-                Assert.False(result.Successful);
-                Assert.Equal("282004invalid parameter", result.Message);
-                Assert.Equal("tok27", seenToken);
-                Assert.Contains("\"query\":\"stock of \\\"A1\\\"\"", seenBody);
-                Assert.Contains("\"session_id\":\"s-27\"", seenBody);
+                worker.Join(10000);
+                seenToken = token;
+                seenBody = body;
+                return result;
             }
             finally
             {

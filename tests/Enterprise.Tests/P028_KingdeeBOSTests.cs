@@ -182,6 +182,35 @@ namespace Enterprise.Tests
         }
 
         [Fact]
+        public void ABillIsWrittenWithItsTypeAndChangeStateAndReadBack()
+        {
+            // The root object carries its type ($$DynamicObjectType), and the change state its
+            // properties' type (ReflectedType), which DataEntityStateConverter reads back.
+            DynamicObjectType entryType = new DynamicObjectType("Entry");
+            entryType.RegisterSimpleProperty("Qty", typeof(decimal));
+            DynamicObjectType billType = new DynamicObjectType("Bill");
+            billType.RegisterSimpleProperty("Id", typeof(long), null, false, new SimplePropertyAttribute(true));
+            billType.RegisterSimpleProperty("BillNo", typeof(string));
+            billType.RegisterCollectionProperty("Entries", entryType);
+            DynamicObject bill = new DynamicObject(billType);
+            bill["BillNo"] = "B7";
+            DynamicObject row = new DynamicObject(entryType);
+            row["Qty"] = 2.5m;
+            ((DynamicObjectCollection)bill["Entries"]).Add(row);
+
+            JSONObject back = JSONObject.Parse(KDDynamicObjectJsonConvertHelper.Serialize(bill, true));
+            Assert.Equal("B7", back["BillNo"]);
+            Assert.Equal("1", back["$$DirtyFlags"]);
+            DynamicObjectType type = KDDynamicObjectJsonConvertHelper.Deserialize<DynamicObjectType>(back.GetJSONObject("$$DynamicObjectType").ToJSONString());
+            Assert.Equal(new[] { "Id", "BillNo", "Entries" }, type.Properties.Select(p => p.Name));
+            Assert.Equal("Id", type.PrimaryKey.Name);
+            Assert.Equal(typeof(decimal), ((DynamicCollectionProperty)type.Properties["Entries"]).CollectionItemPropertyType.Properties["Qty"].PropertyType);
+
+            var state = KDDynamicObjectJsonConvertHelper.Deserialize<BoolDataEntityState>(KDDynamicObjectJsonConvertHelper.Serialize(bill.DataEntityState, true));
+            Assert.Equal(new[] { "BillNo" }, state.GetDirtyProperties().Select(p => p.Name));
+        }
+
+        [Fact]
         public void ContextConverterRoundTripsTheSession()
         {
             Context ctx = new Context { UserId = 5, UserName = "demo", DBId = "db1", DatabaseType = DatabaseType.PostgreSQL, TenantId = "t1", LogLocale = new System.Globalization.CultureInfo("en-US") };

@@ -34,5 +34,32 @@ namespace Enterprise.Tests
             book.Calc();
             Assert.Equal(13m, Convert.ToDecimal(sheet.GetCell(2, 0, false).GetValue().GetValue()));
         }
+
+        [Fact]
+        public void ASheetFormulaCallsTheCellFunctionsOnItsCells()
+        {
+            // UPPER, LEN, ROUND and ABS take Variant parameters; MAX and MIN start from the decimal range's ends.
+            string xml = @"<?xml version=""1.0"" ?>
+<Workbook xmlns=""urn:schemas-microsoft-com:office:spreadsheet"" xmlns:ss=""urn:schemas-microsoft-com:office:spreadsheet"">
+<Worksheet ss:Name=""Sheet1"">
+<Table ss:ExpandedColumnCount=""6"" ss:ExpandedRowCount=""3"" ss:DefaultColumnWidth=""48"" ss:DefaultRowHeight=""14"">
+<Row><Cell><Data ss:Type=""Number"">-2.46</Data></Cell><Cell><Data ss:Type=""String"">abc</Data></Cell></Row>
+<Row><Cell><Data ss:Type=""Number"">3</Data></Cell></Row>
+<Row><Cell ss:Formula=""=UPPER(R1C2)""></Cell><Cell ss:Formula=""=LEN(R1C2)""></Cell><Cell ss:Formula=""=ROUND(R1C1,1)""></Cell>
+<Cell ss:Formula=""=ABS(R1C1)""></Cell><Cell ss:Formula=""=MAX(R1C1:R2C1)""></Cell><Cell ss:Formula=""=MIN(R1C1:R2C1)""></Cell></Row>
+</Table>
+</Worksheet>
+</Workbook>";
+            GARTEDORWorkBook book = GARTEDORWorkBook.Parse(Encoding.UTF8.GetBytes(xml));
+            book.Calc();
+            KDSheet sheet = book.GetSheet(0);
+
+            Assert.Equal("ABC", sheet.GetCell(2, 0, false).GetValue().ToString());
+            Assert.Equal(3m, Convert.ToDecimal(sheet.GetCell(2, 1, false).GetValue().GetValue()));
+            Assert.Equal(-2.5m, Convert.ToDecimal(sheet.GetCell(2, 2, false).GetValue().GetValue()));
+            Assert.Equal(2.46m, Convert.ToDecimal(sheet.GetCell(2, 3, false).GetValue().GetValue()));
+            Assert.Equal(3m, Convert.ToDecimal(sheet.GetCell(2, 4, false).GetValue().GetValue()));
+            Assert.Equal(-2.46m, Convert.ToDecimal(sheet.GetCell(2, 5, false).GetValue().GetValue()));
+        }
     }
 }

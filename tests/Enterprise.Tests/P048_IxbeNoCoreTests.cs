@@ -11,7 +11,7 @@ namespace Enterprise.Tests
 {
     public class P048_IxbeNoCoreTests
     {
-        /// <summary>Unit conversion 10 x 2/3 at 2 decimals under the unit's round types (0 none, 1 round, 3 round down).</summary>
+        /// <summary>Unit conversion 10 x 2/3 at 2 decimals under the unit's round types (0 none, 1 round, 2 round up, 3 round down).</summary>
         [Fact]
         public void UnitConversionRoundsByTheUnitsRoundType()
         {
@@ -20,6 +20,10 @@ namespace Enterprise.Tests
             Assert.Equal(6.66m, convert.ConvertQty(10m, "0"));
             Assert.Equal(6.66m, convert.ConvertQty(10m, "3"));
             Assert.Equal(-6.67m, convert.ConvertQty(-10m, "3"));
+            // 2.37 bags of 25 pieces: 59.25 pieces, rounded up to 60.
+            UnitConvert bags = new UnitConvert { ConvertNumerator = 25, ConvertDenominator = 1, DestUnitPrecision = 0 };
+            Assert.Equal(60m, bags.ConvertQty(2.37m, "2"));
+            Assert.Equal(60m, bags.ConvertQtyByGivenPrecision(2.37m, 0, "2"));
         }
 
         /// <summary>Files packed into one .gz archive come back with their sub folders and contents.</summary>

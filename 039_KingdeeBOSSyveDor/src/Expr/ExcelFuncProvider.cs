@@ -739,14 +739,14 @@ namespace Kingdee.BOS.SyveDor.Expr {
 
         private Variant max(Object[] args, bool hidden) {
             Variant[] stats = new Variant[sStats];
-            Variant varMax = new Variant(Double.MinValue);
+            Variant varMax = new Variant(Decimal.MinValue);
             stats[sMax] = varMax;
 
             Stat(args, stats, hidden, true);
 
-            // Double.MinValue left unchanged means no numeric value was seen, so the result is
+            // Decimal.MinValue left unchanged means no numeric value was seen, so the result is
             // reported as 0.
-            if (varMax.DoubleValue() == Double.MinValue) {
+            if (varMax.ToDecimal() == Decimal.MinValue) {
                 varMax.SetDouble(0);
             }
 
@@ -755,12 +755,12 @@ namespace Kingdee.BOS.SyveDor.Expr {
 
         private Variant Max(Object[] args, bool hidden) {
             Variant[] stats = new Variant[sStats];
-            Variant varMax = new Variant(Double.MinValue);
+            Variant varMax = new Variant(Decimal.MinValue);
             stats[sMax] = varMax;
 
             Stat(args, stats, hidden, true);
 
-            if (varMax.DoubleValue() == Double.MinValue) { //empty range when excludeHidden
+            if (varMax.ToDecimal() == Decimal.MinValue) { //empty range when excludeHidden
                 varMax.SetDouble(0);
             }
 
@@ -773,14 +773,14 @@ namespace Kingdee.BOS.SyveDor.Expr {
 
         private Variant Min(Object[] args, bool hidden) {
             Variant[] stats = new Variant[sStats];
-            Variant varMin = new Variant(Double.MaxValue);
+            Variant varMin = new Variant(Decimal.MaxValue);
             stats[sMin] = varMin;
 
             Stat(args, stats, hidden, true);
 
-            // Double.MaxValue left unchanged means no numeric value was seen, so the result is
+            // Decimal.MaxValue left unchanged means no numeric value was seen, so the result is
             // reported as 0.
-            if (varMin.DoubleValue() == Double.MaxValue) {
+            if (varMin.ToDecimal() == Decimal.MaxValue) {
                 varMin.SetDouble(0);
             }
 

@@ -251,7 +251,7 @@ namespace Kingdee.BOS.SyveDor.Expr
         private object GetProperArg(Variant var, Type cls)
         {
             object rc = null;
-            if (cls == var.GetType())
+            if (cls == typeof(Variant))
             {
                 rc = var;
             }

@@ -229,13 +229,13 @@ namespace IxbeNo.Core.BD
                 switch (tRoundType)
                 {
                     case (int)Enu_RoundType.None:
-                        // NotRound truncates, RoundUp rounds away from zero, and RoundDown uses
+                        // NotRound truncates, RoundUp uses ceiling, and RoundDown uses
                         // floor. For a negative quantity, floor moves further from zero: -1.25 at
                         // precision 1 gives -1.3.
                         mode = RoundMode.Cut;
                         break;
                     case (int)Enu_RoundType.KdCeiling:
-                        mode = RoundMode.AwayFromZero;
+                        mode = RoundMode.Carry;
                         break;
                     case (int)Enu_RoundType.KdFloor:
                         mode = RoundMode.Floor;
@@ -280,7 +280,7 @@ namespace IxbeNo.Core.BD
                         mode = RoundMode.Cut;
                         break;
                     case (int)Enu_RoundType.KdCeiling:
-                        mode = RoundMode.AwayFromZero;
+                        mode = RoundMode.Carry;
                         break;
                     case (int)Enu_RoundType.KdFloor:
                         mode = RoundMode.Floor;

@@ -5,7 +5,10 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace Kingdee.BOS.JSON
 {
@@ -252,5 +255,81 @@ namespace Kingdee.BOS.JSON
     public class ConcurrentBagConverter : ConcurrentCollectionConverter
     {
         protected override Type GenericDefinition { get { return typeof(ConcurrentBag<>); } }
+    }
+
+    /// <summary>
+    /// The JSON form of a DynamicObjectType (on the class): its name and its properties in order, each
+    /// with its value type and primary-key flag, or the item type of a collection or the type of a
+    /// complex property; reading it back registers the same properties on a new type.
+    /// </summary>
+    public class DynamicObjectTypeJsonConverter : JsonConverter
+    {
+        public override bool CanConvert(Type objectType)
+        {
+            return typeof(DynamicObjectType).IsAssignableFrom(objectType);
+        }
+
+        public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
+        {
+            DynamicObjectType dt = (DynamicObjectType)value;
+            writer.WriteStartObject();
+            writer.WritePropertyName("Name");
+            writer.WriteValue(dt.Name);
+            writer.WritePropertyName("Properties");
+            writer.WriteStartArray();
+            foreach (DynamicProperty p in dt.Properties)
+            {
+                writer.WriteStartObject();
+                writer.WritePropertyName("Name");
+                writer.WriteValue(p.Name);
+                if (p is DynamicCollectionProperty)
+                {
+                    writer.WritePropertyName("ItemType");
+                    serializer.Serialize(writer, ((DynamicCollectionProperty)p).CollectionItemPropertyType);
+                }
+                else if (p is DynamicComplexProperty)
+                {
+                    writer.WritePropertyName("ComplexType");
+                    serializer.Serialize(writer, ((DynamicComplexProperty)p).ComplexPropertyType);
+                }
+                else
+                {
+                    writer.WritePropertyName("PropertyType");
+                    writer.WriteValue(p.PropertyType.AssemblyQualifiedName);
+                    writer.WritePropertyName("IsPrimaryKey");
+                    writer.WriteValue(object.ReferenceEquals(p, dt.PrimaryKey));
+                }
+                writer.WriteEndObject();
+            }
+            writer.WriteEndArray();
+            writer.WriteEndObject();
+        }
+
+        public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+        {
+            return reader.TokenType == JsonToken.Null ? null : ReadType(JObject.Load(reader));
+        }
+
+        private static DynamicObjectType ReadType(JObject json)
+        {
+            DynamicObjectType dt = new DynamicObjectType((string)json["Name"]);
+            foreach (JObject p in json["Properties"])
+            {
+                string name = (string)p["Name"];
+                if (p["ItemType"] != null)
+                {
+                    dt.RegisterCollectionProperty(name, ReadType((JObject)p["ItemType"]));
+                }
+                else if (p["ComplexType"] != null)
+                {
+                    dt.RegisterComplexProperty(name, ReadType((JObject)p["ComplexType"]));
+                }
+                else
+                {
+                    dt.RegisterSimpleProperty(name, Type.GetType((string)p["PropertyType"]), null, false, new SimplePropertyAttribute((bool)p["IsPrimaryKey"]));
+                }
+            }
+            return dt;
+        }
     }
 }

@@ -24,9 +24,9 @@ namespace Kingdee.BOS.AI.Entity.BaiduUnit
 		{
 			this.ErrorCode = jsonObject.GetString("error_code");
 			this.ErrorMsg = jsonObject.GetString("error_msg");
-			// Returns early when error_code is empty or whitespace, leaving Result null. The
-			// result block is parsed only when an error code is present.
-			if (ObjectUtils.IsNullOrEmptyOrWhiteSpace(this.ErrorCode))
+			// An error code other than 0 returns early, leaving Result null; 0 or none reads the
+			// result block.
+			if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(this.ErrorCode) && this.ErrorCode != "0")
 			{
 				return;
 			}

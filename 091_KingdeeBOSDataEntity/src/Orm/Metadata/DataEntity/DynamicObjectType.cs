@@ -34,6 +34,7 @@ namespace Kingdee.BOS.Orm.Metadata.DataEntity
     /// dataEntityType).
     /// </summary>
     [Serializable]
+    [Newtonsoft.Json.JsonConverter(typeof(Kingdee.BOS.JSON.DynamicObjectTypeJsonConverter))]
     public class DynamicObjectType : DynamicMetadata, IDataEntityType, IDeserializationCallback, System.Reflection.ICustomAttributeProvider
     {
         private readonly DynamicObjectType _baseType;
