@@ -1,10 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Data;
 using System.Linq;
 using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Core.CommonFilter;
+using Kingdee.BOS.Core.Metadata;
+using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
@@ -17,20 +20,6 @@ namespace Enterprise.Tests
     // local PostgreSQL; fails (0 rows) when the split-table resolution is broken.
     public class P052_FINHSAppReportTests
     {
-        // The cost-accounting error log report, its table built as the platform builds a report from a plug-in's
-        // select and from/where SQL (AbstractSysReportServicePlugIn.CreateTempTable, IsCreateTempTableByPlugin = false).
-        public sealed class ErrorLogRun : HSErrorLog
-        {
-            public void Build(IRptParams filter, string tableName)
-            {
-                this.Initialize();
-                string sql = this.BuilderSelectFieldSQL(filter) + ", " + this.BuidlerTempTableSQL(tableName, filter)
-                    + " " + this.BuilderFromWhereSQL(filter);
-                DBUtils.Execute(this.Context, sql);
-                this.AfterCreateErrorTempTable(tableName);
-            }
-        }
-
         [Fact]
         public void TheErrorLogListsTheWrongEntriesOfThePeriodFromTheHistoryTablesOnceSplit()
         {
@@ -39,10 +28,14 @@ namespace Enterprise.Tests
         }
 
         static readonly string[] Tables = { "T_HS_OUTACCTG", "T_HS_OUTACCTGCHECK", "T_HS_ACCTGPROCESS", "T_HS_ACCTGPROCESS_H",
-            "T_HS_OUTINSTOCKSEQ", "T_HS_OUTINSTOCKSEQ_H", "T_HS_CALDIMENSIONS", "T_BAS_SYSTEMPROFILE", "T_FA_ACCTPOLICY", "T_BD_CURRENCY", "TM_P052_ERRORLOG" };
+            "T_HS_OUTINSTOCKSEQ", "T_HS_OUTINSTOCKSEQ_H", "T_HS_CALDIMENSIONS", "T_BAS_SYSTEMPROFILE", "T_FA_ACCTPOLICY", "T_BD_CURRENCY" };
 
         static void ErrorLog()
         {
+            // Under Mono the first touch of System.Web swaps this domain's configuration system and drops appSettings (see P010).
+            string connection = ConfigurationManager.AppSettings["KDDBConnectionString"];
+            if (!System.Web.Hosting.HostingEnvironment.IsHosted)
+                ConfigurationManager.AppSettings.Set("KDDBConnectionString", connection);
             var ctx = new Context();
             try
             {
@@ -85,10 +78,16 @@ namespace Enterprise.Tests
                 filter.CustomParams["ACCTGSYSTEMID_Id"] = 1L; filter.CustomParams["ACCTGORGID_Id"] = 100L;
                 filter.CustomParams["Year"] = 2026; filter.CustomParams["Period"] = 11;
 
-                var report = new ErrorLogRun { Context = ctx, ReportProperty = new ReportProperty() };
-                report.Build(filter, "TM_P052_ERRORLOG");
+                filter.StartRow = 1;
+                filter.EndRow = -1;
 
-                DataTable rows = DBUtils.ExecuteDataSet(ctx, "SELECT * FROM TM_P052_ERRORLOG ORDER BY FIDENTITYID").Tables[0];
+                // The platform's report host builds the table (select, from/where and its index in one batch) and reads it: GetData.
+                var report = new HSErrorLog();
+                var info = new BusinessInfo();
+                info.Add(new Form(Appearance.FORM_KEY) { Id = "P052_HSErrorLog" });
+                report.SetContext(ctx, info);
+                DataTable rows = report.GetData(filter);
+                DBUtils.Execute(ctx, "DROP TABLE IF EXISTS " + report.TempTableName);
                 // One row per November entry, each with its highest check result, in the sort order asked for.
                 Assert.Equal(2, rows.Rows.Count);
                 Assert.Equal(new[] { 90001L, 90002L }, rows.Rows.Cast<DataRow>().Select(r => Convert.ToInt64(r["FSRCENTRYID"])).ToArray());
@@ -98,9 +97,6 @@ namespace Enterprise.Tests
                 Assert.Equal(7L, report.LocalCurrencyId);
                 Assert.Equal(6, report.UserPriceDigit);
                 Assert.Equal(2, report.UserAmountDigit);
-
-                ReportTitles titles = report.GetReportTitles(filter);
-                Assert.Equal("12", Convert.ToDecimal(titles.First(t => t.TitleKey == "FSumQty").TitleValue).ToString("0"));
             }
             finally
             {

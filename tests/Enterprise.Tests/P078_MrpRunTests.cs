@@ -352,7 +352,7 @@ namespace Enterprise.Tests
         // out of its key and column; the key and the column are the name with the prefix / an "F" before it unless it starts with "F" and a
         // capital ("FFormId": key and column as they are). Each column
         // has the product tables' blank default (text ' ', numbers 0, check boxes '0').
-        static void StoreForm(Context ctx, string formId, params string[] entities)
+        internal static void StoreForm(Context ctx, string formId, params string[] entities)
         {
             var info = new BusinessInfo();
             string[] head = entities[0].Split(':');

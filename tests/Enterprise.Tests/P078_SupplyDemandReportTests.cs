@@ -74,10 +74,19 @@ namespace Enterprise.Tests
                 Table(ctx, "T_PLN_RESERVELINKENTRY (FID BIGINT, FENTRYID BIGINT, FSUPPLYINTERID VARCHAR(36), FSUPPLYFORMID VARCHAR(36), FSUPPLYENTRYID VARCHAR(36), FBASEQTY DECIMAL(23,10))", null);
                 // Two periods of about a month from yesterday: negative stock is a demand of the day before the system date.
                 DateTime day = DateTime.Today.AddDays(-1);
+                // A sales order (as the MRP run's test stores it): 20 delivered in the second period, 15 after the report's end (left out).
+                P078_MrpRunTests.StoreForm(ctx, "SAL_SaleOrder", "FBillHead:F", "T_SAL_ORDER", "BillNo:s FBillTypeID:s SaleOrgId_Id:l BusinessType:s ReturnType:s DocumentStatus:s",
+                    "FSaleOrderEntry:F", "T_SAL_ORDERENTRY", "MaterialId:rBD_MATERIAL DeliveryDate:t MtoNo:s BomId_Id:l AuxPropId_Id:l BaseUnitId_Id:l StockBaseQty:d FSTOCKBASESTOCKOUTQTY:d FSTOCKBASEREBACKQTY:d");
+                // No planning parameters set (consignment orders are not read apart).
+                Table(ctx, "T_BAS_SYSPARAMETER (FORGID BIGINT, FPARAMETEROBJID VARCHAR(36), FPARAMETERS TEXT)", null);
+                DBUtils.Execute(ctx, "INSERT INTO T_SAL_ORDER (FID, FBILLNO, FSALEORGID, FDOCUMENTSTATUS) VALUES (100, 'P078-SO', 1, 'C')");
+                DBUtils.Execute(ctx, "INSERT INTO T_SAL_ORDERENTRY (FENTRYID, FID, FSEQ, FMATERIALID, FDELIVERYDATE, FBASEUNITID, FSTOCKBASEQTY) VALUES (1, 100, 1, 1001, @in, 10, 20), (2, 100, 2, 1001, @after, 10, 15)",
+                    new List<SqlParam> { new SqlParam("@in", KDDbType.DateTime, day.AddDays(20)), new SqlParam("@after", KDDbType.DateTime, day.AddDays(40)) });
                 var param = new DemandSupplyStateQueryParam { BeginDate = day, EndDate = day.AddDays(30), NoIncludeSS = true, SynQuery = true, ShowNoDemandMtrl = true };
                 param.OrgIds.Add(1);
                 param.MaterialNumbers.Add("P078-M1");
                 param.ClsIds.Add("1");
+                param.DemandBill["SAL_SaleOrder"] = new List<string>();
                 param.TimeZoneField.Add(new PLNTimeZoneField { Seq = 1, PropertyKey = "F1", Guid = "G1", BeginDate = day, EndDate = day.AddDays(15) });
                 param.TimeZoneField.Add(new PLNTimeZoneField { Seq = 2, PropertyKey = "F2", Guid = "G2", BeginDate = day.AddDays(15), EndDate = day.AddDays(31) });
 
@@ -95,22 +104,25 @@ namespace Enterprise.Tests
                 Assert.Equal(1001L, Convert.ToInt64(demand["MaterialId_Id"]));
                 Assert.Equal(10L, Convert.ToInt64(demand["BaseUnitId_Id"]));
                 Assert.Equal("100.00", demand["Inventory"]);
-                // The 30 short is the first period's demand; the stock is its supply ("total/of it stock on hand"), in the unit's two decimals.
-                Assert.Equal(new[] { "30.00", "0.00", "30.00" }, new[] { demand["F1"], demand["F2"], demand["SumQty"] });
+                // The 30 short is the first period's demand, the sales order's 20 the second's; the stock is their supply ("total/of it stock
+                // on hand"), in the unit's two decimals.
+                Assert.Equal(new[] { "30.00", "20.00", "50.00" }, new[] { demand["F1"], demand["F2"], demand["SumQty"] });
                 Assert.Equal(new[] { "100.00/100.00", "0.00", "100.00" }, new[] { supply["F1"], supply["F2"], supply["SumQty"] });
-                Assert.Equal(new[] { "70.00", "70.00" }, new[] { balance["F1"], balance["F2"] });
+                Assert.Equal(new[] { "70.00", "50.00" }, new[] { balance["F1"], balance["F2"] });
 
-                // Its details: the stock line, all of it unreserved, and the demand line of stock 6 (its name in the bill number column).
+                // Its details: the stock line, all of it unreserved, the demand line of stock 6 (its name in the bill number column) and the order's row.
                 List<DynamicObject> details = data.Item2[(string)demand["RowId"]];
-                Assert.Equal(2, details.Count);
+                Assert.Equal(3, details.Count);
                 DynamicObject detail = details.Single(d => (string)d["SupplyDemand"] == "I");
                 Assert.Equal("STK_Inventory", detail["BillFormId_Id"]);
                 Assert.Equal("INV1", detail["InterId"]);
                 Assert.Equal(100m, (decimal)detail["SNoExcutedQty"]);
                 Assert.Equal(100m, (decimal)detail["NoReservedQty"]);
-                DynamicObject shortage = details.Single(d => (string)d["SupplyDemand"] == "D");
+                DynamicObject shortage = details.Single(d => (string)d["SupplyDemand"] == "D" && (string)d["BillFormId_Id"] == "STK_Inventory");
                 Assert.Equal(new object[] { "STK_Inventory", "INV2", "Stock 6", day }, new[] { shortage["BillFormId_Id"], shortage["InterId"], shortage["BillNo"], shortage["FDate"] });
                 Assert.Equal(new[] { 30m, 100m, 70m }, new[] { (decimal)shortage["NoExcutedQty"], (decimal)shortage["OpenningInv"], (decimal)shortage["EnddingInv"] });
+                DynamicObject order = details.Single(d => (string)d["BillFormId_Id"] == "SAL_SaleOrder");
+                Assert.Equal(new object[] { "D", "P078-SO", day.AddDays(20), 20m }, new[] { order["SupplyDemand"], order["BillNo"], order["FDate"], order["NoExcutedQty"] });
             }
             finally
             {
@@ -165,7 +177,7 @@ namespace Enterprise.Tests
         static void DropTables(Context ctx)
         {
             foreach (string table in new[] { "T_META_OBJECTTYPE", "T_BD_MATERIAL", "T_BD_MATERIALBASE", "T_BD_MATERIALINVPTY", "T_BD_MATERIALAUXPTY", "T_STK_INVENTORY", "T_BD_STOCK", "T_BD_STOCK_L",
-                "T_BD_STOCKSTATUS", "T_P078_BILLFIELDLINK", "T_P078_BUSINESSMODEL", "T_P078_LOGICUNIT", "T_P078_DATAPOLICY", "T_P078_SDDETAIL", "T_BD_UNIT", "T_PLN_RESERVELINK", "T_PLN_RESERVELINKENTRY" })
+                "T_BD_STOCKSTATUS", "T_P078_BILLFIELDLINK", "T_P078_BUSINESSMODEL", "T_P078_LOGICUNIT", "T_P078_DATAPOLICY", "T_P078_SDDETAIL", "T_BD_UNIT", "T_PLN_RESERVELINK", "T_PLN_RESERVELINKENTRY", "T_SAL_ORDER", "T_SAL_ORDERENTRY", "T_BAS_SYSPARAMETER" })
                 DBUtils.Execute(ctx, "DROP TABLE IF EXISTS " + table);
         }
     }

@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
+using System.Linq;
 using Castle.DynamicProxy;
 using Kingdee.BOS;
+using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
@@ -22,6 +25,7 @@ namespace Enterprise.Tests
             public readonly List<string> Messages = new List<string>();
             public readonly List<Action<MessageBoxResult>> Answers = new List<Action<MessageBoxResult>>();
             public object Model;
+            public object PKValue;
 
             public ViewRecorder(string formId)
             {
@@ -34,6 +38,7 @@ namespace Enterprise.Tests
                 {
                     case "get_OpenParameter": invocation.ReturnValue = this.OpenParameter; break;
                     case "get_Model": invocation.ReturnValue = this.Model; break;
+                    case "GetPKValue": invocation.ReturnValue = this.PKValue; break;
                     case "get_SelectedRowsInfo": invocation.ReturnValue = new ListSelectedRowCollection(); break;
                     case "ShowMessage":
                         this.Messages.Add((string)invocation.Arguments[0]);
@@ -76,22 +81,51 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void UnbindingWeChatAsksFirstAndCancelChangesNothing()
+        public void UnbindingWeChatAsksFirstAndOnlyOKClearsTheStudentsOpenId()
         {
-            ViewRecorder recorder = new ViewRecorder("SYNEVO_StudentsInfo");
-            ProxyGenerator generator = new ProxyGenerator();
-            recorder.Model = generator.CreateInterfaceProxyWithoutTarget<IBillModel>(recorder);
-            IBillView view = generator.CreateInterfaceProxyWithoutTarget<IBillView>(recorder);
-            BillViewPlugInProxy proxy = new BillViewPlugInProxy();
-            proxy.RegisterPlugIns(new List<AbstractDynamicFormPlugIn> { Create("BiaodanPlugIn", view) });
+            // KDDBConnectionString (App.config) names the local PostgreSQL database.
+            FreshDomain.Run(Unbind);
+        }
 
-            proxy.FireBarItemClick(new BarItemClickEventArgs("", "", "tbSave"));
-            Assert.Empty(recorder.Messages);
-            proxy.FireBarItemClick(new BarItemClickEventArgs("", "", "SYNEVO_Relieve"));
-            Assert.Equal(new[] { "是否确认解绑微信？" }, recorder.Messages);
+        static void Unbind()
+        {
+            // Under Mono the first touch of System.Web swaps this domain's configuration system and drops appSettings (see P010).
+            string connection = ConfigurationManager.AppSettings["KDDBConnectionString"];
+            if (!System.Web.Hosting.HostingEnvironment.IsHosted)
+                ConfigurationManager.AppSettings.Set("KDDBConnectionString", connection);
+            var ctx = new Context();
+            DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_PX_StudentsInfo");
+            DBUtils.Execute(ctx, "CREATE TABLE T_PX_StudentsInfo (FSTUDENTID BIGINT, FOPENID VARCHAR(50))");
+            try
+            {
+                DBUtils.Execute(ctx, "INSERT INTO T_PX_StudentsInfo VALUES (42, 'wx-42'), (43, 'wx-43')");
+                // Student 42's bill is open (a bill's key is a whole number).
+                ViewRecorder recorder = new ViewRecorder("SYNEVO_StudentsInfo") { PKValue = 42L };
+                ProxyGenerator generator = new ProxyGenerator();
+                recorder.Model = generator.CreateInterfaceProxyWithoutTarget<IBillModel>(recorder);
+                IBillView view = generator.CreateInterfaceProxyWithoutTarget<IBillView>(recorder);
+                BillViewPlugInProxy proxy = new BillViewPlugInProxy();
+                proxy.RegisterPlugIns(new List<AbstractDynamicFormPlugIn> { Create("BiaodanPlugIn", view) });
 
-            recorder.Answers[0](MessageBoxResult.Cancel);
-            Assert.Single(recorder.Messages);
+                proxy.FireBarItemClick(new BarItemClickEventArgs("", "", "tbSave"));
+                Assert.Empty(recorder.Messages);
+                proxy.FireBarItemClick(new BarItemClickEventArgs("", "", "SYNEVO_Relieve"));
+                Assert.Equal(new[] { "是否确认解绑微信？" }, recorder.Messages);
+                recorder.Answers[0](MessageBoxResult.Cancel);
+                Assert.Single(recorder.Messages);
+                Assert.Equal("wx-42", DBUtils.ExecuteScalar(ctx, "SELECT FOPENID FROM T_PX_StudentsInfo WHERE FSTUDENTID = 42", null));
+
+                // OK: the key's text, bound as Int64, finds the row and its WeChat id is cleared; the other student keeps his.
+                proxy.FireBarItemClick(new BarItemClickEventArgs("", "", "SYNEVO_Relieve"));
+                recorder.Answers[1](MessageBoxResult.OK);
+                Assert.Equal("解绑成功！", recorder.Messages.Last());
+                Assert.Equal(new object[] { "", "wx-43" }, DBUtils.ExecuteDataSet(ctx, "SELECT FOPENID FROM T_PX_StudentsInfo ORDER BY FSTUDENTID").Tables[0]
+                    .Rows.Cast<System.Data.DataRow>().Select(r => r[0]).ToArray());
+            }
+            finally
+            {
+                DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_PX_StudentsInfo");
+            }
         }
     }
 }

@@ -340,7 +340,8 @@ namespace Kingdee.BOS.App.Data
         /// <summary>
         /// Once per database in a process: the platform's SQL compares text keys with whole numbers as its databases do
         /// (implicitly, blank text as 0, e.g. "u1.FPARENTINTERID = v1.FID" with a text column); PostgreSQL has no such
-        /// comparison, so = and &lt;&gt; of (text, bigint) and (bigint, text) are made in the current schema when missing.
+        /// comparison, so = and &lt;&gt; of (text, bigint) and (bigint, text) are made in the current schema when missing; so are the
+        /// comparisons of a date-time with text (e.g. "FDeliveryDate &gt;= @BEGINDATE" with a text value), the text read as a timestamp.
         /// </summary>
         private static void PrepareDatabase(NpgsqlConnection conn, string connectionString)
         {
@@ -366,6 +367,17 @@ CREATE OPERATOR = (LEFTARG = bigint, RIGHTARG = text, FUNCTION = ksql_eq_int8_te
 IF NOT EXISTS (SELECT 1 FROM pg_operator o JOIN pg_namespace n ON n.oid = o.oprnamespace WHERE o.oprname = '<>' AND o.oprleft = 'text'::regtype AND o.oprright = 'bigint'::regtype AND n.nspname = current_schema()) THEN
 CREATE OPERATOR <> (LEFTARG = text, RIGHTARG = bigint, FUNCTION = ksql_ne_text_int8); END IF;
 CREATE OPERATOR <> (LEFTARG = bigint, RIGHTARG = text, FUNCTION = ksql_ne_int8_text);
+END IF;
+EXCEPTION WHEN duplicate_function OR duplicate_object OR unique_violation THEN NULL;
+END $ksql$;
+DO $ksql$ DECLARE op text[]; BEGIN
+IF NOT EXISTS (SELECT 1 FROM pg_operator o JOIN pg_namespace n ON n.oid = o.oprnamespace WHERE o.oprname = '>=' AND o.oprleft = 'timestamp'::regtype AND o.oprright = 'text'::regtype AND n.nspname = current_schema()) THEN
+FOREACH op SLICE 1 IN ARRAY ARRAY[['=', 'eq'], ['<>', 'ne'], ['<', 'lt'], ['<=', 'le'], ['>', 'gt'], ['>=', 'ge']] LOOP
+EXECUTE format('CREATE OR REPLACE FUNCTION ksql_%s_ts_text(timestamp, text) RETURNS boolean LANGUAGE sql STABLE AS $f$ SELECT $1 %s CAST($2 AS timestamp) $f$', op[2], op[1]);
+EXECUTE format('CREATE OR REPLACE FUNCTION ksql_%s_text_ts(text, timestamp) RETURNS boolean LANGUAGE sql STABLE AS $f$ SELECT CAST($1 AS timestamp) %s $2 $f$', op[2], op[1]);
+EXECUTE format('CREATE OPERATOR %s (LEFTARG = timestamp, RIGHTARG = text, FUNCTION = ksql_%s_ts_text)', op[1], op[2]);
+EXECUTE format('CREATE OPERATOR %s (LEFTARG = text, RIGHTARG = timestamp, FUNCTION = ksql_%s_text_ts)', op[1], op[2]);
+END LOOP;
 END IF;
 EXCEPTION WHEN duplicate_function OR duplicate_object OR unique_violation THEN NULL;
 END $ksql$";
@@ -456,12 +468,26 @@ END $ksql$";
                     p.Value = ToArray(value, x => Convert.ToInt64(x));
                     return p;
                 }
-                // A list given to a plain string parameter is one comma-separated text.
-                value = string.Join(",", ((IEnumerable)value).Cast<object>());
+                // A list given to a plain string parameter is a varchar[] (as StringArray), what TABLE(fn_StrSplit(@P, ',', 2)) reading it expects.
+                p.NpgsqlDbType = NpgsqlDbType.Array | NpgsqlDbType.Varchar;
+                p.Value = ToArray(value, x => Convert.ToString(x));
+                return p;
+            }
+            Type valueType;
+            if (value is string && ValueTypes.TryGetValue(p.DbType, out valueType))
+            {
+                // Text given to a parameter of another type is converted to it, as SQL Server converts it (e.g. a key's text to Int64).
+                value = Convert.ChangeType(value, valueType, System.Globalization.CultureInfo.InvariantCulture);
             }
             p.Value = value ?? DBNull.Value;
             return p;
         }
+
+        private static readonly Dictionary<DbType, Type> ValueTypes = new Dictionary<DbType, Type>
+        {
+            { DbType.Int16, typeof(short) }, { DbType.Int32, typeof(int) }, { DbType.Int64, typeof(long) }, { DbType.Decimal, typeof(decimal) },
+            { DbType.Double, typeof(double) }, { DbType.Date, typeof(DateTime) }, { DbType.DateTime, typeof(DateTime) },
+        };
 
         private static object ToArray<TElement>(object value, Func<object, TElement> convert)
         {

@@ -58,6 +58,7 @@ namespace Kingdee.BOS.App.Data
             Word(@"\bGETDATE\s*\(\s*\)", "CURRENT_TIMESTAMP"),
             Word(@"\bNEWID\s*\(\s*\)", "CAST(gen_random_uuid() AS VARCHAR(36))"),
             Word(@"\bLEN\s*\(", "LENGTH("),
+            Word(@"\bUCASE\s*\(", "UPPER("),
             Word(@"\bISNULL\s*\(", "COALESCE("),
             Word(@"\bNVL\s*\(", "COALESCE("),
         };
