@@ -42,6 +42,17 @@ namespace Kingdee.BOS.App.Core
             return metadata;
         }
 
+        /// <summary>As Load(ctx, id, bRuntime): the stored metadata of the form, with the layout view id it is asked for, where one is given.</summary>
+        public AbstractBusinessMetadata Load(Context ctx, string id, string layoutViewId, bool bRuntime = true)
+        {
+            AbstractBusinessMetadata metadata = this.Load(ctx, id, bRuntime);
+            if (metadata != null && !string.IsNullOrEmpty(layoutViewId))
+            {
+                metadata.LayoutViewId = layoutViewId;
+            }
+            return metadata;
+        }
+
         [ThreadStatic]
         private static HashSet<string> loadingLookUps;
 
@@ -155,7 +166,6 @@ namespace Kingdee.BOS.App.Core
         public void SaveLookupclass(Context ctx, Kingdee.BOS.Core.Metadata.AbstractBusinessMetadata metadata, string LookupclassID) { throw NotInBuild("SaveLookupclass"); }
         public void SaveMetaDataSeq(Context ctx, Dictionary<string, int> formIdSeqDic, string rootFormId) { throw NotInBuild("SaveMetaDataSeq"); }
         public void UpdateFormMetadataTable(Context ctx, Kingdee.BOS.Core.Metadata.FormMetadata metadata) { throw NotInBuild("UpdateFormMetadataTable"); }
-        public Kingdee.BOS.Core.Metadata.AbstractBusinessMetadata Load(Context ctx, string id, string layoutViewId, bool bRuntime = true) { throw NotInBuild("Load"); }
         public Kingdee.BOS.Core.Metadata.AbstractBusinessMetadata PreLoad(Context ctx, string id, string xml) { throw NotInBuild("PreLoad"); }
         public Kingdee.BOS.Core.Metadata.AbstractBusinessMetadata Merge(Context ctx, string id, string[] extendFormIds) { throw NotInBuild("Merge"); }
         public Kingdee.BOS.Core.Metadata.AbstractBusinessMetadata LoadByModelTypeId(Context ctx, string id, int modelTypeId, bool bRuntime = true) { throw NotInBuild("LoadByModelTypeId"); }

@@ -1,5 +1,6 @@
 // Kingdee.BOS.App.Core (part 098): the system-parameter service behind
-// Kingdee.BOS.Contracts.ISystemParameterService. GetParamter reads a parameter of an organisation from
+// Kingdee.BOS.Contracts.ISystemParameterService, and the forms' ISysParamterService (031's Form.GetForgaldeRoProvider
+// names it; the plug-in proxies read the log switches through it). GetParamter reads a parameter of an organisation from
 // T_BAS_SYSPARAMETER (FORGID, FPARAMETEROBJID, FPARAMETERS: the parameter form's data as XML with the
 // parameters as children of BillHead — as 058 CommonService and 078 PlanSchemaService read it); the
 // other contract members have no caller that reaches this class yet and say so.
@@ -19,7 +20,7 @@ using System;
 
 namespace Kingdee.BOS.App.Core
 {
-    public class SystemParameterService : ISystemParameterService
+    public class SystemParameterService : ISystemParameterService, ISysParamterService
     {
         private const string NotServed = "This system-parameter service member has no caller yet; only GetParamter(ctx, orgId, acctBookId, parameterObjId, parameterName) is served.";
 
@@ -49,6 +50,23 @@ namespace Kingdee.BOS.App.Core
                 return flag;
             }
             return node.InnerText;
+        }
+
+        /// <summary>The plug-in log switch (LOG_SystemParameter.PlugInLogEnabled, as 073's helper reads it); off when none is stored.</summary>
+        public bool GetPlugInLogEnabled(Context ctx)
+        {
+            return this.GetLogSwitch(ctx, "PlugInLogEnabled");
+        }
+
+        /// <summary>The plug-in log's basic-info switch (LOG_SystemParameter.IsLogBasicInfo); off when none is stored.</summary>
+        public bool GetIsLogBasicInfo(Context ctx)
+        {
+            return this.GetLogSwitch(ctx, "IsLogBasicInfo");
+        }
+
+        private bool GetLogSwitch(Context ctx, string parameterName)
+        {
+            return DBUtils.IsExistTable(ctx, "T_BAS_SYSPARAMETER") && Convert.ToBoolean(this.GetParamter(ctx, 0, 0, "LOG_SystemParameter", parameterName));
         }
 
         public IOperationResult Save(Context ctx, BusinessInfo info, DynamicObject obj, long orgId, long acctBookId, bool ignoreWarning, long acctpolicyID = 0, string operationNumber = "", bool notWriteOperationLogFlag=false)

@@ -1,7 +1,8 @@
 // Kingdee.BOS.App.Core (part 098): the view (read) service 063's ServiceFactory names for IViewService. Reads by primary
 // key go through the ORM's data manager over the data layer (the type's tables, entry rows too; see DBService for the
-// references); reads by form/filter/query and the operation validators belong to the application server's engines that
-// are not in the tree (see OperationEngineStandIn).
+// references); reads by form id or filter find the keys through the query service over the form's stored metadata
+// (MetaDataService) and read those. The operation validators belong to the application server's operation engine, which
+// is not in the tree (see OperationEngineStandIn).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -74,17 +75,98 @@ namespace Kingdee.BOS.App.Core
             return manager.Read(pkArray).OfType<DynamicObject>().ToArray();
         }
 
-        public DynamicObject LoadSingle(Context ctx, object pk, BusinessInfo businessInfo, OQLFilter ofilter = null) { throw OperationEngineStandIn.NotSupported("LoadSingle"); }
+        /// <summary>The form's object with the key, if the filter keeps it (null otherwise).</summary>
+        public DynamicObject LoadSingle(Context ctx, object pk, BusinessInfo businessInfo, OQLFilter ofilter = null)
+        {
+            OQLFilter filter = new OQLFilter { new OQLFilterHeadEntityItem { FilterString = businessInfo.GetForm().PkFieldName + " = @FPKValue" } };
+            foreach (OQLFilterItem item in ofilter ?? new OQLFilter())
+            {
+                filter.Add(item);
+            }
+            return this.Load(ctx, businessInfo, null, filter, new SqlParam("@FPKValue", KDDbType.Object, pk)).FirstOrDefault();
+        }
 
-        public DynamicObject[] LoadFromCache(Context ctx, string formid, List<SelectorItemInfo> selector, OQLFilter ofilter) { throw OperationEngineStandIn.NotSupported("LoadFromCache"); }
+        /// <summary>As Load by form id (read from the database each time).</summary>
+        public DynamicObject[] LoadFromCache(Context ctx, string formid, List<SelectorItemInfo> selector, OQLFilter ofilter)
+        {
+            return this.Load(ctx, formid, selector, ofilter);
+        }
 
-        public DynamicObject[] Load(Context ctx, string formid, List<SelectorItemInfo> selector = null, OQLFilter ofilter = null) { throw OperationEngineStandIn.NotSupported("Load"); }
+        /// <summary>The objects of the stored form (its metadata by id) that the filter keeps; see Load by BusinessInfo.</summary>
+        public DynamicObject[] Load(Context ctx, string formid, List<SelectorItemInfo> selector = null, OQLFilter ofilter = null)
+        {
+            IMetaDataService metaDataService = ServiceFactory.GetMetaDataService(ctx);
+            try
+            {
+                return this.Load(ctx, ((FormMetadata)metaDataService.Load(ctx, formid)).BusinessInfo, selector, ofilter);
+            }
+            finally
+            {
+                ServiceFactory.CloseService(metaDataService);
+            }
+        }
 
-        public DynamicObject[] Load(Context ctx, BusinessInfo businessInfo, List<SelectorItemInfo> selector, OQLFilter ofilter) { throw OperationEngineStandIn.NotSupported("Load"); }
+        /// <summary>
+        /// The form's objects whose rows meet every filter item (no filter: all), in key order, with the selected fields
+        /// only when a selector is given (all fields otherwise).
+        /// </summary>
+        public DynamicObject[] Load(Context ctx, BusinessInfo businessInfo, List<SelectorItemInfo> selector, OQLFilter ofilter)
+        {
+            return this.Load(ctx, businessInfo, selector, ofilter, new SqlParam[0]);
+        }
 
-        public DynamicObject[] Load(Context ctx, DynamicObjectType type, QueryBuilderParemeter queryParemeter) { throw OperationEngineStandIn.NotSupported("Load"); }
+        private DynamicObject[] Load(Context ctx, BusinessInfo businessInfo, List<SelectorItemInfo> selector, OQLFilter ofilter, params SqlParam[] sqlParams)
+        {
+            QueryBuilderParemeter para = new QueryBuilderParemeter
+            {
+                FormId = businessInfo.GetForm().Id,
+                BusinessInfo = businessInfo,
+                FilterClauseWihtKey = string.Join(" AND ", (ofilter ?? new OQLFilter()).Where(p => !string.IsNullOrWhiteSpace(p.FilterString)).Select(p => "(" + p.FilterString + ")"))
+            };
+            para.SqlParams.AddRange(sqlParams);
+            BusinessInfo info = selector == null || selector.Count == 0 ? businessInfo : businessInfo.GetSubBusinessInfo(selector.Select(p => p.Key).ToList());
+            return this.Load(ctx, info.GetDynamicObjectType(), para);
+        }
 
-        public DynamicObject[] LoadFromCache(Context ctx, DynamicObjectType type, QueryBuilderParemeter queryParemeter) { throw OperationEngineStandIn.NotSupported("LoadFromCache"); }
+        public DynamicObject[] Load(Context ctx, DynamicObjectType type, QueryBuilderParemeter queryParemeter)
+        {
+            return this.LoadWithCache(ctx, QueryKeys(ctx, queryParemeter), type, false);
+        }
+
+        public DynamicObject[] LoadFromCache(Context ctx, DynamicObjectType type, QueryBuilderParemeter queryParemeter)
+        {
+            return this.Load(ctx, type, queryParemeter);
+        }
+
+        /// <summary>The primary keys of the query's form that its filter keeps, each once, in key order.</summary>
+        private static object[] QueryKeys(Context ctx, QueryBuilderParemeter para)
+        {
+            IQueryService queryService = ServiceFactory.GetService<IQueryService>(ctx);
+            try
+            {
+                string pkFieldName = para.BusinessInfo != null ? para.BusinessInfo.GetForm().PkFieldName : null;
+                if (pkFieldName == null)
+                {
+                    IMetaDataService metaDataService = ServiceFactory.GetMetaDataService(ctx);
+                    try
+                    {
+                        para.BusinessInfo = ((FormMetadata)metaDataService.Load(ctx, para.FormId)).BusinessInfo;
+                        pkFieldName = para.BusinessInfo.GetForm().PkFieldName;
+                    }
+                    finally
+                    {
+                        ServiceFactory.CloseService(metaDataService);
+                    }
+                }
+                para.SelectItems = SelectorItemInfo.CreateItems(pkFieldName);
+                para.OrderByClauseWihtKey = pkFieldName;
+                return queryService.GetDynamicObjectCollection(ctx, para).Select(p => p[0]).Distinct().ToArray();
+            }
+            finally
+            {
+                ServiceFactory.CloseService(queryService);
+            }
+        }
 
         public IOperationResult Validate(Context ctx, BusinessInfo info, object[] pkArray, string operationNumber, Enum_TimingPoint timingPoint = Enum_TimingPoint.AFTER, OperateOption option = null)
         {

@@ -414,6 +414,7 @@ namespace Kingdee.BOS.Core.Metadata.FormElement
                 "Kingdee.BOS.Business.DynamicForm.DefaultValue.DefaultValueCalculator,Kingdee.BOS.Business.DynamicForm");
             AddServiceByName(provider, typeof(IDBModelService),
                 "Kingdee.BOS.Business.DynamicForm.DBModel.DBModelService,Kingdee.BOS.Business.DynamicForm");
+            AddServiceByName(provider, typeof(ISysParamterService), "Kingdee.BOS.App.Core.SystemParameterService,Kingdee.BOS.App.Core");
             return provider;
         }
 

@@ -146,25 +146,20 @@ namespace Kingdee.BOS.Web
         {
             _request = ctx.Request;
             string str = string.Empty;
-            using (Stream stream = _request.InputStream)
-            {
-                // The whole body is read in one Read call sized from the stream length and decoded
-                // as UTF-8.
-                int length = Convert.ToInt32(stream.Length);
-                byte[] data = new byte[length];
-
-                stream.Read(data, 0, length);
-                stream.Close();
-                str = Encoding.UTF8.GetString(data);
-            }
+            // The whole body is read in one Read call sized from the stream length and decoded as
+            // UTF-8. The stream is left open: each parameter read (GetRequestQuery) comes here again.
+            Stream stream = _request.InputStream;
+            int length = Convert.ToInt32(stream.Length);
+            byte[] data = new byte[length];
+            stream.Read(data, 0, length);
+            str = Encoding.UTF8.GetString(data);
             return str;
         }
 
         public string GetRequestQuery(HttpContext ctx, string skey)
         {
             _request = ctx.Request;
-            // This reads and closes the body stream before the parameter lookup, and the text read
-            // is discarded.
+            // This reads the body stream before the parameter lookup, and the text read is discarded.
             GetRequest(ctx);
             string skeyvalue = "";
             // GET reads only the query string; other methods use the combined request collection.
