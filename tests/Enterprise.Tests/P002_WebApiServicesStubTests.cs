@@ -1,6 +1,22 @@
 using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Linq;
+using System.Reflection;
 using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
+using Kingdee.BOS.Core.Metadata;
+using Kingdee.BOS.Core.Metadata.ControlElement;
+using Kingdee.BOS.Core.Metadata.ElementMetadata;
+using Kingdee.BOS.Core.Metadata.EntityElement;
+using Kingdee.BOS.Core.Metadata.FieldElement;
+using Kingdee.BOS.Core.Metadata.FormElement;
+using Kingdee.BOS.Core.Metadata.StatusElement;
+using Kingdee.BOS.JSON;
+using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.Serialization;
+using Kingdee.BOS.ServiceFacade.KDServiceFx;
+using Kingdee.BOS.WebApi.ServicesStub;
 using Xunit;
 
 namespace Enterprise.Tests
@@ -9,6 +25,7 @@ namespace Enterprise.Tests
     /// The Web API login of Kingdee.BOS.WebApi.ServicesStub, registered in the site's kdservice registry, asked
     /// through the service facade on loopback. The sign-in stand-in signs a user of T_SEC_USER in (no password: the
     /// sign-in service is not had); 002's login then meets the licence checks, which stay in force and refuse.
+    /// 002's business services are also run in this process with a context, as the facade runs them for a session.
     /// </summary>
     public class P002_WebApiServicesStubTests : IClassFixture<WebSiteFixture>
     {
@@ -62,6 +79,92 @@ namespace Enterprise.Tests
             var (status, body) = site.Post(ValidateUser, Parameters("[\"\",\"Administrator\",\"888888\",2052]"));
             Assert.Equal(500, status);
             Assert.Contains("没有指定数据中心。", body);
+        }
+
+        // A 002 service as the facade builds it for a request whose session holds the context.
+        static T Service<T>(Context ctx)
+        {
+            const BindingFlags internalCtor = BindingFlags.NonPublic | BindingFlags.Instance;
+            var session = (KDServiceSession)Activator.CreateInstance(typeof(KDServiceSession), internalCtor, null, new object[] { "p002" }, null);
+            session.AppContext = ctx;
+            var request = Activator.CreateInstance(typeof(KDServiceContext), internalCtor, null, new object[] { null, null, null, session }, null);
+            return (T)Activator.CreateInstance(typeof(T), request);
+        }
+
+        static Dictionary<string, object> Result(object answer)
+        {
+            return (Dictionary<string, object>)((Dictionary<string, object>)answer)["Result"];
+        }
+
+        [Fact]
+        public void TheWebApiViewsDeletesAndAuditsAStoredFormsBills()
+        {
+            FreshDomain.Run(ViewDeleteAudit);
+        }
+
+        static void ViewDeleteAudit()
+        {
+            // Under Mono the first touch of System.Web swaps this domain's configuration system and drops appSettings (see P010).
+            string connection = ConfigurationManager.AppSettings["KDDBConnectionString"];
+            if (!System.Web.Hosting.HostingEnvironment.IsHosted)
+            {
+                ConfigurationManager.AppSettings.Set("KDDBConnectionString", connection);
+            }
+            var ctx = new Context { UserId = 100, UserName = "Administrator" };
+            // The form's stored metadata: one head table, its bill number, the Web API's operations by id and a layout.
+            BusinessInfo info = new BusinessInfo();
+            Form form = new Form(Appearance.FORM_KEY) { Id = "P002_BILL", ElementType = 100, PkFieldName = "FID" };
+            form.FormOperations.Add(new FormOperation { Operation = "View", OperationId = 10 });
+            form.FormOperations.Add(new FormOperation { Operation = "Delete", OperationId = 3, WriteOperateLog = false });
+            form.FormOperations.Add(new FormOperation { Operation = "Audit", OperationId = 1, Parmeter = new StatusConvertItem() });
+            info.Add(form);
+            info.Add(new HeadEntity("FBillHead") { TableName = "T_P002_BILL" });
+            info.Add(new BillNoField { Key = "FBillNo", FieldName = "FBILLNO", PropertyName = "BillNo", EntityKey = "FBillHead" });
+            string xml = new DcxmlSerializer(new DomainModleDcxmlBinder(new DomainModel())).SerializeToString(
+                new FormMetadata(info, new List<LayoutInfo> { new LayoutInfo("P002_BILL", "P002_LAYOUT") }));
+            DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_META_OBJECTTYPE");
+            DBUtils.Execute(ctx, "CREATE TABLE T_META_OBJECTTYPE (FID VARCHAR(36), FKERNELXML TEXT)");
+            DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_P002_BILL");
+            DBUtils.Execute(ctx, "CREATE TABLE T_P002_BILL (FID BIGINT, FBILLNO VARCHAR(30))");
+            try
+            {
+                DBUtils.Execute(ctx, "INSERT INTO T_META_OBJECTTYPE (FID, FKERNELXML) VALUES (@id, @xml)",
+                    new List<SqlParam> { new SqlParam("@id", KDDbType.String, "P002_BILL"), new SqlParam("@xml", KDDbType.String, xml) });
+                DBUtils.Execute(ctx, "INSERT INTO T_P002_BILL VALUES (1, 'P002-A'), (2, 'P002-B'), (3, 'P002-C')");
+                DynamicForgaldeRo api = Service<DynamicForgaldeRo>(ctx);
+
+                // The bill with the number is read from its table into the answer.
+                var viewed = (DynamicObject)Result(api.View("P002_BILL", "{\"Number\":\"P002-B\"}"))["Result"];
+                Assert.Equal("P002-B", viewed["BillNo"]);
+                Assert.Equal(2L, viewed["Id"]);
+
+                string deleted = KDObjectConverter.SerializeObject(Result(api.Delete("P002_BILL", "{\"Numbers\":[\"P002-A\"]}"))["ResponseStatus"]);
+                Assert.Contains("\"IsSuccess\":true", deleted);
+                Assert.Equal(new object[] { 2L, 3L }, DBUtils.ExecuteDynamicObject(ctx, "SELECT FID FROM T_P002_BILL ORDER BY FID").Select(r => r[0]).ToArray());
+
+                // The status change reaches the operation engine's stand-in, which answers that it did not run.
+                string audited = KDObjectConverter.SerializeObject(Result(api.Audit("P002_BILL", "{\"Numbers\":[\"P002-C\"]}"))["ResponseStatus"]);
+                Assert.Contains("\"IsSuccess\":false", audited);
+                Assert.Contains("operation engine is not part of this build: operation \\\"Audit\\\" was not run", audited);
+            }
+            finally
+            {
+                DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_META_OBJECTTYPE");
+                DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_P002_BILL");
+            }
+        }
+
+        [Fact]
+        public void SmsAndThePasswordResetAnswerThatTheirServicesAreNotHad()
+        {
+            var ctx = new Context { UserId = 100 };
+            var sms = Service<SMSService>(ctx).SendMsg("13800000000", "p002", "100");
+            Assert.False(sms.Successful);
+            Assert.Equal("No SMS gateway here: nothing was sent.", sms.Message);
+
+            var reset = Service<UserService>(ctx).ResetPwd(100, "p002");
+            Assert.False(reset.Successful);
+            Assert.Equal("No sign-in service here: the user's password is not kept here and was not changed.", reset.Message);
         }
     }
 }

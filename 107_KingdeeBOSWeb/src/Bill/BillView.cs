@@ -18,6 +18,16 @@ namespace Kingdee.BOS.Web.Bill
 
         public virtual List<NetworkCtrlResult> NetworkCtrlResults { get; set; }
 
+        /// <summary>A bill page's model: the one the page's provider serves, else a bill model (Kingdee.BOS.Model's BillModel).</summary>
+        protected override void InitModel()
+        {
+            if (base.Model == null && (this.provider == null || this.provider.GetService(typeof(IDynamicFormModelService)) == null))
+            {
+                base.Model = TypesContainer.CreateInstance<IDynamicFormModel>("Kingdee.BOS.Model.Bill.BillModel,Kingdee.BOS.Model");
+            }
+            base.InitModel();
+        }
+
         /// <summary>The bill's data: the record of the open parameter's key, or a new bill without one.</summary>
         public override void LoadData()
         {
