@@ -38,7 +38,7 @@ namespace Enterprise.Tests
         static string Parameters(string json) { return "parameters=" + Uri.EscapeDataString(json); }
 
         // The site and the tests share the local database (KDDBConnectionString); the user table is the test's own.
-        static void CreateUsers()
+        internal static void CreateUsers()
         {
             var ctx = new Context();
             DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_SEC_USER");
@@ -46,7 +46,7 @@ namespace Enterprise.Tests
             DBUtils.Execute(ctx, "INSERT INTO T_SEC_USER VALUES (100, 'Administrator', '1')");
         }
 
-        static void DropUsers()
+        internal static void DropUsers()
         {
             DBUtils.Execute(new Context(), "DROP TABLE IF EXISTS T_SEC_USER");
         }
@@ -91,6 +91,21 @@ namespace Enterprise.Tests
             return (T)Activator.CreateInstance(typeof(T), request);
         }
 
+        /// <summary>
+        /// Stores the form's metadata (with one layout) as the metadata service reads it: its dcxml text in
+        /// T_META_OBJECTTYPE, a table made here for the test (drop it after; other tests read whether it exists).
+        /// </summary>
+        internal static void StoreForm(Context ctx, BusinessInfo info)
+        {
+            string id = info.GetForm().Id;
+            string xml = new DcxmlSerializer(new DomainModleDcxmlBinder(new DomainModel())).SerializeToString(
+                new FormMetadata(info, new List<LayoutInfo> { new LayoutInfo(id, id + "_LAYOUT") }));
+            DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_META_OBJECTTYPE");
+            DBUtils.Execute(ctx, "CREATE TABLE T_META_OBJECTTYPE (FID VARCHAR(36), FKERNELXML TEXT)");
+            DBUtils.Execute(ctx, "INSERT INTO T_META_OBJECTTYPE (FID, FKERNELXML) VALUES (@id, @xml)",
+                new List<SqlParam> { new SqlParam("@id", KDDbType.String, id), new SqlParam("@xml", KDDbType.String, xml) });
+        }
+
         static Dictionary<string, object> Result(object answer)
         {
             return (Dictionary<string, object>)((Dictionary<string, object>)answer)["Result"];
@@ -120,16 +135,11 @@ namespace Enterprise.Tests
             info.Add(form);
             info.Add(new HeadEntity("FBillHead") { TableName = "T_P002_BILL" });
             info.Add(new BillNoField { Key = "FBillNo", FieldName = "FBILLNO", PropertyName = "BillNo", EntityKey = "FBillHead" });
-            string xml = new DcxmlSerializer(new DomainModleDcxmlBinder(new DomainModel())).SerializeToString(
-                new FormMetadata(info, new List<LayoutInfo> { new LayoutInfo("P002_BILL", "P002_LAYOUT") }));
-            DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_META_OBJECTTYPE");
-            DBUtils.Execute(ctx, "CREATE TABLE T_META_OBJECTTYPE (FID VARCHAR(36), FKERNELXML TEXT)");
             DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_P002_BILL");
             DBUtils.Execute(ctx, "CREATE TABLE T_P002_BILL (FID BIGINT, FBILLNO VARCHAR(30))");
             try
             {
-                DBUtils.Execute(ctx, "INSERT INTO T_META_OBJECTTYPE (FID, FKERNELXML) VALUES (@id, @xml)",
-                    new List<SqlParam> { new SqlParam("@id", KDDbType.String, "P002_BILL"), new SqlParam("@xml", KDDbType.String, xml) });
+                StoreForm(ctx, info);
                 DBUtils.Execute(ctx, "INSERT INTO T_P002_BILL VALUES (1, 'P002-A'), (2, 'P002-B'), (3, 'P002-C')");
                 DynamicForgaldeRo api = Service<DynamicForgaldeRo>(ctx);
 

@@ -1,3 +1,5 @@
+using Kingdee.BOS;
+using Kingdee.BOS.App.Data;
 using Xunit;
 
 namespace Enterprise.Tests
@@ -19,6 +21,44 @@ namespace Enterprise.Tests
             Assert.Equal(200, status);
             Assert.Contains("\"success\":false", body);
             Assert.Contains("\"errorCode\":2", body);
+        }
+
+        // The mobile account id as the handler reads it (AccId, user -1, key UserParameter), in the start's schema's table.
+        static void CreateMobileAccount()
+        {
+            var ctx = new Context();
+            DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_BAS_USERPARAMETER");
+            DBUtils.Execute(ctx, "CREATE TABLE T_BAS_USERPARAMETER (FPARAMETEROBJID VARCHAR(100), FUSERID BIGINT, FKEY VARCHAR(100), FMAINORGID VARCHAR(36), FXML TEXT)");
+            DBUtils.Execute(ctx, "INSERT INTO T_BAS_USERPARAMETER VALUES ('AccId', -1, 'UserParameter', '', '100001')");
+        }
+
+        static void DropMobileAccount()
+        {
+            DBUtils.Execute(new Context(), "DROP TABLE IF EXISTS T_BAS_USERPARAMETER");
+        }
+
+        [Fact]
+        public void AMobileLoginWithAUserNameReadsItsParametersAndSignsInOnTheAccount()
+        {
+            FreshDomain.Run(P002_WebApiServicesStubTests.CreateUsers);
+            FreshDomain.Run(CreateMobileAccount);
+            try
+            {
+                // Each parameter read reads the request body again: the user name, read after the client id, reaches the sign-in.
+                var (status, body) = site.Post("login.action?username=Nobody&password=&appClientId=t&lcid=2052", "");
+                Assert.Equal(200, status);
+                Assert.Contains("\"error\":\"The user is not known to the local data centre.\"", body);
+
+                // A known user is signed in; the login then asks the HR organisation service (IxbeNo.HR.ORG.App.Core, in no part) for the user's staff.
+                (status, body) = site.Post("login.action?username=Administrator&password=&appClientId=t&lcid=2052", "");
+                Assert.Equal(200, status);
+                Assert.Contains("IxbeNo.HR.ORG.App.Core", body);
+            }
+            finally
+            {
+                FreshDomain.Run(DropMobileAccount);
+                FreshDomain.Run(P002_WebApiServicesStubTests.DropUsers);
+            }
         }
 
         [Fact]
