@@ -138,7 +138,10 @@ namespace Kingdee.BOS.App.Core
             return this.Load(ctx, type, queryParemeter);
         }
 
-        /// <summary>The primary keys of the query's form that its filter keeps, each once, in key order.</summary>
+        /// <summary>
+        /// The primary keys of the query's form that its filter keeps, each once, in key order (the parameter is set to
+        /// select and order by the key, with the form's metadata when it names only the form id).
+        /// </summary>
         private static object[] QueryKeys(Context ctx, QueryBuilderParemeter para)
         {
             IQueryService queryService = ServiceFactory.GetService<IQueryService>(ctx);
