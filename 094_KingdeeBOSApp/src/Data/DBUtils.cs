@@ -424,6 +424,8 @@ END $ksql$";
                     return p;
                 case KDDbType.Object:
                 case KDDbType.Udt:
+                case KDDbType.Binary:
+                    // A list (not bytes) given to these is a list parameter, e.g. ids for TABLE(fn_StrSplit(@P, ',', 1)).
                     if (!(value is IEnumerable) || value is string || value is byte[])
                     {
                         break;
