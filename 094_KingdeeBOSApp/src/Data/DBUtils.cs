@@ -444,6 +444,13 @@ END $ksql$";
                         p.Value = ToArray(value, x => Convert.ToString(x));
                     }
                     return p;
+                case KDDbType.String:
+                    // A number given to a text parameter (e.g. a count set into an integer column) goes as the number it is.
+                    if (value == null || !value.GetType().IsPrimitive)
+                    {
+                        p.DbType = DbType.String;
+                    }
+                    break;
                 default:
                     p.DbType = (DbType)param.KDDbType;
                     break;

@@ -35,6 +35,11 @@ namespace Kingdee.BOS.App.Data
         // The platform procedure "EXEC p_AlterColumn '<table>', '<column>', '<type>', 'NULL'|'NOT NULL', '<flags>', '<default literal>'"
         // -> ALTER TABLE ... ALTER COLUMN: its type, its nullability and, when one is given, its default.
         private static readonly Regex AlterColumnCall = new Regex(@"^\s*EXEC\s+p_AlterColumn\s+'(\w+)'\s*,\s*'(\w+)'\s*,\s*'([^']+)'\s*,\s*'(NULL|NOT\s+NULL)'\s*,\s*'[^']*'\s*,\s*'((?:[^']|'')*)'\s*$", RegexOptions.IgnoreCase);
+        // The platform procedure "EXEC p_AlterPK '<key>', '<table>', '<columns>', '<flag>'" -> the table's primary key set anew
+        // (the flag is not read: no file says what it means).
+        private static readonly Regex AlterPkCall = new Regex(@"^\s*EXEC\s+p_AlterPK\s+'(\w+)'\s*,\s*'(\w+)'\s*,\s*'([^']+)'\s*,\s*'[^']*'\s*$", RegexOptions.IgnoreCase);
+        // T-SQL's "UPDATE STATISTICS <table>" -> ANALYZE <table>.
+        private static readonly Regex UpdateStatistics = new Regex(@"^\s*UPDATE\s+STATISTICS\s+(\w+)\s*$", RegexOptions.IgnoreCase);
         // T-SQL's MERGE names the target's columns with its alias in "WHEN MATCHED THEN UPDATE SET TM.FCOL = ..."; PostgreSQL's takes them bare.
         private static readonly Regex MergeTarget = new Regex(@"^\s*(?:/\*.*?\*/\s*)?MERGE\s+INTO\s+\w+\s+(?:AS\s+)?(?!USING\b)(\w+)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
         private static readonly Regex WhenMatched = new Regex(@"\bWHEN\s+MATCHED\b", RegexOptions.IgnoreCase);
@@ -65,6 +70,11 @@ namespace Kingdee.BOS.App.Data
         // KSQL's TO_DECIMAL(x, p, s) and T-SQL's CONVERT(type, x[, style]) -> CAST(x AS DECIMAL(p, s)) / CAST(x AS type).
         private static readonly Regex ToDecimalCall = new Regex(@"\bTO_DECIMAL\s*\(", RegexOptions.IgnoreCase);
         private static readonly Regex ConvertCall = new Regex(@"\bCONVERT\s*\(", RegexOptions.IgnoreCase);
+        // KSQL's one-argument TO_CHAR(x) (x as text) -> CAST(x AS VARCHAR); T-SQL's computed column "name AS (expr) PERSISTED"
+        // in a CREATE TABLE -> "name VARCHAR GENERATED ALWAYS AS (expr) STORED".
+        private static readonly Regex ToCharCall = new Regex(@"\bTO_CHAR\s*\(", RegexOptions.IgnoreCase);
+        private static readonly Regex ComputedColumn = new Regex(@"(?<=[,(]\s*)(\w+)\s+AS\s*\(", RegexOptions.IgnoreCase);
+        private static readonly Regex Persisted = new Regex(@"^\s*PERSISTED\b", RegexOptions.IgnoreCase);
 
         private static KeyValuePair<Regex, string> Word(string pattern, string replacement)
         {
@@ -122,6 +132,8 @@ namespace Kingdee.BOS.App.Data
                     + (alter.Groups[4].Value.ToUpperInvariant() == "NULL" ? " DROP NOT NULL" : " SET NOT NULL")
                     + (defaultValue.Length == 0 ? "" : "," + column + " SET DEFAULT " + defaultValue);
             }
+            sql = UpdateStatistics.Replace(sql, "ANALYZE $1");
+            sql = AlterPkCall.Replace(sql, "ALTER TABLE $2 DROP CONSTRAINT IF EXISTS $1; ALTER TABLE $2 ADD CONSTRAINT $1 PRIMARY KEY ($3)");
             Match merge = MergeTarget.Match(sql);
             Match matched = merge.Success ? WhenMatched.Match(sql) : Match.Empty;
             if (matched.Success)
@@ -135,6 +147,17 @@ namespace Kingdee.BOS.App.Data
             sql = TopToLimit(sql);
             sql = RewriteCalls(sql, ToDecimalCall, args => "CAST(" + args[0].Trim() + " AS DECIMAL" + (args.Count >= 3 ? "(" + args[1].Trim() + "," + args[2].Trim() + ")" : "") + ")");
             sql = RewriteCalls(sql, ConvertCall, args => args.Count < 2 ? null : "CAST(" + args[1].Trim() + " AS " + args[0].Trim() + ")");
+            sql = RewriteCalls(sql, ToCharCall, args => args.Count != 1 ? null : "CAST(" + args[0].Trim() + " AS VARCHAR)");
+            for (Match column = ComputedColumn.Match(sql); column.Success; column = ComputedColumn.Match(sql, column.Index + 1))
+            {
+                int close = FindClose(sql, column.Index + column.Length - 1);
+                Match persisted = close < 0 ? Match.Empty : Persisted.Match(sql.Substring(close + 1));
+                if (persisted.Success)
+                {
+                    sql = sql.Substring(0, column.Index) + column.Groups[1].Value + " VARCHAR GENERATED ALWAYS AS "
+                        + sql.Substring(column.Index + column.Length - 1, close - column.Index - column.Length + 2) + " STORED" + sql.Substring(close + 1 + persisted.Length);
+                }
+            }
             Match add = AddColumns.Match(sql);
             if (add.Success)
             {
