@@ -446,7 +446,7 @@ END $ksql$";
                     return p;
                 case KDDbType.String:
                     // A number given to a text parameter (e.g. a count set into an integer column) goes as the number it is.
-                    if (value == null || !value.GetType().IsPrimitive)
+                    if (!(value is int || value is long || value is short || value is decimal || value is double))
                     {
                         p.DbType = DbType.String;
                     }
