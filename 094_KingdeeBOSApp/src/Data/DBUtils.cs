@@ -436,6 +436,8 @@ END $ksql$";
                     return p;
                 case KDDbType.Object:
                 case KDDbType.Udt:
+                case KDDbType.Binary:
+                    // A list (not bytes) given to these is a list parameter, e.g. ids for TABLE(fn_StrSplit(@P, ',', 1)).
                     if (!(value is IEnumerable) || value is string || value is byte[])
                     {
                         break;
@@ -454,6 +456,13 @@ END $ksql$";
                         p.Value = ToArray(value, x => Convert.ToString(x));
                     }
                     return p;
+                case KDDbType.String:
+                    // A number given to a text parameter (e.g. a count set into an integer column) goes as the number it is.
+                    if (!(value is int || value is long || value is short || value is decimal || value is double))
+                    {
+                        p.DbType = DbType.String;
+                    }
+                    break;
                 default:
                     p.DbType = (DbType)param.KDDbType;
                     break;
