@@ -109,7 +109,7 @@ namespace Kingdee.BOS.WebApi.ForgaldeRo
                 IOperationResult errorResult = new OperationResult();
                 errorResult.IsSuccess = false;
                 errorResult.OperateResult.Add(new OperateResult() { SuccessStatus = false, Name = ex.Message, Message = ex.StackTrace });
-                responseData.Add("ResponseStatus", ResultConvertor.ResultConvert(errorResult));
+                responseData["ResponseStatus"] = ResultConvertor.ResultConvert(errorResult);
                 return rd;
             }
         }

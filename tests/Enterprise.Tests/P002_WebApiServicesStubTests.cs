@@ -130,7 +130,7 @@ namespace Enterprise.Tests
             BusinessInfo info = new BusinessInfo();
             Form form = new Form(Appearance.FORM_KEY) { Id = "P002_BILL", ElementType = 100, PkFieldName = "FID" };
             form.FormOperations.Add(new FormOperation { Operation = "View", OperationId = 10 });
-            form.FormOperations.Add(new FormOperation { Operation = "Delete", OperationId = 3, WriteOperateLog = false });
+            form.FormOperations.Add(new FormOperation { Operation = "Delete", OperationId = 3 });
             form.FormOperations.Add(new FormOperation { Operation = "Audit", OperationId = 1, Parmeter = new StatusConvertItem() });
             info.Add(form);
             info.Add(new HeadEntity("FBillHead") { TableName = "T_P002_BILL" });
@@ -151,6 +151,8 @@ namespace Enterprise.Tests
                 string deleted = KDObjectConverter.SerializeObject(Result(api.Delete("P002_BILL", "{\"Numbers\":[\"P002-A\"]}"))["ResponseStatus"]);
                 Assert.Contains("\"IsSuccess\":true", deleted);
                 Assert.Equal(new object[] { 2L, 3L }, DBUtils.ExecuteDynamicObject(ctx, "SELECT FID FROM T_P002_BILL ORDER BY FID").Select(r => r[0]).ToArray());
+                // The successful delete is written to the operation log.
+                Assert.Equal(1L, Convert.ToInt64(DBUtils.ExecuteScalar<object>(ctx, "SELECT COUNT(*) FROM T_BAS_OperateLog WHERE FOBJECTTYPEID = 'P002_BILL'", 0L)));
 
                 // The status change reaches the operation engine's stand-in, which answers that it did not run.
                 string audited = KDObjectConverter.SerializeObject(Result(api.Audit("P002_BILL", "{\"Numbers\":[\"P002-C\"]}"))["ResponseStatus"]);
@@ -161,6 +163,7 @@ namespace Enterprise.Tests
             {
                 DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_META_OBJECTTYPE");
                 DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_P002_BILL");
+                DBUtils.Execute(ctx, "DELETE FROM T_BAS_OperateLog WHERE FOBJECTTYPEID = 'P002_BILL'");
             }
         }
 
