@@ -42,8 +42,9 @@ namespace Enterprise.Tests
         {
             var ctx = new Context();
             DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_SEC_USER");
-            DBUtils.Execute(ctx, "CREATE TABLE T_SEC_USER (FUSERID BIGINT, FNAME VARCHAR(80), FUSERTYPE VARCHAR(10))");
-            DBUtils.Execute(ctx, "INSERT INTO T_SEC_USER VALUES (100, 'Administrator', '1')");
+            DBUtils.Execute(ctx, "CREATE TABLE T_SEC_USER (FUSERID BIGINT, FNAME VARCHAR(80), FUSERTYPE VARCHAR(10), FLINKOBJECT BIGINT, FTYPE VARCHAR(10))");
+            // The administrator is linked to the employee of person 7 (FTYPE '1'), which P071 gives a staff row.
+            DBUtils.Execute(ctx, "INSERT INTO T_SEC_USER VALUES (100, 'Administrator', '1', 7, '1')");
         }
 
         internal static void DropUsers()

@@ -23,22 +23,33 @@ namespace Enterprise.Tests
             Assert.Contains("\"errorCode\":2", body);
         }
 
-        // The mobile account id as the handler reads it (AccId, user -1, key UserParameter), in the start's schema's table.
+        // The mobile account id as the handler reads it (AccId, user -1, key UserParameter), and the staff tables that 163's
+        // MobileService reads, in the start's schema's form; no staff yet.
         static void CreateMobileAccount()
         {
             var ctx = new Context();
-            DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_BAS_USERPARAMETER");
+            DropMobileAccount();
             DBUtils.Execute(ctx, "CREATE TABLE T_BAS_USERPARAMETER (FPARAMETEROBJID VARCHAR(100), FUSERID BIGINT, FKEY VARCHAR(100), FMAINORGID VARCHAR(36), FXML TEXT)");
             DBUtils.Execute(ctx, "INSERT INTO T_BAS_USERPARAMETER VALUES ('AccId', -1, 'UserParameter', '', '100001')");
+            DBUtils.Execute(ctx, "CREATE TABLE T_HR_EMPINFO (FID BIGINT, FPERSONID BIGINT)");
+            DBUtils.Execute(ctx, "INSERT INTO T_HR_EMPINFO VALUES (70, 7)");
+            DBUtils.Execute(ctx, "CREATE TABLE T_BD_STAFF (FSTAFFID BIGINT, FEMPINFOID BIGINT, FDEPTID BIGINT, FUSEORGID BIGINT, FFORBIDSTATUS CHAR(1), FDOCUMENTSTATUS CHAR(1))");
+        }
+
+        // A staff of the administrator's employee: not forbidden, audited.
+        static void CreateStaff()
+        {
+            DBUtils.Execute(new Context(), "INSERT INTO T_BD_STAFF VALUES (700, 70, 71, 1, 'A', 'C')");
         }
 
         static void DropMobileAccount()
         {
-            DBUtils.Execute(new Context(), "DROP TABLE IF EXISTS T_BAS_USERPARAMETER");
+            foreach (string table in new[] { "T_BAS_USERPARAMETER", "T_HR_EMPINFO", "T_BD_STAFF" })
+                DBUtils.Execute(new Context(), "DROP TABLE IF EXISTS " + table);
         }
 
         [Fact]
-        public void AMobileLoginWithAUserNameReadsItsParametersAndSignsInOnTheAccount()
+        public void AMobileLoginSignsAKnownUserInAndFillsTheLoginTokenFromTheUsersStaff()
         {
             FreshDomain.Run(P002_WebApiServicesStubTests.CreateUsers);
             FreshDomain.Run(CreateMobileAccount);
@@ -49,10 +60,18 @@ namespace Enterprise.Tests
                 Assert.Equal(200, status);
                 Assert.Contains("\"error\":\"The user is not known to the local data centre.\"", body);
 
-                // A known user is signed in; the login then asks the HR organisation service (IxbeNo.HR.ORG.App.Core, in no part) for the user's staff.
+                // A known user without staff is signed in without a login token.
                 (status, body) = site.Post("login.action?username=Administrator&password=&appClientId=t&lcid=2052", "");
                 Assert.Equal(200, status);
-                Assert.Contains("IxbeNo.HR.ORG.App.Core", body);
+                Assert.Contains("\"success\":true", body);
+                Assert.Matches("\"accessToken\":\"[^\"]+\"", body);
+                Assert.Contains("\"loginToken\":\"\"", body);
+
+                // With a linked staff, the HR organisation service's staff, department and organisation fill the login token.
+                FreshDomain.Run(CreateStaff);
+                (status, body) = site.Post("login.action?username=Administrator&password=&appClientId=t&lcid=2052", "");
+                Assert.Contains("\"success\":true", body);
+                Assert.Matches("\"loginToken\":\"[^\"]+\"", body);
             }
             finally
             {
