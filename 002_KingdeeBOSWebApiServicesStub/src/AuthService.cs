@@ -268,7 +268,7 @@ namespace Kingdee.BOS.WebApi.ServicesStub
         {
             string clientIP = "";
             string computerName = "";
-            if (ctx.Request.ServerVariables["HTTP_VIA"] != null)
+            if (ctx.Request.ServerVariables["HTTP_VIA"] != null && ctx.Request.ServerVariables["HTTP_X_FORWARDED_FOR"] != null)
             {
 
                 clientIP = ctx.Request.ServerVariables["HTTP_X_FORWARDED_FOR"].ToString();
