@@ -307,7 +307,7 @@ WHERE   a.FACTIONRESULTTYPE = 2
                 string procInstId = item["流程实例内码"].ToString();
                 string procInstNumber = item["流程实例编码"].ToString();
                 string keyValue = item["单据内码"].ToString();
-                string activityName = item["节点名称"].ToString();
+                string activityName = ObjectUtils.Object2String(item["节点名称"]);
                 string receiver = item["处理人"].ToString();
                 // The reason may be null in the database, so it is read through Object2String
                 // instead of ToString.
