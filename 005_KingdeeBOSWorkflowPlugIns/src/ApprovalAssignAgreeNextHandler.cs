@@ -53,7 +53,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
             {
                 _selectedNextPersonModel = WorkflowSerializer.Default.Deserialize<NextPersonModelList>(selectedNextPersonModelStr);
             }
-            else if (isWorkflow == "1" && m_NextPersonModelList.ModelList.Count > 1)
+            else if (isWorkflow == "1" && _jumpActivityModel == null && m_NextPersonModelList.ModelList.Count > 1)
             {
                 // Every next activity counts as parallel here, so InitComboFieldEditor folds them
                 // all into the single "0" entry.
