@@ -102,6 +102,11 @@ namespace Kingdee.BOS.Workflow.PlugIns
                 // On success, Validate replaces RejectActivityModel with the model of the chosen
                 // step.
                 if (!this.Validate(actId, ref this.RejectActivityModel, rejectPolicy)) return;
+                if (this.RejectActivityModel == null)
+                {
+                    View.ShowMessage(ResManager.LoadKDString("请选择处理人!", "00215573030042043", SubSystemType.WF));
+                    return;
+                }
 
                 this.RejectActivityModel.RejectPolicy = rejectPolicy;
                 if (rejectPolicy == RejectPolicy.ProcInst)
@@ -224,7 +229,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
             {
                 // The preset reject model takes priority over the candidate list for its own step,
                 // so its earlier selections are restored.
-                if(activityId == RejectActivityModel.ActivityId)
+                if(RejectActivityModel != null && activityId == RejectActivityModel.ActivityId)
                 {
                     var existUserParticipantType = GetUserParticipantType(RejectActivityModel);
                     dictNextPerson[activityId].InitUserMembers(existUserParticipantType, RejectActivityModel.UserList);
@@ -253,6 +258,10 @@ namespace Kingdee.BOS.Workflow.PlugIns
             // Participants can only be added when handlers are picked by hand, and only if the
             // base allows adding.
             View.GetBarItem("Fentity", "tbAddParticipant").Enabled = !ActualHandler && this.canAddParticipant;
+            if (string.IsNullOrWhiteSpace(nextNodeValue))
+            {
+                return;
+            }
             var currentUserIdList = GetCurrentActivityUserIds(Convert.ToInt32(nextNodeValue));
             var entryCount = View.Model.GetEntryRowCount("Fentity");
             var entryObject = View.BusinessInfo.GetEntity("Fentity");
