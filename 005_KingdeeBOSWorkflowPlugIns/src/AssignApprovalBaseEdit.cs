@@ -556,8 +556,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
             {
                 var posts = PlugInHelper.ParticipantHelper.GetValidPosts(this.View.Context, this._policy.AssignId);
                 // With more than one valid post the user picks one in a popup and submission
-                // continues in its callback, so the success check below runs before that submit
-                // has happened.
+                // continues in its callback, which also runs the success check.
                 if (posts.Count > 1)
                 {
                     PlugInHelper.ParticipantHelper.ShowPostListForm(this.View, posts, postResult =>
@@ -570,7 +569,15 @@ namespace Kingdee.BOS.Workflow.PlugIns
                         }
                         PostId = Convert.ToInt32(postResult.ReturnData);
                         this.SubmitAssignment(PostId, option);
+
+                        object postSuccess;
+                        if (this.View.Session.TryGetValue("SubmitSuccess", out postSuccess) && postSuccess != null && Convert.ToBoolean(postSuccess))
+                        {// 处理页面回调
+                            this.DealCallCantainer();
+                            this.DealCallBack();
+                        }
                     });
+                    return;
                 }
                 else
                 {
