@@ -61,10 +61,10 @@ namespace Kingdee.BOS.Workflow.PlugIns
         public override void AfterBindData(EventArgs e)
         {
             base.AfterBindData(e);
-            // In edit status the reject-return field is shown but disabled; otherwise it is hidden
-            // and enabled.
+            // In edit status the reject-return field is shown and enabled; otherwise it is hidden
+            // and disabled.
             View.StyleManager.SetVisible(KEY_RejectReturn, "", GetParameterOperationStatus(View) == OperationStatus.EDIT);
-            View.StyleManager.SetEnabled(KEY_RejectReturn, "", GetParameterOperationStatus(View) != OperationStatus.EDIT);
+            View.StyleManager.SetEnabled(KEY_RejectReturn, "", GetParameterOperationStatus(View) == OperationStatus.EDIT);
             // 设置处理人保存按钮
             SetBarItemValidationProperty();
             // 设置审批意见必填
