@@ -1369,7 +1369,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
             // hold back the rest. Items with an interaction go to interactionItems. Items with an
             // Error-level validation entry go to warningItems. Everything else is merged into
             // fullResult.
-            foreach (ApprovalItem item in assignContext.ApprovalItems)
+            foreach (ApprovalItem item in assignContext.ApprovalItems.ToList())
             {
                 OperateOption itemOption;
                 if (option != null)
