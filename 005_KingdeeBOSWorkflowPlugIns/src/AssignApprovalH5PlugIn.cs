@@ -1303,7 +1303,9 @@ namespace Kingdee.BOS.Workflow.PlugIns
                 this.LoadAttachmentList(key);
                 return;
             }
-            var attachDataArray = BusinessDataServiceHelper.Load(Context, attaIDs, this.WfAttachMetadata.BusinessInfo.GetDynamicObjectType());
+            var attachDataArray = BusinessDataServiceHelper.Load(Context, attaIDs, this.WfAttachMetadata.BusinessInfo.GetDynamicObjectType())
+                .Where(m => StringUtils.EqualsIgnoreCase(ObjectUtils.Object2String(m[CstAssignId]), this.assignParam.AssignId)
+                    && StringUtils.EqualsIgnoreCase(ObjectUtils.Object2String(m[CstSessionId]), this.assignParam.AttachSessionId)).ToArray();
             if (ListUtils.IsEmpty(attachDataArray))
             {
                 return;
@@ -1313,7 +1315,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
             foreach (var data in fileDatas)
             {
                 string attaId = ObjectUtils.GetString(data[AttaKey]);
-                if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(attaId))
+                if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(attaId) && attachDataArray.Any(m => attaId.EqualsIgnoreCase(ObjectUtils.Object2String(m[0]))))
                 {
                     BusinessDataServiceHelper.Delete(Context, new[] { attaId }, this.WfAttachMetadata.BusinessInfo.GetDynamicObjectType());
                     this.DeleteNailInfoByAttachmentId(base.Context, attaId);
