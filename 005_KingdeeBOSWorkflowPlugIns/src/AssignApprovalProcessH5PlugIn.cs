@@ -275,6 +275,9 @@ namespace Kingdee.BOS.Workflow.PlugIns
             // click is silently ignored.
             if (approvalView == null)
             {
+                var nullViewUnlockParam = new JSONArray();
+                nullViewUnlockParam.Add("ToolBar");
+                View.AddAction("UnlockControlView", nullViewUnlockParam);
                 return;
             }
 
