@@ -54,10 +54,9 @@ namespace Kingdee.BOS.Workflow.PlugIns
 		{
 			string assignResult = GetAssignResult();
 
-			// m_nextHandlerWapper is only built outside VIEW mode, and SpecifyNextDealWithList is
-			// indexed directly, so a result with no entry in that list throws here rather than
-			// counting as "no next handler".
-			bool nextHandlerIsNull = String.IsNullOrWhiteSpace(assignResult) || m_nextHandlerWapper.SpecifyNextDealWithList[assignResult].NextActivitysList.Count == 0;
+			// m_nextHandlerWapper is only built outside VIEW mode. A result with no entry in
+			// SpecifyNextDealWithList counts as "no next handler".
+			bool nextHandlerIsNull = String.IsNullOrWhiteSpace(assignResult) || !m_nextHandlerWapper.SpecifyNextDealWithList.TryGetValue(assignResult, out ActivityNextDealWith nextDealWith) || nextDealWith.NextActivitysList.Count == 0;
 			string resultGroup = Convert.ToString(View.Model.GetValue(AssignApprovalSingleBase.CtrlKey_AssignResultGroup));
 
 			// While the next-handler control parameter is on, a consent-type result that has next
