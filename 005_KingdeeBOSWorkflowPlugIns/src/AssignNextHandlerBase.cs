@@ -924,6 +924,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
                 // name. This happens only in the non-reject branch.
                 if (actData.AllUserMembers.Values.Count == 0)
                 {
+                    View.Model.BatchCreateNewEntryRow("FEntity", 1);
                     SetActivityName(activityId, row);
                     row = row + 1;
                 }
