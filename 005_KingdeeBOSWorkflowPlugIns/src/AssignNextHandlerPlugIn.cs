@@ -561,6 +561,11 @@ namespace Kingdee.BOS.Workflow.PlugIns
                 {
                     return;
                 }
+                if (rejectActivityModel == null)
+                {
+                    View.ShowMessage(ResManager.LoadKDString("请选择处理人!", "00215573030042043", SubSystemType.BOS));
+                    return;
+                }
                 this.RejectActivityModel = rejectActivityModel;
                 // The chosen policy travels inside the returned model; with Random the explicit
                 // selections are cleared so they are not sent.
@@ -581,6 +586,11 @@ namespace Kingdee.BOS.Workflow.PlugIns
                         NextPersonModel rejectActivityModel = null;
                         if (!Validate(activityId, ref rejectActivityModel, rejectPolicy))
                         {
+                            return;
+                        }
+                        if (rejectActivityModel == null)
+                        {
+                            View.ShowMessage(ResManager.LoadKDString("请选择处理人!", "00215573030042043", SubSystemType.BOS));
                             return;
                         }
                         rejectActivityModel.RejectPolicy = rejectPolicy;
@@ -768,6 +778,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
                 // and name.
                 if (model.AllUserMembers.Count == 0)
                 {
+                    this.Model.CreateNewEntryRow(CtrlKey_FEntity);
                     SetActivityName(activityId, row);
                     row++;
                 }
@@ -937,8 +948,8 @@ namespace Kingdee.BOS.Workflow.PlugIns
                 if (activityId == m.ActivityId)
                 {
                     // Random needs actual handlers and Recalc needs selected users;
-                    // rejectActivityModel stays null when the id matches no model, and the caller
-                    // then dereferences it.
+                    // rejectActivityModel stays null when the id matches no model, which the
+                    // callers check.
                     if ((policy == RejectPolicy.Random && m.ActHandlerList.Count == 0)
                         || (policy == RejectPolicy.Recalc && m.SelectUserList.Count == 0))
                     {
@@ -999,7 +1010,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
                 {
                     // The reject model's own user list and selection take precedence over the
                     // candidate of the same id.
-                    if (activityId == RejectActivityModel.ActivityId)
+                    if (RejectActivityModel != null && activityId == RejectActivityModel.ActivityId)
                     {
                         dictNextPerson[activityId].InitUserMembers(RejectActivityModel, RejectActivityModel.UserList);
                         dictNextPerson[activityId].UpdateSelectUserMembers(RejectActivityModel.SelectUserList);
