@@ -255,12 +255,12 @@ namespace Kingdee.BOS.Workflow.PlugIns.Assignment
                     parent.Children.Add(node.RouteId, node);
                     dctAllNodes[node.RouteId] = node;
                     // The depth is captured before RecursionLimitUtils.Run takes depth by ref, so
-                    // each child recurses from the depth its parent was called with.
+                    // each child recurses one level below the depth its parent was called with.
                     var currDepth = depth;
 
                     RecursionLimitUtils.Run(ref depth, 1000, () =>
                     {
-                        this.FindChildren(node, dctRoutes, dctAllNodes, currDepth);
+                        this.FindChildren(node, dctRoutes, dctAllNodes, currDepth + 1);
                     });
                 }
             }
