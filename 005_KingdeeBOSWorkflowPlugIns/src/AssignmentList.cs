@@ -785,8 +785,15 @@ namespace Kingdee.BOS.Workflow.PlugIns
         public void ShowPassRoundList(string assignId)
         {
             ApprovalAssign approvalAssign = AssignmentServiceHelper.GetApprovalAssignByAssignId(this.Context, assignId);
-            // Unlike ShowPassRoundForm, there is no null check here, so a missing approval assign
-            // throws.
+            // As in ShowPassRoundForm, a missing approval assign is reported before the
+            // IsAllowPassRound check.
+            if (approvalAssign is null)
+            {
+                string messageNotFind = ResManager.LoadKDString("未找到审批策略！", "002406030031666", SubSystemType.CORE);
+                this.View.ShowMessage(messageNotFind);
+                return;
+            }
+
             if (!approvalAssign.IsAllowPassRound)
             {
                 string errMsg = ResManager.LoadKDString("所选任务不允许传阅！", "002406030026739", SubSystemType.CORE);
