@@ -33,6 +33,8 @@ namespace Kingdee.BOS.Workflow.PlugIns.Calendar
             set;
         }
 
+        private bool isShowingCalData;
+
         public override void AfterBindData(EventArgs e)
         {
             base.AfterBindData(e);
@@ -86,7 +88,15 @@ namespace Kingdee.BOS.Workflow.PlugIns.Calendar
             if (id != "0" && calrows > 0)
             {
                 operationStatus = OperationStatus.EDIT;
-                this.View.Model.SetValue("FCalendar", id);
+                this.isShowingCalData = true;
+                try
+                {
+                    this.View.Model.SetValue("FCalendar", id);
+                }
+                finally
+                {
+                    this.isShowingCalData = false;
+                }
                 this.View.UpdateView("FCalendar");
                 if (this.VaildatePermission()== false)
                 {
@@ -157,6 +167,10 @@ namespace Kingdee.BOS.Workflow.PlugIns.Calendar
         {
             
             base.DataChanged(e);
+            if (this.isShowingCalData)
+            {
+                return;
+            }
             
             if (e.Field.Key.EqualsIgnoreCase("FCalendar"))
             {
