@@ -63,7 +63,8 @@ namespace Kingdee.BOS.Workflow.PlugIns.Entrust
         public override void AfterDoOperation(AfterDoOperationEventArgs e)
         {
             // A confirmation is shown only for the save operation; the comparison ignores case.
-            if (e.Operation.Operation.ToLowerInvariant() == "save")
+            if (e.Operation.Operation.ToLowerInvariant() == "save"
+                && e.OperationResult != null && e.OperationResult.IsSuccess)
             {
                 View.ShowMessage(
                  ResManager.LoadKDString("设置成功!", "002406030028560", SubSystemType.BOS), MessageBoxType.Advise);
