@@ -253,8 +253,8 @@ namespace Kingdee.BOS.Workflow.PlugIns.Entrust
             if (collection.Count == 0)
             {
                 this.View.ShowMessage(ResManager.LoadKDString("请设置受托人！", "002406030028557", SubSystemType.BOS), MessageBoxType.Notice);
-                // This message leaves Cancel false, so a rule with no rows still goes on to save.
-                e.Cancel = false;
+                // This message cancels the save, so a rule with no rows is not stored.
+                e.Cancel = true;
                 return;
             }
 
