@@ -67,7 +67,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Entrust
                 // rows but never show rules for templates that are forbidden or do not allow
                 // delegation.
                 e.FilterString = string.Format(
-                    " {0} and FTMPID in (select FTMPID from T_WF_TEMPLATE where FFORBIDSTATUS = '1' and FISALLOWENTRUST = '1')",
+                    " ({0}) and FTMPID in (select FTMPID from T_WF_TEMPLATE where FFORBIDSTATUS = '1' and FISALLOWENTRUST = '1')",
                     e.FilterString);
             }
             else
