@@ -170,7 +170,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Expression
 
                 //先排序，从后往前处理，防止包含的关系导致解析出问题
                 //如：变量：{FF100001,FF100001.Name,FF100001.Name1}需要从FF100001.Name1从开始解析，才能解析出这些变量
-                List<string> varOrder = vars.OrderByDescending(p => p).ToList();
+                List<string> varOrder = vars.OrderByDescending(p => p.Length).ThenByDescending(p => p).ToList();
                 Dictionary<string, string> dctMiddleSplit = new Dictionary<string, string>();
                 int i = 1;
                 foreach (var item in varOrder)
