@@ -86,7 +86,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Expression
             string express = expression;
 
             // 包含
-            string pattern = @"([\w\.]+) Like N'%([\w\W]*?)%'";
+            string pattern = @"([\w\.]+) Like N'%((?:[^']|'')*?)%'";
             System.Text.RegularExpressions.Regex rxContain = new System.Text.RegularExpressions.Regex(pattern, System.Text.RegularExpressions.RegexOptions.IgnoreCase |
                 System.Text.RegularExpressions.RegexOptions.Multiline);
             // The contains pass needs both a leading and a trailing %, so it has to run before the
@@ -98,7 +98,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Expression
             }
 
             // 以。。。开始
-            pattern = @"([\w\.]+) Like N'([\w\W]*?)%'";
+            pattern = @"([\w\.]+) Like N'((?:[^']|'')*?)%'";
             rxContain = new System.Text.RegularExpressions.Regex(pattern, System.Text.RegularExpressions.RegexOptions.IgnoreCase |
                 System.Text.RegularExpressions.RegexOptions.Multiline);
             if (rxContain.IsMatch(express))
@@ -108,7 +108,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Expression
             }
 
             // 以。。。结束
-            pattern = @"([\w\.]+) Like N'%([\w\W]*?)'";
+            pattern = @"([\w\.]+) Like N'%((?:[^']|'')*?)'(?!')";
             rxContain = new System.Text.RegularExpressions.Regex(pattern, System.Text.RegularExpressions.RegexOptions.IgnoreCase |
                 System.Text.RegularExpressions.RegexOptions.Multiline);
             if (rxContain.IsMatch(express))
