@@ -428,7 +428,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Expression
                 wfVariableKeys = new List<string> { "ActionResult", "WF.CurrentDate", "WF.Originator", "WF.OriginatorPost", "WF.PreviousApprover", "WF.PreviousActionResult", "WF.PreviousApproverPost" };
                 // The activity ids come from the grid row ids, with the prefix and the surrounding
                 // brackets removed.
-                List<string> approvalActionExecutorIds = rows.ToList().Select(r => r["FId"].ToString()).Where(r => r.Contains("WF.GetApprovalActionExecutor")).Select(r => r.Replace("WF.GetApprovalActionExecutor", "").Trim('(', ')')).ToList();
+                List<string> approvalActionExecutorIds = rows.ToList().Select(r => r["FId"].ToString()).Where(r => r.Contains("WF.GetApprovalActionExecutor(")).Select(r => r.Replace("WF.GetApprovalActionExecutor", "").Trim('(', ')')).ToList();
                 approvalActionExecutorIds.ForEach(actId =>
                 {
                     wfVariableKeys.Add(String.Format("WF.GetApprovalActionExecutor({0})", actId));
