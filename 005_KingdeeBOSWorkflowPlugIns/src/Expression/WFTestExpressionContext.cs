@@ -49,9 +49,8 @@ namespace Kingdee.BOS.Workflow.PlugIns.Expression
             bool result = base.TryGetValue(key, out value);
             if (!result)
             {
-                // AVG and EXIST always report success, even when no definition is produced; EXIST
-                // then resolves to an empty string.
-                if (key == "AVG" || key == "EXIST")
+                // AVG always reports success; EXIST does so only when a "BOS_" definition is registered.
+                if (key == "AVG" || (key == "EXIST" && _funcDefs != null && _funcDefs.ContainsKey("BOS_" + key)))
                 {
                     value = tryGetFunctionValue(key);
                     return true;
