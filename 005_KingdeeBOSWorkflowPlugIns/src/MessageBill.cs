@@ -122,7 +122,10 @@ namespace Kingdee.BOS.Workflow.PlugIns
             string messageId = (this.Model as IBillModel).GetPKValue().ToString();
             MessageServiceHelper.MoveMessageBetweenBox(this.Context, new string[] { messageId }, fromBoxType, toBoxType);
             this.View.Close();
-            this.View.ParentFormView.Refresh();
+            if (this.View.ParentFormView != null)
+            {
+                this.View.ParentFormView.Refresh();
+            }
         }
        
 
