@@ -161,10 +161,9 @@ namespace Kingdee.BOS.Workflow.PlugIns
                 
             }
 
-            // The keys matched here are upper case and compared exactly, unlike the
-            // case-insensitive checks in SendMessage, so a differently cased key adds no prefill
-            // and opens an empty form.
-            switch (barItemKey)
+            // The keys matched here are upper case; the bar item key is upper-cased first, matching
+            // the case-insensitive checks in SendMessage.
+            switch (barItemKey == null ? null : barItemKey.ToUpperInvariant())
             {
                 case "TBREPLYMSG":
                 case "TBREPLYMESSAGE":
