@@ -59,9 +59,10 @@ namespace Kingdee.BOS.Workflow.PlugIns
                 this.Model.SetValue("FScene", MsgScene.SUSPEND.ToString());
             }
 
-            // Placeholder lists are loaded here only when the form is not in EDIT status; in EDIT
-            // status they are loaded only once FScene changes.
-            if (View.OpenParameter.Status != Core.Metadata.OperationStatus.EDIT)
+            // Placeholder lists are loaded here unless the form is in EDIT status with no stored
+            // scene; in that case they are loaded once FScene changes.
+            if (View.OpenParameter.Status != Core.Metadata.OperationStatus.EDIT
+                || !ObjectUtils.IsNullOrEmptyOrWhiteSpace(value))
             {
                 value = this.Model.GetValue("FScene");
                 if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(value))
