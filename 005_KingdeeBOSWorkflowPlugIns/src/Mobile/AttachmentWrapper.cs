@@ -426,8 +426,8 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 
             // The per-path entry serialises concurrent downloads of the same file, and File.Exists
             // is checked inside the lock so only the first caller downloads.
-            FileLockDictByFileServer[filePath] = true;
-            lock (FileLockDictByFileServer[filePath])
+            var fileLock = FileLockDictByFileServer.GetOrAdd(filePath, p => new object());
+            lock (fileLock)
             {
                 try
                 {
