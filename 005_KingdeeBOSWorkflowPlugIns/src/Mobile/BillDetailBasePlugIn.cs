@@ -1026,7 +1026,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
                         BillDetailProvider.CustParamDict["AssignId"] = todoId;
                         BillDetailProvider.CustParamDict["ListFormId"] = ret["ListFormId"].ToString();
                         // The open PkValue is swapped only when it was the old assign id.
-                        var isEqualNewToDoId = ((object)paramter.PkValue).Equals(assignId);
+                        var isEqualNewToDoId = paramter != null && paramter.PkValue != null && ((object)paramter.PkValue).Equals(assignId);
                         if (isEqualNewToDoId)
                         {
                             paramter.PkValue = todoId;
