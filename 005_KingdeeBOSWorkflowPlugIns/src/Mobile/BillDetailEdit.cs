@@ -164,7 +164,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
                     EntityKey = "FBillHead",
                     FilterString = str
                 });
-                DynamicObject[] array = BusinessDataServiceHelper.Load(Context, businessInfo, selectorItemInfo, oQLFilter);
+                DynamicObject[] array = string.IsNullOrEmpty(senderId) ? null : BusinessDataServiceHelper.Load(Context, businessInfo, selectorItemInfo, oQLFilter);
                 // The prior handler fields are filled only when the sender's user record is found.
                 // Otherwise they keep their defaults.
                 if (array != null && array.Length > 0)
