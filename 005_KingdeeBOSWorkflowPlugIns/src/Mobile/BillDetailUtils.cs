@@ -470,11 +470,9 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
                             // The bill data must have an Id value; a null Id throws here.
                             billDataDict.Add(billData["Id"].ToString(), billData);
                             ASCImageGetImagePageEventArgs imgArgs = helper.GetImageArgs(view, operObj, formId, billDataDict);
-                            // This line dereferences imgArgs before the null check below, so the
-                            // check cannot protect it.
-                            imgArgs.InList.ForEach(arg => arg.ClientType = ASCImageClientType.JO);
                             if (imgArgs != null)
                             {
+                                imgArgs.InList.ForEach(arg => arg.ClientType = ASCImageClientType.JO);
                                 JSONObject jsonObj = new JSONObject();
                                 jsonObj.Put("Name", barItem.Caption);
                                 jsonObj.Put("ASCImageArgs", imgArgs);
