@@ -53,9 +53,11 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
             }
             string pk = billMeta.PkFieldName;
             object id = datarow[pk];
-            // If the value can't be parsed, isPrivate stays false, so the row is treated as
+            // If the value is neither "1" nor a parsable boolean, isPrivate stays false, so the row is treated as
             // non-private and is not deleted.
-            bool.TryParse(Convert.ToString(datarow["FISPRIVATE"]), out bool isPrivate);
+            string privateFlag = Convert.ToString(datarow["FISPRIVATE"]);
+            bool.TryParse(privateFlag, out bool isPrivate);
+            isPrivate = isPrivate || privateFlag == "1";
             //删除非私有型
             if(!isPrivate)
             {
