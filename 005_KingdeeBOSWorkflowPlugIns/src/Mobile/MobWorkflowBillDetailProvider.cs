@@ -1278,7 +1278,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
         public void InitBillHeaderData()
         {
             bool isShowAllBillHead;
-            WfProvider.InitBillHeaderData(BillDetail, ref BillHeaderList, ref BillHeaderOtherList, AttachmentDict, FileDict,MaxBillBodyRow, out isShowAllBillHead);
+            WfProvider.InitBillHeaderData(BillDetail, ref BillHeaderList, ref BillHeaderOtherList, AttachmentDict, FileDict,MaxBillHeadRow, out isShowAllBillHead);
             IsShowAllBillHead = isShowAllBillHead;
         }
 
