@@ -313,6 +313,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 				approvalCtx.ApprovalItems = new List<ApprovalItem> { approvalItem };
 				approvalCtx.Info = billConfig.Info;
 				approvalCtx.ActivityInstance = activityInstance;
+				approvalCtx.NextActHandler = arg.DicNext;
 				if (arg.Target > 0)
 				{
 					if (approvalResult == ApprovalAssignResult.Forward)
@@ -328,7 +329,6 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 					approvalCtx.Target = arg.Target;
 				}
 
-				approvalCtx.NextActHandler = arg.DicNext;
 				approvalCtx.RejectReturn = arg.RejectReturn;
 				// When warnings are ignored, interactions the user already confirmed are
 				// pre-answered; see SetInteractionFlagContext.
@@ -878,7 +878,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 				}
 				else
 				{
-					approvalItem.ReceiverPostId = arg.PostId;
+					approvalItem.ReceiverPostId = arg.PostId != -1 ? arg.PostId : (int?)null;
 				}
 
 				approvalItem.ActionResult = arg.ActionResult;
