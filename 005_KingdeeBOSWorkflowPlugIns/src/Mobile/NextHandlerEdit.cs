@@ -746,12 +746,13 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
                                    Account = u["FUserAccount"],
                                    Name = u["FName"]
                                };
-                // The returned row indexes of original users are not used here, so no rows come
-                // pre-selected after a refill.
-                AddHandlerRow(lstUsers, originalUserIds);
+                // The rows of the step's selected users, and on a countersign step its original
+                // handlers, come pre-selected after a refill.
+                selectUserRowIndex = AddHandlerRow(lstUsers, isCountersignActivity ? selectUserMembers.Keys.Union(originalUserIds).ToList() : selectUserMembers.Keys.ToList());
             }
 
             this.View.UpdateView("FHandlerEntity");
+            this.View.GetControl<MobileListViewControl>("FHandlerEntity").SetSelectRows(selectUserRowIndex.ToArray());
         }
 
         List<int> AddHandlerRow(IEnumerable<UserInfo> users, List<string> listUserIds = null)
