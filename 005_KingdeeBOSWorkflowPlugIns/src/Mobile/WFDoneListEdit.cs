@@ -342,6 +342,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 
                     BindObjectType();
                     BindDateFilterList();
+                    BindDoneDateFilterList();
                     BindFilterData(true);
 
                     RefreshList();
@@ -1587,7 +1588,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
             // FNumber carries an underscore suffix after the bill number, so everything from the
             // last '_' onward is cut off; "BX001_1024" shows as "BX001". A value with no '_' makes
             // LastIndexOf return -1 and Substring throw.
-            var billNo = rowData["FNumber"] != null ? rowData["FNumber"].ToString().Substring(0, rowData["FNumber"].ToString().LastIndexOf('_')) : string.Empty;//编号带有_Id后缀，所以对应截取掉
+            var billNo = rowData["FNumber"] != null ? rowData["FNumber"].ToString().Substring(0, rowData["FNumber"].ToString().LastIndexOf('_') < 0 ? rowData["FNumber"].ToString().Length : rowData["FNumber"].ToString().LastIndexOf('_')) : string.Empty;//编号带有_Id后缀，所以对应截取掉
             var title = string.Empty;
             if (MessageShowParameter != null && MessageShowParameter.Item1)
             {
