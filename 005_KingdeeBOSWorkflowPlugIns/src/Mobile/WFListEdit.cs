@@ -149,8 +149,8 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
                 string key = dr["FASSIGNID"] != null ? dr["FASSIGNID"].ToString() : string.Empty;
                 string name = dr["FObjectTypeId_FName"] != null ? dr["FObjectTypeId_FName"].ToString() : string.Empty;
                 // FNumber is cut at its last underscore. E.g. "ABC_001_3" shows as "ABC_001". A
-                // value with no underscore makes LastIndexOf return -1, and Substring then throws.
-                string number = dr["FNumber"] != null ? dr["FNumber"].ToString().Substring(0, dr["FNumber"].ToString().LastIndexOf('_')) : string.Empty;
+                // value with no underscore is shown whole.
+                string number = dr["FNumber"] != null ? dr["FNumber"].ToString().Substring(0, dr["FNumber"].ToString().LastIndexOf('_') < 0 ? dr["FNumber"].ToString().Length : dr["FNumber"].ToString().LastIndexOf('_')) : string.Empty;
                 string date = dr["FCreateTime"] != null ? Convert.ToDateTime(dr["FCreateTime"]).ToString("yyyy-MM-dd") : string.Empty;
                 string title = dr["FContent"] != null ? dr["FContent"].ToString() : string.Empty;
                 // A null previous result means nothing has been processed yet, so the localized
@@ -201,7 +201,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
                 string originatorID = dr["FOriginatorId"] != null ? dr["FOriginatorId"].ToString() : string.Empty;
                 string key = dr["FAssignId"] != null ? dr["FAssignId"].ToString() : string.Empty;
                 string name = dr["FObjectTypeId_FName"] != null ? dr["FObjectTypeId_FName"].ToString() : string.Empty;
-                string number = dr["FNumber"] != null ? dr["FNumber"].ToString().Substring(0, dr["FNumber"].ToString().LastIndexOf('_')) : string.Empty;
+                string number = dr["FNumber"] != null ? dr["FNumber"].ToString().Substring(0, dr["FNumber"].ToString().LastIndexOf('_') < 0 ? dr["FNumber"].ToString().Length : dr["FNumber"].ToString().LastIndexOf('_')) : string.Empty;
                 string date = dr["FCreateTime"] != null ? Convert.ToDateTime(dr["FCreateTime"]).ToString("yyyy-MM-dd") : string.Empty;
                 string title = dr["FContent"] != null ? dr["FContent"].ToString() : string.Empty;
                 string activity = dr["FCurrentActivityName"] != null ? dr["FCurrentActivityName"].ToString() : string.Empty;
@@ -262,7 +262,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
                 string originatorID = dr["FOriginatorId"] != null ? dr["FOriginatorId"].ToString() : string.Empty;
                 string key = dr["FProcInstId"] != null ? dr["FProcInstId"].ToString() : string.Empty;
                 string name = dr["FObjectTypeId_FName"] != null ? dr["FObjectTypeId_FName"].ToString() : string.Empty;
-                string number = dr["FNumber"] != null ? dr["FNumber"].ToString().Substring(0, dr["FNumber"].ToString().LastIndexOf('_')) : string.Empty;
+                string number = dr["FNumber"] != null ? dr["FNumber"].ToString().Substring(0, dr["FNumber"].ToString().LastIndexOf('_') < 0 ? dr["FNumber"].ToString().Length : dr["FNumber"].ToString().LastIndexOf('_')) : string.Empty;
                 string date = dr["FProcInstCreateTime"] != null ? Convert.ToDateTime(dr["FProcInstCreateTime"]).ToString("yyyy-MM-dd") : string.Empty;
                 string title = dr["FSummary"] != null ? dr["FSummary"].ToString() : string.Empty;
                 string activity = dr["FActivityName"] != null ? dr["FActivityName"].ToString() : string.Empty;
