@@ -42,6 +42,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 
         private Dictionary<string, string> dicPost = new Dictionary<string, string>();
         private Dictionary<string, string> dicApproval = new Dictionary<string, string>();
+        private List<BatchAssign> _boundBatches = new List<BatchAssign>();
         #endregion
 
         #region 方法重写
@@ -141,9 +142,8 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
                 foreach (var batchAssign in _batchAssignResult.BatchAssignList)
                 {
                     // Batches already dealt with get no row, yet BindBill numbers rows by
-                    // rowIndex. The submit loop advances its own index even for handled batches;
-                    // the two stay aligned only while no handled batch comes before an unhandled
-                    // one.
+                    // rowIndex. The submit loop advances its own index only for batches that
+                    // were given a row here.
                     if (batchAssign.HadDeal == false)
                     {
                         // The row index is read before the row is created, so the new row's index
@@ -154,6 +154,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
                         BindBill(batchAssign, index);
                         BindPost(batchAssign, index);
                         BindApproval(batchAssign, index);
+                        _boundBatches.Add(batchAssign);
                     }
                 }
                 // setFormat must run after every row is bound, because BindPost adds one
@@ -177,7 +178,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 
             var bill = new JSONObject();    //单个单据对象
             bill["title"] = "No." + (rowIndex + 1) + " "
-                                + batchAssign.Description.ToString().Substring(0, batchAssign.Description.ToString().IndexOf("_"));
+                                + batchAssign.Description.ToString().Substring(0, batchAssign.Description.ToString().IndexOf("_") < 0 ? batchAssign.Description.ToString().Length : batchAssign.Description.ToString().IndexOf("_"));
             bill["count"] = batchAssign.Assigns.Count;
             var billContent = new JSONArray();  //单据内容
             foreach ( var item in batchAssign.Assigns)
@@ -195,7 +196,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
                     // matches, the number is shown whole and name and time stay empty.
                     if (number == todo["FNumber"].ToString())
                     {
-                        number = number.Substring(0, number.LastIndexOf('_'));
+                        number = number.Substring(0, number.LastIndexOf('_') < 0 ? number.Length : number.LastIndexOf('_'));
                         name = todo["FObjectTypeId_FName"].ToString();
                         time = todo["FCreateTime"].ToString();
                         title = todo["FTitle"].ToString();
@@ -616,13 +617,16 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
                 int rowIndex = 0;
                 string rows = string.Empty;
                 string messages = string.Empty;
-                // rowIndex counts every batch in the list, handled ones included, so it must
-                // advance on every path to keep matching the entry rows.
+                // rowIndex counts every batch that was given an entry row, so it must advance
+                // for each of them to keep matching the entry rows.
                 foreach (var batchAssign in _batchAssignResult.BatchAssignList)
                 {
                     if (batchAssign.HadDeal == true)
                     {
-                        rowIndex++;
+                        if (_boundBatches.Contains(batchAssign))
+                        {
+                            rowIndex++;
+                        }
                         continue;
                     }
                     var arg = CreateApprovalArg(batchAssign, rowIndex);
@@ -639,7 +643,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
                     if (results.Any(t => !t.IsSuccess))
                     {
                         messages += ResManager.LoadKDString("任务批次", "002406030033816", SubSystemType.WF);
-                        messages += "No." + (rowIndex + 1) + " " + batchAssign.Description.ToString().Substring(0, batchAssign.Description.ToString().IndexOf("_"));
+                        messages += "No." + (rowIndex + 1) + " " + batchAssign.Description.ToString().Substring(0, batchAssign.Description.ToString().IndexOf("_") < 0 ? batchAssign.Description.ToString().Length : batchAssign.Description.ToString().IndexOf("_"));
                         messages += ResManager.LoadKDString("发生异常：", "002406030033815", SubSystemType.WF);
 
                         foreach (var result in results)
