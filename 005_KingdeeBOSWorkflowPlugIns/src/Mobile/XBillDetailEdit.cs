@@ -343,6 +343,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
                 // Those extra rows go after it, so a single activity can fill several consecutive
                 // rows in flowList.
                 flowList.Add(rowData);
+                num = flowList.Count - 1;
                 if (activityInfo.ActivityStateType == MapStateResult.Completed ||
                     activityInfo.ActivityStateType == MapStateResult.CompletedByException)
                 {
@@ -642,6 +643,11 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
         /// <returns></returns>
         private static JSONObject GetBillBodyJson(JSONArray dataList, string billBodyName, string key)
         {
+            if (dataList == null)
+            {
+                return null;
+            }
+
             var json = new JSONObject();
             var count = dataList.Count;
 
@@ -810,7 +816,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
             var fileArray = new JSONArray();
             // A null list leaves every count at zero and both arrays empty, but the client call is
             // still made so the panel renders empty.
-            var list = attachmentDoc["Data"] as JSONArray;
+            var list = attachmentDoc?["Data"] as JSONArray;
             var doman = _doman;
             var imgIds = "";
             if (list != null)
