@@ -137,7 +137,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 				if (item != null && !StringUtils.IsEmpty(item.Description) && item.Description.Contains("_"))
 				{
 					// The text after the last "_" in Description is dropped for display.
-					string value2 = ResManager.LoadKDString("单选：", "00215573000011028", SubSystemType.WORKFLOW, new object[0]) + item.Description.Substring(0, item.Description.LastIndexOf("_"));
+					string value2 = ResManager.LoadKDString("单选：", "00215573000011028", SubSystemType.WORKFLOW, new object[0]) + item.Description.Substring(0, item.Description.LastIndexOf("_") < 0 ? item.Description.Length : item.Description.LastIndexOf("_"));
 					list.Add(new EnumItem(new DynamicObject(EnumItem.EnumItemType))
 					{
 						Caption = new LocaleValue(value2),
@@ -395,6 +395,8 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 			{
 				list = list.Where((BatchAssign item, int index) => index == this._batchIndex).ToList<BatchAssign>();
 			}
+			this._boundBatchList = list;
+			this.dicApproval.Clear();
 			this.View.Model.DeleteEntryData("FMobileListViewEntity");
 			this.View.GetControl("FMobileListViewEntity").SetCustomPropertyValue("listEditable", true);
 			foreach (BatchAssign batchAssign in list)
@@ -404,25 +406,23 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 				this.BindBill(batchAssign, entryRowCount);
 				this.BindPost(batchAssign, entryRowCount);
 				this.BindApproval(batchAssign, entryRowCount);
-				// _isMobileEsignature is a field passed as the out argument. Once one batch needs
-				// a forced mobile signature, later batches are not checked, so their flags stay
-				// false.
-				if (!this._isMobileEsignature)
+				// Every batch is checked. _isMobileEsignature becomes true once any batch needs a
+				// forced mobile signature, and each such batch is flagged.
+				bool isMobileEsignature;
+				bool isShowSignature= this.isNeedEsignature(batchAssign, out isMobileEsignature);
+				if (isShowSignature)
 				{
-					bool isShowSignature= this.isNeedEsignature(batchAssign, out this._isMobileEsignature);
-					if (isShowSignature)
-					{
-						this._isShowSignature = true;
-						batchAssign.IsShowSignature = true;
-					}
-					if (this._isMobileEsignature)
-					{
-						batchAssign.IsMobileEsignature = true;
-					}
+					this._isShowSignature = true;
+					batchAssign.IsShowSignature = true;
+				}
+				if (isMobileEsignature)
+				{
+					this._isMobileEsignature = true;
+					batchAssign.IsMobileEsignature = true;
 				}
 			}
-			// _formatCondition and the dicPost/dicApproval maps are never cleared, so entries from
-			// earlier rebuilds stay. Lookups use first-added keys, which may refer to a batch that
+			// _formatCondition and the dicPost map are never cleared, so entries from earlier
+			// rebuilds stay. Post lookups use first-added keys, which may refer to a batch that
 			// used to sit at that row.
 			this.View.GetControl<MobileListViewControl>("FMobileListViewEntity").setFormat(this._formatCondition);
 			this.View.UpdateView("FMobileListViewEntity");
@@ -494,7 +494,8 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 			}
 			JSONArray jsonarray = new JSONArray();
 			JSONObject jsonobject = new JSONObject();
-			jsonobject["title"] = "No." + (rowIndex + 1) + " " + batchAssign.Description.ToString().Substring(0, batchAssign.Description.ToString().LastIndexOf("_"));
+			string description = batchAssign.Description.ToString();
+			jsonobject["title"] = "No." + (rowIndex + 1) + " " + ((description.LastIndexOf("_") > -1) ? description.Substring(0, description.LastIndexOf("_")) : description);
 			jsonobject["count"] = batchAssign.Assigns.Count;
 			JSONArray jsonarray2 = new JSONArray();
 			string str = string.Join(",", (from x in batchAssign.Assigns
@@ -514,7 +515,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 					// the text after the last "_" is dropped from the shown number.
 					if (text == dynamicObject["FNumber"].ToString())
 					{
-						text = text.Substring(0, text.LastIndexOf('_'));
+						text = text.Substring(0, text.LastIndexOf('_') < 0 ? text.Length : text.LastIndexOf('_'));
 						value = dynamicObject["FObjectTypeId_FName"].ToString();
 						value2 = dynamicObject["FCreateTime"].ToString();
 						value3 = dynamicObject["FTitle"].ToString();
@@ -674,8 +675,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 
 		/// <summary>
 		/// Applies disposition settings only when the system parameter FUseWfDispositionSet is on.
-		/// The first value recorded per row decides whether a comment is required, because later
-		/// choices do not overwrite it.
+		/// The latest matching action recorded per row decides whether a comment is required.
 		/// </summary>
 		private void SetDispositionInfo(BatchAssign batchAssign, string actionResult, int rowIndex)
 		{
@@ -702,10 +702,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 				}
 				return;
 			}
-			if (!this.dicCommnentMustInput.ContainsKey(rowIndex))
-			{
-				this.dicCommnentMustInput.Add(rowIndex, assignResult.OpinionMustInput);
-			}
+			this.dicCommnentMustInput[rowIndex] = assignResult.OpinionMustInput;
 			this.View.GetControl<MobileListViewControl>("FMobileListViewEntity").SetCustomPropertyValue("FLableOpinion", "mustinput", assignResult.OpinionMustInput, rowIndex + 1);
 			if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(assignResult.OpinionDefaultValue))
 			{
@@ -969,13 +966,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 			bool isSaveWarning = false;
 			bool isApprovalWarning = false;
 
-			var list = (from item in this._batchAssignResult.BatchAssignList
-			where !item.HadDeal
-			select item).ToList<BatchAssign>();
-			if (this._batchIndex > -1)
-			{
-				list = list.Where((BatchAssign item, int index) => index == this._batchIndex).ToList<BatchAssign>();
-			}
+			var list = this._boundBatchList.ToList<BatchAssign>();
 			foreach (BatchAssign batchAssign in list)
 			{
 				if (batchAssign.HadDeal)
@@ -1027,7 +1018,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 										"No.",
 										num + 1,
 										" ",
-										batchAssign.Description.ToString().Substring(0, batchAssign.Description.ToString().LastIndexOf("_"))
+										batchAssign.Description.ToString().Substring(0, batchAssign.Description.ToString().LastIndexOf("_") < 0 ? batchAssign.Description.ToString().Length : batchAssign.Description.ToString().LastIndexOf("_"))
 									});
 									text = text + ResManager.LoadKDString("保存校验：", "00215573000009161", SubSystemType.WORKFLOW, new object[0]) + "\r\n";
 									List<BatchAssign> list3 = (from item in list
@@ -1063,7 +1054,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 								"No.",
 								num + 1,
 								" ",
-								batchAssign.Description.ToString().Substring(0, batchAssign.Description.ToString().LastIndexOf("_"))
+								batchAssign.Description.ToString().Substring(0, batchAssign.Description.ToString().LastIndexOf("_") < 0 ? batchAssign.Description.ToString().Length : batchAssign.Description.ToString().LastIndexOf("_"))
 							});
 							text = text + ResManager.LoadKDString("审批校验：", "00215573000009178", SubSystemType.WORKFLOW, new object[0]) + "\r\n";
 							if (list2.Count == 1)
@@ -1502,6 +1493,8 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 		}
 
 		private GetBatchAssignIdsResult _batchAssignResult = new GetBatchAssignIdsResult();
+
+		private List<BatchAssign> _boundBatchList = new List<BatchAssign>();
 
 		private int _batchIndex = -1;
 
