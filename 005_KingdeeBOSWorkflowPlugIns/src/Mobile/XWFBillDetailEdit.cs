@@ -1797,6 +1797,8 @@ public class XWFBillDetailEdit : AbstractMobilePlugin
 
   protected virtual void RefreshPage(bool IsInit = false)
   {
+    this._ascGetImagePagePassed = new bool?();
+    this._ascGetImagePageMessge = (string) null;
     this.GetBillDetail();
     // IsInit is true only for previous/next navigation. It turns masking back on and resets the
     // masked-field counter so the new task starts in masked mode.
