@@ -172,7 +172,10 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 				// selection.
 				this._currReceiverObjs.ForEach(x =>
 				{
-					x["FIsSelected"] = isSelected;
+					if (ObjectUtils.Object2Bool(x["FVisible"], false))
+					{
+						x["FIsSelected"] = isSelected;
+					}
 				});
 				this.SetEntryEntityValue(true);
 			}
