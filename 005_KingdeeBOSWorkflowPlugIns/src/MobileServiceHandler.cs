@@ -151,7 +151,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
 
         public bool IsReusable
         {
-            get { return true; }
+            get { return false; }
         }
 
         #endregion
