@@ -307,7 +307,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Parameter
 
         /// <summary>
         /// Save checks run in order and stop at the first failure by cancelling the operation. The
-        /// prediction schedule update below runs for every operation, not only for save.
+        /// prediction schedule update below runs only for save.
         /// </summary>
         public override void BeforeDoOperation(BeforeDoOperationEventArgs e)
         {
@@ -371,6 +371,11 @@ namespace Kingdee.BOS.Workflow.PlugIns.Parameter
                 }
             }
             base.BeforeDoOperation(e);
+
+            if (e.Operation.FormOperation.OperationId != FormOperation.Operation_Save)
+            {
+                return;
+            }
 
             // FSTATUS 0 goes with the prediction switch being on and 1 with it off.
             bool isWorkflowPrediction = ObjectUtils.Object2Bool(Model.GetValue("FWorkflowPredictionEnable"), false);
