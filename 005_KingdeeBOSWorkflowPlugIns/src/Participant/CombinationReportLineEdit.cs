@@ -124,7 +124,12 @@ namespace Kingdee.BOS.Workflow.PlugIns.Participant
             reportLineMember.ReferenceName = Convert.ToString(this.Model.GetValue(_contextName));
 
             DynamicObject fAssistantReportType = this.Model.GetValue("FAssistantReportType") as DynamicObject;
-            // This throws if no report type is picked, because the lookup field then holds null.
+            // The lookup field holds null when no report type is picked, so the user is told to pick one.
+            if (fAssistantReportType == null)
+            {
+                this.View.ShowMessage("Please select a report type.");
+                return;
+            }
             reportLineMember.ReportTypeId = Convert.ToString(fAssistantReportType["Id"]);
 
             // A missing latitude converts to 0 and is cast without a range check.
