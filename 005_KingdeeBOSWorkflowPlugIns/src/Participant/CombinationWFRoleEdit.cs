@@ -121,8 +121,8 @@ namespace Kingdee.BOS.Workflow.PlugIns.Participant
         {
             WFRoleMember member = new WFRoleMember();
             DynamicObject data = this.Model.GetValue("FWFRole") as DynamicObject;
-            // A role must be chosen before OK; if the field is empty, data is null and this line
-            // throws.
+            // A role must be chosen before OK; if the field is empty, the dialog stays open.
+            if (data == null) return;
             member.Id = data["Id"].ToString();
             member.Name = data["Name"].ToString();
             // Department and organization are optional; empty fields become empty strings rather
