@@ -110,8 +110,9 @@ namespace Kingdee.BOS.Workflow.PlugIns.Participant
         void SetReturnData()
         {
             WFRoleGroupMember member = new WFRoleGroupMember();
-            // OK requires a chosen group; with the field empty the indexer below hits null.
+            // OK requires a chosen group; with the field empty the dialog stays open and returns nothing.
             DynamicObject data = this.Model.GetValue("FWFRoleGroup") as DynamicObject;
+            if (data == null) return;
             member.Id = data["Id"].ToString();
             member.Name = data["Name"].ToString();
             // Blank optional fields are normalized to empty strings before returning.
