@@ -337,8 +337,12 @@ namespace Kingdee.BOS.Workflow.PlugIns.Participant
 				return;
 			}
 
-			// Unlike the list overload, this does not filter custom kinds by ParticipantTypeId.
+			// Like the list overload, custom kinds are also filtered by ParticipantTypeId.
 			IMember[] typeMembers = _members.Where(t => t.GetType() == typeInfo.MemberHandler.MemberType).ToArray();
+			if (typeInfo.MemberHandler is CustomPartiHandler)
+			{
+				typeMembers = typeMembers.Where(i => StringUtils.EqualsIgnoreCase(typeInfo.Id, i.ParticipantTypeId)).ToArray();
+			}
 
 			IMemberHandler handler = typeInfo.MemberHandler;
 
