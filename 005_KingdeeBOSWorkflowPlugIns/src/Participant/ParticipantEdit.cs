@@ -664,14 +664,14 @@ namespace Kingdee.BOS.Workflow.PlugIns.Participant
             _participants.RemoveAt(index);
             _participants.Insert(index - 1, _currParticipant);
             // After the insert, index - 1 holds the moved scheme and index holds the one pushed
-            // down. The node carrying the current id is rewritten with the data of index - 1, and
+            // down. The node carrying the current id is rewritten with the data of index, and
             // the other node likewise, so both nodes end up showing their new levels.
             treeView.RefreshNode(_currParticipant.Id, new TreeNode()
             {
-                id = _participants[index - 1].Id,
-                text = GetNodeText(_participants[index - 1])
+                id = _participants[index].Id,
+                text = GetNodeText(_participants[index])
             });
-            treeView.RefreshNode(_participants[index - 1].Id, new TreeNode()
+            treeView.RefreshNode(_participants[index].Id, new TreeNode()
             {
                 id = _currParticipant.Id,
                 text = GetNodeText(_currParticipant)
@@ -696,15 +696,15 @@ namespace Kingdee.BOS.Workflow.PlugIns.Participant
             // exchange their id and text.
             _participants.RemoveAt(index);
             _participants.Insert(index + 1, _currParticipant);
-            treeView.RefreshNode(_currParticipant.Id, new TreeNode()
-            {
-                id = _participants[index + 1].Id,
-                text = GetNodeText(_participants[index + 1])
-            });
-            treeView.RefreshNode(_participants[index + 1].Id, new TreeNode()
+            treeView.RefreshNode(_participants[index].Id, new TreeNode()
             {
                 id = _currParticipant.Id,
                 text = GetNodeText(_currParticipant)
+            });
+            treeView.RefreshNode(_currParticipant.Id, new TreeNode()
+            {
+                id = _participants[index].Id,
+                text = GetNodeText(_participants[index])
             });
             treeView.Select(_currParticipant.Id);
             View.UpdateView(FSCHEMELIST);
