@@ -202,7 +202,11 @@ namespace Kingdee.BOS.Workflow.PlugIns.Participant
                     break;
             }
 
-            // For None or an unknown direction, sql stays empty and is still sent to the reader.
+            // For My, None or an unknown direction, sql stays empty and no query is run.
+            if (string.IsNullOrEmpty(sql))
+            {
+                return result;
+            }
             parameters = new List<SqlParam>
                 {
                     new SqlParam("@FReportType", KDDbType.String, reportTypeId),
