@@ -585,11 +585,11 @@ namespace Kingdee.BOS.Workflow.PlugIns.Participant
             // from the position.
             schemeTree.RefreshNode(this._currParticipant.Id, new TreeNode()
             {
-                id = this._participants[pos - 1].Id,
-                text = this.GetNodeText(this._participants[pos - 1])
+                id = this._participants[pos].Id,
+                text = this.GetNodeText(this._participants[pos])
             });
 
-            schemeTree.RefreshNode(this._participants[pos - 1].Id, new TreeNode()
+            schemeTree.RefreshNode(this._participants[pos].Id, new TreeNode()
             {
                 id = this._currParticipant.Id,
                 text = this.GetNodeText(this._currParticipant)
@@ -612,17 +612,18 @@ namespace Kingdee.BOS.Workflow.PlugIns.Participant
             this._participants.RemoveAt(pos);
             this._participants.Insert(pos + 1, this._currParticipant);
 
-            // Like MoveUp, this swaps the id and text of the two nodes rather than moving them.
-            schemeTree.RefreshNode(this._currParticipant.Id, new TreeNode()
-            {
-                id = this._participants[pos + 1].Id,
-                text = this.GetNodeText(this._participants[pos + 1])
-            });
-
-            schemeTree.RefreshNode(this._participants[pos + 1].Id, new TreeNode()
+            // Like MoveUp, this swaps the id and text of the two nodes rather than moving them;
+            // as there, the lower node is rewritten first.
+            schemeTree.RefreshNode(this._participants[pos].Id, new TreeNode()
             {
                 id = this._currParticipant.Id,
                 text = this.GetNodeText(this._currParticipant)
+            });
+
+            schemeTree.RefreshNode(this._currParticipant.Id, new TreeNode()
+            {
+                id = this._participants[pos].Id,
+                text = this.GetNodeText(this._participants[pos])
             });
 
             schemeTree.Select(this._currParticipant.Id);
