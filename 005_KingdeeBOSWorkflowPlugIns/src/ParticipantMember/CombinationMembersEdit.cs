@@ -249,9 +249,10 @@ namespace Kingdee.BOS.Workflow.PlugIns.ParticipantMember
                 return;
             }
 
-            // Changing the participant type clears the displayed value so a value of the old type
-            // is not kept.
+            // Changing the participant type clears the displayed value and the stored member so a
+            // value of the old type is not kept.
             this.Model.SetValue("FValueName", "", row);
+            MemberHandler.CurrCombinationMember.MemberRow[row].Member = null;
         }
 
         /// <summary>
