@@ -268,6 +268,8 @@ namespace Kingdee.BOS.Workflow.PlugIns.ParticipantMember
                 if (dynamicObjectCollection.Count == 1 && dynamicObject1["FBaseDepartment"] == null)
                     break;
                 DynamicObject dynamicObject2 = dynamicObject1["FBaseDepartment"] as DynamicObject;
+                if (dynamicObject2 == null)
+                    continue;
                 string str1 = Convert.ToString(dynamicObject2[field1.NameProperty.PropertyName]);
                 string str2 = dynamicObject1["FBaseDepartment_Id"].ToString();
                 DepartmentLatitude departmentLatitude = (DepartmentLatitude)Convert.ToInt32(dynamicObject1["FDepartLatitude"]);
