@@ -158,7 +158,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
 
             // Variables owned at activity level are dropped and then rebuilt from the grid, so
             // grid deletions and edits replace them while other levels are kept.
-            tag.Variables = new VariableCollection(tag.Variables.Where(v => v.ControlLevel != VarCtlLevel.Activity).ToList());//移除环节表单控制的变量
+            tag.Variables = new VariableCollection((tag.Variables ?? new VariableCollection()).Where(v => v.ControlLevel != VarCtlLevel.Activity).ToList());//移除环节表单控制的变量
 
             tag.Variables.AddRange(GetCollection()); //需要提交的变量
         }
