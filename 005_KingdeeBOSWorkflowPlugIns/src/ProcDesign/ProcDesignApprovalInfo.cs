@@ -1154,7 +1154,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
                 }
                 // Operations are matched by key, ignoring case. Rows whose key matches nothing
                 // keep blank operation fields.
-                FormOperation formOperation = _operations.FirstOrDefault((FormOperation t) => StringUtils.EqualsIgnoreCase(t.Operation, result.OperationKey));
+                FormOperation formOperation = _operations?.FirstOrDefault((FormOperation t) => StringUtils.EqualsIgnoreCase(t.Operation, result.OperationKey));
                 if (formOperation != null)
                 {
                     View.Model.SetItemValueByID("FOperationName", formOperation.OperationName.ToString(null), num2);
@@ -1167,7 +1167,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
                 View.Model.SetValue("FOpinionMustInput", result.OpinionMustInput, num2);
                 View.Model.SetValue("FOpinionDefaultValue", result.OpinionDefaultValue, num2);
                 View.Model.SetValue("FAllowCancel", result.AllowCancel, num2);
-                FormOperation formOperation2 = _operations.FirstOrDefault((FormOperation t) => StringUtils.EqualsIgnoreCase(t.Operation, result.CancelOperationKey));
+                FormOperation formOperation2 = _operations?.FirstOrDefault((FormOperation t) => StringUtils.EqualsIgnoreCase(t.Operation, result.CancelOperationKey));
                 if (formOperation2 != null)
                 {
                     View.Model.SetItemValueByID("FCancelOperationName", formOperation2.OperationName.ToString(null), num2);
@@ -1476,7 +1476,10 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
             dynamicFormShowParameter.CustomParams.Add("formId", _wfElement.FormId);
             View.ShowForm(dynamicFormShowParameter, delegate (FormResult action)
             {
-                _ = (KeyValuePair<string, string>)(action.ReturnData);
+                if (action.ReturnData != null)
+                {
+                    _ = (KeyValuePair<string, string>)(action.ReturnData);
+                }
             });
         }
 
