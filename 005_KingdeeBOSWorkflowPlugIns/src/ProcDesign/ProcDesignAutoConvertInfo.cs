@@ -285,6 +285,10 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
             List<VariableView> variableViews = _wfElement.VarList;
 
             AutoConvertAction autoConvertAction = _wfElement.ActionEvent as AutoConvertAction;
+            if (autoConvertAction == null)
+            {
+                return;
+            }
 
             if (autoConvertAction.RealSourceFormID != null)
             {
