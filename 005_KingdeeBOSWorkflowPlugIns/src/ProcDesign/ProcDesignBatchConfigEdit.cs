@@ -187,7 +187,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
                 // mark is passed on to the operation column.
                 var readOnly = ObjectUtils.Object2String(rows[i]["FOpActionCode"]) == ApprovalAssignResult.Dissent.ToString()
                     || ObjectUtils.Object2String(rows[i]["FOpApprovalType"]) == (Convert.ToInt32(AssignResultApprovalType.Counteridea)).ToString();
-                View.StyleManager.SetEnabled("FOpOperationName", rows[i], null, readOnly);
+                View.StyleManager.SetEnabled("FOpOperationName", rows[i], null, !readOnly);
             }
         }
 
