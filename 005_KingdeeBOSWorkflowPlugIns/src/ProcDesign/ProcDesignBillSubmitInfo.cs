@@ -109,10 +109,12 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
             base.BeforeF7Select(e);
             if (StringUtils.EqualsIgnoreCase(e.FieldKey, KEYVALUE_KEY))
             {
+                e.Cancel = true;
                 ShowVariableWindow(e.FieldKey);
             }
             else if (StringUtils.EqualsIgnoreCase(e.FieldKey, FORMID_KEY))
             {
+                e.Cancel = true;
                 ShowVariableWindow(e.FieldKey);
             }
         }
