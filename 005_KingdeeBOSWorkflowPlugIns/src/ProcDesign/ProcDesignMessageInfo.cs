@@ -176,12 +176,12 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
             if (e.ReturnData != null)
             {
                 var varName = e.ReturnData as VariableView;
-                if (_currVarKey == "FBILLTYPE")
+                if (StringUtils.EqualsIgnoreCase(_currVarKey, "FBILLTYPE"))
                 {
                     _formIdVar = varName;
                 }
 
-                if (_currVarKey == "FBILLID")
+                if (StringUtils.EqualsIgnoreCase(_currVarKey, "FBILLID"))
                 {
                     _keyValueVar = varName;
                 }
