@@ -43,9 +43,9 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
             {
                 return;
             }
-            // Rows are created only for operations with a code and a name, but values are written
-            // at the source index i. Skipping an entry therefore shifts the later rows away from
-            // their indexes.
+            // Rows are created only for operations with a code and a name, and values are written
+            // at the index of the row just created.
+            int rowIndex = 0;
             for (int i = 0; i < _operations.Count; i++)
             {
                 var operation = _operations[i];
@@ -54,8 +54,9 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
                     && !operation.OperationName.IsNullOrEmptyOrWhiteSpace())
                 {
                     View.Model.CreateNewEntryRow("FOperations");
-                    View.Model.SetItemValueByID("FOperationName", operation.OperationName.ToString(null), i);
-                    View.Model.SetItemValueByID("FOperationCode", operation.Operation, i);
+                    View.Model.SetItemValueByID("FOperationName", operation.OperationName.ToString(null), rowIndex);
+                    View.Model.SetItemValueByID("FOperationCode", operation.Operation, rowIndex);
+                    rowIndex++;
                 }
             }
         }
