@@ -116,7 +116,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
             InvokeServiceModel serviceModel = new InvokeServiceModel();
 
             //设置业务事务
-            var isTransaction = !(bool)this.View.Model.GetValue(KEY_FISBATCHTRANSACTION);
+            var isTransaction = (bool)this.View.Model.GetValue(KEY_FISBATCHTRANSACTION);
             serviceModel.IsBatchTransaction = isTransaction;
 
 
