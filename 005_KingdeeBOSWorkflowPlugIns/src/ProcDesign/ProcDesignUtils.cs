@@ -30,7 +30,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
         {
             // 清除之前的动作分录行
             var rowCount = view.Model.GetEntryRowCount("FActions");
-            for (int i = 0; i < rowCount; i++)
+            for (int i = rowCount - 1; i >= 0; i--)
             {
                 view.Model.DeleteEntryRow("FActions", i);
             }
