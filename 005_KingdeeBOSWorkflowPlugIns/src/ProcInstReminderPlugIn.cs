@@ -361,7 +361,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
                         msg.Title = title;
                         msg.Content = remarks;
                     }
-                    msg.MessageId = arrMsgIds[msgIdIndex];
+                    msg.MessageId = arrMsgIds[msgIdIndex++];
                     msg.SenderId = this.Context.UserId;
                     msg.ObjectTypeId = formId;
                     msg.KeyValue = pkId;
