@@ -45,11 +45,9 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcManage
             string filterFieldName = "FOldUserId.FName";
             IListFilterModelService svr = this.View.GetService<IListFilterModelService>();
 
-            // Only runs when there is more than one quick-filter row; with zero or one row the
-            // user name is not applied, although initFlag is already cleared.
+            // Runs whenever the quick filter and its row list are available, whatever the row count.
             if (svr != null && svr.QuickFilterObject != null &&
-                svr.QuickFilterObject.FilterRows != null &&
-                svr.QuickFilterObject.FilterRows.Count > 1)
+                svr.QuickFilterObject.FilterRows != null)
             {
                 bool existsFilterRow = false;
                 // Every row on FOldUserId.FName gets the name, not just the first match.
