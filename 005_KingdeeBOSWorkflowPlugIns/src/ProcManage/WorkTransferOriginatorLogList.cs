@@ -55,9 +55,8 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcManage
 
             var fieldName = "FOldUserId.FName";
             var listFilterModel = this.View.GetService<IListFilterModelService>();
-            // With one filter row or fewer the quick filter is left untouched and no row is added.
-            if (listFilterModel != null && listFilterModel.QuickFilterObject != null && listFilterModel.QuickFilterObject.FilterRows != null &&
-                listFilterModel.QuickFilterObject.FilterRows.Count > 1)
+            // The parent user's name is seeded into the quick filter whatever its row count.
+            if (listFilterModel != null && listFilterModel.QuickFilterObject != null && listFilterModel.QuickFilterObject.FilterRows != null)
             {
                 var setValue = false;
                 // Every matching row receives the name, not just the first.
