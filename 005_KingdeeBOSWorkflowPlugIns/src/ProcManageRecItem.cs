@@ -80,11 +80,11 @@ namespace Kingdee.BOS.Workflow.PlugIns
                 DateTime compTime = Convert.ToDateTime(args.DataRow["FCompletedTime"]);
                 DateTime openTime = Convert.ToDateTime(args.DataRow["FOpenTime"]);
                 TimeSpan ts = compTime - openTime;
-                // A zero or negative span leaves the cell unformatted. Hours wrap at one day:
-                // 26h05m10s shows as 02:05:10.
+                // A zero or negative span leaves the cell unformatted. Hours count the total span:
+                // 26h05m10s shows as 26:05:10.
                 if (ts.TotalSeconds > 0)
                 {
-                    args.FormateValue = string.Format("{0}:{1}:{2}", ts.Hours.ToString("00"), ts.Minutes.ToString("00"), ts.Seconds.ToString("00"));
+                    args.FormateValue = string.Format("{0}:{1}:{2}", ((int)ts.TotalHours).ToString("00"), ts.Minutes.ToString("00"), ts.Seconds.ToString("00"));
                 }
             }
             else if (args.Header.Key == "FTimeout")
