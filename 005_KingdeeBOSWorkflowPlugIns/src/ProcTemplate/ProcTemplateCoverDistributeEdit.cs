@@ -80,6 +80,11 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcTemplate
         {
             base.AfterBindData(e);
 
+            if (this._oriTmpObjectData == null)
+            {
+                return;
+            }
+
             // The source must be enabled (status "1"); opened from a parent window the form closes
             // right away, otherwise it stays open and the toolbar action checks again.
             if (this._oriTmpObjectData[this.Field_Tmp_FEnableStatus] == null ||
@@ -242,20 +247,17 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcTemplate
                 }
             }
 
-            if (checkOptionResult.SuccessDataEnity == null || checkOptionResult.SuccessDataEnity.Count() == 0)
+            foreach (var ite in checkOptionResult.ValidationErrors)
             {
-                foreach (var ite in checkOptionResult.ValidationErrors)
+                checkOptionResult.OperateResult.Add(new OperateResult()
                 {
-                    checkOptionResult.OperateResult.Add(new OperateResult()
-                    {
-                        SuccessStatus = false,
-                        MessageType = MessageType.Default,
-                        Message = ite.Message
-                    });
-                }
-             
+                    SuccessStatus = false,
+                    MessageType = MessageType.Default,
+                    Message = ite.Message
+                });
             }
-            else
+
+            if (checkOptionResult.SuccessDataEnity != null && checkOptionResult.SuccessDataEnity.Any())
             {
                 // Step settings are written only for targets that saved, because they need the
                 // detail row ids that the save assigns.
