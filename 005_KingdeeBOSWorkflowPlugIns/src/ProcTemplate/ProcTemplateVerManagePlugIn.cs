@@ -1031,9 +1031,10 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcTemplate
         /// <param name="isStartInit"></param>
         private void SetEntryConfig(ElementControlCollection collection, bool isStartInit)
         {
-            // Only the field grid is cleared. The batch and menu grids reuse existing rows by
+            // The field and batch grids are cleared. The menu grid reuses existing rows by
             // index, and the extra menu rows are removed at the end.
             this.Model.DeleteEntryData(FIELD_ENTITY_KEY);
+            this.Model.DeleteEntryData(BATCH_ENTITY_KEY);
             int i = 0;
             int j = 0;
             int k = 0;
