@@ -714,7 +714,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
             // template is built, because the launch config refers to it.
             string text = DBServiceHelper.GetSequenceString(base.Context, 1)[0];
             wfVerModel = this.GetWorkflowVerModel(text, out isDefaultVer, out enableRightVers);
-            WorkFlowTemplateModel templateModel = this.GetTemplateModel(wfVerModel, EnumStatus.TemplateStatus.Available);
+            WorkFlowTemplateModel templateModel = this.GetTemplateModel(wfVerModel, tempStatue);
             IOperationResult operationResult = new OperationResult();
             // The template is checked for legal use before anything is published. When the check
             // fails, nothing is saved and its messages are shown.
