@@ -45,6 +45,11 @@ namespace Kingdee.BOS.Workflow.PlugIns
             {
                 this._CallFromBarItem = _curBarItemKey.ToString();
             }
+            object _curBoxType = ((DynamicFormOpenParameter)this.View.OpenParameter).GetCustomParameter("BoxType");
+            if (_curBoxType != null)
+            {
+                this._boxType = (BoxType)Enum.Parse(typeof(BoxType), _curBoxType.ToString());
+            }
 
             //1发送人
             OQLFilter filter = OQLFilter.CreateHeadEntityFilter(string.Format("FUSERID={0}", this.Context.UserId.ToString()));
@@ -599,7 +604,10 @@ namespace Kingdee.BOS.Workflow.PlugIns
             // The form is closed before the parent list refreshes, so the list no longer shows the
             // moved message in this box.
             this.View.Close();
-            this.View.ParentFormView.Refresh();
+            if (this.View.ParentFormView != null)
+            {
+                this.View.ParentFormView.Refresh();
+            }
         }
         #endregion
 
@@ -681,14 +689,26 @@ namespace Kingdee.BOS.Workflow.PlugIns
                 #endregion
                 case "TBREPLYMSGALL":
                     #region 全部回复
-                    // Here only the original sender is passed as receiver; the current receivers
-                    // are not copied to the new form.
+                    // The current receivers and the original sender are all passed as receivers.
                     if (this.Model.GetValue("FSENDERID") != null || this.Model.GetValue("FRECEIVERS") != null)
                     {
                         object srec = this.Model.GetValue("FSENDERID");//回复全部
-                        if (srec != null)
+                        object arec = this.Model.GetValue("FRECEIVERS");
+                        List<object> ids = new List<object>();
+                        if (arec is DynamicObjectCollection)
                         {
-                            showParam.CustomComplexParams.Add("FRECEIVERS", srec);//收件人
+                            foreach (DynamicObject item in (DynamicObjectCollection)arec)
+                            {
+                                ids.Add(item["RECEIVERS_Id"]);
+                            }
+                        }
+                        if (srec != null && !ids.Contains(((DynamicObject)srec)["ID"]))
+                        {
+                            ids.Add(((DynamicObject)srec)["ID"]);
+                        }
+                        if (ids.Count > 0)
+                        {
+                            showParam.CustomComplexParams.Add("FRECEIVERS", ids.ToArray());//收件人
                         }
                     }
 
