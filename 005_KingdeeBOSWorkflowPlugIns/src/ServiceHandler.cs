@@ -45,15 +45,15 @@ namespace Kingdee.BOS.Workflow.PlugIns
         private HttpRequest _request;
 
         /// <summary>
-        /// Returning true lets ASP.NET reuse one instance across requests, yet ProcessRequest
-        /// stores the current context in the _context and _request fields, so those fields are
-        /// shared per-instance state rather than per-request state.
+        /// Returning false gives each request its own instance, because ProcessRequest
+        /// stores the current context in the _context and _request fields, so those fields
+        /// must hold per-request state.
         /// </summary>
         public bool IsReusable
         {
             get
             {
-                return true;
+                return false;
             }
         }
         /// <summary>
