@@ -28,8 +28,8 @@ namespace Kingdee.BOS.Workflow.PlugIns.ShareCenter
     public class AssignBaseList : AssignmentList
     {
         /// <summary>
-        /// Built lazily on first read of TodayCostHours. It is never rebuilt, so it keeps the hours
-        /// computed from whatever _nowTime held at that first read.
+        /// Built lazily on first read of TodayCostHours. It is cleared on each reload, so it keeps
+        /// the hours computed from the _nowTime of the current query.
         /// </summary>
         private Dictionary<long, decimal> _todayCostHours;
 
@@ -56,7 +56,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.ShareCenter
             get
             {
                 // Loading every WF_Calendar and querying its worked hours is costly, so it happens
-                // only once per plugin instance.
+                // only once per query.
                 if (_todayCostHours == null)
                 {
                     _todayCostHours = new Dictionary<long, decimal>();
@@ -73,8 +73,8 @@ namespace Kingdee.BOS.Workflow.PlugIns.ShareCenter
                                 if (calendar != null && !_todayCostHours.ContainsKey(calendar.Id))
                                 {
                                     // The hours are measured against _nowTime.
-                                    // PrepareFilterParameter refreshes _nowTime, but only before
-                                    // this cache is first built.
+                                    // PrepareFilterParameter refreshes _nowTime and clears
+                                    // this cache on each reload.
                                     decimal workHours = (decimal)ServiceHelper.CalendarServiceHelper.GetCostWorkHours(base.Context, calendar.Id, _nowTime);
                                     _todayCostHours.Add(calendar.Id, workHours);
                                 }
@@ -134,6 +134,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.ShareCenter
             // Cached overdue results belong to the previous query and its time, so they must be
             // cleared on each reload.
             _dctOverTimeValue.Clear();
+            _todayCostHours = null;
         }
 
         public override void AfterBindData(EventArgs e)
