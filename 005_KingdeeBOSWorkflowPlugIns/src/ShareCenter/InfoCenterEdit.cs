@@ -545,8 +545,8 @@ namespace Kingdee.BOS.Workflow.PlugIns.ShareCenter
         }
 
         /// <summary>
-        /// Returns true when no child page has been opened. Returns false when the cached page id
-        /// no longer resolves to a view.
+        /// Returns true when no child page has been opened. Returns true when the cached page id
+        /// no longer resolves to a view, because that page is already closed.
         /// </summary>
         protected bool CloseChildPage()
         {
@@ -565,7 +565,8 @@ namespace Kingdee.BOS.Workflow.PlugIns.ShareCenter
                 return true;
             }
 
-            return false;
+            _currPageId = null;
+            return true;
         }
 
         /// <summary>
