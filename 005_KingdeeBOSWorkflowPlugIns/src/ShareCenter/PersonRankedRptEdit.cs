@@ -30,8 +30,8 @@ namespace Kingdee.BOS.Workflow.PlugIns.ShareCenter
                 return;
             }
 
-            decimal usedDays = Convert.ToDecimal(args.DataRow["FDuration"]);
-            int qty = Convert.ToInt32(args.DataRow["FFinishedQty"]);
+            decimal usedDays = Convert.IsDBNull(args.DataRow["FDuration"]) ? 0 : Convert.ToDecimal(args.DataRow["FDuration"]);
+            int qty = Convert.IsDBNull(args.DataRow["FFinishedQty"]) ? 0 : Convert.ToInt32(args.DataRow["FFinishedQty"]);
                 
             // Shows "0" for a zero duration so the division cannot fail.
             if (usedDays == 0)
