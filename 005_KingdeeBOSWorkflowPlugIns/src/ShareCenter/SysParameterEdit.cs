@@ -123,6 +123,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.ShareCenter
             if(StringUtils.EqualsIgnoreCase(e.FieldKey, "FImageClass"))
             {
                 DynamicFormShowParameter pamarater = new DynamicFormShowParameter();
+                e.Cancel = true;
                 pamarater.FormId = "ASC_SysParameter_ChooseImageCenter";
                 pamarater.OpenStyle.ShowType = ShowType.InContainer;
                 View.ShowForm(pamarater, result =>
