@@ -209,11 +209,12 @@ namespace Kingdee.BOS.Workflow.PlugIns
                     //此处需要置一次数据状态为已更新，避免修改模型中的附件名称时界面未更新附件数据。
                     this.View.Model.DataChanged = true;
                     // The upload is recorded as finished even when a check below rejects it.
-                    // BeforeSaveNew still blocks saving because Attachment and FileId stay empty.
+                    // BeforeSaveNew still blocks saving because Attachment and FileId are cleared.
                     _hasUpload = true;
 
                     if (CheckFileIdIsInvalid())
                     {
+                        ClearFileInfo();
                         this.View.ShowErrMessage(ResManager.LoadKDString("检测到存在网络抖动导致附件脏数据，请重新打开上传界面进行上传。", "002011000005049", SubSystemType.BOS));
                         this.View.Model.DataChanged = false;
                         return;
@@ -222,6 +223,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
                     var fileCheck = CheckFileNameIsInvalid();
                     if (!fileCheck.Success)
                     {
+                        ClearFileInfo();
                         this.View.ShowErrMessage(fileCheck.Message);
                         this.View.Model.DataChanged = false;
                         return;
