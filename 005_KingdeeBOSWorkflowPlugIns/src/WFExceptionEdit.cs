@@ -162,11 +162,11 @@ namespace Kingdee.BOS.Workflow.PlugIns
 					where x.ObjectTypeId.Contains(objectType["Id"].ToString())
 					select x).ToList();
 				}
-				// The object number search field is matched against ProcNumber, not ObjectNumber.
+				// The object number search field is matched against ObjectNumber.
 				if (number.Length > 0)
 				{
 					_wflist = (from x in _wflist
-					where x.ProcNumber.Contains(number)
+					where x.ObjectNumber.Contains(number)
 					select x).ToList();
 				}
 				if (content.Length > 0)
