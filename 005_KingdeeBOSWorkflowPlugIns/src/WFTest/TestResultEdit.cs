@@ -298,11 +298,12 @@ namespace Kingdee.BOS.Workflow.PlugIns.WFTest
 
             foreach (TestActivityInstance actInst in procInstCacheItem.SortActivityInstanceList)
             {
-                // Suspended activities are left out of both the route text and the detail rows.
+                // Suspended activities are left out of the route text but still get detail rows.
                 // ExistSameRouterShow builds its key by the same rule, so the two must stay in
                 // step.
                 if (actInst.Status == MapStateResult.Suspend)
                 {
+                    AddTestActivityRow(procInstCacheItem, actInst, ref actRowIndex);
                     continue;
                 }
 
@@ -395,8 +396,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.WFTest
 
             if (log == null)
             {
-                // In this class, Suspend activities are skipped before reaching here, so this
-                // branch only matters for other callers.
+                // Suspend activities without logs are marked as not executed.
                 if (actInst.Status == MapStateResult.Suspend)
                 {
                     View.Model.SetValue(KEY_FActionEvent, ResManager.LoadKDString("未执行", "002406030040200", SubSystemType.WF), rowIndex);
