@@ -187,7 +187,10 @@ namespace Kingdee.BOS.Workflow.PlugIns
                         }
 
                         // 根据discussId 更新line节点
-                        UpdateDiscussData(discuss, tempId);
+                        if (discuss != null)
+                        {
+                            UpdateDiscussData(discuss, tempId);
+                        }
                     });
                 }
                 else if (StringUtils.EqualsIgnoreCase(e.EventName, "FileDownland"))
