@@ -119,7 +119,6 @@ namespace Kingdee.BOS.Workflow.PlugIns
       }
 
       customParams.Caption = ResManager.LoadKDString("流程图—", "002406030017557", SubSystemType.WF) + procName;
-      customParams.OpenStyle.ShowType = ShowType.InContainer;
       view.ShowForm(customParams);
     }
 
