@@ -80,9 +80,12 @@ namespace Kingdee.BOS.Workflow.PlugIns.Worklist
             List<WorkListInfo> workListInfos;
 
             // TryGetValue leaves data null when the group id is absent from the dictionary, and
-            // the Where or ToList below then throws; callers must pass a group id that exists as a
-            // key.
+            // an empty node list is then returned.
             dctWorkListInfos.TryGetValue(groupId, out IGrouping<int, WorkListInfo> data);
+            if (data == null)
+            {
+                return result;
+            }
 
 
             if (isIndex)
