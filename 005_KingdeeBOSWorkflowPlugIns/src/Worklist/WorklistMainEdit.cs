@@ -269,8 +269,10 @@ namespace Kingdee.BOS.Workflow.PlugIns.Worklist
             }
             else if (page == null)
             {
+                _prePageId = null;
                 _handNodeClick = false;
                 NavTree.Select(_curNodeId);
+                return;
             }
             else if (!page.Model.DataChanged)
             {
