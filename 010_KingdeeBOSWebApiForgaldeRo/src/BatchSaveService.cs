@@ -170,6 +170,7 @@ namespace Kingdee.BOS.WebApi.ForgaldeRo
                 }
                 else
                 {
+                    results.Clear();
                     results.Add(Save(dataObjects, numberSearch, validateFlag, 0));
                 }
 
