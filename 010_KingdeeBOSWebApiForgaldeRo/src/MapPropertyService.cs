@@ -535,7 +535,9 @@ namespace Kingdee.BOS.WebApi.ForgaldeRo
 
             FormMetadata baseDataMeta = null;
             // The metadata cache is static and shared by all instances. It is a plain Dictionary
-            // with no locking.
+            // accessed under a lock on itself.
+            lock (_dctBaseDataMeta)
+            {
             if (_dctBaseDataMeta.ContainsKey(dataObject.LookUpObject.FormId))
             {
                 baseDataMeta = _dctBaseDataMeta[dataObject.LookUpObject.FormId];
@@ -544,6 +546,7 @@ namespace Kingdee.BOS.WebApi.ForgaldeRo
             {
                 baseDataMeta = Kingdee.BOS.ServiceHelper.FormMetaDataCache.GetCachedFormMetaData(this.Model.Context, dataObject.LookUpObject.FormId);
                 _dctBaseDataMeta[dataObject.LookUpObject.FormId] = baseDataMeta;
+            }
             }
 
             var mulItems = (IEnumerable)value;
