@@ -408,11 +408,11 @@ namespace Kingdee.BOS.WebApi.ForgaldeRo
                     var entryJArr = parentEntryJson as JSONArray;
 
                     //列表的话只,只取第一个分录解析
-                    var entryJSONObj = entryJArr[0] as JSONObject;
+                    var entryJSONObj = entryJArr.Count > 0 ? entryJArr[0] as JSONObject : null;
 
                     //提前判断,是否存在
                     object subEntryJson;
-                    if (!entryJSONObj.TryGetValue(subEntry.Key, out subEntryJson))
+                    if (entryJSONObj == null || !entryJSONObj.TryGetValue(subEntry.Key, out subEntryJson))
                     {
                         var entryObjColl = this.DynObject[parentEntity.EntryName] as DynamicObjectCollection;
                         this.SetSubEntryEntityValue(parentEntity, entryObjColl, entryJArr, subEntry);
