@@ -113,7 +113,7 @@ namespace Kingdee.BOS.Mobile.ServiceHelper
         /// </summary>
         private void formatPrintElement(IPrintElement  prtElement, DynamicObject formatObject)
         {
-            if(prtElement==null || formatObject==null)
+            if(prtElement==null || prtElement.Format==null || formatObject==null)
                 return;
             // Fields are matched by name: "com_X" applies to every element, and "<Name>_X" applies
             // only to that element. For example, "str_Font" on an element named "str" stores
