@@ -47,6 +47,7 @@ namespace Kingdee.BOS.Apm
                         // the finally block still finishes and pops it.
                         if (dataArg.Cancel)
                         {
+                            hasProceed = true;
                             invocation.Proceed();
                             return;
                         }
@@ -58,7 +59,8 @@ namespace Kingdee.BOS.Apm
                 catch (Exception ex)
                 {
                 }
-                invocation.Proceed();
+                if (hasProceed)
+                    invocation.Proceed();
             }
             catch (System.TypeAccessException ex)
             {
