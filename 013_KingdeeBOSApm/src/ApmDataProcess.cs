@@ -95,6 +95,12 @@ namespace Kingdee.BOS.Apm
                     }
                     _dictRequestCount[ctxDispatcher.MonitorData.RequestId] = _dictRequestCount[ctxDispatcher.MonitorData.RequestId] + 1;
                 }
+                // A root record finishes last, so the request's count is no longer needed.
+                if (string.IsNullOrEmpty(ctxDispatcher.MonitorData.ParentId) && ctxDispatcher.MonitorData.RequestId != null)
+                {
+                    int removedCount;
+                    _dictRequestCount.TryRemove(ctxDispatcher.MonitorData.RequestId, out removedCount);
+                }
         }
             /// <summary>
             /// SQL records and records with no interceptor always pass. Others pass while the
