@@ -40,6 +40,7 @@ namespace Kingdee.BOS.Apm
                 Monitor.Enter(_objLock, ref lockTaken);
                 if (_isRunning) return;
                 _checkThread = new Thread(ProcessTimeOutData);
+                _checkThread.IsBackground = true;
                 _checkThread.Start();
                 _isRunning=true;
             }
