@@ -129,6 +129,7 @@ namespace Kingdee.BOS.Apm
                     {
                         _running = true;
                         _thread = new Thread(DoProcess);
+                        _thread.IsBackground = true;
                         _thread.Start();
                     }
                 }
@@ -246,9 +247,16 @@ namespace Kingdee.BOS.Apm
             }
             finally
             {
-                // Clearing _thread does not reset _running. After an exception leaves the loop,
-                // Start sees _running still true and does not start a new worker.
-                _thread = null;
+                // Clearing _thread also resets _running, so after an exception leaves the loop,
+                // Start can start a new worker. A newer worker started in the meantime is left alone.
+                lock (objLock)
+                {
+                    if (_thread == Thread.CurrentThread)
+                    {
+                        _thread = null;
+                        _running = false;
+                    }
+                }
             }
         }
     }
