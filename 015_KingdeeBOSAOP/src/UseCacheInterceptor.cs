@@ -244,11 +244,12 @@ namespace Kingdee.BOS.AOP
             {
                 IEnumerable ls = arg as IEnumerable;
                 StringBuilder sb = new StringBuilder();
-                // Elements are concatenated without a separator, so [1,23] and [12,3] produce the
-                // same key text.
+                // Each element is prefixed with its length, so [1,23] and [12,3] produce different
+                // key text.
                 foreach (var item in ls)
                 {
-                    sb.Append(GetArgumentValue(item));
+                    string part = GetArgumentValue(item);
+                    sb.Append(part.Length).Append(':').Append(part);
                 }
 
                 return sb.ToString();
@@ -312,6 +313,12 @@ namespace Kingdee.BOS.AOP
                 else if ((body.Left is MemberExpression && body.Right is MemberExpression) ||
                     (body.Left is MemberExpression && body.Right is UnaryExpression))
                 {
+                    // A right side on the lambda's own parameter has no value to evaluate, so its
+                    // text enters the key.
+                    if (IsParameterMember(body.Right))
+                    {
+                        return ResolveFunc(body.Left, Expression.Constant(body.Right.ToString()), body.NodeType);
+                    }
                     // Right sides that are members or conversions are compiled and evaluated now,
                     // so captured variable values enter the key rather than their names.
                     var exp1 = Expression.Lambda(body.Right);
@@ -397,6 +404,15 @@ namespace Kingdee.BOS.AOP
             }
         }
 
+        private static bool IsParameterMember(Expression e)
+        {
+            while (e is MemberExpression || e is UnaryExpression)
+            {
+                e = e is MemberExpression ? ((MemberExpression)e).Expression : ((UnaryExpression)e).Operand;
+            }
+            return e is ParameterExpression;
+        }
+
         static string ResolveFunc(Expression left, Expression right, ExpressionType expressiontype)
         {
             string name = (left as MemberExpression).Member.Name;
@@ -416,7 +432,7 @@ namespace Kingdee.BOS.AOP
                     // becomes in.
                     if (me.Object != null)
                     {
-                        return Like(me);
+                        return Convert.ToBoolean(value) ? Like(me) : "not " + Like(me);
                     }
                     return In(me, value);
                 case "Count":
@@ -431,17 +447,16 @@ namespace Kingdee.BOS.AOP
         }
         private static string In(MethodCallExpression expression, object isTrue)
         {
-            // Expects the list to be a captured closure field holding an object[]; any other array
-            // element type yields null and throws below.
+            // Expects the list to be a captured closure field holding an enumerable of values.
             ConstantExpression ce1 = (expression.Arguments[0] as MemberExpression).Expression as ConstantExpression;
             MemberExpression me1 = expression.Arguments[1] as MemberExpression;
             FieldInfo[] x = ce1.Value.GetType().GetFields();
-            FieldInfo fi = x.First();
-            object[] obj = fi.GetValue((ce1.Value)) as object[];
+            FieldInfo fi = (expression.Arguments[0] as MemberExpression).Member as FieldInfo;
+            IEnumerable obj = fi.GetValue((ce1.Value)) as IEnumerable;
             List<string> filed = new List<string>();
-            for (var i = 0; i < obj.Length; i++)
+            foreach (var item in obj)
             {
-                string itemName = obj[i].ToString();
+                string itemName = item.ToString();
                 filed.Add(itemName);
             }
             string fieldName = me1.Member.Name;
