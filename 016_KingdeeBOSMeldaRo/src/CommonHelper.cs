@@ -526,31 +526,31 @@ namespace Kingdee.BOS.MeldaRo
         /// <returns></returns>
         public static enuReportType GetSampleTypeByRptType(enuReportType rptType)
         {
-            // Only template types are matched, each giving the same result as
-            // GetRptTypeBySampleType, and any other input gives enuUnknown.
+            // Only report types are matched, each giving the template type that
+            // GetRptTypeBySampleType maps to it, and any other input gives enuUnknown.
             enuReportType sampleType = enuReportType.enuUnknown;
             switch (rptType)
             {
-                case enuReportType.enuSample:
-                    sampleType = enuReportType.enuSingle;
+                case enuReportType.enuSingle:
+                    sampleType = enuReportType.enuSample;
                     break;
-                case enuReportType.enuCRSingleSample:
-                    sampleType = enuReportType.enuCRSingleReport;
+                case enuReportType.enuCRSingleReport:
+                    sampleType = enuReportType.enuCRSingleSample;
                     break;
-                case enuReportType.enuCREliminationSample:
-                    sampleType = enuReportType.enuCREliminationReport;
+                case enuReportType.enuCREliminationReport:
+                    sampleType = enuReportType.enuCREliminationSample;
                     break;
-                case enuReportType.enuCRConsolidatedSample:
-                    sampleType = enuReportType.enuCRConsolidatedReport;
+                case enuReportType.enuCRConsolidatedReport:
+                    sampleType = enuReportType.enuCRConsolidatedSample;
                     break;
-                case enuReportType.enuCRSummarySample:
-                    sampleType = enuReportType.enuCRSummaryReport;
+                case enuReportType.enuCRSummaryReport:
+                    sampleType = enuReportType.enuCRSummarySample;
                     break;
-                case enuReportType.enuCRWorkingPaperSample:
-                    sampleType = enuReportType.enuCRWorkingPaper;
+                case enuReportType.enuCRWorkingPaper:
+                    sampleType = enuReportType.enuCRWorkingPaperSample;
                     break;
-                case enuReportType.enuAMBSample:
-                    sampleType = enuReportType.enuAMBReport;
+                case enuReportType.enuAMBReport:
+                    sampleType = enuReportType.enuAMBSample;
                     break;
                 default:
                     break;
