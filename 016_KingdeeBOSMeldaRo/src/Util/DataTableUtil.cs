@@ -34,7 +34,7 @@ namespace Kingdee.BOS.MeldaRo.Util
             bool isColume = true;
             while ((data = sr.ReadLine()) != null)
             {
-                dataArray = data.Split(',');
+                dataArray = data.Split(new char[] { ',', '\t' });
                 if (isColume)
                 {
                     isColume = false;
@@ -48,7 +48,7 @@ namespace Kingdee.BOS.MeldaRo.Util
                 else
                 {
                     System.Data.DataRow dr = result.NewRow();
-                    for (int j = 0; j < colNum; j++)
+                    for (int j = 0; j < colNum && j < dataArray.Length; j++)
                     {
                         dr[j] = dataArray[j];
                     }
@@ -167,6 +167,10 @@ namespace Kingdee.BOS.MeldaRo.Util
                                         DataColumn column = new DataColumn(cell.StringCellValue);
                                         dt.Columns.Add(column);
                                     }
+                                    else
+                                    {
+                                        dt.Columns.Add(new DataColumn());
+                                    }
                                 }
                             }
                             else
@@ -186,32 +190,44 @@ namespace Kingdee.BOS.MeldaRo.Util
                                 {
                                     DataRow dataRow = dt.NewRow();
 
-                                    for (int k = row.FirstCellNum; k < cellCount; k++)
+                                    for (int k = firstRow.FirstCellNum; k < cellCount; k++)
                                     {
+                                        int col = k - firstRow.FirstCellNum;
                                         ICell cell = row.GetCell(k);
                                         if (cell != null)
                                         {
                                             switch (cell.CellType)
                                             {
                                                 case CellType.Blank:
-                                                    dataRow[k] = "";
+                                                    dataRow[col] = "";
                                                     break;
                                                 case CellType.Numeric:
                                                     short format = cell.CellStyle.DataFormat;
                                                     //对时间格式（2015.12.5、2015.12.05、2015.12、2015/12/5、2015/12/05、2015/12、2015-12-5、2015-12-05、2015-12）的处理
                                                     if (format == 14 || format == 31 || format == 57 || format == 58)
-                                                        dataRow[k] = cell.DateCellValue;
+                                                        dataRow[col] = cell.DateCellValue;
                                                     else
-                                                        dataRow[k] = cell.NumericCellValue;
+                                                        dataRow[col] = cell.NumericCellValue;
                                                     break;
                                                 case CellType.String:
-                                                    dataRow[k] = cell.StringCellValue;
+                                                    dataRow[col] = cell.StringCellValue;
+                                                    break;
+                                                case CellType.Boolean:
+                                                    dataRow[col] = cell.BooleanCellValue;
+                                                    break;
+                                                case CellType.Formula:
+                                                    if (cell.CachedFormulaResultType == CellType.Numeric)
+                                                        dataRow[col] = cell.NumericCellValue;
+                                                    else if (cell.CachedFormulaResultType == CellType.Boolean)
+                                                        dataRow[col] = cell.BooleanCellValue;
+                                                    else if (cell.CachedFormulaResultType == CellType.String)
+                                                        dataRow[col] = cell.StringCellValue;
                                                     break;
                                             }
                                         }
                                         else
                                         {
-                                            dataRow[k] = "";
+                                            dataRow[col] = "";
                                         }
                                     }
 
