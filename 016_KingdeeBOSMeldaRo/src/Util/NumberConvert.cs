@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using System.Globalization;
 using Kingdee.BOS.Resource;
 
 namespace Kingdee.BOS.MeldaRo.Util
@@ -136,7 +137,7 @@ namespace Kingdee.BOS.MeldaRo.Util
             decimal decimal_value = 0;
             try
             {
-                decimal_value = Decimal.Parse(strValue);
+                decimal_value = Decimal.Parse(strValue, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture);
                 bRet = true;
             }
             catch (FormatException)
@@ -161,9 +162,9 @@ namespace Kingdee.BOS.MeldaRo.Util
         {
             StringBuilder output = new StringBuilder();
 
-            if (strIntegral.StartsWith("-"))
+            bool negative = strIntegral.StartsWith("-");
+            if (negative)
             {
-                output.Append(bToUpper ? "負" : "负");
                 strIntegral = strIntegral.Remove(0, 1);
             }
 
@@ -257,6 +258,11 @@ namespace Kingdee.BOS.MeldaRo.Util
             if (!bToUpper && output.Length > 1 && ResManager.LoadKDString("一十", "002409030021099", SubSystemType.GARTEDOR, new object[0]) == output.ToString().Substring(0, 2))
             {
                 output = output.Remove(0, 1);
+            }
+
+            if (negative)
+            {
+                output = output.Insert(0, bToUpper ? "負" : "负");
             }
 
             return output.ToString();
