@@ -118,13 +118,12 @@ namespace Kingdee.BOS.Performance.Publisher
         /// </summary>
         public static T GetOrCreate<T>() where T : BasePerfTransaction, new()
         {
-            // A freshly generated GUID is never already present, so this always creates a new T. A
-            // second T on the same thread is rejected by Add, because the type key is already
-            // taken.
+            // Returns the live T of this thread if one exists; otherwise a new T is created under a
+            // freshly generated GUID.
             var tranId = Guid.NewGuid().ToString();
             BasePerfTransaction value;
             T transBase;
-            if (mycontainer.TryGetValueBykey1(tranId, out value))
+            if (mycontainer.TryGetValueBykey2(typeof(T), out value))
             {
                 transBase = value as T;
             }
