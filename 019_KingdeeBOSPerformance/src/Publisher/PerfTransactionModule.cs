@@ -45,9 +45,8 @@ namespace Kingdee.BOS.Performance.Publisher
             this._httpApp = httpApp;
             httpApp.BeginRequest += new EventHandler(OnBeginRequest);
             httpApp.EndRequest += new EventHandler(OnEndRequest);
-            // bool.Parse throws when the setting is missing or is not "true" or "false", so Init
-            // fails for any such config.
-            PerfSuberscriberServerIsValid = bool.Parse(ConfigurationManager.AppSettings["PerfSuberscriberServerIsValid"]);
+            // A setting that is missing or is not "true" or "false" leaves the module disabled.
+            bool.TryParse(ConfigurationManager.AppSettings["PerfSuberscriberServerIsValid"], out PerfSuberscriberServerIsValid);
 
 
             // This null check is not atomic. Two instances initialising at once can each build the
