@@ -105,14 +105,14 @@ namespace Kingdee.BOS.Performance.Publisher
         public override void SetSql()
         {
             // DatabaseType 3 takes the timestamp as a quoted string; every other value wraps it in
-            // to_date.
+            // to_timestamp with the format of the string written below.
             string formatSql = @"insert into "+this.TableName+@"(feventname,fservername,fcallstack,feventseq,feventid,fpeventid,fdurations,fstarttime,fmethodname,frpcmethodname,frpcinterface,ftotaltime,frpctime,fbytes,fdatacenter,fuser,forg) values('{0}','{1}','{2}',{3},'{4}','{5}',{6},"
-                + (this.CurrentContext.DatabaseType == 3 ? "'{7}'" : "to_date('{7}')") + @",'{8}','{9}','{10}',{11},'{12}',{13},'{14}','{15}','{16}');";
-            // TimeSpan.Milliseconds is only the 0–999 part, not the total. For example, a duration
-            // of 1.25 s writes 250.
+                + (this.CurrentContext.DatabaseType == 3 ? "'{7}'" : "to_timestamp('{7}','yyyy-mm-dd hh24:mi:ss.ff3')") + @",'{8}','{9}','{10}',{11},'{12}',{13},'{14}','{15}','{16}');";
+            // Durations are written as whole milliseconds of the full span. For example, a duration
+            // of 1.25 s writes 1250.
             this.SQL = string.Format(formatSql, "", this.ServerName, this.CallStackTrace, this.EventOrder, this.Id, this.ParentTransId, this.DurationMS,
-                this.StartTime.ToString("yyyy-MM-dd HH:mm:ss.fff"), this.MethodName, EscapeSqlText(this.RpcMethodName), EscapeSqlText(this.RemoteInterface), this.TotalDuration.Milliseconds,
-                this.NetTransferDuration.Milliseconds, this.Bytes, EscapeSqlText(this.DataCenterName), EscapeSqlText(this.CurrentUserName), EscapeSqlText(this.OU));
+                this.StartTime.ToString("yyyy-MM-dd HH:mm:ss.fff"), this.MethodName, EscapeSqlText(this.RpcMethodName), EscapeSqlText(this.RemoteInterface), (long)this.TotalDuration.TotalMilliseconds,
+                (long)this.NetTransferDuration.TotalMilliseconds, this.Bytes, EscapeSqlText(this.DataCenterName), EscapeSqlText(this.CurrentUserName), EscapeSqlText(this.OU));
            
         }
 
