@@ -62,16 +62,21 @@ namespace Kingdee.BOS.Performance.Publisher
                 SYSTEMTIME kernelSysTime = new SYSTEMTIME();
                 SYSTEMTIME userSysTime = new SYSTEMTIME();
 
-                // FileTimeToSystemTime treats the duration as a date, so only its wMilliseconds
-                // field, from 0 to 999, is added here. For example, 2.3 s of kernel time plus 0.4
-                // s of user time gives 300 + 400 = 700.
+                // The CPU time is the full kernel plus user duration in milliseconds, taken from
+                // the 100-nanosecond counts. For example, 2.3 s of kernel time plus 0.4 s of user
+                // time gives 2300 + 400 = 2700.
                 FileTimeToSystemTime(ref kernelTime, ref kernelSysTime);
                 FileTimeToSystemTime(ref userTime, ref userSysTime);
-                this.CPUTime = kernelSysTime.Milliseconds + userSysTime.Milliseconds;
+                this.CPUTime = FileTimeToMilliseconds(kernelTime) + FileTimeToMilliseconds(userTime);
                            
                 
             }
             catch { }//silence            
+        }
+
+        private static long FileTimeToMilliseconds(FILETIME fileTime)
+        {
+            return ((long)fileTime.dwHighDateTime << 32 | (uint)fileTime.dwLowDateTime) / 10000;
         }
     }
 }
