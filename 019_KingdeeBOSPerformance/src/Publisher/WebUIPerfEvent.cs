@@ -123,7 +123,7 @@ namespace Kingdee.BOS.Performance.Publisher
         public override void SetSql()
         {
             string formatSql = @"insert into "+this.TableName+@"(feventname,fservername,fcallstack,feventseq,feventid,fpeventid,fdurations,fstarttime,fmethodname,furl,fquerystring,fdatacenter,fuser,forg,fbytes,fnettranstime) values('{0}','{1}','{2}',{3},'{4}','{5}',{6},"
-                + (this.CurrentContext.DatabaseType == 3 ? "'{7}'" : "to_date('{7}')") + @",'{8}','{9}','{10}','{11}','{12}','{13}',{14},{15});";
+                + (this.CurrentContext.DatabaseType == 3 ? "'{7}'" : "to_timestamp('{7}','yyyy-mm-dd hh24:mi:ss.ff3')") + @",'{8}','{9}','{10}','{11}','{12}','{13}',{14},{15});";
             // NetTime is never assigned here, so it is written as its default of 0 unless it is
             // set elsewhere. CallStackTrace and ServerName are not escaped.
             this.SQL = string.Format(formatSql, "", this.ServerName, this.CallStackTrace, this.EventOrder, this.Id, this.ParentTransId,
