@@ -66,10 +66,10 @@ namespace Kingdee.BOS.Performance.Publisher
             // Unlike the RPC header insert, this one has no trailing semicolon, so statements
             // joined later must add their own separator.
             string formatSql = @"insert into " + this.TableName + @"(ftransname,fid,fservername,ftransid,fclient,fdurations,fstarttime,fendtime,fcputime,fgctime,fgcbytes,fwaitedtime,fusertransid,ftotaltime,frpctotaltime,frpcnettime,frpctimes,frpcdbbytes,fwaittime,fwaittimes,foperatertimes) values('{0}',{1},'{2}','{3}','{4}',{5},"
-                + (this.CurrentContext.DatabaseType == 3 ? "'{6}','{7}'" : "to_date('{6}'),to_date('{7}')") + @",{8},{9},{10},{11},'{12}',{13},{14},{15},{16},{17},{18},{19},{20})";
+                + (this.CurrentContext.DatabaseType == 3 ? "'{6}','{7}'" : "to_timestamp('{6}','yyyy-mm-dd hh24:mi:ss.ff3'),to_timestamp('{7}','yyyy-mm-dd hh24:mi:ss.ff3')") + @",{8},{9},{10},{11},'{12}',{13},{14},{15},{16},{17},{18},{19},{20})";
             // WaitTime, WaitNum, NetTime and OperationNum are written as 0 unless something
             // outside this file sets them.
-            this.SQL = string.Format(formatSql, "", this.EventCount, this.ServerName, this.Id, EscapeSqlText(this.CurrentContext.IpAddress+this.CurrentContext.ComputerName), this.DurationMS, 
+            this.SQL = string.Format(formatSql, EscapeSqlText(this.Name), this.EventCount, this.ServerName, this.Id, EscapeSqlText(this.CurrentContext.IpAddress+this.CurrentContext.ComputerName), this.DurationMS, 
                 this.StartTime.ToString("yyyy-MM-dd HH:mm:ss.fff"),
                 this.EndTime.ToString("yyyy-MM-dd HH:mm:ss.fff"), this.CPUTime, this.GCTime, 
                 this.GCNum, this.WaitedTime, EscapeSqlText(this.UserTransId), this.EventsTotalTime, this.RpcTime, this.NetTime, this.RpcNum, this.RpcBytes, this.WaitTime, this.WaitNum, this.OperationNum);
