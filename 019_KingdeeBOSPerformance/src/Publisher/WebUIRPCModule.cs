@@ -17,8 +17,7 @@ namespace Kingdee.BOS.Performance.Publisher
         private HttpApplication _httpApp;
         
         /// <summary>
-        /// Held from BeginRequest to EndRequest. It is never cleared, so every later request on
-        /// this instance ends it again, even for pages that are not mapped.
+        /// Held from BeginRequest to EndRequest, and cleared once the request has ended it.
         /// </summary>
         private ILoopbackAdvisor trans;
 
@@ -37,12 +36,12 @@ namespace Kingdee.BOS.Performance.Publisher
         {
             get
             {
-                // These keys use backslashes, but Url.AbsolutePath uses forward slashes, so the
+                // These keys use forward slashes like Url.AbsolutePath, and the
                 // lookup is case-sensitive against these exact strings.
                 return new Dictionary<string, System.Type>() { 
-                    { @"\bill.aspx" ,typeof(RpcPerfTransaction )},
-                    { @"\index.aspx",typeof(RpcPerfTransaction )}, 
-                    { @"\main.aspx",typeof(RpcPerfTransaction )}
+                    { @"/bill.aspx" ,typeof(RpcPerfTransaction )},
+                    { @"/index.aspx",typeof(RpcPerfTransaction )}, 
+                    { @"/main.aspx",typeof(RpcPerfTransaction )}
                 };//事务拦截对象 RpcPerfTransaction
             }
         }
@@ -81,6 +80,7 @@ namespace Kingdee.BOS.Performance.Publisher
                 {
                     PerformanceExceptionManager.Raise(new PerformanceException("Raise error when end a performance transaction in http module", ex));
                 }
+                this.trans = null;
             }
         }
         
