@@ -173,8 +173,16 @@ namespace IxbeNo.MFG.App.AppBizService
                 }
             }
 
-            // This path always returns null, even when a default type was found; the caller then
-            // dereferences appService.
+            // The default type found above is instantiated; null is returned only when no type
+            // can be resolved.
+            if (!string.IsNullOrEmpty(service.ClassName))
+            {
+                Type defaultType = TypesContainer.GetOrRegister(service.ClassName);
+                if (defaultType != null)
+                {
+                    return Activator.CreateInstance(defaultType) as IAppFormBusinessService;
+                }
+            }
             return null;
         }
         /// <summary>
