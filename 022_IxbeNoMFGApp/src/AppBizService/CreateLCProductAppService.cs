@@ -60,10 +60,12 @@ namespace IxbeNo.MFG.App.AppBizService
             lBomMaster.ToList().ForEach(dataEntity =>
             {
                 var lBomDataEntrys = dataEntity.GetDynamicObjectItemValue<DynamicObjectCollection>("TreeEntity", (DynamicObjectCollection)null);
-                var selDataEntrys = e.DataEntities.Select(p => p.DataEntity);
+                var selDataEntrys = e.DataEntities.Select(p => p.DataEntity).Where(p => dataEntity.Equals(p.Parent));
                 // Rows are inserted before the date calculation runs, so the calculation also
                 // covers the new by-product rows.
                 CreateLCProduct(selDataEntrys, dataEntity, e.BusinessInfo);
+            });
+            {
                 bool isCalDate = true;
                 // Date calculation defaults to on and is skipped only when the option is set to
                 // false.
@@ -84,6 +86,10 @@ namespace IxbeNo.MFG.App.AppBizService
                 var dealDateCalc = IxbeNo.Core.MFG.MFGFormBusinessUtil.CreateDateCalcWithWorkCalService(this.Context, tmppar);
                 if (isCalDate)
                     DoCustomBusinessService(e, new List<FormBusinessService> { dealDateCalc });
+            }
+            lBomMaster.ToList().ForEach(dataEntity =>
+            {
+                var selDataEntrys = e.DataEntities.Select(p => p.DataEntity).Where(p => dataEntity.Equals(p.Parent));
 
                 // A fresh model is bound to the same order so that row indexes reflect the rows
                 // added above and the dates just calculated.
@@ -127,11 +133,11 @@ namespace IxbeNo.MFG.App.AppBizService
             {
                 // 忽略目标单据类型
                 var executeService = GetExecuteService(new List<FormBusinessServiceType>(), service);
-                // A service that cannot be resolved ends the whole loop, so any services after it
-                // are not run either.
+                // A service that cannot be resolved is skipped, and the services after it still
+                // run.
                 if (executeService == null)
                 {
-                    return;
+                    continue;
                 }
                 // 获取业务服务关联的实体业务对象
                 Entity loopEntity = executeService.GetLoopEntity(e.BusinessInfo, service);
