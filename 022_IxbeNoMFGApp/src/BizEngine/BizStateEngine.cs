@@ -62,8 +62,8 @@ namespace IxbeNo.MFG.App.BizEngine
         {
             // The codes are only stored here; they are resolved to state objects lazily by the
             // property getters, so states registered after construction can still be matched.
-            initialBusinessStateCode = initalStateCode;
-            destBusinessStateCode = destStateCode;
+            this.engineInitialStateCode = initalStateCode;
+            this.engineDestStateCode = destStateCode;
             InitialState = new InitialBusinessState();
             FinishState = new FinishBusinessState();
             // Initial and finish states bracket the list; registration inserts before the last
@@ -145,7 +145,7 @@ namespace IxbeNo.MFG.App.BizEngine
                 // default only resolves through this fallback unless a registered state uses code
                 // 0.
                 if (this.currentBusinessState == null)
-                    this.currentBusinessState = this.BusinessStateItems.FirstOrDefault(o => o.StateCode == initialBusinessStateCode);
+                    this.currentBusinessState = this.BusinessStateItems.FirstOrDefault(o => o.StateCode == this.engineInitialStateCode);
                 if (this.currentBusinessState == null)
                     this.currentBusinessState = this.InitialState;
                 return this.currentBusinessState;
@@ -170,7 +170,7 @@ namespace IxbeNo.MFG.App.BizEngine
                 // Default code 999 equals FinishBusinessState.StateCode, so by default the
                 // destination resolves to the built-in finish state.
                 if (this.destBusinessState == null)
-                    this.destBusinessState = this.BusinessStateItems.FirstOrDefault(o => o.StateCode == destBusinessStateCode);
+                    this.destBusinessState = this.BusinessStateItems.FirstOrDefault(o => o.StateCode == this.engineDestStateCode);
                 if (this.destBusinessState == null)
                     this.destBusinessState = this.FinishState;
                 return this.destBusinessState;
@@ -460,6 +460,8 @@ namespace IxbeNo.MFG.App.BizEngine
         /// </summary>
         private static long initialBusinessStateCode = 0;
         private static long destBusinessStateCode = 999;
+        private long engineInitialStateCode;
+        private long engineDestStateCode;
         private AbstractBusinessState currentBusinessState = null;
         private AbstractBusinessState destBusinessState = null;
         private bool bConsiderRefStateTransferDirection;
