@@ -129,8 +129,13 @@ namespace IxbeNo.MFG.App
             }
 
             // The week, month and year groupings are rebuilt from scratch here. The per-id min/max
-            // result caches further down are never cleared, so entries from an earlier parse
-            // remain.
+            // result caches further down are cleared as well.
+            dctMinDateInfoByWeekId.Clear();
+            dctMaxDateInfoByWeekId.Clear();
+            dctMinDateInfoByMonthId.Clear();
+            dctMaxDateInfoByMonthId.Clear();
+            dctMinDateInfoByYearId.Clear();
+            dctMaxDateInfoByYearId.Clear();
             dctEntityDataByWeekId = dyCalDataCol.GroupBy(g => WeekIdProperty.GetValue<long>(g))
                 .ToDictionary(d => d.Key, d => d);
 
