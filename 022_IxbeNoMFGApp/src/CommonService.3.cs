@@ -274,7 +274,7 @@ namespace IxbeNo.MFG.App
 
                     if (invPtyId == 10006)
                     {
-                        affectResult = affectResult | Enu_AffectPlanType.APT_Serial;
+                        affectResult = affectResult | Enu_AffectPlanType.APT_Serial | Enu_AffectPlanType.APT_MTONo;
                     }
                 }
 
