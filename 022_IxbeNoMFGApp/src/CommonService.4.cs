@@ -84,11 +84,12 @@ namespace IxbeNo.MFG.App
             string strFilterClauseDefine = string.Empty;
             // 获取使用组织指定业务关系下赋权的组织
             object[] iSumsOrgIds = AppServiceContext.OrganizationService.GetOrgByBizRelationship(ctx, orgId, brTypePk, isPositive, false);
-            // When no organization is linked by the relationship, the filter falls back to "1 =
-            // 1". That loads stocks of every use organization, not only those of orgId.
+            // When no organization is linked by the relationship, the filter holds only orgId,
+            // so only the stocks of orgId are loaded; orgId 0 loads the stocks of every use
+            // organization.
             if (ObjectUtils.IsNullOrEmpty(iSumsOrgIds) || iSumsOrgIds.Length == 0)
             {
-                strFilterClauseDefine = " 1 = 1 ";
+                strFilterClauseDefine = orgId == 0 ? " 1 = 1 " : string.Format(" FUSEORGID IN ({0}) ", orgId);
             }
             else
             {
