@@ -238,14 +238,17 @@ namespace IxbeNo.MFG.App
                                 " INNER JOIN T_META_OBJECTTYPE " +
                                 " ON T_META_OBJECTTYPEREF.FOBJECTTYPEID = " +
                                 " T_META_OBJECTTYPE.FID " +
-                                " INNER JOIN TABLE(fn_StrSplit(@FOBJECTTYPEID, ',',3)) T1 ON T1.FID=T_META_OBJECTTYPEREF.FOBJECTTYPEID " +
+                                (needToCheckItems != null ? " INNER JOIN TABLE(fn_StrSplit(@FOBJECTTYPEID, ',',3)) T1 ON T1.FID=T_META_OBJECTTYPEREF.FOBJECTTYPEID " : "") +
                                 " WHERE ((FREFOBJECTTYPEID = @FREFOBJECTTYPEID AND (FTABLENAME <> ' ')) AND (FFIELDNAME <> ' '))) v on " +
                                 "u.KSQL_COL_TABNAME = v.FTABLENAME AND " +
                                 "u.KSQL_COL_NAME =v.FFIELDNAME ";
 
                 List<SqlParam> paramList = new List<SqlParam>();
 
-                paramList.Add(new SqlParam("@FOBJECTTYPEID", KDDbType.udt_nvarchartable, objectTypeIds.Distinct().ToArray()));
+                if (needToCheckItems != null)
+                {
+                    paramList.Add(new SqlParam("@FOBJECTTYPEID", KDDbType.udt_nvarchartable, objectTypeIds.Distinct().ToArray()));
+                }
                 paramList.Add(new SqlParam("@FREFOBJECTTYPEID", KDDbType.String, baseDataFromId));
 
                 lstRefs = new List<BaseDataRefItem>();
