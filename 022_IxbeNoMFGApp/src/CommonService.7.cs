@@ -75,11 +75,12 @@ namespace IxbeNo.MFG.App
 
                 string safeId = Convert.ToString(id).Replace("'", "''");
                 string tempStr = pkType == typeof(string) ? string.Format("='{0}'", safeId) : string.Format("={0}", safeId);
-                sb.AppendLine(string.Format(@"SELECT {6} {5} AS FRefItemID,'{0}' AS FOBJECTTYPEID,T3.FNAME FROM {1} T1 
-LEFT JOIN T_META_OBJECTTYPE_L T3 ON '{0}'=T3.FID WHERE T3.FLOCALEID={3} AND T1.{2} {4} {7}",
+                sb.AppendLine(string.Format(@"{8}SELECT {6} {5} AS FRefItemID,'{0}' AS FOBJECTTYPEID,T3.FNAME FROM {1} T1 
+LEFT JOIN T_META_OBJECTTYPE_L T3 ON '{0}'=T3.FID WHERE T3.FLOCALEID={3} AND T1.{2} {4} {7}{9}",
                 item.FOBJECTTYPEID, item.FTABLENAME, item.FFIELDNAME, ctx.UserLocale.LCID, tempStr, pkType == typeof(string) ? "'" + safeId + "'" : safeId,
                 skipNum == 1 ? "Top 1" : "",
-                skipNum == 3 ? "AND ROWNUM <= 1" : skipNum == 2 ? "limit 1" : ""));
+                skipNum == 3 ? "AND ROWNUM <= 1" : skipNum == 2 ? "limit 1" : "",
+                skipNum == 2 ? "(" : "", skipNum == 2 ? ")" : ""));
                 isFirst = false;     
             }
             if (sb.Length > 0)
@@ -168,11 +169,12 @@ LEFT JOIN T_META_OBJECTTYPE_L T3 ON '{0}'=T3.FID WHERE T3.FLOCALEID={3} AND T1.{
 
                 string safeId = Convert.ToString(id).Replace("'", "''");
                 string tempStr = pkType == typeof(string) ? string.Format("='{0}'", safeId) : string.Format("={0}", safeId);
-                sb.AppendLine(string.Format(@"SELECT {6} {5} AS FRefItemID,'{0}' AS FOBJECTTYPEID,T3.FNAME FROM {1} T1 
-LEFT JOIN T_META_OBJECTTYPE_L T3 ON '{0}'=T3.FID WHERE T3.FLOCALEID={3} AND T1.{2} {4} {7}",
+                sb.AppendLine(string.Format(@"{8}SELECT {6} {5} AS FRefItemID,'{0}' AS FOBJECTTYPEID,T3.FNAME FROM {1} T1 
+LEFT JOIN T_META_OBJECTTYPE_L T3 ON '{0}'=T3.FID WHERE T3.FLOCALEID={3} AND T1.{2} {4} {7}{9}",
                 item.FOBJECTTYPEID, item.FTABLENAME, item.FFIELDNAME, ctx.UserLocale.LCID, tempStr, pkType == typeof(string) ? "'" + safeId + "'" : safeId,
                 skipNum == 1 ? "Top 1" : "",
-                skipNum == 3 ? "AND ROWNUM <= 1" : skipNum == 2 ? "limit 1" : ""));
+                skipNum == 3 ? "AND ROWNUM <= 1" : skipNum == 2 ? "limit 1" : "",
+                skipNum == 2 ? "(" : "", skipNum == 2 ? ")" : ""));
                 isFirst = false;
                 onceLoadNum += 1;
             }
