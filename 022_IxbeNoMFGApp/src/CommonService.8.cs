@@ -70,8 +70,12 @@ namespace IxbeNo.MFG.App
                     filename = System.IO.Path.GetFileName(filename);
 
                     string filePath = System.IO.Path.Combine(dbPath, $"{ctx.DBId}_{g["Id"].ToString()}_{filename}");
-                    // An existing file is never overwritten. It is reused when isFileReCover is
-                    // true and deleted when it is false, and it is not rewritten in the same pass.
+                    // An existing file is never overwritten in place. It is reused when isFileReCover
+                    // is true and deleted when it is false, and then written again in the same pass.
+                    if (File.Exists(filePath) && !isFileReCover)
+                    {
+                        File.Delete(filePath);
+                    }
                     if (!File.Exists(filePath))
                     {
                         byte[] bt = null;
@@ -98,10 +102,6 @@ namespace IxbeNo.MFG.App
                             bw.Close();
                             stream.Close();
                         }
-                    }
-                    else if (File.Exists(filePath) && !isFileReCover)
-                    {
-                        File.Delete(filePath);
                     }
 
                 }
