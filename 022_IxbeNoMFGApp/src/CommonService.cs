@@ -71,7 +71,7 @@ namespace IxbeNo.MFG.App {
                     {
                         // ChangeType converts strings and other IConvertible values, e.g. "3" to
                         // int 3. Nullable<T> targets also land here.
-                        result = (T) Convert.ChangeType(profile, typeof (T));
+                        result = (T) Convert.ChangeType(profile, Nullable.GetUnderlyingType(typeof (T)) ?? typeof (T));
                     }
                     else
                     {
