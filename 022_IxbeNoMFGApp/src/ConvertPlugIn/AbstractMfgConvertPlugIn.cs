@@ -60,14 +60,14 @@ namespace IxbeNo.MFG.App.ConvertPlugIn
                 Kingdee.BOS.Core.Bill.IPushFormBusinessService executeService = this.GetExecuteService(new List<FormBusinessServiceType>(), formBusinessService);
                 if (executeService == null)
                 {
-                    // This returns rather than continues, so one service that cannot be resolved
-                    // also skips every service after it.
-                    return;
+                    // A service that cannot be resolved is skipped, and the services after it
+                    // still run.
+                    continue;
                 }
                 Entity compatibleLoopEntity = executeService.GetLoopEntity(e.TargetBusinessInfo, formBusinessService);
                 ExtendedDataEntity[] dataEntities = e.Result.FindByEntityKey(compatibleLoopEntity.Key);
-                // Ends the whole loop, not just this service, when the loop entity has no rows.
-                if (dataEntities == null || dataEntities.Length == 0) { return; }
+                // Skips only this service when the loop entity has no rows.
+                if (dataEntities == null || dataEntities.Length == 0) { continue; }
                 Kingdee.BOS.Core.Bill.PushBusinessServiceArgs doActionArgs = new Kingdee.BOS.Core.Bill.PushBusinessServiceArgs(base.Context, e.TargetBusinessInfo, e.Result, compatibleLoopEntity, formBusinessService, functonLib);
                 for (int j = 0; j < dataEntities.Length; j++)
                 {
@@ -106,8 +106,8 @@ namespace IxbeNo.MFG.App.ConvertPlugIn
 
             if (!string.IsNullOrWhiteSpace(service.PushClassName))
             {
-                // Returns null when the type name cannot be resolved, and the caller then stops
-                // processing services.
+                // Returns null when the type name cannot be resolved, and the caller then skips
+                // this service.
                 Type type = TypesContainer.GetOrRegister(service.PushClassName);
                 if (type == null)
                 {
