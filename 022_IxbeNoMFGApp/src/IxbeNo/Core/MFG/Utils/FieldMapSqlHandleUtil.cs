@@ -136,8 +136,8 @@ namespace IxbeNo.Core.MFG.Utils
                 return _retDynamicProperty;
             }
             Entity entity = businessInfo.GetEntity(entityKey);
-            // These checks run before the null check on entity, so PkFieldName dereferences the
-            // entity and fails if the entity key is not found.
+            // These checks run before the entry key check; the PkFieldName check is skipped when
+            // the entity key is not found.
             if (StringUtils.EqualsIgnoreCase(fieldKey, businessInfo.GetForm().MasterPKFieldName))
             {
                 return businessInfo.GetForm().MasterIdDynamicProperty;
@@ -146,7 +146,7 @@ namespace IxbeNo.Core.MFG.Utils
             {
                 return businessInfo.GetForm().FormIdDynamicProperty;
             }
-            if (StringUtils.EqualsIgnoreCase(fieldKey, businessInfo.GetForm().PkFieldName))
+            if (entity != null && StringUtils.EqualsIgnoreCase(fieldKey, businessInfo.GetForm().PkFieldName))
             {
                 return entity.DynamicObjectType.PrimaryKey;
             }
@@ -361,10 +361,10 @@ namespace IxbeNo.Core.MFG.Utils
 
         /// <summary>
         /// The first branch matches a variable with a default such as [NAME, 0], [NAME, 'x'] or
-        /// [NAME, {ts'...'}]; the second matches a bare [NAME]. Both use a greedy .* so that two
-        /// variables on one line can be taken as a single match.
+        /// [NAME, {ts'...'}]; the second matches a bare [NAME]. Both stop at the closing bracket, so
+        /// two variables on one line are matched separately.
         /// </summary>
-        internal static string CST_Pattern_SQLVAR = $@"(\[[a-zA-Z].*{CST_Pattern_NullString}[,]{CST_Pattern_NullString}(()|([0-9]*)|(\'.*\')|({CST_Pattern_KsqlDateTime})){CST_Pattern_NullString}\])|(\[[a-zA-Z].*{CST_Pattern_NullString}\])";
+        internal static string CST_Pattern_SQLVAR = $@"(\[[a-zA-Z][^\[\],]*{CST_Pattern_NullString}[,]{CST_Pattern_NullString}(()|([0-9]*)|(\'[^\']*\')|({CST_Pattern_KsqlDateTime})){CST_Pattern_NullString}\])|(\[[a-zA-Z][^\[\]]*{CST_Pattern_NullString}\])";
         internal static Regex Regex_Pattern_SQLVAR = new Regex(CST_Pattern_SQLVAR, RegexOptions.IgnoreCase | RegexOptions.Multiline | RegexOptions.Compiled);
     }
 }
