@@ -281,9 +281,9 @@ namespace IxbeNo.MFG.App
             }
             else
             {
-                // Contains compares pkIds items with the string InterID, so only string pk values
-                // will match.
-                networks = networkCtrlResults.Where(o => pkIds.Contains(o.InterID)).ToList();
+                // pkIds items are compared with InterID by their string form, so pk values of any
+                // type will match.
+                networks = networkCtrlResults.Where(o => pkIds.Any(p => p != null && p.ToString().Equals(o.InterID))).ToList();
             }
             AppServiceContext.NetworkCtrlService.BatchCommitNetCtrl(ctx, networks);
         }
