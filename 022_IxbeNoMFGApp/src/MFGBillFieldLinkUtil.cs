@@ -460,7 +460,7 @@ namespace IxbeNo.MFG.App
                                     // read while the caller passes a single entry row.
                                     var value = getValueHandle(fieldDataObjectHandle(targetDataEntity));
                                     dpSource.SetValue(sourceDataEntity,
-                                        dpSource.Name == "Memo" ? value.ToString() : value);
+                                        dpSource.Name == "Memo" ? value?.ToString() : value);
                                     // For lot fields, the lot text is written as well as the lot
                                     // id. The text comes from the read side's lot text if it has
                                     // one, else from the Number of a referenced object, else it is
