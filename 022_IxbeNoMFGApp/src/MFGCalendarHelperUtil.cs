@@ -109,6 +109,7 @@ namespace IxbeNo.MFG.App
             if (lWorkCalId == 0) { return true; }
 
             CalendarCacheObject workCalCache = LoadCalendarCacheObject(ctx, lWorkCalId);
+            if (workCalCache == null) { return true; }
 
             DateTime maxDate = (DateTime)workCalCache.MaxDateRow["Day"];
             DateTime minDate = (DateTime)workCalCache.MinDateRow["Day"];
@@ -225,12 +226,12 @@ namespace IxbeNo.MFG.App
             if (lWorkCalId == 0)
             {
                 //没找到日历，这时候返回时间差
-                return (endDate - startDate).Days;
+                return (endDate - startDate).Days / 7;
             }
             CalendarCacheObject calCache = LoadCalendarCacheObject(ctx, lWorkCalId);
             if (calCache == null)
             {
-                return (endDate - startDate).Days;
+                return (endDate - startDate).Days / 7;
             }
             DynamicObject startWorkDayRow = null;
             DynamicObject endWorkDayRow = null;
@@ -264,12 +265,12 @@ namespace IxbeNo.MFG.App
             if (lWorkCalId == 0)
             {
                 //没找到日历，这时候返回时间差
-                return (endDate - startDate).Days;
+                return (endDate.Year - startDate.Year) * 12 + (endDate.Month - startDate.Month);
             }
             CalendarCacheObject calCache = LoadCalendarCacheObject(ctx, lWorkCalId);
             if (calCache == null)
             {
-                return (endDate - startDate).Days;
+                return (endDate.Year - startDate.Year) * 12 + (endDate.Month - startDate.Month);
             }
             DynamicObject startWorkDayRow = null;
             DynamicObject endWorkDayRow = null;
@@ -544,7 +545,7 @@ namespace IxbeNo.MFG.App
             // falls back to three days later.
             DateTime? defaultValue = dtBase.AddDays(lOffset);
             if (lWorkCalId == 0) { return dtBase.AddDays(lOffset); }
-            DateTime? dt = GetWorkDate(ctx, dtBase, lOffset, lWorkCalId, defaultValue, false);
+            DateTime? dt = GetWorkDate(ctx, dtBase, lOffset, lWorkCalId, defaultValue, bGetPreDay);
             // Convert.ToDateTime turns a null result into DateTime.MinValue instead of throwing.
             return Convert.ToDateTime(dt);
         }
