@@ -712,10 +712,10 @@ namespace IxbeNo.MFG.App
             foreach (var item in tableStorageCache)
             {
                 List<DynamicProperty> props = new List<DynamicProperty>();
-                // Extra properties are added again here on top of those already put in each list,
-                // so every table gets them ahead of the stored columns.
+                // Extra properties not already put in a table's list are added ahead of its stored
+                // columns, so every table gets them once.
                 if (extProperties != null)
-                    props.AddRange(extProperties);
+                    props.AddRange(extProperties.Except(item.Value));
                 props.AddRange(item.Value);
                 InternalCreateDynamicStorage(ctx, item.Key, bForceRecreated, props.ToArray());
             }
@@ -917,9 +917,9 @@ namespace IxbeNo.MFG.App
             sb.AppendFormat("if not exists(select top 1 1 from KSQL_USERTABLES where KSQL_TABNAME='{0}')", tableName);
             sb.AppendLine("begin");
             // The first " from " (any case) in the query gets "into table" inserted, turning the
-            // select into a select-into; every other " from ", such as one in a subquery, is also
-            // rewritten.
-            sb.AppendFormat("  {0} \r\n", Regex.Replace(sqlQuery, " from ", string.Format(" into {0} from ", tableName), RegexOptions.IgnoreCase));
+            // select into a select-into; every other " from ", such as one in a subquery, is left
+            // as it is.
+            sb.AppendFormat("  {0} \r\n", new Regex(" from ", RegexOptions.IgnoreCase).Replace(sqlQuery, string.Format(" into {0} from ", tableName), 1));
             sb.AppendLine("end");
             if (sb.Length > 0)
                 AppServiceContext.DBService.Execute(ctx, sb.ToString());
