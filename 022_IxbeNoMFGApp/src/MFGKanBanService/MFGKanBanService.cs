@@ -43,7 +43,7 @@ namespace IxbeNo.MFG.App.MFGKanBanService
                 //系统当前时间
                 DateTime nowDate = timeService.GetSystemDateTime(ctx);
                 //一周开始时间
-                DateTime startWeek = startDate.AddDays(1 - Convert.ToInt32(startDate.DayOfWeek.ToString("d")));
+                DateTime startWeek = startDate.AddDays(-((Convert.ToInt32(startDate.DayOfWeek.ToString("d")) + 6) % 7));
                 //一周结束时间
                 DateTime endWeek = startWeek.AddDays(6);
                 //月开始时间
@@ -229,6 +229,10 @@ namespace IxbeNo.MFG.App.MFGKanBanService
                     // DateTime.Compare is used for its sign: a later plan finish date gives a
                     // positive value, and an earlier one gives a negative value.
                     int CpValue = DateTime.Compare(fMoDeliveryDate, startDate);
+                    if (CpValue > 0)
+                    {
+                        CpValue = (int)Math.Ceiling((fMoDeliveryDate - startDate).TotalDays);
+                    }
                     if (CpValue >= 2)
                     {
                         dateValueFlag = 1;
