@@ -176,14 +176,14 @@ namespace IxbeNo.MFG.App
                 if (backFlushMode != "2")
                 {
                     // Main products are always flushed. Co-products (type > 1) are flushed only
-                    // when ISBACKFLUSH is set. Other types are skipped.
+                    // when FISBACKFLUSH is set. Other types are skipped.
                     if (seriesType == 1)//主产品
                     {
                         FlushItem item = new FlushItem(row.GetDynamicValue<long>("FID", 0), Convert.ToString(row.GetDynamicObjectItemValue<long>("FENTRYID", 0)), 0, "PRD_INSTOCK", moTypeId, 0, false);
 
                         param.FlushItems.Add(item);
                     }
-                    else if (seriesType > 1 && row.GetDynamicValue<bool>("ISBACKFLUSH", false))//联产品,且需倒冲
+                    else if (seriesType > 1 && row.GetDynamicValue<bool>("FISBACKFLUSH", false))//联产品,且需倒冲
                     {
                         FlushItem item = new FlushItem(row.GetDynamicObjectItemValue<long>("FID", 0), Convert.ToString(row.GetDynamicObjectItemValue<long>("FENTRYID", 0)), 0, "PRD_INSTOCK", moTypeId, 0, false);
 
