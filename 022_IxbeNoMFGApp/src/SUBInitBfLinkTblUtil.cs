@@ -273,7 +273,8 @@ namespace IxbeNo.MFG.App
             dtBLT.Columns.Add(column);
 
             // 目标单据的关系实例
-            List<DynamicObject> targetRows = sourceBillObjs.Where(w => w["FTTABLENAME"].ToString() == targetTable).Distinct().ToList();
+            List<DynamicObject> targetRows = sourceBillObjs.Where(w => w["FTTABLENAME"].ToString() == targetTable)
+                .GroupBy(g => Convert.ToInt64(g["FTID"])).Select(g => g.First()).ToList();
 
             #endregion
             #region 执行关联查询并将关联数据插入临时表
