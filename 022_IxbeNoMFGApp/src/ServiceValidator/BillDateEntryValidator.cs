@@ -164,7 +164,7 @@ namespace IxbeNo.MFG.App.ServiceValidator {
                     ownerCloseDate = KDTimeZone.MinSystemDateTime;
                 }
 
-                if (this.IsAcct(orgCloseDate) && validateParams.BillDate <= ownerCloseDate) {
+                if (this.IsAcct(ownerCloseDate) && validateParams.BillDate <= ownerCloseDate) {
                     validateResults.Add(new string[] { ResManager.LoadKDString("转出日期", "015064000029604", SubSystemType.MFG), string.Format(ResManager.LoadKDString("第{0}条分录转出日期要求大于货主的核算最后关账日期{1}", "015064000029606", SubSystemType.MFG),
                        validateParams.RowIndex, ownerCloseDate.ToShortDateString()) });
                 }
@@ -177,7 +177,7 @@ namespace IxbeNo.MFG.App.ServiceValidator {
                     parentOwnerCloseDate = KDTimeZone.MinSystemDateTime;
                 }
 
-                if (this.IsAcct(orgCloseDate) && validateParams.BillDate <= parentOwnerCloseDate) {
+                if (this.IsAcct(parentOwnerCloseDate) && validateParams.BillDate <= parentOwnerCloseDate) {
                     validateResults.Add(new string[] { ResManager.LoadKDString("转出日期", "015064000029604", SubSystemType.MFG), string.Format(ResManager.LoadKDString("第{0}条分录转出日期要求大于产品货主的核算最后关账日期{1}", "015064000029607", SubSystemType.MFG),
                    validateParams.RowIndex, parentOwnerCloseDate.ToShortDateString()) });
                 }
