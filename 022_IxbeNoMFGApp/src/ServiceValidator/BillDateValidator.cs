@@ -200,7 +200,7 @@ namespace IxbeNo.MFG.App.ServiceValidator
                 if (!validateParams.DicOwnerHSCloseDates.TryGetValue(validateParams.OwnerId, out hscloseDate))
                     hscloseDate = KDTimeZone.MinSystemDateTime;
 
-                if (IsAcct(stkCloseDate) && validateParams.BillDate <= hscloseDate)
+                if (IsAcct(hscloseDate) && validateParams.BillDate <= hscloseDate)
                 {
                     result.Add(new[] { ResManager.LoadKDString("单据日期", "015064000001285", SubSystemType.MFG), string.Format(ResManager.LoadKDString("第{0}条分录单据日期要求大于货主的核算最后关账日期{1}", "015064000018963", SubSystemType.MFG), validateParams.RowIndex, hscloseDate.ToShortDateString()) });
                 }
@@ -220,7 +220,7 @@ namespace IxbeNo.MFG.App.ServiceValidator
                 if (!validateParams.DicParentOwnerHSCloseDates.TryGetValue(validateParams.ParentOwnerId, out hscloseDate))
                     hscloseDate = KDTimeZone.MinSystemDateTime;
 
-                if (IsAcct(stkCloseDate) && validateParams.BillDate <= hscloseDate)
+                if (IsAcct(hscloseDate) && validateParams.BillDate <= hscloseDate)
                 {
                     result.Add(new[] { ResManager.LoadKDString("单据日期", "015064000001285", SubSystemType.MFG), string.Format(ResManager.LoadKDString("第{0}条分录单据日期要求大于产品货主的核算最后关账日期{1}", "015064000018964", SubSystemType.MFG), validateParams.RowIndex, hscloseDate.ToShortDateString()) });
                 }
