@@ -55,13 +55,23 @@ namespace IxbeNo.MFG.App.ServiceValidator
                 }
                 builder.Append(ObjectUtils.Object2String(dct["Right"]));
                 // The logic word is appended only after bill type rows and never after the last
-                // row, so a trailing and/or is not emitted.
-                if (i < jsonData.Count - 1 && StringUtils.EqualsIgnoreCase(billTypeField.Key, fieldName))
+                // bill type row, so a trailing and/or is not emitted.
+                if (StringUtils.EqualsIgnoreCase(billTypeField.Key, fieldName) && HasLaterField(jsonData, i, billTypeField.Key))
                 {
                     builder.Append(string.Format(" {0} ", ObjectUtils.Object2String(dct["Logic"])));
                 }
             }
             return RemoveKuoHao(builder.ToString());
+        }
+
+        private bool HasLaterField(JSONArray jsonData, int index, string key)
+        {
+            for (int j = index + 1; j < jsonData.Count; j++)
+            {
+                Dictionary<string, object> row = (Dictionary<string, object>)jsonData[j];
+                if (StringUtils.EqualsIgnoreCase(key, ObjectUtils.Object2String(row["FieldName"]))) return true;
+            }
+            return false;
         }
 
         /// <summary>
