@@ -346,9 +346,9 @@ namespace IxbeNo.MFG.App.ServiceValidator
                     // null, on or before the organisation's last close date, or on or after the
                     // day after the close date. Organisations are filtered through the temporary
                     // table from GetSqlWithCardinality, joined on the settlement's production
-                    // organisation, while FORGID returns the payable's settlement organisation.
+                    // organisation, which FORGID also returns.
                     strSql = string.Format(@"
-SELECT DISTINCT T0.FID, T0.FBILLNO,T0.FSETTLEORGID FORGID, TORG.FNUMBER,TORGL.FNAME 
+SELECT DISTINCT T0.FID, T0.FBILLNO,OP.FPRDORGID FORGID, TORG.FNUMBER,TORGL.FNAME 
 FROM T_AP_PAYABLE T0
 INNER JOIN T_AP_PAYABLEENTRY PAY ON PAY.FID = T0.FID
 INNER JOIN T_AP_PAYABLE_LK PAYL ON PAYL.FENTRYID = PAY.FENTRYID AND PAYL.FSTABLENAME = 'T_SFC_OPERPROCBALANCEENTRY'
@@ -373,7 +373,7 @@ AND (T0.FCREATEDATE IS NULL OR (T1.FCLOSEDATE IS NOT NULL AND T0.FCREATEDATE <= 
                     // The owner branch has no lower close-date bound. A payable is reported only
                     // when it has no date or is dated on or after the day after the close date.
                     strSql = string.Format(@"
-SELECT DISTINCT T1.FID, T1.FBILLNO,T1.FSETTLEORGID FORGID, TORG.FNUMBER,TORGL.FNAME  
+SELECT DISTINCT T1.FID, T1.FBILLNO,OP.FPRDORGID FORGID, TORG.FNUMBER,TORGL.FNAME  
 FROM T_AP_PAYABLE T1 
 INNER JOIN T_AP_PAYABLEENTRY PAY ON PAY.FID = T1.FID
 INNER JOIN T_AP_PAYABLE_LK PAYL ON PAYL.FENTRYID = PAY.FENTRYID AND PAYL.FSTABLENAME = 'T_SFC_OPERPROCBALANCEENTRY'
