@@ -118,8 +118,8 @@ namespace IxbeNo.MFG.App.ServiceValidator
                     accountValidatorResult.OperateSuccess = false;
                     accountValidatorResult.StockOrgID = Convert.ToInt64(dr["FORGID"]);
                     // The arguments follow the order of the template placeholders: organization
-                    // name, then document type name, then bill number.
-                    string validErrorMsg = string.Format(isCallByOwner ? typeTemp1 : typeTemp2, dr["FNAME"], typeName, dr["FBILLNO"]);
+                    // number, then organization name, then document type name.
+                    string validErrorMsg = string.Format(isCallByOwner ? typeTemp1 : typeTemp2, dr["FNUMBER"], dr["FNAME"], typeName);
                     if (accountValidatorResult.IgnoErrInfo == null)
                         accountValidatorResult.IgnoErrInfo = new List<OperateErrorInfo>();
                     accountValidatorResult.IgnoErrInfo.Add(new OperateErrorInfo()
