@@ -105,12 +105,12 @@ namespace IxbeNo.MFG.App.ServiceValidator
             var _commonSvc = AppServiceContext.GetMFGService<ICommonService>();
             foreach (ExtendedDataEntity dataEntity in dataEntities)
             {
-                // For these two forms, the first row with zero or negative base actual quantity
-                // ends the whole loop through "break", so later rows are not checked either.
+                // For these two forms, a row with zero or negative base actual quantity
+                // is skipped, and later rows are still checked.
                 if (CurForm.Id.EqualsIgnoreCase("PRD_FeedMtrl") && dataEntity.DataEntity.GetDynamicObjectItemValue<decimal>("BaseActualQty", 0.0M) <= 0.0M
                   || CurForm.Id.EqualsIgnoreCase("SUB_FEEDMTRL") && dataEntity.DataEntity.GetDynamicObjectItemValue<decimal>("BaseActualQty", 0.0M) <= 0.0M)
                 {
-                    break;
+                    continue;
                 }
 
                 var srcMtrlDy = (DynamicObject)dataEntity[MaterialName];
