@@ -19,7 +19,7 @@ namespace IxbeNo.MFG.App.ServiceValidator
 		/// <summary>
 		/// 主生产组织实体键
 		/// </summary>
-		string _ormMainOrgId = "StockPrdId_Id";
+		string _ormMainOrgId = "StockPrdId";
 
 		/// <summary>
 		/// 主生产组织实体键
