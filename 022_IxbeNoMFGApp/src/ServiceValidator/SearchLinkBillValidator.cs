@@ -172,11 +172,11 @@ namespace IxbeNo.MFG.App.ServiceValidator
                 return string.Empty;
             }
             StringBuilder sbSQL = new StringBuilder();
-            // Only the first link entity of each form is used. Note that srcLinkEntity is
-            // dereferenced without a null check.
+            // Only the first link entity of each form is used. When the source form has no link
+            // entity, srcEnt stays null.
             LinkEntity targetLinkEntity = rule.TargetFormMetadata.BusinessInfo.GetForm().LinkSet.LinkEntitys.FirstOrDefault();
             LinkEntity srcLinkEntity = rule.SourceFormMetadata.BusinessInfo.GetForm().LinkSet.LinkEntitys.FirstOrDefault();
-            Entity srcEnt = rule.SourceFormMetadata.BusinessInfo.GetEntity(srcLinkEntity.ParentEntityKey);
+            Entity srcEnt = srcLinkEntity == null ? null : rule.SourceFormMetadata.BusinessInfo.GetEntity(srcLinkEntity.ParentEntityKey);
             if (targetLinkEntity != null
                && !string.IsNullOrWhiteSpace(targetLinkEntity.ParentEntityKey)
                && !string.IsNullOrWhiteSpace(targetLinkEntity.TableName))
