@@ -52,12 +52,12 @@ namespace IxbeNo.MFG.App.ServiceValidator
             {
                 // The filter is lazy: it is run again by both IsEmpty and the Select below, which
                 // reloads the model's head object each time. The entries kept are the ones where
-                // the expression evaluates true.
+                // the expression does not evaluate true.
                 var filterValidateEntity = billData.Where(w =>
                 {
                     model.DataObject = DynamicFormModelHelper.GetHeadDataObject(w.DataEntity);
                     bool isSuccess = ConditionParser.VerifyExpression(model, w.DataEntity,this.EntityKey,this.ValidateExpressionStr, validateContext.FunctionLib);
-                    return isSuccess;
+                    return !isSuccess;
                 });
                 if (!ListUtils.IsEmpty<ExtendedDataEntity>(filterValidateEntity))
                 {
