@@ -60,9 +60,9 @@ namespace IxbeNo.MFG.App.SqlMetaImpl.SqlCommon
             this.MasterTable = new SqlTableItem() { Name = TableName, AliasName = "u1", IsMasterTable = true, };
             this.LinkTables.Clear();
             this.LinkTables.Add(new SqlTableItem() { Name = "T_BD_MATERIAL", AliasName = "t0", IsMasterTable = true, });
-            // The join condition uses MaterialFieldName on the material table, t0, so that column
-            // name must also exist in T_BD_MATERIAL. Materials with no production row are skipped.
-            this.LinkTables.Add(new SqlTableItem() { Name = "T_BD_MATERIALPRODUCE", AliasName = "t1", IsMasterTable = false, JoinTypeString = "inner join", JoinOnString = string.Format("on t0.{0}=t1.FMaterialId", MaterialFieldName) });
+            // The join condition matches the material table, t0, on its material ID.
+            // Materials with no production row are skipped.
+            this.LinkTables.Add(new SqlTableItem() { Name = "T_BD_MATERIALPRODUCE", AliasName = "t1", IsMasterTable = false, JoinTypeString = "inner join", JoinOnString = "on t0.FMaterialId=t1.FMaterialId" });
             // Only a department-level mapping counts here: work centre, resource and device must
             // all be empty. An organisation-level mapping also needs the department to be empty.
             this.LinkTables.Add(new SqlTableItem() { Name = "T_ENG_WORKCALMAP", AliasName = "v1", IsMasterTable = false, JoinTypeString = "left join", JoinOnString = string.Format("on v1.FDeptId>0 and v1.FDeptId=t1.FWorkShopId and isnull(v1.FWorkCenterId,0)=0 and isnull(v1.FResId,0)=0 and isnull(v1.FDeviceId,0)=0 ") });
