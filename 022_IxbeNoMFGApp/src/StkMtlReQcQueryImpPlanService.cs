@@ -143,8 +143,8 @@ namespace IxbeNo.MFG.App
             }
 
             string schemeName = schemeTuple.Item2;
-            // Item2 of the scheme tuple is what is passed on as the scheme to load.
-            FilterParameter filterParam = this.GetDefaultcheme(ctx, "QM_StkMtlReinspExpirQueryFilter", schemeName);
+            // The saved scheme id is what is passed on as the scheme to load.
+            FilterParameter filterParam = this.GetDefaultcheme(ctx, "QM_StkMtlReinspExpirQueryFilter", schemeId);
             StkMtlReinspExpirQueryOption queryOption = this.InitQueryOption(filterParam);
 
             InventoryQueryOption operOption = new InventoryQueryOption();
