@@ -466,7 +466,7 @@ namespace IxbeNo.MFG.App.Util
                 }
 
                 //入库上下浮动单位用量
-                decimal fChange = ((fNewUnitQtyLimitH - fNewUnitQty) * 100) / fNewUnitQty;
+                decimal fChange = fNewUnitQty == 0 ? 0 : ((fNewUnitQtyLimitH - fNewUnitQty) * 100) / fNewUnitQty;
                 //完工入库附产品的入库上限（基本单位）
                 modelProxy.SetValue("FBaseStockInLimitH", fBaseStockInLimitH, k);
                 //完工入库附产品的入库下限（基本单位）
