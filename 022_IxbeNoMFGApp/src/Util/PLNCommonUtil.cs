@@ -84,9 +84,9 @@ namespace IxbeNo.MFG.App.Util
             foreach (var cp in dtNewData.Properties.GetComplexProperties(onlyDbProperty))
             {
                 IDataEntityProperty dpOldProperty = null;
-                TryGetOldProperty(cp, dtOldData, out dpOldProperty);
-                // TryGetOldProperty's result is ignored here, so a complex property that exists
-                // only on the target type leaves dpOldProperty null and this call throws.
+                if (!TryGetOldProperty(cp, dtOldData, out dpOldProperty)) continue;
+                // A complex property that exists only on the target type is skipped, since
+                // dpOldProperty would be null there.
                 IDataEntityBase oldComplexPropValue = dpOldProperty.GetValue(dataEntity) as IDataEntityBase;
 
                 if (oldComplexPropValue != null)
@@ -120,9 +120,9 @@ namespace IxbeNo.MFG.App.Util
             foreach (var cp in dtNewData.Properties.GetCollectionProperties(onlyDbProperty))
             {
                 IDataEntityProperty dpOldProperty = null;
-                TryGetOldProperty(cp, dtOldData, out dpOldProperty);
-                // As with complex properties, a collection missing on the source type makes
-                // dpOldProperty null and this call throws.
+                if (!TryGetOldProperty(cp, dtOldData, out dpOldProperty)) continue;
+                // As with complex properties, a collection missing on the source type is
+                // skipped.
                 object oldValue = dpOldProperty.GetValue(dataEntity);
                 if (oldValue != null)
                 {
@@ -175,7 +175,7 @@ namespace IxbeNo.MFG.App.Util
         {
             dpOldProperty = null;
             // Returns false and sets the out value to null when either argument is null or the
-            // name is not found; callers rely on the null rather than the return value.
+            // name is not found; simple-property callers rely on the null rather than the return value.
             return dtOldData != null && dp != null && dtOldData.Properties.TryGetValue(dp.Name, out dpOldProperty);
         }
 
@@ -235,7 +235,7 @@ namespace IxbeNo.MFG.App.Util
             foreach (var cp in dtNewData.Properties.GetComplexProperties(onlyDbProperty))
             {
                 IDataEntityProperty dpOldProperty = null;
-                TryGetOldProperty(cp, dtOldData, out dpOldProperty);
+                if (!TryGetOldProperty(cp, dtOldData, out dpOldProperty)) continue;
                 IDataEntityBase oldComplexPropValue = dpOldProperty.GetValue(dataEntity) as IDataEntityBase;
 
                 if (oldComplexPropValue != null)
@@ -264,7 +264,7 @@ namespace IxbeNo.MFG.App.Util
             foreach (var cp in dtNewData.Properties.GetCollectionProperties(onlyDbProperty))
             {
                 IDataEntityProperty dpOldProperty = null;
-                TryGetOldProperty(cp, dtOldData, out dpOldProperty);
+                if (!TryGetOldProperty(cp, dtOldData, out dpOldProperty)) continue;
                 object oldValue = dpOldProperty.GetValue(dataEntity);
                 if (oldValue != null)
                 {
