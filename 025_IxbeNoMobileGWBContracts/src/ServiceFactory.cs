@@ -25,8 +25,8 @@ namespace IxbeNo.Mobile.GWB.Contracts
             {
                 RegisterService();
             }
-            // Resolves from a fresh, empty container rather than _mapServer, with an empty url.
-            return new ServicesContainer().GetService<T>(typeof(T).AssemblyQualifiedName, "");
+            // Resolves from _mapServer with an empty url.
+            return _mapServer.GetService<T>(typeof(T).AssemblyQualifiedName, "");
         }
 
         /// <summary>
@@ -39,8 +39,7 @@ namespace IxbeNo.Mobile.GWB.Contracts
             {
                 throw new Exception("{ctx == null}");
             }
-            // notRegistered is never set to false, so every call rebuilds the container and
-            // discards earlier registrations.
+            // The container is built once, on the first call.
             if (notRegistered)
             {
                 RegisterService();
@@ -63,11 +62,13 @@ namespace IxbeNo.Mobile.GWB.Contracts
 
         public static void RegisterService()
         {
-            _mapServer = new ServicesContainer();
+            var container = new ServicesContainer();
 
             // Maps the contract's assembly-qualified name to the implementation type named as a
             // string, resolved only at lookup.
-            if (notRegistered) _mapServer.Add(typeof(ILightForgaldeRo).AssemblyQualifiedName, "IxbeNo.Mobile.GWB.App.Core.LightForgaldeRo,IxbeNo.Mobile.GWB.App.Core");
+            container.Add(typeof(ILightForgaldeRo).AssemblyQualifiedName, "IxbeNo.Mobile.GWB.App.Core.LightForgaldeRo,IxbeNo.Mobile.GWB.App.Core");
+            _mapServer = container;
+            notRegistered = false;
         }
 
         public static ILightForgaldeRo GetLiveService(Context ctx)
