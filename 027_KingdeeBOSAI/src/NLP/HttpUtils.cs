@@ -115,6 +115,7 @@ namespace Kingdee.BOS.AI.NLP
 			if (!allowAutoRedirect && (int)response.StatusCode > 299 && (int)response.StatusCode <= 399)
 			{
 				String movedUrl = response.Headers["Location"];
+				response.Close();
 				return PostData(data, movedUrl, allowAutoRedirect, contentType, timeout);
 			}
 			responseStream = response.GetResponseStream();
