@@ -100,9 +100,9 @@ namespace Kingdee.BOS.AI.NLP
             // overrides an old one of the same name, ignoring case.
             if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(uri.Query))
             {
-                // Cuts at the first place the query text appears in url, so everything before
+                // Cuts at the first "?" in url, so everything before
                 // "?a=1" is kept as the path.
-                var path = url.Substring(0, url.IndexOf(uri.Query));
+                var path = url.Substring(0, url.IndexOf('?'));
                 var query = CombileQueryString(new string[] { uri.Query, GetQueryString(urlKvrs) });
                 return string.Format("{0}?{1}", path, query);
             }
@@ -132,7 +132,7 @@ namespace Kingdee.BOS.AI.NLP
             {
                 foreach (var url in querys)
                 {
-                    var kvrs = ParseQueryString(url);
+                    var kvrs = ParseQueryString(url, encoding: null, isEncoded: false);
                     if (kvrs != null)
                     {
                         foreach (var key in kvrs.AllKeys)
@@ -229,12 +229,12 @@ namespace Kingdee.BOS.AI.NLP
                 //判断是否UTF-8编码
                 Encoding utf8 = Encoding.UTF8;
                 //UrlDeCode解码后的编
-                var tempStr = HttpUtility.UrlDecode(str.ToUpper(), utf8);
+                var tempStr = HttpUtility.UrlDecode(str, utf8);
                 //重新编码后与原始的str比较
                 var code = HttpUtility.UrlEncode(tempStr, utf8).ToUpper();
                 // With no encoding given, the text is taken as UTF-8 only when decoding and
                 // re-encoding it round-trips to the same text; otherwise GB2312 is used.
-                if (str == code)
+                if (string.Equals(str, code, StringComparison.OrdinalIgnoreCase))
                 {
                     encoding = Encoding.UTF8;
                 }
