@@ -26,8 +26,8 @@ namespace Kingdee.BOS.AI.DataSecurity
         }
 
         /// <summary>
-        /// Pairs are kept in the order names first appear, and both directions replace in that
-        /// order.
+        /// Pairs are kept in the order names first appear; Done replaces in that order, Undo
+        /// replaces longer pseudonyms first.
         /// </summary>
         private List<PseudonymInfo> _lstPseudonymInfos;
 
@@ -249,10 +249,10 @@ namespace Kingdee.BOS.AI.DataSecurity
         private string Undo(string input)
         {
             StringBuilder builder = new StringBuilder(input);
-            foreach (PseudonymInfo info in _lstPseudonymInfos)
+            foreach (PseudonymInfo info in _lstPseudonymInfos.OrderByDescending(p => p.PseudonymName.Length))
             {
-                // Pseudonyms are replaced in the same list order. Example: "User0 met User1"
-                // becomes "Alice met Bob".
+                // Longer pseudonyms are replaced first, so "User1" never matches inside "User10".
+                // Example: "User0 met User1" becomes "Alice met Bob".
                 builder.Replace(info.PseudonymName, info.OriginalName);
             }
 
