@@ -115,9 +115,10 @@ namespace Kingdee.BOS.AssemblyExtend
         {
             // Ticks do nothing while no handler is set, for example after the single-argument
             // constructor.
-            if (this._assemblLoadHandler != null)
+            IAssemblLoadHandler handler = this._assemblLoadHandler;
+            if (handler != null)
             {
-                this._assemblLoadHandler.DoLoad();
+                handler.DoLoad();
             }
         }
         #endregion
