@@ -68,6 +68,11 @@ namespace Kingdee.BOS.AssemblyExtend
                 return false;
             }
 
+            AssemblyName name = assembly.GetName();
+            if (name != null && !string.IsNullOrEmpty(name.Name))
+            {
+                return this.Exists(name.Name);
+            }
             return this.Exists(assembly.FullName);
         }
 
