@@ -97,7 +97,7 @@ namespace Kingdee.BOS.AssemblyExtend
                 return false;
             }
 
-            return this.Exists(assembly.FullName);
+            return this.Exists(assembly.FullName) || _assemblys.Values.Contains(assembly);
         }
 
         /// <summary>
