@@ -109,7 +109,7 @@ namespace Kingdee.BOS.AssemblyExtend
             try
             {
                 // Every dll already in the folder is stamped now, so the first tick loads all of
-                // them. That tick comes 500 ms later, which is within the one-minute window.
+                // them. That tick comes 500 ms later.
                 string[] dllFiles = Directory.GetFiles(dllPath, "*.dll");
                 if (dllFiles!=null)
                 {
@@ -176,15 +176,16 @@ namespace Kingdee.BOS.AssemblyExtend
                 {
                     Directory.CreateDirectory(_loadPath);
                 }
-                // Only files stamped within the last minute are loaded. For example, with a
-                // 3-minute period, a change seen 90 seconds before the tick is dropped by the
-                // Clear below and never loaded.
-                List<string> dlls = (from r in this._dllLastWriteTimes
-                                         where r.Value>DateTime.Now.AddMinutes(-1)
+                // Every file stamped since the last load is loaded, whatever the period.
+                List<KeyValuePair<string, DateTime>> snapshot = this._dllLastWriteTimes.ToList();
+                List<string> dlls = (from r in snapshot
                                         select r.Key).ToList();
-                // The map is emptied after the snapshot, so each recorded change is loaded at most
-                // once.
-                this._dllLastWriteTimes.Clear();
+                // Only the snapshotted entries are removed, so each recorded change is loaded at
+                // most once and a change recorded after the snapshot waits for the next tick.
+                foreach (var pair in snapshot)
+                {
+                    ((ICollection<KeyValuePair<string, DateTime>>)this._dllLastWriteTimes).Remove(pair);
+                }
                 foreach (var item in dlls)
                 {
                     try
