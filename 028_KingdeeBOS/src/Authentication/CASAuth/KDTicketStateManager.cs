@@ -482,6 +482,10 @@ namespace Kingdee.BOS.Authentication.CasAuth
         private KDCasState UpdateSignedData(HttpRequest req)
         {
             KDCasState state = Default.GetState(req);
+            if (state == null)
+            {
+                _states.TryGetValue(KDCasUtils.GetReqIsoKey(req) ?? string.Empty, out state);
+            }
 
             // The ticket is validated against the CAS server here. Whatever the outcome, the
             // state's user name, tenant, message and IsSuccess are overwritten below.
