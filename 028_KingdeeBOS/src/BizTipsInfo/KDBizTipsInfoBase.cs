@@ -113,6 +113,8 @@ namespace Kingdee.BOS.BizTipsInfo
         public KDBizTipsInfoBase(string message, string description)
         {
             TipsLevel = KDStackTraceLevel.Biz;
+            IsShowDetail = true;
+            MsgInnerInfos = new List<Kingdee.BOS.DataEntity.MsgInnerInfo>();
             ExceptionInfo = new ExceptionInfo();
             MsgType = KDMesType.Normal;
             MsgButtons = KDMesButtons.Ok;
@@ -137,11 +139,12 @@ namespace Kingdee.BOS.BizTipsInfo
         /// <summary>
         /// The keys sort as 0001 to 0005, then "5000 spliter", then 5001 to 5009, so the numeric
         /// prefix fixes the replacement order. The bracket and quote patterns exclude braces, so an
-        /// existing {n} is never captured again. Concurrent first calls only rewrite the same
-        /// entries.
+        /// existing {n} is never captured again. Concurrent first calls wait until all entries
+        /// are added.
         /// </summary>
         private static void InitArgMatchs()
         {
+            lock (_msgVars_Machs)
             if (_msgVars_Machs.IsEmpty)
             {
                 //0001  双引号_汉字 "
