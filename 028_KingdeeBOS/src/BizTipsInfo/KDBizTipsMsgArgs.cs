@@ -525,8 +525,8 @@ namespace Kingdee.BOS.BizTipsInfo
             foreach (string key in (IEnumerable<string>)_innerKeys)
                 result = ReplaceParameter(result, key, "");
 
-            // hh is a 12-hour clock with no AM/PM, so 14:05:09 renders as 02:05:09.
-            result = ReplaceParameter(result, "DateTime", DateTime.Now.ToString(@"yyyy-MM-dd hh:mm:ss"));
+            // HH is a 24-hour clock, so 14:05:09 renders as 14:05:09.
+            result = ReplaceParameter(result, "DateTime", DateTime.Now.ToString(@"yyyy-MM-dd HH:mm:ss"));
 
             result = this.FillContextIn(result);
 
