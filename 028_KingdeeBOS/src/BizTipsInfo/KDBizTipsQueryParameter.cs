@@ -25,14 +25,16 @@ namespace Kingdee.BOS.BizTipsInfo
         }
 
         /// <summary>
-        /// Chains to this class's parameterless constructor, so the UnhitUploadType and ModifyDate
-        /// defaults also apply.
+        /// Applies the same UnhitUploadType and ModifyDate defaults as the parameterless constructor,
+        /// using the given context.
         /// </summary>
         public KDBizTipsQueryParameter(bool isAll, Context ctx)
-            : this()
+            : base()
         {
+            this.UnhitUploadType = -1;
             this.IsAll = isAll;
             this.AppContext = ctx;
+            this.ModifyDate = KDBizTipsManager.GetInstance(this.AppContext).GetLastModifyDate();
         }
 
         /// <summary>
