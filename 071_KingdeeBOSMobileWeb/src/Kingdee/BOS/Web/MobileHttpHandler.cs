@@ -14,8 +14,7 @@ using Kingdee.BOS.BusinessEntity;
 namespace Kingdee.BOS.Web
 {
    /// <summary>
-   /// The handler is reused across requests, yet each call stores the request in a shared field, so
-   /// concurrent calls overwrite one another's value.
+   /// Each call stores the request in a field, so the handler is not reused across requests.
    /// </summary>
    public class MobileHttpHandler : IHttpHandler, IRequiresSessionState
     {
@@ -23,7 +22,7 @@ namespace Kingdee.BOS.Web
 
         public bool IsReusable
         {
-            get { return true; }
+            get { return false; }
         }
 
         /// <summary>
