@@ -230,7 +230,7 @@ namespace IxbeNo.MFG.PLN.App.Core.WriteOff.GetBillScopePolicy.DataPolicy
         // KSQL 标准日期格式
         internal static string CST_Pattern_KsqlDateTime = string.Format(@"{{ts'[\d]{{4}}-[\d]{{1,2}}-[\d]{{1,2}}{0}[0-9]{{2}}:[0-9]{{2}}:[0-9]{{2}}'}}", CST_Pattern_NullString);
         // 参数化方案定义的sql变量格式
-        internal static string CST_Pattern_SQLVAR = string.Format(@"(\[[a-zA-Z].*{0}[,]{0}(()|([0-9]*)|(\'.*\')|({1})){0}\])|(\[[a-zA-Z].*{0}\])", CST_Pattern_NullString, CST_Pattern_KsqlDateTime);
+        internal static string CST_Pattern_SQLVAR = string.Format(@"(\[[a-zA-Z][^\[\],]*{0}[,]{0}(()|([0-9]*)|(\'[^\']*\')|({1})){0}\])|(\[[a-zA-Z][^\[\]]*{0}\])", CST_Pattern_NullString, CST_Pattern_KsqlDateTime);
         // SQL变量表达式静态正则对象
         internal static Regex Regex_Pattern_SQLVAR = new Regex(CST_Pattern_SQLVAR, RegexOptions.IgnoreCase | RegexOptions.Multiline | RegexOptions.Compiled);
         // 纯字段名格式，至少有一个以 '[' 开始并以 ']' 结尾，所以表时不能使用参数化方案变量
