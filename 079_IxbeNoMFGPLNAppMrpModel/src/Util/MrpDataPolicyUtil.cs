@@ -213,7 +213,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.Util
         // 匹配正则表达式 - 日期；形如[###]，###中的内容指示返回值
         internal static string CST_Pattern_KsqlDateTime = string.Format(@"{{ts'[\d]{{4}}-[\d]{{1,2}}-[\d]{{1,2}}{0}[0-9]{{2}}:[0-9]{{2}}:[0-9]{{2}}'}}", CST_Pattern_NullString);
         // 匹配正则表达式 - 变量；形如[###, ===]，表达知###对===的引用
-        internal static string CST_Pattern_SQLVAR = string.Format(@"(\[[a-zA-Z].*{0}[,]{0}(()|([0-9]*)|(\'.*\')|({1})){0}\])|(\[[a-zA-Z].*{0}\])", CST_Pattern_NullString, CST_Pattern_KsqlDateTime);
+        internal static string CST_Pattern_SQLVAR = string.Format(@"(\[[a-zA-Z][^\[\],]*{0}[,]{0}(()|([0-9]*)|(\'[^\']*\')|({1})){0}\])|(\[[a-zA-Z][^\[\]]*{0}\])", CST_Pattern_NullString, CST_Pattern_KsqlDateTime);
         internal static Regex Regex_Pattern_SQLVAR = new Regex(CST_Pattern_SQLVAR, RegexOptions.Multiline | RegexOptions.IgnoreCase | RegexOptions.Compiled);
         internal static string CST_Pattern_NormalFieldName = string.Format(@"{0}[a-zA-Z]\w*{0}", CST_Pattern_NullString);
 
@@ -860,10 +860,8 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.Util
                 {
                     rValue = businessInfo.GetForm().FormIdDynamicProperty;
                 }
-                else if (StringUtils.EqualsIgnoreCase(fieldKey, businessInfo.GetForm().PkFieldName))
+                else if (entity != null && StringUtils.EqualsIgnoreCase(fieldKey, businessInfo.GetForm().PkFieldName))
                 {
-                    // This branch reads entity without a null check, so a header primary-key match
-                    // needs entityKey to resolve to an entity.
                     rValue = entity.DynamicObjectType.PrimaryKey;
                 }
                 else if (entity != null && StringUtils.EqualsIgnoreCase(string.Format("{0}_{1}", entity.Key, entity.EntryPkFieldName), fieldKey))
