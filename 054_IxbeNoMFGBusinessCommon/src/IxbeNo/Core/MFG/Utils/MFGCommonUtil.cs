@@ -612,15 +612,14 @@ namespace IxbeNo.Core.MFG.Utils
         {
             List<NetworkCtrlResult> ctrlResults = null;
             // With no pkIds, every result is committed. Otherwise only results whose InterID is in
-            // pkIds are committed, compared with object Contains.
+            // pkIds are committed, compared by their string form.
             if (ListUtils.IsEmpty(pkIds))
             {
                 ctrlResults = networkCtrlResults;
             }
             else
             {
-                // InterID is a string, so pkIds must hold strings for any of them to match.
-                ctrlResults = networkCtrlResults.Where(o => pkIds.Contains(o.InterID)).ToList();
+                ctrlResults = networkCtrlResults.Where(o => pkIds.Any(id => Convert.ToString(id) == o.InterID)).ToList();
             }
             NetworkCtrlServiceHelper.BatchCommitNetCtrl(ctx, ctrlResults);
 
