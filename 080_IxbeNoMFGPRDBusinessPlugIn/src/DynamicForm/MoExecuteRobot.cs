@@ -299,7 +299,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 
                 //item为生产汇报单据
                 if (prdType > 1 &&
-                    item.GetDynamicValue<Boolean>("ISBACKFLUSH", false))
+                    item.GetDynamicValue<Boolean>("FISBACKFLUSH", false))
                 {
                     FlushItem flushItem = new FlushItem(item.GetDynamicObjectItemValue<long>("FID", 0L),
                         Convert.ToString(item.GetDynamicObjectItemValue<long>("FENTRYID", 0L)),
