@@ -97,9 +97,8 @@ namespace Kingdee.BOS.Workflow.Engine
                 value = new SysVariables(BOSContext);
                 return true;
             }
-            // EXIST is accepted here but tryGetFunctionValue has no branch for it, so it resolves
-            // to an empty string.
-            if (key == "AVG" || key == "EXIST"
+            // EXIST is accepted here only when a "BOS_" definition is registered for it.
+            if (key == "AVG"
                 || (PythonFuncDefines != null && PythonFuncDefines.ContainsKey("BOS_" + key)))
             {
                 value = tryGetFunctionValue(key);
