@@ -499,7 +499,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
             // An empty result or a result with no next activities marks the check as failed, which
             // skips the prompt below.
             if (string.IsNullOrWhiteSpace(assignRltId)
-                 || m_nextHandlerWapper.SpecifyNextDealWithList[assignRltId].NextActivitysList.Count == 0)
+                 || !m_nextHandlerWapper.SpecifyNextDealWithList.TryGetValue(assignRltId, out var nextDealWith) || nextDealWith.NextActivitysList.Count == 0)
             {
                 isSubmitCheckFailed = true;
             }
