@@ -517,10 +517,9 @@ namespace Kingdee.BOS.Workflow.PlugIns
         {
             bool isEnd = false;
             string assignResultId = GetAssignResult();
-            // No result, or a result with no next activities, counts as the end of the flow, so no
-            // next handler is required. The indexer throws if the result is not a key in
-            // SpecifyNextDealWithList.
-            if (string.IsNullOrWhiteSpace(assignResultId) || this.m_nextHandlerWapper.SpecifyNextDealWithList[assignResultId].NextActivitysList.Count == 0)
+            // No result, or a result with no next activities (or no entry in
+            // SpecifyNextDealWithList), counts as the end of the flow, so no next handler is required.
+            if (string.IsNullOrWhiteSpace(assignResultId) || !this.m_nextHandlerWapper.SpecifyNextDealWithList.TryGetValue(assignResultId, out var nextDealWith) || nextDealWith.NextActivitysList.Count == 0)
             {
                 isEnd = true;
             }
