@@ -231,7 +231,14 @@ namespace Kingdee.BOS.Workflow.PlugIns
                         }
                         PostId = Convert.ToInt32(postResult.ReturnData);
                         SubmitAssignment(submitParam, PostId);
+
+                        if (this.View.Session.TryGetValue("SubmitSuccess", out object postSuccess) && postSuccess != null && Convert.ToBoolean(postSuccess))
+                        {
+                            DealCallCantainer();
+                            DealCallBack();
+                        }
                     });
+                    return;
                 }
                 else
                 {
@@ -249,9 +256,8 @@ namespace Kingdee.BOS.Workflow.PlugIns
                 this.SubmitAssignment(submitParam, PostId);
             }
 
-            // The post dialog's callback runs after the user closes it, so this check sees only
-            // what is already in the session at this point. The screens are locked only when
-            // SubmitSuccess is stored as true.
+            // The post dialog's callback runs this check itself after its submit. The screens are
+            // locked only when SubmitSuccess is stored as true.
             if (this.View.Session.TryGetValue("SubmitSuccess", out object result1))
             {
                 if (result1 != null && Convert.ToBoolean(result1))
