@@ -7,6 +7,8 @@ using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
 using Kingdee.BOS.Core.List;
+using Kingdee.BOS.Core.List.PlugIn;
+using Kingdee.BOS.Core.List.PlugIn.Args;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Permission;
 using Kingdee.BOS.JSON;
@@ -105,6 +107,35 @@ namespace Enterprise.Tests
             viewPlugIns.FireAfterBarItemClick(new AfterBarItemClickEventArgs("", "", "tbAIDispositionAnalysis"));
             viewPlugIns.FireAfterBarItemClick(new AfterBarItemClickEventArgs("", "", "tbRefresh"));
             Assert.Equal(new[] { "permission 67356f4616bc74", "permission 67356f7016bc76", "Refresh" }, form.Calls);
+        }
+
+        /// <summary>
+        /// A condition's filter SQL with an ends-with test before a contains test becomes two separate tests, each
+        /// on its own field and text.
+        /// </summary>
+        [Fact]
+        public void AFilterWithEndsWithThenContainsBecomesTwoSeparateTests()
+        {
+            string expression = Kingdee.BOS.Workflow.PlugIns.Expression.ExpressionUtils.FilterSQLToExpression(
+                "FName Like N'%a' AND FNumber Like N'%b%'");
+
+            Assert.Equal("(FName <> null And FName[-len('a'):] = 'a') AND (FNumber <> null And FNumber.find('b') >= 0)", expression);
+        }
+
+        /// <summary>
+        /// The delegation rule list plug-in, created by class name: a user filter with OR stays whole, so the
+        /// template restriction holds for every row it lets through.
+        /// </summary>
+        [Fact]
+        public void TheDelegationRuleListKeepsTheTemplateRestrictionOnAnOrFilter()
+        {
+            AbstractListPlugIn plugIn = TypesContainer.CreateInstance<AbstractListPlugIn>(
+                "Kingdee.BOS.Workflow.PlugIns.Entrust.EntrustRuleListPlugIn, Kingdee.BOS.Workflow.PlugIns");
+            FilterArgs args = new FilterArgs { FilterString = "FCONSIGNER = 100 OR FCONSIGNEE = 100" };
+
+            plugIn.PrepareFilterParameter(args);
+
+            Assert.StartsWith(" (FCONSIGNER = 100 OR FCONSIGNEE = 100) and FTMPID in (", args.FilterString);
         }
     }
 
