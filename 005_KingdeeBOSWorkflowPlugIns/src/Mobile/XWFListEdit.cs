@@ -135,7 +135,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
                 // Shows FNumber up to its last underscore; for example, "PO001_3" shows as
                 // "PO001". A number with no underscore makes LastIndexOf return -1, and Substring
                 // then throws.
-                string fNumber = dyob["FNumber"] != null ? dyob["FNumber"].ToString().Substring(0, dyob["FNumber"].ToString().LastIndexOf('_')) : string.Empty;
+                string fNumber = dyob["FNumber"] != null ? dyob["FNumber"].ToString().Substring(0, dyob["FNumber"].ToString().LastIndexOf('_') < 0 ? dyob["FNumber"].ToString().Length : dyob["FNumber"].ToString().LastIndexOf('_')) : string.Empty;
                 string fContent = dyob["FContent"] != null ? dyob["FContent"].ToString() : string.Empty;
                 // A task with no previous result shows the localized "submitted" text.
                 string prevResult = dyob["FPreResultName"] != null ? dyob["FPreResultName"].ToString() : ResManager.LoadKDString("已提交","002406030037428",SubSystemType.WF);
@@ -189,7 +189,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
                 string fAssignId = dyob["FAssignId"] != null ? dyob["FAssignId"].ToString() : string.Empty;
                 string fObjectTypeIdName = dyob["FObjectTypeId_FName"] != null ? dyob["FObjectTypeId_FName"].ToString() : string.Empty;
                 string fCreateTime = dyob["FCreateTime"] != null ? Convert.ToDateTime(dyob["FCreateTime"]).ToString("yyyy-MM-dd") : string.Empty;
-                string fNumber = dyob["FNumber"] != null ? dyob["FNumber"].ToString().Substring(0, dyob["FNumber"].ToString().LastIndexOf('_')) : string.Empty;
+                string fNumber = dyob["FNumber"] != null ? dyob["FNumber"].ToString().Substring(0, dyob["FNumber"].ToString().LastIndexOf('_') < 0 ? dyob["FNumber"].ToString().Length : dyob["FNumber"].ToString().LastIndexOf('_')) : string.Empty;
                 string fContent = dyob["FContent"] != null ? dyob["FContent"].ToString() : string.Empty;
                 string fStatus = dyob["FStatus"] != null ? this.GetObjectStatusName(dyob["FStatus"]) : string.Empty;
                 string status = dyob["FStatus"] != null ? dyob["FStatus"].ToString() : "0";
@@ -264,7 +264,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
                 string fProcInstId = dyob["FProcInstId"] != null ? dyob["FProcInstId"].ToString() : string.Empty;
                 string fObjectTypeIdName = dyob["FObjectTypeId_FName"] != null ? dyob["FObjectTypeId_FName"].ToString() : string.Empty;
                 string fCreateTime = dyob["FProcInstCreateTime"] != null ? Convert.ToDateTime(dyob["FProcInstCreateTime"]).ToString("yyyy-MM-dd") : string.Empty;
-                string fNumber = dyob["FNumber"] != null ? dyob["FNumber"].ToString().Substring(0, dyob["FNumber"].ToString().LastIndexOf('_')) : string.Empty;
+                string fNumber = dyob["FNumber"] != null ? dyob["FNumber"].ToString().Substring(0, dyob["FNumber"].ToString().LastIndexOf('_') < 0 ? dyob["FNumber"].ToString().Length : dyob["FNumber"].ToString().LastIndexOf('_')) : string.Empty;
                 string fSummary = dyob["FSummary"] != null ? dyob["FSummary"].ToString() : string.Empty;
                 string fActivityName = dyob["FActivityName"] != null ? dyob["FActivityName"].ToString() : string.Empty;
                 string fReceivers = dyob["FReceiverNames"] != null ? dyob["FReceiverNames"].ToString() : string.Empty;
