@@ -1464,7 +1464,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
                     // Removes the last underscore and everything after it. A value such as "X_2"
                     // shows as "X". A value with no underscore makes LastIndexOf return -1, and
                     // Substring(0, -1) then throws.
-                    var num = entity["FNumber"] != null ? entity["FNumber"].ToString().Substring(0, entity["FNumber"].ToString().LastIndexOf('_')) : string.Empty;
+                    var num = entity["FNumber"] != null ? entity["FNumber"].ToString().Substring(0, entity["FNumber"].ToString().LastIndexOf('_') < 0 ? entity["FNumber"].ToString().Length : entity["FNumber"].ToString().LastIndexOf('_')) : string.Empty;
                     var date = entity["FCreateTime"] != null ? Convert.ToDateTime(entity["FCreateTime"]).ToString("yyyy-MM-dd") : string.Empty;
                     var title = string.Empty;
                     if (MessageShowParameter != null && MessageShowParameter.Item1)
