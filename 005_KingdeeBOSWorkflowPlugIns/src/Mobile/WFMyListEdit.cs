@@ -822,7 +822,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
             // The number shown is FNumber cut at its last underscore, so "ABC_1" is shown as
             // "ABC". This relies on FNumber holding at least one underscore whenever it is not
             // null.
-            var procNo = obj["FNumber"] != null ? obj["FNumber"].ToString().Substring(0, obj["FNumber"].ToString().LastIndexOf('_')) : String.Empty;
+            var procNo = obj["FNumber"] != null ? obj["FNumber"].ToString().Substring(0, obj["FNumber"].ToString().LastIndexOf('_') < 0 ? obj["FNumber"].ToString().Length : obj["FNumber"].ToString().LastIndexOf('_')) : String.Empty;
             var status = obj["FStatus"] != null ? GetObjectStatusName(obj["FStatus"]) : String.Empty;
             var statusNo = obj["FStatus"] != null ? obj["FStatus"].ToString() : "0";
             this.Model.SetValue("FMsgKeyMine", procInstId, rowIndex);//流程实例内码
