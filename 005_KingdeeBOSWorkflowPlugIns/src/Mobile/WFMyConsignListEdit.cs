@@ -552,7 +552,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
                     var objName = consign["FObjectTypeId_FName"] != null ? consign["FObjectTypeId_FName"].ToString() : string.Empty;
                     // FNumber is expected to hold an underscore: only the text before the last one
                     // is shown, so "PO001_2" is displayed as "PO001".
-                    var number = consign["FNumber"] != null ? consign["FNumber"].ToString().Substring(0, consign["FNumber"].ToString().LastIndexOf('_')) : string.Empty;
+                    var number = consign["FNumber"] != null ? consign["FNumber"].ToString().Substring(0, consign["FNumber"].ToString().LastIndexOf('_') < 0 ? consign["FNumber"].ToString().Length : consign["FNumber"].ToString().LastIndexOf('_')) : string.Empty;
                     var dateConsign = consign["FCreateTime"] != null ? Convert.ToDateTime(consign["FCreateTime"]).ToString("yyyy-MM-dd") : string.Empty;
                     string title = string.Empty;
                     // The title is placed above the content only when the message setting enables
