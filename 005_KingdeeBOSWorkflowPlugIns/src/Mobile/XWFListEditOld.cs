@@ -142,7 +142,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
                 string key = dynamicObject["FASSIGNID"] != null ? dynamicObject["FASSIGNID"].ToString() : string.Empty;
                 string name = dynamicObject["FObjectTypeId_FName"] != null ? dynamicObject["FObjectTypeId_FName"].ToString() : string.Empty;
                 // Keeps the text before the last underscore, e.g. "AB001_3" becomes "AB001".
-                string number = dynamicObject["FNumber"] != null ?(dynamicObject["FNumber"].ToString().Substring(0,dynamicObject["FNumber"].ToString().LastIndexOf('_'))) : string.Empty;
+                string number = dynamicObject["FNumber"] != null ?(dynamicObject["FNumber"].ToString().Substring(0, dynamicObject["FNumber"].ToString().LastIndexOf('_') < 0 ? dynamicObject["FNumber"].ToString().Length : dynamicObject["FNumber"].ToString().LastIndexOf('_'))) : string.Empty;
                 string time = dynamicObject["FCreateTime"] != null ? Convert.ToDateTime(dynamicObject["FCreateTime"]).ToString("yyyy-MM-dd") : string.Empty;
                 string title = dynamicObject["FTitle"] != null ? dynamicObject["FTitle"].ToString() : string.Empty;
                 // A task with no previous result shows the localized "submitted" text instead of
@@ -199,7 +199,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
                 string user = dynamicObject["FOriginatorId"] != null ? dynamicObject["FOriginatorId"].ToString() : string.Empty;
                 string key = dynamicObject["FAssignId"] != null ? dynamicObject["FAssignId"].ToString() : string.Empty;
                 string name = dynamicObject["FObjectTypeId_FName"] != null ? dynamicObject["FObjectTypeId_FName"].ToString() : string.Empty;
-                string number = dynamicObject["FNumber"] != null ? (dynamicObject["FNumber"].ToString().Substring(0, dynamicObject["FNumber"].ToString().LastIndexOf('_'))) : string.Empty;
+                string number = dynamicObject["FNumber"] != null ? (dynamicObject["FNumber"].ToString().Substring(0, dynamicObject["FNumber"].ToString().LastIndexOf('_') < 0 ? dynamicObject["FNumber"].ToString().Length : dynamicObject["FNumber"].ToString().LastIndexOf('_'))) : string.Empty;
                 string time = dynamicObject["FCreateTime"] != null ? Convert.ToDateTime(dynamicObject["FCreateTime"]).ToString("yyyy-MM-dd") : string.Empty;
                 string title = dynamicObject["FTitle"] != null ? dynamicObject["FTitle"].ToString() : string.Empty;
                 string status = dynamicObject["FStatus"] != null ? GetObjectStatusName(dynamicObject["FStatus"]) : string.Empty;
@@ -273,7 +273,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
                 string user = dynamicObject["FOriginatorId"] != null ? dynamicObject["FOriginatorId"].ToString() : string.Empty;
                 string key = dynamicObject["FProcInstId"] != null ? dynamicObject["FProcInstId"].ToString() : string.Empty;
                 string name = dynamicObject["FObjectTypeId_FName"] != null ? dynamicObject["FObjectTypeId_FName"].ToString() : string.Empty;
-                string number = dynamicObject["FNumber"] != null ? (dynamicObject["FNumber"].ToString().Substring(0, dynamicObject["FNumber"].ToString().LastIndexOf('_'))) : string.Empty;
+                string number = dynamicObject["FNumber"] != null ? (dynamicObject["FNumber"].ToString().Substring(0, dynamicObject["FNumber"].ToString().LastIndexOf('_') < 0 ? dynamicObject["FNumber"].ToString().Length : dynamicObject["FNumber"].ToString().LastIndexOf('_'))) : string.Empty;
                 string time = dynamicObject["FProcInstCreateTime"] != null ? Convert.ToDateTime(dynamicObject["FProcInstCreateTime"]).ToString("yyyy-MM-dd") : string.Empty;
                 string title = dynamicObject["FSummary"] != null ? dynamicObject["FSummary"].ToString() : string.Empty;
                 string status = dynamicObject["FStatus"] != null ? GetObjectStatusName(dynamicObject["FStatus"]) : string.Empty;
