@@ -125,6 +125,8 @@ namespace Kingdee.BOS.Workflow.PlugIns.ParticipantMember
                 string bdFormId = string.Empty;
                 ParticipantType designContextItemParticipantType = this._flowDesignContextData.GetDesignContextItemParticipantType(str1, out bdFormId);
                 DynamicObject dynamicObject1 = dynamicObject["FAssistantReportType"] as DynamicObject;
+                if (dynamicObject1 == null)
+                    continue;
                 string str2 = Convert.ToString(dynamicObject1[field1.NameProperty.PropertyName]);
                 ReferenceLatitude referenceLatitude = (ReferenceLatitude)Convert.ToInt32(dynamicObject["FLatitude"]);
                 string enumItemName = field2.GetEnumItemName((int)referenceLatitude);
