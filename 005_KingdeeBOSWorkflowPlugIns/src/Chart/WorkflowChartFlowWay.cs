@@ -250,11 +250,10 @@ WHERE FPROCINSTID = @FPROCINSTID AND FACTIVITYID > 0 and FACTIONEVENTID = -1 ";
         /// </summary>
         private void SetEntryData()
         {
-            // Clears the grid before rebuilding. Deleting by ascending index while rows shift may
-            // not remove every row.
+            // Clears the grid before rebuilding, deleting from the last row down so every row goes.
             this.View.Model.ClearNoDataRow();
             int rowCount = this.View.Model.GetEntryRowCount("FFlowWay");
-            for (int i = 0; i < rowCount; i++)
+            for (int i = rowCount - 1; i >= 0; i--)
             {
                 this.View.Model.DeleteEntryRow("FFlowWay", i);
             }
