@@ -202,7 +202,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Chart
         {
             View.Model.ClearNoDataRow();
             int entryRowCount = View.Model.GetEntryRowCount("FActivityDetails");
-            for (int num = 0; num < entryRowCount; num++)
+            for (int num = entryRowCount - 1; num >= 0; num--)
             {
                 View.Model.DeleteEntryRow("FActivityDetails", num);
             }
@@ -222,7 +222,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Chart
         {
             View.Model.ClearNoDataRow();
             int entryRowCount = View.Model.GetEntryRowCount("FApprovalInfo");
-            for (int num = 0; num < entryRowCount; num++)
+            for (int num = entryRowCount - 1; num >= 0; num--)
             {
                 View.Model.DeleteEntryRow("FApprovalInfo", num);
             }
