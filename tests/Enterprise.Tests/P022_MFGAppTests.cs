@@ -1,5 +1,8 @@
+using System.Collections.Generic;
+using System.Linq;
 using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
+using Kingdee.BOS.Core.Base.Object;
 using IxbeNo.MFG.App;
 using IxbeNo.MFG.Contracts;
 using Xunit;
@@ -47,6 +50,53 @@ namespace Enterprise.Tests
             finally
             {
                 DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_MFG_PROGRESSMSG");
+            }
+        }
+
+        [Fact]
+        public void TheReferencesOfABaseDataRecordUsedByTwoFormsAreFoundOnPostgreSQL()
+        {
+            FreshDomain.Run(ReferencesFromTwoForms);
+        }
+
+        static void ReferencesFromTwoForms()
+        {
+            var ctx = new Context { DatabaseType = DatabaseType.PostgreSQL };
+            string[] tables =
+            {
+                "T_META_OBJECTTYPE_L (FID VARCHAR(36), FLOCALEID INT, FNAME VARCHAR(100))",
+                "T022_REFMO (FID INT, FMATERIALID INT)",
+                "T022_REFPPBOM (FID INT, FMATERIALID INT)",
+            };
+            try
+            {
+                foreach (string table in tables)
+                {
+                    DBUtils.Execute(ctx, "DROP TABLE IF EXISTS " + table.Substring(0, table.IndexOf(' ')));
+                    DBUtils.Execute(ctx, "CREATE TABLE " + table);
+                }
+                // Material 10 is used by one production order and one production BOM (locale 2052, the context's).
+                DBUtils.Execute(ctx, @"INSERT INTO T_META_OBJECTTYPE_L VALUES ('PRD_MO', 2052, '生产订单');
+INSERT INTO T_META_OBJECTTYPE_L VALUES ('PRD_PPBOM', 2052, '生产用料清单');
+INSERT INTO T022_REFMO VALUES (1, 10);
+INSERT INTO T022_REFPPBOM VALUES (2, 10)");
+                var datas = new List<BaseDataRefItem>
+                {
+                    new BaseDataRefItem { FOBJECTTYPEID = "PRD_MO", FTABLENAME = "T022_REFMO", FFIELDNAME = "FMATERIALID" },
+                    new BaseDataRefItem { FOBJECTTYPEID = "PRD_PPBOM", FTABLENAME = "T022_REFPPBOM", FFIELDNAME = "FMATERIALID" },
+                };
+
+                List<BaseDataRefResult> refs = new CommonService().GetAllExitsDataRefResults(ctx, "BD_MATERIAL", datas, 10L, typeof(long));
+
+                Assert.Equal(new[] { "PRD_MO", "PRD_PPBOM" }, refs.Select(r => r.FormId).OrderBy(f => f).ToArray());
+                Assert.Equal(new[] { "生产订单", "生产用料清单" }, refs.OrderBy(r => r.FormId).Select(r => r.FormName).ToArray());
+            }
+            finally
+            {
+                foreach (string table in tables)
+                {
+                    DBUtils.Execute(ctx, "DROP TABLE IF EXISTS " + table.Substring(0, table.IndexOf(' ')));
+                }
             }
         }
     }
