@@ -3,7 +3,10 @@ using System.Linq;
 using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Core.Base.Object;
+using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.Orm.Metadata.DataEntity;
 using IxbeNo.MFG.App;
+using IxbeNo.MFG.App.Util;
 using IxbeNo.MFG.Contracts;
 using Xunit;
 
@@ -19,6 +22,30 @@ namespace Enterprise.Tests
             FreshDomain.Run(TheTableNamesTheService);
             // KDDBConnectionString (App.config) names the local PostgreSQL database kdtest.
             FreshDomain.Run(ProgressOfOneRun);
+        }
+
+        [Fact]
+        public void CopyingAnEntityPassesOverChildPropertiesTheSourceHasNot()
+        {
+            // The MRP policies copy a plan order onto the MRP plan order this way; the target has more properties.
+            var rowType = new DynamicObjectType("P022Row");
+            rowType.RegisterSimpleProperty("Qty", typeof(decimal));
+            var sourceType = new DynamicObjectType("P022Source");
+            sourceType.RegisterSimpleProperty("BillNo", typeof(string));
+            var targetType = new DynamicObjectType("P022Target");
+            targetType.RegisterSimpleProperty("BillNo", typeof(string));
+            targetType.RegisterComplexProperty("Extra", rowType);
+            targetType.RegisterCollectionProperty("ExtraRows", rowType);
+            var source = new DynamicObject(sourceType);
+            source["BillNo"] = "PL0001";
+            var target = new DynamicObject(targetType);
+            var target2 = new DynamicObject(targetType);
+
+            PLNCommonUtil.CopyData(source, target, (System.Func<string, string, bool>)null);
+            PLNCommonUtil.CopyData(source, target2, (System.Func<IDataEntityProperty, IDataEntityBase, object>)null);
+
+            Assert.Equal("PL0001", target["BillNo"]);
+            Assert.Equal("PL0001", target2["BillNo"]);
         }
 
         static void TheTableNamesTheService()
