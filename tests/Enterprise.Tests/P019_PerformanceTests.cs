@@ -21,5 +21,13 @@ namespace Enterprise.Tests
             Assert.Equal("C", value);
             Assert.Equal(1, dict.Count);
         }
+
+        [Fact]
+        public void TheTransactionModuleStartsWhenItsSettingIsMissing()
+        {
+            var module = new PerfTransactionModule();
+            module.Init(new System.Web.HttpApplication());
+            module.Dispose();
+        }
     }
 }
