@@ -14,7 +14,7 @@ namespace Kingdee.BOS.BizTipsInfo
         /// </summary>
         public const string C_ErrorCode = "ErrorCode";
         public const string C_DateTime = "DateTime";
-        public const string C_DateTime_FMT = "yyyy-MM-dd hh:mm:ss";
+        public const string C_DateTime_FMT = "yyyy-MM-dd HH:mm:ss";
         public const string C_Message = "Message";
         public const string C_StackTrace = "StackTrace";
 
