@@ -496,7 +496,7 @@ namespace IxbeNo.SCM.App.Credit.Core.ScheduleService
                 if (_lastdate.AddMinutes(60) > now)
                 {
                     string s = string.Format("MACHINENAME:{0},IPADDRESS:{1},NETMACHINENAME:{2},NETIPADDRESS:{3},NETDATETIME:{4}",
-                machineName, ipaddress, _machineName, _ipaddress, _date.ToString("yyyy-MM-dd hh:mm:ss"));
+                machineName, ipaddress, _machineName, _ipaddress, _date.ToString("yyyy-MM-dd HH:mm:ss"));
 
                     CreditUtils.WriteProcessLog(ctx, logId, s, "RECAL");
                     return true;
@@ -507,7 +507,7 @@ namespace IxbeNo.SCM.App.Credit.Core.ScheduleService
                     // this run goes on to take its own lock.
                     DeleteBillNetLock(ctx, key);
                     string s = string.Format("DELETE NETLOCKINFO MACHINENAME:{0},IPADDRESS:{1},NETMACHINENAME:{2},NETIPADDRESS:{3},NETDATETIME:{4}",
-                machineName, ipaddress, _machineName, _ipaddress, _date.ToString("yyyy-MM-dd hh:mm:ss"));
+                machineName, ipaddress, _machineName, _ipaddress, _date.ToString("yyyy-MM-dd HH:mm:ss"));
 
                     CreditUtils.WriteProcessLog(ctx, logId, s, "RECAL");
                 }
