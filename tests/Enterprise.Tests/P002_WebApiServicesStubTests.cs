@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Configuration;
+using System.IO;
 using System.Linq;
+using System.Net;
 using System.Reflection;
+using System.Text;
 using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Core.Metadata;
@@ -67,6 +70,28 @@ namespace Enterprise.Tests
                 Assert.Equal(200, status);
                 Assert.StartsWith("{\"LoginResultType\":0,\"Message\":\"The user is not known to the local data centre.\"", body);
                 Assert.Contains("\"Context\":null", body);
+            }
+            finally
+            {
+                FreshDomain.Run(DropUsers);
+            }
+        }
+
+        [Fact]
+        public void ValidateUserThroughAProxyThatSendsViaButNoForwardedForSignsTheUserIn()
+        {
+            FreshDomain.Run(CreateUsers);
+            try
+            {
+                var req = (HttpWebRequest)WebRequest.Create(site.BaseUrl + ValidateUser);
+                req.Method = "POST";
+                req.ContentType = "application/x-www-form-urlencoded";
+                req.Headers.Add("Via", "1.1 proxy");
+                byte[] data = Encoding.UTF8.GetBytes(Parameters("[\"100001\",\"Administrator\",\"888888\",2052]"));
+                using (var s = req.GetRequestStream()) s.Write(data, 0, data.Length);
+                using (var resp = (HttpWebResponse)req.GetResponse())
+                using (var r = new StreamReader(resp.GetResponseStream(), Encoding.UTF8))
+                    Assert.StartsWith("{\"LoginResultType\":0,\"Message\":\"The organisation features are not licensed.\"", r.ReadToEnd());
             }
             finally
             {
