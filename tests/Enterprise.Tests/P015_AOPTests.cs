@@ -15,6 +15,7 @@ namespace Enterprise.Tests
             string Mixed(Context ctx, long id);
             string Plain(Context ctx, long id);
             string NoContext(long id);
+            string Batch(Context ctx, List<long> ids);
         }
 
         public class PriceService : IPriceService
@@ -35,6 +36,9 @@ namespace Enterprise.Tests
 
             [UseCache("bd_material")]
             public string NoContext(long id) { return Next("free", id); }
+
+            [UseCache("bd_material")]
+            public string Batch(Context ctx, List<long> ids) { return Next("batch", ids.Count); }
         }
 
         private static Context NewContext()
@@ -55,6 +59,18 @@ namespace Enterprise.Tests
             Assert.Equal("price5#3", proxy.Price(NewContext(), 5)); // another data centre has its own entries
             UseCacheManager.ClearCache(ctx, "bd_material");
             Assert.Equal("price5#4", proxy.Price(ctx, 5));
+        }
+
+        [Fact]
+        public void ListsWhoseElementsRunTogetherAlikeAreCachedApart()
+        {
+            var target = new PriceService();
+            IPriceService proxy = target.AOP<IPriceService>(typeof(IPriceService));
+            Context ctx = NewContext();
+
+            Assert.Equal("batch2#1", proxy.Batch(ctx, new List<long> { 1, 23 }));
+            Assert.Equal("batch2#2", proxy.Batch(ctx, new List<long> { 12, 3 }));
+            Assert.Equal("batch2#1", proxy.Batch(ctx, new List<long> { 1, 23 }));
         }
 
         [Fact]
