@@ -126,7 +126,7 @@ namespace Kingdee.BOS.Business.Bill.OperationService
 
         /// <summary>
         /// Static, so form metadata for a lookup form id is loaded once and shared by all service
-        /// instances. Keys compare case-insensitively.
+        /// instances, and read and written under a lock on itself. Keys compare case-insensitively.
         /// </summary>
         private static Dictionary<string, FormMetadata> _dctBaseDataMeta = new Dictionary<string, FormMetadata>(StringComparer.OrdinalIgnoreCase);
 
@@ -139,6 +139,8 @@ namespace Kingdee.BOS.Business.Bill.OperationService
         {
             BaseDataField basefield = field as BaseDataField;
             FormMetadata frmmeta = null;
+            lock (_dctBaseDataMeta)
+            {
             if (_dctBaseDataMeta.ContainsKey(basefield.LookUpObject.FormId))
             {
                 frmmeta = _dctBaseDataMeta[basefield.LookUpObject.FormId];
@@ -147,6 +149,7 @@ namespace Kingdee.BOS.Business.Bill.OperationService
             {
                 frmmeta = FormMetaDataCache.GetCachedFormMetaData(Model.Context, basefield.LookUpObject.FormId);
                 _dctBaseDataMeta[basefield.LookUpObject.FormId] = frmmeta;
+            }
             }
 
             IList array = (IList)prop.GetValue(sourceObj);
