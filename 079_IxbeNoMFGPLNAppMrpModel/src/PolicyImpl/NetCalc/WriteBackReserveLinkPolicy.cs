@@ -57,10 +57,9 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc
                     continue;
                 }
 
-                // Once the supply is used up, later main demands get no link; the loop stops
-                // instead of skipping.
+                // Once the supply is used up, later main demands get no link and are skipped.
                 if (existsSupplyQty <= 0)
-                    break;
+                    continue;
                 // Each main demand takes the smaller of the remaining supply and its net demand,
                 // e.g. supply 100 against net demands 60 and 70 gives 60, then 40.
                 decimal demandSupplyQty = (existsSupplyQty <= subContextRow.NetDemandQty) ? existsSupplyQty : subContextRow.NetDemandQty;  // 供应方净需求的预留量
@@ -116,6 +115,10 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc
                 // Takes the smaller of the offered supply and the unsupplied demand, e.g. offer 50
                 // against 30 open gives 30 and leaves 20 for the next link.
                 var pickupQty = (dSupplyQty >= canSupplyQty) ? canSupplyQty : dSupplyQty;
+                if (pickupQty > existsSupplyQty)
+                    pickupQty = existsSupplyQty;
+                if (pickupQty <= 0)
+                    break;
                 dSupplyQty -= pickupQty;
                 existsSupplyQty -= pickupQty;
                 if (isPlanOrderResult)
@@ -127,8 +130,8 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc
                     reserveLinkService.CreateMrpReserveLinkByRO(Context, reserveLinkData, resultBill, pickupQty, ExtendServiceProvider);  // 新生成预留关系
                 }
             }
-            // The cached remainder is written back even when nothing was picked, so it may go
-            // negative only if callers offer more than the bill holds.
+            // The cached remainder is written back even when nothing was picked; picks are
+            // capped by it, so it does not go negative.
             this.MrpGlobalDataContext.MrpResultSupplyQty[resultBill] = existsSupplyQty;
         }
 
