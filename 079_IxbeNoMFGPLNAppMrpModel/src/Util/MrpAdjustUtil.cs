@@ -1389,9 +1389,9 @@ FROM { mrpGlobalDataContext.T_MRP_MATERIALDATA} T1 INNER JOIN {materialInfos} TT
             adjustContext.MrpAdjustRow = (DynamicObject)adjustEntity.DynamicObjectType.CreateInstance();
             var adjustData = (C.MrpAdjustData)adjustContext.MrpAdjustRow;
             adjustData.BaseAdjQty = baseSplitQty;
-            // The row is bound to the reserve entry's Id. The save pass drops it if that id is not
-            // among this compute's reserve link entries.
-            adjustData.RLEntryPkId = reserveItem.Id.ToString();
+            // The row is bound to the reserve entry's PK id. The save pass drops it if that id is
+            // not among this compute's reserve link entries.
+            adjustData.RLEntryPkId = reserveItem.DataEntity.GetDynamicValue<string>("EntryPkId");
 
             // 为调整计划补充必须的数据（需求关系量，调整日期、天数）
             ResetAdjustRowInfo(adjustContext, materialRow, supplyRowView, baseSplitQty);
