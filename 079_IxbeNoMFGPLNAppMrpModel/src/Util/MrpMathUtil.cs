@@ -27,8 +27,8 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.Util
                 diff = (decimal)Math.Pow(10, -lDigits);
             }
 
-            // Equal when the values match exactly or differ by exactly diff in either direction.
-            return d1 == d2 || d1 + diff == d2 || d1 == d2 + diff;
+            // Equal when the values match exactly or differ by at most diff in either direction.
+            return d1 == d2 || (d1 > d2 ? d1 - diff <= d2 : d2 - diff <= d1);
         }
 
         public static bool IsGreaterEqualThan(this decimal d1, decimal d2, long lDigits)
