@@ -1584,10 +1584,10 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.Util
             //如果来源单据为空，那么用计划订单做为来源单据防止记录单据缺失
             if (String.IsNullOrWhiteSpace(childDemandView.SrcFormId_Id))
             {
-                childDemandView.SrcFormId_Id = "";
-                childDemandView.SrcInterId = "";
+                childDemandView.SrcFormId_Id = planOrderDataView.FFormId;
+                childDemandView.SrcInterId = planOrderDataView.Id.ToString();
                 childDemandView.SrcEntryId = "";
-                childDemandView.SrcBillNo = "";
+                childDemandView.SrcBillNo = planOrderDataView.BillNo;
                 childDemandView.SrcEntrySeq = 0;
 
             }
