@@ -698,29 +698,29 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.Util
                         DBUtils.BulkInserts(ctx, memTable);
                         AppServiceContext.DbUtils.BuildTemplateTableIndexSql(ctx, tempTableName, "FEntryId,FInterId,FFormId", "IDX_TM_BILLPRIORITY_INTBILLKEY");
 
-                        // The update sets fpriority from a subquery with no outer WHERE, so rows
-                        // with no matching temp row get a null priority.
+                        // The update sets fpriority from a subquery, and the outer WHERE limits it
+                        // to rows that have a matching temp row.
                         sbSql.AppendLine("update T_PLN_PLBOMENTRY_C  as t1 SET (fpriority)=");
-                        sbSql.AppendFormat("(select t2.FPriority from {0} t2 where t2.FFormId='{1}' and t1.fid=t2.FInterId );", tempTableName, "PLN_PLANORDER");
+                        sbSql.AppendFormat("(select t2.FPriority from {0} t2 where t2.FFormId='{1}' and t1.fid=t2.FInterId ) where exists (select 1 from {0} t2 where t2.FFormId='{1}' and t1.fid=t2.FInterId );", tempTableName, "PLN_PLANORDER");
                         sqls.Add(sbSql.ToString());
                         sbSql.Clear();
                         sbSql.AppendLine("update t_prd_ppbomentry_C  as t1 SET (fpriority)=");
                         // Production BOM entries are matched to the MO through FMoId and
                         // FMOENTRYID; subcontract BOM entries are matched the same way through
                         // FSUBREQID and FSUBREQENTRYID.
-                        sbSql.AppendFormat("(select t2.FPriority from {0} t2 inner join t_prd_ppbomentry t3 on t2.FFormId='{1}'  and t2.FInterId=t3.FMoId and t2.FEntryId=t3.FMOENTRYID where t1.FEntryId=t3.FEntryId );", 
+                        sbSql.AppendFormat("(select t2.FPriority from {0} t2 inner join t_prd_ppbomentry t3 on t2.FFormId='{1}'  and t2.FInterId=t3.FMoId and t2.FEntryId=t3.FMOENTRYID where t1.FEntryId=t3.FEntryId ) where exists (select 1 from {0} t2 inner join t_prd_ppbomentry t3 on t2.FFormId='{1}'  and t2.FInterId=t3.FMoId and t2.FEntryId=t3.FMOENTRYID where t1.FEntryId=t3.FEntryId );", 
                             tempTableName, "PRD_MO");
                         sqls.Add(sbSql.ToString());
                         sbSql.Clear();
 
                         sbSql.AppendLine("update T_SUB_PPBOMENTRY_C  as t1 SET (fpriority)=");
-                        sbSql.AppendFormat("(select t2.FPriority from {0} t2 inner join T_SUB_PPBOMENTRY t3 on t2.FFormId='{1}'  and t2.FInterId=t3.FSUBREQID and t2.FEntryId=t3.FSUBREQENTRYID where t1.FEntryId=t3.FEntryId );", 
+                        sbSql.AppendFormat("(select t2.FPriority from {0} t2 inner join T_SUB_PPBOMENTRY t3 on t2.FFormId='{1}'  and t2.FInterId=t3.FSUBREQID and t2.FEntryId=t3.FSUBREQENTRYID where t1.FEntryId=t3.FEntryId ) where exists (select 1 from {0} t2 inner join T_SUB_PPBOMENTRY t3 on t2.FFormId='{1}'  and t2.FInterId=t3.FSUBREQID and t2.FEntryId=t3.FSUBREQENTRYID where t1.FEntryId=t3.FEntryId );", 
                             tempTableName, "SUB_SUBREQORDER");
                         sqls.Add(sbSql.ToString());
                         sbSql.Clear();
 
                         sbSql.AppendLine("update T_PLN_REQUIREMENTORDER  as t1 SET (fpriority)=");
-                        sbSql.AppendFormat("(select t2.FPriority from {0} t2 where t2.FFormId='{1}'  and t1.fid=t2.FInterId );", 
+                        sbSql.AppendFormat("(select t2.FPriority from {0} t2 where t2.FFormId='{1}'  and t1.fid=t2.FInterId ) where exists (select 1 from {0} t2 where t2.FFormId='{1}'  and t1.fid=t2.FInterId );", 
                             tempTableName, "PLN_REQUIREMENTORDER");
                         sqls.Add(sbSql.ToString());
                         sbSql.Clear();
