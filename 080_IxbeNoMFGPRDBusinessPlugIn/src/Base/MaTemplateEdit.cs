@@ -215,6 +215,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Base
 				{
 					long dynamicObjectItemValue = dynamicObject2.GetDynamicObjectItemValue("UseOrgId_Id", 0L);
 					long dynamicObjectItemValue2 = dynamicObject2.GetDynamicObjectItemValue("Id", 0L);
+					if (!currentStocks.Add(dynamicObjectItemValue2))
+					{
+						continue;
+					}
 					this.Model.CreateNewEntryRow(text);
 					num++;
 					this.Model.SetValue("FStockOrgId", dynamicObjectItemValue, num);
