@@ -208,8 +208,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Base
             {
                 case "FOK":
                     // This stops a second OK from sending the split twice. The flag is cleared
-                    // again when validation fails or when the user answers No to the stock-ready
-                    // prompt.
+                    // again when validation fails, when the split is blocked, or when the user
+                    // answers No to a prompt.
                     if (isClick)
                     {
                         this.View.ShowMessage(ResManager.LoadKDString("请勿重复点击按钮", "015078000016465", SubSystemType.MFG));
@@ -252,7 +252,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Base
                                         MOServiceHelper.SplitMoBill(this.Context, this.splitMoBill.Id, this.splitMoBillTreeEntity.Id, (DynamicObject)this.Model.DataObject);
                                         this.View.ReturnToParentWindow(this.View.Model.DataObject);
                                         this.View.Close();
-                                        break;
+                                        return;
                                     case "2":
                                         this.View.ShowMessage(string.Format(ResManager.LoadKDString("{0},请选择是否继续拆分行？", "015078000028444", SubSystemType.MFG), leaveQtyMsg), MessageBoxOptions.YesNo, delegate (MessageBoxResult result1)
                                         {
@@ -262,18 +262,23 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Base
                                                 this.View.ReturnToParentWindow(this.View.Model.DataObject);
                                                 this.View.Close();
                                             }
+                                            else
+                                            {
+                                                this.isClick = false;
+                                            }
                                         });
-                                        break;
+                                        return;
                                     case "3":
                                         this.View.ShowErrMessage(string.Format(ResManager.LoadKDString("{0},禁止拆分行！", "015078000015923", SubSystemType.MFG), leaveQtyMsg), "");
+                                        this.isClick = false;
                                         return;
                                     default:
                                         break;
                                 }
                             }
 
-                            // This second check is made separately from the picked-kit check. The
-                            // user can still go ahead by answering Yes.
+                            // This second check runs only when the picked-kit check did not already
+                            // handle the split. The user can still go ahead by answering Yes.
                             if (leaveQty - this.stockReadyQty < 0)
                             {
                                 string msg = ResManager.LoadKDString("拆分后当前行剩余数量小于已备料数,是否继续拆分？", "015078000028445", SubSystemType.MFG);
