@@ -41,7 +41,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Base
         {
             base.BeforeBindData(e);
             string computeId = Convert.ToString(this.View.OpenParameter.GetCustomParameter("ComputeId"));
-            this.Model.SetValue("FComputeId", computeId);
+            if (!string.IsNullOrEmpty(computeId))
+                this.Model.SetValue("FComputeId", computeId);
 
             object IsShowGeneralTab = this.View.OpenParameter.GetCustomParameter("IsShowGeneralTab");
             if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(IsShowGeneralTab) 
