@@ -759,7 +759,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
 			bool result = true;
 			DateTime oldDate = this.Model.GetValue<DateTime>("FNeedDate2", e.Row, DateTime.Today);
 			DateTime newData;
-			if (DateTime.TryParse(e.Value.ToString(), out newData))
+			if (DateTime.TryParse(Convert.ToString(e.Value), out newData))
 			{
 				// The change form reloads the order dates on every check because each of its rows
 				// can point to a different order. Other forms load them once and cache them.
