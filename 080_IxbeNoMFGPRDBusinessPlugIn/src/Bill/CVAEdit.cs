@@ -91,9 +91,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     // depending on which of the two fields is being edited, so the rule holds
                     // whichever side changes.
                     var oppisteDate = e.Key == "FDate" ? "FInStockEndDate" : "FDate";
-                    // The direct cast needs the other date to be set. A null value would throw
-                    // here.
-                    var oppisteDateVal = (DateTime)this.Model.GetValue(oppisteDate);
+                    // When the other date is empty, the comparison is false and the value passes.
+                    var oppisteDateVal = this.Model.GetValue(oppisteDate) as DateTime?;
                     var compareVal = Convert.ToDateTime(e.Value);
                     if (e.Key == "FDate" ? oppisteDateVal > compareVal : compareVal > oppisteDateVal)
                     {
@@ -1084,7 +1083,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                         igNoreStockLoc ? 0 : g.GetDynamicValue<long>("StockLocIdS_ID", 0),
                         igNoreLot ? 0 : g.GetDynamicValue<long>("LotS_Id", 0),
                         g.GetDynamicValue<long>("BomIdS_Id", 0),
-                        g.GetDynamicValue<string>("MtoNoS", null).Trim(),
+                        (g.GetDynamicValue<string>("MtoNoS", null) ?? string.Empty).Trim(),
                         g.GetDynamicValue<string>("OwnerTypeIdS", null),
                         g.GetDynamicValue<long>("OwnerIdS_Id", 0),
                         g.GetDynamicValue<string>("KeeperTypeIdS", null),
