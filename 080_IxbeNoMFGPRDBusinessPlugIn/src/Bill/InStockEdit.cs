@@ -211,10 +211,13 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			base.BeforeDeleteRow(e);
 			DynamicObject row = null;
 			int index = 0;
-			this.Model.TryGetEntryCurrentRow("FEntity", out row, out index);
+			if (!StringUtils.EqualsIgnoreCase(e.EntityKey, "FEntity"))
+			{
+				return;
+			}
+			row = this.Model.GetEntityDataObject(this.View.BillBusinessInfo.GetEntryEntity("FEntity"), e.Row);
 
-			// Records the grid's current row. If there is none, null is added, and the save
-			// services receive that null.
+			// Records the receipt row being deleted, and the save services receive it.
 			deleteEntrys.Add(row);
 		}
 		/// <summary>
@@ -563,9 +566,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                         // 联动库存状态
                         long stockOrgId = MFGBillUtil.GetValue<long>(this.Model, "FPrdOrgId", -1);
                         DynamicObject systemProfit = null;
-                        int selectedRowIndex = this.View.Model.GetEntryCurrentRowIndex("FEntity");
-                        // Reads the grid's current row rather than e.Row, while the result is
-                        // written to e.Row.
+                        int selectedRowIndex = e.Row;
+                        // Reads the changed row e.Row, and the result is written to e.Row.
                         DynamicObject entitys = this.View.Model.GetEntityDataObject(this.View.BillBusinessInfo.GetEntryEntity("FEntity"), selectedRowIndex);
                         // Type 2 takes the failure state parameter, type 3 takes the scrap state
                         // parameter, and every other type (including a warehouse change on a
