@@ -507,9 +507,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                             decimal dynamicValue7 = item.GetDynamicValue("BaseSumMaxQty", 0m);
                             base.View.Model.SetValue("FPlanIssueQty", value2.ConvertQty(dynamicValue5), num);
                             base.View.Model.SetValue("FActIssueQty", value2.ConvertQty(dynamicValue6), num);
-                            // The actual issue quantity is set twice and the maximum quantity read
-                            // above is not written.
-                            base.View.Model.SetValue("FActIssueQty", value2.ConvertQty(dynamicValue6), num);
+                            // The maximum quantity is converted to the new unit as well.
+                            base.View.Model.SetValue("FSumMaxQty", value2.ConvertQty(dynamicValue7), num);
                         }
                     }
                 }
