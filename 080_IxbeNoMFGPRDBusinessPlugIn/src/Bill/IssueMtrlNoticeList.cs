@@ -519,6 +519,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                                 // skips the row and leaves it as it was.
                                 if (tem.GetDynamicValue<decimal>("IssueNoticeQty", 0m) + tem.GetDynamicValue<decimal>("IssueNoticedQty", 0m) != tem.GetDynamicValue<decimal>("PrdQty", 0m) || !notNeedComputeMust)
                                 {
+                                    decimal skippedQty;
+                                    itemAllAppQtys.TryGetValue(row.GetDynamicValue<string>("GroupRowId", null), out skippedQty);
+                                    itemAllAppQtys[row.GetDynamicValue<string>("GroupRowId", null)] = skippedQty + row.GetDynamicValue<decimal>("BaseAppQty", 0m);
                                     continue;
                                 }
                             }
@@ -755,7 +758,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 this.View.ShowErrMessage(ResManager.LoadKDString("没有选择任何数据，请先选择数据！", "015078000013547", SubSystemType.MFG, new object[0]), "", MessageBoxType.Notice);
                 return;
             }
-            object[] pkValues = this.ListView.SelectedRowsInfo.GetPrimaryKeyValues().ToList<string>().Select(s => s as object).ToList<object>().ToArray();
+            object[] pkValues = this.ListView.SelectedRowsInfo.GetPrimaryKeyValues().ToList<string>().Distinct<string>().Select(s => s as object).ToList<object>().ToArray();
             // The issue workbench handles one notice at a time.
             if (pkValues.Count() > 1)
             {
