@@ -54,7 +54,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             prdOrgId.Add(orgId);
             //根据生产组织获取库存组织对应的生产仓（允许MRP计算）
             var stockInfos = IxbeNo.MFG.ServiceHelper.MFGServiceHelper.GetStockInfosByBizOrgRel(this.Context, orgId, 102, true);
-            if (stockInfos == null && stockInfos.Count() <= 0)
+            if (stockInfos == null || stockInfos.Count() <= 0)
             {
                 return;
             }
@@ -110,7 +110,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             var orgId = this.Model.DataObject.GetDynamicValue<long>("PrdOrgId_Id");
             //根据生产组织获取库存组织对应的生产仓（允许MRP计算）
             var stockInfos = IxbeNo.MFG.ServiceHelper.MFGServiceHelper.GetStockInfosByBizOrgRel(this.Context, orgId, 102, true);
-            if (stockInfos == null && stockInfos.Count() <= 0) return;
+            if (stockInfos == null || stockInfos.Count() <= 0) return;
             var entryKey = "FLKScopeEntity";
             var entity = View.BusinessInfo.GetEntity(entryKey);
             HashSet<long> currentStocks = new HashSet<long>();
