@@ -63,7 +63,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                         errorMaps = CheckValue(v0, item.Value, item.Key.ToUpperInvariant());
                         MergeErrorMsg(errorMaps, errorMsg);
                         break;
-                    case "PRD_WorkOrder":
+                    case "PRD_WORKORDER":
                         var v1 = unEquityEntryDatas
                             .Where(i => i.BillType.Equals(item.Key.ToUpperInvariant()))
                             .GroupBy(i => i.MoId)
