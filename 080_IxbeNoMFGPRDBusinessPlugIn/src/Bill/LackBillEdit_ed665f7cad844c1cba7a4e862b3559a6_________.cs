@@ -87,27 +87,26 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 };
                 var changeBills = QueryServiceHelper.GetDynamicObjectCollection(this.Context, querySqlBuilderParameter
                     , parameters);
-                if (ListUtils.IsEmpty(changeBills))
+                if (!ListUtils.IsEmpty(changeBills))
                 {
-                    // If the organisation has no matching material, the method returns early, so
-                    // the "C" rows are never added to billDatas.
-                    return;
-                }
-                var changeDic = changeBills.GroupBy(i => i.GetDynamicValue<long>("FMasterId"))
-                    .ToDictionary(i => i.Key, v => v.FirstOrDefault().GetDynamicValue<long>("FMaterialId"));
-                foreach (var item in changeDic)
-                {
-                    List<DynamicObject> entryDatas = new List<DynamicObject>();
-                    if (changeMaterialDic.TryGetValue(item.Key, out entryDatas))
+                    // If the organisation has no matching material, the "C" rows keep their
+                    // original material.
+                    var changeDic = changeBills.GroupBy(i => i.GetDynamicValue<long>("FMasterId"))
+                        .ToDictionary(i => i.Key, v => v.FirstOrDefault().GetDynamicValue<long>("FMaterialId"));
+                    foreach (var item in changeDic)
                     {
-                        // Rows whose master has no match in this organisation keep their original
-                        // material.
-                        entryDatas.ForEach(i => {
-                            i.SetDynamicObjectItemValue("MaterialId_Id", item.Value);
-                            // MaterialId is cleared so the stale reference object does not take
-                            // precedence over the new MaterialId_Id.
-                            i.SetDynamicObjectItemValue("MaterialId", null);
-                        });
+                        List<DynamicObject> entryDatas = new List<DynamicObject>();
+                        if (changeMaterialDic.TryGetValue(item.Key, out entryDatas))
+                        {
+                            // Rows whose master has no match in this organisation keep their original
+                            // material.
+                            entryDatas.ForEach(i => {
+                                i.SetDynamicObjectItemValue("MaterialId_Id", item.Value);
+                                // MaterialId is cleared so the stale reference object does not take
+                                // precedence over the new MaterialId_Id.
+                                i.SetDynamicObjectItemValue("MaterialId", null);
+                            });
+                        }
                     }
                 }
             }
