@@ -213,12 +213,25 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                         }
 
                         // 如果是委外单， 则根据bom生成委外用料
-                        if (moBillType == Enu_MoBillType.Enu_EntrustPickMto
-                            && dicNewEntryBom.TryGetValue(dicMaterialBOMId[materialId], out IGrouping<long, DynamicObject> oUsage))
+                        if (moBillType == Enu_MoBillType.Enu_EntrustPickMto)
                         {
-                            var mtoBOMs = oUsage.ToList();
+                            List<DynamicObject> mtoBOMs;
+                            if (dicNewEntryBom.TryGetValue(bomId, out IGrouping<long, DynamicObject> oUsage))
+                            {
+                                mtoBOMs = oUsage.ToList();
+                            }
+                            else
+                            {
+                                DateTime today = MFGServiceHelper.GetSysDate(this.Context);
+                                mtoBOMs = BomQueryServiceHelper.GetBomCobyDataContainNote(this.Context, new List<long> { bomId })
+                                    .Where(o => o.GetDynamicObjectItemValue<DateTime>("EffectDate", default(DateTime)) <= today
+                                    && o.GetDynamicObjectItemValue<DateTime>("ExpireDate", default(DateTime)) >= today).ToList();
+                            }
 
-                            CreateLCProductByBomCopy(mtoBOMs, insertRowIndex, true);
+                            if (mtoBOMs.Count > 0)
+                            {
+                                CreateLCProductByBomCopy(mtoBOMs, insertRowIndex, true);
+                            }
                         }
                     }
                     #endregion
