@@ -287,9 +287,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             if (matData.GetDynamicObjectItemValue<Int32>("VarLeadTimeLotSize", 1) > 0 && dProductQty > 0)
             {
                 // The variable part scales with quantity per lot size. Example: quantity 50,
-                // FixLeadTime 2, type 1, lot size 100 adds 50*2*86400/(1*100) = 86400 seconds.
-                iLeadSecond += Convert.ToInt64(dProductQty * matData.GetDynamicObjectItemValue<Int64>("FixLeadTime", 1) * 24M * 60M * 60M /
-                        (matData.GetDynamicObjectItemValue<Int64>("FixLeadTimeType", 1)
+                // VarLeadTime 2, type 1, lot size 100 adds 50*2*86400/(1*100) = 86400 seconds.
+                iLeadSecond += Convert.ToInt64(dProductQty * matData.GetDynamicObjectItemValue<Int64>("VarLeadTime", 1) * 24M * 60M * 60M /
+                        (matData.GetDynamicObjectItemValue<Int64>("VarLeadTimeType", 1)
                         * matData.GetDynamicObjectItemValue<decimal>("VarLeadTimeLotSize", 1)));
             }
 
