@@ -151,7 +151,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			// bill has not been cancelled, the selected order rows are swapped for their component
 			// rows, because those target bills are built from the component list and not from the
 			// order rows.
-			if (e.ConvertOperation == FormOperationEnum.Cancel && (e.TargetFormId.EqualsIgnoreCase("PRD_PickMtrl") || e.TargetFormId.EqualsIgnoreCase("PRD_FeedMtrl") || e.TargetFormId.EqualsIgnoreCase("PRD_ReturnMtrl") || e.TargetFormId == "STK_TransferDirect" || e.TargetFormId.EqualsIgnoreCase("QM_ReturnMtrAppQc")))
+			if (e.ConvertOperation != FormOperationEnum.Cancel && (e.TargetFormId.EqualsIgnoreCase("PRD_PickMtrl") || e.TargetFormId.EqualsIgnoreCase("PRD_FeedMtrl") || e.TargetFormId.EqualsIgnoreCase("PRD_ReturnMtrl") || e.TargetFormId == "STK_TransferDirect" || e.TargetFormId.EqualsIgnoreCase("QM_ReturnMtrAppQc")))
 			{
 				List<long> keyList = null;
 				bool selectRowsKeyList = base.GetSelectRowsKeyList(e.SelectedRows, out keyList);
