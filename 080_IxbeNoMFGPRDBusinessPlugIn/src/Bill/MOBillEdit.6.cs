@@ -354,7 +354,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 }
 
                 //下达日期<关账日期，阻止拆分
-                if (ObjectUtils.IsNullOrEmpty(planStartDate))
+                // Only a set release date is checked, and only while the parameter that allows
+                // splitting orders released before closing is off (it is on when not set).
+                if (planStartDate != default(DateTime)
+                    && !MFGServiceHelper.GetSystemProfile<bool>(this.Context, prdOrgId, "MFG_ProducutonParameter", "IsPermitDoConveryBfHSClose", true))
                 {
                     // Without a closing-date entry for the line's production org, the value falls
                     // back to a default DateTime.
