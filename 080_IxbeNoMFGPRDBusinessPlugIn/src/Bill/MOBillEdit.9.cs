@@ -482,10 +482,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 					#region 链式
 					foreach (var item in e.SelectRows)
 					{
-						// Index 1 (the second selection) is written onto the current row. Every
-						// other selection, including the first, creates a linked product row. eRow
+						// Index 0 (the first selection) is written onto the current row. Every
+						// other selection creates a linked product row. eRow
 						// advances on each selection either way.
-						if (e.SelectRows.IndexOf(item) == 1)
+						if (e.SelectRows.IndexOf(item) == 0)
 						{
 							Model.SetValue("FMaterialId", item.PrimaryKeyValue, eRow++);
 						}
