@@ -101,7 +101,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     auxPropId = entityDatas[row].GetDynamicValue("AuxPropId_Id", 0L),
                     qty = entityDatas[row].GetDynamicValue("Qty", 0M),
                     unitId = entityDatas[row].GetDynamicValue("UnitId_Id", 0L),
-                    planStartDate = entityDatas[row].GetDynamicValue("PlanFinishDate", DateTime.MinValue),
+                    planStartDate = entityDatas[row].GetDynamicValue("PlanStartDate", DateTime.MinValue),
                     workShopId = entityDatas[row].GetDynamicValue("WorkShopID_Id", 0L),
                     mtoNo = entityDatas[row].GetDynamicValue<string>("MTONo", null),
                     priority = entityDatas[row].GetDynamicValue("Priority", 0),
@@ -150,6 +150,12 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             if (billParam.SpMoEntryLst != null && billParam.SpMoEntryLst.Count() > 1)
             {
                 this.View.ShowErrMessage(ResManager.LoadKDString("不支持批量生成下级生产订单！", "015078000002367", SubSystemType.MFG,
+                                   new object[0]));
+                return false;
+            }
+            if (billParam.SpMoEntryLst == null || !billParam.SpMoEntryLst.Any())
+            {
+                this.View.ShowErrMessage(ResManager.LoadKDString("请选择一行生产订单主产品分录！", "015078000014434", SubSystemType.MFG,
                                    new object[0]));
                 return false;
             }
