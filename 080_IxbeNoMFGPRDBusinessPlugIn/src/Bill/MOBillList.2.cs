@@ -207,11 +207,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     e.AddReplaceRelation("PRD_INSTOCK", "PRD_RetStock", FEntryIds.Select(k => k.ToString()).ToList(), tragetLinkId.Select(k => k.ToString()).ToList());
                 }
 
-                listFeedRelationbill.ForEach(o =>
+                listFeedRelationbill.Where(o => !lstConvertBills.Any(b => b.FormID.Equals(o.FormID))).ToList().ForEach(o =>
                 {
-                    // Feed targets are linked to material list lines before the final loop adds
-                    // the same relation for every kept target. A target present in both lists is
-                    // therefore added twice.
+                    // Feed targets whose FormID is no longer offered are linked to material list
+                    // lines here; the final loop links the kept feed targets, so each relation is
+                    // added once.
                     e.AddReplaceRelation("PRD_PPBOM", o.FormID, sourceLinkId.Select(k => k.ToString()).ToList(), tragetLinkId.Select(k => k.ToString()).ToList());
                 });
 
@@ -279,7 +279,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 
                 }
 
-                lstConvertBills.ForEach(o =>
+                lstConvertBills.Where(o => listFeedRelationbill.Contains(o)).ToList().ForEach(o =>
                 {
                     e.AddReplaceRelation("PRD_PPBOM", o.FormID, sourceLinkId.Select(k => k.ToString()).ToList(), tragetLinkId.Select(k => k.ToString()).ToList());
                 });
