@@ -212,6 +212,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                             }
                             hasRight = true;
                         }
+                        if (!hasRight)
+                        {
+                            break;
+                        }
                     }
                     if (hasRight)
                     {
