@@ -134,7 +134,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     productType = sampleMoEntry.GetDynamicObjectItemValue<int>("FProductType"),
                     qty = sampleMoEntry.GetDynamicObjectItemValue<decimal>("FQty"),
                     unitId = sampleMoEntry.GetDynamicObjectItemValue<long>("FUnitId"),
-                    planStartDate = sampleMoEntry.GetDynamicObjectItemValue<DateTime>("FPlanFinishDate"),
+                    planStartDate = sampleMoEntry.GetDynamicObjectItemValue<DateTime>("FPlanStartDate"),
                     workShopId = sampleMoEntry.GetDynamicObjectItemValue<long>("FWorkShopID"),
                     mtoNo = sampleMoEntry.GetDynamicObjectItemValue<string>("FMTONO"),
                     priority = sampleMoEntry.GetDynamicValue<int>("FPriority"),
