@@ -103,7 +103,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     stringBuilder.AppendFormat(ResManager.LoadKDString("编号{0}的生产订单第{1}行分录的生产数量<=汇报选单数量或者<=报废品入库选单数量+不合格品入库选单+合格品入库选单+返工品入库选单数,不允许拆分。", "015078000021673", SubSystemType.PRD) + "\n", billNo, seq);
                     result = false;
                 }
-                if (ObjectUtils.IsNullOrEmpty(conveyDate))
+                // Only a set release date is checked, and only while the parameter that allows
+                // splitting orders released before closing is off (it is on when not set).
+                if (conveyDate != default(DateTime)
+                    && !MFGServiceHelper.GetSystemProfile<bool>(base.Context, prdOrgId, "MFG_ProducutonParameter", "IsPermitDoConveryBfHSClose", true))
                 {
                     // The closing date is matched by production organization. When no entry
                     // exists, FirstOrDefault yields a pair with a null Value, which converts to
