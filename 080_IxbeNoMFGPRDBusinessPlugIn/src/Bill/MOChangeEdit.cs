@@ -1731,9 +1731,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
         /// <param name="targetMoNo">生产订单编码</param>
         private void GetSuitMo(string targetMoNo)
         {
-            // An empty number leaves the previous match in suitMoInfo untouched.
+            // An empty number clears any previous match in suitMoInfo.
             if (targetMoNo == string.Empty)
             {
+                this.suitMoInfo = null;
                 return;
             }
 
