@@ -207,8 +207,12 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             foreach (DynamicObject srialNoEntryEntry in serialEntrys)
             {
                 string serialNo = srialNoEntryEntry.GetDynamicValue<string>("SerialNo");
+                if (ObjectUtils.IsNullOrEmptyOrWhiteSpace(serialNo))
+                {
+                    continue;
+                }
                 //判断当前分录里序列号是否重复
-                if (allSerialNo.Where(o => o.Equals(serialNo)).Count() > 1)
+                if (allSerialNo.Where(o => serialNo.Equals(o)).Count() > 1)
                 {
                     errorSNList3.Add(serialNo);
                     MFGBillUtil.SetValue(View, "FSerialNo", srialNoEntryEntry, "");
@@ -247,7 +251,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     return;
                 }
                 // Only the first row's status and form are used when several rows share the key.
-                string stockStatus = lstsn.FirstOrDefault().GetDynamicValue<string>("FSTOCKSTATUS");
+                string stockStatus = lstsn.FirstOrDefault().GetDynamicValue<string>("FSTOCKSTATUS") ?? "";
                 if (isSNManage)
                 {
                     string billTypeId = lstsn.FirstOrDefault().GetDynamicValue<string>("FBILLFORMID");
