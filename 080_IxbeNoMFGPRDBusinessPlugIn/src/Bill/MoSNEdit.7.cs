@@ -232,9 +232,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     flag2 = first.GetDynamicValue<bool>("IsSNPRDTracy");
                 }
             }
-            // In edit status the serial toolbar is read-only. Only viewing the master file stays
+            // In view status the serial toolbar is read-only. Only viewing the master file stays
             // enabled, and only for serial-managed materials.
-            if (this.View.OpenParameter.Status == OperationStatus.EDIT)
+            if (this.View.OpenParameter.Status == OperationStatus.VIEW)
             {
                 this.View.GetBarItem("FSerialSubEntity", "tbChoseSN").Enabled = false;
                 this.SetSNNewAndDeleteEnable(false);
