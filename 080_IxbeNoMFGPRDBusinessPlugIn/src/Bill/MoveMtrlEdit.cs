@@ -824,7 +824,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                         if (enu_MoveMtrlMoveInType != Enu_MoveMtrlMoveInType.OTHER) {
                             result = "";
                         } else {
-                            result = " AND FBASEMUSTQTY-FBASESELPICKEDQTY+FBASEGOODRETURNQTY-FBASEINCDEFECTRETURNQTY>0";
+                            result = " AND FBASEMUSTQTY-FBASESELPICKEDQTY+FBASEGOODRETURNQTY+FBASEINCDEFECTRETURNQTY>0";
                         }
                     } else {
                         result = " AND FBASEWIPQTY<0";
