@@ -45,9 +45,9 @@ using static IxbeNo.Core.MFG.EnumConst.Enums;
                     isSNPRDTracy = matStock.GetDynamicValue<bool>("IsSNPRDTracy");
                 }
             }
-            // In edit status every serial-editing button is disabled whatever the settings. Only
+            // In view status every serial-editing button is disabled whatever the settings. Only
             // the master-file view stays enabled, and only for serial-managed materials.
-            if (this.View.OpenParameter.Status == OperationStatus.EDIT)
+            if (this.View.OpenParameter.Status == OperationStatus.VIEW)
             {
                 this.View.GetBarItem("FSerialSubEntity", "tbBatchSN").Enabled = false;
                 this.View.GetBarItem("FSerialSubEntity", "tbChoseSN").Enabled = false;
