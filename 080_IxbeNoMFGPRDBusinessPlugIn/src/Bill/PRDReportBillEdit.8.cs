@@ -284,7 +284,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                             // form. Statuses "1" and "3" and an empty status pass the state
                             // checks; status "3" passes only when its form ID is in the input
                             // settings list.
-                            string stockStatusCode = serialInfos.FirstOrDefault().GetDynamicValue<string>("FSTOCKSTATUS");
+                            string stockStatusCode = serialInfos.FirstOrDefault().GetDynamicValue<string>("FSTOCKSTATUS") ?? string.Empty;
                             string billFormId = serialInfos.FirstOrDefault().GetDynamicValue<string>("FBILLFORMID");
                             if (isSNManage)// 序列在在物料序列号中，进行检查使用状态
                             {
