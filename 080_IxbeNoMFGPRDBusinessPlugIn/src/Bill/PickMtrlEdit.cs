@@ -1022,8 +1022,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 		}
 
 		/// <summary>
-		/// Opens the new slips, and only then removes the moved rows from the original and saves
-		/// it. The result of that save is not checked.
+		/// Removes the moved rows from the original and saves it, and only then opens the new
+		/// slips. If that save fails, the moved rows are put back and the new slips are deleted.
 		/// </summary>
 		private void ShowResult(List<DynamicObject> objs, string targetFormId, DynamicObjectCollection pickEntryDatas, List<DynamicObject> removeEntryDatas)
 		{
@@ -1058,7 +1058,6 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			{
 				billShowParameter.OpenStyle.ShowType = ShowType.MainNewTabPage;
 			}
-			this.View.ShowForm(billShowParameter);
 			IEnumerable<DynamicObject> enumerable = from data in objs
 			from entrydata in data.GetDynamicValue<DynamicObjectCollection>("Entity", null)
 			select entrydata;
@@ -1077,7 +1076,24 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			}
 			OperateOption operateOption = OperateOption.Create();
 			operateOption.SetVariableValue("IsOverPickValidator", false);
-			BusinessDataServiceHelper.Save(this.Context, this.View.Model.BusinessInfo, this.View.Model.DataObject, operateOption, "");
+			IOperationResult operationResult = BusinessDataServiceHelper.Save(this.Context, this.View.Model.BusinessInfo, this.View.Model.DataObject, operateOption, "");
+			if (!operationResult.IsSuccess)
+			{
+				foreach (DynamicObject dynamicObject2 in removeEntryDatas)
+				{
+					if (!pickEntryDatas.Contains(dynamicObject2))
+					{
+						pickEntryDatas.Add(dynamicObject2);
+					}
+				}
+				BusinessDataServiceHelper.Delete(this.Context, this.View.BusinessInfo, (from o in objs
+				select o["Id"]).ToArray<object>(), OperateOption.Create(), "");
+				this.View.ShowOperateResult(operationResult.OperateResult, "BOS_BatchTips");
+			}
+			else
+			{
+				this.View.ShowForm(billShowParameter);
+			}
 			this.View.UpdateView();
 		}
 
@@ -1378,7 +1394,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			long bomId = dataEntity.GetDynamicValue<DynamicObject>("BomId", null).GetDynamicValue<long>("msterID", 0L);
 			long auxPropId = dataEntity.GetDynamicValue<long>("AuxPropId_Id", 0L);
 			string mtoNo = dataEntity.GetDynamicValue<string>("MTONO", "").Trim();
-			string lotText = dataEntity.GetDynamicValue<string>("Lot_Text", null).Trim();
+			string lotText = (dataEntity.GetDynamicValue<string>("Lot_Text", null) ?? "").Trim();
 			long stockId = dataEntity.GetDynamicValue<long>("StockId_Id", 0L);
 			long stockLocId = dataEntity.GetDynamicValue<long>("StockLocId_Id", 0L);
 			long ownerId = dataEntity.GetDynamicValue<long>("OwnerId_Id", 0L);
@@ -1411,6 +1427,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			}
 			decimal d = list2.Sum((DynamicObject s) => s.GetDynamicValue<decimal>("BaseStockQty", default(decimal)));
 			decimal d2 = list2.Sum((DynamicObject s) => s.GetDynamicValue<decimal>("SECQTY", default(decimal)));
+			if (d == 0m || d2 == 0m)
+			{
+				return;
+			}
 			decimal dynamicValue2 = dataEntity.GetDynamicValue<decimal>("ActualQty", default(decimal));
 			dataEntity.GetDynamicValue<decimal>("BaseActualQty", default(decimal));
 			int num = this.Model.GetEntityDataObject(this.Model.BillBusinessInfo.GetEntity("FEntity")).IndexOf(dataEntity);
@@ -1423,8 +1443,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				{
 					// Derives the base quantity from inventory's base-to-secondary proportion.
 					// Example: inventory holds 100 base and 40 secondary and the row is 8
-					// secondary, so 100*8/40 gives 20 base. This divides by zero if the matched
-					// secondary total is 0.
+					// secondary, so 100*8/40 gives 20 base. A zero matched total returns earlier.
 					decimal value2 = d * num2 / d2;
 					getUnitConvertRateArgs.MaterialId = entity.MaterialId_Id;
 					getUnitConvertRateArgs.MasterId = entity.MaterialId.MsterID;
@@ -1434,8 +1453,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 					this.Model.SetValue("FStockActualQty", unitConvertRate.ConvertQtyEx(value2, ""), num);
 				}
 				// num3 scales to base and num4 scales back again, so num4 comes out equal to num2
-				// apart from rounding. It still divides by both totals, so a zero total in either
-				// one throws.
+				// apart from rounding. It divides by both totals, which are checked above.
 				decimal num3 = num2 * d / d2;
 				decimal num4 = num3 * d2 / d;
 				this.Model.SetValue("FSecActualQty", num4, num);
@@ -1537,9 +1555,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				UnitConvert unitConvertRate2 = UnitConvertServiceHelper.GetUnitConvertRate(this.Context, getUnitConvertRateArgs2);
 				if (unitConvertRate2.ConvertType == UnitConvert.EnumConvertType.Steady)
 				{
-					// With a fixed stock-to-secondary rate, the divisor becomes the newly set
-					// actual quantity instead of the old one.
-					dynamicValue2 = dataEntity.GetDynamicValue<decimal>("ActualQty", default(decimal));
+					// With a fixed stock-to-secondary rate, the secondary quantity is first taken
+					// from the stock quantity through that rate, then scaled.
+					dynamicValue5 = unitConvertRate2.ConvertQtyEx(dynamicValue4, "");
 				}
 				dataEntity.SetDynamicObjectItemValue("SecActualQty", d2 * dynamicValue5 / dynamicValue2);
 				this.View.UpdateView("FSecActualQty", eRow);
