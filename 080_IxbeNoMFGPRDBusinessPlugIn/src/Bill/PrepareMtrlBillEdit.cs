@@ -680,7 +680,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     {
                         case "1"://齐套物料
                             //勾选了齐套物料取数逻辑，取值为齐套料的为关键物料，其他为非关键物料
-                            if (keyMaterialEntry.MaterialIdSub.MaterialProduceList.FirstOrDefault().IsCompleteSet)
+                            if (keyMaterialEntry != null && keyMaterialEntry.MaterialIdSub.MaterialProduceList.FirstOrDefault().IsCompleteSet)
                             {
                                 copyPPBomEntities = itemEntryList; //关键物料子项标记为可替代组齐套                          
                             }
@@ -690,7 +690,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                             }
                             break;
                         case "2"://关键物料
-                            if (keyMaterialEntry.IssueType.Trim().Length > 0 && (keyMaterialEntry.IssueType != "2") && (keyMaterialEntry.IssueType != "4"))
+                            if (keyMaterialEntry != null && keyMaterialEntry.IssueType.Trim().Length > 0 && (keyMaterialEntry.IssueType != "2") && (keyMaterialEntry.IssueType != "4"))
                             {
                                 copyPPBomEntities = itemEntryList;
                             }
@@ -793,12 +793,12 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             if (refreshData == true)
             {
                 int newSeq = 1;
-                List<PrepareMtrlBillView.Entity> entityLst = null;
+                List<PrepareMtrlBillView.Entity> entityLst = prepareMtrlView.EntityList.ToList();
                 // Each case sorts twice, and both sorts are stable, so the second sort key is the
                 // main one and the first only breaks ties. Case 1: priority descending, then
                 // earliest start date. Case 2: earliest start date, then priority. Case 3:
-                // earliest finish date, then priority. For any other priority type entityLst stays
-                // null.
+                // earliest finish date, then priority. For any other priority type the current
+                // order is kept.
                 switch (priorityType)
                 {
                     case 1:
@@ -910,7 +910,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 //需求时间
                 ppbomEntryEnity.DataEntity["NeedDate"] = ppBomEntry.NeedDate;
                 //父项跟踪号为工单传入值，非传入值时父项跟踪号保存工单表体行跟踪号。
-                ppbomEntryEnity.DataEntity["PARENTMTONO"] = prepareMtrlEntry.DataEntity["MTONOM"];
+                if (prepareMtrlEntry != null)
+                {
+                    ppbomEntryEnity.DataEntity["PARENTMTONO"] = prepareMtrlEntry.DataEntity["MTONOM"];
+                }
                 ppbomEntryEnity.DataEntity["MTONOSUB"] = ppBomEntry.MTONO;
                 ppbomEntryEnity.DataEntity["BOMIDSUB_Id"] = ppBomEntry.BOMID_Id;
 
@@ -948,7 +951,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 // Only rows coming from a manual order row (type "1") are tagged with its
                 // ManualRowId; the two ClearRelatePPBomEntryRow overloads use this tag to tell the
                 // two kinds of rows apart.
-                if (prepareMtrlEntry.RowType == "1")
+                if (prepareMtrlEntry != null && prepareMtrlEntry.RowType == "1")
                 {
                     ppbomEntryEnity.ManualRowIdS = prepareMtrlEntry.ManualRowId;
                 }
