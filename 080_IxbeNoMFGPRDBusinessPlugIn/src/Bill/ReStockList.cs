@@ -158,7 +158,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			}
 			// Entry ids take precedence. Bill ids, prefixed "b,", are sent only when no entry ids
 			// are left after filtering.
-			string arg = (list.Count <= 0) ? ("b," + string.Join(",", list2)) : ("e," + string.Join(",", list));
+			string arg = (list.Count <= 0) ? ("b," + string.Join(",", list3.Select(o => o["Id"].ToString()))) : ("e," + string.Join(",", list));
 			DynamicFormShowParameter dynamicFormShowParameter = new DynamicFormShowParameter();
 			dynamicFormShowParameter.FormId = "PRD_BackFlush";
 			dynamicFormShowParameter.OpenStyle.ShowType = ShowType.MainNewTabPage;
