@@ -140,9 +140,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                         break;
                     }
                 // Changing the org clears every search field and all rows. Row conflict records
-                // are not released here.
+                // are released first.
                 case "FOrgId":
                     {
+                        this.ClearNetBusinessCoflictByUserId();
                         this.InitalSearchParam();
                         this.Model.DeleteEntryData("FEntity");
                         break;
