@@ -181,9 +181,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
         /// <returns></returns>
         private bool ValidatePermission()
         {
-            // Permission is checked against PRD_PPBOM with the same permission item as the PRD_MO
+            // Permission is checked against PRD_MO with the same permission item as the PRD_MO
             // list below.
-            bool permission = MFGCommonUtil.AuthPermissionBeforeShowF7Form(this.View, "PRD_PPBOM", "6e44119a58cb4a8e86f6c385e14a17ad");
+            bool permission = MFGCommonUtil.AuthPermissionBeforeShowF7Form(this.View, "PRD_MO", "6e44119a58cb4a8e86f6c385e14a17ad");
             if (!permission)
             {
                 // 没有目标单据的“查看”权限！
