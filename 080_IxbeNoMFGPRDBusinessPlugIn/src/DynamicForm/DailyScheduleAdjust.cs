@@ -348,11 +348,15 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                 }
             }
 
-            // Re-planning starts only if the delete step succeeded for every order. Rows of the
-            // orders that did succeed have already been relinked above.
+            // Re-planning covers only the orders whose delete step succeeded. Their rows have
+            // already been relinked above.
             if (!result.IsSuccess)
             {
-                return;
+                if (ListUtils.IsEmpty(needControlMoIds))
+                {
+                    return;
+                }
+                changedEntrys = changedEntrys.Where(x => needControlMoIds.Contains(x.GetDynamicObjectItemValue<long>("MoId", 0))).ToList();
             }
 
             //开始重新排产
