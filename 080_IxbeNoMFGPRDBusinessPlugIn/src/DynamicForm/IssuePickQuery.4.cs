@@ -41,7 +41,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                                                                 g.GetDynamicValue<long>("IssueMaterialId_Id",0) + "&"
                                                                 + g.GetDynamicValue<long>("IssueBomId_Id", 0) + "&"
                                                                 + g.GetDynamicValue<long>("IssueAuxPropId_ID", 0) + "&"
-                                                                + g.GetDynamicValue<string>("IssueMtono", null).Trim() + "&"
+                                                                + (g.GetDynamicValue<string>("IssueMtono", null) ?? string.Empty).Trim() + "&"
                                                                 + g.GetDynamicValue<long>("IssueLot_Id", 0) + "&"
                                                                 + g.GetDynamicValue<long>("IssueStockId_Id", 0) + "&"
                                                                 + g.GetDynamicValue<long>("IssueStockLocId_ID", 0) + "&"
@@ -60,7 +60,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                 long materialId = inv.GetDynamicValue<long>("MaterialID_Id",0);
                 long bomId = inv.GetDynamicValue<long>("BOMID_Id", 0);  
                 long auxpropId = inv.GetDynamicValue<long>("AUXPROPID_ID", 0);
-                string mtoNo = inv.GetDynamicValue<string>("MtoNo", null).Trim();
+                string mtoNo = (inv.GetDynamicValue<string>("MtoNo", null) ?? string.Empty).Trim();
                 long lotId = inv.GetDynamicValue<long>("Lot_Id", 0);
                 long stockId = inv.GetDynamicValue<long>("InvStockId_Id", 0);
                 long stockLocId = inv.GetDynamicValue<long>("StockLocId_ID", 0);
