@@ -100,15 +100,15 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                             }
                             // Rounds the unpicked quantity up to a whole number of batches. For
                             // example, unpicked 7 with batch 5 gives ceiling(1.4) * 5 = 10. A
-                            // lotPickUpQty of zero throws DivideByZeroException here.
-                            var maxMinIssue = decimal.Multiply(decimal.Ceiling(decimal.Divide(unAppQty, lotPickUpQty)), lotPickUpQty);//向上取整补足到领料基本批量
+                            // lotPickUpQty of zero leaves the unpicked quantity unrounded.
+                            var maxMinIssue = lotPickUpQty != 0 ? decimal.Multiply(decimal.Ceiling(decimal.Divide(unAppQty, lotPickUpQty)), lotPickUpQty) : unAppQty;//向上取整补足到领料基本批量
                             // Total BaseActualQty already on every mode "1" line of the same PPBOM
                             // entry, so only the shortfall against the rounded target is added.
                             var sumCount = issueMtrlEntryDatas.Where(w => w.GetDynamicValue<string>("OverControlMode") == "1" && w.GetDynamicValue<long>("PPBOMEntryId") == bomEntryId).Sum(s => s.GetDynamicValue<decimal>("BaseActualQty")); // qty
                             var differenceQty = maxMinIssue - sumCount;
-                            // A negative difference is not skipped. It lowers both the recorded
-                            // usage and the quantity written.
-                            if (differenceQty != 0)
+                            // A zero or negative difference is skipped, so nothing is written and
+                            // no usage is recorded.
+                            if (differenceQty > 0)
                             {
                                 var temp = new decimal(0);
                                 batchRecordKeyValues.TryGetValue(batchRecordKey, out temp);                                  
@@ -169,7 +169,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                             var differenceQty = fixLoss - sumCount;
                             // Same allocation rules as the mode "1" pass, with the scrap target in
                             // place of the batch target.
-                            if (differenceQty != 0)
+                            if (differenceQty > 0)
                             {
                                 var temp = new decimal(0);
                                 batchRecordKeyValues.TryGetValue(batchRecordKey, out temp);
