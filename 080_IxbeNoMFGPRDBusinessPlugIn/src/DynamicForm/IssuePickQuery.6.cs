@@ -213,11 +213,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                     isCompare = producedate == inveryEntry.GetDynamicValue<DateTime>("ProduceDate");
                 }
                 // This also tests the produce date, so the expiry date is compared only when a
-                // produce date is set. Its result overwrites the produce-date result, so a
-                // produce-date mismatch is not kept.
+                // produce date is set. Its result is combined with the produce-date result, so a
+                // produce-date mismatch is kept.
                 if (producedate != DateTime.MinValue)
                 {
-                    isCompare = endnddate == inveryEntry.GetDynamicValue<DateTime>("ExpiryDate");
+                    isCompare = isCompare && endnddate == inveryEntry.GetDynamicValue<DateTime>("ExpiryDate");
                 }
             }
 
