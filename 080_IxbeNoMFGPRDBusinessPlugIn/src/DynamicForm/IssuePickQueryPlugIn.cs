@@ -90,11 +90,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 
                     #endregion
                     #region  无限定条件则添加所有库存数据
-                    // With no narrowing field set, the whole material/org group is added here and
-                    // copyInvDatas (equal to it) is added again below, so each record appears
-                    // twice in the result.
+                    // With no narrowing field set, copyInvDatas holds the whole material/org group
+                    // and is added once below.
                     if (stockId == 0 && stockLocId == 0 && bomId == 0 && auxPropId == 0 && string.IsNullOrWhiteSpace(mtoNo) && stockStatusId == 0 && lotCode.IsNullOrEmptyOrWhiteSpace() && ownerId == 0 && ownerType.IsNullOrEmptyOrWhiteSpace())
-                        result.AddRange(invDatas.ToList());
+                        copyInvDatas = invDatas.ToList();
                     #endregion
                     // Surplus quantity is removed from the narrowed records only when packaging
                     // plan loss is not considered.
