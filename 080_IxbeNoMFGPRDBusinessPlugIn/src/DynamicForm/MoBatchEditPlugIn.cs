@@ -174,7 +174,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                 EntryEntity entryEntity = editFormMeta.BusinessInfo.GetEntryEntity("FEntity");
                 DynamicObjectCollection entity = this.View.Model.GetEntityDataObject(entryEntity);
 
-                List<long> failMoIds = new List<long>();
+                List<long> failMoIds = ListUtils.IsEmpty(this.networkCtrlResults)
+                    ? new List<long>()
+                    : this.networkCtrlResults.Where(w => !w.StartSuccess).Select(s => Convert.ToInt64(s.InterID)).ToList();
                 StringBuilder errMessage = new StringBuilder();
                 //只有第一次进入批改界面时才启动网控
                 if (!this.refreshFlg)
