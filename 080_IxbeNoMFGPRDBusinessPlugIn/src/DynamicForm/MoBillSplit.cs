@@ -413,15 +413,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                                 else if (systemCalcCfg == "2")
                                 {
                                     iscontrol = false;
-                                    // The dialog result arrives later in a callback, so the split
-                                    // is started from here and not from the end of the handler.
-                                    View.ShowMessage(string.Format(ResManager.LoadKDString("{0}!请选择是否继续拆分行？", "015078000015922", SubSystemType.MFG), msg), MessageBoxOptions.YesNo, result1 =>
-                                    {
-                                        if (result1 == MessageBoxResult.Yes)
-                                        {
-                                            CreateTargetFormBill(selectDatas, billHeadData);
-                                        }
-                                    });
+                                    // The dialog result arrives later in a callback, so the question
+                                    // is asked after the change-order check further down.
                                 }
                                 else if (systemCalcCfg == "3")
                                 {
@@ -468,7 +461,17 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 
                         // With the ask-first picking option the split is handed to the dialog
                         // callback, so nothing more runs here.
-                        if (!iscontrol) return;
+                        if (!iscontrol)
+                        {
+                            View.ShowMessage(string.Format(ResManager.LoadKDString("{0}!请选择是否继续拆分行？", "015078000015922", SubSystemType.MFG), msg), MessageBoxOptions.YesNo, result1 =>
+                            {
+                                if (result1 == MessageBoxResult.Yes && this.PickMtrlControlSplitRowCheck(selectDatas, billHeadData, moIds, lgPrdOrgId))
+                                {
+                                    CreateTargetFormBill(selectDatas, billHeadData);
+                                }
+                            });
+                            return;
+                        }
                         // This runs after the change-order check, so entries with unapproved
                         // change orders are rejected before any picking prompt appears.
                         bool checkPickMtrl = this.PickMtrlControlSplitRowCheck(selectDatas, billHeadData, moIds, lgPrdOrgId);
