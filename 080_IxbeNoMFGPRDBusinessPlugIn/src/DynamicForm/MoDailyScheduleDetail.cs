@@ -490,6 +490,12 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                             row.SetDynamicObjectItemValue("ScheduleQty", group.GetDynamicObjectItemValue<decimal>("ScheduleQty", 0));
                         }
                     }
+                    if (!needDeleteRowIds.IsEmpty())
+                    {
+                        RemoveReScheduledWithSameDate(needDeleteRowIds);
+                    }
+                    this.View.UpdateView("FEntity");
+                    SetFieldOrButtonEnable();
 
                 });
             }
