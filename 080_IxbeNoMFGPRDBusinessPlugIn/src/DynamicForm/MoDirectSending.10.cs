@@ -252,9 +252,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                 string stockInType = rows[i].GetDynamicValue<string>("InStockType", null);
 
                 // A stock-receipt row is dropped when its quantity is fully received (Qty equals
-                // YetStockInQty) and InStockType is not "1". A null InStockType throws here,
-                // because Equals is called on it.
-                if (!stockInType.Equals("1") && qty == yetStockInQty && rowType.EqualsIgnoreCase("1"))
+                // YetStockInQty) and InStockType is not "1". A null InStockType counts as not "1".
+                if (!"1".Equals(stockInType) && qty == yetStockInQty && rowType.EqualsIgnoreCase("1"))
                 {
                     View.Model.DeleteEntryRow("FEntity", i);
                     continue;
@@ -383,7 +382,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                 {
                     filter = StringUtils.JoinFilterString(filter, "FBFLowId = 'f11b462a-8733-40bd-8f29-0906afc6a201'", "AND");
                 }
-                else if (sourceBill == "PRD_MORTP")
+                else if (sourceBill == "PRD_MORPT")
                 {
                     filter = StringUtils.JoinFilterString(filter, "FBFLowId = 'f6e6eec3-5267-4f02-8593-b633da508a72'", "AND");
                 }
