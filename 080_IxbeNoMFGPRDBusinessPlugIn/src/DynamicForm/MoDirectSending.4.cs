@@ -182,7 +182,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
         private void LockEntity()
         {
             var entryCount = Model.GetEntryRowCount("FEntity");
-            var PickMtrlRow = 1;
+            var PickMtrlRow = 2;
 
             for (var i = 0; i < entryCount; i++)
             {
