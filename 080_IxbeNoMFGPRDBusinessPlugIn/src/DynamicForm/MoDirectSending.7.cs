@@ -90,7 +90,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 
             // Sub-rows (type "2") share their main line's RowId. They are recalculated in a second
             // pass, after every main line holds its new quantities.
-            var subEntryDatas = entryDatas.Where(x => x.GetDynamicValue<string>("RowType", null).Equals("2"))
+            var subEntryDatas = entryDatas.Where(x => x.GetDynamicValue<string>("RowType", null) == "2")
                 .GroupBy(x => x.GetDynamicValue<string>("RowId", null)).ToDictionary(x => x.Key);
             foreach (var dataEntity in rowDatas)
             {
