@@ -93,7 +93,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
             row.SetDynamicObjectItemValue("BASEDEMANDUNITID_Id", baseDemandUnitId_Id);
 
             // 需求  基本需求数量
-            decimal baseDemandQty = (decimal)ppbomEntryData.GetDynamicValue<long>("BaseMustQty");
+            decimal baseDemandQty = ppbomEntryData.GetDynamicValue<decimal>("BaseMustQty");
             row.SetDynamicObjectItemValue("BASEDEMANDQTY", baseDemandQty);
 
             // 基本已被预留量 添加预留时为0
