@@ -128,9 +128,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
             prdOption.priorityorder = priorityorder;
             prdOption.SourceFormId = SourceFormId;
             IOperationResult result = MoReserveServiceHelper.GetMoDatas(this.Context, prdOption);
-            // This is null when the result is not a List<DynamicObject>, and the loop below would
-            // then throw before the success check runs.
-            moDatas = result.FuncResult as List<DynamicObject>;
+            // An empty list is used when the result is not a List<DynamicObject>, so the success
+            // check below clears the grids.
+            moDatas = result.FuncResult as List<DynamicObject> ?? new List<DynamicObject>();
             // 获取生产订单主分录
             Entity prdEntity = this.View.BusinessInfo.GetEntity("FPrdEntity");
             DynamicObjectCollection prdEntitys = this.View.Model.GetEntityDataObject(prdEntity);
