@@ -230,20 +230,28 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                     decimal reservebaseQty = pBomReserveData.GetDynamicValue<decimal>("NBASERSUPPLYQTY");
 
                     // The quantities are passed by ref. Each step lowers both the remaining demand
-                    // and what is left of this reservation, and the checks after each step stop as
-                    // soon as either reaches zero.
+                    // and what is left of this reservation. The checks after each step move on to the
+                    // next reservation when this one is used up, and stop when the demand is met.
                     FirstStep(ppbomEntryData, rangePSupplyMatchKeys, pBomReserveData, ref remainBaseMasterQty, ref reservebaseQty, dicMatchKeyBomReserveDatas, datas);
 
-                    if (reservebaseQty <= 0 || remainBaseMasterQty <= 0)//预留数量用完或需求已满足则结束
+                    if (remainBaseMasterQty <= 0)//需求已满足则结束
                     {
                         break;
+                    }
+                    if (reservebaseQty <= 0)//预留数量用完则处理下一条
+                    {
+                        continue;
                     }
 
                     TwoStep(ppbomEntryData, supplyDatas, pBomReserveData, ref remainBaseMasterQty, ref reservebaseQty, datas);
 
-                    if (reservebaseQty <= 0 || remainBaseMasterQty <= 0)//预留数量用完或需求已满足则结束
+                    if (remainBaseMasterQty <= 0)//需求已满足则结束
                     {
                         break;
+                    }
+                    if (reservebaseQty <= 0)//预留数量用完则处理下一条
+                    {
+                        continue;
                     }
 
                     TreeStep(ppbomEntryData, weekSupplyDatas, pBomReserveData, ref remainBaseMasterQty, ref reservebaseQty, dicMatchKeyReserveDatas);
