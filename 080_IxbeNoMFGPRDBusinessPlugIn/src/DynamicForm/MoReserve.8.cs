@@ -326,13 +326,13 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                         }
 
                         // 调整供应源数据
-                        item.SetDynamicObjectItemValue("BaseAllocateQty", baseAllocateQty + reservenBaseSupplyQty);
-                        // baseAllocateQty and lessReserveQty were read once before this inner
-                        // loop. If more than one reservation is drained for the same supply line,
-                        // each write starts again from those values rather than adding to the
-                        // previous write.
-                        item.SetDynamicObjectItemValue("LessReserveQty",
-                            lessReserveQty - reservenBaseSupplyQty > 0 ? lessReserveQty - reservenBaseSupplyQty : 0);
+                        baseAllocateQty += reservenBaseSupplyQty;
+                        item.SetDynamicObjectItemValue("BaseAllocateQty", baseAllocateQty);
+                        // baseAllocateQty and lessReserveQty are updated after each write. If more
+                        // than one reservation is drained for the same supply line, each write
+                        // adds to the previous write.
+                        lessReserveQty = lessReserveQty - reservenBaseSupplyQty > 0 ? lessReserveQty - reservenBaseSupplyQty : 0;
+                        item.SetDynamicObjectItemValue("LessReserveQty", lessReserveQty);
                         // 调整预留数据
                         reserveData.SetDynamicObjectItemValue("NBASERSUPPLYQTY", 0);
                         reserveData.SetDynamicObjectItemValue("ChangeType", "4");
