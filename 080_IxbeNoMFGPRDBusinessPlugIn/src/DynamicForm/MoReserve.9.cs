@@ -114,10 +114,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                             // quantity, while "4" means it is fully used up and its row is
                             // removed.
                             reserveData.SetDynamicObjectItemValue("ChangeType", "3");
+                            decimal takeQty = baseMustQty;
                             foreach (var changeReserveData in changeReserveDatas)
                             {
                                 decimal changeQty = changeReserveData.GetDynamicValue<decimal>("BaseChangeQty");
-                                if (changeQty <= 0)
+                                if (changeQty <= 0 || takeQty <= 0)
                                 {
                                     continue;
                                 }
@@ -125,8 +126,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                                 // being taken over. For example, a change quantity of 8 against a
                                 // take-over of 5 leaves 3, and 5 is passed to ChangeReserveData.
                                 // Rows already at zero or below are skipped.
-                                changeReserveData.SetDynamicObjectItemValue("BaseChangeQty", changeQty <= baseMustQty ? 0 : changeQty - baseMustQty);
-                                ChangeReserveData(ppbomEntryData, reserveData, changeReserveData, changeQty <= baseMustQty ? changeQty : baseMustQty, "2");
+                                changeReserveData.SetDynamicObjectItemValue("BaseChangeQty", changeQty <= takeQty ? 0 : changeQty - takeQty);
+                                ChangeReserveData(ppbomEntryData, reserveData, changeReserveData, changeQty <= takeQty ? changeQty : takeQty, "2");
+                                takeQty = takeQty - (changeQty <= takeQty ? changeQty : takeQty);
                             }
                             CreateReserveDataByReserve(ppbomEntryData, reserveData, baseMustQty, reserveId, "2");
                             baseMustQty = 0;
@@ -134,21 +136,25 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                         }
                         else
                         {
-                            supplyData.SetDynamicObjectItemValue("BaseAllocateQty", allocateQty + reserveQty);
-                            supplyData.SetDynamicObjectItemValue("LessReserveQty", lessReserveQty - reserveQty > 0 ? lessReserveQty - reserveQty : 0);
+                            allocateQty = allocateQty + reserveQty;
+                            lessReserveQty = lessReserveQty - reserveQty > 0 ? lessReserveQty - reserveQty : 0;
+                            supplyData.SetDynamicObjectItemValue("BaseAllocateQty", allocateQty);
+                            supplyData.SetDynamicObjectItemValue("LessReserveQty", lessReserveQty);
                             reserveData.SetDynamicObjectItemValue("NBASERSUPPLYQTY", 0);
                             reserveData.SetDynamicObjectItemValue("ChangeType", "4");
+                            decimal takeQty = reserveQty;
                             foreach (var changeReserveData in changeReserveDatas)
                             {
                                 decimal changeQty = changeReserveData.GetDynamicValue<decimal>("BaseChangeQty");
-                                if (changeQty <= 0)
+                                if (changeQty <= 0 || takeQty <= 0)
                                 {
                                     continue;
                                 }
-                                changeReserveData.SetDynamicObjectItemValue("BaseChangeQty", changeQty <= reserveQty ? 0 : changeQty - reserveQty);
-                                ChangeReserveData(ppbomEntryData, reserveData, changeReserveData, changeQty <= reserveQty ? changeQty : reserveQty, "2");
+                                changeReserveData.SetDynamicObjectItemValue("BaseChangeQty", changeQty <= takeQty ? 0 : changeQty - takeQty);
+                                ChangeReserveData(ppbomEntryData, reserveData, changeReserveData, changeQty <= takeQty ? changeQty : takeQty, "2");
+                                takeQty = takeQty - (changeQty <= takeQty ? changeQty : takeQty);
                             }
-                            CreateReserveDataByReserve(ppbomEntryData, reserveData, lessSupplyQty, reserveId, "2");
+                            CreateReserveDataByReserve(ppbomEntryData, reserveData, reserveQty, reserveId, "2");
                         }
                         baseMustQty = baseMustQty - reserveQty;
                     }
@@ -197,6 +203,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
             //六、按未来过距时间内的供应预分配
             foreach (var supplyData in weekSupplyDatas)
             {
+                if (baseMustQty <= 0)
+                {
+                    break;
+                }
                 decimal lessSupplyQty = supplyData.GetDynamicValue<decimal>("BaseSupplyQty")
                       - supplyData.GetDynamicValue<decimal>("BaseAllocateQty");
                 if (lessSupplyQty <= 0)
@@ -228,7 +238,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                         }
                         else
                         {
-                            supplyData.SetDynamicObjectItemValue("BaseAllocateQty", allocateQty + reserveQty);
+                            allocateQty = allocateQty + reserveQty;
+                            supplyData.SetDynamicObjectItemValue("BaseAllocateQty", allocateQty);
                             reserveData.SetDynamicObjectItemValue("NBASERSUPPLYQTY", 0);
                             reserveData.SetDynamicObjectItemValue("ChangeType", "4");
                             CreateReserveData(ppbomEntryData, supplyData, reserveQty, 0, "1");
