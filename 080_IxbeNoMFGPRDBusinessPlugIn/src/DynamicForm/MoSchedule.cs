@@ -138,7 +138,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
             var openParam = View.OpenParameter;
 
             var customStatus = openParam.GetCustomParameter("openStatus");
-            if (customStatus != null && customStatus.GetType().IsInstanceOfType(typeof(OperationStatus)))
+            if (customStatus != null && customStatus is OperationStatus)
             {
 
                 this.status = (OperationStatus)customStatus;
@@ -369,6 +369,13 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
         {
 
             base.OnQueryProgressValue(e);
+            if (_catchThreadException)
+            {
+                FinishSchedule(e, null);
+                e.Caption = ResManager.LoadKDString("运行中止，请查看日志中的例外信息", "015078000020018", SubSystemType.MFG);
+                View.GetControl("FScheduleMsg").Text = e.Caption;
+                return;
+            }
             LoggerWithContext.Info(this.Context, "MFG.BUSINESS", ResManager.LoadKDString("开始获取进度", "015078000020010", SubSystemType.MFG));
             MoSchdProgressContext mfgProgCont = null;
             // A failed run never reports progress through the service. Forcing 100 and taking the
