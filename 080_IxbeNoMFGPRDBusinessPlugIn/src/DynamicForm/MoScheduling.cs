@@ -17,6 +17,7 @@ using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Core.NetworkCtrl;
 using Kingdee.BOS.Core.Validation;
+using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Resource;
@@ -1291,6 +1292,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                         // The first row found keeps its RowIdNew, and the later row's quantity is
                         // added to it.
                         allDataByGroup.Remove(subItemCur);
+                        if (notConfirmRows.Contains(subItemCur))
+                        {
+                            subItemCur = (DynamicObject)OrmUtils.Clone(subItemCur, false, false);
+                        }
                         // The merged row is locked if any of its parts was locked.
                         if (!subItemCur.GetDynamicObjectItemValue<bool>("IsLocked"))
                         {
@@ -1377,6 +1382,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                     {
                         item.SetDynamicObjectItemValue("BaseScheduledQty2", doTarget.GetDynamicObjectItemValue<decimal>("BaseScheduledQty2"));
                         item.SetDynamicObjectItemValue("ScheduledQty2", doTarget.GetDynamicObjectItemValue<decimal>("ScheduledQty2"));
+                        item.SetDynamicObjectItemValue("IsLocked", doTarget.GetDynamicObjectItemValue<bool>("IsLocked"));
                     }
                 }
                 if (!ListUtils.IsEmpty(needDealRowIds))
