@@ -200,12 +200,12 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                     break;
                 case "FScheduleStartDate":
                     // A date change is only flagged when the value really differs, which forces
-                    // the columns to be rebuilt at the next refresh.
+                    // the columns to be rebuilt at the next refresh; currentDate follows the
+                    // columns and is set there.
                     if (e.NewValue == e.OldValue)
                     {
                         break;
                     }
-                    this.currentDate = Convert.ToDateTime(e.NewValue);
                     this.isChangeDate = true;
                     break;
                 case "FScheduleDeadLine":
