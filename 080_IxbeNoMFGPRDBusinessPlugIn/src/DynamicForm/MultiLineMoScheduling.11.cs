@@ -75,6 +75,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                         {
                             baseDailyOutPutQty = oneRates.GetDynamicObjectItemValue<decimal>("ChangeRate", 0) * scheduleDetail.GetDynamicObjectItemValue<decimal>("BaseDailyOutPutQty2", 0);
                         }
+                        if (baseDailyOutPutQty == 0)
+                        {
+                            continue;
+                        }
                         // The date already has a load entry, so this row's share is collected in
                         // lineAssystant and added on top after the loop.
                         if (originLineDetailDic.TryGetValue(scheduleDate, out oneLineDetail))
@@ -113,6 +117,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                         if (refLineDailyOutPutRateDic.TryGetValue(scheduleDate, out oneRates))
                         {
                             baseDailyOutPutQty = oneRates.GetDynamicObjectItemValue<decimal>("ChangeRate", 0) * scheduleDetail.GetDynamicObjectItemValue<decimal>("BaseDailyOutPutQty2", 0);
+                        }
+                        if (baseDailyOutPutQty == 0)
+                        {
+                            continue;
                         }
                         if (currentDate <= scheduleDate && scheduleDate <= currentDate.AddDays(colCount))
                         {
