@@ -43,9 +43,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                     // The material's default production line, read from the first MaterialProduce
                     // row, is kept as a fallback candidate for when no daily-output line matches
                     // the query below.
-                    long workShopFormMtrl = this.View.Model
-                        .GetValue<DynamicObject>("FMaterialId", e.Row, null).GetDynamicObjectItemValue<DynamicObjectCollection>("MaterialProduce", null)
-                        .FirstOrDefault().GetDynamicObjectItemValue<long>("DefaultLineId_Id", 0);
+                    DynamicObject mtrlObj = this.View.Model.GetValue<DynamicObject>("FMaterialId", e.Row, null);
+                    DynamicObjectCollection mtrlProduces = mtrlObj == null ? null : mtrlObj.GetDynamicObjectItemValue<DynamicObjectCollection>("MaterialProduce", null);
+                    DynamicObject mtrlProduce = mtrlProduces == null ? null : mtrlProduces.FirstOrDefault();
+                    long workShopFormMtrl = mtrlProduce == null ? 0 : mtrlProduce.GetDynamicObjectItemValue<long>("DefaultLineId_Id", 0);
                     FormMetadata formLine = (FormMetadata)Kingdee.BOS.ServiceHelper.MetaDataServiceHelper.Load(this.Context, "PRD_LINE", true);
                     // 车间产线子实体
                     BusinessInfo filedLine = formLine.BusinessInfo.GetSubBusinessInfo(new List<string>() { "FWorkShopID" });
