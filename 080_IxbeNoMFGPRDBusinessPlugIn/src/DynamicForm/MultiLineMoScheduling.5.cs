@@ -139,7 +139,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                 FormUtils.ShowLoadingForm(this.View, loadingProxyItem, null, true, op =>
                 {
                     // 处理校验消息（带生产订单编号）
-                    var pkIdWithBillNoMapping = selectRowsLst.DistinctBy(x => x.GetDynamicObjectItemValue("MoEntryId2", 0L)).ToDictionary(x => x.GetDynamicObjectItemValue("MoEntryId2", 0L), x => x.GetDynamicObjectItemValue("MONumber2", (string)null));
+                    var pkIdWithBillNoMapping = selectRowsLst.DistinctBy(x => x.GetDynamicObjectItemValue("MoId2", 0L)).ToDictionary(x => x.GetDynamicObjectItemValue("MoId2", 0L), x => x.GetDynamicObjectItemValue("MONumber2", (string)null));
                     // 服务器端的校验是整合这一批数据一起处理的，所以pkId 就是生产订单Id（由于是一个批数据，所以可能不止一个生产订单）
                     OperateResultCollection errorResult = new OperateResultCollection();
                     string billNo = string.Empty;
