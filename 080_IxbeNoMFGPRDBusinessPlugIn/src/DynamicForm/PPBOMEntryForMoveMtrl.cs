@@ -100,6 +100,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                 return;
             }
 
+            if (View.Model.GetEntryRowCount("FEntity") == 0)
+            {
+                View.Model.CreateNewEntryRow("FEntity");
+            }
+
             // Only fields of the last entity are copied. Fields with no backing property are
             // skipped by the null check below.
             foreach (Field field in this.View.BusinessInfo.Entrys.Last().Fields)
