@@ -583,7 +583,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                         && !field.Key.Contains("FBillEntryId") && !field.Key.Contains("FSrcEntryId"))
                     {
                         //③获取匹配结果标页结构
-                        string title = mdata.Key.Split('_')[1];
+                        string title = mdata.Key.Substring(mdata.Key.IndexOf('_') + 1);
                         // The caption becomes "group&field", which makes a two-level header: each
                         // tab title is the top header over its bill columns.
                         CopyField(title, field, tabIndex);
@@ -768,6 +768,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
             long orgId = MFGBillUtil.GetValue<long>(this.View.Model, "FOrgId");
             string sBillNo = MFGBillUtil.GetValue<string>(this.View.Model, "FSaleNo");
             string fBillNo = MFGBillUtil.GetValue<string>(this.View.Model, "FForecastNo");
+            string soEntryIds = MFGBillUtil.GetValue<string>(this.View.Model, "FSoEntryId");
+            string foEntryIds = MFGBillUtil.GetValue<string>(this.View.Model, "FFoEntryId");
+            string trackMode = MFGBillUtil.GetValue<string>(this.View.Model, "FTrackMode");
 
             //创建数据
             DynamicObjectType bsDyType = _currInfo.GetDynamicObjectType(true);
@@ -982,6 +985,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
             this.View.Model.SetValue("FSaleNo", sBillNo);
             this.View.Model.SetValue("FForecastNo", fBillNo);
             this.View.Model.SetValue("FOrgId", orgId);
+            this.View.Model.SetValue("FSoEntryId", soEntryIds);
+            this.View.Model.SetValue("FFoEntryId", foEntryIds);
+            this.View.Model.SetValue("FTrackMode", trackMode);
 
             #endregion
 
@@ -1592,7 +1598,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                     }
 
                     //记录匹配结果关联关系，后续生产订单执行详情、委外、采购订单执行详情 使用
-                    string destKeyData = orderData.Value + "_" + destKey;
+                    string destKeyData = orderData.Key + "_" + destKey;
                     // Dictionary.Add throws on a duplicate key, so InitDatas must clear
                     // dicMatchDatas before each refresh.
                     dicMatchDatas.Add(destKeyData, EntityKey);
