@@ -133,7 +133,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                         // A production line can only be picked after the organization and at least
                         // one workshop are set, because the lookup is restricted to lines used by
                         // that organization in those workshops.
-                        if (prdOrgId < 0 || ListUtils.IsEmpty(workShopIds))
+                        if (prdOrgId <= 0 || ListUtils.IsEmpty(workShopIds))
                         {
                             this.View.ShowMessage(ResManager.LoadKDString("请先录入生产组织跟生产车间", "0151515153530000021438", SubSystemType.MF));
                             e.Cancel = true;
@@ -262,7 +262,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 
             long prdOrgId = MFGBillUtil.GetValue<long>(this.Model, "FPrdOrgId", -1, 0, null);
             // Only the organization is required; every other filter may be empty.
-            if (prdOrgId < 0)
+            if (prdOrgId <= 0)
             {
                 success = false;
                 sbErrorMsg.AppendLine(ResManager.LoadKDString("请选择生产组织！", "0151515153530000012876", SubSystemType.MF));
