@@ -315,7 +315,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 									// CHECKLEADTIME divided by CHECKLEADTIMETYPE, using integer
 									// division. For example, 5 and 2 give 1 + 2, so the date is
 									// three days before the need date.
-									DateTime dateTime = dynamicValue3.AddDays((double)(-(1 + dynamicObject16.GetDynamicValue("CHECKLEADTIME", 0) / dynamicObject16.GetDynamicValue("CHECKLEADTIMETYPE", 0))));
+									int checkLeadTimeType = dynamicObject16.GetDynamicValue("CHECKLEADTIMETYPE", 0);
+									DateTime dateTime = dynamicValue3.AddDays((double)(-(1 + (checkLeadTimeType == 0 ? 0 : dynamicObject16.GetDynamicValue("CHECKLEADTIME", 0) / checkLeadTimeType))));
 									// A trace date already in the past is moved up to today.
 									bool flag13 = dateTime < date;
 									if (flag13)
