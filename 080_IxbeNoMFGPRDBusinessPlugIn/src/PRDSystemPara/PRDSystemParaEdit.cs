@@ -182,14 +182,18 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.PRDSystemPara
                     listShowParameter.IsIsolationOrg = false;
                 }
             }
-            // An empty result from GetFilterString is assigned directly here, but in the AND
-            // branch it would leave a trailing " AND " with nothing after it.
+            // An empty result from GetFilterString is assigned directly here; in the AND
+            // branch it is not appended.
             if (string.IsNullOrWhiteSpace(e.ListFilterParameter.Filter))
             {
                 e.ListFilterParameter.Filter = this.GetFilterString(e.FieldKey);
                 return;
             }
-            e.ListFilterParameter.Filter = e.ListFilterParameter.Filter + " AND " + this.GetFilterString(e.FieldKey);
+            string f7Filter = this.GetFilterString(e.FieldKey);
+            if (!string.IsNullOrWhiteSpace(f7Filter))
+            {
+                e.ListFilterParameter.Filter = e.ListFilterParameter.Filter + " AND " + f7Filter;
+            }
         }
 
         public override void BeforeSetItemValueByNumber(BeforeSetItemValueByNumberArgs e)
@@ -206,7 +210,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.PRDSystemPara
                 e.Filter = this.GetFilterString(e.BaseDataFieldKey);
                 return;
             }
-            e.Filter = e.Filter + " AND " + this.GetFilterString(e.BaseDataFieldKey);
+            string numberFilter = this.GetFilterString(e.BaseDataFieldKey);
+            if (!string.IsNullOrWhiteSpace(numberFilter))
+            {
+                e.Filter = e.Filter + " AND " + numberFilter;
+            }
         }
 
         private bool IsIsolationOrg(string key)
