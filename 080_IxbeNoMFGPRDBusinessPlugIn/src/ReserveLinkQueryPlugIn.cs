@@ -125,7 +125,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
                     var rows = listView.SelectedRowsInfo;
                     // 获取主键值
                     QueryBuilderParemeter queryBuilder = new QueryBuilderParemeter();
-                    // In list views the selection only carries entry key values, so bill and entry
+                    // In list views the selection only carries row key values, so bill and entry
                     // ids are queried again through a join on the split key list.
                     queryBuilder.FormId = this.View.BillBusinessInfo.GetForm().Id;
                     string pk_entryPk = isHeadEntity ? this.View.BillBusinessInfo.GetForm().PkFieldName : this.View.BillBusinessInfo.GetEntryEntity(this.entityKey).EntryPkFieldName;
@@ -143,7 +143,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
                     queryBuilder.ExtJoinTables.Add(rowIdInfo);
                     // Duplicate keys are removed, since a list can show one entry in several
                     // selected rows.
-                    queryBuilder.SqlParams.Add(new SqlParam("@spFId", KDDbType.udt_nvarchartable, rows.Select(x => x.EntryPrimaryKeyValue).Distinct()));
+                    queryBuilder.SqlParams.Add(new SqlParam("@spFId", KDDbType.udt_nvarchartable, rows.Select(x => isHeadEntity ? x.PrimaryKeyValue : x.EntryPrimaryKeyValue).Distinct()));
 
                     var queryResult = QueryServiceHelper.GetDynamicObjectCollection(this.View.Context, queryBuilder, null);
                     foreach (DynamicObject item in queryResult)
