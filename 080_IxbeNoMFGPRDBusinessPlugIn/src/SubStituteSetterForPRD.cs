@@ -931,7 +931,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
                         EntityHelper.DataEntityExtend.GetDynamicValue<long>(dynamicValue13,
                             "WIPLocationID_Id"), rowIdx);
                     if (ObjectUtils.IsNullOrEmpty(this.Model.GetValue(
-                            "SrcTransOrgId",
+                            "FSrcTransOrgId",
                             rowIdx)))
                     {
                         base.Model.SetValue("FSrcTransOrgId", dynamicValue2, rowIdx);
