@@ -154,7 +154,7 @@ namespace IxbeNo.SCM.App.Stock.Report.ClassStockDetail
             sbSql.AppendLine(CommonService.GetMultiItemJoinSql(this.Context, "TSE", "V_ITEMCLASS_KEEPER", "VK", "FKEEPERTYPEID", "FKEEPERID", "FSTOCKORGID", "LEFT", true));
             // The lot join is LEFT and maps a null lot to 0, so rows without a lot still appear,
             // with FLOTID 0.
-            sbSql.AppendFormat(" LEFT JOIN T_BD_LOTMASTER TBLM ON ISNULL(TSE.FLOT,0)=TBLM.FMASTERID AND TBLM.FUSEORGID IN ({0}) ", stkOrgFilter);
+            sbSql.Append(" LEFT JOIN T_BD_LOTMASTER TBLM ON ISNULL(TSE.FLOT,0)=TBLM.FMASTERID AND TBLM.FUSEORGID = TSE.FSTOCKORGID ");
             sbSql.AppendLine(string.Format(" WHERE TSE.FSTOCKORGID IN ({0}) ", stkOrgFilter));
             // The comparison ignores case. Any value other than "closed" falls to the initial-data
             // filter.
