@@ -31,7 +31,7 @@ namespace IxbeNo.SCM.App.Stock.Report.ClassStockDetail
             // The gain quantities fill the base and auxiliary columns, and the stock-unit column
             // is always 0.
             strSql.AppendFormat(@"{0}
-                             SELECT 'STK_STKCOUNTGAIN' AS FFormId,           --单据类型(FormId)
+                             SELECT 'STK_StockCountGain' AS FFormId,           --单据类型(FormId)
                                     --T.FDATE AS FBillDate,				--单据日期
                                     E.FMATERIALID AS FMATERIALID,		--物料ID
                                     T.FStockOrgId AS FSTOCKORGID,		--库存组织ID
@@ -77,7 +77,7 @@ namespace IxbeNo.SCM.App.Stock.Report.ClassStockDetail
             // Placeholders 1 and 2 carry signs: positive when _bIsInFlag is set and negated
             // otherwise, for example a gain of 4 gives -4 with the flag off.
             strSql.AppendFormat(@"{0}
-                             SELECT 'STK_STKCOUNTGAIN' AS FFormId,           --单据类型(FormId)
+                             SELECT 'STK_StockCountGain' AS FFormId,           --单据类型(FormId)
                                     --T.FDATE AS FBillDate,				--单据日期
                                     E.FMATERIALID AS FMATERIALID,		--物料ID
                                     T.FStockOrgId AS FSTOCKORGID,		--库存组织ID
