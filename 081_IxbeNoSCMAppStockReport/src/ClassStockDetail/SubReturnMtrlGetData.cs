@@ -18,7 +18,7 @@ namespace IxbeNo.SCM.App.Stock.Report.ClassStockDetail
         public override void InitialFullField()
         {
             base.InitialFullField();
-            FEntryTable = "T_SUB_RETURNMTRLDATA";
+            FEntryTable = "T_SUB_RETURNMTRLENTRY";
         }
 
         /// <summary>
