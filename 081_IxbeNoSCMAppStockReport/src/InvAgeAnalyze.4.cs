@@ -126,7 +126,7 @@ namespace IxbeNo.SCM.App.Stock.Report
                                     INNER JOIN T_STK_INSTOCKENTRY_F F ON E.FENTRYID=F.FENTRYID AND F.FID=T.FID
                                     {0}
                                     {1}                                    
-                                    WHERE T.FDATE >= @MinDate AND E.FReceiveStockFlag='1'AND  FReceiveStockStatus<>null AND S.FISGENFORIOS = '0'
+                                    WHERE T.FDATE >= @MinDate AND E.FReceiveStockFlag='1'AND  FReceiveStockStatus IS NOT NULL AND S.FISGENFORIOS = '0'
                                     {2} 
                                     {3}", _preMaterialJoinSql, _preStockJoinSql, _preFilter, _dateFilter).AppendLine();
 
@@ -485,8 +485,9 @@ namespace IxbeNo.SCM.App.Stock.Report
                                                 {1}
                                                 WHERE T.FDATE >= @MinDate AND FOBJECTTYPEID='STK_TRANSFERIN' 
                                                  AND FStockInFlag='1'  AND T.FISGENFORIOS = '0' 
-                                                 {2}", _preMaterialJoinSql, GetStockPreJoinSql("E", "FDESTSTOCKID", "SK"),
-                                                 GetPreFilter("T.FStockOrgId", "M.FNUMBER", "SK.FNUMBER", "E.FDESTLOT_TEXT")).AppendLine();
+                                                 {2}
+                                                 {3}", _preMaterialJoinSql, GetStockPreJoinSql("E", "FDESTSTOCKID", "SK"),
+                                                 GetPreFilter("T.FStockOrgId", "M.FNUMBER", "SK.FNUMBER", "E.FDESTLOT_TEXT"), _dateFilter).AppendLine();
             // 组装拆卸入库（入） 
             sbSqlBuilder.AppendFormat(@"UNION  ALL
                                     SELECT 
