@@ -45,7 +45,7 @@ namespace IxbeNo.SCM.App.Stock.Report
                                     'STK_TransferDirect' AS FFormId,	--单据类型(FormId)
                                     E.FBUSINESSDATE AS FBillDate,			--单据体入库日期
                                     E.FSRCMATERIALID AS FMATERIALID,    --物料ID
-                                    T.FSTOCKOUTORGID AS FSTOCKORGID,					--调出库存组织ID
+                                    T.FSTOCKORGID AS FSTOCKORGID,					--库存组织ID
                                     E.FOWNERTYPEID AS FOWNERTYPEID,					--货主类型ID
                                     E.FOWNERID AS FOWNERID,						--货主ID
                                     E.FKEEPERTYPEID AS FKEEPERTYPEID,				--保管者类别ID
