@@ -54,7 +54,9 @@ namespace IxbeNo.SCM.App.Stock.Report
                             T1.FLOCALCURRID ,						--本位币
                             T1.FQTYADDOPTION 					--更新库存方向
                             FROM {1} T1
-                            LEFT JOIN {0} T2 
+                            LEFT JOIN (SELECT FMATERIALID,FSTOCKORGID,FOWNERTYPEID,FOWNERID,FKEEPERTYPEID,FKEEPERID,FSTOCKID,FSTOCKLOC,FSTOCKSTATUSID,FAuxPropId,FLOTID,FPRODUCEDATE,FEXPIRYDATE,MAX(FBillDate) AS FBillDate
+                                       FROM {0}
+                                       GROUP BY FMATERIALID,FSTOCKORGID,FOWNERTYPEID,FOWNERID,FKEEPERTYPEID,FKEEPERID,FSTOCKID,FSTOCKLOC,FSTOCKSTATUSID,FAuxPropId,FLOTID,FPRODUCEDATE,FEXPIRYDATE) T2 
                             ON T1.FMATERIALID=T2.FMATERIALID
                             AND T1.FOutSTOCKORGID=T2.FSTOCKORGID
                             AND T1.FOutOWNERTYPEID=T2.FOWNERTYPEID
