@@ -45,7 +45,7 @@ namespace IxbeNo.SCM.App.Stock.Report
 
             var service = IxbeNo.BD.Contracts.ServiceFactory.GetService<IBDFlexService>(Context);
 
-            if (_filterStr.IndexOf("FAUXPROPID") > 0)
+            if (_filterStr.ToUpperInvariant().IndexOf("FAUXPROPID") > 0)
             {
                 #region 辅助账
                 sqlStr = string.Format("select distinct FAUXPROPID from {0} ", _tmpInvTable);
