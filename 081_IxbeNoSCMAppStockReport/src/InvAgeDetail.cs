@@ -762,7 +762,7 @@ LEFT JOIN T_BD_DEPARTMENT_L DL ON I.FDEPTID = DL.FDEPTID AND DL.FLOCALEID={0}
                 .GetDefaultRateTypeAndCurrDataBySubOrgIds(base.Context, _stkOrgIdCollect, 0);
 
             sql = string.Format(@"MERGE INTO {0} IT 
-                    USING (SELECT TOP 1 T1.FSETTLEORGID,T2.FPRICEDIGITS,T2.FAMOUNTDIGITS 
+                    USING (SELECT T1.FSETTLEORGID,T2.FPRICEDIGITS,T2.FAMOUNTDIGITS 
                              FROM {1} T1 INNER JOIN T_BD_CURRENCY T2 ON T1.FLOCALCURRENCYID= T2.FCURRENCYID ) IT2 
                     ON (IT.FSTOCKORGID = IT2.FSETTLEORGID)
                     WHEN MATCHED THEN 
