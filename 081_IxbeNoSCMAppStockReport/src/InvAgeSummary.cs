@@ -1402,7 +1402,7 @@ UPDATE SET IT.FPRICEDECIMAL = IT2.FPRICEDIGITS,IT.FAMOUNTDECIMAL=IT2.FAMOUNTDIGI
             List<SqlObject> lstSql = new List<SqlObject>();
             List<SqlParam> paramList = new List<SqlParam>();
             DBUtils.Execute(base.Context, string.Format("UPDATE {0} SET FAMOUNT = ROUND(FAMOUNT, FAmountDecimal),FBasePrice = ROUND(FBasePrice, FPriceDecimal),FPrice = ROUND(FPrice, FPriceDecimal) ", _tmpRptTable));
-            if (_showRange)
+            if (_showRange && _intervalInfoList.Count > 0)
             {
                 lstSql.Clear();
                 StringBuilder upSb = new StringBuilder();
@@ -2035,8 +2035,8 @@ SET IT.FOUTDATE = IT1.FOUTDATE", tmpTableName, sbDim.ToString(), sbDim.ToString(
             lstSql.Clear();
 
             string strSql = string.Format(@"MERGE INTO {0} IT 
-                    USING (SELECT TOP 1 T1.FSETTLEORGID,T2.FPRICEDIGITS,T2.FAMOUNTDIGITS 
-                             FROM {1} T1 INNER JOIN T_BD_CURRENCY T2 ON T1.FLOCALCURRENCYID= T2.FCURRENCYID ) IT2 
+                    USING (SELECT T1.FSETTLEORGID,MAX(T2.FPRICEDIGITS) FPRICEDIGITS,MAX(T2.FAMOUNTDIGITS) FAMOUNTDIGITS 
+                             FROM {1} T1 INNER JOIN T_BD_CURRENCY T2 ON T1.FLOCALCURRENCYID= T2.FCURRENCYID GROUP BY T1.FSETTLEORGID ) IT2 
                     ON (IT.FSTOCKORGID = IT2.FSETTLEORGID)
                     WHEN MATCHED THEN 
                     UPDATE SET IT.FPRICEDIGITS = IT2.FPRICEDIGITS,IT.FAMOUNTDIGITS=IT2.FAMOUNTDIGITS", _tmpNewpTable, orgCyTmpTable);
