@@ -73,9 +73,9 @@ namespace IxbeNo.SCM.App.Stock.Report
             base.Initialize();
             this.ReportProperty.ReportType = ReportType.REPORT_NORMAL;
 
-            // KSQL_SEQ is formatted once here with FSEQ and again in GetInvInstockSNInfo with
-            // INV.FID,SM.FNUMBER. The second format only has an effect if the first result still
-            // holds a placeholder, so the two calls depend on each other.
+            // KSQL_SEQ is formatted here with FSEQ. The report framework sets it again, with its
+            // placeholder, before each BuilderReportSqlAndTempTable, where GetInvInstockSNInfo
+            // formats it with INV.FID,SM.FNUMBER.
             KSQL_SEQ = string.Format(KSQL_SEQ, "FSEQ");
 
             this.ReportProperty.IsUIDesignerColumns = true;
@@ -275,9 +275,9 @@ namespace IxbeNo.SCM.App.Stock.Report
                 {
                     strSql = strSql.Replace("BD_SerialMainFile", "BD_ArchivedSerial");
                     // Plain string replacement also rewrites any longer name that starts with
-                    // these names. The replacements run in a fixed order, and no replaced name
-                    // contains another one in this list.
-                    strSql = strSql.Replace("T_BD_SERIALBILLTRACE", "T_BD_SERIALBILLTRACE_A").Replace("T_BD_SERIALMASTER", "T_BD_SERIALMASTER_A").Replace("T_BD_SERIALMASTERORG", "T_BD_SERIALMASTERORG_A");
+                    // these names. The replacements run in a fixed order, and the org table name
+                    // altered by the master replacement is restored before its own replacement.
+                    strSql = strSql.Replace("T_BD_SERIALBILLTRACE", "T_BD_SERIALBILLTRACE_A").Replace("T_BD_SERIALMASTER", "T_BD_SERIALMASTER_A").Replace("T_BD_SERIALMASTER_AORG", "T_BD_SERIALMASTERORG").Replace("T_BD_SERIALMASTERORG", "T_BD_SERIALMASTERORG_A");
                 }
 
                 // The insert runs inside the SessionScope, so the session temp tables created
