@@ -46,6 +46,7 @@ namespace IxbeNo.SCM.App.Stock.Report
             {
                 base.Model.CreateNewData();
             }
+            base.Model.EndIniti();
             ShowFilter();
             InitListGridControl();
         }
