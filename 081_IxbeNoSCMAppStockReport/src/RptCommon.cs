@@ -373,7 +373,7 @@ namespace IxbeNo.SCM.App.Stock.Report
             foreach (var obj in objs)
             {
                 //编码相同的辅助属性避免构建
-                if (res.Keys.Contains(obj["FFLEXNUMBER"].ToString()))
+                if (res.Keys.Contains(areakey + obj["FFLEXNUMBER"].ToString()))
                     continue;
                 var formMetadata = metaService.Load(ctx, obj["FVALUESOURCE"].ToString(), true) as FormMetadata;
                 if (formMetadata == null || formMetadata.BusinessInfo.GetForm().NumberFieldKey.IsNullOrEmpty() || formMetadata.BusinessInfo.GetForm().NameFieldKey.IsNullOrEmpty())
