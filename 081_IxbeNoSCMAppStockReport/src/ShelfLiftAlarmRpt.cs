@@ -1084,7 +1084,7 @@ TO_DATE(TO_CHAR(FEXPIRYDATE, 'YYYY-MM-DD'),'YYYY-MM-DD hh:mi:ss') FEXPIRYDATE,--
         /// <param name="dyFilter"></param>
         private void SetQuickFilter(DynamicObject dyFilter)
         {
-            _stkOrgIdCollect = ToIdList(dyFilter["StockOrgId"].ToString());
+            _stkOrgIdCollect = ToIdList(Convert.ToString(dyFilter["StockOrgId"]));
             isSplitPageByOwner = Convert.ToBoolean(dyFilter["SplitPageByOwner"]);//根据货主分页
             decimal leadDays;
             leadday = decimal.TryParse(Convert.ToString(dyFilter["leadday"]), out leadDays) ? leadDays.ToString(CultureInfo.InvariantCulture) : "0";//小于保质期天数
