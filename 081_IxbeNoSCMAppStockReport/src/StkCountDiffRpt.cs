@@ -576,7 +576,7 @@ LEFT JOIN T_BAS_FLEXVALUESDETAIL FVD ON T2.FSTOCKLOCID = FVD.FID
                 IBDFlexService service = IxbeNo.BD.Contracts.ServiceFactory.GetService<IBDFlexService>(this.Context);
                 strSql.AppendFormat(" DELETE FROM {0} WHERE EXISTS (SELECT 1 FROM {0} TT1 ", this._fullTableName);
                 // 过滤字段中含辅助属性时关联辅助属性临时表
-                if (strMoreFilter.IndexOf("FAUXPROPID") > 0)
+                if (strMoreFilter.ToUpperInvariant().IndexOf("FAUXPROPID") > 0)
                 {
                     strSqlTbl = string.Format("select distinct FAUXPROPID from {0} ", this._fullTableName);
                     IList<long> list = DBUtils.ExecuteDynamicObject(this.Context, strSqlTbl).Select(p => Convert.ToInt64(p["FAUXPROPID"])).ToList();
