@@ -114,7 +114,7 @@ namespace IxbeNo.SCM.App.Stock.Report.StockAccount
             sqltext.AppendLine("		0 as FAUXOUTUNITID,'' as FAUXOUTUNITNAME,0 as FAUXOUTQTY,0 as FAUXOUTPRICE,0 as FOUTAMOUNT,	");
             // Opening quantities and amounts go into the "end" columns. All "in" and "out" values
             // are 0.
-            sqltext.AppendLine("		tentry.FBASEUNITID as FBASEENDUNITID,tul1.FNAME as FBASEENDUNITNAME,SUM(tentry.FBASEQTY) as FBASEENDQTY,0 as FBASEENDPRICE,");
+            sqltext.AppendLine("		tentry.FBASEUNITID as FBASEENDUNITID,tul1.FNAME as FBASEENDUNITNAME,SUM(tentry.FBASEQTY - tentry_s.FINSTOCKJOINBASEQTY) as FBASEENDQTY,0 as FBASEENDPRICE,");
             sqltext.AppendLine("		tms.FSTOREUNITID as FSTOCKENDUNITID,tul2.FNAME as FSTOCKENDUNITNAME,0 as FSTOCKENDQTY,0 as FSTOCKENDPRICE,");
             sqltext.AppendLine("		tentry.FAUXUNITID as FAUXENDUNITID,tul3.FNAME as FAUXENDUNITNAME,SUM(tentry.FSECQTY) as FAUXENDQTY,0 as FAUXINPRICE,SUM(FALLAMOUNT_LC) as FENDAMOUNT");
             sqltext.AppendLine("FROM T_PUR_RECEIVEENTRY tentry ");
@@ -133,7 +133,7 @@ namespace IxbeNo.SCM.App.Stock.Report.StockAccount
             // The opening filter is used here, not the period filter.
             if (!string.IsNullOrWhiteSpace(GetDetailInitFilterString))
             {
-                sqltext.AppendFormat("WHERE {0}", GetDetailInitFilterString);
+                sqltext.AppendFormat("WHERE {0} ", GetDetailInitFilterString);
             }
             // Every column that is not aggregated in the SELECT must appear in this GROUP BY list,
             // or the statement is rejected.
