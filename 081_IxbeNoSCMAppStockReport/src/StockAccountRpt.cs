@@ -100,14 +100,14 @@ namespace IxbeNo.SCM.App.Stock.Report
             // property, lot and unit set. Its date is the start of the range, and every in, out
             // and price column is zero.
             sb.AppendLine("SELECT -10,FMATERIALID,FMATERIALNUMBER,FMATERIALNAME,FMATERIALSPEC,");
-            sb.AppendFormat("\t\t'{0}' as FDATE,FAUXPROPID,FLOTNO,0 as FSTOCKID,0 as FSTOCKSTATUS,", startDateSQL);
+            sb.AppendFormat("\t\t{0} as FDATE,FAUXPROPID,FLOTNO,0 as FSTOCKID,0 as FSTOCKSTATUS,", startDateSQL);
             sb.AppendFormat("       '{0}' as FBILLNAME,'' as FBILLTYPENAME,'' as FBILLNO,", ResManager.LoadKDString("期初结存", "004021030000814", SubSystemType.SCM));
             sb.AppendLine("\t\t0 as FBASEINUNITID,'' as FBASEINUNITNAME,0 as FBASEINQTY,0 as FBASEINPRICE,");
             sb.AppendLine("\t\t0 as FSTOCKINUNITID,'' as FSTOCKINUNITNAME,0 as FSTOCKINQTY,0 as FSTOCKINPRICE,");
             sb.AppendLine("\t\t0 as FAUXINUNITID,'' as FAUXINUNITNAME,0 as FAUXINQTY,0 as FAUXINPRICE,0 as FINAMOUNT,");
-            sb.AppendLine("\t\t0 as FBASEOUTUNITID,0 as FBASEOUTQTY,0 as FBASEOUTPRICE,");
-            sb.AppendLine("\t\t0 as FSTOCKOUTUNITID,0 as FSTOCKOUTQTY,0 as FSTOCKOUTPRICE,");
-            sb.AppendLine("\t\t0 as FAUXOUTUNITID,0 as FAUXOUTQTY,0 as FAUXOUTPRICE,0 as FOUTAMOUNT,	");
+            sb.AppendLine("\t\t0 as FBASEOUTUNITID,'' as FBASEOUTUNITNAME,0 as FBASEOUTQTY,0 as FBASEOUTPRICE,");
+            sb.AppendLine("\t\t0 as FSTOCKOUTUNITID,'' as FSTOCKOUTUNITNAME,0 as FSTOCKOUTQTY,0 as FSTOCKOUTPRICE,");
+            sb.AppendLine("\t\t0 as FAUXOUTUNITID,'' as FAUXOUTUNITNAME,0 as FAUXOUTQTY,0 as FAUXOUTPRICE,0 as FOUTAMOUNT,	");
             sb.AppendLine("\t\tFBASEENDUNITID,FBASEENDUNITNAME,SUM(FBASEENDQTY) as FBASEENDQTY,0 as FBASEENDPRICE,");
             sb.AppendLine("\t\tFSTOCKENDUNITID,FSTOCKENDUNITNAME,0 as FSTOCKENDQTY,0 as FSTOCKENDPRICE,");
             sb.AppendLine("\t\tFAUXENDUNITID,FAUXENDUNITNAME,SUM(FAUXENDQTY) as FAUXENDQTY,0 as FAUXINPRICE,SUM(FENDAMOUNT) as FENDAMOUNT");
@@ -130,17 +130,17 @@ namespace IxbeNo.SCM.App.Stock.Report
             // 30 and issues of 20 gives a closing quantity of 60. The same sum is applied to
             // amounts.
             sb.AppendLine("SELECT 100,FMATERIALID,FMATERIALNUMBER,FMATERIALNAME,FMATERIALSPEC,");
-            sb.AppendFormat("\t\t'{0}' as FDATE,FAUXPROPID,FLOTNO,0 as FSTOCKID,0 as FSTOCKSTATUS,", endDateSQL);
+            sb.AppendFormat("\t\t{0} as FDATE,FAUXPROPID,FLOTNO,0 as FSTOCKID,0 as FSTOCKSTATUS,", endDateSQL);
             sb.AppendFormat("       '{0}' as FBILLNAME,'' as FBILLTYPENAME,'' as FBILLNO,", ResManager.LoadKDString("期末结存", "004021030000817", SubSystemType.SCM));
-            sb.AppendLine("\t\t0 as FBASEINUNITID,0 as FBASEINQTY,0 as FBASEINPRICE,");
-            sb.AppendLine("\t\t0 as FSTOCKINUNITID,0 as FSTOCKINQTY,0 as FSTOCKINPRICE,");
-            sb.AppendLine("\t\t0 as FAUXINUNITID,0 as FAUXINQTY,0 as FAUXINPRICE,0 as FINAMOUNT,");
-            sb.AppendLine("\t\t0 as FBASEOUTUNITID,0 as FBASEOUTQTY,0 as FBASEOUTPRICE,");
-            sb.AppendLine("\t\t0 as FSTOCKOUTUNITID,0 as FSTOCKOUTQTY,0 as FSTOCKOUTPRICE,");
-            sb.AppendLine("\t\t0 as FAUXOUTUNITID,0 as FAUXOUTQTY,0 as FAUXOUTPRICE,0 as FOUTAMOUNT,	");
-            sb.AppendLine("\t\tFBASEENDUNITID,SUM(case when FFLAG = -10 then FBASEENDQTY else 0 end)+SUM(FBASEINQTY)-SUM(FBASEOUTQTY) as FBASEENDQTY,0 as FBASEENDPRICE,");
-            sb.AppendLine("\t\tFSTOCKENDUNITID,0 as FSTOCKENDQTY,0 as FSTOCKENDPRICE,");
-            sb.AppendLine("\t\tFAUXENDUNITID,SUM(case when FFLAG = -10 then FAUXENDQTY else 0 end)+SUM(FAUXINQTY)-SUM(FAUXOUTQTY) as FAUXENDQTY,0 as FAUXINPRICE,SUM(case when FFLAG = -10 then FENDAMOUNT else 0 end)+SUM(FINAMOUNT)-SUM(FOUTAMOUNT) as FENDAMOUNT");
+            sb.AppendLine("\t\t0 as FBASEINUNITID,'' as FBASEINUNITNAME,0 as FBASEINQTY,0 as FBASEINPRICE,");
+            sb.AppendLine("\t\t0 as FSTOCKINUNITID,'' as FSTOCKINUNITNAME,0 as FSTOCKINQTY,0 as FSTOCKINPRICE,");
+            sb.AppendLine("\t\t0 as FAUXINUNITID,'' as FAUXINUNITNAME,0 as FAUXINQTY,0 as FAUXINPRICE,0 as FINAMOUNT,");
+            sb.AppendLine("\t\t0 as FBASEOUTUNITID,'' as FBASEOUTUNITNAME,0 as FBASEOUTQTY,0 as FBASEOUTPRICE,");
+            sb.AppendLine("\t\t0 as FSTOCKOUTUNITID,'' as FSTOCKOUTUNITNAME,0 as FSTOCKOUTQTY,0 as FSTOCKOUTPRICE,");
+            sb.AppendLine("\t\t0 as FAUXOUTUNITID,'' as FAUXOUTUNITNAME,0 as FAUXOUTQTY,0 as FAUXOUTPRICE,0 as FOUTAMOUNT,	");
+            sb.AppendLine("\t\tFBASEENDUNITID,MAX(FBASEENDUNITNAME) as FBASEENDUNITNAME,SUM(case when FFLAG = -10 then FBASEENDQTY else 0 end)+SUM(FBASEINQTY)-SUM(FBASEOUTQTY) as FBASEENDQTY,0 as FBASEENDPRICE,");
+            sb.AppendLine("\t\tFSTOCKENDUNITID,MAX(FSTOCKENDUNITNAME) as FSTOCKENDUNITNAME,0 as FSTOCKENDQTY,0 as FSTOCKENDPRICE,");
+            sb.AppendLine("\t\tFAUXENDUNITID,MAX(FAUXENDUNITNAME) as FAUXENDUNITNAME,SUM(case when FFLAG = -10 then FAUXENDQTY else 0 end)+SUM(FAUXINQTY)-SUM(FAUXOUTQTY) as FAUXENDQTY,0 as FAUXINPRICE,SUM(case when FFLAG = -10 then FENDAMOUNT else 0 end)+SUM(FINAMOUNT)-SUM(FOUTAMOUNT) as FENDAMOUNT");
             sb.AppendFormat("FROM {0} ", this.tempDetailTableName);
             // The -100 rows are left out here. Their totals are already in the -10 rows, so
             // including them would count the opening balance twice.
