@@ -1040,12 +1040,7 @@ WHERE FIDENTITYID IN (SELECT T3.FIDENTITYID
                 }
                 curBase2Qty = curBase2Qty + Convert.ToDecimal(dr[i]["FSECINQTY"]) - Convert.ToDecimal(dr[i]["FSECOUTQTY"]);
 
-                //基本数量为0时不显示余额金额：余额数量为0则余额金额为0
-                if (this.isNoRemainAmout && curBaseQty == 0)
-                {
-                    dr[i]["FJCAMOUNT"] = 0;
-                }
-                else if (Convert.ToInt32(dr[i][base.ReportProperty.IdentityFieldName]) >= startRow)
+                if (Convert.ToInt32(dr[i][base.ReportProperty.IdentityFieldName]) >= startRow)
                 {
                     if (dr[i]["FAUXPROPID"] != DBNull.Value && Convert.ToInt64(dr[i]["FAUXPROPID"]) > 0)
                     {
@@ -1108,6 +1103,11 @@ WHERE FIDENTITYID IN (SELECT T3.FIDENTITYID
                             dr[i]["FSECJCPRICE"] = curBase2Qty == 0 ? string.Format(pricePerForm, 0) : string.Format(pricePerForm, curAmount / curBase2Qty);
                         }
                     }
+                }
+                //基本数量为0时不显示余额金额：余额数量为0则余额金额为0
+                if (this.isNoRemainAmout && curBaseQty == 0)
+                {
+                    dr[i]["FJCAMOUNT"] = 0;
                 }
             }
             // Rows below startRow came only from widening the page back to the opening row, and
