@@ -34,9 +34,9 @@ namespace IxbeNo.SCM.App.Stock.Report.StockDetail
             sb.AppendLine(SelListFieldSql());
             sb.AppendLine(" ,0 AS FORDERBY, ");
             sb.AppendLine(" 'I' AS FSTOCKIO, ");
-            // Price and amount are read from the finance entry as stored, with no exchange-rate
-            // conversion, unlike the return provider.
-            sb.AppendLine(" ISNULL(TSEF.FPRICE,0) AS FIOPRICE, ");
+            // Price is converted to local currency with the exchange rate so it agrees with the
+            // local amount.
+            sb.AppendLine(" ISNULL(TSEF.FPRICE,0)*ISNULL(TSF.FEXCHANGERATE,1) AS FIOPRICE, ");
             sb.AppendLine(" ISNULL(TSEF.FAMOUNT_LC,0) AS FIOAMOUNT, ");
             sb.AppendLine(" TSE.FMATERIALID AS FMATERIALID, ");
             sb.AppendLine(" TSF.FLOCALCURRID AS FCURRID, ");
