@@ -131,10 +131,10 @@ namespace IxbeNo.SCM.App.Stock.Report.StockDetail
             sb.AppendLine(" ISNULL(TSE.FSTOCKLOCID,0) AS FSTOCKLOCID, ");
             sb.AppendLine(" TSE.FSTOCKSTATUSID AS FSTOCKSTATUSID, ");
             sb.AppendLine(" TSE.FKEEPERTYPEID,TSE.FKEEPERID,TSE.FPRODUCEDATE,TSE.FEXPIRYDATE,ISNULL(TSE.FBOMID,0),");
-            // Here the quantities are summed with their stored sign, while the period rows negate
-            // them. This is left as the code stands.
-            sb.AppendLine(" SUM(TSE.FBASEREALQTY) AS FBASEQCQTY, ");
-            sb.AppendLine(" SUM(TSE.FSECREALQTY) AS FSECQCQTY ");
+            // Here the quantities are negated before summing, matching the sign used by the
+            // period rows.
+            sb.AppendLine(" SUM(0-TSE.FBASEREALQTY) AS FBASEQCQTY, ");
+            sb.AppendLine(" SUM(0-TSE.FSECREALQTY) AS FSECQCQTY ");
             sb.AppendLine(" FROM T_REM_OUTSTOCK TS ");
             sb.AppendLine(" INNER JOIN T_REM_OUTSTOCKENTRY TSE ON TSE.FID=TS.FID ");
             this.LinkMaterialTable(sb);
