@@ -159,9 +159,9 @@ namespace IxbeNo.SCM.App.Stock.Report.StockDetail
             sbSql.AppendLine(GetItemJoinSql(this.Context, "TSE", "T_ENG_BOM", "TB", "ENG_BOM", "FBOMID", "FSTOCKORGID", "LEFT"));
             sbSql.AppendLine(CommonService.GetMultiItemJoinSql(this.Context, "TSE", "V_ITEMCLASS_OWNER", "VO", "FOWNERTYPEID", "FOWNERID", "FSTOCKORGID", "LEFT"));
             sbSql.AppendLine(CommonService.GetMultiItemJoinSql(this.Context, "TSE", "V_ITEMCLASS_KEEPER", "VK", "FKEEPERTYPEID", "FKEEPERID", "FSTOCKORGID", "LEFT"));
-            // The lot join is limited to the report organisations; a null lot becomes 0, so the
+            // The lot join is limited to the balance row's organisation; a null lot becomes 0, so the
             // join finds a lot master only where FMASTERID matches that value.
-            sbSql.AppendFormat(" LEFT JOIN T_BD_LOTMASTER TBLM ON ISNULL(TSE.FLOT,0)=TBLM.FMASTERID AND TBLM.FUSEORGID IN ({0}) ", this.stkOrgFilter);
+            sbSql.AppendFormat(" LEFT JOIN T_BD_LOTMASTER TBLM ON ISNULL(TSE.FLOT,0)=TBLM.FMASTERID AND TBLM.FUSEORGID = TSE.FSTOCKORGID ");
             sbSql.AppendLine(string.Format(" WHERE TSE.FSTOCKORGID IN ({0}) ", this.stkOrgFilter));
             sbSql.AppendLine(this.initDateFilter);
             if (this.mtrlFilter.Length > 0)
@@ -231,7 +231,7 @@ namespace IxbeNo.SCM.App.Stock.Report.StockDetail
             sbSql.AppendLine(GetItemJoinSql(this.Context, "TSE", "T_ENG_BOM", "TB", "ENG_BOM", "FBOMID", "FSTOCKORGID", "LEFT"));
             sbSql.AppendLine(CommonService.GetMultiItemJoinSql(this.Context, "TSE", "V_ITEMCLASS_OWNER", "VO", "FOWNERTYPEID", "FOWNERID", "FSTOCKORGID", "LEFT"));
             sbSql.AppendLine(CommonService.GetMultiItemJoinSql(this.Context, "TSE", "V_ITEMCLASS_KEEPER", "VK", "FKEEPERTYPEID", "FKEEPERID", "FSTOCKORGID", "LEFT"));
-            sbSql.AppendFormat(" LEFT JOIN T_BD_LOTMASTER TBLM ON ISNULL(TSE.FLOT,0)=TBLM.FMASTERID AND TBLM.FUSEORGID IN ({0}) ", this.stkOrgFilter);
+            sbSql.AppendFormat(" LEFT JOIN T_BD_LOTMASTER TBLM ON ISNULL(TSE.FLOT,0)=TBLM.FMASTERID AND TBLM.FUSEORGID = TSE.FSTOCKORGID ");
             sbSql.AppendLine(string.Format(" WHERE TSE.FSTOCKORGID IN ({0}) ", this.stkOrgFilter));
             sbSql.AppendLine(this.closedbalDateFilter);
             if (this.mtrlFilter.Length > 0)
