@@ -1684,14 +1684,7 @@ SELECT T1.FIDENTITYID FROM {0} T1 INNER JOIN (
                 }
                 decSecQty = decSecQty + Convert.ToDecimal(ARowElement[i]["FSECINQTY"]) - Convert.ToDecimal(ARowElement[i]["FSECOUTQTY"]);
 
-                // When the base balance is zero and zero-balance amounts are hidden, only the
-                // closing amount is cleared. Lookups and totals for that row are skipped.
-                if (isNoRemainAmout && decBaseQty == 0)
-                {
-                    //隐藏基本单位为零的金额数据
-                    ARowElement[i]["FJCAMOUNT"] = 0;
-                }
-                else if (Convert.ToInt32(ARowElement[i][ReportProperty.IdentityFieldName]) >= iStartRow)
+                if (Convert.ToInt32(ARowElement[i][ReportProperty.IdentityFieldName]) >= iStartRow)
                 {
                     #region 辅助属性
                     if ((ARowElement[i]["FAUXPROPID"] != System.DBNull.Value) && Convert.ToInt64(ARowElement[i]["FAUXPROPID"]) > 0)
@@ -1792,6 +1785,13 @@ SELECT T1.FIDENTITYID FROM {0} T1 INNER JOIN (
                         }
                     }
                     #endregion
+                }
+                // When the base balance is zero and zero-balance amounts are hidden, the closing
+                // amount is cleared after the other row values are filled.
+                if (isNoRemainAmout && decBaseQty == 0)
+                {
+                    //隐藏基本单位为零的金额数据
+                    ARowElement[i]["FJCAMOUNT"] = 0;
                 }
             }
             #region 只获取汇总数据 || 不显示小计行
