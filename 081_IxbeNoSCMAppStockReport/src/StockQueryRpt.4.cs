@@ -150,8 +150,7 @@ namespace IxbeNo.SCM.App.Stock.Report
 
                 // The prices are derived per row, from each row's amount and quantity, and the
                 // largest one wins. A zero quantity gives 0 instead of dividing by zero. FAmount
-                // is built again from the summed base quantity. For example, base quantities 3 and
-                // 2 at base price 1.25 with 2 amount digits give ROUND(5*1.25,2) = 6.25.
+                // is the sum of the row amounts, rounded to the amount digits.
                 sbSql.AppendLine(string.Format(@" SELECT {0},
                          SUM(T0.FSTOCKQTY) FSTOCKQTY,
                          SUM(T0.FSTOCKQYLQTY) FSTOCKQYLQTY,
@@ -165,7 +164,7 @@ namespace IxbeNo.SCM.App.Stock.Report
                          MAX(CASE T0.FSTOCKQTY WHEN 0 THEN 0 ELSE ROUND(T0.FAmount/T0.FSTOCKQTY, T0.FPRICEDIGITS) END) FSTOCKPRICE,
                          MAX(T0.FBASEPRICE) FBASEPRICE,
                          MAX(CASE T0.FSECQTY WHEN 0 THEN 0 ELSE ROUND(T0.FAmount/T0.FSECQTY, T0.FPRICEDIGITS) END) FSECPRICE,
-                         ROUND(SUM(T0.FBASEQTY)*MAX(T0.FBASEPRICE),MAX(T0.FAMOUNTDIGITS)) FAmount,
+                         ROUND(SUM(T0.FAmount),MAX(T0.FAMOUNTDIGITS)) FAmount,
                          MAX(ISNULL(T1.FPRECISION,0)) FBASEUNITPRE,
                          MAX(ISNULL(T2.FPRECISION,0)) FSTOCKUNITPRE,
                          MAX(ISNULL(T3.FPRECISION,0)) FSECUNITPRE,
