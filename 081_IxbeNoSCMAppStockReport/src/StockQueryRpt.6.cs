@@ -704,14 +704,14 @@ namespace IxbeNo.SCM.App.Stock.Report
 
             //委外退料单 T_REM_RETURNMTRL
             strSql.Clear();
-            // Subcontract material returns under T_REM: 'O' rows. The base quantity comes from the
+            // Subcontract material returns under T_REM: 'I' rows. The base quantity comes from the
             // _A table.
             strSql.AppendLine(" INSERT /*+ APPEND */ INTO " + this._tmpBillDataTbl + " ( ");
             strSql.AppendLine(columnStr);
             strSql.AppendLine(")");
             strSql.AppendLine(" SELECT NEWID() FGUID,0 FORDERBY,");
             strSql.AppendLine("TS.FSTOCKORGID,TSE.FOWNERTYPEID,TSE.FOWNERID,");
-            strSql.AppendLine("'O' AS FSTOCKIO,");
+            strSql.AppendLine("'I' AS FSTOCKIO,");
             strSql.AppendLine("TSE.FMATERIALID AS FMATERIALID,");
             strSql.AppendLine("ISNULL(TSE.FAUXPROPID,0) AS FAUXPROPID,");
             strSql.AppendLine("TSE.FLOT, ISNULL(TSE.FLOT_TEXT,' ') AS FLOTNO,");
