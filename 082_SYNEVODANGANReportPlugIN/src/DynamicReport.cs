@@ -139,7 +139,7 @@ namespace SYNEVO.DANGAN.ReportPlugIN
                 DateTime StartDate = Date1;
                 StringBuilder stringBuilder = new StringBuilder();
                 string header = "{\"IsDeleteEntry\": \"false\",\"Model\": {" +
-                    "\"FSettlementDate \":\"" + Date1.ToString("yyyy年MM月dd日") + "-" + Date2.ToString("yyyy年MM月dd日") + "\"" +
+                    "\"FSettlementDate\":\"" + Date1.ToString("yyyy年MM月dd日") + "-" + Date2.ToString("yyyy年MM月dd日") + "\"" +
                     ",\"FEndDate\": \"" + Date2.ToString() + "\"" +
                     ",\"FStartDate\": \"" + Date1.ToString() + "\",\"FEntity\": [";
                 stringBuilder.Append(header);
@@ -201,7 +201,7 @@ namespace SYNEVO.DANGAN.ReportPlugIN
                 string last = "],\"FStreet\":\"" + item[0]?.ToString()+ "\""
                     + ",\"FOriginalPeople\":" + YyCount.ToString()
                     + ",\"FOriginalCost\":" + Fy1.ToString()
-                    + ",\"FDangAnSum \":" + (YyCount + XzCount).ToString()
+                    + ",\"FDangAnSum\":" + (YyCount + XzCount).ToString()
                     + ",\"FTotalPeople\":" + ZFeiYon.ToString()
                     + ",\"FNumberAdded\":" + XzCount.ToString()
                     + ",\"FNumberMonthsAdded\":" + SumYue.ToString()
