@@ -331,11 +331,10 @@ namespace SYNEVO.DANGAN.ReportPlugIN
                     {
                         //补充录入信息
                         JObject addmode = (JObject)mode["Model"];
-                        // These keys end with a space, so they differ from the names assigned
-                        // without one.
-                        addmode.Add("FFileNumber ", (JToken)dt1.Rows[0]["FBillNo"].ToString());
-                        addmode.Add("FFileCabinetNo ", (JToken)dt1.Rows[0]["FFileCabinetNumber"].ToString());
-                        addmode.Add("FHANDLESTATES ", (JToken)"Y");
+                        // These keys add the archive number, cabinet number and handling state.
+                        addmode.Add("FFileNumber", (JToken)dt1.Rows[0]["FBillNo"].ToString());
+                        addmode.Add("FFileCabinetNo", (JToken)dt1.Rows[0]["FFileCabinetNumber"].ToString());
+                        addmode.Add("FHANDLESTATES", (JToken)"Y");
                         mode["Model"]["FDAPhoneNumber"] = (JToken)dt1.Rows[0]["FPHONE"].ToString();
                         // The requester is recorded as the person who made the appointment, and
                         // the owner as the archive person.
@@ -437,9 +436,9 @@ namespace SYNEVO.DANGAN.ReportPlugIN
                     {
                         //补充录入信息
                         JObject addmode = (JObject)mode["Model"];
-                        addmode.Add("FFileNumber ", (JToken)dt1.Rows[0]["FBillNo"].ToString());
-                        addmode.Add("FFileCabinetNo ", (JToken)dt1.Rows[0]["FFileCabinetNumber"].ToString());
-                        addmode.Add("FHANDLESTATES ", (JToken)"Y");
+                        addmode.Add("FFileNumber", (JToken)dt1.Rows[0]["FBillNo"].ToString());
+                        addmode.Add("FFileCabinetNo", (JToken)dt1.Rows[0]["FFileCabinetNumber"].ToString());
+                        addmode.Add("FHANDLESTATES", (JToken)"Y");
                         mode["Model"]["FDAPhoneNumber"] = (JToken)dt1.Rows[0]["FPHONE"].ToString();
                         // For self consultation, the appointing and archive fields all take the
                         // archive's name and card.
