@@ -278,6 +278,8 @@ namespace SYNEVO.DANGAN.ReportPlugIN
 
 
                             DBServiceHelper.ExecuteBatch(this.Context, strs);
+                            //成功的行中出现共享转让时，再多次保存数据，提交
+                            MultipleReport(selectedRowsDy, FShareTransferList.Where(r => batchSaveRes["Result"]["ResponseStatus"]["SuccessEntitys"].Any(x => OkRowsIndex[(int)x["DIndex"]] == r)).ToList(), client);
                             this.View.ShowErrMessage($@"序号为：{errors}的档案信息移入失败！档案已存在或输入的数据不合法");
 
 
