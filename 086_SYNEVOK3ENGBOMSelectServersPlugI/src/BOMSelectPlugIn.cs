@@ -21,12 +21,20 @@ namespace SYNEVO.K3.ENG.BOMSelect.ServersPlugIn
         public override void BeforeExecuteOperationTransaction(BeforeExecuteOperationTransaction e)
         {
             base.BeforeExecuteOperationTransaction(e);
-            // Only the first selected row's material is checked, so when several BOMs are
-            // processed together the others are not looked up.
-            long ID = Convert.ToInt64(e.SelectedRows.ToArray()[0].DataEntity[@"MATERIALID_Id"]);
-            string strSql = string.Format(@"select A.FMATERIALID,A.FNUMBER from T_ENG_BOM A LEFT JOIN T_BD_MATERIAL B on A.FMATERIALID=B.FMATERIALID WHERE F_SYNEVO_CHECKBOX1=1 AND A.FMATERIALID={0}", ID);
+            // Each selected row's material is checked, stopping at the first one that has a
+            // BOM with the checkbox set.
+            System.Data.DataTable tableBOM = new System.Data.DataTable();
+            foreach (var row in e.SelectedRows)
+            {
+                long ID = Convert.ToInt64(row.DataEntity[@"MATERIALID_Id"]);
+                string strSql = string.Format(@"select A.FMATERIALID,A.FNUMBER from T_ENG_BOM A LEFT JOIN T_BD_MATERIAL B on A.FMATERIALID=B.FMATERIALID WHERE F_SYNEVO_CHECKBOX1=1 AND A.FMATERIALID={0}", ID);
 
-            var tableBOM = DBUtils.ExecuteDataSet(this.Context, strSql).Tables[0];
+                tableBOM = DBUtils.ExecuteDataSet(this.Context, strSql).Tables[0];
+                if (tableBOM.Rows.Count > 0)
+                {
+                    break;
+                }
+            }
             // Any existing BOM for this material with the checkbox set blocks the operation, and
             // the message names the first one returned.
             if (tableBOM.Rows.Count > 0)
