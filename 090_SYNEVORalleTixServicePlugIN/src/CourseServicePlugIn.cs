@@ -56,10 +56,12 @@ namespace SYNEVO.RalleTix.ServicePlugIN
             switch (key)
             {
                 case "SYNEVO_Class":
-                    // Only the first saved entity is read, so in a batch save only that class's
-                    // course rows are linked.
-                    var entrys = e.DataEntitys[0]["PX_CLASSENTRY"] as DynamicObjectCollection;
-                    ID = e.DataEntitys[0]["Id"].ToString();
+                    // Every saved entity is read, so in a batch save each class's course rows are
+                    // linked.
+                    foreach (var dataEntity in e.DataEntitys)
+                    {
+                    var entrys = dataEntity["PX_CLASSENTRY"] as DynamicObjectCollection;
+                    ID = dataEntity["Id"].ToString();
                     for (int i = 0; i < entrys.Count; i++)
                     {
                         var courseid = entrys[i]["FCourseId_Id"];
@@ -70,16 +72,20 @@ namespace SYNEVO.RalleTix.ServicePlugIN
                         // three times.
                         DBServiceHelper.ExecuteBatch(this.Context, sqlStringList);
                     }
+                    }
                     break;
                 case "SYNEVO_ClassDetails":
-                    var entrys1 = e.DataEntitys[0]["PX_ADDRESSBOOKENTRY"] as DynamicObjectCollection;
+                    foreach (var dataEntity in e.DataEntitys)
+                    {
+                    var entrys1 = dataEntity["PX_ADDRESSBOOKENTRY"] as DynamicObjectCollection;
                     // The class is read from the roster's class field, so the class's id is what
                     // gets updated, not the roster's.
-                    ID = e.DataEntitys[0]["Class_Id"].ToString();
+                    ID = dataEntity["Class_Id"].ToString();
                     // The confirmed quantity is the roster's entry row count; an empty roster
                     // writes zero.
                     sql = string.Format("update T_PX_CLASS set FCONFIRMQTY={0} where FCLASSID={1}", entrys1.Count, ID);
                     sqlStringList.Add(sql);
+                    }
                     DBServiceHelper.ExecuteBatch(this.Context, sqlStringList);
                     break;
                 default:
