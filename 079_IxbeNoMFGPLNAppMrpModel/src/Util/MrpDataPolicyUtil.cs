@@ -405,7 +405,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.Util
                 object targetValue = null;
                 // Quotes are stripped from the shared mapping row itself, so the stored
                 // DstFieldKey stays altered after this call.
-                billLinkRow.DstFieldKey = billLinkRow.DstFieldKey.Replace("'", "");
+                billLinkRow.DstFieldKey = billLinkRow.DstFieldKey == null ? null : billLinkRow.DstFieldKey.Replace("'", "");
                 DynamicRowModel dynamicRow = null;
                 var dpSource = GetFieldDynamicProperty(billLinkRow.SrcFieldKey, srcFormMetadata.BusinessInfo, billLinkRow.SrcEntityKey);
                 if (dpSource == null)
@@ -547,7 +547,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.Util
             Action<DynamicObject, Dictionary<string, DynamicRowModel>> action;
 
             // 目标表达式是浅拷贝给源字段的，所以多对类型赋值，会导致目标表达式的值丢失
-            billLinkRow.DstFieldKey = billLinkRow.DstFieldKey.Replace("'", "");
+            billLinkRow.DstFieldKey = billLinkRow.DstFieldKey == null ? null : billLinkRow.DstFieldKey.Replace("'", "");
 
             var dpSource = GetFieldDynamicProperty(billLinkRow.SrcFieldKey, sourceBusinessInfo, billLinkRow.SrcEntityKey);
             // Non-null only for lot fields. The lot text property also receives the target lot's
