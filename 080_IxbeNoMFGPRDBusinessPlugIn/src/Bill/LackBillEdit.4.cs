@@ -133,6 +133,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             {
                 var stockOrgId = IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.GetDynamicObjectItemValue<long>(stockInfo, "UseOrgId_Id");
                 var stockId = IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.GetDynamicObjectItemValue<long>(stockInfo, "Id");
+                if (!currentStocks.Add(stockId))
+                {
+                    continue;
+                }
                 this.Model.CreateNewEntryRow(entryKey);
                 // rowCount starts at the last existing index. With 3 rows it starts at 2, so the
                 // first appended row is written at index 3, the next at 4, and so on. This assumes
