@@ -298,6 +298,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Base
             {
                 long orgId = DataEntityExtend.GetDynamicObjectItemValue<long>(item, "UseOrgId_Id", 0L);
                 long stockId = DataEntityExtend.GetDynamicObjectItemValue<long>(item, "Id", 0L);
+                if (!currentStocks.Add(stockId))
+                {
+                    continue;
+                }
                 this.Model.CreateNewEntryRow(key);
                 rowIndex++;
                 this.Model.SetValue("FStockOrgId", orgId, rowIndex);
