@@ -340,6 +340,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             {
                 long stockOrgId = row.GetDynamicObjectItemValue<long>("UseOrgId_Id", 0);
                 long stockId = row.GetDynamicObjectItemValue<long>("Id", 0);
+                if (!currentStocks.Add(stockId))
+                {
+                    continue;
+                }
 
                 this.Model.CreateNewEntryRow(entryKey);
                 rowIndex += 1;
