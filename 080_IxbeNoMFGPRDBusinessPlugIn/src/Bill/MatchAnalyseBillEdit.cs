@@ -1132,6 +1132,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 {
                     var stockUseOrgId = item.GetDynamicObjectItemValue<long>("UseOrgId_Id");
                     var stockId = item.GetDynamicObjectItemValue<long>("Id");
+                    if (!currentStocks.Add(stockId))
+                    {
+                        continue;
+                    }
                     this.Model.CreateNewEntryRow(entryKey);
                     index++;
                     this.Model.SetValue("FStockOrgId", stockUseOrgId, index);
