@@ -174,6 +174,23 @@ namespace Enterprise.Tests
             proxy.FireBeforeDoOperation(e);
             return e;
         }
+
+        [Fact]
+        public void TheCountVarianceEditTakesAStockDateWhileTheInStockEndDateIsEmpty()
+        {
+            // The model answers null for the in-stock end date, as a new bill has it.
+            OrderAnswers answers = new OrderAnswers { Context = new Context() };
+            ProxyGenerator generator = new ProxyGenerator();
+            answers.Model = generator.CreateInterfaceProxyWithoutTarget<IBillModel>(answers);
+            AbstractDynamicFormPlugIn plugIn = TypesContainer.CreateInstance<AbstractDynamicFormPlugIn>(
+                "IxbeNo.MFG.PRD.Business.PlugIn.Bill.CVAEdit, IxbeNo.MFG.PRD.Business.PlugIn");
+            plugIn.SetContext(answers.Context, generator.CreateInterfaceProxyWithoutTarget<IBillView>(answers));
+            DynamicFormModelPlugInProxy proxy = new DynamicFormModelPlugInProxy();
+            proxy.RegisterPlugIns(new List<AbstractDynamicFormPlugIn> { plugIn });
+            BeforeUpdateValueEventArgs e = new BeforeUpdateValueEventArgs("FDate", new DateTime(2024, 3, 10), -1);
+            proxy.FireBeforeUpdateValue(e);
+            Assert.False(e.Cancel);
+        }
     }
 
     public class P080_SchedulingMatchEditTests
