@@ -325,9 +325,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 var serials= grossDicSN.ToList();
                 if (serials.IsEmpty())return CheckFlag;
                 // Only the first row of the group decides the stock status and the business type.
-                // stockStatus is assumed non-null from here on, because Equals is called on it
-                // directly.
-                string stockStatus = serials.FirstOrDefault()?.GetDynamicValue<string>("FSTOCKSTATUS");//入库状态
+                // A null stock status counts as blank.
+                string stockStatus = serials.FirstOrDefault()?.GetDynamicValue<string>("FSTOCKSTATUS") ?? "";//入库状态
                 string billFromID = serials.FirstOrDefault()?.GetDynamicValue<string>("FBILLFORMID");//业务类型
                 bool bReworkNotValidateSN = false;
                 if (paramInfo != null)
