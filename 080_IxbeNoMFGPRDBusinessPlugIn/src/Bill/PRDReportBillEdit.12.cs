@@ -351,7 +351,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 }
                 // Only the first row's stock status and bill form are used when several rows share
                 // the key.
-                string strSerialBillStoreStatus = data.FirstOrDefault().GetDynamicValue<string>("FSTOCKSTATUS");
+                string strSerialBillStoreStatus = data.FirstOrDefault().GetDynamicValue<string>("FSTOCKSTATUS") ?? string.Empty;
                 string strSerialBillBillForm = data.FirstOrDefault().GetDynamicValue<string>("FBILLFORMID");
 
                 // 判断当前序列号 是否在返工类型下录入,且是否是 否是返工类型，库存状态是否2.是否领用 解决问题：非返工类型下录入返工类型的序列号且为已领用，就会返回false。
