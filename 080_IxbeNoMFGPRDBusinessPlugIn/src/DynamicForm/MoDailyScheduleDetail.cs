@@ -350,12 +350,17 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                     row.SetDynamicObjectItemValue("RowId1", row.GetDynamicObjectItemValue<string>("NewScheduleRowId"));
                 }
             }
-            // Rescheduling runs only if every deletion succeeded. After a partial failure, the
-            // orders that did delete keep their new RowId1 but are not rescheduled.
-            if (deleteResult.IsSuccess)
+            // Rescheduling covers only the orders whose deletion succeeded. Their rows have
+            // already been relinked above.
+            if (!deleteResult.IsSuccess)
             {
-                this.ReSchedule(changedEntrys, changeEntryDic);
+                if (needControlMoIds.IsEmpty())
+                {
+                    return;
+                }
+                changedEntrys = changedEntrys.Where(x => needControlMoIds.Contains(x.GetDynamicObjectItemValue<long>("MoId", 0))).ToList();
             }
+            this.ReSchedule(changedEntrys, changeEntryDic);
         }
 
         /// <summary>
