@@ -501,6 +501,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                              scheduleEntry.SetDynamicObjectItemValue("ScheduleQty", changedEntry.GetDynamicObjectItemValue<decimal>("ScheduleQty", new decimal(0)));
                          }
                      }
+                     if (!ListUtils.IsEmpty(needDeleteRowIds))
+                         RemoveReScheduledWithSameDate(needDeleteRowIds);
+                     View.UpdateView("FEntity");
+                     this.SetFieldOrButtonEnable();
                  });
             }
 
