@@ -55,8 +55,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
             issueEntityData.SetDynamicObjectItemValue("IssueBomId_Id", inveryEntry.GetDynamicValue<long>("BOMID_Id", 0));
             issueEntityData.SetDynamicObjectItemValue("IssueLot_Id", inveryEntry.GetDynamicValue<long>("Lot_Id", 0));
             issueEntityData.SetDynamicObjectItemValue("IssueLot", inveryEntry.GetDynamicValue<DynamicObject>("Lot", null));
-            // The MTO number is trimmed, so a null value from the stock row throws here.
-            issueEntityData.SetDynamicObjectItemValue("IssueMtono", inveryEntry.GetDynamicValue<string>("MtoNo", null).Trim());
+            // The MTO number is trimmed; a stock row with no MTO number gives an empty one.
+            issueEntityData.SetDynamicObjectItemValue("IssueMtono", (inveryEntry.GetDynamicValue<string>("MtoNo", null) ?? string.Empty).Trim());
             var produceDate = inveryEntry.GetDynamicValue<DateTime>("ProduceDate", default(DateTime));
             var expiryDate = inveryEntry.GetDynamicValue<DateTime>("ExpiryDate", default(DateTime));
             // Dates left at the default are skipped so the row's own defaults for production and
