@@ -69,7 +69,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                     // string.
                     string mtoNo = item.GetDynamicValue<string>("MTONO").Trim();
                     if (!string.IsNullOrWhiteSpace(mtoNo))
-                        copyInvDatas = copyInvDatas.Where(w => w.GetDynamicValue<string>("MtoNo").Trim() == mtoNo).ToList();
+                        copyInvDatas = copyInvDatas.Where(w => (w.GetDynamicValue<string>("MtoNo") ?? string.Empty).Trim() == mtoNo).ToList();
 
                     long stockStatusId = item.GetDynamicValue<long>("StockStatusId_Id");
                     if (stockStatusId != 0)
