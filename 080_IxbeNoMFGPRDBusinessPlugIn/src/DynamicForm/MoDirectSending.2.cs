@@ -50,7 +50,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
             string rowId = dySelectedEntry.GetDynamicValue<string>("RowId",null);
             string inStockType = dySelectedEntry.GetDynamicValue<string>("InStockType",null);
             //1-生产入库   2-无入库
-            if(inStockType.Equals("1"))//生产入库
+            if("1".Equals(inStockType))//生产入库
             { 
                 //单据体面板用料清单集合
                 var dyMoDirects = this.View.Model.DataObject.GetDynamicValue<DynamicObjectCollection>("Entity",null);
