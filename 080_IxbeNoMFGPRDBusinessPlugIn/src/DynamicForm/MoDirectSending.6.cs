@@ -159,7 +159,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
             }
 
             // 设置实际领料数
-            var returnRowDict = entityRows.Where(x => x.GetDynamicValue<string>("RowType").Equals("2")).GroupBy(x => x.GetDynamicValue<string>("RowId")).ToDictionary(x => x.Key);
+            var returnRowDict = entityRows.Where(x => x.GetDynamicValue<string>("RowType") == "2").GroupBy(x => x.GetDynamicValue<string>("RowId")).ToDictionary(x => x.Key);
 
             foreach (var inRow in inStockRows)
             {
