@@ -205,7 +205,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 
             // Child rows carry their parent's RowId, so grouping them by RowId collects the
             // children of each parent. Children that are not checked are left out.
-            var entryDataObjsDic = entryDataObjs.Where(x => x.GetDynamicValue<string>("RowType").Equals("2")).GroupBy(x => x.GetDynamicValue<string>("RowId")).ToDictionary(x => x.Key, x => x);
+            var entryDataObjsDic = entryDataObjs.Where(x => x.GetDynamicValue<string>("RowType") == "2").GroupBy(x => x.GetDynamicValue<string>("RowId")).ToDictionary(x => x.Key, x => x);
             // 子项分录
             foreach (var parentDyn in parentDyns)
             {
