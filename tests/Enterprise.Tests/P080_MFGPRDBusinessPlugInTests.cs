@@ -191,6 +191,27 @@ namespace Enterprise.Tests
             proxy.FireBeforeUpdateValue(e);
             Assert.False(e.Cancel);
         }
+
+        [Fact]
+        public void TheIssuePickQueryKeepsAProduceDateMismatchWhenTheExpiryDatesAgree()
+        {
+            DynamicObjectType type = new DynamicObjectType("Row");
+            foreach (string name in "SupplyOrgId_Id IssueBomId_Id IssueAuxPropId_ID IssueMtono IssueLot IssueStockId_Id IssueStockLocId_ID IssueOwnerId_Id IssueOwnerTypeId IssueStockStatusId_Id IssueMaterialId MaterialInvPty IssueProduceDate IssueExpiryDate StockOrgId_Id BOMID_Id AUXPROPID_ID MtoNo Lot InvStockId_Id StockLOCID_ID OwnerId_Id OwnerTypeId StockStatusId_Id ProduceDate ExpiryDate".Split(' '))
+            {
+                type.RegisterSimpleProperty(name, typeof(object));
+            }
+            DynamicObject material = new DynamicObject(type), issue = new DynamicObject(type), stock = new DynamicObject(type);
+            material["MaterialInvPty"] = new DynamicObjectCollection(type);
+            issue["IssueMaterialId"] = material;
+            issue["IssueProduceDate"] = new DateTime(2024, 1, 1);
+            issue["IssueExpiryDate"] = stock["ExpiryDate"] = new DateTime(2025, 1, 1);
+            stock["ProduceDate"] = new DateTime(2024, 2, 1);
+            object plugIn = TypesContainer.CreateInstance<AbstractDynamicFormPlugIn>(
+                "IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm.IssuePickQuery, IxbeNo.MFG.PRD.Business.PlugIn");
+            object match = plugIn.GetType().GetMethod("ValidateInventoryDimensions", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(plugIn, new object[] { "FIssueMtlEntity", issue, stock, true });
+            Assert.False((bool)match);
+        }
     }
 
     public class P080_SchedulingMatchEditTests
