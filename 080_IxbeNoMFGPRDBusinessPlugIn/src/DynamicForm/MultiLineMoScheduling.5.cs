@@ -97,10 +97,14 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                     var tempKey = $"{item.GetDynamicObjectItemValue("ProductLineId2_Id", 0L)}_{item.GetDynamicObjectItemValue("MoEntryId2", 0L)}_{item.GetDynamicObjectItemValue("PlanStartDateC", default(DateTime)).ToString()}";
                     if (dicPk.TryGetValue(tempKey, out currentItem))
                     {
-                        // The first row of a group absorbs the later ones. It is the same object
-                        // held in notConfirmRows, so its scheduled quantities become the group
-                        // total. Removing it and adding it back moves it to the end of the list.
+                        // The first row of a group absorbs the later ones. A copy of the grid row
+                        // takes the group total, so the grid keeps its own quantities until the
+                        // save succeeds. Removing it and adding it back moves it to the end of the list.
                         allDataByGroup.Remove(currentItem);
+                        if (notConfirmRows.Contains(currentItem))
+                        {
+                            currentItem = (DynamicObject)Kingdee.BOS.Orm.OrmUtils.Clone(currentItem, false, false);
+                        }
                         // The merged row ends up locked if any row in its group was locked.
                         if (currentItem.GetDynamicObjectItemValue("IsLocked", false) == false)
                         {
@@ -223,6 +227,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                             // row.
                             item.SetDynamicObjectItemValue("BaseScheduledQty2", currentRow.GetDynamicObjectItemValue("BaseScheduledQty2", 0M));
                             item.SetDynamicObjectItemValue("ScheduledQty2", currentRow.GetDynamicObjectItemValue("ScheduledQty2", 0M));
+                            item.SetDynamicObjectItemValue("IsLocked", currentRow.GetDynamicObjectItemValue("IsLocked", false));
                         }
                     }
 
