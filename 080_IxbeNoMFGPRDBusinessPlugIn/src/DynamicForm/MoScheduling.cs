@@ -1323,8 +1323,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 
             FormUtils.ShowLoadingForm(View, item1, null, true, (op) =>
             {
-                // Maps order entry ids to order numbers for the error texts.
-                Dictionary<long, string> billNosDic = selectRowsLst.DistinctBy(x => x.GetDynamicObjectItemValue<long>("MoEntryId2")).ToDictionary(x => x.GetDynamicObjectItemValue<long>("MoEntryId2"), x => x.GetDynamicObjectItemValue<string>("MONumber2"));
+                // Maps order ids to order numbers for the error texts.
+                Dictionary<long, string> billNosDic = selectRowsLst.DistinctBy(x => x.GetDynamicObjectItemValue<long>("MoId2")).ToDictionary(x => x.GetDynamicObjectItemValue<long>("MoId2"), x => x.GetDynamicObjectItemValue<string>("MONumber2"));
                 OperateResultCollection operateResultCollection = new OperateResultCollection();
                 foreach (ValidationErrorInfo msg in op.ValidationErrors)
                 {
@@ -1435,7 +1435,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 
             FormUtils.ShowLoadingForm(View, item1, null, true, (op) =>
             {
-                Dictionary<long, string> billNosDic = selectRowsLst.DistinctBy(x => x.GetDynamicObjectItemValue<long>("MoEntryId2")).ToDictionary(x => x.GetDynamicObjectItemValue<long>("MoEntryId2"), x => x.GetDynamicObjectItemValue<string>("MONumber2"));
+                Dictionary<long, string> billNosDic = selectRowsLst.DistinctBy(x => x.GetDynamicObjectItemValue<long>("MoId2")).ToDictionary(x => x.GetDynamicObjectItemValue<long>("MoId2"), x => x.GetDynamicObjectItemValue<string>("MONumber2"));
                 OperateResultCollection operateResultCollection = new OperateResultCollection();
                 foreach (ValidationErrorInfo msg in op.ValidationErrors)
                 {
@@ -1510,7 +1510,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 
             FormUtils.ShowLoadingForm(View, item1, null, true, (op) =>
             {
-                Dictionary<long, string> billNosDic = selectRowsLst.DistinctBy(x => x.GetDynamicObjectItemValue<long>("MoEntryId1")).ToDictionary(x => x.GetDynamicObjectItemValue<long>("MoEntryId1"), x => x.GetDynamicObjectItemValue<string>("MONumber1"));
+                Dictionary<long, string> billNosDic = selectRowsLst.DistinctBy(x => x.GetDynamicObjectItemValue<long>("MoId1")).ToDictionary(x => x.GetDynamicObjectItemValue<long>("MoId1"), x => x.GetDynamicObjectItemValue<string>("MONumber1"));
                 OperateResultCollection operateResultCollection = new OperateResultCollection();
                 foreach (ValidationErrorInfo msg in op.ValidationErrors)
                 {
@@ -1854,7 +1854,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 
             IOperationResult deleteReScheduledInfo = MoSchedulingServiceHelper.DeleteReScheduledData(this.Context, doCancelDict);
             OperateResultCollection operateResultCollection = new OperateResultCollection();
-            Dictionary<long, string> billNos = detailEntryDataHaveOldRowId.DistinctBy(x => x.GetDynamicObjectItemValue<long>("MoEntryId2")).ToDictionary(x => x.GetDynamicObjectItemValue<long>("MoEntryId2"), x => x.GetDynamicObjectItemValue<string>("MONumber2"));
+            Dictionary<long, string> billNos = detailEntryDataHaveOldRowId.DistinctBy(x => x.GetDynamicObjectItemValue<long>("MoId2")).ToDictionary(x => x.GetDynamicObjectItemValue<long>("MoId2"), x => x.GetDynamicObjectItemValue<string>("MONumber2"));
             foreach (ValidationErrorInfo msg in deleteReScheduledInfo.ValidationErrors)
             {
                 string billNo = string.Empty;
