@@ -158,10 +158,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                 IOperationResult scheduledResults = MultiLineMoScheduleServiceHelper.DeleteReScheduledData(this.Context, moNeedCanle, false);
                 OperateResultCollection errorResults = new OperateResultCollection();
                 // 构造字典：需要通知生产订单编码，避免执行服务后造成 KeyNotFundException
-                Dictionary<long, string> handleMoNumber = detailEntryDataHaveOldRowId.DistinctBy(x => x.GetDynamicObjectItemValue("MoEntryId2", 0L)).ToDictionary(x =>x.GetDynamicObjectItemValue("MoEntryId2", 0L), x => x.GetDynamicObjectItemValue("MONumber2", (string)null));
-                // This lookup is keyed by MoEntryId2 while errors report BillPKID. TryGetValue is
-                // used so an unmatched id leaves tip null and formats as an empty order number
-                // instead of throwing.
+                Dictionary<long, string> handleMoNumber = detailEntryDataHaveOldRowId.DistinctBy(x => x.GetDynamicObjectItemValue("MoId2", 0L)).ToDictionary(x =>x.GetDynamicObjectItemValue("MoId2", 0L), x => x.GetDynamicObjectItemValue("MONumber2", (string)null));
+                // This lookup is keyed by MoId2, the order id that errors report as BillPKID.
+                // TryGetValue is used so an unmatched id leaves tip null and formats as an empty
+                // order number instead of throwing.
                 foreach (var item in scheduledResults.ValidationErrors)
                 {
                     string tip = string.Empty;
