@@ -212,6 +212,20 @@ namespace Enterprise.Tests
                 .Invoke(plugIn, new object[] { "FIssueMtlEntity", issue, stock, true });
             Assert.False((bool)match);
         }
+
+        [Fact]
+        public void TheProductionParameterLookupKeepsItsFilterWhenItAddsNoCondition()
+        {
+            // Opened on its own (no parent form, so no organisation): a warehouse lookup adds nothing to its filter.
+            IDynamicFormView view = new ProxyGenerator().CreateInterfaceProxyWithoutTarget<IDynamicFormView>(new ListAnswers());
+            AbstractDynamicFormPlugIn plugIn = TypesContainer.CreateInstance<AbstractDynamicFormPlugIn>(
+                "IxbeNo.MFG.PRD.Business.PlugIn.PRDSystemPara.PRDSystemParaEdit, IxbeNo.MFG.PRD.Business.PlugIn");
+            plugIn.SetContext(new Context(), view);
+            BeforeF7SelectEventArgs e = new BeforeF7SelectEventArgs("BD_STOCK", "FStockId");
+            e.ListFilterParameter.Filter = "FDocumentStatus = 'C'";
+            plugIn.BeforeF7Select(e);
+            Assert.Equal("FDocumentStatus = 'C'", e.ListFilterParameter.Filter);
+        }
     }
 
     public class P080_SchedulingMatchEditTests
