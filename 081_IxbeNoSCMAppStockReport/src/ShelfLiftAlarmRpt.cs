@@ -550,7 +550,7 @@ TO_DATE(TO_CHAR(FEXPIRYDATE, 'YYYY-MM-DD'),'YYYY-MM-DD hh:mi:ss') FEXPIRYDATE,--
             string sql = string.Empty;
             var service = IxbeNo.BD.Contracts.ServiceFactory.GetService<IBDFlexService>(Context);
             //辅助属性，去重查询即可
-            if (_filterStr.IndexOf("FAUXPROPID") > 0)
+            if (_filterStr.ToUpperInvariant().IndexOf("FAUXPROPID") > 0)
             {
                 sql = string.Format("select distinct FAUXPROPID from {0} ", _tmpInvTable);
                 IList<long> lstAuxPropId = DBUtils.ExecuteDynamicObject(Context, sql).Select(p => Convert.ToInt64(p["FAUXPROPID"])).ToList();
