@@ -343,5 +343,68 @@ INSERT INTO T_STK_INVAGETASK (FID, FSCHEMEID, FBEGINTIMERULE, FSPECIFYDATE, FPRO
                 }
             }
         }
+
+        [Fact]
+        public void TheInventoryLogReportKeepsALogRowWhoseMaterialHasNoNameInTheUserLocale()
+        {
+            FreshDomain.Run(InventoryLogReportWithoutLocaleName);
+        }
+
+        static void InventoryLogReportWithoutLocaleName()
+        {
+            // As above: the appSettings are put back after Mono's configuration swap.
+            string connection = ConfigurationManager.AppSettings["KDDBConnectionString"];
+            if (!System.Web.Hosting.HostingEnvironment.IsHosted)
+            {
+                ConfigurationManager.AppSettings.Set("KDDBConnectionString", connection);
+            }
+            var ctx = new Context();
+            string reportTable = "TMP081INVLOGN" + Guid.NewGuid().ToString("N").Substring(0, 8).ToUpperInvariant();
+            try
+            {
+                foreach (string table in Tables)
+                {
+                    DBUtils.Execute(ctx, "DROP TABLE IF EXISTS " + table.Substring(0, table.IndexOf(' ')));
+                    DBUtils.Execute(ctx, "CREATE TABLE " + table);
+                }
+                // The material is named in English only; the user's locale is 2052.
+                DBUtils.Execute(ctx, @"INSERT INTO T_ORG_ORGANIZATIONS VALUES (1, '100');
+INSERT INTO T_ORG_ORGANIZATIONS_L VALUES (1, 2052, '总公司');
+INSERT INTO T_BD_MATERIAL VALUES (10, 'M-001');
+INSERT INTO T_BD_MATERIAL_L VALUES (10, 1033, 'Screw');
+INSERT INTO T_BD_MATERIALSTOCK VALUES (10, '0');
+INSERT INTO T_BD_STOCK VALUES (20, 'CK01');
+INSERT INTO T_BD_STOCK_L VALUES (20, 2052, '原料仓');
+INSERT INTO T_BD_STOCKSTATUS VALUES (30, 'KCZT01');
+INSERT INTO T_BD_STOCKSTATUS_L VALUES (30, 2052, '可用');
+INSERT INTO T_STK_INVENTORY VALUES ('INV-1', 1, 10, 0, 0, 0, 20, 30, 0, 'BD_OwnerOrg', 1, 'BD_KeeperOrg', 1, NULL, NULL, ' ');
+INSERT INTO T_STK_INVENTORYLOG VALUES ('INV-1', 'T1', 'Audit', TIMESTAMP '2026-01-01 10:00:00', 'STK_InStock', 'CGRK001', 1, 40, 100, 0, 0)");
+                SysReportBaseService report = TypesContainer.CreateInstance<SysReportBaseService>(
+                    "IxbeNo.SCM.App.Stock.Report.StockInventoryLogRpt, IxbeNo.SCM.App.Stock.Report");
+                report.ReportProperty = new ReportProperty();
+                report.Context = ctx;
+                report.Initialize();
+                DynamicObjectType filterType = new DynamicObjectType("InventoryLogFilter");
+                filterType.RegisterSimpleProperty("FINVENTORYID", typeof(string));
+                DynamicObject customFilter = new DynamicObject(filterType);
+                customFilter["FINVENTORYID"] = "INV-1";
+                report.BuilderReportSqlAndTempTable(new RptParams { FilterParameter = new FilterParameter { CustomFilter = customFilter } }, reportTable);
+
+                DataTable rows = DBUtils.ExecuteDataSet(ctx, "SELECT FBILLNO, FMATERIALNUMBER, FMATERIALNAME, FSTOCKNAME FROM " + reportTable).Tables[0];
+                Assert.Equal(1, rows.Rows.Count);
+                Assert.Equal("CGRK001", rows.Rows[0]["FBILLNO"]);
+                Assert.Equal("M-001", rows.Rows[0]["FMATERIALNUMBER"]);
+                Assert.Equal(" ", rows.Rows[0]["FMATERIALNAME"]);
+                Assert.Equal("原料仓", rows.Rows[0]["FSTOCKNAME"]);
+            }
+            finally
+            {
+                DBUtils.Execute(ctx, "DROP TABLE IF EXISTS " + reportTable);
+                foreach (string table in Tables)
+                {
+                    DBUtils.Execute(ctx, "DROP TABLE IF EXISTS " + table.Substring(0, table.IndexOf(' ')));
+                }
+            }
+        }
     }
 }
