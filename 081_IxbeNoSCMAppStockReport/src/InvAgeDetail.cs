@@ -832,7 +832,7 @@ UPDATE {0} SET FPRICE = ROUND(CAST((CASE WHEN FQTY=0 THEN 0 ELSE CAST(FBaseQty *
 
             IBDFlexService flexService = IxbeNo.BD.Contracts.ServiceFactory.GetService<IBDFlexService>(this.Context);
 
-            if (this._filterStr.IndexOf("FAUXPROPID") > 0)
+            if (this._filterStr.ToUpperInvariant().IndexOf("FAUXPROPID") > 0)
             {
                 selOrgIdSql = string.Format("select distinct FAUXPROPID from {0} ", this._ageDataTableName);
                 IList<long> virtualIds = (from p in DBUtils.ExecuteDynamicObject(this.Context, selOrgIdSql) select Convert.ToInt64(p["FAUXPROPID"])).ToList();
