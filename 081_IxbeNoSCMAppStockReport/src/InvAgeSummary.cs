@@ -1567,7 +1567,7 @@ SET IT.FOUTDATE = IT1.FOUTDATE", tmpTableName, sbDim.ToString(), sbDim.ToString(
             StringBuilder join_ReportTable = new StringBuilder();
             string sqlInfo = string.Empty;
             IBDFlexService srvFlex = IxbeNo.BD.Contracts.ServiceFactory.GetService<IBDFlexService>(base.Context);
-            if (_filterStr.IndexOf("FAUXPROPID") > 0)
+            if (_filterStr.ToUpperInvariant().IndexOf("FAUXPROPID") > 0)
             {
                 sqlInfo = string.Format("select distinct FAUXPROPID from {0} ", _ageDataTableName);
                 IList<long> auxPropIds = DBUtils.ExecuteDynamicObject(base.Context, sqlInfo).Select(p => Convert.ToInt64(p["FAUXPROPID"])).ToList();
