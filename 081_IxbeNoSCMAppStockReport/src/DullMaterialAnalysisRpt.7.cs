@@ -364,11 +364,10 @@ namespace IxbeNo.SCM.App.Stock.Report
 
             var rateTypeId = IxbeNo.BD.Contracts.ServiceFactory.GetService<BD.Contracts.FIN.IFINServiceForCommon>(this.Context).GetDefaultRateTypeAndCurrDataBySubOrgIds(this.Context
                 , _stkOrgIdCollect, 0);
-            // TOP 1 takes a single settlement organisation and currency row. Only price rows whose
-            // stock organisation equals that settlement organisation receive its digits; the
-            // others keep the default 2.
+            // Each price row takes the digits of its own stock organisation's currency; rows of
+            // an organisation without a currency row keep the default 2.
             string decimalCtrlSql = string.Format(@"MERGE INTO {0} IT 
-                    USING (SELECT TOP 1 T1.FSETTLEORGID,T2.FPRICEDIGITS,T2.FAMOUNTDIGITS 
+                    USING (SELECT T1.FSETTLEORGID,T2.FPRICEDIGITS,T2.FAMOUNTDIGITS 
                              FROM {1} T1 INNER JOIN T_BD_CURRENCY T2 ON T1.FLOCALCURRENCYID= T2.FCURRENCYID ) IT2 
                     ON (IT.FSTOCKORGID = IT2.FSETTLEORGID)
                     WHEN MATCHED THEN 
