@@ -446,7 +446,7 @@ namespace IxbeNo.SCM.App.Stock.Report
                 _stockOrgIds = _stkOrgIdCollect.Split(new char[] { ',' }).Select(p => Convert.ToInt64(p)).ToList();
                 // 上期联查取数起始日期 如果显示区间是按区间划分的 则开始时间应当是 当前省份最大天数 加1 天
                 DateTime dt;
-                if (_showRange)
+                if (_showRange && _intervalInfoList.Count > 0)
                 {
                     // The last interval's DownDay is the oldest band edge. Stock bills are read
                     // from one day before it, so the oldest band has data. For example, DownDay
