@@ -333,6 +333,13 @@ INSERT INTO T_STK_INVAGETASK (FID, FSCHEMEID, FBEGINTIMERULE, FSPECIFYDATE, FPRO
                 Assert.Equal("M-001", rows.Rows[1]["FMATERIALNUMBER"]);
                 Assert.Equal("Pcs", rows.Rows[1]["FBASEUNITNAME"]);
                 Assert.Equal(new DateTime(2026, 3, 15), DBUtils.ExecuteScalar<DateTime>(ctx, "SELECT FOUTDATE FROM TINVAGEBAL7", DateTime.MinValue));
+                // Shown by interval with a scheme of one interval row: no interval columns, the same 90 pcs.
+                DBUtils.Execute(ctx, "DROP TABLE " + reportTable);
+                customFilter["RadioGroup"] = "A";
+                ((DynamicObjectCollection)customFilter["InvAgeEntity"]).Add(new DynamicObject(entryType));
+                report.GetList(filter);
+                report.BuilderReportSqlAndTempTable(filter, reportTable);
+                Assert.Equal(90m, DBUtils.ExecuteScalar<decimal>(ctx, "SELECT SUM(FBASEQTY) FROM " + reportTable, 0m));
                 report.CloseReport();
             }
             finally
