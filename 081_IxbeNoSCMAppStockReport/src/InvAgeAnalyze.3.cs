@@ -240,7 +240,7 @@ namespace IxbeNo.SCM.App.Stock.Report
                                     LEFT JOIN T_BD_UNIT SU ON I.FSECUNITID=SU.FUNITID                           	--辅助单位
                                     {3}
                                     LEFT JOIN T_BD_STOCK_L SL ON SK.FSTOCKID=SL.FSTOCKID AND SL.FLOCALEID={0}	--仓库名称
-                                    LEFT JOIN T_BD_LOTMASTER LT ON I.FLOT=LT.FMASTERID	--批号
+                                    LEFT JOIN T_BD_LOTMASTER LT ON I.FLOT=LT.FMASTERID AND LT.FUSEORGID=I.FSTOCKORGID	--批号
                                     {4}--货主
                                     
                                     LEFT JOIN T_META_OBJECTTYPE_L TMOL ON I.FOWNERTYPEID=TMOL.FID AND TMOL.FLOCALEID= {0}
