@@ -189,7 +189,7 @@ namespace IxbeNo.SCM.App.Stock.Report
                     LEFT JOIN T_BD_MATERIALCATEGORY_L CL ON MB.FCATEGORYID=CL.FCATEGORYID AND CL.FLOCALEID={1} --#存货类别名称
                     {4}
                     LEFT JOIN T_BD_STOCK_L SL ON SK.FSTOCKID=SL.FSTOCKID AND SL.FLOCALEID={1}	--#仓库名称
-                    LEFT JOIN T_BD_LOTMASTER LT ON I.FLOT=LT.FMASTERID	--#批号
+                    LEFT JOIN T_BD_LOTMASTER LT ON I.FLOT=LT.FMASTERID AND LT.FUSEORGID=I.FSTOCKORGID	--#批号
                     {5}--#货主
                     {6}--#保管者
                     LEFT JOIN T_META_OBJECTTYPE_L TMOL ON I.FOWNERTYPEID=TMOL.FID AND TMOL.FLOCALEID= {1}
@@ -273,7 +273,7 @@ namespace IxbeNo.SCM.App.Stock.Report
                     LEFT JOIN T_BD_MATERIALCATEGORY_L CL ON MB.FCATEGORYID=CL.FCATEGORYID AND CL.FLOCALEID={1} --#存货类别名称
                     {4}
                     LEFT JOIN T_BD_STOCK_L SL ON SK.FSTOCKID=SL.FSTOCKID AND SL.FLOCALEID={1}	--#仓库名称
-                    LEFT JOIN T_BD_LOTMASTER LT ON I.FLOT=LT.FMASTERID	--#批号                                    
+                    LEFT JOIN T_BD_LOTMASTER LT ON I.FLOT=LT.FMASTERID AND LT.FUSEORGID=I.FSTOCKORGID	--#批号                                    
                     LEFT JOIN T_META_OBJECTTYPE_L TMOL ON I.FOWNERTYPEID=TMOL.FID AND TMOL.FLOCALEID= {1}
                     LEFT JOIN T_META_OBJECTTYPE_L TKL ON I.FKEEPERTYPEID=TKL.FID AND  TKL.FLOCALEID= {1}
                     LEFT JOIN T_BD_MATERIALGROUP G ON M.FMaterialGroup=G.FID        --物料分组
