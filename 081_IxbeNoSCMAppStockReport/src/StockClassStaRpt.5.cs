@@ -427,7 +427,7 @@ namespace IxbeNo.SCM.App.Stock.Report
 			                    LEFT JOIN T_BD_UNIT_L TULB ON T1.FBASEUNITID=TULB.FUNITID AND TULB.FLOCALEID= {2}
 			                    LEFT JOIN T_BD_UNIT_L TULS ON T1.FUNITID=TULS.FUNITID AND TULS.FLOCALEID={2}
 			                    LEFT JOIN T_BD_UNIT_L TULA ON T1.FSECUNITID=TULA.FUNITID AND TULA.FLOCALEID= {2}
-		                        LEFT JOIN T_BD_LOTMASTER LT ON T1.FLOTID=LT.FMASTERID
+		                        LEFT JOIN T_BD_LOTMASTER LT ON T1.FLOTID=LT.FMASTERID AND LT.FUSEORGID=T1.FSTOCKORGID
             ",
             _tmpListDataTb, _tmpStockBillTb, base.Context.UserLocale.LCID,
             ResManager.LoadKDString("供应商", "004021030004588", SubSystemType.SCM),
