@@ -114,7 +114,7 @@ namespace IxbeNo.SCM.App.Stock.Report
 			                        LEFT JOIN T_BD_UNIT_L TULB ON T1.FBASEUNITID=TULB.FUNITID AND TULB.FLOCALEID= {10}
 			                        LEFT JOIN T_BD_UNIT_L TULS ON T1.FUNITID=TULS.FUNITID AND TULS.FLOCALEID={10}
 			                        LEFT JOIN T_BD_UNIT_L TULA ON T1.FSECUNITID=TULA.FUNITID AND TULA.FLOCALEID= {10}
-		                           LEFT JOIN T_BD_LOTMASTER LT ON T1.FLOTID=LT.FMASTERID
+		                           LEFT JOIN T_BD_LOTMASTER LT ON T1.FLOTID=LT.FMASTERID AND LT.FUSEORGID=T1.FSTOCKORGID
 		                           LEFT JOIN T_BAS_FLEXVALUESDETAIL FVD ON T1.FSTOCKLOCID = FVD.FID  
                                    {5}
                         ) IT2 
@@ -239,7 +239,7 @@ namespace IxbeNo.SCM.App.Stock.Report
 			                        LEFT JOIN T_BD_UNIT_L TULB ON T1.FBASEUNITID=TULB.FUNITID AND TULB.FLOCALEID= {10}
 			                        LEFT JOIN T_BD_UNIT_L TULS ON T1.FUNITID=TULS.FUNITID AND TULS.FLOCALEID={10}
 			                        LEFT JOIN T_BD_UNIT_L TULA ON T1.FSECUNITID=TULA.FUNITID AND TULA.FLOCALEID= {10}
-		                           LEFT JOIN T_BD_LOTMASTER LT ON T1.FLOTID=LT.FMASTERID
+		                           LEFT JOIN T_BD_LOTMASTER LT ON T1.FLOTID=LT.FMASTERID AND LT.FUSEORGID=T1.FSTOCKORGID
 		                           LEFT JOIN T_BAS_FLEXVALUESDETAIL FVD ON T1.FSTOCKLOCID = FVD.FID  
                                    {5}
                         ) IT2 
