@@ -458,7 +458,7 @@ namespace IxbeNo.SCM.App.Stock.Report
 
             string localTableSql = string.Empty;
             IBDFlexService flexSrv = IxbeNo.BD.Contracts.ServiceFactory.GetService<IBDFlexService>(this.Context);
-            if (_filterStr.IndexOf("FAUXPROPID") > 0)
+            if (_filterStr.ToUpperInvariant().IndexOf("FAUXPROPID") > 0)
             {
                 localTableSql = string.Format("select distinct FAUXPROPID from {0} ", _tmpInvTable);
                 IList<long> auxpropId = DBUtils.ExecuteDynamicObject(this.Context, localTableSql).Select(p => Convert.ToInt64(p["FAUXPROPID"])).ToList();
