@@ -54,6 +54,7 @@ namespace Kingdee.BOS.Web.Report
             {
                 this.Model.CreateNewData();
             }
+            this.Model.EndIniti();
             this.Model.StartRow = 0;
             this.Model.FilterParameter = this.FilterModel == null ? null : this.FilterModel.GetFilterParameter();
             this.EventsProxy.FireOnLoad();
