@@ -189,7 +189,7 @@ namespace SYNEVO.DANGAN.ReportPlugIN
                         item =
                        $"{{" +
                        $"\"FDocumentStatus\":\" C \", " +
-                       $"\"FFileCabinetNumber \": \"{JsonEscape(selectedRow["FFileCabinetNumber"])}\"," +
+                       $"\"FFileCabinetNumber\": \"{JsonEscape(selectedRow["FFileCabinetNumber"])}\"," +
                        $"\"FGroupAffiliation\": \"{JsonEscape(selectedRow["FGroupAffiliation"])}\"," +
                        $"\"FhandedOverCompanies\": \"{JsonEscape(selectedRow["FhandedOverCompanies"])}\"," +
                        $"\"FStreet\": \"{JsonEscape(selectedRow["FStreet"])}\"," +
@@ -409,7 +409,7 @@ namespace SYNEVO.DANGAN.ReportPlugIN
                 FShareTransferStr.Append(rowsJson);
                 for (int i = 1; i < FShareTransfer; i++)
                 {
-                    FShareTransferStr.Append($"{{\"FBillNo\":\"" + JsonEscape(FBillNo + $"[{(i + 1).ToString()}]") + $"\",\"FDocumentStatus\":\" C \", \"FFileCabinetNumber \": \"{JsonEscape(selectRow["FFileCabinetNumber"])}\",\"FGroupAffiliation\": \"{JsonEscape(selectRow["FGroupAffiliation"])}\",\"FhandedOverCompanies\": \"{JsonEscape(selectRow["FhandedOverCompanies"])}\",\"FStreet\": \"{JsonEscape(selectRow["FStreet"])}\",\"FCommunity\": \"{JsonEscape(selectRow["FCommunity"])}\",\"FName\": \"{JsonEscape(selectRow["FName"])}\",\"FIDCard\": \"{JsonEscape(selectRow["FIDCards"])}\",\"FSex\": \"{JsonEscape(selectRow["FSex"])}\",\"FPhone\": \"{JsonEscape(selectRow["FPhone"])}\",\"FISParty\": \"{JsonEscape(selectRow["FISParty"])}\",\"FPartyLocation\": \"{JsonEscape(selectRow["FPartyLocation"])}\",\"FEnterpriseQuality\": \"{JsonEscape(selectRow["FEnterpriseQuality"])}\",\"FReceiptDate\": \"{JsonEscape(slectReceiptDate)}\"}},");
+                    FShareTransferStr.Append($"{{\"FBillNo\":\"" + JsonEscape(FBillNo + $"[{(i + 1).ToString()}]") + $"\",\"FDocumentStatus\":\" C \", \"FFileCabinetNumber\": \"{JsonEscape(selectRow["FFileCabinetNumber"])}\",\"FGroupAffiliation\": \"{JsonEscape(selectRow["FGroupAffiliation"])}\",\"FhandedOverCompanies\": \"{JsonEscape(selectRow["FhandedOverCompanies"])}\",\"FStreet\": \"{JsonEscape(selectRow["FStreet"])}\",\"FCommunity\": \"{JsonEscape(selectRow["FCommunity"])}\",\"FName\": \"{JsonEscape(selectRow["FName"])}\",\"FIDCard\": \"{JsonEscape(selectRow["FIDCards"])}\",\"FSex\": \"{JsonEscape(selectRow["FSex"])}\",\"FPhone\": \"{JsonEscape(selectRow["FPhone"])}\",\"FISParty\": \"{JsonEscape(selectRow["FISParty"])}\",\"FPartyLocation\": \"{JsonEscape(selectRow["FPartyLocation"])}\",\"FEnterpriseQuality\": \"{JsonEscape(selectRow["FEnterpriseQuality"])}\",\"FReceiptDate\": \"{JsonEscape(slectReceiptDate)}\"}},");
 
                 }
                 var rowsJsonEnd = "]}";
