@@ -169,9 +169,9 @@ namespace Kingdee.BOS.Cache
                 }
                 else
                 {
-                    // An area argument that is null throws here, unlike the key argument, which
-                    // has a null placeholder.
-                    strConnID = AreaInArgsPosTmp == 0 ? string.Empty : ((IList)input.Inputs)[AreaInArgsPosTmp - 1].ToString();
+                    // An area argument that is null gives an empty area, like an area that is not
+                    // named.
+                    strConnID = AreaInArgsPosTmp == 0 || ((IList)input.Inputs)[AreaInArgsPosTmp - 1] == null ? string.Empty : ((IList)input.Inputs)[AreaInArgsPosTmp - 1].ToString();
                 }
 
 
