@@ -178,7 +178,7 @@ namespace Kingdee.BOS.Cache
 			if (obj == null)
 			{
 				obj = method((T)args[0], (U)args[1]);
-				KCMger.Put(key, obj, (List<string>)args[1]);
+				KCMger.Put(key, obj, args[1] as List<string>);
 			}
 			return obj;
 		}
@@ -199,7 +199,7 @@ namespace Kingdee.BOS.Cache
 			if (obj == null)
 			{
 				obj = method((T)args[0], (U)args[1], (V)args[2]);
-				KCMger.Put(key, obj, (List<string>)args[1]);
+				KCMger.Put(key, obj, args[1] as List<string>);
 			}
 			return obj;
 		}
@@ -221,7 +221,7 @@ namespace Kingdee.BOS.Cache
 			if (obj == null)
 			{
 				obj = method((T)args[0], (U)args[1], (V)args[2], (W)args[3]);
-				KCMger.Put(key, obj, (List<string>)args[1]);
+				KCMger.Put(key, obj, args[1] as List<string>);
 			}
 			return obj;
 		}
@@ -244,7 +244,7 @@ namespace Kingdee.BOS.Cache
 			if (obj == null)
 			{
 				obj = method((T)args[0], (U)args[1], (V)args[2], (W)args[3], (X)args[4]);
-				KCMger.Put(key, obj, (List<string>)args[1]);
+				KCMger.Put(key, obj, args[1] as List<string>);
 			}
 			return obj;
 		}
@@ -268,7 +268,7 @@ namespace Kingdee.BOS.Cache
 			if (obj == null)
 			{
 				obj = method((T)args[0], (U)args[1], (V)args[2], (W)args[3], (X)args[4], (Y)args[5]);
-				KCMger.Put(key, obj, (List<string>)args[1]);
+				KCMger.Put(key, obj, args[1] as List<string>);
 			}
 			return obj;
 		}
@@ -293,7 +293,7 @@ namespace Kingdee.BOS.Cache
 			if (obj == null)
 			{
 				obj = method((T)args[0], (U)args[1], (V)args[2], (W)args[3], (X)args[4], (Y)args[5], (Z)args[6]);
-				KCMger.Put(key, obj, (List<string>)args[1]);
+				KCMger.Put(key, obj, args[1] as List<string>);
 			}
 			return obj;
 		}
