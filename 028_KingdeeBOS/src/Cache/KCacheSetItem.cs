@@ -35,7 +35,8 @@ namespace Kingdee.BOS.Cache
 		{
 			get
 			{
-				return _innerSwitch;
+				var swich = InnerSwitch;
+				return string.IsNullOrWhiteSpace(swich) || swich.ToUpperInvariant() == "ON";
 			}
 			set
 			{
