@@ -3,8 +3,8 @@ using System;
 namespace Kingdee.BOS.CallStack
 {
     /// <summary>
-    /// Passes when the caller's assembly contains TypeName and that type has a public method named
-    /// MethdoName.
+    /// Passes when the caller is a public method named MethdoName of the type TypeName in the
+    /// caller's assembly.
     /// </summary>
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Method)]
     public class CallMethodAttribute : AbstractCallAttribute

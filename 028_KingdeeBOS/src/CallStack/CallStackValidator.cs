@@ -119,9 +119,13 @@ namespace Kingdee.BOS.CallStack
                     continue;
                 }
                 string callMethodName = callMethodAttribute.MethdoName;
-                // Type.GetMethod(string) finds public methods only. It throws
-                // AmbiguousMatchException when the name is overloaded.
-                System.Reflection.MethodInfo methodInfo = type2.GetMethod(callMethodName);
+                if (type2 != callMethodBase.DeclaringType || callMethodBase.Name != callMethodName)
+                {
+                    continue;
+                }
+                // Type.GetMethods() finds public methods only. Overloads with the same name
+                // are all accepted.
+                System.Reflection.MethodInfo methodInfo = type2.GetMethods().FirstOrDefault(m => m.Name == callMethodName);
                 if (methodInfo == null)
                 {
                     continue;
