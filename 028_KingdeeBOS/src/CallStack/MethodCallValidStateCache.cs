@@ -31,9 +31,9 @@ namespace Kingdee.BOS.CallStack
 
         public MethodCallValidState GetMethodCallValidState(System.Reflection.MethodBase callMethodBase, System.Reflection.MethodBase calledMethodBase)
         {
-            // The key uses the type's ToString and the method name only. Caller Ns.A.Run calling
-            // Ns.B.Save gives "Ns.A.Run_Ns.B.Save", so overloads of the same name share one entry.
-            string cacheKey = string.Format("{0}.{1}_{2}.{3}", callMethodBase.DeclaringType, callMethodBase.Name, calledMethodBase.DeclaringType, calledMethodBase.Name);
+            // The key uses the type's ToString and the method's signature text, which includes the
+            // parameter types, so overloads of the same name get separate entries.
+            string cacheKey = string.Format("{0}.{1}_{2}.{3}", callMethodBase.DeclaringType, callMethodBase.ToString(), calledMethodBase.DeclaringType, calledMethodBase.ToString());
             return _stateContianer.Get(cacheKey);
         }
 
@@ -41,7 +41,7 @@ namespace Kingdee.BOS.CallStack
         {
             // Must build exactly the same key as the lookup above, or cached results are never
             // found.
-            string cacheKey = string.Format("{0}.{1}_{2}.{3}", methodCallValidState.CallMethodBase.DeclaringType, methodCallValidState.CallMethodBase.Name, methodCallValidState.CalledMethodBase.DeclaringType, methodCallValidState.CalledMethodBase.Name);
+            string cacheKey = string.Format("{0}.{1}_{2}.{3}", methodCallValidState.CallMethodBase.DeclaringType, methodCallValidState.CallMethodBase.ToString(), methodCallValidState.CalledMethodBase.DeclaringType, methodCallValidState.CalledMethodBase.ToString());
             _stateContianer.AddOrUpdate(cacheKey, methodCallValidState);
         }
     }
