@@ -35,6 +35,8 @@ namespace Kingdee.BOS
         private static CasClientConfiguration _defaultInstance = new CasClientConfiguration();
         //configfile
         private static volatile CasClientConfiguration _instance = null;  
+        //current config file watcher
+        private static FileSystemWatcher _configWatcher = null;
 
         private string _CasServerUrlPrefix = string.Empty;
 
@@ -239,6 +241,9 @@ namespace Kingdee.BOS
                     FileSystemWatcher config = new FileSystemWatcher(configBasePath, filter);
                     config.EnableRaisingEvents = true;
                     config.Changed += new FileSystemEventHandler(watcher_Changed);
+                    FileSystemWatcher oldWatcher = System.Threading.Interlocked.Exchange(ref _configWatcher, config);
+                    if (oldWatcher != null)
+                        oldWatcher.Dispose();
                 }
             }
             catch (Exception exc)
