@@ -30,6 +30,11 @@ namespace Kingdee.BOS.Condition
             //查找右括号(不包含左括号)
             CustomizeConditionRow rightRow = this.LogicCollection.FirstOrDefault(t => t.RightBracket == ")");
             int rightIndex = this.LogicCollection.IndexOf(rightRow);
+            //取与该右括号配对的最内层左括号
+            if (rightIndex >= 0)
+            {
+                leftIndex = Math.Max(leftIndex, this.LogicCollection.FindLastIndex(rightIndex, t => t.LeftBracket == "("));
+            }
 
             if (leftIndex > rightIndex)
             {
