@@ -89,6 +89,10 @@ namespace Kingdee.BOS.Configuation.EncryptConfiguration
                     resultBuffer = configItem.Value;
                 }
              
+                if (resultBuffer == null)
+                {
+                    return null;
+                }
                 string itemValue = Encoding.UTF8.GetString(resultBuffer);
 
                 //解决本地环境下数据中心配置切换问题
