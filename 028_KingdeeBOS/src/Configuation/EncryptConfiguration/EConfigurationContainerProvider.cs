@@ -46,6 +46,10 @@ namespace Kingdee.BOS.Configuation.EncryptConfiguration
         public void SetContainer(IEConfigurationContainer container)
         {
             MethodBase method = System.Reflection.MethodBase.GetCurrentMethod();
+            if (!CallStackValidator.ValidateMethodCall(method))
+            {
+                throw new System.InvalidOperationException("can not call setcontainer method.");
+            }
             _contianer = container;
         }
 
