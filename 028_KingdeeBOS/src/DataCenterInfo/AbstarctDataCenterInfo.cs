@@ -120,9 +120,8 @@ namespace Kingdee.BOS.DataCenterInfo
                         return;
                     }
                     // Any other non-null value, including a plain string without a leading "[", is
-                    // replaced by a LocaleValue built from the fixed text "Empty Name"; the passed
-                    // text is dropped.
-                    this._DataCenterName = new LocaleValue("Empty Name");
+                    // wrapped in a LocaleValue built from its text.
+                    this._DataCenterName = new LocaleValue(vlaue.ToString());
                 }
                 else
                 {
