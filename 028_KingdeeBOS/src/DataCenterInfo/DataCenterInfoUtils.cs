@@ -54,10 +54,15 @@ namespace Kingdee.BOS.DataCenterInfo
                     }
                     if (startIndex2 > 0 && startIndex2 < serverInstanceInfoTemp.Length - 1)
                     {
-                        // SID is everything after the last "/" up to the end of the string, so any
-                        // trailing text stays in it. Example: "//db1:1521/orcl" gives indices 0, 5
+                        // SID is the text after the last "/" up to the next quote or ";", or up to the
+                        // end of the string when neither follows. Example: "//db1:1521/orcl" gives indices 0, 5
                         // and 10, which yield "db1", "1521" and "orcl".
-                        serverSID = serverInstanceInfoTemp.Substring(startIndex2 + 1, serverInstanceInfoTemp.Length - startIndex2 - 1);
+                        int endIndex2 = serverInstanceInfoTemp.IndexOfAny(new char[] { '"', '\'', ';' }, startIndex2 + 1);
+                        if (endIndex2 < 0)
+                        {
+                            endIndex2 = serverInstanceInfoTemp.Length;
+                        }
+                        serverSID = serverInstanceInfoTemp.Substring(startIndex2 + 1, endIndex2 - startIndex2 - 1);
                     }
 
                     serverInstanceInfo.ServerName = serverName;
