@@ -603,6 +603,14 @@ namespace Kingdee.BOS.DataEntity.KDPrint
             {
                 MaxRecords = jobj.GetValue("MaxRecords", 0);
             }
+            if (jobj.ContainsKey("HeaderHeightData"))
+            {
+                HeaderHeightData = jobj.GetValue("HeaderHeightData", 35);
+            }
+            if (jobj.ContainsKey("FooterHeightData"))
+            {
+                FooterHeightData = jobj.GetValue("FooterHeightData", 35);
+            }
 
 
             // Header and footer keys are read even when absent. A missing or empty value gets the
@@ -705,7 +713,7 @@ namespace Kingdee.BOS.DataEntity.KDPrint
             // With no selection the key is left out, and loading then keeps the current selection.
             if (this.SelectedListGroups != null)
             {
-                valueJson.Add("SelectedListGroups", this.SelectedListGroups.ToArray());
+                valueJson.Add("SelectedListGroups", this.SelectedListGroups.Select(g => g is ListGroupModel ? ((ListGroupModel)g).Code : g).ToArray());
             }
             // Round-trips through a JSON string to turn the JSONObject into a JToken.
             return JToken.Parse(valueJson.ToJSONString());
