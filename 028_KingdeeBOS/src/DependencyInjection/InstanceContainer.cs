@@ -42,15 +42,11 @@ namespace Kingdee.BOS.DependencyInjection
             // objects are accepted here.
             if (_instancesDict.ContainsKey(instanceType) == false)
             {
-                _instancesDict.TryAdd(instanceType, obj);
+                _instancesDict[instanceType] = obj;
             }
             else
             {
-                object temp = null;
-
-                _instancesDict.TryRemove(instanceType, out temp);
-
-                _instancesDict.TryAdd(instanceType, obj);
+                _instancesDict[instanceType] = obj;
             }
         }
 
