@@ -34,7 +34,7 @@ namespace Kingdee.BOS.DependencyInjection
             // the inner one lives only in this object's Service.
             if (_current == null)
             {
-                _current = new ServiceScope<TService>();
+                _current = this;
 
                 _current.Service = service;
             }
