@@ -306,8 +306,8 @@ namespace Kingdee.BOS.Expression
             {
                 d=true;
             }
-            // This test does not look at vt, so it runs for every value type.
-            if(v.Datetime==DateTime.MinValue)
+            // This test applies only to date values.
+            if(v.vt==ValueType.Date && v.Datetime==DateTime.MinValue)
             {
                 d=true;
             }
