@@ -54,8 +54,8 @@ namespace Kingdee.BOS.Expression
                 {
                     if (SysFuncParser.m_instance == null)
                     {
-                        SysFuncParser.m_instance = new SysFuncParser();
-                        SysFuncParser.m_instance._context = ctx;
+                        SysFuncParser parser = new SysFuncParser();
+                        parser._context = ctx;
                         m_mapMethods.Add("@currentlongdate", "GetLongDate");
                         m_mapMethods.Add("@currentshortdate", "GetShortDate");
                         m_mapMethods.Add("@maxdate", "GetMaxDate");
@@ -66,6 +66,7 @@ namespace Kingdee.BOS.Expression
                         m_mapMethods.Add("@null", "GetNullValue");
 
                         m_mapClasses.Add("GetStkCloseDate", new SysFuncClass("GetStkCloseDate", "GetStkCloseDate", "IxbeNo.SCM.App.Core.CommonService,IxbeNo.SCM.App.Core"));
+                        SysFuncParser.m_instance = parser;
                     }
                 }
             }
