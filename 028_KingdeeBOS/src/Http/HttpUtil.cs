@@ -31,8 +31,7 @@ namespace Kingdee.BOS.Http
         /// </summary>
         private static readonly string _contentType = "application/x-www-form-urlencoded";
         /// <summary>
-        /// Shared by every ExecuteAsync call. It is reset before a response is awaited and set by
-        /// ResponseCallback when that response has been handled.
+        /// Not used by ExecuteAsync; each call waits on its own event carried in RequestState.
         /// </summary>
         private static ManualResetEvent _allDone = new ManualResetEvent(false);
 
@@ -529,9 +528,9 @@ namespace Kingdee.BOS.Http
             RequestState state = new RequestState();
             state.request = request;
             state.respFunc = respFunc;
-            // Reset before BeginGetResponse so the WaitOne below blocks until this response has
-            // been handled.
-            _allDone.Reset();
+            // Each call gets its own unsignalled event, so the WaitOne below blocks until this
+            // response has been handled.
+            state.allDone = new ManualResetEvent(false);
             IAsyncResult result = request.BeginGetResponse(ResponseCallback, state);
 
             //超时处理
@@ -559,7 +558,8 @@ namespace Kingdee.BOS.Http
 
             // Blocks the caller until ResponseCallback has finished, so this method returns only
             // after respFunc has run on the other thread.
-            _allDone.WaitOne();
+            state.allDone.WaitOne();
+            state.allDone.Close();
 
             if (memoryStream != null)
             {
@@ -587,12 +587,12 @@ namespace Kingdee.BOS.Http
             Stream zipStream = null;
             GZipStream gzipStream = null;
             DeflateStream dflStream = null;
+            RequestState state = (RequestState)asyncResult.AsyncState;
             try
             {
-                RequestState state = (RequestState)asyncResult.AsyncState;
                 HttpWebRequest request = state.request;
                 // This throws WebException on an error status or an aborted request. respFunc then
-                // never runs, but the finally block still sets _allDone.
+                // never runs, but the finally block still sets the call's event.
                 state.response = (HttpWebResponse)request.EndGetResponse(asyncResult);
 
                 zipStream = state.response.GetResponseStream();
@@ -626,9 +626,9 @@ namespace Kingdee.BOS.Http
                     state.respFunc(memoryStream.ToArray());
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                throw;
+                Logger.Error("HttpUtil", "Fail to get async response", ex);
             }
             finally
             {
@@ -651,7 +651,7 @@ namespace Kingdee.BOS.Http
                 zipStream = null;
                 // Set last, inside finally, so the waiting caller is released even when reading
                 // the response or respFunc throws.
-                _allDone.Set();
+                state.allDone.Set();
             }
         }
 
@@ -670,6 +670,7 @@ namespace Kingdee.BOS.Http
             else
             {
                 X509Store store = new X509Store(StoreName.My);
+                store.Open(OpenFlags.ReadOnly);
                 // With exactly one certificate in the store, it is used without checking its
                 // subject.
                 if (store.Certificates.Count == 1)
@@ -690,6 +691,7 @@ namespace Kingdee.BOS.Http
 
                     request.ClientCertificates.Add(store.Certificates[0]);
                 }
+                store.Close();
             }
         }
         /// <summary>
@@ -762,6 +764,7 @@ namespace Kingdee.BOS.Http
             public HttpWebRequest request;
             public HttpWebResponse response;
             public Action<byte[]> respFunc;
+            public ManualResetEvent allDone;
         }
     }
 }
