@@ -56,11 +56,17 @@ namespace Kingdee.BOS.JSON.Converters
                 // An empty value, or one that does not split into exactly four parts, returns null
                 // and the caller skips it.
                 if (String.IsNullOrEmpty(value))
+                {
+                    reader.Read();
                     return null;
+                }
 
                 string[] relationArray = value.Split(new string[] { _sep }, StringSplitOptions.RemoveEmptyEntries);
                 if (relationArray.Length != 4)
+                {
+                    reader.Read();
                     return null;
+                }
 
                 String parent = relationArray[0];
                 String child = relationArray[2];
@@ -75,7 +81,10 @@ namespace Kingdee.BOS.JSON.Converters
                     DataColumn p = dataSet.Tables[parent].Columns[parentCol];
                     DataColumn c = dataSet.Tables[child].Columns[childCol];
                     if (p == null || c == null)
+                    {
+                        reader.Read();
                         return null;
+                    }
                     relation = new DataRelation(key, p, c, false);
                 }
                 else
