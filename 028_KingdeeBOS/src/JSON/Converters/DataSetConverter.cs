@@ -51,6 +51,10 @@ namespace Kingdee.BOS.JSON.Converters
         }
         public override Object ReadJson(JsonReader reader, Type objectType, Object existingValue, JsonSerializer serializer)
         {
+            if (reader.TokenType == JsonToken.Null)
+            {
+                return null;
+            }
             DataSet dataSet = new DataSet();
             DataTableConverter dataTableConverter = new DataTableConverter();
             DataRelationConverter relationConverter = new DataRelationConverter();
