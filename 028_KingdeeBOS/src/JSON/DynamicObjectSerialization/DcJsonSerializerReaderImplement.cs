@@ -292,7 +292,7 @@ namespace Kingdee.BOS.JSON.DynamicObjectSerialization
 						{
 							property.Name,
 							property.PropertyType.Name,
-							token.ToString(),
+							(token != null) ? token.ToString() : "null",
 							innerException.Message
 						});
 						this.ThrowXmlException(code, message, new SerializationExceptionData
