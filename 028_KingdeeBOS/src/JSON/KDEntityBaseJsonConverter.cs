@@ -32,6 +32,10 @@ namespace Kingdee.BOS.JSON
                 {
                     continue;
                 }
+                if (propInfo.GetIndexParameters().Length > 0)
+                {
+                    continue;
+                }
                 string propName = propInfo.Name;
                 object propValue = propInfo.GetValue(value, null);
 
@@ -130,6 +134,10 @@ namespace Kingdee.BOS.JSON
                         {
                             propInfo.SetValue(instance, propValue, null);
                         }
+                    }
+                    else
+                    {
+                        reader.Skip();
                     }
                     reader.Read();
                 }
@@ -290,7 +298,7 @@ namespace Kingdee.BOS.JSON
                 jvalue = isPrimitiveValue ? reader.Value : serializer.Deserialize(reader, targetType);
                 if (jvalue != null && foundType == typeof(string))
                 {
-                    jvalue = Type.GetType(jvalue.ToString());
+                    jvalue = jvalue.ToString();
                 }
                 else if (isPrimitiveValue)
                 {
