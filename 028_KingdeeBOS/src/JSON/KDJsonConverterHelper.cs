@@ -80,7 +80,7 @@ namespace Kingdee.BOS.JSON
                     ? defType : System.Type.GetType(cvrInstStr);
                 type = cvrInstType;
 
-                if (type == null)
+                if (type == null || !defType.IsAssignableFrom(type))
                 {
                     type = defType;
                 }
@@ -262,6 +262,15 @@ namespace Kingdee.BOS.JSON
                     targetType = Type.GetType(JsonConverterHelper.GetInstTypeAsmStr(tmpDefType, true));
                 }
 
+                Type expectType = string.IsNullOrWhiteSpace(defType) ? null :
+                    Type.GetType(JsonConverterHelper.GetInstTypeAsmStr(defType, false))
+                    ?? Type.GetType(JsonConverterHelper.GetInstTypeAsmStr(defType, true));
+                if (tmpDefType != defType
+                    && (targetType == null || expectType == null || !expectType.IsAssignableFrom(targetType)))
+                {
+                    targetType = expectType;
+                }
+
                 if (!targetType.IsAbstract && !targetType.IsInterface)
                 {
                     if (converters == null)
@@ -270,7 +279,7 @@ namespace Kingdee.BOS.JSON
                     }
 
                     object oval = null;
-                    Type tt = Type.GetType(tmpDefType);
+                    Type tt = targetType;
                     //尝试判定是否加载到object, 如果是,则切换到JObject解析,否则按原始类型加载
                     if (tt == typeof(object))
                     {
