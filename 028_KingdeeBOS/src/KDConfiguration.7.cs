@@ -87,11 +87,13 @@ namespace Kingdee.BOS
                     bool isVerify = true;
                     if (this.CommonConfiguration.AppSettings.Settings.AllKeys.Contains(key))
                     {
-                        // bool.TryParse writes false into isVerify when it fails, so a present but
-                        // unreadable value such as "1" or "yes" turns verification off instead of
-                        // keeping the default true. Only "true" or "false", in any casing, are
-                        // recognised.
-                        bool.TryParse(this.CommonConfiguration.AppSettings.Settings[key].Value, out isVerify);
+                        // A present but unreadable value such as "1" or "yes" keeps the default
+                        // true. Only "true" or "false", in any casing, are recognised.
+                        bool parsed;
+                        if (bool.TryParse(this.CommonConfiguration.AppSettings.Settings[key].Value, out parsed))
+                        {
+                            isVerify = parsed;
+                        }
                     }
                     this._isVerifyDownloadPermissions = isVerify;
                 }
