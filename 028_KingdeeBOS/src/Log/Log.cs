@@ -13,9 +13,9 @@ namespace Kingdee.BOS.Log
         public void LoadConfig(ILogConfig cfg)
         {
             // The source must be registered to the custom log before writing, and a blank
-            // cfg.Source falls back to "System". CreateEventSource needs administrative rights.
+            // cfg.Source falls back to "AlleTra". CreateEventSource needs administrative rights.
             this._eventLog = new System.Diagnostics.EventLog("AlleTra");
-            String logSource = string.IsNullOrWhiteSpace(cfg.Source) ? "System" : cfg.Source;
+            String logSource = string.IsNullOrWhiteSpace(cfg.Source) ? "AlleTra" : cfg.Source;
             if (!System.Diagnostics.EventLog.SourceExists(logSource))
             {
                 System.Diagnostics.EventLog.CreateEventSource(logSource, "AlleTra");
