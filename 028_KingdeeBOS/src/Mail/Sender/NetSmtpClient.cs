@@ -144,7 +144,12 @@ namespace Kingdee.BOS.Mail.Sender
                 error = ex.Message;
                 Logger.Error("NetSmtpClient", error, ex);
                 return false;
-            } 
+            }
+            finally
+            {
+                client.Dispose();
+                message.Dispose();
+            }
         }
     }
 }
