@@ -11,6 +11,8 @@ namespace Kingdee.BOS.Mail.Sender
     /// </summary>
     public class WebSmtpClient : AbstractSmtpClient
     {
+        internal static readonly object smtpServerLock = new object();
+
         /// <summary>
         ///  SmtpClient邮件客户端
         /// </summary>
@@ -123,8 +125,11 @@ namespace Kingdee.BOS.Mail.Sender
             {
                 // SmtpMail.SmtpServer is static and shared by the whole process, so it is set
                 // right before each send.
-                SmtpMail.SmtpServer = this.SmtpHost;
-                SmtpMail.Send(message);
+                lock (smtpServerLock)
+                {
+                    SmtpMail.SmtpServer = this.SmtpHost;
+                    SmtpMail.Send(message);
+                }
                 return true;
             }
             catch (Exception ex)
