@@ -101,11 +101,11 @@ namespace Kingdee.BOS.Mq
             checkTask = new TaskFactory().StartNew(() =>
             {
                 // This loop never exits. Every 10 seconds it starts a new main task if the current
-                // one is not in the Running state.
+                // one has completed while the queue has not been stopped.
                 while (true)
                 {
                     // 每10秒检查一次
-                    if (mainTask.Status != TaskStatus.Running)
+                    if (runnig && mainTask.IsCompleted)
                     {
                         StartMainTask(funcProcessData);
                     }
