@@ -304,7 +304,7 @@ namespace Kingdee.BOS.NumFormatTran
                 }
                 if (group[0] != null && group[0].Length > 0)
                 {
-                    string temp = this.trans(group[0], zeroNess);
+                    string temp = "0".Equals(group[0]) ? this.trans(group[0]) : this.trans(group[0], zeroNess);
                     if (temp != null && temp.Length > 0)
                     {
                         result.Append(temp);
