@@ -174,7 +174,7 @@ namespace Kingdee.BOS.Scripting
         {
             // Outside quotes, "@Name" becomes "SYS.Name"; an '@' inside single or double quotes is
             // copied as written.
-            char[] elements = new char[expression.Length * 2];
+            char[] elements = new char[expression.Length * (SYS.Length + 1)];
             int idx = 0, i = 0, len = expression.Length;
             char quateMode = NONE;
             bool hadRead = false;
