@@ -154,6 +154,19 @@ namespace Kingdee.BOS.Scripting.Implementations.BuiltInFunc
 
         private static decimal Round(decimal number, int ndigits)
         {
+            if (ndigits < 0)
+            {
+                if (ndigits < -28)
+                {
+                    return new decimal(0);
+                }
+                decimal factor = 1m;
+                for (int i = 0; i < -ndigits; i++)
+                {
+                    factor *= 10m;
+                }
+                return Math.Round(number / factor, 0, MidpointRounding.AwayFromZero) * factor;
+            }
             return Math.Round(number, ndigits, MidpointRounding.AwayFromZero);
         }
 
@@ -193,7 +206,7 @@ namespace Kingdee.BOS.Scripting.Implementations.BuiltInFunc
             int ndigits;
             if (bigInt.AsInt32(out ndigits))
             {
-                return Math.Round(number, ndigits, MidpointRounding.AwayFromZero);
+                return Round(number, ndigits);
             }
 
             if (bigInt > 0)
