@@ -54,7 +54,7 @@ namespace Kingdee.BOS.Scripting.PythonDetection
             }
             else
             {
-                walker.RealExpression = expression.Trim();
+                walker.RealExpression = expression == null ? null : expression.Trim();
             }
 
             foreach (string func in forbidCallableFunctions)
