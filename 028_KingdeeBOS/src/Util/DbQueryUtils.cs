@@ -175,12 +175,12 @@ namespace Kingdee.BOS.Util
         /// <returns></returns>
         public static string RemoveSqlEndSemicolon(string sql)
         {
-            // The pattern is not anchored, so the first semicolon in the text is the one matched.
-            const string endSemicolonPattern = @";\s*\t*\r*\n*(--|/\*)?";
+            // The pattern is anchored to the end, so only a semicolon followed by whitespace or a trailing comment is matched.
+            const string endSemicolonPattern = @";\s*((--|/\*)[\s\S]*)?$";
             var match = Regex.Match(sql, endSemicolonPattern, RegexOptions.IgnoreCase);
             if (match.Success)
             {
-                var idx = sql.IndexOf(match.Value, StringComparison.OrdinalIgnoreCase);
+                var idx = match.Index;
                 // Only the semicolon itself is removed. Following whitespace and comment markers
                 // stay.
                 sql = sql.Remove(idx, 1);
