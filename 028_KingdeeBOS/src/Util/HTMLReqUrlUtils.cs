@@ -21,8 +21,7 @@ namespace Kingdee.BOS.Util
         /// <returns></returns>
         public static string GetSubPath()
         {
-            // Cached per full absolute URI, including the query string, so each distinct URL
-            // computes its own value.
+            // Cached per absolute path, so each distinct path computes its own value.
             string sSubpath = GetVarsCahe(C_SubPath);
             if (string.IsNullOrWhiteSpace(sSubpath) && HttpContext.Current != null)
             {
@@ -292,7 +291,7 @@ namespace Kingdee.BOS.Util
         /// <returns></returns>
         public static string GetUrlRoot()
         {
-            // Cached per AbsolutePath, while the sub path is cached per full URI.
+            // Cached per scheme, host, port, path and forwarded protocol, while the sub path is cached per path.
             string sRoot = GetVarsCahe(C_RootPath);
             if (string.IsNullOrWhiteSpace(sRoot) && HttpContext.Current != null)
             {
@@ -476,11 +475,11 @@ namespace Kingdee.BOS.Util
                 case C_SubPath:
                     cache = _subPaths;
                     // Reads the current request directly, so a request must be in progress.
-                    cacheKey = HttpContext.Current.Request.Url.AbsoluteUri; // 包括协议、域名、端口、虚拟路径、页面名称和查询字符串
+                    cacheKey = HttpContext.Current.Request.Url.AbsolutePath; // 独立路径和页面，如：/html/BK/payable_wrap.html
                     break;
                 case C_RootPath:
                     cache = _rootPaths;
-                    cacheKey = HttpContext.Current.Request.Url.AbsolutePath; // 独立路径和页面，如：/html/BK/payable_wrap.html
+                    cacheKey = GetXForwardedProtocol() + "|" + HttpContext.Current.Request.Url.GetLeftPart(UriPartial.Path); // 代理转发协议、协议、域名、端口和路径
                     break;
                 case C_PageName:// 页面名称
                     cacheKey = HttpContext.Current.Request.Url.AbsolutePath; // 独立路径和页面，如：/html/BK/payable_wrap.html
