@@ -11,9 +11,10 @@ namespace Kingdee.BOS.Util
     public static class HotUpdate
     {
         /// <summary>
-        /// Shared by all callers and overwritten by every successful call. Read ReturnValue right
+        /// Kept per thread and overwritten by every successful call on that thread. Read ReturnValue right
         /// after a call that returned true.
         /// </summary>
+        [ThreadStatic]
         private static object returnValue = null;
         public static object ReturnValue
         {
@@ -66,9 +67,14 @@ namespace Kingdee.BOS.Util
                     return false;
                 }
                 // 控制内存
-                if (cache.ContainsKey(instance) && cache[instance].GetType() == type)
+                object cached = null;
+                lock (cache)
                 {
-                    target = cache[instance];
+                    cache.TryGetValue(instance, out cached);
+                }
+                if (cached != null && cached.GetType() == type)
+                {
+                    target = cached;
                 }
                 else
                 {
@@ -78,14 +84,6 @@ namespace Kingdee.BOS.Util
                         return false;
                     }
                     target = Activator.CreateInstance(type);
-                    // Keys are held strongly, so the whole cache is dropped past 1000 entries to
-                    // bound memory.
-                    if (cache.Count > 1000)
-                    {
-                        cache.Clear();
-                    }
-
-                    cache[instance] = target;
                     // Context is copied only when a target is created. Types outside these bases
                     // get none. Any failure here returns false.
                     if (type.IsSubclassOf(Type.GetType("Kingdee.BOS.Core.DynamicForm.PlugIn.AbstractDynamicFormPlugIn,Kingdee.BOS.Core")))
@@ -119,6 +117,17 @@ namespace Kingdee.BOS.Util
                         f2.SetContext(f1.Context);
                     }
 
+                    // Keys are held strongly, so the whole cache is dropped past 1000 entries to
+                    // bound memory.
+                    lock (cache)
+                    {
+                        if (cache.Count > 1000)
+                        {
+                            cache.Clear();
+                        }
+
+                        cache[instance] = target;
+                    }
                 }
                 // Overloaded names throw AmbiguousMatchException, which is caught and yields
                 // false.
