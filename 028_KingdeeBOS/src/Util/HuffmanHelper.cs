@@ -16,6 +16,8 @@ namespace Kingdee.BOS.Util
             Dictionary<char, int> lst = BuildFrequenceTable(s);
             HuffmanNode huffman = CreateHuffmanTree(lst);
             //2. 前序编码为并遍历树生成编码Hash表
+            CodeHashtable.Clear();
+            DeCodeHashtable.Clear();
             CreateHashTable_PreOrder_Visit(huffman, "");
             //3. 使用生成的Hash表进行编码
             string sCode = "";
