@@ -260,7 +260,9 @@ namespace Kingdee.BOS.Util
 
         public static Boolean IsEntryBridgeUrl(HttpRequest req)
         {
-            return req.Url.AbsolutePath.ToLowerInvariant().Contains(String.Format("/{0}", GetConfig(req).BridgePage));
+            String bridgePage = GetConfig(req).BridgePage;
+            bridgePage = String.IsNullOrWhiteSpace(bridgePage) ? "kdcasbridage.aspx" : bridgePage;
+            return req.Url.AbsolutePath.ToLowerInvariant().Contains(String.Format("/{0}", bridgePage));
         }
 
         #region 账套选择
@@ -767,7 +769,7 @@ namespace Kingdee.BOS.Util
             Regex refHostName = new Regex(refHostNameReg, RegexOptions.IgnoreCase);
             if (refHostName.IsMatch(String.Format(" {0}", serverName)))
             {
-                serverName = refHostName.Replace(serverName, req.UrlReferrer.Authority);
+                serverName = refHostName.Replace(serverName, req.UrlReferrer != null ? req.UrlReferrer.Authority : req.Url.Authority);
             }
 
 
