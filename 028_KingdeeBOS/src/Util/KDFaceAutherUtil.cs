@@ -362,7 +362,7 @@ namespace Kingdee.BOS.Util
             request.ContentType = "multipart/form-data; boundary=" + boundary;
             request.ServicePoint.Expect100Continue = false;//Expect:100-continue
             request.ServicePoint.ConnectionLimit = 100;
-            request.Headers.Add("Accept-Encoding", "gzip, deflate");
+            request.AutomaticDecompression = System.Net.DecompressionMethods.GZip | System.Net.DecompressionMethods.Deflate;
             request.Headers.Add("Accept-Language", "zh-CN,zh;q=0.8");
             request.UserAgent = "Mozilla/5.0 (Windows NT 6.1; WOW64) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/61.0.3163.100 Safari/537.36";
             byte[] bytes;
@@ -400,8 +400,7 @@ namespace Kingdee.BOS.Util
                 else
                 {
                     Stream stream = webErr.Response.GetResponseStream();
-                    bytes = new byte[webErr.Response.ContentLength];
-                    stream.Read(bytes, 0, bytes.Length);
+                    bytes = KDFaceAutherUtil.ConvertStreamToByte(stream);
                     responseText = System.Text.Encoding.UTF8.GetString(bytes);
                 }
             }
