@@ -81,9 +81,11 @@ namespace Kingdee.BOS.Util
         public static string[] RSAKey()
         {
             string[] strArray = new string[2];
-            RSACryptoServiceProvider rSACryptoServiceProvider = new RSACryptoServiceProvider();
-            strArray[0] = rSACryptoServiceProvider.ToXmlString(true);
-            strArray[1] = rSACryptoServiceProvider.ToXmlString(false);
+            using (RSACryptoServiceProvider rSACryptoServiceProvider = new RSACryptoServiceProvider(2048))
+            {
+                strArray[0] = rSACryptoServiceProvider.ToXmlString(true);
+                strArray[1] = rSACryptoServiceProvider.ToXmlString(false);
+            }
             return strArray;
         }
 
