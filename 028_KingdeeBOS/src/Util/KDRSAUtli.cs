@@ -246,7 +246,7 @@ namespace Kingdee.BOS.Util
         {
 
             string[] strArray = new string[2];
-            using (RSACryptoServiceProvider rSACryptoServiceProvider = new RSACryptoServiceProvider())
+            using (RSACryptoServiceProvider rSACryptoServiceProvider = new RSACryptoServiceProvider(2048))
             {
                 strArray[0] = rSACryptoServiceProvider.ToXmlString(true);
                 strArray[1] = rSACryptoServiceProvider.ToXmlString(false);
