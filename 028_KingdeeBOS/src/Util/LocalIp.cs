@@ -12,7 +12,7 @@ namespace Kingdee.BOS.Util
         /// </summary>
         public static string GetLocalIp()
         {
-            // Returned when the host has no addresses or its only address is IPv6.
+            // Returned when the host has no addresses or only IPv6 addresses.
             string ipAddress = "127.0.0.1";
             //1.当存在多网历的时，可能IpFormHost[0] 不是颙用的IP地址，而是vmware等虚拟机的IP地址
             //2.IpFormHost[0] 返回的IP地址如果在AF_INET6族中，将会产生异常:{"Unable to sign the request. The certificate used has a public key algorithm, that is not supported."};
@@ -20,12 +20,16 @@ namespace Kingdee.BOS.Util
 
             if (ipFormHost.Length > 0)
             {
-                // If the first entry is IPv6, the second is taken without checking its family.
+                // If the first entry is IPv6, the first IPv4 entry after it is taken.
                 if (ipFormHost[0].AddressFamily == AddressFamily.InterNetworkV6)
                 {
-                    if (ipFormHost.Length > 1)
+                    for (int i = 1; i < ipFormHost.Length; i++)
                     {
-                        ipAddress = ipFormHost[1].ToString();
+                        if (ipFormHost[i].AddressFamily == AddressFamily.InterNetwork)
+                        {
+                            ipAddress = ipFormHost[i].ToString();
+                            break;
+                        }
                     }
                 }
                 else
