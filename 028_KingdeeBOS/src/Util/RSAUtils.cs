@@ -31,9 +31,9 @@ namespace Kingdee.BOS.Util
             RsaKeyPairGenerator keyGenerator = new RsaKeyPairGenerator();
             //RSA密钥构造器的参数
             RsaKeyGenerationParameters param = new RsaKeyGenerationParameters(
-                BigInteger.ValueOf(3),
+                BigInteger.ValueOf(65537),
                 new SecureRandom(),
-                1024, //密钥长度
+                2048, //密钥长度
                 25);
             keyGenerator.Init(param);
             //生成密钥对  
