@@ -370,9 +370,8 @@ namespace Kingdee.BOS.BusinessEntity.BillTrack
             {
                 return new List<BillNode>();
             }
-            // The test is on SourceNode.Id, so a link whose SourceNode is null throws here.
-            // TargetNode is checked for null.
-            return Parent.Links.Where(p => p.SourceNode.Id == Id && p.TargetNode != null).Select(p => p.TargetNode).ToList();
+            // A link whose SourceNode or TargetNode is null is skipped.
+            return Parent.Links.Where(p => p.SourceNode != null && p.SourceNode.Id == Id && p.TargetNode != null).Select(p => p.TargetNode).ToList();
         }
 
         /// <summary>
@@ -384,8 +383,8 @@ namespace Kingdee.BOS.BusinessEntity.BillTrack
             {
                 return new List<BillNode>();
             }
-            // In the same way, a link whose TargetNode is null throws here.
-            return Parent.Links.Where(p => p.TargetNode.Id == Id && p.SourceNode != null).Select(p => p.SourceNode).ToList();
+            // In the same way, a link whose TargetNode or SourceNode is null is skipped.
+            return Parent.Links.Where(p => p.TargetNode != null && p.TargetNode.Id == Id && p.SourceNode != null).Select(p => p.SourceNode).ToList();
         }
 
         /// <summary>
@@ -397,7 +396,7 @@ namespace Kingdee.BOS.BusinessEntity.BillTrack
             {
                 return new List<BillLink>();
             }
-            return Parent.Links.Where(p => p.SourceNode.Id == Id && p.TargetNode != null).ToList();
+            return Parent.Links.Where(p => p.SourceNode != null && p.SourceNode.Id == Id && p.TargetNode != null).ToList();
         }
 
         /// <summary>
@@ -408,7 +407,7 @@ namespace Kingdee.BOS.BusinessEntity.BillTrack
             var dict = new Dictionary<string, BillNode>();
             string curNodeId = this.Id;
             // The walk stops when it meets this node again, so a cycle back to the start ends the
-            // search. Other cycles that avoid the start node recurse without end.
+            // search. Nodes already collected are not walked again, so other cycles end too.
             AddPreviousNodesToList(dict, o => !o.Id.Equals(curNodeId));
             return dict;
         }
@@ -418,10 +417,10 @@ namespace Kingdee.BOS.BusinessEntity.BillTrack
             var prevNodes = GetPreviousNodes();
             foreach (var node in prevNodes)
             {
-                if (findContinueCallback(node))
+                if (findContinueCallback(node) && !dict.ContainsKey(node.Id))
                 {
-                    // The indexer overwrites an existing entry, so a node reached by two paths is
-                    // stored once but walked twice.
+                    // A node already collected is skipped, so a node reached by two paths is
+                    // stored and walked once.
                     dict[node.Id] = node;
                     node.AddPreviousNodesToList(dict, findContinueCallback);
                 }
@@ -435,8 +434,8 @@ namespace Kingdee.BOS.BusinessEntity.BillTrack
         {
             var dict = new Dictionary<string, BillNode>();
             string curNodeId = this.Id;
-            // This has the same cycle rule as the upstream walk. Only a return to the starting
-            // node stops the recursion.
+            // This has the same cycle rule as the upstream walk. A return to the starting
+            // node or to a node already collected stops the recursion.
             AddNextNodesToList(dict, o => !o.Id.Equals(curNodeId));
             return dict;
         }
@@ -446,7 +445,7 @@ namespace Kingdee.BOS.BusinessEntity.BillTrack
             var prevNodes = GetNextNodes();
             foreach (var node in prevNodes)
             {
-                if (findContinueCallback(node))
+                if (findContinueCallback(node) && !dict.ContainsKey(node.Id))
                 {
                     dict[node.Id] = node;
                     node.AddNextNodesToList(dict, findContinueCallback);
