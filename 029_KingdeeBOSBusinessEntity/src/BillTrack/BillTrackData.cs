@@ -223,7 +223,7 @@ namespace Kingdee.BOS.BusinessEntity.BillTrack
                 }
                 else if (billNodes.Count == 2)
                 {
-                    // NodeIder gets the second id here. The return below still uses billNodes[0].
+                    // NodeIder gets the second id here, and the return below uses it.
                     NodeIder = billNodes[1];
                     break;
                 }
@@ -233,7 +233,7 @@ namespace Kingdee.BOS.BusinessEntity.BillTrack
                 }
             }
             // With a single input id, the loop is skipped and that node is returned directly.
-            return FindNodeById(billNodes[0]);
+            return FindNodeById(NodeIder);
         }
 
         public BillLink GetLinkByNode(BillNode sourceNode, BillNode targetNode)
