@@ -57,7 +57,7 @@ namespace Kingdee.BOS.BusinessEntity.BusinessFlow
         {
             get
             {
-                return this._dt.StartTimeProperty.GetValueFast(this.DataEntity) as string;
+                return this._dt.StartTimeProperty.GetValueFast(this.DataEntity)?.ToString();
             }
 
             set
