@@ -20,6 +20,8 @@ namespace Kingdee.BOS.BusinessEntity.BusinessFlow
         {
             this._instanceTable = instanceTable;
             this._instanceAmountTable = instanceAmountTable;
+            // The entry table is named after the instance table, as T_BF_INSTANCEENTRY is after T_BF_INSTANCE.
+            this._instanceEntityTable = instanceTable + "ENTRY";
             this.CreateProperties();
         }
 
@@ -74,8 +76,7 @@ namespace Kingdee.BOS.BusinessEntity.BusinessFlow
                 Alias = "FStartTime",
             });
 
-            // _instanceEntityTable is never assigned in this class, so the child type receives
-            // null for its table name.
+            // The child type receives the entry table named in the constructor.
             this._entityType = new BusinessFlowInstanceEntityType(this._instanceEntityTable, this._instanceAmountTable);
             this._entityProperty = base.RegisterCollectionProperty("Entity", this._entityType, null);
 
