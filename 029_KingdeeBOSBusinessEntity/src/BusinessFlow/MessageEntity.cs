@@ -91,13 +91,13 @@ namespace Kingdee.BOS.BusinessEntity.BusinessFlow
             // The unboxing cast to int throws on a null value, so a row missing sender or receiver
             // cannot be read through these getters.
             get { return (int)SenderIdProperty.GetValue(DataEntity); }
-            set { SenderIdProperty.SetValue(DataEntity, value); }
+            set { SenderIdProperty.SetValue(DataEntity, Convert.ToInt32(value)); }
         }
 
         public long ReceiverId
         {
             get { return (int)ReceiverIdProperty.GetValue(DataEntity); }
-            set { ReceiverIdProperty.SetValue(DataEntity, value); }
+            set { ReceiverIdProperty.SetValue(DataEntity, Convert.ToInt32(value)); }
         }
 
         public string Title
