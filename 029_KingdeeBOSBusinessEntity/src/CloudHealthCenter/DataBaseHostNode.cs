@@ -15,7 +15,7 @@ namespace Kingdee.BOS.BusinessEntity.CloudHealthCenter
 
         /// <summary>
         /// Written by the Name setter and not read anywhere here; DataCenterName is a separate
-        /// auto-property that Name does not update.
+        /// auto-property that the Name setter also updates.
         /// </summary>
         string _datacentername;
         /// <summary>
@@ -42,6 +42,7 @@ namespace Kingdee.BOS.BusinessEntity.CloudHealthCenter
                 // Assigning Name also records it as the data centre name.
                 base.Name = value;
                 _datacentername = value;
+                DataCenterName = value;
             }
         }
     }
