@@ -10,11 +10,11 @@ namespace Kingdee.BOS.BusinessEntity.HelpAssistant
         {
         }
         /// <summary>
-        /// The ret argument is not used. data is always set to the default value of T.
+        /// The ret argument is stored in data.
         /// </summary>
         public OperationPlatResult(T ret)
         {
-            this.data = default(T);
+            this.data = ret;
         }
         /// <summary>
         /// 请求操作是否成功（接口返回数据过程中是否有异常）
@@ -48,11 +48,11 @@ namespace Kingdee.BOS.BusinessEntity.HelpAssistant
         {
         }
         /// <summary>
-        /// As in the base class, ret is ignored and data stays at its default.
+        /// As in the base class, ret is stored in data.
         /// </summary>
         public HelpAssistantResult(T ret)
         {
-            this.data = default(T);
+            this.data = ret;
         }
     }
 }
