@@ -10,10 +10,13 @@ namespace Kingdee.BOS.BusinessEntity.OSS.Configs
         {
             if (cfgs.Keys.Contains(key))
             {
-                // The key must match a public property name exactly, and only string-typed
-                // properties accept the value, so numeric or enum settings such as BlockLength or
-                // OSType fail here.
-                this.GetType().GetProperty(key).SetValue(this, cfgs[key], null);
+                // The key must match a public property name exactly, and the value is converted
+                // to the property's type, so numeric or enum settings such as BlockLength or
+                // OSType are applied as well.
+                var prop = this.GetType().GetProperty(key);
+                var type = Nullable.GetUnderlyingType(prop.PropertyType) ?? prop.PropertyType;
+                object value = type.IsEnum ? Enum.Parse(type, cfgs[key]) : Convert.ChangeType(cfgs[key], type);
+                prop.SetValue(this, value, null);
             }
         }
     }
