@@ -197,6 +197,6 @@ namespace Kingdee.BOS.BusinessEntity.OperateLogBoard
         /// <summary>
         /// 操作的次数和用时对象列表
         /// </summary>
-        private List<ObjOperateNumAndTime> ObjOperateNumAndTimes { get; set; }
+        public List<ObjOperateNumAndTime> ObjOperateNumAndTimes { get; set; }
     }
 }
