@@ -149,7 +149,7 @@ namespace Kingdee.BOS.BusinessEntity.Organizations
         /// </summary>
         public string Number
         {
-            get { return (string)((LocaleValue)this.DataEntity["Number"]); }
+            get { object number = this.DataEntity["Number"]; return number is LocaleValue ? (string)((LocaleValue)number) : (string)number; }
             set
             {
                 this.DataEntity["Number"] = value;
