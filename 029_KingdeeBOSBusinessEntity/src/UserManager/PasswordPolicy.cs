@@ -120,9 +120,12 @@ namespace Kingdee.BOS.BusinessEntity.UserManager
             }
             set
             {
-                // This only switches flags on: types missing from value keep their stored setting,
-                // so the getter can return more types than were assigned. A null value throws.
+                // Types missing from value are switched off, so the getter returns exactly the
+                // types assigned. A null value throws.
                 // Duplicates do no harm, and other enum values are ignored.
+                DataEntity["FNumbers"] = false;
+                DataEntity["FCharacters"] = false;
+                DataEntity["FSpecialChars"] = false;
                 foreach (CharacterType ct in value)
                 {
                     switch (ct)
