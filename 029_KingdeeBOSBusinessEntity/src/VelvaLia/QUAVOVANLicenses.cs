@@ -129,12 +129,11 @@ namespace Kingdee.BOS.BusinessEntity.VelvaLia
 		{
 		}
         /// <summary>
-        /// The argument is ignored: data is left at default(T), so a caller must assign data
-        /// itself.
+        /// The argument is stored as data.
         /// </summary>
         public NormalResult(T ret)
         {
-            data = default(T);
+            data = ret;
         }
 
         public bool success { get; set; }
