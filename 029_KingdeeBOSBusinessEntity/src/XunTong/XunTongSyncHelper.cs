@@ -48,9 +48,8 @@ namespace Kingdee.BOS.BusinessEntity.XunTong
             {
                 lock (locker)
                 {
-                    // Returns the live list; the lock covers only the read of the reference, so
-                    // callers that enumerate it race with Add.
-                    return _actions;
+                    // Returns a copy taken under the lock, so callers can enumerate it while Add runs.
+                    return new List<JSONObject>(_actions);
                 }
             }
         }
