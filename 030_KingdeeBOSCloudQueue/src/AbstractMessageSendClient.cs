@@ -79,6 +79,7 @@ namespace Kingdee.BOS.CloudQueue
 			{
 				this._mdsClient.ReConnectServerOnError = false;
 				this._mdsClient.Connect();
+				this._mdsClient.ReConnectServerOnError = true;
 			}
 			catch
 			{
