@@ -105,10 +105,12 @@ namespace Kingdee.BOS.Core.Allocate
             // This is a lazy query over data, so it reflects removals made before this call.
             var haveParents= data.Where(c => c.Parents != null);
             List<AllocateModel<T>> topChildren = new List<AllocateModel<T>>();
+            HashSet<T> placed = new HashSet<T>();
             while (stack.Count > 0)
             {
                 var cur = stack.Pop();
                 allocateStacks.Add(cur);
+                placed.Add(cur.PKValue);
                 foreach (var c in haveParents)
                 {
                     if (c.Parents.Any(t => t.PKValue.Equals(cur.PKValue)))
@@ -123,7 +125,8 @@ namespace Kingdee.BOS.Core.Allocate
                     {
                         foreach (var c in topChildren)
                         {
-                            stack.Push(c);
+                            if (!placed.Contains(c.PKValue))
+                                stack.Push(c);
                         }
                         topChildren.Clear();
                     }
