@@ -223,9 +223,9 @@ namespace Kingdee.BOS.Core.Attachment
         {
             get
             {
-                if (DataEntity["EntryInterID"] != null)
+                if (DataEntity["AttachmentDes"] != null)
                 {
-                    return DataEntity["EntryInterID"] as LocaleValue;
+                    return DataEntity["AttachmentDes"] as LocaleValue;
                 }
                 else
                 {
@@ -234,7 +234,7 @@ namespace Kingdee.BOS.Core.Attachment
             }
             set
             {
-                DataEntity["EntryInterID"] = value;
+                DataEntity["AttachmentDes"] = value;
             }
         }
 
