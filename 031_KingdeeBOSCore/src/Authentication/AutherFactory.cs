@@ -94,20 +94,21 @@ namespace Kingdee.BOS.Core.Authentication
             }
            
 
-            alletralugIns = new List<IAuthPlugIn>();
+            var plugIns = new List<IAuthPlugIn>();
             if (serviceCfg != null)
             {
                 foreach (var plugin in serviceCfg.PlugIns)
                 {
                     if (plugin != null)
                     {
-                        // An entry whose type cannot be found throws KDException, and the list
-                        // cached so far is kept.
-                        alletralugIns.Add(LoadAuthPlugIn(plugin.Type));
+                        // An entry whose type cannot be found throws KDException, and nothing
+                        // is cached.
+                        plugIns.Add(LoadAuthPlugIn(plugin.Type));
                     }
                 }
             }
-            return alletralugIns;
+            alletralugIns = plugIns;
+            return plugIns;
         }
 
         /// <summary>
