@@ -76,8 +76,8 @@ namespace Kingdee.BOS.Core.BaseData
         /// <returns></returns>
         public List<AllocatedData> GetAllocatedDatas(string sourceId, long useOrgId)
         {
-            // Returns a copy of every row and ignores both arguments.
-            return this.ToList();
+            // Returns every row with that source id, ignoring case, and that using organization.
+            return this.Where(x => string.Equals(x.SourceId, sourceId, StringComparison.OrdinalIgnoreCase) && x.UseOrgId == useOrgId).ToList();
         }
 
         /// <summary>
