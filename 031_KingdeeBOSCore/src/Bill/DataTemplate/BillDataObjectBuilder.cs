@@ -95,7 +95,7 @@ namespace Kingdee.BOS.Core.Bill.DataTemplate
 					// Template keys that match no field are skipped.
 					if (field is MultiLangTextField)
 					{
-						SetMulLangTextField(fieldValue);
+						SetMulLangTextField(fieldValue, rowIndex);
 					}
 					else if (field is BillStatusField)
 					{
@@ -115,6 +115,11 @@ namespace Kingdee.BOS.Core.Bill.DataTemplate
 
 		private void SetMulLangTextField(KeyValuePair<string, object> dctFieldValue)
 		{
+			SetMulLangTextField(dctFieldValue, 0);
+		}
+
+		private void SetMulLangTextField(KeyValuePair<string, object> dctFieldValue, int rowIndex)
+		{
 			JSONArray jSONArray = JSONArray.Parse(Convert.ToString(dctFieldValue.Value));
 			if (jSONArray != null)
 			{
@@ -127,8 +132,8 @@ namespace Kingdee.BOS.Core.Bill.DataTemplate
 					string value = Convert.ToString(item["Value"]);
 					localeValue[lCID] = value;
 				}
-				// No row index is passed, so this field is set on the header only.
-				model.SetValue(dctFieldValue.Key, localeValue);
+				// The value is set on the given row of the field's entity.
+				model.SetValue(dctFieldValue.Key, localeValue, rowIndex);
 			}
 		}
 
