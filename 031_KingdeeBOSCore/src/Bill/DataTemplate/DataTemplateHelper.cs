@@ -15,9 +15,10 @@ namespace Kingdee.BOS.Core.Bill.DataTemplate
         private static string headEntityKey = "FBillHead";
 
         /// <summary>
-        /// This static list is shared by all callers and is never cleared, so link entry keys
-        /// gathered from one business object also exclude entries of the same key in later ones.
+        /// This list is kept per thread and rebuilt for each business object, so link entry keys
+        /// gathered from one business object do not exclude entries of later ones.
         /// </summary>
+        [ThreadStatic]
         static List<string> linkEntityKeys = new List<string>();
 
         
@@ -70,6 +71,7 @@ namespace Kingdee.BOS.Core.Bill.DataTemplate
         private static void GetLinkEntityKey(BusinessInfo businessInfo)
         {
             //LinkEntitys 分录标签中指定的业务只支持数据模型
+            linkEntityKeys = new List<string>();
             LinkTableSet linkTableSet = businessInfo.GetForm().LinkSet;
             foreach (LinkEntity entityInfo in linkTableSet.LinkEntitys)
             {
