@@ -163,8 +163,8 @@ namespace Kingdee.BOS.Core.Bill.DataTemplate
         /// </summary>
         private static object BuildMulBaseDataFieldValue(DynamicObject obj, Field field)
         {
-            // This reads by field.Key, while the null check in the caller used field.PropertyName.
-            var collection = obj[field.Key] as DynamicObjectCollection;
+            // This reads by field.PropertyName, the same name the null check in the caller used.
+            var collection = obj[field.PropertyName] as DynamicObjectCollection;
             var result = new string[collection.Count];
             var idx = 0;
             foreach (var mulItemObj in collection)
