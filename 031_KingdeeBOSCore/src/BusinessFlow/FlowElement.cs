@@ -558,9 +558,9 @@ namespace Kingdee.BOS.Core.BusinessFlow
             this._lines.ForEach(t => ValidataLine(res, t));
 
             //5.入口单据不能没有流出连线  入口单据（小簿单据）可以不参与关系设计，若参与设计，则不能没有流出连线（可以进入子流程）
-            BillNodeElement entryNode = this.Nodes.Where(t => t is BillNodeElement).First(o => ((BillNodeElement)o).FormId == this.ObjectTypeId) as BillNodeElement;
+            BillNodeElement entryNode = this.Nodes.Where(t => t is BillNodeElement).FirstOrDefault(o => ((BillNodeElement)o).FormId == this.ObjectTypeId) as BillNodeElement;
 
-            if (!this._lines.Any(t => t.SourceNodeId == entryNode.NodeId))
+            if (entryNode != null && !this._lines.Any(t => t.SourceNodeId == entryNode.NodeId))
             {
                 res.AddError(
                     new ValidationError
@@ -598,7 +598,7 @@ namespace Kingdee.BOS.Core.BusinessFlow
                         ErrorMessage = "[" + node.DisplayName + "]" + ResManager.LoadKDString("连线错误,子流程只能位于流程末端节点;", "014010000001811", SubSystemType.CORE)
                     });
             }
-            else if (!this._lines.Any(t => t.TargetNodeId == node.NodeId) && !node.Equals(Nodes.Where(t => t is BillNodeElement).First(o => ((BillNodeElement)o).FormId == this.ObjectTypeId) as BillNodeElement))
+            else if (!this._lines.Any(t => t.TargetNodeId == node.NodeId) && !node.Equals(Nodes.Where(t => t is BillNodeElement).FirstOrDefault(o => ((BillNodeElement)o).FormId == this.ObjectTypeId) as BillNodeElement))
             {//没有任何入口连线不是入口节点的
                 res.AddError(
                     new ValidationError
