@@ -741,9 +741,9 @@ namespace Kingdee.BOS.Core.BusinessFlow.FreeFlow
             string endXYStr;
             string endPointStr;
             string endSecPointStr;
-            CalcLinePoint(parentNode, childNode, xToLeft, out beginXYStr, out beginPointStr,
-                out beginPointIndex, out endXYStr,
-                out endPointStr, out endPointIndex, out beginSecPointStr, out endSecPointStr);
+            CalcLinePoint(parentNode, childNode, xToLeft, out beginPointStr, out beginXYStr,
+                out beginPointIndex, out endPointStr,
+                out endXYStr, out endPointIndex, out beginSecPointStr, out endSecPointStr);
             // The template holds exactly two Point elements. A bend point is spliced in by closing
             // and reopening Point, so it follows the start point.
             if (!string.IsNullOrWhiteSpace(beginSecPointStr))
