@@ -221,7 +221,7 @@ namespace Kingdee.BOS.Core.BusinessFlow
                     // Complex values compare by reference, not by their content.
                     return this.ComplexObject == mixObject.ComplexObject;
                 case WrapType.Collection:
-                    return this.CollectionEquals(this.CollectionObject, mixObject.CollectionObject);
+                    return mixObject.CollectionObject != null && this.CollectionEquals(this.CollectionObject, mixObject.CollectionObject);
                 default:
                     return false;
             }
