@@ -124,9 +124,9 @@ namespace Kingdee.BOS.Core.BusinessPolicyModel
 
                             foreach (PropertyInfo p in this.GetType().GetProperties())
                             {
-                                // Output properties also must be writable, using the same rule as
-                                // the inputs.
-                                if ((p.CanWrite) && (p.IsDefined(typeof(OutputPropertyAttribute), true)))
+                                // Output properties must be readable, so their values can be read
+                                // back.
+                                if ((p.CanRead) && (p.IsDefined(typeof(OutputPropertyAttribute), true)))
                                     this._outputProperties.Add(p);
                             }
 
