@@ -126,7 +126,7 @@ namespace Kingdee.BOS.Core.ClientIPSecurity
 
             if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(httpRequest.UserHostAddress))
             {
-                strIP = string.Format("{0},{1}", strIP, httpRequest.UserHostAddress);
+                strIP = ObjectUtils.IsNullOrEmptyOrWhiteSpace(strIP) ? httpRequest.UserHostAddress : string.Format("{0},{1}", strIP, httpRequest.UserHostAddress);
             }
             strIP = GetXForwardForIP(ipMatchRuleCollection, strIP);
             if (ObjectUtils.IsNullOrEmptyOrWhiteSpace(strIP))
@@ -179,9 +179,17 @@ namespace Kingdee.BOS.Core.ClientIPSecurity
             //强制为最后一个
             for (int i = ips.Length - 1; i > -1; i--)
             {
-                // Splitting on ':' drops a port, but it would also cut an IPv6 address down to its
-                // first group.
-                string strItem = ips[i].Split(':')[0].Trim();
+                // A port is dropped from an IPv4 address or a bracketed IPv6 address; a bare IPv6
+                // address is kept whole.
+                string strItem = ips[i].Trim();
+                if (strItem.StartsWith("[") && strItem.IndexOf(']') > 0)
+                {
+                    strItem = strItem.Substring(1, strItem.IndexOf(']') - 1).Trim();
+                }
+                else if (strItem.Count(c => c == ':') == 1)
+                {
+                    strItem = strItem.Split(':')[0].Trim();
+                }
                 if (ipMatchRuleCollection != null && !ipMatchRuleCollection.IsMatchIPAddres(strItem))
                 {
                     return strItem;
