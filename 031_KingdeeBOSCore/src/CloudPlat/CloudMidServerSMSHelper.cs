@@ -1520,6 +1520,8 @@ namespace Kingdee.BOS.Core.CloudPlat
                 // over into the int result.
                 tReturn = KDObjectConverter.DeserializeObject<CloudApiResult<CreateModelResult>>(decContent);
                 apiResult = new CloudApiResult<int>();
+                apiResult.errcode = tReturn.errcode;
+                apiResult.description_cn = tReturn.description_cn;
                 // If the reply has no data object, this line throws, and the catch reports it as a
                 // parse failure.
                 apiResult.data = tReturn.data.mid;
