@@ -281,9 +281,16 @@ namespace Kingdee.BOS.Core.CloudPlat
 
                 return result;
             }
-            // Here errcode is read straight after parsing, with no separate null branch as in the
-            // create methods, so a reply that parses to null does not take the readable-message
-            // path.
+            // As in the create methods, a reply that parses to null is reported with the same
+            // message as one that cannot be parsed.
+            if (apiResult == null)
+            {
+                Logger.Info("BOS", "CloudPlatHelper.UpdateSMSSignature apiResult is null");
+                result.Successful = false;
+                result.Message = ResManager.LoadKDString("访问云平台网络期间发生错误，接口返回异常，无法序列化，请联系系统管理员！", "002024000004487", SubSystemType.STC);
+                return result;
+            }
+
             if (apiResult.errcode == 0)
             {
                 result.Successful = true;
@@ -353,6 +360,13 @@ namespace Kingdee.BOS.Core.CloudPlat
 
                 return result;
             }
+            if (apiResult == null)
+            {
+                result.Successful = false;
+                result.Message = ResManager.LoadKDString("访问云平台网络期间发生错误，接口返回异常，无法序列化，请联系系统管理员！", "002024000004487", SubSystemType.STC);
+                return result;
+            }
+
             if (apiResult.errcode == 0)
             {
                 result.Successful = true;
@@ -417,6 +431,13 @@ namespace Kingdee.BOS.Core.CloudPlat
 
                 return result;
             }
+            if (apiResult == null)
+            {
+                result.Successful = false;
+                result.Message = ResManager.LoadKDString("访问云平台网络期间发生错误，接口返回异常，无法序列化，请联系系统管理员！", "002024000004487", SubSystemType.STC);
+                return result;
+            }
+
             if (apiResult.errcode == 0)
             {
                 result.Successful = true;
@@ -480,6 +501,13 @@ namespace Kingdee.BOS.Core.CloudPlat
 
                 return result;
             }
+            if (apiResult == null)
+            {
+                result.Successful = false;
+                result.Message = ResManager.LoadKDString("访问云平台网络期间发生错误，接口返回异常，无法序列化，请联系系统管理员！", "002024000004487", SubSystemType.STC);
+                return result;
+            }
+
             if (apiResult.errcode == 0)
             {
                 result.Successful = true;
@@ -545,6 +573,13 @@ namespace Kingdee.BOS.Core.CloudPlat
 
                 return result;
             }
+            if (apiResult == null)
+            {
+                result.Successful = false;
+                result.Message = ResManager.LoadKDString("访问云平台网络期间发生错误，接口返回异常，无法序列化，请联系系统管理员！", "002024000004487", SubSystemType.STC);
+                return result;
+            }
+
             if (apiResult.errcode == 0)
             {
                 result.Successful = true;
@@ -624,6 +659,13 @@ namespace Kingdee.BOS.Core.CloudPlat
                 Logger.Error("CloudPlatHelper.CreateSMSModel", ex.Message, ex);
                 result.Message = ResManager.LoadKDString("访问云平台网络期间发生错误，接口返回异常，无法序列化，请联系系统管理员！", "002024000004487", SubSystemType.STC);
 
+                return result;
+            }
+
+            if (apiResult == null)
+            {
+                result.Successful = false;
+                result.Message = ResManager.LoadKDString("访问云平台网络期间发生错误，接口返回异常，无法序列化，请联系系统管理员！", "002024000004487", SubSystemType.STC);
                 return result;
             }
 
@@ -707,6 +749,13 @@ namespace Kingdee.BOS.Core.CloudPlat
                 return result;
             }
 
+            if (apiResult == null)
+            {
+                result.Successful = false;
+                result.Message = ResManager.LoadKDString("访问云平台网络期间发生错误，接口返回异常，无法序列化，请联系系统管理员！", "002024000004487", SubSystemType.STC);
+                return result;
+            }
+
             if (apiResult.errcode == 0)
             {
                 result.Successful = true;
@@ -769,6 +818,13 @@ namespace Kingdee.BOS.Core.CloudPlat
 
                 return result;
             }
+            if (apiResult == null)
+            {
+                result.Successful = false;
+                result.Message = ResManager.LoadKDString("访问云平台网络期间发生错误，接口返回异常，无法序列化，请联系系统管理员！", "002024000004487", SubSystemType.STC);
+                return result;
+            }
+
             if (apiResult.errcode == 0)
             {
                 result.Successful = true;
@@ -829,6 +885,13 @@ namespace Kingdee.BOS.Core.CloudPlat
 
                 return result;
             }
+            if (apiResult == null)
+            {
+                result.Successful = false;
+                result.Message = ResManager.LoadKDString("访问云平台网络期间发生错误，接口返回异常，无法序列化，请联系系统管理员！", "002024000004487", SubSystemType.STC);
+                return result;
+            }
+
             if (apiResult.errcode == 0)
             {
                 result.Successful = true;
@@ -891,6 +954,13 @@ namespace Kingdee.BOS.Core.CloudPlat
 
                 return result;
             }
+            if (apiResult == null)
+            {
+                result.Successful = false;
+                result.Message = ResManager.LoadKDString("访问云平台网络期间发生错误，接口返回异常，无法序列化，请联系系统管理员！", "002024000004487", SubSystemType.STC);
+                return result;
+            }
+
             if (apiResult.errcode == 0)
             {
                 result.Successful = true;
@@ -953,6 +1023,13 @@ namespace Kingdee.BOS.Core.CloudPlat
 
                 return result;
             }
+            if (apiResult == null)
+            {
+                result.Successful = false;
+                result.Message = ResManager.LoadKDString("访问云平台网络期间发生错误，接口返回异常，无法序列化，请联系系统管理员！", "002024000004487", SubSystemType.STC);
+                return result;
+            }
+
             if (apiResult.errcode == 0)
             {
                 result.Successful = true;
