@@ -148,11 +148,11 @@ namespace Kingdee.BOS.Core.CommonFilter
         {
             get
             {
-                return ObjectUtils.Object2Int(DataEntity["FRecordId"], 0);
+                return ObjectUtils.Object2Int(DataEntity["FProgress"], 0);
             }
             set
             {
-                DataEntity["FRecordId"] = value;
+                DataEntity["FProgress"] = value;
             }
         }
 
