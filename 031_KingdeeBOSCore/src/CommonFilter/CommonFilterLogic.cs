@@ -815,8 +815,8 @@ namespace Kingdee.BOS.Core.CommonFilter
                 columnObject.Put("Caption", lh.Caption.ToString());
             }
             columnObject.Put("FieldName", lh.GetFieldName());
-            // This throws when EntityKey is null, because EntityKey has no default value.
-            columnObject.Put("EntityKey", lh.EntityKey.ToUpperInvariant());
+            // EntityKey has no default value; a null EntityKey is written as an empty string.
+            columnObject.Put("EntityKey", (lh.EntityKey ?? string.Empty).ToUpperInvariant());
             columnObject.Put("ColIndex", lh.ColIndex);
             columnObject.Put("SubColIndex", lh.SubColIndex);
             columnObject.Put("ColWidth", lh.ColWidth);
