@@ -196,12 +196,25 @@ namespace Kingdee.BOS.Core.CommonFilter
 			}
 		}
 		/// <summary>
-		/// The hash stays reference-based, so equal instances may hash differently in dictionaries
+		/// The hash uses the same members as Equals, so equal instances hash alike in dictionaries
 		/// and sets.
 		/// </summary>
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			unchecked
+			{
+				int hash = 17;
+				hash = hash * 31 + this.DataFieldIndex;
+				hash = hash * 31 + this.DataSourceType;
+				hash = hash * 31 + this.GroupID;
+				hash = hash * 31 + (this.Id == null ? 0 : this.Id.GetHashCode());
+				hash = hash * 31 + this.InputCtlType;
+				hash = hash * 31 + (this.Name == null ? 0 : this.Name.GetHashCode());
+				hash = hash * 31 + this.NeedInput.GetHashCode();
+				hash = hash * 31 + (this.Operate == null ? 0 : this.Operate.GetHashCode());
+				hash = hash * 31 + (this.Value == null ? 0 : this.Value.GetHashCode());
+				return hash;
+			}
 		}
 		public override string ToString()
 		{
