@@ -35,8 +35,8 @@ namespace Kingdee.BOS.Core.CommonFilter.ConditionVariableAnalysis
         {
             // Without a group table name no condition is produced, and an empty string is
             // returned.
-            _tableName = ctx.DbTableName;
-            if (string.IsNullOrEmpty(_tableName))
+            string tableName = ctx.DbTableName;
+            if (string.IsNullOrEmpty(tableName))
             {
                 return string.Empty;
             }
@@ -67,7 +67,7 @@ namespace Kingdee.BOS.Core.CommonFilter.ConditionVariableAnalysis
                                              WHERE EXISTS (SELECT TOP 1 1 FROM (
                                                    SELECT CONCAT(CONCAT('%', LTRIM(FID)), '%') AS FID2 FROM {0} WHERE FNUMBER {1} )tpids WHERE FFULLPARENTID LIKE FID2)
                                                 OR FNUMBER {1} "
-                    , _tableName, GetCompareExpress(ctx));
+                    , tableName, GetCompareExpress(ctx));
 
             }
             else
@@ -78,7 +78,7 @@ namespace Kingdee.BOS.Core.CommonFilter.ConditionVariableAnalysis
                                              WHERE EXISTS (SELECT TOP 1 1 FROM (
                                                    SELECT CONCAT(CONCAT('%', LTRIM(FID)), '%') AS FID2 FROM {0}_L WHERE FLOCALEID ={2} AND FNAME {1} )tpids WHERE G.FFULLPARENTID LIKE FID2)
                                                 OR GL.FNAME {1}  "
-                    , _tableName, GetCompareExpress(ctx), ctx.Context.UserLocale.LCID);
+                    , tableName, GetCompareExpress(ctx), ctx.Context.UserLocale.LCID);
 
             }
 
