@@ -788,16 +788,16 @@ namespace Kingdee.BOS.Core.CommonFilter
 
         protected override void SetJsonSetting(string jsonString)
         {
-            // The base parse clears FilterRows and runs on the same string, so the rows added
-            // below go after whatever it loaded.
-            base.SetJsonSetting(jsonString);
+            // The base call only clears FilterRows; the batch rows are loaded below from the
+            // scheme object.
+            base.SetJsonSetting(null);
 
             MakeUpType = "Column";
             //增加补齐方式，存储方案时，
             if (!string.IsNullOrEmpty(jsonString))
             {
                 // The batch scheme is an object with "Source" and, if present, "MakeUpType";
-                // without "Source" only the base parse applies and the mode stays "Column".
+                // without "Source" no rows are loaded and the mode stays "Column".
                 JSONObject paramObj = JSONObject.Parse(jsonString); 
                 object data = paramObj["Source"];
                 if (data != null)
