@@ -101,7 +101,7 @@ namespace Kingdee.BOS.Core.CommonFilter
             sFilter = sFilter.Trim();
 
             //去除尾巴上的Logic
-            if (sFilter.EndsWith("and"))
+            if (sFilter.EndsWith("and", StringComparison.OrdinalIgnoreCase))
             {
                 sFilter = sFilter.Substring(0, sFilter.Length - 3);
             }
@@ -363,7 +363,7 @@ namespace Kingdee.BOS.Core.CommonFilter
                         sFilter = string.Format("({0} or {1} = null)", sFilter, filterRow.FilterField.FieldName);
                         strFilterDesc = ResManager.LoadKDString("%1为空值", "002022030024396", SubSystemType.BOS, new object[] { filterRow.FilterField.Caption });
                     }
-                    else if (filterRow.CompareType.Operate == "<>")
+                    else if (filterRow.CompareType.Operate == "<>" || filterRow.CompareType.Operate == "!=")
                     {
                         sFilter = string.Format("({0} != null and {0} != ' ')", filterRow.FilterField.FieldName);
                         strFilterDesc = ResManager.LoadKDString("%1不为空值", "002022030024397", SubSystemType.BOS, new object[] { filterRow.FilterField.Caption });
@@ -416,7 +416,7 @@ namespace Kingdee.BOS.Core.CommonFilter
                 {
                     sFilter = GetUnaryString(sFilter, filterRow.CompareType.Operate, ToSystemDate(maxDateTime));
                 }
-                else if (filterRow.CompareType.Operate.Trim().Equals("<>"))
+                else if (filterRow.CompareType.Operate.Trim().Equals("<>") || filterRow.CompareType.Operate.Trim().Equals("!="))
                 {
                     var less = GetUnaryString(sFilter, "<", ToSystemDate(date));
                     var greater = GetUnaryString(sFilter, ">", ToSystemDate(maxDateTime));
@@ -541,7 +541,11 @@ namespace Kingdee.BOS.Core.CommonFilter
                 else if (filterRow.FilterField.FieldType == SqlStorageType.Sqlbit)
                 {
                     CheckIsEmtry(filterRow);
-                    _InFilter = _CompareValue;
+                    if (!StringUtils.EqualsIgnoreCase(_CompareValue.Trim(), "True") && !StringUtils.EqualsIgnoreCase(_CompareValue.Trim(), "False"))
+                    {
+                        IsInt(_CompareValue, true);
+                    }
+                    _InFilter = _CompareValue.Trim();
                 }
                 else if (filterRow.FilterField.ElementTypeID == 8 
                     || (filterRow.FilterField.Editor!=null && filterRow.FilterField.Editor.Get("xtype").ToString() == "kdcheckbox"))
