@@ -811,7 +811,7 @@ namespace Kingdee.BOS.Core.CommonFilter
 				}
 
 				strFilterDesc = string.Format("{0} {1} {2}", filterRow.FilterField.Caption, filterRow.CompareType.Name, valueDesc);
-				if (sValue == "''")
+				if (sValue == "''" || sValue == "N''")
 				{
 					if (filterRow.CompareType.Operate == "=")
 					{
@@ -859,7 +859,7 @@ namespace Kingdee.BOS.Core.CommonFilter
 
 		private string EscapeQuote(string value)
 		{
-			return this.ExpressionBuildType != FilterExpressionBuildType.Python ? value.Replace("'", "''") : value.Replace("'", "\\'");
+			return this.ExpressionBuildType != FilterExpressionBuildType.Python ? value.Replace("'", "''") : value.Replace("\\", "\\\\").Replace("'", "\\'");
 		}
 
 		#region 时间类型比较    
@@ -905,7 +905,7 @@ namespace Kingdee.BOS.Core.CommonFilter
 					}
 
 				case "<>":
-					string onlyDate = GetUnaryString(field, "<", ToSystemDate(dates[0].Date));
+					string onlyDate = GetUnaryString(field, "<", dates[0].Date);
 					string onlyDatetime = null;
 					if (dates[0].Year == 9999 && dates[0].Month == 12 && dates[0].Day == 31)
 					{
@@ -1216,6 +1216,10 @@ namespace Kingdee.BOS.Core.CommonFilter
 				else if (filterRow.FilterField.FieldType == SqlStorageType.SqlServer_Bit)
 				{
 					this.CheckIsEmtry(filterRow);
+					if (!TrueFalseStr.Contains(sValue.Trim(), StringComparer.OrdinalIgnoreCase))
+					{
+						this.IsInt(sValue, true);
+					}
 					returnVal = sValue;
 				}
 				else if (filterRow.FilterField.ElementTypeID == (int)BaseDataTypeEnum.CHECKBOX ||
@@ -1273,7 +1277,7 @@ namespace Kingdee.BOS.Core.CommonFilter
 					}
 					else
 					{
-						sValue = sValue.Replace("'", "\\'");
+						sValue = sValue.Replace("\\", "\\\\").Replace("'", "\\'");
 					}
 					if (this.marks.Equals("'"))
 					{
@@ -1333,7 +1337,7 @@ namespace Kingdee.BOS.Core.CommonFilter
 					}
 					else
 					{
-						sValue = sValue.Replace("'", "\\'");
+						sValue = sValue.Replace("\\", "\\\\").Replace("'", "\\'");
 					}
 					filterValueArrary = sValue.Split(',');
 					filterValueList = filterValueArrary.Where(s => !string.IsNullOrEmpty(s)).ToList();
@@ -1383,7 +1387,7 @@ namespace Kingdee.BOS.Core.CommonFilter
 				else
 				{
 					// python 字段需要对单引号进行转义
-					sValue = sValue.Replace("'", "\\'");
+					sValue = sValue.Replace("\\", "\\\\").Replace("'", "\\'");
 					returnVal = sValue;
 				}
 			}
@@ -1595,7 +1599,7 @@ namespace Kingdee.BOS.Core.CommonFilter
 					throw new KDBusinessException("Kingdee.BOS.Core.CommonFilter.SqlBuilder.CheckInputDate", string.Format(ResManager.LoadKDString("第 {0} 行：无效的输入值，输入日期必须大于等于{1}年", "002022030011440", SubSystemType.BASE), filterRow.RowIndex, KDTimeZone.MinSystemDateTime.Year));
 				}
 
-				sValue = value + " 00:00:00";
+				sValue = value.IndexOf(":") > 0 ? value : value + " 00:00:00";
 			}
 
 			return sValue;
