@@ -51,7 +51,7 @@ namespace Kingdee.BOS.Core.CommonFilter {
                 return;
             }
 
-            if ( !string.IsNullOrEmpty( lstFilter.Filter ) ) {
+            if ( IsMegerListFilter && !string.IsNullOrEmpty( lstFilter.Filter ) ) {
                 if ( !string.IsNullOrEmpty( Filter ) ) {
                     // Both sides are parenthesized so an OR inside either one keeps its meaning:
                     // "A=1 OR B=2" and "C=3" give "(A=1 OR B=2) AND (C=3)".
