@@ -167,7 +167,7 @@ namespace Kingdee.BOS.Core.CommonFilter
             foreach (var row in this.FilterRows)
             {
                 //对于key的快速过滤规则需要动态传输进来
-                if (row.FilterField.Key.EqualsIgnoreCase("FNumber") && string.IsNullOrWhiteSpace(row.Value))
+                if (row.FilterField.Key.EqualsIgnoreCase("FNumber"))
                 {
                     row.Value = searchKeyWords;
                 }
