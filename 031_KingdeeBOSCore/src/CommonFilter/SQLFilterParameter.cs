@@ -136,12 +136,12 @@ namespace Kingdee.BOS.Core.CommonFilter
             if (queryFilter == null || queryFilter.Length == 0)
                 return;
 
-            // Example: FilterString "A=1" plus "B=2 or C=3" gives "A=1 and (B=2 or C=3) ". The
-            // parentheses stop an "or" in the added part from binding to the existing condition.
+            // Example: FilterString "A=1" plus "B=2 or C=3" gives "(A=1) and (B=2 or C=3) ". The
+            // parentheses stop an "or" in either part from binding across the other condition.
             if (FilterString == null || FilterString.Length == 0)
                 FilterString = queryFilter;
             else
-                FilterString += " and (" + queryFilter + ") ";
+                FilterString = "(" + FilterString + ") and (" + queryFilter + ") ";
 
             return;
         }
