@@ -107,7 +107,7 @@ namespace Kingdee.BOS.Core.CommonFilter
         /// <returns></returns>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return this.Value == null ? 0 : this.Value.GetHashCode();
         }
     }
 }
