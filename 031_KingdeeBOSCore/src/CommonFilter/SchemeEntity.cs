@@ -381,8 +381,13 @@ namespace Kingdee.BOS.Core.CommonFilter
         /// <param name="schemeentity"></param>
         public override void CopySetting(SchemeEntity schemeentity)
         {
-            // SQLFilterSetting is not copied here; only the base settings are.
+            // SQLFilterSetting is copied when the target is of the same subtype.
             base.CopySetting(schemeentity);
+            SQLFilterSchemeEntity sqlScheme = schemeentity as SQLFilterSchemeEntity;
+            if (sqlScheme != null)
+            {
+                sqlScheme.SQLFilterSetting = SQLFilterSetting;
+            }
         }
 
         /// <summary>
