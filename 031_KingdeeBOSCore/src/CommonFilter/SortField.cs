@@ -119,11 +119,11 @@ namespace Kingdee.BOS.Core.CommonFilter
         }
 
         /// <summary>
-        /// Uses the reference hash, so fields that are Equal can still hash differently.
+        /// Hashes FieldName only, so fields that are Equal always hash the same.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return this.FieldName == null ? 0 : this.FieldName.GetHashCode();
         }
     }
 
