@@ -51,8 +51,8 @@ namespace Kingdee.BOS.Core.CommonFilter
             if (SortField != null)
             {
                 row = new JSONObject();
-                // Puts the SortField object itself under Key, not a string key.
-                row.Put("Key", (object)SortField);
+                // Puts the field's key string under Key.
+                row.Put("Key", (object)SortField.Key);
                 row.Put("Caption", (object)SortField.Caption);
                 row.Put("FieldName", (object)SortField.FieldName);
                 row.Put("SortType", (object)SortType);
