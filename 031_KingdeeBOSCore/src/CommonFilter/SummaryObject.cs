@@ -345,8 +345,7 @@ namespace Kingdee.BOS.Core.CommonFilter
             JSONObject jObj = new JSONObject();
             if (EntityName != null)
             {
-                // A null Caption throws here, and EntityKey must not be null because it is
-                // upper-cased below.
+                // A null Caption throws here.
                 jObj.Put("Caption", EntityName.ToString() + "-" + Caption.ToString());
             }
             else
@@ -356,7 +355,7 @@ namespace Kingdee.BOS.Core.CommonFilter
             jObj.Put("MinScale", this.MinScale);
             jObj.Put("MaxScale", this.MaxScale);
             jObj.Put("FieldName", this.FieldName);
-            jObj.Put("EntityKey", this.EntityKey.ToUpperInvariant());
+            jObj.Put("EntityKey", this.EntityKey == null ? null : this.EntityKey.ToUpperInvariant());
             // SupportGroup is sent as a string, not a number.
             jObj.Put("SupportGroup", this.SupportGroup.ToString());
             return jObj;
