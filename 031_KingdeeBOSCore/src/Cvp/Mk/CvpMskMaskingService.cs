@@ -149,7 +149,7 @@ namespace Kingdee.BOS.Core.Cvp.Mk
             int starsCount = right - left + 1;
             // Example: with "13812345678", left 4 and right 7, Substring(3, 4) gives "1234".
             // Padding left to 7 gives "***1234", and padding right to 11 gives "***1234****".
-            if (starsCount > 0 && inputText.Length >= right)
+            if (left > 0 && starsCount > 0 && inputText.Length >= right)
             {
                 result = inputText
                     .Substring(left - 1, starsCount)
