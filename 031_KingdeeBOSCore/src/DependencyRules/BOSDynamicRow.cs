@@ -465,7 +465,7 @@ namespace Kingdee.BOS.Core.DependencyRules
 
             // Walks up at least once, and keeps going while the table reached still sorts after
             // the target. It stops at the first ancestor that does not sort after the target, and
-            // that ancestor is never checked for identity with it.
+            // that ancestor's row is returned only when it is the target table itself.
             do
             {
                 BOSRelation relation = parentTable.ParentRelation;
@@ -481,6 +481,12 @@ namespace Kingdee.BOS.Core.DependencyRules
                 parentTable = relation.ParentTable;
             }
             while (parentTable.CompareTo(targetTable) > 0);
+
+            if ((object)parentTable != (object)targetTable)
+            {
+                row = null;
+                return false;
+            }
 
             row = parentObject;
             return true;
