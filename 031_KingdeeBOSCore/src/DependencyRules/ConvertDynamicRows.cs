@@ -25,6 +25,11 @@ namespace Kingdee.BOS.Core.DependencyRules
             _businessInfo = businessInfo;
         }
 
+        public override bool TryGetMember(System.Dynamic.GetMemberBinder binder, out object result)
+        {
+            return TryGetMember(binder.Name, out result);
+        }
+
         /// <summary>
         /// Base data field elements are checked before the alias map, so they always come back
         /// wrapped even when they have no alias. An empty row list throws when an alias read
