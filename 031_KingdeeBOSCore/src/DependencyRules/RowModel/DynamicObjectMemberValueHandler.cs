@@ -61,7 +61,7 @@ namespace Kingdee.BOS.Core.DependencyRules.RowModel
         /// <summary>
         /// 属性是否只读
         /// </summary>
-        public bool IsReadonly => Field.DynamicProperty.IsReadOnly;
+        public bool IsReadonly => Field.DynamicProperty?.IsReadOnly ?? true;
 
         #endregion
     }
