@@ -51,7 +51,7 @@ namespace Kingdee.BOS.Core.DependencyRules.RowModel
                 data = new DynamicObjectCollection((this.Field as MulBaseDataField).RefEntityDynamicObjectType, null);
             }
             // The property is captured once here. When DynamicProperty is null, the projection
-            // below dereferences null at the moment it is evaluated.
+            // below yields each source row as it is.
             DynamicProperty tmpP = this.Field.DynamicProperty;
             LazyCollection<object, object> result = new LazyCollection<object, object>(data, sources =>
             {
@@ -61,7 +61,7 @@ namespace Kingdee.BOS.Core.DependencyRules.RowModel
                 var i = 0;
                 foreach (var ee in sources)
                 {
-                    objs[i] = tmpP.GetValueFast((DynamicObject)ee);
+                    objs[i] = tmpP == null ? ee : tmpP.GetValueFast((DynamicObject)ee);
                     i++;
                 }
                 return objs;
