@@ -110,8 +110,7 @@ namespace Kingdee.BOS.Core.Deploy
                         name = name.Substring(tmpStart, tmpEnd - tmpStart);
                     }
                     // Property lookup uses the trimmed name, but the field fallback uses the
-                    // original entry name. Public fields such as DeployCreateDate are not matched
-                    // by the NonPublic-only search.
+                    // original entry name. Both public and non-public fields are matched.
                     var prop = this.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                     if (prop != null)
                     {
@@ -119,7 +118,7 @@ namespace Kingdee.BOS.Core.Deploy
                     }
                     else
                     {
-                        var field = this.GetType().GetField(item.Name, BindingFlags.Instance | BindingFlags.NonPublic);
+                        var field = this.GetType().GetField(item.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                         if (field != null)
                         {
                             field.SetValue(this, item.Value);
