@@ -87,5 +87,10 @@ namespace Kingdee.BOS.Core.Deploy
             SubSystemSurrogate v2 = obj as SubSystemSurrogate;
             return v2 != null && this.Id == v2.Id;
         }
+
+        public override int GetHashCode()
+        {
+            return this.Id == null ? 0 : this.Id.GetHashCode();
+        }
     }
 }
