@@ -1117,7 +1117,7 @@ namespace Kingdee.BOS.Core.DynamicForm
 
             if (rowCount > 1)
             {
-                int tempRow = row + 1;
+                int tempRow = row;
                 for (int i = 1; i < rowCount; i++)
                 {
                     // Extra rows are clones of the first row after defaults were applied, and they
@@ -1128,11 +1128,11 @@ namespace Kingdee.BOS.Core.DynamicForm
                     {
                         // In insert mode extras go directly after the previous new row; for three
                         // rows inserted at index 2 they land at 3 and 4 with Seq 4 and 5.
-                        collection.Insert(tempRow, copyRowDyObj);
                         tempRow = tempRow + 1;
+                        collection.Insert(tempRow, copyRowDyObj);
                         if (dynamicProperty != null)
                         {
-                            dynamicProperty.SetValue(copyRowDyObj, tempRow);
+                            dynamicProperty.SetValue(copyRowDyObj, tempRow + 1);
                         }
                     }
                     else
@@ -2062,7 +2062,10 @@ namespace Kingdee.BOS.Core.DynamicForm
                 object t = ((LotField)field).TextDynamicProperty.GetValueFast(oldObj);
                 ((LotField)field).TextDynamicProperty.SetValue(newObj, t);
                 // 复制母子批号文本属性至变更属性
-                ModelDataChanged(this, new ModelDataChangedEventArgs(field, null, null, rowIndex, null, newObj, newObj.Parent, RaiseEventType.RowAddedPacked));
+                if (this.ModelDataChanged != null)
+                {
+                    ModelDataChanged(this, new ModelDataChangedEventArgs(field, null, null, rowIndex, null, newObj, newObj.Parent, RaiseEventType.RowAddedPacked));
+                }
                 return;
             }
             if (field is BaseDataTextField)
@@ -2071,7 +2074,10 @@ namespace Kingdee.BOS.Core.DynamicForm
 
                 object t = ((BaseDataTextField)field).TextDynamicProperty.GetValueFast(oldObj);
                 ((BaseDataTextField)field).TextDynamicProperty.SetValue(newObj, t);
-                ModelDataChanged(this, new ModelDataChangedEventArgs(field, null, null, rowIndex, null, newObj, newObj.Parent, RaiseEventType.RowAddedPacked));
+                if (this.ModelDataChanged != null)
+                {
+                    ModelDataChanged(this, new ModelDataChangedEventArgs(field, null, null, rowIndex, null, newObj, newObj.Parent, RaiseEventType.RowAddedPacked));
+                }
                 return;
             }
             if (field is BaseDataField)
@@ -2429,8 +2435,8 @@ namespace Kingdee.BOS.Core.DynamicForm
             rows.Clear();
 
             List<Field> fieldList = entity.Fields.OrderBy(p=>p.Tabindex).ToList();
-            // With HDR=YES the first sheet line is already the header, so starting at 1 also skips
-            // the first data row.
+            // With HDR=YES the first sheet line (the field keys) is the header; table row 0 is the
+            // template's second header line (the field names), so data starts at row 1.
             for (int i = 1; i < dt.Rows.Count; i++)
             {
                 DataRow row = dt.Rows[i];
