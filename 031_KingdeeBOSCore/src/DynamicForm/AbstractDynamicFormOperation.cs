@@ -1056,10 +1056,10 @@ namespace Kingdee.BOS.Core.DynamicForm
                 }
             }
             // An incoming result with no validation errors decides the workflow outcome by its own
-            // IsSuccess, whatever the new result holds.
+            // IsSuccess, unless the new result failed.
             if (result != null && result.ValidationErrors != null && result.ValidationErrors.Count == 0)
             {
-                this.CallbackWf(callbackwf, result.IsSuccess);
+                this.CallbackWf(callbackwf, result.IsSuccess && (opResult == null || opResult.IsSuccess));
             }
             else if (opResult == null || !opResult.IsSuccess || (result != null && result.ValidationErrors != null && result.ValidationErrors.Count > 0))
             {
