@@ -86,20 +86,22 @@ namespace Kingdee.BOS.Core.DynamicForm.DiffCompare
                 WriteCollectionProperties(changeObj, entry, entry.DynamicProperty.GetValue<DynamicObjectCollection>(currentEntity), entry.DynamicProperty.GetValue<DynamicObjectCollection>(baseEntity));
                 if (entry.ChildEntitys.Count > 0)
                 {
-                    // Current and base rows are paired by position here, not by Id.
+                    // Current and base rows are paired by Id here, as in ListItemEquatable.
                     int crLen = entry.DynamicProperty.GetValue<DynamicObjectCollection>(currentEntity).Count();
                     int baseLen = entry.DynamicProperty.GetValue<DynamicObjectCollection>(baseEntity).Count();
                     foreach (SubEntryEntity sentry in entry.ChildEntitys)
                     {
-                        // Base rows past the current row count are not visited for child entries.
+                        // Base rows with no current row of the same Id are not visited for child entries.
                         for (int i = 0; i < crLen; i++)
                         {
-                            // When the base has fewer rows, an empty collection stands in, so
-                            // every child row of the extra current row is reported as added. All
+                            // When the base has no row with the same Id, an empty collection stands
+                            // in, so every child row of that current row is reported as added. All
                             // rows' child changes build up under the same sentry key through
                             // AddChangeItem.
-                            WriteCollectionProperties(changeObj, sentry, sentry.DynamicProperty.GetValue<DynamicObjectCollection>(entry.DynamicProperty.GetValue<DynamicObjectCollection>(currentEntity)[i]),
-                                                                         i< baseLen?sentry.DynamicProperty.GetValue<DynamicObjectCollection>(entry.DynamicProperty.GetValue<DynamicObjectCollection>(baseEntity)[i]): new DynamicObjectCollection(sentry.DynamicObjectType,null));
+                            DynamicObject crRow = entry.DynamicProperty.GetValue<DynamicObjectCollection>(currentEntity)[i];
+                            DynamicObject baseRow = entry.DynamicProperty.GetValue<DynamicObjectCollection>(baseEntity).FirstOrDefault(p => object.Equals(p["Id"], crRow["Id"]));
+                            WriteCollectionProperties(changeObj, sentry, sentry.DynamicProperty.GetValue<DynamicObjectCollection>(crRow),
+                                                                         baseRow != null ? sentry.DynamicProperty.GetValue<DynamicObjectCollection>(baseRow) : new DynamicObjectCollection(sentry.DynamicObjectType,null));
                                                                                            
                         }
                     }
