@@ -81,6 +81,7 @@ namespace Kingdee.BOS.Core.DynamicForm.Expression
         {
             ExpressionParser instance = ExpressionParser.getInstance();
             Dictionary<string, object> localVars = new Dictionary<string, object>();
+            this.dataType = this.ValueType;
 
             string retExpression = Expression;
 
@@ -194,20 +195,20 @@ namespace Kingdee.BOS.Core.DynamicForm.Expression
                     indicatorValue = value;
                     value = EvalForObjectValue(value);
 
-                    // Replaces the literal text "\." (backslash, dot), not a regex, before the
+                    // Replaces every dot with an underscore before the
                     // name is used as an interpreter variable.
-                    variableName = variableName.Replace("\\.", "_");
+                    variableName = variableName.Replace(".", "_");
                     context.Add(variableName, value);
                     expression = expression.Replace(vars[i], variableName);
                 }
             }
-            // This compares the original bracketed text with the already rewritten expression, so
-            // it matches only when no replacement happened.
-            if (vars.Length == 1 && expression.Equals(vars[0]))
+            // This compares the rewritten variable name with the rewritten expression, so
+            // it matches when the expression is a single field.
+            if (vars.Length == 1 && expression.Equals(ExpressionUtil.RemoveFormatSymbol(vars[0]).Replace(".", "_")))
             {
                 if (isSingleFuncOrField)
                     return indicatorValue;
-                return context[vars[0]];
+                return context[expression];
             }
             /* 分割日期型字符串 */
             String[] dateTimes = @instance.ParseDateTimes(expression);
