@@ -460,11 +460,14 @@ namespace Kingdee.BOS.Core.DynamicForm
                     // of a field that got no listener.
                     rightFields = entity.Fields
                         .Where(p =>
-                            listField.FirstOrDefault(obj => obj.ControlFieldKey.Equals(p.Key)) != null);
+                            listField.FirstOrDefault(obj => string.Equals(obj.ControlFieldKey, p.Key)) != null);
                     if (rightFields.Count() > 0)
                     {
-                        JSONObject entry = controls[entity.Key];
-                        entry["FireRowChangeEvent"] = true;
+                        JSONObject entry;
+                        if (controls.TryGetValue(entity.Key, out entry))
+                        {
+                            entry["FireRowChangeEvent"] = true;
+                        }
                     }
                 }
             }
