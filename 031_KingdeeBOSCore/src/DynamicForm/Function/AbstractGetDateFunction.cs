@@ -24,16 +24,16 @@ namespace Kingdee.BOS.Core.DynamicForm.Function
                     if (StringUtils.EqualsIgnoreCase(Parameters[1], "@CurrentDate"))
                     {
                         DateTime time = this.GetCurrentSystemTime();
-                        // Reads Parameters[3], so more than two parameters really requires four or
-                        // it throws. Long-date fields skip the conversion to user time.
+                        // A third parameter gives the time of day to combine with the current date.
+                        // Long-date fields skip the conversion to user time.
                         if (Parameters.Length > 2)
                         {
                             if (TimeZoneUtils.IsLongDateField(evaluator.CalcField))
                             {
-                                return Convert.ToDateTime(time.ToShortDateString() + " " + Parameters[3]);
+                                return Convert.ToDateTime(time.ToShortDateString() + " " + Parameters[2]);
                             }
                             time = evaluator.Model.Context.SystemTimeZone.ConvertTime(time, evaluator.Model.Context.CurrentUserTimeZone);
-                            return Convert.ToDateTime(time.ToShortDateString() + " " + Parameters[3]);
+                            return Convert.ToDateTime(time.ToShortDateString() + " " + Parameters[2]);
                         }
                         return this.ConvertTime(evaluator, time);
 
