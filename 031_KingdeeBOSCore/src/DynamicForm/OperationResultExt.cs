@@ -169,8 +169,8 @@ namespace Kingdee.BOS.Core.DynamicForm
             // Callers always receive a collection, never null: the result is empty when there is
             // no option, no stored value, or a value of another type.
             if (option == null) return new ListSelectedRowCollection();
-            ListSelectedRowCollection pkEntryIds = null;
-            option.TryGetVariableValue<ListSelectedRowCollection>("_BillOperationSelectedRows_", out pkEntryIds);
+            IEnumerable<ListSelectedRow> pkEntryIds = null;
+            option.TryGetVariableValue<IEnumerable<ListSelectedRow>>("_BillOperationSelectedRows_", out pkEntryIds);
             if (pkEntryIds == null)
             {
                 pkEntryIds = new ListSelectedRowCollection();
