@@ -72,9 +72,9 @@ namespace Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel
 			get
 			{
 				object s = this.FormState.GetBarItemProperty(BarKey, Key, "disabled");
-				// A missing value is read as disabled, so an item whose property was never set
-				// reports Enabled as false.
-				return !bool.Parse(s == null ? "true" : s.ToString());
+				// A missing value is read as not disabled, so an item whose property was never set
+				// reports Enabled as true.
+				return !bool.Parse(s == null ? "false" : s.ToString());
 			}
 			set
 			{
