@@ -1297,7 +1297,7 @@ namespace Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel
             }
             // The same row index written twice keeps only the later value.
             dataJo[rowIndex.ToString()] = value;
-            this.FormState.SetControlProperty(key, rowIndex, propName, dataJo);
+            this.FormState.SetControlProperty(key, -1, propName, dataJo);
         }
         #endregion
     }
