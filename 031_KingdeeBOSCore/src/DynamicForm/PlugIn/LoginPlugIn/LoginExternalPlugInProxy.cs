@@ -105,11 +105,11 @@ namespace Kingdee.BOS.Core.DynamicForm.PlugIn.LoginPlugIn
             {
                 return;
             }
-            // This overload cuts at the first ',' instead of ';', so any assembly part of the name
-            // is dropped and Type.GetType has only the bare type name to resolve.
+            // Only the text before the first ';' is used as the type name, so any assembly part
+            // of the name is kept for Type.GetType to resolve.
             string type = strPlugin.Split(new char[]
             {
-                ','
+                ';'
             })[0];
             try
             {
