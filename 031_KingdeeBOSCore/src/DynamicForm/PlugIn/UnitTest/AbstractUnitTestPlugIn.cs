@@ -841,8 +841,8 @@ namespace Kingdee.BOS.Core.DynamicForm.PlugIn.UnitTest
                 }
                 foreach (var ctlAppearance in ctlAppearances)
                 {
-                    // For each tab page or panel, look for entries or trees that share its
-                    // Container and have Dock 5. Such a control makes the container fail if either
+                    // For each tab page or panel, look for entries or trees whose Container is
+                    // its Key, ignoring case, and have Dock 5. Such a control makes the container fail if either
                     // of its scroll flags is non-zero. One message is written per filling control.
                     if (ctlAppearance is TabPageAppearance || ctlAppearance is PanelAppearance)
                     {
@@ -850,7 +850,7 @@ namespace Kingdee.BOS.Core.DynamicForm.PlugIn.UnitTest
                         {
                             if (p is EntryEntityAppearance || p is TreeViewAppearance)
                             {
-                                if (p.Container != null && p.Container == ctlAppearance.Container)
+                                if (p.Container != null && StringUtils.EqualsIgnoreCase(p.Container, ctlAppearance.Key))
                                 {
                                     return p.Dock == 5;
                                 }
