@@ -176,13 +176,24 @@ namespace Kingdee.BOS.Core
             {
                 string proName = pro.Key;
                 string proType = pro.Value;
-                // Type.GetType returns null for a name it cannot resolve, and the property is then
-                // registered with a null type.
-                var type = Type.GetType(proType);
+                // A name Type.GetType cannot resolve is looked up in the loaded assemblies; a name
+                // found in none is registered with a null type.
+                var type = Type.GetType(proType) ?? FindLoadedType(proType);
                 dt.RegisterSimpleProperty(proName, type);
             }
 
             return dt;
+        }
+
+        private static Type FindLoadedType(string typeName)
+        {
+            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                var type = assembly.GetType(typeName);
+                if (type != null)
+                    return type;
+            }
+            return null;
         }
 
     }
