@@ -664,7 +664,7 @@ namespace Kingdee.BOS.Core.Enums
             /// <summary>资产组织</summary>
             AssetOrg = 0x6C,
             /// <summary>行政组织</summary>
-            AdminOrg = 0,
+            AdminOrg = 0x69,
             /// <summary>质量管理</summary>
             QualityOrg = 0x6D,
             /// <summary>收支组织</summary>
