@@ -80,7 +80,7 @@ namespace Kingdee.BOS.Core.FieldFormatter
                             var dyObj = value as DynamicObject;
                             if (DynamicObjectUtils.Contains(dyObj, "Name"))
                             {
-                                return dyObj["Name"].ToString();
+                                return Convert.ToString(dyObj["Name"]);
                             }
 
                             return string.Empty;
