@@ -112,8 +112,8 @@ namespace Kingdee.BOS.Core.FieldFormatter
             decimalDispalyConvertor.DisplayByReallyPrecision = displayByReallyPrecision;
             val = decimalDispalyConvertor.Convert(value);
 
-            // A currency symbol is added only when a display format is in use.
-            if (StringUtils.IsEmpty(dispalyFormat))
+            // A currency symbol is added only when no custom display format is in use.
+            if (!StringUtils.IsEmpty(dispalyFormat))
             {
                 return true;
             }
