@@ -26,10 +26,6 @@ namespace Kingdee.BOS.Core.FieldReader
 
         public BillEntityTree Create(BusinessInfo businessInfo, List<Field> fields)
         {
-            var returnValue = this.BuildTree(businessInfo);
-            BillEntityTree billEntityTree = returnValue.Item1;
-            Dictionary<string, EntityExt> billEntityNodes = returnValue.Item2;
-
             // 记录字段要对应的实体
             var dictFieldEntity = new Dictionary<string, Entity>();
             foreach (var field in fields)
@@ -41,6 +37,10 @@ namespace Kingdee.BOS.Core.FieldReader
                         dictFieldEntity.Add(entity.Key, entity);
                 }
             }
+
+            var returnValue = this.BuildTree(businessInfo, dictFieldEntity);
+            BillEntityTree billEntityTree = returnValue.Item1;
+            Dictionary<string, EntityExt> billEntityNodes = returnValue.Item2;
 
             // Every node in the lookup, sub-entry nodes included, gets the fields whose entity key
             // matches its own, ignoring case. A field listed twice is attached twice.
