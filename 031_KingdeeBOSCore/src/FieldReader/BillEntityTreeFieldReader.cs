@@ -90,9 +90,15 @@ namespace Kingdee.BOS.Core.FieldReader
 
             foreach(var childEntity in entityExt.ChildEntitys)
             {
+                if (entityExt.Entity is HeadEntity)
+                {
+                    this.Read(dynamicObjectFieldValue, dyObj, childEntity, level + 1);
+                    continue;
+                }
+
                 // Children are looked up on the current row, so every row's sub-rows are visited
                 // with that row as their owner.
-                var dyObjCollection = dyObj.GetEntityDynamicObjectCollection(childEntity.Entity);
+                var dyObjCollection = dyObj.GetEntityDynamicObjectCollection(entityExt.Entity);
                 if (!dyObjCollection.IsEmpty())
                 {
                     foreach (var entryDynamicObject in dyObjCollection)
