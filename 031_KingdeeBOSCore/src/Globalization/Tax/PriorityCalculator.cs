@@ -53,9 +53,9 @@ namespace Kingdee.BOS.Core.Globalization.Tax
           bool ttmatch) {
             float num = -1f;
             if (btmatch) {
-                // The lookup dictionary is filled from the list on first use. Concurrent first
-                // calls may fill it twice, but they write identical keys and values, so the result
-                // is the same.
+                // The lookup dictionary is filled from the list on first use. The check and the
+                // fill run under a lock, so no call reads the dictionary while it is half filled.
+                lock (PriorityCalculator.priorityArray) {
                 if (Kingdee.BOS.Util.ListUtils.IsEmpty<KeyValuePair<string, float>>((IEnumerable<KeyValuePair<string, float>>)PriorityCalculator.priorityDictionary))
                     PriorityCalculator.priorityArray.ForEach((System.Action<PriorityCalculator.PriorityStruct>)(ps => {
                         // The key joins the three enum values and three flags as text, for example
@@ -64,6 +64,7 @@ namespace Kingdee.BOS.Core.Globalization.Tax
                         string key = string.Format("{0}{1}{2}{3}{4}{5}", (object)ps.bussinessType, (object)ps.productType, (object)ps.transactionType, (object)ps.bussinessTypeMatch, (object)ps.productTypeMatch, (object)ps.transactionTypeMatch);
                         PriorityCalculator.priorityDictionary[key] = ps.priorityValue;
                     }));
+                }
                 // An unset product type ranks as Material, and an unset partner kind ranks as
                 // Supplier. Without this, the lookup would miss and return 1000.
                 if (pt == default(ProductType))
