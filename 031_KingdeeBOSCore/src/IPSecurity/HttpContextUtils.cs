@@ -55,7 +55,11 @@ namespace Kingdee.BOS.Core.IPSecurity
                     }
                     else
                     {
-                        strIPAdress = strIPAdress.Split(new char[] { ',', ':' })[0].Trim();
+                        strIPAdress = strIPAdress.Split(new char[] { ',' })[0].Trim();
+                        if (strIPAdress.IndexOf(':') > 0 && strIPAdress.IndexOf(':') == strIPAdress.LastIndexOf(':'))
+                        {
+                            strIPAdress = strIPAdress.Split(new char[] { ':' })[0].Trim();
+                        }
                     }
                 }
                 return strIPAdress;
