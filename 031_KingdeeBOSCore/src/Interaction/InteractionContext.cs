@@ -20,7 +20,7 @@ namespace Kingdee.BOS.Core.Interaction
 		public BusinessInfo BusinessInfo
 		{
 			get;
-			private set;
+			set;
 		}
 
 		public ExtendedDataEntity[] DataEntities
