@@ -111,10 +111,10 @@ namespace Kingdee.BOS.BusinessEntity.BillGlobalParam
 		/// <returns>比较结果</returns>
 		int IComparable<BillGlobalParamField>.CompareTo(BillGlobalParamField other)
 		{
-			// The sum of two comparisons can cancel to zero, so two items with different keys may
-			// still compare as equal; treat the result as a rough order only.
-			return FieldKey.CompareTo(other.FieldKey)
-				+ NotVisibleInBillType.CompareTo(other.NotVisibleInBillType);
+			// Keys are compared first; the visibility flag only orders items with equal keys.
+			int result = FieldKey.CompareTo(other.FieldKey);
+			return result != 0 ? result
+				: NotVisibleInBillType.CompareTo(other.NotVisibleInBillType);
 		}
 	}
 }
