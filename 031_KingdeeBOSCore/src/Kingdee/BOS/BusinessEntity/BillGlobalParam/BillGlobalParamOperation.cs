@@ -91,9 +91,9 @@ namespace Kingdee.BOS.BusinessEntity.BillGlobalParam
         /// <returns>比较结果</returns>
         int IComparable<BillGlobalParamOperation>.CompareTo(BillGlobalParamOperation other)
         {
-            // Adding the code comparison and the flag comparison can give zero for items that
-            // differ, so this is not a strict ordering.
-            return OperationCode.CompareTo(other.OperationCode)+ IsValidate.CompareTo(other.IsValidate);
+            // Orders by code first, then by the flag when the codes are equal.
+            int result = OperationCode.CompareTo(other.OperationCode);
+            return result != 0 ? result : IsValidate.CompareTo(other.IsValidate);
         }
 
 	}
