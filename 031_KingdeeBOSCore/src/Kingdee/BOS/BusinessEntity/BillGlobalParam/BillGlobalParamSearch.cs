@@ -174,11 +174,18 @@ namespace Kingdee.BOS.BusinessEntity.BillGlobalParam
 		/// <returns>比较结果</returns>
 		int IComparable<BillGlobalParamSearch>.CompareTo(BillGlobalParamSearch other)
 		{
-			// Three comparisons are summed, so they can cancel out and report unequal items as
-			// equal.
-			return FieldKey.CompareTo(other.FieldKey)
-				+ VisibleInSearch.CompareTo(other.VisibleInSearch)
-				+ IsTakePartSearch.CompareTo(other.IsTakePartSearch);
+			// Three comparisons are applied in order; a later one decides only when the earlier
+			// ones tie.
+			int result = FieldKey.CompareTo(other.FieldKey);
+			if (result == 0)
+			{
+				result = VisibleInSearch.CompareTo(other.VisibleInSearch);
+			}
+			if (result == 0)
+			{
+				result = IsTakePartSearch.CompareTo(other.IsTakePartSearch);
+			}
+			return result;
 		}
 
 	}
