@@ -109,22 +109,22 @@ namespace Kingdee.BOS.BusinessEntity.BillGlobalParam
         }
 
         /// <summary>
-        /// Adds up the result of each field comparison instead of stopping at the first difference.
-        /// Differences can cancel out, e.g. +1 and -1 give 0. Any text property that is null throws
-        /// NullReferenceException.
+        /// Compares each field in turn and stops at the first difference.
+        /// A text property that is null orders before any non-null text.
         /// </summary>
         int IComparable<BillGlobalParamSendSMS>.CompareTo(BillGlobalParamSendSMS other)
         {
-            return this.SMSIsStart.CompareTo(other.SMSIsStart) +
-                this.SMSOperationName.CompareTo(other.SMSOperationName) +
-                this.SMSOperationCode.CompareTo(other.SMSOperationCode) +
-                this.SMSMSG.CompareTo(other.SMSMSG) +
-                this.SMSMSGID.CompareTo(other.SMSMSGID) +
-                this.SMSPlugInInfo.CompareTo(other.SMSPlugInInfo) +
-                this.SMSReceiver.CompareTo(other.SMSReceiver) +
-                this.IsBomb.CompareTo(other.IsBomb) +
-                this.SMSReceiverValue.CompareTo(other.SMSReceiverValue) +
-                this.SMSType.CompareTo(other.SMSType);
+            int result = this.SMSIsStart.CompareTo(other.SMSIsStart);
+            if (result == 0) result = string.Compare(this.SMSOperationName, other.SMSOperationName);
+            if (result == 0) result = string.Compare(this.SMSOperationCode, other.SMSOperationCode);
+            if (result == 0) result = string.Compare(this.SMSMSG, other.SMSMSG);
+            if (result == 0) result = string.Compare(this.SMSMSGID, other.SMSMSGID);
+            if (result == 0) result = string.Compare(this.SMSPlugInInfo, other.SMSPlugInInfo);
+            if (result == 0) result = string.Compare(this.SMSReceiver, other.SMSReceiver);
+            if (result == 0) result = this.IsBomb.CompareTo(other.IsBomb);
+            if (result == 0) result = string.Compare(this.SMSReceiverValue, other.SMSReceiverValue);
+            if (result == 0) result = string.Compare(this.SMSType, other.SMSType);
+            return result;
         }
     }
 }
