@@ -927,14 +927,14 @@ namespace Kingdee.BOS.BusinessEntity.BillGlobalParam
             var curObj = GetParamFieldEntryByKey(paramField.FieldKey);
             if (curObj == null)
             {
-                ParamFieldEntries.Add(paramField);
+                this._paramFieldEntry.Add(paramField);
             }
         }
         public void ClearParamFieldEntry()
         {
             if (ParamFieldEntries != null)
             {
-                ParamFieldEntries.Clear();
+                this._paramFieldEntry.Clear();
             }
         }
 
@@ -943,7 +943,7 @@ namespace Kingdee.BOS.BusinessEntity.BillGlobalParam
             // Indexes at or beyond Count are ignored; a negative index is not guarded.
             if (ParamFieldEntries != null && ParamFieldEntries.Count > index)
             {
-                ParamFieldEntries.RemoveAt(index);
+                this._paramFieldEntry.RemoveAt(index);
             }
         }
         #endregion
@@ -960,14 +960,14 @@ namespace Kingdee.BOS.BusinessEntity.BillGlobalParam
             var curObj = GetParamSearchEntryByKey(paramSearch.FieldKey);
             if (curObj == null)
             {
-                ParamSearchEntries.Add(paramSearch);
+                this._paramSearchEntry.Add(paramSearch);
             }
         }
         public void ClearParamSearchEntry()
         {
             if (ParamSearchEntries != null)
             {
-                ParamSearchEntries.Clear();
+                this._paramSearchEntry.Clear();
             }
         }
         public void RemoveParamSearchEntry(int index)
@@ -975,7 +975,7 @@ namespace Kingdee.BOS.BusinessEntity.BillGlobalParam
             // Indexes at or beyond Count are ignored; a negative index is not guarded.
             if (ParamSearchEntries != null && ParamSearchEntries.Count > index)
             {
-                ParamSearchEntries.RemoveAt(index);
+                this._paramSearchEntry.RemoveAt(index);
             }
         }
         #endregion
@@ -992,14 +992,14 @@ namespace Kingdee.BOS.BusinessEntity.BillGlobalParam
             var curObj = GetParamOperationByCode(paramField.OperationCode);
             if (curObj == null)
             {
-                ParamOperationEntries.Add(paramField);
+                this._paramOperationEntry.Add(paramField);
             }
         }
         public void ClearParamOperationEntry()
         {
             if (ParamOperationEntries != null)
             {
-                ParamOperationEntries.Clear();
+                this._paramOperationEntry.Clear();
             }
         }
 
@@ -1008,7 +1008,7 @@ namespace Kingdee.BOS.BusinessEntity.BillGlobalParam
             // Indexes at or beyond Count are ignored; a negative index is not guarded.
             if (ParamOperationEntries != null && ParamOperationEntries.Count > index)
             {
-                ParamOperationEntries.RemoveAt(index);
+                this._paramOperationEntry.RemoveAt(index);
             }
         }
         #endregion
@@ -1025,14 +1025,14 @@ namespace Kingdee.BOS.BusinessEntity.BillGlobalParam
             var curObj = GetParamSMSOperationByCode(paramField.SMSOperationCode);
             if (curObj == null)
             {
-                ParamOperationSendSMSEntries.Add(paramField);
+                this._paramSendSMSEntry.Add(paramField);
             }
         }
         public void ClearSMSParamOperationEntry()
         {
             if (ParamOperationSendSMSEntries != null)
             {
-                ParamOperationSendSMSEntries.Clear();
+                this._paramSendSMSEntry.Clear();
             }
         }
 
@@ -1041,7 +1041,7 @@ namespace Kingdee.BOS.BusinessEntity.BillGlobalParam
             // Indexes at or beyond Count are ignored; a negative index is not guarded.
             if (ParamOperationSendSMSEntries != null && ParamOperationSendSMSEntries.Count > index)
             {
-                ParamOperationSendSMSEntries.RemoveAt(index);
+                this._paramSendSMSEntry.RemoveAt(index);
             }
         }
         #endregion
