@@ -53,9 +53,22 @@ namespace Kingdee.BOS.Core.List.PlugIn
             base.RemovePlugIn(plugIn);
             if (plugIn != null)
             {
-                // The entry is keyed by type, so removing one instance also stops FormatCellValue
-                // for any other registered instance of the same type.
-                _formatCellValueDic.TryRemove(GetRealType(plugIn.GetType()).FullName, out _);
+                // The entry is keyed by type, so it is removed only when no other registered
+                // instance of the same type remains.
+                string typeName = GetRealType(plugIn.GetType()).FullName;
+                bool stillUsed = false;
+                foreach (var p in PlugIns)
+                {
+                    if (p != null && string.Equals(GetRealType(p.GetType()).FullName, typeName, StringComparison.OrdinalIgnoreCase))
+                    {
+                        stillUsed = true;
+                        break;
+                    }
+                }
+                if (!stillUsed)
+                {
+                    _formatCellValueDic.TryRemove(typeName, out _);
+                }
             }
         }
 
