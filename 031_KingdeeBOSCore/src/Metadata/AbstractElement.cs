@@ -208,7 +208,7 @@ namespace Kingdee.BOS.Core.Metadata
                             string text;
                             if (!((LocaleValue)value).TryGetValue(currentLocaleId, out text))
                                 text = ((LocaleValue)value)[2052];
-                            value = text.Trim();
+                            value = text == null ? null : text.Trim();
                         }
                         PropertyCheckResultRow resultRow = pChecker.Check(metadata, this, el, value, isv);
                         if (resultRow != null)
