@@ -658,7 +658,7 @@ namespace Kingdee.BOS.Core.Metadata.BarElement
                 return null;
             }
             // 只有中间的toolbar没有新建条目,目前资产新生成bos的菜单项之后存在两个空的toolbar占用位置
-            if (items[0] == null && items[1] == null)
+            if (items.Count > 1 && items[0] == null && items[1] == null)
             {
                 return null;
             }
