@@ -316,13 +316,13 @@ namespace Kingdee.BOS.Core.Metadata.BarElement
                         else
                         {
                             EnumBarItemStyle style = current.Style;
-                            // Only BarButtonItem passes this test. Text fields and drop-down
-                            // buttons never reach the toolbar here.
-                            if (style != EnumBarItemStyle.BarTextFieldItem && style != EnumBarItemStyle.BarSubDropDownButtonItem && style == EnumBarItemStyle.BarButtonItem)
+                            // Buttons, text fields and drop-down buttons are added to the
+                            // toolbar here.
+                            if (style == EnumBarItemStyle.BarTextFieldItem || style == EnumBarItemStyle.BarSubDropDownButtonItem || style == EnumBarItemStyle.BarButtonItem)
                             {
                                 JSONObject item3 = CreateToolCommand(current);
-                                // AddSubWebItem acts only on BarSubDropDownButtonItem, which this
-                                // path never passes in, so nothing is added from here.
+                                // AddSubWebItem acts only on BarSubDropDownButtonItem and builds
+                                // its drop-down sub-items.
                                 AddSubWebItem(current, item3);
                                 AddItemToParent(this.m_Toolbar, item3);
                             }
