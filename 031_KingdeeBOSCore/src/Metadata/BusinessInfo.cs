@@ -1684,7 +1684,7 @@ namespace Kingdee.BOS.Core.Metadata
             String ret = field.PropertyName;
             if (IsTemporaryVariable(ret))
             {
-                ret = ret.Substring(1, ret.Length - 1);
+                ret = ret.Substring(1, ret.Length - 2);
                 field.PropertyName = ret;
                 return null;
             }
