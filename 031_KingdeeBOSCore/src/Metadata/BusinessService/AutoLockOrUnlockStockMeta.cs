@@ -48,8 +48,9 @@ namespace Kingdee.BOS.Core.Metadata.BusinessService
 		public string DemandOrgIdField { get; set; }
 
 		/// <summary>
-		/// Unlike the other strict-match flags, this one carries no SimpleProperty attribute.
+		/// Like the other strict-match flags, this one carries the SimpleProperty attribute.
 		/// </summary>
+		[SimpleProperty]
 		public bool DemandOrgIdStrictMatch { get; set; }
 
 		[SimpleProperty]
