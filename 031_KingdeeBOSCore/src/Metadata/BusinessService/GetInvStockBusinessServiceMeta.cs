@@ -23,6 +23,7 @@ namespace Kingdee.BOS.Core.Metadata.BusinessService
             // Runs after the base constructor, so every key below is set the same way whichever
             // constructor is used. None of them is taken from baseService.
             this.InitDefaultValue();
+            this.ActionId = 67;
         }
 
         public GetInvStockBusinessServiceMeta(FormBusinessService baseService) : base(baseService)
