@@ -13,10 +13,10 @@ namespace Kingdee.BOS.Core.Metadata.BusinessService
     public class GetPurHistoryPredictPriceServiceMeta : FormBusinessService
     {
         /// <summary>
-        /// Parameterless constructor for deserialization. ActionId defaults to 44 through its
+        /// Parameterless constructor for deserialization. ActionId is set to 44, matching its
         /// DefaultValue attribute; no other defaults are assigned here.
         /// </summary>
-        public GetPurHistoryPredictPriceServiceMeta() : base() { }
+        public GetPurHistoryPredictPriceServiceMeta() : base() { this.ActionId = 44; }
         /// <summary>
         /// Copies settings from an existing service description through the base constructor.
         /// </summary>
