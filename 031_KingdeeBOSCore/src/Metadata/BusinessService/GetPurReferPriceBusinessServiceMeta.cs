@@ -27,6 +27,7 @@ namespace Kingdee.BOS.Core.Metadata.BusinessService
         /// </summary>
         private void InitDefaultValue()
         {
+            this.ActionId = 98;
             this.SourceBill = "ORDER";
             this.PriceField = "TaxPrice";
             this.PriceType = "LastPrice";
