@@ -37,9 +37,8 @@ namespace Kingdee.BOS.Core.Metadata.BusinessService
             // Every construction produces a new GUID string, so two instances created separately
             // never share an FID, even when all the other settings are equal.
             FID = System.Guid.NewGuid().ToString();
-            // Defaults are assigned after ActionId and FID. Note that Amount starts as
-            // "FAllAmount" while its DefaultValue attribute says "FAmount", so the serializer does
-            // not see the constructed value as the default.
+            // Defaults are assigned after ActionId and FID. Amount starts as "FAllAmount", which
+            // matches its DefaultValue attribute.
             InitDefaultValue();
         }
 
@@ -159,7 +158,7 @@ namespace Kingdee.BOS.Core.Metadata.BusinessService
         /// <summary>
         /// 金额
         /// </summary>
-        [DefaultValue("FAmount")]
+        [DefaultValue("FAllAmount")]
         [SimpleProperty]
         public virtual string Amount { get; set; }
 
@@ -367,8 +366,8 @@ namespace Kingdee.BOS.Core.Metadata.BusinessService
         /// Every setting is compared rather than stopping at the first mismatch. Each differing
         /// setting appends its localized label to errorSb, so the caller gets the full list.
         /// Strings are compared after trimming, so " A" equals "A", but the comparison is
-        /// case-sensitive, so "FDATE" differs from "FDate". Any compared string being null on
-        /// either side throws. FID, UpdateType, plugin lists and filter descriptions are not
+        /// case-sensitive, so "FDATE" differs from "FDate". Apart from the table name and filter
+        /// strings, any compared string being null on either side throws. FID, UpdateType, plugin lists and filter descriptions are not
         /// compared.
         /// </summary>
         public bool Equals(UpdateCreditBusinessServiceMeta compareObj, StringBuilder errorSb)
@@ -376,7 +375,7 @@ namespace Kingdee.BOS.Core.Metadata.BusinessService
             var returnFlag = true;
             // Trim is applied on both sides so that padding alone is never reported as a
             // difference.
-            if (this.CreditDetailsTableName.Trim() != compareObj.CreditDetailsTableName.Trim())
+            if (this.CreditDetailsTableName?.Trim() != compareObj.CreditDetailsTableName?.Trim())
             {
                 returnFlag = false;
                 errorSb.Append(ResManager.LoadKDString("【信用更新明细表】", "002024030011677", SubSystemType.FORM));
@@ -387,7 +386,7 @@ namespace Kingdee.BOS.Core.Metadata.BusinessService
                 returnFlag = false;
                 errorSb.Append(ResManager.LoadKDString("【是否正向更新】", "002024030011680", SubSystemType.FORM));
             }
-            if (this.IsForFilter.Trim() != compareObj.IsForFilter.Trim())
+            if (this.IsForFilter?.Trim() != compareObj.IsForFilter?.Trim())
             {
                 returnFlag = false;
                 errorSb.Append(ResManager.LoadKDString("【是否正向更新过滤条件】", "002024030011683", SubSystemType.FORM));
@@ -397,7 +396,7 @@ namespace Kingdee.BOS.Core.Metadata.BusinessService
                 returnFlag = false;
                 errorSb.Append(ResManager.LoadKDString("【是否反向更新】", "002024030011686", SubSystemType.FORM));
             }
-            if (this.IsOppFilter.Trim() != compareObj.IsOppFilter.Trim())
+            if (this.IsOppFilter?.Trim() != compareObj.IsOppFilter?.Trim())
             {
                 returnFlag = false;
                 errorSb.Append(ResManager.LoadKDString("【是否反向更新过滤条件】", "002024030011689", SubSystemType.FORM));
@@ -503,8 +502,7 @@ namespace Kingdee.BOS.Core.Metadata.BusinessService
 
         private void InitDefaultValue()
         {
-            // These assignments mirror the DefaultValue attributes, except Amount, which is set to
-            // "FAllAmount". MaterialId is assigned twice with the same value, so the second
+            // These assignments mirror the DefaultValue attributes. MaterialId is assigned twice with the same value, so the second
             // assignment has no effect.
             UpdateType = "0";
             BizType = "A";
