@@ -318,9 +318,8 @@ namespace Kingdee.BOS.Core.Metadata.BusinessService
 
         #region private method
         /// <summary>
-        /// Mirrors the DefaultValue attributes. OrderNo, OrderSeq, InStockDateTmp and the PreText
-        /// fields are not set here and stay null, even though InStockDateTmp declares a non-empty
-        /// DefaultValue.
+        /// Mirrors the DefaultValue attributes. OrderNo, OrderSeq and the PreText
+        /// fields are not set here and stay null.
         /// </summary>
         private void InitDefaultValue()
         {
@@ -342,6 +341,7 @@ namespace Kingdee.BOS.Core.Metadata.BusinessService
             this.BaseQty = "FBASEQTY";
             this.SecUnitId = "FSECUNITID";
             this.SecQty = "FSECQTY";
+            this.InStockDateTmp = "FINSTOCKDATETMP";
         }
 
         /// <summary>
@@ -352,7 +352,7 @@ namespace Kingdee.BOS.Core.Metadata.BusinessService
         private string GetFieldKeyFromSetting(string key, List<KeyValue> keyValues)
         {
             var fKeyValue = keyValues.FirstOrDefault(item => item.Key.EqualsIgnoreCase(key));
-            if (fKeyValue == null)
+            if (fKeyValue == null || fKeyValue.Value == null)
             {
                 return string.Empty;
             }
