@@ -95,6 +95,10 @@ namespace Kingdee.BOS.Core.Metadata
         {
             // A key can name both an appearance and a field, so both collections are checked and
             // cleaned.
+            if (_fieldInfo.Count == 0 && _fields.Count > 0)
+                BuildFieldInfo();
+            if (_appearanceInfo.Count == 0 && _appearances.Count > 0)
+                BuildAppearanceInfo();
             if (this._appearanceInfo.ContainsKey(key))
             {
                 Appearance appearance;
@@ -118,6 +122,8 @@ namespace Kingdee.BOS.Core.Metadata
         {
             // A duplicate key is ignored and the first object added is kept. Use UpdateField to
             // replace a field.
+            if (_appearanceInfo.Count == 0 && _appearances.Count > 0)
+                BuildAppearanceInfo();
             if (this._appearanceInfo.ContainsKey(appearance.Key))
             {
                 return;
@@ -131,6 +137,8 @@ namespace Kingdee.BOS.Core.Metadata
         /// <param name="field"></param>
         public void AddField(Field field)
         {
+            if (_fieldInfo.Count == 0 && _fields.Count > 0)
+                BuildFieldInfo();
             if (this._fieldInfo.ContainsKey(field.Key))
             {
                 return;
