@@ -46,6 +46,11 @@ namespace Kingdee.BOS.Core.Metadata.ControlElement
         public ESignatureAppearance(string key) : base(key) 
         {
             this.ElementType = 82479;
+            this.TextPosition = (int)Position.Top;
+            this.TextVisible = true;
+            this.ImageWidth = 80;
+            this.ImageHeight = 40;
+            this.StackOrientation = 0;
         }
 
         [SimpleProperty]
