@@ -10,8 +10,8 @@ namespace Kingdee.BOS.Core.Metadata.ControlElement
 	public class LabelAppearance : ControlAppearance
 	{
 		/// <summary>
-		/// Only this constructor sets the badge, width and postback defaults; the keyed one leaves
-		/// them unset, so BadgeDefaultText can be null there.
+		/// Sets the badge, width and postback defaults; the keyed constructor also sets the badge
+		/// type and an empty badge text, so BadgeDefaultText is never null.
 		/// </summary>
 		public LabelAppearance()
 			: this("")
@@ -31,6 +31,8 @@ namespace Kingdee.BOS.Core.Metadata.ControlElement
 		{
 			base.ElementType = 1001;
 			base.LineWrap = true;
+			BadgeType = 3;
+			BadgeDefaultText = new LocaleValue();
 		}
 
 		[SimpleProperty]
