@@ -19,6 +19,8 @@ namespace Kingdee.BOS.Core.Metadata.ControlElement
             : base(key)
         {
             this.ElementType = 10010;
+            this.ShowDepth = 4;
+            this.ShowMode = 1;
         }
 
         [SimpleProperty, DefaultValue(10010)]
@@ -49,8 +51,8 @@ namespace Kingdee.BOS.Core.Metadata.ControlElement
         public string OrgChartXml { get; set; }
 
         /// <summary>
-        /// Default depth 4 and mode 1 apply only through these DefaultValue attributes, because the
-        /// constructor does not assign them.
+        /// Default depth 4 and mode 1 are assigned by the constructor, matching these DefaultValue
+        /// attributes.
         /// </summary>
         [SimpleProperty, DefaultValue(4)]
         public int ShowDepth { get; set; }
