@@ -59,8 +59,8 @@ namespace Kingdee.BOS.Core.Metadata
 			{
 				return null;
 			}
-			// This throws when Value itself is null; only the wrapper is checked for null.
-			return val.Value.ToString();
+			// A null Value is returned as a null string.
+			return val.Value;
 		}
 
 		/// <summary>
@@ -68,8 +68,8 @@ namespace Kingdee.BOS.Core.Metadata
 		/// </summary>
 		public override string ToString()
 		{
-			// Throws when Value is null.
-			return this.Value.ToString();
+			// A null Value gives an empty string.
+			return this.Value ?? string.Empty;
 		}
 	}
 }
