@@ -347,6 +347,7 @@ namespace Kingdee.BOS.Core.Metadata.ElementMetadata
         {
             _propertyIds.Clear();
             _propertyMap.Clear();
+            _propertyList = null;
         }
 
         /// <summary>
@@ -391,7 +392,8 @@ namespace Kingdee.BOS.Core.Metadata.ElementMetadata
                     _propertyMap.Add(ep.PropertyName, ep);
                     // Unlike AddPropertyID, this also appends to the cached list, so the list
                     // stays in step with the map once it has been built.
-                    ElementPropertys.Add(ep);
+                    if (_propertyList != null)
+                        _propertyList.Add(ep);
                 }
             }
         }
@@ -473,8 +475,8 @@ namespace Kingdee.BOS.Core.Metadata.ElementMetadata
         {
             get
             {
-                // Built once; properties added later through AddPropertyID, or after Clear, are
-                // not reflected in the cached list.
+                // Built once, and again after Clear; properties added later through AddPropertyID
+                // are not reflected in the cached list.
                 if (_propertyList == null)
                 {
                     List<ElementProperty> propertyList = new List<ElementProperty>();
