@@ -79,6 +79,7 @@ namespace Kingdee.BOS.Core.Metadata.EntityElement
                         this.ProviderType = (int)SqlDbType.Float;
                         break;
                     case "numric":
+                    case "numeric":
                         this.ProviderType = (int)SqlDbType.Decimal;
                         break;
                     case "char":
