@@ -462,12 +462,15 @@ namespace Kingdee.BOS.Core.Metadata.EntityElement
             Dictionary<string, Field> bdFields = new Dictionary<string, Field>();
             JSONObject currencyFmt = new JSONObject();
             currencyFmt.Put("NumType", "C");
-            var numFormatInfo = arg.View.Context.Region.NumberFormat;
-            currencyFmt.Put("NDSeparator", numFormatInfo.NumberDecimalSeparator);
-            currencyFmt.Put("NGSeparator", numFormatInfo.NumberGroupSeparator);
-            currencyFmt.Put("CNPattern", numFormatInfo.CurrencyNegativePattern);
-            currencyFmt.Put("CPPattern", numFormatInfo.CurrencyPositivePattern);
-            currencyFmt.Put("NSign", numFormatInfo.NegativeSign);
+            if (arg.View.Context.Region != null)
+            {
+                var numFormatInfo = arg.View.Context.Region.NumberFormat;
+                currencyFmt.Put("NDSeparator", numFormatInfo.NumberDecimalSeparator);
+                currencyFmt.Put("NGSeparator", numFormatInfo.NumberGroupSeparator);
+                currencyFmt.Put("CNPattern", numFormatInfo.CurrencyNegativePattern);
+                currencyFmt.Put("CPPattern", numFormatInfo.CurrencyPositivePattern);
+                currencyFmt.Put("NSign", numFormatInfo.NegativeSign);
+            }
 
             var tmpFieldMap = new JSONObject();
             var tmpArry = new JSONObject();
