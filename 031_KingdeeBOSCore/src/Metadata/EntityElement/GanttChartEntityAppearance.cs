@@ -167,8 +167,8 @@ namespace Kingdee.BOS.Core.Metadata.EntityElement
 
         /// <summary>
         /// Adds at most one hidden key column after the base system columns. With a shared key it
-        /// is added only when the field exists and is hidden (IsNoVisible returns 1; a missing
-        /// field gives -1 and adds nothing).
+        /// is added unless the field is visible (IsNoVisible returns 0; a missing field gives -1
+        /// and is added too).
         /// </summary>
         public override void CreateSysInnerColumns(JSONArray cols, ref int colIdx, string seqFieldKey = "")
         {
@@ -201,6 +201,13 @@ namespace Kingdee.BOS.Core.Metadata.EntityElement
             {
                 entryRow.Add((long)arg.RowData["Id"]);
                 curIndex++;
+                return;
+            }
+            // A shared key without a field has its column on every view, so it gets the row Id (or
+            // null) here too.
+            if (this.Entity.IsSameKey() && Layoutinfo.GetFieldAppearance(this.Entity.KeyFieldName) == null)
+            {
+                entryRow.Add(arg.RowData != null && arg.RowData.DynamicObjectType.Properties.ContainsKey("Id") ? arg.RowData["Id"] : null);
                 return;
             }
             curIndex = GetHideEditBindValue(arg, this.Entity.KeyFieldName, entryRow, curIndex);
