@@ -43,7 +43,7 @@ namespace Kingdee.BOS.Core.Metadata.Expression
 			// Names the base context already knows take precedence, so a registry function never
 			// shadows them.
 			result = base.TryGetValue(key, out value);
-			if (!result)
+			if (!result && this._funcLib != null)
 			{
 				// Registry keys carry the "BOS_" prefix: an expression name "IsPush" is looked up
 				// as "BOS_IsPush".
@@ -58,8 +58,7 @@ namespace Kingdee.BOS.Core.Metadata.Expression
 				}
 				else
 				{
-					// Every other name goes through the object-based path, including when only the
-					// first constructor was used.
+					// Every other name goes through the object-based path.
 					result = this._funcLib.TryGetFuncDelegate(base.BosContext, key, this._dyObj, out value);
 				}
 			}
