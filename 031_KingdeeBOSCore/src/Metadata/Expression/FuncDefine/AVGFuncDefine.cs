@@ -58,7 +58,7 @@ namespace Kingdee.BOS.Core.Metadata.Expression.FuncDefine
                     num++;
                 }
                 // For the items 2, 4 and 9 this gives 15 / 3 = 5.
-                return sum / num;
+                return num == 0 ? sum : sum / num;
             }
             else return value;
         }
