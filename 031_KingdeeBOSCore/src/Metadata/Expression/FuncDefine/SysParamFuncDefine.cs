@@ -90,7 +90,8 @@ namespace Kingdee.BOS.Core.Metadata.Expression.FuncDefine
             if (!string.IsNullOrWhiteSpace(orgFieldKey))
             {
                 dynamic orgFieldValue = activeDataRow.GetFieldValue(orgFieldKey);
-                orgID = (long)orgFieldValue.Id;
+                if (orgFieldValue != null)
+                    orgID = (long)orgFieldValue.Id;
             }
             
             // Same rule as for the organisation key: a numeric non-field key is a literal account
@@ -104,7 +105,8 @@ namespace Kingdee.BOS.Core.Metadata.Expression.FuncDefine
             if (!string.IsNullOrWhiteSpace(acctBookFieldKey))
             {
                 dynamic acctBookFieldValue = activeDataRow.GetFieldValue(acctBookFieldKey);
-                acctBook = (long)acctBookFieldValue.Id;
+                if (acctBookFieldValue != null)
+                    acctBook = (long)acctBookFieldValue.Id;
             }
             // Cache key, for example "100.0.ParamObj.ParamName" for organisation 100 with no
             // account book.
