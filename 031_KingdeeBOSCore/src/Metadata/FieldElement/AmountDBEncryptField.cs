@@ -67,7 +67,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
 		/// </summary>
 		[Kingdee.BOS.Orm.DataEntity.SimpleProperty]
 		[System.ComponentModel.DefaultValue(200)]
-		public virtual int Editlen { get; set; }
+		public virtual int Editlen { get; set; } = 200;
 
 		public override int GetFieldEncryptionType()
 		{
