@@ -207,7 +207,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
 			}
 
 			//关联字段赋值
-			if (value == null || !value.Equals(oldValue) || value != oldValue)
+			if (!object.Equals(value, oldValue))
 			{
 				#region 联动赋值字段清理
 				// Clearing dependent fields is best effort: any exception is logged and swallowed,
