@@ -40,6 +40,13 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
             this.map[item.Key] = item;
         }
 
+        protected override void SetItem(int index, BaseDataFieldRefProperty item)
+        {
+            this.map.Remove(this[index].Key);
+            base.SetItem(index, item);
+            this.map[item.Key] = item;
+        }
+
         protected override void ClearItems()
         {
             base.ClearItems();
