@@ -247,7 +247,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
                         }
                         return showValue as string;
                     }
-                    return subAppearance.GetFormatListCellValueHandle(lh, listRow, view).Invoke(dr, value);
+                    return subAppearance.GetFormatListCellValueHandle(lh, listRow, view).Invoke(dr, subValue);
                 };
             }
             return base.GetFormatListCellValueHandle(lh, listRow, view);
