@@ -203,9 +203,9 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
 
                 //允许为空
                 string enumItemName = GetEnumItemName(value);
-                // An unknown value passes when the field is optional, so optional fields never
-                // reject input here.
-                if (string.IsNullOrWhiteSpace(enumItemName) && MustInput == 0) { return true; }
+                // An empty value passes when the field is optional, and so does any value once the
+                // items were set at run time.
+                if ((ObjectUtils.IsNullOrEmptyOrWhiteSpace(value) || this.IsSetComboItems) && MustInput == 0) { return true; }
 
                 return !string.IsNullOrWhiteSpace(enumItemName);
             }
