@@ -377,9 +377,12 @@ namespace Kingdee.BOS.Util
 
             // SmtpMail是CDONTS 1.21的组件 
             // 所以可以通过指定SmtpMail.SmtpServer来指定发送邮件的服务器。  
-            System.Web.Mail.SmtpMail.SmtpServer = info.SmtpHost;
-            // 发送邮件.  
-            System.Web.Mail.SmtpMail.Send(mailMsg);
+            lock (Kingdee.BOS.Mail.Sender.WebSmtpClient.smtpServerLock)
+            {
+                System.Web.Mail.SmtpMail.SmtpServer = info.SmtpHost;
+                // 发送邮件.  
+                System.Web.Mail.SmtpMail.Send(mailMsg);
+            }
         }
 
         /// <summary>
