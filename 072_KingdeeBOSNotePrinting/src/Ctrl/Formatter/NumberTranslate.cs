@@ -256,7 +256,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.Formatter
 
             if (nums[0] != null && nums[0].Length > 0)
             {
-                str = trans(nums[0], needZero);
+                str = "0".Equals(nums[0]) ? trans(nums[0]) : trans(nums[0], needZero);
                 if (str != null && str.Length > 0)
                 {
                     sb.Append(str);
