@@ -257,5 +257,28 @@ namespace Enterprise.Tests
             Assert.Equal("sql1", DataCenterInfoUtils.GetServerInstanceInfo(new SqlServerDataCenterInfo { ServerInstance = "sql1" }).ServerName);
             Assert.Null(DataCenterInfoUtils.GetServerInstanceInfo(new PostgreSQLDataCenterInfo { ServerInstance = "127.0.0.1" }).ServerName);
         }
+
+        [Fact]
+        public void NumberToTextReadsALoneZeroAsTheZeroDigit()
+        {
+            NumberTranslate small = new NumberTranslate(PRCChineseNumberResource.getInstance());
+            Assert.Equal("○", small.toNumber("0"));
+        }
+
+        [Fact]
+        public void ExpressionRewritesEveryAtVariableToSys()
+        {
+            Kingdee.BOS.Scripting.BOSExpression e = "@a+@b";
+            Assert.Equal("SYS.a+SYS.b", e.ExpressionText);
+        }
+
+        [Fact]
+        public void ScriptRoundsADecimalToTensWithANegativeDigitCount()
+        {
+            var evaluator = new Kingdee.BOS.Scripting.PyExpressionEvaluator();
+            evaluator.InitializeEvaluator(new Kingdee.BOS.Scripting.EvaluatorConfig("python", "python"));
+            object rounded = evaluator.Run(new Kingdee.BOS.Scripting.BOSExpression("round(x, -1)"), new Kingdee.BOS.Scripting.ExpressionContext().Set("x", 1234.5m));
+            Assert.Equal(1230m, rounded);
+        }
     }
 }
