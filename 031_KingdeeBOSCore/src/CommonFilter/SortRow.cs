@@ -102,9 +102,8 @@ namespace Kingdee.BOS.Core.CommonFilter
         /// <returns></returns>
         public override int GetHashCode()
         {
-            // Keeps reference-based hashing, so two rows that are Equal can still have different
-            // hash codes and collide badly as dictionary keys.
-            return base.GetHashCode();
+            // Hashes the sort field, so two rows that are Equal have the same hash code.
+            return this.SortField == null ? 0 : this.SortField.GetHashCode();
         }
     }
 }
