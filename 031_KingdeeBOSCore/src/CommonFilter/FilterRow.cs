@@ -229,12 +229,11 @@ namespace Kingdee.BOS.Core.CommonFilter
         }
 
         /// <summary>
-        /// Uses the reference hash, so rows that are Equal can still hash differently in hash-based
-        /// collections.
+        /// Hashes Value only, so rows that are Equal always hash the same.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return this.Value == null ? 0 : this.Value.GetHashCode();
         }
 
         /// <summary>
