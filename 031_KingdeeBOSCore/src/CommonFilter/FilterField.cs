@@ -162,12 +162,11 @@ namespace Kingdee.BOS.Core.CommonFilter
         }
 
         /// <summary>
-        /// Returns the reference-based hash while Equals compares by value, so two equal fields may
-        /// hash differently in a dictionary or set.
+        /// Hashes FieldName only, so fields that are Equal always hash the same.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return this.FieldName == null ? 0 : this.FieldName.GetHashCode();
         }
         #region ICommonFilterField 成员
 
