@@ -50,7 +50,7 @@ namespace Kingdee.BOS.Core.CommonFilter
         public bool IsMultiSelect { get; set; }
 
         /// <summary>
-        /// Equality uses only Caption and KeyWord, while GetHashCode stays reference-based.
+        /// Equality uses only Caption and KeyWord, and GetHashCode hashes KeyWord.
         /// </summary>
         public override bool Equals(object obj)
         {
@@ -72,7 +72,7 @@ namespace Kingdee.BOS.Core.CommonFilter
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return this.KeyWord == null ? 0 : this.KeyWord.GetHashCode();
         }
 
         public JSONObject GetJSONObject()
