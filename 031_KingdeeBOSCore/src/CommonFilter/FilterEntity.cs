@@ -150,12 +150,11 @@ namespace Kingdee.BOS.Core.CommonFilter
 			}
 		}
 		/// <summary>
-		/// The hash stays reference-based, so entities that compare equal can still land in
-		/// different hash buckets.
+		/// Hashes Key only, so entities that compare equal land in the same hash bucket.
 		/// </summary>
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return this.Key == null ? 0 : this.Key.GetHashCode();
 		}
 		#endregion
 
