@@ -15,7 +15,7 @@ namespace Kingdee.BOS.Core.CommonFilter
         /// </summary>
         public SortField()
         {
-            // EntityKey is left null here, so ToJSONObject throws until EntityKey is set.
+            // EntityKey is left null here; ToJSONObject then writes a null EntityKey.
             this.Caption = new LocaleValue();
             this.FieldName = "";
             this.EntityCaption = null;
@@ -113,8 +113,8 @@ namespace Kingdee.BOS.Core.CommonFilter
                 JSONOb.Put("Caption", this.Caption.ToString());
             }
             JSONOb.Put("FieldName", this.FieldName);
-            // EntityKey is upper-cased invariantly and must not be null.
-            JSONOb.Put("EntityKey", this.EntityKey.ToUpperInvariant());
+            // EntityKey is upper-cased invariantly; a null EntityKey stays null.
+            JSONOb.Put("EntityKey", this.EntityKey == null ? null : this.EntityKey.ToUpperInvariant());
             return JSONOb;
         }
 
