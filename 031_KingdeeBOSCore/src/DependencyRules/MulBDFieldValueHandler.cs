@@ -76,7 +76,7 @@ namespace Kingdee.BOS.Core.DependencyRules
                     int i = 0;
                     foreach (var o in sources)
                     {
-                        result[i] = tmpP.GetValueFast((DynamicObject)o);
+                        result[i] = tmpP == null ? o : tmpP.GetValueFast((DynamicObject)o);
                         i++;
                     }
                     return result;
