@@ -84,5 +84,10 @@ namespace Kingdee.BOS.Core.Deploy
             var target = obj as TopClassSurrogate;
             return target != null && Id == target.Id;
         }
+
+        public override int GetHashCode()
+        {
+            return this.Id == null ? 0 : this.Id.GetHashCode();
+        }
     }
 }
