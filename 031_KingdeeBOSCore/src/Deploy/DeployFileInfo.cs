@@ -49,6 +49,11 @@ namespace Kingdee.BOS.Core.Deploy
                 return this.FileName == objFile.FileName && this.FileType == objFile.FileType;
             }
         }
+
+        public override int GetHashCode()
+        {
+            return this.FileName == null ? 0 : this.FileName.GetHashCode();
+        }
         /// <summary>
         /// object.Equals treats two nulls as equal and one null as unequal before calling Equals.
         /// </summary>
