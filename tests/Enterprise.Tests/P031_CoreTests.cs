@@ -129,5 +129,23 @@ namespace Enterprise.Tests
                 + " ORDER BY t0.FBILLNO DESC", sql);
             Assert.Equal(new[] { qty, no }, builder.SqlParams);
         }
+
+        [Fact]
+        public void ListFiltersKeepAnOrInsideTheirOwnConditionAndFollowTheCurrentKeyword()
+        {
+            var parameter = new Kingdee.BOS.Core.CommonFilter.FilterParameter { FilterString = "FA = 1 or FB = 2" };
+            parameter.AppendQueryFilter("FC = 3");
+            Assert.Equal("(FA = 1 or FB = 2) and (FC = 3) ", parameter.FilterString);
+
+            var quick = new Kingdee.BOS.Core.CommonFilter.QuickFilterObject();
+            quick.FilterRows.Add(new Kingdee.BOS.Core.CommonFilter.FilterRow
+            {
+                FilterField = new Kingdee.BOS.Core.CommonFilter.FilterField { Key = "FNumber", FieldName = "FNUMBER" }
+            });
+            quick.SearchKeyWord = "A001";
+            quick.GetFilterRows();
+            quick.SearchKeyWord = "B002";
+            Assert.Equal("B002", ((Kingdee.BOS.JSON.JSONObject)quick.GetFilterRows()[0])["Value"]);
+        }
     }
 }
