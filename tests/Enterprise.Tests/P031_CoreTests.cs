@@ -147,5 +147,11 @@ namespace Enterprise.Tests
             quick.SearchKeyWord = "B002";
             Assert.Equal("B002", ((Kingdee.BOS.JSON.JSONObject)quick.GetFilterRows()[0])["Value"]);
         }
+
+        [Fact]
+        public void MiddleMaskingWithoutALeftPositionMasksInsteadOfThrowing()
+        {
+            Assert.Equal("13812******", Kingdee.BOS.Core.Cvp.Mk.CvpMskMaskingService.HideSensitiveInfoMiddle("13812345678", 0, 4, "*"));
+        }
     }
 }
