@@ -153,5 +153,21 @@ namespace Enterprise.Tests
         {
             Assert.Equal("13812******", Kingdee.BOS.Core.Cvp.Mk.CvpMskMaskingService.HideSensitiveInfoMiddle("13812345678", 0, 4, "*"));
         }
+
+        [Fact]
+        public void DeployMetaInfoKeepsItsCreationDateThroughSerialisation()
+        {
+            var info = new Kingdee.BOS.Core.Deploy.DeployConvertRuleMetaInfo { Id = "R1" };
+            info.DeployCreateDate = new DateTime(2020, 5, 6);
+            var formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            using (var stream = new System.IO.MemoryStream())
+            {
+                formatter.Serialize(stream, info);
+                stream.Position = 0;
+                var copy = (Kingdee.BOS.Core.Deploy.DeployConvertRuleMetaInfo)formatter.Deserialize(stream);
+                Assert.Equal("R1", copy.Id);
+                Assert.Equal(new DateTime(2020, 5, 6), copy.DeployCreateDate);
+            }
+        }
     }
 }
