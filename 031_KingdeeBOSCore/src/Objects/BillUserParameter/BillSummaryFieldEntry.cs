@@ -57,13 +57,12 @@ namespace Kingdee.BOS.Core.Objects.BillUserParameter
         }
 
         /// <summary>
-        /// Sums two comparisons, so a key ordered after plus BillIsSum ordered before gives 0, the
-        /// same as equal.
+        /// Orders by the field key first; BillIsSum decides only when the keys are equal.
         /// </summary>
         int IComparable<BillSummaryFieldEntry>.CompareTo(BillSummaryFieldEntry other)
         {
-            return this.BillFieldKey.CompareTo(other.BillFieldKey) +
-                this.BillIsSum.CompareTo(other.BillIsSum);
+            int result = this.BillFieldKey.CompareTo(other.BillFieldKey);
+            return result != 0 ? result : this.BillIsSum.CompareTo(other.BillIsSum);
         }
     }
 
