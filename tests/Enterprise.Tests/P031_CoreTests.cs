@@ -169,5 +169,48 @@ namespace Enterprise.Tests
                 Assert.Equal(new DateTime(2020, 5, 6), copy.DeployCreateDate);
             }
         }
+
+        [Fact]
+        public void SelectedRowsStoredInAnOperateOptionAsAListAreReadBack()
+        {
+            Kingdee.BOS.Orm.OperateOption option = Kingdee.BOS.Orm.OperateOption.Create();
+            Kingdee.BOS.Core.DynamicForm.OperationResultExt.SetBillOperationSelectedRows(option,
+                new List<Kingdee.BOS.Core.List.ListSelectedRow> { new Kingdee.BOS.Core.List.ListSelectedRow("1001", "2001", 1, "PRD_MO") });
+
+            Assert.Equal(new[] { "2001" },
+                Kingdee.BOS.Core.DynamicForm.OperationResultExt.GetBillOperationSelectedRows(option).Select(r => r.EntryPrimaryKeyValue));
+        }
+
+        [Fact]
+        public void MenuItemWhoseDisabledFlagWasNeverSetIsEnabled()
+        {
+            var item = new Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel.BarItemControl(
+                new Kingdee.BOS.Web.DynamicForm.DynamicFormState(), "tbSave", "FMainBar");
+
+            Assert.True(item.Enabled);
+        }
+
+        [Fact]
+        public void AmountWithoutACustomDisplayFormatShowsTheCurrencySymbol()
+        {
+            BusinessInfo info = Bill();
+            info.Add(new TextField { Key = "FCurrency", FieldName = "FCURRENCY", PropertyName = "Currency", EntityKey = "FBillHead" });
+            info.Add(new AmountField { Key = "FAmount", FieldName = "FAMOUNT", PropertyName = "Amount", EntityKey = "FBillHead", ControlFieldKey = "FCurrency", ZeroShow = 1 });
+            info.BeginInit();
+            info.EndInit();
+            var currencyType = new Kingdee.BOS.Orm.Metadata.DataEntity.DynamicObjectType("Currency");
+            currencyType.RegisterSimpleProperty("AmountDigits", typeof(int));
+            currencyType.RegisterSimpleProperty("Sysmbol", typeof(string));
+            currencyType.RegisterSimpleProperty("IsShowCSymbol", typeof(bool));
+            var currency = new Kingdee.BOS.Orm.DataEntity.DynamicObject(currencyType);
+            currency["AmountDigits"] = 2;
+            currency["Sysmbol"] = "$";
+            currency["IsShowCSymbol"] = true;
+            var context = new Kingdee.BOS.Core.FieldFormatter.FieldValueFormatterContext { Field = info.GetField("FAmount"), Value = 12.5m, ControlRefData = currency };
+
+            object text = new Kingdee.BOS.Core.FieldFormatter.AmountFieldValueFormatter().GetFormatValue(context);
+
+            Assert.Equal("$" + string.Format("{0:N2}", 12.5m), text);
+        }
     }
 }
