@@ -46,9 +46,13 @@ namespace Kingdee.BOS.Core.Report.PlugIn
             if (plugIn != null)
             {
                 bool bl;
-                // Flags are kept per type name, so removing one instance also stops
-                // FormatCellValue calls for any other registered instance of that type.
-                _formatCellValueDic.TryRemove(plugIn.GetType().FullName, out bl);
+                // Flags are kept per type name, so the flag is removed only when no other
+                // registered instance of that type remains.
+                string typeName = plugIn.GetType().FullName;
+                if (!this.PlugIns.Exists(p => p != null && string.Equals(p.GetType().FullName, typeName, StringComparison.OrdinalIgnoreCase)))
+                {
+                    _formatCellValueDic.TryRemove(typeName, out bl);
+                }
             }
         }
 
