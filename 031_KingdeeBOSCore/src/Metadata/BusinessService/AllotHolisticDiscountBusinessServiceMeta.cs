@@ -14,8 +14,8 @@ namespace Kingdee.BOS.Core.Metadata.BusinessService
     public class AllotHolisticDiscountBusinessServiceMeta : FormBusinessService
     {
         /// <summary>
-        /// The constructors do not set ActionId, so the value comes from the base service or the
-        /// base default.
+        /// The parameterless constructor sets ActionId to 50010; the other keeps the base
+        /// service's value.
         /// </summary>
         [DefaultValue(50010)]
         [SimpleProperty]
@@ -64,6 +64,7 @@ namespace Kingdee.BOS.Core.Metadata.BusinessService
         public AllotHolisticDiscountBusinessServiceMeta()
             : this(null)
         {
+            ActionId = 50010;
             InitDefaultValue();
         }
 
