@@ -13,8 +13,8 @@ namespace Kingdee.BOS.Core.Metadata.BusinessService
     public class ExpandPurSuiteBusinessServiceMeta : FormBusinessService
     {
         /// <summary>
-        /// ActionId is not set by either constructor, so it comes from the base service or the base
-        /// default.
+        /// The parameterless constructor sets ActionId to 168; the other keeps the base service's
+        /// value.
         /// </summary>
         [DefaultValue(168)]
         [SimpleProperty]
@@ -72,6 +72,7 @@ namespace Kingdee.BOS.Core.Metadata.BusinessService
         /// </summary>
         public ExpandPurSuiteBusinessServiceMeta()
         {
+            ActionId = 168;
             InitDefaultValue();
         }
 
