@@ -18,6 +18,7 @@ namespace Kingdee.BOS.Core.Metadata.BusinessService
         public GetDiscountBusinessServiceMeta()
             : base()
         {
+            ActionId = 43;
             InitDefaultValue();
         }
 
