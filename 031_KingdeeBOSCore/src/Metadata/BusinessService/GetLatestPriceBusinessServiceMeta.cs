@@ -21,6 +21,7 @@ namespace Kingdee.BOS.Core.Metadata.BusinessService
             // The chained constructor already ran InitDefaultValue with a null base, so this
             // second call only sets the same values again.
             InitDefaultValue();
+            ActionId = 500000;
         }
 
         public GetLatestPriceBusinessServiceMeta(FormBusinessService baseService)
