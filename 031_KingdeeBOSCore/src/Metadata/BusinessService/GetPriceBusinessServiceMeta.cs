@@ -20,6 +20,7 @@ namespace Kingdee.BOS.Core.Metadata.BusinessService
         {
             // Defaults are assigned after the base constructor runs, for both constructors alike.
             this.InitDefaultValue();
+            this.ActionId = 42;
         }
 
         public GetPriceBusinessServiceMeta(FormBusinessService baseService) : base(baseService)
