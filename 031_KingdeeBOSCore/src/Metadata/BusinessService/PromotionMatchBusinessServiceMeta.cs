@@ -20,6 +20,7 @@ namespace Kingdee.BOS.Core.Metadata.BusinessService
             // The two must be changed together, or new instances and the declared defaults will
             // disagree.
             this.InitDefaultValue();
+            this.ActionId = 42;
         }
 
         /// <summary>
