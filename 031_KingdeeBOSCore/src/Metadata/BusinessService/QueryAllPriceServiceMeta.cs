@@ -83,8 +83,9 @@ namespace Kingdee.BOS.Core.Metadata.BusinessService
         /// </summary>
         public QueryAllPriceServiceMeta()
         {
-            // Only the field keys get defaults; ActionId is left as the base class sets it.
+            // The field keys get their defaults and ActionId its declared 333.
             this.InitialDefaultValue();
+            this.ActionId = 333;
         }
 
         /// <summary>
