@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Kingdee.BOS;
+using Kingdee.BOS.BusinessEntity.BillGlobalParam;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.Metadata;
@@ -12,6 +13,8 @@ using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Core.SqlBuilder;
+using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Serialization;
 using Xunit;
 
@@ -211,6 +214,56 @@ namespace Enterprise.Tests
             object text = new Kingdee.BOS.Core.FieldFormatter.AmountFieldValueFormatter().GetFormatValue(context);
 
             Assert.Equal("$" + string.Format("{0:N2}", 12.5m), text);
+        }
+
+        [Fact]
+        public void BillGlobalParameterEntriesAreAddedToAndRemovedFromTheStoredRows()
+        {
+            DynamicObjectType fieldType = new DynamicObjectType("BillGlobalParamField");
+            fieldType.RegisterSimpleProperty("FieldKey", typeof(string));
+            DynamicObjectType paramType = new DynamicObjectType("BillGlobalParameter");
+            paramType.RegisterCollectionProperty("BillGlobalParamField", fieldType);
+            DynamicObject data = new DynamicObject(paramType);
+            DynamicObjectCollection rows = (DynamicObjectCollection)data["BillGlobalParamField"];
+            DynamicObject loaded = new DynamicObject(fieldType);
+            loaded["FieldKey"] = "FLoaded";
+            fieldType.SetFromDatabase(loaded);
+            rows.Add(loaded);
+            BillGlobalParameter parameter = new BillGlobalParameter(data);
+
+            foreach (string key in new[] { "F1", "F2" })
+            {
+                DynamicObject row = new DynamicObject(fieldType);
+                row["FieldKey"] = key;
+                parameter.AddParamFieldEntry(new BillGlobalParamField(row));
+            }
+            parameter.RemoveParamFieldEntry(1);
+
+            // Only the removed row is deleted on save; the loaded row that stays is kept.
+            Assert.Equal(new[] { "FLoaded", "F2" }, rows.Select(r => (string)r["FieldKey"]));
+            Assert.Empty(rows.DeleteRows);
+            parameter.RemoveParamFieldEntry(0);
+            Assert.Equal(new[] { loaded }, rows.DeleteRows);
+        }
+
+        [Fact]
+        public void CombinedInfoFindsItsReadFieldsAndAppearancesAfterNewOnesAreAdded()
+        {
+            CombinedInfo info = new CombinedInfo();
+            // As read from metadata: only the lists are filled.
+            TextField read = new TextField { Key = "FRead" };
+            info.Fields.Add(read);
+            FieldAppearance readAppearance = new FieldAppearance { Key = "FRead" };
+            info.Appearances.Add(readAppearance);
+
+            info.AddField(new TextField { Key = "FNew" });
+            info.AddAppearance(new FieldAppearance { Key = "FNew" });
+
+            Assert.Same(read, info.GetField("FRead"));
+            Assert.Same(readAppearance, info.GetAppearance("FRead"));
+            info.Remove("FRead");
+            Assert.Equal(new[] { "FNew" }, info.Fields.Select(f => f.Key));
+            Assert.Equal(new[] { "FNew" }, info.Appearances.Select(a => a.Key));
         }
     }
 }
