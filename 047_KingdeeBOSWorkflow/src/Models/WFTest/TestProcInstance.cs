@@ -84,9 +84,7 @@ namespace Kingdee.BOS.Workflow.Models.WFTest
 		{
 			get
 			{
-				// The setter stores a DateTime, so unless the stored value is a string this getter
-				// returns null even after a successful set.
-				return _dt.CreateTimeProperty.GetValue(base.DataEntity) as string;
+				return _dt.CreateTimeProperty.GetValue(base.DataEntity)?.ToString();
 			}
 			set
 			{
@@ -115,7 +113,7 @@ namespace Kingdee.BOS.Workflow.Models.WFTest
 		{
 			get
 			{
-				return _dt.CompleteTimeProperty.GetValue(base.DataEntity) as string;
+				return _dt.CompleteTimeProperty.GetValue(base.DataEntity)?.ToString();
 			}
 			set
 			{
