@@ -39,7 +39,7 @@ namespace Kingdee.BOS.Workflow.Models.WFTest
         {
             get
             {
-                return _dt.ExecutedTimeProperty.GetValue(this.DataEntity) as string;
+                return _dt.ExecutedTimeProperty.GetValue(this.DataEntity)?.ToString();
             }
             set
             {
