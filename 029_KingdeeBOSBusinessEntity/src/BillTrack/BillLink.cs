@@ -114,9 +114,9 @@ namespace Kingdee.BOS.BusinessEntity.BillTrack
         {
             get
             {
-                // A new BillNode view is built on every read, so the result is never null; the
-                // null checks in SourceNodeId and TargetNodeId therefore always pass.
-                return new BillNode((Kingdee.BOS.Orm.DataEntity.DynamicObject)SourceNodeProperty.GetValue(this.DataEntity));
+                // A new BillNode view is built on every read; a link whose node is not set gives null.
+                var obj = (Kingdee.BOS.Orm.DataEntity.DynamicObject)SourceNodeProperty.GetValue(this.DataEntity);
+                return obj == null ? null : new BillNode(obj);
             }
             set
             {
@@ -144,7 +144,8 @@ namespace Kingdee.BOS.BusinessEntity.BillTrack
         {
             get
             {
-                return new BillNode((Kingdee.BOS.Orm.DataEntity.DynamicObject)TargetNodeProperty.GetValue(this.DataEntity));
+                var obj = (Kingdee.BOS.Orm.DataEntity.DynamicObject)TargetNodeProperty.GetValue(this.DataEntity);
+                return obj == null ? null : new BillNode(obj);
             }
             set
             {
