@@ -265,5 +265,30 @@ namespace Enterprise.Tests
             Assert.Equal(new[] { "FNew" }, info.Fields.Select(f => f.Key));
             Assert.Equal(new[] { "FNew" }, info.Appearances.Select(a => a.Key));
         }
+
+        [Fact]
+        public void AllocateOrderEndsWhenRecordsBelowTheRootFormAParentCycle()
+        {
+            // R is the root; B hangs under R and C, C hangs under B.
+            var r = new Kingdee.BOS.Core.Allocate.AllocateModel<string> { PKValue = "R" };
+            var b = new Kingdee.BOS.Core.Allocate.AllocateModel<string> { PKValue = "B" };
+            var c = new Kingdee.BOS.Core.Allocate.AllocateModel<string> { PKValue = "C" };
+            b.Parents.Add(r);
+            b.Parents.Add(c);
+            c.Parents.Add(b);
+            object[] order = null;
+            var worker = new System.Threading.Thread(() =>
+                order = new Kingdee.BOS.Core.Allocate.CommonAllocateOrder<string>(
+                    new List<Kingdee.BOS.Core.Allocate.AllocateModel<string>> { c, b, r }).Order());
+            worker.Start();
+            if (!worker.Join(10000))
+            {
+                worker.Abort();
+                Assert.Fail("the ordering did not end");
+            }
+
+            Assert.Equal(new object[] { "R", "B", "C" }, order);
+        }
+
     }
 }
