@@ -290,5 +290,19 @@ namespace Enterprise.Tests
             Assert.Equal(new object[] { "R", "B", "C" }, order);
         }
 
+        [Fact]
+        public void AttachmentDescriptionIsKeptApartFromTheEntryRowId()
+        {
+            var type = new Kingdee.BOS.Orm.Metadata.DataEntity.DynamicObjectType("Attachment");
+            type.RegisterSimpleProperty("EntryInterID", typeof(string));
+            type.RegisterSimpleProperty("AttachmentDes", typeof(LocaleValue));
+            Kingdee.BOS.Core.Attachment.Attachment attachment = new Kingdee.BOS.Orm.DataEntity.DynamicObject(type);
+            attachment.EntryInterID = "100017";
+
+            attachment.AttachmentDes = new LocaleValue("contract scan", 2052);
+
+            Assert.Equal("100017", attachment.EntryInterID);
+            Assert.Equal("contract scan", attachment.AttachmentDes[2052]);
+        }
     }
 }
