@@ -304,5 +304,35 @@ namespace Enterprise.Tests
             Assert.Equal("100017", attachment.EntryInterID);
             Assert.Equal("contract scan", attachment.AttachmentDes[2052]);
         }
+
+        [Fact]
+        public void ElementTypeListsAnAddedPropertyOnceAndForgetsClearedOnes()
+        {
+            ElementType type = new ElementType(new Dictionary<string, StaticElementProperty>());
+            ElementProperty source = new ElementProperty(new StaticElementProperty("P1", 1, "FP1", "P1", "", 0, 0, 0));
+            type.AddProperty("FCopy", source);
+            Assert.Equal(new[] { "FCopy" }, type.ElementPropertys.Select(p => p.PropertyName));
+            type.Clear();
+            type.AddProperty("FOther", source);
+            Assert.Equal(new[] { "FOther" }, type.ElementPropertys.Select(p => p.PropertyName));
+        }
+
+        [Fact]
+        public void AnUnsetDefaultValueAndTheAverageOfNoItemsReadAsEmpty()
+        {
+            DefaultValue unset = new DefaultValue();
+            Assert.Null((string)unset);
+            Assert.True(Kingdee.BOS.Util.ObjectUtils.IsNullOrEmptyOrWhiteSpace(unset));
+            Assert.Equal(0m, new Kingdee.BOS.Core.Metadata.Expression.FuncDefine.AVGFuncDefine().AVG(new object[0]));
+        }
+
+        [Fact]
+        public void ARefPropertyReplacedInPlaceIsFoundByItsNewKeyOnly()
+        {
+            BaseDataFieldRefPropertyCollection refs = new BaseDataFieldRefPropertyCollection { new BaseDataFieldRefProperty("FNumber", "Number") };
+            refs[0] = new BaseDataFieldRefProperty("FName", "Name");
+            Assert.Equal("Name", refs.GetProperty("FName").PropertyName);
+            Assert.Null(refs.GetProperty("FNumber"));
+        }
     }
 }
