@@ -101,6 +101,10 @@ namespace Kingdee.BOS.JSON.Converters
         /// <returns></returns>
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
         {
+            if (reader.TokenType == JsonToken.Null)
+            {
+                return null;
+            }
             System.Data.DataTable table;
 
             // The table takes the property name when called on one; the reader then moves to the
