@@ -43,15 +43,11 @@ namespace Kingdee.BOS.DependencyInjection
             // Re-registering replaces the previous type, so the last registration wins.
             if (_instancesDict.ContainsKey(instanceType) == false)
             {
-                _instancesDict.TryAdd(instanceType, objType);
+                _instancesDict[instanceType] = objType;
             }
             else
             {
-                Type temp = null;
-
-                _instancesDict.TryRemove(instanceType, out temp);
-
-                _instancesDict.TryAdd(instanceType, objType);
+                _instancesDict[instanceType] = objType;
             }
         }
 
