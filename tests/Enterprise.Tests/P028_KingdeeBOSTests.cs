@@ -280,5 +280,27 @@ namespace Enterprise.Tests
             object rounded = evaluator.Run(new Kingdee.BOS.Scripting.BOSExpression("round(x, -1)"), new Kingdee.BOS.Scripting.ExpressionContext().Set("x", 1234.5m));
             Assert.Equal(1230m, rounded);
         }
+
+        [Kingdee.BOS.CallStack.CallMethod("Kingdee.BOS.Util.StringUtils", "EqualsIgnoreCase")]
+        public static void CalledOnlyFromEqualsIgnoreCase(int value)
+        {
+        }
+
+        [Kingdee.BOS.CallStack.CallAssembly("No.Such.Assembly")]
+        public static void CalledOnlyFromEqualsIgnoreCase(string value)
+        {
+        }
+
+        [Fact]
+        public void CallRulesCompareTheCallerAndKeepOverloadsApart()
+        {
+            MethodBase named = typeof(Kingdee.BOS.Util.StringUtils).GetMethods().First(m => m.Name == "EqualsIgnoreCase");
+            MethodBase other = typeof(Kingdee.BOS.Util.StringUtils).GetMethods().First(m => m.Name == "ToInt");
+            MethodBase byInt = typeof(P028_KingdeeBOSTests).GetMethod("CalledOnlyFromEqualsIgnoreCase", new[] { typeof(int) });
+            MethodBase byString = typeof(P028_KingdeeBOSTests).GetMethod("CalledOnlyFromEqualsIgnoreCase", new[] { typeof(string) });
+            Assert.True(Kingdee.BOS.CallStack.CallStackValidator.ValidateMethodCall(named, byInt));
+            Assert.False(Kingdee.BOS.CallStack.CallStackValidator.ValidateMethodCall(other, byInt));
+            Assert.False(Kingdee.BOS.CallStack.CallStackValidator.ValidateMethodCall(named, byString));
+        }
     }
 }
