@@ -302,5 +302,21 @@ namespace Enterprise.Tests
             Assert.False(Kingdee.BOS.CallStack.CallStackValidator.ValidateMethodCall(other, byInt));
             Assert.False(Kingdee.BOS.CallStack.CallStackValidator.ValidateMethodCall(named, byString));
         }
+
+        [Fact]
+        public void ConditionBracketsPairEachCloseWithTheNearestOpen()
+        {
+            // ( F and ( F or T ) and T ) is false; pairing the first "(" with the first ")" gives true.
+            var rows = new[]
+            {
+                new Kingdee.BOS.Condition.CustomizeConditionRow { LeftBracket = "(", ConditionResult = false, Logic = Kingdee.BOS.Workflow.Enumeration.ConditionLogic.And },
+                new Kingdee.BOS.Condition.CustomizeConditionRow { LeftBracket = "(", ConditionResult = false, Logic = Kingdee.BOS.Workflow.Enumeration.ConditionLogic.Or },
+                new Kingdee.BOS.Condition.CustomizeConditionRow { RightBracket = ")", ConditionResult = true, Logic = Kingdee.BOS.Workflow.Enumeration.ConditionLogic.And },
+                new Kingdee.BOS.Condition.CustomizeConditionRow { RightBracket = ")", ConditionResult = true, Logic = Kingdee.BOS.Workflow.Enumeration.ConditionLogic.And },
+            };
+            var parse = Kingdee.BOS.Condition.CustomizeLogicParse.InitParse(rows);
+            parse.Parse();
+            Assert.False(parse.ResultRow.ConditionResult);
+        }
     }
 }
