@@ -318,5 +318,22 @@ namespace Enterprise.Tests
             parse.Parse();
             Assert.False(parse.ResultRow.ConditionResult);
         }
+
+        public class DataHolder
+        {
+            public System.Data.DataSet Data { get; set; }
+            public System.Data.DataTable Table { get; set; }
+            public string Name { get; set; }
+        }
+
+        [Fact]
+        public void ANullDataSetOrTableIsReadBackAsNullAndTheNextPropertyStays()
+        {
+            string json = KDJsonConverterHelper.Serialize(new DataHolder { Name = "x" });
+            DataHolder back = KDJsonConverterHelper.Deserialize<DataHolder>(json);
+            Assert.Null(back.Data);
+            Assert.Null(back.Table);
+            Assert.Equal("x", back.Name);
+        }
     }
 }
