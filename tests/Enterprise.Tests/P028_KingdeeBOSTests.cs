@@ -335,5 +335,17 @@ namespace Enterprise.Tests
             Assert.Null(back.Table);
             Assert.Equal("x", back.Name);
         }
+
+        [Fact]
+        public void PageSetupKeepsHeaderFooterHeightsAndSelectedGroupsThroughJson()
+        {
+            var groups = new[] { new Kingdee.BOS.DataEntity.KDPrint.ListGroupModel { Code = "A", Name = "a" }, new Kingdee.BOS.DataEntity.KDPrint.ListGroupModel { Code = "B", Name = "b" } };
+            var setup = new Kingdee.BOS.DataEntity.KDPrint.KDPageSetupModelBase { HeaderHeightData = 50, FooterHeightData = 20, ListGroups = groups, SelectedListGroups = new object[] { groups[1] } };
+            var loaded = new Kingdee.BOS.DataEntity.KDPrint.KDPageSetupModelBase { ListGroups = groups };
+            loaded.LoadJson(setup.ToJSONObject());
+            Assert.Equal(50, loaded.HeaderHeightData);
+            Assert.Equal(20, loaded.FooterHeightData);
+            Assert.Equal("B", loaded.GetGroups());
+        }
     }
 }
