@@ -887,6 +887,13 @@ namespace Kingdee.BOS.Core.CloudPlat
                 return result;
             }
 
+            if (apiResult == null)
+            {
+                result.Successful = false;
+                result.Message = ResManager.LoadKDString("访问金蝶云网络期间发生错误，接口返回异常，无法序列化，请联系系统管理员！", "002024000004487", SubSystemType.BASE);
+                return result;
+            }
+
             var errcode = apiResult.errcode;
             // errcode 0 is success, and any other value leaves Result null.
             if (errcode == 0)
@@ -1017,6 +1024,13 @@ namespace Kingdee.BOS.Core.CloudPlat
                 return result;
             }
 
+            if (apiResult == null)
+            {
+                result.Successful = false;
+                result.Message = ResManager.LoadKDString("访问金蝶云网络期间发生错误，接口返回异常，无法序列化，请联系系统管理员！", "002024000004487", SubSystemType.BASE);
+                return result;
+            }
+
             var errcode = apiResult.errcode;
             // Only errcode 0 counts as success.
             if (errcode == 0)
@@ -1139,6 +1153,13 @@ namespace Kingdee.BOS.Core.CloudPlat
                 Logger.Error("CloudMidServerSMSHelper.GetSMSSignature", e.Message, e);
                 result.Message = ResManager.LoadKDString("访问金蝶云网络期间发生错误，接口返回异常，无法序列化，请联系系统管理员！", "002024000004487", SubSystemType.BASE);
                 result.Successful = false;
+                return result;
+            }
+
+            if (apiResult == null)
+            {
+                result.Successful = false;
+                result.Message = ResManager.LoadKDString("访问金蝶云网络期间发生错误，接口返回异常，无法序列化，请联系系统管理员！", "002024000004487", SubSystemType.BASE);
                 return result;
             }
 
@@ -1268,6 +1289,13 @@ namespace Kingdee.BOS.Core.CloudPlat
                 return result;
             }
 
+            if (apiResult == null)
+            {
+                result.Successful = false;
+                result.Message = ResManager.LoadKDString("访问金蝶云网络期间发生错误，接口返回异常，无法序列化，请联系系统管理员！", "002024000004487", SubSystemType.BASE);
+                return result;
+            }
+
             var errcode = apiResult.errcode;
             // Only errcode 0 counts as success.
             if (errcode == 0)
@@ -1384,6 +1412,13 @@ namespace Kingdee.BOS.Core.CloudPlat
             {
                 Logger.Info("CloudMidServerSMSHelper.DeleteSMSSign.Deserialize.Error", responseBody);
                 Logger.Error("CloudMidServerSMSHelper.DeleteSMSSign", e.Message, e);
+                result.Successful = false;
+                result.Message = ResManager.LoadKDString("访问金蝶云网络期间发生错误，接口返回异常，无法序列化，请联系系统管理员！", "002024000004487", SubSystemType.BASE);
+                return result;
+            }
+
+            if (apiResult == null)
+            {
                 result.Successful = false;
                 result.Message = ResManager.LoadKDString("访问金蝶云网络期间发生错误，接口返回异常，无法序列化，请联系系统管理员！", "002024000004487", SubSystemType.BASE);
                 return result;
@@ -1670,6 +1705,13 @@ namespace Kingdee.BOS.Core.CloudPlat
                 return result;
             }
 
+            if (apiResult == null)
+            {
+                result.Successful = false;
+                result.Message = ResManager.LoadKDString("访问金蝶云网络期间发生错误，接口返回异常，无法序列化，请联系系统管理员！", "002024000004487", SubSystemType.BASE);
+                return result;
+            }
+
             var errcode = apiResult.errcode;
             // Only errcode 0 counts as success.
             if (errcode == 0)
@@ -1786,6 +1828,13 @@ namespace Kingdee.BOS.Core.CloudPlat
                 Logger.Error("CloudMidServerSMSHelper.DeleteSMSModel", e.Message, e);
                 result.Message = ResManager.LoadKDString("访问金蝶云网络期间发生错误，接口返回异常，无法序列化，请联系系统管理员！", "002024000004487", SubSystemType.BASE);
                 result.Successful = false;
+                return result;
+            }
+
+            if (apiResult == null)
+            {
+                result.Successful = false;
+                result.Message = ResManager.LoadKDString("访问金蝶云网络期间发生错误，接口返回异常，无法序列化，请联系系统管理员！", "002024000004487", SubSystemType.BASE);
                 return result;
             }
 
@@ -1909,6 +1958,13 @@ namespace Kingdee.BOS.Core.CloudPlat
                 return result;
             }
 
+            if (apiResult == null)
+            {
+                result.Successful = false;
+                result.Message = ResManager.LoadKDString("访问金蝶云网络期间发生错误，接口返回异常，无法序列化，请联系系统管理员！", "002024000004487", SubSystemType.BASE);
+                return result;
+            }
+
             var errcode = apiResult.errcode;
             // Only errcode 0 counts as success.
             if (errcode == 0)
@@ -2024,6 +2080,13 @@ namespace Kingdee.BOS.Core.CloudPlat
                 Logger.Error("CloudMidServerSMSHelper.GetSMSModelList", e.Message, e);
                 result.Message = ResManager.LoadKDString("访问金蝶云网络期间发生错误，接口返回异常，无法序列化，请联系系统管理员！", "002024000004487", SubSystemType.BASE);
                 result.Successful = false;
+                return result;
+            }
+
+            if (apiResult == null)
+            {
+                result.Successful = false;
+                result.Message = ResManager.LoadKDString("访问金蝶云网络期间发生错误，接口返回异常，无法序列化，请联系系统管理员！", "002024000004487", SubSystemType.BASE);
                 return result;
             }
 
@@ -2149,6 +2212,13 @@ namespace Kingdee.BOS.Core.CloudPlat
                 Logger.Error("CloudMidServerSMSHelper.GetSMSModelApproveList", e.Message, e);
                 result.Message = ResManager.LoadKDString("访问金蝶云网络期间发生错误，接口返回异常，无法序列化，请联系系统管理员！", "002024000004487", SubSystemType.BASE);
                 result.Successful = false;
+                return result;
+            }
+
+            if (apiResult == null)
+            {
+                result.Successful = false;
+                result.Message = ResManager.LoadKDString("访问金蝶云网络期间发生错误，接口返回异常，无法序列化，请联系系统管理员！", "002024000004487", SubSystemType.BASE);
                 return result;
             }
 
