@@ -49,7 +49,15 @@ namespace Kingdee.BOS.Core.ClientIPSecurity
             }
             for (int i = ips.Length - 1; i > -1; i--)
             {
-                string strItem = ips[i].Split(':')[0].Trim();
+                string strItem = ips[i].Trim();
+                if (strItem.StartsWith("[") && strItem.IndexOf(']') > 0)
+                {
+                    strItem = strItem.Substring(1, strItem.IndexOf(']') - 1).Trim();
+                }
+                else if (strItem.IndexOf(':') == strItem.LastIndexOf(':'))
+                {
+                    strItem = strItem.Split(':')[0].Trim();
+                }
                 if (ipMatchRuleCollection != null && !ipMatchRuleCollection.IsMatchIPAddres(strItem))
                 {
                     return strItem;
