@@ -718,7 +718,7 @@ namespace Kingdee.BOS.Core.CommonFilter
                     throw new KDBusinessException("CheckInputVale", string.Format(ResManager.LoadKDString("第 {0} 行：无效的输入值，输入日期必须大于等于{1}年", "002022030011440", SubSystemType.BOS), filterRow.RowIndex, KDTimeZone.MinSystemDateTime.Year));
                 }
 
-                sValue = value + " 00:00:00";
+                sValue = value.IndexOf(":") > 0 ? value : value + " 00:00:00";
             }
 
             return sValue;
