@@ -334,5 +334,32 @@ namespace Enterprise.Tests
             Assert.Equal("Name", refs.GetProperty("FName").PropertyName);
             Assert.Null(refs.GetProperty("FNumber"));
         }
+
+        [Fact]
+        public void FlowWithoutItsEntryBillIsReportedNotThrown()
+        {
+            Kingdee.BOS.Core.BusinessFlow.FlowElement flow = new Kingdee.BOS.Core.BusinessFlow.FlowElement { ObjectTypeId = "ENTRY_BILL" };
+            flow.Nodes.Add(new Kingdee.BOS.Core.BusinessFlow.BillNodeElement { NodeId = 1, FormId = "BILL_A" });
+            flow.Nodes.Add(new Kingdee.BOS.Core.BusinessFlow.BillNodeElement { NodeId = 2, FormId = "BILL_B" });
+            flow.Lines.Add(new Kingdee.BOS.Core.BusinessFlow.LineElement { LineId = 1, SourceNodeId = 1, TargetNodeId = 2 });
+            Kingdee.BOS.Core.BusinessFlow.ValidationResult res = new Kingdee.BOS.Core.BusinessFlow.ValidationResult();
+
+            flow.Validate(res);
+
+            Assert.Single(res.GetOperateResult());
+        }
+
+        [Fact]
+        public void BatchFilterSchemeLoadsItsRowsFromTheSchemeObject()
+        {
+            Kingdee.BOS.Core.CommonFilter.FilterObject parent = new Kingdee.BOS.Core.CommonFilter.FilterObject();
+            parent.AllFilterFieldList.Add(new Kingdee.BOS.Core.CommonFilter.FilterField { FieldName = "FQty" });
+            Kingdee.BOS.Core.CommonFilter.BatchFilterObject batch = new Kingdee.BOS.Core.CommonFilter.BatchFilterObject(parent);
+
+            batch.Setting = "{\"MakeUpType\":\"Column\",\"Source\":[{\"FieldName\":\"FQty\",\"Value\":\"5\",\"Logic\":\"AND\"}]}";
+
+            Assert.Equal("Column", batch.MakeUpType);
+            Assert.Equal(new[] { "5" }, batch.FilterRows.Select(r => r.Value));
+        }
     }
 }
