@@ -146,8 +146,8 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement {
                     state["displayFormatString"] = DisplayFormatString;
                 }
                 else if (!string.IsNullOrEmpty(state["mask"].ToString())) {
-                    state["format"] = Mask;
-                    state["displayFormatString"] = Mask;
+                    state["format"] = state["mask"].ToString();
+                    state["displayFormatString"] = state["mask"].ToString();
                 }
                 else {
                     state["format"] = GetDefaultFormatPattern();
