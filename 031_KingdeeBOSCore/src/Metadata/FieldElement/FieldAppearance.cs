@@ -406,12 +406,12 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         }
 
         /// <summary>
-        /// ListDefaultWidth is skipped on save when Top, not the list width, holds "100"; the value
-        /// checked here is the control's Top.
+        /// ListDefaultWidth is skipped on save when the list width for locale 2052 holds the
+        /// default "100".
         /// </summary>
         private bool ShouldSerializeListDefaultWidth()
         {
-            if ((string)this.Top == "100")
+            if (this.ListDefaultWidth != null && this.ListDefaultWidth[2052] == "100")
             {
                 return false;
             }
