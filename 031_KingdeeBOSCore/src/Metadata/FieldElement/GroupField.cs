@@ -160,9 +160,8 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement {
 
         public override QueryBuilderParemeter BuildQueryParemeter(IDynamicFormModel model, DynamicObject activeRow) {
             var queryParemeter = base.BuildQueryParemeter(model, activeRow);
-            // Queries read the lookup object's table. LookUpObject must be set before this is
-            // called.
-            queryParemeter.TableName = this.LookUpObject.TableName;
+            // Queries read this field's group table, given by TableName.
+            queryParemeter.TableName = this.TableName;
             return queryParemeter;
         }
 
