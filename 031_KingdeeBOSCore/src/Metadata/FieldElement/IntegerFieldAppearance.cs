@@ -130,9 +130,16 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
 		public override JSONObject GetBindValue(ControlBindValueArgs arg)
 		{
 			JSONObject bind = base.GetBindValue(arg);
-			// The value is re-read after the base bind, replacing whatever the base set, including
+			// The value is re-read after the base bind, replacing whatever the base set, except
 			// the 0 written for masked values. Null becomes the string "0".
 			object value = Field.GetFieldValue(arg.RowData);
+			object baseValue;
+			decimal baseNumber;
+			if (value != null && bind.TryGetValue(FS_VALUE, out baseValue) && baseValue != null
+				&& decimal.TryParse(baseValue.ToString(), out baseNumber) && baseNumber == 0)
+			{
+				return bind;
+			}
 			if (value != null)
 			{
 
