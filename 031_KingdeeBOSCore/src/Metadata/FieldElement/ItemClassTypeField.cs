@@ -229,7 +229,8 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
             StringBuilder sbSqlLocale = new StringBuilder();
 
             // The statements are returned in this order: drop the main view, drop the _L view,
-            // create the main view, create the _L view. Each drop is guarded by an existence
+            // create the main view, create the _L view. The _L create is left out when no lookup
+            // object has a multilingual name field. Each drop is guarded by an existence
             // check, so it can run whether or not the view already exists. Names and FormIds are
             // pasted in as raw text.
             sbSql.AppendLine().AppendFormat("IF EXISTS (SELECT 1 FROM KSQL_USERTABLES WHERE KSQL_TABNAME = '{0}') ", this.ViewName);
@@ -248,6 +249,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
             // This is empty for the first SELECT and "UNION " afterwards, so the separator only
             // goes between SELECTs. Plain UNION removes duplicate rows across the categories.
             string unionAllStr = string.Empty;
+            string unionLocaleStr = string.Empty;
             #region 构建视图
             // 通过UNION把各基础资料的主键ID/名称字段关联到同一个视图
             foreach (var lookMP in LookUpObjectList)
@@ -278,7 +280,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
                 // 使用组织
                 sbSql.Append(BuildFieldSQLForView(refInfo, refInfo != null ? refInfo.GetForm().UseOrgFieldKey : null, "FUseOrgId", "0")).Append(",");
                 // 文档状态
-                sbSql.Append(BuildFieldSQLForView(refInfo, refInfo != null ? refInfo.GetForm().DocumentStatusFieldKey : "FDocumentStatus", "'C'")).Append(",");
+                sbSql.Append(BuildFieldSQLForView(refInfo, refInfo != null ? refInfo.GetForm().DocumentStatusFieldKey : null, "FDocumentStatus", "'C'")).Append(",");
                 // 禁用状态
                 sbSql.Append(BuildFieldSQLForView(refInfo, "FForbidStatus", "'A'")).Append(",");
                 // 创建、修改人
@@ -300,9 +302,10 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
                 // 语言SQL
                 if (lookMP.NameFieldIsLocale == 1) // 名称字段是多语言字段时
                 {
-                    sbSqlLocale.AppendLine(unionAllStr).AppendFormat("SELECT FPKID, {0} AS FITEMID, FLOCALEID, {1} AS FNAME, ' ' AS FDESCRIPTION ",
+                    sbSqlLocale.AppendLine(unionLocaleStr).AppendFormat("SELECT FPKID, {0} AS FITEMID, FLOCALEID, {1} AS FNAME, ' ' AS FDESCRIPTION ",
                        lookMP.PkFieldName, lookMP.NameFieldName);
                     sbSqlLocale.AppendLine().AppendFormat("FROM {0}_L ", lookMP.TableName);
+                    unionLocaleStr = "UNION ";
                 }
 
                 unionAllStr = "UNION ";
@@ -312,7 +315,10 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
             sbSqlLocale.Append("); ");
 
             lstSQLs.Add(sbSql.ToString());
-            lstSQLs.Add(sbSqlLocale.ToString());
+            if (!string.IsNullOrEmpty(unionLocaleStr))
+            {
+                lstSQLs.Add(sbSqlLocale.ToString());
+            }
             #endregion
 
             return lstSQLs;
