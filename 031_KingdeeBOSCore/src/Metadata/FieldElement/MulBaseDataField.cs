@@ -125,9 +125,9 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
 
         public override bool ValueEqual(object newValue, DynamicObject activeRow, out object oldValue)
         {
-            // Without a bound DynamicProperty the old value is treated as null, so any non-empty
+            // Without a bound collection property the old value is treated as null, so any non-empty
             // new value compares as changed.
-            oldValue = (this.DynamicProperty != null) ? this.DynamicProperty.GetValue(activeRow) : null;
+            oldValue = (this.RefEntityDynamicProperty != null) ? this.RefEntityDynamicProperty.GetValue(activeRow) : null;
             if (Equals(oldValue, newValue))
             {
                 return true;
