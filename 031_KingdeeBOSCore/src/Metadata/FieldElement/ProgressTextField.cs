@@ -20,10 +20,10 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         public ProgressTextField(string key)
             : base(key)
         {
-            // The element type is set here; the FieldType value set below differs from the one its
+            // The element type is set here; the FieldType value set below matches the one its
             // DefaultValue attribute declares.
             this.ElementType = 1062;
-            this.FieldType = 56;
+            this.FieldType = 106;
         }
 
         /// <summary>
