@@ -547,12 +547,14 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
             var proValue = this.Field.GetFieldValue(arg.RowData) as DynamicObject;
             if (proValue != null)
             {
-                // The editor shows the referenced object's property named by SrcFindFieldName;
+                // The editor shows the referenced object's property named by SrcDisplayFieldName,
+                // or by SrcFindFieldName when no display name is set;
                 // with no name set, or no object, it shows an empty string.
-                if (string.IsNullOrEmpty(this.Field.SrcFindFieldName))
+                string displayFieldName = string.IsNullOrEmpty(this.Field.SrcDisplayFieldName) ? this.Field.SrcFindFieldName : this.Field.SrcDisplayFieldName;
+                if (string.IsNullOrEmpty(displayFieldName))
                     value[FS_VALUE] = "";
                 else
-                    value[FS_VALUE] = proValue[this.Field.SrcFindFieldName];
+                    value[FS_VALUE] = proValue[displayFieldName];
             }
             else
                 value[FS_VALUE] = "";
