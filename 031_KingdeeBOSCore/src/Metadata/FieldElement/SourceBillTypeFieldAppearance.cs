@@ -182,9 +182,8 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
 		public override Func<IDataRow, object, string> GetFormatListCellValueHandle(ListHeader lh, ListRow listRow, IDynamicFormView view)
 		{
 			var element = this.Field as SourceBillTypeField;
-			// Throws when ListBillItem is null; an empty list gives a handler that always returns
-			// an empty string.
-			if (element.ListBillItem.Count == 0)
+			// A null or empty list gives a handler that always returns an empty string.
+			if (element.ListBillItem == null || element.ListBillItem.Count == 0)
 				return (IDataRow dr, object value) => string.Empty;
 
 			return (IDataRow dr, object value) =>
