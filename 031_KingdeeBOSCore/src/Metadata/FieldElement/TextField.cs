@@ -200,7 +200,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
             }
             // A value that cannot be parsed leaves num at 0, which then falls back to 50 below.
             int.TryParse(maxValue, out num);
-            if (num == 0 && num > this.Editlen)
+            if (num > this.Editlen)
             {
                 num = this.Editlen;
             }
