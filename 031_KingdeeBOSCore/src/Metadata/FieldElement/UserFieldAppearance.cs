@@ -75,7 +75,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
         {
             // Built from CreateEditorControl, not a base filter editor, so the filter control
             // inherits this textfield xtype with istext added.
-            var jo = base.CreateEditorControl();
+            var jo = this.CreateEditorControl();
             jo.Put("istext", true);
             return jo;
         }
