@@ -15,8 +15,7 @@ namespace Kingdee.BOS.Core.Metadata.FormElement
     public class BillCodeRule : DynamicObjectView
     {
         /// <summary>
-        /// Filled on the first read of RuleEntryList. The entry methods below dereference it
-        /// directly and throw NullReferenceException if that property has not been read yet.
+        /// Filled on the first read of RuleEntryList or on the first entry lookup below.
         /// </summary>
         private DynamicObjectViewCollection<BillCodeRuleEntry> _entryList;
         /// <summary>单据规则类隐式转换器
@@ -492,7 +491,7 @@ namespace Kingdee.BOS.Core.Metadata.FormElement
         }
         /// <summary>
         /// Changes to the creator, modifier, auditor and audit date alone do not make the rule
-        /// dirty. Entries are checked only after RuleEntryList has been read.
+        /// dirty. Entries are checked only after the entry list has been loaded.
         /// </summary>
         public bool IsDirty
         {
@@ -556,15 +555,23 @@ namespace Kingdee.BOS.Core.Metadata.FormElement
             }
             return reValue;
         }
+        private DynamicObjectViewCollection<BillCodeRuleEntry> EnsureEntryList()
+        {
+            if (_entryList == null)
+            {
+                _entryList = new DynamicObjectViewCollection<BillCodeRuleEntry>(this.DataEntity["BillCodeRuleEntry"] as DynamicObjectCollection);
+            }
+            return _entryList;
+        }
         public BillCodeRuleEntry GetRuleEntry(string entryID)
         {
             // Throws NullReferenceException if any entry's EntryId is null; an unset Id reads as
             // "".
-            return this._entryList.Where(p => p.EntryId.Equals(entryID)).FirstOrDefault();
+            return this.EnsureEntryList().Where(p => p.EntryId.Equals(entryID)).FirstOrDefault();
         }
         public BillCodeRuleEntry GetRuleEntry(int entrySeq)
         {
-            return this._entryList.Where(p => p.Seq == entrySeq).FirstOrDefault();
+            return this.EnsureEntryList().Where(p => p.Seq == entrySeq).FirstOrDefault();
         }
         public BillCodeRuleEntry GetFlowEntry()
         {
