@@ -181,9 +181,9 @@ namespace Kingdee.BOS.Core.Metadata.FormElement
             // 是否有权限显示单据体标题（形态1中卡片布局要展示标题）
             bool bHasPermission = KDConfiguration.Current.IsShowInnerTitle == true
                                   && ShowTitle == 1 && !string.IsNullOrEmpty(titleValue);
-            // Any non-blank FormInputMode counts as form input, so the "0" and "1" values named in
-            // the comment both yield true; only null or whitespace yields false.
-            bool isFormInputMode = !string.IsNullOrWhiteSpace(FormInputMode) ? true : false; //界面输入设置，0-》页面输入，1-》单据输入
+            // Any non-blank FormInputMode other than "0" counts as form input; null, whitespace or
+            // "0" (page input) yields false.
+            bool isFormInputMode = !string.IsNullOrWhiteSpace(FormInputMode) && FormInputMode.Trim() != "0" ? true : false; //界面输入设置，0-》页面输入，1-》单据输入
 
             // Visibility needs the global IsShowInnerTitle switch, ShowTitle equal to 1 and a
             // caption all at once.
