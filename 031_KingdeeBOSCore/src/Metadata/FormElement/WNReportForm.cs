@@ -86,8 +86,11 @@ namespace Kingdee.BOS.Core.Metadata.FormElement
         {
             get
             {
-                // Convert.ToBase64String throws ArgumentNullException when DevLayout is null, so a
-                // layout must be set before this value is read.
+                // An unset DevLayout reads as an empty string.
+                if (this.DevLayout == null)
+                {
+                    return string.Empty;
+                }
                 return Convert.ToBase64String(this.DevLayout);
             }
             set
