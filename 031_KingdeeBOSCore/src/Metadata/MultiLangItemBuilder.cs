@@ -244,7 +244,7 @@ namespace Kingdee.BOS.Core.Metadata
 
                 foreach (object item in currentList)
                 {
-                    BuilderResouces(item, parentId);
+                    BuilderResouces(item, parentId + "." + GetPk(item).ToString());
                 }
             }
             else
@@ -326,7 +326,7 @@ namespace Kingdee.BOS.Core.Metadata
                 IDataEntityType baseEntityType = this.Binder.GetDataEntityType(baseEntity);
                 // Interfaces cannot overload ==, so this is reference equality on the type objects
                 // returned by the binder.
-                if (currentEntityType == baseEntityType)
+                if (currentEntityType != null && currentEntityType == baseEntityType)
                 {
                     return true;
                 }
