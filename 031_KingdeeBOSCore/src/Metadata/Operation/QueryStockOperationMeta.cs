@@ -49,6 +49,7 @@ namespace Kingdee.BOS.Core.Metadata.Operation
             // This must stay identical to the DefaultValue on SortString. If the two differ, a
             // freshly built object would not equal the declared default.
             SortString = "FStockOrgId.FNumber ASC,FMaterialId.FNumber ASC,FLot.FNumber ASC,FStockId.FName ASC";
+            ReturnQtyField = "FBaseQty";
             PlugInFullName = "";
         }
         /// <summary>
