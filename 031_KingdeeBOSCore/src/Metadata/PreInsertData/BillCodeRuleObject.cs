@@ -142,16 +142,15 @@ namespace Kingdee.BOS.Core.Metadata.PreInsertData
 
             this.AuditorID = Convert.ToInt32(dynamicObject["AuditorId_Id"]);
 
-            // Convert.ToDateTime turns a null AuditDate into DateTime.MinValue, so an unaudited
-            // rule comes back with a non-null date rather than null.
-            this.AuditDate = Convert.ToDateTime(dynamicObject["AuditDate"]);
+            // A null AuditDate stays null, so an unaudited rule comes back without a date.
+            this.AuditDate = dynamicObject["AuditDate"] == null ? (DateTime?)null : Convert.ToDateTime(dynamicObject["AuditDate"]);
 
             this.ForbidStatus = dynamicObject["ForbidStatus"].ToString();
 
             this.ForbidderID = Convert.ToInt32(dynamicObject["ForbidderId_Id"]);
 
-            // Same as AuditDate: a null ForbidDate becomes DateTime.MinValue, not null.
-            this.ForbidDate = Convert.ToDateTime(dynamicObject["ForbidDate"]);
+            // Same as AuditDate: a null ForbidDate stays null.
+            this.ForbidDate = dynamicObject["ForbidDate"] == null ? (DateTime?)null : Convert.ToDateTime(dynamicObject["ForbidDate"]);
 
         }
 
