@@ -92,9 +92,9 @@ namespace Kingdee.BOS.Core.Metadata.PreInsertData
 
             this.SupplierName = dynamicObject["SupplierName"].ToString();
 
-            // Password ToString throws on null, yet BuildDynamicObject writes null for blank
-            // values, so a record this class built with a blank password cannot be read back.
-            this.Password = dynamicObject["Password"].ToString();
+            // BuildDynamicObject writes null for blank passwords, so a null value is read back
+            // as an empty string.
+            this.Password = Convert.ToString(dynamicObject["Password"]);
 
             this.ModifierId = Convert.ToInt64(dynamicObject["ModifierId"]);
 
