@@ -172,7 +172,7 @@ namespace Kingdee.BOS.Core.Metadata.PreInsertData
         {
             foreach (EnumType_L typ in this.items)
             {
-                if (((StringUtils.EqualsIgnoreCase(typ.Id, item.Id) && StringUtils.EqualsIgnoreCase(typ.PkId, item.Id)) && typ.LocaleId == item.LocaleId))
+                if (((StringUtils.EqualsIgnoreCase(typ.Id, item.Id) && StringUtils.EqualsIgnoreCase(typ.PkId, item.PkId)) && typ.LocaleId == item.LocaleId))
                 {
                     return true;
                 }
