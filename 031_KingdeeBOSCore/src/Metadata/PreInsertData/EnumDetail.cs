@@ -95,9 +95,9 @@ namespace Kingdee.BOS.Core.Metadata.PreInsertData
         public override void SetValue(DynamicObject dynamicObject)
         {
             this.Id = dynamicObject["EnumId"].ToString();
-            // ToString throws if the caption has no text for this locale; the collection below is
+            // Name is empty if the caption has no text for this locale; the collection below is
             // also used without a null check.
-            this.Name = ((LocaleValue)dynamicObject["Caption"])[this.LocaleId].ToString();
+            this.Name = ((LocaleValue)dynamicObject["Caption"])[this.LocaleId]?.ToString() ?? string.Empty;
             LocalDynamicObjectCollection localDynamicObjectCollection = dynamicObject["MultiLanguageText"] as LocalDynamicObjectCollection;
             DynamicObject currentRow = localDynamicObjectCollection.GetOrCreateItemByLocaleId(this.LocaleId);
             // PkId stays unchanged when the locale row is new and has no key yet.
