@@ -105,8 +105,8 @@ namespace Kingdee.BOS.Core.Metadata.PreInsertData.NetWorkCtrl
         {
             DynamicObject dynamicObject = new DynamicObject(dynamicObjectType);
             dynamicObject["Id"] = this.Id;
-            dynamicObject["NetCtrlID"] = this.MutexObjID;
-            dynamicObject["MutexObjID"] = this.NetCtrlID;
+            dynamicObject["NetCtrlID"] = this.NetCtrlID;
+            dynamicObject["MutexObjID"] = this.MutexObjID;
             return dynamicObject;
         }
     }
