@@ -175,6 +175,15 @@ namespace Kingdee.BOS.Core.Metadata
             {
                 this.Add(row);
             }
+
+            if (checkResult.ErrorRows != null)
+            {
+                foreach (var row in checkResult.ErrorRows.Where(p => !checkResult.Rows.Any(r => ReferenceEquals(r, p))).ToList())
+                {
+                    this.ErrorRowCount = this.ErrorRowCount + 1;
+                    this.ErrorRows.Add(row);
+                }
+            }
         }
 
         /// <summary>
