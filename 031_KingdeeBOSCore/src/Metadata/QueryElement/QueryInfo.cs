@@ -285,7 +285,7 @@ namespace Kingdee.BOS.Core.Metadata.QueryElement
             string pkFullFieldName = tableNameAs + "." + pkFieldName;
             string entryPkFullFieldName = null;
             //将查询的内码字段大小写边做了统一处理，避免产生重复
-            entryPkFieldName = entity.EntryPkFieldName == null ? pkFullFieldName : entity.EntryPkFieldName.ToUpperInvariant();
+            entryPkFieldName = entity.EntryPkFieldName == null ? pkFieldName : entity.EntryPkFieldName.ToUpperInvariant();
             if (entity is HeadEntity)
             {
                 entryPkFullFieldName = tableNameAs + "." + entryPkFieldName;
@@ -572,7 +572,7 @@ namespace Kingdee.BOS.Core.Metadata.QueryElement
 
             string pkFullFieldName = tableNameAs + "." + pkFieldName;
             string entryPkFullFieldName = null;
-            entryPkFieldName = multiApprovalEntity.EntryPkFieldName == null ? pkFullFieldName : multiApprovalEntity.EntryPkFieldName.ToUpperInvariant();
+            entryPkFieldName = multiApprovalEntity.EntryPkFieldName == null ? pkFieldName : multiApprovalEntity.EntryPkFieldName.ToUpperInvariant();
 
             // This overwrites the value left by the last entry entity in AddEntity.
             this.MustSelectedField.EntryPkFieldName = entryPkFieldName;
