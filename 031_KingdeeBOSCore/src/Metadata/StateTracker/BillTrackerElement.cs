@@ -199,9 +199,9 @@ namespace Kingdee.BOS.Core.Metadata.StateTracker
                 var track = tracks.First();
                 string keyName = string.Format("{0}TrackerId", track.Key);
                 // The TrackerId field stands in for all three columns: if it already exists, none
-                // are added again. This check uses the key without the entity prefix, while
-                // CreateField stores the prefixed key. SetFireUpdateEvent runs either way.
-                if (info.GetField(keyName) == null)
+                // are added again. This check uses the key with the entity prefix, as
+                // CreateField stores it. SetFireUpdateEvent runs either way.
+                if (info.GetField(linkEntity.Key + "_" + keyName) == null)
                 {
                     // 2052 is the Simplified Chinese locale ID for the caption.
                     LocaleValue name = new LocaleValue(ResManager.LoadKDString("迁移图", "002022030011854", SubSystemType.BOS), 2052);
