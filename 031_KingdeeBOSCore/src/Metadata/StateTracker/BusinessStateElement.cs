@@ -135,10 +135,10 @@ namespace Kingdee.BOS.Core.Metadata.StateTracker
             var previousStates = GetPreviousStates();
             foreach (var s in previousStates)
             {
-                if (findContinueCallback(s))
+                if (findContinueCallback(s) && !dict.ContainsKey(s.Key))
                 {
-                    // The indexer overwrites an existing entry, so a state reached by two paths is
-                    // stored once and does not throw.
+                    // A state already collected is skipped, so a state reached by two paths is
+                    // stored and walked once.
                     dict[s.Key] = s;
                     s.AddPreviousStatesToList(dict, findContinueCallback);
                 }
@@ -161,7 +161,7 @@ namespace Kingdee.BOS.Core.Metadata.StateTracker
             var nextStates = GetNextStates();
             foreach (var s in nextStates)
             {
-                if (findContinueCallback(s))
+                if (findContinueCallback(s) && !dict.ContainsKey(s.Key))
                 {
                     dict[s.Key] = s;
                     s.AddNextStatesToList(dict, findContinueCallback);
