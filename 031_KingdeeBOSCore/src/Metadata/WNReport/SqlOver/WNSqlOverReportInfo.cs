@@ -74,11 +74,11 @@ namespace Kingdee.BOS.Core.Metadata.WNReport.SqlOver
         {
             get
             {
-                return System.Convert.ToBase64String(DevLayout);
+                return DevLayout == null ? null : System.Convert.ToBase64String(DevLayout);
             }
             set
             {
-                DevLayout = System.Convert.FromBase64String(value);
+                DevLayout = value == null ? null : System.Convert.FromBase64String(value);
             }
         }
 
@@ -129,7 +129,7 @@ namespace Kingdee.BOS.Core.Metadata.WNReport.SqlOver
         /// </summary>
         public WNDatasourceRelation(string parentDatasourceKey, string parentColumnKey, string childDatasourceKey, string childColumnKey)
         {
-            RelationName = Guid.Empty.ToString();
+            RelationName = Guid.NewGuid().ToString();
             ParentDatasourceKey = parentDatasourceKey;
             ParentColumnKey = parentColumnKey;
             ChildDatasourceKey = childDatasourceKey;
