@@ -43,7 +43,7 @@ namespace Kingdee.BOS.Core.Objects.BillUserParameter
                 }
                 // ToList returns a new list. Adding to or removing from it does not change the
                 // stored rows; assign the property to replace them.
-                return _summaryFieldEntry.ToList();
+                return _summaryFieldEntry == null ? new List<SummaryFieldEntry>() : _summaryFieldEntry.ToList();
 			}
 			set
 			{
@@ -102,7 +102,7 @@ namespace Kingdee.BOS.Core.Objects.BillUserParameter
                     // entity's state as of the most recent read.
                     _billSummaryFieldEntry = new DynamicObjectViewCollection<BillSummaryFieldEntry>((DynamicObjectCollection)this.DataEntity["BillSummaryFieldEntity"]);
                 }
-                return _billSummaryFieldEntry.ToList();
+                return _billSummaryFieldEntry == null ? new List<BillSummaryFieldEntry>() : _billSummaryFieldEntry.ToList();
 			}
 			set
 			{
