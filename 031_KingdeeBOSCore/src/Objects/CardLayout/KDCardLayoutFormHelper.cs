@@ -90,8 +90,11 @@ namespace Kingdee.BOS.Core.Objects.CardLayout
             int num1 = int.MaxValue;
             // With no columns at all the card goes to column 1, which is created just below.
             int colidx = 1;
-            // This line throws if CardFormList was set to null, because the null check in AddCard
-            // comes only after this loop.
+            // A CardFormList that was set to null is created here, as AddCard would do.
+            if (this._cardlayoutConfig.CardFormList == null)
+            {
+                this._cardlayoutConfig.CardFormList = new Dictionary<int, List<KDCardLayoutSignleConfig>>();
+            }
             foreach (var list in _cardlayoutConfig.CardFormList.Keys)
             {
                 var cols = _cardlayoutConfig.CardFormList[list].Count(x => x.Visible);
