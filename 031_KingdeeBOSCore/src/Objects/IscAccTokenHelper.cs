@@ -26,7 +26,15 @@ namespace Kingdee.BOS.Core.Objects
             AccessTokenReqParam param = new AccessTokenReqParam(connParam.User, connParam.AppId, connParam.AppSecuret, connParam.TenantId, connParam.AccountId, connParam.AccountName, connParam.Language);
             JavaScriptSerializer jsSer = new JavaScriptSerializer();
             string requestData = jsSer.Serialize(param);
-            return this.GetAccessToken(ctx, connParam.BaseUrl, requestData);
+            HttpGetAccTokenResult opRet = this.GetAccessToken(ctx, connParam.BaseUrl, requestData);
+            if (!string.IsNullOrEmpty(connParam.AppSecuret))
+            {
+                string secretJson = jsSer.Serialize(connParam.AppSecuret);
+                string maskedJson = jsSer.Serialize("***");
+                if (opRet.RequestData != null) opRet.RequestData = opRet.RequestData.Replace(secretJson, maskedJson);
+                if (opRet.ErrorMsg != null) opRet.ErrorMsg = opRet.ErrorMsg.Replace(secretJson, maskedJson);
+            }
+            return opRet;
         }
 
         /// <summary>
