@@ -106,7 +106,7 @@ namespace Kingdee.BOS.Core.Objects.MainConsole
                             + $"&prodtype={(string.IsNullOrWhiteSpace(view.Context.TenantId) ? "0" : "1")}"
                             + $"&ver={ver}";
 
-            string url = "http://data.example/datahub-ci-core/appraisal/content";
+            string url = "https://data.example/datahub-ci-core/appraisal/content";
             if (KDConfiguration.Current.IsCloudExperienceEvn)
             {
                 suffix = $"customerId=YOUR_CUSTOMER_ID"
