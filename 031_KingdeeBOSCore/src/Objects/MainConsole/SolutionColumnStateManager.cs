@@ -150,10 +150,12 @@ namespace Kingdee.BOS.Core.Objects.MainConsole
                 )
             {
                 var targetColCard = cols.FirstOrDefault(x => !x.IsDeleteCard && x.ColumnOrder == targetColOrder);
-                // A change in the total count or in the merged count means the selection differs
-                // from the last call.
+                // A change in the total count, in the merged count or in the columns themselves
+                // means the selection differs from the last call.
                 if (appendColIndexs.Count+noAppendColIndexs.Count != colIndexs.Count ||
-                    appendColIndexs.Count != _tempAppendColIndexs.Count)
+                    appendColIndexs.Count != _tempAppendColIndexs.Count ||
+                    !new HashSet<int>(appendColIndexs).SetEquals(_tempAppendColIndexs) ||
+                    !new HashSet<int>(noAppendColIndexs).SetEquals(_tempNoAppendColIndexs))
                 {
                     appendColIndexs.Sort();
                     // Columns in the last selection but absent now are restored from History.
