@@ -135,16 +135,18 @@ namespace Kingdee.BOS.Core.Objects.Permission
             {
                 return code;
             }
-            if(ObjectTypeIdMapContianer.TryGetValue(strObjectTypeId,out code))
+            lock (ObjectTypeIdMapContianer)
             {
+                if(ObjectTypeIdMapContianer.TryGetValue(strObjectTypeId,out code))
+                {
+                    return code;
+                }
+                // New codes are numbered from one by current size. For example, with 3 entries the
+                // next id gets 4. Adding is done under a lock, so each new id gets its own code.
+                code = ObjectTypeIdMapContianer.Count + 1;
+                ObjectTypeIdMapContianer.TryAdd(strObjectTypeId, code);
                 return code;
             }
-            // New codes are numbered from one by current size. For example, with 3 entries the
-            // next id gets 4. Two threads adding at once can compute the same code, and TryAdd
-            // then keeps only one of the ids.
-            code = ObjectTypeIdMapContianer.Count + 1;
-            ObjectTypeIdMapContianer.TryAdd(strObjectTypeId, code);
-            return code;
         }
     }
 }
