@@ -420,7 +420,7 @@ namespace Kingdee.BOS.Core.Objects.SqlBuilder
                         if (idList.Count > 0)
                         {
                             if (idList.Count == 1)
-                                strGroupSql.AppendLine(sf.FullFieldName + " = '" + EscapeSqlLiteral(selectedGrpIds.ToString()) + "'");
+                                strGroupSql.AppendLine(sf.FullFieldName + " = '" + EscapeSqlLiteral(idList[0]) + "'");
                             else
                             {
                                 string newIDsql = " (";
@@ -445,7 +445,7 @@ namespace Kingdee.BOS.Core.Objects.SqlBuilder
                 else if (idList.Count > 0)
                 {
                     if (idList.Count == 1)
-                        strGroupSql.AppendLine(sf.FullFieldName + " = '" + EscapeSqlLiteral(selectedGrpIds.ToString()) + "'");
+                        strGroupSql.AppendLine(sf.FullFieldName + " = '" + EscapeSqlLiteral(idList[0]) + "'");
                     else
                     {
                         string newIDsql = " (";
@@ -530,8 +530,8 @@ namespace Kingdee.BOS.Core.Objects.SqlBuilder
                         // group filter, join groupTable.
                         if (groupIdList.Count == 1)
                         {
-                            bool isInt = StringUtils.IsInt(groupFilterString);
-                            groupFilterSql = isInt ? string.Format("TGRP01.{0}={1}", groupTblPKFieldName, groupFilterString) : string.Format("TGRP01.{0}='{1}'", groupTblPKFieldName, EscapeSqlLiteral(groupFilterString));
+                            bool isInt = StringUtils.IsInt(groupIdList[0]);
+                            groupFilterSql = isInt ? string.Format("TGRP01.{0}={1}", groupTblPKFieldName, groupIdList[0]) : string.Format("TGRP01.{0}='{1}'", groupTblPKFieldName, EscapeSqlLiteral(groupIdList[0]));
                         }
                         else
                         {
