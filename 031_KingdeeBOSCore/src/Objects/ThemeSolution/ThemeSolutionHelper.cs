@@ -80,21 +80,21 @@ namespace Kingdee.BOS.Core.Objects.ThemeSolution
             o.TargetKey = "MainTabFontNormal";
             o.TargetName = ResManager.LoadKDString("主页签字体正常颜色", "00231886000009022", SubSystemType.FORM, Array.Empty<object>());
             o.DefColor = "#333333";
-            o.CategroyId = pageinfo1.Id;
+            o.CategroyId = pageinfo2.Id;
             item.Add(o);
 
              o = new KDThemeItemInfo();
             o.TargetKey = "MainTabFontSelect";
             o.TargetName = ResManager.LoadKDString("主页签字体选中颜色", "00231886000010896", SubSystemType.FORM, Array.Empty<object>());
             o.DefColor = "#276FF5";
-            o.CategroyId = pageinfo1.Id;
+            o.CategroyId = pageinfo2.Id;
             item.Add(o);
 
              o = new KDThemeItemInfo();
             o.TargetKey = "MainTabHeaderBack";
             o.TargetName = ResManager.LoadKDString("主页签头部背景色", "00231886000009024", SubSystemType.FORM, Array.Empty<object>());
             o.DefColor = "#F5F7FB";
-            o.CategroyId = pageinfo1.Id;
+            o.CategroyId = pageinfo2.Id;
             item.Add(o);
 
 
@@ -102,7 +102,7 @@ namespace Kingdee.BOS.Core.Objects.ThemeSolution
             o.TargetKey = "MainTabPageBack";
             o.TargetName = ResManager.LoadKDString("主页签背景色", "00231886000009025", SubSystemType.FORM, Array.Empty<object>());
             o.DefColor = "#FAFCFF";
-            o.CategroyId = pageinfo1.Id;
+            o.CategroyId = pageinfo2.Id;
             item.Add(o);
 
             retlist.Add(pageinfo2);
@@ -246,21 +246,21 @@ namespace Kingdee.BOS.Core.Objects.ThemeSolution
             o.TargetKey = "TabControlHeaderBack";
             o.TargetName = ResManager.LoadKDString("单据页签头部背景色", "00231886000009044", SubSystemType.FORM, Array.Empty<object>());
             o.DefColor = "#FCFCFC";
-            o.CategroyId = pageinfo5.Id;
+            o.CategroyId = pageinfo6.Id;
             item.Add(o);
 
             o = new KDThemeItemInfo();
             o.TargetKey = "TabControlBack";
             o.TargetName = ResManager.LoadKDString("单据页签背景色", "00231886000009045", SubSystemType.FORM, Array.Empty<object>());
             o.DefColor = "#FCFCFC";
-            o.CategroyId = pageinfo5.Id;
+            o.CategroyId = pageinfo6.Id;
             item.Add(o);
 
             o = new KDThemeItemInfo();
             o.TargetKey = "TabItemNormalFore";
             o.TargetName = ResManager.LoadKDString("单据页签项字体正常颜色", "00231886000009046", SubSystemType.FORM, Array.Empty<object>());
             o.DefColor = "#000000";
-            o.CategroyId = pageinfo5.Id;
+            o.CategroyId = pageinfo6.Id;
 
             item.Add(o);
 
@@ -268,7 +268,7 @@ namespace Kingdee.BOS.Core.Objects.ThemeSolution
             o.TargetKey = "TabItemHoverFore";
             o.TargetName = ResManager.LoadKDString("单据页签项字体划过颜色", "00231886000009047", SubSystemType.FORM, Array.Empty<object>());
             o.DefColor = "#5797FF";
-            o.CategroyId = pageinfo5.Id;
+            o.CategroyId = pageinfo6.Id;
             item.Add(o);
 
 
@@ -276,7 +276,7 @@ namespace Kingdee.BOS.Core.Objects.ThemeSolution
             o.TargetKey = "TabItemSelectFore";
             o.TargetName = ResManager.LoadKDString("单据页签项字体选中颜色", "00231886000010921", SubSystemType.FORM, Array.Empty<object>());
             o.DefColor = "#FCFCFC";
-            o.CategroyId = pageinfo5.Id;
+            o.CategroyId = pageinfo6.Id;
             item.Add(o);
 
             o = new KDThemeItemInfo();
@@ -284,21 +284,21 @@ namespace Kingdee.BOS.Core.Objects.ThemeSolution
             o.TargetName = ResManager.LoadKDString("单据页签项正常背景色", "00231886000009049", SubSystemType.FORM, Array.Empty<object>());
             // Alpha 00 makes this color fully transparent.
             o.DefColor = "#00FFFFFF";
-            o.CategroyId = pageinfo5.Id;
+            o.CategroyId = pageinfo6.Id;
             item.Add(o);
 
             o = new KDThemeItemInfo();
             o.TargetKey = "TabItemHoverBack";
             o.TargetName = ResManager.LoadKDString("单据页签项划过背景色", "00231886000010923", SubSystemType.FORM, Array.Empty<object>());
             o.DefColor = "#E0E8FF";
-            o.CategroyId = pageinfo5.Id;
+            o.CategroyId = pageinfo6.Id;
             item.Add(o);
 
             o = new KDThemeItemInfo();
             o.TargetKey = "TabItemSelectBack";
             o.TargetName = ResManager.LoadKDString("单据页签项选中背景色", "00231886000009051", SubSystemType.FORM, Array.Empty<object>());
             o.DefColor = "#5582F3";
-            o.CategroyId = pageinfo5.Id;
+            o.CategroyId = pageinfo6.Id;
             item.Add(o);
 
             retlist.Add(pageinfo6);
