@@ -74,7 +74,7 @@ namespace Kingdee.BOS.Core.Permission.Concurrent
                     continue;
                 }
                 List<PermissionAction> permissionActions = orgPermissionAction.GetPermissionActions(permissionType, permissionItemId, isAllow);
-                if (ListUtils.IsEmpty(permissionActions))
+                if (!ListUtils.IsEmpty(permissionActions))
                 {
                     OrgPermissionActionCollection actions = new OrgPermissionActionCollection(orgId);
                     actions.AddRange(permissionActions);
@@ -95,8 +95,15 @@ namespace Kingdee.BOS.Core.Permission.Concurrent
             ConcurrentOrgPermissionAction orgPermissionAction = _orgPermissionActions.GetValue(orgId);
             if (orgPermissionAction == null)
             {
-                orgPermissionAction = new ConcurrentOrgPermissionAction(orgId);
-                _orgPermissionActions.Set(orgId, orgPermissionAction);
+                lock (this)
+                {
+                    orgPermissionAction = _orgPermissionActions.GetValue(orgId);
+                    if (orgPermissionAction == null)
+                    {
+                        orgPermissionAction = new ConcurrentOrgPermissionAction(orgId);
+                        _orgPermissionActions.Set(orgId, orgPermissionAction);
+                    }
+                }
             }
             orgPermissionAction.Add(permissionAction);
         }
@@ -111,8 +118,15 @@ namespace Kingdee.BOS.Core.Permission.Concurrent
             ConcurrentOrgPermissionAction orgPermissionAction = _orgPermissionActions.GetValue(orgId);
             if (orgPermissionAction == null)
             {
-                orgPermissionAction = new ConcurrentOrgPermissionAction(orgId);
-                _orgPermissionActions.Set(orgId, orgPermissionAction);
+                lock (this)
+                {
+                    orgPermissionAction = _orgPermissionActions.GetValue(orgId);
+                    if (orgPermissionAction == null)
+                    {
+                        orgPermissionAction = new ConcurrentOrgPermissionAction(orgId);
+                        _orgPermissionActions.Set(orgId, orgPermissionAction);
+                    }
+                }
             }
             // A null sequence still registers the organization, with no actions.
             if (permissionActions == null)
