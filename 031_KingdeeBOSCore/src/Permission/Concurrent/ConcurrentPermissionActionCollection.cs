@@ -213,16 +213,19 @@ namespace Kingdee.BOS.Core.Permission.Concurrent
                 return;
             }
             // Items are grouped by InvName. The first action for a name creates its list.
-            List<PermissionAction> actions = null;
-            //如果操作项没有值，新建一个LIST添加到集合中，如果操作项不为空，把操作权限添加到LIST中
-            if (!_perssionActionItems.TryGetValue(permissionAction.InvName, out actions))
+            lock (this)
             {
-                actions = new List<PermissionAction>();
-                _perssionActionItems.Set(permissionAction.InvName, actions);
+                List<PermissionAction> actions = null;
+                //如果操作项没有值，新建一个LIST添加到集合中，如果操作项不为空，把操作权限添加到LIST中
+                if (!_perssionActionItems.TryGetValue(permissionAction.InvName, out actions))
+                {
+                    actions = new List<PermissionAction>();
+                    _perssionActionItems.Set(permissionAction.InvName, actions);
+                }
+                // Appends without checking for duplicates, so adding the same action twice stores it
+                // twice.
+                actions.Add(permissionAction);
             }
-            // Appends without checking for duplicates, so adding the same action twice stores it
-            // twice.
-            actions.Add(permissionAction);
         }
     }
 }
