@@ -37,18 +37,8 @@ namespace Kingdee.BOS.Core.Permission.Concurrent
         /// <param name="val">值</param>
         public void Set(string key, TValue val)
         {
-            // Replacement is a remove followed by an add, the same as in
-            // ConcurrentDictionaryExtend.Set.
-            TValue oldVal;
-            if (TryGetValue(key, out oldVal))
-            {
-                TryRemove(key, out oldVal);
-                TryAdd(key, val);
-            }
-            else
-            {
-                TryAdd(key, val);
-            }
+            // The indexer adds or replaces the value atomically.
+            this[key] = val;
         }
     }
 }
