@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.Serialization;
 
 using Kingdee.BOS.Util;
 
@@ -25,6 +26,22 @@ namespace Kingdee.BOS.Core.Permission
 			: base(StringComparer.OrdinalIgnoreCase)
         {
             _cdPermissionObjecytDict = new ConsoleDetailPermissionObjecytDict();
+        }
+
+        protected ConsoleDetailPermissionDict(SerializationInfo info, StreamingContext context)
+            : base(info, context)
+        {
+            _cdPermissionObjecytDict = new ConsoleDetailPermissionObjecytDict();
+        }
+
+        public override void OnDeserialization(object sender)
+        {
+            base.OnDeserialization(sender);
+            _cdPermissionObjecytDict = new ConsoleDetailPermissionObjecytDict();
+            foreach (ConsoleDetailPermissionInfo detailPermissionInfo in this.Values)
+            {
+                _cdPermissionObjecytDict.TryAddItem(detailPermissionInfo);
+            }
         }
 
         /// <summary>
