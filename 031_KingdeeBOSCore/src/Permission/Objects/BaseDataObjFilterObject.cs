@@ -36,7 +36,7 @@ namespace Kingdee.BOS.Core.Permission.Objects
 		/// </summary>
 		public string BuildFilter()
 		{
-			return $"EXISTS(SELECT {TemporaryTableIdName} FROM {TemporaryTable} A WHERE A.FID = {FieldKey} )";
+			return $"EXISTS(SELECT {TemporaryTableIdName} FROM {TemporaryTable} A WHERE A.{TemporaryTableIdName} = {FieldKey} )";
 		}
 	}
 }
