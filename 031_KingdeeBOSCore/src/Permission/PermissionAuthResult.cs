@@ -128,9 +128,9 @@ namespace Kingdee.BOS.Core.Permission
                     CheckedContainsAllowActions = CheckedContainsAllowActions || !ListUtils.IsEmpty(currentCheckedOrgActions.AllowAction);
                 }
             }
-            // Passes only when there is no deny and at least one allow. isDefaultAllowed is not
-            // consulted here.
-            _bPassed=!existsNotAllowActions && CheckedContainsAllowActions;
+            // Passes only when there is no deny and at least one allow, or when no organization
+            // has any allow or deny entries and isDefaultAllowed is set.
+            _bPassed=!existsNotAllowActions && (CheckedContainsAllowActions || isDefaultAllowed);
         }
         #region Attributes
         public string Message { get; set; }
