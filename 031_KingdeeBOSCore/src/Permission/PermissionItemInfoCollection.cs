@@ -79,6 +79,7 @@ namespace Kingdee.BOS.Core.Permission
     /// <summary>
     /// 权限项对象
     /// </summary>    
+    [Serializable]
     public class PermissionItemInfo
     {
         /// <summary>
