@@ -360,10 +360,9 @@ namespace Kingdee.BOS.Core.Permission
                 }
             }
 
-            // The not-allow maps compare keys case-sensitively, unlike the allow maps, which
-            // ignore case.
-            FuncNotAllowAction = new ConcurrentDictionary<string, PermissionAction>();
-            FieldNotAllowAction = new ConcurrentDictionary<string, List<PermissionAction>>();
+            // The not-allow maps ignore key case, like the allow maps.
+            FuncNotAllowAction = new ConcurrentDictionary<string, PermissionAction>(StringComparer.OrdinalIgnoreCase);
+            FieldNotAllowAction = new ConcurrentDictionary<string, List<PermissionAction>>(StringComparer.OrdinalIgnoreCase);
             foreach (PermissionAction item2 in NotAllowActions)
             {
                 switch (item2.PermissionType)
@@ -403,8 +402,8 @@ namespace Kingdee.BOS.Core.Permission
                 }
             }
 
-            FuncNotAllowAction = new ConcurrentDictionary<string, PermissionAction>();
-            FieldNotAllowAction = new ConcurrentDictionary<string, List<PermissionAction>>();
+            FuncNotAllowAction = new ConcurrentDictionary<string, PermissionAction>(StringComparer.OrdinalIgnoreCase);
+            FieldNotAllowAction = new ConcurrentDictionary<string, List<PermissionAction>>(StringComparer.OrdinalIgnoreCase);
             foreach (PermissionAction item2 in NotAllowActions)
             {
                 switch (item2.PermissionType)
