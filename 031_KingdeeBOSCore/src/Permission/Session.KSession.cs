@@ -132,16 +132,8 @@ namespace Kingdee.BOS.Core.Permission
         public static int TryGetObjectTypeCode(string strObjectTypeId)
         {
             int code;
-            // This read happens without the lock while another thread may be writing inside it.
-            // That relies on Dictionary tolerating a reader during a write, which the class does
-            // not promise.
-            if (dctObjectTypeIdMap.TryGetValue(strObjectTypeId, out code))
-            {
-                return code;
-            }
-
-            // Double-checked lookup: another thread may have added the id between the unlocked
-            // read and taking the lock. The recheck keeps one id from getting two codes.
+            // The read takes the lock too, because Dictionary does not promise that a reader is
+            // safe while another thread writes to it.
             lock (objObjectTypeId)
             {
                 if (dctObjectTypeIdMap.TryGetValue(strObjectTypeId, out code))
