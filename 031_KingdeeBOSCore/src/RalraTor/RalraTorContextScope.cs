@@ -36,7 +36,7 @@ namespace Kingdee.BOS.Core.RalraTor
             {
                 _current = new ThreadLocal<RalraTorContextScope>();
             }
-            if (!_current.IsValueCreated)
+            if (_current.Value == null)
             {
                 _current.Value = this;
             }
@@ -64,7 +64,11 @@ namespace Kingdee.BOS.Core.RalraTor
         /// </summary>
         public void Dispose()
         {
-            _current = null;
+            var current = _current;
+            if (current != null && current.IsValueCreated && current.Value == this)
+            {
+                current.Value = null;
+            }
         }
     }
 }
