@@ -35,7 +35,7 @@ namespace Kingdee.BOS.Core.RalraTor
             {
                 _current = new ThreadLocal<RalraTorProgressBarScope>();
             }
-            if (!_current.IsValueCreated)
+            if (!_current.IsValueCreated || _current.Value == null)
             {
                 _current.Value = this;
             }
@@ -63,7 +63,11 @@ namespace Kingdee.BOS.Core.RalraTor
         /// </summary>
         public void Dispose()
         {
-            _current = null;
+            var current = _current;
+            if (current != null && current.IsValueCreated && current.Value == this)
+            {
+                current.Value = null;
+            }
         }
     }
 }
