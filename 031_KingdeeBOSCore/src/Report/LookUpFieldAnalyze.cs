@@ -27,7 +27,7 @@ namespace Kingdee.BOS.Core.Report
                 this.BaseDataFieldNames = string.Format(", F{0}.FNAME AS {1}_NAME", i, filterFieldKey);
                 this.LeftBaseDataFieldTables = string.Format(" LEFT JOIN {0} lf{1} On lf{1}.{2}=A.{3} "
                                     , (filterField as ILookUpField).LookUpObject.TableName, i
-                                    , (filterField as ILookUpField).LookUpObject.PkFieldName, filterField.FieldName);
+                                    , (filterField as ILookUpField).LookUpObject.PkFieldName, filterFieldKey);
 
                 this.LeftBaseDataFieldLTables = string.Format(
                     " LEFT JOIN {0}_L F{3} ON F{3}.{1}=A.{2} AND F{3}.FLOCALEID={4}", (filterField as ILookUpField).LookUpObject.TableName, (filterField as ILookUpField).LookUpObject.PkFieldName, filterFieldKey, i, this.Context.UserLocale.LCID
