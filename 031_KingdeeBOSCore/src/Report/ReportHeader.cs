@@ -58,7 +58,7 @@ namespace Kingdee.BOS.Core.Report
             ListHeader header = base.AddChild(fieldName, caption, dataType, visible);
             // Here the count is taken after base.AddChild returns, unlike the two-argument
             // overload, and it replaces any ColIndex the base set.
-            header.ColIndex = this.GetChildCount() + 1;
+            header.ColIndex = this.GetChildCount();
             return header;
         }
 
