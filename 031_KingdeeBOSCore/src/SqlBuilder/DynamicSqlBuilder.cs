@@ -1624,11 +1624,11 @@ namespace Kingdee.BOS.Core.SqlBuilder
 
         protected virtual string BuildIsolationOrgFilter(List<long> orgIds, bool isZeroOrgId = false)
         {
-            // An empty list returns no filter at all. The "1=0" fallback below is never reached
-            // from here.
+            // An empty list builds no org condition and adds no 0 entry, so only the "1=0"
+            // fallback below can apply.
             if (orgIds.IsEmpty())
             {
-                return string.Empty;
+                isZeroOrgId = false;
             }
 
             // This changes the caller's list, so the 0 entry is also seen by whatever uses the
@@ -1639,7 +1639,7 @@ namespace Kingdee.BOS.Core.SqlBuilder
             }
             var orgIdFilter = string.Empty;
 
-            if (orgIds.Count > 0 && QueryInfo.IsolationOrgField != null)
+            if (orgIds != null && orgIds.Count > 0 && QueryInfo.IsolationOrgField != null)
             {
                 var orgFieldName = QueryInfo.IsolationOrgField.FullFieldName;
 
