@@ -493,7 +493,7 @@ namespace Kingdee.BOS.Core.SqlBuilder
 				stringBuilder.Append("  WHERE  ");
 				if (string.IsNullOrEmpty(tvFilter.FilterString))
 				{
-					stringBuilder.AppendLine(" 1=1 ");
+					stringBuilder.AppendLine(" 1=0 ");
 					foreach (KeyValuePair<string, object> keyValuePair in tvFilter.SelectedGroupIds)
 					{
 						if (StringUtils.IsInt(keyValuePair.Value.ToString()))
@@ -528,13 +528,13 @@ namespace Kingdee.BOS.Core.SqlBuilder
 					stringBuilder.AppendLine(string.Format(", (select {0},  LTrim(Convert(varchar, Ffullparentid)) || '.' || Convert(varchar, {0}) as FFullId  from {1} where ", groupTblPKFieldName, groupTableName, stringBuilder));
 					if (list2.Count == 1)
 					{
-						if (StringUtils.IsInt(strSelectedGroupIds))
+						if (StringUtils.IsInt(list2[0]))
 						{
-							stringBuilder.Append(groupTblPKFieldName + " = " + strSelectedGroupIds);
+							stringBuilder.Append(groupTblPKFieldName + " = " + list2[0]);
 						}
 						else
 						{
-							stringBuilder.Append(groupTblPKFieldName + " = '" + strSelectedGroupIds.Replace("'", "''") + "'");
+							stringBuilder.Append(groupTblPKFieldName + " = '" + list2[0].Replace("'", "''") + "'");
 						}
 					}
 					else
@@ -588,8 +588,8 @@ namespace Kingdee.BOS.Core.SqlBuilder
 			{
 				if (ObjectUtils.IsNullOrEmptyOrWhiteSpace(stringBuilder))
 				{
-					stringBuilder.Append("  WHERE  ");
-					stringBuilder.AppendLine(" 1=1 ");
+					stringBuilder2.Append("  WHERE  ");
+					stringBuilder2.AppendLine(" 1=1 ");
 				}
 				using (Dictionary<string, object>.Enumerator enumerator = tvFilter.QuickFilter.GetEnumerator())
 				{
@@ -658,7 +658,7 @@ namespace Kingdee.BOS.Core.SqlBuilder
 						stringBuilder.Append("  WHERE ");
 						if (list2.Count == 1)
 						{
-							stringBuilder.AppendLine(key + " = '" + obj.ToString().Replace("'", "''") + "'");
+							stringBuilder.AppendLine(key + " = '" + list2[0].Replace("'", "''") + "'");
 						}
 						else
 						{
@@ -689,7 +689,7 @@ namespace Kingdee.BOS.Core.SqlBuilder
 				stringBuilder.Append("  WHERE ");
 				if (list2.Count == 1)
 				{
-					stringBuilder.AppendLine(key + " = '" + obj.ToString().Replace("'", "''") + "'");
+					stringBuilder.AppendLine(key + " = '" + list2[0].Replace("'", "''") + "'");
 				}
 				else
 				{
