@@ -354,13 +354,12 @@ namespace Kingdee.BOS.Core.SqlBuilder
                     {
                         if (ids.Count == 1)
                         {
-                            // This tests the whole joined string, which is a single id here
-                            // because ids.Count is 1. If "0" had been removed from a two-id list,
-                            // though, groudIds still holds both ids and the filter uses them.
-                            bool groupIdIsInt = StringUtils.IsInt(groudIds);
+                            // This tests the single remaining id, which is also correct when "0"
+                            // had been removed from a two-id list.
+                            bool groupIdIsInt = StringUtils.IsInt(ids[0]);
                             filterStr = groupIdIsInt
-                                            ? string.Format("TGRP01.{0}={1}", groupTblPKFieldName, groudIds)
-                                            : string.Format("TGRP01.{0}='{1}'", groupTblPKFieldName, EscapeSqlValue(groudIds));
+                                            ? string.Format("TGRP01.{0}={1}", groupTblPKFieldName, ids[0])
+                                            : string.Format("TGRP01.{0}='{1}'", groupTblPKFieldName, EscapeSqlValue(ids[0]));
                         }
                         else
                         {
@@ -385,19 +384,16 @@ namespace Kingdee.BOS.Core.SqlBuilder
                         string filterId = "";
                         foreach (GroupNodeInfo item in groupNodeInfo)
                         {
-                            // A node with no parent path is a root; its path is taken as "." + Id.
-                            // For example, Id 5 becomes ".5", so children with ".5" or ".5.x"
-                            // match the LIKE.
+                            // A node's path is its parent path + "." + Id; a root has no parent
+                            // path. For example, Id 5 under ".1" becomes ".1.5", so children with
+                            // ".1.5" or ".1.5.x" match the LIKE.
                             filterId = string.IsNullOrWhiteSpace(item.FullParentId) ? "" : item.FullParentId.Trim();
-                            if (StringUtils.IsEmpty(filterId))
-                            {
-                                filterId = "." + item.Id.ToString();
-                            }
+                            filterId = filterId + "." + item.Id.ToString();
                             // Two separate tests are used because LIKE 'p.%' matches only deeper
                             // descendants, while the equality catches direct children whose path
                             // is exactly p.
                             filterIds.Add(string.Format("TGRP01.FFULLPARENTID LIKE  '{0}.%' OR TGRP01.FFULLPARENTID='{0}'", EscapeSqlValue(filterId)));
-                            filterIds_1.Add(item.Id.ToString());
+                            filterIds_1.Add(StringUtils.IsInt(item.Id.ToString()) ? item.Id.ToString() : "'" + EscapeSqlValue(item.Id.ToString()) + "'");
                         }
                         filterStr = string.Format(filterFormat, groupTableName, string.Join(",", filterIds_1), string.Join(" OR ", filterIds), groupTblPKFieldName, groupFieldAliasName);
                     }
@@ -578,7 +574,7 @@ namespace Kingdee.BOS.Core.SqlBuilder
 
                 if (!String.IsNullOrWhiteSpace(filterIsolation))
                 {
-                    sbSQLExecuteDetail.AppendLine(strSQLKey).Append(filterIsolation);
+                    sbSQLExecuteDetail.AppendLine(strSQLKey).Append("(").Append(filterIsolation).Append(")");
                     //后面添加表单ID条件时保持一致使用"AND "
                     strSQLKey = " AND ";
                 }
@@ -732,9 +728,8 @@ namespace Kingdee.BOS.Core.SqlBuilder
                     {
                         if (ids.Count == 1)
                         {
-                            // The single-id case uses the raw selected value; it equals ids[0]
-                            // only when no "0" was removed.
-                            filterStrBuilder.AppendLine(sf.FullFieldName + " = '" + EscapeSqlValue(selectedGroupId.ToString()) + "'");
+                            // The single-id case uses the one remaining id.
+                            filterStrBuilder.AppendLine(sf.FullFieldName + " = '" + EscapeSqlValue(ids[0]) + "'");
                         }
                         else
                         {
@@ -768,7 +763,7 @@ namespace Kingdee.BOS.Core.SqlBuilder
                 {
                     if (ids.Count == 1)
                     {
-                        filterStrBuilder.AppendLine(sf.FullFieldName + " = '" + EscapeSqlValue(selectedGroupId.ToString()) + "'");
+                        filterStrBuilder.AppendLine(sf.FullFieldName + " = '" + EscapeSqlValue(ids[0]) + "'");
                     }
                     else
                     {
