@@ -866,13 +866,12 @@ namespace Kingdee.BOS.Core.SqlBuilder
                     {
                         if (list.Count == 1)
                         {
-                            // With one id, list and ids hold the same value, so ids can be used
-                            // directly; a numeric id is left unquoted, and anything else is quoted
-                            // with its quotes doubled.
-                            bool isInt = StringUtils.IsInt(ids);
+                            // With one id, list[0] holds it; a numeric id is left unquoted, and
+                            // anything else is quoted with its quotes doubled.
+                            bool isInt = StringUtils.IsInt(list[0]);
                             sqlGroupWhere = isInt ?
-                                string.Format("TGRP01.{0}={1}", groupTblPKFieldName, ids)
-                                : string.Format("TGRP01.{0}='{1}'", groupTblPKFieldName, EscapeSqlString(ids));
+                                string.Format("TGRP01.{0}={1}", groupTblPKFieldName, list[0])
+                                : string.Format("TGRP01.{0}='{1}'", groupTblPKFieldName, EscapeSqlString(list[0]));
                         }
                         else
                         {
@@ -1052,6 +1051,7 @@ namespace Kingdee.BOS.Core.SqlBuilder
             #endregion
             #endregion
 
+            string whereLinkOperator = linkOperator;
             #region 单组织查询
             // Single-organisation query applies when the flag is set and the isolation org list is
             // empty or holds more than one org. The filtered FROM/WHERE is wrapped as a set of
@@ -1094,10 +1094,11 @@ namespace Kingdee.BOS.Core.SqlBuilder
                     string singleOrgWhere = string.Format("{0}.{1}={0}.{2} AND EXISTS(SELECT 1 FROM ({3}) {4} WHERE {5})",
                         tableAlias, form.PkFieldName, form.MasterPKFieldName, sbSingleOrg.ToString(), withTableName,
                         string.Format("{0}.{1}={2}.{1}", tableAlias, form.MasterPKFieldName, withTableName));
-                    // This branch already writes WHERE, so the group filter appended later with
-                    // the " AND " linkOperator joins onto it correctly.
+                    // This branch already writes WHERE, so the group filter appended later to
+                    // this text is joined with AND.
                     sbWhereCondition.Append(" WHERE ");
                     sbWhereCondition.AppendLine(singleOrgWhere);
+                    whereLinkOperator = " AND ";
                 }
             }
             else
@@ -1115,7 +1116,7 @@ namespace Kingdee.BOS.Core.SqlBuilder
             if (!StringUtils.IsEmpty(strGroupSql))
             {
                 //因为与strGroupSql共用一个前缀linkOperator，如果strGroupSql为空，则不能影响其他条件
-                sbWhereCondition.AppendLine(string.Format(" {0} ({1})", linkOperator, strGroupSql));
+                sbWhereCondition.AppendLine(string.Format(" {0} ({1})", whereLinkOperator, strGroupSql));
 
                 sbFromCondition.AppendLine(string.Format("{0} ({1})", linkOperator, strGroupSql));
                 linkOperator = " AND ";
@@ -1226,7 +1227,7 @@ namespace Kingdee.BOS.Core.SqlBuilder
             sql.AppendLine("where t0.fidentityid=(select MIN(t1.fidentityid) from (");
             sql.AppendFormat("select {0},ROW_NUMBER() OVER(ORDER BY {1} ) fidentityid {2} ", this.pkFullname, orderbyover, fromWhereSql);
             sql.AppendFormat(") t1 where t0.{0}=t1.{0}) ", this._pkname);
-            listSql.Add(GetDialectSqlWithSingleOrgQuery(sql.ToString()));
+            listSql.Add(sql.ToString());
             listSql.Add(sqlCount);
             // The count SQL is added twice so the list still has three entries at the same
             // positions as the normal bill query (data, count by query, distinct count).
@@ -1278,10 +1279,9 @@ namespace Kingdee.BOS.Core.SqlBuilder
                         #region v.1.1
                         if (idsArr.Count == 1)
                         {
-                            // With one id, groupIds is quoted as is. Because "0" was removed from
-                            // idsArr, a value like "0,7" takes the OR branch but gets only its
-                            // non-zero ids.
-                            sbWhere.AppendLine(sf.FullFieldName + " = '" + EscapeSqlString(groupIds.ToString()) + "'");
+                            // With one id, idsArr[0] is quoted. Because "0" was removed from
+                            // idsArr, a value like "0,7" filters on its non-zero id alone.
+                            sbWhere.AppendLine(sf.FullFieldName + " = '" + EscapeSqlString(idsArr[0]) + "'");
                         }
                         else
                         {
@@ -1317,7 +1317,7 @@ namespace Kingdee.BOS.Core.SqlBuilder
                     {
                         if (idsArr.Count == 1)
                         {
-                            sbWhere.AppendLine(sf.FullFieldName + " = '" + EscapeSqlString(groupIds.ToString()) + "'");
+                            sbWhere.AppendLine(sf.FullFieldName + " = '" + EscapeSqlString(idsArr[0]) + "'");
                         }
                         else
                         {
