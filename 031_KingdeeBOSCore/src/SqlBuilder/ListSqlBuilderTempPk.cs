@@ -169,9 +169,9 @@ namespace Kingdee.BOS.Core.SqlBuilder
             }
             else
             {
-                if (string.IsNullOrWhiteSpace(groupWHERE))//groupwhere条件为空
+                if (!string.IsNullOrWhiteSpace(sqlWHERE))//groupwhere条件为空
                     strall = " WHERE " + sqlWHERE;
-                else if (string.IsNullOrWhiteSpace(sqlWHERE))//pageWhere条件为空
+                else if (!string.IsNullOrWhiteSpace(groupWHERE))//pageWhere条件为空
                     strall = " WHERE " + groupWHERE;
             }
             sbSQLString.AppendLine(strall);
@@ -219,8 +219,8 @@ namespace Kingdee.BOS.Core.SqlBuilder
             }
             sbWhere.Remove(sbWhere.Length - 1, 1);
             strSql.Append(sbWhere);
-            sbWhere.Append(" FROM ");
-            sbWhere.Append(tableName);
+            strSql.Append(" FROM ");
+            strSql.Append(tableName);
 
             StringBuilder sbSql = new StringBuilder();
             sbSql.Append(" SELECT ");
