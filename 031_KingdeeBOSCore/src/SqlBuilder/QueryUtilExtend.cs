@@ -71,7 +71,8 @@ namespace Kingdee.BOS.Core.SqlBuilder
             // The outer filter reads the row number through the alias FIDENTITYID, so no selected
             // column may use that name. SQLOrderBy is used only inside OVER; the inner query
             // itself has no ORDER BY.
-            withRowNumberSql.AppendFormat(",ROW_NUMBER() OVER(ORDER BY {0} ) FIDENTITYID ", oQuery.SQLOrderBy);
+            // With DISTINCT each row gets the rank of its ordering instead, which equal rows share.
+            withRowNumberSql.AppendFormat(oQuery.IsDistincted ? ",DENSE_RANK() OVER(ORDER BY {0} ) FORDERRANK " : ",ROW_NUMBER() OVER(ORDER BY {0} ) FIDENTITYID ", oQuery.SQLOrderBy);
             withRowNumberSql.Append(" FROM " + oQuery.SQLFrom);
             if (!string.IsNullOrWhiteSpace(oQuery.SQLWhere))
             {
@@ -80,6 +81,13 @@ namespace Kingdee.BOS.Core.SqlBuilder
             if (!string.IsNullOrWhiteSpace(oQuery.SQLGroupBy))
             {
                 withRowNumberSql.Append(" GROUP BY " + oQuery.SQLGroupBy);
+            }
+            // With DISTINCT the rows are numbered after duplicates are removed, in an outer select
+            // ordered by that rank (SQLOrderBy names the inner tables, unknown outside).
+            if (oQuery.IsDistincted)
+            {
+                string distinctSql = withRowNumberSql.ToString();
+                withRowNumberSql.Clear().AppendFormat(" SELECT distinctlist.*,ROW_NUMBER() OVER(ORDER BY FORDERRANK ) FIDENTITYID FROM ({0}) distinctlist", distinctSql);
             }
 
             StringBuilder splitPageSql = new StringBuilder();
