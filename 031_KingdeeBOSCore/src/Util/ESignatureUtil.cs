@@ -114,7 +114,7 @@ namespace Kingdee.BOS.Core.Util
             {
                 return string.Empty;
             }
-            var baseDir = AppDomain.CurrentDomain.BaseDirectory.TrimStart('/') + "/";
+            var baseDir = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\') + "/";
             var path = baseDir + relativePath;
             path = path.Replace("/", "\\");
             return path;
@@ -163,6 +163,8 @@ namespace Kingdee.BOS.Core.Util
                 using (System.Drawing.Image.FromStream(fileStream))
                 {
                 }
+                fileStream.Dispose();
+                fileStream = null;
                 if (File.Exists(server_map_path))
                 {
                     File.Delete(server_map_path);
