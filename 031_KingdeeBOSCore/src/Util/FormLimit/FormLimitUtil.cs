@@ -245,9 +245,9 @@ namespace Kingdee.BOS.Core.Util.FormLimit
                 return false;
             }
 
-            // Rejects a path whose depth equals Level exactly. For example, with Level 2, a form
-            // directly under its console gives 2 ids and is not tracked.
-            if (this.Level != -1 && formPaths.Count == this.Level)
+            // Rejects a path whose depth differs from Level. For example, with Level 2, only a form
+            // directly under its console, giving 2 ids, is tracked.
+            if (this.Level != -1 && formPaths.Count != this.Level)
             {
                 // 超出最大的层级
                 return false;
