@@ -19,6 +19,8 @@ namespace Kingdee.BOS.Core.Util
 
 		public HttpContext HttpContext { get; private set; }
 
+		private bool _ownsCurrent;
+
 		private HttpContextScope()
 		{
 		}
@@ -33,18 +35,20 @@ namespace Kingdee.BOS.Core.Util
 			{
 				_current = new HttpContextScope();
 				_current.HttpContext = httpContext;
+				_ownsCurrent = true;
 			}
 		}
 
 		/// <summary>
-		/// Disposing any scope, even a nested one, clears Current for the thread.
+		/// Disposing the outermost scope clears Current for the thread.
 		/// </summary>
 		public void Dispose()
 		{
 			HttpContext = null;
-			if (_current != null)
+			if (_current != null && _ownsCurrent)
 			{
 				_current = null;
+				_ownsCurrent = false;
 			}
 		}
 	}
