@@ -96,15 +96,16 @@ namespace Kingdee.BOS.Core.Util
                     return;
                 }
             }
-            PropertyInfo[] dstProps = dstAP.GetType().GetProperties(BindingFlags.Public | BindingFlags.GetProperty);
-            PropertyInfo[] srcProps = srcAP.GetType().GetProperties(BindingFlags.Public | BindingFlags.GetProperty);
+            PropertyInfo[] dstProps = dstAP.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.GetProperty);
+            PropertyInfo[] srcProps = srcAP.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.GetProperty);
 
             foreach (PropertyInfo propItem in dstProps)
             {
                 // Properties match by exact, case-sensitive name; destination properties missing
-                // from the source keep their values.
+                // from the source, read-only, indexed or of another type keep their values.
                 PropertyInfo prop = srcProps.FirstOrDefault(o => o.Name.Equals(propItem.Name));
-                if (prop != default(PropertyInfo))
+                if (prop != default(PropertyInfo) && prop.CanRead && propItem.CanWrite && propItem.GetIndexParameters().Length == 0
+                    && propItem.PropertyType.IsAssignableFrom(prop.PropertyType))
                 {
                     propItem.SetValue(dstAP, prop.GetValue(srcAP, null), null);
                 }
