@@ -72,9 +72,9 @@ namespace Kingdee.BOS.Core.Util
                     {
                         appearance = GetFieldAppearance(meta, field) as DecimalFieldAppearance;
                     }
-                    // Row -1 is passed, so entry-level control fields are read without this call's
-                    // row index.
-                    result = GetDecimalFormatString(model, decimalField, Convert.ToString(result), -1, appearance);
+                    // This call's row index is passed, so entry-level control fields are read for
+                    // the requested row.
+                    result = GetDecimalFormatString(model, decimalField, Convert.ToString(result), iRow, appearance);
                 }
                 else if (result != null && field is BasePropertyField && ((BasePropertyField)field).SourceField is DecimalField)
                 {
