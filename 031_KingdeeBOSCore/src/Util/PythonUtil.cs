@@ -95,8 +95,8 @@ namespace Kingdee.BOS.Core.Util
         public static object InvokePy(this ScriptScope scope, string name, Dictionary<string, string> dictMethodList)
         {
             // The key looked up is the definition text with no space after "def", e.g.
-            // "defOnLoad(e):".
-            var funcMethodName = "def" + name + "(e):";
+            // "defOnLoad():".
+            var funcMethodName = "def" + name + "():";
             if (dictMethodList.ContainsKey(funcMethodName) == true)
             {
                 if (scope.TryGetVariable<Func<object>>(name, out Func<object> fun))
