@@ -317,6 +317,7 @@ namespace Kingdee.BOS.Core.Util
         {
             List<SqlParam> parames = new List<SqlParam>();
             var filter = GetFilterByPkName(pkFieldName, lstPkIds, isTempTbJoin);
+            filter = filter ?? Tuple.Create("1 = 0", (SqlParam)null);
             // The join form is used only when a parameter exists, that is, for more than 100
             // distinct IDs. Smaller lists fall through to a WHERE or AND condition even when
             // isTempTbJoin is true.
@@ -373,6 +374,7 @@ namespace Kingdee.BOS.Core.Util
         {
             List<SqlParam> parames = new List<SqlParam>();
             var filter = GetFilterByPkName(pkFieldName, lstPkIds, isTempTbJoin);
+            filter = filter ?? Tuple.Create("1 = 0", (SqlParam)null);
             if (isTempTbJoin && filter.Item2 != null)
             {
                 string joinSql = string.Format(" inner join {0} tempTb on tempTb.FID = {1}", filter.Item1, pkFieldName);
