@@ -32,9 +32,9 @@ namespace Kingdee.BOS.Core.Util
         private static XmlSerializer GetSerializer<T>()
         {
             var type = typeof(T);
-            // The argument is evaluated before GetOrAdd runs, so FromTypes is called on every
-            // request, even when the type is already cached.
-            return _cache.GetOrAdd(type, XmlSerializer.FromTypes(new[] { type }).FirstOrDefault());
+            // The factory runs only when the type is not yet cached, so FromTypes is not
+            // repeated for cached types.
+            return _cache.GetOrAdd(type, t => XmlSerializer.FromTypes(new[] { t }).FirstOrDefault());
         }
         /// <summary>
         /// 将对象序列化成Xml数据
