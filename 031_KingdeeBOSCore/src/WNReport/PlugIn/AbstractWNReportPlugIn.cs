@@ -102,7 +102,7 @@ namespace Kingdee.BOS.Core.WNReport.PlugIn
         /// <summary>
         /// 配置DevReport
         /// </summary>
-        public void SetupDevReportConfig(WNDevRptConfigArgs e)
+        public virtual void SetupDevReportConfig(WNDevRptConfigArgs e)
         {
         }
     }
