@@ -36,8 +36,8 @@ namespace Kingdee.BOS.Core.Warn.Message
           set { _mapfields = value; }
         }
         /// <summary>
-        /// Rows are wrapped lazily. CreateRows fills _rows as the caller enumerates, and later
-        /// reads return that list.
+        /// Rows are wrapped lazily. CreateRows builds the list as the caller enumerates and keeps it
+        /// in _rows once enumeration completes; later reads return that list.
         /// </summary>
         public override IEnumerable<WarnRowData> Rows
         {
@@ -54,7 +54,7 @@ namespace Kingdee.BOS.Core.Warn.Message
 
         private IEnumerable<WarnRowData> CreateRows()
         {
-            _rows = new List<WarnRowData>();
+            List<WarnRowData> rows = new List<WarnRowData>();
             foreach (DataRow row in DataTable.Rows)
             {
                 WarnRowDataRow warnRowDataRow;
@@ -68,9 +68,10 @@ namespace Kingdee.BOS.Core.Warn.Message
                 {
                     warnRowDataRow = new WarnRowDataRow(row);
                 }
-                _rows.Add(warnRowDataRow);
+                rows.Add(warnRowDataRow);
                 yield return warnRowDataRow;
             }
+            _rows = rows;
         }
         
         public override IEnumerable<WarnRowData> GetRows()
