@@ -33,8 +33,8 @@ namespace Kingdee.BOS.Core.Warn.Message
         {
             get
             {
-                // Like the table version, rows are wrapped lazily and cached in _rows as they are
-                // enumerated.
+                // Like the table version, rows are wrapped lazily and cached in _rows once they
+                // have all been enumerated.
                 if (_rows != null)
                 {
                     return _rows;
@@ -44,13 +44,14 @@ namespace Kingdee.BOS.Core.Warn.Message
         }
         private IEnumerable<WarnRowData> CreateRows()
         {
-            _rows = new List<WarnRowData>();
+            List<WarnRowData> rows = new List<WarnRowData>();
             foreach (DynamicObject dyobj in DynamicObjects)
             {
                 WarnRowDynamicObject rdo = new WarnRowDynamicObject(dyobj);
-                _rows.Add(rdo);
+                rows.Add(rdo);
                 yield return rdo;
             }
+            _rows = rows;
         }
         public override IEnumerable<WarnRowData> GetRows()
         {
