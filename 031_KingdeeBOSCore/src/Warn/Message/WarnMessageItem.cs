@@ -94,9 +94,10 @@ namespace Kingdee.BOS.Core.Warn.Message
                 string keyValueString = (messageEntity as Kingdee.BOS.BusinessEntity.BusinessFlow.MessageEntity).KeyValue;
                 if (!string.IsNullOrWhiteSpace(keyValueString))
                 {
-                    // The DynamicObject constructor fills only MoblieKeyValues from KeyValue, so
-                    // DataKeyValues stays empty. The other constructors fill both.
+                    // Parsing twice gives two separate objects, so changing MoblieKeyValues does
+                    // not affect the original data kept in DataKeyValues.
                     this.MoblieKeyValues = JSONObject.Parse(keyValueString);
+                    this.DataKeyValues = JSONObject.Parse(keyValueString);
                 }
             }
             this.WarnRowData = new WarnRowDynamicObject(dataRow);
