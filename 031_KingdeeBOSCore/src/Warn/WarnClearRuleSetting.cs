@@ -107,11 +107,11 @@ namespace Kingdee.BOS.Core.Warn
             if (now.Day >= this.ClearDay)
             {
                 DateTime nextDate = now.Date.AddMonths(1);
-                nextTime = new DateTime(nextDate.Year, nextDate.Month, this.ClearDay, 2, 0, 0);
+                nextTime = new DateTime(nextDate.Year, nextDate.Month, Math.Min(this.ClearDay, DateTime.DaysInMonth(nextDate.Year, nextDate.Month)), 2, 0, 0);
             }
             else
             {
-                nextTime = new DateTime(now.Year, now.Month, this.ClearDay, 2, 0, 0);
+                nextTime = new DateTime(now.Year, now.Month, Math.Min(this.ClearDay, DateTime.DaysInMonth(now.Year, now.Month)), 2, 0, 0);
             }
             DateTime time;
             // Example: "2024-04-02" plus "02:00" becomes "2024-04-02 02:00:00". An unparsable
