@@ -54,10 +54,10 @@ namespace Kingdee.BOS.Core.Warn
         /// </returns>
         public static Dictionary<string, string> GetContentKeyValues(string s)
         {
-            // Matches "{KEY:" followed by text containing no '{', up to the last '}' before the
-            // next '{' or the end. For example, "{KEY:F001}" matches. Group 1 spans the whole
-            // match, the same as group 0.
-            Regex r = new Regex(@"(\{KEY:[^\{]*\})");
+            // Matches "{KEY:", an optional '{', then text containing no '{', up to the last '}'
+            // before the next '{' or the end. For example, "{KEY:F001}" and "{KEY:{E|F001}}"
+            // match. Group 1 spans the whole match, the same as group 0.
+            Regex r = new Regex(@"(\{KEY:\{?[^\{]*\})");
             Dictionary<string, string> dict = new Dictionary<string, string>();
             for (Match m = r.Match(s); m.Success; m = m.NextMatch())
             {
