@@ -47,7 +47,7 @@ namespace Kingdee.BOS.Core.Weibo {
 
         #region network management
         /// <summary>
-        /// Success is judged by the substring "id" appearing anywhere in the response. Department
+        /// Success is judged by the quoted key "id" appearing anywhere in the response. Department
         /// and job title are always sent as empty strings.
         /// </summary>
         public bool CreateUnVerifiedUser(KDOAuthInfo oAuthinfo, string userEmail, string userName, out string rtnMessage) {
@@ -66,9 +66,9 @@ namespace Kingdee.BOS.Core.Weibo {
                 GetOAuthUrlFor(oAuthinfo, strUrl, header, out queryString, "POST");
                 KDWeiboHttpWebRequest http = new KDWeiboHttpWebRequest();
                 string rt = http.HttpSynPost(strUrl, query, header);
-                // Substring test only. Any response containing the two letters "id" counts as a
+                // Substring test only. Any response containing the quoted key "id" counts as a
                 // created user.
-                if (rt.IndexOf("id") >= 0)
+                if (rt.IndexOf("\"id\"") >= 0)
                 {
                     rtnMessage = rt;
                 }
@@ -106,7 +106,7 @@ namespace Kingdee.BOS.Core.Weibo {
                 GetOAuthUrlFor(oAuthinfo, strUrl, header, out queryString, "POST");
                 KDWeiboHttpWebRequest http = new KDWeiboHttpWebRequest();
                 string rt = http.HttpSynPost(strUrl, query, header);
-                if (rt.IndexOf("id") >= 0) {
+                if (rt.IndexOf("\"id\"") >= 0) {
                     rtnMessage = rt;
                 }
                 else
@@ -136,7 +136,7 @@ namespace Kingdee.BOS.Core.Weibo {
                 header.Add(new KDWeiboHttpParameter("email", userEmail));
                 String query = KDWeiboHttpUtils.NormalizeRequestParameters(header);
                 string queryString = "";
-                GetOAuthUrlFor(oAuthinfo, strUrl, header, out queryString, "GET");
+                GetOAuthUrlFor(oAuthinfo, strUrl, header, out queryString, "POST");
                 KDWeiboHttpWebRequest http = new KDWeiboHttpWebRequest();
                 string rt = http.HttpSynPost(strUrl, query, header);
                 rtnMessage = rt;
@@ -689,7 +689,7 @@ namespace Kingdee.BOS.Core.Weibo {
                 body.Add(new KDWeiboHttpParameter("subscribers", subscriberEmails));
                 String query = KDWeiboHttpUtils.NormalizeRequestParameters(body);
                 string queryString = "";
-                string oauthUrl = GetOAuthUrlFor(oAuthinfo, strUrl, body, out queryString, "GET");
+                string oauthUrl = GetOAuthUrlFor(oAuthinfo, strUrl, body, out queryString, "POST");
                 KDWeiboHttpWebRequest http = new KDWeiboHttpWebRequest();
                 rtnMessage = http.HttpSynPost(oauthUrl, query, body);
             }
