@@ -2538,11 +2538,17 @@ ALTER TABLE T_META_FORMENUM ADD FISSYSPRESET CHAR(1) DEFAULT '1' NOT NULL;";
         {
             // 主库对应的数据中心
             dc.Depoyer.LockDbServer(ctx);
-            // Validation runs after the lock, so a failure here or in Stop leaves the server
-            // locked, as there is no finally block.
-            dc.Depoyer.ValidateToStop(ctx, pkgId);
-            dc.Depoyer.Stop(ctx, pkgId, OverridePolicy.Replace);
-            dc.Depoyer.UnLockDbServer(ctx);
+            try
+            {
+                // Validation runs after the lock; the finally block always unlocks the server,
+                // even when validation or Stop throws.
+                dc.Depoyer.ValidateToStop(ctx, pkgId);
+                dc.Depoyer.Stop(ctx, pkgId, OverridePolicy.Replace);
+            }
+            finally
+            {
+                dc.Depoyer.UnLockDbServer(ctx);
+            }
 
             return true;
         }
