@@ -358,6 +358,7 @@ namespace Kingdee.BOS.DeployService
                             break;
                         }
                         componentNode.SelectNodes("ComponentName")[0].InnerText = tf;
+                        doc.Save(xmlPkgPath);
                         break;
                     }
                 }
@@ -483,7 +484,11 @@ namespace Kingdee.BOS.DeployService
                 {
                     // The recursive call validates the children again and can descend further into
                     // nested composites.
-                    ImportPersonalPkg(ctx, arg, personalMnf.ToList(), item.Item2.PackageId);
+                    var childResult = ImportPersonalPkg(ctx, arg, personalMnf.ToList(), item.Item2.PackageId);
+                    if (childResult.ValidateResult != OpeResult.Successfull)
+                    {
+                        return childResult;
+                    }
                 }
                 msg = string.Format("End imported CompositePackage {0}({1}[{2}]).", item.Item2.PackageId,
                     item.Item2.PackageName, item.Item2.Version);
