@@ -246,7 +246,7 @@ namespace Kingdee.BOS.DeployService
             {
                 Exception ex = e;
                 msg = string.Format("Fail ApplyPkgsInSite,Error {0}", ex.Message);
-                startResult.AddError(string.Format(msg + "-{0}-{1}", ex.Source, ex.StackTrace),
+                startResult.AddError(msg + string.Format("-{0}-{1}", ex.Source, ex.StackTrace),
                     "LogToFile", default(bool?), sourceNo, 2, null);
                 Kingdee.BOS.Log.Logger.Error("Install", msg, ex);
 
@@ -256,7 +256,7 @@ namespace Kingdee.BOS.DeployService
                 {
                     ex = ex.InnerException;
                     msg = string.Format("Fail ApplyPkgsInSite,Inner Error {0}", ex.Message);
-                    startResult.AddError(string.Format(msg + "-{0}-{1}", ex.Source, ex.StackTrace),
+                    startResult.AddError(msg + string.Format("-{0}-{1}", ex.Source, ex.StackTrace),
                         "LogToFile", default(bool?), sourceNo, 2, null);
                     Kingdee.BOS.Log.Logger.Error("Install", msg, ex);
                 }
