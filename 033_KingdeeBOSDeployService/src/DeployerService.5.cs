@@ -196,7 +196,7 @@ namespace Kingdee.BOS.DeployService
 					}
 					// The web server is started once per host, after both the service pass and the
 					// application pass, so two stops are answered by one start.
-					if (needDoApplyWebServer && !isDynamicInit)
+					if (needDoApplyWebServer)
 					{
 						message = string.Format("Start StartWebServer [Aution Send From DeployerService], HostName:{0}", h.HostName);
 						sresult.AddInfor(message, "LogToFile", "SN100065", 0, operation);
