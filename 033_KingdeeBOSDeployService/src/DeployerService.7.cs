@@ -202,6 +202,7 @@ namespace Kingdee.BOS.DeployService
             try
             {
                 Initialize(ctx);
+                bool anyFailed = false;
                 // Packages run one at a time in ascending RunSeq. Each gets its own StartArg that
                 // holds only that package but shares arg.Result, so every message from every
                 // package reaches the one handler and log file.
@@ -209,9 +210,9 @@ namespace Kingdee.BOS.DeployService
                 {
                     var s = arg.CopyBaseTo<StartArg>();
                     s.PkgIds = new List<StartPkgInfo> { item };
-                    // Sharing the result means the overall outcome is whatever the last package
-                    // set. A later success overwrites an earlier failure in Result, while the
-                    // earlier error messages stay in the result.
+                    // Sharing the result means each package sets the outcome as it runs. Once the
+                    // loop ends, any earlier failure is put back into Result, and the earlier
+                    // error messages stay in the result.
                     s.Result = arg.Result;
                     s.InstallItem = arg.InstallItem;
                     strMsg = string.Format("Begin to StartPkg {0}[{1}] in {2}", (string.IsNullOrWhiteSpace(item.PkgName) ? item.PkgId : item.PkgName),
@@ -237,6 +238,7 @@ namespace Kingdee.BOS.DeployService
                         if (result == false)
                         {
                             strMsg = string.Format("Fail to ImplStartPkg package {1}[{0}]", item.PkgId, item.PkgName);
+                            anyFailed = true;
                             arg.Result.Result = OpeResult.Fail;
                             arg.Result.AddError(strMsg, "LogToFile", null, "SN100046", 2);
                         }
@@ -250,6 +252,7 @@ namespace Kingdee.BOS.DeployService
                     else
                     {
                         strMsg = string.Format("Fail to validate package {1}[{0}]", item.PkgId, item.PkgName);
+                        anyFailed = true;
                         arg.Result.Result = OpeResult.Fail;
                         arg.Result.AddError(strMsg, "LogToFile");
                     }
@@ -259,6 +262,10 @@ namespace Kingdee.BOS.DeployService
                 }
                 // An exception ends the loop, so any packages after the failing one are not
                 // attempted.
+                if (anyFailed)
+                {
+                    arg.Result.Result = OpeResult.Fail;
+                }
                 return arg.Result as StartResult;
             }
             catch (Exception ex)
