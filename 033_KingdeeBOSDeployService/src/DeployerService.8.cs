@@ -129,7 +129,7 @@ namespace Kingdee.BOS.DeployService
                     DCId = dataBaseID,
                     DCItem = text,
                     DeployItem = dcId,
-                    Message = string.Format(msg + "-{0}-{1}", ex.Source, ex.StackTrace),
+                    Message = string.Format("{0}-{1}-{2}", msg, ex.Source, ex.StackTrace),
                     LogType = "ERROR",
                     Level = 10,
                     Title = "End",
