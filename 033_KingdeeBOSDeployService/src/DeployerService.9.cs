@@ -99,7 +99,7 @@ namespace Kingdee.BOS.DeployService
                                 Id = pk["FID"].ToString(),
                                 InstallTime = Convert.ToDateTime(pk["FDATE"]),
                                 Name = pk["FNAME"].ToString(),
-                                PatchId = pk["FPATCHID"].ToString(),
+                                PatchId = pk["FPATCHID"] == null ? "" : pk["FPATCHID"].ToString(),
                                 PkgId = pk["FPKGID"].ToString(),
                                 Version = pk["FVERSION"].ToString()
 
