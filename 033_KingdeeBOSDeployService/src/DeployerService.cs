@@ -100,11 +100,12 @@ namespace Kingdee.BOS.DeployService
                     while (enumerator.MoveNext())
                     {
                         AppServerHost appServerHost = enumerator.Current;
-                        // Ip is not copied from AppServerHost, so a host written here is saved
-                        // without the Ip that GetAllAppServerHosts reads back.
+                        // Ip is copied from AppServerHost, so a host written here is saved
+                        // with the Ip that GetAllAppServerHosts reads back.
                         WebHost item = new WebHost
                         {
                             HostName = appServerHost.HostName,
+                            Ip = appServerHost.Ip,
                             LocalAppDirectory = appServerHost.LocalAppDirectory,
                             ManagementServiceURL = appServerHost.ManagementServiceURL,
                             ProxyManagementServiceURL = appServerHost.ProxyManagementServiceURL,
