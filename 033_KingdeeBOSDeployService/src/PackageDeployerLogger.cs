@@ -45,7 +45,7 @@ namespace Kingdee.BOS.DeployService
 
             DeployServiceLogHelper.LogMessage(new InstallLog()
             {
-                InstallID = arg.InstallID,
+                InstallID = ret.InstallID,
                 LogType = "INFO",
                 Title = "Do",
                 Milestone = "BeginInstall",
