@@ -102,7 +102,7 @@ namespace Kingdee.BOS.DeployService
                 Directory.CreateDirectory(dir);
             }
             using (stream)
-            using (FileStream fs = new FileStream(fullFileName, FileMode.OpenOrCreate))
+            using (FileStream fs = new FileStream(fullFileName, FileMode.Create))
             {
                 // The offset is always 0 because tickIndex never changes, so each read reuses the
                 // same 1024-byte buffer.
