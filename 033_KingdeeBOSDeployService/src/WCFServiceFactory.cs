@@ -104,7 +104,8 @@ namespace Kingdee.BOS.DeployService
 		{
 			BasicHttpBinding httpBinding = new BasicHttpBinding();
 			httpBinding.MessageEncoding = WSMessageEncoding.Mtom;
-			httpBinding.MaxReceivedMessageSize = 4294967294L;
+			httpBinding.MaxReceivedMessageSize = 2147483647L;
+			httpBinding.MaxBufferSize = 2147483647;
 			EndpointAddress addr = new EndpointAddress(uri);
 			ChannelFactory<T> factory = new ChannelFactory<T>(httpBinding, addr);
 			T service = factory.CreateChannel();
