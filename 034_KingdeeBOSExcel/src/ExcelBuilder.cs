@@ -103,6 +103,7 @@ namespace Kingdee.BOS.Excel
             {
                 // 优化Excel导出，使用SXSSFWorkbook
                 wb = new SXSSFWorkbook();
+                this.dicStyles.Clear();
                 SXSSFSheet sheet = (SXSSFSheet)wb.CreateSheet("Sheet1");
                 // The temp file path is kept so Dispose can delete it after the workbook is
                 // closed.
@@ -145,8 +146,8 @@ namespace Kingdee.BOS.Excel
                     // 获取每次要导入的数据
                     var rr = getRows();
 
-                    // An abort skips the footer and the file write, but Success is still set to
-                    // true below.
+                    // An abort skips the footer and the file write, and is reported through
+                    // IsBreak below.
                     if (rr.IsBreak)
                     {
                         // 通知终止处理
@@ -209,6 +210,7 @@ namespace Kingdee.BOS.Excel
 
                 // Any exception from the row callback, cell writing or file write is reported
                 // through Message instead of being thrown.
+                result.IsBreak = isBreak;
                 result.Success = true;
             }
             catch (Exception e)
@@ -253,8 +255,8 @@ namespace Kingdee.BOS.Excel
                         if (!string.IsNullOrEmpty(cellStyle.Format))
                         {
                             ICellStyle nStyle = null;
-                            // One cell style per format string is cached for the life of this
-                            // builder, so repeated formats do not create new workbook styles.
+                            // One cell style per format string is cached for the current Build,
+                            // so repeated formats do not create new workbook styles.
                             if (this.dicStyles.ContainsKey(cellStyle.Format))
                             {
                                 nStyle = this.dicStyles[cellStyle.Format];
