@@ -81,8 +81,11 @@ namespace Kingdee.BOS.Excel
 
                     if (headerRow.GetCell(j) != null)
                     {
-                        // Reading StringCellValue assumes header cells hold text.
-                        strColumnName = headerRow.GetCell(j).StringCellValue;
+                        // Text and text-formula header cells are read by their text; other header
+                        // cells by their displayed value.
+                        ICell headerCell = headerRow.GetCell(j);
+                        strColumnName = headerCell.CellType == CellType.Formula && headerCell.CachedFormulaResultType == CellType.String
+                            ? headerCell.StringCellValue : headerCell.ToString();
                     }
                     else
                     {
@@ -90,11 +93,15 @@ namespace Kingdee.BOS.Excel
                         strColumnName = j.ToString();
                     }
 
-                    // Duplicate header names are added once only, so the table can end up with
-                    // fewer columns than the header row spans.
+                    // A repeated header name gets a generated column name, so the table has one
+                    // column per header column.
                     if (!dt1.Columns.Contains(strColumnName))
                     {
                         dt1.Columns.Add(strColumnName);
+                    }
+                    else
+                    {
+                        dt1.Columns.Add();
                     }
                 }
 
@@ -153,9 +160,16 @@ namespace Kingdee.BOS.Excel
                                     dataRow[columnIndex] = cell.StringCellValue;
                                     break;
                                 default:
-                                    // Formula and other cell types are read through
-                                    // StringCellValue as well.
-                                    dataRow[columnIndex] = cell.StringCellValue;
+                                    // Formula cells are read by their cached result; other cell
+                                    // types are read as their text.
+                                    if (cell.CellType == CellType.Formula && cell.CachedFormulaResultType == CellType.String)
+                                        dataRow[columnIndex] = cell.StringCellValue;
+                                    else if (cell.CellType == CellType.Formula && cell.CachedFormulaResultType == CellType.Numeric)
+                                        dataRow[columnIndex] = cell.NumericCellValue;
+                                    else if (cell.CellType == CellType.Formula && cell.CachedFormulaResultType == CellType.Boolean)
+                                        dataRow[columnIndex] = cell.BooleanCellValue.ToString();
+                                    else
+                                        dataRow[columnIndex] = cell.ToString();
                                     break;
                             }
                         }
