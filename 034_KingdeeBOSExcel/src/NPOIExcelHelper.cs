@@ -221,8 +221,11 @@ namespace Kingdee.BOS.Excel
             dataTable.TableName = SheetNameToTableName(view.SheetName);
             int rowCount = view.LastRowNum;//行数
             // Width comes from the cell count of row 0 minus one, used as the last column index; a
-            // missing row 0 throws.
-            int colCount = view.GetRow(0).Count() - 1;//列数
+            // missing row 0 yields no table.
+            IRow firstRow = view.GetRow(0);
+            if (firstRow == null)
+                return null;
+            int colCount = firstRow.Count() - 1;//列数
             // A sheet whose LastRowNum is below 2, or whose row 0 has one cell, yields no table.
             if (rowCount < 2 || colCount == 0)//只有字段名与系统表名
                 return null;
@@ -237,8 +240,8 @@ namespace Kingdee.BOS.Excel
                 {
                     IRow row = view.GetRow(colNameIndex);
                     ICell cell = row.GetCell(colNum);
-                    // A missing header cell adds no column, which shifts later values onto the
-                    // wrong columns when filled by index.
+                    // A missing header cell adds a column with a default name, so values filled by
+                    // index stay in place.
                     if (cell != null)
                     {
                         string columnName = cell == null ? "" : Convert.ToString(GetCellValueByType(cell));
@@ -250,6 +253,10 @@ namespace Kingdee.BOS.Excel
                         }
 
                         dataTable.Columns.Add(columnName);
+                    }
+                    else
+                    {
+                        dataTable.Columns.Add();
                     }
                 }
             }
