@@ -32,6 +32,11 @@ namespace Kingdee.BOS.Excel
         /// </summary>
         private List<XSSFCellStyle> _cellStyles = new List<XSSFCellStyle>();
 
+        /// <summary>
+        /// Text-format copies of the shared styles, keyed by the index of the shared style.
+        /// </summary>
+        private Dictionary<short, ICellStyle> _textStyles = new Dictionary<short, ICellStyle>();
+
 
         #region 定义回调委托
 
@@ -139,14 +144,14 @@ namespace Kingdee.BOS.Excel
 
             IWorkbook wb = row.Sheet.Workbook;
 
+            this.SetCellStyle(cell, rowIndex, columnIndex);
+
             //将Excel数据定义为文本，防止全数字的字符被认为是数字
             if (!IsValidText(strValue))
             {
                 // Text starting with one of the listed prefixes is given the "@" text format so it
-                // is not read as a formula; a new style is created for each such cell.
-                ICellStyle textStyle = wb.CreateCellStyle();
-                textStyle.DataFormat = wb.CreateDataFormat().GetFormat("@");
-                cell.CellStyle = textStyle;
+                // is not read as a formula; one text-format copy is kept per shared style.
+                cell.CellStyle = this.GetTextStyle(wb, cell.CellStyle);
                 cell.SetCellValue(strValue);
             }
             else
@@ -156,8 +161,6 @@ namespace Kingdee.BOS.Excel
                 cell.SetCellType(CellType.String);
                 cell.SetCellValue(strValue);
             }
-
-            this.SetCellStyle(cell, rowIndex, columnIndex);
 
 
             //设置列宽
@@ -330,6 +333,23 @@ namespace Kingdee.BOS.Excel
                 RowIndex = rowIndex,
                 ColumnIndex = colIndex
             };
+        }
+
+        private ICellStyle GetTextStyle(IWorkbook wb, ICellStyle baseStyle)
+        {
+            ICellStyle textStyle;
+            if (!this._textStyles.TryGetValue(baseStyle.Index, out textStyle))
+            {
+                // The shared style's settings are copied one by one: NPOI's CloneStyleFrom leaves
+                // the copy outside the workbook's style table, so nothing set on it is saved.
+                textStyle = wb.CreateCellStyle();
+                textStyle.WrapText = baseStyle.WrapText;
+                textStyle.VerticalAlignment = baseStyle.VerticalAlignment;
+                textStyle.SetFont(baseStyle.GetFont(wb));
+                textStyle.DataFormat = wb.CreateDataFormat().GetFormat("@");
+                this._textStyles[baseStyle.Index] = textStyle;
+            }
+            return textStyle;
         }
 
         private XSSFCellStyle CreateCommonStyle()
