@@ -77,7 +77,7 @@ namespace Kingdee.BOS.ExcelToolHelper
         public override bool BeginExport()
         {
             this.isFirstExport = true;
-            if (this.spread == null)
+            if (this.spread == null || this.spread.IsDisposed)
             {
                 this.spread = new FarPoint.Win.Spread.FpSpread();
             }
@@ -829,8 +829,8 @@ namespace Kingdee.BOS.ExcelToolHelper
         }
 
         /// <summary>
-        /// Column widths are set from startCol. The header row in AutoFillDt2Sheet is still written
-        /// from column 0.
+        /// Column widths are set from startCol. The header row in AutoFillDt2Sheet is also written
+        /// from startCol.
         /// </summary>
         public override void TableToExcel(DataTable dt, bool isColumnNameShown, int startRow, int startCol)
         {
@@ -985,11 +985,11 @@ namespace Kingdee.BOS.ExcelToolHelper
             {
                 sheetView.Columns[col].Width = (float)columnNames[col].Width;
                 string lastHeader = string.Empty;
-                for (int row = rowIndex; row < maxDepth; row++)
+                for (int row = rowIndex; row < rowIndex + maxDepth; row++)
                 {
-                    // Profix is indexed by the absolute sheet row, so rowIndex must be 0 for the
-                    // levels to line up. The loop bound maxDepth is a depth, not rowIndex + depth.
-                    string value = row >= columnNames[col].Profix.Count ? columnNames[col].Caption : columnNames[col].Profix[row];
+                    // Profix is indexed relative to rowIndex, so each column's levels start at the
+                    // first header row.
+                    string value = row - rowIndex >= columnNames[col].Profix.Count ? columnNames[col].Caption : columnNames[col].Profix[row - rowIndex];
                     sheetView.SetValue(row, col, value);
                     // The run state is carried across columns. A run still open at the bottom of
                     // one column is closed only when the next column's first value differs, or
@@ -1027,7 +1027,7 @@ namespace Kingdee.BOS.ExcelToolHelper
             colStart = 0;
             rowStart = rowIndex;
             rowSpan = 1;
-            for (int row = rowIndex; row < maxDepth; row++)
+            for (int row = rowIndex; row < rowIndex + maxDepth; row++)
             {
                 string lastHeader = string.Empty;
                 for (int col = 0; col < columnNames.Count; col++)
@@ -1134,7 +1134,7 @@ namespace Kingdee.BOS.ExcelToolHelper
                 sheetView.AddRows(rowCount, dt.Rows.Count + startRow - rowCount + 1);
                 for (int col = 0; col < dt.Columns.Count; col++)
                 {
-                    sheetView.SetValue(startRow, col, dt.Columns[col].ColumnName);
+                    sheetView.SetValue(startRow, startCol + col, dt.Columns[col].ColumnName);
                 }
                 startRow++;
             }
@@ -1150,7 +1150,7 @@ namespace Kingdee.BOS.ExcelToolHelper
                 {
                     object value = dt.Rows[row][col];
                     // The target column advances even for blank values, so columns stay aligned
-                    // from startCol. The header row, however, is always written from column 0.
+                    // from startCol, as the header row is.
                     int targetCol = colIndex++;
                     if (ObjectUtils.IsNullOrEmptyOrWhiteSpace(value))
                         continue;
@@ -1816,9 +1816,9 @@ namespace Kingdee.BOS.ExcelToolHelper
 
             decimal result = 0;
             // The number format is taken from the first view passed in and reused for the life of
-            // this helper. A null view at this point throws.
+            // this helper. Without a view the current culture's format is used.
             if (this._numberFormat == null)
-                this._numberFormat = view.Context.Region.NumberFormat;
+                this._numberFormat = view != null ? view.Context.Region.NumberFormat : NumberFormatInfo.CurrentInfo;
 
             // The decimal places come from the source text, not the parsed value, so "1.50" keeps
             // two places and "1,234" gets zero.
@@ -1861,12 +1861,12 @@ namespace Kingdee.BOS.ExcelToolHelper
 
         /// <summary>
         /// Amounts use a new currency cell type per cell, with the symbol hidden and the region's
-        /// currency decimal separator. Parsing still uses the region number format. A view without
-        /// a Region writes the raw object unformatted.
+        /// currency decimal separator. Parsing still uses the region number format. No view, or a
+        /// view without a Region, writes the raw object unformatted.
         /// </summary>
         private void SetAmountValue(ref FarPoint.Win.Spread.SheetView sv, object value, int row, int col, IDynamicFormView view)
         {
-            if (view.Context.Region != null)
+            if (view != null && view.Context.Region != null)
             {
                 string val = value.ToString().Trim();
                 if (ObjectUtils.IsNullOrEmptyOrWhiteSpace(val))
