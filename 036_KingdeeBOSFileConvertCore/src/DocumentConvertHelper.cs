@@ -240,11 +240,11 @@ namespace Kingdee.BOS.FileConvert.Core
         {
             string strErrorMsg = string.Empty;
             // Runs with the default arguments first. If the configured arguments are the same
-            // string, the || chain returns true without a retry, so a failed first run is still
-            // reported as success. Otherwise the configured arguments are tried once more.
+            // string, no retry is made and the first result stands.
+            // Otherwise the configured arguments are tried once more.
             return PDF2Swf(appPath, Source, Des, WorkingDirectory, out strErrorMsg, "-s flashversion=9 -f")
-                || string.Equals(KDConfiguration.Current.SwfFileConvertArgs, "-s flashversion=9 -f")
-                || PDF2Swf(appPath, Source, Des, WorkingDirectory, out strErrorMsg, KDConfiguration.Current.SwfFileConvertArgs);
+                || (!string.Equals(KDConfiguration.Current.SwfFileConvertArgs, "-s flashversion=9 -f")
+                && PDF2Swf(appPath, Source, Des, WorkingDirectory, out strErrorMsg, KDConfiguration.Current.SwfFileConvertArgs));
         }
         /// <summary>
         /// Pdf转换Swf
@@ -349,9 +349,9 @@ namespace Kingdee.BOS.FileConvert.Core
             {
                 //移除线程安全字典内对应记录
                 _dctStandOutput.TryRemove(keyId, out StringBuilder clsOutputString);
-                Logger.Info("BOS", string.Format("step9：移除字典内标准输出信息为：{0}", clsOutputString.ToString()), true);
+                Logger.Info("BOS", string.Format("step9：移除字典内标准输出信息为：{0}", clsOutputString?.ToString()), true);
                 _dctStandError.TryRemove(keyId, out StringBuilder clsOutputError);
-                Logger.Info("BOS", string.Format("step9：移除字典内标准出错信息为：{0}", clsOutputError.ToString()), true);
+                Logger.Info("BOS", string.Format("step9：移除字典内标准出错信息为：{0}", clsOutputError?.ToString()), true);
                 process.Close();
             }
             return blCovertState;
