@@ -151,13 +151,13 @@ namespace Kingdee.BOS.IBPM.Model.Designer
                 return true;
             }
             // Step variables are checked before process variables, so a step variable hides a
-            // process variable of the same name. _actInstCtx itself is not checked for null here,
-            // and the designer constructor passes null.
-            if (!baseResult && _actInstCtx.ActInst != null && _actInstCtx.ActInst.VariableInstanceCollection != null && _actInstCtx.ActInst.VariableInstanceCollection.TryGetValue(key, out value))
+            // process variable of the same name. Both are skipped when _actInstCtx is null,
+            // as the designer constructor passes null.
+            if (!baseResult && _actInstCtx != null && _actInstCtx.ActInst != null && _actInstCtx.ActInst.VariableInstanceCollection != null && _actInstCtx.ActInst.VariableInstanceCollection.TryGetValue(key, out value))
             {
                 return true;
             }
-            if (!baseResult && _actInstCtx.ProcInstContext != null
+            if (!baseResult && _actInstCtx != null && _actInstCtx.ProcInstContext != null
                 && _actInstCtx.ProcInstContext.ProcInst != null && _actInstCtx.ProcInstContext.ProcInst.VariableInstanceCollection != null && _actInstCtx.ProcInstContext.ProcInst.VariableInstanceCollection.TryGetValue(key, out value))
             {
                 return true;
