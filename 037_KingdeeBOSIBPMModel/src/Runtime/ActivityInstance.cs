@@ -134,9 +134,9 @@ namespace Kingdee.BOS.IBPM.Model.Runtime
         }
         public DateTime? CompletedDate
         {
-            // The stored value is unboxed to a non-nullable DateTime, so this getter never returns
-            // null. If the stored value is null, the cast throws.
-            get { return (DateTime)(CompletedDateProperty.GetValue(this.DataEntity)); }
+            // The stored value is unboxed to a nullable DateTime, so this getter returns null
+            // when no completion date is stored.
+            get { return (DateTime?)(CompletedDateProperty.GetValue(this.DataEntity)); }
             set { CompletedDateProperty.SetValue(this.DataEntity, value); }
         }
         public Int64 CreatorId
