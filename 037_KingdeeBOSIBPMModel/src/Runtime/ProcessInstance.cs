@@ -261,10 +261,9 @@ namespace Kingdee.BOS.IBPM.Model.Runtime
         /// </summary>
         public DateTime? CompletedDate
         {
-            // The property type is nullable, but the cast to DateTime throws if the stored value
-            // is null, so read this only when a value has been set.
-            get { return (DateTime)CompletedDateProperty.GetValue(this.DataEntity); }
-            // Assigning null stores null, which the getter above cannot read back.
+            // The property type is nullable; a null stored value is returned as null.
+            get { return (DateTime?)CompletedDateProperty.GetValue(this.DataEntity); }
+            // Assigning null stores null, which the getter above reads back as null.
             set { CompletedDateProperty.SetValue(this.DataEntity, value); }
         }
         /// <summary>
@@ -282,7 +281,7 @@ namespace Kingdee.BOS.IBPM.Model.Runtime
         /// </summary>
         public DateTime CreateDate
         {
-            // Same rule as CompletedDate: the stored value must be a DateTime, never null.
+            // The stored value must be a DateTime, never null.
             get { return (DateTime)CreateDateProperty.GetValue(this.DataEntity); }
             set { CreateDateProperty.SetValue(this.DataEntity, value); }
         }
