@@ -112,10 +112,9 @@ namespace Kingdee.BOS.IBPM.Model.Runtime
         /// </summary>
         public DateTime? CompletedDate
         {
-            // The value is cast to a non-nullable DateTime before widening, so a null column
-            // throws here instead of returning null.
-            get { return (DateTime)CompletedDateProperty.GetValue(this.DataEntity); }
-            // Setting null stores null in the column even though reading it back then fails.
+            // The value is cast to a nullable DateTime, so a null column returns null.
+            get { return (DateTime?)CompletedDateProperty.GetValue(this.DataEntity); }
+            // Setting null stores null in the column.
             set { CompletedDateProperty.SetValue(this.DataEntity, value); }
         }
 
