@@ -131,11 +131,17 @@ namespace Kingdee.BOS.IBPM.Model.Runtime
         private void InitDictionary(IList<VariableInstance> list)
         {
             _variableInstanceDic = new Dictionary<string, VariableInstance>(Items.Count, new IngoreCaseStringComparer());
-            // Items added after the dictionary is built are not indexed, so lookups can miss them.
+            // Inserting an item drops the dictionary so it is rebuilt on next use.
             foreach (VariableInstance item in Items)
             {
                 _variableInstanceDic[item.Name] = item;
             }
+        }
+
+        protected override void InsertItem(int index, VariableInstance item)
+        {
+            base.InsertItem(index, item);
+            _variableInstanceDic = null;
         }
 
 
