@@ -125,7 +125,10 @@ namespace Kingdee.BOS.Install.Core
 					{
 						this.SetBuffer(buff, 0, buff.Length);
 						this.IsUse = true;
-						sendSocket.SendAsync(this);
+						if (!sendSocket.SendAsync(this))
+						{
+							this.IsUse = false;
+						}
 						return;
 					}
 					else
