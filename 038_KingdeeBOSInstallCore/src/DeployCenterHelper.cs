@@ -154,13 +154,13 @@ namespace Kingdee.BOS.Install.Core
                 switch (cn.Name)
                 {
                     case "Id":
-                        cp.Id = cn.Value;
+                        cp.Id = cn.InnerText;
                         break;
                     case "Name":
-                        cp.Name = cn.Value;
+                        cp.Name = cn.InnerText;
                         break;
                     case "MasterId":
-                        cp.MasterId = cn.Value;
+                        cp.MasterId = cn.InnerText;
                         break;
                 }
             }
