@@ -34,7 +34,15 @@ namespace Kingdee.BOS.Install.Core
         {
             //开始异步侦听
             Action run = () => {WaitForRequest();};
-            run.BeginInvoke(null, null);
+            IAsyncResult ar = run.BeginInvoke(null, null);
+            while (!ar.AsyncWaitHandle.WaitOne(10))
+            {
+                if (this.listerner != null && this.listerner.IsListening)
+                {
+                    return;
+                }
+            }
+            run.EndInvoke(ar);
         }
 
         public void Stop()
