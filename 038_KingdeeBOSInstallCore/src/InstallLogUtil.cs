@@ -108,9 +108,9 @@ namespace Kingdee.BOS.Install.Core
                     }
                     catch { }
                 }
-                // For defaults of true, a false from the common configuration falls through to the
-                // application config, which can turn it back on.
-                if (!isUseQueueLog)
+                // For defaults of true, the application config is read only when the common
+                // configuration says true or is missing; a false there is kept.
+                if (isUseQueueLog)
                 {
                     string o = ConfigurationManager.AppSettings[isUseQueueLogKey];
                     if (o != null)
