@@ -156,7 +156,7 @@ namespace Kingdee.BOS.Install.Core
                         UnfinishQueue.TryDequeue(out arg);
                         try
                         {
-                            GetGlobalDCId(MCUrl, arg.DCId);
+                            BeforeLog(arg);
                             ApiClient.CreateInstance(MCUrl).ReportInstallLog(arg);
                         }
                         catch (Exception ex)
@@ -179,6 +179,7 @@ namespace Kingdee.BOS.Install.Core
                 failCount = 0;
                 tmpList.Clear();
                 unfinishQueueEnable = false;
+                BeginUnFinishTask();
                 return;
             }
             if (unfinishQueueEnable)
@@ -194,7 +195,7 @@ namespace Kingdee.BOS.Install.Core
                 }
                 else
                 {
-                    if (tmpList.Count > 0)
+                    if (tmpList.Count > 0 || UnfinishQueue.Count > 0)
                     {
                         foreach (var item in tmpList)
                         {
