@@ -63,13 +63,13 @@ namespace Kingdee.BOS.Install.Core
             }
 
             //创建实例
-            object o = Activator.CreateInstance(type);
+            object o = method.IsStatic ? null : Activator.CreateInstance(type);
             object result = method.Invoke(o, args);
 
             return new RemoteInvokeResult()
             {
                 Status = 0,
-                ResultType = o.GetType().FullName,
+                ResultType = type.FullName,
                 Result = result == null ? null : result.ToString()
             };
         }
