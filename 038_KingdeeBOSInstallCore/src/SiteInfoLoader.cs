@@ -54,7 +54,7 @@ namespace Kingdee.BOS.Install.Core
 			// over the calling assembly's folder.
 			if (string.IsNullOrWhiteSpace(site.InstallPath) || site.InstallPath.Equals(InstallPath, StringComparison.CurrentCultureIgnoreCase))
 			{
-				site.InstallPath = string.IsNullOrWhiteSpace(alleTraInstallPath) ? Path.GetDirectoryName(Assembly.GetCallingAssembly().CodeBase) : alleTraInstallPath;
+				site.InstallPath = string.IsNullOrWhiteSpace(alleTraInstallPath) ? Path.GetDirectoryName(new Uri(Assembly.GetCallingAssembly().CodeBase).LocalPath) : alleTraInstallPath;
 			}
 
 			if (site is BizSiteInfo)
@@ -74,7 +74,7 @@ namespace Kingdee.BOS.Install.Core
 				// leading one.
 				if (item.PhysicalPath.StartsWith(InstallPath))
 				{
-					item.PhysicalPath = item.PhysicalPath.Replace(InstallPath, alleTraInstallPath);
+					item.PhysicalPath = item.PhysicalPath.Replace(InstallPath, string.IsNullOrWhiteSpace(alleTraInstallPath) ? Path.GetDirectoryName(new Uri(Assembly.GetCallingAssembly().CodeBase).LocalPath) : alleTraInstallPath);
 				}
 			}
 
