@@ -32,14 +32,14 @@ namespace Kingdee.BOS.Install.Core
                     break;
                 }
                 #region 无参数
-                // Matched by substring, so any argument containing "/q" or "/r" (for example a
-                // path value) is taken as that switch and not parsed as a key=value pair.
-                if (arg.ToLower().Contains("/q"))
+                // Matched only as a whole argument, so a value containing "/q" or "/r" (for
+                // example a path value) is still parsed as a key=value pair.
+                if (arg.Trim().ToLower() == "/q")
                 {
                     vdInstall.Quiet = true;
                     continue;
                 }
-                if (arg.ToLower().Contains("/r"))
+                if (arg.Trim().ToLower() == "/r")
                 {
                     vdInstall.Remove = true;
                     continue;
