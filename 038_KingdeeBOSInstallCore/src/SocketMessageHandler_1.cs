@@ -67,8 +67,17 @@ namespace Kingdee.BOS.Install.Core
                     var errMsg = string.Format("收到心跳线,来源{0}，发生时间{1}", reciveHandler.EndIp, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
                     Console.WriteLine(errMsg);
                     Kingdee.BOS.Log.Logger.Info("Socket", errMsg);
-                    //心跳线不会携带正文直接清除本次接收信息
+                    //心跳线不会携带正文，清除本次心跳数据，其后的剩余数据保留为下条信息
+                    List<byte> NextHbMsg = null;
+                    if (reciveHandler.ReciveData.Count > 16 + reciveHandler.HeadLength)
+                    {
+                        NextHbMsg = reciveHandler.ReciveData.GetRange(16 + reciveHandler.HeadLength, reciveHandler.ReciveData.Count - (16 + reciveHandler.HeadLength));
+                    }
                     reciveHandler.ReInit();
+                    if (NextHbMsg != null && NextHbMsg.Count > 0)
+                    {
+                        reciveHandler.ReciveData.AddRange(NextHbMsg);
+                    }
 
                     //如果设置了心跳线的异步处理事件则调用处理
                     if (reciveHandler.HeartBitEvent != null)
