@@ -100,7 +100,14 @@ namespace Kingdee.BOS.Install.Core
 					var msg = string.Format("收到心跳线,来源{0}，发生时间{1}", reciveHandler.EndIp, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
 					Console.WriteLine(msg);
 					Kingdee.BOS.Log.Logger.Info("Socket", msg);
+					//保留心跳包之后的多余数据
+					int hbLength = 16 + reciveHandler.HeadLength;
+					List<byte> hbMore = reciveHandler.ReciveData.Count > hbLength ? reciveHandler.ReciveData.GetRange(hbLength, reciveHandler.ReciveData.Count - hbLength) : null;
 					reciveHandler.ReInit();
+					if (hbMore != null && hbMore.Count > 0)
+					{
+						reciveHandler.ReciveData.AddRange(hbMore);
+					}
 					if (reciveHandler.HeartBitEvent != null)
 					{
 						reciveHandler.HeartBitEvent.BeginInvoke(reciveHandler.Guid, strHeader, 2, null, null);
