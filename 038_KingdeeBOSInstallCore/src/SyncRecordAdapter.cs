@@ -83,8 +83,7 @@ namespace Kingdee.BOS.Install.Core
                     break;
                 }
 
-                // Uploads this.FullDCInfo, the last enqueued record, not the dequeued item passed
-                // in.
+                // Uploads the dequeued item passed in.
                 RunTask(fullDCInfo);
 
                 if (this.SyncQueue.Count == 0)
@@ -101,10 +100,10 @@ namespace Kingdee.BOS.Install.Core
                 // When offline the record is skipped and not requeued.
                 if (HttpClientHelper.CheckOnLine())
                 {
-                    if (HttpClientHelper.UploadFullDCInfo(this.FullDCInfo))
+                    if (HttpClientHelper.UploadFullDCInfo(uploadFullDCInfos))
                     {
                         // The upload date is recorded only after the upload reports success.
-                        ChangeUploadDate(this.FullDCInfo.DCInfo.DataCenterID, DateTime.Now);
+                        ChangeUploadDate(uploadFullDCInfos.DCInfo.DataCenterID, DateTime.Now);
                     }
                 }
             }
