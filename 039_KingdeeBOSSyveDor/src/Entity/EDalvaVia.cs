@@ -1459,11 +1459,11 @@ namespace Kingdee.BOS.SyveDor.Entity
                     s.WorkBook = wb;
                     s.FIndex = iInd;
                     s.FIsVisible = wb.GetSheet(0).FIsVisible;
-                    if (orgEKDSheetList != null && orgEKDSheetList.Count > 0)
+                    if (orgEKDSheetList != null && orgEKDSheetList.Any(t => t.FIndex == iInd))
                     {
                         // Sheets are matched to the old list by FIndex, so each new sheet at
-                        // position iInd needs an old sheet with that same index; First() throws
-                        // when the split book has more sheets than the old list had. Ids, period
+                        // position iInd takes its values from an old sheet with that same index;
+                        // a new sheet with no such old sheet keeps its defaults. Ids, period
                         // and lock state carry over by position, not by name.
                         var orgEKDSheet = orgEKDSheetList.Where(t => t.FIndex == iInd).First();
                         s.FSampleSheetID = orgEKDSheet.FSampleSheetID;
