@@ -644,6 +644,13 @@ namespace Kingdee.BOS.SyveDor.Entity
             this.mSheetRecalulateResult = info.GetValue("mSheetRecalulateResult", typeof(EKDSheetRecalulateResult)) as EKDSheetRecalulateResult;
             this.mIsVisible = info.GetBoolean("mIsVisible");
             this.mIsLocked = info.GetBoolean("mIsLocked");
+            foreach (SerializationEntry entry in info)
+            {
+                if (entry.Name == "mFIsSummaryTSheet")
+                {
+                    this.mFIsSummaryTSheet = info.GetBoolean(entry.Name);
+                }
+            }
             // Null is kept when no parameters were stored, because the as-cast returns null.
             this.mSheetFormulaDefaultParams = info.GetValue("mSheetFormulaDefaultParams", typeof(FormulaDefaultParams)) as FormulaDefaultParams;
             return;
@@ -677,6 +684,7 @@ namespace Kingdee.BOS.SyveDor.Entity
             info.AddValue("mSheetRecalulateResult", this.mSheetRecalulateResult);
             info.AddValue("mIsVisible", this.mIsVisible);
             info.AddValue("mIsLocked", this.mIsLocked);
+            info.AddValue("mFIsSummaryTSheet", this.mFIsSummaryTSheet);
             info.AddValue("mSheetFormulaDefaultParams", this.mSheetFormulaDefaultParams);
 
             return;
