@@ -496,6 +496,9 @@ namespace Kingdee.BOS.SyveDor.Expr {
                     }
 
                     KDCell cell = cb.Sheet.GetFirstCell(cb, KDSheet.NOT_CREATE);
+                    if (cell != null) {
+                        sb.Append(cell.getValue().ToString());
+                    }
                 }
                 else {
                     sb.Append(value.ToString());
@@ -947,6 +950,20 @@ namespace Kingdee.BOS.SyveDor.Expr {
             return result;
         }
 
+        private static string TextCriteria(string criteria) {
+            int n = 0;
+            while (n < criteria.Length && (criteria[n] == '=' || criteria[n] == '<' || criteria[n] == '>')) {
+                n++;
+            }
+            string op = (n == 0) ? "=" : criteria.Substring(0, n);
+            string operand = criteria.Substring(n);
+            double d;
+            if (operand.StartsWith("\"") || Double.TryParse(operand, out d)) {
+                return op + operand;
+            }
+            return op + "\"" + operand + "\"";
+        }
+
         public Variant SUMIF(Object[] args, ExprMethod.NeedRangeParams nrp) {
             Variant result = DecimalValue(0);
 
@@ -1091,9 +1108,10 @@ namespace Kingdee.BOS.SyveDor.Expr {
                     } else {
                         Variant v = evalcell.getValue();
                         if (v.IsString() && (!v.IsNumeric())) {
-                            // Non-numeric text cells are compared as quoted literals so that the
-                            // text itself is not read as a cell reference.
-                            about = "\"" + v.ToString() + "\"" + "=" + "\"" + criteria + "\"";
+                            // Non-numeric text cells are compared as quoted literals, their quotes
+                            // escaped, with the criteria operand quoted so that the text itself is
+                            // not read as a cell reference.
+                            about = "\"" + v.ToString().Replace("\"", "\\\"") + "\"" + TextCriteria(criteria);
                         } else {
                             about = evalcell.GetName(true, false) + criteria;
                         }
