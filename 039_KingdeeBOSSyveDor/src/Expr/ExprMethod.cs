@@ -34,14 +34,16 @@ namespace Kingdee.BOS.SyveDor.Expr
         private Type[] _paramTypes;
         private bool _bVarietyParams;
         private bool _bNeedRangeParams;
+        private string _name;
 
         /// <summary>
         /// Formula form: there is no MethodInfo, and the whole argument set is passed as a single
-        /// object[] to Calcaute.
+        /// object[] to Calcaute. The name is the one the function is registered under.
         /// </summary>
-        public ExprMethod(IFormula formula)
+        public ExprMethod(IFormula formula, string name)
         {
             _thisInst = formula;
+            _name = name;
             _paramTypes = new Type[1];
             _paramTypes[0] = typeof(object[]);
             _bVarietyParams = true;
@@ -82,7 +84,7 @@ namespace Kingdee.BOS.SyveDor.Expr
 
         public string GetName()
         {
-            return _method.Name;
+            return _method != null ? _method.Name : _name;
         }
 
         public MethodInfo GetMethod()
@@ -155,7 +157,7 @@ namespace Kingdee.BOS.SyveDor.Expr
         /// </summary>
         public int GetCustomType()
         {
-            if (_method.DeclaringType == typeof(ExcelFuncProvider))
+            if (_method != null && _method.DeclaringType == typeof(ExcelFuncProvider))
             {
                 return 5;
             }
@@ -242,7 +244,7 @@ namespace Kingdee.BOS.SyveDor.Expr
 
         public string Decode(object exprDomain, object owner)
         {
-            return _method.Name;
+            return _method != null ? _method.Name : _name;
         }
 
         /**

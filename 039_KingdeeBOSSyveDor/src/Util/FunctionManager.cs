@@ -107,7 +107,7 @@ namespace Kingdee.BOS.SyveDor.Util
             if (o == null)
             {
                 ExprMethod[] methods = new ExprMethod[1];
-                ExprMethod expr = new ExprMethod(provider);
+                ExprMethod expr = new ExprMethod(provider, strFunName);
                 methods[0] = expr;
                 _funcs[strFunName.ToUpperInvariant()] = methods;
             }
