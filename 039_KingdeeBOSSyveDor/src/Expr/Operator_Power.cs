@@ -25,7 +25,7 @@ namespace Kingdee.BOS.SyveDor.Expr
                 else
                 {
                     // Results too large for decimal make this constructor throw. That exception is
-                    // not caught here and reaches Execute.
+                    // caught below and becomes an NA error value.
                     v = new Variant(new decimal(r), 9);
                 }
 
@@ -33,6 +33,10 @@ namespace Kingdee.BOS.SyveDor.Expr
             catch (SyntaxErrorException e)
             {
                 v = new Variant(e, 13);
+            }
+            catch (OverflowException)
+            {
+                v = new Variant(new SyntaxErrorException(ExprErr.NA), 13);
             }
             stack.Push(v);
         }
