@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using System.Collections;
+using System.Globalization;
 using Kingdee.BOS.SyveDor.Model;
 using Kingdee.BOS.SyveDor.Util;
 
@@ -107,6 +108,7 @@ namespace Kingdee.BOS.SyveDor.Expr
             {
                 _isSyntaxError = false;
                 _bNeedRangeParams = false;
+                _bParseParams = false;
                 this._nodeQueue.Clear();
                 Advance();
                 if(!Meet(Token.EOI))
@@ -553,7 +555,7 @@ namespace Kingdee.BOS.SyveDor.Expr
                 {
                     // Integers and floats both parse as decimal. A value too large for decimal
                     // becomes an error Variant rather than throwing.
-                    return new Variant(decimal.Parse(numberString), 9);
+                    return new Variant(decimal.Parse(numberString, NumberStyles.Float, CultureInfo.InvariantCulture), 9);
                 }
                 else
                 {
@@ -569,7 +571,7 @@ namespace Kingdee.BOS.SyveDor.Expr
         private string GetSheetName(string sheetName)
         {
             if (sheetName[0] == '\'')
-                sheetName = sheetName.Substring(1, sheetName.Length - 1);
+                sheetName = sheetName.Substring(1, sheetName.Length - 2);
             return sheetName;
         }
 
@@ -841,7 +843,6 @@ namespace Kingdee.BOS.SyveDor.Expr
                                 ch = GetChar(++pos);
                                 if (ch == '\r' || ch == '\n')
                                 {
-                                    pos++;
                                     break;
                                 }
                             } while (pos < _formulaLength);
@@ -850,8 +851,7 @@ namespace Kingdee.BOS.SyveDor.Expr
                             return Token.DIVIDE;
                         break;
                     // A bracketed name such as [x] is an ID that includes the brackets.
-                    // GetCurrentWord strips the leading '[' and keeps the text up to and including
-                    // the last character.
+                    // GetCurrentWord strips the leading '[' and the closing ']'.
                     case '[':
                         do
                         {
@@ -1193,13 +1193,18 @@ namespace Kingdee.BOS.SyveDor.Expr
                     return false;
                 // In R1C1 mode a bracketed or bare R or C is relative. Adding 1 puts the value in
                 // the same 1-based space as an absolute index before the common decrement below,
-                // so R[0]C[0] becomes 1,1 and then 0,0.
+                // and the offset is taken from the owning cell, so R[0]C[0] resolves to that cell.
                 if (!(_absRow && _absCol))
                 {
                     if (_formulaOwner == null)
                         ExprErr.goError(ExprErr.BadCellRef, GetCurrentWord());
                     int row = 1, col = 1;
                     bool bCell = _formulaOwner is KDCell;
+                    if (bCell)
+                    {
+                        row += ((KDCell)_formulaOwner).Row;
+                        col += ((KDCell)_formulaOwner).Col;
+                    }
                     if (!_absRow)
                         _row += row; //_row只是一个临时的值，这里将它转换为其真实的位置
                     if (!_absCol)
@@ -1298,11 +1303,11 @@ namespace Kingdee.BOS.SyveDor.Expr
         public string GetCurrentWord()
         {
             string aString = null;
-            // For bracketed IDs, Substring(pos+1, len-1) returns the inner text plus the closing
-            // ']'.
+            // For bracketed IDs, Substring(pos+1, len-2) returns the inner text without the
+            // brackets.
             if (_formula[_currentTokenPos] == '[')
             {
-                aString = _formula.Substring(_currentTokenPos + 1, _currentTokenLength - 1);
+                aString = _formula.Substring(_currentTokenPos + 1, _currentTokenLength - 2);
             }
             else
             {
