@@ -193,13 +193,15 @@ namespace Kingdee.BOS.SyveDor.Expressions
             if (FunctionProvider != null)
             {
                 IFunctionInfo function = null;
-                // An unregistered name, or no provider at all, leaves Result as the previous node
-                // set it.
+                // An unregistered name, or no provider at all, stops evaluation with
+                // ArgumentException.
                 if (FunctionProvider.Functions.TryGetValue(functionExpression.Name, out function))
                 {
                     Result = function.Evaluate(functionExpression.Expressions, this);
+                    return;
                 }
             }
+            throw new ArgumentException("Function not defined", functionExpression.Name);
         }
 
 
