@@ -10,7 +10,7 @@ namespace Kingdee.BOS.SyveDor.Expressions
         private GARTEDORCalContext _GARTEDORCalContext;
 
         /// <summary>
-        /// Values of 0 or less skip rounding; 0 therefore does not round to whole numbers.
+        /// Negative values skip rounding; 0 rounds to whole numbers.
         /// </summary>
         private int _decimalPlaces = -1;
 
@@ -39,12 +39,11 @@ namespace Kingdee.BOS.SyveDor.Expressions
             string[] ss = name.Split(new char[] { '!' });
             string sht = string.Empty;
             string cellPos = string.Empty;
-            // The sheet part is used only when the split gives three or more pieces; "Sheet1!A1"
-            // gives two pieces and is read from the active sheet using "Sheet1" as the cell
-            // position.
-            if (ss.Length > 2)
+            // The sheet part is used when the split gives two or more pieces; "Sheet1!A1"
+            // is read from "Sheet1" at position "A1".
+            if (ss.Length >= 2)
             {
-                sht = ss[0] + "!";
+                sht = ss[0];
                 cellPos = ss[1];
             }
             else
@@ -57,8 +56,7 @@ namespace Kingdee.BOS.SyveDor.Expressions
             KDSheet theSheet;
             if (!string.IsNullOrWhiteSpace(sht))
             {
-                // Single quotes around a sheet name are removed, and the trailing '!' added above
-                // remains in the name that is looked up.
+                // Single quotes around a sheet name are removed before it is looked up.
                 theSheet = _GARTEDORCalContext.WorkBook.GetSheet(sht.Trim(new char[] { '\'' }));
             }
             else
@@ -81,7 +79,7 @@ namespace Kingdee.BOS.SyveDor.Expressions
                 {
                     decimal num = orginValue.ToDecimal();
                     // For example, with DecimalPlaces 2, 3.14159 becomes 3.14.
-                    if (DecimalPlaces > 0)
+                    if (DecimalPlaces >= 0)
                     {
                         rs = Decimal.Round(num, this.DecimalPlaces);
                     }
