@@ -164,10 +164,10 @@ namespace Kingdee.BOS.SyveDor.Model
 					while (enumerator.MoveNext())
 					{
 						DictionaryEntry dictionaryEntry = enumerator.Entry;
-						bool flag = this.QueryOne((IBatchMethodQuery2)dictionaryEntry.Key, (Hashtable)dictionaryEntry.Key);
+						bool flag = this.QueryOne((IBatchMethodQuery2)dictionaryEntry.Key, (Hashtable)dictionaryEntry.Value);
 						if (flag)
 						{
-							Hashtable hashtable = (Hashtable)dictionaryEntry.Key;
+							Hashtable hashtable = (Hashtable)dictionaryEntry.Value;
 							System.Collections.IEnumerator enumerator2 = hashtable.GetEnumerator();
 							while (enumerator2.MoveNext())
 							{
