@@ -40,7 +40,7 @@ namespace Kingdee.BOS.SyveDor.Model
 		}
 		public void SetContent(string formula, Expr.Expr expr, Variant value)
 		{
-			if ((this._expr == null && expr != null) || !this._expr.Equals(expr))
+			if ((this._expr == null && expr != null) || (this._expr != null && !this._expr.Equals(expr)))
 			{
 				if (expr != null && !expr.IsSyntaxError)
 				{
