@@ -764,7 +764,7 @@ namespace Kingdee.BOS.SyveDor.Model
             {
                 ExprData exprData = (ExprData)_var;
                 // The formula text is reset only when the expression parsed without syntax errors.
-                if (!exprData.Expr.IsSyntaxError)
+                if (exprData.Expr != null && !exprData.Expr.IsSyntaxError)
                 {
                     exprData.SetFormula(null);
                 }
