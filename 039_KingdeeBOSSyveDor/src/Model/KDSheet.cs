@@ -1575,13 +1575,13 @@ namespace Kingdee.BOS.SyveDor.Model
 
             if (bRow)
             {
-                // The end index is insertPos + size, so the block covers size + 1 rows; the
+                // The end index is insertPos + size - 1, so the block covers size rows; the
                 // insertion itself is done by Range.Insert.
-                range = GetRowRange(insertPos, insertPos + size);
+                range = GetRowRange(insertPos, insertPos + size - 1);
             }
             else
             {
-                range = GetColRange(insertPos, insertPos + size);
+                range = GetColRange(insertPos, insertPos + size - 1);
             }
             range.Insert();
             return range;
