@@ -175,9 +175,9 @@ namespace Kingdee.BOS.SyveDor.Model
                                     else if (brow1 < row)
                                     {
                                         // Top overlapped the deleted rows, so it is clipped to
-                                        // start at the edit row.
+                                        // start at the edit row unless it began above it.
                                         msg.insert(CellBlock.GetNewCellBlock(cb));
-                                        cb.Row = row;
+                                        cb.Row = Math.Min(brow, row);
                                         cb.Row2 = brow2p;
                                         xfix.insert(this.removeByPos(i));
                                     }
@@ -239,7 +239,7 @@ namespace Kingdee.BOS.SyveDor.Model
                                     else if (bcol < col)
                                     {
                                         msg.insert(CellBlock.GetNewCellBlock(cb));
-                                        cb.Col = col;
+                                        cb.Col = Math.Min(bcol1, col);
                                         cb.Col2 = bcol2p;
                                         xfix.insert(this.removeByPos(i));
                                     }
