@@ -513,9 +513,11 @@ namespace Kingdee.BOS.SyveDor.Model
                 //just one value, do the copy.
                 if (ft == FillType.DEFAULT)
                 {
-                    // resultType is used without a null check on this path.
-                    resultType.AddFlag(FillType.VALUE);
-                    resultType.SetStatCount(1);
+                    if (resultType != null)
+                    {
+                        resultType.AddFlag(FillType.VALUE);
+                        resultType.SetStatCount(1);
+                    }
                     MakeCopyFactor(aFactor, from, to);
                 }
                 else
@@ -626,11 +628,18 @@ namespace Kingdee.BOS.SyveDor.Model
                 }
                 else
                 {
-                    b.Multiply(xx);
-                    Variant vaNum = new Variant(x);
-                    vaNum.Multiply(xy);
-                    b.Subtract(vaNum);
-                    b.Divide(vaDeno);
+                    if (vaDeno.DoubleValue() == 0)
+                    {
+                        b.Divide(numV);
+                    }
+                    else
+                    {
+                        b.Multiply(xx);
+                        Variant vaNum = new Variant(x);
+                        vaNum.Multiply(xy);
+                        b.Subtract(vaNum);
+                        b.Divide(vaDeno);
+                    }
                     if (!growthTrend)
                     {
                         double db = Math.Exp(b.DoubleValue());
