@@ -142,7 +142,7 @@ namespace Kingdee.BOS.SyveDor.Model {
 		}
 		private void getNextCell() {
 			_cll = null;
-			while (_cells.MoveNext()) {
+			while (_cells != null && _cells.MoveNext()) {
 				_cll = (KDCell)_cells.Current;
 				if(!_cll.IsEmptyContent)
 					return;
@@ -328,7 +328,7 @@ namespace Kingdee.BOS.SyveDor.Model {
 
 		public bool AutoCalculate {
 			get {
-				_isCalculate = (Names["AutoCalculate"].RefersTo == "true");
+				_isCalculate = string.Equals(Names["AutoCalculate"].RefersTo, "true", StringComparison.OrdinalIgnoreCase);
 				return _isCalculate;
 			}
 			set {
@@ -674,6 +674,7 @@ namespace Kingdee.BOS.SyveDor.Model {
 				string newName = null;
 				do {
 					newName = dest.GetNewStyleName();
+					dest._styleNo++;
 				} while (src.StylesMap.ContainsKey(newName));
 				Dictionary<string, string> renameMap = new Dictionary<string, string>();
 				renameMap[pair.Key] = newName;
@@ -724,7 +725,7 @@ namespace Kingdee.BOS.SyveDor.Model {
 		}
 		private string GetNewStyleName() {
 			string name = "s" + _styleNo.ToString();
-			if (StylesMap[name] != null) {
+			if (StylesMap.ContainsKey(name)) {
 				_styleNo++;
 				name = GetNewStyleName();
 			}
