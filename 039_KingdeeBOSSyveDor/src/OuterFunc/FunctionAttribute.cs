@@ -47,10 +47,10 @@ namespace Kingdee.BOS.SyveDor.OuterFunc
     public class KDFunctionAttribDes : DescriptionAttribute
     {
         /// <summary>
-        /// The key is stored but not exposed, and the base description stays at its default.
+        /// The key is stored and also used as the base description.
         /// </summary>
         private string _functionKey;
-        public KDFunctionAttribDes(string funcKey)
+        public KDFunctionAttribDes(string funcKey) : base(funcKey)
         {
             _functionKey = funcKey;
         }
