@@ -844,7 +844,7 @@ namespace Kingdee.BOS.SyveDor.OuterFunc
                                 {
                                     // Date comparisons are wrapped in TO_DATE with the value
                                     // written inside quotes.
-                                    sql.Append(string.Format(" AND {0}{1}TO_DATE('{2}')", paramFieldName, string.IsNullOrWhiteSpace(param.CompareOperator) ? "=" : param.CompareOperator, FormateArgValue(querArg, dbType)));
+                                    sql.Append(string.Format(" AND {0}{1}TO_DATE('{2}')", paramFieldName, string.IsNullOrWhiteSpace(param.CompareOperator) ? "=" : param.CompareOperator, ((DateTime)FormateArgValue(querArg, dbType)).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture)));
                                 }
                                 else
                                 {
@@ -1516,7 +1516,15 @@ namespace Kingdee.BOS.SyveDor.OuterFunc
                     // object and so persists across calls.
                     param.Parameter.Number = index.ToString();
                 }
-                if (param.Parameter.Type == (int)EumParamType.Interger||param.Parameter.Type == (int)EumParamType.Decimal)
+                string strNumArg = Convert.ToString(args[index]);
+                if ((param.Parameter.Type == (int)EumParamType.Interger || param.Parameter.Type == (int)EumParamType.Decimal)
+                    && (Kingdee.BOS.Util.StringUtils.EqualsIgnoreCase(param.CompareOperator, "IN") || Kingdee.BOS.Util.StringUtils.EqualsIgnoreCase(param.CompareOperator, "BETWEEN"))
+                    && (strNumArg.Contains(",") || strNumArg.Contains(":")))
+                {
+                    // Lists and ranges for IN and BETWEEN are kept as text and split later.
+                    dicRealArgs.Add(param.Parameter.Number, strNumArg);
+                }
+                else if (param.Parameter.Type == (int)EumParamType.Interger||param.Parameter.Type == (int)EumParamType.Decimal)
                 {
                     decimal tmp = 0.0M;
                     // Integer and decimal arguments always become decimals; text that does not
@@ -1857,9 +1865,9 @@ namespace Kingdee.BOS.SyveDor.OuterFunc
                         }
                         else if (param.ReportPropertyRef == (int)CurrentReportProperty.StartYear)
                         {
-                            // This reads AcctParameter without a null check, so a StartYear offset
-                            // requires accounting parameters to be set.
-                            if (reportProp.AcctParameter.Year > 0)
+                            // Without accounting parameters the offset is taken from the report
+                            // year.
+                            if (reportProp.AcctParameter != null && reportProp.AcctParameter.Year > 0)
                             {
                                 arrArgs[index] = (reportProp.AcctParameter.Year + d).ToString();
                             }
@@ -1873,11 +1881,11 @@ namespace Kingdee.BOS.SyveDor.OuterFunc
                         {
                             int tmpPeriod = reportProp.Period + d;
 
-                            if (param.ReportPropertyRef == (int)CurrentReportProperty.StartPeriod && reportProp.AcctParameter.StartPeriod > 0)
+                            if (param.ReportPropertyRef == (int)CurrentReportProperty.StartPeriod && reportProp.AcctParameter != null && reportProp.AcctParameter.StartPeriod > 0)
                             {
                                 tmpPeriod = reportProp.AcctParameter.StartPeriod + d;
                             }
-                            else if (param.ReportPropertyRef == (int)CurrentReportProperty.EndPeriod && reportProp.AcctParameter.EndPeriod > 0)
+                            else if (param.ReportPropertyRef == (int)CurrentReportProperty.EndPeriod && reportProp.AcctParameter != null && reportProp.AcctParameter.EndPeriod > 0)
                             {
                                 tmpPeriod = reportProp.AcctParameter.EndPeriod + d;
                             }
