@@ -64,10 +64,14 @@ namespace Kingdee.BOS.SyveDor.OuterFunc
             elementType.Visible = true;
 
             // Only functions without their own class fall back to the generic custom function
-            // class; a FunctionClass value is not copied into ElementClass here.
+            // class; otherwise the FunctionClass value is copied into ElementClass.
             if (String.IsNullOrWhiteSpace(funcElement.FunctionClass))
             {
                 elementType.ElementClass = "Kingdee.BOS.SyveDor.OuterFunc.CustomFunctionInfo,Kingdee.BOS.SyveDor";
+            }
+            else
+            {
+                elementType.ElementClass = funcElement.FunctionClass;
             }
             elementType.AppearanceClass = string.Empty;
 
