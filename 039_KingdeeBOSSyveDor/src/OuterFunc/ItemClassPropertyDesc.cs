@@ -68,8 +68,10 @@ namespace Kingdee.BOS.SyveDor.OuterFunc
             if (string.IsNullOrWhiteSpace(GetItemClassTypeValue()))
             {
                 var msg = ResManager.LoadKDString("请先输入参数“{0}”。", "002410030026282", SubSystemType.REPORTENGINE);
-                // When the sibling property is not found, the name lookup here dereferences null.
-                return new Tuple<bool, string>(false, string.Format(msg, this.ItemClassTypePropertyDesc.ElementProperty.Name));
+                // When the sibling property is not found, the field key is shown instead of its name.
+                var itemClassTypeDesc = this.ItemClassTypePropertyDesc;
+                var paramName = itemClassTypeDesc == null ? this.ItemClassTypeFieldKey : itemClassTypeDesc.ElementProperty.Name;
+                return new Tuple<bool, string>(false, string.Format(msg, paramName));
             }
             return new Tuple<bool, string>(true, string.Empty);
         }
