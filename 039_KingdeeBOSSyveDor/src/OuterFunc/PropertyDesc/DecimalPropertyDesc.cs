@@ -53,16 +53,15 @@ namespace Kingdee.BOS.SyveDor.OuterFunc.PropertyDesc
             FieldAppearance appearance = new DecimalFieldAppearance(fieldKey);
             appearance.Caption = new LocaleValue(DisplayName, 2052);
 
-            // The editor field is an IntegerField; the cast to DecimalField yields null if
-            // IntegerField does not derive from it.
-            IntegerField intFieldForEditor = new IntegerField(fieldKey);
+            // The editor field is a DecimalField so fractional values are kept.
+            DecimalField intFieldForEditor = new DecimalField(fieldKey);
             intFieldForEditor.Id = Guid.NewGuid().ToString();
             intFieldForEditor.Name = property.Name;
             intFieldForEditor.PropertyName = fieldKey;
             (appearance as DecimalFieldAppearance).Field = intFieldForEditor as DecimalField;
 
 
-            // The integer field is the one stored as this descriptor's property field.
+            // The decimal field is the one stored as this descriptor's property field.
             this.PropertyField = intFieldForEditor;
             this.PropertyAppearance = appearance;
             var editCtrl = appearance.CreateEditorControl();
