@@ -10,16 +10,17 @@ namespace Kingdee.BOS.SyveDor.OuterFunc.PropertyDesc
     public class MonthPropertyDesc : AboveZeroIntegerPropertyDesc
     {
         /// <summary>
-        /// Convert.ToInt32 throws on text that is not a number, instead of returning a validation
+        /// Text that is not a whole number returns a validation
         /// message as the day check does.
         /// </summary>
         public override Tuple<bool, string> Validate(FunctionElementAdpter adpter, object value)
         {
+            int month;
             if (value.IsNullOrEmpty())
             {
                 return new Tuple<bool, string>(false, ResManager.LoadKDString("请输入有效月份！", "002410030020909", SubSystemType.REPORT));
             }
-            else if (!Tools.IsValidMonth(Convert.ToInt32(value).ToString()))
+            else if (!int.TryParse(Convert.ToString(value), out month) || !Tools.IsValidMonth(month.ToString()))
             {
                 return new Tuple<bool, string>(false, ResManager.LoadKDString("输入值必须为有效月份！", "002410030020910", SubSystemType.REPORT));
             }
