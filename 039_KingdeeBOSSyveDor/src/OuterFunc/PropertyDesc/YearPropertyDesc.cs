@@ -22,7 +22,8 @@ namespace Kingdee.BOS.SyveDor.OuterFunc.PropertyDesc
 			{
 				// Convert.ToInt32 drops any formatting before the year check, so 2001 is tested as
 				// "2001".
-				bool flag2 = !Tools.IsValidYear(Convert.ToInt32(value).ToString());
+				int year;
+				bool flag2 = !TryToYearNumber(value, out year) || !Tools.IsValidYear(year.ToString());
 				if (flag2)
 				{
 					result = new Tuple<bool, string>(false, ResManager.LoadKDString("输入值必须为有效年度,如：2001！", "002410030020923", SubSystemType.REPORT, new object[0]));
@@ -33,6 +34,26 @@ namespace Kingdee.BOS.SyveDor.OuterFunc.PropertyDesc
 				}
 			}
 			return result;
+		}
+
+		private static bool TryToYearNumber(object value, out int year)
+		{
+			try
+			{
+				year = Convert.ToInt32(value);
+				return true;
+			}
+			catch (FormatException)
+			{
+			}
+			catch (OverflowException)
+			{
+			}
+			catch (InvalidCastException)
+			{
+			}
+			year = 0;
+			return false;
 		}
 	}
 }
