@@ -144,14 +144,14 @@ namespace Kingdee.BOS.SyveDor.Pivot
         }
 
         /// <summary>
-        /// Round-trips through BinaryFormatter, so every object reachable from this table must be
-        /// serializable, or Serialize throws.
+        /// Round-trips this table's data model through BinaryFormatter, so every object reachable
+        /// from that model must be serializable, or Serialize throws.
         /// </summary>
         public PivotDataModel DeepClone()
         {
             MemoryStream serializationStream = new MemoryStream();
             BinaryFormatter formatter = new BinaryFormatter();
-            formatter.Serialize(serializationStream, this);
+            formatter.Serialize(serializationStream, this._pivotDataModel);
             serializationStream.Seek(0L, SeekOrigin.Begin);
             return (PivotDataModel) formatter.Deserialize(serializationStream);
         }
