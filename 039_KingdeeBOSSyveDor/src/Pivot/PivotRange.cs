@@ -53,6 +53,7 @@ namespace Kingdee.BOS.SyveDor.Pivot
         public PivotRange(PivotPosition position, RangeType rangeType, bool isAutoCreate)
         {
             _position = position;
+            _rangeType = rangeType;
             // A RangeType value not listed here keeps the HeadArea default.
             switch (rangeType)
             {
@@ -175,10 +176,11 @@ namespace Kingdee.BOS.SyveDor.Pivot
             // through AddRow.
             if (position < rc)
             {
-                // Rows are shifted first, then cells are built at the old RowCount and RowCount
-                // grows by one.
+                // Rows are shifted first, then cells are built at the inserted position and
+                // RowCount grows by one.
                 MoveDownRow(position);
-                AddPivotRow(rc);
+                _rows.Remove(position);
+                AddPivotRow(position);
                 return true;
             }
             return false;
@@ -190,6 +192,13 @@ namespace Kingdee.BOS.SyveDor.Pivot
             // The row key must exist. After the later rows shift up, RowCount drops by one.
             if (_rows.ContainsKey(position))
             {
+                foreach (PivotCell cell in _rows[position])
+                {
+                    if (!cell.IsTotal && GetCellPosition(cell.Tag)?.Item2 == position)
+                    {
+                        _cellPosition.Remove(cell.Tag);
+                    }
+                }
                 MoveUpRow(position);
                 _position.RowCount -= 1;
                 return true;
