@@ -224,7 +224,7 @@ namespace Kingdee.BOS.SyveDor.Util
         /// </summary>
         private int GetIncreasedCellsSize()
         {
-            return Math.Min(GetIndexLimit() + 1, (int)(_array.Length * ALLOC_FACTOR));
+            return Math.Min(GetIndexLimit() + 1, Math.Max(AbstractIntMarkArray.MIN_SIZE, (int)(_array.Length * ALLOC_FACTOR)));
         }
 
         /// <summary>
