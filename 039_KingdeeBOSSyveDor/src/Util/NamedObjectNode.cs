@@ -551,7 +551,7 @@ namespace Kingdee.BOS.SyveDor.Util
             string refersto = GetRefersTo();
             // Reparsing against GetSheet means a book-level name resolves relative to the active
             // sheet at the time of the call.
-            if (refersto != "")
+            if (!string.IsNullOrEmpty(refersto))
             {
                 //重新定义下引用
                 SetExpr(GetSheet().GetExpr(refersto));
