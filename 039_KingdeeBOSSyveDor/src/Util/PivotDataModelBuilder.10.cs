@@ -141,7 +141,7 @@ namespace Kingdee.BOS.SyveDor.Util
 
                     string tempAlign = "0";
 
-                    ItemData tempItemData = new ItemData(tempID, tempNumber, tempName, tempIsTotal, remark, string.Empty, Convert.ToInt32(businessType["Id"]), tempDataType, tempAlign, i, false);
+                    ItemData tempItemData = new ItemData(tempID, tempNumber, tempName, tempIsTotal, remark, string.Empty, businessType != null ? Convert.ToInt32(businessType["Id"]) : 0, tempDataType, tempAlign, i, false);
                     // Money and Price take their digits and symbol from reportProperty. A Count
                     // item is totalled only when the type's ViewCount is set. Any kind not listed
                     // keeps the IsTotal value given to the constructor, which is false.
