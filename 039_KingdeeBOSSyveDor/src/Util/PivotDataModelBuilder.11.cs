@@ -397,8 +397,8 @@ namespace Kingdee.BOS.SyveDor.Util
                 }
 
                 List<T> exWay = new List<T>();
-                // Each2 collects matching nodes into exWay but never calls the wayFind callback.
-                // As a result, res is returned empty.
+                // Each2 keeps the current path from the root in exWay and passes a copy of it to
+                // the callback for every matching node.
                 Each2(node, func, ref exWay, (List<T> p) =>
                 {
                     var wayFind = new List<T>();
@@ -414,18 +414,21 @@ namespace Kingdee.BOS.SyveDor.Util
                 {
                     return;
                 }
+                way.Add(node.Self);
                 if (func(node.Self))
                 {
-                    way.Add(node.Self);
+                    wayFind(way);
                 }
                 if (node.Children == null)
                 {
+                    way.RemoveAt(way.Count - 1);
                     return;
                 }
                 for (int i = 0; i < node.Children.Count; i++)
                 {
                     Each2(node.Children[i], func, ref way, wayFind);
                 }
+                way.RemoveAt(way.Count - 1);
             }
 
             /// <summary>
