@@ -83,9 +83,9 @@ namespace Kingdee.BOS.SyveDor.Util
                 {
                     //引用维度
                     long refDimID = group.RefDimensionId;
-                    // Unlike rows, column groups with a reference are set aside whatever the
-                    // fillway, so in fill mode they do not reach GetFillDimensionData.
-                    if (refDimID > 0)
+                    // As for rows, column groups with a reference are set aside only when not
+                    // filling, so in fill mode they reach GetFillDimensionData.
+                    if (fillway == (int)FillDimType.NotFillDim && refDimID > 0)
                     {
                         if (colFillDimGroups.ContainsKey(refDimID))
                         {
