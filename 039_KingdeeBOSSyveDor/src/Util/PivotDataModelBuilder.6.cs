@@ -233,9 +233,10 @@ namespace Kingdee.BOS.SyveDor.Util
                         {
                             range.SetTag(i, row, subDimension.Key);
                             range.SetValue(i, row, GetDimShowName(pivotDataModel, subDimension, true));
-                            // The span height runs from this row to the subtotal's Seq. Hidden
-                            // rows are not subtracted on this path.
-                            range.SetSpan(i, row, 1, subDimension.Seq - row);
+                            // The span height runs from this row to the subtotal's Seq, less the
+                            // hidden subtotal rows before it. A negative result is clamped to 0.
+                            int exclude = lstFillRow.Where(p => p.Seq < subDimension.Seq).ToList().Count;
+                            range.SetSpan(i, row, 1, Math.Max(subDimension.Seq - row - exclude, 0));
                         }
                         else
                         {
