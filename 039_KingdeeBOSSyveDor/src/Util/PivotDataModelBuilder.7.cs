@@ -124,6 +124,7 @@ namespace Kingdee.BOS.SyveDor.Util
                                 // Parameters are looked up by 1-based position, which matches
                                 // index.
                                 CustomFunctionParameter parameter = customFunction.GetParameterBySeq(index);
+                                int lengthBeforeSwitch = sbAfter.Length;
                                 switch (parameter.ParameterId)
                                 {
                                     case 1:  //%开始日期%
@@ -184,12 +185,14 @@ namespace Kingdee.BOS.SyveDor.Util
                                     default:
                                         break;
                                 }
-                                // The flex number is appended for every blank argument, after any
-                                // date, year or period that the switch already appended for that
-                                // slot.
-                                String flexNumber = "";
-                                flexNumber = parameter.GetFlexNumber(cell.Property.LstDimensionData);
-                                sbAfter.Append("\"" + flexNumber + "\"" + ",");
+                                // The flex number is appended for a blank argument only when the
+                                // switch appended no date, year or period for that slot.
+                                if (sbAfter.Length == lengthBeforeSwitch)
+                                {
+                                    String flexNumber = "";
+                                    flexNumber = parameter.GetFlexNumber(cell.Property.LstDimensionData);
+                                    sbAfter.Append("\"" + flexNumber + "\"" + ",");
+                                }
                             }
                             else
                             {
