@@ -150,6 +150,7 @@ namespace Kingdee.BOS.SyveDor.Util
             string endPeriod = expression[4];
             string startPeriod = expression[5];
             string increasePeriod = expression[6];
+            string acctParameter = expression.parameters[1];
             // A trailing '|' on the account parameter is stripped before parsing so the assembled
             // formula does not carry an empty account segment; the original value is still checked
             // again further down.
@@ -254,7 +255,7 @@ namespace Kingdee.BOS.SyveDor.Util
             {
                 // An account list joined by '|' with no trailing '|' is a complete list the user
                 // entered, so it replaces the account taken from the dimensions.
-                if (expression.parameters[1].Contains("|") && expression.parameters[1].TrimEnd().Last() != '|')
+                if (acctParameter.Contains("|") && acctParameter.TrimEnd().Last() != '|')
                 {
                     expression1.parameters[1] = expression.parameters[1];
                 }
