@@ -254,9 +254,9 @@ namespace Kingdee.BOS.SyveDor.Util
             //行数据
             PivotPosition dataPosition = new PivotPosition();
             dataPosition.StartX = pivotDataModel.PivotPosition.StartX;
-            // Data always starts on row 1, right under the single header row. The absolute cell
+            // Data always starts right under the single header row. The absolute cell
             // positions below depend on this offset.
-            dataPosition.StartY = 1;
+            dataPosition.StartY = pivotDataModel.PivotPosition.StartY + 1;
             dataPosition.ColumnCount = pivotDataModel.PivotPosition.ColumnCount;
             dataPosition.RowCount = pivotDataModel.PivotPosition.RowCount - 1;
 
@@ -270,8 +270,8 @@ namespace Kingdee.BOS.SyveDor.Util
                 {
                     PivotCell pivotCell = bodyRow[j];
                     // Cells hold positions relative to the data range. Adding the range start
-                    // gives sheet-absolute positions, so the cell at relative row 0 lands on row
-                    // 1.
+                    // gives sheet-absolute positions, so the cell at relative row 0 lands right
+                    // under the header row.
                     pivotCell.XAbsolutePosition = pivotCell.XPosition + dataPosition.StartX;
                     pivotCell.YAbsolutePosition = pivotCell.YPosition + dataPosition.StartY;
                     pivotDataRow.Cells.Add(pivotCell);
