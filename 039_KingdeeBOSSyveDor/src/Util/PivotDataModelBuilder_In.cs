@@ -46,7 +46,7 @@ namespace Kingdee.BOS.SyveDor.Util
             dataPosition.RowCount = dicFillRowDims.Count;
 
             PivotRange dataRange = new PivotRange(dataPosition, RangeType.DataRange, true);
-            dataRange.RangeType = RangeType.HeadRange;
+            dataRange.RangeType = RangeType.DataRange;
 
             //先记住有公式的明细单元格，uis的参数也要返回本期实际值
             Dictionary<string, CellFomulaValue> dicCellFormula = new Dictionary<string, CellFomulaValue>();
