@@ -249,7 +249,7 @@ namespace Kingdee.BOS.SyveDor.Util
 
 		protected int GetIncreasedCellsSize()
 		{
-			return (int)((double)this._array.Length * SortedObjectArray.ALLOC_FACTOR);
+			return Math.Max(this._array.Length + 1, (int)((double)this._array.Length * SortedObjectArray.ALLOC_FACTOR));
 		}
 
 		public int Search(object obj)
