@@ -144,9 +144,12 @@ namespace Kingdee.BOS.SyveDor.Util
                             numberBuffer.Append(c);
                         }
                     }
-                    numberBuffer.Append(val[i]);
+                    else
+                        numberBuffer.Append(val[i]);
                 }
-                string numberString = numberBuffer.ToString();
+                char[] numberChars = numberBuffer.ToString().ToCharArray();
+                Array.Reverse(numberChars);
+                string numberString = new string(numberChars);
                 success
                 = decimal.TryParse(numberString, NumberStyles.Number, null, out ret);
             }
@@ -232,8 +235,8 @@ namespace Kingdee.BOS.SyveDor.Util
             // Operands of opposite sign can never overflow, so their sum is stored directly.
             if (((left ^ right) >= 0))
             {
-                // Positive overflow: the wrapped sum is repacked with a zero high byte and stored
-                // through SetObject with type code 4 instead of SetLong.
+                // Positive overflow: the exact sum is stored as a number through SetObject
+                // instead of SetLong.
                 if (left > 0 && ret < 0)
                 {
                     byte[] buf = new byte[9];
@@ -243,7 +246,7 @@ namespace Kingdee.BOS.SyveDor.Util
                         buf[i] = (byte)(ret >>= 8);
                     }
                     buf[0] = 0;
-                    result.SetObject(System.BitConverter.ToInt64(buf, 0), 4);
+                    result.SetObject(decimal.Add(new decimal(left), new decimal(right)), Variant.TYPE_NUMBER);
                 }
                 else if (left < 0 && ret >= 0)
                 {
@@ -254,7 +257,7 @@ namespace Kingdee.BOS.SyveDor.Util
                         buf[i] = (byte)(ret >>= 8);
                     }
                     buf[0] = 0xff;
-                    result.SetObject(System.BitConverter.ToInt64(buf, 0), 4);
+                    result.SetObject(decimal.Add(new decimal(left), new decimal(right)), Variant.TYPE_NUMBER);
                 }
                 else
                 {
@@ -349,7 +352,7 @@ namespace Kingdee.BOS.SyveDor.Util
                         buf[i] = (byte)(ret >>= 8);
                     }
                     buf[0] = 0;
-                    result.SetObject(System.BitConverter.ToInt64(buf, 0), 4);
+                    result.SetObject(decimal.Add(new decimal(left), new decimal(right)), Variant.TYPE_NUMBER);
                 }
                 else if (left < 0 && ret >= 0)
                 {
@@ -360,7 +363,7 @@ namespace Kingdee.BOS.SyveDor.Util
                         buf[i] = (byte)(ret >>= 8);
                     }
                     buf[0] = 0xff;
-                    result.SetObject(System.BitConverter.ToInt64(buf, 0), 4);
+                    result.SetObject(decimal.Add(new decimal(left), new decimal(right)), Variant.TYPE_NUMBER);
                 }
                 else
                 {
