@@ -24,13 +24,13 @@ namespace Kingdee.BOS.SyveDor.Util
                 if (flag2)
                 {
                     // Two text values that are not both numeric are joined left then right.
-                    result.SetObject((string)left.GetValue() + (string)right.GetValue(), 10);
+                    result.SetObject(left.ToString() + (string)right.GetValue(), 10);
                 }
                 else
                 {
-                    // With a non-text right operand the right value's text comes first, so "a" + 1
-                    // gives "1a".
-                    result.SetObject(right.ToString() + (string)left.GetValue(), 10);
+                    // With a non-text right operand the right value's text comes after the left, so
+                    // "a" + TRUE gives "aTrue".
+                    result.SetObject((string)left.GetValue() + right.ToString(), 10);
                 }
             }
         }
