@@ -99,9 +99,9 @@ namespace Kingdee.BOS.SyveDor.Validation
                             // Custom rules run only after the built-in checks pass, so a script
                             // never sees badly shaped arguments.
                             var validator2 = _validatorFactory.GetCustomRulaValidatorInstance(func);
-                            if (validator != null)
+                            if (validator2 != null)
                             {
-                                validator.CustomParams = this.CustomParams;
+                                validator2.CustomParams = this.CustomParams;
                                 ValidationResult result2 = validator2.Validate();
                                 if (!result2.IsValid)
                                 {
