@@ -135,12 +135,12 @@ namespace Kingdee.BOS.SyveDor.Validation
             string fecthType = Convert.ToString(FuncExpression.ParamerValue[4]);
             if (!string.IsNullOrWhiteSpace(fecthType))
             {
-                // Convert.ToInt32 throws on non-numeric text; zero or negative values skip the
-                // range check.
-                int validYear = Convert.ToInt32(fecthType);
-                if (validYear > 0)
+                // Non-numeric text is reported as an incorrect year; zero or negative values skip
+                // the range check.
+                bool isNumber = int.TryParse(fecthType, out int validYear);
+                if (!isNumber || validYear > 0)
                 {
-                    bool isValidYear = Tools.IsValidYear(fecthType);
+                    bool isValidYear = isNumber && Tools.IsValidYear(fecthType);
                     if (!isValidYear)
                     {
                         string msg = ResManager.LoadKDString("“年度参数”不正确。", "00215203030033312", SubSystemType.BOS);
