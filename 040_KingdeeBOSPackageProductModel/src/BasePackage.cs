@@ -210,7 +210,7 @@ namespace Kingdee.BOS.Package.ProductModel
                 case "DataModel":
                     //DataModel包要获取BusinessObject的FullPath
                     DataModel dataModel = BasePackage.ReadFrom<DataModel>(xmlfile);
-                    // BusinessObjects paths are only resolved when LinkBusinessObjects is present.
+                    // Each list's paths are resolved only when that list is present.
                     if (dataModel.LinkBusinessObjects != null)
                     {
                         //原始路径
@@ -221,6 +221,9 @@ namespace Kingdee.BOS.Package.ProductModel
                             // e.g. "d:\pkg\a.xml" with "bo\x.bo" gives "d:\pkg\bo\x.bo".
                             link.FullPath = Path.Combine(currentDir, link.ComponentPath);
                         }
+                    }
+                    if (dataModel.BusinessObjects != null)
+                    {
                         foreach (var item in dataModel.BusinessObjects)
                         {
                             string tempDir = Path.GetDirectoryName(xmlfile);
