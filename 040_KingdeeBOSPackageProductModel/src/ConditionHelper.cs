@@ -36,6 +36,11 @@ namespace Kingdee.BOS.Package.ProductModel
                 {
                     if (vals.ContainsKey("IIS"))
                     {
+                        int iisVal, condVal;
+                        if ((c.Contains(">") || c.Contains("<")) && int.TryParse(vals["IIS"], out iisVal) && int.TryParse(val, out condVal))
+                        {
+                            return CompareVer(iisVal, condVal, c);
+                        }
                         return val.Equals(vals["IIS"], StringComparison.CurrentCultureIgnoreCase);
                     }
                     return IISVer(val, c);
@@ -112,6 +117,18 @@ namespace Kingdee.BOS.Package.ProductModel
             else
             {
                 return false;
+            }
+        }
+
+        private static bool CompareVer(int ver, int iisVer, string c)
+        {
+            switch (c)
+            {
+                case ">": return ver > iisVer;
+                case ">=": return ver >= iisVer;
+                case "<": return ver < iisVer;
+                case "<=": return ver <= iisVer;
+                default: return false;
             }
         }
 
