@@ -41,7 +41,7 @@ namespace Kingdee.BOS.Package.ProductModel
             Manifest model = Serializer.ReadXmlToObject<Manifest>(file);
             BasePackage package = BasePackage.ReadFrom(str3);
             Func<ResourceItem, bool> predicate = t => t.HashCode != null;
-            model.ResourceItems.Where<ResourceItem>(predicate).ToDictionary<ResourceItem, string, string>(delegate (ResourceItem p)
+            model.ResourceItems.Where<ResourceItem>(predicate).ToLookup<ResourceItem, string, string>(delegate (ResourceItem p)
             {
                 return p.HashCode;
             }, delegate (ResourceItem p)
