@@ -141,7 +141,7 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
             }
             int.TryParse(dataScope, out len);
 
-            if (len == 0 && len > this.Editlen)
+            if (len > this.Editlen)
             {
                 len = this.Editlen;
             }
