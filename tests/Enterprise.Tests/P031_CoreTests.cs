@@ -361,5 +361,43 @@ namespace Enterprise.Tests
             Assert.Equal("Column", batch.MakeUpType);
             Assert.Equal(new[] { "5" }, batch.FilterRows.Select(r => r.Value));
         }
+
+        [Fact]
+        public void BillCodeRuleEntriesCanBeAddedBeforeTheEntryListIsRead()
+        {
+            DynamicObjectType entryType = new DynamicObjectType("BillCodeRuleEntry");
+            entryType.RegisterSimpleProperty("Id", typeof(string));
+            entryType.RegisterSimpleProperty("Seq", typeof(short));
+            entryType.RegisterSimpleProperty("ProjectType", typeof(int));
+            DynamicObjectType ruleType = new DynamicObjectType("BillCodeRule");
+            ruleType.RegisterCollectionProperty("BillCodeRuleEntry", entryType);
+            BillCodeRule rule = new BillCodeRule(new DynamicObject(ruleType));
+            BillCodeRuleEntry flow = new BillCodeRuleEntry(new DynamicObject(entryType)) { Seq = 1, ProjectType = 16 };
+
+            Assert.True(rule.AddRuleEntry(flow));
+            Assert.False(rule.AddRuleEntry(new BillCodeRuleEntry(new DynamicObject(entryType)) { Seq = 1 }));
+            Assert.Same(flow.DataEntity, rule.GetFlowEntry().DataEntity);
+        }
+
+        [Fact]
+        public void TextEditorMaxLengthIsCutToTheColumnLength()
+        {
+            TextField field = new TextField { Key = "FNote", Editlen = 100, DataScope = "(0,200]" };
+            TextFieldAppearance appearance = new TextFieldAppearance { Key = "FNote", Field = field };
+
+            Assert.Equal(100, appearance.CreateEditorControl()["maxLength"]);
+        }
+
+        [Fact]
+        public void ItemClassLocaleViewStartsWithItsFirstLocalisedSelect()
+        {
+            ItemClassTypeField field = new ItemClassTypeField("FItemClass") { ViewName = "V_ITEMCLASS" };
+            field.LookUpObjectList.Add(new LookUpObject { FormId = "BD_PLAIN", TableName = "T_PLAIN", PkFieldName = "FID", NumberFieldName = "FNUMBER", NameFieldName = "FNAME" });
+            field.LookUpObjectList.Add(new LookUpObject { FormId = "BD_LOCALE", TableName = "T_LOCALE", PkFieldName = "FID", NumberFieldName = "FNUMBER", NameFieldName = "FNAME", NameFieldIsLocale = 1 });
+
+            string localeView = field.BuildViewSQL().Last();
+
+            Assert.Matches(@"^\s*CREATE VIEW V_ITEMCLASS_L AS \(\s*SELECT FPKID, FID AS FITEMID, FLOCALEID, FNAME AS FNAME, ' ' AS FDESCRIPTION\s+FROM T_LOCALE_L\s*\); $", localeView);
+        }
     }
 }
