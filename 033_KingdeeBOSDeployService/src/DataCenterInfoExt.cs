@@ -2141,7 +2141,7 @@ ALTER TABLE T_META_FORMENUM ADD FISSYSPRESET CHAR(1) DEFAULT '1' NOT NULL;";
             catch (Exception ex)
             {
                 string msg = "Fail to  ge paren PKG Infor:" + ex.Message;
-                arg.Result.AddWarning(string.Format(msg + "-{0}-{1}", ex.Source, ex.StackTrace), "LogToFile", "SN100048", 0);
+                arg.Result.AddWarning(msg + string.Format("-{0}-{1}", ex.Source, ex.StackTrace), "LogToFile", "SN100048", 0);
                 Logger.Error("MC", msg, ex);
             }
         }
