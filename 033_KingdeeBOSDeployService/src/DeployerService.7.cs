@@ -99,13 +99,13 @@ namespace Kingdee.BOS.DeployService
                 strMsg = string.Format("ValidateToInstallPkg Fail,{0}", ex.Message);
                 // The message, source and stack trace are combined into one error entry so the log
                 // file has the full trace.
-                arg.Result.AddError(string.Format(strMsg + "-{0}-{1}", ex.Source, ex.StackTrace), "LogToFile", null, millstone, 2);
+                arg.Result.AddError(strMsg + string.Format("-{0}-{1}", ex.Source, ex.StackTrace), "LogToFile", null, millstone, 2);
                 Kingdee.BOS.Log.Logger.Error("Install", strMsg, ex);
                 while (ex.InnerException != null)
                 {
                     ex = ex.InnerException;
                     strMsg = string.Format("ValidateToInstallPkg Fail,Inner Error{0}", ex.Message);
-                    arg.Result.AddError(string.Format(strMsg + "-{0}-{1}", ex.Source, ex.StackTrace), "LogToFile", null, millstone, 2);
+                    arg.Result.AddError(strMsg + string.Format("-{0}-{1}", ex.Source, ex.StackTrace), "LogToFile", null, millstone, 2);
                     Kingdee.BOS.Log.Logger.Error("Install", strMsg, ex);
                 }
                 arg.Result.Result = OpeResult.Fail;
@@ -271,7 +271,7 @@ namespace Kingdee.BOS.DeployService
             catch (Exception ex)
             {
                 strMsg = string.Format("Fail to StartPkg,Error {0}", ex.Message);
-                arg.Result.AddError(string.Format(strMsg + "-{0}-{1}", ex.Source, ex.StackTrace), "LogToFile", null, millstone, 2);
+                arg.Result.AddError(strMsg + string.Format("-{0}-{1}", ex.Source, ex.StackTrace), "LogToFile", null, millstone, 2);
                 Kingdee.BOS.Log.Logger.Error("Install", strMsg, ex);
                 // Each inner exception is logged on its own line, outermost first, so the root
                 // cause is the last entry for this failure.
@@ -279,7 +279,7 @@ namespace Kingdee.BOS.DeployService
                 {
                     ex = ex.InnerException;
                     strMsg = string.Format("Fail to StartPkg,Inner Error {0}", ex.Message);
-                    arg.Result.AddError(string.Format(strMsg + "-{0}-{1}", ex.Source, ex.StackTrace), "LogToFile", null, millstone, 2);
+                    arg.Result.AddError(strMsg + string.Format("-{0}-{1}", ex.Source, ex.StackTrace), "LogToFile", null, millstone, 2);
                     Kingdee.BOS.Log.Logger.Error("Install", strMsg, ex);
                 }
                 arg.Result.Result = OpeResult.Fail;
@@ -314,13 +314,13 @@ namespace Kingdee.BOS.DeployService
             {
                 string strMsg = string.Format("Fail to ImplStartPkg package,Error {0}", ex.Message);
                 Kingdee.BOS.Log.Logger.Error("Install", strMsg, ex);
-                arg.Result.AddError(string.Format(strMsg + "-{0}-{1}", ex.Source, ex.StackTrace), "LogToFile", null, "SN100046");
+                arg.Result.AddError(strMsg + string.Format("-{0}-{1}", ex.Source, ex.StackTrace), "LogToFile", null, "SN100046");
                 while (ex.InnerException != null)
                 {
                     ex = ex.InnerException;
                     strMsg = string.Format("Fail to ImplStartPkg,Inner Error {0}", ex.Message);
                     Kingdee.BOS.Log.Logger.Error("Install", strMsg, ex);
-                    arg.Result.AddError(string.Format(strMsg + "-{0}-{1}", ex.Source, ex.StackTrace), "LogToFile", null, "SN100046");
+                    arg.Result.AddError(strMsg + string.Format("-{0}-{1}", ex.Source, ex.StackTrace), "LogToFile", null, "SN100046");
                 }
                 return false;
             }
@@ -440,13 +440,13 @@ namespace Kingdee.BOS.DeployService
             catch (Exception ex)
             {
                 strMsg = string.Format("Fail To ImportPkg,Error {0}", ex.Message);
-                arg.Result.AddError(string.Format(strMsg + "-{0}-{1}", ex.Source, ex.StackTrace), "LogToFile", null);
+                arg.Result.AddError(strMsg + string.Format("-{0}-{1}", ex.Source, ex.StackTrace), "LogToFile", null);
                 Kingdee.BOS.Log.Logger.Error("Install", strMsg, ex);
                 while (ex.InnerException != null)
                 {
                     ex = ex.InnerException;
                     strMsg = string.Format("Fail To ImportPkg,Inner Error {0}", ex.Message);
-                    arg.Result.AddError(string.Format(strMsg + "-{0}-{1}", ex.Source, ex.StackTrace), "LogToFile", null);
+                    arg.Result.AddError(strMsg + string.Format("-{0}-{1}", ex.Source, ex.StackTrace), "LogToFile", null);
                     Kingdee.BOS.Log.Logger.Error("Install", strMsg, ex);
                 }
                 arg.Result.Result = OpeResult.Fail;
