@@ -120,5 +120,57 @@ namespace Enterprise.Tests
             // The other sheet is read once, up to its first blank row; the batch sheet in pieces of about two rows.
             Assert.Equal(new[] { "(FBillHead):A/1 /2 ; Other:x1/y1", "(FBillHead):B/3 B/4", "(FBillHead):C/5 D/6" }, batches);
         }
+
+        private string SaveWorkbook(string name, Action<XSSFWorkbook> fill)
+        {
+            Directory.CreateDirectory(dir);
+            string file = Path.Combine(dir, name);
+            var wb = new XSSFWorkbook();
+            fill(wb);
+            using (var fs = File.Create(file)) wb.Write(fs);
+            return file;
+        }
+
+        [Fact]
+        public void ASheetWithANumberAndARepeatedNameInItsHeaderIsRead()
+        {
+            string file = SaveWorkbook("header.xlsx", wb =>
+            {
+                ISheet sheet = wb.CreateSheet("S");
+                IRow header = sheet.CreateRow(0), row = sheet.CreateRow(1);
+                header.CreateCell(0).SetCellValue("Name");
+                header.CreateCell(1).SetCellValue(2024);
+                header.CreateCell(2).SetCellValue("Name");
+                row.CreateCell(0).SetCellValue("bolt");
+                row.CreateCell(1).SetCellValue(3);
+                row.CreateCell(2).SetCellValue("x");
+            });
+
+            DataTable table = new ExcelReader(file).ReadSheet("S", 0, 1);
+
+            Assert.Equal(new[] { "Name", "2024", "Column1" }, table.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+            Assert.Equal("bolt|3|x", string.Join("|", Assert.Single(table.Rows.Cast<DataRow>()).ItemArray));
+        }
+
+        [Fact]
+        public void AnImportWorkbookWithABlankSheetIsRead()
+        {
+            string file = SaveWorkbook("blank.xlsx", wb =>
+            {
+                ISheet sheet = wb.CreateSheet("Other");
+                foreach (var r in new[] { "FX,FY", "X,Y", "x1,y1" })
+                {
+                    IRow row = sheet.CreateRow(sheet.PhysicalNumberOfRows);
+                    string[] values = r.Split(',');
+                    for (int i = 0; i < values.Length; i++) row.CreateCell(i).SetCellValue(values[i]);
+                }
+                wb.CreateSheet("Sheet2");
+            });
+
+            DataSet read = NPOIExcelHelper.ReadFromFile(new ImportBatchParameterBase(file, 2, 2, 0));
+
+            DataTable other = Assert.Single(read.Tables.Cast<DataTable>());
+            Assert.Equal("Other:x1/y1", other.TableName + ":" + string.Join(" ", other.Rows.Cast<DataRow>().Select(r => string.Join("/", r.ItemArray))));
+        }
     }
 }
