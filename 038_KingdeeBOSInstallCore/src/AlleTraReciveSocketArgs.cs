@@ -168,7 +168,13 @@ namespace Kingdee.BOS.Install.Core
 				{
 					//根据对应的版本获取对应处理
 					ISocketMessageHandler handler = SocketHelper.GetSocketHander(this.Version);
-					return handler.ReciveHandler(this); //是否处理成功
+					bool ret = handler.ReciveHandler(this); //是否处理成功
+					//一条信息已处理完且保留了其后的数据，继续解析剩余数据
+					if (ret && this.Version == 0 && this.ReciveData.Count > 0)
+					{
+						return this.ReciveCore(new byte[0]);
+					}
+					return ret;
 				}
 				return true;
 			}
