@@ -52,5 +52,20 @@ namespace Enterprise.Tests
             Assert.Equal(3m, Convert.ToDecimal(back["Amount"].Value));
             Assert.Null(VariableInstanceForSer.GetCollection(VariableInstanceForSer.GetCollenctionStr(new VariableInstanceCollection())));
         }
+
+        [Fact]
+        public void AVariableAddedToTheProcessIsFoundByName()
+        {
+            VariableInstanceCollection vars = Start();
+            TextVariable note = new TextVariable { Name = "Note" };
+            note.SetDefaultValue("none");
+            vars.Add(new VariableInstance(note));
+
+            Assert.True(vars.TrySetValue("note", "urgent"));
+            object value;
+            Assert.True(vars.TryGetValue("Note", out value));
+            Assert.Equal("urgent", value);
+            Assert.Equal("urgent", vars["NOTE"].Value);
+        }
     }
 }
