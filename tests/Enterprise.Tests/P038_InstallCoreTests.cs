@@ -128,5 +128,45 @@ namespace Enterprise.Tests
                 server.Stop();
             }
         }
+
+        [Fact]
+        public void TheSocketServerTakesEveryMessageOfOneWriteIncludingThoseAfterAHeartbeat()
+        {
+            int port = FreePort();
+            var server = new SocketServiceManager(new IPEndPoint(IPAddress.Loopback, port), 4);
+            var requests = new System.Collections.Concurrent.BlockingCollection<string>();
+            server.OperHander = (guid, msg, version) => requests.Add(msg);
+            server.Start();
+            try
+            {
+                var handler = new SocketMessageHandler_1();
+                var stream = new List<byte>(handler.FormateHeatBit(false, null));
+                stream.AddRange(handler.FormateMsg("ping", null));
+                stream.AddRange(handler.FormateMsg("pong", null));
+                using (var raw = new TcpClient("127.0.0.1", port))
+                {
+                    raw.GetStream().Write(stream.ToArray(), 0, stream.Count);
+                    var got = new List<string>();
+                    for (int i = 0; i < 2 && requests.TryTake(out string request, 10000); i++) got.Add(request);
+                    got.Sort(StringComparer.Ordinal); // each message is handed on asynchronously
+                    Assert.Equal(new[] { "ping", "pong" }, got);
+                }
+            }
+            finally
+            {
+                server.Stop();
+            }
+        }
+
+        [Fact]
+        public void SiteArgumentsWithSlashesInAPathStayValuesAndAreNotTakenAsSwitches()
+        {
+            SiteModel model = SiteModel.Parse(new[] { "mode=site", "path=D:/release/queue" });
+            Assert.False(model.Remove);
+            Assert.False(model.Quiet);
+            Assert.Equal("D:/release/queue", model.LocalPath);
+            Assert.Equal(SiteMode.Website, model.Mode);
+            Assert.True(SiteModel.Parse(new[] { "/r" }).Remove);
+        }
     }
 }
