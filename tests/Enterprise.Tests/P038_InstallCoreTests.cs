@@ -168,5 +168,14 @@ namespace Enterprise.Tests
             Assert.Equal(SiteMode.Website, model.Mode);
             Assert.True(SiteModel.Parse(new[] { "/r" }).Remove);
         }
+
+        [Fact]
+        public void AStartArgumentCopiedPerPackageKeepsTheCallersCrossUpgradeChoice()
+        {
+            StartArg copy = new StartArg { IsUpgrade = true }.CopyBaseTo<StartArg>();
+            Assert.True(copy.IsUpgrade);
+            Assert.False(copy.CrossUpgrade);
+            Assert.True(new StartArg { CrossUpgrade = true }.CopyBaseTo<StartArg>().CrossUpgrade);
+        }
     }
 }
