@@ -54,7 +54,7 @@ namespace Kingdee.BOS.Core.CommonFilter.ConditionVariableAnalysis
 
             // return the instance when requested. if it's not there, the function will be called to add the instance.
             if (t != null)
-                return instancesDict.GetOrAdd(t, Activator.CreateInstance(t)) as IConditionVariableAnalysis;
+                return instancesDict.GetOrAdd(t, tp => Activator.CreateInstance(tp)) as IConditionVariableAnalysis;
             else
             {
                 return null;
