@@ -399,5 +399,81 @@ namespace Enterprise.Tests
 
             Assert.Matches(@"^\s*CREATE VIEW V_ITEMCLASS_L AS \(\s*SELECT FPKID, FID AS FITEMID, FLOCALEID, FNAME AS FNAME, ' ' AS FDESCRIPTION\s+FROM T_LOCALE_L\s*\); $", localeView);
         }
+
+        [Fact]
+        public void QuickFilterFieldOnABaseDataFieldKeepsTheLinkedFieldsWidth()
+        {
+            BaseDataFieldAppearance material = new BaseDataFieldAppearance
+            {
+                Key = "FMaterialId",
+                Width = new LocaleValue("120", 2052),
+                Field = new BaseDataField { Key = "FMaterialId", FieldName = "FMATERIALID" },
+            };
+
+            Kingdee.BOS.Core.CommonFilter.QkFilterField quick = new Kingdee.BOS.Core.CommonFilter.QkFilterField { LinkFieldAppearance = material };
+
+            Assert.IsType<TextFieldAppearance>(quick.QkFieldAppearance);
+            Assert.Equal("120", quick.QkFieldAppearance.Width[2052]);
+        }
+
+        [Fact]
+        public void DistinctPageOfAQueryHoldsEachRowOnce()
+        {
+            FreshDomain.Run(ReadDistinctPage);
+        }
+
+        private static void ReadDistinctPage()
+        {
+            Context ctx = new Context();
+            Kingdee.BOS.App.Data.DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_TEST_BILL");
+            Kingdee.BOS.App.Data.DBUtils.Execute(ctx, "CREATE TABLE T_TEST_BILL (FBILLNO VARCHAR(20), FQTY DECIMAL(23,10))");
+            Kingdee.BOS.App.Data.DBUtils.Execute(ctx, "INSERT INTO T_TEST_BILL VALUES ('A', 1), ('A', 1), ('B', 2), ('C', 3)");
+            try
+            {
+                SqlBuilderParameter parameter = new SqlBuilderParameter { SelectedFieldKeys = new List<string> { "FBillNo" }, OrderByClauseWihtKey = "FBillNo" };
+                DynamicSqlBuilder builder = new DynamicSqlBuilder(ctx, Bill().GetQueryInfo(), parameter);
+                builder.BuildSqlForQuery();
+                QueryObject query = new QueryObject
+                {
+                    SQLSelect = builder.SQLSelect,
+                    SQLFields = builder.SQLFields,
+                    SQLFrom = builder.SQLFrom,
+                    SQLOrderBy = builder.OrderByClauseString,
+                    IsDistincted = true,
+                    Limit = 2,
+                };
+
+                DynamicObjectCollection page = Kingdee.BOS.App.Data.DBUtils.ExecuteDynamicObject(ctx, query.ToSplitPageSqlQueryString());
+
+                Assert.Equal(new[] { "A", "B" }, page.Select(r => Convert.ToString(r[0])).OrderBy(n => n));
+            }
+            finally
+            {
+                Kingdee.BOS.App.Data.DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_TEST_BILL");
+            }
+        }
+
+        [Fact]
+        public void PrimaryKeyFilterWithNoKeysSelectsNoRow()
+        {
+            Tuple<string, List<SqlParam>> query = Kingdee.BOS.Core.Util.QueryUtil.GetSqlWithPKFilter("SELECT FID FROM T_TEST_BILL", "FID", new List<long>());
+
+            Assert.Equal("SELECT FID FROM T_TEST_BILL WHERE 1 = 0", query.Item1);
+            Assert.Empty(query.Item2);
+        }
+
+        [Fact]
+        public void WarnRowsReadAgainAfterAPartialReadAreAllThere()
+        {
+            System.Data.DataTable table = new System.Data.DataTable();
+            table.Columns.Add("FBillNo");
+            table.Rows.Add("A");
+            table.Rows.Add("B");
+            Kingdee.BOS.Core.Warn.Message.WarnDataTable data = new Kingdee.BOS.Core.Warn.Message.WarnDataTable(table);
+
+            Assert.Equal("A", data.Rows.First()["FBillNo"]);
+
+            Assert.Equal(new object[] { "A", "B" }, data.Rows.Select(r => r["FBillNo"]));
+        }
     }
 }
