@@ -199,7 +199,7 @@ namespace Kingdee.BOS.Core.Metadata.PreInsertData
         public override void SetValue(DynamicObject dynamicObject)
         {
             base.SetValue(dynamicObject);
-            this.Name = ((LocaleValue)dynamicObject["Name"])[this.LocaleId].ToString();
+            this.Name = ((LocaleValue)dynamicObject["Name"])[this.LocaleId]?.ToString() ?? string.Empty;
             LocalDynamicObjectCollection col = dynamicObject["MultiLanguageText"] as LocalDynamicObjectCollection;
 
             // GetOrCreateItemByLocaleId can add an empty item for this locale. PkId is copied only
