@@ -276,10 +276,10 @@ namespace Kingdee.BOS.Core.Metadata.PreInsertData.Assistant
 
             base.SetValue(dynamicObject);
             EntryId = this.Id;
-            // Both values are read for the current LocaleId. A missing locale value makes ToString
-            // throw.
-            Description = ((LocaleValue)dynamicObject["Description"])[LocaleId].ToString();
-            DataValue = ((LocaleValue)dynamicObject["DataValue"])[LocaleId].ToString();
+            // Both values are read for the current LocaleId. A value with no text for that locale
+            // reads as an empty string.
+            Description = ((LocaleValue)dynamicObject["Description"])[LocaleId]?.ToString() ?? string.Empty;
+            DataValue = ((LocaleValue)dynamicObject["DataValue"])[LocaleId]?.ToString() ?? string.Empty;
         }
     }
 
@@ -350,10 +350,10 @@ namespace Kingdee.BOS.Core.Metadata.PreInsertData.Assistant
         public override void SetValue(DynamicObject dynamicObject)
         {
             base.SetValue(dynamicObject);
-            // Name and Description are read for the current LocaleId. A missing value makes
-            // ToString throw.
-            Name = ((LocaleValue)dynamicObject["Name"])[LocaleId].ToString();
-            Description = ((LocaleValue)dynamicObject["Description"])[LocaleId].ToString();
+            // Name and Description are read for the current LocaleId. A value with no text for
+            // that locale reads as an empty string.
+            Name = ((LocaleValue)dynamicObject["Name"])[LocaleId]?.ToString() ?? string.Empty;
+            Description = ((LocaleValue)dynamicObject["Description"])[LocaleId]?.ToString() ?? string.Empty;
         }
     }
 }
