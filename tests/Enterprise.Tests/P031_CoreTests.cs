@@ -475,5 +475,63 @@ namespace Enterprise.Tests
 
             Assert.Equal(new object[] { "A", "B" }, data.Rows.Select(r => r["FBillNo"]));
         }
+
+        [Fact]
+        public void ListTreeWithTheRootAndOneGroupSelectedFiltersOnThatGroup()
+        {
+            BusinessInfo info = Bill();
+            info.Add(new TextField { Key = "FGroup", FieldName = "FGROUP", PropertyName = "Group", EntityKey = "FBillHead" });
+            SqlBuilderParameter parameter = new SqlBuilderParameter { SelectedFieldKeys = new List<string> { "FBillNo", "FGroup" } };
+            var builder = new Kingdee.BOS.Core.Objects.SqlBuilder.ListSqlBuilderForTempTable(new Context(), info.GetQueryInfo(), parameter, "TMP0123456789ABCDEF");
+            Dictionary<string, object> groups = new Dictionary<string, object> { { "FGroup", "0,5" } };
+            string tableName = null;
+
+            List<string> sqls = builder.BuildSqlForTree(groups, new Kingdee.BOS.Core.CommonFilter.FilterParameter { SelectedGroupIds = groups }, ref tableName);
+
+            string sql = string.Join(" ", sqls[0].Split(new[] { ' ', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries));
+            Assert.EndsWith("FROM T_TEST_BILL t0 WHERE (t0.FGROUP = '5' )", sql);
+        }
+
+        [Fact]
+        public void PreInsertRecordsAreReadBackAsTheyWereBuilt()
+        {
+            DynamicObjectType viewType = new DynamicObjectType("BillMultiView");
+            foreach (string name in new[] { "Id", "Version", "BaseObjectId", "DevType", "SupplierName", "Password", "ComputerInfo", "DependencyObjectId", "InheritPath", "KernelXml" })
+            {
+                viewType.RegisterSimpleProperty(name, typeof(string));
+            }
+            viewType.RegisterSimpleProperty("ModifierId", typeof(long));
+            viewType.RegisterSimpleProperty("ModifyDate", typeof(DateTime));
+            var view = new Kingdee.BOS.Core.Metadata.PreInsertData.BillMultiView
+            {
+                Id = "V1", Version = "1", BaseObjectId = "", DevType = "0", SupplierName = "ACME", Password = "",
+                ComputerInfo = "", DependencyObjectId = "", InheritPath = "", KernelXml = "<x/>"
+            };
+            var viewRead = new Kingdee.BOS.Core.Metadata.PreInsertData.BillMultiView();
+            viewRead.SetValue(view.BuildDynamicObject(viewType));
+            Assert.Equal(new[] { "<x/>", "" }, new[] { viewRead.KernelXml, viewRead.Password });
+
+            DynamicObjectType mutexType = new DynamicObjectType("NetCtrlMutex");
+            foreach (string name in new[] { "Id", "NetCtrlID", "MutexObjID" })
+            {
+                mutexType.RegisterSimpleProperty(name, typeof(string));
+            }
+            var mutex = new Kingdee.BOS.Core.Metadata.PreInsertData.NetWorkCtrl.NetworkCtrlMutexObject { Id = "M1", NetCtrlID = "SAVE", MutexObjID = "AUDIT" };
+            var mutexRead = new Kingdee.BOS.Core.Metadata.PreInsertData.NetWorkCtrl.NetworkCtrlMutexObject();
+            mutexRead.SetValue(mutex.BuildDynamicObject(mutexType));
+            Assert.Equal(new[] { "SAVE", "AUDIT" }, new[] { mutexRead.NetCtrlID, mutexRead.MutexObjID });
+        }
+
+        [Fact]
+        public void MergedCheckResultKeepsTheErrorsAddedAsMessages()
+        {
+            PropertyCheckResult fieldResult = new PropertyCheckResult();
+            fieldResult.AddErrorMsg("Key clashes with the bill key");
+            PropertyCheckResult all = new PropertyCheckResult();
+
+            all.Marge(fieldResult);
+
+            Assert.Equal("Key clashes with the bill key" + Environment.NewLine, all.GetErrorMsg());
+        }
     }
 }
