@@ -34,18 +34,8 @@ namespace Kingdee.BOS.Core.Permission.Concurrent
         /// <param name="val">值</param>
         public void Set(TKey key, TValue val)
         {
-            // Replaces a value by removing and re-adding it as two separate steps, not a single
-            // atomic update.
-            TValue oldVal;
-            if (TryGetValue(key, out oldVal))
-            {
-                TryRemove(key, out oldVal);
-                TryAdd(key, val);
-            }
-            else
-            {
-                TryAdd(key, val);
-            }
+            // The indexer adds or replaces the value atomically.
+            this[key] = val;
         }
     }
 }
