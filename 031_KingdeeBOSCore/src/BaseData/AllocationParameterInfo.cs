@@ -594,7 +594,7 @@ namespace Kingdee.BOS.Core.BaseData
             // The first scope on a thread owns a new session, while nested scopes reuse the outer
             // one's session and do not own it.
             if (_current == null) { _current = new System.Threading.ThreadLocal<AllocationSessionScope>(); }
-            if (!_current.IsValueCreated)
+            if (!_current.IsValueCreated || _current.Value == null)
             {
                 _current.Value = this;
                 this.AllocationSession = new AllocationSession();
@@ -606,11 +606,11 @@ namespace Kingdee.BOS.Core.BaseData
         }
         public void Dispose()
         {
-            // Only the owning, outermost scope disposes the session. It also nulls the static
-            // field, which drops the slot for every thread, not just this one.
+            // Only the owning, outermost scope disposes the session. It clears only this
+            // thread's slot, so other threads keep their scopes.
             if (_current != null && object.ReferenceEquals(_current.Value, this))
             {
-                _current = null;
+                _current.Value = null;
                 if (this.AllocationSession != null)
                 {
                     this.AllocationSession.Dispose();
