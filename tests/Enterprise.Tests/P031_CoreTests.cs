@@ -533,5 +533,56 @@ namespace Enterprise.Tests
 
             Assert.Equal("Key clashes with the bill key" + Environment.NewLine, all.GetErrorMsg());
         }
+
+        [Fact]
+        public void ObjectPermissionActionsAreListedForTheOrganizationThatHoldsThem()
+        {
+            var actions = new Kingdee.BOS.Core.Permission.Concurrent.ConcurrentObjectPermissionAction("BD_MATERIAL");
+            actions.Add(1L, new Kingdee.BOS.Core.Permission.PermissionAction { InvName = "save", PermissionType = Kingdee.BOS.Core.Permission.PermissionType.Func });
+            actions.Add(2L, new Kingdee.BOS.Core.Permission.PermissionAction { InvName = "audit", PermissionType = Kingdee.BOS.Core.Permission.PermissionType.Func });
+
+            var found = actions.GetPermissionActions(Kingdee.BOS.Core.Permission.PermissionType.Func, "save", true);
+
+            Assert.Equal(new[] { 1L }, found.Select(o => o.OrgId));
+        }
+
+        [Fact]
+        public void OrganizationsWithoutAnyAllowOrDenyPassWhenAllowedByDefault()
+        {
+            var result = new Kingdee.BOS.Core.Permission.PermissionAuthResult();
+            result.OrgActions.Add(new Kingdee.BOS.Core.Permission.Organization { Id = 100 });
+
+            result.CalculatePassedValueOrgNotIsolated(true);
+
+            Assert.True(result.Passed);
+        }
+
+        [Fact]
+        public void ThemeColoursAreFoundUnderTheirOwnCategory()
+        {
+            var items = Kingdee.BOS.Core.Objects.ThemeSolution.ThemeSolutionHelper.MergerThemeCategroyTakeItemInfo(
+                Kingdee.BOS.Core.Objects.ThemeSolution.ThemeSolutionHelper.GetKDThemeDefaultData());
+
+            Assert.Equal("#333333", Kingdee.BOS.Core.Objects.ThemeSolution.ThemeSolutionHelper.FindFistTargetColor(items, "MainTabControl", "MainTabFontNormal"));
+            Assert.Equal("#5582F3", Kingdee.BOS.Core.Objects.ThemeSolution.ThemeSolutionHelper.FindFistTargetColor(items, "TabControl", "TabItemSelectBack"));
+        }
+
+        [Fact]
+        public void TreeGroupOfTheRootAndOneNodeFiltersOnThatNodeAlsoInASingleOrgQuery()
+        {
+            SqlBuilderParameter parameter = new SqlBuilderParameter { SelectedFieldKeys = new List<string> { "FBillNo", "FQty" } };
+            var filter = new Kingdee.BOS.Core.CommonFilter.FilterParameter();
+            filter.SelectedGroupIds.Add("FBillNo", "0,7");
+            foreach (bool singleOrg in new[] { false, true })
+            {
+                var builder = new ListSqlBuilderDirectSQL(new Context(), Bill().GetQueryInfo(), parameter) { IsSingleForQuery = singleOrg };
+                string tableName = "";
+
+                string sql = string.Join(" ", builder.BuildSqlForTree(filter.SelectedGroupIds, filter, ref tableName)[0]
+                    .Split(new[] { ' ', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries));
+
+                Assert.Contains((singleOrg ? "AND" : "WHERE") + " (t0.FBILLNO = '7' )", sql);
+            }
+        }
     }
 }
