@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using Kingdee.BOS.SyveDor.Model;
+using Kingdee.BOS.SyveDor.OuterFunc;
 using Kingdee.BOS.SyveDor.Util;
 using Xunit;
 
@@ -60,6 +61,72 @@ namespace Enterprise.Tests
             Assert.Equal(2.46m, Convert.ToDecimal(sheet.GetCell(2, 3, false).GetValue().GetValue()));
             Assert.Equal(3m, Convert.ToDecimal(sheet.GetCell(2, 4, false).GetValue().GetValue()));
             Assert.Equal(-2.46m, Convert.ToDecimal(sheet.GetCell(2, 5, false).GetValue().GetValue()));
+        }
+
+        private static GARTEDORWorkBook Book(string rows, int cols, int rowCount)
+        {
+            string xml = @"<?xml version=""1.0"" ?>
+<Workbook xmlns=""urn:schemas-microsoft-com:office:spreadsheet"" xmlns:ss=""urn:schemas-microsoft-com:office:spreadsheet"">
+<Worksheet ss:Name=""Sheet1"">
+<Table ss:ExpandedColumnCount=""" + cols + @""" ss:ExpandedRowCount=""" + rowCount + @""" ss:DefaultColumnWidth=""48"" ss:DefaultRowHeight=""14"">
+" + rows + @"
+</Table>
+</Worksheet>
+</Workbook>";
+            return GARTEDORWorkBook.Parse(Encoding.UTF8.GetBytes(xml));
+        }
+
+        [Fact]
+        public void FormulasReadRelativeReferencesAndExponentNumbers()
+        {
+            GARTEDORWorkBook book = Book(@"<Row><Cell><Data ss:Type=""Number"">2</Data></Cell></Row>
+<Row><Cell><Data ss:Type=""Number"">3</Data></Cell></Row>
+<Row><Cell ss:Formula=""=R[-2]C+R[-1]C""></Cell><Cell ss:Formula=""=1.5E2""></Cell></Row>", 2, 3);
+            book.Calc();
+            KDSheet sheet = book.GetSheet(0);
+
+            Assert.Equal(5m, Convert.ToDecimal(sheet.GetCell(2, 0, false).GetValue().GetValue()));
+            Assert.Equal(150m, Convert.ToDecimal(sheet.GetCell(2, 1, false).GetValue().GetValue()));
+        }
+
+        [Fact]
+        public void InsertingOneRowMovesTheRowsBelowDownByOne()
+        {
+            GARTEDORWorkBook book = Book(@"<Row><Cell><Data ss:Type=""Number"">2</Data></Cell></Row>
+<Row><Cell><Data ss:Type=""Number"">3</Data></Cell></Row>", 1, 2);
+            KDSheet sheet = book.GetSheet(0);
+
+            sheet.InsertRowCol(0, 1, true);
+
+            Assert.Equal(2m, Convert.ToDecimal(sheet.GetCell(1, 0, false).GetValue().GetValue()));
+            Assert.Equal(3m, Convert.ToDecimal(sheet.GetCell(2, 0, false).GetValue().GetValue()));
+        }
+
+        private class Answer : IFormula
+        {
+            public Variant Calcaute(object[] oArrParams)
+            {
+                return new Variant(42m, Variant.VT_BIGDECIMAL);
+            }
+
+            public ParamList ParamsDescription
+            {
+                get { return new ParamList(); }
+            }
+        }
+
+        [Fact]
+        public void AnOuterFunctionIsCalculatedAndItsFormulaReadsBackUnderItsRegisteredName()
+        {
+            GARTEDORWorkBook book = Book(@"<Row><Cell><Data ss:Type=""Number"">1</Data></Cell></Row>", 1, 1);
+            book.Deps.GetFunctionManager().AddOuterFunctionProvider(new Answer(), "THEANSWER");
+            KDCell cell = book.GetSheet(0).GetCell(0, 0, false);
+
+            cell.SetFormula("=THEANSWER()");
+            book.Calc();
+
+            Assert.Equal(42m, Convert.ToDecimal(cell.GetValue().GetValue()));
+            Assert.Equal("=THEANSWER()", cell.GetFormula());
         }
     }
 }
