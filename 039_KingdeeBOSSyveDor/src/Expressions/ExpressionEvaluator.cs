@@ -180,9 +180,9 @@ namespace Kingdee.BOS.SyveDor.Expressions
                     Result = expression.Text.Trim( new Char[]{'"'});
                     break;
                 case ValueExpressionType.Percentage:
-                    // "15%" becomes 15 / 100 = 0.15 as a decimal. This parse uses the current
-                    // culture, not _numberFormatInfo.
-                    Result = (decimal.Parse(expression.Text.TrimEnd(new Char[]{'%'}))/100);
+                    // "15%" becomes 15 / 100 = 0.15 as a decimal, parsed with _numberFormatInfo
+                    // like the other literals.
+                    Result = (decimal.Parse(expression.Text.TrimEnd(new Char[]{'%'}), _numberFormatInfo)/100);
                     break;
             }
 
