@@ -1070,6 +1070,12 @@ namespace Kingdee.BOS.SyveDor.Util
                 {
                     vars[_vt].Add(this, right, result);
                 }
+                else if (right._vt == VT_STRING)
+                {
+                    // Text is joined in written order, so the text handler gets the operands
+                    // unswapped.
+                    vars[VT_STRING].Add(this, right, result);
+                }
                 else
                 {
                     vars[right._vt].Add(right, this, result);
