@@ -1,14 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Runtime.Serialization;
 
 namespace Kingdee.BOS.Core.Permission
 {
     /// <summary>
     /// 业务组织和角色的映射信息
     /// </summary>
-    [Serializable]
     public class OrgRoleMapInfo
     {
         /// <summary>
@@ -60,14 +58,6 @@ namespace Kingdee.BOS.Core.Permission
     [Serializable]
     public class OrgRoleMapInfoDictionary : Dictionary<long, OrgRoleMapInfo>
     {
-        public OrgRoleMapInfoDictionary()
-        {
-        }
-
-        protected OrgRoleMapInfoDictionary(SerializationInfo info, StreamingContext context)
-            : base(info, context)
-        {
-        }
 
         /// <summary>
         /// 获取所有角色的ID 并且不重复
