@@ -31,12 +31,12 @@ namespace Kingdee.BOS.Package.ProductModel
             // A three-letter extension pattern such as "*.dym" also matches longer extensions like
             // ".dymx", so the extension is checked exactly. Zero-length files are skipped.
             IEnumerable<FileInfo> files = di.GetFiles("*.dym", SearchOption.AllDirectories).Where(file => file.Extension.Equals(".dym", StringComparison.OrdinalIgnoreCase) && file.Length > 0);
-            // One id dictionary is shared by both passes, so A.dym and A.dymx under the same
-            // folder tree count as duplicates and throw.
+            // Each pass has its own id dictionary, so A.dym and A.dymx under the same
+            // folder tree are both collected.
             LoadBusinessObj(dctId, objects, files, BusinessObjectType.Meta);
 
             files = di.GetFiles("*.dymx", SearchOption.AllDirectories).Where(file => file.Extension.Equals(".dymx", StringComparison.OrdinalIgnoreCase) && file.Length > 0);
-            LoadBusinessObj(dctId, objects, files, BusinessObjectType.LanguageRes);
+            LoadBusinessObj(new Dictionary<string, BusinessObject>(), objects, files, BusinessObjectType.LanguageRes);
 
             return objects;
         }
