@@ -86,7 +86,7 @@ namespace Kingdee.BOS.Package.ProductModel
         public KDDetailFunc_L()
         {
             this.TableName = "T_META_CONSOLEDETAIL_L";
-            this.PrimaryKey = "FSUBFUNCID";
+            this.PrimaryKey = "FPKID";
         }
     }
 
