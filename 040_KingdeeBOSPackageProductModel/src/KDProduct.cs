@@ -12,7 +12,7 @@ namespace Kingdee.BOS.Package.ProductModel
         {
             this.SubSystem_Ls = new PersistenceObjectCollection<KDSubSystem_L>();
             TableName = "T_META_SUBSYSTEM";
-            PrimaryKey = "FTOPCLASSID";
+            PrimaryKey = "FID";
         }
         public List<KDFunction> Functions { get; set; }
 
@@ -69,7 +69,7 @@ namespace Kingdee.BOS.Package.ProductModel
         public KDSubSystem_L()
         {
             TableName = "T_META_SUBSYSTEM_L";
-            PrimaryKey = "FTOPCLASSID";
+            PrimaryKey = "FPKID";
         }
         [Field("FName", "FName")]
         public string Name { get; set; }
@@ -103,7 +103,7 @@ namespace Kingdee.BOS.Package.ProductModel
                 base.Id = value;
             }
         }
-        [Field("FVISIBLE")]
+        [Field("FSEQ")]
         public int FSEQ { get; set; }
 
         [Field("FISDEFAULT")]
