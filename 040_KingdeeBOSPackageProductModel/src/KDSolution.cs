@@ -186,6 +186,10 @@ namespace Kingdee.BOS.Package.ProductModel
             // String values are escaped so that paths containing & or < remain well-formed XML. Id
             // is inserted unescaped.
             sb.AppendLine(string.Format("<OutTargetBaseDir>{0}</OutTargetBaseDir>", System.Security.SecurityElement.Escape(OutTargetBaseDir)));
+            if (this.PkgOutput != null)
+            {
+                sb.AppendLine(string.Format("<PkgOutput>{0}</PkgOutput>", System.Security.SecurityElement.Escape(this.PkgOutput)));
+            }
             // Only the first TopClassIds entry is saved, matching the single entry LoadUserFile
             // restores.
             sb.AppendLine(string.Format("<TopClass>{0}</TopClass>", System.Security.SecurityElement.Escape(TopClassIds.Count>0?TopClassIds[0]:"")));
