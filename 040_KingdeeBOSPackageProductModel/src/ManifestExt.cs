@@ -33,9 +33,9 @@ namespace Kingdee.BOS.Package.ProductModel
                 dfs.Compute();
             }
 
-            // Because edges point from dependent to dependency, a dependent package comes before
-            // the packages it needs in this list.
-            List<string> orders = g.TopologicalSort().ToList();
+            // Because edges point from dependent to dependency, the sort is reversed so that a
+            // package comes after the packages it needs in this list.
+            List<string> orders = g.TopologicalSort().Reverse().ToList();
             List<Manifest> retlist = new List<Manifest>();
             foreach (string o in orders)
             {
