@@ -23,20 +23,20 @@ namespace Kingdee.BOS.Package.ProductModel
                 }
                 return builder.Append(targetPath.Replace(basePath, "")).ToString();
             }
-            if (targetPath.Contains(basePath))
+            if (targetPath.StartsWith(basePath + pathSplit, StringComparison.Ordinal))
             {
                 StringBuilder builder2 = new StringBuilder();
                 for (int num2 = 0; num2 < i; num2++)
                 {
                     builder2.Append(string.Concat("..", pathSplit.ToString()));
                 }
-                return builder2.Append(targetPath.Replace(basePath + "\\", "")).ToString();
+                return builder2.Append(targetPath.Substring(basePath.Length + 1)).ToString();
             }
-            if (basePath.LastIndexOf("\\") <= -1)
+            if (basePath.LastIndexOf(pathSplit) <= -1)
             {
                 return targetPath;
             }
-            string str = basePath.Substring(0, basePath.LastIndexOf("\\"));
+            string str = basePath.Substring(0, basePath.LastIndexOf(pathSplit));
             return Subtract(targetPath, str, ++i, pathSplit);
         }
 
