@@ -219,7 +219,11 @@ namespace Kingdee.BOS.Package.ProductModel
                         {
                             destfilepath = ReFormateDestFilePath(destfilepath);
                         }
-                        ret = InternalCopy(file, destfilepath, true);
+                        var subRet = InternalCopy(file, destfilepath, true);
+                        if (ret == CopyResult.Successful)
+                        {
+                            ret = subRet;
+                        }
                     }
                 }
                 return ret;
@@ -312,7 +316,11 @@ namespace Kingdee.BOS.Package.ProductModel
 
         public DeleteResult UnInstall(string installPath)
         {
-            var file = Path.Combine(installPath, FilePath);
+            var file = CombineDestAndFilePath(installPath, FilePath);
+            if (this.IsDynmicInit)
+            {
+                file = ReFormateDestFilePath(file);
+            }
             if (File.Exists(file))
             {
                 if (this.ResourceType == ResourceType.ClickOnceCab)
