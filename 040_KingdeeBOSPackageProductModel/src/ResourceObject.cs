@@ -81,12 +81,12 @@ namespace Kingdee.BOS.Package.ProductModel
         public List<string> SccComponentPath { get; set; }
 
         /// <summary>
-        /// Compares by ComponentPath ordinally by culture; the argument is cast to BusinessObject,
+        /// Compares by ComponentPath ordinally by culture; the argument is cast to ResourceObject,
         /// so comparing against another type gives null and throws.
         /// </summary>
         public int CompareTo(object obj)
         {
-            return string.Compare(this.ComponentPath, (obj as BusinessObject).ComponentPath);
+            return string.Compare(this.ComponentPath, (obj as ResourceObject).ComponentPath);
         }
 
         public virtual PreSaveResult PreSave()
