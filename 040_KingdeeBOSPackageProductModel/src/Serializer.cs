@@ -45,7 +45,7 @@ namespace Kingdee.BOS.Package.ProductModel
         public static void SaveObjectToXml(string file, object value)
         {
             string directoryName = Path.GetDirectoryName(file);
-            if (!Directory.Exists(directoryName))
+            if (!string.IsNullOrEmpty(directoryName) && !Directory.Exists(directoryName))
             {
                 Directory.CreateDirectory(directoryName);
             }
