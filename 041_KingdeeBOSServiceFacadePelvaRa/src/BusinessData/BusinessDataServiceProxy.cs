@@ -813,7 +813,7 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa.BusinessData
 		{
 			if (!EnabledInputKingdeeXML)
 			{
-				return SaveIDEOption(para);
+				return GetNewProxy().SaveIDEOption(para);
 			}
 			return base.ExecuteService<bool>("SaveIDEOption", new object[]
 			{
