@@ -214,8 +214,8 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa
         {
             ExecuteServiceAsync<Kingdee.BOS.ClientMcInfo>("GetMCInfoByClient", (ret) =>
             {
-                // The callback only runs when the call succeeds and returns a value. On failure or
-                // a null result it is never invoked, so callers cannot use it to detect failure.
+                // The callback runs with the returned value when the call succeeds, and with null
+                // on failure or a null result, so callers can use it to detect failure.
                 if (ret != null && ret.Successful && ret.ReturnValue != null)
                 {
                     InitCommonParam(ret.ReturnValue, HostURL);
@@ -223,6 +223,10 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa
                     {
                         callback(ret.ReturnValue);
                     }
+                }
+                else if (callback != null)
+                {
+                    callback(null);
                 }
             });
         }
@@ -527,8 +531,8 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa
                                 Logger.Info("BOS", logMsg);
 
                                 // The async path clears the running flag only inside this
-                                // delegate. Because GetMCInfoByClientAsync skips the callback on a
-                                // failed or null result, the flag stays set in that case.
+                                // delegate, which GetMCInfoByClientAsync also runs with null on a
+                                // failed or null result.
                                 KDStickHeaderManager.SetHandshakeRunning(svrSiteUrl, false);
                             };
                         }
