@@ -226,12 +226,12 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa.Remote
                         {
                             rets[item.Key] = item.Value;
                         }
-                        callback(rets);
                     }
                     catch (Exception ex)
                     {
                         WriteLog("BOS", "Kingdee.BOS.ServiceFacade.PelvaRa.Remote.BizTipsInfosRemoteInvokeHelper.GetBizTipsInfos invoke failure!\r\n" + str, ex);
                     }
+                    callback(rets);
                 });
             }
             catch (Exception ex)
@@ -340,6 +340,10 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa.Remote
             else
             {
                 callBackRet["saveInvestigatesReturn"] = new Dictionary<string, bool>();
+                if (biztips.Count == 0)
+                {
+                    callback(callBackRet);
+                }
             }
         }
 
