@@ -281,13 +281,13 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa.Remote
                     {
                         string retStr = string.Empty;
 
-                        // Only a 200 status with a positive Content-Length gets read. A length of
-                        // -1, which means unknown, also yields an empty string.
+                        // Only a 200 status gets read, unless Content-Length is zero. A length of
+                        // -1, which means unknown, is read as well.
                         Boolean resSuccess = response.StatusCode == HttpStatusCode.OK;
 
                         if (resSuccess)
                         {
-                            if (response.ContentLength <= 0)
+                            if (response.ContentLength == 0)
                             {
                                 retStr = string.Empty;
                             }
@@ -417,7 +417,7 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa.Remote
                 // makes the Uri constructor throw, and the result is false.
                 if (cookieContainer.Count == 0)
                 {
-                    var hUrl = string.IsNullOrWhiteSpace(hostUrl) ? "" : hostUrl.ToUpperInvariant();
+                    var hUrl = string.IsNullOrWhiteSpace(hostUrl) ? "" : hostUrl;
                     // Both cookies are scoped to the host URL, so they are sent only to requests
                     // under that address.
                     var url = new Uri(hUrl);
