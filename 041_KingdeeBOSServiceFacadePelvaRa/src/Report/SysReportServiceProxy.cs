@@ -23,7 +23,7 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa.Report
 
         public DataTable GetData(string tableName, int startRow, int endRow, string orderInfo = null)
         {
-            return base.ExecuteService<DataTable>("GetData",startRow,endRow,orderInfo);
+            return base.ExecuteService<DataTable>("GetData",tableName,startRow,endRow,orderInfo);
         }
 
         public IReportData GetReportData(ReportServiceParameter parameter)
