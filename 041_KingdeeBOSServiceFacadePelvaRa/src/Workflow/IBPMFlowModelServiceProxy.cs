@@ -48,7 +48,7 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa.Workflow
 		/// <param name="versionId">流程版本ID</param>
 		public void GetModelByVersion(string versionId, Action<FlowModel> callBack)
 		{
-			ExecuteService<FlowModel>("GetModelById", callBack, versionId);
+			ExecuteService<FlowModel>("GetModelByVersion", callBack, versionId);
 		}
 
 		/// <summary>
