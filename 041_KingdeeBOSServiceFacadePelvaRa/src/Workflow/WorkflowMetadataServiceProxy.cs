@@ -38,7 +38,7 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa.Workflow
 
         public void GetVariableGroup(System.Action<ElementGroup> callBack)
         {
-            this.ExecuteService<Kingdee.BOS.Core.Metadata.ElementMetadata.DomainModel>("GetVariableGroup", new object[] { callBack });
+            this.ExecuteService<ElementGroup>("GetVariableGroup", callBack, new object[] { });
         }
     }
 }
