@@ -457,9 +457,9 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa
     public string GetHardDiskNumber()
     {
       string str = string.Empty;
-      // The using disposes the cached collection while it stays in WmiDict, so later reads of this
-      // key get a disposed collection.
-      using (System.Management.ManagementObjectCollection searchItem = Kingdee.BOS.ServiceFacade.PelvaRa.KDMachineInfo.GetSearchItem(Kingdee.BOS.ServiceFacade.PelvaRa.KD_WmiType.Win32_LogicalDisk))
+      // The cached collection stays in WmiDict and is disposed by Release, so later reads of this
+      // key can enumerate it again.
+      System.Management.ManagementObjectCollection searchItem = Kingdee.BOS.ServiceFacade.PelvaRa.KDMachineInfo.GetSearchItem(Kingdee.BOS.ServiceFacade.PelvaRa.KD_WmiType.Win32_LogicalDisk);
       {
         foreach (System.Management.ManagementBaseObject managementBaseObject in searchItem)
         {
@@ -474,7 +474,7 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa
     public string GetCPUNumber()
     {
       string str = string.Empty;
-      using (System.Management.ManagementObjectCollection searchItem = Kingdee.BOS.ServiceFacade.PelvaRa.KDMachineInfo.GetSearchItem(Kingdee.BOS.ServiceFacade.PelvaRa.KD_WmiType.Win32_Processor))
+      System.Management.ManagementObjectCollection searchItem = Kingdee.BOS.ServiceFacade.PelvaRa.KDMachineInfo.GetSearchItem(Kingdee.BOS.ServiceFacade.PelvaRa.KD_WmiType.Win32_Processor);
       {
         foreach (System.Management.ManagementBaseObject managementBaseObject in searchItem)
         {
@@ -488,7 +488,7 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa
     public string GetMemoryNumber()
     {
       string str = string.Empty;
-      using (System.Management.ManagementObjectCollection searchItem = Kingdee.BOS.ServiceFacade.PelvaRa.KDMachineInfo.GetSearchItem(Kingdee.BOS.ServiceFacade.PelvaRa.KD_WmiType.Win32_PhysicalMemory))
+      System.Management.ManagementObjectCollection searchItem = Kingdee.BOS.ServiceFacade.PelvaRa.KDMachineInfo.GetSearchItem(Kingdee.BOS.ServiceFacade.PelvaRa.KD_WmiType.Win32_PhysicalMemory);
       {
         foreach (System.Management.ManagementBaseObject managementBaseObject in searchItem)
         {
@@ -554,7 +554,7 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa
       stringBuilder.AppendLine(Kingdee.BOS.ServiceFacade.PelvaRa.KDMachineInfo.AlginCaption(string.Format("IPv4          " + '|'.ToString() + "{0}", (object) hostEntry.AddressList[0]), 35, '|', "<=>  "));
       hostEntry = System.Net.Dns.GetHostEntry(hostName);
       stringBuilder.AppendLine(Kingdee.BOS.ServiceFacade.PelvaRa.KDMachineInfo.AlginCaption(string.Format("IPv6          " + '|'.ToString() + "{0};", (object) hostEntry.AddressList[0]), 35, '|', "<=>  "));
-      using (System.Management.ManagementObjectCollection searchItem = Kingdee.BOS.ServiceFacade.PelvaRa.KDMachineInfo.GetSearchItem(Kingdee.BOS.ServiceFacade.PelvaRa.KD_WmiType.Win32_NetworkAdapterConfiguration))
+      System.Management.ManagementObjectCollection searchItem = Kingdee.BOS.ServiceFacade.PelvaRa.KDMachineInfo.GetSearchItem(Kingdee.BOS.ServiceFacade.PelvaRa.KD_WmiType.Win32_NetworkAdapterConfiguration);
       {
         foreach (System.Management.ManagementBaseObject managementBaseObject in searchItem)
         {
@@ -586,7 +586,7 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa
       try
       {
         long num1 = 0;
-        using (System.Management.ManagementObjectCollection searchItem = Kingdee.BOS.ServiceFacade.PelvaRa.KDMachineInfo.GetSearchItem(Kingdee.BOS.ServiceFacade.PelvaRa.KD_WmiType.Win32_PhysicalMemory))
+        System.Management.ManagementObjectCollection searchItem = Kingdee.BOS.ServiceFacade.PelvaRa.KDMachineInfo.GetSearchItem(Kingdee.BOS.ServiceFacade.PelvaRa.KD_WmiType.Win32_PhysicalMemory);
         {
           // num2 counts the memory modules but is never read.
           int num2 = 1;
@@ -612,7 +612,7 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa
     {
       System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
       stringBuilder.AppendLine("# CPU Info. #");
-      using (System.Management.ManagementObjectCollection searchItem = Kingdee.BOS.ServiceFacade.PelvaRa.KDMachineInfo.GetSearchItem(Kingdee.BOS.ServiceFacade.PelvaRa.KD_WmiType.Win32_Processor))
+      System.Management.ManagementObjectCollection searchItem = Kingdee.BOS.ServiceFacade.PelvaRa.KDMachineInfo.GetSearchItem(Kingdee.BOS.ServiceFacade.PelvaRa.KD_WmiType.Win32_Processor);
       {
         foreach (System.Management.ManagementBaseObject managementBaseObject in searchItem)
         {
@@ -633,7 +633,7 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa
       {
         stringBuilder1.AppendLine("# Dislay Adapters #");
         stringBuilder2.AppendLine(new string('.', 20));
-        using (System.Management.ManagementObjectCollection mng = Kingdee.BOS.ServiceFacade.PelvaRa.KDMachineInfo.GetSearchItem(Kingdee.BOS.ServiceFacade.PelvaRa.KD_WmiType.Win32_VideoController))
+        System.Management.ManagementObjectCollection mng = Kingdee.BOS.ServiceFacade.PelvaRa.KDMachineInfo.GetSearchItem(Kingdee.BOS.ServiceFacade.PelvaRa.KD_WmiType.Win32_VideoController);
         {
           int num1 = 0;
           foreach (System.Management.ManagementBaseObject managementBaseObject in mng)
