@@ -321,6 +321,8 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa
                 queryAsyncResult.Progress = 100;
                 if (queryCallback != null)
                     queryCallback(queryAsyncResult, new ProgressInfo(queryAsyncResult.Progress, queryAsyncResult.Message));
+                else
+                    throw;
             }
             return rslt;
         }
@@ -464,7 +466,9 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa
                     {
                         AsyncResult<T> asnyRslt = new AsyncResult<T>()
                         {
-                            ReturnValue = (T)qret.Result,
+                            ReturnValue = qret.Result is Newtonsoft.Json.Linq.JToken && !(qret.Result is Newtonsoft.Json.Linq.JValue)
+                                ? KDJsonConverterHelper.Deserialize<T>(qret.Result.ToString())
+                                : (T)qret.Result,
                             Successful = qret.Successful,
                             Exception = qret.FaultedException,
                         };
