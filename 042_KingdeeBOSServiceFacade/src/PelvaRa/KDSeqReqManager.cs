@@ -32,12 +32,13 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa
             if (!_serialQueue.TryGetValue(qkey, out sreq))
             {
                 // The TryAdd loop stops after C_LoopLmt failures; if another thread added the key
-                // first, this new queue may not be the stored one and still gets the put.
+                // first, the stored queue is taken and gets the put.
                 sreq = new KDSeqReqQueue(qkey, _timeout);
                 int idx = 0;
                 while (!_serialQueue.TryAdd(qkey, sreq) && idx++ < C_LoopLmt)
                 {
                 }
+                sreq = _serialQueue.GetOrAdd(qkey, sreq);
             }
 
             if (sreq != null)
