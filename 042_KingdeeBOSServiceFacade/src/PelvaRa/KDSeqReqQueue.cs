@@ -58,6 +58,7 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa
         private int _timeout = KDSeqReqQueue.C_Min_Timeout;
         protected DateTime LastRequestTime = DateTime.Now;
         private ConcurrentQueue<RequestState> _sq = new ConcurrentQueue<RequestState>();
+        private readonly object _syncRoot = new object();
 
         /// <summary>
         /// 请求队列中压入一个请求
@@ -94,11 +95,19 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa
             bool blIsDq = false;
 
             RequestState curq = null;
-            if (!IsRunning && !_sq.IsEmpty && _sq.TryDequeue(out curq))
+            bool blCanPost;
+            lock (_syncRoot)
             {
-                // Marked running before the send, so a sync DoRepost that calls back into Next
-                // does not send a second one.
-                IsRunning = true;
+                blCanPost = !IsRunning && !_sq.IsEmpty && _sq.TryDequeue(out curq);
+                if (blCanPost)
+                {
+                    // Marked running before the send, so a sync DoRepost that calls back into Next
+                    // does not send a second one.
+                    IsRunning = true;
+                }
+            }
+            if (blCanPost)
+            {
                 DoPost(curq);
                 blIsDq = true;
             }
