@@ -57,6 +57,11 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa
         private static int stopFailureCount = 0;
 
         /// <summary>
+        /// Pending one-shot retry timers, held here until they fire.
+        /// </summary>
+        private static ConcurrentDictionary<Timer, byte> _retryTimers = new ConcurrentDictionary<Timer, byte>();
+
+        /// <summary>
         /// 缓存的重试请求对象
         /// </summary>
         /// <param name="reqState"></param>
@@ -169,8 +174,11 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa
                         else
                         {
                             // One-shot timer (period -1) that fires once after RequestRetryDue ms;
-                            // the timer is not stored anywhere.
-                            var t = new Timer((arg) => { StartRetryRequest(); }, null, RequestRetryDue, -1);
+                            // the timer is held in _retryTimers until it fires.
+                            Timer t = null;
+                            t = new Timer((arg) => { byte removed; _retryTimers.TryRemove(t, out removed); t.Dispose(); StartRetryRequest(); }, null, Timeout.Infinite, -1);
+                            _retryTimers[t] = 0;
+                            t.Change(RequestRetryDue, -1);
                         }
                     }
                     else
