@@ -18,7 +18,9 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRaFx
         }
 
         private static object locker = new object();
-        private static ClientFactoryManager current;
+        private static volatile ClientFactoryManager current;
+        // The manager being filled: a factory that calls Current while it registers gets this one.
+        private static ClientFactoryManager loading;
         public static ClientFactoryManager Current
         {
             get
@@ -29,8 +31,11 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRaFx
                     {
                         if (current == null)
                         {
-                            current = new ClientFactoryManager();
-                            current.LoadAllFactories();
+                            if (loading != null)
+                                return loading;
+                            loading = new ClientFactoryManager();
+                            loading.LoadAllFactories();
+                            current = loading;
                         }
                     }
                 }
