@@ -73,7 +73,8 @@ namespace Kingdee.BOS.ServiceFacade.KDServiceFx
         {
             get
             {
-                return this.ReturnType.FullName;
+                if (this.ReturnType == null) return "";
+                return this.ReturnType.FullName + "," + this.ReturnType.Assembly.FullName;
             }
             set
             {
