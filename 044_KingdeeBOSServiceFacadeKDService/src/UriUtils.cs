@@ -34,7 +34,7 @@ namespace Kingdee.BOS.ServiceFacade.KDServiceFx
                 }
                 else
                 {
-                    if (!File.Exists(HttpContext.Current.Server.MapPath(appRelativeUrl))) v = false;
+                    v = File.Exists(HttpContext.Current.Server.MapPath(appRelativeUrl));
                 }
                 _cache[appRelativeUrl] = v;
             }
