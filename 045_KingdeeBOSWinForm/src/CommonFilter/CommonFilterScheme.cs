@@ -69,12 +69,12 @@ namespace Kingdee.BOS.WinForm.CommonFilter
 		}
 
 		/// <summary>
-		/// The check box applies to the selected scheme, so it starts unchecked and is disabled
-		/// when the list is empty.
+		/// The check box applies to the selected scheme, so it shows that scheme's flag, is
+		/// unchecked when nothing is selected, and is disabled when the list is empty.
 		/// </summary>
 		private void UpdateAutoFilterInState()
 		{
-			this.chkAutoFitlerIn.Checked = false;
+			this.chkAutoFitlerIn.Checked = this.lvwProject.SelectedItems.Count > 0 && ( this.lvwProject.SelectedItems[ 0 ].Tag as SchemeEntity ).DefaultFlag == DefualtSchemeEnum.Default;
 			this.chkAutoFitlerIn.Enabled = this.lvwProject.Items.Count > 0;
 		}
 
@@ -119,6 +119,8 @@ namespace Kingdee.BOS.WinForm.CommonFilter
 				if ( item != null )
 				{
 					filterModel.DeleteScheme( item.Name );
+					this.lvwProject.Items.Remove( item );
+					this.UpdateAutoFilterInState();
 				}
 			}
 		}
@@ -290,6 +292,7 @@ namespace Kingdee.BOS.WinForm.CommonFilter
 			this.MenuItemSave.Name = "MenuItemSave";
 			this.MenuItemSave.Size = new System.Drawing.Size( 123, 24 );
 			this.MenuItemSave.Text = Resource.ResManager.LoadKDString("保存","002427030012256",Resource.SubSystemType.FORM);
+			this.MenuItemSave.Click += new System.EventHandler( this.ToolSchemeSave_Click );
 			// 
 			// MenuItemSaveAs
 			// 
@@ -297,6 +300,7 @@ namespace Kingdee.BOS.WinForm.CommonFilter
 			this.MenuItemSaveAs.Name = "MenuItemSaveAs";
 			this.MenuItemSaveAs.Size = new System.Drawing.Size( 123, 24 );
 			this.MenuItemSaveAs.Text = Resource.ResManager.LoadKDString("另存为","002427030012259",Resource.SubSystemType.FORM);
+			this.MenuItemSaveAs.Click += new System.EventHandler( this.ToolSchemeSaveAs_Click );
 			// 
 			// MenuItemDelete
 			// 
@@ -304,6 +308,7 @@ namespace Kingdee.BOS.WinForm.CommonFilter
 			this.MenuItemDelete.Name = "MenuItemDelete";
 			this.MenuItemDelete.Size = new System.Drawing.Size( 123, 24 );
 			this.MenuItemDelete.Text = Resource.ResManager.LoadKDString("删除","002427030012262",Resource.SubSystemType.FORM);
+			this.MenuItemDelete.Click += new System.EventHandler( this.ToolSchemeDelete_Click );
 			// 
 			// toolStripSeparator1
 			// 
