@@ -30,6 +30,13 @@ namespace Kingdee.BOS.WinForm.CommonFilter
             InitializeComponent();
             this.listSelectSort.CellEndEdit +=
                 new DataGridViewCellEventHandler(this.listSelectSort_CellEndEdit);
+            this.listSelectSort.SelectionChanged +=
+                new EventHandler(this.listSelectSort_SelectionChanged);
+        }
+
+        private void listSelectSort_SelectionChanged(object sender, EventArgs e)
+        {
+            SetSortUpDownBtnEnble();
         }
 
         private void listSelectSort_CellEndEdit(object sender, DataGridViewCellEventArgs e)
