@@ -190,7 +190,7 @@ namespace Kingdee.BOS.WinForm.CommonFilter
             // Up needs a previous item and Down needs a following one. Both need at least two
             // items.
             btnUpSummary.Enabled = (listSelectSummary.Items.Count > 1) && (listSelectSummary.SelectedIndex > 0);
-            btnDownSummary.Enabled = (listSelectSummary.Items.Count > 1) && (listSelectSummary.SelectedIndex < listSelectSummary.Items.Count - 1);
+            btnDownSummary.Enabled = (listSelectSummary.Items.Count > 1) && (listSelectSummary.SelectedIndex >= 0) && (listSelectSummary.SelectedIndex < listSelectSummary.Items.Count - 1);
         }
 
         /// <summary>
