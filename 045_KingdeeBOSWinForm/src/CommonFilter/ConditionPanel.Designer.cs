@@ -66,7 +66,7 @@ namespace Kingdee.BOS.WinForm.CommonFilter
             // 
             // gridFilter
             // 
-            this.gridFilter.Dock = System.Windows.Forms.DockStyle.None;
+            this.gridFilter.Dock = System.Windows.Forms.DockStyle.Fill;
             // 
             // gridFilter.EmbeddedNavigator
             // 
