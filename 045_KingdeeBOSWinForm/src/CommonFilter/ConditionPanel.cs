@@ -437,8 +437,8 @@ namespace Kingdee.BOS.WinForm.CommonFilter
                         if (_filterObject.FilterRows.Count == 0)
                         {
                             _filterObject.AddFilterRow(new FilterRow());
-                            this.gridViewFilter.LayoutChanged(); //刷新下面板
                         }
+                        this.gridViewFilter.LayoutChanged(); //刷新下面板
                     }
                     else if (filterRow.RowIndex == (this._filterObject.FilterRows.Count - 1))
                     {
@@ -453,11 +453,11 @@ namespace Kingdee.BOS.WinForm.CommonFilter
                 }
                 // Decimal fields start at "0". SqlChar fields start at "False", which matches the
                 // Convert.ToBoolean used when the check editor opens.
-                if (filterRow.FilterField.FieldType == SqlStorageType.SqlDecimal)
+                if (filterRow.FilterField != null && filterRow.FilterField.FieldType == SqlStorageType.SqlDecimal)
                 {
                     filterRow.Value = "0";
                 }
-                if (filterRow.FilterField.FieldType == SqlStorageType.SqlChar)
+                if (filterRow.FilterField != null && filterRow.FilterField.FieldType == SqlStorageType.SqlChar)
                 {
                     filterRow.Value = "False";
                 }
