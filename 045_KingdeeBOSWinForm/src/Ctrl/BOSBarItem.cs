@@ -540,9 +540,8 @@ namespace Kingdee.BOS.WinForm.Ctrl
         /// </summary>
         public object Tag
         {
-            // The getter returns the stored object's string form, not the object that was set, so
-            // a value assigned here does not round-trip; a null entry throws on ToString.
-            get { return m_dctItem["Tag"].ToString(); }
+            // The getter returns the stored object itself, so a value assigned here round-trips.
+            get { return m_dctItem["Tag"]; }
             set { m_dctItem["Tag"] = value; this.FireBarItemPropertyChange(Enu_BarItemProperty.Tag, value); }
         }
 
@@ -561,9 +560,8 @@ namespace Kingdee.BOS.WinForm.Ctrl
         /// </summary>
         public object Image
         {
-            // Like Tag, the getter returns the string form of the stored object rather than the
-            // object itself, and a null entry throws.
-            get { return m_dctItem["Image"].ToString(); }
+            // Like Tag, the getter returns the stored object itself.
+            get { return m_dctItem["Image"]; }
             set { m_dctItem["Image"] = value; this.FireBarItemPropertyChange(Enu_BarItemProperty.Image, value); }
         }
 
