@@ -875,7 +875,8 @@ namespace Kingdee.BOS.WinForm.Ctrl {
 		/// <param name="barItemName">指定菜单名</param>
 		private void RemoveBarItemLink(Bar bar, string barItemName) {
 			if (bar != null) {
-				foreach (BarItemLink link in bar.ItemLinks) {
+				for (int i = bar.ItemLinks.Count - 1; i >= 0; i--) {
+					BarItemLink link = bar.ItemLinks[i];
 					if (link.Item.Name.ToUpper() == barItemName.ToUpper()) {
 						bar.ItemLinks.Remove(link);
 					}
