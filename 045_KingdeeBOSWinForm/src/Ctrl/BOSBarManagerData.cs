@@ -452,10 +452,11 @@ namespace Kingdee.BOS.WinForm.Ctrl
                 vector = new Vector();
                 subItem["Items"] = vector;
             }
-            // When index is negative or greater than Count, insertIndex is set to Count-1.
+            // When index is negative or greater than Count, insertIndex is set to Count, so the
+            // names are appended at the end.
             if ((vector.Count < index) || (index < 0))
             {
-                insertIndex = vector.Count - 1;
+                insertIndex = vector.Count;
             }
             else
             {
@@ -525,8 +526,8 @@ namespace Kingdee.BOS.WinForm.Ctrl
                 subItem["Items"] = vector;
             }
             // index counts up while the vector is scanned. When the name is not found, index ends
-            // up past Count, and the index overload treats that as out of range.
-            int index = 1;
+            // up at Count, and the index overload appends the names at the end.
+            int index = 0;
             string fixName = fixbaritemname.ToUpper();
             foreach (Dictionary input in vector)
             {
@@ -1397,7 +1398,7 @@ namespace Kingdee.BOS.WinForm.Ctrl
             Vector vector = dctBarItem.GetValue("Parents", null) as Vector;
             if (vector != null)
             {
-                int index = 1;
+                int index = 0;
                 foreach (string name in vector)
                 {
                     if (name.ToUpper() == parentName.ToUpper())
