@@ -46,6 +46,7 @@ namespace Kingdee.BOS.WinForm.Ctrl
         }
         protected override void OnLoad(EventArgs e)
         {   
+            base.OnLoad(e);
             // With an empty FileList the file box keeps whatever text the form definition gave it.
             if (FileList.Count > 0)
             {
