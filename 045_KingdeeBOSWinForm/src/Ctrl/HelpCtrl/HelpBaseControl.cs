@@ -95,7 +95,7 @@ namespace Kingdee.BOS.WinForm.Ctrl.HelpCtrl
 
             if (!string.IsNullOrWhiteSpace(keyword))
             {
-                url = url + "&text=" + keyword;
+                url = url + "&text=" + Uri.EscapeDataString(keyword);
             }
 
             WebClient wc = new WebClient();
