@@ -138,7 +138,9 @@ namespace Kingdee.BOS.WinForm.Ctrl.HelpCtrl
         /// </summary>
         private void RefreshItems()
         {
-            foreach (var control in this.Controls)
+            Control[] controls = new Control[this.Controls.Count];
+            this.Controls.CopyTo(controls, 0);
+            foreach (var control in controls)
             {
                 Control c = control as Control;
                 c.Dispose();
