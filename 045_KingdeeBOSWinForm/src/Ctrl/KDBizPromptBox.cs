@@ -85,6 +85,10 @@ namespace Kingdee.BOS.WinForm.Ctrl
                         bosForm.HeadFilter = _HFilter;
                     }
                 }
+                else if (!string.IsNullOrWhiteSpace(this.HeadFilter))
+                {
+                    bosForm.HeadFilter = this.HeadFilter;
+                }
 
                 if (bosForm.ShowDialog() == DialogResult.OK)
                 {
