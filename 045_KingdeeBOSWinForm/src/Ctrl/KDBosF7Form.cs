@@ -292,7 +292,7 @@ namespace Kingdee.BOS.WinForm.Ctrl
                     foreach (DynamicObject o in _baseDataObjects)
                     {
                         // Records keep their loaded order whatever order they were checked in.
-                        if (selectids.Contains(o[((DynamicMetadata)o.DynamicObjectType.PrimaryKey).Name].ToString()))
+                        if (selectids.Contains((IsGroupField ? o["ID"] : o[((DynamicMetadata)o.DynamicObjectType.PrimaryKey).Name]).ToString()))
                         {
                             if (collection == null)
                             {
