@@ -384,6 +384,7 @@ namespace Kingdee.BOS.WinForm.Ctrl
 				{
 					this.control.Text = this.lblTxt;
 				}
+				base.Invalidate();
 			}
 		}
 
@@ -711,7 +712,7 @@ namespace Kingdee.BOS.WinForm.Ctrl
 					int right = bounds.Right;
 					// Dragging keeps control2's right edge fixed. Its width is never less than 1.
 					int num = right - e.X;
-					this.control2.Width = ((num > 0) ? num : 1);
+					this.Control2Width = ((num > 0) ? num : 1);
 					this.ResetControlPosition();
 					base.Invalidate();
 					cursor = Cursors.SizeWE;
