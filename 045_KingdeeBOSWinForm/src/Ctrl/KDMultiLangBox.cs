@@ -53,7 +53,7 @@ namespace Kingdee.BOS.WinForm.Ctrl
             set
             {
                 _defaultLocalID = value;
-                // Changing the default locale or the language list re-applies the current value
+                // Changing the default locale re-applies the current value
                 // but does not rebuild the per-language entries.
                 ParseLocaleValueToLocaleText(_editObject);
             }
@@ -70,6 +70,8 @@ namespace Kingdee.BOS.WinForm.Ctrl
             set
             {
                 _langInfoList = value;
+                this.TextChanged -= new EventHandler(KDMultiLangBox_TextChanged);
+                this.InitLocaleTextList();
                 ParseLocaleValueToLocaleText(_editObject);
             }
         }
@@ -87,9 +89,13 @@ namespace Kingdee.BOS.WinForm.Ctrl
             {
                 if (value is string)
                 {                  
-                    // A string value goes only to the default-locale entry; Find returns null when
-                    // that locale is not in the list, and this line then throws.
-                    _localeTextList.Find(i => i.LocaleId.Equals(_defaultLocalID)).TextValue = (string)value;
+                    // A string value goes only to the default-locale entry, when that locale is
+                    // in the list.
+                    LocaleText defaultText = _localeTextList.Find(i => i.LocaleId.Equals(_defaultLocalID));
+                    if (defaultText != null)
+                    {
+                        defaultText.TextValue = (string)value;
+                    }
                 }
                 else if (value is LocaleValue)
                 {
