@@ -196,8 +196,8 @@ namespace Kingdee.BOS.WinForm.Ctrl
             }
             if (isNodeChecked != null)
             {
-                // Every node matching isNodeChecked is toggled, not forced to Checked, so a node
-                // already checked by an earlier parent cascade is flipped back to Unchecked.
+                // Every node matching isNodeChecked is set to Checked, so a node already checked
+                // by an earlier parent cascade stays checked.
                 TreeNodeCheckOperation operation = new TreeNodeCheckOperation(this, isNodeChecked);
                 this.NodesIterator.DoOperation(operation);
             }
@@ -438,7 +438,7 @@ namespace Kingdee.BOS.WinForm.Ctrl
     }
 
     /// <summary>
-    /// Node iterator operation that toggles each node accepted by the predicate.
+    /// Node iterator operation that sets each node accepted by the predicate to Checked.
     /// </summary>
     public class TreeNodeCheckOperation : TreeListOperation
     {
@@ -455,7 +455,7 @@ namespace Kingdee.BOS.WinForm.Ctrl
         {
             if (_isNodeChecked(node))
             {
-                _tree.SetCheckedNode(node);
+                _tree.SetCheckedNode(node, CheckState.Checked);
             }
         }
     }
