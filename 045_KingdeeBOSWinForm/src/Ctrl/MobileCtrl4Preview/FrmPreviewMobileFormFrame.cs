@@ -63,6 +63,7 @@ namespace Kingdee.BOS.WinForm.Ctrl.MobileCtrl4Preview
         private bool IsInitingFormComBox { get; set; }
         private BackgroundWorker _backgroundWorker = new BackgroundWorker();
         private KDMobileForm _targetForm;
+        private JSONObject _pendingMeta;
         private string BillFormId { get; set; }
         private int PkValue { get; set; }
         /// <summary>
@@ -169,6 +170,7 @@ namespace Kingdee.BOS.WinForm.Ctrl.MobileCtrl4Preview
             base.OnClosed(e);
             // Cancellation is only requested; a running DoWork still finishes LoadBillData, and
             // the completed handler then skips binding because CancellationPending is set.
+            _pendingMeta = null;
             if (_backgroundWorker.IsBusy && !_backWorkIsCompleted)
             {
                 _backgroundWorker.CancelAsync();
@@ -223,6 +225,7 @@ namespace Kingdee.BOS.WinForm.Ctrl.MobileCtrl4Preview
         {
             // Converted metadata is cached per form id, so switching platform or ratio does not
             // fetch or convert it again.
+            if (_targetForm == null) return;
             var hasMetaBool = _dctMeta.TryGetValue(_targetForm.FormId, out JSONObject metaObj);
             if (!hasMetaBool)
             {
@@ -240,9 +243,16 @@ namespace Kingdee.BOS.WinForm.Ctrl.MobileCtrl4Preview
                 }
                 this._dctMeta.Add(_targetForm.FormId, metaObj);
             }
-            BillFormId = metaObj.GetValue<string>("billFormId", string.Empty);
-            // A missing previewBillPkId gives 0, which LoadBillData replaces with a sample key.
-            PkValue = metaObj.GetValue<int>("previewBillPkId", 0);
+            if (_backgroundWorker.IsBusy)
+            {
+                _pendingMeta = metaObj;
+            }
+            else
+            {
+                BillFormId = metaObj.GetValue<string>("billFormId", string.Empty);
+                // A missing previewBillPkId gives 0, which LoadBillData replaces with a sample key.
+                PkValue = metaObj.GetValue<int>("previewBillPkId", 0);
+            }
 
             var fieldsMapObj = metaObj.GetValue<JSONObject>("fieldsMap", new JSONObject());
             var keysLst = fieldsMapObj.Keys.ToList();
@@ -297,8 +307,8 @@ namespace Kingdee.BOS.WinForm.Ctrl.MobileCtrl4Preview
             _uiBuilder.AddControls();
             // Overlaps the title bar by 2 pixels so no gap shows between the bar and the page.
             this.pnlPreview.Top = _topMenuHeight - 2;
-            // If a load is still running, no new one starts, so data for a newly chosen form is
-            // not loaded or bound.
+            // If a load is still running, no new one starts here; the completed handler starts a
+            // load for the latest form instead of binding.
             if (_backgroundWorker.IsBusy == false)
             {
                 _backgroundWorker.RunWorkerAsync();
@@ -621,6 +631,15 @@ namespace Kingdee.BOS.WinForm.Ctrl.MobileCtrl4Preview
         private void backgroundWorker_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
             _backWorkIsCompleted = true;
+            if (_pendingMeta != null)
+            {
+                var metaObj = _pendingMeta;
+                _pendingMeta = null;
+                BillFormId = metaObj.GetValue<string>("billFormId", string.Empty);
+                PkValue = metaObj.GetValue<int>("previewBillPkId", 0);
+                _backgroundWorker.RunWorkerAsync();
+                return;
+            }
             if (_backgroundWorker.CancellationPending == false && e.Error == null && e.Cancelled == false)
             {
                 BindDataToControl();
