@@ -417,6 +417,7 @@ namespace Kingdee.BOS.WinForm.Ctrl
             int ct = table.Rows.Count;
             EditorRow newRow = (EditorRow)table.Rows[key];
             table.Rows.Remove(newRow);
+            mapRows.Remove(key);
         }
         public void RemoveRow(KDPropertyGridExt table, FieldAppearance fldCtl)
         {
@@ -705,9 +706,9 @@ namespace Kingdee.BOS.WinForm.Ctrl
             int tabPageCount = com.TabPages.Count;
             for (int i = 0; i < tabPageCount; i++)
             {
-                // Tab pages are registered under their names exactly as given, not upper-cased,
-                // and an existing entry with that name is overwritten.
-                controls[com.TabPages[i].Name] = com.TabPages[i];
+                // Tab pages are registered under their upper-cased names, and an existing entry
+                // with that name is overwritten.
+                controls[com.TabPages[i].Name.ToUpper()] = com.TabPages[i];
                 //find tabAppearance contains com.TabPages[i]
                 TabPageAppearance tabPage = tabAppearance.TabPages.FirstOrDefault(a =>
                     StringUtils.EqualsIgnoreCase(a.Key, com.TabPages[i].Name));
