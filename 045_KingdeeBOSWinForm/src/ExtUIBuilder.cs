@@ -229,9 +229,9 @@ namespace Kingdee.BOS.WinForm
                 {
                     //对于 tabpanel，直接将子控件加入到页签上，
                     DevExpress.XtraTab.XtraTabPage tabPage = tabpanel.TabPages[i] as DevExpress.XtraTab.XtraTabPage;
-                    // Tab pages are stored under their name as it is, not upper-cased, so
-                    // GetControl finds them only when the name is already upper case.
-                    controls.Add(tabPage.Name, tabPage);
+                    // Tab pages are stored under their upper-cased name, so GetControl finds
+                    // them regardless of case.
+                    controls.Add(tabPage.Name.ToUpper(), tabPage);
                     // The number of tab pages comes from the created control, so items needs at
                     // least that many entries.
                     this.LoadChildren(tabPage, (JSONObject)items[i]);
