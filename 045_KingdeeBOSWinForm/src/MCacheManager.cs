@@ -345,7 +345,7 @@ namespace Kingdee.BOS.WinForm
         {
             // A null or empty typeId is cached under the fixed FILTERMETA key, while the service
             // still receives the original typeId.
-            string cacheKey = ObjectUtils.IsNullOrEmpty(typeId) ? FILTERMETAKEY : typeId;
+            string cacheKey = ObjectUtils.IsNullOrEmpty(typeId) ? FILTERMETAKEY : FILTERMETAKEY + "_" + typeId;
             FilterMetaData filterMetaData;
 
             if (!_cacheDictionary.ContainsKey(cacheKey))
