@@ -147,8 +147,8 @@ namespace Kingdee.BOS.WinForm
 
 		private void BeginSeach()
 		{
-			// The lookup runs on a pool thread. Only adding the new control to panel1 is
-			// marshalled back with BeginInvoke.
+			// The task hands the binding back to the UI thread, which disposes the old results and
+			// builds and adds the new control.
 			Task.Factory.StartNew(delegate
 			{
 				if (this.helpSearchTextCtrl1.txtKeyword.Text == "")
@@ -182,6 +182,11 @@ namespace Kingdee.BOS.WinForm
 
 		private void BindRecommendData()
 		{
+			if (base.InvokeRequired)
+			{
+				base.BeginInvoke(new Action(this.BindRecommendData));
+				return;
+			}
 			this.DisposeChilds();
 			this.linkMore.Text = ResManager.LoadKDString("前往云社区查看更多", "00215553030033141", SubSystemType.Form);
 			HelpRecommendCtrl recommd = new HelpRecommendCtrl();
@@ -195,6 +200,11 @@ namespace Kingdee.BOS.WinForm
 
 		private void BindSeachData()
 		{
+			if (base.InvokeRequired)
+			{
+				base.BeginInvoke(new Action(this.BindSeachData));
+				return;
+			}
 			this.DisposeChilds();
 			this.helpSearch = new HelpSearchCtrl();
 			this.SetCategory(this.helpSearch);
