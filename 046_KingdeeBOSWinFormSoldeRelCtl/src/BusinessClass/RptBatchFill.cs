@@ -283,7 +283,7 @@ if (blnFillRptItem) {
 string columnNameRptItem = CurrWorkBook.FRptType == GARTEDOREnums.enuReportType.KDRptWorkingPaper ? ResManager.LoadKDString("报表项目", "002417030020174", SubSystemType.WIZARD) : ResManager.LoadKDString("项目名称", "002417030020175", SubSystemType.WIZARD);
 CurrWorkBook.ActiveSheet.SetValue(startFillRow, startFillCol, columnNameRptItem);//tag:"Crt_Excel_ItemShowName"
 CurrWorkBook.ActiveSheet.SetStyleInfo(startFillRow, startFillCol, style);
-FillRptItemWithHorizontal(startFillRow, startFillCol + 1, startCellCol, lstRptItemParams);
+FillRptItemWithHorizontal(startFillRow, blnFillItemDataType ? startFillCol + 1 : startFillCol, startCellCol, lstRptItemParams);
 }
 if (blnFillItemDataType) {
 int startRow = blnFillRptItem ? startFillRow + 1 : startFillRow;
@@ -556,8 +556,8 @@ int itemRow = startCellRow;
 int cellCol = blnFillRptItem ? startFillCol + 1 : startFillCol;
 int itemCol = startCellCol;
 // Counts the generated columns per data type: one each for Single, Summary and Consolidate, two
-// each for Adjust and Elimination (debit and credit). Example: starting at column 1 with Single
-// and Adjust and 2 data types gives (1+1+2)*2 = 8.
+// each for Adjust and Elimination (debit and credit). Example: with Single and Adjust and 2 data
+// types the end column is the first formula column plus (1+2)*2 = 6.
 if (ItemDataTypeFillInfo.IsFillSingle)
 itemCol ++ ;
 if (ItemDataTypeFillInfo.IsFillSummary)
@@ -565,9 +565,9 @@ itemCol ++;
 itemCol += (this.ItemDataTypeFillInfo.IsFillAdjust) ? 2 : 0;
 itemCol += (this.ItemDataTypeFillInfo.IsFillElimination) ? 2 : 0;
 itemCol += (this.ItemDataTypeFillInfo.IsFillConsolidate) ? 1 : 0;
-// The multiplication also scales the start offset, so the end column grows with the start column
-// and the count. This differs from the column count written in FillWokingSampleDataTypeFirst.
-itemCol *= ItemDataTypeFillInfo.ListItemDataTypeParams.Count;
+// Only the per-type count is multiplied, so the end column matches the column count written in
+// FillWokingSampleDataTypeFirst.
+itemCol = cellCol + (itemCol - startCellCol) * ItemDataTypeFillInfo.ListItemDataTypeParams.Count;
 FillFormulaVerticalByWorkingPaper(cellRow, itemRow, cellCol, itemCol, lstRptItemParams);
 }
 else if(CurrWorkBook.FRptType == GARTEDOREnums.enuReportType.KDRptByHBSa)
@@ -740,7 +740,7 @@ private void FillSummarySampleDynHorizontal(int startFillRow, int endFillRow, in
 //顺序:按数据类型->个别数->汇总数 (两种:先数据类型后单位,先单位后数据类型)
 if (ItemDataTypeFillInfo.FillGroupBy == "0")
 {
-SummarySampleDataTypeFirstDyn(startFillRow, endFillRow, startItemCol, out endCellCol, style, GARTEDOREnums.KDBatchFillDirection.LeftToRight);
+SummarySampleDataTypeFirstDyn(startFillRow, endFillRow, startItemCol, out endCellCol, style, GARTEDOREnums.KDBatchFillDirection.TopToBottom);
 //处理新生成的单元格,设置为锁定
 CurrWorkBook.ActiveSheet.LockRange(startFillRow, startItemCol, CurrWorkBook.ActiveSheet.ValidRowCount - 1, CurrWorkBook.ActiveSheet.ValidColumnCount - 1);
 }
@@ -826,8 +826,10 @@ wokingPaperSampleFillInfo.HasFillSingle = true;
 wokingPaperSampleFillInfo.WorkingPaperSingleDataTypes.Add(new WorkingPaperSingleDataType{Row=startFillRow,Column=_col,ItemDataTypeNumber=_ItemDataTypeParams.ItemDataTypeNumber,ItemDataTypeName=_ItemDataTypeParams.ItemDataTypeName});
 }
 strItemFormulaParam = string.Format("{0},{1},{2}", _ItemDataTypeParams.ItemYear, _ItemDataTypeParams.ItemPeriod, _ItemDataTypeParams.ItemDataTypeNumber); ;
+if (blnIsDateRpt)
+strItemFormulaParam = string.Format("{0},{1},{2},{3}", _ItemDataTypeParams.ItemYear, _ItemDataTypeParams.ItemPeriod, _ItemDataTypeParams.ItemDate, _ItemDataTypeParams.ItemDataTypeNumber);
 // Only consolidated columns on daily reports switch to Item with the date argument. Other fill
-// types keep GZDGItem and the three-part parameters even on daily reports.
+// types keep GZDGItem, with the date argument too on daily reports.
 if (strFillType.Equals("FillConsolidate") && blnIsDateRpt){
 strItemFormulaName = "Item";
 strItemFormulaParam = string.Format("{0},{1},{2},{3}", _ItemDataTypeParams.ItemYear, _ItemDataTypeParams.ItemPeriod, _ItemDataTypeParams.ItemDate, _ItemDataTypeParams.ItemDataTypeNumber);
@@ -1101,8 +1103,8 @@ if (ItemDataTypeFillInfo.IsFillSummary)
 foreach (DynamicObject _dyItemFill in this.wizardFillItems)
 { //顺序按数据类型->个别数->汇总数
 SummarySampleFillDataCols(startFillRow, startCol, style, "FillSummary", _dyItemFill);
-// The direction decides whether each wizard item advances by a column or by a row. Both callers
-// pass LeftToRight.
+// The direction decides whether each wizard item advances by a column or by a row. The vertical
+// caller passes LeftToRight and the horizontal caller passes TopToBottom.
 if (fillDirection == GARTEDOREnums.KDBatchFillDirection.LeftToRight) {
 startCol++;
 } else {
@@ -1717,6 +1719,8 @@ private string BuildItemDataCellFormula(string strItemNumber, string strRefFormu
 // The reference formula is trimmed, so that leading or trailing spaces do not turn into empty
 // operands.
 strRefFormula = strRefFormula.Trim();
+if (strRefFormula.Length == 0)
+return "";
 var refFormulaExprInfo = GetRefFormulaExprDetail(strRefFormula);
 var dictOperator = refFormulaExprInfo.Item1;
 var exprs = refFormulaExprInfo.Item2;
@@ -1754,7 +1758,7 @@ int startIndex = 0;
 // stay in their operand. Example: "(A,1,2)+(B,1,2)" gives one operator, '+', keyed at index 7, and
 // the operands "(A,1,2)" and "(B,1,2)". Scanning starts at index 1 because each step looks back
 // one character.
-for (int cellColumn = 1; cellColumn != length; cellColumn++) {
+for (int cellColumn = 1; cellColumn < length; cellColumn++) {
 if (strFormulaExpress[cellColumn - 1] == ')') {
 //是借方+贷方方式
 if (strFormulaExpress[cellColumn] == '+'
