@@ -278,8 +278,10 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.BusinessForm
                 int minYear = dyColCalender.Min(p => Convert.ToInt32(p["YEAR"]));
                 int maxPeriod = dyColCalender.Max(p => Convert.ToInt32(p["PERIOD"]));
                 int minPeriod = dyColCalender.Min(p => Convert.ToInt32(p["PERIOD"]));
-                // The year is raised to the calendar minimum only.
+                // The year is raised to the calendar minimum, and the maximum is raised to the
+                // current year.
                 int curYear = rptCtrl.FYear < minYear ? minYear : rptCtrl.FYear;
+                maxYear = curYear > maxYear ? curYear : maxYear;
                 // The period is raised to the calendar minimum, and the maximum below is raised to
                 // the current period. This keeps the Value assignments inside Minimum and Maximum,
                 // because NumericUpDown throws when Value is set out of range.
@@ -1806,11 +1808,10 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.BusinessForm
                 foreach (string sCol in analysisColumns)
                 {
                     columnPosotion = Tools.ConvertTo26(sCol);
-                    // analysisColumns was made distinct in DealCurSheet, so IndexOf gives each
-                    // column its own position in the list.
-                    int i = analysisColumns.IndexOf(sCol);
+                    // Counts the analysis columns listed before this one that lie to its left.
+                    int i = analysisColumns.Take(analysisColumns.IndexOf(sCol)).Count(c => Tools.ConvertTo26(c) < Tools.ConvertTo26(sCol));
                     // The zero-based index of the inserted columns. Each analysis column listed
-                    // before this one has already added 2 columns, so the target moves right by i
+                    // before this one and lying to its left has already added 2 columns, so the target moves right by i
                     // * 2. The needDelCols list passed in from DealCurSheet is always empty, so
                     // GetCurIndexOfDel returns 0 here.
                     columnPosotion = columnPosotion + i * 2 - 1 - GetCurIndexOfDel(needDelCols, sCol);
@@ -2024,9 +2025,9 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.BusinessForm
                             object objTagValue = curSheet.GARTEDORSheet.Cells[i1, columnPosotion + 1].Value;
                             if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(objTagValue))
                             {
-                                // The tag is rewritten only for the current-period column. The
-                                // baseline column gets no tag, yet the ratio formulas still refer
-                                // to it.
+                                // The tag is rewritten for the baseline column with the
+                                // start-of-year period and for the current-period column.
+                                curSheet.GARTEDORSheet.Cells[i1, columnPosotion].Tag = DealItem(curSheet.GARTEDORSheet.Cells[i1, columnPosotion + 1].Tag.ToString(), "0", "1");
                                 curSheet.GARTEDORSheet.Cells[i1, columnPosotion + 2].Tag = DealItem(curSheet.GARTEDORSheet.Cells[i1, columnPosotion + 1].Tag.ToString(), sYear, sPeriod);
                                 string sToRDyn = Tools.ConvertFrom26(columnPosotion + 2) + (i1 + 1).ToString();
                                 string sToDyn = Tools.ConvertFrom26(columnPosotion) + (i1 + 1).ToString();
@@ -2106,14 +2107,13 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.BusinessForm
                             {
                                 // For the highest-budget baseline, the type argument is set to
                                 // "BG" and the period arguments are left alone.
-                                sourFormula = UpdateFormula(sourFormula, qslxDynamic, "BG");
-                                curSheet.SetFormula(i1, columnPosotion, sourFormula);
+                                curSheet.SetFormula(i1, columnPosotion, UpdateFormula(sourFormula, qslxDynamic, "BG"));
                             }
 
 
-                            // Because sourFormula now holds the "BG" version, the current-period
-                            // formula keeps "BG" in its type argument. Only the year and period
-                            // are replaced after it.
+                            // sourFormula still holds the original text, so the current-period
+                            // formula keeps its own type argument. Only the year and period
+                            // are replaced.
                             if (IsCellDeal(sourFormula, sFrom, sToR, out newFormula))
                             {
                                 curSheet.SetFormula(i1, columnPosotion + 2, newFormula);
@@ -2212,9 +2212,8 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.BusinessForm
                             {
                                 // For the lowest-budget baseline, the type argument is set to
                                 // "BD". As in the highest-budget case, the current-period formula
-                                // below is built from this rewritten text.
-                                sourFormula = UpdateFormula(sourFormula, qslxDynamic, "BD");
-                                curSheet.SetFormula(i1, columnPosotion, sourFormula);
+                                // below is built from the original text.
+                                curSheet.SetFormula(i1, columnPosotion, UpdateFormula(sourFormula, qslxDynamic, "BD"));
                             }
 
 
@@ -2669,11 +2668,24 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.BusinessForm
                         {
                             curSheet.SetStyleInfo(i2, columnPosotion + j + 1, styleInfo);
                             sourFormula = curSheet.GARTEDORSheet.GetFormula(i2, columnPosotion);
-                            // Every non-empty formula goes through UpdateFormula here, including
-                            // SUM formulas and formulas made only of cell references. Tagged cells
+                            // SUM formulas and formulas made only of cell references are moved to
+                            // the new column. Other formulas go through UpdateFormula. Tagged cells
                             // get no later-period columns.
                             if (!string.IsNullOrWhiteSpace(sourFormula))
                             {
+                                string sFrom = Tools.ConvertFrom26(columnPosotion);
+                                string sTo = Tools.ConvertFrom26(columnPosotion + j + 1);
+                                string newFormula = string.Empty;
+                                if (IsCellDeal(sourFormula, sFrom, sTo, out newFormula))
+                                {
+                                    curSheet.SetFormula(i2, columnPosotion + j + 1, newFormula);
+                                    continue;
+                                }
+                                if (sourFormula.StartsWith(strSum))
+                                {
+                                    curSheet.SetFormula(i2, columnPosotion + j + 1, sourFormula.Replace(sFrom, sTo));
+                                    continue;
+                                }
                                 // Chained difference = formula for period j minus the same formula
                                 // for period j - 1. Example: the 3rd column holds F(period 2) -
                                 // (F(period 1)).
@@ -2863,7 +2875,7 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.BusinessForm
                 }
                 else if (param.EndsWith(")"))
                 {
-                    sb.Append("\"" + param.TrimEnd(')') + "\")");
+                    sb.Append("\"" + param.TrimEnd(')') + "\"" + param.Substring(param.TrimEnd(')').Length) + ",");
                 }
                 else
                 {
@@ -3054,10 +3066,9 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.BusinessForm
             IList<string> tmpCols = new List<string>(analysisCols);
             tmpCols.Add(curDelCol);
 
-            // Ranking uses only the first letter. "AA" ties with "A", and OrderBy keeps their list
-            // order.
-            int index = tmpCols.OrderBy(p => p[0].ToString()).ToList().IndexOf(curDelCol);
-            int curIndex = delCols.OrderBy(w => w[0].ToString()).ToList().IndexOf(curDelCol);
+            // Ranking uses the column position, so "AA" ranks after "Z".
+            int index = tmpCols.OrderBy(p => Tools.ConvertTo26(p)).ToList().IndexOf(curDelCol);
+            int curIndex = delCols.OrderBy(w => Tools.ConvertTo26(w)).ToList().IndexOf(curDelCol);
 
             return index * perAddCount - curIndex;
         }
