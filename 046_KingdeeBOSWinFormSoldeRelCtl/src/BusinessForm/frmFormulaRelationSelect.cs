@@ -109,8 +109,8 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.BusinessForm
             FunctionExpression rstexpss = null;
             if (this.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                int selrow = this.gridSheetView.SelectedRowsCount > 0 ? this.gridSheetView.GetSelectedRows()[0] : 0;
-                if (selrow >= 0)
+                int selrow = this.gridSheetView.SelectedRowsCount > 0 ? Convert.ToInt32(this.gridSheetView.GetRowCellValue(this.gridSheetView.GetSelectedRows()[0], "FSeq")) - 1 : 0;
+                if (selrow >= 0 && selrow < exprs.Count)
                 {
                     rstexpss = exprs[selrow];
                 }
