@@ -162,7 +162,7 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.BusinessForm
                 int selrow = this.gridSheetView.SelectedRowsCount > 0 ? this.gridSheetView.GetSelectedRows()[0] : 0;
 
                 Expression exp = new Expression(this.gridSheetView.GetRowCellDisplayText(selrow, "FFormulaText"));
-                return exp.ListFunctions[0];
+                return exp.ListFunctions.Count > 0 ? exp.ListFunctions[0] : null;
             }
             return null;
         }
