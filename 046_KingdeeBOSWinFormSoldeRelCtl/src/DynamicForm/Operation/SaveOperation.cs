@@ -38,8 +38,9 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.DynamicForm.Operation
                 _proxy = new BusinessDataServiceProxy();
             }
             _proxy.Save(businessInfo, dynamicObject);
-            // Success is never set here; the returned flag is whatever the shared result object
-            // already holds.
+            // Success is set here so the shared result object does not keep an earlier failure.
+            base.BizOperationResult.IsSuccess = true;
+            base.BizOperationResult.Result = null;
             return BizOperationResult;
         }
     }
