@@ -470,15 +470,13 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.DynamicModel
             if (rangeScheme.IsFillItemFormula == false)
             {
                 var dic = CommonHelper.GetWizardSchemeData(rangeScheme.SourceSchemeIds);
-                // When no wizard scheme is found, this early return leaves the remaining settings,
-                // the range bounds and FillOperation unset.
-                if (dic == null || dic.Count == 0)
+                // When no wizard scheme is found, the saved flag is kept as it is.
+                if (dic != null && dic.Count > 0)
                 {
                     // 这里还需要初始化IsFillItemFormula(是否填充指标公式)；因为这个标识是方案设计迭代出来的，保存到动态范围方案不一定有这个值；
-                    return;
+                    var formulaScheme = dic.First().Value;
+                    rangeScheme.IsFillItemFormula = Convert.ToBoolean(formulaScheme["IsItemFormula"]);
                 }
-                var formulaScheme = dic.First().Value;
-                rangeScheme.IsFillItemFormula = Convert.ToBoolean(formulaScheme["IsItemFormula"]);
             }
             this.IsFillItemFormula = rangeScheme.IsFillItemFormula;
             this.ExistsSummary = rangeScheme.ExistsSummary;
@@ -504,8 +502,8 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.DynamicModel
         private void InitScheme(List<long> wizardSchemeIds, GARTEDOREnums.enuReportType rptType)
         {
             var schemeData = CommonHelper.GetWizardSchemeData(wizardSchemeIds);
-            // Only null is guarded here; an empty dictionary makes First() throw.
-            if (schemeData == null)
+            // A null or empty lookup result leaves the range uninitialised.
+            if (schemeData == null || schemeData.Count == 0)
             {
                 return;
             }
@@ -637,8 +635,12 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.DynamicModel
         /// <param name="startColumnIndex"></param>
         public void FillTemplate(List<long> schemeIds, GARTEDOREnums.enuReportType rptType, int startRowIndex = 0, int startColumnIndex = 0)
         {
-            // InitScheme may return early before FillOperation is set, and then this call throws.
+            // InitScheme may return early before FillOperation is set, and then the fill is skipped.
             this.InitScheme(schemeIds, rptType);
+            if (FillOperation == null)
+            {
+                return;
+            }
             FillOperation.FillTemplate(startRowIndex, startColumnIndex);
         }
 
