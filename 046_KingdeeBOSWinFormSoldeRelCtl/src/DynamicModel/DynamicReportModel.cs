@@ -228,7 +228,7 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.DynamicModel
                 var dynsInDB = this.GetReportDynamicDataFromDB();
 
                 // Stored rows of this report are only looked up when there is something to save;
-                // unsaved rows (Id empty or "0") mark the stored row with the same report ID for
+                // unsaved rows (Id empty or "0") mark the stored row with the same sheet ID for
                 // deletion.
                 if (dynsInDB.Count() > 0)
                 {
@@ -236,9 +236,13 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.DynamicModel
                     {
                         if (datas[i]["Id"].ToString() == "0" || ObjectUtils.IsNullOrEmptyOrWhiteSpace(datas[i]["Id"]))//主键默认Id,如果修改关键字段的主键名称可作为参数
                         {
-                            // FirstOrDefault returns null when no stored row matches, and the
-                            // ToString call then throws.
-                            delIds.Add(dynsInDB.Where(p => p["RptID_Id"].ToString() == datas[i]["RptID_Id"].ToString()).Select(w => w["Id"]).FirstOrDefault().ToString());
+                            // FirstOrDefault returns null when no stored row matches, and nothing
+                            // is then marked.
+                            var oldId = dynsInDB.Where(p => p["SheetID"].ToString() == datas[i]["SheetID"].ToString()).Select(w => w["Id"]).FirstOrDefault();
+                            if (oldId != null && !delIds.Contains(oldId.ToString()))
+                            {
+                                delIds.Add(oldId.ToString());
+                            }
                         }
                     }
                 }
