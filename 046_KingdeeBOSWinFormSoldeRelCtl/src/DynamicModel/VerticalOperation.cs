@@ -672,12 +672,12 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.DynamicModel
 
         private void FillSummarySampleOrgFirst(DynamicObjectCollection dyRptItem, ItemDataTypeFillInfo itemDataTypeFillInfo, int startFillRow, int startCol, int endCol, string strFillType, KDDynamicDimensionDataGroup group, out int startNewItemCol, out int endNewCellCol)
         {
-            // The column index here is also used to index dyRptItem, so this assumes startCol is
-            // 0-based within the item list.
+            // The column index is the sheet column; dyRptItem is indexed by the offset from startCol.
             for (int i = startCol; i < startCol + dyRptItem.Count; i++)
             {
-                DynamicObject dyRptNum = dyRptItem[i]["ItemID"] as DynamicObject;
-                DynamicObject dyItemDataTypeNumber = dyRptItem[i]["ItemDataTypeID"] as DynamicObject;
+                int itemIndex = i - startCol;
+                DynamicObject dyRptNum = dyRptItem[itemIndex]["ItemID"] as DynamicObject;
+                DynamicObject dyItemDataTypeNumber = dyRptItem[itemIndex]["ItemDataTypeID"] as DynamicObject;
                 if (strFillType.Equals("Single"))
                 {
                     this.summarySampleFillInfo.HasFillSingle = true;
@@ -689,7 +689,7 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.DynamicModel
                         ItemDataTypeName = dyItemDataTypeNumber["Name"].ToString()
                     });
                 }
-                string temFormulaParam = string.Format("{0},{1},{2},{3}", dyRptItem[i]["ItemYear"].ToString(), dyRptItem[i]["ItemPeriod"].ToString(), dyItemDataTypeNumber["Number"].ToString(), dyRptNum["Number"].ToString());
+                string temFormulaParam = string.Format("{0},{1},{2},{3}", dyRptItem[itemIndex]["ItemYear"].ToString(), dyRptItem[itemIndex]["ItemPeriod"].ToString(), dyItemDataTypeNumber["Number"].ToString(), dyRptNum["Number"].ToString());
                 {
                     string strFormula = GetItemFormulaExpression("SDItem", strFillType, temFormulaParam, group);
                     Worksheet.SetItemFormula(startFillRow, i, strFormula);
@@ -960,9 +960,8 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.DynamicModel
                     });
                 }
                 string temFormulaParam = string.Format("{0},{1},{2}", item.ItemYear, item.ItemPeriod, item.ItemDataTypeNumber);
-                // Every parameter writes to startCol, not curCol, so each one overwrites the same
-                // cell, while the Single records note curCol.
-                FillSummarySampleItem(startFillRow, startCol, "SDItem", strFillType, temFormulaParam, group);
+                // Each parameter writes to its own column, curCol, matching the Single records.
+                FillSummarySampleItem(startFillRow, curCol, "SDItem", strFillType, temFormulaParam, group);
             }
             startNewItemCol = endCol;
             endNewCellCol = endCol + itemDataTypeFillInfo.ListItemDataTypeParams.Count;
