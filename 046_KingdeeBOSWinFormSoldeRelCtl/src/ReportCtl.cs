@@ -1173,6 +1173,7 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl
                 // tagged cells are ignored.
                 if (tagNode != null && tagNode.InnerText.StartsWith("Item("))
                 {
+                    dFAmount = 0;
                     // When TryParse fails, dFAmount is set to 0, so an unparsable cell is cached
                     // with amount 0. The variable is reused across cells, and each failed parse
                     // resets it.
@@ -1964,9 +1965,10 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl
         public void EditRangeModelScheme(DynamicRangeModel rangeModel, string operation = "Fill")
         {
             DynamicRangeSchemeEditWizard wizard = new DynamicRangeSchemeEditWizard();
+            var oldCalculationMode = CalculationMode;
             CalculationMode = GARTEDOREnums.CalculationMode.Manual;
             wizard.EditScheme(Context, rangeModel, operation);
-            CalculationMode = GARTEDOREnums.CalculationMode.Manual;
+            CalculationMode = oldCalculationMode;
         }
         #endregion
 
