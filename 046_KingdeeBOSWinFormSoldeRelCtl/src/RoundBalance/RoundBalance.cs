@@ -49,11 +49,6 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.RoundBalance
         private static Context _ctx;
         private static GARTEDORContext _gartedorContext;
 
-        ~RoundBalance()
-        {
-            _targetGARTEDOR.Dispose();
-        }
-
         private RoundBalance(RoundBalanceParam param)
         {
             this._roundBalanceParam = param;
