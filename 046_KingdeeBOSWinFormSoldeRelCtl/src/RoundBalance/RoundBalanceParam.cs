@@ -112,7 +112,7 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.RoundBalance
             }
 
             //为新建的序时页填空参数
-            if (this._dctProfile.Count != 0 && this._dctProfile.Count != this.SourceGARTEDOR.Sheets.Count)
+            if (this._dctProfile.Count != 0)
             {
                 Dictionary<int, string> sheetIndexDict = new Dictionary<int, string>();
                 foreach (GARTEDORWorkSheet sheet in this.SourceGARTEDOR.Sheets)
