@@ -208,6 +208,7 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.RoundBalance
             // are then copied to the other sheets.
             base.Save();
             this.UpdatePriofile2OtherSheet();
+            this._isInheriited = false;
         }
         #endregion
 
@@ -229,7 +230,7 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.RoundBalance
         /// <param name="e"></param>
         private void SelectedValueChanged(object sender, EventArgs e)
         {
-            this.LoadDataObjectBySheet(((KDComboBox)sender).SelectedText);
+            this.LoadDataObjectBySheet(Convert.ToString(((KDComboBox)sender).SelectedItem));
         }
 
         /// <summary>
