@@ -345,7 +345,7 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.SetSheetForm
                     isSheetInserted = InsertNormalSheet(dctInsertMsg);
                     break;
                 case 1:
-                    isSheetInserted = InsertSampleSheet(dctInsertMsg);
+                    isSheetInserted = IsTabSampleVisable ? InsertSampleSheet(dctInsertMsg) : InsertCustomSheet(dctInsertMsg);
                     break;
                 case 2:
                     isSheetInserted = InsertCustomSheet(dctInsertMsg);
@@ -775,7 +775,12 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.SetSheetForm
             // case-sensitive matching.
             foreach (int indexChk in lvType.CheckedIndices)
             {
-                checkSheetName = dctCheckedSheetName[indexChk];
+                if (!dctCheckedSheetName.TryGetValue(indexChk, out checkSheetName))
+                {
+                    dctInsertValidate.Add(indexChk, false);
+                    dctInsertMsg[lvType.Items[indexChk].Text] = ResManager.LoadKDString("报表模板内容错误,插入报表模板失败。", "002417030020543", SubSystemType.REPORT);
+                    continue;
+                }
                 if (WorkBookContainsSheet(checkSheetName))
                 {
                     dctInsertValidate.Add(indexChk, false);
