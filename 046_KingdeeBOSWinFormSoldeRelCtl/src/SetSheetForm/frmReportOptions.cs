@@ -222,12 +222,13 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.SetSheetForm
 
         #region 事件定义
         /// <summary>
-        /// Convert.ToInt32 throws on text that is not an integer; out-of-range values only raise a
-        /// message and are still saved on OK.
+        /// Text that is not an integer counts as 0 and raises the message; out-of-range values only
+        /// raise a message and are still saved on OK.
         /// </summary>
         private void txtDefaultSheets_TextChanged(object sender, EventArgs e)
         {
-            int count = Convert.ToInt32(this.txtDefaultSheets.Text);
+            int count;
+            int.TryParse(this.txtDefaultSheets.Text, out count);
             // The non-short-circuit | is harmless here, as both sides are plain comparisons.
             if (count < 1 | count > 255)
             {
@@ -450,6 +451,8 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.SetSheetForm
             this.chkShowRowLabel.Checked = this.curRptOptions.ShowRowLabel;
             this.chkShowColumnLabel.Checked = this.curRptOptions.ShowColumnLabel;
             this.chkShowSheetLabel.Checked = this.curRptOptions.ShowSheetLabel;
+            this.chkShowCellFormulaBackColor.Checked = this.curRptOptions.ShowCellFormulaBackColor;
+            this.cellFormulaBackColor.EditValue = Color.FromArgb(this.curRptOptions.FormulaBackColorToARGB);
 
             this.chkDynamicRptHideEmptyRow.Checked = curRptOptions.DynamicRptHideEmptyRow;
         }
@@ -465,8 +468,11 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.SetSheetForm
 
             this.curRptOptions.FontName = this.cmbFont.Text;
             float size = 0;
-            // A failed parse leaves the size at 0, and 0 is stored.
-            float.TryParse(this.cmbFontSize.Text, out size);
+            // A failed parse keeps the stored size.
+            if (!float.TryParse(this.cmbFontSize.Text, out size))
+            {
+                size = this.curRptOptions.FontSize;
+            }
             this.curRptOptions.FontSize = size;
             this.curRptOptions.SheetCount = Convert.ToInt32(this.txtDefaultSheets.Text);
 
