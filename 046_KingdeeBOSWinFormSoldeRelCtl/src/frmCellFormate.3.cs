@@ -135,7 +135,7 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl
                 {
                     lstDate.SelectedIndex = 15;
                 }
-                else if (strExampleText.IndexOf("-") == strExampleText.LastIndexOf("-"))
+                else if (strExampleText.Contains("-") && strExampleText.IndexOf("-") == strExampleText.LastIndexOf("-"))
                 {
                     if (strExampleText.LastIndexOf("-") == 2)
                     {
@@ -340,7 +340,7 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl
                 this.lstViewCyNegative.Items[2].Text = @"-" + CurrencyStr;
                 this.lstViewCyNegative.Items[3].Text = @"-" + CurrencyStr;
                 // PadRight extends the single "0" to N characters, so 3 digits give "{0:0.000}".
-                strExampleFormater = @"{0:0." + decimalStr.PadRight(intDigitCounts, '0') + @"}";
+                strExampleFormater = intDigitCounts > 0 ? @"{0:0." + decimalStr.PadRight(intDigitCounts, '0') + @"}" : @"{0:0}";
             }
 
             
