@@ -478,7 +478,14 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl
                     }
                     else
                     {
-                        fontFamily = new FontFamily(this.txtFont.Text);
+                        try
+                        {
+                            fontFamily = new FontFamily(this.txtFont.Text);
+                        }
+                        catch (ArgumentException)
+                        {
+                            fontFamily = font.FontFamily;
+                        }
                     }
                     this.fontlblPreview.Font = new Font(fontFamily, Convert.ToSingle(intFontSize), font.Style);
                     CheckCommonFont();
@@ -571,7 +578,14 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl
                 }
                 else
                 {
-                    fontFamily = new FontFamily(this.txtFont.Text);
+                    try
+                    {
+                        fontFamily = new FontFamily(this.txtFont.Text);
+                    }
+                    catch (ArgumentException)
+                    {
+                        fontFamily = font.FontFamily;
+                    }
                 }
                 this.fontlblPreview.Font = new Font(fontFamily, fontSize, font.Style);
                 CheckCommonFont();
@@ -609,9 +623,8 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl
                         break;
                     }
                 }
-                // FromArgb(0,0,0) gives alpha 0, while CheckCommonFont compares against
-                // Color.Black, so the common-font check will not match on colour.
-                this.colorFont.EditValue = System.Drawing.Color.FromArgb(0, 0, 0);
+                // Uses the named Color.Black, the same value CheckCommonFont compares against.
+                this.colorFont.EditValue = System.Drawing.Color.Black;
             }
         }
         void chkStrikeout_CheckedChanged(object sender, EventArgs e)
@@ -678,9 +691,9 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl
             if (currWorkBook.Selection.IsSameFontName())
             {
                 // If the active cell's face is not in the list, SelectedItem stays null and the
-                // ToString on the next line throws.
+                // font box is left empty.
                 this.lstFont.SelectedItem = currWorkBook.ActiveCell.Font.Name;
-                this.txtFont.Text = this.lstFont.SelectedItem.ToString();
+                this.txtFont.Text = this.lstFont.SelectedItem != null ? this.lstFont.SelectedItem.ToString() : "";
             }
             else
             {
@@ -748,7 +761,7 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl
                 // The size is rounded to an int to match the integer items; a size not in the list
                 // leaves SelectedItem null.
                 this.lstFontSize.SelectedItem = Convert.ToInt32(currWorkBook.ActiveCell.Font.Size);
-                this.txtFontSize.Text = this.lstFontSize.SelectedItem.ToString();
+                this.txtFontSize.Text = Convert.ToInt32(currWorkBook.ActiveCell.Font.Size).ToString();
             }
             else
             {
