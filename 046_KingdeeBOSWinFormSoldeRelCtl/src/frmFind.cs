@@ -394,6 +394,7 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl
             // 0.
             if (string.IsNullOrWhiteSpace(retString) || sheetNavigate != foundSheetIndex)
             {
+                int currentSheetIndex = sheetNavigate;
                 rowNavigate = 0;
                 columnNavigate = 0;
                 sheetNavigate = sheetNavigate + 1 >= sheetCount ? 0 : sheetNavigate + 1;
@@ -401,6 +402,14 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl
                     alternateSearch, useWildcards, includeCellText, includeNotes, includeTags, includeFormula, rowNavigate, columnNavigate,
                     isReplace, 
                     ref foundSheetIndex, ref foundRowIndex, ref foundColumnIndex);
+                if (string.IsNullOrWhiteSpace(retString) && sheetNavigate > 0)
+                {
+                    sheetNavigate = 0;
+                    retString = this.currWorkBook.Search(sheetNavigate, currentSheetIndex, findText, caseSensitive, exactMatch, 
+                        alternateSearch, useWildcards, includeCellText, includeNotes, includeTags, includeFormula, rowNavigate, columnNavigate,
+                        isReplace, 
+                        ref foundSheetIndex, ref foundRowIndex, ref foundColumnIndex);
+                }
             }
             return retString;
         }
@@ -592,8 +601,11 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl
                     AddToCmbRepalceText(replaceText);
                     //再搜索下一个
                     retString = SearchInWorkBook(findText, true, ref foundSheetIndex, ref foundRowIndex, ref foundColumnIndex);
-                    this.currWorkBook.ActiveSheet = this.currWorkBook.Sheets[foundSheetIndex];
-                    this.currWorkBook.Sheets[foundSheetIndex].SetActiveCell(foundRowIndex, foundColumnIndex);
+                    if (!string.IsNullOrWhiteSpace(retString))
+                    {
+                        this.currWorkBook.ActiveSheet = this.currWorkBook.Sheets[foundSheetIndex];
+                        this.currWorkBook.Sheets[foundSheetIndex].SetActiveCell(foundRowIndex, foundColumnIndex);
+                    }
                     currWorkBook.ActiveSheet.ActiveCell.ShowActiveCell();
                     // Returning here skips the "not found" message. A successful workbook replace
                     // then shows no message, even when no further match exists.
