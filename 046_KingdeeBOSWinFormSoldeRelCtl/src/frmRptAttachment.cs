@@ -490,7 +490,7 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl
                     this.gridViewAttachment.SetRowCellValue(rows[0], colFilePath, this.fileDialog.FileName);
                     FileInfo foInfo = new FileInfo(this.fileDialog.FileName);
                     decimal size = (decimal)foInfo.Length / 1024;
-                    this.gridViewAttachment.SetRowCellValue(rows[0], colFileExtend, foInfo.Extension.Substring(1));
+                    this.gridViewAttachment.SetRowCellValue(rows[0], colFileExtend, foInfo.Extension.TrimStart('.'));
                     this.gridViewAttachment.SetRowCellValue(rows[0], colFileSize, Decimal.Round(size, 2));
                 }
             }
