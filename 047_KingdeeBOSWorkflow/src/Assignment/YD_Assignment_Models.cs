@@ -529,10 +529,12 @@ namespace Kingdee.BOS.Workflow.Assignment
     {
         /// <summary>
         /// This new static field hides ReceiverPost.ReceiverPostType and points at the history
-        /// table. The inherited DetailId and ReceiverPostId properties stay registered on the base
-        /// type.
+        /// table. DetailId and ReceiverPostId are registered again on this history type below.
         /// </summary>
         public static readonly DynamicObjectType ReceiverPostType = new DynamicObjectType("ReceiverPostHis", null, null, (DataEntityTypeFlag)0, new object[] {new DataEntityTypeAttribute(){Alias = @"T_WF_RECEIVERPOSTHIS"}});
+
+        public static readonly DynamicProperty DetailIdProperty = ReceiverPostType.RegisterSimpleProperty("DetailId", typeof(string), null, false, new object[] {new SimplePropertyAttribute(true){Alias = @"FDetailId",PrimaryKey = true}});
+        public static readonly DynamicProperty ReceiverPostIdProperty = ReceiverPostType.RegisterSimpleProperty("ReceiverPostId", typeof(int), null, false, new object[] {new SimplePropertyAttribute(){Alias = @"FReceiverPostId"}});
 
         
                 
@@ -543,8 +545,8 @@ namespace Kingdee.BOS.Workflow.Assignment
         }
         
         /// <summary>
-        /// The base getters index with properties registered on ReceiverPost.ReceiverPostType, not
-        /// on this history type.
+        /// Expects an object of the history type. Through a ReceiverPost reference the base getters
+        /// run, which index with the properties registered on ReceiverPost.ReceiverPostType.
         /// </summary>
         public ReceiverPostHis(DynamicObject obj)
             : base(obj)
@@ -554,6 +556,32 @@ namespace Kingdee.BOS.Workflow.Assignment
         public static implicit operator ReceiverPostHis(DynamicObject obj)
         {
             return new ReceiverPostHis(obj);
+        }
+
+
+        public string DetailId
+        {
+            get
+            {
+                return (string)this.DataEntity[DetailIdProperty];
+            }
+            set
+            {
+                this.DataEntity[DetailIdProperty] = value;
+            }
+        }
+
+
+        public int ReceiverPostId
+        {
+            get
+            {
+                return (int)this.DataEntity[ReceiverPostIdProperty];
+            }
+            set
+            {
+                this.DataEntity[ReceiverPostIdProperty] = value;
+            }
         }
 
     }
