@@ -131,12 +131,14 @@ namespace Kingdee.BOS.Workflow.Models.Chart
             if (obj is ChartActionInfo)
             {
                 var actionInfo = obj as ChartActionInfo;
+                // Null times count as later than any set time.
+                if (CompleteTime.HasValue != actionInfo.CompleteTime.HasValue)
+                    return CompleteTime.HasValue ? -1 : 1;
                 // With lifted nullable comparison, any null CompleteTime makes this false, so null
                 // times count as later.
                 if (actionInfo.CompleteTime > CompleteTime)
                     return -1;
-                // Two null times compare equal here, but one null against a value falls through to
-                // 1 both ways, so such mixes sort inconsistently.
+                // Two null times compare equal here; a null against a value is handled above.
                 if (actionInfo.CompleteTime == CompleteTime)
                     return 0;
                 return 1;
