@@ -36,7 +36,7 @@ namespace Kingdee.BOS.Workflow.Models.Mobile
 
         /// <summary>
         /// from is treated as 1-based. When to &gt; from, the first from - 1 entries are skipped
-        /// and up to to entries follow. For example, from=11 and to=20 skips 10 and takes up to 20.
+        /// and up to to - from + 1 entries follow. For example, from=11 and to=20 skips 10 and takes up to 10.
         /// Otherwise the whole collection is returned. A null collection throws from LINQ.
         /// </summary>
         private List<UserData> BuildUserData(DynamicObject[] collection, int from, int to)
@@ -46,7 +46,7 @@ namespace Kingdee.BOS.Workflow.Models.Mobile
             if (to > from)
             {
                 // A from of 0 or less gives a non-positive Skip, which skips nothing.
-                userList = collection.Skip(from - 1).Take(to).ToList();
+                userList = collection.Skip(from - 1).Take(to - from + 1).ToList();
             }
             else
             {
@@ -135,7 +135,7 @@ namespace Kingdee.BOS.Workflow.Models.Mobile
             List<DynamicObject> runningList = null;
             if (to > from)
             {
-                runningList = collection.Skip(from - 1).Take(to).ToList();
+                runningList = collection.Skip(from - 1).Take(to - from + 1).ToList();
             }
             else
             {
