@@ -107,8 +107,8 @@ namespace Kingdee.BOS.Workflow.Models.WFTest
             _backActInstIdsProperty = Properties["BackActInstIds"];
             _createTimeProperty = Properties["CreateTime"];
             _completedTimeProperty = Properties["CompletedTime"];
-            // Only these fields are restored here; LastActionEventIdProperty and
-            // ActionEventLogType stay unset after deserialization.
+            _lastActionEventIdProperty = Properties["LastActionEventId"];
+            // Only these fields are restored here; ActionEventLogType is not assigned here.
             _actionEventLogsProperty = Properties["ActionEvnetLogs"];
         }
 
