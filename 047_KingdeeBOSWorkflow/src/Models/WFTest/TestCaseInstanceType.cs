@@ -119,8 +119,15 @@ namespace Kingdee.BOS.Workflow.Models.WFTest
             base.OnDeserialization(sender);
             _idProperty = Properties["Id"];
             _testTargetProperty = Properties["TestTarget"];
-            // Only Id, TestTarget and ProcInstances are restored; the other property fields and
-            // ProcInstanceType stay null after deserialization.
+            _procDefIdProperty = Properties["ProcDefId"];
+            _versionIdProperty = Properties["VersionId"];
+            _templateIdProperty = Properties["TemplateId"];
+            _templateDetailIdProperty = Properties["TemplateDetailId"];
+            _createTimeProperty = Properties["CreateTime"];
+            _completeTimeProperty = Properties["CompleteTime"];
+            _definitionXMLProperty = Properties["DefinitionXML"];
+            _designerXMLProperty = Properties["DesignerXML"];
+            // ProcInstanceType is not marked NonSerialized and is not restored here.
             _procInstancesProperty = Properties["ProcInstances"];
 
 
