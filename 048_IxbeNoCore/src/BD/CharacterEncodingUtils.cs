@@ -141,7 +141,7 @@ namespace IxbeNo.Core.BD
                     {
                         return "W";
                     }
-                    else if (52980 <= iCnChar && iCnChar <= 53640)
+                    else if (52980 <= iCnChar && iCnChar <= 53688)
                     {
                         return "X";
                     }
