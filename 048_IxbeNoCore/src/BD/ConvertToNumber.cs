@@ -56,14 +56,15 @@ namespace IxbeNo.Core.BD
         /// </summary>
         private static void GetIntList()
         {
-            intList.Clear();
+            var list = new Dictionary<string, int>();
             for (int i = 0; i < chnNumChar.Count(); i++)
             {
-                intList.Add(chnNumChar[i], i);
+                list.Add(chnNumChar[i], i);
             }
-            intList.Add(ResManager.LoadKDString("十", "002405000003984", SubSystemType.BD), 10);//十
-            intList.Add(ResManager.LoadKDString("百", "002405000003985", SubSystemType.BD), 100);//百
-            intList.Add(ResManager.LoadKDString("千", "002405000003986", SubSystemType.BD), 1000);//千
+            list.Add(ResManager.LoadKDString("十", "002405000003984", SubSystemType.BD), 10);//十
+            list.Add(ResManager.LoadKDString("百", "002405000003985", SubSystemType.BD), 100);//百
+            list.Add(ResManager.LoadKDString("千", "002405000003986", SubSystemType.BD), 1000);//千
+            intList = list;
         }
 
         /// <summary>
@@ -153,8 +154,9 @@ namespace IxbeNo.Core.BD
                     case 100:
                     case 1000:
                         // The unit multiplies the digit held just before it. A unit with no digit
-                        // before it multiplies whatever value number currently holds.
-                        number = val * number;
+                        // before it counts as one while number is still 0, and otherwise multiplies
+                        // whatever value number currently holds.
+                        number = val * (number == 0 ? 1 : number);
                         result += number;
                         continue;
                 }
