@@ -87,6 +87,7 @@ namespace IxbeNo.Core.ExpectQty
             //2、处理业务字段
             List<string> queryFields = new List<string>();
             List<string> joinSqls = new List<string>();
+            Dictionary<string, string> defaultSuffixes = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
             // Each configured field adds an inner join keyed on TBM.FENTRYID plus a column; an
             // empty setting yields a constant 0 so all six aliases always exist.
             Action<ExpectQtySystemParameter.DbFieldTableSuffixPKey, string> processBizField = (dbFieldTablSuffixPkey, fieldAlias) =>
@@ -95,9 +96,16 @@ namespace IxbeNo.Core.ExpectQty
                 {
                     if (ObjectUtils.IsNullOrEmptyOrWhiteSpace(dbFieldTablSuffixPkey.Suffix))
                     {
-                        // A setting without a suffix gets the alias T9. It is written back to the
-                        // setting object, so the default persists for later calls.
-                        dbFieldTablSuffixPkey.Suffix = "T9";  //置默认值
+                        // A setting without a suffix gets the alias T9, and each further table without
+                        // one gets T91, T92 and so on, so no two such joins share an alias.
+                        string defaultKey = $"{dbFieldTablSuffixPkey.Table}|{dbFieldTablSuffixPkey.Pkey}";
+                        string defaultSuffix;
+                        if (!defaultSuffixes.TryGetValue(defaultKey, out defaultSuffix))
+                        {
+                            defaultSuffix = defaultSuffixes.Count == 0 ? "T9" : "T9" + defaultSuffixes.Count;
+                            defaultSuffixes[defaultKey] = defaultSuffix;
+                        }
+                        dbFieldTablSuffixPkey.Suffix = defaultSuffix;  //置默认值
                     }
                     joinSqls.Add($"INNER JOIN {dbFieldTablSuffixPkey.Table} AS {dbFieldTablSuffixPkey.Suffix} ON {dbFieldTablSuffixPkey.Suffix}.{dbFieldTablSuffixPkey.Pkey}= TBM.FENTRYID");
                     queryFields.Add($"{dbFieldTablSuffixPkey.Suffix}.{dbFieldTablSuffixPkey.DbField} AS {fieldAlias}");
