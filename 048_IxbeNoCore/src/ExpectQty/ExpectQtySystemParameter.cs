@@ -48,7 +48,7 @@ namespace IxbeNo.Core.ExpectQty
                 {
                     // The copy is taken before the finally block clears the field, so the caller
                     // keeps its own instance after the stored value is dropped.
-                    return this._customAvaSysArgs.Clone() as ExpectQtySystemParameter.AvaSysArg;
+                    return this._customAvaSysArgs?.Clone() as ExpectQtySystemParameter.AvaSysArg;
                 }
                 finally
                 {
@@ -441,6 +441,8 @@ namespace IxbeNo.Core.ExpectQty
                 expultQtyControlSetting.ControlStockDirection = Convert.ToString(drd["FSTOCKDIRECTFIELD"]);
                 expultQtyControlSetting.OnlyCurrentRow = Convert.ToString(drd["FONLYCURRENTROW"]).EqualsIgnoreCase("1");
                 expultQtyControlSetting.BillRange = Convert.ToString(drd["FBILLRANGE"]);
+                expultQtyControlSetting.OrgIds = Convert.ToString(drd["FORGIDS"]).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(x => Convert.ToInt64(x.Trim())).ToList();
+                expultQtyControlSetting.BillTypeIds = Convert.ToString(drd["FBILLTYPEID"]).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(x => x.Trim()).ToList();
                 // 处理实体
                 expultQtyControlSetting.ControlEntryKeyFieldProp = GetKeyFieldProp(Convert.ToString(drd["FCONTROLBILLENTITY"]));
                 expultQtyControlSetting.BillNoKeyFieldProp = GetKeyFieldProp(Convert.ToString(drd["FBILLNOFIELD"]));
