@@ -55,41 +55,38 @@ namespace IxbeNo.Core.MFG.Chart
 
                 //点线图数据dataSource
                 filecontents.AppendLine("\"dataSource\":[");
+                bool pointWritten = false;
                 for (int i = 0; i < description.Points.Count; i++)
                 {
-                    filecontents.AppendLine("{");
                     object categoryValue = null;
                     // A point with no category axis value is skipped entirely, including its
                     // braces and separator.
                     if(description.Points[i].TryGetValue(description.CategoryAxis,out categoryValue))
                     {
+                        if (pointWritten)
+                        {
+                            filecontents.Append(",");
+                        }
+                        filecontents.AppendLine("{");
                         //写分类轴值
-                        filecontents.AppendFormat(" \"{0}\": \"{1}\",", description.CategoryAxis, categoryValue);
+                        filecontents.AppendFormat(" \"{0}\": \"{1}\"", description.CategoryAxis, categoryValue);
                         for (int j = 0; j < description.Series.Count; j++)
                         {
                             //写类型点值
                             object value = null;
-                            // A missing series value drops that key. When it is the last series,
-                            // the preceding comma stays behind.
+                            // A missing series value drops that key together with its comma.
                             if (description.Points[i].TryGetValue(description.Series[j].Filed, out value))
                             {
                                 // Series values are written unquoted, so they must already be
                                 // valid JSON literals such as numbers.
+                                filecontents.Append(",");
                                 filecontents.AppendFormat(" \"{0}\": {1}", description.Series[j].Filed, value);
-                                if (j < description.Series.Count - 1)
-                                {
-                                    filecontents.Append(",");
-                                }
                             }
                         }
 
                         filecontents.AppendLine("}");
-                        // Compares against the full point count, so when skipped points come last,
-                        // the final written point still gets a trailing comma.
-                        if (i < description.Points.Count - 1)
-                        { 
-                            filecontents.Append(",");
-                        }
+                        // Later written points are preceded by a comma once one point has been written.
+                        pointWritten = true;
                     }
                 }
                 filecontents.AppendLine("]");
