@@ -70,11 +70,17 @@ namespace IxbeNo.Core.MFG.EntityHelper
             if (value != null)
             {
                 Type type = typeof(T);
-                // Any IConvertible with non-blank text goes through Convert.ChangeType, which
-                // throws on bad input such as "abc" to int instead of falling back to the default.
+                // Any IConvertible with non-blank text first tries Convert.ChangeType; when that
+                // cannot convert, the converters below and then the default are used.
                 if (value is IConvertible && !string.IsNullOrWhiteSpace(value.ToString()))
                 {
-                    return (T)Convert.ChangeType(value, type);
+                    try
+                    {
+                        return (T)Convert.ChangeType(value, type);
+                    }
+                    catch (InvalidCastException) { }
+                    catch (FormatException) { }
+                    catch (OverflowException) { }
                 }
                 // Reached for non-convertible values and for blank strings; a blank string to a
                 // string target returns the blank string itself.
