@@ -142,10 +142,10 @@ namespace IxbeNo.Core.MFG.EntityHelper
                 newRowCreated = CreateNewEntityRowCallback;
             }
             CreateEntityRowCallbackParam createParams = new CreateEntityRowCallbackParam();
-            // The starting index is Count - 1 clamped to 0. For an empty target this gives 0, and
-            // the first row's Seq becomes 1. For a target that already holds 3 rows it gives 2, so
-            // the first appended row gets Seq 3 and repeats the last existing Seq.
-            int rowIndex = dataEntities.Count - 1 < 0 ? 0 : dataEntities.Count - 1;
+            // The starting index is the current Count. For an empty target this gives 0, and
+            // the first row's Seq becomes 1. For a target that already holds 3 rows it gives 3, so
+            // the first appended row gets Seq 4 and follows the last existing Seq.
+            int rowIndex = dataEntities.Count;
             foreach (DynamicObject row in sourceDataEntities)
             {
                 DynamicObject cloneRow = null;
