@@ -270,8 +270,8 @@ namespace IxbeNo.Core.MFG.EntityHelper
                 return "";
             }
             // The default value is written into the SQL as text, not as a parameter. String
-            // defaults are wrapped in single quotes, while numeric, date and integer defaults are
-            // inserted unquoted.
+            // and date defaults are wrapped in single quotes, while numeric and integer defaults
+            // are inserted unquoted.
             string def = Convert.ToString(property.DefaultValue);
             bool haveDefault = property.DefaultValue != null;
             // Any property that is not a value type becomes nvarchar(255).
@@ -282,7 +282,7 @@ namespace IxbeNo.Core.MFG.EntityHelper
                 sql = String.Format(" {0} {1} {2} {3}", fieldName, "decimal(23,10)", haveDefault ? String.Format("default {0} ", def) : "", System.Environment.NewLine);
                 if (property.PropertyType.IsAssignableFrom(typeof(DateTime)))
                 {
-                    sql = String.Format(" {0} {1} {2} {3}", fieldName, "datetime", haveDefault ? String.Format("default {0} ", def) : "", System.Environment.NewLine);
+                    sql = String.Format(" {0} {1} {2} {3}", fieldName, "datetime", haveDefault ? String.Format("default '{0}' ", def) : "", System.Environment.NewLine);
                 }
                 if (property.PropertyType.IsAssignableFrom(typeof(Int64)))
                 {
