@@ -276,7 +276,7 @@ namespace IxbeNo.Core.MFG.EntityHelper
                         bHasDefValue ? "default getdate()" : "");
                 case DbType.Guid:
                     return string.Format(" nvarchar(32) {0} {1} ", bNullable ? "null" : "not null",
-                      bHasDefValue ? "default newid()" : "");
+                      bHasDefValue ? "default replace(newid(),'-','')" : "");
                 default:
                     // Only this default case uses iDefLen. For example String with 50 and not null
                     // gives "nvarchar(50) not null  ".
@@ -496,7 +496,9 @@ namespace IxbeNo.Core.MFG.EntityHelper
                 // or a failed conversion returns defaultVal.
                 if (typeof(T).IsSubclassOf(typeof(ValueType)))
                 {
-                    return (T)Convert.ChangeType(dr[columnName], typeof(T));
+                    Type t = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
+                    object v = dr[columnName];
+                    return (T)(t.IsEnum ? Enum.ToObject(t, Convert.ChangeType(v, Enum.GetUnderlyingType(t))) : Convert.ChangeType(v, t));
                 }
                 else
                 {
