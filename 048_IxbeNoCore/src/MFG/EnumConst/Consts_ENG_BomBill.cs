@@ -307,7 +307,7 @@ namespace IxbeNo.Core.MFG.EnumConst
         /// <summary>
         /// FKEY生效日期对应关键字名称
         /// </summary>
-        public const string FKEYORM_EFFECTIVEDATE = "EFFECTDATE ";
+        public const string FKEYORM_EFFECTIVEDATE = "EFFECTDATE";
         /// <summary>
         /// FKEY失效日期对应关键字名称
         /// </summary>
