@@ -62,7 +62,12 @@ namespace IxbeNo.Core.MFG.FileCompress.SevenZ
         public void DeCompressFile(string sourceDirectory, string sourceFileName, string destDirectory)
         {
 
-            UnCompress7zZip(sourceDirectory + "\\" + sourceFileName, destDirectory);
+            UnCompressResults result = UnCompress7zZip(sourceDirectory + "\\" + sourceFileName, destDirectory);
+            if (result != UnCompressResults.Success)
+            {
+                throw new KDBusinessException("DeCompressFile",
+                    string.Format("{0}: {1}", result, sourceDirectory + "\\" + sourceFileName));
+            }
         }
 
         public CompressResults Compress7zZip(string[] objectPathNames, string objectZipPathName)
