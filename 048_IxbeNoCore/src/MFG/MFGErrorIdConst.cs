@@ -11,7 +11,7 @@ namespace IxbeNo.Core.MFG
     public class MFGErrorIdConst
     {
         /// <summary>
-        /// Shared by all threads with no locking; entries are keyed by error id plus culture LCID,
+        /// Shared by all threads and guarded by a lock on itself; entries are keyed by error id plus culture LCID,
         /// so each language keeps its own localized messages.
         /// </summary>
         static Dictionary<string, ErrorId> dctMfgErrorCache = new Dictionary<string, ErrorId>();
@@ -33,6 +33,8 @@ namespace IxbeNo.Core.MFG
             string strKey = string.Format("{0}_{1}", errorid, lcId);
             // On a miss every error table is rebuilt for the current culture, not just the one
             // requested, so the first lookup per culture fills the whole set.
+            lock (dctMfgErrorCache)
+            {
             if (!dctMfgErrorCache.TryGetValue(strKey, out existError))
             {
                 // 初始化计划子系统错误码
@@ -44,6 +46,7 @@ namespace IxbeNo.Core.MFG
                 // Second lookup after the rebuild; the id is matched case-sensitively, so it must
                 // be spelled exactly as registered.
                 dctMfgErrorCache.TryGetValue(strKey, out existError);
+            }
             }
             // Callers must handle a null result for ids that are not registered.
             return existError;
