@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
+using System.ComponentModel;
 using Kingdee.BOS.Util;
 
 namespace IxbeNo.Core.MFG.PLN.MrpEntity
@@ -24,13 +25,16 @@ namespace IxbeNo.Core.MFG.PLN.MrpEntity
             }
             // Items are appended straight to the inner list, so the per-item InsertItem hooks and
             // per-item notifications are skipped. A single Add notification is raised once all
-            // items are in.
+            // items are in, carrying the whole sequence as its one new item (the MRP data context
+            // reads it back as a list).
             int startIndex = this.Items.Count;
             NotifyCollectionChangedEventArgs args = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, newItems, startIndex);
             foreach (T item in newItems)
             {
                 this.Items.Add(item);
             }
+            this.OnPropertyChanged(new PropertyChangedEventArgs("Count"));
+            this.OnPropertyChanged(new PropertyChangedEventArgs("Item[]"));
             this.OnCollectionChanged(args);
         }
     }
