@@ -28,8 +28,7 @@ namespace IxbeNo.Core.MFG.PLN.ParamOption
         public List<long> MaterialIds { get; set; }
 
         /// <summary>
-        /// The setter ignores its value and always stores false, so this can be switched off but
-        /// never back on.
+        /// The setter stores the assigned value, so the menu can be switched off and back on.
         /// </summary>
         public Boolean IsShowMenu
         {
@@ -39,12 +38,12 @@ namespace IxbeNo.Core.MFG.PLN.ParamOption
             }
             set
             {
-                this._showMenu = false;
+                this._showMenu = value;
             }
         }
 
         /// <summary>
-        /// The setter behaves as IsShowMenu's does: any assignment hides the left tree.
+        /// The setter behaves as IsShowMenu's does: it stores the assigned value.
         /// </summary>
         public Boolean IsShowLeftTree
         {
@@ -54,7 +53,7 @@ namespace IxbeNo.Core.MFG.PLN.ParamOption
             }
             set
             {
-                this._showLeftTree = false;
+                this._showLeftTree = value;
             }
         }
 
