@@ -29,12 +29,12 @@ namespace IxbeNo.Core.MFG.PLN.Reserved
         }
 
         /// <summary>
-        /// The entity key goes only to the base constructor, so this class's own EntityKey property
-        /// stays null until set.
+        /// The entity key goes to the base constructor and to this class's own EntityKey property.
         /// </summary>
         public ReleaseRowInfo(string billFormId, string billInterId, string billEntryId, string entityKey)
             : base(billFormId, billInterId, billEntryId, entityKey)
         {
+            this.EntityKey = entityKey;
         }
 
         public decimal BaseQty { get; set; }
