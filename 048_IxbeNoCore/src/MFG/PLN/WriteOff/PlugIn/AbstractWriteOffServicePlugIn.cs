@@ -28,22 +28,21 @@ namespace IxbeNo.Core.MFG.PLN.WriteOff.PlugIn
         public OperateOption Option { get; private set; }
 
         /// <summary>
-        /// Empty hooks, not virtual, so a derived class can only hide them with new rather than
-        /// override them.
+        /// Empty hooks, virtual, so a derived class can override them.
         /// </summary>
-        public void OnPrepareMemDataPolicy(PrepareMemDataPolicyArgs e)
+        public virtual void OnPrepareMemDataPolicy(PrepareMemDataPolicyArgs e)
         {
         }
 
-        public void OnPrepareQueryObject( PrepareQueryObjectEventArgs e)
+        public virtual void OnPrepareQueryObject( PrepareQueryObjectEventArgs e)
         {
         }
 
-        public void BeforeExecuteDataPolicy( BeforeExecuteDataPolicyEventArgs e)
+        public virtual void BeforeExecuteDataPolicy( BeforeExecuteDataPolicyEventArgs e)
         {
         }
 
-        public void AfterExecuteDataPolicy( AfterExecuteDataPolicyEventArgs e)
+        public virtual void AfterExecuteDataPolicy( AfterExecuteDataPolicyEventArgs e)
         {
         }
     }
