@@ -35,10 +35,9 @@ namespace IxbeNo.Core.MFG.PLN.WriteOff.PlugIn
 
         public void FireOnPrepareMemDataPolicy(PrepareMemDataPolicyArgs e)
         {
-            // The loop variable is cast to the abstract base class, so a registered plug-in that
-            // implements the interface but does not derive from that class throws
-            // InvalidCastException here.
-            foreach (AbstractWriteOffServicePlugIn plugin in PlugIns)
+            // The loop variable is typed as the plug-in interface, so every registered
+            // implementation is called whether or not it derives from the abstract base class.
+            foreach (IWriteOffServicePlugIn plugin in PlugIns)
             {
                 plugin.OnPrepareMemDataPolicy(e);
             }
@@ -46,7 +45,7 @@ namespace IxbeNo.Core.MFG.PLN.WriteOff.PlugIn
 
         public void FireOnPrepareQueryObject(PrepareQueryObjectEventArgs e)
         {
-            foreach (AbstractWriteOffServicePlugIn plugin in PlugIns)
+            foreach (IWriteOffServicePlugIn plugin in PlugIns)
             {
                 plugin.OnPrepareQueryObject(e);
             }
@@ -58,7 +57,7 @@ namespace IxbeNo.Core.MFG.PLN.WriteOff.PlugIn
         /// </summary>
         public void FireBeforeExecuteDataPolicy(BeforeExecuteDataPolicyEventArgs e)
         {
-            foreach (AbstractWriteOffServicePlugIn plugin in PlugIns)
+            foreach (IWriteOffServicePlugIn plugin in PlugIns)
             {
                 plugin.BeforeExecuteDataPolicy(e);
             }
@@ -66,7 +65,7 @@ namespace IxbeNo.Core.MFG.PLN.WriteOff.PlugIn
 
         public void FireAfterExecuteDataPolicy(AfterExecuteDataPolicyEventArgs e)
         {
-            foreach (AbstractWriteOffServicePlugIn plugin in PlugIns)
+            foreach (IWriteOffServicePlugIn plugin in PlugIns)
             {
                 plugin.AfterExecuteDataPolicy(e);
             }
