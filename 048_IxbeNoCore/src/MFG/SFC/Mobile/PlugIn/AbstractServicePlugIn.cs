@@ -46,16 +46,16 @@ namespace IxbeNo.Core.MFG.SFC.Mobile.PlugIn
         /// <summary>
         /// Does nothing here; it receives the args before the policy data is assembled.
         /// </summary>
-        public void OnPrepareMemDataPolicy(PrepareMemDataPolicyArgs e)
+        public virtual void OnPrepareMemDataPolicy(PrepareMemDataPolicyArgs e)
         { }
 
-        public void OnPrepareQueryObject(PrepareQueryObjectEventArgs e)
+        public virtual void OnPrepareQueryObject(PrepareQueryObjectEventArgs e)
         { }
 
-        public void BeforeExecuteDataPolicy(BeforeExecuteDataPolicyEventArgs e)
+        public virtual void BeforeExecuteDataPolicy(BeforeExecuteDataPolicyEventArgs e)
         { }
 
-        public void AfterExecuteDataPolicy(AfterExecuteDataPolicyEventArgs e)
+        public virtual void AfterExecuteDataPolicy(AfterExecuteDataPolicyEventArgs e)
         { }
     }
 }
