@@ -24,6 +24,11 @@ namespace MDS.Management
 			this._connected = true;
 		}
 
+		public void Disconnect()
+		{
+			this._connected = false;
+		}
+
 		public ControlMessage SendMessageAndGetResponse(ControlMessage message)
 		{
 			if (!this._connected)

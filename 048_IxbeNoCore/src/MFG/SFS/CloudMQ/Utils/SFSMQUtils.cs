@@ -80,6 +80,7 @@ namespace IxbeNo.Core.MFG.SFS.CloudMQ.Utils
             {
                 var failinfos = dicResults.Select(r => string.Format("【{0}】{1}", r.Key, r.Value));
                 var errInfo = string.Join("\r\n", failinfos);
+                throw new KDBusinessException("", errInfo);
             }
              
         }
