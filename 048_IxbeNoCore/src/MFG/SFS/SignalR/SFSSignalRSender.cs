@@ -48,8 +48,10 @@ namespace IxbeNo.Core.MFG.SFS.SignalR
             }
 
             // The response is fetched so the call waits for the server; a non-success status
-            // throws WebException to the caller. The response is never disposed.
-            HttpWebResponse httpRespone = (HttpWebResponse)httpRequest.GetResponse();
+            // throws WebException to the caller. The response is disposed once received.
+            using (HttpWebResponse httpRespone = (HttpWebResponse)httpRequest.GetResponse())
+            {
+            }
         }
     }
 }
