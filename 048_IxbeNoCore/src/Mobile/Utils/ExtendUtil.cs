@@ -280,7 +280,7 @@ namespace IxbeNo.Core.Mobile.Utils
             var entityItem = entry.GetPropertyValue<DynamicObject>(propName,null);
             if(!(entityItem is null) && entityItem.DynamicObjectType.Properties.ContainsKey(childPropName))
             {
-                return entityItem.GetPropertyValue(childPropName, default(T));
+                return entityItem.GetPropertyValue(childPropName, defaultValue);
             }
             return defaultValue;
         }
