@@ -303,7 +303,7 @@ namespace IxbeNo.Core.Mobile.Utils
 		/// <returns></returns>
 		public static string FormatXLightAppRedirectUrl(Context ctx, string formId, string formType, string otherParams, string defaultAppId = "")
 		{
-			MobUrlArgs args = GetUrlArgs(ctx);
+			MobUrlArgs args = GetUrlArgs(ctx, defaultAppId);
 			// The appId is sent only when entryrole is XT. A new pageId is generated on every
 			// call, so two URLs built from the same input differ.
 			var urlBase = string.Format("../../xmobile/index.mb#/form?appId={0}&formId={1}&formType={2}&menuformId=&menupageId=&acctid={3}&wxappid={4}&entryrole={5}&pageId={6}&lcid={7}&state=&openstyle=13&dialogHeight=&dialogWidth=&islookup=false&vOffset=-1&hOffset=-1&offsetStyle=&layerOptions&pageopenstyle=", args.EntryRole != "XT" ? "" : args.AppId, formId, formType, args.AcctId, args.WxAppId, args.EntryRole, Convert.ToString(Guid.NewGuid()), ctx.UserLocale.LCID);
