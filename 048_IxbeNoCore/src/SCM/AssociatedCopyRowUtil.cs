@@ -128,7 +128,10 @@ namespace IxbeNo.Core.SCM
             #region 收料通知单 分录完成情况 值设置
             // Re-applied last because later field and sub-entry copies may have overwritten the
             // flow status; with no such field the key is empty and row -1.
-            billView.Model.SetValue(sFlowFieldKey, sFlowFieldValue, iFlowRow);
+            if (!string.IsNullOrEmpty(sFlowFieldKey) && iFlowRow >= 0)
+            {
+                billView.Model.SetValue(sFlowFieldKey, sFlowFieldValue, iFlowRow);
+            }
             #endregion
 
             if (doUpdateView)
