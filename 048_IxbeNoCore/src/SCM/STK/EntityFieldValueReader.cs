@@ -512,7 +512,7 @@ namespace IxbeNo.Core.SCM.STK
             return func;
         }
         /// <summary>
-        /// Levels run as follows: head is 0, sub-heads and plain entries are 1, top sub-entries are
+        /// Levels run as follows: head and sub-heads are 0, plain entries are 1, top sub-entries are
         /// 2, and each deeper sub-entry adds 1. The dictionary is rebuilt from BillInfo.Entrys, so
         /// BillInfo must be set before this is called.
         /// </summary>
@@ -529,7 +529,7 @@ namespace IxbeNo.Core.SCM.STK
                 }
                 else if (entityItem is SubHeadEntity)
                 {
-                    _entityLevels[entityItem.Key] = 1;
+                    _entityLevels[entityItem.Key] = 0;
                 }
                 else if (entityItem is EntryEntity && !(entityItem is SubEntryEntity))
                 {
