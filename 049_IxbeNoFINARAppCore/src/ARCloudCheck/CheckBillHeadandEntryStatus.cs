@@ -51,9 +51,9 @@ namespace IxbeNo.FIN.AR.App.Core.ARCloudCheck
             // and a 'C' header with any entry that is not 'C'.
             strSql.AppendFormat($" (t1.{item.FMatchStatus} not in ('B','C') and b.{item.FMatchStatus} in ('B','C')) ");
             strSql.AppendFormat($" OR  (t1.{item.FMatchStatus} ='C' and b.{item.FMatchStatus} <>'C' ) ");
-            // Within a 'B' header, b.tt comes from count(*), so b.tt=0 cannot occur, and t1 is
-            // already 'B' in the first branch; this disjunct never matches a row.
-            strSql.AppendFormat($" OR  (t1.{item.FMatchStatus} ='B' and ((b.tt=c.ct and t1.{item.FMatchStatus}<>'B') OR (b.tt<>c.cT AND b.{item.FMatchStatus} in ('B','C') AND b.tt=0))))  ");
+            // Within a 'B' header, b.tt comes from count(*), so b.tt=0 cannot occur; the first
+            // branch flags bills whose entries all share one status other than 'B'.
+            strSql.AppendFormat($" OR  (t1.{item.FMatchStatus} ='B' and ((b.tt=c.ct and b.{item.FMatchStatus}<>'B') OR (b.tt<>c.cT AND b.{item.FMatchStatus} in ('B','C') AND b.tt=0))))  ");
             strSql.AppendLine($" and T1.FDOCUMENTSTATUS='C'  ");
             List<SqlParam> paras = new List<SqlParam>();
             if (!string.IsNullOrWhiteSpace(cp.FBillBeginDate))
