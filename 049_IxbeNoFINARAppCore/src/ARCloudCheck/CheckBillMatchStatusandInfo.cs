@@ -104,6 +104,7 @@ namespace IxbeNo.FIN.AR.App.Core.ARCloudCheck
                 strSql.AppendLine($"where ( t2.FBusinessType in('BZ','CG') and t1.{item.FQtyBill}<>0 and   ");
                 strSql.AppendLine($"    (     (t1.{item.FQtyBillMatch}=0 and t1.{item.FMatchStatus} not in('A','',' ')) ");
                 strSql.AppendLine($"       or (t1.{item.FQtyBillMatch}<>0 and abs(t1.{item.FQtyBillMatch})<abs(t1.{item.FQtyBill}) and t1.{item.FMatchStatus}<>'B') ");
+                strSql.AppendLine($"       or (t1.{item.FQtyBillMatch}=t1.{item.FQtyBill} and t1.{item.FMatchStatus} <>'C') ");
                 strSql.AppendLine($"    ) ");
                 strSql.AppendLine($"    or ");
                 strSql.AppendLine($"    t2.FBusinessType='FY' and t1.{item.FAmountForBillEntry}<>0 and  ");
@@ -207,8 +208,11 @@ namespace IxbeNo.FIN.AR.App.Core.ARCloudCheck
             }
             else if (cp.FBillType.Contains("ABLE"))
             {
-                updateSql.AppendFormat(@" UPDATE {0} SET {1} = CASE WHEN {2} =0  THEN 'A' ELSE CASE WHEN {2} ={3} THEN 'C' ELSE 'B' END END  "
-                           + " WHERE FENTRYID IN ({4}) ", item.FTableBillEntry, item.FMatchStatus, item.FQtyBillMatch, item.FQtyBill, string.Join<long>(",", sourceIds));
+                updateSql.AppendFormat(@" UPDATE {0} SET {1} = CASE WHEN EXISTS (SELECT 1 FROM {5} h WHERE h.FID = {0}.FID AND h.FBusinessType = 'FY') "
+                           + " THEN (CASE WHEN {6} =0  THEN 'A' ELSE CASE WHEN {6} ={7} THEN 'C' ELSE 'B' END END) "
+                           + " ELSE (CASE WHEN {2} =0  THEN 'A' ELSE CASE WHEN {2} ={3} THEN 'C' ELSE 'B' END END) END  "
+                           + " WHERE FENTRYID IN ({4}) ", item.FTableBillEntry, item.FMatchStatus, item.FQtyBillMatch, item.FQtyBill, string.Join<long>(",", sourceIds),
+                           item.FTableBillHead, item.FAmountForBillMatch, item.FAmountForBillEntry);
             }
             // An empty id list or empty statement makes this call fail, so the result stays
             // unchanged.
