@@ -40,9 +40,8 @@ namespace IxbeNo.FIN.AR.App.Core.ARCloudCheck
                     strSql.AppendLine(string.Format("inner join {0} tt on t1.FID=tt.FID ", checkField.FTableBillEntry));
                 }
             }
-            // For a form containing AR but not ABLE, with match type 2 or 4, this join refers to
-            // tt, which was never joined.
-            if (checkParameter.FBillType.Contains("AR"))
+            // This join refers to tt, so it is added only when tt was joined (ABLE forms).
+            if (checkParameter.FBillType.Contains("AR") && checkParameter.FBillType.Contains("ABLE"))
             {
                 if (checkParameter.FMatchType == "2" || checkParameter.FMatchType == "4")
                 {
