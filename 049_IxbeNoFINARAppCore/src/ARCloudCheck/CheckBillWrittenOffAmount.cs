@@ -40,11 +40,10 @@ namespace IxbeNo.FIN.AR.App.Core.ARCloudCheck
                   sd.AppendLine($" (a.{fid.FAmountForBillMatchLocal}-isnull(D.AMOUNT,0)) as diffAmount ,                   ");
                   sd.AppendLine($" {fid.FSourceFormID} AS FFORMID ,bill.Fname as FBILLTYPENAME  ");
                   sd.AppendLine($" from {fid.FTableBillHead} a      ");
-                  // The log subquery groups by source row as well as bill, so a bill with logs on
-                  // several rows yields several D rows and the head is compared against each row's
-                  // sum separately.
-                  sd.AppendLine($" left JOIN (    select FSRCBILLID, fsrcbillno, sum({fid.FAmountForLogMatchLocal}) AS AMOUNT, FSOURCEFROMID, FSRCROWID    ");
-                  sd.AppendLine($"                from T_AR_RECMACTHLOGENTRY where FSOURCEFROMID = {fid.FSourceFormID} group by fsrcbillno,FSRCROWID,FSRCBILLID,FSOURCEFROMID  ");
+                  // The log subquery groups by bill only, so each bill yields at most one D row and
+                  // the head is compared against the total of all its log rows.
+                  sd.AppendLine($" left JOIN (    select FSRCBILLID, fsrcbillno, sum({fid.FAmountForLogMatchLocal}) AS AMOUNT, FSOURCEFROMID    ");
+                  sd.AppendLine($"                from T_AR_RECMACTHLOGENTRY where FSOURCEFROMID = {fid.FSourceFormID} group by fsrcbillno,FSRCBILLID,FSOURCEFROMID  ");
                   sd.AppendLine($" ) D  ON a.fid = D.FSRCBILLID                                          ");
                   sd.AppendLine($" inner JOIN t_bas_billtype_l bill on bill.FBilltypeid = a.FBillTypeID and bill.FlocaleID = {ctx.UserLocale.LCID}  ");
                   // A bill with no log rows counts as a written-off sum of 0, so it is reported
@@ -174,8 +173,8 @@ namespace IxbeNo.FIN.AR.App.Core.ARCloudCheck
                 sd.AppendLine($" (a.{fid.FAmountForBillMatchLocal}-isnull(D.AMOUNT,0)) as diffAmount ,                                                   ");
                 sd.AppendLine($" {fid.FSourceFormID} AS FFORMID ,bill.Fname as FBILLTYPENAME  ");
                 sd.AppendLine($" from {fid.FTableBillHead} a   ");
-                sd.AppendLine($" left JOIN (    select FSRCBILLID, fsrcbillno, sum({fid.FAmountForLogMatchLocal}) AS AMOUNT, FSOURCEFROMID, FSRCROWID    ");
-                sd.AppendLine($"{@"                from T_AR_RECMACTHLOGENTRY where FSOURCEFROMID = "}{fid.FSourceFormID}{@" group by fsrcbillno,FSRCROWID,FSRCBILLID,FSOURCEFROMID "}");
+                sd.AppendLine($" left JOIN (    select FSRCBILLID, fsrcbillno, sum({fid.FAmountForLogMatchLocal}) AS AMOUNT, FSOURCEFROMID    ");
+                sd.AppendLine($"{@"                from T_AR_RECMACTHLOGENTRY where FSOURCEFROMID = "}{fid.FSourceFormID}{@" group by fsrcbillno,FSRCBILLID,FSOURCEFROMID "}");
                 sd.AppendLine($" ) D  ON   a.fid = D.FSRCBILLID                                   ");
                 sd.AppendLine($" inner JOIN t_bas_billtype_l bill on bill.FBilltypeid = a.FBillTypeID and bill.FlocaleID = {ctx.UserLocale.LCID}   ");
                 sd.AppendLine($" WHERE   (isnull(D.AMOUNT,0) <> a.{fid.FAmountForBillMatchLocal})   ");
