@@ -46,9 +46,9 @@ namespace IxbeNo.FIN.AR.App.Core.ARCloudCheck
             List<SqlParam> paramList = new List<SqlParam>();
             if (!string.IsNullOrWhiteSpace(cp.FBillBeginDate))
             {
-                // The comparison here is strictly later than the begin date, unlike the
-                // written-off amount check, which also includes bills on that date.
-                sd.AppendLine(" and t1.FDATE>@FBillBeginDate ");
+                // The comparison here includes bills on the begin date, like the
+                // written-off amount check.
+                sd.AppendLine(" and t1.FDATE>=@FBillBeginDate ");
                 paramList.Add(GetBeginDateParam(cp.FBillBeginDate));
             }
             sd.AppendLine("order by t1.FDATE desc");
