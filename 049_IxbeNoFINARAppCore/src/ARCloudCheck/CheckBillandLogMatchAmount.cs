@@ -275,11 +275,12 @@ namespace IxbeNo.FIN.AR.App.Core.ARCloudCheck
                 foreach (var bill in item.CheckResultEntryList)
                 {
                     long entryid = Convert.ToInt64(bill.SrcEntryId);
-                    // Each entry id is taken once, and the bill id of that entry is collected with
-                    // it. This keeps the IN lists free of duplicates.
+                    // Each entry id and each bill id is taken once. This keeps the IN lists free
+                    // of duplicates.
                     if (!entryids.Contains(entryid))
                     {
                         entryids.Add(entryid);
+                    }
 
 
                         long id = Convert.ToInt64(bill.SrcBillId);
@@ -288,7 +289,6 @@ namespace IxbeNo.FIN.AR.App.Core.ARCloudCheck
                         {
                             ids.Add(id);
                         }
-                    }
                 }
             }
 
@@ -403,8 +403,8 @@ namespace IxbeNo.FIN.AR.App.Core.ARCloudCheck
 
             // For these tables the unmatched figures are also recomputed from the new log totals.
             if (fids.FTableBillEntry.ToUpperInvariant() == ("T_AP_PAYABLEENTRY") || fids.FTableBillEntry.ToUpperInvariant() == ("T_AR_RECEIVABLEENTRY")
-                || fids.FTableBillEntry.ToUpperInvariant() == ("T_AP_PAYBILLEntry") || fids.FTableBillEntry.ToUpperInvariant() == ("T_AP_REFUNDBILLEntry")
-                || fids.FTableBillEntry.ToUpperInvariant() == ("T_AR_RECEIVEBILLEntry") || fids.FTableBillEntry.ToUpperInvariant() == ("T_AR_REFUNDBILLEntry")
+                || fids.FTableBillEntry.ToUpperInvariant() == ("T_AP_PAYBILLENTRY") || fids.FTableBillEntry.ToUpperInvariant() == ("T_AP_REFUNDBILLENTRY")
+                || fids.FTableBillEntry.ToUpperInvariant() == ("T_AR_RECEIVEBILLENTRY") || fids.FTableBillEntry.ToUpperInvariant() == ("T_AR_REFUNDBILLENTRY")
                 || fids.FTableBillEntry.ToUpperInvariant() == ("T_AP_PAYABLEPLAN") || fids.FTableBillEntry.ToUpperInvariant() == ("T_AR_RECEIVABLEPLAN"))
             {
                 if (para.FMatchType == "1" || para.FMatchType == "3")
@@ -415,9 +415,9 @@ namespace IxbeNo.FIN.AR.App.Core.ARCloudCheck
                 }
                 else
                 {
-                    // In quantity mode, the unmatched quantity is also derived from
-                    // FAmountForBillEntry, the same column used for the unmatched amount.
-                    builder.AppendFormat(" ,A.{0} = A.{1} - B.{2},A.{3} = A.{4} - B.{5}", fids.FQtyNoMatch, fids.FAmountForBillEntry, fids.FQtyLogMatch, fids.FIvNoMatchAmount, fids.FAmountForBillEntry, fids.FAmountForLogMatch);
+                    // In quantity mode, the unmatched quantity is derived from FQtyBill and the
+                    // unmatched amount from FAmountForBillEntry.
+                    builder.AppendFormat(" ,A.{0} = A.{1} - B.{2},A.{3} = A.{4} - B.{5}", fids.FQtyNoMatch, fids.FQtyBill, fids.FQtyLogMatch, fids.FIvNoMatchAmount, fids.FAmountForBillEntry, fids.FAmountForLogMatch);
                 }
                 
             }
