@@ -51,10 +51,9 @@ namespace IxbeNo.FIN.AR.App.Core.ARCloudCheck
                 strSql.AppendLine(string.Format(" a.{0} ,{1} AS FFORMID ,bill.Fname as FBILLTYPENAME,isnull(D.fentryid,0) as FENTRYIDA  ",checkFields.FMatchStatus,checkFields.FSourceFormID));
                 strSql.AppendLine(string.Format(" from {0} a    ",checkFields.FTableBillHead));
                 strSql.AppendLine(string.Format(" left JOIN (    select max(fentryid) as fentryid,FSRCBILLID, fsrcbillno, sum({0}) AS AMOUNT, FSOURCEFROMID ",checkFields.FAmountForLogMatchLocal));
-                // Although the join below is on bill id only, the grouping still includes
-                // FSRCROWID. A bill with logs on several source rows therefore yields one result
-                // row per group, and each group is compared against the full head amount.
-                strSql.AppendLine(string.Format("                from T_AR_RECMACTHLOGENTRY where FSOURCEFROMID = {0}  group by fsrcbillno,FSRCROWID,FSRCBILLID,FSOURCEFROMID ",checkFields.FSourceFormID));
+                // The join below is on bill id only, so logs are grouped per bill and one total
+                // per bill is compared against the full head amount.
+                strSql.AppendLine(string.Format("                from T_AR_RECMACTHLOGENTRY where FSOURCEFROMID = {0}  group by fsrcbillno,FSRCBILLID,FSOURCEFROMID ",checkFields.FSourceFormID));
                 strSql.AppendLine(string.Format(" ) D  ON  a.fid =   D.FSRCBILLID                   "));
                 strSql.AppendLine(string.Format(" inner JOIN t_bas_billtype_l bill on bill.FBilltypeid = a.FBillTypeID and bill.FlocaleID = {0}      ",ctx.UserLocale.LCID));
                 strSql.AppendLine(string.Format(" WHERE a.{0} = 'C' and  (isnull(D.AMOUNT,0)<>0 )      ",checkFields.FMatchStatus));
@@ -221,7 +220,7 @@ namespace IxbeNo.FIN.AR.App.Core.ARCloudCheck
                         strSql2.AppendLine(string.Format(" a.{0} ,{1} AS FFORMID ,bill.Fname as FBILLTYPENAME,isnull(D.fentryid,0) as FENTRYIDA  ", checkFields.FMatchStatus, checkFields.FSourceFormID));
                         strSql2.AppendLine(string.Format(" from {0} a    ", checkFields.FTableBillHead));
                         strSql2.AppendLine(string.Format(" left JOIN (    select max(fentryid) as fentryid,FSRCBILLID, fsrcbillno, sum({0}) AS AMOUNT, FSOURCEFROMID ", checkFields.FAmountForLogMatchLocal));
-                        strSql2.AppendLine(string.Format("                from T_AR_RECMACTHLOGENTRY where FSOURCEFROMID = {0}  group by fsrcbillno,FSRCROWID,FSRCBILLID,FSOURCEFROMID ", checkFields.FSourceFormID));
+                        strSql2.AppendLine(string.Format("                from T_AR_RECMACTHLOGENTRY where FSOURCEFROMID = {0}  group by fsrcbillno,FSRCBILLID,FSOURCEFROMID ", checkFields.FSourceFormID));
                         strSql2.AppendLine(string.Format(" ) D  ON  a.fid =   D.FSRCBILLID                   "));
                         strSql2.AppendLine(string.Format(" inner JOIN t_bas_billtype_l bill on bill.FBilltypeid = a.FBillTypeID and bill.FlocaleID = {0}      ", ctx.UserLocale.LCID));
                         strSql2.AppendLine(string.Format(" WHERE a.{0} = 'C' and  (isnull(D.AMOUNT,0)<>0 )      ", checkFields.FMatchStatus));
