@@ -54,7 +54,7 @@ namespace IxbeNo.FIN.AR.App.Core
             // example, 50000 - 20000 = 30000, shown as 3 after scaling.
             sqlstr.AppendLine("(sum(ISNULL(bt1.FBillAllAmount,0))-sum(ISNULL(bt1.FALLAMOUNT,0))) as FBalanceAmt");
             sqlstr.AppendLine("from(");
-            // Inner level: one row per outbound bill amount, paired with the receivable amount
+            // Inner level: one row per outbound bill and its amount, paired with the receivable amount
             // summed from its linked entries.
             sqlstr.AppendLine(" select t1.FCUSTOMERID ,t2.FSettleCurrID ,t2.FBillAllAmount,sum(ISNULL(t4.FALLAMOUNT,0)) as FALLAMOUNT");
             sqlstr.AppendLine(" from T_SAL_OUTSTOCK t1");
@@ -67,7 +67,7 @@ namespace IxbeNo.FIN.AR.App.Core
             // Only audited (status 'C') outbound bills of the stock organization in the requested
             // currencies are included.
             sqlstr.AppendFormat(" where t1.FDOCUMENTSTATUS='C' and t2.FSETTLECURRID in ({0}) and t1.FSTOCKORGID=@MAINBUZORGID ", string.Join(",", currencyId));
-            sqlstr.AppendLine(" group by  t1.FCUSTOMERID ,t2.FSettleCurrID ,t2.FBillAllAmount");
+            sqlstr.AppendLine(" group by  t1.FID ,t1.FCUSTOMERID ,t2.FSettleCurrID ,t2.FBillAllAmount");
             sqlstr.AppendLine(" ) bt1");
             // Only audited customers and currencies are shown.
             sqlstr.AppendLine("join T_BD_CUSTOMER cut on cut.FCUSTID=bt1.FCUSTOMERID and cut.FDOCUMENTSTATUS='C'");
@@ -185,7 +185,7 @@ namespace IxbeNo.FIN.AR.App.Core
             sqlstr.AppendLine("from T_AR_RECEIVABLE t1");
             sqlstr.AppendLine("join T_AR_RECEIVABLEPLAN t2 on t2.FID=t1.FID");
             sqlstr.AppendFormat("where t1.FSETTLEORGID=@MAINBUZORGID and t1.FDOCUMENTSTATUS='C' and t1.FCURRENCYID in ({0}) ", string.Join(",", currencyId));
-            sqlstr.AppendLine("group by t1.FCUSTOMERID,t1.FCURRENCYID,t1.FALLAMOUNTFOR");
+            sqlstr.AppendLine("group by t1.FID,t1.FCUSTOMERID,t1.FCURRENCYID,t1.FALLAMOUNTFOR");
             sqlstr.AppendLine(") bt1");
             sqlstr.AppendLine("join T_BD_CUSTOMER cut on cut.FCUSTID=bt1.FCUSTOMERID and cut.FDOCUMENTSTATUS='C'");
             sqlstr.AppendFormat("  inner join (select /*+ cardinality(b {0})*/ FID from TABLE(fn_StrSplit(@FID, ',',2)) b) tid on cut.FNumber=tid.FID ", permissionClients.Count);
