@@ -186,10 +186,10 @@ namespace IxbeNo.FIN.AR.App.Core.ARCost
                 if (DBUtils.ExecuteScalar(this.Ctx, strSQL.ToString(), 0L) <= 0L)
                 {
                     strSQL.Clear();
-                    // Totals agree, so all outbound rows are joined and keep their own quantities.
-                    // This join does not filter on fisrevit.
+                    // Totals agree, so the outbound rows are joined and keep their own quantities.
+                    // This join takes only rows with fisrevit='1'.
                     strSQL.AppendFormat("select t1.FEntryID,t2.FSID,t2.FFormID,t2.FOutBillNo,t2.FSSeq,t2.FBASICUNITQTY from {0} t1 ", sOutTblNameF);
-                    strSQL.AppendFormat("inner join {0} t2 on t1.fsrcentryid=t2.fentryid ", sOutTblNameF2);
+                    strSQL.AppendFormat("inner join {0} t2 on t1.fsrcentryid=t2.fentryid and t2.fisrevit='1' ", sOutTblNameF2);
                 }
                 else
                 {
