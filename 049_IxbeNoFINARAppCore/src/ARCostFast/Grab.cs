@@ -1189,6 +1189,11 @@ namespace IxbeNo.FIN.AR.App.Core.ARCostFast
                     }
                 }
             }
+            if (tbCostEntryData != null && tbCostEntryData.Rows != null && tbCostEntryData.Rows.Count > 0)
+            {
+                lstDelete.AddRange(tbCostEntryData.AsEnumerable().Select(p => Convert.ToInt64(p["FDENTRYID"])));
+                lstDelete = lstDelete.Distinct().ToList();
+            }
             if (intType == 1)
             {
                 // Delete before the bulk insert below. Reversing the order would remove the rows
