@@ -138,8 +138,7 @@ namespace IxbeNo.FIN.AR.App.Core.ARCostFast
                 if ((dataSet != null) && (dataSet.Count > 0))
                 {
                     // Receivable lines sourced from SAL_INITOUTSTOCK are checked with
-                    // GetIniTHEntryIds. Any IDs it returns are then given signs opposite to
-                    // ordinary return lines.
+                    // GetIniTHEntryIds. Any IDs it returns are then signed like return lines.
                     List<long> FSrcEntryIDs = dataSet.Where(p => Convert.ToString(p["FSOURCETYPE"]) == "SAL_INITOUTSTOCK").Select(p => Convert.ToInt64(p["FSrcEntryID"])).Distinct().ToList();
                     List<long> lstIniTHEntryIds = this.GetIniTHEntryIds(FSrcEntryIDs);
                     foreach (DynamicObject item in dataSet)
@@ -171,11 +170,10 @@ namespace IxbeNo.FIN.AR.App.Core.ARCostFast
                                         businessBillItem.ParentRow0ZF = Convert.ToString(item["FSOURCETYPE"]) == "SAL_RETURNSTOCK" ? 1m : -1m;
                                 }
                             }
-                            // For zero-quantity lines, this block sets the ParentRow0ZF value that
-                            // is finally kept. For example, FREDBLUE "1" on a SAL_RETURNSTOCK
-                            // source gives 1, and FREDBLUE "1" on any other non-initial source
-                            // gives -1. Entry IDs returned by GetIniTHEntryIds get 1 when FREDBLUE
-                            // is "1" and -1 otherwise.
+                            // For zero-quantity lines that are neither return nor initial-return
+                            // lines, this block sets the ParentRow0ZF value. For example,
+                            // FREDBLUE "1" gives -1 and any other FREDBLUE gives 1.
+                            else
                             if (Convert.ToString(item["FREDBLUE"]) == "1")
                             {
                                 if (lstIniTHEntryIds.Contains(businessBillItem.FSrcEntryID))
