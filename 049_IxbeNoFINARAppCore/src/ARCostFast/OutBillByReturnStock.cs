@@ -45,9 +45,9 @@ namespace IxbeNo.FIN.AR.App.Core.ARCostFast
             DynamicObjectCollection dyColl = DBUtils.ExecuteDynamicObject(Ctx, sbSql.ToString(), null, null, CommandType.Text, listPar.ToArray());
             if (dyColl != null && dyColl.Count > 0)
             {
-                // The map covers all lines, but only ids sent to the query can come back, so other
+                // The map covers only sales return lines, so other
                 // forms stay untouched.
-                Dictionary<long, List<CostData>> dic = OutBillData.GroupBy(x => x.FSID).ToDictionary(g => g.Key, x => x.ToList());
+                Dictionary<long, List<CostData>> dic = OutBillData.Where(p => p.FFormID.ToUpperInvariant().Equals("SAL_RETURNSTOCK")).GroupBy(x => x.FSID).ToDictionary(g => g.Key, x => x.ToList());
                 foreach (DynamicObject dyObj in dyColl)
                 {
                     if (dic.ContainsKey(Convert.ToInt64(dyObj["FSID"])))
