@@ -418,27 +418,26 @@ namespace IxbeNo.FIN.AR.App.Core
             strSql.AppendLine($@"from {"T_AR_OTHERRECABLE"} a");
             strSql.AppendLine($@"left join {"t_bd_currency"} t0 on a.FMAINBOOKSTDCURRID = t0.FCurrencyID ");
             strSql.AppendLine($@"left join ( ");
-            strSql.AppendLine($@"  select data1.FSourceFromid,data1.FSrcBillId,data1.FSrcRowId,isnull(sum(data1.FCURWRITTENOFFAMOUNTFOR),0) as FCURWRITTENOFFAMOUNTFOR ");
+            strSql.AppendLine($@"  select data1.FSourceFromid,data1.FSrcBillId,isnull(sum(data1.FCURWRITTENOFFAMOUNTFOR),0) as FCURWRITTENOFFAMOUNTFOR ");
             strSql.AppendLine($@"  from ( ");
             strSql.AppendLine($@"  select LogEntry.FSourceFromid,FSrcBillId,FSrcRowId,LogEntry.FCURWRITTENOFFAMOUNTFOR ");
             strSql.AppendLine($@"  from T_AR_RECMacthLog PayLog ");
             strSql.AppendLine($@"  inner join T_AR_RECMacthLogENTRY LogEntry on PayLog.Fid = LogEntry.Fid ");
             strSql.AppendLine($@"  where LogEntry.FSourceFromid = 'AR_OtherRecAble' ");
             strSql.AppendFormat(" and PayLog.FReportDate <= {0} And LogEntry.FSrcDate <= {0} ", "{ts'" + systemTime + "'}");
-            strSql.AppendLine($@") data1 group by data1.FSourceFromid,data1.FSrcBillId,data1.FSrcRowId ");
-            // Here write-offs join on the bill id alone, so they are summed per source row. A bill
-            // with write-offs on several rows yields one joined row per source row, each carrying
-            // the header amount.
+            strSql.AppendLine($@") data1 group by data1.FSourceFromid,data1.FSrcBillId ");
+            // Here write-offs join on the bill id alone, so they are summed per bill. Each bill
+            // yields a single joined row carrying the header amount.
             strSql.AppendLine($@" ) ARmatchRecord on a.FId = ARmatchRecord.FSrcBillId ");
             strSql.AppendLine($@"left join ( ");
-            strSql.AppendLine($@" select data2.FSourceFromid,data2.FSrcBillId,data2.FSrcRowId,isnull(sum(data2.FCURWRITTENOFFAMOUNTFOR),0) as FCURWRITTENOFFAMOUNTFOR ");
+            strSql.AppendLine($@" select data2.FSourceFromid,data2.FSrcBillId,isnull(sum(data2.FCURWRITTENOFFAMOUNTFOR),0) as FCURWRITTENOFFAMOUNTFOR ");
             strSql.AppendLine($@" from ( ");
             strSql.AppendLine($@" select LogEntry.FSourceFromid,FSrcBillId,FSrcRowId,LogEntry.FCURWRITTENOFFAMOUNTFOR ");
             strSql.AppendLine($@" from T_AP_PAYMatchLog PayLog ");
             strSql.AppendLine($@" inner join T_AP_PAYMatchLogENTRY LogEntry on PayLog.Fid = LogEntry.Fid ");
             strSql.AppendLine($@" where LogEntry.FSourceFromid = 'AR_OtherRecAble' ");
             strSql.AppendFormat(" and PayLog.FReportDate <= {0} And LogEntry.FSrcDate <= {0} ", "{ts'" + systemTime + "'}");
-            strSql.AppendLine($@" ) data2 group by data2.FSourceFromid,data2.FSrcBillId,data2.FSrcRowId ");
+            strSql.AppendLine($@" ) data2 group by data2.FSourceFromid,data2.FSrcBillId ");
             strSql.AppendLine($@") APmatchRecord on a.FId = APmatchRecord.FSrcBillId ");
             // The organisation id is interpolated directly into the SQL text rather than added as
             // a parameter.
