@@ -44,15 +44,15 @@ SELECT MAX(FDATE) AS FDATE,MAX(FID) AS FID FROM T_AR_BADDEBT WHERE FSETTLEORGID=
         /// <summary>
         /// Sums matching amounts for the write-off bill type strictly after lastTime up to and
         /// including curTime, one row per currency, contact unit and preset bases. FPRESETBASE2
-        /// here is filled from B.FPRESETBASE1.
+        /// here is filled from B.FPRESETBASE2.
         /// </summary>
         public DynamicObjectCollection GetCurBadAmountfor(Context ctx, long  settleOrgId, DateTime  lastTime, DateTime curTime)
         {
             StringBuilder sqlBuilder = new StringBuilder();
-            // The select lists FPRESETBASE1 twice while grouping by both preset bases, so two
-            // groups that differ only in FPRESETBASE2 come back as separate rows with the same
+            // The select lists both preset bases while grouping by both preset bases, so two
+            // groups that differ only in FPRESETBASE2 come back as separate rows with their own
             // values in those columns.
-            sqlBuilder.AppendFormat(@" SELECT A.FSETTLEORGID,B.FCURRENCYID,B.FCONTACTUNITTYPE,B.FCONTACTUNIT, B.FPRESETBASE1 as FPRESETBASE1,B.FPRESETBASE1 as FPRESETBASE2,SUM(B.FMATCHAMOUNT) AS FCURMATCHAMOUNT,
+            sqlBuilder.AppendFormat(@" SELECT A.FSETTLEORGID,B.FCURRENCYID,B.FCONTACTUNITTYPE,B.FCONTACTUNIT, B.FPRESETBASE1 as FPRESETBASE1,B.FPRESETBASE2 as FPRESETBASE2,SUM(B.FMATCHAMOUNT) AS FCURMATCHAMOUNT,
                                  SUM(B.FMATCHAMOUNTFOR) AS FCURMATCHAMOUNTFOR  
                                 FROM T_AR_MATCK A INNER JOIN T_AR_MATCKENTRY B ON A.FID=B.FID 
                                 WHERE A.FBILLTYPEID='5e1697dd50eda8' AND A.FSETTLEORGID = {0} AND FDATE > {1} AND FDATE <= {2}
@@ -83,13 +83,13 @@ SELECT MAX(FDATE) AS FDATE,MAX(FID) AS FID FROM T_AR_BADDEBT WHERE FSETTLEORGID=
         }
 
         /// <summary>
-        /// Same shape as GetCurBadAmountfor, filtered on the recovery bill type, and with the same
-        /// FPRESETBASE1 value in both preset columns.
+        /// Same shape as GetCurBadAmountfor, filtered on the recovery bill type, and with each
+        /// preset base in its own preset column.
         /// </summary>
         public DynamicObjectCollection GetCurBadRecoverAmountfor(Context ctx, long settleOrgId, DateTime lastTime, DateTime curTime)
         {
             StringBuilder sqlBuilder = new StringBuilder();
-            sqlBuilder.AppendFormat(@" SELECT A.FSETTLEORGID,B.FCURRENCYID,B.FCONTACTUNITTYPE,B.FCONTACTUNIT, B.FPRESETBASE1 as FPRESETBASE1,B.FPRESETBASE1 as FPRESETBASE2,SUM(B.FMATCHAMOUNT) AS FCURMATCHAMOUNT,
+            sqlBuilder.AppendFormat(@" SELECT A.FSETTLEORGID,B.FCURRENCYID,B.FCONTACTUNITTYPE,B.FCONTACTUNIT, B.FPRESETBASE1 as FPRESETBASE1,B.FPRESETBASE2 as FPRESETBASE2,SUM(B.FMATCHAMOUNT) AS FCURMATCHAMOUNT,
                                  SUM(B.FMATCHAMOUNTFOR) AS FCURMATCHAMOUNTFOR  
                                 FROM T_AR_MATCK A INNER JOIN T_AR_MATCKENTRY B ON A.FID=B.FID 
                                 WHERE A.FBILLTYPEID='5fe2de8c7c3bdc' AND A.FSETTLEORGID = {0} AND FDATE > {1} AND FDATE <= {2}
