@@ -107,6 +107,7 @@ namespace IxbeNo.FIN.AR.App.Core.FinCloudAR
             FinCloudAROutPutTypeDetailLst FinCloudAROut = new FinCloudAROutPutTypeDetailLst();
             //设置外部参数
             lDataType = lvarDataType;
+            InitQueryDate(ctx);
             string strFilter = "";
             // Filter columns match the temp table and the alias t1 used by both the load and
             // detail queries. The AP_PAY filter uses the organisation only, so all currencies are
