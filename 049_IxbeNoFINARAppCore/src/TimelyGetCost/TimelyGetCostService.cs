@@ -79,7 +79,7 @@ namespace IxbeNo.FIN.AR.App.Core.TimelyGetCost
                     // result log.
                     string msg = ResManager.LoadKDString("没有获取到过滤条件对应的获取成本数据", "003184000021595", SubSystemType.FIN);
                     //保存结果日志
-                    InsertTimeMatchMSG(ctx, Convert.ToInt64(autoTimeData[0]["FID"]), Convert.ToInt64(autoTimeData[0]["FEXECUTORID"]), msg);
+                    InsertTimeMatchMSG(ctx, Convert.ToInt64(autoTimeData[0]["FID"]), Convert.ToInt64(autoTimeData[0]["FEXECUTORID"]), billMsg.Count > 0 ? string.Join<string>("|", billMsg.ToArray()) : msg);
                     //保存系统日志
                     ARCommonFunction.WriteLog(ctx, processEvent, "AR_receivable", Enum.GetName(typeof(LogSubSystem), LogSubSystem.AR), string.Format(exceuteMsg, autoTimeData[0]["fnumber"]) + msg);
                 }
