@@ -9,6 +9,7 @@ using Kingdee.BOS.Log;
 using IxbeNo.FIN.App.Core;
 using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.DynamicForm;
+using System.Runtime.ExceptionServices;
 
 namespace IxbeNo.FIN.AR.App.Core
 {
@@ -28,6 +29,7 @@ namespace IxbeNo.FIN.AR.App.Core
             //一个线程
             lock (locker)
             {
+                Exception schemeError = null;
                 // Runs are serialized by a process-wide static lock, so two overlapping schedule
                 // triggers cannot process schemes at the same time.
                 try
@@ -43,6 +45,8 @@ namespace IxbeNo.FIN.AR.App.Core
                     foreach (IGrouping<object, DynamicObject> sl in group)
                     {
                         List<DynamicObject> sll = sl.ToList();
+                        try
+                        {
                         //如果时间匹配
                         if (checkIsExecute(ctx, sll))
                         {
@@ -62,6 +66,15 @@ namespace IxbeNo.FIN.AR.App.Core
                                 Logger.Info("FIN.TIME_ARAP", "RunByTimelyMatch执行定时核销出现了错误，执行结束");
                             }
                         }
+                        }
+                        catch (Exception schemeE)
+                        {
+                            Logger.Info("FIN.TIME_ARAP", string.Format("TimelyMatchBackGroundService执行出现错误，执行时间：{0}，错误信息：{1}", CommonFunction.GetSystemTime(ctx), schemeE.Message));
+                            if (schemeError == null)
+                            {
+                                schemeError = schemeE;
+                            }
+                        }
                     }
                 }
                 catch (Exception innerE)
@@ -69,6 +82,10 @@ namespace IxbeNo.FIN.AR.App.Core
                     Logger.Info("FIN.TIME_ARAP", string.Format("TimelyMatchBackGroundService执行出现错误，执行时间：{0}，错误信息：{1}", CommonFunction.GetSystemTime(ctx), innerE.Message));
                     // The error is rethrown after logging so the scheduler still sees the failure.
                     throw;
+                }
+                if (schemeError != null)
+                {
+                    ExceptionDispatchInfo.Capture(schemeError).Throw();
                 }
             }
         }
