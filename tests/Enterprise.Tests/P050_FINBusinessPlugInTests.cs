@@ -53,7 +53,7 @@ namespace Enterprise.Tests
         public void ThePayableListKeepsOnlyAuditedBillsNotYetFullyPaidOrOnlyUnauditedOnes()
         {
             // FFUNCTION 1 (pay): audited bills whose paid amount still differs from the related one.
-            Assert.Equal("FBILLNO <> '' AND  FDOCUMENTSTATUS='C'  AND FPAYAMOUNTFOR <> FRELATEHADPAYAMOUNT_P ",
+            Assert.Equal("(FBILLNO <> '') AND  FDOCUMENTSTATUS='C'  AND FPAYAMOUNTFOR <> FRELATEHADPAYAMOUNT_P ",
                 FilterFor("1", "FBILLNO <> ''"));
             // FFUNCTION 0 (status): neither audited nor temporarily saved; no AND when nothing was given.
             Assert.Equal("  FDOCUMENTSTATUS <> 'C'  AND FDOCUMENTSTATUS <> 'Z'", FilterFor("0", ""));

@@ -101,7 +101,7 @@ namespace IxbeNo.FIN.Business.PlugIn.ARAP
             {
                 // The joining AND is added only when both parts are non-empty. When the original
                 // filter is empty, the appended text stands alone.
-                e.FilterString += " AND";  // 加and
+                e.FilterString = "(" + e.FilterString + ") AND";  // 加and
             }
 
             e.FilterString += postFilter;
