@@ -335,7 +335,7 @@ namespace IxbeNo.FIN.Business.PlugIn.ARAP
                 }
             }
 
-            this.View.ShowForm(showParemeter, CloseFun);
+            this.View.ShowForm(showParemeter, result => this.CloseFun(result, nodeID));
             // The tab position is taken to be the open count, which holds only while tabs are
             // added at the end.
             this._formBillList.Add(nodeID, this._formBillList.Count);
@@ -351,15 +351,25 @@ namespace IxbeNo.FIN.Business.PlugIn.ARAP
         /// 处理弹出界面的关闭
         /// </summary>
         /// <param name="data"></param>
-        private void CloseFun(FormResult data)
+        private void CloseFun(FormResult data, string formid)
         {
-            // When a tab closes, the next tab to show is chosen before the entry is removed,
+            // When the shown tab closes, the next tab to show is chosen before the entry is removed,
             // because SetTabShowForm searches the keys for the current form.
-            if (this._formBillList.ContainsKey(this._tabShowForm))
+            if (this._formBillList.ContainsKey(formid))
             {
-                string formid = this._tabShowForm;
-                this.SetTabShowForm();
+                int closedIndex = _formBillList[formid];
+                if (formid.Equals(this._tabShowForm))
+                {
+                    this.SetTabShowForm();
+                }
                 _formBillList.Remove(formid);
+                foreach (string key in _formBillList.Keys.ToList())
+                {
+                    if (_formBillList[key] > closedIndex)
+                    {
+                        _formBillList[key] = _formBillList[key] - 1;
+                    }
+                }
             }
         }
 
