@@ -175,7 +175,9 @@ namespace IxbeNo.FIN.Business.PlugIn.ARAP
                 //Pdf格式对账单也放到附件中
                 attachments.Add(dicPdfFiles[contactId]);
                 address.Add(Convert.ToString(contact["Mail"]));
-                string fContent = AppendMailContent(dicAmounts[contactId]);
+                Dictionary<string, AmountForEmail> curAmounts;
+                dicAmounts.TryGetValue(contactId, out curAmounts);
+                string fContent = AppendMailContent(curAmounts ?? new Dictionary<string, AmountForEmail>());
                 // The subject is the statement caption, followed by the contact name and end date
                 // in parentheses.
                 OperateResult result = FINCommonFunc.SendMail2(View.Context, string.Format("{0}({1})({2})", this.headCaption, contact["CONTACTUNITNAME"], EndDate), fContent, attachments, address);
