@@ -292,7 +292,7 @@ namespace IxbeNo.FIN.Business.PlugIn
 
         /// <summary>
         /// Receipt bills enter desk mode only on "I". Other forms accept any non-empty Direct,
-        /// store "I" back, and set desk mode only when the value was "I". A null or blank value
+        /// store it back (as "I" when it was "I"), and set desk mode only when the value was "I". A null or blank value
         /// leaves the title and flag unchanged.
         /// </summary>
         private void SetTitlesByParameter(object obj)
@@ -315,7 +315,7 @@ namespace IxbeNo.FIN.Business.PlugIn
                 {
                     if (!string.IsNullOrWhiteSpace(sDirect))
                     {
-                        View.OpenParameter.SetCustomParameter("Direct", "I");
+                        View.OpenParameter.SetCustomParameter("Direct", sDirect.Equals("I", StringComparison.OrdinalIgnoreCase) ? "I" : sDirect);
                         isInitDesk = sDirect.Equals("I", StringComparison.OrdinalIgnoreCase);
 
                         SetTitles();
