@@ -409,11 +409,10 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
             DynamicObjectCollection balColls = CNOpenServiceHelper.GetBalanceAmount(this.Context, DateTime.MaxValue.AddDays(-1), payOrgId, 0, currencyId, null, IxbeNo.FIN.Core.DocumentStatus.C.ToString());
             if (balColls != null && balColls.Count > 0)
             {
-                if (balColls.Any(o => Convert.ToInt64(o["FCURRENCYID"]) == currencyId))
+                if (balColls.Any(o => Convert.ToInt64(o["FCURRENCYID"]) == currencyId && Convert.ToInt64(o["FBankAcntID"]) == cashAcctId))
                 {
-                    // The balance row is picked by cash account ID, while the check above it only
-                    // tests the currency. If no row has this ID, FirstOrDefault returns null and
-                    // the call on it throws.
+                    // The balance row is picked by cash account ID, and the check above it tests
+                    // both the currency and this ID. If no row has this ID, the balance stays 0.
                     balance = balColls.FirstOrDefault(it => Convert.ToInt64(it["FBankAcntID"]) == cashAcctId).GetValue<decimal>("FAmount");
                 }
             }
