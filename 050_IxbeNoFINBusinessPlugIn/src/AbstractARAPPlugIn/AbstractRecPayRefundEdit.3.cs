@@ -73,9 +73,9 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
                 {
                     // These values come from row 0 and are written to the given row. When the row
                     // passed in is 0, each value is written back onto itself.
-                    long settleTypeId = this.Model.GetBaseDataID("FSETTLETYPEID");
+                    long settleTypeId = this.Model.GetBaseDataID("FSETTLETYPEID", 0);
                     string settleNo = this.Model.GetValue<string>("FSETTLENO", 0);
-                    long accountId = this.Model.GetBaseDataID("FACCOUNTID");
+                    long accountId = this.Model.GetBaseDataID("FACCOUNTID", 0);
                     string openBank = this.Model.GetValue<string>(this._BillMainDetailInfo.FOPPOSITEBANKACCOUNT, 0);
                     string accountName = this.Model.GetValue<string>(this._BillMainDetailInfo.FOPPOSITECCOUNTNAME, 0);
                     string bankName = this.Model.GetValue<string>(this._BillMainDetailInfo.FOPPOSITEBANKNAME, 0);
