@@ -372,7 +372,7 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
 										this.View.Model.SetValue(this.BillMainDetailInfo.FBUSINESSAMOUNT, d, j);
 									}
 									bool flag18 = StringUtils.EqualsIgnoreCase(value3, "SC_BorrowInterest");
-									if (flag18)
+									if (flag17 || flag18)
 									{
 										this.View.Model.SetValue(this.BillMainDetailInfo.FBUSINESSAMOUNT, d, j);
 									}
