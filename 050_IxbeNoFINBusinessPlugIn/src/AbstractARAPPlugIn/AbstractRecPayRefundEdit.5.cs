@@ -470,7 +470,7 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
                     this.IsClearFaccountIdBySetteles(Convert.ToString(dynamicObject1["FACCOUNTTYPE"]), row);
                 else if (dynamicObject1 != null)
                 {
-                    this.IsClearFaccountIds(Convert.ToInt64(dynamicObject1["FACCOUNTTYPE"]), row);
+                    this.IsClearFaccountIds(Convert.ToInt64(dynamicObject1["Id"]), row);
                 }
             }
         }
