@@ -357,7 +357,7 @@ namespace IxbeNo.FIN.Business.PlugIn
 						Model.CreateNewEntryRow(FENTITYPLAN);
 						Model.SetValue(FENDDATE, Model.GetValue("FACCNTTIMEJUDGETIME"), count);//收付款日期， 应收单或初始化应收时间
 						Model.SetValue(FPAYRATE, 100, count);//比例默认100
-						Model.SetValue(FPAYAMOUNTFOR, item.Value, count);//增加收款金额]
+						Model.SetValue(FPAYAMOUNTFOR, item.Value.amount, count);//增加收款金额]
 						Model.SetValue("FCOSTID_P", costitemitem, count);//增加实体明细的费用科目
 						Model.SetValue("FPRESETENTRYBASE_P1", item.Value.presetBase1, count);//增加实体明细的预置字段
 						Model.SetValue("FPRESETENTRYBASE_P2", item.Value.presetBase2, count);//增加实体明细的预置字段
@@ -383,7 +383,7 @@ namespace IxbeNo.FIN.Business.PlugIn
 
 						Model.SetValue(FENDDATE, Model.GetValue("FACCNTTIMEJUDGETIME"), count);//收付款日期， 应收单或初始化应收时间
 						Model.SetValue(FPAYRATE, 100, count);//比例默认100
-						Model.SetValue(FPAYAMOUNTFOR, item.Value, count);//增加收款金额]
+						Model.SetValue(FPAYAMOUNTFOR, item.Value.amount, count);//增加收款金额]
 						Model.SetValue("FCOSTID_P", costitemitem, count);//增加实体明细的费用科目
 						Model.SetValue("FPRESETENTRYBASE_P1", item.Value.presetBase1, count);//增加实体明细的预置字段
 						Model.SetValue("FPRESETENTRYBASE_P2", item.Value.presetBase2, count);//增加实体明细的预置字段
