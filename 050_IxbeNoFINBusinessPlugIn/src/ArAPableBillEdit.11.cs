@@ -104,7 +104,7 @@ namespace IxbeNo.FIN.Business.PlugIn
                             var payAmount = Convert.ToDecimal(row["FAmount"]) * dExchangeRate + Convert.ToDecimal(dicvalue[key]["FPayAmount"]);
                             // A duplicate key points iRow back at the existing row, so the
                             // SetValue calls below overwrite that row with the summed totals.
-                            // iRow++ then moves on from that row, not from the newest row.
+                            // iRow then moves on to the next free row from mergeindex.
                             iRow = Convert.ToInt32(dicvalue[key]["Row"]);
                             dicvalue[key][FPAYRATE] = payRate;
                             dicvalue[key]["FPayAmountFor"] = payAmountFor;
@@ -124,7 +124,7 @@ namespace IxbeNo.FIN.Business.PlugIn
                         this.View.Model.SetValue("FPRESETENTRYTEXT_P2", item.Key.Value.presetText2, iRow);//预设项目类型文本2
                         this.View.Model.SetValue("FCOSTDEPARTMENTID_P", item.Key.Value.costDepartment, iRow);//成本对象成本部门
                         this.View.Model.SetValue("FREMARK", item.Key.Value.remark,iRow);//备注
-                        iRow++;
+                        iRow = mergeindex;
                     }
                 }
             }
@@ -208,7 +208,7 @@ namespace IxbeNo.FIN.Business.PlugIn
                             this.View.Model.SetItemValueByID(FPRICEUNITID_P, srcData[PRICEUNITID_P], iRow);
                         }
                     }
-                    iRow++;
+                    iRow = mergeindex;
                 }
             }
             iRow = mergeindex;
