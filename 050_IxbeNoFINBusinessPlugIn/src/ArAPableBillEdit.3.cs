@@ -131,10 +131,10 @@ namespace IxbeNo.FIN.Business.PlugIn
             {
                 num3 += Convert.ToDecimal(((IDynamicFormModel)base.View.Model).GetValue(ArAPableBillEdit.FPAYRATE, i));
             }
-            // The rate is 100 minus the sum of all rows, the current row included, so the current
-            // row's own rate is not added back as the amount is. The result is capped at 100 but
+            // The rate is 100 minus the sum of all rows, with the current row's own rate added
+            // back as the amount is. The result is capped at 100 but
             // may go negative when rows exceed 100.
-            num3 = 100m - num3;
+            num3 = 100m - num3 + Convert.ToDecimal(((IDynamicFormModel)base.View.Model).GetValue(ArAPableBillEdit.FPAYRATE, curRowIndex));
             num3 = ((num3 > 100m) ? 100m : num3);
             ((IDynamicFormModel)base.View.Model).BeginIniti();
             ((IDynamicFormModel)base.View.Model).SetValue(ArAPableBillEdit.FPAYAMOUNTFOR, num2, curRowIndex);
