@@ -167,14 +167,15 @@ namespace IxbeNo.FIN.Business.PlugIn
                                 {
                                     if (!targetTMAccountGroupByCost.ContainsKey(eachSourcePayBillGroupByCost.Key))
                                     {
-                                        costitem_id = everyPlan["FCOSTID_P_Id"] == null ? 0 : Convert.ToInt64(everyPlan["FCOSTID_P_Id"]);
-                                        baserow1_id = everyPlan["FPRESETENTRYBASE_P1_Id"] == null ? 0 : Convert.ToInt64(everyPlan["FPRESETENTRYBASE_P1_Id"]);
+                                        DynamicObject firstSourceRow = eachSourcePayBillGroupByCost.Value[0];
+                                        costitem_id = firstSourceRow["FCOSTID_Id"] == null ? 0 : Convert.ToInt64(firstSourceRow["FCOSTID_Id"]);
+                                        baserow1_id = firstSourceRow["FPRESETENTRYBASE1_Id"] == null ? 0 : Convert.ToInt64(firstSourceRow["FPRESETENTRYBASE1_Id"]);
                                         baserow2_id = everyPlan["FPRESETENTRYBASE_P2_Id"] == null ? 0 : Convert.ToInt64(everyPlan["FPRESETENTRYBASE_P2_Id"]);
-                                        costitemdept_id = everyPlan["FCOSTDEPARTMENTID_P_Id"] == null ? 0 : Convert.ToInt64(everyPlan["FCOSTDEPARTMENTID_P_Id"]);
-                                        presettext1 = everyPlan["FPRESETENTRYTEXT_P1"] == null ? "" : Convert.ToString(everyPlan["FPRESETENTRYTEXT_P1"]);
+                                        costitemdept_id = firstSourceRow["FCOSTDEPARTMENTID_Id"] == null ? 0 : Convert.ToInt64(firstSourceRow["FCOSTDEPARTMENTID_Id"]);
+                                        presettext1 = firstSourceRow["FPRESETENTRYTEXT1"] == null ? "" : Convert.ToString(firstSourceRow["FPRESETENTRYTEXT1"]);
                                         presettext2 = everyPlan["FPRESETENTRYTEXT_P2"] == null ? "" : Convert.ToString(everyPlan["FPRESETENTRYTEXT_P2"]);
                                         payRate = 100m;
-                                        taxAmountFor = sourcePayBillGroupByCost[various.Key].Sum(s => Convert.ToDecimal(s[FALLAMOUNTFOR_D]));//不计成本项目的金额和
+                                        taxAmountFor = eachSourcePayBillGroupByCost.Value.Sum(s => Convert.ToDecimal(s[FALLAMOUNTFOR_D]));//不计成本项目的金额和
                                         payAmount = taxAmountFor;
                                         break;
                                     }
