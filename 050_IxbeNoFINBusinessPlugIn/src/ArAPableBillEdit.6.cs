@@ -115,6 +115,13 @@ namespace IxbeNo.FIN.Business.PlugIn
                         // = 0.01.
                         decimal divAmount = Math.Round(Convert.ToDecimal(amoutValue) / paybleEntries.Where(p => Convert.ToDecimal(p[FALLAMOUNTFOR_D]) + Convert.ToDecimal(p[FDISCOUNTAMOUNTFOR]) > 0).Count(), amtDigit);
                         entryAmount -= divAmount;
+                        // The first row whose even share is larger than its own amount stops the
+                        // run before any row is rewritten.
+                        if (divAmount > rowAmount)
+                        {
+                            this.View.ShowMessage(string.Format(ResManager.LoadKDString("平均分配折扣额大于第{0}行价税合计！", "003192030032479", SubSystemType.FIN), i + 1));
+                            return;
+                        }
                     }
                     else if (eoeType.ToString().ToUpperInvariant() == "BYRATIO")
                     {
@@ -277,14 +284,6 @@ namespace IxbeNo.FIN.Business.PlugIn
                     decimal disCountRate = 0.0m;
                     if (rowAmount > 0)
                     {
-                        // The first row whose even share is larger than its own amount stops the
-                        // run. Rows before it have already been rewritten.
-                        if (divAmount > rowAmount)
-                        {
-                            this.View.ShowMessage(string.Format(ResManager.LoadKDString("平均分配折扣额大于第{0}行价税合计！", "003192030032479", SubSystemType.FIN), i + 1));
-                            return;
-                        }
-
                         if (i != maxIndex)
                         {
                             discountAmount = divAmount;
