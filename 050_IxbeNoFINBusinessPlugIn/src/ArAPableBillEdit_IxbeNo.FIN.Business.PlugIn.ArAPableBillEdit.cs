@@ -95,7 +95,7 @@ namespace IxbeNo.FIN.Business.PlugIn
                             if ((entryitem["FCOSTID_Id"] == null ? 0L : Convert.ToInt64(entryitem["FCOSTID_Id"])) == Convert.ToInt64(planitem["FCOSTID_P_Id"])
                             && (entryitem["FPRESETENTRYBASE1_Id"] == null ? 0L : Convert.ToInt64(entryitem["FPRESETENTRYBASE1_Id"])) == Convert.ToInt64(planitem["FPRESETENTRYBASE_P1_Id"])
                             && (entryitem["FPRESETENTRYTEXT1"] == null ? "" : Convert.ToString(entryitem["FPRESETENTRYTEXT1"]).Trim()) == Convert.ToString(planitem["FPRESETENTRYTEXT_P1"]).Trim()
-                            && (entryitem["FPRESETENTRYBASE1_Id"] == null ? 0L : Convert.ToInt64(entryitem["FCOSTDEPARTMENTID_Id"])) == Convert.ToInt64(planitem["FCOSTDEPARTMENTID_P_Id"]))
+                            && (entryitem["FCOSTDEPARTMENTID_Id"] == null ? 0L : Convert.ToInt64(entryitem["FCOSTDEPARTMENTID_Id"])) == Convert.ToInt64(planitem["FCOSTDEPARTMENTID_P_Id"]))
                             {
                                 all_mapping_find = false;
                             }
