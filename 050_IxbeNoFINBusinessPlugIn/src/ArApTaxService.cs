@@ -114,14 +114,14 @@ namespace IxbeNo.FIN.Business.PlugIn
             // 单据类型取基类型
             var billType = view.Model.GetValue("FBillTypeID") as DynamicObject;
             //根据往来单位查询税务类别
-            var taxType = BaseFunction.GetBasePerptyMore(ctx, fContactunitType, new string[] { "FTAXTYPE" }, filterCondition).FirstOrDefault();
+            var taxType = string.IsNullOrEmpty(filterCondition) ? null : BaseFunction.GetBasePerptyMore(ctx, fContactunitType, new string[] { "FTAXTYPE" }, filterCondition).FirstOrDefault();
             // The tax type is always levy tax, whatever the partner's own tax category.
             param.TaxType = Kingdee.BOS.Business.Bill.Service.Tax.TaxType.LevyTax;
             param.Bill = view.BillBusinessInfo.GetForm().Id;
             param.BillType = billType == null ? null : billType["Id"].ToString();
             param.SupplierOrCustomer = fContactunit["Id"].ToString();
-            // The partner query must return a row with FTAXTYPE, or this line throws.
-            param.TaxCategoryForSupplierOrCustomer = taxType["FTAXTYPE"].ToString();
+            // The tax category stays null when no partner row or FTAXTYPE value was found.
+            param.TaxCategoryForSupplierOrCustomer = taxType?["FTAXTYPE"]?.ToString();
             var cost = view.Model.GetValue("FCOSTID") as DynamicObject;
             if (cost != null)
             {
