@@ -105,11 +105,9 @@ namespace IxbeNo.FIN.Business.PlugIn
                 List<string> checkCodes = new List<string>();
                 foreach (DynamicObject bill in bills)
                 {
-                    // A bill counts only when at least one of its two check codes is filled in;
-                    // FMoreReceive then decides which of the two is used, so the chosen one may
-                    // still be blank.
-                    if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(Convert.ToString(bill["FCHECKCODE_M"]))
-                        || !ObjectUtils.IsNullOrEmptyOrWhiteSpace(Convert.ToString(bill["FCHECKCODE"])))
+                    // FMoreReceive decides which of the two check codes is used, and a bill counts
+                    // only when that chosen code is filled in.
+                    if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(Convert.ToString(bill[Convert.ToBoolean(bill["FMoreReceive"]) ? "FCHECKCODE_M" : "FCHECKCODE"])))
                     {
                         if (Convert.ToBoolean(bill["FMoreReceive"]))
                         {
