@@ -44,9 +44,9 @@ namespace IxbeNo.FIN.Business.PlugIn
             }
             StringBuilder sb = new StringBuilder();
             sb.AppendFormat(" FDOCUMENTSTATUS = 'C' AND FFORBIDSTATUS = 'A' ");
-            sb.AppendFormat(" AND EXISTS (SELECT TOP 1 1 FROM ( ");
+            sb.AppendFormat(" AND FMATERIALID IN (SELECT A.FMATERIALID FROM ( ");
             // MIN per FMASTERID keeps one representative material row for each master across all
-            // the given orgs. The outer EXISTS passes only that row. For example, if a master has
+            // the given orgs. The outer IN passes only that row. For example, if a master has
             // ids 100 (org 1) and 205 (org 2), only 100 is returned.
             sb.AppendFormat(" select MIN(t0.FMATERIALID) AS FMATERIALID from {0} t0 ", "t_bd_Material");
             sb.AppendFormat(" inner join {0} t1 on t0.FMATERIALID =t1.FMATERIALID ", "t_BD_MaterialBase");
@@ -56,7 +56,7 @@ namespace IxbeNo.FIN.Business.PlugIn
             //表示：物料对方账户.物料类别不等于服务类和固定资产
             sb.AppendFormat(" AND t1.FErpClsID not in ('{0}','{1}') ", 10, 11);
             sb.AppendFormat(" GROUP BY FMASTERID) ");
-            sb.AppendFormat(" A WHERE A.FMATERIALID=FMATERIALID) ");
+            sb.AppendFormat(" A) ");
             #endregion
             return sb.ToString();
         }
