@@ -76,10 +76,19 @@ namespace IxbeNo.FIN.Business.PlugIn
                 _itemType = Convert.ToInt32(entityObj["ItemType"]);
                 if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(_checkResult) && _checkResult.Count > 0)
                 {
-                    // Seq is numbered from 1 across all rows, so Seq - 1 picks a result only while
-                    // each result adds exactly one row; with several detail keys per result this
-                    // index runs past the matching result.
-                    ShowCheckResultDetail(_checkResult[Convert.ToInt32(entityObj["Seq"]) - 1]);
+                    // Seq is numbered from 1 across all rows and each result adds one row per
+                    // detail key, so the rows of each result are skipped until Seq falls inside one.
+                    var rowSeq = Convert.ToInt32(entityObj["Seq"]);
+                    foreach (var item in _checkResult)
+                    {
+                        var rowCount = item.CheckResultDetail.Keys.Count;
+                        if (rowSeq <= rowCount)
+                        {
+                            ShowCheckResultDetail(item);
+                            break;
+                        }
+                        rowSeq -= rowCount;
+                    }
                 }
             }
         }
