@@ -82,9 +82,10 @@ namespace IxbeNo.FIN.Business.PlugIn.CostConfig
         public override void TreeNodeClick(TreeNodeArgs e)
         {
             QueryField.Clear();
-            // Clicking an entity node also stores an entry here; the field lookup for that key may
-            // return null.
-            QueryField.Add(e.NodeId, _formMetadata.BusinessInfo.GetField(e.NodeId));
+            // Clicking an entity node stores nothing here, since the field lookup for that key
+            // returns null.
+            var field = _formMetadata.BusinessInfo.GetField(e.NodeId);
+            if (field != null) QueryField.Add(e.NodeId, field);
         }
 
         public override void BarItemClick(BarItemClickEventArgs e)
