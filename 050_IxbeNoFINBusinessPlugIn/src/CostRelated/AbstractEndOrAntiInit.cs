@@ -128,6 +128,7 @@ namespace IxbeNo.FIN.Business.PlugIn.CostRelated
             // Assigned before the try so the finally block still has a non-null result to commit
             // if GetMutexNetControlResult throws.
             _netCtrlResult = new NetworkCtrlResult();
+            var isQueued = false;
 
             try
             {
@@ -156,8 +157,8 @@ namespace IxbeNo.FIN.Business.PlugIn.CostRelated
                         progressBar1.SetFoldingStyle(true);
                         progressBar1.Visible = true;
 
-                        this.View.GetMainBarItem("FStart").Enabled = false;
-                        this.View.GetMainBarItem("FUnStart").Enabled = false;
+                        this.View.GetMainBarItem("TBINIT").Enabled = false;
+                        this.View.GetMainBarItem("TBUNINIT").Enabled = false;
 
                         this._processRate = 0;
 
@@ -165,6 +166,7 @@ namespace IxbeNo.FIN.Business.PlugIn.CostRelated
                         // any row is processed. The rate is set to 50 only after queueing, and
                         // AsyncCallback sets it to 100 once the task ends.
                         MainWorker.QuequeTask(this.Context, endOrAntiInit, AsyncCallback);
+                        isQueued = true;
 
                         this._processRate = 50;
                     }
@@ -181,9 +183,12 @@ namespace IxbeNo.FIN.Business.PlugIn.CostRelated
             }
             finally
             {
-                // This commit runs as soon as the task is queued, not when it finishes.
-                // OnQueryProgressValue commits the same result again when progress reaches 100.
-                NetControlServiceHelper.CommitNetCtrl(this.Context, _netCtrlResult);
+                // This commit runs only when no task was queued. Otherwise OnQueryProgressValue
+                // commits the result when progress reaches 100.
+                if (!isQueued)
+                {
+                    NetControlServiceHelper.CommitNetCtrl(this.Context, _netCtrlResult);
+                }
             }
         }
 
@@ -479,6 +484,7 @@ namespace IxbeNo.FIN.Business.PlugIn.CostRelated
                 // row flags show the outcome of the forced run.
                 if (!operationResult.IsSuccess && operationResult.ValidationErrors.Count == 1 && operationResult.ValidationErrors[0].DisplayToFieldKey == "-1")
                 {
+                    var curRow = selRow;
                     View.ShowMessage(
                         string.Format(ResManager.LoadKDString("{0}核算组织对应的库存组织未结束初始化，是否将其强制结束初始化？", "003192000011375", SubSystemType.FI), entityNumberName),
                         MessageBoxOptions.YesNo, result =>
@@ -510,8 +516,8 @@ namespace IxbeNo.FIN.Business.PlugIn.CostRelated
 
                             if (operationResult.ValidationErrors.Count == 0 && operationResult.IsSuccess == true)
                             {
-                                View.Model.SetValue("FIsInitedFlag", _isInit ? "1" : "0", selRow);
-                                View.Model.SetValue("FIsInited", _isInit ? strYesMsg : strNoMsg, selRow);
+                                View.Model.SetValue("FIsInitedFlag", _isInit ? "1" : "0", curRow);
+                                View.Model.SetValue("FIsInited", _isInit ? strYesMsg : strNoMsg, curRow);
                             }
                         });
                 }
@@ -574,13 +580,15 @@ namespace IxbeNo.FIN.Business.PlugIn.CostRelated
 
                 if (operateResults.Count > 0)
                 {
-                    // Every OperateResult entry is labelled as passed whatever its status.
-                    // Failures among them only affect errorCount and the log.
+                    // Every OperateResult entry is labelled by its status.
+                    // Failures among them also affect errorCount and the log.
                     foreach (var errorInfo in operationResult.OperateResult)
                     {
                         this.Model.InsertEntryRow("FErrEntity", seq);
                         this.Model.SetValue("FErrTitle", errorInfo.Name, seq);
-                        this.Model.SetValue("FErrStatus", ResManager.LoadKDString("通过", "003043000000406", SubSystemType.FI), seq);
+                        this.Model.SetValue("FErrStatus", errorInfo.SuccessStatus
+                                                ? ResManager.LoadKDString("通过", "003043000000406", SubSystemType.FI)
+                                                : ResManager.LoadKDString("不通过", "003043000000409", SubSystemType.FI), seq);
                         this.Model.SetValue("FErrMsg", errorInfo.Message, seq++);
                     }
                 }
