@@ -137,7 +137,7 @@ namespace IxbeNo.FIN.Business.PlugIn
                                 value = GetBaseDataFieldValue(view, lookUpField, sad, basePropertyField.SrcDisplayFieldName);
                             }
                         }
-                        else
+                        else if (field != null)
                         {
                             // Plain fields are copied from the row unchanged.
                             value = item[field.PropertyName];
@@ -337,7 +337,7 @@ namespace IxbeNo.FIN.Business.PlugIn
                             {
                                 multiLangValue.Add(dydata[field.PropertyName] as LocaleValue);
                             }
-                            else if (!string.IsNullOrWhiteSpace(dydata[field.PropertyName].ToString()))
+                            else if (dydata[field.PropertyName] != null && !string.IsNullOrWhiteSpace(dydata[field.PropertyName].ToString()))
                             {
                                 tempStr += dydata[field.PropertyName].ToString() + ",";
                             }
