@@ -209,7 +209,7 @@ namespace IxbeNo.FIN.Business.PlugIn.GL
                     matchingFieldKeyDic.Add("STK_MisDelivery", "FBillTypeID + FStockDirect + FDeptId + FCustId + FBizType");
                     matchingFieldKeyDic.Add("STK_StockCountGain", "");
                     matchingFieldKeyDic.Add("STK_StockCountLoss", "");
-                    matchingFieldKeyDic.Add("STK_TRANSFERIN", "FTransferDirect + FBizType");
+                    matchingFieldKeyDic.Add("STK_TRANSFERIN", "FBillTypeID + FTransferDirect");
                     matchingFieldKeyDic.Add("STK_TRANSFEROUT", "FBillTypeID + FTransferDirect"); 
                     matchingFieldKeyDic.Add("STK_TransferDirect", "FTransferDirect + FBizType");
                     matchingFieldKeyDic.Add("AP_Match", "");
