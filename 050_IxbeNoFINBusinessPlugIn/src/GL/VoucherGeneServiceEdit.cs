@@ -725,17 +725,20 @@ namespace IxbeNo.FIN.Business.PlugIn.GL
             {
                 this.allBook = this.GetAllBookInfor();
             }
-            if (this.CurrentAcctBook != null)
+            DynamicObject rowEntry = (this.AllBooksInfo != null && row >= 0 && row < this.AllBooksInfo.Count) ? this.AllBooksInfo[row] : null;
+            DynamicObject rowBook = rowEntry == null ? null : rowEntry[KEY_AcctBook] as DynamicObject;
+            if (rowBook != null)
             {
                 // The period is set from the book's current year and period. BookPeriodLst is also
                 // updated, because the period checks and the period picker read their lower bound
                 // from it.
-                long year = this.CurrentAcctBook.GetValue<int>("CURRENTYEAR", 0);
-                long period = this.CurrentAcctBook.GetValue<int>("CURRENTPERIOD", 0);
-                string accountID = this.CurrentAcctBook.GetValue<string>("FACCTTABLEID", "");
+                long year = rowBook.GetValue<int>("CURRENTYEAR", 0);
+                long period = rowBook.GetValue<int>("CURRENTPERIOD", 0);
+                string accountID = rowBook.GetValue<string>("FACCTTABLEID", "");
                 string yearPeriod = string.Format("{0}.{1}", year.ToString(), period.ToString());
-                this.View.Model.SetValue(KEY_FPeriod, yearPeriod, this.CurrentEntryRow);
-                var periodInfo = this.BookPeriodLst.Find(p => p.BookID == this.CurrentBookID);
+                this.View.Model.SetValue(KEY_FPeriod, yearPeriod, row);
+                long rowBookID = rowEntry[KEY_AcctBook_ID] == null ? -1 : long.Parse(rowEntry[KEY_AcctBook_ID].ToString());
+                var periodInfo = this.BookPeriodLst.Find(p => p.BookID == rowBookID);
                 if (periodInfo != null)
                 {
                     periodInfo.CurrentYear = year;
@@ -743,7 +746,7 @@ namespace IxbeNo.FIN.Business.PlugIn.GL
                 }
                 else
                 {
-                    periodInfo = new BookPeriodInfo() { BookID = this.CurrentBookID, CurrentYear = year, CurrentPeriod = period };
+                    periodInfo = new BookPeriodInfo() { BookID = rowBookID, CurrentYear = year, CurrentPeriod = period };
                     this.BookPeriodLst.Add(periodInfo);
                 }
 
