@@ -260,12 +260,12 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
                         e.Cancel = true;
                         return;
                     }
-                    // The mutex records are committed before generation. A failed generation
-                    // cancels the step without touching them again.
-                    CommitNetworkControl();
                     // 产生期末调汇单
                     if (GenAllocateExBill())
                     {
+                        // The mutex records are committed once the bills are generated. A failed
+                        // generation cancels the step and keeps them.
+                        CommitNetworkControl();
                         // 立即开始进度计算的同时，设置按钮为不可用
                         View.GetControl<Button>(BTN_CANCELKEY).Enabled = false;
                         View.GetControl<Button>(BTN_FINISHKEY).Enabled = false;
@@ -356,6 +356,12 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
                 }
             }
 
+            if (currentOrgList.Count == 0)
+            {
+                this.View.ShowErrMessage(ResManager.LoadKDString("请选择一个结算组织！", "003176000001828", SubSystemType.FIN));
+                return false;
+            }
+
             // Mutexes are requested only after every validation above has passed, so a rejected
             // input never holds a lock.
             var result = NetworkControl(currentOrgList);
@@ -365,7 +371,8 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
                 if (result[orgid])
                 {
                     // Only the first organisation found locked is reported. Locks already obtained
-                    // for the others stay in networkCtrlResults and are committed later.
+                    // for the others are committed here.
+                    this.CommitNetworkControl();
                     this.View.ShowErrMessage(string.Format(ResManager.LoadKDString("所勾选组织【{0}】有其他用户正在进行期末调汇,请稍后再试！", "0032904000025914", Kingdee.BOS.Resource.SubSystemType.FI), orgId_Name_Dic[orgid]));
                     return false;
                 }
@@ -568,11 +575,8 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
             int SeqNo = 1;
             foreach (var data in datas)
             {
-                if (index > 0)
-                {
-                    // The first detail row is reused after clearing, and later rows are appended.
-                    this.View.Model.CreateNewEntryRow(FAllocateDataEntry);
-                }
+                // Every detail row is appended after clearing.
+                this.View.Model.CreateNewEntryRow(FAllocateDataEntry);
 
                 this.View.Model.SetValue("FSEQNO", SeqNo, index);
                 this.View.Model.SetValue("FCONTACTUNITTYPE", data["FCONTACTUNITTYPE"], index);
@@ -802,7 +806,36 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
                     para.AllocateExDataList = allocateExDataList;
                     response = ArApAllocateExcServiceHelper.GenAllocateExBill(this.View.Context, para);
                     //加入错误信息
-                    response.ValidationErrors.AddRange(response.ValidationErrors);
+                    if (!response.IsSuccess || response.ValidationErrors.Count > 0)
+                    {
+                        OperateResultCollection errResults = new OperateResultCollection();
+                        foreach (var err in response.ValidationErrors)
+                        {
+                            errResults.Add(new OperateResult()
+                            {
+                                Message = err.Message,
+                                Name = ResManager.LoadKDString("提示", "003192000014662", SubSystemType.FI),
+                                MessageType = Kingdee.BOS.Core.DynamicForm.MessageType.Error,
+                                SuccessStatus = false
+                            });
+                        }
+                        if (response.OperateResult != null)
+                        {
+                            foreach (var opRes in response.OperateResult.Where(p => !p.SuccessStatus))
+                            {
+                                errResults.Add(opRes);
+                            }
+                        }
+                        if (errResults.Count > 0)
+                        {
+                            this.View.ShowOperateResult(errResults, "BOS_BatchTips");
+                        }
+                        else
+                        {
+                            this.View.ShowErrMessage(ResManager.LoadKDString("期末调汇单产生失败", "0032904000026115", SubSystemType.FI));
+                        }
+                        return false;
+                    }
 
                     this.SetScheduleValue();
                     // The Name of the first operation result is kept as the bill id list. It is
@@ -841,12 +874,8 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
             int index = 0;
             foreach (var org in this.settleOrgListSchdule)
             {
-                // The first schedule row already exists, so new rows are created only from the
-                // second organisation on.
-                if (index > 0)
-                {
-                    this.View.Model.CreateNewEntryRow(FAllocateExSchedule);
-                }
+                // A schedule row is created for every organisation after clearing.
+                this.View.Model.CreateNewEntryRow(FAllocateExSchedule);
                 this.View.Model.SetValue("FSettOrgId", org, index);
                 this.View.Model.SetValue("FSchedule", 100, index);
 
