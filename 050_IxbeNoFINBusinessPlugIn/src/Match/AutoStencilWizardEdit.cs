@@ -439,7 +439,7 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
 					// Overall progress is the integer mean of per-organization progress, e.g. 100
 					// and 50 give 75; organizations not yet seen by a task do not count toward the
 					// average.
-					value = ((org_progress.Count <= 0) ? 0 : (org_progress.Values.Sum() / org_progress.Count));
+					value = ((org_progress.Count <= 0) ? 100 : (org_progress.Values.Sum() / org_progress.Count));
 				}
 				else
 				{
@@ -861,7 +861,7 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
 			}
 			// An unparsable value becomes DateTime's default, which fails whenever a minimum
 			// exists.
-			DateTime.TryParse(e.Value.ToString(), out var newValue);
+			DateTime.TryParse(Convert.ToString(e.Value), out var newValue);
 			DateTime tt = default(DateTime);
 			if (!_autoMatchStencil.FOrgEntryList.Any((Ap_AutoMatchStencil.FOrgEntry o) => o.FSelectOrg))
 			{
