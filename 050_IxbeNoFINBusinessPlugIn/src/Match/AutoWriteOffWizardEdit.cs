@@ -93,6 +93,7 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
         private Dictionary<long, DateTime> _startDateInfos;
         private List<long> _permitSettlesOrgIds;
         private List<NetworkCtrlResult> networkCtrlResults;
+        private List<string> _netControlIds = new List<string>();
 
         protected Dictionary<long, IxbeNo.FIN.Core.Match.Object.MatchBillData> DebitDate
         {
@@ -1207,13 +1208,13 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
         public Dictionary<string, DataTable> ModifyDicKey()
         {
             Dictionary<string, DataTable> dic = new Dictionary<string, DataTable>();
-            int index = 1;
-            // Renumbers keys 1..n in enumeration order so they line up again with row Seq after a
-            // row is deleted.
-            foreach (DataTable value in _dicBatch.Values)
+            int deletedSeq = this.View.Model.GetEntryCurrentRowIndex("FWriteOffSetEntry") + 1;
+            // Keys after the deleted row move down by one so they line up again with row Seq
+            // after a row is deleted.
+            foreach (KeyValuePair<string, DataTable> item in _dicBatch)
             {
-                dic.Add(index.ToString(), value);
-                index++;
+                int seq = Convert.ToInt32(item.Key);
+                dic.Add((deletedSeq > 0 && seq > deletedSeq ? seq - 1 : seq).ToString(), item.Value);
             }
             return dic;
         }
@@ -2503,7 +2504,7 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
                                                 fidin[u.EntryId] = false;
                                                 result[en].FieldValues["FTHEMATCHAMOUNT"] = Convert.ToDecimal(u.FieldValues["FTHEMATCHAMOUNT"]) - batchFSettleAmount;
                                                 batchFamount = batchFamount - (Convert.ToDecimal(u.FieldValues["FTHEMATCHAMOUNT"]) - batchFSettleAmount);
-                                                selectzero = false;
+                                                selectzero = batchFamount != 0;
                                                 batchFSettleAmount = batchFSettleAmount + Convert.ToDecimal(result[en].FieldValues["FTHEMATCHAMOUNT"]);
                                                 en++;
                                                 break;
@@ -2520,7 +2521,7 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
                                             }
 
                                         }
-                                        if (batchFamount <= 0)
+                                        if (writebatch.famount < 0 ? batchFamount >= 0 : batchFamount <= 0)
                                         {
                                             break;
                                         }
@@ -2609,6 +2610,7 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
                     dt.Rows.Add(dr.ItemArray);
                 }
             }
+            _netControlIds.AddRange(billsValueInNetControl);
             return dt;
         }
         /// <summary>
@@ -2629,9 +2631,14 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
         /// </summary>
         private void DeleteRecordFromNetControl()
         {
-            // Removes every lock of this kind, not only the ones this form added.
-            string strSQL = "DELETE T_BAS_NETWORKCTRLOBJECT where FMETAOBJECTID='ARAP_MatchLockRecord_Temp' and FTYPE='100'";
+            // Removes only the locks this form added.
+            if (_netControlIds.Count <= 0)
+            {
+                return;
+            }
+            string strSQL = string.Format("DELETE T_BAS_NETWORKCTRLOBJECT where FMETAOBJECTID='ARAP_MatchLockRecord_Temp' and FTYPE='100' and FID in ('{0}')", string.Join("','", _netControlIds));
             MatchServiceHelper.OperatedDataToNetControl(this.View.Context, strSQL, null, 0);
+            _netControlIds.Clear();
         }
 
         /// <summary>
