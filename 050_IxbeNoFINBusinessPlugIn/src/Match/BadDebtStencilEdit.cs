@@ -1324,6 +1324,7 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
             {
                 string strPrompt = ResManager.LoadKDString("所选参与核销的借方单据超过5000条，不能进行核销。", "003192000022409", SubSystemType.FIN);
                 View.ShowMessage(strPrompt, MessageBoxType.Notice);
+                CommitNetworkControl();
                 return;
             }
             #region 核销
@@ -2257,9 +2258,9 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
                 else if (selRows.Count == 0)
                 {
                     dEntrys[e.Row]["FTheMatchAmountD"] = 0;
-                    // Clearing the picker clears every stored receipt limit, not just this row's,
-                    // and resets the row's link ids to 0.
-                    recbillAmountList.Clear();
+                    // Clearing the picker drops only this row's stored receipt limit and resets
+                    // the row's link ids to 0.
+                    recbillAmountList.Remove(Convert.ToInt64(dEntrys[e.Row]["FJOINBILLENTRYIDD"]));
                     View.Model.SetValue("FJOINRECBILLD", "", e.Row);
                     // The check box is set from the string "false" here, while the other branches
                     // pass a bool.
