@@ -1228,12 +1228,11 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
             foreach (string s in array2)
             {
                 long orgId = Convert.ToInt64(s);
-                // The loop stops at the first org that is outside the user's settlement-org
-                // permissions or has no date. Orgs listed after it are not considered, and the
-                // floor keeps only the maximum found up to that point.
+                // An org that is outside the user's settlement-org permissions or has no date is
+                // skipped, and the remaining orgs are still considered.
                 if (!lstSettlesOrgPermissionIDs.Any((long p) => p == orgId) || !SetCloseDateValueByOrgID.Keys.Any((long p) => p == orgId))
                 {
-                    break;
+                    continue;
                 }
                 DateTime dateTime2 = SetCloseDateValueByOrgID[orgId];
                 if (dateTime2 > dateTime)
