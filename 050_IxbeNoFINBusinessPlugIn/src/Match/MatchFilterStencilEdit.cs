@@ -1395,13 +1395,13 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
         public override void TreeNodeClick(TreeNodeArgs e)
         {
             // Type 5 has no filter grid rows built, so it is skipped. Note that the plain grid is
-            // given rows through SetFilterFields.
+            // given rows through SetFilterRows.
             if (!MatchType_View.Equals("5"))//核销过滤
             {
                 BatchFilterGrid batchFilterGrid = this.View.GetControl<BatchFilterGrid>(CommonFilterConst.ControlKey_BatchFilterGrid);
                 batchFilterGrid.SetFilterRows(((FilterObject)((ICommonFilterModelService)this.Model).BatchFilterObject).GetFilterRows());
                 FilterGrid filterGrid = this.View.GetControl<FilterGrid>(CommonFilterConst.ControlKey_FilterGrid);
-                filterGrid.SetFilterFields(((ICommonFilterModelService)this.Model).FilterObject.GetFilterRows());
+                filterGrid.SetFilterRows(((ICommonFilterModelService)this.Model).FilterObject.GetFilterRows());
             }
 
         }
@@ -1444,10 +1444,10 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
                 {
                     foreach (var item in wheres)
                     {
-                        // Each matching temp table adds one EXISTS clause, and they are appended
-                        // with no separator between them. The result is only valid SQL when
-                        // exactly one temp table matches the given type; with two matches the
-                        // clauses run together.
+                        // Each matching temp table adds one EXISTS clause, and they are joined
+                        // with AND.
+                        if (condition.Length > 0)
+                            condition.Append(" AND ");
                         condition.AppendFormat(" EXISTS(\r\n\t                                            SELECT 1 FROM {0} DEP WHERE DEP.{1}= {2}  \r\n                                            )", item.TempTable, item.PKFieldName, localFildeMapping);
                     }
                 }
