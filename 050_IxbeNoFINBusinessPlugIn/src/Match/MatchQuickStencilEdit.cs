@@ -1019,7 +1019,13 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
         /// </summary>
         private void Match()
         {
-            NetworkControl();
+            Dictionary<long, bool> orgNetResult = NetworkControl();
+            if (orgNetResult.Values.Any(v => v))
+            {
+                CommitNetworkControl();
+                View.ShowMessage(ResManager.LoadKDString("核销失败", "003192000009378", SubSystemType.FIN));
+                return;
+            }
             List<string> writeOffNetworkControl = WriteOffNetworkControl();
             List<Dictionary<string, DynamicObjectCollection>> matchParameters = new List<Dictionary<string, DynamicObjectCollection>>();
             // 记录信息
@@ -1125,6 +1131,13 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
             List<long> orgs = new List<long>();
             AddSettOrgs(orgs, _debitFilterPara);
             AddSettOrgs(orgs, _creditFilterPara);
+
+            // When neither filter supplies an isolation org, the current organization is locked in
+            // their place, so the list is never empty.
+            if (orgs.Count == 0)
+            {
+                orgs.Add(Context.CurrentOrganizationInfo.ID);
+            }
 
             Dictionary<long, bool> orgNetResult =
                 MatchServiceHelper.MatchNetworkControl(View.Context, orgs, MatchType);
@@ -1447,6 +1460,8 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
                     View.GetEntryState(DebitEntryKey).CurrentPageIndex = 0;
                     this.View.Model.DeleteEntryData(CreditEntryKey);
                     View.GetEntryState(CreditEntryKey).CurrentPageIndex = 0;
+                    DebitDate.Clear();
+                    CrebitDate.Clear();
 
                 }
 
@@ -1766,12 +1781,6 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
                 }
             }
 
-            // When neither filter supplies an isolation org, the current organization is locked in
-            // their place, so the list is never empty.
-            if (orgs.Count == 0)
-            {
-                orgs.Add(Context.CurrentOrganizationInfo.ID);
-            }
         }
         /// <summary>
         /// 过滤是否允许勾选
@@ -1875,13 +1884,13 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
 
             for (int index = 0; index < count; index++)
             {
-                ifSelect = Convert.ToBoolean(this.View.Model.GetValue("FTheIsMatch" + entrysSuffix, index));
+                ifSelect = Convert.ToBoolean(this.View.Model.GetValue("FISMATCH" + entrysSuffix, index));
                 if (ifSelect == true)
                 {
                     tempSelected = Convert.ToDateTime(this.View.Model.GetValue(selectedDateKey, index));
                     if (newValue < tempSelected)
                     {
-                        this.View.Model.SetValue("FTheIsMatch" + entrysSuffix, false, index);
+                        this.View.Model.SetValue("FISMATCH" + entrysSuffix, false, index);
                     }
                 }
             }
