@@ -1293,7 +1293,7 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
                 }
             }
 
-            // One UnMatch call is made per match type. `result` is reassigned by each call.
+            // One UnMatch call is made per match type. Each call's result is merged into `result`.
             foreach (var item in dic)
             {
                 MatchParameters parameter = new MatchParameters();
@@ -1318,7 +1318,8 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
                 // Skips the service call when every record of this type was filtered out above.
                 if (parameter.CallBillInfo[this.MatchRecordId].Count > 0)
                 {
-                    result = MatchServiceHelper.UnMatch(this.View.Context, parameter);
+                    IOperationResult unMatchResult = MatchServiceHelper.UnMatch(this.View.Context, parameter);
+                    result.MergeResult(unMatchResult);
                 }
             }
 
