@@ -1099,6 +1099,7 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
         private DateTime InitMaxFDate()
         {
             DateTime dt = new DateTime();
+            this.IsDifCurrency = false;
             DynamicObjectCollection dyDebitCol = this.View.Model.DataObject[this.DebitEntryKey] as DynamicObjectCollection;
             DynamicObjectCollection dyCreditCol = this.View.Model.DataObject[this.CreditEntryKey] as DynamicObjectCollection;
             var listD = (from r in dyDebitCol
@@ -1464,6 +1465,8 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
             {
                 sMessageInf = ResManager.LoadKDString("所选参与核销的借方or贷方单据超过5000条，不能进行核销。", "003192000022409", SubSystemType.FIN);
                 this.View.ShowMessage(sMessageInf);
+                //提交网控
+                CommitNetworkControl();
                 return;
             }
 
@@ -1950,7 +1953,10 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
                         }
                         break;
                     default:
-                        this.SetFiledVisible(fieldList, fdlist);
+                        if (!ListUtils.IsEmpty(fieldList))
+                        {
+                            this.SetFiledVisible(fieldList, fdlist);
+                        }
                         break;
                 }
                 this.View.GetControl("FTheIsMatchC").Visible = true;
