@@ -869,9 +869,9 @@ namespace IxbeNo.FIN.Business.PlugIn
 
 
 
-            // ToString is called on the description value directly, so the description field must
-            // hold a value. It is filled by ReAppendDueCalMethod just before this call.
-            string sDueCalMethodDesc = View.Model.GetValue(FDUECALMETHODDESC).ToString();
+            // An empty description value is sent as an empty string. It is filled by
+            // ReAppendDueCalMethod just before this call.
+            string sDueCalMethodDesc = Convert.ToString(View.Model.GetValue(FDUECALMETHODDESC));
             jsonReturnValue.Add(FDUECALMETHODDESC, sDueCalMethodDesc);
 
             // Method "1" sends only the method, its FID and the description.
