@@ -113,7 +113,7 @@ namespace IxbeNo.FIN.CB.App.Report
 
             // The titles read the three base-data objects from the custom filter. This guard
             // leaves the titles empty when the condition is not valid.
-            if (!FilterCondition.IsValid())
+            if (FilterCondition == null || !FilterCondition.IsValid())
             {
                 return reportTitle;
             }
