@@ -1929,8 +1929,8 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.BusinessForm
                 foreach (string sCol in analysisColumns)
                 {
                     columnPosotion = Tools.ConvertTo26(sCol);
-                    int i = analysisColumns.IndexOf(sCol);
-                    // Each analysis column listed before this one has already added 5 columns: 1
+                    int i = analysisColumns.Take(analysisColumns.IndexOf(sCol)).Count(c => Tools.ConvertTo26(c) < Tools.ConvertTo26(sCol));
+                    // Each analysis column listed before this one and lying to its left has already added 5 columns: 1
                     // inserted in front of it and 4 after it. That is why the shift is i * 5.
                     columnPosotion = columnPosotion + i * 5 - 1 - GetCurIndexOfDel(needDelCols, sCol);
                     // One column is inserted in front of the analysis column, which moves the
@@ -2055,7 +2055,7 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.BusinessForm
                 foreach (string sCol in analysisColumns)
                 {
                     columnPosotion = Tools.ConvertTo26(sCol);
-                    int i = analysisColumns.IndexOf(sCol);
+                    int i = analysisColumns.Take(analysisColumns.IndexOf(sCol)).Count(c => Tools.ConvertTo26(c) < Tools.ConvertTo26(sCol));
                     columnPosotion = columnPosotion + i * 5 - 1 - GetCurIndexOfDel(needDelCols, sCol);
                     curSheet.Columns.Insert(columnPosotion, 1);
 
@@ -2160,7 +2160,7 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.BusinessForm
                 foreach (string sCol in analysisColumns)
                 {
                     columnPosotion = Tools.ConvertTo26(sCol);
-                    int i = analysisColumns.IndexOf(sCol);
+                    int i = analysisColumns.Take(analysisColumns.IndexOf(sCol)).Count(c => Tools.ConvertTo26(c) < Tools.ConvertTo26(sCol));
                     columnPosotion = columnPosotion + i * 5 - 1 - GetCurIndexOfDel(needDelCols, sCol);
                     curSheet.Columns.Insert(columnPosotion, 1);
 
@@ -2291,7 +2291,7 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.BusinessForm
                 foreach (string sCol in analysisColumns)
                 {
                     columnPosotion = Tools.ConvertTo26(sCol);
-                    int i = analysisColumns.IndexOf(sCol);
+                    int i = analysisColumns.Take(analysisColumns.IndexOf(sCol)).Count(c => Tools.ConvertTo26(c) < Tools.ConvertTo26(sCol));
                     columnPosotion = columnPosotion + i * 5 - 1 - GetCurIndexOfDel(needDelCols, sCol);
                     // Unlike the other compare modes, both insertions happen before the header
                     // style is read. Column +1 is still the original column either way.
@@ -2449,8 +2449,8 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.BusinessForm
                 foreach (string sCol in analysisColumns)
                 {
                     columnPosotion = Tools.ConvertTo26(sCol);
-                    int i = analysisColumns.IndexOf(sCol);
-                    // Each analysis column listed before this one has already added perCount
+                    int i = analysisColumns.Take(analysisColumns.IndexOf(sCol)).Count(c => Tools.ConvertTo26(c) < Tools.ConvertTo26(sCol));
+                    // Each analysis column listed before this one and lying to its left has already added perCount
                     // columns, so the shift is i * perCount.
                     columnPosotion = columnPosotion + i * perCount - 1 - GetCurIndexOfDel(needDelCols, sCol);
                     // One column per period is inserted right after the analysis column. The
@@ -2523,7 +2523,7 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.BusinessForm
                 foreach (string sCol in analysisColumns)
                 {
                     columnPosotion = Tools.ConvertTo26(sCol);
-                    int i = analysisColumns.IndexOf(sCol);
+                    int i = analysisColumns.Take(analysisColumns.IndexOf(sCol)).Count(c => Tools.ConvertTo26(c) < Tools.ConvertTo26(sCol));
                     columnPosotion = columnPosotion + i * perCount - 1 - GetCurIndexOfDel(needDelCols, sCol);
                     curSheet.Columns.Insert(columnPosotion + 1, perCount);
 
@@ -2613,7 +2613,7 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.BusinessForm
                 foreach (string sCol in analysisColumns)
                 {
                     columnPosotion = Tools.ConvertTo26(sCol);
-                    int i = analysisColumns.IndexOf(sCol);
+                    int i = analysisColumns.Take(analysisColumns.IndexOf(sCol)).Count(c => Tools.ConvertTo26(c) < Tools.ConvertTo26(sCol));
                     columnPosotion = columnPosotion + i * perCount - 1 - GetCurIndexOfDel(needDelCols, sCol);
                     curSheet.Columns.Insert(columnPosotion + 1, perCount);
 
