@@ -1,7 +1,12 @@
 using System;
+using System.Reflection;
+using System.Runtime.Serialization;
 using Kingdee.BOS;
+using Kingdee.BOS.SyveDor.BusinessClass;
+using Kingdee.BOS.SyveDor.Entity;
 using Kingdee.BOS.WinForm.GARTEDOR20Lib;
 using Kingdee.BOS.WinForm.SoldeRelCtl;
+using Kingdee.BOS.WinForm.SoldeRelCtl.BusinessForm;
 using Xunit;
 
 namespace Enterprise.Tests
@@ -51,6 +56,58 @@ namespace Enterprise.Tests
                 ctl.CancelRowHidden(sheet, 2, 3);
                 Assert.True(sheet.GARTEDORSheet.Rows[3].Visible);
             }
+        }
+
+        static object Call(object target, string method, params object[] args)
+        {
+            return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args);
+        }
+
+        [Fact]
+        public void WorkbookSearchWrapsBackToEarlierSheetsAndRows()
+        {
+            using (var ctl = new ReportCtl(new Context(), new GARTEDORContext()))
+            {
+                GARTEDORWorkSheet first = ctl.Sheets.Add("Sheet1");
+                ctl.Sheets.Add("Sheet2");
+                first.SetValue(1, 1, "Cash");
+                ctl.ActiveSheet = first;
+                // The cursor stands below the only match, on a sheet that is not the last.
+                var find = (frmFind)FormatterServices.GetUninitializedObject(typeof(frmFind));
+                typeof(frmFind).GetField("currWorkBook", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(find, ctl);
+                typeof(frmFind).GetField("includeCellText", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(find, true);
+                typeof(frmFind).GetField("rowNavigate", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(find, 3);
+                object[] args = { "Cash", false, -1, -1, -1 };
+                Assert.Equal("Cash", Call(find, "SearchInWorkBook", args));
+                Assert.Equal(new object[] { 0, 1, 1 }, new[] { args[2], args[3], args[4] });
+            }
+        }
+
+        [Fact]
+        public void AnalysisQuotesNestedAndLastArguments()
+        {
+            var form = FormatterServices.GetUninitializedObject(typeof(frmAnalysis));
+            Assert.Equal("F(a,G(b,\"x\"),\"c\")", Call(form, "DealFormula", "F(a,G(b,x),c)"));
+            Assert.Equal("F(G(a,\"b\"))", Call(form, "DealFormula", "F(G(a,b))"));
+            Assert.Equal("F(a,\"b\",\"c\")", Call(form, "DealFormula", "F(a,b,c)"));
+        }
+
+        [Fact]
+        public void AdjustCacheGivesAnItemCellWithoutDataZero()
+        {
+            string xml = "<Spread><Data><Sheets><Sheet><DataArea rows=\"2\" columns=\"1\"><Cells>"
+                + "<Cell row=\"0\" column=\"0\"><Data>5</Data><Tag>Item(a)</Tag></Cell>"
+                + "<Cell row=\"1\" column=\"0\"><Tag>Item(b)</Tag></Cell></Cells></DataArea></Sheet></Sheets></Data></Spread>";
+            var sheet = new EKDSheet { FRptContent = new KDZipLib().Zip(System.Text.Encoding.UTF8.GetBytes(xml)) };
+            var items = new ManualAdjustOriginalItemCollection();
+            using (var ctl = new ReportCtl(new Context(), new GARTEDORContext()))
+            {
+                ctl.GetAdjustRptOriginalItemGroup(sheet, items);
+            }
+            Assert.Equal(2, items.Count);
+            Assert.Equal(5m, items[0].FAmount);
+            Assert.Equal("Item(b)", items[1].ItemKey);
+            Assert.Equal(0m, items[1].FAmount);
         }
     }
 }
