@@ -2792,11 +2792,11 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
             foreach (var item in sArray)
             {
                 long orgId = Convert.ToInt64(item);
-                // Stops at the first org without permission or without a date, so later orgs in
-                // the list are not considered and the latest date found so far is returned.
+                // An org without permission or without a date is skipped, and the remaining orgs
+                // in the list are still considered.
                 if (!lstSettlesOrgPermissionIDs.Any(p => p == orgId) || !SetCloseDateValueByOrgID.Keys.Any(p => p == orgId))
                 {
-                    break;
+                    continue;
                 }
                 var closDate = SetCloseDateValueByOrgID[orgId];
                 if (closDate > manClosDate)
