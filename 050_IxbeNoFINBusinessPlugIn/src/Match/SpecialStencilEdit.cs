@@ -2656,8 +2656,8 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
             foreach (string strOrgId in settleOrgStrs)
             {
                 long orgId = Convert.ToInt64(strOrgId);
-                // The scan stops at the first organisation that lacks either permission or an open
-                // date. Organisations listed after it are ignored.
+                // An organisation that lacks either permission or an open date is skipped.
+                // Organisations listed after it are still considered.
                 if (this.lstSettlesOrgPermissionIDs.Any(p => p == orgId)
                     && this.SetCloseDateValueByOrgID.Keys.Any(p => p == orgId))
                 {
@@ -2667,10 +2667,6 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
                     {
                         minTime = thisDate;
                     }
-                }
-                else
-                {
-                    break;
                 }
             }
             return minTime;
