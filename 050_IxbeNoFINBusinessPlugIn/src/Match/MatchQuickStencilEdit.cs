@@ -1220,8 +1220,8 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
             DateTime closeDate = default(DateTime);    //关账日期
             closeDate = default(DateTime);
 
-            // The scan stops at the first org that is outside the permitted settlement orgs or has
-            // no known date, so orgs after it in the filter are ignored.
+            // An org that is outside the permitted settlement orgs or has no known date is
+            // skipped, and the orgs after it in the filter are still considered.
             foreach (var Orgid in strArry)
             {
                 long orgId = Convert.ToInt64(Orgid);
@@ -1237,14 +1237,6 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
                             closeDate = closeDate_test;
                         }
                     }
-                    else
-                    {
-                        break;
-                    }
-                }
-                else
-                {
-                    break;
                 }
             } return closeDate;   //该日期要小于生成的业务日期
 
