@@ -1071,6 +1071,7 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
             {
                 string message = ResManager.LoadKDString("所选参与核销的借方or贷方单据超过5000条，不能进行核销。", "003192000022409", SubSystemType.FIN);
                 this.View.ShowMessage(message);
+                CommitNetworkControl();
                 return;
             }
             MatchParameters parameters = new MatchParameters();
