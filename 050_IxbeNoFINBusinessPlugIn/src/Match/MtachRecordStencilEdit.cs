@@ -1331,7 +1331,7 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
                 // permission checked at the start.
                 if (this.CheckPermission("580dcddeb8fbce"))
                 {
-                    result = this.UnFinMatchProcess(canntUnVerifyRecords);
+                    result.MergeResult(this.UnFinMatchProcess(canntUnVerifyRecords));
                 }
                 else
                 {
