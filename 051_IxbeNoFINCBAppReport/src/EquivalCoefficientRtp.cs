@@ -36,7 +36,7 @@ namespace IxbeNo.FIN.CB.App.Report
         {
             ReportTitles titles = base.GetReportTitles(filter);
             // When IsValid fails, the base titles are returned without the year/period title.
-            if (!FilterCondition.IsValid())
+            if (FilterCondition == null || !FilterCondition.IsValid())
             {
                 return titles;
             }
