@@ -51,14 +51,13 @@ namespace IxbeNo.FIN.CB.App.Report
 
 
         /// <summary>
-        /// This relies on FilterCondition already having been set by GetCustomerFilter; it is
-        /// dereferenced without a null check.
+        /// FilterCondition is set by GetCustomerFilter; before that only the base titles are given.
         /// </summary>
         public override ReportTitles GetReportTitles(IRptParams filter)
         {
             ReportTitles retTitles = base.GetReportTitles(filter);
             // 合法性校验
-            if (!this.FilterCondition.IsValid())
+            if (this.FilterCondition == null || !this.FilterCondition.IsValid())
             {
                 return retTitles;
             }
