@@ -67,5 +67,12 @@ namespace Enterprise.Tests
                 foreach (string t in Tables) DBUtils.Execute(ctx, "DROP TABLE IF EXISTS " + t);
             }
         }
+
+        [Fact]
+        public void ACostBillReportAskedForItsTitlesBeforeItsTableIsBuiltShowsNone()
+        {
+            // A new report instance has read no filter condition yet.
+            Assert.Empty(new WorkHoursCollRpt().GetReportTitles(new RptParams()));
+        }
     }
 }
