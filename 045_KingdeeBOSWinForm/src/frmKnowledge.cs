@@ -232,7 +232,9 @@ namespace Kingdee.BOS.WinForm
 
 		private void DisposeChilds()
 		{
-			foreach (Control control in this.panel1.Controls)
+			Control[] controls = new Control[this.panel1.Controls.Count];
+			this.panel1.Controls.CopyTo(controls, 0);
+			foreach (Control control in controls)
 			{
 				control.Dispose();
 			}
