@@ -889,7 +889,8 @@ namespace Kingdee.BOS.WinForm.Ctrl {
 		/// <param name="barItemName">指定菜单名</param>
 		private void RemoveBarItemLink(BarSubItem subItem, string barItemName) {
 			if (subItem != null) {
-				foreach (BarItemLink link in subItem.ItemLinks) {
+				for (int i = subItem.ItemLinks.Count - 1; i >= 0; i--) {
+					BarItemLink link = subItem.ItemLinks[i];
 					if (link.Item.Name.ToUpper() == barItemName.ToUpper()) {
 						subItem.ItemLinks.Remove(link);
 					}
