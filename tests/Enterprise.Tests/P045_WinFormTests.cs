@@ -1,5 +1,8 @@
+using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
+using Kingdee.BOS;
 using Kingdee.BOS.JSON;
 using Kingdee.BOS.WinForm.Ctrl;
 using Xunit;
@@ -43,6 +46,40 @@ namespace Enterprise.Tests
             Assert.IsType<KDOtherCtl>(other);
             Assert.Equal("FX", other.Name);
             Assert.Equal(new Rectangle(1, 2, 30, 40), other.Bounds);
+        }
+
+        [Fact]
+        public void BarLinksLandWhereAskedAndAreRemoved()
+        {
+            BOSBarManagerData data = new BOSBarManagerData();
+            data.AddTopBar("Tb", "Tb", Enu_BarStyle.ToolBar);
+            foreach (string name in new[] { "A", "B", "C" }) data.AddBarItem(name, name);
+            data.AddBarItemLinks("Tb", -1, "A");        // an index out of range appends, also on an empty bar
+            data.AddBarItemLinks("Tb", "A", true, "C"); // after A
+            data.AddBarItemLinks("Tb", "C", false, "B"); // before C
+            System.Func<string> links = () => string.Join(",", ((Vector)data.Items("Tb")["Items"]).Cast<Dictionary>().Select(d => d["Name"]));
+            Assert.Equal("A,B,C", links());
+
+            // Removing a link drops it from the bar and from the item's parents.
+            data.RemoveBarItemLinks("Tb", "B");
+            Assert.Equal("A,C", links());
+            Assert.Empty((Vector)data.Items("B")["Parents"]);
+        }
+
+        [Fact]
+        public void DefaultChecksAndLanguageValuesStay()
+        {
+            // A default-check rule matching a parent and its child leaves both checked.
+            KDTreeListElement tree = new KDTreeListElement();
+            var parent = tree.AppendNode(new object[] { "P" }, null);
+            var child = tree.AppendNode(new object[] { "C" }, parent);
+            tree.BuildTreeListWithMultiModel(null, isNodeChecked: n => true);
+            Assert.Equal(CheckState.Checked, tree.GetCheckState(parent.Id));
+            Assert.Equal(CheckState.Checked, tree.GetCheckState(child.Id));
+
+            // A text value while the default locale is not among the languages is no crash.
+            KDMultiLangBox box = new KDMultiLangBox(new List<LanguageInfo> { new LanguageInfo(1033, "en") }, 2052);
+            box.EditValue = "x";
         }
     }
 }
