@@ -161,10 +161,9 @@ namespace IxbeNo.FIN.Business.PlugIn
             }
             else
             {
-                // The organization condition is ANDed onto the existing filter without brackets
-                // around it. If the existing filter has a top-level OR, SQL precedence binds the
-                // AND to its last term only.
-                e.FilterString = e.FilterString + " AND " + sFilterString;
+                // The existing filter is bracketed, so a top-level OR in it cannot bind the
+                // organization condition to its last term only.
+                e.FilterString = "(" + e.FilterString + ") AND " + sFilterString;
             }
             // The filter is changed in place on e and the same string is also returned.
             return e.FilterString;
