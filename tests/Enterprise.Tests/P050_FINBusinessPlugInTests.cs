@@ -149,5 +149,16 @@ namespace Enterprise.Tests
             Assert.Same(ofRow1, files["1"]);
             Assert.Same(ofRow3, files["2"]);
         }
+
+        [Fact]
+        public void AGivenFilterWithOrStaysWholeUnderTheAddedConditions()
+        {
+            // The state filter and the organization filter must hold for both OR terms, not the last one only.
+            Assert.Equal("(FBILLNO = 'A' OR FBILLNO = 'B') AND  FDOCUMENTSTATUS <> 'C'  AND FDOCUMENTSTATUS <> 'Z'",
+                FilterFor("0", "FBILLNO = 'A' OR FBILLNO = 'B'"));
+            FilterArgs e = new FilterArgs { FilterString = "FBILLNO = 'A' OR FBILLNO = 'B'" };
+            Assert.Equal("(FBILLNO = 'A' OR FBILLNO = 'B') AND  FOrgId in (1,2) ",
+                IxbeNo.FIN.Business.PlugIn.BaseFunction.GetFilterForBillListByAuthOrgs(e, "FOrgId", new List<long> { 1, 2 }));
+        }
     }
 }
