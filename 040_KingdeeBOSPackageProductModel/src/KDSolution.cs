@@ -291,7 +291,7 @@ namespace Kingdee.BOS.Package.ProductModel
                 CompositePackage cp = CompositePackageDef.Package as CompositePackage;
                 string file = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(path), CompositePackageDef.ComponentPath);
                 string fileDir = System.IO.Path.GetDirectoryName(file);
-                if (!System.IO.Directory.Exists(fileDir))
+                if (!string.IsNullOrEmpty(fileDir) && !System.IO.Directory.Exists(fileDir))
                 {
                     System.IO.Directory.CreateDirectory(fileDir);
                 }
