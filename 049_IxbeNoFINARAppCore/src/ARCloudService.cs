@@ -384,7 +384,7 @@ namespace IxbeNo.FIN.AR.App.Core
             // Currency and accounting-system ids are joined into comma lists inside the IN
             // clauses.
             sqlstr.AppendFormat("t1.FDOCUMENTSTATUS='C' and t1.FCURRENCYID in ({0}) and t1.FACCOUNTSYSTEM in ({1})", string.Join(",", currencyId), string.Join(",", acctSys));
-            sqlstr.AppendLine("group by  t1.FCUSTOMERID,t1.FCURRENCYID,t1.FALLAMOUNTFOR,t1.FACCOUNTSYSTEM");
+            sqlstr.AppendLine("group by  t1.FID,t1.FCUSTOMERID,t1.FCURRENCYID,t1.FALLAMOUNTFOR,t1.FACCOUNTSYSTEM");
             sqlstr.AppendLine(") bt1");
             sqlstr.AppendLine("join T_BD_CUSTOMER_L cutl on cutl.FCUSTID=bt1.FCUSTOMERID and cutl.FLOCALEID=@FLOCALEID");
             sqlstr.AppendLine("join T_BD_CURRENCY cur on cur.FCURRENCYID=bt1.FCURRENCYID and cur.FDOCUMENTSTATUS='C' ");
