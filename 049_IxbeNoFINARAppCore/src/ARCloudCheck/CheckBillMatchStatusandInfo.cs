@@ -110,6 +110,7 @@ namespace IxbeNo.FIN.AR.App.Core.ARCloudCheck
                 strSql.AppendLine($"    t2.FBusinessType='FY' and t1.{item.FAmountForBillEntry}<>0 and  ");
                 strSql.AppendLine($"    (     (t1.{item.FAmountForBillMatch}=0 and t1.{item.FMatchStatus} not in('A','',' ')) ");
                 strSql.AppendLine($"       or (t1.{item.FAmountForBillMatch}<>0 and abs(t1.{item.FAmountForBillMatch})<abs(t1.{item.FAmountForBillEntry}) and t1.{item.FMatchStatus}<>'B') ");
+                strSql.AppendLine($"       or (t1.{item.FAmountForBillMatch}=t1.{item.FAmountForBillEntry} and t1.{item.FMatchStatus} <>'C') ");
                 strSql.AppendLine($"    ) ");
                 strSql.AppendLine(" ) ");
             }
