@@ -11,6 +11,7 @@ using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Resource;
 using IxbeNo.FIN.App.Core;
+using System.Runtime.ExceptionServices;
 
 namespace IxbeNo.FIN.AR.App.Core.TimelyGetCost
 {
@@ -28,6 +29,7 @@ namespace IxbeNo.FIN.AR.App.Core.TimelyGetCost
             lock (locker)
             {
                 string methodName = "TimelyGetCostBackGroundService";
+                Exception planError = null;
                 try
                 {
                     TimelyGetCostService timelyGetCostservice = new TimelyGetCostService();
@@ -38,6 +40,8 @@ namespace IxbeNo.FIN.AR.App.Core.TimelyGetCost
                     foreach (var s in sl)
                     {
                         List<DynamicObject> listDyn = s.ToList();
+                        try
+                        {
                         //配置的下次执行时间已到，执行下面的方法。
                         if(checkIsExecute(ctx,listDyn)){
                             string message = ResManager.LoadKDString("开始执行，执行的自动定时获取成本方案FID为{0}，执行完成时间{1}", "003184000022067",SubSystemType.FIN);
@@ -57,7 +61,16 @@ namespace IxbeNo.FIN.AR.App.Core.TimelyGetCost
                                 Logger.Info("FIN.TIME_ARGETCOST", methodName + message);
                             }
                         }
-
+                        }
+                        catch (Exception planE)
+                        {
+                            string message = ResManager.LoadKDString("执行出现错误，执行时间：{0}，错误信息：{1}", "003184000021593",SubSystemType.FIN);
+                            Logger.Info("FIN.TIME_ARGETCOST", methodName + string.Format(message, CommonFunction.GetSystemTime(ctx), planE.Message));
+                            if (planError == null)
+                            {
+                                planError = planE;
+                            }
+                        }
                     }
 
                 }
@@ -66,9 +79,12 @@ namespace IxbeNo.FIN.AR.App.Core.TimelyGetCost
 
                     string message = ResManager.LoadKDString("执行出现错误，执行时间：{0}，错误信息：{1}", "003184000021593",SubSystemType.FIN);
                     Logger.Info("FIN.TIME_ARGETCOST", methodName + string.Format(message, CommonFunction.GetSystemTime(ctx), ex.Message));
-                    // The exception is rethrown after logging, so plans later in this pass are not
-                    // run until the next schedule.
+                    // The exception is rethrown after logging so the scheduler still sees the failure.
                     throw;
+                }
+                if (planError != null)
+                {
+                    ExceptionDispatchInfo.Capture(planError).Throw();
                 }
             }
 
