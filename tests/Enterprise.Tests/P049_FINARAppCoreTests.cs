@@ -64,5 +64,37 @@ namespace Enterprise.Tests
                 DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_AR_BADDEBT");
             }
         }
+
+        [Fact]
+        public void BadDebtPeriodSumsKeepTheSecondPresetBase()
+        {
+            FreshDomain.Run(BadDebtPresetBases);
+        }
+
+        static void BadDebtPresetBases()
+        {
+            var ctx = new Context();
+            try
+            {
+                DBUtils.Execute(ctx, "CREATE TABLE T_AR_MATCK (FID BIGINT, FBILLTYPEID VARCHAR(36), FSETTLEORGID BIGINT, FDATE TIMESTAMP)");
+                DBUtils.Execute(ctx, "CREATE TABLE T_AR_MATCKENTRY (FID BIGINT, FCURRENCYID BIGINT, FCONTACTUNITTYPE VARCHAR(36), FCONTACTUNIT BIGINT, FPRESETBASE1 BIGINT, FPRESETBASE2 BIGINT, FMATCHAMOUNT DECIMAL(23,10), FMATCHAMOUNTFOR DECIMAL(23,10))");
+                // A write-off and a recovery in the period, both on preset bases 3 and 4.
+                DBUtils.Execute(ctx, "INSERT INTO T_AR_MATCK VALUES (1, '" + WriteOff + "', 100, '2026-02-15'), (2, '" + Recovery + "', 100, '2026-02-20')");
+                DBUtils.Execute(ctx, "INSERT INTO T_AR_MATCKENTRY VALUES (1, 1, 'BD_Customer', 7, 3, 4, 50, 50), (2, 1, 'BD_Customer', 7, 3, 4, 20, 20)");
+                var service = new BadDebtBillService();
+                DateTime lastTime = new DateTime(2026, 1, 31), curTime = new DateTime(2026, 2, 28);
+                foreach (DynamicObjectCollection rows in new[] { service.GetCurBadAmountfor(ctx, 100, lastTime, curTime), service.GetCurBadRecoverAmountfor(ctx, 100, lastTime, curTime) })
+                {
+                    Assert.Single(rows);
+                    Assert.Equal(3L, Convert.ToInt64(rows[0]["FPRESETBASE1"]));
+                    Assert.Equal(4L, Convert.ToInt64(rows[0]["FPRESETBASE2"]));
+                }
+            }
+            finally
+            {
+                DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_AR_MATCK");
+                DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_AR_MATCKENTRY");
+            }
+        }
     }
 }
