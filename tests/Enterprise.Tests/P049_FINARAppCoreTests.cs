@@ -3,6 +3,8 @@ using System.Linq;
 using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Orm.DataEntity;
+using IxbeNo.Core.PAT.Model;
+using IxbeNo.FIN.AR.App.Core.ARCloudCheck;
 using IxbeNo.FIN.AR.App.Core.BadDebt;
 using Xunit;
 
@@ -94,6 +96,68 @@ namespace Enterprise.Tests
             {
                 DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_AR_MATCK");
                 DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_AR_MATCKENTRY");
+            }
+        }
+
+        [Fact]
+        public void OtherReceivableWriteOffsAreCheckedAndRepairedPerBill()
+        {
+            FreshDomain.Run(OtherReceivableChecks);
+        }
+
+        const string OtherRec = "FMACHTYPE=3|FBILLTYPE=AR_OTHERRECABLE";
+
+        static Context CheckContext()
+        {
+            // The checks read the time service; under Mono its first touch of System.Web drops appSettings (see P001).
+            string connection = System.Configuration.ConfigurationManager.AppSettings["KDDBConnectionString"];
+            if (!System.Web.Hosting.HostingEnvironment.IsHosted)
+            {
+                System.Configuration.ConfigurationManager.AppSettings.Set("KDDBConnectionString", connection);
+            }
+            return new Context();
+        }
+
+        static void OtherReceivableChecks()
+        {
+            var ctx = CheckContext();
+            try
+            {
+                DBUtils.Execute(ctx, "CREATE TABLE T_AR_OTHERRECABLE (FID BIGINT, FBILLNO VARCHAR(80), FDATE TIMESTAMP, FBILLTYPEID VARCHAR(36), FAMOUNT DECIMAL(23,10), FWRITTENOFFAMOUNT DECIMAL(23,10), FWRITTENOFFAMOUNTFOR DECIMAL(23,10), FWRITTENOFFSTATUS CHAR(1))");
+                DBUtils.Execute(ctx, "CREATE TABLE T_AR_RECMACTHLOGENTRY (FENTRYID BIGINT, FSRCBILLID BIGINT, FSRCBILLNO VARCHAR(80), FSRCROWID BIGINT, FSOURCEFROMID VARCHAR(36), FCURWRITTENOFFAMOUNT DECIMAL(23,10), FCURWRITTENOFFAMOUNTFOR DECIMAL(23,10))");
+                DBUtils.Execute(ctx, "CREATE TABLE T_AP_PAYMATCHLOGENTRY (FENTRYID BIGINT, FSRCBILLID BIGINT, FSRCBILLNO VARCHAR(80), FSRCROWID BIGINT, FSOURCEFROMID VARCHAR(36), FCURWRITTENOFFAMOUNTFOR DECIMAL(23,10))");
+                DBUtils.Execute(ctx, "CREATE TABLE T_BAS_BILLTYPE_L (FBILLTYPEID VARCHAR(36), FLOCALEID INT, FNAME VARCHAR(80))");
+                DBUtils.Execute(ctx, "INSERT INTO T_BAS_BILLTYPE_L VALUES ('bt', " + ctx.UserLocale.LCID + ", 'Other')");
+                // OR001 (100, settled) has logs on two rows, 60 + 40; OR002 (100, settled) has one log of 30.
+                DBUtils.Execute(ctx, "INSERT INTO T_AR_OTHERRECABLE VALUES (1, 'OR001', '2026-02-01', 'bt', 100, 100, 90, 'C'), (2, 'OR002', '2026-02-02', 'bt', 100, 100, 100, 'C')");
+                DBUtils.Execute(ctx, "INSERT INTO T_AR_RECMACTHLOGENTRY VALUES (1, 1, 'OR001', 11, 'AR_OtherRecAble', 60, 60), (2, 1, 'OR001', 12, 'AR_OtherRecAble', 40, 40), (3, 2, 'OR002', 21, 'AR_OtherRecAble', 30, 30)");
+
+                // Both checks compare each bill with the total of its logs, so only OR002 is reported, once.
+                foreach (Action<PatCheckResult> check in new Action<PatCheckResult>[] { m => new CheckBillWrittenOffAmount().ExecutePatrolCheckItem(ctx, OtherRec, m), m => new CheckBillandRecordNoMatch().ExecutePatrolCheckItem(ctx, OtherRec, m) })
+                {
+                    var model = new PatCheckResult();
+                    check(model);
+                    Assert.Equal(new[] { "OR002" }, model.CheckResultHeadList.SelectMany(h => h.CheckResultEntryList).Select(e => e.SrcBillNo));
+                }
+
+                // Head-level results carry no entry id; the repair still takes every reported bill.
+                var result = new PatCheckResult();
+                foreach (long id in new[] { 1L, 2L })
+                {
+                    var head = new PatCheckResultHead(0);
+                    head.CheckResultEntryList.Add(new PatCheckResultEntry(0) { SrcBillId = id });
+                    result.CheckResultHeadList.Add(head);
+                }
+                new CheckBillandLogMatchAmount().RepairCheckItem(ctx, OtherRec, result);
+                DynamicObjectCollection bills = DBUtils.ExecuteDynamicObject(ctx, "SELECT FID, FWRITTENOFFAMOUNTFOR FROM T_AR_OTHERRECABLE ORDER BY FID");
+                Assert.Equal(new[] { 100m, 30m }, bills.Select(b => Convert.ToDecimal(b["FWRITTENOFFAMOUNTFOR"])));
+            }
+            finally
+            {
+                foreach (string table in new[] { "T_AR_OTHERRECABLE", "T_AR_RECMACTHLOGENTRY", "T_AP_PAYMATCHLOGENTRY", "T_BAS_BILLTYPE_L" })
+                {
+                    DBUtils.Execute(ctx, "DROP TABLE IF EXISTS " + table);
+                }
             }
         }
     }
