@@ -160,5 +160,54 @@ namespace Enterprise.Tests
                 }
             }
         }
+
+        [Fact]
+        public void ReceivableSettlementStatusesAreCheckedAndRepaired()
+        {
+            FreshDomain.Run(ReceivableStatusChecks);
+        }
+
+        static string[] BillNos(PatCheckResult model)
+        {
+            return model.CheckResultHeadList.SelectMany(h => h.CheckResultEntryList).Select(e => e.SrcBillNo).OrderBy(n => n).ToArray();
+        }
+
+        static void ReceivableStatusChecks()
+        {
+            var ctx = CheckContext();
+            try
+            {
+                DBUtils.Execute(ctx, "CREATE TABLE T_AR_RECEIVABLE (FID BIGINT, FBILLNO VARCHAR(80), FDATE TIMESTAMP, FBILLTYPEID VARCHAR(36), FSETTLEORGID BIGINT, FDOCUMENTSTATUS CHAR(1), FBUSINESSTYPE VARCHAR(20), FALLAMOUNTFOR DECIMAL(23,10), FWRITTENOFFSTATUS CHAR(1))");
+                DBUtils.Execute(ctx, "CREATE TABLE T_AR_RECEIVABLEPLAN (FENTRYID BIGINT, FID BIGINT, FWRITTENOFFSTATUS CHAR(1))");
+                DBUtils.Execute(ctx, "CREATE TABLE T_AR_RECEIVABLEENTRY (FENTRYID BIGINT, FID BIGINT, FBASICUNITQTY DECIMAL(23,10), FOPENQTY DECIMAL(23,10), FALLAMOUNTFOR DECIMAL(23,10), FOPENAMOUNTFOR DECIMAL(23,10), FOPENSTATUS CHAR(1))");
+                DBUtils.Execute(ctx, "CREATE TABLE T_BAS_BILLTYPE (FBILLTYPEID VARCHAR(36), FBILLFORMID VARCHAR(36))");
+                DBUtils.Execute(ctx, "INSERT INTO T_BAS_BILLTYPE VALUES ('bt', 'AR_receivable')");
+                // AR001 (standard) is partly settled by its head while both plan rows are settled; its entry is fully
+                // invoiced by quantity (5 of 5) but marked partly. AR002 (expense) has one settled and one partly settled
+                // plan row; its entry is fully invoiced by amount (100 of 100) but marked partly.
+                DBUtils.Execute(ctx, "INSERT INTO T_AR_RECEIVABLE VALUES (1, 'AR001', '2026-02-01', 'bt', 100, 'C', 'BZ', 100, 'B'), (2, 'AR002', '2026-02-02', 'bt', 100, 'C', 'FY', 100, 'B')");
+                DBUtils.Execute(ctx, "INSERT INTO T_AR_RECEIVABLEPLAN VALUES (11, 1, 'C'), (12, 1, 'C'), (21, 2, 'B'), (22, 2, 'C')");
+                DBUtils.Execute(ctx, "INSERT INTO T_AR_RECEIVABLEENTRY VALUES (13, 1, 5, 5, 100, 100, 'B'), (23, 2, 0, 0, 100, 100, 'B')");
+
+                var heads = new PatCheckResult();
+                new CheckBillHeadandEntryStatus().ExecutePatrolCheckItem(ctx, "FMACHTYPE=3|FBILLTYPE=AR_RECEIVABLE", heads);
+                Assert.Equal(new[] { "AR001" }, BillNos(heads));
+
+                var entries = new PatCheckResult();
+                new CheckBillMatchStatusandInfo().ExecutePatrolCheckItem(ctx, "FMACHTYPE=4|FBILLTYPE=AR_RECEIVABLE", entries);
+                Assert.Equal(new[] { "AR001", "AR002" }, BillNos(entries));
+                // The standard entry is judged by quantity, the expense entry by amount: both are fully invoiced.
+                new CheckBillMatchStatusandInfo().RepairCheckItem(ctx, "FMACHTYPE=4|FBILLTYPE=AR_RECEIVABLE", entries);
+                DynamicObjectCollection rows = DBUtils.ExecuteDynamicObject(ctx, "SELECT FOPENSTATUS FROM T_AR_RECEIVABLEENTRY ORDER BY FENTRYID");
+                Assert.Equal(new[] { "C", "C" }, rows.Select(r => Convert.ToString(r["FOPENSTATUS"])));
+            }
+            finally
+            {
+                foreach (string table in new[] { "T_AR_RECEIVABLE", "T_AR_RECEIVABLEPLAN", "T_AR_RECEIVABLEENTRY", "T_BAS_BILLTYPE" })
+                {
+                    DBUtils.Execute(ctx, "DROP TABLE IF EXISTS " + table);
+                }
+            }
+        }
     }
 }
