@@ -1,11 +1,16 @@
+using System;
 using System.Linq;
 using Kingdee.BOS;
 using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Workflow;
+using Kingdee.BOS.Workflow.Assignment;
 using Kingdee.BOS.Workflow.Authoring;
 using Kingdee.BOS.Workflow.Elements;
 using Kingdee.BOS.Workflow.Hosting;
 using Kingdee.BOS.Workflow.Kernel;
+using Kingdee.BOS.Workflow.Models.Chart;
+using Kingdee.BOS.Workflow.Models.Mobile;
 using Kingdee.BOS.Workflow.Models.WFTest;
 using Xunit;
 
@@ -79,6 +84,34 @@ namespace Enterprise.Tests
             Assert.Equal("PI1", readRun.Id);
             Assert.Equal(MapResult.Completed, readRun.Status);
             Assert.NotNull(readRun.ActivityInstances);
+        }
+
+        [Fact]
+        public void AHistoryReceiverPostKeepsItsIds()
+        {
+            ReceiverPostHis post = new ReceiverPostHis { DetailId = "D1", ReceiverPostId = 7 };
+            Assert.Equal("D1", post.DetailId);
+            Assert.Equal(7, post.ReceiverPostId);
+        }
+
+        [Fact]
+        public void TheSecondPageOfUsersHoldsRowsElevenToTwenty()
+        {
+            DynamicObjectType userType = new DynamicObjectType("User");
+            foreach (string name in new[] { "Id", "Name", "UserAccount" })
+                userType.RegisterSimpleProperty(name, typeof(string));
+            DynamicObject[] users = Enumerable.Range(1, 30).Select(i => { DynamicObject u = new DynamicObject(userType); u["Id"] = i.ToString(); return u; }).ToArray();
+            UserListModel page = new UserListModel(users.Length, " ", 1, 11, 20, users);
+            Assert.Equal(Enumerable.Range(11, 10).Select(i => i.ToString()), page.Data.Select(d => d.UserId));
+        }
+
+        [Fact]
+        public void UnfinishedActionsSortAfterFinishedOnes()
+        {
+            ChartActionInfo done = new ChartActionInfo { Title = "done", CompleteTime = new DateTime(2024, 1, 1) };
+            ChartActionInfo open = new ChartActionInfo { Title = "open" };
+            Assert.True(done.CompareTo(open) < 0);
+            Assert.True(open.CompareTo(done) > 0);
         }
     }
 }
