@@ -35,13 +35,9 @@ namespace IxbeNo.Core.MFG.SFC.Mobile.PlugIn
             this.PlugIns.Add(plugIn);
         }
 
-        /// <summary>
-        /// Each registered plug-in must derive from AbstractServicePlugIn, because the loop casts
-        /// to that type. Any other IServicePlugIn throws an InvalidCastException.
-        /// </summary>
         public void FireOnPrepareMemDataPolicy(PrepareMemDataPolicyArgs e)
         {
-            foreach (AbstractServicePlugIn plugIn in this.PlugIns)
+            foreach (IServicePlugIn plugIn in this.PlugIns)
             {
                 plugIn.OnPrepareMemDataPolicy(e);
             }
@@ -49,7 +45,7 @@ namespace IxbeNo.Core.MFG.SFC.Mobile.PlugIn
 
         public void FireOnPrepareQueryObject(PrepareQueryObjectEventArgs e)
         {
-            foreach (AbstractServicePlugIn plugIn in this.PlugIns)
+            foreach (IServicePlugIn plugIn in this.PlugIns)
             {
                 plugIn.OnPrepareQueryObject(e);
             }
@@ -61,7 +57,7 @@ namespace IxbeNo.Core.MFG.SFC.Mobile.PlugIn
         /// </summary>
         public void FireBeforeExecuteDataPolicy(BeforeExecuteDataPolicyEventArgs e)
         {
-            foreach (AbstractServicePlugIn plugIn in this.PlugIns)
+            foreach (IServicePlugIn plugIn in this.PlugIns)
             {
                 plugIn.BeforeExecuteDataPolicy(e);
             }
@@ -69,7 +65,7 @@ namespace IxbeNo.Core.MFG.SFC.Mobile.PlugIn
 
         public void FireAfterExecuteDataPolicy(AfterExecuteDataPolicyEventArgs e)
         {
-            foreach (AbstractServicePlugIn plugIn in this.PlugIns)
+            foreach (IServicePlugIn plugIn in this.PlugIns)
             {
                 plugIn.AfterExecuteDataPolicy(e);
             }
