@@ -69,5 +69,20 @@ namespace Enterprise.Tests
             SqlVarItemCollection vars = new SqlVarItemCollection { new SqlVarItem(Kingdee.BOS.DatabaseType.MS_SQL_Server) { Name = "FSeqId" } };
             Assert.Equal("@FSeqId", vars["fseqid"].VarName);
         }
+
+        /// <summary>Numerals that start with the tens unit, and DataRow cells read as nullable or enum types.</summary>
+        [Fact]
+        public void NumeralsAndCellValuesConvert()
+        {
+            Assert.Equal(15, ConvertToNumber.Convert("十五"));
+            Assert.Equal(100000, ConvertToNumber.Convert("十万"));
+            Assert.Equal(321, ConvertToNumber.Convert("三百二十一"));
+
+            System.Data.DataTable table = new System.Data.DataTable();
+            table.Columns.Add("Q", typeof(int));
+            System.Data.DataRow row = table.Rows.Add(3);
+            Assert.Equal(3, IxbeNo.Core.MFG.EntityHelper.SysBclExtend.GetValue<int?>(row, "Q"));
+            Assert.Equal(DayOfWeek.Wednesday, IxbeNo.Core.MFG.EntityHelper.SysBclExtend.GetValue(row, "Q", DayOfWeek.Monday));
+        }
     }
 }
