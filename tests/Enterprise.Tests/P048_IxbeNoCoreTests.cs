@@ -84,5 +84,29 @@ namespace Enterprise.Tests
             Assert.Equal(3, IxbeNo.Core.MFG.EntityHelper.SysBclExtend.GetValue<int?>(row, "Q"));
             Assert.Equal(DayOfWeek.Wednesday, IxbeNo.Core.MFG.EntityHelper.SysBclExtend.GetValue(row, "Q", DayOfWeek.Monday));
         }
+
+        /// <summary>A point without the last series value and a trailing point without a category still give valid JSON.</summary>
+        [Fact]
+        public void PointLineFileIsValidJson()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "p048_" + Guid.NewGuid().ToString("N"));
+            var chart = new IxbeNo.Core.MFG.Chart.PointLineDescription { Title = "Load", CategoryAxis = "day" };
+            chart.Series.Add(new IxbeNo.Core.MFG.Chart.PointLineSeries { Filed = "a", Name = "A", Color = "red" });
+            chart.Series.Add(new IxbeNo.Core.MFG.Chart.PointLineSeries { Filed = "b", Name = "B", Color = "blue" });
+            chart.Points.Add(new System.Collections.Generic.Dictionary<string, object> { { "day", "Mon" }, { "a", 1 }, { "b", 2 } });
+            chart.Points.Add(new System.Collections.Generic.Dictionary<string, object> { { "day", "Tue" }, { "a", 3 } });
+            chart.Points.Add(new System.Collections.Generic.Dictionary<string, object> { { "a", 9 } });
+            try
+            {
+                IxbeNo.Core.MFG.Chart.ChartTool.GeneratePointLineFile(null, dir, "chart.json", chart);
+                var json = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Path.Combine(dir, "chart.json")));
+                Assert.Equal(2, json["dataSource"].Count());
+                Assert.Equal(3, (int)json["dataSource"][1]["a"]);
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
     }
 }
