@@ -108,5 +108,29 @@ namespace Enterprise.Tests
                 Directory.Delete(dir, true);
             }
         }
+
+        private class OutQtyPlugIn : IxbeNo.Core.ExpectQty.AbstractExpectQtyPlugIn
+        {
+            public OutQtyPlugIn() : base("OUT", "SAL_SaleOrder") { }
+
+            protected override string PrepareExpectQtyQuerySql() { return "SELECT * FROM T_SAL_ORDERENTRY"; }
+        }
+
+        /// <summary>Write-back fields from two tables, both without an alias, join under different aliases.</summary>
+        [Fact]
+        public void ExpectQtyWriteBackTablesGetOwnAliases()
+        {
+            var parameter = (IxbeNo.Core.ExpectQty.ExpectQtySystemParameter)Activator.CreateInstance(typeof(IxbeNo.Core.ExpectQty.ExpectQtySystemParameter), true);
+            parameter.ExpectOutQtyBillSettings.Add(new IxbeNo.Core.ExpectQty.ExpectQtySystemParameter.ExpectQtyBillSetting
+            {
+                Bill = "SAL_SaleOrder", ExpectType = "OUT", BillStatus = "AUDIT",
+                WriteBackField1 = new IxbeNo.Core.ExpectQty.ExpectQtySystemParameter.DbFieldTableSuffixPKey("FSTOCKOUTQTY", "T_SAL_ORDERENTRY_R", "", "FENTRYID", "FStockOutQty"),
+                WriteBackField2 = new IxbeNo.Core.ExpectQty.ExpectQtySystemParameter.DbFieldTableSuffixPKey("FDELIQTY", "T_SAL_ORDERENTRY_D", "", "FENTRYID", "FDeliQty"),
+            });
+            string sql = new OutQtyPlugIn { ExpectSystemParameter = parameter }.GetQueryExpectQtySql();
+            Assert.Contains("INNER JOIN T_SAL_ORDERENTRY_R AS T9 ON T9.FENTRYID", sql);
+            Assert.Contains("INNER JOIN T_SAL_ORDERENTRY_D AS T91 ON T91.FENTRYID", sql);
+            Assert.Contains("T9.FSTOCKOUTQTY AS FWriteBackField1,T91.FDELIQTY AS FWriteBackField2", sql);
+        }
     }
 }
