@@ -297,8 +297,18 @@ namespace IxbeNo.FIN.CB.App.Report
                         {
                             this.IsFirstLoad = false;
                             this.ClearParentCustomFilter(filter);
-                            // The build runs with the cleared custom filter, while the parent
-                            // values remain in CustomParams.
+                            // The build runs with the book, organization, policy, currency and
+                            // period refilled from the parent report's filter.
+                            if (filter.FilterParameter.CustomFilter != null)
+                            {
+                                foreach (string name in new[] { "ACCTGSYSTEMID", "ACCTGSYSTEMID_Id", "ACCTGORGID", "ACCTGORGID_Id", "ACCTPOLICYID", "ACCTPOLICYID_Id", "CurrencyID", "CurrencyID_Id", "Year", "Period" })
+                                {
+                                    if (filter.FilterParameter.CustomFilter.DynamicObjectType.Properties.ContainsKey(name) && parentReportFilter.DynamicObjectType.Properties.ContainsKey(name))
+                                    {
+                                        filter.FilterParameter.CustomFilter[name] = parentReportFilter[name];
+                                    }
+                                }
+                            }
                             base.BuilderReportSqlAndTempTable(filter, tableName);
                         }
                     }
