@@ -671,8 +671,8 @@ namespace IxbeNo.FIN.CB.App.Report
                 // Rows are matched on the source order entry id, and only outsourced in-stock and
                 // purchase return rows are updated.
                 sbSql.AppendFormat(" where t1.FEntryID = t0.{0} ", "FORDERENTRYID");
-                sbSql.AppendFormat(" and t0.FBillFromId IN ('{0}', '{1}')", "STK_InStock", "PUR_MRB");
                 sbSql.AppendLine(" )");
+                sbSql.AppendFormat(" where t0.FBillFromId IN ('{0}', '{1}')", "STK_InStock", "PUR_MRB");
             }
             else
             {
@@ -720,7 +720,7 @@ namespace IxbeNo.FIN.CB.App.Report
                 sbSql.AppendFormat(" from {0} t1 ", instocktable);
                 // Here the work table's own entry id is the key, not the source order entry id.
                 sbSql.AppendFormat(" where t1.FEntryID = t0.FEntryIdKey ");
-                sbSql.AppendFormat(" and t0.FBillFromId = '{0}' )", formId);
+                sbSql.AppendFormat(" ) where t0.FBillFromId = '{0}' ", formId);
                 lstSql.Add(sbSql.ToString());
             }
             else
