@@ -216,7 +216,7 @@ namespace IxbeNo.FIN.CB.App.Report
 			List<string> list = new List<string>();
 			StringBuilder stringBuilder = new StringBuilder();
 			stringBuilder.AppendFormat(" SELECT tmp.FBillFromId,tmp.FEntryIdKey,tmp.FBILLNOKEY,unitlprd.FNAME AS FPRODUCEUNIT,", new object[0]);
-			stringBuilder.AppendFormat(" ROW_NUMBER() OVER(ORDER BY tmp.FBillFromId,tmp.FEntryIdKey) AS FPRIMARYKEY,mat.FMaterialId,unitlprd.FUNITID AS FSrcUnitFieldName,tmp.FBASICUNITFIELD AS FDstUntiFieldName,", new object[0]);
+			stringBuilder.AppendFormat(" ROW_NUMBER() OVER(ORDER BY tmp.FBillFromId,tmp.FEntryIdKey) AS FPRIMARYKEY,mat.FMaterialId,unitprd.FUNITID AS FSrcUnitFieldName,tmp.FBASICUNITFIELD AS FDstUntiFieldName,", new object[0]);
 			stringBuilder.AppendFormat(" tmp.FQTYFIELD,unitprd.FPRECISION ", new object[0]);
 			stringBuilder.AppendFormat(" INTO {0}", text);
 			stringBuilder.AppendFormat(" FROM {0} tmp", strTempTable);
