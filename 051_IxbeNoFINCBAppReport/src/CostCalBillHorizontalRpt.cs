@@ -668,11 +668,15 @@ namespace IxbeNo.FIN.CB.App.Report
         public virtual void UpdateProductIdByUseOrgId(string strTempTable)
         {
             List<long> allConcernedOrgIds = CommonFunction.GetOrgIdsdByAccountOrgId(Context, FilterCondition.AcntSystemId, FilterCondition.AcntOrgId);
+            if (allConcernedOrgIds.Count == 0)
+            {
+                return;
+            }
             StringBuilder strSql = new StringBuilder();
             strSql.AppendFormat("  merge into {0} T0 using", strTempTable);
             strSql.AppendFormat(" (  select t0.FENTRYID,Max(ORDERTYPE.FPRODUCTID) as FPRODUCTID ");
             strSql.AppendFormat("     from {0} t0 ", strTempTable);
-            strSql.AppendFormat("     inner join T_BD_MATERIAL product_M on product_M.FMASTERID = T0.FPRODUCTID and product_M.FUSEORGID IN ('0') ", String.Join(",", allConcernedOrgIds));
+            strSql.AppendFormat("     inner join T_BD_MATERIAL product_M on product_M.FMASTERID = T0.FPRODUCTID and product_M.FUSEORGID IN ({0}) ", String.Join(",", allConcernedOrgIds));
             strSql.AppendFormat("     inner join T_CB_PROORDERTYPE ORDERTYPE on T0.FPROORDERTYPE = ORDERTYPE.FPROORDERTYPE and T0.FBILLENTRYID=ORDERTYPE.FPROORDERENTRYID and T0.FPRODUCTNO=ORDERTYPE.FNUMBER ");
             strSql.AppendFormat("     and product_M.FMATERIALID=ORDERTYPE.FPRODUCTID and T0.FORDERCOSTCENTERID=ORDERTYPE.FCOSTCENTERID ");
             strSql.AppendFormat("     where t0.FPRODUCTID <>ORDERTYPE.FPRODUCTID ");
