@@ -226,7 +226,7 @@ namespace IxbeNo.FIN.CB.App.Report
             sb.Clear();
             // Both branches overwrite the amount columns of each header row with the sums of its
             // '1' detail rows. An order with no detail rows has no matching t3 or t2 row.
-            if (Context.DatabaseType == DatabaseType.Oracle)
+            if (Context.DatabaseType != DatabaseType.Oracle)
             {
                 sb.AppendFormat("update {0} as t1 set (FBeginAmount,FCurrInputAmount,FAdjCurrInputAmount,FSumCurrInputAmount,FSumInputAmount", strTempTable);
                 sb.AppendLine(",FEndAmount,FProductUseCost,FSumProductUseCost,FCompleteAmount,FSumQualifiedInAmount,FSumDysInAmount,FSumWasteInAmount,FSumCompleteAmount)=(");
@@ -240,9 +240,10 @@ namespace IxbeNo.FIN.CB.App.Report
                 sb.AppendFormat(" from {0} t2 ", strTempTable);
                 sb.AppendLine("where t2.FBillNoSeq = '1' ");
                 sb.AppendLine("group by t2.FID ) t3");
-                // Only header rows are updated. Without this condition the detail rows would be
-                // overwritten with their own totals.
+                // The subquery matches header rows only; the outer filter limits the update to
+                // header rows that have detail rows, so no other row is set to null.
                 sb.AppendFormat(" where t1.FID=t3.FID and t1.FBillNoSeq = '{0}')", GetDefaultFBillNoSeq());
+                sb.AppendFormat(" where t1.FBillNoSeq = '{0}' and exists (select 1 from {1} t4 where t4.FID = t1.FID and t4.FBillNoSeq = '1')", GetDefaultFBillNoSeq(), strTempTable);
             }
             else
             {
