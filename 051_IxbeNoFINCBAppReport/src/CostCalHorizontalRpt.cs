@@ -62,6 +62,7 @@ namespace IxbeNo.FIN.CB.App.Report
             if (filter.FilterParameter.CustomFilter == null || filter.FilterParameter.CustomFilter["ACCTGSYSTEMID"] == null)
             {
                 base.BuilderReportSqlAndTempTable(filter, tableName);
+                return;
             }
             // 查询条件
             FilterCondition = new CostCalBillFilterCondition();
@@ -186,8 +187,8 @@ namespace IxbeNo.FIN.CB.App.Report
             settingInfo.SelectedFields.Add(FAdjCurrInputQtyCol);
             // 期初调整金额
             var FAdjCurrInputAmount = new DecimalField();
-            FAdjCurrInputAmount.Key = "FBeginAmount";
-            FAdjCurrInputAmount.FieldName = "FBeginAmount";
+            FAdjCurrInputAmount.Key = "FAdjCurrInputAmount";
+            FAdjCurrInputAmount.FieldName = "FAdjCurrInputAmount";
             FAdjCurrInputAmount.Name = new LocaleValue(ResManager.LoadKDString("期初调整金额", "003215000018838", SubSystemType.GL), Context.UserLocale.LCID);
             var FAdjCurrInputAmountCol = Kingdee.BOS.Core.Report.PivotReport.PivotReportSettingInfo.CreateDataSettingField(FAdjCurrInputAmount, 0, Kingdee.BOS.Core.Metadata.GroupElement.GroupSumType.SUM, "N10");
             settingInfo.AggregateFields.Add(FAdjCurrInputAmountCol);
@@ -492,9 +493,13 @@ namespace IxbeNo.FIN.CB.App.Report
                     unionSelectFieldItems.Add(string.Format(" SUM(CASE FCOSTITEMID WHEN {0} THEN {1}{2} ELSE 0 END) AS {1}{0} ", item.Key, project.Value.PreFix, project.Value.AmountKey));
                 }
             }
+            if (updateFieldItems.Count == 0)
+            {
+                return;
+            }
             var sb = new StringBuilder();
-            // If CostItemDic is empty, the select and update lists are empty and this statement
-            // has no columns to set.
+            // If CostItemDic is empty, the select and update lists are empty and there is nothing
+            // to update.
             sb.AppendFormat(" MERGE INTO {0} T0 USING(SELECT FENTRYID,{1} ", mainTempTable, string.Join(",", unionSelectFieldItems));
             sb.AppendFormat(" FROM {0} GROUP BY FENTRYID) T1 ON (T1.FENTRYID = T0.FENTRYID)", detailTable);
             sb.AppendFormat(" WHEN MATCHED THEN UPDATE SET {0} ", string.Join(",", updateFieldItems));
