@@ -1086,9 +1086,10 @@ namespace IxbeNo.FIN.CB.App.Report
             strSql.AppendFormat(" inner join T_HS_OUTACCTG AG ON AG.FID=info.FACCTGID", endyearperiod);
             //非空
             strSql.AppendFormat(" inner join {0} cost on info.FID = cost.FID", CB_COSTCALEXPENSE);
-            // Unlike the order-line query, the product here is compared to the ordered material id
-            // directly, not to its master record.
-            strSql.AppendFormat(" inner join T_CB_PROORDERDIME dime on dime.FPRODUCTDIMEID = info.FPRODUCTDIMEID and dime.FPRODUCTID=SALENTRY.FMATERIALID and dime.fproducttype='{0}'", 1);
+            strSql.AppendLine(" INNER JOIN T_BD_MATERIAL MATER ON SALENTRY.FMATERIALID = MATER.FMATERIALID ");
+            // As in the order-line query, the product here is compared to the ordered material's
+            // master record.
+            strSql.AppendFormat(" inner join T_CB_PROORDERDIME dime on dime.FPRODUCTDIMEID = info.FPRODUCTDIMEID and dime.FPRODUCTID=MATER.FMASTERID and dime.fproducttype='{0}'", 1);
             strSql.AppendFormat(" left join T_CB_COSTCENTER center on dime.FCOSTCENTERID = center.FCOSTCENTERID  ");
             strSql.AppendFormat(" left join T_CB_COSTCENTER_L center_l on center.FCOSTCENTERID = center_l.FCOSTCENTERID and center_l.FLOCALEID = {0}", LCID);
             strSql.AppendFormat(" WHERE  ");
@@ -1171,7 +1172,7 @@ namespace IxbeNo.FIN.CB.App.Report
             strSql.AppendFormat(" ) info on sal.FBILLNO = info.FORDERBILLNO and salentry.FSEQ = info.FORDERBILLSEQ ", endyearperiod);
             strSql.AppendLine(" inner join T_HS_OUTACCTG AG ON AG.FID=info.FACCTGID ");
             //非空
-            strSql.AppendFormat(" inner join T_CB_PROORDERDIME dime on dime.FPRODUCTDIMEID = info.FPRODUCTDIMEID  and dime.fproducttype='{0}' ", 1);
+            strSql.AppendFormat(" inner join T_CB_PROORDERDIME dime on dime.FPRODUCTDIMEID = info.FPRODUCTDIMEID  and dime.fproducttype='{0}' and dime.FPRODUCTID=MATER.FMASTERID ", 1);
             strSql.AppendFormat(" inner join {0} cost on info.FID = cost.FID ", CB_COSTCALEXPENSE);
             strSql.AppendFormat(" inner join {0} expense on cost.FENTRYID = expense.FENTRYID ", CB_COSTCALEXPENSEDETAIL);
             // Inner join: expense lines whose cost item is not found are left out of the
