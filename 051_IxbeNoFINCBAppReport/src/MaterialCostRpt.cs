@@ -308,7 +308,7 @@ namespace IxbeNo.FIN.CB.App.Report
                 // range is then taken from the earliest and latest result, so Min and Max fail if
                 // neither lookup returns a period.
                 list.AddRange(CommonFunction.GetYearPeriodByDates(Context, FilterCondition.AcntPolicyId, FilterCondition.StartDate, FilterCondition.StartDate));
-                list.AddRange(CommonFunction.GetYearPeriodByDates(Context, FilterCondition.AcntPolicyId, FilterCondition.EndDate, FilterCondition.EndDate));
+                list.AddRange(CommonFunction.GetYearPeriodByDates(Context, FilterCondition.AcntPolicyId, FilterCondition.EndDate.AddDays(-1), FilterCondition.EndDate.AddDays(-1)));
                 // Years and periods are packed as Year*1000+Period so Min and Max order them
                 // across year boundaries, e.g. 2023 period 12 becomes 2023012 and 2024 period 1
                 // becomes 2024001. This assumes a period number stays below 1000.
