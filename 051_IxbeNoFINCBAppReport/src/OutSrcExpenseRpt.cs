@@ -68,6 +68,10 @@ namespace IxbeNo.FIN.CB.App.Report
                     // in the table.
                     this.UpdatedTempTableData(strTempTable);
                 }
+                else
+                {
+                    DBUtils.Execute(this.Context, string.Format("SELECT * INTO {0} FROM {1}", strTempTable, template));
+                }
 
                 // Moves the finished rows into the report table and gives them a sequence ordered
                 // by payable id.
@@ -649,7 +653,7 @@ namespace IxbeNo.FIN.CB.App.Report
                     sqlBuilder.AppendFormat(" inner join T_AP_PAYABLEENTRY APE on ( APE.FSOURCEBILLNO = T1.FSRCBILLNO and T1.FSRCROWID = APE.FSRCROWID ) ");
                     sqlBuilder.AppendFormat(" left  join T_AP_PAYMATCHLOG T2 on T1.FID = T2.FBILLMATCHLOGID ");
                     sqlBuilder.AppendFormat(" left  join T_AP_PAYMATCHLOGENTRY T3 on T2.FID = T3.FID and T1.FSOURCETYPE = T3.FSOURCETYPE and APE.FID = T3.FSRCBILLID  and t1.FSRCBILLID <> T3.FSRCBILLID ");
-                    sqlBuilder.AppendFormat(" inner join T_AP_PAYABLE Ap on APE.FID = Ap.FID ");
+                    sqlBuilder.AppendFormat(" inner join T_AP_PAYABLE Ap on APE.FID = Ap.FID and AP.FBYVERIFY = '2' ");
                     sqlBuilder.AppendFormat(" where T1.{0} <> 0 ", sqlField);
                     sqlBuilder.AppendFormat(" and (T2.FBILLMATCHLOGID is null or T3.FID is not null) ");
                     sqlBuilder.AppendFormat(" AND Ap.FDATE >= {0} ", CBAppCommFunction.ConvertDate(this.Context, this.FilterCondition.StartDateTime.Value));
