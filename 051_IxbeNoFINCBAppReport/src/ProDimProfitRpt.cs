@@ -713,12 +713,12 @@ namespace IxbeNo.FIN.CB.App.Report
             GetAndDetailFilter(sqlArray, strSQL, paras);
             string empJoinSql = string.Empty; // 员工连接检索
             string departJoinSql = string.Empty; //部门连接检索
-            if (!this.FilterCondition.StartSalesDept.Number.IsNullOrEmptyOrWhiteSpace())
+            if (!this.FilterCondition.StartSalesDept.Number.IsNullOrEmptyOrWhiteSpace() || !this.FilterCondition.EndSalesDept.Number.IsNullOrEmptyOrWhiteSpace())
             {
                 departJoinSql = string.Format(" INNER JOIN {0} DEP ON DEP.FDEPTID=HEAD.FSALEDEPTID ", "T_BD_DEPARTMENT");
             }
 
-            if (!this.FilterCondition.StartSaler.Number.IsNullOrEmptyOrWhiteSpace())
+            if (!this.FilterCondition.StartSaler.Number.IsNullOrEmptyOrWhiteSpace() || !this.FilterCondition.EndSaler.Number.IsNullOrEmptyOrWhiteSpace())
             {
                 empJoinSql = string.Format(" INNER JOIN V_BD_SALESMAN SALER ON SALER.FID=HEAD.FSALEERID  "); //销售员
             }
@@ -775,12 +775,12 @@ namespace IxbeNo.FIN.CB.App.Report
             string empJoinSql = string.Empty; // 员工连接检索
             string departJoinSql = string.Empty; //部门连接检索
             string empOutJoinSql = string.Empty; // 员工连接检索
-            if (!this.FilterCondition.StartSalesDept.Number.IsNullOrEmptyOrWhiteSpace())
+            if (!this.FilterCondition.StartSalesDept.Number.IsNullOrEmptyOrWhiteSpace() || !this.FilterCondition.EndSalesDept.Number.IsNullOrEmptyOrWhiteSpace())
             {
                 departJoinSql = string.Format(" INNER JOIN {0} DEP ON DEP.FDEPTID=HEAD.FSALEDEPTID ", "T_BD_DEPARTMENT");
             }
 
-            if (!this.FilterCondition.StartSaler.Number.IsNullOrEmptyOrWhiteSpace())
+            if (!this.FilterCondition.StartSaler.Number.IsNullOrEmptyOrWhiteSpace() || !this.FilterCondition.EndSaler.Number.IsNullOrEmptyOrWhiteSpace())
             {
                 empJoinSql = string.Format(" INNER JOIN V_BD_SALESMAN SALER ON SALER.FID=HEAD.FSALEERID  "); //销售员
                 empOutJoinSql = string.Format(" INNER JOIN V_BD_SALESMAN SALER ON SALER.FID=HEAD.FSALESMANID "); //销售员
@@ -1136,7 +1136,7 @@ namespace IxbeNo.FIN.CB.App.Report
                 sql.AppendFormat(" WHERE C.FDIMENSIONID={0} ", this.FilterCondition.Dimeid);
                 i++;
             }
-            DBUtils.Execute(this.Context, string.Format(" SELECT FID,FDATE,FBILLNO as FSRCBILLNO,FENTRYID,FDIMENSIONID,FAMOUNT_LC,CEAMOUNT,FPKID,FNUMBER,FNAME,FFORMTYPE INTO {1} FROM {0} A ", sql.ToString(), listExpTempTable));
+            DBUtils.Execute(this.Context, string.Format(" SELECT FID,FDATE,FBILLNO as FSRCBILLNO,FENTRYID,FDIMENSIONID,FAMOUNT_LC,CEAMOUNT,FPKID,FNUMBER,FNAME,FFORMTYPE INTO {1} FROM ({0}) A ", sql.ToString(), listExpTempTable));
         }
 
         /// <summary>
