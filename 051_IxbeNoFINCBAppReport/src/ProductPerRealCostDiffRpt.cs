@@ -39,6 +39,7 @@ namespace IxbeNo.FIN.CB.App.Report
             strSql.AppendFormat(" round(t0.FCURRCOSTAMOUNT/t1.FCOMPLETEQTY, 10) END" );
             strSql.AppendFormat(" from {0} t1 ", strCurrDiffWorkHour);
             strSql.AppendFormat(" where t1.FPRODUCTID = t0.FPRODUCTID {0} AND T1.FISCURPERIOD={1})", string.Format(strJoinByFilterParameter, "t1.", "t0."), 1);
+            strSql.AppendFormat(" where exists (select 1 from {0} t1 where t1.FPRODUCTID = t0.FPRODUCTID {1} AND T1.FISCURPERIOD={2})", strCurrDiffWorkHour, string.Format(strJoinByFilterParameter, "t1.", "t0."), 1);
             updateSqls.Add(strSql.ToString());
 
             strSql.Clear();
@@ -47,6 +48,7 @@ namespace IxbeNo.FIN.CB.App.Report
             strSql.AppendFormat(" round(t0.FDIFFCOSTAMOUNT/t1.FCOMPLETEQTY, 10) END");
             strSql.AppendFormat(" from {0} t1 ", strCurrDiffWorkHour);
             strSql.AppendFormat(" where t1.FPRODUCTID = t0.FPRODUCTID {0} AND T1.FISCURPERIOD={1})", string.Format(strJoinByFilterParameter, "t1.", "t0."), 0);
+            strSql.AppendFormat(" where exists (select 1 from {0} t1 where t1.FPRODUCTID = t0.FPRODUCTID {1} AND T1.FISCURPERIOD={2})", strCurrDiffWorkHour, string.Format(strJoinByFilterParameter, "t1.", "t0."), 0);
             updateSqls.Add(strSql.ToString());
 
             AdjustToBiggestChild(updateSqls, strTempTable, strSql);
@@ -1219,7 +1221,7 @@ namespace IxbeNo.FIN.CB.App.Report
             if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(FilterCondition.StartCostItemNumber) || !ObjectUtils.IsNullOrEmptyOrWhiteSpace(FilterCondition.EndCostItemNumber))
             {
                 sb.AppendFormat(" left join {0} t2 on t2.FCOSTITEMID=t0.FCOSTITEMID", "T_HS_COSTITEM");
-                sb.AppendFormat(" where t0.FCOSTITEMID=0 or (t2.FNUMBER>='{0}' and t2.FNUMBER<='{1}')", EscapeSqlValue(FilterCondition.StartCostItemNumber), EscapeSqlValue(this.FilterCondition.EndCostItemNumber));
+                sb.AppendFormat(" where t0.FCOSTITEMID=0 or (1=1{0})", NumberRange("t2.FNUMBER", FilterCondition.StartCostItemNumber, this.FilterCondition.EndCostItemNumber));
             }
             sb.AppendFormat(" ) T1 on T1.FIDENTITYID=T0.FIDENTITYID");
             sb.AppendFormat(" when matched then update set T0.FNEEDSHOWDATA=1");
@@ -1259,11 +1261,17 @@ namespace IxbeNo.FIN.CB.App.Report
             string strPriodOrderInfoTable = "V_CB_PROORDERINFO";
             string costMatterialTable = "V_CB_CostMatterial";
             string costCalExpenseTable = "V_CB_CostCalExpense";
+            string strDiffOrderInfoTable = strPriodOrderInfoTable;
+            string diffCostMatterialTable = costMatterialTable;
+            string diffCostCalExpenseTable = costCalExpenseTable;
             if (EnableSplitTable)
             {
                 strPriodOrderInfoTable = FilterCondition.SplitInfoTable;
                 costMatterialTable = FilterCondition.SplitCostMaterialTable;
                 costCalExpenseTable = FilterCondition.SplitCostCalExpenseTable;
+                strDiffOrderInfoTable = FilterCondition.SplitDiffInfoTable;
+                diffCostMatterialTable = FilterCondition.SplitDiffCostMaterialTable;
+                diffCostCalExpenseTable = FilterCondition.SplitDiffCostCalExpenseTable;
             }
             StringBuilder insertSql = new StringBuilder();
             insertSql.AppendLine(" INSERT /*+append*/ INTO {0} ");
@@ -1274,16 +1282,16 @@ namespace IxbeNo.FIN.CB.App.Report
             insertSql.AppendFormat(" select productDime.FPRODUCTID,product.FBOMID,product.FLOT,productDime.FMTONO,product.FAUXPROPID,0 AS FCOMPLETEHOUR,");
             insertSql.AppendFormat(" CASE WHEN productDime.FPROORDERTYPE='{0}' THEN MAX(masResult.FQUALIFIEDINQTY)+MAX(masResult.FDYSINQTY)+MAX(masResult.FWASTEINQTY)  \n", ProOrderType.ProductionOrder.ToString());
             insertSql.AppendFormat(" ELSE SUM(masResult.FQUALIFIEDINQTY)+SUM(masResult.FDYSINQTY)+SUM(masResult.FWASTEINQTY) END AS FCOMPLETEQTY ");
-            insertSql.AppendFormat(" FROM {0} product ", strPriodOrderInfoTable);
-            insertSql.AppendFormat(" INNER JOIN {0} masResult ON product.FID = masResult.FID  ", costCalExpenseTable);
+            insertSql.Append(" FROM {2} product ");
+            insertSql.Append(" INNER JOIN {3} masResult ON product.FID = masResult.FID  ");
             insertSql.AppendFormat(" INNER JOIN T_CB_PROORDERDIME productDime ON product.FProductDimeId = productDime.FProductDimeId  \n");
             insertSql.AppendFormat(" INNER JOIN T_HS_OUTACCTG acctg ON product.FACCTGID = acctg.FId  \n");
             insertSql.AppendFormat(" {0} ", GetCurrFilterString());
             insertSql.AppendFormat(" group by product.FACCTGID, productDime.FPRODUCTID,product.FBOMID,product.FLOT,productDime.FMTONO,product.FAUXPROPID,productDime.FFORMID,productDime.FBILLID,productDime.FBILLENTRYID,productDime.FPROORDERTYPE ");
             insertSql.AppendFormat(" UNION ALL \n");
             insertSql.AppendFormat(" select productDime.FPRODUCTID,product.FBOMID,product.FLOT,productDime.FMTONO,product.FAUXPROPID,SUM(masResult.FQUALIFIEDINQTY)+SUM(masResult.FDYSINQTY)+SUM(masResult.FWASTEINQTY) AS FCOMPLETEHOUR,0 AS FCOMPLETEQTY ");
-            insertSql.AppendFormat(" FROM {0} product ", strPriodOrderInfoTable);
-            insertSql.AppendFormat(" INNER JOIN {0} masResult ON product.FID = masResult.FID  ", costMatterialTable);
+            insertSql.Append(" FROM {2} product ");
+            insertSql.Append(" INNER JOIN {4} masResult ON product.FID = masResult.FID  ");
             insertSql.AppendFormat(" INNER JOIN T_CB_PROORDERDIME productDime ON product.FProductDimeId = productDime.FProductDimeId  \n");
             insertSql.AppendFormat(" INNER JOIN T_HS_OUTACCTG acctg ON product.FACCTGID = acctg.FId  \n");
             insertSql.AppendFormat(" {0} ", GetDiffFilterString());
@@ -1310,8 +1318,8 @@ namespace IxbeNo.FIN.CB.App.Report
             paramSql2.Add(new SqlParam("@FDIMEID1", DbType.Int64, FilterCondition.DimeId));
             paramSql2.Add(new SqlParam("@FSTARTACCTGID1", DbType.Int64, this.FilterCondition.DiffYear * 100 + this.FilterCondition.DiffPeriod));
             paramSql2.Add(new SqlParam("@FENDACCTGID1", DbType.Int64, this.FilterCondition.DiffEndYear * 100 + this.FilterCondition.DiffEndPeriod));
-            sqlobjs.Add(new SqlObject(string.Format(insertSql.ToString(), strCurrDiffWorkHour, 1), paramSql1));
-            sqlobjs.Add(new SqlObject(string.Format(insertSql.ToString(), strCurrDiffWorkHour, 0), paramSql2));
+            sqlobjs.Add(new SqlObject(string.Format(insertSql.ToString(), strCurrDiffWorkHour, 1, strPriodOrderInfoTable, costCalExpenseTable, costMatterialTable), paramSql1));
+            sqlobjs.Add(new SqlObject(string.Format(insertSql.ToString(), strCurrDiffWorkHour, 0, strDiffOrderInfoTable, diffCostCalExpenseTable, diffCostMatterialTable), paramSql2));
         }
 
         /// <summary>
@@ -1396,6 +1404,8 @@ namespace IxbeNo.FIN.CB.App.Report
             string strCostCalExpenseTable1 = "V_CB_CostCalExpense";
             string strCostMatterialTable = "V_CB_CostMatterial";
             string strCostMatterialTable1 = "V_CB_COSTMATTERIALDETAIL";
+            string strCostMatterialTable2 = "V_CB_CostMatterial";
+            string strCostMatterialTable3 = "V_CB_COSTMATTERIALDETAIL";
             if (EnableSplitTable)
             {
                 strPriodOrderInfoTable = FilterCondition.SplitInfoTable;
@@ -1404,6 +1414,8 @@ namespace IxbeNo.FIN.CB.App.Report
                 strCostCalExpenseTable1 = FilterCondition.SplitDiffCostCalExpenseTable;
                 strCostMatterialTable = FilterCondition.SplitCostMaterialTable;
                 strCostMatterialTable1 = FilterCondition.SplitCostMaterialDetailTable;
+                strCostMatterialTable2 = FilterCondition.SplitDiffCostMaterialTable;
+                strCostMatterialTable3 = FilterCondition.SplitDiffCostMaterialDetailTable;
             }
 
             string strExpenseFilter = string.Empty;
@@ -1425,7 +1437,7 @@ namespace IxbeNo.FIN.CB.App.Report
                                                    INNER JOIN {1} masResult ON product.FID = masResult.FID
                                                    INNER JOIN T_CB_PROORDERDIME productDime ON product.FProductDimeId = productDime.FProductDimeId
                                                    INNER JOIN T_HS_OUTACCTG acctg ON product.FACCTGID = acctg.FId 
-                                                    ", strPriodOrderInfoTable1, strCostCalExpenseTable1, strCostMatterialTable, strCostMatterialTable1, strExpenseFilter);
+                                                    ", strPriodOrderInfoTable1, strCostCalExpenseTable1, strCostMatterialTable2, strCostMatterialTable3, strExpenseFilter);
             string sqlGroup = string.Format(@" GROUP BY product.FACCTGID, productDime.FPRODUCTID,productDime.FFORMID,productDime.FBILLID,productDime.FBILLENTRYID,productDime.FPROORDERTYPE {0}", string.Format(this.strGroupByFilterParameter, string.Empty));
 
             sbSql.AppendFormat(this.GetInsertSql(strTempTable));
@@ -1648,7 +1660,7 @@ namespace IxbeNo.FIN.CB.App.Report
                                                    INNER JOIN {1} COSTM ON product.FID = COSTM.FID
                                                    INNER JOIN {2} COSTMD ON COSTM.FENTRYID = COSTMD.FENTRYID 
                                                    INNER JOIN {3} COSTITEM ON COSTMD.FCOSTITEMID=COSTITEM.FCOSTITEMID", strPriodOrderInfoTable1, strCostMatterialTable2, strCostMatterialTable3, "T_HS_COSTITEM");
-            string sqlGroup = string.Format(@" GROUP BY productDime.FPRODUCTID {0} ,COSTM.FMATERIALID,COSTMD.FEXPENSESITEMID,COSTM.FEXPTYPE{1} \n",
+            string sqlGroup = string.Format(@" GROUP BY productDime.FPRODUCTID {0} ,COSTM.FMATERIALID,COSTMD.FEXPENSESITEMID,COSTM.FEXPTYPE{1} ",
                 string.Format(strGroupByFilterParameter, string.Empty), bCostItem ? ",COSTMD.FCOSTITEMID,COSTITEM.FNUMBER" : string.Empty);
             sbSql.AppendFormat(this.GetInsertSql(strTempTable));
             sbSql.AppendFormat(" SELECT TMP.FPRODUCTID,baseunit.FBaseUnitId {0} ,TMP.FCOSTITEMID,TMP.FCOSTITEMID_FNUMBER,TMP.FMATERIALID,0 AS FEXPENSEITEMID,N' ' AS FEXPENSEITEMFIELD_FNUMBER, \n",
@@ -1664,7 +1676,7 @@ namespace IxbeNo.FIN.CB.App.Report
             sbSql.AppendFormat(" SELECT productDime.FPRODUCTID AS FPRODUCTID {0} \n", string.Format(this.strSelectByFilterParameter, string.Empty));
             sbSql.AppendFormat(" ,COSTM.FMATERIALID, \n");
             sbSql.AppendFormat(" COSTM.FEXPTYPE, \n");
-            sbSql.AppendFormat(bCostItem ? " COSTMD.FCOSTITEMID, COSTITEM.FNUMBER AS FCOSTITEMID_FNUMBER, " : " 0 AS FCOSTITEMID,' ' AS FCOSTITEMID_FNUMBER, COSTMD.FEXPENSESITEMID AS FEXPENSEITEMID,\n");
+            sbSql.AppendFormat(bCostItem ? " COSTMD.FCOSTITEMID, COSTITEM.FNUMBER AS FCOSTITEMID_FNUMBER, COSTMD.FEXPENSESITEMID AS FEXPENSEITEMID, " : " 0 AS FCOSTITEMID,' ' AS FCOSTITEMID_FNUMBER, COSTMD.FEXPENSESITEMID AS FEXPENSEITEMID,\n");
             sbSql.AppendFormat(" SUM(COSTMD.FQUALIFIEDINAMOUNT)+SUM(COSTMD.FDYSINAMOUNT)+SUM(COSTMD.FWASTEINAMOUNT) AS FCURRCOSTAMOUNT, \n");
             sbSql.AppendFormat(" 0 AS FDIFFCOSTAMOUNT, \n");
             sbSql.AppendFormat(" SUM(COSTMD.FQUALIFIEDINAMOUNT)+SUM(COSTMD.FDYSINAMOUNT)+SUM(COSTMD.FWASTEINAMOUNT) AS FCURRCOMPLETEAMOUNT, \n");
@@ -1677,7 +1689,7 @@ namespace IxbeNo.FIN.CB.App.Report
             sbSql.AppendFormat(" SELECT productDime.FPRODUCTID AS FPRODUCTID {0} \n", string.Format(this.strSelectByFilterParameter, string.Empty));
             sbSql.AppendFormat(" ,COSTM.FMATERIALID, \n");
             sbSql.AppendFormat(" COSTM.FEXPTYPE, \n");
-            sbSql.AppendFormat(bCostItem ? " COSTMD.FCOSTITEMID, COSTITEM.FNUMBER AS FCOSTITEMID_FNUMBER, \n" : " 0 AS FCOSTITEMID,' ' AS FCOSTITEMID_FNUMBER,COSTMD.FEXPENSESITEMID AS FEXPENSEITEMID, \n");
+            sbSql.AppendFormat(bCostItem ? " COSTMD.FCOSTITEMID, COSTITEM.FNUMBER AS FCOSTITEMID_FNUMBER, COSTMD.FEXPENSESITEMID AS FEXPENSEITEMID, \n" : " 0 AS FCOSTITEMID,' ' AS FCOSTITEMID_FNUMBER,COSTMD.FEXPENSESITEMID AS FEXPENSEITEMID, \n");
             sbSql.AppendFormat(" 0 AS FCURRCOSTAMOUNT, \n");
             sbSql.AppendFormat(" SUM(COSTMD.FQUALIFIEDINAMOUNT)+SUM(COSTMD.FDYSINAMOUNT)+SUM(COSTMD.FWASTEINAMOUNT) AS FDIFFCOSTAMOUNT, \n");
             sbSql.AppendFormat(" 0 AS FCURRCOMPLETEAMOUNT, \n");
@@ -2008,8 +2020,8 @@ namespace IxbeNo.FIN.CB.App.Report
             string Expense = string.Empty;
             if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(FilterCondition.StartExpenseItemNumber) || !ObjectUtils.IsNullOrEmptyOrWhiteSpace(FilterCondition.EndExpenseItemNumber))
             {
-                Expense = string.Format(" INNER JOIN T_BD_EXPENSE EXP ON EXP.FEXPID= TMP.FEXPENSEITEMID WHERE EXP.FNUMBER>='{0}' AND EXP.FNUMBER<='{1}' ",
-                    EscapeSqlValue(FilterCondition.StartExpenseItemNumber), EscapeSqlValue(this.FilterCondition.EndExpenseItemNumber));
+                Expense = string.Format(" INNER JOIN T_BD_EXPENSE EXP ON EXP.FEXPID= TMP.FEXPENSEITEMID WHERE 1=1{0} ",
+                    NumberRange("EXP.FNUMBER", FilterCondition.StartExpenseItemNumber, this.FilterCondition.EndExpenseItemNumber));
             }
             return Expense;
         }
@@ -2017,6 +2029,20 @@ namespace IxbeNo.FIN.CB.App.Report
         private static string EscapeSqlValue(string value)
         {
             return value == null ? null : value.Replace("'", "''");
+        }
+
+        private static string NumberRange(string column, string start, string end)
+        {
+            string range = string.Empty;
+            if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(start))
+            {
+                range += string.Format(" and {0}>='{1}'", column, EscapeSqlValue(start));
+            }
+            if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(end))
+            {
+                range += string.Format(" and {0}<='{1}'", column, EscapeSqlValue(end));
+            }
+            return range;
         }
 
         #endregion
