@@ -286,7 +286,7 @@ namespace IxbeNo.FIN.CB.App.Report
             // result table (t1.FMATERIALID=t1.FPRODUCTID) and that product is itself flagged for
             // restoration. So a sub-item's expense rows are added only when its direct material is
             // restored too.
-            sbSql.AppendFormat(" inner join {0} t1 on  TMP.FPRODUCTID=t1.FPRODUCTID  and  TMP.FMATERIALID=t1.FMATERIALID  ",
+            sbSql.AppendFormat(" inner join (select distinct FPRODUCTID,FMATERIALID from {0}) t1 on  TMP.FPRODUCTID=t1.FPRODUCTID  and  TMP.FMATERIALID=t1.FMATERIALID  ",
                                strTempTable);
             sbSql.AppendFormat("  and  t1.FMATERIALID=t1.FPRODUCTID ");
             // If strMatNoRestore is empty, this join yields nothing and the second insert adds no
@@ -337,8 +337,8 @@ namespace IxbeNo.FIN.CB.App.Report
             sbSql.AppendFormat(" group by FPRODUCTID,FCostItemID ");
 
             sbSql.AppendFormat(" )t1 ");
-            // When no matching type-20 group exists, the subquery returns no row and the row-value
-            // assignment sets both amounts to null rather than leaving them unchanged.
+            // Only rows with a matching type-20 group are updated, since for others the subquery
+            // would return no row and the row-value assignment would set both amounts to null.
             sbSql.AppendFormat(" where t0.FPRODUCTID = t1.FPRODUCTID  AND t0.FCostItemID = t1.FCostItemID AND t0.FLINEDATATYPE={0} ", 30);
             // Unless joint consumed materials are being restored, only rows with expense type 0
             // are adjusted.
@@ -347,6 +347,12 @@ namespace IxbeNo.FIN.CB.App.Report
                 sbSql.AppendFormat("   AND t0.FEXPTYPE={0} ", 0);
             }
             sbSql.AppendFormat(" ) ");
+            sbSql.AppendFormat(" where t0.FLINEDATATYPE={0} ", 30);
+            if (!FilterCondition.IsRestoreJointConsumedMat)
+            {
+                sbSql.AppendFormat("   AND t0.FEXPTYPE={0} ", 0);
+            }
+            sbSql.AppendFormat(" AND exists (select 1 from {0} t2 where t2.FNeedRestore = 1 AND t2.FLINEDATATYPE={1} AND t2.FPRODUCTID = t0.FPRODUCTID AND t2.FCostItemID = t0.FCostItemID) ", strTempTable, 20);
             // This only queues the statement text. The caller decides when it runs, which must be
             // after the type-20 and type-30 rows exist.
             sqlobjs.Add(sbSql.ToString());
