@@ -65,8 +65,8 @@ namespace IxbeNo.FIN.CB.App.Report
                 if (!productValues.ContainsKey(productId))
                 {
                     var detailMaterialIds = new HashSet<long>();
-                    //如果不存在，将选择了材料，添加到材料表中，以免下面找出来多余的产品组合
-                    materialIds.Add(materialId);
+                    //如果不存在，新建该产品的材料集合并添加当前材料
+                    detailMaterialIds.Add(materialId);
                     productValues.Add(productId, detailMaterialIds);
                 }
                 else
