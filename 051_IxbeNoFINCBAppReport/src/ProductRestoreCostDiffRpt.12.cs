@@ -78,6 +78,7 @@ namespace IxbeNo.FIN.CB.App.Report
             // same temp table, which marks it as a semi-finished item to break down further. Only
             // rows still at 0, and not self-referencing, are considered.
             sb.AppendFormat(" update {0} as t0 set (FNeedRestore) =( ", strTempTable);
+            int subStart = sb.Length;
             sb.AppendFormat(" select top 1 1 ");
             sb.AppendFormat(" from {0} t1 ", strTempTable);
             sb.AppendFormat(" where t0.FMATERIALID = t1.FPRODUCTID AND t0.FLINEDATATYPE={0} and t0.FMATERIALID<>t0.FPRODUCTID AND t0.FNeedRestore=0 ", 20);
@@ -88,7 +89,7 @@ namespace IxbeNo.FIN.CB.App.Report
                 // expense type can be marked.
                 sb.AppendFormat(" AND t0.FEXPTYPE={0} ", (int)CBCA_RptMatExpenseType.Material);
             }
-            sb.AppendFormat(" ) ");
+            sb.AppendFormat(" ) where exists( {0} ) ", sb.ToString(subStart, sb.Length - subStart));
             sqlobjs.Add(new SqlObject(sb.ToString(), new List<SqlParam>()));
 
             sb.Clear();
