@@ -98,7 +98,7 @@ namespace IxbeNo.FIN.CB.App.Report
                                    " WHEN  TMP.FCURRAMOUNT=0 and TMP.FCURRPRICE>0 THEN TMP.FCURRCOMPLETEQTY*TMP.FCURRPRICE" +
                                    " ELSE TMP.FCURRAMOUNT END FCURRAMOUNT , \n");//本期金额
             insertSql.AppendFormat(" CASE WHEN TMP.FDIFFAMOUNT=0 and TMP.FDIFFPRICE =0 THEN " +
-                                   " TMP.FCURRCOMPLETEQTY*TMP.FDIFFCOSTAMOUNT " +
+                                   " TMP.FDIFFCOMPLETEQTY*TMP.FDIFFCOSTAMOUNT " +
                                    " WHEN   TMP.FDIFFAMOUNT=0 and TMP.FDIFFPRICE>0 THEN TMP.FDIFFCOMPLETEQTY*TMP.FDIFFPRICE" +
                                    " ELSE TMP.FDIFFAMOUNT END  FDIFFAMOUNT , \n");//对比金额
             insertSql.AppendFormat(" TMP.FCURRCOSTAMOUNT, \n");
