@@ -357,7 +357,7 @@ namespace IxbeNo.FIN.CB.App.Report
             var join = from r in relaData
                        join p in prodData
                        on r.Mat equals p.Prod
-                       where r.Prod != r.Mat
+                       where r.Prod != r.Mat && p.Level == s.iLevel
                        select new { r, p };
             var predicate = (from f in @join
                              select f.r.Prod);
@@ -368,7 +368,8 @@ namespace IxbeNo.FIN.CB.App.Report
                              select p;
             var rows = iLevelCalc.Distinct();
             // rows is a deferred query that is evaluated again on each pass. Each pass raises by
-            // one the Level of every product that uses another listed product as a material.
+            // one the Level of every product that uses a listed product at the current pass level
+            // as a material.
             while (rows.Count() > 0)
             {
                 foreach (ProdInfo r in rows)
