@@ -21,7 +21,7 @@ namespace IxbeNo.FIN.CB.App.Report
         public int GetUseTable()
         {
             // Returns 1 when the current costing period is after FilterMAXSAcctgId, 0 when it
-            // equals both FilterMAXSAcctgId and FilterMinSAcctgId, and 2 in every other case.
+            // is before FilterMinSAcctgId, and 2 in every other case.
             // Callers branch on these three codes, so keep their meaning if the checks change.
             Tuple<int, int> curYearPeriod = CommonFunction.GetSystemCurrYearPeriod(Context, FilterCondition.AcntSystemId, FilterCondition.AcntOrgId, FilterCondition.AcntPolicyId, "HS");
             long currSAcctgId = CommonFunction.GetAcctgID(Context, FilterCondition.AcntSystemId, FilterCondition.AcntOrgId, FilterCondition.AcntPolicyId, curYearPeriod.Item1, curYearPeriod.Item2);
@@ -29,9 +29,9 @@ namespace IxbeNo.FIN.CB.App.Report
             {
                 return 1;
             }
-            // Both equalities must hold for 0. A period equal to the maximum alone falls through
+            // A period equal to the minimum or the maximum falls through
             // to 2.
-            if (currSAcctgId == FilterCondition.FilterMAXSAcctgId && currSAcctgId == FilterCondition.FilterMinSAcctgId)//会计期间早于最小会计期间（早于动态拆分最小会计年度）
+            if (currSAcctgId < FilterCondition.FilterMinSAcctgId)//会计期间早于最小会计期间（早于动态拆分最小会计年度）
             {
                 return 0;
             }
