@@ -337,9 +337,8 @@ INNER JOIN {0} COSTM ON product.FID = COSTM.FID  ", strSCostMatterialTable);
             }
 
             sbSql.AppendFormat(@" {0} ", this.GetCurrFilterString());
-            // Material lines cover only the expense and joint-material types, not the material
-            // expense type used by the summary levels.
-            sbSql.AppendFormat(@" AND COSTM.FEXPTYPE in('{0}','{1}') ", (int)CBCA_CostExpenseType_Restore.ExpenseExp, (int)CBCA_CostExpenseType_Restore.JointMaterialExp);
+            // Material lines cover the material expense, expense and joint-material types.
+            sbSql.AppendFormat(@" AND COSTM.FEXPTYPE in('{0}','{1}','{2}') ", (int)CBCA_CostExpenseType_Restore.ExpenseExp, (int)CBCA_CostExpenseType_Restore.JointMaterialExp, (int)CBCA_CostExpenseType_Restore.MaterialExp);
             // The extra grouping columns must match the columns chosen above. Leaving them out in
             // cost-item mode would make the select list invalid.
             sbSql.AppendFormat(@" GROUP BY productDime.FPRODUCTID,COSTM.FMATERIALID,COSTM.FEXPTYPE {0} ", isSplitByCostItem ? ",COSTMD.FCOSTITEMID,COSTITEM.FNUMBER" : string.Empty);
@@ -380,7 +379,7 @@ INNER JOIN {0} COSTM ON product.FID = COSTM.FID  ", strDiffCostMatterialTable);
             }
             sbSql.AppendFormat(@" {0} ", this.GetDiffFilterString());
 
-            sbSql.AppendFormat(@" AND COSTM.FEXPTYPE in('{0}','{1}') ", (int)CBCA_CostExpenseType_Restore.ExpenseExp, (int)CBCA_CostExpenseType_Restore.JointMaterialExp);
+            sbSql.AppendFormat(@" AND COSTM.FEXPTYPE in('{0}','{1}','{2}') ", (int)CBCA_CostExpenseType_Restore.ExpenseExp, (int)CBCA_CostExpenseType_Restore.JointMaterialExp, (int)CBCA_CostExpenseType_Restore.MaterialExp);
             sbSql.AppendFormat(@" GROUP BY productDime.FPRODUCTID,COSTM.FMATERIALID,COSTM.FEXPTYPE{0} ", isSplitByCostItem ? ",COSTMD.FCOSTITEMID,COSTITEM.FNUMBER" : string.Empty);
             sbSql.AppendFormat(@" 
 ) TMP ");
