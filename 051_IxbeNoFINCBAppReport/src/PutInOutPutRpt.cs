@@ -904,6 +904,7 @@ namespace IxbeNo.FIN.CB.App.Report
                 strSql.AppendFormat("T0.FPROORDERTYPE=T1.FPROORDERTYPE AND ", Seed.KEY_FPROORDERTYPE);
                 strSql.AppendFormat("T0.FPROORDERSEQ=T1.FPROORDERSEQ AND ", Seed.KEY_FPROORDERSEQ);
                 strSql.AppendFormat("T0.{0}=1 AND T1.{0}=0)", KEY_FNeedUpdateBomLotAid);
+                strSql.AppendFormat(" WHERE T0.{0}=1 AND EXISTS (SELECT 1 FROM {1} T2 WHERE T2.{0}=0 AND T2.FPRODUCTID=T0.FPRODUCTID AND T2.FCOSTCENTERID=T0.FCOSTCENTERID AND T2.FPROORDERNO=T0.FPROORDERNO AND T2.FPROORDERTYPE=T0.FPROORDERTYPE AND T2.FPROORDERSEQ=T0.FPROORDERSEQ)", KEY_FNeedUpdateBomLotAid, strTempTable);
             }
             else
             {
@@ -1225,6 +1226,9 @@ namespace IxbeNo.FIN.CB.App.Report
             strUpdate.AppendFormat(" WHERE T0.FPROORDERTYPE IN ('{0}','{1}') and T0.FBILLTYPEID = ' '",
                 ProOrderType.SPO.ToString(), ProOrderType.REM.ToString());
             strUpdate.Append(" AND TYPE1.FNUMBER = T0.FPROORDERNO AND type1.FSEQ = T0.FPROORDERSEQ AND TYPE1.FPROORDERTYPE=T0.FPROORDERTYPE)");
+            strUpdate.AppendFormat(" WHERE T0.FPROORDERTYPE IN ('{0}','{1}') and T0.FBILLTYPEID = ' '",
+                ProOrderType.SPO.ToString(), ProOrderType.REM.ToString());
+            strUpdate.AppendFormat(" AND EXISTS (SELECT 1 FROM {0} type2 WHERE type2.FNUMBER = T0.FPROORDERNO AND type2.FSEQ = T0.FPROORDERSEQ AND type2.FPROORDERTYPE=T0.FPROORDERTYPE)", "T_CB_PROORDERTYPE");
             return strUpdate.ToString();
         }
         #endregion
