@@ -250,6 +250,7 @@ namespace IxbeNo.FIN.CB.App.Report
             if (null == filter.FilterParameter.CustomFilter || null == filter.FilterParameter.CustomFilter["ACCTGSYSTEMID"])
             {
                 base.BuilderReportSqlAndTempTable(filter, tableName);
+                return;
             }
             GetParentFilterParameter(filter);
             //初始化查询条件对象
