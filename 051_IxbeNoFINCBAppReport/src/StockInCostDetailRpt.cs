@@ -120,7 +120,7 @@ namespace IxbeNo.FIN.CB.App.Report
         {
             var sbSummarySQL = new StringBuilder();
             sbSummarySQL.AppendFormat(" ,case Sum(FQTYFIELD) when 0 then 0 else Round(to_decimal(Sum(FAMOUNTFIELD),28,10)/Sum(FQTYFIELD),{0}) end as FPRICE ", this.UserPriceDigit);
-            sbSummarySQL.AppendFormat(" ,case Sum(FQTYFIELD) when 0 then 0 else Round(to_decimal(Sum(FADJAMOUNT),28,10)/Sum(FQTYFIELD),{0}) end as FADJAFTERPRICE ", this.UserPriceDigit);
+            sbSummarySQL.AppendFormat(" ,case Sum(FQTYFIELD) when 0 then 0 else Round(to_decimal(Sum(FADJAFTERAMOUNT),28,10)/Sum(FQTYFIELD),{0}) end as FADJAFTERPRICE ", this.UserPriceDigit);
             sbSummarySQL.AppendFormat(" ,case Sum(FSTOREUNITNUM) when 0 then 0 else Round(to_decimal(Sum(FAMOUNTFIELD),28,10)/Sum(FSTOREUNITNUM),{0}) end as FSTOREUNITPRICE ", this.UserPriceDigit);
             sbSummarySQL.AppendFormat(" ,case Sum(FPRODUCEUNITQTY) when 0 then 0 else Round(to_decimal(Sum(FAMOUNTFIELD),28,10)/Sum(FPRODUCEUNITQTY),{0}) end as FPRODUCEUNITPRICE ", this.UserPriceDigit);
 
@@ -500,7 +500,7 @@ namespace IxbeNo.FIN.CB.App.Report
             sbSql.AppendFormat(" unitl.FNAME as FSTOREUNITNAME,case matStock.FSTOREURNUM when 0 then 0 else convert(decimal(28,10),(tmp.FQTYFIELD*matStock.FSTOREURNOM)/matStock.FSTOREURNUM) end as FSTOREUNITNUM,");
             sbSql.AppendFormat(" case tmp.FQTYFIELD*matStock.FSTOREURNOM when 0 then 0 else Round(convert(decimal(28,10),(tmp.FAMOUNTFIELD*matStock.FSTOREURNUM))/convert(decimal(28,10),(tmp.FQTYFIELD*matStock.FSTOREURNOM)),{0}) end as FSTOREUNITPRICE,", this.UserPriceDigit);
             sbSql.AppendFormat(" {0},", string.Format(KSQL_SEQ, this.GetKSqlSeqOrderFields()));
-            sbSql.AppendFormat(" Round(CONVERT(DECIMAL(28, 10), FAMOUNTFIELD/tmp.FPRODUCEUNITQTY),{0}) AS FPRODUCEUNITPRICE", this.UserPriceDigit);
+            sbSql.AppendFormat(" case tmp.FPRODUCEUNITQTY when 0 then 0 else Round(CONVERT(DECIMAL(28, 10), FAMOUNTFIELD/tmp.FPRODUCEUNITQTY),{0}) end AS FPRODUCEUNITPRICE", this.UserPriceDigit);
 
 
             sbSql.AppendFormat(" INTO {0}", tableName);
