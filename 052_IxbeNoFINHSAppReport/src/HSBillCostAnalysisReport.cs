@@ -286,7 +286,8 @@ namespace IxbeNo.FIN.HS.App.Report
 
                 StringBuilder strSql1 = new StringBuilder();
                 strSql1.AppendFormat($"select  SEQ.FBILLFROMID,SEQ.FBILLENTRYID, SEQ.FINOUTINDEX,SEQ.FINDEXENTRYID,isnull(OWNERORGSL.FNAME,' ') FCOMPACCTORGNAME, ");
-                strSql1.AppendFormat($"        SEQ.FQTY FCOMPQTY,SEQ.FACCTGPRICE FCOMPPRICE, SEQ.FACCTGAMOUNT FCOMPAMOUNT ");
+                strSql1.AppendFormat($"        SEQ.FQTY FCOMPQTY,SEQ.FACCTGPRICE FCOMPPRICE, SEQ.FACCTGAMOUNT FCOMPAMOUNT, ");
+                strSql1.AppendFormat($"        ROW_NUMBER() OVER(PARTITION BY SEQ.FBILLFROMID,SEQ.FBILLENTRYID,SEQ.FINOUTINDEX,SEQ.FINDEXENTRYID ORDER BY CALD.FFINORGID,CALD.FACCTPOLICYID) FROWNUM ");
                 strSql1.AppendFormat($" from   {outinSeqTable} SEQ");
                 strSql1.AppendFormat($"        inner join {"T_HS_OUTACCTG"} OUTACCT");
                 strSql1.AppendFormat($"          on OUTACCT.FID = SEQ.FACCTGID");
@@ -330,7 +331,7 @@ namespace IxbeNo.FIN.HS.App.Report
                 }
                 StringBuilder strSql2 = new StringBuilder();
                 strSql2.AppendFormat(" merge into {0} T0 using", tempTableName);
-                strSql2.AppendFormat("      ({0}) T1 ", strSql1.ToString());
+                strSql2.AppendFormat("      (select * from ({0}) TS where TS.FROWNUM = 1) T1 ", strSql1.ToString());
                 strSql2.AppendFormat(" on   (T0.FBILLFROMID=T1.FBILLFROMID and T0.FBILLENTRYID=T1.FBILLENTRYID and T0.FINOUTINDEX = T1.FINOUTINDEX and T0.FINDEXENTRYID = T1.FINDEXENTRYID) ");
                 strSql2.AppendFormat(" when matched then update set ");
                 strSql2.AppendFormat("      T0.FCOMPACCTORGNAME = T1.FCOMPACCTORGNAME,T0.FCOMPQTY = T1.FCOMPQTY,");
