@@ -66,6 +66,7 @@ namespace IxbeNo.FIN.HS.App.Report
                 sb.AppendFormat(@" on Chk.FID = OutAcct.FID inner join {0} process on process.FID = OutAcct.FID", process);
                 sb.AppendFormat(@" inner join {0} seq on seq.FEntryId = process.FEntryId", seq);
                 sb.AppendFormat(@" where OutAcct.FPeriod = {0} and OutAcct.FYear = {1}", periodID, year);
+                sb.AppendFormat(@" and FAcctgSysId = {0} and FAcctgOrgId = {1} ", acctSysId, acctOrgId);
 
                 // A zero id means the filter is unset, so the condition is skipped; each filter
                 // value is formatted directly into the SQL text.
@@ -73,7 +74,7 @@ namespace IxbeNo.FIN.HS.App.Report
                     sb.AppendFormat(@" and FACCTGRANGEID={0} ", customFilter["ACCTGRANGEID_Id"]);
 
                 if (Convert.ToInt64(customFilter["STOCKORGID_Id"]) != 0)
-                    sb.AppendFormat(@" and FAcctgOrgID={0} ", customFilter["STOCKORGID_Id"]);
+                    sb.AppendFormat(@" and seq.FStockOrgId={0} ", customFilter["STOCKORGID_Id"]);
 
                 if (Convert.ToInt64(customFilter["STOCKID_Id"]) != 0)
                     sb.AppendFormat(@" and FStockID={0} ", customFilter["STOCKID_Id"]);
