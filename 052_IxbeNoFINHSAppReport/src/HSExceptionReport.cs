@@ -175,7 +175,7 @@ namespace IxbeNo.FIN.HS.App.Report
 			reportHeader.AddChild("FAcctgRangeNO", new LocaleValue(ResManager.LoadKDString("核算范围编码", "003203000001291", SubSystemType.FI, new object[0]), base.Context.UserLocale.LCID));
 			reportHeader.AddChild("FAcctgRangeName", new LocaleValue(ResManager.LoadKDString("核算范围名称", "003203000001246", SubSystemType.FI, new object[0]), base.Context.UserLocale.LCID));
 			DynamicObject customFilter = filter.FilterParameter.CustomFilter;
-			if (customFilter != null && !this.ChxExpense)
+			if (customFilter != null && this.ChxExpense)
 			{
 				reportHeader.AddChild("FExpenseNo", new LocaleValue(ResManager.LoadKDString("费用项目编码", "003203000001294", SubSystemType.FI, new object[0]), base.Context.UserLocale.LCID));
 				reportHeader.AddChild("FExpenseName", new LocaleValue(ResManager.LoadKDString("费用项目名称", "003203000001273", SubSystemType.FI, new object[0]), base.Context.UserLocale.LCID));
