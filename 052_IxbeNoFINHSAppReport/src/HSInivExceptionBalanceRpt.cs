@@ -166,7 +166,7 @@ namespace IxbeNo.FIN.HS.App.Report
                 sb.AppendFormat(" (FENTRYID,FDIMEENTRYID,FACCTGDIMEENTRYID,FMATERIALID,FMATERIALNUMBER,FMATERPROPERTYID,FMATERTYPEID,FMATERIALGROUPID,FACCTGRANGEID,");
                 sb.AppendFormat(" FSTOCKSTATUSID,FSTOCKID,FSTOCKLOCID,FOWNERID,FSTOCKORGID,FLOTID,FBOMID,FMTONO,FAUXPROPID,FEXPENSEID,FEXPENSENAME,FUNITID,FQTY,FPRICE,FAMOUNT) ");
                 sb.AppendFormat(" select bal.FENTRYID,bal.FDIMEENTRYID,bal.FACCTGDIMEENTRYID,mat.FMATERIALID,mat.FNUMBER,MATB.FERPCLSID,MATB.FCATEGORYID,isnull(MAT.FMATERIALGROUP,0),dime.FACCTGRANGEID,");
-                sb.AppendFormat(" inivdime.FSTOCKSTATUSID,inivdime.FSTOCKID,inivdime.FSTOCKLOCID,inivdime.FSTOCKORGID,inivdime.FCARGOOWNERID,inivdime.FLOT,inivdime.FBOMID,inivdime.FMTONO,inivdime.FAUXPROPID,");
+                sb.AppendFormat(" inivdime.FSTOCKSTATUSID,inivdime.FSTOCKID,inivdime.FSTOCKLOCID,inivdime.FCARGOOWNERID,inivdime.FSTOCKORGID,inivdime.FLOT,inivdime.FBOMID,inivdime.FMTONO,inivdime.FAUXPROPID,");
                 // Every base row is the subtotal with expense id 0 and the localized "subtotal"
                 // text as expense name. Price is amount over quantity rounded to 10 places, and 0
                 // when quantity is 0, so a zero-quantity row never divides by zero: amount 100,
