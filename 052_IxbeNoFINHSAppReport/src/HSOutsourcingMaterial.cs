@@ -376,6 +376,22 @@ namespace IxbeNo.FIN.HS.App.Report
             // The filter text refers to the aliases T0, T1, SUP1, STA, exp and Stock. Those tables
             // must be joined below whenever the matching condition is present.
             string insideFilter = this.GetOthersInOutFilter(filter, custParam);
+            // Without the per-expense joins, the expense item bounds keep entries that have an
+            // expense allocation within the range.
+            if (!(chxExpense && !isSum) && insideFilter.Contains("exp.FNUMBER"))
+            {
+                string expCond = "";
+                foreach (string cond in new[] { " and exp.FNUMBER >= @STARTEXPNUMBER", " and exp.FNUMBER <= @ENDEXPNUMBER" })
+                {
+                    if (insideFilter.Contains(cond))
+                    {
+                        insideFilter = insideFilter.Replace(cond, "");
+                        expCond += cond;
+                    }
+                }
+                insideFilter += string.Format(" and exists (select 1 from {0} seq inner join {1} acct on seq.FACCTGID=acct.FID and acct.FDIMENSIONID={2} inner join {3} t4 on seq.FEntryId=t4.FSeqEntryId inner join {4} exp on t4.FExpensesItemId = exp.FEXPID where T0.FBILLFROMID=seq.FBILLFROMID and T0.FBILLENTRYID=seq.FBILLENTRYID {5})",
+                    GetTable("T_HS_OutInStockSeq", null), "T_HS_OUTACCTG", calDimensionId, GetTable("T_HS_Expenses", null), "T_BD_EXPENSE", expCond);
+            }
 
             StringBuilder strSql = new StringBuilder();
             // The SELECT list below must match GetInsertFields column for column and in the same
