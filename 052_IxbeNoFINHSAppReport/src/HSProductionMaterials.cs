@@ -556,6 +556,12 @@ namespace IxbeNo.FIN.HS.App.Report
         {
             List<SqlParam> custParam = new List<SqlParam>();
             string strWhere = this.GetOthersInOutFilter(filter, custParam);
+            // The expense bounds refer to the exp alias, which is joined only for per-expense rows.
+            if (!(chxExpense && !isSum))
+            {
+                strWhere = strWhere.Replace(" and exp.FNUMBER >= @StartExpNumber ", "").Replace(" and exp.FNUMBER <= @EndExpNumber ", "");
+                custParam.RemoveAll(p => p.Name == "@StartExpNumber" || p.Name == "@EndExpNumber");
+            }
             // Fields
             StringBuilder insertSql = new StringBuilder();
             insertSql.AppendFormat(" INSERT INTO {0} {1}", tempTable, GetInsertFields(isExp));
@@ -794,11 +800,11 @@ namespace IxbeNo.FIN.HS.App.Report
                         string cName = whereFilter.Substring(index, indexS - index);
                         lstFAuxPropId.Add(cName.Replace("$$FAuxPropId", "FASSIPROPID"));
                         // The search continues from the terminator, so each token is taken once.
-                        // Repeated tokens produce repeated entries.
+                        // Repeated tokens produce repeated entries; each column is selected once.
                         index = whereFilter.IndexOf("$$FAuxPropId", indexS);
                     }
                     // 多个属性列设置
-                    foreach (var item in lstFAuxPropId)
+                    foreach (var item in lstFAuxPropId.Distinct())
                     {
                         // A missing property value is shown as N' ', so the filter compares
                         // against a blank instead of NULL.
