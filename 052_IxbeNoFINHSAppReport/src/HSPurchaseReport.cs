@@ -632,10 +632,10 @@ namespace IxbeNo.FIN.HS.App.Report
             sb.AppendFormat(" FROM T_PUR_MRB S1 INNER JOIN {0} M0 ON S1.FID = M0.FBILLID AND M0.FBILLFROMID = S1.FOBJECTTYPEID", seqTableName);
             sb.AppendLine(" UNION ");
             // For transfer-in, the purchase organisation column holds the owner-in organisation.
-            // The supplier is the one linked to that organisation, or 0 if there is none.
+            // The supplier is the one linked to the owner-out organisation, or 0 if there is none.
             sb.AppendLine(" SELECT M0.FENTRYID,S2.FID,S2.FOBJECTTYPEID AS FFORMID,S2.FBIZTYPE AS FBUSINESSTYPE,ISNULL(SUP.FSUPPLIERID,0) AS FSUPPLIERID,S2.FOWNERINID,0,0,0,S2.FSTOCKERID,S2.FCREATORID ");
             sb.AppendFormat(" FROM T_STK_STKTRANSFERIN S2 INNER JOIN {0} M0 ON S2.FID = M0.FBILLID AND M0.FBILLFROMID = S2.FOBJECTTYPEID", seqTableName);
-            sb.AppendFormat(" LEFT JOIN T_BD_SUPPLIER SUP ON SUP.FCorrespondOrgId =S2.FOwnerInID {0} ", this.isSupShare ? "" : " AND SUP.FUseOrgId=S2.FOwnerOutID  ");
+            sb.AppendFormat(" LEFT JOIN T_BD_SUPPLIER SUP ON SUP.FCorrespondOrgId =S2.FOwnerOutID {0} ", this.isSupShare ? "" : " AND SUP.FUseOrgId=S2.FOwnerInID  ");
 
             sb.AppendLine(" UNION ");
             // For transfer-out, the organisation column holds the owner-out organisation. The
