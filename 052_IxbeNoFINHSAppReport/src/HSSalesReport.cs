@@ -23,6 +23,8 @@ namespace IxbeNo.FIN.HS.App.Report
     [Description("销售明细表")]
     public class HSSalesReport : AbstractOutInStockRpt
     {
+        // Set by InsertSeqRows when the expense tables are joined for the rows it inserts.
+        private bool isExpenseDetail;
         /// <summary>
         /// 设置报表取小数精度
         /// </summary>
@@ -234,6 +236,7 @@ namespace IxbeNo.FIN.HS.App.Report
             // Filter parameters are collected here and passed to the same Execute call, because
             // the WHERE text refers to them by name.
             List<SqlParam> custParam = new List<SqlParam>();
+            this.isExpenseDetail = this.chxExpense && !isSum;
             string strWhere = this.GetOthersInOutFilter(filter, custParam);
 
             StringBuilder builder = new StringBuilder();
@@ -746,14 +749,14 @@ namespace IxbeNo.FIN.HS.App.Report
             //费用项目范围
             DynamicObject expenseStart = customParameter["EXPENID"] as DynamicObject;
             DynamicObject expenseEnd = customParameter["ENDEXPENID"] as DynamicObject;
-            // Each expense bound is added only when the matching item was chosen, so one end of
-            // the range can be left open.
-            if (expenseStart != null)
+            // Each expense bound is added only when the matching item was chosen and the expense
+            // tables are joined, so one end of the range can be left open.
+            if (expenseStart != null && this.isExpenseDetail)
             {
                 custParam.Add(new SqlParam("@STARTEXPENSEID", KDDbType.String, expenseStart["Number"]));
                 sbWhere.Append(" and exp.FNUMBER >= @STARTEXPENSEID");
             }
-            if (expenseEnd != null)
+            if (expenseEnd != null && this.isExpenseDetail)
             {
                 custParam.Add(new SqlParam("@ENDEXPENSEID", KDDbType.String, expenseEnd["Number"]));
                 sbWhere.Append(" and exp.FNUMBER <= @ENDEXPENSEID");
