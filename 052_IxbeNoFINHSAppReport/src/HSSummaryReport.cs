@@ -520,10 +520,9 @@ namespace IxbeNo.FIN.HS.App.Report
             subselectSql.AppendFormat(" inner join {0} calDim on calDim.FDIMENSIONID = OutAcct.FDIMENSIONID ", "T_HS_CALDIMENSIONS");
             subselectSql.AppendFormat(" inner join {0} dim on process.FDIMEENTRYID = dim.FEntryId ", "T_HS_StockDimension");
             subselectSql.AppendFormat(" inner join {0} acctgRange on acctgRange.FACCTGRANGEID = dim.FAcctgRangeId", "T_HS_ACCTGRANGE");
-            // INNER JOIN keeps only accounting ranges that have at least one entry row. Several
-            // entries repeat the same dimension row, and the outer DISTINCT and COUNT(DISTINCT)
-            // collapse those repeats.
-            subselectSql.AppendFormat(" inner join {0} rangeEntry on acctgRange.FAcctgrangeID = rangeEntry.FAcctgrangeID ", "T_HS_ACCTGRANGEENTRY");
+            // INNER JOIN keeps only accounting ranges that have at least one entry row. The entry
+            // ids are made distinct first, so a range with several entries yields one row.
+            subselectSql.AppendFormat(" inner join (select distinct FAcctgrangeID from {0}) rangeEntry on acctgRange.FAcctgrangeID = rangeEntry.FAcctgrangeID ", "T_HS_ACCTGRANGEENTRY");
             subselectSql.AppendFormat(" left join {0} acctgRangeL on acctgRangeL.FACCTGRANGEID = acctgRange.FACCTGRANGEID and acctgRangeL.FLOCALEID = {1} ", "T_HS_ACCTGRANGE_L", Context.UserLocale.LCID);
             subselectSql.AppendFormat(" inner join {0} material on material.FMaterialID = dim.FMasterID  ", "t_bd_Material");
             subselectSql.AppendFormat(" left join {0} materialL on  materialL.FMaterialID =Material.FMATERIALID  and MaterialL.FLOCALEID = {1} ", "t_bd_Material_l", Context.UserLocale.LCID);
