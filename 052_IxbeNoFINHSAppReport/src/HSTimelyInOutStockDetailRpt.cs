@@ -248,9 +248,9 @@ namespace IxbeNo.FIN.HS.App.Report
             // keeps its own value as the seed. Example: a previous value of 100, receipt 50 and
             // issue 30 gives 120.
             decimal PrevEndAmount = new decimal(0);
-            // There is no ORDER BY here, so the running total follows whatever order the database
-            // returns. It is applied after insertion and before the transfer to the display table.
-            var sqlStr = String.Format("select FENTRYID, FENDAMOUNT,FRECEIVEAMOUNT,FSENDAMOUNT from {0}", listTempTable);
+            // Rows are read in FACCTGINDEX order, so the running total follows accounting order.
+            // It is applied after insertion and before the transfer to the display table.
+            var sqlStr = String.Format("select FENTRYID, FENDAMOUNT,FRECEIVEAMOUNT,FSENDAMOUNT from {0} ORDER BY FACCTGINDEX ASC", listTempTable);
             DynamicObjectCollection rows = DBUtils.ExecuteDynamicObject(Context, sqlStr);
             //从第2行开始 上级记录期末余额 = 下级记录期初余额
             for (int i = 0; i < rows.Count; i++)
@@ -393,10 +393,13 @@ namespace IxbeNo.FIN.HS.App.Report
                 {
                     pRentSelectItem = CacheDataList[filter.CurrentPosition];
                 }
-                // This branch assumes pRentSelectItem was found. When GetList returns no rows,
-                // pRentSelectItem is still null at this point.
-                DimensionFid = pRentSelectItem["FID"].ToString();
-                strWhere.AppendFormat(" ={0} ", DimensionFid);
+                // When GetList returns no rows, pRentSelectItem is still null at this point and
+                // nothing is inserted.
+                if (pRentSelectItem != null)
+                {
+                    DimensionFid = pRentSelectItem["FID"].ToString();
+                    strWhere.AppendFormat(" ={0} ", DimensionFid);
+                }
             }
             if (strWhere.Length > 0)
             {
@@ -444,14 +447,13 @@ namespace IxbeNo.FIN.HS.App.Report
                 // Running quantity for a movement row is its own quantity plus the sum of every
                 // earlier row's quantity, with earlier meaning a lower FACCTGINDEX, for the same
                 // dimension FIDs. The sum is rounded to 10 places to match decimal(28,10). If no
-                // earlier row exists the subquery yields NULL, so the whole expression falls to 0
-                // through isnull.
-                sbSql.AppendFormat(" isnull(C.FACCTGQTY+(SELECT ROUND(SUM(PR.FACCTGQTY),{1}) FROM  T_HS_TIMELYPROCESS PR WHERE PR.FID{0} AND PR.FACCTGINDEX<C.FACCTGINDEX),0) AS FENDQTY ,", StringBuilderToString(strWhere, "PR"), 10);
+                // earlier row exists the subquery yields NULL, which isnull treats as 0.
+                sbSql.AppendFormat(" isnull(C.FACCTGQTY+isnull((SELECT ROUND(SUM(PR.FACCTGQTY),{1}) FROM  T_HS_TIMELYPROCESS PR WHERE PR.FID{0} AND PR.FACCTGINDEX<C.FACCTGINDEX),0),0) AS FENDQTY ,", StringBuilderToString(strWhere, "PR"), 10);
                 // Unit price is the amount after the movement divided by the running quantity. A
                 // zero running quantity gives a price of 0 rather than a division error. Example:
                 // FAMOUNTAFTER 300 over a running quantity of 40 gives 7.5.
-                sbSql.AppendFormat(" isnull(CASE WHEN C.FACCTGQTY+(SELECT ROUND(SUM(PR.FACCTGQTY),{1}) FROM  T_HS_TIMELYPROCESS PR WHERE PR.FID{0} AND PR.FACCTGINDEX<C.FACCTGINDEX)=0 THEN 0", StringBuilderToString(strWhere, "PR"), 10);
-                sbSql.AppendFormat(" ELSE C.FAMOUNTAFTER/(C.FACCTGQTY+(SELECT ROUND(SUM(PR.FACCTGQTY),{1}) FROM  T_HS_TIMELYPROCESS PR WHERE PR.FID{0} AND PR.FACCTGINDEX<C.FACCTGINDEX)) END,0) AS FENDPRICE ,", StringBuilderToString(strWhere, "PR"), 10);
+                sbSql.AppendFormat(" isnull(CASE WHEN C.FACCTGQTY+isnull((SELECT ROUND(SUM(PR.FACCTGQTY),{1}) FROM  T_HS_TIMELYPROCESS PR WHERE PR.FID{0} AND PR.FACCTGINDEX<C.FACCTGINDEX),0)=0 THEN 0", StringBuilderToString(strWhere, "PR"), 10);
+                sbSql.AppendFormat(" ELSE C.FAMOUNTAFTER/(C.FACCTGQTY+isnull((SELECT ROUND(SUM(PR.FACCTGQTY),{1}) FROM  T_HS_TIMELYPROCESS PR WHERE PR.FID{0} AND PR.FACCTGINDEX<C.FACCTGINDEX),0)) END,0) AS FENDPRICE ,", StringBuilderToString(strWhere, "PR"), 10);
                 sbSql.AppendFormat(" ROUND(ISNULL(C.FAMOUNTAFTER,0),{0}) AS FENDAMOUNT ", FAmountDigits);
                 sbSql.Append(" FROM   T_HS_TIMELYBALANCE A ");
                 sbSql.Append(" INNER JOIN T_HS_TIMELYSTOCKDIMENSION B  ON A.FINIVDIMEENTRYID = B.FENTRYID ");
