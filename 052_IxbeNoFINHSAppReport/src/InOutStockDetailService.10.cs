@@ -229,11 +229,9 @@ namespace IxbeNo.FIN.HS.App.Report
                 	// them.
                 	endDataBuilder.AppendFormat(" (select {0} b.FNumber,b.FEXPENSEID,sum(a.FENDAMOUNT) as  FENDAMOUNT ",string.Format("/*+ cardinality(a {0}) cardinality(b {0}) */",this.tempDataCount));
                 	endDataBuilder.AppendFormat(" from {0} a inner join {1} b ", materTableName, materTableName);
-                    // The self-join restarts the sum for each dimension, material, expense item
-                    // and stock status. The window version below partitions by FEXPENSEID only.
-                    // The two paths can therefore give different totals when one expense item
-                    // spans several materials.
-                    endDataBuilder.AppendFormat(" on a.FDIMID=b.FDIMID and a.FMATERIALID=b.FMATERIALID and a.FEXPENSEID=b.FEXPENSEID and a.FSTOCKSTATUSID=b.FSTOCKSTATUSID ");
+                    // The self-join restarts the sum for each expense item only, like the window
+                    // version below, which partitions by FEXPENSEID.
+                    endDataBuilder.AppendFormat(" on a.FEXPENSEID=b.FEXPENSEID ");
                     endDataBuilder.AppendFormat(" and a.FNUMBER<=b.FNUMBER group by b.FNumber,b.FEXPENSEID ) m ");
                     endDataBuilder.AppendFormat(" on (t.FNumber=m.FNumber and t.FEXPENSEID=m.FEXPENSEID) ");
                     endDataBuilder.AppendFormat(" when matched then update set t.FENDAMOUNT=m.FENDAMOUNT ");
