@@ -241,7 +241,7 @@ namespace IxbeNo.FIN.HS.App.Report
             // yearly rows pick up the blank-id closing row this way. Rows in other years are left
             // at the zeros inserted above.
             sb.AppendFormat(" update {0} as t0 set (FENDAMOUNT,FENDPRICE,FENDQTY) = (select top 1 FENDAMOUNT,FENDPRICE,FENDQTY from {0} as t1 ", materTableName);
-            sb.AppendFormat("where t1.frowtype = {0} AND t0.frowtype = {1} and t0.FYear={2} and t1.FExpenseID=t0.FExpenseID )", 9, 11, this.EndYear);
+            sb.AppendFormat("where t1.frowtype = {0} and t1.FExpenseID=t0.FExpenseID ) where t0.frowtype = {1} and t0.FYear={2}", 9, 11, this.EndYear);
             insertList.Add(new SqlObject(sb.ToString(), new List<SqlParam>()));
             sb.Clear();
 
