@@ -1976,7 +1976,7 @@ namespace IxbeNo.FIN.HS.App.Report
                 }
                 strSb.AppendFormat(" group by T0.{0},T0.FNEXTACCTGID) RET ", dimeEntryIdField);
                 strSb.AppendFormat(" on (T.FDIMID = RET.FDIMEENTRYID and T.FACCTGID = RET.FACCTGID)", new object[0]);
-                strSb.AppendFormat(" when matched then update set T.FINITQTY = T.FINITQTY+RET.FINITQTY ", new object[0]);
+                strSb.AppendFormat(" when matched then update set T.FINITQTY = isnull(T.FINITQTY,0)+RET.FINITQTY ", new object[0]);
                 sqlObjs.Add(new SqlObject(strSb.ToString(), new List<SqlParam>()));
                 strSb.Clear();
                 strSb.AppendFormat(" merge {1} into {0} T using ( ", tableName, string.Format(cardinarySql, "T", tempDataCount));
@@ -1994,8 +1994,8 @@ namespace IxbeNo.FIN.HS.App.Report
                 }
                 strSb.AppendFormat(" group by T0.{0},T0.FNEXTACCTGID,EXP.FNUMBER) RET ", dimeEntryIdField);
                 strSb.AppendFormat(" on ( T.FDIMID = RET.FDIMEENTRYID and T.FACCTGID = RET.FACCTGID and T.FEXPENSEID = RET.FEXPENSEID)", new object[0]);
-                strSb.AppendFormat(" when matched then update set T.FINITAMOUNT = T.FINITAMOUNT+RET.FINITAMOUNT, ", new object[0]);
-                strSb.AppendFormat(" T.FINITPRICE = case T.FINITQTY when 0 then 0 else Round((RET.FINITAMOUNT+T.FINITAMOUNT) / (T.FINITQTY), 10) end ", new object[0]);
+                strSb.AppendFormat(" when matched then update set T.FINITAMOUNT = isnull(T.FINITAMOUNT,0)+RET.FINITAMOUNT, ", new object[0]);
+                strSb.AppendFormat(" T.FINITPRICE = case T.FINITQTY when 0 then 0 else Round((RET.FINITAMOUNT+isnull(T.FINITAMOUNT,0)) / (T.FINITQTY), 10) end ", new object[0]);
             }
             else
             {
@@ -2012,8 +2012,8 @@ namespace IxbeNo.FIN.HS.App.Report
                 }
                 strSb.AppendFormat(" group by T0.{0},T0.FNEXTACCTGID) RET ", dimeEntryIdField);
                 strSb.AppendFormat(" on (T.FDIMID = RET.FDIMEENTRYID and T.FACCTGID = RET.FACCTGID)", new object[0]);
-                strSb.AppendFormat(" when matched then update set T.FINITQTY = T.FINITQTY+RET.FINITQTY,T.FINITAMOUNT = T.FINITAMOUNT+RET.FINITAMOUNT, ", new object[0]);
-                strSb.AppendFormat(" T.FINITPRICE = case T.FINITQTY+RET.FINITQTY when 0 then 0 else Round((RET.FINITAMOUNT+T.FINITAMOUNT) / (T.FINITQTY+RET.FINITQTY), 10) end ", new object[0]);
+                strSb.AppendFormat(" when matched then update set T.FINITQTY = isnull(T.FINITQTY,0)+RET.FINITQTY,T.FINITAMOUNT = isnull(T.FINITAMOUNT,0)+RET.FINITAMOUNT, ", new object[0]);
+                strSb.AppendFormat(" T.FINITPRICE = case isnull(T.FINITQTY,0)+RET.FINITQTY when 0 then 0 else Round((RET.FINITAMOUNT+isnull(T.FINITAMOUNT,0)) / (isnull(T.FINITQTY,0)+RET.FINITQTY), 10) end ", new object[0]);
             }
             sqlObjs.Add(new SqlObject(strSb.ToString(), new List<SqlParam>()));
             return sqlObjs;
