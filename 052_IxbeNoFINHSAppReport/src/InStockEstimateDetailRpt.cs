@@ -453,8 +453,8 @@ namespace IxbeNo.FIN.HS.App.Report
                 sb.Clear();
                 // Derived columns. Amount is the estimate plus adjustments, and unmatched amount
                 // is that amount minus both matched parts. For example, 1000 + 50 − 600 − 30 gives
-                // 420. FQTY is the divisor, so the price update has a zero-quantity edge case.
-                sb.AppendFormat(" update {0} set FAMOUNT = FESTIMATEAMOUNT + FADJAMOUNT,FPRICE = round((FESTIMATEAMOUNT + FADJAMOUNT)/FQTY,{1}), ", tempTableName, this.priceDigit);
+                // 420. FQTY is the divisor; a zero quantity gives a price of 0.
+                sb.AppendFormat(" update {0} set FAMOUNT = FESTIMATEAMOUNT + FADJAMOUNT,FPRICE = case FQTY when 0 then 0 else round((FESTIMATEAMOUNT + FADJAMOUNT)/FQTY,{1}) end, ", tempTableName, this.priceDigit);
                 sb.AppendFormat(" FUNHOOKQTY = FQTY - FHOOKQTY,FUNHOOKAMOUNT = FESTIMATEAMOUNT + FADJAMOUNT - FHOOKCGAMOUNT - FHOOKFYAMOUNT,FHOOKAMOUNT = FHOOKCGAMOUNT + FHOOKFYAMOUNT ");
 
                 FINDBUtils.ExecuteWithTime(base.Context, sb.ToString(), this.custParam);
