@@ -158,7 +158,7 @@ namespace IxbeNo.FIN.HS.App.Report
                     sqlBuilder.AppendFormat("MERGE INTO {0} U0 USING ( ", tempTableName);
                     // Rows with transfer direction RETURN take the negated local-currency amount,
                     // so returns reduce totals. The price is copied without a sign change.
-                    sqlBuilder.AppendFormat("SELECT T0.FBILLENTRYID,CASE T0.FTransferDirect WHEN 'RETURN' THEN  -1*T1.FAMOUNT_LC ELSE T1.FAMOUNT_LC END AS FAMOUNT_LC ,T1.FPRICE ");
+                    sqlBuilder.AppendFormat("SELECT T0.FBILLENTRYID,T0.FBILLFROMID,CASE T0.FTransferDirect WHEN 'RETURN' THEN  -1*T1.FAMOUNT_LC ELSE T1.FAMOUNT_LC END AS FAMOUNT_LC ,T1.FPRICE ");
                     sqlBuilder.AppendFormat(" FROM {0} T0 ", tempTableName);
                     // Cost rows are limited to the dimension of the chosen costing method, so only
                     // that method's amounts are merged.
@@ -166,7 +166,7 @@ namespace IxbeNo.FIN.HS.App.Report
                         config.CostAcctgTable, (billFormId ?? string.Empty).Replace("'", "''"), dimensionId);
                     // Only report rows whose entry id matches a cost row are changed. Unmatched
                     // rows keep their previous amount and price.
-                    sqlBuilder.AppendFormat("ON (U0.FBILLENTRYID = U1.FBILLENTRYID) WHEN MATCHED THEN UPDATE SET U0.FAMOUNT = U1.FAMOUNT_LC,U0.FPRICE = U1.FPRICE ");
+                    sqlBuilder.AppendFormat("ON (U0.FBILLENTRYID = U1.FBILLENTRYID AND U0.FBILLFROMID = U1.FBILLFROMID) WHEN MATCHED THEN UPDATE SET U0.FAMOUNT = U1.FAMOUNT_LC,U0.FPRICE = U1.FPRICE ");
                     DBUtils.Execute(Context, sqlBuilder.ToString());
                     sqlBuilder.Clear();
                 }
