@@ -564,7 +564,7 @@ namespace IxbeNo.FIN.HS.App.Report
             strSql.AppendFormat(" select ");
             strSql.AppendFormat(" t1.FDATE , ");
             strSql.AppendFormat(" t1.FID , ");
-            strSql.AppendFormat(" case when t1.FOWNERTYPEID='BD_Customer' then '{0}' when t1.FOWNERTYPEID='BD_Supplier' then '{2}' when t1.FOWNERTYPEID='BD_OwnerOrg' then '{2}' else t1.FOWNERTYPEID end as FOWNERTYPEID,", ResManager.LoadKDString("客户", "003203000021006", SubSystemType.HS), ResManager.LoadKDString("供应商", "003203000020989", SubSystemType.HS), ResManager.LoadKDString("业务组织", "003203000022709", SubSystemType.HS));
+            strSql.AppendFormat(" case when t1.FOWNERTYPEID='BD_Customer' then '{0}' when t1.FOWNERTYPEID='BD_Supplier' then '{1}' when t1.FOWNERTYPEID='BD_OwnerOrg' then '{2}' else t1.FOWNERTYPEID end as FOWNERTYPEID,", ResManager.LoadKDString("客户", "003203000021006", SubSystemType.HS), ResManager.LoadKDString("供应商", "003203000020989", SubSystemType.HS), ResManager.LoadKDString("业务组织", "003203000022709", SubSystemType.HS));
             strSql.AppendFormat(" OwnerOrgsL.FNAME as FOWNER , ");
             strSql.AppendFormat(" t1.FBILLNO ,");
             strSql.AppendFormat(" to_char(t1.FBILLTYPEID) as FBILLTYPEID ,");
