@@ -181,6 +181,7 @@ namespace IxbeNo.FIN.HS.App.Report
             CommonFunction.GetFlexShowName(this.Context, flexParam1, tempTableName, "FSTOCKLOCID", "FSTOCKLOC");
 
             StringBuilder strCustId = new StringBuilder();
+            if (billFormList == null) { return; }
             if (billFormList.Contains("SAL_RETURNSTOCK"))
             {
                 strCustId.AppendFormat(" select 'SAL_RETURNSTOCK' FBILLFORMID,FID FBILLID,FRETCUSTID FCUSTOMERID from {0} ", "T_SAL_RETURNSTOCK");
