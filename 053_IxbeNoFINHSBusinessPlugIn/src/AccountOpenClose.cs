@@ -589,7 +589,6 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                         CreateErrInfosCheckResult(obj, StockOpErrType.CheckDateError, errMsgList);
                         continue;
                     }
-                    continue;
                 }
 
                 // 关账日期<=自己的最近的一次关账日期  报错
@@ -691,6 +690,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                     _netResults = this.NetMutex(orgNums, _netResults);
                     if (_netResults == null)
                     {
+                        this.CloseBtnCtrl(true);
                         return;
                     }
                     try
@@ -947,6 +947,10 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                     }
                     else
                     {
+                        if (netResults != null)
+                        {
+                            NetworkCtrlServiceHelper.BatchCommitNetCtrl(this.Context, netResults);
+                        }
                         View.ShowWarnningMessage(result.Message);
                         return null;
                     }
