@@ -301,38 +301,45 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
             {
                 return _reValue;
             }
-            //获取选中行的主键ID
-            string rowkeyValue = ListView.SelectedRowsInfo[0].PrimaryKeyValue;
-            //核算范围ID
-            QueryBuilderParemeter paremeter = new QueryBuilderParemeter()
+            foreach (var selectedRow in ListView.SelectedRowsInfo)
             {
-                FormId = "HS_VALUATIONMETHOD",
-                SelectItems = SelectorItemInfo.CreateItems("FACCTGRANGEID"),
-                FilterClauseWihtKey = string.Format(" FACCTGRANGEID=@FACCTGRANGEID")
-            };
-            List<SqlParam> listPara = new List<Kingdee.BOS.SqlParam>();
-            // The range id is bound as an Int64 parameter rather than put into the filter text.
-            listPara.Add(new SqlParam("@FACCTGRANGEID", System.Data.DbType.Int64, rowkeyValue));
-
-            DynamicObjectCollection dyRe = QueryServiceHelper.GetDynamicObjectCollection(Context, paremeter, listPara);
-            if (dyRe != null && dyRe.Count > 0)
-            {
-                _reValue = true;
-            }
-            else
-            {
-                // Valuation methods are checked first; opening calculation data is queried only
-                // when none are found, and either one blocks the delete.
-                paremeter = new QueryBuilderParemeter()
+                //获取选中行的主键ID
+                string rowkeyValue = selectedRow.PrimaryKeyValue;
+                //核算范围ID
+                QueryBuilderParemeter paremeter = new QueryBuilderParemeter()
                 {
-                    FormId = "HS_INITCALCULATE",
-                    SelectItems = SelectorItemInfo.CreateItems("FMATERIALID"),
-                    FilterClauseWihtKey = "FACCTGRANGEID=@FACCTGRANGEID"
+                    FormId = "HS_VALUATIONMETHOD",
+                    SelectItems = SelectorItemInfo.CreateItems("FACCTGRANGEID"),
+                    FilterClauseWihtKey = string.Format(" FACCTGRANGEID=@FACCTGRANGEID")
                 };
-                DynamicObjectCollection dyShape = QueryServiceHelper.GetDynamicObjectCollection(Context, paremeter, listPara);
-                if (dyShape != null && dyShape.Count > 0)
+                List<SqlParam> listPara = new List<Kingdee.BOS.SqlParam>();
+                // The range id is bound as an Int64 parameter rather than put into the filter text.
+                listPara.Add(new SqlParam("@FACCTGRANGEID", System.Data.DbType.Int64, rowkeyValue));
+
+                DynamicObjectCollection dyRe = QueryServiceHelper.GetDynamicObjectCollection(Context, paremeter, listPara);
+                if (dyRe != null && dyRe.Count > 0)
                 {
                     _reValue = true;
+                }
+                else
+                {
+                    // Valuation methods are checked first; opening calculation data is queried only
+                    // when none are found, and either one blocks the delete.
+                    paremeter = new QueryBuilderParemeter()
+                    {
+                        FormId = "HS_INITCALCULATE",
+                        SelectItems = SelectorItemInfo.CreateItems("FMATERIALID"),
+                        FilterClauseWihtKey = "FACCTGRANGEID=@FACCTGRANGEID"
+                    };
+                    DynamicObjectCollection dyShape = QueryServiceHelper.GetDynamicObjectCollection(Context, paremeter, listPara);
+                    if (dyShape != null && dyShape.Count > 0)
+                    {
+                        _reValue = true;
+                    }
+                }
+                if (_reValue)
+                {
+                    break;
                 }
             }
 
