@@ -607,14 +607,14 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.AdjustmentBill
                 if (userObj != null)
                 {
                     var ss = Convert.ToString(userObj["ShowHiddenField"]);
-                    // When no user parameter exists, hide stays null and the Add below throws.
+                    // When no user parameter exists, hide stays null and the defaults below apply.
                     hide = new HashSet<string>(ss.Split(','));
                     this.maxRow = Convert.ToInt32(userObj["MaxCount"]);
                 }
             }
-            else
+            if (hide == null)
             {
-                // The defaults are used only when the parameter metadata itself cannot be loaded.
+                // The defaults are used when the parameter metadata or the user's saved parameter cannot be loaded.
                 hide = new HashSet<string>() {
                     "FMATERIALID",
                     "FCARGOOWNERID",
