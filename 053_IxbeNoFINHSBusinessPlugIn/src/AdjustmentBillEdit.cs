@@ -660,9 +660,9 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
             long stockOrgID = stockOrgObj == null ? 0 : Convert.ToInt64(stockOrgObj["Id"]);
             long stockID = stockObj == null ? 0 : Convert.ToInt64(stockObj["Id"]);
             long ownerID = ownerObj == null ? 0 : Convert.ToInt64(ownerObj["Id"]);
-            string condition = "";
+            string condition = "1=1";
             // The divide value from the range's FDIVIDEDBASIS picks which of stock organisation,
-            // stock and owner identify the range. A value outside 0–4 leaves the condition empty.
+            // stock and owner identify the range. A value outside 0–4 leaves the condition as "1=1".
             switch (divide)
             {
                 //1：按库存组织（默认）
@@ -713,7 +713,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
             }
 
             // The range field gets acctRangeID, which GetAcctrangeInfo leaves unchanged if no
-            // accounting key is set or nothing matches. Only a single match sets a new id; several
+            // accounting key is set. Only a single match sets a new id; no match or several
             // matches set it to 0.
             GetAcctrangeInfo(condition);
             this.Model.SetValue("FAcctgRangeID", acctRangeID,row);
@@ -744,6 +744,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                                                             AcctSysID,
                                                             AcctOrgID,AcctPolicyID);
             DynamicObjectCollection acctRangeColl = QueryServiceHelper.GetDynamicObjectCollection(this.Context, paraAcct);
+            acctRangeID = 0;
             if (acctRangeColl != null && acctRangeColl.Count > 0)
             {
                 // The dividing basis is taken from the first matched range, and this also
