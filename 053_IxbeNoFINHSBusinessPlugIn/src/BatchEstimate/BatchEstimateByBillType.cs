@@ -66,8 +66,13 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.BatchEstimate
             if (e.Key.ToUpperInvariant() == "FCMDOK")
             {
                 // The combo value is a comma-joined list of chosen bill form ids; for example
-                // "A,B" returns two ids to the parent. An unset value makes ToString throw.
-                string[] returnToParentWindow = this.View.Model.GetValue("FBILLTYPE").ToString().Split(new char[]
+                // "A,B" returns two ids to the parent. An unset value leaves the dialog open.
+                object billTypeValue = this.View.Model.GetValue("FBILLTYPE");
+                if (billTypeValue == null)
+                {
+                    return;
+                }
+                string[] returnToParentWindow = billTypeValue.ToString().Split(new char[]
                 {
                     ','
                 });
