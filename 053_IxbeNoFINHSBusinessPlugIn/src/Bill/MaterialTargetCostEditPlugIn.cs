@@ -584,6 +584,16 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.Bill
                         this.View.ShowMessage(ResManager.LoadKDString("请先录入物料！", "003043000033765", SubSystemType.FIN), MessageBoxType.Notice);
                         return " 1=2 ";
                     }
+                    if (acctSysObj == null)
+                    {
+                        this.View.ShowMessage(ResManager.LoadKDString("请先录入核算体系！", "003043000033763", SubSystemType.FIN), MessageBoxType.Notice);
+                        return " 1=2 ";
+                    }
+                    if (acctOrgObj == null)
+                    {
+                        this.View.ShowMessage(ResManager.LoadKDString("请先录入核算组织！", "003043000033764", SubSystemType.FIN), MessageBoxType.Notice);
+                        return " 1=2 ";
+                    }
                     acctSysId = Convert.ToInt64((acctSysObj as DynamicObject)["Id"]);
                     acctOrgId = Convert.ToInt64((acctOrgObj as DynamicObject)["Id"]);
                     List<long> orgIds = CommonServiceHelper.GetOrgIdsdByAccountOrgId(this.Context, acctSysId, acctOrgId);
