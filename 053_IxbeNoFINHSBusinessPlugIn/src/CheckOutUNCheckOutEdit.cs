@@ -308,6 +308,8 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
             }
 
             IOperationResult resultSuccess = null;
+            bool anySuccess = false;
+            Dictionary<int, IOperationResult> failDic = new Dictionary<int, IOperationResult>();
 
             // 开账/关账
             foreach (var param in this.dicCheckOutPara.Values)
@@ -323,15 +325,28 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                     return;
                 }
 
-                // Books are opened or closed one at a time. The grid refresh below is driven by
-                // the result held after the loop.
+                // Books are opened or closed one at a time. The grid is refreshed if any book
+                // succeeded, and every failure is shown afterwards.
                 resultSuccess = CheckOutSericeHelper.DoActionCloseOpenControl(this.Context, tmpParam, EnumCloseOpen == AcctCloseOpen.FClose);
+                if (resultSuccess.IsSuccess)
+                {
+                    anySuccess = true;
+                }
+                else
+                {
+                    failDic[row] = resultSuccess;
+                }
             }
 
             // 更新结账状态
-            if (resultSuccess.IsSuccess)
+            if (anySuccess)
             {
                 this.SetEntryData();
+            }
+
+            if (failDic.Count > 0)
+            {
+                this.ShowMessage(failDic);
             }
         }
 
@@ -734,7 +749,10 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
         {
             foreach (int row in resultDic.Keys)
             {
-                this._operateResults.Union(resultDic[row].OperateResult);
+                foreach (OperateResult opResult in resultDic[row].OperateResult)
+                {
+                    this._operateResults.Add(opResult);
+                }
 
                 foreach (ValidationErrorInfo mess in resultDic[row].ValidationErrors)
                 {
