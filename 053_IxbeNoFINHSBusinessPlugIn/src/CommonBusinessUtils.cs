@@ -177,6 +177,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
             }
             else //分组依据是物料的情况，过滤条件 是存货核算系统业务执行组织集合
             {
+                strWhereStockOrgId = " ";
                 if (stockOrgId > 0 && !costSplitByGroupIsEndInit)
                 {
                     strWhereStockOrgId = string.Format(" and fuseorgid = {0}", stockOrgId);
@@ -322,7 +323,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                 if (divideBasic == 1 || divideBasic == 4)
                 {
                     stbSql.AppendLine(" FDOCUMENTSTATUS = 'C' AND " + " FFORBIDSTATUS = 'A' ");
-                    stbSql.AppendFormat(" and exists ( select 1 from {0} a where a.FSTOCKID=FSTOCKID and a.FACCTGRANGEID={1} )", "T_HS_ACCTGRANGEENTRY", acctRangeID);
+                    stbSql.AppendFormat(" and FSTOCKID in ( select a.FSTOCKID from {0} a where a.FACCTGRANGEID={1} )", "T_HS_ACCTGRANGEENTRY", acctRangeID);
                 }
                 else
                 {
@@ -360,11 +361,11 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
             {
                 stbSql.AppendLine(" FDOCUMENTSTATUS = 'C' AND " +
                  " FFORBIDSTATUS = 'A' ");
-                stbSql.AppendFormat(" and exists ( select 1 from {0} hs1 inner join {1} hs2 ", "T_HS_ACCTGRANGE", "T_HS_ACCTGRANGEENTRY");
+                stbSql.AppendFormat(" and FSTOCKID in ( select hs2.fstockid from {0} hs1 inner join {1} hs2 ", "T_HS_ACCTGRANGE", "T_HS_ACCTGRANGEENTRY");
                 stbSql.AppendFormat(" on hs1.facctgrangeid=hs2.facctgrangeid where hs1.fdividedbasis={0} and hs1.FFORBIDSTATUS = 'A' ", divideBasic);
                 stbSql.AppendFormat(" and hs1.facctgsystemid={0} and hs1.facctgorgid={1} AND hs1.Facctpolicyid={2} AND hs1.FDOCUMENTSTATUS='C'",
                     acctSystemID, acctOrgID, acctPolicyID);
-                stbSql.AppendFormat(" and  hs2.fstockid=FSTOCKID {0} {1})", strWhereStockOrgId, strWhereOwnerId);
+                stbSql.AppendFormat(" {0} {1})", strWhereStockOrgId, strWhereOwnerId);
             }
             else if (divideBasic == 0 || divideBasic == 3)
             {
