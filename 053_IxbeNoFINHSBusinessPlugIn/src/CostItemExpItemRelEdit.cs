@@ -228,7 +228,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
             // follows a picker selection is affected.
             if (_isAfterF7Select)
             {
-                e.Value = value.ToArray();
+                e.Value = sourceValues.Select(o => Convert.ToString(o[ormKey])).Union(value).ToArray();
                 _isAfterF7Select = false;
             }
             
