@@ -355,7 +355,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.CostMonitor
             }
 
             BuildCalParameters(3);
-            e.JumpWizardStepKey = "FWizard4";
+            e.JumpWizardStepKey = "FWizard3";
         }
         private void Jumping_HistoryCostSetUp(WizardStepChangingEventArgs e)
         {
