@@ -30,7 +30,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.CostMonitor
             base.OnInitialize(e);
 
             this.View.RuleContainer.AddPluginRule("FBillHead", RaiseEventType.DataLoaded, SetAcctYearPeriod);
-            this.View.RuleContainer.AddPluginRule("FBillHead", RaiseEventType.F7FieldClick, SetStdEditionLocked);
+            this.View.RuleContainer.AddPluginRule("FBillHead", RaiseEventType.DataLoaded, SetStdEditionLocked);
         }
 
         private void SetStdEditionLocked(DynamicObject dyObject, dynamic dy)
