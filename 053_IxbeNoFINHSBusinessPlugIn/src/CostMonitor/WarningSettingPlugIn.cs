@@ -35,9 +35,9 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.CostMonitor
         {
             base.OnInitialize(e);
 
-            // WarningScopeSetting runs before FWarnScopeSet is set and WarningScopeChange runs
-            // after it, so the visibility is updated before the detail rows are cleared.
-            this.View.RuleContainer.AddPluginRule("FBillHead", RaiseEventType.BeforeSetItemValueByNumber, WarningScopeSetting, "FWarnScopeSet");
+            // WarningScopeSetting and WarningScopeChange both run after FWarnScopeSet is set,
+            // so the visibility is updated from the new value before the detail rows are cleared.
+            this.View.RuleContainer.AddPluginRule("FBillHead", RaiseEventType.AfterSetItemValueByNumber, WarningScopeSetting, "FWarnScopeSet");
             this.View.RuleContainer.AddPluginRule("FBillHead", RaiseEventType.AfterSetItemValueByNumber, WarningScopeChange, "FWarnScopeSet");
 
             this.View.RuleContainer.AddPluginRule("FBillHead", RaiseEventType.F7FieldClick, SetStdEditionLocked);
