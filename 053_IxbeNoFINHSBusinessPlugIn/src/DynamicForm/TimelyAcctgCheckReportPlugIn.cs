@@ -234,10 +234,14 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.DynamicForm
         {
             Entity entity = View.BusinessInfo.GetEntity("FEntity");
             var rows = TimelyAccountingServiceHelper.GetCheckReportEntity(View.Context, _acctgSystemId, _acctgOrgId, _acctgPolicyId, entity.DynamicObjectType);
-            // When the service returns no rows, the grid is left as it was, so a filter that finds
-            // nothing still shows the previous result.
+            // When the service returns no rows, the grid is emptied, so a filter that finds
+            // nothing shows no rows.
             if (rows.IsEmpty())
             {
+                View.Model.BeginIniti();
+                View.Model.GetEntityDataObject(entity).Clear();
+                View.Model.EndIniti();
+                View.UpdateView("FEntity");
                 return;
             }
 
