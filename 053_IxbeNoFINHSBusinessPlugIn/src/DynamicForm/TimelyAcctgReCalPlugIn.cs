@@ -166,8 +166,8 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.DynamicForm
             foreach (var item in ScheduleKeyValues)
             {
                 // Validation runs per row, but only the row matching CurrScheduleId checks the
-                // task name; a failing check skips that row while the loop continues, and the
-                // success message below is shown regardless.
+                // task name; a failing check stops the save, and the success message below is
+                // not shown.
                 if (CheckScheduled(item.Item1 == CurrScheduleId))
                 {
                     var schedule = new Kingdee.BOS.Core.Schedule();
@@ -206,6 +206,10 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.DynamicForm
                     dynamicObject["ACCTGTYPE"] = "3";
 
                     BusinessDataServiceHelper.Save(Context, metadata.BusinessInfo, dynamicObject, null, "");
+                }
+                else
+                {
+                    return;
                 }
             }
             this.View.ShowMessage(ResManager.LoadKDString("保存定时重算成功！", "003043000024834", SubSystemType.FINA));
