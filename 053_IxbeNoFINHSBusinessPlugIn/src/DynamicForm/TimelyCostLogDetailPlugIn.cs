@@ -134,6 +134,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.DynamicForm
             View.Model.EndIniti();
             //刷新
             View.UpdateView("FBillHead");
+            View.UpdateView("FEntity");
 
         }
         #endregion
