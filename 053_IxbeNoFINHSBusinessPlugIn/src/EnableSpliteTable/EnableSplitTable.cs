@@ -369,7 +369,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.EnableSpliteTable
             // && binds tighter than ||, so an active HS split-table profile shows this button
             // regardless of the other three conditions.
             View.StyleManager.SetVisible("FUPDATESPLITETABLE", "SetTableSplitEnabled",
-                spliteTableEnable && !this.isUpdateSplitTable && this.isSqlServerDB || isStartHsSplite);
+                spliteTableEnable && this.isUpdateSplitTable && this.isSqlServerDB || isStartHsSplite);
 
             // The panel sizes are adjusted only when the progress bar control exists on the form.
             if (this.View.GetControl<ProgressBar>("FProgressBar") != null)
