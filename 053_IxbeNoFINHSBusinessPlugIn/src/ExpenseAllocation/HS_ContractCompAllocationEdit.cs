@@ -1144,7 +1144,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ExpenseAllocation
                     long weightUintId = GetMaterialProperty<long>(itemdy["ISMaterialId"] as DynamicObject, unitIdFiled);
                     // A material unit id of 0 marks a missing unit and is collected under key 0
                     // with the row numbers.
-                    decimal weight = GetMaterialProperty<long>(itemdy["ISMaterialId"] as DynamicObject, fieldKey);
+                    decimal weight = GetMaterialProperty<decimal>(itemdy["ISMaterialId"] as DynamicObject, fieldKey);
                     if (!errMaterialIdList.ContainsKey(weightUintId))
                     {
                         errMaterialIdList[weightUintId] = new List<int>() { Convert.ToInt32(itemdy["SEQ"]) };
