@@ -89,7 +89,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.Filter
             {
                 case CaculateCommonFilter.FPERIOD: //期间
                     // An empty year counts as 0 and skips the check.
-                    if ( string.IsNullOrEmpty(this.View.Model.DataObject["Year"].ToString()))
+                    if ( string.IsNullOrEmpty(Convert.ToString(this.View.Model.DataObject["Year"])))
                     {
                         endYear = 0;
                     }
