@@ -25,7 +25,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.Filter
             JSONArray reSetItems = jsObj.Get("items") as JSONArray;
             // Item 0 is never touched. Items 1 to 3 are hidden unless their id is FTAB_P, and the
             // loop does not run when there are fewer than three items.
-            for (int i = 1; i <= 3 && reSetItems.Count >= 3; i++)
+            for (int i = 1; i <= 3 && i < reSetItems.Count && reSetItems.Count >= 3; i++)
             {
                 JSONObject jsObjTemp = reSetItems[i] as JSONObject;
                 if (jsObjTemp == null)
