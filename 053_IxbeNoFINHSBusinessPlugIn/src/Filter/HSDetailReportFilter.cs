@@ -16,9 +16,9 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.Filter
         public override void OnInitialize(InitializeEventArgs e)
         {
             base.OnInitialize(e);
-            // Bill number and sequence are checked again after each new data load, so a blank bill
-            // number never leaves a sequence value in place.
-            this.View.RuleContainer.AddPluginRule("FBillHead", RaiseEventType.AfterCreateNewData, this.CheckBillNo, "FBILLNO");
+            // Bill number and sequence are checked again after each new data load and each bill number
+            // change, so a blank bill number never leaves a sequence value in place.
+            this.View.RuleContainer.AddPluginRule("FBillHead", RaiseEventType.AfterCreateNewData | RaiseEventType.ValueChanged, this.CheckBillNo, "FBILLNO");
         }
 
         //根据会计政策控制费用项目是否显示
