@@ -38,9 +38,9 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.Filter
 
             // Amounts of zero are widened to ±9999999999999 so that, in effect, no amount limit
             // applies.
-            if(!ObjectUtils.IsNullOrEmptyOrWhiteSpace(this.View.Model.GetValue("FAmount")))
+            if(!ObjectUtils.IsNullOrEmptyOrWhiteSpace(this.View.Model.GetValue("FStartAmount")))
             {
-                if(Convert.ToDecimal(this.View.Model.GetValue("FAmount"))==0)
+                if(Convert.ToDecimal(this.View.Model.GetValue("FStartAmount"))==0)
                     this.View.Model.SetValue("FStartAmount", -9999999999999);
             }
 
