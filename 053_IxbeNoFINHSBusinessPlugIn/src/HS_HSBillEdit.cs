@@ -61,9 +61,8 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                 }
                 if (dyData["STOCKORGID_Id"] != null && Convert.ToInt64(dyData["STOCKORGID_Id"]) != 0)
                 {
-                    // The stock organisation id is compared with FAcctgOrgID, not with a stock
-                    // organisation column.
-                    sbWhere.AppendFormat(" and FAcctgOrgID={0} ", dyData["STOCKORGID_Id"]);
+                    // The stock organisation id is compared with the stock organisation column.
+                    sbWhere.AppendFormat(" and FStockOrgID={0} ", dyData["STOCKORGID_Id"]);
                 }
                 if (dyData["STOCKID_Id"] != null && Convert.ToInt64(dyData["STOCKID_Id"]) != 0)
                 {
