@@ -160,17 +160,12 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                 FormId = "HS_ACCTGRANGE",
                 SelectItems = SelectorItemInfo.CreateItems(FACCTGRANGEID),
             };
-            // Matches ranges that are not approved (status C) or not enabled (forbid status A);
-            // any hit fails the check. A deleted range is not returned here at all.
-            paramenter.FilterClauseWihtKey = string.Format(" FACCTGRANGEID in ({0}) AND (FDOCUMENTSTATUS <> 'C' OR  FFORBIDSTATUS <> 'A')", range);
+            // Matches ranges that are approved (status C) and enabled (forbid status A); a saved
+            // range missing from the result is deleted, unapproved or disabled and fails the check.
+            paramenter.FilterClauseWihtKey = string.Format(" FACCTGRANGEID in ({0}) AND FDOCUMENTSTATUS = 'C' AND FFORBIDSTATUS = 'A'", range);
             rangerDataCollection = QueryServiceHelper.GetDynamicObjectCollection(ctx, paramenter);
-            // Also true when every saved range has been deleted, since deleted ranges cannot match
-            // this query.
-            if (rangerDataCollection == null || rangerDataCollection.Count == 0)
-            {
-                return true;
-            }
-            if (rangerDataCollection.Count > 0)
+            // Every distinct saved range must be found among the usable ranges.
+            if (rangerDataCollection == null || rangerDataCollection.Select(r => Convert.ToInt64(r[FACCTGRANGEID])).Distinct().Count() < rangers.Distinct().Count())
             {
                 return false;
             }
