@@ -976,6 +976,8 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                         // this entry, with the 1-based row number in the message.
                         if (ExpId == 0)
                         {
+                            this.Model.EndIniti();
+                            this.View.UpdateView();
                             View.ShowMessage(string.Format(ResManager.LoadKDString("行号为【{0}】的分录行输入的费用项目无法识别，请参考费用项目基础资料输入！", "003043000010660", SubSystemType.FIN, new object[0]), seqno + 1));
                             return;
                         }
