@@ -177,11 +177,25 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
             if (e.Key.ToUpperInvariant() == "FCMDOK")
             {
                 Decimal rateValue = 0;
-                // The three fields are assumed to be filled; an empty field makes GetValue return
-                // null and the indexer below throws.
+                // An empty field makes GetValue return null, so each one is checked before use.
                 DynamicObject dHSActSysID = (DynamicObject)this.View.Model.GetValue(FACCTGSYSTEMID);
                 DynamicObject dHSActOrgID = (DynamicObject)this.View.Model.GetValue(FACCTGORGID);
                 DynamicObject dHSActPolicyID = (DynamicObject)this.View.Model.GetValue(FACCTPOLICYID);
+                if (dHSActSysID == null)
+                {
+                    this.View.ShowMessage(ResManager.LoadKDString("请先选择核算体系", "003043000000538", SubSystemType.FIN));
+                    return;
+                }
+                if (dHSActOrgID == null)
+                {
+                    this.View.ShowMessage(ResManager.LoadKDString("请先选择核算组织", "003043000000541", SubSystemType.FIN));
+                    return;
+                }
+                if (dHSActPolicyID == null)
+                {
+                    this.View.ShowMessage(ResManager.LoadKDString("请先选择会计政策", "003043000000475", SubSystemType.FIN));
+                    return;
+                }
                 long actSysID = Convert.ToInt64(dHSActSysID["Id"]);
                 long actOrgID = Convert.ToInt64(dHSActOrgID["Id"]);
                 long actPolicyID = Convert.ToInt64(dHSActPolicyID["Id"]);
