@@ -627,7 +627,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
             excelFields.Add(GetExportExcelField(!isFirstRow ? Kingdee.BOS.Resource.ResManager.LoadKDString("辅助属性", "003043000010741", SubSystemType.FIN, new object[0]) : "FAUXPROP", "FAUXPROP", typeof(string), false));
             excelFields.Add(GetExportExcelField(!isFirstRow ? Kingdee.BOS.Resource.ResManager.LoadKDString("库存状态", "003043000010703", SubSystemType.FIN, new object[0]) : "fstockstatusname", "fstockstatusname", typeof(string), false));
             excelFields.Add(GetExportExcelField(!isFirstRow ? Kingdee.BOS.Resource.ResManager.LoadKDString("基本单位", "003043000010695", SubSystemType.FIN, new object[0]) : "funitname", "funitname", typeof(string), false));
-            excelFields.Add(GetExportExcelField(!isFirstRow ? Kingdee.BOS.Resource.ResManager.LoadKDString("期初数量", "003043000028543", SubSystemType.FIN, new object[0]) : "FINITQTY", "FINITQTY", typeof(int), false));
+            excelFields.Add(GetExportExcelField(!isFirstRow ? Kingdee.BOS.Resource.ResManager.LoadKDString("期初数量", "003043000028543", SubSystemType.FIN, new object[0]) : "FINITQTY", "FINITQTY", typeof(decimal), false));
             // When the head list is empty in cost mode, the sheet falls back to the price and
             // amount columns.
             if (isCost && !head.IsEmpty())
