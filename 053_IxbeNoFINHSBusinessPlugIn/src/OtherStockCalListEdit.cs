@@ -169,6 +169,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
         #endregion
 
         int processRate;//操作正在进行百分比
+        string saveErrorMessage;//后台保存失败时的提示信息
         NetworkCtrlResult networkCtrl;
         string netCtrlString;
         bool isNetConflict = false;
@@ -397,6 +398,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                 CommonBusinessUtils.HideProgressBarPanel(View, "FPanelProgress", 90);
                 LockOrUnlockView(true);
                 processRate = 0;
+                saveErrorMessage = null;
                 pb.Start(5);
                 pb.InvokeControlMethod("SetCurrentValue", 0);
                 pb.SetFoldingStyle(true);
@@ -452,7 +454,14 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                 }
                 LockOrUnlockView(false);
                 View.UpdateView(FEntity);
-                View.ShowMessage(ResManager.LoadKDString("保存成功！", "003043000000697", SubSystemType.HS), MessageBoxType.Notice);
+                if (string.IsNullOrEmpty(saveErrorMessage))
+                {
+                    View.ShowMessage(ResManager.LoadKDString("保存成功！", "003043000000697", SubSystemType.HS), MessageBoxType.Notice);
+                }
+                else
+                {
+                    View.ShowErrMessage(saveErrorMessage, "");
+                }
             }
         }
 
@@ -950,6 +959,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
             SetListHeadData();
             this.Model.EndIniti();
             this.View.UpdateView();
+            dictExpense = new Dictionary<int, object>();
             CommonBusinessUtils.GetSystemCurYearPeriod(this.Context, this.acctSystemId, this.acctOrgId, this.acctPolicyId, out this.acctYear, out this.acctPeriod);
             //获取通用网控：校验年期和核算体系
             AddNetCtrl();
@@ -2243,16 +2253,17 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
         /// <param name="result"></param>
         private void AsyncCallback(AsynResult result)
         {
-            //后台执行完毕,进度条将达到100%
-            processRate = 100;
-
             //操作失败时记录异常信息
             if (!result.Success)
             {
                 StringBuilder message = new StringBuilder();
                 message.Append(ResManager.LoadKDString("保存失败！", "003043000000700", SubSystemType.HS, new object[0]));
                 MainWorker.BuildExceptionMessage(result.Exception, message);
+                saveErrorMessage = message.ToString();
             }
+
+            //后台执行完毕,进度条将达到100%
+            processRate = 100;
         }
 
         /// <summary>
