@@ -195,7 +195,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                             filterCond = filterParam.FilterString;
                             if (!string.IsNullOrWhiteSpace(filterParam.StatusFilterString))
                             {
-                                filterCond = string.Format("{0} and {1}", filterCond, filterParam.StatusFilterString);
+                                filterCond = string.Format("({0}) and ({1})", filterCond, filterParam.StatusFilterString);
                             }
                         }
                         this.View.Model.SetValue(strFieldkey, filterCond, iRow);
@@ -344,9 +344,9 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
             if (billFromMetadata != null)
             {
                 object fieldKey = this.View.Model.GetValue(strFieldKey, iRow);
-                // Unlike the other handlers, an empty string is not filtered out here, so it goes
-                // to the field lookup as it is.
-                if (fieldKey != null)
+                // As in the other handlers, an empty string is filtered out here, so it does not
+                // go to the field lookup.
+                if (fieldKey != null && fieldKey.ToString() != "")
                 {
                     Field eMaterial = billFromMetadata.BusinessInfo.GetField(fieldKey.ToString());
                     Entity curEntity = billFromMetadata.BusinessInfo.GetEntity(eMaterial.EntityKey);
