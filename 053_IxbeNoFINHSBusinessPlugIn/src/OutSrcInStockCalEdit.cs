@@ -1219,14 +1219,19 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
             // line twice with valid values stops the import here.
             var disData = enuTuples.ToDictionary((dic) => dic.Item6, (dic) => dic);
             int line = 0;
-            // line advances once per distinct bill number and line pair from the file, and it is
-            // used directly as the grid row index for the checks and writes below.
+            // line is the grid row holding the bill number and line pair from the file, and it is
+            // used as the grid row index for the checks and writes below.
             foreach (KeyValuePair<String, String> billNoNSeq in billNoNSeqs)
             {
                 String iBillNoNSeq = billNoNSeq.Key + "_" + billNoNSeq.Value;
                 if (disData.ContainsKey(iBillNoNSeq))
                 {
                     var optTuple = disData[iBillNoNSeq];
+                    line = FindBillRow(billNoNSeq);
+                    if (line < 0)
+                    {
+                        continue;
+                    }
                     // When the period is closed and the row is hooked, the row is skipped without
                     // an error. UpdateEntityData left it out of updateFlagDic, so it is not
                     // reported as not imported either.
@@ -1274,6 +1279,19 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                 }
                 line++;
             }
+        }
+
+        private int FindBillRow(KeyValuePair<string, string> billNoAndseq)
+        {
+            for (int iRow = 0; iRow < this.Model.GetEntryRowCount(FEntity); iRow++)
+            {
+                if (Convert.ToString(this.Model.GetValue("FBillNo", iRow)) == billNoAndseq.Key
+                    && Convert.ToString(this.Model.GetValue("FBillSeq", iRow)) == billNoAndseq.Value)
+                {
+                    return iRow;
+                }
+            }
+            return -1;
         }
 
         private void UpdateCostEntityData(DynamicObjectCollection currentEntry, IEnumerable<KeyValuePair<string, string>> billNoNSeqs, OperationResult result, Dictionary<int, int> updateFlagDic, Dictionary<string, OutSrcInStockCalObject> correctRows)
@@ -2159,6 +2177,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
             // compares the selected period against them.
             CommonBusinessUtils.GetSystemCurYearPeriod(base.Context, acctSystemId, acctOrgId, acctPolicyId, out acctYear, out acctPeriod);
             AddNetCtrl(acctSystemId, acctOrgId, acctPolicyId);
+            DisableBill(_checkPeriod);
 
             this._processCostId = CommonServiceHelper.GetDefaultProcessExpenseID(base.Context);
             this._materialCostId = CommonServiceHelper.GetDefaultMaterialExpenseID(base.Context);
