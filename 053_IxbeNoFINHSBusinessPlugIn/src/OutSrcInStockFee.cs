@@ -447,10 +447,12 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                 {
                     long expenseItemId = Convert.ToInt64((expenseId as DynamicObject)["Id"]);
                     decimal expenseAmt = Convert.ToDecimal(expenseAmount);
-                    // A repeated expense id is not skipped here as it is in GetExpenseData, so
-                    // Dictionary.Add throws on a duplicate key. The two string parts of the tuple
-                    // are always empty.
-                    result.Add(expenseItemId, new Tuple<decimal, string, string>(expenseAmt, "", ""));
+                    // A repeated expense id is skipped here as it is in GetExpenseData, so the
+                    // first row wins. The two string parts of the tuple are always empty.
+                    if (!result.ContainsKey(expenseItemId))
+                    {
+                        result.Add(expenseItemId, new Tuple<decimal, string, string>(expenseAmt, "", ""));
+                    }
                 }
             }
             return result;
@@ -462,6 +464,10 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
         /// </summary>
         private bool ReturnData()
         {
+            if (!CheckEntryData())
+            {
+                return false;
+            }
             Dictionary<string, object> dicData = new Dictionary<string, object>();
             Dictionary<long, Tuple<decimal, string, string>> processCostList = new Dictionary<long, Tuple<decimal, string, string>>();
 
