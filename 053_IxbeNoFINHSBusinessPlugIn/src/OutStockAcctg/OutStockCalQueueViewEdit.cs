@@ -241,6 +241,10 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.OutStockAcctg
             var queueTaskRows = calProcessRows.Where(p => p["FTASKSTATUS"].ToString() == "B").ToList();
             if (ListUtils.IsEmpty(queueTaskRows))
             {
+                View.Model.SetValue("FCurResSumCount", 0);
+                View.Model.SetValue("FCurTaskCount", 0);
+                CurMaxCalID = 0;
+                CurMinCalID = 0;
                 View.Model.DeleteEntryData("FCalEntity");
                 return;
             }
@@ -252,7 +256,9 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.OutStockAcctg
             // 计算中最小的执行任务ID
             long minCalID = queueTaskRows.Min(p => Convert.ToInt64(p["FID"]));
             // 任务并未新增或者删除,任务ID没有发生变化，无需重新生成分录记录
-            if (this.CurMaxCalID == maxCalID && this.CurMinCalID == minCalID)
+            if (this.CurMaxCalID == maxCalID && this.CurMinCalID == minCalID
+                && entryRows.Select(r => Convert.ToInt64(r["TaskId"])).OrderBy(x => x)
+                    .SequenceEqual(queueTaskRows.Select(p => Convert.ToInt64(p["FID"])).OrderBy(x => x)))
             {
                 // 计算任务保持不变，只更新进度
                 var calTaskRowsDic = queueTaskRows.ToDictionary(o => Convert.ToInt64(o["FID"]), o => o);
