@@ -168,9 +168,9 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.OutStockAcctg
             {
                 var entity =
                     this.View.Model.GetValue(FMATERIALID, e.Row) as DynamicObject;
-                // Throws if the material is cleared, because the value is then not a
-                // DynamicObject. The "msterID" key is used as written.
-                long masterid = Convert.ToInt64(entity["msterID"]);
+                // A cleared material gives a master id of 0. The "msterID" key is used as
+                // written.
+                long masterid = entity == null ? 0 : Convert.ToInt64(entity["msterID"]);
                 this.View.Model.SetValue(FMASTERID, masterid, e.Row);
             }
         }
