@@ -57,6 +57,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.OutStockAcctg
             base.OnInitialize(e);
             InitalViewParam();
             InitalWizardChangedStepEvent();
+            InitalWizardChangingStepEvent();
             InitalButtonClickAction();
             // Reloads the current year and period whenever the accounting policy field changes or
             // gets a row.
@@ -133,7 +134,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.OutStockAcctg
             }
             try
             {
-                TaskProgressItem pItem = CostCalServiceHelper.GetScheduleProgress(this.Context, CalServiceType.SynchronousComputation, ComputeId);
+                TaskProgressItem pItem = CostCalServiceHelper.GetScheduleProgress(this.Context, GetCalServiceType(), ComputeId);
                 if (pItem == null)
                 {
                     return;
@@ -169,8 +170,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.OutStockAcctg
         /// </summary>
         private void InitalWizardChangingStepEvent()
         {
-            // This registration only runs if InitalWizardChangingStepEvent is called; OnInitialize
-            // calls only the changed-step, view-param and button initialisers.
+            // Called from OnInitialize, so the check of the first step runs before the data is loaded.
             _stepChangingEvent.AddOrUpdate(string.Format("{0}_{1}", "FWizard0", "1"), this.Jumping_LoadView, (key, instance) => instance);
         }
 
@@ -258,6 +258,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.OutStockAcctg
             if (acctSys == null || Convert.ToInt64(acctSys["Id"]) == 0)
             {
                 View.ShowMessage(ResManager.LoadKDString("请选择核算体系！", "003192000009332", SubSystemType.FIN));
+                e.Cancel = true;
             }
         }
         #endregion
