@@ -595,7 +595,8 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
         private void AcctPolicyLock()
         {
             DynamicObjectCollection dynamicObjectCollection = base.View.Model.GetValue("FACCTPOLICYID") as DynamicObjectCollection;
-            if (dynamicObjectCollection.Count > 1)
+            DynamicObjectCollection acctOrgCollection = base.View.Model.GetValue("FACCTGORGID") as DynamicObjectCollection;
+            if (dynamicObjectCollection.Count > 1 || (acctOrgCollection != null && acctOrgCollection.Count > 1))
             {
                 SetAllSelectFieldEnable(bEnable: false);
             }
