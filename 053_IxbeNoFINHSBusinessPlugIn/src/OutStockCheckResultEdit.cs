@@ -142,13 +142,13 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                 return;
             }
             string billFormId = objBillFormId.ToString();
-            // ToString is called before the blank check; a null bill id here would throw.
-            string strBillId = this.View.Model.GetValue(FBILLID, e.Row).ToString();
+            // The bill id is read before the blank check; a null bill id becomes an empty string.
+            string strBillId = Convert.ToString(this.View.Model.GetValue(FBILLID, e.Row));
             if (String.IsNullOrWhiteSpace(billFormId))
             {
                 return;
             }
-            string showStyle = this.View.Model.GetValue(FSHOWMODE, e.Row).ToString();
+            string showStyle = Convert.ToString(this.View.Model.GetValue(FSHOWMODE, e.Row));
 
             // These header values are stored on this view's open parameter before the target form
             // is shown.
