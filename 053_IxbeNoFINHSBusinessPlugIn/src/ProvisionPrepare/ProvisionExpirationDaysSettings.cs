@@ -26,7 +26,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ProvisionPrepare
         public override void AfterBindData(EventArgs e)
         {
             base.AfterBindData(e);
-            var stockagestr = this.View.OpenParameter.GetCustomParameter("STOCKAGE").ToString();
+            var stockagestr = Convert.ToString(this.View.OpenParameter.GetCustomParameter("STOCKAGE"));
             if (string.IsNullOrWhiteSpace(stockagestr))
             {
                 object finterval = this.View.Model.GetValue("FINTERVALDAY", 0);
@@ -51,9 +51,10 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ProvisionPrepare
                 }
                 for (int i = 0; i < stockageparamlist.Count; i++)
                 {
-                    // Each passed value goes into grid row i and the ranges are rebuilt straight
-                    // away, so later rows are built on the rows before them.
-                    this.View.Model.SetValue("FINTERVALDAY",Convert.ToInt32(stockageparamlist[i]),i);
+                    // The first passed value goes into grid row 0; each later value goes into the
+                    // open-ended row at index i + 1, after the expired row and the ranges built so far.
+                    // The ranges are rebuilt straight away, so later rows are built on the rows before them.
+                    this.View.Model.SetValue("FINTERVALDAY",Convert.ToInt32(stockageparamlist[i]),i == 0 ? 0 : i + 1);
                     this.SetInterValValue(i);
                 }
             }
