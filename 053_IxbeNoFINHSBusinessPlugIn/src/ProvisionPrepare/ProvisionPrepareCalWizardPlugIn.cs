@@ -483,14 +483,13 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ProvisionPrepare
             //库龄计算方案
             List<int> provisionDimes = this.Model.GetValue("FPROVISIONDIME").ToString().Split(',').Select(m => Convert.ToInt32(m)).ToList();
             var stockAgeSchemeId = this.Model.GetBaseDataID("FStockAgeSchemeId");
-            // An empty scheme with codes 1, 4 or 5 selected only shows a message and does not
-            // return. The server check below still runs with id 0 and decides whether the step may
-            // proceed.
+            // An empty scheme with codes 1, 4 or 5 selected shows a message and stops the step.
             if (provisionDimes.Contains(1) || provisionDimes.Contains(4) || provisionDimes.Contains(5))
             {
                 if (stockAgeSchemeId == 0)
                 {
                     View.ShowErrMessage(ResManager.LoadKDString("库龄计算方案为必填项！", "0034861000022197", SubSystemType.FINA, new object[0]));
+                    return false;
                 }
             }
             else
