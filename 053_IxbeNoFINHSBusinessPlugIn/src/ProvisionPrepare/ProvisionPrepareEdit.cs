@@ -110,8 +110,8 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ProvisionPrepare
             // Field keys are upper-cased so the switch in GetFilter matches whatever casing the
             // metadata uses, e.g. "FAcctOrgID" becomes "FACCTORGID".
             string filter = this.GetFilter(e.FieldKey.ToUpperInvariant(), e.Row);
-            // An empty filter means a required header field is still missing and a message has
-            // already been shown, so the lookup is cancelled rather than opened unfiltered.
+            // An empty filter means a required header field or the row's material is still
+            // missing, so the lookup is cancelled rather than opened unfiltered.
             if (string.IsNullOrEmpty(filter))
             {
                 e.Cancel = true;
@@ -202,7 +202,12 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ProvisionPrepare
                     // The lot filter uses the material's master ID, not the row's material ID,
                     // together with the row's stock organization. A row with no material selected
                     // would have no DynamicObject here.
-                    var masterID = Convert.ToInt32((((IDynamicFormModel)this.View.Model).GetValue("FMATERIALID", iRow) as DynamicObject)["MSTERID"]);
+                    var material = ((IDynamicFormModel)this.View.Model).GetValue("FMATERIALID", iRow) as DynamicObject;
+                    if (material == null)
+                    {
+                        return filterString;
+                    }
+                    var masterID = Convert.ToInt32(material["MSTERID"]);
                     return string.Format(" FBizType = '1' and FMATERIALID = {0} and FUSEORGID = {1} ", masterID, stockOrgID);
                 default:
                     // Any other lookup key gets a filter that is always true, so it opens without
