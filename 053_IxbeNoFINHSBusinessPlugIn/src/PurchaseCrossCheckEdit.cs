@@ -859,6 +859,8 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
         {
             this.View.Model.DeleteEntryData("FDebitEntry");
             this.View.Model.DeleteEntryData("FCreditEntry");
+            this._dtDataDebit = null;
+            this._dtDataCredit = null;
         }
         /// <summary>
         /// 钩稽选项
