@@ -323,6 +323,11 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
             {
 				case "FHOOKTYPE":
 					base.View.Model.DeleteEntryData("FISEntity");
+					if (this.ISSelectDynObjCol != null)
+					{
+						this.ISSelectDynObjCol.Clear();
+					}
+					this.ClearSelectedStockQtyAmount();
 					break;
 				case "FAPCHECKBOX":
 					flag = Convert.ToBoolean(e.NewValue);
