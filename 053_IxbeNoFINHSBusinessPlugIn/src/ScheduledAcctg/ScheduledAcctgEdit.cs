@@ -87,14 +87,14 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ScheduledAcctg
                 }
                 else
                 {
-                    // EDITDATE opens the schedule type read-only in a modal window and refreshes
+                    // EDITDATE opens the schedule type for editing in a modal window and refreshes
                     // the bill when it closes.
                     var formId = "BOS_SCHEDULETYPE";
                     var parameter = new BillShowParameter();
                     parameter.PKey = schedule.ScheduleTypeId;
                     parameter.FormId = formId;
                     parameter.AllowNavigation = false;
-                    parameter.Status = OperationStatus.VIEW;
+                    parameter.Status = OperationStatus.EDIT;
                     parameter.OpenStyle.ShowType = Kingdee.BOS.Core.DynamicForm.ShowType.Modal;
                     this.View.ShowForm(parameter, result =>
                     {
