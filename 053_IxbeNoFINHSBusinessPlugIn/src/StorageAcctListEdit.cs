@@ -950,7 +950,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                 // custom conditions.
                 if (filterdata != null && !string.IsNullOrWhiteSpace(filterdata.FilterString))
                 {
-                    filterBuilder.AppendLine(filterdata.FilterString);
+                    filterBuilder.AppendFormat(@" and ({0}) ", filterdata.FilterString);
                 }
             }
 
