@@ -117,7 +117,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                 // When GetFilter returns empty and no filter exists, the filter stays empty.
                 e.ListFilterParameter.Filter = filterString;
             }
-            else
+            else if (!string.IsNullOrWhiteSpace(filterString))
             {
                 // Appends to a filter already present instead of overwriting it, so both
                 // conditions apply.
