@@ -143,7 +143,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.Workbench
                 case "FBTNDELETEPLUGIN"://删除操作
                     // Rows marked as system preset cannot be deleted. Only user-added check
                     // plug-ins can be removed.
-                    if (Convert.ToBoolean(View.Model.GetEntryCurrentFieldKey("FSystemPreset")))
+                    if (Convert.ToBoolean(View.Model.GetValue("FSystemPreset", View.Model.GetEntryCurrentRowIndex("FGridPlugIn"))))
                     {
                         View.ShowWarnningMessage(ResManager.LoadKDString("系统预置的工作台设置插件不能删除！", "0034861000023071", SubSystemType.FIN));
                     }
