@@ -1075,9 +1075,11 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.Workbench {
                 }
             } catch (Exception) {
                 // Any failure ends the polling at 100 and drops the cached result so a later poll
-                // does not read it again; isChecking is not cleared here.
+                // does not read it again; the form is unlocked as well.
                 e.Value = 100;
                 FINCacheCoreManager.ClearCache(Context, string.Format("WorkbenchVerifyEngine_{0}", taskId));
+                this.isChecking = false;
+                this.haveActivityForm = false;
             }
 
         }
