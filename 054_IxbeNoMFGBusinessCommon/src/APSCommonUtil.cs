@@ -94,7 +94,7 @@ namespace IxbeNo.MFG.BusinessCommon
             {
                 // IPAddress.Address is only valid for IPv4 and throws for IPv6. The family check
                 // comes first, so IPv6 literals never reach it.
-                if (ipAdd.AddressFamily.HasFlag(AddressFamily.InterNetwork) && !IsPrivateIP(ipAdd.Address))
+                if (ipAdd.AddressFamily == AddressFamily.InterNetwork && !IsPrivateIP(ipAdd.Address))
                 {
                     isNeedReplace = true;
                 }
@@ -109,8 +109,7 @@ namespace IxbeNo.MFG.BusinessCommon
 
         /// <summary>
         /// The values are IPAddress.Address longs, which hold the bytes in network order. The
-        /// bounds are built the same way, so the comparison only works as long as both sides use
-        /// this encoding.
+        /// bounds are built the same way, and both sides are put in octet order before comparing.
         /// </summary>
         private static bool IsPrivateIP(long ipVal)
         {
@@ -128,7 +127,7 @@ namespace IxbeNo.MFG.BusinessCommon
             bool isPrivateIp = false;
             for (int i = startIpArr.Length - 1; i >= 0; i--)
             {
-                if (ipVal >= startIpArr[i] && ipVal <= endIpArr[i])
+                if (ToOctetOrder(ipVal) >= ToOctetOrder(startIpArr[i]) && ToOctetOrder(ipVal) <= ToOctetOrder(endIpArr[i]))
                 {
                     isPrivateIp = true;
                     break;
@@ -136,6 +135,11 @@ namespace IxbeNo.MFG.BusinessCommon
             }
 
             return isPrivateIp;
+        }
+
+        private static long ToOctetOrder(long v)
+        {
+            return ((v & 0xFF) << 24) | (((v >> 8) & 0xFF) << 16) | (((v >> 16) & 0xFF) << 8) | ((v >> 24) & 0xFF);
         }
 
         private static string ConvertToRequestUrl(HttpContext httpCtx, string url, bool force = false, bool? cScheme = null)
@@ -374,9 +378,9 @@ namespace IxbeNo.MFG.BusinessCommon
         /// <returns></returns>
         private static string GetRealtivePath(string currPath)
         {
-            // Assumes currPath starts with PATHIN. A trailing backslash on PATHIN, or different
-            // casing or form, shifts or breaks the cut.
-            var path = currPath.Substring(PATHIN.Length);
+            // Assumes currPath starts with PATHIN. Different casing or form of PATHIN shifts or
+            // breaks the cut.
+            var path = currPath.Substring(PATHIN.TrimEnd('\\').Length);
             if (path.StartsWith(@"\"))
             {
                 return path.Substring(1);
