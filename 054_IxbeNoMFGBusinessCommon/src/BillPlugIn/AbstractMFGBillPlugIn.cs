@@ -735,7 +735,7 @@ namespace IxbeNo.MFG.BusinessCommon.BillPlugIn
                     // With entry-level selection, only rows of the requested entity are taken. A
                     // row without an entry key contributes its bill key. The return value reflects
                     // whichever row was processed last.
-                    lstRows = selectedRows.Where(x => x.EntryEntityKey.ToUpperInvariant().EqualsIgnoreCase(EntityKey)).ToList();
+                    lstRows = selectedRows.Where(x => ObjectUtils.IsNullOrEmptyOrWhiteSpace(x.EntryEntityKey) || x.EntryEntityKey.ToUpperInvariant().EqualsIgnoreCase(EntityKey)).ToList();
 
                     foreach (var row in lstRows)
                     {
