@@ -216,7 +216,7 @@ namespace IxbeNo.MFG.BusinessCommon.BillPlugIn
                 MultiSelect = false,
                 ListFilterParameter = new ListRegularFilterParameter
                 {
-                    Filter = string.Format(" FCancelStatus != '{0}' AND FIsSuspend='0' AND FPrdOrgId in ({1}) AND {2} ", 'B', prdOrgIds, filter),
+                    Filter = string.Format(" FCancelStatus != '{0}' AND FIsSuspend='0' AND FPrdOrgId in ({1}) {2} ", 'B', prdOrgIds, string.IsNullOrWhiteSpace(filter) ? string.Empty : "AND " + filter),
                     OrderBy = " FBILLNO ASC "
                 }
             };
@@ -257,7 +257,7 @@ namespace IxbeNo.MFG.BusinessCommon.BillPlugIn
                 MultiSelect = MultiSelect,
                 ListFilterParameter = new ListRegularFilterParameter
                 {
-                    Filter = string.Format(" FCancelStatus != '{0}' AND FIsSuspend='0' AND FPrdOrgId in ({1}) AND {2} ", 'B', prdOrgIds, filter),
+                    Filter = string.Format(" FCancelStatus != '{0}' AND FIsSuspend='0' AND FPrdOrgId in ({1}) {2} ", 'B', prdOrgIds, string.IsNullOrWhiteSpace(filter) ? string.Empty : "AND " + filter),
                     OrderBy = " FBILLNO DESC "
                 }
             };
