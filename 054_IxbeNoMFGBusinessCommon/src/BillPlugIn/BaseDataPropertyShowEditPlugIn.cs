@@ -87,6 +87,12 @@ namespace IxbeNo.MFG.BusinessCommon.BillPlugIn
             {
                 // With a record id given, the existing rows are rebuilt and then filled from that
                 // record.
+                if (firstLoad)
+                {
+                    lstProperty = showOption.PropertyList;
+                    MaterFormMetadata = (FormMetadata)MetaDataServiceHelper.Load(this.View.Context, showOption.BaseDataFormId, true);
+                    firstLoad = false;
+                }
                 InitProperyEntry();
                 SetPropertyListValue(showOption.MaterialId);
             }
