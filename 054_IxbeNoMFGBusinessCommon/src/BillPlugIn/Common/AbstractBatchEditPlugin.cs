@@ -1072,9 +1072,10 @@ namespace IxbeNo.MFG.BusinessCommon.BillPlugIn.Common
             // Only the first target bill's form id is used, even when the flow offers several.
             string targetFormId = bills.FirstOrDefault().FormID;
             var rules = ConvertServiceHelper.GetConvertRules(View.Context, srcFId, targetFormId);
-            // The first rule found for the source and target pair is passed as the rule key;
-            // FirstOrDefault gives null when none exist, and the Key access then throws.
-            OpFormReturnInfo retInfo = new OpFormReturnInfo(targetFormId, rules.FirstOrDefault().Key, getFlowResult.SrcMainOrgId);
+            // The default rule for the source and target pair is passed as the rule key, else the
+            // first rule; with no rules no key is passed and DoPush reports the missing rule.
+            var pushRule = rules?.FirstOrDefault(t => t.IsDefault) ?? rules?.FirstOrDefault();
+            OpFormReturnInfo retInfo = new OpFormReturnInfo(targetFormId, pushRule?.Key, getFlowResult.SrcMainOrgId);
             retInfo.RealSourceFormId = srcFId;
             this.DoPush(retInfo, selectedRows, OperateOption.Create());
         }
@@ -1478,11 +1479,14 @@ namespace IxbeNo.MFG.BusinessCommon.BillPlugIn.Common
                 }
 
                 DynamicObject entryRow = null;
-                // The row is matched by comparing "Id" values with Equals, so a boxed long from
-                // the reload never equals an Id of another boxed type; First also throws when no
-                // converted bill shares the reloaded Id, for example when a new bill received its
-                // Id only on save.
-                mapData.TryGetValue(mapData.Keys.First(p => p["Id"].Equals(item["Id"])), out entryRow);
+                // The row is matched by comparing "Id" values as numbers; when no converted bill
+                // shares the reloaded Id, for example when a new bill received its Id only on
+                // save, no row is updated.
+                var billKey = mapData.Keys.FirstOrDefault(p => Convert.ToInt64(p["Id"]) == id);
+                if (billKey != null)
+                {
+                    mapData.TryGetValue(billKey, out entryRow);
+                }
                 if (entryRow != null)
                 {
                     entryRow["Id"] = id;
