@@ -432,10 +432,10 @@ namespace IxbeNo.MFG.BusinessCommon.BillPlugIn.Common
 
             switch (fieldKey)
             {
-                case Field_DstEntityKey:
+                case Field_DstEntityName:
                     {
+                        fieldKey = Field_DstEntityKey;
                         fieldNameKey = Field_DstEntityName;
-                        formMetaId = this.DstFormMetadata.BusinessInfo.GetForm().Id;
 
                         if (this.DstFormMetadata == null)
                         {
@@ -445,11 +445,13 @@ namespace IxbeNo.MFG.BusinessCommon.BillPlugIn.Common
                                 SubSystemType.MFG));
                             return;
                         }
+                        formMetaId = this.DstFormMetadata.BusinessInfo.GetForm().Id;
                         break;
                     }
 
-                case Field_SrcEntityKey:
+                case Field_SrcEntityName:
                     {
+                        fieldKey = Field_SrcEntityKey;
                         fieldNameKey = Field_SrcEntityName;
                         if (this.SrcFormMetadata == null)
                         {
