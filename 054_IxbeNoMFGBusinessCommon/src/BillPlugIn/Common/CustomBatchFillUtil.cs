@@ -141,7 +141,7 @@ namespace IxbeNo.MFG.BusinessCommon.BillPlugIn.Common
                                     DynamicObjectCollection dyColl = ((DynObjColl[BaseRowIndex][columnKey]) as DynamicObjectCollection);
                                     currentValue = dyColl.Select(p => (p[columnKey] as DynamicObject)["Id"]).ToArray();
                                 }
-                                else if (field is BaseDataField)
+                                else if (field is BaseDataField && !(field is RelatedFlexGroupField))
                                 {
                                     if (field is LotField || field is BaseDataTextField)
                                     {
@@ -481,7 +481,8 @@ namespace IxbeNo.MFG.BusinessCommon.BillPlugIn.Common
 
             if (field is DecimalField || field is IntegerField)
             {
-                if (currentValue.ToString() == "0")
+                decimal numValue;
+                if (decimal.TryParse(currentValue.ToString(), out numValue) && numValue == 0)
                 {
                     return true;
                 }
