@@ -394,14 +394,14 @@ namespace IxbeNo.MFG.BusinessCommon.BillPlugIn.Common
         private string GetComboFieldEnumItem(ComboField comboField, string comboValue)
         {
             // This maps a stored enum value to its caption. A blank value is returned unchanged. A
-            // value not found among the items gives null.
+            // value not found among the items gives an empty string.
             string diplayName = string.Empty;
             EnumObject enumObject = (EnumObject)comboField.EnumObject;
             if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(comboValue))
             {
                 // 若实际值域内可以找到
                 EnumItem enumItem = enumObject.Items.Where(p => p.Value.Equals(comboValue)).FirstOrDefault();
-                diplayName = enumItem == null ? null : enumItem.Caption.ToString();
+                diplayName = enumItem == null ? string.Empty : enumItem.Caption.ToString();
             }
             else
             {
