@@ -210,15 +210,21 @@ namespace IxbeNo.MFG.BusinessCommon.BillPlugIn.Common
                                 {
                                     if (result == MessageBoxResult.Yes)
                                     {
-                                        // The changed flag is cleared before the save and the
-                                        // reload, so the child form is not reported as modified
-                                        // again during the switch.
-                                        childView.Model.DataChanged = false;
                                         // 调用保存
                                         if (childView is IDynamicFormViewService)
                                         {
                                             (childView as IDynamicFormViewService).MainBarItemClick("tbSave");
                                         }
+                                        // A failed save leaves the form modified, so the current
+                                        // record and its edits stay.
+                                        if (childView.Model.DataChanged)
+                                        {
+                                            return;
+                                        }
+                                        // The changed flag is cleared before the reload, so the
+                                        // child form is not reported as modified again during
+                                        // the switch.
+                                        childView.Model.DataChanged = false;
                                         // 保存成功
                                         if (this.CurSelNodeId != null)
                                         {
@@ -281,12 +287,18 @@ namespace IxbeNo.MFG.BusinessCommon.BillPlugIn.Common
                                 {
                                     if (result == MessageBoxResult.Yes)
                                     {
-                                        childView.Model.DataChanged = false;
                                         // 调用保存
                                         if (childView is IDynamicFormViewService)
                                         {
                                             (childView as IDynamicFormViewService).MainBarItemClick("tbSave");
                                         }
+                                        // A failed save leaves the form modified, so the current
+                                        // record and its edits stay.
+                                        if (childView.Model.DataChanged)
+                                        {
+                                            return;
+                                        }
+                                        childView.Model.DataChanged = false;
                                         // 保存成功
                                         if (this.CurSelNodeId != null)
                                         {
