@@ -129,6 +129,7 @@ namespace IxbeNo.MFG.BusinessCommon.BusinessFlow
                 return null;
             }
             var viewParameter = new ViewBusinessFlowParameter();
+            Entity linkEntity = this.LinkBillEntity ?? businessFlowField.Entity;
             viewParameter.BillInfo = new ViewBusinessFlowBillInfo(this.View.BillBusinessInfo.GetForm().Id);
             QueryBuilderParemeter queryBuilderParemeter = new QueryBuilderParemeter();
             queryBuilderParemeter.FormId = this.View.BillBusinessInfo.GetForm().Id;
@@ -137,7 +138,7 @@ namespace IxbeNo.MFG.BusinessCommon.BusinessFlow
             queryBuilderParemeter.SelectItems = new List<SelectorItemInfo>();
             // Selects the entry primary key even when the link entity is a head entity, so for
             // head links column 0 is read through the entity's EntryPkFieldName.
-            queryBuilderParemeter.SelectItems.Add(new SelectorItemInfo(string.Format("{0}_{1}", this.LinkBillEntity.Key, this.LinkBillEntity.EntryPkFieldName)));
+            queryBuilderParemeter.SelectItems.Add(new SelectorItemInfo(string.Format("{0}_{1}", linkEntity.Key, linkEntity.EntryPkFieldName)));
             queryBuilderParemeter.SelectItems.Add(new SelectorItemInfo(businessFlowField.Key));
             // Column order matters below: index 0 is the row id and index 1 is the flow id,
             // matching the order of SelectItems.
@@ -155,7 +156,7 @@ namespace IxbeNo.MFG.BusinessCommon.BusinessFlow
                     {
                         viewParameter.FlowIds.Add(text);
                     }
-                    viewParameter.BillInfo.Rows.Add(new ViewBusinessFlowRowInfo(this.LinkBillEntity.Key, Convert.ToInt64(current[0]), text));
+                    viewParameter.BillInfo.Rows.Add(new ViewBusinessFlowRowInfo(linkEntity.Key, Convert.ToInt64(current[0]), text));
                 }
             }
             return viewParameter;
@@ -170,7 +171,7 @@ namespace IxbeNo.MFG.BusinessCommon.BusinessFlow
             string text = "";
 
             // 单据体格式的实体需要加上分录关键字
-            if (LinkBillEntity is HeadEntity || LinkBillEntity is SubHeadEntity)
+            if (LinkBillEntity == null || LinkBillEntity is HeadEntity || LinkBillEntity is SubHeadEntity)
             {
                 text = businessInfo.GetForm().PkFieldName;
             }
