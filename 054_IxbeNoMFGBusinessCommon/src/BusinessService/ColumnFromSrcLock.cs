@@ -185,15 +185,15 @@ namespace IxbeNo.MFG.BusinessCommon.BusinessService
 				// 获取来源数据
 				List<FieldMapElement> fieldMaps = null;
 				var lstSrcData = MFGServiceHelper.GetSourceDataByPolicy(base.View.Context, srcFormId, CurFormId, srcEntityRows, lstlockFieldKey, ref fieldMaps, LockLotField);
-				// This returns instead of continuing, so source forms later in the list are not
-				// processed once one yields no maps or data.
+				// A source form that yields no maps or data is skipped; later source forms in the
+				// list are still processed.
 				if (fieldMaps == null || fieldMaps.Count <= 0)
 				{
-					return;
+					continue;
 				}
 				if (lstSrcData == null || lstSrcData.Count <= 0)
 				{
-					return;
+					continue;
 				}
 				var dealDatas = GetDealEntityDatas(activeRows, srcFormId);
 				// 数据锁定
