@@ -183,9 +183,11 @@ namespace IxbeNo.MFG.BusinessCommon.BusinessService
 			if (matId == 0 && billDataObject != null)
 				matId = billDataObject.GetDynamicObjectItemValue<long>(MaterialField, 0);
 
-			if (matId <= 0)
+			if (matId <= 0 && (CalRefIdField == null || CalRefIdFieldType <= 0))
 				return;
-			DynamicObject objMat = MaterialField.DynamicProperty.GetValue<DynamicObject>(activeRowData);
+			DynamicObject objMat = activeRowData.GetDynamicObjectItemValue<DynamicObject>(MaterialField, null);
+			if (objMat == null && billDataObject != null)
+				objMat = billDataObject.GetDynamicObjectItemValue<DynamicObject>(MaterialField, null);
 			decimal baseNeedQty = 0;
 			if (NeedQtyField != null && NeedQtyField.DynamicProperty != null)
 				baseNeedQty = NeedQtyField.DynamicProperty.GetValue<decimal>(activeRowData);
