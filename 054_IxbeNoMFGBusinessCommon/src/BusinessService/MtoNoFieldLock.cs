@@ -125,9 +125,10 @@ namespace IxbeNo.MFG.BusinessCommon.BusinessService
 					// plan entry is used.
 					DynamicObject materialPlan = materialObj.GetDynamicObjectItemValue<DynamicObjectCollection>("MaterialPlan", null).First();
 					var MfgPolicyId = materialPlan.GetDynamicObjectItemValue("MfgPolicyId_Id", 0L);
-					// The indexer throws KeyNotFoundException if the policy id is not in the
-					// cached table, for instance when it was added after the cache was filled.
-					if (MfgPolicyId > 0 && DicManuFacturePolicy[MfgPolicyId] != "0")
+					// A policy id that is not in the cached table, for instance one added after
+					// the cache was filled, leaves the row unlocked.
+					string planMode;
+					if (MfgPolicyId > 0 && DicManuFacturePolicy.TryGetValue(MfgPolicyId, out planMode) && planMode != "0")
 					{
 						isLock = true;
 					}
