@@ -146,17 +146,17 @@ namespace IxbeNo.MFG.BusinessCommon
         public static void FillEntryDataEntity(IDynamicFormView view, string entryEntityKey, DynamicObjectCollection entryEntityData, bool bClearDataBeforeFill = true, Func<string, bool> isIgnoreField = null, Func<string, DynamicObject, object> getValueCallback = null)
         {
             // BeginIniti/EndIniti bracket the bulk SetValue calls, and the view is refreshed once
-            // at the end. Row index counts from 0 in step with CreateNewEntryRow, which assumes
-            // the entry was cleared first. With bClearDataBeforeFill false and rows already
-            // present, index no longer points at the new rows.
+            // at the end. Row index starts at the current row count, in step with
+            // CreateNewEntryRow, so it points at the new rows whether or not the entry was
+            // cleared first.
             view.Model.BeginIniti();
 
-            var index = 0;
             var ee = view.BusinessInfo.GetEntryEntity(entryEntityKey);
             if (bClearDataBeforeFill)
             {
                 view.Model.DeleteEntryData(entryEntityKey);
             }
+            var index = view.Model.GetEntryRowCount(entryEntityKey);
             foreach (var item in entryEntityData)
             {
                 view.Model.CreateNewEntryRow(entryEntityKey);
@@ -269,6 +269,7 @@ namespace IxbeNo.MFG.BusinessCommon
                 queryParam.SelectItems.Add(new SelectorItemInfo(pkField) { PropertyName = pkField });
                 queryParam.SelectItems.Add(new SelectorItemInfo("FNumber") { PropertyName = "FNumber" });
                 filter = ObjectUtils.IsNullOrEmptyOrWhiteSpace(filter) ? "" : string.Format(" AND ({0}) ", filter);
+                queryParam.FilterClauseWihtKey = string.Format(" 1=1 {0} ", filter);
                 // The numbers are passed as one table-valued parameter, split by fn_StrSplit and
                 // joined on FNumber. This gives a single query for any number of codes.
                 var join = new ExtJoinTableDescription()
