@@ -371,12 +371,15 @@ namespace IxbeNo.Core.MFG.Utils
         public static bool IsBetween(this DateTime dtDate, DateTime dtStart, DateTime dtEnd)
         {
             // A start later than the end is read as a range that wraps past midnight. For example,
-            // 22:00 to 02:00 becomes 22:00 to 02:00 on the next day. dtDate is shifted too, so
-            // only a date at or after the start and up to the shifted end can match.
+            // 22:00 to 02:00 becomes 22:00 to 02:00 on the next day. dtDate is shifted too when
+            // it is before the start, so it can match up to the shifted end.
             if (dtStart > dtEnd)
             {
                 dtEnd = dtEnd.AddDays(1);
-                dtDate = dtDate.AddDays(1);
+                if (dtDate < dtStart)
+                {
+                    dtDate = dtDate.AddDays(1);
+                }
             }
 
             return dtDate >= dtStart && dtDate <= dtEnd;
