@@ -203,7 +203,7 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
 
 			List<SqlParam> sqlParams = new List<SqlParam> {
 				new SqlParam("@msterId", KDDbType.Int64, masterId),
-				new SqlParam("orgId", KDDbType.Int64, orgId)
+				new SqlParam("@orgId", KDDbType.Int64, orgId)
 			};
 
 			DynamicObjectCollection dyCol = QueryServiceHelper.GetDynamicObjectCollection(ctx, parameter, sqlParams);
@@ -235,7 +235,7 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
 				jsonObj.Put("FormId", this.View.Model.BusinessInfo.GetForm().Id);
 				Field noField = this.View.Model.BillBusinessInfo.GetBillNoField();
 				// EntrySeq is 1-based: current row index 2 is sent as sequence 3.
-				jsonObj.Put("BillNo", this.View.Model.DataObject.GetDynamicValue<string>(noField.PropertyName, null));
+				jsonObj.Put("BillNo", this.billData.GetDynamicValue<string>(noField.PropertyName, null));
 				int currentRowIndex = this.View.Model.GetEntryCurrentRowIndex(this.materialField.EntityKey); // 当前选中行索引
 				jsonObj.Put("EntrySeq", currentRowIndex + 1);
 				jsonObj.Put("MaterialKey", this.materialField.Key);
