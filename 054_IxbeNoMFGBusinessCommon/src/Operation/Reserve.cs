@@ -405,7 +405,7 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
                 // In a bill view the operation stops only when every selected row has an error. If
                 // some rows pass, the errors are still shown but the operation continues with the
                 // rows that passed.
-                if (errorInfos.Count == selectedRowsIndex.Length)
+                if (errorInfos.Select(p => p.RowIndex).Distinct().Count() == selectedRowsIndex.Length)
                 {
                     ShowValidationMessage(errorInfos);
                     return false;
