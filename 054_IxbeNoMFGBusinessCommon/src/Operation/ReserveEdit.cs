@@ -141,7 +141,7 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
             string billFieldKey = string.Empty;
             reserveViewOpenOption.OperationBillBusinessInfo = base.View.BillBusinessInfo;
             // 预留类型
-            string billFieldKey2 = parmList.Where((ParmValue p) => StringUtils.EqualsIgnoreCase(p.FieldKey, "FReturnType")).FirstOrDefault().BillFieldKey;
+            string billFieldKey2 = parmList.Where((ParmValue p) => StringUtils.EqualsIgnoreCase(p.FieldKey, "FReturnType")).FirstOrDefault()?.BillFieldKey ?? string.Empty;
             List<ParmValue> list = parmList.Where((ParmValue p) => StringUtils.EqualsIgnoreCase(p.FieldKey, "FReserveType")).ToList();
             if (!ListUtils.IsEmpty(list))
             {
@@ -467,7 +467,7 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
                 // Only when every selected row failed is the operation stopped; if some rows
                 // passed, the errors are still shown but reservation editing goes on with the
                 // passing rows.
-                if (list.Count == selectedRows.Length)
+                if (list.Select((ValidationErrorInfo p) => p.RowIndex).Distinct().Count() == selectedRows.Length)
                 {
                     ShowValidationMessage(list);
                     return false;
