@@ -136,9 +136,8 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
         {
             get
             {
-                // This reads through the reference object, not "MaterialID_Id", so it needs
-                // MaterialId to be non-null.
-                object _obj = this.MaterialId["Id"];
+                // This reads the row's "MaterialID_Id" field, so no reference object is needed.
+                object _obj = this.DataEntity["MaterialID_Id"];
                 if (_obj != null)
                 {
                     return Convert.ToInt64(_obj);
@@ -147,9 +146,8 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
             }
             set
             {
-                // This writes the id into the referenced object itself, and "MaterialID_Id" on the
-                // row stays as it was.
-                this.MaterialId["Id"] = value;
+                // This writes the id into "MaterialID_Id" on the row.
+                this.DataEntity["MaterialID_Id"] = value;
             }
         }
        
@@ -178,8 +176,8 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
         {
             get
             {
-                // This reads the id from the unit object, so UnitID must be set first.
-                object _obj = this.UnitID["Id"];
+                // This reads the id from the row's "UnitID_Id" field.
+                object _obj = this.DataEntity["UnitID_Id"];
                 if (_obj != null)
                 {
                     return Convert.ToInt64(_obj);
@@ -188,7 +186,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
             }
             set
             {
-                this.UnitID["Id"] = value;
+                this.DataEntity["UnitID_Id"] = value;
             }
         }
        
@@ -218,8 +216,8 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
         {
             get
             {
-                // This reads from the base unit object, so BaseUnitID must be non-null.
-                object _obj = this.BaseUnitID["Id"];
+                // This reads from the row's "BaseUnitid_Id" field.
+                object _obj = this.DataEntity["BaseUnitid_Id"];
                 if (_obj != null)
                 {
                     return Convert.ToInt64(_obj);
@@ -228,7 +226,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
             }
             set
             {
-                this.BaseUnitID["Id"] = value;
+                this.DataEntity["BaseUnitid_Id"] = value;
             }
         }
 
