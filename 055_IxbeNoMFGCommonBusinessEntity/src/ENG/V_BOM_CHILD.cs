@@ -144,7 +144,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
 		{
 			get
 			{
-				// Returns 0 when no child material is set. The setter has no such guard.
+				// Returns 0 when no child material is set. The setter writes the row's key field.
 				if (ChildMaterialId == null)
 				{
 					return 0;
@@ -154,7 +154,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
 			}
 			set
 			{
-				ChildMaterialId["Id"] = value;
+				this.DataEntity["MATERIALIDCHILD_Id"] = value;
 			}
 		}
 
