@@ -802,9 +802,10 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PRD
 			get
 			{
 				// This reads the same "BFLowId_Id" field that the BFLowId setter fills from the
-				// referenced object's Id, or from 0 when null. The cast needs the stored value to
-				// be a string at read time.
-				return (string)this.DataEntity["BFLowId_Id"];
+				// referenced object's Id, or from 0 when null. A stored value of any type is
+				// returned as its string form.
+				object obj = this.DataEntity["BFLowId_Id"];
+				return obj == null ? null : System.Convert.ToString(obj);
 			}
 			set
 			{
