@@ -16,6 +16,7 @@ namespace IxbeNo.MFG.Contracts.SFC
     /// generated from the service metadata sees them as ordinary required parameters, so remote
     /// callers must always pass a value.
     /// </summary>
+    [ServiceContract]
     public interface ICacheManagerService
     {
         /// <summary>
