@@ -7,6 +7,7 @@ namespace IxbeNo.MFG.Contracts.SFC
     /// <summary>
     /// 执行操作日志接口
     /// </summary>
+    [ServiceContract]
     public interface IOperationLogService
     {
         /// <summary>
