@@ -142,7 +142,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
                 FormMetadata dstMetadata = FormMetaDataCache.GetCachedFormMetaData(this.Context, dstFormType.Id);
                 // The first bill-type field of the target form supplies the choices.
                 BillTypeField billTypeField = dstMetadata.BusinessInfo.GetFieldList().FirstOrDefault(p => p is BillTypeField) as BillTypeField;
-                List<EnumItem> billTypeItems = billTypeField.BuildEnumList(true);
+                List<EnumItem> billTypeItems = billTypeField != null ? billTypeField.BuildEnumList(true) : new List<EnumItem>();
                 billTypeEditor.SetComboItems(billTypeItems);
                 return;
             }
