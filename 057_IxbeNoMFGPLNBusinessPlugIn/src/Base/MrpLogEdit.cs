@@ -728,10 +728,14 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
             // 列表关闭后通知父界面刷新
             this.View.ShowForm(param, (FormResult formResult) =>
             {
-                (this.View.ParentFormView as IDynamicFormViewService).CustomEvents(
-                    "tbBatchDelete",
-                    "AfterBarItemClick",
-                    "tbDelete");
+                var parentView = this.View.ParentFormView as IDynamicFormViewService;
+                if (parentView != null)
+                {
+                    parentView.CustomEvents(
+                        "tbBatchDelete",
+                        "AfterBarItemClick",
+                        "tbDelete");
+                }
             });
         }
         #endregion
