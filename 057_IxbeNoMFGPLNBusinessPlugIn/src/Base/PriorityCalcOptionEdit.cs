@@ -340,6 +340,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
                         // Deleting row iRow+1 moves the next row up, so the loop checks the new
                         // follower; an end of 0 stops it.
                         this.View.Model.DeleteEntryRow("FEntity", iRow + 1);
+                        lastUnitID = MFGBillUtil.GetValue<long>(this.View.Model, "FTimeUnit", iRow + 1);
                     }
                     this.View.Model.SetValue(timeFieldKey, tempEnd * lastUnitID / earlyUnitID, iRow + 1);//下一行时间段起会根据单位ID变化
                 }
@@ -360,6 +361,14 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
                         && (MFGBillUtil.GetValue<decimal>(this.View.Model, timeFieldKeyEnd, iRow + 1) != 0))//时间换算数量止=时间止换算数量
                     {
                         this.View.Model.DeleteEntryRow("FEntity", iRow + 1);
+                        lastUnitID = MFGBillUtil.GetValue<long>(this.View.Model, "FUnitID", iRow + 1);
+                        unitConvert = IxbeNo.BD.ServiceHelper.UnitConvertServiceHelper.GetUnitConvertRate(this.Context,
+                            new GetUnitConvertRateArgs()
+                            {
+                                MaterialId = 0,
+                                SourceUnitId = earlyUnitID,
+                                DestUnitId = lastUnitID
+                            });
                     }
                     this.View.Model.SetValue(timeFieldKey, unitConvert.ConvertQty(tempEnd), iRow + 1);//下一行时间段起会根据单位ID变化
                 }
