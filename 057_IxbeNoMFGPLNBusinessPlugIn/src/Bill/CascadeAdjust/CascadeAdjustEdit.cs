@@ -782,11 +782,10 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill.CascadeAdjust
                 }
                 var itemRowId = item.GetDynamicValue<string>("RowId");
                 var itemParentRowid = item.GetDynamicValue<string>("ParentRowId");
-                // Collects the whole connected set, not only descendants: a row is added if it is
-                // the current row's parent or its child, and recursion follows both ways. Deleting
-                // a child row therefore also removes its ancestors and their other branches. Rows
-                // already collected are skipped, which stops cycles.
-                if (itemRowId == parentRowId || itemParentRowid == rowId)
+                // Collects the current row and its descendants only: a row is added if it is the
+                // current row's child, and recursion follows downward. Rows already collected are
+                // skipped, which stops cycles.
+                if (itemParentRowid == rowId)
                 {
                     lstAllTreeData.Add(item);
                     GetAllTreeData(treeEntry.IndexOf(item), ref lstAllTreeData);
