@@ -298,7 +298,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill.CascadeAdjust
         {
             List<DynamicObject> lstUpdateData = new List<DynamicObject>();
             //获取优先级最低的子层数据
-            childData = childData.OrderBy(p => DataEntityExtend.GetDynamicValue<int>(p, "SupplyPriority"))
+            childData = childData.OrderByDescending(p => DataEntityExtend.GetDynamicValue<int>(p, "SupplyPriority"))
                 .ThenByDescending(d => DataEntityExtend.GetDynamicValue<DateTime>(d, PLNFormDataPropertyOriginalValue.DsDate)).ToList();
             // Example: rows holding 5 and 3 with a reduction of 6 become 0 and 2. Both rows are
             // returned and recursed into, even the one that dropped to 0.
@@ -544,7 +544,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill.CascadeAdjust
                 // Business-unit adjusted quantities are left at 0 here. ConvertAdjUnitQty fills
                 // them from the base values later.
                 adjRow[BillEntryPlnPackageProp.AAdjustQty] = 0;
-                adjRow[BillEntryPlnPackageProp.ABaseAdjustQty] = DataEntityExtend.GetDynamicValue<decimal>(cascadeRow, RowTreeEntryPlnPackageProp.BaseAdjBizQty, 0);
+                adjRow[BillEntryPlnPackageProp.ABaseAdjustQty] = DataEntityExtend.GetDynamicValue<decimal>(cascadeRow, RowTreeEntryPlnPackageProp.BaseAdjustQty, 0);
             }
             else
             {
@@ -564,6 +564,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill.CascadeAdjust
             adjRow[BillEntryPlnPackageProp.ASupplyEntityKey] = cascadeRow[PLNFormDataPropertyOriginalValue.SupplyEntityKey];
             adjRow[BillEntryPlnPackageProp.BaseNumerator] = 1;
             adjRow[BillEntryPlnPackageProp.Denominator] = 1;
+            adjRow[BillEntryPlnPackageProp.Basedenominator] = 1;
             adjRow[BillEntryPlnPackageProp.AdjType] = "B";
             adjRow[BillEntryPlnPackageProp.AAuxPropId_Id] = cascadeRow[PLNFormDataPropertyOriginalValue.AuxPropId_Id];
             // A record whose adjusted base quantity is 0, while the original is not, becomes type
