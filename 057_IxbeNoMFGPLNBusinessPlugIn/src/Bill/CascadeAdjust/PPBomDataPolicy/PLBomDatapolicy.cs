@@ -41,10 +41,10 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill.CascadeAdjust.PPBomDataPolicy
             adjBillData["FAuxPropIDHead_Id"] = ppBomData["AuxPropId_Id"];
             adjBillData["FPrdOrgId_Id"] = ppBomData["DemandOrgId_Id"];
             adjBillData["FWorkshopID_Id"] = ppBomData["PrdDeptId_Id"];
-            adjBillData["FUnitID_Id"] = ppBomData["UnitID_Id"];
+            adjBillData["FUnitID_Id"] = ppBomData["BaseUnitId_Id"];
             adjBillData["FBaseUnitID_Id"] = ppBomData["BaseUnitId_Id"];
-            // The quantity comes from BaseFirmQty, while the unit written next to it comes from
-            // UnitID.
+            // The quantity comes from BaseFirmQty, and the unit written next to it is the base
+            // unit.
             adjBillData["FQty"] = ppBomData["BaseFirmQty"];
             adjBillData["HMtoNo"] = string.Empty;
             // The planned BOM has no order above it, so it fills the order slots itself: its bill
