@@ -744,7 +744,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
                     this.View.Model.SetValue("FBomID", defaultBomId, e.Row);
                     break;
                 case "FAuxPropId":
-                    AuxpropDataChanged(e.OldValue as DynamicObject, e.Row);
+                    AuxpropDataChanged(e.NewValue as DynamicObject, e.Row);
                     break;
                 case "FMapId":
                     #region 客户物料处理
