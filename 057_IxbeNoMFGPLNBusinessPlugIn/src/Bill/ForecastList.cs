@@ -84,15 +84,15 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
         public override void AfterDoOperation(AfterDoOperationEventArgs e)
         {
             base.AfterDoOperation(e);
-            if (StringUtils.EqualsIgnoreCase(e.Operation.Operation, "Reserve"))
+            if (StringUtils.EqualsIgnoreCase(e.Operation.Operation, "Reserve") && removeRowTemp != null)
             {
-                // removeRowTemp is only set by ReserveCreateCheck, so this relies on the Reserve
-                // button path having run first; if Reserve starts without it, the field is still
-                // null and the loop throws.
+                // removeRowTemp is only set by ReserveCreateCheck, so rows are put back only when
+                // the Reserve button path ran first; the field is cleared once they are restored.
                 foreach (ListSelectedRow rowitem in removeRowTemp)
                 {
                     this.ListView.SelectedRowsInfo.Add(rowitem);
                 }
+                removeRowTemp = null;
             }
         }
 
