@@ -238,9 +238,9 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill.MPSSchedule
                                 }
                                 // A blank row is always added after each filled row, so one blank
                                 // row trails the entry when the loop ends. The next pass fills
-                                // that row at the incremented index.
+                                // that row at the last row index.
                                 this.Model.CreateNewEntryRow(OrgEntityKey);
-                                index++;
+                                index = this.Model.GetEntryRowCount(OrgEntityKey) - 1;
                             }
                         }
                     }
