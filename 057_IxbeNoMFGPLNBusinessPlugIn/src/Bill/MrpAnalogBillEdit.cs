@@ -25,6 +25,11 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
         /// </summary>
         private DynamicObject _planSchemDataObject;
 
+        /// <summary>
+        /// 已加载计划方案的内码
+        /// </summary>
+        private long _planSchemId;
+
         #endregion 类成员变量
 
         #region 事件
@@ -45,11 +50,12 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
         {
             AbstractSelPlanObjPolicy selPolicy = null;
             long planSchem = MFGBillUtil.GetValue<long>(this.View, "FPlanSchemaId", this.Model.DataObject);
-            // The plan schema is loaded once and cached for the life of the form, so changing
-            // FPlanSchemaId afterwards still uses the first schema loaded.
-            if (_planSchemDataObject == null)
+            // The plan schema is cached and reloaded whenever FPlanSchemaId no longer matches
+            // the schema loaded.
+            if (_planSchemDataObject == null || _planSchemId != planSchem)
             {
                 _planSchemDataObject = IxbeNo.MFG.ServiceHelper.PLN.PlanSchemaServiceHelper.LoadSchemaData(Context, planSchem);
+                _planSchemId = planSchem;
             }
             if (_planSchemDataObject == null)
             {
