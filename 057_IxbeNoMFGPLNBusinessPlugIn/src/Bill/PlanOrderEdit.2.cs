@@ -104,12 +104,12 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
                         if(result.ReturnData != null && result.ReturnData is DynamicObject)
                         {
                             DynamicObject newOrg = result.ReturnData as DynamicObject;
-                            long mtrId = MFGBillUtil.GetValue<long>(this.View.Model, "FMaterialId");
+                            long curMtrId = MFGBillUtil.GetValue<long>(this.View.Model, "FMaterialId");
                             long supplyOrgId = newOrg.GetDynamicValue<long>("Id", 0L);
                             // The material must exist under the chosen supply organisation. A
                             // non-positive id means it does not, and the change is rejected before
                             // any field is touched.
-                            long validMtrlId = PlanOrderServiceHelper.GetMtrl(this.Context, supplyOrgId, mtrId);
+                            long validMtrlId = PlanOrderServiceHelper.GetMtrl(this.Context, supplyOrgId, curMtrId);
                             if (validMtrlId <= 0L)
                             {
                                 DynamicObject useOrgIdObj = MFGBillUtil.GetValue<DynamicObject>(this.View.Model, "FMaterialId");
