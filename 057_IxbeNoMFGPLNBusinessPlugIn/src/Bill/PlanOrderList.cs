@@ -820,7 +820,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
                     // An entry id of 0 means the order came back without an entry row. Such rows
                     // are left out of the reservation list, because a release needs both the bill
                     // id and the entry id.
-                    if (entryId != 0)
+                    if (entryId != 0 && fReleaseStatus.EqualsIgnoreCase("0")
+                        && !fReleaseType.EqualsIgnoreCase(tgtReleaseType))
                     {
                         OriBillInfo xx = new OriBillInfo("PLN_PLANORDER", fid.ToString(), entryId.ToString());
                         oriBillInfos.Add(xx);
