@@ -762,11 +762,11 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
             if (supplySourceId != 0)
             {
                 var supplyManagerForm = MetaDataServiceHelper.Load(this.Context, "PLN_SUPPLYMANAGER") as FormMetadata;
-                // LoadFromCache can return nothing for a stale id, and then the status check below
-                // throws.
+                // LoadFromCache can return nothing for a stale id, and then no default is taken
+                // from it.
                 DynamicObject supplyManagerObject = BusinessDataServiceHelper.LoadFromCache(this.Context, new object[] { supplySourceId }, supplyManagerForm.BusinessInfo.GetDynamicObjectType()).FirstOrDefault();
                 // 单据状态和禁用状态为未审批和已禁用时，不作为需求接收组织的默认值
-                if (supplyManagerObject["DocumentStatus"].ToString().Equals("C") && supplyManagerObject["ForbidStatus"].ToString().Equals("A"))
+                if (supplyManagerObject != null && supplyManagerObject["DocumentStatus"].ToString().Equals("C") && supplyManagerObject["ForbidStatus"].ToString().Equals("A"))
                 {
                     var supplyManagerEntry = supplyManagerObject["SUPPLYMANAGEENTRY"] as DynamicObjectCollection;
 
