@@ -135,7 +135,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
             string filter = string.Format($" FIsClosed<>'D' ");
             // The condition is ANDed onto the filter built by the base class, so user filters
             // still apply on top of it.
-            StringUtils.JoinFilterString(e.FilterString, filter, "AND");
+            e.FilterString = StringUtils.JoinFilterString(e.FilterString, filter, "AND");
         }
 
 
