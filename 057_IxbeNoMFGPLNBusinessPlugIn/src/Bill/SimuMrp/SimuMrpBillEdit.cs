@@ -567,8 +567,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill.SimuMrp
                     // after the flex form is confirmed.
                     if (((e.Field as RelatedFlexGroupField).FlexDisplayFormat == FlexType.Format.DisplayTable))
                     {
-                        DynamicObject oldAuxpropData = e.OldValue as DynamicObject;
-                        this.AuxpropDataChanged(oldAuxpropData, e.Row);
+                        DynamicObject newAuxpropData = e.NewValue as DynamicObject;
+                        this.AuxpropDataChanged(newAuxpropData, e.Row);
                     }
                     break;
                 case "FComputeId":
@@ -993,7 +993,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill.SimuMrp
                 Model.SetValue("FSimuEndDate", this.GetEndTime(schemaData.DataEntity));
             }
 
-            if (deleteAllData)
+            if (deleteAllData || ObjectUtils.IsNullOrEmpty(schemaData))
             {
                 //删除全部模拟分录
                 this.View.Model.DeleteEntryData("FSimuMrpBillEntry");
