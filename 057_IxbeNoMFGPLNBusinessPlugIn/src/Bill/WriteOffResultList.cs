@@ -40,7 +40,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
             // The result table name is supplied by the caller. When present, both business infos
             // are deep-copied before the head table is redirected, so the shared metadata held by
             // the view is never changed.
-            String tableName = this.View.OpenParameter.GetCustomParameter("FResultTableName").ToString();
+            String tableName = Convert.ToString(this.View.OpenParameter.GetCustomParameter("FResultTableName"));
             if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(tableName))
             {
                 BusinessInfo business = ObjectUtils.CreateCopy(this.View.BusinessInfo) as BusinessInfo;
@@ -199,8 +199,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
                 } 
             } 
             e.FilterString = sbFilter.ToString();
-                    // When no id matches, no join is added and only the plain filter applies, so
-                    // the list is not narrowed to written-off bills.
+                    // When no id matches, no join is added and an always-false condition is
+                    // appended, so no rows are listed.
                     if (!ListUtils.IsEmpty(idss))
                     {
                         // The ids are passed as a table-valued parameter joined on FID instead of
@@ -214,6 +214,10 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
                             TableNameAs = "sp_fidfilter",
                         });
                         e.SqlParams.Add(new SqlParam("@sp_fid", KDDbType.udt_nvarchartable, idss.ToArray()));
+                    }
+                    else
+                    {
+                        sbFilter.Append(" and 1=0 ");
                     }
             }
 
