@@ -109,6 +109,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.DynamicReport
 			}
 			// Cancelling stops the host operation. The request then goes to the summary only when
 			// the user has the operation's permission item.
+			e.Cancel = true;
 			bool flag = this.ValidatePermission(e.Operation.FormOperation.PermissionItemId);
 			if (!flag)
 			{
