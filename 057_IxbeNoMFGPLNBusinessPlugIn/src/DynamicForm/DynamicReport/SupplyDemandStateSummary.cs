@@ -92,6 +92,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.DynamicReport
         public override void OnSetLayoutInfo(SetLayoutInfoArgs e)
         {
             base.OnSetLayoutInfo(e);
+            if (this._layoutInfo == null) { return; }
             e.LayoutInfo = this._layoutInfo;
             EntryGrid entryGrid = this.View.GetControl<EntryGrid>("FSummary");
             // The grid columns have to be recreated from the generated layout, otherwise the
@@ -712,7 +713,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.DynamicReport
                     // With order policy "3", both demand totals stay 0. Otherwise demand = rounded
                     // SumQty - safety stock - open qty of PRD_PPBOM and SUB_PPBOM lines. For
                     // example, 100 - 10 - 30 = 60, with 30 shown as allocated.
-                    if (decimal.TryParse(sumDemand, out demandQty) && !orderPolicy.Equals("3"))
+                    if (!"3".Equals(orderPolicy) && decimal.TryParse(sumDemand, out demandQty))
                     {
                         demandQty = UnitConvert.RoundQty(demandQty, precision, roundType);
                         sumDemandQty = demandQty;
