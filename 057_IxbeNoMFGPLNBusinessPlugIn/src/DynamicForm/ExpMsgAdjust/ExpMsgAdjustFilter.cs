@@ -184,6 +184,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.ExpMsgAdjust
                 // The F7 on the run number opens the calculation-run list in place of the ordinary
                 // lookup.
                 case "FMrpBillNo":  // 列表过滤
+                    e.Cancel = true;
                     this.ShowMrpBilllist("FMrpBillNo", "FComputeId");
                     return;
                 case "FOrgIds":
