@@ -241,8 +241,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.JHWorkBench
             showParam.IsShowQuickFilter = true;
             showParam.IsShowFilter = false;
             showParam.ParentPageId = this.View.PageId;
-            // Picking a row only sets the bill number field; the exception rows load when the
-            // search button is pressed.
+            // Picking a row loads that bill by its number, so the cursor, compute id and
+            // exception rows all belong to the picked bill.
             this.View.ShowForm(showParam, (formResult) =>
             {
                 object data = formResult.ReturnData;
@@ -253,7 +253,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.JHWorkBench
 
                     if (selectedRow != null)
                     {
-                        this.currentBillNo = selectedRow.BillNo;
+                        this.SetBillNo(0, selectedRow.BillNo);
                         this.Model.SetValue(this.fMRPBillNo, selectedRow.BillNo);
                     }
                 }
