@@ -267,6 +267,11 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
             // material; unlike the first query this one tolerates a null parent reference.
             var relationRow = this.lstNestingData.FirstOrDefault(p => Convert.ToString((p["ParentMasterId"] as DynamicObject)?["Number"]).EqualsIgnoreCase(this.findMtr) && p.GetDynamicValue<long>("SonMasterId_Id") > 0);
 
+            if (relationRow == null)
+            {
+                return; // 非有效数据
+            }
+
             // 展示的根节点，替代 父项-子项展开
             DynamicObject rootShowRow = this.CreateShowRowData(string.Empty, relationRow);
             rootShowRow["ParentMasterId"] = relationRow["ParentMasterId"];
