@@ -126,10 +126,9 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.MPSWizardForm
                     if (!validTypes.Contains(item))
                     {
                         this.Model.DeleteEntryRow("FEntity", i);
+                        continue;
                     }
-                    // When the bill-type check above has already deleted row i, this reads
-                    // whatever row now sits at index i, or none if i was the last row, so both
-                    // checks run against the current contents of the entry at that index.
+                    // The org check runs only on rows that passed the bill-type check above.
                     long itemOrg = this.Model.GetValue("FDemandOrgId", i) is DynamicObject ? ((DynamicObject)this.Model.GetValue("FDemandOrgId", i)).GetDynamicValue<long>("Id", 0) : 0;
                     if (!validSupplyOrgIds.Contains(itemOrg))
                     {
