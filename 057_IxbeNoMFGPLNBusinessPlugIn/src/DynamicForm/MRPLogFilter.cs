@@ -94,9 +94,9 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
             // 添加对需求单据、供应单据带出超链接的支持，支持标准的需求单据、供应单据
             if (e.FieldKey.StartsWith("FD_") || e.FieldKey.StartsWith("FS_"))
             {
-                // For FD_ and FS_ fields, the document picker opens in addition to the standard F7
-                // handling below.
+                // For FD_ and FS_ fields, the document picker opens in place of the standard F7.
                 this.ShowDSListForSelect(e.FieldKey);
+                e.Cancel = true;
             }
 
             #region 需求、供应单据含有组织权限
