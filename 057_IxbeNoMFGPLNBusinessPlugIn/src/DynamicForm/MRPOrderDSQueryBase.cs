@@ -385,9 +385,9 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
             // 检查当前存在订单构建存在字符串包
             var hasBills = new HashSet<string>(targetDatas.Select(s => string.Format("{0}|{1}|{2}|{3}",
                                                     s.GetDynamicValue<string>("RelationFormId_Id"),
-                                                    s.GetDynamicValue<string>("RelationInterId").Trim(),
-                                                    s.GetDynamicValue<string>("RelationEntryId").Trim(),
-                                                    s.GetDynamicValue<string>("ComputeId").Trim())));
+                                                    (s.GetDynamicValue<string>("RelationInterId") ?? string.Empty).Trim(),
+                                                    (s.GetDynamicValue<string>("RelationEntryId") ?? string.Empty).Trim(),
+                                                    (s.GetDynamicValue<string>("ComputeId") ?? string.Empty).Trim())));
 
             string mrpBillNo = string.Empty;
             string computeId = string.Empty;
