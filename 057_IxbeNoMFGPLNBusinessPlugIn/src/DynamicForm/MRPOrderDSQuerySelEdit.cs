@@ -189,13 +189,13 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 
 
 
-            var hashset = new HashSet<string>(entityValue.Split(','));
+            var hashset = new HashSet<string>(entityValue.Split(','), StringComparer.OrdinalIgnoreCase);
             bool hasDel = false;
             // Walks backwards so that RemoveAt does not shift the rows still to be checked.
             for (int i = entityRows.Count - 1; i >= 0; i--)
             {
-                // The form id is upper-cased before lookup, so the selected type ids must already
-                // be upper case to match; the set compares case-sensitively. A row with no form id
+                // The form id is upper-cased before lookup; the set compares without regard to
+                // case, so selected type ids of any case match. A row with no form id
                 // throws here.
                 var formId = entityRows[i].GetDynamicValue<string>("RelationFormId_Id", null).ToUpperInvariant();
                 if (!hashset.Contains(formId))
