@@ -540,6 +540,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.MRPPeriodPlan
         /// <param name="rowIndex">实体行</param>
         private void ShowMtrlSupplyDemandRpt(int rowIndex = -1)
         {
+            if (ObjectUtils.IsNullOrEmpty(this.MPPOption)) return;
             Entity entity = this.View.BusinessInfo.GetEntity("FEntity");
             DynamicObjectCollection dycEntitys = this.View.Model.GetEntityDataObject(entity);
             Dictionary<long, long> dicMatIds = new Dictionary<long, long>();
@@ -626,6 +627,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.MRPPeriodPlan
         /// </summary>
         private void ShowExpMsgAdjustForm()
         {
+            if (ObjectUtils.IsNullOrEmpty(this.MPPOption)) return;
             DynamicFormShowParameter dynamicParameter = new DynamicFormShowParameter();
             dynamicParameter.FormId = "PLN_ExpMsgAdjust";
             dynamicParameter.ParentPageId = this.View.PageId; //本页面ID
@@ -642,6 +644,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.MRPPeriodPlan
         /// </summary>
         private void ShowMtrlSubSuggestionRpt()
         {
+            if (ObjectUtils.IsNullOrEmpty(this.MPPOption)) return;
             SysReportShowParameter showReportParameter = new SysReportShowParameter();
             showReportParameter.FormId = "PLN_MtrlSubSuggestionRpt";
             showReportParameter.ParentPageId = this.View.PageId; //本页面ID
