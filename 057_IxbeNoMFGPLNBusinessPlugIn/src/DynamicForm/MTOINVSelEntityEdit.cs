@@ -83,6 +83,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                else
                {
                     this.MtoInvOption = new MTOINVOption();
+                    this.MtoInvOption.IsSelInvEntry = true;
                }
 
                // The metadata loaded in OnInitialize is replaced here by the PLN_MTOINVSelEntity
