@@ -930,6 +930,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.MasterPlanApproval
                 // an increase remindQty is negative, so the whole gap is added to the first order
                 // only, and the loop still emits a "B" row for every order of the day.
                 newRow.FABaseAdjustQty = curPlanOrderDay - remindQty;
+                remindQty = 0;
                 newRow.FABaseQty = curPlanOrderDay;
                 newRow.FAdjType = "B";
                 newRow.FAMaterialId = planOrder.GetDynamicValue<long>("FMATERIALID");
