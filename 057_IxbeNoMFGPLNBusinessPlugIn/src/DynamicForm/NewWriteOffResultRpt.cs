@@ -114,7 +114,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 		private void FillData()
 		{
 			long schemeId = DataEntityExtend.GetDynamicObjectItemValue<long>(this.filterParam.CustomFilter, "SchemeId_Id", 0L);
-			string schemeName = Convert.ToString(DataEntityExtend.GetDynamicObjectItemValue<DynamicObject>(this.filterParam.CustomFilter, "SchemeId", null)["Name"]);
+			DynamicObject schemeObj = DataEntityExtend.GetDynamicObjectItemValue<DynamicObject>(this.filterParam.CustomFilter, "SchemeId", null);
+			string schemeName = (schemeObj != null) ? Convert.ToString(schemeObj["Name"]) : string.Empty;
 			// The scheme reference may carry only an id without its name, so the write-off scheme
 			// is loaded to get the display name.
 			if (schemeId != 0L && ObjectUtils.IsNullOrEmptyOrWhiteSpace(schemeName))
