@@ -348,6 +348,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 				RecursionGetChEntrys(entry, rlchs, newEntrys);
 			}
 
+			newEntrys = newEntrys.Distinct().ToList();
 			List<long> rlIds = newEntrys.Select(s => s.GetDynamicValue<long>("ReserveLinkId")).Distinct().ToList();
 			// DSState "1" is the state that triggers the confirmation prompt. If no gathered row
 			// is in that state, the release runs without asking.
@@ -765,9 +766,9 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 			foreach (var item in infos)
 			{
 				string dsState = item.GetDynamicValue<string>("DSState");
-				// Rows are kept when their DSState text occurs anywhere in the FDSStates string.
-				// This is a substring test, so a null filter value throws here.
-				if (formDsStates.IndexOf(dsState) >= 0)
+				// Rows are kept when FDSStates is empty or their DSState text occurs anywhere in
+				// the FDSStates string. This is a substring test.
+				if (ObjectUtils.IsNullOrEmptyOrWhiteSpace(formDsStates) || formDsStates.IndexOf(dsState) >= 0)
 				{
 					orderEntrys.Add(item);
 				}
