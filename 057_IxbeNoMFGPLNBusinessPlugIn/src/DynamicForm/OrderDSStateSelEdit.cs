@@ -97,8 +97,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
             // 获取基本单据类型
             string type = MFGBillUtil.GetValue<string>(this.View.Model, "FObjectTypeIds");
             // Split keeps empty parts, such as a trailing comma, and those parts match no case
-            // below. A null value would throw here.
-            List<string> types = type.Split(',').ToList();
+            // below. A null value is treated as an empty list.
+            List<string> types = (type ?? string.Empty).Split(',').ToList();
 
             // 根据选择的类型，按需加载相应按钮
             foreach (var t in types)
@@ -326,7 +326,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
             // from a field listed here.
             BusinessInfo subBusinessInfo = meta.BusinessInfo.GetSubBusinessInfo(new List<string>()
             {
-                "FID", "FBillNo", "FOBJECTTYPEID", "FDocumentStatus", // 表头
+                "FID", "FBillNo", "FFORMID", "FOBJECTTYPEID", "FDocumentStatus", // 表头
                 "FEntryID", "FSeq", "FMaterialId", "FDeliveryDate", "FStockQty", "FStockUnitID", "FPriority", "FReserveType", "FBomId", // 单据体
                 "FSaleOrgId", "FSupplyOrgId", // 需求组织和供应组织
                 "FAuxPropId",
@@ -914,7 +914,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                         entityRow.SetDynamicObjectItemValue("RelationEntryId", baseRow["Id"]);
                         entityRow.SetDynamicObjectItemValue("RelationSeqNo", baseRow["Seq"]);
                         entityRow.SetDynamicObjectItemValue("MaterialId_Id", baseRow["MaterialId_Id"]);
-                        entityRow.SetDynamicObjectItemValue("DemandDate", dy["FDate"]);
+                        entityRow.SetDynamicObjectItemValue("DemandDate", dy["Date"]);
                         entityRow.SetDynamicObjectItemValue("Qty", baseRow["Qty"]);
                         entityRow.SetDynamicObjectItemValue("UnitID_Id", baseRow["UnitID_Id"]);
                         entityRow.SetDynamicObjectItemValue("BomId_Id", baseRow["BomId_Id"]);
