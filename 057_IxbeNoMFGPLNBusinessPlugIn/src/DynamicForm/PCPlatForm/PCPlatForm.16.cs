@@ -72,7 +72,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.PCPlatForm
                         // are not compared against it.
                         long shorMtrlId = shorSumRowDatas.FirstOrDefault().GetDynamicValue<long>("SHORMATERIALID_Id");
                         shorSumRow.SetDynamicObjectItemValue("SHORSUMMTRLID_Id", shorMtrlId);
-                        if (mtrlAuxDict.TryGetValue(shorMtrlId, out IGrouping<long, DynamicObject> mtrlAuxRowDatas))
+                        if (mtrlAuxDict.TryGetValue(shorMtrlId, out IGrouping<long, DynamicObject> mtrlAuxRowDatas) && shorSumRowDatas.FirstOrDefault().GetDynamicValue<DynamicObject>("SHORAUXPROPID") != null)
                         {
                             // Only the aux properties listed for this material are copied into the
                             // summary's aux value. Any other property on the source row is left
