@@ -99,7 +99,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.PCPlatForm
             authSubResult = PermissionServiceHelper.FuncPermissionAuth(this.View.Context, info, "f323992d896745fbaab4a2717c79ce2e");
             info = new BusinessObject() { Id = "PRD_PPBOM" };
             authPrdPPBOMResult = PermissionServiceHelper.FuncPermissionAuth(this.View.Context, info, "f323992d896745fbaab4a2717c79ce2e");
-            info = new BusinessObject() { Id = "SUB_SUBREQORDER" };
+            info = new BusinessObject() { Id = "SUB_PPBOM" };
             authSubPPBOMResult = PermissionServiceHelper.FuncPermissionAuth(this.View.Context, info, "f323992d896745fbaab4a2717c79ce2e");
             #endregion
 
