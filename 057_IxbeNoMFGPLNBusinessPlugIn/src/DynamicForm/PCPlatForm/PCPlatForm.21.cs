@@ -22,6 +22,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.PCPlatForm
     /// </summary>
     public partial class PCPlatForm : AbstractDynamicFormPlugIn
     {
+        private bool isMoOrSubModifyConfirmed = false;
          /// <summary>
         /// 生产订单、委外订单提交、审核等操作
         /// </summary>
@@ -48,9 +49,9 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.PCPlatForm
             bool isExcute = false;
             // ShowMessage with YesNo does not block. The callback runs after the user answers, so
             // by the time isExcute is tested below it is still false and the method returns.
-            // Choosing Yes sets a flag that nothing reads afterwards, so with unsaved changes this
-            // path never continues to the operation.
-            if (this.isOrderModify || this.isPPBOMModify)
+            // Choosing Yes runs this method again with the prompt skipped, so the operation
+            // continues after the answer.
+            if ((this.isOrderModify || this.isPPBOMModify) && !this.isMoOrSubModifyConfirmed)
             {
                 View.ShowMessage(ResManager.LoadKDString("订单信息或材料信息存在数据改变未保存,是否继续提交、审核等操作?", "0151515153521030047019",
                     SubSystemType.MFG), MessageBoxOptions.YesNo, msResult =>
@@ -58,7 +59,15 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.PCPlatForm
                     if(msResult == MessageBoxResult.Yes)
                     {
                         //继续执行下一步
-                        isExcute = true;
+                        this.isMoOrSubModifyConfirmed = true;
+                        try
+                        {
+                            this.MoOrSubDoOperation(selectEntryDatas, operation, e);
+                        }
+                        finally
+                        {
+                            this.isMoOrSubModifyConfirmed = false;
+                        }
                     }
                 });
             }
