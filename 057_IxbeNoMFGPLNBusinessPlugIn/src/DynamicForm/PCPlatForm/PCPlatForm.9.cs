@@ -107,10 +107,10 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.PCPlatForm
             IGrouping<long, DynamicObject> subEntryPPBOMData;
             if (dicPPBOMDatas.TryGetValue(subEntryId, out subEntryPPBOMData))
             {
-                // Unlike the production order version, status 1 here needs every must quantity at
-                // or above its FNOPICKEDQTY. The comparison runs the other way, so the two methods
-                // can differ on the same data.
-                bool bHasPickOut = subEntryPPBOMData.All(a => a.GetDynamicValue("FMUSTQTY", 0m) >= a.GetDynamicValue("FNOPICKEDQTY", 0m));
+                // As in the production order version, status 1 here needs every must quantity at
+                // or below its FNOPICKEDQTY. The comparison runs the same way, so the two methods
+                // agree on the same data.
+                bool bHasPickOut = subEntryPPBOMData.All(a => a.GetDynamicValue("FMUSTQTY", 0m) <= a.GetDynamicValue("FNOPICKEDQTY", 0m));
                 if (bHasPickOut)
                 {
                     subEntryData.SetDynamicObjectItemValue("PickMtrlStatus", 1);
