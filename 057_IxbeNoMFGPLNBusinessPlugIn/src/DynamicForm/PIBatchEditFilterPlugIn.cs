@@ -165,16 +165,16 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
             switch (e.FieldKey)
             {
                 case "FSupplyOrgId":
-                    // The filter is appended with +=, so the leading space in the returned string
-                    // keeps it apart from any filter text already present.
-                    e.ListFilterParameter.Filter += GetMulOrgIdFilterString();
+                    // The organization condition is joined with AND to any filter text already
+                    // present; the leading space in the returned string keeps the clauses apart.
+                    e.ListFilterParameter.Filter = string.IsNullOrWhiteSpace(e.ListFilterParameter.Filter) ? GetMulOrgIdFilterString() : "(" + e.ListFilterParameter.Filter + ") AND" + GetMulOrgIdFilterString();
                     if (hasForbitOrgRight)
                     {
                         e.IsShowUsed = false;
                     }
                     break;
                 case "FDemandOrgId":
-                    e.ListFilterParameter.Filter += GetMulOrgIdFilterString();
+                    e.ListFilterParameter.Filter = string.IsNullOrWhiteSpace(e.ListFilterParameter.Filter) ? GetMulOrgIdFilterString() : "(" + e.ListFilterParameter.Filter + ") AND" + GetMulOrgIdFilterString();
                     if (hasForbitOrgRight)
                     {
                         e.IsShowUsed = false;
