@@ -340,6 +340,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 				// Hides the panel that held the closed left summary report, so only the new
 				// right-side one stays visible.
 				control2.HideFirstPanel(true);
+				control2.HideSecondPanel(false);
 				text = this.RMrpCalSummaryRptPageId;
 				targetKey = "FPanel_BC0201";
 			}
@@ -350,6 +351,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 				// The right summary panel is hidden when it closes; the new report goes back to
 				// the left defaults.
 				control2.HideSecondPanel(true);
+				control2.HideFirstPanel(false);
 			}
 			if (!view3.IsNullOrEmpty())
 			{
