@@ -137,7 +137,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                         // Numbers each grid row by its row's position in the selection, so the
                         // grid keeps the order the rows were picked in. For example, the third
                         // picked order gets sequence 3.
-                        if (OrmUtils.GetPrimaryKeyValue(list2[i], true) == item["Id"])
+                        if (object.Equals(OrmUtils.GetPrimaryKeyValue(list2[i], true), item["Id"]))
                         {
                             entity.SeqDynamicProperty.SetValue(item, i + 1);
                         }
