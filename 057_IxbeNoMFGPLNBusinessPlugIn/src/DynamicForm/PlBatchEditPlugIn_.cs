@@ -81,17 +81,16 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                                 OperateOptionUtils.SetIgnoreWarning(operateOption, true);
                                 deleteResult = BusinessDataServiceHelper.Delete(this.Context, _oriTargetFormMetadata.BusinessInfo, pkIds.ToArray(), operateOption, "");
                                 // This second call runs inside the second message box callback,
-                                // after the user answers. The result of the first attempt has
-                                // already been applied below, so unsaved rows go through
-                                // removeRows a second time.
+                                // after the user answers. The result of the first attempt is
+                                // not applied, so unsaved rows go through removeRows only here.
                                 AttachDeleteOperiationResult(deleteResult, chooseEntryRowGroup, removeRows);
 
                             }, "");
+                            return;
                         }
                     }
-                    // This runs right after the first attempt, whether or not the warning box is
-                    // showing. Unsaved rows are removed from the grid here even if the
-                    // pushed-order question is still open.
+                    // This runs right after the first attempt when no pushed-order question is
+                    // shown. Unsaved rows are removed from the grid here.
                     AttachDeleteOperiationResult(deleteResult, chooseEntryRowGroup, removeRows);
                 },
                 ResManager.LoadKDString("是否确认删除？", "015065000012550", SubSystemType.MFG));
@@ -107,8 +106,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
         /// <param name="removeRows"></param>
         private void AttachDeleteOperiationResult(IOperationResult deleteResult, Dictionary<long, IGrouping<long, DynamicObject>> chooseEntryRowGroup, List<DynamicObject> removeRows)
         {
-            // This becomes true only when the server reports at least one deleted entity. It alone
-            // decides whether the entry grid is refreshed at the end.
+            // This becomes true only when the server reports at least one deleted entity. It and
+            // any removed rows decide whether the entry grid is refreshed at the end.
             bool unlockSucess = false;
             if (!ListUtils.IsEmpty(deleteResult.SuccessDataEnity))
             {
@@ -151,7 +150,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
             // Field enabling depends on row status, so it is applied again after the rows change.
             SetEntryFieldEnabledByStatus();
             ShowOperateResult(deleteResult, ResManager.LoadKDString("删除", "015065000012551", SubSystemType.MFG));
-            if (unlockSucess)
+            if (unlockSucess || removeRows.Count > 0)
             {
                 View.UpdateView("FBatchEntity");
             }
