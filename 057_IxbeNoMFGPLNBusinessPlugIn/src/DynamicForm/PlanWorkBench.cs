@@ -762,9 +762,11 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
         /// <param name="showItems"></param>
         protected virtual void SetShowItems(IEnumerable<DynamicObject> showItems)
         {
-            // An empty load leaves the grid as it was. It is not cleared to an empty list.
+            // An empty load clears the grid to an empty list.
             if (showItems.IsEmpty())
             {
+                this.Model.GetEntityDataObject(DetailEntity).Clear();
+                this.View.UpdateView(DetailEntity.Key);
                 return;
             }
             //按查询时间段过滤
@@ -955,10 +957,10 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
             BillShowParameter param = new BillShowParameter();
             param.FormId = "BD_SAFESTOCKBILL";
             param.OpenStyle.ShowType = ShowType.Floating;
-            // The permission result chooses the safety-stock form status: EDIT when the check does
-            // not pass, VIEW when it passes.
+            // The permission result chooses the safety-stock form status: EDIT when the check
+            // passes, VIEW when it does not pass.
             var resultPer = PermissionServiceHelper.FuncPermissionAuth(this.Context, new BusinessObject { Id = "BD_MATERIAL" }, "fce8b1aca2144beeb3c6655eaf78bc34");
-            if (resultPer.Passed == false)
+            if (resultPer.Passed)
             {
                 param.Status = OperationStatus.EDIT;
             }
@@ -2709,9 +2711,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                 var allKeys = GetAllBillKey(item);
                 if (allKeys.IsEmpty())
                 {
-                    // If any selected bill has no cached entries, the whole refresh stops here,
-                    // including the grid update further down.
-                    return;
+                    // A selected bill with no cached entries has nothing to remove here.
+                    continue;
                 }
                 foreach (string key in allKeys)
                 {
@@ -2747,6 +2748,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                 ShowReleasePlanOrder();
                 return;
             }
+            FireMaterialTreeChooseEven();
         }
         #region 网控结果直呼叫结果
         protected List<ListSelectedRow> StartNetworkCtrl_New(Context ctx, ListSelectedRowCollection selectedRows, string formId, string operatNumber, ref OperateResultCollection resultCollection)
