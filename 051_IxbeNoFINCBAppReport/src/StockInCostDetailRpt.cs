@@ -660,7 +660,7 @@ namespace IxbeNo.FIN.CB.App.Report
 
             strSql.AppendFormat(" SELECT tmp.FBillFromId,tmp.FEntryIdKey,tmp.FBILLNOKEY,unitlprd.FNAME AS FPRODUCEUNIT,tmp.FBILLSEQKEY,", strTempTable);
             strSql.AppendFormat(" ROW_NUMBER() OVER(ORDER BY tmp.FBillFromId,tmp.FEntryIdKey,tmp.FBILLNOKEY,tmp.FBILLSEQKEY) AS FPRIMARYKEY,");
-            strSql.AppendFormat(" mat.FMaterialId,unitlprd.FUNITID AS FSrcUnitFieldName,tmp.FBASICUNITFIELD AS FDstUntiFieldName,tmp.FQTYFIELD,unitprd.FPRECISION ");
+            strSql.AppendFormat(" mat.FMaterialId,unitprd.FUNITID AS FSrcUnitFieldName,tmp.FBASICUNITFIELD AS FDstUntiFieldName,tmp.FQTYFIELD,unitprd.FPRECISION ");
             strSql.AppendFormat(" INTO {0}", fProductUnitAndUnitQty);
             strSql.AppendFormat(" FROM {0} tmp", strTempTable);
             strSql.AppendFormat(" INNER JOIN T_BD_MATERIAL mat ON mat.FMATERIALID=tmp.FMATERIALFIELD");
