@@ -411,18 +411,18 @@ GROUP BY TMP.FPRODUCTID,baseunit.FBaseUnitId,TMP.FMATERIALID,TMP.FEXPTYPE,TMP.FC
             // This update reads rows written by the insert statements, so it must be added to
             // sqlobjs after them and run in that order.
             sbSql.AppendFormat(@" update {0} as t0 set (FNeedRestore) =( ", strTempTable);
+            int subStart = sbSql.Length;
             sbSql.AppendFormat(@" select top 1 1 ");
             sbSql.AppendFormat(@" from {0} t1 ", strTempTable);
             // FNeedRestore is set only on consumed-material rows whose material also appears as a
             // product in the same temp table, excluding self-consumption. Rows with no such match
-            // get NULL from the subquery rather than 0, so readers must treat NULL as not needing
-            // restore.
+            // are left unchanged.
             sbSql.AppendFormat(@" where t0.FMATERIALID = t1.FPRODUCTID AND t0.FLINEDATATYPE={0} and t0.FMATERIALID<>t0.FPRODUCTID ", (int)CBCA_RptProLineDataType_Restore.SubMatData);
             if (!this.FilterCondition.IsRestoreJointConsumedMat)
             {
                 sbSql.AppendFormat(@" AND t0.FEXPTYPE={0} ", (int)ProductCostExpType_Restore.MaterialExp);
             }
-            sbSql.AppendFormat(@" ) ");
+            sbSql.AppendFormat(@" ) where exists( {0} ) ", sbSql.ToString(subStart, sbSql.Length - subStart));
             sqlobjs.Add(new SqlObject(sbSql.ToString(), new List<SqlParam>()));
 
             // Runs after the temp-table match above, so flags derived from calculation data are
