@@ -58,7 +58,7 @@ namespace IxbeNo.FIN.CB.App.Report
 
 			sb.Clear();
 
-			if (base.Context.DatabaseType == DatabaseType.MS_SQL_Server)
+			if (base.Context.DatabaseType != DatabaseType.Oracle)
 			{
 				sb.AppendFormat("update {0} as t1" + " set (FBeginAmount,FCurrInputAmount,FAdjCurrInputAmount,FSumCurrInputAmount,FSumInputAmount", strTempTable);
 				sb.AppendLine(",FEndAmount,FProductUseCost,FCompleteAmount,FSumQualifiedInAmount,FSumDysInAmount,FSumWasteInAmount,FSumProductUseCost,FSumCompleteAmount)=(");
@@ -74,6 +74,7 @@ namespace IxbeNo.FIN.CB.App.Report
 				sb.AppendLine("group by t2.FID,t2.FExpType,t2.FMaterialId ) t3");
 				sb.AppendLine(" where t1.FID=t3.FID  and t1.FExpType=t3.FExpType and t1.FMaterialId=t3.FMaterialId");
 				sb.AppendLine("and t1.FBillNoSeq = '11' )");
+				sb.AppendFormat(" where t1.FBillNoSeq = '11' and exists (select 1 from {0} t4 where t4.FID = t1.FID and t4.FExpType = t1.FExpType and t4.FMaterialId = t1.FMaterialId and t4.FBillNoSeq = '111')", strTempTable);
 			}
 			else
 			{
@@ -85,7 +86,7 @@ namespace IxbeNo.FIN.CB.App.Report
 			//更新小计行，默认的小计行才更新金额
 			sb.Clear();
 
-			if (base.Context.DatabaseType == DatabaseType.MS_SQL_Server)
+			if (base.Context.DatabaseType != DatabaseType.Oracle)
 			{
 				sb.AppendFormat("update {0} as t1" + " set (FBeginAmount,FCurrInputAmount,FAdjCurrInputAmount,FSumCurrInputAmount,FSumInputAmount", strTempTable);
 				sb.AppendLine(",FEndAmount,FProductUseCost,FSumProductUseCost,FCompleteAmount,FSumQualifiedInAmount,FSumDysInAmount,FSumWasteInAmount,FSumCompleteAmount)=(");
@@ -101,6 +102,7 @@ namespace IxbeNo.FIN.CB.App.Report
 				sb.AppendLine("where t2.FBillNoSeq = '111' ");
 				sb.AppendLine("group by t2.FID ) t3");
 				sb.AppendFormat(" where t1.FID=t3.FID and t1.FBillNoSeq = '{0}')", this.GetDefaultFBillNoSeq());
+				sb.AppendFormat(" where t1.FBillNoSeq = '{0}' and exists (select 1 from {1} t4 where t4.FID = t1.FID and t4.FBillNoSeq = '111')", this.GetDefaultFBillNoSeq(), strTempTable);
 			}
 			else
 			{
