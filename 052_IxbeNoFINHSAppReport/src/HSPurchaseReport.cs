@@ -465,7 +465,7 @@ namespace IxbeNo.FIN.HS.App.Report
             List<SqlParam> param = new List<SqlParam>();
             // The custom filter adds its parameters to param, which is passed with this statement.
             // The SQL and the parameter list must therefore be built together.
-            String otherfilter = this.GetOthersInOutFilter(filter, param);
+            String otherfilter = this.GetOthersInOutFilter(filter, param, isSum);
 
             StringBuilder sb = new StringBuilder();
 
@@ -876,7 +876,7 @@ namespace IxbeNo.FIN.HS.App.Report
         /// <summary>
         /// 得到表格过滤字段SQL
         /// </summary>
-        private String GetOthersInOutFilter(IRptParams filter, List<SqlParam> custParam)
+        private String GetOthersInOutFilter(IRptParams filter, List<SqlParam> custParam, bool isSum = false)
         {
             DynamicObject customFilter = filter.FilterParameter.CustomFilter;
             StringBuilder sbAppend = new StringBuilder();
@@ -942,13 +942,14 @@ namespace IxbeNo.FIN.HS.App.Report
 
             DynamicObject startItem = customFilter["EXPENID"] as DynamicObject;
             DynamicObject endItem = customFilter["ENDEXPENID"] as DynamicObject;
-            // The expense number range is applied only when the filter holds an item object.
-            if (startItem != null)
+            // The expense number range is applied only when the filter holds an item object and
+            // the expense tables are joined (expense detail rows).
+            if (startItem != null && this.chxExpense && !isSum)
             {
                 custParam.Add(new SqlParam("@StartExpNumber", KDDbType.String, Convert.ToString(startItem["Number"])));
                 sbAppend.Append(" and exp.FNUMBER >= @StartExpNumber");
             }
-            if (endItem != null)
+            if (endItem != null && this.chxExpense && !isSum)
             {
                 custParam.Add(new SqlParam("@EndExpNumber", KDDbType.String, Convert.ToString(endItem["Number"])));
                 sbAppend.Append(" and exp.FNUMBER <= @EndExpNumber");
