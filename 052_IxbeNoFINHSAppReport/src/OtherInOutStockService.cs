@@ -421,12 +421,12 @@ namespace IxbeNo.FIN.HS.App.Report
             strFromSql.AppendFormat("  where  ");
             if (OtherTypeID == "T_STK_MISCELLANEOUS")
             {
-                strFromSql.AppendFormat(GetOthersInOutFilter(filter, "1", custParam));
+                strFromSql.AppendFormat(GetOthersInOutFilter(filter, "1", custParam, isSum));
 
             }
             else
             {
-                strFromSql.AppendFormat(GetOthersInOutFilter(filter, "2", custParam));
+                strFromSql.AppendFormat(GetOthersInOutFilter(filter, "2", custParam, isSum));
             }
             return strFromSql.ToString();
         }
@@ -835,7 +835,7 @@ namespace IxbeNo.FIN.HS.App.Report
             // 填充凭证序时簿
             UpdateVoucherVchGroupNo(filter.FilterParameter, tableName);
         }
-        private string GetOthersInOutFilter(IRptParams filter, string paramtype, List<SqlParam> custParam)
+        private string GetOthersInOutFilter(IRptParams filter, string paramtype, List<SqlParam> custParam, bool isSum = false)
         {
 
             DynamicObject FilterObj = filter.FilterParameter.CustomFilter;
@@ -987,12 +987,13 @@ namespace IxbeNo.FIN.HS.App.Report
             #region 费用项目
             DynamicObject ExpensestartObj = FilterObj["EXPENID"] as DynamicObject;
             DynamicObject ExpenseendObj = FilterObj["ENDEXPENID"] as DynamicObject;
-            if (ExpensestartObj != null)
+            // The exp alias is joined only for expense detail rows.
+            if (ExpensestartObj != null && chxExpense && !isSum)
             {
                 custParam.Add(new SqlParam("@StartExpNumber" + paramtype, KDDbType.String, Convert.ToString(ExpensestartObj["Number"])));
                 where.AppendFormat(" and exp.FNUMBER >= @StartExpNumber{0}", paramtype);
             }
-            if(ExpenseendObj != null)
+            if(ExpenseendObj != null && chxExpense && !isSum)
             {
                 custParam.Add(new SqlParam("@EndExpNumber" + paramtype, KDDbType.String, Convert.ToString(ExpenseendObj["Number"])));
                 where.AppendFormat(" and exp.FNUMBER <= @EndExpNumber{0}", paramtype);
