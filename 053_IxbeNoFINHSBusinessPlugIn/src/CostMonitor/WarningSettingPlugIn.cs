@@ -40,7 +40,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.CostMonitor
             this.View.RuleContainer.AddPluginRule("FBillHead", RaiseEventType.AfterSetItemValueByNumber, WarningScopeSetting, "FWarnScopeSet");
             this.View.RuleContainer.AddPluginRule("FBillHead", RaiseEventType.AfterSetItemValueByNumber, WarningScopeChange, "FWarnScopeSet");
 
-            this.View.RuleContainer.AddPluginRule("FBillHead", RaiseEventType.F7FieldClick, SetStdEditionLocked);
+            this.View.RuleContainer.AddPluginRule("FBillHead", RaiseEventType.DataLoaded, SetStdEditionLocked);
         }
 
         private void SetStdEditionLocked(DynamicObject dyObject, dynamic dy)
