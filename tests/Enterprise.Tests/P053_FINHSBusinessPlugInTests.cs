@@ -1,7 +1,14 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
+using System.Linq;
 using Castle.DynamicProxy;
 using Kingdee.BOS;
+using Kingdee.BOS.App.Data;
+using Kingdee.BOS.Core.Bill;
+using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.Orm.Metadata.DataEntity;
+using IxbeNo.FIN.HS.Business.PlugIn;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
@@ -71,6 +78,102 @@ namespace Enterprise.Tests
                 "parent.InvokeFormOperation Refresh",
                 "dialog.InvokeFormOperation Refresh"
             }, calls);
+        }
+
+        // Answers every call of a proxied interface through one function (null or a default value where it gives none).
+        private sealed class Answer : IInterceptor
+        {
+            private readonly Func<IInvocation, object> answer;
+
+            public Answer(Func<IInvocation, object> answer)
+            {
+                this.answer = answer;
+            }
+
+            public void Intercept(IInvocation invocation)
+            {
+                object value = this.answer(invocation);
+                Type t = invocation.Method.ReturnType;
+                invocation.ReturnValue = value ?? (t.IsValueType && t != typeof(void) ? Activator.CreateInstance(t) : null);
+            }
+        }
+
+        [Fact]
+        public void TheStockFiltersOfARangeKeepOnlyTheStocksOfThatRange()
+        {
+            FreshDomain.Run(StockFiltersOfARange);
+        }
+
+        static readonly string[] RangeTables = { "T_P053_STOCK", "T_HS_ACCTGRANGE", "T_HS_ACCTGRANGEENTRY" };
+
+        static void StockFiltersOfARange()
+        {
+            var ctx = new Context();
+            try
+            {
+                foreach (string t in RangeTables) DBUtils.Execute(ctx, "DROP TABLE IF EXISTS " + t);
+                DBUtils.Execute(ctx, "CREATE TABLE T_P053_STOCK (FSTOCKID BIGINT, FDOCUMENTSTATUS CHAR(1), FFORBIDSTATUS CHAR(1))");
+                DBUtils.Execute(ctx, "CREATE TABLE T_HS_ACCTGRANGE (FACCTGRANGEID BIGINT, FDIVIDEDBASIS INT, FFORBIDSTATUS CHAR(1), FDOCUMENTSTATUS CHAR(1), FACCTGSYSTEMID BIGINT, FACCTGORGID BIGINT, FACCTPOLICYID BIGINT)");
+                DBUtils.Execute(ctx, "CREATE TABLE T_HS_ACCTGRANGEENTRY (FACCTGRANGEID BIGINT, FSTOCKORGID BIGINT, FSTOCKID BIGINT, FOWNERID BIGINT)");
+                DBUtils.Execute(ctx, "INSERT INTO T_P053_STOCK VALUES (1, 'C', 'A'), (2, 'C', 'A'), (3, 'C', 'A')");
+                // Range 5 (system 1, organisation 100, policy 7, divided by stock organisation and stock) holds stock 2 only.
+                DBUtils.Execute(ctx, "INSERT INTO T_HS_ACCTGRANGE VALUES (5, 1, 'A', 'C', 1, 100, 7)");
+                DBUtils.Execute(ctx, "INSERT INTO T_HS_ACCTGRANGEENTRY VALUES (5, 100, 2, 0)");
+
+                Func<string, long[]> stocks = filter => DBUtils.ExecuteDataSet(ctx, "SELECT FSTOCKID FROM T_P053_STOCK WHERE " + filter + " ORDER BY FSTOCKID")
+                    .Tables[0].Rows.Cast<DataRow>().Select(r => Convert.ToInt64(r[0])).ToArray();
+                Assert.Equal(new long[] { 2 }, stocks(CommonBusinessUtils.GetStockFilter(1, 100, 5, 1)));
+                Assert.Equal(new long[] { 2 }, stocks(CommonBusinessUtils.GetStockFilterForAdjust(1, 100, 7, 1, 0, 0)));
+            }
+            finally
+            {
+                foreach (string t in RangeTables) DBUtils.Execute(ctx, "DROP TABLE IF EXISTS " + t);
+            }
+        }
+
+        [Fact]
+        public void PickingExpenseItemsAddsThemToTheItemsAlreadyChosen()
+        {
+            DynamicObjectType itemType = new DynamicObjectType("ExpenseItem");
+            itemType.RegisterSimpleProperty("EXPENSEITEMID_Id", typeof(long));
+            DynamicObjectCollection chosen = new DynamicObjectCollection(itemType);
+            DynamicObject item = new DynamicObject(itemType);
+            item["EXPENSEITEMID_Id"] = 11L;
+            chosen.Add(item);
+
+            ProxyGenerator generator = new ProxyGenerator();
+            IBillModel model = generator.CreateInterfaceProxyWithoutTarget<IBillModel>(new Answer(i =>
+                i.Method.Name == "GetValue" && i.Arguments.Length == 2 && "FEXPENSEITEMID".Equals(i.Arguments[0]) ? chosen : null));
+            IBillView view = generator.CreateInterfaceProxyWithoutTarget<IBillView>(new Answer(i =>
+                i.Method.Name == "get_Model" ? model : null));
+            AbstractDynamicFormPlugIn plugIn = TypesContainer.CreateInstance<AbstractDynamicFormPlugIn>(
+                "IxbeNo.FIN.HS.Business.PlugIn.CostItemExpItemRelEdit, IxbeNo.FIN.HS.Business.PlugIn");
+            plugIn.SetContext(new Context(), view);
+
+            plugIn.AfterF7Select(new AfterF7SelectEventArgs("FEXPENSEITEMID", null, 0));
+            BeforeUpdateValueEventArgs e = new BeforeUpdateValueEventArgs("FEXPENSEITEMID", new[] { "12" }, 0);
+            plugIn.BeforeUpdateValue(e);
+            Assert.Equal(new[] { "11", "12" }, (string[])e.Value);
+        }
+
+        [Fact]
+        public void TheBillTypeDialogStaysOpenWhenOkIsPressedWithNoBillTypeChosen()
+        {
+            List<string> calls = new List<string>();
+            ProxyGenerator generator = new ProxyGenerator();
+            IDynamicFormModel model = generator.CreateInterfaceProxyWithoutTarget<IDynamicFormModel>(new Answer(i => null));
+            IDynamicFormView view = generator.CreateInterfaceProxyWithoutTarget<IDynamicFormView>(new Answer(i =>
+            {
+                if (i.Method.Name == "get_Model") return model;
+                if (i.Method.Name == "ReturnToParentWindow" || i.Method.Name == "Close") calls.Add(i.Method.Name);
+                return null;
+            }));
+            AbstractDynamicFormPlugIn plugIn = TypesContainer.CreateInstance<AbstractDynamicFormPlugIn>(
+                "IxbeNo.FIN.HS.Business.PlugIn.BatchEstimate.BatchEstimateByBillType, IxbeNo.FIN.HS.Business.PlugIn");
+            plugIn.SetContext(new Context(), view);
+
+            plugIn.ButtonClick(new ButtonClickEventArgs("FCMDOK", ""));
+            Assert.Empty(calls);
         }
     }
 }
