@@ -78,7 +78,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill.CascadeAdjust
 				}
 				else
 				{
-					filter += string.Format(" AND NOT EXISTS(SELECT 1 FROM {0} M WHERE FID = M.FID) ",
+					filter += string.Format(" AND FID NOT IN (SELECT M.FID FROM {0} M) ",
 						StringUtils.GetSqlWithCardinality(networkIds.Distinct().Count(), "@NetWorkIds", 1, true));
 					sqlParams.Add(new SqlParam("@NetWorkIds", KDDbType.udt_inttable, networkIds.Distinct().ToArray()));
 				}
