@@ -84,7 +84,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill.CascadeAdjust.SelBill
                 }
                 else
                 {
-                    filter += string.Format(" AND NOT EXISTS(SELECT 1 FROM {0} M WHERE FID = M.FID) ", ids.Distinct().Count().GetSqlWithCardinality("@NetWorkIds", 1, true));
+                    filter += string.Format(" AND FID NOT IN (SELECT M.FID FROM {0} M) ", ids.Distinct().Count().GetSqlWithCardinality("@NetWorkIds", 1, true));
                     arg.Add(new SqlParam("@NetWorkIds", Kingdee.BOS.KDDbType.udt_inttable, ids.Distinct().ToArray()));
                 }
             }
