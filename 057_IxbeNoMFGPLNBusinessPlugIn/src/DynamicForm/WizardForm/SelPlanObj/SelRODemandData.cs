@@ -157,8 +157,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm.SelPlanObj
 					// At 50 or more ids the exclusion goes through the @HasEntryIds table
 					// parameter, so the SQL text stays short however many orders are already in
 					// the grid.
-					str += string.Format(" AND NOT EXISTS(SELECT 1 FROM {0} M " +
-						  "WHERE FID = M.FID) ", StringUtils.GetSqlWithCardinality(ids.Distinct().Count(), "@HasEntryIds ", 1));
+					str += string.Format(" AND FID NOT IN (SELECT M.FID FROM {0} M" +
+						  ") ", StringUtils.GetSqlWithCardinality(ids.Distinct().Count(), "@HasEntryIds ", 1));
 					lp.SqlParams.Add(new SqlParam("@HasEntryIds", KDDbType.udt_inttable, ids.Distinct().ToArray()));
 				}
 			}
