@@ -6,6 +6,10 @@ using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
+using Kingdee.BOS.Core.List;
+using Kingdee.BOS.Core.List.PlugIn;
+using Kingdee.BOS.Core.List.PlugIn.Args;
+using Kingdee.BOS.Core.Metadata.FormElement;
 using Xunit;
 
 // Creates one plug-in of 057 by class name through the platform's loader and fires one event (BeforeUpdateValue).
@@ -69,6 +73,36 @@ namespace Enterprise.Tests
             Assert.False(above.Cancel);
             Assert.True(qtyBelow.Cancel);
             Assert.Equal(new[] { "时间段止要大于时间段起！", "数量段止要大于数量段起！" }, recorder.Messages);
+        }
+
+        private static AbstractDynamicFormPlugIn ListPlugIn(string typeName)
+        {
+            IListView view = new ProxyGenerator().CreateInterfaceProxyWithoutTarget<IListView>(new BillRecorder());
+            AbstractDynamicFormPlugIn plugIn = TypesContainer.CreateInstance<AbstractDynamicFormPlugIn>(typeName);
+            plugIn.SetContext(new Context(), view);
+            return plugIn;
+        }
+
+        [Fact]
+        public void TheRequirementOrderListLeavesClosedOrdersOut()
+        {
+            ListModelPlugInProxy proxy = new ListModelPlugInProxy();
+            proxy.RegisterPlugIns(new List<AbstractDynamicFormPlugIn> { ListPlugIn("IxbeNo.MFG.PLN.Business.PlugIn.Bill.ROList, IxbeNo.MFG.PLN.Business.PlugIn") });
+            FilterArgs e = new FilterArgs { FilterString = " FBillNo LIKE 'RO%' ", SortString = " FBillNo " };
+
+            proxy.FirePrepareFilterParameter(e);
+
+            Assert.Contains("FIsClosed<>'D'", e.FilterString);
+            Assert.Contains("FBillNo LIKE 'RO%'", e.FilterString);
+        }
+
+        [Fact]
+        public void TheForecastListTakesAReserveRunWithoutTheReserveButton()
+        {
+            ListViewPlugInProxy proxy = new ListViewPlugInProxy();
+            proxy.RegisterPlugIns(new List<AbstractDynamicFormPlugIn> { ListPlugIn("IxbeNo.MFG.PLN.Business.PlugIn.Bill.ForecastList, IxbeNo.MFG.PLN.Business.PlugIn") });
+
+            proxy.FireAfterDoOperation(new AfterDoOperationEventArgs(new FormOperation { Operation = "Reserve" }));
         }
     }
 }
