@@ -61,9 +61,9 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
             switch (e.FieldKey)
             {
                 case "FMaterialIds":
-                    // Appended to the existing filter, so material choices are limited to ATO
-                    // manufacturing policies.
-                    e.ListFilterParameter.Filter += " FMFGPOLICYID IN (select FID from T_PLN_MANUFACTUREPOLICY WHERE FISATO='1')";
+                    // Joined with AND to any existing filter, so material choices are limited to
+                    // ATO manufacturing policies.
+                    e.ListFilterParameter.Filter = string.IsNullOrWhiteSpace(e.ListFilterParameter.Filter) ? " FMFGPOLICYID IN (select FID from T_PLN_MANUFACTUREPOLICY WHERE FISATO='1')" : "(" + e.ListFilterParameter.Filter + ") AND FMFGPOLICYID IN (select FID from T_PLN_MANUFACTUREPOLICY WHERE FISATO='1')";
                     break;
                 case "FMrpBillNo":
                     // A custom list replaces the standard lookup for this field, so the selection
