@@ -142,6 +142,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.MasterPlanApproval
                 pageId = _approveViewPage2;
                 // The split container shows only the panel that holds the active page.
                 splitContainer.HideFirstPanel(true);
+                splitContainer.HideSecondPanel(false);
 
             }
             else
@@ -152,6 +153,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.MasterPlanApproval
                     View.SendDynamicFormAction(timeApproveView);
                 }
                 splitContainer.HideSecondPanel(true);
+                splitContainer.HideFirstPanel(false);
             }
 
             this.ShowSummary(tragetPanel, pageId);
