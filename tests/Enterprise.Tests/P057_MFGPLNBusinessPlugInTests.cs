@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using Castle.DynamicProxy;
 using Kingdee.BOS;
 using Kingdee.BOS.Core.Bill;
@@ -10,6 +12,8 @@ using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.List.PlugIn;
 using Kingdee.BOS.Core.List.PlugIn.Args;
 using Kingdee.BOS.Core.Metadata.FormElement;
+using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Xunit;
 
 // Creates one plug-in of 057 by class name through the platform's loader and fires one event (BeforeUpdateValue).
@@ -103,6 +107,82 @@ namespace Enterprise.Tests
             proxy.RegisterPlugIns(new List<AbstractDynamicFormPlugIn> { ListPlugIn("IxbeNo.MFG.PLN.Business.PlugIn.Bill.ForecastList, IxbeNo.MFG.PLN.Business.PlugIn") });
 
             proxy.FireAfterDoOperation(new AfterDoOperationEventArgs(new FormOperation { Operation = "Reserve" }));
+        }
+
+        // Creates a 057 plug-in by class name through the platform's loader and runs one of its
+        // private steps, as the plug-in's own event handlers do.
+        private static void RunStep(string typeName, string step, params object[] args)
+        {
+            AbstractDynamicFormPlugIn plugIn = TypesContainer.CreateInstance<AbstractDynamicFormPlugIn>(typeName + ", IxbeNo.MFG.PLN.Business.PlugIn");
+            plugIn.GetType().GetMethod(step, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(plugIn, args);
+        }
+
+        private static DynamicObject Row(DynamicObjectType type, params object[] nameValues)
+        {
+            DynamicObject row = new DynamicObject(type);
+            for (int i = 0; i < nameValues.Length; i += 2)
+                row[(string)nameValues[i]] = nameValues[i + 1];
+            return row;
+        }
+
+        [Fact]
+        public void ASubcontractOrderWithOneMaterialPickedAndOneNotIsPartlyPickedAsAProductionOrderIs()
+        {
+            DynamicObjectType ppbomType = new DynamicObjectType("PPBOM");
+            ppbomType.RegisterSimpleProperty("FENTRYID", typeof(long));
+            ppbomType.RegisterSimpleProperty("FMUSTQTY", typeof(decimal));
+            ppbomType.RegisterSimpleProperty("FNOPICKEDQTY", typeof(decimal));
+            DynamicObjectType orderType = new DynamicObjectType("OrderEntry");
+            orderType.RegisterSimpleProperty("PickMtrlStatus", typeof(int));
+            // One material still fully to pick (must 10, not picked 10), one fully picked (must 5, not picked 0).
+            List<DynamicObject> ppboms = new List<DynamicObject>
+            {
+                Row(ppbomType, "FENTRYID", 7L, "FMUSTQTY", 10m, "FNOPICKEDQTY", 10m),
+                Row(ppbomType, "FENTRYID", 7L, "FMUSTQTY", 5m, "FNOPICKEDQTY", 0m)
+            };
+            Dictionary<long, IGrouping<long, DynamicObject>> byEntry = ppboms.GroupBy(g => (long)g["FENTRYID"]).ToDictionary(d => d.Key);
+            DynamicObject moEntry = Row(orderType, "PickMtrlStatus", 0);
+            DynamicObject subEntry = Row(orderType, "PickMtrlStatus", 0);
+
+            RunStep("IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.PCPlatForm.PCPlatForm", "CalMoPickStatus", 7L, moEntry, byEntry);
+            RunStep("IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.PCPlatForm.PCPlatForm", "CalSubPickStatus", 7L, subEntry, byEntry);
+
+            Assert.Equal(2, moEntry["PickMtrlStatus"]);
+            Assert.Equal(2, subEntry["PickMtrlStatus"]);
+        }
+
+        [Fact]
+        public void ChangingADaysPlanQuantityChangesItsPlanOrdersByTheGapOnly()
+        {
+            DynamicObjectType planType = new DynamicObjectType("PlanOrder");
+            foreach (string name in new[] { "FID", "FENTRYID", "FMATERIALID", "FSUPPLYINTERID", "FDEMANDENTRYID", "FDEMANDINTERID" })
+                planType.RegisterSimpleProperty(name, typeof(long));
+            planType.RegisterSimpleProperty("FBASEQTY", typeof(decimal));
+            planType.RegisterSimpleProperty("FSCHEDULEDATE", typeof(DateTime));
+            planType.RegisterSimpleProperty("FSUPPLYBILLNO", typeof(string));
+            planType.RegisterSimpleProperty("FDEMANDFORMID", typeof(string));
+            DynamicObjectType parentType = new DynamicObjectType("OrderEntity");
+            parentType.RegisterSimpleProperty("BillNo", typeof(string));
+            parentType.RegisterSimpleProperty("UnitID_Id", typeof(long));
+            DynamicObject parent = Row(parentType, "BillNo", "SO001/1", "UnitID_Id", 1L);
+            IxbeNo.Core.BD.UnitConvert sameUnit = new IxbeNo.Core.BD.UnitConvert { ConvertNumerator = 1m, ConvertDenominator = 1m, DestUnitPrecision = 0 };
+            Func<List<DynamicObject>> dayOrders = () => new List<DynamicObject>
+            {
+                Row(planType, "FID", 1L, "FBASEQTY", 40m, "FSCHEDULEDATE", new DateTime(2024, 5, 2), "FSUPPLYBILLNO", "PL001", "FDEMANDFORMID", "SAL_SaleOrder"),
+                Row(planType, "FID", 2L, "FBASEQTY", 30m, "FSCHEDULEDATE", new DateTime(2024, 5, 1), "FSUPPLYBILLNO", "PL002", "FDEMANDFORMID", "SAL_SaleOrder")
+            };
+            const string plugIn = "IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.MasterPlanApproval.MasterPlanApproval";
+
+            // 70 planned, lowered to 50: the latest order (40) takes the whole cut of 20.
+            var lowered = new List<IxbeNo.Core.MFG.PLN.MasterPlanApproval.AdjustObjectView>();
+            RunStep(plugIn, "ModifyPlanRow", lowered, 50m, sameUnit, dayOrders(), false, parent);
+            // 70 planned, raised to 100: the gap of 30 is added once.
+            var raised = new List<IxbeNo.Core.MFG.PLN.MasterPlanApproval.AdjustObjectView>();
+            RunStep(plugIn, "ModifyPlanRow", raised, 100m, sameUnit, dayOrders(), true, parent);
+
+            Assert.Equal(new[] { 20m }, lowered.Select(r => r.FABaseAdjustQty));
+            Assert.Equal(1L, lowered[0].FReservLinkId);
+            Assert.Equal(100m, raised.Sum(r => r.FABaseAdjustQty - r.FABaseQty) + 70m);
         }
     }
 }
