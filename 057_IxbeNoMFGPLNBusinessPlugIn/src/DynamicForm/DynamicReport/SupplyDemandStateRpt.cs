@@ -203,6 +203,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.DynamicReport
 				tragetPanel = "FPSummary2";
 				pageId = this._summaryPageId2;
 				splitContainer2.HideFirstPanel(true);
+				splitContainer2.HideSecondPanel(false);
 			}
 			else
 			{
@@ -212,6 +213,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.DynamicReport
 					this.View.SendDynamicFormAction(view3);
 				}
 				splitContainer2.HideSecondPanel(true);
+				splitContainer2.HideFirstPanel(false);
 			}
 			this.ShowSummary(tragetPanel, pageId);
 		}
