@@ -68,6 +68,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                 case "FMrpBillNo":
                     // A custom list replaces the standard lookup for this field, so the selection
                     // sets the bill number and compute id together.
+                    e.Cancel = true;
                     this.ShowMrpBilllist();
                     break;
                 default: break;
