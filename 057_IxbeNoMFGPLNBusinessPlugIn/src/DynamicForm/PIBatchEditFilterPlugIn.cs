@@ -181,6 +181,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                     }
                     break;
                 case "FMrpBillNo":
+                    e.Cancel = true;
                     ShowMrpBilllist();
                     break;
                 case "FWorkShopId":
