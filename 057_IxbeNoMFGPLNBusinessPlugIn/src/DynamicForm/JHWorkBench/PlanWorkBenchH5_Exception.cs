@@ -71,6 +71,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.JHWorkBench
             switch (e.FieldKey)
             {
                 case "FMrpBillNo":
+                    e.Cancel = true;
                     ShowMrpBilllist();
                     break;
             }
