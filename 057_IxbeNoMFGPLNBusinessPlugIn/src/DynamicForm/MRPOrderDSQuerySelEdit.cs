@@ -73,6 +73,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
             switch (e.FieldKey)
             {
                 case "FMrpBillNos":
+                    e.Cancel = true;
                     ShowMrpBilllist("FMrpBillNos", "FComputeIds");
                     break;
             }
