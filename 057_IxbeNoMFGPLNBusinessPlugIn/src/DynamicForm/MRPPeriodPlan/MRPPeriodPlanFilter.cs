@@ -187,6 +187,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.MRPPeriodPlan
                     break;
                 case "FMrpBillNo":
                     {
+                        e.Cancel = true;
                         ShowMrpBilllist(e.FieldKey, "FComputeId");
                     }
                     break;
