@@ -12,6 +12,8 @@ using IxbeNo.FIN.HS.Business.PlugIn;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
+using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Xunit;
 
 namespace Enterprise.Tests
@@ -174,6 +176,89 @@ namespace Enterprise.Tests
 
             plugIn.ButtonClick(new ButtonClickEventArgs("FCMDOK", ""));
             Assert.Empty(calls);
+        }
+
+        // A form view with a model: field values come from a dictionary, the messages shown are recorded.
+        private sealed class FormRecorder : IInterceptor
+        {
+            public readonly Dictionary<string, object> Values = new Dictionary<string, object>();
+            public readonly List<string> Messages = new List<string>();
+            public DynamicObject DataObject;
+            public IDynamicFormModel Model;
+
+            public void Intercept(IInvocation invocation)
+            {
+                switch (invocation.Method.Name)
+                {
+                    case "get_Model":
+                        invocation.ReturnValue = this.Model;
+                        return;
+                    case "get_DataObject":
+                        invocation.ReturnValue = this.DataObject;
+                        return;
+                    case "GetValue":
+                        object value;
+                        this.Values.TryGetValue((string)invocation.Arguments[0], out value);
+                        invocation.ReturnValue = value;
+                        return;
+                    case "ShowMessage":
+                        this.Messages.Add((string)invocation.Arguments[0]);
+                        return;
+                }
+                Type t = invocation.Method.ReturnType;
+                invocation.ReturnValue = t.IsValueType && t != typeof(void) ? Activator.CreateInstance(t) : null;
+            }
+        }
+
+        private static AbstractDynamicFormPlugIn CreatePlugIn(string typeName, FormRecorder recorder)
+        {
+            ProxyGenerator generator = new ProxyGenerator();
+            recorder.Model = generator.CreateInterfaceProxyWithoutTarget<IDynamicFormModel>(recorder);
+            IDynamicFormView view = generator.CreateInterfaceProxyWithoutTarget<IDynamicFormView>(recorder);
+            AbstractDynamicFormPlugIn plugIn = TypesContainer.CreateInstance<AbstractDynamicFormPlugIn>(
+                typeName + ", IxbeNo.FIN.HS.Business.PlugIn");
+            plugIn.SetContext(new Context(), view);
+            return plugIn;
+        }
+
+        [Fact]
+        public void TheOpeningImportAsksForEachEmptySourceFieldOnOk()
+        {
+            FormRecorder recorder = new FormRecorder();
+            DynamicFormViewPlugInProxy proxy = new DynamicFormViewPlugInProxy();
+            proxy.RegisterPlugIns(new List<AbstractDynamicFormPlugIn>
+            {
+                CreatePlugIn("IxbeNo.FIN.HS.Business.PlugIn.InitCalculateImport", recorder)
+            });
+            DynamicObjectType baseDataType = new DynamicObjectType("BaseData");
+
+            proxy.FireButtonClick(new ButtonClickEventArgs("FCMDOK", ""));
+            recorder.Values["FACCTGSYSTEMID"] = new DynamicObject(baseDataType);
+            proxy.FireButtonClick(new ButtonClickEventArgs("FCMDOK", ""));
+            recorder.Values["FACCTGORGID"] = new DynamicObject(baseDataType);
+            proxy.FireButtonClick(new ButtonClickEventArgs("FCMDOK", ""));
+
+            Assert.Equal(new[] { "请先选择核算体系", "请先选择核算组织", "请先选择会计政策" }, recorder.Messages);
+        }
+
+        [Fact]
+        public void TheCostFilterAcceptsAPeriodWhileTheYearIsEmpty()
+        {
+            FormRecorder recorder = new FormRecorder();
+            DynamicObjectType filterType = new DynamicObjectType("Filter");
+            filterType.RegisterSimpleProperty("Year", typeof(object));
+            recorder.DataObject = new DynamicObject(filterType);
+            DynamicFormModelPlugInProxy proxy = new DynamicFormModelPlugInProxy();
+            proxy.RegisterPlugIns(new List<AbstractDynamicFormPlugIn>
+            {
+                CreatePlugIn("IxbeNo.FIN.HS.Business.PlugIn.Filter.CaculateCommonFilter", recorder)
+            });
+
+            BeforeUpdateValueEventArgs e = new BeforeUpdateValueEventArgs("FPERIOD", 3, -1);
+            proxy.FireBeforeUpdateValue(e);
+
+            Assert.False(e.Cancel);
+            Assert.Empty(recorder.Messages);
         }
     }
 }
