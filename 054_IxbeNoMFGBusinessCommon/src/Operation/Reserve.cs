@@ -124,7 +124,7 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
             ReserveViewOpenOption reserveViewOption = new ReserveViewOpenOption();
             string fMaterialId = string.Empty;
             reserveViewOption.OperationBillBusinessInfo = this.View.BillBusinessInfo;
-            string returnType = parmList.Where(p => p.FieldKey.EqualsIgnoreCase("FReturnType")).FirstOrDefault().BillFieldKey;
+            string returnType = parmList.Where(p => p.FieldKey.EqualsIgnoreCase("FReturnType")).FirstOrDefault()?.BillFieldKey ?? string.Empty;
             var reserveTypeFieldValues = parmList.Where(p => p.FieldKey.EqualsIgnoreCase("FReserveType")).ToList();
             // The reserve type mapping is optional. When it is absent, the screen receives an
             // empty key.
