@@ -144,6 +144,12 @@ namespace IxbeNo.MFG.BusinessCommon.BillPlugIn.Common
                         {
                             (View as IDynamicFormViewService).MainBarItemClick("tbSave");
                         }
+                        // A failed save leaves the form modified, so the current record and its
+                        // edits stay.
+                        if (View.Model.DataChanged)
+                        {
+                            return;
+                        }
                     }
                     else
                     {
