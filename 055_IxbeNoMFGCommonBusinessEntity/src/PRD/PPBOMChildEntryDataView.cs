@@ -670,10 +670,9 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PRD
 		{
 			get
 			{
-				// This getter reads the id through the UnitId object, not through the stored
-				// "UnitId_Id" field. UnitId must therefore be set before this is read, or the
-				// indexer on a null object throws.
-				object obj = this.UnitId["Id"];
+				// This getter reads the row's stored "UnitId_Id" field, so no unit object is
+				// needed.
+				object obj = this.DataEntity["UnitId_Id"];
 				if (obj != null)
 				{
 					return System.Convert.ToInt64(obj);
@@ -682,10 +681,8 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PRD
 			}
 			set
 			{
-				// Writing here changes only the Id inside the referenced unit object. The
-				// "UnitId_Id" field kept by the UnitId setter is not updated, so the two can
-				// differ after this call.
-				this.UnitId["Id"] = value;
+				// This writes the row's "UnitId_Id" field, the one the UnitId setter keeps.
+				this.DataEntity["UnitId_Id"] = value;
 			}
 		}
 		/// <summary>
@@ -713,9 +710,8 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PRD
 		{
 			get
 			{
-				// Same rule as UnitId_Id: BaseUnitId must be non-null before this is read or
-				// written.
-				object obj = this.BaseUnitId["Id"];
+				// Same rule as UnitId_Id: the row's "BaseUnitId_Id" field is read.
+				object obj = this.DataEntity["BaseUnitId_Id"];
 				if (obj != null)
 				{
 					return System.Convert.ToInt64(obj);
@@ -724,9 +720,8 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PRD
 			}
 			set
 			{
-				// This changes only the referenced base-unit object's Id, not the "BaseUnitId_Id"
-				// field.
-				this.BaseUnitId["Id"] = value;
+				// This writes the row's "BaseUnitId_Id" field.
+				this.DataEntity["BaseUnitId_Id"] = value;
 			}
 		}
 		public Kingdee.BOS.Orm.DataEntity.DynamicObject BaseUnitId
