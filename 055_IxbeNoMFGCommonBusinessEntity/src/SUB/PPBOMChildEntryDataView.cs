@@ -509,16 +509,14 @@ namespace IxbeNo.MFG.Common.BusinessEntity.SUB
         {
             get
             {
-                // UnitId is dereferenced without a null check, so this getter and its setter throw
-                // a NullReferenceException when no unit object is attached; the zero fallback
-                // covers only a null "Id" value.
-                var val = UnitId["Id"];
+                // This reads the row's "UnitId_Id" field, so no unit object is needed; a null
+                // value gives 0.
+                var val = DataEntity["UnitId_Id"];
                 if (val != null) return Convert.ToInt64(val);
                 return 0;
             }
-            // This writes into the referenced unit object itself rather than into the row's own
-            // UnitId_Id field, so the row key set by the UnitId setter is not updated here.
-            set { UnitId["Id"] = value; }
+            // This writes the row's own UnitId_Id field, the key the UnitId setter keeps.
+            set { DataEntity["UnitId_Id"] = value; }
         }
         /// <summary>
         /// 单位
@@ -537,15 +535,13 @@ namespace IxbeNo.MFG.Common.BusinessEntity.SUB
         {
             get
             {
-                // BaseUnitId is dereferenced without a null check, so this throws when no base
-                // unit is attached; only a null "Id" falls back to 0.
-                var val = BaseUnitId["Id"];
+                // This reads the row's "BaseUnitId_Id" field; a null value gives 0.
+                var val = DataEntity["BaseUnitId_Id"];
                 if (val != null) return Convert.ToInt64(val);
                 return 0;
             }
-            // This changes the referenced base-unit object, not the BaseUnitId_Id field of the
-            // row.
-            set { BaseUnitId["Id"] = value; }
+            // This writes the BaseUnitId_Id field of the row.
+            set { DataEntity["BaseUnitId_Id"] = value; }
         }
         /// <summary>
         /// 基本单位
