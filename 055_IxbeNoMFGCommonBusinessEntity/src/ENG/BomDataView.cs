@@ -79,8 +79,8 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
 			}
 			set
 			{
-				// Writes through the material object, so it throws when MaterialId is null.
-				this.MaterialId["Id"] = value;
+				// Writes the row's MATERIALID_Id key field.
+				this.DataEntity["MATERIALID_Id"] = value;
 			}
 		}
 
@@ -155,13 +155,13 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
 		{
 			get
 			{
-				// Throws when UnitId is null, because there is no null guard on the object.
-				object value = this.UnitId["Id"];
+				// Reads the row's FUNITID_Id key field, so no unit object is needed.
+				object value = this.DataEntity["FUNITID_Id"];
 				return value != null ? Convert.ToInt64(value) : 0;
 			}
 			set
 			{
-				this.UnitId["Id"] = value;
+				this.DataEntity["FUNITID_Id"] = value;
 			}
 		}
 
@@ -301,14 +301,14 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
 		{
 			get
 			{
-				// Throws when CreateOrgId is null. The same holds for the UseOrgId, CreatorId and
-				// ModifierId _Id getters.
-				object value = this.CreateOrgId["Id"];
+				// Reads the row's CreateOrgId_Id key field. The UseOrgId, CreatorId and
+				// ModifierId _Id getters read their key fields the same way.
+				object value = this.DataEntity["CreateOrgId_Id"];
 				return value != null ? Convert.ToInt64(value) : 0;
 			}
 			set
 			{
-				this.CreateOrgId["Id"] = value;
+				this.DataEntity["CreateOrgId_Id"] = value;
 			}
 		}
 
@@ -342,12 +342,12 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
 		{
 			get
 			{
-				object value = this.UseOrgId["Id"];
+				object value = this.DataEntity["UseOrgId_Id"];
 				return value != null ? Convert.ToInt64(value) : 0;
 			}
 			set
 			{
-				this.UseOrgId["Id"] = value;
+				this.DataEntity["UseOrgId_Id"] = value;
 			}
 		}
 
@@ -381,12 +381,12 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
 		{
 			get
 			{
-				object value = this.CreatorId["Id"];
+				object value = this.DataEntity["CreatorId_Id"];
 				return value != null ? Convert.ToInt64(value) : 0;
 			}
 			set
 			{
-				this.CreatorId["Id"] = value;
+				this.DataEntity["CreatorId_Id"] = value;
 			}
 		}
 
@@ -431,12 +431,12 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG
 		{
 			get
 			{
-				object value = this.ModifierId["Id"];
+				object value = this.DataEntity["ModifierId_Id"];
 				return value != null ? Convert.ToInt64(value) : 0;
 			}
 			set
 			{
-				this.ModifierId["Id"] = value;
+				this.DataEntity["ModifierId_Id"] = value;
 			}
 		}
 
