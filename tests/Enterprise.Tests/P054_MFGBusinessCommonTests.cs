@@ -53,5 +53,22 @@ namespace Enterprise.Tests
             Assert.False(refreshClick.Cancel);
             Assert.Equal(new[] { "不支持新增，请使用标准模型!", "不支持复制，请使用标准模型!" }, recorder.Errors);
         }
+
+        /// <summary>
+        /// A night shift from 22:00 to 02:00 wraps past midnight: 23:00 of the same evening and 01:00
+        /// are inside it, noon is not, and a period from 22:30 to 23:30 overlaps it.
+        /// </summary>
+        [Fact]
+        public void ANightShiftRangeHoldsTheHoursOnBothSidesOfMidnight()
+        {
+            DateTime start = new DateTime(2024, 3, 1, 22, 0, 0);
+            DateTime end = new DateTime(2024, 3, 1, 2, 0, 0);
+
+            Assert.True(IxbeNo.Core.MFG.Utils.MFGBillUtil.IsBetween(new DateTime(2024, 3, 1, 23, 0, 0), start, end));
+            Assert.True(IxbeNo.Core.MFG.Utils.MFGBillUtil.IsBetween(new DateTime(2024, 3, 1, 1, 0, 0), start, end));
+            Assert.False(IxbeNo.Core.MFG.Utils.MFGBillUtil.IsBetween(new DateTime(2024, 3, 1, 12, 0, 0), start, end));
+            Assert.True(IxbeNo.Core.MFG.Utils.MFGBillUtil.IsOverlapPeriod(
+                new DateTime(2024, 3, 1, 22, 30, 0), new DateTime(2024, 3, 1, 23, 30, 0), start, end));
+        }
     }
 }
