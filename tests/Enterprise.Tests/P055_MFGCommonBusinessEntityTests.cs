@@ -37,5 +37,38 @@ namespace Enterprise.Tests
             Assert.Equal(7L, row["MRPPriority"]);
             Assert.Equal(2.5m, view.TreeEntityList[0].Qty);
         }
+
+        /// <summary>
+        /// A substitution row with no material, unit or base unit object yet takes their ids through the
+        /// row view: each id lands in the row's own id column and reads back from there.
+        /// </summary>
+        [Fact]
+        public void SubstitutionRowIdsAreWrittenToTheRowWithoutReferenceObjects()
+        {
+            DynamicObjectType refType = new DynamicObjectType("BD_REF");
+            refType.RegisterSimpleProperty("Id", typeof(long));
+            DynamicObjectType rowType = new DynamicObjectType("SubStituteRow");
+            rowType.RegisterComplexProperty("MaterialID", refType);
+            rowType.RegisterSimpleProperty("MaterialID_Id", typeof(long));
+            rowType.RegisterComplexProperty("UnitID", refType);
+            rowType.RegisterSimpleProperty("UnitID_Id", typeof(long));
+            rowType.RegisterComplexProperty("BaseUnitid", refType);
+            rowType.RegisterSimpleProperty("BaseUnitid_Id", typeof(long));
+            DynamicObject row = new DynamicObject(rowType);
+
+#pragma warning disable 618
+            SubStituteRowView view = row;
+#pragma warning restore 618
+            view.MaterialId_Id = 100L;
+            view.UnitID_Id = 10L;
+            view.BaseUnitID_Id = 11L;
+
+            Assert.Equal(100L, row["MaterialID_Id"]);
+            Assert.Equal(10L, row["UnitID_Id"]);
+            Assert.Equal(11L, row["BaseUnitid_Id"]);
+            Assert.Equal(100L, view.MaterialId_Id);
+            Assert.Equal(10L, view.UnitID_Id);
+            Assert.Equal(11L, view.BaseUnitID_Id);
+        }
     }
 }
