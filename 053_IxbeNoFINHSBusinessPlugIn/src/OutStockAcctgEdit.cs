@@ -579,10 +579,11 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
         private void AcctOrgLock()
         {
             DynamicObjectCollection dynamicObjectCollection = base.View.Model.GetValue("FACCTGORGID") as DynamicObjectCollection;
-            // Selecting more than one organization locks the selection to every range and every
-            // material. Selecting a single one unlocks it again but still resets the selection to
+            DynamicObjectCollection acctPolicyCollection = base.View.Model.GetValue("FACCTPOLICYID") as DynamicObjectCollection;
+            // Selecting more than one organization (or keeping several policies) locks the selection
+            // to every range and every material. Otherwise it is unlocked again but still reset to
             // "all".
-            if (dynamicObjectCollection.Count > 1)
+            if (dynamicObjectCollection.Count > 1 || (acctPolicyCollection != null && acctPolicyCollection.Count > 1))
             {
                 SetAllSelectFieldEnable(bEnable: false);
             }
