@@ -12,8 +12,6 @@ using IxbeNo.FIN.HS.Business.PlugIn;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
-using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Xunit;
 
 namespace Enterprise.Tests
@@ -259,6 +257,98 @@ namespace Enterprise.Tests
 
             Assert.False(e.Cancel);
             Assert.Empty(recorder.Messages);
+        }
+
+        // A bill view and its model as the plug-in sees them: the model answers GetValue from the given values
+        // ("key" or "key#row") and records SetValue; the view records the forms and messages it shows.
+        private sealed class BillRecorder : IInterceptor
+        {
+            private readonly List<string> calls;
+            private readonly Dictionary<string, object> values;
+            private readonly object model;
+            private DynamicFormOpenParameter openParameter;
+
+            public BillRecorder(List<string> calls, Dictionary<string, object> values)
+            {
+                this.calls = calls;
+                this.values = values;
+                this.model = new ProxyGenerator().CreateInterfaceProxyWithoutTarget(typeof(Kingdee.BOS.Core.Bill.IBillModel), this);
+            }
+
+            public void Intercept(IInvocation invocation)
+            {
+                object[] args = invocation.Arguments;
+                switch (invocation.Method.Name)
+                {
+                    case "get_Model":
+                        invocation.ReturnValue = this.model;
+                        return;
+                    case "get_OpenParameter":
+                        if (this.openParameter == null)
+                        {
+                            this.openParameter = (DynamicFormOpenParameter)Activator.CreateInstance(invocation.Method.ReturnType, "", "");
+                        }
+                        invocation.ReturnValue = this.openParameter;
+                        return;
+                    case "GetValue":
+                        if (args[0] is string)
+                        {
+                            object value;
+                            string key = args.Length > 1 ? args[0] + "#" + args[1] : (string)args[0];
+                            invocation.ReturnValue = this.values.TryGetValue(key, out value) ? value : null;
+                            return;
+                        }
+                        break;
+                    case "SetValue":
+                        if (args[0] is string)
+                        {
+                            this.calls.Add("SetValue " + args[0] + " " + args[1] + (args.Length > 2 ? " #" + args[2] : ""));
+                            return;
+                        }
+                        break;
+                    case "ShowForm":
+                        this.calls.Add("ShowForm " + ((DynamicFormShowParameter)args[0]).FormId);
+                        return;
+                    case "ShowMessage":
+                        this.calls.Add("ShowMessage");
+                        return;
+                }
+                Type t = invocation.Method.ReturnType;
+                invocation.ReturnValue = t.IsValueType && t != typeof(void) ? Activator.CreateInstance(t) : null;
+            }
+        }
+
+        private static T Open<T>(string typeName, Type viewType, BillRecorder recorder) where T : AbstractDynamicFormPlugIn
+        {
+            T plugIn = TypesContainer.CreateInstance<T>(typeName + ", IxbeNo.FIN.HS.Business.PlugIn");
+            plugIn.SetContext(new Context(), (IDynamicFormView)new ProxyGenerator().CreateInterfaceProxyWithoutTarget(viewType, recorder));
+            return plugIn;
+        }
+
+        [Fact]
+        public void ClearingTheMaterialZeroesTheMasterIdAndAListRowWithoutBillIdOpensTheList()
+        {
+            // Residual value bill: clearing a row's material sets its master id to 0.
+            List<string> calls = new List<string>();
+            AbstractDynamicFormPlugIn residual = Open<AbstractDynamicFormPlugIn>("IxbeNo.FIN.HS.Business.PlugIn.OutStockAcctg.RetreatResidualvalueEdit",
+                typeof(Kingdee.BOS.Core.Bill.IBillView), new BillRecorder(calls, new Dictionary<string, object>()));
+            DynamicFormModelPlugInProxy model = new DynamicFormModelPlugInProxy();
+            model.RegisterPlugIns(new List<AbstractDynamicFormPlugIn> { residual });
+            model.FireDataChanged(new DataChangedEventArgs(new Kingdee.BOS.Core.Metadata.FieldElement.Field { Key = "FMaterialId" }, null, null, 2));
+            Assert.Equal(new[] { "SetValue FMasterId 0 #2" }, calls);
+
+            // Check result: a row shown as a list (mode 1) has no bill id; double-clicking it opens the list.
+            calls.Clear();
+            AbstractDynamicFormPlugIn result = Open<AbstractDynamicFormPlugIn>("IxbeNo.FIN.HS.Business.PlugIn.OutStockCheckResultEdit",
+                typeof(Kingdee.BOS.Core.Bill.IBillView), new BillRecorder(calls, new Dictionary<string, object>
+                {
+                    { "FBillFromId#0", "STK_InStock" },
+                    { "FShowMode#0", "1" }
+                }));
+            DynamicFormViewPlugInProxy view = new DynamicFormViewPlugInProxy();
+            view.RegisterPlugIns(new List<AbstractDynamicFormPlugIn> { result });
+            view.FireEntityRowDoubleClick(new EntityRowClickEventArgs("FEntity", 0));
+            Assert.Equal(new[] { "ShowForm STK_InStock" }, calls);
         }
     }
 }
