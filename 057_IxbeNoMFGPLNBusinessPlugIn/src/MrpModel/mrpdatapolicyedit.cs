@@ -290,9 +290,6 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.MrpModel
             {
                 case "FSrcEntityName":
                 case "FDstEntityName":
-                // The entity selector switches only on key fields such as "FSrcEntityKey", not on
-                // the name fields passed in here. For these keys formNumber stays "" and the
-                // field's own key is written back.
                 case "FSrcControlEntity":
                 case "FDstControlEntity":
                     // 设置实体的F7
@@ -545,7 +542,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.MrpModel
             var formNumber = "";
             switch (fieldKey)
             {
-                case "FDstEntityKey":
+                case "FDstEntityName":
+                    fieldKey = "FDstEntityKey";
                     fieldNameKey = "FDstEntityName";
                     if (this.DstFormMetadata == null)
                     {
@@ -554,7 +552,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.MrpModel
                     }
                     formNumber = this.DstFormMetadata.BusinessInfo.GetForm().Id;
                     break;
-                case "FSrcEntityKey":
+                case "FSrcEntityName":
+                    fieldKey = "FSrcEntityKey";
                     fieldNameKey = "FSrcEntityName";
                     if (this.SrcFormMetadata == null)
                     {
