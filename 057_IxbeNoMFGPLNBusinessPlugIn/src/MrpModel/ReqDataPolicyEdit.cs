@@ -521,16 +521,18 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.MrpModel
             string elementToShowId = string.Empty;
             switch (fieldKey)
             {
-                case "FDstEntityKey":
+                case "FDstEntityName":
+                    fieldKey = "FDstEntityKey";
                     fieldNameKey = "FDstEntityName";
-                    elementToShowId = this.DstFormMetadata.BusinessInfo.GetForm().Id;
                     if (this.DstFormMetadata == null)
                     {
                         this.View.ShowMessage(ResManager.LoadKDString("请先设置目标单据的值!", "015098000002974", SubSystemType.MFG));
                         return;
                     }
+                    elementToShowId = this.DstFormMetadata.BusinessInfo.GetForm().Id;
                     break;
-                case "FSrcEntityKey":
+                case "FSrcEntityName":
+                    fieldKey = "FSrcEntityKey";
                     fieldNameKey = "FSrcEntityName";
                     if (this.SrcFormMetadata == null)
                     {
