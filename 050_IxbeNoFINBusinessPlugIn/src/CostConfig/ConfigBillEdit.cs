@@ -371,7 +371,7 @@ namespace IxbeNo.FIN.Business.PlugIn.CostConfig
                     if (!string.IsNullOrWhiteSpace(filterParameter.FilterString))
                     {
                         filterString = string.IsNullOrWhiteSpace(filterString) ? filterParameter.FilterString :
-                            $"{filterString} and {filterParameter.FilterString}";
+                            $"({filterString}) and ({filterParameter.FilterString})";
                     }
                     View.Model.SetValue(e.FieldKey, filterString, e.Row);
                 }
