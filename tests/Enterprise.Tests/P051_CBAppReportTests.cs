@@ -74,5 +74,16 @@ namespace Enterprise.Tests
             // A new report instance has read no filter condition yet.
             Assert.Empty(new WorkHoursCollRpt().GetReportTitles(new RptParams()));
         }
+
+        [Fact]
+        public void TheCostPivotReportOpenedWithoutAnAccountingSystemBuildsNoLayout()
+        {
+            var report = new CostCalHorizontalRpt { Context = new Context(), ReportProperty = new ReportProperty() };
+            var filter = new RptParams { FilterParameter = new Kingdee.BOS.Core.CommonFilter.FilterParameter() };
+
+            report.BuilderReportSqlAndTempTable(filter, "TM_P051_NOSYSTEM");
+
+            Assert.Null(report.SettingInfo);
+        }
     }
 }
