@@ -30,6 +30,22 @@ namespace Enterprise.Tests
         static readonly string[] Tables = { "T_HS_OUTACCTG", "T_HS_OUTACCTGCHECK", "T_HS_ACCTGPROCESS", "T_HS_ACCTGPROCESS_H",
             "T_HS_OUTINSTOCKSEQ", "T_HS_OUTINSTOCKSEQ_H", "T_HS_CALDIMENSIONS", "T_BAS_SYSTEMPROFILE", "T_FA_ACCTPOLICY", "T_BD_CURRENCY" };
 
+        // The costing tables both error-log tests read, dropped first where a run left them.
+        static void CreateTables(Context ctx)
+        {
+            foreach (string t in Tables) DBUtils.Execute(ctx, "DROP TABLE IF EXISTS " + t);
+            DBUtils.Execute(ctx, "CREATE TABLE T_HS_OUTACCTG (FID BIGINT, FDIMENSIONID BIGINT, FYEAR INT, FPERIOD INT)");
+            DBUtils.Execute(ctx, "CREATE TABLE T_HS_CALDIMENSIONS (FDIMENSIONID BIGINT, FACCTSYSTEMID BIGINT, FFINORGID BIGINT, FACCTPOLICYID BIGINT)");
+            DBUtils.Execute(ctx, "CREATE TABLE T_HS_OUTACCTGCHECK (FID BIGINT, FBILLCHECKITEM VARCHAR(10), FBILLCHECKRESULT VARCHAR(10))");
+            foreach (string t in new[] { "T_HS_ACCTGPROCESS", "T_HS_ACCTGPROCESS_H" })
+                DBUtils.Execute(ctx, "CREATE TABLE " + t + " (FID BIGINT, FENTRYID BIGINT, FACCTGRANGEID BIGINT, FACCTGSYSID BIGINT, FACCTGORGID BIGINT)");
+            foreach (string t in new[] { "T_HS_OUTINSTOCKSEQ", "T_HS_OUTINSTOCKSEQ_H" })
+                DBUtils.Execute(ctx, "CREATE TABLE " + t + " (FENTRYID BIGINT, FMATERIALID BIGINT, FSTOCKORGID BIGINT, FSTOCKID BIGINT, FCARGOOWNERID BIGINT, FBILLID BIGINT, FBILLENTRYID BIGINT, FQTY DECIMAL(23,10))");
+            DBUtils.Execute(ctx, "CREATE TABLE T_BAS_SYSTEMPROFILE (FCATEGORY VARCHAR(20), FKEY VARCHAR(50), FVALUE VARCHAR(50))");
+            DBUtils.Execute(ctx, "CREATE TABLE T_FA_ACCTPOLICY (FACCTPOLICYID BIGINT, FCURRENCYID BIGINT)");
+            DBUtils.Execute(ctx, "CREATE TABLE T_BD_CURRENCY (FCURRENCYID BIGINT, FPRICEDIGITS INT, FAMOUNTDIGITS INT)");
+        }
+
         static void ErrorLog()
         {
             // Under Mono the first touch of System.Web swaps this domain's configuration system and drops appSettings (see P010).
@@ -39,17 +55,7 @@ namespace Enterprise.Tests
             var ctx = new Context();
             try
             {
-                foreach (string t in Tables) DBUtils.Execute(ctx, "DROP TABLE IF EXISTS " + t);
-                DBUtils.Execute(ctx, "CREATE TABLE T_HS_OUTACCTG (FID BIGINT, FDIMENSIONID BIGINT, FYEAR INT, FPERIOD INT)");
-                DBUtils.Execute(ctx, "CREATE TABLE T_HS_CALDIMENSIONS (FDIMENSIONID BIGINT, FACCTSYSTEMID BIGINT, FFINORGID BIGINT, FACCTPOLICYID BIGINT)");
-                DBUtils.Execute(ctx, "CREATE TABLE T_HS_OUTACCTGCHECK (FID BIGINT, FBILLCHECKITEM VARCHAR(10), FBILLCHECKRESULT VARCHAR(10))");
-                foreach (string t in new[] { "T_HS_ACCTGPROCESS", "T_HS_ACCTGPROCESS_H" })
-                    DBUtils.Execute(ctx, "CREATE TABLE " + t + " (FID BIGINT, FENTRYID BIGINT, FACCTGRANGEID BIGINT, FACCTGSYSID BIGINT, FACCTGORGID BIGINT)");
-                foreach (string t in new[] { "T_HS_OUTINSTOCKSEQ", "T_HS_OUTINSTOCKSEQ_H" })
-                    DBUtils.Execute(ctx, "CREATE TABLE " + t + " (FENTRYID BIGINT, FMATERIALID BIGINT, FSTOCKORGID BIGINT, FSTOCKID BIGINT, FCARGOOWNERID BIGINT, FBILLID BIGINT, FBILLENTRYID BIGINT, FQTY DECIMAL(23,10))");
-                DBUtils.Execute(ctx, "CREATE TABLE T_BAS_SYSTEMPROFILE (FCATEGORY VARCHAR(20), FKEY VARCHAR(50), FVALUE VARCHAR(50))");
-                DBUtils.Execute(ctx, "CREATE TABLE T_FA_ACCTPOLICY (FACCTPOLICYID BIGINT, FCURRENCYID BIGINT)");
-                DBUtils.Execute(ctx, "CREATE TABLE T_BD_CURRENCY (FCURRENCYID BIGINT, FPRICEDIGITS INT, FAMOUNTDIGITS INT)");
+                CreateTables(ctx);
 
                 // Costing has been split: dimension 5 (accounting system 1, organisation 100, policy 10) is costing December 2026, so
                 // November's processes and stock sequence now stand in the history tables.
@@ -118,17 +124,7 @@ namespace Enterprise.Tests
             var ctx = new Context();
             try
             {
-                foreach (string t in Tables) DBUtils.Execute(ctx, "DROP TABLE IF EXISTS " + t);
-                DBUtils.Execute(ctx, "CREATE TABLE T_HS_OUTACCTG (FID BIGINT, FDIMENSIONID BIGINT, FYEAR INT, FPERIOD INT)");
-                DBUtils.Execute(ctx, "CREATE TABLE T_HS_CALDIMENSIONS (FDIMENSIONID BIGINT, FACCTSYSTEMID BIGINT, FFINORGID BIGINT, FACCTPOLICYID BIGINT)");
-                DBUtils.Execute(ctx, "CREATE TABLE T_HS_OUTACCTGCHECK (FID BIGINT, FBILLCHECKITEM VARCHAR(10), FBILLCHECKRESULT VARCHAR(10))");
-                foreach (string t in new[] { "T_HS_ACCTGPROCESS", "T_HS_ACCTGPROCESS_H" })
-                    DBUtils.Execute(ctx, "CREATE TABLE " + t + " (FID BIGINT, FENTRYID BIGINT, FACCTGRANGEID BIGINT, FACCTGSYSID BIGINT, FACCTGORGID BIGINT)");
-                foreach (string t in new[] { "T_HS_OUTINSTOCKSEQ", "T_HS_OUTINSTOCKSEQ_H" })
-                    DBUtils.Execute(ctx, "CREATE TABLE " + t + " (FENTRYID BIGINT, FMATERIALID BIGINT, FSTOCKORGID BIGINT, FSTOCKID BIGINT, FCARGOOWNERID BIGINT, FBILLID BIGINT, FBILLENTRYID BIGINT, FQTY DECIMAL(23,10))");
-                DBUtils.Execute(ctx, "CREATE TABLE T_BAS_SYSTEMPROFILE (FCATEGORY VARCHAR(20), FKEY VARCHAR(50), FVALUE VARCHAR(50))");
-                DBUtils.Execute(ctx, "CREATE TABLE T_FA_ACCTPOLICY (FACCTPOLICYID BIGINT, FCURRENCYID BIGINT)");
-                DBUtils.Execute(ctx, "CREATE TABLE T_BD_CURRENCY (FCURRENCYID BIGINT, FPRICEDIGITS INT, FAMOUNTDIGITS INT)");
+                CreateTables(ctx);
 
                 // Organisations 100 and 200 of accounting system 1 both cost November 2026; their goods are held by stock
                 // organisations 300 and 400.
