@@ -27,6 +27,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
         /// </summary>
         private string transcationID = string.Empty;
         private object queryReslut;
+        private volatile bool queryFinished;
+        private bool resultReturned;
 
         public override void OnLoad(EventArgs e)
         {
@@ -49,8 +51,13 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                 e.Caption = progressResult.ProgressMessage;
             }
             // 大于等于100，视作已完成，关闭进度条。
-            if (e.Value >= 100)
+            if (e.Value >= 100 && !queryFinished)
             {
+                e.Value = 99;
+            }
+            else if (e.Value >= 100 && !resultReturned)
+            {
+                resultReturned = true;
                 FormResult callResult = new FormResult(queryReslut);
                 View.ReturnToParentWindow(callResult);
                 this.View.Close();
@@ -106,6 +113,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                 // caller.
                 queryReslut = PLNCommonServiceHelper.GetSupplyData(this.Context, materialIds, demandOrgIds, supplyOrgIds, new GetSupplyBillListOption()).FuncResult;
             }
+            queryFinished = true;
         }
 
         /// <summary>
@@ -116,6 +124,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
         {
             if (result.Success)
             {
+                if (resultReturned) return;
+                resultReturned = true;
                 FormResult callResult = new FormResult(queryReslut);
                 View.ReturnToParentWindow(callResult);
                 this.View.Close();
