@@ -216,8 +216,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                     }
                     else
                     {
-                        // Declining puts the quantities of the ticked supplies back into the
-                        // shared pool before the nodes' rows are cleared.
+                        // Declining puts the quantities the ticked supplies took from the
+                        // shared pool back into it before the nodes' rows are cleared.
                         CleanViewData(bomTree);
                     }
                     // This runs in the callback after either answer, so the new node is shown only
@@ -561,8 +561,9 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
         {
             //拼装日志：
             string logStr = string.Empty;
-            // The header line uses the bill number of the first demand row of the first node. This
-            // assumes every node listed has at least one demand row.
+            // The header line uses the bill number of the first demand row of the first node. Nodes
+            // without demand rows are left out of the log.
+            lstViewData = lstViewData.Where(p => p["TopEntity"] is DynamicObjectCollection rows && rows.Count > 0).ToList();
             if (lstViewData.Count() > 0)
             {
                 var demandData = lstViewData[0]["TopEntity"] as DynamicObjectCollection;
@@ -633,7 +634,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                         foreach (BottomSubEntity supplyRow in supplyRows)
                         {
                             supplyRow.choose = false;
-                            UpdateOriSupplyRowQty(supplyRow, supplyRow.BaseActSupplyQty, true);
+                            UpdateOriSupplyRowQty(supplyRow, supplyRow.BaseActSupplyQty - supplyRow.BaseOriSupplyQty, true);
                         }
                         demandRowView.BottomSubEntityList.Clear();
                         demandRowView.BaseReservedQty = 0;
