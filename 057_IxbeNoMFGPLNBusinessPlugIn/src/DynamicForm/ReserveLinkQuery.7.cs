@@ -276,10 +276,11 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                 }
             }
             // The current link is removed so the recursion does not walk back into the link it
-            // came from. The list comes straight from the cache dictionary, so the removal also
-            // affects every later lookup with the same key.
+            // came from. The removal works on a copy, so the cached list stays intact for later
+            // lookups with the same key.
             if(!ListUtils.IsEmpty(findedLinks) && link != null && findedLinks.Contains(link))
             {
+                findedLinks = new List<ReserveLinkView>(findedLinks);
                 findedLinks.Remove(link);
             }
             if (!ListUtils.IsEmpty(findedLinks))
