@@ -177,7 +177,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 					foreach (var item in delFormIds)
 					{
 						if (formIds.Contains(item))
-						{ formIds.Remove(item); }
+						{ formIds.RemoveAll(f => f == item); }
 					}
 				}
 				// PLN_RESERVE is always allowed once related forms exist, while ENG_BomExpandBill
