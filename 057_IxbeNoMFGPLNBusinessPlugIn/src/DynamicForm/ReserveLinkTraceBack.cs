@@ -340,7 +340,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                 this.currentMaterialId = Convert.ToString(showMaterials.Min());
                 this.FillBillOrderList(this.currentMaterialId);
                 this.fillTraceData_BillInfo = this.showOption.BillInfos;
-                this.fillTraceData_RowIndex = 0;
+                this.fillTraceData_RowIndex = -1;
                 this.FillTraceData();
             }
         }
@@ -807,12 +807,11 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                     matchedData = billData.Where(p => p.GetDynamicObjectItemValue<string>("RelationInterId", "").Trim() == item.BillInfo.InterID && p.GetDynamicObjectItemValue<string>("RelationEntryId", "").Trim() == item.BillInfo.EntryID).FirstOrDefault();
                 }
 
-                // The first bill with no matching row ends the whole loop, so later bills in the
-                // same group are not cached either; GetBillDataFromCache then reloads them one at
-                // a time.
+                // A bill with no matching row is skipped, and the later bills in the same group
+                // are still cached.
                 if (ObjectUtils.IsNullOrEmpty(matchedData))
                 {
-                    return;
+                    continue;
                 }
 
                 this.billDataCache[key] = matchedData;
@@ -1235,11 +1234,11 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                     allFromData.Add(supplyGantEntity.DataEntity);
                 }
 
-                // Stock is an end point of the chain. Reaching it stops this loop as well as the
-                // recursion, so any later links at this level are dropped.
+                // Stock is an end point of the chain. Reaching it stops the recursion for this
+                // link, while later links at this level are still traced.
                 if (demandBillInfo.FormID == "STK_Inventory")
                 {
-                    break;
+                    continue;
                 }
 
                 var childLinks = this.SearchDemandLink(new ReserveQueryBillInfo(demandBillInfo, false), srcDemandBillInfo);
@@ -1589,7 +1588,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
             // area is emitted as one block at the place of its last row, because HasSamePaLater
             // skips earlier rows of the same area. For example, with areas [5,0,7,5] and sales
             // area 9 the result is [0,7,5,5].
-            var gantSalePlanAreaData = gantData.Where(c => ((GanttEntity)c).PlanAreaG_Id == this.salePlanAreaId);
+            var gantSalePlanAreaData = gantData.Where(c => this.salePlanAreaId != 0 && ((GanttEntity)c).PlanAreaG_Id == this.salePlanAreaId);
             planAreaList.Add(this.salePlanAreaId);
             gantReSortData.AddRange(gantSalePlanAreaData.ToList());
             for (int i = 0; i < gantData.Count; i++)
