@@ -319,8 +319,9 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 
                 string mtoNo = demandData.GetDynamicObjectItemValue("MtoNo", "");
                 // Records the sales line's MTO number by source entry id for later BOM-expanded
-                // child rows. Dictionary.Add throws if the same entry id comes twice.
-                if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(view.SrcDemandEntryId) && !ObjectUtils.IsNullOrEmptyOrWhiteSpace(mtoNo))
+                // child rows. If the same entry id comes twice, the first number is kept.
+                if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(view.SrcDemandEntryId) && !ObjectUtils.IsNullOrEmptyOrWhiteSpace(mtoNo)
+                    && !this.dicParentMtoNo.ContainsKey(view.SrcDemandEntryId))
                 {
                     this.dicParentMtoNo.Add(view.SrcDemandEntryId, mtoNo);
                 }
