@@ -41,7 +41,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 				{
 					// A refreshed row shows its full base quantity as the actual supply quantity.
 					findRow["BaseActSupplyQty"] = findRow.GetDynamicObjectItemValue("BaseQty", (decimal)0);
-					findRow["SupplySeqNO"] = findRow.GetDynamicObjectItemValue("RelationEntrySeq", 0L);
+					findRow["SupplySeqNO"] = supplyRow.GetDynamicObjectItemValue("RelationEntrySeq", 0L);
 				}
 				else
 				{
