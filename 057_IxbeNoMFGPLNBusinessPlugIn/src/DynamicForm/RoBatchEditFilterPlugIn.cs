@@ -72,6 +72,10 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
             {
                 this.View.Model.SetValue("FChkScheme", true);
             }
+            else
+            {
+                this.View.Model.SetValue("FChkScheme", false);
+            }
         }
 
         /// <summary>
