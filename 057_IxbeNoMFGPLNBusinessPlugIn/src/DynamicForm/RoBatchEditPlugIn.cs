@@ -313,6 +313,15 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                 case "FDemandOrgId":
                     e.Filter = this.GetDemandOrgFilter();
                     break;
+                case "FMaterialId":
+                    if (demandOrgId == 0)
+                    {
+                        this.View.ShowErrMessage(ResManager.LoadKDString("请先录入需求组织！", "015098000002885", SubSystemType.MFG));
+                        e.Filter = "1=0";
+                        return;
+                    }
+                    e.Filter = this.GetMaterialFilterSql(e.Filter, e.Row);
+                    break;
                 case "FBomId":
                     long mtlId = MFGBillUtil.GetValue<long>(this.View.Model, "FMaterialId", e.Row);
                     if (mtlId == 0)
