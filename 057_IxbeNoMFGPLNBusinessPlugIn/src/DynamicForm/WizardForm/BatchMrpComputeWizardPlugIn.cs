@@ -818,13 +818,13 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
                         // With no permitted organisation, "1 = 0" makes the list return nothing.
                         filter = " 1 = 0";
                     }
-                    // Combines with an existing filter using "or", so the organisation filter
-                    // widens the list instead of narrowing it.
+                    // Combines with an existing filter using "and", so the organisation filter
+                    // narrows the list.
                     if (!string.IsNullOrWhiteSpace(e.ListFilterParameter.Filter))
                     {
                         if (!string.IsNullOrWhiteSpace(filter))
                         {
-                            e.ListFilterParameter.Filter = e.ListFilterParameter.Filter + " or " + filter;
+                            e.ListFilterParameter.Filter = "(" + e.ListFilterParameter.Filter + ") and " + filter;
                         }
                     }
                     else
@@ -944,7 +944,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
             {
                 saleoutIds = sso.Select(c => Convert.ToInt64(c["fentryid"])).ToList();
             }
-            if (sso != null)
+            if (fso != null)
             {
                 forIds = fso.Select(c => Convert.ToInt64(c["fentryid"])).ToList();
             }
