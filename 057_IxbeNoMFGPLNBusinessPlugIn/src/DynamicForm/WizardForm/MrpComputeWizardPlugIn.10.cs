@@ -116,9 +116,9 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
 			bool value2 = MFGBillUtil.GetValue<bool>(base.View.Model, "FIsOnlyNoCalDemandBill", -1, false, null);
 			if (value2)
 			{
-				// Assigning the filter replaces any clause set by the previous step, so this keeps
-				// only orders whose FISMRPCAL is '0'.
-				queryBuilderParemeter.FilterClauseWihtKey = " FISMRPCAL='0' ";
+				// Adds to any clause set by the previous step, so this also keeps only orders
+				// whose FISMRPCAL is '0'.
+				queryBuilderParemeter.FilterClauseWihtKey = string.IsNullOrWhiteSpace(queryBuilderParemeter.FilterClauseWihtKey) ? " FISMRPCAL='0' " : queryBuilderParemeter.FilterClauseWihtKey + " and FISMRPCAL='0' ";
 			}
 			DynamicObjectCollection dynamicObjectCollection = QueryServiceHelper.GetDynamicObjectCollection(base.View.Context, queryBuilderParemeter, null);
 			Entity entryEntity = base.View.BillBusinessInfo.GetEntryEntity("FEntity");
