@@ -88,9 +88,9 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
                 {
                     // ReturnData is null when the picker is closed without a choice, so nothing is
                     // added and no message is shown.
-                    if (null != base.View.ReturnData)
+                    if (null != result.ReturnData)
                     {
-                        ListSelectedRow[] source = (ListSelectedRow[])base.View.ReturnData;
+                        ListSelectedRow[] source = (ListSelectedRow[])result.ReturnData;
                         Entity entryEntity = base.View.BillBusinessInfo.GetEntryEntity("FEntityPWS");
                         var cherryPickingPlanAreaIds = source.Select(m => Convert.ToInt64(m.PrimaryKeyValue)).ToList();
                         // 如果计划区列表中包含用户已经录的计划区，那么就不录，返回
