@@ -216,7 +216,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
 			// Reached only on step two. planSchema is loaded only when a scheme is selected, so
 			// with no scheme it is null here. Unlike the other checks, this one does not set
 			// e.Cancel.
-			if (planSchema.IsHierPlan && this.View.Model.GetEntryRowCount("FEntityPWS") < 1)
+			if (planSchema != null && planSchema.IsHierPlan && this.View.Model.GetEntryRowCount("FEntityPWS") < 1)
 			{
 				this.View.ShowErrMessage(ResManager.LoadKDString("分层计划时必须选择计划区。", "015098000003290", SubSystemType.MFG));
 				return;
