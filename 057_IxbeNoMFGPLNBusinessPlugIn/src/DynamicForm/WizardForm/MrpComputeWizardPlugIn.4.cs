@@ -343,9 +343,9 @@ WHERE ECNO.FECNSTATUS ='0' AND ECNO.FCANCELSTATUS='A'
                     return false;
                 }
                 //未审核的物料
-                mtrlIds.AddRange(rows.Where(p =>
+                mtrlIds.AddRange(rows.Where(p => p["MaterialId"] != null && (
                       !StringUtils.EqualsIgnoreCase("C", ((DynamicObject)p["MaterialId"])["DocumentStatus"].ToString()) ||
-                      !StringUtils.EqualsIgnoreCase("A", ((DynamicObject)p["MaterialId"])["ForbidStatus"].ToString()))
+                      !StringUtils.EqualsIgnoreCase("A", ((DynamicObject)p["MaterialId"])["ForbidStatus"].ToString())))
                       .Select(p => Convert.ToInt64(p["MaterialId_Id"])).ToList());
                 if (mtrlIds.Count == 0)
                 {
