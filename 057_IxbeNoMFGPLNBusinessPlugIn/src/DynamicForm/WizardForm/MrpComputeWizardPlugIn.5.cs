@@ -415,13 +415,12 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
                         new DynamicObject[] { billData }, customParams, "7d6831e4597e4e5aaaabb590145c6dce").First().BillNo;
                 }
                 // For a simulation run the cached number gets an "S" prefix, for example "MRP001"
-                // becomes "SMRP001"; the prefixed value is stored back, so every further call with
-                // simulation on adds another "S".
+                // becomes "SMRP001"; the cached value itself stays without the prefix.
+                computeNo = _mrpBillNo;
                 if (IsSimCal && !_mrpBillNo.IsNullOrEmptyOrWhiteSpace())
                 {
-                    _mrpBillNo = string.Format("S{0}", _mrpBillNo);
+                    computeNo = string.Format("S{0}", _mrpBillNo);
                 }
-                computeNo = _mrpBillNo;
             }
 
             if (!this.View.Model.GetValue<bool>("FIsMrpPlan") && this.View.Model.GetValue<bool>("FIsMpsPlan")) // 独立需求预测计划
@@ -434,11 +433,11 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
                     _mpsBillNo = BusinessDataServiceHelper.GetBillNo(this.Context, "PLN_MRPCALCBILL",
                         new DynamicObject[] { billData }, customParams, "a31d096c902a4fc3b8c19784b40f7f52").First().BillNo;
                 }
+                computeNo = _mpsBillNo;
                 if (IsSimCal && !_mpsBillNo.IsNullOrEmptyOrWhiteSpace())
                 {
-                    _mpsBillNo = string.Format("S{0}", _mpsBillNo);
+                    computeNo = string.Format("S{0}", _mpsBillNo);
                 }
-                computeNo = _mpsBillNo;
             }
 
             this.View.Model.SetValue("FBillNo", computeNo);
