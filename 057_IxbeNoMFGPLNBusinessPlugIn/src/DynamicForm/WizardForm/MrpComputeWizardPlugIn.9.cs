@@ -212,9 +212,9 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
 				AbstractSelPlanObjPolicy selDemandCommonPolicy = this.GetSelDemandCommonPolicy(billFormId);
 				if (selDemandCommonPolicy == null)
 				{
-					// A form type with no policy ends the whole loop, so form types later in the
-					// dictionary are not filled either.
-					return;
+					// A form type with no policy is skipped, and form types later in the
+					// dictionary are still filled.
+					continue;
 				}
 				selDemandCommonPolicy.FillDataByOtherFormCall(item.Value.ToList<Kingdee.BOS.Core.BusinessFlow.ReserveLogic.OriBillInfo>());
 			}
