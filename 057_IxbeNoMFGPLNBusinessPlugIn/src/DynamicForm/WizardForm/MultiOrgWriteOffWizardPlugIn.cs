@@ -486,9 +486,10 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
         {
             //清空显示数据
             SetFTaskMLValue();
+            ScheduleData = null;
             long writeOffSchemeId = this.View.Model.GetValue<long>("FWriteOffScheme", -1);
-            // With no scheme chosen, no task can match. ScheduleData is not cleared here, so a
-            // task found for an earlier scheme is still held.
+            // With no scheme chosen, no task can match. ScheduleData is cleared above, so a
+            // task found for an earlier scheme is not held.
             if (writeOffSchemeId <= 0)
             {
                 return false;
@@ -1171,6 +1172,31 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
                     this.ShowWriteOffResult();
                     this.View.GetControl<Panel>("FPanelBar").Visible = false;
                 }
+                else if (_WriteOffResult != null)
+                {
+                    e.Value = 100;
+                    e.Caption = ResManager.LoadKDString("冲销出现错误,请查看日志...", "015098000018771", SubSystemType.MFG);
+                    StringBuilder sbMessage = new StringBuilder();
+                    foreach (ValidationErrorInfo info in _WriteOffResult.ValidationErrors)
+                    {
+                        sbMessage.AppendLine(info.Message);
+                    }
+                    foreach (OperateResult info in _WriteOffResult.OperateResult)
+                    {
+                        if (!info.SuccessStatus)
+                        {
+                            sbMessage.AppendLine(info.Message);
+                        }
+                    }
+                    if (sbMessage.Length > 0)
+                    {
+                        this.View.ShowErrMessage(sbMessage.ToString());
+                    }
+                    _WriteOffResult = null;
+                    _isRunProgress = false;
+                    this.View.GetControl<Panel>("FPanelBar").Visible = false;
+                    return;
+                }
                 #endregion 执行冲销
 
                 // The default caption is set after both branches above, so it replaces their
@@ -1840,15 +1866,16 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
             this.View.GetControl<Button>("FNext").Enabled = true;
             this.View.GetControl<Button>("FDoWriteOff").Visible = false;
             this.View.GetControl<Panel>("FPanelBar").Visible = false;
-            // Going back to step 1 clears the direct-offset flag, the preview grids, any pending
-            // scope result and the progress polling. The next pass forward then loads the scope
-            // again from scratch.
+            // Going back to step 1 clears the direct-offset flag, the error flag, the preview grids,
+            // any pending scope result and the progress polling. The next pass forward then loads
+            // the scope again from scratch.
             this._isDirectWriteOff = false;
             if (this.detailFoDataEntities != null)
                 this.detailFoDataEntities.Clear();
             if (this.detailSrcDataEntities != null)
                 this.detailSrcDataEntities.Clear();
             this._BillScopeResult = null;
+            this._catchThreadException = false;
             _isRunProgress = false;
             this.Model.DeleteEntryData("FSrcEntity");
             this.Model.DeleteEntryData("FFoEntity");
