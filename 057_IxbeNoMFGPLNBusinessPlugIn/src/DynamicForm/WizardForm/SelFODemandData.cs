@@ -68,6 +68,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
             // business info.
             _formMetadata = MetaDataServiceHelper.Load(view.Context, "PLN_FORECAST", true) as FormMetadata;
             _psDataView = psDataView;
+            _ctx = view.Context;
         }
 
         /// <summary>
