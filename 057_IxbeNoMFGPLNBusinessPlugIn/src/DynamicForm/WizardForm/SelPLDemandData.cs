@@ -78,7 +78,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
             {
                 // Excludes plan orders already carried in _bills, so a recalculation does not
                 // offer the same order twice.
-                filterString += $"AND NOT EXISTS(SELECT 1 FROM TABLE(fn_StrSplit(@HasEntryIds,',',1)) M WHERE M.FID= FID) ";
+                filterString += $"AND FID NOT IN (SELECT M.FID FROM TABLE(fn_StrSplit(@HasEntryIds,',',1)) M) ";
                 // The ids are sent as one integer table parameter and de-duplicated first.
                 showParam.SqlParams.Add(new SqlParam("@HasEntryIds", KDDbType.udt_inttable, filterScder.Distinct().ToArray()));
             }
@@ -273,9 +273,9 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
 
         private DateTime GetStartDate()
         {
-            // Uses _ctx, which only the constructors taking a context set; the two-argument
-            // constructor leaves it null.
-            DateTime nowDate = MFGServiceHelper.GetSysDate(_ctx);
+            // Uses _ctx when a constructor set it; the two-argument constructor leaves it null,
+            // so the view context is used instead.
+            DateTime nowDate = MFGServiceHelper.GetSysDate(_ctx ?? _view.Context);
             // Assumes the plan scheme has at least one calculation option; an empty list makes
             // calcOption null here.
             var calcOption = _psDataView.CalcOptionList.FirstOrDefault();
