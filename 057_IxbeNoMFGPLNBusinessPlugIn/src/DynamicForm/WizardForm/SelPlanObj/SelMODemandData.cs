@@ -335,7 +335,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm.SelPlanObj
 
         private DateTime GetStartDate()
         {
-            DateTime earlierDate = MFGServiceHelper.GetSysDate(_ctx);
+            DateTime earlierDate = MFGServiceHelper.GetSysDate(_ctx ?? _view.Context);
             // FirstOrDefault can return null when there are no calc options, and the next line
             // would then throw.
             var calcOption = _psDataView.CalcOptionList.FirstOrDefault();
