@@ -126,7 +126,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm.SelPlanObj
             filterString += $" {"FTreeEntity"}_FEntryId in ({GetSubReqentryIdFilterString(dsOptionList, orgs, _isOnlyMpsMaterial)}) ";
             // Entries already in the planning object list for this form are filtered out, so the
             // same requisition line cannot be offered twice.
-            var entryIds = _bills.Where(c => c.FormID == "SUB_SUBREQORDER").Select(c => c.EntryID).ToList();
+            var entryIds = (_bills ?? new List<OriBillInfo>()).Where(c => c.FormID == "SUB_SUBREQORDER").Select(c => c.EntryID).ToList();
             if (entryIds.Count > 0)
             {
                 if (entryIds.Count < 50)
@@ -199,7 +199,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm.SelPlanObj
             {
                 // Each result row becomes a source record that carries the bill id and entry id
                 // read back from the database.
-                oriBill = new OriBillInfo("PRD_MO", dataEntity["FID"].ToString(), dataEntity["FTreeEntity_FEntryId"].ToString());
+                oriBill = new OriBillInfo("SUB_SUBREQORDER", dataEntity["FID"].ToString(), dataEntity["FTreeEntity_FEntryId"].ToString());
                 retBills.Add(oriBill);
             }
             return retBills;
@@ -414,7 +414,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm.SelPlanObj
         /// <returns></returns>
         private DateTime GetStartDate()
         {
-            var startDate = MFGServiceHelper.GetSysDate(this._ctx);
+            var startDate = MFGServiceHelper.GetSysDate(this._ctx ?? this._view.Context);
             // Only the first calculation option is used. CsdWillDays counts back from the system
             // date.
             var calcOption = _psDataView.CalcOptionList.FirstOrDefault();
