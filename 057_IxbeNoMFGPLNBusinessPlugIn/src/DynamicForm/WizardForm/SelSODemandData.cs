@@ -48,6 +48,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
         public SelSODemandData(IDynamicFormView view, PlanSchemaDataView psDataView)
             : base(view)
         {
+            _ctx = view.Context;
             _formMetadata = MetaDataServiceHelper.Load(view.Context, "SAL_SaleOrder") as FormMetadata;
             _psDataView = psDataView;
         }
