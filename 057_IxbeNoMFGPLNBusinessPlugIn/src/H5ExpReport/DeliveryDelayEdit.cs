@@ -120,7 +120,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.H5ExpReport
             // The state field holds a comma-joined id list; leading and trailing commas are
             // stripped so Split yields no empty first or last piece. Example: ",2,3," becomes
             // "2,3" and then ids 2 and 3.
-            state = state.Trim(',');
+            state = (state ?? string.Empty).Trim(',');
             if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(state))
             {
                 List<string> lstIdStrs = state.Split(',').ToList();
@@ -276,7 +276,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.H5ExpReport
                 {
                     FormId = FormId,
                     PKey = funOrDataObjID.ToString(),
-                    Status = OperationStatus.ADDNEW
+                    Status = OperationStatus.VIEW
                 };
                 base.View.ShowForm(billShowParameter);
             }
