@@ -268,12 +268,12 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.H5ExpReport
             base.DataChanged(e);
 
             // Reacts only to changes in the execution state field. The lock state of FDaysToDelay
-            // is set only for the single value "2".
+            // is set only for the single value "2", whatever commas enclose it.
             if (StringUtils.EqualsIgnoreCase(e.Field.Key, "FExecState"))
             {
                 // 如果选择了紧急，则将“拖期天数”字段设置为不可编辑；
                 var execState = this.View.Model.GetValue<string>("FExecState", -1);
-                if (execState == "2")
+                if (execState != null && execState.Trim(',') == "2")
                 {
                     this.View.LockField("FDaysToDelay", false);
                 }
