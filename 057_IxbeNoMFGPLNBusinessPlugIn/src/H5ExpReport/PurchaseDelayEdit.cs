@@ -123,7 +123,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.H5ExpReport
             List<long> execStateIds = new List<long>();
             // Comma-separated ids. The ends are trimmed so that ",2,3," parses to [2, 3].
             var execState = this.View.Model.GetValue<string>("FExecState", -1);
-            execState = execState.Trim(',');
+            execState = (execState ?? string.Empty).Trim(',');
             if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(execState))
             {
                 var execStateArr = execState.Split(',').ToList();
@@ -263,7 +263,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.H5ExpReport
             {
                 // 如果选择了紧急，则将“拖期天数”字段设置为不可编辑；
                 var execState = this.View.Model.GetValue<string>("FExecState", -1);
-                if (execState == "2")
+                if (execState != null && execState.Trim(',') == "2")
                 {
                     this.View.LockField("FDaysToDelay", false);
                 }
