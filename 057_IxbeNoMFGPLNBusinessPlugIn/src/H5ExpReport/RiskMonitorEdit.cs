@@ -220,12 +220,12 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.H5ExpReport
         /// </summary>
         private void GetMonitorData()
         {
-            // These are the figures loaded when the card is bound; the log-cleanup figure is
-            // filled by its own refresh button.
+            // These are the figures loaded when the card is bound; each refresh button reloads
+            // its own figure afterwards.
             getNotScheduleLabel();
             getNotReserveChkLabel();
             getNotGlobalPLNCalLabel();
-
+            getNotClearLogLabel();
         }
 
         /// <summary>
