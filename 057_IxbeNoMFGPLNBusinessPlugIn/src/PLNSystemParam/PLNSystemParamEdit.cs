@@ -254,7 +254,6 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.PLNSystemParam
                     // straight away and again in AfterDoOperation, so nothing stays registered
                     // when validation cancels the save.
                     e.Cancel = !SaveValidator() || !ValidatePriorityCalc();
-                    MrpComputeServiceHelper.DeregisterMrpConflictPoint(Context, _mrpConflictData);
                     // _canSave is set only after the user confirms the warning below. The second
                     // Save pass then skips the warning and does not ask again.
                     if (!e.Cancel && !this._canSave)
@@ -282,6 +281,11 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.PLNSystemParam
                                 }, "", MessageBoxType.Advise);
                         }
                     }
+                    if (!e.Cancel)
+                    {
+                        this.updateMetaData();
+                    }
+                    MrpComputeServiceHelper.DeregisterMrpConflictPoint(Context, _mrpConflictData);
                     break;
             }
         }
@@ -595,7 +599,6 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.PLNSystemParam
         {
             if (!MFGBillUtil.GetValue<bool>(View.Model, "FIsEnablePriority", -1, false, null))
             {
-                this.updateMetaData();
                 return true;
             }
             bool flag = MFGBillUtil.GetValue<bool>(View.Model, "FIsCalcCustomer", -1, false, null);
@@ -621,7 +624,6 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.PLNSystemParam
                 return false;
             }
 
-            this.updateMetaData();
             return true;
         }
 
