@@ -123,8 +123,9 @@ namespace IxbeNo.SCM.App.Core.Validation
             {
                 //根据上游单据变更信息与网控信息组装失败的提示
                 errors.AddRange(dycNetworkCtrls
-                    .Select(o => new KeyValuePair<string, string>(dycXChange.Where(d => Convert.ToString(d["FSALORDERID"]) == Convert.ToString(o["FINTERID"])).ToList()
-                    .Select(d => Convert.ToString(d["FID"])).FirstOrDefault(), Convert.ToString(o["FOPERATIONDESC"])))
+                    .SelectMany(o => dycXChange.Where(d => Convert.ToString(d["FSALORDERID"]) == Convert.ToString(o["FINTERID"]))
+                    .Select(d => Convert.ToString(d["FID"])).Distinct()
+                    .Select(fid => new KeyValuePair<string, string>(fid, Convert.ToString(o["FOPERATIONDESC"]))))
                     .ToList());
             }
 
