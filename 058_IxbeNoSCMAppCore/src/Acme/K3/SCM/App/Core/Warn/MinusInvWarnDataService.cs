@@ -243,12 +243,12 @@ namespace IxbeNo.SCM.App.Core.Warn
             if (string.IsNullOrWhiteSpace(_warnArg.FilterString) == false)
             {
                 //预警方案的过滤条件
-                filter = string.Format(" ({0}) AND ( {1} )", filter, _warnArg.FilterString);
+                filter = string.IsNullOrWhiteSpace(filter) ? string.Format(" ( {0} )", _warnArg.FilterString) : string.Format(" ({0}) AND ( {1} )", filter, _warnArg.FilterString);
             }
 
             // The organisation condition comes first; the combined string is given to the SQL
             // builder as a key based filter.
-            filter = string.Format(" {0} AND {1} ", orgFilter, filter);
+            filter = string.IsNullOrWhiteSpace(filter) ? orgFilter : string.Format(" {0} AND {1} ", orgFilter, filter);
             #endregion
 
             List<string> selFiels = new List<string>();
