@@ -554,8 +554,8 @@ namespace IxbeNo.SCM.App.Core
                     string supplierName = temp[0];
                     string org = temp[1];
                     DataRow dr = dt.NewRow();
-                    dr[0] = org;
-                    dr[1] = supplierName;
+                    dr[0] = supplierName;
+                    dr[1] = org;
                     dt.Rows.Add(dr);
                 }
                 BatchSqlParam bsp = new BatchSqlParam("t_bd_supplier_l", dt, "");
