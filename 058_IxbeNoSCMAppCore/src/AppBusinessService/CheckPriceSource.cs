@@ -199,6 +199,7 @@ namespace IxbeNo.SCM.App.Core.AppBusinessService
             long custId = 0;
 
             SalePriceCtrlInfo currentPriceCtrlInfo = null;
+            SalePriceCtrlInfo errorPriceCtrlInfo = null;
             DynamicObjectType errorEntityType = null;
             string checkPriceSourceTypeFormId = "SAL_CHECKPRICESOURCEFB";
             GetCheckPriceSourceType(e.Context, checkPriceSourceTypeFormId, out errorEntityType);
@@ -313,6 +314,7 @@ namespace IxbeNo.SCM.App.Core.AppBusinessService
                                 DynamicObject errorDynObj = new DynamicObject(errorEntityType);
                                 this.InitErrorObjInfo(errorDynObj, entryRow, item["BillNo"], i, message);
                                 errorDynObjCollection.Add(errorDynObj);
+                                errorPriceCtrlInfo = currentPriceCtrlInfo;
                             }
                         }
                     }
@@ -323,6 +325,7 @@ namespace IxbeNo.SCM.App.Core.AppBusinessService
             if (errorDynObjCollection.Count > 0 && !OperateOptionExt.HasInteractionFlag(this.Option, checkPriceSourceTypeFormId))
             {
                 KDInteractionException interactionException = new KDInteractionException(this.Option, checkPriceSourceTypeFormId);
+                currentPriceCtrlInfo = errorPriceCtrlInfo;
                 // WARNINGS lets the user confirm and continue. FORTHFROMPRICRLIST shows a
                 // non-interactive failure. Any other level falls to the generic limit-price
                 // message.
