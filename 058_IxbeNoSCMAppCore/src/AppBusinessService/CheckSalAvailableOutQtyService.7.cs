@@ -389,10 +389,10 @@ UPDATE SET T1.FBASEAWAITQTY = T2.FSUMBASEUNITQTY {2}",
 
                 if (outStockQty > 0)
                 {
-                    // Add would throw on a repeated entry id. The delivery insert uses DISTINCT,
+                    // A repeated entry id gives the same sum, so it is simply overwritten. The delivery insert uses DISTINCT,
                     // but that alone does not rule out the same FENTRYID appearing twice in
                     // docSummary.
-                    resultIgnored.Add(entryId, outStockQty);
+                    resultIgnored[entryId] = outStockQty;
                 }
 
 
