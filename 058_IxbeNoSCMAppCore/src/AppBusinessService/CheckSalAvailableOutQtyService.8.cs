@@ -142,24 +142,6 @@ SELECT INS.FSID,
        INS.FTID,
        INS.FTTABLENAME,
        INS.FFIRSTNODE,
-       0                 AS FTRANSFERQTY,
-       TSOE.FBASEQTY AS FOUTQTY,
-       0                 AS FDELIVERYQTY
-  FROM {0} INS
- INNER JOIN T_STK_MISDELIVERYENTRY TSOE
-    ON TSOE.FENTRYID = INS.FTID
- INNER JOIN T_STK_MISDELIVERY TSO
-    ON TSOE.FID = TSO.FID
-   AND TSO.FDOCUMENTSTATUS = 'C'
- WHERE INS.FTTABLENAME = 'T_STK_MISDELIVERYENTRY'
-
-UNION ALL
-
-SELECT INS.FSID,
-       INS.FSTABLENAME,
-       INS.FTID,
-       INS.FTTABLENAME,
-       INS.FFIRSTNODE,
        0                   AS FTRANSFERQTY,
        0                   AS FOUTQTY,
        TSDNE.FSTOCKBASEQTY AS FDELIVERYQTY
@@ -271,14 +253,16 @@ SELECT INS.FSID,
                     {
                         break;
                     }
-                    // The next step copies only the ids and table names, so quantity fields on the
-                    // new step are left at their defaults.
+                    // The next step copies the ids, table names and quantities of the upstream row.
                     tempInfo1 = new ProcessInfo()
                     {
                         SourceEntryId = tempInfo2.SourceEntryId,
                         SourceTableName = tempInfo2.SourceTableName,
                         TargetEntryId = tempInfo2.TargetEntryId,
-                        TargetTableName = tempInfo2.TargetTableName
+                        TargetTableName = tempInfo2.TargetTableName,
+                        TransferQty = tempInfo2.TransferQty,
+                        OutStockQty = tempInfo2.OutStockQty,
+                        DeliveryQty = tempInfo2.DeliveryQty
                     };
                 }
 
@@ -612,8 +596,7 @@ SELECT INS.FSID,
             row["FSTOCKORGID"] = invArg.StockOrgId;
             row["FOWNERTYPEID"] = invArg.OwnerTypeId;
             row["FOWNERID"] = invArg.OwnerId;
-            // FLOCKQTY is typed long, so assigning a decimal lock quantity here is converted by
-            // the DataTable.
+            // FLOCKQTY is typed decimal, so the lock quantity is stored as is.
             row["FLOCKQTY"] = lockQty;
             table.Rows.Add(row);
         }
@@ -647,7 +630,7 @@ SELECT INS.FSID,
             insertTable.Columns.Add("FOWNERTYPEID", typeof(string));
             insertTable.Columns.Add("FOWNERID", typeof(long));
             insertTable.Columns.Add("FBILLSEQ", typeof(int));
-            insertTable.Columns.Add("FLOCKQTY", typeof(long));
+            insertTable.Columns.Add("FLOCKQTY", typeof(decimal));
 
             // The key is (FID, FROWNO): bill number plus row number. It makes Rows.Find possible
             // and rejects duplicate rows.
