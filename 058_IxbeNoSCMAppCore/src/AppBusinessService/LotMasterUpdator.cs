@@ -814,14 +814,14 @@ namespace IxbeNo.SCM.App.Core.AppBusinessService
                 lotField.DynamicProperty.SetValueFast(entity, null);
             }
             //获取对象值是否存在
-            value = lotField.DynamicProperty.GetValueFast(entity);
+            value = lotField.RefIDDynamicProperty.GetValueFast(entity);
             if (value != null && (Convert.ToInt64(value) != 0))
             {
                 //值存在，ID值设置为0
                 lotField.RefIDDynamicProperty.SetValueFast(entity, 0);
             }
             //获取对象值是否存在
-            value = lotField.DynamicProperty.GetValueFast(entity);
+            value = lotField.TextDynamicProperty.GetValueFast(entity);
             if (value != null && !string.IsNullOrWhiteSpace(value.ToString()))
             {
                 lotField.TextDynamicProperty.SetValueFast(entity, "");
@@ -1195,6 +1195,10 @@ WHEN MATCHED THEN UPDATE SET IT.FINSTOCKDATE = IT2.FINSTOCKDATETMP ", this._lotI
                 // 获取需要保存到数据库的单据DataSet
                 GetEntityRealSaveSet(billEntity, ref saveRows, ref delRows, ref dirtyNeedExam);
 
+                if (saveRows == null)
+                {
+                    saveRows = new Dictionary<object, ISaveMetaRow>();
+                }
                 int rowCount = saveRows.Count;
 
                 IDBService dbService = ServiceHelper.GetService<IDBService>();
