@@ -276,9 +276,10 @@ namespace IxbeNo.SCM.App.Core.AppBusinessService
                 List<long> materialUnCtrl = new List<long>();
                 List<long> custidUnCtrl = new List<long>();
                 string flimitctrlorgs = "";
-                priceCtrlInfo = CanStartupPriceCtrl(orderObj, dictCtrl, priceUnCtrlMaterial, priceUnCtrlCustId, out flimitctrlorgs, out materialUnCtrl, out custidUnCtrl);
-                if (priceCtrlInfo != null)
+                SalePriceCtrlInfo billCtrlInfo = CanStartupPriceCtrl(orderObj, dictCtrl, priceUnCtrlMaterial, priceUnCtrlCustId, out flimitctrlorgs, out materialUnCtrl, out custidUnCtrl);
+                if (billCtrlInfo != null)
                 {
+                    priceCtrlInfo = billCtrlInfo;
                     DynamicObject custObj = orderObj[custIdKeyField.PropertyName] as DynamicObject;// 客户
                     custIdOne = custObj == null ? 0 : Convert.ToInt64(custObj["Id"]);
 
@@ -384,9 +385,8 @@ namespace IxbeNo.SCM.App.Core.AppBusinessService
                 //创建检查单据限价异常的交互性类，用来返回交互信息
                 interactionEx = new KDInteractionException(base.Option, formIdDownPriceException);
                 interactionEx.InteractionContext.Context = e.Context;//在交互性消息类中存放上下文
-                // priceCtrlInfo is whatever the last bill matched, which may be null if the last
-                // bill matched no rule. Because all bills share one organisation, its level is
-                // taken as the batch's level.
+                // priceCtrlInfo is the rule of the last bill that matched one. Because all bills
+                // share one organisation, its level is taken as the batch's level.
                 string downPricingCtrlType = priceCtrlInfo.PriceCtrlLevel;//业务参数中设置的低于限价销售时的价格控制措施
 
                 // Level 2 asks whether to continue, 3 refuses without an option, and 4 asks for an
