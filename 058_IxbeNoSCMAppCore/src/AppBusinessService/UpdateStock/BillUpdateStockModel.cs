@@ -605,12 +605,12 @@ namespace IxbeNo.SCM.App.Core.AppBusinessService.UpdateStock
         {
             DynamicObject rowData = this._rowData;
             //向上逐级找到HeadEntity(HeadEntity没有父节点)
-            do
+            while (null != rowData.Parent)
             {
-                // Assumes the current row has at least one parent; the loop stops at the object
-                // whose Parent is null.
+                // The loop stops at the object whose Parent is null, which may be the current row
+                // itself.
                 rowData = rowData.Parent as DynamicObject;
-            } while (null != rowData.Parent);
+            }
             return rowData;
         }
 
