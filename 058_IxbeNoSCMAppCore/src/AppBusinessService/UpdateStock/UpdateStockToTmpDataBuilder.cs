@@ -736,6 +736,10 @@ namespace IxbeNo.SCM.App.Core.AppBusinessService.UpdateStock
             // methods write a date only when FieldValue is a DateTime.
             this.ReadFieldValue<DateTime>(fieldvaluereader, rowData, curEntity, DateTime.MinValue, this.ProduceDate);
             this.ReadFieldValue<DateTime>(fieldvaluereader, rowData, curEntity, DateTime.MinValue, this.ExpiryDate);
+            if (this.ProduceDate.FieldValue is DateTime && (DateTime)this.ProduceDate.FieldValue == DateTime.MinValue)
+                this.ProduceDate.FieldValue = null;
+            if (this.ExpiryDate.FieldValue is DateTime && (DateTime)this.ExpiryDate.FieldValue == DateTime.MinValue)
+                this.ExpiryDate.FieldValue = null;
             // This must run after MaterialId, ProduceDate and ExpiryDate are read. Running it
             // earlier would let the later reads restore the dates that it clears.
             CheckExpriseDate();
