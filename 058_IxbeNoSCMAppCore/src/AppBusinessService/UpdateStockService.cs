@@ -1426,9 +1426,9 @@ namespace IxbeNo.SCM.App.Core.AppBusinessService
                     rowModel = new DynamicRowModel(entityKey, (IDynamicFormModel)model);
                     this._dyRowModels[prefix + entityKey] = rowModel;
                 }
-                // _funcLib is passed in as is. It is only set through GetFunctionLib, so it may
-                // still be null here.
-                verifyParameter = new VerifyExpressionParameter(rowModel, ConditionParser.PrepareExpression(sFormula), this._funcLib);
+                // The function library is loaded through GetFunctionLib on first use and then
+                // reused.
+                verifyParameter = new VerifyExpressionParameter(rowModel, ConditionParser.PrepareExpression(sFormula), this.GetFunctionLib(this.Context));
                 verifyParameter.RowModel = rowModel;
                 this._expressParas[key] = verifyParameter;
             }     
