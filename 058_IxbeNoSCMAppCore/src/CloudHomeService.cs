@@ -967,7 +967,7 @@ namespace IxbeNo.SCM.App.Core
                                 FROM T_SAL_ORDERFIN TF 
                                 INNER JOIN T_SAL_ORDER T ON T.FID=TF.FID AND T.FDOCUMENTSTATUS='C'
                                 where t.FSALEORGID=@orgId
-                                and t.fdate>=@startDate and t.fdate<=@endDate ";
+                                and t.fdate>=@startDate and t.fdate<@endDate ";
 
                     List<SqlParam> paramlist = new List<SqlParam>();
                     paramlist.Add(new SqlParam("@orgId", KDDbType.String, orgs[0]));
@@ -993,7 +993,7 @@ namespace IxbeNo.SCM.App.Core
                                 FROM T_SAL_ORDERFIN TF 
                                 INNER JOIN T_SAL_ORDER T ON T.FID=TF.FID AND T.FDOCUMENTSTATUS='C'
                                 inner join TABLE(fn_StrSplit(@FID, ',', 1)) b on t.fsaleorgid=b.fid 
-                                where t.fdate>=@startDate and t.fdate<=@endDate ";
+                                where t.fdate>=@startDate and t.fdate<@endDate ";
 
                     List<SqlParam> paramlist = new List<SqlParam>();
                     paramlist.Add(new SqlParam("@FID", DbType.String, orgs.ToArray()));
@@ -1058,7 +1058,7 @@ namespace IxbeNo.SCM.App.Core
                                 WHERE T.FDOCUMENTSTATUS='C' 
                                 and t.fbilltypeid='180ecd4afd5d44b5be78a6efe4a7e041' 
                                 and t.fsaleorgid=@orgId
-                                and t.fdate>=@startDate and t.fdate<=@endDate ";
+                                and t.fdate>=@startDate and t.fdate<@endDate ";
 
                     List<SqlParam> paramlist = new List<SqlParam>();
                     paramlist.Add(new SqlParam("@orgId", KDDbType.String, orgs[0]));
@@ -1084,7 +1084,7 @@ namespace IxbeNo.SCM.App.Core
                                 inner join TABLE(fn_StrSplit(@FID, ',', 1)) b on t.fsaleorgid=b.fid 
                                 WHERE T.FDOCUMENTSTATUS='C' 
                                 and t.fbilltypeid='180ecd4afd5d44b5be78a6efe4a7e041' 
-                                and t.fdate>=@startDate and t.fdate<=@endDate ";
+                                and t.fdate>=@startDate and t.fdate<@endDate ";
 
                     List<SqlParam> paramlist = new List<SqlParam>();
                     paramlist.Add(new SqlParam("@FID", DbType.String, orgs.ToArray()));
@@ -1132,7 +1132,7 @@ namespace IxbeNo.SCM.App.Core
                                         WHERE T.FDOCUMENTSTATUS='C' 
                                         and tf.fisgenforios='0'
                                         and t.fsaleorgid=@orgId
-                                        and t.fdate>=@startDate and t.fdate<=@endDate ";
+                                        and t.fdate>=@startDate and t.fdate<@endDate ";
 
                     sql2 = @"SELECT sum(tf.FBILLCOSTAMOUNT_LC)  
                                         FROM T_SAL_RETURNSTOCK T 
@@ -1140,7 +1140,7 @@ namespace IxbeNo.SCM.App.Core
                                         WHERE T.FDOCUMENTSTATUS='C' 
                                         and tf.fisgenforios='0'
                                         and t.fsaleorgid=@orgId
-                                        and t.fdate>=@startDate and t.fdate<=@endDate ";
+                                        and t.fdate>=@startDate and t.fdate<@endDate ";
 
                     List<SqlParam> paramlist = new List<SqlParam>();
                     paramlist.Add(new SqlParam("@orgId", KDDbType.String, orgs[0]));
@@ -1167,7 +1167,7 @@ namespace IxbeNo.SCM.App.Core
                                         inner join TABLE(fn_StrSplit(@FID, ',', 1)) b on t.fsaleorgid=b.fid 
                                         WHERE T.FDOCUMENTSTATUS='C' 
                                         and tf.fisgenforios='0'
-                                        and t.fdate>=@startDate and t.fdate<=@endDate ";
+                                        and t.fdate>=@startDate and t.fdate<@endDate ";
 
                     sql2 = @"SELECT sum(tf.FBILLCOSTAMOUNT_LC)  
                                         FROM T_SAL_RETURNSTOCK T 
@@ -1175,7 +1175,7 @@ namespace IxbeNo.SCM.App.Core
                                         inner join TABLE(fn_StrSplit(@FID, ',', 1)) b on t.fsaleorgid=b.fid 
                                         WHERE T.FDOCUMENTSTATUS='C' 
                                         and tf.fisgenforios='0'
-                                        and t.fdate>=@startDate and t.fdate<=@endDate ";
+                                        and t.fdate>=@startDate and t.fdate<@endDate ";
 
                     List<SqlParam> paramlist = new List<SqlParam>();
                     paramlist.Add(new SqlParam("@FID", DbType.String, orgs.ToArray()));
@@ -1584,7 +1584,8 @@ namespace IxbeNo.SCM.App.Core
                                     inner join T_BD_SUPPLIER_L ts on ts.FSUPPLIERID=t.FSUPPLIERID and ts.FLOCALEID=@localeId
                                     where t.FPURCHASEORGID=@orgId
                                     and  t.FDATE>=@thisdate
-                                    group by t.FSUPPLIERID,ts.FNAME";
+                                    group by t.FSUPPLIERID,ts.FNAME
+                                    order by FAmount desc";
             List<SqlParam> paramlist = new List<SqlParam>();
             paramlist.Add(new SqlParam("@localeId", KDDbType.Integer, ctx.UserLocale.LCID));
             paramlist.Add(new SqlParam("@orgId", KDDbType.String, orgId));
@@ -1602,7 +1603,7 @@ namespace IxbeNo.SCM.App.Core
                 }
             }
 
-            // The SQL has no ORDER BY, so the rows read are sorted here, largest amount first.
+            // The rows read are sorted here as well, largest amount first.
             data.SupplierData = datalist.OrderByDescending(p => p.Value).ToList<Pur_ChartSupplierItem>();
 
 
