@@ -427,9 +427,8 @@ namespace IxbeNo.SCM.App.Core
             var datamodel = (FormMetadata)(object)galdeRo.Load(ctx, "Sal_CustMatMappingView", true);
             string strTableName = datamodel.BusinessInfo.GetEntity("FBillHead").TableName;
 
-            // TOP 1 limits the result to at most one mapping for all given materials and customers
-            // together.
-            string strSql = string.Format(@"SELECT Top 1 V.FID, V.FNUMBER,V.FCUSTOMERID,V.FMATERIALID,V.FAuxpropId FROM {3} V
+            // Every effective mapping for the given materials and customers is returned.
+            string strSql = string.Format(@"SELECT V.FID, V.FNUMBER,V.FCUSTOMERID,V.FMATERIALID,V.FAuxpropId FROM {3} V
                                         INNER JOIN t_BD_Customer C1 ON V.FCustomerId=C1.FMasterId                                       
                                         WHERE FMATERIALID IN ({1}) AND C1.FCustId IN({2}) AND V.FEFFECTIVE = '1' ", saleOrgId, string.Join<long>(",", listMatIds), string.Join<long>(",", listCustIds), strTableName);
 
