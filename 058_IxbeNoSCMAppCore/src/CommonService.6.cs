@@ -46,7 +46,7 @@ namespace IxbeNo.SCM.App.Core
                                      union all
                                      select FOBJECTTYPEID,FStockOrgId,FDate,fbillno from T_STK_STKTRANSFEROUT where FStockOrgId IN ({0}) --#分布式调出单 出
                                      union all
-                                     select FOBJECTTYPEID,FSTOCKINORGID as FStockOrgId,FDate,fbillno from T_STK_STKTRANSFEROUT where FStockOrgId IN ({0}) --#分布式调出单  入
+                                     select FOBJECTTYPEID,FSTOCKINORGID as FStockOrgId,FDate,fbillno from T_STK_STKTRANSFEROUT where FSTOCKINORGID IN ({0}) --#分布式调出单  入
                                      union all
                                       select FOBJECTTYPEID,FStockOrgId,FDate,fbillno from T_STK_MISDELIVERY where FStockOrgId IN ({0})   --#其它 出库单  
                                      union all
@@ -58,7 +58,7 @@ namespace IxbeNo.SCM.App.Core
                                      union all 
                                      select FOBJECTTYPEID,FStockOrgId,FDate,fbillno from T_STK_STKTRANSFERIN where FStockOrgId IN ({0})   --# 分布式调入
                                       union all 
-                                     select FOBJECTTYPEID,FSTOCKOUTORGID as FStockOrgId,FDate,fbillno from T_STK_STKTRANSFERIN where FStockOrgId IN ({0})   --# 调入 出
+                                     select FOBJECTTYPEID,FSTOCKOUTORGID as FStockOrgId,FDate,fbillno from T_STK_STKTRANSFERIN where FSTOCKOUTORGID IN ({0})   --# 调入 出
                                        union all 
                                      select FOBJECTTYPEID,FStockOrgId,FDate,fbillno from T_STK_STKCOUNTGAIN where FStockOrgId IN ({0})   --# 盘盈单
                                         union all 
