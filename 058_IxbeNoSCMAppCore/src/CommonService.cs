@@ -249,7 +249,7 @@ namespace IxbeNo.SCM.App.Core
                             if (string.IsNullOrWhiteSpace(value))
                                 resultList.Add(Convert.ToString(reader["FBillTypeId"]));
                         }
-                        else if (Convert.ToString(billTypeParamData[key]).ToUpperInvariant() == value.ToUpperInvariant())
+                        else if (Convert.ToString(billTypeParamData[key]).ToUpperInvariant() == (value ?? string.Empty).ToUpperInvariant())
                         {
                             resultList.Add(Convert.ToString(reader["FBillTypeId"]));
                         }
