@@ -1532,6 +1532,7 @@ namespace IxbeNo.SCM.App.Core.ConvertBusinessService
             int pathIndex = 0;
             foreach (LotPickReserveSet reserveSet in _reservePath)
             {
+                DBUtils.Execute(Ctx, clearSql);
                 foreach (LotPickReserveSetEntry pathEntry in reserveSet.LinkPath)
                 {
                     if (entryTable.Rows.Count < 1)
@@ -2196,9 +2197,12 @@ namespace IxbeNo.SCM.App.Core.ConvertBusinessService
             {
                 oldValue = Convert.ToDecimal(linkRows[0][controlProperty]);
                 linkRows[0][controlProperty] = oldValue + baseQty;
-                foreach (KeyValuePair<string, string> auxField in _auxCtrlFields)
+                if (oldValue != 0m)
                 {
-                    linkRows[0][auxField.Value] = Convert.ToDecimal(linkRows[0][auxField.Value]) * (oldValue + baseQty) / oldValue;
+                    foreach (KeyValuePair<string, string> auxField in _auxCtrlFields)
+                    {
+                        linkRows[0][auxField.Value] = Convert.ToDecimal(linkRows[0][auxField.Value]) * (oldValue + baseQty) / oldValue;
+                    }
                 }
             }
         }
