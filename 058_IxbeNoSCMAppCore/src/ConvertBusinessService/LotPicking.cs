@@ -96,10 +96,10 @@ namespace IxbeNo.SCM.App.Core.ConvertBusinessService
             BillLotPicker lotPicker = new BillLotPicker();
             lotPicker.BillInfo = e.BusinessInfo;
             lotPicker.Ctx = e.Context;
-            // billLotField is read without a null check; the lot picker's entity comes from the
-            // lot field, so a mapping with only date fields reaches this line with a null
-            // billLotField.
-            lotPicker.Entity = billLotField.Entity;
+            // The lot picker's entity comes from the lot field, or from a date field when the
+            // mapping has only date fields.
+            lotPicker.Entity = billLotField != null ? billLotField.Entity
+                : (produceDate != null ? produceDate.Entity : (expiryDate != null ? expiryDate.Entity : null));
             lotPicker.FieldSets = formBusinessService.FieldList;
             lotPicker.PivotalField = lotPickPivotalField;
             lotPicker.LinkEntityKey = formBusinessService.LinkEntityKey;
