@@ -680,13 +680,18 @@ namespace IxbeNo.SCM.App.Core
             String opSucceeded = String.Empty;
             //调用暂存方法
             IDraftService draftService = ServiceFactory.GetService<IDraftService>(ctx);
-            // All requisitions are drafted in one call. On failure an empty string is returned and
-            // the operation result's messages are dropped.
+            // All requisitions are drafted in one call. On failure the operation result's error
+            // messages are returned.
             IOperationResult operationResult = draftService.Draft(ctx, PurRequisitionListMeta.BusinessInfo, lstPurRequisition.ToArray(), null, "");
 
             if (operationResult.IsSuccess)
             {
                 opSucceeded = String.Format(ResManager.LoadKDString("消息处理生成采购申请单成功，共生成{0}张暂存状态的单据", "004001030006051", SubSystemType.SCM, new object[0]), lstPurRequisition.Count());
+            }
+            else
+            {
+                opSucceeded = string.Join(Environment.NewLine, operationResult.ValidationErrors.Select(p => p.Message)
+                    .Concat(operationResult.OperateResult.Where(p => !p.SuccessStatus).Select(p => p.Message)));
             }
             return opSucceeded;
         }
