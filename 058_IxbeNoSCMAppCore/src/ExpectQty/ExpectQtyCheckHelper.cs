@@ -59,6 +59,7 @@ namespace IxbeNo.SCM.App.Core.ExpectQty
                     // One query per bill for all its sales order entries, then filtered in memory
                     // per line to avoid a round trip per line.
                     var docLockDetails = GetLockDetails(ctx, lockEntryIds);
+                    var usedLockQtys = new Dictionary<long, decimal>();
                     // Linear scan of all fetched reserve rows for each line; the cost grows with
                     // lines times reserve rows.
                     Func<long, List<DynamicObject>> getLockDetails = (lockEntryId) =>
@@ -77,6 +78,7 @@ namespace IxbeNo.SCM.App.Core.ExpectQty
                         // table.
                         var sourceEntryId = Convert.ToInt64(daEntryRow["Id"]);
                         long soEntryId;
+                        decimal takenBaseQty = 0;
                         // TryParse leaves soEntryId at zero when the value is null or not numeric,
                         // so such lines are skipped.
                         long.TryParse(Convert.ToString(daEntryRow["SOEntryId"]), out soEntryId);
@@ -150,7 +152,14 @@ namespace IxbeNo.SCM.App.Core.ExpectQty
                                         // Several reserve rows for one sales order entry are
                                         // summed, e.g. 30 and 20 reserved against a demand of 45
                                         // gives 50, which covers it.
-                                        lockedBaseQty += baseLockQty;
+                                        var lockEntryKey = Convert.ToInt64(billRecordDetail["FLOCKENTRYID"]);
+                                        decimal usedLockQty;
+                                        usedLockQtys.TryGetValue(lockEntryKey, out usedLockQty);
+                                        var leftLockQty = baseLockQty - usedLockQty;
+                                        lockedBaseQty += leftLockQty;
+                                        var takeQty = Math.Min(leftLockQty, Math.Max(0m, baseQty - takenBaseQty));
+                                        takenBaseQty += takeQty;
+                                        usedLockQtys[lockEntryKey] = usedLockQty + takeQty;
                                     }
                                 }
                                 // Assumes the shortage table has exactly the matching row;
@@ -191,6 +200,7 @@ namespace IxbeNo.SCM.App.Core.ExpectQty
                     // One query for all sales order entries of this bill; rows are then split per
                     // line in memory.
                     var docLockDetails = GetLockDetails(ctx, lockEntryIds);
+                    var usedLockQtys = new Dictionary<long, decimal>();
                     Func<long, List<DynamicObject>> getLockDetails = (lockEntryId) =>
                     {
                         return docLockDetails.Where(ld =>
@@ -205,6 +215,7 @@ namespace IxbeNo.SCM.App.Core.ExpectQty
                         var baseQty = Convert.ToDecimal(daEntryRow[billControlSetting.BaseQtyKeyFieldProp.PropName]);
                         var sourceEntryId = Convert.ToInt64(daEntryRow["Id"]);
                         long soEntryId;
+                        decimal takenBaseQty = 0;
                         // A missing or non-numeric sales order entry id parses to zero and the
                         // line is skipped.
                         long.TryParse(Convert.ToString(daEntryRow["SOEntryId"]), out soEntryId);
@@ -268,8 +279,16 @@ namespace IxbeNo.SCM.App.Core.ExpectQty
                                         //允许检查出来的有FBOMID维度等
                                         var baseLockQty = Convert.ToDecimal(billRecordDetail["FBASELOCKQTY"]);
                                         // Every reserve row that passes all enabled dimensions
-                                        // adds its base-unit reserved quantity.
-                                        lockedBaseQty += baseLockQty;
+                                        // adds the part of its base-unit reserved quantity not
+                                        // yet taken by earlier lines of this bill.
+                                        var lockEntryKey = Convert.ToInt64(billRecordDetail["FLOCKENTRYID"]);
+                                        decimal usedLockQty;
+                                        usedLockQtys.TryGetValue(lockEntryKey, out usedLockQty);
+                                        var leftLockQty = baseLockQty - usedLockQty;
+                                        lockedBaseQty += leftLockQty;
+                                        var takeQty = Math.Min(leftLockQty, Math.Max(0m, baseQty - takenBaseQty));
+                                        takenBaseQty += takeQty;
+                                        usedLockQtys[lockEntryKey] = usedLockQty + takeQty;
                                     }
                                 }
                                 var filter = string.Format("FENTRYID = {0}", sourceEntryId);
@@ -309,6 +328,7 @@ namespace IxbeNo.SCM.App.Core.ExpectQty
                     // Reserve rows are fetched once per bill and filtered by sales order entry id
                     // below.
                     var docLockDetails = GetLockDetails(ctx, lockEntryIds);
+                    var usedLockQtys = new Dictionary<long, decimal>();
                     Func<long, List<DynamicObject>> getLockDetails = (lockEntryId) =>
                     {
                         return docLockDetails.Where(ld =>
@@ -323,6 +343,7 @@ namespace IxbeNo.SCM.App.Core.ExpectQty
                         var baseQty = Convert.ToDecimal(daEntryRow[billControlSetting.BaseQtyKeyFieldProp.PropName]);
                         var sourceEntryId = Convert.ToInt64(daEntryRow["Id"]);
                         long soEntryId;
+                        decimal takenBaseQty = 0;
                         // Zero after a failed parse means the line has no source sales order entry
                         // and keeps its shortage row.
                         long.TryParse(Convert.ToString(daEntryRow["SOEntryId"]), out soEntryId);
@@ -387,7 +408,14 @@ namespace IxbeNo.SCM.App.Core.ExpectQty
                                         var baseLockQty = Convert.ToDecimal(billRecordDetail["FBASELOCKQTY"]);
                                         // Reserved quantity is in base units, the same unit as the
                                         // demand quantity read above.
-                                        lockedBaseQty += baseLockQty;
+                                        var lockEntryKey = Convert.ToInt64(billRecordDetail["FLOCKENTRYID"]);
+                                        decimal usedLockQty;
+                                        usedLockQtys.TryGetValue(lockEntryKey, out usedLockQty);
+                                        var leftLockQty = baseLockQty - usedLockQty;
+                                        lockedBaseQty += leftLockQty;
+                                        var takeQty = Math.Min(leftLockQty, Math.Max(0m, baseQty - takenBaseQty));
+                                        takenBaseQty += takeQty;
+                                        usedLockQtys[lockEntryKey] = usedLockQty + takeQty;
                                     }
                                 }
                                 var filter = string.Format("FENTRYID = {0}", sourceEntryId);
