@@ -1104,6 +1104,7 @@ WHERE TE.FAVBBASEQTY< 0
 
                             var stock = this.GetValueFromDynamicObjectByPropName<DynamicObject>(rowEntry, this._billControlSetting.StockKeyFieldProp.PropName);
                             long stockId = stock != null ? Convert.ToInt64(stock["Id"]) : 0;
+                            notExpQty = false;
                             newRow["FSTOCKID"] = stockId;
 
                             //重新加载仓库信息，根据库存最新信息处理
