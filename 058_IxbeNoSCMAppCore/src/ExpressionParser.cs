@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using Kingdee.BOS;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.SQL.Parser;
@@ -51,15 +52,15 @@ namespace IxbeNo.SCM.App.Core
         public string ParseExpression(Context ctx, BusinessInfo info, string expression)
         {
             //[C]20140102.nan和@null=0经过解析等于0.0,然后从sql中过滤获取账套的时候，会异常导致传递了错误的参数去创建单据体
-            string strExpress = expression.Replace("nan", "0");
+            string strExpress = Regex.Replace(expression, @"\bnan\b", "0");
             // Each "@" form is replaced before its bare form. Otherwise "@null" would become "@0"
             // instead of "0". The same holds for the upper-case and capitalised pairs.
-            strExpress = strExpress.Replace("@null", "0");
-            strExpress = strExpress.Replace("null", "0");
-            strExpress = strExpress.Replace("@NULL", "0");
-            strExpress = strExpress.Replace("NULL", "0");
-            strExpress = strExpress.Replace("@Null", "0");
-            strExpress = strExpress.Replace("Null", "0");
+            strExpress = Regex.Replace(strExpress, @"@null\b", "0");
+            strExpress = Regex.Replace(strExpress, @"\bnull\b", "0");
+            strExpress = Regex.Replace(strExpress, @"@NULL\b", "0");
+            strExpress = Regex.Replace(strExpress, @"\bNULL\b", "0");
+            strExpress = Regex.Replace(strExpress, @"@Null\b", "0");
+            strExpress = Regex.Replace(strExpress, @"\bNull\b", "0");
             //[C]20140102.替换
             List<string> lstKeys = ConditionParser.GetExpFieldKeys(expression);
             Field field = null;
@@ -68,7 +69,7 @@ namespace IxbeNo.SCM.App.Core
                 field = info.GetField(item);
                 if (field != null)
                 {
-                    strExpress = strExpress.Replace(item, field.FieldName);
+                    strExpress = Regex.Replace(strExpress, @"(?<!\w)" + Regex.Escape(item) + @"(?!\w)", field.FieldName.Replace("$", "$$"));
                 }
             }
             // Double-quoted literals become single-quoted so the SQL parser reads them as
