@@ -263,9 +263,10 @@ INNER JOIN {tmpTableForSummaryInvQty} T2 ON (
             sqlList.Add(new SqlObject(sqlMatch, new List<SqlParam>()));
 
             // On-hand quantity per request row is the sum over all matched stock rows. Request
-            // rows that matched nothing keep the base quantity from the caller, because the MERGE
+            // rows that matched nothing are set to zero first, because the MERGE
             // has no NOT MATCHED branch. The match is on row sequence and material only, not on
             // the bill number.
+            sqlList.Add(new SqlObject($@"UPDATE {tempTableForLastSummary} SET FBASEQTY = 0", new List<SqlParam>()));
             var sqlUpdate = $@"
 MERGE INTO {tempTableForLastSummary} T1
 USING (
@@ -276,7 +277,7 @@ WHEN MATCHED THEN
 UPDATE SET T1.FBASEQTY = T2.FSUMBASEINVQTY ";
             sqlList.Add(new SqlObject(sqlUpdate, new List<SqlParam>()));
 
-            // All three statements run in order as one batch, with a 300-second limit. The match
+            // All statements run in order as one batch, with a 300-second limit. The match
             // and the MERGE depend on the rows inserted before them.
             DBUtils.ExecuteBatchWithTime(ctx, sqlList, 300);
         }
