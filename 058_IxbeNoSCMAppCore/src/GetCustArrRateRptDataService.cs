@@ -706,7 +706,7 @@ SELECT 1 FROM {0} TBIE2
                 return;
 
             #region 分配订单数量
-            AssignedAmountAndLate(advancePOTableName, condition.StatisticsData, condition.EndDate, ctx, plandic, sysDate0, depdic, dt, ran, func);
+            AssignedAmountAndLate(advancePOTableName, condition.StatisticsData, condition.EndDate, ctx, plandic, sysDate0, depdic, dt, ran, func, condition.AllowOverdueDays);
             #endregion
         }
 
@@ -970,7 +970,7 @@ SELECT 1 FROM {0} TBIE2
         /// dt. Those rows are then bulk-inserted into the staging table. FsaleURNom holds the
         /// quantity still open on the current plan: a negative value means more was delivered than
         /// planned, and a positive value is left over. OrderEndDate and ctx are not read, and
-        /// allowOverdueDays defaults to 0 because the caller does not pass it.
+        /// allowOverdueDays defaults to 0 when a caller does not pass it.
         /// </summary>
         public void AssignedAmountAndLate(string advancePOTableName, string statisticsData, DateTime OrderEndDate, Kingdee.BOS.Context ctx,
             Dictionary<string, List<DataRow>> plandic, DateTime sysDate0, Dictionary<string, List<DataRow>> depdic, DataTable dt, Random ran, Func<DataRow, DataRow, int> func, int allowOverdueDays = 0)
