@@ -166,9 +166,9 @@ namespace IxbeNo.SCM.App.Core
             string sign = Md5Hash(signAll);
             //发送请求
             WebRequest request = WebRequest.Create(url);
-            // The param, sign, t and key values are appended as they are, without URL encoding.
-            // The signed text and the posted param therefore stay byte-for-byte the same.
-            byte[] byteData = Encoding.UTF8.GetBytes("method=getElecOrder" + "&param=" + param + "&sign=" + sign + "&t=" + t + "&key=" + kuaidi100Parameter.Kuaidi100Key);
+            // The param value is URL encoded for the form body; the sign, t and key values are
+            // appended as they are. Once the form is decoded, the posted param matches the signed text.
+            byte[] byteData = Encoding.UTF8.GetBytes("method=getElecOrder" + "&param=" + Uri.EscapeDataString(param) + "&sign=" + sign + "&t=" + t + "&key=" + kuaidi100Parameter.Kuaidi100Key);
             request.Method = "POST";
             request.ContentType = "application/x-www-form-urlencoded; charset=UTF-8";
             request.ContentLength = byteData.Length;
