@@ -87,7 +87,7 @@ namespace IxbeNo.SCM.App.Core
                                     LEFT JOIN T_BD_MATERIALGROUP_L AS GL ON GL.FID=G.FID AND GL.FLOCALEID={1}
                                     WHERE M.FMATERIALID=T.FMATERIALID
                                     AND {0}
-                                )", filter, ctx.UserLocale.LCID);
+                                )", string.IsNullOrWhiteSpace(filter) ? "1=1" : filter, ctx.UserLocale.LCID);
 
             rowAffect = DBUtils.Execute(ctx, sqlUpdate, new SqlParam("@RuleID", System.Data.DbType.Int64, codeRuleID));
 
