@@ -285,10 +285,10 @@ SET T0.FLOTID = T1.FLOTID,T0.FLOTMASTERID = T1.FMASTERID", tabSchema.Rows.Count,
                         }
                         if (existDy == null)
                             existDy = new DynamicObject(dyType);
-                        // For an existing lot the temp-table id doubles as the master id. For a
+                        // For an existing lot the master id comes from the temp table. For a
                         // new lot both are zero, so the save service assigns them.
                         existDy["Id"] = lotIdCol;
-                        existDy[FormConst.MASTER_ID] = lotIdCol;
+                        existDy[FormConst.MASTER_ID] = Convert.ToInt64(rdr["FLOTMASTERID"]);
                         existDy["Number"] = rdr["FLOT"];
                         existDy["Name"] = new LocaleValue(rdr["FLOT"].ToString(), ctx.UserLocale.LCID);
                         existDy["UseOrgId_Id"] = rdr["FUSEORGID"];
@@ -1124,7 +1124,8 @@ SET T0.FLOTID = T1.FLOTID,T0.FLOTMASTERID = T1.FMASTERID", tabSchema.Rows.Count,
             }
 
             // 排序方案
-            if (!string.IsNullOrWhiteSpace(returnRule))
+            returnRule = string.IsNullOrWhiteSpace(returnRule) ? "" : returnRule;
+            if (returnRule != null)
             {
                 var sortStr = "";
                 switch (returnRule)
