@@ -402,7 +402,8 @@ FISCYCLECOUNT = @FIsCycleCount, FNOTE = @FNOTE, FFLAG = @FFlag WHERE FTmpID = @T
             // 1.获取需要新增的数据
             List<SqlParam> p = new List<SqlParam>();
             // Step 1 must run before the deletes and the backfill. Only added rows whose material
-            // is not already stored anywhere in this bill are inserted. They are matched to the
+            // is not already stored anywhere in this bill, apart from stored rows flagged 2, are
+            // inserted. They are matched to the
             // group entry through FGROUPNO.
             string sql = string.Format(@" SELECT G.FENTRYID,T.FDETAILID,T.FSEQ,T.FMATERIALID,T.FMUSTSELECT,
       T.FISCYCLECOUNT,T.FNOTE FROM {0} AS T
@@ -410,6 +411,7 @@ INNER JOIN T_STK_MATERIALABCGROUPETY AS G ON T.FGROUPNO=G.FGROUPNO
 WHERE T.FFLAG = '1' AND G.FID = @BillId 
   AND NOT EXISTS (SELECT 1 FROM T_STK_MATERIALABCGROUPMAT MI
                    INNER JOIN T_STK_MATERIALABCGROUPETY GI ON MI.FENTRYID=GI.FENTRYID
+                     AND NOT EXISTS (SELECT 1 FROM {0} D WHERE D.FFLAG = '2' AND D.FDETAILID = MI.FDETAILID)
                    WHERE GI.FID = @BillId AND MI.FMATERIALID=T.FMATERIALID)                                        
                                         ", tbName);
             p.Add(new SqlParam("@BillId", DbType.Int64, billID));
@@ -448,7 +450,7 @@ WHERE T.FFLAG = '1' AND G.FID = @BillId
             // 2.删除明细数据
             sql = string.Format(@"DELETE FROM T_STK_MATERIALABCGROUPMAT WHERE EXISTS(
   SELECT 1 FROM {0} T1 WHERE T1.FFLAG = '2' AND T1.FMATERIALID = T_STK_MATERIALABCGROUPMAT.FMATERIALID  
-     AND T1.FENTRYID = T_STK_MATERIALABCGROUPMAT.FENTRYID ) ", tbName);
+     AND T1.FENTRYID = T_STK_MATERIALABCGROUPMAT.FENTRYID AND T1.FDETAILID = T_STK_MATERIALABCGROUPMAT.FDETAILID ) ", tbName);
 
             List<SqlObject> sqlList = new List<SqlObject>();
             p = new List<SqlParam>();
@@ -458,7 +460,8 @@ WHERE T.FFLAG = '1' AND G.FID = @BillId
             sql = string.Format(@"UPDATE T_STK_MATERIALABCGROUPMAT 
    SET (FENTRYID,FSEQ,FMATERIALID,FMUSTSELECT,FIsCycleCount,FNOTE) = (
      SELECT T0.FENTRYID,T0.FSEQ,T0.FMATERIALID,T0.FMUSTSELECT,T0.FISCYCLECOUNT,T0.FNOTE FROM {0} T0
-  WHERE T_STK_MATERIALABCGROUPMAT.FDETAILID = T0.FDETAILID AND T0.FFLAG = '3' ) ", tbName);
+  WHERE T_STK_MATERIALABCGROUPMAT.FDETAILID = T0.FDETAILID AND T0.FFLAG = '3' )
+ WHERE EXISTS (SELECT 1 FROM {0} T3 WHERE T_STK_MATERIALABCGROUPMAT.FDETAILID = T3.FDETAILID AND T3.FFLAG = '3') ", tbName);
             p = new List<SqlParam>();
             sqlList.Add(new SqlObject(sql, p));
 
@@ -467,7 +470,8 @@ WHERE T.FFLAG = '1' AND G.FID = @BillId
             SET (FENTRYID,FID,FGROUPNO,FDETAILID,FFlag) = (
             SELECT DISTINCT G.FENTRYID,G.FID,G.FGROUPNO,M.FDETAILID,0 FROM T_STK_MATERIALABCGROUPETY G
             INNER JOIN T_STK_MaterialABCGroupMat M ON G.FENTRYID=M.FENTRYID
-            WHERE G.FID=@BillId AND {0}.FGROUPNO=G.FGROUPNO AND {0}.FMATERIALID=M.FMATERIALID AND {0}.FFLAG = '1' AND {0}.FID = 0 ) ", tbName);
+            WHERE G.FID=@BillId AND {0}.FGROUPNO=G.FGROUPNO AND {0}.FMATERIALID=M.FMATERIALID AND {0}.FFLAG = '1' AND {0}.FID = 0 )
+            WHERE {0}.FFLAG = '1' AND {0}.FID = 0 ", tbName);
             p = new List<SqlParam>();
             p.Add(new SqlParam("@BillId", DbType.Int64, billID));
             sqlList.Add(new SqlObject(sql, p));
