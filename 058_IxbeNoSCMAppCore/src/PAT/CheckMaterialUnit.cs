@@ -142,8 +142,8 @@ WHERE T1B.FBASEUNITID <> TM.FBASEUNITID OR T1S.FSTOREUNITID <> TM.FSTOREUNITID O
                     entry.SrcBillTypeId = "BD_Material";
                     entry.Detail = string.Format(ResManager.LoadKDString("[{0}][{1}]物料在组织[{2}]的基本单位[{3}]或库存单位[{4}]或辅单位[{5}]，与创建组织[{6}]的物料的基本单位[{7}]或库存单位[{8}]或辅单位[{9}]不一致。",
                     "004001000021623", SubSystemType.BASE),
-                    reader["FMATNUMBER"], reader["FFMNAME"], reader["FUORGNAME"], reader["FFBUNAME"], reader["FFSUNAME"], reader["FFAUNAME"],
-                    reader["FCORNAME"], reader["FCBUNAME"], reader["FCSUNAME"], reader["FCAUNAME"]);
+                    reader["FMATNUMBER"], reader["FFMNAME"], reader["FUORGNAME"], reader["FCBUNAME"], reader["FCSUNAME"], reader["FCAUNAME"],
+                    reader["FCORNAME"], reader["FFBUNAME"], reader["FFSUNAME"], reader["FFAUNAME"]);
                     // The suggested SQL copies the master (creating-organisation) units onto this
                     // organisation's material row; FAUXUNITID is 0 when the master has no
                     // auxiliary unit.
