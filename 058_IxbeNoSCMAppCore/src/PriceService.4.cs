@@ -8,6 +8,7 @@ using IxbeNo.SCM.Contracts;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.Linq;
 
 namespace IxbeNo.SCM.App.Core
@@ -147,8 +148,8 @@ namespace IxbeNo.SCM.App.Core
             // orders dated on or after the day 30 days ago. Oracle needs to_date for the literal,
             // and other databases take a quoted string.
             string startDateExp = string.Format(ctx.DatabaseType == Kingdee.BOS.DatabaseType.Oracle
-                                                    ? "to_date('{0}','yyyy-mm-dd hh24-mi-ss')"
-                                                    : "'{0}'", DateTime.Today.AddDays(-priceArg.DateScope).ToString());
+                                                    ? "to_date('{0}','yyyy-mm-dd hh24:mi:ss')"
+                                                    : "'{0}'", DateTime.Today.AddDays(-priceArg.DateScope).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture));
             // Any DateType other than BillDate or CreateDate filters on the approve date.
             if (priceArg.DateType == "BillDate")
             {
