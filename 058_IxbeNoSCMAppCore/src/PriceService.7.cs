@@ -356,11 +356,12 @@ namespace IxbeNo.SCM.App.Core
                     decimal rate = kv.Key;
                     int dacemial = exchangeRate[key].Value;//进位精度
                     // TaxPrice, Price, UpperPrice and LowerPrice are each multiplied and rounded
-                    // separately to the target precision. DefaultPrice is not rewritten here.
+                    // separately to the target precision. DefaultPrice then follows the converted leading price.
                     item.TaxPrice = MathUtil.Round(item.TaxPrice * rate, dacemial);
                     item.Price = MathUtil.Round(item.Price * rate, dacemial);
                     item.UpperPrice = MathUtil.Round(item.UpperPrice * rate, dacemial);
                     item.LowerPrice = MathUtil.Round(item.LowerPrice * rate, dacemial);
+                    item.DefaultPrice = item.IsIncludedTax ? item.TaxPrice : item.Price;
                 }
             }
         }
