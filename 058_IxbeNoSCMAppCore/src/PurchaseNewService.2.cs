@@ -142,13 +142,13 @@ namespace IxbeNo.SCM.App.Core
                 DBUtils.CreateSessionTemplateTableIndex(ctx, sql);
                 IUnitConvertService convertService = ServiceHelper.GetService<IUnitConvertService>();
 
-                // Each quantity and the price are divided by the rate the conversion subquery
-                // returns for the same FGuid. A rate of 0 yields 0 instead of a division error, so
+                // Each quantity is divided by, and the price multiplied by, the rate the conversion
+                // subquery returns for the same FGuid. A rate of 0 yields 0 instead of a division error, so
                 // a line with no usable conversion comes back with zero base quantity and zero
                 // base price rather than failing the whole statement.
                 sql = "UPDATE {0} AS IT SET(FBASEQTY,FFROMBASEQTY,FBASEPRICE)=(SELECT (CASE WHEN IT1.RATE=0 THEN 0 ELSE IT.FTOQTY/IT1.RATE END)\r\n" +
                 ",(CASE WHEN IT1.RATE=0 THEN 0 ELSE IT.FFROMQTY/IT1.RATE END)\r\n" +
-                ",(CASE WHEN IT1.RATE=0 THEN 0 ELSE IT.FPRICE/IT1.RATE END) \r\n" +
+                ",(CASE WHEN IT1.RATE=0 THEN 0 ELSE IT.FPRICE*IT1.RATE END) \r\n" +
                 "FROM ({1}) AS IT1 WHERE IT.FGuid=IT1.FGuid)";
                 // The conversion SQL is built over the same temporary table, with FBASEUNITID as
                 // the source unit, FUNITID as the target unit and FGuid as the join key. It must
