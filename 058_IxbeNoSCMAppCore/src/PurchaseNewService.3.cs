@@ -639,6 +639,7 @@ namespace IxbeNo.SCM.App.Core
                                                 }
                                                 if (discountEntry != null)
                                                 {
+                                                    decimal discEntryAmount = discountEntry.DiscountAmount;
                                                     //折扣单位与订单单位不同时换算
                                                     if (discountEntry.UnitId != val_UnitId)
                                                     {
@@ -649,10 +650,7 @@ namespace IxbeNo.SCM.App.Core
                                                             MaterialId = val_MaterialId
                                                         };
                                                         var unitConvert = unitConvertService.GetUnitConvertRate(ctx, convertArgs);
-                                                        discountEntry.DiscountAmount = unitConvert.ConvertQty(discountEntry.DiscountAmount, "");
-                                                        discountEntry.LimitFrom = unitConvert.ConvertQty(discountEntry.LimitFrom, "");
-                                                        discountEntry.LimitTo = unitConvert.ConvertQty(discountEntry.LimitTo, "");
-                                                        discountEntry.DiscountRate = unitConvert.ConvertQty(discountEntry.DiscountRate, "");
+                                                        discEntryAmount = unitConvert.ConvertQty(discountEntry.DiscountAmount, "");
                                                     }
                                                     decimal entryQty = Convert.ToDecimal(item["Qty"]);
                                                     decimal entryPrice = Convert.ToDecimal(item["Price"]);
@@ -689,17 +687,17 @@ namespace IxbeNo.SCM.App.Core
                                                         // discount on 113 × 2 gives about 0.0885, shown as
                                                         // 8.85. A zero tax price or quantity makes this
                                                         // divide by zero.
-                                                        discRate = discountEntry.DiscountAmount / (entryTaxPrice * entryQty);
-                                                        item["DiscountRate"] = discountEntry.DiscountAmount * 100m / (entryTaxPrice * entryQty);
-                                                        discAllAmount = Convert.ToDecimal(item["AllAmount"]) - discountEntry.DiscountAmount;
-                                                        item["Discount"] = discountEntry.DiscountAmount;
+                                                        discRate = discEntryAmount / (entryTaxPrice * entryQty);
+                                                        item["DiscountRate"] = discEntryAmount * 100m / (entryTaxPrice * entryQty);
+                                                        discAllAmount = Convert.ToDecimal(item["AllAmount"]) - discEntryAmount;
+                                                        item["Discount"] = discEntryAmount;
                                                     }
                                                     else
                                                     {
-                                                        discRate = 0m - discountEntry.DiscountAmount / (entryTaxPrice * entryQty);
-                                                        item["DiscountRate"] = 0m - discountEntry.DiscountAmount * 100m / (entryTaxPrice * entryQty);
-                                                        discAllAmount = Convert.ToDecimal(item["AllAmount"]) + discountEntry.DiscountAmount;
-                                                        item["Discount"] = 0m - discountEntry.DiscountAmount;
+                                                        discRate = 0m - discEntryAmount / (entryTaxPrice * entryQty);
+                                                        item["DiscountRate"] = 0m - discEntryAmount * 100m / (entryTaxPrice * entryQty);
+                                                        discAllAmount = Convert.ToDecimal(item["AllAmount"]) + discEntryAmount;
+                                                        item["Discount"] = 0m - discEntryAmount;
                                                     }
                                                     // Amounts here are not rounded, unlike in the
                                                     // pricing step above. The tax is taken as the
