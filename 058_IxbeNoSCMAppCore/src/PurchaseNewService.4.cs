@@ -374,16 +374,16 @@ namespace IxbeNo.SCM.App.Core
                             switch (position)
                             {
                                 case 0:
-                                    dateTime5 = new DateTime(dateTime4.Year, dateTime4.Month, sortedDays[1]);
+                                    dateTime5 = new DateTime(dateTime4.Year, dateTime4.Month, Math.Min(sortedDays[1], DateTime.DaysInMonth(dateTime4.Year, dateTime4.Month)));
                                     break;
                                 case 1:
-                                    dateTime5 = new DateTime(dateTime4.Year, dateTime4.Month, sortedDays[2]);
+                                    dateTime5 = new DateTime(dateTime4.Year, dateTime4.Month, Math.Min(sortedDays[2], DateTime.DaysInMonth(dateTime4.Year, dateTime4.Month)));
                                     break;
                                 case 2:
-                                    dateTime5 = new DateTime(dateTime4.Year, dateTime4.Month, sortedDays[3]);
+                                    dateTime5 = new DateTime(dateTime4.Year, dateTime4.Month, Math.Min(sortedDays[3], DateTime.DaysInMonth(dateTime4.Year, dateTime4.Month)));
                                     break;
                                 case 3:
-                                    dateTime5 = new DateTime(dateTime4.Year, dateTime4.Month, sortedDays[0]);
+                                    dateTime5 = new DateTime(dateTime4.Year, dateTime4.Month, Math.Min(sortedDays[0], DateTime.DaysInMonth(dateTime4.Year, dateTime4.Month)));
                                     break;
                             }
                             result = dateTime5;
