@@ -39,7 +39,7 @@ namespace IxbeNo.SCM.App.Core
             {
                 foreach (DynamicObject dyBillType in dyBillTypes)
                 {
-                    dicBillType.Add(Convert.ToString(dyBillType["FBILLTYPEID"]), Convert.ToString(dyBillType["FNAME"]));
+                    dicBillType[Convert.ToString(dyBillType["FBILLTYPEID"])] = Convert.ToString(dyBillType["FNAME"]);
                 }
             }
             return dicBillType;
