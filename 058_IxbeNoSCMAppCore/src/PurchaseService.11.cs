@@ -8,6 +8,8 @@ using IxbeNo.SCM.Contracts;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Data.SqlTypes;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 
@@ -241,7 +243,7 @@ inner join {0} tm on a.FUSEORGID = tm.FCOMSUMORGID and a.FMATERIALID = tm.FCOMSU
 
         public string GetTransferDirectRelatedToOrderIdList(Context ctx, DateTime[] dateTimes, String[] proConditions)
         {
-            DateTime beginDate = DateTime.MinValue;
+            DateTime beginDate = SqlDateTime.MinValue.Value;
             DateTime endDate = DateTime.MaxValue;
             if (dateTimes != null && dateTimes.Length > 0)
             {
@@ -276,7 +278,7 @@ inner join {0} tm on a.FUSEORGID = tm.FCOMSUMORGID and a.FMATERIALID = tm.FCOMSU
                 builder.AppendLine(" inner join T_STK_STKTRANSFERIN t6 on t5.fid=t6.fid ");
                 builder.AppendLine(" inner join T_STK_STKTRANSFERINENTRY_t t7 on t7.fid=t6.fid ");
                 builder.AppendLine(" where t1.fstatus='5' and t7.FIsConsumeSum='0' and t6.FBIZTYPE='VMI' ");
-                builder.AppendLine(string.Format(" and  ( {0} >= convert(DATETIME, '{1}')) and ({0} <= convert(DateTime, '{2}') ) "
+                builder.AppendLine(string.Format(CultureInfo.InvariantCulture, " and  ( {0} >= convert(DATETIME, '{1:yyyy-MM-dd HH:mm:ss}')) and ({0} <= convert(DateTime, '{2:yyyy-MM-dd HH:mm:ss}') ) "
                     , "t1.FFINISHDATE", beginDate, endDate));
                 if (proConditions != null && proConditions.Length > 0)
                 {
@@ -297,7 +299,7 @@ inner join {0} tm on a.FUSEORGID = tm.FCOMSUMORGID and a.FMATERIALID = tm.FCOMSU
                 builder2.AppendLine(" inner join T_STK_STKTRANSFERIN t6 on t5.fid=t6.fid ");
                 builder2.AppendLine(" inner join T_STK_STKTRANSFERINENTRY_t t7 on t7.fid=t6.fid ");
                 builder2.AppendLine(" where t1.fstatus='5' and t7.FIsConsumeSum='0' and t6.FBIZTYPE='VMI' ");
-                builder2.AppendLine(string.Format(" and  ( {0} >= convert(DATETIME, '{1}')) and ({0} <= convert(DateTime, '{2}') ) "
+                builder2.AppendLine(string.Format(CultureInfo.InvariantCulture, " and  ( {0} >= convert(DATETIME, '{1:yyyy-MM-dd HH:mm:ss}')) and ({0} <= convert(DateTime, '{2:yyyy-MM-dd HH:mm:ss}') ) "
                    , "t1.FFINISHDATE", beginDate, endDate));
                 if (proConditions != null && proConditions.Length > 0)
                 {
@@ -336,7 +338,7 @@ inner join {0} tm on a.FUSEORGID = tm.FCOMSUMORGID and a.FMATERIALID = tm.FCOMSU
 
         public string GetSubFeedMtrlIdList(Context ctx, DateTime[] dateTimes, String[] proConditions)
         {
-            DateTime beginDate = DateTime.MinValue;
+            DateTime beginDate = SqlDateTime.MinValue.Value;
             DateTime endDate = DateTime.MaxValue;
             if (dateTimes != null && dateTimes.Length > 0)
             {
@@ -373,7 +375,7 @@ inner join {0} tm on a.FUSEORGID = tm.FCOMSUMORGID and a.FMATERIALID = tm.FCOMSU
                             and t1.fstatus=5 and t6.FConsome='0' and t7.FVmiBusiness=1 ", qryResult.TmpTableEntry);
                 StringBuilder builder = new StringBuilder();
                 builder.Append(strSql);
-                builder.AppendLine(string.Format(" and  ( {0} >= convert(DATETIME, '{1}')) and ({0} <= convert(DateTime, '{2}') ) "
+                builder.AppendLine(string.Format(CultureInfo.InvariantCulture, " and  ( {0} >= convert(DATETIME, '{1:yyyy-MM-dd HH:mm:ss}')) and ({0} <= convert(DateTime, '{2:yyyy-MM-dd HH:mm:ss}') ) "
                    , "t1.FFINISHDATE", beginDate, endDate));
                 if (proConditions != null && proConditions.Length > 0)
                 {
