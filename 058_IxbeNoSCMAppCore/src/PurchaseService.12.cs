@@ -8,6 +8,7 @@ using IxbeNo.SCM.Contracts;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Data.SqlTypes;
 using System.Linq;
 using System.Text;
 
@@ -21,11 +22,11 @@ namespace IxbeNo.SCM.App.Core
         /// </summary>
         public string GetSubReturnMtrlIdList(Context ctx, DateTime[] dateTimes, string[] proConditions)
         {
-            DateTime beginScrptDate = DateTime.MinValue;
+            DateTime beginScrptDate = SqlDateTime.MinValue.Value;
             DateTime endScrptDate = DateTime.MaxValue;
             // A non-empty array must hold at least two dates: index 0 is the start and index 1 is
-            // the end. With null or an empty array, the MinValue/MaxValue defaults stand for an
-            // open range.
+            // the end. With null or an empty array, the earliest SQL date and MaxValue defaults
+            // stand for an open range.
             if (dateTimes != null && dateTimes.Length > 0)
             {
                 DateTime scrCondition = dateTimes[0];
@@ -106,7 +107,7 @@ namespace IxbeNo.SCM.App.Core
         /// </summary>
         public string GetPRDFeedMtrlIdList(Context ctx, DateTime[] dateTimes, string[] proConditions)
         {
-            DateTime beginScrptDate = DateTime.MinValue;
+            DateTime beginScrptDate = SqlDateTime.MinValue.Value;
             DateTime endScrptDate = DateTime.MaxValue;
             if (dateTimes != null && dateTimes.Length > 0)
             {
@@ -181,7 +182,7 @@ namespace IxbeNo.SCM.App.Core
         /// <param name="ctx"></param>
         public string GetPRDReturnMtrlIdList(Context ctx, DateTime[] dateTimes, string[] proConditions)
         {
-            DateTime beginScrptDate = DateTime.MinValue;
+            DateTime beginScrptDate = SqlDateTime.MinValue.Value;
             DateTime endScrptDate = DateTime.MaxValue;
             if (dateTimes != null && dateTimes.Length > 0)
             {
@@ -254,7 +255,7 @@ namespace IxbeNo.SCM.App.Core
         /// <param name="ctx"></param>
         public string GetProReceiveIdList(Context ctx, DateTime[] dateTimes, string[] proConditions)
         {
-            DateTime beginScrptDate = DateTime.MinValue;
+            DateTime beginScrptDate = SqlDateTime.MinValue.Value;
             DateTime endScrptDate = DateTime.MaxValue;
             if (dateTimes != null && dateTimes.Length > 0)
             {
@@ -293,7 +294,7 @@ namespace IxbeNo.SCM.App.Core
                 sb.AppendLine(" and tb.fttablename='T_PRD_PICKMTRLDATA' and tb.fstablename='T_PRD_PPBOMENTRY' ");
                 sb.AppendLine(" inner join T_PRD_PICKMTRLDATA t5 on t5.fentryid=tb.ftid ");
                 sb.AppendLine(" inner join T_PRD_PICKMTRL t6 on t5.fid=t6.fid ");
-                sb.AppendLine(" inner join T_PRD_PICKMTRLDATA_A t7 on t7.fid=t6.fid ");
+                sb.AppendLine(" inner join T_PRD_PICKMTRLDATA_A t7 on t7.fentryid=t5.fentryid ");
                 sb.AppendLine(" where t1.fstatus=5 and t7.FConsome='0' and t7.Fentryvmibusiness=1 ");
                 sb.AppendLine(string.Format(" and  ( {0} >= convert(DATETIME, '{1}')) and ({0} <= convert(DateTime, '{2}') ) ",
                     "t1.FFINISHDATE", beginScrptDate, endScrptDate));
@@ -325,7 +326,7 @@ namespace IxbeNo.SCM.App.Core
         /// <param name="ctx"></param>
         public string GetSubReceiveIdList(Context ctx, DateTime[] dateTimes, string[] proConditions)
         {
-            DateTime beginScrptDate = DateTime.MinValue;
+            DateTime beginScrptDate = SqlDateTime.MinValue.Value;
             DateTime endScrptDate = DateTime.MaxValue;
             if (dateTimes != null && dateTimes.Length > 0)
             {
@@ -360,7 +361,7 @@ namespace IxbeNo.SCM.App.Core
                 sb.AppendLine(" and tb.fttablename='T_SUB_PICKMTRLDATA' and tb.fstablename='T_SUB_PPBOMENTRY' ");
                 sb.AppendLine(" inner join T_SUB_PICKMTRLDATA t5 on t5.fentryid=tb.ftid ");
                 sb.AppendLine(" inner join T_SUB_PICKMTRL t6 on t5.fid=t6.fid ");
-                sb.AppendLine(" inner join T_SUB_PICKMTRLDATA_A t7 on t7.fid=t6.fid ");
+                sb.AppendLine(" inner join T_SUB_PICKMTRLDATA_A t7 on t7.fentryid=t5.fentryid ");
                 sb.AppendLine(" where t1.fstatus=5 and t7.FConsome='0' and t6.FVmiBusiness=1 ");
                 sb.AppendLine(string.Format(" and  ( {0} >= convert(DATETIME, '{1}')) and ({0} <= convert(DateTime, '{2}') ) ",
                     "t1.FFINISHDATE", beginScrptDate, endScrptDate));
