@@ -382,9 +382,8 @@ namespace IxbeNo.SCM.App.Core
                             // example "3|100234-0", and the SQL split below parses it back.
                             fidList.Add(i + 1 + "|" + materialId + "-" + strAuxPropId);
                         }
-                        // A row with no aux conditions gets "when 1=1 then 1". Because CASE takes
-                        // the first branch that matches, once such a branch is present every later
-                        // branch is never reached.
+                        // A row with no aux conditions gets a branch matching only its own row
+                        // number, so the branches of other rows are still reached.
                         if (!ObjectUtils.IsNullOrEmpty(strAuxProp))
                         {
                             string matParName = "@auxMat" + i;
@@ -395,7 +394,7 @@ namespace IxbeNo.SCM.App.Core
                         }
                         else
                         {
-                            strAuxProp = " when 1=1";
+                            strAuxProp = " when temp.rowNumber=" + Convert.ToInt32(i + 1);
                             strAuxProp += " then 1";
                             when += strAuxProp;
                         }
@@ -416,7 +415,7 @@ namespace IxbeNo.SCM.App.Core
 
             // @FID is split on commas by fn_StrSplit, so material ids must not contain ',', '|' or
             // '-'. The substring offsets rely on this exact layout.
-            string inSql = "(select rowNumber,materialID,auxpropId from (select substring(fid,0,charindex('|',fid)-1) as rowNumber,substring(fid,charindex('|',fid)+1,charindex('-',fid)-3) as materialID,substring(fid,charindex('-',fid)+1,len(fid)-charindex('-',fid)+1) as auxpropId from (select /*+ cardinality(tmp {0})*/fid from TABLE(fn_StrSplit(@FID, ',', 2)) tmp)a)b)  temp";
+            string inSql = "(select rowNumber,materialID,auxpropId from (select substring(fid,1,charindex('|',fid)-1) as rowNumber,substring(fid,charindex('|',fid)+1,charindex('-',fid)-charindex('|',fid)-1) as materialID,substring(fid,charindex('-',fid)+1,len(fid)-charindex('-',fid)+1) as auxpropId from (select /*+ cardinality(tmp {0})*/fid from TABLE(fn_StrSplit(@FID, ',', 2)) tmp)a)b)  temp";
             // The left joins act like inner joins, because the WHERE clause tests t1 and t
             // columns. The newest effective catalogue rows come first, then rows are ordered by
             // supplier number.
