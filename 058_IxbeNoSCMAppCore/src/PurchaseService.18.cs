@@ -106,10 +106,9 @@ namespace IxbeNo.SCM.App.Core
                         }
                         else
                         {
-                            // CASE branches are tested in order, and "when 1=1" matches every row
-                            // that reaches it. So once a row without an aux filter appears, later
-                            // branches no longer affect isEnable.
-                            auxPropWhere = " when 1=1";
+                            // A row without an aux filter is enabled by a branch tied only to its
+                            // 1-based row number, so other rows are still judged by their own branch.
+                            auxPropWhere = " when temp.rowNumber=" + Convert.ToInt32(i + 1);
                             auxPropWhere += " then 1";
                             caseStr += auxPropWhere;
                         }
@@ -137,8 +136,8 @@ namespace IxbeNo.SCM.App.Core
             }
 
             // 组织需求申请单物料辅助属性
-            string fidStr = @"(select rowNumber,materialID,auxpropId from (select substring(fid,0,charindex('|',fid)-1) as rowNumber
-                             ,substring(fid,charindex('|',fid)+1,charindex('-',fid)-3) as materialID
+            string fidStr = @"(select rowNumber,materialID,auxpropId from (select substring(fid,1,charindex('|',fid)-1) as rowNumber
+                             ,substring(fid,charindex('|',fid)+1,charindex('-',fid)-charindex('|',fid)-1) as materialID
                              ,substring(fid,charindex('-',fid)+1,len(fid)-charindex('-',fid)+1) as auxpropId
                              from (select /*+ cardinality(tmp {0})*/fid from TABLE(fn_StrSplit(@FID, ',', 2)) tmp)a )b)temp";
 
