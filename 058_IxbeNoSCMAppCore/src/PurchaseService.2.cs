@@ -181,13 +181,16 @@ namespace IxbeNo.SCM.App.Core
                     }
                     // Runs the Cancel operation on every merged original. Because of the shared
                     // transaction, this is undone if a later step fails.
-                    setSV.SetBillStatus(ctx, bsInfo, list, null, "Cancel");
+                    r = setSV.SetBillStatus(ctx, bsInfo, list, null, "Cancel");
                     #endregion
 
                     #region 合并相关处理
 
                     // The merged bill is saved only after the originals are flagged and cancelled.
-                    r = save.Save(ctx, bsInfo, upSerDataObjs, option);
+                    if (r.IsSuccess)
+                    {
+                        r = save.Save(ctx, bsInfo, upSerDataObjs, option);
+                    }
 
                     // 已审核状态时自动提交并审核
                     if (documentStatus == "C" && r.IsSuccess)
