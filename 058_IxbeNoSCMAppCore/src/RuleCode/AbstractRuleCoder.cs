@@ -229,11 +229,10 @@ namespace IxbeNo.SCM.App.Core.RuleCode
         {
             #region 构建主表
             
-            // Oracle treats an empty string as NULL, so on Oracle the default is an empty string
-            // while other databases get a single space; this keeps the NOT NULL columns from
-            // receiving NULL. The same choice is made for the session tables so the DataTable and
-            // the database table agree.
-            string nullstr = (_context.DatabaseType == DatabaseType.Oracle) ? "" : " ";
+            // Oracle treats an empty string as NULL, so on Oracle the default is a single space
+            // while other databases get an empty string; this keeps the NOT NULL columns from
+            // receiving NULL.
+            string nullstr = (_context.DatabaseType == DatabaseType.Oracle) ? " " : "";
             return new DataTable(_codeRtmpTableName)
                 {
                     Columns =
@@ -498,9 +497,12 @@ FUSEDNUMBER NVARCHAR(255) NOT NULL DEFAULT('{0}'))", (_context.DatabaseType == D
 
             foreach (DataRow dr in table.Rows)
             {
-                // BuildCodeItem returns null for an unknown type, and that null is added to the
-                // list.
-                _codeItems.Add(BuildCodeItem(dr, useAge));
+                // BuildCodeItem returns null for an unknown type, and such rows are skipped.
+                CommonCodeItem codeItem = BuildCodeItem(dr, useAge);
+                if (codeItem != null)
+                {
+                    _codeItems.Add(codeItem);
+                }
             }
         }
 
@@ -528,7 +530,11 @@ FUSEDNUMBER NVARCHAR(255) NOT NULL DEFAULT('{0}'))", (_context.DatabaseType == D
 
             foreach (DataRow dr in table.Rows)
             {
-                _codeItems.Add(BuildCodeItem(dr, useAge));
+                CommonCodeItem codeItem = BuildCodeItem(dr, useAge);
+                if (codeItem != null)
+                {
+                    _codeItems.Add(codeItem);
+                }
             }
         }
 
