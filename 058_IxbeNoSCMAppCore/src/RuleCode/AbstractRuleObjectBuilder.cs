@@ -130,6 +130,10 @@ namespace IxbeNo.SCM.App.Core.RuleCode
             
             foreach (DynamicObject obj in _objects)
             {
+                if (idx >= qty)
+                {
+                    break;
+                }
                 if (obj["CodeModel"] != null && !string.IsNullOrEmpty(obj["CodeModel"].ToString()) && obj["CodeModel"].ToString().Equals(numberModel))
                 {
                     dys[idx] = obj;
@@ -194,6 +198,10 @@ namespace IxbeNo.SCM.App.Core.RuleCode
             int cIndex = 0;
             foreach (KeyValuePair<string, string> p in _numbers)
             {
+                if (idx >= qty)
+                {
+                    break;
+                }
                 if (p.Key.Equals(numberModel, StringComparison.OrdinalIgnoreCase))
                 {
                     objs[idx] = p.Value;
