@@ -78,8 +78,8 @@ namespace IxbeNo.SCM.App.Core.RuleCode
             _codeRuleId = codeRuleId;
             _qty = qty;
             _masterEntityKey = snEntity.ParentEntity.Key;
-            // _orgField and _matField are set only here, and InitFieldValueReader reads their
-            // keys, so the multi-row constructor leaves them null.
+            // _orgField and _matField are set in both constructors, and InitFieldValueReader
+            // reads their keys.
             _isSingleEntity = true;
 
             _orgField = GetFieldBySetKey("FOrgId");
@@ -99,6 +99,9 @@ namespace IxbeNo.SCM.App.Core.RuleCode
             // _codeRuleId and _qty stay zero here, so LoadCodeRules takes the per-material lookup
             // path.
             _isSingleEntity = false;
+
+            _orgField = GetFieldBySetKey("FOrgId");
+            _matField = GetFieldBySetKey("FMaterialId");
         }
 
         protected override void InitFieldValueReader()
@@ -135,8 +138,8 @@ namespace IxbeNo.SCM.App.Core.RuleCode
 
             dctBillCodesMap = new Dictionary<int, KeyValuePair<string, AbstractRuleObjectBuilder>>();
             codesNeedList = new List<AbstractRuleObjectBuilder>();
-            // entryIndex counts only rows that reach the rule lookup, unlike entryIndex1, so the
-            // map keys are not positions in _entitys.
+            // entryIndex advances for every row, like entryIndex1, so the map keys are positions
+            // in _entitys.
             int entryIndex = 0;
             long codeRuleId = 0;
             int entryQty = 0;
@@ -163,7 +166,10 @@ namespace IxbeNo.SCM.App.Core.RuleCode
                 existsQty = 0;
 
                 if (orgId <= 0 || matId <= 0)
+                {
+                    entryIndex++;
                     continue;
+                }
 
                 if (_isSingleEntity)
                 {
@@ -193,7 +199,10 @@ namespace IxbeNo.SCM.App.Core.RuleCode
                 // Rows with nothing missing, or with more serials typed than asked for, get no
                 // builder.
                 if (entryQty <= 0)
+                {
+                    entryIndex++;
                     continue;
+                }
 
                 serialCodeValue = "";
                 itemTableName = "";
