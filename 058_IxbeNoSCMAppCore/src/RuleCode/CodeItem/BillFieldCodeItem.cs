@@ -43,6 +43,7 @@ namespace IxbeNo.SCM.App.Core.RuleCode.CodeItem
                     }
                 }
             }
+            this.haveItem = blnRet;
             return blnRet;
         }
 
