@@ -28,8 +28,8 @@ namespace IxbeNo.SCM.App.Core.RuleCode.CodeItem
         public override bool FillItemValue(ExtendedDataEntity rowData)
         {
             bool result = false;
-            // The entity property name is the field key with its leading F characters removed.
-            string fldKey = billFieldKey.TrimStart('F', 'f');//去掉字段开始的F 
+            // The entity property name is the field key with its one leading F character removed.
+            string fldKey = billFieldKey.StartsWith("F", StringComparison.OrdinalIgnoreCase) ? billFieldKey.Substring(1) : billFieldKey;//去掉字段开始的F 
             try
             { 
                 var tmpValue = rowData.DataEntity[fldKey];
