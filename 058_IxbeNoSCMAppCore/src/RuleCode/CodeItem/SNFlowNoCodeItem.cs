@@ -185,12 +185,12 @@ namespace IxbeNo.SCM.App.Core.RuleCode.CodeItem
             {
                 //先锁定已有的流水记录
                 sSql = String.Format(@"UPDATE T_STK_MATERIALLOTCODES SET FNUMMAX = FNUMMAX
-                                    WHERE {0} FLOTCODERULEID = {1} AND FBYVALUE = @ByValue ", serialFilter, this.CodeRuleId);
+                                    WHERE {0} FLOTCODERULEID = {1} AND FBYVALUE = @ByValue AND FCATEGORY = '2' ", serialFilter, this.CodeRuleId);
                 DBUtils.Execute(Context, sSql, byValueParams);
 
                 //排除已经存在流水记录的组织
                 sSql = String.Format(@"SELECT FORGID FROM T_STK_MATERIALLOTCODES  
-                                    WHERE {0} FLOTCODERULEID = {1} AND FBYVALUE = @ByValue ", serialFilter, this.CodeRuleId);
+                                    WHERE {0} FLOTCODERULEID = {1} AND FBYVALUE = @ByValue AND FCATEGORY = '2' ", serialFilter, this.CodeRuleId);
                 using (IDataReader reader = DBUtils.ExecuteReader(Context, sSql, byValueParams))
                 {
                     while (reader.Read())
@@ -212,16 +212,16 @@ namespace IxbeNo.SCM.App.Core.RuleCode.CodeItem
                 {//新组织插入初始流水记录
                     foreach (long orgId in newOrgIds)
                     {
-                        // Ids are taken as MAX(FID) + 1 within the transaction. FCATEGORY is not
-                        // written here and the queries in this method do not filter on it.
-                        sSql = String.Format(@"  INSERT INTO T_STK_MATERIALLOTCODES (FID,FMATERIALID,FORGID,FLOTCODERULEID,FBYVALUE,FNUMMAX)
-                                                 SELECT ISNULL(MAX(FID), 0) + 1 , {0}, {1}, {2}, @ByValue, {3} FROM T_STK_MATERIALLOTCODES ",
-                            materialMasterId, orgId, this.CodeRuleId, startNumber);
+                        // Ids are taken from the table sequence and rows are stored with category '2'.
+                        long newId = ServiceHelper.GetService<IDBService>().GetSequenceInt64(Context, "T_STK_MATERIALLOTCODES", 1).ToArray()[0];
+                        sSql = String.Format(@"  INSERT INTO T_STK_MATERIALLOTCODES (FID,FMATERIALID,FORGID,FLOTCODERULEID,FBYVALUE,FNUMMAX,FCATEGORY)
+                                                 VALUES ({4} , {0}, {1}, {2}, @ByValue, {3}, '2') ",
+                            materialMasterId, orgId, this.CodeRuleId, startNumber, newId);
                         sqlList.Add(sSql);
                     }
                 }
                 sqlList.Add(String.Format(@"UPDATE T_STK_MATERIALLOTCODES SET FNUMMAX = FNUMMAX + {0}
-                                           WHERE {1} FLOTCODERULEID = {2} AND FBYVALUE = @ByValue ",
+                                           WHERE {1} FLOTCODERULEID = {2} AND FBYVALUE = @ByValue AND FCATEGORY = '2' ",
                     addUp, serialFilter, this.CodeRuleId));
                 foreach (String sql in sqlList)
                 {
@@ -230,10 +230,14 @@ namespace IxbeNo.SCM.App.Core.RuleCode.CodeItem
 
                 //读新增量后的值
                 sSql = String.Format(@"SELECT MAX(FNUMMAX) FROM T_STK_MATERIALLOTCODES WHERE 
-                                         {0} FLOTCODERULEID = {1} AND FBYVALUE = @ByValue ", serialFilter, this.CodeRuleId);
-                // The maximum across all matched rows becomes the end of the batch, so the
-                // organisations can never issue overlapping numbers.
+                                         {0} FLOTCODERULEID = {1} AND FBYVALUE = @ByValue AND FCATEGORY = '2' ", serialFilter, this.CodeRuleId);
+                // The maximum across all matched rows becomes the end of the batch and every
+                // matched counter is raised to it, so the organisations can never issue overlapping numbers.
                 udValue = DBUtils.ExecuteScalar<int>(Context, sSql, 0, byValueParams.ToArray());
+                sSql = String.Format(@"UPDATE T_STK_MATERIALLOTCODES SET FNUMMAX = {0}
+                                           WHERE {1} FLOTCODERULEID = {2} AND FBYVALUE = @ByValue AND FCATEGORY = '2' ",
+                    udValue, serialFilter, this.CodeRuleId);
+                DBUtils.Execute(Context, sSql, byValueParams);
                 trans.Complete();
             }
 
