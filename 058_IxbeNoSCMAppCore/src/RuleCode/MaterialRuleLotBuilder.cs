@@ -57,8 +57,8 @@ namespace IxbeNo.SCM.App.Core.RuleCode
             object objValue = commonService.GetSystemProfile(Context, 0, 
                 "STK_StockParameter",
                 "NoUseBrokenLot", "");
-            // A true value disables reuse. An empty setting would make Convert.ToBoolean throw.
-            Boolean fixBroken = Convert.ToBoolean(objValue);
+            // A true value disables reuse. An empty setting counts as false.
+            Boolean fixBroken = !string.IsNullOrWhiteSpace(Convert.ToString(objValue)) && Convert.ToBoolean(objValue);
 
             if (fixBroken)
             {
