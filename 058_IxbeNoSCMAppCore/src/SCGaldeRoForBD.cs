@@ -100,13 +100,13 @@ namespace IxbeNo.SCM.App.Core
                 if (expiryDate.Entity is HeadEntity || expiryDate.Entity is SubHeadEntity) { return result; }
             }
             #endregion
-            // Entity is taken from the lot field. If only a date key was configured, fdLot is null
-            // and this dereference throws before any picking starts.
+            // Entity is taken from the lot field, or from a configured date field when no lot field
+            // is set.
             BillLotPicker picker = new BillLotPicker()
             {
                 BillInfo = billInfo,
                 Ctx = ctx,
-                Entity = fdLot.Entity,
+                Entity = fdLot != null ? fdLot.Entity : (prodDate != null ? prodDate.Entity : expiryDate.Entity),
                 FieldSets = pickSet.FieldList,
                 PivotalField = pivotalField,
                 LinkEntityKey = pickSet.LinkEntityKey,
