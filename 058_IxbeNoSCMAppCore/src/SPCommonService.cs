@@ -58,8 +58,8 @@ namespace IxbeNo.SCM.App.Core
             // Without base-data sharing the approved, enabled row must belong to that row's own
             // target org.
             string filterSql = string.Format(@"  (
- select tbm.fmasterid from t_bd_material tbm,{0} m0 where 
- tbm.fmasterid = m0.fmasterid {1} and tbm.fdocumentstatus = 'C' and tbm.fforbidstatus='A' ) ", viewSql, CommonService.IsBaseDataShare(ctx, "BD_MATERIAL") ? "" : " and tbm.fuseorgid = m0.targetorgid ");
+ select tbm.fmasterid from t_bd_material tbm where 
+ tbm.fmasterid = r1.fmasterid {1} and tbm.fdocumentstatus = 'C' and tbm.fforbidstatus='A' ) ", viewSql, CommonService.IsBaseDataShare(ctx, "BD_MATERIAL") ? "" : " and tbm.fuseorgid = r1.targetorgid ");
             //选出来的物料，在分配组织中未分配数据的物料
             var querySql = string.Format(@"select r0.fmaterialid, r0.fnumber 
  from t_bd_material r0 right join {0} r1 on r0.fmaterialid = r1.fmaterialid 
@@ -83,8 +83,8 @@ namespace IxbeNo.SCM.App.Core
             string viewSql = string.Format(@"( select n0.fstockid, n0.{0} targetorgid, n1.fmasterid  
                                     from ( {1} ) n0 left join t_bd_stock n1 on n0.fstockid = n1.fstockid )", targetOrgId, queryBomExpandSql);
             string filterSql = string.Format(@"  (
- select tbs.fmasterid from t_bd_stock tbs,{0} m0 where 
- tbs.fmasterid = m0.fmasterid {1} and tbs.fdocumentstatus = 'C' and tbs.fforbidstatus='A' ) ", viewSql, CommonService.IsBaseDataShare(ctx, "BD_STOCK") ? "" : " and tbs.fuseorgid = m0.targetorgid ");
+ select tbs.fmasterid from t_bd_stock tbs where 
+ tbs.fmasterid = r1.fmasterid {1} and tbs.fdocumentstatus = 'C' and tbs.fforbidstatus='A' ) ", viewSql, CommonService.IsBaseDataShare(ctx, "BD_STOCK") ? "" : " and tbs.fuseorgid = r1.targetorgid ");
             var querySql = string.Format(@"select r0.fstockid, r0.fnumber 
  from t_bd_stock r0 right join {0} r1 on r0.fstockid = r1.fstockid 
  where r0.fmasterid > 0 AND r0.fmasterid not in ( {1} ) ", viewSql, filterSql);
@@ -107,8 +107,8 @@ namespace IxbeNo.SCM.App.Core
             string viewSql = string.Format(@"( select n1.fid, n0.{0} targetorgid, n1.fmasterid  
                                     from ( {1} ) n0 inner join t_eng_bom n1 on n0.fbomid = n1.fid )", targetOrgId, queryBomExpandSql);
             string filterSql = string.Format(@"  (
- select teb.fmasterid from t_eng_bom teb,{0} m0 where 
- teb.fid = m0.fid {1} and teb.fdocumentstatus = 'C' and teb.fforbidstatus='A' ) ", viewSql, CommonService.IsBaseDataShare(ctx, "ENG_BOM") ? "" : " and teb.fuseorgid = m0.targetorgid ");
+ select teb.fmasterid from t_eng_bom teb where 
+ teb.fid = r1.fid {1} and teb.fdocumentstatus = 'C' and teb.fforbidstatus='A' ) ", viewSql, CommonService.IsBaseDataShare(ctx, "ENG_BOM") ? "" : " and teb.fuseorgid = r1.targetorgid ");
             var querySql = string.Format(@"select r0.fid, r0.fnumber 
  from t_eng_bom r0 right join {0} r1 on r0.fid = r1.fid 
  where r0.fmasterid > 0 AND r0.fmasterid not in ( {1} ) ", viewSql, filterSql);
@@ -172,31 +172,30 @@ namespace IxbeNo.SCM.App.Core
 
             // Joins source rows to the lookup table on the primary key to get each row's master id
             // and the org read from column tarOrgId.
-            var queryOrgSql = string.Format(@"select a.{0} TOrgId, b.{4}, b.{5} 
+            var queryOrgSql = string.Format(@"select a.{2} SId, a.{0} TOrgId, b.{4}, b.{5} 
                                         from {1} a inner join {3} b on a.{4} = b.{4}
                                         where a.{2} in ({6})", tarOrgId, tabSourceName, tabSourceEntryPkFieldName, tabTargetName, tabTargetPkFieldName, tarMastIdFieldName, string.Join(",", ids));
 
-            // Finds rows that share the master id, sit in the target org and are approved and
-            // enabled; group by removes duplicates from repeated source rows.
-            var queryTargetOrgSql = string.Format(@"select c.{1} SId, d.{1} TId, d.TOrgId from {0} c 
-	                        inner join ({4}) d on c.{2} = d.{2}
-	                        where c.FDocumentStatus='C' and c.FFORBIDSTATUS='A' and c.{3} = d.TOrgId
-                            group by c.{1}, d.{1}, d.TOrgId", tabTargetName, tabTargetPkFieldName, tarMastIdFieldName, tarOrgIdFieldName, queryOrgSql);
+            // Keeps source rows for which no row sharing the master id sits in the target org
+            // approved and enabled; group by removes duplicates from repeated source rows.
+            var queryTargetOrgSql = string.Format(@"select d.SId, d.{1} TId, d.TOrgId from ({4}) d 
+	                        where not exists (select 1 from {0} c where c.{2} = d.{2}
+	                        and c.FDocumentStatus='C' and c.FFORBIDSTATUS='A' and c.{3} = d.TOrgId)
+                            group by d.SId, d.{1}, d.TOrgId", tabTargetName, tabTargetPkFieldName, tarMastIdFieldName, tarOrgIdFieldName, queryOrgSql);
             var errs = DBUtils.ExecuteDynamicObject(ctx, queryTargetOrgSql);
 
-            // When the query returns nothing, every passed id is reported as failing, so an empty
-            // result means "none qualified", not "none failed".
-            errRows = errs.IsEmpty() ? ids : errs.GetDynamicObjectColumnValues<long>("SId").Where(w => !ids.Contains(w)).ToList();
+            // When the query returns nothing, no passed id failed.
+            errRows = errs.IsEmpty() ? new List<long>() : errs.GetDynamicObjectColumnValues<long>("SId");
             if (!errs.IsEmpty())
             {
-                // Only rows whose SId is not among the passed ids become messages, so the error
-                // list and errRows are filtered by the same rule.
-                vs.AddRange(errs.Where(w => !ids.Contains(w.GetDynamicObjectItemValue<long>("SId", 0L))).Select(s => new ValidationErrorInfo("fbomid", "0", 0, 0, "0", GetMessage(ctx, TargetBusinessInfo, targetField, s.GetDynamicObjectItemValue<long>("TOrgId", 0L), s.GetDynamicObjectItemValue<long>("SId", 0L)))));
+                // Every failing row becomes a message, so the error list and errRows cover the
+                // same rows.
+                vs.AddRange(errs.Select(s => new ValidationErrorInfo("fbomid", "0", 0, 0, "0", GetMessage(ctx, TargetBusinessInfo, targetField, s.GetDynamicObjectItemValue<long>("TOrgId", 0L), s.GetDynamicObjectItemValue<long>("TId", 0L)))));
             }
             else
             {
-                // Repeats the empty-result assignment made above; errRows already equals ids here.
-                errRows = ids;
+                // Repeats the empty-result assignment made above; errRows is already empty here.
+                errRows = new List<long>();
             }
             return vs;
         }
