@@ -353,7 +353,7 @@ namespace IxbeNo.SCM.App.Core
             if (priceArgs.Count == 1)
             {
                 DynamicObject dyMaterial = priceArgs[0].Material;
-                long masterId = dyMaterial == null ? 0 : Convert.ToInt64(dyMaterial["MsterId"]);
+                long masterId = dyMaterial == null ? priceArgs[0].MasterId : Convert.ToInt64(dyMaterial["MsterId"]);
                 sb.AppendLine(" And (Exists (Select 1 From T_Sal_PriceListEntry en inner join T_BD_Material mat ON en.FMaterialId=Mat.FMaterialId WHERE FID=en.FID and MAT.FMasterId=@MasterId)");
                 sqlParams.Add(new SqlParam("@MasterId", KDDbType.Int64, masterId));
 
