@@ -192,7 +192,10 @@ namespace IxbeNo.SCM.App.Core.SalePrice
                 var priority = 0;
                 // TryGetValue leaves priority at 0 when the type has no mapping. A row whose price
                 // type is not in the mapping therefore ranks ahead of every mapped type.
-                priceTypeAndPriorityMapping.TryGetValue(matchedPriceResult.PriceType, out priority);
+                if (matchedPriceResult.PriceType != null)
+                {
+                    priceTypeAndPriorityMapping.TryGetValue(matchedPriceResult.PriceType, out priority);
+                }
                 // An empty price type overrides the lookup result, so such rows always sort last
                 // under auto pricing.
                 if (ObjectUtils.IsNullOrEmptyOrWhiteSpace(matchedPriceResult.PriceType))
@@ -439,10 +442,10 @@ namespace IxbeNo.SCM.App.Core.SalePrice
             {
                 auxPropOfPrice = null;
             }
-            var materialAuxPty = doMaterial["MaterialAuxPty"] as DynamicObjectCollection;
+            var materialAuxPty = doMaterial?["MaterialAuxPty"] as DynamicObjectCollection;
             // Only auxiliary properties flagged as affecting price are compared. A material with
             // none of them matches any auxiliary property.
-            var auxPropertyIds = materialAuxPty.Where(s => Convert.ToBoolean(s["IsAffectPrice"]))
+            var auxPropertyIds = (materialAuxPty ?? Enumerable.Empty<DynamicObject>()).Where(s => Convert.ToBoolean(s["IsAffectPrice"]))
                 .Select(s => s["AuxPropertyId_Id"].ToString()).ToArray();
             bool isMatch = true;
             if (auxPropertyIds.Length > 0)
@@ -763,7 +766,11 @@ select tspl.fid, --价目表ID
         /// <returns>物料动态对象</returns>
         private DynamicObject[] GetMaterialObjects(long[] masterIds)
         {
-            // The ids are joined directly into the filter text. An empty array yields "in ()".
+            if (masterIds.Length == 0)
+            {
+                return new DynamicObject[0];
+            }
+            // The ids are joined directly into the filter text. An empty array returns no materials.
             string queryUseOrgSql = $@"FMaterialId in ({string.Join(",", masterIds)})";
             var materialViewService = Kingdee.BOS.App.ServiceHelper.GetService<Kingdee.BOS.Contracts.IViewService>();
             var selectItems = Kingdee.BOS.Core.Metadata.SelectorItemInfo.CreateItems(new string[] { "FID", "FMASTERID", "FInvPtyId", "FIsEnable", "FIsAffectPrice", "MaterialAuxPty", "FIsAffectPrice1", "FAuxPropertyId" });
