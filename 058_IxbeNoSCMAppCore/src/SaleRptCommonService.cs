@@ -84,9 +84,9 @@ namespace IxbeNo.SCM.App.Core
             sb.AppendLine(" ,FBASEUNITID nvarchar(100) null");
             sb.AppendLine("  ,FBillQTY  decimal(23,10)  null  ");
             sb.AppendLine("  ,FPRICE  decimal(23,10)  null  ");
-            sb.AppendLine(" ,FTAXPRICE decimal(18,0) null");
+            sb.AppendLine(" ,FTAXPRICE decimal(23,10) null");
             sb.AppendLine("  ,FBillAMOUNT  decimal(23,10)  null  ");
-            sb.AppendLine(" ,FALLAMOUNT decimal(18,0) null");
+            sb.AppendLine(" ,FALLAMOUNT decimal(23,10) null");
             sb.AppendLine(" ,FDELIVERYDATE datetime null ");
             sb.AppendLine(" ,FPLANDELIVERYDATE datetime null ");
             sb.AppendLine(" ,FMRPFREEZESTATUS nvarchar(100) null ");
@@ -678,7 +678,7 @@ GROUP BY TSOP.FID) RECAMOUNTTABLE";
                     {
                         if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(groupFilterString) && orgNotNeedIds != null && orgNotNeedIds.Count > 0)
                         {
-                            groupFilterString += string.Format(" OR {0}  IN ({1}) ", isolationArgs.OrgIdKey, string.Join<long>(",", orgNotNeedIds.ToArray()));
+                            groupFilterString = string.Format(" ({0} OR {1}  IN ({2})) ", groupFilterString, isolationArgs.OrgIdKey, string.Join<long>(",", orgNotNeedIds.ToArray()));
                         }
 
                     }
