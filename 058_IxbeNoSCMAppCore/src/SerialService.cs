@@ -171,6 +171,7 @@ namespace IxbeNo.SCM.App.Core
                 if (isSNManage == "0" && CommonService.HaveThisUserTable(ctx, "T_BD_MATERIALWMS"))
                 {
                     strSql = "SELECT FWMSISSNMANAGE FROM T_BD_MATERIALWMS WHERE FMATERIALID = @MatId";
+                    cacheParams.Clear();
                     cacheParams.Add(new SqlParam("@MatId", KDDbType.Int64, matMasterId));
                     isSNManage = DBUtils.ExecuteScalar<string>(ctx, strSql, "0", cacheParams.ToArray());
                 }
@@ -2079,7 +2080,7 @@ SELECT {1},{2},CASE WHEN NVL(C.FSTATE,'0') = '3'  OR NVL(A.FFORBIDSTATUS,'A') = 
                       FROM table({4}(:FID_udt)) TID ) B
     LEFT JOIN T_BD_SERIALMASTER A ON B.FID = A.{5}
 LEFT JOIN (SELECT NVL(C1.FSTATE,'0') AS FSTATE,C2.FSERIALID 
-             FROM T_BD_SERIALBILLTRACE C1 
+             FROM T_BD_SERIALWMSBILLTRACE C1 
             INNER JOIN (SELECT MAX(CC.FWMSTRACEID) AS FWMSTRACEID,CC.FSERIALID 
                         FROM T_BD_SERIALWMSBILLTRACE CC GROUP BY CC.FSERIALID) C2 
                 ON C1.FWMSTRACEID = C2.FWMSTRACEID 
@@ -2423,7 +2424,7 @@ AND T2.FSNID > 0 AND T2.FCANCONVERT = '1' ) ", srcTableName,tmpDataCount,tmpTabl
                 // 不存在则插入，存在更新
                 if (maxNumFromDB > 0)
                 {
-                    strSQL = string.Format("UPDATE T_STK_SERIALGENBYNUM SET FNUMMAX = {0} WHERE FPREFIX = @Prefix AND FSUFFIX = @Suffix ", maxflownu);
+                    strSQL = string.Format("UPDATE T_STK_SERIALGENBYNUM SET FNUMMAX = {0} WHERE FPREFIX = @Prefix AND FSUFFIX = @Suffix ", Math.Max(maxNumFromDB, maxflownu));
                 }
                 else
                 {
