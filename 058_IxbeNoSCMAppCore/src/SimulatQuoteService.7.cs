@@ -66,7 +66,7 @@ namespace IxbeNo.SCM.App.Core
                         // The key is still recorded, so the lookup is not repeated.
                         if (valScalar > 0)
                         {
-                            string strUpdateUnitQty = string.Format("UPDATE {0} SET {1}=ROUND({2}*{3},{4}) WHERE FMATERIALMASTERID={5} AND {6}={7} AND {8}={9}",
+                            string strUpdateUnitQty = string.Format("UPDATE {0} SET {1}=ROUND({2}*{3},{4}) WHERE FMATERIALMASTERID={5} AND {6}={7} AND {8}={9} AND FMATERIALTYPE <> '2' AND ISNULL({1},0) = 0",
                                 subItemTableName,
                                 destPriceFieldName,
                                 srcPriceFieldName,
@@ -188,7 +188,7 @@ namespace IxbeNo.SCM.App.Core
                         decimal valScalar = System.Convert.ToDecimal(unitInfo.ConvertNumerator / unitInfo.ConvertDenominator);
                         if (valScalar > 0)
                         {
-                            string strQtyUpdate = string.Format("SELECT {0} AS FID,{1} AS FSRCQTY,{2} AS FDESTQTY FROM {3} WHERE {4}={5} AND {6}={7} AND {8}={9}",
+                            string strQtyUpdate = string.Format("SELECT {0} AS FID,{1} AS FSRCQTY,{2} AS FDESTQTY FROM {3} WHERE {4}={5} AND {6}={7} AND {8}={9} AND ISNULL({2},0) = 0",
                                 pkFieldName,
                                 srcQtyFieldName,
                                 destQtyFieldName,
@@ -421,34 +421,33 @@ WHERE SEQ.FINOUTINDEX = '1'  AND ACTG.FDIMENSIONID = {1}
 
             // When the target price unit already equals the unit of the stock cost, the price is
             // copied without conversion.
-            strSql = string.Format(@"UPDATE {0}  SET FPRICEUNITRAWPRICE = FRAWPRICE  WHERE FMPRICEUNITID = FPRICEUNITID AND FERPCLSID = '2' AND FRAWPRICESOURCE = '{1}' AND FLEVEL = {2}  ", args.TmpSimulateResultTableName, "P", level);
+            strSql = string.Format(@"UPDATE {0}  SET FPRICEUNITRAWPRICE = FRAWSRCPRICE  WHERE FMPRICEUNITID = FPRICEUNITID AND FERPCLSID = '2' AND FRAWPRICESOURCE = '{1}' AND FLEVEL = {2}  ", args.TmpSimulateResultTableName, "P", level);
             DBUtils.Execute(ctx, strSql);
 
-            strSql = string.Format(@"UPDATE {0}  SET FPRICEUNITREFPRICE = FREFPRICE WHERE FMPRICEUNITID = FREFPRICEUNITID AND FERPCLSID = '2'  AND FRAWPRICESOURCE = '{1}' AND FLEVEL = {2} ", args.TmpSimulateResultTableName, "P", level);
+            strSql = string.Format(@"UPDATE {0}  SET FPRICEUNITREFPRICE = FREFSRCPRICE WHERE FMPRICEUNITID = FREFPRICEUNITID AND FERPCLSID = '2'  AND FRAWPRICESOURCE = '{1}' AND FLEVEL = {2} ", args.TmpSimulateResultTableName, "P", level);
             DBUtils.Execute(ctx, strSql);
 
-            // This still reads FRAWPRICE, which the step above may already have converted into the
-            // line unit. The rate used here is keyed from FPRICEUNITID, so the order of these
-            // steps affects the result.
+            // This reads the base-unit source price, so the conversion into the line unit above
+            // does not affect it. The rate used here is keyed from FPRICEUNITID.
             strSql = string.Format(@"MERGE INTO {0} LT USING (
         SELECT T1.FENTRYID,T1.FRAWSRCPRICE,TU.FCONVERTNUMERATOR,TU.FCONVERTDENOMINATOR
         FROM {0} T1
             JOIN T_BD_UNITCONVERTRATE TU ON  T1.FPRICEUNITID = TU.FCURRENTUNITID AND T1.FMPRICEUNITID = TU.FDESTUNITID AND TU.FMATERIALID = 0
 		WHERE T1.FMPRICEUNITID <> T1.FPRICEUNITID AND TU.FCONVERTNUMERATOR >0 AND TU.FCONVERTDENOMINATOR>0
         ) TT ON (LT.FENTRYID = TT.FENTRYID  AND LT.FERPCLSID = '2' AND LT.FRAWPRICESOURCE = '{2}' AND LT.FLEVEL = {3} )
-        WHEN MATCHED THEN UPDATE SET LT.FPRICEUNITRAWPRICE = ROUND(LT.FRAWPRICE*TT.FCONVERTDENOMINATOR/TT.FCONVERTNUMERATOR,{1}) ,LT.FFLAG = 'C' ",
+        WHEN MATCHED THEN UPDATE SET LT.FPRICEUNITRAWPRICE = ROUND(TT.FRAWSRCPRICE*TT.FCONVERTDENOMINATOR/TT.FCONVERTNUMERATOR,{1}) ,LT.FFLAG = 'C' ",
         args.TmpSimulateResultTableName,
         args.PriceScalar,
         "P",
         level);
             DBUtils.Execute(ctx, strSql);
             strSql = string.Format(@"MERGE INTO {0} LT USING (
-        SELECT T1.FENTRYID,T1.FRAWSRCPRICE,TU.FCONVERTNUMERATOR,TU.FCONVERTDENOMINATOR
+        SELECT T1.FENTRYID,T1.FREFSRCPRICE,TU.FCONVERTNUMERATOR,TU.FCONVERTDENOMINATOR
         FROM {0} T1
             JOIN T_BD_UNITCONVERTRATE TU ON  T1.FREFPRICEUNITID = TU.FCURRENTUNITID AND T1.FMPRICEUNITID = TU.FDESTUNITID AND TU.FMATERIALID = 0
 		WHERE T1.FMPRICEUNITID <> T1.FREFPRICEUNITID AND TU.FCONVERTNUMERATOR >0 AND TU.FCONVERTDENOMINATOR>0
         ) TT ON (LT.FENTRYID = TT.FENTRYID AND LT.FERPCLSID = '2' AND LT.FRAWPRICESOURCE = '{2}' AND LT.FLEVEL = {3})
-        WHEN MATCHED THEN UPDATE SET LT.FPRICEUNITREFPRICE = ROUND(LT.FREFPRICE*TT.FCONVERTDENOMINATOR/TT.FCONVERTNUMERATOR,{1}) ,LT.FFLAG = 'C' ",
+        WHEN MATCHED THEN UPDATE SET LT.FPRICEUNITREFPRICE = ROUND(TT.FREFSRCPRICE*TT.FCONVERTDENOMINATOR/TT.FCONVERTNUMERATOR,{1}) ,LT.FFLAG = 'C' ",
         args.TmpSimulateResultTableName,
         args.PriceScalar,
         "P",
