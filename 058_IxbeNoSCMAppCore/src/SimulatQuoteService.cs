@@ -321,6 +321,7 @@ namespace IxbeNo.SCM.App.Core
 
             // 构造产品临时表
             var bomSource = bomReturnData["BomExpandSource"] as DynamicObjectCollection;
+            Dictionary<string, int> dictMatchCount = new Dictionary<string, int>();
             foreach (var item in bomSource)
             {
                 string fgId = Convert.ToString(item["RowId"]);
@@ -329,9 +330,13 @@ namespace IxbeNo.SCM.App.Core
                 long bomId = Convert.ToInt64(item["BomId_Id"]);
                 // The source row is matched back to the caller's product by product and BOM. Tax
                 // rate, cost rise rate, quantity and supply organization come from that match and
-                // are formatted straight into the SQL. If two quoted lines share the same product
-                // and BOM, both source rows take the first line's values.
-                var param = args.ProductInfo.Where(p => p.ProductId == prodId && p.BomId == bomId).FirstOrDefault();
+                // are formatted straight into the SQL. Quoted lines that share the same product
+                // and BOM are matched to source rows in their order of occurrence.
+                string matchKey = prodId + "_" + bomId;
+                int matchCount;
+                dictMatchCount.TryGetValue(matchKey, out matchCount);
+                dictMatchCount[matchKey] = matchCount + 1;
+                var param = args.ProductInfo.Where(p => p.ProductId == prodId && p.BomId == bomId).Skip(matchCount).FirstOrDefault();
                 input = string.Format("INSERT INTO {0}(FGID,FPRODUCTID,FAUXPROPID,FBOMID,FUNITID,FTAXRATE,FCOSTUPRATE,FQTY,FPRODUCTMASTERID,FBASEUNITID,FPRICEUNITID,FSUPPLYORGID,FERPCLSID) \r\n" +
                     "SELECT '{1}',{2},T1.FAUXPROPID,T1.FID,T1.FUNITID,{3},{4},{5} ,TM.FMASTERID,TMB.FBASEUNITID,TMS.FSALEPRICEUNITID,{6},TMB.FERPCLSID\r\n" +
                     "FROM T_ENG_BOM T1\r\n" +
