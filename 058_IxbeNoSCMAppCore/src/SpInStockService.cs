@@ -511,11 +511,11 @@ WHERE t1.FSRCENTRYID IN ({1}) "
             if (!string.IsNullOrWhiteSpace(expandResultTableName))
             {
                 StringBuilder sb_Sql = new StringBuilder();
-                // This fills FActualQty and FBaseActualQty on every row of the result table from a
-                // correlated subquery on the _A table. Only _A rows whose FISGETSCRAP is not '1'
-                // take part.
+                // This fills FActualQty and FBaseActualQty from a correlated subquery on the _A
+                // table, only on result rows whose _A row has FISGETSCRAP not '1'.
                 sb_Sql.AppendLine(string.Format(@" UPDATE {0} AS T0 SET (FActualQty,FBaseActualQty)= ", expandResultTableName));
                 sb_Sql.AppendLine(string.Format(@" (SELECT T0.FQty,T0.FBaseQty FROM {0}_A T1 WHERE T0.FID=T1.FID AND T0.FENTRYID=T1.FENTRYID AND T1.FISGETSCRAP<>'1') ", expandResultTableName));
+                sb_Sql.AppendLine(string.Format(@" WHERE EXISTS (SELECT 1 FROM {0}_A T1 WHERE T0.FID=T1.FID AND T0.FENTRYID=T1.FENTRYID AND T1.FISGETSCRAP<>'1') ", expandResultTableName));
                 return DBUtils.Execute(ctx, sb_Sql.ToString());
             }
             return 0;
