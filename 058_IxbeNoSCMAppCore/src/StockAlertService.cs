@@ -34,12 +34,13 @@ namespace IxbeNo.SCM.App.Core
         {
             // The metadata must be loaded first, since every new row and the Load below take their
             // dynamic object type from it.
-            StockAlertMeta = ServiceFactory.GetMetaDataService(ctx).Load(ctx, "BD_StockAlert", true) as FormMetadata;
+            FormMetadata stockAlertMeta = ServiceFactory.GetMetaDataService(ctx).Load(ctx, "BD_StockAlert", true) as FormMetadata;
+            StockAlertMeta = stockAlertMeta;
             List<DynamicObject> dyList = new List<DynamicObject>();
             DynamicObject customerDo = null;
             foreach (var o in paramList)
             {
-                customerDo = new DynamicObject(StockAlertMeta.BusinessInfo.GetDynamicObjectType());
+                customerDo = new DynamicObject(stockAlertMeta.BusinessInfo.GetDynamicObjectType());
                 customerDo["StockOrg_Id"] = o.StockOrg;
                 customerDo["StockId_Id"] = o.StockId;
                 customerDo["MaterialId_Id"] = o.MaterialId;
@@ -68,7 +69,7 @@ namespace IxbeNo.SCM.App.Core
             IViewService service = ServiceHelper.GetService<IViewService>();
             // When no FID is positive, the key array is empty and existData is expected to be
             // empty as well, so every row is saved as new.
-            DynamicObject[] existData = service.Load(ctx, pkList.ToArray(), StockAlertMeta.BusinessInfo.GetDynamicObjectType());
+            DynamicObject[] existData = service.Load(ctx, pkList.ToArray(), stockAlertMeta.BusinessInfo.GetDynamicObjectType());
             DynamicObject[] billData = dyList.ToArray();
             //setUpdateValue：将要更新的账单数据dynamicBill 转换修改为 已存在账单类型
             if (existData.Length > 0)
@@ -76,7 +77,7 @@ namespace IxbeNo.SCM.App.Core
                 SetUpdateValue(existData, billData);
             }
             ISaveService saveService = ServiceHelper.GetService<ISaveService>();
-            return saveService.Save(ctx, StockAlertMeta.BusinessInfo, billData, null, "");
+            return saveService.Save(ctx, stockAlertMeta.BusinessInfo, billData, null, "");
         }
 
         /// <summary>
