@@ -343,7 +343,7 @@ FROM {0} WHERE FFORMID <> 'STK_InvInit' ", tempTableName);
                 }
                 else   // 说明是盘点，需要排除所有不启用库存核算的单据类型
                 {
-                    excludeFormIds.Union(listOpen);
+                    excludeFormIds = excludeFormIds.Union(listOpen).ToList();
                 }
             }
 
@@ -951,7 +951,7 @@ FROM {0} WHERE FFORMID <> 'STK_InvInit' ", tempTableName);
                 // Only the first entry's stock list is used. GetOrgDateGroup gives every entry
                 // that has stocks its own group, so a group with a stock list never holds more
                 // than one entry.
-                if (orgDateList[0].StockId.Count > 0)
+                if (orgDateList[0].StockId != null && orgDateList[0].StockId.Count > 0)
                 {
                     field = info.GetField(setting.StockIdFieldKey);
                     if (field != null)
@@ -1571,12 +1571,12 @@ FROM {0} WHERE FFORMID <> 'STK_InvInit' ", tempTableName);
             }
 
             string sqlString = string.Format(@"
-merge into {0} IT using (SELECT TI.FID
+merge into {0} IT using (SELECT DISTINCT TI.FMATERIALID, TI.FSTOCKORGID
     FROM {0} TI
     INNER JOIN T_BD_MATERIAL TM ON TI.FMATERIALID = TM.FMASTERID {1}
     INNER JOIN T_BD_MATERIALSTOCK TMS ON TM.FMATERIALID = TMS.FMATERIALID
     WHERE TMS.FISEXPPARTOFLOT = '1') IT2
-ON (IT.FID = IT2.FID) 
+ON (IT.FMATERIALID = IT2.FMATERIALID AND IT.FSTOCKORGID = IT2.FSTOCKORGID) 
 WHEN MATCHED THEN UPDATE 
 SET IT.FPRODUCEDATE = NULL, FEXPIRYDATE = NULL ", tableName, addCate);
             return sqlString;
