@@ -310,10 +310,11 @@ INNER JOIN {0} TCKMP ON TCKM.FNUMBER = TCKMP.FMATNUMBER ", matTable);
             DBUtils.ExecuteBatchWithTime(ctx, BuildSQL(ctx), 600);
             foreach (var item in ret)
             {
-                // Sets the message only; results for organizations removed earlier keep their
+                // Sets the success flag and message; results for organizations removed earlier keep their
                 // failure text.
                 if(stockOrgIds.Contains(item.StockOrgID))
                 {
+                    item.OperateSuccess = true;
                     // ErrInfo[0] always exists because PackageResult adds exactly one entry per
                     // organization.
                     item.ErrInfo[0].ErrMsg = ResManager.LoadKDString("成功", "004001030001864", SubSystemType.SCM, new object[0]);
