@@ -121,7 +121,7 @@ SET T1.FCLOSEDATE = T11.FCLOSEDATE", rows, tableName);
         {
             StringBuilder sbSql = new StringBuilder();
 
-            sbSql.AppendFormat("UPDATE {0} SET (FORGID) = (SELECT T2.FORGID FROM {1} T2 WHERE {0}.FCATEGORY = 'STK' AND {0}.FORGID = T2.FORGID)\n",
+            sbSql.AppendFormat("UPDATE {0} SET (FORGID) = (SELECT T2.FORGID FROM {1} T2 WHERE {0}.FCATEGORY = 'STK' AND {0}.FORGID = T2.FORGID) WHERE {0}.FCATEGORY = 'STK' AND EXISTS (SELECT 1 FROM {1} T3 WHERE T3.FORGID = {0}.FORGID)\n",
                 "T_STK_CLOSEPROFILE", tmpTableName);
             DBUtils.ExecuteWithTime(ctx, sbSql.ToString(), null, 120);
             sbSql.Clear();
