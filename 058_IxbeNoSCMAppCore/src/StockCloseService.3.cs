@@ -407,21 +407,21 @@ namespace IxbeNo.SCM.App.Core
                     if (ctx.DatabaseType == DatabaseType.Oracle)
                     {
                         // On Oracle the values are formatted straight into the text, including
-                        // closeDate through its default ToString. The other branch uses parameters
-                        // instead.
+                        // closeDate in the pattern expected by to_date. The other branch uses
+                        // parameters instead.
                         updateSql.AppendFormat(" IF NOT EXISTS (SELECT 1 FROM {0} ", "T_STK_CLOSEPROFILE");
                         updateSql.AppendFormat("  WHERE FCATEGORY = 'STK' AND FORGID = {0} AND FCLOSEDATE = to_date('{1}', 'yyyy-mm-dd hh24-mi-ss'))\n",
-                            result.StockOrgID, closeDate);
+                            result.StockOrgID, closeDate.ToString("yyyy-MM-dd HH-mm-ss", CultureInfo.InvariantCulture));
                         updateSql.AppendFormat("INSERT INTO {0} (FCLOSEID,FCATEGORY,FCLOSEDATE,FCLOSERID,FORGID)\n", "T_STK_CLOSEPROFILE");
                         // The new FCLOSEID is the current maximum plus one, or 10001 when the
                         // table is empty.
                         updateSql.AppendFormat(" SELECT ISNULL(MAX(FCLOSEID), 10000) + 1 ,'STK',to_date('{0}', 'yyyy-mm-dd hh24-mi-ss'), {1}, {2} FROM {3}\n",
-                            closeDate, ctx.UserId, result.StockOrgID, "T_STK_CLOSEPROFILE");
+                            closeDate.ToString("yyyy-MM-dd HH-mm-ss", CultureInfo.InvariantCulture), ctx.UserId, result.StockOrgID, "T_STK_CLOSEPROFILE");
                         updateSql.AppendLine(" ELSE ");
                         // If the record already exists, only the closer is replaced. The close
                         // date and the id stay as they are.
                         updateSql.AppendFormat(" UPDATE {0} SET FCLOSERID = {1} WHERE FCATEGORY = 'STK' AND FORGID = {2} AND FCLOSEDATE = to_date('{3}', 'yyyy-mm-dd hh24-mi-ss')",
-                             "T_STK_CLOSEPROFILE", ctx.UserId, result.StockOrgID, closeDate);
+                             "T_STK_CLOSEPROFILE", ctx.UserId, result.StockOrgID, closeDate.ToString("yyyy-MM-dd HH-mm-ss", CultureInfo.InvariantCulture));
                         
                     }
                     else
