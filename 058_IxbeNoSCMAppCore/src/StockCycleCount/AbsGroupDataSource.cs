@@ -751,8 +751,8 @@ namespace IxbeNo.SCM.App.Core.StockCycleCount
         {
             StringBuilder strBuilder = new StringBuilder();
 
-            // ROWID orders the rows by amount, with the largest first. It is not used by the
-            // running-total UPDATE that follows, which relies on the physical update order.
+            // ROWID orders the rows by amount, with the largest first. The running-total UPDATE
+            // that follows sums the shares in ROWID order.
             strBuilder.AppendLine(string.Format("INSERT INTO {0} (ROWID,FMATERIALID,FMUSTSELECT,FISCYCLECOUNT,FIOAMOUNT,FTEMPRATIO)", tbNameRatio3));
             strBuilder.AppendLine(string.Format(@"SELECT ROW_NUMBER() OVER(ORDER BY a.FIOAMOUNT DESC) ROWID,a.FMATERIALID AS FMATERIALID,TMS.FISMUSTCOUNTING AS FMUSTSELECT,TMS.FISCYCLECOUNTING AS FISCYCLECOUNT,
                                             a.FIOAMOUNT AS FIOAMOUNT,a.FRATIO AS FTEMPRATIO FROM {0} a", tbNameRatio2));
@@ -763,16 +763,15 @@ namespace IxbeNo.SCM.App.Core.StockCycleCount
 
             strBuilder.Clear();
             // The dialect marker sends this batch to the server unchanged. It is needed because
-            // the DECLARE and the variable-assignment UPDATE exist only in SQL Server.
+            // the DECLARE and the UPDATE ... FROM form exist only in SQL Server.
             strBuilder.AppendLine("/*dialect*/");
             strBuilder.AppendLine("DECLARE @amount DECIMAL(23,10)");
             strBuilder.AppendLine("SET @amount = 0");
-            // This uses SQL Server's variable-assignment UPDATE to carry a running total. @amount
-            // adds each row's FTEMPRATIO in turn, so FSUMRATIO becomes the cumulative share, for
-            // example 60, 90, 100. The totals are correct only if rows are updated in
-            // descending-amount order.
-            strBuilder.AppendLine(string.Format(@"UPDATE {0} SET @amount = FSUMRATIO = @amount + FTEMPRATIO", tbNameRatio3));
-            strBuilder.AppendLine(string.Format("FROM {0}", tbNameRatio3));
+            // Each row's FSUMRATIO is the sum of FTEMPRATIO over all rows whose ROWID is at most
+            // its own, so FSUMRATIO becomes the cumulative share in descending-amount order, for
+            // example 60, 90, 100. The result does not depend on the physical update order.
+            strBuilder.AppendLine(string.Format(@"UPDATE t1 SET FSUMRATIO = (SELECT SUM(t2.FTEMPRATIO) FROM {0} t2 WHERE t2.ROWID <= t1.ROWID)", tbNameRatio3));
+            strBuilder.AppendLine(string.Format("FROM {0} t1", tbNameRatio3));
 
             listSqlObj.Add(new SqlObject(strBuilder.ToString(), new List<SqlParam>()));
         }
