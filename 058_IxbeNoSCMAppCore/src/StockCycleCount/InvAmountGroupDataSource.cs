@@ -122,7 +122,7 @@ namespace IxbeNo.SCM.App.Core.StockCycleCount
             // keeps the amount unconverted when no rate row exists. For example, 100 with a rate
             // of 6.5 becomes 650, and 100 with no rate stays 100.
             sbSql.AppendLine("ISNULL(TPMEF.FCOSTAMOUNT_LC,0)*ISNULL((SELECT FEXCHANGERATE FROM V_CRE_NEWRATE t0 JOIN V_ORG_ORGRATETYPE t1 ON t0.FRATETYPEID = t1.FRATETYPEID");
-            sbSql.AppendLine(string.Format("WHERE FORGID = {0} AND FCYFORID = TPMF.FSETTLECURRID AND FCYTOID = {1}),1) AS FIOAMOUNT,TPM.FDATE AS FDATE", forgId, cur));
+            sbSql.AppendLine(string.Format("WHERE FORGID = {0} AND FCYFORID = TPMF.FLOCALCURRID AND FCYTOID = {1}),1) AS FIOAMOUNT,TPM.FDATE AS FDATE", forgId, cur));
             sbSql.AppendLine("FROM T_PUR_MRBENTRY TPME");
             // Each document type keeps only headers with FCANCELSTATUS 'A' and FDOCUMENTSTATUS
             // other than 'Z'. The same pair of conditions is repeated in every branch below and
@@ -146,7 +146,7 @@ namespace IxbeNo.SCM.App.Core.StockCycleCount
             //采购入库
             sbSql.AppendLine("SELECT TSIE.FMATERIALID AS FMATERIALID,TM.FNUMBER AS FNUMBER,");
             sbSql.AppendLine("ISNULL(TSIEF.FCOSTAMOUNT_LC,0)*ISNULL((SELECT FEXCHANGERATE FROM V_CRE_NEWRATE t0 JOIN V_ORG_ORGRATETYPE t1 ON t0.FRATETYPEID = t1.FRATETYPEID");
-            sbSql.AppendLine(string.Format("WHERE FORGID = {0} AND FCYFORID = TSIF.FSETTLECURRID AND FCYTOID = {1}),1) AS FIOAMOUNT,TSI.FDATE AS FDATE", forgId, cur));
+            sbSql.AppendLine(string.Format("WHERE FORGID = {0} AND FCYFORID = TSIF.FLOCALCURRID AND FCYTOID = {1}),1) AS FIOAMOUNT,TSI.FDATE AS FDATE", forgId, cur));
             sbSql.AppendLine("FROM T_STK_INSTOCKENTRY TSIE");
             sbSql.AppendLine("INNER JOIN T_STK_INSTOCK TSI ON TSI.FID=TSIE.FID AND TSI.FCANCELSTATUS='A' AND TSI.FDOCUMENTSTATUS<>'Z'");
             sbSql.AppendLine("INNER JOIN T_STK_INSTOCKFIN TSIF ON TSI.FID=TSIF.FID");
@@ -188,7 +188,7 @@ namespace IxbeNo.SCM.App.Core.StockCycleCount
             //销售出库单
             sbSql.AppendLine("SELECT TSOE.FMATERIALID AS FMATERIALID,TM.FNUMBER AS FNUMBER,");
             sbSql.AppendLine("ISNULL(TSOEF.FCOSTAMOUNT_LC,0)*ISNULL((SELECT FEXCHANGERATE FROM V_CRE_NEWRATE t0 JOIN V_ORG_ORGRATETYPE t1 ON t0.FRATETYPEID = t1.FRATETYPEID");
-            sbSql.AppendLine(string.Format("WHERE FORGID = {0} AND FCYFORID = TSOF.FSETTLECURRID AND FCYTOID = {1}),1) AS FIOAMOUNT,TSO.FDATE AS FDATE", forgId, cur));
+            sbSql.AppendLine(string.Format("WHERE FORGID = {0} AND FCYFORID = TSOF.FLOCALCURRID AND FCYTOID = {1}),1) AS FIOAMOUNT,TSO.FDATE AS FDATE", forgId, cur));
             sbSql.AppendLine("FROM T_SAL_OUTSTOCKENTRY TSOE");
             sbSql.AppendLine("INNER JOIN T_SAL_OUTSTOCK TSO ON TSO.FID=TSOE.FID AND TSO.FCANCELSTATUS='A' AND TSO.FDOCUMENTSTATUS<>'Z'");
             sbSql.AppendLine("INNER JOIN T_SAL_OUTSTOCKFIN TSOF ON TSOF.FID=TSO.FID");
@@ -198,7 +198,7 @@ namespace IxbeNo.SCM.App.Core.StockCycleCount
             //销售退货单
             sbSql.AppendLine("SELECT TSRE.FMATERIALID AS FMATERIALID,TM.FNUMBER AS FNUMBER,");
             sbSql.AppendLine("ISNULL(TSREF.FCOSTAMOUNT_LC,0)*ISNULL((SELECT FEXCHANGERATE FROM V_CRE_NEWRATE t0 JOIN V_ORG_ORGRATETYPE t1 ON t0.FRATETYPEID = t1.FRATETYPEID");
-            sbSql.AppendLine(string.Format("WHERE FORGID = {0} AND FCYFORID = TSRF.FSETTLECURRID AND FCYTOID = {1}),1) AS FIOAMOUNT,TSR.FDATE AS FDATE", forgId, cur));
+            sbSql.AppendLine(string.Format("WHERE FORGID = {0} AND FCYFORID = TSRF.FLOCALCURRID AND FCYTOID = {1}),1) AS FIOAMOUNT,TSR.FDATE AS FDATE", forgId, cur));
             sbSql.AppendLine("FROM T_SAL_RETURNSTOCKENTRY TSRE");
             sbSql.AppendLine("INNER JOIN T_SAL_RETURNSTOCK TSR ON TSR.FID=TSRE.FID AND TSR.FCANCELSTATUS='A' AND TSR.FDOCUMENTSTATUS<>'Z'");
             sbSql.AppendLine("INNER JOIN T_SAL_RETURNSTOCKFIN TSRF ON TSRF.FID=TSR.FID");
