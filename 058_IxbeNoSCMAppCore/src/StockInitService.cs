@@ -154,6 +154,10 @@ namespace IxbeNo.SCM.App.Core
                 CheckStockOrgInitOpenStatus(ctx, tmpTableName, tmpDataCount, ret);
                 //检查库存组织是否已经关账
                 CheckStockOrgPeriodCloseForInitOpen(ctx, tmpTableName, tmpDataCount, ret);
+                //检查隶属的核算组织是否已经结束初始化
+                CheckFinOrgCloseForInvInitOpen(ctx, tmpTableName, tmpDataCount, ret);
+                //检查盘点相关单据是否存在未作废的数据
+                CheckStockOrgCancelBillForInitOpen(ctx, tmpTableName, tmpDataCount, ret);
                 // 更新初始化库存余额表
                 UpdateInitInvBal(ctx, ret, tmpTableName, false);
                 // 更新库存组织关账/业务初始化结束（反关账/反初始化结束标记）
@@ -832,7 +836,7 @@ WHERE T1.FCATEGORY = 'STK' AND  FKEY='STARTSTOCKDATE' ", "T_BAS_SYSTEMPROFILE", 
                     sqlNEx.Add(sb.ToString());
                     sb.Clear();
                     sb.AppendFormat("INSERT {0} (FCATEGORY, FACCOUNTBOOKID, FORGID, FKEY, FVALUE)\n", "T_BAS_SYSTEMPROFILE");
-                    sb.AppendFormat("VALUES ('STK', 0, {0}, 'InvEndInitialDate', TO_CHAR(NOW(), 'yyyy-MM-dd'));\n", stockOrgId.ToString(),d.Date);
+                    sb.AppendFormat("VALUES ('STK', 0, {0}, 'InvEndInitialDate', N'{1}');\n", stockOrgId.ToString(), d.Date.ToString("yyyy-MM-dd"));
                     sqlNEx.Add(sb.ToString());
                 }
             }
