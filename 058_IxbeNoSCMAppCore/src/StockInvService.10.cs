@@ -42,7 +42,7 @@ namespace IxbeNo.SCM.App.Core
                 {
                     // The key is built before the blank check, so the same combination always maps
                     // to the same cache entry in auxProps.
-                    string strAux = FlexValToString("BD_FLEXSITEMDETAILV", dyAuxpropId);
+                    string strAux = dyAuxpropId == null ? "" : FlexValToString("BD_FLEXSITEMDETAILV", dyAuxpropId);
                     long flexId = 0;
                     // A blank item skips both the cache and the service call, so flexId stays 0. A
                     // cached key reuses its stored value, including -1.
