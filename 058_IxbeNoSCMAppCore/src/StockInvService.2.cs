@@ -125,10 +125,10 @@ IT.FBASEAVBQTY = IT.FBASEQTY - IT2.FBASELOCKQTY,IT.FSECAVBQTY = IT.FSECQTY - IT2
                 selFields.Add("FSECUNITID");
             }
 
-            // The summary fields are only added to the grouping when summary sort is on. In that
-            // case they also drive the ORDER BY below, and every ORDER BY column has to be
+            // The summary fields are always added to the grouping. When summary sort is on they
+            // also drive the ORDER BY below, and every ORDER BY column has to be
             // grouped.
-            if (UseSumSort && sumFields != null && sumFields.Count > 0)
+            if (sumFields != null && sumFields.Count > 0)
             {
                 foreach (string fieldName in sumFields)
                 {
@@ -269,7 +269,7 @@ IT.FBASEAVBQTY = IT.FBASEQTY - IT2.FBASELOCKQTY,IT.FSECAVBQTY = IT.FSECQTY - IT2
                     }
                 }
 
-                if (needJoinForQty)
+                if (needJoinForQty && sumTableName == tmpTableName)
                 {
                     //第三层汇总开始，只需上一层是物料、或第一层没有物料就处理
                     if (!selFieldList.Contains("FMATERIALID") || i == (linkLength - 1))
