@@ -490,13 +490,13 @@ MERGE INTO {0} IT
 USING(SELECT TID.FID FROM @FID_udt2 TID) IT2
 ON (IT.FID = IT2.FID)
 WHEN MATCHED THEN 
-UPDATE SET IT.FBASEAVBQTY = IT.FBASEQTY, IT.FSECAVBQTY = IT.FSECQTY ;", STKTableName.T_STK_INVENTORY);
+UPDATE SET IT.FBASELOCKQTY = 0, IT.FSECLOCKQTY = 0, IT.FBASEAVBQTY = IT.FBASEQTY, IT.FSECAVBQTY = IT.FSECQTY ;", STKTableName.T_STK_INVENTORY);
                 SqlParam param = new SqlParam("@FID", KDDbType.udt_varchartable, Numbers);
                 DBUtils.Execute(ctx, querySql, param);
 
                 // Only reservations with a positive base quantity count. When PLN reserve is off,
                 // only link type '4' counts, as in the query above. Rows without any such
-                // reservation get no match here and keep their existing lock quantities.
+                // reservation get no match here and keep the zero lock quantities set above.
                 querySql = string.Format(
                 @"/*dialect*/ 
 MERGE INTO {0} IT
