@@ -156,8 +156,6 @@ IT.FQTY = IT2.FQTY,IT.FLOCKQTY = IT2.FLOCKQTY,IT.FAVBQTY = IT2.FAVBQTY ", roundS
                 if (string.IsNullOrWhiteSpace(idTable))
                     return;
                 UpdateInvLockQtyInfoByIdSql(ctx, idTable);
-
-                DBUtils.DropSessionTemplateTable(ctx, idTable);
             }
         }
         /// <summary>
@@ -280,9 +278,9 @@ WHERE FINVENTORYID IN (SELECT FID FROM {0})  AND FUPDATETIME < @UpdateTime ", tb
                 if (isCallByUpQty)
                 {
                     tblQueryIds = DBUtils.CreateSessionTemplateTable(ctx, "TM_STK_INVQUERYUPIDS", prefixTableStr);
-                    // With no filter, every pending ID is copied without DISTINCT, so an ID with
-                    // several pending rows appears several times.
-                    prefixTableStr = string.Format(@" INSERT INTO {0} SELECT FINVENTORYID FROM T_STK_INVQUERYUPQTYDATA ", tblQueryIds, strSqlInit.ToString());
+                    // With no filter, every pending ID is copied once, even when it has several
+                    // pending rows.
+                    prefixTableStr = string.Format(@" INSERT INTO {0} SELECT DISTINCT FINVENTORYID FROM T_STK_INVQUERYUPQTYDATA ", tblQueryIds, strSqlInit.ToString());
                     lstDyPs.Add(new SqlObject(prefixTableStr, thisPs));
                     //获取完成后清空一次记录
                     prefixTableStr = string.Format(
@@ -379,7 +377,7 @@ WHERE FINVENTORYID IN (SELECT FID FROM {0})  AND FUPDATETIME < @UpdateTime ", tb
                     if (isCallByUpQty)
                     {
                         tblQueryIds = DBUtils.CreateSessionTemplateTable(ctx, "TM_STK_INVQUERYSINUPIDS", prefixTableStr);
-                        prefixTableStr = string.Format(@" INSERT INTO {0} SELECT FINVENTORYID FROM T_STK_INVQUERYUPQTYDATA ", tblQueryIds, strSqlInit.ToString());
+                        prefixTableStr = string.Format(@" INSERT INTO {0} SELECT DISTINCT FINVENTORYID FROM T_STK_INVQUERYUPQTYDATA ", tblQueryIds, strSqlInit.ToString());
                         lstDyPs.Add(new SqlObject(prefixTableStr, ps));
                         //获取完成后清空一次记录
                         prefixTableStr = string.Format(
@@ -457,9 +455,9 @@ WHERE FINVENTORYID IN (SELECT FID FROM {0}) AND FUPDATETIME < @UpdateTime  ", tb
                         FilterClauseWihtKey = filter
                     };
                     DynamicSqlBuilder dyQuery = new DynamicSqlBuilder(ctx, qry, para);
-                    // UNION ALL keeps duplicates, so an ID matched by several filters appears once
-                    // per matching filter in the resulting statement.
-                    strSqlInit.AppendLine().AppendFormat(" {0} {1} ", selAllSql ? "" : " UNION ALL ", dyQuery.BuildSqlForQuery());
+                    // UNION removes IDs repeated across filters, so each ID appears once in the
+                    // resulting statement.
+                    strSqlInit.AppendLine().AppendFormat(" {0} {1} ", selAllSql ? "" : " UNION ", dyQuery.BuildSqlForQuery());
                     //第一条SQL构造完成
                     selAllSql = false;
                 }
@@ -468,7 +466,7 @@ WHERE FINVENTORYID IN (SELECT FID FROM {0}) AND FUPDATETIME < @UpdateTime  ", tb
             if (strSqlInit.Length > 0)
             {
                 //获取查询即时库存信息更新的ID查询语句               
-                sqlFormatStr = string.Format(@" SELECT T_F_A_U.FID FROM ({0}) T_F_A_U ", strSqlInit.ToString());
+                sqlFormatStr = string.Format(@" (SELECT T_F_A_U.FID FROM ({0}) T_F_A_U) ", strSqlInit.ToString());
             }
             return sqlFormatStr;
         }
