@@ -380,11 +380,11 @@ namespace IxbeNo.SCM.App.Core
                                     //返回第n行的价格结果
                                     var priceResult = priceResultLst[i];
                                     //把d的价格返回到对应的单据体
-                                    if (rowCount > priceResult.Row)
+                                    if (reqEntrys.Count >= priceResult.Row)
                                     {
                                         // Price results are written back to the lines of the
                                         // document that is about to be closed.
-                                        DynamicObject priceRowObj = (reqBillObj["ReqEntry"] as DynamicObjectCollection)[priceResult.Row];
+                                        DynamicObject priceRowObj = (reqBillObj["ReqEntry"] as DynamicObjectCollection)[priceResult.Row - 1];
                                         priceRowObj["EvaluatePrice"] = priceResult.Price;//采购单价
                                         priceRowObj["TaxPrice"] = priceResult.TaxPrice;//含税单价
                                         priceRowObj["TaxRate"] = priceResult.TaxRate;//税率
@@ -412,6 +412,12 @@ namespace IxbeNo.SCM.App.Core
                             lstObj.Add(reqBillObj);
                             //启动清零，重新开始一张单据
                             rows = 1;
+                            priceArgsPackage = new PurPriceArgsPackage()
+                            {
+                                BusinessType = "InvalidBusinessType",
+                                IsIgnoreBusinessType = true,
+                                HeadPriceListId = 0,
+                            };
                             //重新开始，重新赋值
                             reqBillObj = new DynamicObject(reqMeta.BusinessInfo.GetDynamicObjectType());
                             reqEntrys = reqBillObj["ReqEntry"] as DynamicObjectCollection;
