@@ -81,7 +81,7 @@ namespace IxbeNo.SCM.App.Core
 
                 // Level-1 columns are the summary fields not already among the selected fields,
                 // compared without case.
-                foreach (var sumKey in sumFieldList)
+                foreach (var sumKey in sumFieldList ?? new List<string>())
                 {
                     if (!selFieldList.Exists(p => p.EqualsIgnoreCase(sumKey)))
                     {
