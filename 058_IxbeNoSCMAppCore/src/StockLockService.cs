@@ -2684,7 +2684,8 @@ IT.FBILLID=IT2.FDEMANDINTERID,IT.FBILLSEQ=IT2.FSEQ,IT.FENTIRYKEY=IT2.FENTIRYKEY;
             string querySql = string.Format(@"UPDATE T_PLN_RESERVELINK SET (FBASEDEMANDQTY) = (
                 SELECT T_PLN_RESERVELINK.FBASEDEMANDQTY - ISNULL(T1.FBASEQTY,0) FROM (
             SELECT /*+ cardinality(TT {0})*/ SUM(FBASELOCKQTY) AS FBASEQTY,FLINKID AS FID FROM {1} TT GROUP BY FLINKID ) T1
-                WHERE T_PLN_RESERVELINK.FID = T1.FID)", tmpDataCount, tmpDataTable);
+                WHERE T_PLN_RESERVELINK.FID = T1.FID)
+            WHERE EXISTS(SELECT 1 FROM {1} T2 WHERE T_PLN_RESERVELINK.FID = T2.FLINKID)", tmpDataCount, tmpDataTable);
             sqlARRAY.Add(new SqlObject(querySql, sqlParams));
 
             //删除需求预留量<=0的记录
