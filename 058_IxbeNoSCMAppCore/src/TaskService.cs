@@ -96,6 +96,10 @@ namespace IxbeNo.SCM.App.Core
                     throw new KDBusinessException("KD-TaskProxy-0001", string.Format(ResManager.LoadKDString("方法签名【{0}({1})】不存在!", "015064000015043", SubSystemType.SL, new object[0]), taskItem.MethodName, string.Join(",", types.Select(o => o.Name))));
                 }
             }
+            else
+            {
+                throw new KDBusinessException("KD-TaskProxy-0001", string.Format("类型【{0}】不存在!", taskItem.ClassName));
+            }
         }
     }
 }
