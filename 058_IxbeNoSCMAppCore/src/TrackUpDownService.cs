@@ -90,9 +90,9 @@ namespace IxbeNo.SCM.App.Core
                 sProcName += @"
                             SELECT FSTABLENAME,FSID,FTTABLENAME,FTID
                             FROM T_BF_InstanceEntry T
+                            WHERE FSID>0 {2}
                             START WITH FTTABLENAME='{0}' AND FTID={1}
-                            CONNECT BY PRIOR T.FSID=FTID AND PRIOR T.FSTABLENAME=FTTABLENAME AND FSID>0 
-                            {2}
+                            CONNECT BY PRIOR T.FSID=FTID AND PRIOR T.FSTABLENAME=FTTABLENAME
                             ";
             }
             // Table names are interpolated, so single quotes are doubled; tID is numeric.
