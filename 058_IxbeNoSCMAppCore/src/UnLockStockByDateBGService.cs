@@ -175,14 +175,14 @@ WHERE T1.FRELEASEDATE IS NOT NULL AND T1.FRELEASEDATE <= @CurDate";
         {
             List<SqlObject> sqlList = new List<SqlObject>();
             List<SqlParam> @params = new List<SqlParam>();
-            // For sales-order links, the link demand quantity is set to the sum of released base
+            // For sales-order links, the link demand quantity is reduced by the sum of released base
             // quantities, grouped by link.
             string l_SqlMerge = String.Format(@"MERGE INTO T_PLN_RESERVELINK IT 
 USING(SELECT /*+ cardinality(T0 {0})*/ SUM(T0.FBASELOCKQTY) AS FBASEQTY,TK.FID AS FID FROM {1} T0 INNER JOIN T_PLN_RESERVELINK TK ON T0.FLINKID = TK.FID
 WHERE TK.FDEMANDFORMID = 'SAL_SaleOrder' GROUP BY TK.FID) T1
 ON (IT.FID = T1.FID)
 WHEN MATCHED THEN UPDATE
-SET IT.FBASEDEMANDQTY = T1.FBASEQTY", tmpDataCount, tmpDataTable);
+SET IT.FBASEDEMANDQTY = IT.FBASEDEMANDQTY - T1.FBASEQTY", tmpDataCount, tmpDataTable);
             sqlList.Add(new SqlObject(l_SqlMerge, @params));
 
             // Links whose demand quantity is now zero or less are deleted. Then the released
