@@ -181,11 +181,11 @@ namespace IxbeNo.SCM.App.Core.Warn
                                                                         GROUP BY {2}
                                                                        )
                                                     --每个执行计划都可能有重复的FIDENTITYID和FORDERBY
-                                                   AND FID='{3}' AND FORDERBY={4} AND FCOUNT<0
+                                                   AND FID='{3}' {4} AND FCOUNT<0
                                               ) NE
                                             GROUP BY {2}
                                         ) T
-                                      ", sqlWhereForNegative, sqlWhereForZero, searchField, negativeWarnId, filterOrderBy);
+                                      ", sqlWhereForNegative, sqlWhereForZero, searchField, negativeWarnId, string.IsNullOrEmpty(filterOrderBy) ? "" : " AND FORDERBY=" + filterOrderBy);
             long itemCount = DBUtils.ExecuteScalar<long>(_ctx, sql, 0, sqlParas.ToArray());
             return itemCount;
         }
