@@ -285,6 +285,7 @@ namespace IxbeNo.SCM.App.Credit.Core.AppBusinessService.TrackCredit
                             BillFormId = this.BusinessInfo.GetForm().Id
                         };
                         decimal amount_row = Convert.ToDecimal(FormDataReadUtil.GetValue(BusinessInfo, amountFieldKey, item));
+                        IsNegtive = amount_row < 0;
                         // Amounts are stored as magnitudes, so return and red entries give
                         // positive prices too.
                         amount_row = Math.Abs(amount_row); //绝对值
