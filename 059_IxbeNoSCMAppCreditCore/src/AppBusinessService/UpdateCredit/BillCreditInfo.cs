@@ -1098,18 +1098,18 @@ WHERE ((a.fcustomerid = {0}  AND a.fctrlscope = '1') OR
                 // other object type gets the whole bill's net.
                 if (StringUtils.EqualsIgnoreCase(item.FObjectType, "BD_MATERIAL"))
                 {
-                    // This reads p.Material without checking it for null, so rows without a
-                    // material should not reach a material or material-group object.
-                    var forAmount = LstEntryData.Where(p => p.IsForUpdate == true && !ObjectUtils.IsNullOrEmpty(p) && Convert.ToInt64(p.Material[FormConst.MASTER_ID]) == item.FObjectId).Select(p => p.Amount).Sum();
-                    var oppAmount = LstEntryData.Where(p => p.IsOppUpdate == true && !ObjectUtils.IsNullOrEmpty(p) && Convert.ToInt64(p.Material[FormConst.MASTER_ID]) == item.FObjectId).Select(p => p.Amount).Sum();
+                    // Rows without a material are left out of material and material-group
+                    // objects.
+                    var forAmount = LstEntryData.Where(p => p.IsForUpdate == true && !ObjectUtils.IsNullOrEmpty(p.Material) && Convert.ToInt64(p.Material[FormConst.MASTER_ID]) == item.FObjectId).Select(p => p.Amount).Sum();
+                    var oppAmount = LstEntryData.Where(p => p.IsOppUpdate == true && !ObjectUtils.IsNullOrEmpty(p.Material) && Convert.ToInt64(p.Material[FormConst.MASTER_ID]) == item.FObjectId).Select(p => p.Amount).Sum();
                     var updateAmount = forAmount - oppAmount;
                     item.FBillAmount = updateAmount;
                     continue;
                 }
                 if (StringUtils.EqualsIgnoreCase(item.FObjectType, "BD_MATERIALGROUP"))
                 {
-                    var forAmount = LstEntryData.Where(p => p.IsForUpdate == true && !ObjectUtils.IsNullOrEmpty(p) && Convert.ToInt64(p.Material["MaterialGroup_Id"]) == item.FObjectId).Select(p => p.Amount).Sum();
-                    var oppAmount = LstEntryData.Where(p => p.IsOppUpdate == true && !ObjectUtils.IsNullOrEmpty(p) && Convert.ToInt64(p.Material["MaterialGroup_Id"]) == item.FObjectId).Select(p => p.Amount).Sum();
+                    var forAmount = LstEntryData.Where(p => p.IsForUpdate == true && !ObjectUtils.IsNullOrEmpty(p.Material) && Convert.ToInt64(p.Material["MaterialGroup_Id"]) == item.FObjectId).Select(p => p.Amount).Sum();
+                    var oppAmount = LstEntryData.Where(p => p.IsOppUpdate == true && !ObjectUtils.IsNullOrEmpty(p.Material) && Convert.ToInt64(p.Material["MaterialGroup_Id"]) == item.FObjectId).Select(p => p.Amount).Sum();
                     var updateAmount = forAmount - oppAmount;
                     item.FBillAmount = updateAmount;
                     continue;
