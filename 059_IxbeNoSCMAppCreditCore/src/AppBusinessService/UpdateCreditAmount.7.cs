@@ -466,22 +466,20 @@ WHERE EXISTS (SELECT 1 FROM {1} WHERE {0}.FENTRYID={1}.FENTRYID  AND {0}.FARCHIV
             // example, with 300 closed and FDirect 1, close logs -300 and unclose logs 300.
             string type = direct == 1 ? "UNCLOSE" : "CLOSE";
             string formId = this.BillFormId;
-            // All history rows use the id of the first data entity as their bill id, even when
-            // several bills were staged.
-            string billId = Convert.ToString(this.DataEntitys[0]["Id"]);
+            // Each history row uses the bill id staged with its own rows, so several bills
+            // staged together are logged against their own ids.
             ITimeService service = ServiceHelper.GetService<ITimeService>();
             DateTime dt = service.GetSystemDateTime(this.Context);
             string sql = string.Format(@"INSERT INTO T_CRE_CREDITUSEDETAIL(FROWID,FORGID,FOBJECTTYPE,FOBJECTID,FCURRENCYID,FCTRLSCOPE,FARCHIVEENTRYID,FCUSTOMERID,FDEPTID,FTYPE,FFORMID,FBILLID,FCREDITAMOUNT,FDATETIME)
                     SELECT NEWID(),A.FORGID,A.FOBJECTTYPE,A.FOBJECTID,A.FCURRENCYID,A.FCTRLSCOPE,A.FARCHIVEENTRYID,A.FCUSTOMERID,A.FDEPTID,
-    @type,@formId,@billId,{0}*SUM(FCLOSECREDITAMOUNT*A.FDIRECT),@curdate
+    @type,@formId,A.FBILLID,{0}*SUM(FCLOSECREDITAMOUNT*A.FDIRECT),@curdate
 FROM {1} A
-GROUP BY A.FCTRLSCOPE,A.FARCHIVEENTRYID,A.FORGID,A.FCUSTOMERID,A.FDEPTID,A.FOBJECTTYPE,A.FOBJECTID,A.FCURRENCYID ", direct, tmpDbName);
+GROUP BY A.FCTRLSCOPE,A.FARCHIVEENTRYID,A.FORGID,A.FCUSTOMERID,A.FDEPTID,A.FOBJECTTYPE,A.FOBJECTID,A.FCURRENCYID,A.FBILLID ", direct, tmpDbName);
 
             SqlParam[] ps = new SqlParam[]
             {
                 new SqlParam("@type",  Kingdee.BOS.KDDbType.String, type),
                 new SqlParam("@formId", Kingdee.BOS.KDDbType.String, formId),
-                new SqlParam("@billId", Kingdee.BOS.KDDbType.String, billId),
                 new SqlParam("@curdate",  Kingdee.BOS.KDDbType.DateTime, dt)
             };
             DBUtils.Execute(this.Context, sql, ps);
