@@ -329,7 +329,7 @@ select a.fid,b.fentryid from t_sal_order a
             // Both statements add direct times the staged amount to the stored one. With a stored
             // 100, a staged 30 and direct 1 the result is 130; with direct -1 it is 70. Only rows
             // already present in the source table are changed, since the MERGE has no insert
-            // branch. The Oracle form ends with a semicolon and the other form does not.
+            // branch. Only the non-Oracle form ends with a semicolon.
             if (Context.DatabaseType == DatabaseType.Oracle)
             {
                 sql = string.Format(@"/*dialect*/ 
@@ -339,7 +339,7 @@ FROM {0} lc
     join {1} cc on lc.FEntryId=cc.FEntryId  and cc.FTableName = '{0}'  and lc.FArchiveEntryId=cc.FArchiveEntryId
 ) TT ON (LT.FENTRYID = TT.FENTRYID AND LT.FARCHIVEENTRYID=TT.FARCHIVEENTRYID)
 WHEN MATCHED THEN UPDATE SET LT.FExecCreditAmount = TT.FExecCReditAmount,
-							 LT.FCreditTargetFormId = TT.FCreditTargetFormId;",sourceTable,sourceTmpTable,direct); 
+							 LT.FCreditTargetFormId = TT.FCreditTargetFormId",sourceTable,sourceTmpTable,direct); 
             }
             else
             {
@@ -350,7 +350,7 @@ FROM {0} lc
     join {1} cc on lc.FEntryId=cc.FEntryId  and cc.FTableName = '{0}'  and lc.FArchiveEntryId=cc.FArchiveEntryId
 ) TT ON (LT.FENTRYID = TT.FENTRYID AND LT.FARCHIVEENTRYID=TT.FARCHIVEENTRYID)
 WHEN MATCHED THEN UPDATE SET LT.FExecCreditAmount = TT.FExecCReditAmount,
-							 LT.FCreditTargetFormId = TT.FCreditTargetFormId", sourceTable, sourceTmpTable, direct);
+							 LT.FCreditTargetFormId = TT.FCreditTargetFormId;", sourceTable, sourceTmpTable, direct);
             }
             DBUtils.Execute(Context, sql);
             #endregion
