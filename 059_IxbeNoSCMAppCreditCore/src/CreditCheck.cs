@@ -133,9 +133,11 @@ namespace IxbeNo.SCM.App.Credit.Core
                     //将检查结果写入到信用异常检查，用于后续自动检查，防止程序重启后丢失之前检查结果
                     DataTable errlogEntities = PackageCREErrResultDataTable();
                     //将检查信用异常数据，写入到数据库
-                    foreach (var seq in normalCheckResult.Keys)
+                    foreach (var seq in normalCheckResult.Keys.Where(k => k == item))
                     {
                         CreCheckResult checkResult = normalCheckResult[seq];
+                        if (checkResult == null)
+                            continue;
                         List<CRECheckResultDetail> resultDetails = checkResult.ResultDetailData;
 
                         foreach (var reDetail in resultDetails)
@@ -758,7 +760,7 @@ WHEN MATCHED THEN UPDATE SET LT.FFLAG = 'N' {scheck}";
                         BuildCreditBillDataSql(setting, param, info);
                         string lkTable = GetLKTableName(info, param.ctx, setting.EntryEntityKey);
                         string entityTable = info.RootTable.Entity.TableName;
-                        if (!ObjectUtils.IsNullOrEmpty(entityTable))
+                        if (!ObjectUtils.IsNullOrEmpty(entityTable) && !ObjectUtils.IsNullOrEmptyOrWhiteSpace(lkTable))
                         {
                             sql = $@"TRUNCATE TABLE T_CRE_SRCRELATION";
                             sqlArray.Add(sql);
