@@ -312,12 +312,12 @@ namespace IxbeNo.SCM.App.Credit.Core
                     iOrdId = Convert.ToInt64(docCreditOrg["Id"]);
                 }
                 // 查询-获取当前信用组织下已审的并要求信用检查的客户
-                strSql = string.Format(@"SELECT t1.FCUSTID,t2.FNAME,t1.FISGROUP  FROM T_BD_CUSTOMER t1 LEFT JOIN T_BD_CUSTOMER_L t2 ON t1.FCUSTID=t2.FCUSTID WHERE t1.FUSEORGID IN ({0}) AND t1.FISCREDITCHECK = '1' AND t1.FDOCUMENTSTATUS = 'C' AND t1.FFORBIDSTATUS = 'A' ", Convert.ToString(iOrdId));
+                strSql = string.Format(@"SELECT t1.FCUSTID,t2.FNAME,t1.FISGROUP  FROM T_BD_CUSTOMER t1 LEFT JOIN T_BD_CUSTOMER_L t2 ON t1.FCUSTID=t2.FCUSTID AND t2.FLOCALEID = @LCID WHERE t1.FUSEORGID IN ({0}) AND t1.FISCREDITCHECK = '1' AND t1.FDOCUMENTSTATUS = 'C' AND t1.FFORBIDSTATUS = 'A' ", Convert.ToString(iOrdId));
                 if (isFilteCustomerGroup)
                 {
                     strSql += " And t1.FISGROUP=1";
                 }
-                using (IDataReader reader = DBUtils.ExecuteReader(ctx, strSql))
+                using (IDataReader reader = DBUtils.ExecuteReader(ctx, strSql, new SqlParam("@LCID", KDDbType.Int32, ctx.UserLocale.LCID)))
                 {
                     while (reader.Read())
                     {
