@@ -594,7 +594,7 @@ namespace IxbeNo.SCM.App.Credit.Core
                 checkRuleIds = creditItem.Select(p => Convert.ToInt64(p["FCHECKRULEID"])).ToList();
                 // Amount that upstream source bills of these entries already occupy. It is taken
                 // off this bill's total so the same goods are not counted twice.
-                decimal sourceCreditAmount = GetSourceCreditAmount(ctx, creditset[0], entrys);
+                decimal sourceCreditAmount = entrys != null ? GetSourceCreditAmount(ctx, creditset[0], entrys) : 0;
                 //明细物料级别的上游单据金额
                 var dctMaterialSource = GetMaterialSourceCreditAmount(ctx, creditset[0], entrys, dctArchiveBillEntry);
 
