@@ -126,14 +126,14 @@ GROUP BY T2.FCTRLSCOPE, T2.FORGID, T2.FDEPTID, T2.FOBJECTTYPE, T3.FOBJECTID, T1.
                 sql = string.Format(@"/*dialect*/ 
 MERGE INTO {0} LT USING (SELECT FARCHIVEENTRYID,SUM(FDESTAMOUNTFOR) AS FDESTAMOUNTFOR
         FROM {1} GROUP BY FARCHIVEENTRYID) TT ON (LT.FARCHIVEENTRYID=TT.FARCHIVEENTRYID)
-WHEN MATCHED THEN UPDATE SET LT.FOCCUPYCREDIT = TT.FDESTAMOUNTFOR;",args.creditArcheiveTmpTable,args.creditARTmpTable);
+WHEN MATCHED THEN UPDATE SET LT.FOCCUPYCREDIT = TT.FDESTAMOUNTFOR",args.creditArcheiveTmpTable,args.creditARTmpTable);
             }
             else
             {
                 sql = string.Format(@"/*dialect*/ 
 MERGE INTO {0} LT USING (SELECT FARCHIVEENTRYID,SUM(FDESTAMOUNTFOR) AS FDESTAMOUNTFOR
         FROM {1} GROUP BY FARCHIVEENTRYID) TT ON (LT.FARCHIVEENTRYID=TT.FARCHIVEENTRYID)
-WHEN MATCHED THEN UPDATE SET LT.FOCCUPYCREDIT = TT.FDESTAMOUNTFOR",args.creditArcheiveTmpTable, args.creditARTmpTable);
+WHEN MATCHED THEN UPDATE SET LT.FOCCUPYCREDIT = TT.FDESTAMOUNTFOR;",args.creditArcheiveTmpTable, args.creditARTmpTable);
             }
             // Archive entries with no non-zero usage details get no row in the AR table, so the
             // MERGE does not match them and their FOCCUPYCREDIT stays as it was.
