@@ -147,8 +147,8 @@ WHERE  t1.FDATE>=@crestartdate AND t1.FWRITTENOFFSTATUS IN ('A','B',' ')
             if (creditSysParam.CtrlObjectSaler && args.HaveObjectSalerData)
             {
                 // Salesperson objects are resolved from the bill's operator entry to staff and
-                // then to person id. Unlike the other branches, this join does not require
-                // FSALEPERSONID or FSALEGROUPID to be 0.
+                // then to person id. Like the other branches, this join requires
+                // FSALEPERSONID and FSALEGROUPID to be 0.
                 sb.AppendLine(string.Format(@"
 UNION ALL      
 SELECT /*+ cardinality(t3 {0}) */ t3.FARCHIVEENTRYID,t3.FCtrlScope,t3.FOrgId,t3.FDeptId as FDeptId,t3.FObjectType,t3.FObjectID,t1.FSaleOrgId,torg.FParentId,t1.FCurrencyid,tr.FRECTOTALAMOUNTFOR - tr.FWRITTENOFFAMOUNTFOR as FNOTWRITTENOFFAMOUNTFOR,t3.FCurrencyId as FDestCurrencyId
@@ -157,7 +157,7 @@ FROM T_AR_RECEIVEBILL t1
        join T_ORG_ORGANIZATIONS torg on t1.FSALEORGID = torg.FORGID
        join T_BD_OPERATORENTRY txsy on t1.FSALEERID = txsy.FEntryId
        join T_BD_STAFF tstaff on txsy.FSTAFFID = tstaff.FSTAFFID
-       join {1} t3 on t3.FObjectType='BD_Saler' and t3.FObjectID = tstaff.FPersonId and t3.FDeptId = 0  AND t3.FCustomerId = 0  
+       join {1} t3 on t3.FObjectType='BD_Saler' and t3.FObjectID = tstaff.FPersonId and t3.FDeptId = 0  AND t3.FCustomerId = 0 AND t3.FSALEPERSONID = 0 AND T3.FSALEGROUPID = 0   
 WHERE  t1.FDATE>=@crestartdate AND t1.FWRITTENOFFSTATUS IN ('A','B',' ') 
        and t1.FDOCUMENTSTATUS='C'
        and ( t1.FACCOUNTSYSTEM=0 or t1.FACCOUNTSYSTEM={2} ) ", tableCount, args.dimensionTmpTable, args.defaultAccountSystemId));
