@@ -40,9 +40,10 @@ namespace IxbeNo.SCM.App.Credit.Core
             insertDimensionSql = string.Format(@"INSERT INTO {0} (FID,FARCHIVEENTRYID,FCTRLSCOPE,FORGID,FSALERID,FSALEPERSONID,FSALEGROUPID,
     FCUSTOMERID,FDEPTID,FCURRENCYID,FOBJECTTYPE,FOBJECTID)
 SELECT NEWID(),FARCHIVEENTRYID,FCTRLSCOPE,FORGID,FSALERID,FSALEPERSONID,FSALEGROUPID,
-    FCUSTOMERID,FDEPTID,FCURRENCYID,FOBJECTTYPE,FOBJECTID FROM {1} T ", dimensionTmpTable, creditArcheiveTmpTable);
-            // Each row gets a fresh NEWID() as FID, so the copy is one-to-one with the archive
-            // table and does not itself remove duplicate dimension rows.
+    FCUSTOMERID,FDEPTID,FCURRENCYID,FOBJECTTYPE,FOBJECTID FROM (SELECT DISTINCT FARCHIVEENTRYID,FCTRLSCOPE,FORGID,FSALERID,FSALEPERSONID,FSALEGROUPID,
+    FCUSTOMERID,FDEPTID,FCURRENCYID,FOBJECTTYPE,FOBJECTID FROM {1}) T ", dimensionTmpTable, creditArcheiveTmpTable);
+            // Duplicate dimension rows are removed first, then each distinct row gets a fresh
+            // NEWID() as FID.
             lstSql.Add(insertDimensionSql);
 
             DBUtils.ExecuteBatchWithTime(ctx, lstSql, 10, 300);
