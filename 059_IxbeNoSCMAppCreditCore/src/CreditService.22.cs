@@ -301,8 +301,12 @@ WHERE t1.FDestAmountFor is null", creditARTmpTable);
             {
                 return null;
             }
-            // items is not null-checked here, unlike in the upstream walk.
+            // items is null-checked here, as in the upstream walk.
             BillCreditSet items = GetBillTrackSet(ctx, nextFormId);
+            if (ObjectUtils.IsNullOrEmpty(items))
+            {
+                return null;
+            }
 
             string billCreditDetailTable = items.CreCreditDetailTable;
             decimal goodPrice = Convert.ToDecimal(trackRow[items.PriceKey]);
