@@ -470,7 +470,7 @@ FROM {0} ", tmpcurtablename);
             #region 直接查找
             // Looks for a direct fromcyId-to-tocyId rate whose validity covers today. If several
             // overlap, the one starting latest is used.
-            sql = @"SELECT top 1 T1.FEXCHANGERATE FROM T_BD_RATE T1 WHERE FCYFORID = @cyId AND T1.FCYTOID = @toId
+            sql = @"SELECT top 1 T1.FEXCHANGERATE FROM T_BD_RATE T1 WHERE FCYFORID = @cyId AND T1.FCYTOID = @toId AND T1.FRATETYPEID = @rateTypeId
 	 AND FBEGDATE<=@curDate AND FENDDATE >=@curDate1 ORDER BY FBEGDATE desc";
             ITimeService timeService = ServiceHelper.GetService<ITimeService>();
             DateTime nowDateTime = timeService.GetSystemDateTime(ctx);
@@ -480,6 +480,7 @@ FROM {0} ", tmpcurtablename);
                 ,new SqlParam("@toId", KDDbType.Int64,tocyId)
                 ,new SqlParam("@curDate", KDDbType.Date,curDate)
                 ,new SqlParam("@curDate1", KDDbType.Date, curDate)
+                ,new SqlParam("@rateTypeId", KDDbType.Int64, rateTypeId)
                };
             decimal rate = DBUtils.ExecuteScalar<decimal>(ctx, sql, 0, paramList2);
             #endregion
@@ -489,13 +490,14 @@ FROM {0} ", tmpcurtablename);
             // so one rate row serves both directions.
             if (rate == 0)
             {
-                sql = @"SELECT top 1 T1.FREVERSEEXRATE FROM T_BD_RATE T1 WHERE FCYFORID = @cyId AND T1.FCYTOID = @toId
+                sql = @"SELECT top 1 T1.FREVERSEEXRATE FROM T_BD_RATE T1 WHERE FCYFORID = @cyId AND T1.FCYTOID = @toId AND T1.FRATETYPEID = @rateTypeId
 	 AND FBEGDATE<=@curDate AND FENDDATE >=@curDate1 ORDER BY FBEGDATE desc";
                 SqlParam[] paramList3 = new[] {
                 new SqlParam("@cyId", KDDbType.Int64, tocyId),
                 new SqlParam("@toId", KDDbType.Int64, fromcyId),
                 new SqlParam("@curDate", KDDbType.Date, curDate),
-                new SqlParam("@curDate1", KDDbType.Date, curDate)};
+                new SqlParam("@curDate1", KDDbType.Date, curDate),
+                new SqlParam("@rateTypeId", KDDbType.Int64, rateTypeId)};
                 rate = DBUtils.ExecuteScalar<decimal>(ctx, sql, 0, paramList3);
             }
             #endregion
