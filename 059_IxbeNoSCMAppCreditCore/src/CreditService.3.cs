@@ -515,6 +515,7 @@ VALUES( NEWID(),@fuserId,@fdatetime,' ',-1,@fbillno,-1,@fnettype,@fsessionId,@fm
                 }
                 DeleteCreditDetail(args);
                 InsertCreditDetail(args.Context, args);
+                ts.Complete();
             }
 
             this.SetProcessData(args.Context, recalId, 83, ResManager.LoadKDString("写入信用余额表完成", "004114030007416", SubSystemType.SCM));
