@@ -304,7 +304,7 @@ FROM ( {0} ) T GROUP BY FCUSTMASTERID", sql);
             {
                 // Replacing the live tables runs in one transaction, so usage info, T_CRE_TRACK
                 // and the credit detail are rewritten together or not at all.
-                using (new KDTransactionScope(TransactionScopeOption.Required))
+                using (KDTransactionScope trans = new KDTransactionScope(TransactionScopeOption.Required))
                 {
                     sql = string.Format("INSERT INTO T_CRE_CLEANCREUSEBILLINFO(FID,FBILLFORMID,FENTRYID,FBILLID,FCLEANDATE,FARCHIVEENTRYID,FBILLCREDITAMOUNT,FEXECCREDITAMOUNT,FCLOSECREDITAMOUNT,FORIENT,FBASEUNITQTY,FSETTLECREDITAMOUNT)" +
                         @"
@@ -339,6 +339,7 @@ FROM T_CRE_CLEANMIDCREUSEBILLINFO T
                     DeleteCreditDetail(args);
 
                     InsertCreditDetail(args.Context, args);
+                    trans.Complete();
                 }
 
                 DeleteThisRecalTableData(args);
