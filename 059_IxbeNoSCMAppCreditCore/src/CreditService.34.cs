@@ -226,7 +226,7 @@ namespace IxbeNo.SCM.App.Credit.Core
                                    : string.Format("t2.{0}", settingObj["FDATE"]),
                                    entryTable,
                                    tabel,
-                                   ObjectUtils.IsNullOrEmptyOrWhiteSpace(settingObj["FCUSTID"].ToString()) ? (ObjectUtils.IsNullOrEmptyOrWhiteSpace(custJoinSql) ? "null" : string.Format("T5.{0}", settingObj["FCUSTID"])) : string.Format("t2.{0}", settingObj["FCUSTID"]),
+                                   ObjectUtils.IsNullOrEmptyOrWhiteSpace(settingObj["FCUSTID"].ToString()) ? "null" : string.Format(ObjectUtils.IsNullOrEmptyOrWhiteSpace(custJoinSql) ? "t2.{0}" : "T5.{0}", settingObj["FCUSTID"]),
                                    string.Format("{0}.{1}", isEntryCurrency ? "t2" : "t4", settingObj["FCURRENCYID"]),
                                    isEntryCurrency ? string.Empty : string.Format(" left join {0} as t4 on t2.FID=t4.FID ", fineTable),
                                    string.Format("{0}.{1}", isEntryCurrency ? "t2" : "t4", settingObj["FCURRENCYID"]),
@@ -271,6 +271,10 @@ namespace IxbeNo.SCM.App.Credit.Core
             // ALL " as a set of characters (space, U, N, I, O, A, L), not as a prefix, so the trim
             // stops at the lowercase 's'. The fragment must keep starting with lowercase "select",
             // or the trim would eat its keyword too.
+            if (string.IsNullOrEmpty(sql))
+            {
+                return settingObjs;
+            }
             sql = sql.TrimStart(" UNION ALL ".ToCharArray());
 
             // The ordering applies to the whole union, newest document date first and then by
