@@ -398,8 +398,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm.SelPlanObj
         private DateTime GetStartDate()
         {
             // This uses _ctx, which only the longer constructors set; with the two-argument
-            // constructor it stays null.
-            DateTime now = MFGServiceHelper.GetSysDate(this._ctx);
+            // constructor the view's context is used instead.
+            DateTime now = MFGServiceHelper.GetSysDate(this._ctx ?? this._view.Context);
 
             // Only the first calc option is used, and calcOption is dereferenced without a null
             // check, so an empty list throws here.
