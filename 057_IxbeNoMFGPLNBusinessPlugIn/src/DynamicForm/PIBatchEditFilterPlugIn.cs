@@ -85,14 +85,15 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
         {
             base.TreeNodeClick(e);
             // Checks FChkScheme only when the clicked node is the scheme stored for
-            // PLN_PLANORDERBATCH; with no stored scheme nothing changes.
+            // PLN_PLANORDERBATCH; any other node clears it.
             var schemeId = UserParamterServiceHelper.GetNextEntrySchemeId(this.Context, "PLN_PLANORDERBATCH");
-            if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(schemeId))
+            if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(schemeId) && StringUtils.EqualsIgnoreCase(schemeId, e.NodeId))
             {
-                if (StringUtils.EqualsIgnoreCase(schemeId, e.NodeId))
-                {
-                    this.View.Model.SetValue("FChkScheme", true);
-                }
+                this.View.Model.SetValue("FChkScheme", true);
+            }
+            else
+            {
+                this.View.Model.SetValue("FChkScheme", false);
             }
         }
 
