@@ -35,6 +35,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm.SelPlanObj
         /// </summary>
         public SelSimBillDemandData(IDynamicFormView view, PlanSchemaDataView psDataView) : base(view)
         {
+            _ctx = view.Context;
             _formMetadata = MetaDataServiceHelper.Load(view.Context, IxbeNo.Core.MFG.MFGFormIdConst.SubSys_PLN.PLN_SIMUMRPBILL) as FormMetadata;
             _psDataView = psDataView;
         }
