@@ -1289,7 +1289,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
             string filter = string.Empty;
             // Inventory keys are collected as header ids and sent as a varchar table. The split
             // mode is 2 instead of 1, which matches keys as strings and not as integers.
-            filter += " exists (select 1 from TABLE(fn_StrSplit(@PkIds,',',2)) tmp where tmp.FID = FID ) ";
+            filter += " FID in (select tmp.FID from TABLE(fn_StrSplit(@PkIds,',',2)) tmp) ";
             // The parameter type is udt_varchartable, unlike the integer tables used for the other
             // forms. It must stay consistent with the split mode in the filter above.
             var sqlCollection = new List<SqlParam>
@@ -1502,7 +1502,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
             lstCompute.Add("0");
 
             string filter = string.Empty;
-            filter += " exists (select 1 from TABLE(fn_StrSplit(@PkIds,',',2)) tmp where tmp.FID = FID ) ";
+            filter += " FID in (select tmp.FID from TABLE(fn_StrSplit(@PkIds,',',2)) tmp) ";
             var sqlCollection = new List<SqlParam>
             {
                 new SqlParam("@PkIds", KDDbType.udt_varchartable, lstCompute.Distinct().ToArray())
