@@ -129,7 +129,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.H5ExpReport
             // are trimmed so Split does not yield empty items. For example, ",2,3," becomes [2,
             // 3].
             var execState = this.View.Model.GetValue<string>("FExecState", -1);
-            execState = execState.Trim(',');
+            execState = (execState ?? string.Empty).Trim(',');
             if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(execState))
             {
                 var execStateArr = execState.Split(',').ToList();
