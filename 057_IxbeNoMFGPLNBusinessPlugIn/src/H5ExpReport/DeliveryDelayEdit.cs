@@ -314,9 +314,9 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.H5ExpReport
             if (StringUtils.EqualsIgnoreCase(e.Field.Key, "FExecState"))
             {
                 string state = MFGBillUtil.GetValue<string>(base.View.Model, "FExecState");
-                // Only state "2" (已拖期) unlocks the delay-day field; any other value, including a
-                // multi-id list such as "2,3", locks it.
-                if (state == "2") // 已拖期
+                // Only state "2" (已拖期), whatever commas enclose it, unlocks the delay-day field;
+                // any other value, including a multi-id list such as "2,3", locks it.
+                if (state != null && state.Trim(',') == "2") // 已拖期
                 {
                     // 锁定 可延长拖期天数
                     View.LockField("FDaysToDelay", false);
