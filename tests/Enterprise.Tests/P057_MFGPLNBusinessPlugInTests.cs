@@ -184,5 +184,64 @@ namespace Enterprise.Tests
             Assert.Equal(1L, lowered[0].FReservLinkId);
             Assert.Equal(100m, raised.Sum(r => r.FABaseAdjustQty - r.FABaseQty) + 70m);
         }
+
+        // Creates a 057 plug-in by class name through the platform's loader, so its private state
+        // can be set and its private steps run as its own event handlers run them.
+        private static object PlugIn(string typeName)
+        {
+            return TypesContainer.CreateInstance<AbstractDynamicFormPlugIn>(typeName + ", IxbeNo.MFG.PLN.Business.PlugIn");
+        }
+
+        private static FieldInfo Field(object plugIn, string name)
+        {
+            for (Type t = plugIn.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
+                if (f != null)
+                    return f;
+            }
+            return null;
+        }
+
+        private static object Call(object plugIn, string step, params object[] args)
+        {
+            return plugIn.GetType().GetMethod(step, BindingFlags.Instance | BindingFlags.NonPublic, null, args.Select(a => a.GetType()).ToArray(), null).Invoke(plugIn, args);
+        }
+
+        [Fact]
+        public void DecliningToSaveAReserveNodeReturnsOnlyWhatItsLinksTookFromTheSupplyPool()
+        {
+            DynamicObjectType supplyType = new DynamicObjectType("BottomSubEntity");
+            foreach (string name in new[] { "SupplyFormID_Id", "SupplyInterID", "SupplyEntryId" })
+                supplyType.RegisterSimpleProperty(name, typeof(string));
+            foreach (string name in new[] { "BaseSupplyQty", "BaseActSupplyQty", "BaseOriSupplyQty" })
+                supplyType.RegisterSimpleProperty(name, typeof(decimal));
+            supplyType.RegisterSimpleProperty("choose", typeof(bool));
+            DynamicObjectType demandType = new DynamicObjectType("TopEntity");
+            demandType.RegisterSimpleProperty("BaseReservedQty", typeof(decimal));
+            demandType.RegisterCollectionProperty("BottomSubEntity", supplyType);
+            DynamicObjectType nodeType = new DynamicObjectType("Node");
+            nodeType.RegisterCollectionProperty("TopEntity", demandType);
+            DynamicObjectType treeType = new DynamicObjectType("BomTree");
+            treeType.RegisterSimpleProperty("BRowId", typeof(string));
+
+            // The node's ticked row carries an existing link of 20 that the user raised to 25; the
+            // raise took 5 from the pool, which had 75 free and now holds 70.
+            DynamicObject pool = Row(supplyType, "SupplyFormID_Id", "PRD_MO", "SupplyInterID", "1", "SupplyEntryId", "2", "BaseSupplyQty", 70m);
+            DynamicObject node = new DynamicObject(nodeType);
+            DynamicObject demand = new DynamicObject(demandType);
+            ((DynamicObjectCollection)node["TopEntity"]).Add(demand);
+            ((DynamicObjectCollection)demand["BottomSubEntity"]).Add(Row(supplyType, "SupplyFormID_Id", "PRD_MO", "SupplyInterID", "1", "SupplyEntryId", "2",
+                "BaseSupplyQty", 90m, "BaseActSupplyQty", 25m, "BaseOriSupplyQty", 20m, "choose", true));
+            object plugIn = PlugIn("IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.ReserveEditplugIn");
+            ((Dictionary<string, DynamicObject>)Field(plugIn, "reserveViewDataSet").GetValue(plugIn))["N1"] = node;
+            var cache = (System.Collections.IDictionary)Field(plugIn, "dictWillInBillDataCache").GetValue(plugIn);
+            cache["PRD_MO|1|2"] = Activator.CreateInstance(cache.GetType().GetGenericArguments()[1], pool);
+
+            Call(plugIn, "CleanViewData", new List<DynamicObject> { Row(treeType, "BRowId", "N1") });
+
+            Assert.Equal(75m, pool["BaseSupplyQty"]);
+            Assert.Empty((DynamicObjectCollection)demand["BottomSubEntity"]);
+        }
     }
 }
