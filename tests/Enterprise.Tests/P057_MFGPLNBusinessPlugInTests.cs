@@ -243,5 +243,23 @@ namespace Enterprise.Tests
             Assert.Equal(75m, pool["BaseSupplyQty"]);
             Assert.Empty((DynamicObjectCollection)demand["BottomSubEntity"]);
         }
+
+        [Fact]
+        public void ATraceBackBillWithoutDataLeavesTheLaterBillsOfItsFormCached()
+        {
+            DynamicObjectType billType = new DynamicObjectType("Bill");
+            billType.RegisterSimpleProperty("RelationInterId", typeof(string));
+            billType.RegisterSimpleProperty("RelationEntryId", typeof(string));
+            var missing = new IxbeNo.Core.MFG.PLN.Reserved.ReserveQueryBillInfo("PRD_MO", "9", "90", true);
+            var found = new IxbeNo.Core.MFG.PLN.Reserved.ReserveQueryBillInfo("PRD_MO", "1", "10", true);
+            DynamicObject foundData = Row(billType, "RelationInterId", "1 ", "RelationEntryId", "10");
+            object plugIn = PlugIn("IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.ReserveLinkTraceBack");
+
+            Call(plugIn, "WriteToBillDataCache", new List<IxbeNo.Core.MFG.PLN.Reserved.ReserveQueryBillInfo> { missing, found }, new List<DynamicObject> { foundData });
+
+            var cached = (Dictionary<string, DynamicObject>)Field(plugIn, "billDataCache").GetValue(plugIn);
+            Assert.Same(foundData, cached[found.GetKey()]);
+            Assert.False(cached.ContainsKey(missing.GetKey()));
+        }
     }
 }
