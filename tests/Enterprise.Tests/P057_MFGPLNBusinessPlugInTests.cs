@@ -261,5 +261,29 @@ namespace Enterprise.Tests
             Assert.Same(foundData, cached[found.GetKey()]);
             Assert.False(cached.ContainsKey(missing.GetKey()));
         }
+
+        [Fact]
+        public void ARefreshedReserveSupplyRowTakesTheSequenceOfTheIncomingSupply()
+        {
+            DynamicObjectType rowType = new DynamicObjectType("SupplyEntity");
+            foreach (string name in new[] { "SupplyFormID_Id", "SupplyInterID", "SupplyEntryId" })
+                rowType.RegisterSimpleProperty(name, typeof(string));
+            rowType.RegisterSimpleProperty("BaseQty", typeof(decimal));
+            rowType.RegisterSimpleProperty("BaseActSupplyQty", typeof(decimal));
+            rowType.RegisterSimpleProperty("SupplySeqNO", typeof(long));
+            DynamicObjectType infoType = new DynamicObjectType("SupplyInfo");
+            foreach (string name in new[] { "RelationFormId_Id", "RelationInterId", "RelationEntryId" })
+                infoType.RegisterSimpleProperty(name, typeof(string));
+            infoType.RegisterSimpleProperty("RelationEntrySeq", typeof(long));
+            DynamicObjectCollection rows = new DynamicObjectCollection(rowType);
+            rows.Add(Row(rowType, "SupplyFormID_Id", "PUR_PurchaseOrder", "SupplyInterID", "5", "SupplyEntryId", "6", "BaseQty", 8m, "SupplySeqNO", 1L));
+            DynamicObject incoming = Row(infoType, "RelationFormId_Id", "PUR_PurchaseOrder", "RelationInterId", "5", "RelationEntryId", "6", "RelationEntrySeq", 3L);
+
+            Call(PlugIn("IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.ReverseView"), "FillSupplyEntry", new List<DynamicObject> { incoming }, rows);
+
+            Assert.Single(rows);
+            Assert.Equal(3L, rows[0]["SupplySeqNO"]);
+            Assert.Equal(8m, rows[0]["BaseActSupplyQty"]);
+        }
     }
 }
