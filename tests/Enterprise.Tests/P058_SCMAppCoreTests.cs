@@ -46,5 +46,35 @@ namespace Enterprise.Tests
                 DBUtils.Execute(ctx, "DROP TABLE IF EXISTS t_STK_InvMinusCheck");
             }
         }
+
+        [Fact]
+        public void AliServiceFindsAnExistingSupplierByItsNameAndOrganisation()
+        {
+            FreshDomain.Run(AliServiceSupplierLookup);
+        }
+
+        static void AliServiceSupplierLookup()
+        {
+            var ctx = new Context();
+            try
+            {
+                DBUtils.Execute(ctx, "DROP TABLE IF EXISTS t_bd_supplier_l");
+                DBUtils.Execute(ctx, "DROP TABLE IF EXISTS t_bd_supplier");
+                DBUtils.Execute(ctx, "CREATE TABLE t_bd_supplier_l (fsupplierid BIGINT, fname VARCHAR(80))");
+                DBUtils.Execute(ctx, "CREATE TABLE t_bd_supplier (fsupplierid BIGINT, fuseorgid BIGINT, fdocumentstatus CHAR(1))");
+                DBUtils.Execute(ctx, "INSERT INTO t_bd_supplier_l VALUES (7, 'Acme')");
+                DBUtils.Execute(ctx, "INSERT INTO t_bd_supplier VALUES (7, 100, 'C')");
+
+                // Each pair is "supplier name,organisation id".
+                var found = new AliService().GetExistSuppliersInfo(ctx, new System.Collections.Generic.List<string> { "Acme,100" });
+
+                Assert.Equal(7L, found["Acme"]);
+            }
+            finally
+            {
+                DBUtils.Execute(ctx, "DROP TABLE IF EXISTS t_bd_supplier_l");
+                DBUtils.Execute(ctx, "DROP TABLE IF EXISTS t_bd_supplier");
+            }
+        }
     }
 }
