@@ -76,5 +76,70 @@ namespace Enterprise.Tests
                 DBUtils.Execute(ctx, "DROP TABLE IF EXISTS t_bd_supplier");
             }
         }
+
+        [Fact]
+        public void ExpectQtyTwoOutStockLinesOfOneReservedOrderLineShareItsReserve()
+        {
+            FreshDomain.Run(ExpectQtyTwoLinesShareOneReserve);
+        }
+
+        static void ExpectQtyTwoLinesShareOneReserve()
+        {
+            var ctx = new Context();
+            try
+            {
+                // Sales order entry 500 holds a firm reserve of 100 on inventory row INV1.
+                DBUtils.Execute(ctx, "CREATE TABLE T_PLN_RESERVELINK (FID BIGINT, FDEMANDFORMID VARCHAR(36), FDEMANDENTRYID VARCHAR(36))");
+                DBUtils.Execute(ctx, "CREATE TABLE T_PLN_RESERVELINKENTRY (FID BIGINT, FENTRYID BIGINT, FSUPPLYFORMID VARCHAR(36), FSUPPLYINTERID VARCHAR(36), FBASEQTY DECIMAL(23,10), FSECQTY DECIMAL(23,10))");
+                DBUtils.Execute(ctx, "CREATE TABLE T_STK_INVENTORY (FID VARCHAR(36), FSTOCKORGID BIGINT, FLOT BIGINT, FSTOCKID BIGINT, FSTOCKLOCID BIGINT, FOWNERTYPEID VARCHAR(36), FOWNERID BIGINT, FKEEPERTYPEID VARCHAR(36), FKEEPERID BIGINT, FSTOCKSTATUSID BIGINT, FAUXPROPID BIGINT, FSTOCKUNITID BIGINT, FBASEUNITID BIGINT, FPRODUCEDATE TIMESTAMP, FEXPIRYDATE TIMESTAMP, FBOMID BIGINT, FMTONO VARCHAR(100), FPROJECTNO VARCHAR(100), FSECUNITID BIGINT)");
+                DBUtils.Execute(ctx, "CREATE TABLE T_BD_LOTMASTER (FLOTID BIGINT, FUSEORGID BIGINT, FNUMBER VARCHAR(100))");
+                DBUtils.Execute(ctx, "INSERT INTO T_PLN_RESERVELINK VALUES (1, 'SAL_SaleOrder', '500')");
+                DBUtils.Execute(ctx, "INSERT INTO T_PLN_RESERVELINKENTRY VALUES (1, 900, 'STK_Inventory', 'INV1', 100, 0)");
+                DBUtils.Execute(ctx, "INSERT INTO T_STK_INVENTORY VALUES ('INV1', 1, 0, 0, 0, 'BD_OwnerOrg', 1, 'BD_KeeperOrg', 1, 0, 0, 0, 0, NULL, NULL, 0, ' ', ' ', 0)");
+
+                // A sales outbound bill with two lines of 60 each, both drawn from order entry 500.
+                var entryType = new Kingdee.BOS.Orm.Metadata.DataEntity.DynamicObjectType("OutStockEntry");
+                entryType.RegisterSimpleProperty("Id", typeof(long));
+                entryType.RegisterSimpleProperty("SOEntryId", typeof(long));
+                entryType.RegisterSimpleProperty("BaseQty", typeof(decimal));
+                var billType = new Kingdee.BOS.Orm.Metadata.DataEntity.DynamicObjectType("OutStock");
+                billType.RegisterCollectionProperty("Entity", entryType);
+                var bill = new Kingdee.BOS.Orm.DataEntity.DynamicObject(billType);
+                var entries = (Kingdee.BOS.Orm.DataEntity.DynamicObjectCollection)bill["Entity"];
+                foreach (long id in new[] { 1L, 2L })
+                {
+                    var entry = new Kingdee.BOS.Orm.DataEntity.DynamicObject(entryType);
+                    entry["Id"] = id;
+                    entry["SOEntryId"] = 500L;
+                    entry["BaseQty"] = 60m;
+                    entries.Add(entry);
+                }
+                var setting = new IxbeNo.Core.ExpectQty.ExpectQtySystemParameter.ExpectControlSetting
+                {
+                    ControlBill = "SAL_OUTSTOCK",
+                    ControlEntryKeyFieldProp = new IxbeNo.Core.ExpectQty.ExpectQtySystemParameter.KeyFieldProp("FEntity", "", "Entity"),
+                    BaseQtyKeyFieldProp = new IxbeNo.Core.ExpectQty.ExpectQtySystemParameter.KeyFieldProp("FBaseQty", "FBASEQTY", "BaseQty")
+                };
+                var checkTable = new System.Data.DataTable();
+                checkTable.Columns.Add("FENTRYID", typeof(long));
+                checkTable.Columns.Add("FLockBaseQty", typeof(decimal));
+                checkTable.Columns.Add("FAVBBASEQTY", typeof(decimal));
+                checkTable.Rows.Add(1L, 0m, -60m);
+                checkTable.Rows.Add(2L, 0m, -60m);
+
+                IxbeNo.SCM.App.Core.ExpectQty.ExpectQtyCheckHelper.SetLockQtyForCurrentBill(ctx, setting, new[] { bill }, checkTable);
+
+                // The reserve of 100 covers the first line; the second gets the 40 left and stays 20 short.
+                Assert.Equal(1, checkTable.Rows.Count);
+                Assert.Equal(2L, checkTable.Rows[0]["FENTRYID"]);
+                Assert.Equal(40m, Convert.ToDecimal(checkTable.Rows[0]["FLockBaseQty"]));
+                Assert.Equal(-20m, Convert.ToDecimal(checkTable.Rows[0]["FAVBBASEQTY"]));
+            }
+            finally
+            {
+                DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_PLN_RESERVELINK, T_PLN_RESERVELINKENTRY, T_STK_INVENTORY, T_BD_LOTMASTER");
+            }
+        }
+
     }
 }
