@@ -141,5 +141,33 @@ namespace Enterprise.Tests
             }
         }
 
+        [Fact]
+        public void LotInvExpiryInfoWithoutARuleTakesTheDatesOfTheLargestStockRow()
+        {
+            FreshDomain.Run(LotInvExpiryInfoLargestStockFirst);
+        }
+
+        static void LotInvExpiryInfoLargestStockFirst()
+        {
+            var ctx = new Context();
+            try
+            {
+                // Lot 7 of material 3 in org 1 lies in two stock rows: 5 made on 1 Jan, then 50 made on 1 Mar.
+                DBUtils.Execute(ctx, "CREATE TABLE T_STK_INVENTORY (FMATERIALID BIGINT, FLOT BIGINT, FSTOCKORGID BIGINT, FISEFFECTIVED CHAR(1), FBASEQTY DECIMAL(23,10), FPRODUCEDATE TIMESTAMP, FEXPIRYDATE TIMESTAMP)");
+                DBUtils.Execute(ctx, "INSERT INTO T_STK_INVENTORY VALUES (3, 7, 1, '1', 5, '2024-01-01', '2025-01-01')");
+                DBUtils.Execute(ctx, "INSERT INTO T_STK_INVENTORY VALUES (3, 7, 1, '1', 50, '2024-03-01', '2025-03-01')");
+                var arg = new IxbeNo.Core.SCM.Args.GetInvStockDetailArg { MaterialMasterId = 3, LotId = 7, StockOrgId = 1 };
+
+                // No rule given: the documented default, stock quantity first.
+                var dates = new LotService().GetLotInvExpiryInfo(ctx, arg, null);
+
+                Assert.Equal(new DateTime(2024, 3, 1), dates["ProduceDate"]);
+                Assert.Equal(new DateTime(2025, 3, 1), dates["ExpiryDate"]);
+            }
+            finally
+            {
+                DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_STK_INVENTORY");
+            }
+        }
     }
 }
