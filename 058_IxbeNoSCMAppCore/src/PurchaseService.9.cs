@@ -223,10 +223,10 @@ namespace IxbeNo.SCM.App.Core
 
                 // 4、对每个物料的价目数据，按照价目表单位与基本单位的换算关系计算基本单位数量和单价
                 IUnitConvertService unitConvertService = ServiceHelper.GetService<IUnitConvertService>();
-                // Divides the to-quantity and price by the unit conversion rate to give base-unit
-                // values. A rate of 0 yields 0 instead of a division error. Example: FTOQTY 100
-                // and FPRICE 12 with RATE 4 give FBASEQTY 25 and FBASEPRICE 3.
-                strSQL = @"UPDATE {0} AS IT SET(FBASEQTY,FBASEPRICE)=(SELECT (CASE WHEN IT1.RATE=0 THEN 0 ELSE IT.FTOQTY/IT1.RATE END),(CASE WHEN IT1.RATE=0 THEN 0 ELSE IT.FPRICE/IT1.RATE END) FROM ({1}) AS IT1 WHERE IT.FGuid=IT1.FGuid)";
+                // Divides the to-quantity by, and multiplies the price by, the unit conversion rate to
+                // give base-unit values. A rate of 0 yields 0 instead of a division error. Example:
+                // FTOQTY 100 and FPRICE 12 with RATE 4 give FBASEQTY 25 and FBASEPRICE 48.
+                strSQL = @"UPDATE {0} AS IT SET(FBASEQTY,FBASEPRICE)=(SELECT (CASE WHEN IT1.RATE=0 THEN 0 ELSE IT.FTOQTY/IT1.RATE END),(CASE WHEN IT1.RATE=0 THEN 0 ELSE IT.FPRICE*IT1.RATE END) FROM ({1}) AS IT1 WHERE IT.FGuid=IT1.FGuid)";
                 // The conversion SQL reads FBASEUNITID as source and FUNITID as destination per
                 // material, keyed on FGuid. The outer UPDATE matches rows on the same key, so
                 // FGUID must stay unique per row.
