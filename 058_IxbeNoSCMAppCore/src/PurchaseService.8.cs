@@ -542,6 +542,7 @@ namespace IxbeNo.SCM.App.Core
                                         }
                                         if (dlEntry != null)
                                         {
+                                            decimal dlDiscountAmount = dlEntry.DiscountAmount;
                                             //把折扣列表表的数据转换成当前单位
                                             if (dlEntry.UnitId != unitId)
                                             {
@@ -552,10 +553,7 @@ namespace IxbeNo.SCM.App.Core
                                                     MaterialId = materialId
                                                 };
                                                 UnitConvert unitConvert = unitConvertService.GetUnitConvertRate(ctx, convertRateArgs);
-                                                dlEntry.DiscountAmount = unitConvert.ConvertQty(dlEntry.DiscountAmount, "");
-                                                dlEntry.LimitFrom = unitConvert.ConvertQty(dlEntry.LimitFrom, "");
-                                                dlEntry.LimitTo = unitConvert.ConvertQty(dlEntry.LimitTo, "");
-                                                dlEntry.DiscountRate = unitConvert.ConvertQty(dlEntry.DiscountRate, "");
+                                                dlDiscountAmount = unitConvert.ConvertQty(dlEntry.DiscountAmount, "");
                                             }
                                             decimal qty = Convert.ToDecimal(dyPoOrderEntry["Qty"]);
                                             decimal price = Convert.ToDecimal(dyPoOrderEntry["Price"]);
@@ -593,19 +591,19 @@ namespace IxbeNo.SCM.App.Core
                                                 // 10 on 113 gives a rate of about 0.0885.
                                                 if (dlEntry.DiscountDirection == DiscountDirection.UP)
                                                 {
-                                                    rate = dlEntry.DiscountAmount / (tPrice * qty);
-                                                    dyPoOrderEntry["DiscountRate"] = (dlEntry.DiscountAmount * 100) / (tPrice * qty);
+                                                    rate = dlDiscountAmount / (tPrice * qty);
+                                                    dyPoOrderEntry["DiscountRate"] = (dlDiscountAmount * 100) / (tPrice * qty);
                                                     // The gross amount starts from the AllAmount already
                                                     // on the entry, which the price step may have set.
-                                                    amountAll = Convert.ToDecimal(dyPoOrderEntry["AllAmount"]) - dlEntry.DiscountAmount;
-                                                    dyPoOrderEntry["Discount"] = dlEntry.DiscountAmount;
+                                                    amountAll = Convert.ToDecimal(dyPoOrderEntry["AllAmount"]) - dlDiscountAmount;
+                                                    dyPoOrderEntry["Discount"] = dlDiscountAmount;
                                                 }
                                                 else
                                                 {
-                                                    rate = 0 - dlEntry.DiscountAmount / (tPrice * qty);
-                                                    dyPoOrderEntry["DiscountRate"] = 0 - (dlEntry.DiscountAmount * 100) / (tPrice * qty);
-                                                    amountAll = Convert.ToDecimal(dyPoOrderEntry["AllAmount"]) + dlEntry.DiscountAmount;
-                                                    dyPoOrderEntry["Discount"] = 0 - dlEntry.DiscountAmount;
+                                                    rate = 0 - dlDiscountAmount / (tPrice * qty);
+                                                    dyPoOrderEntry["DiscountRate"] = 0 - (dlDiscountAmount * 100) / (tPrice * qty);
+                                                    amountAll = Convert.ToDecimal(dyPoOrderEntry["AllAmount"]) + dlDiscountAmount;
+                                                    dyPoOrderEntry["Discount"] = 0 - dlDiscountAmount;
                                                 }
                                             }
 
