@@ -257,7 +257,7 @@ inner join {0} tm on a.FUSEORGID = tm.FCOMSUMORGID and a.FMATERIALID = tm.FCOMSU
                 string strTransferSql = @"SELECT T1.FEntryID
                                 FROM T_STK_STKTRANSFERINENTRY T1
                                 INNER JOIN T_STK_STKTRANSFERIN T2 ON T2.FID = T1.FID 
-                                INNER JOIN T_STK_STKTRANSFERINENTRY_T T3 ON T3.FID = T2.FID 
+                                INNER JOIN T_STK_STKTRANSFERINENTRY_T T3 ON T3.FENTRYID = T1.FENTRYID 
                                 WHERE T3.FIsConsumeSum='0' and T2.FBIZTYPE='VMI' ";
                 var entryIds = GetEntryIds(ctx, strTransferSql);
                 var args = new ReadInstDatasWithHisArgs("STK_TransferDirect", "FBillEntry", entryIds.ToArray());
@@ -276,7 +276,7 @@ inner join {0} tm on a.FUSEORGID = tm.FCOMSUMORGID and a.FMATERIALID = tm.FCOMSU
                 builder.AppendLine(" and tb.fttablename='T_STK_STKTRANSFERINENTRY1' and tb.fstablename='T_PRD_PPBOMENTRY' ");
                 builder.AppendLine(" inner join T_STK_STKTRANSFERINENTRY t5 on t5.fentryid=tb.ftid ");
                 builder.AppendLine(" inner join T_STK_STKTRANSFERIN t6 on t5.fid=t6.fid ");
-                builder.AppendLine(" inner join T_STK_STKTRANSFERINENTRY_t t7 on t7.fid=t6.fid ");
+                builder.AppendLine(" inner join T_STK_STKTRANSFERINENTRY_t t7 on t7.fentryid=t5.fentryid ");
                 builder.AppendLine(" where t1.fstatus='5' and t7.FIsConsumeSum='0' and t6.FBIZTYPE='VMI' ");
                 builder.AppendLine(string.Format(CultureInfo.InvariantCulture, " and  ( {0} >= convert(DATETIME, '{1:yyyy-MM-dd HH:mm:ss}')) and ({0} <= convert(DateTime, '{2:yyyy-MM-dd HH:mm:ss}') ) "
                     , "t1.FFINISHDATE", beginDate, endDate));
@@ -297,7 +297,7 @@ inner join {0} tm on a.FUSEORGID = tm.FCOMSUMORGID and a.FMATERIALID = tm.FCOMSU
                 builder2.AppendLine(" and tb.fttablename='T_STK_STKTRANSFERINENTRY1' and tb.fstablename='T_SUB_PPBOMENTRY' ");
                 builder2.AppendLine(" inner join T_STK_STKTRANSFERINENTRY t5 on t5.fentryid=tb.ftid ");
                 builder2.AppendLine(" inner join T_STK_STKTRANSFERIN t6 on t5.fid=t6.fid ");
-                builder2.AppendLine(" inner join T_STK_STKTRANSFERINENTRY_t t7 on t7.fid=t6.fid ");
+                builder2.AppendLine(" inner join T_STK_STKTRANSFERINENTRY_t t7 on t7.fentryid=t5.fentryid ");
                 builder2.AppendLine(" where t1.fstatus='5' and t7.FIsConsumeSum='0' and t6.FBIZTYPE='VMI' ");
                 builder2.AppendLine(string.Format(CultureInfo.InvariantCulture, " and  ( {0} >= convert(DATETIME, '{1:yyyy-MM-dd HH:mm:ss}')) and ({0} <= convert(DateTime, '{2:yyyy-MM-dd HH:mm:ss}') ) "
                    , "t1.FFINISHDATE", beginDate, endDate));
