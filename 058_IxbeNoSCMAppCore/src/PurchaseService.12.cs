@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlTypes;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 
@@ -73,7 +74,7 @@ namespace IxbeNo.SCM.App.Core
                 sb.Append(replenishSql);
                 // Both bounds are inclusive and are applied to the order finish date of the
                 // production or subcontract order entry, not to the date of the material bill.
-                sb.AppendLine(string.Format(" and  ( {0} >= convert(DATETIME, '{1}')) and ({0} <= convert(DateTime, '{2}') ) ",
+                sb.AppendLine(string.Format(CultureInfo.InvariantCulture, " and  ( {0} >= convert(DATETIME, '{1:yyyy-MM-dd HH:mm:ss}')) and ({0} <= convert(DateTime, '{2:yyyy-MM-dd HH:mm:ss}') ) ",
                     "t1.FFINISHDATE", beginScrptDate, endScrptDate));
 
                 // Element 0 and element 1 bound the material number. Elements 2 and 3 bound the
@@ -151,7 +152,7 @@ namespace IxbeNo.SCM.App.Core
                             and tb2.fttablename = 'T_PRD_FEEDMTRLDATA' 
                             and t1.fstatus=5 and t6.FConsome='0' and t5.Fentryvmibusiness=1 ", tempTableResult.TmpTableEntry);
                 sb.Append(replenishSql);
-                sb.AppendLine(string.Format(" and  ( {0} >= convert(DATETIME, '{1}')) and ({0} <= convert(DateTime, '{2}') ) ",
+                sb.AppendLine(string.Format(CultureInfo.InvariantCulture, " and  ( {0} >= convert(DATETIME, '{1:yyyy-MM-dd HH:mm:ss}')) and ({0} <= convert(DateTime, '{2:yyyy-MM-dd HH:mm:ss}') ) ",
                     "t1.FFINISHDATE", beginScrptDate, endScrptDate));
 
                 if (proConditions != null && proConditions.Length > 0)
@@ -224,7 +225,7 @@ namespace IxbeNo.SCM.App.Core
                             and tb2.fttablename = 'T_PRD_RETURNMTRLENTRY' 
                             and t1.fstatus=5 and t6.FConsome='0' and t6.Fentryvmibusiness=1 ", tempTableResult.TmpTableEntry);
                 sb.Append(replenishSql);
-                sb.AppendLine(string.Format(" and  ( {0} >= convert(DATETIME, '{1}')) and ({0} <= convert(DateTime, '{2}') ) ",
+                sb.AppendLine(string.Format(CultureInfo.InvariantCulture, " and  ( {0} >= convert(DATETIME, '{1:yyyy-MM-dd HH:mm:ss}')) and ({0} <= convert(DateTime, '{2:yyyy-MM-dd HH:mm:ss}') ) ",
                     "t1.FFINISHDATE", beginScrptDate, endScrptDate));
 
 
@@ -296,7 +297,7 @@ namespace IxbeNo.SCM.App.Core
                 sb.AppendLine(" inner join T_PRD_PICKMTRL t6 on t5.fid=t6.fid ");
                 sb.AppendLine(" inner join T_PRD_PICKMTRLDATA_A t7 on t7.fentryid=t5.fentryid ");
                 sb.AppendLine(" where t1.fstatus=5 and t7.FConsome='0' and t7.Fentryvmibusiness=1 ");
-                sb.AppendLine(string.Format(" and  ( {0} >= convert(DATETIME, '{1}')) and ({0} <= convert(DateTime, '{2}') ) ",
+                sb.AppendLine(string.Format(CultureInfo.InvariantCulture, " and  ( {0} >= convert(DATETIME, '{1:yyyy-MM-dd HH:mm:ss}')) and ({0} <= convert(DateTime, '{2:yyyy-MM-dd HH:mm:ss}') ) ",
                     "t1.FFINISHDATE", beginScrptDate, endScrptDate));
 
                 if (proConditions != null && proConditions.Length > 0)
@@ -363,7 +364,7 @@ namespace IxbeNo.SCM.App.Core
                 sb.AppendLine(" inner join T_SUB_PICKMTRL t6 on t5.fid=t6.fid ");
                 sb.AppendLine(" inner join T_SUB_PICKMTRLDATA_A t7 on t7.fentryid=t5.fentryid ");
                 sb.AppendLine(" where t1.fstatus=5 and t7.FConsome='0' and t6.FVmiBusiness=1 ");
-                sb.AppendLine(string.Format(" and  ( {0} >= convert(DATETIME, '{1}')) and ({0} <= convert(DateTime, '{2}') ) ",
+                sb.AppendLine(string.Format(CultureInfo.InvariantCulture, " and  ( {0} >= convert(DATETIME, '{1:yyyy-MM-dd HH:mm:ss}')) and ({0} <= convert(DateTime, '{2:yyyy-MM-dd HH:mm:ss}') ) ",
                     "t1.FFINISHDATE", beginScrptDate, endScrptDate));
 
                 if (proConditions != null && proConditions.Length > 0)
