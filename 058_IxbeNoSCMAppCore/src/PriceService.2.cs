@@ -6,6 +6,7 @@ using IxbeNo.SCM.Contracts;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.Linq;
 
 namespace IxbeNo.SCM.App.Core
@@ -133,8 +134,8 @@ namespace IxbeNo.SCM.App.Core
             // the quoted string. The same fragment is appended to whichever date column DateType
             // selects.
             string dateStr = String.Format(
-                ctx.DatabaseType== DatabaseType.Oracle ? "to_date('{0}','yyyy-mm-dd hh24-mi-ss')" : "'{0}'"
-                                , System.DateTime.Today.AddDays(-priceArg.DateScope).ToString());//ORACLE数据库支持查询
+                ctx.DatabaseType== DatabaseType.Oracle ? "to_date('{0}','yyyy-mm-dd hh24:mi:ss')" : "'{0}'"
+                                , System.DateTime.Today.AddDays(-priceArg.DateScope).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture));//ORACLE数据库支持查询
             // Any DateType other than "BillDate" or "CreateDate", including null, falls back to
             // the approve date.
             if (priceArg.DateType == "BillDate")
@@ -228,8 +229,8 @@ namespace IxbeNo.SCM.App.Core
 
             string strWhere = " T.FDOCUMENTSTATUS='C' ";
             string dateStr = String.Format(
-                ctx.DatabaseType == DatabaseType.Oracle ? "to_date('{0}','yyyy-mm-dd hh24-mi-ss')" : "'{0}'"
-                                , System.DateTime.Today.AddDays(-priceArg.DateScope).ToString());//ORACLE数据库支持查询
+                ctx.DatabaseType == DatabaseType.Oracle ? "to_date('{0}','yyyy-mm-dd hh24:mi:ss')" : "'{0}'"
+                                , System.DateTime.Today.AddDays(-priceArg.DateScope).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture));//ORACLE数据库支持查询
             if (priceArg.DateType == "BillDate")
             {
                 strWhere += string.Format("AND T.FDATE>={0}", dateStr);
@@ -320,8 +321,8 @@ namespace IxbeNo.SCM.App.Core
             // that status.
             string strWhere = "  T.FFORMID='IV_PURCHASEOC' and T.FDOCUMENTSTATUS='C' ";
             string dateStr = String.Format(
-                ctx.DatabaseType == DatabaseType.Oracle ? "to_date('{0}','yyyy-mm-dd hh24-mi-ss')" : "'{0}'"
-                                , System.DateTime.Today.AddDays(-priceArg.DateScope).ToString());//ORACLE数据库支持查询
+                ctx.DatabaseType == DatabaseType.Oracle ? "to_date('{0}','yyyy-mm-dd hh24:mi:ss')" : "'{0}'"
+                                , System.DateTime.Today.AddDays(-priceArg.DateScope).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture));//ORACLE数据库支持查询
             if (priceArg.DateType == "BillDate")
             {
                 strWhere += string.Format("AND T.FDATE>={0}", dateStr);
