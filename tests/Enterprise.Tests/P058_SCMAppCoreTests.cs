@@ -169,5 +169,55 @@ namespace Enterprise.Tests
                 DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_STK_INVENTORY");
             }
         }
+
+        [Fact]
+        public void MaterialAbcGroupWriteBackChangesOnlyTheEditedDetailAndLeavesUntouchedScratchRows()
+        {
+            FreshDomain.Run(MaterialAbcGroupEditOneRow);
+        }
+
+        static Context PurchaseAndAbcGroupConnect()
+        {
+            // As in MinusCheckCleanup: keep the connection string when System.Web swaps the configuration.
+            string connection = ConfigurationManager.AppSettings["KDDBConnectionString"];
+            if (!System.Web.Hosting.HostingEnvironment.IsHosted)
+            {
+                ConfigurationManager.AppSettings.Set("KDDBConnectionString", connection);
+            }
+            return new Context();
+        }
+
+        static void MaterialAbcGroupEditOneRow()
+        {
+            var ctx = PurchaseAndAbcGroupConnect();
+            // The scratch table has the columns of CreatePgTmpTable (whose index takes the table's own name on PostgreSQL).
+            const string tbName = "TMP_ABCGROUPSCRATCH";
+            try
+            {
+                // Bill 1 has group G1 (entry 100) holding material 501 (detail 10) and material 502 (detail 11).
+                DBUtils.Execute(ctx, "CREATE TABLE T_STK_MATERIALABCGROUPETY (FENTRYID BIGINT, FID BIGINT, FGROUPNO VARCHAR(30))");
+                DBUtils.Execute(ctx, "CREATE TABLE T_STK_MATERIALABCGROUPMAT (FDETAILID BIGINT, FENTRYID BIGINT, FSEQ INT, FMATERIALID BIGINT, FMUSTSELECT VARCHAR(1), FISCYCLECOUNT VARCHAR(1), FNOTE VARCHAR(255))");
+                DBUtils.Execute(ctx, "CREATE TABLE " + tbName + " (FENTRYID INT, FID INT, FGROUPNO VARCHAR(30), FGROUPNAME VARCHAR(100), FDETAILID INT, FSEQ INT, FMATERIALID INT, FMUSTSELECT VARCHAR(1), FISCYCLECOUNT VARCHAR(1), FNOTE VARCHAR(255), FFLAG INT, FTMPID INT PRIMARY KEY)");
+                DBUtils.Execute(ctx, "INSERT INTO T_STK_MATERIALABCGROUPETY VALUES (100, 1, 'G1')");
+                DBUtils.Execute(ctx, "INSERT INTO T_STK_MATERIALABCGROUPMAT VALUES (10, 100, 1, 501, '0', '0', 'a'), (11, 100, 2, 502, '0', '0', 'b')");
+                // The screen reads group G1 into the scratch table (flag 0) and edits the note of material 501 (flag 3).
+                var service = new MaterialABCGroupService();
+                int page = 1, pageCount = 0;
+                service.GetMaterialByPage(ctx, tbName, 1, "G1", 0, ref page, ref pageCount);
+                DBUtils.Execute(ctx, "UPDATE " + tbName + " SET FNOTE = 'edited', FFLAG = 3 WHERE FDETAILID = 10");
+
+                service.ConvertDataFormTmpTable(ctx, tbName, 1);
+
+                Assert.Equal("edited", DBUtils.ExecuteScalar<string>(ctx, "SELECT FNOTE FROM T_STK_MATERIALABCGROUPMAT WHERE FDETAILID = 10", null));
+                Assert.Equal(502L, DBUtils.ExecuteScalar<long>(ctx, "SELECT COALESCE(FMATERIALID, 0) FROM T_STK_MATERIALABCGROUPMAT WHERE FDETAILID = 11", -1L));
+                Assert.Equal(100L, DBUtils.ExecuteScalar<long>(ctx, "SELECT COALESCE(FENTRYID, 0) FROM " + tbName + " WHERE FTMPID = 2", -1L));
+            }
+            finally
+            {
+                DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_STK_MATERIALABCGROUPETY");
+                DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_STK_MATERIALABCGROUPMAT");
+                DBUtils.Execute(ctx, "DROP TABLE IF EXISTS " + tbName);
+            }
+        }
     }
 }
