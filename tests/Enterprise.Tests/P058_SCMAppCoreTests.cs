@@ -219,5 +219,32 @@ namespace Enterprise.Tests
                 DBUtils.Execute(ctx, "DROP TABLE IF EXISTS " + tbName);
             }
         }
+
+        [Fact]
+        public void PurchaseBillTypesNamedInTwoLanguagesAreListedOnce()
+        {
+            FreshDomain.Run(PurchaseBillTypesTwoLanguages);
+        }
+
+        static void PurchaseBillTypesTwoLanguages()
+        {
+            var ctx = PurchaseAndAbcGroupConnect();
+            try
+            {
+                DBUtils.Execute(ctx, "CREATE TABLE T_BAS_BILLTYPE (FBILLTYPEID VARCHAR(36), FBILLFORMID VARCHAR(36), FDOCUMENTSTATUS CHAR(1), FFORBIDSTATUS CHAR(1))");
+                DBUtils.Execute(ctx, "CREATE TABLE T_BAS_BILLTYPE_L (FBILLTYPEID VARCHAR(36), FLOCALEID INT, FNAME VARCHAR(100))");
+                DBUtils.Execute(ctx, "INSERT INTO T_BAS_BILLTYPE VALUES ('bt1', 'PUR_PurchaseOrder', 'C', 'A')");
+                DBUtils.Execute(ctx, "INSERT INTO T_BAS_BILLTYPE_L VALUES ('bt1', 2052, 'Standard PO (zh)'), ('bt1', 1033, 'Standard PO')");
+
+                var types = new PurchaseNewService().GetBillTypes(ctx, "PUR_PurchaseOrder");
+
+                Assert.Equal(new[] { "bt1" }, types.Keys);
+            }
+            finally
+            {
+                DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_BAS_BILLTYPE");
+                DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_BAS_BILLTYPE_L");
+            }
+        }
     }
 }
