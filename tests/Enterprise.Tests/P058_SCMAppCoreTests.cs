@@ -246,5 +246,20 @@ namespace Enterprise.Tests
                 DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_BAS_BILLTYPE_L");
             }
         }
+
+        [Fact]
+        public void RuleObjectBuilderGivesARowOnlyItsShareOfTheNumbersOfASharedModel()
+        {
+            // Two rows with the same model share one builder that made two numbers; each row asks for one.
+            Type type = typeof(SerialService).Assembly.GetType("IxbeNo.SCM.App.Core.RuleCode.MaterialRuleSNBuilder");
+            object builder = Activator.CreateInstance(type, true);
+            var numbers = (System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<string, string>>)type.BaseType.GetField("_numbers", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(builder);
+            numbers.Add(new System.Collections.Generic.KeyValuePair<string, string>("SN{0}", "SN001"));
+            numbers.Add(new System.Collections.Generic.KeyValuePair<string, string>("SN{0}", "SN002"));
+            System.Reflection.MethodInfo next = type.GetMethod("GetNextNumber", new[] { typeof(string), typeof(int) });
+
+            Assert.Equal(new[] { "SN001" }, (string[])next.Invoke(builder, new object[] { "SN{0}", 1 }));
+            Assert.Equal(new[] { "SN002" }, (string[])next.Invoke(builder, new object[] { "SN{0}", 1 }));
+        }
     }
 }
