@@ -261,5 +261,36 @@ namespace Enterprise.Tests
             Assert.Equal(new[] { "SN001" }, (string[])next.Invoke(builder, new object[] { "SN{0}", 1 }));
             Assert.Equal(new[] { "SN002" }, (string[])next.Invoke(builder, new object[] { "SN{0}", 1 }));
         }
+
+        [Fact]
+        public void SerialGenByNumKeepsTheStoredMaximumWhenALowerRunIsGenerated()
+        {
+            FreshDomain.Run(SerialGenByNumKeepsMaximum);
+        }
+
+        static void SerialGenByNumKeepsMaximum()
+        {
+            string connection = ConfigurationManager.AppSettings["KDDBConnectionString"];
+            if (!System.Web.Hosting.HostingEnvironment.IsHosted)
+            {
+                ConfigurationManager.AppSettings.Set("KDDBConnectionString", connection);
+            }
+            var ctx = new Context { DatabaseType = DatabaseType.PostgreSQL };
+            try
+            {
+                DBUtils.Execute(ctx, "CREATE TABLE T_STK_SERIALGENBYNUM (FID BIGINT, FPREFIX VARCHAR(100), FSUFFIX VARCHAR(100), FNUMMAX BIGINT)");
+                // Numbers up to A0050 were issued before; a run starting again at 5 issues A0005 and A0006.
+                DBUtils.Execute(ctx, "INSERT INTO T_STK_SERIALGENBYNUM VALUES (1, 'A', ' ', 50)");
+                var info = new IxbeNo.Core.SCM.STK.GenSerialByOriValInfo { Prefix = "A", Suffix = "", OriVal = 5, Stride = 1, Length = 4, Count = 2, Stuff = '0' };
+                var service = new SerialService();
+
+                Assert.Equal(new System.Collections.Generic.List<string> { "A0005", "A0006" }, service.GenSerialMasterByOriValInfo(ctx, info));
+                Assert.Equal(50L, service.GetSerialMasterByOriValInfoMaxNum(ctx, info));
+            }
+            finally
+            {
+                DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_STK_SERIALGENBYNUM");
+            }
+        }
     }
 }
