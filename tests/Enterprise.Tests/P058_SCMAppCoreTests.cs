@@ -292,5 +292,40 @@ namespace Enterprise.Tests
                 DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_STK_SERIALGENBYNUM");
             }
         }
+
+        [Fact]
+        public void SPAllocateCheckReportsAMaterialMissingInOneOfTwoTargetOrgs()
+        {
+            FreshDomain.Run(SPAllocateCheckTwoTargetOrgs);
+        }
+
+        static void SPAllocateCheckTwoTargetOrgs()
+        {
+            string connection = ConfigurationManager.AppSettings["KDDBConnectionString"];
+            if (!System.Web.Hosting.HostingEnvironment.IsHosted)
+            {
+                ConfigurationManager.AppSettings.Set("KDDBConnectionString", connection);
+            }
+            var ctx = new Context { DatabaseType = DatabaseType.PostgreSQL, IsMultiOrg = true };
+            try
+            {
+                DBUtils.Execute(ctx, "CREATE TABLE T_META_BASEDATATYPE (FBASEDATATYPEID VARCHAR(100), FSTRATEGYTYPE INT)");
+                DBUtils.Execute(ctx, "CREATE TABLE T_BD_MATERIAL (FMATERIALID BIGINT, FMASTERID BIGINT, FUSEORGID BIGINT, FNUMBER VARCHAR(100), FDOCUMENTSTATUS CHAR(1), FFORBIDSTATUS CHAR(1))");
+                // Material 11 is allocated (approved, enabled) to org 100 only.
+                DBUtils.Execute(ctx, "INSERT INTO T_BD_MATERIAL VALUES (11, 11, 100, 'M01', 'C', 'A')");
+                // The expanded BOM uses it once for org 100 and once for org 200.
+                string expand = "SELECT 11 AS FMATERIALID, 100 AS FTARGETORGID UNION ALL SELECT 11, 200";
+                System.Collections.Generic.List<long> errMtrls;
+
+                new SPCommonService().ValidateMtrlHasAllocatedToTargetOrg(ctx, expand, "FTARGETORGID", out errMtrls);
+
+                Assert.Equal(new System.Collections.Generic.List<long> { 11 }, errMtrls);
+            }
+            finally
+            {
+                DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_BD_MATERIAL");
+                DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_META_BASEDATATYPE");
+            }
+        }
     }
 }
