@@ -297,9 +297,9 @@ WHEN MATCHED THEN UPDATE SET LT.FRAWAMOUNT = TT.FRAWPRICE,
         {
             //T_SAL_STDEXCPROP 更改单据状态 ，并更改关闭人和关闭日期
             string sql = string.Format(@"update T_SAL_STDEXCPROP set FBILLSTATUS='B'  where FID IN {0} ", this.getsqlarray(args));
-            // The disable date is the server system time, formatted through the default DateTime
-            // string and then parsed with TO_DATE.
-            string sql1 = string.Format(@"update T_SAL_STDEXCPROP set FDISABLEUSERID={0} ,FDISABLEDATE=TO_DATE('{1}', 'YYYY-MM-DD HH24:MI:SS') where FID IN {2} ", ctx.UserId, ServiceHelper.GetService<ITimeService>().GetSystemDateTime(ctx), this.getsqlarray(args));
+            // The disable date is the server system time, formatted in the pattern TO_DATE
+            // parses.
+            string sql1 = string.Format(@"update T_SAL_STDEXCPROP set FDISABLEUSERID={0} ,FDISABLEDATE=TO_DATE('{1}', 'YYYY-MM-DD HH24:MI:SS') where FID IN {2} ", ctx.UserId, ServiceHelper.GetService<ITimeService>().GetSystemDateTime(ctx).ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture), this.getsqlarray(args));
             int iRowsAffectedCount = 0;
             int iRowsAffectedCount2 = 0;
             iRowsAffectedCount = DBUtils.Execute(ctx, sql);
