@@ -1296,9 +1296,10 @@ FROM {0} WHERE FFORMID <> 'STK_InvInit' ", tempTableName);
         private string GetDateFormat(DateTime dt)
         {
             // Oracle needs an explicit to_date, while other databases accept the quoted text. The
-            // value uses the server culture's DateTime.ToString.
+            // Oracle value is written in the to_date pattern; the other uses the server culture's
+            // DateTime.ToString.
             string strDateFormat = m_Context.DatabaseType == DatabaseType.Oracle
-                                       ? string.Format("to_date('{0}','yyyy-mm-dd hh24-mi-ss')", dt.ToString())
+                                       ? string.Format("to_date('{0}','yyyy-mm-dd hh24-mi-ss')", dt.ToString("yyyy-MM-dd HH-mm-ss", System.Globalization.CultureInfo.InvariantCulture))
                                        : string.Format("'{0}'", dt.ToString());
             return strDateFormat;
         }
