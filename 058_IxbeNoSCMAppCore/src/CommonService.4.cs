@@ -39,9 +39,8 @@ namespace IxbeNo.SCM.App.Core
         {
             if (ctx.DatabaseType == DatabaseType.Oracle)
             {
-                // On Oracle the literal is wrapped in to_date. dt.ToString() follows the current
-                // culture, so the text must match the given mask for the conversion to succeed.
-                return string.Format("to_date('{0}','yyyy-mm-dd hh24-mi-ss')", dt.ToString());
+                // On Oracle the literal is wrapped in to_date, written in the given mask.
+                return string.Format("to_date('{0}','yyyy-mm-dd hh24-mi-ss')", dt.ToString("yyyy-MM-dd HH-mm-ss", System.Globalization.CultureInfo.InvariantCulture));
             }
             return string.Format("'{0}'", dt.ToString());
         }
