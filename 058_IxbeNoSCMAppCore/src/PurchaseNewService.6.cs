@@ -258,7 +258,7 @@ namespace IxbeNo.SCM.App.Core
                 lstIdx.Add(Convert.ToInt64(item["Id"]));//改变的订单对象
             }
             //更新有效状态
-            string updateSql = $@"UPDATE t_PUR_XPOOrder SET FIsActive='{"B"}',FActiveDate=TO_DATE('{timeService.GetSystemDateTime(ctx)}','YYYY-MM-DD HH24:MI:SS'),FActiverId={ctx.UserId} WHERE FID IN ({string.Join(",", lstIdx)})";
+            string updateSql = $@"UPDATE t_PUR_XPOOrder SET FIsActive='{"B"}',FActiveDate=TO_DATE('{timeService.GetSystemDateTime(ctx).ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture)}','YYYY-MM-DD HH24:MI:SS'),FActiverId={ctx.UserId} WHERE FID IN ({string.Join(",", lstIdx)})";
             DBUtils.Execute(ctx, updateSql);
         }
         #region CheckPOExistsNotActivedData 判定采购变更单中是否还有未审核的数据
@@ -368,7 +368,7 @@ namespace IxbeNo.SCM.App.Core
                 lstIdx.Add(Convert.ToInt64(item["Id"]));//改变的订单对象
             }
             //更新有效状态
-            string updateSql = $@"UPDATE T_PUR_XCONTRACT SET FIsActive='{"B"}',FActiveDate=TO_DATE('{timeService.GetSystemDateTime(ctx)}','YYYY-MM-DD HH24:MI:SS'),FActiverId={ctx.UserId} WHERE FID IN ({string.Join(",", lstIdx)})";
+            string updateSql = $@"UPDATE T_PUR_XCONTRACT SET FIsActive='{"B"}',FActiveDate=TO_DATE('{timeService.GetSystemDateTime(ctx).ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture)}','YYYY-MM-DD HH24:MI:SS'),FActiverId={ctx.UserId} WHERE FID IN ({string.Join(",", lstIdx)})";
             DBUtils.Execute(ctx, updateSql);
         }
         #region CheckContractExistsNotActivedData 判定采购变更单中是否还有未审核的数据
