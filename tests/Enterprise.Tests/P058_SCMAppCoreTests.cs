@@ -327,5 +327,44 @@ namespace Enterprise.Tests
                 DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_META_BASEDATATYPE");
             }
         }
+
+        [Fact]
+        public void StockCloseDateCheckLeavesOtherCategoriesAndOrganisationsOfTheCloseProfileAsTheyAre()
+        {
+            FreshDomain.Run(StockCloseProfileCheck);
+        }
+
+        static void StockCloseProfileCheck()
+        {
+            string connection = ConfigurationManager.AppSettings["KDDBConnectionString"];
+            if (!System.Web.Hosting.HostingEnvironment.IsHosted)
+            {
+                ConfigurationManager.AppSettings.Set("KDDBConnectionString", connection);
+            }
+            var ctx = new Context();
+            try
+            {
+                DBUtils.Execute(ctx, "CREATE TABLE T_STK_CLOSEPROFILE (FCLOSEID INT, FCATEGORY VARCHAR(10), FORGID INT, FCLOSEDATE TIMESTAMP)");
+                DBUtils.Execute(ctx, "CREATE TABLE t_stkclose_tmp_h6 (FORGID INT, FCLOSEDATE TIMESTAMP)");
+                // Org 1 is being closed; org 2's STK profile and org 1's profile of another category are not part of it.
+                DBUtils.Execute(ctx, "INSERT INTO T_STK_CLOSEPROFILE VALUES (1, 'STK', 1, '2026-01-31'), (2, 'STK', 2, '2026-01-31'), (3, 'CB', 1, '2026-01-31')");
+                DBUtils.Execute(ctx, "INSERT INTO t_stkclose_tmp_h6 VALUES (1, '2026-01-31')");
+
+                var ret = new System.Collections.Generic.List<IxbeNo.Core.SCM.STK.StockOrgOperateResult>
+                {
+                    new IxbeNo.Core.SCM.STK.StockOrgOperateResult { StockOrgID = 1, OperateSuccess = true, ErrInfo = new System.Collections.Generic.List<IxbeNo.Core.SCM.STK.OperateErrorInfo>() }
+                };
+                typeof(StockCloseService).GetMethod("CheckStockOrgInvAcctCloseDate", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .Invoke(new StockCloseService(), new object[] { ctx, "t_stkclose_tmp_h6", 1, new DateTime(2026, 2, 28), new System.Collections.Generic.List<long> { 1 }, ret });
+
+                Assert.Equal(2L, DBUtils.ExecuteScalar<long>(ctx, "SELECT COALESCE(FORGID, -1) FROM T_STK_CLOSEPROFILE WHERE FCLOSEID = 2", -1L));
+                Assert.Equal(1L, DBUtils.ExecuteScalar<long>(ctx, "SELECT COALESCE(FORGID, -1) FROM T_STK_CLOSEPROFILE WHERE FCLOSEID = 3", -1L));
+            }
+            finally
+            {
+                DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_STK_CLOSEPROFILE");
+                DBUtils.Execute(ctx, "DROP TABLE IF EXISTS t_stkclose_tmp_h6");
+            }
+        }
     }
 }
