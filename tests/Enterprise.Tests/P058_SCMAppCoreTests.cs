@@ -366,5 +366,41 @@ namespace Enterprise.Tests
                 DBUtils.Execute(ctx, "DROP TABLE IF EXISTS t_stkclose_tmp_h6");
             }
         }
+
+        [Fact]
+        public void SpInStockActualQtyFillKeepsTheQuantitiesOfScrapRows()
+        {
+            FreshDomain.Run(SpInStockActualQtyFill);
+        }
+
+        static void SpInStockActualQtyFill()
+        {
+            string connection = ConfigurationManager.AppSettings["KDDBConnectionString"];
+            if (!System.Web.Hosting.HostingEnvironment.IsHosted)
+            {
+                ConfigurationManager.AppSettings.Set("KDDBConnectionString", connection);
+            }
+            var ctx = new Context();
+            try
+            {
+                DBUtils.Execute(ctx, "CREATE TABLE t_spinstock_expand_h6 (FID INT, FENTRYID INT, FQTY DECIMAL(23,10), FBASEQTY DECIMAL(23,10), FACTUALQTY DECIMAL(23,10), FBASEACTUALQTY DECIMAL(23,10))");
+                DBUtils.Execute(ctx, "CREATE TABLE t_spinstock_expand_h6_A (FID INT, FENTRYID INT, FISGETSCRAP CHAR(1))");
+                // Entry 1 is a normal row, entry 2 a scrap row whose actual quantities are already set.
+                DBUtils.Execute(ctx, "INSERT INTO t_spinstock_expand_h6 VALUES (1, 1, 4, 8, 0, 0), (1, 2, 3, 6, 5, 10)");
+                DBUtils.Execute(ctx, "INSERT INTO t_spinstock_expand_h6_A VALUES (1, 1, '0'), (1, 2, '1')");
+
+                typeof(SpInStockService).GetMethod("UpdateBomExpandTmpTableActualQty", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .Invoke(new SpInStockService(), new object[] { ctx, "t_spinstock_expand_h6" });
+
+                Assert.Equal(4m, DBUtils.ExecuteScalar<decimal>(ctx, "SELECT FACTUALQTY FROM t_spinstock_expand_h6 WHERE FENTRYID = 1", -1m));
+                Assert.Equal(5m, DBUtils.ExecuteScalar<decimal>(ctx, "SELECT COALESCE(FACTUALQTY, -1) FROM t_spinstock_expand_h6 WHERE FENTRYID = 2", -1m));
+                Assert.Equal(10m, DBUtils.ExecuteScalar<decimal>(ctx, "SELECT COALESCE(FBASEACTUALQTY, -1) FROM t_spinstock_expand_h6 WHERE FENTRYID = 2", -1m));
+            }
+            finally
+            {
+                DBUtils.Execute(ctx, "DROP TABLE IF EXISTS t_spinstock_expand_h6");
+                DBUtils.Execute(ctx, "DROP TABLE IF EXISTS t_spinstock_expand_h6_A");
+            }
+        }
     }
 }
