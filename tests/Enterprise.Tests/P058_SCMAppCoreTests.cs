@@ -402,5 +402,62 @@ namespace Enterprise.Tests
                 DBUtils.Execute(ctx, "DROP TABLE IF EXISTS t_spinstock_expand_h6_A");
             }
         }
+
+        [Fact]
+        public void UnLockStockByDateReducesTheSalesOrderLinkDemandByTheReleasedQuantity()
+        {
+            FreshDomain.Run(UnLockStockByDateReducesDemand);
+        }
+
+        static void UnLockStockByDateReducesDemand()
+        {
+            string connection = ConfigurationManager.AppSettings["KDDBConnectionString"];
+            if (!System.Web.Hosting.HostingEnvironment.IsHosted)
+            {
+                ConfigurationManager.AppSettings.Set("KDDBConnectionString", connection);
+            }
+            var ctx = new Context();
+            string[] tables = { "T_PLN_RESERVELINK", "T_PLN_RESERVELINKENTRY", "T_SAL_ORDER", "T_SAL_ORDERENTRY", "T_BD_MATERIALSTOCK", "T_BD_UNIT", "T_BD_LOTMASTER", "T_STK_INVENTORY", "T_STK_LOCKSTOCKLOG" };
+            try
+            {
+                DBUtils.Execute(ctx, "CREATE TABLE T_PLN_RESERVELINK (FID BIGINT, FDEMANDFORMID VARCHAR(50), FDEMANDINTERID VARCHAR(36), FDEMANDENTRYID VARCHAR(36), FBASEDEMANDQTY DECIMAL(23,10))");
+                DBUtils.Execute(ctx, @"CREATE TABLE T_PLN_RESERVELINKENTRY (FENTRYID BIGINT, FID BIGINT, FSUPPLYFORMID VARCHAR(50), FSUPPLYINTERID VARCHAR(36), FLINKTYPE CHAR(1),
+                    FMATERIALID BIGINT, FBOMID BIGINT DEFAULT 0, FMTONO VARCHAR(255) DEFAULT ' ', FPROJECTNO VARCHAR(80) DEFAULT ' ', FAUXPROPID BIGINT DEFAULT 0, FLOT BIGINT DEFAULT 0,
+                    FSTOCKID BIGINT DEFAULT 0, FSTOCKLOCID BIGINT DEFAULT 0, FBASEUNITID BIGINT DEFAULT 0, FBASEQTY DECIMAL(23,10), FSECUNITID BIGINT DEFAULT 0, FSECQTY DECIMAL(23,10) DEFAULT 0,
+                    FRESERVEDATE TIMESTAMP, FRESERVEDAYS INT DEFAULT 0, FRELEASEDATE TIMESTAMP)");
+                DBUtils.Execute(ctx, "CREATE TABLE T_SAL_ORDER (FID BIGINT, FBILLTYPEID VARCHAR(36), FBILLNO VARCHAR(80))");
+                DBUtils.Execute(ctx, "CREATE TABLE T_SAL_ORDERENTRY (FENTRYID BIGINT, FID BIGINT, FSEQ INT, FLOCKFLAG CHAR(1))");
+                DBUtils.Execute(ctx, "CREATE TABLE T_BD_MATERIALSTOCK (FMATERIALID BIGINT, FSTOREUNITID BIGINT, FSTOREURNUM DECIMAL(23,10), FSTOREURNOM DECIMAL(23,10), FISEXPPARTOFLOT CHAR(1))");
+                DBUtils.Execute(ctx, "CREATE TABLE T_BD_UNIT (FUNITID BIGINT, FPRECISION INT)");
+                DBUtils.Execute(ctx, "CREATE TABLE T_BD_LOTMASTER (FLOTID BIGINT, FPRODUCEDATE TIMESTAMP, FEXPIRYDATE TIMESTAMP)");
+                DBUtils.Execute(ctx, @"CREATE TABLE T_STK_INVENTORY (FID VARCHAR(36), FSTOCKORGID BIGINT, FPRODUCEDATE TIMESTAMP, FEXPIRYDATE TIMESTAMP, FOWNERTYPEID VARCHAR(36),
+                    FOWNERID BIGINT, FKEEPERTYPEID VARCHAR(36), FKEEPERID BIGINT, FSTOCKSTATUSID BIGINT)");
+                DBUtils.Execute(ctx, "CREATE TABLE T_STK_LOCKSTOCKLOG (" + string.Join(" VARCHAR(255),", "FID,FLOCKTYPE,FOPERATETYPE,FOPERATORID,FOPERATEDATE,FSTOCKORGID,FOBJECTID,FBILLTYPEID,FBIZBILLNO,FBILLID,FBILLSEQ,FENTIRYKEY,FBILLDETAILID,FMATERIALID,FBOMID,FMTONO,FPROJECTNO,FAUXPROPID,FLOT,FPRODUCEDATE,FEXPIRYDATE,FSTOCKID,FSTOCKLOCID,FOWNERTYPEID,FOWNERID,FKEEPERTYPEID,FKEEPERID,FSTOCKSTATUSID,FUNITID,FQTY,FBASEUNITID,FBASEQTY,FSECUNITID,FSECQTY,FLOCKSTOCKID,FBILLNO,FRESERVEDATE,FRESERVEDAYS,FRELEASEDATE,FRESERVELINKENTRYID,FUNLOCKNOTE".Split(',')) + " VARCHAR(255))");
+
+                // Sales order entry 1001 reserves 10 on link 1 through two entries: 4 released yesterday, 6 still held.
+                DBUtils.Execute(ctx, "INSERT INTO T_SAL_ORDER VALUES (100, 'BT', 'SO001')");
+                DBUtils.Execute(ctx, "INSERT INTO T_SAL_ORDERENTRY VALUES (1001, 100, 1, '1')");
+                DBUtils.Execute(ctx, "INSERT INTO T_PLN_RESERVELINK VALUES (1, 'SAL_SaleOrder', '100', '1001', 10)");
+                DBUtils.Execute(ctx, @"INSERT INTO T_PLN_RESERVELINKENTRY (FENTRYID, FID, FSUPPLYFORMID, FSUPPLYINTERID, FLINKTYPE, FMATERIALID, FBASEQTY, FRELEASEDATE) VALUES
+                    (11, 1, 'STK_Inventory', 'INV1', '4', 7, 4, CURRENT_DATE - 1), (12, 1, 'STK_Inventory', 'INV1', '4', 7, 6, NULL)");
+                DBUtils.Execute(ctx, "INSERT INTO T_BD_MATERIALSTOCK VALUES (7, 5, 1, 1, '0')");
+                DBUtils.Execute(ctx, "INSERT INTO T_BD_UNIT VALUES (5, 2)");
+                DBUtils.Execute(ctx, "INSERT INTO T_STK_INVENTORY VALUES ('INV1', 1, NULL, NULL, 'BD_OwnerOrg', 1, 'BD_KeeperOrg', 1, 10000)");
+
+                Kingdee.BOS.Contracts.IScheduleService job = new UnLockStockByDateBGService();
+                job.Run(ctx, new Schedule());
+
+                Assert.Equal(0L, DBUtils.ExecuteScalar<long>(ctx, "SELECT COUNT(1) FROM T_PLN_RESERVELINKENTRY WHERE FENTRYID = 11", -1L));
+                Assert.Equal(6m, DBUtils.ExecuteScalar<decimal>(ctx, "SELECT FBASEDEMANDQTY FROM T_PLN_RESERVELINK WHERE FID = 1", -1m));
+            }
+            finally
+            {
+                foreach (string table in tables)
+                {
+                    DBUtils.Execute(ctx, "DROP TABLE IF EXISTS " + table);
+                }
+                DBUtils.Execute(ctx, "DROP SEQUENCE IF EXISTS z_t_stk_lockstocklog");
+            }
+        }
     }
 }
