@@ -630,9 +630,9 @@ WHERE B.FSRCFORMID='{srcsetting.BillFormId}'
         private void CheckTrackWithNoSrcOrOther(CreCheckParam param, CreditSetting setting, CreCheckResult result, string rootTable, string lkTable)
         {
             string sql = string.Empty;
-            // The dialect MERGE statements need a trailing semicolon on Oracle. Other databases
+            // The dialect MERGE statements need a trailing semicolon on SQL Server. Other databases
             // get none.
-            string scheck = param.ctx.DatabaseType == DatabaseType.Oracle ? ";" : "";
+            string scheck = param.ctx.DatabaseType == DatabaseType.MS_SQL_Server ? ";" : "";
             //当前检查单据信用追踪相关联信用单据无关系维护来源的情形
             if (StringUtils.EqualsIgnoreCase(setting.BillFormId, "SAL_RETURNNOTICE")
                 || StringUtils.EqualsIgnoreCase(setting.BillFormId, "SAL_RETURNSTOCK"))
