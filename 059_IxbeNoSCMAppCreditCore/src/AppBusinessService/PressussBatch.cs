@@ -775,7 +775,7 @@ namespace IxbeNo.SCM.App.Credit.Core.AppBusinessService
 
 
             // The two statements differ only in the trailing semicolon after the MERGE, which is
-            // kept on Oracle and left off for other databases.
+            // left off on Oracle and kept for other databases.
             if (ctx.DatabaseType == DatabaseType.Oracle)
             {
                 sql = string.Format("/*dialect*/ \r\n" +
@@ -789,7 +789,7 @@ namespace IxbeNo.SCM.App.Credit.Core.AppBusinessService
 				"AND LT.FCTRLSCOPE=TT.FCTRLSCOPE AND LT.FDEPTID=TT.FDEPTID\r\n" +
 				"AND LT.FCURRENCYID=TT.FCURRENCYID \r\n" +
 				"AND LT.FDESTCURRENCYID=TT.FDESTCURRENCYID)\r\n" +
-"WHEN MATCHED THEN UPDATE SET LT.FDESTAMOUNTFOR = TT.FAMOUNTFOR*TT.FEXCHANGERATE;", creditARTmpTable);
+"WHEN MATCHED THEN UPDATE SET LT.FDESTAMOUNTFOR = TT.FAMOUNTFOR*TT.FEXCHANGERATE", creditARTmpTable);
             }
             else
             {
@@ -804,7 +804,7 @@ namespace IxbeNo.SCM.App.Credit.Core.AppBusinessService
 				"AND LT.FCTRLSCOPE=TT.FCTRLSCOPE AND LT.FDEPTID=TT.FDEPTID\r\n" +
 				"AND LT.FCURRENCYID=TT.FCURRENCYID \r\n" +
 				"AND LT.FDESTCURRENCYID=TT.FDESTCURRENCYID)\r\n" +
-"WHEN MATCHED THEN UPDATE SET LT.FDESTAMOUNTFOR = TT.FAMOUNTFOR*TT.FEXCHANGERATE", creditARTmpTable);
+"WHEN MATCHED THEN UPDATE SET LT.FDESTAMOUNTFOR = TT.FAMOUNTFOR*TT.FEXCHANGERATE;", creditARTmpTable);
             }
 
             DBUtils.Execute(ctx, sql);
