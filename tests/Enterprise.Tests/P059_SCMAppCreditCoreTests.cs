@@ -49,5 +49,37 @@ namespace Enterprise.Tests
                 DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_CRE_PERMITAMOUNTUSEDETAIL");
             }
         }
+
+        [Fact]
+        public void AnExchangeRateIsTakenFromTheOrganisationsRateType()
+        {
+            FreshDomain.Run(RateOfTheOrgsRateType);
+        }
+
+        static void RateOfTheOrgsRateType()
+        {
+            // The time service's first touch of System.Web drops appSettings under Mono (see P058): swap up front.
+            string connection = System.Configuration.ConfigurationManager.AppSettings["KDDBConnectionString"];
+            if (!System.Web.Hosting.HostingEnvironment.IsHosted)
+            {
+                System.Configuration.ConfigurationManager.AppSettings.Set("KDDBConnectionString", connection);
+            }
+            var ctx = new Context();
+            try
+            {
+                DBUtils.Execute(ctx, "CREATE TABLE V_ORG_ORGRATETYPE (FORGID BIGINT, FRATETYPEID BIGINT)");
+                DBUtils.Execute(ctx, "CREATE TABLE T_BD_RATE (FCYFORID BIGINT, FCYTOID BIGINT, FRATETYPEID BIGINT, FEXCHANGERATE DECIMAL(23,10), FREVERSEEXRATE DECIMAL(23,10), FBEGDATE TIMESTAMP, FENDDATE TIMESTAMP)");
+                // Organisation 100 converts with rate type 2; a rate of type 1 for the same pair starts later.
+                DBUtils.Execute(ctx, "INSERT INTO V_ORG_ORGRATETYPE VALUES (100, 2)");
+                DBUtils.Execute(ctx, "INSERT INTO T_BD_RATE VALUES (7, 1, 2, 6.5, 0.15, '2000-01-01', '2100-01-01'), (7, 1, 1, 9, 0.11, '2010-01-01', '2100-01-01')");
+
+                Assert.Equal(6.5m, new CreditService().GetCreditExchangeRate(ctx, 100, 1, 7));
+            }
+            finally
+            {
+                DBUtils.Execute(ctx, "DROP TABLE IF EXISTS V_ORG_ORGRATETYPE");
+                DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_BD_RATE");
+            }
+        }
     }
 }
