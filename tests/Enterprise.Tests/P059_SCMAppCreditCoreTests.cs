@@ -81,5 +81,33 @@ namespace Enterprise.Tests
                 DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_BD_RATE");
             }
         }
+
+        [Fact]
+        public void TheDimensionTableHoldsEachArchiveDimensionOnce()
+        {
+            FreshDomain.Run(DistinctDimension);
+        }
+
+        static void DistinctDimension()
+        {
+            var ctx = new Context();
+            const string cols = "FARCHIVEENTRYID BIGINT, FCTRLSCOPE VARCHAR(1), FORGID BIGINT, FSALERID BIGINT, FSALEPERSONID BIGINT, FSALEGROUPID BIGINT, FCUSTOMERID BIGINT, FDEPTID BIGINT, FCURRENCYID BIGINT, FOBJECTTYPE VARCHAR(36), FOBJECTID BIGINT";
+            try
+            {
+                DBUtils.Execute(ctx, "CREATE TABLE TM_P059_DIMENSION (FID VARCHAR(36), " + cols + ")");
+                DBUtils.Execute(ctx, "CREATE TABLE TM_P059_ARCHIVE (" + cols + ")");
+                // Archive entry 5 is staged twice, entry 6 once.
+                DBUtils.Execute(ctx, "INSERT INTO TM_P059_ARCHIVE VALUES (5,'1',100,0,0,0,0,0,1,'BD_Customer',9), (5,'1',100,0,0,0,0,0,1,'BD_Customer',9), (6,'1',100,0,0,0,0,0,1,'BD_Customer',10)");
+
+                new CreditService().InsertDistinctDimension(ctx, "TM_P059_DIMENSION", "TM_P059_ARCHIVE");
+
+                Assert.Equal(2, DBUtils.ExecuteScalar<int>(ctx, "SELECT COUNT(*) FROM TM_P059_DIMENSION", 0));
+            }
+            finally
+            {
+                DBUtils.Execute(ctx, "DROP TABLE IF EXISTS TM_P059_DIMENSION");
+                DBUtils.Execute(ctx, "DROP TABLE IF EXISTS TM_P059_ARCHIVE");
+            }
+        }
     }
 }
