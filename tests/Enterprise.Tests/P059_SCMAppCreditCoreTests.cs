@@ -109,5 +109,29 @@ namespace Enterprise.Tests
                 DBUtils.Execute(ctx, "DROP TABLE IF EXISTS TM_P059_ARCHIVE");
             }
         }
+
+        [Fact]
+        public void CleanDataOfFormsWithoutACreditSettingIsEmpty()
+        {
+            FreshDomain.Run(CleanDataWithoutSetting);
+        }
+
+        static void CleanDataWithoutSetting()
+        {
+            var ctx = new Context();
+            try
+            {
+                DBUtils.Execute(ctx, "CREATE TABLE T_CRE_CREDITBILLSET (FBILLFORMID VARCHAR(36), FBILLNO VARCHAR(30), FCUSTID VARCHAR(30), FCUSTITEMID VARCHAR(30), FORGID VARCHAR(30), FDATE VARCHAR(30), FAMOUNT VARCHAR(30), FENTRYKEY VARCHAR(30), FCURRENCYID VARCHAR(30))");
+
+                var rows = new CreditService().GetCreditUserCleanData(ctx, new System.Collections.Generic.List<string> { "SAL_SALEORDER" },
+                    new DateTime(2026, 1, 1), new DateTime(2026, 12, 31), new DateTime(2026, 1, 1), new DateTime(2026, 12, 31), null, null, null);
+
+                Assert.Empty(rows);
+            }
+            finally
+            {
+                DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_CRE_CREDITBILLSET");
+            }
+        }
     }
 }
