@@ -298,9 +298,8 @@ namespace IxbeNo.SCM.App.Core
 
         private string GetDateFormat(Context ctx, DateTime dt)
         {
-            // DateTime.ToString uses the current culture's format, so the text has to be readable
-            // by the database under that setting.
-            string strDate = ctx.DatabaseType == Kingdee.BOS.DatabaseType.Oracle ? $"to_date('{dt.ToString()}','yyyy-mm-dd hh24-mi-ss')" : string.Format("'{0}'", dt.ToString());
+            // The text is written in one fixed pattern, which to_date's mask matches.
+            string strDate = ctx.DatabaseType == Kingdee.BOS.DatabaseType.Oracle ? $"to_date('{dt.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture)}','yyyy-mm-dd hh24:mi:ss')" : string.Format("'{0}'", dt.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
             return strDate;
         }
 
