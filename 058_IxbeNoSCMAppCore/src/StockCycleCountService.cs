@@ -1286,9 +1286,9 @@ IT.FCOUNTERROR = IT2.FCOUNTERROR, IT.FEXTSECGAINQTY = IT2.FEXTSECGAINQTY, IT.FEX
                         sqlArray.Add(new SqlObject(" UPDATE T_STK_STKCOUNTINPUTENTRY SET FGETBACKUPDATE = GETDATE() where FID = @Id;", strIDpar));
                         sqlArray.Add(new SqlObject(" UPDATE T_STK_STKCOUNTINPUT SET FBACKUPDATE = GETDATE() where FID = @Id;", strIDpar));
                         DBUtils.ExecuteBatch(ctx, sqlArray);
-                        // Serial numbers are processed after the batch. The date literal is built
-                        // from the current culture's DateTime.ToString().
-                        GetBackUpSerial(ctx, strBackUpTableName, tmpDataCount, unitService, strIDpar, ctx.DatabaseType == DatabaseType.Oracle ? string.Format("to_date('{0}','yyyy-mm-dd hh24-mi-ss')", nowTime.ToString()) : string.Format("'{0}'", nowTime.ToString()));
+                        // Serial numbers are processed after the batch. The date literal is written
+                        // in one fixed pattern, which to_date's mask matches.
+                        GetBackUpSerial(ctx, strBackUpTableName, tmpDataCount, unitService, strIDpar, ctx.DatabaseType == DatabaseType.Oracle ? string.Format("to_date('{0}','yyyy-mm-dd hh24:mi:ss')", nowTime.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture)) : string.Format("'{0}'", nowTime.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture)));
                         scope.Complete();
                     }
 
