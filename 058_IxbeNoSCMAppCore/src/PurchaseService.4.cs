@@ -73,7 +73,7 @@ namespace IxbeNo.SCM.App.Core
             QueryBuilderParemeter paramter = new QueryBuilderParemeter()
             {
                 FormId = "PUR_CATALOG",
-                FilterClauseWihtKey = string.Format("FSupplierId={0} AND FPURCHASEORGID={1} AND FSUPPLYID={2} AND FEFFECTIVEDATE<=TO_DATE('{3}','YYYY-MM-DD HH:MI:SS') AND FEXPIRYDATE>=to_DATE('{4}','YYYY-MM-DD HH:MI:SS') AND FFORBIDSTATUS='A' AND FDOCUMENTSTATUS='C'", supplierId, purchaseOrgId, providerId, purchaseDate, purchaseDate),
+                FilterClauseWihtKey = string.Format("FSupplierId={0} AND FPURCHASEORGID={1} AND FSUPPLYID={2} AND FEFFECTIVEDATE<=TO_DATE('{3}','YYYY-MM-DD HH24:MI:SS') AND FEXPIRYDATE>=to_DATE('{4}','YYYY-MM-DD HH24:MI:SS') AND FFORBIDSTATUS='A' AND FDOCUMENTSTATUS='C'", supplierId, purchaseOrgId, providerId, purchaseDate.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture), purchaseDate.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture)),
                 SelectItems = selectorItems
             };
             IQueryService queryService = ServiceHelper.GetService<IQueryService>();
