@@ -35,6 +35,10 @@ namespace IxbeNo.MFG.App
 					select o.Name)));
 				}
 			}
+			else
+			{
+				throw new KDBusinessException("KD-TaskProxy-0001", string.Format("类型【{0}】不存在!", taskItem.ClassName));
+			}
 		}
 	}
 }
