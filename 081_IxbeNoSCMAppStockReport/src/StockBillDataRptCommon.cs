@@ -1,4 +1,5 @@
 using System;
+using System.Text.RegularExpressions;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -1019,9 +1020,9 @@ VALUES(IT2.FMATERIALID,IT2.FSTOCKORGID,IT2.FAUXPROPID,IT2.FKEEPERID,IT2.FKEEPERT
         /// </summary>
         private string ParseExpression(BusinessInfo info, string expression)
         {
-            string parsedExp = Strings.Replace(expression, "nan", "0", 1, -1, CompareMethod.Binary);
-            parsedExp = Strings.Replace(parsedExp, "@null", "0", 1, -1, CompareMethod.Binary);
-            parsedExp = Strings.Replace(parsedExp, "null", "0", 1, -1, CompareMethod.Binary);
+            string parsedExp = Regex.Replace(expression, @"\bnan\b", "0");
+            parsedExp = Regex.Replace(parsedExp, @"@null\b", "0");
+            parsedExp = Regex.Replace(parsedExp, @"\bnull\b", "0");
 
             List<String> fieldKeys = ConditionParser.GetExpFieldKeys(expression);
             Field field = null;
@@ -1031,7 +1032,7 @@ VALUES(IT2.FMATERIALID,IT2.FSTOCKORGID,IT2.FAUXPROPID,IT2.FKEEPERID,IT2.FKEEPERT
                 field = info.GetField(fieldKey);
                 if (field != null)
                 {
-                    parsedExp = parsedExp.Replace(fieldKey, field.FieldName);
+                    parsedExp = Regex.Replace(parsedExp, @"(?<!\w)" + Regex.Escape(fieldKey) + @"(?!\w)", field.FieldName.Replace("$", "$$"));
                 }
             }
 
