@@ -863,7 +863,7 @@ namespace IxbeNo.SCM.App.Core
                 {
                     if (materialAux.Count(p => Convert.ToBoolean(p["IsEnable1"])) > 0)   //如果有关联辅助属性类别
                     {
-                        string keystr = FlexValToString("BD_FLEXSITEMDETAILV", dyAuxpropId);
+                        string keystr = dyAuxpropId == null ? "" : FlexValToString("BD_FLEXSITEMDETAILV", dyAuxpropId);
                         long lFlexId = 0;
                         if (!IsBlankFlexItem(dyAuxpropId) && !auxProps.TryGetValue(keystr, out lFlexId))
                         {
