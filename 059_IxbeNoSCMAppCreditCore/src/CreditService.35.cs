@@ -99,15 +99,15 @@ WHERE T1.FENTRYID = {2}", sessionGID, entryId, srcEntryId_s);
 			// This removes the track rows zeroed above that the MERGE did not refill.
 			strSql = string.Format(@"DELETE T_CRE_TRACK WHERE FOUTENTRYID IN ( {0} ) AND FBASEUNITQTY = 0", strIds);
 			DBUtils.Execute(ctx, strSql);
-			// The source bill's credit rows are restaged with the current line amounts under the
-			// same session, so the change log and rebuild below can compare old against new.
+			// The source bill's credit rows of the split entries are restaged with the current line
+			// amounts under the same session, so the change log and rebuild below can compare old against new.
 			strSql = string.Format(@"INSERT INTO T_CRE_BILLENTRY_CRE(FDETAILID,FENTRYID,FARCHIVEENTRYID,FBILLCREDITAMOUNT,FEXECCREDITAMOUNT,FSRCCREDITAMOUNT,
     FCLOSECREDITAMOUNT,FORIENT,FCURRENCYID,FBASEUNITQTY,FCREDITSRCFORMID,FCREDITTARGETFORMID,FBILLFORMID,FSESSIONID)
 SELECT NEWID(),T1.FENTRYID,T1.FARCHIVEENTRYID,TE.FALLAMOUNT,T1.FEXECCREDITAMOUNT,CASE WHEN TE.FALLAMOUNT > T1.FSRCCREDITAMOUNT THEN T1.FSRCCREDITAMOUNT ELSE TE.FALLAMOUNT END AS FSRCCREDITAMOUNT,
 	T1.FCLOSECREDITAMOUNT,T1.FORIENT,T1.FCURRENCYID,TE.FSALBASEQTY,T1.FCREDITSRCFORMID,T1.FCREDITTARGETFORMID,'SAL_OUTSTOCK','{0}'
 FROM T_SAL_OUTSTOCKENTRY_CRE T1
 JOIN T_SAL_OUTSTOCKENTRY_F TE ON T1.FENTRYID = TE.FENTRYID
-WHERE TE.FID = {1}", sessionGID, srcbillId);
+WHERE TE.FID = {1} AND T1.FENTRYID IN ( {2} )", sessionGID, srcbillId, strIds);
 			DBUtils.Execute(ctx, strSql);
 			var tv = ServiceHelper.GetService<ITimeService>();
 			var lstgr = tv.GetSystemDateTime(ctx).ToKSQlFormat();
@@ -117,7 +117,7 @@ WHERE TE.FID = {1}", sessionGID, srcbillId);
 			strSql = string.Format(@"INSERT INTO T_CRE_CREDITUSEDETAIL(FROWID,FORGID,FOBJECTTYPE,FOBJECTID,FCURRENCYID,FCTRLSCOPE,FARCHIVEENTRYID,FDEPTID,
     FTYPE,FFORMID,FBILLID,FCREDITAMOUNT,FDATETIME)
                     SELECT NEWID(),TC.FORGID,TC.FOBJECTTYPE,TCE.FOBJECTID,T1.FCURRENCYID,TC.FCTRLSCOPE,T1.FARCHIVEENTRYID,TC.FDEPTID,
-    'SplitBill','SAL_OUTSTOCK',{0}, T2.FBILLCREDITAMOUNT - T1.FBILLCREDITAMOUNT AS FDIFFAMOUNT,{1}
+    'SplitBill','SAL_OUTSTOCK',{0}, ISNULL(T2.FBILLCREDITAMOUNT,0) - T1.FBILLCREDITAMOUNT AS FDIFFAMOUNT,{1}
 FROM  (SELECT FARCHIVEENTRYID,FCURRENCYID,SUM(FBILLCREDITAMOUNT) AS FBILLCREDITAMOUNT FROM  T_SAL_OUTSTOCKENTRY_CRE WHERE FENTRYID IN ( {2} )  GROUP BY FARCHIVEENTRYID,FCURRENCYID ) T1 
 LEFT JOIN (SELECT FARCHIVEENTRYID,FCURRENCYID,SUM(FBILLCREDITAMOUNT) AS FBILLCREDITAMOUNT FROM T_CRE_BILLENTRY_CRE WHERE FENTRYID IN ( {2} )  AND FSESSIONID = '{3}' GROUP BY FARCHIVEENTRYID,FCURRENCYID ) T2 ON T1.FARCHIVEENTRYID = T2.FARCHIVEENTRYID AND T1.FCURRENCYID = T2.FCURRENCYID
 JOIN T_CRE_CUSTARCHIVESENTRY TCE ON T1.FARCHIVEENTRYID = TCE.FENTRYID
@@ -174,12 +174,11 @@ WHERE TEF.FID = {0} ", delbillId);
 					// The merged quantity is added to the source entry's unpushed track row.
 					strSql = string.Format(@"UPDATE T_CRE_TRACK SET FBASEUNITQTY = FBASEUNITQTY+{0} WHERE FOUTENTRYID IN ( {1} ) AND FOUTISPUSH = ' '  ", baseQty,srcEntryId);
 					int num = DBUtils.Execute(ctx, strSql);
-					// If no source track row exists, the deleted line's row is not repointed: the
-					// update matches FOUTENTRYID against srcEntryId, which has no rows at this
-					// point, so it changes nothing.
+					// If no source track row exists, the deleted line's unpushed row is repointed
+					// to the source entry.
 					if(num == 0)
 					{
-						strSql = string.Format(@"UPDATE T_CRE_TRACK SET FOUTENTRYID= {0} WHERE FOUTENTRYID = {1} AND FOUTISPUSH = ' '  ", entryId,srcEntryId);
+						strSql = string.Format(@"UPDATE T_CRE_TRACK SET FOUTENTRYID= {0} WHERE FOUTENTRYID = {1} AND FOUTISPUSH = ' '  ", srcEntryId,entryId);
 						num = DBUtils.Execute(ctx, strSql);
 					}
 					// For each archive entry the two lines share, the deleted line's billed
