@@ -162,10 +162,7 @@ ORDER BY t.FPrior ";
         /// <param name="billId"></param>
         public void ReCalCreditByBill(Context ctx, string formId, long billId)
         {
-            var sql = $@"SELECT T1.FARCHIVEENTRYID FROM T_SAL_ORDERENTRY_CRE T1
-JOIN T_SAL_ORDERENTRY T2 ON T1.FENTRYID = T2.FENTRYID
-WHERE T2.FID = {billId} ";
-            var dyCollection = DBUtils.ExecuteDynamicObject(ctx, sql);
+            var dyCollection = GetBillArchivesData(ctx, formId, billId);
 
             // Only the first archive entry refreshes the credit track; later ones skip it, since
             // one refresh is enough for the whole bill.
