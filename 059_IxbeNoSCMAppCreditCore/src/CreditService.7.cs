@@ -124,15 +124,15 @@ namespace IxbeNo.SCM.App.Credit.Core
           // order line drops out of the executed amount. Changes of 0.1 or less are ignored.
           sql = string.Format("INSERT INTO {0}(FENTRYID,FARCHIVEENTRYID,FOLDAMOUNT,FNEWAMOUNT,FDIFFAMOUNT,FUPDATEFIELD,FFORMID)\r\nselect t1.FENTRYID,t1.FARCHIVEENTRYID,t1.FEXECCREDITAMOUNT,t2.FNEWEXECREDITAMOUNT,t1.FEXECCREDITAMOUNT-t2.FNEWEXECREDITAMOUNT as FDIFFAMOUNT,'FEXECCREDITAMOUNT','{1}' \r\nfrom {2}  t1\r\njoin (select {3},sum(case when fsoentryid = 0 then 0 else FBASEUNITQTY*{4} end) as FNEWEXECREDITAMOUNT from t_cre_track \r\nwhere {5}\r\ngroup by {3}) t2 on t1.fentryid = t2.{3}\r\nwhere t1.fcredittargetformid='{6}' AND ABS(t1.FEXECCREDITAMOUNT-t2.FNEWEXECREDITAMOUNT)>0.1 ", (object) tempTableName, (object) srcFormId, (object) detailTableName, (object) entryIdField, (object) priceField, (object) filterClause, (object) formId);
           sqls.Add(sql);
-          // This UPDATE has no WHERE clause. Rows without a matching temp-table row get the
-          // subquery's NULL.
-          sql = string.Format("UPDATE {0} SET (FEXECCREDITAMOUNT) = (SELECT {1}.FNEWAMOUNT \r\n    FROM {1} \r\n    WHERE {0}.FENTRYID = {1}.FENTRYID AND {0}.FARCHIVEENTRYID = {1}.FARCHIVEENTRYID \r\n        AND {1}.FFORMID='{2}' AND {1}.FUPDATEFIELD='FEXECCREDITAMOUNT') ", (object) detailTableName, (object) tempTableName, (object) srcFormId);
+          // This UPDATE only touches rows that have a matching temp-table row; all other rows
+          // keep their value.
+          sql = string.Format("UPDATE {0} SET (FEXECCREDITAMOUNT) = (SELECT {1}.FNEWAMOUNT \r\n    FROM {1} \r\n    WHERE {0}.FENTRYID = {1}.FENTRYID AND {0}.FARCHIVEENTRYID = {1}.FARCHIVEENTRYID \r\n        AND {1}.FFORMID='{2}' AND {1}.FUPDATEFIELD='FEXECCREDITAMOUNT') \r\nWHERE EXISTS (SELECT 1 FROM {1} \r\n    WHERE {0}.FENTRYID = {1}.FENTRYID AND {0}.FARCHIVEENTRYID = {1}.FARCHIVEENTRYID \r\n        AND {1}.FFORMID='{2}' AND {1}.FUPDATEFIELD='FEXECCREDITAMOUNT') ", (object) detailTableName, (object) tempTableName, (object) srcFormId);
           sqls.Add(sql);
           // The diff is fixed at 0 because the source credit amount on the order only mirrors
           // upstream and must not change the archive's used credit.
           sql = string.Format("INSERT INTO {0}(FENTRYID,FARCHIVEENTRYID,FOLDAMOUNT,FNEWAMOUNT,FDIFFAMOUNT,FUPDATEFIELD,FFORMID)\r\nselect t1.FENTRYID,t1.FARCHIVEENTRYID,t1.FSRCCREDITAMOUNT,t2.FNEWSRCCREDITAMOUNT,0 as FDIFFAMOUNT,'FSRCCREDITAMOUNT','{1}' from {2}  t1\r\njoin (select {3},sum(FBASEUNITQTY*{4}) as FNEWSRCCREDITAMOUNT from t_cre_track \r\nwhere {3} in ({5}) and {6} <> 0\r\ngroup by {3}) t2 on t1.fentryid = t2.{3}\r\nwhere t1.FCREDITSRCFORMID='{7}' AND ABS(t1.FSRCCREDITAMOUNT-t2.FNEWSRCCREDITAMOUNT)>0.1 ", (object) tempTableName, (object) formId, (object) "T_SAL_ORDERENTRY_CRE", (object) "FSOEntryId", (object) priceField, (object) srcEntryIds, (object) entryIdField, (object) srcFormId);
           sqls.Add(sql);
-          sql = string.Format("UPDATE {0} SET (FSRCCREDITAMOUNT) = (SELECT {1}.FNEWAMOUNT \r\n    FROM {1} \r\n    WHERE {0}.FENTRYID = {1}.FENTRYID AND {0}.FARCHIVEENTRYID = {1}.FARCHIVEENTRYID \r\n        AND {1}.FFORMID='{2}' AND {1}.FUPDATEFIELD='FSRCCREDITAMOUNT' ) ", (object) "T_SAL_ORDERENTRY_CRE", (object) tempTableName, (object) formId);
+          sql = string.Format("UPDATE {0} SET (FSRCCREDITAMOUNT) = (SELECT {1}.FNEWAMOUNT \r\n    FROM {1} \r\n    WHERE {0}.FENTRYID = {1}.FENTRYID AND {0}.FARCHIVEENTRYID = {1}.FARCHIVEENTRYID \r\n        AND {1}.FFORMID='{2}' AND {1}.FUPDATEFIELD='FSRCCREDITAMOUNT' ) \r\nWHERE EXISTS (SELECT 1 FROM {1} \r\n    WHERE {0}.FENTRYID = {1}.FENTRYID AND {0}.FARCHIVEENTRYID = {1}.FARCHIVEENTRYID \r\n        AND {1}.FFORMID='{2}' AND {1}.FUPDATEFIELD='FSRCCREDITAMOUNT' ) ", (object) "T_SAL_ORDERENTRY_CRE", (object) tempTableName, (object) formId);
           sqls.Add(sql);
           DBUtils.ExecuteBatch(ctx, sqls, 100);
           sqls.Clear();
@@ -151,7 +151,7 @@ namespace IxbeNo.SCM.App.Credit.Core
         lstParams.Add(new SqlParam("@FormId", KDDbType.String, (object) formId));
         lstParams.Add(new SqlParam("@FID", KDDbType.udt_inttable, (object) orderEntryIds.ToArray()));
         DBUtils.Execute(ctx, sql, (IEnumerable<SqlParam>) lstParams);
-        sql = string.Format("UPDATE {0} SET (FBILLCREDITAMOUNT,FBASEUNITQTY) = (SELECT {1}.FNEWAMOUNT,{1}.FBASEUNITQTY \r\n    FROM {1} \r\n    WHERE {0}.FENTRYID = {1}.FENTRYID AND {0}.FARCHIVEENTRYID = {1}.FARCHIVEENTRYID \r\n        AND {1}.FFORMID='{2}' AND {1}.FUPDATEFIELD='FBILLCREDITAMOUNT') ", (object) "T_SAL_ORDERENTRY_CRE", (object) tempTableName, (object) formId);
+        sql = string.Format("UPDATE {0} SET (FBILLCREDITAMOUNT,FBASEUNITQTY) = (SELECT {1}.FNEWAMOUNT,{1}.FBASEUNITQTY \r\n    FROM {1} \r\n    WHERE {0}.FENTRYID = {1}.FENTRYID AND {0}.FARCHIVEENTRYID = {1}.FARCHIVEENTRYID \r\n        AND {1}.FFORMID='{2}' AND {1}.FUPDATEFIELD='FBILLCREDITAMOUNT') \r\nWHERE EXISTS (SELECT 1 FROM {1} \r\n    WHERE {0}.FENTRYID = {1}.FENTRYID AND {0}.FARCHIVEENTRYID = {1}.FARCHIVEENTRYID \r\n        AND {1}.FFORMID='{2}' AND {1}.FUPDATEFIELD='FBILLCREDITAMOUNT') ", (object) "T_SAL_ORDERENTRY_CRE", (object) tempTableName, (object) formId);
         DBUtils.Execute(ctx, sql);
         // Applies only to entries whose FMRPTERMINATESTATUS is 'B'. The closed amount becomes bill
         // minus executed amount, and the diff is the old closed amount plus executed minus bill.
@@ -162,7 +162,7 @@ namespace IxbeNo.SCM.App.Credit.Core
         lstParams.Add(new SqlParam("@FormId", KDDbType.String, (object) formId));
         lstParams.Add(new SqlParam("@FID", KDDbType.udt_inttable, (object) orderEntryIds.ToArray()));
         DBUtils.Execute(ctx, sql, (IEnumerable<SqlParam>) lstParams);
-        sql = string.Format("UPDATE {0} SET (FCLOSECREDITAMOUNT) = (SELECT {1}.FNEWAMOUNT\r\n    FROM {1} \r\n    WHERE {0}.FENTRYID = {1}.FENTRYID AND {0}.FARCHIVEENTRYID = {1}.FARCHIVEENTRYID \r\n        AND {1}.FFORMID=@FormId AND {1}.FUPDATEFIELD='FCLOSECREDITAMOUNT') ", (object) "T_SAL_ORDERENTRY_CRE", (object) tempTableName);
+        sql = string.Format("UPDATE {0} SET (FCLOSECREDITAMOUNT) = (SELECT {1}.FNEWAMOUNT\r\n    FROM {1} \r\n    WHERE {0}.FENTRYID = {1}.FENTRYID AND {0}.FARCHIVEENTRYID = {1}.FARCHIVEENTRYID \r\n        AND {1}.FFORMID=@FormId AND {1}.FUPDATEFIELD='FCLOSECREDITAMOUNT') \r\nWHERE EXISTS (SELECT 1 FROM {1} \r\n    WHERE {0}.FENTRYID = {1}.FENTRYID AND {0}.FARCHIVEENTRYID = {1}.FARCHIVEENTRYID \r\n        AND {1}.FFORMID=@FormId AND {1}.FUPDATEFIELD='FCLOSECREDITAMOUNT') ", (object) "T_SAL_ORDERENTRY_CRE", (object) tempTableName);
         sqlParam = new SqlParam("@FormId", KDDbType.String, (object) formId);
         DBUtils.Execute(ctx, sql, new SqlParam[1]
         {
