@@ -131,7 +131,7 @@ namespace IxbeNo.SCM.App.Credit.Core
                 // 300 + 200 = 900.
                 sb.AppendLine("t.FUSECREDITAMOUNT,t.FCREDITAMOUNT,ISNULL(tt.FCREDITAMOUNT,0) as FTEMPCREDITAMOUNT,t.FCHECKRULEID,t.FCHECKRULENAME,t.FCREDITBALANCE + ISNULL(tt.FCREDITAMOUNT,0) AS FCREDITBALANCE,t.FCREDITRATE,t.FCHECKPERIOD,t.FEFFECTIVEDATE");
                 sb.AppendLine("FROM (");
-                sb.AppendLine("SELECT t1.FARCHIVEENTRYID,1.FCTRLSCOPE,t1.FORGID,torg.FNAME AS FORGNAME,t1.FDEPTID,td.FNAME AS FDEPTNAME,t1.FOBJECTTYPE,t1.FOBJECTID,t1.FCURRENCYID,tc.FNAME AS FCURRENCYNAME,t1.FCREDITSTATUS,");
+                sb.AppendLine("SELECT t1.FARCHIVEENTRYID,t1.FCTRLSCOPE,t1.FORGID,torg.FNAME AS FORGNAME,t1.FDEPTID,td.FNAME AS FDEPTNAME,t1.FOBJECTTYPE,t1.FOBJECTID,t1.FCURRENCYID,tc.FNAME AS FCURRENCYNAME,t1.FCREDITSTATUS,");
                 sb.AppendLine(string.Format("        case when t1.FOBJECTTYPE = '{0}' then t2.FNAME", "BD_Customer"));
                 sb.AppendLine(string.Format("             when t1.FOBJECTTYPE = '{0}' then t3.FNAME", "ORG_Organizations"));
                 sb.AppendLine(string.Format("             when t1.FOBJECTTYPE = '{0}' then t4.FNAME", "BD_Department"));
