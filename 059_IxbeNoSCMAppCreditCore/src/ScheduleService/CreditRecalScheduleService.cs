@@ -360,13 +360,13 @@ namespace IxbeNo.SCM.App.Credit.Core.ScheduleService
                 }
                 catch (Exception ex)
                 {
-                    // Errors are logged and swallowed here, so Run's catch block does not see them
-                    // and the schedule is not marked Failed.
+                    // Errors are logged here and then rethrown, so Run's catch block sees them
+                    // and the schedule is marked Failed.
                     Logger.Error("CRE", "BGRECAL:" + ex.Source, ex);
                     string s = ctx.DBId + ":" + ctx.UserName +ex.Message + ex.Source + ex.StackTrace;
 
                     WriteCreditReCalLog(ctx, null, s, machineName);
-                 
+                    throw;
                 }
                 finally
                 {
