@@ -135,11 +135,15 @@ namespace ValsaDex.JiXiaoKanBan
             // empty string is passed to the procedure. FID and FIDENTITYID share one ROW_NUMBER
             // ordered by F_SBU descending, so both get the same 1-based sequence.
             var sql = $@"/*dialect*/
+        SET XACT_ABORT ON
+        BEGIN TRAN
+        EXEC sp_getapplock @Resource = 'JXKBHZB', @LockMode = 'Exclusive', @LockOwner = 'Transaction'
         EXEC GZ_JXKBHZB_OBROBEX '{FSDate}','{FEDate}'
         SELECT 
         ROW_NUMBER() OVER (ORDER BY F_SBU DESC) AS FID,
         ROW_NUMBER() OVER (ORDER BY F_SBU DESC) AS FIDENTITYID,
         * INTO {tableName} FROM JXKBHZB {where}
+        COMMIT TRAN
 ";
             DBUtils.Execute(base.Context, sql);
         }
