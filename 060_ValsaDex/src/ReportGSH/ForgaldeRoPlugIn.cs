@@ -23,9 +23,13 @@ namespace ValsaDex.ReportGSH
             // 日期类型的列只显示年月日
             if (args.Header.ColType == SqlStorageType.SqlDatetime)
             {
-                // Cells that are null or hold text that is not a date make Convert.ToDateTime
-                // return the minimum date or throw, so empty date cells are not left blank.
-                DateTime FormateValue = Convert.ToDateTime(args.FormateValue);
+                // Cells that are null or hold text that is not a date are left as they are,
+                // so empty date cells stay blank.
+                DateTime FormateValue;
+                if (!DateTime.TryParse(Convert.ToString(args.FormateValue), out FormateValue))
+                {
+                    return;
+                }
                 String formatteStr = FormateValue.ToString("yyyy-MM-dd");
                 // The formatted text replaces the value only for display, after the base
                 // formatting has run.
