@@ -69,9 +69,9 @@ namespace ValsaDex.YeJiPaiHangBang
             base.GetReportHeaders(filter);
             ReportHeader header = new ReportHeader();
             // 开始时间
-            var sDate = filterDynamicObject["F_SDate"]?.ToString();
+            var sDate = filterDynamicObject["F_SDate"];
             // 开始年
-            int sYear = Convert.ToInt32((sDate).Split('-')[0]);
+            int sYear = (sDate == null || sDate.ToString().Trim() == "") ? DateTime.Now.Year : Convert.ToDateTime(sDate).Year;
 
 
             header.AddChild("部门_SBU", new LocaleValue("部门(SBU)"), SqlStorageType.Sqlvarchar, true);          
