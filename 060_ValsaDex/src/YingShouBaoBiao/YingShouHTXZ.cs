@@ -199,11 +199,11 @@ SELECT
 S.FCAPTION AS '合同性质',
 CASE WHEN S.FCAPTION = '仪表' AND a.F_XMYSSJ <> '' then '项目已做完，回部分款'      
     WHEN S.FCAPTION = '仪表' AND a.F_XMYSSJ = '' then '项目未完工，欠款合同'       
-    WHEN S.FCAPTION <> '仪表' AND y.FID  is not null then '款到发货'       
-    WHEN S.FCAPTION <> '仪表' AND z.FID is not null then '协议付款'       
+    WHEN S.FCAPTION <> '仪表' AND z.FID  is not null then '款到发货'       
+    WHEN S.FCAPTION <> '仪表' AND AA.FID is not null then '协议付款'       
     ELSE '预收款+到货/调试款+质保金' END AS '结算类型',
 0 AS '期初已出货欠款汇总',
-CASE WHEN ROW_NUMBER() OVER (PARTITION BY A.Fid,n.FSaleId,X.FNAME ORDER BY n.FSaleId,X.FNAME) != 1 THEN null   
+CASE WHEN ROW_NUMBER() OVER (PARTITION BY A.Fid,X.FNAME ORDER BY n.FSaleId,X.FNAME) != 1 THEN null   
  WHEN X.FNAME in ('预付款(仪表)','预付款(系统)') THEN null    
  WHEN X.FNAME in ('货到收款(仪表)','货到收款(系统)') AND DATEADD(day, W.F_DAY, CK.F_SFSIGNATURETIME) < @ResultDate AND W.FRECADVANCERATE = 100 THEN ISNULL(Q.累计发货金额,0)-ISNULL(v.累计退货金额,0)    
  WHEN X.FNAME in ('货到收款(仪表)','货到收款(系统)') AND DATEADD(day, W.F_DAY, CK.F_SFSIGNATURETIME) < @ResultDate THEN ISNULL(W.F_MBBA_Decimal_uky,0)     
@@ -214,7 +214,7 @@ CASE WHEN ROW_NUMBER() OVER (PARTITION BY A.Fid,n.FSaleId,X.FNAME ORDER BY n.FSa
  ELSE null--款到发货(仪表)    
  END AS '期初已到期欠款',
 0 AS '本月已出货欠款汇总',
-CASE WHEN ROW_NUMBER() OVER (PARTITION BY A.Fid,n.FSaleId,X.FNAME ORDER BY n.FSaleId,X.FNAME) != 1 THEN null   
+CASE WHEN ROW_NUMBER() OVER (PARTITION BY A.Fid,X.FNAME ORDER BY n.FSaleId,X.FNAME) != 1 THEN null   
  WHEN X.FNAME in ('预付款(仪表)','预付款(系统)') THEN null    
  WHEN X.FNAME in ('货到收款(仪表)','货到收款(系统)') AND DATEADD(day, W.F_DAY, CK.F_SFSIGNATURETIME) < @ThisDate AND W.FRECADVANCERATE = 100 THEN ISNULL(Q.累计发货金额,0)-ISNULL(v.累计退货金额,0)    
  WHEN X.FNAME in ('货到收款(仪表)','货到收款(系统)') AND DATEADD(day, W.F_DAY, CK.F_SFSIGNATURETIME) < @ThisDate THEN ISNULL(W.F_MBBA_Decimal_uky,0)     
