@@ -135,7 +135,7 @@ namespace ValsaDex.YingShouBaoBiao
             string sql = $@"/*dialect*/
 DECLARE @ResultDate VARCHAR(1000);
 DECLARE @ThisDate VARCHAR(1000);
-DECLARE @SUMDQ DECIMAL(10, 2);
+DECLARE @SUMDQ DECIMAL(18, 2);
 
 
 -- 取上一年的年底日期
@@ -313,10 +313,10 @@ SELECT @SUMDQ = SUM(到期应收款额) FROM #TEMP1
 
 SELECT 
     签订年份 AS 签订年份1,
-    CONVERT(DECIMAL(10, 2),SUM(ISNULL(年底到期应收款额, 0)),2) AS '总年底到期应收款额',
-    CONVERT(DECIMAL(10, 2),SUM(ISNULL(到期应收款额, 0)),2) AS '总到期应收款额',
+    CONVERT(DECIMAL(18, 2),SUM(ISNULL(年底到期应收款额, 0)),2) AS '总年底到期应收款额',
+    CONVERT(DECIMAL(18, 2),SUM(ISNULL(到期应收款额, 0)),2) AS '总到期应收款额',
 	'' AS '占比',
-    0 AS '变化'
+    CONVERT(DECIMAL(18, 2), 0) AS '变化'
     INTO #TEMP2
 FROM 
     #TEMP1
@@ -337,7 +337,7 @@ END;
     
 
 UPDATE #TEMP2
-SET 变化 = CONVERT(DECIMAL(10, 2),(总到期应收款额 - 总年底到期应收款额),2)
+SET 变化 = CONVERT(DECIMAL(18, 2),(总到期应收款额 - 总年底到期应收款额),2)
 
 SELECT
 ROW_NUMBER() OVER (ORDER BY B.签订年份1 DESC) AS FID,
