@@ -118,7 +118,7 @@ namespace ValsaDex.YingShouBaoBiao
             string sqlStr = string.Format(@"/*dialect*/
 DECLARE @ResultDate VARCHAR(1000);
 DECLARE @ThisDate VARCHAR(1000);
-DECLARE @SUMDQ DECIMAL(10, 2);
+DECLARE @SUMDQ DECIMAL(38, 2);
 
 
 -- 取上一年的年底日期
