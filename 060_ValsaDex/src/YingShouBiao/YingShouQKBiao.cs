@@ -124,6 +124,7 @@ namespace ValsaDex.YingShouBiao
             string sqlCount = string.Format(@"/*dialect*/
 DECLARE @ThisDate VARCHAR(1000);
 DECLARE @ResultDate VARCHAR(1000);
+DECLARE @FSaleOrgId VARCHAR(1000) = '', @FStartDate VARCHAR(1000) = '', @FEndDate VARCHAR(1000) = '';
 -- 取上一年的年底日期
 SET @ResultDate = FORMAT(DATEADD(DAY, -1, DATEADD(YEAR, DATEDIFF(YEAR, 0, GETDATE()), 0)),'yyyy-MM-dd');
 --取当前日期
@@ -294,13 +295,11 @@ FROM T_SAL_ORDER A --销售订单表头
  LEFT JOIN      
  (      
   SELECT a.F_Papercontract,      
-  avg(d.FCURWRITTENOFFAMOUNT) as '累计收款'       
+  sum(d.FCURWRITTENOFFAMOUNT) as '累计收款'       
         
   FROM t_AR_receivable A        
-  INNER JOIN T_AR_RECEIVABLEENTRY E ON E.FID =A.FID       
-  INNER JOIN T_AR_RECMacthLogENTRY B ON A.FBILLNO = B.FSRCBILLNO      
-  INNER JOIN T_AR_RECMacthLog C ON C.FID = B.FID       
-  INNER JOIN T_AR_RECMacthLogENTRY D ON D.FID = B.FID      
+  INNER JOIN T_AR_RECMacthLogENTRY D ON EXISTS (SELECT 1 FROM T_AR_RECEIVABLEENTRY E WHERE E.FID =A.FID)
+  AND EXISTS (SELECT 1 FROM T_AR_RECMacthLogENTRY B INNER JOIN T_AR_RECMacthLog C ON C.FID = B.FID WHERE A.FBILLNO = B.FSRCBILLNO AND D.FID = B.FID)
   AND D.FSOURCETYPE = '36cf265bd8c3452194ed9c83ec5e73d2'       
   WHERE       
   1=1         
@@ -311,9 +310,8 @@ FROM T_SAL_ORDER A --销售订单表头
  and (@FSaleOrgId = '' or asd.FNAME = @FSaleOrgId)      
  AND (@FEndDate = '' or A.FDATE<=@FEndDate)      
  AND  (@FStartDate = '' or A.FDATE>=@FStartDate)      
+ AND A.FID IN (SELECT A.FID FROM T_SAL_ORDER A {1})
  ORDER BY A.F_contractnumber  
- {1}
-ORDER BY 'SBU'
 
 UPDATE #TEMP1 SET       
   [账龄-月] = 0 ,[账龄-阶段]=''      
