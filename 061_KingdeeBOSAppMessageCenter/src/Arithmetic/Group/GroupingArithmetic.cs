@@ -50,8 +50,8 @@ namespace Kingdee.BOS.App.MessageCenter.Arithmetic.Group
                 {
                     foreach (var groupFiled in GroupFields)
                     {
-                        // Groups from different fields share one dictionary keyed only by values,
-                        // so field A value "x" and field B value "x" merge into one group.
+                        // Groups from different fields share one dictionary keyed by field and value,
+                        // so field A value "x" and field B value "x" stay in separate groups.
                         TryGroupByFields(keyGroups, row, new List<string>() { groupFiled });
                     }
                 }
@@ -117,11 +117,12 @@ namespace Kingdee.BOS.App.MessageCenter.Arithmetic.Group
             var keyValues = GetGroupKeyValues(dataRowKeyValue, groupFileds);
 
             var groupKey = GetGroupKeyString(keyValues);
+            var lookupKey = string.Join("_", keyValues.Select(c => GetGroupKeyValueString(c.Key, c.Value)));
 
             GroupingResult groupResult = null;
-            if (keyGroups.ContainsKey(groupKey))
+            if (keyGroups.ContainsKey(lookupKey))
             {
-                groupResult = keyGroups[groupKey];
+                groupResult = keyGroups[lookupKey];
             }
             else
             {
@@ -132,7 +133,7 @@ namespace Kingdee.BOS.App.MessageCenter.Arithmetic.Group
                 groupResult.GroupFieldValue = groupKey;
                 groupResult.DataKeyValueCollection.PrimaryValue = groupKey;
 
-                keyGroups[groupKey] = groupResult;
+                keyGroups[lookupKey] = groupResult;
             }
 
             groupResult.DataKeyValueCollection.Add(dataRowKeyValue);
