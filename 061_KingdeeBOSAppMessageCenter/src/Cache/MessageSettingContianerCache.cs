@@ -28,12 +28,14 @@ namespace Kingdee.BOS.App.MessageCenter.Cache
         }
 
         /// <summary>
-        /// This overload leaves SourceReceiveSettings and SourceRemindSettings null, so the
-        /// source-setting methods throw on such an instance.
+        /// This overload gives SourceReceiveSettings and SourceRemindSettings empty dictionaries
+        /// owned by this instance.
         /// </summary>
         public MessageSettingContianerCache(ConcurrentDictionary<long, MessageSetting> messageSettingContainer)
         {
             this.MessageSettingContainer = messageSettingContainer;
+            this.SourceReceiveSettings = new ConcurrentDictionary<long, MessageSourceReceiveSettingCollection>();
+            this.SourceRemindSettings = new ConcurrentDictionary<long, MessageSourceRemindSettingCollection>();
         }
 
         public MessageSetting GetSetting(long userId)
