@@ -28,7 +28,7 @@ namespace Kingdee.BOS.App.MessageCenter.Channel
     {
         /// <summary>
         /// Single-item form of the list overload; FirstOrDefault returns null if the list form
-        /// produced no result, which happens when batch sending throws.
+        /// produced no result.
         /// </summary>
         public MessageSendResult SendMessage(Context ctx, MessageItemInfo messageItem)
         {
@@ -433,9 +433,12 @@ namespace Kingdee.BOS.App.MessageCenter.Channel
             }
             catch (Exception ex)
             {
-                // When an exception is thrown, no result is added, so the returned collection is
-                // empty.
+                // When an exception is thrown, a failed result carrying the exception message is
+                // added.
                 LogHelper.Error(ex, "send mail mesage is error.send user id:{0}, sendSubject:{1}", the_mailInfo.SenderId, the_mailInfo.MailWarnSubject);
+                the_result.IsSuccessed = false;
+                the_result.Message = ex.Message;
+                result.Add(the_result);
             }
 
             return result;
