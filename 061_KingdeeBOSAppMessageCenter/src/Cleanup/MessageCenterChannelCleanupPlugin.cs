@@ -22,8 +22,8 @@ namespace Kingdee.BOS.App.MessageCenter.Cleanup
 			MessageWriter messageWriter = new MessageWriter(context);
 			// Messages in the start-to-end range are copied to history before history is cleared.
 			messageWriter.BackDataToHistroy(cleanupContext.StartTime, cleanupContext.EndTime);
-			// The history end time is passed as both bounds.
-			messageWriter.ClearHistroy(cleanupContext.HistoryEndTime, cleanupContext.HistoryEndTime);
+			// History in the history start-to-end range is cleared.
+			messageWriter.ClearHistroy(cleanupContext.HistoryStartTime, cleanupContext.HistoryEndTime);
 			return result;
 		}
     }
