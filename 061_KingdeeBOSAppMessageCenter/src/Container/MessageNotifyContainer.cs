@@ -76,8 +76,12 @@ namespace Kingdee.BOS.App.MessageCenter.Container
                 return results;
             }
 
-            // When count covers every item, the items are returned but not removed from the cache,
-            // unlike the branch above.
+            // When count covers every item, all items are returned and removed from the cache,
+            // like the branch above.
+            foreach (var item in items)
+            {
+                this._cache.Remove(item);
+            }
             return items;
         }
 
