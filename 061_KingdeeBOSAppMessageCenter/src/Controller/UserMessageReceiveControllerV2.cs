@@ -116,7 +116,7 @@ namespace Kingdee.BOS.App.MessageCenter.Controller
                 MessageSourceReceiveSettingCollection settingCollection = null;
                 if (!_sourceReceiveSettings.TryGetValue(messageItemEntityInfo.ReceiverId, out settingCollection))
                 {
-                    settingCollection = MessageSourceService.GetUserReceiveSetting(Context, -1L);
+                    settingCollection = MessageSourceService.GetUserReceiveSetting(Context, messageItemEntityInfo.ReceiverId);
                     _sourceReceiveSettings[messageItemEntityInfo.ReceiverId] = settingCollection;
                 }
 
