@@ -139,8 +139,8 @@ VALUES
                 sqlParams_L.Add(new SqlParam("@FPKID", KDDbType.Int64, seq_L));
                 sqlParams_L.Add(new SqlParam("@FID", KDDbType.Int64, msgId));
                 // A null title or content is written as an empty string for every language.
-                sqlParams_L.Add(new SqlParam("@FTITLE", KDDbType.AnsiString, titleLocal == null ? string.Empty : titleLocal[lcid]));
-                sqlParams_L.Add(new SqlParam("@FCONTENT", KDDbType.AnsiString, contentLocal == null ? string.Empty : contentLocal[lcid]));
+                sqlParams_L.Add(new SqlParam("@FTITLE", KDDbType.String, titleLocal == null ? string.Empty : titleLocal[lcid]));
+                sqlParams_L.Add(new SqlParam("@FCONTENT", KDDbType.String, contentLocal == null ? string.Empty : contentLocal[lcid]));
                 sqlParams_L.Add(new SqlParam("@FLOCALEID", KDDbType.Int32, lcid));
                 var sqlObject_L = new SqlObject(sql_L, sqlParams_L);
 
