@@ -849,7 +849,7 @@ namespace Kingdee.BOS.App.MessageCenter.Data
             // every row that matches the filters, not over one page.
             if (isCount)
             {
-                selectStr = " SELECT COUNT(M.FID) CT ";
+                selectStr = " COUNT(M.FID) CT ";
             }
             List<SqlParam> sqlParams = new List<SqlParam>();
             var localId = this.Context.UserLocale != null ? this.Context.UserLocale.LCID : 2052;
@@ -899,10 +899,9 @@ namespace Kingdee.BOS.App.MessageCenter.Data
                     extWhere += string.Format(" AND M.FMSGTYPE IN ({0}) ", msgTypesStr);
                 }
             }
-            // In count mode selectStr is replaced by " SELECT COUNT(M.FID) CT ". With the leading
-            // "SELECT " here the statement starts "SELECT  SELECT COUNT", so the text is only
-            // usable through the isCount branch as written. Keep the two strings in step if either
-            // one changes.
+            // In count mode selectStr is replaced by " COUNT(M.FID) CT ". The leading "SELECT "
+            // here also starts the count statement. Keep the two strings in step if either one
+            // changes.
             string sql = string.Format("SELECT {0} {1} {2}", selectStr, fromStr, extWhere);
             if (!isCount)
             {
