@@ -276,6 +276,11 @@ VALUES
                     existLsit.Add(read.GetInt64(0));
                 }
             }
+            if (existLsit.Count == 0)
+            {
+                result.Successful = false;
+                return result;
+            }
             string sql =
             $@"UPDATE T_BAS_MESSAGERECENT SET FVIEWSTATUS = @FVIEWSTATUS,FVIEWTIME = NOW() WHERE FID IN ({{0}}) ";
             sql = string.Format(sql, string.Join(",", existLsit));
@@ -295,6 +300,7 @@ VALUES
         /// </summary>
         public ResultInfo DeleteMessageItems(long[] msgIds)
         {
+            if (msgIds.Length < 1) return new ResultInfo() { Successful = true };
             string sql =
             $@"DELETE FROM T_BAS_MESSAGERECENT WHERE FID IN ({{0}})";
             string ids = string.Join(",", msgIds);
@@ -304,7 +310,7 @@ VALUES
 
             ResultInfo result = new ResultInfo();
             int aff = DBUtils.Execute(this.Context, sql, param);
-            result.Successful = aff == 1;
+            result.Successful = aff == msgIds.Length;
             return result;
         }
 
@@ -723,6 +729,11 @@ VALUES
                 {
                     existLsit.Add(read.GetInt64(0));
                 }
+            }
+            if (existLsit.Count == 0)
+            {
+                result.Successful = false;
+                return result;
             }
             string sql =
             $@"UPDATE T_BAS_MESSAGEHIS SET FVIEWSTATUS = @FVIEWSTATUS,FVIEWTIME = NOW() WHERE FID IN ({{0}}) ";
