@@ -76,10 +76,10 @@ namespace Kingdee.BOS.App.MessageCenter.Data
             SqlObject clearTemplateSQL = BuildClearTemplateSqlObject(startTime, endTime, true);
             // These three steps are not in one transaction, so a failure partway leaves the
             // earlier deletes in place.
-            DBUtils.Execute(this.Context, clearHisSQL.Sql, clearHisSQL.Param);
             // Inside the batch, the localized content rows are deleted before the content rows,
             // because they are found through T_BAS_MESSAGECONTENT.
             DBUtils.ExecuteBatch(this.Context, clearDataSQLArray);
+            DBUtils.Execute(this.Context, clearHisSQL.Sql, clearHisSQL.Param);
             DBUtils.Execute(this.Context, clearTemplateSQL.Sql, clearTemplateSQL.Param);
         }
 
@@ -189,14 +189,14 @@ T_BAS_MESSAGECONTENT WHERE T_BAS_MESSAGECONTENT.FID = T_BAS_MESSAGECONTENT_L.FID
             sqlsList.Add(new SqlObject(sql, paramList));
             
             List<SqlParam> param = new List<SqlParam>();
-            // View-set rows are matched by batch against T_BAS_MESSAGERECENT, so only batches that
-            // still have recent messages in the window are removed.
+            // View-set rows are matched by batch against T_BAS_MESSAGEHIS, so batches that have
+            // history messages in the window are removed.
             string sql3 = @"DELETE FROM T_BAS_MESSAGEVIEWSET WHERE EXISTS(SELECT FBATCHID FROM 
-T_BAS_MESSAGERECENT WHERE T_BAS_MESSAGERECENT.FBATCHID = T_BAS_MESSAGEVIEWSET.FBATCHID AND T_BAS_MESSAGERECENT.FCREATETIME < @ENDTIME ";
+T_BAS_MESSAGEHIS WHERE T_BAS_MESSAGEHIS.FBATCHID = T_BAS_MESSAGEVIEWSET.FBATCHID AND T_BAS_MESSAGEHIS.FCREATETIME < @ENDTIME ";
             param.Add(new SqlParam("@ENDTIME", KDDbType.DateTime, endTime));
             if (isStartTime)
             {
-                sql3 = sql3 + " AND T_BAS_MESSAGERECENT.FCREATETIME > @STARTTIME";
+                sql3 = sql3 + " AND T_BAS_MESSAGEHIS.FCREATETIME > @STARTTIME";
                 param.Add(new SqlParam("@STARTTIME", KDDbType.DateTime, startTime));
             }
             sql3 = sql3 + ")";
