@@ -1,4 +1,6 @@
+using Kingdee.BOS.App.MessageCenter.Log;
 using Kingdee.BOS.App.MessageCenter.MQ;
+using System;
 using System.Threading;
 
 namespace Kingdee.BOS.App.MessageCenter.MQ
@@ -87,7 +89,14 @@ namespace Kingdee.BOS.App.MessageCenter.MQ
                             Context = messageItem.Context,
                             MessageItem = messageItem
                         };
-                        messageReceiver.MessageReceived(messageEventArgs);
+                        try
+                        {
+                            messageReceiver.MessageReceived(messageEventArgs);
+                        }
+                        catch (Exception ex)
+                        {
+                            LogHelper.Error(ex, "the message receiver call is error.");
+                        }
                     }
                 }
                 Thread.Sleep(300);
