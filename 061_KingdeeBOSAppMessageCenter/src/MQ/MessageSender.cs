@@ -15,6 +15,7 @@ namespace Kingdee.BOS.App.MessageCenter.MQ
         /// <param name="queue">消息队列</param>
         public MessageSender(IMessageQueue queue)
         {
+            _queue = queue;
         }
 
         /// <summary>
