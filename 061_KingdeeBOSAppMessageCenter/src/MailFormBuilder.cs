@@ -78,11 +78,11 @@ namespace Kingdee.BOS.App.MessageCenter
             {
                 var dataKeyValueCol = smi.DataTableKeyValueCollection;
                 var columnNames = dataKeyValueCol.ColumnName;
-                foreach (var col in columnNames)
+                foreach (var col in MessageTemplateChannelInfo.TabListBusInfoMessageVariables)
                 {
-                    // Body columns follow ColumnName order. Calling BuildHeaderLine again appends
+                    // Body columns follow the template variable order. Calling BuildHeaderLine again appends
                     // the keys a second time.
-                    FieldKeyList.Add((col.Key));
+                    FieldKeyList.Add($"{col.Key}.{col.FieldKey}");
                 }
                 foreach (var messageVariable in MessageTemplateChannelInfo.TabListBusInfoMessageVariables)
                 {
