@@ -328,6 +328,7 @@ namespace Kingdee.BOS.App.MessageCenter.Message
             if (rowIndex >= 0)
             {
                 object fieldValue = this.ObjectValueReader.GetValue(field, rowIndex);
+                msgVariableValues.Set(key, fieldValue);
                 return;
             }
 
