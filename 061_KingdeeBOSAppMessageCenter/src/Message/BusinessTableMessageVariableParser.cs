@@ -51,10 +51,10 @@ namespace Kingdee.BOS.App.MessageCenter.Message
             }
             if (!tableMessageVariable.RowMessageVariables.IsEmpty())
                 SetTableRowValue(tableDataKeyValueValues, dynamicObject, tableMessageVariable.RowMessageVariables);
+            SetControlField(tableDataKeyValueValues, tableMessageVariables, dynamicObject);
             // Copies header values onto every row, so it must run after both header and row values
             // are set.
             tableDataKeyValueValues.SetHeadValueToRows();
-            SetControlField(tableDataKeyValueValues, tableMessageVariables, dynamicObject);
             SetSummary(tableDataKeyValueValues, tableMessageVariables);
             SetColumnName(tableDataKeyValueValues, tableMessageVariables);
             // Row keys are initialized only after all rows, summaries and captions are in place.
@@ -167,11 +167,11 @@ namespace Kingdee.BOS.App.MessageCenter.Message
             foreach (var entityTreeNode in entityTreeNodes)
             {
                 var entityDyObjectCollection = ObjectValueReader.GetEntityDataObject(entityTreeNode.Entity, entityParentDyObject);
-                // An empty entity collection returns from the whole method, so later sibling nodes
-                // at this level are not filled either.
+                // An empty entity collection skips only this node; later sibling nodes at this
+                // level are still filled.
                 if (entityDyObjectCollection.IsEmpty())
                 {
-                    return;
+                    continue;
                 }
                 // Every row of this entity gets the parent's primary value as its foreign key,
                 // which links sub-rows back to their parent row.
@@ -389,12 +389,14 @@ namespace Kingdee.BOS.App.MessageCenter.Message
                         dictionary.Add(parentEntity.Key, parentSubEntryEntityTreeNode);
                         isHas = false;
                     }
-                    parentSubEntryEntityTreeNode.Childs.Add(subEntryEntityTreeNode);
-                    // When a sub-entry parent already existed, the else branch still records it as
-                    // a root if it is not already one.
-                    if (parentEntity is SubEntryEntity && !isHas)
+                    if (!parentSubEntryEntityTreeNode.Childs.Contains(subEntryEntityTreeNode))
+                        parentSubEntryEntityTreeNode.Childs.Add(subEntryEntityTreeNode);
+                    // A sub-entry parent is never recorded as a root; only a parent that is not a
+                    // sub-entry is.
+                    if (parentEntity is SubEntryEntity)
                     {
-                        subEntryEntityStack.Push(parentEntity as SubEntryEntity);
+                        if (!isHas)
+                            subEntryEntityStack.Push(parentEntity as SubEntryEntity);
                     }
                     else if (!rootDictionary.ContainsKey(parentEntity.Key))
                     {
@@ -435,7 +437,7 @@ namespace Kingdee.BOS.App.MessageCenter.Message
                                 // Only a control field that refers to a currency object (type
                                 // "BD_CURRENCY") supplies price and amount digits for formatting
                                 // the decimal field.
-                                if (StringUtils.EqualsIgnoreCase((dynamicObject[controlField.PropertyName] as DynamicObject).DynamicObjectType.Name, "BD_CURRENCY"))
+                                if (dynamicObject[controlField.PropertyName] is DynamicObject && StringUtils.EqualsIgnoreCase((dynamicObject[controlField.PropertyName] as DynamicObject).DynamicObjectType.Name, "BD_CURRENCY"))
                                 {
                                     JSONObject jsonCtrlValue = new JSONObject();
                                     jsonCtrlValue["PriceDigits"] = (dynamicObject[controlField.PropertyName] as DynamicObject)["PriceDigits"];
