@@ -70,16 +70,15 @@ namespace Kingdee.BOS.App.MessageCenter.Message.Model
                 if (!ListUtils.IsEmpty(childItem.Childs))
                 {
                     int currDepth = deep;
-                    // A match found deeper in the tree returns the top-level child that contains
-                    // it, not the deep node itself. Depth is capped by the configured recursion
-                    // limit.
+                    // A match found deeper in the tree returns the deep node itself. Depth is
+                    // capped by the configured recursion limit.
                     EntityTreeNode childExt = RecursionLimitUtils.Run(ref currDepth, KDConfiguration.Current.RecursionLevelLimit, () =>
                     {
                         return GetChildEntityExt(childItem.Childs, entityKey, currDepth);
                     }, "GetChildEntityExt");
                     if (childExt != null)
                     {
-                        targetItem = childItem;
+                        targetItem = childExt;
                         break;
                     }
                 }
