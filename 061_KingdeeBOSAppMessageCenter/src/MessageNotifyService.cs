@@ -60,8 +60,11 @@ namespace Kingdee.BOS.App.MessageCenter
             }
             var observerImpl = MessageReceiveProvider.Instance.GetMessageReceiveImpl(ctx);
 
-            // Only the first item is passed on; the rest of the list is not handed on here.
-            observerImpl.Notify(items.FirstOrDefault());
+            // Every item in the list is passed on to the observers.
+            foreach (var item in items)
+            {
+                observerImpl.Notify(item);
+            }
 
         }
 
