@@ -114,11 +114,21 @@ namespace Kingdee.BOS.App.MessageCenter.MessagePlugin
                               (oldKey, oldValue) => { return pluginList; }
                           );
                 }
-                if (!IsContains(pluginList, pluginObj))
+                lock (pluginDic)
                 {
-                    // List<T> is not thread-safe; concurrent registrations or reads of the same
-                    // key share this list.
-                    pluginList.Add(pluginObj);
+                    List<TPlugin> currentList;
+                    if (pluginDic.TryGetValue(key, out currentList))
+                    {
+                        pluginList = currentList;
+                    }
+                    if (!IsContains(pluginList, pluginObj))
+                    {
+                        // A published list is never changed in place; readers may be enumerating it,
+                        // so a copy with the new plugin replaces it.
+                        var newList = new List<TPlugin>(pluginList);
+                        newList.Add(pluginObj);
+                        pluginDic[key] = newList;
+                    }
                 }
             }
         }
