@@ -487,7 +487,7 @@ namespace Kingdee.BOS.App.MessageCenter
             {
                 var msg = new MessageMatchResult()
                 {
-                    IsShowMssage = false,
+                    IsShowMssage = batchResult.IsWarning,
                     PkId = batchPkIds.First(),
                     ObjectTypeId = operationActionData.FormId,
                     OperationCode = operationActionData.OperationCode
