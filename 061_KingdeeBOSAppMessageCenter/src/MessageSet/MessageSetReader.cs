@@ -699,7 +699,7 @@ WHERE T0.FROLETYPE=1 AND T0.FFORBIDSTATUS='A'";
                 msgSetRecInfo = MessageSetUtil.GetMsgSetReceiveInfo(this.Context, receiver, dyObj, businessInfo);
 
                 // Ids supplied by the caller are merged with the template's ids before
-                // deduplicating. This overload does not apply the other receiver id.
+                // deduplicating. The other receiver id is applied afterwards.
                 if (!ListUtils.IsEmpty(sendMsgInfo.ReceiverIds))
                 {
                     msgSetRecInfo.UserIds.AddRange(sendMsgInfo.ReceiverIds);
@@ -707,6 +707,8 @@ WHERE T0.FROLETYPE=1 AND T0.FFORBIDSTATUS='A'";
                 // 去掉重复的Id
                 msgSetRecInfo.UserIds = msgSetRecInfo.UserIds.Distinct().ToList();
             }
+
+            msgSetRecInfo.UserIds = AddOtherReceiverId(msgSetRecInfo.UserIds, otherReceiverId);
 
             return msgSetRecInfo;
         }
