@@ -110,12 +110,11 @@ namespace Kingdee.BOS.App.MessageCenter.MessageSet
             };
             //只获取必须字段
             string sql = @"SELECT T0.FID, T0.FMSGNUMBER, T0.FOBJECTID, T0.FSENDCONDITIONID,T0.FMSGLEVEL, T0.FMSGTYPE, T0.FMSGMODELID, T0.FMSGRECEIVERID, T0.FSENDTIME, T0.FISSENDCENTERMSG, T0.FISSENDMOBILEMSG, T0.FISSENDMAILMSG, T0.FISSENDLIGHTAPPMSG, T0.FSENDONCE, T0.FOPENMSGOBJECT, T0.FOPENMSGCUSTOM, T0.FOPENINDETAILFORM, T0.FOPENINPOPFORM, T0.FOPENMSGPLUGIN, T1.FNAME, T2.FRECEIVER FROM T_BAS_MESSAGESETTING T0
- LEFT JOIN T_BAS_MESSAGESETTING_L T1 ON T0.FID=T1.FID 
+ LEFT JOIN T_BAS_MESSAGESETTING_L T1 ON T0.FID=T1.FID AND T1.FLocaleID=@FLocaleID
  LEFT JOIN T_BAS_MESSAGERECEIVER T2 ON T0.FMSGRECEIVERID=T2.FID
-WHERE T0.FID=@FID 
-AND T1.FLocaleID=@FLocaleID";
-            // The locale filter sits in the WHERE clause, so the LEFT JOIN to the _L table behaves
-            // like an inner join. A set with no name row in the user's LCID returns no row at all.
+WHERE T0.FID=@FID";
+            // The locale filter sits in the join condition, so a set with no name row in the
+            // user's LCID still returns its row, with an empty name.
             List<SqlParam> para = new List<SqlParam> { new SqlParam("@FID",KDDbType.String, msgsetid), new SqlParam("@FLocaleID", KDDbType.Int32, ctx.UserLocale.LCID) };
             using (IDataReader reader = DBUtils.ExecuteReader(ctx, sql, para))
             {
@@ -162,7 +161,7 @@ AND T1.FLocaleID=@FLocaleID";
                 }
                 reader.Close();
                 // Receivers are resolved after the loop from the last row read. If no row matched
-                // the id and locale, receiver stays empty and the model keeps its default property
+                // the id, receiver stays empty and the model keeps its default property
                 // values.
                 msgSetModel.ReceiverIds = MessageSetUtil.GetReceiverUserId(ctx, receiver).ToArray();
 
