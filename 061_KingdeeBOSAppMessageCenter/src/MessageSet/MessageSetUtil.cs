@@ -418,7 +418,7 @@ namespace Kingdee.BOS.App.MessageCenter.MessageSet
             }
             else if (variableValues.ContainsKey("{" + member.Id + "}"))
             {
-                WarnParserHelper.SetPropertyField(member, "IdWarpper", variableValues[key]);
+                WarnParserHelper.SetPropertyField(member, "IdWarpper", variableValues["{" + member.Id + "}"]);
                 members.Add(member);
             }
 
