@@ -224,6 +224,10 @@ namespace Kingdee.BOS.App.MessageCenter.MessageSet
                 string fid = dbService.GetSequenceString(1).First();
                 this.InsertExeResult(msgSetExeRst, fid);
             }
+            else
+            {
+                this.UpdateExeResult(msgSetExeRst, executionId);
+            }
         }
 
         /// <summary>
