@@ -172,6 +172,7 @@ namespace Kingdee.BOS.App.MessageCenter.MessageTemplate
             msgChannelInfo.Content = Convert.ToString(mailEntity["FMailContent"]);
             msgChannelInfo.Title_L = mailEntity["FMailTitle"] as LocaleValue;
             msgChannelInfo.Content_L = mailEntity["FMailContent"] as LocaleValue;
+            msgChannelInfo.MailStyle = Convert.ToInt32(mailEntity["FMAILTYPE"]);
             if (!string.IsNullOrWhiteSpace(msgChannelInfo.Title.Trim()) && !string.IsNullOrWhiteSpace(msgChannelInfo.Content.Trim()))
             {
                 msgChannelInfo.IsValidContent = true;
@@ -186,8 +187,7 @@ namespace Kingdee.BOS.App.MessageCenter.MessageTemplate
             {
                 msgChannelInfo.IsValidContent = false;
             }
-            // MailStyle is never assigned in this method, so this branch depends on whatever the
-            // new MailMessageTemplateChannelInfo sets it to.
+            // MailStyle is read from the mail entry's FMAILTYPE field above.
             if (msgChannelInfo.MailStyle == 2)
             {
                 DynamicObjectCollection maillEntitryEntitys = (DynamicObjectCollection)objData["BAS_MAILENTRYENTITY"];
