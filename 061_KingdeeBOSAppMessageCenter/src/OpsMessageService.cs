@@ -51,7 +51,11 @@ namespace Kingdee.BOS.App.MessageCenter
         {
             ResultInfo result = new ResultInfo();
             // Ids are longs joined into the SQL text, so {3,5} gives "IN (3,5)"; an empty array
-            // gives "IN ()".
+            // returns before any query is built.
+            if (msgIds.Length == 0)
+            {
+                return result;
+            }
             string ids = string.Join(",", msgIds);
             string sql = string.Format("SELECT FCALLBACKCONTENT FROM T_BAS_OPSMSG WHERE FMESSAGEID IN ({0})", ids);
             List<string> callBackList = new List<string>();
