@@ -179,9 +179,10 @@ namespace Kingdee.BOS.App.MessageCenter.Setting
         public void ClearMessageSettingCache(Context ctx, long userId)
         {
             IMessageParameterService messParamertService = ServiceFactory.GetService<IMessageParameterService>(ctx);
-            // This clears the parameter service's cache only; the message setting cache filled by
-            // GetSetting is not touched.
+            // This clears the parameter service's cache, then rereads the stored setting so the
+            // message setting cache filled by GetSetting is refreshed.
             messParamertService.ClearParameterCache(ctx, userId, "MessageSetting");
+            GetSetting(ctx, userId, false);
         }
 
         /// <summary>
