@@ -77,7 +77,7 @@ namespace Kingdee.BOS.App.MessageCenter.Task
 
             // With the lock on, cleanup runs only if this instance won the lock; with it off,
             // cleanup always runs and no lock is written.
-            if ((this.TryLockTask() && this.IsUseTaskLock) || !this.IsUseTaskLock)
+            if ((this.IsUseTaskLock && this.TryLockTask()) || !this.IsUseTaskLock)
             {
                 try
                 {
