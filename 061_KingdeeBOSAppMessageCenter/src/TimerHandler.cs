@@ -55,7 +55,8 @@ namespace Kingdee.BOS.App.MessageCenter
                 return;
             }
             IsCallFalg = true;
-
+            try
+            {
             if (!isAsync)
             {
                 if (Handle != null)
@@ -85,7 +86,11 @@ namespace Kingdee.BOS.App.MessageCenter
                 });
             }
 
-            IsCallFalg = false;
+            }
+            finally
+            {
+                IsCallFalg = false;
+            }
 
         }
 
