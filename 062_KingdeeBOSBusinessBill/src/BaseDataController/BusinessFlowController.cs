@@ -195,6 +195,10 @@ namespace Kingdee.BOS.Business.Bill.BaseDataController
             #region 利用获取的flowId,flowLineId缓存获取的流程业务元数据及其关联的源业务对象
 
             BusinessFlowVersionMetadata flowMetadata = LoadFlowMetadata(model, flowId);
+            if (flowMetadata == null)
+            {
+                return string.Empty;
+            }
             FlowElement flow = flowMetadata.Flow;
 
             string targetBillFlowId = string.Empty;//要返回的计划流程列表中的计划流程FlowId
