@@ -707,9 +707,9 @@ namespace Kingdee.BOS.Business.Bill.Operation
                     }
                     //构造打印模板和单据映射
                     Dictionary<string, List<string>> printMaps = new Dictionary<string, List<string>>();
-                    List<string> billList = billIDs.ToList();
-                    // Every chosen template maps to the same list instance holding all passed ids.
-                    // The validation above only decides whether to continue.
+                    List<string> billList = successList.Select(p => p.BillId).ToList();
+                    // Every chosen template maps to the same list instance holding the ids that
+                    // passed the validation above.
                     templatesIdList.ForEach(key => printMaps[key] = billList);
 
                     if (isExport)
