@@ -509,10 +509,10 @@ namespace Kingdee.BOS.Business.Bill.Operation
                 //2.通过校验的都需要将模板信息构造出一条新的单据体数据
                 PrintJobItem newItem;
 
-                // Here jobs are added for the templates in order while PrintedCount stays at or
+                // Here jobs are added for the templates in order while PrintedCount stays
                 // below MaxPrintCount. PrintedCount goes up by one per job. For example, with
-                // MaxPrintCount 2, PrintedCount 1 and three templates, jobs are made at counts 1
-                // and 2, and the loop stops before the third.
+                // MaxPrintCount 2, PrintedCount 1 and three templates, one job is made at count 1,
+                // and the loop stops before the second.
                 if (result.IsControlPrintCount)//如果按打印次数控制
                 {
 
@@ -520,7 +520,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                     int PrintedCount = result.PrintedCount;
                     foreach (string tmpltId in returnTmps)
                     {
-                        if (PrintedCount > MaxPrintCount)
+                        if (PrintedCount >= MaxPrintCount)
                         {
                             break;
                         }
