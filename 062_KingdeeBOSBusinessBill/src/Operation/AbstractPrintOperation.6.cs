@@ -354,7 +354,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
             else
             {
                 var tempT = StringUtils.GetSqlWithCardinality(templateIds.Count, "@FID", 2, false);
-                selectSql = string.Format("SELECT FID FROM T_META_OBJECTTYPE EXISTS ( {0} WHERE b.FID = FID ))",
+                selectSql = string.Format("SELECT t.FID FROM T_META_OBJECTTYPE t WHERE EXISTS ( {0} WHERE b.FID = t.FID )",
                     tempT);
                 sqlParams.Add(new SqlParam("@FID", KDDbType.udt_varchartable, templateIds.ToArray()));
             }
@@ -507,7 +507,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                 // Each setting entry is a dictionary whose Key holds a bill type id and whose
                 // Value holds a template id; the first entry matching the bill type wins and ends
                 // the search, so when a bill type appears twice only the earlier entry is used.
-                for (int i = 0; i < this.SettingInfo.Count - 1; ++i)
+                for (int i = 0; i < this.SettingInfo.Count; ++i)
                 {
                     var settingItem = SettingInfo[i] as Dictionary<string, object>;
                     if (settingItem[Key] != null && settingItem[Key].Equals(billTypeId))
@@ -521,7 +521,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
             if (!existBilType || ObjectUtils.IsNullOrEmptyOrWhiteSpace(billTypeId))
             {
                 // 没有单据类型或单据类型没有配置，就不需要提供单据类型，value有值，Key为空或null，即为设定的系统默认模板
-                for (int i = 0; i < this.SettingInfo.Count - 1; ++i)
+                for (int i = 0; i < this.SettingInfo.Count; ++i)
                 {
                     var settingItem = SettingInfo[i] as Dictionary<string, object>;
                     if (settingItem.ContainsKey(Value) && !ObjectUtils.IsNullOrEmptyOrWhiteSpace(settingItem[Value]) && !settingItem[Value].Equals(Empty))
