@@ -41,9 +41,9 @@ namespace Kingdee.BOS.Business.Bill.Operation
         }
         protected override IOperationResult ExecuteOperation()
         {
-            // The list view is passed as both arguments, so warnings from the first check show on
-            // the list itself.
-            if (Check(ListView, ListView))
+            // The operation's own view receives the messages, so warnings from the first check show
+            // even when the operation was not started from a list.
+            if (Check(ListView, this.View))
             {
                 ShowBosAttachMultiBillForm(ListView);
             }
@@ -153,9 +153,8 @@ namespace Kingdee.BOS.Business.Bill.Operation
 
             DynamicObject[] dynamicObjects = BusinessDataServiceHelper.Load(listView.Context, attachmentMultiBillKey.BillInterIdAndNo.Keys.ToArray(), tableData);
 
-            // This set is shared across all bills and status items. Keys removed for one bill stay
-            // removed for later ones, so once the set is empty every later matching status item
-            // reports a block.
+            // Each bill starts from a fresh copy of this set. Keys removed by its matching status
+            // items accumulate for that bill only, and an empty copy reports a block.
             HashSet<string> uploadMenus = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { "tbNew", "tbBatchNew", "tbBtnFastUpload" };
 
             string masterIdName = tableData.PrimaryKey.Name;
@@ -164,6 +163,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
 
             foreach (DynamicObject bill in dynamicObjects)
             {
+                HashSet<string> remainingMenus = new HashSet<string>(uploadMenus, StringComparer.OrdinalIgnoreCase);
                 string controlFieldValue = "";
                 if (bill.Contains(controlField.PropertyName))
                 {
@@ -194,8 +194,8 @@ namespace Kingdee.BOS.Business.Bill.Operation
                     List<LockedMenu> lockedListMenuItems = controlStatusItem.LockedListMenuItem;
                     IEnumerable<string> uploadKeys = lockedListMenuItems.Where(m => uploadMenus.Contains(m.MenuKey)).Select(m => m.MenuKey);
 
-                    uploadMenus.ExceptWith(uploadKeys);
-                    if (uploadMenus.Count == 0)
+                    remainingMenus.ExceptWith(uploadKeys);
+                    if (remainingMenus.Count == 0)
                     {
                         OperateResult result = new OperateResult()
                         {
@@ -209,6 +209,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                             result.Name = masterId;
                         }
                         operateResults.Add(result);
+                        break;
                     }
                 }
             }
