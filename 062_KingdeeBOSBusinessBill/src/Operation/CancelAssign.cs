@@ -186,10 +186,10 @@ namespace Kingdee.BOS.Business.Bill.Operation
                         SuccessStatus = false,
                         MessageType = MessageType.Strip
                     });
-                    // A failure on the first document stops the loop at once; later failures are
+                    // A failure on a single selected document returns at once; in a batch, failures are
                     // collected and the form still opens when at least one document can be
                     // withdrawn.
-                    if (i == 0)
+                    if (pkValues.Length == 1)
                         return operationResult;
                 }
             }
