@@ -400,6 +400,10 @@ namespace Kingdee.BOS.Business.Bill.Operation
                 {
                     controlAp = formAp.FirstOrDefault(x => x.Key.EqualsIgnoreCase(field.Key));
                 }
+                if (controlAp == null)
+                {
+                    continue;
+                }
 
                 // 实体的布局属性中，cation属性以"&"分隔成数组重新赋值，数组个数就是多级表头的级数
                 captions = controlAp.Caption[this.View.Context.UserLocale.LCID].Split(new string[] { "&" }, StringSplitOptions.RemoveEmptyEntries).ToList();
