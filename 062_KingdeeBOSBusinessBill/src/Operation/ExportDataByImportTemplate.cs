@@ -137,7 +137,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                     selectedDys = loadedData.ToArray();
                 }
                 string permissionItemId = this.FormOperation.PermissionItemId;
-                if (permissionItemId.IsNullOrEmptyOrWhiteSpace())
+                if (selectedDys != null || permissionItemId.IsNullOrEmptyOrWhiteSpace())
                 {
                     
                     selectedDys = loadedData.ToArray();
@@ -334,6 +334,10 @@ namespace Kingdee.BOS.Business.Bill.Operation
                             getResult.IsBreak = true;
                             finished = true;
                         }
+                        else if (rowCount >= maxRowCount)
+                        {
+                            getResult.HasNext = false;
+                        }
                         else
                         {
                             // 并发为queryCount，每个导出线程处理queryCount行
@@ -343,6 +347,11 @@ namespace Kingdee.BOS.Business.Bill.Operation
 
                             // The export cache flag is passed only for the very first page.
                             var dataset = getData(startIndex, len, isEnableExportCache && startIndex == 0);
+                            while (dataset == null && pkIdList != null && startIndex + len < pkIdList.Count && !IsExportBreak())
+                            {
+                                startIndex += len;
+                                dataset = getData(startIndex, len, isEnableExportCache && startIndex == 0);
+                            }
                             if (dataset != null && dataset.Tables.Count > 0)
                             {
                                 getResult.RowDataSet = dataset;
@@ -352,6 +361,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                                 // 45.
                                 View.Session["ProcessRateValue"] = startIndex * 90 / totalCount;
                                 startIndex += len;
+                                rowCount += len;
                             }
                             else
                             {
