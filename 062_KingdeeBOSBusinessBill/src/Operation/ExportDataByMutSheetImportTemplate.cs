@@ -368,9 +368,12 @@ namespace Kingdee.BOS.Business.Bill.Operation
                     dataRow = dataTable.NewRow();
                     foreach (DataColumn dataColumn in dataTable.Columns)
                     {
-                        // Each value is read by column name from the current row, so every column
-                        // must exist as a property on every row.
-                        dataRow[dataColumn] = dynamicObject[dataColumn.ColumnName];
+                        // Each value is read by column name from the current row; a column the
+                        // row has no property for is left empty.
+                        if (dynamicObject.DynamicObjectType.Properties.ContainsKey(dataColumn.ColumnName))
+                        {
+                            dataRow[dataColumn] = dynamicObject[dataColumn.ColumnName];
+                        }
                     }
                     dataTable.Rows.Add(dataRow);
                 }
