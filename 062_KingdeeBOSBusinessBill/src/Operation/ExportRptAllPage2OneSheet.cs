@@ -527,6 +527,10 @@ namespace Kingdee.BOS.Business.Bill.Operation
                     string caption = string.Empty;
                     string titleValue = string.Empty;
                     Control control = this.View.GetControl(reportTitle.TitleKey);
+                    if (control == null)
+                    {
+                        continue;
+                    }
                     if (control != null)
                     {
                         key = reportTitle.TitleKey;
