@@ -108,12 +108,17 @@ namespace Kingdee.BOS.Business.Bill.Operation
                 }
                 else
                 {
-                    // System reports are checked with no focus id, and a refusal here leaves
-                    // OperateResult unset.
+                    // System reports are checked with no focus id, and a refusal here fills in
+                    // OperateResult.
                     if (this.View is ISysReportView)
                     {
                         // 操作控制-执行冻结列做冻结权限检查
-                        return this.FuncPermissionAuth("");
+                        if (this.FuncPermissionAuth(new string[] { "" }).Length == 0)
+                        {
+                            result.OperateResult = GetPermissionAuthResult();
+                            return false;
+                        }
+                        return true;
                     }
                     else if (this.View != null)
                     {
