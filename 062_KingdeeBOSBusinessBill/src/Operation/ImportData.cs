@@ -131,9 +131,13 @@ namespace Kingdee.BOS.Business.Bill.Operation
             }
             else if (this.View is ISysReportView)
             {
-                // For system reports the permission result is returned directly, with no failure
-                // details added to the result.
-                return this.FuncPermissionAuth("", true, "", true);
+                // For system reports the permission is checked with no id; a failure adds its
+                // details to the result.
+                if (this.FuncPermissionAuth(new string[] { "" }).Length == 0)
+                {
+                    result.OperateResult = this.GetPermissionAuthResult();
+                    return false;
+                }
             }
             return true;
         }
