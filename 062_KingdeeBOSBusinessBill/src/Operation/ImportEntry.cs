@@ -64,7 +64,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
             ds.Tables.Add(dt);
             // The file name gets a date and time suffix with separators removed so repeated
             // template downloads do not overwrite each other.
-            string fullFileName = ResManager.LoadKDString("分录引入模版", "002012030003370", SubSystemType.BOS) + DateTime.Now.ToShortDateString().Replace("-", "") + DateTime.Now.ToLongTimeString().Replace(":", "") + ".xlsx";
+            string fullFileName = ResManager.LoadKDString("分录引入模版", "002012030003370", SubSystemType.BOS) + DateTime.Now.ToShortDateString().Replace("-", "").Replace("/", "") + DateTime.Now.ToLongTimeString().Replace(":", "") + ".xlsx";
 
             string tempFileAbsolutePath = KeyConst.TEMPFILEPATH;
 
