@@ -102,8 +102,14 @@ namespace Kingdee.BOS.Business.Bill.Operation
 			{
 				IOperationResult operationResult = this.ExecuteValidation();
 				// ExecuteValidation returns null for a list view with no selected row or for a
-				// view that is neither list nor bill, so this dereference throws and is reported
-				// by the catch below.
+				// view that is neither list nor bill; the permission step then shows the
+				// no-selection warning and the operation stops.
+				if (operationResult == null)
+				{
+					this.DoAuthPermission(new OperationResult());
+					result = false;
+					return result;
+				}
 				if (operationResult.IsSuccess)
 				{
 					DynamicFormViewPlugInProxy service = this.View.GetService<DynamicFormViewPlugInProxy>();
