@@ -42,8 +42,8 @@ namespace Kingdee.BOS.Business.Bill.Operation
                     return false;
                 }
                 // The function-permission check runs only when the operation has a permission
-                // item, and fails only when none of the selected keys pass.
-                if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(base.FormOperation.PermissionItemId) && FuncPermissionAuth(ListView.SelectedRowsInfo.Select(p => p.PrimaryKeyValue).ToArray()).Count() == 0)
+                // item, and fails when any of the selected keys does not pass.
+                if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(base.FormOperation.PermissionItemId) && FuncPermissionAuth(ListView.SelectedRowsInfo.Select(p => p.PrimaryKeyValue).Distinct().ToArray()).Count() < ListView.SelectedRowsInfo.Select(p => p.PrimaryKeyValue).Distinct().Count())
                 {
                     string message = string.Format(ResManager.LoadKDString("您没有“{0}”的“{1}”权限！", "002095030012160", SubSystemType.BOS, new object[0]), this.View.BillBusinessInfo.GetForm().Name, base.FormOperation.OperationName);
                     this.View.ShowMessage(message, MessageBoxType.Notice);
