@@ -71,8 +71,8 @@ namespace Kingdee.BOS.Business.Bill.Operation
             JSONArray rows = new JSONArray();
             JSONArray values = new JSONArray();
             values.Add(newIndex);
-            // Field values are read from row 0 of the entity data, not from the new index.
-            DynamicObject data = this.View.Model.GetEntityDataObject(entity, 0);
+            // Field values are read from the new row of the entity data.
+            DynamicObject data = this.View.Model.GetEntityDataObject(entity, newIndex);
             if (data.Contains("Seq"))
             {
                 // Row payload order is index, then Seq when present, then one value per field
