@@ -325,14 +325,15 @@ namespace Kingdee.BOS.Business.Bill.Operation
                     NetworkCtrlServiceHelper.BatchCommitNetCtrl(View.Context, networkCtrlResults);
                     return false;
                 }
-                NetworkCtrlServiceHelper.BatchCommitNetCtrl(View.Context, networkCtrlResults);
             }
             #endregion
 
+            try
+            {
             #region 获取向导页返回结果
             if (retInfo == null || string.IsNullOrWhiteSpace(retInfo.SelFormId)) return false;
-            // An empty selection ends the push silently. The traffic controls above have already
-            // been committed by this point.
+            // An empty selection ends the push silently. The traffic controls above are
+            // committed when the method exits.
             if (selectedRows == null || selectedRows.Length == 0)
             {
                 return false;
@@ -450,6 +451,14 @@ namespace Kingdee.BOS.Business.Bill.Operation
             }
             return true;
             #endregion
+            }
+            finally
+            {
+                if (networkCtrlResults != null)
+                {
+                    NetworkCtrlServiceHelper.BatchCommitNetCtrl(View.Context, networkCtrlResults);
+                }
+            }
         }
     }
 }
