@@ -203,8 +203,8 @@ namespace Kingdee.BOS.Business.Bill.Operation.ShareCenter
             {
                 foreach (BaseFieldPairParameter baseFieldParameter in getImagePageParameter.InvoiceAndDateFields)
                 {
-                    var invoiceNoList = GetValueByProperty(selectedData, baseFieldParameter.KeyEntry, baseFieldParameter.Key, entryProperties);
-                    var invoiceDateList = GetValueByProperty(selectedData, baseFieldParameter.ValueEntry, baseFieldParameter.Value, entryProperties);
+                    var invoiceNoList = GetValueByProperty(selectedData, baseFieldParameter.KeyEntry, baseFieldParameter.Key, entryProperties, true);
+                    var invoiceDateList = GetValueByProperty(selectedData, baseFieldParameter.ValueEntry, baseFieldParameter.Value, entryProperties, true);
                     // Numbers and dates are paired by position. Extra items in the longer list are
                     // ignored.
                     for (int i = 0; i < invoiceNoList.Count && i < invoiceDateList.Count; i++)
@@ -245,8 +245,8 @@ namespace Kingdee.BOS.Business.Bill.Operation.ShareCenter
             {
                 foreach (BaseFieldPairParameter baseFieldParameter in getImagePageParameter.DraftAndRowFields)
                 {
-                    var draftIdList = GetValueByProperty(selectedData, baseFieldParameter.KeyEntry, baseFieldParameter.Key, entryProperties);
-                    var rowIdList = GetValueByProperty(selectedData, baseFieldParameter.ValueEntry, baseFieldParameter.Value, entryProperties);
+                    var draftIdList = GetValueByProperty(selectedData, baseFieldParameter.KeyEntry, baseFieldParameter.Key, entryProperties, true);
+                    var rowIdList = GetValueByProperty(selectedData, baseFieldParameter.ValueEntry, baseFieldParameter.Value, entryProperties, true);
                     // Draft and row values are paired by position. Pairs with either part empty
                     // are skipped.
                     for (int i = 0; i < draftIdList.Count && i < rowIdList.Count; i++)
@@ -292,6 +292,15 @@ namespace Kingdee.BOS.Business.Bill.Operation.ShareCenter
         /// missing, null or whitespace are dropped. A key not found gives an empty list.
         /// </summary>
         private List<string> GetValueByProperty(DynamicObject billData, string entryKey, string propertyKey, Dictionary<string, DynamicPropertyCollection> entryProperties)
+        {
+            return GetValueByProperty(billData, entryKey, propertyKey, entryProperties, false);
+        }
+
+        /// <summary>
+        /// Same as above, but with keepEmpty set an empty header or row value is kept as an empty
+        /// string, so values of different fields stay aligned by row position.
+        /// </summary>
+        private List<string> GetValueByProperty(DynamicObject billData, string entryKey, string propertyKey, Dictionary<string, DynamicPropertyCollection> entryProperties, bool keepEmpty)
         {
             DynamicPropertyCollection properties = billData.DynamicObjectType.Properties;
             List<object> values = new List<object>();
@@ -347,7 +356,7 @@ namespace Kingdee.BOS.Business.Bill.Operation.ShareCenter
                     {
                         DynamicProperty pkProperty = dynamicObject.DynamicObjectType.PrimaryKey;
                         string pk = Convert.ToString(dynamicObject[pkProperty]);
-                        if (!string.IsNullOrWhiteSpace(pk))
+                        if (keepEmpty || !string.IsNullOrWhiteSpace(pk))
                         {
                             results.Add(pk);
                         }
@@ -369,7 +378,7 @@ namespace Kingdee.BOS.Business.Bill.Operation.ShareCenter
                 else
                 {
                     string pk = Convert.ToString(val);
-                    if (!string.IsNullOrWhiteSpace(pk))
+                    if (keepEmpty || !string.IsNullOrWhiteSpace(pk))
                     {
                         results.Add(pk);
                     }
