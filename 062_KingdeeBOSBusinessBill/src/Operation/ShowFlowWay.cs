@@ -1,3 +1,4 @@
+using System;
 using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.List;
@@ -46,7 +47,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
             else
             {
                 // 传入单据ID
-                billInstanceId = this.View.Model.DataObject["Id"].ToString();
+                billInstanceId = Convert.ToString(this.View.Model.DataObject["Id"]);
             }
 
             // An unsaved document has no id, so the operation ends without a message.
