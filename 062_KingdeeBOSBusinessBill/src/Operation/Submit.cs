@@ -409,10 +409,10 @@ namespace Kingdee.BOS.Business.Bill.Operation
             DynamicObject dataEntity = this.View.Model.DataObject;
             this._validateResult = BusinessDataServiceHelper.Validate(this.View.Context, this.View.BusinessInfo, new DynamicObject[] { dataEntity }, this.FormOperation.Operation, Enum_TimingPoint.BeforeCommit, this.Option);
 
-            // With more than one validation error, any Error or FatalError is shown as a result.
+            // With any validation error, any Error or FatalError is shown as a result.
             // If only warnings remain, they go to the interaction flow so the user can confirm. In
             // both cases submit stops for this pass.
-            if (this._validateResult.ValidationErrors.Count > 1)
+            if (this._validateResult.ValidationErrors.Count > 0)
             {
                 // DataChanged is cleared so the view does not ask to save changes after a failed
                 // check.
@@ -429,13 +429,6 @@ namespace Kingdee.BOS.Business.Bill.Operation
                     this.DoInteraction(this._validateResult, null);
                 }
 
-                return false;
-            }
-            // A single error of any level is shown and blocks the submit.
-            if (this._validateResult.ValidationErrors.Count == 1)
-            {
-                this.View.Model.DataChanged = false;
-                this.ShowOperationResult(this._validateResult);
                 return false;
             }
             return true;
@@ -836,7 +829,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                     // AfterExecuteListOperationExtOp stores them as redo ids so they can be
                     // handled in a later pass.
                     var lstResBusiErrorVali = this._validateResult.ValidationErrors.Where(p => p.Level == ErrorLevel.Warning).ToList();
-                    string[] lstResBusiErrorIds = lstResBusiErrorVali.Select(p => p.BillPKID).ToArray();
+                    string[] lstResBusiErrorIds = lstResBusiErrorVali.SelectMany(p => (p.BillPKID ?? string.Empty).Split(',')).ToArray();
                     this._idList = this._idList.Except(lstResBusiErrorIds).ToArray();
                 }
             }
