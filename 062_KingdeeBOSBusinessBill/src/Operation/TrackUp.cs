@@ -62,7 +62,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                     // List<ConvertBillElement> the cast yields null and the empty-list check below
                     // reports that nothing was found.
                     listConvertBills = thirdConvertEventArgs.Bills as List<ConvertBillElement>;
-                    foreach (ConvertBillElement convertBillEle in listConvertBills)
+                    foreach (ConvertBillElement convertBillEle in listConvertBills ?? new List<ConvertBillElement>())
                     {
                         // Plugins may add entries with only a FormID, so a missing name is filled
                         // from the form metadata.
