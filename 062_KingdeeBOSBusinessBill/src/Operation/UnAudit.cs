@@ -165,10 +165,10 @@ namespace Kingdee.BOS.Business.Bill.Operation
             {
                 var fids = new List<object>();
                 var formid = this.View.BillBusinessInfo.GetForm().Id;
-                // ids may hold duplicate keys from several rows of the same record; they are
-                // passed on as they are.
+                // Only the keys that passed the workflow, permission and same-approver checks are
+                // passed on.
                 if (this.View is IListView && ids != null)
-                    fids = ids;
+                    fids = PassIds != null ? PassIds.Cast<object>().ToList() : ids;
                 else
                 {
                     var id = this.View.Model.DataObject.DynamicObjectType.PrimaryKey.GetValue(this.View.Model.DataObject);
