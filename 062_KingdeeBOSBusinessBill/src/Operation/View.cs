@@ -23,12 +23,17 @@ namespace Kingdee.BOS.Business.Bill.Operation
         {
             #region 检查明细详情权限
             string dataPK = string.Empty;
-            // The record key comes from the list's "ListOpenPK" parameter or from the bill model;
+            // The record key comes from the list's "ListOpenPK" parameter, else the selected row,
+            // or from the bill model;
             // when neither yields a key, the detail-data check is skipped and only the base
             // permission check applies.
             if (View is IListView)
             {
                 dataPK = ObjectUtils.GetString(View.OpenParameter.GetCustomParameter("ListOpenPK"));
+                if (string.IsNullOrEmpty(dataPK) && ListView.CurrentSelectedRowInfo != null)
+                {
+                    dataPK = ListView.CurrentSelectedRowInfo.PrimaryKeyValue;
+                }
             }
             else if (View is IBillView)
             {
