@@ -165,7 +165,7 @@ namespace Kingdee.BOS.Business.Bill.OperationService
                                 .ToArray().SingleOrDefault(p => p.Name.Equals(key, StringComparison.InvariantCultureIgnoreCase));
 
                             object value = flexRow[field.PropertyName];
-                            if (ObjectUtils.IsNullOrEmpty(value)) continue;
+                            if (tempProperty == null || ObjectUtils.IsNullOrEmpty(value)) continue;
                             if (field is BaseDataField)
                             {
                                 // Base-data sub-fields of a flex group are returned as their
