@@ -88,7 +88,7 @@ namespace Kingdee.BOS.Business.Bill.OperationService
             // New rows are appended after the surviving rows. Example: 5 source rows, 2 of them
             // keyless, and 3 matched rows left. New rows are then taken from indexes 3 and 4, in
             // source order.
-            int newIndex = sourceRows.Count - newCount;
+            int newIndex = collection.Count - newCount;
             for (int i = 0; i < sourceRows.Count; i++)
             {
                 var itemRow = sourceRows[i];
