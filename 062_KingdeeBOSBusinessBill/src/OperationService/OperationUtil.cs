@@ -67,8 +67,8 @@ namespace Kingdee.BOS.Business.Bill.OperationService
             {
                 sb.Append("'").Append(number.ToString().Replace("'", "''")).Append("',");
             }
-            // Drops the trailing comma. With an empty sequence this removes the opening
-            // parenthesis instead, leaving "Key IN )".
+            // Drops the trailing comma. An empty sequence matches nothing, so no query is run.
+            if (sb[sb.Length - 1] != ',') return new object[0];
             sb.Remove(sb.Length - 1, 1);
             sb.Append(")");
 
