@@ -231,6 +231,7 @@ namespace Kingdee.BOS.Business.Bill.PlugIn.BusinessFrameWork
 
                             //名称也加入快速过滤，与编码以“或”拼接
                             bool bHasNameField = false;
+                            FilterRow fr2 = null;
                             if (!bParam)
                             {
                                 FilterField filterFieldName = null;
@@ -245,7 +246,7 @@ namespace Kingdee.BOS.Business.Bill.PlugIn.BusinessFrameWork
                                 {
                                     bHasNameField = true;
                                     //构建新的QuickFilter
-                                    FilterRow fr2 = new FilterRow();
+                                    fr2 = new FilterRow();
                                     {
                                         fr2.FilterField = filterFieldName;
                                         fr2.LeftBracket = string.Empty;
@@ -268,14 +269,18 @@ namespace Kingdee.BOS.Business.Bill.PlugIn.BusinessFrameWork
                                     filterService.QuickFilterObject.AddFilterRow(0, fr2);
                                 }
                             }
-                            // The quick filter string is captured before the OR rewrite so the
-                            // code and name rows, which GetQuickFilterString joins with AND, match
-                            // either field; every "AND" in the string is replaced, including any
-                            // inside a value.
+                            // The quick filter string is captured first; when a name row exists the
+                            // code and name conditions are built separately and joined with OR so
+                            // the keyword matches either field.
                             string strFilter = ((IListModel)this.View.Model).FilterParameter.QuickFilterString = filterService.GetQuickFilterString();
                             if (bHasNameField)
                             {
-                                ((IListModel)this.View.Model).FilterParameter.QuickFilterString = strFilter.Replace("AND", "OR");
+                                filterService.QuickFilterObject.FilterRows.Remove(fr2);
+                                string strNumFilter = filterService.GetQuickFilterString();
+                                filterService.QuickFilterObject.FilterRows.Remove(fr);
+                                filterService.QuickFilterObject.AddFilterRow(0, fr2);
+                                string strNameFilter = filterService.GetQuickFilterString();
+                                ((IListModel)this.View.Model).FilterParameter.QuickFilterString = string.IsNullOrWhiteSpace(strNumFilter) ? strNameFilter : string.Format("({0}) OR ({1})", strNumFilter, strNameFilter);
                             }
                             // Rows are cleared once the string is stored so the keyword rows added
                             // here do not stay in the shared quick filter panel and get applied
