@@ -71,15 +71,19 @@ namespace Kingdee.BOS.Business.Bill.PlugIn
                 }
             }
             String filterString;
-            // When no model type in the subsystem qualifies, the filter string stays empty. Group
+            // When no model type in the subsystem qualifies, the filter matches no rows. Group
             // selection is still ignored below.
             if (objectlist.Count > 0)
             {
                 filterString = string.Format(" FID in ({0}) ", string.Join(",", ((string[])objectlist.ToArray())));
                 treeViewFilterParameter.FilterString = filterString;
             }
-            // This is set even when no filter was built, so the list no longer narrows by the
-            // selected tree group.
+            else
+            {
+                treeViewFilterParameter.FilterString = " 1 = 0 ";
+            }
+            // This is set in both cases, so the list no longer narrows by the selected tree
+            // group.
             treeViewFilterParameter.IgnoreSelectedGroupIds = true;
         }
 
