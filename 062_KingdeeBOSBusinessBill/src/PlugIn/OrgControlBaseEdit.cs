@@ -190,6 +190,7 @@ namespace Kingdee.BOS.Business.Bill.PlugIn
             this.useOrgFieldKey = this.View.BusinessInfo.GetForm().UseOrgFieldKey;
 
             this.strategyType = this.GetBaseDataType(formId);
+            this.bCanIssue = this.View.BillBusinessInfo.GetForm().IsCanIssue;
 
             _orgFields = new List<OrgField>(from p in this.View.BillBusinessInfo.GetFieldList()
                                             where p is OrgField
