@@ -731,7 +731,7 @@ namespace Kingdee.BOS.Business.Bill.PlugIn
         private bool SetOrgValue(OrgField orgField, long orgId, HashSet<string> hasSetOrgFieldRow, int row = 0, bool IgnoreDataChangeEvent = true, bool forceCover = true)
         {
             // Returns false only when the field is unusable or orgId is outside the allowed org
-            // group. The value is still written in that second case.
+            // group. The value is cleared to 0 in that second case.
             if (orgField == null || orgField.LookUpObject == null)
                 return false;
             //补充0为未授权的情况
@@ -749,7 +749,7 @@ namespace Kingdee.BOS.Business.Bill.PlugIn
             }
             DynamicObject[] dycOrgGroup = ReadAgreeWithOrgFieldInfo(orgField, row);
             // When the filter yields no orgs at all, the value is cleared to 0. When orgs exist,
-            // orgId is written even if it is absent from them, and false reports that.
+            // orgId is written only if it is among them, otherwise 0 is written and false reports that.
             if (dycOrgGroup.LongLength > 0)
             {
                 Dictionary<long, DynamicObject> tempDic = dycOrgGroup.ToDictionary(obj => Convert.ToInt64(obj["Id"]));
@@ -757,7 +757,7 @@ namespace Kingdee.BOS.Business.Bill.PlugIn
                 DynamicObject findValue = null;
                 tempDic.TryGetValue(orgId, out findValue);
 
-                SetOrg(orgField, orgId, row, IgnoreDataChangeEvent, orgId, forceCover, hasSetOrgFieldRow);
+                SetOrg(orgField, orgId, row, IgnoreDataChangeEvent, findValue == null ? 0 : orgId, forceCover, hasSetOrgFieldRow);
                 //检查当前所选组织是否存在主业务组织集合内
                 if (findValue == null)
                 {
