@@ -186,7 +186,10 @@ namespace Kingdee.BOS.Business.Bill.PlugIn
                 // The create org key may name a field that is not an OrgField; the cast then gives
                 // null.
                 Kingdee.BOS.Core.Metadata.FieldElement.OrgField orgField = View.BusinessInfo.GetField(View.BusinessInfo.GetForm().CreateOrgFieldKey) as Kingdee.BOS.Core.Metadata.FieldElement.OrgField;
-                SetOrgFieldValue(orgField);
+                if (orgField != null)
+                {
+                    SetOrgFieldValue(orgField);
+                }
             }
         }
 
