@@ -167,7 +167,7 @@ namespace Kingdee.BOS.Business.Bill.Service.MobileService
             {
                 // The main organization field is always added so permission checks on the reduced
                 // metadata can still read it.
-                fields.Add(orgField.PropertyName);
+                fields.Add(orgField.Key);
             }
             // Iterates the original keys only, so control fields of the added org or control
             // fields are not followed further.
