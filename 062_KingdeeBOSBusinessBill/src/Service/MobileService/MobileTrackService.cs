@@ -157,6 +157,9 @@ namespace Kingdee.BOS.Business.Bill.Service.MobileService
             DownLookupNodeDict.Clear();
             //上查
             UpLookupNodeDict.Clear();
+            CurrNodeDict.Clear();
+            BillNodeDict.Clear();
+            _currEntityDict.Clear();
 
             BusinessInfo businessInfo = LoadBusinessInfo(formId);
             var linkEntities = GetLinkEntitys(businessInfo);
@@ -527,6 +530,10 @@ namespace Kingdee.BOS.Business.Bill.Service.MobileService
             bool isExist = false;
             string selectEntityPKName = string.Empty;
             var queryParam = GetTrackQueryParameter(businessInfo, entityKey, entityIds, ref selectEntityPKName, ref bQuery, ref isExist);
+            if (queryParam == null)
+            {
+                return new DynamicObject[0];
+            }
             //load
             return GetBillData(businessInfo, queryParam, queryBusiness);
         }
