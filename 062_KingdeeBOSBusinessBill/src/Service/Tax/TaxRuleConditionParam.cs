@@ -56,7 +56,20 @@ namespace Kingdee.BOS.Business.Bill.Service.Tax
         /// <returns></returns>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            unchecked
+            {
+                int hash = 17;
+                hash = hash * 31 + (Bill == null ? 0 : Bill.GetHashCode());
+                hash = hash * 31 + (BillType == null ? 0 : BillType.GetHashCode());
+                hash = hash * 31 + (Material == null ? 0 : Material.GetHashCode());
+                hash = hash * 31 + (TaxCategoryForMaterial == null ? 0 : TaxCategoryForMaterial.GetHashCode());
+                hash = hash * 31 + (SupplierOrCustomer == null ? 0 : SupplierOrCustomer.GetHashCode());
+                hash = hash * 31 + (TaxCategoryForSupplierOrCustomer == null ? 0 : TaxCategoryForSupplierOrCustomer.GetHashCode());
+                hash = hash * 31 + PartnerType.GetHashCode();
+                hash = hash * 31 + TaxType.GetHashCode();
+                hash = hash * 31 + MainBusinessOrg;
+                return hash;
+            }
         }
         /// <summary>
         /// 重载比较
@@ -70,7 +83,15 @@ namespace Kingdee.BOS.Business.Bill.Service.Tax
             if (obj.GetType() != typeof(TaxRuleConditionParam))
                 return false;
             TaxRuleConditionParam p = obj as TaxRuleConditionParam;
-            return this.GetHashCode() == p.GetHashCode();
+            return string.Equals(this.Bill, p.Bill)
+                && string.Equals(this.BillType, p.BillType)
+                && string.Equals(this.Material, p.Material)
+                && string.Equals(this.TaxCategoryForMaterial, p.TaxCategoryForMaterial)
+                && string.Equals(this.SupplierOrCustomer, p.SupplierOrCustomer)
+                && string.Equals(this.TaxCategoryForSupplierOrCustomer, p.TaxCategoryForSupplierOrCustomer)
+                && object.Equals(this.PartnerType, p.PartnerType)
+                && object.Equals(this.TaxType, p.TaxType)
+                && this.MainBusinessOrg == p.MainBusinessOrg;
         }
 
         /// <summary>
