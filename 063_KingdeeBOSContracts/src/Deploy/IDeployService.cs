@@ -12,6 +12,7 @@ namespace Kingdee.BOS.Contracts.Deploy
     /// instead of served from cache. GetHostIp and GetHostIpByHostName both return the internal IP
     /// and internal port as one string.
     /// </summary>
+    [ServiceContract]
     public interface IDeployService
     {
         /// <summary>
@@ -37,7 +38,7 @@ namespace Kingdee.BOS.Contracts.Deploy
         /// <param name="isRefresh"></param>
         /// <param name="isSiteInfo"></param>
         /// <returns></returns>
-        [OperationContract]
+        [OperationContract(Name = "GetAppHostNodeListWithSiteInfo")]
         [FaultContract(typeof(ServiceFault))]
         List<AppHostNode> GetAppHostNodeList(bool isRefresh, bool isSiteInfo);
 
@@ -47,7 +48,7 @@ namespace Kingdee.BOS.Contracts.Deploy
         /// <param name="isRefresh"></param>
         /// <param name="hostNodeType"></param>
         /// <returns></returns>
-        [OperationContract]
+        [OperationContract(Name = "GetAppHostNodeListByType")]
         [FaultContract(typeof(ServiceFault))]
         List<AppHostNode> GetAppHostNodeList(bool isRefresh, HostNodeType hostNodeType);
 
