@@ -8,7 +8,7 @@ namespace Kingdee.BOS.Contracts
     using System.ServiceModel;
     
     /// <summary>
-    /// Marked as a WCF service contract, but its member carries no OperationContract attribute.
+    /// Marked as a WCF service contract; its member carries the OperationContract attribute.
     /// </summary>
     [ServiceContract, RpcServiceError]
     public interface IAutoAllocLogService
@@ -16,6 +16,7 @@ namespace Kingdee.BOS.Contracts
         /// <summary>
         /// The exceedCount argument bounds the backup to history; the result reports success.
         /// </summary>
+        [OperationContract]
         bool BackupToHistory(Context ctx, int exceedCount);
     }
 }
