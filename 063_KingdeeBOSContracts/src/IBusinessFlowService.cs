@@ -166,7 +166,7 @@ namespace Kingdee.BOS.Contracts
         /// <param name="ctx"></param>
         /// <param name="tableNumber">数据库表名</param>
         /// <returns>关系表定义</returns>
-        [OperationContract]
+        [OperationContract(Name = "LoadTableDefineByTableNumber")]
         [FaultContract(typeof(ServiceFault))]
         TableDefine LoadTableDefine(Context ctx, string tableNumber);
 
@@ -263,7 +263,7 @@ namespace Kingdee.BOS.Contracts
         /// <summary>
         /// 查询单据
         /// </summary>
-        [OperationContract]
+        [OperationContract(Name = "LoadTableDefineAddForNotExist")]
         [FaultContract(typeof(ServiceFault))]
         TableDefine LoadTableDefine(Context ctx, string formId, string entityKey, bool addForNotExist);
 
