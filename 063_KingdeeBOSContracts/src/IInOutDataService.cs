@@ -129,7 +129,7 @@ namespace Kingdee.BOS.Contracts
         /// <param name="collection"></param>
         /// <param name="isControl"></param>
         /// <returns></returns>
-        [OperationContract]
+        [OperationContract(Name = "GetExportDataByImportTemplateWithQueryPara")]
         [FaultContract(typeof(ServiceFault))]
         DataSet GetExportDataByImportTemplate(Context ctx, BusinessInfo businessInfo, DynamicObject[] collection, bool isControl
             , ExportQueryDataParameter queryPara);
@@ -176,7 +176,7 @@ namespace Kingdee.BOS.Contracts
         /// the header export. It is listed with OperationContract like the three-argument form, so
         /// both have to stay distinct operations on the service.
         /// </summary>
-        [OperationContract]
+        [OperationContract(Name = "GetExportDataByImportHeaderWithQueryPara")]
         [FaultContract(typeof(ServiceFault))]
         DataSet GetExportDataByImportHeader(Context ctx, BusinessInfo info, bool isControl
             , ExportQueryDataParameter queryPara);
