@@ -32,7 +32,7 @@ namespace Kingdee.BOS.Contracts
         /// Same summary data without a caller-supplied type or column map. The result is a plain
         /// DataTable, so the caller reads columns by name rather than through a DynamicObjectType.
         /// </summary>
-        [OperationContract]
+        [OperationContract(Name = "GetSummaryReportDataTable")]
         [FaultContract(typeof(ServiceFault))]
         System.Data.DataTable GetSummaryReportData(Context ctx, AmbSummaryReportParam param);
     }
