@@ -32,7 +32,7 @@ namespace Kingdee.BOS.Contracts
         /// List form of CreateReport. All schemes report through one IOperationResult, so a caller
         /// has to check that result to find out which schemes failed.
         /// </summary>
-        [OperationContract]
+        [OperationContract(Name = "CreateReportList")]
         [FaultContract(typeof(ServiceFault))]
         IOperationResult CreateReport(Context ctx, GARTEDORContext gartedorContext, IList<AutoCreateReportParameter> lstSchemeParam, bool isManul);
 
