@@ -23,7 +23,7 @@ namespace Kingdee.BOS.Contracts
         /// callers should read success from the result rather than expect an exception.
         /// </summary>
         [FaultContract(typeof(ServiceFault))]
-        [OperationContract]
+        [OperationContract(Name = "AutoCalculateNoTime")]
         IOperationResult AutoCalculate(Context ctx);
 
         /// <summary>
