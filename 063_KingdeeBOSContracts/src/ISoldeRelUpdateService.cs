@@ -54,16 +54,16 @@ namespace Kingdee.BOS.Contracts
         /// <param name="orgId"></param>
         /// <param name="lstProfitCenters"></param>
         /// <returns></returns>
-        [OperationContract]
+        [OperationContract(Name = "ShareWithOrg")]
         [FaultContract(typeof(ServiceFault))]
         IOperationResult Share(Context ctx, GARTEDORContext gartedorContext, String[] sourceRptIds, Int64 acctSysId, Int64 orgId, IList<DynamicObject> lstProfitCenters);
 
         /// <summary>
         /// Third Share overload, with neither an account system nor an organisation argument; only
-        /// profit centres are given. WCF tells overloads apart by their parameter lists, so a new
-        /// overload must not repeat any of these three.
+        /// profit centres are given. WCF tells overloads apart only by the Name set on OperationContract,
+        /// so a new overload needs a Name distinct from these three.
         /// </summary>
-        [OperationContract]
+        [OperationContract(Name = "ShareProfitCenters")]
         [FaultContract(typeof(ServiceFault))]
         IOperationResult Share(Context ctx, GARTEDORContext gartedorContext, String[] sourceRptIds, IList<DynamicObject> lstProfitCenters);
         /// <summary>
