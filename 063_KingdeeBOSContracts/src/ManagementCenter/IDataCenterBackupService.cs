@@ -9,10 +9,11 @@ using Kingdee.BOS.Rpc;
 namespace Kingdee.BOS.Contracts.ManagementCenter
 {
     /// <summary>
-    /// This interface has RpcServiceError but no ServiceContract, so WCF does not treat it as a
-    /// service contract and its OperationContract marks have no effect.
+    /// This interface has RpcServiceError and ServiceContract, so WCF treats it as a
+    /// service contract and its OperationContract marks take effect.
     /// </summary>
     [RpcServiceError]
+    [ServiceContract]
     public interface IDataCenterBackupService
     {
         /// <summary>
