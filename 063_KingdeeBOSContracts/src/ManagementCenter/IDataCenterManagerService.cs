@@ -32,7 +32,7 @@ namespace Kingdee.BOS.Contracts.ManagementCenter
 		[OperationContract, FaultContract(typeof(ServiceFault))]
 		Context GetManagementDataCenterContext();
 
-		[OperationContract, FaultContract(typeof(ServiceFault))]
+		[OperationContract(Name = "GetManagementDataCenterContextWithReadyed"), FaultContract(typeof(ServiceFault))]
 		Context GetManagementDataCenterContext(bool isReadyed = true);
 
 		/// <summary>
