@@ -1212,7 +1212,7 @@ namespace Kingdee.BOS.Contracts.Report
         private FormMetadata GetLookUpMeta(SummaryField field, string fKeyUpper)
         {
             FormMetadata meta;
-            if (!_metadataList.ContainsKey(field.Key))
+            if (!_metadataList.ContainsKey(fKeyUpper))
             {
                 var metaDataService = ServiceFactory.GetMetaDataService(this.Context);
                 meta = metaDataService.Load(this.Context, ((ILookUpField)field.Field).LookUpObject.FormId) as FormMetadata;
@@ -1422,7 +1422,7 @@ namespace Kingdee.BOS.Contracts.Report
                 if (KDConfiguration.Current.ReportGroupLevelOptimize)
                 {
                     _groupTable = bdService.GetFormGroupLevelTableById(this.Context, _groupSummaryStandInfo.BaseDataGroupTableName, this.GetTmpStr(),
-                        GetNeedGroupIdList(dataTempTable, singleFieldNew.Field));
+                        GetNeedGroupIdList(dataTempTable, singleFieldNew == null ? null : singleFieldNew.Field));
                 }
                 else
                 {
