@@ -639,6 +639,8 @@ namespace Kingdee.BOS.FileServer.Core.Utils
             catch (Exception ex)
             {
                 LoggerWithContext.Error(ctx, "BOS", "FileSecurityVerification.CheckFile Error!", ex);
+                errMsg = ex.Message;
+                return false;
             }
             finally
             {
@@ -885,8 +887,8 @@ namespace Kingdee.BOS.FileServer.Core.Utils
                     }
                 }
                 int compressRate = KDConfiguration.Current.CompressRateLimit;
-                int cur = (int)(compressedSource / normalSource);
-                if (cur < compressRate)
+                long cur = compressedSource > 0 ? normalSource / compressedSource : 0;
+                if (compressRate > 0 && cur > compressRate)
                 {
                     errMsg = string.Format(ResManager.LoadKDString("压缩比率小于{0}，请处理后重新上传", "00215288000007468", SubSystemType.BOS), compressRate);
                     return false;
