@@ -290,7 +290,7 @@ namespace Kingdee.BOS.FileServer.Core.StorageService
         private string QueryUploadUrl(string token, string folderId, long size, string fileName)
         {
             //获得 upload_url （文件分段上传URL）
-            var url = $"{ApiUrl}kdrive/user/file/upload/query?access_token={token}&client_ip={this.GetServerIp()}&folder_id={folderId}&size={size}&name={fileName}";
+            var url = $"{ApiUrl}kdrive/user/file/upload/query?access_token={token}&client_ip={this.GetServerIp()}&folder_id={folderId}&size={size}&name={HttpUtility.UrlEncode(fileName, Encoding.UTF8)}";
 
             using (var webClient = new WebClient { Encoding = Encoding.UTF8 })
             {
