@@ -280,10 +280,10 @@ namespace Kingdee.BOS.FileServer.Core.StorageService
         /// <returns>文件上传通道接口</returns>
         private string QueryUploadUrl(string token, string orgId, string folderId, long size, string fileName)
         {
-            // The file name and folder id go into the URL without encoding. The server's first
+            // The folder id goes into the URL without encoding, and the file name is escaped. The server's first
             // IPv4 address is sent as client_ip.
             var url = string.Format("{0}kdrive/org/user/file/upload/query?access_token={1}&tid={2}&client_ip={3}&folder_id={4}&size={5}&name={6}", 
-                ApiUrl, token, orgId, GetServerIp(), folderId, size, fileName);
+                ApiUrl, token, orgId, GetServerIp(), folderId, size, Uri.EscapeDataString(fileName));
             using (WebClient client = new WebClient { Encoding = Encoding.UTF8 })
             {
                 var resString = client.DownloadString(url);
