@@ -144,7 +144,7 @@ namespace Kingdee.BOS.FileServer.ProxyService
             }
             var tempFolderPath = Path.Combine(_temppath, Guid.NewGuid().ToString());
             Directory.CreateDirectory(tempFolderPath);
-            var tempFilePath = Path.Combine(tempFolderPath, sourFileName);
+            var tempFilePath = Path.Combine(tempFolderPath, PathUtils.GetValidFileName(sourFileName));
 
             if (File.Exists(tempFilePath))
             {
@@ -419,9 +419,18 @@ namespace Kingdee.BOS.FileServer.ProxyService
                 return false;
             }
 
+            string forbidName;
+            try
+            {
+                forbidName = BatchDownloadFileNameFormat(dyn);
+            }
+            catch (Exception)
+            {
+                forbidName = Convert.ToString(GetDynamicObjectValue(dyn, "AttachmentName"));
+            }
             _downloadErrorResults.Add(new OperateResult()
             {
-                Name = BatchDownloadFileNameFormat(dyn),
+                Name = forbidName,
                 MessageType = MessageType.Message,
                 SuccessStatus = false,
                 Message = ResManager.LoadKDString("该附件不允许下载。", "002011000006618", SubSystemType.BOS, new object[0])
