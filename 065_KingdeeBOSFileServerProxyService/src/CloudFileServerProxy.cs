@@ -146,8 +146,8 @@ namespace Kingdee.BOS.FileServer.ProxyService
                 MainWorker.QuequeTask(tFile.CTX, () =>
                 {
                     // Starts as success so that a file with neither Flash nor Pdf preview logs
-                    // nothing. When the service type is neither, the local temp copy is not
-                    // deleted by this task.
+                    // nothing. When the service type is neither, the local temp copy is
+                    // deleted directly by this task.
                     FileServiceResult convertPreviewFileResult = new CheckFileServiceResult { Success = true };
                     if (tFile.ViewServiceType == FilePreviewServiceType.Flash)
                     {
@@ -156,6 +156,10 @@ namespace Kingdee.BOS.FileServer.ProxyService
                     else if (tFile.ViewServiceType == FilePreviewServiceType.Pdf)
                     {
                         convertPreviewFileResult = ConvertPdf(tFile, kFile, uploadFileServer, sourTempFilePath);
+                    }
+                    else if (File.Exists(sourTempFilePath))
+                    {
+                        File.Delete(sourTempFilePath);
                     }
 
                     if (!convertPreviewFileResult.Success)
