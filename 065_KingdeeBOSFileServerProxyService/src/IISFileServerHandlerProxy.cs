@@ -225,9 +225,11 @@ namespace Kingdee.BOS.FileServer.ProxyService
                 }
                 catch (Exception ex)
                 {
-                    // Errors are only logged here. The result stays whatever the last parsed chunk
-                    // gave, or the default if none was parsed.
+                    // Errors are logged here, and the result is marked as failed with the
+                    // exception message.
                     LoggerWithContext.Error(tFile.CTX, "BOS", string.Format("UploadOnly Error,json:{0}", json), ex);
+                    result.Success = false;
+                    result.Message = ex.Message;
                 }
             }
             return result;
