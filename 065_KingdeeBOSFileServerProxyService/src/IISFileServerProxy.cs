@@ -123,7 +123,7 @@ namespace Kingdee.BOS.FileServer.ProxyService
                     var outBuffer = new byte[bytesRead];
                     Array.Copy(buffer, outBuffer, bytesRead);
                     //（写入文件时是否最后一块）
-                    var last = bytesRead != _uploadSize;
+                    var last = readStream.Position >= readStream.Length;
                     string name = HttpUtility.UrlEncode(fileName);
                     // newFileId is empty on the first request. Every later request passes the
                     // FileId the server returned for the previous chunk, so all chunks are
