@@ -231,7 +231,7 @@ namespace Kingdee.BOS.FileServer.ProxyService
                 {
                     // Recorded as a failure so the caller sees the item, unlike the Tuple
                     // overload, which skips it silently.
-                    operateRes[fileItem.Key] = new FileServiceResult { Message = string.Format("附件迁移失败，文件编码或文件名为空，FileId：{0}, FileName：{1}。", fileItem.Key, fileItem.Value) };
+                    operateRes[fileItem.Key ?? string.Empty] = new FileServiceResult { Message = string.Format("附件迁移失败，文件编码或文件名为空，FileId：{0}, FileName：{1}。", fileItem.Key, fileItem.Value) };
                     continue;
                 }
                 var dirPath = Path.Combine(baseDir, Guid.NewGuid().ToString());
