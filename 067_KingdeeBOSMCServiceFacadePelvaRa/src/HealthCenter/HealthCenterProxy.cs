@@ -55,12 +55,12 @@ namespace Kingdee.BOS.MC.ServiceFacade.PelvaRa.HealthCenter
         /// </summary>
         public ResultInfo<JSONArray> GetHealthCenterDatas(string hostid, string hostType, string dataType, Dictionary<string, string> parameters = null)
         {
-            // results.Result is parsed even when Successful is false, so a failed call with a null
-            // or non-JSON payload fails in the parser.
+            // results.Result is parsed only when Successful is true, so a failed call returns its
+            // status and message without parsing the payload.
             var results = base.ExecuteService<ResultInfo<string>>("GetHealthCenterDatas", hostid, hostType, dataType, GetJsonString(parameters));
             var result = new ResultInfo<JSONArray>();
             result.Successful = results.Successful;
-            result.Result = JSONArray.Parse(results.Result);
+            if (results.Successful) result.Result = JSONArray.Parse(results.Result);
             result.Message = results.Message;
             return result;
         }
