@@ -6,6 +6,7 @@ namespace Kingdee.BOS.MessageCenter.Model
     /// <summary>
     /// Result for one sent message item on one channel for one receiver.
     /// </summary>
+    [Serializable]
     public class MessageItemSendResultInfo
     {
         /// <summary>
