@@ -61,6 +61,7 @@ namespace Kingdee.BOS.Mobile.Api
                     });
                 }
             }
+            chartList.Clear();
             foreach (JSONObject o3 in (JSONArray)o["widgets"])
             {
                 if (o3["title"].ToString() != "")
