@@ -80,6 +80,7 @@ namespace Kingdee.BOS.Mobile.Common
             if (getNew || app.ExpireTime <= DateTime.Now)
             {
                 app.AccessToken = GetToken(appKey, appSecret);
+                app.JsApiTicket = string.Empty;
                 // 7100 seconds is 100 seconds short of two hours, so the cached token counts as
                 // expired a little before two hours.
                 app.ExpireTime = DateTime.Now.AddSeconds(7100);
@@ -107,11 +108,12 @@ namespace Kingdee.BOS.Mobile.Common
             if (getNew || app.ExpireTime <= DateTime.Now)
             {
                 app.AccessToken = GetToken(appKey, appSecret);
+                app.JsApiTicket = string.Empty;
                 app.ExpireTime = DateTime.Now.AddSeconds(7100);
             }
 
-            // The ticket is fetched only when it is empty, and it is cleared only when the app is
-            // re-registered.
+            // The ticket is fetched only when it is empty, and it is cleared when the app is
+            // re-registered or the token is renewed.
             if (string.IsNullOrWhiteSpace(app.JsApiTicket))
             {
                 app.JsApiTicket = GetJsApiTicket(app.AccessToken);
