@@ -22,6 +22,7 @@ namespace Kingdee.BOS.Mobile.Metadata.ControlDataEntity
         {
             this._caption = new LocaleValue();
             this.FClickActions = new List<Core.Metadata.FormElement.FormBusinessService>();
+            this.BadgeType = 3;
         }
 
         /// <summary>
