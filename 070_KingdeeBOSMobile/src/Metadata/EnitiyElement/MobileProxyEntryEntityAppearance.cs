@@ -449,7 +449,7 @@ namespace Kingdee.BOS.Mobile.Metadata.EnitiyElement
 
             // Only proxy fields whose source field lives in the source entry entity become
             // columns; proxy fields of other entries are dropped.
-            var fieldsAp = fieldsAppears.Where(p => p.SourceFieldAppearance != null && p.SourceFieldAppearance.Field.EntityKey.EqualsIgnoreCase(this.SourceEntryEntityAppearance.Key))
+            var fieldsAp = fieldsAppears.Where(p => p.EntityKey.EqualsIgnoreCase(this.Key) && p.SourceFieldAppearance != null && p.SourceFieldAppearance.Field.EntityKey.EqualsIgnoreCase(this.SourceEntryEntityAppearance.Key))
                     .Select(p => (ControlAppearance)p);
 
             return fieldsAp.ToList();
