@@ -335,10 +335,6 @@ namespace Kingdee.BOS.Mobile.Metadata.FieldElement
 
                             var extName = string.Empty;
 
-                            // Computed while fileExtName is still empty, so Type is always the
-                            // empty string for these entries.
-                            string name1 = fileExtName.Substring(fileExtName.LastIndexOf(".") + 1);
-
                             if (this.SourceFieldAppearance is FileUpdateFieldAppearance)
                             {
                                 guid = string.Empty;
@@ -354,6 +350,8 @@ namespace Kingdee.BOS.Mobile.Metadata.FieldElement
                                 fileExtName = json.GetString("FileName");
                                 extName = json.GetString("FileName");
                             }
+                            // Type is the part of the file name after its last dot.
+                            string name1 = fileExtName.Substring(fileExtName.LastIndexOf(".") + 1);
                             fileList.Add(new Metadata.ControlDataEntity.File()
                             {
                                 FileID = guid,
@@ -518,9 +516,9 @@ namespace Kingdee.BOS.Mobile.Metadata.FieldElement
                         var scaleField = mobileAppearance.Field;
                         //数量才判断IsControlPrecision属性
                         bool checkPrecision = true;//除了数量以外,其他数字类型的字段统一的判断在该字段上打勾还是界面控件上打勾 
-                        // Only a Qty control field checks IsControlPrecision; all other decimal
+                        // Only a Qty field checks IsControlPrecision; all other decimal
                         // fields always apply the scale.
-                        if ((scaleField.ControlField) is QtyField)
+                        if (scaleField is QtyField)
                         {
                             checkPrecision = (scaleField as QtyField).IsControlPrecision;
                         }
