@@ -26,9 +26,9 @@ namespace Kingdee.BOS.Mobile.Metadata.FieldElement
             base(key)
         {
             this.ElementType = 1062;
-            // The constructor sets FieldType to 56, but the DefaultValue below says 106, so a new
-            // instance does not match the declared default.
-            this.FieldType = 56;
+            // The constructor sets FieldType to 106, matching the DefaultValue below, so a new
+            // instance matches the declared default.
+            this.FieldType = 106;
         }
 
         #region Properties
