@@ -35,8 +35,8 @@ namespace Kingdee.BOS.Mobile.PlugIn
                 else
                 {
                     Province = Convert.ToString(descJsonObject.Get("province"));
-                    Desc = Convert.ToString(descJsonObject.Get("addr"));
-                    Addr = Convert.ToString(descJsonObject.Get("desc"));
+                    Desc = Convert.ToString(descJsonObject.Get("desc"));
+                    Addr = Convert.ToString(descJsonObject.Get("addr"));
                     City = Convert.ToString(descJsonObject.Get("city"));
                 }
             }
