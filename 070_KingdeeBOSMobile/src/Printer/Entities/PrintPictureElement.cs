@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 
 namespace Kingdee.BOS.Mobile.Printer.Entities
@@ -53,8 +54,9 @@ namespace Kingdee.BOS.Mobile.Printer.Entities
             {
                 ms = new MemoryStream();
                 // Saving in RawFormat keeps the image's original encoding instead of converting
-                // it.
-                Bitmap.Save(ms, Bitmap.RawFormat);
+                // it. A bitmap made in memory has no such encoding and is saved as PNG.
+                ImageFormat format = Bitmap.RawFormat.Guid == ImageFormat.MemoryBmp.Guid ? ImageFormat.Png : Bitmap.RawFormat;
+                Bitmap.Save(ms, format);
                 byte[] byteImage = new Byte[ms.Length];
                 byteImage = ms.ToArray();
                 return byteImage;
