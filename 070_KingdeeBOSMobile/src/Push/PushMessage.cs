@@ -17,9 +17,9 @@ namespace Kingdee.BOS.Mobile.Push
 
         public string ToJson()
         {
-            // Lowercases the whole JSON, both property names and values, so the title, description
-            // and user names are all sent in lowercase.
-            return JsonConvert.SerializeObject(this).ToLower();
+            // Property names are sent in lowercase; the title, description, payload and user names
+            // keep their original case.
+            return JsonConvert.SerializeObject(new { title = Title, description = Description, payload = Payload, appid = AppId, usernames = UserNames });
         }
     }
 }
