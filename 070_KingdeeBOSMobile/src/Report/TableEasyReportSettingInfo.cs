@@ -172,7 +172,7 @@ namespace Kingdee.BOS.Mobile.Report
         public List<KeyWordField> KeyWordList {
             get
             {
-                return new List<KeyWordField>();
+                return this._keyWordList;
             }
             set
             {
