@@ -47,12 +47,14 @@ namespace Kingdee.BOS.Mobile.Web.AI
             string postData = "{'key':'YOUR_TULING_API_KEY','info': '" + HttpUtility.JavaScriptStringEncode(sContent) + "','userid': '16394'}";
             byte[] bytes = Encoding.UTF8.GetBytes(postData);
             request.ContentLength = bytes.Length;
-            request.GetRequestStream().Write(bytes, 0, bytes.Length);
+            using (Stream reqStream = request.GetRequestStream())
+                reqStream.Write(bytes, 0, bytes.Length);
             // Network errors and HTTP error statuses throw here and reach the caller. GetPage, by
             // contrast, turns them into an empty string.
-            HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-            StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8);
-            string sResult = reader.ReadToEnd();
+            string sResult;
+            using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+            using (StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8))
+                sResult = reader.ReadToEnd();
             result = JSONObject.Parse(sResult);
             return result;
         }
@@ -116,6 +118,13 @@ namespace Kingdee.BOS.Mobile.Web.AI
             catch (Exception)
             {
                 return string.Empty;
+            }
+            finally
+            {
+                if (sr != null) sr.Close();
+                if (instream != null) instream.Close();
+                if (response != null) response.Close();
+                if (outstream != null) outstream.Close();
             }
         }
 
@@ -186,10 +195,12 @@ namespace Kingdee.BOS.Mobile.Web.AI
             string str = "{\"scene_id\":12329,\"query\":\"" + HttpUtility.JavaScriptStringEncode(sContent) + "\", \"session_id\":\"" + HttpUtility.JavaScriptStringEncode(sSessionID) + "\"}";
             byte[] buffer = Encoding.UTF8.GetBytes(str);
             request.ContentLength = buffer.Length;
-            request.GetRequestStream().Write(buffer, 0, buffer.Length);
-            HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-            StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8);
-            string result = reader.ReadToEnd();
+            using (Stream reqStream = request.GetRequestStream())
+                reqStream.Write(buffer, 0, buffer.Length);
+            string result;
+            using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+            using (StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8))
+                result = reader.ReadToEnd();
             return result;
         }
     }
