@@ -483,7 +483,11 @@ namespace Kingdee.BOS.Mobile.Web
         /// <returns></returns>
         private static List<DynamicObject> GetInUseFlexItemInfo(Context context, BusinessInfo billBusinessInfo, RelatedFlexGroupField flexField, DynamicObject bdObj, out int flexItemId, out int flexItemMasterId)
         {
-            UseFlexItemInfo findInfo = _cacheUseFlexItemInfoList.FirstOrDefault(p => p.IsThisFlexGroup(flexField.Key, Convert.ToString(bdObj[0])));
+            UseFlexItemInfo findInfo;
+            lock (_cacheUseFlexItemInfoList)
+            {
+                findInfo = _cacheUseFlexItemInfoList.FirstOrDefault(p => p.IsThisFlexGroup(flexField.Key, Convert.ToString(bdObj[0])));
+            }
             if (findInfo == null)
             {
                 BaseDataField flexBaseDataField = billBusinessInfo.GetField(flexField.RelatedBaseDataFlexGroupField) as BaseDataField;
@@ -497,7 +501,10 @@ namespace Kingdee.BOS.Mobile.Web
                     FlexItemMasterId = flexItemMasterId,
                     FlexList = flexList,
                 };
-                _cacheUseFlexItemInfoList.Add(findInfo);
+                lock (_cacheUseFlexItemInfoList)
+                {
+                    _cacheUseFlexItemInfoList.Add(findInfo);
+                }
             }
             flexItemId = findInfo.FlexItemId;
             flexItemMasterId = findInfo.FlexItemMasterId;
