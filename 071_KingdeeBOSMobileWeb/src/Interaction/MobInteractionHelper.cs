@@ -186,12 +186,12 @@ namespace Kingdee.BOS.Mobile.Web.Interaction
             view.ShowMessage(interactionContext.SimpleMessage, MessageBoxOptions.YesNo, r =>
             {
                 FormResult formResult;
-                // This displayer's model is marked OK by reflection whatever the user answered,
-                // and returned as the result.
+                // This displayer's model is marked OK by reflection only when the user answered
+                // Yes, and returned as the result.
                 if (StringUtils.EqualsIgnoreCase(interactionContext.InteractionFormId, "BOS_K3Displayer") && interactionContext.K3DisplayerModel != null)
                 {
                     var p = interactionContext.K3DisplayerModel.GetType().GetProperty("IsOK");
-                    p.SetValue(interactionContext.K3DisplayerModel, true, null);
+                    p.SetValue(interactionContext.K3DisplayerModel, r == MessageBoxResult.Yes, null);
 
                     formResult = new FormResult(interactionContext.K3DisplayerModel);
                 }
