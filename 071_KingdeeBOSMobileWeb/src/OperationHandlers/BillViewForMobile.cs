@@ -425,6 +425,7 @@ namespace Kingdee.BOS.Mobile.Web.OperationHandlers
             if (this.MobileView != null)
             {
                 _plugin.MobileView = this.MobileView;
+                _plugin.DicProxyMap = _dicProxyMap;
             }
             this.RegisterPlugIn(_plugin);
         }
@@ -805,14 +806,16 @@ namespace Kingdee.BOS.Mobile.Web.OperationHandlers
                 this.ShowForm(para, action);
                 DynamicFormOpenParameter paraFlex;
                 // The plug-in list is read back from the session entry that ShowForm stored under
-                // the new page id. This relies on that entry existing by now.
-                CommonSession.GetCurrent(Context.UserToken).SessionManager.TryGet(para.PageId, FormConst.OPEN_PARAM, out paraFlex);
+                // the new page id. When no entry was stored, no flex plug-ins are initialised.
+                if (CommonSession.GetCurrent(Context.UserToken).SessionManager.TryGet(para.PageId, FormConst.OPEN_PARAM, out paraFlex) && paraFlex != null)
+                {
                 List<AbstractDynamicFormPlugIn> plugIns = new List<AbstractDynamicFormPlugIn>();
                 plugIns.AddRange(paraFlex.GetCustomParameter(FormConst.PlugIns) as List<AbstractDynamicFormPlugIn>);
                 // Flex plug-ins are initialised only once per view.
                 if (!this.IsExistPlugIn(plugIns))
                 {
                     this.InitFlexPlugIn(plugIns);
+                }
                 }
                 var entity = this.BusinessInfo.GetEntity(field.EntityKey);
                 // For entry fields, the row is selected so later edits apply to it.
