@@ -252,7 +252,7 @@ namespace Kingdee.BOS.Mobile.Web.Report
 
                     jsonRow.Add(fieldObj);
 
-                    if (bHaveSummary && field.Field is DecimalField && (field.Field as DecimalField).SummaryType > 0)
+                    if (bHaveSummary && field.Field is DecimalField && (field.Field as DecimalField).SummaryType > 0 && !(ovalue is DBNull))
                     {
                         dicSummary[field.Field.Key] += Convert.ToDecimal(ovalue);
                     }
@@ -483,7 +483,7 @@ namespace Kingdee.BOS.Mobile.Web.Report
                     {
                         proHeader = "call";
                     }
-                    proName = _dataSource.SQL.Trim().ToLower().Replace(proHeader, "").Trim();
+                    proName = proHeader == "" ? _dataSource.SQL.Trim().ToLower() : _dataSource.SQL.Trim().ToLower().Replace(proHeader, "").Trim();
                     if (proName.IndexOf('(') != -1)
                     {
                         proName = proName.Substring(0, proName.IndexOf('('));
