@@ -192,11 +192,10 @@ namespace Kingdee.BOS.Mobile.Web.Report
                             BarChartSeries series = new BarChartSeries();
                             series.name = column.FieldName;
                             series.itemStyle = null;
-                            // The legend entry at the same position overwrites the field-name
-                            // assignment above. Legend entries pair with value fields in order, so
-                            // legendData needs at least as many comma-separated entries as there
-                            // are value fields that pass the parse check.
-                            series.name = barData.legend.data.ToArray()[index];
+                            // The legend entry at the same position as this value field, when there
+                            // is one, overwrites the field-name assignment above. Legend entries
+                            // pair with value fields in order, skipped fields included.
+                            series.name = barData.legend.data.ElementAtOrDefault(valueFields.IndexOf(column)) ?? column.FieldName;
                             series.data = new List<decimal>();
 
                             bool result = true;
@@ -265,8 +264,9 @@ namespace Kingdee.BOS.Mobile.Web.Report
                                 }
                             }
                             barData.series.Add(series);
-                            // index advances only for series that were added. After a skipped
-                            // column, the next field takes the skipped field's legend entry.
+                            // index advances only for series that were added. The legend name
+                            // follows the value field's own position, so a skipped column does not
+                            // shift later names.
                             index += 1;
                         }
 
@@ -317,7 +317,7 @@ namespace Kingdee.BOS.Mobile.Web.Report
                             HistogramChartSeries series = new HistogramChartSeries();
                             series.name = column.FieldName;
                             series.itemStyle = null;
-                            series.name = histogramData.legend.data.ToArray()[index];
+                            series.name = histogramData.legend.data.ElementAtOrDefault(valueFields.IndexOf(column)) ?? column.FieldName;
                             series.data = new List<decimal>();
                             series.yAxisIndex = null;
 
@@ -424,7 +424,7 @@ namespace Kingdee.BOS.Mobile.Web.Report
                             PointLineChartSeries series = new PointLineChartSeries();
                             series.name = column.FieldName;
                             series.itemStyle = null;
-                            series.name = pointLineData.legend.data.ToArray()[index];
+                            series.name = pointLineData.legend.data.ElementAtOrDefault(valueFields.IndexOf(column)) ?? column.FieldName;
                             series.data = new List<decimal>();
 
                             bool result = true;
@@ -606,7 +606,7 @@ namespace Kingdee.BOS.Mobile.Web.Report
                                     IndicatorItem indicator = new IndicatorItem();
                                     indicator.text = dr2[categoryField.FieldName].ToString();
                                     // The max starts at 0 and is replaced later by the largest
-                                    // value of the value field at the same position.
+                                    // value any value field has for this category.
                                     indicator.max = new decimal(0);
                                     polar.indicator.Add(indicator);
                                 }
@@ -660,7 +660,7 @@ namespace Kingdee.BOS.Mobile.Web.Report
                                 // The radar item takes the legend entry at the same position as
                                 // this value field. It is set inside the group loop, so an empty
                                 // table leaves the item without a name.
-                                item.name = radarData.legend.data.ToArray()[index];
+                                item.name = radarData.legend.data.ElementAtOrDefault(valueFields.IndexOf(column)) ?? column.FieldName;
 
                                 decimal rowValue = new decimal(0);
                                 switch (column.StatisticType)
@@ -688,12 +688,18 @@ namespace Kingdee.BOS.Mobile.Web.Report
                                 maxValue = rowValue > maxValue ? rowValue : maxValue;
                             }
                             series.data.Add(item);
-                            // Each value field's largest statistic becomes the max of the
-                            // indicator at the same position. Indicators are one per distinct
-                            // category, so the n-th value field sets the n-th category's scale.
-                            // With values 3 and 8 the max is 8, and because maxValue starts at 0,
-                            // an all-negative series gives a max of 0.
-                            radarData.polar.FirstOrDefault().indicator.ToArray()[index].max = maxValue;
+                            // Each indicator's max becomes the largest statistic any value field
+                            // has for that category. Indicators are one per distinct category, in
+                            // the same order as the groups. With values 3 and 8 the max is 8, and
+                            // because the max starts at 0, all-negative values give a max of 0.
+                            var indicatorList = radarData.polar.FirstOrDefault().indicator.ToArray();
+                            for (int i = 0; i < indicatorList.Length && i < item.value.Count; i++)
+                            {
+                                if (item.value[i] > indicatorList[i].max)
+                                {
+                                    indicatorList[i].max = item.value[i];
+                                }
+                            }
                             index += 1;
                         }
                         radarData.series.Add(series);
