@@ -306,14 +306,18 @@ namespace Kingdee.BOS.Mobile.Web.Report
         /// </summary>
         public static bool ContainsEx(this string source, string target)
         {
-            // True only when one occurrence of target is followed by a space, a comma or the end
-            // of source, so a key that is a prefix of a longer name is not treated as present.
+            // True only when one occurrence of target is preceded by the start of source, a space
+            // or a comma and followed by a space, a comma or the end of source, so a key that is
+            // a prefix or the tail of a longer name is not treated as present.
             if (!source.Contains(target))
                 return false;
-            // The appended space lets a match at the very end count as followed by a space.
-            string endStr = source + " ";
-            if (endStr.Contains(target + " ") || endStr.Contains(target + ","))
-                return true;
+            // The prepended comma and appended space let matches at the very start and end count.
+            string endStr = "," + source + " ";
+            foreach (var pre in new[] { ",", " " })
+            {
+                if (endStr.Contains(pre + target + " ") || endStr.Contains(pre + target + ","))
+                    return true;
+            }
             return false;
         }
     }
