@@ -286,6 +286,8 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.Common.Util.List
                         b = blockTable.Allocate(index, 1, objectStoreSizeDefinedInTheStrategy, false, false);
                         if (b != null)
                             PureWriteObject(b.objectPosition(index), obj);
+                        else
+                            throw new System.IndexOutOfRangeException();
                     }
                     else
                     {
@@ -306,8 +308,8 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.Common.Util.List
             CheckBound(index, false);
 
             Block b = blockTable.Locate(index);
-            blockTable.FreeBlock(b, index, 1);
             PureClearObject(b.objectPosition(index), b.objectSize(index));
+            blockTable.FreeBlock(b, index, 1);
         }
 
         /// <summary>批量删除数据
@@ -355,7 +357,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.Common.Util.List
                         // If the range starts and ends in the same block, removal starts at index.
                         // Otherwise it starts at that block's first object.
                         if (i == 0)
-                            blockTable.FreeBlock(b, index, lastValidItems);
+                            blockTable.FreeBlock(b, index, tailIndex - index + 1);
                         else
                             blockTable.FreeBlock(b, b.startIndex(), lastValidItems);
                         break;
