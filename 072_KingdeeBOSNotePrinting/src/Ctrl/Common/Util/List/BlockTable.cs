@@ -255,6 +255,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.Common.Util.List
 			{
 				
 				if ( onlyTest ) return dest;
+				postion = formerpos;
 
 			}
 
