@@ -111,6 +111,13 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Data
 		public void Copy( IDefObj obj) 
 		{
 			if( obj.Name != null)		this.Name	=obj.Name;
+			DefObj src = obj as DefObj;
+			if( src != null)
+			{
+				if( src.Alias != null)		this.Alias	=src.Alias;
+				if( src.Description != null)	this.Description	=src.Description;
+				if( src.NameSpace != null)	this.NameSpace	=src.NameSpace;
+			}
 		}
 
 		/// <summary>
