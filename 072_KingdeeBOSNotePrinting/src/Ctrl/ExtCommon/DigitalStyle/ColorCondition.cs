@@ -100,7 +100,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
 		/// <returns>复制对象</returns>
 		public ColorCondition GetCopy()
 		{
-			return new ColorCondition(this.toString());
+			return new ColorCondition(this._color);
 		}
 		#endregion
 	}
