@@ -175,7 +175,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
         /// <summary>
         /// Writes the operators in the order &lt; &gt; =, so "&lt;&gt;" comes out as "&lt;&gt;" and
         /// "&lt;=" as "&lt;=", but "&gt;=" comes out as "&gt;=" only because hasLess is false.
-        /// getCopy parses this text back.
+        /// The brackets keep this text from being parsed back into a condition.
         /// </summary>
         public string toString()
         {
@@ -194,7 +194,10 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
 
         public DigitDecorateCondition getCopy()
         {
-            return new DigitDecorateCondition(this.toString());
+            DigitDecorateCondition copy = new DigitDecorateCondition(null);
+            copy._limitMode = this._limitMode;
+            copy._limitValue = this._limitValue;
+            return copy;
         }
 
     }
