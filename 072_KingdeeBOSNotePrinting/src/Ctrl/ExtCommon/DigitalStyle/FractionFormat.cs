@@ -74,8 +74,10 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
       // A value that could not be read as a number counts as non-negative here, since
       // GetValueOrDefault yields zero.
       int num3 = nullable3.GetValueOrDefault() < num2 ? (nullable3.HasValue ? 1 : 0) : 0;
-      // Throws when the value is null, for example when parse is false and the variant is neither
-      // a number nor a date.
+      // A null value, for example when parse is false and the variant is neither a number nor a
+      // date, gives a null result.
+      if (!nullable1.HasValue)
+        return FormatResult.NullResult;
       Decimal? nullable4 = new Decimal?(System.Math.Abs(nullable1.Value));
       string denom;
       string numer;
@@ -226,9 +228,9 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
       else
       {
         int index1 = 0;
-        // Denominator digits fill the pattern from the rightmost node leftwards in string order,
+        // Denominator digits fill the pattern from the leftmost node rightwards in string order,
         // so the digits are written as they stand and not reversed.
-        for (int index2 = this._nodes.Count - 1; index2 >= this._fractionIndex + 1; --index2)
+        for (int index2 = this._fractionIndex + 1; index2 < this._nodes.Count; ++index2)
         {
           Node node = (Node) this._nodes[index2];
           if (node.isNumber())
@@ -260,7 +262,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
             stringBuilder.Append(new StringBuilder(node.getText()));
         }
         if (point != -1)
-          point = stringBuilder.Length - 1 - point + toAppend.Length;
+          point += toAppend.Length;
         toAppend.Append(stringBuilder);
       }
       return point;
