@@ -70,7 +70,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
       }
       Decimal? nullable2 = nullable1;
       Decimal num1 = new Decimal(-1, -1, -1, true, (byte) 0);
-      if ((nullable2.GetValueOrDefault() == num1 ? (nullable2.HasValue ? 1 : 0) : 0) != 0)
+      if (!nullable2.HasValue || (nullable2.GetValueOrDefault() == num1 ? (nullable2.HasValue ? 1 : 0) : 0) != 0)
         return FormatResult.NullResult;
       Decimal? nullable3 = nullable1;
       Decimal num2 = new Decimal(0);
