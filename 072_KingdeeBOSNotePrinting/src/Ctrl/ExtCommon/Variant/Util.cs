@@ -262,7 +262,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
          * @return 日期对象
          */
         private static String[] locales = { "", "en-US", "en-GB", "zh-CN", "zh-TW", "en", "zh-CHS", "zh-CHT" };//""代表固定区域
-        private readonly static String[] styles = { "yy-MM-dd", "yyyy-MM-dd", "yyyy-MM-dd HH:MM:SS", "yyyy-MM-dd dddd" };
+        private readonly static String[] styles = { "yyyy-MM-dd", "yy-MM-dd", "yyyy-MM-dd HH:MM:SS", "yyyy-MM-dd dddd" };
 
         private readonly static int QUICKPARSE = 0;
         private readonly static int FULLAFTERQUICK = QUICKPARSE + 2;
@@ -706,7 +706,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                         ba[i] = (byte)(val = (val >> 8));
                     }
                     ba[0] = 0;
-                    result.setObject (new BigInteger(ba),9);
+                    result.setObject (new BigInteger(ba.Reverse().ToArray()),9);
                 }
                 else if (left < 0 && val >= 0)
                 {
@@ -717,7 +717,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                         ba[i] = (byte)(val = (val >> 8));
                     }
                     ba[0] = unchecked((byte)0xff);
-                    result.setObject (new BigInteger(ba),9);
+                    result.setObject (new BigInteger(ba.Reverse().ToArray()),9);
                 }
                 else
                     result.setLong (val);
@@ -767,7 +767,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
             else result.setInt ((int)val);
         }
 
-        private static void subtract( long left,  long right, Variant result)
+        public static void subtract( long left,  long right, Variant result)
         {
             // Negating long.MinValue leaves it unchanged, so subtracting it is not caught by the
             // overflow check below.
@@ -784,7 +784,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                         ba[i] = (byte)(val = (val >> 8));
                     }
                     ba[0] = 0;
-                    result.setObject (new BigInteger(ba),9);
+                    result.setObject (new BigInteger(ba.Reverse().ToArray()),9);
                 }
                 else if (left < 0 && val >= 0)
                 {
@@ -795,7 +795,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                         ba[i] = (byte)(val = (val >> 8));
                     }
                     ba[0] = unchecked((byte)0xff);
-                    result.setObject (new BigInteger(ba),9);
+                    result.setObject (new BigInteger(ba.Reverse().ToArray()),9);
                 }
                 else
                     result.setLong (val);
@@ -1041,11 +1041,11 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
 
         public static decimal reduceScale(decimal bd)
         {
-            // ToInt64 keeps only the integer part. Example with 2 current-culture decimals: 1200
-            // ends in two zeros, so digits = 0 and 1200.45 rounds to 1200.
-            BigInteger bi = BigInteger.Parse(Decimal.ToInt64(bd).ToString());
+            // bi is the unscaled value and scale its count of decimal places. Example: 1.50 gives
+            // 150 and 2, so digits = 1 and the value becomes 1.5.
+            BigInteger bi = BigInteger.Parse(bd.ToString(CultureInfo.InvariantCulture).Replace(".", ""));
             int digits = 0;
-            int scale = NumberFormatInfo.CurrentInfo.NumberDecimalDigits;
+            int scale = (Decimal.GetBits(bd)[3] >> 16) & 0xFF;
             if (!bi.IsZero)
             {
                 String str = bi.ToString();
@@ -1058,8 +1058,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                     last--;
                 }
                 // digits is the scale less the count of trailing zeros found within the last scale
-                // digits. An integer part of zero leaves digits at 0, so the value rounds to a
-                // whole number.
+                // digits. A value of zero leaves digits at 0.
                 digits = scale - (strLen - 1 - last);
             }
             if (digits != scale) bd = Decimal.Round(bd, digits);
@@ -1073,9 +1072,9 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
             if (var.getVt()  == 10)
             {
                 decimal bd = (decimal)var.getValue() ;
-                BigInteger bi = BigInteger.Parse(Decimal.Floor(bd).ToString());
+                BigInteger bi = BigInteger.Parse(bd.ToString(CultureInfo.InvariantCulture).Replace(".", ""));
                 int digits = 0;
-                int scale = NumberFormatInfo.CurrentInfo.NumberDecimalDigits;
+                int scale = (Decimal.GetBits(bd)[3] >> 16) & 0xFF;
                 if (bi.Sign != 0)
                 {
                     String str = bi.ToString();
@@ -1105,9 +1104,9 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
         public static string bigDecimalToPlainString(decimal number) //set5.09.7834 有变更
         {
 
-            // The "#" format prints no fraction, so the value is rounded to a whole number; zero
-            // prints as an empty string.
-            return number.ToString("#");
+            // The "#" format prints no fraction; the caller (ScienceFormat) passes whole values, a
+            // value times a power of ten, whose trailing zero scale it drops. Zero prints as 0.
+            return number == 0 ? "0" : number.ToString("#");
         }
         #endregion
 
