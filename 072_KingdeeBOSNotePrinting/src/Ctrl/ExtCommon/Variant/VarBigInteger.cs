@@ -92,9 +92,9 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                     }
                 case 10:
                     {
-                        // The decimal text must be a whole number, because BigInteger.Parse throws
-                        // FormatException on text such as "2.5".
-                        BigInteger bigIntegerResult = ((BigInteger)left.getValue() & BigInteger.Parse(((decimal)right.getValue()).ToString()));
+                        // The explicit decimal-to-BigInteger cast drops the fraction, so a value
+                        // such as 2.5m becomes 2.
+                        BigInteger bigIntegerResult = ((BigInteger)left.getValue() & (BigInteger)((decimal)right.getValue()));
                         result.setObject(bigIntegerResult, 9);
                         return;
                     }
@@ -241,7 +241,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
         }
 
         /// <summary>
-        /// Bitwise OR. Unlike AND, the decimal branch here uses an explicit cast rather than
+        /// Bitwise OR. Like AND, the decimal branch here uses an explicit cast rather than
         /// parsing.
         /// </summary>
         public override void or(Variant left, Variant right, Variant result)
