@@ -103,7 +103,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                             result.setObject(x, 9);
                             break;
                         case 10:
-                            System.Numerics.BigInteger val = (System.Numerics.BigInteger)right.getValue() & System.Numerics.BigInteger.Parse(l.ToString());
+                            System.Numerics.BigInteger val = (System.Numerics.BigInteger)(decimal)right.getValue() & System.Numerics.BigInteger.Parse(l.ToString());
                             result.setObject(val, 9);
                             break;
                         case 11:
@@ -307,7 +307,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                             break;
                         case 10:
                             {
-                                System.Numerics.BigInteger var = (System.Numerics.BigInteger)right.getValue() | System.Numerics.BigInteger.Parse(l.ToString());
+                                System.Numerics.BigInteger var = (System.Numerics.BigInteger)(decimal)right.getValue() | System.Numerics.BigInteger.Parse(l.ToString());
                                 result.setObject(var, 9);
                             }
                             break;
@@ -431,7 +431,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                             break;
                         case 10:
                             {
-                                System.Numerics.BigInteger val = (System.Numerics.BigInteger)right.getValue() ^ System.Numerics.BigInteger.Parse(l.ToString());
+                                System.Numerics.BigInteger val = (System.Numerics.BigInteger)(decimal)right.getValue() ^ System.Numerics.BigInteger.Parse(l.ToString());
                                 result.setObject(val, 9);
                             }
                             break;
