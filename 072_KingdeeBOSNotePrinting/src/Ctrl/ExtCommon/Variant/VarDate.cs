@@ -33,7 +33,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                 ExprErr.goError(ExprErr.Div0, null);
             long ltime = VarBase.GetTotolMillSeconds((DateTime)left.getValue()) / num;
             if (result.getVt() == 12)
-                new DateTime(1970, 1, 1, 0, 0, 0).Add(new TimeSpan(ltime));
+                result.setObject((object)new DateTime(1970, 1, 1, 0, 0, 0).Add(new TimeSpan(ltime)), 12);
             else
                 result.setObject((object)DateTime.FromBinary(ltime), 12);
         }
@@ -45,7 +45,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                 ExprErr.goError(ExprErr.Div0, null);
             long ltime = VarBase.GetTotolMillSeconds((DateTime)left.getValue()) % num;
             if (result.getVt() == 12)
-                new DateTime(1970, 1, 1, 0, 0, 0).Add(new TimeSpan(ltime));
+                result.setObject((object)new DateTime(1970, 1, 1, 0, 0, 0).Add(new TimeSpan(ltime)), 12);
             else
                 result.setObject((object)DateTime.FromBinary(ltime), 12);
         }
@@ -54,7 +54,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
         {
             long ticks = VarBase.GetTotolMillSeconds((DateTime)left.getValue()) * right.longValue();
             if (result.getVt() == 12)
-                new DateTime(1970, 1, 1, 0, 0, 0).Add(new TimeSpan(ticks));
+                result.setObject((object)new DateTime(1970, 1, 1, 0, 0, 0).Add(new TimeSpan(ticks)), 12);
             else
                 result.setObject((object)new DateTime(ticks), 12);
         }
