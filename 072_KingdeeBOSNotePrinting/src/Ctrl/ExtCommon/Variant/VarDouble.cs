@@ -275,9 +275,9 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                     return;
                 case 0:
                     // With a right type code of 0, the product is zero. It is stored as a boxed
-                    // double under type code 10, which is the code the other branches use for
+                    // decimal under type code 10, which is the code the other branches use for
                     // decimal values.
-                    result.setObject(0d, 10);
+                    result.setObject(0m, 10);
                     return;
                 case 17:
                 default:
