@@ -329,13 +329,12 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
           result.setObject((object) num4, (short) 10);
           break;
         case 12:
-          // Date and long branches go through float, which keeps about 24 significant bits.
-          // Millisecond counts therefore lose precision, so the result can be off by many
-          // milliseconds.
-          Util.subtract((float) num1, (float) GetTotolMillSeconds((DateTime) right.getValue()), result);
+          // Date and long branches are computed as long, so millisecond counts keep full
+          // precision.
+          Util.subtract((long) num1, GetTotolMillSeconds((DateTime) right.getValue()), result);
           break;
         case 13:
-          Util.subtract((float) num1, (float) right.longValue(), result);
+          Util.subtract((long) num1, right.longValue(), result);
           break;
         case 15:
           left.subtract((Variant) right.getValue(), result);
