@@ -10,7 +10,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
             if (right.isNull())
             {
                 // Null plus null gives zero rather than null.
-                result.setBigDecimal(decimal.Parse("0d"));
+                result.setBigDecimal(new decimal(0));
             }
             else
             {
