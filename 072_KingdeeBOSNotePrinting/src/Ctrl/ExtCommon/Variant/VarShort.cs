@@ -296,12 +296,12 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
           result.setObject((object) num4, (short) 10);
           break;
         case 12:
-          // Float keeps only about 24 bits, so millisecond-scale date values lose precision in
-          // this difference.
-          Util.subtract((float) num1, (float) GetTotolMillSeconds((DateTime) right.getValue()), result);
+          // A date contributes the millisecond count from GetTotolMillSeconds, and the difference
+          // is long-based.
+          Util.subtract((long) num1, GetTotolMillSeconds((DateTime) right.getValue()), result);
           break;
         case 13:
-          Util.subtract((float) num1, (float) right.longValue(), result);
+          Util.subtract((long) num1, right.longValue(), result);
           break;
         case 15:
           left.subtract((Variant) right.getValue(), result);
