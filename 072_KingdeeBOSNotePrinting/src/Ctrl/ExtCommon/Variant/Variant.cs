@@ -112,7 +112,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
         /// </summary>
         private static readonly Type[] arrayType = new Type[] { 
             typeof(byte[]), typeof(short[]), typeof(int[]), typeof(long[]), typeof(float[]), typeof(double[]), typeof(char[]), typeof(bool), typeof(byte[]), typeof(short[]), typeof(int[]), typeof(long[]), typeof(float[]), typeof(double[]), typeof(char[]), typeof(bool[]), 
-            typeof(BigInteger[]), typeof(decimal[]), typeof(string[]), typeof(DateTime[]), typeof(Calendar[]), typeof(decimal[]), typeof(Variant), typeof(SyntaxErrorException[]), typeof(Exception[]), typeof(object[])
+            typeof(BigInteger[]), typeof(decimal[]), typeof(string[]), typeof(DateTime[]), typeof(Calendar[]), typeof(decimal[]), typeof(Variant[]), typeof(SyntaxErrorException[]), typeof(Exception[]), typeof(object[])
          };
         /// <summary>
         /// Array type codes. The first eight carry 0x300 (VT_ARRAY | VT_VALUE), the rest carry only
@@ -266,7 +266,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
         /// </summary>
         public static DateTime calendarToGMTDate(Calendar cal)
         {
-            return new DateTime(cal.AddDays(DateTime.Today, 0).ToBinary() - ZONE_OFFSET);
+            return new DateTime(cal.AddDays(DateTime.Today, 0).Ticks - ZONE_OFFSET);
         }
 
         public static Calendar localDateToCalendar(DateTime date)
@@ -630,7 +630,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
             {
                 return this.getVariant().isCalcLast();
             }
-            if ((this._vt & 0x200) != 0)
+            if (((this._vt & 0x200) != 0) && (this._value is object[]))
             {
                 object[] arr = (object[])this._value;
                 for (int i = 0; i < arr.Length; i++)
@@ -810,7 +810,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                 Type t = this._value.GetType();
                 if (t.IsArray)
                 {
-                    object[] newArr = this._value as object[];
+                    Array newArr = (Array)this._value;
                     int length = newArr.Length;
                     return new Variant(newArr, this._vt);
                 }
@@ -831,17 +831,17 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
 
         public short shortValue()
         {
-            return short.Parse(this.toBigDecimal().ToString());
+            return (short)this.toBigDecimal().Value;
         }
 
         public int intValue()
         {
-            return int.Parse(this.toBigDecimal().ToString());
+            return (int)this.toBigDecimal().Value;
         }
 
         public long longValue()
         {
-            return long.Parse(this.toBigDecimal().ToString());
+            return (long)this.toBigDecimal().Value;
         }
 
         public float floatValue()
@@ -958,7 +958,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
 
         public BigInteger toBigInteger()
         {
-            return BigInteger.Parse(this.toBigDecimal().ToString());
+            return (BigInteger)this.toBigDecimal().Value;
         }
 
         /// <summary>
@@ -1534,23 +1534,23 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                             break;
 
                         case 2:
-                            Util.add(Convert.ToInt16(this._value), (short)right._value, result);
+                            Util.add(Convert.ToInt16(this._value), Convert.ToInt16(right._value), result);
                             break;
 
                         case 3:
-                            Util.add((int)this._value, (int)right._value, result);
+                            Util.add(Convert.ToInt32(this._value), Convert.ToInt32(right._value), result);
                             break;
 
                         case 4:
-                            Util.add(Convert.ToInt64(this._value), (long)right._value, result);
+                            Util.add(Convert.ToInt64(this._value), Convert.ToInt64(right._value), result);
                             break;
 
                         case 5:
-                            Util.add(Convert.ToSingle(this._value), (float)right._value, result);
+                            Util.add(Convert.ToSingle(this._value), Convert.ToSingle(right._value), result);
                             break;
 
                         case 6:
-                            Util.add(Convert.ToDouble(this._value), (double)right._value, result);
+                            Util.add(Convert.ToDouble(this._value), Convert.ToDouble(right._value), result);
                             break;
 
                         default:
@@ -1596,23 +1596,23 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                             break;
 
                         case 2:
-                            Util.subtract((short)this._value, (short)right._value, result);
+                            Util.subtract(Convert.ToInt16(this._value), Convert.ToInt16(right._value), result);
                             break;
 
                         case 3:
-                            Util.subtract((int)this._value, (int)right._value, result);
+                            Util.subtract(Convert.ToInt32(this._value), Convert.ToInt32(right._value), result);
                             break;
 
                         case 4:
-                            Util.subtract((long)this._value, (long)right._value, result);
+                            Util.subtract(Convert.ToInt64(this._value), Convert.ToInt64(right._value), result);
                             break;
 
                         case 5:
-                            Util.subtract((float)this._value, (float)right._value, result);
+                            Util.subtract(Convert.ToSingle(this._value), Convert.ToSingle(right._value), result);
                             break;
 
                         case 6:
-                            Util.subtract((double)this._value, (double)right._value, result);
+                            Util.subtract(Convert.ToDouble(this._value), Convert.ToDouble(right._value), result);
                             break;
 
                         default:
@@ -1654,28 +1654,28 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                             }
                         case 2:
                             {
-                                Util.multiply((short)this._value, (short)right._value, result);
+                                Util.multiply(Convert.ToInt16(this._value), Convert.ToInt16(right._value), result);
                                 break;
                             }
                         case 3:
                             {
-                                Util.multiply((int)this._value, (int)right._value, result);
+                                Util.multiply(Convert.ToInt32(this._value), Convert.ToInt32(right._value), result);
                                 break;
                             }
                         case 4:
                             {
-                                Util.multiply((long)this._value, (long)right._value, result);
+                                Util.multiply(Convert.ToInt64(this._value), Convert.ToInt64(right._value), result);
                                 break;
                             }
                         case 5:
                             {
-                                Util.multiply((float)this._value, (float)right._value, result);
+                                Util.multiply(Convert.ToSingle(this._value), Convert.ToSingle(right._value), result);
                                 break;
                             }
                         case 6:
                             {
 
-                                Util.multiply((double)this._value, (double)right._value, result);
+                                Util.multiply(Convert.ToDouble(this._value), Convert.ToDouble(right._value), result);
                                 break;
                             }
                         default:
@@ -1877,27 +1877,27 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                             }
                         case 2:
                             {
-                                Util.mod((short)this._value, (short)right._value, result);
+                                Util.mod(Convert.ToInt16(this._value), Convert.ToInt16(right._value), result);
                                 break;
                             }
                         case 3:
                             {
-                                Util.mod((int)this._value, (int)right._value, result);
+                                Util.mod(Convert.ToInt32(this._value), Convert.ToInt32(right._value), result);
                                 break;
                             }
                         case 4:
                             {
-                                Util.mod((long)this._value, (long)right._value, result);
+                                Util.mod(Convert.ToInt64(this._value), Convert.ToInt64(right._value), result);
                                 break;
                             }
                         case 5:
                             {
-                                Util.mod((float)this._value, (float)right._value, result);
+                                Util.mod(Convert.ToSingle(this._value), Convert.ToSingle(right._value), result);
                                 break;
                             }
                         case 6:
                             {
-                                Util.mod((double)this._value, (double)right._value, result);
+                                Util.mod(Convert.ToDouble(this._value), Convert.ToDouble(right._value), result);
                                 break;
                             }
                         default:
@@ -2037,8 +2037,8 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
         }
 
         /// <summary>
-        /// Truncates toward zero. Negative floats and doubles are raised by 1 before the floor, so
-        /// -2.5 becomes -1.5 and then -2. A BigDecimal or a string gives a BigInteger.
+        /// Truncates toward zero. Negative floats and doubles are raised to their ceiling before the
+        /// floor, so -2.5 becomes -2. A BigDecimal or a string gives a BigInteger.
         /// </summary>
         public Variant fix(Variant result)
         {
@@ -2071,7 +2071,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                             float f = (float)this._value;
                             if (f < 0f)
                             {
-                                f += 1f;
+                                f = (float)Math.Ceiling(f);
                             }
                             result.setDouble(Math.Floor(f));
                             break;
@@ -2082,7 +2082,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                             double d = (double)this._value;
                             if (d < 0)
                             {
-                                d += 1;
+                                d = Math.Ceiling(d);
                             }
                             result.setDouble(Math.Floor(d));
                             break;
@@ -2295,19 +2295,19 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                             double x5 = System.Math.Pow(10.0, (double)decimals);
                             // Math.Round(double) rounds halves to even, so 2.5 gives 2 and 3.5
                             // gives 4.
-                            result.setInt((int)(System.Math.Round(x5 * (float)this._value) / x5));
+                            result.setDouble(System.Math.Round(x5 * (float)this._value) / x5);
                             break;
                         }
                     case 6:
                         {
                             double x6 = System.Math.Pow(10.0, (double)decimals);
-                            result.setLong((long)(System.Math.Round(x6 * (double)this._value) / x6));
+                            result.setDouble(System.Math.Round(x6 * (double)this._value) / x6);
                             break;
                         }
                     case 10:
                         {
                             decimal value = (decimal)this._value;
-                            result.setObject(value, 10);
+                            result.setObject(decimal.Round(value, decimals, MidpointRounding.AwayFromZero), 10);
                             break;
                         }
                     case 11:
@@ -2373,23 +2373,23 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                             break;
 
                         case 2:
-                            Util.and((short)this._value, (short)right._value, result);
+                            Util.and(Convert.ToInt16(this._value), Convert.ToInt16(right._value), result);
                             break;
 
                         case 3:
-                            Util.and((int)this._value, (int)right._value, result);
+                            Util.and(Convert.ToInt32(this._value), Convert.ToInt32(right._value), result);
                             break;
 
                         case 4:
-                            Util.and((long)this._value, (long)right._value, result);
+                            Util.and(Convert.ToInt64(this._value), Convert.ToInt64(right._value), result);
                             break;
 
                         case 5:
-                            Util.and((float)this._value, (float)right._value, result);
+                            Util.and(Convert.ToSingle(this._value), Convert.ToSingle(right._value), result);
                             break;
 
                         case 6:
-                            Util.and((double)this._value, (double)right._value, result);
+                            Util.and(Convert.ToDouble(this._value), Convert.ToDouble(right._value), result);
                             break;
 
                         default:
@@ -2435,23 +2435,23 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                             break;
 
                         case 2:
-                            Util.or((short)this._value, (short)right._value, result);
+                            Util.or(Convert.ToInt16(this._value), Convert.ToInt16(right._value), result);
                             break;
 
                         case 3:
-                            Util.or((int)this._value, (int)right._value, result);
+                            Util.or(Convert.ToInt32(this._value), Convert.ToInt32(right._value), result);
                             break;
 
                         case 4:
-                            Util.or((long)this._value, (long)right._value, result);
+                            Util.or(Convert.ToInt64(this._value), Convert.ToInt64(right._value), result);
                             break;
 
                         case 5:
-                            Util.or((float)this._value, (float)right._value, result);
+                            Util.or(Convert.ToSingle(this._value), Convert.ToSingle(right._value), result);
                             break;
 
                         case 6:
-                            Util.or((double)this._value, (double)right._value, result);
+                            Util.or(Convert.ToDouble(this._value), Convert.ToDouble(right._value), result);
                             break;
 
                         default:
@@ -2601,23 +2601,23 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                             break;
 
                         case 2:
-                            Util.xor((short)this._value, (short)right._value, result);
+                            Util.xor(Convert.ToInt16(this._value), Convert.ToInt16(right._value), result);
                             break;
 
                         case 3:
-                            Util.xor((int)this._value, (int)right._value, result);
+                            Util.xor(Convert.ToInt32(this._value), Convert.ToInt32(right._value), result);
                             break;
 
                         case 4:
-                            Util.xor((long)this._value, (long)right._value, result);
+                            Util.xor(Convert.ToInt64(this._value), Convert.ToInt64(right._value), result);
                             break;
 
                         case 5:
-                            Util.xor((float)this._value, (float)right._value, result);
+                            Util.xor(Convert.ToSingle(this._value), Convert.ToSingle(right._value), result);
                             break;
 
                         case 6:
-                            Util.xor((double)this._value, (double)right._value, result);
+                            Util.xor(Convert.ToDouble(this._value), Convert.ToDouble(right._value), result);
                             break;
 
                         default:
@@ -2863,7 +2863,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                         return ((BigInteger)this._value).CompareTo(right.toBigInteger());
 
                     case 14:
-                        int ra = ((decimal)this._value).CompareTo(right);
+                        int ra = ((decimal)this._value).CompareTo(right.toBigDecimal());
                         if (ra > 0)
                             return 1;
                         if (ra < 0)
@@ -3009,7 +3009,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                             if (this.isNumeric(this_variant) && right.isNumeric(right_value))
                                 return this_variant.equals(right_value);
 
-                            string right_str = (string)right.ToString();
+                            string right_str = (string)right.toString();
                             return ignoreCase ? ((string)this._value).Equals(right_str, StringComparison.OrdinalIgnoreCase) : ((string)this._value).Equals(right_str);
                         }
                     case 0x12:
