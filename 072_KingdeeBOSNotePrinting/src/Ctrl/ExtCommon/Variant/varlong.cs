@@ -342,15 +342,15 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                     result.setObject(decimal.Subtract(Convert.ToDecimal(val), decimal.Parse((string)right.getValue())), Variant.VAR_DOUBLE);
                     break;
                 case Variant.VAR_TIME:
-                    // Both sides are cast to float here. A millisecond count is usually far larger
-                    // than 2^24, so the difference keeps only about 7 significant digits.
-                    Util.subtract((float)val, (float)GetTotolMillSeconds((DateTime)right.getValue()), result);
+                    // A time takes part as its millisecond count, with no float narrowing on this
+                    // path.
+                    Util.subtract(val, GetTotolMillSeconds((DateTime)right.getValue()), result);
                     break;
                 case Variant.VAR_FLOAT:
-                    // The float operand is reduced to a long by longValue and then cast back to
-                    // float, so its fraction is dropped first. For example 10 - 2.7 is computed as
-                    // 10 - 2 if longValue truncates.
-                    Util.subtract((float)val, (float)right.longValue(), result);
+                    // The float operand is reduced to a long by longValue, so its fraction is
+                    // dropped first. For example 10 - 2.7 is computed as 10 - 2 if longValue
+                    // truncates.
+                    Util.subtract(val, right.longValue(), result);
                     break;
                 case Variant.VAR_PAIR:
                     left.subtract((Variant)right.getValue(), result);
