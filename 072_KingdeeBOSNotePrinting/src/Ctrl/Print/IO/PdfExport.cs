@@ -5,6 +5,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.Print.IO
     public class PdfExport : AbstractExport
     {
         private System.IO.Stream os;
+        private bool ownsStream;
 
         public PdfExport() { }
         public PdfExport(System.IO.Stream os)
@@ -26,9 +27,10 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.Print.IO
                 }
                 try
                 {
-                    // File.OpenWrite opens an existing file without truncating it, so a shorter
-                    // export can leave trailing bytes from the older file.
-                    os = System.IO.File.OpenWrite(path);
+                    // File.Create truncates an existing file, so no trailing bytes from an older
+                    // file remain.
+                    os = System.IO.File.Create(path);
+                    ownsStream = true;
                 }
                 catch (System.IO.FileNotFoundException e)
                 {
@@ -52,6 +54,12 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.Print.IO
         {
             try
             {
+                if (ownsStream && os != null)
+                {
+                    os.Close();
+                    os = null;
+                    ownsStream = false;
+                }
             }
             catch (System.IO.IOException)
             {
