@@ -349,8 +349,8 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.Print.PrintJob
             if(changedPageBuffer == null) {
                 changedPageBuffer = new Hashtable();
             }
-            // Hashtable.Add throws if a page with the same Index was already added.
-            changedPageBuffer.Add(page.Index, page);
+            // A page with the same Index replaces the one already in the buffer.
+            changedPageBuffer[page.Index] = page;
 
         }
 
