@@ -280,6 +280,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.Print.PrintJob
             for (int i = 0; i < n; i++)
             {
                 IPrintJob job = (IPrintJob)jobs[i];
+                jobCaches.Add(job);
             }
             jobs.Clear();
             jobmap.Clear();
