@@ -229,9 +229,9 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.Print.PrintJob
                 }
                 catch (Exception)
                 {
-                    // A split failure marks the job buffered but keeps the previous pageCount, so
-                    // no later pass recounts it.
-                    isBuffered = true;
+                    // A split failure leaves the count at -1 and the job unbuffered, so a later
+                    // pass recounts it.
+                    pageCount = -1;
                     return;
                 }
             }
