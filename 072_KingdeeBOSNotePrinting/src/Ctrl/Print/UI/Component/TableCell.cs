@@ -118,13 +118,13 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.Print.UI.Component
             return (StyleCell)this.cells[key];
         }
         /// <summary>
-        /// Hashtable.Add throws if the key is already present, so a cell can be set only once. A
-        /// second set on the same row and column fails instead of overwriting.
+        /// The hashtable indexer stores the cell under its key. A second set on the same row and
+        /// column overwrites the earlier cell.
         /// </summary>
         public void setValue(int rowIndex, int colIndex, StyleCell cell)
         {
             long key = this.getCellsHashKey(rowIndex, colIndex);
-            this.cells.Add(key, cell);
+            this.cells[key] = cell;
         }
         public bool isGrid()
         {
