@@ -150,6 +150,10 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.Print.UI.View
                     // Picture-scale mode first builds a content-sized bitmap with the image fitted
                     // and centred, then draws that bitmap unscaled.
                     img = ZoomPicture(img, rectContent);
+                    if (img == null)
+                    {
+                        return;
+                    }
                     GraphicsUnit sourceunit = GraphicsUnit.Pixel;
                     RectangleF sourcerectange = img.GetBounds(ref sourceunit);
                     RectangleF destrectange = new RectangleF(sourcerectange.X, sourcerectange.Y, rectContent.Width, rectContent.Height);
