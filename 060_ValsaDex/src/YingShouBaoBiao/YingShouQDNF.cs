@@ -203,7 +203,7 @@ SELECT
 ROW_NUMBER() OVER (ORDER BY A.FDATE DESC) AS FID,
 ROW_NUMBER() OVER (ORDER BY A.FDATE DESC) AS FIDENTITYID,
 convert( nvarchar(10), year(A.FDATE))  AS '签订年份',
-CASE WHEN ROW_NUMBER() OVER (PARTITION BY A.Fid,n.FSaleId,X.FNAME ORDER BY n.FSaleId,X.FNAME) != 1 THEN null   
+CASE WHEN ROW_NUMBER() OVER (PARTITION BY A.Fid,X.FNAME ORDER BY n.FSaleId,X.FNAME) != 1 THEN null   
  WHEN X.FNAME in ('预付款(仪表)','预付款(系统)') THEN null    
  WHEN X.FNAME in ('货到收款(仪表)','货到收款(系统)') AND DATEADD(day, W.F_DAY, CK.F_SFSIGNATURETIME) < @ResultDate AND W.FRECADVANCERATE = 100 THEN ISNULL(Q.累计发货金额,0)-ISNULL(v.累计退货金额,0)    
  WHEN X.FNAME in ('货到收款(仪表)','货到收款(系统)') AND DATEADD(day, W.F_DAY, CK.F_SFSIGNATURETIME) < @ResultDate THEN ISNULL(W.F_MBBA_Decimal_uky,0)     
@@ -213,7 +213,7 @@ CASE WHEN ROW_NUMBER() OVER (PARTITION BY A.Fid,n.FSaleId,X.FNAME ORDER BY n.FSa
  WHEN X.FNAME in ('款到发货(仪表)','款到发货(系统)') AND DATEADD(day, W.F_DAY,Q.发货日期) < @ResultDate THEN ISNULL(W.F_MBBA_Decimal_uky,0)     
  ELSE null--款到发货(仪表)    
  END AS '年底到期应收款额',
-CASE WHEN ROW_NUMBER() OVER (PARTITION BY A.Fid,n.FSaleId,X.FNAME ORDER BY n.FSaleId,X.FNAME) != 1 THEN null   
+CASE WHEN ROW_NUMBER() OVER (PARTITION BY A.Fid,X.FNAME ORDER BY n.FSaleId,X.FNAME) != 1 THEN null   
  WHEN X.FNAME in ('预付款(仪表)','预付款(系统)') THEN null    
  WHEN X.FNAME in ('货到收款(仪表)','货到收款(系统)') AND DATEADD(day, W.F_DAY, CK.F_SFSIGNATURETIME) < @ThisDate AND W.FRECADVANCERATE = 100 THEN ISNULL(Q.累计发货金额,0)-ISNULL(v.累计退货金额,0)    
  WHEN X.FNAME in ('货到收款(仪表)','货到收款(系统)') AND DATEADD(day, W.F_DAY, CK.F_SFSIGNATURETIME) < @ThisDate THEN ISNULL(W.F_MBBA_Decimal_uky,0)     
