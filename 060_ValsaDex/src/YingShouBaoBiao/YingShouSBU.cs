@@ -314,12 +314,12 @@ SELECT @SUMDQ = SUM(到期应收款额) FROM #TEMP1
 
 SELECT 
     SBU AS SBU1,
-    CONVERT(DECIMAL(10, 2),SUM(ISNULL(年底到期应收款额, 0)),2) AS '总年底到期应收款额',
-    CONVERT(DECIMAL(10, 2),SUM(ISNULL(到期应收款额, 0)),2) AS '总到期应收款额',
-    CONVERT(DECIMAL(10, 2),SUM(ISNULL(年底到期应收款专责小组, 0)),2) AS '年底到期应收款专责小组',
-    CONVERT(DECIMAL(10, 2),SUM(ISNULL(应收款专责小组, 0)),2) AS '应收款专责小组',
+    CONVERT(DECIMAL(18, 2),SUM(ISNULL(年底到期应收款额, 0)),2) AS '总年底到期应收款额',
+    CONVERT(DECIMAL(18, 2),SUM(ISNULL(到期应收款额, 0)),2) AS '总到期应收款额',
+    CONVERT(DECIMAL(18, 2),SUM(ISNULL(年底到期应收款专责小组, 0)),2) AS '年底到期应收款专责小组',
+    CONVERT(DECIMAL(18, 2),SUM(ISNULL(应收款专责小组, 0)),2) AS '应收款专责小组',
     '' AS '占比',
-    0 AS '变化'
+    CONVERT(DECIMAL(18, 2), 0) AS '变化'
     INTO #TEMP2
 FROM 
     #TEMP1
@@ -338,7 +338,7 @@ SET 占比 = CASE
 END;
 
 UPDATE #TEMP2
-SET 变化 = CONVERT(DECIMAL(10, 2),(总到期应收款额 - 总年底到期应收款额),2)
+SET 变化 = CONVERT(DECIMAL(18, 2),(总到期应收款额 - 总年底到期应收款额),2)
 
 SELECT
 ROW_NUMBER() OVER (ORDER BY B.SBU1 DESC) AS FID,
