@@ -1,6 +1,12 @@
 using System;
+using System.Collections.Generic;
 using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
+using Kingdee.BOS.Core.Metadata;
+using Kingdee.BOS.Core.Metadata.EntityElement;
+using Kingdee.BOS.Core.Metadata.FieldElement;
+using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.Orm.Metadata.DataEntity;
 using IxbeNo.SCM.App.Credit.Core;
 using IxbeNo.SCM.Core.CRE;
 using Xunit;
@@ -132,6 +138,162 @@ namespace Enterprise.Tests
             {
                 DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_CRE_CREDITBILLSET");
             }
+        }
+
+        [Fact]
+        public void RebuildingAnOrderLeavesTheCreditRowsOfOtherOrdersAsTheyAre()
+        {
+            FreshDomain.Run(RebuildOneOrder);
+        }
+
+        static void RebuildOneOrder()
+        {
+            // The time service's first touch of System.Web drops appSettings under Mono (see P058): swap up front.
+            string connection = System.Configuration.ConfigurationManager.AppSettings["KDDBConnectionString"];
+            if (!System.Web.Hosting.HostingEnvironment.IsHosted)
+            {
+                System.Configuration.ConfigurationManager.AppSettings.Set("KDDBConnectionString", connection);
+            }
+            var ctx = new Context();
+            string[] tables = { "T_SAL_ORDERFIN", "T_SAL_ORDERENTRY", "T_SAL_ORDERENTRY_F", "T_CRE_TRACK", "T_SAL_ORDERENTRY_CRE", "T_CRE_CREDITUSEDETAIL", "T_CRE_CUSTARCHIVES", "T_CRE_CUSTARCHIVESENTRY" };
+            try
+            {
+                DBUtils.Execute(ctx, "CREATE TABLE T_SAL_ORDERFIN (FID BIGINT, FSETTLECURRID BIGINT)");
+                DBUtils.Execute(ctx, "CREATE TABLE T_SAL_ORDERENTRY (FID BIGINT, FENTRYID BIGINT, FBASEUNITQTY DECIMAL(23,10), FMRPTERMINATESTATUS VARCHAR(1))");
+                DBUtils.Execute(ctx, "CREATE TABLE T_SAL_ORDERENTRY_F (FENTRYID BIGINT, FALLAMOUNT DECIMAL(23,10))");
+                DBUtils.Execute(ctx, "CREATE TABLE T_CRE_TRACK (FID VARCHAR(36), FBASEUNITQTY DECIMAL(23,10), FSOENTRYID BIGINT, FSOPRICE DECIMAL(23,10))");
+                DBUtils.Execute(ctx, "CREATE TABLE T_SAL_ORDERENTRY_CRE (FENTRYID BIGINT, FARCHIVEENTRYID BIGINT, FBILLCREDITAMOUNT DECIMAL(23,10), FEXECCREDITAMOUNT DECIMAL(23,10), FSRCCREDITAMOUNT DECIMAL(23,10), FCLOSECREDITAMOUNT DECIMAL(23,10), FORIENT VARCHAR(1), FCURRENCYID BIGINT, FBASEUNITQTY DECIMAL(23,10), FCREDITSRCFORMID VARCHAR(36), FCREDITTARGETFORMID VARCHAR(36))");
+                DBUtils.Execute(ctx, "CREATE TABLE T_CRE_CREDITUSEDETAIL (FROWID VARCHAR(36), FORGID BIGINT, FOBJECTTYPE VARCHAR(36), FOBJECTID BIGINT, FCURRENCYID BIGINT, FCTRLSCOPE VARCHAR(1), FARCHIVEENTRYID BIGINT, FDEPTID BIGINT, FTYPE VARCHAR(36), FFORMID VARCHAR(36), FBILLID BIGINT, FCREDITAMOUNT DECIMAL(23,10), FDATETIME TIMESTAMP)");
+                DBUtils.Execute(ctx, "CREATE TABLE T_CRE_CUSTARCHIVES (FID BIGINT, FORGID BIGINT, FOBJECTTYPE VARCHAR(36), FCTRLSCOPE VARCHAR(1), FDEPTID BIGINT)");
+                DBUtils.Execute(ctx, "CREATE TABLE T_CRE_CUSTARCHIVESENTRY (FID BIGINT, FENTRYID BIGINT, FOBJECTID BIGINT)");
+                // Orders 1 and 2 hold credit on archive entry 5. Order 1's line went from 1000 to 1200 (10 at 120); order 2 is not touched.
+                DBUtils.Execute(ctx, "INSERT INTO T_SAL_ORDERFIN VALUES (1, 7), (2, 7)");
+                DBUtils.Execute(ctx, "INSERT INTO T_SAL_ORDERENTRY VALUES (1, 11, 10, 'A'), (2, 21, 5, 'A')");
+                DBUtils.Execute(ctx, "INSERT INTO T_SAL_ORDERENTRY_F VALUES (11, 1200), (21, 500)");
+                DBUtils.Execute(ctx, "INSERT INTO T_CRE_TRACK VALUES ('P059-T11', 10, 11, 120), ('P059-T21', 5, 21, 100)");
+                DBUtils.Execute(ctx, "INSERT INTO T_SAL_ORDERENTRY_CRE VALUES (11, 5, 1000, 0, 0, 0, '+', 7, 10, ' ', ' '), (21, 5, 500, 0, 0, 0, '+', 7, 5, ' ', ' ')");
+                DBUtils.Execute(ctx, "INSERT INTO T_CRE_CUSTARCHIVES VALUES (50, 100, 'BD_Customer', '1', 0)");
+                DBUtils.Execute(ctx, "INSERT INTO T_CRE_CUSTARCHIVESENTRY VALUES (50, 5, 9)");
+
+                var info = new BusinessInfo();
+                info.Add(new EntryEntity("FSaleOrderEntry") { TableName = "T_SAL_ORDERENTRY", EntryPkFieldName = "FENTRYID" });
+                info.Add(new DecimalField { Key = "FAllAmount", FieldName = "FALLAMOUNT", PropertyName = "AllAmount", EntityKey = "FSaleOrderEntry", Suffix = "F" });
+                var settingType = new DynamicObjectType("P059Setting");
+                settingType.RegisterSimpleProperty("FBillFormId", typeof(string));
+                settingType.RegisterSimpleProperty("FAMOUNT", typeof(string));
+                var setting = new DynamicObject(settingType);
+                setting["FBillFormId"] = "SAL_SaleOrder";
+                setting["FAMOUNT"] = "FAllAmount";
+                var settings = new DynamicObjectCollection(settingType) { setting };
+
+                new CreditService().RebuildSOCreditInfo(ctx, info, settings, "SAL_SaleOrder", 1, new List<long> { 11 }, new List<long>(), new List<long>());
+
+                Assert.Equal(1200m, DBUtils.ExecuteScalar<decimal>(ctx, "SELECT FBILLCREDITAMOUNT FROM T_SAL_ORDERENTRY_CRE WHERE FENTRYID = 11", 0m));
+                Assert.Equal(200m, DBUtils.ExecuteScalar<decimal>(ctx, "SELECT SUM(FCREDITAMOUNT) FROM T_CRE_CREDITUSEDETAIL WHERE FBILLID = 1", 0m));
+                // Order 2 keeps its credit amount, quantity and closed amount.
+                Assert.Equal(1, DBUtils.ExecuteScalar<int>(ctx, "SELECT COUNT(*) FROM T_SAL_ORDERENTRY_CRE WHERE FENTRYID = 21 AND FBILLCREDITAMOUNT = 500 AND FBASEUNITQTY = 5 AND FCLOSECREDITAMOUNT = 0", 0));
+            }
+            finally
+            {
+                foreach (string table in tables)
+                {
+                    DBUtils.Execute(ctx, "DROP TABLE IF EXISTS " + table);
+                }
+            }
+        }
+
+        const string OutStockTables = @"T_SAL_OUTSTOCKENTRY (FID BIGINT, FENTRYID BIGINT, FSRCENTRYID VARCHAR(100))
+T_SAL_OUTSTOCKENTRY_F (FID BIGINT, FENTRYID BIGINT, FSALBASEQTY DECIMAL(23,10), FALLAMOUNT DECIMAL(23,10))
+T_CRE_TRACK (FID VARCHAR(36), FBASEUNITQTY DECIMAL(23,10), FSOENTRYID BIGINT, FSOISPUSH VARCHAR(1), FSOPRICE DECIMAL(23,10), FSOSRCFORMID VARCHAR(36), FSOSRCFORMIDLAST VARCHAR(36), FBBCENTRYID BIGINT, FBBCISPUSH VARCHAR(1), FBBCPRICE DECIMAL(23,10), FBBCSRCFORMID VARCHAR(36), FBBCSRCFORMIDLAST VARCHAR(36), FDELIVERYENTRYID BIGINT, FDELIVERYISPUSH VARCHAR(1), FDELIVERYPRICE DECIMAL(23,10), FDELIVERYSRCFORMID VARCHAR(36), FDELIVERYSRCFORMIDLAST VARCHAR(36), FOUTENTRYID BIGINT, FOUTISPUSH VARCHAR(1), FOUTPRICE DECIMAL(23,10), FOUTSRCFORMID VARCHAR(36), FOUTSRCFORMIDLAST VARCHAR(36))
+T_SAL_OUTSTOCKENTRY_CRE (FENTRYID BIGINT, FARCHIVEENTRYID BIGINT, FBILLCREDITAMOUNT DECIMAL(23,10), FEXECCREDITAMOUNT DECIMAL(23,10), FSRCCREDITAMOUNT DECIMAL(23,10), FCLOSECREDITAMOUNT DECIMAL(23,10), FORIENT VARCHAR(1), FCURRENCYID BIGINT, FBASEUNITQTY DECIMAL(23,10), FCREDITSRCFORMID VARCHAR(36), FCREDITTARGETFORMID VARCHAR(36))
+T_CRE_BILLENTRY_CRE (FDETAILID VARCHAR(36), FENTRYID BIGINT, FARCHIVEENTRYID BIGINT, FBILLCREDITAMOUNT DECIMAL(23,10), FEXECCREDITAMOUNT DECIMAL(23,10), FSRCCREDITAMOUNT DECIMAL(23,10), FCLOSECREDITAMOUNT DECIMAL(23,10), FORIENT VARCHAR(1), FCURRENCYID BIGINT, FBASEUNITQTY DECIMAL(23,10), FCREDITSRCFORMID VARCHAR(36), FCREDITTARGETFORMID VARCHAR(36), FBILLFORMID VARCHAR(36), FSESSIONID VARCHAR(100))
+T_CRE_CREDITUSEDETAIL (FROWID VARCHAR(36), FORGID BIGINT, FOBJECTTYPE VARCHAR(36), FOBJECTID BIGINT, FCURRENCYID BIGINT, FCTRLSCOPE VARCHAR(1), FARCHIVEENTRYID BIGINT, FDEPTID BIGINT, FTYPE VARCHAR(36), FFORMID VARCHAR(36), FBILLID BIGINT, FCREDITAMOUNT DECIMAL(23,10), FDATETIME TIMESTAMP)
+T_CRE_CUSTARCHIVES (FID BIGINT, FORGID BIGINT, FOBJECTTYPE VARCHAR(36), FCTRLSCOPE VARCHAR(1), FDEPTID BIGINT)
+T_CRE_CUSTARCHIVESENTRY (FID BIGINT, FENTRYID BIGINT, FOBJECTID BIGINT)";
+
+        /// <summary>Creates the outbound stock bill and credit tables, runs the body and drops the tables.</summary>
+        static void WithOutStockTables(Action<Context> body)
+        {
+            // The time service's first touch of System.Web drops appSettings under Mono (see P058): swap up front.
+            string connection = System.Configuration.ConfigurationManager.AppSettings["KDDBConnectionString"];
+            if (!System.Web.Hosting.HostingEnvironment.IsHosted)
+            {
+                System.Configuration.ConfigurationManager.AppSettings.Set("KDDBConnectionString", connection);
+            }
+            var ctx = new Context();
+            string[] tables = OutStockTables.Split('\n');
+            try
+            {
+                foreach (string table in tables)
+                {
+                    DBUtils.Execute(ctx, "CREATE TABLE " + table);
+                }
+                DBUtils.Execute(ctx, "INSERT INTO T_CRE_CUSTARCHIVES VALUES (50, 100, 'BD_Customer', '1', 0)");
+                DBUtils.Execute(ctx, "INSERT INTO T_CRE_CUSTARCHIVESENTRY VALUES (50, 5, 9)");
+                body(ctx);
+            }
+            finally
+            {
+                foreach (string table in tables)
+                {
+                    DBUtils.Execute(ctx, "DROP TABLE IF EXISTS " + table.Substring(0, table.IndexOf(' ')));
+                }
+            }
+        }
+
+        [Fact]
+        public void SplittingAnOutboundBillKeepsOneCreditRowForTheLinesNotSplit()
+        {
+            FreshDomain.Run(SplitInDomain);
+        }
+
+        static void SplitInDomain()
+        {
+            WithOutStockTables(SplitOneLine);
+        }
+
+        static void SplitOneLine(Context ctx)
+        {
+            // Bill 1 had line 11 (10 for 1000) and line 12 (5 for 500); 4 of line 11 went to line 21 of the new bill 2.
+            DBUtils.Execute(ctx, "INSERT INTO T_SAL_OUTSTOCKENTRY VALUES (1, 11, ' '), (1, 12, ' '), (2, 21, '1_11')");
+            DBUtils.Execute(ctx, "INSERT INTO T_SAL_OUTSTOCKENTRY_F VALUES (1, 11, 6, 600), (1, 12, 5, 500), (2, 21, 4, 400)");
+            DBUtils.Execute(ctx, "INSERT INTO T_CRE_TRACK (FID, FBASEUNITQTY, FSOENTRYID, FOUTENTRYID, FOUTISPUSH) VALUES ('P059-T11', 10, 1, 11, ' '), ('P059-T12', 5, 2, 12, ' ')");
+            DBUtils.Execute(ctx, "INSERT INTO T_SAL_OUTSTOCKENTRY_CRE VALUES (11, 5, 1000, 0, 1000, 0, '+', 7, 10, ' ', ' '), (12, 5, 500, 0, 500, 0, '+', 7, 5, ' ', ' ')");
+
+            new CreditService().SplitOutStockCredit(ctx, 1, new List<long> { 11 }, 2);
+
+            Assert.Equal(600m, DBUtils.ExecuteScalar<decimal>(ctx, "SELECT SUM(FBILLCREDITAMOUNT) FROM T_SAL_OUTSTOCKENTRY_CRE WHERE FENTRYID = 11", 0m));
+            Assert.Equal(400m, DBUtils.ExecuteScalar<decimal>(ctx, "SELECT SUM(FBILLCREDITAMOUNT) FROM T_SAL_OUTSTOCKENTRY_CRE WHERE FENTRYID = 21", 0m));
+            // Line 12 was not split: it keeps its one credit row, and the bills still hold 1500 in all.
+            Assert.Equal(1, DBUtils.ExecuteScalar<int>(ctx, "SELECT COUNT(*) FROM T_SAL_OUTSTOCKENTRY_CRE WHERE FENTRYID = 12", 0));
+            Assert.Equal(1500m, DBUtils.ExecuteScalar<decimal>(ctx, "SELECT SUM(FBILLCREDITAMOUNT) FROM T_SAL_OUTSTOCKENTRY_CRE", 0m));
+        }
+
+        [Fact]
+        public void MergingALineBackMovesItsTrackRowToTheSourceLine()
+        {
+            FreshDomain.Run(MergeInDomain);
+        }
+
+        static void MergeInDomain()
+        {
+            WithOutStockTables(MergeOneLine);
+        }
+
+        static void MergeOneLine(Context ctx)
+        {
+            // Line 21 of bill 2 (4 units) came from line 11 of bill 1, whose remaining quantity is all pushed on: it has no unpushed track row.
+            DBUtils.Execute(ctx, "INSERT INTO T_SAL_OUTSTOCKENTRY VALUES (1, 11, ' '), (2, 21, '1_11')");
+            DBUtils.Execute(ctx, "INSERT INTO T_SAL_OUTSTOCKENTRY_F VALUES (1, 11, 6, 600), (2, 21, 4, 400)");
+            DBUtils.Execute(ctx, "INSERT INTO T_CRE_TRACK (FID, FBASEUNITQTY, FSOENTRYID, FOUTENTRYID, FOUTISPUSH) VALUES ('P059-T11', 6, 1, 11, '1'), ('P059-T21', 4, 1, 21, ' ')");
+            DBUtils.Execute(ctx, "INSERT INTO T_SAL_OUTSTOCKENTRY_CRE VALUES (11, 5, 600, 0, 600, 0, '+', 7, 6, ' ', ' '), (21, 5, 400, 0, 400, 0, '+', 7, 4, ' ', ' ')");
+
+            new CreditService().MergeOutStockCredit(ctx, 2, 1);
+
+            // The merged 4 units stay tracked, now on line 11; line 11 carries the whole 1000.
+            Assert.Equal(4m, DBUtils.ExecuteScalar<decimal>(ctx, "SELECT SUM(FBASEUNITQTY) FROM T_CRE_TRACK WHERE FOUTENTRYID = 11 AND FOUTISPUSH = ' '", 0m));
+            Assert.Equal(0, DBUtils.ExecuteScalar<int>(ctx, "SELECT COUNT(*) FROM T_CRE_TRACK WHERE FOUTENTRYID = 21", 0));
+            Assert.Equal(1000m, DBUtils.ExecuteScalar<decimal>(ctx, "SELECT SUM(FBILLCREDITAMOUNT) FROM T_SAL_OUTSTOCKENTRY_CRE", 0m));
         }
     }
 }
