@@ -38,5 +38,24 @@ namespace Enterprise.Tests
             Assert.Contains("回款额_万元", sums);
             Assert.DoesNotContain("回款率", sums);
         }
+
+        [Fact]
+        public void TheSalesRankingReportHeadsItsYearColumnsFromTheFilterStartDate()
+        {
+            // The report plug-in is reached by class name, as the platform's loader does.
+            Type type = TypesContainer.GetOrRegister("ValsaDex.YeJiPaiHangBang.PHBSaleOrderReport, ValsaDex");
+            var report = (AbstractSysReportServicePlugIn)Activator.CreateInstance(type);
+
+            var filterType = new DynamicObjectType("P060RankingFilter");
+            filterType.RegisterSimpleProperty("F_SDate", typeof(DateTime?));
+            var custom = new DynamicObject(filterType);
+            custom["F_SDate"] = new DateTime(2023, 3, 15);
+            var filter = new RptParams { FilterParameter = new FilterParameter { CustomFilter = custom } };
+
+            var columns = report.GetReportHeaders(filter).GetChilds();
+
+            Assert.Equal("2023年销售目标-新", columns.Single(c => c.Key == "本年销售目标-新").Caption.ToString());
+            Assert.Equal("2022年度销售额", columns.Single(c => c.Key == "年度销售额1").Caption.ToString());
+        }
     }
 }
