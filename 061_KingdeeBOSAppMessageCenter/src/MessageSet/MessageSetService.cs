@@ -183,12 +183,11 @@ WHERE T0.FID=@FID";
             };
             //只获取必须字段
             string sql = @"SELECT T0.FID, T0.FMSGNUMBER, T0.FOBJECTID, T0.FSENDCONDITIONID,T0.FMSGLEVEL, T0.FMSGTYPE, T0.FMSGMODELID, T0.FMSGRECEIVERID, T0.FSENDTIME, T0.FISSENDCENTERMSG, T0.FISSENDMOBILEMSG, T0.FISSENDMAILMSG, T0.FISSENDLIGHTAPPMSG, T0.FSENDONCE, T0.FOPENMSGOBJECT, T0.FOPENMSGCUSTOM, T0.FOPENINDETAILFORM, T0.FOPENINPOPFORM, T0.FOPENMSGPLUGIN, T1.FNAME, T2.FRECEIVER FROM T_BAS_MESSAGESETTING T0
- LEFT JOIN T_BAS_MESSAGESETTING_L T1 ON T0.FID=T1.FID 
+ LEFT JOIN T_BAS_MESSAGESETTING_L T1 ON T0.FID=T1.FID AND T1.FLocaleID=@FLocaleID
  LEFT JOIN T_BAS_MESSAGERECEIVER T2 ON T0.FMSGRECEIVERID=T2.FID
-WHERE T0.FMSGNUMBER=@FMSGNUMBER 
-AND T1.FLocaleID=@FLocaleID";
-            // The locale filter in WHERE drops sets that have no name in the user's LCID, even
-            // though the join is written as LEFT JOIN.
+WHERE T0.FMSGNUMBER=@FMSGNUMBER";
+            // The locale filter sits in the join condition, so a set with no name row in the
+            // user's LCID still returns its row, with an empty name.
             List<SqlParam> para = new List<SqlParam> { new SqlParam("@FMSGNUMBER",KDDbType.String, msgSetNumber), new SqlParam("@FLocaleID", KDDbType.Int32, ctx.UserLocale.LCID) };
             using (IDataReader reader = DBUtils.ExecuteReader(ctx, sql, para))
             {
@@ -228,7 +227,7 @@ AND T1.FLocaleID=@FLocaleID";
                 }
                 reader.Close();
                 // As in GetMsgSetModel, receivers come from the last row read, or from an empty
-                // string when no set has this number in the user's locale.
+                // string when no set has this number.
                 msgSetModel.ReceiverIds = MessageSetUtil.GetReceiverUserId(ctx, receiver).ToArray();
             }
             return msgSetModel;
