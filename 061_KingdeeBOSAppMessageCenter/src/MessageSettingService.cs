@@ -117,13 +117,14 @@ namespace Kingdee.BOS.App.MessageCenter
         }
 
         /// <summary>
-        /// Clears the parameter-level cache for "MessageSetting"; the message setting cache filled
-        /// by GetSetting is not touched here.
+        /// Clears the parameter-level cache for "MessageSetting", then rereads the stored setting so
+        /// the message setting cache filled by GetSetting is refreshed.
         /// </summary>
         public void ClearMessageSettingCache(Context ctx, long userId)
         {
             IMessageParameterService msgParaService = ServiceFactory.GetService<IMessageParameterService>(ctx);
             msgParaService.ClearParameterCache(ctx, userId, "MessageSetting");
+            this.GetSetting(ctx, userId, false);
         }
 
         /// <summary>
