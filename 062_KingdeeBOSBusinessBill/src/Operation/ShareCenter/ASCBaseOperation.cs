@@ -167,8 +167,8 @@ namespace Kingdee.BOS.Business.Bill.Operation.ShareCenter
                 }
             }
             // Reference values give their primary key, multi-select values give one key per item,
-            // other values their text; blank results are dropped, so the list may be shorter than
-            // the rows.
+            // other values their text; a blank reference or text value is kept as it is, so the
+            // values of two fields stay paired by row.
             foreach (object value in valueList)
             {
                 if (value is DynamicObject)
@@ -178,10 +178,7 @@ namespace Kingdee.BOS.Business.Bill.Operation.ShareCenter
                     {
                         DynamicProperty prop = dataVal.DynamicObjectType.PrimaryKey;
                         string propValue = Convert.ToString(dataVal[prop]);
-                        if (!string.IsNullOrWhiteSpace(propValue))
-                        {
-                            result.Add(propValue);
-                        }
+                        result.Add(propValue);
                     }
                 }
                 else if (value is DynamicObjectCollection)
@@ -200,10 +197,7 @@ namespace Kingdee.BOS.Business.Bill.Operation.ShareCenter
                 else
                 {
                     string propValue = Convert.ToString(value);
-                    if (!string.IsNullOrWhiteSpace(propValue))
-                    {
-                        result.Add(propValue);
-                    }
+                    result.Add(propValue);
                 }
             }
             return result;
