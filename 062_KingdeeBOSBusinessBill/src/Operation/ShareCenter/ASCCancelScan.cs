@@ -66,7 +66,7 @@ namespace Kingdee.BOS.Business.Bill.Operation.ShareCenter
                     //开票日期
                     List<string> dateValues = GetValueByProperty(dataObj, keyDatePropInfo.ValueEntry, keyDatePropInfo.Value);
                     // Invoice numbers and dates are paired by position and stop at the shorter
-                    // list, so a row whose value was dropped as blank shifts every later pairing.
+                    // list; a blank value keeps its place, so later rows stay paired.
                     for (int index = 0; index < keyValues.Count && index < dateValues.Count; index++)
                     {
                         DateTime date = DateTime.MinValue;
