@@ -1,16 +1,23 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Linq;
 using Castle.DynamicProxy;
 using Kingdee.BOS;
+using Kingdee.BOS.App.Data;
+using Kingdee.BOS.Business.Bill.Operation.ShareCenter;
 using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.Metadata;
+using Kingdee.BOS.Core.Metadata.ControlElement;
+using Kingdee.BOS.Core.Metadata.ElementMetadata;
 using Kingdee.BOS.Core.Metadata.EntityElement;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Metadata.FormElement;
+using Kingdee.BOS.Core.ShareCenter.Parameter;
 using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.Serialization;
 using Xunit;
 
 namespace Enterprise.Tests
@@ -115,6 +122,71 @@ namespace Enterprise.Tests
 
             Assert.False(service.Execute());
             Assert.Contains("light-analysis form is not had", Assert.Single(recorder.Warnings));
+        }
+
+        /// <summary>
+        /// Images fetched by invoice number and date: an entry row whose invoice number is still empty leaves the later
+        /// rows' numbers paired with their own rows' dates.
+        /// </summary>
+        [Fact]
+        public void GetImageArgsPairsEachInvoiceNumberWithTheDateOfItsOwnRow()
+        {
+            FreshDomain.Run(PairInvoiceNumbersWithTheirRowsDates);
+        }
+
+        static void PairInvoiceNumbersWithTheirRowsDates()
+        {
+            // Under Mono the first touch of System.Web swaps the domain's configuration and drops appSettings (see P015).
+            string connection = ConfigurationManager.AppSettings["KDDBConnectionString"];
+            if (!System.Web.Hosting.HostingEnvironment.IsHosted)
+            {
+                ConfigurationManager.AppSettings.Set("KDDBConnectionString", connection);
+            }
+            Context ctx = new Context();
+            BusinessInfo info = new BusinessInfo();
+            info.Add(new Form(Appearance.FORM_KEY) { Id = "P062_INVOICE", ElementType = 100 });
+            info.Add(new HeadEntity("FBillHead") { TableName = "T_P062_INVOICE" });
+            info.Add(new EntryEntity("FEntity") { TableName = "T_P062_INVOICEENTRY", EntryPkFieldName = "FEntryID", SeqFieldKey = "FSeq" });
+            info.Add(new TextField { Key = "FInvoiceNo", FieldName = "FINVOICENO", PropertyName = "InvoiceNo", EntityKey = "FEntity" });
+            info.Add(new DateField { Key = "FInvoiceDate", FieldName = "FINVOICEDATE", PropertyName = "InvoiceDate", EntityKey = "FEntity" });
+            string xml = new DcxmlSerializer(new DomainModleDcxmlBinder(new DomainModel())).SerializeToString(new FormMetadata(info, new List<LayoutInfo>()));
+            DynamicObject bill = new DynamicObject(info.GetDynamicObjectType());
+            bill["Id"] = 7L;
+            Entity entry = info.GetEntity("FEntity");
+            DynamicObjectCollection rows = (DynamicObjectCollection)entry.DynamicProperty.GetValue(bill);
+            foreach (Tuple<string, DateTime> r in new[] { Tuple.Create("", new DateTime(2021, 3, 1)), Tuple.Create("A100", new DateTime(2021, 3, 5)), Tuple.Create("B200", new DateTime(2021, 3, 9)) })
+            {
+                DynamicObject row = new DynamicObject(entry.DynamicObjectType);
+                row["InvoiceNo"] = r.Item1;
+                row["InvoiceDate"] = r.Item2;
+                rows.Add(row);
+            }
+            FormOperation operation = new FormOperation
+            {
+                Parmeter = new GetImagePageParameter
+                {
+                    ByInvoice = true,
+                    InvoiceAndDateFields = new List<BaseFieldPairParameter> { new BaseFieldPairParameter { KeyEntry = "FEntity", Key = "InvoiceNo", ValueEntry = "FEntity", Value = "InvoiceDate" } }
+                }
+            };
+            IDynamicFormView view = new ProxyGenerator().CreateInterfaceProxyWithoutTarget<IDynamicFormView>(new BillViewRecorder { Info = info, Bill = bill });
+
+            // The form's metadata is read from the test's own T_META_OBJECTTYPE, made for it and dropped after it.
+            DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_META_OBJECTTYPE");
+            DBUtils.Execute(ctx, "CREATE TABLE T_META_OBJECTTYPE (FID VARCHAR(36), FKERNELXML TEXT)");
+            try
+            {
+                DBUtils.Execute(ctx, "INSERT INTO T_META_OBJECTTYPE (FID, FKERNELXML) VALUES (@id, @xml)",
+                    new List<SqlParam> { new SqlParam("@id", KDDbType.String, "P062_INVOICE"), new SqlParam("@xml", KDDbType.String, xml) });
+
+                var args = new ASCGetImagePageHelper().GetImageArgs(view, operation, "P062_INVOICE", new Dictionary<string, DynamicObject> { { "7", bill } });
+
+                Assert.Equal(new[] { "A100_20210305", "B200_20210309" }, args.InList.Select(a => a.Barcode));
+            }
+            finally
+            {
+                DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_META_OBJECTTYPE");
+            }
         }
     }
 }
