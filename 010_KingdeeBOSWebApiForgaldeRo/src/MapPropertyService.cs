@@ -143,10 +143,6 @@ namespace Kingdee.BOS.WebApi.ForgaldeRo
                 targetIds.Add(pkId);
             }
 
-            // This counts rows that are absent from the source but kept because deleting is turned
-            // off and they have a real id. They stay in place ahead of the appended rows, which
-            // shifts where the new rows begin.
-            var removedCountBeforeRemove = 0;
             // 如果内存的Id 不在源单传进来的Id 里面，则需要删除该行
             for (int i = 0; i < targetRows.Count; i++)
             {
@@ -162,10 +158,6 @@ namespace Kingdee.BOS.WebApi.ForgaldeRo
                     else if (this.IsDeleteEntry || ObjectUtils.IsNullOrEmptyOrWhiteSpace(pkId) || pkId == "0")
                     {
                         removeObjects.Add(targetRows[i]);
-                    }
-                    else
-                    {
-                        removedCountBeforeRemove++;
                     }
                 }
             }
@@ -197,10 +189,8 @@ namespace Kingdee.BOS.WebApi.ForgaldeRo
             }
 
             // Rows without an id were appended after the kept rows, so they start at the count of
-            // id-bearing source rows. When HasPKValue is true, rows that were kept although absent
-            // from the source also sit before them, so that count is added. Example: 5 source
-            // rows, 2 without id, 1 kept stray row gives a start index of 4.
-            int newRowsIndex = this.HasPKValue ? sourceRows.Count - newIdRowCount + removedCountBeforeRemove : sourceRows.Count - newIdRowCount;
+            // rows before them. Example: 3 kept rows and 2 rows without id give a start index of 3.
+            int newRowsIndex = targetRows.Count - newIdRowCount;
             Dictionary<int, Dictionary<string, object>> batchEntryDIcValues = new Dictionary<int, Dictionary<string, object>>();
             // Collecting numbers ahead of time lets SetBaseDataField resolve every row of a field
             // with one batch query instead of one lookup per row. Sub-entries are left out, so
