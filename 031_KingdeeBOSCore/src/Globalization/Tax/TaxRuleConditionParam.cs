@@ -27,17 +27,29 @@ namespace Kingdee.BOS.Core.Globalization.Tax
 
 
         /// <summary>
-        /// Hashing uses the base object hash, not any property value.
+        /// Hashing uses the property values that Equals compares.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            unchecked
+            {
+                int hash = 17;
+                hash = hash * 31 + (Bill == null ? 0 : Bill.GetHashCode());
+                hash = hash * 31 + (BillType == null ? 0 : BillType.GetHashCode());
+                hash = hash * 31 + (Material == null ? 0 : Material.GetHashCode());
+                hash = hash * 31 + (TaxCategoryForMaterial == null ? 0 : TaxCategoryForMaterial.GetHashCode());
+                hash = hash * 31 + (SupplierOrCustomer == null ? 0 : SupplierOrCustomer.GetHashCode());
+                hash = hash * 31 + (TaxCategoryForSupplierOrCustomer == null ? 0 : TaxCategoryForSupplierOrCustomer.GetHashCode());
+                hash = hash * 31 + PartnerType.GetHashCode();
+                hash = hash * 31 + TaxType.GetHashCode();
+                hash = hash * 31 + MainBusinessOrg;
+                return hash;
+            }
         }
 
         /// <summary>
-        /// Two params are equal only when they have the same exact runtime type and their
-        /// GetHashCode values agree. A TaxRuleCondition therefore never equals a
-        /// TaxRuleConditionParam.
+        /// Two params are equal only when they have the same exact runtime type and the same
+        /// property values. A TaxRuleCondition therefore never equals a TaxRuleConditionParam.
         /// </summary>
         public override bool Equals(object obj)
         {
@@ -52,7 +64,15 @@ namespace Kingdee.BOS.Core.Globalization.Tax
             }
 
             TaxRuleConditionParam param = obj as TaxRuleConditionParam;
-            return this.GetHashCode() == param.GetHashCode();
+            return string.Equals(this.Bill, param.Bill)
+                && string.Equals(this.BillType, param.BillType)
+                && string.Equals(this.Material, param.Material)
+                && string.Equals(this.TaxCategoryForMaterial, param.TaxCategoryForMaterial)
+                && string.Equals(this.SupplierOrCustomer, param.SupplierOrCustomer)
+                && string.Equals(this.TaxCategoryForSupplierOrCustomer, param.TaxCategoryForSupplierOrCustomer)
+                && object.Equals(this.PartnerType, param.PartnerType)
+                && object.Equals(this.TaxType, param.TaxType)
+                && this.MainBusinessOrg == param.MainBusinessOrg;
         }
 
         public string Material { get; set; }
