@@ -433,7 +433,7 @@ FCONTENTID,FTEMPRESULTID,FCHCONTENTID,FOBJECTTYPEID,FOBJSUBSYSTEM,FTOPCLASS,FLIN
                 long pkid = pkids[index];
                 parameter.Add(new SqlParam("@FPKID", KDDbType.Int64, pkid));
                 parameter.Add(new SqlParam("@FID", KDDbType.Int64, msgId));
-                parameter.Add(new SqlParam("@FTITLE", KDDbType.AnsiString, item.Value));
+                parameter.Add(new SqlParam("@FTITLE", KDDbType.String, item.Value));
                 parameter.Add(new SqlParam("@FLOCALEID", KDDbType.Int32, item.Key));
 
                 SqlObject sqlObject = new SqlObject(insert, parameter);
@@ -489,8 +489,8 @@ FCONTENTID,FTEMPRESULTID,FCHCONTENTID,FOBJECTTYPEID,FOBJSUBSYSTEM,FTOPCLASS,FLIN
 
                 parameter.Add(new SqlParam("@FPKID", KDDbType.Int64, pkid));
                 parameter.Add(new SqlParam("@FID", KDDbType.Int64, msgId));
-                parameter.Add(new SqlParam("@FTITLE", KDDbType.AnsiString, title));
-                parameter.Add(new SqlParam("@FCONTENT", KDDbType.AnsiString, content));
+                parameter.Add(new SqlParam("@FTITLE", KDDbType.String, title));
+                parameter.Add(new SqlParam("@FCONTENT", KDDbType.String, content));
                 parameter.Add(new SqlParam("@FLOCALEID", KDDbType.Int32, lcid));
 
                 SqlObject sqlObject = new SqlObject(insert, parameter);
