@@ -13,6 +13,7 @@ namespace Kingdee.BOS.App.MessageCenter.Data
 
         public ResultInfo DeleteMessageItems(long[] msgIds)
         {
+            if (msgIds.Length < 1) return new ResultInfo() { Successful = true };
             string sql = "DELETE FROM T_BAS_MESSAGEHIS WHERE FID IN ({0})";
             var msgIdStr = string.Join(",", msgIds);
             sql = string.Format(sql, msgIdStr);
