@@ -14,6 +14,9 @@ using Kingdee.BOS.Core.MessageCenter.Variable;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Xunit;
+using Kingdee.BOS.App.MessageCenter.Container;
+using Kingdee.BOS.BusinessEntity.MessageCenter;
+using Kingdee.BOS.MessageCenter.Model;
 
 namespace Enterprise.Tests
 {
@@ -191,6 +194,88 @@ namespace Enterprise.Tests
             timer.Call();
 
             Assert.Equal(2, runs);
+        }
+
+        [Fact]
+        public void NotifyContainerHandsOutEachMessageOnce()
+        {
+            // A session's container as the notify service makes it; the observer adds the user's new messages.
+            IMessageContainer container = MessageContainerFactory.CreateMessageContainer(new Context(), "token-1");
+            var notify = (IMessageNotifyContainer)container;
+            notify.Add(new MessageItem { Id = "m1", ReceiverId = 100, Title = "Order approved" });
+            notify.Add(new MessageItem { Id = "m2", ReceiverId = 100, Title = "Order rejected" });
+
+            // The client polls for up to 10 messages: it gets both, and the next poll gets none again.
+            Assert.Equal(new[] { "m1", "m2" }, container.GetAndRemove(10).Select(m => m.Id).OrderBy(id => id).ToArray());
+            Assert.Empty(container.GetAndRemove(10));
+        }
+
+        [Fact]
+        public void MemoryQueueSenderPutsTheMessageOnTheQueue()
+        {
+            // The sender of the "MemoryQueue" send mode, built by its factory over the process's message queue.
+            var queue = new Kingdee.BOS.App.MessageCenter.MQ.MessageQueueProvider().GetQueue();
+            while (queue.Count > 0)
+            {
+                queue.Dequeue();
+            }
+            var sender = new Kingdee.BOS.App.MessageCenter.MQ.MessageSenderFactory().Create(new Context());
+            var item = new Kingdee.BOS.App.MessageCenter.MQ.SendMessageMQMessageItem { ItemType = 1 };
+
+            sender.Send(item);
+
+            Assert.Same(item, queue.Dequeue());
+        }
+
+        [Fact]
+        public void TableMailPutsEachValueUnderItsTemplateColumn()
+        {
+            // A table-style mail template: material, then quantity, of the detail entity.
+            var template = new MailMessageTemplateChannelInfo { MailStyle = 2 };
+            template.TabListBusInfoMessageVariables.Add(new BusinessInfoMessageVariable("FEntity") { Key = "FEntity", FieldKey = "FMaterial" });
+            template.TabListBusInfoMessageVariables.Add(new BusinessInfoMessageVariable("FEntity") { Key = "FEntity", FieldKey = "FQty" });
+            // The message's table data lists its captions in another order and also holds a price column.
+            var data = new DataTableKeyValueCollection();
+            data.TryAddColumnName("FEntity.FQty", "Qty");
+            data.TryAddColumnName("FEntity.FPrice", "Price");
+            data.TryAddColumnName("FEntity.FMaterial", "Material");
+            var row = new DataRowKeyValue();
+            row.Add("FEntity.FMaterial", "M-01");
+            row.Add("FEntity.FQty", 5);
+            row.Add("FEntity.FPrice", 9.5);
+            data.Add(row);
+
+            string html = new MailFormBuilder(template, new SendMessageItemInfo { DataTableKeyValueCollection = data }).CreatMailContent();
+
+            Assert.Contains("<th width=150px>Material</th><th width=150px>Qty</th></tr>", html);
+            Assert.Contains("<tr><td>1</td><td>M-01</td><td>5</td></tr>", html);
+        }
+
+        [Fact]
+        public void UserMessageCountCountsTheUsersMessages()
+        {
+            // KDDBConnectionString (App.config) names the local PostgreSQL database.
+            FreshDomain.Run(CountUserMessages);
+        }
+
+        static void CountUserMessages()
+        {
+            var ctx = new Context();
+            DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_BAS_MESSAGERECENT, T_BAS_MESSAGECONTENT");
+            DBUtils.Execute(ctx, "CREATE TABLE T_BAS_MESSAGERECENT (FID BIGINT, FRECEIVERID BIGINT, FCONTENTID BIGINT, FVIEWSTATUS CHAR(1))");
+            DBUtils.Execute(ctx, "CREATE TABLE T_BAS_MESSAGECONTENT (FID BIGINT, FKEYVALUE TEXT)");
+            try
+            {
+                // User 100 has two unread messages and a read one; user 200 has one unread message.
+                DBUtils.Execute(ctx, "INSERT INTO T_BAS_MESSAGECONTENT VALUES (1, '{}')");
+                DBUtils.Execute(ctx, "INSERT INTO T_BAS_MESSAGERECENT VALUES (11, 100, 1, '0'), (12, 100, 1, '0'), (13, 100, 1, '1'), (14, 200, 1, '0')");
+
+                Assert.Equal(2, new MessageQueryService().GetUserMessagItemCount(ctx, 100, new MessageQueryInfo { ViewStatus = "0" }));
+            }
+            finally
+            {
+                DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_BAS_MESSAGERECENT, T_BAS_MESSAGECONTENT");
+            }
         }
     }
 }
