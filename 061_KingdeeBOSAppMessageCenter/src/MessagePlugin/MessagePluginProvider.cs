@@ -349,8 +349,8 @@ namespace Kingdee.BOS.App.MessageCenter.MessagePlugin.Demo
             var result = new ResultInfo();
             var messageWriter = new MessageWriter(ctx);
             messageWriter.BackDataToHistroy(cleanupContext.StartTime, cleanupContext.EndTime);
-            // HistoryEndTime is passed as both the start and the end of the range.
-            messageWriter.ClearHistroy(cleanupContext.HistoryEndTime, cleanupContext.HistoryEndTime);
+            // History in the history start-to-end range is cleared.
+            messageWriter.ClearHistroy(cleanupContext.HistoryStartTime, cleanupContext.HistoryEndTime);
             // Returns a default ResultInfo without checking the outcome of either step.
             return result;
         }
