@@ -392,6 +392,11 @@ namespace Kingdee.BOS.Business.Bill.Operation
 							dataRow = dataTable.NewRow();
 							foreach (DataColumn dataColumn in dataTable.Columns.Cast<DataColumn>())
 							{
+								// A column the row has no property for is left empty.
+								if (!dynamicObject.DynamicObjectType.Properties.ContainsKey(dataColumn.ColumnName))
+								{
+									continue;
+								}
 								Field field = base.View.Model.BusinessInfo.GetField(dataColumn.ColumnName);
 								// Combo and bill-status values are exported as their display
 								// names. The raw value is kept when it is blank or has no name.
