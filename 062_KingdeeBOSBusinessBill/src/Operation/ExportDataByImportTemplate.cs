@@ -634,7 +634,11 @@ namespace Kingdee.BOS.Business.Bill.Operation
                             dataRow = dataTable.NewRow();
                             foreach (DataColumn dataColumn in dataTable.Columns.Cast<DataColumn>())
                             {
-                                dataRow[dataColumn] = current[dataColumn.ColumnName];
+                                // A column the row has no property for is left empty.
+                                if (current.DynamicObjectType.Properties.ContainsKey(dataColumn.ColumnName))
+                                {
+                                    dataRow[dataColumn] = current[dataColumn.ColumnName];
+                                }
                             }
                             dataTable.Rows.Add(dataRow);
                         }
