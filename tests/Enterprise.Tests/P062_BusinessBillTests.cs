@@ -188,5 +188,131 @@ namespace Enterprise.Tests
                 DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_META_OBJECTTYPE");
             }
         }
+
+        // A view, and the models it hands out, that answer the members a test names; every other member gives its
+        // type's default. The messages the operation shows are recorded.
+        private sealed class ScriptedView : IInterceptor
+        {
+            public readonly Dictionary<string, Func<object[], object>> Answers = new Dictionary<string, Func<object[], object>>();
+            public readonly List<string> Messages = new List<string>();
+            private readonly ProxyGenerator generator = new ProxyGenerator();
+            private readonly Dictionary<Type, object> models = new Dictionary<Type, object>();
+            private readonly DynamicFormViewPlugInProxy plugIns = new DynamicFormViewPlugInProxy();
+            private readonly Kingdee.BOS.Core.List.ListOpenParameter openParameter = new Kingdee.BOS.Core.List.ListOpenParameter("TEST_P062", null);
+            private readonly Dictionary<string, object> session = new Dictionary<string, object>();
+
+            public T Create<T>() where T : class
+            {
+                return this.generator.CreateInterfaceProxyWithoutTarget<T>(this);
+            }
+
+            public void Intercept(IInvocation invocation)
+            {
+                string name = invocation.Method.Name;
+                Type t = invocation.Method.ReturnType;
+                Func<object[], object> answer;
+                if (name == "ShowMessage" || name == "ShowWarnningMessage" || name == "ShowErrMessage")
+                {
+                    this.Messages.Add((string)invocation.Arguments[0]);
+                }
+                if (this.Answers.TryGetValue(name, out answer))
+                {
+                    invocation.ReturnValue = answer(invocation.Arguments);
+                }
+                else if (name == "get_Model")
+                {
+                    object model;
+                    if (!this.models.TryGetValue(t, out model))
+                    {
+                        model = this.generator.CreateInterfaceProxyWithoutTarget(t, this);
+                        this.models[t] = model;
+                    }
+                    invocation.ReturnValue = model;
+                }
+                else if (name == "get_Context") invocation.ReturnValue = new Context();
+                else if (name == "get_OpenParameter") invocation.ReturnValue = this.openParameter;
+                else if (name == "get_Session") invocation.ReturnValue = this.session;
+                else if (name == "GetService") invocation.ReturnValue = t == typeof(DynamicFormViewPlugInProxy) ? this.plugIns : null;
+                else invocation.ReturnValue = t.IsValueType && t != typeof(void) ? Activator.CreateInstance(t) : null;
+            }
+        }
+
+        /// <summary>
+        /// Merge from a list of two split documents where the user holds the merge permission for only one: the
+        /// operation is refused with the no-permission message, so the other document is not merged.
+        /// </summary>
+        [Fact]
+        public void MergeIsRefusedWhenTheUserMayNotMergeEverySelectedDocument()
+        {
+            BusinessInfo info = new BusinessInfo();
+            info.Add(new Form(Appearance.FORM_KEY) { Id = "TEST_P062_MERGE", ElementType = 100 });
+            info.Add(new HeadEntity("FBillHead") { TableName = "T_TEST_P062_MERGE" });
+            info.Add(new Kingdee.BOS.Core.Metadata.FieldElement.DisassemblyQtyField { Key = "FSplitQty", FieldName = "FSPLITQTY", PropertyName = "SplitQty", EntityKey = "FBillHead" });
+            Kingdee.BOS.Core.List.ListSelectedRowCollection selected = new Kingdee.BOS.Core.List.ListSelectedRowCollection
+            {
+                new Kingdee.BOS.Core.List.ListSelectedRow("1", "", 0, "TEST_P062_MERGE"),
+                new Kingdee.BOS.Core.List.ListSelectedRow("2", "", 1, "TEST_P062_MERGE"),
+            };
+            List<string> checkedIds = new List<string>();
+            ScriptedView script = new ScriptedView();
+            script.Answers["get_BillBusinessInfo"] = args => info;
+            script.Answers["get_BusinessInfo"] = args => info;
+            script.Answers["get_SelectedRowsInfo"] = args => selected;
+            script.Answers["get_CanDealWithRows"] = args => selected;
+            script.Answers["FuncPermissionAuth"] = args =>
+            {
+                checkedIds.AddRange((string[])args[0]);
+                return ((string[])args[0]).Select(id => new Kingdee.BOS.Core.Permission.PermissionAuthResult { Id = id, Passed = id == "1", Message = "no merge right" }).ToList();
+            };
+            IFormOperation service = new FormOperation
+            {
+                ServiceClass = "Kingdee.BOS.Business.Bill.Operation.Merge, Kingdee.BOS.Business.Bill",
+                PermissionItemId = "P062MERGE"
+            }.CreateOperationService();
+            service.Initialize(script.Create<Kingdee.BOS.Core.List.IListView>());
+
+            Assert.False(service.Execute());
+            Assert.Equal(new[] { "1", "2" }, checkedIds);
+            Assert.StartsWith("您没有", script.Messages.First());
+        }
+
+        /// <summary>
+        /// Freeze column in a system report whose user lacks the freeze permission: the refusal's own message is
+        /// shown once as the advisory and the operation reports itself not done.
+        /// </summary>
+        [Fact]
+        public void FreezeColumnInASystemReportWithoutThePermissionShowsTheRefusal()
+        {
+            ScriptedView script = new ScriptedView();
+            script.Answers["FuncPermissionAuth"] = args => ((string[])args[0]).Select(id => new Kingdee.BOS.Core.Permission.PermissionAuthResult { Id = id, Passed = false, Message = "no freeze right" }).ToList();
+            IFormOperation service = new FormOperation
+            {
+                ServiceClass = "Kingdee.BOS.Business.Bill.Operation.FreezeColumn, Kingdee.BOS.Business.Bill",
+                PermissionItemId = "P062FREEZE"
+            }.CreateOperationService();
+            service.Initialize(script.Create<Kingdee.BOS.Core.Report.ISysReportView>());
+
+            Assert.False(service.Execute());
+            Assert.Equal(new[] { "no freeze right" }, script.Messages);
+        }
+
+        /// <summary>
+        /// Uploading attachments to several bills from a view that is not a list: the operation warns that only
+        /// bill lists support it, on the operation's own view.
+        /// </summary>
+        [Fact]
+        public void AttachMultiBillFromANonListViewWarnsThatOnlyListsSupportIt()
+        {
+            BillViewRecorder recorder = new BillViewRecorder();
+            IDynamicFormView view = new ProxyGenerator().CreateInterfaceProxyWithoutTarget<IDynamicFormView>(recorder);
+            IFormOperation service = new FormOperation
+            {
+                ServiceClass = "Kingdee.BOS.Business.Bill.Operation.AttachMultiBillOperation, Kingdee.BOS.Business.Bill"
+            }.CreateOperationService();
+            service.Initialize(view);
+
+            service.Execute();
+            Assert.Equal("仅单据列表支持多选单据上传附件。", Assert.Single(recorder.Warnings));
+        }
     }
 }
