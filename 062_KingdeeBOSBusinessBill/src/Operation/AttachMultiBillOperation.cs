@@ -149,7 +149,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                 return true;
             }
 
-            DynamicObjectType tableData = listView.BillBusinessInfo.GetSubBusinessInfo(new List<string>() { controlField.FieldName }).GetDynamicObjectType();
+            DynamicObjectType tableData = listView.BillBusinessInfo.GetSubBusinessInfo(new List<string>() { controlField.Key }).GetDynamicObjectType();
 
             DynamicObject[] dynamicObjects = BusinessDataServiceHelper.Load(listView.Context, attachmentMultiBillKey.BillInterIdAndNo.Keys.ToArray(), tableData);
 
