@@ -7,6 +7,7 @@ using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Mobile.Metadata.FormElement;
 using Kingdee.BOS.Mobile.PlugIn;
 using Kingdee.BOS.Mobile.PlugIn.PythonPlugIn;
+using Kingdee.BOS.Mobile.Push;
 using Xunit;
 
 namespace Enterprise.Tests
@@ -58,6 +59,16 @@ namespace Enterprise.Tests
 
             List<AbstractDynamicFormPlugIn> plugIns = form.CreateListPlugIns();
             Assert.Equal(new[] { typeof(OrderListPlugIn), typeof(PythonMobileListPlugIn) }, plugIns.Select(p => p.GetType()));
+        }
+
+        [Fact]
+        public void APushMessageKeepsTheCaseOfItsValues()
+        {
+            PushMessage message = new PushMessage { Title = "Order SO-001 Approved", Payload = "{\"BillNo\":\"SO-001\"}", AppId = 7, UserNames = new[] { "ZhangSan" } };
+            string json = message.ToJson();
+            Assert.Contains("\"title\":\"Order SO-001 Approved\"", json);
+            Assert.Contains("\"usernames\":[\"ZhangSan\"]", json);
+            Assert.Contains("\"appid\":7", json);
         }
     }
 }
