@@ -1,5 +1,6 @@
 using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
+using Kingdee.BOS.Mobile.Web.Report;
 using Xunit;
 
 namespace Enterprise.Tests
@@ -97,6 +98,16 @@ namespace Enterprise.Tests
                 "<xml><ToUserName><![CDATA[c]]></ToUserName><Encrypt><![CDATA[abc]]></Encrypt></xml>");
             Assert.Equal(200, status);
             Assert.Equal("ERR: Decrypt fail, ret: -40001", body);
+        }
+
+        [Fact]
+        public void AnEasyReportSelectsTheBillsOwnNameAfterARelatedRecordsName()
+        {
+            // The easy report adds a selected column's key only when the select list built so far does not hold it yet.
+            string selected = "FID,FCUSTID.FNAME";
+            Assert.False(selected.ContainsEx("FNAME"));
+            Assert.True(selected.ContainsEx("FCUSTID.FNAME"));
+            Assert.True(selected.ContainsEx("FID"));
         }
     }
 }
