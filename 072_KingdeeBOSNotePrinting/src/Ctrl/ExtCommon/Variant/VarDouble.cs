@@ -109,7 +109,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                         // The double is formatted with ToString and parsed as a BigInteger. A
                         // value such as 2.5, or a value in exponent form such as 1E+20, makes
                         // BigInteger.Parse throw FormatException.
-                        BigInteger bigIntegerResult = (BigInteger.Parse(a.ToString()) & BigInteger.Parse(((decimal)right.getValue()).ToString()));
+                        BigInteger bigIntegerResult = (BigInteger.Parse(a.ToString()) & (BigInteger)((decimal)right.getValue()));
                         result.setObject(bigIntegerResult, 9);
                         return;
                     }
@@ -314,7 +314,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                     }
                 case 10:
                     {
-                        BigInteger bigIntegerResult = BigInteger.Parse(a.ToString()) | BigInteger.Parse(((decimal)right.getValue()).ToString());
+                        BigInteger bigIntegerResult = BigInteger.Parse(a.ToString()) | (BigInteger)((decimal)right.getValue());
                         result.setObject(bigIntegerResult, 9);
                         return;
                     }
@@ -441,10 +441,10 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                     }
                 case 10:
                     {
-                        // Both the double text and the decimal text must be whole numbers, or
-                        // BigInteger.Parse throws. For example, 12.0 gives "12", which parses,
-                        // while 12.5 does not.
-                        BigInteger bigIntegerResult = BigInteger.Parse(a.ToString()) ^ BigInteger.Parse(((decimal)right.getValue()).ToString());
+                        // The double text must be a whole number, or BigInteger.Parse throws. For
+                        // example, 12.0 gives "12", which parses, while 12.5 does not. The
+                        // decimal's fraction is dropped by the cast.
+                        BigInteger bigIntegerResult = BigInteger.Parse(a.ToString()) ^ (BigInteger)((decimal)right.getValue());
                         result.setObject(bigIntegerResult, 9);
                         return;
                     }
