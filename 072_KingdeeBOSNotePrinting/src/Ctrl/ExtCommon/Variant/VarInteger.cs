@@ -106,9 +106,8 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
           result.setObject((object) bigInteger1, (short) 9);
           break;
         case 10:
-          // The Decimal text must be integral: a value such as 2.5 makes BigInteger.Parse throw a
-          // FormatException.
-          BigInteger bigInteger2 = BigInteger.Parse(num.ToString()) & BigInteger.Parse(((Decimal) right.getValue()).ToString());
+          // The explicit Decimal-to-BigInteger cast drops the fraction, so 2.5 becomes 2.
+          BigInteger bigInteger2 = BigInteger.Parse(num.ToString()) & (BigInteger) (Decimal) right.getValue();
           result.setObject((object) bigInteger2, (short) 9);
           break;
         case 11:
@@ -269,8 +268,8 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
           break;
         case 10:
           // Unlike the other branches, this one parses left.toString() instead of num, so the text
-          // that left produces must be an integer literal. The Decimal must also be integral.
-          BigInteger bigInteger2 = BigInteger.Parse(left.toString()) | BigInteger.Parse(((Decimal) right.getValue()).ToString());
+          // that left produces must be an integer literal. The Decimal's fraction is dropped.
+          BigInteger bigInteger2 = BigInteger.Parse(left.toString()) | (BigInteger) (Decimal) right.getValue();
           result.setObject((object) bigInteger2, (short) 9);
           break;
         case 11:
@@ -367,9 +366,8 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
           result.setObject((object) bigInteger1, (short) 9);
           break;
         case 10:
-          // A Decimal with a fractional part makes the parse throw a FormatException; 6 ^ 3.0
-          // parses "3.0" and fails too.
-          BigInteger bigInteger2 = BigInteger.Parse(num.ToString()) ^ BigInteger.Parse(((Decimal) right.getValue()).ToString());
+          // The Decimal's fraction is dropped, so 6 ^ 3.0 gives 5.
+          BigInteger bigInteger2 = BigInteger.Parse(num.ToString()) ^ (BigInteger) (Decimal) right.getValue();
           result.setObject((object) bigInteger2, (short) 9);
           break;
         case 11:
