@@ -82,7 +82,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
           result.setObject((object) bigInteger1, (short) 9);
           break;
         case 10:
-          BigInteger bigInteger2 = BigInteger.Parse(num.ToString()) & BigInteger.Parse(((Decimal) right.getValue()).ToString());
+          BigInteger bigInteger2 = BigInteger.Parse(num.ToString()) & (BigInteger) (Decimal) right.getValue();
           result.setObject((object) bigInteger2, (short) 9);
           break;
         case 11:
@@ -239,8 +239,8 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
           result.setObject((object) bigInteger1, (short) 9);
           break;
         case 10:
-          // Only integral Decimals parse; 1.5 throws a FormatException.
-          BigInteger bigInteger2 = BigInteger.Parse(num.ToString()) | BigInteger.Parse(((Decimal) right.getValue()).ToString());
+          // The Decimal's fraction is dropped; 1.5 counts as 1.
+          BigInteger bigInteger2 = BigInteger.Parse(num.ToString()) | (BigInteger) (Decimal) right.getValue();
           result.setObject((object) bigInteger2, (short) 9);
           break;
         case 11:
@@ -334,8 +334,8 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
           result.setObject((object) bigInteger1, (short) 9);
           break;
         case 10:
-          // A fractional Decimal makes BigInteger.Parse throw a FormatException.
-          BigInteger bigInteger2 = BigInteger.Parse(num.ToString()) ^ BigInteger.Parse(((Decimal) right.getValue()).ToString());
+          // A fractional Decimal loses its fraction.
+          BigInteger bigInteger2 = BigInteger.Parse(num.ToString()) ^ (BigInteger) (Decimal) right.getValue();
           result.setObject((object) bigInteger2, (short) 9);
           break;
         case 11:
