@@ -107,10 +107,10 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                     Util.and(val, float.Parse(((System.Numerics.BigInteger)right.getValue()).ToString()), result);
                     break;
                 case Variant.VAR_DOUBLE:
-                    // Both sides are turned into text and parsed by BigInteger.Parse, which
-                    // accepts only whole-number text. A left value of 2.5 or a decimal like 3.0
-                    // makes the parse throw FormatException, while 6 & 3 gives 2.
-                    System.Numerics.BigInteger andBigInt2 = System.Numerics.BigInteger.Parse(val.ToString()) & System.Numerics.BigInteger.Parse(((decimal)right.getValue()).ToString());
+                    // The left side is turned into text and parsed by BigInteger.Parse, which
+                    // accepts only whole-number text, so a left value of 2.5 makes the parse throw
+                    // FormatException. The decimal's fraction is dropped by the cast; 6 & 3 gives 2.
+                    System.Numerics.BigInteger andBigInt2 = System.Numerics.BigInteger.Parse(val.ToString()) & (System.Numerics.BigInteger)(decimal)right.getValue();
                     result.setObject((System.Numerics.BigInteger)andBigInt2, Variant.VAR_INTEGER);
                     break;
                 case Variant.VAR_STRING2:
@@ -281,7 +281,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                     Util.or(val, float.Parse(((System.Numerics.BigInteger)right.getValue()).ToString()), result);
                     break;
                 case Variant.VAR_DOUBLE:
-                    System.Numerics.BigInteger orBigInt2 = System.Numerics.BigInteger.Parse(val.ToString()) | System.Numerics.BigInteger.Parse(((decimal)right.getValue()).ToString());
+                    System.Numerics.BigInteger orBigInt2 = System.Numerics.BigInteger.Parse(val.ToString()) | (System.Numerics.BigInteger)(decimal)right.getValue();
                     result.setObject((System.Numerics.BigInteger)orBigInt2, Variant.VAR_INTEGER);
                     break;
                 case Variant.VAR_STRING2:
@@ -380,7 +380,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                     Util.xor(val, float.Parse(((System.Numerics.BigInteger)right.getValue()).ToString()), result);
                     break;
                 case Variant.VAR_DOUBLE:
-                    System.Numerics.BigInteger xorBigInt2 = System.Numerics.BigInteger.Parse(val.ToString()) ^ System.Numerics.BigInteger.Parse(((decimal)right.getValue()).ToString());
+                    System.Numerics.BigInteger xorBigInt2 = System.Numerics.BigInteger.Parse(val.ToString()) ^ (System.Numerics.BigInteger)(decimal)right.getValue();
                     result.setObject((System.Numerics.BigInteger)xorBigInt2, Variant.VAR_INTEGER);
                     break;
                 case Variant.VAR_STRING2:
