@@ -105,9 +105,9 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                     result.setObject((System.Numerics.BigInteger)andBigInt1, Variant.VAR_INTEGER);
                     break;
                 case Variant.VAR_DOUBLE:
-                    // The decimal has to print as a whole number for BigInteger.Parse. 4m works,
-                    // while 4.5m, or 4.0m which prints as "4.0", throws FormatException.
-                    System.Numerics.BigInteger andBigInt2 = System.Numerics.BigInteger.Parse(val.ToString()) & System.Numerics.BigInteger.Parse(((decimal)right.getValue()).ToString());
+                    // The explicit cast drops the decimal's fraction, so 4.5m and 4.0m both count
+                    // as 4.
+                    System.Numerics.BigInteger andBigInt2 = System.Numerics.BigInteger.Parse(val.ToString()) & (System.Numerics.BigInteger)(decimal)right.getValue();
                     result.setObject((System.Numerics.BigInteger)andBigInt2, Variant.VAR_INTEGER);
                     break;
                 case Variant.VAR_STRING2:
@@ -252,8 +252,8 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
         }
 
         /// <summary>
-        /// Bitwise OR with a long left operand. 12 | 3 gives 15, and a decimal or text operand must
-        /// be whole-number text.
+        /// Bitwise OR with a long left operand. 12 | 3 gives 15; a decimal operand loses its
+        /// fraction, and a text operand must be whole-number text.
         /// </summary>
         public override void or(Variant left, Variant right, Variant result)
         {
@@ -278,7 +278,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                     result.setObject((System.Numerics.BigInteger)orBigInt1, Variant.VAR_INTEGER);
                     break;
                 case Variant.VAR_DOUBLE:
-                    System.Numerics.BigInteger orBigInt2 = System.Numerics.BigInteger.Parse(val.ToString()) | System.Numerics.BigInteger.Parse(((decimal)right.getValue()).ToString());
+                    System.Numerics.BigInteger orBigInt2 = System.Numerics.BigInteger.Parse(val.ToString()) | (System.Numerics.BigInteger)(decimal)right.getValue();
                     result.setObject((System.Numerics.BigInteger)orBigInt2, Variant.VAR_INTEGER);
                     break;
                 case Variant.VAR_STRING2:
@@ -366,8 +366,8 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
         }
 
         /// <summary>
-        /// Bitwise XOR with a long left operand. 12 ^ 10 gives 6, and a decimal or text operand
-        /// must be whole-number text or the parse throws.
+        /// Bitwise XOR with a long left operand. 12 ^ 10 gives 6; a decimal operand loses its
+        /// fraction, and a text operand must be whole-number text or the parse throws.
         /// </summary>
         public override void xor(Variant left, Variant right, Variant result)
         {
@@ -393,7 +393,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                     result.setObject((System.Numerics.BigInteger)xorBigInt1, Variant.VAR_INTEGER);
                     break;
                 case Variant.VAR_DOUBLE:
-                    System.Numerics.BigInteger xorBigInt2 = System.Numerics.BigInteger.Parse(val.ToString()) ^ System.Numerics.BigInteger.Parse(((decimal)right.getValue()).ToString());
+                    System.Numerics.BigInteger xorBigInt2 = System.Numerics.BigInteger.Parse(val.ToString()) ^ (System.Numerics.BigInteger)(decimal)right.getValue();
                     result.setObject((System.Numerics.BigInteger)xorBigInt2, Variant.VAR_INTEGER);
                     break;
                 case Variant.VAR_STRING2:
