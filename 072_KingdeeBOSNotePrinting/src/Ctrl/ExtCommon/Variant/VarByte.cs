@@ -380,13 +380,12 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                             }
                             break;
                         case 12:
-                            // A date or long is subtracted as a float, which carries about seven
-                            // significant digits. A millisecond count such as 1,700,000,000,000 is
-                            // rounded before subtracting.
-                            Util.subtract((float)l, (float)VarBase.GetTotolMillSeconds((DateTime)right.getValue()), result);
+                            // A date or long is subtracted as a long, so a millisecond count such
+                            // as 1,700,000,000,000 keeps every digit.
+                            Util.subtract((long)l, VarBase.GetTotolMillSeconds((DateTime)right.getValue()), result);
                             break;
                         case 13:
-                            Util.subtract((float)l, (float)right.longValue(), result);
+                            Util.subtract((long)l, right.longValue(), result);
                             break;
                         case 15:
                             left.subtract((Variant)right.getValue(), result);
