@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using Kingdee.BOS.Core.NotePrint;
+using Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle;
 using Kingdee.BOS.NotePrinting.KDNote;
 using Kingdee.BOS.NotePrinting.KDNote.Impl.R1Note;
 using Kingdee.BOS.NotePrinting.ReportOne.Print.Browser;
@@ -12,6 +13,7 @@ using PdfSharp.Pdf;
 using PdfSharp.Pdf.Advanced;
 using PdfSharp.Pdf.IO;
 using Xunit;
+using Variant = Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant.Variant;
 
 namespace Enterprise.Tests
 {
@@ -75,6 +77,42 @@ namespace Enterprise.Tests
             {
                 if (File.Exists(file)) File.Delete(file);
             }
+        }
+
+        // The widgets format a value as Formats.getFormat(pattern).format(new Variant(value), true,
+        // ...). The general format rounds a number with more than 15 decimals to 15 and drops
+        // the trailing zeros; it used to drop the whole fraction (1200.45... printed as 1200).
+        [Fact]
+        public void TheGeneralFormatKeepsTheFractionOfANumberWithManyDecimals()
+        {
+            FormatResult result = Formats.getFormat("G/通用格式").format(new Variant((object)1200.4567890123456789m), true, false, false);
+            Assert.Equal("1200.456789012345679", result.toString());
+        }
+
+        // A scientific format of zero threw ArgumentOutOfRangeException (zero became an empty
+        // digit string); a fraction keeps its digits.
+        [Fact]
+        public void AScientificFormatPrintsZeroAndFractions()
+        {
+            Format format = Formats.getFormat("0.00E+00");
+            Assert.Equal("1.23E+02", format.format(new Variant((object)123.45m), true, false, false).toString());
+            Assert.StartsWith("0.00E", format.format(new Variant((object)0m), true, false, false).toString());
+        }
+
+        // An int plus a short is added as int; the short was unboxed as int and threw
+        // InvalidCastException.
+        [Fact]
+        public void IntegersOfDifferentWidthsAddUp()
+        {
+            Variant sum = new Variant(5).add(new Variant((short)3), new Variant());
+            Assert.Equal(8, sum.intValue());
+        }
+
+        // Rounding a decimal returned it unrounded.
+        [Fact]
+        public void ADecimalIsRoundedToTheGivenPlaces()
+        {
+            Assert.Equal(2.35m, new Variant((object)2.345m).round(2).toBigDecimal().Value);
         }
     }
 }
