@@ -42,5 +42,33 @@ namespace Enterprise.Tests
                 File.Delete(local);
             }
         }
+
+        [Fact]
+        public void AnOrdinaryZipPassesTheUploadSecurityCheck()
+        {
+            // 200 KB of random letters: the entry deflates to a bit over half its size, far inside the default ratio limit (20).
+            var random = new Random(64);
+            byte[] text = new byte[200 * 1024];
+            for (int i = 0; i < text.Length; i++) text[i] = (byte)('a' + random.Next(26));
+            string zip = Path.Combine(Path.GetTempPath(), "p064_" + Guid.NewGuid().ToString("N") + ".zip");
+            try
+            {
+                using (var zs = new ICSharpCode.SharpZipLib.Zip.ZipOutputStream(File.Create(zip)))
+                {
+                    zs.PutNextEntry(new ICSharpCode.SharpZipLib.Zip.ZipEntry("notes.txt"));
+                    zs.Write(text, 0, text.Length);
+                }
+                var file = new Kingdee.BOS.FileServer.Core.KDFile { Location = zip, suffix = ".zip", Name = "notes.zip" };
+
+                bool ok = new Kingdee.BOS.FileServer.Core.Utils.FileSecurityVerification()
+                    .CheckFile(new Kingdee.BOS.Context(), file, true, string.Empty, out string errMsg);
+
+                Assert.True(ok, errMsg);
+            }
+            finally
+            {
+                File.Delete(zip);
+            }
+        }
     }
 }
