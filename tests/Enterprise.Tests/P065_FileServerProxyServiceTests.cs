@@ -157,5 +157,33 @@ namespace Enterprise.Tests
             IUpDownloadService service = FileServiceContainer.GetUpDownloadService();
             Assert.IsType<UpDownloadService>(service);
         }
+
+        [Fact]
+        public void AFileOfWholeChunksIsUploadedWithItsLastChunkMarkedLast()
+        {
+            byte[] data = new byte[2 * 1024 * 1024]; // exactly two 1 MB chunks
+            new Random(652).NextBytes(data);
+            string local = Path.Combine(Path.GetTempPath(), "p065_" + Guid.NewGuid().ToString("N") + ".bin");
+            File.WriteAllBytes(local, data);
+            try
+            {
+                using (var server = new LoopbackFileServer())
+                {
+                    var ctx = new Context { DBId = "p065" };
+                    var proxy = new LoopbackProxy(server.Port);
+                    proxy.Init(ctx);
+
+                    FileUploadOnlyResult up = proxy.UploadOnly(new TFileInfo { CTX = ctx, FilePath = local });
+
+                    Assert.True(up.Success);
+                    Assert.Equal(new[] { 1048576, 1048576 }, server.Chunks.Select(c => c.Item1));
+                    Assert.Equal(new[] { false, true }, server.Chunks.Select(c => c.Item2));
+                }
+            }
+            finally
+            {
+                File.Delete(local);
+            }
+        }
     }
 }
