@@ -80,5 +80,19 @@ namespace Enterprise.Tests
             Assert.Equal(3, ids.Distinct().Count());
             Assert.All(ids, id => Assert.Matches("^[0-9a-f]{24}$", id));
         }
+
+        [Fact]
+        public void AFailedHealthCentreReadReturnsItsStatusAndMessage()
+        {
+            var served = AnswerOnce(out string url, 200, "{\"Successful\":false,\"Message\":\"host not found\",\"Result\":\"no data collected\"}");
+            var proxy = new Kingdee.BOS.MC.ServiceFacade.PelvaRa.HealthCenter.HealthCenterProxy { HostURL = url };
+
+            var result = proxy.GetHealthCenterDatas("h1", "app", "cpu");
+
+            Assert.True(served.Wait(30000), "no request reached the listener");
+            Assert.Equal("/Kingdee.BOS.MC.ServiceFacade.ServicesStub.HealthCenter.HealthCenterService.GetHealthCenterDatas.common.kdsvc", served.Result.path);
+            Assert.False(result.Successful);
+            Assert.Equal("host not found", result.Message);
+        }
     }
 }
