@@ -113,13 +113,12 @@ namespace Kingdee.BOS.FileServer.ProxyService
                 if (postFixIndex >= 0)
                 {
                     pureName = attachmentName.Substring(0, postFixIndex);
-                    pureName = PathUtils.GetUrlValidFileName(pureName);
                     postFixName = attachmentName.Substring(postFixIndex);
                 }
+                pureName = PathUtils.GetUrlValidFileName(pureName);
                 // A timestamp with hundredths of a second is added to the name so repeated
                 // downloads of the same attachment get separate temp files, e.g.
-                // "report_2024010112300512.pdf". A name without a dot keeps its characters
-                // unchanged and gets no extension.
+                // "report_2024010112300512.pdf". A name without a dot gets no extension.
                 saveFileName = pureName + "_" + DateTime.Now.ToString("yyyyMMddHHmmssff") + postFixName;
             }
             return saveFileName;
