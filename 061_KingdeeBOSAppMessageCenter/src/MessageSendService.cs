@@ -48,7 +48,7 @@ namespace Kingdee.BOS.App.MessageCenter
                 return result;
             }
             // Resolves the setting id from its number only when no id is given; a number that
-            // matches nothing makes messageSetModel null and this line throws.
+            // matches nothing gives an empty model, so the id stays empty.
             if (StringUtils.IsEmpty(messageSendInfo.MsgSettingId) &&
                 !StringUtils.IsEmpty(messageSendInfo.MsgSettingNumber))
             {
