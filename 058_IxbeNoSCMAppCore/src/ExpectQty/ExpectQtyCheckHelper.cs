@@ -152,14 +152,7 @@ namespace IxbeNo.SCM.App.Core.ExpectQty
                                         // Several reserve rows for one sales order entry are
                                         // summed, e.g. 30 and 20 reserved against a demand of 45
                                         // gives 50, which covers it.
-                                        var lockEntryKey = Convert.ToInt64(billRecordDetail["FLOCKENTRYID"]);
-                                        decimal usedLockQty;
-                                        usedLockQtys.TryGetValue(lockEntryKey, out usedLockQty);
-                                        var leftLockQty = baseLockQty - usedLockQty;
-                                        lockedBaseQty += leftLockQty;
-                                        var takeQty = Math.Min(leftLockQty, Math.Max(0m, baseQty - takenBaseQty));
-                                        takenBaseQty += takeQty;
-                                        usedLockQtys[lockEntryKey] = usedLockQty + takeQty;
+                                        lockedBaseQty += TakeLockQty(billRecordDetail, baseLockQty, usedLockQtys, baseQty, ref takenBaseQty);
                                     }
                                 }
                                 // Assumes the shortage table has exactly the matching row;
@@ -281,14 +274,7 @@ namespace IxbeNo.SCM.App.Core.ExpectQty
                                         // Every reserve row that passes all enabled dimensions
                                         // adds the part of its base-unit reserved quantity not
                                         // yet taken by earlier lines of this bill.
-                                        var lockEntryKey = Convert.ToInt64(billRecordDetail["FLOCKENTRYID"]);
-                                        decimal usedLockQty;
-                                        usedLockQtys.TryGetValue(lockEntryKey, out usedLockQty);
-                                        var leftLockQty = baseLockQty - usedLockQty;
-                                        lockedBaseQty += leftLockQty;
-                                        var takeQty = Math.Min(leftLockQty, Math.Max(0m, baseQty - takenBaseQty));
-                                        takenBaseQty += takeQty;
-                                        usedLockQtys[lockEntryKey] = usedLockQty + takeQty;
+                                        lockedBaseQty += TakeLockQty(billRecordDetail, baseLockQty, usedLockQtys, baseQty, ref takenBaseQty);
                                     }
                                 }
                                 var filter = string.Format("FENTRYID = {0}", sourceEntryId);
@@ -408,14 +394,7 @@ namespace IxbeNo.SCM.App.Core.ExpectQty
                                         var baseLockQty = Convert.ToDecimal(billRecordDetail["FBASELOCKQTY"]);
                                         // Reserved quantity is in base units, the same unit as the
                                         // demand quantity read above.
-                                        var lockEntryKey = Convert.ToInt64(billRecordDetail["FLOCKENTRYID"]);
-                                        decimal usedLockQty;
-                                        usedLockQtys.TryGetValue(lockEntryKey, out usedLockQty);
-                                        var leftLockQty = baseLockQty - usedLockQty;
-                                        lockedBaseQty += leftLockQty;
-                                        var takeQty = Math.Min(leftLockQty, Math.Max(0m, baseQty - takenBaseQty));
-                                        takenBaseQty += takeQty;
-                                        usedLockQtys[lockEntryKey] = usedLockQty + takeQty;
+                                        lockedBaseQty += TakeLockQty(billRecordDetail, baseLockQty, usedLockQtys, baseQty, ref takenBaseQty);
                                     }
                                 }
                                 var filter = string.Format("FENTRYID = {0}", sourceEntryId);
@@ -437,6 +416,22 @@ namespace IxbeNo.SCM.App.Core.ExpectQty
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// The part of a reserve row's base-unit quantity that earlier lines of the bill have not taken. The line
+        /// takes what it still needs of it, and the taken quantity is recorded per reserve row.
+        /// </summary>
+        private static decimal TakeLockQty(DynamicObject lockDetail, decimal baseLockQty, Dictionary<long, decimal> usedLockQtys, decimal baseQty, ref decimal takenBaseQty)
+        {
+            var lockEntryKey = Convert.ToInt64(lockDetail["FLOCKENTRYID"]);
+            decimal usedLockQty;
+            usedLockQtys.TryGetValue(lockEntryKey, out usedLockQty);
+            var leftLockQty = baseLockQty - usedLockQty;
+            var takeQty = Math.Min(leftLockQty, Math.Max(0m, baseQty - takenBaseQty));
+            takenBaseQty += takeQty;
+            usedLockQtys[lockEntryKey] = usedLockQty + takeQty;
+            return leftLockQty;
         }
 
         /// <summary>
