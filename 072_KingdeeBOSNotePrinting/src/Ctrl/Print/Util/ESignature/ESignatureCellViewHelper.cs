@@ -79,7 +79,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.Print.Util.ESignature
                 brick.Text = "";
                 brick.Location = DevExpress.XtraPrinting.GraphicsUnitConverter.PixelToDoc(new PointF(this.PainterInfo.offsetX, this.PainterInfo.offsetY));
                 brick.Size = DevExpress.XtraPrinting.GraphicsUnitConverter.PixelToDoc(new SizeF(this.Painter.getPainterBounds().Width, this.Painter.getPainterBounds().Height));
-                brick.BackColor = this.Painter.Style.getBackground();
+                brick.BackColor = this.Style.getBackground();
                 this.PaintBorders(brick, this.Painter, this.Style);
                 List<ESignaturePaintItem> list;
                 // Real signature results take precedence; the configured item list is used only
