@@ -324,7 +324,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.Print.Util
             //新的高度和宽度
             IPrintJob printJob = paper.getPainterInfo().getAttributeManager().getPrinter().GetPrintJobByPaperIndex(paper.getIndex());
             PrintJobConfig pjSetting = printJob.getConfig();
-            float headMargin = pjSetting.getBodyTopMargin(INCH) + pjSetting.getBodyBottomMargin(INCH);
+            float headMargin = pjSetting.getBodyTopMargin(INCH) + pjSetting.getBodyTopMargin(INCH);
             float footMargin = pjSetting.getBodyBottomMargin(INCH) + pjSetting.getBodyBottomMargin(INCH);
             originHeight = originHeight + (headMargin * 72) + (footMargin * 72);
             //设置新的高度和宽度
