@@ -620,9 +620,9 @@ namespace Kingdee.BOS.NotePrinting.DataProvider
                     {
                         byte[] imageByte = wc.DownloadData(newUri);
 
-                        // This is the debug-log call only; it assumes ConfigInstance is non-null
-                        // here, though the thumbnail check above allows it to be null.
-                        ConfigInstance.ConsoleDebugInfo("DownloadImage",
+                        // This is the debug-log call only; it is skipped when ConfigInstance is
+                        // null, as the thumbnail check above allows.
+                        ConfigInstance?.ConsoleDebugInfo("DownloadImage",
                             () => this.ValidateImageBytes(imageByte, appendStr => $"BaseDataProvider Uri:{newUri},{appendStr}"));
 
                         return imageByte;
@@ -646,7 +646,7 @@ namespace Kingdee.BOS.NotePrinting.DataProvider
                     var upDownloadService = new UpDownloadService();
                     var imageBytes = upDownloadService.GetFileData(fileInfo);
 
-                    ConfigInstance.ConsoleDebugInfo("DownloadImage",
+                    ConfigInstance?.ConsoleDebugInfo("DownloadImage",
                         () => this.ValidateImageBytes(imageBytes, appendStr =>
                         {
                             var kdFile = FileServerHelper.GetKDFileById(this.View.Context, picId);
