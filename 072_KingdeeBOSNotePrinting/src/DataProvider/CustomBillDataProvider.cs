@@ -121,6 +121,8 @@ namespace Kingdee.BOS.NotePrinting.DataProvider
             #region 自定义实体
             // Plug-ins receive the rows after entity rebuilding and may replace both the row type
             // and the rows; a null type or a null row list from them ends printing with no data.
+            if (notePrintDyObjs == null)
+                return null;
             notePrintDyObjs = RebuildEntityData(notePrintDyObjs, dataSource);
             PreparePrintDataEventArgs e = this.PluginPreparePrintData(dataSource, new List<string> { BillId },
                 notePrintDyObjs.DynamicCollectionItemPropertyType, notePrintDyObjs);
@@ -365,7 +367,7 @@ namespace Kingdee.BOS.NotePrinting.DataProvider
                 {
                     notePrintObj[headEntityPKFieldName] = currBillObj["Id"];
                 }
-                if (!ObjectUtils.IsNullOrEmpty(parentEntityPkFieldName))
+                if (!ObjectUtils.IsNullOrEmpty(parentEntityPkFieldName) && notePrintObj.DynamicObjectType.Properties.ContainsKey(parentEntityPkFieldName))
                 {
                     notePrintObj[parentEntityPkFieldName] = parentEntityPKObj;
                 }
@@ -439,7 +441,7 @@ namespace Kingdee.BOS.NotePrinting.DataProvider
             if (dyObj == null || largeTextField==null)
                 return null;
             var tagPropertyName = largeTextField.TagPropertyName;
-            // Presence is checked on TagPropertyName while the value is read by TagFieldName; a
+            // Presence is checked and the value is read by TagPropertyName; a
             // missing property gives an empty string.
             if(dyObj.DynamicObjectType.Properties.ContainsKey(tagPropertyName)==false)
                 return string.Empty;
@@ -447,7 +449,7 @@ namespace Kingdee.BOS.NotePrinting.DataProvider
             {                
                 // The stored bytes are decoded as UTF-8; a null or undecodable value ends in the
                 // catch and yields an empty string.
-                return System.Text.Encoding.UTF8.GetString(dyObj[largeTextField.TagFieldName] as byte[]);
+                return System.Text.Encoding.UTF8.GetString(dyObj[tagPropertyName] as byte[]);
             }
             catch(Exception)
             {
