@@ -171,19 +171,28 @@ namespace Kingdee.BOS.NotePrinting.DataProvider.PrintField
         /// </summary>
         private object GetValueInner(DynamicObject flexValue, string flexSubKey)
         {
-            // The key is split on underscores; the first part names the sub-field in the related
-            // flex business info, and later parts are flags. Example: "F_a_MulLang_VALUE" gives
-            // flexKey "F", since the first underscore already splits the key.
+            // The key is split on underscores; the shortest leading parts that name a sub-field in
+            // the related flex business info form the field key, and later parts are flags.
+            // Example: "F_a_MulLang_VALUE" gives flexKey "F_a" when "F" is not a sub-field.
             var keyParts = flexSubKey.Split('_');
-            var flexKey = keyParts[0];
+            int keyPartCount = 1;
+            while (keyPartCount < keyParts.Length && FlexGroupField.RelateFlexBusinessInfo.GetField(string.Join("_", keyParts, 0, keyPartCount)) == null)
+            {
+                keyPartCount++;
+            }
+            if (FlexGroupField.RelateFlexBusinessInfo.GetField(string.Join("_", keyParts, 0, keyPartCount)) == null)
+            {
+                keyPartCount = 1;
+            }
+            var flexKey = string.Join("_", keyParts, 0, keyPartCount);
             var flexEntryField = FlexGroupField.RelateFlexBusinessInfo.GetField(flexKey);
             var fieldAsBaseData = flexEntryField as BaseDataField;
             bool isBaseDataField = fieldAsBaseData != null && fieldAsBaseData.NumberProperty != null;
             bool isMultiLang = false;
             bool isNumberField = false;
             // Scanning starts after the field key, so "MulLang" or the number property key only
-            // counts when it follows the first part; any other parts are ignored.
-            for (int i = 1; i < keyParts.Length; i++)
+            // counts when it follows the field key parts; any other parts are ignored.
+            for (int i = keyPartCount; i < keyParts.Length; i++)
             {
                 if (keyParts[i] == "MulLang")
                 {
