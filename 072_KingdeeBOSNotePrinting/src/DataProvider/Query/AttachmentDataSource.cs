@@ -533,7 +533,7 @@ namespace Kingdee.BOS.NotePrinting.DataProvider.Query
             // Only the first entry of the resolved list names the field. The whole list goes to
             // the adapter, so a suffix such as the "Name" in "FUnit_Name" can pick a sub-value.
             Field subField = subMetadata.BusinessInfo.GetField(subFields[0]);
-            if (!baseObject.DynamicObjectType.Properties.ContainsKey(subField.PropertyName)) return null;
+            if (subField == null || !baseObject.DynamicObjectType.Properties.ContainsKey(subField.PropertyName)) return null;
 
             IFieldAdapter adapter = FieldDataHandler.CreateFieldAdapter(Provider, subField, new object[] { false, subFields });
             if (adapter == null) return null;
