@@ -391,7 +391,12 @@ namespace Kingdee.BOS.NotePrinting.DataProvider.Query
             {
                 var dynamicFieldTimeSpan = Provider.ParallelAction(
                     DataSource.DynamicFieldExpressions,
-                    dynamicFieldExp => FillDynamicExpression(dynamicFieldExp, dataObjCol, errMsgBuilder),
+                    dynamicFieldExp =>
+                    {
+                        var localErrMsgBuilder = new StringBuilder();
+                        FillDynamicExpression(dynamicFieldExp, dataObjCol, localErrMsgBuilder);
+                        lock (errMsgBuilder) errMsgBuilder.Append(localErrMsgBuilder);
+                    },
                     null,
                     timeSpan => $"DynamicFieldCal, DataSourceId:{DataSource.DataSourceId}, TimeSpan:{timeSpan.TotalMilliseconds}(ms)");
                 ts += dynamicFieldTimeSpan;
@@ -410,7 +415,12 @@ namespace Kingdee.BOS.NotePrinting.DataProvider.Query
                 var groupExpressions = DataSource.GroupFieldExpressions.GroupBy(x => x.GroupExpression);
                 var groupDynamicFieldTimeSpan = Provider.ParallelAction(
                     groupExpressions,
-                    aggregateGroup => FillGroupDynamicExpression(aggregateGroup, dataObjCol, errMsgBuilder),
+                    aggregateGroup =>
+                    {
+                        var localErrMsgBuilder = new StringBuilder();
+                        FillGroupDynamicExpression(aggregateGroup, dataObjCol, localErrMsgBuilder);
+                        lock (errMsgBuilder) errMsgBuilder.Append(localErrMsgBuilder);
+                    },
                     null,
                     timeSpan => $"GroupDynamicFieldCal, DataSourceId:{DataSource.DataSourceId}, TimeSpan:{timeSpan.TotalMilliseconds}(ms)");
                 ts += groupDynamicFieldTimeSpan;
