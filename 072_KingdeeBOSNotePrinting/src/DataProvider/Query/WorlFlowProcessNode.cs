@@ -312,10 +312,9 @@ namespace Kingdee.BOS.NotePrinting.DataProvider.Query
                 // Null entries are skipped, so the merged image may hold fewer pictures than there
                 // are receivers.
                 if (x == null) return;
-                using (var memoryStream = new System.IO.MemoryStream(x))
-                {
-                    bitmapList.Add(System.Drawing.Image.FromStream(memoryStream) as System.Drawing.Bitmap);
-                }
+                // The stream stays open because the image reads from it for its whole lifetime.
+                var memoryStream = new System.IO.MemoryStream(x);
+                bitmapList.Add(System.Drawing.Image.FromStream(memoryStream) as System.Drawing.Bitmap);
             });
 
             try
