@@ -82,19 +82,21 @@ namespace Kingdee.BOS.NotePrinting.DataProvider
             // 判断设置的排序字段
             string orderByClause = this.GetOrderByClause(dataSource);
             // An empty print order leaves the report's own sort in effect.
-            if (!string.IsNullOrWhiteSpace(orderByClause))
+            if (!string.IsNullOrWhiteSpace(orderByClause) && ((ISQLReportModel)this.View.Model).FilterParameter != null)
             {
                 // 使用当前排序的字段
                 ((FilterParameter)((ISQLReportModel)this.View.Model).FilterParameter).SortString = orderByClause;
             }
 
             // Export runs while SortString holds the print ordering; the caching and restore
-            // around it assume FilterParameter is non-null, otherwise the casts and assignments
-            // throw.
+            // around it are skipped when FilterParameter is null.
             DataTable dataTable = ((ISQLReportViewService)this.View).GetExportData(0, rowCount);
 
             // 还原
-            ((FilterParameter)((ISQLReportModel)this.View.Model).FilterParameter).SortString = sortStringCaching;
+            if (((ISQLReportModel)this.View.Model).FilterParameter != null)
+            {
+                ((FilterParameter)((ISQLReportModel)this.View.Model).FilterParameter).SortString = sortStringCaching;
+            }
              
             R1PrintDataParameter cond = dataSource.GetAssociateParameter();
             DynamicObjectCollection collection = this.GetReportData(cond, dataSource, dataTable);
