@@ -146,8 +146,9 @@ namespace Kingdee.BOS.NotePrinting.Export.ToPDF.Drawing
                     if (stream != null)
                     {
                         // 创建 Form
-                        double width = GraphicsDpi.DIPToPoint(_imageBlock.Image.Width);
-                        double height = GraphicsDpi.DIPToPoint(_imageBlock.Image.Height);
+                        XImage xImage = XImage.FromStream(stream);
+                        double width = GraphicsDpi.DIPToPoint(_imageBlock.Image != null ? _imageBlock.Image.Width : xImage.PixelWidth);
+                        double height = GraphicsDpi.DIPToPoint(_imageBlock.Image != null ? _imageBlock.Image.Height : xImage.PixelHeight);
                         xform = new XForm(_document, XUnit.FromPoint(width), XUnit.FromPoint(height));
 
                         // 绘制 Form
@@ -155,7 +156,7 @@ namespace Kingdee.BOS.NotePrinting.Export.ToPDF.Drawing
                         {
                             // The image is drawn at its natural size into the form; scaling
                             // happens when the form is placed on the page.
-                            gfx.DrawImage(XImage.FromStream(stream), 0, 0);
+                            gfx.DrawImage(xImage, 0, 0);
                             gfx.Save();
                         }
 
@@ -245,6 +246,7 @@ namespace Kingdee.BOS.NotePrinting.Export.ToPDF.Drawing
                     }
 
                     _imageBlock.Image.Save(memoryStream, format);
+                    memoryStream.Position = 0;
                     stream = memoryStream;
                 }
                 catch (Exception e)
