@@ -354,17 +354,22 @@ namespace Kingdee.BOS.NotePrinting.Export.ToPDF.Model
 
 
                 // len is read once, so lines added in this loop are not visited again; a new line
-                // is added for every existing line that cannot take the segment, so the same
-                // segment can be added more than once.
+                // is added once, only when no existing line can take the segment.
                 var len = list.Count;
+                var merged = false;
                 for (int i = 0; i < len; i++)
                 {
                     var preLine = list[i];
 
-                    if (!preLine.Merge(direction, startVal, endVal, offsetVal))
+                    if (preLine.Merge(direction, startVal, endVal, offsetVal))
                     {
-                        AddToLineCollection(list, lineParam);
+                        merged = true;
+                        break;
                     }
+                }
+                if (!merged)
+                {
+                    AddToLineCollection(list, lineParam);
                 }
             }
             else
