@@ -260,6 +260,13 @@ namespace Kingdee.BOS.NotePrinting.Export.ToPDF.Model
                     IsBold = true;
                 }
             }
+            if (!string.IsNullOrWhiteSpace(FontStyle))
+            {
+                if (FontStyle.Equals("Italic", StringComparison.OrdinalIgnoreCase))
+                {
+                    IsItalic = true;
+                }
+            }
             // Unknown values keep the current alignment, which is Center from the constructor.
             if (!string.IsNullOrWhiteSpace(VerticalAlignment))
             {
