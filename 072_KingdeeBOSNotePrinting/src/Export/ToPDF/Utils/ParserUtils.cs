@@ -48,10 +48,9 @@ namespace Kingdee.BOS.NotePrinting.Export.ToPDF.Utils
                         // The property lookup is case-sensitive, so a differently cased attribute
                         // name finds no property and is skipped by the SetValue extension.
                         var property = modelType.GetProperty(propertyName);
-                        // Casting to object would select the reflection overload, but att.Value is
-                        // a string; this call binds to the extension because the string overload
-                        // is the better match.
-                        property.SetValue(model, (object)att.Value);
+                        // The extension is called by its class: on the instance the reflection
+                        // SetValue(object, object) would be bound, which cannot take a string.
+                        PropertyInfoExtension.SetValue(property, model, att.Value);
                     }
                 }
             }
@@ -96,7 +95,7 @@ namespace Kingdee.BOS.NotePrinting.Export.ToPDF.Utils
                             if (!string.IsNullOrWhiteSpace(propertyName))
                             {
                                 var property = modelType.GetProperty(propertyName);
-                                property.SetValue(model, (object)propertyValue);
+                                PropertyInfoExtension.SetValue(property, model, propertyValue);
                             }
                         }
                     }
