@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Reflection;
 
 namespace Kingdee.BOS.NotePrinting.Export.ToPDF.Utils
@@ -34,9 +35,9 @@ namespace Kingdee.BOS.NotePrinting.Export.ToPDF.Utils
                         }
                         else
                         {
-                            // Convert.ToSingle uses the current culture and throws on text that is
+                            // Convert.ToSingle uses the invariant culture and throws on text that is
                             // not a number.
-                            property.SetValue(obj, Convert.ToSingle(val), null);
+                            property.SetValue(obj, Convert.ToSingle(val, CultureInfo.InvariantCulture), null);
                         }
                     }
                     else if (property.PropertyType == typeof(double))
@@ -49,7 +50,7 @@ namespace Kingdee.BOS.NotePrinting.Export.ToPDF.Utils
                         {
                             // Properties of any type other than string, float or double are left
                             // unchanged.
-                            property.SetValue(obj, Convert.ToDouble(val), null);
+                            property.SetValue(obj, Convert.ToDouble(val, CultureInfo.InvariantCulture), null);
                         }
                     }
                 }
