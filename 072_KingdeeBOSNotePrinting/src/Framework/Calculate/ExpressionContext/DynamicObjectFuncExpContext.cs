@@ -44,9 +44,9 @@ namespace Kingdee.BOS.NotePrinting.Framework.Calculate.ExpressionContext
 
                 // A single localized value becomes its text so formulas get a plain string rather
                 // than the wrapper.
-                if (value is LocaleValue)
+                if (value is LocaleValueAdAdapter)
                 {
-                    value = ((LocaleValue) value).ToString();
+                    value = ((LocaleValueAdAdapter) value).ToString();
                 }
                 else if (value is List<LocaleValue>)
                 {
