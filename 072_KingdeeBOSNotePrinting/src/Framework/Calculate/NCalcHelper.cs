@@ -127,9 +127,13 @@ namespace Kingdee.BOS.NotePrinting.Framework.Calculate
                     groupDataColMap[ret].Add(srcObj);
                 };
                 NCalcHelper<T> helper = new NCalcHelper<T>(InnerExpContextCreateFunc, getValue);
-                // Errors from the grouping pass stay in the inner helper's builder and are not
-                // copied into this one.
+                // Errors from the grouping pass are copied from the inner helper's builder into
+                // this one.
                 helper.CalcDynamicExpression(expressionGroup.Key, collection);
+                if (helper.ErrMsgBuilder.Length > 0)
+                {
+                    ErrMsgBuilder.AppendLine(helper.ErrMsgBuilder.ToString());
+                }
             }
 
             Func<int, IList<T>, NExpContext> outerCreateCtxFunc = (idx, list) => NExpContextCreateFunc(list);
