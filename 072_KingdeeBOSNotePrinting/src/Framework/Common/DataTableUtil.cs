@@ -24,6 +24,7 @@ namespace Kingdee.BOS.NotePrinting.Framework.Common
 			// Clone copies the schema and constraints but no rows, so the rows are added
 			// separately below.
 			DataTable tgtTable = srcTable.Clone();
+			tgtTable.BeginLoadData();
 
 			// 添加要追加的字段
 			foreach (string fieldName in appendFieldList)
@@ -60,6 +61,7 @@ namespace Kingdee.BOS.NotePrinting.Framework.Common
 					tgtTable.Rows[i][tgtColumn] = srcTable.Rows[i][tgtColumn.ColumnName];
 				}
 			}
+			tgtTable.EndLoadData();
 
 			return tgtTable;
 		}
@@ -134,7 +136,7 @@ namespace Kingdee.BOS.NotePrinting.Framework.Common
 					identityColumName = taskModel.ReportProperty.IdentityFieldName;
 				}
 			}
-			// In identity mode this caps only the target rows visited; matching rows are searched
+			// In identity mode every target row is visited; matching rows are searched
 			// across the whole source table.
 			int rowCount = Math.Min(tgtTable.Rows.Count, srcTable.Rows.Count);
 
@@ -167,7 +169,7 @@ namespace Kingdee.BOS.NotePrinting.Framework.Common
 				{
 					// For each target row this scans the source linearly for the first row whose
 					// identity string is equal; with no match the target cell stays unchanged.
-					for (int i = 0; i < rowCount; i++)
+					for (int i = 0; i < tgtTable.Rows.Count; i++)
 					{
 						string tgId = Convert.ToString(tgtTable.Rows[i][identityColumName]);
 						int j;
@@ -210,7 +212,8 @@ namespace Kingdee.BOS.NotePrinting.Framework.Common
 			PropertyInfo[] propertyInfoArray = type.GetProperties();
 			foreach (PropertyInfo propertyInfo in propertyInfoArray)
 			{
-				table.Columns.Add(propertyInfo.Name, propertyInfo.PropertyType);
+				table.Columns.Add(propertyInfo.Name,
+					Nullable.GetUnderlyingType(propertyInfo.PropertyType) ?? propertyInfo.PropertyType);
 			}
 
 			int i = 0, cnt = collection.Count;
@@ -230,9 +233,9 @@ namespace Kingdee.BOS.NotePrinting.Framework.Common
 
 				foreach (PropertyInfo propertyInfo in propertyInfoArray)
 				{
-					// Properties of a Nullable type cannot be DataColumn types and would throw at
-					// Columns.Add above.
-					row[propertyInfo.Name] = propertyInfo.GetValue(ptcValue, null);
+					// Properties of a Nullable type use their underlying type as the column type,
+					// and null values are stored as DBNull.
+					row[propertyInfo.Name] = propertyInfo.GetValue(ptcValue, null) ?? DBNull.Value;
 				}
 				table.Rows.Add(row);
 			}
