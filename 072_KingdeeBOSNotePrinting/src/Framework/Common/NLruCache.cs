@@ -245,6 +245,10 @@ namespace Kingdee.BOS.NotePrinting.Framework.Common
 			{
 				_begin.Prev = null;
 			}
+			else
+			{
+				_end = null;
+			}
 		}
 	}
 }
