@@ -10,7 +10,7 @@ namespace Kingdee.BOS.NotePrinting.Framework.Metadata.Property
     internal abstract class IntProp : AbstractElementProperty
     {
         /// <summary>
-        /// This zero is the value that parsing falls back to and that SetPropIntoRes skips. It is
+        /// This zero is the value that parsing falls back to. It is
         /// independent of any subclass override of DefaultValue.
         /// </summary>
         private static readonly int DefaultValueInt = 0;
@@ -28,9 +28,9 @@ namespace Kingdee.BOS.NotePrinting.Framework.Metadata.Property
         protected override void SetPropIntoRes(AbstractElement element, StaticResource res, object propVal)
         {
             int newVal = DefaultValueInt;
-            // Non-int values count as 0, and a value of 0 is never registered in the resource.
+            // Non-int values are not registered, nor is a value equal to DefaultValue.
             if(propVal is int) newVal = (int)propVal;
-            if(newVal == DefaultValueInt) return;
+            if(!(propVal is int) || newVal.Equals(this.DefaultValue)) return;
             res.RegisProperty(element.GetId(), this.PropKey, propVal);
         }
     }
