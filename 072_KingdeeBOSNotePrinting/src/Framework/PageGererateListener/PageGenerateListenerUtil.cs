@@ -375,12 +375,10 @@ namespace Kingdee.BOS.NotePrinting.Framework.PageGererateListener
                 if (val is byte[])
                 {
                     obj.ContentType = WaterMarkContentType.Picture;
-                    // The stream is disposed right after Image.FromStream. The resulting image may
-                    // still depend on that stream.
-                    using (MemoryStream ms = new MemoryStream(val as byte[]))
-                    {
-                        obj.Picture = Image.FromStream(ms);
-                    }
+                    // The stream is left open because the resulting image still depends on it
+                    // for as long as the image lives.
+                    MemoryStream ms = new MemoryStream(val as byte[]);
+                    obj.Picture = Image.FromStream(ms);
                 }
                 else
                 {
