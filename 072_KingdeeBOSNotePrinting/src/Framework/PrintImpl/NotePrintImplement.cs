@@ -250,13 +250,12 @@ namespace Kingdee.BOS.NotePrinting.Framework.PrintImpl
                 // The log is written with the elapsed time of page building and serialization for
                 // the cross-template run.
                 Kingdee.BOS.NotePrinting.Framework.BehaivorLog.NotePrintLogUtils.WriteCrossTemplateEconomizeLogAsync(this.Context, this.FormId, this.PrintJobs, __sw2.Elapsed);
-                return new Tuple<List<NotePage>, bool>(resultPages, false);
             }
             #endregion
 
             // Every job shares one resultPages list and one running page count, so the numbering
             // continues across jobs.
-            foreach (var printJob in this.PrintJobs)
+            foreach (var printJob in isCrossEconomizePaper ? Enumerable.Empty<PrintJob>() : this.PrintJobs)
             {
                 AbstractPrintImpl printImpl = PrintImplFactory.GetPrintImplObj(this, printJob);
                 if (printImpl == null) continue;
