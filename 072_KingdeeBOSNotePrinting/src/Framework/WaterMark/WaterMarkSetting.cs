@@ -466,13 +466,11 @@ namespace Kingdee.BOS.NotePrinting.Framework.WaterMark
 
                 string base64 = imgElement.InnerText;
                 byte[] imgBinaryData = Convert.FromBase64String(base64);
-                using (MemoryStream ms = new MemoryStream(imgBinaryData))
-                {
-                    // The stream is disposed while the Image is still in use. GDI+ may need its
-                    // source stream for the lifetime of the image.
-                    Image img = Image.FromStream(ms);
-                    waterMarker.Picture = img;
-                }
+                // The stream stays open, because GDI+ may need its source stream for the
+                // lifetime of the image.
+                MemoryStream ms = new MemoryStream(imgBinaryData);
+                Image img = Image.FromStream(ms);
+                waterMarker.Picture = img;
             }
 
             // 读取字体
