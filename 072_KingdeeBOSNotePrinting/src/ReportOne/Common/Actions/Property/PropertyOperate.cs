@@ -96,8 +96,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Actions.Property
 		public override bool IsValid()
 		{
 			ElementPath selectedEp = GetSelected();
-			// Fails when nothing is selected, since GetSelected returns null then.
-			if( selectedEp.getLastPathComponent() is Print.Designer.Element.R1PrintPage)
+			// Invalid when nothing is selected, since GetSelected returns null then.
+			if( selectedEp == null || selectedEp.getLastPathComponent() is Print.Designer.Element.R1PrintPage)
 			{
 				return false;
 			}
