@@ -186,9 +186,10 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid.Biz
                                     }
                                 }
 
-                                // May set null when neither the grid data nor the entity data
-                                // resolves the field, which clears a previously bound field.
-                                sf.setField(field);
+                                // When neither the grid data nor the entity data resolves the
+                                // field, the previously bound field is kept.
+                                if (field != null)
+                                    sf.setField(field);
                             }
                         }
                     }
