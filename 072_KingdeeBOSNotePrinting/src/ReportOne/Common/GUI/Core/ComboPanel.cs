@@ -68,10 +68,11 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Core
 			_vRuler = new VRuler();
 			_hRuler.setZeroOffset(_pageContainer.GetPaperPosition().X);
 			_vRuler.setZeroOffset(_pageContainer.GetPaperPosition().Y);
-			// The horizontal ruler goes into a local panel that is not attached to anything. Only
-			// the vertical ruler is added to _panContainRuler.
+			// The horizontal ruler goes into its own panel, which is added to _panContainRuler
+			// together with the vertical ruler.
 			KDPanel kDPanel = new KDPanel();
 			kDPanel.Controls.Add(_hRuler.getCtrl());
+			_panContainRuler.Controls.Add(kDPanel);
 			_panContainRuler.Controls.Add(_vRuler.getCtrl());
 		}
 	}
