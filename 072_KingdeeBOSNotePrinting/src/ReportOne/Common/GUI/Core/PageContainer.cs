@@ -2217,7 +2217,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Core
             if (container.getChildrenCount() == 0)
                 return null;
             //相对拖选范围的坐标
-            Rectangle thisRectangle = new Rectangle(pointAtPage.X, pointAtPage.Y, _mouseRect.Width, _mouseRect.Height);
+            Rectangle thisRectangle = Rectangle.FromLTRB(Math.Min(pointAtPage.X, pointAtPage.X + _mouseRect.Width), Math.Min(pointAtPage.Y, pointAtPage.Y + _mouseRect.Height),
+                Math.Max(pointAtPage.X, pointAtPage.X + _mouseRect.Width), Math.Max(pointAtPage.Y, pointAtPage.Y + _mouseRect.Height));
             List<ElementPath> listElement = new List<ElementPath>();
             foreach (object child in container.getChildren())
             {
