@@ -52,8 +52,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Core
 			foreach (IReportObject item in ctn.getChildren())
 			{
 				// Children that cannot be edited are left out of the tree. Null children are
-				// passed on.
-				if (item != null && !item.Editable())
+				// left out as well.
+				if (item == null || !item.Editable())
 				{
 					continue;
 				}
