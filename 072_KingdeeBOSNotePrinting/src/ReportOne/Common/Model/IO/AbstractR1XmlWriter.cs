@@ -65,11 +65,11 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Model.IO
                 }
                 selObjStr.Append(selEle.GetId());
 
-                // lastObject is assigned only once, so every selection whose root differs from the
-                // first one writes its object again, even if it was already written.
+                // A root object is written once for each run of selections that share it.
                 if (lastObject != selObj)
                 {
                     objectsNode.AppendChild(this.parseObject(this, selObj, this.getStyleCache(), objectsNode));
+                    lastObject = selObj;
                 }
 
                 if (lastObject == null)
