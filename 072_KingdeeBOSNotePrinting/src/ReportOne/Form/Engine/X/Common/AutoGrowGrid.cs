@@ -139,7 +139,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Form.Engine.X.Common
         /// </summary>
         public void setRowCount(int x)
         {
-            ensureCells(x - 1);
+            if (x > 0)
+                ensureCells(x - 1);
         }
 
         /// <summary>
