@@ -11,7 +11,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Form.Engine.X.Common.CSS
         public static int F_HALIGN = 0x0001;
         public static int F_VALIGN = 0x0002;
         public static int F_HFILL = 0x0004;
-        public static int F_VFILL = 0x0009;
+        public static int F_VFILL = 0x0008;
         public static int F_MARGIN_LEFT = 0x0010;
         public static int F_MARGIN_TOP = 0x0020;
         public static int F_MARGIN_RIGHT = 0x0040;
