@@ -138,7 +138,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Form.Engine.X.Common
                     Object obj;
                     try
                     {
-                        obj = mergingGrid.getCell(rowIdx, colIdx);
+                        obj = (Object)mergingGrid.getMergeInfo(rowIdx, colIdx) ?? mergingGrid.getCell(rowIdx, colIdx);
                     }
                     catch (Exception e)
                     {
@@ -228,7 +228,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Form.Engine.X.Common
             info.rowSpan = rowSpan;
             info.colSpan = colSpan;
             //old cell
-            info.cell = base.getCell(rowIdx, colIdx);
+            info.cell = rowIdx < getRowCount() ? base.getCell(rowIdx, colIdx) : null;
             int rowTo = rowIdx + rowSpan;
             int colTo = colIdx + colSpan;
             for (int i = rowIdx; i < rowTo; i++)
@@ -237,8 +237,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Form.Engine.X.Common
         }
 
         /// <summary>
-        /// Acts only when the given cell holds a MergeInfo. The spans are counted from the given
-        /// position, and the saved content is put back there.
+        /// Acts only when the given cell holds a MergeInfo. The spans are counted from the block's
+        /// top-left cell, and the saved content is put back there.
         /// </summary>
         public void split(int rowIdx, int colIdx)
         {
@@ -246,14 +246,14 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Form.Engine.X.Common
             if (obj is MergeInfo)
             {
                 MergeInfo info = (MergeInfo)obj;
-                int rowTo = rowIdx + info.rowSpan;
-                int colTo = colIdx + info.colSpan;
-                for (int i = rowIdx; i < rowTo; i++)
+                int rowTo = info.rowIndex + info.rowSpan;
+                int colTo = info.colIndex + info.colSpan;
+                for (int i = info.rowIndex; i < rowTo; i++)
                 {
-                    for (int j = colIdx; j < colTo; j++)
+                    for (int j = info.colIndex; j < colTo; j++)
                         base.setCell(i, j, null);
                 }
-                base.setCell(rowIdx, colIdx, info.cell);
+                base.setCell(info.rowIndex, info.colIndex, info.cell);
             }
         }
 
