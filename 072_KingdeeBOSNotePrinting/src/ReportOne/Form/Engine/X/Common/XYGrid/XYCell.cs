@@ -35,7 +35,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Form.Engine.X.Common.XYGrid
         }
 
         /// <summary>
-        /// Adds the runtime style's outer margins to a bean size, so grid sizing sees the space the
+        /// Adds the runtime style's margins and padding to a bean size, so grid sizing sees the space the
         /// cell takes in its row and column.
         /// </summary>
         private void addMargin(ref System.Drawing.Size size)
@@ -43,8 +43,10 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Form.Engine.X.Common.XYGrid
             var style = getRuntimeStyle();
             if (style != null)
             {
-                size.Width = size.Width + style.getMarginLeft() + style.getMarginRight();
-                size.Height = size.Height + style.getMarginTop() + style.getMarginBottom();
+                size.Width = size.Width + style.getMarginLeft() + style.getMarginRight()
+                    + style.getPaddingLeft() + style.getPaddingRight();
+                size.Height = size.Height + style.getMarginTop() + style.getMarginBottom()
+                    + style.getPaddingTop() + style.getPaddingBottom();
             }
         }
 
