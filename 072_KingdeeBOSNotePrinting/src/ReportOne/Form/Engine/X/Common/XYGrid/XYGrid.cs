@@ -246,7 +246,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Form.Engine.X.Common.XYGrid
                         // content. Otherwise each grows to fit the largest cell seen.
                         if (!col.isPrefCxy())
                         {
-                            if (col.prefCxy <= 0 || col.minCxy < minSize.Width)
+                            if (col.prefCxy <= 0 || col.prefCxy < prefSize.Width)
                             {
                                 col.prefCxy = prefSize.Width;
                             }
@@ -266,7 +266,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Form.Engine.X.Common.XYGrid
                     {
                         if (!row.isPrefCxy())
                         {
-                            if (row.prefCxy <= 0 || row.minCxy < minSize.Height)
+                            if (row.prefCxy <= 0 || row.prefCxy < prefSize.Height)
                             {
                                 row.prefCxy = prefSize.Height;
                             }
