@@ -66,9 +66,9 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Form.Engine.X.Common.XYGrid
 
         public void setMinCxy(int minCxy)
         {
-            // This assigns rather than ORs, so any other flag set before is cleared. setPrefCxy
+            // This ORs the flag in, so any other flag set before is kept. setPrefCxy
             // behaves the same way.
-            flags = F_MIN_CXY;
+            flags |= F_MIN_CXY;
             this.minCxy = minCxy;
         }
 
@@ -84,7 +84,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Form.Engine.X.Common.XYGrid
 
         public void setPrefCxy(int prefCxy)
         {
-            flags = F_PREF_CXY;
+            flags |= F_PREF_CXY;
             this.prefCxy = prefCxy;
         }
 
