@@ -170,8 +170,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Browser
             string paperName = "";
 
             PaperKind kind = PaperKind.A4;
-            // Custom paper keeps PaperKind.Custom with an explicit size. Named paper keeps kind as
-            // A4 and takes its size from the parsed name.
+            // Custom paper keeps PaperKind.Custom with an explicit size. Named paper takes its kind
+            // and size from the parsed name.
             if (pi.IsCustomPaper)
             {
                 int customWidth = pi.GetCustomWidth();
@@ -201,7 +201,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Browser
                 {
                     // Enum.Parse throws on a name that is not a PaperKind member, and the catch
                     // then falls back to the default page size.
-                    paperSize = DevExpress.XtraPrinting.Native.PageSizeInfo.GetPageSize((PaperKind)Enum.Parse(typeof(PaperKind), paperName));
+                    kind = (PaperKind)Enum.Parse(typeof(PaperKind), paperName);
+                    paperSize = DevExpress.XtraPrinting.Native.PageSizeInfo.GetPageSize(kind);
                 }
                 catch (Exception)
                 {
