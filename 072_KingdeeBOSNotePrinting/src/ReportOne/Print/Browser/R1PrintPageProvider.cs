@@ -719,7 +719,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Browser
             /// <summary>
             /// Takes the first pageCount buffered pages off the buffer. The first page grows to the
             /// full body size and holds the others as painters. Rows wrap when vertical mode is on
-            /// and horizontal mode is off, or when the next page would pass the body width.
+            /// and horizontal mode is off, or when the next page would reach the body width.
             /// </summary>
             private Ctrl.Print.UI.Component.Page TogetherPage(int pageCount)
             {
@@ -739,8 +739,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Browser
                 {
                     Ctrl.Print.UI.Component.Page temp = tempPages[0] as Ctrl.Print.UI.Component.Page;
                     tempPages.RemoveAt(0);
-                    // _temp is the previous page placed, so its width and height drive the next
-                    // position.
+                    // _temp is the previous page placed; its height counts toward the height of
+                    // its row.
                     rowHeight = Math.Max(rowHeight, _temp.getHeight());
                     //将temp添加页面中
                     page.addPainter(temp);
@@ -754,15 +754,16 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Browser
                     if (printEnginer.IsVerEconomizePage)
                     {//纵排
                         if ((!printEnginer.IsHorEconomizePage)
-                            || (_x + _temp.getWidth() > bodyWidth))
+                            || (_x + temp.getWidth() >= bodyWidth))
                         {
                             _x = page.getX();
                             _y = _y + rowHeight + printEnginer.VerDistance;
                             rowHeight = 0;
+                            temp.setX(_x);
                         }
                     }
                     temp.setY(_y);
-                    _x = _x + _temp.getWidth() + printEnginer.HorDistance;
+                    _x = _x + temp.getWidth() + printEnginer.HorDistance;
                     _temp = temp;
                 }
                 return page;
