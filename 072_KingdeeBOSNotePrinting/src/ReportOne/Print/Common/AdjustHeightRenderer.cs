@@ -229,9 +229,10 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Common
                     i++;
                     tempSize = srcFont.Size * (1 - i * regulation);
                     // The loop stops before trying a size under 3, so the returned font can still
-                    // be too large to fit. After the loop tempSize holds that last, untried value.
+                    // be too large to fit. After the loop tempSize holds the last size tried.
                     if (tempSize < 3)
                     {
+                        tempSize = srcFont.Size * (1 - (i - 1) * regulation);
                         break;
                     }
                     Font testFont = new Font(srcFont.FontFamily, tempSize);
