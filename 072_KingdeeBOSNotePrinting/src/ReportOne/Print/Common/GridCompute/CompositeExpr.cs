@@ -27,7 +27,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Common.GridCompute
 
 		/// <summary>
 		/// Brackets are added only around a child whose operator binds less tightly than this one,
-		/// e.g. (a + b) * c. A child of equal priority is printed bare.
+		/// e.g. (a + b) * c. A left child of equal priority is printed bare; a right one is bracketed.
 		/// </summary>
 		public override string getExprString()
 		{
@@ -54,8 +54,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Common.GridCompute
 			ifUseBracket = false;
 			if (_rightExpr is ICompositeExpr)
 			{
-				if (((ICompositeExpr)_rightExpr).getOper().getPriority() < _op.getPriority())
-				{// 当右边是复合表达式且优先级小于当前表达式，则用括号包起来
+				if (((ICompositeExpr)_rightExpr).getOper().getPriority() <= _op.getPriority())
+				{// 当右边是复合表达式且优先级不高于当前表达式，则用括号包起来
 					ifUseBracket = true;
 					expr.Append("(");
 				}
