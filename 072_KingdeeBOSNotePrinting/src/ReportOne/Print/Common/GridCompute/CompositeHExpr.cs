@@ -48,8 +48,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Common.GridCompute
 			ifUseBracket = false;
 			if (_rightExpr is ICompositeExpr)
 			{
-				if (((ICompositeExpr)_rightExpr).getOper().getPriority() < _op.getPriority())
-				{// 当右边是复合表达式且优先级小于当前表达式，则用括号包起来
+				if (((ICompositeExpr)_rightExpr).getOper().getPriority() <= _op.getPriority())
+				{// 当右边是复合表达式且优先级不高于当前表达式，则用括号包起来
 					ifUseBracket = true;
 					expr.Append(lbracket);
 				}
