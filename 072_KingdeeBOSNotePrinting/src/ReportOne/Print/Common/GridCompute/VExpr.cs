@@ -217,7 +217,12 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Common.GridCompute
 			AbstractHExpr expr = (AbstractHExpr)_hExpr.runtimeClone();
 			// The clone keeps the running count and totals, so a copy made mid-group continues the
 			// same statistics.
-			return new VExpr(_type, _range, _level, expr) { _count = _count, _runtimeValue = new Variant(_runtimeValue), _runtimeValue2 = new Variant(_runtimeValue2) };
+			return new VExpr(_type, _range, _level, expr) { _count = _count, _runtimeValue = copyRuntime(_runtimeValue), _runtimeValue2 = copyRuntime(_runtimeValue2) };
+		}
+
+		private static Variant copyRuntime(Variant v)
+		{
+			return (v == null || v == SYS_MIN || v == SYS_MAX) ? v : new Variant(v);
 		}
 
 		/// <summary>
@@ -413,7 +418,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Common.GridCompute
 		{
 			if (level == -1)
 			{// 在段确认
-				if ((getRange() == RANGE_AREA || getRange() == RANGE_ADD) && _runtimeValue != null)
+				if ((getRange() == RANGE_AREA || getRange() == RANGE_ADD) && (_runtimeValue != null || _count > 0))
 				{
 					_returnValue = new Variant(getValue());
 				}
