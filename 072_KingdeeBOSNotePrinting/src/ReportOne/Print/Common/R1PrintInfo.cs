@@ -532,7 +532,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Common
             Size size = PageSizeInfo.GetPageSize((PaperKind)Enum.Parse(typeof(PaperKind), paperName));
             // Converts to whole millimetres before multiplying by 10, so named sizes are always
             // multiples of 10; 210 mm becomes 2100.
-            Size sizeMM = GraphicsUnitConverter.Convert(size, GraphicsDpi.Inch, GraphicsDpi.Millimeter);
+            Size sizeMM = GraphicsUnitConverter.Convert(size, GraphicsDpi.HundredthsOfAnInch, GraphicsDpi.Millimeter);
             int w = sizeMM.Width * 10, h = sizeMM.Height * 10;
             return new Size(w, h);
         }
