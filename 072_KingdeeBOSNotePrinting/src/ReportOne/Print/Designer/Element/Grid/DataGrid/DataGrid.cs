@@ -1310,12 +1310,12 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Grid.DataGri
                             int fixBegin = columnResizeIdx[preL];
                             int fixEnd = columnResizeIdx[preR];
                             // When the right-edge column expanded into more than one column, the
-                            // right edge is stretched to the next prefix value so the block covers
-                            // the added columns too.
+                            // right edge is stretched to the last of the added columns so the block
+                            // covers them too.
                             if (columnResizeIdx.Count > preR + 1 &&
                                 columnResizeIdx[preR + 1] - columnResizeIdx[preR] != 1)
                             {
-                                fixEnd = columnResizeIdx[preR + 1];
+                                fixEnd = columnResizeIdx[preR + 1] - 1;
                             }
                             mergeBlock.setLeft(fixBegin);
                             mergeBlock.setRight(fixEnd);
