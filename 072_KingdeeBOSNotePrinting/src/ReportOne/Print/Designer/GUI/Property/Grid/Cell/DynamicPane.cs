@@ -85,6 +85,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Grid.Ce
         /// </summary>
         public override void PrepareCtrlValue(ElementPath[] eps)
         {
+            _isTxtEdited = false;
             var gsel = (AbstractDataGridCell)eps[0].getLastPathComponent();
             var fv = (DynamicField)(gsel.getValue());
             bool allSame = false;
