@@ -62,6 +62,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Grid.Ce
             // gbCellType
             // 
             this.gbCellType.Controls.Add(this.rbContainer);
+            this.gbCellType.Controls.Add(this.rbField);
             this.gbCellType.Controls.Add(this.rbText);
             this.gbCellType.Dock = System.Windows.Forms.DockStyle.Top;
             this.gbCellType.Location = new System.Drawing.Point(0, 0);
