@@ -254,6 +254,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Grid.Ce
                 txtCustomField.Text = string.Empty;
                 radCustom.Checked = false;
                 radDataBind.Checked = false;
+                radOtherSourceField.Checked = false;
             }
             else
             {
@@ -303,6 +304,12 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Grid.Ce
             {
                 rtbStatFilter.Text = filter;
             }
+            else
+            {
+                rtbStatFilter.Text = string.Empty;
+            }
+            // Loading is no edit, so a save keeps mixed filters unless the user changes the box.
+            rtbStatFilter.Modified = false;
             if (equalStatOnce)
             {
                 // Mixed values show as unchecked. Saving then writes false to every cell.
@@ -435,7 +442,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Grid.Ce
                 getStat(cell).IsOtherSourceField = true;
                 getStat(cell).setIsCustomField(false);
             }
-            else
+            else if (radDataBind.Checked || _cmbField.SelectedIndex != -1)
             {
                 getStat(cell).setIsCustomField(false);
                 getStat(cell).IsOtherSourceField = false;
@@ -452,17 +459,18 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Grid.Ce
             var type = TypeUigetSelectedStatType();
             if (type != -1)
                 getStat(cell).setType(type);
-            // Unlike the type, the range is written even when no radio is checked, so -1 can be
-            // stored.
+            // Like the type, -1 means no range radio is checked, so the cell keeps its own range.
             var range = RangeGroupgetSelectedValue();
             // The setting is true only when the box is checked and the range is 18 (group).
             // Example: checked with range 17 gives false.
             var rangegroup = _groupStatLast.Checked ? range == 18 : false;
-            getStat(cell).setRange(range);
+            if (range != -1)
+                getStat(cell).setRange(range);
 
             getStat(cell).setShowGroupStatLast(rangegroup);
             // The filter is written even while the box is disabled.
-            getStat(cell).StatFilter = rtbStatFilter.Text;
+            if (rtbStatFilter.Text.Length > 0 || rtbStatFilter.Modified)
+                getStat(cell).StatFilter = rtbStatFilter.Text;
             getStat(cell).IsStatOnceField = ckStatOnce.Checked;
         }
 
