@@ -49,6 +49,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Grid.Ce
             this.txtText.Size = new System.Drawing.Size(572, 200);
             this.txtText.TabIndex = 1;
             this.txtText.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.txtText_KeyPress);
+            this.txtText.TextChanged += new System.EventHandler(this.txtText_TextChanged);
             // 
             // panel1
             // 
@@ -99,7 +100,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Grid.Ce
         /// <param name="eps">元素路径</param>
         public override void PrepareCtrlValue(ElementPath[] eps) {
             // Cleared so that filling the box below does not count as an edit; only enter() or a
-            // key press sets it again.
+            // change made by the user sets it again.
             _isTxtEdited = false;
             ICellValueSupported ele = (ICellValueSupported)(eps[0]).getLastPathComponent();
             string text = ((Text)ele.getValue()).getText();
@@ -119,6 +120,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Grid.Ce
             } else {
                 txtText.Text = text;
             }
+            _isTxtEdited = false;
         }
 
 
@@ -150,11 +152,17 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Grid.Ce
         /// </summary>
         public override void initCtrlValue() {
             base.initCtrlValue();
+            bool edited = _isTxtEdited;
             txtText.Text = ("");
+            _isTxtEdited = edited;
         }
 
       
         private void txtText_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e) {
+            _isTxtEdited = true;
+        }
+
+        private void txtText_TextChanged(object sender, EventArgs e) {
             _isTxtEdited = true;
         }
         #endregion
