@@ -354,17 +354,22 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Grid
             {
                 DataExtend ext = null;
                 // For the context source, the entry is taken from the list as it stands, and no
-                // sort fields or filter text are loaded.
+                // sort fields are loaded.
                 if (string.Compare(firstDs, "context", true) == 0)
                 {
                     foreach (Object item in this.cmbBindDs.Items)
                     {
                         if (item == null) { continue; }
-                        ext = item as DataExtend;
-                        if (ext.Name.Equals(firstDs))
+                        DataExtend candidate = item as DataExtend;
+                        if (candidate.Name.Equals(firstDs))
                         {
+                            ext = candidate;
                             break;
                         }
+                    }
+                    if (ext != null)
+                    {
+                        this.rtbFilterScript.Text = ext.FilterString;
                     }
                 }
                 else
