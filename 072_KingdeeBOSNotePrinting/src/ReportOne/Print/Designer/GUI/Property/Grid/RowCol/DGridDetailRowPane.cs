@@ -280,8 +280,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Grid.Ro
             this.chkHeightAdjust.Enabled = this.radTypeReport.Checked;
             this.nudRepeatTimes.Enabled = this.radTypeNote.Checked;
             this.chkRowsAdjust.Enabled = this.radTypeNote.Checked;
-            this.undFixedOutputRowCount.Enabled = this.radTypeReport.Checked;
-            this.chkFixedOutputRow.Enabled = this.radTypeReport.Checked;
+            this.undFixedOutputRowCount.Enabled = this.radTypeReport.Checked && !this.isSimpleDataGrid;
+            this.chkFixedOutputRow.Enabled = this.radTypeReport.Checked && !this.isSimpleDataGrid;
 
             if (this.chkHeightAdjust.Enabled && this.chkHeightAdjust.Checked)
             {
@@ -354,12 +354,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Grid.Ro
                 this.chkHeightAdjust.Checked = !detailRow.isFixedHeight();
                 this.nudRepeatTimes.Value = 0;
 
-                // Only -1 turns on merge; a plain 0 leaves the merge box as it was, which for a
-                // non-simple grid was cleared just above.
-                if (repeatTime == -1)
-                {
-                    this.chkMerge.Checked = true;
-                }
+                // Only -1 turns on merge; a plain 0 clears the merge box.
+                this.chkMerge.Checked = (repeatTime == -1);
             }
             else
             {
@@ -495,6 +491,10 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Grid.Ro
             }
             else
             {
+                this.lblNBlankDisplayIdx.Visible = true;
+                this.lblNBlankDisplayText.Visible = true;
+                this.textBoxBlankDisplay.Visible = true;
+                this.numericUpDownBlankDisplayIdx.Visible = true;
                 this.textBoxBlankDisplay.Text = ObjectUtils.Object2String(DRowBlankTextProperty.Instance().GetValue(detailRow));
                 NumericUpDownSetValue(this.numericUpDownBlankDisplayIdx, ObjectUtils.Object2Int(DRowBlankIdxProperty.Instance().GetValue(detailRow), 0));
             }
