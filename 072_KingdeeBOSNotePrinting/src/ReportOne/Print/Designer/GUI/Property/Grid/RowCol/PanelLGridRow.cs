@@ -127,6 +127,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Grid.Ro
             bool isEveryPageShowChecked = r.isEveryPageShow();
             bool isTextAdjust = r.IsTextAdjustHeight;
 
+            _chkEveryPageShow.Checked = false;
             _chkHeightAdjust.Checked = isHeightAdjustChecked;
             _chkEveryPageShow.Checked = isEveryPageShowChecked;
             _chkTextAdjust.Checked = r.IsTextAdjustHeight;
