@@ -395,10 +395,16 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Loop
                 this._cmbBindDs.SelectedItem = _dm.GetDataExtend(bindDs);
             }
 
-            // With mixed directions, the radio buttons keep whatever state they already had.
+            // With mixed directions, neither radio button is checked.
             if (!hrepUnsure)
             {
                 this.radH.Checked = isRepeatHorizontal;
+                this.radV.Checked = !isRepeatHorizontal;
+            }
+            else
+            {
+                this.radH.Checked = false;
+                this.radV.Checked = false;
             }
 
             prepareCheckBoxValue(_chkAdjustHeight, adjUnsure, isAdjustHeight);
@@ -409,13 +415,13 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Loop
         }
 
         /// <summary>
-        /// A mixed value shows as unchecked.
+        /// A mixed value shows as indeterminate.
         /// </summary>
         private void prepareCheckBoxValue(CheckBox chk, bool isUnsure, bool value)
         {
             if (isUnsure)
             {
-                chk.Checked = false;
+                chk.CheckState = CheckState.Indeterminate;
             }
             else
             {
@@ -443,25 +449,24 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Loop
                 area.GetDataSource().SetDs(de.Name);
             }
 
-            // Only a checked option is written. An unchecked box, which is also how mixed values
-            // are shown, keeps each area's existing value, so unchecking here never turns a
-            // setting off.
-            if (this.radH.Checked)
+            // Mixed values show as unchecked radio buttons or indeterminate boxes, and those keep
+            // each area's existing value.
+            if (this.radH.Checked || this.radV.Checked)
             {
                 area.setRepeatHorizontal(this.radH.Checked);
             }
 
-            if (this._chkAdjustHeight.Checked)
+            if (this._chkAdjustHeight.CheckState != CheckState.Indeterminate)
             {
                 area.setAdjustHeight(this._chkAdjustHeight.Checked);
             }
 
-            if (this._chkUseOutWidth.Checked)
+            if (this._chkUseOutWidth.CheckState != CheckState.Indeterminate)
             {
                 area.setUseOutWidth(this._chkUseOutWidth.Checked);
             }
 
-            if (this._chkBlankRowStrategy.Checked)
+            if (this._chkBlankRowStrategy.CheckState != CheckState.Indeterminate)
             {
                 area.setBlankRowStrategy(this._chkBlankRowStrategy.Checked);
             }
