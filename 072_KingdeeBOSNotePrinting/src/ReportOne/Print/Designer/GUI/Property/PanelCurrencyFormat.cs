@@ -197,7 +197,10 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property
                 // visibility. The prefix text is then set again here.
                 cmbUpperLower.SelectedIndex = useUpper ? 1 : 0;
                 chkPrefix.Text = useUpper ? upper : lower;
-                cmbLanguage.SelectedItem = rp.getLanguage();
+                if (_isLanguageMixed)
+                    cmbLanguage.SelectedIndex = -1;
+                else
+                    cmbLanguage.SelectedItem = _language;
             }
             //------------------------------------------------------------------------------------------
 
@@ -293,8 +296,10 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property
                     }
                 }
 
-                // The constant, split, IgnoreDZ and group-separator controls are only refreshed
-                // when the binding mode agrees. When it is mixed, they keep their previous state.
+            }
+
+                // The constant, split, IgnoreDZ and group-separator controls are refreshed
+                // whether or not the binding mode agrees.
                 if (_isConstantValueMixed)
                 {
                     cmbCode.SelectedIndex = -1;
@@ -329,7 +334,6 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property
                     chkGroupSep.Checked = _groupSep;
                 }
                 showFirstZeroProperty.InitCtrlValue(ro, chkShowCYFirstZero);
-            }
             //------------------------------------------------------------------------------------------
             syncCtrlEnabled();
         }
@@ -357,7 +361,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property
                     rp.setUpperLower(1);
                     // The language is only written in the written-out mode. The figures mode keeps
                     // whatever language was stored.
-                    rp.setLanguage((Language)cmbLanguage.SelectedItem);
+                    if (cmbLanguage.SelectedIndex >= 0)
+                        rp.setLanguage((Language)cmbLanguage.SelectedItem);
                 }
             }
 
