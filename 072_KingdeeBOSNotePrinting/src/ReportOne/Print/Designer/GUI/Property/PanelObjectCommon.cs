@@ -260,7 +260,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property
             else
             {
                 chkNotPrint.Visible = true;
-                this.chkNotPrint.Checked = isNotPrintValue;
+                this.chkNotPrint.CheckState = isNotPrintDifferent ? CheckState.Indeterminate : (isNotPrintValue ? CheckState.Checked : CheckState.Unchecked);
             }
             // This must run after the fill boxes are set, because their state decides which
             // position and size fields are editable.
@@ -275,8 +275,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property
             IReportObject obj = (IReportObject)elePath.getLastPathComponent();
 
             // For a multiple selection, position, size and name are left untouched. The check-box
-            // values below are applied to every element. Note that an Indeterminate box reports
-            // Checked as true.
+            // values below are applied to every element, except that a box left Indeterminate
+            // keeps each element's own value.
             if (!_isMultiSelected)
             {
                 obj.setXLom(getXValue());
@@ -304,10 +304,10 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property
                 }
             }
 
-            obj.SetHide(chkNotPrint.Checked);
-            obj.setHorizontalFill(chkHorizontalFill.Checked);
-            obj.setVerticalFill(chkVerticalFill.Checked);
-            obj.setLocked(chkLock.Checked);
+            if (chkNotPrint.CheckState != CheckState.Indeterminate) obj.SetHide(chkNotPrint.Checked);
+            if (chkHorizontalFill.CheckState != CheckState.Indeterminate) obj.setHorizontalFill(chkHorizontalFill.Checked);
+            if (chkVerticalFill.CheckState != CheckState.Indeterminate) obj.setVerticalFill(chkVerticalFill.Checked);
+            if (chkLock.CheckState != CheckState.Indeterminate) obj.setLocked(chkLock.Checked);
 
             //条码
             obj.setPreBarCode(preCode.Text);
