@@ -1344,9 +1344,13 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property
                 // one element is shown as if it applied to all.
                 if (_isDivideCharUnsure)
                 {
+                    this.chkDivideChar.CheckedChanged -= new System.EventHandler(this.chkDivideChar_CheckedChanged);
+                    this.chkShowDivideLine.CheckedChanged -= new System.EventHandler(this.chkShowDivideLine_CheckedChanged);
                     this.chkDivideChar.Checked = false;
                     this.chkShowDivideLine.Checked = false;
+                    this.nudDivideChar.ValueChanged -= new System.EventHandler(this.nudDivideChar_ValueChanged);
                     this.nudDivideChar.Value = 0;
+                    this.nudDivideChar.ValueChanged += new System.EventHandler(this.nudDivideChar_ValueChanged);
                     this.chkDivideChar.Enabled = false;
                 }
                 else
@@ -1673,6 +1677,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property
                 }
             }
 
+            this.chkDivideChar.CheckedChanged -= new System.EventHandler(this.chkDivideChar_CheckedChanged);
+            this.chkShowDivideLine.CheckedChanged -= new System.EventHandler(this.chkShowDivideLine_CheckedChanged);
             this.chkDivideChar.CheckedChanged += new System.EventHandler(this.chkDivideChar_CheckedChanged);
             this.chkShowDivideLine.CheckedChanged += new System.EventHandler(this.chkShowDivideLine_CheckedChanged);
             // For grid cells the stored count and the bold-line settings override the checkbox
@@ -1811,7 +1817,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property
 
             BindingItem value = this.cmbWrapWord.SelectedItem as BindingItem;
             int data = 0;
-            if (int.TryParse(value.value, out data))
+            if (value != null && int.TryParse(value.value, out data))
             {
                 ele.WrapWordVersion = data;
             }
