@@ -493,6 +493,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property
                 radCustom.Checked = false;
                 txtCustom.Text = "";
                 txtDynamic.Text = "";
+                prepareCustomText = txtCustom.Text;
             }
             else
             {
