@@ -98,14 +98,13 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Script
 
 		public void setText(string text)
 		{
-			// This assigns to the parameter only, so the editor keeps its old content after the
-			// call.
-			text = _editor.ToString();
+			// This stores the supplied text as the editor's content.
+			_editor = text ?? string.Empty;
 		}
 
 		public string getText()
 		{
-			// Returns the editor's ToString() result, not text set through setText.
+			// Returns the editor's ToString() result, which is the text set through setText.
 			return _editor.ToString();
 		}
 
