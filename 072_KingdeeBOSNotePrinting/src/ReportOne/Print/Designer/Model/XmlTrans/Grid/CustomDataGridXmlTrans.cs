@@ -254,6 +254,12 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Model.XmlTrans.Grid
                 saveRowCommon((IDisplayEveryPage)row, node);
             }
             saveElementCommon(row, node);
+            if (((IDataGridRow)row).isBackwardForward())
+            {
+                var isBackwardForward = xml.OwnerDocument.CreateAttribute("isBackwardForward");
+                isBackwardForward.Value = "true";
+                node.Attributes.Append(isBackwardForward);
+            }
             for (int i = 0, lc = row.getCellCount(); i < lc; i++)
             {
                 // The cells are written in index order, which is what the loader relies on to
