@@ -1,5 +1,6 @@
 using System;
 using System.Xml;
+using System.Globalization;
 using Kingdee.BOS.NotePrinting.ReportOne.Common;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Data;
 using Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid;
@@ -24,9 +25,9 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Model.XmlTrans.Grid
                 ConstantHExpr expr;
                 try
                 {
-                    // decimal.Parse uses the current culture. Text that fails to parse yields a
+                    // decimal.Parse uses the invariant culture. Text that fails to parse yields a
                     // constant of 0 rather than an error.
-                    expr = new ConstantHExpr(decimal.Parse(value_ren));
+                    expr = new ConstantHExpr(decimal.Parse(value_ren, CultureInfo.InvariantCulture));
                 }
                 catch (Exception)
                 {
