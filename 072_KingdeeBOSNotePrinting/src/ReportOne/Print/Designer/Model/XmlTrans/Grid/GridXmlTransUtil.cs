@@ -256,8 +256,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Model.XmlTrans.Grid
 
         /// <summary>
         /// Layout-grid loader. It understands only text and field values, and any other type stores
-        /// null. A field value requires the "dataSource" attribute and throws without it. "alias"
-        /// is optional.
+        /// null. A field value without the "dataSource" attribute, as saved for an invalid field,
+        /// also stores null. "alias" is optional.
         /// </summary>
         public static void loadCellValue(XmlElement nodeCell, LayoutGridCell cell)
         {
@@ -272,7 +272,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Model.XmlTrans.Grid
                     strValue = nodeValue.InnerText;
                     value = new Text(strValue);
                 }
-                else if (type == GROUP_ACCORDING_FIELD)
+                else if (type == GROUP_ACCORDING_FIELD && nodeValue.Attributes["dataSource"] != null)
                 {
                     String ds = nodeValue.Attributes["dataSource"].Value;
                     strValue = nodeValue.InnerText.Trim();
