@@ -280,7 +280,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Model.XmlTrans.Grid
                 rowNode.Attributes.Append(typeAttr);
 
                 int r = ((SimpleDataGridDetailRow)row).getRepeatTimes();
-                if (r < 0)
+                if (r > 0)
                 {
                     XmlAttribute rNode = xml.OwnerDocument.CreateAttribute("repeatTimes");
                     rNode.Value = r.ToString();
