@@ -162,16 +162,12 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Renderer {
                 }
             }
             // The frame is inset by 1 pixel on each side, so it sits just inside the cell borders.
+            // It is drawn only if some row was drawn more than once; otherwise nothing extra is
+            // drawn.
             if(!(f == -1)) {
                 Rectangle r = new Rectangle(_grid.getX() + 1, f + 1, _grid.getWidth() - 2, t - 2);
                 drawBorder(g, r, getStyle4RepeatRows());
                 DrawText(g, new Text(ResManager.LoadKDString("重复数据行", "002024030007147", SubSystemType.FORM)), r, getStyle4RepeatRows(), null);
-            } else {
-                // Reached when no row had a repeated pass. The region is then labelled as a
-                // placeholder row that is not output at run time.
-                Rectangle r = new Rectangle(_grid.getX() + 1, f + 1, _grid.getWidth() - 2, t - 2);
-                drawBorder(g, r, getStyle4RepeatRows());
-                DrawText(g, new Text(ResManager.LoadKDString("占位行,运行时不输出", "002425000001406", SubSystemType.FORM)), r, getStyle4RepeatRows(), null);
             }
         }
         private void DrawHideBackground(Graphics g, Rectangle rect) {
