@@ -356,7 +356,7 @@ using System;
              int fieldIndex = GetFieldIndex(field);
              for (int i = 0; i < _cacheRows.Count; i++)
              {
-                 if (((ArrayList)_cacheRows[i])[fieldIndex].ToString().Equals(value))
+                 if (((ArrayList)_cacheRows[i])[fieldIndex] != null && ((ArrayList)_cacheRows[i])[fieldIndex].ToString().Equals(value))
                  {
                      CurrentCursor.RowIndex = i;
                      break;
@@ -395,8 +395,8 @@ using System;
              {
                  string key = de.Key.ToString();
                  object field = this.GetRowFieldData(row, key);
-                 // Values are stored as text, and null becomes an empty string.
-                 if (newRow.Table.Columns.Contains(key)) newRow[key] = field == null ? string.Empty : field.ToString();
+                 // Values are stored as text, and null becomes an empty string in text columns and DBNull in others.
+                 if (newRow.Table.Columns.Contains(key)) newRow[key] = field == null ? (table.Columns[key].DataType == typeof(string) ? (object)string.Empty : DBNull.Value) : field.ToString();
              }
 
              table.Rows.Add(newRow);
