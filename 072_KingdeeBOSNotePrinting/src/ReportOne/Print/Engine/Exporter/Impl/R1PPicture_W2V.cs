@@ -203,7 +203,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Exporter.Impl
                 picContent = " ";
             }
             // R1pt Union Enhance.针对不同语言显示不同结果
-            if (text != null && ((text is List<LocaleValue>)))
+            else if (text != null && ((text is List<LocaleValue>)))
             {
                 picContent = GetCurrentValueByLocaleValue(text as List<LocaleValue>);
             }
@@ -288,10 +288,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Exporter.Impl
                     {
                         try
                         {
-                            using (MemoryStream ms = new MemoryStream(bytes))
-                            {
-                                image = Image.FromStream(ms);
-                            }
+                            MemoryStream ms = new MemoryStream(bytes);
+                            image = Image.FromStream(ms);
                         }
                         catch (ArgumentException ex)
                         {
@@ -313,7 +311,10 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Exporter.Impl
                                 {
                                     using (var stream = client.OpenRead(uriResult))
                                     {
-                                        image = Image.FromStream(stream);
+                                        var ms = new MemoryStream();
+                                        stream.CopyTo(ms);
+                                        ms.Position = 0;
+                                        image = Image.FromStream(ms);
                                     }
                                 }
                                 catch (ArgumentException)
