@@ -89,9 +89,10 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.FontMeasurer
                 }
                 catch (System.Exception ex)
                 {
-                    // A failed measurement is logged and the loop continues with the same bounds.
-                    // A measurer that always throws would repeat indefinitely.
+                    // A failed measurement is logged and the search stops with the largest size
+                    // that fitted so far.
                     Logger.Error("NotePrint.PxLowerBoundMeasurer", ex.Message, ex);
+                    break;
                 }
             }
 
