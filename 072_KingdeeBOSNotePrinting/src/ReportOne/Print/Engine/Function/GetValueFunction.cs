@@ -91,7 +91,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Function
             }
             else if (srcStyle != null)
             {
-                notShowZero = srcStyle.isIgnoreDecimal();
+                notShowZero = srcStyle.isNotShowZero();
             }
 
             return new Tuple<bool, bool, bool>(ignoreDecimal, ignoreZero, notShowZero);
