@@ -47,7 +47,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Importer.Impl
             {
                 AbstractColumn column = grid.getColumn(i);
                 PWDataGridColumn pwColumn = pwGrid.addColumn();
-                AbstractColumn realColumn = grid.getColumn(0);
+                AbstractColumn realColumn = grid.getColumn(i);
                 this.ImportElementCommon(column, pwColumn);
                 pwColumn.Style = realColumn.GetStyle();
                 pwColumn.setWidth(realColumn.getWidthLom());
@@ -107,7 +107,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Importer.Impl
                 }
                 PWDataGridCell widgetCell = widgetRow.getCell(i);
                 this.ImportElementCommon(designCell, widgetCell);
-                widgetCell.Style = designRow.getCell(1).GetStyle();
+                widgetCell.Style = designRow.getCell(i).GetStyle();
                 MergeBlock block = designCell.getMergeBlock();
                 if (block != null)
                 {
