@@ -746,7 +746,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine
                 // own total.
                 if (IsReCountPageNumber || IsNewPageNumWhenEconomizePages)
                 {
-                    if (obj.ToString().IndexOf("pageTotal") != -1)
+                    if (obj != null && obj.ToString().IndexOf("pageTotal") != -1)
                     {
                         obj = obj.ToString().Replace("pageTotal", "pageTotal" + PageTotalIndex.ToString());
                     }
