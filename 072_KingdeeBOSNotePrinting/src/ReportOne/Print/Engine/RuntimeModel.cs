@@ -1035,6 +1035,12 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine
                         paramterNew.FillDataSource(dataSource);
                     }
                 }
+                if (runtimeModel != null)
+                {
+                    RuntimeConfig runtimeConfig = runtimeModel.ConfigInstance;
+                    RegistDynamicField(dataSource, runtimeConfig);
+                    RegistGroupDynamicField(dataSource, runtimeConfig);
+                }
             }
             
             /// <summary>
