@@ -224,7 +224,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget
                         }
                         else if (CommonUtil.IsCustomFormatConverter(formatString, out upperStyleCode))
                         { 
-                            sResult = this.GetCustomFormatValue(upperStyleCode, sampleValue, isUseByMerge);
+                            sResult = this.GetCustomFormatValue(upperStyleCode, isUseByMerge ? listData : sampleValue, isUseByMerge);
                         }
                         else
                         {
