@@ -62,6 +62,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Datagrid.Contex
             // initState must run before anything reads the end flag or the group end level, since
             // these defaults are what a fresh run starts from.
             initState();
+            initGroupRuntimeValue(dataGrid);
             int excutingLevel = 0;
             // The manager is built with the executing level plus one, which with the level fixed
             // at 0 is always 1.
@@ -156,7 +157,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Datagrid.Contex
         }
 
         // 仅用于初始化分组字段值
-        private void initGroupRuntimeValue(PWDataGrid grid)
+        private void initGroupRuntimeValue(PWCustomDataGrid grid)
         {
             // Slot 0 is reserved for null (no group), so real group fields start at index 1.
             // Duplicates are skipped, e.g. leading group rows on A, B, A give [null, A, B] and a
