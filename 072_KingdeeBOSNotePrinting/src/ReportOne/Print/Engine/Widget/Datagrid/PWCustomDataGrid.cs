@@ -611,7 +611,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Datagrid {
                         return true;
                     }
                 }
-                if (isAdjustThisCell == false) {
+                if (tempDg == null) {
                     tempDg = PWCustomDataGrid.executeRow(helper, grid, outputGrid, detailRow, isFirst, (round > 0), detailRow.getHeight(), false);
                     if ((minLoopTimes == 0)) {
                         minLoopTimes = tempDg.getExtProps().getInt(ExtProp_DetailRowMinLoopTimes, 0);
@@ -876,15 +876,21 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Datagrid {
         private void calculateMerge() {
             System.Collections.IList mergeBlocks = this.getMergeBlocks();
             // Blocks are sized from the actual output rows; a block reaching past the last output
-            // row stops all further sizing, since later rows are not printed on this page.
+            // row is skipped, since later rows are not printed on this page.
             for (int i = (mergeBlocks.Count - 1); (i >= 0); i = (i - 1)) {
                 Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid.Merge.MergeBlock block = ((Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid.Merge.MergeBlock)(mergeBlocks[i]));
                 int height = 0;
                 int width = 0;
                 for (int rowIdx = block.getTop(), maxRowIdx = block.getBottom(); (rowIdx <= maxRowIdx); rowIdx = (rowIdx + 1)) {
-                    if ((rowIdx >= this.getOutputRows().Count)) return;
+                    if ((rowIdx >= this.getOutputRows().Count)) {
+                        height = -1;
+                        break;
+                    }
                     AbstractPWDataGridRow row = this.getOutputRow(rowIdx);
                     height = (height + row.getHeight());
+                }
+                if ((height < 0)) {
+                    continue;
                 }
                 for (int colIdx = block.getLeft(), maxColIdx = block.getRight(); (colIdx <= maxColIdx); colIdx = (colIdx + 1)) {
                     width = (width + this.getOutputColumn(colIdx).getWidth());
