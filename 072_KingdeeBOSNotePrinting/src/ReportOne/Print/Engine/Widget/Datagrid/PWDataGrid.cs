@@ -1045,9 +1045,9 @@ runtimeInfo.EndRuntDesignRow(row, runRowId);
 					}
 					
 					// Only a whole token of the form &[...pageTotal...] is changed, replaced by
-					// the waiting key of the group page-number variable. The IndexOf > 0 check
-					// means the token cannot start at position 0.
-					if (outputText.IndexOf("&[pageTotal]",StringComparison.InvariantCultureIgnoreCase) > 0 && outputText.EndsWith("]") && outputText.Substring(0, 2) == "&[")
+					// the waiting key of the group page-number variable. The IndexOf >= 0 check
+					// lets the token start at position 0.
+					if (outputText.IndexOf("&[pageTotal]",StringComparison.InvariantCultureIgnoreCase) >= 0 && outputText.EndsWith("]") && outputText.Substring(0, 2) == "&[")
 					{
 						string outputText2 = outputText.Replace("pageTotal", waitingKey);
 						abstractPWDataGridRow.getCell(j).setOutputText(outputText2);
@@ -1854,9 +1854,10 @@ private static AbstractPWDataGridRow executeRow(IWidgetExecuteHelper helper, PWD
 {
     // 设计行，非明细行
     bool isDetailRow = row.GetType() == typeof(PWDetailRow);
+    string runRowId = Guid.NewGuid().ToString();
     if (!isDetailRow)
     {
-        runtimeInfo.BeginRunDesignRow(row, Guid.NewGuid().ToString());
+        runtimeInfo.BeginRunDesignRow(row, runRowId);
     }
     
     var result = executeRowInner(helper, grid, outputGrid, row, isBlankRow, isGrow, maxHeightToAdjust, isBeforeDetail,
@@ -1864,7 +1865,7 @@ private static AbstractPWDataGridRow executeRow(IWidgetExecuteHelper helper, PWD
 
     if (!isDetailRow)
     {
-        runtimeInfo.EndRuntDesignRow(row, Guid.NewGuid().ToString());
+        runtimeInfo.EndRuntDesignRow(row, runRowId);
     }
     return result;
 }
