@@ -361,7 +361,10 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Loop
 
                     addY = ctnHeight;
                     rowIdx = 0;
-                    outWidth = addX;
+                    if (hasData)
+                    {
+                        outWidth = addX;
+                    }
 
                 }
 
