@@ -162,11 +162,11 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget
                         }
                         if (pwbarcode.barcodeSetting.UserDefinedStretchingRatio > 0)
                             width = width * Convert.ToDecimal(pwbarcode.barcodeSetting.UserDefinedStretchingRatio.Value);
-                        // Rectangle.Height / image.Height is integer division, so the factor is
-                        // zero when the image is taller than the field. The result is used as the
+                        // Rectangle.Height / image.Height is taken as a decimal ratio, so the factor
+                        // keeps its fraction when the image is taller than the field. The result is used as the
                         // new width, and only applied when smaller than the current width, so the
                         // field never widens.
-                        var height = width * (pwbarcode.Rectangle.Height / image.Height);
+                        var height = width * ((decimal)pwbarcode.Rectangle.Height / image.Height);
                         if (height < pwbarcode.Rectangle.Width)
                         {
                             pwbarcode.Rectangle = new Rectangle(pwbarcode.Rectangle.Location, new Size((int)height, pwbarcode.Rectangle.Height));
