@@ -298,7 +298,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget
                 for (; i < array.Count(); i++)
                 {
                     int num = -1;
-                    int.TryParse(array[i].ToString(), out num);
+                    if (!int.TryParse(array[i].ToString(), out num))
+                        num = -1;
                     // Any character that is not a single digit, such as a minus sign, aborts the
                     // split with an exception.
                     if (num == -1 || num >= 10)
