@@ -38,6 +38,10 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget
 
             if (runtimeCache == null)
                 return;
+            if (Option == null)
+                Option = InitWaterMarkOption(runtimeCache);
+            if (Option == null)
+                return;
 
             object objValue = null;
             Size paperSize = new Size();
