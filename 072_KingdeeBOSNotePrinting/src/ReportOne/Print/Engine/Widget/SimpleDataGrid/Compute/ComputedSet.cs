@@ -113,7 +113,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.SimpleDataGrid.
 
         public void fill(int level)
         {
-            System.Collections.IEnumerator itor = _exprs.Keys.GetEnumerator();
+            System.Collections.IEnumerator itor = new ArrayList(_exprs.Keys).GetEnumerator();
 
             while (itor.MoveNext())
             {
@@ -143,7 +143,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.SimpleDataGrid.
                         text.formatOutput();
                         // Balances the UnsureIncrease made in mark for this widget.
                         text.GetOwnerOutputPage().UnsureReduce();
-                        _exprs.Clear();
+                        _exprs.Remove(key);
                     }
                 }
             }
