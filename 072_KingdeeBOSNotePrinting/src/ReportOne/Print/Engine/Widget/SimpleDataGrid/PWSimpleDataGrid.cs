@@ -825,6 +825,15 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.SimpleDataGrid
 					}
 				}
 
+				if (isAdjustHeight && worker == null)
+				{
+					if (executedTimes == 0)
+					{
+						outputGrid.hideRow(detailRow);
+					}
+					return true;
+				}
+
 				if (!isAdjustHeight)
 				{
 					//Must be 'isGrow==false'
