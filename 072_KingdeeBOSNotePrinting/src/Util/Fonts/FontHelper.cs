@@ -147,6 +147,7 @@ namespace Kingdee.BOS.NotePrinting.Util.Fonts
             for (int i = 0; i < result.NumFonts; i++)
             {
                 TTFStruct ttf = new TTFStruct();
+                _pos = (int)result.TableDirectoryOffsets[i];
                 ttf.SfntVersion = ByteToUInt();
                 ttf.NumTables = ByteToUShort();
                 ttf.SearchRange = ByteToUShort();
@@ -220,6 +221,7 @@ namespace Kingdee.BOS.NotePrinting.Util.Fonts
             for (int i = 0; i < result.NumFonts; i++)
             {
                 TTFStruct ttf = new TTFStruct();
+                start = (int)result.TableDirectoryOffsets[i];
                 ttf.SfntVersion = ByteToUInt(data, start);
                 start += 4;
 
