@@ -149,6 +149,11 @@ namespace Kingdee.BOS.NotePrinting.Util.Fonts
                                     }
                                 }
                             }
+                            catch (Exception ex)
+                            {
+                                // An unreadable or unsupported file is skipped so the remaining fonts still load.
+                                Logger.Debug("BOS", "FontLoader skipped " + fileName + ": " + ex.Message);
+                            }
                             finally
                             {
                                 if (pfc != null)
