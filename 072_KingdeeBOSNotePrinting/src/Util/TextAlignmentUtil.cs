@@ -479,11 +479,11 @@ namespace Kingdee.BOS.NotePrinting.Util
                 }
                 else if (word.IsEndSymbol())
                 {
-                    // Assumes the current row is not empty. An overflowing end symbol on an empty
-                    // row would leave block as null.
+                    // The current row may be empty. An overflowing end symbol on an empty row
+                    // leaves block as null and is cut like any other word.
                     Block block = _row.GetLastBlock();
 
-                    if (EnRegex.Match(block.Text).Success)
+                    if (block == null || EnRegex.Match(block.Text).Success)
                     {
                         WordCut(word, fontFamily);
                     }
