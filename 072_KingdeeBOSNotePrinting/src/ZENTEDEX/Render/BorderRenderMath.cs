@@ -133,12 +133,12 @@ namespace Kingdee.BOS.NotePrinting.ZENTEDEX.Render
 
         public static int getWeightA(int bitType)
         {
-            return bitType >> 15 & 0x07;
+            return bitType >> 16 & 0x0f;
         }
 
         public static int getWeightB(int bitType)
         {
-            return bitType >> 18 & 0x07;
+            return bitType >> 20 & 0x0f;
         }
 
         /// <summary>
