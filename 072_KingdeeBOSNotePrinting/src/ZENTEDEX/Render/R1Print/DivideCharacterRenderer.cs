@@ -172,7 +172,7 @@ namespace Kingdee.BOS.NotePrinting.ZENTEDEX.Render.R1Print
                     pononIndex = (charNums - strLen) / 2;
                     if (charNums > strLen)
                     {
-                        decimalIndex = charNums - pononIndex - 3;
+                        decimalIndex = pononIndex + strLen - 2;
                     }
                     else if (charNums == strLen)
                     {
