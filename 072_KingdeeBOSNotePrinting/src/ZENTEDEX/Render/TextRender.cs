@@ -144,7 +144,11 @@ namespace Kingdee.BOS.NotePrinting.ZENTEDEX.Render
             lock (typeof(TextRender))
             {
                 StringFormat strFormat = RenderUtil.GetStringFormat(render.getCellStyle());
-                Brush brush = new SolidBrush(render.getCellStyle().getFontColor());
+                Color fontColor = render.getCellStyle().getFontColor();
+                // As in SimpleTextRender, greys keep their shade and every other colour prints black.
+                if (render.isBlackWhite() && !(fontColor.B == fontColor.R && fontColor.B == fontColor.G))
+                    fontColor = Color.Black;
+                Brush brush = new SolidBrush(fontColor);
 
                 using (brush)
                 {
