@@ -593,9 +593,10 @@ namespace Kingdee.BOS.NotePrinting.ZENTEDEX.Style
 				    {
 	        			_attrs[i]=attr;
 	        			long bits = 1L<<i;
-	        			// Unlike the two-argument overload, a null attr here does not clear the
+	        			// As in the two-argument overload, a null attr here clears the
 	        			// bit in _attrsBits.
 	        			if (attr!=null) _attrsBits |= bits;
+	        			else _attrsBits &= ~bits;
 						setDirty(bits);				
 	        			return true;
 				    }
@@ -776,7 +777,7 @@ namespace Kingdee.BOS.NotePrinting.ZENTEDEX.Style
 	 */
 	public void clearBorderAttribures()
 	{
-		for(int i = BORDER_START; i < (BORDER_START+ATTRS_COUNT); i++)
+		for(int i = BORDER_START; i < ATTRS_COUNT; i++)
 			_attrs[i] = null;
     
 		long mask = ~_allBorderBits;
@@ -792,9 +793,9 @@ namespace Kingdee.BOS.NotePrinting.ZENTEDEX.Style
 	public void clearBorderAttribures(Position pos, bool setDirty)
 	{
 		int index=getBorderLineStyleIndex(pos);
-		int borderAttrs=getBorderColorIndex(pos)+1;
-		for(int i = index; i < (index+borderAttrs); i++)
-			_attrs[i] = null;
+		_attrs[index] = null;
+		_attrs[getBorderPenStyleIndex(pos)] = null;
+		_attrs[getBorderColorIndex(pos)] = null;
 		
 		long bits = getBorderBits(pos);
 		
