@@ -829,7 +829,8 @@ namespace Kingdee.BOS.NotePrinting.ZENTEDEX.Style.StyleDesigner
                     {
                         negativeIndex = i;
                         decNums = 0;
-                        _type = NUMBER;
+                        currencyIndex = getCurrencyIndex(pattern.Substring(0, pattern.IndexOf("#")));
+                        _type = CURRENCY;
                         CommonUtil.GetCurrenCyBindData(orignPattern, ref this._currencyDS, ref this._currencyField);
                         return true;
                     }
