@@ -223,9 +223,9 @@ namespace Kingdee.BOS.NotePrinting.ZENTEDEX.Style
 			xmlAttribute.Value = pos.getName();
 			xmlElement.Attributes.Append(xmlAttribute);
 			Color borderColor = ssa.getBorderColor(pos);
-			// Border colour goes through ColorTranslator.ToHtml, so known colours may come out as
-			// names. stringToColor accepts those names as well as hex.
-			xmlElement.SetAttribute("color", ColorTranslator.ToHtml(borderColor));
+			// Border colour goes through colorToHex, so it always comes out as hex, which
+			// stringToColor reads back.
+			xmlElement.SetAttribute("color", StyleParser.colorToHex(borderColor));
 			PenStyle borderPenStyle = ssa.getBorderPenStyle(pos);
 			// A missing pen style is written as solid and a missing line style as the null line,
 			// so every Border element has all three attributes.
@@ -390,12 +390,11 @@ namespace Kingdee.BOS.NotePrinting.ZENTEDEX.Style
 						emptySA.setNumberFormat(innerText);
 					}
 					string attribute;
-					// The attribute is looked up in the element's namespace. An unqualified
-					// notShowZero attribute is only found when that namespace is empty.
-					if (!string.IsNullOrEmpty(attribute = xmlElement.GetAttribute("notShowZero", namespaceURI)))
+					// The attribute is looked up without a namespace, matching how it is written.
+					if (!string.IsNullOrEmpty(attribute = xmlElement.GetAttribute("notShowZero")))
 					{
 						// The notShowZero value is passed to setShowZero.
-						emptySA.setShowZero(Convert.ToBoolean(xmlElement.GetAttribute("notShowZero", namespaceURI)));
+						emptySA.setShowZero(Convert.ToBoolean(xmlElement.GetAttribute("notShowZero")));
 					}
 				}
 				if ((xmlElement = (eleStyle["IgnoreDecimal", namespaceURI] as XmlElement)) != null)
