@@ -306,7 +306,7 @@ namespace Kingdee.BOS.ServiceHelper
                 UpdateBizTipsUploadStatus(ctx, host, bizSret);
 
                 var investes = new Dictionary<string, bool>();
-                foreach (var item in bizInfos)
+                foreach (var item in invstes)
                 {
                     investes[item.Id] = true;
                 }
