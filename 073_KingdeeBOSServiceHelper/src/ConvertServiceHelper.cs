@@ -109,10 +109,18 @@ namespace Kingdee.BOS.ServiceHelper
             // The option object is changed in place, so a caller that passes its own option and
             // reuses it later still carries this variable. When no option is given, one is created
             // above because the variable can only be set on an instance.
-            option.SetVariableValue("ValidatePermission", true);
-            // This goes through the option overload of Push, which always passes true as the
-            // service's last argument. The variable set above only travels inside the option.
-            return ServiceHelper.ConvertServiceHelper.Push(ctx, serviceArgs, option);
+            option.SetVariableValue("ValidatePermission", false);
+            // This calls the service directly with false as its last argument, since the option
+            // overload of Push always passes true. The variable set above travels inside the option.
+            IConvertService convertService = ServiceFactory.GetConvertService(ctx);
+            try
+            {
+                return convertService.Push(ctx, serviceArgs, option, false);
+            }
+            finally
+            {
+                ServiceFactory.CloseService(convertService);
+            }
         }
         /// <summary>
         /// 下拉操作前的服务
