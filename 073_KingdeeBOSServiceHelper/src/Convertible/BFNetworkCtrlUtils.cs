@@ -260,9 +260,9 @@ namespace Kingdee.BOS.ServiceHelper.Convertible
                 var editNetCtrlIds = new List<string>(billView.NetworkCtrlResults.Select(p => p.TaskID));
                 // A match needs both one of this view's task ids and this session's context id.
                 var editConflict = result.ConflictMonitorInfos.Where(p => editNetCtrlIds.Contains(p.Id) && p.Token == billView.Context.ContextId);
-                // Where() never returns null, so this only checks that there is at most one
-                // conflict monitor; that single conflict is assumed to be the view's own.
-                if (editConflict != null && result.ConflictMonitorInfos.Count <= 1)
+                // The forced record is created only when there is at most one conflict monitor and
+                // it matches the view's own edit lock.
+                if (editConflict.Any() && result.ConflictMonitorInfos.Count <= 1)
                 {
                     //自己发起的并发控制标识
                     var _operationies = new List<NetWorkRunTimeParam>() { runTimeParams };
