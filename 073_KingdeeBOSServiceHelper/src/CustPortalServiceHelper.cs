@@ -11,10 +11,17 @@ namespace Kingdee.BOS.ServiceHelper
         /// </summary>
         public static CustPortalInfo GetPersonalCustPortalInfo(Context ctx, long userId)
         {
-            // This proxy is never passed to CloseService, unlike the other helpers, so its
-            // lifetime is left to whatever ServiceFactory.GetService returns.
+            // This proxy is passed to CloseService once the call finishes, like the other
+            // helpers.
             ICustPortalService service = ServiceFactory.GetService<ICustPortalService>(ctx);
-            return service.GetPersonalCustPortalInfo(ctx, userId);
+            try
+            {
+                return service.GetPersonalCustPortalInfo(ctx, userId);
+            }
+            finally
+            {
+                ServiceFactory.CloseService(service);
+            }
         }
     }
 }
