@@ -29,9 +29,9 @@ namespace Kingdee.BOS.ServiceHelper.ManagementCenter
             IDataCenterRegistService dataCenterRegistService = ServiceFactory.GetService<IDataCenterRegistService>(ctx);
             try
             {
-                // The service always receives false here, whatever isRegistQueryDb the caller
-                // passes. Query databases are registered separately through RegistQueryDatabase.
-                retInfo = dataCenterRegistService.RegistBusinessDataCenter(dataCenterInfo, false);
+                // The service receives the caller's isRegistQueryDb. Query databases can also be
+                // registered separately through RegistQueryDatabase.
+                retInfo = dataCenterRegistService.RegistBusinessDataCenter(dataCenterInfo, isRegistQueryDb);
             }
             finally
             {
