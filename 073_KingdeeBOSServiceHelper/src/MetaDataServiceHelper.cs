@@ -893,8 +893,9 @@ namespace Kingdee.BOS.ServiceHelper
         public static List<ConsoleSubFunc> GetSubFuncList(Context ctx)
         {
             IMetaDataService svcMgr = ServiceFactory.GetMetaDataService(ctx);
+            var result = svcMgr.GetSubFuncList(ctx);
             ServiceFactory.CloseService(svcMgr);
-            return svcMgr.GetSubFuncList(ctx);
+            return result;
         }
 
         /// <summary>
@@ -906,8 +907,9 @@ namespace Kingdee.BOS.ServiceHelper
         public static bool IsExistSubClass(Context ctx, string id)
         {
             IMetaDataService svcMgr = ServiceFactory.GetMetaDataService(ctx);
+            var result = svcMgr.IsExistSubClass(ctx, id);
             ServiceFactory.CloseService(svcMgr);
-            return svcMgr.IsExistSubClass(ctx, id);
+            return result;
         }
 
         /// <summary>
@@ -919,8 +921,9 @@ namespace Kingdee.BOS.ServiceHelper
         public static bool IsExistRef(Context ctx, string id)
         {
             IMetaDataService svcMgr = ServiceFactory.GetMetaDataService(ctx);
+            var result = svcMgr.IsExistRef(ctx, id);
             ServiceFactory.CloseService(svcMgr);
-            return svcMgr.IsExistRef(ctx, id);
+            return result;
         }
 
         /// <summary>
@@ -932,8 +935,9 @@ namespace Kingdee.BOS.ServiceHelper
         public static List<string> GetRefMetaObject(Context ctx, string id)
         {
             IMetaDataService svcMgr = ServiceFactory.GetMetaDataService(ctx);
+            var result = svcMgr.GetRefMetaObject(ctx, id);
             ServiceFactory.CloseService(svcMgr);
-            return svcMgr.GetRefMetaObject(ctx, id);
+            return result;
         }
 
         /// <summary>
@@ -945,8 +949,9 @@ namespace Kingdee.BOS.ServiceHelper
         public static DynamicObjectCollection ListBaseDataDelException(Context ctx, string formId)
         {
             IMetaDataService svcMgr = ServiceFactory.GetMetaDataService(ctx);
+            var result = svcMgr.ListBaseDataDelException(ctx, formId);
             ServiceFactory.CloseService(svcMgr);
-            return svcMgr.ListBaseDataDelException(ctx, formId);
+            return result;
         }
 
         /// <summary>
@@ -957,8 +962,9 @@ namespace Kingdee.BOS.ServiceHelper
         public static DynamicObjectCollection ListBaseDataReference(Context ctx, string formId)
         {
             IMetaDataService svcMgr = ServiceFactory.GetMetaDataService(ctx);
+            var result = svcMgr.ListBaseDataReference(ctx, formId);
             ServiceFactory.CloseService(svcMgr);
-            return svcMgr.ListBaseDataReference(ctx, formId);
+            return result;
         }
         #endregion
 
@@ -1037,8 +1043,9 @@ namespace Kingdee.BOS.ServiceHelper
         public static List<MenuPublishInfo> GetMenuPublishList(Context ctx, string subFuncID)
         {
             IMetaDataService svcMgr = ServiceFactory.GetMetaDataService(ctx);
+            var result = svcMgr.GetMenuPublishList(ctx, subFuncID);
             ServiceFactory.CloseService(svcMgr);
-            return svcMgr.GetMenuPublishList(ctx, subFuncID);
+            return result;
         }
 
         /// <summary>
@@ -1098,8 +1105,9 @@ namespace Kingdee.BOS.ServiceHelper
         public static bool CanEdit(Context ctx, string id, ISV currentIsv)
         {
             IMetaDataService svcMgr = ServiceFactory.GetMetaDataService(ctx);
+            var result = svcMgr.CanEdit(ctx, id, currentIsv);
             ServiceFactory.CloseService(svcMgr);
-            return svcMgr.CanEdit(ctx, id, currentIsv);
+            return result;
         }
         #endregion
 
@@ -1170,8 +1178,9 @@ namespace Kingdee.BOS.ServiceHelper
         public static List<string> GetWebServerImageKeyList(Context ctx)
         {
             IMetaDataService svcMgr = ServiceFactory.GetMetaDataService(ctx);
+            var result = svcMgr.GetWebServerImageKeyList();
             ServiceFactory.CloseService(svcMgr);
-            return svcMgr.GetWebServerImageKeyList();
+            return result;
         }
 
         #endregion
