@@ -316,7 +316,7 @@ namespace Kingdee.BOS.ServiceHelper.OSS
                     ObjectTypeName = realObjectTypeName;
                 }
                 string utcOffset = ctx.CurrentUserTimeZone.UtcOffset.ToString();
-                UserBehaviorLog log = new UserBehaviorLog(0, ctx.KDPassportId, view.UserParameterKey, "ButtonClick", opKey, processtime, view.PageId)
+                UserBehaviorLog log = new UserBehaviorLog(invokingId, ctx.KDPassportId, view.UserParameterKey, "ButtonClick", opKey, processtime, view.PageId)
                 {
                     ErpUserName = ctx.UserName,
                     GDCID = ctx.GDCID,
