@@ -22,12 +22,17 @@ namespace Kingdee.BOS.ServiceHelper
         /// <returns></returns>
         public static QueryObject GetQueryObject(Context ctx, QueryBuilderParemeter para)
         {
-            // This method returns the service result directly, with no try/finally around the
-            // call.
+            // This method returns the service result directly and closes the service in a
+            // finally block.
             IQueryService service = ServiceFactory.GetService<IQueryService>(ctx);
-
-            return service.GetQueryObject(ctx, para);
-
+            try
+            {
+                return service.GetQueryObject(ctx, para);
+            }
+            finally
+            {
+                ServiceFactory.CloseService(service);
+            }
         }
 
 
@@ -107,8 +112,14 @@ namespace Kingdee.BOS.ServiceHelper
             // This method also returns the result directly, like GetQueryObject.
             IQueryService service = ServiceFactory.GetService<IQueryService>(ctx);
 
-            return service.GetQuickLookupList(ctx, para, paramList);
-
+            try
+            {
+                return service.GetQuickLookupList(ctx, para, paramList);
+            }
+            finally
+            {
+                ServiceFactory.CloseService(service);
+            }
         }
 
 
