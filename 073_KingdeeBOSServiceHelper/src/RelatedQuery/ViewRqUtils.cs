@@ -311,7 +311,10 @@ namespace Kingdee.BOS.ServiceHelper.RelatedQuery
                 // In this branch the message goes from the closed panel to the list view, the
                 // reverse of the ParentListView branch. If the panel was not found,
                 // dynamicFormView1 is null here.
-                dynamicFormView1.SendDynamicFormAction(view);
+                if (dynamicFormView1 != null)
+                {
+                    dynamicFormView1.SendDynamicFormAction(view);
+                }
             }
             
         }
