@@ -582,10 +582,15 @@ namespace Kingdee.BOS.ServiceHelper
         {
             var ctx = view.Context;
             var model = view.Model;
-            long orgId;
-            // Unless the org field key itself parses as a number, the current organisation's ID is
-            // used for isolation.
-            if (!long.TryParse(fieldInfo.OrgFieldKey, out orgId))
+            long orgId = 0;
+            // The organisation held in the org field is used for isolation; when it is empty, the
+            // current organisation's ID is used.
+            var orgObject = ObjectUtils.IsNullOrEmptyOrWhiteSpace(fieldInfo.OrgFieldKey) ? null : model.GetValue(fieldInfo.OrgFieldKey, rowIndex) as DynamicObject;
+            if (orgObject != null)
+            {
+                orgId = Convert.ToInt64(orgObject["Id"]);
+            }
+            if (orgId == 0)
             {
                 orgId = ctx.CurrentOrganizationInfo.ID;
             }
