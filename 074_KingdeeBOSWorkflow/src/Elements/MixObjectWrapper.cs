@@ -278,9 +278,9 @@ namespace Kingdee.BOS.Workflow.Elements
                     // wrappers' hashes consistent for simple values.
                     return SimpleObject.GetHashCode();
                 case WrapType.Complex:
-                    return ComplexObject.GetHashCode();
+                    return ComplexObject == null ? 0 : ComplexObject.GetHashCode();
                 case WrapType.Collection:
-                    return CollectionObject.GetHashCode();
+                    return CollectionObject.Aggregate(17, (h, f) => unchecked(h * 31 + f.GetHashCode()));
                 default:
                     return base.GetHashCode();
             }
