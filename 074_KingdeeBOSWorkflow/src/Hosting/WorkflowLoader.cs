@@ -53,9 +53,9 @@ namespace Kingdee.BOS.Workflow.Hosting
 
             try
             {
-                // OpenExeConfiguration takes the path of an executable and reads its matching
-                // .config file, not an arbitrary config file.
-                System.Configuration.Configuration config = ConfigurationManager.OpenExeConfiguration(configFilePath);
+                // OpenMappedExeConfiguration reads the given config file directly.
+                ExeConfigurationFileMap fileMap = new ExeConfigurationFileMap { ExeConfigFilename = configFilePath };
+                System.Configuration.Configuration config = ConfigurationManager.OpenMappedExeConfiguration(fileMap, ConfigurationUserLevel.None);
                 configSection = config.GetSection("workflow") as WorkflowConfigSection;
             }
             catch (Exception e)
