@@ -404,9 +404,15 @@ namespace Kingdee.BOS.Workflow
         /// </summary>
         /// <param name="activityId">活动ID</param>
         /// <returns>活动实例（或活动）的显示名称</returns>
-        public string GetActivityName(int activityId)
+        public virtual string GetActivityName(int activityId)
         {
-            // activityId is not used: this always returns the current activity's name.
+            // Another activity is looked up among the process's activities; an unknown id gives an
+            // empty string.
+            if (activityId != _context.ActivityId)
+            {
+                ActivityWrap activity = _context.Process.MapStates.OfType<ActivityWrap>().FirstOrDefault(ms => ms.MapStateId == activityId);
+                return activity == null ? "" : activity.Activity.DisplayName[_context.BOSContext.UserLocale.LCID];
+            }
             return _context.Activity.Activity.DisplayName[_context.BOSContext.UserLocale.LCID];
         }
 
