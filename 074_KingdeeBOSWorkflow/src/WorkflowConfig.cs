@@ -67,9 +67,9 @@ namespace Kingdee.BOS.Workflow
                     ServiceElement item = configSection.Services[i];
                     try
                     {
-                        // Type.GetType returns null for a type it cannot find, so the entry can
-                        // hold a null type without an exception being raised.
-                        result.Services[i] = new KeyValuePair<string, Type>(item.ServiceName, Type.GetType(item.Implementation));
+                        // Type.GetType throws for a type it cannot find, so the entry never
+                        // holds a null type.
+                        result.Services[i] = new KeyValuePair<string, Type>(item.ServiceName, Type.GetType(item.Implementation, true));
                     }
                     catch (Exception ex)
                     {
