@@ -424,6 +424,7 @@ namespace Kingdee.BOS.Workflow
                 if ( baseDataField.NumberProperty is null || baseDataField.NameProperty is null )
                 {
                     value = "";
+                    return true;
                 }
                 var objlst = value as DynamicObjectCollection;
                 string keyvalue = baseDataField.NameProperty.PropertyName;
@@ -455,6 +456,7 @@ namespace Kingdee.BOS.Workflow
                 if( baseDataField.NumberProperty is null || baseDataField.NameProperty is null )
                 {
                     value = "";
+                    return true;
                 }
                 var obj = value as DynamicObject;
                 string keyvalue = baseDataField.NameProperty.PropertyName;
