@@ -202,13 +202,15 @@ namespace Kingdee.BOS.Workflow
                     var MulBaseList = expressionValue as DynamicObjectCollection;
                     if (MulBaseList == null)
                         value = "";
-
-                    var strResult = MulBaseList.Select(dyo => dyo[(field as BasePropertyField).SourceField.PropertyName] as DynamicObject)
-                               .Where(r => r != null && r[0] != null)
-                               .Select(r => r[0].ToString());
-                    // Only the first property of each selected object is output, and entries that
-                    // are null are skipped.
-                    value = string.Join(",", strResult);
+                    else
+                    {
+                        var strResult = MulBaseList.Select(dyo => dyo[(field as BasePropertyField).SourceField.PropertyName] as DynamicObject)
+                                   .Where(r => r != null && r[0] != null)
+                                   .Select(r => r[0].ToString());
+                        // Only the first property of each selected object is output, and entries that
+                        // are null are skipped.
+                        value = string.Join(",", strResult);
+                    }
                 }
                 else
                 {
