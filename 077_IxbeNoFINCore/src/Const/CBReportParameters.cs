@@ -82,6 +82,7 @@ namespace IxbeNo.FIN.Core.Const
         {
             AcctgIds = new List<long>();
             CalDimensions = new List<CalDimension>();
+            DimensionIds = new List<long>();
             CostCenterNums = new List<string>();
             CostCenterPro = new List<string>();
             CostItemIdNums = new List<string>();
