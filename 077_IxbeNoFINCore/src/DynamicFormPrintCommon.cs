@@ -41,6 +41,7 @@ namespace IxbeNo.FIN.Core
                 var entryCollection = view.Model.GetEntityDataObject(entity);
                 sourceDynamicObject = entryCollection.ToList();
             }
+            if (sourceDynamicObject == null) return;
             e.DataObjects = ReflushDynamicObjectTypeSource(view, businessInfo, e.DynamicObjectType, sourceDynamicObject);
 
         }
@@ -103,7 +104,7 @@ namespace IxbeNo.FIN.Core
                                 data = GetBaseDataFieldValue(view, baseData, dependentObject, assField.SrcDisplayFieldName);
                             }
                         }
-                        else
+                        else if (field != null)
                         {
                             data = obj[field.PropertyName];
                         }
@@ -285,7 +286,7 @@ namespace IxbeNo.FIN.Core
                             {
                                 multiLangValue.Add(line[field.PropertyName] as LocaleValue);
                             }
-                            else if (!string.IsNullOrWhiteSpace(line[field.PropertyName].ToString()))
+                            else if (line[field.PropertyName] != null && !string.IsNullOrWhiteSpace(line[field.PropertyName].ToString()))
                             {
                                 strRet = strRet + line[field.PropertyName].ToString() + ",";
                             }
