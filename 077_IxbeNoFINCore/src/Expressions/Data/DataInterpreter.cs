@@ -35,33 +35,19 @@ namespace IxbeNo.FIN.Core.Expressions.Data
         /// </summary>
         /// <param name="expressions"></param>
         /// <param name="businessInfo"></param>
-        /// <param name="itemCount"></param>
         /// <returns></returns>
-        private static IBaseExpressions GetExpressions(string expressions, BusinessInfo businessInfo, int itemCount = 0)
+        private static IBaseExpressions GetExpressions(string expressions, BusinessInfo businessInfo)
         {
-            // On the first call itemCount is zero, so every operator character is counted to size
-            // the tree; for example, "a+b*c" gives 3 items.
             expressions = expressions.Trim();
-            if (itemCount == 0)
-            {
-                itemCount = 1;
-                // Minus signs are counted too, so a negative literal is treated as an operator.
-                for (int idx = 0; idx < expressions.Length; idx++)
-                {
-                    if (expressions[idx] == '+' || expressions[idx] == '-' || expressions[idx] == '*' || expressions[idx] == '/')
-                    {
-                        itemCount++;
-                    }
-                }
-            }
             int n = 0;
             bool isEnclose = false;
             int enclose1 = 0;
             int enclose2 = 0;
-            int q = 0;
-            // The split happens at the first top-level operator whose running count reaches half
-            // the items. Operators are not ranked, so "a+b*c" splits at '+' (q=1 >= 3/2), but
-            // "a*b+c" splits at '*'.
+            int split = -1;
+            bool splitIsAdd = false;
+            // The split happens at the last top-level '+' or '-', or failing that at the last
+            // top-level '*' or '/', so "a+b*c" and "a*b+c" both split at '+' and "a-b-c" at the
+            // second '-'.
             for (int idx = 0; idx < expressions.Length; idx++)
             {
                 if (expressions[idx] == '(')
@@ -83,26 +69,28 @@ namespace IxbeNo.FIN.Core.Expressions.Data
                 }
                 else if (expressions[idx] == '+' || expressions[idx] == '-' || expressions[idx] == '*' || expressions[idx] == '/')
                 {
-                    q++;
-                    // q also counts operators inside brackets, so the half-way point is measured
-                    // over the whole string and not only the top level.
-                    if (n == 0 && q >= itemCount / 2)
+                    // Only operators outside brackets are candidates for the split.
+                    if (n == 0 && (expressions[idx] == '+' || expressions[idx] == '-' || !splitIsAdd))
                     {
-                        DataExpressions relationResult = new DataExpressions();
-                        switch (expressions[idx])
-                        {
-                            case '+': relationResult.Type = DataExpressionsType.Plus; break;
-                            case '-': relationResult.Type = DataExpressionsType.Minus; break;
-                            case '*': relationResult.Type = DataExpressionsType.Multiply; break;
-                            case '/': relationResult.Type = DataExpressionsType.Divide; break;
-                        }
-                        // Each half is given its own operator count as itemCount, so it does not
-                        // count again.
-                        relationResult.Left = GetExpressions(expressions.Substring(0, idx), businessInfo, q);
-                        relationResult.Right = GetExpressions(expressions.Substring(idx + 1, expressions.Length - idx - 1), businessInfo, itemCount - q);
-                        return relationResult;
+                        split = idx;
+                        splitIsAdd = expressions[idx] == '+' || expressions[idx] == '-';
                     }
                 }
+            }
+            if (split >= 0)
+            {
+                DataExpressions relationResult = new DataExpressions();
+                switch (expressions[split])
+                {
+                    case '+': relationResult.Type = DataExpressionsType.Plus; break;
+                    case '-': relationResult.Type = DataExpressionsType.Minus; break;
+                    case '*': relationResult.Type = DataExpressionsType.Multiply; break;
+                    case '/': relationResult.Type = DataExpressionsType.Divide; break;
+                }
+                // Each half is parsed afresh.
+                relationResult.Left = GetExpressions(expressions.Substring(0, split), businessInfo);
+                relationResult.Right = GetExpressions(expressions.Substring(split + 1, expressions.Length - split - 1), businessInfo);
+                return relationResult;
             }
             // With no top-level operator, a string that had brackets is re-parsed from the
             // contents of its first top-level bracket pair. Any text outside that pair is dropped.

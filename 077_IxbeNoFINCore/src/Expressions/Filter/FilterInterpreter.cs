@@ -129,8 +129,8 @@ namespace IxbeNo.FIN.Core.Expressions.Filter
                 else if (idx + 3 < expressions.Length && expressions[idx] == ' ' && (expressions[idx + 1] == 'o' || expressions[idx + 1] == 'O') && (expressions[idx + 2] == 'r' || expressions[idx + 2] == 'R') && (expressions[idx + 3] == ' ' || expressions[idx + 3] == '('))
                 {
                     q++;
-                    // As in the arithmetic parser, the split comes at the half-way connective, so
-                    // And and Or have no precedence over each other.
+                    // The split comes at the half-way connective, so And and Or have no precedence
+                    // over each other.
                     if (!isText && n == 0 && q >= itemCount / 2)
                     {
                         return new FilterExpressions
