@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Kingdee.BOS;
 using Kingdee.BOS.Core.DynamicForm.Expression;
 using Kingdee.BOS.Core.DynamicForm.Function;
@@ -50,9 +51,9 @@ namespace IxbeNo.FIN.Core.Expressions
             // Text the parser does not see as an expression yields null.
             if (!isExpression) { return null; }
             var ptn = expression;
-            // Variables are swapped by plain text replacement in dictionary order, so a key that
-            // is a substring of another key can corrupt the longer name.
-            foreach (var item in context) { ptn = ptn.Replace(item.Key, System.Convert.ToString(item.Value)); }
+            // Variables are swapped by plain text replacement, longest key first, so a key that
+            // is a substring of another key does not corrupt the longer name.
+            foreach (var item in context.OrderByDescending(x => x.Key.Length)) { ptn = ptn.Replace(item.Key, System.Convert.ToString(item.Value)); }
             {
                 var interpreter = new Interpreter();
                 return interpreter.eval(ptn, null);
