@@ -94,9 +94,13 @@ namespace IxbeNo.FIN.Core.Expressions.Filter
             int enclose1 = 0;
             int enclose2 = 0;
             int q = 0;
+            int lastIdx = -1;
+            int lastLength = 0;
+            int lastQ = 0;
+            FilterExpressionsRelation lastRelation = FilterExpressionsRelation.And;
             for (int idx = 0; idx < expressions.Length; idx++)
             {
-                if (expressions[idx] == '(')
+                if (!isText && expressions[idx] == '(')
                 {
                     isEnclose = true;
                     n++;
@@ -112,7 +116,7 @@ namespace IxbeNo.FIN.Core.Expressions.Filter
                         }
                     }
                 }
-                else if (expressions[idx] == ')')
+                else if (!isText && expressions[idx] == ')')
                 {
                     n--;
                     if (n == 0)
@@ -140,6 +144,13 @@ namespace IxbeNo.FIN.Core.Expressions.Filter
                             Right = GetExpressions(expressions.Substring(idx + 3, expressions.Length - (idx + 3)), businessInfo, itemCount - q)
                         };
                     }
+                    if (!isText && n == 0)
+                    {
+                        lastIdx = idx;
+                        lastLength = 3;
+                        lastQ = q;
+                        lastRelation = FilterExpressionsRelation.Or;
+                    }
                 }
                 else if (idx + 4 < expressions.Length && expressions[idx] == ' ' && (expressions[idx + 1] == 'a' || expressions[idx + 1] == 'A') && (expressions[idx + 2] == 'n' || expressions[idx + 2] == 'N') && (expressions[idx + 3] == 'd' || expressions[idx + 3] == 'D') && (expressions[idx + 4] == ' ' || expressions[idx + 4] == '('))
                 {
@@ -153,7 +164,23 @@ namespace IxbeNo.FIN.Core.Expressions.Filter
                             Right = GetExpressions(expressions.Substring(idx + 4, expressions.Length - (idx + 4)), businessInfo, itemCount - q)
                         };
                     }
+                    if (!isText && n == 0)
+                    {
+                        lastIdx = idx;
+                        lastLength = 4;
+                        lastQ = q;
+                        lastRelation = FilterExpressionsRelation.And;
+                    }
                 }
+            }
+            if (lastIdx >= 0)
+            {
+                return new FilterExpressions
+                {
+                    Relation = lastRelation,
+                    Left = GetExpressions(expressions.Substring(0, lastIdx), businessInfo, lastQ),
+                    Right = GetExpressions(expressions.Substring(lastIdx + lastLength), businessInfo, itemCount - lastQ)
+                };
             }
             if (isEnclose)
             {
