@@ -66,9 +66,12 @@ namespace IxbeNo.FIN.Core.Expressions.Filter
                 //特殊处理
                 return this.staticResult;
             }
-            // If GetData returns null, GetType throws before any comparison, so a filter cannot
-            // compare against an empty field.
+            // If GetData returns null, the empty field is compared as an empty string.
             object left = this.Property.GetData(data, row);
+            if (left == null)
+            {
+                return this.StringCompare(left, this.Value);
+            }
             Type types = left.GetType();
             // Dispatch goes by the runtime type name of the left value; the right side is a
             // constant string converted to match, e.g. "2024-01-01" by Convert.ToDateTime or
