@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using System.Text.RegularExpressions;
 using Kingdee.BOS;
 using Kingdee.BOS.Util;
 
@@ -88,13 +89,17 @@ namespace IxbeNo.FIN.Core.Extensions
                 }
             }
             //replace with Null ' '
-            fieldList.ForEach(temp_str => cretiria = cretiria.Replace(temp_str
-                , string.Format(" IsNull({0},' ')", temp_str)));
+            var fields = fieldList.Where(f => f.Length > 0).OrderByDescending(f => f.Length).Select(Regex.Escape).ToList();
+            if (fields.Count > 0)
+            {
+                cretiria = Regex.Replace(cretiria, @"'(?:[^']|'')*'|(?<![\w.\]])(?:" + string.Join("|", fields) + ")"
+                    , m => m.Value.StartsWith("'") ? m.Value : string.Format(" IsNull({0},' ')", m.Value));
+            }
 
             //MSDN 中不是 是说：数据类型一致的情况下才能使用 is null or '' 判断，CHAR(10)!!!
             //结果发现  IsNull() or '' 或者 is null or '', 不行，必须这样 IsNull() or ' '  
             //http://msdn.microsoft.com/en-us/library/ms177097.aspx
-            return cretiria.Replace("''", "' '");
+            return Regex.Replace(cretiria, "'(?:[^']|'')*'", m => m.Value == "''" ? "' '" : m.Value);
         }
     }
 
