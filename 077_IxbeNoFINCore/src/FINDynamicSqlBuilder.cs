@@ -17,6 +17,8 @@ namespace IxbeNo.FIN.Core
 
         protected Dictionary<string, string> dictFieldNoAsName { get; set; }
 
+        private List<EntityTable> joinedParentTables = new List<EntityTable>();
+
         public FINDynamicSqlBuilder(Context context, QueryInfo queryInfo) : base(context, queryInfo) { }
 
         protected virtual void BuildSQLSelectOrConst()
@@ -64,6 +66,7 @@ namespace IxbeNo.FIN.Core
             // the full and the short key name follow this rule.
             pkFullname = string.IsNullOrWhiteSpace(firstTable.EntryPkFullFieldName) ? firstTable.PkFullFieldName : firstTable.EntryPkFullFieldName;
             _pkname = string.IsNullOrWhiteSpace(firstTable.EntryPkFieldName) ? firstTable.PkFieldName : firstTable.EntryPkFieldName;
+            joinedParentTables.Clear();
             for (int seq = 1; seq < SelectTables.Count; seq++)
             {
                 EntityTable table = SelectTables[seq];
@@ -110,9 +113,10 @@ namespace IxbeNo.FIN.Core
             {
                 SubEntityTable subTable = (SubEntityTable)table;
                 // A sub table needs its parent entity in the FROM, so an unselected parent is
-                // joined first, by recursion.
-                if (!SelectTables.Contains(subTable.EntityTable))
+                // joined first, once, by recursion.
+                if (!SelectTables.Contains(subTable.EntityTable) && !joinedParentTables.Contains(subTable.EntityTable))
                 {
+                    joinedParentTables.Add(subTable.EntityTable);
                     JoinTable(sbFrom, subTable.EntityTable, preTable);
                 }
                 sbFrom.AppendLine(string.Format(" {0} {1} {2} ", " INNER JOIN ", table.TableName, table.TableNameAs));
