@@ -34,12 +34,14 @@ namespace IxbeNo.FIN.Core.GY
                 requestStream.Close();
                 // GetResponse throws on non-success HTTP status, so those cases reach the catch
                 // block and are logged there.
-                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-                Stream myResponseStream = response.GetResponseStream();
-                StreamReader reader = new StreamReader(myResponseStream, Encoding.UTF8);
-                string retString = reader.ReadToEnd();
+                using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+                using (Stream myResponseStream = response.GetResponseStream())
+                using (StreamReader reader = new StreamReader(myResponseStream, Encoding.UTF8))
+                {
+                    string retString = reader.ReadToEnd();
 
-                return retString;
+                    return retString;
+                }
             }
             catch (Exception ex)
             {
