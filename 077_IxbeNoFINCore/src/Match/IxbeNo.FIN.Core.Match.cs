@@ -389,7 +389,7 @@ namespace IxbeNo.FIN.Core.Match
             FUpdateFieldProperty = AP_MatchConfigType.RegisterSimpleProperty("FUpdateField", typeof(string), null, false, new SimplePropertyAttribute{Alias="FUPDATEFIELD"});
             // The true argument marks FID as the key of T_AP_MatchConfig.
             IdProperty = AP_MatchConfigType.RegisterSimpleProperty("Id", typeof(long), null, false, new SimplePropertyAttribute(true){Alias="FID"});
-            FMatchMaxCountProperty = AP_MatchConfigType.RegisterSimpleProperty("FMatchMaxCount", typeof(long), null, false, new SimplePropertyAttribute(true){Alias="FMatchMaxCount"});
+            FMatchMaxCountProperty = AP_MatchConfigType.RegisterSimpleProperty("FMatchMaxCount", typeof(long), null, false, new SimplePropertyAttribute{Alias="FMatchMaxCount"});
 
             #endregion 
         }
