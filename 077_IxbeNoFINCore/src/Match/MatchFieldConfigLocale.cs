@@ -73,8 +73,8 @@ namespace IxbeNo.FIN.Core.Match
         }
 
         /// <summary>
-        /// The change event is raised with the column alias FWRITEOFFNAME, not the property name
-        /// ShowWriteOffName, so listeners must use that alias.
+        /// The change event is raised with the property name ShowWriteOffName, not the column alias
+        /// FWRITEOFFNAME, so listeners must use that name.
         /// </summary>
         [SimpleProperty(Alias = "FWRITEOFFNAME")]
         public string ShowWriteOffName
@@ -88,7 +88,7 @@ namespace IxbeNo.FIN.Core.Match
                 if (value != this._showWriteOffName)
                 {
                     this._showWriteOffName = value;
-                    this.OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs("FWRITEOFFNAME"));
+                    this.OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs("ShowWriteOffName"));
                 }
             }
         }
