@@ -1113,6 +1113,7 @@ namespace IxbeNo.FIN.Core.Match.Object
             {
                 data = new QtyMatchBillData(isMatch);
             }
+            data.MatchPara = para;
             return data;
         }
         #endregion
