@@ -53,7 +53,7 @@ namespace IxbeNo.FIN.Core.Match
 			NoTaxPrice = FieldFormatterUtil.MathRound((Convert.ToDecimal(FieldValues["FNoTaxPrice"]) / ConversionRate),
 				(BOSEnums.Enu_RoundType)AmountRoundType, GetPriceDigits());
 
-			// When FISTAX is "1", the no-tax price is used and the tax is taken back out of the
+			// When FISTAX is "1", the tax-inclusive price is used and the tax is taken back out of the
 			// discounted line amount. The two parts always add back to that discounted amount.
 			// Example: qty 10, price 11.3, coefficient 1, discount 0, rate 13 gives 113, split
 			// into 100 plus 13.
@@ -61,12 +61,12 @@ namespace IxbeNo.FIN.Core.Match
 			{
 				// FEntryDiscountRate is a percentage. This variable holds the discount amount,
 				// which is subtracted from the line amount below.
-				BillTaxAmount = FieldFormatterUtil.MathRound(((((qty * Convert.ToDecimal(NoTaxPrice)) / Convert.ToDecimal(FieldValues["FPRICECOEFFICIENT"]))
+				BillTaxAmount = FieldFormatterUtil.MathRound(((((qty * Convert.ToDecimal(Price)) / Convert.ToDecimal(FieldValues["FPRICECOEFFICIENT"]))
 					* Convert.ToDecimal(FieldValues["FEntryDiscountRate"])) / 100), (BOSEnums.Enu_RoundType)AmountRoundType, AmountDigits);
-				BillNoTaxAmount = FieldFormatterUtil.MathRound(((((qty * Convert.ToDecimal(NoTaxPrice)) / Convert.ToDecimal(FieldValues["FPRICECOEFFICIENT"])) - BillTaxAmount)
+				BillNoTaxAmount = FieldFormatterUtil.MathRound(((((qty * Convert.ToDecimal(Price)) / Convert.ToDecimal(FieldValues["FPRICECOEFFICIENT"])) - BillTaxAmount)
 					/ (1 + Convert.ToDecimal(FieldValues["FENTRYTAXRATE"]) / 100)), (BOSEnums.Enu_RoundType)AmountRoundType, AmountDigits);
 
-				SourceBillNoTaxAmount = FieldFormatterUtil.MathRound(((((qty * Convert.ToDecimal(NoTaxPrice)) / Convert.ToDecimal(FieldValues["FPRICECOEFFICIENT"])) - BillTaxAmount)
+				SourceBillNoTaxAmount = FieldFormatterUtil.MathRound(((((qty * Convert.ToDecimal(Price)) / Convert.ToDecimal(FieldValues["FPRICECOEFFICIENT"])) - BillTaxAmount)
 					* Convert.ToDecimal(FieldValues["FENTRYTAXRATE"]) / 100) / (1 + Convert.ToDecimal(FieldValues["FENTRYTAXRATE"]) / 100), (BOSEnums.Enu_RoundType)AmountRoundType, AmountDigits);
 				MatchPriceCalMethodAmount = BillNoTaxAmount + SourceBillNoTaxAmount;
 			}
