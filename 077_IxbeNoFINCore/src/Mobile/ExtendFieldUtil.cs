@@ -205,10 +205,10 @@ namespace IxbeNo.FIN.Core.Mobile
                 // different records or databases gets distinct temp files, e.g. "1_100_a.pdf".
                 string fileName = string.Format("{0}_{1}_{2}", ctx.DBId, dyn["Id"], dyn["AttachmentName"]);
                 string filePath = Path.Combine(path, fileName);
-                if (IsUnderFolder(path, filePath))
+                if (IsUnderFolder(path, filePath) && data != null)
                 {
-                    // Data may still be null here when file storage is used but the file server is
-                    // off; WriteAllBytes would then throw.
+                    // Data is null when file storage is used but the file server is off; no file
+                    // is written then.
                     System.IO.File.WriteAllBytes(filePath, data);
                 }
                 // Unlike MoveAttachmentToTemp, Name is the prefixed temp file name and FileID is
