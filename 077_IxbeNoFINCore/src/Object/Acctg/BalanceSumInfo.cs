@@ -133,6 +133,8 @@ namespace IxbeNo.FIN.Core.Object.Acctg
         /// <summary>
         /// 本期出库数量
         /// </summary>
+        [BalanceField(DBFieldKey = "FCURRENTOUTQTY", ParamDBType = KDDbType.Decimal,
+                       OrmKey = "@CurrentOutQty", StockField = true, AcctgField = true)]
         public decimal CurrentOutQty { get; set; }
 
         /// <summary>
