@@ -360,7 +360,7 @@ namespace IxbeNo.FIN.Core.Object
                     this.FNotaxAmountFor = "AMOUNTFOR";
                     this.FEntryTaxRate = "TAXRATE";
                     this.FExchangeRate = "EXCHANGERATE";
-                    this.FPriceCoefficient = "PRICECOEFFICIEN";
+                    this.FPriceCoefficient = "PRICECOEFFICIENT";
                     this.FDiscountAmountFor = "DISCOUNTAMOUNTFOR";
                     this.FEntryDiscountRate = "ENTRYDISCOUNTRATE";
                     this.FisPriceExcludeTax = "ISPRICEEXCLUDETAX";
