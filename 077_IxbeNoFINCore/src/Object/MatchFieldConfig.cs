@@ -341,9 +341,8 @@ namespace IxbeNo.FIN.Core.Object
         }
 
         /// <summary>
-        /// Unlike other setters, the change event here carries the column alias FWRITEOFFSEQ, not
-        /// the property name ShowSeqWriteOff, so listeners keyed on the property name will not see
-        /// it.
+        /// Like other setters, the change event here carries the property name ShowSeqWriteOff,
+        /// not the column alias FWRITEOFFSEQ.
         /// </summary>
         [SimpleProperty(Alias = "FWRITEOFFSEQ")]
         public long ShowSeqWriteOff
@@ -356,7 +355,7 @@ namespace IxbeNo.FIN.Core.Object
                     return;
                 }
                 _showSeqWriteOff = value;
-                this.OnPropertyChanged(new PropertyChangedEventArgs("FWRITEOFFSEQ"));
+                this.OnPropertyChanged(new PropertyChangedEventArgs("ShowSeqWriteOff"));
             }
         }
     }
