@@ -212,7 +212,7 @@ public class CheckEntry: DynamicObjectView{
         public override int GetHashCode()
         {
             // The hash comes from Description only, matching the fields that Equals compares.
-            return this.Description.GetHashCode();
+            return StringComparer.InvariantCultureIgnoreCase.GetHashCode(this.Description);
         }
     }
 }
