@@ -250,6 +250,7 @@ namespace IxbeNo.FIN.Core.Voucher
             _isAutoCalRateProperty = this.RegisterSimpleProperty("IsAutoCalRate", typeof(bool), null, false, new DbIgnoreAttribute());
             _isAutoCalAmountForProperty = this.RegisterSimpleProperty("IsAutoCalAmountFor", typeof(bool), null, false, new DbIgnoreAttribute());
             _profitProperty = this.RegisterSimpleProperty("Profit", typeof(string), null, false, new DbIgnoreAttribute());
+            _unitGroupTypeProperty = this.RegisterSimpleProperty("UnitGroupType", typeof(int), null, false, new DbIgnoreAttribute());
         }
 
         /// <summary>
