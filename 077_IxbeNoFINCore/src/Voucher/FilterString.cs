@@ -139,16 +139,15 @@ namespace IxbeNo.FIN.Core.Voucher
             string strResult = "";
 
             // where t.FNUMBER>='1002'
-            if (!string.IsNullOrWhiteSpace(strStartAccount) && strEndAccount == "")
+            if (!string.IsNullOrWhiteSpace(strStartAccount) && string.IsNullOrWhiteSpace(strEndAccount))
             {
-                // Single quotes are doubled so the number stays inside its SQL string literal. The
-                // end bound must be exactly "" here; a null end falls through to the later
-                // branches.
+                // Single quotes are doubled so the number stays inside its SQL string literal. A
+                // null, empty or whitespace end bound leaves the range open at the top.
                 strResult = string.Format(" AND {0}FNUMBER >= '{1}'", alias, strStartAccount.Replace("'", "''"));
             }
 
             //where t.FNUMBER<='1002'
-            else if (strStartAccount == "" && !string.IsNullOrWhiteSpace(strEndAccount))
+            else if (string.IsNullOrWhiteSpace(strStartAccount) && !string.IsNullOrWhiteSpace(strEndAccount))
             {
                 // Child accounts are numbered as parent plus "."; the LIKE keeps children of the
                 // end account that sort after it, e.g. '1002.01' for end '1002'.
@@ -176,7 +175,6 @@ namespace IxbeNo.FIN.Core.Voucher
                 }
             }
 
-            // If one bound is null and the other is set, no branch matches and "" is returned.
             return strResult;
         }
     }
