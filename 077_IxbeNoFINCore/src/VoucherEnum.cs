@@ -362,9 +362,14 @@ namespace IxbeNo.FIN.Core
                         // cache entry.
                         string filterExprEncode = string.Format("{0};{1};{2}", retAcctFilterExt, Factor[factoridx].FactorKey, Factor[factoridx].FactorValue);
                         string filterExprEncodeEx = string.Empty;
+                        bool factorCached;
+                        lock (dctFactorKeyFactorValue)
+                        {
+                            factorCached = dctFactorKeyFactorValue.TryGetValue(filterExprEncode, out filterExprEncodeEx);
+                        }
                         
                         //查找缓存，提升性能，显示科目条数多时防止卡顿
-                        if (!dctFactorKeyFactorValue.TryGetValue(filterExprEncode,out filterExprEncodeEx))
+                        if (!factorCached)
                         {
                             //使用系统工具类找表达式中值的位置，用于后面替换$字段
                             int[] posArray = CalcExprParser.GetExprValPosition(retAcctFilterExt);
@@ -412,7 +417,7 @@ namespace IxbeNo.FIN.Core
                                     // contained in a longer segment is left alone.
                                     if (StringUtils.EqualsIgnoreCase(singleExpr.Trim(), Factor[factoridx].FactorKey.Trim()))
                                     {
-                                        singleExpr = Regex.Replace(singleExpr, Factor[factoridx].FactorKey, Factor[factoridx].FactorValue, RegexOptions.IgnoreCase);
+                                        singleExpr = Regex.Replace(singleExpr, Regex.Escape(Factor[factoridx].FactorKey), Factor[factoridx].FactorValue, RegexOptions.IgnoreCase);
                                     }
                                 
                                     // The untouched segments are appended as well, so the rebuilt
@@ -431,7 +436,7 @@ namespace IxbeNo.FIN.Core
                                 singleExpr = retAcctFilterExt.Substring(exprPos);
                                 if (StringUtils.EqualsIgnoreCase(singleExpr.Trim(), Factor[factoridx].FactorKey.Trim()))
                                 {
-                                    singleExpr = Regex.Replace(singleExpr, Factor[factoridx].FactorKey, Factor[factoridx].FactorValue, RegexOptions.IgnoreCase);
+                                    singleExpr = Regex.Replace(singleExpr, Regex.Escape(Factor[factoridx].FactorKey), Factor[factoridx].FactorValue, RegexOptions.IgnoreCase);
                                 }
 
                                 bldExpr.Append(singleExpr);
@@ -442,7 +447,10 @@ namespace IxbeNo.FIN.Core
                             retAcctFilterExt = bldExpr.ToString();
 
                             //添加缓存
-                            dctFactorKeyFactorValue[filterExprEncode] = retAcctFilterExt;
+                            lock (dctFactorKeyFactorValue)
+                            {
+                                dctFactorKeyFactorValue[filterExprEncode] = retAcctFilterExt;
+                            }
                         }
                         else
                         {
@@ -460,11 +468,19 @@ namespace IxbeNo.FIN.Core
                 string filterExprExt = string.Empty;
                 // Keyed by the fully substituted filter. Two mapping rows that end up with the
                 // same text share one expansion.
-                if (!dctAccountFilterExt.TryGetValue(retAcctFilterExt, out filterExprExt))
+                bool filterCached;
+                lock (dctAccountFilterExt)
+                {
+                    filterCached = dctAccountFilterExt.TryGetValue(retAcctFilterExt, out filterExprExt);
+                }
+                if (!filterCached)
                 {
                     //获取特殊的科目表达式
                     filterExprExt = PublicFunction.GetSpecalExpress(retAcctFilterExt, false);
-                    dctAccountFilterExt[retAcctFilterExt] = filterExprExt;
+                    lock (dctAccountFilterExt)
+                    {
+                        dctAccountFilterExt[retAcctFilterExt] = filterExprExt;
+                    }
                 }
 
                 // The result is always the expanded form from GetSpecalExpress, unless there were
