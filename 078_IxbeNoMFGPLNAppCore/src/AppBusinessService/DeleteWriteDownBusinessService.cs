@@ -157,7 +157,11 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
             }
             // Orders are saved before the records are deleted, so a failed save leaves the
             // consumption records in place.
-            AppServiceContext.SaveService.Save(ctx, requirementMeta.BusinessInfo, saveRoList.ToArray(), null, "");//回滚后需求订单
+            var saveResult = AppServiceContext.SaveService.Save(ctx, requirementMeta.BusinessInfo, saveRoList.ToArray(), null, "");//回滚后需求订单
+            if (saveResult != null && !saveResult.IsSuccess)
+            {
+                return;
+            }
             var idObjs = recordItems.Select(o => o["Id"]);
             AppServiceContext.DeleteService.Delete(ctx, idObjs.ToArray(), recordMeta.BusinessInfo.GetDynamicObjectType());
         }
