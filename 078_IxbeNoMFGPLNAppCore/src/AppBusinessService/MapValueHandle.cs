@@ -128,8 +128,8 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
                 return;
             }
 
-            // The reader below separates only detail rows from everything else, so a sub-header
-            // date field is read from the header row.
+            // The reader below separates detail rows, sub-header rows and header rows, so each
+            // date field is read from the row of its own entity.
             DynamicProperty dp = MFGBillFieldLinkUtil.GetFieldDynamicProperty(fld.Key, info, fld.EntityKey);
 
             // 判断字段是否是分录字段
@@ -137,6 +137,15 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
             {
                 // 如果是分录字段，则直接取分录的值
                 GetSupplyDateFieldValue = (headRow, entryRow) => (DateTime?)dp.GetValueFast(entryRow);
+            }
+            else if (fld.Entity is SubHeadEntity)
+            {
+                // 单据子表头字段，取子表头第一行的值
+                GetSupplyDateFieldValue = (headRow, entryRow) => {
+                    var subEntryRows = (DynamicObjectCollection)headRow[fld.Entity.EntryName];
+                    DynamicObject subRow = subEntryRows == null ? null : subEntryRows.FirstOrDefault();
+                    return subRow == null ? null : (DateTime?)dp.GetValueFast(subRow);
+                };
             }
             else
             {
