@@ -338,7 +338,7 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
       if (!ListUtils.IsEmpty<DynamicObject>((IEnumerable<DynamicObject>) this.SavedRoBills))
       {
         IOperationResult operationResult = AppServiceContext.SaveService.Save(this.Context, this.ROFormMeta.BusinessInfo, ((IEnumerable<DynamicObject>) this.SavedRoBills.Distinct<DynamicObject>()).ToArray<DynamicObject>(), (OperateOption) null, "");
-        // A failed save is only logged. The record rows below are still written.
+        // A failed save is logged and the record rows below are not written.
         if (!operationResult.IsSuccess)
         {
           StringBuilder stringBuilder = new StringBuilder();
@@ -350,6 +350,7 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
               stringBuilder.AppendLine(operateResult.Message);
           }
           LoggerWithContext.Info(this.Context, "PLN_BackSaveROHandle", stringBuilder.ToString());
+          return;
         }
       }
       if (ListUtils.IsEmpty<DynamicObject>((IEnumerable<DynamicObject>) this.RecourdRows))
@@ -526,13 +527,10 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
         if (this.DirectLinkRoRows.Keys.Contains<long>(entryId))
         {
           List<ROWriteDownItem> rowWriteDownItemList3 = this.DirectLinkRoRows[entryId];
-          foreach (ROWriteDownItem rowWriteDownItem in rowWriteDownItemList3)
-          {
-            if (DataEntityExtend.GetDynamicValue<long>(rowWriteDownItem.ROItem, "Id", 0L) == dynamicValue)
-              rowWriteDownItemList1.Add(writeDownItem);
-            else
-              rowWriteDownItemList2.Add(writeDownItem);
-          }
+          if (rowWriteDownItemList3.Any<ROWriteDownItem>((Func<ROWriteDownItem, bool>) (r => DataEntityExtend.GetDynamicValue<long>(r.ROItem, "Id", 0L) == dynamicValue)))
+            rowWriteDownItemList1.Add(writeDownItem);
+          else
+            rowWriteDownItemList2.Add(writeDownItem);
         }
         else if (this.DicRoUpdate.Keys.Contains<long>(dynamicValue))
           rowWriteDownItemList1.Add(writeDownItem);
