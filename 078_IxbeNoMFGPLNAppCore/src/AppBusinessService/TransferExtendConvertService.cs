@@ -391,6 +391,10 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
                         var rowNewEntry = new ReserveLinkView.Entity(row);
                         rowNewEntry.SupplyInterID = convertRow.InventoryInfo.InterID;
                         rowNewEntry.BaseSupplyQty = convertQty;
+                        var rowSecQty = ((DynamicObject)newEntry.DataEntity).GetDynamicObjectItemValue<decimal>("SecQty", 0);
+                        var newSecQty = rowSecQty * convertQty / rowBaseSupplyQty;
+                        row["SecQty"] = newSecQty;
+                        ((DynamicObject)newEntry.DataEntity)["SecQty"] = rowSecQty - newSecQty;
                         // The original entry keeps the part that stays with the source inventory,
                         // so the total reserved quantity is unchanged.
                         newEntry.BaseSupplyQty = rowBaseSupplyQty - convertQty;
@@ -456,12 +460,14 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
                         // are removed. Example: 3 and 5 become one entry of 8.
                         decimal sumSupplyQty = 0M;
                         sumSupplyQty = grpGroup.Sum(p => p.GetDynamicObjectItemValue<decimal>("BaseSupplyQty", 0) + sumSupplyQty);
+                        decimal sumSecQty = grpGroup.Sum(p => p.GetDynamicObjectItemValue<decimal>("SecQty", 0));
                         bool tempFlag = true;
                         foreach (DynamicObject entry in grpGroup)
                         {
                             if (tempFlag)
                             {
                                 entry["BaseSupplyQty"] = sumSupplyQty;
+                                entry["SecQty"] = sumSecQty;
                             }
                             else
                             {
