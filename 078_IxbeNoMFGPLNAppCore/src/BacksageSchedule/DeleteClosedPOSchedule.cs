@@ -83,8 +83,7 @@ namespace IxbeNo.MFG.PLN.App.Core.BacksageSchedule
 			}
 			List<long> inPlanOrderIds = new List<long>();
 			// With a filter scheme, only planned orders matching that scheme are candidates. If
-			// the scheme yields no filter text or no rows, the id list stays empty and every
-			// planned order is considered.
+			// the scheme yields no filter text or no rows, nothing is deleted.
 			if (jsonObject.TryGetValue<string>("SchSelSchemeId", string.Empty, out schemeId) && !ObjectUtils.IsNullOrEmptyOrWhiteSpace(schemeId))
 			{
 				QueryBuilderParemeter queryBuilderParemeter = new QueryBuilderParemeter
@@ -99,6 +98,10 @@ namespace IxbeNo.MFG.PLN.App.Core.BacksageSchedule
 					queryBuilderParemeter.FilterClauseWihtKey = text2;
 					DynamicObjectCollection dynamicObjectCollection = AppServiceContext.QueryService.GetDynamicObjectCollection(ctx, queryBuilderParemeter);
 					inPlanOrderIds = dynamicObjectCollection.Select((DynamicObject s) => s.GetDynamicValue<long>("FID")).ToList();
+				}
+				if (ListUtils.IsEmpty(inPlanOrderIds))
+				{
+					return;
 				}
 			}
 			StringBuilder stringBuilder = new StringBuilder();
