@@ -335,7 +335,7 @@ namespace IxbeNo.MFG.PLN.App.Core
                     {
                         MaterialId = Convert.ToInt64(dr["FMaterialId"]),
                         FaultMessage = Convert.ToString(dr["FaultMessage"]),
-                        FaultLevel = 1,
+                        FaultLevel = Convert.ToInt32(dr["FaultLevel"]),
                         BomId = Convert.ToInt64(dr["FBOMID"]),
                         UseOrgId = Convert.ToInt64(dr["FUseOrgId"]),
                         MaterialNumber = Convert.ToString(dr["FMaterialNumber"]),
