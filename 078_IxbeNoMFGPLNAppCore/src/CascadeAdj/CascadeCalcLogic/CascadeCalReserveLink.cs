@@ -102,8 +102,11 @@ namespace IxbeNo.MFG.PLN.App.Core.CascadeAdj.CascadeCalcLogic
                         // FirstOrDefault returns a default pair when no row has a supply material,
                         // and firstRow.Key would then be null.
                         var firstRow = rowList.FirstOrDefault();
-                        firstRow.Key.BaseSupplyQty += (newReserveLinkQty - baseOldReserveQty);
-                        lstUpdateEntry.Add(firstRow.Key);
+                        if (firstRow.Key != null)
+                        {
+                            firstRow.Key.BaseSupplyQty += (newReserveLinkQty - baseOldReserveQty);
+                            lstUpdateEntry.Add(firstRow.Key);
+                        }
                     }
                     else if (newReserveLinkQty < baseOldReserveQty)
                     {
@@ -168,11 +171,11 @@ namespace IxbeNo.MFG.PLN.App.Core.CascadeAdj.CascadeCalcLogic
 			var moReserveId = DataEntityExtend.GetDynamicValue<long>(moCascadeTreeRow, "ReserveEntryId");
 			if (moReserveId > 0)
 			{
-				// The entry-by-Id map is built lazily on the first call. ToDictionary throws if
-				// two entries share an Id.
+				// The entry-by-Id map is built lazily on the first call. Unsaved entries (Id 0)
+				// are left out, as the reserve id looked up here is always positive.
 				if (ListUtils.IsEmpty(dicAllLinkEntryRows) && !ListUtils.IsEmpty(calCacheManage.AllReserveLinks))
 				{
-					dicAllLinkEntryRows = calCacheManage.AllReserveLinks.SelectMany(p => p.EntityList).ToDictionary(d => d.Id);
+					dicAllLinkEntryRows = calCacheManage.AllReserveLinks.SelectMany(p => p.EntityList).Where(d => d.Id > 0).ToDictionary(d => d.Id);
 				}
 				ReserveLinkView.Entity parentRow = null;
 				if (dicAllLinkEntryRows.TryGetValue(moReserveId, out parentRow))
@@ -198,8 +201,11 @@ namespace IxbeNo.MFG.PLN.App.Core.CascadeAdj.CascadeCalcLogic
 					if (resSupQty > oldResSupQty)
 					{
 						var firstRow = lstRow.FirstOrDefault();
-						firstRow.Key.BaseSupplyQty += (resSupQty - oldResSupQty);
-						lstUpdateEntry.Add(firstRow.Key);
+						if (firstRow.Key != null)
+						{
+							firstRow.Key.BaseSupplyQty += (resSupQty - oldResSupQty);
+							lstUpdateEntry.Add(firstRow.Key);
+						}
 					}
 					else if (resSupQty < oldResSupQty)
 					{
@@ -472,9 +478,9 @@ namespace IxbeNo.MFG.PLN.App.Core.CascadeAdj.CascadeCalcLogic
 			if (StringUtils.EqualsIgnoreCase(updateRow.SupplyFormID_Id, "PUR_PurchaseOrder") && dicPOAndSubOrder.TryGetValue(Convert.ToInt64(updateRow.SupplyEntryID), out oriPoInfo))
 			{
 				string curPoKey = string.Format(keyFormt, oriPoInfo.FormID, oriPoInfo.InterID, oriPoInfo.EntryID);
-				// The outsourcing order part is always read from the original cache, even though
-				// the current cache supplies the rest of the sum.
-				if (calCacheManageBak.LinkCacheMange.ReserveDataGbSupplyInfos.TryGetValue(curPoKey, out lstRow))
+				// The outsourcing order part is read from the current cache, as is the rest of
+				// the sum.
+				if (calCacheManage.LinkCacheMange.ReserveDataGbSupplyInfos.TryGetValue(curPoKey, out lstRow))
 				{
 					curGbSupQty += lstRow.Sum(p => p.Key.BaseSupplyQty);//需要累加跨工序的关系
 				}
