@@ -43,6 +43,8 @@ namespace IxbeNo.MFG.PLN.App.Core.CascadeAdj.CascadeCalcLogic
         private CascadeCalDataManage calDataManageBak;
         private Dictionary<string,DynamicObject> dicAdjPPBomDataRow = new Dictionary<string, DynamicObject>();
         private Dictionary<string, DynamicObject> dicAdjNewPPBomDataRow = new Dictionary<string, DynamicObject>();
+        // 用料清单变更行变更前的应发数量（业务单位、基本单位），取自单据快照
+        private Dictionary<DynamicObject, Tuple<object, object>> dicPPBomOriMustQty = new Dictionary<DynamicObject, Tuple<object, object>>();
         private Dictionary<DynamicObject, DynamicObject> dicPPbomAdjXml = new Dictionary<DynamicObject, DynamicObject>();
         private Dictionary<long, OriBillInfo> dicPOAndSubOrder = new Dictionary<long, OriBillInfo>();
         private Dictionary<long, List<OriBillInfo>> dicPoAndPurRequisition = new Dictionary<long, List<OriBillInfo>>();
@@ -1441,8 +1443,17 @@ namespace IxbeNo.MFG.PLN.App.Core.CascadeAdj.CascadeCalcLogic
             // ABaseQty stay empty.
             if (!adjType.EqualsIgnoreCase("A"))
             {
-                adjustEntryRow["AQty"]= adjustPPBomRow["MustQty"];
-                adjustEntryRow["ABaseQty"] = adjustPPBomRow["BaseMustQty"];
+                Tuple<object, object> oriMustQty = null;
+                if (dicPPBomOriMustQty.TryGetValue(adjustPPBomRow, out oriMustQty))
+                {
+                    adjustEntryRow["AQty"] = oriMustQty.Item1;
+                    adjustEntryRow["ABaseQty"] = oriMustQty.Item2;
+                }
+                else
+                {
+                    adjustEntryRow["AQty"]= adjustPPBomRow["MustQty"];
+                    adjustEntryRow["ABaseQty"] = adjustPPBomRow["BaseMustQty"];
+                }
             }
             else
             {
@@ -1553,6 +1564,7 @@ namespace IxbeNo.MFG.PLN.App.Core.CascadeAdj.CascadeCalcLogic
                         // changed are recorded. Their reservation links receive the new usage
                         // values so later link recalculation uses them.
                         dicAdjPPBomDataRow[key] = row;
+                        dicPPBomOriMustQty[row] = new Tuple<object, object>(oldSnapDataRow.GetDynamicValue<decimal>("Qty", 0), oldSnapDataRow.GetDynamicValue<decimal>("BaseQty", 0));
                         List<ReserveLinkView> lstReserveLink = null;
                         if (this.calDataManage.LinkCacheMange.ReserveLinkDemandGroups.TryGetValue(key, out lstReserveLink))
                         {
