@@ -81,9 +81,9 @@ namespace IxbeNo.MFG.PLN.App.Core.CascadeAdj.CascadeLogic
             #endregion
 
             #region RecordList
-            // Status is set only when the save produced no validation errors and the edit returned
+            // Status is set only when the save succeeded with no validation errors and the edit returned
             // at least one entry, so a failed save never closes lines.
-            if (ListUtils.IsEmpty(result.ValidationErrors) && !ListUtils.IsEmpty(editResult))
+            if (result.IsSuccess && ListUtils.IsEmpty(result.ValidationErrors) && !ListUtils.IsEmpty(editResult))
             {
                 var rr1 = SetBillStatus(editResult);
                 result.ValidationErrors.AddRange(rr1.ValidationErrors);
