@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Kingdee.BOS.NotePrinting.Model;
 using Kingdee.BOS.NotePrinting.Util;
 
@@ -192,7 +193,7 @@ namespace Kingdee.BOS.NotePrinting.Export.ToPDF.Model
                     // a part that is not a number.
                     if(arrays != null && arrays.Length == 4)
                     {
-                        XBorderThickness = new Thickness(Convert.ToSingle(arrays[0]), Convert.ToSingle(arrays[1]), Convert.ToSingle(arrays[2]), Convert.ToSingle(arrays[3]));
+                        XBorderThickness = new Thickness(Convert.ToSingle(arrays[0], CultureInfo.InvariantCulture), Convert.ToSingle(arrays[1], CultureInfo.InvariantCulture), Convert.ToSingle(arrays[2], CultureInfo.InvariantCulture), Convert.ToSingle(arrays[3], CultureInfo.InvariantCulture));
                     }
                     else
                     {
@@ -221,7 +222,7 @@ namespace Kingdee.BOS.NotePrinting.Export.ToPDF.Model
                     arrays = Padding.Split(',');
                     if (arrays != null && arrays.Length == 4)
                     {
-                        XPadding = new Thickness(Convert.ToSingle(arrays[0]), Convert.ToSingle(arrays[1]), Convert.ToSingle(arrays[2]), Convert.ToSingle(arrays[3]));
+                        XPadding = new Thickness(Convert.ToSingle(arrays[0], CultureInfo.InvariantCulture), Convert.ToSingle(arrays[1], CultureInfo.InvariantCulture), Convert.ToSingle(arrays[2], CultureInfo.InvariantCulture), Convert.ToSingle(arrays[3], CultureInfo.InvariantCulture));
                     }
                     else
                     {
@@ -245,7 +246,7 @@ namespace Kingdee.BOS.NotePrinting.Export.ToPDF.Model
             }
             if (!string.IsNullOrWhiteSpace(FontSize))
             {
-                XFontSize = Convert.ToSingle(FontSize);
+                XFontSize = Convert.ToSingle(FontSize, CultureInfo.InvariantCulture);
             }
             if (!string.IsNullOrWhiteSpace(Foreground))
             {
