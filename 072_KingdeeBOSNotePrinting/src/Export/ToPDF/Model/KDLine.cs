@@ -2,6 +2,7 @@ using Kingdee.BOS.NotePrinting.Export.ToPDF.Model.Params;
 using Kingdee.BOS.NotePrinting.Export.ToPDF.Utils;
 using Kingdee.BOS.NotePrinting.Util;
 using System;
+using System.Globalization;
 using System.Linq;
 
 namespace Kingdee.BOS.NotePrinting.Export.ToPDF.Model
@@ -48,9 +49,9 @@ namespace Kingdee.BOS.NotePrinting.Export.ToPDF.Model
             if (!string.IsNullOrEmpty(this.StrokeDashArray))
             {
                 var arr = this.StrokeDashArray.Split(',');
-                // double.Parse uses the current culture and throws on an empty or non-numeric
+                // double.Parse uses the invariant culture and throws on an empty or non-numeric
                 // item, so "2,,1" fails here.
-                DashPattern = arr.Select(x => double.Parse(x)).ToArray();
+                DashPattern = arr.Select(x => double.Parse(x, CultureInfo.InvariantCulture)).ToArray();
             }
             if (DashPattern != null && DashPattern.Length > 0)
             {
