@@ -318,7 +318,7 @@ namespace Kingdee.BOS.NotePrinting.DataProvider.Query
             calcHelper.CalcDynamicExpression(fieldExp.Expression, objs);
             if (calcHelper.ErrMsgBuilder.Length > 0)
             {
-                errMsgBuilder.Append(calcHelper.ErrMsgBuilder);
+                lock (errMsgBuilder) errMsgBuilder.Append(calcHelper.ErrMsgBuilder);
             }
         }
         /// <summary>
@@ -353,7 +353,7 @@ namespace Kingdee.BOS.NotePrinting.DataProvider.Query
             calcHelper.CalcGroupExpression(mainGroupEpx, objs);
             if (calcHelper.ErrMsgBuilder.Length > 0)
             {
-                errMsgBuilder.Append(calcHelper.ErrMsgBuilder);
+                lock (errMsgBuilder) errMsgBuilder.Append(calcHelper.ErrMsgBuilder);
             }
         }
 
