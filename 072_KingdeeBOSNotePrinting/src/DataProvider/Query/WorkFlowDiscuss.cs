@@ -197,7 +197,7 @@ namespace Kingdee.BOS.NotePrinting.DataProvider.Query
             //错误信息
             if (calcHelper.ErrMsgBuilder.Length > 0)
             {
-                errMsgBuilder.Append(calcHelper.ErrMsgBuilder);
+                lock (errMsgBuilder) errMsgBuilder.Append(calcHelper.ErrMsgBuilder);
             }
         }
 
@@ -252,7 +252,7 @@ namespace Kingdee.BOS.NotePrinting.DataProvider.Query
             //错误信息
             if (calcHelper.ErrMsgBuilder.Length > 0)
             {
-                errMsgBuilder.Append(calcHelper.ErrMsgBuilder);
+                lock (errMsgBuilder) errMsgBuilder.Append(calcHelper.ErrMsgBuilder);
             }
         }
     }
