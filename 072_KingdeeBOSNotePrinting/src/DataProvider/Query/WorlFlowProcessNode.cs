@@ -185,7 +185,7 @@ namespace Kingdee.BOS.NotePrinting.DataProvider.Query
                  (idx, obj, value) => obj.DataObject[WorkFlowDataSource.GetOrmKey(string.Format("{0}_{1}", obj.ActivityId, fieldExp.DynamicFieldKey))] = value
                 );
             calcHelper.CalcDynamicExpression(fieldExp.Expression, objs);
-            if (calcHelper.ErrMsgBuilder.Length > 0) errMsgBuilder.Append(calcHelper.ErrMsgBuilder);
+            if (calcHelper.ErrMsgBuilder.Length > 0) lock (errMsgBuilder) errMsgBuilder.Append(calcHelper.ErrMsgBuilder);
         }
         #endregion
 
