@@ -67,6 +67,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Grid.Ce
             this.txtDynamicID.Size = new System.Drawing.Size(484, 169);
             this.txtDynamicID.TabIndex = 1;
             this.txtDynamicID.KeyPress += new KeyPressEventHandler(this.txtText_KeyPress);
+            this.txtDynamicID.TextChanged += new EventHandler(this.txtText_TextChanged);
             // 
             // DynamicPane
             //
@@ -112,6 +113,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Grid.Ce
             {
                 this.txtDynamicID.Text = ((DynamicField)(gsel.getValue())).Name;
             }
+            _isTxtEdited = false;
         }
 
         /// <summary>
@@ -143,6 +145,11 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Grid.Ce
         }
 
         private void txtText_KeyPress(object sender, KeyPressEventArgs e)
+        {
+            _isTxtEdited = true;
+        }
+
+        private void txtText_TextChanged(object sender, EventArgs e)
         {
             _isTxtEdited = true;
         }
