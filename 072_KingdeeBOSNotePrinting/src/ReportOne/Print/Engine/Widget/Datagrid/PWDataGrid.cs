@@ -1427,7 +1427,7 @@ return result;
 					return true;
 				}
 			}
-			if (!isAdjustHeight)
+			if (abstractPWDataGridRow == null)
 			{
 				abstractPWDataGridRow = executeRow(helper, grid, outputGrid, detailRow, isBlankRow: flag, isGrow: num7 > 0, detailRow.getHeight(), isBeforeDetail: false, runtimeInfo);
 				if (num == 0)
@@ -2174,17 +2174,22 @@ private void ExcuteForwardRow(IWidgetExecuteHelper helper, PWDataGrid outputGrid
 				int num3 = 0;
 				for (int i = mergeBlock.getTop(); i <= mergeBlock.getBottom(); i++)
 				{
-					// A block that reaches past the output rows stops the whole pass. Blocks at
-					// lower indexes are left unsized.
+					// A block that reaches past the output rows is skipped; the other blocks are
+					// still sized.
 					if (i >= getOutputRows().Count)
 					{
-						return;
+						num2 = -1;
+						break;
 					}
 					AbstractPWDataGridRow outputRow = getOutputRow(i);
 					if (outputRow != null)
 					{
 						num2 += outputRow.getHeight();
 					}
+				}
+				if (num2 < 0)
+				{
+					continue;
 				}
 				for (int j = mergeBlock.getLeft(); j <= mergeBlock.getRight(); j++)
 				{
