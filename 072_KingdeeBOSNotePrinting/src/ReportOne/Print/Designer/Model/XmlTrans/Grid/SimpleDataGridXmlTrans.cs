@@ -285,6 +285,12 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Model.XmlTrans.Grid
                     XmlAttribute rNode = xml.OwnerDocument.CreateAttribute("repeatTimes");
                     rNode.Value = r.ToString();
                     rowNode.Attributes.Append(rNode);
+                    if (((SimpleDataGridDetailRow)row).IsAutoAdjustRows)
+                    {
+                        XmlAttribute autoAdjustRows = xml.OwnerDocument.CreateAttribute("autoAdjustRows");
+                        autoAdjustRows.Value = "true";
+                        rowNode.Attributes.Append(autoAdjustRows);
+                    }
                 }
                 
                 // 行可以自动调整高度的情况
