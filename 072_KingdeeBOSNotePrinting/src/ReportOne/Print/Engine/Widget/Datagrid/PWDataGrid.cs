@@ -1839,8 +1839,8 @@ PWDataGrid outputGrid = runtimeInfo.RuntimeDataGrid;
 		int num = 0;
 		if (DRowBlankIdxProperty.Instance().TryGetProp(gridRow, resourceByTemplateId, out varValue))
 		{
-			// The property is one-based. A value of 0 or a missing value gives -1, which matches
-			// no column.
+			// The property is one-based. A value of 0 gives -1, which matches no column; a missing
+			// value leaves 0, the first column, as the default 1 does.
 			num = varValue.Object2Int(0) - 1;
 		}
 		return new Tuple<string, int>(text, num);
