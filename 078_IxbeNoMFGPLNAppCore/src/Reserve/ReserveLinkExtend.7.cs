@@ -74,6 +74,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve
 						// just the plain sum of BaseSupplyQty, e.g. rows of 3 and 5 give 8 on the
 						// first row.
 						sumSupplyQty = item.Sum(p => p.GetDynamicObjectItemValue("BaseSupplyQty", new decimal(0)) + sumSupplyQty);
+						var sumSecQty = item.Sum(p => p.GetDynamicObjectItemValue("SecQty", new decimal(0)));
 						var first = true; //是否是第一行，如果第一行的话那么就累计数量赋值到第一行
 						// The first row of the group keeps the total and every other row is
 						// removed from the collection, so the merged quantity is never counted
@@ -83,6 +84,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve
 							if (first)
 							{
 								value["BaseSupplyQty"] = sumSupplyQty;
+								value["SecQty"] = sumSecQty;
 							}
 							else
 							{
@@ -112,7 +114,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve
 					//只有一行不需要处理
 					if (items.Count() > 1)
 					{
-						// This pass also adds up SecQty, unlike the first pass, so the surviving
+						// This pass also adds up SecQty, like the first pass, so the surviving
 						// row carries both totals.
 						sumSupplyQty = items.Sum(p => p.GetDynamicObjectItemValue("BaseSupplyQty", new decimal(0))) + sumSupplyQty;
 						secQty = items.Sum(p => p.GetDynamicObjectItemValue("SecQty", new decimal(0))) + secQty;
