@@ -180,5 +180,42 @@ namespace Enterprise.Tests
                 "T_BD_STOCKSTATUS", "T_P078_BILLFIELDLINK", "T_P078_BUSINESSMODEL", "T_P078_LOGICUNIT", "T_P078_DATAPOLICY", "T_P078_SDDETAIL", "T_BD_UNIT", "T_PLN_RESERVELINK", "T_PLN_RESERVELINKENTRY", "T_SAL_ORDER", "T_SAL_ORDERENTRY", "T_BAS_SYSPARAMETER" })
                 DBUtils.Execute(ctx, "DROP TABLE IF EXISTS " + table);
         }
+
+        [Fact]
+        public void MergingLikeReserveLinkEntriesAddsUpTheirSecondaryQuantityToo()
+        {
+            // Issue 50: entries of one supply, stock and dates (3 + 5, secondary 1 + 2) become one entry of 8, secondary 3, when a
+            // transfer merges them and when a reserve link is merged before its save.
+            var entryType = Row("Entry", "LinkType", "SupplyFormID_Id", "SupplyInterID", "SupplyEntryID", "ReserveBillInterID", "ReserveBillEntryID",
+                "StockFormId_Id", "StockInterId", "StockEntryId", "ReserveDate:t", "ReleaseDate:t", "BaseSupplyQty:d", "SecQty:d");
+            var linkType = new DynamicObjectType("Link");
+            linkType.RegisterCollectionProperty("Entity", entryType);
+            Func<DynamicObject> link = () =>
+            {
+                var reserveLink = new DynamicObject(linkType);
+                foreach (var qty in new[] { (3m, 1m), (5m, 2m) })
+                {
+                    var entry = new DynamicObject(entryType);
+                    entry["LinkType"] = "1";
+                    entry["SupplyFormID_Id"] = "PUR_PurchaseOrder";
+                    entry["SupplyInterID"] = "100";
+                    entry["SupplyEntryID"] = "101";
+                    entry["BaseSupplyQty"] = qty.Item1;
+                    entry["SecQty"] = qty.Item2;
+                    ((DynamicObjectCollection)reserveLink["Entity"]).Add(entry);
+                }
+                return reserveLink;
+            };
+            DynamicObject transferred = link();
+            new IxbeNo.MFG.PLN.App.Core.AppBusinessService.TransferExtendConvertService().MegerReserveLinkEntry(transferred);
+            DynamicObject saved = link();
+            IxbeNo.MFG.PLN.App.Core.Reserve.ReserveLinkExtend.MegerReserveLinkEntry(saved);
+            foreach (DynamicObject merged in new[] { transferred, saved })
+            {
+                DynamicObject entry = Assert.Single((DynamicObjectCollection)merged["Entity"]);
+                Assert.Equal(8m, entry["BaseSupplyQty"]);
+                Assert.Equal(3m, entry["SecQty"]);
+            }
+        }
     }
 }
