@@ -27,6 +27,7 @@ namespace Kingdee.BOS.SQL.Parser
     {
         public TokenType type;
         public string value;
+        // one-based start of the token in the source text, as CalcExprParser.GetExprValPosition's callers read it
         public int position;
         // length of the token in the source text
         public int length;
@@ -35,7 +36,7 @@ namespace Kingdee.BOS.SQL.Parser
         {
             this.type = type;
             this.value = value;
-            this.position = position;
+            this.position = position + 1;
             this.length = length;
         }
 
@@ -627,7 +628,7 @@ namespace Kingdee.BOS.SQL.Parser
                 tokens.next();
                 end = t.position + t.length;
             }
-            return tokens.Text.Substring(start, end - start);
+            return tokens.Text.Substring(start - 1, end - start);
         }
 
         /// <summary>"( SELECT ... [WHERE cond] ... )": the parts beside the WHERE condition are kept as written.</summary>
@@ -647,7 +648,7 @@ namespace Kingdee.BOS.SQL.Parser
                 if (depth == 0 && IsPunct(t, ")")) break;
                 if (depth == 0 && IsWord(t, "WHERE") && s.condition == null)
                 {
-                    s.head = tokens.Text.Substring(start, end - start);
+                    s.head = tokens.Text.Substring(start - 1, end - start);
                     tokens.next();
                     s.condition = ParseOr();
                     start = tokens.Peek().position;
@@ -659,7 +660,7 @@ namespace Kingdee.BOS.SQL.Parser
                 tokens.next();
                 end = t.position + t.length;
             }
-            string rest = tokens.Text.Substring(start, end - start);
+            string rest = tokens.Text.Substring(start - 1, end - start);
             if (s.condition == null) s.head = rest;
             else s.tail = rest;
             Expect(")");
