@@ -5,10 +5,13 @@ using Kingdee.BOS.BusinessEntity;
 using Kingdee.BOS.BusinessEntity.Organizations;
 using Kingdee.BOS.BusinessEntity.UserManager;
 using Kingdee.BOS.Contracts;
+using Kingdee.BOS.Contracts.ManagementCenter;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.Metadata;
+using Kingdee.BOS.DataCenterInfo;
 using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.ServiceHelper.ManagementCenter;
 using Xunit;
 
 // Needs ProjectReferences to 073_KingdeeBOSServiceHelper and 063_KingdeeBOSContracts (001 is referenced already).
@@ -38,6 +41,19 @@ namespace Enterprise.Tests
             if (!LogConfig.GetPlugInLogAutoClearEnabled(ctx)) throw new Exception("PlugInLogAutoClear read as off");
             // A setting that is not stored keeps LogConfig's default.
             if (LogConfig.GetScheduleLogAutoClearEnabled(ctx)) throw new Exception("ScheduleLogAutoClear read as on");
+        }
+
+        [Fact]
+        public void RegistBusinessDataCenterPassesTheQueryDatabaseFlag()
+        {
+            FreshDomain.Run(RegistWithQueryDatabase);
+        }
+
+        private static void RegistWithQueryDatabase()
+        {
+            ServiceFactory._mapServer.Add(typeof(IDataCenterRegistService).AssemblyQualifiedName, typeof(DataCenterRegistStore).FullName + "," + typeof(DataCenterRegistStore).Assembly.GetName().Name);
+            DataCenterRegistServiceHelper.RegistBusinessDataCenter(new Context { UserName = "p073" }, new PostgreSQLDataCenterInfo(), true);
+            if (!DataCenterRegistStore.QueryDbAsked) throw new Exception("the query database was not asked for");
         }
     }
 }
@@ -71,5 +87,21 @@ namespace Enterprise.Tests
         public string[] GetCloudContactsBaseField(Context ctx, string MetaDataId) { throw new NotSupportedException(); }
         public List<string> GetExistOrgIds(Context ctx, string parameterObjId) { throw new NotSupportedException(); }
         public IOperationResult Save(Context ctx, string parameterObjId, DynamicObject obj, long orgId, long acctBookId, long acctpolicyId = 0L) { throw new NotSupportedException(); }
+    }
+
+    /// <summary>Test store in place of the data-center registration service; it notes the query database flag.</summary>
+    public class DataCenterRegistStore : IDataCenterRegistService
+    {
+        public static bool QueryDbAsked;
+
+        public ResultInfo<AbstarctDataCenterInfo> RegistBusinessDataCenter(AbstarctDataCenterInfo dataCenter, bool isRegistQueryDb = false) { QueryDbAsked = isRegistQueryDb; return null; }
+        public ResultInfo<AbstarctDataCenterInfo> RegistQueryDatabase(Context ctx, string datacenterId, AbstarctDataCenterInfo queryDbInfo, string oldQueryDbId = null) { throw new NotSupportedException(); }
+        public ResultInfo UnRegistBusinessDataCenter(string[] dataCenterIds) { throw new NotSupportedException(); }
+        public ResultInfo UnRegistQueryDataCenter(string[] dataCenterIds) { throw new NotSupportedException(); }
+        public ResultInfo<AbstarctDataCenterInfo> ValidateAndRegistDataCenter(AbstarctDataCenterInfo dataCenterInfo) { throw new NotSupportedException(); }
+        public ResultInfo RegistManagementCenter(AbstarctDataCenterInfo dataCenterInfo) { throw new NotSupportedException(); }
+        public ResultInfo RegistManagementCenter(AbstarctDataCenterInfo dataCenterInfo, bool isForCreate = false) { throw new NotSupportedException(); }
+        public ResultInfo UnRegistManagementCenter() { throw new NotSupportedException(); }
+        public ResultInfo DataCenterInfoForRegisterDCIsValid(Context mgCtx, AbstarctDataCenterInfo dataCenter) { throw new NotSupportedException(); }
     }
 }
