@@ -1,7 +1,12 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Kingdee.BOS;
 using Kingdee.BOS.Workflow;
+using Kingdee.BOS.Workflow.Configuration;
 using Kingdee.BOS.Workflow.Elements;
+using Kingdee.BOS.Workflow.Hosting;
 using Xunit;
 
 namespace Enterprise.Tests
@@ -65,6 +70,29 @@ namespace Enterprise.Tests
 
             // Two lines between the same two nodes are refused when drawn.
             Assert.Throws<ValidateException>(() => process.InsertLine(start, approve));
+        }
+
+        [Fact]
+        public void WrappersOfEqualListsFindEachOtherAsKeys()
+        {
+            var values = new Dictionary<MixObjectWrapper, string> { { new MixObjectWrapper(new List<int> { 1, 2 }), "a" } };
+            Assert.True(values.ContainsKey(new MixObjectWrapper(new List<int> { 1, 2 })));
+            Assert.Equal(0, new MixObjectWrapper(null).GetHashCode());
+        }
+
+        [Fact]
+        public void TheLoaderReadsTheGivenConfigFile()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "p074-" + Guid.NewGuid().ToString("N") + ".config");
+            File.WriteAllText(path, "<configuration><configSections><section name=\"workflow\" type=\"" + typeof(WorkflowConfigSection).AssemblyQualifiedName + "\" /></configSections>"
+                + "<workflow><services><service name=\"s\" impl=\"No.Such.Service, NoSuchAssembly\" /></services></workflow></configuration>");
+            try
+            {
+                // The section is found in that file, and a service type that does not resolve stops the load by name.
+                var e = Assert.Throws<InitializeException>(() => WorkflowLoader.Initialize(path));
+                Assert.Equal("Fail to load type of service impl: No.Such.Service, NoSuchAssembly", e.Message);
+            }
+            finally { File.Delete(path); }
         }
     }
 }
