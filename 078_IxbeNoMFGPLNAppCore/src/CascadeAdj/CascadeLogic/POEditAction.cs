@@ -96,7 +96,7 @@ namespace IxbeNo.MFG.PLN.App.Core.CascadeAdj.CascadeLogic
                         // whose mode is "A" stay out of the result.
                         string poChangeType = AppServiceContext.CommonService.GetSystemProfile<string>(_context, poOrg, "PUR_SystemParameter", "POChangeType", null);
                         // 只有变更方式不等于“原订单变更”时，才加入到结果row
-                        if (!poChangeType.Equals("A"))
+                        if (!"A".Equals(poChangeType))
                         {
                             // A close row on an order that is not the outsourcing type is only
                             // kept when its organisation's change mode is not "A".
@@ -116,7 +116,7 @@ namespace IxbeNo.MFG.PLN.App.Core.CascadeAdj.CascadeLogic
                 // organisation.
                 string poChangeType = AppServiceContext.CommonService.GetSystemProfile<string>(_context, poOrg, "PUR_SystemParameter", "POChangeType", null);
                 // 只有变更方式不等于“原订单变更”时，才加入到结果row
-                if (!poChangeType.Equals("A"))
+                if (!"A".Equals(poChangeType))
                 {
                     result.Add(item);
                 }
