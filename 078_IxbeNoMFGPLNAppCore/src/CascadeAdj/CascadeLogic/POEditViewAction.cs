@@ -82,10 +82,10 @@ namespace IxbeNo.MFG.PLN.App.Core.CascadeAdj.CascadeLogic
 			{
 				long num = item.GetDynamicValue("ABizOrgId_Id", 0L);
 				string systemProfile = AppServiceContext.CommonService.GetSystemProfile<string>(base._context, num, "PUR_SystemParameter", "POChangeType", null);
-				// A missing or blank setting makes Equals throw here; only settings other than "A"
+				// A missing or blank setting counts as neither "A" nor "C"; only settings other than "A"
 				// and "C" let a row through, so an organisation set to "A" or "C" keeps its
 				// approved order out of the cascade.
-				if (!systemProfile.Equals("A") && !systemProfile.Equals("C"))
+				if (!"A".Equals(systemProfile) && !"C".Equals(systemProfile))
 				{
 					lstAdjRows.Add(item);
 				}
