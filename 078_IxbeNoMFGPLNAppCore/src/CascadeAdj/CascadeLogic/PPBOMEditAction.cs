@@ -98,9 +98,8 @@ namespace IxbeNo.MFG.PLN.App.Core.CascadeAdj.CascadeLogic
         {
             List<KeyValuePair<Object, Object>> lstKeyValuePairs = new List<KeyValuePair<object, object>>();
 
-            // Returns early only when both lists are empty. If just one is empty, the loop or the
-            // add step below simply does nothing.
-            if (lstBillData.IsEmpty() && lstAjdRows.IsEmpty())
+            // Returns early when either list is empty, since there is then nothing to edit.
+            if (lstBillData.IsEmpty() || lstAjdRows.IsEmpty())
             {
                 return lstKeyValuePairs;
             }
