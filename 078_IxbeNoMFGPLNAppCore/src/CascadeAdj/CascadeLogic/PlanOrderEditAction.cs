@@ -251,7 +251,7 @@ namespace IxbeNo.MFG.PLN.App.Core.CascadeAdj.CascadeLogic
                 billCreateView.Model.SetValue("FOwnerId", ppBomRow.GetDynamicValue("OwnerID_Id", 0L));
 
                 billCreateView.Model.SetValue("FFirmQty", rowInfo.GetDynamicValue("AAdjustQty", 0m));
-                billCreateView.Model.SetValue("FFirmStartDate", rowInfo.GetDynamicValue("ADsAdjDate", DateTime.MinValue));
+                billCreateView.Model.SetValue("FFirmFinishDate", rowInfo.GetDynamicValue("ADsAdjDate", DateTime.MinValue));
 
               
                 lstResult.Add(billCreateView.Model.DataObject);
