@@ -239,9 +239,12 @@ namespace IxbeNo.MFG.PLN.App.Core.CascadeAdj.CascadeLogic
                 else
                 { 
                     // With no dependent sales conversion, SalQty is left unchanged and only
-                    // SalBaseQty is derived by the inverse of the stock ratio, e.g. 40 × 5 / 2 =
-                    // 100.
-                    changeEntryRow["SalBaseQty"] = changeEntryRow.GetDynamicValue<decimal>("REQSTOCKBASEQTY") * changeEntryRow.GetDynamicValue<decimal>("PURBASENUM") / changeEntryRow.GetDynamicValue<decimal>("STOCKBASEDEN");
+                    // SalBaseQty is derived by the inverse of the stock ratio when its denominator
+                    // is set, e.g. 40 × 5 / 2 = 100; otherwise from SalQty through the rate table.
+                    if (changeEntryRow.GetDynamicValue<decimal>("STOCKBASEDEN") != 0)
+                        changeEntryRow["SalBaseQty"] = changeEntryRow.GetDynamicValue<decimal>("REQSTOCKBASEQTY") * changeEntryRow.GetDynamicValue<decimal>("PURBASENUM") / changeEntryRow.GetDynamicValue<decimal>("STOCKBASEDEN");
+                    else
+                        changeEntryRow["SalBaseQty"] = unitSALEUseUnitBase.ConvertQty(changeEntryRow.GetDynamicValue<decimal>("SalQty"));
                 }
 
                 #endregion
