@@ -411,7 +411,7 @@ namespace IxbeNo.MFG.PLN.App.Core.DynamicReport
             {
                 var fieldDictionary = this.GetFiledTableMap(queryObj, new List<string> { this.StockField.Key });
                 string key = string.Empty;
-                if (fieldDictionary.TryGetValue(this.StockField.Key.ToUpperInvariant(), out key))
+                if (fieldDictionary.TryGetValue(this.StockField.FieldName.ToUpperInvariant(), out key))
                 {
                     builder.AppendFormat(" AND {0}{1} IN({2}) ", key, this.StockField.FieldName, String.Join(",", this.DataPolicyContext.QueryParameter.StockId)).AppendLine();
                 }
