@@ -118,7 +118,7 @@ namespace IxbeNo.MFG.PLN.App.Core.DynamicReport.Demand
             //生产预测单预测期间在需求期间内或包含需求期间
             //生产预测单状态为审核
             string condition = string.Format(
-               @" (({0} <= {1}FSTARTDATE AND {1}FSTARTDATE <= {2}) OR ({0} <= {3}FENDDATE AND {3}FENDDATE <= {2})) AND (DATEDIFF(D, GETDATE(), {3}FENDDATE)>=0) AND ({4}FDocumentStatus='C') ",
+               @" (({0} <= {1}FSTARTDATE AND {1}FSTARTDATE <= {2}) OR ({0} <= {3}FENDDATE AND {3}FENDDATE <= {2}) OR ({1}FSTARTDATE <= {0} AND {2} <= {3}FENDDATE)) AND (DATEDIFF(D, GETDATE(), {3}FENDDATE)>=0) AND ({4}FDocumentStatus='C') ",
                GetKsqlDatetime(this.DataPolicyContext.QueryParameter.BeginDate), tableMaps["FSTARTDATE"], GetKsqlDatetime(this.DataPolicyContext.QueryParameter.EndDate), tableMaps["FENDDATE"], tableMaps["FDOCUMENTSTATUS"]);
 
 
