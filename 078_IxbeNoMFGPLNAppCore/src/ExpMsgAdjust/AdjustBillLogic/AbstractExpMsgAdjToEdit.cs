@@ -71,10 +71,11 @@ namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic
             // Subclasses fill needSaveDynamics and return (bill, target status) pairs. The base
             // version returns an empty list and saves nothing.
             List<KeyValuePair<object, object>> kvp = EditBillData(lstAdjustData, lstBillData, needSaveDynamics);
+            IOperationResult filterResult = operationResult;
             if (!ListUtils.IsEmpty<DynamicObject>(needSaveDynamics))
             {
-                // Replaces the result object, so messages added by FilterDataByNetWorkCtrl survive
-                // only if SaveTargetBill carries them over.
+                // Replaces the result object; messages added by FilterDataByNetWorkCtrl are merged
+                // back in after the status step.
                 operationResult = SaveTargetBill(needSaveDynamics, BillFormId);
                 // Rows with zero suggested quantity are judged by the status step below, not by
                 // the save.
@@ -88,6 +89,10 @@ namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic
                 IOperationResult result = SetBillStatus(kvp);
                 ProcessSucessData(lstBillData0, result);
                 operationResult.MergeResult(result);
+            }
+            if (filterResult != operationResult)
+            {
+                operationResult.MergeResult(filterResult);
             }
             // 更新关系表
             RecordRelation(lstAdjRows, operationResult);
