@@ -72,10 +72,11 @@ namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic
             //排除建议完工量等于0的数据行
             List<DynamicObject> lstAdjustData0 = lstAdjustData.Where(p => p.GetDynamicValue<Decimal>("BaseSuggestQty", 0) == 0).ToList();
             List<KeyValuePair<object, object>> kvp = EditBillData(lstAdjustData, dicEditView, needSaveDynamics);
+            IOperationResult filterResult = operationResult;
             if (!ListUtils.IsEmpty<DynamicObject>(needSaveDynamics)) // 若有单据需要保存
             {
-                // Overwrites operationResult, so earlier filter messages persist only if the save
-                // result includes them.
+                // Overwrites operationResult; earlier filter messages are merged back in after the
+                // status step.
                 operationResult = SaveTargetBill(needSaveDynamics, BillFormId);
                 // Successfully saved entities are passed on even if other bills failed, so
                 // write-back sees exactly what was saved.
@@ -103,10 +104,14 @@ namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic
                 //计划保存订单的时候出错
                 this.AddCusErrormessage(operationResult, dicEditView.Select(p => p.Value.Model.DataObject).ToList<DynamicObject>(), BillFormId);
             }
-            else if(!ListUtils.IsEmpty(operationResult.SuccessDataEnity))
+            else if(ListUtils.IsEmpty<DynamicObject>(needSaveDynamics) && !ListUtils.IsEmpty(operationResult.SuccessDataEnity))
             {                
                 // 保存失败但成功数据实体有值
                 RasieBillDataForAuditWriteBack(operationResult.SuccessDataEnity.ToList<DynamicObject>());
+            }
+            if (filterResult != operationResult)
+            {
+                operationResult.MergeResult(filterResult);
             }
             // Clearing DataChanged before Close means closing does not stop on an unsaved-changes
             // prompt. The views are server-side, with no user to answer it.
