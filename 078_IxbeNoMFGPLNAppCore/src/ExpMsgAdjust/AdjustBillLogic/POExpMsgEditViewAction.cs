@@ -85,13 +85,13 @@ namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic
                     {
                         // For other order types, the organisation's POChangeType purchase
                         // parameter decides. Values "A" and "C" drop the row, and a null setting
-                        // throws on Equals.
+                        // keeps it.
                         long orgID = rowDyn.GetDynamicValue<long>("OrgId_Id", 0);
                         string poChangeType = AppServiceContext.CommonService
                             .GetSystemProfile<string>(this._context, orgID,
                             "PUR_SystemParameter", "POChangeType", null);
                         //跳过补充单，创建单
-                        if (!poChangeType.Equals("A") && !poChangeType.Equals("C"))
+                        if (!"A".Equals(poChangeType) && !"C".Equals(poChangeType))
                         {
                             lstBillReturn.Add(rowDyn);
                         }
@@ -109,7 +109,7 @@ namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic
                     .GetSystemProfile<string>(this._context, orgID,
                     "PUR_SystemParameter", "POChangeType", null);
                 //跳过补充单，创建单
-                if (!poChangeType.Equals("A") && !poChangeType.Equals("C"))
+                if (!"A".Equals(poChangeType) && !"C".Equals(poChangeType))
                 {
                     lstBillReturn.Add(rowDyn);
                 }
