@@ -120,8 +120,8 @@ namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic.Validator
                 result = false;
             }
             // The two sides use different property spellings for the tracking number, and a null
-            // tracking number on the adjustment row would throw here.
-            if (!(DataEntityExtend.GetDynamicValue<string>(adjRowData, "MTONO").Equals(DataEntityExtend.GetDynamicValue<string>(billRowData, "MTONo"))))
+            // tracking number on either side is compared without throwing.
+            if (!string.Equals(DataEntityExtend.GetDynamicValue<string>(adjRowData, "MTONO"), DataEntityExtend.GetDynamicValue<string>(billRowData, "MTONo")))
             {
                 result = false;
             }
