@@ -114,7 +114,7 @@ namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic.Validator
 
             // The key casing differs between the two rows ("MTONO" and "mtono"). The values are
             // compared ordinally and case-sensitively, so "a1" does not match "A1".
-            if (!IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.GetDynamicValue<string>(adjRowData, "MTONO", null).Equals(IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.GetDynamicValue<string>(billRowData, "mtono", null)))
+            if (!string.Equals(IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.GetDynamicValue<string>(adjRowData, "MTONO", null), IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.GetDynamicValue<string>(billRowData, "mtono", null)))
             {
                 blRst = false;
             }
