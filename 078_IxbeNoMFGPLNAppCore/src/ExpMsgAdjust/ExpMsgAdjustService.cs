@@ -79,8 +79,9 @@ namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust
                 //如果无信息直接出去
                 if (ListUtils.IsEmpty(buildOption.ExpInfos))
                 {
-                    // With no exception messages the result goes back with no FuncResult, and the
-                    // progress stays at 5 with no Result set.
+                    // With no exception messages the result goes back with no FuncResult.
+                    prog.ProgressValue = 99;
+                    prog.Result = result;
                     return result;
                 }
                 prog.Message = ResManager.LoadKDString("正在更新过程数据。。。", "0151515153517000019734", SubSystemType.MFG);
@@ -394,9 +395,11 @@ namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust
                 string objectTypeKey = entry.GetDynamicValue<string>("ObjectTypeId_Id", null);
                 string strBillKey = entry.GetDynamicValue<string>("BillId", null).Trim();
                 string strEntryKey = entry.GetDynamicValue<string>("BillEId", null).Trim();
-                // Same shape as the lock keys above. The ids are trimmed but not reduced to empty
-                // when they are "0", so only locks stored with concrete ids will match here.
-                string strKey = string.Format("{0}|{1}|{2}", objectTypeKey, strBillKey, strEntryKey);
+                // Same shape as the lock keys above. The ids are trimmed and reduced to empty
+                // when they are "0", as the stored lock keys are.
+                string strKey = string.Format("{0}|{1}|{2}", objectTypeKey,
+                    strBillKey.Equals("0") ? string.Empty : strBillKey,
+                    strEntryKey.Equals("0") ? string.Empty : strEntryKey);
                 if (filterHashSet.Contains(strKey))
                 {
                     selEntrys.RemoveAt(i);
