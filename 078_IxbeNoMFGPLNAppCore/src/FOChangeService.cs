@@ -166,7 +166,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 			// Forecasts are saved before reservations are told of the change, and the save result
 			// is returned whether or not the reservation call runs.
 			IOperationResult operationResult = AppServiceContext.SaveService.Save(ctx, formMetadata.BusinessInfo, array2, null, "");
-			if (!ListUtils.IsEmpty<ReserveChangeRow>(list))
+			if (operationResult != null && operationResult.IsSuccess && !ListUtils.IsEmpty<ReserveChangeRow>(list))
 			{
 				ReserveArgs<ReserveChangeRow> reserveArgs = new ReserveArgs<ReserveChangeRow>();
 				reserveArgs.SelectRows = list;
