@@ -544,7 +544,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MPSScheduleCompute.MPSLogicUnitImpl
                             {
                                 // Other supply types use the original net quantity, not the
                                 // running remainder, for each organisation's share.
-                                allocatePer = baseDemandNetQty * curorgConfig.Item1 * curorgConfig.Item2;
+                                allocatePer = cOrgQty * curorgConfig.Item1 * curorgConfig.Item2;
                             }
 
                             // 根据生产中心可以进行排程
@@ -710,9 +710,9 @@ namespace IxbeNo.MFG.PLN.App.Core.MPSScheduleCompute.MPSLogicUnitImpl
         /// </summary>
         private void OverDateSchedule(MPSSchedProcessOption scheduleProcessOp, Dictionary<long, IGrouping<long, DynamicObject>> cOrgDLByCenter, DateTime shceduleStarTime, decimal cOrgBaseScheQty, Dictionary<long, Dictionary<DateTime, decimal>> centerNewDailyLoad, long curSupOrgMtrlId, ref decimal baseDemandNetQty)
         {
-            // Recursion moves one day per call. It ends only once the allocation reaches zero, so
-            // a run needs enough future capacity for the whole amount.
-            if (cOrgBaseScheQty <= 0) return;
+            // Recursion moves one day per call. It ends once the allocation reaches zero or the
+            // day passes the last working day of the centers' workshop calendars.
+            if (cOrgBaseScheQty <= 0 || shceduleStarTime > GetMaxWorkDay(cOrgDLByCenter)) return;
             DateTime cOrgScheTime = shceduleStarTime;
             var curScheduleSeq = GetCurScheduleSeq(cOrgDLByCenter, shceduleStarTime, centerNewDailyLoad, curSupOrgMtrlId, shceduleStarTime);
             // If no center has a capacity row for this material, the call recurses straight to the
@@ -791,6 +791,28 @@ namespace IxbeNo.MFG.PLN.App.Core.MPSScheduleCompute.MPSLogicUnitImpl
             this.OverDateSchedule(scheduleProcessOp, cOrgDLByCenter, cOrgScheTime, cOrgBaseScheQty, centerNewDailyLoad, curSupOrgMtrlId, ref baseDemandNetQty);
         }
 
+
+        /// <summary>
+        /// 获取生产中心所属车间工作日历的最后工作日
+        /// </summary>
+        private DateTime GetMaxWorkDay(Dictionary<long, IGrouping<long, DynamicObject>> cOrgDLByCenter)
+        {
+            var maxDay = DateTime.MinValue;
+            foreach (var centerDailyLoad in cOrgDLByCenter.Values)
+            {
+                DynamicObjectCollection workCal = null;
+                var workshopId = centerDailyLoad.FirstOrDefault().GetDynamicObjectItemValue<long>("FWORKSHOPID", 0);
+                if (!MPSComputeOption.WorkCalDic.TryGetValue(workshopId, out workCal))
+                    continue;
+                foreach (var dayRow in workCal.Where(i => i.GetDynamicObjectItemValue<bool>("IsWorkTime", false)))
+                {
+                    var day = dayRow.GetDynamicObjectItemValue<DateTime>("Day", default(DateTime));
+                    if (day > maxDay)
+                        maxDay = day;
+                }
+            }
+            return maxDay;
+        }
 
         /// <summary>
         /// 主排程函数
@@ -1347,18 +1369,22 @@ namespace IxbeNo.MFG.PLN.App.Core.MPSScheduleCompute.MPSLogicUnitImpl
                         {
                             if (existItem.Key >= currDate.BeginDateTimeOfDay() && existItem.Key < needTime.EndDateTimeOfDay())
                             {
-                                haveUsedDayCap += existItem.Value;
+                                haveUsedDayCap += 1 - existItem.Value;
                             }
+                        }
+                        foreach (var exsit in dl_center.Value.Where(x => x.GetDynamicValue<DateTime>("FdateTime", default(DateTime)) >= currDate.BeginDateTimeOfDay() && x.GetDynamicValue<DateTime>("FdateTime", default(DateTime)) < needTime.EndDateTimeOfDay() && !mid_NewDailyLoad.ContainsKey(x.GetDynamicValue<DateTime>("FdateTime", default(DateTime)))))
+                        {
+                            haveUsedDayCap += exsit.GetDynamicValue<decimal>("fbaseScheduleQty", 0) / (exsit.GetDynamicValue<decimal>("FbaseProductQty", 0) * exsit.GetDynamicValue<decimal>("FCHANGERATE", 1));
                         }
                         // The span counts whole days from the current time to the day after the
                         // need date. For example, with today at noon on day 1 and need day 3, the
                         // span is 2 days because the partial day rounds down.
                         var endT = needTime.AddDays(1);
                         var differDay = endT.Subtract(currDate).Days;
-                        // For a center already used in this run, the score is the span minus the
-                        // sum of its remaining daily shares within the window. This is a different
-                        // measure from the one used for centers not yet used in this run.
-                        var curDisDayNum = differDay - haveUsedDayCap;
+                        // For a center already used in this run, the score is the booked fraction
+                        // of the days within the window divided by the day span, the same measure
+                        // used for centers not yet used in this run.
+                        var curDisDayNum = haveUsedDayCap / differDay;
                         curReult.Add(dl_center.Key, curDisDayNum);
                     }
                     else//没有排程过
