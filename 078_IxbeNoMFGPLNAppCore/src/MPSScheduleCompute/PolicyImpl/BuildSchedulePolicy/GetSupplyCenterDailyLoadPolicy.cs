@@ -74,7 +74,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MPSScheduleCompute.PolicyImpl.BuildSchedulePol
             // the remaining quantity becomes 0 instead of NULL. The open quantity is base quantity
             // minus qualified, failed and scrapped stock-in and remade quantity, plus restocked
             // quantity.
-            strSqlCenters.AppendLine("       case when ISNULL(TPL.FBASEUNITQTY-TPLA.FSTOCKINQUAQTY-TPLA.FSTOCKINFAILQTY-TPLA.FBASESTOCKINSCRAPQTY-TPLQ.FBASESTOCKINREMADEQTY+TPLQ.FBASERESTKQTY, 0)=0 then 0 else ");
+            strSqlCenters.AppendLine("       case when TPM.FID IS NULL OR ISNULL(TPL.FBASEUNITQTY-TPLA.FSTOCKINQUAQTY-TPLA.FSTOCKINFAILQTY-TPLA.FBASESTOCKINSCRAPQTY-TPLQ.FBASESTOCKINREMADEQTY+TPLQ.FBASERESTKQTY, 0)=0 then 0 else ");
             strSqlCenters.AppendLine("       TPL.FBASEUNITQTY-TPLA.FSTOCKINQUAQTY-TPLA.FSTOCKINFAILQTY-TPLA.FBASESTOCKINSCRAPQTY-TPLQ.FBASESTOCKINREMADEQTY+TPLQ.FBASERESTKQTY end  as fbaseScheduleQty, ");//也要减掉待入库不合格和报废量
             strSqlCenters.AppendLine("       TCE.FBASEQTY as FbaseProductQty,TCE.FMATERIALID, case when ISNULL(TCC.FCHANGERATE, 0)=0 then 1 else TCC.FCHANGERATE end as FCHANGERATE ");
             strSqlCenters.AppendLine("       FROM   ");
