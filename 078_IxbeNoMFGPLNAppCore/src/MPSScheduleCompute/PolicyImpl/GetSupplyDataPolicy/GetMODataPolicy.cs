@@ -67,8 +67,8 @@ namespace IxbeNo.MFG.PLN.App.Core.MPSScheduleCompute.PolicyImpl.GetSupplyDataPol
 
             // Single quotes in bill type ids are doubled so the IN list stays a valid literal; for
             // example "A'B" becomes 'A''B'. "And" is added only when a custom filter precedes,
-            // giving "{custom} And FBillType IN(...)".
-            custFilter = string.Format("{1} {2} FBillType IN('{0}') And FPlanFinishDate>=@startDate And FPlanFinishDate<=@endDate ", string.Join("','", billTypeNumbers.Select(x => (x ?? "").Replace("'", "''"))), custFilter, custFilter.IsNullOrEmptyOrWhiteSpace() ? "" : " And ");
+            // giving "({custom}) And FBillType IN(...)".
+            custFilter = string.Format("{1} {2} FBillType IN('{0}') And FPlanFinishDate>=@startDate And FPlanFinishDate<=@endDate ", string.Join("','", billTypeNumbers.Select(x => (x ?? "").Replace("'", "''"))), custFilter.IsNullOrEmptyOrWhiteSpace() ? "" : "(" + custFilter + ")", custFilter.IsNullOrEmptyOrWhiteSpace() ? "" : " And ");
 
             var query = new QueryBuilderParemeter()
             {
