@@ -76,7 +76,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MPSScheduleCompute.PolicyImpl.GetSupplyDataPol
 			// non-blank. Bill type ids have single quotes doubled before being inlined. The date
 			// range is inclusive on both ends, and release statuses 0, 1 and 2 are fetched; status
 			// 0 is filtered again per bill type later.
-			filterClause = $"{filterClause} {(filterClause.IsNullOrEmptyOrWhiteSpace()? "": " And ")} FBillTypeID IN('{string.Join("','", billTypeIds.Select(x => (x ?? "").Replace("'", "''")))}') And FPlanFinishDate>=@startDate And FPlanFinishDate<=@endDate And FReleaseStatus IN('0','1','2') ";
+			filterClause = $" {(filterClause.IsNullOrEmptyOrWhiteSpace()? "": "(" + filterClause + ") And ")} FBillTypeID IN('{string.Join("','", billTypeIds.Select(x => (x ?? "").Replace("'", "''")))}') And FPlanFinishDate>=@startDate And FPlanFinishDate<=@endDate And FReleaseStatus IN('0','1','2') ";
 
 			var qbParam = new QueryBuilderParemeter
 			{
