@@ -72,7 +72,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MPSScheduleCompute.PolicyImpl.GetSupplyDataPol
 			// Rule filter and built conditions are joined with And only when the rule filter is
 			// non-blank. Quotes in bill type ids are doubled. The finish date range is inclusive,
 			// and release status 0 rows are fetched here and filtered per bill type later.
-			filterClause = $"{filterClause} {(filterClause.IsNullOrEmptyOrWhiteSpace()? "": " And ")} FBillTypeID IN('{string.Join("','", billTypeIds.Select(x => (x ?? "").Replace("'", "''")))}') And FPlanFinishDate>=@startDate And FPlanFinishDate<=@endDate And FReleaseStatus IN('0','1','2') ";
+			filterClause = $"{(filterClause.IsNullOrEmptyOrWhiteSpace()? "": "(" + filterClause + ") And ")} FBillTypeID IN('{string.Join("','", billTypeIds.Select(x => (x ?? "").Replace("'", "''")))}') And FPlanFinishDate>=@startDate And FPlanFinishDate<=@endDate And FReleaseStatus IN('0','1','2') ";
 
 			var qbParam = new QueryBuilderParemeter
 			{
@@ -125,7 +125,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MPSScheduleCompute.PolicyImpl.GetSupplyDataPol
 			var policyFieldMapCaches = MFGBillFieldLinkUtil.GetConvertRuleFieldMapHandle(this.Context, convertRule.Rule); //获取之前转换规则中使用到的字段映射缓存
 			// This second rule's mapping cache is fetched here but not used in the loop below.
 			var convertRule1 = AppServiceContext.ConvertService.GetConvertRule(Context, "PLN_PlanOrderCoby2MPSBILL");
-			var policyFieldMapCaches1 = MFGBillFieldLinkUtil.GetConvertRuleFieldMapHandle(this.Context, convertRule1.Rule);
+			var policyFieldMapCaches1 = convertRule1 == null || convertRule1.Rule == null ? null : MFGBillFieldLinkUtil.GetConvertRuleFieldMapHandle(this.Context, convertRule1.Rule);
 			int suuplyCount = 0;
 			foreach (var billObj in billObjs)
 			{
