@@ -56,7 +56,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MPSScheduleCompute.PolicyImpl.GetSupplyDataPol
             // Bill type ids are embedded as text with single quotes doubled; the dates go in as
             // parameters. Orders are kept only when the delivery date lies within the plan window,
             // both ends inclusive.
-            sqlfilter = string.Format("{1} {2} FBillTypeID IN('{0}') And FDeliveryDate>=@startDate And FDeliveryDate<=@endDate ", string.Join("','", settings.Select(s => s?.Replace("'", "''"))), sqlfilter, sqlfilter.IsNullOrEmptyOrWhiteSpace() ? "" : " And ");
+            sqlfilter = string.Format("{1} {2} FBillTypeID IN('{0}') And FDeliveryDate>=@startDate And FDeliveryDate<=@endDate ", string.Join("','", settings.Select(s => s?.Replace("'", "''"))), sqlfilter.IsNullOrEmptyOrWhiteSpace() ? "" : "(" + sqlfilter + ")", sqlfilter.IsNullOrEmptyOrWhiteSpace() ? "" : " And ");
             // 单据表的查询
             QueryBuilderParemeter sqlBuilderParemeter = new QueryBuilderParemeter
             {
