@@ -54,7 +54,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MPSScheduleCompute.PolicyImpl.GetSupplyDataPol
             // The bill type field here is FBillType, and the window is tested on the planned
             // finish date with inclusive bounds. Quotes in the type ids are doubled before they
             // are embedded.
-            sqlfilter = string.Format("{1} {2} FBillType IN('{0}') And FPlanFinishDate>=@startDate And FPlanFinishDate<=@endDate ", string.Join("','", settings.Select(s => s?.Replace("'", "''"))), sqlfilter, sqlfilter.IsNullOrEmptyOrWhiteSpace() ? "" : " And ");
+            sqlfilter = string.Format("{1} {2} FBillType IN('{0}') And FPlanFinishDate>=@startDate And FPlanFinishDate<=@endDate ", string.Join("','", settings.Select(s => s?.Replace("'", "''"))), sqlfilter.IsNullOrEmptyOrWhiteSpace() ? "" : "(" + sqlfilter + ")", sqlfilter.IsNullOrEmptyOrWhiteSpace() ? "" : " And ");
             // 单据表的查询
             QueryBuilderParemeter sqlBuilderParemeter = new QueryBuilderParemeter
             {
