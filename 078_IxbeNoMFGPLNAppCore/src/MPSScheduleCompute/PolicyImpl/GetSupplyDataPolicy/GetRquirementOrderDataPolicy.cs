@@ -63,6 +63,8 @@ namespace IxbeNo.MFG.PLN.App.Core.MPSScheduleCompute.PolicyImpl.GetSupplyDataPol
             // The rule's custom filter is put in front and joined with And only when it is not
             // blank. Bill type ids have single quotes doubled so a quote cannot end the literal.
             string filter = filterPolicy == null ? "" : filterPolicy.CustFilter;
+            if (!string.IsNullOrWhiteSpace(filter))
+                filter = "(" + filter + ")";
             QueryBuilderParemeter query = new QueryBuilderParemeter
             {
                 FormId = "PLN_REQUIREMENTORDER",
