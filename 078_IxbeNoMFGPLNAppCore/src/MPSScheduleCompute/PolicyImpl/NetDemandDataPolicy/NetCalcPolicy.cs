@@ -82,7 +82,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MPSScheduleCompute.PolicyImpl.NetDemandDataPol
                 }
                 // A supply is kept only when its auxiliary properties, MTO number and BOM all
                 // match the demand.
-                isComValue = IsAuxPropMatch(
+                isComValue = isComValue && IsAuxPropMatch(
                     affectPlanFlex, tgtFlex
                     , supply.GetDynamicValue<DynamicObject>("AuxPropId"))
                     &&
@@ -139,7 +139,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MPSScheduleCompute.PolicyImpl.NetDemandDataPol
             // trimmed and ignoring case, so " A1" and "a1" match.
             if (tgtValue.IsNullOrEmptyOrWhiteSpace())
                 return true;
-            return srcValue.Trim().EqualsIgnoreCase(tgtValue.Trim());
+            return (srcValue ?? string.Empty).Trim().EqualsIgnoreCase(tgtValue.Trim());
         }
         private bool IsBOMMatch(bool IsBOMAffectPlan, DynamicObject srcBom, DynamicObject tgtBom)
         {
