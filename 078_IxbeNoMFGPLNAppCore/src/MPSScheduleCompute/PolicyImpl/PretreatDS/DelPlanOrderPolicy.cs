@@ -87,6 +87,12 @@ namespace IxbeNo.MFG.PLN.App.Core.MPSScheduleCompute.PolicyImpl.PretreatDS
                 planOrderDatas.AddRange(planorderdatas);
             }
 
+            var cobyPlanOrderDatas = GetCobyPlanOrders(applayBillTypeIds, materialIds, startdate, enddate);
+            if (!cobyPlanOrderDatas.IsEmpty())
+            {
+                planOrderDatas.AddRange(cobyPlanOrderDatas);
+            }
+
             DeletePlanOrders(planOrderDatas);
         }
         /// <summary>
