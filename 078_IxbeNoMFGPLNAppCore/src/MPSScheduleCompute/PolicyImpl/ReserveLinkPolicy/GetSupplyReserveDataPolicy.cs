@@ -46,8 +46,8 @@ namespace IxbeNo.MFG.PLN.App.Core.MPSScheduleCompute.PolicyImpl.ReserveLinkPolic
 					var rowData= (ReserveLinkView)item;
 					foreach (ReserveLinkView.Entity re in rowData.EntityList)
 					{
-						// Trimming the entry id here, but not in the lookup key built below, means
-						// a padded RelationEntryId on a compute row will not match.
+						// Trimming the entry id here, as in the lookup key built below, means
+						// a padded RelationEntryId on a compute row will still match.
 						string dicKey = $"{re.SupplyFormID_Id}_{re.SupplyInterID}_{re.SupplyEntryID.Trim()}";
 						if (!dicReserve.ContainsKey(dicKey))
 							dicReserve[dicKey] = 0;
@@ -63,7 +63,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MPSScheduleCompute.PolicyImpl.ReserveLinkPolic
 			{
 				// A row matches only when its form, inner id and entry text equal a key built from
 				// reservation entries.
-				keyBase = $"{demand.GetDynamicValue<string>("RelationFormId_Id", null)}_{demand.GetDynamicValue<string>("RelationInterId", null)}_{demand.GetDynamicValue<string>("RelationEntryId", string.Empty)}";
+				keyBase = $"{demand.GetDynamicValue<string>("RelationFormId_Id", null)}_{demand.GetDynamicValue<string>("RelationInterId", null)}_{demand.GetDynamicValue<string>("RelationEntryId", string.Empty).Trim()}";
 				if (dicReserve.TryGetValue(keyBase, out SumQty))
 				{
 					var QtyOld= demand.GetDynamicValue<decimal>("BaseQty", 0m);
