@@ -76,7 +76,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MRPCalDataAnalysis.AnalysisPolicy
             decimal perDayDataSpace = MathUtil.Round(allDataSpace / calDayCount, Precision(), default(RoundMode));
             // Stores the raw leftover row count, unlike the run-based figures below.
             AnalysisDataContext.MRPCalDataAnalysisData.SetDynamicObjectItemValue("AllOCDataRecord", rowCount);
-            AnalysisDataContext.MRPCalDataAnalysisData.SetDynamicObjectItemValue("PerDayOCCount", perDayDataCount);
+            AnalysisDataContext.MRPCalDataAnalysisData.SetDynamicObjectItemValue("PerDayOCDataRecord", perDayCalCount);
             // Estimated number of runs the leftovers amount to: rows divided by rows per run,
             // rounded up. For example, 2500 rows at 1000 rows per run gives 3.
             AnalysisDataContext.MRPCalDataAnalysisData.SetDynamicObjectItemValue("AllOCCount", allDataCount);
