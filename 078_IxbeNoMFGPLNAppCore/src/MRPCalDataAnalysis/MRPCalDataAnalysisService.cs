@@ -38,7 +38,8 @@ namespace IxbeNo.MFG.PLN.App.Core.MRPCalDataAnalysis
             // The result is attached to the task's progress entry after the engine finishes, so
             // callers polling the task see the outcome.
             TaskProgressItem item = AppServiceContext.GetService<ITaskProgressService>().GetTaskProgress(ctx, taskId);
-            item.Result = mrpCalDataAnalysisResult;
+            if (!ObjectUtils.IsNullOrEmpty(item))
+                item.Result = mrpCalDataAnalysisResult;
 
             return mrpCalDataAnalysisResult;
         }
