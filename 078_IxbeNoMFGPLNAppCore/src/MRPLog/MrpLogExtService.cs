@@ -75,6 +75,8 @@ namespace IxbeNo.MFG.PLN.App.Core.MRPLog
             if (!dOrgIds.IsEmpty() || !sOrgIds.IsEmpty())
             {
                 isValid = true;
+                bool schemeUnmatched = planSchemeHeadObj != null && calSchemeIds.IsEmpty();
+                calSchemeIds.Clear();
                 string strDOrgJoin = string.Empty;
                 string strSOrgJoin = string.Empty;
                 if (!dOrgIds.IsEmpty())
@@ -121,11 +123,10 @@ INNER JOIN T_PLN_MRPPLANAREAOPTION T1 ON T1.FID=T0.FID AND T0.FFORMID='PLN_PLANS
                         isGo = !sOrgIds.IsEmpty() && sOrgIds.Any(w => !sOrgIds1.Contains(w));
                     }
 
-                    if (!isGo)
+                    if (!isGo && !schemeUnmatched)
                     {
-                        // Ids added here sit beside the ids found by number in the first section,
-                        // and both sets are returned, so a scheme matching only by number is still
-                        // returned even when it fails the organisation check.
+                        // Ids added here replace the ids found by number in the first section, so
+                        // a scheme is returned only when it also passes the organisation check.
                         calSchemeIds.Add(item.Key);
                     }
                 }
@@ -180,8 +181,8 @@ INNER JOIN T_PLN_MRPPLANAREAOPTION T1 ON T1.FID=T0.FID AND T0.FFORMID='PLN_PLANS
             List<HashSet<string>> lstHashSet = new List<HashSet<string>>();
             this.BuildDt(ctx, filterObj, dts, lstHashSet);
 
-            // The select list grows as each section runs, so later queries also fetch columns of
-            // earlier sections; the key check of each section reads only its own three columns.
+            // The select list grows as the demand and parent sections run; the supply query starts
+            // it again, as its table has only its own columns. Each key check reads its own three.
             string strSelectColumn = "T0.FCOMPUTEID ";
             if (demandDt.Rows.Count > 0)
             {
@@ -245,7 +246,7 @@ INNER JOIN T_PLN_MRPPLANAREAOPTION T1 ON T1.FID=T0.FID AND T0.FFORMID='PLN_PLANS
             {
                 // Supply filters look in T_MRP_SUPPLYDATA, while demand and parent filters both
                 // look in T_MRP_DEMANDDATA.
-                strSelectColumn += ",T0.FRELATIONFORMID,T0.FRELATIONINTERID,T0.FRELATIONENTRYID ";
+                strSelectColumn = "T0.FCOMPUTEID ,T0.FRELATIONFORMID,T0.FRELATIONINTERID,T0.FRELATIONENTRYID ";
                 BatchSqlParam bp3 = new BatchSqlParam("T_MRP_SUPPLYDATA", relationDt, "");
                 bp3.TableAliases = "T0";
                 bp3.AddWhereExpression("FRELATIONFORMID", KDDbType.String, "FRELATIONFORMID"
