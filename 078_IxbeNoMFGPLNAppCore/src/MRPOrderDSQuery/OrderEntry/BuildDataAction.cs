@@ -621,6 +621,7 @@ WHERE FCOMPUTEID=@ComputeId AND FRELATIONFORMID IN('PLN_PLANORDER','PLN_REQUIREM
         /// <remarks></remarks>
         public void UpdateDetailSeqs(Context ctx, BuildDataOption bdOption)
         {
+            int odSeq = 1;
             foreach (DynamicObject od in bdOption.OdEntrys)
             {
                 // Detail rows are numbered from 1 within each order row.
@@ -630,7 +631,7 @@ WHERE FCOMPUTEID=@ComputeId AND FRELATIONFORMID IN('PLN_PLANORDER','PLN_REQUIREM
                 {
                     dyn.SetDynamicObjectItemValue("Seq", seqNum++);
                 }
-                od.SetDynamicObjectItemValue("Seq", bdOption.OdEntrys.Count + 1);
+                od.SetDynamicObjectItemValue("Seq", odSeq++);
             }
         }
 
