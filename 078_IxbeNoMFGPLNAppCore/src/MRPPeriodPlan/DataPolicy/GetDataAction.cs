@@ -302,7 +302,7 @@ INNER JOIN T_MRP_DEMANDDATA_F T1F ON T1F.FENTRYID=T1.FENTRYID
 				var demKey = string.Format("{0}|{1}|{2}",
 					dr.GetDynamicValue<string>("FDEMANDFORMID", null),
 					dr.GetDynamicValue<string>("FDEMANDINTERID", null),
-					dr.GetDynamicValue<string>("FDEMANDENTRYID", null).StringNullTrim().Replace("0", ""));
+					dr.GetDynamicValue<string>("FDEMANDENTRYID", null).StringNullTrim());
 				// A later row with the same form, document and entry key replaces an earlier one
 				// in the map. DemandDatas still keeps all rows.
 				bdOption.DemandKeyDataMap[demKey] = dr;
