@@ -70,9 +70,11 @@ namespace IxbeNo.MFG.PLN.App.Core.MRPPeriodPlan
                 #region 获取匹配条件下的物料数据，以及构建匹配条件
                 getDataAction.GetMaterialDatas(ctx, mppOption, options);
                 // With no matching materials the result is returned with no FuncResult, and
-                // progress stays at 5 instead of reaching 99.
+                // progress is set to 99 with the result attached.
                 if (ListUtils.IsEmpty(options.MaterialIds))
                 {
+                    progressItem.ProgressValue = 99;
+                    progressItem.Result = result;
                     return result;
                 }
                 #endregion 获取匹配条件下的物料数据，以及构建匹配条件
