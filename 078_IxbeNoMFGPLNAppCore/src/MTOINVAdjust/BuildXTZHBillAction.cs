@@ -125,9 +125,14 @@ namespace IxbeNo.MFG.PLN.App.Core.MTOINVAdjust
             }
 
             // A submit or audit failure returns after the saved bills and source links are already
-            // written; the links are not rolled back here.
+            // written; the source links are not rolled back here, while the reservation links go
+            // back to STK_Inventory.
             if (!opResult.IsSuccess)
             {
+                if (miOption.ReleaseOrConvert == 2)
+                {
+                    UpdateRLInvFormId(ctx, rleIdInvRowIdMaps.Keys.ToArray(), "STK_Inventory");
+                }
                 // 处理交互
                 MTOINVAdjustUtil.TransInteractionResult(opResult, true);
                 return opResult;
@@ -549,6 +554,9 @@ namespace IxbeNo.MFG.PLN.App.Core.MTOINVAdjust
 
             // 批量更新修特组织的任务/工单关系的库存更新
             UpdateRLInvInfos(ctx, invDt);
+
+            // 未匹配的关系还原原始库存单据类型
+            UpdateRLInvFormId(ctx, rlEIdInvRowIdMaps.Keys.Where(k => !rleIdsHashSet.Contains(k)).ToArray(), "STK_Inventory");
         }
 
         /// <summary>
