@@ -29,12 +29,13 @@ namespace IxbeNo.MFG.PLN.App.Core.MTOINVAdjust
                 try
                 {
                     // If conversion throws, tgtBills stays empty and the group is skipped below.
-                    // Nothing is added to the operation result for it.
+                    // The error is recorded in the operation result.
                     tgtBills = GetTargetBillData(ctx, miOption, cvInfo);
                 }
-                catch
+                catch (Exception ex)
                 {
-
+                    oResult.IsSuccess = false;
+                    oResult.OperateResult.Add(new OperateResult() { SuccessStatus = false, Name = cvInfo.Item1, Message = ex.Message });
                 }
 
                 if (ListUtils.IsEmpty(tgtBills)) { continue; }
