@@ -430,6 +430,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MasterPlanApproval.MasterPlanApprovalAction
             strSql.AppendLine("       INNER JOIN T_PLN_CPCENTERENTRY TCE ON TC.FID=TCE.FID  ");
             strSql.AppendLine("       LEFT JOIN T_PRD_MOENTRY TPL ON TPL.FWORKSHOPID=TC.FWORKSHOPID AND TPL.FMATERIALID=TCE.FMATERIALID AND TPL.FPRODUCTTYPE='1'  ");
             strSql.AppendLine("       AND TPL.FPLANSTARTDATE >= TCE.FEFFECTDATE AND TPL.FPLANSTARTDATE<TCE.FEXPIREDATE AND TPL.FPLANSTARTDATE>=@dateTime2 ");
+            strSql.AppendLine("       AND EXISTS (SELECT 1 FROM T_PRD_MO TPM0 WHERE TPM0.FID=TPL.FID AND TPM0.FCANCELSTATUS='A') ");
             // Only entries whose status is one of these three codes bring stock-in figures. For
             // any other status, the terms are null and the remaining quantity counts as 0.
             strSql.AppendLine("       LEFT JOIN T_PRD_MOENTRY_A TPLA ON TPL.FENTRYID=TPLA.FENTRYID AND  TPLA.FSTATUS IN('2','3','4') ");
