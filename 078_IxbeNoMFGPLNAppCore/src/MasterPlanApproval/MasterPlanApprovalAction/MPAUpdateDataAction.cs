@@ -82,7 +82,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MasterPlanApproval.MasterPlanApprovalAction
                             // The yield quantity is recomputed from the new base firm quantity and
                             // the yield rate captured before the loop. Example: 120 * 95 / 100 =
                             // 114.
-                            dore["BaseYieldQty"] = decRealFirmBaseQty * decOldYieldRate / 100; //产出数量
+                            if (dore != null) dore["BaseYieldQty"] = decRealFirmBaseQty * decOldYieldRate / 100; //产出数量
                             onePlanOrder.SetDynamicObjectItemValue("FirmQty", onePlanOrder.GetDynamicValue<decimal>("FirmQty", 0) + decAddCurrentQty);//确认数量（确认用）
                         }
                         else
@@ -92,7 +92,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MasterPlanApproval.MasterPlanApprovalAction
                             decimal decAddCurrentQty = uc.ConvertQty(decAddbaseQty, "");//减少的当前数量
                             decimal decRealFirmBaseQty = onePlanOrder.GetDynamicValue<decimal>("BaseFirmQty", 0) - decAddbaseQty;//确认后的当前数量
                             onePlanOrder.SetDynamicObjectItemValue("BaseFirmQty", decRealFirmBaseQty);//基本数量（确认用）
-                            dore["BaseYieldQty"] = decRealFirmBaseQty * decOldYieldRate / 100; //产出数量
+                            if (dore != null) dore["BaseYieldQty"] = decRealFirmBaseQty * decOldYieldRate / 100; //产出数量
                             onePlanOrder.SetDynamicObjectItemValue("FirmQty", onePlanOrder.GetDynamicValue<decimal>("FirmQty", 0) - decAddCurrentQty);//确认数量（确认用）
                         }
                         //缓存需要变更的计划订单产生的供需预留关系
@@ -145,7 +145,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MasterPlanApproval.MasterPlanApprovalAction
                     decimal decBaseNumerator = dyBomEntry.BaseNumerator;
                     decimal decBaseDenomiator = dyBomEntry.BASEDENOMINATOR;
                     // A zero denominator would make every quantity below a division by zero.
-                    if (decBaseDenomiator == 0) return;
+                    if (decBaseDenomiator == 0) continue;
                     GetUnitConvertRateArgs args = new GetUnitConvertRateArgs();
                     args.MaterialId = dyBomEntry.MaterialIdChild_Id;
                     // MasterId falls back to 0 when the child material object is not loaded.
