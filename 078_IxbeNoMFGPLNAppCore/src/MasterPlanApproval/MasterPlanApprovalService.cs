@@ -306,11 +306,12 @@ namespace IxbeNo.MFG.PLN.App.Core.MasterPlanApproval
 
                     int cWeekYear = RptUtils.WeekOfYear(cDate);
                     // For dates in a later year than the zone start, the week number is offset by
-                    // bWeekYear - 1. With a start in week 51, week 1 of the next year becomes 51
-                    // and gives a difference of 0.
+                    // the week number of the start year's last day, so weeks keep counting on; a
+                    // week split by the new year is numbered in both years and counts once.
                     if (cDate.Year - bDate.Year >= 1)
                     {
-                        cWeekYear += bWeekYear - 1;
+                        cWeekYear += RptUtils.WeekOfYear(new DateTime(bDate.Year, 12, 31))
+                            - (new DateTime(bDate.Year + 1, 1, 1).DayOfWeek == CultureInfo.CurrentCulture.DateTimeFormat.FirstDayOfWeek ? 0 : 1);
                     }
                     int diff = cWeekYear - bWeekYear;
                     if (diff >= zoneSetting.Length)
@@ -1074,6 +1075,10 @@ namespace IxbeNo.MFG.PLN.App.Core.MasterPlanApproval
                             decimal FbaseProductQty = load.GetDynamicValue<decimal>("FbaseProductQty");
                             decimal changerate = load.GetDynamicValue<decimal>("FCHANGERATE", 1);
                             curcapcity = FbaseProductQty * changerate;
+                            if (curcapcity == 0)
+                            {
+                                continue;
+                            }
                             // Each day contributes its scheduled quantity divided by that day's
                             // output times the rate. FCHANGERATE defaults to 1 when absent.
                             needloadM += fbaseScheduleQty / curcapcity;
@@ -1368,7 +1373,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MasterPlanApproval
                 // record in each centre group. The time-zone columns sum every record in the
                 // group.
                 long reserveLinkId = curPlnOrder.Value.FirstOrDefault().GetDynamicValue<long>("FID");
-                decimal planOrderQty = (decimal)curPlnOrder.Value.FirstOrDefault().GetDynamicValue<long>("FBASEPRDQTY");
+                decimal planOrderQty = curPlnOrder.Value.FirstOrDefault().GetDynamicValue<decimal>("FBASEPRDQTY");
                 string rowId = Guid.NewGuid().ToString();
                 long baseUnitId = parentOrderEntry.GetDynamicValue<long>("BaseUnitID_Id");
                 long unitId = parentOrderEntry.GetDynamicValue<long>("UnitID_Id");
