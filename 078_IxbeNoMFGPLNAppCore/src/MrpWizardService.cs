@@ -67,7 +67,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             else if (!ListUtils.IsEmpty(foFormBillTypeIds))
             {
                 // Bill type ids are strings, so a varchar table is used; with no selected forecast
-                // types this join is skipped and every type passes.
+                // types this join is skipped and the where clause keeps the result empty.
                 foSql.AppendLine("inner join TABLE(fn_StrSplit(@FBILLTYPEID,',',2)) t5 on t1.FBILLTYPEID=t5.FID");
                 sqlParams.Add(new SqlParam("@FBILLTYPEID", KDDbType.udt_varchartable, foFormBillTypeIds.Distinct().ToArray()));
             }
@@ -82,6 +82,10 @@ namespace IxbeNo.MFG.PLN.App.Core
             if(isFromWriteOff && !hasRefFoItems)
             {
                 foSql.AppendLine(" AND t2.fentryid =0 ");
+            }
+            else if (!isFromWriteOff && ListUtils.IsEmpty(foFormBillTypeIds))
+            {
+                foSql.AppendLine(" and t1.FDOCUMENTSTATUS = '' ");
             }
             foSql.AppendLine("AND t1.FDOCUMENTSTATUS = 'C'");
             foSql.AppendLine("AND t1.FCANCELSTATUS = 'A'");
@@ -271,17 +275,16 @@ namespace IxbeNo.MFG.PLN.App.Core
             }
             else
             {
-                // These are inner joins, so when both no-approve and approve types are chosen a
-                // row must match both lists at once, which differs from the OR used for sales
-                // orders.
+                // These are left joins, and the where clause requires a match in either list, like
+                // the OR used for sales orders.
                 if (!ListUtils.IsEmpty(roNoApproveBillTypeIds))
                 {
-                    roSql.AppendLine("inner join TABLE(fn_StrSplit(@FNOAPPROVEBILLTYPEID,',',2)) t5 on t1.FBILLTYPEID=t5.FID and t1.FDOCUMENTSTATUS<>'Z'");
+                    roSql.AppendLine("left join TABLE(fn_StrSplit(@FNOAPPROVEBILLTYPEID,',',2)) t5 on t1.FBILLTYPEID=t5.FID and t1.FDOCUMENTSTATUS<>'Z'");
                     sqlParams.Add(new SqlParam("@FNOAPPROVEBILLTYPEID", KDDbType.udt_varchartable, roNoApproveBillTypeIds.Distinct().ToArray()));
                 }
                 if (!ListUtils.IsEmpty(roApproveBillTypeIds))
                 {
-                    roSql.AppendLine("inner join TABLE(fn_StrSplit(@FAPPROVEBILLTYPEID,',',2)) t6 on t1.FBILLTYPEID=t6.FID and t1.FDOCUMENTSTATUS ='C'");
+                    roSql.AppendLine("left join TABLE(fn_StrSplit(@FAPPROVEBILLTYPEID,',',2)) t6 on t1.FBILLTYPEID=t6.FID and t1.FDOCUMENTSTATUS ='C'");
                     sqlParams.Add(new SqlParam("@FAPPROVEBILLTYPEID", KDDbType.udt_varchartable, roApproveBillTypeIds.Distinct().ToArray()));
                 }
             }
@@ -303,6 +306,12 @@ namespace IxbeNo.MFG.PLN.App.Core
             else if (roBillTypeIdsAndApproveStatus == null || roBillTypeIdsAndApproveStatus.ToList().Count == 0)
             {
                 roSql.AppendLine(" and t1.FDOCUMENTSTATUS = '' ");
+            }
+            else
+            {
+                roSql.AppendLine(ListUtils.IsEmpty(roNoApproveBillTypeIds) ? " AND t6.FID IS NOT NULL "
+                    : ListUtils.IsEmpty(roApproveBillTypeIds) ? " AND t5.FID IS NOT NULL "
+                    : " AND (t5.FID IS NOT NULL OR t6.FID IS NOT NULL) ");
             }
             if (orgs.Count <= 0)
             {
@@ -327,16 +336,16 @@ namespace IxbeNo.MFG.PLN.App.Core
             var plSql = new StringBuilder();
             plSql.AppendLine("select t1.fid from t_pln_planorder t1");
             plSql.AppendLine("inner join t_bd_materialPlan t2 on t1.fmaterialid=t2.fmaterialid");
-            // The same join rule holds here: with both type groups chosen, a planned order must
-            // appear in both lists, and the release status must then be '1' or '2'.
+            // As for requirement orders these are left joins, and the where clause requires a
+            // match in either list.
             if (!ListUtils.IsEmpty(plNoApproveBillTypeIds))
             {
-                plSql.AppendLine("inner join TABLE(fn_StrSplit(@FNOAPPROVEBILLTYPEID,',',2)) t3 on t1.FBILLTYPEID=t3.FID and t1.FRELEASESTATUS in ('0','1','2')");
+                plSql.AppendLine("left join TABLE(fn_StrSplit(@FNOAPPROVEBILLTYPEID,',',2)) t3 on t1.FBILLTYPEID=t3.FID and t1.FRELEASESTATUS in ('0','1','2')");
                 sqlParams.Add(new SqlParam("@FNOAPPROVEBILLTYPEID", KDDbType.udt_varchartable, plNoApproveBillTypeIds.Distinct().ToArray()));
             }
             if (!ListUtils.IsEmpty(plApproveBillTypeIds))
             {
-                plSql.AppendLine("inner join TABLE(fn_StrSplit(@FAPPROVEBILLTYPEID,',',2)) t4 on t1.FBILLTYPEID=t4.FID and t1.FRELEASESTATUS in ('1','2')");
+                plSql.AppendLine("left join TABLE(fn_StrSplit(@FAPPROVEBILLTYPEID,',',2)) t4 on t1.FBILLTYPEID=t4.FID and t1.FRELEASESTATUS in ('1','2')");
                 sqlParams.Add(new SqlParam("@FAPPROVEBILLTYPEID", KDDbType.udt_varchartable, plApproveBillTypeIds.Distinct().ToArray()));
             }
             if (orgs.Count > 0)
@@ -350,6 +359,12 @@ namespace IxbeNo.MFG.PLN.App.Core
             if (plBillTypeIdsAndApproveStatus == null || plBillTypeIdsAndApproveStatus.ToList().Count <= 0)
             {
                 plSql.AppendLine("and t1.FRELEASESTATUS = '' ");
+            }
+            else
+            {
+                plSql.AppendLine(ListUtils.IsEmpty(plNoApproveBillTypeIds) ? " AND t4.FID IS NOT NULL "
+                    : ListUtils.IsEmpty(plApproveBillTypeIds) ? " AND t3.FID IS NOT NULL "
+                    : " AND (t3.FID IS NOT NULL OR t4.FID IS NOT NULL) ");
             }
             plSql.AppendLine(" AND t1.FDOCUMENTSTATUS<>'Z' ");
             if (orgs.Count <= 0)
@@ -377,12 +392,12 @@ namespace IxbeNo.MFG.PLN.App.Core
             plSql.AppendLine("inner join t_bd_materialPlan t2 on t1.fmaterialid=t2.fmaterialid");
             if (!ListUtils.IsEmpty(plNoApproveBillTypeIds))
             {
-                plSql.AppendLine("inner join TABLE(fn_StrSplit(@FNOAPPROVEBILLTYPEID,',',2)) t3 on t1.FBILLTYPEID=t3.FID and t1.FRELEASESTATUS in ('0','1','2')");
+                plSql.AppendLine("left join TABLE(fn_StrSplit(@FNOAPPROVEBILLTYPEID,',',2)) t3 on t1.FBILLTYPEID=t3.FID and t1.FRELEASESTATUS in ('0','1','2')");
                 sqlParams.Add(new SqlParam("@FNOAPPROVEBILLTYPEID", KDDbType.udt_varchartable, plNoApproveBillTypeIds.Distinct().ToArray()));
             }
             if (!ListUtils.IsEmpty(plApproveBillTypeIds))
             {
-                plSql.AppendLine("inner join TABLE(fn_StrSplit(@FAPPROVEBILLTYPEID,',',2)) t4 on t1.FBILLTYPEID=t4.FID and t1.FRELEASESTATUS in ('1','2')");
+                plSql.AppendLine("left join TABLE(fn_StrSplit(@FAPPROVEBILLTYPEID,',',2)) t4 on t1.FBILLTYPEID=t4.FID and t1.FRELEASESTATUS in ('1','2')");
                 sqlParams.Add(new SqlParam("@FAPPROVEBILLTYPEID", KDDbType.udt_varchartable, plApproveBillTypeIds.Distinct().ToArray()));
             }
             if (orgs.Count > 0)
@@ -396,6 +411,12 @@ namespace IxbeNo.MFG.PLN.App.Core
             if (plBillTypeIdsAndApproveStatus == null || plBillTypeIdsAndApproveStatus.ToList().Count <= 0)
             {
                 plSql.AppendLine("and t1.FRELEASESTATUS = '' ");
+            }
+            else
+            {
+                plSql.AppendLine(ListUtils.IsEmpty(plNoApproveBillTypeIds) ? " AND t4.FID IS NOT NULL "
+                    : ListUtils.IsEmpty(plApproveBillTypeIds) ? " AND t3.FID IS NOT NULL "
+                    : " AND (t3.FID IS NOT NULL OR t4.FID IS NOT NULL) ");
             }
             plSql.AppendLine(" AND t1.FDOCUMENTSTATUS<>'Z' ");
             if (orgs.Count <= 0)
