@@ -97,13 +97,13 @@ namespace IxbeNo.MFG.PLN.App.Core.MtrlDSDataSumCalc
                     // registration.
                     var classType = TypesContainer.GetOrRegister(string.Format("{0},{1}", tmp.ImplClassFullName, tmp.AssemblyName));
                     var item = Activator.CreateInstance(classType) as ICalcDataPolicy;
-                    // The policy is added to the list before Initialize. If Initialize throws, the
-                    // instance is still in the list.
-                    this.DataPolicys.Add(item);
+                    // The policy is added to the list only after Initialize succeeds.
                     item.Initialize(ExtendServiceProvider);
+                    this.DataPolicys.Add(item);
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    Logger.Error("PLN", string.Format("{0},{1}", tmp.ImplClassFullName, tmp.AssemblyName), ex);
                 }
             }
         }
