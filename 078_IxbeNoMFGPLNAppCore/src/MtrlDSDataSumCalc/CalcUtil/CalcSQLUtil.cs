@@ -52,7 +52,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MtrlDSDataSumCalc.CalcUtil
                 sbJoin.AppendFormat("{0} DD ", option.T_MRP_DEMANDDATA).AppendLine();
                 sbJoin.AppendFormat("JOIN {0} DDF", option.T_MRP_DEMANDDATA_F).AppendLine();
                 sbJoin.AppendLine("ON DDF.FENTRYID = DD.FENTRYID");
-                sbJoin.AppendFormat("JOIN {0} RL", option.T_MRP_RESERVELINK).AppendLine();
+                sbJoin.AppendFormat("LEFT JOIN {0} RL", option.T_MRP_RESERVELINK).AppendLine();
                 sbJoin.AppendLine("ON RL.FDEMANDFORMID = DD.FRELATIONFORMID");
                 sbJoin.AppendLine("AND RL.FDEMANDINTERID = DD.FRELATIONINTERID");
                 sbJoin.AppendLine("AND RL.FDEMANDENTRYID = DD.FRELATIONENTRYID");
