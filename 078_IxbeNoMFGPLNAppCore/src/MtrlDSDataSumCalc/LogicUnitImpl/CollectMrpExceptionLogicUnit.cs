@@ -340,7 +340,7 @@ FROM(
                     continue;
                 }
 
-                string billId = row.GetDynamicValue<string>("FBILLID", null).ToString().Trim();
+                string billId = (row.GetDynamicValue<string>("FBILLID", null) ?? string.Empty).ToString().Trim();
                 // Rows with no bill or with bill id 0 have no exception to match.
                 if (billId.IsNullOrEmptyOrWhiteSpace() || billId.Equals("0"))
                 {
