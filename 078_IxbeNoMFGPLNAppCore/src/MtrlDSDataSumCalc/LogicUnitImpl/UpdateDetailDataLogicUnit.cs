@@ -138,9 +138,9 @@ namespace IxbeNo.MFG.PLN.App.Core.MtrlDSDataSumCalc.LogicUnitImpl
             sbSql.AppendLine("--BOM版本");
             sbSql.AppendLine("CASE WHEN PB.FISAFFECTPLAN = '1' THEN S.FBOMID ELSE 0 END AS FBOMID,");
             sbSql.AppendLine("--BOM版本MasterId");
-            // Unlike the demand step there is no ISNULL here, so a supply whose BOM is not found
-            // yields a NULL master id.
-            sbSql.AppendLine("CASE WHEN PB.FISAFFECTPLAN = '1' THEN BOM.FMASTERID ELSE 0 END AS FBOMMASTERID,");
+            // As in the demand step, ISNULL turns a missing BOM into 0, so a supply whose BOM is
+            // not found still gets a master id of 0 rather than NULL.
+            sbSql.AppendLine("CASE WHEN PB.FISAFFECTPLAN = '1' THEN ISNULL(BOM.FMASTERID,0) ELSE 0 END AS FBOMMASTERID,");
             sbSql.AppendLine("--计划跟踪号");
             sbSql.AppendLine("CASE WHEN PM.FISAFFECTPLAN = '1' THEN S.FMTONO ELSE N' ' END AS FMTONO,");
             sbSql.AppendLine("--辅助属性");
@@ -173,8 +173,8 @@ namespace IxbeNo.MFG.PLN.App.Core.MtrlDSDataSumCalc.LogicUnitImpl
             sbSql.AppendLine("LEFT JOIN T_ENG_BOM BOM");
             sbSql.AppendLine("ON S.FBOMID = BOM.FID");
             sbSql.AppendLine(") V");
-            // The NOT NULL checks skip supply rows whose BOM id or master id came out NULL, such
-            // as a BOM id with no T_ENG_BOM row; those detail rows keep their previous values.
+            // The NOT NULL checks skip supply rows whose BOM id came out NULL; those detail rows
+            // keep their previous values.
             sbSql.AppendLine("ON (V.FENTRYID = T.FMRPSUPPLYENTRYID  and v.fbomid is not null and v.fbommasterid is  not null )");
             sbSql.AppendLine("WHEN MATCHED");
             sbSql.AppendLine("THEN");
