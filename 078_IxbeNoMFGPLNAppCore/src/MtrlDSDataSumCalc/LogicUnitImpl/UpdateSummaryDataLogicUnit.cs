@@ -171,7 +171,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MtrlDSDataSumCalc.LogicUnitImpl
                     "FSCHRECAVAILQTY",
                     new List<string>
                     {
-                        EnumConst.DSDataType.ScheduledReceipt.Distribute,
+                        EnumConst.DSDataType.ScheduledReceipt.Available,
                         EnumConst.DSDataType.EndingAvail.ScheduledReceipt.PartNoReserve,
                         EnumConst.DSDataType.EndingAvail.ScheduledReceipt.WholeNoReserve
                     }
