@@ -283,9 +283,9 @@ namespace IxbeNo.MFG.PLN.App.Core.MtrlDSDataSumCalc.NewLogicUnitImpl
             sb.AppendLine("--BOM版本");
             sb.AppendLine("CASE WHEN PB.FISAFFECTPLAN = '1' THEN S.FBOMID ELSE 0 END AS FBOMID,");
             sb.AppendLine("--BOM版本MasterId");
-            // Unlike the demand query there is no ISNULL here, so a supply BOM with no matching
-            // BOM row gives a null master id when property 10003 affects planning.
-            sb.AppendLine("CASE WHEN PB.FISAFFECTPLAN = '1' THEN BOM.FMASTERID ELSE 0 END AS FBOMMASTERID,");
+            // As in the demand query, ISNULL gives 0 when the supply BOM id has no matching
+            // BOM row.
+            sb.AppendLine("CASE WHEN PB.FISAFFECTPLAN = '1' THEN ISNULL(BOM.FMASTERID,0) ELSE 0 END AS FBOMMASTERID,");
             sb.AppendLine("--计划跟踪号");
             sb.AppendLine("CASE WHEN PM.FISAFFECTPLAN = '1' THEN S.FMTONO ELSE N' ' END AS FMTONO,");
             sb.AppendLine("--辅助属性");
