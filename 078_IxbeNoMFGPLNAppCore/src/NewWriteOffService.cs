@@ -59,6 +59,7 @@ namespace IxbeNo.MFG.PLN.App.Core
         {
             IOperationResult writeOffResult = new OperationResult();
             long schemeId = Convert.ToInt64(schema["Id"]);
+            bool isBegin = false;
             try
             {
                 if (!BeginRunTime(ctx, schemeId, schema))
@@ -66,7 +67,9 @@ namespace IxbeNo.MFG.PLN.App.Core
                     string errMsg = ResManager.LoadKDString("当前方案正在执行预测冲销操作，请稍后再试！", "015094000018766", SubSystemType.MFG);
                     writeOffResult.IsSuccess = false;
                     writeOffResult.FuncResult = errMsg;
+                    return writeOffResult;
                 }
+                isBegin = true;
                 // The filter option may be null, in which case no customer or entry-ID restriction
                 // is copied into the arguments.
                 WriteOffArg writeOffArgs = BuildArgs(schema, startDate, endDate, autoSplit, dateDay, writeOffFilterOption);
@@ -79,7 +82,10 @@ namespace IxbeNo.MFG.PLN.App.Core
                 // This sits in finally so the running mark is cleared even when BuildArgs or the
                 // engine throws. Otherwise the scheme would stay blocked until the process
                 // restarts.
-                CommitRunTime(ctx, schemeId);
+                if (isBegin)
+                {
+                    CommitRunTime(ctx, schemeId);
+                }
             }
         }
 
@@ -108,6 +114,7 @@ namespace IxbeNo.MFG.PLN.App.Core
         {
             IOperationResult writeOffResult = new OperationResult();
             long schemeId = Convert.ToInt64(schema["Id"]);
+            bool isBegin = false;
             try
             {
                 if (!BeginRunTime(ctx, schemeId, schema))
@@ -115,7 +122,9 @@ namespace IxbeNo.MFG.PLN.App.Core
                     string errMsg = ResManager.LoadKDString("当前方案正在执行预测冲销操作，请稍后再试！", "015094000018766", SubSystemType.MFG);
                     writeOffResult.IsSuccess = false;
                     writeOffResult.FuncResult = errMsg;
+                    return writeOffResult;
                 }
+                isBegin = true;
                 // Null dates leave StartDate and EndData at their defaults in WriteOffArg. Manual
                 // write-off also never splits bills and applies no customer or entry filter.
                 WriteOffArg writeOffArgs = BuildArgs(schema, null, null, false);
@@ -127,7 +136,10 @@ namespace IxbeNo.MFG.PLN.App.Core
             {
                 // This clears the running mark even when the engine throws, for the same reason as
                 // in GetBillScope.
-                CommitRunTime(ctx, schemeId);
+                if (isBegin)
+                {
+                    CommitRunTime(ctx, schemeId);
+                }
             }
         }
 
@@ -160,6 +172,7 @@ namespace IxbeNo.MFG.PLN.App.Core
         {
             IOperationResult writeOffResult = new OperationResult();
             long schemeId = Convert.ToInt64(schema["Id"]);
+            bool isBegin = false;
             try
             {
                 if (!BeginRunTime(ctx, schemeId, schema))
@@ -167,7 +180,9 @@ namespace IxbeNo.MFG.PLN.App.Core
                     string errMsg = ResManager.LoadKDString("当前方案正在执行预测冲销操作，请稍后再试！", "015094000018766", SubSystemType.MFG);
                     writeOffResult.IsSuccess = false;
                     writeOffResult.FuncResult = errMsg;
+                    return writeOffResult;
                 }
+                isBegin = true;
                 WriteOffArg writeOffArgs = BuildArgs(schema, startDate, endDate, autoSplit, dateDay, writeOffFilterOption);
                 WriteOffEngine engine = new WriteOffEngine(ctx);
                 engine.OnAutoWriteOff(writeOffArgs);
@@ -177,7 +192,10 @@ namespace IxbeNo.MFG.PLN.App.Core
             {
                 // This clears the running mark even when the engine throws, so the scheme is not
                 // left blocked.
-                CommitRunTime(ctx, schemeId);
+                if (isBegin)
+                {
+                    CommitRunTime(ctx, schemeId);
+                }
             }
         }
 
@@ -207,6 +225,7 @@ namespace IxbeNo.MFG.PLN.App.Core
         {
             IOperationResult writeOffResult = new OperationResult();
             long schemeId = Convert.ToInt64(schema["Id"]);
+            bool isBegin = false;
             try
             {
                 if (!BeginRunTime(ctx, schemeId, schema))
@@ -215,6 +234,7 @@ namespace IxbeNo.MFG.PLN.App.Core
                     // reports a busy scheme by throwing.
                     throw new KDException(string.Empty, ResManager.LoadKDString("当前方案正在执行预测冲销操作，请稍后再试！", "015094000018766", SubSystemType.MFG));
                 }
+                isBegin = true;
                 WriteOffArg writeOffArgs = BuildArgs(schema, startDate, endDate, false, dateDay);
                 WriteOffEngine engine = new WriteOffEngine(ctx);
                 engine.OnAutoWriteOff(writeOffArgs);
@@ -227,9 +247,12 @@ namespace IxbeNo.MFG.PLN.App.Core
             }
             finally
             {
-                // This clears the running mark after a success, a thrown KDException or any other
-                // exception.
-                CommitRunTime(ctx, schemeId);
+                // This clears this run's own running mark after a success, a thrown KDException or
+                // any other exception.
+                if (isBegin)
+                {
+                    CommitRunTime(ctx, schemeId);
+                }
             }
         }
 
@@ -487,15 +510,9 @@ namespace IxbeNo.MFG.PLN.App.Core
             // scheme in one database always maps to one entry.
             string cacheKey = GetCahceKey(ctx, schemaId);
             // An existing entry for the key means another run of this scheme is in progress, and
-            // the caller is told to wait.
-            if (runTimeCache.TryGetValue(cacheKey, out schema))
-            {
-                return false;
-            }
-            // This marks the scheme as running. The update delegate keeps the value that is
-            // already stored if another thread adds the key between the check and this call.
-            runTimeCache.AddOrUpdate(cacheKey, schema, (u, v) => { return v; });
-            return true;
+            // the caller is told to wait. Otherwise the scheme is marked as running in one atomic
+            // step.
+            return runTimeCache.TryAdd(cacheKey, schema);
         }
 
         /// <summary>
