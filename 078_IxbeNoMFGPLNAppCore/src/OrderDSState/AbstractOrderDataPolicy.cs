@@ -279,7 +279,8 @@ namespace IxbeNo.MFG.PLN.App.Core.OrderDSState
             {
                 FormId = this._TargetFormId,
                 BusinessInfo = this.TargetFormMetadata.BusinessInfo,
-                SelectItems = SelectorItemInfo.CreateItems(GetSelectItems.ToArray())
+                SelectItems = SelectorItemInfo.CreateItems(GetSelectItems.ToArray()),
+                FilterClauseWihtKey = this.PrepareMrpFilter(this.MrpMdlNumber)
             };
 
             List<SqlParam> sqlParams = new List<SqlParam>();
