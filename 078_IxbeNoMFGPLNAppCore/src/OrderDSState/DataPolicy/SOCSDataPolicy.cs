@@ -93,7 +93,7 @@ namespace IxbeNo.MFG.PLN.App.Core.OrderDSState.DataPolicy
             tab.TableName = $"({StringUtils.GetSqlWithCardinality(sellIds.Length, "@SellBillIds", 1, false)})";
             tab.ScourceKey = _TargetFEntryId;
             // This parameter name must match the one used in the derived-table SQL just built.
-            sqlParams.Add(new SqlParam("@SellBillIds", KDDbType.Object, sellIds));
+            sqlParams.Add(new SqlParam("@SellBillIds", KDDbType.udt_inttable, sellIds.Select(s => Convert.ToInt64(s)).ToArray()));
             qbPara.ExtJoinTables.Add(tab);
         }
 
