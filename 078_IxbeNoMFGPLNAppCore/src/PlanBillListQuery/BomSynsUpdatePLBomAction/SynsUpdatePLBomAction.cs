@@ -474,10 +474,10 @@ namespace IxbeNo.MFG.PLN.App.Core.PlanBillListQuery.BomSynsUpdatePLBomAction
             // The base pair is passed in, and the resulting pair is returned by ref as the values
             // later stored in Numerator and Denominator.
             AppServiceContext.CommonService.GetPureDecimalGcb(newBaseNeedQty, bomBaseNeedQty, out bomActualQty, out bomLostRate);
-            // Both converters use the child material's base unit to its own unit, so the pair is
-            // expressed in the child's unit.
+            // The numerator uses the child material's unit rate, and the denominator uses the
+            // order material's unit rate.
             UnitConvert bomNumeratorConvert = GetUnitRateConvert(parameter.plData, expandResult, true);
-            UnitConvert bomDenominatorConvert = GetUnitRateConvert(parameter.plData, expandResult, true);
+            UnitConvert bomDenominatorConvert = GetUnitRateConvert(parameter.plData, expandResult, false);
             bomActualQty2 = bomNumeratorConvert.ConvertQty(bomActualQty, "");
             bomLostRate2 = bomDenominatorConvert.ConvertQty(bomLostRate, "");
             newClone.SetDynamicObjectItemValue("Numerator", bomActualQty2);
@@ -582,6 +582,10 @@ namespace IxbeNo.MFG.PLN.App.Core.PlanBillListQuery.BomSynsUpdatePLBomAction
                             }
                             return false;
                         }).FirstOrDefault();
+                if (newPLBomEntry == null)
+                {
+                    continue;
+                }
                 // The number is read before removal so it can be reported as affected.
                 string matieralNumber = ((DynamicObject)(newPLBomEntry.GetDynamicValue<DynamicObject>("MaterialIdChild"))).GetDynamicValue<string>("Number");
                 plbomEntryDatas.Remove(newPLBomEntry);
