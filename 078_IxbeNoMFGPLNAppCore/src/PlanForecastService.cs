@@ -123,14 +123,14 @@ namespace IxbeNo.MFG.PLN.App.Core
                 ReserveReleaseArgs arg = new ReserveReleaseArgs();
                 arg.SelectRows = Operlist;
                 AppServiceContext.GetMFGService<IReserveLinkService>().ReleaseReserveLink(ctx, arg, OperateOption.Create());
-                var ids=Operlist.Select(p => p.InterID).Distinct().ToList();
+                var ids=Operlist.Select(p => p.EntryID).Distinct().ToList();
 
                 //修改关闭状态
                 sql = new StringBuilder();
-                // The update is keyed on FID, not FENTRYID, so every entry of a bill that has at
-                // least one overdue line is set to D, including entries not read above.
+                // The update is keyed on FENTRYID, so only the overdue open entries read above
+                // are set to D.
                 sql.AppendLine("  UPDATE T_PLN_FORECASTENTRY SET FCLOSESTATUS='D' ");
-                sql.AppendFormat("  WHERE EXISTS (SELECT 1 FROM TABLE(fn_StrSplit(@FID,',',1)) T WHERE T.FID=T_PLN_FORECASTENTRY.FID) ");
+                sql.AppendFormat("  WHERE EXISTS (SELECT 1 FROM TABLE(fn_StrSplit(@FID,',',1)) T WHERE T.FID=T_PLN_FORECASTENTRY.FENTRYID) ");
                 var parameters = new List<SqlParam>();
                 parameters.Add(new SqlParam("@FID", KDDbType.udt_inttable, ids.Distinct().ToArray()));
                 AppServiceContext.DBService.Execute(ctx, sql.ToString(), parameters);
@@ -433,7 +433,7 @@ namespace IxbeNo.MFG.PLN.App.Core
                                              INNER JOIN {1} B ON V.FID = B.FID
                                              WHERE V.FEFFECTIVE = '1' ", tableName, lstMapId.Distinct().Count().GetSqlWithCardinality("@FID", 3));
             List<SqlParam> parameters = new List<SqlParam>();
-            parameters.Add(new SqlParam("@FID", KDDbType.String, lstMapId.Distinct().ToArray()));
+            parameters.Add(new SqlParam("@FID", KDDbType.udt_nvarchartable, lstMapId.Distinct().ToArray()));
             rows = AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sql, parameters.ToArray());
             return rows;
         }
