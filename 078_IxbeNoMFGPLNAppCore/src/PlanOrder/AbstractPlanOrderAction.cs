@@ -134,8 +134,14 @@ namespace IxbeNo.MFG.PLN.App.Core.PlanOrder
             // instance state makes this unsafe to run concurrently.
             this.ActionItems = actionItems;
             StartNetworkCtrl(ctx);
-            Excute(ctx);
-            CommitNetworkCtrl(ctx);
+            try
+            {
+                Excute(ctx);
+            }
+            finally
+            {
+                CommitNetworkCtrl(ctx);
+            }
         }
 
         /// <summary>
