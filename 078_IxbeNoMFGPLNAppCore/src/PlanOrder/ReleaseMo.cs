@@ -1602,7 +1602,7 @@ namespace IxbeNo.MFG.PLN.App.Core.PlanOrder
                             row.BaseSupplyUnitID = ppbomEntry.BaseUnitID_Id;
                             // 物料属性为物料用量时，所需数量等于计划订单明细中实配数-已领数
                             row.BaseSupplyQty = ppbomEntry.MaterialType.Equals("2") ?
-                                                ppbomEntry.PickedQty : ppbomEntry.BaseMustQty;//供应基础数量
+                                                ppbomEntry.BasePickedQty : ppbomEntry.BaseMustQty;//供应基础数量
                             row.SupplyAuxpropID = ppbomEntry.AuxPropID_Id;//供应辅助属性
                             row.SupplyBomID = ppbomEntry.BOMID_Id;//供应BOMID
                             row.SupplyDate = ppbomEntry.NeedDate; //供应日期
