@@ -901,7 +901,7 @@ namespace IxbeNo.MFG.PLN.App.Core.PlanOrder
                 if (3 == Convert.ToInt32(item.MaterialType))
                 {
                     var replaceGroupId = item.ReplaceGroup;
-                    if (replaceParentDict.TryGetValue(replaceGroupId, out SubPPBomBillView.PPBomEntry parentEntryView))
+                    if (replaceParentDict.TryGetValue(replaceGroupId, out SubPPBomBillView.PPBomEntry parentEntryView) && parentEntryView != null)
                     {
                         // Both a linked substitute and every non-substitute row get expand type
                         // 16. A type-3 row with no parent in its group keeps its own expand type.
