@@ -35,7 +35,7 @@ namespace IxbeNo.MFG.PLN.App.Core.PlanOrder
                 //投放生产订单
                 if (data.ReleaseType == "1")
                 {
-                    if (pushBasicData[PLSubHead.ReleaseBillType_Id] == false)
+                    if (PLSubHead == null || pushBasicData[PLSubHead.ReleaseBillType_Id] == false)
                     {
                         continue;
                     }
