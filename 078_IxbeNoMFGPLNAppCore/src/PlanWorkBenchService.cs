@@ -1350,7 +1350,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 					PlanWorkBenchView.DetailEntity detailEntity = (PlanWorkBenchView.DetailEntity)item2;
 					// This must match BuildDicKey: inter id, entry id and entry key, all trimmed,
 					// joined by "_". Both an empty and a blank entry key map to "".
-					string key = $"{detailEntity.BillInterId.Trim()}_{detailEntity.BillEntryId.Trim()}_{(string.IsNullOrWhiteSpace(detailEntity.EntryKey) ? "" : detailEntity.EntryKey.Trim())}";
+					string key = $"{detailEntity.BillInterId.Trim()}_{detailEntity.BillEntryId.Trim()}_{((!item.Key.Equals("PLN_PLANORDER") || string.IsNullOrWhiteSpace(detailEntity.EntryKey)) ? "" : detailEntity.EntryKey.Trim())}";
 					DynamicObject dynamicObject = null;
 					if (dictionary.TryGetValue(key, out dynamicObject))
 					{
@@ -1417,15 +1417,16 @@ namespace IxbeNo.MFG.PLN.App.Core
 					PlanWorkBenchView.DetailEntity detailEntity2 = null;
 					if (!value2.TryGetValue(new BillInfoStruct
 					{
-						SrcFormID_Id = supplyRow.SupplyFormID_Id,
-						SrcInterID = supplyRow.SupplyInterID,
-						SrcEntryId = supplyRow.SupplyEntryID
+						SrcFormID_Id = supplyRow.SupplyFormID_Id.StringNullTrim(),
+						SrcInterID = supplyRow.SupplyInterID.StringNullTrim(),
+						SrcEntryId = supplyRow.SupplyEntryID.StringNullTrim()
 					}, out IGrouping<BillInfoStruct, PlanWorkBenchView.DetailEntity> value3))
 					{
-						// The row built here for a supply unknown to MRP is never added to the
-						// result list. Only the quantity update on existing rows has any effect.
+						// A supply unknown to MRP is built from the reservation and added to the
+						// result list as its own row.
 						detailEntity2 = CreatePlanWorkBenchRowBySupply(supplyRow);
 						BuildPlanDimensionKey(detailEntity2, supplyRow, 3);
+						list.Add(detailEntity2);
 					}
 					else
 					{
