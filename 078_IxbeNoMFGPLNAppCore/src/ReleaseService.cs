@@ -76,14 +76,20 @@ namespace IxbeNo.MFG.PLN.App.Core
             this.OperationResult = operationResult;
             this.StartNetworkCtrl(ctx);
             // A null TaskProItem means a synchronous call, and any exception reaches the caller.
-            // In that case CommitNetworkCtrl is skipped when Excute throws. With a task item,
+            // In that case CommitNetworkCtrl still runs before the exception leaves. With a task item,
             // which the background overload always sets, the exception is turned into a failed
             // result and network control is always committed.
             bool flag = this.ReleaseOption.TaskProItem == null;
             if (flag)
             {
-                this.Excute(ctx);
-                this.CommitNetworkCtrl(ctx);
+                try
+                {
+                    this.Excute(ctx);
+                }
+                finally
+                {
+                    this.CommitNetworkCtrl(ctx);
+                }
             }
             else
             {
