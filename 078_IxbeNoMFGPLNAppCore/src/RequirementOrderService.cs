@@ -30,7 +30,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 				}, StringSplitOptions.RemoveEmptyEntries).Where(RequirementOrderService.IsSortField).ToList<string>();
 				for (int i = 0; i < orderFields.Count; i++)
 				{
-					orderFields[i] = string.Format("t0.{0}", orderFields[i]);
+					orderFields[i] = string.Format("t0.{0}", orderFields[i].Trim());
 				}
 			}
 			StringBuilder stringBuilder = new StringBuilder();
