@@ -156,8 +156,8 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.ConvertAction
                 var varDerivableRows = item.Where(p => !canReserveInConvertFormIds.Contains(p.SupplyBillInfo.FormID) && p.NoDirectReserve == false).ToList();
                 if (ListUtils.IsEmpty(varDerivableRows))
                 {
-                    // A group without such rows ends the whole loop, so later groups get no link.
-                    break;
+                    // A group without such rows is skipped; later groups are still handled.
+                    continue;
                 }
 
                 ReserveLinkView linkHeadInfo = null;
@@ -174,11 +174,11 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.ConvertAction
                 {
                     continue;
                 }
-                // A demand whose reserve type is "2" ends the loop without creating a link for
-                // this or later groups.
+                // A demand whose reserve type is "2" gets no new link; later groups are still
+                // handled.
                 if (linkHeadInfo.ReserveType == "2")
                 {
-                    break;
+                    continue;
                 }
                 DynamicObject newLinkHead = new DynamicObject(linkObjType);
                 ReserveLinkView newHead = new ReserveLinkView(newLinkHead);
