@@ -130,7 +130,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.ConvertAction
                     var canReserveConvertRows = convertRows.Where(p => canReserveInConvertFormIds.Contains(((ReserveLinkSupplyRow)p).SupplyBillInfo.FormID)).ToList();
                     // 供需都可预留的行，直接写
                     var noDirectReserve = convertRows.Except(canReserveConvertRows).Where(p => !p.NoDirectReserve).ToList();
-                    if (!ListUtils.IsEmpty(noDirectReserve))
+                    if (!ListUtils.IsEmpty(noDirectReserve) && aimBillData != null)
                     {
 
                         // 销售订单，销售出库单
@@ -250,11 +250,11 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.ConvertAction
                     this.ReserveLinkViewDicCache.ReserveLinkDemandGroups.TryGetValue(srcBillKey, out linkDatas);
                 }
 
-                // When no link is found for this row, the whole method returns and later rows in
-                // the loop are not processed.
+                // When no link is found for this row, it is skipped and the loop goes on with
+                // later rows.
                 if (ListUtils.IsEmpty(linkDatas))
                 {
-                    return;
+                    continue;
                 }
 
                 // 3）修改需求链接中的需求单据字段为新生成需求单据的单据信息
