@@ -684,6 +684,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.ConvertAction
                             // DeleteLinks and ReservelinkData are expected to be supplied as
                             // non-null lists.
                             DeleteLinks.Add(s.Value.DataEntity);
+                            ReservelinkData.Remove(s.Value.DataEntity);
                         }
                         else if (!ReservelinkData.Contains(s.Value.DataEntity))
                         {
