@@ -451,13 +451,14 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.ConvertAction
         /// <summary>
         /// Takes free stock on the source inventory toward the row; the free amount is reduced by
         /// what is used, so later rows on the same inventory see only the remainder. Returns the
-        /// amount taken, which is ignored here. Expects srcInvId to be present in
-        /// FreeInventoryInfo.
+        /// amount taken, which is ignored here. An inventory missing from FreeInventoryInfo
+        /// has no free stock.
         /// </summary>
         private decimal GetCanUseFreeInvQty(ConvertSelectRow convertRow, string srcInvId)
         {
             decimal freeQty = 0;
-            var freeInvQty = FreeInventoryInfo[srcInvId];
+            decimal freeInvQty;
+            FreeInventoryInfo.TryGetValue(srcInvId, out freeInvQty);
             if (freeInvQty > 0)
             {
                 if (freeInvQty >= convertRow.BaseSupplyQty)
