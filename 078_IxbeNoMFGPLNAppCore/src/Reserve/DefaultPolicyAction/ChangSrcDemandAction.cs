@@ -159,7 +159,9 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.DefaultPolicyAction
             // never appears in both ReservelinkData and DeleteLinks from this step.
             if (oriLink.EntityList.Count <= 0)
             {
-                DeleteLinks.Add(oriLink.DataEntity);
+                ReservelinkData.Remove(oriLink.DataEntity);
+                if (!DeleteLinks.Contains(oriLink.DataEntity))
+                    DeleteLinks.Add(oriLink.DataEntity);
             }
             else
             {
