@@ -185,7 +185,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.DefaultPolicyAction
                    (StringUtils.EqualsIgnoreCase(entity.ParentFormID_Id, "SUB_SUBREQORDER")))
                 {
                     List<DynamicObject> deleteEntityData = new List<DynamicObject>();
-                    if (ListUtils.IsEmpty(entity.EntityList))
+                    if (!ListUtils.IsEmpty(entity.EntityList))
                     {
                         deleteEntityData.AddRange(entity.EntityList.DynamicObjects.DeleteRows);
                     }
