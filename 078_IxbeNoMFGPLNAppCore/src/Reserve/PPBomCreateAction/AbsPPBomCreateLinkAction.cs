@@ -597,6 +597,10 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.PPBomCreateAction
                             {
                                 continue;
                             }
+                            if (expendNeedQty > allDemandQty)
+                            {
+                                expendNeedQty = allDemandQty;
+                            }
                             reserveLinkData.BaseFixScrapQty = fixScrapQty;
                             reserveLinkData.BaseDemandQty = expendNeedQty;
                             reserveLinkData.SrcBillNo = link.SrcDemandInfo.BillNo;
@@ -604,8 +608,8 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.PPBomCreateAction
                             reserveLinkData.SrcFormID_Id = link.SrcDemandInfo.FormID;
                             reserveLinkData.SrcInterID = link.SrcDemandInfo.InterID;
                             lstNewReserveLinkData.Add(reserveLinkData.DataEntity);
-                            // Unlike the loop above, this share is not capped at allDemandQty, so
-                            // the last new link can overshoot the remainder.
+                            // As in the loop above, this share is capped at allDemandQty, so
+                            // the last new link cannot overshoot the remainder.
                             allDemandQty -= expendNeedQty;
                             iReserveLinkLoop++;
                         }
