@@ -495,8 +495,8 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.ReleaseLinkAction
         {
             List<ReserveLinkView> hasInvLinks = GetHasInvLink(outStockInfo, AllocateLinks);
             var hasInvLinksUs = GetHasInvLinkByReserveLink(outStockInfo);
-            // After AddRange the same view can appear twice, once from each lookup.
-            hasInvLinks.AddRange(hasInvLinksUs);
+            // A view found by both lookups is kept only once.
+            hasInvLinks.AddRange(hasInvLinksUs.Where(p => !hasInvLinks.Contains(p)).ToList());
             // The order is reserve type descending, then priority descending, then demand date
             // ascending, the same as DemandSortString. The first links take the quantity first.
             hasInvLinks = hasInvLinks.OrderByDescending(o => o.ReserveType).ThenByDescending(oo => oo.Priority).ThenBy(ooo => ooo.DemandDate).ToList();
