@@ -206,6 +206,10 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.ReleaseLinkAction
 
             if (ListUtils.IsEmpty(realseRows))
             {
+                if (isReleaseWeekLinkOnly)
+                {
+                    ReserveLinkDataInDb = ReserveLinkDataIsWeekLinkOnlyInDb;
+                }
                 return;
             }
 
@@ -227,7 +231,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.ReleaseLinkAction
 
             #region 确定供需关系释放
             // 排除首层需求释放的数据
-            var needRows = CloseRows.Except(srcDemandInfo).ToList();
+            var needRows = realseRows.Except(srcDemandInfo).ToList();
             if (!ListUtils.IsEmpty(needRows))
             {
                 otheSupplyBillInfo.AddRange(needRows);
