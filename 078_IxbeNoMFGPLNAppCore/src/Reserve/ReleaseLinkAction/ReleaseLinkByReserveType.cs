@@ -115,7 +115,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.ReleaseLinkAction
                                     {
                                         SrcDemandInfo = new OriBillInfo(p.SrcFormID_Id, p.SrcInterID, p.SrcEntryID),
                                         DemandInfo = new OriBillInfo(p.DemandFormID_Id, p.DemandInterID, p.DemandEntryID),
-                                        SupplyInfo = new OriBillInfo(c.SupplyFormID_Id, p.DemandInterID, p.DemandEntryID),
+                                        SupplyInfo = new OriBillInfo(c.SupplyFormID_Id, c.SupplyInterID, c.SupplyEntryID),
                                         BaseQty = c.BaseSupplyQty
                                     }).ToList();
 
