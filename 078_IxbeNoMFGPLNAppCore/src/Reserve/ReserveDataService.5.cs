@@ -117,9 +117,10 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve
                                 // The material is read by id through a per-instance cache, so many
                                 // demand lines for the same material load it once.
                                 DynamicObject materal = GetMaterialById(materalId);
-                                DynamicObject materalPlan = materal.GetDynamicObjectItemValue<DynamicObjectCollection>(
-                                    "MaterialPlan", null).FirstOrDefault();
-                                item.ReserveType =
+                                DynamicObjectCollection materalPlans = materal == null ? null : materal.GetDynamicObjectItemValue<DynamicObjectCollection>(
+                                    "MaterialPlan", null);
+                                DynamicObject materalPlan = materalPlans == null ? null : materalPlans.FirstOrDefault();
+                                item.ReserveType = materalPlan == null ? null :
                                     materalPlan.GetDynamicObjectItemValue<string>("ReserveType", null);
                             }
                         }
