@@ -353,7 +353,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve
             //存在整数的情况
             if (demandLinkView.DosageType == Enu_BOMDosageType.INTEGER.ToString("D") && newParentQty <= 0)
             {
-                needSubQty = newParentExpandNeedQty;
+                needSubQty = oldParentExpandNeedQty;
             }
             else if (oldParentExpandNeedQty >= newParentExpandNeedQty)
             {
