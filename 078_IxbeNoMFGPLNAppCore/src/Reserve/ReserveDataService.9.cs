@@ -36,13 +36,13 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve
 
                 try
                 {
-                    // An exception in either task is logged and not rethrown. The caller then
-                    // continues with links that may be only partly converted.
+                    // An exception in either task is logged and rethrown to the caller.
                     Task.WaitAll(firstTask, secondTask);
                 }
                 catch (AggregateException ex)
                 {
                     Kingdee.BOS.Log.LoggerWithContext.Error(this.Context, "PLN", "IxbeNo.MFG.PLN.App.Core.Reserve.ReserveDataService,Call Method (UpdateReserveLinkIntFieldByMulTask)", ex);
+                    throw;
                 }
             }
             else
