@@ -23,6 +23,17 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve
         public static List<ReserveLinkView> SplictRelationLinkInGrap(GrapReserveRow grapReserveRow,
             List<ReserveLinkView> reserveLinkInDb, ReserveDataService dataService, bool isDeduction = false)
         {
+            HashSet<long> visitedLinkIds = new HashSet<long>();
+            if (grapReserveRow.srcLink != null && grapReserveRow.srcLink.Id > 0)
+            {
+                visitedLinkIds.Add(grapReserveRow.srcLink.Id);
+            }
+            return SplictRelationLinkInGrap(grapReserveRow, reserveLinkInDb, dataService, isDeduction, visitedLinkIds);
+        }
+
+        private static List<ReserveLinkView> SplictRelationLinkInGrap(GrapReserveRow grapReserveRow,
+            List<ReserveLinkView> reserveLinkInDb, ReserveDataService dataService, bool isDeduction, HashSet<long> visitedLinkIds)
+        {
             // 预留记录
             List<ReserveLinkView> result = new List<ReserveLinkView>();
             // 需要公式计算反推的
@@ -48,9 +59,9 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve
                 {
                     continue;
                 }
-                // This skips only the immediate source link by Id. Unlike the Ext version, there
-                // is no shared set, so a link reached again by another path is split again.
-                if (downstream.Id>0 && downstream.Id == grapReserveRow.srcLink.Id) // ID相同
+                // visitedLinkIds is shared by every recursive call, so each stored link is split
+                // at most once across the whole walk.
+                if (downstream.Id>0 && (downstream.Id == grapReserveRow.srcLink.Id || !visitedLinkIds.Add(downstream.Id))) // ID相同
                 {
                     continue;
                 }
@@ -135,7 +146,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve
             {
                 foreach (GrapReserveRow reserve in formulaGrapReserve)
                 {
-                    result.AddRange(SplictRelationLinkInGrap(reserve, reserveLinkInDb, dataService, isDeduction));
+                    result.AddRange(SplictRelationLinkInGrap(reserve, reserveLinkInDb, dataService, isDeduction, visitedLinkIds));
                 }
             }
             return result;
