@@ -207,7 +207,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve
             //找到的父关联关系计划订单
             ros.TryGetValue(Convert.ToInt64(convertLogData.DemandInterId), out ro);
 
-            if(ros == null)
+            if(ro == null)
                 return result;
 
 
