@@ -97,6 +97,11 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve
                 var releaseQty = item.Value;
                 foreach (var entryRow in supplyAllocateInfo)
                 {
+                    if (releaseQty <= 0)
+                    {
+                        break;
+                    }
+
                     // 基本供应数量小于等于0
                     if (entryRow.Key.BaseSupplyQty <= 0)
                     {
