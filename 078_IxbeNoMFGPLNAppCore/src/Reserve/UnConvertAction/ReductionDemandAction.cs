@@ -67,9 +67,9 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.UnConvertAction
             {
                 SrcFormId = c.SrcFormID_Id, SrcInterId = c.SrcInterID, SrcEntryId = c.SrcEntryID,
                 StockFormId = c.ParentFormID_Id, StockInterId = c.ParentInterID, StockEntryId = c.ParentEntryID
-            }, (p, c) => new { log = p, link = c});
-            // Join is lazy; this loop runs it once and the empty check below runs it again over
-            // the same data.
+            }, (p, c) => new { log = p, link = c}).ToList();
+            // The join is evaluated once; this loop and the empty check below read the same
+            // results.
             foreach (var x in linkWithLog)
             {
                 var link = x.link;
