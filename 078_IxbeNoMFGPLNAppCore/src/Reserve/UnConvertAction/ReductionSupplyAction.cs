@@ -386,6 +386,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.UnConvertAction
                     {
                         newLinkEntry.BaseSupplyQty = supplyLinkPair.Key.BaseSupplyQty;
                         qty = qty - supplyLinkPair.Key.BaseSupplyQty;
+                        supplyLinkPair.Key.BaseSupplyQty = 0;
                     }
                     else
                     {
@@ -412,10 +413,14 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.UnConvertAction
                         DataService.SetLinkEntryByRo(lenEntry, roBillData);
                         lenEntry.BaseSupplyQty = newLinkEntry.BaseSupplyQty;
                         supplyLinkPair.Value.EntityList.Add(lenEntry);
-                        if (!this.ReservelinkData.Contains(supplyLinkPair.Value.DataEntity))
-                        {
-                            this.ReservelinkData.Add(supplyLinkPair.Value.DataEntity);
-                        }
+                    }
+                    if (supplyLinkPair.Key.BaseSupplyQty <= 0)
+                    {
+                        supplyLinkPair.Value.EntityList.Remove(supplyLinkPair.Key);
+                    }
+                    if (!this.ReservelinkData.Contains(supplyLinkPair.Value.DataEntity))
+                    {
+                        this.ReservelinkData.Add(supplyLinkPair.Value.DataEntity);
                     }
 
                     if (qty <= 0)
@@ -519,10 +524,8 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.UnConvertAction
                     {
                         ReserveLinkView.Entity lenEntry = supplyLinkPair.Key.CloneEntryView();
                         DataService.SetLinkEntryByRo(lenEntry, roBillData);
-                        // The added row takes the link's running demand total, not the amount
-                        // moved in this step; after several iterations this can exceed that step's
-                        // quantity.
-                        lenEntry.BaseSupplyQty = link.BaseDemandQty;
+                        // The added row takes the amount moved in this step.
+                        lenEntry.BaseSupplyQty = newLinkEntry.BaseSupplyQty;
                         supplyLinkPair.Value.EntityList.Add(lenEntry);
                     }
 
