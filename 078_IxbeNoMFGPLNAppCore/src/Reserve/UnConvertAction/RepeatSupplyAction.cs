@@ -144,12 +144,12 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.UnConvertAction
                 {
                     isMultiSource = true;
                 }
+                decimal srcConvertQty = first.ConvertQty;
                 if (logView.Count() > 1)
                 {
-                    // This overwrites ConvertQty on the first log object itself, so the summed
-                    // value stays on that shared view for later readers. Example: logs of 30 and
-                    // 20 leave the first log at 50.
-                    first.ConvertQty = logView.Sum(p => p.ConvertQty);
+                    // The logs for this source and target are summed locally, and the log objects
+                    // keep their own values. Example: logs of 30 and 20 give 50.
+                    srcConvertQty = logView.Sum(p => p.ConvertQty);
                 }
 
                 string keyQty = string.Format("{0}#{1}#{2}", convertRow.SupplyBillInfo.FormID, convertRow.SupplyBillInfo.InterID, convertRow.SupplyBillInfo.EntryID);
@@ -158,7 +158,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.UnConvertAction
                 if (dicLinkCache.TryGetValue(keyQty, out list))
                 {
                     var supplyQty = list.Sum(p => p.Key.BaseSupplyQty);
-                    decimal convertQty = first.ConvertQty;
+                    decimal convertQty = srcConvertQty;
                     if (isMultiSource)
                     {
                         // With several sources, the compared amount is the total converted into
@@ -185,7 +185,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.UnConvertAction
                             // supply-quantity dictionary (SetSubQtyByCanSupplyQty returned false).
                             // Example: supplyQty 100 and a logged ConvertQty of 60 give
                             // BaseSupplyQty 40.
-                            convertRow.BaseSupplyQty = supplyQty - first.ConvertQty;
+                            convertRow.BaseSupplyQty = supplyQty - srcConvertQty;
                         }
                     }
                 }
