@@ -377,7 +377,8 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.UpdateAction.PPBomUpdateAction
                             //获取父级供应量
                             var parentSupplyNum = supplys.Sum(p => p.Key.BaseSupplyQty);
                             //计算需求
-                            decimal parentExpandNeedQty = DataService.GetParentExpandNeedQty(parentSupplyNum, firstRow, supplys.FirstOrDefault().Key.YieldRate);
+                            decimal firstYieldRate = supplys.FirstOrDefault().Key.YieldRate;
+                            decimal parentExpandNeedQty = DataService.GetParentExpandNeedQty(parentSupplyNum, firstRow, firstYieldRate == 0 ? 100 : firstYieldRate);
                             //ppbom单据行已执行量
                             decimal ppbomExecuteQty = GetPPBomExecuteQty(ppBomKey, itemEntry.Value);
                             //变更量
@@ -517,7 +518,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.UpdateAction.PPBomUpdateAction
                     var result = item.ReleaseLink(releaseQty, 0, ReserveLinkDataInDb, DataService, ReserveLinkViewDicCache, false);
                     GetSaveLinks(result);
                 }
-                if (!ReservelinkData.Contains(item.DataEntity))
+                if (!ReservelinkData.Contains(item.DataEntity) && !DeleteLinks.Contains(item.DataEntity))
                 {
                     ReservelinkData.Add(item.DataEntity);
                 }
