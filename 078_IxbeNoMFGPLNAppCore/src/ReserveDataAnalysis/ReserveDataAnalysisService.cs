@@ -143,9 +143,9 @@ namespace IxbeNo.MFG.PLN.App.Core.ReserveDataAnalysis
                 {
                     string dsType = dataInfo.GetDynamicValue<string>("DSType", null);// 数据类型
 
-                    // Demand rows (D) collect header ids when Detail is present. Without Detail,
-                    // the row's own entry id is collected instead, so the deletion targets a
-                    // single entry rather than a header. Rows of any other DSType are ignored.
+                    // Demand rows (D) collect header ids from Detail when present. Without Detail,
+                    // a row that shows an allocation gives its entry id, and a row without one gives
+                    // its header id. Rows of any other DSType are ignored.
                     if (StringUtils.EqualsIgnoreCase(dsType, "D"))
                     {// 业务需求
                         if (hasEntry)
@@ -159,8 +159,16 @@ namespace IxbeNo.MFG.PLN.App.Core.ReserveDataAnalysis
                         }
                         else
                         {
-                            long rlId = dataInfo.GetDynamicValue<long>("ReserveLinkEntryId", 0);
-                            rleIds.Add(rlId);
+                            long rleId = dataInfo.GetDynamicValue<long>("ReserveLinkEntryId", 0);
+                            if (rleId > 0)
+                            {
+                                rleIds.Add(rleId);
+                            }
+                            else
+                            {
+                                long rlId = dataInfo.GetDynamicValue<long>("ReserveLinkId", 0);
+                                rlIds.Add(rlId);
+                            }
                         }
                     }
                     else if (StringUtils.EqualsIgnoreCase(dsType, "S"))
