@@ -529,7 +529,7 @@ namespace IxbeNo.MFG.PLN.App.Core
                 //取查询业务对象的数据
                 var dataPolicy = GetMrpLinkData(ctx, formIdGroupItem.Key, ref demand).FirstOrDefault();
                 var dstFields = MrpModelUtil.GetMappingTargetFields(ctx, dataPolicy);
-                string materialFieldKey = "FDMaterialId";
+                string materialFieldKey = demand ? "FDMaterialId" : "FSMaterialId";
                 //关联的物料
                 DynamicObjectCollection policyLink = dataPolicy["LinkEntity"] as DynamicObjectCollection;
                 string linkFieldKey = policyLink
@@ -539,6 +539,7 @@ namespace IxbeNo.MFG.PLN.App.Core
                 Field billMappingField = formMetadata.BusinessInfo.GetField(linkFieldKey);
                 QueryBuilderParemeter parament = new QueryBuilderParemeter();
                 string fidFieldKey = "FID";
+                isRealParentInfo = true;
                 List<string> filterIds;
                 if (billMappingField != null && billMappingField.Entity is HeadEntity)
                 {
@@ -622,7 +623,7 @@ namespace IxbeNo.MFG.PLN.App.Core
                 //取查询业务对象的数据
                 var dataPolicy = GetMrpLinkData(ctx, formIdGroupItem.Key, ref demand).FirstOrDefault();
                 var dstFields = MrpDataPolicyUtil.GetMappingTargetFields(ctx, dataPolicy, null, mrpSchemeSqlVarItems, null);
-                string materialFieldKey = "FDMaterialId";
+                string materialFieldKey = demand ? "FDMaterialId" : "FSMaterialId";
                 //关联的物料
                 DynamicObjectCollection policyLink = dataPolicy["LinkEntity"] as DynamicObjectCollection;
                 string linkFieldKey = policyLink
@@ -632,6 +633,7 @@ namespace IxbeNo.MFG.PLN.App.Core
                 Field billMappingField = formMetadata.BusinessInfo.GetField(linkFieldKey);
                 QueryBuilderParemeter parament = new QueryBuilderParemeter();
                 string fidFieldKey = "FID";
+                isRealParentInfo = true;
                 string queryFieldKey = billMappingField.FieldName;
                 List<string> filterIds;
                 if (billMappingField != null && billMappingField.Entity is HeadEntity)
@@ -728,6 +730,7 @@ namespace IxbeNo.MFG.PLN.App.Core
                 materialFieldKey = "FSMaterialId";
             }
             DynamicObject[] dataPolicys = GetMrpLinkData(ctx, formId,ref isDemand, "");
+            materialFieldKey = isDemand ? "FDMaterialId" : "FSMaterialId";
             if (ListUtils.IsEmpty(dataPolicys))
             {
                 return null;
