@@ -93,9 +93,9 @@ namespace IxbeNo.MFG.PLN.App.Core
 					// base unit, so a fraction below that precision becomes one more step rather
 					// than being dropped.
 					decimal dLinkQty = MrpNetCalcUtil.RoundQty(mrpReserveLinkInfo.BaseSupplyQty, materialData.BaseUnitID.Precision, BOSEnums.Enu_RoundType.RoundUp.ToString("D"));
-					// The entry variable is passed as null on the first item only; after that it
-					// holds the previous item's entry, so the first call creates the entry and
-					// later items add to that same entry even when their supply row differs.
+					// The entry variable is reset to null for each item, so every item creates
+					// its own entry for its own supply row.
+					entity = null;
 					this.InitReserveLinkEntryData(ctx, mrpSubstitutionData.OwnerContext, (MrpCalcBillView.SupplyData)mrpReserveLinkInfo.SupplyDataEntity, ref entity, dynamicObjectCollection, ref dLinkQty, serviceProvider);
 					entity.ConsumPriority = mrpSubstitutionData.ConsumeOrder;
 					mrpSubstitutionData.IncreaseConsumeOrder(1);
