@@ -184,8 +184,8 @@ namespace IxbeNo.MFG.PLN.App.Core
 							SrcInterID = mrpReserveLinkView2.SrcInterID,
 							SrcEntryId = mrpReserveLinkView2.SrcEntryID
 						}, out grouping2);
-						SupplyRowInfo supplyRowInfo2 = ListUtils.IsEmpty<SupplyRowInfo>(grouping) ? null : grouping.FirstOrDefault<SupplyRowInfo>();
-						SupplyRowInfo supplyRowInfo3 = ListUtils.IsEmpty<SupplyRowInfo>(grouping2) ? null : grouping2.FirstOrDefault<SupplyRowInfo>();
+						SupplyRowInfo supplyRowInfo2 = ListUtils.IsEmpty<SupplyRowInfo>(grouping) ? null : grouping.Intersect<SupplyRowInfo>(parentBillReserveInfo).FirstOrDefault<SupplyRowInfo>();
+						SupplyRowInfo supplyRowInfo3 = ListUtils.IsEmpty<SupplyRowInfo>(grouping2) ? null : grouping2.Intersect<SupplyRowInfo>(parentBillReserveInfo).FirstOrDefault<SupplyRowInfo>();
 						supplyRowInfo = ((mrpReserveLinkView2.SrcFormID_Id == "PLN_REQUIREMENTORDER") ? supplyRowInfo2 : supplyRowInfo3);
 					}
 					if (supplyRowInfo != null)
