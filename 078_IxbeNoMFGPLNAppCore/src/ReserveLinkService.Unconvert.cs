@@ -349,6 +349,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             var targetBillInfo = businessFlowReserveArgs.TargetBusinessInfo;
 
             List<OriBillInfo> oriBillInfos = new List<OriBillInfo>();
+            HashSet<string> addedEntryKeys = new HashSet<string>();
             foreach (var convertInfo in businessFlowReserveArgs.ConvertRows)
             {
                 // 表头不处理, 只处理分录
@@ -376,7 +377,7 @@ namespace IxbeNo.MFG.PLN.App.Core
                 {
                     var entryKey = string.Format("{0}`{1}`{2}`{3}", targetBillInfo.GetForm().Id, convertInfo.TargetEntity.Key, targetRowData.GetDynamicValue<string>("Id"), item.GetDynamicValue<string>("Id"));
 
-                    if (inventoryUpdateDict.ContainsKey(entryKey))
+                    if (inventoryUpdateDict.ContainsKey(entryKey) && addedEntryKeys.Add(entryKey))
                     {
                         var oriBillInfo = new OriBillInfo()
                         {
