@@ -271,7 +271,7 @@ namespace IxbeNo.MFG.PLN.App.Core.SchSelPolicy
             var startDate = this.GetStartDate();
             var endDate = this.GetEndDate();
             // The window is computed even when there is no plan scheme. GetDateFilter then returns
-            // empty, but GetStartDate and GetEndDate read PlanSchemeData directly.
+            // empty, and GetStartDate and GetEndDate fall back to today.
             var dateFilter = this.GetDateFilter(DateFilterKey, startDate, endDate);
             sqlWhere = StringUtils.JoinFilterString(sqlWhere, dateFilter);
 
@@ -291,6 +291,9 @@ namespace IxbeNo.MFG.PLN.App.Core.SchSelPolicy
                     sqlWhere = StringUtils.JoinFilterString(sqlWhere, filterBillType);
                 }
             }
+
+            //CSD未审核数据过滤
+            sqlWhere = StringUtils.JoinFilterString(sqlWhere, this.GetCsdNoApproveFilter());
 
             return sqlWhere;
         }
@@ -477,6 +480,10 @@ namespace IxbeNo.MFG.PLN.App.Core.SchSelPolicy
         protected DateTime GetStartDate()
         {
             var startDate = AppServiceContext.GetSysDate(Ctx);
+            if (this.PlanSchemeData == null)
+            {
+                return startDate.Date;
+            }
 
             // This assumes CalcOption has a row. A zero or negative CsdWillDays leaves the start
             // at today.
@@ -510,7 +517,7 @@ namespace IxbeNo.MFG.PLN.App.Core.SchSelPolicy
             var endDate = AppServiceContext.GetSysDate(Ctx);
 
             // A zero horizon, or an unknown unit, ends the window today.
-            var planHorizon = this.PlanSchemeData.GetDynamicValue<long>("PlanHorizon");  
+            var planHorizon = this.PlanSchemeData == null ? 0 : this.PlanSchemeData.GetDynamicValue<long>("PlanHorizon");  
             if (planHorizon != 0)
             {
                 var planType = this.PlanSchemeData.GetDynamicValue<string>("PHTimeUnit");
