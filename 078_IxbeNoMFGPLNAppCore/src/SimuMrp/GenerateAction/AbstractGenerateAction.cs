@@ -114,14 +114,15 @@ namespace IxbeNo.MFG.PLN.App.Core.SimuMrp.GenerateAction
                 lstSaveBill.Add(targetBillData); //记录订单信息
                 // When the target entry is the head, every row of the group is mapped onto the
                 // same header in order, so the last row's values win for any field mapped twice.
-                // No rows go into rowMap here, so RecordRelation has nothing to link for head-only
-                // targets.
+                // Each row of the group is mapped to the header in rowMap, so RecordRelation links
+                // every demand row to the new document.
                 if (targetEntry is HeadEntity)
                 {
                     foreach (DynamicObject demandRow in lstDemand)
                     {
                         //设置单据头字段值
                         this.MapTargetHeadFieldValue(billView, targetBillData, demandRow, lstHeadFieldMap);
+                        rowMap[demandRow] = targetBillData;
                     }
 
                     billView.Model.ClearNoDataRow();
