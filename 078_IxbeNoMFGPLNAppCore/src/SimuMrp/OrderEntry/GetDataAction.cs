@@ -440,7 +440,7 @@ namespace IxbeNo.MFG.PLN.App.Core.SimuMrp.OrderEntry
                             var demInfo = demListInt.First();
                             rlInfo["BillSeq"] = demInfo.GetDynamicValue<string>("FDEMANDSEQ");
                             // 需求链接中，需求单据为模拟计划订单，但使用的是计划订单的单据数据（单据版本）
-                            rlInfo["FDEMANDFORMID"] = demInfo.GetDynamicValue<string>("FDEMANDSEQ");
+                            rlInfo["FDEMANDFORMID"] = demInfo.GetDynamicValue<string>("FDEMANDFORMID");
                         }
                     }
                 }
