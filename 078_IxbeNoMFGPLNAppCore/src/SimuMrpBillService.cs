@@ -216,8 +216,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             }
 
             lstFid = new List<object>();
-            // Reserve links are matched on FGENERATEID here, while the list overload joins them on
-            // FCOMPUTEID.
+            // Reserve links carry the run id in FGENERATEID, not FCOMPUTEID.
             sql = $@"select fid from t_sim_reservelink where FGENERATEID=@computerId";
             using (var res = AppServiceContext.DbUtils.ExecuteReader(ctx, sql, pars))
             {
@@ -285,7 +284,7 @@ namespace IxbeNo.MFG.PLN.App.Core
                 }
 
                 lstFid = new List<object>();
-                sql = $@"select a.fid from t_sim_reservelink a inner join {tableName} b on a.FCOMPUTEID=b.FID";
+                sql = $@"select a.fid from t_sim_reservelink a inner join {tableName} b on a.FGENERATEID=b.FID";
                 using (var res = AppServiceContext.DbUtils.ExecuteReader(ctx, sql))
                 {
                     while (res.Read())
