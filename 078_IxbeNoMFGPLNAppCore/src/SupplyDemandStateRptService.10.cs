@@ -177,12 +177,12 @@ namespace IxbeNo.MFG.PLN.App.Core
             }
 
             // The first SELECT returns the group itself and the second returns every group whose
-            // full parent path contains ".id". A substring match can also pick up groups whose
-            // ancestor id merely starts with the same digits, for example 12 matching .123.
+            // full parent path contains ".id" as a whole segment, either followed by "." or at the
+            // end of the path, so 12 does not match .123.
             string szSQl = @" 
 SELECT FID FROM T_BD_MATERIALGROUP WHERE FID={0}
 UNION ALL 
-SELECT FID FROM T_BD_MATERIALGROUP WHERE FFULLPARENTID LIKE '%.{0}%'  
+SELECT FID FROM T_BD_MATERIALGROUP WHERE FFULLPARENTID LIKE '%.{0}.%' OR FFULLPARENTID LIKE '%.{0}'  
 ";
             // One query runs per selected group. The id is a long, so formatting it into the SQL
             // yields digits only.
