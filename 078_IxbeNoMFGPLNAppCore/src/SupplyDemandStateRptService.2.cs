@@ -55,7 +55,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             }
 
             // 模型描述
-            Dictionary<string, IGrouping<string, DynamicObject>> formMap = resultContext.AllDetailCol.GroupBy(g => g.GetDynamicValue<string>( optInfo.Item2, null)).ToDictionary(d => d.Key);
+            Dictionary<string, IGrouping<string, DynamicObject>> formMap = resultContext.AllDetailCol.GroupBy(g => g.GetDynamicValue<string>( optInfo.Item2, null) ?? string.Empty).ToDictionary(d => d.Key);
 
             // Each mapping key reads "formId|billFieldKey" and its value is the target field key
             // on the report detail form. Grouping on the part before '|' gives one group per
@@ -205,12 +205,12 @@ namespace IxbeNo.MFG.PLN.App.Core
                     billFieldKey = keys[1];
                     var tstKey = billFieldKey;
 
-                    // The metadata is looked up by the alias part only, while tstKey keeps the
-                    // full expression for the query.
+                    // The metadata is looked up by the field expression part only, while tstKey
+                    // keeps the full expression for the query.
                     if (billFieldKey.Contains(" AS "))
                     {
                         var splits = billFieldKey.Replace(" AS ", "$").Split('$');
-                        billFieldKey = splits[1].Trim();
+                        billFieldKey = splits[0].Trim();
                     }
                     // A key such as "FEntity_FSeq" names an entry by its sequence field. That
                     // entry's primary key becomes the entity key.
