@@ -50,7 +50,7 @@ namespace Enterprise.Tests
                 Table(ctx, "T_STK_INVENTORY (FID VARCHAR(36), FMATERIALID BIGINT, FSTOCKORGID BIGINT, FSTOCKID BIGINT, FSTOCKSTATUSID BIGINT, FBASEQTY DECIMAL(23,10), FMTONO VARCHAR(80), FBOMID BIGINT, FAUXPROPID BIGINT, FBASEUNITID BIGINT)", "('INV1', 1001, 1, 5, 7, 100, ' ', 0, 0, 10)");
                 // 30 short in stock 6: a negative stock line is a demand (MinusStockDataPolicy, filter 'FBaseQty<0' of MRP_DP_MIS_D below).
                 DBUtils.Execute(ctx, "INSERT INTO T_STK_INVENTORY VALUES ('INV2', 1001, 1, 6, 7, -30, ' ', 0, 0, 10)");
-                Table(ctx, "T_BD_STOCK (FSTOCKID BIGINT, FMASTERID BIGINT)", "(5, 5), (6, 6)");
+                Table(ctx, "T_BD_STOCK (FSTOCKID BIGINT, FMASTERID BIGINT, FUSEORGID BIGINT)", "(5, 5, 1), (6, 6, 1)");
                 Table(ctx, "T_BD_STOCK_L (FSTOCKID BIGINT, FLOCALEID INT, FNAME VARCHAR(80))", "(5, 2052, 'Stock 5'), (6, 2052, 'Stock 6')");
                 Table(ctx, "T_BD_STOCKSTATUS (FSTOCKSTATUSID BIGINT, FAVAILABLEMRP CHAR(1))", "(7, '1')");
                 Table(ctx, "T_META_OBJECTTYPE (FID VARCHAR(36), FKERNELXML TEXT)", null);
