@@ -312,7 +312,7 @@ namespace IxbeNo.MFG.PLN.App.Core
                         // is placed at the first demand. For the last demand fDatenext equals
                         // fDate, so the range is empty and later supplies fall through to the
                         // leftover loop.
-                        if (fDateSD.IsNullOrEmpty() || (DateTime.Compare(fDateSD, fDate) >= 0 && DateTime.Compare(fDateSD, fDatenext) < 0))
+                        if (lstSplice.Contains(s) && (fDateSD.IsNullOrEmpty() || (DateTime.Compare(fDateSD, fDate) >= 0 && DateTime.Compare(fDateSD, fDatenext) < 0)))
                         {
                             s.SetDynamicObjectItemValue("DemandInfo", string.Empty);
                             var noRev = s.GetDynamicValue<decimal>("NoReservedQty", 0);
