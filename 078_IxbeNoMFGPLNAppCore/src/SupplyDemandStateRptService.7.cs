@@ -267,14 +267,14 @@ namespace IxbeNo.MFG.PLN.App.Core
                         {
                             if (ObjectUtils.IsNullOrEmptyOrWhiteSpace(ksv)) { continue; }
                             //解析合法可被分割的数值
-                            if (decimal.TryParse(ksv, out valOld) && valOld != 0)
+                            if (decimal.TryParse(ksv, out valOld))
                             {
-                                var valNew = ucVal.ConvertQty(valOld);
+                                var valNew = valOld != 0 ? ucVal.ConvertQty(valOld) : 0;
                                 valNews.Add(valNew);
                             }
                         }
                         // If every part was zero or unparseable, the original text is kept.
-                        if (!ListUtils.IsEmpty(valNews))
+                        if (!ListUtils.IsEmpty(valNews) && valNews.Any(v => v != 0))
                         {
                             sumObj.SetDynamicObjectItemValue(k, string.Join("/", valNews));
                         }
@@ -403,14 +403,14 @@ namespace IxbeNo.MFG.PLN.App.Core
             // matching pattern, so each branch pairs its own SQL with its own format strings.
             if (ctx.DatabaseType == Kingdee.BOS.DatabaseType.MS_SQL_Server)
             {
-                sqlWhere = " WD.FDAY>=@BEGINDATE AND WD.FDAY<= @ENDDATE";
+                sqlWhere = " WD.FDAY>=@BEGINDATE AND WD.FDAY< @ENDDATE";
                 // The start is forced to midnight, so the whole begin day is included.
                 beginFormat = "yyyy-MM-dd 00:00:00.000";
                 endFormat = "yyyy-MM-dd HH:mm:ss.fff";
             }
             else
             {
-                sqlWhere = " WD.FDAY>=TO_DATE(@BEGINDATE,'yyyy-MM-dd HH24:mi:ss') AND WD.FDAY<= TO_DATE(@ENDDATE,'yyyy-MM-dd HH24:mi:ss')";
+                sqlWhere = " WD.FDAY>=TO_DATE(@BEGINDATE,'yyyy-MM-dd HH24:mi:ss') AND WD.FDAY< TO_DATE(@ENDDATE,'yyyy-MM-dd HH24:mi:ss')";
                 beginFormat = "yyyy-MM-dd 00:00:00";
                 endFormat = "yyyy-MM-dd HH:mm:ss";
             }
@@ -427,9 +427,9 @@ ORDER BY WD.FDAY ", sqlWhere);
             // the SQL then collapses days shared by several calendars.
             sqlParam.Add(new SqlParam("@FORGID", KDDbType.udt_inttable, orgIds.Distinct().ToArray()));
             sqlParam.Add(new SqlParam("@BEGINDATE", KDDbType.String, beginDate.ToString(beginFormat)));
-            // The end is pushed one day later and keeps its time of day, so working days on
-            // endDate itself fall inside the upper bound.
-            sqlParam.Add(new SqlParam("@ENDDATE", KDDbType.String, endDate.AddDays(1).ToString(endFormat)));
+            // The end is moved to midnight of the following day and is exclusive, so working
+            // days on endDate itself fall inside the upper bound.
+            sqlParam.Add(new SqlParam("@ENDDATE", KDDbType.String, endDate.Date.AddDays(1).ToString(endFormat)));
 
             var workShopDays = AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sql.ToString(), sqlParam.ToArray());
             return workShopDays;
