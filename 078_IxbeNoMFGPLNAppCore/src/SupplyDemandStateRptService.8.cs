@@ -146,9 +146,9 @@ namespace IxbeNo.MFG.PLN.App.Core
             var lastWorkDay = timeSlotWithWorkShopDays[timeSlotWithWorkShopDays.Count - 1];
             // This adds a catch-all bucket only when working days remain after the last configured
             // bucket. If maxEndDate is 03/31 and the last working day is 04/20, the extra bucket
-            // covers 04/01 to 04/20. If the last working day is 04/01 or earlier, the difference
-            // is zero or positive and no bucket is added.
-            if ((nextBeginDate.Subtract(lastWorkDay)).Days < 0)
+            // covers 04/01 to 04/20. If the last working day is 04/01, the bucket covers 04/01 only;
+            // if it is earlier, the difference is positive and no bucket is added.
+            if ((nextBeginDate.Subtract(lastWorkDay)).Days <= 0)
             {
                 PLNTimeZoneField otherTimeZoneField = new PLNTimeZoneField();
                 otherTimeZoneField.BeginDate = nextBeginDate;
@@ -283,7 +283,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             // The working days are taken in the order returned by GetWorkShopDays. The last
             // element is treated as the latest day.
             var lastWorkDay = allAvialWorkDays[allAvialWorkDays.Count - 1];
-            if ((nextBeginDate.Subtract(lastWorkDay)).Days < 0)
+            if ((nextBeginDate.Subtract(lastWorkDay)).Days <= 0)
             {
                 PLNTimeZoneField otherTimeZoneField = new PLNTimeZoneField();
                 otherTimeZoneField.BeginDate = nextBeginDate;
