@@ -202,12 +202,18 @@ namespace IxbeNo.MFG.PLN.App.Core
                     DateTime currentStart = timeInfo[j];
                     int currentWeek = RptUtils.WeekOfYear(currentStart);
                     // When the scan crosses into a later year, the week number restarts, so it is
-                    // offset by the first week's number to keep the difference growing. Example:
-                    // first day in week 50, current week 2 of the next year gives 2 + 49 = 51, a
-                    // distance of 1.
+                    // offset by the number of weeks in each earlier year to keep the difference
+                    // growing; a week split by the new year is numbered in both years and counts
+                    // once. Example: first day in week 50, the year's last week 53 split by the new
+                    // year, current week 2 of the next year gives 2 + 52 = 54, a distance of 4.
                     if(currentStart.Year - firstDay.Year >= 1)
                     {
-                        currentWeek += weekOfYear - 1;
+                        for (int year = firstDay.Year; year < currentStart.Year; year++)
+                        {
+                            DateTime newYear = new DateTime(year + 1, 1, 1);
+                            currentWeek += RptUtils.WeekOfYear(newYear.AddDays(-1))
+                                - (newYear.DayOfWeek == CultureInfo.CurrentCulture.DateTimeFormat.FirstDayOfWeek ? 0 : 1);
+                        }
                     }
                     // 是否满足周阈值
                     if (currentWeek - weekOfYear >= zoneSetting.Length)
@@ -283,7 +289,8 @@ namespace IxbeNo.MFG.PLN.App.Core
                         int backIndex = AdjustFrontFileds(frontFileds, child, frontZoneSetting, zoneSetting, timeInfo, isOverOneYear);
                         if (backIndex > -1)
                         {
-                            refIndex = backIndex;
+                            i = backIndex;
+                            refIndex = i;
                             continue;
                         }
                     }
