@@ -46,8 +46,8 @@ namespace IxbeNo.MFG.PLN.App.Core.TopoGraphXml
         int leftOffset = 55;
 
         /// <summary>
-        /// dicLevelNo must hold every level from 0 up to a node's level, since the y sum reads each
-        /// one by index.
+        /// dicLevelNo holds the used levels; a level missing from it counts as zero nodes in the
+        /// y sum.
         /// </summary>
         Dictionary<int, int> dicLevelNo = new Dictionary<int, int>();//层级对应的节点个数
         Dictionary<int, int> dicLevelOffset = new Dictionary<int, int>();// 层级偏移量
@@ -143,11 +143,10 @@ namespace IxbeNo.MFG.PLN.App.Core.TopoGraphXml
 
                 //计算节点的纵坐标
                 var step = 0;
-                // A level with no nodes that sits below a used level makes this lookup throw
-                // KeyNotFoundException.
+                // A level with no nodes that sits below a used level counts as zero nodes.
                 for (var i = 0; i < item.NodeClass; i++)
                 {
-                    step = step + dicLevelNo[i];
+                    step = step + (dicLevelNo.ContainsKey(i) ? dicLevelNo[i] : 0);
                 }
                 //确定节点外部层级的高度，第一层是40  之后第二层40 + 层级偏移量 +同级节点个数
                 var ay = 20 + item.NodeClass * nodeH + LEVELSTEP * step + (item.NodeClass) * 40;//20作为定位X ， Y 的偏移量 ，LEVELSTEP * step作为层级的偏移量
@@ -166,11 +165,11 @@ namespace IxbeNo.MFG.PLN.App.Core.TopoGraphXml
             var linkId = -1;
             foreach (var item in dcLinks)
             {
-                // Node ids are matched by Int32; links whose parent is not found are skipped, but
-                // a missing child throws when it is read below.
+                // Node ids are matched by Int32; links whose parent or child is not found are
+                // skipped.
                 var node = Nodes.Where(c => c.NodeId == Convert.ToInt32(item["FNodeId"])).FirstOrDefault();
                 var parentNode = Nodes.Where(c => c.NodeId == Convert.ToInt32(item["FNodeParent"])).FirstOrDefault();
-                if (parentNode != null)
+                if (parentNode != null && node != null)
                 {
                     // The horizontal segment sits below the parent at a depth of 10 × the parent's
                     // ClassSeq, so siblings from the same level spread their runs apart.
