@@ -102,9 +102,8 @@ namespace IxbeNo.MFG.PLN.App.Core.WriteOff.DefaultPolicy.MatchStrategy
 						Field field = this.AuxPropertyValueMetadata.BusinessInfo.GetField(auxProperty["FlexNumber"] as string);
 						if (field != null)
 						{
-							// Compares with ==, which for boxed values is reference equality, not
-							// value equality.
-							isSame = (field.DynamicProperty.GetValue(firstValue) == field.DynamicProperty.GetValue(secondValue));
+							// Compares with object.Equals, which for boxed values is value equality.
+							isSame = object.Equals(field.DynamicProperty.GetValue(firstValue), field.DynamicProperty.GetValue(secondValue));
 						}
 						if (!isSame)
 						{
