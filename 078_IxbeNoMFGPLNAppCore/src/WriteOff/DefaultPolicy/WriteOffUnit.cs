@@ -78,6 +78,7 @@ namespace IxbeNo.MFG.PLN.App.Core.WriteOff.DefaultPolicy
                         else
                         {
                             // 舍弃
+                            this.WriteOffRelations.Remove(relation);
                             ForecastQueue.Dequeue();
                         }
                     }
