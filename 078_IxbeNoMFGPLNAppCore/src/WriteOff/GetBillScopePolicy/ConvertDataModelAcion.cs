@@ -134,11 +134,15 @@ namespace IxbeNo.MFG.PLN.App.Core.WriteOff.GetBillScopePolicy
                         }
                         tempResult.Add(writeOffObject);
                     }
+                    else
+                    {
+                        tempResult2.Add(dataEntity);
+                    }
                 }
             }
 
             this.SimpleDataEntities = tempResult;
-            // Always an empty list here; this step never fills it.
+            // Holds the selected rows whose source bill type is a sales order.
             this.NoWriteOffDataEntities = tempResult2;
         }
     }
