@@ -215,9 +215,13 @@ namespace IxbeNo.MFG.PLN.App.Core.WriteOff.GetBillScopePolicy.DataPolicy
                 this.PlugInProxy.FireOnPrepareMemDataPolicy(eventArgs);
                 dynamicQueryFields.AddRange(eventArgs.QueryFieldKeys);
                 // The plug-in receives the policy's DstFilter as a starting value, but only the
-                // filter it hands back is used; without a plug-in proxy no filter is applied at
-                // all.
+                // filter it hands back is used; without a plug-in proxy the policy's own filter
+                // is used.
                 filterString = StringUtils.JoinFilterString(filterString, eventArgs.FilterString, "AND");
+            }
+            else
+            {
+                filterString = this.FilterString;
             }
             // Plug-in fields come first, then the mapped target fields; duplicates are not
             // removed.
