@@ -106,13 +106,14 @@ namespace IxbeNo.MFG.PLN.App.Core.WriteOff.SplitBillPolicy
                     {
                         DynamicObject supplyManageData = null;
                         DctSupplyManageData.TryGetValue(Convert.ToInt64(dataEntity["MaterialId_Id"]), out supplyManageData);
-                        // A material with no supply-ratio entry is not split and falls to the
-                        // branch below.
-                        if (supplyManageData != null)
+                        // A material with no supply-ratio entry, or whose ratios add up to zero,
+                        // is not split and falls to the branch below.
+                        if (supplyManageData != null
+                            && (supplyManageData["SUPPLYMANAGEENTRY"] as DynamicObjectCollection).Sum(o => Convert.ToDecimal(o["FSUPRate"])) != 0)
                         {
                             DynamicObjectCollection dycSupplyManageEntry = supplyManageData["SUPPLYMANAGEENTRY"] as DynamicObjectCollection;
 
-                            // A ratio total of zero would make the division below throw.
+                            // The ratio total is not zero here, so the division below is safe.
                             decimal fsupRateTotal = dycSupplyManageEntry.ToList().Sum(o => Convert.ToDecimal(o["FSUPRate"]));
 
                             decimal splitBaseQty = 0;
