@@ -338,11 +338,11 @@ namespace IxbeNo.MFG.PLN.App.Core
                     SourceUnitId = Convert.ToInt64(item["FoBaseUnitId_Id"]),
                     DestUnitId = Convert.ToInt64(item["FoUnitID_Id"])
                 });
-                // FoWriteOffQty holds the base quantity netted in this run. It replaces the
-                // executed quantity rather than adding to it, because the earlier amount was
-                // already subtracted when the old results were cleared.
+                // FoWriteOffQty holds the base quantity netted in this run. It is added to the
+                // executed quantity, because the amount from the old results was already
+                // subtracted when they were cleared.
                 decimal baseWriteOffQty = Convert.ToDecimal(item["FoWriteOffQty"]);
-                sql = string.Format(" UPDATE T_PLN_FORECASTENTRY SET FORDERQTY = {0}, FBASEORDERQTY = {1} WHERE FID = {2} AND FENTRYID = {3}; ", unitConvert.ConvertQty(baseWriteOffQty, ""), baseWriteOffQty, Convert.ToInt64(item["FoId"]), Convert.ToInt64(item["FoEntryId"]));
+                sql = string.Format(" UPDATE T_PLN_FORECASTENTRY SET FORDERQTY = FORDERQTY + {0}, FBASEORDERQTY = FBASEORDERQTY + {1} WHERE FID = {2} AND FENTRYID = {3}; ", unitConvert.ConvertQty(baseWriteOffQty, ""), baseWriteOffQty, Convert.ToInt64(item["FoId"]), Convert.ToInt64(item["FoEntryId"]));
                 sqlList.Add(sql);
             }
             if (!ListUtils.IsEmpty(sqlList))
