@@ -23,6 +23,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel {
         private decimal _progressValue;
         private decimal _childProgressValue;
         private string _progressMessage = "";
+        private readonly List<IMrpProgressObject> _boundItems = new List<IMrpProgressObject>();
         /// <summary>
         /// Every child added to ProgressItems gets its PropertyChanged hooked here, which is how
         /// child progress rolls up into this object.
@@ -55,7 +56,8 @@ namespace IxbeNo.MFG.PLN.App.MrpModel {
                     break;
                 //清空事件
                 case System.Collections.Specialized.NotifyCollectionChangedAction.Reset:
-                    BindOrUnBindItemEvent(e.NewItems,true);
+                    BindOrUnBindItemEvent(_boundItems.ToList(), true);
+                    BindOrUnBindItemEvent(ProgressItems.ToList(), false);
                     break;
                 //移动事件
                 case System.Collections.Specialized.NotifyCollectionChangedAction.Move:
@@ -82,10 +84,12 @@ namespace IxbeNo.MFG.PLN.App.MrpModel {
                 // Items must also implement INotifyPropertyChanged, otherwise the cast throws.
                 foreach (IMrpProgressObject item in items) {
                     ((INotifyPropertyChanged)item).PropertyChanged -= OnItemPropertyChanged;
+                    _boundItems.Remove(item);
                 }
             } else {
                 foreach (IMrpProgressObject item in items) {
                     ((INotifyPropertyChanged)item).PropertyChanged += OnItemPropertyChanged;
+                    _boundItems.Add(item);
                 }
             }
         }
