@@ -45,7 +45,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.LogicUnitImpl.Mrp
         protected override void OnExecuteLogicUnit()
         {
             // BLL业务配置的参数与计划参数是关联的，所以获取一个即可
-            var release = this.MrpGlobalDataContext.SchemaDataView.ReleaseOptionList.First();
+            var release = this.MrpGlobalDataContext.SchemaDataView.ReleaseOptionList.FirstOrDefault();
 
             // 非BLL业务，选择假设不投放
             if (ObjectUtils.IsNullOrEmpty(release))
