@@ -293,13 +293,14 @@ namespace LowestBomCodeImpl
                         // default 0, which means "no nesting".
                         string sql = string.Format(" SELECT TOP 1 FITEM FROM {0}", tempTableName["#TEMPITEMS"]);
                         iBomLevel = AppServiceContext.DbUtils.ExecuteScalar<int>(ctx, sql, 0);
+                        bool isCheckOnly = false;
                         if (iBomLevel > 0)
                         {
                             // A nesting result clears the success time, so the next request always
                             // reruns instead of being skipped by the one-minute rule.
                             dctBomCodeSucessTime.TryRemove(ctx.DBId, out lastSucessTime);
                         }
-                        else
+                        else if (!(lowestBomCodeOption.ExtendOption.TryGetVariableValue<bool>("ISCHECKNESTINGONLY", out isCheckOnly) && isCheckOnly))
                         {
                             DateTime curDate = AppServiceContext.GetSysDate(ctx);
                             // AddOrUpdate stores the current time whether or not the key already
