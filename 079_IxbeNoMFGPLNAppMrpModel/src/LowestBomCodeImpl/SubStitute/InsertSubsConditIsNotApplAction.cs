@@ -187,7 +187,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.LowestBomCodeImpl.SubStitute
             sqlSelect.Fields.Add(new SqlFieldItem() { Name = "t1.FID", Value = "t1.FID" });
             // The four columns must line up in type and order with those of SelectAllSubsForBom,
             // because rows are compared position by position during the difference.
-            sqlSelect.Fields.Add(new SqlFieldItem() { Name = "t2.FID", Value = "t2.FID" });
+            sqlSelect.Fields.Add(new SqlFieldItem() { Name = "t2.FBOMID", Value = "t2.FBOMID" });
             sqlSelect.Fields.Add(new SqlFieldItem() { Name = "t2.FMATERIALID", Value = "t2.FMATERIALID" });
             sqlSelect.Fields.Add(new SqlFieldItem() { Name = "2", Value = "2" }); //FSOURCETYPE //BOM替代
             return sqlSelect;
