@@ -281,6 +281,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel
             List<MrpDemandContext> lstMrpDemandRows = new List<MrpDemandContext>();
             foreach (var item in e.NewItems)
             {
+                lstMrpDemandRows.Clear();
                 //获取需求的演算行
                 if (item is MrpDemandContext)
                 {
@@ -293,8 +294,8 @@ namespace IxbeNo.MFG.PLN.App.MrpModel
                     lstMrpDemandRows.AddRange(item as List<MrpDemandContext>);
                 }
 
-                // lstMrpDemandRows is not cleared between new items, so rows from earlier items
-                // are handled again for each later item, counted again and attached again.
+                // lstMrpDemandRows is cleared for each new item, so only the rows of the current
+                // item are handled, counted and attached here.
                 foreach (var mrpDemandContext in lstMrpDemandRows)
                 {
                     List<MrpDemandContext> lstDemandRows = null;
