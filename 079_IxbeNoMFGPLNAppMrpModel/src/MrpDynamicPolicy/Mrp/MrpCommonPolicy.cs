@@ -239,7 +239,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.MrpDynamicPolicy.Mrp
                 }
             }
             // The first condition that is present takes ON and the later ones take OR. If no type
-            // is selected, the join gets no ON clause.
+            // is selected, the join matches no compute rows.
             string strCondition = "ON";
             dynamicSql.AppendFormat(" select t0.{0} from {1} t0 \r\n", demandEntryEntity.EntryPkFieldName, mrpGlobalDataCtx.T_MRP_DEMANDDATA);
             dynamicSql.AppendFormat(" inner join {0} t1 on t0.fmaterialid=t1.fmaterialid \r\n", mrpGlobalDataCtx.T_MRP_MATERIALDATA);
@@ -257,6 +257,10 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.MrpDynamicPolicy.Mrp
             if (bOutPlanBill)
             {
                 dynamicSql.AppendLine(strCondition + "  (t0.FPARENTENTRYID=t2.FRelationEntryId and t0.FPARENTFORMID= t2.FRelationFormId) ");
+            }
+            if (!bSrc && !bPlanOrder && !bOutPlanBill)
+            {
+                dynamicSql.AppendLine(" on 1=0 ");
             }
             dynamicSql.AppendFormat(" where t1.FLowLevelCode={0} \r\n", mrpDemandDataCtx.LLC);
             // Safe-stock demand is added when safe stock is considered or when forced overlay is
