@@ -115,9 +115,9 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.MrpDynamicPolicy
         /// <param name="materialData"></param>
         public static void UpdateDelayDemandToStarDate(MrpGlobalDataContext mrpGlobalDataContext, IxbeNo.MFG.Common.BusinessEntity.PLN.MrpCalcBillView.DemandData demandDataRow, IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel.MrpMaterialDataForDSView materialDataRow)
         {
-            // Simulation allows demand dates before the start date, so nothing is moved or
-            // flagged.
-            if (mrpGlobalDataContext.IsSimMrp)
+            // Simulation allows demand dates before the start date unless the simulation option
+            // to adjust to the earliest supply date is set; otherwise nothing is moved or flagged.
+            if (mrpGlobalDataContext.IsSimMrp && !mrpGlobalDataContext.IsSimulateAdjustWillInDate)
             {
                 return;
             }
