@@ -143,9 +143,8 @@ namespace IxbeNo.MFG.PLN.App.MrpModel
             if (!ListUtils.IsEmpty(suppyCrossOption))
             {
                 string paramValue = DataEntityExtend.GetDynamicValue<string>(suppyCrossOption.FirstOrDefault(), "FPARAMVALUE", null);
-                // paramValue comes from the first row only; its null default is not guarded before
-                // Equals is called.
-                metaContext.IsRoCrossOrgSupply = (!paramValue.Equals("0")) ? true : false;
+                // paramValue comes from the first row only; a null value leaves the option off.
+                metaContext.IsRoCrossOrgSupply = (paramValue != null && !paramValue.Equals("0")) ? true : false;
             }
 
             //计划参数-计算过程参数
