@@ -313,6 +313,11 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.MrpPlugIn
                 }
             }
 
+            if (nowNewBomId <= 0)
+            {
+                return false;
+            }
+
             DynamicObject expandedObject;
 
             //相同BOM且缓存中有了的数据，不需要重复添加
@@ -376,7 +381,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.MrpPlugIn
             // given level-0 bill, is returned for each use organisation. If one organisation has
             // several such bills, the last row read wins, because the key is overwritten.
             string sqlStr = string.Format(@"select DISTINCT C.FID,C.FMASTERID,C.FUSEORGID from T_ENG_BOM a inner join  {0}  b  on  a.FID=b.FID  inner join T_ENG_BOM  c on a.FMASTERID=c.FMASTERID 
-where c.FDocumentStatus='C' AND c.FForbidStatus='A' ", bomSqlStr);
+where c.FDocumentStatus='C' AND c.FForbidStatus='A' ORDER BY C.FID ", bomSqlStr);
 
 
             using (IDataReader dataReader = AppServiceContext.DBService.ExecuteReader(this.Context, sqlStr, new List<Kingdee.BOS.SqlParam>() { new Kingdee.BOS.SqlParam("@FID", Kingdee.BOS.KDDbType.udt_inttable, lstBomId.ToArray()) }))
