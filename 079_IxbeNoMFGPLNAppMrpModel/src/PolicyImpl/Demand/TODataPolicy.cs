@@ -55,8 +55,8 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
             StringBuilder sbWhere = new StringBuilder();
             // At least one stock is used past the guard above, so this IN list is never empty.
             List<long> lstStockIds = this.MrpGlobalDataContext.SchemaDataView.StockOptionList.Where(i => i.IsUsedStock).Select(o => o.StockId_Id).ToList();
-            // If the plan has no plan-area rows this list is empty and the later "not in ()"
-            // clause is invalid SQL.
+            // If the plan has no plan-area rows this list is empty and every receiving
+            // organisation counts as outside it.
             List<long> lstUseOrgIds = this.MrpGlobalDataContext.SchemaDataView.PlanAreaOptionList.Select(o => o.SupplyOrgId_Id).ToList();
             // 仓库类型遗留： 若调入方仓库不在使用库存里面且仓库类型为虚拟仓库
             Field fSrcStockIdField = TargetFormMetadata.BusinessInfo.GetField("FSrcStockID");
@@ -84,8 +84,8 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
                 srcStockTable.TableNameAs, fDestStockStatusIdField.FieldName);
 
             // 库存仓库与仓库类型
-            sbWhere.AppendFormat(" and (({0}.{1} not in ({2})) ",
-                destOrgTable.TableNameAs, fInOrgIdField.FieldName, string.Join(",", lstUseOrgIds));
+            sbWhere.Append(lstUseOrgIds.Count > 0 ? string.Format(" and (({0}.{1} not in ({2})) ",
+                destOrgTable.TableNameAs, fInOrgIdField.FieldName, string.Join(",", lstUseOrgIds)) : " and ((1 = 1) ");
 
             // 库存组织和仓库允许MRP计算
             sbWhere.AppendFormat(" or (({0}.{1} not in ({2})) or (destStockStatus.FAVAILABLEMRP = '0'))) ",
