@@ -304,10 +304,9 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
             }
             foreach (var id in ids)
             {
-                // Each surviving id adds only the first row in the group that carries it. If
-                // several rows share an id whose source row is gone, only one of them is queued
-                // for removal here.
-                needDeleteRows.Add(group.Where(c => id.Equals(c.GetDynamicObjectItemValue(idProperty, 0L))).FirstOrDefault());
+                // Each surviving id adds every row in the group that carries it, so all rows
+                // whose source row is gone are queued for removal here.
+                needDeleteRows.AddRange(group.Where(c => id.Equals(c.GetDynamicObjectItemValue(idProperty, 0L))));
             }
         }
 
