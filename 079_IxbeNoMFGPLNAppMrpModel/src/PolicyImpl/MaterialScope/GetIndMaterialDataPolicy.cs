@@ -133,7 +133,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.MaterialScope
                 if (this.MrpGlobalDataContext.IsAllPlanObjects || (data != null && data.IsCsdNegativeStockMtrl))
                 {
                     sbSub.AppendLine(" union ");
-                    sbSub.AppendFormat(" select inv.fmaterialid,'STK_Inventory' from t_stk_inventory inv ");
+                    sbSub.AppendFormat(" select mtrl.fmaterialid,'STK_Inventory' from t_stk_inventory inv ");
                     sbSub.AppendFormat(" inner join t_bd_material mtrl on inv.fmaterialid=mtrl.fmasterid and inv.fstockorgid=mtrl.fuseorgid ");
                     sbSub.AppendFormat(" inner join t_pln_mrpstockoption stko on inv.fstockid=stko.fstockid and stko.fid={0} and stko.fisusedstock='1' ", this.MrpGlobalDataContext.SchemaDataView.Id);
                     sbSub.AppendFormat(" inner join t_pln_mrpoption head on head.fid=stko.fid and head.fcomputeid=N'{0}' ", this.MrpGlobalDataContext.ComputeId);
