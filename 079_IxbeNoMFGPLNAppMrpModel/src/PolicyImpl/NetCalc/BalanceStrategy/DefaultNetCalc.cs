@@ -754,8 +754,9 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.BalanceStrategy
                     {
                         // Each manual substitute link consumes up to its own supply. For example,
                         // a demand of 12 against links of 5 and 10 uses 5, then 7.
-                        hasUse = dDemandQty >= tempSubsLink.BaseSupplyQty ? tempSubsLink.BaseSupplyQty : dDemandQty;
-                        dDemandQty = dDemandQty - hasUse <= 0 ? 0 : dDemandQty - hasUse;
+                        decimal curUse = dDemandQty >= tempSubsLink.BaseSupplyQty ? tempSubsLink.BaseSupplyQty : dDemandQty;
+                        dDemandQty = dDemandQty - curUse <= 0 ? 0 : dDemandQty - curUse;
+                        hasUse += curUse;
                         tempmrpSubsrowView.ParentFormID_Id = demandRowView.ParentFormId_Id;
                         tempmrpSubsrowView.ParentBillNO = demandRowView.ParentBillNo;
                         tempmrpSubsrowView.ParentInterID = demandRowView.ParentInterId;
@@ -765,9 +766,8 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.BalanceStrategy
                     }
                 }
 
-                // hasUse holds only the amount from the last consumed entry of this record, not
-                // the total across its entries. A record that consumed nothing is removed from the
-                // link row.
+                // hasUse holds the total consumed across all entries of this record. A record that
+                // consumed nothing is removed from the link row.
                 if (hasSubsManual)
                 {
                     subsObj.BaseWriteOffQty = hasUse;
