@@ -146,9 +146,9 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.BalanceStrategy
                 var mrpSubstitutionDataList = demandContextRow.MrpRelationLinkDataList.SelectMany(o => o.MrpSubstitutionDataList);
                 if (!ListUtils.IsEmpty(mrpSubstitutionDataList))
                 {
-                    // The BOM entry is taken from the first substitution record of the first link
-                    // row; if several exist, the others are ignored.
-                    bomEntryId = ((MrpReserveLinkView)demandContextRow.MrpRelationLinkDataList.First().MrpSubstitutionDataList.First().ReserveLinkDataEntity).BomEntryId;
+                    // The BOM entry is taken from the first substitution record found across the
+                    // link rows; if several exist, the others are ignored.
+                    bomEntryId = ((MrpReserveLinkView)mrpSubstitutionDataList.First().ReserveLinkDataEntity).BomEntryId;
                     bFlag = true;
                 }
                 //如果母件投料的都是同一个子件
