@@ -166,7 +166,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.BatchAdjustStrategy
                 DateTime firstDayOfMonth = dtDate.AddDays(1 - dtDate.Day);
                 DateTime firstDayOfNextMonth = firstDayOfMonth.AddMonths(1);
                 //MinDate 所在月 再加间隔时间  
-                dtEndDate = firstDayOfNextMonth.AddDays(-1).AddMonths((int)intervalTime-1);
+                dtEndDate = firstDayOfNextMonth.AddMonths((int)intervalTime-1).AddDays(-1);
             }
             return dtEndDate;
         }
