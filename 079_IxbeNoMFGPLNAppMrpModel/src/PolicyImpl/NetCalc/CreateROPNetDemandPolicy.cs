@@ -233,8 +233,9 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc
                 // With no max stock, the shortfall below the reorder level is rounded half away
                 // from zero to a whole number of economic lots. Example: reorder level 100,
                 // surplus 30, lot 25 gives 70/25 = 2.8, rounded to 3, so 75. A zero lot size
-                // divides by zero.
-                rodDemandQty = MathUtil.Round(demandQty / ropReOrderInfo.GetDynamicValue<decimal>("BaseEconReOrderQty", 0), 0, RoundMode.MidPointAwayFromZero) * ropReOrderInfo.GetDynamicValue<decimal>("BaseEconReOrderQty", 0);
+                // takes the shortfall as it is.
+                decimal econReOrderQty = ropReOrderInfo.GetDynamicValue<decimal>("BaseEconReOrderQty", 0);
+                rodDemandQty = econReOrderQty == 0 ? demandQty : MathUtil.Round(demandQty / econReOrderQty, 0, RoundMode.MidPointAwayFromZero) * econReOrderQty;
             }
             else
             {
