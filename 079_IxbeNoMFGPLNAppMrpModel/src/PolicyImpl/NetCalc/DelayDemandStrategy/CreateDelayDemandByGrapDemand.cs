@@ -54,9 +54,9 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.DelayDemandStrategy
             // 按BOM计算顺序依次处理
             foreach (MrpDemandContext row in this.MrpDemandContextRows)
             {
-                // 如果原单集合为空就直接返回，没必要继续循环
+                // 如果原单集合为空就跳过当前行，继续处理后续行
                 if (ListUtils.IsEmpty<OriBillInfo>(row.GrapIndDemandInfo))
-                    return;
+                    continue;
 
                 // Keyed by GetPkKey, so duplicate source lines collapse into one entry and the
                 // last one seen wins.
@@ -102,9 +102,9 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.DelayDemandStrategy
 
                 // 根据单据过滤出关联和未关联的需求单据交集
                 List<OriBillInfo> diffBillInfos = existDemandInfo.Values.ToList();
-                // 如果交集为空就直接返回，没必要继续循环
+                // 如果交集为空就跳过当前行，继续处理后续行
                 if (ListUtils.IsEmpty<OriBillInfo>(diffBillInfos))
-                    return;
+                    continue;
 
                 #region 抓取符合条件的需求信息
                 // The new keys are added to the dimension's grabbed list before loading. Later
@@ -114,7 +114,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.DelayDemandStrategy
                 List<DynamicObject> demandData = this.GetDemandBillInfo(diffBillInfos);
                 if (ListUtils.IsEmpty<DynamicObject>(demandData))
                 {
-                    return;
+                    continue;
                 }
 
                 List<DynamicObject> needDemands = new List<DynamicObject>(); // 当前层级新生成的延期需求
