@@ -401,7 +401,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.DelayDemandStrategy
                 MaterialData keyItemMaterialData = (MaterialData)item.MrpNetCalcContext.MaterialDataEntity;
                 DynamicObject keyItemEntry = item.PLBomEntryView;
                 keyItemDemand.SupRate = keyItemEntry.GetDynamicValue<decimal>("UseRate");
-                keyItemDemand.BaseGrossQty = keyItemDemand.BaseDemandQty = keyItemDemand.BaseOrderQty = keyItemDemand.BaseQty = keyItemEntry.GetDynamicValue<decimal>("BaseNeedQty");
+                keyItemDemand.BaseGrossQty = keyItemDemand.BaseDemandQty = keyItemDemand.BaseOrderQty = keyItemDemand.BaseQty = keyItemMaterialData.CsdScrap ? keyItemEntry.GetDynamicValue<decimal>("BaseNeedQty") : keyItemEntry.GetDynamicValue<decimal>("BaseStdQty");
                 this.MrpGlobalDataContext.ParentDelayDemandRows.Add(keyItemDemand);
                 TreeEntity keyTreeEntry = (TreeEntity)item.bomEntryRow;
                 var keyItemRelationLinkGroup = new List<MrpRelationLinkData>();
@@ -636,10 +636,8 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.DelayDemandStrategy
                     var reserveLinkEntryView = (MrpReserveLinkView)item;
                     if (demandQty > decimal.Zero)
                     {
-                        // The last-link test uses the main row's relation-link count, not the size
-                        // of this entry's list. When the two differ, no link here takes the exact
-                        // remainder.
-                        if (index == mrpDemandContextRow.MrpRelationLinkDataList.Count)
+                        // The last link in this entry's list takes the exact remainder.
+                        if (index == lstReserveLink.Count)
                         {
                             var lastQty = totalDemandQty - allocatedQty;
                             reserveLinkEntryView.BaseDemandQty = lastQty > demandQty ? demandQty : lastQty;
@@ -872,9 +870,9 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.DelayDemandStrategy
         private DynamicObjectCollection GetParentSupplyInfoFromDic(Context ctx, MrpReserveLinkView mrpReserveLinkView)
         {
             DynamicObjectCollection parentSupplys = null;
-            // The cache key is ParentInterID, but the query filters on ParentFormID and
-            // ParentEntryID. Links with the same parent bill share the first entry's result.
-            if (DicParentSupply.TryGetValue(mrpReserveLinkView.ParentInterID, out parentSupplys))
+            // The cache key is the parent form and entry, the same fields the query filters on.
+            string parentKey = $"{mrpReserveLinkView.ParentFormID_Id}|{mrpReserveLinkView.ParentEntryID}";
+            if (DicParentSupply.TryGetValue(parentKey, out parentSupplys))
             {
                 return parentSupplys;
             }
@@ -894,7 +892,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.DelayDemandStrategy
             // row.
             sql.Append(" order by t1.fpriority desc \r\n");
             parentSupplys = AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sql.ToString(), lstParams.ToArray());
-            DicParentSupply[mrpReserveLinkView.ParentInterID] = parentSupplys;
+            DicParentSupply[parentKey] = parentSupplys;
             return parentSupplys;
         }
 
