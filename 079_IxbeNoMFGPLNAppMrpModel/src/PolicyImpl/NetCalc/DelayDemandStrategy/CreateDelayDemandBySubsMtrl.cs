@@ -1136,7 +1136,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.DelayDemandStrategy
                     if (surplusQty > 0)
                     {
                         //开发P201-1：严谨需求关系分配的
-                        if (index == mrpDemandContextRow.MrpRelationLinkDataList.Count)
+                        if (index == lstAllReseveLink.Count)
                         {
                             decimal needQty = totalDemand - nTotalQty;
                             itemSRData.BaseDemandQty = needQty > surplusQty ? surplusQty : needQty;
@@ -1478,7 +1478,8 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.DelayDemandStrategy
         {
             DynamicObjectCollection parentSupplyInfo = null;
             // A parent document seen once is never queried again during this strategy's lifetime.
-            if (DicParentSupply.TryGetValue(mrpReserveLinkView.ParentInterID, out parentSupplyInfo))
+            string parentKey = mrpReserveLinkView.ParentFormID_Id + "|" + mrpReserveLinkView.ParentInterID;
+            if (DicParentSupply.TryGetValue(parentKey, out parentSupplyInfo))
             {
                 return parentSupplyInfo;
             }
@@ -1501,7 +1502,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.DelayDemandStrategy
             sbSql.Append(" order by t1.fpriority desc \r\n");
 
             parentSupplyInfo = AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sbSql.ToString(), lstParams.ToArray());
-            DicParentSupply[mrpReserveLinkView.ParentInterID] = parentSupplyInfo;
+            DicParentSupply[parentKey] = parentSupplyInfo;
             return parentSupplyInfo;
         }
 
