@@ -145,7 +145,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.DelayDemandStrategy
             var alreadyCoverBaseSupply = demandContextRow.MrpNetDemandContextList.Sum(o => ((MrpPlanOrderBillView)o.MrpPlanOrder).BaseFirmQty);
             // The numerator keeps its mapped value only when the virtual row's need is already
             // covered by firm plan-order quantity and that row is skipped.
-            bool isAlreadyCover = currDemandPLBomEntryView.BaseNeedQty >= alreadyCoverBaseSupply && planBomRowView.ISSkip;
+            bool isAlreadyCover = currDemandPLBomEntryView.BaseNeedQty <= alreadyCoverBaseSupply && planBomRowView.ISSkip;
             if (!isAlreadyCover)
             {
                 // The component's own BaseStdQty serves as the quantity, because there is no
@@ -605,9 +605,12 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.DelayDemandStrategy
                         // flagged, and its ratio recalculated when it still has required quantity.
                         SetPlBomStockRowExtendAttribute(demandContextRow, parentPOData);
                         PlanOrderBillView.PLBOMENTRY plBomRowView = parentPOData.PLBOMENTRYList.FirstOrDefault(o => o.Id.ToString() == demandRowView.RelationEntryId);
-                        // FirstOrDefault may give null when no row matches RelationEntryId; this
-                        // line dereferences it with no check.
-                        RecalcPLBomEntryNumerator(plBomRowView, parentPOData, plBomRowView.BaseStdQty, true);
+                        // FirstOrDefault may give null when no row matches RelationEntryId; such
+                        // a demand has no row to recalculate.
+                        if (plBomRowView != null && plBomRowView.BaseMustQty > 0)
+                        {
+                            RecalcPLBomEntryNumerator(plBomRowView, parentPOData, plBomRowView.BaseStdQty, true);
+                        }
 
                         this.ParentPlanOrderItems.Add(parentPOData);
                     }
