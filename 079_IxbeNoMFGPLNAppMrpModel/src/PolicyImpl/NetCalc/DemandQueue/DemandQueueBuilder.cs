@@ -899,11 +899,13 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.DemandQueue
             try
             {
                 // Coming back to the demand that started this walk means the substitution chain
-                // loops. The loop is only logged and the walk goes on. The check at line 936 is
-                // what keeps the recursion bounded.
+                // loops. The loop is logged and this branch of the walk stops here.
                 if (_stackCount > 0 && (mainItemDemandView.Id == this._initCallDemandInfo.Id))
                 {
                     WriteNestedErrorMessage();
+                    // The finally block decrements the depth, so it is raised here to stay balanced.
+                    _stackCount++;
+                    return;
                 }
 
                 _callStackInfo.Add(mainItemDemandView);
