@@ -283,11 +283,11 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.MergePolicy
             else
             {
                 // Any other unit is treated as months. The date is taken to the first of its
-                // month, then to that month's last day, then forward interval minus one months.
-                // For example, 15 March with an interval of 2 gives 30 April. Because the months
-                // are added after the day is fixed, a 31-day month can end up a day early.
+                // month, then forward interval months, then back one day to the last day.
+                // For example, 15 March with an interval of 2 gives 30 April. Because the day is
+                // fixed after the months are added, the end is always a true month end.
                 result = orderMinDate.AddDays(1 - orderMinDate.Day)
-                    .AddMonths(1).AddDays(-1).AddMonths((int)intervalVal - 1);
+                    .AddMonths((int)intervalVal).AddDays(-1);
             }
             //为确保 result 大于订单初始需求日，将最后时间由 00:00 调整为 23:59:59。
             if (result != null)
