@@ -91,6 +91,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.PLReleaseTypeStrategy
             this.PlanOrderDataView.FBillTypeID_Id = this.DemandMaterialRowView.PlanningStrategy == Enums.Enu_PlanStrategy.KdMPS.ToString("D")
                 ? "4c1b07214adb4651aa2437ef48738af9"
                 : "77ddfb5c4daa44d288b4e9efbd768e94";
+            this.SupplyMaterialRowView = null;
             //共享或供需组织相同时，供应方物料即需求方物料
             if (this.MrpGlobalDataContext.bMtrlShare || this.PlanOrderDataView.SupplyOrgId_Id == this.PlanOrderDataView.DemandOrgId_Id)
             {
