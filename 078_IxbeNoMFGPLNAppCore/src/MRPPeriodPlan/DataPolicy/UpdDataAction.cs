@@ -45,7 +45,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MRPPeriodPlan.DataPolicy
                 string dKey = string.Format("{0}|{1}|{2}",
                     drlObj.GetDynamicValue<string>("FDEMANDFORMID"),
                     drlObj.GetDynamicValue<string>("FDEMANDINTERID"),
-                    drlObj.GetDynamicValue<string>("FDEMANDENTRYID").StringNullTrim().Replace("0", ""));
+                    drlObj.GetDynamicValue<string>("FDEMANDENTRYID").StringNullTrim());
                 // 获取相关的需求信息
                 if (!bdOption.DemandKeyDataMap.TryGetValue(dKey, out DynamicObject demObj))
                 {
@@ -59,10 +59,9 @@ namespace IxbeNo.MFG.PLN.App.Core.MRPPeriodPlan.DataPolicy
                 }
                 // 供需单据标识
                 string sInterId = drlObj.GetDynamicValue<string>("FSUPPLYINTERID");
-                // Every zero character is stripped from the entry id, so "10200" becomes "12". The
-                // demand key, the supply key and the keys in UpdateSupplyDataMaps must all be
+                // The demand key, the supply key and the keys in UpdateSupplyDataMaps must all be
                 // built this same way, or lookups miss.
-                string sEntryId = drlObj.GetDynamicValue<string>("FSUPPLYENTRYID").StringNullTrim().Replace("0", "");
+                string sEntryId = drlObj.GetDynamicValue<string>("FSUPPLYENTRYID").StringNullTrim();
                 string sKey = string.Format("{0}|{1}|{2}", sFormId, sInterId, sEntryId);
                 // The supply key adds the entity key to form|interId|entryId. This matches how
                 // UpdateSupplyDataMaps builds SupplyKeyDataMap.
@@ -139,7 +138,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MRPPeriodPlan.DataPolicy
                 string dKey = string.Format("{0}|{1}|{2}",
                     drlObj.GetDynamicValue<string>("FDEMANDFORMID"),
                     drlObj.GetDynamicValue<string>("FDEMANDINTERID"),
-                    drlObj.GetDynamicValue<string>("FDEMANDENTRYID").StringNullTrim().Replace("0", ""));
+                    drlObj.GetDynamicValue<string>("FDEMANDENTRYID").StringNullTrim());
                 // 获取相关的需求信息
                 if (!bdOption.DemandKeyDataMap.TryGetValue(dKey, out DynamicObject demObj))
                 {
@@ -148,7 +147,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MRPPeriodPlan.DataPolicy
                 // 供需单据标识
                 string sFormId = drlObj.GetDynamicValue<string>("FSUPPLYFORMID");
                 string sInterId = drlObj.GetDynamicValue<string>("FSUPPLYINTERID");
-                string sEntryId = drlObj.GetDynamicValue<string>("FSUPPLYENTRYID").StringNullTrim().Replace("0", "");
+                string sEntryId = drlObj.GetDynamicValue<string>("FSUPPLYENTRYID").StringNullTrim();
                 string sKey = string.Format("{0}|{1}|{2}", sFormId, sInterId, sEntryId);
                 string supKey = $"{sKey}|{drlObj.GetDynamicValue<string>("FSUPPLYENTITYKEY").StringNullTrim()}";
                 // 获取相关的供应信息
@@ -219,7 +218,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MRPPeriodPlan.DataPolicy
                 // 构建供应Key资源映射 - 供应单据标识+单据分录标识+实体唯一标识
                 string sInterId = supObj.GetDynamicValue<string>("FSUPPLYFORMID");
                 string supInterId = supObj.GetDynamicValue<string>("FSUPPLYINTERID");
-                string sEntryId = supObj.GetDynamicValue<string>("FSUPPLYENTRYID").StringNullTrim().Replace("0", "");
+                string sEntryId = supObj.GetDynamicValue<string>("FSUPPLYENTRYID").StringNullTrim();
                 // A key can hold several rows, for example an original and its splits, because
                 // splits keep the source ids.
                 string curKey = $"{sInterId}|{supInterId}|{sEntryId}|{supObj.GetDynamicValue<string>("FSUPPLYENTITYKEY").StringNullTrim()}";
@@ -334,9 +333,9 @@ FROM T_MRP_EXCEPTIONDATA T1
             {
                 string sFormId = offObj.GetDynamicValue<string>("FSUPPLYFORMID");
                 string sInterId = offObj.GetDynamicValue<string>("FSUPPLYINTERID");
-                // The entry id is stripped of zeros the same way as the supply keys, so
+                // The entry id is trimmed the same way as the supply keys, so
                 // HsExpMsgKeys can be matched against form|interId|entryId.
-                string sEntryId = offObj.GetDynamicValue<string>("FSUPPLYENTRYID").StringNullTrim().Replace("0", "");
+                string sEntryId = offObj.GetDynamicValue<string>("FSUPPLYENTRYID").StringNullTrim();
                 string sKey = $"{sFormId}|{sInterId}|{sEntryId}";
                 bdOption.HsExpMsgKeys.Add(sKey);
             }
