@@ -103,7 +103,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MRPPeriodPlan.DataPolicy
                 foreach (var rlData in rlDataGroup.Value)
                 {
                     // 3.4.1 获取需求信息
-                    string sDemandKey = $"{rlData.GetDynamicValue<string>("FDEMANDFORMID")}|{rlData.GetDynamicValue<string>("FDEMANDINTERID")}|{rlData.GetDynamicValue<string>("FDEMANDENTRYID").StringNullTrim().Replace("0", "")}";
+                    string sDemandKey = $"{rlData.GetDynamicValue<string>("FDEMANDFORMID")}|{rlData.GetDynamicValue<string>("FDEMANDINTERID")}|{rlData.GetDynamicValue<string>("FDEMANDENTRYID").StringNullTrim()}";
                     // HsDemandKeys lives on bdOption and is shared by all groups. Each demand is
                     // therefore counted once across the whole report, even when several
                     // reservation links point to it. A key missing from DemandKeyDataMap is
@@ -130,7 +130,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MRPPeriodPlan.DataPolicy
                     // 3.4.2 获取供应信息
                     string sSupplyInternalId = rlData.GetDynamicValue<string>("FSUPPLYFORMID");
                     string sSupplyInterId = rlData.GetDynamicValue<string>("FSUPPLYINTERID");
-                    string sSupplyEntryId = rlData.GetDynamicValue<string>("FSUPPLYENTRYID").StringNullTrim().Replace("0", "");
+                    string sSupplyEntryId = rlData.GetDynamicValue<string>("FSUPPLYENTRYID").StringNullTrim();
                     string sSupplyKey = $"{sSupplyInternalId}|{sSupplyInterId}|{sSupplyEntryId}";
                     string sSupplyLeftKey = $"{sSupplyKey}|{rlData.GetDynamicValue<string>("FSUPPLYENTITYKEY").StringNullTrim()}";
                     // The supply lookup key adds the entity key to the form, bill and entry ids.
