@@ -125,6 +125,8 @@ namespace IxbeNo.MFG.PLN.App.Core.MRPCalDataAnalysis
             try
             {
                 TaskProgressItem item = AppServiceContext.GetService<ITaskProgressService>().GetTaskProgress(this.Context,this.TaskId);
+                if (ObjectUtils.IsNullOrEmpty(item))
+                    item = new TaskProgressItem();
                 item.Message = ResManager.LoadKDString("正在分析MRP运算数据","015094000021701",SubSystemType.PLN);
                 item.ProgressValue = 10;
                
