@@ -80,7 +80,7 @@ namespace IxbeNo.MFG.PLN.App.Core.OrderDSState.DataPolicy
             tab.FieldName = "FID";
             tab.TableName = $"({StringUtils.GetSqlWithCardinality(sellIds.Length, "@SellBillIds", 1, false)})";
             tab.ScourceKey = _TargetFEntryId;
-            sqlParams.Add(new SqlParam("@SellBillIds", KDDbType.Object, sellIds));
+            sqlParams.Add(new SqlParam("@SellBillIds", KDDbType.udt_inttable, sellIds));
             qbPara.ExtJoinTables.Add(tab);
         }
 
