@@ -89,7 +89,7 @@ namespace IxbeNo.MFG.PLN.App.Core.OrderDSState.DataPolicy
             // Joined on the requisition entry ID stored on each material-list line, not on this
             // form's own entry ID.
             tab.ScourceKey = "FSubReqEntryId1";
-            sqlParams.Add(new SqlParam("@SellBillIds", KDDbType.Object, sellIds));
+            sqlParams.Add(new SqlParam("@SellBillIds", KDDbType.udt_inttable, sellIds));
             qbPara.ExtJoinTables.Add(tab);
         }
         #endregion 抽象方法实现
