@@ -90,7 +90,7 @@ namespace IxbeNo.MFG.PLN.App.Core.OrderDSState.DataPolicy
             // Selected entry IDs become derived table TTBO, joined to this form's entry ID.
             tab.TableName = $"({StringUtils.GetSqlWithCardinality(sellIds.Length, "@SellBillIds", 1, false)})";
             tab.ScourceKey = _TargetFEntryId;
-            sqlParams.Add(new SqlParam("@SellBillIds", KDDbType.Object, sellIds));
+            sqlParams.Add(new SqlParam("@SellBillIds", KDDbType.udt_inttable, sellIds));
             qbPara.ExtJoinTables.Add(tab);
         }
         #endregion 抽象方法实现
