@@ -83,9 +83,8 @@ namespace IxbeNo.MFG.PLN.App.Core.CascadeAdj.CascadeLogic
                 {
                     long orgId = changeRow.GetDynamicValue<long>("ABizOrgId_Id");
                     string poChangeType = AppServiceContext.CommonService.GetSystemProfile<string>(this._context, orgId, "PUR_SystemParameter", "POChangeType");
-                    // The profile value is compared without a null check, so a missing setting
-                    // throws here.
-                    if (poChangeType.Equals("A") || poChangeType.Equals("C"))
+                    // A missing setting counts as neither "A" nor "C".
+                    if ("A".Equals(poChangeType) || "C".Equals(poChangeType))
                     {
                         lstAdjRows.Add(changeRow);
                     }
