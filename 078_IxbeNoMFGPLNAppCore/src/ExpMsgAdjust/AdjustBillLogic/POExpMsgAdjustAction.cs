@@ -79,13 +79,12 @@ namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic
                     {
                         var orgId = rowZero.GetDynamicValue<long>("OrgId_Id", 0L);
                         // The setting is read per row, so rows from different organisations can be
-                        // treated differently. Only the values "A" and "C" let a row through. A
-                        // null value makes Equals throw, so the setting must be present for every
-                        // organisation that appears.
+                        // treated differently. Only the values "A" and "C" let a row through; a
+                        // missing setting lets none through.
                         string strChangeType = AppServiceContext.CommonService.GetSystemProfile<string>(_context,
                             orgId, "PUR_SystemParameter", "POChangeType", null);
                         //生成变更单
-                        if (strChangeType.Equals("A") || strChangeType.Equals("C"))
+                        if ("A".Equals(strChangeType) || "C".Equals(strChangeType))
                         {
                             lstRs.Add(rowZero);
                         }
@@ -103,7 +102,7 @@ namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic
                 string strChangeType = AppServiceContext.CommonService.GetSystemProfile<string>(_context,
                     orgId, "PUR_SystemParameter", "POChangeType", null);
                 //生成变更单
-                if (strChangeType.Equals("A") || strChangeType.Equals("C"))
+                if ("A".Equals(strChangeType) || "C".Equals(strChangeType))
                 {
                     lstRs.Add(rowNotZero);
                 }
