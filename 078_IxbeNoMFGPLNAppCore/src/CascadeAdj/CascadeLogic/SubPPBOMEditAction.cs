@@ -79,7 +79,7 @@ namespace IxbeNo.MFG.PLN.App.Core.CascadeAdj.CascadeLogic
 			var lstReturnChangeBillKey = new List<KeyValuePair<object, object>>();
 			// The list returned by this method is never filled in the shown code, so callers
 			// always get an empty list.
-			if (ListUtils.IsEmpty(lstBillData) && ListUtils.IsEmpty(lstAjdRows))
+			if (ListUtils.IsEmpty(lstBillData) || ListUtils.IsEmpty(lstAjdRows))
 			{
 				return lstReturnChangeBillKey;
 			}
