@@ -88,9 +88,8 @@ namespace IxbeNo.MFG.PLN.App.Core.CascadeAdj.CascadeLogic
         {
 
             List<KeyValuePair<object, object>> result = new List<KeyValuePair<object, object>>();
-            // Returns early only when both lists are empty. If lstBillData is null while
-            // lstAjdRows is not, the ToDictionary call below throws.
-            if (ListUtils.IsEmpty(lstBillData) && ListUtils.IsEmpty(lstAjdRows))
+            // Returns early when either list is empty, since there is then nothing to edit.
+            if (ListUtils.IsEmpty(lstBillData) || ListUtils.IsEmpty(lstAjdRows))
             {
                 return result;
             }
