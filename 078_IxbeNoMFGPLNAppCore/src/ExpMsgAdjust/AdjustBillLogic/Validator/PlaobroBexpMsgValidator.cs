@@ -109,9 +109,8 @@ namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic.Validator
             {
                 result = false;
             }
-            // A null tracking number on the adjustment row would throw here, as Equals is called
-            // on it.
-            if (!(DataEntityExtend.GetDynamicValue<string>(adjRowData, "MTONO").Equals(DataEntityExtend.GetDynamicValue<string>(billRowData, "MtoNo"))))
+            // A null tracking number on either side is compared without throwing.
+            if (!string.Equals(DataEntityExtend.GetDynamicValue<string>(adjRowData, "MTONO"), DataEntityExtend.GetDynamicValue<string>(billRowData, "MtoNo")))
             {
                 result = false;
             }
