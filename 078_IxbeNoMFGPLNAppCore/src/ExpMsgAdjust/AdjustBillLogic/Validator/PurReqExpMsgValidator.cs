@@ -114,9 +114,8 @@ namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic.Validator
             {
                 isMatch = false;
             }
-            // A null tracking number on the adjustment entry throws instead of counting as a
-            // mismatch.
-            if (!adjRowData.GetDynamicValue<string>("MTONO", null).Equals(billRowData.GetDynamicValue<string>("MtoNo", null)))
+            // A null tracking number on either side is compared without throwing.
+            if (!string.Equals(adjRowData.GetDynamicValue<string>("MTONO", null), billRowData.GetDynamicValue<string>("MtoNo", null)))
             {
                 isMatch = false;
             }
