@@ -211,9 +211,9 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
       if (!ListUtils.IsEmpty<DynamicObject>((IEnumerable<DynamicObject>) mfgOptionParam))
       {
         string dynamicValue = DataEntityExtend.GetDynamicValue<string>(mfgOptionParam.FirstOrDefault<DynamicObject>(), "FPARAMVALUE", (string) null);
-        // The parameter value "0" turns the option off. Any other value turns it on. If the
+        // The parameter value "0" or no value turns the option off. Any other value turns it on. If the
         // parameter is missing, the property keeps its current value.
-        this.IsRoCrossOrgSupply = (dynamicValue.Equals("0") ? 0 : 1) != 0;
+        this.IsRoCrossOrgSupply = (dynamicValue != null && !dynamicValue.Equals("0") ? 1 : 0) != 0;
       }
       this.HasWDEIds = new HashSet<long>();
       return true;
