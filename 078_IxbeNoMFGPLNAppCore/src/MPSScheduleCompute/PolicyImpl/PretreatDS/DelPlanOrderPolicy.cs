@@ -118,7 +118,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MPSScheduleCompute.PolicyImpl.PretreatDS
 
             // 动态拼凑过滤条件
             string filter = string.Format("{1} {2} FBillTypeID IN('{0}') And FPlanFinishDate>=@startDate And FPlanFinishDate<=@endDate And FReleaseStatus ='0' ",
-                                string.Join("','", approveBillTypeIds.Select(x => x?.Replace("'", "''"))), custFilter, custFilter.IsNullOrEmptyOrWhiteSpace() ? "" : " And "
+                                string.Join("','", approveBillTypeIds.Select(x => x?.Replace("'", "''"))), custFilter.IsNullOrEmptyOrWhiteSpace() ? "" : "(" + custFilter + ")", custFilter.IsNullOrEmptyOrWhiteSpace() ? "" : " And "
                                 );
 
             var builderParemeter = new QueryBuilderParemeter()
@@ -176,7 +176,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MPSScheduleCompute.PolicyImpl.PretreatDS
 
             // 动态拼凑过滤条件
             string filter = string.Format("{1} {2} FBillTypeID IN('{0}') And FPlanFinishDate>=@startDate And FPlanFinishDate<=@endDate And FReleaseStatus ='0' ",
-                                string.Join("','", approveBillTypeIds.Select(x => x?.Replace("'", "''"))), custFilter, custFilter.IsNullOrEmptyOrWhiteSpace() ? "" : " And "
+                                string.Join("','", approveBillTypeIds.Select(x => x?.Replace("'", "''"))), custFilter.IsNullOrEmptyOrWhiteSpace() ? "" : "(" + custFilter + ")", custFilter.IsNullOrEmptyOrWhiteSpace() ? "" : " And "
                                 );
 
             var builderParemeter = new QueryBuilderParemeter()
