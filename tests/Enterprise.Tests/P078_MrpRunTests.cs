@@ -439,5 +439,46 @@ namespace Enterprise.Tests
                 DBUtils.Execute(ctx, "DROP TABLE IF EXISTS " + table);
             Tables.Clear();
         }
+
+        [Fact]
+        public void TheWizardFindsTheRequirementOrdersOfBothAnApprovedAndAnUnapprovedType()
+        {
+            // Issue 52: a plan scheme takes requirement orders of type P078-NA in any status and of type P078-AP once approved.
+            FreshDomain.Run(FindRequirementOrders);
+        }
+
+        static void FindRequirementOrders()
+        {
+            string connection = ConfigurationManager.AppSettings["KDDBConnectionString"];
+            if (!System.Web.Hosting.HostingEnvironment.IsHosted)
+                ConfigurationManager.AppSettings.Set("KDDBConnectionString", connection);
+            var ctx = new Context { DBId = "P078W" };
+            try
+            {
+                CreateTable(ctx, "T_PLN_REQUIREMENTORDER", "FID BIGINT, FMATERIALID BIGINT, FBILLTYPEID VARCHAR(36), FDOCUMENTSTATUS CHAR(1), FSUPPLYORGID BIGINT");
+                CreateTable(ctx, "T_BD_MATERIALPLAN", "FMATERIALID BIGINT, FPLANNINGSTRATEGY CHAR(1)");
+                DBUtils.Execute(ctx, "INSERT INTO T_BD_MATERIALPLAN (FMATERIALID, FPLANNINGSTRATEGY) VALUES (1001, '1')");
+                // Orders of organisation 1: 1 of type P078-NA saved, 2 of type P078-AP approved, 3 of type P078-AP only saved.
+                DBUtils.Execute(ctx, "INSERT INTO T_PLN_REQUIREMENTORDER (FID, FMATERIALID, FBILLTYPEID, FDOCUMENTSTATUS, FSUPPLYORGID)"
+                    + " VALUES (1, 1001, 'P078-NA', 'A', 1), (2, 1001, 'P078-AP', 'C', 1), (3, 1001, 'P078-AP', 'A', 1)");
+                var optionType = new Kingdee.BOS.Orm.Metadata.DataEntity.DynamicObjectType("P078DSOption");
+                optionType.RegisterSimpleProperty("FormType", typeof(string));
+                optionType.RegisterSimpleProperty("BillTypeId_Id", typeof(string));
+                optionType.RegisterSimpleProperty("IsSelect", typeof(bool));
+                optionType.RegisterSimpleProperty("CsdNoApprove", typeof(bool));
+                string requirementOrder = ((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_DirectDemandSourceType.REQORDER).ToString();
+                var options = new List<object>
+                {
+                    new IxbeNo.MFG.Common.BusinessEntity.PLN.PlanSchemaDataView.DSOption(new DynamicObject(optionType)) { FormType = requirementOrder, BillTypeId_Id = "P078-NA", IsSelect = true, CsdNoApprove = true },
+                    new IxbeNo.MFG.Common.BusinessEntity.PLN.PlanSchemaDataView.DSOption(new DynamicObject(optionType)) { FormType = requirementOrder, BillTypeId_Id = "P078-AP", IsSelect = true, CsdNoApprove = false },
+                };
+                var found = new MrpWizardService().GetRoEntryIdByFilter(ctx, options, new List<long> { 1 }, false, false, false, 0);
+                Assert.Equal(new long[] { 1, 2 }, found.Select(row => Convert.ToInt64(row["fid"])).OrderBy(id => id).ToArray());
+            }
+            finally
+            {
+                DropTables(ctx);
+            }
+        }
     }
 }

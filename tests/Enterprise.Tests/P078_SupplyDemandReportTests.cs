@@ -217,5 +217,188 @@ namespace Enterprise.Tests
                 Assert.Equal(3m, entry["SecQty"]);
             }
         }
+
+        [Fact]
+        public void TheOrderRowsOfADemandTraceAreNumberedOneAfterAnother()
+        {
+            // Issue 52: three order rows of two detail rows each are numbered 1, 2, 3, and each row's details 1, 2.
+            var detailType = new DynamicObjectType("Detail");
+            detailType.RegisterSimpleProperty("Seq", typeof(int));
+            var rowType = new DynamicObjectType("OdEntry");
+            rowType.RegisterSimpleProperty("Seq", typeof(int));
+            rowType.RegisterCollectionProperty("Detail", detailType);
+            var option = new IxbeNo.MFG.PLN.App.Core.MRPOrderDSQuery.OrderEntry.BuildDataOption("P078", new List<DynamicObject>());
+            for (int i = 0; i < 3; i++)
+            {
+                var row = new DynamicObject(rowType);
+                ((DynamicObjectCollection)row["Detail"]).Add(new DynamicObject(detailType));
+                ((DynamicObjectCollection)row["Detail"]).Add(new DynamicObject(detailType));
+                option.OdEntrys.Add(row);
+            }
+            new IxbeNo.MFG.PLN.App.Core.MRPOrderDSQuery.OrderEntry.BuildDataAction().UpdateDetailSeqs(null, option);
+            Assert.Equal(new[] { 1, 2, 3 }, option.OdEntrys.Select(row => (int)row["Seq"]));
+            foreach (DynamicObject row in option.OdEntrys)
+                Assert.Equal(new[] { 1, 2 }, ((DynamicObjectCollection)row["Detail"]).Select(detail => (int)detail["Seq"]));
+        }
+
+        [Fact]
+        public void AnMpsDemandIsMatchedOnlyToSuppliesOfItsOwnOrganisations()
+        {
+            // Issue 52: a demand supplied, stocked and needed in organisation 1 takes the supply stocked in organisation 1, not the
+            // one stocked in organisation 2.
+            var materialType = Row("Material", "UseOrgId_Id:l");
+            materialType.RegisterCollectionProperty("MaterialInvPty", Row("InvPty", "InvPtyId_Id:l"));
+            materialType.RegisterCollectionProperty("MaterialAuxPty", Row("AuxPty", "AuxPropertyId_Id:l"));
+            var rowType = Row("Row", "RelationMaterialId_Id:l", "MtoNo", "SupplyOrgId_Id:l", "StockInOrgId_Id:l", "DemandOrgId_Id:l", "SupplyDate:t");
+            rowType.RegisterSimpleProperty("Priority", typeof(int));
+            rowType.RegisterComplexProperty("RelationMaterialId", materialType);
+            foreach (string name in new[] { "AuxPtyId", "AuxPropId", "BomId" })
+                rowType.RegisterComplexProperty(name, Row(name));
+            var material = new DynamicObject(materialType);
+            material["UseOrgId_Id"] = 1L;
+            var demand = new DynamicObject(rowType);
+            demand["RelationMaterialId"] = material;
+            demand["RelationMaterialId_Id"] = 1001L;
+            demand["SupplyOrgId_Id"] = 1L;
+            demand["StockInOrgId_Id"] = 1L;
+            demand["DemandOrgId_Id"] = 1L;
+            Func<long, long, DynamicObject> supply = (supplyOrg, stockOrg) =>
+            {
+                var row = new DynamicObject(rowType);
+                row["SupplyOrgId_Id"] = supplyOrg;
+                row["StockInOrgId_Id"] = stockOrg;
+                row["SupplyDate"] = new DateTime(2024, 1, 1);
+                return row;
+            };
+            DynamicObject own = supply(1L, 1L), other = supply(2L, 2L);
+            var policy = new IxbeNo.MFG.PLN.App.Core.MPSScheduleCompute.PolicyImpl.NetDemandDataPolicy.NetCalcPolicy();
+            policy.Init(null, new IxbeNo.Core.MFG.PLN.ParamOption.MPSComputeOption { AuxPropFieldPropertys = new Dictionary<long, DynamicProperty>() });
+            Assert.Same(own, Assert.Single(policy.OnMappingSupplyDatas(demand, new List<DynamicObject> { own, other })));
+        }
+
+        [Fact]
+        public void CascadingAnApprovedPurchaseOrderOfAnOrganisationWithoutAChangeModeKeepsItsRow()
+        {
+            // Issue 52: an organisation with no purchase change mode (POChangeType) stored is neither "A" nor "C", so the cascade row of
+            // its approved order goes on instead of the filter failing on the missing setting.
+            FreshDomain.Run(CascadeAnApprovedPurchaseOrder);
+        }
+
+        static void CascadeAnApprovedPurchaseOrder()
+        {
+            string connection = ConfigurationManager.AppSettings["KDDBConnectionString"];
+            if (!System.Web.Hosting.HostingEnvironment.IsHosted)
+                ConfigurationManager.AppSettings.Set("KDDBConnectionString", connection);
+            var ctx = new Context();
+            DropTables(ctx);
+            DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_PUR_POORDER");
+            try
+            {
+                Table(ctx, "T_META_OBJECTTYPE (FID VARCHAR(36), FKERNELXML TEXT)", null);
+                // No purchase parameters stored for organisation 1.
+                Table(ctx, "T_BAS_SYSPARAMETER (FORGID BIGINT, FPARAMETEROBJID VARCHAR(36), FPARAMETERS TEXT)", null);
+                // Purchase order 100, approved.
+                P078_MrpRunTests.StoreForm(ctx, "PUR_PurchaseOrder", "FBillHead:F", "T_PUR_POORDER", "DocumentStatus:s");
+                DBUtils.Execute(ctx, "INSERT INTO T_PUR_POORDER (FID, FDOCUMENTSTATUS) VALUES (100, 'C')");
+                // A cascade row changing (type "B") that order of organisation 1.
+                var row = new DynamicObject(Row("AdjRow", "ARelationFormId_Id", "AdjType", "ARelationInterId:l", "ABizOrgId_Id:l"));
+                row["ARelationFormId_Id"] = "PUR_PurchaseOrder";
+                row["AdjType"] = "B";
+                row["ARelationInterId"] = 100L;
+                row["ABizOrgId_Id"] = 1L;
+                List<DynamicObject> rows = new IxbeNo.MFG.PLN.App.Core.CascadeAdj.CascadeLogic.POEditViewAction(ctx).GetBillAdjustRow(new[] { row });
+                Assert.Same(row, Assert.Single(rows));
+            }
+            finally
+            {
+                DropTables(ctx);
+                DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_PUR_POORDER");
+            }
+        }
+
+        [Fact]
+        public void AForecastOfAnUnrelatedMaterialIsDiscardedWithoutAWriteOffRelation()
+        {
+            // Issue 52: an order of material 1 meets a forecast of material 2 (another product line); the forecast is dropped and
+            // nothing is offset, so no write-off relation is left for it.
+            var rowType = Row("WriteOffRow", "MaterialMasterId_Id:l", "BaseWriteOffQty:d");
+            Func<string, long, decimal, IxbeNo.MFG.PLN.App.Core.WriteOff.WriteOffObject> row = (category, masterId, qty) =>
+            {
+                var obj = new IxbeNo.MFG.PLN.App.Core.WriteOff.WriteOffObject { DataEntity = new DynamicObject(rowType), BillCategory = category, BaseQty = qty };
+                obj.MasterId = masterId;
+                obj.ProductLineMasterId = masterId;
+                return obj;
+            };
+            var unit = new IxbeNo.MFG.PLN.App.Core.WriteOff.DefaultPolicy.WriteOffUnit
+            {
+                MatchProxy = new IxbeNo.MFG.PLN.App.Core.WriteOff.DefaultPolicy.MatchStrategy.WriteOffMatchProxy(),
+                CurrObject = row("B", 1, 5m),
+            };
+            unit.ForecastQueue.Enqueue(row("A", 2, 10m));
+            unit.DoWriteOff();
+            Assert.Empty(unit.ForecastQueue);
+            Assert.Empty(unit.WriteOffRelations);
+            Assert.Equal(5m, unit.CurrObject.SurplusBaseQty);
+        }
+
+        [Fact]
+        public void ExchangingReservesStopsOnceTheLinkIsCovered()
+        {
+            // Issue 52: a link taking 5 from supply rows of 5 and 4 gets one row of 5; the row of 4 stays whole and no row of 0 is made.
+            var entryType = Row("Entry", "LinkType", "SupplyFormID_Id", "SupplyInterID", "SupplyEntryID", "BaseSupplyQty:d");
+            var linkType = new DynamicObjectType("Link");
+            linkType.RegisterCollectionProperty("Entity", entryType);
+            var supplier = new IxbeNo.MFG.Common.BusinessEntity.PLN.ReserveLinkView(new DynamicObject(linkType));
+            var supplies = new Dictionary<IxbeNo.MFG.Common.BusinessEntity.PLN.ReserveLinkView.Entity, IxbeNo.MFG.Common.BusinessEntity.PLN.ReserveLinkView>();
+            foreach (decimal qty in new[] { 5m, 4m })
+            {
+                var entry = new DynamicObject(entryType);
+                entry["LinkType"] = "1";
+                entry["SupplyFormID_Id"] = "PUR_PurchaseOrder";
+                entry["BaseSupplyQty"] = qty;
+                ((DynamicObjectCollection)supplier.DataEntity["Entity"]).Add(entry);
+                supplies.Add(new IxbeNo.MFG.Common.BusinessEntity.PLN.ReserveLinkView.Entity(entry), supplier);
+            }
+            var taker = new IxbeNo.MFG.Common.BusinessEntity.PLN.ReserveLinkView(new DynamicObject(linkType));
+            var exchanged = IxbeNo.MFG.PLN.App.Core.Reserve.ReserveLinkExtend.ExchangeReserve(
+                new Dictionary<IxbeNo.MFG.Common.BusinessEntity.PLN.ReserveLinkView, decimal> { { taker, 5m } }, supplies);
+            Assert.Equal(5m, Assert.Single(exchanged).srcEntryRow.BaseSupplyQty);
+            Assert.Equal(5m, Assert.Single(taker.EntityList).BaseSupplyQty);
+            Assert.Equal(new[] { 0m, 4m }, supplies.Keys.Select(k => k.BaseSupplyQty).ToArray());
+        }
+
+        [Fact]
+        public void UndoingARelatedDemandConversionRepointsOnlyTheParentSide()
+        {
+            // Issue 52: a link whose parent is the converted row goes back to the source row; a link whose demand is that row keeps its demand.
+            var linkType = Row("Link", "SrcFormID_Id", "SrcInterID", "SrcEntryID", "ParentFormID_Id", "ParentInterID", "ParentEntryID", "ParentBillNO",
+                "DemandFormID_Id", "DemandInterID", "DemandEntryID", "DemandBillNO");
+            Func<string[], string[], IxbeNo.MFG.Common.BusinessEntity.PLN.ReserveLinkView> link = (parent, demand) =>
+            {
+                var row = new DynamicObject(linkType);
+                row["SrcFormID_Id"] = "SAL_SaleOrder"; row["SrcInterID"] = "1"; row["SrcEntryID"] = "11";
+                row["ParentFormID_Id"] = parent[0]; row["ParentInterID"] = parent[1]; row["ParentEntryID"] = parent[2];
+                row["DemandFormID_Id"] = demand[0]; row["DemandInterID"] = demand[1]; row["DemandEntryID"] = demand[2];
+                return new IxbeNo.MFG.Common.BusinessEntity.PLN.ReserveLinkView(row);
+            };
+            var mo = new[] { "PRD_MO", "2", "21" };
+            var childLink = link(mo, new[] { "PRD_PPBOM", "4", "41" });
+            var moLink = link(new[] { "SAL_SaleOrder", "1", "11" }, mo);
+            var log = new DynamicObject(Row("Log", "SrcDemandFormId", "SrcDemandInterId", "SrcDemandEntryId", "TargetFormId", "TargetInterId", "TargetEntryId",
+                "SrcFormId", "SrcInterId", "srcEntryId", "SrcBillNo"));
+            log["SrcDemandFormId"] = "SAL_SaleOrder"; log["SrcDemandInterId"] = "1"; log["SrcDemandEntryId"] = "11";
+            log["TargetFormId"] = "PRD_MO"; log["TargetInterId"] = "2"; log["TargetEntryId"] = "21";
+            log["SrcFormId"] = "PLN_PLANORDER"; log["SrcInterId"] = "3"; log["srcEntryId"] = "31"; log["SrcBillNo"] = "MRP003";
+            var action = new IxbeNo.MFG.PLN.App.Core.Reserve.UnConvertAction.ReductionDemandAction
+            {
+                RelativeDemandConvert = new[] { new IxbeNo.MFG.Common.BusinessEntity.PLN.ReserveLinkConvertLogView(log) },
+                ReserveLinkDataInDb = new List<IxbeNo.MFG.Common.BusinessEntity.PLN.ReserveLinkView> { childLink, moLink },
+                ReservelinkData = new List<DynamicObject>()
+            };
+            action.Do();
+            Assert.Equal("PLN_PLANORDER|3|31", childLink.ParentFormID_Id + "|" + childLink.ParentInterID + "|" + childLink.ParentEntryID);
+            Assert.Equal("PRD_MO|2|21", moLink.DemandFormID_Id + "|" + moLink.DemandInterID + "|" + moLink.DemandEntryID);
+            Assert.Same(childLink.DataEntity, Assert.Single(action.ReservelinkData));
+        }
     }
 }
