@@ -155,5 +155,83 @@ namespace Enterprise.Tests
             ((DynamicObjectCollection)planOrder["PLSubHead"]).Add(subHead);
             return new MrpPlanOrderBillView(planOrder);
         }
+
+        // Issue 52 (AbstractMrpProgressObject.cs): clearing ProgressItems raises Reset with no item list.
+        [Fact]
+        public void AChildClearedFromTheProgressItemsNoLongerUpdatesItsParent()
+        {
+            var parent = new IxbeNo.MFG.PLN.App.Core.MrpProgressObject();
+            var child = new IxbeNo.MFG.PLN.App.Core.MrpProgressObject();
+            parent.ProgressItems.Add(child);
+            child.ProgressMessage = "running";
+            Assert.Equal("running", parent.ProgressMessage);
+            // As MrpModelUtil does before it adds a run's logic units.
+            parent.ProgressItems.Clear();
+            child.ProgressMessage = "done";
+            Assert.Equal("running", parent.ProgressMessage);
+        }
+
+        // Issue 52: an order period of whole months ends on the last day of its last month.
+        [Fact]
+        public void ThePOQBatchPeriodOfTwoMonthsEndsOnTheLastDayOfTheSecondMonth()
+        {
+            var batchAdjust = new P079POQBatchAdjust();
+            batchAdjust.InitializeContext(new List<MrpDemandContext>(), NewProvider(null));
+            // 15 February plus two months ends on 31 March, not on 28 March.
+            Assert.Equal(new DateTime(2026, 3, 31), batchAdjust.PeriodEnd(NewMonthMaterial(2), new DateTime(2026, 2, 15)));
+        }
+
+        [Fact]
+        public void ThePOQMergePeriodOfTwoMonthsEndsOnTheLastDayOfTheSecondMonth()
+        {
+            var global = (MrpGlobalDataContext)FormatterServices.GetUninitializedObject(typeof(MrpGlobalDataContext));
+            global.InitalMaterialData(new[] { NewMonthMaterial(2) });
+            var netDemand = new MrpNetDemandContext(new MrpDemandContext(0)) { MrpPlanOrder = NewPlanOrder(1001, 10, 100) };
+            var merge = new P079MergeRuleWithPOQ();
+            merge.IntializeContext(new[] { netDemand }, NewProvider(global));
+            // 15 April plus two months ends at the end of 31 May, not of 30 May.
+            Assert.Equal(new DateTime(2026, 5, 31, 23, 59, 59), merge.PeriodEnd(new DateTime(2026, 4, 15)));
+        }
+
+        static BizServiceContainer NewProvider(MrpGlobalDataContext global)
+        {
+            var provider = new BizServiceContainer();
+            provider.AddService(typeof(Context), new Context());
+            if (global != null)
+                provider.AddService(typeof(MrpGlobalDataContext), global);
+            return provider;
+        }
+
+        // Material 1001 with no work calendar and an order interval of whole months.
+        static DynamicObject NewMonthMaterial(int months)
+        {
+            var materialType = new DynamicObjectType("P079MonthMaterial");
+            foreach (string name in new[] { "MaterialId", "WorkCalId" })
+                materialType.RegisterSimpleProperty(name, typeof(long));
+            materialType.RegisterSimpleProperty("OrderIntervalTime", typeof(decimal));
+            materialType.RegisterSimpleProperty("OrderIntervalTimeType", typeof(string));
+            var material = new DynamicObject(materialType);
+            material["MaterialId"] = 1001L;
+            material["WorkCalId"] = 0L;
+            material["OrderIntervalTime"] = (decimal)months;
+            material["OrderIntervalTimeType"] = Enu_OrderIntervalTimeUnit.KdMonth.ToString("D");
+            return material;
+        }
+
+        class P079POQBatchAdjust : IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.BatchAdjustStrategy.POQBatchAdjust
+        {
+            public DateTime? PeriodEnd(DynamicObject material, DateTime minDate)
+            {
+                return GetDateTimeScopeByMaterial(material, minDate);
+            }
+        }
+
+        class P079MergeRuleWithPOQ : IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.MergePolicy.MergeRuleWithPOQBase
+        {
+            public DateTime? PeriodEnd(DateTime minDate)
+            {
+                return GetDateTimeScopeByMaterial(minDate);
+            }
+        }
     }
 }
