@@ -83,7 +83,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
             //借出模式不处理
             if (this.MrpGlobalDataContext.RunMode == Enu_ModelRunMode.LJ)
             {
-                // Returning false skips forecast demand in LJ run mode.
+                // Returning false runs the policy, so LJ runs take forecast demand too.
                 return false;
             }
 
@@ -91,8 +91,8 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
             // isWriteOff is true when any selected demand option has the FN form type; it is kept
             // as a field because OnPrepareQueryObject reads it later.
             isWriteOff = this.MrpGlobalDataContext.SchemaDataView.DSOptionList.Where(c => c.IsSelect && c.FormType == ((int)IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_DirectDemandSourceType.KdWriteOff).ToString()).ToList().Count > 0;
-            // The policy runs only with multi-org write-off enabled, an FN option selected and no
-            // ATO material in the run.
+            // Returning true skips the policy: it is skipped only with multi-org write-off enabled,
+            // an FN option selected and no ATO material in the run.
             return isEnableWriteOff && isWriteOff && !this.MrpGlobalDataContext.IsHasAtoMaterial;
         }
 

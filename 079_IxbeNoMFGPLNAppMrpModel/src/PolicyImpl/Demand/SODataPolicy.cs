@@ -77,9 +77,9 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
             }
             var isMultiOrgWriteOff = this.MrpGlobalDataContext.IsEnableMultiOrgWriteOff;
             var isAllowVmiDeferred = this.MrpGlobalDataContext.SchemaDataView.DSOptionList.Where(c => c.IsSelect && c.FormType == "3").ToList().Count > 0;
-            // The sales order policy runs only when multi-organisation write-off is enabled and at
-            // least one demand source option of form type "3" is selected; target-supply runs skip
-            // it entirely.
+            // Returning true skips the policy: the sales order policy is skipped only when
+            // multi-organisation write-off is enabled and at least one demand source option of form
+            // type "3" is selected; target-supply runs always run it.
             return isMultiOrgWriteOff && isAllowVmiDeferred;
         }
 

@@ -134,9 +134,9 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc
                     }
                 }
             }
-            // Returning false stops the base data policy here; the expanded rows are only
-            // collected into their groups in this step. With nothing to expand it returns true so
-            // that execution goes on.
+            // The expanded rows are only collected into their groups in this step. Returning false
+            // lets execution go on so that the child rows are created; with nothing to expand it
+            // returns true and the policy is skipped.
             return false;
         }
 
