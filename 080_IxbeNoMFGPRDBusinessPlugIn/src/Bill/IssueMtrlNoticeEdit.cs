@@ -97,12 +97,12 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     break;
                 case FormOperationEnum.Draw:
                     {
-                        List<ConvertBillElement> list2 = null;
-                        // When BillList is empty list2 stays null, and the filters below would
+                        List<ConvertBillElement> drawBills = null;
+                        // When BillList is empty drawBills stays null, and the filters below would
                         // then fail if parent rows exist.
                         if (!ListUtils.IsEmpty(e.BillList))
                         {
-                            list2 = e.BillList;
+                            drawBills = e.BillList;
                         }
                         Entity entryEntity2 = base.View.BusinessInfo.GetEntity("FEntity");
                         DynamicObjectCollection entityDataObject2 = base.View.Model.GetEntityDataObject(entryEntity2);
@@ -117,20 +117,20 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                             // the matching source can be drawn.
                             if (StringUtils.EqualsIgnoreCase("PRD_MO", value))
                             {
-                                list2.Where((ConvertBillElement x) => StringUtils.EqualsIgnoreCase("PRD_MatchAnalyseBill", x.FormID)).ToList().ForEach(delegate (ConvertBillElement t)
+                                drawBills.Where((ConvertBillElement x) => StringUtils.EqualsIgnoreCase("PRD_MatchAnalyseBill", x.FormID)).ToList().ForEach(delegate (ConvertBillElement t)
                                 {
-                                    list2.Remove(t);
+                                    drawBills.Remove(t);
                                 });
                             }
                             if (StringUtils.EqualsIgnoreCase("PRD_MatchAnalyseBill", value))
                             {
-                                list2.Where((ConvertBillElement x) => StringUtils.EqualsIgnoreCase("PRD_MO", x.FormID)).ToList().ForEach(delegate (ConvertBillElement t)
+                                drawBills.Where((ConvertBillElement x) => StringUtils.EqualsIgnoreCase("PRD_MO", x.FormID)).ToList().ForEach(delegate (ConvertBillElement t)
                                 {
-                                    list2.Remove(t);
+                                    drawBills.Remove(t);
                                 });
                             }
                         }
-                        e.Bills = list2;
+                        e.Bills = drawBills;
                         break;
                     }
             }
@@ -279,28 +279,28 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                                                                                group g by g.GetDynamicValue<string>("GroupRowId", null) into d
                                                                                select d).ToDictionary((IGrouping<string, DynamicObject> x) => x.Key);
             DynamicObjectCollection dynamicObjectCollection2 = base.View.Model.DataObject["SUMEntity"] as DynamicObjectCollection;
-            Dictionary<string, IGrouping<string, DynamicObject>> dictionary2 = (from z in dynamicObjectCollection2
+            Dictionary<string, IGrouping<string, DynamicObject>> sumRowsByGroup = (from z in dynamicObjectCollection2
                                                                                 group z by z.GetDynamicValue<string>("SumGroupRowId", null) into x
                                                                                 select x).ToDictionary((IGrouping<string, DynamicObject> x) => x.Key);
             // Only summary groups touched by the deleted rows are recalculated.
             foreach (string item in list)
             {
-                if (!dictionary2.TryGetValue(item, out var value))
+                if (!sumRowsByGroup.TryGetValue(item, out var value))
                 {
                     continue;
                 }
                 decimal num = 0m;
-                if (dictionary.TryGetValue(item, out var value2))
+                if (dictionary.TryGetValue(item, out var groupDetailRows))
                 {
-                    num = value2.Sum((DynamicObject x) => x.GetDynamicValue("BaseAppQty", 0m));
-                    bool flag = value2.Any((DynamicObject a) => a.GetDynamicValue("ISMinIssueQty", false));
+                    num = groupDetailRows.Sum((DynamicObject x) => x.GetDynamicValue("BaseAppQty", 0m));
+                    bool flag = groupDetailRows.Any((DynamicObject a) => a.GetDynamicValue("ISMinIssueQty", false));
                     if (flag)
                     {
-                        DynamicObject dynamicValue3 = value2.FirstOrDefault().GetDynamicValue<DynamicObject>("MATERIALID", null);
+                        DynamicObject dynamicValue3 = groupDetailRows.FirstOrDefault().GetDynamicValue<DynamicObject>("MATERIALID", null);
                         DynamicObject dynamicValue4 = dynamicValue3.GetDynamicValue<DynamicObjectCollection>("MaterialProduce", (DynamicObjectCollection)null).FirstOrDefault();
                         decimal dynamicValue5 = dynamicValue4.GetDynamicValue("MinIssueQty", 0m);
                         long dynamicValue6 = dynamicValue4.GetDynamicValue("MinIssueUnitId_Id", 0L);
-                        long dynamicValue7 = value2.FirstOrDefault().GetDynamicValue("BaseUnitID_Id", 0L);
+                        long dynamicValue7 = groupDetailRows.FirstOrDefault().GetDynamicValue("BaseUnitID_Id", 0L);
                         long dynamicValue8 = dynamicValue3.GetDynamicValue("MsterId", 0L);
                         GetUnitConvertRateArgs uArgs = new GetUnitConvertRateArgs
                         {
@@ -316,15 +316,15 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                         num = RoundQtyByMinBatchQty(num, d);
                     }
                 }
-                int num2 = dynamicObjectCollection2.IndexOf(value.FirstOrDefault());
-                base.View.Model.SetValue("FBasePlanIssueQty", num, num2);
+                int sumRowIndex = dynamicObjectCollection2.IndexOf(value.FirstOrDefault());
+                base.View.Model.SetValue("FBasePlanIssueQty", num, sumRowIndex);
                 decimal d2 = value.FirstOrDefault().GetDynamicValue("PlanIssueQty", 0m);
                 decimal d3 = value.FirstOrDefault().GetDynamicValue("ActIssueQty", 0m);
                 decimal dynamicValue9 = value.FirstOrDefault().GetDynamicValue("BaseActIssueQty", 0m);
                 // The base remaining quantity uses the newly summed plan, while the entry-unit
                 // remaining uses the plan and actual values still held on the row.
-                base.View.Model.SetValue("FBaseNoIssueQty", num - dynamicValue9, num2);
-                base.View.Model.SetValue("FNoIssueQty", d2 - d3, num2);
+                base.View.Model.SetValue("FBaseNoIssueQty", num - dynamicValue9, sumRowIndex);
+                base.View.Model.SetValue("FNoIssueQty", d2 - d3, sumRowIndex);
             }
         }
 
@@ -347,9 +347,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             }
             // Deletion happens after the scan so the collection is not changed while it is being
             // enumerated; each index is looked up again because earlier deletes shift positions.
-            foreach (DynamicObject item2 in list)
+            foreach (DynamicObject unmatchedSumRow in list)
             {
-                base.Model.DeleteEntryRow("FSUMEntity", dynamicObjectCollection.IndexOf(item2));
+                base.Model.DeleteEntryRow("FSUMEntity", dynamicObjectCollection.IndexOf(unmatchedSumRow));
             }
         }
 
@@ -400,35 +400,35 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             }
             Entity entryEntity4 = base.View.BusinessInfo.GetEntity("FDetailEntity");
             DynamicObjectCollection entityDataObject4 = base.View.Model.GetEntityDataObject(entryEntity4);
-            foreach (DynamicObject item2 in entityDataObject4)
+            foreach (DynamicObject detailRow in entityDataObject4)
             {
-                decimal dynamicValue2 = item2.GetDynamicValue("BaseAppQty", 0m);
-                decimal dynamicValue3 = item2.GetDynamicValue("AppQty", 0m);
-                decimal d = item2.GetDynamicValue("ActPickedQty", 0m);
-                decimal dynamicValue4 = item2.GetDynamicValue("BaseActPickedQty", 0m);
-                item2.SetDynamicObjectItemValue("BaseNoPickedQty", dynamicValue2 - dynamicValue4);
-                item2.SetDynamicObjectItemValue("NoPickedQty", dynamicValue3 - d);
+                decimal dynamicValue2 = detailRow.GetDynamicValue("BaseAppQty", 0m);
+                decimal dynamicValue3 = detailRow.GetDynamicValue("AppQty", 0m);
+                decimal d = detailRow.GetDynamicValue("ActPickedQty", 0m);
+                decimal dynamicValue4 = detailRow.GetDynamicValue("BaseActPickedQty", 0m);
+                detailRow.SetDynamicObjectItemValue("BaseNoPickedQty", dynamicValue2 - dynamicValue4);
+                detailRow.SetDynamicObjectItemValue("NoPickedQty", dynamicValue3 - d);
             }
             Entity entryEntity5 = base.View.BusinessInfo.GetEntity("FSUMEntity");
             DynamicObjectCollection entityDataObject5 = base.View.Model.GetEntityDataObject(entryEntity5);
-            foreach (DynamicObject item3 in entityDataObject5)
+            foreach (DynamicObject sumRow in entityDataObject5)
             {
-                decimal dynamicValue5 = item3.GetDynamicValue("BaseActIssueQty", 0m);
-                decimal dynamicValue6 = item3.GetDynamicValue("BasePlanIssueQty", 0m);
+                decimal dynamicValue5 = sumRow.GetDynamicValue("BaseActIssueQty", 0m);
+                decimal dynamicValue6 = sumRow.GetDynamicValue("BasePlanIssueQty", 0m);
                 // A summary row is preselected for issue only while its actual base issue is below
                 // the plan.
                 if (dynamicValue5 < dynamicValue6)
                 {
-                    item3.SetDynamicObjectItemValue("IsSelected", true);
+                    sumRow.SetDynamicObjectItemValue("IsSelected", true);
                 }
                 else
                 {
-                    item3.SetDynamicObjectItemValue("IsSelected", false);
+                    sumRow.SetDynamicObjectItemValue("IsSelected", false);
                 }
-                decimal dynamicValue7 = item3.GetDynamicValue("PlanIssueQty", 0m);
-                decimal dynamicValue8 = item3.GetDynamicValue("ActIssueQty", 0m);
-                item3.SetDynamicObjectItemValue("BaseNoIssueQty", dynamicValue6 - dynamicValue5);
-                item3.SetDynamicObjectItemValue("NoIssueQty", dynamicValue7 - dynamicValue8);
+                decimal dynamicValue7 = sumRow.GetDynamicValue("PlanIssueQty", 0m);
+                decimal dynamicValue8 = sumRow.GetDynamicValue("ActIssueQty", 0m);
+                sumRow.SetDynamicObjectItemValue("BaseNoIssueQty", dynamicValue6 - dynamicValue5);
+                sumRow.SetDynamicObjectItemValue("NoIssueQty", dynamicValue7 - dynamicValue8);
             }
             base.View.UpdateView("FSUMEntity");
             base.View.UpdateView("FDetailEntity");
@@ -490,8 +490,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     DynamicObject dynamicObject = value.FirstOrDefault();
                     if (!ObjectUtils.IsNullOrEmpty(dynamicObject))
                     {
-                        DynamicObject dynamicObject2 = dynamicObject.GetDynamicValue<DynamicObjectCollection>("MaterialStock", (DynamicObjectCollection)null).FirstOrDefault();
-                        long dynamicValue2 = dynamicObject2.GetDynamicValue("StoreUnitID_Id", 0L);
+                        DynamicObject materialStock = dynamicObject.GetDynamicValue<DynamicObjectCollection>("MaterialStock", (DynamicObjectCollection)null).FirstOrDefault();
+                        long dynamicValue2 = materialStock.GetDynamicValue("StoreUnitID_Id", 0L);
                         long dynamicValue3 = item.GetDynamicValue("SumUnitId_Id", 0L);
                         if (dynamicValue2 == dynamicValue3)
                         {
@@ -500,15 +500,15 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                         int num = dynamicObjectCollection.IndexOf(item);
                         base.View.Model.SetValue("FSumUnitId", dynamicValue2, num);
                         long dynamicValue4 = item.GetDynamicValue("Id", 0L);
-                        if (rateDics.TryGetValue(dynamicValue4, out var value2))
+                        if (rateDics.TryGetValue(dynamicValue4, out var unitRate))
                         {
                             decimal dynamicValue5 = item.GetDynamicValue("BasePlanIssueQty", 0m);
                             decimal dynamicValue6 = item.GetDynamicValue("BaseActIssueQty", 0m);
                             decimal dynamicValue7 = item.GetDynamicValue("BaseSumMaxQty", 0m);
-                            base.View.Model.SetValue("FPlanIssueQty", value2.ConvertQty(dynamicValue5), num);
-                            base.View.Model.SetValue("FActIssueQty", value2.ConvertQty(dynamicValue6), num);
+                            base.View.Model.SetValue("FPlanIssueQty", unitRate.ConvertQty(dynamicValue5), num);
+                            base.View.Model.SetValue("FActIssueQty", unitRate.ConvertQty(dynamicValue6), num);
                             // The maximum quantity is converted to the new unit as well.
-                            base.View.Model.SetValue("FSumMaxQty", value2.ConvertQty(dynamicValue7), num);
+                            base.View.Model.SetValue("FSumMaxQty", unitRate.ConvertQty(dynamicValue7), num);
                         }
                     }
                 }
@@ -555,10 +555,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     }
                     // After a cancel this still runs; with an empty list FirstOrDefault is null.
                     decimal val = list.FirstOrDefault().GetDynamicValue("FSTOCKINLIMITH", 0m);
-                    decimal value2 = MFGBillUtil.GetValue<decimal>(base.View.Model, "FIssueNoticedQty", e.Row, 0m, null);
+                    decimal noticedSets = MFGBillUtil.GetValue<decimal>(base.View.Model, "FIssueNoticedQty", e.Row, 0m, null);
                     // Sets issued this time may not exceed the order's stock-in upper limit less
                     // sets already noticed. Example: limit 100, noticed 70 allows at most 30.
-                    if (e.Value.ConvertTo(0m) > val - value2)
+                    if (e.Value.ConvertTo(0m) > val - noticedSets)
                     {
                         base.View.ShowErrMessage(ResManager.LoadKDString("本次发料套数不能大于生产订单入库上限减已发料通知套数！", "015078000017200", SubSystemType.MFG, new object[0]));
                         e.Cancel = true;
@@ -586,39 +586,39 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                         decimal dynamicValue2 = source.FirstOrDefault().GetDynamicValue("BaseIssueNoticedQty", 0m);
                         decimal dynamicValue3 = source.FirstOrDefault().GetDynamicValue("BaseIssueNoticeQty", 0m);
                         decimal dynamicValue4 = source.FirstOrDefault().GetDynamicValue("BasePrdQty", 0m);
-                        decimal value3 = MFGBillUtil.GetValue<decimal>(base.View.Model, "FBaseGoodReQty", e.Row, 0m, null);
-                        decimal value4 = MFGBillUtil.GetValue<decimal>(base.View.Model, "FBaseBadReQty", e.Row, 0m, null);
-                        decimal value5 = MFGBillUtil.GetValue<decimal>(base.View.Model, "FBaseMustQty", e.Row, 0m, null);
-                        decimal value6 = MFGBillUtil.GetValue<decimal>(base.View.Model, "FBaseChildIssuedQty", e.Row, 0m, null);
+                        decimal baseGoodReturnQty = MFGBillUtil.GetValue<decimal>(base.View.Model, "FBaseGoodReQty", e.Row, 0m, null);
+                        decimal baseBadReturnQty = MFGBillUtil.GetValue<decimal>(base.View.Model, "FBaseBadReQty", e.Row, 0m, null);
+                        decimal baseMustQty = MFGBillUtil.GetValue<decimal>(base.View.Model, "FBaseMustQty", e.Row, 0m, null);
+                        decimal baseChildIssuedQty = MFGBillUtil.GetValue<decimal>(base.View.Model, "FBaseChildIssuedQty", e.Row, 0m, null);
                         // Same formula as the detail derivation but without the returned quantity:
                         // (noticed + this notice) × must ÷ production qty − issued + good and bad
                         // returns, in base units.
-                        decimal value7 = (dynamicValue2 + dynamicValue3) * value5 / dynamicValue4 - value6 + value3 + value4;
-                        long value8 = MFGBillUtil.GetValue<long>(base.View.Model, "FUnitID1", e.Row, 0L, null);
-                        long value9 = MFGBillUtil.GetValue<long>(base.View.Model, "FBaseUnitID1", e.Row, 0L, null);
-                        DynamicObject value10 = MFGBillUtil.GetValue<DynamicObject>(base.View.Model, "FBaseUnitID1", e.Row, (DynamicObject)null, null);
-                        long dynamicObjectItemValue = value10.GetDynamicObjectItemValue("Precision", 0L);
-                        string dynamicObjectItemValue2 = value10.GetDynamicObjectItemValue("RoundType", (string)null);
+                        decimal maxBaseAppQty = (dynamicValue2 + dynamicValue3) * baseMustQty / dynamicValue4 - baseChildIssuedQty + baseGoodReturnQty + baseBadReturnQty;
+                        long entryUnitId = MFGBillUtil.GetValue<long>(base.View.Model, "FUnitID1", e.Row, 0L, null);
+                        long baseUnitId = MFGBillUtil.GetValue<long>(base.View.Model, "FBaseUnitID1", e.Row, 0L, null);
+                        DynamicObject baseUnit = MFGBillUtil.GetValue<DynamicObject>(base.View.Model, "FBaseUnitID1", e.Row, (DynamicObject)null, null);
+                        long dynamicObjectItemValue = baseUnit.GetDynamicObjectItemValue("Precision", 0L);
+                        string dynamicObjectItemValue2 = baseUnit.GetDynamicObjectItemValue("RoundType", (string)null);
                         // The cap is rounded with the base unit's precision and rounding type
                         // before any conversion.
-                        value7 = RoundQty(value7, dynamicObjectItemValue, dynamicObjectItemValue2);
-                        decimal num = value7;
+                        maxBaseAppQty = RoundQty(maxBaseAppQty, dynamicObjectItemValue, dynamicObjectItemValue2);
+                        decimal num = maxBaseAppQty;
                         // When entry and base units differ the cap is converted to the entry unit
                         // so it compares with the typed value.
-                        if (value8 != value9)
+                        if (entryUnitId != baseUnitId)
                         {
-                            DynamicObject value11 = MFGBillUtil.GetValue<DynamicObject>(base.View.Model, "FMATERIALID", e.Row, (DynamicObject)null, null);
-                            long dynamicValue5 = value11.GetDynamicValue("MsterId", 0L);
-                            long value12 = MFGBillUtil.GetValue<long>(base.View.Model, "FPPBomEntryId", e.Row, 0L, null);
+                            DynamicObject materialData = MFGBillUtil.GetValue<DynamicObject>(base.View.Model, "FMATERIALID", e.Row, (DynamicObject)null, null);
+                            long dynamicValue5 = materialData.GetDynamicValue("MsterId", 0L);
+                            long ppBomEntryId = MFGBillUtil.GetValue<long>(base.View.Model, "FPPBomEntryId", e.Row, 0L, null);
                             GetUnitConvertRateArgs uArgs = new GetUnitConvertRateArgs
                             {
-                                PrimaryKey = value12,
+                                PrimaryKey = ppBomEntryId,
                                 MasterId = dynamicValue5,
-                                SourceUnitId = value9,
-                                DestUnitId = value8
+                                SourceUnitId = baseUnitId,
+                                DestUnitId = entryUnitId
                             };
                             UnitConvert unitConvertRate = UnitConvertServiceHelper.GetUnitConvertRate(base.Context, uArgs);
-                            num = unitConvertRate.ConvertQty(value7);
+                            num = unitConvertRate.ConvertQty(maxBaseAppQty);
                         }
                         if (Convert.ToDecimal(e.Value) > num)
                         {
@@ -671,14 +671,14 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             DynamicObjectCollection entityDataObject = base.View.Model.GetEntityDataObject(entryEntity);
             Entity entryEntity2 = base.View.BusinessInfo.GetEntity("FSUMEntity");
             DynamicObjectCollection entityDataObject2 = base.View.Model.GetEntityDataObject(entryEntity2);
-            foreach (DynamicObject item2 in entityDataObject2)
+            foreach (DynamicObject groupSumRow in entityDataObject2)
             {
-                string groupGuid = item2.GetDynamicValue<string>("SumGroupRowId", null);
+                string groupGuid = groupSumRow.GetDynamicValue<string>("SumGroupRowId", null);
                 List<DynamicObject> items = (from x in entityDataObject
                                              where x.GetDynamicValue<string>("GroupRowId", null) == groupGuid
                                              select x).ToList();
                 decimal planIssueQty = items.Sum((DynamicObject x) => x.GetDynamicValue("BaseAppQty", 0m));
-                int dynamicValue = item2.GetDynamicValue("Seq", 0);
+                int dynamicValue = groupSumRow.GetDynamicValue("Seq", 0);
                 bool flag = items.Any((DynamicObject a) => a.GetDynamicValue("ISMinIssueQty", false));
                 if (flag)
                 {
@@ -703,11 +703,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 // Rows are located by Seq - 1 here but by list position for the remaining fields;
                 // both assume Seq matches position.
                 base.View.Model.SetValue("FBasePlanIssueQty", planIssueQty, dynamicValue - 1);
-                decimal d2 = item2.GetDynamicValue("PlanIssueQty", 0m);
-                decimal d3 = item2.GetDynamicValue("ActIssueQty", 0m);
-                decimal dynamicValue8 = item2.GetDynamicValue("BaseActIssueQty", 0m);
-                base.View.Model.SetValue("FBaseNoIssueQty", planIssueQty - dynamicValue8, entityDataObject2.IndexOf(item2));
-                base.View.Model.SetValue("FNoIssueQty", d2 - d3, entityDataObject2.IndexOf(item2));
+                decimal d2 = groupSumRow.GetDynamicValue("PlanIssueQty", 0m);
+                decimal d3 = groupSumRow.GetDynamicValue("ActIssueQty", 0m);
+                decimal dynamicValue8 = groupSumRow.GetDynamicValue("BaseActIssueQty", 0m);
+                base.View.Model.SetValue("FBaseNoIssueQty", planIssueQty - dynamicValue8, entityDataObject2.IndexOf(groupSumRow));
+                base.View.Model.SetValue("FNoIssueQty", d2 - d3, entityDataObject2.IndexOf(groupSumRow));
             }
             base.View.UpdateView("FSUMEntity");
         }
@@ -726,14 +726,14 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             List<DynamicObject> list = (from w in entityDataObject2
                                         where w.GetDynamicValue<string>("SumGroupRowId", null) == groupRowId
                                         select w).ToList();
-            foreach (DynamicObject item2 in list)
+            foreach (DynamicObject matchingSumRow in list)
             {
-                string guid = item2.GetDynamicValue<string>("SumGroupRowId", null);
+                string guid = matchingSumRow.GetDynamicValue<string>("SumGroupRowId", null);
                 List<DynamicObject> items = (from x in entityDataObject
                                              where x.GetDynamicValue<string>("GroupRowId", null) == guid
                                              select x).ToList();
                 decimal planIssueQty = items.Sum((DynamicObject x) => x.GetDynamicValue("BaseAppQty", 0m));
-                int dynamicValue = item2.GetDynamicValue("Seq", 0);
+                int dynamicValue = matchingSumRow.GetDynamicValue("Seq", 0);
                 bool flag = items.Any((DynamicObject a) => a.GetDynamicValue("ISMinIssueQty", false));
                 if (flag)
                 {
@@ -754,19 +754,19 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     planIssueQty = RoundQtyByMinBatchQty(planIssueQty, d);
                 }
                 base.View.Model.SetValue("FBasePlanIssueQty", planIssueQty, dynamicValue - 1);
-                decimal dynamicValue8 = item2.GetDynamicValue("BaseActIssueQty", 0m);
+                decimal dynamicValue8 = matchingSumRow.GetDynamicValue("BaseActIssueQty", 0m);
                 if (dynamicValue8 < planIssueQty)
                 {
-                    item2.SetDynamicObjectItemValue("IsSelected", true);
+                    matchingSumRow.SetDynamicObjectItemValue("IsSelected", true);
                 }
                 else
                 {
-                    item2.SetDynamicObjectItemValue("IsSelected", false);
+                    matchingSumRow.SetDynamicObjectItemValue("IsSelected", false);
                 }
-                decimal d2 = item2.GetDynamicValue("PlanIssueQty", 0m);
-                decimal d3 = item2.GetDynamicValue("ActIssueQty", 0m);
-                base.View.Model.SetValue("FBaseNoIssueQty", planIssueQty - dynamicValue8, entityDataObject2.IndexOf(item2));
-                base.View.Model.SetValue("FNoIssueQty", d2 - d3, entityDataObject2.IndexOf(item2));
+                decimal d2 = matchingSumRow.GetDynamicValue("PlanIssueQty", 0m);
+                decimal d3 = matchingSumRow.GetDynamicValue("ActIssueQty", 0m);
+                base.View.Model.SetValue("FBaseNoIssueQty", planIssueQty - dynamicValue8, entityDataObject2.IndexOf(matchingSumRow));
+                base.View.Model.SetValue("FNoIssueQty", d2 - d3, entityDataObject2.IndexOf(matchingSumRow));
             }
             base.View.UpdateView("FSUMEntity");
         }
@@ -785,12 +785,12 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 return qty;
             }
             decimal num = qty;
-            decimal num2 = num % minBatchQty;
+            decimal batchRemainder = num % minBatchQty;
             // Only a positive remainder rounds up; with a negative qty the remainder is negative
             // or zero, so the value is left as it is.
-            if (num2 > 0m)
+            if (batchRemainder > 0m)
             {
-                num = qty - num2 + minBatchQty;
+                num = qty - batchRemainder + minBatchQty;
             }
             return num;
         }
@@ -798,68 +798,68 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
         private void CalDetailEntryQty(decimal baseIssueQty, int rowIndex, Dictionary<string, IGrouping<string, DynamicObject>> dicDetailEntityCollection)
         {
             decimal value = MFGBillUtil.GetValue<decimal>(base.View.Model, "FBaseIssueNoticedQty", rowIndex, 0m, null);
-            decimal value2 = MFGBillUtil.GetValue<decimal>(base.View.Model, "FBasePrdQty", rowIndex, 0m, null);
-            string value3 = MFGBillUtil.GetValue<string>(base.View.Model, "FMOBILLNO1", rowIndex, null, null);
-            int value4 = MFGBillUtil.GetValue<int>(base.View.Model, "FMoEntrySeq", rowIndex, 0, null);
-            dicDetailEntityCollection.TryGetValue($"{value3}|{value4}", out IGrouping<string, DynamicObject> value5);
-            if (value5 == null)
+            decimal basePrdQty = MFGBillUtil.GetValue<decimal>(base.View.Model, "FBasePrdQty", rowIndex, 0m, null);
+            string parentMoBillNo = MFGBillUtil.GetValue<string>(base.View.Model, "FMOBILLNO1", rowIndex, null, null);
+            int parentMoEntrySeq = MFGBillUtil.GetValue<int>(base.View.Model, "FMoEntrySeq", rowIndex, 0, null);
+            dicDetailEntityCollection.TryGetValue($"{parentMoBillNo}|{parentMoEntrySeq}", out IGrouping<string, DynamicObject> parentDetailRows);
+            if (parentDetailRows == null)
             {
                 return;
             }
             Entity entryEntity = base.View.BusinessInfo.GetEntity("FDetailEntity");
             DynamicObjectCollection entityDataObject = base.View.Model.GetEntityDataObject(entryEntity);
-            List<DynamicObject> list = (from w in value5
+            List<DynamicObject> list = (from w in parentDetailRows
                                         where w.GetDynamicValue("UnitID_Id", 0L) != w.GetDynamicValue("BaseUnitID_Id", 0L)
                                         select w).ToList();
             Dictionary<long, UnitConvert> dictionary = new Dictionary<long, UnitConvert>();
-            List<string> list2 = new List<string>();
+            List<string> unitKeys = new List<string>();
             if (!ListUtils.IsEmpty(list))
             {
-                List<GetUnitConvertRateArgs> list3 = new List<GetUnitConvertRateArgs>();
+                List<GetUnitConvertRateArgs> rateArgs = new List<GetUnitConvertRateArgs>();
                 foreach (DynamicObject item in list)
                 {
                     // Key is material master, base unit and entry unit joined by "_"; the same key
                     // is rebuilt below to look up the rate, so both formats must stay identical.
                     string text = $"{item.GetDynamicValue<DynamicObject>("MATERIALID", null).GetDynamicValue("MsterId", 0L)}_{item.GetDynamicValue("BaseUnitID_Id", 0L)}_{item.GetDynamicValue("UnitID_Id", 0L)}";
-                    if (!list2.Contains(text))
+                    if (!unitKeys.Contains(text))
                     {
-                        list2.Add(text);
+                        unitKeys.Add(text);
                     }
                 }
-                foreach (string item2 in list2)
+                foreach (string unitKey in unitKeys)
                 {
                     // Empty parts are dropped by the split, so a key with a missing part would
                     // shift the array positions.
-                    string[] array = item2.Split(new string[1]
+                    string[] array = unitKey.Split(new string[1]
                     {
                         "_"
                     }, StringSplitOptions.RemoveEmptyEntries);
-                    GetUnitConvertRateArgs item3 = new GetUnitConvertRateArgs
+                    GetUnitConvertRateArgs rateArg = new GetUnitConvertRateArgs
                     {
-                        PrimaryKey = list2.IndexOf(item2),
+                        PrimaryKey = unitKeys.IndexOf(unitKey),
                         MasterId = array[0].ConvertTo(0L),
                         SourceUnitId = array[1].ConvertTo(0L),
                         DestUnitId = array[2].ConvertTo(0L)
                     };
-                    list3.Add(item3);
+                    rateArgs.Add(rateArg);
                 }
-                dictionary = UnitConvertServiceHelper.GetUnitConvertRateList(base.Context, list3);
+                dictionary = UnitConvertServiceHelper.GetUnitConvertRateList(base.Context, rateArgs);
             }
-            foreach (DynamicObject item4 in value5)
+            foreach (DynamicObject detailItem in parentDetailRows)
             {
-                decimal dynamicObjectItemValue = item4.GetDynamicValue("BaseGoodReQty", 0m);
-                decimal dynamicObjectItemValue2 = item4.GetDynamicValue("BaseBadReQty", 0m);
-                decimal dynamicObjectItemValue3 = item4.GetDynamicValue("BaseReturnQty", 0m);
-                decimal dynamicObjectItemValue4 = item4.GetDynamicValue("BaseMustQty", 0m);
-                decimal dynamicObjectItemValue5 = item4.GetDynamicValue("BaseChildIssuedQty", 0m);
-                item4.GetDynamicValue("Seq", 0);
+                decimal dynamicObjectItemValue = detailItem.GetDynamicValue("BaseGoodReQty", 0m);
+                decimal dynamicObjectItemValue2 = detailItem.GetDynamicValue("BaseBadReQty", 0m);
+                decimal dynamicObjectItemValue3 = detailItem.GetDynamicValue("BaseReturnQty", 0m);
+                decimal dynamicObjectItemValue4 = detailItem.GetDynamicValue("BaseMustQty", 0m);
+                decimal dynamicObjectItemValue5 = detailItem.GetDynamicValue("BaseChildIssuedQty", 0m);
+                detailItem.GetDynamicValue("Seq", 0);
                 // Requested base quantity for a child row: (already noticed sets + this notice's
                 // sets) × must quantity ÷ parent production quantity, less what was already
                 // issued, plus good and bad returns, less returned quantity. Example: noticed 0,
                 // this 5, must 100, prd 10 gives 50; less issued 20 plus returns 3 and 2 less 1
                 // gives 34.
-                decimal num = (value + baseIssueQty) * dynamicObjectItemValue4 / value2 - dynamicObjectItemValue5 + dynamicObjectItemValue + dynamicObjectItemValue2 - dynamicObjectItemValue3;
-                DynamicObject dynamicObject = item4.GetDynamicValue<DynamicObject>("BaseUnitID", null);
+                decimal num = (value + baseIssueQty) * dynamicObjectItemValue4 / basePrdQty - dynamicObjectItemValue5 + dynamicObjectItemValue + dynamicObjectItemValue2 - dynamicObjectItemValue3;
+                DynamicObject dynamicObject = detailItem.GetDynamicValue<DynamicObject>("BaseUnitID", null);
                 if (!ObjectUtils.IsNullOrEmpty(dynamicObject))
                 {
                     long dynamicObjectItemValue6 = dynamicObject.GetDynamicObjectItemValue("Precision", 0L);
@@ -869,42 +869,42 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 // Negative results are clamped to zero, so a row already over-issued requests
                 // nothing instead of a negative amount.
                 num = ((num < 0m) ? 0m : num);
-                item4.SetDynamicObjectItemValue("BaseAppQty", num);
-                long dynamicObjectItemValue8 = item4.GetDynamicValue("UnitID_Id", 0L);
-                long dynamicObjectItemValue9 = item4.GetDynamicValue("BaseUnitID_Id", 0L);
+                detailItem.SetDynamicObjectItemValue("BaseAppQty", num);
+                long dynamicObjectItemValue8 = detailItem.GetDynamicValue("UnitID_Id", 0L);
+                long dynamicObjectItemValue9 = detailItem.GetDynamicValue("BaseUnitID_Id", 0L);
                 if (dynamicObjectItemValue8 != dynamicObjectItemValue9)
                 {
-                    string key = $"{item4.GetDynamicValue<DynamicObject>("MATERIALID", null).GetDynamicValue("MsterId", 0L)}_{item4.GetDynamicValue("BaseUnitID_Id", 0L)}_{item4.GetDynamicValue("UnitID_Id", 0L)}";
-                    long index = list2.IndexOf(key);
+                    string key = $"{detailItem.GetDynamicValue<DynamicObject>("MATERIALID", null).GetDynamicValue("MsterId", 0L)}_{detailItem.GetDynamicValue("BaseUnitID_Id", 0L)}_{detailItem.GetDynamicValue("UnitID_Id", 0L)}";
+                    long index = unitKeys.IndexOf(key);
                     // Indexing directly throws if the service returns no entry for this key.
                     UnitConvert unitConvert = dictionary[index];
                     if (!ObjectUtils.IsNullOrEmpty(unitConvert))
                     {
-                        item4.SetDynamicObjectItemValue("AppQty", unitConvert.ConvertQty(num));
+                        detailItem.SetDynamicObjectItemValue("AppQty", unitConvert.ConvertQty(num));
                     }
                     else
                     {
-                        item4.SetDynamicObjectItemValue("AppQty", num);
+                        detailItem.SetDynamicObjectItemValue("AppQty", num);
                     }
                 }
                 else
                 {
-                    item4.SetDynamicObjectItemValue("AppQty", num);
+                    detailItem.SetDynamicObjectItemValue("AppQty", num);
                 }
-                decimal dynamicValue = item4.GetDynamicValue("AppQty", 0m);
-                decimal dynamicValue2 = item4.GetDynamicValue("ActPickedQty", 0m);
-                decimal dynamicValue3 = item4.GetDynamicValue("BaseActPickedQty", 0m);
-                int num2 = entityDataObject.IndexOf(item4);
+                decimal dynamicValue = detailItem.GetDynamicValue("AppQty", 0m);
+                decimal dynamicValue2 = detailItem.GetDynamicValue("ActPickedQty", 0m);
+                decimal dynamicValue3 = detailItem.GetDynamicValue("BaseActPickedQty", 0m);
+                int detailRowIndex = entityDataObject.IndexOf(detailItem);
                 ((IDynamicFormModel)base.View.Model).BeginIniti();
                 // The clamp tests num, which is already non-negative here, so the result is the
                 // base remaining-to-pick quantity num minus already picked.
-                base.View.Model.SetValue("FBaseNoPickedQty", (num < 0m) ? 0m : (num - dynamicValue3), num2);
-                base.View.Model.SetValue("FNoPickedQty", (dynamicValue < 0m) ? 0m : (dynamicValue - dynamicValue2), num2);
+                base.View.Model.SetValue("FBaseNoPickedQty", (num < 0m) ? 0m : (num - dynamicValue3), detailRowIndex);
+                base.View.Model.SetValue("FNoPickedQty", (dynamicValue < 0m) ? 0m : (dynamicValue - dynamicValue2), detailRowIndex);
                 ((IDynamicFormModel)base.View.Model).EndIniti();
-                base.View.UpdateView("FBaseNoPickedQty", num2);
-                base.View.UpdateView("FNoPickedQty", num2);
-                base.View.UpdateView("FAppQty", num2);
-                base.View.UpdateView("FBaseAppQty", num2);
+                base.View.UpdateView("FBaseNoPickedQty", detailRowIndex);
+                base.View.UpdateView("FNoPickedQty", detailRowIndex);
+                base.View.UpdateView("FAppQty", detailRowIndex);
+                base.View.UpdateView("FBaseAppQty", detailRowIndex);
             }
         }
 
@@ -996,8 +996,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 DynamicObject dynamicObject = value.FirstOrDefault();
                 if (!ObjectUtils.IsNullOrEmpty(dynamicObject))
                 {
-                    DynamicObject dynamicObject2 = dynamicObject.GetDynamicValue<DynamicObjectCollection>("MaterialStock", (DynamicObjectCollection)null).FirstOrDefault();
-                    long dynamicValue2 = dynamicObject2.GetDynamicValue("StoreUnitID_Id", 0L);
+                    DynamicObject firstMaterialStock = dynamicObject.GetDynamicValue<DynamicObjectCollection>("MaterialStock", (DynamicObjectCollection)null).FirstOrDefault();
+                    long dynamicValue2 = firstMaterialStock.GetDynamicValue("StoreUnitID_Id", 0L);
                     long dynamicValue3 = item.GetDynamicValue("SumUnitId_Id", 0L);
                     // Every mismatched unit row number is collected so the message lists them all
                     // at once.
@@ -1015,56 +1015,56 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 return;
             }
             DynamicObject parameterData = this.View.Model.ParameterData;
-            bool flag2 = false;
+            bool interPickMtrl = false;
             if (!ObjectUtils.IsNullOrEmpty(parameterData))
             {
-                flag2 = parameterData.GetDynamicObjectItemValue("InterPickMtrl", false);
+                interPickMtrl = parameterData.GetDynamicObjectItemValue("InterPickMtrl", false);
             }
-            List<DynamicObject> list2 = (from s in this.View.Model.DataObject.GetDynamicValue<DynamicObjectCollection>("DetailEntity", (DynamicObjectCollection)null)
+            List<DynamicObject> detailMaterials = (from s in this.View.Model.DataObject.GetDynamicValue<DynamicObjectCollection>("DetailEntity", (DynamicObjectCollection)null)
                                          select s.GetDynamicValue<DynamicObject>("MATERIALID", (DynamicObject)null)).ToList();
-            string text2 = string.Empty;
-            bool flag3 = false;
-            List<long> list3 = new List<long>();
-            foreach (DynamicObject item2 in list2)
+            string snMaterialNumbers = string.Empty;
+            bool hasSNMaterial = false;
+            List<long> snMaterialIds = new List<long>();
+            foreach (DynamicObject detailMaterial in detailMaterials)
             {
-                long dynamicValue5 = item2.GetDynamicValue("Id", 0L);
+                long dynamicValue5 = detailMaterial.GetDynamicValue("Id", 0L);
                 // Only the first stock record of the material is read for the serial-number flag.
-                bool dynamicValue6 = ((DynamicObjectCollection)item2["MaterialStock"])[0].GetDynamicValue("IsSNManage", false);
+                bool dynamicValue6 = ((DynamicObjectCollection)detailMaterial["MaterialStock"])[0].GetDynamicValue("IsSNManage", false);
                 if (dynamicValue6)
                 {
-                    flag3 = true;
-                    if (!list3.Contains(dynamicValue5))
+                    hasSNMaterial = true;
+                    if (!snMaterialIds.Contains(dynamicValue5))
                     {
-                        list3.Add(dynamicValue5);
-                        text2 = text2 + item2.GetDynamicValue("Number", (string)null) + ",";
+                        snMaterialIds.Add(dynamicValue5);
+                        snMaterialNumbers = snMaterialNumbers + detailMaterial.GetDynamicValue("Number", (string)null) + ",";
                     }
                 }
             }
-            text2 = text2.TrimEnd(',');
+            snMaterialNumbers = snMaterialNumbers.TrimEnd(',');
             // Materials under serial-number control require the interactive picking parameter.
-            if (flag3 && !flag2)
+            if (hasSNMaterial && !interPickMtrl)
             {
-                this.View.ShowMessage(string.Format(ResManager.LoadKDString("发料通知单子项明细中物料编码为{0}启用了序列号管理,请选择交互式领料参数", "015078000038952", SubSystemType.MFG, new object[0]), text2));
+                this.View.ShowMessage(string.Format(ResManager.LoadKDString("发料通知单子项明细中物料编码为{0}启用了序列号管理,请选择交互式领料参数", "015078000038952", SubSystemType.MFG, new object[0]), snMaterialNumbers));
                 return;
             }
             DynamicObject dataObject = this.View.Model.DataObject;
             long num = MFGBillUtil.GetValue<long>(this.View.Model, "FPrdOrgId", -1, 0L, null);
-            List<DynamicObject> list4 = (from w in this.Model.DataObject.GetDynamicValue<DynamicObjectCollection>("STOCK", (DynamicObjectCollection)null)
+            List<DynamicObject> checkedStocks = (from w in this.Model.DataObject.GetDynamicValue<DynamicObjectCollection>("STOCK", (DynamicObjectCollection)null)
                                          where w.GetDynamicValue("Check", false)
                                          select w).ToList();
             // Only details with a positive requested quantity are passed on.
-            List<DynamicObject> list5 = (from w in this.Model.DataObject.GetDynamicValue<DynamicObjectCollection>("DetailEntity", (DynamicObjectCollection)null)
+            List<DynamicObject> detailsToIssue = (from w in this.Model.DataObject.GetDynamicValue<DynamicObjectCollection>("DetailEntity", (DynamicObjectCollection)null)
                                          where w.GetDynamicValue("AppQty", (decimal)0) > (decimal)0
                                          select w).ToList();
             DynamicFormShowParameter dynamicFormShowParameter = new DynamicFormShowParameter();
             dynamicFormShowParameter.OpenStyle.ShowType = ShowType.MainNewTabPage;
             dynamicFormShowParameter.FormId = "PRD_IssueMtrl";
-            dynamicFormShowParameter.CustomComplexParams.Add("PPBOMDatas", list5);
-            dynamicFormShowParameter.CustomComplexParams.Add("StockDatas", list4);
+            dynamicFormShowParameter.CustomComplexParams.Add("PPBOMDatas", detailsToIssue);
+            dynamicFormShowParameter.CustomComplexParams.Add("StockDatas", checkedStocks);
             dynamicFormShowParameter.CustomComplexParams.Add("PrdOrgId", num);
             dynamicFormShowParameter.CustomComplexParams.Add("SumPPBomDatas", dynamicObjectCollection);
             dynamicFormShowParameter.CustomComplexParams.Add("IssueNoticeData", dataObject);
-            dynamicFormShowParameter.CustomComplexParams.Add("InterPickMtrl", flag2);
+            dynamicFormShowParameter.CustomComplexParams.Add("InterPickMtrl", interPickMtrl);
             // When the issue screen closes the notice is refreshed and saved so quantities written
             // by the issue are kept.
             this.View.ShowForm(dynamicFormShowParameter, delegate (FormResult result)
@@ -1097,32 +1097,30 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             Dictionary<long, IGrouping<long, DynamicObject>> dictionary = (from g in pickDataByNoticeEntryIds
                                                                            group g by g.GetDynamicValue("FPPBOMENTRYID", 0L) into d
                                                                            select d).ToDictionary((IGrouping<long, DynamicObject> x) => x.Key);
-            Dictionary<string, decimal> dictionary2 = new Dictionary<string, decimal>();
-            Dictionary<string, decimal> dictionary3 = new Dictionary<string, decimal>();
+            Dictionary<string, decimal> pickedPlanByGroup = new Dictionary<string, decimal>();
+            Dictionary<string, decimal> unpickedPlanByGroup = new Dictionary<string, decimal>();
             // Rows without picking data keep their base requested quantity and are summed
             // separately per group, then added into the plan.
             foreach (DynamicObject item in dynamicValue2)
             {
                 if (!dictionary.TryGetValue(item.GetDynamicValue("PPBomEntryId", 0L), out var value))
                 {
-                    if (dictionary3.ContainsKey(item.GetDynamicValue<string>("GroupRowId", null)))
+                    if (unpickedPlanByGroup.ContainsKey(item.GetDynamicValue<string>("GroupRowId", null)))
                     {
-                        Dictionary<string, decimal> dictionary4 = dictionary3;
-                        Dictionary<string, decimal> dictionary5 = dictionary4;
                         string key = item.GetDynamicValue<string>("GroupRowId", null);
-                        dictionary5[key] += item.GetDynamicValue("BaseAppQty", (decimal)0);
+                        unpickedPlanByGroup[key] += item.GetDynamicValue("BaseAppQty", (decimal)0);
                     }
                     else
                     {
-                        dictionary3.Add(item.GetDynamicValue<string>("GroupRowId", null), item.GetDynamicValue("BaseAppQty", (decimal)0));
+                        unpickedPlanByGroup.Add(item.GetDynamicValue<string>("GroupRowId", null), item.GetDynamicValue("BaseAppQty", (decimal)0));
                     }
                     continue;
                 }
-                decimal value2 = 0m;
-                foreach (DynamicObject item2 in value)
+                decimal baseActualPickedQty = 0m;
+                foreach (DynamicObject pickRow in value)
                 {
-                    decimal dynamicValue4 = item2.GetDynamicValue("FBASEACTUALQTY", 0m);
-                    value2 += dynamicValue4;
+                    decimal dynamicValue4 = pickRow.GetDynamicValue("FBASEACTUALQTY", 0m);
+                    baseActualPickedQty += dynamicValue4;
                 }
                 UnitConvert unitConvert = null;
                 if (item.GetDynamicValue("UnitID_Id", 0L) != item.GetDynamicValue("BaseUnitID_Id", 0L))
@@ -1138,12 +1136,12 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 decimal num = 0m;
                 // The original requested quantity, once stored, is the base for later runs so
                 // repeated recalculation does not subtract picks twice.
-                num = ((!(item.GetDynamicValue("BaseOldAppQty", 0m) == 0m)) ? (item.GetDynamicValue("BaseOldAppQty", 0m) - value2) : (item.GetDynamicValue("BaseAppQty", 0m) - value2));
+                num = ((!(item.GetDynamicValue("BaseOldAppQty", 0m) == 0m)) ? (item.GetDynamicValue("BaseOldAppQty", 0m) - baseActualPickedQty) : (item.GetDynamicValue("BaseAppQty", 0m) - baseActualPickedQty));
                 decimal d = item.GetDynamicValue("BaseActPickedQty", 0m);
                 // The requested quantity never falls below what was already picked, so the
                 // remaining-to-pick value is never negative.
-                decimal num2 = Math.Max(num, d);
-                decimal val = num2 - d;
+                decimal newBaseAppQty = Math.Max(num, d);
+                decimal val = newBaseAppQty - d;
                 // The original quantities are stored only on the first recalculation.
                 if (!item.GetDynamicValue("IsFirstRecal", false))
                 {
@@ -1151,51 +1149,49 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     item.SetDynamicObjectItemValue("OldAppQty", item.GetDynamicValue("AppQty", 0m));
                     item.SetDynamicObjectItemValue("IsFirstRecal", true);
                 }
-                item.SetDynamicObjectItemValue("BaseAppQty", num2);
-                item.SetDynamicObjectItemValue("AppQty", (unitConvert == null) ? num2 : unitConvert.ConvertQty(num2));
+                item.SetDynamicObjectItemValue("BaseAppQty", newBaseAppQty);
+                item.SetDynamicObjectItemValue("AppQty", (unitConvert == null) ? newBaseAppQty : unitConvert.ConvertQty(newBaseAppQty));
                 item.SetDynamicObjectItemValue("BaseNoPickedQty", val);
                 item.SetDynamicObjectItemValue("NoPickedQty", (unitConvert == null) ? val : unitConvert.ConvertQty(val));
-                if (dictionary2.ContainsKey(item.GetDynamicValue<string>("GroupRowId", null)))
+                if (pickedPlanByGroup.ContainsKey(item.GetDynamicValue<string>("GroupRowId", null)))
                 {
-                    Dictionary<string, decimal> dictionary6 = dictionary2;
-                    Dictionary<string, decimal> dictionary7 = dictionary6;
                     string key2 = item.GetDynamicValue<string>("GroupRowId", null);
-                    dictionary7[key2] += num2;
+                    pickedPlanByGroup[key2] += newBaseAppQty;
                 }
                 else
                 {
-                    dictionary2.Add(item.GetDynamicValue<string>("GroupRowId", null), num2);
+                    pickedPlanByGroup.Add(item.GetDynamicValue<string>("GroupRowId", null), newBaseAppQty);
                 }
             }
             base.View.UpdateView("FDetailEntity");
-            foreach (DynamicObject item3 in dynamicValue3)
+            foreach (DynamicObject sumEntryRow in dynamicValue3)
             {
                 decimal d2 = default(decimal);
-                if (!dictionary2.TryGetValue(item3.GetDynamicValue<string>("SumGroupRowId", null), out d2))
+                if (!pickedPlanByGroup.TryGetValue(sumEntryRow.GetDynamicValue<string>("SumGroupRowId", null), out d2))
                 {
                     continue;
                 }
-                d2 = GetMinIssueQty(item3, dynamicValue2, d2);
+                d2 = GetMinIssueQty(sumEntryRow, dynamicValue2, d2);
                 decimal d3 = default(decimal);
-                dictionary3.TryGetValue(item3.GetDynamicValue<string>("SumGroupRowId", null), out d3);
+                unpickedPlanByGroup.TryGetValue(sumEntryRow.GetDynamicValue<string>("SumGroupRowId", null), out d3);
                 // Plan = batch-rounded total of recalculated rows plus unchanged rows; remaining =
                 // plan less actual issued.
-                decimal val2 = d2 + d3 - item3.GetDynamicValue("BaseActIssueQty", (decimal)0);
-                item3.SetDynamicObjectItemValue("BasePlanIssueQty", d2 + d3);
-                item3.SetDynamicObjectItemValue("BaseNoIssueQty", val2);
+                decimal val2 = d2 + d3 - sumEntryRow.GetDynamicValue("BaseActIssueQty", (decimal)0);
+                sumEntryRow.SetDynamicObjectItemValue("BasePlanIssueQty", d2 + d3);
+                sumEntryRow.SetDynamicObjectItemValue("BaseNoIssueQty", val2);
                 UnitConvert unitConvert2 = null;
-                if (item3.GetDynamicValue("SumUnitId_Id", 0L) != item3.GetDynamicValue("BaseSumUnitId_Id", 0L))
+                if (sumEntryRow.GetDynamicValue("SumUnitId_Id", 0L) != sumEntryRow.GetDynamicValue("BaseSumUnitId_Id", 0L))
                 {
                     GetUnitConvertRateArgs uArgs2 = new GetUnitConvertRateArgs
                     {
-                        MasterId = item3.GetDynamicValue<DynamicObject>("ChildMtr", null).GetDynamicValue("msterId", 0L),
-                        DestUnitId = item3.GetDynamicValue("SumUnitId_Id", 0L),
-                        SourceUnitId = item3.GetDynamicValue("BaseSumUnitId_Id", 0L)
+                        MasterId = sumEntryRow.GetDynamicValue<DynamicObject>("ChildMtr", null).GetDynamicValue("msterId", 0L),
+                        DestUnitId = sumEntryRow.GetDynamicValue("SumUnitId_Id", 0L),
+                        SourceUnitId = sumEntryRow.GetDynamicValue("BaseSumUnitId_Id", 0L)
                     };
                     unitConvert2 = UnitConvertServiceHelper.GetUnitConvertRate(base.Context, uArgs2);
                 }
-                item3.SetDynamicObjectItemValue("PlanIssueQty", (!(unitConvert2 != null)) ? (d2 + d3) : unitConvert2.ConvertQty(d2 + d3));
-                item3.SetDynamicObjectItemValue("NoIssueQty", (!(unitConvert2 != null)) ? val2 : unitConvert2.ConvertQty(val2));
+                sumEntryRow.SetDynamicObjectItemValue("PlanIssueQty", (!(unitConvert2 != null)) ? (d2 + d3) : unitConvert2.ConvertQty(d2 + d3));
+                sumEntryRow.SetDynamicObjectItemValue("NoIssueQty", (!(unitConvert2 != null)) ? val2 : unitConvert2.ConvertQty(val2));
             }
             base.View.UpdateView("FSUMEntity");
             base.View.Model.Save();
@@ -1231,42 +1227,40 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                               group g by g.GetDynamicValue("FSRCBIZENTRYID", 0L) into d
                               select d).ToDictionary((IGrouping<long, DynamicObject> x) => x.Key);
             }
-            Dictionary<long, IGrouping<long, DynamicObject>> dictionary2 = (from g in ppBomEntryData
+            Dictionary<long, IGrouping<long, DynamicObject>> ppBomRowsByEntryId = (from g in ppBomEntryData
                                                                             group g by g.GetDynamicValue("FPPBOMENTRYID", 0L) into d
                                                                             select d).ToDictionary((IGrouping<long, DynamicObject> x) => x.Key);
-            Dictionary<string, decimal> dictionary3 = new Dictionary<string, decimal>();
-            Dictionary<string, decimal> dictionary4 = new Dictionary<string, decimal>();
+            Dictionary<string, decimal> changedPlanByGroup = new Dictionary<string, decimal>();
+            Dictionary<string, decimal> unchangedPlanByGroup = new Dictionary<string, decimal>();
             // Issue type 1 is required, along with a parent row whose notice plus noticed quantity
             // equals its production quantity; other rows are skipped.
             bool flag = this.Model.DataObject.GetDynamicValue("IssueType", 0) == 1;
-            Dictionary<string, IGrouping<string, DynamicObject>> dictionary5 = (from g in dynamicValue
+            Dictionary<string, IGrouping<string, DynamicObject>> parentRowsByMoEntry = (from g in dynamicValue
                                                                                 group g by $"{g.GetDynamicValue<string>("MOBILLNO", null)}_{g.GetDynamicValue("MoEntrySeq", 0)}" into d
                                                                                 select d).ToDictionary((IGrouping<string, DynamicObject> x) => x.Key);
             foreach (DynamicObject item in dynamicValue2)
             {
-                if (!dictionary2.TryGetValue(item.GetDynamicValue("PPBomEntryId", 0L), out var value))
+                if (!ppBomRowsByEntryId.TryGetValue(item.GetDynamicValue("PPBomEntryId", 0L), out var value))
                 {
-                    if (dictionary4.ContainsKey(item.GetDynamicValue<string>("GroupRowId", null)))
+                    if (unchangedPlanByGroup.ContainsKey(item.GetDynamicValue<string>("GroupRowId", null)))
                     {
-                        Dictionary<string, decimal> dictionary6 = dictionary4;
-                        Dictionary<string, decimal> dictionary7 = dictionary6;
                         string key = item.GetDynamicValue<string>("GroupRowId", null);
-                        dictionary7[key] += item.GetDynamicValue("BaseAppQty", (decimal)0);
+                        unchangedPlanByGroup[key] += item.GetDynamicValue("BaseAppQty", (decimal)0);
                     }
                     else
                     {
-                        dictionary4.Add(item.GetDynamicValue<string>("GroupRowId", null), item.GetDynamicValue("BaseAppQty", (decimal)0));
+                        unchangedPlanByGroup.Add(item.GetDynamicValue<string>("GroupRowId", null), item.GetDynamicValue("BaseAppQty", (decimal)0));
                     }
                     continue;
                 }
                 string key2 = $"{item.GetDynamicValue<string>("MOBILLNO", null)}_{item.GetDynamicValue("MOBILLSEQ", 0)}";
-                if (!dictionary5.TryGetValue(key2, out var value2))
+                if (!parentRowsByMoEntry.TryGetValue(key2, out var parentRows))
                 {
                     continue;
                 }
-                if (value2.Count() > 0)
+                if (parentRows.Count() > 0)
                 {
-                    DynamicObject dynamicValue4 = value2.FirstOrDefault();
+                    DynamicObject dynamicValue4 = parentRows.FirstOrDefault();
                     if (dynamicValue4.GetDynamicValue("IssueNoticeQty", 0m) + dynamicValue4.GetDynamicValue("IssueNoticedQty", 0m) != dynamicValue4.GetDynamicValue("PrdQty", 0m) || !flag)
                     {
                         continue;
@@ -1277,23 +1271,23 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 decimal d3 = 0m;
                 decimal d4 = 0m;
                 decimal d5 = 0m;
-                foreach (DynamicObject item2 in value)
+                foreach (DynamicObject ppBomRow in value)
                 {
-                    decimal dynamicValue5 = item2.GetDynamicValue("FBASEMUSTQTY", 0m);
+                    decimal dynamicValue5 = ppBomRow.GetDynamicValue("FBASEMUSTQTY", 0m);
                     d += dynamicValue5;
-                    decimal dynamicValue6 = item2.GetDynamicValue("FBASESELPICKEDQTY", 0m);
+                    decimal dynamicValue6 = ppBomRow.GetDynamicValue("FBASESELPICKEDQTY", 0m);
                     d2 += dynamicValue6;
-                    decimal dynamicValue7 = item2.GetDynamicValue("FBASEGOODRETURNQTY", 0m);
+                    decimal dynamicValue7 = ppBomRow.GetDynamicValue("FBASEGOODRETURNQTY", 0m);
                     d3 += dynamicValue7;
-                    decimal dynamicValue8 = item2.GetDynamicValue("FBASEINCDEFECTRETURNQTY", 0m);
+                    decimal dynamicValue8 = ppBomRow.GetDynamicValue("FBASEINCDEFECTRETURNQTY", 0m);
                     d4 += dynamicValue8;
-                    decimal dynamicValue9 = item2.GetDynamicValue("FBASERETURNQTY", 0m);
+                    decimal dynamicValue9 = ppBomRow.GetDynamicValue("FBASERETURNQTY", 0m);
                     d5 += dynamicValue9;
                 }
                 long dynamicValue10 = item.GetDynamicValue("ID", 0L);
-                if (dictionary.TryGetValue(dynamicValue10, out var value3))
+                if (dictionary.TryGetValue(dynamicValue10, out var noticePickRows))
                 {
-                    decimal d6 = value3.Sum((DynamicObject s) => s.GetDynamicValue("FBASEACTUALQTY", 0m));
+                    decimal d6 = noticePickRows.Sum((DynamicObject s) => s.GetDynamicValue("FBASEACTUALQTY", 0m));
                     // Quantity already picked against this notice's own entries is taken off the
                     // selected-picked total so it is not counted against the requested amount.
                     d2 -= d6;
@@ -1321,45 +1315,43 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 item.SetDynamicObjectItemValue("AppQty", (unitConvert == null) ? num : unitConvert.ConvertQty(num));
                 item.SetDynamicObjectItemValue("BaseNoPickedQty", val);
                 item.SetDynamicObjectItemValue("NoPickedQty", (unitConvert == null) ? val : unitConvert.ConvertQty(val));
-                if (dictionary3.ContainsKey(item.GetDynamicValue<string>("GroupRowId", null)))
+                if (changedPlanByGroup.ContainsKey(item.GetDynamicValue<string>("GroupRowId", null)))
                 {
-                    Dictionary<string, decimal> dictionary8 = dictionary3;
-                    Dictionary<string, decimal> dictionary9 = dictionary8;
                     string key3 = item.GetDynamicValue<string>("GroupRowId", null);
-                    dictionary9[key3] += num;
+                    changedPlanByGroup[key3] += num;
                 }
                 else
                 {
-                    dictionary3.Add(item.GetDynamicValue<string>("GroupRowId", null), num);
+                    changedPlanByGroup.Add(item.GetDynamicValue<string>("GroupRowId", null), num);
                 }
             }
             base.View.UpdateView("FDetailEntity");
-            foreach (DynamicObject item3 in dynamicValue3)
+            foreach (DynamicObject groupSumEntryRow in dynamicValue3)
             {
                 decimal d9 = default(decimal);
-                if (!dictionary3.TryGetValue(item3.GetDynamicValue<string>("SumGroupRowId", null), out d9))
+                if (!changedPlanByGroup.TryGetValue(groupSumEntryRow.GetDynamicValue<string>("SumGroupRowId", null), out d9))
                 {
                     continue;
                 }
-                d9 = GetMinIssueQty(item3, dynamicValue2, d9);
+                d9 = GetMinIssueQty(groupSumEntryRow, dynamicValue2, d9);
                 decimal d10 = default(decimal);
-                dictionary4.TryGetValue(item3.GetDynamicValue<string>("SumGroupRowId", null), out d10);
-                decimal val2 = d9 + d10 - item3.GetDynamicValue("BaseActIssueQty", (decimal)0);
-                item3.SetDynamicObjectItemValue("BasePlanIssueQty", d9 + d10);
-                item3.SetDynamicObjectItemValue("BaseNoIssueQty", val2);
+                unchangedPlanByGroup.TryGetValue(groupSumEntryRow.GetDynamicValue<string>("SumGroupRowId", null), out d10);
+                decimal val2 = d9 + d10 - groupSumEntryRow.GetDynamicValue("BaseActIssueQty", (decimal)0);
+                groupSumEntryRow.SetDynamicObjectItemValue("BasePlanIssueQty", d9 + d10);
+                groupSumEntryRow.SetDynamicObjectItemValue("BaseNoIssueQty", val2);
                 UnitConvert unitConvert2 = null;
-                if (item3.GetDynamicValue("SumUnitId_Id", 0L) != item3.GetDynamicValue("BaseSumUnitId_Id", 0L))
+                if (groupSumEntryRow.GetDynamicValue("SumUnitId_Id", 0L) != groupSumEntryRow.GetDynamicValue("BaseSumUnitId_Id", 0L))
                 {
                     GetUnitConvertRateArgs uArgs2 = new GetUnitConvertRateArgs
                     {
-                        MasterId = item3.GetDynamicValue<DynamicObject>("ChildMtr", null).GetDynamicValue("msterId", 0L),
-                        DestUnitId = item3.GetDynamicValue("SumUnitId_Id", 0L),
-                        SourceUnitId = item3.GetDynamicValue("BaseSumUnitId_Id", 0L)
+                        MasterId = groupSumEntryRow.GetDynamicValue<DynamicObject>("ChildMtr", null).GetDynamicValue("msterId", 0L),
+                        DestUnitId = groupSumEntryRow.GetDynamicValue("SumUnitId_Id", 0L),
+                        SourceUnitId = groupSumEntryRow.GetDynamicValue("BaseSumUnitId_Id", 0L)
                     };
                     unitConvert2 = UnitConvertServiceHelper.GetUnitConvertRate(base.Context, uArgs2);
                 }
-                item3.SetDynamicObjectItemValue("PlanIssueQty", (!(unitConvert2 != null)) ? (d9 + d10) : unitConvert2.ConvertQty(d9 + d10));
-                item3.SetDynamicObjectItemValue("NoIssueQty", (!(unitConvert2 != null)) ? val2 : unitConvert2.ConvertQty(val2));
+                groupSumEntryRow.SetDynamicObjectItemValue("PlanIssueQty", (!(unitConvert2 != null)) ? (d9 + d10) : unitConvert2.ConvertQty(d9 + d10));
+                groupSumEntryRow.SetDynamicObjectItemValue("NoIssueQty", (!(unitConvert2 != null)) ? val2 : unitConvert2.ConvertQty(val2));
             }
             base.View.UpdateView("FSUMEntity");
             base.View.Model.Save();
@@ -1419,7 +1411,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                         // positions.
                         this.View.Model.DeleteEntryRow("FDetailEntity", entityDataObject.IndexOf(item));
                     }
-                    List<DynamicObject> list2 = new List<DynamicObject>();
+                    List<DynamicObject> orphanParentRows = new List<DynamicObject>();
                     foreach (DynamicObject entityCollection2 in entityCollection)
                     {
                         string billNo = entityCollection2.GetDynamicValue<string>("MOBILLNO", (string)null);
@@ -1427,21 +1419,21 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                         bool flag = entityDataObject.Any((DynamicObject a) => a.GetDynamicValue<string>("MOBILLNO", (string)null) == billNo && a.GetDynamicValue<int>("MOBILLSEQ", 0) == seq);
                         if (!flag)
                         {
-                            list2.Add(entityCollection2);
+                            orphanParentRows.Add(entityCollection2);
                         }
                     }
-                    foreach (DynamicObject item2 in list2)
+                    foreach (DynamicObject orphanParentRow in orphanParentRows)
                     {
-                        this.View.Model.DeleteEntryRow("FEntity", entityCollection.IndexOf(item2));
+                        this.View.Model.DeleteEntryRow("FEntity", entityCollection.IndexOf(orphanParentRow));
                     }
                     Entity entryEntity2 = this.View.BusinessInfo.GetEntity("FSUMEntity");
                     DynamicObjectCollection entityDataObject2 = this.View.Model.GetEntityDataObject(entryEntity2);
-                    List<DynamicObject> list3 = (from w in entityDataObject2
+                    List<DynamicObject> zeroPlanSumRows = (from w in entityDataObject2
                                                  where w.GetDynamicValue<decimal>("BasePlanIssueQty", (decimal)0) == (decimal)0
                                                  select w).ToList();
-                    foreach (DynamicObject item3 in list3)
+                    foreach (DynamicObject zeroPlanSumRow in zeroPlanSumRows)
                     {
-                        this.View.Model.DeleteEntryRow("FSUMEntity", entityDataObject2.IndexOf(item3));
+                        this.View.Model.DeleteEntryRow("FSUMEntity", entityDataObject2.IndexOf(zeroPlanSumRow));
                     }
                     this.View.UpdateView("FEntity");
                     this.View.UpdateView("FDetailEntity");
@@ -1469,17 +1461,17 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 {
                     continue;
                 }
-                List<long> list2 = (from s in list
+                List<long> requestedSumRowIds = (from s in list
                                     select s.PrimaryKey).ToList();
                 long dynamicValue2 = item.GetDynamicValue("Id", 0L);
-                if (!list2.Contains(dynamicValue2))
+                if (!requestedSumRowIds.Contains(dynamicValue2))
                 {
                     DynamicObject dynamicObject = value.FirstOrDefault();
                     long dynamicValue3 = dynamicObject.GetDynamicValue("ID", 0L);
                     long dynamicValue4 = dynamicObject.GetDynamicValue("MsterId", 0L);
                     long dynamicValue5 = item.GetDynamicValue("BaseSumUnitId_Id", 0L);
-                    DynamicObject dynamicObject2 = dynamicObject.GetDynamicValue<DynamicObjectCollection>("MaterialStock", (DynamicObjectCollection)null).FirstOrDefault();
-                    long dynamicValue6 = dynamicObject2.GetDynamicValue("StoreUnitID_Id", 0L);
+                    DynamicObject stockUnitRecord = dynamicObject.GetDynamicValue<DynamicObjectCollection>("MaterialStock", (DynamicObjectCollection)null).FirstOrDefault();
+                    long dynamicValue6 = stockUnitRecord.GetDynamicValue("StoreUnitID_Id", 0L);
                     list.Add(new GetUnitConvertRateArgs
                     {
                         PrimaryKey = dynamicValue2,
@@ -1536,13 +1528,13 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             long num = base.View.Model.DataObject.GetDynamicValue("ID", 0L);
             list.Add(num);
             DynamicObjectCollection dynamicValue = base.View.Model.DataObject.GetDynamicValue<DynamicObjectCollection>("DetailEntity", (DynamicObjectCollection)null);
-            List<long> list2 = new List<long>();
+            List<long> detailEntryIds = new List<long>();
             if (!ListUtils.IsEmpty(dynamicValue))
             {
-                list2 = (from s in dynamicValue
+                detailEntryIds = (from s in dynamicValue
                          select s.GetDynamicValue("ID", 0L)).Distinct().ToList();
             }
-            IssueMtrlServiceHelper.RecomputeIssueActPickedQty(base.Context, list, list2);
+            IssueMtrlServiceHelper.RecomputeIssueActPickedQty(base.Context, list, detailEntryIds);
             IssueMtrlServiceHelper.UpdateIssueMtrlPickStaus(base.Context, list);
         }
     }
