@@ -39,7 +39,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 		{
 			// This flag selects whether received quantity is deducted from each demand row's
 			// traced quantity.
-			bool text = true;
+			bool deductReceivedQty = true;
 			// Nothing is filled unless incomeDatas, ppbomDatas and orderDatas are all passed in
 			// and non-empty.
 			List<DynamicObject> list = View.OpenParameter.GetCustomParameter("incomeDatas") as List<DynamicObject>;
@@ -47,12 +47,12 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 			if (!flag)
 			{
 				DynamicObjectCollection dynamicObjectCollection = View.OpenParameter.GetCustomParameter("ppbomDatas") as DynamicObjectCollection;
-				bool flag2 = ListUtils.IsEmpty(dynamicObjectCollection);
-				if (!flag2)
+				bool noPpbomDatas = ListUtils.IsEmpty(dynamicObjectCollection);
+				if (!noPpbomDatas)
 				{
 					DynamicObjectCollection dynamicObjectCollection2 = View.OpenParameter.GetCustomParameter("orderDatas") as DynamicObjectCollection;
-					bool flag3 = ListUtils.IsEmpty(dynamicObjectCollection2);
-					if (!flag3)
+					bool noOrderDatas = ListUtils.IsEmpty(dynamicObjectCollection2);
+					if (!noOrderDatas)
 					{
 						HashSet<long> hashSet = new HashSet<long>();
 						object value = base.Model.GetValue("FPrdSubOrgId");
@@ -63,12 +63,12 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 						select x).ToDictionary((IGrouping<string, DynamicObject> x) => x.Key, (IGrouping<string, DynamicObject> x) => x);
 						// Keyed the same way, but by order form and order entry. The lookups below
 						// rebuild the order form id from the BOM form id.
-						Dictionary<string, IGrouping<string, DynamicObject>> dictionary2 = (from x in dynamicObjectCollection2
+						Dictionary<string, IGrouping<string, DynamicObject>> orderRowsByKey = (from x in dynamicObjectCollection2
 						group x by string.Format("{0},{1}", x.GetDynamicValue("ORDERFORMID_Id", ""), x.GetDynamicValue("ORDERENTRYID", 0L)) into x
 						select x).ToDictionary((IGrouping<string, DynamicObject> x) => x.Key, (IGrouping<string, DynamicObject> x) => x);
 						// One purchase order row is produced per purchase order entry, followed by
 						// one child row for each demand it supplies.
-						List<IGrouping<long, DynamicObject>> list2 = (from x in list
+						List<IGrouping<long, DynamicObject>> incomesByPoEntry = (from x in list
 						group x by x.GetDynamicValue("INCOMSUPPLYENTRYID", 0L)).ToList<IGrouping<long, DynamicObject>>();
 						// The distinct purchase order header ids are boxed to object so they can
 						// be loaded in one batch.
@@ -76,57 +76,57 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 						select x.GetDynamicValue("INCOMSUPPLYID", 0L)).Distinct<long>()
 						select x).OfType<object>().ToArray<object>();
 						FormMetadata poMeta = MetaDataServiceHelper.Load(base.Context, "PUR_PurchaseOrder", true) as FormMetadata;
-						DynamicObject[] array2 = BusinessDataServiceHelper.Load(base.Context, array, this.GetPODynamicType(poMeta));
-						Dictionary<long, DynamicObject> dictionary3 = (from x in array2
+						DynamicObject[] purchaseOrders = BusinessDataServiceHelper.Load(base.Context, array, this.GetPODynamicType(poMeta));
+						Dictionary<long, DynamicObject> poById = (from x in purchaseOrders
 						group x by x.GetDynamicValue("Id", 0L)).ToDictionary((IGrouping<long, DynamicObject> x) => x.Key, (IGrouping<long, DynamicObject> v) => v.First<DynamicObject>());
 						// This lookup is by purchase order entry id. It is left empty when no
 						// orders loaded, so that SelectMany is never called on an empty array.
-						Dictionary<long, DynamicObject> dictionary4 = ListUtils.IsEmpty(array2) ? new Dictionary<long, DynamicObject>() : (from x in array2.SelectMany((DynamicObject x) => x["POOrderEntry"] as DynamicObjectCollection)
+						Dictionary<long, DynamicObject> poEntryById = ListUtils.IsEmpty(purchaseOrders) ? new Dictionary<long, DynamicObject>() : (from x in purchaseOrders.SelectMany((DynamicObject x) => x["POOrderEntry"] as DynamicObjectCollection)
 						group x by x.GetDynamicValue("Id", 0L)).ToDictionary((IGrouping<long, DynamicObject> x) => x.Key, (IGrouping<long, DynamicObject> v) => v.FirstOrDefault<DynamicObject>());
 						DynamicObjectCollection dynamicObjectCollection3 = base.Model.DataObject["POTraceEntity"] as DynamicObjectCollection;
 						int num = 1;
-						foreach (IGrouping<long, DynamicObject> grouping in list2)
+						foreach (IGrouping<long, DynamicObject> grouping in incomesByPoEntry)
 						{
 							DynamicObject dynamicObject = new DynamicObject(dynamicObjectCollection3.DynamicCollectionItemPropertyType);
-							DynamicObject dynamicObject2 = grouping.FirstOrDefault<DynamicObject>();
-							dynamicObject.SetDynamicObjectItemValue("PONO", dynamicObject2.GetDynamicValue<string>("INCOMSUPPLYBILLNO", null));
-							dynamicObject.SetDynamicObjectItemValue("POSeq", dynamicObject2.GetDynamicValue("INCOMSUPPLYSEQ", 0L));
-							dynamicObject.SetDynamicObjectItemValue("POMTRLID_Id", dynamicObject2.GetDynamicValue("INCOMMTRLID_Id", 0L));
-							dynamicObject.SetDynamicObjectItemValue("POUnit_Id", dynamicObject2.GetDynamicValue("INCOMUnitID_Id", 0L));
-							dynamicObject.SetDynamicObjectItemValue("PurQty", dynamicObject2.GetDynamicValue("INCOMSUPPLYQTY", 0m));
+							DynamicObject firstIncome = grouping.FirstOrDefault<DynamicObject>();
+							dynamicObject.SetDynamicObjectItemValue("PONO", firstIncome.GetDynamicValue<string>("INCOMSUPPLYBILLNO", null));
+							dynamicObject.SetDynamicObjectItemValue("POSeq", firstIncome.GetDynamicValue("INCOMSUPPLYSEQ", 0L));
+							dynamicObject.SetDynamicObjectItemValue("POMTRLID_Id", firstIncome.GetDynamicValue("INCOMMTRLID_Id", 0L));
+							dynamicObject.SetDynamicObjectItemValue("POUnit_Id", firstIncome.GetDynamicValue("INCOMUnitID_Id", 0L));
+							dynamicObject.SetDynamicObjectItemValue("PurQty", firstIncome.GetDynamicValue("INCOMSUPPLYQTY", 0m));
 							// This is a provisional sum. It is replaced further down when the
 							// purchase order line is found among the loaded orders.
 							dynamicObject.SetDynamicObjectItemValue("POTraceQty", grouping.Sum((DynamicObject x) => x.GetDynamicValue("INCOMALLOCATEQTY", 0m)));
 							// Seq runs across both header and child rows, so the counter advances
 							// for every row added.
 							dynamicObject.SetDynamicObjectItemValue("Seq", num);
-							dynamicObject.SetDynamicObjectItemValue("DELIVERYDATE", dynamicObject2.GetDynamicValue("INCOMSUPPLYDATE", default(DateTime)));
+							dynamicObject.SetDynamicObjectItemValue("DELIVERYDATE", firstIncome.GetDynamicValue("INCOMSUPPLYDATE", default(DateTime)));
 							// RowType "0" marks a summary row and "1" marks a detail row under it.
 							// The same convention is used in the demand grid.
 							dynamicObject.SetDynamicObjectItemValue("RowType", "0");
-							long dynamicValue = dynamicObject2.GetDynamicValue("INCOMSUPPLYENTRYID", 0L);
+							long dynamicValue = firstIncome.GetDynamicValue("INCOMSUPPLYENTRYID", 0L);
 							dynamicObject.SetDynamicObjectItemValue("POTraceEntryId", dynamicValue);
-							long dynamicValue2 = dynamicObject2.GetDynamicValue("INCOMSUPPLYID", 0L);
+							long dynamicValue2 = firstIncome.GetDynamicValue("INCOMSUPPLYID", 0L);
 							dynamicObject.SetDynamicObjectItemValue("POTraceInterId", dynamicValue2);
 							dynamicObject.SetDynamicObjectItemValue("POTraceFormId_Id", "PUR_PurchaseOrder");
-							DynamicObject dynamicObject3;
-							bool flag4 = dictionary3.TryGetValue(dynamicValue2, out dynamicObject3);
-							if (flag4)
+							DynamicObject purchaseOrder;
+							bool poFound = poById.TryGetValue(dynamicValue2, out purchaseOrder);
+							if (poFound)
 							{
-								dynamicObject.SetDynamicObjectItemValue("SupplierId_Id", dynamicObject3.GetDynamicValue("SupplierId_Id", 0L));
-								dynamicObject.SetDynamicObjectItemValue("PurchaserId_Id", dynamicObject3.GetDynamicValue("PurchaserId_Id", 0L));
-								dynamicObject.SetDynamicObjectItemValue("ProviderContactId_Id", dynamicObject3.GetDynamicValue("ProviderContactId_Id", 0L));
+								dynamicObject.SetDynamicObjectItemValue("SupplierId_Id", purchaseOrder.GetDynamicValue("SupplierId_Id", 0L));
+								dynamicObject.SetDynamicObjectItemValue("PurchaserId_Id", purchaseOrder.GetDynamicValue("PurchaserId_Id", 0L));
+								dynamicObject.SetDynamicObjectItemValue("ProviderContactId_Id", purchaseOrder.GetDynamicValue("ProviderContactId_Id", 0L));
 							}
-							DynamicObject dynamicObject4;
-							bool flag5 = dictionary4.TryGetValue(dynamicValue, out dynamicObject4);
-							if (flag5)
+							DynamicObject poEntry;
+							bool poEntryFound = poEntryById.TryGetValue(dynamicValue, out poEntry);
+							if (poEntryFound)
 							{
 								// This value is not clamped, so it goes negative when more has
 								// been stocked in than was ordered.
-								dynamicObject.SetDynamicObjectItemValue("PONonInstock", dynamicObject4.GetDynamicValue("Qty", 0m) - dynamicObject4.GetDynamicValue("StockInQty", 0m));
+								dynamicObject.SetDynamicObjectItemValue("PONonInstock", poEntry.GetDynamicValue("Qty", 0m) - poEntry.GetDynamicValue("StockInQty", 0m));
 								// Clamped at zero so that a line stocked beyond its received
 								// quantity does not show a negative amount awaiting inbound.
-								dynamicObject.SetDynamicObjectItemValue("ColtedQty", Math.Max(0m, dynamicObject4.GetDynamicValue("ReceiveQty", 0m) - dynamicObject4.GetDynamicValue("StockInQty", 0m)));
+								dynamicObject.SetDynamicObjectItemValue("ColtedQty", Math.Max(0m, poEntry.GetDynamicValue("ReceiveQty", 0m) - poEntry.GetDynamicValue("StockInQty", 0m)));
 								// Quantity still to chase is the allocated total minus what has
 								// arrived but is not yet stocked, never below zero. For example,
 								// 10 allocated and 4 received leaves 6; 3 allocated and 4 received
@@ -145,14 +145,13 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 								while (enumerator2.MoveNext())
 								{
 									DynamicObject item = enumerator2.Current;
-									DynamicObject dynamicObject5 = new DynamicObject(dynamicObjectCollection3.DynamicCollectionItemPropertyType);
-									dynamicObject5.SetDynamicObjectItemValue("SrcAllocQty", item.GetDynamicValue("INCOMALLOCATEQTY", 0m));
-									dynamicObject5.SetDynamicObjectItemValue("POMTRLID_Id", item.GetDynamicValue("INCOMMTRLID_Id", 0L));
-									dynamicObject5.SetDynamicObjectItemValue("POUnit_Id", item.GetDynamicValue("INCOMUnitID_Id", 0L));
-									dynamicObject5.SetDynamicObjectItemValue("Seq", num);
-									dynamicObject5.SetDynamicObjectItemValue("DemandBillNo", item.GetDynamicValue<string>("INCOMORDERBILLNO", null));
-									bool flag6 = text;
-									if (flag6)
+									DynamicObject demandRow = new DynamicObject(dynamicObjectCollection3.DynamicCollectionItemPropertyType);
+									demandRow.SetDynamicObjectItemValue("SrcAllocQty", item.GetDynamicValue("INCOMALLOCATEQTY", 0m));
+									demandRow.SetDynamicObjectItemValue("POMTRLID_Id", item.GetDynamicValue("INCOMMTRLID_Id", 0L));
+									demandRow.SetDynamicObjectItemValue("POUnit_Id", item.GetDynamicValue("INCOMUnitID_Id", 0L));
+									demandRow.SetDynamicObjectItemValue("Seq", num);
+									demandRow.SetDynamicObjectItemValue("DemandBillNo", item.GetDynamicValue<string>("INCOMORDERBILLNO", null));
+									if (deductReceivedQty)
 									{
 										decimal d2 = item.GetDynamicValue("INCOMALLOCATEQTY", 0m);
 										// Received-but-not-stocked quantity is consumed across the
@@ -169,45 +168,45 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 										// later read this same object, so they show the quantity
 										// after received stock has been deducted.
 										item.SetDynamicObjectItemValue("INCOMALLOCATEQTY", d2);
-										dynamicObject5.SetDynamicObjectItemValue("POTraceQty", d2);
+										demandRow.SetDynamicObjectItemValue("POTraceQty", d2);
 									}
 									else
 									{
-										dynamicObject5.SetDynamicObjectItemValue("POTraceQty", item.GetDynamicValue("INCOMALLOCATEQTY", 0m));
+										demandRow.SetDynamicObjectItemValue("POTraceQty", item.GetDynamicValue("INCOMALLOCATEQTY", 0m));
 									}
-									dynamicObject5.SetDynamicObjectItemValue("DemandSeq", item.GetDynamicValue("INCOMORDERSEQ", 0L));
-									dynamicObject5.SetDynamicObjectItemValue("RowType", "1");
-									dynamicObject5.SetDynamicObjectItemValue("POTraceEntryId", item.GetDynamicValue("INCOMSUPPLYENTRYID", 0L));
-									dynamicObject5.SetDynamicObjectItemValue("POTraceInterId", item.GetDynamicValue("INCOMSUPPLYID", 0L));
-									dynamicObject5.SetDynamicObjectItemValue("POTraceFormId_Id", "PUR_PurchaseOrder");
-									string text2 = string.Format("{0},{1}", item.GetDynamicValue("INCOMPPFORMID_Id", ""), item.GetDynamicValue("INCOMPPBOMENTRYID", 0L));
+									demandRow.SetDynamicObjectItemValue("DemandSeq", item.GetDynamicValue("INCOMORDERSEQ", 0L));
+									demandRow.SetDynamicObjectItemValue("RowType", "1");
+									demandRow.SetDynamicObjectItemValue("POTraceEntryId", item.GetDynamicValue("INCOMSUPPLYENTRYID", 0L));
+									demandRow.SetDynamicObjectItemValue("POTraceInterId", item.GetDynamicValue("INCOMSUPPLYID", 0L));
+									demandRow.SetDynamicObjectItemValue("POTraceFormId_Id", "PUR_PurchaseOrder");
+									string ppbomKey = string.Format("{0},{1}", item.GetDynamicValue("INCOMPPFORMID_Id", ""), item.GetDynamicValue("INCOMPPBOMENTRYID", 0L));
 									IGrouping<string, DynamicObject> grouping2;
-									bool flag7 = dictionary.TryGetValue(text2, out grouping2);
-									if (flag7)
+									bool ppbomFound = dictionary.TryGetValue(ppbomKey, out grouping2);
+									if (ppbomFound)
 									{
-										DynamicObject dynamicObject6 = grouping2.FirstOrDefault<DynamicObject>();
-										dynamicObject5.SetDynamicObjectItemValue("DemandDate", dynamicObject6.GetDynamicValue("NeedDate", default(DateTime)));
+										DynamicObject ppbomRow = grouping2.FirstOrDefault<DynamicObject>();
+										demandRow.SetDynamicObjectItemValue("DemandDate", ppbomRow.GetDynamicValue("NeedDate", default(DateTime)));
 									}
 									// Demand from a production BOM belongs to a production order;
 									// any other source is taken to be a subcontract order. The key
 									// must match the form id used when grouping orderDatas.
-									string text3 = (item.GetDynamicValue("INCOMPPFORMID_Id", "") == "PRD_PPBOM") ? "PRD_MO" : "SUB_SUBREQORDER";
-									string text4 = string.Format("{0},{1}", text3, item.GetDynamicValue("INCOMORDERENTRYID", 0L));
+									string orderFormId = (item.GetDynamicValue("INCOMPPFORMID_Id", "") == "PRD_PPBOM") ? "PRD_MO" : "SUB_SUBREQORDER";
+									string orderKey = string.Format("{0},{1}", orderFormId, item.GetDynamicValue("INCOMORDERENTRYID", 0L));
 									IGrouping<string, DynamicObject> grouping3;
-									bool flag8 = dictionary2.TryGetValue(text4, out grouping3);
-									if (flag8)
+									bool orderFound = orderRowsByKey.TryGetValue(orderKey, out grouping3);
+									if (orderFound)
 									{
-										DynamicObject dynamicObject7 = grouping3.FirstOrDefault<DynamicObject>();
-										dynamicObject5.SetDynamicObjectItemValue("ProductId_Id", dynamicObject7.GetDynamicValue("ORDERMTRLID_Id", 0L));
-										dynamicObject5.SetDynamicObjectItemValue("PlanStartDate", dynamicObject7.GetDynamicValue("PlanStartDate", default(DateTime)));
-										dynamicObject5.SetDynamicObjectItemValue("PlanFinishDate", dynamicObject7.GetDynamicValue("PlanFinishDate", default(DateTime)));
+										DynamicObject orderRow = grouping3.FirstOrDefault<DynamicObject>();
+										demandRow.SetDynamicObjectItemValue("ProductId_Id", orderRow.GetDynamicValue("ORDERMTRLID_Id", 0L));
+										demandRow.SetDynamicObjectItemValue("PlanStartDate", orderRow.GetDynamicValue("PlanStartDate", default(DateTime)));
+										demandRow.SetDynamicObjectItemValue("PlanFinishDate", orderRow.GetDynamicValue("PlanFinishDate", default(DateTime)));
 										// The organizations of the matched orders are collected
 										// and later written to FPrdSubOrgId as a multi-value
 										// field.
-										hashSet.Add(dynamicObject7.GetDynamicValue("ORDERORGID_Id", 0L));
+										hashSet.Add(orderRow.GetDynamicValue("ORDERORGID_Id", 0L));
 									}
 									num++;
-									dynamicObjectCollection3.Add(dynamicObject5);
+									dynamicObjectCollection3.Add(demandRow);
 								}
 							}
 						}
@@ -217,138 +216,138 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 						base.Model.SetValue("FPrdSubOrgId", hashSet.ToList<long>());
 						// The demand grid groups by BOM entry. Each summary row lists the purchase
 						// orders that supply that demand.
-						List<IGrouping<long, DynamicObject>> list3 = (from x in list
+						List<IGrouping<long, DynamicObject>> incomesByPpbomEntry = (from x in list
 						group x by x.GetDynamicValue("INCOMPPBOMENTRYID", 0L)).ToList<IGrouping<long, DynamicObject>>();
 						DynamicObjectCollection dynamicObjectCollection4 = base.Model.DataObject["DemandTraceEntity"] as DynamicObjectCollection;
-						int num2 = 1;
-						foreach (IGrouping<long, DynamicObject> grouping4 in list3)
+						int demandSeq = 1;
+						foreach (IGrouping<long, DynamicObject> grouping4 in incomesByPpbomEntry)
 						{
-							DynamicObject dynamicObject8 = new DynamicObject(dynamicObjectCollection4.DynamicCollectionItemPropertyType);
-							DynamicObject dynamicObject9 = grouping4.FirstOrDefault<DynamicObject>();
-							string text5 = string.Format("{0},{1}", dynamicObject9.GetDynamicValue("INCOMPPFORMID_Id", ""), dynamicObject9.GetDynamicValue("INCOMPPBOMENTRYID", 0L));
+							DynamicObject demandSumRow = new DynamicObject(dynamicObjectCollection4.DynamicCollectionItemPropertyType);
+							DynamicObject firstDemandIncome = grouping4.FirstOrDefault<DynamicObject>();
+							string demandPpbomKey = string.Format("{0},{1}", firstDemandIncome.GetDynamicValue("INCOMPPFORMID_Id", ""), firstDemandIncome.GetDynamicValue("INCOMPPBOMENTRYID", 0L));
 							IGrouping<string, DynamicObject> grouping5;
-							bool flag9 = dictionary.TryGetValue(text5, out grouping5);
-							if (flag9)
+							bool demandPpbomFound = dictionary.TryGetValue(demandPpbomKey, out grouping5);
+							if (demandPpbomFound)
 							{
-								DynamicObject dynamicObject10 = grouping5.FirstOrDefault<DynamicObject>();
-								dynamicObject8.SetDynamicObjectItemValue("DemandDate1", dynamicObject10.GetDynamicValue("NeedDate", default(DateTime)));
-								dynamicObject8.SetDynamicObjectItemValue("ReplaceGroup2", dynamicObject10.GetDynamicValue("PPREPLACEGROUP", 0L));
+								DynamicObject demandPpbomRow = grouping5.FirstOrDefault<DynamicObject>();
+								demandSumRow.SetDynamicObjectItemValue("DemandDate1", demandPpbomRow.GetDynamicValue("NeedDate", default(DateTime)));
+								demandSumRow.SetDynamicObjectItemValue("ReplaceGroup2", demandPpbomRow.GetDynamicValue("PPREPLACEGROUP", 0L));
 							}
-							string text6 = (dynamicObject9.GetDynamicValue("INCOMPPFORMID_Id", "") == "PRD_PPBOM") ? "PRD_MO" : "SUB_SUBREQORDER";
-							string text7 = string.Format("{0},{1}", text6, dynamicObject9.GetDynamicValue("INCOMORDERENTRYID", 0L));
+							string demandOrderFormId = (firstDemandIncome.GetDynamicValue("INCOMPPFORMID_Id", "") == "PRD_PPBOM") ? "PRD_MO" : "SUB_SUBREQORDER";
+							string demandOrderKey = string.Format("{0},{1}", demandOrderFormId, firstDemandIncome.GetDynamicValue("INCOMORDERENTRYID", 0L));
 							IGrouping<string, DynamicObject> grouping6;
-							bool flag10 = dictionary2.TryGetValue(text7, out grouping6);
-							if (flag10)
+							bool demandOrderFound = orderRowsByKey.TryGetValue(demandOrderKey, out grouping6);
+							if (demandOrderFound)
 							{
-								DynamicObject dynamicObject11 = grouping6.FirstOrDefault<DynamicObject>();
-								dynamicObject8.SetDynamicObjectItemValue("DemandBillNo2", dynamicObject11.GetDynamicValue<string>("BILLNO", null));
-								dynamicObject8.SetDynamicObjectItemValue("Seq2", dynamicObject11.GetDynamicValue("ORDERSEQ", 0L));
-								dynamicObject8.SetDynamicObjectItemValue("ProductId_Id", dynamicObject11.GetDynamicValue("ORDERMTRLID_Id", 0L));
+								DynamicObject demandOrderRow = grouping6.FirstOrDefault<DynamicObject>();
+								demandSumRow.SetDynamicObjectItemValue("DemandBillNo2", demandOrderRow.GetDynamicValue<string>("BILLNO", null));
+								demandSumRow.SetDynamicObjectItemValue("Seq2", demandOrderRow.GetDynamicValue("ORDERSEQ", 0L));
+								demandSumRow.SetDynamicObjectItemValue("ProductId_Id", demandOrderRow.GetDynamicValue("ORDERMTRLID_Id", 0L));
 								// The order header id is read as a string here, unlike the numeric
 								// ids used elsewhere.
-								dynamicObject8.SetDynamicObjectItemValue("DMTraceInterId", dynamicObject11.GetDynamicValue<string>("ORDERID", null));
+								demandSumRow.SetDynamicObjectItemValue("DMTraceInterId", demandOrderRow.GetDynamicValue<string>("ORDERID", null));
 							}
-							dynamicObject8.SetDynamicObjectItemValue("DMTraceFormId_Id", text6);
-							dynamicObject8.SetDynamicObjectItemValue("DMTraceEntryId", dynamicObject9.GetDynamicValue("INCOMORDERENTRYID", 0L));
-							dynamicObject8.SetDynamicObjectItemValue("MaterialId2_Id", dynamicObject9.GetDynamicValue("INCOMMTRLID_Id", 0L));
-							dynamicObject8.SetDynamicObjectItemValue("PurUnitID_Id", dynamicObject9.GetDynamicValue("INCOMUnitID_Id", 0L));
-							dynamicObject8.SetDynamicObjectItemValue("Seq", num2++);
+							demandSumRow.SetDynamicObjectItemValue("DMTraceFormId_Id", demandOrderFormId);
+							demandSumRow.SetDynamicObjectItemValue("DMTraceEntryId", firstDemandIncome.GetDynamicValue("INCOMORDERENTRYID", 0L));
+							demandSumRow.SetDynamicObjectItemValue("MaterialId2_Id", firstDemandIncome.GetDynamicValue("INCOMMTRLID_Id", 0L));
+							demandSumRow.SetDynamicObjectItemValue("PurUnitID_Id", firstDemandIncome.GetDynamicValue("INCOMUnitID_Id", 0L));
+							demandSumRow.SetDynamicObjectItemValue("Seq", demandSeq++);
 							// This sum uses the allocation quantities after they were reduced by
 							// the purchase order pass above.
-							dynamicObject8.SetDynamicObjectItemValue("TraceQty1", grouping4.Sum((DynamicObject p) => p.GetDynamicValue("INCOMALLOCATEQTY", 0m)));
-							dynamicObject8.SetDynamicObjectItemValue("RowType", "0");
-							dynamicObjectCollection4.Add(dynamicObject8);
+							demandSumRow.SetDynamicObjectItemValue("TraceQty1", grouping4.Sum((DynamicObject p) => p.GetDynamicValue("INCOMALLOCATEQTY", 0m)));
+							demandSumRow.SetDynamicObjectItemValue("RowType", "0");
+							dynamicObjectCollection4.Add(demandSumRow);
 							using (IEnumerator<DynamicObject> enumerator2 = grouping4.GetEnumerator())
 							{
 								while (enumerator2.MoveNext())
 								{
-									DynamicObject item2 = enumerator2.Current;
-									DynamicObject dynamicObject12 = new DynamicObject(dynamicObjectCollection4.DynamicCollectionItemPropertyType);
-									dynamicObject12.SetDynamicObjectItemValue("POBillNo", item2.GetDynamicValue<string>("INCOMSUPPLYBILLNO", null));
-									dynamicObject12.SetDynamicObjectItemValue("POEntrySeq", item2.GetDynamicValue("INCOMSUPPLYSEQ", 0L));
-									dynamicObject12.SetDynamicObjectItemValue("TraceQty1", item2.GetDynamicValue("INCOMALLOCATEQTY", 0m));
-									dynamicObject12.SetDynamicObjectItemValue("PurUnitID_Id", dynamicObject9.GetDynamicValue("INCOMUnitID_Id", 0L));
-									dynamicObject12.SetDynamicObjectItemValue("RowType", "1");
-									dynamicObject12.SetDynamicObjectItemValue("Seq", num2++);
-									dynamicObject12.SetDynamicObjectItemValue("DMTraceFormId_Id", text6);
-									dynamicObject12.SetDynamicObjectItemValue("DMTraceEntryId", dynamicObject9.GetDynamicValue("INCOMORDERENTRYID", 0L));
+									DynamicObject supplyIncome = enumerator2.Current;
+									DynamicObject demandPoRow = new DynamicObject(dynamicObjectCollection4.DynamicCollectionItemPropertyType);
+									demandPoRow.SetDynamicObjectItemValue("POBillNo", supplyIncome.GetDynamicValue<string>("INCOMSUPPLYBILLNO", null));
+									demandPoRow.SetDynamicObjectItemValue("POEntrySeq", supplyIncome.GetDynamicValue("INCOMSUPPLYSEQ", 0L));
+									demandPoRow.SetDynamicObjectItemValue("TraceQty1", supplyIncome.GetDynamicValue("INCOMALLOCATEQTY", 0m));
+									demandPoRow.SetDynamicObjectItemValue("PurUnitID_Id", firstDemandIncome.GetDynamicValue("INCOMUnitID_Id", 0L));
+									demandPoRow.SetDynamicObjectItemValue("RowType", "1");
+									demandPoRow.SetDynamicObjectItemValue("Seq", demandSeq++);
+									demandPoRow.SetDynamicObjectItemValue("DMTraceFormId_Id", demandOrderFormId);
+									demandPoRow.SetDynamicObjectItemValue("DMTraceEntryId", firstDemandIncome.GetDynamicValue("INCOMORDERENTRYID", 0L));
 									// The child row copies the interior id from its summary row.
 									// It stays null when no matching order was found.
-									dynamicObject12.SetDynamicObjectItemValue("DMTraceInterId", dynamicObject8.GetDynamicValue<string>("DMTraceInterId", null));
-									dynamicObjectCollection4.Add(dynamicObject12);
+									demandPoRow.SetDynamicObjectItemValue("DMTraceInterId", demandSumRow.GetDynamicValue<string>("DMTraceInterId", null));
+									dynamicObjectCollection4.Add(demandPoRow);
 								}
 							}
 						}
 						DBServiceHelper.LoadReferenceObject(base.Context, dynamicObjectCollection4.ToArray<DynamicObject>(), dynamicObjectCollection4.DynamicCollectionItemPropertyType, false);
 						DynamicObjectCollection dynamicObjectCollection5 = base.Model.DataObject["INCOMEntry"] as DynamicObjectCollection;
-						int num3 = 1;
+						int detailSeq = 1;
 						// Only the date part of the server time is kept, so comparisons against
 						// need dates are made by day.
 						DateTime date = TimeServiceHelper.GetSystemDateTime(base.Context).Date;
-						foreach (DynamicObject dynamicObject13 in list)
+						foreach (DynamicObject income in list)
 						{
-							DynamicObject dynamicObject14 = new DynamicObject(dynamicObjectCollection5.DynamicCollectionItemPropertyType);
+							DynamicObject detailRow = new DynamicObject(dynamicObjectCollection5.DynamicCollectionItemPropertyType);
 							// Each detail row starts as a full copy of the incoming row and then
 							// gains the fields looked up below.
-							dynamicObject14.CopyAllPropertyValues(dynamicObject13, null, null);
-							string text8 = string.Format("{0},{1}", dynamicObject13.GetDynamicValue("INCOMPPFORMID_Id", ""), dynamicObject13.GetDynamicValue("INCOMPPBOMENTRYID", 0L));
+							detailRow.CopyAllPropertyValues(income, null, null);
+							string detailPpbomKey = string.Format("{0},{1}", income.GetDynamicValue("INCOMPPFORMID_Id", ""), income.GetDynamicValue("INCOMPPBOMENTRYID", 0L));
 							IGrouping<string, DynamicObject> grouping7;
-							bool flag11 = dictionary.TryGetValue(text8, out grouping7);
-							if (flag11)
+							bool detailPpbomFound = dictionary.TryGetValue(detailPpbomKey, out grouping7);
+							if (detailPpbomFound)
 							{
-								DynamicObject dynamicObject15 = grouping7.FirstOrDefault<DynamicObject>();
-								dynamicObject14.SetDynamicObjectItemValue("ReplaceGroup3", dynamicObject15.GetDynamicValue("PPREPLACEGROUP", 0L));
-								DateTime dynamicValue3 = dynamicObject15.GetDynamicValue("NeedDate", default(DateTime));
+								DynamicObject detailPpbomRow = grouping7.FirstOrDefault<DynamicObject>();
+								detailRow.SetDynamicObjectItemValue("ReplaceGroup3", detailPpbomRow.GetDynamicValue("PPREPLACEGROUP", 0L));
+								DateTime dynamicValue3 = detailPpbomRow.GetDynamicValue("NeedDate", default(DateTime));
 								// With no need date, the row is chased from today.
-								bool flag12 = dynamicValue3 == DateTime.MinValue;
-								if (flag12)
+								bool noNeedDate = dynamicValue3 == DateTime.MinValue;
+								if (noNeedDate)
 								{
-									dynamicObject14.SetDynamicObjectItemValue("TraceDate", date);
+									detailRow.SetDynamicObjectItemValue("TraceDate", date);
 								}
 								else
 								{
-									DynamicObject dynamicValue4 = dynamicObject13.GetDynamicValue<DynamicObject>("INCOMMTRLID", null);
+									DynamicObject dynamicValue4 = income.GetDynamicValue<DynamicObject>("INCOMMTRLID", null);
 									DynamicObjectCollection dynamicObjectCollection6 = dynamicValue4["MaterialPlan"] as DynamicObjectCollection;
 									// Only the first plan row of the material is read.
-									DynamicObject dynamicObject16 = dynamicObjectCollection6[0];
+									DynamicObject materialPlan = dynamicObjectCollection6[0];
 									// The trace date is the need date pulled back by one day plus
 									// CHECKLEADTIME divided by CHECKLEADTIMETYPE, using integer
 									// division. For example, 5 and 2 give 1 + 2, so the date is
 									// three days before the need date.
-									int checkLeadTimeType = dynamicObject16.GetDynamicValue("CHECKLEADTIMETYPE", 0);
-									DateTime dateTime = dynamicValue3.AddDays((double)(-(1 + (checkLeadTimeType == 0 ? 0 : dynamicObject16.GetDynamicValue("CHECKLEADTIME", 0) / checkLeadTimeType))));
+									int checkLeadTimeType = materialPlan.GetDynamicValue("CHECKLEADTIMETYPE", 0);
+									DateTime dateTime = dynamicValue3.AddDays((double)(-(1 + (checkLeadTimeType == 0 ? 0 : materialPlan.GetDynamicValue("CHECKLEADTIME", 0) / checkLeadTimeType))));
 									// A trace date already in the past is moved up to today.
-									bool flag13 = dateTime < date;
-									if (flag13)
+									bool traceDateInPast = dateTime < date;
+									if (traceDateInPast)
 									{
 										dateTime = date;
 									}
-									dynamicObject14.SetDynamicObjectItemValue("TraceDate", dateTime);
+									detailRow.SetDynamicObjectItemValue("TraceDate", dateTime);
 								}
 							}
-							string text9 = (dynamicObject13.GetDynamicValue("INCOMPPFORMID_Id", "") == "PRD_PPBOM") ? "PRD_MO" : "SUB_SUBREQORDER";
-							string text10 = string.Format("{0},{1}", text9, dynamicObject13.GetDynamicValue("INCOMORDERENTRYID", 0L));
+							string detailOrderFormId = (income.GetDynamicValue("INCOMPPFORMID_Id", "") == "PRD_PPBOM") ? "PRD_MO" : "SUB_SUBREQORDER";
+							string detailOrderKey = string.Format("{0},{1}", detailOrderFormId, income.GetDynamicValue("INCOMORDERENTRYID", 0L));
 							IGrouping<string, DynamicObject> grouping8;
-							bool flag14 = dictionary2.TryGetValue(text10, out grouping8);
-							if (flag14)
+							bool detailOrderFound = orderRowsByKey.TryGetValue(detailOrderKey, out grouping8);
+							if (detailOrderFound)
 							{
-								DynamicObject dynamicObject17 = grouping8.FirstOrDefault<DynamicObject>();
-								dynamicObject14.SetDynamicObjectItemValue("ProductId2_Id", dynamicObject17.GetDynamicValue("ORDERMTRLID_Id", 0L));
-								dynamicObject14.SetDynamicObjectItemValue("PlanStartDate2", dynamicObject17.GetDynamicValue("PlanStartDate", default(DateTime)));
-								dynamicObject14.SetDynamicObjectItemValue("PlanFinishDate2", dynamicObject17.GetDynamicValue("PlanFinishDate", default(DateTime)));
-								dynamicObject14.SetDynamicObjectItemValue("ReqSrc", dynamicObject17.GetDynamicValue<string>("ReqSrc", null));
-								dynamicObject14.SetDynamicObjectItemValue("SaleOrderNo", dynamicObject17.GetDynamicValue<string>("SaleOrderNo", null));
-								dynamicObject14.SetDynamicObjectItemValue("SaleOrderEntrySeq", dynamicObject17.GetDynamicValue("SaleOrderEntrySeq", 0L));
+								DynamicObject detailOrderRow = grouping8.FirstOrDefault<DynamicObject>();
+								detailRow.SetDynamicObjectItemValue("ProductId2_Id", detailOrderRow.GetDynamicValue("ORDERMTRLID_Id", 0L));
+								detailRow.SetDynamicObjectItemValue("PlanStartDate2", detailOrderRow.GetDynamicValue("PlanStartDate", default(DateTime)));
+								detailRow.SetDynamicObjectItemValue("PlanFinishDate2", detailOrderRow.GetDynamicValue("PlanFinishDate", default(DateTime)));
+								detailRow.SetDynamicObjectItemValue("ReqSrc", detailOrderRow.GetDynamicValue<string>("ReqSrc", null));
+								detailRow.SetDynamicObjectItemValue("SaleOrderNo", detailOrderRow.GetDynamicValue<string>("SaleOrderNo", null));
+								detailRow.SetDynamicObjectItemValue("SaleOrderEntrySeq", detailOrderRow.GetDynamicValue("SaleOrderEntrySeq", 0L));
 							}
-							long dynamicValue5 = dynamicObject13.GetDynamicValue("INCOMSUPPLYID", 0L);
-							DynamicObject dynamicObject18;
-							bool flag15 = dictionary3.TryGetValue(dynamicValue5, out dynamicObject18);
-							if (flag15)
+							long dynamicValue5 = income.GetDynamicValue("INCOMSUPPLYID", 0L);
+							DynamicObject detailPurchaseOrder;
+							bool detailPoFound = poById.TryGetValue(dynamicValue5, out detailPurchaseOrder);
+							if (detailPoFound)
 							{
-								dynamicObject14.SetDynamicObjectItemValue("SupplierId3_Id", dynamicObject18.GetDynamicValue("SupplierId_Id", 0L));
+								detailRow.SetDynamicObjectItemValue("SupplierId3_Id", detailPurchaseOrder.GetDynamicValue("SupplierId_Id", 0L));
 							}
-							dynamicObject14.SetDynamicObjectItemValue("Seq", num3++);
-							dynamicObjectCollection5.Add(dynamicObject14);
+							detailRow.SetDynamicObjectItemValue("Seq", detailSeq++);
+							dynamicObjectCollection5.Add(detailRow);
 						}
 						DBServiceHelper.LoadReferenceObject(base.Context, dynamicObjectCollection5.ToArray<DynamicObject>(), dynamicObjectCollection5.DynamicCollectionItemPropertyType, false);
 					}
