@@ -92,19 +92,19 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			ConvertBillElement convertBillElement3 = new ConvertBillElement();
 			convertBillElement3.FormID = "PRD_MOVEMTRL";
 			list.Add(convertBillElement3);
-			List<long> list2 = new List<long>();
+			List<long> selectedKeys = new List<long>();
 			bool userParam = MFGBillUtil.GetUserParam<bool>(this.View, "SelectByBillId", false);
 			string key = "FEntity";
-			bool selectRowsKeyOrBill = base.GetSelectRowsKeyOrBill(e.SelectedRows, key, userParam, out list2);
-			DynamicObjectCollection sourceAndTargetIdsByPickMtrl = MoveMtrlServiceHelper.GetSourceAndTargetIdsByPickMtrl(this.Context, list2, selectRowsKeyOrBill);
-			List<string> list3 = new List<string>();
-			List<string> list4 = new List<string>();
+			bool selectRowsKeyOrBill = base.GetSelectRowsKeyOrBill(e.SelectedRows, key, userParam, out selectedKeys);
+			DynamicObjectCollection sourceAndTargetIdsByPickMtrl = MoveMtrlServiceHelper.GetSourceAndTargetIdsByPickMtrl(this.Context, selectedKeys, selectRowsKeyOrBill);
+			List<string> ppbomEntryIds = new List<string>();
+			List<string> srcBizEntryIds = new List<string>();
 			foreach (DynamicObject dynamicObject in sourceAndTargetIdsByPickMtrl)
 			{
-				list3.Add(dynamicObject["PPBOMENTRYID"].ToString());
-				list4.Add(dynamicObject["SRCBIZENTRYID"].ToString());
+				ppbomEntryIds.Add(dynamicObject["PPBOMENTRYID"].ToString());
+				srcBizEntryIds.Add(dynamicObject["SRCBIZENTRYID"].ToString());
 			}
-			e.AddReplaceRelation("PRD_PPBOM", convertBillElement3.FormID, list3, list4);
+			e.AddReplaceRelation("PRD_PPBOM", convertBillElement3.FormID, ppbomEntryIds, srcBizEntryIds);
 			e.Bills = list;
 			// Only row 0 decides the source type, so a slip whose rows come from mixed sources
 			// follows its first row.
@@ -114,17 +114,17 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				ConvertBillElement convertBillElement4 = new ConvertBillElement();
 				convertBillElement4.FormID = "PRD_MonEndTransfer";
 				list.Add(convertBillElement4);
-				List<long> list5 = new List<long>();
-				selectRowsKeyOrBill = base.GetSelectRowsKeyList(e.SelectedRows, out list5);
-				DynamicObjectCollection sourceAndTargetIdsByPickEntryIds = PRDMonEndTransferServiceHelper.GetSourceAndTargetIdsByPickEntryIds(this.Context, list5);
-				List<string> list6 = new List<string>();
-				List<string> list7 = new List<string>();
-				foreach (DynamicObject dynamicObject2 in sourceAndTargetIdsByPickEntryIds)
+				List<long> monEndPickEntryIds = new List<long>();
+				selectRowsKeyOrBill = base.GetSelectRowsKeyList(e.SelectedRows, out monEndPickEntryIds);
+				DynamicObjectCollection sourceAndTargetIdsByPickEntryIds = PRDMonEndTransferServiceHelper.GetSourceAndTargetIdsByPickEntryIds(this.Context, monEndPickEntryIds);
+				List<string> monEndPpbomEntryIds = new List<string>();
+				List<string> monEndSrcBizEntryIds = new List<string>();
+				foreach (DynamicObject monEndLink in sourceAndTargetIdsByPickEntryIds)
 				{
-					list6.Add(dynamicObject2["PPBOMENTRYID"].ToString());
-					list7.Add(dynamicObject2["SRCBIZENTRYID"].ToString());
+					monEndPpbomEntryIds.Add(monEndLink["PPBOMENTRYID"].ToString());
+					monEndSrcBizEntryIds.Add(monEndLink["SRCBIZENTRYID"].ToString());
 				}
-				e.AddReplaceRelation("PRD_PPBOM", convertBillElement4.FormID, list6, list7);
+				e.AddReplaceRelation("PRD_PPBOM", convertBillElement4.FormID, monEndPpbomEntryIds, monEndSrcBizEntryIds);
 				e.Bills = list;
 			}
 			else if (value == "PRD_ISSUEMTRNOTICE")
@@ -132,17 +132,17 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				ConvertBillElement convertBillElement5 = new ConvertBillElement();
 				convertBillElement5.FormID = "PRD_ISSUEMTRNOTICE";
 				list.Add(convertBillElement5);
-				List<long> list8 = null;
-				selectRowsKeyOrBill = base.GetSelectRowsKeyList(e.SelectedRows, out list8);
-				DynamicObjectCollection sourceAndTargetIdsByPickEntryIds2 = IssueMtrlServiceHelper.GetSourceAndTargetIdsByPickEntryIds(this.Context, list8);
-				List<string> list9 = new List<string>();
-				List<string> list10 = new List<string>();
-				foreach (DynamicObject dynamicObject3 in sourceAndTargetIdsByPickEntryIds2)
+				List<long> issuePickEntryIds = null;
+				selectRowsKeyOrBill = base.GetSelectRowsKeyList(e.SelectedRows, out issuePickEntryIds);
+				DynamicObjectCollection sourceAndTargetIdsByPickEntryIds2 = IssueMtrlServiceHelper.GetSourceAndTargetIdsByPickEntryIds(this.Context, issuePickEntryIds);
+				List<string> issuePpbomEntryIds = new List<string>();
+				List<string> issueSrcBizEntryIds = new List<string>();
+				foreach (DynamicObject issueLink in sourceAndTargetIdsByPickEntryIds2)
 				{
-					list9.Add(dynamicObject3["PPBOMENTRYID"].ToString());
-					list10.Add(dynamicObject3["SRCBIZENTRYID"].ToString());
+					issuePpbomEntryIds.Add(issueLink["PPBOMENTRYID"].ToString());
+					issueSrcBizEntryIds.Add(issueLink["SRCBIZENTRYID"].ToString());
 				}
-				e.AddReplaceRelation("PRD_PPBOM", convertBillElement5.FormID, list9, list10);
+				e.AddReplaceRelation("PRD_PPBOM", convertBillElement5.FormID, issuePpbomEntryIds, issueSrcBizEntryIds);
 				e.Bills = list;
 			}
 		}
@@ -287,17 +287,17 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				long dynamicValue = dynamicObject.GetDynamicValue<long>("PPBomEntryId", 0L);
 				this.DicIsSrcPPBOMQueryStock.TryGetValue(dynamicValue, out flag);
 				DynamicObject parameterData = this.View.Model.ParameterData;
-				bool flag2 = false;
+				bool minQtyOn = false;
 				if (!ObjectUtils.IsNullOrEmpty(parameterData))
 				{
-					flag2 = parameterData.GetDynamicObjectItemValue("IsMinQty", false);
+					minQtyOn = parameterData.GetDynamicObjectItemValue("IsMinQty", false);
 				}
 				// Marks the row for SetActualQty. Only rows whose source entry took part in
 				// QueryStock while the minimum-quantity parameter is on are marked.
-				if (flag && flag2)
+				if (flag && minQtyOn)
 				{
-					DynamicObject dynamicObject2 = this.View.Model.DataObject.GetDynamicValue<DynamicObjectCollection>("Entity", null)[e.Row];
-					dynamicObject2.GetDynamicValue<decimal>("AppQty", default(decimal));
+					DynamicObject editedRow = this.View.Model.DataObject.GetDynamicValue<DynamicObjectCollection>("Entity", null)[e.Row];
+					editedRow.GetDynamicValue<decimal>("AppQty", default(decimal));
 					this.DicIsRowQueryStock[e.Row + 1] = true;
 					if (this.DicIsActualFill.Keys.Contains(e.Row + 1))
 					{
@@ -454,9 +454,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				return;
 			}
 			long value = MFGBillUtil.GetValue<long>(this.View.Model, "FBomId", row, 0L, null);
-			long value2 = MFGBillUtil.GetValue<long>(this.View.Model, "FMaterialId", row, 0L, null);
+			long rowMaterialId = MFGBillUtil.GetValue<long>(this.View.Model, "FMaterialId", row, 0L, null);
 			long mainOrgId = MFGBillUtil.GetMainOrgId<long>(this.View);
-			long[] materialMasterAndUserOrgId = MaterialServiceHelper.GetMaterialMasterAndUserOrgId(this.Context, value2);
+			long[] materialMasterAndUserOrgId = MaterialServiceHelper.GetMaterialMasterAndUserOrgId(this.Context, rowMaterialId);
 			long defaultBomKey = BOGaldeRoHelper.GetDefaultBomKey(this.View.Context, materialMasterAndUserOrgId[0], mainOrgId, dynamicValue, 0);
 			if (defaultBomKey != value)
 			{
@@ -576,12 +576,12 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 							}
 							if (flag)
 							{
-								string text2 = "1";
+								string invMatchType = "1";
 								if (dynamicObject.DynamicObjectType.Properties.ContainsKey("InvMatchType") && dynamicObject["InvMatchType"] != null && !string.IsNullOrWhiteSpace(dynamicObject["InvMatchType"].ToString()))
 								{
-									text2 = dynamicObject["InvMatchType"].ToString();
+									invMatchType = dynamicObject["InvMatchType"].ToString();
 								}
-								if (text2 == "1")
+								if (invMatchType == "1")
 								{
 									// Hides lots with no base or secondary stock. This applies
 									// only for typed lookups, when the user parameter is on and
@@ -716,8 +716,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			}
 			else
 			{
-				DynamicObject dynamicObject2 = dynamicObjectCollection[eRow]["AuxPropId"] as DynamicObject;
-				list = BOGaldeRoHelper.GetApprovedBomIdByOrgId(this.View.Context, num, value, dynamicObject2);
+				DynamicObject rowAuxProp = dynamicObjectCollection[eRow]["AuxPropId"] as DynamicObject;
+				list = BOGaldeRoHelper.GetApprovedBomIdByOrgId(this.View.Context, num, value, rowAuxProp);
 			}
 			if (!ListUtils.IsEmpty<long>(list))
 			{
@@ -798,8 +798,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				this.View.ShowErrMessage(ResManager.LoadKDString("请先录入发料组织的内容！", "015078000002329", SubSystemType.MFG, new object[0]), "", MessageBoxType.Notice);
 				return false;
 			}
-			long value2 = MFGBillUtil.GetValue<long>(this.Model, "FPrdOrgId", -1, 0L, null);
-			if (value2 <= 0L)
+			long headPrdOrgId = MFGBillUtil.GetValue<long>(this.Model, "FPrdOrgId", -1, 0L, null);
+			if (headPrdOrgId <= 0L)
 			{
 				this.View.ShowErrMessage(ResManager.LoadKDString("请先录入生产组织的内容！", "015078000002330", SubSystemType.MFG, new object[0]), "", MessageBoxType.Notice);
 				return false;
@@ -852,7 +852,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			DynamicObjectCollection dataEntitys = this.View.Model.DataObject.GetDynamicValue<DynamicObjectCollection>("Entity", null);
 			Dictionary<long, IGrouping<long, DynamicObject>> dictionary = new Dictionary<long, IGrouping<long, DynamicObject>>();
 			List<DynamicObject> list = new List<DynamicObject>();
-			List<DynamicObject> list2 = new List<DynamicObject>();
+			List<DynamicObject> movedEntryRows = new List<DynamicObject>();
 			if (splitKeys.Length == 1)
 			{
 				IEnumerable<DynamicObject> dataEntitys2 = dataEntitys.Where((DynamicObject w) => w.GetDynamicValue<long>(splitKeys[0], 0L) != 0L);
@@ -883,27 +883,27 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 					{
 						// The clone drops the primary key and the bill number, and its status is
 						// set to "Z", so it saves as a new bill.
-						DynamicObject dynamicObject2 = OrmUtils.Clone(dataObject, false, true) as DynamicObject;
-						DynamicObjectCollection dynamicValue = dynamicObject2.GetDynamicValue<DynamicObjectCollection>("Entity", null);
+						DynamicObject newBill = OrmUtils.Clone(dataObject, false, true) as DynamicObject;
+						DynamicObjectCollection dynamicValue = newBill.GetDynamicValue<DynamicObjectCollection>("Entity", null);
 						dynamicValue.Clear();
-						int num2 = 1;
+						int newSeq = 1;
 						using (IEnumerator<DynamicObject> enumerator2 = keyValuePair.Value.GetEnumerator())
 						{
 							while (enumerator2.MoveNext())
 							{
-								DynamicObject dynamicObject3 = enumerator2.Current;
-								DynamicObject dynamicObject4 = OrmUtils.Clone(dynamicObject3, false, true) as DynamicObject;
-								long dynamicValue2 = dynamicObject3.GetDynamicValue<long>("Id", 0L);
-								dynamicObject4.SetDynamicObjectItemValue("Seq", num2);
-								dynamicObject4.SetDynamicObjectItemValue("SrcPickEntryId", dynamicValue2);
-								dynamicValue.Add(dynamicObject4);
-								list2.Add(dynamicObject3);
-								num2++;
+								DynamicObject sourceEntryRow = enumerator2.Current;
+								DynamicObject newEntryRow = OrmUtils.Clone(sourceEntryRow, false, true) as DynamicObject;
+								long dynamicValue2 = sourceEntryRow.GetDynamicValue<long>("Id", 0L);
+								newEntryRow.SetDynamicObjectItemValue("Seq", newSeq);
+								newEntryRow.SetDynamicObjectItemValue("SrcPickEntryId", dynamicValue2);
+								dynamicValue.Add(newEntryRow);
+								movedEntryRows.Add(sourceEntryRow);
+								newSeq++;
 							}
 						}
-						dynamicObject2.SetDynamicObjectItemValue("BillNo", string.Empty);
-						dynamicObject2.SetDynamicObjectItemValue("DocumentStatus", "Z");
-						list.Add(dynamicObject2);
+						newBill.SetDynamicObjectItemValue("BillNo", string.Empty);
+						newBill.SetDynamicObjectItemValue("DocumentStatus", "Z");
+						list.Add(newBill);
 					}
 				}
 			}
@@ -920,7 +920,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				IOperationResult operationResult = BusinessDataServiceHelper.Save(this.Context, this.View.BusinessInfo, list.ToArray(), operateOption, "");
 				if (!ListUtils.IsEmpty<DynamicObject>(operationResult.SuccessDataEnity))
 				{
-					this.ShowResult(operationResult.SuccessDataEnity.ToList<DynamicObject>(), "PRD_PickMtrl", dataEntitys, list2);
+					this.ShowResult(operationResult.SuccessDataEnity.ToList<DynamicObject>(), "PRD_PickMtrl", dataEntitys, movedEntryRows);
 					return;
 				}
 			}
@@ -929,17 +929,17 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				IEnumerable<DynamicObject> enumerable = from data in list
 				from entrydata in data.GetDynamicValue<DynamicObjectCollection>("Entity", null)
 				select entrydata;
-				List<long> list3 = (from s in enumerable
+				List<long> srcPickEntryIds = (from s in enumerable
 				select s.GetDynamicValue<long>("SrcPickEntryId", 0L)).ToList<long>();
-				if (ListUtils.IsEmpty<long>(list3))
+				if (ListUtils.IsEmpty<long>(srcPickEntryIds))
 				{
 					return;
 				}
-				foreach (DynamicObject dynamicObject5 in list2)
+				foreach (DynamicObject movedRow in movedEntryRows)
 				{
-					if (list3.Contains(dynamicObject5.GetDynamicValue<long>("Id", 0L)))
+					if (srcPickEntryIds.Contains(movedRow.GetDynamicValue<long>("Id", 0L)))
 					{
-						dataEntitys.Remove(dynamicObject5);
+						dataEntitys.Remove(movedRow);
 					}
 				}
 				OperateOption operateOption2 = OperateOption.Create();
@@ -954,28 +954,28 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 					IOperationResult operationResult3 = BusinessDataServiceHelper.Save(this.Context, this.View.BusinessInfo, list.ToArray(), operateOption3, "");
 					if (operationResult3.IsSuccess)
 					{
-						List<DynamicObject> list4 = operationResult3.SuccessDataEnity.ToList<DynamicObject>();
+						List<DynamicObject> savedBills = operationResult3.SuccessDataEnity.ToList<DynamicObject>();
 						BillShowParameter billShowParameter = new BillShowParameter();
 						billShowParameter.ParentPageId = this.View.PageId;
-						if (list4.Count == 1)
+						if (savedBills.Count == 1)
 						{
 							billShowParameter.Status = OperationStatus.EDIT;
 							string key = "_ConvertSessionKey";
 							string text = "ConverOneResult";
 							billShowParameter.CustomParams.Add(key, text);
-							this.View.Session[text] = list4[0];
+							this.View.Session[text] = savedBills[0];
 							billShowParameter.FormId = "PRD_PickMtrl";
-							billShowParameter.PKey = Convert.ToString(list4[0].GetDynamicValue<long>("Id", 0L));
+							billShowParameter.PKey = Convert.ToString(savedBills[0].GetDynamicValue<long>("Id", 0L));
 						}
 						else
 						{
-							if (list4.Count <= 1)
+							if (savedBills.Count <= 1)
 							{
 								return;
 							}
 							billShowParameter.FormId = "BOS_ConvertResultForm";
 							string key2 = "ConvertResults";
-							this.View.Session[key2] = list4.ToArray();
+							this.View.Session[key2] = savedBills.ToArray();
 							billShowParameter.CustomParams.Add("_ConvertResultFormId", "PRD_PickMtrl");
 						}
 						if (this.View.Context.UserToken.ToLowerInvariant().Equals("bosidetest"))
@@ -997,12 +997,12 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 					// If the original fails to save, the moved rows are put back so the screen
 					// still shows the whole slip. The rows return at the end, not in their old
 					// places.
-					foreach (DynamicObject dynamicObject6 in list2)
+					foreach (DynamicObject restoredRow in movedEntryRows)
 					{
-						long dynamicValue3 = dynamicObject6.GetDynamicValue<long>("Id", 0L);
-						if (list3.Contains(dynamicValue3))
+						long dynamicValue3 = restoredRow.GetDynamicValue<long>("Id", 0L);
+						if (srcPickEntryIds.Contains(dynamicValue3))
 						{
-							dataEntitys.Add(dynamicObject6);
+							dataEntitys.Add(restoredRow);
 						}
 					}
 					AbstractInteractionResult interactionResult = operationResult2 as AbstractInteractionResult;
@@ -1079,11 +1079,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			IOperationResult operationResult = BusinessDataServiceHelper.Save(this.Context, this.View.Model.BusinessInfo, this.View.Model.DataObject, operateOption, "");
 			if (!operationResult.IsSuccess)
 			{
-				foreach (DynamicObject dynamicObject2 in removeEntryDatas)
+				foreach (DynamicObject removedEntry in removeEntryDatas)
 				{
-					if (!pickEntryDatas.Contains(dynamicObject2))
+					if (!pickEntryDatas.Contains(removedEntry))
 					{
-						pickEntryDatas.Add(dynamicObject2);
+						pickEntryDatas.Add(removedEntry);
 					}
 				}
 				BusinessDataServiceHelper.Delete(this.Context, this.View.BusinessInfo, (from o in objs
@@ -1124,13 +1124,13 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			}
 			DynamicObject parameterData = this.View.Model.ParameterData;
 			bool flag = false;
-			bool flag2 = false;
-			bool flag3 = false;
+			bool minQtyOnForRow = false;
+			bool calQtyByInvOn = false;
 			if (!ObjectUtils.IsNullOrEmpty(parameterData))
 			{
 				flag = parameterData.GetDynamicObjectItemValue("IsCalStockQty", false);
-				flag2 = parameterData.GetDynamicObjectItemValue("IsMinQty", false);
-				flag3 = parameterData.GetDynamicObjectItemValue("CalQtyByInv", false);
+				minQtyOnForRow = parameterData.GetDynamicObjectItemValue("IsMinQty", false);
+				calQtyByInvOn = parameterData.GetDynamicObjectItemValue("CalQtyByInv", false);
 			}
 			GetUnitConvertRateArgs getUnitConvertRateArgs = new GetUnitConvertRateArgs();
 			getUnitConvertRateArgs.MaterialId = entity.MaterialId_Id;
@@ -1147,8 +1147,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			// DataChanged locates the row by Seq, while SetValue needs the zero-based index, so
 			// the index is looked up again here.
 			int num = this.Model.GetEntityDataObject(this.Model.BillBusinessInfo.GetEntity("FEntity")).IndexOf(dataEntity);
-			bool flag4 = false;
-			this.DicIsRowQueryStock.TryGetValue(num + 1, out flag4);
+			bool rowQueriedStock = false;
+			this.DicIsRowQueryStock.TryGetValue(num + 1, out rowQueriedStock);
 			long dynamicValue = dataEntity.GetDynamicValue<long>("SecUnitId_Id", 0L);
 			string dynamicValue2 = dataEntity.GetDynamicValue<string>("QueryStockUpdate", null);
 			getUnitConvertRateArgs = new GetUnitConvertRateArgs();
@@ -1159,36 +1159,36 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			UnitConvert unitConvertRate3 = UnitConvertServiceHelper.GetUnitConvertRate(this.Context, getUnitConvertRateArgs);
 			// Applies the cap to the actual quantity first, so the quantities derived below use
 			// the capped value.
-			if (flag2 && flag4 && dynamicValue2 == "QueryStockUpdate" && (dynamicValue == 0L || unitConvertRate3.ConvertType == UnitConvert.EnumConvertType.Steady))
+			if (minQtyOnForRow && rowQueriedStock && dynamicValue2 == "QueryStockUpdate" && (dynamicValue == 0L || unitConvertRate3.ConvertType == UnitConvert.EnumConvertType.Steady))
 			{
 				this.SetActualQty(dataEntity, num, "FActualQty");
 			}
-			int num2 = this.Model.GetEntityDataObject(this.Model.BillBusinessInfo.GetEntity("FEntity")).IndexOf(dataEntity);
+			int rowIndexAfterCap = this.Model.GetEntityDataObject(this.Model.BillBusinessInfo.GetEntity("FEntity")).IndexOf(dataEntity);
 			this.isReValue = true;
 			if (unitConvertRate.ConvertType == UnitConvert.EnumConvertType.Steady)
 			{
-				this.Model.SetValue("FStockActualQty", unitConvertRate.ConvertQtyEx(entity.ActualQty, ""), num2);
+				this.Model.SetValue("FStockActualQty", unitConvertRate.ConvertQtyEx(entity.ActualQty, ""), rowIndexAfterCap);
 			}
 			if (unitConvertRate.ConvertType == UnitConvert.EnumConvertType.Unsteady && flag)
 			{
-				this.Model.SetValue("FStockActualQty", unitConvertRate.ConvertQtyEx(entity.ActualQty, ""), num2);
+				this.Model.SetValue("FStockActualQty", unitConvertRate.ConvertQtyEx(entity.ActualQty, ""), rowIndexAfterCap);
 			}
 			// With a floating stock-to-secondary rate in a QueryStock row, the secondary quantity
 			// entered by the user is kept as it is.
-			if (flag2 && unitConvertRate3.ConvertType == UnitConvert.EnumConvertType.Unsteady && flag4 && dynamicValue2 == "QueryStockUpdate" && dynamicValue != 0L)
+			if (minQtyOnForRow && unitConvertRate3.ConvertType == UnitConvert.EnumConvertType.Unsteady && rowQueriedStock && dynamicValue2 == "QueryStockUpdate" && dynamicValue != 0L)
 			{
 				this.isReValue = false;
 				return;
 			}
 			if (unitConvertRate2.ConvertType == UnitConvert.EnumConvertType.Steady)
 			{
-				this.Model.SetValue("FSecActualQty", unitConvertRate2.ConvertQtyEx(entity.ActualQty, ""), num2);
+				this.Model.SetValue("FSecActualQty", unitConvertRate2.ConvertQtyEx(entity.ActualQty, ""), rowIndexAfterCap);
 			}
 			if (unitConvertRate2.ConvertType == UnitConvert.EnumConvertType.Unsteady && flag)
 			{
-				this.Model.SetValue("FSecActualQty", unitConvertRate2.ConvertQtyEx(entity.ActualQty, ""), num2);
+				this.Model.SetValue("FSecActualQty", unitConvertRate2.ConvertQtyEx(entity.ActualQty, ""), rowIndexAfterCap);
 			}
-			if (flag3)
+			if (calQtyByInvOn)
 			{
 				// Order matters: the stock quantity is filled from inventory first, then the
 				// secondary quantity from the actual-to-stock rate.
@@ -1215,11 +1215,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			}
 			DynamicObject parameterData = this.View.Model.ParameterData;
 			bool flag = false;
-			bool flag2 = false;
+			bool calQtyByInvForSec = false;
 			if (!ObjectUtils.IsNullOrEmpty(parameterData))
 			{
 				flag = parameterData.GetDynamicObjectItemValue("IsCalStockQty", false);
-				flag2 = parameterData.GetDynamicObjectItemValue("CalQtyByInv", false);
+				calQtyByInvForSec = parameterData.GetDynamicObjectItemValue("CalQtyByInv", false);
 			}
 			GetUnitConvertRateArgs getUnitConvertRateArgs = new GetUnitConvertRateArgs();
 			getUnitConvertRateArgs.MaterialId = entity.MaterialId_Id;
@@ -1258,7 +1258,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			{
 				this.Model.SetValue("FSecActualQty", unitConvertRate3.ConvertQtyEx(entity.ActualQty, ""), num);
 			}
-			if (flag2)
+			if (calQtyByInvForSec)
 			{
 				this.UpdateSQtyByInv(dataEntity, unitConvertRate2, unitConvertRate3, false);
 			}
@@ -1282,10 +1282,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				flag = parameterData.GetDynamicObjectItemValue("IsMinQty", false);
 			}
 			int num = this.Model.GetEntityDataObject(this.Model.BillBusinessInfo.GetEntity("FEntity")).IndexOf(dataEntity);
-			bool flag2 = false;
-			this.DicIsRowQueryStock.TryGetValue(num + 1, out flag2);
+			bool secRowQueriedStock = false;
+			this.DicIsRowQueryStock.TryGetValue(num + 1, out secRowQueriedStock);
 			string dynamicValue = dataEntity.GetDynamicValue<string>("QueryStockUpdate", null);
-			if (flag && flag2 && dynamicValue == "QueryStockUpdate")
+			if (flag && secRowQueriedStock && dynamicValue == "QueryStockUpdate")
 			{
 				this.SetActualQty(dataEntity, num, "FSecActualQty");
 				this.isReValue = false;
@@ -1308,15 +1308,15 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			getUnitConvertRateArgs.SourceUnitId = entity.SecUnitId_Id;
 			getUnitConvertRateArgs.DestUnitId = entity.StockUnitId_Id;
 			UnitConvert unitConvertRate2 = UnitConvertServiceHelper.GetUnitConvertRate(this.Context, getUnitConvertRateArgs);
-			int num2 = this.Model.GetEntityDataObject(this.Model.BillBusinessInfo.GetEntity("FEntity")).IndexOf(dataEntity);
+			int secRowIndex = this.Model.GetEntityDataObject(this.Model.BillBusinessInfo.GetEntity("FEntity")).IndexOf(dataEntity);
 			this.isReValue = true;
 			if (unitConvertRate.ConvertType == UnitConvert.EnumConvertType.Steady)
 			{
-				this.Model.SetValue("FActualQty", unitConvertRate.ConvertQtyEx(entity.SecActualQty, ""), num2);
+				this.Model.SetValue("FActualQty", unitConvertRate.ConvertQtyEx(entity.SecActualQty, ""), secRowIndex);
 			}
 			if (unitConvertRate2.ConvertType == UnitConvert.EnumConvertType.Steady)
 			{
-				this.Model.SetValue("FStockActualQty", unitConvertRate2.ConvertQtyEx(entity.SecActualQty, ""), num2);
+				this.Model.SetValue("FStockActualQty", unitConvertRate2.ConvertQtyEx(entity.SecActualQty, ""), secRowIndex);
 			}
 			this.isReValue = false;
 		}
@@ -1406,27 +1406,25 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			DateTime expireDate = dataEntity.GetDynamicObjectItemValue("ExpiryDate", default(DateTime));
 			// Only inventory rows that match every dimension of this row count toward the ratio.
 			// Text fields are trimmed on both sides before they are compared.
-			List<DynamicObject> list2 = (from w in invDatas
+			List<DynamicObject> matchedInvDatas = (from w in invDatas
 			where w.GetDynamicValue<long>("MaterialId_Id", 0L) == materialId && w.GetDynamicValue<long>("BomId_Id", 0L) == bomId && w.GetDynamicValue<long>("AuxpropId_Id", 0L) == auxPropId && w.GetDynamicValue<string>("MtoNo", "").Trim() == mtoNo && w.GetDynamicValue<string>("Lot_Text", "").Trim() == lotText && w.GetDynamicValue<long>("InvStockId_Id", 0L) == stockId && w.GetDynamicValue<long>("StocklocId_Id", 0L) == stockLocId && w.GetDynamicValue<long>("OwnerId_Id", 0L) == ownerId && w.GetDynamicValue<string>("OwnertypeId", null) == ownerTypeId && w.GetDynamicValue<long>("KeeperId_Id", 0L) == keeperId && w.GetDynamicValue<string>("KeeperTypeId", null) == keeperTypeId && w.GetDynamicValue<long>("StockStatusId_Id", 0L) == stockStatusId
 			select w).ToList<DynamicObject>();
 			// A MinValue or MaxValue date counts as "not set", so the row is not narrowed by that
 			// date.
-			if (!ListUtils.IsEmpty<DynamicObject>(list2) && produceDate != DateTime.MinValue && produceDate != DateTime.MaxValue)
+			if (!ListUtils.IsEmpty<DynamicObject>(matchedInvDatas) && produceDate != DateTime.MinValue && produceDate != DateTime.MaxValue)
 			{
-				List<DynamicObject> source = list2;
-				list2 = source.Where((DynamicObject w) => w.GetDynamicValue<DateTime>("ProduceDate", default(DateTime)) == produceDate).ToList<DynamicObject>();
+				matchedInvDatas = matchedInvDatas.Where((DynamicObject w) => w.GetDynamicValue<DateTime>("ProduceDate", default(DateTime)) == produceDate).ToList<DynamicObject>();
 			}
-			if (!ListUtils.IsEmpty<DynamicObject>(list2) && expireDate != DateTime.MinValue && expireDate != DateTime.MaxValue)
+			if (!ListUtils.IsEmpty<DynamicObject>(matchedInvDatas) && expireDate != DateTime.MinValue && expireDate != DateTime.MaxValue)
 			{
-				List<DynamicObject> source2 = list2;
-				list2 = source2.Where((DynamicObject w) => w.GetDynamicObjectItemValue("ExpiryDate", default(DateTime)) == expireDate).ToList<DynamicObject>();
+				matchedInvDatas = matchedInvDatas.Where((DynamicObject w) => w.GetDynamicObjectItemValue("ExpiryDate", default(DateTime)) == expireDate).ToList<DynamicObject>();
 			}
-			if (ListUtils.IsEmpty<DynamicObject>(list2))
+			if (ListUtils.IsEmpty<DynamicObject>(matchedInvDatas))
 			{
 				return;
 			}
-			decimal d = list2.Sum((DynamicObject s) => s.GetDynamicValue<decimal>("BaseStockQty", default(decimal)));
-			decimal d2 = list2.Sum((DynamicObject s) => s.GetDynamicValue<decimal>("SECQTY", default(decimal)));
+			decimal d = matchedInvDatas.Sum((DynamicObject s) => s.GetDynamicValue<decimal>("BaseStockQty", default(decimal)));
+			decimal d2 = matchedInvDatas.Sum((DynamicObject s) => s.GetDynamicValue<decimal>("SECQTY", default(decimal)));
 			if (d == 0m || d2 == 0m)
 			{
 				return;
@@ -1436,7 +1434,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			int num = this.Model.GetEntityDataObject(this.Model.BillBusinessInfo.GetEntity("FEntity")).IndexOf(dataEntity);
 			PickBillView.Entity entity = (PickBillView.Entity)((DynamicObject)dataEntity);
 			GetUnitConvertRateArgs getUnitConvertRateArgs = new GetUnitConvertRateArgs();
-			decimal num2 = convertRateBC.ConvertQtyEx(dynamicValue2, "");
+			decimal convertedActualQty = convertRateBC.ConvertQtyEx(dynamicValue2, "");
 			if (!isUpdateSec)
 			{
 				if (isUpdateActual)
@@ -1444,19 +1442,20 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 					// Derives the base quantity from inventory's base-to-secondary proportion.
 					// Example: inventory holds 100 base and 40 secondary and the row is 8
 					// secondary, so 100*8/40 gives 20 base. A zero matched total returns earlier.
-					decimal value2 = d * num2 / d2;
+					decimal baseQtyByRatio = d * convertedActualQty / d2;
 					getUnitConvertRateArgs.MaterialId = entity.MaterialId_Id;
 					getUnitConvertRateArgs.MasterId = entity.MaterialId.MsterID;
 					getUnitConvertRateArgs.SourceUnitId = entity.BaseUnitId_Id;
 					getUnitConvertRateArgs.DestUnitId = entity.StockUnitId_Id;
 					UnitConvert unitConvertRate = UnitConvertServiceHelper.GetUnitConvertRate(this.Context, getUnitConvertRateArgs);
-					this.Model.SetValue("FStockActualQty", unitConvertRate.ConvertQtyEx(value2, ""), num);
+					this.Model.SetValue("FStockActualQty", unitConvertRate.ConvertQtyEx(baseQtyByRatio, ""), num);
 				}
-				// num3 scales to base and num4 scales back again, so num4 comes out equal to num2
-				// apart from rounding. It divides by both totals, which are checked above.
-				decimal num3 = num2 * d / d2;
-				decimal num4 = num3 * d2 / d;
-				this.Model.SetValue("FSecActualQty", num4, num);
+				// scaledBaseQty scales to base and rescaledSecQty scales back again, so it comes out
+				// equal to convertedActualQty apart from rounding. It divides by both totals, which are
+				// checked above.
+				decimal scaledBaseQty = convertedActualQty * d / d2;
+				decimal rescaledSecQty = scaledBaseQty * d2 / d;
+				this.Model.SetValue("FSecActualQty", rescaledSecQty, num);
 			}
 			if (isUpdateSec)
 			{
@@ -1464,8 +1463,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				// Secondary quantity follows the inventory ratio taken from the base stock
 				// quantity. Example: base 20, with inventory at 40 secondary per 100 base, gives
 				// 8.
-				decimal num5 = dynamicValue3 * d2 / d;
-				this.Model.SetValue("FSecActualQty", num5, num);
+				decimal secQtyByRatio = dynamicValue3 * d2 / d;
+				this.Model.SetValue("FSecActualQty", secQtyByRatio, num);
 			}
 		}
 
