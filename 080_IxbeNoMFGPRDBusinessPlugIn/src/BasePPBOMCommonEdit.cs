@@ -276,10 +276,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
 		protected void NummeratorChanged(int row)
 		{
 			this.Model.SetValue("FStdQty", PPBOMCalQtyServiceHelper.CalStdQty(this.Context, this.Model.DataObject, row), row);//标准用量
-			int value2 = this.Model.GetValue<int>("FMaterialType", row);
+			int numeratorRowMaterialType = this.Model.GetValue<int>("FMaterialType", row);
 			// Only material type 2 has its picked and not-yet-picked quantities recalculated here.
 			// For other types these values are left as they are.
-			if (value2 == 2)
+			if (numeratorRowMaterialType == 2)
 			{
 				this.Model.SetValue("FPICKEDQTY", PPBOMCalQtyServiceHelper.CalPickedQty(this.Context, this.Model.DataObject, row), row);//已领料
 				this.Model.SetValue("FNoPickedQty", PPBOMCalQtyServiceHelper.CalNoPickedQty(this.Context, this.Model.DataObject, row), row);//尚需领料
@@ -313,10 +313,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
 		protected void UseRateChanged(int row)
 		{
 			// This value is read but not used in the shown steps.
-			decimal value10 = this.Model.GetValue<decimal>("FUseRate", row);
+			decimal currentUseRate = this.Model.GetValue<decimal>("FUseRate", row);
 			this.Model.SetValue("FStdQty", PPBOMCalQtyServiceHelper.CalStdQty(this.Context, this.Model.DataObject, row), row);//标准用量
-			int value2 = this.Model.GetValue<int>("FMaterialType", row);
-			if (value2 == 2)
+			int useRateRowMaterialType = this.Model.GetValue<int>("FMaterialType", row);
+			if (useRateRowMaterialType == 2)
 			{
 				this.Model.SetValue("FPICKEDQTY", PPBOMCalQtyServiceHelper.CalPickedQty(this.Context, this.Model.DataObject, row), row);//已领料
 			}
@@ -336,13 +336,13 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
 		protected void MaterilTypeChanged(int row)
 		{
 			this.Model.SetValue("FStdQty", PPBOMCalQtyServiceHelper.CalStdQty(this.Context, this.Model.DataObject, row), row);//标准用量
-			int value2 = this.Model.GetValue<int>("FMaterialType", row);
-			if (value2 == 2)
+			int newMaterialType = this.Model.GetValue<int>("FMaterialType", row);
+			if (newMaterialType == 2)
 			{
 				this.Model.SetValue("FPickedQty", PPBOMCalQtyServiceHelper.CalPickedQty(this.Context, this.Model.DataObject, row), row);//已领料
 				this.Model.SetValue("FWipQty", PPBOMCalQtyServiceHelper.CalWipQty(this.Context, this.Model.DataObject, row), row);//在制量
 			}
-			else if (value2 == 1)
+			else if (newMaterialType == 1)
 			{
 				this.Model.SetValue("FConsumeQty", PPBOMCalQtyServiceHelper.CalConsumeQty(this.Context, this.Model.DataObject, row), row);//已耗用量
 				this.Model.SetValue("FWipQty", PPBOMCalQtyServiceHelper.CalWipQty(this.Context, this.Model.DataObject, row), row);//在制量
@@ -445,20 +445,20 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
 		/// <param name="row"></param>
 		protected void MustQtyChanged(int row)
 		{
-			decimal value3 = this.Model.GetValue<decimal>("FMustQty", row);
-			decimal value4 = this.Model.GetValue<decimal>("FBaseMustQty", row);
-			decimal value5 = this.Model.GetValue<decimal>("FPickedQty", row);
-			decimal value6 = this.Model.GetValue<decimal>("FBasePickedQty", row);
-			decimal value7 = this.Model.GetValue<decimal>("FGoodReturnQty", row);
-			decimal value8 = this.Model.GetValue<decimal>("FBaseGoodReturnQty", row);
-			decimal value9 = this.Model.GetValue<decimal>("FINCDefectReturnQty", row);
-			decimal value10 = this.Model.GetValue<decimal>("FBaseIncDefectReturnQty", row);
-			decimal value11 = this.Model.GetValue<decimal>("FReturnQty", row);
-			decimal value12 = this.Model.GetValue<decimal>("FBaseReturnQty", row);
+			decimal mustQty = this.Model.GetValue<decimal>("FMustQty", row);
+			decimal baseMustQty = this.Model.GetValue<decimal>("FBaseMustQty", row);
+			decimal pickedQty = this.Model.GetValue<decimal>("FPickedQty", row);
+			decimal basePickedQty = this.Model.GetValue<decimal>("FBasePickedQty", row);
+			decimal goodReturnQty = this.Model.GetValue<decimal>("FGoodReturnQty", row);
+			decimal baseGoodReturnQty = this.Model.GetValue<decimal>("FBaseGoodReturnQty", row);
+			decimal incDefectReturnQty = this.Model.GetValue<decimal>("FINCDefectReturnQty", row);
+			decimal baseIncDefectReturnQty = this.Model.GetValue<decimal>("FBaseIncDefectReturnQty", row);
+			decimal returnQty = this.Model.GetValue<decimal>("FReturnQty", row);
+			decimal baseReturnQty = this.Model.GetValue<decimal>("FBaseReturnQty", row);
 			// Not yet picked = must − picked + good return + incoming defect return − return. For
 			// example, 100 − 60 + 5 + 2 − 3 gives 44. The base-unit column uses the same formula.
-			this.Model.SetValue("FNoPickedQty", value3 - value5 + value7 + value9 - value11, row);
-			this.Model.SetValue("FBaseNoPickedQty", value4 - value6 + value8 + value10 - value12, row);
+			this.Model.SetValue("FNoPickedQty", mustQty - pickedQty + goodReturnQty + incDefectReturnQty - returnQty, row);
+			this.Model.SetValue("FBaseNoPickedQty", baseMustQty - basePickedQty + baseGoodReturnQty + baseIncDefectReturnQty - baseReturnQty, row);
 		}
 
 		/// <summary>
@@ -468,21 +468,21 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
 		protected void ActualQtyChanged(int row)
 		{
 			decimal value = this.Model.GetValue<decimal>("FPickedQty", row);
-			decimal value2 = this.Model.GetValue<decimal>("FBasePickedQty", row);
-			decimal value3 = this.Model.GetValue<decimal>("FRePickedQty", row);
-			decimal value4 = this.Model.GetValue<decimal>("FBaseRepickedQty", row);
-			decimal value5 = this.Model.GetValue<decimal>("FScrapQty", row);
-			decimal value6 = this.Model.GetValue<decimal>("FBaseScrapQty", row);
-			decimal value7 = this.Model.GetValue<decimal>("FGoodReturnQty", row);
-			decimal value8 = this.Model.GetValue<decimal>("FBaseGoodReturnQty", row);
-			decimal value9 = this.Model.GetValue<decimal>("FINCDefectReturnQty", row);
-			decimal value10 = this.Model.GetValue<decimal>("FBaseIncDefectReturnQty", row);
-			decimal value11 = this.Model.GetValue<decimal>("FProcessDefectReturnQty", row);
-			decimal value12 = this.Model.GetValue<decimal>("FBasePrcDefectReturnQty", row);
+			decimal pickedBaseQty = this.Model.GetValue<decimal>("FBasePickedQty", row);
+			decimal rePickedQty = this.Model.GetValue<decimal>("FRePickedQty", row);
+			decimal baseRePickedQty = this.Model.GetValue<decimal>("FBaseRepickedQty", row);
+			decimal scrapQty = this.Model.GetValue<decimal>("FScrapQty", row);
+			decimal baseScrapQty = this.Model.GetValue<decimal>("FBaseScrapQty", row);
+			decimal goodReturnedQty = this.Model.GetValue<decimal>("FGoodReturnQty", row);
+			decimal baseGoodReturnedQty = this.Model.GetValue<decimal>("FBaseGoodReturnQty", row);
+			decimal incDefectReturnedQty = this.Model.GetValue<decimal>("FINCDefectReturnQty", row);
+			decimal baseIncDefectReturnedQty = this.Model.GetValue<decimal>("FBaseIncDefectReturnQty", row);
+			decimal prcDefectReturnQty = this.Model.GetValue<decimal>("FProcessDefectReturnQty", row);
+			decimal basePrcDefectReturnQty = this.Model.GetValue<decimal>("FBasePrcDefectReturnQty", row);
 			// Actual picked = picked + re-picked − scrap − good, incoming-defect and
 			// process-defect returns. For example, 100 + 10 − 5 − 3 − 2 − 1 gives 99.
-			this.Model.SetValue("FACTUALPICKQTY", value + value3 - value5 - value7 - value9 - value11, row);
-			this.Model.SetValue("FBASEACTUALPICKQTY", value2 + value4 - value6 - value8 - value10 - value12, row);
+			this.Model.SetValue("FACTUALPICKQTY", value + rePickedQty - scrapQty - goodReturnedQty - incDefectReturnedQty - prcDefectReturnQty, row);
+			this.Model.SetValue("FBASEACTUALPICKQTY", pickedBaseQty + baseRePickedQty - baseScrapQty - baseGoodReturnedQty - baseIncDefectReturnedQty - basePrcDefectReturnQty, row);
 		}
 
 		/// <summary>
@@ -492,9 +492,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
 		protected void CalUseRate(int rowIndex)
 		{
 			int value = this.Model.GetValue<int>("FReplaceGroup", rowIndex);
-			int value2 = this.Model.GetValue<int>("FIsKeyItem", rowIndex);
+			int isKeyItem = this.Model.GetValue<int>("FIsKeyItem", rowIndex);
 			// Only a key item drives the sharing of use rates within its replace group.
-			if (value2 != 1)
+			if (isKeyItem != 1)
 			{
 				return;
 			}
@@ -506,51 +506,51 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
 				return;
 			}
 			Entity entity = base.View.BusinessInfo.GetEntity("FEntity");
-			List<int> list2 = (from x in list
+			List<int> groupRowIndexes = (from x in list
 							   select this.Model.GetRowIndex(entity, x)).ToList<int>();
 			// The edited row is removed so the loop below touches only the other members of the
 			// group.
-			list2.Remove(rowIndex);
-			int value7 = this.Model.GetValue<int>("FReplacePriority", rowIndex);
-			decimal value8 = this.Model.GetValue<decimal>("FUseRate", rowIndex);
-			List<int> list3 = new List<int>(list2.Count);
-			decimal num = value8;
-			foreach (int num2 in list2)
+			groupRowIndexes.Remove(rowIndex);
+			int replacePriority = this.Model.GetValue<int>("FReplacePriority", rowIndex);
+			decimal editedUseRate = this.Model.GetValue<decimal>("FUseRate", rowIndex);
+			List<int> zeroRateKeyRows = new List<int>(groupRowIndexes.Count);
+			decimal num = editedUseRate;
+			foreach (int groupRowIndex in groupRowIndexes)
 			{
-				int value9 = this.Model.GetValue<int>("FIsKeyItem", num2);
-				int value10 = this.Model.GetValue<int>("FReplacePriority", num2);
+				int otherIsKeyItem = this.Model.GetValue<int>("FIsKeyItem", groupRowIndex);
+				int otherReplacePriority = this.Model.GetValue<int>("FReplacePriority", groupRowIndex);
 				// A non-key row with the same replace priority copies the edited rate unchanged.
-				if (value9 == 0 && value7 == value10)
+				if (otherIsKeyItem == 0 && replacePriority == otherReplacePriority)
 				{
-					this.Model.SetValue("FUseRate", value8, num2);
+					this.Model.SetValue("FUseRate", editedUseRate, groupRowIndex);
 				}
-				else if (value9 == 1)
+				else if (otherIsKeyItem == 1)
 				{
 					// When the edited key row is below 100 and more than one other row exists, the
 					// other key rates are summed. Key rows at zero or below are noted as
 					// candidates to take up the remainder.
-					if (value8 != 100m && list2.Count > 1)
+					if (editedUseRate != 100m && groupRowIndexes.Count > 1)
 					{
-						decimal value11 = this.Model.GetValue<decimal>("FUseRate", num2);
-						num += value11;
-						if (value11 <= 0m)
+						decimal otherUseRate = this.Model.GetValue<decimal>("FUseRate", groupRowIndex);
+						num += otherUseRate;
+						if (otherUseRate <= 0m)
 						{
-							list3.Add(num2);
+							zeroRateKeyRows.Add(groupRowIndex);
 						}
 					}
 					else
 					{
 						// With only one other key row, or an edited rate of exactly 100, the other
 						// key row gets the complement. For example, 70 leaves 30.
-						this.Model.SetValue("FUseRate", 100m - value8, num2);
+						this.Model.SetValue("FUseRate", 100m - editedUseRate, groupRowIndex);
 					}
 				}
 			}
 			// The remainder is assigned only when exactly one key row is still empty and the total
 			// is under 100. For example, rates of 50 and 30 with one empty row give that row 20.
-			if (list3.Count<int>() == 1 && num < 100m)
+			if (zeroRateKeyRows.Count<int>() == 1 && num < 100m)
 			{
-				this.Model.SetValue("FUseRate", 100m - num, list3.FirstOrDefault<int>());
+				this.Model.SetValue("FUseRate", 100m - num, zeroRateKeyRows.FirstOrDefault<int>());
 			}
 		}
 
@@ -582,8 +582,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
 			{
 				base.View.Model.SetValue("FBomId2", 0, row);
 			}
-			string value2 = Model.GetValue<string>("FMOType", -1);
-			DynamicObject dynamicObject = BusinessDataServiceHelper.LoadBillTypePara(base.Context, "MoBillTypeParaSetting", value2);
+			string moType = Model.GetValue<string>("FMOType", -1);
+			DynamicObject dynamicObject = BusinessDataServiceHelper.LoadBillTypePara(base.Context, "MoBillTypeParaSetting", moType);
 			// For an entrusted order type, the owner, supply organizations and supply mode all
 			// take the entrust organization from the header. When that organization is 0, stock
 			// and location are only cleared.
@@ -592,13 +592,13 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
 			{
 				Model.SetValue("FStockID", 0, row); // 生产仓库
 				Model.SetValue("FStockLOCID", 0, row); // 仓位
-				long value3 = Model.GetValue<long>("FEntrustOrgId", -1);
-				if (value3 != 0)
+				long entrustOrgId = Model.GetValue<long>("FEntrustOrgId", -1);
+				if (entrustOrgId != 0)
 				{
-					Model.SetValue("FOwnerID", value3, row); // 货主
-					Model.SetValue("FSupplyOrg", value3, row); // 供货组织
-					Model.SetValue("FChildSupplyOrgId", value3, row); // 子项供应组织
-					Model.SetValue("FEntrustPickOrgId", value3, row); // 委外领料操作组织
+					Model.SetValue("FOwnerID", entrustOrgId, row); // 货主
+					Model.SetValue("FSupplyOrg", entrustOrgId, row); // 供货组织
+					Model.SetValue("FChildSupplyOrgId", entrustOrgId, row); // 子项供应组织
+					Model.SetValue("FEntrustPickOrgId", entrustOrgId, row); // 委外领料操作组织
 					Model.SetValue("FSupplyMode", "A", row); // 供料方式
 					// When the change came from the supply organization itself, the default stock
 					// is not looked up again.
@@ -606,12 +606,12 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
 					{
 						return;
 					}
-					DynamicObject materialStockFromProduce = MFGServiceHelper.GetMaterialStockFromProduce(Context, value3, dynamicObjectItemValue.GetDynamicValue<long>("Id")); // 获取物料设置里默认领料仓库
+					DynamicObject materialStockFromProduce = MFGServiceHelper.GetMaterialStockFromProduce(Context, entrustOrgId, dynamicObjectItemValue.GetDynamicValue<long>("Id")); // 获取物料设置里默认领料仓库
 					// The default picking stock from the production settings comes first. If it is
 					// missing or 0, the stock settings are used instead.
 					if (ObjectUtils.IsNullOrEmpty(materialStockFromProduce) || materialStockFromProduce.GetDynamicValue<long>("STOCKID") == 0)
 					{
-						materialStockFromProduce = MFGServiceHelper.GetMaterialStockFromStock(Context, value3, dynamicObjectItemValue.GetDynamicValue<long>("Id"));
+						materialStockFromProduce = MFGServiceHelper.GetMaterialStockFromStock(Context, entrustOrgId, dynamicObjectItemValue.GetDynamicValue<long>("Id"));
 						if (!ObjectUtils.IsNullOrEmpty(materialStockFromProduce))
 						{
 							Model.SetValue("FStockID", materialStockFromProduce.GetDynamicValue<long>("STOCKID"), row);
