@@ -57,7 +57,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             DynamicObjectCollection entityDataObject;
             DynamicObject dynamicObject;
             bool value;
-            decimal value2;
+            decimal qcQty;
 
             if (StringUtils.EqualsIgnoreCase(e.Key, "FSerialSubEntity"))
             {
@@ -69,13 +69,13 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 value = DataEntityExtend.GetDynamicValue<bool>(dynamicObject, "CheckProduct", false);
                 bool dynamicValue = DataEntityExtend.GetDynamicValue<bool>(dynamicObject, "IsFirstInspect", false);
                 bool enabled = ((Control)((IDynamicFormView)base.View).GetFieldEditor("FInspectResult", 0)).Enabled;
-                value2 = MFGBillUtil.GetValue<decimal>(((IDynamicFormModel)base.View.Model), "FQCQty", e.Row, 0m, null);
+                qcQty = MFGBillUtil.GetValue<decimal>(((IDynamicFormModel)base.View.Model), "FQCQty", e.Row, 0m, null);
 
                 // Defaults the first serial row to inspection result 1 with QC quantity 1, only
                 // once per form (isFirstIn), only on an unsaved bill (empty BillNo), and only when
                 // the row is neither a checked product nor first-inspect and has no QC quantity
                 // yet.
-                if (value2 <= 0m && !value && !dynamicValue && this.isFirstIn && ObjectUtils.IsNullOrEmptyOrWhiteSpace(text))
+                if (qcQty <= 0m && !value && !dynamicValue && this.isFirstIn && ObjectUtils.IsNullOrEmptyOrWhiteSpace(text))
                 {
                     this.isFirstIn = false;
                     // isCal is set to false before each SetValue so the value-change handlers skip
@@ -95,8 +95,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             // skipped.
             Entity entity2 = ((IDynamicFormView)base.View).BusinessInfo.Entrys.Where((Entity en) => StringUtils.EqualsIgnoreCase(en.Key, "FSerialSubEntity")).FirstOrDefault<Entity>();
             DynamicObjectCollection entityDataObject2 = ((IDynamicFormModel)base.View.Model).GetEntityDataObject(entity2);
-            DynamicObject dynamicObject2 = ((DataEntityCollection<DynamicObject>)entityDataObject2).Parent as DynamicObject;
-            DynamicObject dynamicValue2 = DataEntityExtend.GetDynamicValue<DynamicObject>(dynamicObject2, "MaterialId", null);
+            DynamicObject reportRow = ((DataEntityCollection<DynamicObject>)entityDataObject2).Parent as DynamicObject;
+            DynamicObject dynamicValue2 = DataEntityExtend.GetDynamicValue<DynamicObject>(reportRow, "MaterialId", null);
 
             if (StringUtils.EqualsIgnoreCase(e.Key, "FSerialSubEntity"))
             {
@@ -118,7 +118,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                         long serialMainId = DataEntityExtend.GetDynamicValue<long>(dynamicValue2, "MsterID", 0L);
                         // serialMainId comes from the material object's "MsterID" property, while
                         // materialId comes from the report row itself.
-                        long materialId = DataEntityExtend.GetDynamicValue<long>(dynamicObject2, "MaterialId_Id", 0L);
+                        long materialId = DataEntityExtend.GetDynamicValue<long>(reportRow, "MaterialId_Id", 0L);
 
                         List<long> fOrgIds = new List<long>();
                         long num = MFGBillUtil.GetValue<long>(((IDynamicFormModel)base.View.Model), "FPrdOrgId", -1, 0L, null);
@@ -126,7 +126,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 
                         // The stock-in org is registered alongside the production org unless it is
                         // unset (0) or the same org, so the org list never holds a duplicate.
-                        long dynamicValue3 = DataEntityExtend.GetDynamicValue<long>(dynamicObject2, "StockInOrgId_Id", 0L);
+                        long dynamicValue3 = DataEntityExtend.GetDynamicValue<long>(reportRow, "StockInOrgId_Id", 0L);
                         if (dynamicValue3 > 0L && !fOrgIds.Contains(dynamicValue3))
                         {
                             fOrgIds.Add(dynamicValue3);
@@ -152,8 +152,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                         List<string> sNCheckIncorrectSNs = new List<string>();
 
                         // 获取订单Id
-                        long moId = DataEntityExtend.GetDynamicValue(dynamicObject2, "MoId", 0L);
-                        long moEntryId = DataEntityExtend.GetDynamicValue(dynamicObject2, "MoEntryId", 0L);
+                        long moId = DataEntityExtend.GetDynamicValue(reportRow, "MoId", 0L);
+                        long moEntryId = DataEntityExtend.GetDynamicValue(reportRow, "MoEntryId", 0L);
                         // 订单类型
                         List<long> moIds = new List<long> { moId };
                         Dictionary<long, string> moBillTypeIdDict = MFGServiceHelperForBD.GetMoTypeByMoId((Context)base.Context, moIds);
@@ -182,7 +182,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                                 if (!(ListUtils.IsEmpty(moSnList)))
                                 {
                                     // 获取当前行汇报单分录Id
-                                    long rptEntryId = DataEntityExtend.GetDynamicValue<long>(dynamicObject2, "Id", 0L);
+                                    long rptEntryId = DataEntityExtend.GetDynamicValue<long>(reportRow, "Id", 0L);
 
                                     // 未被汇报选用的序列号
                                     List<DynamicObject> maxuseSNs = (from o in moSnList where DataEntityExtend.GetDynamicValue<long>(o, "FSNRPTSELQTY", 0L) <= 0L select o).ToList<DynamicObject>();
@@ -203,29 +203,30 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                                     foreach (IGrouping<string, DynamicObject> grouping in group)
                                     {
                                         string key = grouping.Key;
-                                        bool flag3 = true;
+                                        bool serialReportable = true;
 
                                         foreach (DynamicObject fint in grouping)
                                         {
-                                            // num3 counts distinct FRESENTRYID values and num4
-                                            // counts distinct FRPTENTRYID values, both ignoring
-                                            // rows with result "4". A serial is reportable again
-                                            // only when num3 is not less than num4. For example, 2
+                                            // resEntryCount counts distinct FRESENTRYID values
+                                            // and rptEntryCount counts distinct FRPTENTRYID values,
+                                            // both ignoring rows with result "4". A serial is
+                                            // reportable again only when resEntryCount is not less
+                                            // than rptEntryCount. For example, 2
                                             // report entries with 1 res-entry gives 1 < 2, so the
                                             // serial is rejected. Both counts span the whole
                                             // group, so the loop result does not depend on fint.
-                                            int num3 = grouping.Where((DynamicObject w) => Convert.ToString(w["FINSPECTRESULT"]) != "4" && Convert.ToInt64(w["FRESENTRYID"]) > 0L).Select((DynamicObject s) => Convert.ToInt64(s["FRESENTRYID"])).Distinct<long>().Count<long>();
+                                            int resEntryCount = grouping.Where((DynamicObject w) => Convert.ToString(w["FINSPECTRESULT"]) != "4" && Convert.ToInt64(w["FRESENTRYID"]) > 0L).Select((DynamicObject s) => Convert.ToInt64(s["FRESENTRYID"])).Distinct<long>().Count<long>();
 
-                                            int num4 = grouping.Where((DynamicObject w) => Convert.ToString(w["FINSPECTRESULT"]) != "4" && Convert.ToInt64(w["FRPTENTRYID"]) > 0L)
+                                            int rptEntryCount = grouping.Where((DynamicObject w) => Convert.ToString(w["FINSPECTRESULT"]) != "4" && Convert.ToInt64(w["FRPTENTRYID"]) > 0L)
                                                 .Select((DynamicObject s) => Convert.ToInt64(s["FRPTENTRYID"])).Distinct<long>().Count<long>();
 
-                                            if (num3 < num4)
+                                            if (resEntryCount < rptEntryCount)
                                             {
-                                                flag3 = false;
+                                                serialReportable = false;
                                                 break;
                                             }
                                         }
-                                        if (flag3)
+                                        if (serialReportable)
                                         {
                                             canRptSNs.Add(key);
                                         }
@@ -241,11 +242,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                                     }
                                     if (!ListUtils.IsEmpty(list))
                                     {
-                                        foreach (string text2 in list)
+                                        foreach (string rowSerialNo in list)
                                         {
-                                            if (!canRptSNs.Contains(text2))
+                                            if (!canRptSNs.Contains(rowSerialNo))
                                             {
-                                                canRptSNs.Add(text2);
+                                                canRptSNs.Add(rowSerialNo);
                                             }
                                         }
                                     }
@@ -256,9 +257,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                                 if (ListUtils.IsEmpty(canRptSNs))
                                 {
                                     // 不存在可用的序列号，把分录上的所有序列号列全部清空
-                                    foreach (DynamicObject dynamicObject3 in entityDataObject2)
+                                    foreach (DynamicObject serialRowToClear in entityDataObject2)
                                     {
-                                        int dynamicValue4 = DataEntityExtend.GetDynamicValue<int>(dynamicObject3, "Seq", 0);
+                                        int dynamicValue4 = DataEntityExtend.GetDynamicValue<int>(serialRowToClear, "Seq", 0);
                                         ((IDynamicFormModel)base.View.Model).SetValue("FSerialNo", "", dynamicValue4 - 1);
                                     }
                                     ((IDynamicFormView)base.View).ShowErrMessage(ResManager.LoadKDString("生产订单单据类型勾选生产订单指定序列号且生产订单上不存在满足条件未汇报的序列号，当前单据不允许扫描序列号!", "015078000013074", SubSystemType.MFG, new object[0]), "", (MessageBoxType)0);
@@ -266,9 +267,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                                 else
                                 {
                                     // 只清空不在可用序列号列表中的序列号
-                                    foreach (DynamicObject dynamicObject4 in entityDataObject2)
+                                    foreach (DynamicObject serialRowToCheck in entityDataObject2)
                                     {
-                                        string dynamicValue5 = DataEntityExtend.GetDynamicValue<string>(dynamicObject4, "SerialNo", null);
+                                        string dynamicValue5 = DataEntityExtend.GetDynamicValue<string>(serialRowToCheck, "SerialNo", null);
 
                                         // Blank cells are left alone. Only filled serials outside
                                         // the allow-list are cleared and reported.
@@ -276,7 +277,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                                         {
                                             // 把序列号不在可用序列号的列表 返回给用户提示
                                             sNCheckIncorrectSNs.Add(dynamicValue5);
-                                            int dynamicValue6 = DataEntityExtend.GetDynamicValue<int>(dynamicObject4, "Seq", 0);
+                                            int dynamicValue6 = DataEntityExtend.GetDynamicValue<int>(serialRowToCheck, "Seq", 0);
                                             ((IDynamicFormModel)base.View.Model).SetValue("FSerialNo", "", dynamicValue6 - 1);
                                         }
                                     }
@@ -303,9 +304,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 
                         Entity entity3 = ((IDynamicFormView)base.View).BusinessInfo.Entrys.Where((Entity en) => StringUtils.EqualsIgnoreCase(en.Key, "FEntity")).FirstOrDefault<Entity>();
                         DynamicObjectCollection entityDataObject3 = ((IDynamicFormModel)base.View.Model).GetEntityDataObject(entity3);
-                        foreach (DynamicObject dynamicObject5 in entityDataObject3)
+                        foreach (DynamicObject reportEntryRow in entityDataObject3)
                         {
-                            DynamicObjectCollection dynamicObjectCollection3 = DataEntityExtend.GetDynamicObjectItemValue<DynamicObjectCollection>(dynamicObject5, "SerialSubEntity", null);
+                            DynamicObjectCollection dynamicObjectCollection3 = DataEntityExtend.GetDynamicObjectItemValue<DynamicObjectCollection>(reportEntryRow, "SerialSubEntity", null);
 
                             // Serials from every report row are pooled, so duplicates are caught
                             // across entries as well as within the current grid.
@@ -316,26 +317,26 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                         }
 
                         StringBuilder stringBuilder = new StringBuilder();
-                        List<int> list2 = new List<int>();
+                        List<int> duplicateSeqs = new List<int>();
 
                         // 序列号分组
                         Dictionary<string, IGrouping<string, DynamicObject>> currentSnGroup = (from o in selectedSerialEntity
                                                                                                group o by DataEntityExtend.GetDynamicValue<string>(o, "SerialNo", null).Trim())
                                                                                   .ToDictionary((IGrouping<string, DynamicObject> s) => s.Key, (IGrouping<string, DynamicObject> s) => s);
                         // 比较，是否有重复序列号，如果有替换为空
-                        foreach (DynamicObject dynamicObject6 in currentSerialEntity)
+                        foreach (DynamicObject currentSerialRow in currentSerialEntity)
                         {
-                            string dynamicValue7 = DataEntityExtend.GetDynamicObjectItemValue<string>(dynamicObject6, "SerialNo", null);
+                            string dynamicValue7 = DataEntityExtend.GetDynamicObjectItemValue<string>(currentSerialRow, "SerialNo", null);
                             // CheckSN returns the row numbers that conflict with this serial. Its
                             // rules for excluding the row's own entry are not shown here.
-                            List<int> list3 = CheckSN(dynamicObject6, currentSnGroup, dynamicValue7);
+                            List<int> conflictRows = CheckSN(currentSerialRow, currentSnGroup, dynamicValue7);
 
-                            if (!ListUtils.IsEmpty<int>(list3))
+                            if (!ListUtils.IsEmpty<int>(conflictRows))
                             {
                                 // Row numbers are passed through Distinct before joining, because
                                 // the same conflicting row can appear more than once.
-                                stringBuilder.AppendLine(string.Format(ResManager.LoadKDString("序列号{0}与第{1}行分录序列号重复，请重新选择！", "015078000039548", SubSystemType.MFG, new object[0]), dynamicValue7, string.Join<int>(",", list3.Distinct<int>())));
-                                list2.Add(DataEntityExtend.GetDynamicValue<int>(dynamicObject6, "Seq", 0));
+                                stringBuilder.AppendLine(string.Format(ResManager.LoadKDString("序列号{0}与第{1}行分录序列号重复，请重新选择！", "015078000039548", SubSystemType.MFG, new object[0]), dynamicValue7, string.Join<int>(",", conflictRows.Distinct<int>())));
+                                duplicateSeqs.Add(DataEntityExtend.GetDynamicValue<int>(currentSerialRow, "Seq", 0));
                             }
                         }
                         if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(stringBuilder))
@@ -345,16 +346,16 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                         }
                         // Duplicates are blanked only after the message is built. Clearing inside
                         // the loop would change the values that later rows are compared against.
-                        foreach (int num2 in list2)
+                        foreach (int duplicateSeq in duplicateSeqs)
                         {
-                            ((IDynamicFormModel)base.View.Model).SetValue("FSerialNo", "", num2 - 1);
+                            ((IDynamicFormModel)base.View.Model).SetValue("FSerialNo", "", duplicateSeq - 1);
                         }
 
                         #endregion 重复性扫描检查
                         #region 更新汇报数量分组统计
 
-                        bool checkProduct = DataEntityExtend.GetDynamicValue(dynamicObject2, "CheckProduct", false);
-                        bool isFirstInspect = DataEntityExtend.GetDynamicValue(dynamicObject2, "IsFirstInspect", false);
+                        bool checkProduct = DataEntityExtend.GetDynamicValue(reportRow, "CheckProduct", false);
+                        bool isFirstInspect = DataEntityExtend.GetDynamicValue(reportRow, "IsFirstInspect", false);
 
                         // The quantity recount runs only for checked products or first-inspect
                         // rows.
@@ -421,11 +422,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                         ((IDynamicFormView)base.View).UpdateView("FSerialSubEntity");
                         // These totals overwrite the row's quantities outright, including setting
                         // them to zero when no serial is left.
-                        MFGBillUtil.SetValue(((IDynamicFormView)base.View), "FQuaQty", dynamicObject2, reportQtyGroup);
-                        MFGBillUtil.SetValue(((IDynamicFormView)base.View), "FFailQty", dynamicObject2, defectiveQtyGroup);
-                        MFGBillUtil.SetValue(((IDynamicFormView)base.View), "FScrapQty", dynamicObject2, scrapQtyGroup);
-                        MFGBillUtil.SetValue(((IDynamicFormView)base.View), "FReworkQty", dynamicObject2, reworkQtyGroup);
-                        MFGBillUtil.SetValue(((IDynamicFormView)base.View), "FReMadeQty", dynamicObject2, restockQtyGroup);
+                        MFGBillUtil.SetValue(((IDynamicFormView)base.View), "FQuaQty", reportRow, reportQtyGroup);
+                        MFGBillUtil.SetValue(((IDynamicFormView)base.View), "FFailQty", reportRow, defectiveQtyGroup);
+                        MFGBillUtil.SetValue(((IDynamicFormView)base.View), "FScrapQty", reportRow, scrapQtyGroup);
+                        MFGBillUtil.SetValue(((IDynamicFormView)base.View), "FReworkQty", reportRow, reworkQtyGroup);
+                        MFGBillUtil.SetValue(((IDynamicFormView)base.View), "FReMadeQty", reportRow, restockQtyGroup);
                         #endregion
                     }
                 }
