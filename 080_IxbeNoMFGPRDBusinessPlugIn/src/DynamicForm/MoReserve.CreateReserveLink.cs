@@ -25,31 +25,32 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 		/// </summary>
 		private void CreateReserveLinkData()
 		{
-			// list collects the material-list entry ids to log, list2 the entry ids whose reserve
-			// type is updated afterwards, and list3 the reservation links to save.
+			// list collects the material-list entry ids to log, reserveTypeEntryIds the entry ids
+			// whose reserve type is updated afterwards, and linksToSave the reservation links to
+			// save.
 			List<long> list = new List<long>();
-			List<long> list2 = new List<long>();
-			List<DynamicObject> list3 = new List<DynamicObject>();
+			List<long> reserveTypeEntryIds = new List<long>();
+			List<DynamicObject> linksToSave = new List<DynamicObject>();
 			DynamicObjectCollection entityDataObject = base.View.Model.GetEntityDataObject(this.reserveEntity);
 			// New rows are those with no link yet (ReserveId 0) and change type "1"; rows that
 			// already have a link go through the second pass further down.
-			List<DynamicObject> list4 = (from w in entityDataObject
+			List<DynamicObject> newRows = (from w in entityDataObject
 			where DataEntityExtend.GetDynamicValue(w, "ReserveId", 0L).Equals(0L) && string.Equals(DataEntityExtend.GetDynamicValue<string>(w, "ChangeType", null), "1")
 			select w).ToList<DynamicObject>();
-			if (!ListUtils.IsEmpty<DynamicObject>(list4))
+			if (!ListUtils.IsEmpty<DynamicObject>(newRows))
 			{
 				// Only rows whose demand form is PRD_PPBOM give entry ids, so rows from other
 				// demand forms never reach the material-list filter below.
-				List<long> list5 = (from w in list4
+				List<long> newPpbomEntryIds = (from w in newRows
 				where string.Equals(DataEntityExtend.GetDynamicValue<string>(w, "DemandFormID_Id", null), "PRD_PPBOM")
 				select w).Select((DynamicObject s) => DataEntityExtend.GetDynamicValue<long>(s, "DemandEntryID", 0L)).ToList<long>();
-				list.AddRange(list5);
+				list.AddRange(newPpbomEntryIds);
 				OperateOption option = OperateOption.Create();
-				Dictionary<string, List<DynamicObject>> ppbomSupplyData = this.GetPPBomSupplyData(list4);
+				Dictionary<string, List<DynamicObject>> ppbomSupplyData = this.GetPPBomSupplyData(newRows);
 				// The supply match data travels to the link service in the operation option under
 				// this key, so the key must keep its exact spelling.
 				option.SetVariableValue("MatchSuppyData", ppbomSupplyData);
-				List<object> ppbomIds = (from s in list4
+				List<object> ppbomIds = (from s in newRows
 				select DataEntityExtend.GetDynamicValue<object>(s, "DemandInterID", null)).ToList<object>();
 				FormMetadata formMetadata = MetaDataServiceHelper.Load(base.Context, "PRD_PPBOM", true) as FormMetadata;
 				DynamicObject[] source = BusinessDataServiceHelper.Load(base.Context, ppbomIds.ToArray(), formMetadata.BusinessInfo.GetDynamicObjectType());
@@ -77,7 +78,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 							break;
 						}
 						// Only lines not already of type "3" are switched to "3" and queued in
-						// list2, so lines that already have that type are not updated again.
+						// reserveTypeEntryIds, so lines that already have that type are not updated
+						// again.
 						IEnumerable<DynamicObject> enumerable = from w in dynamicValue2
 						where list.Contains(DataEntityExtend.GetDynamicValue<long>(w, "ID", 0L)) && !string.Equals(DataEntityExtend.GetDynamicValue<string>(w, "ReserveType", null), "3")
 						select w;
@@ -89,9 +91,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 						}
 						if (!mfgCommonParamByMeta.Equals(0))
 						{
-							foreach (DynamicObject dynamicObject3 in dynamicValue2)
+							foreach (DynamicObject ppbomLine in dynamicValue2)
 							{
-								long dynamicValue3 = DataEntityExtend.GetDynamicValue<long>(dynamicObject3, "ID", 0L);
+								long dynamicValue3 = DataEntityExtend.GetDynamicValue<long>(ppbomLine, "ID", 0L);
 								IGrouping<long, DynamicObject> grouping;
 								if (dictionary.TryGetValue(dynamicValue3, out grouping))
 								{
@@ -100,12 +102,12 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 									// three become 10.
 									decimal dynamicValue4 = DataEntityExtend.GetDynamicValue<decimal>(grouping.FirstOrDefault<DynamicObject>(), "MustQty", 0m);
 									decimal dynamicValue5 = DataEntityExtend.GetDynamicValue<decimal>(grouping.FirstOrDefault<DynamicObject>(), "BaseMustQty", 0m);
-									DataEntityExtend.SetDynamicObjectItemValue(dynamicObject3, "MustQty", dynamicValue4);
-									DataEntityExtend.SetDynamicObjectItemValue(dynamicObject3, "BaseMustQty", dynamicValue5);
-									DataEntityExtend.SetDynamicObjectItemValue(dynamicObject3, "StdQty", dynamicValue4);
-									DataEntityExtend.SetDynamicObjectItemValue(dynamicObject3, "BaseStdQty", dynamicValue5);
-									DataEntityExtend.SetDynamicObjectItemValue(dynamicObject3, "NeedQty", dynamicValue4);
-									DataEntityExtend.SetDynamicObjectItemValue(dynamicObject3, "BaseNeedQty", dynamicValue5);
+									DataEntityExtend.SetDynamicObjectItemValue(ppbomLine, "MustQty", dynamicValue4);
+									DataEntityExtend.SetDynamicObjectItemValue(ppbomLine, "BaseMustQty", dynamicValue5);
+									DataEntityExtend.SetDynamicObjectItemValue(ppbomLine, "StdQty", dynamicValue4);
+									DataEntityExtend.SetDynamicObjectItemValue(ppbomLine, "BaseStdQty", dynamicValue5);
+									DataEntityExtend.SetDynamicObjectItemValue(ppbomLine, "NeedQty", dynamicValue4);
+									DataEntityExtend.SetDynamicObjectItemValue(ppbomLine, "BaseNeedQty", dynamicValue5);
 								}
 							}
 						}
@@ -121,24 +123,24 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 						{
 							if (!ListUtils.IsEmpty<long>(reservelinkPPbomEntryList))
 							{
-								list2.AddRange(reservelinkPPbomEntryList);
+								reserveTypeEntryIds.AddRange(reservelinkPPbomEntryList);
 							}
-							Dictionary<string, List<DynamicObject>> dictionary2 = orCreateReservelinkByPPbomEntry.FuncResult as Dictionary<string, List<DynamicObject>>;
-							list3.AddRange(this.GetNoEmptyEntryLink(dictionary2));
+							Dictionary<string, List<DynamicObject>> createdLinks = orCreateReservelinkByPPbomEntry.FuncResult as Dictionary<string, List<DynamicObject>>;
+							linksToSave.AddRange(this.GetNoEmptyEntryLink(createdLinks));
 						}
 					}
 				}
 			}
 			// Rows bound to an existing link with any non-blank change type are applied to that
 			// link.
-			List<DynamicObject> list6 = (from w in entityDataObject
+			List<DynamicObject> changedRows = (from w in entityDataObject
 			where !DataEntityExtend.GetDynamicValue<long>(w, "ReserveId", 0L).Equals(0L) && !ObjectUtils.IsNullOrEmptyOrWhiteSpace(DataEntityExtend.GetDynamicValue<string>(w, "ChangeType", null))
 			select w).ToList<DynamicObject>();
 			// Grouping by ReserveId lets each loaded link pick up all of its change rows in one
 			// lookup.
-			Dictionary<long, IGrouping<long, DynamicObject>> dictionary3 = (from g in list6
+			Dictionary<long, IGrouping<long, DynamicObject>> changesByReserveId = (from g in changedRows
 			group g by DataEntityExtend.GetDynamicValue<long>(g, "ReserveId", 0L)).ToDictionary((IGrouping<long, DynamicObject> d) => d.Key, (IGrouping<long, DynamicObject> d) => d);
-			List<object> reserveIds = (from s in list6
+			List<object> reserveIds = (from s in changedRows
 			select DataEntityExtend.GetDynamicValue<object>(s, "ReserveId", null)).ToList<object>();
 			FormMetadata formMetadata2 = (FormMetadata)MetaDataServiceHelper.Load(base.Context, "PLN_RESERVELINK", true);
 			Entity dataEntityByKey = formMetadata2.BusinessInfo.GetEntity("FEntity");
@@ -147,21 +149,21 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 			{
 				while (enumerator4.MoveNext())
 				{
-					DynamicObject item2 = enumerator4.Current;
-					string dynamicValue6 = DataEntityExtend.GetDynamicValue<string>(item2, "DemandFormID_Id", null);
+					DynamicObject reserveLink = enumerator4.Current;
+					string dynamicValue6 = DataEntityExtend.GetDynamicValue<string>(reserveLink, "DemandFormID_Id", null);
 					// DemandEntryID is read as text and turned into a long with Convert.ToInt64,
 					// which throws when the text is not numeric.
-					string dynamicValue7 = DataEntityExtend.GetDynamicValue<string>(item2, "DemandEntryID", null);
+					string dynamicValue7 = DataEntityExtend.GetDynamicValue<string>(reserveLink, "DemandEntryID", null);
 					bool flag = false;
-					long dynamicValue8 = DataEntityExtend.GetDynamicValue<long>(item2, "ID", 0L);
+					long dynamicValue8 = DataEntityExtend.GetDynamicValue<long>(reserveLink, "ID", 0L);
 					// The link's reserve type is captured before any row is applied, so every row
 					// of this link compares against the original type, not one set by an earlier
 					// row.
-					string reserveTypeBefore = DataEntityExtend.GetDynamicValue<string>(item2, "ReserveType", null);
+					string reserveTypeBefore = DataEntityExtend.GetDynamicValue<string>(reserveLink, "ReserveType", null);
 					IGrouping<long, DynamicObject> changeList;
-					if (dictionary3.TryGetValue(dynamicValue8, out changeList))
+					if (changesByReserveId.TryGetValue(dynamicValue8, out changeList))
 					{
-						DynamicObjectCollection entity = DataEntityExtend.GetDynamicValue<DynamicObjectCollection>(item2, "Entity", null);
+						DynamicObjectCollection entity = DataEntityExtend.GetDynamicValue<DynamicObjectCollection>(reserveLink, "Entity", null);
 						using (IEnumerator<DynamicObject> enumerator5 = changeList.GetEnumerator())
 						{
 							while (enumerator5.MoveNext())
@@ -174,17 +176,17 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 								// Change type "2" adds a new entry to the link.
 								if (string.Equals(dynamicValue10, "2"))
 								{
-									DynamicObject item3 = this.CreateNewReEntry(dataEntityByKey, row);
+									DynamicObject newLinkEntry = this.CreateNewReEntry(dataEntityByKey, row);
 									if (!string.Equals(reserveTypeBefore, dynamicValue9))
 									{
-										DataEntityExtend.SetDynamicObjectItemValue(item2, "ReserveType", dynamicValue9);
+										DataEntityExtend.SetDynamicObjectItemValue(reserveLink, "ReserveType", dynamicValue9);
 										if (string.Equals(dynamicValue6, "PRD_PPBOM"))
 										{
-											list2.Add(Convert.ToInt64(dynamicValue7));
+											reserveTypeEntryIds.Add(Convert.ToInt64(dynamicValue7));
 											list.Add(Convert.ToInt64(dynamicValue7));
 										}
 									}
-									entity.Add(item3);
+									entity.Add(newLinkEntry);
 									flag = true;
 								}
 								// Change type "3" sets the entry's base supply quantity and "4"
@@ -205,10 +207,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 											decimal dynamicValue12 = DataEntityExtend.GetDynamicValue<decimal>(row, "NBASERSUPPLYQTY", 0m);
 											if (!string.Equals(reserveTypeBefore, dynamicValue9))
 											{
-												DataEntityExtend.SetDynamicObjectItemValue(item2, "ReserveType", dynamicValue9);
+												DataEntityExtend.SetDynamicObjectItemValue(reserveLink, "ReserveType", dynamicValue9);
 												if (string.Equals(dynamicValue6, "PRD_PPBOM"))
 												{
-													list2.Add(Convert.ToInt64(dynamicValue7));
+													reserveTypeEntryIds.Add(Convert.ToInt64(dynamicValue7));
 													list.Add(Convert.ToInt64(dynamicValue7));
 												}
 											}
@@ -227,17 +229,17 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 					// Only links that actually received a change are saved.
 					if (flag)
 					{
-						list3.Add(item2);
+						linksToSave.Add(reserveLink);
 					}
 				}
-				if (!ListUtils.IsEmpty<DynamicObject>(list3))
+				if (!ListUtils.IsEmpty<DynamicObject>(linksToSave))
 				{
 					// The links are saved before the material-list reserve types are updated.
-					this.ReserveLinkSave(list3.ToArray());
+					this.ReserveLinkSave(linksToSave.ToArray());
 				}
-				if (!ListUtils.IsEmpty<long>(list2))
+				if (!ListUtils.IsEmpty<long>(reserveTypeEntryIds))
 				{
-					MoReserveServiceHelper.UpdatePPBomReserveType(base.Context, list2.Distinct<long>().ToList<long>());
+					MoReserveServiceHelper.UpdatePPBomReserveType(base.Context, reserveTypeEntryIds.Distinct<long>().ToList<long>());
 				}
 			}
 			// The log covers both the new reservation lines and those whose type changed on
