@@ -248,9 +248,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     if (ListUtils.IsEmpty<DynamicObject>(dynamicObjectCollection)) {
                         return;
                     }
-                    long num2 = DataEntityExtend.GetDynamicValue<long>(dynamicObjectCollection.FirstOrDefault<DynamicObject>(), "FWIPSTOCKID", 0L);
+                    long wipStockId = DataEntityExtend.GetDynamicValue<long>(dynamicObjectCollection.FirstOrDefault<DynamicObject>(), "FWIPSTOCKID", 0L);
                     long dynamicValue = DataEntityExtend.GetDynamicValue<long>(dynamicObjectCollection.FirstOrDefault<DynamicObject>(), "FWIPLOCATIONID", 0L);
-                    this.View.Model.SetValue("FStockId", num2);
+                    this.View.Model.SetValue("FStockId", wipStockId);
                     this.View.Model.SetValue("FStockLocId", dynamicValue);
                     return;
                 }
@@ -381,8 +381,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
         {
             if (MFGBillUtil.GetValue<char>(this.View.Model, "FDocumentStatus", -1, '\0', null) == 'C') {
                 string value = MFGBillUtil.GetValue<string>(this.View.Model, "FRETURNBILLNO", 0, null, null);
-                string value2 = MFGBillUtil.GetValue<string>(this.View.Model, "FPICKBILLNO", 0, null, null);
-                if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(value) || !ObjectUtils.IsNullOrEmptyOrWhiteSpace(value2)) {
+                string pickBillNo = MFGBillUtil.GetValue<string>(this.View.Model, "FPICKBILLNO", 0, null, null);
+                if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(value) || !ObjectUtils.IsNullOrEmptyOrWhiteSpace(pickBillNo)) {
                     this.View.GetMainBarItem("tbBuild").Enabled = false;
                     this.View.GetMainBarItem("tbAntiBuild").Enabled = true;
                     return;
@@ -433,8 +433,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             if (entryCurrentRowIndex == -1) {
                 this.View.Model.CreateNewEntryRow(entryEntity, num);
             } else {
-                Enu_MoveMtrlEntryRowType value2 = (Enu_MoveMtrlEntryRowType)MFGBillUtil.GetValue<int>(this.View.Model, "FROWTYPE", entryCurrentRowIndex, 0, null);
-                if ((value == Enu_MoveMtrlBusinessType.MoveOut && value2 == Enu_MoveMtrlEntryRowType.MoveOutRow) || (value == Enu_MoveMtrlBusinessType.MoveIn && value2 == Enu_MoveMtrlEntryRowType.MoveInRow)) {
+                Enu_MoveMtrlEntryRowType currentRowType = (Enu_MoveMtrlEntryRowType)MFGBillUtil.GetValue<int>(this.View.Model, "FROWTYPE", entryCurrentRowIndex, 0, null);
+                if ((value == Enu_MoveMtrlBusinessType.MoveOut && currentRowType == Enu_MoveMtrlEntryRowType.MoveOutRow) || (value == Enu_MoveMtrlBusinessType.MoveIn && currentRowType == Enu_MoveMtrlEntryRowType.MoveInRow)) {
                     num = entryCurrentRowIndex;
                 } else {
                     DynamicObjectCollection entityDataObject = this.View.Model.GetEntityDataObject(entryEntity);
@@ -482,23 +482,23 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
         private List<DynamicObject> GetDeleteRows(int[] selRows, DynamicObjectCollection entityDatas, Enu_MoveMtrlBusinessType moveMtrlBusinessType)
         {
             List<DynamicObject> list = new List<DynamicObject>();
-            List<int> list2 = new List<int>();
+            List<int> rowIndexes = new List<int>();
             foreach (int num in selRows) {
-                list2.Add(num);
+                rowIndexes.Add(num);
                 Enu_MoveMtrlEntryRowType value = (Enu_MoveMtrlEntryRowType)MFGBillUtil.GetValue<int>(this.View.Model, "FROWTYPE", num, 0, null);
                 if ((moveMtrlBusinessType == Enu_MoveMtrlBusinessType.MoveOut && value == Enu_MoveMtrlEntryRowType.MoveOutRow) || (moveMtrlBusinessType == Enu_MoveMtrlBusinessType.MoveIn && value == Enu_MoveMtrlEntryRowType.MoveInRow)) {
-                    string value2 = MFGBillUtil.GetValue<string>(this.View.Model, "FROWID", num, null, null);
+                    string parentRowId = MFGBillUtil.GetValue<string>(this.View.Model, "FROWID", num, null, null);
                     for (int j = num + 1; j < entityDatas.Count; j++) {
-                        if (entityDatas[j].GetDynamicValue<string>("PARENTROWID", null) != value2) {
+                        if (entityDatas[j].GetDynamicValue<string>("PARENTROWID", null) != parentRowId) {
                             break;
                         }
-                        list2.Add(j);
+                        rowIndexes.Add(j);
                     }
                 }
             }
-            list2 = (from c in list2
+            rowIndexes = (from c in rowIndexes
             select c).Distinct<int>().ToList<int>();
-            foreach (int index in list2) {
+            foreach (int index in rowIndexes) {
                 list.Add(entityDatas[index]);
             }
             return list;
@@ -533,24 +533,24 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             // second.
             if (ListUtils.IsEmpty<DynamicObject>(source)) {
                 string str = string.Empty;
-                string str2 = string.Empty;
+                string counterpartRowKind = string.Empty;
                 if (moveMtrlBusinessType == 1) {
                     str = ResManager.LoadKDString("转出行", "015078000039716", SubSystemType.MFG, new object[0]);
-                    str2 = ResManager.LoadKDString("转入行", "015078000039717", SubSystemType.MFG, new object[0]);
+                    counterpartRowKind = ResManager.LoadKDString("转入行", "015078000039717", SubSystemType.MFG, new object[0]);
                 } else {
                     str = ResManager.LoadKDString("转入行", "015078000039717", SubSystemType.MFG, new object[0]);
-                    str2 = ResManager.LoadKDString("转出行", "015078000039716", SubSystemType.MFG, new object[0]);
+                    counterpartRowKind = ResManager.LoadKDString("转出行", "015078000039716", SubSystemType.MFG, new object[0]);
                 }
                 e.Cancel = true;
-                this.View.ShowErrMessage(string.Format(ResManager.LoadKDString("所有{0}没有相应的{1}，保存不成功！", "015078000039718", SubSystemType.MFG, new object[0]), str, str2), "", MessageBoxType.Notice);
+                this.View.ShowErrMessage(string.Format(ResManager.LoadKDString("所有{0}没有相应的{1}，保存不成功！", "015078000039718", SubSystemType.MFG, new object[0]), str, counterpartRowKind), "", MessageBoxType.Notice);
                 return;
             }
             // Each parent row that no child row refers to by PARENTROWID is removed. The index is
             // looked up again for every delete, because earlier deletes shift the positions.
-            foreach (DynamicObject dynamicObject2 in list) {
-                string rowId = dynamicObject2.GetDynamicValue<string>("ROWID", null);
+            foreach (DynamicObject parentRow in list) {
+                string rowId = parentRow.GetDynamicValue<string>("ROWID", null);
                 if (!source.Any((DynamicObject f) => f.GetDynamicValue<string>("PARENTROWID", null).Contains(rowId))) {
-                    this.View.Model.DeleteEntryRow("FEntity", entityDataObject.IndexOf(dynamicObject2));
+                    this.View.Model.DeleteEntryRow("FEntity", entityDataObject.IndexOf(parentRow));
                 }
             }
         }
@@ -575,9 +575,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             EntryEntity entryEntity = this.View.BusinessInfo.GetEntryEntity("FEntity");
             DynamicObjectCollection entityDataObject = this.View.Model.GetEntityDataObject(entryEntity);
             Enu_MoveMtrlBusinessType value = (Enu_MoveMtrlBusinessType)MFGBillUtil.GetValue<int>(this.View.Model, "FBUSINESSTYPE", -1, 0, null);
-            Enu_MoveMtrlEntryRowType value2 = (Enu_MoveMtrlEntryRowType)MFGBillUtil.GetValue<int>(this.View.Model, "FROWTYPE", num, 0, null);
+            Enu_MoveMtrlEntryRowType startRowType = (Enu_MoveMtrlEntryRowType)MFGBillUtil.GetValue<int>(this.View.Model, "FROWTYPE", num, 0, null);
             int i = num;
-            if ((value == Enu_MoveMtrlBusinessType.MoveOut && value2 == Enu_MoveMtrlEntryRowType.MoveOutRow) || (value == Enu_MoveMtrlBusinessType.MoveIn && value2 == Enu_MoveMtrlEntryRowType.MoveInRow)) {
+            if ((value == Enu_MoveMtrlBusinessType.MoveOut && startRowType == Enu_MoveMtrlEntryRowType.MoveOutRow) || (value == Enu_MoveMtrlBusinessType.MoveIn && startRowType == Enu_MoveMtrlEntryRowType.MoveInRow)) {
                 int j;
                 // Example: parent at 1 with children at 2 and 3. Then i becomes 4, the first row
                 // after the group, or Count if the group runs to the end.
@@ -607,7 +607,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 this.View.ShowMessage(ResManager.LoadKDString("没有可进行批量挪料的分录行，请先录入生产订单！", "015078000018905", SubSystemType.MFG, new object[0]), MessageBoxType.Notice);
                 return;
             }
-            List<long> list2 = (from s in (from w in entityDataObject
+            List<long> parentMoEntryIds = (from s in (from w in entityDataObject
             where string.IsNullOrWhiteSpace(DataEntityExtend.GetDynamicValue<string>(w, "PARENTROWID", null))
             select w).ToList<DynamicObject>()
             select DataEntityExtend.GetDynamicValue<long>(s, "MOENTRYID", 0L)).Distinct<long>().ToList<long>();
@@ -616,7 +616,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             dynamicFormShowParameter.FormId = "PRD_BulkMoveMtrl";
             dynamicFormShowParameter.CustomParams.Add("FPrdOrgId", MFGBillUtil.GetValue<string>(this.View.Model, "FPrdOrgId", -1, null, null));
             dynamicFormShowParameter.CustomParams.Add("FWORKSHOPID", MFGBillUtil.GetValue<string>(this.View.Model, "FWORKSHOPID", -1, null, null));
-            dynamicFormShowParameter.CustomComplexParams.Add("parentRowMoEntryIds", list2);
+            dynamicFormShowParameter.CustomComplexParams.Add("parentRowMoEntryIds", parentMoEntryIds);
             dynamicFormShowParameter.CustomComplexParams.Add("allRowMoEntryIds", list);
             this.View.ShowForm(dynamicFormShowParameter, delegate(FormResult result)
             {
@@ -769,9 +769,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             stringBuilder.AppendLine("            WHERE MO.FID=FMOID AND MOE.FENTRYID=FMOENTRYID");
             // The IDs are numbers formatted straight into the SQL text.
             stringBuilder.AppendFormat("          AND MO.FPRDORGID={0}", MFGBillUtil.GetValue<long>(this.View.Model, "FPrdOrgId", -1, 0L, null));
-            long value2 = MFGBillUtil.GetValue<long>(this.View.Model, "FWORKSHOPID", -1, 0L, null);
-            if (value2 > 0L) {
-                stringBuilder.AppendFormat("       AND MOE.FWORKSHOPID={0}", value2);
+            long workshopId = MFGBillUtil.GetValue<long>(this.View.Model, "FWORKSHOPID", -1, 0L, null);
+            if (workshopId > 0L) {
+                stringBuilder.AppendFormat("       AND MOE.FWORKSHOPID={0}", workshopId);
             }
             stringBuilder.AppendFormat("          AND MOE.FISSUSPEND!='1' AND  MOEA.FSTATUS IN ('{0}', '{1}', '{2}')  ", 3, 4, 5);
             stringBuilder.AppendLine("  )");
@@ -800,7 +800,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
         private string GetQtyFilterForF7Select(Enu_MoveMtrlBusinessType moveMtrlBusinessType)
         {
             Enu_MoveMtrlMoveOutType value = (Enu_MoveMtrlMoveOutType)MFGBillUtil.GetValue<int>(this.View.Model, "FMOVEOUTTYPE", -1, 0, null);
-            Enu_MoveMtrlMoveInType value2 = (Enu_MoveMtrlMoveInType)MFGBillUtil.GetValue<int>(this.View.Model, "FMOVEINTYPE", -1, 0, null);
+            Enu_MoveMtrlMoveInType moveInType = (Enu_MoveMtrlMoveInType)MFGBillUtil.GetValue<int>(this.View.Model, "FMOVEINTYPE", -1, 0, null);
             string result;
             if (moveMtrlBusinessType == Enu_MoveMtrlBusinessType.MoveOut) {
                 Enu_MoveMtrlMoveOutType enu_MoveMtrlMoveOutType = value;
@@ -818,7 +818,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     result = " AND FBASEWIPQTY>0";
                 }
             } else {
-                Enu_MoveMtrlMoveInType enu_MoveMtrlMoveInType = value2;
+                Enu_MoveMtrlMoveInType enu_MoveMtrlMoveInType = moveInType;
                 if (enu_MoveMtrlMoveInType != Enu_MoveMtrlMoveInType.CLEAR) {
                     if (enu_MoveMtrlMoveInType != Enu_MoveMtrlMoveInType.REVERSELOCK) {
                         if (enu_MoveMtrlMoveInType != Enu_MoveMtrlMoveInType.OTHER) {
@@ -882,10 +882,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     // The BOM has to match only when the material has its inventory property with
                     // id 10003 enabled.
                     DynamicObjectCollection dynamicValue = array.FirstOrDefault<DynamicObject>().GetDynamicValue<DynamicObjectCollection>("MaterialInvPty", null);
-                    DynamicObject dynamicObject2 = (from w in dynamicValue
+                    DynamicObject invPropertyRow = (from w in dynamicValue
                     where w.GetDynamicValue("InvPtyId_Id", 0L) == 10003L
                     select w).FirstOrDefault<DynamicObject>();
-                    bool dynamicValue2 = dynamicObject2.GetDynamicValue("IsEnable", false);
+                    bool dynamicValue2 = invPropertyRow.GetDynamicValue("IsEnable", false);
                     if (dynamicValue2) {
                         stringBuilder.AppendFormat("  AND FBomId2={0}", DataEntityExtend.GetDynamicValue<long>(dynamicObject, "FBomId2", 0L));
                     }
@@ -897,11 +897,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     DataEntityExtend.GetDynamicValue<long>(dynamicObject, "FSupplyOrg", 0L),
                     DataEntityExtend.GetDynamicValue<long>(dynamicObject, "FEntrustPickOrgId", 0L)
                 });
-                Enu_MoveMtrlEntryRowType value2 = (Enu_MoveMtrlEntryRowType)MFGBillUtil.GetValue<int>(this.View.Model, "FROWTYPE", curIndex, 0, null);
+                Enu_MoveMtrlEntryRowType curRowType = (Enu_MoveMtrlEntryRowType)MFGBillUtil.GetValue<int>(this.View.Model, "FROWTYPE", curIndex, 0, null);
                 long dynamicValue3 = DataEntityExtend.GetDynamicValue<long>(dynamicObject, "FOwnerID", 0L);
                 // A turn-in row restricts the owner only when the source owner is set. Other rows
                 // also accept candidates with owner 0.
-                if (value2 == Enu_MoveMtrlEntryRowType.MoveInRow) {
+                if (curRowType == Enu_MoveMtrlEntryRowType.MoveInRow) {
                     if (dynamicValue3 > 0L) {
                         stringBuilder.AppendFormat(" AND FOWNERID={0}", dynamicValue3);
                     }
@@ -921,10 +921,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
         {
             bool result = true;
             Enu_MoveMtrlBusinessType value = (Enu_MoveMtrlBusinessType)MFGBillUtil.GetValue<int>(this.View.Model, "FBUSINESSTYPE", -1, 0, null);
-            Enu_MoveMtrlMoveOutType value2 = (Enu_MoveMtrlMoveOutType)MFGBillUtil.GetValue<int>(this.View.Model, "FMOVEOUTTYPE", -1, 0, null);
-            Enu_MoveMtrlMoveInType value3 = (Enu_MoveMtrlMoveInType)MFGBillUtil.GetValue<int>(this.View.Model, "FMOVEINTYPE", -1, 0, null);
+            Enu_MoveMtrlMoveOutType moveOutType = (Enu_MoveMtrlMoveOutType)MFGBillUtil.GetValue<int>(this.View.Model, "FMOVEOUTTYPE", -1, 0, null);
+            Enu_MoveMtrlMoveInType moveInTypeOfBill = (Enu_MoveMtrlMoveInType)MFGBillUtil.GetValue<int>(this.View.Model, "FMOVEINTYPE", -1, 0, null);
             if (MFGBillUtil.GetValue<decimal>(this.View.Model, "FMOVESETQTY", -1, default(decimal), null) == 0m) {
-                if ((value == Enu_MoveMtrlBusinessType.MoveOut && value2 == Enu_MoveMtrlMoveOutType.QTYCONVERT) || (value == Enu_MoveMtrlBusinessType.MoveIn && value3 == Enu_MoveMtrlMoveInType.OTHER)) {
+                if ((value == Enu_MoveMtrlBusinessType.MoveOut && moveOutType == Enu_MoveMtrlMoveOutType.QTYCONVERT) || (value == Enu_MoveMtrlBusinessType.MoveIn && moveInTypeOfBill == Enu_MoveMtrlMoveInType.OTHER)) {
                     result = false;
                     this.View.ShowErrMessage(ResManager.LoadKDString("当业务类型转出（或转入），转出（或转入）类型为“成套转出（或转入）”时，挪料套数不能为0！", "015078000018907", SubSystemType.MFG, new object[0]), "", MessageBoxType.Notice);
                 }
@@ -939,13 +939,13 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
         private void ShowPPbomTabView(int row)
         {
             string value = MFGBillUtil.GetValue<string>(this.View.Model, "FPPBOMID", row, "0", null);
-            string value2 = MFGBillUtil.GetValue<string>(this.View.Model, "FPPBOMENTRYID", row, "0", null);
+            string rowPpbomEntryId = MFGBillUtil.GetValue<string>(this.View.Model, "FPPBOMENTRYID", row, "0", null);
             // The id is kept even after the view goes away. A missing view falls through and a new
             // one is created with a fresh page id.
             if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(this.childViewPageId)) {
                 IDynamicFormView view = this.View.GetView(this.childViewPageId);
                 if (view != null) {
-                    (view as IDynamicFormViewService).CustomEvents(this.View.PageId, "PRD_MOVEMTRL", value + "," + value2);
+                    (view as IDynamicFormViewService).CustomEvents(this.View.PageId, "PRD_MOVEMTRL", value + "," + rowPpbomEntryId);
                     this.View.SendDynamicFormAction(view);
                     return;
                 }
@@ -958,7 +958,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             billShowParameter.OpenStyle.TagetKey = "FPPBOMPanel";
             billShowParameter.OpenStyle.ShowType = ShowType.InContainer;
             billShowParameter.CustomParams.Add("ppbomFid", value);
-            billShowParameter.CustomParams.Add("ppbomEntryId", value2);
+            billShowParameter.CustomParams.Add("ppbomEntryId", rowPpbomEntryId);
             billShowParameter.CustomParams.Add("showbeforesave", "1");
             this.View.ShowForm(billShowParameter);
         }
@@ -1163,17 +1163,17 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             DynamicObjectCollection source = DBServiceHelper.ExecuteDynamicObject(base.Context, sql, null, null, CommandType.Text, new SqlParam[0]);
             List<string> list = (from c in source
             select (string)c["FBILLTYPEID"]).ToList<string>();
-            List<string> list2 = new List<string>();
+            List<string> pickMtrlBillTypes = new List<string>();
             FormMetadata formMetadata = MetaDataServiceHelper.Load(base.Context, "PRD_MO", true) as FormMetadata;
             string billTypePara = formMetadata.BusinessInfo.GetForm().BillTypePara;
             DynamicObject dynamicObject = null;
             foreach (string text in list) {
                 dynamicObject = BusinessDataServiceHelper.LoadBillTypePara(base.Context, billTypePara, text, true);
                 if (Convert.ToBoolean(dynamicObject["IsOperPickMtrl"])) {
-                    list2.Add(text);
+                    pickMtrlBillTypes.Add(text);
                 }
             }
-            return list2;
+            return pickMtrlBillTypes;
         }
 
         private string childViewPageId = "";
