@@ -317,7 +317,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
                     EntityHelper.DataEntityExtend.GetDynamicValue<DynamicObjectCollection>(
                         dynamicObject,
                         "EntityMainItems");
-                var dynamicObject2 = entityMainItems.FirstOrDefault<DynamicObject>();
+                var schemeMainItem = entityMainItems.FirstOrDefault<DynamicObject>();
                 var entityItems =
                     EntityHelper.DataEntityExtend.GetDynamicValue<DynamicObjectCollection>(
                         dynamicObject,
@@ -325,25 +325,25 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
                 var source = (DynamicObjectCollection)
                     base.View.Model.DataObject["PPBomEntry"];
                 var dynamicValue =
-                    EntityHelper.DataEntityExtend.GetDynamicValue<long>(dynamicObject2, "MaterialID_Id",
+                    EntityHelper.DataEntityExtend.GetDynamicValue<long>(schemeMainItem, "MaterialID_Id",
                         0L);
                 var dynamicValue2 =
-                    EntityHelper.DataEntityExtend.GetDynamicValue<long>(dynamicObject2, "AuxPropID_Id",
+                    EntityHelper.DataEntityExtend.GetDynamicValue<long>(schemeMainItem, "AuxPropID_Id",
                         0L);
                 var dynamicValue3 =
-                    EntityHelper.DataEntityExtend.GetDynamicValue<long>(dynamicObject2, "BomId_Id",
+                    EntityHelper.DataEntityExtend.GetDynamicValue<long>(schemeMainItem, "BomId_Id",
                         0L);
-                var dynamicValue4 = EntityHelper.DataEntityExtend.GetDynamicValue<bool>(dynamicObject2,
+                var dynamicValue4 = EntityHelper.DataEntityExtend.GetDynamicValue<bool>(schemeMainItem,
                     "IsKeyItem");
-                foreach (DynamicObject dynamicObject3 in rows)
+                foreach (DynamicObject parentRow in rows)
                 {
                     // The plan start date is read once from the order entry of the first row and
                     // reused for every scheme and row.
                     if (needTime == DateTime.MinValue)
                     {
-                        DynamicObject dynamicObject4 = dynamicObject3.Parent as DynamicObject;
+                        DynamicObject ppbomBill = parentRow.Parent as DynamicObject;
                         var dynamicValue5 =
-                            EntityHelper.DataEntityExtend.GetDynamicValue<long>(dynamicObject4,
+                            EntityHelper.DataEntityExtend.GetDynamicValue<long>(ppbomBill,
                                 "MoEntryId", 0L);
                         var parameter = new QueryBuilderParemeter
                         {
@@ -371,14 +371,14 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
                                 "FPlanStartDate", DateTime.MinValue);
                     }
 
-                    var index = source.IndexOf(dynamicObject3);
+                    var index = source.IndexOf(parentRow);
                     // A scheme applies to a row only when material, auxiliary property and BOM all
                     // match the scheme's first main item.
-                    if (EntityHelper.DataEntityExtend.GetDynamicValue<long>(dynamicObject3,
+                    if (EntityHelper.DataEntityExtend.GetDynamicValue<long>(parentRow,
                             "MaterialID_Id", 0L) == dynamicValue &&
-                        EntityHelper.DataEntityExtend.GetDynamicValue<long>(dynamicObject3,
+                        EntityHelper.DataEntityExtend.GetDynamicValue<long>(parentRow,
                             "AuxPropID_Id", 0L) == dynamicValue2 &&
-                        EntityHelper.DataEntityExtend.GetDynamicValue<long>(dynamicObject3,
+                        EntityHelper.DataEntityExtend.GetDynamicValue<long>(parentRow,
                             "BOMID_Id", 0L) == dynamicValue3)
                     {
                         var dictionary =
@@ -406,7 +406,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
                             if (IsReGetSubstitute)
                             {
                                 List<string>
-                                    currRowId = new List<string>() { EntityHelper.DataEntityExtend.GetDynamicValue<string>(dynamicObject3, "RowId") };
+                                    currRowId = new List<string>() { EntityHelper.DataEntityExtend.GetDynamicValue<string>(parentRow, "RowId") };
                                 IEnumerable<string>
                                     parentRowId = (from x in source
                                         where EntityHelper.DataEntityExtend.GetDynamicValue<string>(x, "ParentRowId", "").Equals(currRowId[0])
@@ -422,13 +422,13 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
                             base.View.Model.SetValue("FReplacePolicy", replacePolicy, index);
                             base.View.Model.SetValue("FReplaceType", replaceType, index);
                             base.View.Model.SetValue("FIsKeyItem", dynamicValue4, index);
-                            SetMainInfo(index, dynamicObject2);
+                            SetMainInfo(index, schemeMainItem);
 
                             if (dynamicValue4)
                             {
                                 this.ParentRow = null;
-                                this.ParentRow = (PPBomEntry)dynamicObject3;
-                                this.SubMainReplaceRow = dynamicObject2;
+                                this.ParentRow = (PPBomEntry)parentRow;
+                                this.SubMainReplaceRow = schemeMainItem;
                                 AddSubRows(itemList, index);
                                 // Adding rows changes the entry collection, so it is reread to
                                 // keep later IndexOf lookups valid.
@@ -441,7 +441,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
                             {
                                 base.View.Model.SetValue("FUseRate",
                                     EntityHelper.DataEntityExtend.GetDynamicValue<decimal>(
-                                        dynamicObject2,
+                                        schemeMainItem,
                                         "NETDEMANDRATE", new decimal(0)), index);
                             }
                         }
@@ -877,17 +877,17 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
                     dynamicValue11 = value.ConvertQty(dynamicValue11, "");
                 }
 
-                var num2 = dynamicValue11;
+                var baseFixScrapQty = dynamicValue11;
                 if (entitySub.SubUnitID_Id != entitySub.SubBaseUnitID_Id)
                 {
-                    num2 = unitConvert.ConvertQty(dynamicValue11, "");
+                    baseFixScrapQty = unitConvert.ConvertQty(dynamicValue11, "");
                 }
 
                 base.Model.SetValue("FScrapRate",
                     EntityHelper.DataEntityExtend.GetDynamicValue<decimal>(dynamicValue3,
                         "LossPercent"), rowIdx);
                 base.Model.SetValue("FFixScrapQty", dynamicValue11, rowIdx);
-                base.Model.SetValue("FBaseFixScrapQTY", num2, rowIdx);
+                base.Model.SetValue("FBaseFixScrapQTY", baseFixScrapQty, rowIdx);
             }
 
             base.Model.SetValue("FIsKeyComponent",
@@ -1004,27 +1004,27 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
             // the scheme's main item; e.g. sub numerator 2, parent base numerator 3, scheme
             // numerator 1 gives 6. A zero scheme numerator or denominator throws
             // DivideByZeroException.
-            var num3 = dynamicValue16 * baseNumerator / dynamicValue17;
-            var num4 =
+            var scaledNumerator = dynamicValue16 * baseNumerator / dynamicValue17;
+            var scaledDenominator =
                 dynamicValue18 * baseDenominator / dynamicValue19;
-            int num5 = 0;
+            int wholeDenominator = 0;
             // Convert.ToInt32 throws OverflowException when a scaled value exceeds the int range.
-            int num6 = Convert.ToInt32(num3);
-            num5 = Convert.ToInt32(num4);
+            int wholeNumerator = Convert.ToInt32(scaledNumerator);
+            wholeDenominator = Convert.ToInt32(scaledDenominator);
             // Only when both scaled values are whole numbers is the fraction reduced, e.g. 6/4
             // becomes 3/2; fractional results are kept as they are.
-            var num7 = num6 == num3 && num5 == num4;
+            var bothWhole = wholeNumerator == scaledNumerator && wholeDenominator == scaledDenominator;
             var systemProfile2 =
                 MFGServiceHelper.GetSystemProfile<bool>(base.View.Context, dynamicValue10, "MFG_EngParameter",
                     "SubMtrlAutoNotReFraction", false);
             // The SubMtrlAutoNotReFraction parameter being true keeps the unreduced fraction even
             // when it is whole.
-            if (num7 && (systemProfile2 == false))
+            if (bothWhole && (systemProfile2 == false))
             {
                 PRDCommonServiceHelper.GetPureDecimalGcb(this.View.Context,
                     dynamicValue16 * baseNumerator / dynamicValue17,
-                    dynamicValue18 * baseDenominator / dynamicValue19, ref num3,
-                    ref num4);
+                    dynamicValue18 * baseDenominator / dynamicValue19, ref scaledNumerator,
+                    ref scaledDenominator);
             }
 
             var getUnitConvertRateArgs3 =
@@ -1061,11 +1061,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
             // the denominator is converted with the bill header's unit rate, since the denominator
             // counts the produced item.
             base.Model.SetValue("FNumerator",
-                unitConvertRate.ConvertQty(num3, ""), rowIdx);
+                unitConvertRate.ConvertQty(scaledNumerator, ""), rowIdx);
             base.Model.SetValue("FDenominator",
-                unitConvertRate2.ConvertQty(num4, ""), rowIdx);
-            base.Model.SetValue("FBaseNumerator", num3, rowIdx);
-            base.Model.SetValue("FBASEDENOMINATOR", num4, rowIdx);
+                unitConvertRate2.ConvertQty(scaledDenominator, ""), rowIdx);
+            base.Model.SetValue("FBaseNumerator", scaledNumerator, rowIdx);
+            base.Model.SetValue("FBASEDENOMINATOR", scaledDenominator, rowIdx);
             base.Model.SetValue("FAuxPropID", EntityHelper.DataEntityExtend.GetDynamicObjectItemValue<long>(
                 entitySub.DataEntity,
                 "SubAuxPropID_Id"), rowIdx);
@@ -1232,13 +1232,13 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
             {
                 foreach (string text in array)
                 {
-                    string[] array3 = text.Split(new string[]
+                    string[] entryParts = text.Split(new string[]
                     {
                         "#$(!"
                     }, StringSplitOptions.None);
-                    // Each entry must contain the "#$(!" separator, or array3[1] throws; extra
+                    // Each entry must contain the "#$(!" separator, or entryParts[1] throws; extra
                     // separators leave the remainder after the second part ignored.
-                    list.Add(new KeyValuePair<string, string>(array3[0], array3[1]));
+                    list.Add(new KeyValuePair<string, string>(entryParts[0], entryParts[1]));
                 }
             }
 
