@@ -32,7 +32,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 					if (result == MessageBoxResult.No)
 					{
 						Dictionary<long, List<string>> dictionary = new Dictionary<long, List<string>>();
-						Dictionary<long, List<string>> dictionary2 = new Dictionary<long, List<string>>();
+						Dictionary<long, List<string>> prdTracedSNsByMaterial = new Dictionary<long, List<string>>();
 						DynamicObjectCollection dynamicObjectCollection = base.View.Model.DataObject.GetDynamicValue<DynamicObjectCollection>("PRD_MORPTENTRY", null);
 						long value = MFGBillUtil.GetValue<long>(base.View.Model, "FPrdOrgId", -1, 0L, null);
 						using (IEnumerator<DynamicObject> enumerator = dynamicObjectCollection.GetEnumerator())
@@ -40,21 +40,21 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 							while (enumerator.MoveNext())
 							{
 								DynamicObject dynamicObject = (DynamicObject)enumerator.Current;
-								DynamicObject dynamicObject2 = dynamicObject.GetDynamicValue<DynamicObject>("MaterialId", null);
-								if (dynamicObject2 != null)
+								DynamicObject rowMaterial = dynamicObject.GetDynamicValue<DynamicObject>("MaterialId", null);
+								if (rowMaterial != null)
 								{
 									// Only the first stock row of the material is read; with none,
 									// both serial flags stay false and the row's serial numbers go
 									// to neither list.
-									DynamicObject dynamicObject3 = dynamicObject2.GetDynamicValue<DynamicObjectCollection>("MaterialStock", null).FirstOrDefault<DynamicObject>();
+									DynamicObject rowMaterialStock = rowMaterial.GetDynamicValue<DynamicObjectCollection>("MaterialStock", null).FirstOrDefault<DynamicObject>();
 									bool flag = false;
-									bool flag2 = false;
-									if (dynamicObject3 != null)
+									bool isSNPrdTraced = false;
+									if (rowMaterialStock != null)
 									{
-										flag = (bool)dynamicObject3.GetDynamicValue("IsSNManage", false);
-										flag2 = (bool)dynamicObject3.GetDynamicValue("IsSNPRDTracy", false);
+										flag = (bool)rowMaterialStock.GetDynamicValue("IsSNManage", false);
+										isSNPrdTraced = (bool)rowMaterialStock.GetDynamicValue("IsSNPRDTracy", false);
 									}
-									long dynamicValue = dynamicObject2.GetDynamicValue("MsterID", 0L);
+									long dynamicValue = rowMaterial.GetDynamicValue("MsterID", 0L);
 									DynamicObjectCollection dynamicObjectCollection2 = dynamicObject.GetDynamicValue<DynamicObjectCollection>("SerialSubEntity", null);
 									if (!dynamicObjectCollection2.IsEmpty<DynamicObject>())
 									{
@@ -66,9 +66,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 										select o).ToList<DynamicObject>();
 										if (!list.IsEmpty<DynamicObject>())
 										{
-											List<string> list2 = (from o in list
+											List<string> unsavedSNs = (from o in list
 											select o.GetDynamicValue<string>("SerialNo", null)).ToList<string>();
-											if (!list2.IsEmpty<string>())
+											if (!unsavedSNs.IsEmpty<string>())
 											{
 												// A material that is serial-managed goes to the
 												// first list even when it is also production-traced,
@@ -77,22 +77,22 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 												{
 													if (!dictionary.Keys.Contains(dynamicValue))
 													{
-														dictionary.Add(dynamicValue, list2);
+														dictionary.Add(dynamicValue, unsavedSNs);
 													}
 													else
 													{
-														dictionary[dynamicValue].AddRange(list2);
+														dictionary[dynamicValue].AddRange(unsavedSNs);
 													}
 												}
-												else if (flag2)
+												else if (isSNPrdTraced)
 												{
-													if (!dictionary2.Keys.Contains(dynamicValue))
+													if (!prdTracedSNsByMaterial.Keys.Contains(dynamicValue))
 													{
-														dictionary2.Add(dynamicValue, list2);
+														prdTracedSNsByMaterial.Add(dynamicValue, unsavedSNs);
 													}
 													else
 													{
-														dictionary2[dynamicValue].AddRange(list2);
+														prdTracedSNsByMaterial[dynamicValue].AddRange(unsavedSNs);
 													}
 												}
 											}
@@ -104,42 +104,42 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 						// Adds serial numbers held in mserila to the list of their material;
 						// materials not already sorted from the rows are collected here and looked
 						// up.
-						List<long> list3 = new List<long>();
+						List<long> unsortedMaterialIds = new List<long>();
 						foreach (long num in this.mserila.Keys)
 						{
 							if (dictionary.Keys.Contains(num))
 							{
 								dictionary[num].AddRange(this.mserila[num]);
 							}
-							else if (dictionary2.Keys.Contains(num))
+							else if (prdTracedSNsByMaterial.Keys.Contains(num))
 							{
-								dictionary2[num].AddRange(this.mserila[num]);
+								prdTracedSNsByMaterial[num].AddRange(this.mserila[num]);
 							}
 							else
 							{
-								list3.Add(num);
+								unsortedMaterialIds.Add(num);
 							}
 						}
-						if (!list3.IsEmpty<long>())
+						if (!unsortedMaterialIds.IsEmpty<long>())
 						{
 							// Looks up serial settings only for the production organization, and
 							// only for materials the rows could not sort.
-							DynamicObjectCollection snManageInfo = MoSNServiceHelper.GetSnManageInfo(base.Context, list3, new List<long>
+							DynamicObjectCollection snManageInfo = MoSNServiceHelper.GetSnManageInfo(base.Context, unsortedMaterialIds, new List<long>
 							{
 								value
 							});
 							if (!snManageInfo.IsEmpty<DynamicObject>())
 							{
-								Dictionary<long, IGrouping<long, DynamicObject>> dictionary3 = new Dictionary<long, IGrouping<long, DynamicObject>>();
-								dictionary3 = (from o in snManageInfo
+								Dictionary<long, IGrouping<long, DynamicObject>> snInfoByMaterial = new Dictionary<long, IGrouping<long, DynamicObject>>();
+								snInfoByMaterial = (from o in snManageInfo
 								group o by o.GetDynamicValue<long>("FMASTERID", 0L)).ToDictionary((IGrouping<long, DynamicObject> k) => k.Key);
-								using (List<long>.Enumerator enumerator3 = list3.GetEnumerator())
+								using (List<long>.Enumerator enumerator3 = unsortedMaterialIds.GetEnumerator())
 								{
 									while (enumerator3.MoveNext())
 									{
 										long key = enumerator3.Current;
 										IGrouping<long, DynamicObject> grouping;
-										if (dictionary3.TryGetValue(key, out grouping))
+										if (snInfoByMaterial.TryGetValue(key, out grouping))
 										{
 											// Only the first record of each material decides; "1"
 											// means serial-managed, anything else is treated as
@@ -154,7 +154,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 											}
 											else
 											{
-												dictionary2.Add(key, this.mserila[key]);
+												prdTracedSNsByMaterial.Add(key, this.mserila[key]);
 											}
 										}
 									}
@@ -167,9 +167,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 						{
 							MoSNServiceHelper.DeleteSerialIdForCloseNoSave(base.Context, dictionary, value);
 						}
-						if (!dictionary2.IsEmpty<KeyValuePair<long, List<string>>>())
+						if (!prdTracedSNsByMaterial.IsEmpty<KeyValuePair<long, List<string>>>())
 						{
-							MoSNServiceHelper.DeleteSerialIdForPrdCloseNoSave(base.Context, dictionary2, value);
+							MoSNServiceHelper.DeleteSerialIdForPrdCloseNoSave(base.Context, prdTracedSNsByMaterial, value);
 						}
 						// Set before Close so BeforeClosed lets the close through instead of
 						// asking again.
@@ -206,12 +206,12 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 					}
 					this.deSetialInfo = new Tuple<List<long>, Dictionary<long, List<string>>>(list, dictionary);
 					e.Option.SetVariableValue("DelSerialInfo", this.deSetialInfo);
-					List<DynamicObject> list2 = new List<DynamicObject>();
-					list2.AddRange(this.deleteEntrys);
-					e.Option.SetVariableValue("DelRptEntryInfo", list2);
-					List<DynamicObject> list3 = new List<DynamicObject>();
-					list3.AddRange(this.allDeleteEntrys);
-					e.Option.SetVariableValue("AllDelRptEntryInfo", list3);
+					List<DynamicObject> deleteEntryInfo = new List<DynamicObject>();
+					deleteEntryInfo.AddRange(this.deleteEntrys);
+					e.Option.SetVariableValue("DelRptEntryInfo", deleteEntryInfo);
+					List<DynamicObject> allDeleteEntryInfo = new List<DynamicObject>();
+					allDeleteEntryInfo.AddRange(this.allDeleteEntrys);
+					e.Option.SetVariableValue("AllDelRptEntryInfo", allDeleteEntryInfo);
 					return;
 				}
 				// Only DeleteEntry goes on to the close-date check; all other operations pass
