@@ -170,9 +170,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 			StringBuilder stringBuilder = new StringBuilder();
 			stringBuilder.AppendLine(string.Format(" FPRODUCTTYPE ='{0}' AND FDOCUMENTSTATUS='{1}' AND FCancelStatus != '{2}'  AND FStatus in ('{3}','{4}','{5}') AND FIsSuspend ='0'  ", 1, 'C', 'B', 3, 4, 5));
 			long num = OtherExtend.ConvertTo<long>(this.Model.DataObject["PrdOrgId_Id"], 0L);
-			long num2 = OtherExtend.ConvertTo<long>(this.Model.DataObject["HeadWorkShopID_Id"], 0L);
+			long headWorkshopId = OtherExtend.ConvertTo<long>(this.Model.DataObject["HeadWorkShopID_Id"], 0L);
 			stringBuilder.AppendLine((num == 0L) ? " " : string.Format(" AND FPRDORGID={0}", num));
-			stringBuilder.AppendLine((num2 == 0L) ? " " : string.Format(" AND FWORKSHOPID={0}", num2));
+			stringBuilder.AppendLine((headWorkshopId == 0L) ? " " : string.Format(" AND FWORKSHOPID={0}", headWorkshopId));
 			List<string> billType = this.GetBillType();
 			stringBuilder.AppendLine(billType.IsEmpty<string>() ? " " : string.Format(" AND FBILLTYPE IN ('{0}')", string.Join("','", billType)));
 			stringBuilder.AppendLine(" AND FISSUEMTRL='0' ");
@@ -209,7 +209,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 			if (!list.IsEmpty<DynamicObject>())
 			{
 				int num = entityDataObject.Count<DynamicObject>() + 1;
-				List<DynamicObject> list2 = (from o in list
+				List<DynamicObject> ordersByBillNo = (from o in list
 				orderby o.GetDynamicObjectItemValue<string>("BillNo", null)
 				select o).ToList<DynamicObject>();
 				bool value = MFGBillUtil.GetValue<bool>(this.Model, "FSetsPickMtrl", -1, false, null);
@@ -221,20 +221,20 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 				{
 					dictionary = SetOfPickMtrServiceHelper.GetDefaultReinforceQty(base.Context, moEntryIdLst);
 				}
-				foreach (DynamicObject current in list2)
+				foreach (DynamicObject current in ordersByBillNo)
 				{
 					current.SetDynamicObjectItemValue("Seq", num++);
 					if (!value)
 					{
 						long dynamicObjectItemValue = current.GetDynamicObjectItemValue("MoEntryId", 0L);
-						decimal num2 = 0m;
-						if (dictionary.TryGetValue(dynamicObjectItemValue, out num2))
+						decimal reinforceQty = 0m;
+						if (dictionary.TryGetValue(dynamicObjectItemValue, out reinforceQty))
 						{
-							if (num2.CompareTo(0m) < 0)
+							if (reinforceQty.CompareTo(0m) < 0)
 							{
-								num2 = 0m;
+								reinforceQty = 0m;
 							}
-							current.SetDynamicObjectItemValue("ReinforceQty", num2);
+							current.SetDynamicObjectItemValue("ReinforceQty", reinforceQty);
 						}
 					}
 					entityDataObject.Add(current);
@@ -362,9 +362,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 			}
 			if (!list.IsEmpty<DynamicObject>())
 			{
-				int[] value2 = (from s in list
+				int[] zeroRowSeqs = (from s in list
 				select s.GetDynamicValue("Seq", 0)).ToArray<int>();
-				this.View.ShowErrMessage(string.Format(ResManager.LoadKDString("第{0}行，{1}不能为0！", "0151515153530030041578", SubSystemType.MFG, new object[0]), string.Join<int>(",", value2), text), "", MessageBoxType.Notice);
+				this.View.ShowErrMessage(string.Format(ResManager.LoadKDString("第{0}行，{1}不能为0！", "0151515153530030041578", SubSystemType.MFG, new object[0]), string.Join<int>(",", zeroRowSeqs), text), "", MessageBoxType.Notice);
 				// This return does not set e.Cancel, unlike the empty-grid and permission
 				// failures.
 				return;
@@ -374,8 +374,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 			// Collects the reasons for excluded component rows. The text is shown only when
 			// nothing is left to push, so partial exclusions pass silently.
 			StringBuilder stringBuilder = new StringBuilder();
-			List<DynamicObject> list2 = SetOfPickMtrServiceHelper.GetPpBomInfo(base.Context, moEntryIdLst);
-			IEnumerable<DynamicObject> source = from x in list2
+			List<DynamicObject> ppbomRows = SetOfPickMtrServiceHelper.GetPpBomInfo(base.Context, moEntryIdLst);
+			IEnumerable<DynamicObject> source = from x in ppbomRows
 			where x.GetDynamicValue<string>("FMATERIALTYPE", null) == "2"
 			select x;
 			if (!source.IsEmpty<DynamicObject>())
@@ -384,7 +384,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 				select string.Format(ResManager.LoadKDString("生产用料清单编号【{0}】序号【{1}】项次【{2}】", "0151515153530030042107", SubSystemType.MFG, new object[0]), x.GetDynamicValue<string>("FBILLNO", null), x.GetDynamicValue("FSEQ", 0), x.GetDynamicValue("FREPLACEGROUP", 0));
 				stringBuilder.AppendLine(string.Join(",", values) + ResManager.LoadKDString("的物料子项类型为返还件;", "0151515153530030042108", SubSystemType.MFG, new object[0]));
 			}
-			IEnumerable<DynamicObject> source2 = from x in list2
+			IEnumerable<DynamicObject> source2 = from x in ppbomRows
 			where x.GetDynamicValue<string>("FISSUETYPE", null) != "1" && x.GetDynamicValue<string>("FISSUETYPE", null) != "3"
 			select x;
 			if (!source2.IsEmpty<DynamicObject>())
@@ -396,47 +396,47 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 			// Drops the rows reported above: material type "2", and issue types other than "1" and
 			// "3". Both filters apply, so a row flagged twice is removed once but appears in both
 			// messages.
-			list2 = (from x in list2
+			ppbomRows = (from x in ppbomRows
 			where x.GetDynamicValue<string>("FMATERIALTYPE", null) != "2"
 			select x).ToList<DynamicObject>();
-			list2 = (from x in list2
+			ppbomRows = (from x in ppbomRows
 			where x.GetDynamicValue<string>("FISSUETYPE", null) == "1" || x.GetDynamicValue<string>("FISSUETYPE", null) == "3"
 			select x).ToList<DynamicObject>();
-			if (list2.IsEmpty<DynamicObject>())
+			if (ppbomRows.IsEmpty<DynamicObject>())
 			{
 				this.View.ShowErrMessage(ResManager.LoadKDString("无符合条件的数据！", "0151515153530000016514", SubSystemType.MFG, new object[0]) + stringBuilder.ToString(), "", MessageBoxType.Notice);
 				return;
 			}
-			List<BusinessObject> list3 = new List<BusinessObject>();
+			List<BusinessObject> supplyOrgObjects = new List<BusinessObject>();
 			// Create rights are checked once for each distinct supplying organization of the
 			// remaining rows. One failing organization blocks the whole push, not just its own
 			// rows.
-			List<long> list4 = (from i in list2
+			List<long> supplyOrgIds = (from i in ppbomRows
 			select i.GetDynamicValue("FSUPPLYORG", 0L)).Distinct<long>().ToList<long>();
-			foreach (long id in list4)
+			foreach (long id in supplyOrgIds)
 			{
-				list3.Add(new BusinessObject(id)
+				supplyOrgObjects.Add(new BusinessObject(id)
 				{
 					Id = "PRD_PickMtrl",
 					SubSystemId = this.View.Model.SubSytemId
 				});
 			}
-			List<PermissionAuthResult> source3 = PermissionServiceHelper.FuncPermissionAuth(this.View.Context, list3, "fce8b1aca2144beeb3c6655eaf78bc34");
+			List<PermissionAuthResult> source3 = PermissionServiceHelper.FuncPermissionAuth(this.View.Context, supplyOrgObjects, "fce8b1aca2144beeb3c6655eaf78bc34");
 			if (source3.Select((PermissionAuthResult i) => i.Passed).Contains(false))
 			{
 				e.Cancel = true;
 				this.View.ShowErrMessage(string.Format(ResManager.LoadKDString("用户“{0}”没有生产领料单的新增权限", "0151515153530030042106", SubSystemType.MFG, new object[0]), this.Context.UserName), "", MessageBoxType.Notice);
 				return;
 			}
-			List<ListSelectedRow> list5 = new List<ListSelectedRow>();
+			List<ListSelectedRow> selectedPpbomRows = new List<ListSelectedRow>();
 			int i2;
 			// Each remaining component row becomes a selected row of PRD_PPBOM. The keys are FID
 			// and FENTRYID, and the row index is 1-based.
-			for (i2 = 0; i2 < list2.Count<DynamicObject>(); i2++)
+			for (i2 = 0; i2 < ppbomRows.Count<DynamicObject>(); i2++)
 			{
-				string text2 = Convert.ToString(list2[i2].GetDynamicValue("FID", 0L));
-				string primaryKeyValue = list2[i2].GetDynamicValue<string>("FBILLNO", null);
-				list5.Add(new ListSelectedRow(text2, list2[i2].GetDynamicValue("FENTRYID", 0L).ToString(), i2 + 1, "PRD_PPBOM")
+				string ppbomBillId = Convert.ToString(ppbomRows[i2].GetDynamicValue("FID", 0L));
+				string primaryKeyValue = ppbomRows[i2].GetDynamicValue<string>("FBILLNO", null);
+				selectedPpbomRows.Add(new ListSelectedRow(ppbomBillId, ppbomRows[i2].GetDynamicValue("FENTRYID", 0L).ToString(), i2 + 1, "PRD_PPBOM")
 				{
 					BillNo = primaryKeyValue,
 					EntryEntityKey = "FEntity"
@@ -450,21 +450,21 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 				select w).FirstOrDefault<ConvertRuleElement>();
 				// If the named conversion rule is absent, nothing is pushed and no message is
 				// shown.
-				if (convertRuleElement != null && !list5.IsEmpty<ListSelectedRow>())
+				if (convertRuleElement != null && !selectedPpbomRows.IsEmpty<ListSelectedRow>())
 				{
-					PushArgs pushArgs = new PushArgs(convertRuleElement, list5.ToArray());
+					PushArgs pushArgs = new PushArgs(convertRuleElement, selectedPpbomRows.ToArray());
 					pushArgs.TargetBillTypeId = "f4f46eb78a7149b1b7e4de98586acb67";
 					OperateOption operateOption = OperateOption.Create();
 					operateOption.SetVariableValue("ValidatePermission", true);
 					// The push receives the order rows, the filtered component rows and the mode
 					// flag. The conversion can then use the entered sets or top-up quantities.
 					operateOption.SetVariableValue("MoEntityData", dynamicObjectCollection.ToList<DynamicObject>());
-					operateOption.SetVariableValue("PPBomInfo", list2.ToList<DynamicObject>());
+					operateOption.SetVariableValue("PPBomInfo", ppbomRows.ToList<DynamicObject>());
 					operateOption.SetVariableValue("isSetsPickMtrl", value);
 					ConvertOperationResult convertOperationResult = ConvertServiceHelper.Push(base.Context, pushArgs, operateOption);
-					List<DynamicObject> list6 = (from p in convertOperationResult.TargetDataEntities
+					List<DynamicObject> pickBills = (from p in convertOperationResult.TargetDataEntities
 					select p.DataEntity).ToArray<DynamicObject>().ToList<DynamicObject>();
-					this.ShowResult(list6, "PRD_PickMtrl");
+					this.ShowResult(pickBills, "PRD_PickMtrl");
 				}
 			}
 			catch (KDExceptionValidate ex)
