@@ -90,48 +90,48 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
             {
                 // Rows are merged when order, order entry and plan start date all match. The key
                 // is a string, so the date takes part through its default ToString form.
-                List<IGrouping<string, DynamicObject>> list2 = (from x in item
+                List<IGrouping<string, DynamicObject>> moEntryGroups = (from x in item
                                                                 group x by x.GetDynamicObjectItemValue<long>("MoId2", 0L) + "_" + x.GetDynamicObjectItemValue<long>("MoEntryId2", 0L) + "_" + x.GetDynamicObjectItemValue<DateTime>("PlanStartDateC", default(DateTime))).ToList();
-                foreach (IGrouping<string, DynamicObject> item2 in list2)
+                foreach (IGrouping<string, DynamicObject> moEntryGroup in moEntryGroups)
                 {
                     // Quantities are summed across the merged rows, while every other field below
                     // is copied from the first row of the group.
-                    decimal num = item2.Sum((DynamicObject x) => x.GetDynamicObjectItemValue<decimal>("ScheduledQty2", 0m));
-                    decimal num2 = item2.Sum((DynamicObject x) => x.GetDynamicObjectItemValue<decimal>("BaseScheduledQty2", 0m));
-                    DynamicObject dynamicObject = item2.FirstOrDefault();
-                    DynamicObject dynamicObject2 = null;
+                    decimal num = moEntryGroup.Sum((DynamicObject x) => x.GetDynamicObjectItemValue<decimal>("ScheduledQty2", 0m));
+                    decimal baseScheduledQtySum = moEntryGroup.Sum((DynamicObject x) => x.GetDynamicObjectItemValue<decimal>("BaseScheduledQty2", 0m));
+                    DynamicObject dynamicObject = moEntryGroup.FirstOrDefault();
+                    DynamicObject lineScheduleRow = null;
                     // A non-empty result takes its row type from an existing row so added rows
                     // match it. Otherwise the line entity's type is used.
                     if (!ListUtils.IsEmpty((IEnumerable<DynamicObject>)resultObjs))
                     {
-                        dynamicObject2 = new DynamicObject(resultObjs.FirstOrDefault<DynamicObject>().DynamicObjectType);
+                        lineScheduleRow = new DynamicObject(resultObjs.FirstOrDefault<DynamicObject>().DynamicObjectType);
                     }
                     else
                     {
-                        dynamicObject2 = new DynamicObject(entity.DynamicObjectType);
+                        lineScheduleRow = new DynamicObject(entity.DynamicObjectType);
                     }
-                    dynamicObject2.SetDynamicObjectItemValue("PrdLine_Id", (object)item.Key);
-                    dynamicObject2.SetDynamicObjectItemValue("MoBillNo", (object)dynamicObject.GetDynamicObjectItemValue<string>("MONumber2", (string)null));
-                    dynamicObject2.SetDynamicObjectItemValue("MoEntrySeq", (object)dynamicObject.GetDynamicObjectItemValue<int>("RowNumber2", 0));
-                    dynamicObject2.SetDynamicObjectItemValue("MoBillId", (object)dynamicObject.GetDynamicObjectItemValue<long>("MoId2", 0L));
-                    dynamicObject2.SetDynamicObjectItemValue("MoBillEntryId", (object)dynamicObject.GetDynamicObjectItemValue<long>("MoEntryId2", 0L));
-                    dynamicObject2.SetDynamicObjectItemValue("MaterilIdLine_Id", (object)dynamicObject.GetDynamicObjectItemValue<long>("MaterialId2_Id", 0L));
-                    dynamicObject2.SetDynamicObjectItemValue("BasePrdUnitId_Id", (object)dynamicObject.GetDynamicObjectItemValue<long>("BaseUnitID2_Id", 0L));
-                    dynamicObject2.SetDynamicObjectItemValue("UnitIDLine_Id", (object)dynamicObject.GetDynamicObjectItemValue<long>("UnitID2_Id", 0L));
-                    dynamicObject2.SetDynamicObjectItemValue("BaseplanQtyLine", (object)dynamicObject.GetDynamicObjectItemValue<decimal>("BasePlanQty2", 0m));
-                    dynamicObject2.SetDynamicObjectItemValue("PlanQtyLine", (object)dynamicObject.GetDynamicObjectItemValue<decimal>("PlanQty2", 0m));
-                    dynamicObject2.SetDynamicObjectItemValue("BaseSchedQtySumLine", (object)dynamicObject.GetDynamicObjectItemValue<decimal>("BaseScheduledQtySum", 0m));
-                    dynamicObject2.SetDynamicObjectItemValue("SchedQtySumLine", (object)dynamicObject.GetDynamicObjectItemValue<decimal>("FScheduledQtySum", 0m));
-                    dynamicObject2.SetDynamicObjectItemValue("SalBillNo", (object)dynamicObject.GetDynamicObjectItemValue<string>("SalesOrderNumTxt2", (string)null));
-                    dynamicObject2.SetDynamicObjectItemValue("DeliverDateLine", (object)dynamicObject.GetDynamicObjectItemValue<DateTime>("DeliveryDate2", default(DateTime)));
-                    dynamicObject2.SetDynamicObjectItemValue("CustIdLine_Id", (object)dynamicObject.GetDynamicObjectItemValue<long>("CustId2_Id", 0L));
+                    lineScheduleRow.SetDynamicObjectItemValue("PrdLine_Id", (object)item.Key);
+                    lineScheduleRow.SetDynamicObjectItemValue("MoBillNo", (object)dynamicObject.GetDynamicObjectItemValue<string>("MONumber2", (string)null));
+                    lineScheduleRow.SetDynamicObjectItemValue("MoEntrySeq", (object)dynamicObject.GetDynamicObjectItemValue<int>("RowNumber2", 0));
+                    lineScheduleRow.SetDynamicObjectItemValue("MoBillId", (object)dynamicObject.GetDynamicObjectItemValue<long>("MoId2", 0L));
+                    lineScheduleRow.SetDynamicObjectItemValue("MoBillEntryId", (object)dynamicObject.GetDynamicObjectItemValue<long>("MoEntryId2", 0L));
+                    lineScheduleRow.SetDynamicObjectItemValue("MaterilIdLine_Id", (object)dynamicObject.GetDynamicObjectItemValue<long>("MaterialId2_Id", 0L));
+                    lineScheduleRow.SetDynamicObjectItemValue("BasePrdUnitId_Id", (object)dynamicObject.GetDynamicObjectItemValue<long>("BaseUnitID2_Id", 0L));
+                    lineScheduleRow.SetDynamicObjectItemValue("UnitIDLine_Id", (object)dynamicObject.GetDynamicObjectItemValue<long>("UnitID2_Id", 0L));
+                    lineScheduleRow.SetDynamicObjectItemValue("BaseplanQtyLine", (object)dynamicObject.GetDynamicObjectItemValue<decimal>("BasePlanQty2", 0m));
+                    lineScheduleRow.SetDynamicObjectItemValue("PlanQtyLine", (object)dynamicObject.GetDynamicObjectItemValue<decimal>("PlanQty2", 0m));
+                    lineScheduleRow.SetDynamicObjectItemValue("BaseSchedQtySumLine", (object)dynamicObject.GetDynamicObjectItemValue<decimal>("BaseScheduledQtySum", 0m));
+                    lineScheduleRow.SetDynamicObjectItemValue("SchedQtySumLine", (object)dynamicObject.GetDynamicObjectItemValue<decimal>("FScheduledQtySum", 0m));
+                    lineScheduleRow.SetDynamicObjectItemValue("SalBillNo", (object)dynamicObject.GetDynamicObjectItemValue<string>("SalesOrderNumTxt2", (string)null));
+                    lineScheduleRow.SetDynamicObjectItemValue("DeliverDateLine", (object)dynamicObject.GetDynamicObjectItemValue<DateTime>("DeliveryDate2", default(DateTime)));
+                    lineScheduleRow.SetDynamicObjectItemValue("CustIdLine_Id", (object)dynamicObject.GetDynamicObjectItemValue<long>("CustId2_Id", 0L));
                     // Marks the row as built from unconfirmed screen data rather than loaded from
                     // the database.
-                    dynamicObject2.SetDynamicObjectItemValue("IsDBData", (object)false);
-                    dynamicObject2.SetDynamicObjectItemValue("BASESCHEDULEDQTYTM", (object)num2);
-                    dynamicObject2.SetDynamicObjectItemValue("SCHEDULEDQTYTM", (object)num);
-                    dynamicObject2.SetDynamicObjectItemValue("ScheduleDateStartTM", (object)dynamicObject.GetDynamicObjectItemValue<DateTime>("PlanStartDateC", default(DateTime)));
-                    resultObjs.Add(dynamicObject2);
+                    lineScheduleRow.SetDynamicObjectItemValue("IsDBData", (object)false);
+                    lineScheduleRow.SetDynamicObjectItemValue("BASESCHEDULEDQTYTM", (object)baseScheduledQtySum);
+                    lineScheduleRow.SetDynamicObjectItemValue("SCHEDULEDQTYTM", (object)num);
+                    lineScheduleRow.SetDynamicObjectItemValue("ScheduleDateStartTM", (object)dynamicObject.GetDynamicObjectItemValue<DateTime>("PlanStartDateC", default(DateTime)));
+                    resultObjs.Add(lineScheduleRow);
                 }
             }
         }
@@ -150,7 +150,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
             {
                 return;
             }
-            foreach (var item2 in allLineIds)
+            foreach (var dailyLoadLineId in allLineIds)
             {
                 List<Tuple<DateTime, decimal, string>> list = new List<Tuple<DateTime, decimal, string>>();
                 DateTime dateTime = currentDate;
@@ -161,8 +161,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                     // A line's load for a day can come from two groups, suffixed "_1" and "_0",
                     // and the two are added together. These keys must be built the same way as the
                     // keys of lineDailyLoadDic, including the DateTime text of the date.
-                    string key = item2 + "_" + dateTime.Date + "_1";
-                    string key2 = item2 + "_" + dateTime.Date + "_0";
+                    string key = dailyLoadLineId + "_" + dateTime.Date + "_1";
+                    string key2 = dailyLoadLineId + "_" + dateTime.Date + "_0";
                     IGrouping<string, DynamicObject> value = null;
                     decimal item = 0m;
                     if (lineDailyLoadDic.TryGetValue(key, out value))
@@ -184,7 +184,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                 }
                 // Dictionary.Add throws if a line id appears twice in allLineIds or is already in
                 // lineDailyLoadCal.
-                lineDailyLoadCal.Add(item2, list);
+                lineDailyLoadCal.Add(dailyLoadLineId, list);
             }
         }
     }
