@@ -137,7 +137,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 						return;
 					}
 					string value = MFGBillUtil.GetValue<string>(base.View.Model, "FSaleOrderNo", e.Row, null, null);
-					string value2 = MFGBillUtil.GetValue<string>(base.View.Model, "FReqSrc", e.Row, null, null);
+					string rowReqSrc = MFGBillUtil.GetValue<string>(base.View.Model, "FReqSrc", e.Row, null, null);
 					QueryBuilderParemeter queryBuilderParemeter = new QueryBuilderParemeter();
 					queryBuilderParemeter.SelectItems.Add(new SelectorItemInfo("FID"));
 					// The bill number is passed as a parameter rather than concatenated into the
@@ -147,28 +147,28 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 					{
 						new SqlParam("@BillNo", KDDbType.String, value)
 					};
-					string text2 = string.Empty;
-					string text3 = string.Empty;
+					string srcFormId = string.Empty;
+					string srcFormName = string.Empty;
 					// FReqSrc picks the source form: "1" sales order, "2" forecast, "3"
 					// inter-organization requirement. Any other value leaves the form id empty and
 					// nothing is opened.
-					if (value2 == "1")
+					if (rowReqSrc == "1")
 					{
-						text2 = "SAL_SaleOrder";
-						text3 = ResManager.LoadKDString("销售订单", "015078000038959", SubSystemType.MFG, new object[0]);
+						srcFormId = "SAL_SaleOrder";
+						srcFormName = ResManager.LoadKDString("销售订单", "015078000038959", SubSystemType.MFG, new object[0]);
 					}
-					else if (value2 == "2")
+					else if (rowReqSrc == "2")
 					{
-						text2 = "PLN_FORECAST";
-						text3 = ResManager.LoadKDString("预测单", "015078000038960", SubSystemType.MFG, new object[0]);
+						srcFormId = "PLN_FORECAST";
+						srcFormName = ResManager.LoadKDString("预测单", "015078000038960", SubSystemType.MFG, new object[0]);
 					}
-					else if (value2 == "3")
+					else if (rowReqSrc == "3")
 					{
-						text2 = "PLN_REQUIREMENTORDER";
-						text3 = ResManager.LoadKDString("组织间需求单", "015078000038961", SubSystemType.MFG, new object[0]);
+						srcFormId = "PLN_REQUIREMENTORDER";
+						srcFormName = ResManager.LoadKDString("组织间需求单", "015078000038961", SubSystemType.MFG, new object[0]);
 					}
-					queryBuilderParemeter.FormId = text2;
-					if (!text2.IsNullOrEmptyOrWhiteSpace())
+					queryBuilderParemeter.FormId = srcFormId;
+					if (!srcFormId.IsNullOrEmptyOrWhiteSpace())
 					{
 						DynamicObjectCollection dynamicObjectCollection = QueryServiceHelper.GetDynamicObjectCollection(base.Context, queryBuilderParemeter, sqlParams);
 						if (dynamicObjectCollection != null && dynamicObjectCollection.Count > 0)
@@ -178,17 +178,17 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 							long id = Convert.ToInt64(dynamicObjectCollection[0][0]);
 							PermissionAuthResult permissionAuthResult = null;
 							BusinessObject businessObject = new BusinessObject();
-							businessObject.Id = text2;
+							businessObject.Id = srcFormId;
 							// The view permission is checked against the source form before
 							// opening it; when it fails, a message names the document type and
 							// nothing opens.
 							permissionAuthResult = PermissionServiceHelper.FuncPermissionAuth(base.View.Context, businessObject, "6e44119a58cb4a8e86f6c385e14a17ad");
 							if (!permissionAuthResult.Passed)
 							{
-								base.View.ShowMessage(string.Format(ResManager.LoadKDString("您没有“{0}”的“查看”权限！", "015078000038962", SubSystemType.MFG, new object[0]), text3), MessageBoxType.Notice);
+								base.View.ShowMessage(string.Format(ResManager.LoadKDString("您没有“{0}”的“查看”权限！", "015078000038962", SubSystemType.MFG, new object[0]), srcFormName), MessageBoxType.Notice);
 								return;
 							}
-							MFGBillUtil.ShowBillForm(base.View, text2, id, OperationStatus.VIEW);
+							MFGBillUtil.ShowBillForm(base.View, srcFormId, id, OperationStatus.VIEW);
 						}
 					}
 				}
@@ -249,10 +249,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			string key = text;
 			if (key != null)
 			{
-				string text2 = key;
+				string upperBarItemKey = key;
 				// Moving to another record while the model holds unsaved changes is cancelled, so
 				// edits are never silently dropped by navigation.
-				if (text2 == "TBSPLITPREVIOUS" || text2 == "TBPREVIOUS" || text2 == "TBFIRST" || text2 == "TBSPLITNEXT" || text2 == "TBNEXT" || text2 == "TBLAST")
+				if (upperBarItemKey == "TBSPLITPREVIOUS" || upperBarItemKey == "TBPREVIOUS" || upperBarItemKey == "TBFIRST" || upperBarItemKey == "TBSPLITNEXT" || upperBarItemKey == "TBNEXT" || upperBarItemKey == "TBLAST")
 				{
 					if (this.Model.DataChanged)
 					{
@@ -261,7 +261,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 						return;
 					}
 				}
-				else if (text2 == "TBDIRECTSENDING")
+				else if (upperBarItemKey == "TBDIRECTSENDING")
 				{
 					this.MenuMoSendClick();
 				}
@@ -284,34 +284,34 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			DynamicObjectCollection dynamicObjectItemValue = this.Model.ParameterData.GetDynamicObjectItemValue<DynamicObjectCollection>("BillTypeEntity", null);
 			List<string> list = (from s in billTypeUserParam
 			select s.GetDynamicValue<string>("billtypeid", null)).ToList<string>();
-			List<string> list2 = (from s in dynamicObjectItemValue
+			List<string> formBillTypeIds = (from s in dynamicObjectItemValue
 			select s.GetDynamicValue<string>("billtypeid", null)).ToList<string>();
 			// Bill types present in the user parameter but absent from the form's BillTypeEntity;
 			// each is added to the candidate list below.
-			List<string> list3 = list.Except(list2).ToList<string>();
+			List<string> missingBillTypeIds = list.Except(formBillTypeIds).ToList<string>();
 			if (!dynamicObjectItemValue.IsNullOrEmptyOrWhiteSpace())
 			{
 				BillTypeField field = ((IDynamicFormView)View).BusinessInfo.GetField("FBillType") as BillTypeField;
 				// Form-level entries need a non-empty NUMBER and must not be flagged ISHIDDEN to
 				// be offered.
-				List<DynamicObject> list4 = (from w in dynamicObjectItemValue
+				List<DynamicObject> offeredBillTypes = (from w in dynamicObjectItemValue
 				where !w.GetDynamicValue<string>("NUMBER", null).IsNullOrEmptyOrWhiteSpace() && !w.GetDynamicValue<bool>("ISHIDDEN", false)
 				select w).ToList<DynamicObject>();
-				using (List<string>.Enumerator enumerator = list3.GetEnumerator())
+				using (List<string>.Enumerator enumerator = missingBillTypeIds.GetEnumerator())
 				{
 					while (enumerator.MoveNext())
 					{
 						string item = enumerator.Current;
-						// First() throws if no match exists, but every id in list3 comes from
+						// First() throws if no match exists, but every id in missingBillTypeIds comes from
 						// billTypeUserParam, so a match is always found.
-						list4.Add((from s in billTypeUserParam
+						offeredBillTypes.Add((from s in billTypeUserParam
 						where s.GetDynamicValue<string>("billtypeid", null) == item
 						select s).First<DynamicObject>());
 					}
 				}
-				if (!list4.IsEmpty<DynamicObject>())
+				if (!offeredBillTypes.IsEmpty<DynamicObject>())
 				{
-					List<string> docBillTypeIds = (from s in list4
+					List<string> docBillTypeIds = (from s in offeredBillTypes
 					select s.GetDynamicValue<string>("BILLTYPEID", null)).ToList<string>();
 					string dynamicValue = this.Model.DataObject.GetDynamicValue<string>("BillType_Id", null);
 					// The order's current bill type is kept in the allowed list even when the
@@ -328,10 +328,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 					where docBillTypeIds.Contains(w["Id"]) && w.GetDynamicObjectItemValue<string>("DocumentStatus", null) == "C" && w.GetDynamicObjectItemValue<string>("ForbidStatus", null) == "A"
 					select w).ToList<DynamicObject>();
 					ComboFieldEditor fieldEditor = ((IDynamicFormView)View).GetFieldEditor<ComboFieldEditor>(field.Key, -1);
-					List<EnumItem> list5 = new List<EnumItem>();
-					list5 = field.BuildEnumList(true);
+					List<EnumItem> billTypeItems = new List<EnumItem>();
+					billTypeItems = field.BuildEnumList(true);
 					field.BillTypeInfo = billTypeInfo;
-					fieldEditor.SetComboItems(list5);
+					fieldEditor.SetComboItems(billTypeItems);
 				}
 			}
 		}
