@@ -53,14 +53,14 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			var dynamicValue4 = dynamicObject.GetDynamicValue<DateTime>("Date", default(DateTime));
 			var dynamicValue5 = dynamicObject.GetDynamicValue<DynamicObjectCollection>("PRD_MORPTENTRY", null);
 			var list = new List<string>();
-			var list2 = new List<string>();
-			foreach (var dynamicObject2 in dynamicValue5)
+			var materialNumbers = new List<string>();
+			foreach (var reportEntry in dynamicValue5)
 			{
-				var dynamicValue6 = dynamicObject2.GetDynamicValue<DynamicObject>("MaterialId", null);
+				var dynamicValue6 = reportEntry.GetDynamicValue<DynamicObject>("MaterialId", null);
 				var dynamicValue7 = dynamicValue6.GetDynamicValue<string>("Number", null);
-				var dynamicValue8 = dynamicObject2.GetDynamicValue<string>("MoBillNo", null);
+				var dynamicValue8 = reportEntry.GetDynamicValue<string>("MoBillNo", null);
 				list.Add(dynamicValue8);
-				list2.Add(dynamicValue7);
+				materialNumbers.Add(dynamicValue7);
 			}
 			// Order numbers are joined with ";". Two entries on orders A and B give "A;B".
 			var text = string.Join(";", list);
@@ -100,49 +100,49 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			}
 			var entity = this.View.BusinessInfo.GetEntity("FEntity");
 			var entityDataObject = this.View.Model.GetEntityDataObject(entity);
-			var list2 = new List<string>();
-			var list3 = new List<string>();
+			var entryIds = new List<string>();
+			var billIds = new List<string>();
 			foreach (var dynamicObject in entityDataObject)
 			{
 				if (!string.IsNullOrWhiteSpace(dynamicObject.GetDynamicValue<string>("id", null)))
 				{
-					list2.Add(OrmUtils.GetPrimaryKeyValue(dynamicObject, true).ToString());
+					entryIds.Add(OrmUtils.GetPrimaryKeyValue(dynamicObject, true).ToString());
 				}
 				// Each row's parent bill key is collected for every row, so the same bill repeats.
 				// The list is de-duplicated before loading.
 				if (!string.IsNullOrWhiteSpace(OrmUtils.GetPrimaryKeyValue(((DataEntityBase)dynamicObject).Parent.ConvertTo((DynamicObject)null), true).ToString()))
 				{
-					list3.Add(OrmUtils.GetPrimaryKeyValue(((DataEntityBase)dynamicObject).Parent.ConvertTo((DynamicObject)null), true).ToString());
+					billIds.Add(OrmUtils.GetPrimaryKeyValue(((DataEntityBase)dynamicObject).Parent.ConvertTo((DynamicObject)null), true).ToString());
 				}
 			}
-			if (list2.Count <= 0 && list3.Count <= 0)
+			if (entryIds.Count <= 0 && billIds.Count <= 0)
 			{
 				this.View.ShowErrMessage(ResManager.LoadKDString("请选择需要查看的数据！", "015078000002340", SubSystemType.MFG, new object[0]), "", MessageBoxType.Notice);
 				return;
 			}
 			// The bills are loaded fresh from the database. The filter below therefore reads
 			// stored ProductType and ISBACKFLUSH values, not unsaved edits in the view.
-			var items = BusinessDataServiceHelper.Load(this.Context, list3.Distinct().ToArray<string>(), this.View.BillBusinessInfo.GetDynamicObjectType());
+			var items = BusinessDataServiceHelper.Load(this.Context, billIds.Distinct().ToArray<string>(), this.View.BillBusinessInfo.GetDynamicObjectType());
 			var listResource = items.ToList<DynamicObject>();
-			if (list2.Count > 0)
+			if (entryIds.Count > 0)
 			{
 				// An entry id is kept only if it belongs to one of the loaded bills and that entry
 				// is a main product (ProductType "1") or is flagged for backflush. Otherwise it is
 				// dropped.
-				list2.RemoveAll(delegate(string e)
+				entryIds.RemoveAll(delegate(string e)
 				{
 					foreach (var dynamicObject in items)
 					{
 						var dynamicObjectCollection = dynamicObject["PRD_MORPTENTRY"] as DynamicObjectCollection;
-						var dynamicObject2 = Enumerable.FirstOrDefault<DynamicObject>(Enumerable.Where<DynamicObject>(dynamicObjectCollection, (DynamicObject o) => ((object)o["Id"]).ToString().Equals(e)));
-						if (dynamicObject2 != null && (((object)dynamicObject2["ProductType"]).ToString().Equals("1") || Convert.ToBoolean(((object)dynamicObject2["ISBACKFLUSH"]).ToString())))
+						var matchedEntry = Enumerable.FirstOrDefault<DynamicObject>(Enumerable.Where<DynamicObject>(dynamicObjectCollection, (DynamicObject o) => o["Id"].ToString().Equals(e)));
+						if (matchedEntry != null && (matchedEntry["ProductType"].ToString().Equals("1") || Convert.ToBoolean(matchedEntry["ISBACKFLUSH"].ToString())))
 						{
 							return false;
 						}
 					}
 					return true;
 				});
-				if (list2.Count <= 0)
+				if (entryIds.Count <= 0)
 				{
 					this.View.ShowErrMessage(ResManager.LoadKDString("当前选择分录不是主产品，无法下推倒冲领料单！", "015078000002341", SubSystemType.MFG, new object[0]), "", MessageBoxType.Notice);
 					return;
@@ -156,9 +156,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				{
 					bool flag = true;
 					var dynamicObjectCollection = e["PRD_MORPTENTRY"] as DynamicObjectCollection;
-					foreach (var dynamicObject2 in dynamicObjectCollection)
+					foreach (var billEntry in dynamicObjectCollection)
 					{
-						if (((object)dynamicObject2["ProductType"]).ToString().Equals("1"))
+						if (billEntry["ProductType"].ToString().Equals("1"))
 						{
 							flag = false;
 							break;
@@ -173,7 +173,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			}
 			// Entry ids take precedence over bill ids. The "e," or "b," prefix tells the workbench
 			// which kind of id list follows, comma-separated.
-			var text = (list2.Count > 0) ? ("e," + string.Join(",", list2)) : ("b," + string.Join(",", list3));
+			var text = (entryIds.Count > 0) ? ("e," + string.Join(",", entryIds)) : ("b," + string.Join(",", billIds));
 			var dynamicFormShowParameter = new DynamicFormShowParameter();
 			dynamicFormShowParameter.FormId = "PRD_BackFlush";
 			dynamicFormShowParameter.OpenStyle.ShowType = ShowType.MainNewTabPage;
@@ -203,10 +203,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			{
 				// The material's standard preparation time is rescaled by the entry time unit over
 				// the material's standard-hour unit. For example, 120 × 3600 / 60 = 7200.
-				var num2 = dynamicObjectItemValue2 * dynamicObjectItemValue5 / dynamicObjectItemValue4;
-				var num3 = dynamicObjectItemValue3 * dynamicObjectItemValue5 / dynamicObjectItemValue4;
-				this.View.Model.SetValue("FHrPrepareTime", num2, num);
-				this.View.Model.SetValue("FMacPrepareTime", num3, num);
+				var hrPrepareTime = dynamicObjectItemValue2 * dynamicObjectItemValue5 / dynamicObjectItemValue4;
+				var macPrepareTime = dynamicObjectItemValue3 * dynamicObjectItemValue5 / dynamicObjectItemValue4;
+				this.View.Model.SetValue("FHrPrepareTime", hrPrepareTime, num);
+				this.View.Model.SetValue("FMacPrepareTime", macPrepareTime, num);
 			}
 		}
 		private void CalculateWorkTime(DynamicObject dataEntity, object row)
@@ -240,13 +240,13 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			{
 				// Hours = finished qty × standard process time × time unit ÷ (conversion factor ×
 				// standard-hour unit). With 10 × 0.5 × 1 / (2 × 1), the result is 2.5.
-				var num2 = dynamicObjectItemValue * dynamicObjectItemValue3 * dynamicValue / (num * dynamicObjectItemValue5);
-				var num3 = dynamicObjectItemValue * dynamicObjectItemValue4 * dynamicValue / (num * dynamicObjectItemValue5);
+				var hrWorkTime = dynamicObjectItemValue * dynamicObjectItemValue3 * dynamicValue / (num * dynamicObjectItemValue5);
+				var macWorkTime = dynamicObjectItemValue * dynamicObjectItemValue4 * dynamicValue / (num * dynamicObjectItemValue5);
 				var entity = this.View.BusinessInfo.GetEntity("FEntity");
 				var entityDataObject = this.View.Model.GetEntityDataObject(entity);
-				var num4 = entityDataObject.IndexOf(dataEntity);
-				this.View.Model.SetValue("FHrWorkTime", num2, num4);
-				this.View.Model.SetValue("FMacWorkTime", num3, num4);
+				var entryRowIndex = entityDataObject.IndexOf(dataEntity);
+				this.View.Model.SetValue("FHrWorkTime", hrWorkTime, entryRowIndex);
+				this.View.Model.SetValue("FMacWorkTime", macWorkTime, entryRowIndex);
 			}
 		}
 		private void DelEmptyRow()
