@@ -1313,15 +1313,15 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
             }
             // The server task receives the rows grouped by order id, one save per order.
             doScheduleDict = allDataByGroup.GroupBy(o => o.GetDynamicObjectItemValue<long>("MoId2")).ToDictionary(x => x.Key);
-            TaskProxyItem item1 = new TaskProxyItem();
-            List<object> lst = new List<object> { this.Context, doScheduleDict, item1.TaskId };
-            item1.Parameters = lst.ToArray();
-            item1.ClassName = "IxbeNo.MFG.PRD.App.Core.MoScheduling.MoSchedulingService,IxbeNo.MFG.PRD.App.Core";
-            item1.MethodName = "ScheduleConform";
-            item1.ProgressQueryInterval = 1;
-            item1.Title = ResManager.LoadKDString("生产订单排产-[排产确认]操作", "0151515153530000012888", SubSystemType.MFG);
+            TaskProxyItem confirmTask = new TaskProxyItem();
+            List<object> lst = new List<object> { this.Context, doScheduleDict, confirmTask.TaskId };
+            confirmTask.Parameters = lst.ToArray();
+            confirmTask.ClassName = "IxbeNo.MFG.PRD.App.Core.MoScheduling.MoSchedulingService,IxbeNo.MFG.PRD.App.Core";
+            confirmTask.MethodName = "ScheduleConform";
+            confirmTask.ProgressQueryInterval = 1;
+            confirmTask.Title = ResManager.LoadKDString("生产订单排产-[排产确认]操作", "0151515153530000012888", SubSystemType.MFG);
 
-            FormUtils.ShowLoadingForm(View, item1, null, true, (op) =>
+            FormUtils.ShowLoadingForm(View, confirmTask, null, true, (op) =>
             {
                 // Maps order ids to order numbers for the error texts.
                 Dictionary<long, string> billNosDic = selectRowsLst.DistinctBy(x => x.GetDynamicObjectItemValue<long>("MoId2")).ToDictionary(x => x.GetDynamicObjectItemValue<long>("MoId2"), x => x.GetDynamicObjectItemValue<string>("MONumber2"));
@@ -1423,17 +1423,17 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
             }
             Dictionary<long, IGrouping<long, DynamicObject>> doCancelDict = selectConfirmRows.GroupBy(x => x.GetDynamicObjectItemValue<long>("MoId2")).ToDictionary(x => x.Key);
 
-            TaskProxyItem item1 = new TaskProxyItem();
+            TaskProxyItem cancelTask = new TaskProxyItem();
             // false tells the server that these are schedule detail rows, not rows of the
             // already-scheduled tab.
-            List<object> lst = new List<object> { this.Context, doCancelDict, item1.TaskId, false, "" };
-            item1.Parameters = lst.ToArray();
-            item1.ClassName = "IxbeNo.MFG.PRD.App.Core.MoScheduling.MoSchedulingService,IxbeNo.MFG.PRD.App.Core";
-            item1.MethodName = "ScheduleCancel";
-            item1.ProgressQueryInterval = 1;
-            item1.Title = ResManager.LoadKDString("生产订单排产明细表体-[取消排产]操作", "0151515153530000012878", SubSystemType.MFG);
+            List<object> lst = new List<object> { this.Context, doCancelDict, cancelTask.TaskId, false, "" };
+            cancelTask.Parameters = lst.ToArray();
+            cancelTask.ClassName = "IxbeNo.MFG.PRD.App.Core.MoScheduling.MoSchedulingService,IxbeNo.MFG.PRD.App.Core";
+            cancelTask.MethodName = "ScheduleCancel";
+            cancelTask.ProgressQueryInterval = 1;
+            cancelTask.Title = ResManager.LoadKDString("生产订单排产明细表体-[取消排产]操作", "0151515153530000012878", SubSystemType.MFG);
 
-            FormUtils.ShowLoadingForm(View, item1, null, true, (op) =>
+            FormUtils.ShowLoadingForm(View, cancelTask, null, true, (op) =>
             {
                 Dictionary<long, string> billNosDic = selectRowsLst.DistinctBy(x => x.GetDynamicObjectItemValue<long>("MoId2")).ToDictionary(x => x.GetDynamicObjectItemValue<long>("MoId2"), x => x.GetDynamicObjectItemValue<string>("MONumber2"));
                 OperateResultCollection operateResultCollection = new OperateResultCollection();
@@ -1499,16 +1499,16 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                 return;
             }
             Dictionary<long, IGrouping<long, DynamicObject>> doCancelDict = selectRowsLst.GroupBy(x => x.GetDynamicObjectItemValue<long>("MoId1")).ToDictionary(x => x.Key);
-            TaskProxyItem item1 = new TaskProxyItem();
+            TaskProxyItem cancelScheduledTask = new TaskProxyItem();
             // true marks the rows as coming from the already-scheduled tab.
-            List<object> lst = new List<object> { this.Context, doCancelDict, item1.TaskId, true, "" };
-            item1.Parameters = lst.ToArray();
-            item1.ClassName = "IxbeNo.MFG.PRD.App.Core.MoScheduling.MoSchedulingService,IxbeNo.MFG.PRD.App.Core";
-            item1.MethodName = "ScheduleCancel";
-            item1.ProgressQueryInterval = 1;
-            item1.Title = ResManager.LoadKDString("生产订单排产已排明细表体-[取消排产]操作", "0151515153530000012884", SubSystemType.MFG);
+            List<object> lst = new List<object> { this.Context, doCancelDict, cancelScheduledTask.TaskId, true, "" };
+            cancelScheduledTask.Parameters = lst.ToArray();
+            cancelScheduledTask.ClassName = "IxbeNo.MFG.PRD.App.Core.MoScheduling.MoSchedulingService,IxbeNo.MFG.PRD.App.Core";
+            cancelScheduledTask.MethodName = "ScheduleCancel";
+            cancelScheduledTask.ProgressQueryInterval = 1;
+            cancelScheduledTask.Title = ResManager.LoadKDString("生产订单排产已排明细表体-[取消排产]操作", "0151515153530000012884", SubSystemType.MFG);
 
-            FormUtils.ShowLoadingForm(View, item1, null, true, (op) =>
+            FormUtils.ShowLoadingForm(View, cancelScheduledTask, null, true, (op) =>
             {
                 Dictionary<long, string> billNosDic = selectRowsLst.DistinctBy(x => x.GetDynamicObjectItemValue<long>("MoId1")).ToDictionary(x => x.GetDynamicObjectItemValue<long>("MoId1"), x => x.GetDynamicObjectItemValue<string>("MONumber1"));
                 OperateResultCollection operateResultCollection = new OperateResultCollection();
