@@ -25,8 +25,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
         /// </summary>
         private Tuple<bool, string> ValidatePrdSN(string serialNo, DynamicObject mainEntry, long prdOrgId, Dictionary<long, IGrouping<long, DynamicObject>> mtrlSNDic, bool isReWork)
         {
-            bool item1 = true;
-            string item2 = string.Empty;
+            bool snValid = true;
+            string snError = string.Empty;
             // Assumes the line has a material. A null material makes the next read fail.
             DynamicObject dynamicValue1 = mainEntry.GetDynamicValue<DynamicObject>("MaterialId", (DynamicObject) null);
             // The trace master is keyed by the material's master id, not the org-specific material
@@ -59,14 +59,14 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     materialId = dynamicValue2
                 }, out grouping))
                 {
-                    item1 = false;
-                    item2 = string.Format(ResManager.LoadKDString("当前物料在生产追溯序列号主档不存在使用组织为当前生产组织且编号为{0}的序列号，请重新输入！", "015078000025209", SubSystemType.MFG, new object[0]), (object)serialNo);
+                    snValid = false;
+                    snError = string.Format(ResManager.LoadKDString("当前物料在生产追溯序列号主档不存在使用组织为当前生产组织且编号为{0}的序列号，请重新输入！", "015078000025209", SubSystemType.MFG, new object[0]), (object)serialNo);
                 }
             }
             else
             {
-                item1 = false;
-                item2 = string.Format(ResManager.LoadKDString("当前物料在生产追溯序列号主档不存在使用组织为当前生产组织且编号为{0}的序列号，请重新输入！", "015078000025209", SubSystemType.MFG, new object[0]), (object)serialNo);
+                snValid = false;
+                snError = string.Format(ResManager.LoadKDString("当前物料在生产追溯序列号主档不存在使用组织为当前生产组织且编号为{0}的序列号，请重新输入！", "015078000025209", SubSystemType.MFG, new object[0]), (object)serialNo);
             }
             long dynamicValue4 = mainEntry.GetDynamicValue<long>("Id");
             IGrouping<long, DynamicObject> grouping1;
@@ -81,12 +81,12 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 // is reported only when isReWork is false.
                 if (!ListUtils.IsEmpty<DynamicObject>((IEnumerable<DynamicObject>)dynamicObjectList) && !isReWork)
                 {
-                    item1 = false;
+                    snValid = false;
                     DynamicObject first = Enumerable.FirstOrDefault<DynamicObject>((IEnumerable<DynamicObject>)dynamicObjectList);
-                    item2 = string.Format(ResManager.LoadKDString("该序列号{0}已被生产订单{1}第{2}行分录占用，请重新输入序列号！", "015078000028266", SubSystemType.MFG, new object[0]), (object)serialNo, (object)first.GetDynamicValue<string>("FBILLNO"), (object)first.GetDynamicValue<int>("FSEQ"));
+                    snError = string.Format(ResManager.LoadKDString("该序列号{0}已被生产订单{1}第{2}行分录占用，请重新输入序列号！", "015078000028266", SubSystemType.MFG, new object[0]), (object)serialNo, (object)first.GetDynamicValue<string>("FBILLNO"), (object)first.GetDynamicValue<int>("FSEQ"));
                 }
             }
-            return new Tuple<bool, string>(item1, item2);
+            return new Tuple<bool, string>(snValid, snError);
         }
 
         public override void BeforeDoOperation(BeforeDoOperationEventArgs e)
@@ -197,11 +197,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                         DynamicObject dynamicObject = Enumerable.First<DynamicObject>((IEnumerable<DynamicObject>)dynamicValue);
                         long dynamicValue1 = dynamicObject.GetDynamicValue<long>("SNUnit_Id", 0L);
                         DynamicObject dynamicValue2 = dynamicObject.GetDynamicValue<DynamicObject>("SNUnit", (DynamicObject)null);
-                        DynamicObject obj2 = MFGBillUtil.GetValue<DynamicObject>(this.View.Model, "FBaseUnitId", entryIndex, (DynamicObject)null, (string)null);
+                        DynamicObject baseUnit = MFGBillUtil.GetValue<DynamicObject>(this.View.Model, "FBaseUnitId", entryIndex, (DynamicObject)null, (string)null);
                         long dynamicValue3 = obj.GetDynamicValue<long>("MsterId", 0L);
                         // Converts the base-unit quantity into the serial unit, using the
                         // precision of the material master.
-                        decimal num = MFGCommonUtil.GetToDestPrecisionQty(this.Context, dynamicValue3, dynamicValue2, MFGBillUtil.GetValue<decimal>(this.View.Model, "FBaseUnitQty", entryIndex, new decimal(0), (string)null), obj2);
+                        decimal num = MFGCommonUtil.GetToDestPrecisionQty(this.Context, dynamicValue3, dynamicValue2, MFGBillUtil.GetValue<decimal>(this.View.Model, "FBaseUnitQty", entryIndex, new decimal(0), (string)null), baseUnit);
                         this.View.Model.SetValue("FSNUnitID", (object)dynamicValue1, entryIndex);
                         this.View.Model.SetValue("FSNQty", (object)num, entryIndex);
                     }
@@ -217,9 +217,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             // focused line.
             if (!this.View.Model.TryGetEntryCurrentRow("FTreeEntity", out currentRow, out index) || index != row)
                 return;
-            int num1 = MFGBillUtil.GetValue<int>(this.View.Model, "FStatus", row, 0, (string)null);
-            bool flag1 = false;
-            bool flag2 = false;
+            int entryStatus = MFGBillUtil.GetValue<int>(this.View.Model, "FStatus", row, 0, (string)null);
+            bool snManaged = false;
+            bool isSNPrdTracy = false;
             DynamicObject dynamicObject = MFGBillUtil.GetValue<DynamicObject>(this.View.Model, "FMaterialId", row, (DynamicObject)null, (string)null);
             if (dynamicObject != null)
             {
@@ -228,8 +228,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 DynamicObject first = Enumerable.First<DynamicObject>((IEnumerable<DynamicObject>)dynamicObject.GetDynamicValue<DynamicObjectCollection>("MaterialStock", (DynamicObjectCollection)null));
                 if (first != null)
                 {
-                    flag1 = first.GetDynamicValue<bool>("IsSNManage");
-                    flag2 = first.GetDynamicValue<bool>("IsSNPRDTracy");
+                    snManaged = first.GetDynamicValue<bool>("IsSNManage");
+                    isSNPrdTracy = first.GetDynamicValue<bool>("IsSNPRDTracy");
                 }
             }
             // In view status the serial toolbar is read-only. Only viewing the master file stays
@@ -239,7 +239,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 this.View.GetBarItem("FSerialSubEntity", "tbChoseSN").Enabled = false;
                 this.SetSNNewAndDeleteEnable(false);
                 this.View.GetBarItem("FSerialSubEntity", "tbBatchSN").Enabled = false;
-                if (flag1)
+                if (snManaged)
                 {
                     this.SetSNMenuVisible(true);
                     this.View.GetBarItem("FSerialSubEntity", "tbViewSNMainFile").Enabled = true;
@@ -251,10 +251,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             {
                 // The bill type must allow confirming serials on the order (MoConfirmSN). A
                 // missing parameter counts as not allowed.
-                int num2 = this.MoBillTypePara == null || !this.MoBillTypePara.GetDynamicValue<bool>("MoConfirmSN") ? 0 : 1;
+                int moConfirmSN = this.MoBillTypePara == null || !this.MoBillTypePara.GetDynamicValue<bool>("MoConfirmSN") ? 0 : 1;
                 // Status 5 and above disables serial editing, as does a material that is neither
                 // serial-managed nor production-traced, or a bill type that forbids it.
-                if (num1 >= 5 || (!flag1 && !flag2) || num2 == 0)
+                if (entryStatus >= 5 || (!snManaged && !isSNPrdTracy) || moConfirmSN == 0)
                 {
                     this.SetSNMenuEnable(false);
                     this.SetSNNewAndDeleteEnable(false);
@@ -266,7 +266,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     this.View.GetBarItem("FSerialSubEntity", "tbBatchSN").Enabled = true;
                     // A material that is traced but not serial-managed may add and delete serials,
                     // but it cannot pick them from, or view, the master file.
-                    if (flag1)
+                    if (snManaged)
                     {
                         this.SetSNMenuVisible(true);
                         this.SetSNMenuEnable(true);
@@ -318,8 +318,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             // from, and exactly one opens that bill read-only.
             if (!ListUtils.IsEmpty<long>((IEnumerable<long>)lotSnrbySrcBillInfos.Item2))
             {
-                int num1 = Enumerable.Count<long>((IEnumerable<long>)lotSnrbySrcBillInfos.Item2);
-                if (num1 > 1)
+                int relationBillCount = Enumerable.Count<long>((IEnumerable<long>)lotSnrbySrcBillInfos.Item2);
+                if (relationBillCount > 1)
                 {
                     ListSelBillShowParameter showParameter = new ListSelBillShowParameter();
                     ((DynamicFormShowParameter)showParameter).FormId = "QT_LotSNRelation";
@@ -334,7 +334,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 }
                 else
                 {
-                    if (num1 != 1)
+                    if (relationBillCount != 1)
                         return;
                     billShowParameter.PKey = Enumerable.FirstOrDefault<long>((IEnumerable<long>)lotSnrbySrcBillInfos.Item2).ToString();
                     billShowParameter.Status = OperationStatus.VIEW;
