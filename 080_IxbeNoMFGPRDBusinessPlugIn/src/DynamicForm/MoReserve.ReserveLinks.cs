@@ -61,7 +61,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
             {
                 List<DynamicObject> entryDatas = item.GetDynamicValue<DynamicObjectCollection>("Entity", null).ToList();
 
-                foreach (DynamicObject item2 in entryDatas)
+                foreach (DynamicObject supplyEntry in entryDatas)
                 {
                     // 创建预留关系分录
                     base.Model.CreateNewEntryRow(this.reserveEntity, -1);
@@ -95,58 +95,58 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                     newSrcReserveRow.SetDynamicObjectItemValue("SRMtrlId_Id", dynamicValue4);
 
                     // 需求辅助属性
-                    long dynamicValue5 = item2.GetDynamicValue<long>("SupplyAuxpropID_ID", 0L);
+                    long dynamicValue5 = supplyEntry.GetDynamicValue<long>("SupplyAuxpropID_ID", 0L);
                     newReserveRow.SetDynamicObjectItemValue("RAuxpropID_ID", dynamicValue5);
                     newSrcReserveRow.SetDynamicObjectItemValue("SRAuxpropID_ID", dynamicValue5);
 
                     // 需求MTOno
-                    string dynamicValue6 = item2.GetDynamicValue<string>("SupplyMtoNO", null);
+                    string dynamicValue6 = supplyEntry.GetDynamicValue<string>("SupplyMtoNO", null);
                     newReserveRow.SetDynamicObjectItemValue("RMTONO", dynamicValue6);
                     newSrcReserveRow.SetDynamicObjectItemValue("SRMTONO", dynamicValue6);
 
                     // 需求bomid
-                    long dynamicValue7 = item2.GetDynamicValue<long>("SupplyBomID_Id", 0L);
+                    long dynamicValue7 = supplyEntry.GetDynamicValue<long>("SupplyBomID_Id", 0L);
                     newReserveRow.SetDynamicObjectItemValue("RBomID_Id", dynamicValue7);
                     newSrcReserveRow.SetDynamicObjectItemValue("SRBomID_Id", dynamicValue7);
 
                     // 需求仓库
-                    long dynamicValue8 = item2.GetDynamicValue<long>("SupplyStockID_Id", 0L);
+                    long dynamicValue8 = supplyEntry.GetDynamicValue<long>("SupplyStockID_Id", 0L);
                     newReserveRow.SetDynamicObjectItemValue("RStockId_Id", dynamicValue8);
                     newSrcReserveRow.SetDynamicObjectItemValue("SRStockId_Id", dynamicValue8);
 
                     // 需求库位
-                    long dynamicValue9 = item2.GetDynamicValue<long>("SupplyStockLocID_ID", 0L);
+                    long dynamicValue9 = supplyEntry.GetDynamicValue<long>("SupplyStockLocID_ID", 0L);
                     newReserveRow.SetDynamicObjectItemValue("RSTOCKLOCID_ID", dynamicValue9);
                     newSrcReserveRow.SetDynamicObjectItemValue("SRSTOCKLOCID_ID", dynamicValue9);
 
                     // 批号id
-                    long dynamicValue10 = item2.GetDynamicValue<long>("SupplyLot_Id", 0L);
+                    long dynamicValue10 = supplyEntry.GetDynamicValue<long>("SupplyLot_Id", 0L);
                     newReserveRow.SetDynamicObjectItemValue("RLot_Id", dynamicValue10);
                     newSrcReserveRow.SetDynamicObjectItemValue("SRLot_Id", dynamicValue10);
 
                     //批号
-                    DynamicObject dynamicValue11 = item2.GetDynamicValue<DynamicObject>("SupplyLot", null);
+                    DynamicObject dynamicValue11 = supplyEntry.GetDynamicValue<DynamicObject>("SupplyLot", null);
                     newReserveRow.SetDynamicObjectItemValue("RLot", dynamicValue11);
                     newSrcReserveRow.SetDynamicObjectItemValue("SRLot", dynamicValue11);
 
                     // 批号编码
-                    string dynamicValue12 = item2.GetDynamicValue<string>("SupplyLot_Text", null);
+                    string dynamicValue12 = supplyEntry.GetDynamicValue<string>("SupplyLot_Text", null);
                     newReserveRow.SetDynamicObjectItemValue("RLot_Text", dynamicValue12);
                     newSrcReserveRow.SetDynamicObjectItemValue("SRLot_Text", dynamicValue12);
 
                     // 需求项目号
-                    string dynamicValue13 = item2.GetDynamicValue<string>("SupplyProjectNO", null);
+                    string dynamicValue13 = supplyEntry.GetDynamicValue<string>("SupplyProjectNO", null);
                     newReserveRow.SetDynamicObjectItemValue("RSUPPLYPROJECTNO", dynamicValue13);
                     newSrcReserveRow.SetDynamicObjectItemValue("SRSUPPLYPROJECTNO", dynamicValue13);
 
                     // 供给组织
-                    long dynamicValue14 = item2.GetDynamicValue<long>("SupplyOrgId_Id", 0L);
+                    long dynamicValue14 = supplyEntry.GetDynamicValue<long>("SupplyOrgId_Id", 0L);
                     // Supply organisation and date are kept only on the working grid, not on the
                     // source copy.
                     newReserveRow.SetDynamicObjectItemValue("SupplyOrgId_Id", dynamicValue14);
 
                     // 供给日期
-                    DateTime dynamicValue15 = item2.GetDynamicValue<DateTime>("SupplyDate", default(DateTime));
+                    DateTime dynamicValue15 = supplyEntry.GetDynamicValue<DateTime>("SupplyDate", default(DateTime));
                     newReserveRow.SetDynamicObjectItemValue("SupplyDate", dynamicValue15);
 
                     // 预留类型
@@ -157,7 +157,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                     newReserveRow.SetDynamicObjectItemValue("NRESERVETYPE", dynamicValue16);
                     newSrcReserveRow.SetDynamicObjectItemValue("SRESERVETYPE", dynamicValue16);
 
-                    long dynamicValue17 = item2.GetDynamicValue<long>("BaseSupplyUnitID_Id", 0L);
+                    long dynamicValue17 = supplyEntry.GetDynamicValue<long>("BaseSupplyUnitID_Id", 0L);
                     newReserveRow.SetDynamicObjectItemValue("BASEDEMANDUNITID_Id", dynamicValue17);
                     newSrcReserveRow.SetDynamicObjectItemValue("SBASEDEMANDUNITID_Id", dynamicValue17);
 
@@ -167,7 +167,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                     newSrcReserveRow.SetDynamicObjectItemValue("SBASEDEMANDQTY", dynamicValue18);
 
                     // 基本供给数量
-                    decimal dynamicValue19 = item2.GetDynamicValue<decimal>("BaseSupplyQty", 0m);
+                    decimal dynamicValue19 = supplyEntry.GetDynamicValue<decimal>("BaseSupplyQty", 0m);
                     // The working copy and the loaded base quantity start equal. Their difference
                     // is later read as the quantity allocated by this form.
                     newReserveRow.SetDynamicObjectItemValue("BASERSUPPLYQTY", dynamicValue19);
@@ -179,35 +179,35 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                     // reservation record that this row came from.
                     newReserveRow.SetDynamicObjectItemValue("ReserveId", dynamicValue20);
 
-                    long dynamicValue21 = item2.GetDynamicValue<long>("Id", 0L);
+                    long dynamicValue21 = supplyEntry.GetDynamicValue<long>("Id", 0L);
                     newReserveRow.SetDynamicObjectItemValue("ReserveEntryID", dynamicValue21);
 
                     // 供给类型
-                    string dynamicValue22 = item2.GetDynamicValue<string>("SupplyFormID_Id", null);
+                    string dynamicValue22 = supplyEntry.GetDynamicValue<string>("SupplyFormID_Id", null);
                     newReserveRow.SetDynamicObjectItemValue("RSUPPLYFORMID_Id", dynamicValue22);
                     newSrcReserveRow.SetDynamicObjectItemValue("SRSUPPLYFORMID_Id", dynamicValue22);
 
                     // 供给单号
-                    string dynamicValue23 = item2.GetDynamicValue<string>("SupplyBillNO", null);
+                    string dynamicValue23 = supplyEntry.GetDynamicValue<string>("SupplyBillNO", null);
                     newReserveRow.SetDynamicObjectItemValue("RSUPPLYBILLNO", dynamicValue23);
                     newSrcReserveRow.SetDynamicObjectItemValue("SRSUPPLYBILLNO", dynamicValue23);
 
                     // 预留关系单据单据内码、单据分录内码
-                    string dynamicValue24 = item2.GetDynamicValue<string>("SupplyInterID", null);
+                    string dynamicValue24 = supplyEntry.GetDynamicValue<string>("SupplyInterID", null);
                     newReserveRow.SetDynamicObjectItemValue("RSUPPLYINTERID", dynamicValue24);
-                    string dynamicValue25 = item2.GetDynamicValue<string>("SupplyEntryID", null);
+                    string dynamicValue25 = supplyEntry.GetDynamicValue<string>("SupplyEntryID", null);
                     newReserveRow.SetDynamicObjectItemValue("RSUPPLYENTRYID", dynamicValue25);
 
                     // 供给单据分录实体
-                    string dynamicValue26 = item2.GetDynamicValue<string>("SupplyEntityKey", null);
+                    string dynamicValue26 = supplyEntry.GetDynamicValue<string>("SupplyEntityKey", null);
                     newReserveRow.SetDynamicObjectItemValue("RSupplyEntityKey", dynamicValue26);
 
                     // 供给优先级
-                    int dynamicValue27 = item2.GetDynamicValue<int>("SupplyPriority", 0);
+                    int dynamicValue27 = supplyEntry.GetDynamicValue<int>("SupplyPriority", 0);
                     newReserveRow.SetDynamicObjectItemValue("RSupplyPriority", dynamicValue27);
 
                     // 供给成品率
-                    decimal dynamicValue28 = item2.GetDynamicValue<decimal>("YieldRate", 0m);
+                    decimal dynamicValue28 = supplyEntry.GetDynamicValue<decimal>("YieldRate", 0m);
                     newReserveRow.SetDynamicObjectItemValue("RYieldRate", dynamicValue28);
 
                     // 需求单据信息
