@@ -35,15 +35,15 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			if (!flag)
 			{
 				List<ConvertBillElement> list = null;
-				bool flag2 = e.Bills != null;
-				if (flag2)
+				bool hasBills = e.Bills != null;
+				if (hasBills)
 				{
 					// If Bills is not a List of ConvertBillElement, the cast yields null and a new
 					// list is used, so targets already in Bills are dropped.
 					list = (e.Bills as List<ConvertBillElement>);
 				}
-				bool flag3 = list == null;
-				if (flag3)
+				bool noBillList = list == null;
+				if (noBillList)
 				{
 					list = new List<ConvertBillElement>();
 				}
@@ -55,21 +55,21 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				ConvertBillElement convertBillElement2 = new ConvertBillElement();
 				convertBillElement2.FormID = "PRD_MOVEMTRL";
 				list.Add(convertBillElement2);
-				List<long> list2 = null;
-				base.GetSelectRowsKeyList(e.SelectedRows, out list2);
-				DynamicObjectCollection sourceAndTargetIdsByReturnEntryIds = MoveMtrlServiceHelper.GetSourceAndTargetIdsByReturnEntryIds(base.Context, list2);
-				List<string> list3 = new List<string>();
-				List<string> list4 = new List<string>();
-				// Each result row adds one entry to both lists at the same time, so list3 and
-				// list4 stay paired by index.
+				List<long> returnEntryIds = null;
+				base.GetSelectRowsKeyList(e.SelectedRows, out returnEntryIds);
+				DynamicObjectCollection sourceAndTargetIdsByReturnEntryIds = MoveMtrlServiceHelper.GetSourceAndTargetIdsByReturnEntryIds(base.Context, returnEntryIds);
+				List<string> ppbomEntryIds = new List<string>();
+				List<string> srcBizEntryIds = new List<string>();
+				// Each result row adds one entry to both lists at the same time, so ppbomEntryIds and
+				// srcBizEntryIds stay paired by index.
 				foreach (DynamicObject dynamicObject in sourceAndTargetIdsByReturnEntryIds)
 				{
-					list3.Add(dynamicObject["PPBOMENTRYID"].ToString());
-					list4.Add(dynamicObject["SRCBIZENTRYID"].ToString());
+					ppbomEntryIds.Add(dynamicObject["PPBOMENTRYID"].ToString());
+					srcBizEntryIds.Add(dynamicObject["SRCBIZENTRYID"].ToString());
 				}
 				// PPBOM entry ids map one-to-one onto material movement entry ids in the same
 				// order.
-				e.AddReplaceRelation("PRD_PPBOM", convertBillElement2.FormID, list3, list4);
+				e.AddReplaceRelation("PRD_PPBOM", convertBillElement2.FormID, ppbomEntryIds, srcBizEntryIds);
 
                 e.Bills = list;
                 {
@@ -97,14 +97,14 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			bool flag = e.TrackOperation != FormOperationEnum.Push;
 			if (!flag)
 			{
-				bool flag2 = e.TrackResult != null;
-				if (flag2)
+				bool hasTrackResult = e.TrackResult != null;
+				if (hasTrackResult)
 				{
 					BillNode billNode = e.TrackResult as BillNode;
 					// Both branches return TargetFormKey, so a null key throws on the next line.
 					string text = (e.TargetFormKey != null) ? e.TargetFormKey : e.TargetFormKey;
-					string text2 = text.ToUpperInvariant();
-					string a = text2;
+					string upperTargetFormKey = text.ToUpperInvariant();
+					string a = upperTargetFormKey;
 					// Month-end transfer entries are looked up again from the current selection
 					// rather than taken from ReplaceRelations.
 					if (a == "PRD_MONENDTRANSFER")
@@ -119,8 +119,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 					{
 						// The result is left unchanged when the node already points at the target
 						// form.
-						bool flag3 = !billNode.FormKey.Equals(e.TargetFormKey, StringComparison.OrdinalIgnoreCase);
-						if (flag3)
+						bool otherFormNode = !billNode.FormKey.Equals(e.TargetFormKey, StringComparison.OrdinalIgnoreCase);
+						if (otherFormNode)
 						{
 							// Only the movement bill passes the replace relations, so its
 							// entry-level pairs are used.
