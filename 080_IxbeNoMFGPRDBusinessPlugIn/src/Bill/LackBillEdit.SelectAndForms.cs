@@ -41,13 +41,13 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			DynamicObjectCollection dynamicObjectCollection = dynamicObject["MaterialAuxPty"] as DynamicObjectCollection;
 			// Only materials with at least one enabled auxiliary-property row get a default bill
 			// of materials here. With none, the row is left as it is.
-			DynamicObject dynamicObject2 = dynamicObjectCollection.FirstOrDefault((DynamicObject x) => x.GetDynamicValue("IsEnable1", false));
-			if (dynamicObject2 == null)
+			DynamicObject enabledAuxPty = dynamicObjectCollection.FirstOrDefault((DynamicObject x) => x.GetDynamicValue("IsEnable1", false));
+			if (enabledAuxPty == null)
 			{
 				return;
 			}
 			DynamicObjectCollection dynamicObjectCollection2 = base.View.Model.DataObject["Entity"] as DynamicObjectCollection;
-			DynamicObject dynamicObject3 = dynamicObjectCollection2[e.Row]["AuxPropId"] as DynamicObject;
+			DynamicObject rowAuxProp = dynamicObjectCollection2[e.Row]["AuxPropId"] as DynamicObject;
 			long dynamicValue = dynamicObject.GetDynamicValue("Id", 0L);
 			long value = this.Model.GetValue<long>("FPrdOrgId", 0, 0L, null);
 			long[] materialMasterAndUserOrgId = MaterialServiceHelper.GetMaterialMasterAndUserOrgId(base.Context, dynamicValue);
@@ -57,11 +57,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			Enums.Enu_BOMUse enu_BOMUse = (text == "A") ? Enums.Enu_BOMUse.ZZBOM : Enums.Enu_BOMUse.WWBOM;
 			// The lookup uses the material's master id, the header production org, and the row's
 			// auxiliary property.
-			long defaultBomKey = BOGaldeRoHelper.GetDefaultBomKey(base.View.Context, materialMasterAndUserOrgId[0], value, dynamicObject3, enu_BOMUse);
-			long value2 = base.View.Model.GetValue<long>("FBomId", e.Row, 0L, null);
+			long defaultBomKey = BOGaldeRoHelper.GetDefaultBomKey(base.View.Context, materialMasterAndUserOrgId[0], value, rowAuxProp, enu_BOMUse);
+			long currentBomId = base.View.Model.GetValue<long>("FBomId", e.Row, 0L, null);
 			// The order bill of materials is written only when the default differs from the row's
 			// FBomId.
-			if (defaultBomKey != value2)
+			if (defaultBomKey != currentBomId)
 			{
 				this.SetValueIgnoreChange("FOrderBomId", defaultBomKey, e.Row);
 			}
@@ -252,18 +252,18 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 		private Tuple<List<long>, List<string>> GetSelectEntryMoIdAndBillNos()
 		{
 			List<long> list = new List<long>();
-			List<string> list2 = new List<string>();
+			List<string> selectedMoBillNos = new List<string>();
 			DynamicObjectCollection dynamicObjectCollection = base.View.Model.DataObject["Entity"] as DynamicObjectCollection;
 			if (ListUtils.IsEmpty<DynamicObject>(dynamicObjectCollection))
 			{
-				return new Tuple<List<long>, List<string>>(list, list2);
+				return new Tuple<List<long>, List<string>>(list, selectedMoBillNos);
 			}
 			foreach (DynamicObject dynamicObject in dynamicObjectCollection)
 			{
 				if (dynamicObject.GetDynamicValue("Selected", false))
 				{
 					list.Add(dynamicObject.GetDynamicValue("MoEntryId", 0L));
-					list2.Add(dynamicObject.GetDynamicValue<string>("MoBillNo", null));
+					selectedMoBillNos.Add(dynamicObject.GetDynamicValue<string>("MoBillNo", null));
 				}
 			}
 			if (list.Count<long>() != 0)
@@ -271,15 +271,15 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				// Ids and bill numbers are sorted separately, so the comparison key does not
 				// depend on the order of the selected rows.
 				list.Sort();
-				list2.Sort();
+				selectedMoBillNos.Sort();
 			}
-			return new Tuple<List<long>, List<string>>(list, list2);
+			return new Tuple<List<long>, List<string>>(list, selectedMoBillNos);
 		}
 
 		private void TabSelectChangeShowPMPPBom()
 		{
 			List<long> list = new List<long>();
-			List<string> list2 = new List<string>();
+			List<string> shownMoBillNos = new List<string>();
 			string value = base.View.GetUserParam<string>("FEntityShowType", "0");
 			if (value == "0")
 			{
@@ -302,7 +302,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 					long dynamicValue = dynamicObject.GetDynamicValue("MoEntryId", 0L);
 					string dynamicValue2 = dynamicObject.GetDynamicValue<string>("MoBillNo", null);
 					list.Add(dynamicValue);
-					list2.Add(dynamicValue2);
+					shownMoBillNos.Add(dynamicValue2);
 				}
 			}
 			else if (value == "2")
@@ -314,11 +314,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				}
 				if (!ListUtils.IsEmpty<string>(selectEntryMoIdAndBillNos.Item2))
 				{
-					list2.AddRange(selectEntryMoIdAndBillNos.Item2);
+					shownMoBillNos.AddRange(selectEntryMoIdAndBillNos.Item2);
 				}
 			}
 			string text = string.Join<long>(",", list);
-			text += string.Join(",", list2);
+			text += string.Join(",", shownMoBillNos);
 			// The key is the joined entry ids followed directly by the joined bill numbers. If it
 			// matches the key from the last display, the plan list is not reloaded. An empty key
 			// leaves the stored key unchanged.
@@ -330,7 +330,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			{
 				this.lastlySelectedMoIds.Clear().Append(text);
 			}
-			this.ShowPMPPBomList(list, list2);
+			this.ShowPMPPBomList(list, shownMoBillNos);
 		}
 
 		private void ShowFormByTraceMtrlQuery(BarItemClickEventArgs e, string formId)
@@ -370,12 +370,12 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 		{
 			// Row -1 reads header fields.
 			long value = this.Model.GetValue<long>("FPrdOrgId", -1, 0L, null);
-			string value2 = base.View.Model.GetValue<string>("FBillNo", -1, null, null);
+			string lackBillNo = base.View.Model.GetValue<string>("FBillNo", -1, null, null);
 			DynamicFormShowParameter dynamicFormShowParameter = new DynamicFormShowParameter();
 			dynamicFormShowParameter.OpenStyle.ShowType = ShowType.MainNewTabPage;
 			dynamicFormShowParameter.FormId = formId;
 			dynamicFormShowParameter.CustomComplexParams.Add("PrdOrgId", value);
-			dynamicFormShowParameter.CustomComplexParams.Add("BillNo", value2);
+			dynamicFormShowParameter.CustomComplexParams.Add("BillNo", lackBillNo);
 			base.View.ShowForm(dynamicFormShowParameter);
 		}
 
