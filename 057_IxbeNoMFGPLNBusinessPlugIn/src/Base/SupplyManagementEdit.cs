@@ -75,8 +75,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
             bool flag = e.BaseDataField.Key.Equals("FSupplyOrgId");
             if (flag)
             {
-                bool flag2 = Convert.ToInt64(MFGBillUtil.GetValue<long>(this.View.Model, "FDemandOrgId", -1, 0L, null)) == 0L;
-                if (flag2)
+                bool noDemandOrg = Convert.ToInt64(MFGBillUtil.GetValue<long>(this.View.Model, "FDemandOrgId", -1, 0L, null)) == 0L;
+                if (noDemandOrg)
                 {
                     this.View.ShowErrMessage(KDResManager.LoadKDString("请先输入需求组织！", "015098000002884", SubSystemType.MFG, new object[0]), "", MessageBoxType.Notice);
                     e.Cancel = true;
@@ -139,25 +139,25 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
                 else
                 {
                     long[] orgIdsByFuncId = OrganizationServiceHelper.GetOrgIdsByFuncId(this.Context, "103");
-                    bool flag2 = !orgIdsByFuncId.Contains(value) && supplyType.Equals("2");
-                    if (flag2)
+                    bool demandOrgCannotStock = !orgIdsByFuncId.Contains(value) && supplyType.Equals("2");
+                    if (demandOrgCannotStock)
                     {
                         this.View.ShowErrMessage(KDResManager.LoadKDString("需求组织不具有库存职能，不可选择跨组织入库！", "015098000002886", SubSystemType.MFG, new object[0]), "", MessageBoxType.Notice);
                         result = false;
                     }
                     else
                     {
-                        long value2 = MFGBillUtil.GetValue<long>(this.View.Model, "FSupplyOrgId", row, 0L, null);
-                        bool flag3 = Convert.ToInt64(value2) == 0L;
-                        if (flag3)
+                        long supplyOrgId = MFGBillUtil.GetValue<long>(this.View.Model, "FSupplyOrgId", row, 0L, null);
+                        bool noSupplyOrg = Convert.ToInt64(supplyOrgId) == 0L;
+                        if (noSupplyOrg)
                         {
                             this.View.ShowErrMessage(KDResManager.LoadKDString("请先录入供应组织！", "015098000002887", SubSystemType.MFG, new object[0]), "", MessageBoxType.Notice);
                             result = false;
                         }
                         else
                         {
-                            bool flag4 = !orgIdsByFuncId.Contains(value2) && supplyType.Equals("1");
-                            if (flag4)
+                            bool supplyOrgCannotStock = !orgIdsByFuncId.Contains(supplyOrgId) && supplyType.Equals("1");
+                            if (supplyOrgCannotStock)
                             {
                                 this.View.ShowErrMessage(KDResManager.LoadKDString("供应组织不具有库存职能，不可选择跨组织领料！", "015098000002888", SubSystemType.MFG, new object[0]), "", MessageBoxType.Notice);
                                 result = false;
@@ -185,14 +185,14 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
             {
                 // The "Set" and "UnSet" dialogs open only after the operation has succeeded; a
                 // failed or missing result does nothing.
-                bool flag2 = e.Operation.Operation.Equals("Set");
-                if (flag2)
+                bool isSet = e.Operation.Operation.Equals("Set");
+                if (isSet)
                 {
                     string value = MFGBillUtil.GetValue<string>(this.View.Model, "FForbidStatus", -1, null, null);
                     // A source with forbid status "B" cannot be assigned; unassigning does not
                     // check this.
-                    bool flag3 = value.Equals("B");
-                    if (flag3)
+                    bool isForbidden = value.Equals("B");
+                    if (isForbidden)
                     {
                         this.View.ShowErrMessage(KDResManager.LoadKDString("供应来源已经禁用，不能被指派！", "015098000002889", SubSystemType.MFG, new object[0]), "", MessageBoxType.Notice);
                     }
@@ -220,20 +220,20 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
                 }
                 else
                 {
-                    bool flag4 = e.Operation.Operation.Equals("UnSet");
-                    if (flag4)
+                    bool isUnSet = e.Operation.Operation.Equals("UnSet");
+                    if (isUnSet)
                     {
                         object pkvalue = this.View.Model.GetPKValue();
-                        bool flag5 = pkvalue == null;
-                        if (!flag5)
+                        bool noPkValue = pkvalue == null;
+                        if (!noPkValue)
                         {
                             long num = Convert.ToInt64(pkvalue);
-                            bool flag6 = num <= 0L;
-                            if (!flag6)
+                            bool noSupplyId = num <= 0L;
+                            if (!noSupplyId)
                             {
                                 List<long> list = SupplyManagementServiceHelper.GetMaterialBySupply(this.View.Context, num);
-                                bool flag7 = ListUtils.IsEmpty<long>(list);
-                                if (flag7)
+                                bool noMaterials = ListUtils.IsEmpty<long>(list);
+                                if (noMaterials)
                                 {
                                     // A supply source with no assigned materials still needs a
                                     // non-empty join set. The placeholder -1 matches no material,
@@ -281,8 +281,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
             if (!flag)
             {
                 // A negative id is treated like 0, which means unassign.
-                bool flag2 = pkId < 0L;
-                if (flag2)
+                bool isNegativeId = pkId < 0L;
+                if (isNegativeId)
                 {
                     pkId = 0L;
                 }
@@ -290,10 +290,10 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
                 // null here, and the next line then throws.
                 IEnumerable<ListSelectedRow> enumerable = mtrlIds as IEnumerable<ListSelectedRow>;
                 List<long> list = enumerable.Select((ListSelectedRow e) => Convert.ToInt64(e.PrimaryKeyValue)).ToList<long>();
-                List<ListSelectedRow> list2 = enumerable.ToList<ListSelectedRow>();
+                List<ListSelectedRow> selectedRows = enumerable.ToList<ListSelectedRow>();
                 IOperationResult operationResult = new OperationResult();
-                bool flag3 = pkId > 0L;
-                if (flag3)
+                bool isAssign = pkId > 0L;
+                if (isAssign)
                 {
                     long value = MFGBillUtil.GetValue<long>(this.View.Model, "FDemandOrgId", -1, 0L, null);
                     DynamicObjectCollection dynamicObjectCollection = base.Model.DataObject["SUPPLYMANAGEENTRY"] as DynamicObjectCollection;
@@ -302,8 +302,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
                     // materials that are missing under the demand organisation or under the supply
                     // organisations used on this record's entries.
                     List<long> exceptMaterial = SupplyManagementServiceHelper.GetNotExistSupplyMaterial(this.Context, list, value, orgIds);
-                    bool flag4 = !ListUtils.IsEmpty<long>(exceptMaterial);
-                    if (flag4)
+                    bool hasExceptMaterial = !ListUtils.IsEmpty<long>(exceptMaterial);
+                    if (hasExceptMaterial)
                     {
                         List<ListSelectedRow> exceptionList = (from p in enumerable
                                                                where exceptMaterial.Contains(Convert.ToInt64(p.PrimaryKeyValue))
@@ -322,9 +322,9 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
                         // that saving and the success report cover the same materials. If nothing
                         // remains, only the failures are shown and nothing is saved.
                         list = list.Except(exceptMaterial).ToList<long>();
-                        list2 = enumerable.Except(exceptionList).ToList<ListSelectedRow>();
-                        bool flag5 = ListUtils.IsEmpty<long>(list);
-                        if (flag5)
+                        selectedRows = enumerable.Except(exceptionList).ToList<ListSelectedRow>();
+                        bool noneLeft = ListUtils.IsEmpty<long>(list);
+                        if (noneLeft)
                         {
                             this.View.ShowOperateResult(operationResult.OperateResult, "BOS_BatchTips");
                             return;
@@ -332,12 +332,12 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
                     }
                 }
                 SupplyManagementServiceHelper.SetMaterialSupply(this.Context, list, pkId);
-                for (int i = 0; i < list2.Count; i++)
+                for (int i = 0; i < selectedRows.Count; i++)
                 {
                     OperateResult operateResult2 = new OperateResult();
-                    ListSelectedRow listSelectedRow = list2[i];
-                    bool flag6 = pkId <= 0L;
-                    if (flag6)
+                    ListSelectedRow listSelectedRow = selectedRows[i];
+                    bool isUnassign = pkId <= 0L;
+                    if (isUnassign)
                     {
                         operateResult2.Message = string.Format(KDResManager.LoadKDString("{0}，反指派供应来源成功！", "015098000018520", SubSystemType.MFG, new object[0]), listSelectedRow.Name);
                     }
@@ -380,8 +380,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
                 // parameter does not carry an earlier @FID join.
                 listShowParameter.ExtJoinTables = new List<ExtJoinTableDescription>();
                 listShowParameter.SqlParams = new List<SqlParam>();
-                bool flag2 = second.Count<long>() > 0;
-                if (flag2)
+                bool hasCandidates = second.Count<long>() > 0;
+                if (hasCandidates)
                 {
                     listShowParameter.ExtJoinTables.Add(new ExtJoinTableDescription
                     {
