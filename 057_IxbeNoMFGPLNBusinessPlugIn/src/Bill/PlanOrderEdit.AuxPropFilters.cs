@@ -176,11 +176,11 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
 			// setting it may start other field updates.
 			base.View.Model.SetValue("FBomId", 0);
 			long value = base.View.Model.GetValue("FBomId", 0, 0L, null);
-			long value2 = base.View.Model.GetValue("FMaterialId", 0, 0L, null);
-			long value3 = base.View.Model.GetValue("FSupplyOrgId", 0, 0L, null);
+			long headMaterialId = base.View.Model.GetValue("FMaterialId", 0, 0L, null);
+			long headSupplyOrgId = base.View.Model.GetValue("FSupplyOrgId", 0, 0L, null);
 			// BOM lookups work on the material's master id, which is the first item returned.
-			long num2 = MaterialServiceHelper.GetMaterialMasterAndUserOrgId(base.Context, value2)[0];
-			long defaultBomKey = BOGaldeRoHelper.GetDefaultBomKey(base.View.Context, num2, value3, num, Enu_BOMUse.Produce);
+			long headMasterId = MaterialServiceHelper.GetMaterialMasterAndUserOrgId(base.Context, headMaterialId)[0];
+			long defaultBomKey = BOGaldeRoHelper.GetDefaultBomKey(base.View.Context, headMasterId, headSupplyOrgId, num, Enu_BOMUse.Produce);
 			// Setting the BOM only when it differs avoids firing change events again for the same
 			// value.
 			if (defaultBomKey != value)
@@ -205,10 +205,10 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
 				return;
 			}
 			long value = base.View.Model.GetValue("FBOMIdChild", row, 0L, null);
-			long value2 = base.View.Model.GetValue("FMaterialIdChild", row, 0L, null);
-			long value3 = this.Model.GetValue<long>("FChildSupplyOrgId", row, 0L, null);
-			long num = MaterialServiceHelper.GetMaterialMasterAndUserOrgId(base.Context, value2)[0];
-			long defaultBomKey = BOGaldeRoHelper.GetDefaultBomKey(base.View.Context, num, value3, dynamicValue, Enu_BOMUse.Produce);
+			long entryMaterialId = base.View.Model.GetValue("FMaterialIdChild", row, 0L, null);
+			long entrySupplyOrgId = this.Model.GetValue<long>("FChildSupplyOrgId", row, 0L, null);
+			long num = MaterialServiceHelper.GetMaterialMasterAndUserOrgId(base.Context, entryMaterialId)[0];
+			long defaultBomKey = BOGaldeRoHelper.GetDefaultBomKey(base.View.Context, num, entrySupplyOrgId, dynamicValue, Enu_BOMUse.Produce);
 			if (defaultBomKey != value)
 			{
 				base.View.Model.SetValue("FBOMIdChild", defaultBomKey, row);
@@ -240,10 +240,10 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
 			{
 				long num = 0L;
 				num = dynamicObject.GetDynamicValue<long>("msterID", 0L);
-				long value2 = base.View.Model.GetValue("FSupplyOrgId", 0, 0L, null);
-				long num2 = Convert.ToInt64(base.View.Model.DataObject["AuxPropId_Id"]);
+				long filterSupplyOrgId = base.View.Model.GetValue("FSupplyOrgId", 0, 0L, null);
+				long filterAuxPropId = Convert.ToInt64(base.View.Model.DataObject["AuxPropId_Id"]);
 				// Only approved BOMs of the supply org that match the current variant are offered.
-				List<long> approvedBomIdByOrgId = BOGaldeRoHelper.GetApprovedBomIdByOrgId(base.View.Context, num, value2, num2);
+				List<long> approvedBomIdByOrgId = BOGaldeRoHelper.GetApprovedBomIdByOrgId(base.View.Context, num, filterSupplyOrgId, filterAuxPropId);
 				if (!approvedBomIdByOrgId.IsEmpty<long>())
 				{
 					// For example, ids 101 and 102 give " FID IN (101,102) ".
@@ -281,7 +281,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
 			DynamicObjectCollection dynamicObjectCollection = base.View.Model.DataObject["PLBOMENTRY"] as DynamicObjectCollection;
 			DynamicObject dynamicObject = dynamicObjectCollection[eRow]["MaterialIdChild"] as DynamicObject;
 			long num = Convert.ToInt64(dynamicObjectCollection[eRow]["ChildSupplyOrgId_Id"]);
-			long num2 = Convert.ToInt64(dynamicObjectCollection[eRow]["MaterialIdChild_Id"]);
+			long childMaterialId = Convert.ToInt64(dynamicObjectCollection[eRow]["MaterialIdChild_Id"]);
 			// Same rules as the header filter, but using the material, supply org and variant of
 			// row eRow.
 			if (dynamicObject == null)
@@ -290,11 +290,11 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
 			}
 			else
 			{
-				long num3 = 0L;
-				num3 = dynamicObject.GetDynamicValue<long>("msterID", 0L);
+				long childMasterId = 0L;
+				childMasterId = dynamicObject.GetDynamicValue<long>("msterID", 0L);
 				long value = base.Model.GetValue<long>("FChildSupplyOrgId", eRow, 0L, null);
 				long dynamicValue = dynamicObjectCollection[eRow].GetDynamicValue<long>("AuxPropIdChild_Id", 0L);
-				List<long> approvedBomIdByOrgId = BOGaldeRoHelper.GetApprovedBomIdByOrgId(base.View.Context, num3, value, dynamicValue);
+				List<long> approvedBomIdByOrgId = BOGaldeRoHelper.GetApprovedBomIdByOrgId(base.View.Context, childMasterId, value, dynamicValue);
 				if (!approvedBomIdByOrgId.IsEmpty<long>())
 				{
 					text = string.Format(" FID IN ({0}) ", string.Join<long>(",", approvedBomIdByOrgId));
