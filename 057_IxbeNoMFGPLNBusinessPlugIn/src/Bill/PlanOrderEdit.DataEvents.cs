@@ -39,17 +39,17 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
             long value = MFGBillUtil.GetValue<long>(base.View.Model, "FDemandOrgId", -1, 0L, (string)null);
             // The base data field key is used when there is one, and the raw field key otherwise.
             string text = ObjectUtils.IsNullOrEmpty(e.BaseDataField) ? e.FieldKey : e.BaseDataField.Key;
-            string text2 = text;
-            if (text2 == null)
+            string fieldKey = text;
+            if (fieldKey == null)
             {
                 return;
             }
-            long value2;
-            long value3;
-            long value4;
-            long value5;
-            object value6;
-            switch (text2)
+            long childMaterialId;
+            long cobyMaterialId;
+            long headMaterialId;
+            long headSupplyOrgId;
+            object supplyOrg;
+            switch (fieldKey)
             {
                 default:
                     return;
@@ -65,8 +65,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
                     {
                         // On a child row, the material and then the supply organisation of that
                         // same row must be filled before the BOM list can be filtered.
-                        value2 = MFGBillUtil.GetValue<long>(base.View.Model, "FMaterialIdChild", e.Row, 0L, (string)null);
-                        if (value2 == 0)
+                        childMaterialId = MFGBillUtil.GetValue<long>(base.View.Model, "FMaterialIdChild", e.Row, 0L, (string)null);
+                        if (childMaterialId == 0)
                         {
                             base.View.ShowErrMessage(ResManager.LoadKDString("请先录入物料！", "015098000002895", (Kingdee.BOS.Resource.SubSystemType)7, new object[0]), "", (MessageBoxType)0);
                             e.Cancel = true;
@@ -88,10 +88,10 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
                     }
                 case "FBOMIDCopy":
                     {
-                        value3 = MFGBillUtil.GetValue<long>(base.View.Model, "FMaterialIdCoby", e.Row, 0L, (string)null);
-                        if (value3 != 0)
+                        cobyMaterialId = MFGBillUtil.GetValue<long>(base.View.Model, "FMaterialIdCoby", e.Row, 0L, (string)null);
+                        if (cobyMaterialId != 0)
                         {
-                            e.ListFilterParameter.Filter = SqlAppendAnd(e.ListFilterParameter.Filter, string.Format("FMATERIALID={0}", value3));
+                            e.ListFilterParameter.Filter = SqlAppendAnd(e.ListFilterParameter.Filter, string.Format("FMATERIALID={0}", cobyMaterialId));
                         }
                         else
                         {
@@ -120,11 +120,11 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
                     }
                 case "FBomId":
                     {
-                        value4 = MFGBillUtil.GetValue<long>(base.View.Model, "FMaterialId", -1, 0L, (string)null);
-                        if (value4 != 0)
+                        headMaterialId = MFGBillUtil.GetValue<long>(base.View.Model, "FMaterialId", -1, 0L, (string)null);
+                        if (headMaterialId != 0)
                         {
-                            value5 = MFGBillUtil.GetValue<long>(base.View.Model, "FSupplyOrgId", -1, 0L, (string)null);
-                            if (value5 == 0)
+                            headSupplyOrgId = MFGBillUtil.GetValue<long>(base.View.Model, "FSupplyOrgId", -1, 0L, (string)null);
+                            if (headSupplyOrgId == 0)
                             {
                                 base.View.ShowErrMessage(ResManager.LoadKDString("请先录入供应组织！", "015098000002887", (Kingdee.BOS.Resource.SubSystemType)7, new object[0]), "", (MessageBoxType)0);
                                 e.Cancel = true;
@@ -142,9 +142,9 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
                                 }
                                 else
                                 {
-                                    string text3 = MFGBillUtil.GetValue<string>(base.View.Model, "FReleaseType", -1, (string)null, (string)null);
+                                    string releaseType = MFGBillUtil.GetValue<string>(base.View.Model, "FReleaseType", -1, (string)null, (string)null);
                                     // A release type of "0" counts the same as empty.
-                                    if (string.IsNullOrEmpty(text3) || text3 == "0")
+                                    if (string.IsNullOrEmpty(releaseType) || releaseType == "0")
                                     {
                                         base.View.ShowErrMessage(ResManager.LoadKDString("请先录入投放类型！", "015098000014526", (Kingdee.BOS.Resource.SubSystemType)7, new object[0]), "", (MessageBoxType)0);
                                         e.Cancel = true;
@@ -167,8 +167,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
                     {
                         // The supply organisation is read as an object, and a null object means
                         // not filled. Its "Id" is then passed on to build the filter.
-                        value6 = base.View.Model.GetValue("FSupplyOrgId");
-                        if (value6 == null)
+                        supplyOrg = base.View.Model.GetValue("FSupplyOrgId");
+                        if (supplyOrg == null)
                         {
                             base.View.ShowErrMessage(ResManager.LoadKDString("请先录入供应组织！", "015098000002887", (Kingdee.BOS.Resource.SubSystemType)7, new object[0]), "", (MessageBoxType)0);
                             e.Cancel = true;
@@ -176,14 +176,14 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
                         else
                         {
                             e.EnableUICache = false;
-                            GetInStockOrgFilter(e, value, Convert.ToInt64((value6 as DynamicObject)["Id"]));
+                            GetInStockOrgFilter(e, value, Convert.ToInt64((supplyOrg as DynamicObject)["Id"]));
                         }
                         break;
                     }
                 case "FChildSupplyOrgId":
                     {
-                        value6 = base.View.Model.GetValue("FSupplyOrgId");
-                        if (value6 == null)
+                        supplyOrg = base.View.Model.GetValue("FSupplyOrgId");
+                        if (supplyOrg == null)
                         {
                             base.View.ShowErrMessage(ResManager.LoadKDString("请先录入供应组织！", "015098000002887", (Kingdee.BOS.Resource.SubSystemType)7, new object[0]), "", (MessageBoxType)0);
                             e.Cancel = true;
@@ -191,7 +191,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
                         else
                         {
                             e.EnableUICache = false;
-                            GetChildSupplyOrgIdFilter(e, Convert.ToInt64((value6 as DynamicObject)["Id"]));
+                            GetChildSupplyOrgIdFilter(e, Convert.ToInt64((supplyOrg as DynamicObject)["Id"]));
                         }
                         break;
                     }
@@ -212,11 +212,11 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
         {
             long value = MFGBillUtil.GetValue<long>(base.View.Model, "FDemandOrgId", -1, 0L, (string)null);
             string key = e.BaseDataField.Key;
-            long value2;
-            long value3;
-            long value4;
-            long value5;
-            object value6;
+            long bomChildMaterialId;
+            long bomChildSupplyOrgId;
+            long typedMaterialId;
+            long typedSupplyOrgId;
+            object typedSupplyOrg;
             switch (key)
             {
                 default:
@@ -232,20 +232,20 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
                     break;
                 case "FBOMIdChild":
                     {
-                        value2 = MFGBillUtil.GetValue<long>(base.View.Model, "FMaterialIdChild", e.Row, 0L, (string)null);
-                        value3 = MFGBillUtil.GetValue<long>(base.View.Model, "FChildSupplyOrgId", e.Row, 0L, (string)null);
+                        bomChildMaterialId = MFGBillUtil.GetValue<long>(base.View.Model, "FMaterialIdChild", e.Row, 0L, (string)null);
+                        bomChildSupplyOrgId = MFGBillUtil.GetValue<long>(base.View.Model, "FChildSupplyOrgId", e.Row, 0L, (string)null);
                         // Here the child BOM filter is built even when the material or supply
                         // organisation is 0, and no message is shown.
-                        e.Filter =this.GetChildBomFilterSql(value2, value3);
+                        e.Filter =this.GetChildBomFilterSql(bomChildMaterialId, bomChildSupplyOrgId);
                         break;
                     }
                 case "FBomId":
                     {
-                        value4 = MFGBillUtil.GetValue<long>(base.View.Model, "FMaterialId", -1, 0L, (string)null);
-                        if (value4 != 0)
+                        typedMaterialId = MFGBillUtil.GetValue<long>(base.View.Model, "FMaterialId", -1, 0L, (string)null);
+                        if (typedMaterialId != 0)
                         {
-                            value5 = MFGBillUtil.GetValue<long>(base.View.Model, "FSupplyOrgId", -1, 0L, (string)null);
-                            if (value5 == 0)
+                            typedSupplyOrgId = MFGBillUtil.GetValue<long>(base.View.Model, "FSupplyOrgId", -1, 0L, (string)null);
+                            if (typedSupplyOrgId == 0)
                             {
                                 base.View.ShowErrMessage(ResManager.LoadKDString("请先录入供应组织！", "015098000002887", (Kingdee.BOS.Resource.SubSystemType)7, new object[0]), "", (MessageBoxType)0);
                                 e.Filter = "1=0";
@@ -285,15 +285,15 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
                     }
                 case "FInStockOrgId":
                     {
-                        value6 = base.View.Model.GetValue("FSupplyOrgId");
-                        if (value6 == null)
+                        typedSupplyOrg = base.View.Model.GetValue("FSupplyOrgId");
+                        if (typedSupplyOrg == null)
                         {
                             base.View.ShowErrMessage(ResManager.LoadKDString("请先录入供应组织！", "015098000002887", (Kingdee.BOS.Resource.SubSystemType)7, new object[0]), "", (MessageBoxType)0);
                             e.Filter = "1=0";
                         }
                         else
                         {
-                            GetInStockOrgFilter4F7(e, value, Convert.ToInt64((value6 as DynamicObject)["Id"]));
+                            GetInStockOrgFilter4F7(e, value, Convert.ToInt64((typedSupplyOrg as DynamicObject)["Id"]));
                         }
                         break;
                     }
@@ -416,11 +416,11 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
                                 // The stored firm quantity is in the row's own unit, so the base
                                 // quantity is converted with the material's rate from the base
                                 // unit to the row unit.
-                                decimal num2 = unitConvertRate.ConvertQty(currFirmBaseQty, "");
+                                decimal currFirmQty = unitConvertRate.ConvertQty(currFirmBaseQty, "");
                                 // The base quantity is written before the unit quantity, in the
                                 // same order as it was calculated.
                                 base.View.Model.SetValue(field2, item, currFirmBaseQty);
-                                base.View.Model.SetValue(field3, item, num2);
+                                base.View.Model.SetValue(field3, item, currFirmQty);
                             }
                         }
                         break;
@@ -513,13 +513,13 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
         /// </summary>
         private void SetPlanerId()
         {
-            DynamicObject dynamicObject1 = MFGBillUtil.GetValue<DynamicObject>(base.View.Model, "FMaterialId", -1, (DynamicObject)null, (string)null);
-            if (ObjectUtils.IsNullOrEmpty((object)dynamicObject1))
+            DynamicObject headMaterial = MFGBillUtil.GetValue<DynamicObject>(base.View.Model, "FMaterialId", -1, (DynamicObject)null, (string)null);
+            if (ObjectUtils.IsNullOrEmpty((object)headMaterial))
             {
                 base.View.Model.SetValue("FPlanerId", 0);
                 return;
             }
-            DynamicObjectCollection objectCollection = dynamicObject1["MaterialPlan"] as DynamicObjectCollection;
+            DynamicObjectCollection objectCollection = headMaterial["MaterialPlan"] as DynamicObjectCollection;
             // This assumes the material has at least one MaterialPlan row. FirstOrDefault on an
             // empty list returns null, which would throw here.
             if (Convert.ToInt64(objectCollection.FirstOrDefault()["PlanerID_Id"]) == 0L)
@@ -556,14 +556,14 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
                 return;
             }
             List<DynamicObject> list = View.GetSelectedRowDatas(e.Key).ToList();
-            List<long> list2 = list.Select((DynamicObject row) => ((PlanOrderBillView.PLBOMENTRY)row).BOMEntryID).ToList();
+            List<long> bomEntryIds = list.Select((DynamicObject row) => ((PlanOrderBillView.PLBOMENTRY)row).BOMEntryID).ToList();
             List<long> childIDList = list.Select((DynamicObject row) => ((PlanOrderBillView.PLBOMENTRY)row).MaterialIdChild_Id).ToList();
             bool enable = false;
             if (MFGBillUtil.GetValue<string>(base.View.Model, "FDocumentStatus", -1, (string)null, (string)null).Equals("C"))
             {
                 enable = false;
             }
-            else if (list2.Contains(0L) || !childIDList.All((long t) => bomMaterialIds.Any((long b) => b == t)))
+            else if (bomEntryIds.Contains(0L) || !childIDList.All((long t) => bomMaterialIds.Any((long b) => b == t)))
             {
                 enable = true;
             }
