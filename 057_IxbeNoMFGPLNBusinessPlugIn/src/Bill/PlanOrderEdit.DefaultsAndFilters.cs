@@ -41,8 +41,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
 		private void SetBomIdDefault(bool isMaterialChanged)
 		{
 			var dynamicObject = base.View.Model.DataObject;
-			DynamicObject dynamicObject2 = dynamicObject["SupplyMaterialId"] as DynamicObject;
-			if (dynamicObject2 == null || Convert.ToInt64(dynamicObject2["Id"]) == 0L)
+			DynamicObject supplyMaterial = dynamicObject["SupplyMaterialId"] as DynamicObject;
+			if (supplyMaterial == null || Convert.ToInt64(supplyMaterial["Id"]) == 0L)
 			{
 				base.View.Model.SetValue("FBomId", 0);
 				return;
@@ -70,7 +70,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
 			if (mtrlId != 0L)
 			{
 				long value = MFGBillUtil.GetValue<long>(this.Model, "FSupplyOrgId", 0, 0L, null);
-				DynamicObject value2 = MFGBillUtil.GetValue<DynamicObject>(this.Model, "FBomId", -1, null, null);
+				DynamicObject formBom = MFGBillUtil.GetValue<DynamicObject>(this.Model, "FBomId", -1, null, null);
 				// With no supply organization, FBomId is left untouched rather than cleared.
 				if (value > 0L)
 				{
@@ -82,10 +82,10 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
 						// The flag is cleared before the lookup, so a failed lookup still consumes
 						// it and the next call goes straight to the default BOM.
 						this.supplyOrgIsChanged = false;
-						value2 = MFGBillUtil.GetValue<DynamicObject>(this.Model, "FBomId", -1, null, null);
-						if (value2 != null)
+						formBom = MFGBillUtil.GetValue<DynamicObject>(this.Model, "FBomId", -1, null, null);
+						if (formBom != null)
 						{
-							long dynamicObjectItemValue = DataEntityExtend.GetDynamicObjectItemValue<long>(value2, "msterID", 0L);
+							long dynamicObjectItemValue = DataEntityExtend.GetDynamicObjectItemValue<long>(formBom, "msterID", 0L);
 							if (dynamicObjectItemValue != 0L)
 							{
 								OQLFilterHeadEntityItem item = new OQLFilterHeadEntityItem
@@ -109,21 +109,21 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
 						}
 					}
 					long[] materialMasterAndUserOrgId = MaterialServiceHelper.GetMaterialMasterAndUserOrgId(base.Context, mtrlId);
-					long value3 = MFGBillUtil.GetValue<long>(this.Model, "FAuxPropId_Id", -1, 0L, null);
+					long auxPropId = MFGBillUtil.GetValue<long>(this.Model, "FAuxPropId_Id", -1, 0L, null);
 					long num = 0L;
 					// For a CG order whose material did not change, the BOM already on the form is
 					// kept (0 when none). A changed material, or any other release type, always
 					// asks for the default BOM again.
 					if (!isMaterialChanged && enu_ReleaseType.Equals(Enu_ReleaseType.PurChase))
 					{
-						num = DataEntityExtend.GetDynamicValue<long>(value2, "Id", 0L);
+						num = DataEntityExtend.GetDynamicValue<long>(formBom, "Id", 0L);
 					}
 					else
 					{
 						// The default BOM is keyed by the material master id (element 0 of the
 						// returned pair), the supply organization, the auxiliary property and the
 						// BOM use worked out above.
-						num = BOGaldeRoHelper.GetDefaultBomKey(base.View.Context, materialMasterAndUserOrgId[0], value, value3, bizType);
+						num = BOGaldeRoHelper.GetDefaultBomKey(base.View.Context, materialMasterAndUserOrgId[0], value, auxPropId, bizType);
 					}
 					if (num > 0L)
 					{
@@ -154,10 +154,10 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
 			}
 			long num = Convert.ToInt64(dynamicObject["MaterialId_Id"]);
 			long value = MFGBillUtil.GetValue<long>(this.Model, "FSupplyOrgId", 0, 0L, null);
-			string value2 = MFGBillUtil.GetValue<string>(this.Model, "FReleaseType", 0, null, null);
+			string releaseTypeText = MFGBillUtil.GetValue<string>(this.Model, "FReleaseType", 0, null, null);
 			Enu_BOMUse bizType = Enu_BOMUse.Z;
 			Enu_ReleaseType enu_ReleaseType;
-			if (!Enum.TryParse<Enu_ReleaseType>(value2, out enu_ReleaseType))
+			if (!Enum.TryParse<Enu_ReleaseType>(releaseTypeText, out enu_ReleaseType))
 			{
 				return;
 			}
@@ -192,14 +192,14 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
 		private void SetInStockOrgIdDefault(DynamicObject dynamicObject, object dynamic)
 		{
 			long num = Convert.ToInt64(dynamicObject["DemandOrgId_Id"]);
-			long num2 = Convert.ToInt64(dynamicObject["SupplyOrgId_Id"]);
+			long rowSupplyOrgId = Convert.ToInt64(dynamicObject["SupplyOrgId_Id"]);
 			string dynamicValue = DataEntityExtend.GetDynamicValue<string>(this.Model.ParameterData, "DefInStockOrg", null);
 			if (StringUtils.EqualsIgnoreCase("B", dynamicValue))
 			{
 				this.Model.SetValue("FInStockOrgId", num, 0);
 				return;
 			}
-			this.Model.SetValue("FInStockOrgId", num2, 0);
+			this.Model.SetValue("FInStockOrgId", rowSupplyOrgId, 0);
 		}
 
 		/// <summary>
@@ -232,11 +232,11 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
 			DynamicObjectType dynamicObjectType = formMetadata.BusinessInfo.GetSubBusinessInfo(new List<string>() {
 				"FPlanMode"
 			}).GetDynamicObjectType();
-			DynamicObject dynamicObject2 = BusinessDataServiceHelper.LoadFromCache(base.Context, new object[]
+			DynamicObject policyData = BusinessDataServiceHelper.LoadFromCache(base.Context, new object[]
 			{
 				mfgPolicyId_Id
 			}, dynamicObjectType).FirstOrDefault<DynamicObject>();
-			MfgPolicyView mfgPolicyView = (MfgPolicyView)dynamicObject2;
+			MfgPolicyView mfgPolicyView = (MfgPolicyView)policyData;
 			flag = (mfgPolicyView.PlanMode.Equals("1") || mfgPolicyView.PlanMode.Equals("2"));
 			if (!flag)
 			{
@@ -444,10 +444,10 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
 			string text = "1=0";
 			string value = MFGBillUtil.GetValue<string>(base.View.Model, "FBillTypeID", -1, null, null);
 			DynamicObject dynamicObject = BusinessDataServiceHelper.LoadBillTypePara(base.Context, "PLN_PlanOrderBillTypeParam", value, true);
-			string text2 = dynamicObject["PlanStrategy"].ToString();
+			string planStrategy = dynamicObject["PlanStrategy"].ToString();
 			// Single quotes in the planning strategy are doubled before the value is placed in the
 			// SQL literal.
-			text = string.Format("FPlanningStrategy = '{0}'", text2.Replace("'", "''"));
+			text = string.Format("FPlanningStrategy = '{0}'", planStrategy.Replace("'", "''"));
 			if (!string.IsNullOrWhiteSpace(sysFilter))
 			{
 				return sysFilter + " AND " + text;
@@ -472,23 +472,23 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
 			// organization itself. The lookup offers the organizations common to both sets, so an
 			// organization whose demand and supply ids are equal always yields at least that
 			// organization.
-			List<long> list = PLNCommonServiceHelper.GetOrgByPlanRelation(base.Context, demandOrgId, true);
+			List<long> demandOrgSet = PLNCommonServiceHelper.GetOrgByPlanRelation(base.Context, demandOrgId, true);
 			List<long> orgByPlanRelation = PLNCommonServiceHelper.GetOrgByPlanRelation(base.Context, demandOrgId, false);
-			List<long> list2 = PLNCommonServiceHelper.GetOrgByPlanRelation(base.Context, supplyOrgId, true);
+			List<long> supplyOrgSet = PLNCommonServiceHelper.GetOrgByPlanRelation(base.Context, supplyOrgId, true);
 			List<long> orgByPlanRelation2 = PLNCommonServiceHelper.GetOrgByPlanRelation(base.Context, supplyOrgId, false);
-			list.AddRange(orgByPlanRelation);
-			list.Add(demandOrgId);
-			list2.AddRange(orgByPlanRelation2);
-			list2.Add(supplyOrgId);
-			List<long> list3 = (from o in list
-			where list2.Contains(o)
+			demandOrgSet.AddRange(orgByPlanRelation);
+			demandOrgSet.Add(demandOrgId);
+			supplyOrgSet.AddRange(orgByPlanRelation2);
+			supplyOrgSet.Add(supplyOrgId);
+			List<long> commonOrgIds = (from o in demandOrgSet
+			where supplyOrgSet.Contains(o)
 			select o).ToList<long>();
 			if (e.DynamicFormShowParameter is ListShowParameter)
 			{
 				ListShowParameter listShowParameter = e.DynamicFormShowParameter as ListShowParameter;
 				listShowParameter.ExtJoinTables = new List<ExtJoinTableDescription>();
 				listShowParameter.SqlParams = new List<SqlParam>();
-				if (list3.Count<long>() > 0)
+				if (commonOrgIds.Count<long>() > 0)
 				{
 					listShowParameter.ExtJoinTables.Add(new ExtJoinTableDescription
 					{
@@ -498,7 +498,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
 						TableName = "table(fn_StrSplit(@FID,',',1))",
 						TableNameAs = "Tmp"
 					});
-					SqlParam item = new SqlParam("@FID", KDDbType.udt_inttable, list3.Distinct<long>().ToArray<long>());
+					SqlParam item = new SqlParam("@FID", KDDbType.udt_inttable, commonOrgIds.Distinct<long>().ToArray<long>());
 					listShowParameter.SqlParams.Add(item);
 					return;
 				}
