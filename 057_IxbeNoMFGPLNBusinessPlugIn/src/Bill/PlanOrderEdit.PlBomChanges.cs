@@ -122,10 +122,10 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
             // 计划开工日期
             DateTime value = base.View.Model.GetValue<DateTime>("FFirmStartDate", -1, default(DateTime), null);
             // 计划组织
-            long value2 = base.View.Model.GetValue<long>("FSupplyOrgId", -1, 0L, null);
+            long childSupplyOrgIdForDate = base.View.Model.GetValue<long>("FSupplyOrgId", -1, 0L, null);
             // The demand date is the working day before the planned start in the plan
             // organisation's calendar.
-            DateTime preWorkDate = PlanOrderServiceHelper.GetPreWorkDate(this.Context, value2, value);
+            DateTime preWorkDate = PlanOrderServiceHelper.GetPreWorkDate(this.Context, childSupplyOrgIdForDate, value);
             // 默认计算出来的前一个工作日的需求日期，如果多组织则需求组织为0
             this.View.Model.SetValue(field3, dynamicObject, preWorkDate);
             // Supply and issue organisations are reset only in multi-organisation, non-standard
@@ -163,7 +163,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
             DynamicObject value = UserParamterServiceHelper.Load(this.Context, formMetadata.BusinessInfo, this.Context.UserId, "PLN_PLANORDER", "UserParameter");
             bool flag = false;
             // 启用了合格bom
-            bool flag2 = !value.IsNullOrEmpty() && Convert.ToBoolean(value["BomIsNull"]);
+            bool bomIsNullAllowed = !value.IsNullOrEmpty() && Convert.ToBoolean(value["BomIsNull"]);
             PlanOrderBillView plItem = (PlanOrderBillView)dynamicObject;
             if (plItem.PLBOMENTRYList.Count > 0)
             {
@@ -175,7 +175,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
             // Only release types 1, 2 and 4, with the qualified-BOM user parameter on and no
             // cross-organisation rows, keep the manually added rows. Rows that came from a BOM
             // line (entry id above zero) are removed.
-            if (!flag && flag2 && (plItem.ReleaseType.Equals("1") || plItem.ReleaseType.Equals("2") || plItem.ReleaseType.Equals("4")))
+            if (!flag && bomIsNullAllowed && (plItem.ReleaseType.Equals("1") || plItem.ReleaseType.Equals("2") || plItem.ReleaseType.Equals("4")))
             {
                 List<DynamicObject> target = new List<DynamicObject>();
                 // Rows are collected first and removed afterwards, so the collection is not
@@ -235,7 +235,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
             // 确认数量（基本单位）
             decimal value = base.View.Model.GetValue<decimal>("FBaseFirmQty", -1, new decimal(0), null);
             // 计划组织
-            long value2 = base.View.Model.GetValue<long>("FSupplyOrgId", -1, 0L, null);
+            long lossFormulaOrgId = base.View.Model.GetValue<long>("FSupplyOrgId", -1, 0L, null);
             // 行号
             int num = plItem.PLBOMENTRYList.IndexOf((PlanOrderBillView.PLBOMENTRY)dynamicObject);
             PlanOrderBillView.PLBOMENTRY plBomView = (PlanOrderBillView.PLBOMENTRY)dynamicObject;
@@ -331,23 +331,23 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
             if (!plBomView.MaterialType.Equals("2"))
             {
                 // 用量基数
-                decimal num6 = plBomView.DosageType.Equals("1") ? 1 : value;
+                decimal dosageBase = plBomView.DosageType.Equals("1") ? 1 : value;
                 // 系统参数：损耗计算公式
-                Enums.Enu_SysParaLossFormula systemProfile = (Enums.Enu_SysParaLossFormula)MFGServiceHelper.GetSystemProfile<int>(base.Context, value2, "MFG_EngParameter", "LossFormula", 1);
+                Enums.Enu_SysParaLossFormula systemProfile = (Enums.Enu_SysParaLossFormula)MFGServiceHelper.GetSystemProfile<int>(base.Context, lossFormulaOrgId, "MFG_EngParameter", "LossFormula", 1);
                 if (systemProfile == Enums.Enu_SysParaLossFormula.LExtent)
                 {
                     // Fixed scrap is added only when both the use rate and the numerator are
                     // non-zero, so a line that consumes nothing gets no fixed loss. Example: base
                     // 100, use rate 100, numerator 1, denominator 1, scrap 10, fixed 2 gives 100 ×
                     // 1.1 + 2 = 112.
-                    plBomView.BaseNeedQty = num6 * plBomView.UseRate * numerator * (1m + plBomView.ScrapRate / 100m) / (100m * baseDenominator) + ((plBomView.UseRate == 0m || numerator == 0m) ? 0m : plBomView.BaseFixScrapQTY);
+                    plBomView.BaseNeedQty = dosageBase * plBomView.UseRate * numerator * (1m + plBomView.ScrapRate / 100m) / (100m * baseDenominator) + ((plBomView.UseRate == 0m || numerator == 0m) ? 0m : plBomView.BaseFixScrapQTY);
                 }
                 else
                 {
                     // The divisor form grows faster than the multiplier form. The same 100 at 10%
                     // gives 100 / 0.9 ≈ 111.11, plus 2 fixed. A scrap rate of 100 makes the
                     // divisor zero and throws.
-                    plBomView.BaseNeedQty = num6 * plBomView.UseRate * numerator / (100m * baseDenominator * (1m - plBomView.ScrapRate / 100m)) + ((plBomView.UseRate == 0m || numerator == 0m) ? 0m : plBomView.BaseFixScrapQTY);
+                    plBomView.BaseNeedQty = dosageBase * plBomView.UseRate * numerator / (100m * baseDenominator * (1m - plBomView.ScrapRate / 100m)) + ((plBomView.UseRate == 0m || numerator == 0m) ? 0m : plBomView.BaseFixScrapQTY);
                 }
                 plBomView.BaseNeedQty = UnitConvert.RoundQty(plBomView.BaseNeedQty, plBomView.BaseUnitId.Precision, 2.ToString("D"));
                 plBomView.NeedQty = unitConvertRate.ConvertQty(plBomView.BaseNeedQty, "");
@@ -443,11 +443,11 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
             {
                 "FPlanMode"
             }).GetDynamicObjectType();
-            DynamicObject dynamicObject2 = BusinessDataServiceHelper.LoadFromCache(this.Context, new object[]
+            DynamicObject childPolicyData = BusinessDataServiceHelper.LoadFromCache(this.Context, new object[]
             {
                     id
             }, dynamicObjectType).FirstOrDefault<DynamicObject>();
-            MfgPolicyView mfgPolicyView = (MfgPolicyView)dynamicObject2;
+            MfgPolicyView mfgPolicyView = (MfgPolicyView)childPolicyData;
             // Plan modes "1" and "2" allow a tracking number. Any other mode clears it and locks
             // the field. The lock is set under the "MfgPolicy" key, so other lock sources on the
             // same cell stay separate.
