@@ -144,8 +144,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.DynamicReport
 			{
 				this.View.Session.Remove("DetailInfo");
 			}
-			object obj2;
-			if (this.View.Session.TryGetValue("RowId", out obj2))
+			object rowIdValue;
+			if (this.View.Session.TryGetValue("RowId", out rowIdValue))
 			{
 				this.View.Session.Remove("RowId");
 			}
@@ -155,9 +155,9 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.DynamicReport
 				list = (List<DynamicObject>)obj;
 			}
 			string detailInfo = string.Empty;
-			if (obj2 != null)
+			if (rowIdValue != null)
 			{
-				detailInfo = (string)obj2;
+				detailInfo = (string)rowIdValue;
 			}
 			SplitContainer splitContainer = (SplitContainer)this.View.GetControl("FSpliteContainer");
 			// The detail panel is shown before the detail view is opened or updated in it.
