@@ -77,10 +77,10 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.DynamicReport
             List<PLNTimeZoneSetting> timeSettingList = GetTimeZoneSetting(filterParam);
             List<PLNTimeZoneField> list = SupplyDemandStateRptServiceHelper.GetTimeZoneField(base.Context, this._queryParam, timeSettingList);
             this._queryParam.TimeZoneField = list;
-            FormMetadata item1 = (FormMetadata)MetaDataServiceHelper.GetFormMetaData(base.Context, "PLN_SuppluDemandStateSummary");
+            FormMetadata summaryMetadata = (FormMetadata)MetaDataServiceHelper.GetFormMetaData(base.Context, "PLN_SuppluDemandStateSummary");
             // Clones FSummary with one column per period, modelled on the FTemplateQty field. The
             // export later leaves FTemplateQty out for that reason.
-            Tuple<BusinessInfo, LayoutInfo> newBusinessInfo = SupplyDemandStateRptServiceHelper.GetNewBusinessInfo(base.Context, item1, "FSummary", list, "FTemplateQty");
+            Tuple<BusinessInfo, LayoutInfo> newBusinessInfo = SupplyDemandStateRptServiceHelper.GetNewBusinessInfo(base.Context, summaryMetadata, "FSummary", list, "FTemplateQty");
             this._businessInfo = newBusinessInfo.Item1;
             this._layoutInfo = newBusinessInfo.Item2;
             // Both the bill and the form business info are replaced so that model and view agree
@@ -965,11 +965,11 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.DynamicReport
                 bool flag = false;
                 if (!ListUtils.IsEmpty(list))
                 {
-                    foreach (PLNTimeZoneSetting item2 in list)
+                    foreach (PLNTimeZoneSetting zoneSetting in list)
                     {
-                        if (item2.Unit == dynamicValue3 && item2.Length == dynamicValue)
+                        if (zoneSetting.Unit == dynamicValue3 && zoneSetting.Length == dynamicValue)
                         {
-                            item2.Number += dynamicValue2;
+                            zoneSetting.Number += dynamicValue2;
                             flag = true;
                             break;
                         }
