@@ -217,7 +217,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
         private void SetDSBillInfos(string formId, string fieldKey, ListSelectedRowCollection selectedRows)
         {
             List<string> list = new List<string>();
-            List<string> list2 = new List<string>();
+            List<string> rowKeys = new List<string>();
             // The companion field that stores the raw keys is named fieldKey plus "0", or fieldKey
             // plus "1" if no "0" field exists.
             string text = $"{fieldKey}0";
@@ -230,7 +230,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
             FormMetadata obj = MetaDataServiceHelper.Load(base.Context, formId, true) as FormMetadata;
             foreach (ListSelectedRow selectedRow in selectedRows)
             {
-                string text2 = string.Empty;
+                string seqSuffix = string.Empty;
                 Entity entity = obj.BusinessInfo.GetEntity(selectedRow.EntryEntityKey);
                 if (entity != null)
                 {
@@ -241,20 +241,20 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                     DynamicObject dynamicObject = (selectedRow.DataRow as DynamicObjectDataRow).DynamicObject;
                     if (dynamicObject.DynamicObjectType.Properties.Contains(key))
                     {
-                        text2 = $"-{Convert.ToString(dynamicObject[key])}";
+                        seqSuffix = $"-{Convert.ToString(dynamicObject[key])}";
                     }
                 }
-                string item = $"{selectedRow.BillNo}{text2}";
+                string item = $"{selectedRow.BillNo}{seqSuffix}";
                 list.Add(item);
                 // Each key is FormID|PK|EntryPK. Both lists are de-duplicated before joining with
                 // ";", so picking two rows that resolve to the same text stores it once.
-                string item2 = $"{selectedRow.FormID}|{selectedRow.PrimaryKeyValue}|{selectedRow.EntryPrimaryKeyValue}";
-                list2.Add(item2);
+                string rowKey = $"{selectedRow.FormID}|{selectedRow.PrimaryKeyValue}|{selectedRow.EntryPrimaryKeyValue}";
+                rowKeys.Add(rowKey);
             }
-            string text3 = string.Join(";", list.Distinct());
-            this.View.Model.SetValue(fieldKey, text3);
-            string text4 = string.Join(";", list2.Distinct());
-            this.View.Model.SetValue(text, text4);
+            string billNosText = string.Join(";", list.Distinct());
+            this.View.Model.SetValue(fieldKey, billNosText);
+            string rowKeysText = string.Join(";", rowKeys.Distinct());
+            this.View.Model.SetValue(text, rowKeysText);
         }
 
         /// <summary>
