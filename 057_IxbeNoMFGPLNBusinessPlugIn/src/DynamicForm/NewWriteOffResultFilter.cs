@@ -171,11 +171,11 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
           private bool CompareDate(string firstDateField, string secondDateField)
           {
                DateTime value = MFGBillUtil.GetValue<DateTime>(base.View.Model, firstDateField, -1, DateTime.MinValue, null);
-               DateTime value2 = MFGBillUtil.GetValue<DateTime>(base.View.Model, secondDateField, -1, DateTime.MinValue, null);
+               DateTime secondDate = MFGBillUtil.GetValue<DateTime>(base.View.Model, secondDateField, -1, DateTime.MinValue, null);
                // An unset date reads back as DateTime.MinValue, and then no error is raised; equal
                // dates pass, and only an end date strictly earlier than the start date counts as
                // invalid.
-               return value != DateTime.MinValue && value2 != DateTime.MinValue && value2 < value;
+               return value != DateTime.MinValue && secondDate != DateTime.MinValue && secondDate < value;
           }
      }
 }
