@@ -138,7 +138,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 			}
 			this.View.GetControl("FMaterialScope").SetValue(str);
 			List<long> listCustomerIds = null;
-			string str2 = this.nameAll;
+			string custScopeText = this.nameAll;
 			DynamicObjectCollection dynamicObjectCollection2 = DataEntityExtend.GetDynamicObjectItemValue<DynamicObjectCollection>(this.filterParam.CustomFilter, "CustIds", null);
 			if (!ListUtils.IsEmpty<DynamicObject>(dynamicObjectCollection2))
 			{
@@ -148,10 +148,10 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 				// master ids are mapped to customer ids here; materials are passed as master ids
 				// unchanged.
 				listCustomerIds = MFGServiceHelper.GetCustIdsByCustMasterIds(base.Context, listCustomerMasterId);
-				str2 = string.Join<object>(";", from d in dynamicObjectCollection2
+				custScopeText = string.Join<object>(";", from d in dynamicObjectCollection2
 				select ((DynamicObject)d["CustIds"])["Number"]);
 			}
-			this.View.GetControl("FCustScope").SetValue(str2);
+			this.View.GetControl("FCustScope").SetValue(custScopeText);
 			string soNoB = DataEntityExtend.GetDynamicValue<string>(this.filterParam.CustomFilter, "SoNoBegin", null);
 			string soNoE = DataEntityExtend.GetDynamicValue<string>(this.filterParam.CustomFilter, "SoNoEnd", null);
 			string soNoScop = this.GetTitleScope(soNoB, soNoE);
