@@ -166,11 +166,11 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                 {
                     return;
                 }
-                object value3 = dynamicObject["PlanStartDate"];
-                if (!string.IsNullOrWhiteSpace(Convert.ToString(value3)))
+                object planStartDate = dynamicObject["PlanStartDate"];
+                if (!string.IsNullOrWhiteSpace(Convert.ToString(planStartDate)))
                 {
                     Field field2 = this.MyBusinessInfo.GetField("FFirmStartDate");
-                    this.View.Model.SetValue(field2, dynamicObject, value3);
+                    this.View.Model.SetValue(field2, dynamicObject, planStartDate);
                 }
             }), new string[]{
                 "FPlanStartDate"
@@ -183,11 +183,11 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                 {
                     return;
                 }
-                object value3 = dynamicObject["PlanFinishDate"];
-                if (!string.IsNullOrWhiteSpace(Convert.ToString(value3)))
+                object planFinishDate = dynamicObject["PlanFinishDate"];
+                if (!string.IsNullOrWhiteSpace(Convert.ToString(planFinishDate)))
                 {
                     Field field2 = this.MyBusinessInfo.GetField("FFirmFinishDate");
-                    this.View.Model.SetValue(field2, dynamicObject, value3);
+                    this.View.Model.SetValue(field2, dynamicObject, planFinishDate);
                 }
             }), new string[]{
                 "FPlanFinishDate"
@@ -260,9 +260,9 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
             });
             this.View.RuleContainer.AddPluginRule("FBatchEntity", RaiseEventType.AfterLoad, new Action<DynamicObject,object>(delegate(DynamicObject dynamicObject, object @dynamic)
             {
-                DynamicObject obj2 = dynamicObject["MaterialId"] as DynamicObject;
+                DynamicObject rowMaterial = dynamicObject["MaterialId"] as DynamicObject;
                 RelatedFlexGroupField fieldByKey = MyBusinessInfo.GetField("FAuxPropId") as RelatedFlexGroupField;
-                bool flag = obj2 == null;
+                bool flag = rowMaterial == null;
                 if (flag)
                 {
                     // With no material the auxiliary property field is still refreshed, so its
@@ -271,17 +271,17 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                 }
                 else
                 {
-                    var materialBase = obj2["MaterialBase"] as DynamicObjectCollection;
+                    var materialBase = rowMaterial["MaterialBase"] as DynamicObjectCollection;
                     // Only the first base record is checked; an empty collection leaves the
                     // release type field unlocked.
-                    DynamicObject dynamicObject2 = materialBase.FirstOrDefault<DynamicObject>();
-                    Convert.ToInt64(obj2["id"].ToString());
+                    DynamicObject firstMaterialBase = materialBase.FirstOrDefault<DynamicObject>();
+                    Convert.ToInt64(rowMaterial["id"].ToString());
                     this.SetFlexFieldEnable(fieldByKey, dynamicObject);
                     // A material whose first base record has ErpClsID 1 is forced to release type
                     // 3 and the field is locked. Any other material unlocks the field but keeps
                     // the current release type.
-                    bool flag2 = dynamicObject2 != null && Convert.ToInt16(dynamicObject2["ErpClsID"]) == 1;
-                    if (flag2)
+                    bool isErpClsOne = firstMaterialBase != null && Convert.ToInt16(firstMaterialBase["ErpClsID"]) == 1;
+                    if (isErpClsOne)
                     {
                         Field fieldByKey2 = this.MyBusinessInfo.GetField("FReleaseType");
                         this.View.Model.SetValue(fieldByKey2, dynamicObject, 3);
