@@ -51,11 +51,11 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 			}
 			// The calendar recalculation only runs when demand and supply organizations are the
 			// same. Rows that cross organizations are left to other logic.
-			bool flag2 = ((PlanOrderBillView)dynamicObject).DemandOrgId_Id != ((PlanOrderBillView)dynamicObject).SupplyOrgId_Id;
-			if (!flag2)
+			bool crossesOrgs = ((PlanOrderBillView)dynamicObject).DemandOrgId_Id != ((PlanOrderBillView)dynamicObject).SupplyOrgId_Id;
+			if (!crossesOrgs)
 			{
-				bool flag3 = this.planWorkCalendarCalcServiceSingleOrg == null;
-				if (flag3)
+				bool noSingleOrgCalcService = this.planWorkCalendarCalcServiceSingleOrg == null;
+				if (noSingleOrgCalcService)
 				{
 					// The calculation service is built once and then reused for every row. It
 					// plans forward from start to finish date, using the production department's
@@ -87,8 +87,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 				DateTime dateTime = Convert.ToDateTime(TimeServiceHelper.GetSystemDateTime(this.View.Context).ToShortDateString());
 				this.View.Model.SetValue(field, dynamicObject, dateTime);
 			}
-			bool flag2 = this.firmWorkCalendarCalcService == null;
-			if (flag2)
+			bool noFirmCalcService = this.firmWorkCalendarCalcService == null;
+			if (noFirmCalcService)
 			{
 				// Same as the plan date service, but it is driven by the supply material and the
 				// firm base quantity.
@@ -122,8 +122,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 			}
 			else
 			{
-				bool flag2 = string.IsNullOrWhiteSpace(strFilter2);
-				if (flag2)
+				bool secondFilterBlank = string.IsNullOrWhiteSpace(strFilter2);
+				if (secondFilterBlank)
 				{
 					result = strFilter1;
 				}
@@ -144,8 +144,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 			{
 				PlanOrderBillView planOrderBillView = (PlanOrderBillView)dynamicObject;
 				PlanOrderBillView.MATERIAL material = planOrderBillView.MaterialId;
-				bool flag2 = ObjectUtils.IsNullOrEmpty(material);
-				if (!flag2)
+				bool noMaterial = ObjectUtils.IsNullOrEmpty(material);
+				if (!noMaterial)
 				{
 					UnitConvert unitConvert = null;
 					GetUnitConvertRateArgs getUnitConvertRateArgs = new GetUnitConvertRateArgs();
@@ -187,31 +187,31 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 							string text = Convert.ToString(e.NewValue).Trim();
 							int entryCurrentRowIndex = this.View.Model.GetEntryCurrentRowIndex("FBatchEntity");
 							long value = MFGBillUtil.GetValue<long>(this.View.Model, "FOwnerId", entryCurrentRowIndex, 0L, null);
-							long value2 = MFGBillUtil.GetValue<long>(this.View.Model, "FSupplyOrgId", entryCurrentRowIndex, 0L, null);
-							long value3 = MFGBillUtil.GetValue<long>(this.View.Model, "FDemandOrgId", entryCurrentRowIndex, 0L, null);
+							long rowSupplyOrgId = MFGBillUtil.GetValue<long>(this.View.Model, "FSupplyOrgId", entryCurrentRowIndex, 0L, null);
+							long rowDemandOrgId = MFGBillUtil.GetValue<long>(this.View.Model, "FDemandOrgId", entryCurrentRowIndex, 0L, null);
 							bool flag = value == 0L;
 							if (flag)
 							{
-								bool flag2 = text != "4";
-								if (flag2)
+								bool newTypeNotFour = text != "4";
+								if (newTypeNotFour)
 								{
-									this.View.Model.SetValue("FOwnerId", value2, entryCurrentRowIndex);
+									this.View.Model.SetValue("FOwnerId", rowSupplyOrgId, entryCurrentRowIndex);
 								}
 							}
 							else
 							{
-								string text2 = Convert.ToString(e.OldValue).Trim();
-								bool flag3 = text == "4";
-								if (flag3)
+								string oldReleaseType = Convert.ToString(e.OldValue).Trim();
+								bool newTypeIsFour = text == "4";
+								if (newTypeIsFour)
 								{
-									this.View.Model.SetValue("FOwnerId", value3, entryCurrentRowIndex);
+									this.View.Model.SetValue("FOwnerId", rowDemandOrgId, entryCurrentRowIndex);
 								}
 								else
 								{
-									bool flag4 = text2 == "4";
-									if (flag4)
+									bool oldTypeWasFour = oldReleaseType == "4";
+									if (oldTypeWasFour)
 									{
-										this.View.Model.SetValue("FOwnerId", value2, entryCurrentRowIndex);
+										this.View.Model.SetValue("FOwnerId", rowSupplyOrgId, entryCurrentRowIndex);
 									}
 								}
 							}
@@ -253,11 +253,11 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 				// When the material's plan data has no planner, the current user's operator of
 				// type "JHY" in the supply organization is used instead. With no material, the
 				// planner is cleared to 0.
-				bool flag2 = Convert.ToInt64(dynamicObject["PlanerID_Id"]) == 0L;
-				if (flag2)
+				bool noMaterialPlaner = Convert.ToInt64(dynamicObject["PlanerID_Id"]) == 0L;
+				if (noMaterialPlaner)
 				{
-					long value2 = MFGBillUtil.GetValue<long>(this.Model, "FSupplyOrgId", rowIndex, 0L, null);
-					long userOperatorId = StaffServiceHelper.GetUserOperatorId(base.Context, base.Context.UserId, value2, "JHY");
+					long planerSupplyOrgId = MFGBillUtil.GetValue<long>(this.Model, "FSupplyOrgId", rowIndex, 0L, null);
+					long userOperatorId = StaffServiceHelper.GetUserOperatorId(base.Context, base.Context.UserId, planerSupplyOrgId, "JHY");
 					this.View.Model.SetValue("FPlanerId", userOperatorId, rowIndex);
 				}
 				else
@@ -341,8 +341,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 				// The default main-use BOM is looked up by the material's master Id, the supply
 				// organization and the new auxiliary property.
 				long defaultBomKey = BOGaldeRoHelper.GetDefaultBomKey(this.View.Context, materialMasterAndUserOrgId[0], dynamicValue5, dynamicValue2, Enu_BOMUse.BD_MAIN);
-				bool flag2 = defaultBomKey != dynamicValue3;
-				if (flag2)
+				bool defaultBomDiffers = defaultBomKey != dynamicValue3;
+				if (defaultBomDiffers)
 				{
 					this.View.Model.SetValue("FBomId", defaultBomKey, rowIndex);
 				}
@@ -376,8 +376,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 				long dynamicValue4 = row.GetDynamicValue("SupplyOrgId_Id", 0L);
 				long dynamicValue5 = row.GetDynamicValue("AuxPropId_Id", 0L);
 				List<long> approvedBomIdByOrgId = BOGaldeRoHelper.GetApprovedBomIdByOrgId(this.View.Context, dynamicValue3, dynamicValue4, dynamicValue5);
-				bool flag2 = !ListUtils.IsEmpty<long>(approvedBomIdByOrgId);
-				if (flag2)
+				bool hasApprovedBoms = !ListUtils.IsEmpty<long>(approvedBomIdByOrgId);
+				if (hasApprovedBoms)
 				{
 					result = string.Format(" FID IN ({0}) ", string.Join<long>(",", approvedBomIdByOrgId));
 				}
@@ -399,35 +399,35 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 			if (!flag)
 			{
 				long num = Convert.ToInt64(dynamicObject["Id"].ToString());
-				DynamicObject dynamicObject2;
-				bool flag2 = !base.BillDataCache.TryGetValue(num, out dynamicObject2);
-				if (!flag2)
+				DynamicObject cachedBill;
+				bool notCached = !base.BillDataCache.TryGetValue(num, out cachedBill);
+				if (!notCached)
 				{
-					DynamicObjectCollection dynamicObjectCollection = dynamicObject2["PLCOBYENTRY"] as DynamicObjectCollection;
-					bool flag3 = ListUtils.IsEmpty<DynamicObject>(dynamicObjectCollection);
-					if (!flag3)
+					DynamicObjectCollection dynamicObjectCollection = cachedBill["PLCOBYENTRY"] as DynamicObjectCollection;
+					bool noCobyRows = ListUtils.IsEmpty<DynamicObject>(dynamicObjectCollection);
+					if (!noCobyRows)
 					{
 						Field field = base.TargetBusinessInfo.GetField("FBaseFirmQtyCoby");
 						Field field2 = base.TargetBusinessInfo.GetField("FFirmQtyCoby");
 						decimal d = Convert.ToDecimal(e.OldValue);
 						decimal d2 = Convert.ToDecimal(e.NewValue);
 						decimal d3 = new decimal(0);
-						DynamicObject dynamicObject3 = null;
+						DynamicObject cobyMaterial = null;
 						foreach (DynamicObject current in dynamicObjectCollection)
 						{
-							long num2 = Convert.ToInt64(current["MaterialId_Id"]);
-							dynamicObject3 = (current["MaterialId"] as DynamicObject);
+							long cobyMaterialId = Convert.ToInt64(current["MaterialId_Id"]);
+							cobyMaterial = (current["MaterialId"] as DynamicObject);
 							decimal d4 = Convert.ToDecimal(current["BaseFirmQty"]);
 							// With an old quantity of zero there is nothing to scale from, so the
 							// co-product base quantity comes from the row's own ratio, e.g.
 							// CobyBaseQty 2 over KeyBaseQty 10 with a new quantity of 50 gives 10.
 							// A KeyBaseQty of zero throws a decimal division error here.
-							bool flag4 = d == new decimal(0);
-							if (flag4)
+							bool oldQtyIsZero = d == new decimal(0);
+							if (oldQtyIsZero)
 							{
 								decimal d5 = Convert.ToDecimal(current["KeyBaseQty"]);
-								decimal num3 = Convert.ToDecimal(current["CobyBaseQty"]);
-								d3 = num3 / d5 * d2;
+								decimal cobyBaseQty = Convert.ToDecimal(current["CobyBaseQty"]);
+								d3 = cobyBaseQty / d5 * d2;
 							}
 							else
 							{
@@ -438,8 +438,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 							// The base quantity is converted back to the co-product's own unit, so
 							// both fields are set for every row.
 							GetUnitConvertRateArgs getUnitConvertRateArgs = new GetUnitConvertRateArgs();
-							getUnitConvertRateArgs.MaterialId = num2;
-							getUnitConvertRateArgs.MasterId = Convert.ToInt64(dynamicObject3["msterID"]);
+							getUnitConvertRateArgs.MaterialId = cobyMaterialId;
+							getUnitConvertRateArgs.MasterId = Convert.ToInt64(cobyMaterial["msterID"]);
 							getUnitConvertRateArgs.SourceUnitId = Convert.ToInt64(current["BaseUnitID_Id"]);
 							getUnitConvertRateArgs.DestUnitId = Convert.ToInt64(current["UnitID_Id"]);
 							UnitConvert unitConvertRate = UnitConvertServiceHelper.GetUnitConvertRate(base.Context, getUnitConvertRateArgs);
@@ -464,8 +464,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 			if (flag)
 			{
 				DynamicObjectCollection dynamicObjectCollection = userParaSetting.GetDynamicValue<DynamicObjectCollection>("Entity", null);
-				bool flag2 = !ListUtils.IsEmpty<DynamicObject>(dynamicObjectCollection);
-				if (flag2)
+				bool hasFieldSettings = !ListUtils.IsEmpty<DynamicObject>(dynamicObjectCollection);
+				if (hasFieldSettings)
 				{
 					result = (from s in dynamicObjectCollection
 					select new Tuple<string, string, int>(s.GetDynamicValue<string>("FieldKey", null), s.GetDynamicValue<string>("FieldName", null), s.GetDynamicValue<int>("FieldWidth", 0))).ToList<Tuple<string, string, int>>();
@@ -506,16 +506,16 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 			if (flag)
 			{
 				DynamicObjectCollection dynamicObjectCollection = userParaSetting.GetDynamicValue<DynamicObjectCollection>("Entity", null);
-				bool flag2 = !ListUtils.IsEmpty<DynamicObject>(dynamicObjectCollection);
-				if (flag2)
+				bool hasFieldOrder = !ListUtils.IsEmpty<DynamicObject>(dynamicObjectCollection);
+				if (hasFieldOrder)
 				{
 					list = (from s in dynamicObjectCollection
 					select s.GetDynamicValue<string>("FieldKey", null)).ToList<string>();
 					return list;
 				}
 			}
-			bool flag3 = ListUtils.IsEmpty<string>(list);
-			if (flag3)
+			bool noFieldOrder = ListUtils.IsEmpty<string>(list);
+			if (noFieldOrder)
 			{
 				list.Add("FReleaseStatus");
 				list.Add("FDocumentStatus");
