@@ -178,35 +178,35 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 			IEnumerable<string> ids = from x in selectedItems
 			select x["Id"].ToString();
 			FormMetadata formMetadata = MetaDataServiceHelper.Load(base.Context, "PLN_PLANORDER", true) as FormMetadata;
-			List<DynamicObject> list = BusinessDataServiceHelper.Load(base.Context, ids.ToArray<string>(), formMetadata.BusinessInfo.GetDynamicObjectType()).ToList<DynamicObject>();
-			List<OriBillInfo> list2 = new List<OriBillInfo>();
-			List<string> list3 = new List<string>();
-			foreach (DynamicObject dynamicObject in list)
+			List<DynamicObject> planOrders = BusinessDataServiceHelper.Load(base.Context, ids.ToArray<string>(), formMetadata.BusinessInfo.GetDynamicObjectType()).ToList<DynamicObject>();
+			List<OriBillInfo> reserveBillInfos = new List<OriBillInfo>();
+			List<string> computerNos = new List<string>();
+			foreach (DynamicObject dynamicObject in planOrders)
 			{
 				string dynamicValue = dynamicObject.GetDynamicValue<string>("ComputerNo", null);
 				// Plan orders without a ComputerNo are left out of both the bill list and the
 				// number list.
 				if (!dynamicValue.IsNullOrEmptyOrWhiteSpace())
 				{
-					list3.Add(dynamicValue);
-					list2.Add(new OriBillInfo("PLN_PLANORDER", dynamicObject["Id"].ToString(), string.Empty));
+					computerNos.Add(dynamicValue);
+					reserveBillInfos.Add(new OriBillInfo("PLN_PLANORDER", dynamicObject["Id"].ToString(), string.Empty));
 				}
 			}
-			if (list3.IsEmpty<string>())
+			if (computerNos.IsEmpty<string>())
 			{
 				base.View.ShowErrMessage("运算编号为空或运算编号已删除！", "", MessageBoxType.Notice);
 				return;
 			}
-			list3 = list3.Distinct<string>().ToList<string>();
+			computerNos = computerNos.Distinct<string>().ToList<string>();
 			// One query covers a single ComputerNo, so the selection must not mix orders from
 			// different runs.
-			if (list3.Count > 1)
+			if (computerNos.Count > 1)
 			{
 				base.View.ShowErrMessage("只能选择同一运算编号的单据进行查询!", "", MessageBoxType.Notice);
 				return;
 			}
-			string comNumber = list3.FirstOrDefault<string>();
-			MFGBillUtil.ShowMrpReserveLinkByComNumber(this.View, list2, comNumber, null);
+			string comNumber = computerNos.FirstOrDefault<string>();
+			MFGBillUtil.ShowMrpReserveLinkByComNumber(this.View, reserveBillInfos, comNumber, null);
 		}
 
 		private object[] CreateSplitPlanOrder(FormResult formResult)
@@ -296,13 +296,13 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 			// The id is recorded before the cache lookup and compute-id check. If either fails,
 			// selecting the same row again returns early and never retries.
 			this.CurrShowRptBillId = dynamicValue;
-			DynamicObject dynamicObject2;
-			if (!base.BillDataCache.TryGetValue(dynamicValue, out dynamicObject2))
+			DynamicObject cachedRow;
+			if (!base.BillDataCache.TryGetValue(dynamicValue, out cachedRow))
 			{
 				return;
 			}
-			string dynamicValue2 = dynamicObject2.GetDynamicValue<string>("ComputeId", null);
-			string dynamicValue3 = dynamicObject2.GetDynamicValue<string>("ComputerNo", null);
+			string dynamicValue2 = cachedRow.GetDynamicValue<string>("ComputeId", null);
+			string dynamicValue3 = cachedRow.GetDynamicValue<string>("ComputerNo", null);
 			List<string> validComputeIds = MRPLogServiceHelper.GetValidComputeIds(base.Context, new List<string>
 			{
 				dynamicValue2
@@ -328,7 +328,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 			// Otherwise the new one uses the left id. A new page never reuses the id of the page
 			// being closed in the same call.
 			string text = this.LMrpCalSummaryRptPageId;
-			string text2 = this.LMtrlDSDetailRptPageId;
+			string detailRptPageId = this.LMtrlDSDetailRptPageId;
 			string targetKey = "FPanel_BC021";
 			string targetKey2 = "FPanel_BC022";
 			if (!view.IsNullOrEmpty())
@@ -357,7 +357,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 			{
 				view3.Close();
 				base.View.SendDynamicFormAction(view3);
-				text2 = this.RMtrlDSDetailRptPageId;
+				detailRptPageId = this.RMtrlDSDetailRptPageId;
 				targetKey2 = "FPanel_BC0202";
 			}
 			else if (!view4.IsNullOrEmpty())
@@ -367,7 +367,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 			}
 			// Both reports are filtered to this one material. A missing MaterialId_Id gives the
 			// single id "0".
-			long dynamicValue4 = dynamicObject2.GetDynamicValue("MaterialId_Id", 0L);
+			long dynamicValue4 = cachedRow.GetDynamicValue("MaterialId_Id", 0L);
 			List<string> lstParentMaterialIds = new List<string>
 			{
 				dynamicValue4.ToString()
@@ -392,7 +392,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 			{
 				FormId = "PLN_MtrlSupplyDemandDetailRpt",
 				ParentPageId = base.View.PageId,
-				PageId = text2
+				PageId = detailRptPageId
 			};
 			sysReportShowParameter2.OpenStyle.ShowType = ShowType.InContainer;
 			sysReportShowParameter2.OpenStyle.TagetKey = targetKey2;
