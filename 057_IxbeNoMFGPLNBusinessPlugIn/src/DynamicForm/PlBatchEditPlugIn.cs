@@ -113,31 +113,31 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                     // when the selection list is empty.
                     return;
                 }
-                List<DynamicObject> list2 = BuildPoItemsByList(list);
-                if (list2.IsEmpty())
+                List<DynamicObject> poItems = BuildPoItemsByList(list);
+                if (poItems.IsEmpty())
                 {
                     // Same as above: if no orders could be built from the selection, poSetting is
                     // never loaded.
                     return;
                 }
-                object value2;
-                if (customParameters.TryGetValue("ListColumnSetting", out value2) && !ObjectUtils.IsNullOrEmpty(value2))
+                object listColumnSetting;
+                if (customParameters.TryGetValue("ListColumnSetting", out listColumnSetting) && !ObjectUtils.IsNullOrEmpty(listColumnSetting))
                 {
                     // The list's column layout is stored before the rows are bound, so the grid
                     // opens with the columns the list was showing.
-                    base.ColumnSetting = Convert.ToString(value2);
+                    base.ColumnSetting = Convert.ToString(listColumnSetting);
                 }
                 GetDirectInScheme(true);
-                BindItemsToView(list2);
+                BindItemsToView(poItems);
                 Entity entity = View.Model.BillBusinessInfo.GetEntity("FBatchEntity");
                 foreach (DynamicObject item in View.Model.GetEntityDataObject(entity))
                 {
-                    for (int i = 0; i < list2.Count; i++)
+                    for (int i = 0; i < poItems.Count; i++)
                     {
                         // Numbers each grid row by its row's position in the selection, so the
                         // grid keeps the order the rows were picked in. For example, the third
                         // picked order gets sequence 3.
-                        if (object.Equals(OrmUtils.GetPrimaryKeyValue(list2[i], true), item["Id"]))
+                        if (object.Equals(OrmUtils.GetPrimaryKeyValue(poItems[i], true), item["Id"]))
                         {
                             entity.SeqDynamicProperty.SetValue(item, i + 1);
                         }
