@@ -150,8 +150,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
             reserveQueryOption.IsShowLeftTree = false;
             reserveQueryOption.IsShowMenu = false;
             string value = MFGBillUtil.GetValue<string>(View.Model, "FFromId", 0, null, null);
-            string value2 = MFGBillUtil.GetValue<string>(View.Model, "FFromBillInterId", 0, null, null);
-            string value3 = MFGBillUtil.GetValue<string>(View.Model, "FFromBillEntryId", 0, null, null);
+            string fromBillInterId = MFGBillUtil.GetValue<string>(View.Model, "FFromBillInterId", 0, null, null);
+            string fromBillEntryId = MFGBillUtil.GetValue<string>(View.Model, "FFromBillEntryId", 0, null, null);
             bool ifSupply = true;
             // Without a source form id there is nothing to trace, so the view is not opened.
             if (ObjectUtils.IsNullOrEmptyOrWhiteSpace(value))
@@ -166,7 +166,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
             {
                 ifSupply = false;
             }
-            list.Add(new ReserveQueryBillInfo(value, value2, value3, ifSupply, ""));
+            list.Add(new ReserveQueryBillInfo(value, fromBillInterId, fromBillEntryId, ifSupply, ""));
             reserveQueryOption.BillInfos = list;
             DynamicFormShowParameter dynamicFormShowParameter = new DynamicFormShowParameter();
             dynamicFormShowParameter.ParentPageId = View.PageId;
@@ -210,29 +210,29 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                 OriBillInfo billInfoSrc = new OriBillInfo(reserveLinkView.SrcFormID_Id, reserveLinkView.SrcInterID, reserveLinkView.SrcEntryID);
                 OriBillInfo billInfoDemand = new OriBillInfo(reserveLinkView.DemandFormID_Id, reserveLinkView.DemandInterID, reserveLinkView.DemandEntryID);
                 OriBillInfo billInfoParent = new OriBillInfo(reserveLinkView.ParentFormID_Id, reserveLinkView.ParentInterID, reserveLinkView.ParentEntryID);
-                List<ReserveLinkView> list = new List<ReserveLinkView>();
+                List<ReserveLinkView> demandLinks = new List<ReserveLinkView>();
                 // Group by key: append to the list for a key that already has one, otherwise start
                 // a new list.
-                if (dicDemandLinkCache.TryGetValue(billInfoDemand.GetPkKey(), out list))
+                if (dicDemandLinkCache.TryGetValue(billInfoDemand.GetPkKey(), out demandLinks))
                 {
-                    list.Add(reserveLinkView);
+                    demandLinks.Add(reserveLinkView);
                 }
                 else
                 {
-                    list = new List<ReserveLinkView>();
-                    list.Add(reserveLinkView);
-                    dicDemandLinkCache[billInfoDemand.GetPkKey()] = list;
+                    demandLinks = new List<ReserveLinkView>();
+                    demandLinks.Add(reserveLinkView);
+                    dicDemandLinkCache[billInfoDemand.GetPkKey()] = demandLinks;
                 }
-                List<ReserveLinkView> list2 = new List<ReserveLinkView>();
-                if (dicParentLinkCache.TryGetValue(billInfoParent.GetPkKey(), out list2))
+                List<ReserveLinkView> parentLinks = new List<ReserveLinkView>();
+                if (dicParentLinkCache.TryGetValue(billInfoParent.GetPkKey(), out parentLinks))
                 {
-                    list2.Add(reserveLinkView);
+                    parentLinks.Add(reserveLinkView);
                 }
                 else
                 {
-                    list2 = new List<ReserveLinkView>();
-                    list2.Add(reserveLinkView);
-                    dicParentLinkCache[billInfoParent.GetPkKey()] = list2;
+                    parentLinks = new List<ReserveLinkView>();
+                    parentLinks.Add(reserveLinkView);
+                    dicParentLinkCache[billInfoParent.GetPkKey()] = parentLinks;
                 }
                 // Keys that combine the source with the demand or parent are only built when the
                 // link has a source form.
@@ -241,30 +241,30 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                     // Keys join two bill keys with "_", so a source-and-demand pair has its own
                     // entry apart from either bill alone.
                     var key = billInfoSrc.GetPkKey() + "_" + billInfoDemand.GetPkKey();
-                    List<ReserveLinkView> list3 = new List<ReserveLinkView>();
-                    if (dicSrcDemandLinkCache.TryGetValue(key, out list3))
+                    List<ReserveLinkView> srcDemandLinks = new List<ReserveLinkView>();
+                    if (dicSrcDemandLinkCache.TryGetValue(key, out srcDemandLinks))
                     {
-                        list3.Add(reserveLinkView);
+                        srcDemandLinks.Add(reserveLinkView);
                     }
                     else
                     {
-                        list3 = new List<ReserveLinkView>();
-                        list3.Add(reserveLinkView);
-                        dicSrcDemandLinkCache[key] = list3;
+                        srcDemandLinks = new List<ReserveLinkView>();
+                        srcDemandLinks.Add(reserveLinkView);
+                        dicSrcDemandLinkCache[key] = srcDemandLinks;
                     }
 
 
                     key = billInfoSrc.GetPkKey() + "_" + billInfoParent.GetPkKey();
-                    List<ReserveLinkView> list4 = new List<ReserveLinkView>();
-                    if (dicSrcParentLinkCache.TryGetValue(key, out list4))
+                    List<ReserveLinkView> srcParentLinks = new List<ReserveLinkView>();
+                    if (dicSrcParentLinkCache.TryGetValue(key, out srcParentLinks))
                     {
-                        list4.Add(reserveLinkView);
+                        srcParentLinks.Add(reserveLinkView);
                     }
                     else
                     {
-                        list4 = new List<ReserveLinkView>();
-                        list4.Add(reserveLinkView);
-                        dicSrcParentLinkCache[key] = list4;
+                        srcParentLinks = new List<ReserveLinkView>();
+                        srcParentLinks.Add(reserveLinkView);
+                        dicSrcParentLinkCache[key] = srcParentLinks;
                     }
                 }
 
@@ -273,16 +273,16 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                 foreach(var se in reserveLinkView.EntityList)
                 {
                     ReserveQueryBillInfo billInfoSupply = new ReserveQueryBillInfo(se.SupplyFormID_Id, se.SupplyInterID, se.SupplyEntryID,false ,se.SupplyEntityKey);
-                    List<ReserveLinkView> list5 = new List<ReserveLinkView>();
-                    if (dicSupplyLinkCache.TryGetValue(billInfoSupply.GetKey(), out list5))
+                    List<ReserveLinkView> supplyLinks = new List<ReserveLinkView>();
+                    if (dicSupplyLinkCache.TryGetValue(billInfoSupply.GetKey(), out supplyLinks))
                     {
-                        list5.Add(reserveLinkView);
+                        supplyLinks.Add(reserveLinkView);
                     }
                     else
                     {
-                        list5 = new List<ReserveLinkView>();
-                        list5.Add(reserveLinkView);
-                        dicSupplyLinkCache[billInfoSupply.GetKey()] = list5;
+                        supplyLinks = new List<ReserveLinkView>();
+                        supplyLinks.Add(reserveLinkView);
+                        dicSupplyLinkCache[billInfoSupply.GetKey()] = supplyLinks;
                     }
                     if (!String.IsNullOrWhiteSpace(reserveLinkView.SrcFormID_Id))
                     {
@@ -290,16 +290,16 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                         // the separate source-supply cache, which is cleared at the start and not
                         // filled here.
                         var key = billInfoSrc.GetPkKey() + "_" + billInfoSupply.GetKey();
-                        List<ReserveLinkView> list6 = new List<ReserveLinkView>();
-                        if (dicSupplyLinkCache.TryGetValue(key, out list6))
+                        List<ReserveLinkView> srcSupplyLinks = new List<ReserveLinkView>();
+                        if (dicSupplyLinkCache.TryGetValue(key, out srcSupplyLinks))
                         {
-                            list6.Add(reserveLinkView);
+                            srcSupplyLinks.Add(reserveLinkView);
                         }
                         else
                         {
-                            list6 = new List<ReserveLinkView>();
-                            list6.Add(reserveLinkView);
-                            dicSupplyLinkCache[key] = list6;
+                            srcSupplyLinks = new List<ReserveLinkView>();
+                            srcSupplyLinks.Add(reserveLinkView);
+                            dicSupplyLinkCache[key] = srcSupplyLinks;
                         }
                     }
 
