@@ -24,7 +24,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 	{
 		protected virtual void FillMultiTraceData()
 		{
-			List<ReserveQueryBillInfo> list = new List<ReserveQueryBillInfo>();
+			List<ReserveQueryBillInfo> selectedBills = new List<ReserveQueryBillInfo>();
 			int entryRowCount = base.Model.GetEntryRowCount("FTopEntity");
 			for (int i = 0; i < entryRowCount; i++)
 			{
@@ -33,16 +33,16 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 				// so they never reach the link lookup or the tree building below.
 				if (!(reserveQueryBillInfo.BillInfo.FormID == "FTopEntity"))
 				{
-					list.Add(reserveQueryBillInfo);
+					selectedBills.Add(reserveQueryBillInfo);
 				}
 			}
-			EntryEntity entryEntity = (EntryEntity)base.Model.BillBusinessInfo.GetEntryEntity("FTreeFromEntry");
-			DynamicObjectCollection entityDataObject = base.Model.GetEntityDataObject(entryEntity);
-			EntryEntity entryEntity2 = (EntryEntity)base.Model.BillBusinessInfo.GetEntryEntity("FTreeToEntry");
-			DynamicObjectCollection entityDataObject2 = base.Model.GetEntityDataObject(entryEntity2);
+			EntryEntity treeFromEntity = (EntryEntity)base.Model.BillBusinessInfo.GetEntryEntity("FTreeFromEntry");
+			DynamicObjectCollection treeFromRows = base.Model.GetEntityDataObject(treeFromEntity);
+			EntryEntity treeToEntity = (EntryEntity)base.Model.BillBusinessInfo.GetEntryEntity("FTreeToEntry");
+			DynamicObjectCollection treeToRows = base.Model.GetEntityDataObject(treeToEntity);
 			// All selected documents go to the service in one call, so a single round trip returns
 			// the links for every row of FTopEntity.
-			this.currentReserveLinkInfo = this.GetReserveLinkByBillInfo((from x in list
+			this.currentReserveLinkInfo = this.GetReserveLinkByBillInfo((from x in selectedBills
 			select x.BillInfo).ToList<OriBillInfo>());
 			this.CreateReserveLinkCache();
 			// With no links both trees are emptied and refreshed before returning, so rows from an
@@ -50,26 +50,26 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 			if (ObjectUtils.IsNullOrEmpty(this.currentReserveLinkInfo) || this.currentReserveLinkInfo.Count < 1)
 			{
 				this.View.ShowMessage(ResManager.LoadKDString("没有产生与此单据相关的预留关系！", "015098000002946", SubSystemType.MFG, new object[0]), 0);
-				entityDataObject.Clear();
-				entityDataObject2.Clear();
+				treeFromRows.Clear();
+				treeToRows.Clear();
 				this.View.UpdateView("FTreeFromEntry");
 				this.View.UpdateView("FTreeToEntry");
 				return;
 			}
-			List<ReserveQueryBillInfo> list2 = new List<ReserveQueryBillInfo>();
+			List<ReserveQueryBillInfo> relatedBills = new List<ReserveQueryBillInfo>();
 			// Demand documents are collected except inventory ones; rows with no demand id already
 			// carry their source document as demand after GetReserveLinkByBillInfo.
-			List<ReserveQueryBillInfo> list3 = (from p in this.currentReserveLinkInfo
+			List<ReserveQueryBillInfo> demandBills = (from p in this.currentReserveLinkInfo
 			where !string.IsNullOrWhiteSpace(p.DemandFormID_Id) && p.DemandFormID_Id != "STK_Inventory"
 			select p).Select((ReserveLinkView p) => new ReserveQueryBillInfo(p.DemandFormID_Id, p.DemandInterID, p.DemandEntryID, true, "")).ToList<ReserveQueryBillInfo>();
 			// Parent documents count only when they are plan orders, production orders,
 			// subcontract requisitions or requirement orders.
-			List<ReserveQueryBillInfo> list4 = (from p in this.currentReserveLinkInfo
+			List<ReserveQueryBillInfo> parentBills = (from p in this.currentReserveLinkInfo
 			where !string.IsNullOrWhiteSpace(p.ParentFormID_Id) && (p.ParentFormID_Id == "PLN_PLANORDER" || p.ParentFormID_Id == "PRD_MO" || p.ParentFormID_Id == "SUB_SUBREQORDER" || p.ParentFormID_Id == "PLN_REQUIREMENTORDER")
 			select p).Select((ReserveLinkView p) => new ReserveQueryBillInfo(p.ParentFormID_Id, p.ParentInterID, p.ParentEntryID, false, "")).ToList<ReserveQueryBillInfo>();
 			// Supplies live on the link's entry list, so each link contributes one item per entry
 			// that names a supply form, keeping its entity key.
-			List<ReserveQueryBillInfo> list5 = (from p in this.currentReserveLinkInfo
+			List<ReserveQueryBillInfo> supplyBills = (from p in this.currentReserveLinkInfo
 			from c in p.EntityList
 			select new
 			{
@@ -81,78 +81,78 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 			// Sources of the four planning form types are added with the flag false, while every
 			// other source type is added below with the flag true, so each source falls in exactly
 			// one of the two lists.
-			List<ReserveQueryBillInfo> list6 = (from p in this.currentReserveLinkInfo
+			List<ReserveQueryBillInfo> planSrcBills = (from p in this.currentReserveLinkInfo
 			where !string.IsNullOrWhiteSpace(p.SrcFormID_Id) && (p.SrcFormID_Id == "PLN_PLANORDER" || p.SrcFormID_Id == "PRD_MO" || p.SrcFormID_Id == "SUB_SUBREQORDER" || p.SrcFormID_Id == "PLN_REQUIREMENTORDER")
 			select p).Select((ReserveLinkView p) => new ReserveQueryBillInfo(p.SrcFormID_Id, p.SrcInterID, p.SrcEntryID, false, "")).ToList<ReserveQueryBillInfo>();
-			List<ReserveQueryBillInfo> list7 = (from p in this.currentReserveLinkInfo
+			List<ReserveQueryBillInfo> otherSrcBills = (from p in this.currentReserveLinkInfo
 			where !string.IsNullOrWhiteSpace(p.SrcFormID_Id) && p.SrcFormID_Id != "PLN_PLANORDER" && p.SrcFormID_Id != "PRD_MO" && p.SrcFormID_Id != "SUB_SUBREQORDER" && p.SrcFormID_Id != "PLN_REQUIREMENTORDER"
 			select p).Select((ReserveLinkView p) => new ReserveQueryBillInfo(p.SrcFormID_Id, p.SrcInterID, p.SrcEntryID, true, "")).ToList<ReserveQueryBillInfo>();
-			list2.AddRange(list3);
-			list2.AddRange(list4);
-			list2.AddRange(list5);
-			list2.AddRange(list6);
-			list2.AddRange(list7);
+			relatedBills.AddRange(demandBills);
+			relatedBills.AddRange(parentBills);
+			relatedBills.AddRange(supplyBills);
+			relatedBills.AddRange(planSrcBills);
+			relatedBills.AddRange(otherSrcBills);
 			// Duplicates across the five lists are removed with ReserveQueryBillInfoCompare, so a
 			// document reached as both demand and source is looked up once.
-			list2 = (from x in list2.Distinct(new ReserveQueryBillInfoCompare())
+			relatedBills = (from x in relatedBills.Distinct(new ReserveQueryBillInfoCompare())
 			select x).ToList<ReserveQueryBillInfo>();
 			// Mapped MRP bill info is loaded only when at most 30000 distinct documents were
 			// gathered; above that the lookup is skipped and the trees are built without it.
-			if (list2.Count <= 30000)
+			if (relatedBills.Count <= 30000)
 			{
-				this.GetBillInfoByMrpMapInfo(list2);
+				this.GetBillInfoByMrpMapInfo(relatedBills);
 			}
-			List<DynamicObject> list8 = new List<DynamicObject>();
-			int num = 0;
+			List<DynamicObject> newFromRows = new List<DynamicObject>();
+			int fromPrefixNo = 0;
 			// Each selected row gets a "#n" prefix from its position in the selected list, so tree
 			// rows from different top rows stay apart; "to" rows use the same numbering below.
-			using (List<ReserveQueryBillInfo>.Enumerator enumerator = list.GetEnumerator())
+			using (List<ReserveQueryBillInfo>.Enumerator enumerator = selectedBills.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{
-					List<DynamicObject> list9 = this.CreateFromEntryData(enumerator.Current, string.Format("#{0}", num));
-					if (!ListUtils.IsEmpty<DynamicObject>(list9))
+					List<DynamicObject> billFromRows = this.CreateFromEntryData(enumerator.Current, string.Format("#{0}", fromPrefixNo));
+					if (!ListUtils.IsEmpty<DynamicObject>(billFromRows))
 					{
-						list8.AddRange(list9);
+						newFromRows.AddRange(billFromRows);
 					}
-					num++;
+					fromPrefixNo++;
 				}
 			}
 			// The old rows are cleared even when no new ones were built, leaving the tree empty
 			// rather than stale.
-			entityDataObject.Clear();
-			if (!ListUtils.IsEmpty<DynamicObject>(list8))
+			treeFromRows.Clear();
+			if (!ListUtils.IsEmpty<DynamicObject>(newFromRows))
 			{
 				// Reference fields are loaded before the rows join the entity, and the extra
 				// mapped fields are filled only once rows exist.
-				DBServiceHelper.LoadReferenceObject(this.View.Context, list8.ToArray(), entryEntity.DynamicObjectType, false);
-				foreach (DynamicObject item in list8)
+				DBServiceHelper.LoadReferenceObject(this.View.Context, newFromRows.ToArray(), treeFromEntity.DynamicObjectType, false);
+				foreach (DynamicObject newFromRow in newFromRows)
 				{
-					entityDataObject.Add(item);
+					treeFromRows.Add(newFromRow);
 				}
 				this.LoadFromCustPropertyByEFM();
 			}
-			List<DynamicObject> list10 = new List<DynamicObject>();
-			int num2 = 0;
-			using (List<ReserveQueryBillInfo>.Enumerator enumerator = list.GetEnumerator())
+			List<DynamicObject> newToRows = new List<DynamicObject>();
+			int toPrefixNo = 0;
+			using (List<ReserveQueryBillInfo>.Enumerator enumerator = selectedBills.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{
-					List<DynamicObject> list11 = this.CreateToEntryData(enumerator.Current, string.Format("#{0}", num2));
-					if (!ListUtils.IsEmpty<DynamicObject>(list11))
+					List<DynamicObject> billToRows = this.CreateToEntryData(enumerator.Current, string.Format("#{0}", toPrefixNo));
+					if (!ListUtils.IsEmpty<DynamicObject>(billToRows))
 					{
-						list10.AddRange(list11);
+						newToRows.AddRange(billToRows);
 					}
-					num2++;
+					toPrefixNo++;
 				}
 			}
-			entityDataObject2.Clear();
-			if (!ListUtils.IsEmpty<DynamicObject>(list10))
+			treeToRows.Clear();
+			if (!ListUtils.IsEmpty<DynamicObject>(newToRows))
 			{
-				DBServiceHelper.LoadReferenceObject(this.View.Context, list10.ToArray(), entryEntity2.DynamicObjectType, false);
-				foreach (DynamicObject item2 in list10)
+				DBServiceHelper.LoadReferenceObject(this.View.Context, newToRows.ToArray(), treeToEntity.DynamicObjectType, false);
+				foreach (DynamicObject newToRow in newToRows)
 				{
-					entityDataObject2.Add(item2);
+					treeToRows.Add(newToRow);
 				}
 				this.LoadToCustPropertyByEFM();
 			}
