@@ -1914,14 +1914,14 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                     return true;
                 }
 
-                bool flag1 = Convert.ToInt32(prdDataObject["FMaterialType"]) == (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_BOMMaterialType.Return;
-                if (flag1)
+                bool isPrdReturn = Convert.ToInt32(prdDataObject["FMaterialType"]) == (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_BOMMaterialType.Return;
+                if (isPrdReturn)
                 {
-                    return flag1;
+                    return isPrdReturn;
                 }
 
                 newReserveQeryBillInfo = new ReserveQueryBillInfo("PRD_MO", Convert.ToString(prdDataObject["FInterId"]), Convert.ToString(prdDataObject["FEntryId"]));
-                return flag1;
+                return isPrdReturn;
             }
             else if (formId == "SUB_PPBOM")
             {
@@ -1943,14 +1943,14 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                     return true;
                 }
 
-                bool flag2 = Convert.ToInt32(subDataObject["FMaterialType"]) == (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_BOMMaterialType.Return;
-                if (flag2)
+                bool isSubReturn = Convert.ToInt32(subDataObject["FMaterialType"]) == (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_BOMMaterialType.Return;
+                if (isSubReturn)
                 {
-                    return flag2;
+                    return isSubReturn;
                 }
 
                 newReserveQeryBillInfo = new ReserveQueryBillInfo("SUB_SUBREQORDER", Convert.ToString(subDataObject["FInterId"]), Convert.ToString(subDataObject["FEntryId"]));
-                return flag2;
+                return isSubReturn;
             }
             else if (formId == "PLN_PLANORDER")
             {
@@ -1972,16 +1972,16 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                     return true;
                 }
 
-                bool flag3 = Convert.ToInt32(subDataObject["FMaterialType"]) == (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_BOMMaterialType.Return;
-                if (flag3)
+                bool isPlanReturn = Convert.ToInt32(subDataObject["FMaterialType"]) == (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_BOMMaterialType.Return;
+                if (isPlanReturn)
                 {
-                    return flag3;
+                    return isPlanReturn;
                 }
 
                 // For a plan order only the header id is known, so the replacement has an empty
                 // entry id. SearchSupplyLink then matches it through the Parent fields.
                 newReserveQeryBillInfo = new ReserveQueryBillInfo("PLN_PLANORDER", Convert.ToString(subDataObject["FInterId"]), string.Empty);
-                return flag3;
+                return isPlanReturn;
             }
 
             // Any other form counts as return type and keeps its own bill.
