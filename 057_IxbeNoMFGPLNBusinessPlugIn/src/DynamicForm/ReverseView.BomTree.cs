@@ -24,15 +24,15 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 			// Rows without a BOM are split off here and appended after the rows with a BOM, so the
 			// expansion receives every BOM-bearing demand first while the original order inside
 			// each group is kept.
-			System.Collections.Generic.List<IxbeNo.Core.MFG.ENG.BomExpand.BomForwardSourceDynamicRow> list2 = System.Linq.Enumerable.ToList<IxbeNo.Core.MFG.ENG.BomExpand.BomForwardSourceDynamicRow>(System.Linq.Enumerable.Where<IxbeNo.Core.MFG.ENG.BomExpand.BomForwardSourceDynamicRow>(bomExpandSource, (IxbeNo.Core.MFG.ENG.BomExpand.BomForwardSourceDynamicRow p) => (p.BomId_Id <= 0L)));
-			System.Collections.Generic.List<IxbeNo.Core.MFG.ENG.BomExpand.BomForwardSourceDynamicRow> list3 = System.Linq.Enumerable.ToList<IxbeNo.Core.MFG.ENG.BomExpand.BomForwardSourceDynamicRow>(System.Linq.Enumerable.Where<IxbeNo.Core.MFG.ENG.BomExpand.BomForwardSourceDynamicRow>(bomExpandSource, (IxbeNo.Core.MFG.ENG.BomExpand.BomForwardSourceDynamicRow p) => (p.BomId_Id > 0L)));
-			if (!Kingdee.BOS.Util.ListUtils.IsEmpty(list3))
+			System.Collections.Generic.List<IxbeNo.Core.MFG.ENG.BomExpand.BomForwardSourceDynamicRow> noBomSources = System.Linq.Enumerable.ToList<IxbeNo.Core.MFG.ENG.BomExpand.BomForwardSourceDynamicRow>(System.Linq.Enumerable.Where<IxbeNo.Core.MFG.ENG.BomExpand.BomForwardSourceDynamicRow>(bomExpandSource, (IxbeNo.Core.MFG.ENG.BomExpand.BomForwardSourceDynamicRow p) => (p.BomId_Id <= 0L)));
+			System.Collections.Generic.List<IxbeNo.Core.MFG.ENG.BomExpand.BomForwardSourceDynamicRow> bomSources = System.Linq.Enumerable.ToList<IxbeNo.Core.MFG.ENG.BomExpand.BomForwardSourceDynamicRow>(System.Linq.Enumerable.Where<IxbeNo.Core.MFG.ENG.BomExpand.BomForwardSourceDynamicRow>(bomExpandSource, (IxbeNo.Core.MFG.ENG.BomExpand.BomForwardSourceDynamicRow p) => (p.BomId_Id > 0L)));
+			if (!Kingdee.BOS.Util.ListUtils.IsEmpty(bomSources))
 			{
-				list.AddRange(System.Linq.Enumerable.Select<IxbeNo.Core.MFG.ENG.BomExpand.BomForwardSourceDynamicRow, Kingdee.BOS.Orm.DataEntity.DynamicObject>(list3, (IxbeNo.Core.MFG.ENG.BomExpand.BomForwardSourceDynamicRow p) => p.DataEntity));
+				list.AddRange(System.Linq.Enumerable.Select<IxbeNo.Core.MFG.ENG.BomExpand.BomForwardSourceDynamicRow, Kingdee.BOS.Orm.DataEntity.DynamicObject>(bomSources, (IxbeNo.Core.MFG.ENG.BomExpand.BomForwardSourceDynamicRow p) => p.DataEntity));
 			}
-			if (!Kingdee.BOS.Util.ListUtils.IsEmpty(list2))
+			if (!Kingdee.BOS.Util.ListUtils.IsEmpty(noBomSources))
 			{
-				list.AddRange(System.Linq.Enumerable.Select<IxbeNo.Core.MFG.ENG.BomExpand.BomForwardSourceDynamicRow, Kingdee.BOS.Orm.DataEntity.DynamicObject>(list2, (IxbeNo.Core.MFG.ENG.BomExpand.BomForwardSourceDynamicRow p) => p.DataEntity));
+				list.AddRange(System.Linq.Enumerable.Select<IxbeNo.Core.MFG.ENG.BomExpand.BomForwardSourceDynamicRow, Kingdee.BOS.Orm.DataEntity.DynamicObject>(noBomSources, (IxbeNo.Core.MFG.ENG.BomExpand.BomForwardSourceDynamicRow p) => p.DataEntity));
 			}
 			// A null result means nothing could be expanded; the tree entity is then left
 			// untouched, and the cached material, organisation and result lists keep their earlier
@@ -45,9 +45,9 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 			Kingdee.BOS.Orm.DataEntity.DynamicObjectCollection dynamicObjectCollection = (dynamicObject["BomExpandResult"] as Kingdee.BOS.Orm.DataEntity.DynamicObjectCollection);
 			// Each expanded row becomes a (demand organisation, material) pair; zero ids are
 			// dropped below, so a row with no demand organisation still contributes its material.
-			System.Collections.Generic.List<System.Tuple<long, long>> list4 = System.Linq.Enumerable.ToList<System.Tuple<long, long>>(System.Linq.Enumerable.Select<Kingdee.BOS.Orm.DataEntity.DynamicObject, System.Tuple<long, long>>(dynamicObjectCollection, (Kingdee.BOS.Orm.DataEntity.DynamicObject p) => new System.Tuple<long, long>(p.GetDynamicObjectItemValue("DemandOrgId_Id", 0L), p.GetDynamicObjectItemValue("MaterialId_Id", 0L))));
-			lstMaterial = System.Linq.Enumerable.ToList<long>(System.Linq.Enumerable.Distinct<long>(System.Linq.Enumerable.Select<System.Tuple<long, long>, long>(System.Linq.Enumerable.Where<System.Tuple<long, long>>(list4, (System.Tuple<long, long> p) => p.Item2 > 0L), (System.Tuple<long, long> c) => c.Item2)));
-			lstDemandOrg = System.Linq.Enumerable.ToList<long>(System.Linq.Enumerable.Distinct<long>(System.Linq.Enumerable.Select<System.Tuple<long, long>, long>(System.Linq.Enumerable.Where<System.Tuple<long, long>>(list4, (System.Tuple<long, long> p) => p.Item1 > 0L), (System.Tuple<long, long> c) => c.Item1)));
+			System.Collections.Generic.List<System.Tuple<long, long>> orgMaterialPairs = System.Linq.Enumerable.ToList<System.Tuple<long, long>>(System.Linq.Enumerable.Select<Kingdee.BOS.Orm.DataEntity.DynamicObject, System.Tuple<long, long>>(dynamicObjectCollection, (Kingdee.BOS.Orm.DataEntity.DynamicObject p) => new System.Tuple<long, long>(p.GetDynamicObjectItemValue("DemandOrgId_Id", 0L), p.GetDynamicObjectItemValue("MaterialId_Id", 0L))));
+			lstMaterial = System.Linq.Enumerable.ToList<long>(System.Linq.Enumerable.Distinct<long>(System.Linq.Enumerable.Select<System.Tuple<long, long>, long>(System.Linq.Enumerable.Where<System.Tuple<long, long>>(orgMaterialPairs, (System.Tuple<long, long> p) => p.Item2 > 0L), (System.Tuple<long, long> c) => c.Item2)));
+			lstDemandOrg = System.Linq.Enumerable.ToList<long>(System.Linq.Enumerable.Distinct<long>(System.Linq.Enumerable.Select<System.Tuple<long, long>, long>(System.Linq.Enumerable.Where<System.Tuple<long, long>>(orgMaterialPairs, (System.Tuple<long, long> p) => p.Item1 > 0L), (System.Tuple<long, long> c) => c.Item1)));
 			// The supply organisation map is keyed by the distinct positive demand organisations,
 			// so two rows from the same organisation cost one lookup.
 			demandSupplyMapDic = IxbeNo.MFG.ServiceHelper.PLN.ReserveViewServiceHelper.GetSupplyOrgByBizRelation(this.Context, lstDemandOrg);
@@ -103,9 +103,9 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 			}
 			// This second pass runs only after every row has its display text and manager, because
 			// the cascade may touch rows later in the collection.
-			foreach (Kingdee.BOS.Orm.DataEntity.DynamicObject dynamicObject2 in dynamicObjectCollection2)
+			foreach (Kingdee.BOS.Orm.DataEntity.DynamicObject expandedRow in dynamicObjectCollection2)
 			{
-				IxbeNo.MFG.Common.BusinessEntity.PLN.ReserveViewDataView.BomEntity bomEntity = new IxbeNo.MFG.Common.BusinessEntity.PLN.ReserveViewDataView.BomEntity(dynamicObject2);
+				IxbeNo.MFG.Common.BusinessEntity.PLN.ReserveViewDataView.BomEntity bomEntity = new IxbeNo.MFG.Common.BusinessEntity.PLN.ReserveViewDataView.BomEntity(expandedRow);
 				// A row whose own id differs from its SubRowId has been tied to a replacement
 				// group, and its quantity changes must be pushed down to its children.
 				if ((StringUtils.EqualsIgnoreCase(bomEntity.BRowId, bomEntity.SubRowId) == false))
@@ -252,18 +252,18 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 			Kingdee.BOS.Core.Metadata.BusinessInfo businessInfo = null;
 			System.Collections.Generic.List<string> list;
 			string entityKey = string.Empty;
-			string text = string.Empty;
-			string str = string.Empty;
-			string str2 = string.Empty;
+			string ppbomFormId = string.Empty;
+			string materialTypeItem = string.Empty;
+			string replacePriorityItem = string.Empty;
 			Kingdee.BOS.SqlParam sqlParam;
 			// Production orders read production material lists matched on the order entry, and
 			// every other form reads subcontract material lists matched on the subcontract request
 			// entry.
 			if ((StringUtils.EqualsIgnoreCase(billFormId, "PRD_MO") != false))
 			{
-				str = ("FMaterialType" + string.Format(" as {0}", "MaterialType"));
-				str2 = ("FReplacePriority" + string.Format(" as {0}", "ReplacePriority"));
-				text = "PRD_PPBOM";
+				materialTypeItem = ("FMaterialType" + string.Format(" as {0}", "MaterialType"));
+				replacePriorityItem = ("FReplacePriority" + string.Format(" as {0}", "ReplacePriority"));
+				ppbomFormId = "PRD_PPBOM";
 				businessInfo = ((Kingdee.BOS.Core.Metadata.FormMetadata)Kingdee.BOS.ServiceHelper.MetaDataServiceHelper.Load(this.Context, "PRD_PPBOM", true)).BusinessInfo;
 				entityKey = "FEntity";
 				// The entry ids are passed as one comma-separated parameter and split in SQL, so a
@@ -273,19 +273,19 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 			}
 			else
 			{
-				str = ("FMaterialType" + string.Format(" as {0}", "MaterialType"));
-				str2 = ("FReplacePriority" + string.Format(" as {0}", "ReplacePriority"));
-				text = "SUB_PPBOM";
+				materialTypeItem = ("FMaterialType" + string.Format(" as {0}", "MaterialType"));
+				replacePriorityItem = ("FReplacePriority" + string.Format(" as {0}", "ReplacePriority"));
+				ppbomFormId = "SUB_PPBOM";
 				businessInfo = ((Kingdee.BOS.Core.Metadata.FormMetadata)Kingdee.BOS.ServiceHelper.MetaDataServiceHelper.Load(this.Context, "SUB_PPBOM", true)).BusinessInfo;
 				entityKey = "FEntity";
 				filterClauseWihtKey = string.Format(" EXISTS (SELECT 1 FROM TABLE(fn_StrSplit(@EntryID,',',2)) Q WHERE Q.FID={0}) ", "FSubReqEntryId");
 				sqlParam = new Kingdee.BOS.SqlParam("@EntryID", Kingdee.BOS.KDDbType.String, System.Linq.Enumerable.ToArray<string>(System.Linq.Enumerable.Distinct<string>(System.Linq.Enumerable.Select<Kingdee.BOS.Core.BusinessFlow.ReserveLogic.OriBillInfo, string>(lstParentBillInfo, (Kingdee.BOS.Core.BusinessFlow.ReserveLogic.OriBillInfo p) => p.EntryID))));
 			}
-			list = System.Linq.Enumerable.ToList<string>(ReserveLinkServiceHelper.GetBillMapFieldByFormId(this.Context, text, true, entityKey));
+			list = System.Linq.Enumerable.ToList<string>(ReserveLinkServiceHelper.GetBillMapFieldByFormId(this.Context, ppbomFormId, true, entityKey));
 			// Material type and replacement priority are added with fixed aliases, so the
 			// resulting rows carry them under the names the tree rows read.
-			list.Add(str);
-			list.Add(str2);
+			list.Add(materialTypeItem);
+			list.Add(replacePriorityItem);
 			Kingdee.BOS.Core.SqlBuilder.QueryBuilderParemeter queryBuilderParemeter = new Kingdee.BOS.Core.SqlBuilder.QueryBuilderParemeter
 			{
 				BusinessInfo = businessInfo,
