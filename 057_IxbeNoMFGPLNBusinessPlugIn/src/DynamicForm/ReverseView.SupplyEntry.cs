@@ -272,10 +272,10 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                     // Leftover matches are supply rows not on screen yet. Only those with a
                     // positive BaseSupplyQty are added, as clones without their primary keys.
                     // blnReverify is set for any leftover, even one that was skipped.
-                    foreach (var item1 in lstMatchSupply)
+                    foreach (var matchSupply in lstMatchSupply)
                     {
-                        DynamicObject insertRow = OrmUtils.Clone(item1.DataEntity, false, true) as DynamicObject;
-                        if (item1.BaseSupplyQty > 0)
+                        DynamicObject insertRow = OrmUtils.Clone(matchSupply.DataEntity, false, true) as DynamicObject;
+                        if (matchSupply.BaseSupplyQty > 0)
                         {
                             demandView.BottomSubEntityList.DataEntities.Add(insertRow);
                         }
@@ -317,9 +317,9 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                             rowToDelete.Add(subItem.DataEntity);
                         }
                     }
-                    foreach (var item1 in rowToDelete)
+                    foreach (var emptySupplyRow in rowToDelete)
                     {
-                        demandView.BottomSubEntityList.DataEntities.Remove(item1);
+                        demandView.BottomSubEntityList.DataEntities.Remove(emptySupplyRow);
                         blnReverify = true;
                     }
                     // 更新需求行保留量 
