@@ -215,16 +215,16 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
 				.ToList();
 			// Bills are loaded and saved per source form, because each form has its own metadata
 			// and BOM field.
-			foreach (IGrouping<string, DynamicObject> item1 in groupByRelationFormId)
+			foreach (IGrouping<string, DynamicObject> formGroup in groupByRelationFormId)
 			{
 				// 2.1、此表单关联的源单单据内码
-				object[] array = item1.Select(s => s.GetDynamicValue<object>("RelationInterId", null))
+				object[] array = formGroup.Select(s => s.GetDynamicValue<object>("RelationInterId", null))
 					.Distinct()
 					.ToArray();
 				if (!ListUtils.IsEmpty(array))
 				{
 					// 2.2、此表单元数据
-					FormMetadata relationMd = MetaDataServiceHelper.Load(this.Context, item1.Key, true) as FormMetadata;
+					FormMetadata relationMd = MetaDataServiceHelper.Load(this.Context, formGroup.Key, true) as FormMetadata;
 					Field bomField = relationMd.BusinessInfo.GetField("FBomId");
 					// Source forms without an FBomId field are skipped and their rows are never
 					// written.
@@ -241,20 +241,20 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
 							// Rows are keyed by demand bill id as a string so they can be matched
 							// against each loaded bill's Id read as a string; several wizard rows
 							// for one bill share a group.
-							Dictionary<string, IGrouping<string, DynamicObject>> billId2BomIdMap = item1.GroupBy(g => g.GetDynamicValue<string>("RelationInterId", null)).ToDictionary(d => d.Key);
-							foreach (DynamicObject item2 in relationData)
+							Dictionary<string, IGrouping<string, DynamicObject>> billId2BomIdMap = formGroup.GroupBy(g => g.GetDynamicValue<string>("RelationInterId", null)).ToDictionary(d => d.Key);
+							foreach (DynamicObject relationBill in relationData)
 							{
-								string relationInterId = item2.GetDynamicValue<string>("Id", null);
+								string relationInterId = relationBill.GetDynamicValue<string>("Id", null);
 								if (billId2BomIdMap.TryGetValue(relationInterId, out var relBomData))
 								{
 									// 单据内码相同，表示需要比较指定单据的BOM版本
 									// 5、循环关联业务
 									bool flag = false;
-									foreach (DynamicObject item3 in relBomData)
+									foreach (DynamicObject relBomRow in relBomData)
 									{
-										long newBomId = item3.GetDynamicValue<long>("BomId_Id", 0);
-										DynamicObject newBom = item3.GetDynamicValue<DynamicObject>("BomId", null);
-										string relationBillNo = item3.GetDynamicValue<string>("RelationBillNo", null);
+										long newBomId = relBomRow.GetDynamicValue<long>("BomId_Id", 0);
+										DynamicObject newBom = relBomRow.GetDynamicValue<DynamicObject>("BomId", null);
+										string relationBillNo = relBomRow.GetDynamicValue<string>("RelationBillNo", null);
 										string newBomNumber = ObjectUtils.IsNullOrEmpty(newBom) ? ResManager.LoadKDString("空", "015070000015856", SubSystemType.MFG, new object[0]) : newBom.GetDynamicValue<string>("Number", null);
 										string oldBomNumber = ResManager.LoadKDString("空", "015070000015856", SubSystemType.MFG, new object[0]);
 										// The break on an unchanged header BOM also stops checking
@@ -264,17 +264,17 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
 										if (bomField.Entity is HeadEntity)
 										{
 											// 5.1、如果是单据头的BOM字段，比较【BOM版本】是否改变
-											long oldBomId = item2.GetDynamicValue<long>(bomFieldKey, 0);
+											long oldBomId = relationBill.GetDynamicValue<long>(bomFieldKey, 0);
 											if (oldBomId == newBomId)
 											{
 												break;
 											}
 											// BOM版本改变需要更新
-											item2.SetDynamicObjectItemValue(bomFieldKey, newBomId);
+											relationBill.SetDynamicObjectItemValue(bomFieldKey, newBomId);
 											// 记录旧的BOM版本，用于日志记录
 											if (oldBomId > 0)
 											{
-												DynamicObject oldBom = item2.GetDynamicValue<DynamicObject>(bomField.PropertyName, null);
+												DynamicObject oldBom = relationBill.GetDynamicValue<DynamicObject>(bomField.PropertyName, null);
 												oldBomNumber = oldBom.GetDynamicValue<string>("Number", null);
 											}
 											string mes = string.Format(tplMsg, relationBillNo, oldBomNumber, newBomNumber);
@@ -284,8 +284,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
 										}
 										if (bomField.Entity is EntryEntity)
 										{
-											string entryId = item3.GetDynamicValue<string>("RelationEntryId", null);
-											DynamicObjectCollection entryData = item2.GetDynamicValue<DynamicObjectCollection>(bomField.Entity.EntryName, null);
+											string entryId = relBomRow.GetDynamicValue<string>("RelationEntryId", null);
+											DynamicObjectCollection entryData = relationBill.GetDynamicValue<DynamicObjectCollection>(bomField.Entity.EntryName, null);
 											// Entry ids are compared as strings, so a row matches
 											// only when the wizard's RelationEntryId text equals
 											// the entry's Id text exactly.
@@ -299,7 +299,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
 													// BOM版本改变需要更新
 													entryRow.SetDynamicObjectItemValue(bomFieldKey, newBomId);
 													// 单据编码增加行号
-													relationBillNo += string.Format("-{0}", item3.GetDynamicValue<string>("RelationSeqNo", null));
+													relationBillNo += string.Format("-{0}", relBomRow.GetDynamicValue<string>("RelationSeqNo", null));
 													// 记录旧的BOM版本，用于日志记录
 													if (oldBomId2 > 0)
 													{
@@ -319,7 +319,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
 									if (flag)
 									{
 										// 此单据已修改
-										changeData.Add(item2);
+										changeData.Add(relationBill);
 									}
 								}
 							}
@@ -369,11 +369,11 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
 			if (!ListUtils.IsEmpty(logMessage))
 			{
 				List<LogObject> _logObjects = new List<LogObject>();
-				foreach (string item4 in logMessage)
+				foreach (string logText in logMessage)
 				{
 					LogObject log = new LogObject
 					{
-						Description = item4,
+						Description = logText,
 						Environment = OperatingEnvironment.Web,
 						// 修改BOM版本
 						OperateName = ResManager.LoadKDString("修改BOM版本", "0151515153522000028191", SubSystemType.MFG, new object[0]),
