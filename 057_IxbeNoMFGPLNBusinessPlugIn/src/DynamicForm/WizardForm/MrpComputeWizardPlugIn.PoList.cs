@@ -27,17 +27,17 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
 	{
 		private void FillOrderListFromPoList(long planSchemeId)
 		{
-			List<long> list2 = new List<long>();
+			List<long> planOrderIds = new List<long>();
 			// A zero scheme id leaves the id list empty, so the method returns before querying.
 			if (planSchemeId != 0L)
 			{
 				PlanSchemaDataView planSchemaDataView = (PlanSchemaDataView)PlanSchemaServiceHelper.LoadSchemaData(base.Context, planSchemeId);
 				// Only selected demand-source options with form type 5 drive the lookup. With none
 				// selected, the demand list is left untouched.
-				List<object> list3 = (from c in planSchemaDataView.DSOptionList
+				List<object> dsOptionIds = (from c in planSchemaDataView.DSOptionList
                                       where c.IsSelect && c.FormType == 5.ToString()
                                       select (object)c).ToList<object>();
-				if (ListUtils.IsEmpty<object>(list3))
+				if (ListUtils.IsEmpty<object>(dsOptionIds))
 				{
 					return;
 				}
@@ -52,7 +52,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
 				{
 					onlyMps = true;
 				}
-				DynamicObjectCollection plIdByFilter4List = MrpWizardServiceHelper.GetPlIdByFilter4List(base.Context, list3, orgIds, onlyMps);
+				DynamicObjectCollection plIdByFilter4List = MrpWizardServiceHelper.GetPlIdByFilter4List(base.Context, dsOptionIds, orgIds, onlyMps);
 				HashSet<long> poSelected = new HashSet<long>();
 				foreach (OriBillInfo originVou in this.showOption.BillInfos)
 				{
@@ -63,13 +63,13 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
 					// Keeps only the ids that are both returned by the scheme filter and present
 					// in the wizard's bill list. Each id appears as many times as the service
 					// returns it; duplicates are removed before the query.
-					list2 = (from o in from s in plIdByFilter4List
+					planOrderIds = (from o in from s in plIdByFilter4List
 						where poSelected.Contains(s.GetDynamicValue<long>("FId", 0L))
 						select s
 						select o.GetDynamicValue<long>("FId", 0L)).ToList<long>();
 				}
 			}
-			if (ListUtils.IsEmpty<long>(list2))
+			if (ListUtils.IsEmpty<long>(planOrderIds))
 			{
 				return;
 			}
@@ -97,7 +97,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
 			// an IN list. The cardinality hint uses the distinct count, e.g. ids {7, 7, 9} give 2.
 			queryBuilderParemeter.ExtJoinTables.Add(new ExtJoinTableDescription
 			{
-				TableName = StringUtils.GetSqlWithCardinality((from t in list2
+				TableName = StringUtils.GetSqlWithCardinality((from t in planOrderIds
 				select t).Distinct<long>().Count<long>(), "@FId", 1, true),
 				TableNameAs = "sp",
 				FieldName = "FId",
@@ -105,7 +105,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
 			});
 			// The parameter name and the distinct id set must match the join table above, or the
 			// join fails or filters wrongly.
-			queryBuilderParemeter.SqlParams.Add(new SqlParam("@FId", KDDbType.udt_inttable, (from t in list2 select t).Distinct<long>().ToArray<long>()));
+			queryBuilderParemeter.SqlParams.Add(new SqlParam("@FId", KDDbType.udt_inttable, (from t in planOrderIds select t).Distinct<long>().ToArray<long>()));
 			bool value = MFGBillUtil.GetValue<bool>(base.View.Model, "FIsOnlyShowUnCalcSO", -1, false, null);
 			if (value)
 			{
@@ -113,8 +113,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
 				// PLN_PLANORDER demand; t0 is the query's main table alias.
 				queryBuilderParemeter.FilterClauseWihtKey = " not exists (select 1 from T_PLN_RESERVELINK re where re.FDEMANDFORMID ='PLN_PLANORDER' and t0.FID=re.FINTDEMANDID ) ";
 			}
-			bool value2 = MFGBillUtil.GetValue<bool>(base.View.Model, "FIsOnlyNoCalDemandBill", -1, false, null);
-			if (value2)
+			bool onlyNoCalDemandBill = MFGBillUtil.GetValue<bool>(base.View.Model, "FIsOnlyNoCalDemandBill", -1, false, null);
+			if (onlyNoCalDemandBill)
 			{
 				// Adds to any clause set by the previous step, so this also keeps only orders
 				// whose FISMRPCAL is '0'.
@@ -141,29 +141,29 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
 			// numbers still restart at 1.
 			base.View.Model.ClearNoDataRow();
 			DynamicObjectCollection entityDataObject = base.View.Model.GetEntityDataObject(entryEntity);
-			int num = 1;
-			foreach (DynamicObject dynamicObject in dynamicObjectCollection)
+			int rowSeq = 1;
+			foreach (DynamicObject planOrderRow in dynamicObjectCollection)
 			{
-				DynamicObject dynamicObject2 = new DynamicObject(entryEntity.DynamicObjectType);
+				DynamicObject billRow = new DynamicObject(entryEntity.DynamicObjectType);
 				if (entryEntity.SeqDynamicProperty != null)
 				{
-					entryEntity.SeqDynamicProperty.SetValue(dynamicObject2, num);
+					entryEntity.SeqDynamicProperty.SetValue(billRow, rowSeq);
 				}
-				dynamicObject2.SetDynamicObjectItemValue(field, dynamicObject["FFORMID"]);
-				dynamicObject2.SetDynamicObjectItemValue(field2, dynamicObject["FID"]);
-				dynamicObject2.SetDynamicObjectItemValue(field3, dynamicObject["FBillNo"]);
+				billRow.SetDynamicObjectItemValue(field, planOrderRow["FFORMID"]);
+				billRow.SetDynamicObjectItemValue(field2, planOrderRow["FID"]);
+				billRow.SetDynamicObjectItemValue(field3, planOrderRow["FBillNo"]);
 				// The demand row takes the supply material, not FMaterialId, which is queried but
 				// not written.
-				dynamicObject2.SetDynamicObjectItemValue(field4, dynamicObject["FSupplyMaterialId"]);
-				dynamicObject2.SetDynamicObjectItemValue(field5, dynamicObject["FFirmStartDate"]);
-				dynamicObject2.SetDynamicObjectItemValue(field6, dynamicObject["FFirmQty"]);
-				dynamicObject2.SetDynamicObjectItemValue(field7, dynamicObject["FUnitId"]);
-				dynamicObject2.SetDynamicObjectItemValue(field8, dynamicObject["FBomId"]);
-				dynamicObject2.SetDynamicObjectItemValue(field9, dynamicObject["FDemandOrgId"]);
-				dynamicObject2.SetDynamicObjectItemValue(field10, dynamicObject["FSupplyOrgId"]);
-				dynamicObject2.SetDynamicObjectItemValue(field11, dynamicObject["FAuxPropId"]);
-				entityDataObject.Add(dynamicObject2);
-				num++;
+				billRow.SetDynamicObjectItemValue(field4, planOrderRow["FSupplyMaterialId"]);
+				billRow.SetDynamicObjectItemValue(field5, planOrderRow["FFirmStartDate"]);
+				billRow.SetDynamicObjectItemValue(field6, planOrderRow["FFirmQty"]);
+				billRow.SetDynamicObjectItemValue(field7, planOrderRow["FUnitId"]);
+				billRow.SetDynamicObjectItemValue(field8, planOrderRow["FBomId"]);
+				billRow.SetDynamicObjectItemValue(field9, planOrderRow["FDemandOrgId"]);
+				billRow.SetDynamicObjectItemValue(field10, planOrderRow["FSupplyOrgId"]);
+				billRow.SetDynamicObjectItemValue(field11, planOrderRow["FAuxPropId"]);
+				entityDataObject.Add(billRow);
+				rowSeq++;
 			}
 			// Rows hold only raw ids until their reference objects are loaded, and the grid is
 			// refreshed after that.
