@@ -92,8 +92,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
 			// empty list, not null.
 			List<OriBillInfo> bills = (from c in entityDataObject
 			select new OriBillInfo(Convert.ToString(c["RelationFormId_Id"]), Convert.ToString(c["RelationInterId"]), Convert.ToString(c["RelationEntryId"]))).ToList<OriBillInfo>();
-			bool value3 = MFGBillUtil.GetValue<bool>((base.View as IDynamicFormView).Model, "FIsOnlyShowUnCalcSO", -1, false, null);
-			result = this.GetSelBillPolicyByFormId(demandFormid, planSchemaDataView, flag, value3, bills);
+			bool onlyShowUnCalcSO = MFGBillUtil.GetValue<bool>((base.View as IDynamicFormView).Model, "FIsOnlyShowUnCalcSO", -1, false, null);
+			result = this.GetSelBillPolicyByFormId(demandFormid, planSchemaDataView, flag, onlyShowUnCalcSO, bills);
 			return result;
 		}
 
