@@ -19,17 +19,17 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.MrpModel
         public override void BarItemClick(BarItemClickEventArgs e)
         {
             PermissionAuthResult result;
-            BusinessObject obj2;
+            BusinessObject permissionObject;
             base.BarItemClick(e);
             // ToUpper makes the key test case-insensitive, but a null key would throw before the
             // null check.
             string upper = e.BarItemKey.ToUpper();
             if ((upper != null) && (upper == "TBRESET"))
             {
-                obj2 = new BusinessObject {
+                permissionObject = new BusinessObject {
                     Id = base.View.OpenParameter.FormId
                 };
-                result = PermissionServiceHelper.FuncPermissionAuth(base.View.Context, obj2, "39b71c0d7f8a49f8a95e5fbcf077506e");
+                result = PermissionServiceHelper.FuncPermissionAuth(base.View.Context, permissionObject, "39b71c0d7f8a49f8a95e5fbcf077506e");
                 if (!result.Passed)
                 {
                     base.View.ShowMessage(string.Format(ResManager.LoadKDString("您没有“{0}”的“重置”权限！", "015098000003455", SubSystemType.BOS, new object[0]), base.View.OpenParameter.FormMetaData.Name), MessageBoxType.Notice);
