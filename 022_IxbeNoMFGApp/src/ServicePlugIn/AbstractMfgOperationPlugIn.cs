@@ -91,12 +91,12 @@ namespace IxbeNo.MFG.App.ServicePlugIn
 
             dictionary.Add("SUB_EXCONSUME", "");
             string key = this.BusinessInfo.GetForm().Id;
-            string value2 = string.Empty;
-            bool flag = dictionary.TryGetValue(key, out value2);
+            string validatorSetting = string.Empty;
+            bool flag = dictionary.TryGetValue(key, out validatorSetting);
             // Forms that are not in the table get no validator.
             if (flag)
             {
-                string[] array = value2.Split(new char[] { '|' });
+                string[] array = validatorSetting.Split(new char[] { '|' });
                 // Anything that has fewer than four parts uses FSecActualQty on FEntity.
                 if (array.Length < 4)
                 {
