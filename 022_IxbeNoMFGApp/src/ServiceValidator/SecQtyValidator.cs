@@ -65,8 +65,8 @@ namespace IxbeNo.MFG.App.ServiceValidator
             IBDCommonService service = IxbeNo.BD.Contracts.ServiceFactory.GetService<IBDCommonService>(ctx);
             // The stock parameter IgnoreZeroSecQty turns this check off entirely. A null value
             // counts as not ignoring.
-            object obj2 = service.GetSystemProfile(ctx, 0L, "STK_StockParameter", "IgnoreZeroSecQty", false);
-            if ((obj2 != null) && Convert.ToBoolean(obj2))
+            object ignoreZeroSecQty = service.GetSystemProfile(ctx, 0L, "STK_StockParameter", "IgnoreZeroSecQty", false);
+            if ((ignoreZeroSecQty != null) && Convert.ToBoolean(ignoreZeroSecQty))
             {
                 return;
             }
