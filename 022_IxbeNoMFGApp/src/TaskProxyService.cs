@@ -24,8 +24,8 @@ namespace IxbeNo.MFG.App
 				Type[] array = (from o in parameters
 				select o.GetType()).ToArray<Type>();
 				MethodInfo method = type.GetMethod(taskItem.MethodName, array);
-				bool flag2 = method != null;
-				if (flag2)
+				bool methodFound = method != null;
+				if (methodFound)
 				{
 					method.Invoke(obj, parameters.ToArray());
 				}
