@@ -125,10 +125,10 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.DelayDemandStrategy
                 // type too.
                 AppServiceContext.DBService.LoadReferenceObject(base.Context, newPlanOrderDatas.ToArray(), newPlanOrderDatas.First().DynamicObjectType, true);
                 AppServiceContext.DBService.AutoSetPrimaryKey(base.Context, newPlanOrderDatas.ToArray(), newPlanOrderDatas.First().DynamicObjectType);
-                foreach (DemandData item2 in newPlanOrderDatas)
+                foreach (DemandData delayDemand in newPlanOrderDatas)
                 {
                     //延期需求需要更新计划跟踪相关字段
-                    ((IMRPCustomizePolicy)base.ExtendServiceProvider.GetService(typeof(IMRPCustomizePolicy))).UpdateDemandInfo(item2, base.ExtendServiceProvider);
+                    ((IMRPCustomizePolicy)base.ExtendServiceProvider.GetService(typeof(IMRPCustomizePolicy))).UpdateDemandInfo(delayDemand, base.ExtendServiceProvider);
                 }
                 MrpDemandDimContext.MrpDelayDemandDataManage.LstDelayDemandDynamicObjectData.AddRange(newPlanOrderDatas);
 
