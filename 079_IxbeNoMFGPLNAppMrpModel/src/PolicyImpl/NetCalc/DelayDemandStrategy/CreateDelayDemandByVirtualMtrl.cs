@@ -249,21 +249,21 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.DelayDemandStrategy
             }
 
             // The quantity is scaled by the usage percentage: 50 at 60% gives 30.
-            decimal dec1 = virtualQty * plBomRowView.UseRate / 100;
+            decimal usedChildQty = virtualQty * plBomRowView.UseRate / 100;
             // The denominator is the parent plan order's firm quantity in base units.
-            decimal dec2 = planOrderDataView.BaseFirmQty;
+            decimal parentFirmQty = planOrderDataView.BaseFirmQty;
 
             var commonService = AppServiceContext.GetMFGService<ICommonService>();
             decimal pureNum, pureDen;
             // Reduces the ratio to lowest terms: 30 over 20 becomes 3 over 2.
-            commonService.GetPureDecimalGcb(dec1, dec2, out pureNum, out pureDen);
+            commonService.GetPureDecimalGcb(usedChildQty, parentFirmQty, out pureNum, out pureDen);
 
-            decimal dec3, dec4;
+            decimal baseNumerator, baseDenominator;
             // Keeps both terms within 13 integer digits. The ratio is preserved.
-            FixNumeratorDenominator(pureNum, pureDen, out dec3, out dec4);
+            FixNumeratorDenominator(pureNum, pureDen, out baseNumerator, out baseDenominator);
 
-            plBomRowView.BaseNumerator = dec3;
-            plBomRowView.BASEDENOMINATOR = dec4;
+            plBomRowView.BaseNumerator = baseNumerator;
+            plBomRowView.BASEDENOMINATOR = baseDenominator;
 
             // Converts the component from base unit to its business unit.
             UnitConvert enterStockInvUnitConvert = AppServiceContext.BDService.GetUnitConvertRate(this.Context, new GetUnitConvertRateArgs()
@@ -281,35 +281,35 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.DelayDemandStrategy
                 MaterialId = planOrderDataView.MaterialId_Id,
                 MasterId = planOrderDataView.MaterialId == null ? 0 : planOrderDataView.MaterialId.MsterID
             });
-            decimal dec5 = 0;
-            decimal dec6 = 0;
+            decimal unitNumerator = 0;
+            decimal unitDenominator = 0;
             // Changes the base ratio into component business unit per parent business unit, using
             // the two conversion rates.
-            commonService.GetNumeratorDenominator(plBomRowView.BaseNumerator, plBomRowView.BASEDENOMINATOR, enterStockInvUnitConvert, enterProdInvUnitConvert, out dec5, out dec6);
+            commonService.GetNumeratorDenominator(plBomRowView.BaseNumerator, plBomRowView.BASEDENOMINATOR, enterStockInvUnitConvert, enterProdInvUnitConvert, out unitNumerator, out unitDenominator);
 
-            // 将 dec5/dec6 转换以 子件单位/父件单位 即做出来的数量
-            decimal dec7, dec8;
-            FixNumeratorDenominator(dec5, dec6, out dec7, out dec8);
+            // 将 unitNumerator/unitDenominator 转换以 子件单位/父件单位 即做出来的数量
+            decimal fixedUnitNumerator, fixedUnitDenominator;
+            FixNumeratorDenominator(unitNumerator, unitDenominator, out fixedUnitNumerator, out fixedUnitDenominator);
 
-            plBomRowView.Numerator = dec7;
-            plBomRowView.Denominator = dec8;
+            plBomRowView.Numerator = fixedUnitNumerator;
+            plBomRowView.Denominator = fixedUnitDenominator;
         }
 
         /// <summary>
         /// 重算分子、分母
         /// </summary>
-        /// <param name="dec1">分子</param>
-        /// <param name="dec2">分母</param>
-        /// <param name="num1">重算后分子</param>
-        /// <param name="num2">重算后分母</param>
-        private void FixNumeratorDenominator(decimal dec1, decimal dec2, out decimal num1, out decimal num2)
+        /// <param name="rawNumerator">分子</param>
+        /// <param name="rawDenominator">分母</param>
+        /// <param name="fixedNumerator">重算后分子</param>
+        /// <param name="fixedDenominator">重算后分母</param>
+        private void FixNumeratorDenominator(decimal rawNumerator, decimal rawDenominator, out decimal fixedNumerator, out decimal fixedDenominator)
         {
             // Terms that are already small enough are returned unchanged.
-            num1 = dec1;
-            num2 = dec2;
+            fixedNumerator = rawNumerator;
+            fixedDenominator = rawDenominator;
 
             // Only the larger of the two terms decides whether both must be scaled.
-            decimal bigValue = dec1 >= dec2 ? dec1 : dec2;
+            decimal bigValue = rawNumerator >= rawDenominator ? rawNumerator : rawDenominator;
             int iCount = MFGQtyConvertUtil.GetIntCount(bigValue);
 
             // 13 integer digits is the largest size kept unchanged.
@@ -323,15 +323,15 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.DelayDemandStrategy
             // That gives 1234567890123.45, and the ratio stays the same.
             decimal divisor = Convert.ToDecimal(Math.Pow(10, iDiffCount));
             // 分子和分母同时除以 divisor
-            num1 = dec1 / divisor;
-            num2 = dec2 / divisor;
+            fixedNumerator = rawNumerator / divisor;
+            fixedDenominator = rawDenominator / divisor;
 
             // The decimals are truncated to 10 places only when the scaling exceeds 10 digits,
             // which limits precision growth from very large divisions.
             if (iDiffCount > 10)
             {
-                num1 = MathUtil.Round(num1, 10, RoundMode.Truncate);
-                num2 = MathUtil.Round(num2, 10, RoundMode.Truncate);
+                fixedNumerator = MathUtil.Round(fixedNumerator, 10, RoundMode.Truncate);
+                fixedDenominator = MathUtil.Round(fixedDenominator, 10, RoundMode.Truncate);
             }
         }
 
