@@ -70,15 +70,15 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc
 				return;
 			}
 			MrpNetDemandContextGroup mrpNetDemandContextGroup = this.MrpDemandDimContext.MrpNetDemandContextGroup;
-			List<DynamicObject> list = new List<DynamicObject>();
-			List<DynamicObject> list2 = new List<DynamicObject>();
+			List<DynamicObject> demandRows = new List<DynamicObject>();
+			List<DynamicObject> supplyRows = new List<DynamicObject>();
 			// The order of calls matters. Expansion rows come first, then co-product supplies,
 			// then the order's own supply, and every list is filled before any data source is set
 			// or any row is saved.
-			this.AddExpandResultToDSModel(mrpNetDemandContextGroup, ref list, ref list2);
-			this.AddPLCobyDataToDSModel(mrpNetDemandContextGroup, ref list2);
-			this.AddPLDataToDSModel(mrpNetDemandContextGroup, ref list2);
-			foreach (DynamicObject dynamicObject in list)
+			this.AddExpandResultToDSModel(mrpNetDemandContextGroup, ref demandRows, ref supplyRows);
+			this.AddPLCobyDataToDSModel(mrpNetDemandContextGroup, ref supplyRows);
+			this.AddPLDataToDSModel(mrpNetDemandContextGroup, ref supplyRows);
+			foreach (DynamicObject dynamicObject in demandRows)
 			{
 				DemandData demandData = (DemandData)dynamicObject;
 				// The customize policy may adjust each demand row before the data source is
@@ -86,9 +86,9 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc
 				base.ExtendServiceProvider.GetService<IMRPCustomizePolicy>().UpdateDemandInfo(demandData, base.ExtendServiceProvider);
 				this.UpdataDemandDataSource(demandData);
 			}
-			foreach (DynamicObject dynamicObject2 in list2)
+			foreach (DynamicObject newSupply in supplyRows)
 			{
-				SupplyData supplyData = (SupplyData)dynamicObject2;
+				SupplyData supplyData = (SupplyData)newSupply;
 				this.UpdataSupplyDataSource(supplyData);
 				// Zero or negative remaining supply is kept in the global zero-row lists and
 				// filtered out of the save below. The Id list is what the filter checks, so both
@@ -99,42 +99,42 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc
 					this.MrpGlobalDataContext.TransferSupplyZeroRowIds.Add(supplyData.DataEntity.GetDynamicValue<string>("Id", null));
 				}
 			}
-			if (list.Count > 0)
+			if (demandRows.Count > 0)
 			{
-				this.MrpGlobalDataContext.TransferDemandRows.AddRange(list);
+				this.MrpGlobalDataContext.TransferDemandRows.AddRange(demandRows);
 			}
-			if (list2.Count > 0)
+			if (supplyRows.Count > 0)
 			{
 				// Precise bill selection only: plan orders, production orders, subcontract
 				// requisitions and purchase orders among the new supplies are recorded as having
 				// next-level demand. This happens before zero rows are filtered, so zero rows are
 				// recorded as well.
-				this.RecordSupplyOfHasNextLevelDemand(list2);
-				List<DynamicObject> list3 = new List<DynamicObject>();
+				this.RecordSupplyOfHasNextLevelDemand(supplyRows);
+				List<DynamicObject> rowsToSave = new List<DynamicObject>();
 				// When no zero rows exist in the global context, all supply rows are saved as they
 				// are. Otherwise any row whose Id is in TransferSupplyZeroRowIds is skipped. That
 				// list is global, so it can also hold Ids recorded by earlier group executions.
 				if (ListUtils.IsEmpty<DynamicObject>(this.MrpGlobalDataContext.TransferSupplyZeroRows))
 				{
-					list3 = list2;
+					rowsToSave = supplyRows;
 				}
 				else
 				{
-					foreach (DynamicObject dynamicObject3 in list2)
+					foreach (DynamicObject supplyCandidate in supplyRows)
 					{
-						string dynamicValue = dynamicObject3.GetDynamicValue<string>("Id", null);
+						string dynamicValue = supplyCandidate.GetDynamicValue<string>("Id", null);
 						if (!this.MrpGlobalDataContext.TransferSupplyZeroRowIds.Contains(dynamicValue))
 						{
-							list3.Add(dynamicObject3);
+							rowsToSave.Add(supplyCandidate);
 						}
 					}
 				}
-				if (!ListUtils.IsEmpty<DynamicObject>(list3))
+				if (!ListUtils.IsEmpty<DynamicObject>(rowsToSave))
 				{
-					// All rows are saved with the type of the first row, so every row in list3 is
+					// All rows are saved with the type of the first row, so every row in rowsToSave is
 					// assumed to come from the same FSupplyEntity type.
-					DynamicObjectType dynamicObjectType = list3.First<DynamicObject>().DynamicObjectType;
-					MFGDataManagerUtil.SaveData(this.Context, list3.ToArray(), dynamicObjectType, false, true);
+					DynamicObjectType dynamicObjectType = rowsToSave.First<DynamicObject>().DynamicObjectType;
+					MFGDataManagerUtil.SaveData(this.Context, rowsToSave.ToArray(), dynamicObjectType, false, true);
 				}
 			}
 		}
