@@ -195,8 +195,8 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.SimMrp.LogicUnitImpl
 				SqlParam param = new SqlParam("@ComputeId", KDDbType.Int64, base.MrpGlobalDataContext.ComputeId);
 				string sql = string.Format(" \r\nSELECT DISTINCT T0.FBILLNO, T0.FPLANSTARTDATE \r\nFROM {0} T0 \r\nWHERE T0.FCOMPUTEID=@ComputeId \r\n", this.TABLE_PLN_PLANORDER);
 				DynamicObjectCollection dataSet = AppServiceContext.DbUtils.ExecuteDynamicObject(base.Context, sql, new SqlParam[] { param });
-				bool flag2 = ListUtils.IsEmpty<DynamicObject>(dataSet);
-				if (!flag2)
+				bool noPlanOrders = ListUtils.IsEmpty<DynamicObject>(dataSet);
+				if (!noPlanOrders)
 				{
 					// Duplicate bill numbers keep only the first row, so each bill number maps to
 					// one start date.
@@ -213,25 +213,25 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.SimMrp.LogicUnitImpl
 							DynamicObjectCollection rlColl = orEntryRow.GetDynamicValue<DynamicObjectCollection>("ReserveLinkDetail", null);
 							// A row with no links, or only inventory links, has no planned supply.
 							// Its planned start and finish dates are cleared.
-							bool flag3 = !ListUtils.IsEmpty<DynamicObject>(rlColl) && rlColl.Any((DynamicObject w) => !StringUtils.EqualsIgnoreCase(w.GetDynamicValue<string>("DObjectTypeId_Id", null), "STK_Inventory"));
-							if (!flag3)
+							bool hasPlannedSupply = !ListUtils.IsEmpty<DynamicObject>(rlColl) && rlColl.Any((DynamicObject w) => !StringUtils.EqualsIgnoreCase(w.GetDynamicValue<string>("DObjectTypeId_Id", null), "STK_Inventory"));
+							if (!hasPlannedSupply)
 							{
 								orEntryRow.SetDynamicObjectItemValue("PlanStartDate", null);
 								orEntryRow.SetDynamicObjectItemValue("PlanFinishDate", null);
 							}
 							string objectTypeId = orEntryRow.GetDynamicValue<string>("ObjectTypeId_Id", null);
-							bool flag4 = StringUtils.EqualsIgnoreCase(objectTypeId, "SIM_PLANORDER");
-							if (flag4)
+							bool isSimPlanOrder = StringUtils.EqualsIgnoreCase(objectTypeId, "SIM_PLANORDER");
+							if (isSimPlanOrder)
 							{
 								string billNo = orEntryRow.GetDynamicValue<string>("BillNo", null);
 								DynamicObject planOrderRow;
-								bool flag5 = dicPlanOrder.TryGetValue(billNo, out planOrderRow);
-								if (flag5)
+								bool planOrderFound = dicPlanOrder.TryGetValue(billNo, out planOrderRow);
+								if (planOrderFound)
 								{
 									DateTime startDate = planOrderRow.GetDynamicValue("FPLANSTARTDATE", default(DateTime));
 									DateTime planStartDate = startDate.Date;
-									bool flag6 = planStartDate < mrpBeginTime;
-									if (flag6)
+									bool startsBeforeMrp = planStartDate < mrpBeginTime;
+									if (startsBeforeMrp)
 									{
 										orEntryRow.SetDynamicObjectItemValue("IsDelay", true);
 										// The row is already delayed, so its links are not
@@ -243,17 +243,17 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.SimMrp.LogicUnitImpl
 							foreach (DynamicObject rowReserveLink in rlColl)
 							{
 								string dType = rowReserveLink.GetDynamicValue<string>("DObjectTypeId_Id", null);
-								bool flag7 = StringUtils.EqualsIgnoreCase(dType, "SIM_PLANORDER");
-								if (flag7)
+								bool linksSimPlanOrder = StringUtils.EqualsIgnoreCase(dType, "SIM_PLANORDER");
+								if (linksSimPlanOrder)
 								{
 									string dBillNo = rowReserveLink.GetDynamicValue<string>("DBillNo", null);
-									DynamicObject planOrderRow2;
-									bool flag8 = dicPlanOrder.TryGetValue(dBillNo, out planOrderRow2);
-									if (flag8)
+									DynamicObject linkedPlanOrderRow;
+									bool linkedPlanOrderFound = dicPlanOrder.TryGetValue(dBillNo, out linkedPlanOrderRow);
+									if (linkedPlanOrderFound)
 									{
-										DateTime planStartDate2 = planOrderRow2.GetDynamicValue("FPLANSTARTDATE", default(DateTime)).Date;
-										bool flag9 = planStartDate2 < mrpBeginTime;
-										if (flag9)
+										DateTime linkedPlanStartDate = linkedPlanOrderRow.GetDynamicValue("FPLANSTARTDATE", default(DateTime)).Date;
+										bool linkStartsBeforeMrp = linkedPlanStartDate < mrpBeginTime;
+										if (linkStartsBeforeMrp)
 										{
 											orEntryRow.SetDynamicObjectItemValue("IsDelay", true);
 											break;
@@ -318,9 +318,9 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.SimMrp.LogicUnitImpl
 				string demandType = simuMrpBillEntryRow.GetDynamicValue<string>("DemandType", null);
 				// A demand of type "A" with no demand bill number is keyed by this simulation bill
 				// and its own entry id. Every other demand is keyed by its demand bill fields.
-				bool flag2 = StringUtils.EqualsIgnoreCase(demandType, "A") && string.IsNullOrWhiteSpace(simuMrpBillEntryRow.GetDynamicValue<string>("DemandBillNo", null));
+				bool isOwnDemand = StringUtils.EqualsIgnoreCase(demandType, "A") && string.IsNullOrWhiteSpace(simuMrpBillEntryRow.GetDynamicValue<string>("DemandBillNo", null));
 				string key;
-				if (flag2)
+				if (isOwnDemand)
 				{
 					key = simBillData["BillNo"].ToString() + "_" + simBillData["Id"].ToString() + "_" + simuMrpBillEntryRow["Id"].ToString();
 					simuSeq = simBillData["BillNo"].ToString() + "/" + simuMrpBillEntryRow["Seq"].ToString();
@@ -330,8 +330,8 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.SimMrp.LogicUnitImpl
 					key = simuMrpBillEntryRow.GetDynamicValue<string>("DemandBillNo", null) + "_" + simuMrpBillEntryRow.GetDynamicValue<string>("DemandInterId", null) + "_" + simuMrpBillEntryRow.GetDynamicValue<string>("DemandEntryId", null);
 					simuSeq = simuMrpBillEntryRow.GetDynamicValue<string>("DemandBillNo", null) + "/" + simuMrpBillEntryRow.GetDynamicValue<string>("DemandEntrySeq", null);
 				}
-				bool flag3 = mapFirmStartDate.TryGetValue(key, out group);
-				if (flag3)
+				bool hasPlanOrders = mapFirmStartDate.TryGetValue(key, out group);
+				if (hasPlanOrders)
 				{
 					// If several planned orders share a demand, the earliest firm start wins,
 					// which gives the largest delay.
@@ -345,12 +345,12 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.SimMrp.LogicUnitImpl
 				DateTime lastEarliestDate = originalEarliestDate.AddDays((double)delayDays);
 				simuMrpBillEntryRow["EarliestDate"] = lastEarliestDate;
 				MaterialData materialData = (MaterialData)this.MrpGlobalDataContext.MaterialDataObject(simuMrpBillEntryRow.GetDynamicValue("MaterialID_Id", 0L));
-				bool flag4 = materialData != null;
-				if (flag4)
+				bool hasMaterialData = materialData != null;
+				if (hasMaterialData)
 				{
 					// The earliest date is never earlier than the material's start date.
-					bool flag5 = lastEarliestDate < materialData.StartDate.Value.Date;
-					if (flag5)
+					bool beforeMaterialStart = lastEarliestDate < materialData.StartDate.Value.Date;
+					if (beforeMaterialStart)
 					{
 						simuMrpBillEntryRow["EarliestDate"] = materialData.StartDate.Value.Date;
 					}
@@ -455,11 +455,11 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.SimMrp.LogicUnitImpl
 			bool flag = StringUtils.EqualsIgnoreCase(formKey, "SIM_RESERVELINK");
 			if (!flag)
 			{
-				bool flag2 = StringUtils.EqualsIgnoreCase(formKey, "PLN_RESERVELINK");
-				if (!flag2)
+				bool isPlnReserveLink = StringUtils.EqualsIgnoreCase(formKey, "PLN_RESERVELINK");
+				if (!isPlnReserveLink)
 				{
-					bool flag3 = StringUtils.EqualsIgnoreCase(formKey, "SIM_PLANORDER") || StringUtils.EqualsIgnoreCase(formKey, "PLN_PLANORDER");
-					if (flag3)
+					bool isPlanOrder = StringUtils.EqualsIgnoreCase(formKey, "SIM_PLANORDER") || StringUtils.EqualsIgnoreCase(formKey, "PLN_PLANORDER");
+					if (isPlanOrder)
 					{
 						foreach (DynamicObject backupData in lstBackupData)
 						{
@@ -469,8 +469,8 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.SimMrp.LogicUnitImpl
 					}
 					else
 					{
-						bool flag4 = StringUtils.EqualsIgnoreCase(formKey, "SIM_REQUIREMENTORDER") || StringUtils.EqualsIgnoreCase(formKey, "PLN_REQUIREMENTORDER");
-						if (flag4)
+						bool isRequirementOrder = StringUtils.EqualsIgnoreCase(formKey, "SIM_REQUIREMENTORDER") || StringUtils.EqualsIgnoreCase(formKey, "PLN_REQUIREMENTORDER");
+						if (isRequirementOrder)
 						{
 							foreach (DynamicObject backupData2 in lstBackupData)
 							{
@@ -495,12 +495,12 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.SimMrp.LogicUnitImpl
 			}
 			foreach (Entity entity in simBillMetaData.BusinessInfo.Entrys)
 			{
-				bool flag2 = entity is EntryEntity;
-				if (flag2)
+				bool isEntryEntity = entity is EntryEntity;
+				if (isEntryEntity)
 				{
 					DynamicObjectCollection oriEntityRows = oriBillData[entity.EntryName] as DynamicObjectCollection;
-					bool flag3 = !ListUtils.IsEmpty<DynamicObject>(oriEntityRows);
-					if (flag3)
+					bool hasOriRows = !ListUtils.IsEmpty<DynamicObject>(oriEntityRows);
+					if (hasOriRows)
 					{
 						DynamicObjectCollection simEntityRows = simBillData[entity.EntryName] as DynamicObjectCollection;
 						DynamicObjectType simEntityDyType = simEntityRows.DynamicCollectionItemPropertyType;
@@ -511,8 +511,8 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.SimMrp.LogicUnitImpl
 						foreach (DynamicObject oriEntityRow in oriEntityRows)
 						{
 							DynamicObject simEntitytRow = OrmUtils.Clone(oriEntityRow, simEntityDyType, false, true) as DynamicObject;
-							bool flag4 = isBackupOldId && simEntitytRow.DynamicObjectType.Properties.ContainsKey("OldEntryId");
-							if (flag4)
+							bool keepsOldEntryId = isBackupOldId && simEntitytRow.DynamicObjectType.Properties.ContainsKey("OldEntryId");
+							if (keepsOldEntryId)
 							{
 								simEntitytRow["OldEntryId"] = oriEntityRow["Id"];
 							}
@@ -534,13 +534,13 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.SimMrp.LogicUnitImpl
 			bool flag = !ListUtils.IsEmpty<KeyValuePair<long, long>>(base.MrpGlobalDataContext.ExpOldSimPLIds) || !ListUtils.IsEmpty<KeyValuePair<long, long>>(base.MrpGlobalDataContext.ExpOldSimROIds);
 			if (flag)
 			{
-				bool flag2 = !ListUtils.IsEmpty<KeyValuePair<long, long>>(base.MrpGlobalDataContext.ExpOldSimPLIds);
-				if (flag2)
+				bool hasOldPLIds = !ListUtils.IsEmpty<KeyValuePair<long, long>>(base.MrpGlobalDataContext.ExpOldSimPLIds);
+				if (hasOldPLIds)
 				{
 					base.MrpGlobalDataContext.ExpOldSimPLIds = AppServiceContext.GetService<IOrderRLDataService>().GetSimPLNewIdByOldIds(base.Context, base.MrpGlobalDataContext.ExpOldSimPLIds);
 				}
-				bool flag3 = !ListUtils.IsEmpty<KeyValuePair<long, long>>(base.MrpGlobalDataContext.ExpOldSimROIds);
-				if (flag3)
+				bool hasOldROIds = !ListUtils.IsEmpty<KeyValuePair<long, long>>(base.MrpGlobalDataContext.ExpOldSimROIds);
+				if (hasOldROIds)
 				{
 					base.MrpGlobalDataContext.ExpOldSimROIds = AppServiceContext.GetService<IOrderRLDataService>().GetSimRONewIdByOldIds(base.Context, base.MrpGlobalDataContext.ExpOldSimROIds);
 				}
