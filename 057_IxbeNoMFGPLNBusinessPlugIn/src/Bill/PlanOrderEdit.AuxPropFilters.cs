@@ -92,12 +92,12 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
 			// Stored quantities may carry more decimals than their unit allows, so they are
 			// rounded again on load.
 			base.AfterLoadData(e);
-			Field field = base.View.BusinessInfo.GetField("FSTDQty");
+			Field stdQtyField = base.View.BusinessInfo.GetField("FSTDQty");
 			// All three quantities are rounded with the precision and round type of the unit that
 			// controls FSTDQty.
-			UnitField unitField = field.ControlField as UnitField;
-			Field field2 = base.View.BusinessInfo.GetField("FNeedQty");
-			Field field3 = base.View.BusinessInfo.GetField("FMustQty");
+			UnitField unitField = stdQtyField.ControlField as UnitField;
+			Field needQtyField = base.View.BusinessInfo.GetField("FNeedQty");
+			Field mustQtyField = base.View.BusinessInfo.GetField("FMustQty");
 			Entity entity = base.View.BusinessInfo.GetEntity("FEntity");
 			DynamicObjectCollection entityDataObject = base.View.Model.GetEntityDataObject(entity);
 			if (entityDataObject.IsEmpty<DynamicObject>())
@@ -106,18 +106,18 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
 			}
 			foreach (DynamicObject obj in entityDataObject)
 			{
-				decimal d = Convert.ToDecimal(field.GetFieldValue(obj));
-				decimal d2 = Convert.ToDecimal(field2.GetFieldValue(obj));
-				decimal d3 = Convert.ToDecimal(field3.GetFieldValue(obj));
+				decimal d = Convert.ToDecimal(stdQtyField.GetFieldValue(obj));
+				decimal d2 = Convert.ToDecimal(needQtyField.GetFieldValue(obj));
+				decimal d3 = Convert.ToDecimal(mustQtyField.GetFieldValue(obj));
 				DynamicObject dynamicObject = unitField.GetFieldValue(obj) as DynamicObject;
 				short precision = Convert.ToInt16(dynamicObject["Precision"]);
 				int num = Convert.ToInt32(dynamicObject["RoundType"]);
 				// For example, with precision 2 and a half-up round type, 3.14159 becomes 3.14 and
 				// 2.005 becomes 2.01.
 				RoundMode mode = (RoundMode)num;
-				field.DynamicProperty.SetValue(obj, MathUtil.Round(d, (int)precision, mode));
-				field2.DynamicProperty.SetValue(obj, MathUtil.Round(d2, (int)precision, mode));
-				field3.DynamicProperty.SetValue(obj, MathUtil.Round(d3, (int)precision, mode));
+				stdQtyField.DynamicProperty.SetValue(obj, MathUtil.Round(d, (int)precision, mode));
+				needQtyField.DynamicProperty.SetValue(obj, MathUtil.Round(d2, (int)precision, mode));
+				mustQtyField.DynamicProperty.SetValue(obj, MathUtil.Round(d3, (int)precision, mode));
 			}
 		}
 
