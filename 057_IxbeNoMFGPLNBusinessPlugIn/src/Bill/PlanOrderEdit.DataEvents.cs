@@ -372,8 +372,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
                         DynamicObjectCollection entityDataObject = View.Model.GetEntityDataObject(fEntityCoby);
                         if (!ListUtils.IsEmpty(entityDataObject))
                         {
-                            Field field2 = View.BusinessInfo.GetField("FBaseFirmQtyCoby");
-                            Field field3 = View.BusinessInfo.GetField("FFirmQtyCoby");
+                            Field baseCobyQtyField = View.BusinessInfo.GetField("FBaseFirmQtyCoby");
+                            Field cobyQtyField = View.BusinessInfo.GetField("FFirmQtyCoby");
                             decimal oldBaseQty = Convert.ToDecimal(e.OldValue);
                             decimal newBaseQty = Convert.ToDecimal(e.NewValue);
                             decimal currFirmBaseQty = 0m;
@@ -419,8 +419,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
                                 decimal currFirmQty = unitConvertRate.ConvertQty(currFirmBaseQty, "");
                                 // The base quantity is written before the unit quantity, in the
                                 // same order as it was calculated.
-                                base.View.Model.SetValue(field2, item, currFirmBaseQty);
-                                base.View.Model.SetValue(field3, item, currFirmQty);
+                                base.View.Model.SetValue(baseCobyQtyField, item, currFirmBaseQty);
+                                base.View.Model.SetValue(cobyQtyField, item, currFirmQty);
                             }
                         }
                         break;
