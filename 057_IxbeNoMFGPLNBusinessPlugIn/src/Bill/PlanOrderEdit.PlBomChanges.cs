@@ -115,10 +115,10 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
         /// <param name="dynamic"></param>
         private void ChildMaterialChange(DynamicObject dynamicObject, dynamic dynamic)
         {
-            Field field = this.View.BusinessInfo.GetField("FChildSupplyOrgId");
-            Field field2 = this.View.BusinessInfo.GetField("FIssueOrgId");
-            Field field3 = this.View.BusinessInfo.GetField("FDemandDateChild");
-            Field field4 = this.View.BusinessInfo.GetField("FNumerator");
+            Field childSupplyOrgField = this.View.BusinessInfo.GetField("FChildSupplyOrgId");
+            Field issueOrgField = this.View.BusinessInfo.GetField("FIssueOrgId");
+            Field childDemandDateField = this.View.BusinessInfo.GetField("FDemandDateChild");
+            Field numeratorField = this.View.BusinessInfo.GetField("FNumerator");
             // 计划开工日期
             DateTime value = base.View.Model.GetValue<DateTime>("FFirmStartDate", -1, default(DateTime), null);
             // 计划组织
@@ -127,16 +127,16 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
             // organisation's calendar.
             DateTime preWorkDate = PlanOrderServiceHelper.GetPreWorkDate(this.Context, childSupplyOrgIdForDate, value);
             // 默认计算出来的前一个工作日的需求日期，如果多组织则需求组织为0
-            this.View.Model.SetValue(field3, dynamicObject, preWorkDate);
+            this.View.Model.SetValue(childDemandDateField, dynamicObject, preWorkDate);
             // Supply and issue organisations are reset only in multi-organisation, non-standard
             // editions, so they can be chosen again for the new material.
             if (this.Context.IsMultiOrg && (!this.Context.IsStandardEdition()))
             {
-                this.View.Model.SetValue(field, dynamicObject, 0);
-                this.View.Model.SetValue(field2, dynamicObject, 0);
+                this.View.Model.SetValue(childSupplyOrgField, dynamicObject, 0);
+                this.View.Model.SetValue(issueOrgField, dynamicObject, 0);
             }
             // A new child material starts with a numerator of 1.
-            this.View.Model.SetValue(field4, dynamicObject, 1);
+            this.View.Model.SetValue(numeratorField, dynamicObject, 1);
         }
 
         /// <summary>
@@ -146,10 +146,10 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
         /// <param name="dynamic"></param>
         private void ChildSupplyOrgChange(DynamicObject dynamicObject, dynamic dynamic)
         {
-            Field field2 = this.View.BusinessInfo.GetField("FBOMIdChild");
+            Field childBomField = this.View.BusinessInfo.GetField("FBOMIdChild");
             // A BOM belongs to an organisation, so changing the supply organisation invalidates
             // the chosen child BOM.
-            this.View.Model.SetValue(field2, dynamicObject, 0);
+            this.View.Model.SetValue(childBomField, dynamicObject, 0);
         }
 
         /// <summary>
@@ -418,12 +418,12 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
         private void LockChildMtoNo(DynamicObject dynamicObject, dynamic dynamic)
         {
             bool isEnable = false;
-            Field field2 = this.View.BusinessInfo.GetField("FMTONoChild");
+            Field childMtoNoField = this.View.BusinessInfo.GetField("FMTONoChild");
             PlanOrderBillView.PLBOMENTRY plBomView = (PlanOrderBillView.PLBOMENTRY)dynamicObject;
             if (plBomView.MaterialIdChild == null)
             {
                 // 物料为空，清空绑定的计划跟踪号
-                this.View.Model.SetValue(field2, dynamicObject, string.Empty);
+                this.View.Model.SetValue(childMtoNoField, dynamicObject, string.Empty);
                 this.View.StyleManager.SetEnabled("FMTONoChild", dynamicObject, "MfgPolicy", isEnable);
                 return;
             }
@@ -434,7 +434,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
             if (id == 0L)
             {
                 // 物料对应的生产政策为空，清空绑定的计划跟踪号
-                this.View.Model.SetValue(field2, dynamicObject, string.Empty);
+                this.View.Model.SetValue(childMtoNoField, dynamicObject, string.Empty);
                 this.View.StyleManager.SetEnabled("FMTONoChild", dynamicObject, "MfgPolicy", isEnable);
                 return;
             }
@@ -455,7 +455,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
             if (!isEnable)
             {
                 // 非MTO生产政策，清空绑定的计划跟踪号
-                this.View.Model.SetValue(field2, dynamicObject, string.Empty);
+                this.View.Model.SetValue(childMtoNoField, dynamicObject, string.Empty);
             }
             this.View.StyleManager.SetEnabled("FMTONoChild", dynamicObject, "MfgPolicy", isEnable);
         }
