@@ -955,36 +955,36 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.DynamicReport
             {
                 return list;
             }
-            int num = 1;
+            int zoneSeq = 1;
             foreach (DynamicObject item in dynamicObjectCollection)
             {
-                int dynamicValue = item.GetDynamicValue<int>("Length");
-                int dynamicValue2 = item.GetDynamicValue<int>("Number");
-                string dynamicValue3 = item.GetDynamicValue<string>("Unit");
-                bool dynamicValue4 = item.GetDynamicValue<bool>("IsKeepNatural");
-                bool flag = false;
+                int zoneLength = item.GetDynamicValue<int>("Length");
+                int zoneNumber = item.GetDynamicValue<int>("Number");
+                string zoneUnit = item.GetDynamicValue<string>("Unit");
+                bool keepNatural = item.GetDynamicValue<bool>("IsKeepNatural");
+                bool mergedIntoExisting = false;
                 if (!ListUtils.IsEmpty(list))
                 {
                     foreach (PLNTimeZoneSetting zoneSetting in list)
                     {
-                        if (zoneSetting.Unit == dynamicValue3 && zoneSetting.Length == dynamicValue)
+                        if (zoneSetting.Unit == zoneUnit && zoneSetting.Length == zoneLength)
                         {
-                            zoneSetting.Number += dynamicValue2;
-                            flag = true;
+                            zoneSetting.Number += zoneNumber;
+                            mergedIntoExisting = true;
                             break;
                         }
                     }
                 }
-                if (!flag)
+                if (!mergedIntoExisting)
                 {
                     PLNTimeZoneSetting pLNTimeZoneSetting = new PLNTimeZoneSetting();
-                    pLNTimeZoneSetting.IsKeepNatural = dynamicValue4;
-                    pLNTimeZoneSetting.Unit = dynamicValue3;
-                    pLNTimeZoneSetting.Number = dynamicValue2;
-                    pLNTimeZoneSetting.Length = dynamicValue;
-                    pLNTimeZoneSetting.Seq = num;
+                    pLNTimeZoneSetting.IsKeepNatural = keepNatural;
+                    pLNTimeZoneSetting.Unit = zoneUnit;
+                    pLNTimeZoneSetting.Number = zoneNumber;
+                    pLNTimeZoneSetting.Length = zoneLength;
+                    pLNTimeZoneSetting.Seq = zoneSeq;
                     list.Add(pLNTimeZoneSetting);
-                    num++;
+                    zoneSeq++;
                 }
             }
             return list;
