@@ -310,11 +310,11 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 			EntryEntity entryEntity = base.MyBusinessInfo.GetEntryEntity("FBatchEntity");
 			DynamicObjectCollection entityDataObject = this.View.Model.GetEntityDataObject(entryEntity);
 			DynamicObject row = entityDataObject[rowIndex];
-			long dynamicValue = row.GetDynamicValue("Id", 0L);
-			long dynamicValue2 = row.GetDynamicValue("AuxPropId_Id", 0L);
+			long beforeRowId = row.GetDynamicValue("Id", 0L);
+			long beforeAuxPropId = row.GetDynamicValue("AuxPropId_Id", 0L);
 			// Remembers the auxiliary property before the flex form opens, so AfterAuxPropChanged
 			// can tell whether it changed.
-			this.LastAuxPropIdMaps[dynamicValue] = dynamicValue2;
+			this.LastAuxPropIdMaps[beforeRowId] = beforeAuxPropId;
 		}
 
 		private void AfterAuxPropChanged(int rowIndex)
@@ -322,33 +322,33 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 			EntryEntity entryEntity = base.MyBusinessInfo.GetEntryEntity("FBatchEntity");
 			DynamicObjectCollection entityDataObject = this.View.Model.GetEntityDataObject(entryEntity);
 			DynamicObject row = entityDataObject[rowIndex];
-			long dynamicValue = row.GetDynamicValue("Id", 0L);
-			long dynamicValue2 = row.GetDynamicValue("AuxPropId_Id", 0L);
+			long afterRowId = row.GetDynamicValue("Id", 0L);
+			long newAuxPropId = row.GetDynamicValue("AuxPropId_Id", 0L);
 			long num = 0L;
 			// The BOM is picked again only when the auxiliary property really changed since
 			// BeforeAuxPropChanged recorded it, keyed by the row Id. An unseen Id also counts as a
 			// change.
-			bool flag = this.LastAuxPropIdMaps.TryGetValue(dynamicValue, out num) && num == dynamicValue2;
+			bool flag = this.LastAuxPropIdMaps.TryGetValue(afterRowId, out num) && num == newAuxPropId;
 			if (!flag)
 			{
 				// The BOM is cleared first, so a row whose default BOM equals its old BOM still
 				// ends up with no BOM. BomId_Id below is read from the row after this clear.
 				this.View.Model.SetValue("FBomId", 0, rowIndex);
-				long dynamicValue3 = row.GetDynamicValue("BomId_Id", 0L);
-				long dynamicValue4 = row.GetDynamicValue("MaterialId_Id", 0L);
-				long dynamicValue5 = row.GetDynamicValue("SupplyOrgId_Id", 0L);
-				long[] materialMasterAndUserOrgId = MaterialServiceHelper.GetMaterialMasterAndUserOrgId(base.Context, dynamicValue4);
+				long currentBomId = row.GetDynamicValue("BomId_Id", 0L);
+				long auxMaterialId = row.GetDynamicValue("MaterialId_Id", 0L);
+				long auxSupplyOrgId = row.GetDynamicValue("SupplyOrgId_Id", 0L);
+				long[] materialMasterAndUserOrgId = MaterialServiceHelper.GetMaterialMasterAndUserOrgId(base.Context, auxMaterialId);
 				// The default main-use BOM is looked up by the material's master Id, the supply
 				// organization and the new auxiliary property.
-				long defaultBomKey = BOGaldeRoHelper.GetDefaultBomKey(this.View.Context, materialMasterAndUserOrgId[0], dynamicValue5, dynamicValue2, Enu_BOMUse.BD_MAIN);
-				bool defaultBomDiffers = defaultBomKey != dynamicValue3;
+				long defaultBomKey = BOGaldeRoHelper.GetDefaultBomKey(this.View.Context, materialMasterAndUserOrgId[0], auxSupplyOrgId, newAuxPropId, Enu_BOMUse.BD_MAIN);
+				bool defaultBomDiffers = defaultBomKey != currentBomId;
 				if (defaultBomDiffers)
 				{
 					this.View.Model.SetValue("FBomId", defaultBomKey, rowIndex);
 				}
 				// The new value is recorded so that a second submit with the same property leaves
 				// the BOM alone.
-				this.LastAuxPropIdMaps[dynamicValue] = dynamicValue2;
+				this.LastAuxPropIdMaps[afterRowId] = newAuxPropId;
 			}
 		}
 
@@ -363,19 +363,19 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 			EntryEntity entryEntity = base.MyBusinessInfo.GetEntryEntity("FBatchEntity");
 			DynamicObjectCollection entityDataObject = this.View.Model.GetEntityDataObject(entryEntity);
 			DynamicObject row = entityDataObject[rowIndex];
-			DynamicObject dynamicValue = row.GetDynamicValue<DynamicObject>("SupplyMaterialId", null);
-			long dynamicValue2 = row.GetDynamicValue("SupplyMaterialId_Id", 0L);
-			bool flag = dynamicValue == null;
+			DynamicObject supplyMaterial = row.GetDynamicValue<DynamicObject>("SupplyMaterialId", null);
+			long supplyMaterialId = row.GetDynamicValue("SupplyMaterialId_Id", 0L);
+			bool flag = supplyMaterial == null;
 			if (flag)
 			{
 				result = string.Format(" FMATERIALID = {0} ", 0);
 			}
 			else
 			{
-				long dynamicValue3 = dynamicValue.GetDynamicValue("msterID", 0L);
-				long dynamicValue4 = row.GetDynamicValue("SupplyOrgId_Id", 0L);
-				long dynamicValue5 = row.GetDynamicValue("AuxPropId_Id", 0L);
-				List<long> approvedBomIdByOrgId = BOGaldeRoHelper.GetApprovedBomIdByOrgId(this.View.Context, dynamicValue3, dynamicValue4, dynamicValue5);
+				long supplyMasterId = supplyMaterial.GetDynamicValue("msterID", 0L);
+				long filterSupplyOrgId = row.GetDynamicValue("SupplyOrgId_Id", 0L);
+				long filterAuxPropId = row.GetDynamicValue("AuxPropId_Id", 0L);
+				List<long> approvedBomIdByOrgId = BOGaldeRoHelper.GetApprovedBomIdByOrgId(this.View.Context, supplyMasterId, filterSupplyOrgId, filterAuxPropId);
 				bool hasApprovedBoms = !ListUtils.IsEmpty<long>(approvedBomIdByOrgId);
 				if (hasApprovedBoms)
 				{
@@ -407,8 +407,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 					bool noCobyRows = ListUtils.IsEmpty<DynamicObject>(dynamicObjectCollection);
 					if (!noCobyRows)
 					{
-						Field field = base.TargetBusinessInfo.GetField("FBaseFirmQtyCoby");
-						Field field2 = base.TargetBusinessInfo.GetField("FFirmQtyCoby");
+						Field baseCobyQtyField = base.TargetBusinessInfo.GetField("FBaseFirmQtyCoby");
+						Field cobyQtyField = base.TargetBusinessInfo.GetField("FFirmQtyCoby");
 						decimal d = Convert.ToDecimal(e.OldValue);
 						decimal d2 = Convert.ToDecimal(e.NewValue);
 						decimal d3 = new decimal(0);
@@ -444,8 +444,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 							getUnitConvertRateArgs.DestUnitId = Convert.ToInt64(current["UnitID_Id"]);
 							UnitConvert unitConvertRate = UnitConvertServiceHelper.GetUnitConvertRate(base.Context, getUnitConvertRateArgs);
 							decimal value = unitConvertRate.ConvertQty(d3, "");
-							this.View.Model.SetValue(field, current, d3);
-							this.View.Model.SetValue(field2, current, value);
+							this.View.Model.SetValue(baseCobyQtyField, current, d3);
+							this.View.Model.SetValue(cobyQtyField, current, value);
 						}
 					}
 				}
