@@ -286,123 +286,123 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 			{
 				return;
 			}
-			long dynamicValue = dynamicObject.GetDynamicValue("Id", 0L);
+			long rowBillId = dynamicObject.GetDynamicValue("Id", 0L);
 			// Skips the refresh when the row's bill is the one already shown, so moving within the
 			// same row doesn't reload both reports.
-			if (dynamicValue == this.CurrShowRptBillId)
+			if (rowBillId == this.CurrShowRptBillId)
 			{
 				return;
 			}
 			// The id is recorded before the cache lookup and compute-id check. If either fails,
 			// selecting the same row again returns early and never retries.
-			this.CurrShowRptBillId = dynamicValue;
+			this.CurrShowRptBillId = rowBillId;
 			DynamicObject cachedRow;
-			if (!base.BillDataCache.TryGetValue(dynamicValue, out cachedRow))
+			if (!base.BillDataCache.TryGetValue(rowBillId, out cachedRow))
 			{
 				return;
 			}
-			string dynamicValue2 = cachedRow.GetDynamicValue<string>("ComputeId", null);
-			string dynamicValue3 = cachedRow.GetDynamicValue<string>("ComputerNo", null);
+			string computeId = cachedRow.GetDynamicValue<string>("ComputeId", null);
+			string computerNo = cachedRow.GetDynamicValue<string>("ComputerNo", null);
 			List<string> validComputeIds = MRPLogServiceHelper.GetValidComputeIds(base.Context, new List<string>
 			{
-				dynamicValue2
+				computeId
 			});
 			// GetValidComputeIds is called even for an empty ComputeId. Either an empty id or one
 			// it no longer returns stops here with the deleted-or-empty message.
-			if (dynamicValue2.IsNullOrEmptyOrWhiteSpace() || validComputeIds.IsEmpty<string>())
+			if (computeId.IsNullOrEmptyOrWhiteSpace() || validComputeIds.IsEmpty<string>())
 			{
 				base.View.ShowMessage(ResManager.LoadKDString("运算编号为空或运算编号已删除！", "015098000012770", SubSystemType.MFG, Array.Empty<object>()), MessageBoxType.Notice);
 				return;
 			}
-			SplitContainer control = base.View.GetControl<SplitContainer>("FSpliteContainer_BC01");
-			SplitContainer control2 = base.View.GetControl<SplitContainer>("FSpliteContainer_BC02");
+			SplitContainer outerSplit = base.View.GetControl<SplitContainer>("FSpliteContainer_BC01");
+			SplitContainer summarySplit = base.View.GetControl<SplitContainer>("FSpliteContainer_BC02");
 			// Passing false makes the second panel of the outer container visible, which holds the
 			// report area.
-			control.HideSecondPanel(false);
-			IDynamicFormView view = base.View.GetView(this.LMrpCalSummaryRptPageId);
-			IDynamicFormView view2 = base.View.GetView(this.RMrpCalSummaryRptPageId);
-			IDynamicFormView view3 = base.View.GetView(this.LMtrlDSDetailRptPageId);
-			IDynamicFormView view4 = base.View.GetView(this.RMtrlDSDetailRptPageId);
+			outerSplit.HideSecondPanel(false);
+			IDynamicFormView leftSummaryView = base.View.GetView(this.LMrpCalSummaryRptPageId);
+			IDynamicFormView rightSummaryView = base.View.GetView(this.RMrpCalSummaryRptPageId);
+			IDynamicFormView leftDetailView = base.View.GetView(this.LMtrlDSDetailRptPageId);
+			IDynamicFormView rightDetailView = base.View.GetView(this.RMtrlDSDetailRptPageId);
 			// Each report has a left and a right page id and toggles between them. If the left
 			// page is open, it is closed and the new report opens under the right id and panel.
 			// Otherwise the new one uses the left id. A new page never reuses the id of the page
 			// being closed in the same call.
-			string text = this.LMrpCalSummaryRptPageId;
+			string summaryRptPageId = this.LMrpCalSummaryRptPageId;
 			string detailRptPageId = this.LMtrlDSDetailRptPageId;
-			string targetKey = "FPanel_BC021";
-			string targetKey2 = "FPanel_BC022";
-			if (!view.IsNullOrEmpty())
+			string summaryTargetKey = "FPanel_BC021";
+			string detailTargetKey = "FPanel_BC022";
+			if (!leftSummaryView.IsNullOrEmpty())
 			{
-				view.Close();
+				leftSummaryView.Close();
 				// Close only marks the child view. Sending its action pushes the close to the
 				// client before the replacement is shown.
-				base.View.SendDynamicFormAction(view);
+				base.View.SendDynamicFormAction(leftSummaryView);
 				// Hides the panel that held the closed left summary report, so only the new
 				// right-side one stays visible.
-				control2.HideFirstPanel(true);
-				control2.HideSecondPanel(false);
-				text = this.RMrpCalSummaryRptPageId;
-				targetKey = "FPanel_BC0201";
+				summarySplit.HideFirstPanel(true);
+				summarySplit.HideSecondPanel(false);
+				summaryRptPageId = this.RMrpCalSummaryRptPageId;
+				summaryTargetKey = "FPanel_BC0201";
 			}
-			else if (!view2.IsNullOrEmpty())
+			else if (!rightSummaryView.IsNullOrEmpty())
 			{
-				view2.Close();
-				base.View.SendDynamicFormAction(view2);
+				rightSummaryView.Close();
+				base.View.SendDynamicFormAction(rightSummaryView);
 				// The right summary panel is hidden when it closes; the new report goes back to
 				// the left defaults.
-				control2.HideSecondPanel(true);
-				control2.HideFirstPanel(false);
+				summarySplit.HideSecondPanel(true);
+				summarySplit.HideFirstPanel(false);
 			}
-			if (!view3.IsNullOrEmpty())
+			if (!leftDetailView.IsNullOrEmpty())
 			{
-				view3.Close();
-				base.View.SendDynamicFormAction(view3);
+				leftDetailView.Close();
+				base.View.SendDynamicFormAction(leftDetailView);
 				detailRptPageId = this.RMtrlDSDetailRptPageId;
-				targetKey2 = "FPanel_BC0202";
+				detailTargetKey = "FPanel_BC0202";
 			}
-			else if (!view4.IsNullOrEmpty())
+			else if (!rightDetailView.IsNullOrEmpty())
 			{
-				view4.Close();
-				base.View.SendDynamicFormAction(view4);
+				rightDetailView.Close();
+				base.View.SendDynamicFormAction(rightDetailView);
 			}
 			// Both reports are filtered to this one material. A missing MaterialId_Id gives the
 			// single id "0".
-			long dynamicValue4 = cachedRow.GetDynamicValue("MaterialId_Id", 0L);
+			long rowMaterialId = cachedRow.GetDynamicValue("MaterialId_Id", 0L);
 			List<string> lstParentMaterialIds = new List<string>
 			{
-				dynamicValue4.ToString()
+				rowMaterialId.ToString()
 			};
-			SysReportShowParameter sysReportShowParameter = new SysReportShowParameter
+			SysReportShowParameter summaryShowParameter = new SysReportShowParameter
 			{
 				FormId = "PLN_MRPCalSummaryRpt",
 				ParentPageId = base.View.PageId,
-				PageId = text
+				PageId = summaryRptPageId
 			};
-			sysReportShowParameter.OpenStyle.ShowType = ShowType.InContainer;
-			sysReportShowParameter.OpenStyle.TagetKey = targetKey;
-			sysReportShowParameter.IsShowFilter = false;
-			sysReportShowParameter.CustomParams.Add("ParentFormId", "PLN_PLANORDER");
-			sysReportShowParameter.CustomParams.Add("ComputeId", dynamicValue2);
-			sysReportShowParameter.CustomParams.Add("ComputerNo", dynamicValue3);
+			summaryShowParameter.OpenStyle.ShowType = ShowType.InContainer;
+			summaryShowParameter.OpenStyle.TagetKey = summaryTargetKey;
+			summaryShowParameter.IsShowFilter = false;
+			summaryShowParameter.CustomParams.Add("ParentFormId", "PLN_PLANORDER");
+			summaryShowParameter.CustomParams.Add("ComputeId", computeId);
+			summaryShowParameter.CustomParams.Add("ComputerNo", computerNo);
 			// The same list instance is passed to both reports.
-			sysReportShowParameter.CustomComplexParams.Add("LstMaterialId", lstParentMaterialIds);
-			sysReportShowParameter.CustomComplexParams.Add("IsHideMenus", true);
-			base.View.ShowForm(sysReportShowParameter);
-			SysReportShowParameter sysReportShowParameter2 = new SysReportShowParameter
+			summaryShowParameter.CustomComplexParams.Add("LstMaterialId", lstParentMaterialIds);
+			summaryShowParameter.CustomComplexParams.Add("IsHideMenus", true);
+			base.View.ShowForm(summaryShowParameter);
+			SysReportShowParameter detailShowParameter = new SysReportShowParameter
 			{
 				FormId = "PLN_MtrlSupplyDemandDetailRpt",
 				ParentPageId = base.View.PageId,
 				PageId = detailRptPageId
 			};
-			sysReportShowParameter2.OpenStyle.ShowType = ShowType.InContainer;
-			sysReportShowParameter2.OpenStyle.TagetKey = targetKey2;
-			sysReportShowParameter2.IsShowFilter = false;
-			sysReportShowParameter2.CustomParams.Add("ParentFormId", "PLN_PLANORDER");
-			sysReportShowParameter2.CustomParams.Add("ComputeId", dynamicValue2);
-			sysReportShowParameter2.CustomParams.Add("ComputerNo", dynamicValue3);
-			sysReportShowParameter2.CustomComplexParams.Add("LstMaterialId", lstParentMaterialIds);
-			sysReportShowParameter2.CustomComplexParams.Add("IsHideMenus", true);
-			base.View.ShowForm(sysReportShowParameter2);
+			detailShowParameter.OpenStyle.ShowType = ShowType.InContainer;
+			detailShowParameter.OpenStyle.TagetKey = detailTargetKey;
+			detailShowParameter.IsShowFilter = false;
+			detailShowParameter.CustomParams.Add("ParentFormId", "PLN_PLANORDER");
+			detailShowParameter.CustomParams.Add("ComputeId", computeId);
+			detailShowParameter.CustomParams.Add("ComputerNo", computerNo);
+			detailShowParameter.CustomComplexParams.Add("LstMaterialId", lstParentMaterialIds);
+			detailShowParameter.CustomComplexParams.Add("IsHideMenus", true);
+			base.View.ShowForm(detailShowParameter);
 		}
 
 		public PlBatchEditPlugIn()
