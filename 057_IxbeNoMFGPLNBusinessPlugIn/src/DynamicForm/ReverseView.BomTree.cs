@@ -42,54 +42,54 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 			{
 				return;
 			}
-			Kingdee.BOS.Orm.DataEntity.DynamicObjectCollection dynamicObjectCollection = (dynamicObject["BomExpandResult"] as Kingdee.BOS.Orm.DataEntity.DynamicObjectCollection);
+			Kingdee.BOS.Orm.DataEntity.DynamicObjectCollection expandResultRows = (dynamicObject["BomExpandResult"] as Kingdee.BOS.Orm.DataEntity.DynamicObjectCollection);
 			// Each expanded row becomes a (demand organisation, material) pair; zero ids are
 			// dropped below, so a row with no demand organisation still contributes its material.
-			System.Collections.Generic.List<System.Tuple<long, long>> orgMaterialPairs = System.Linq.Enumerable.ToList<System.Tuple<long, long>>(System.Linq.Enumerable.Select<Kingdee.BOS.Orm.DataEntity.DynamicObject, System.Tuple<long, long>>(dynamicObjectCollection, (Kingdee.BOS.Orm.DataEntity.DynamicObject p) => new System.Tuple<long, long>(p.GetDynamicObjectItemValue("DemandOrgId_Id", 0L), p.GetDynamicObjectItemValue("MaterialId_Id", 0L))));
+			System.Collections.Generic.List<System.Tuple<long, long>> orgMaterialPairs = System.Linq.Enumerable.ToList<System.Tuple<long, long>>(System.Linq.Enumerable.Select<Kingdee.BOS.Orm.DataEntity.DynamicObject, System.Tuple<long, long>>(expandResultRows, (Kingdee.BOS.Orm.DataEntity.DynamicObject p) => new System.Tuple<long, long>(p.GetDynamicObjectItemValue("DemandOrgId_Id", 0L), p.GetDynamicObjectItemValue("MaterialId_Id", 0L))));
 			lstMaterial = System.Linq.Enumerable.ToList<long>(System.Linq.Enumerable.Distinct<long>(System.Linq.Enumerable.Select<System.Tuple<long, long>, long>(System.Linq.Enumerable.Where<System.Tuple<long, long>>(orgMaterialPairs, (System.Tuple<long, long> p) => p.Item2 > 0L), (System.Tuple<long, long> c) => c.Item2)));
 			lstDemandOrg = System.Linq.Enumerable.ToList<long>(System.Linq.Enumerable.Distinct<long>(System.Linq.Enumerable.Select<System.Tuple<long, long>, long>(System.Linq.Enumerable.Where<System.Tuple<long, long>>(orgMaterialPairs, (System.Tuple<long, long> p) => p.Item1 > 0L), (System.Tuple<long, long> c) => c.Item1)));
 			// The supply organisation map is keyed by the distinct positive demand organisations,
 			// so two rows from the same organisation cost one lookup.
 			demandSupplyMapDic = IxbeNo.MFG.ServiceHelper.PLN.ReserveViewServiceHelper.GetSupplyOrgByBizRelation(this.Context, lstDemandOrg);
-			BomExpandResult = System.Linq.Enumerable.ToList<Kingdee.BOS.Orm.DataEntity.DynamicObject>(dynamicObjectCollection);
-			Kingdee.BOS.Orm.DataEntity.DynamicObjectCollection dynamicObjectCollection2 = this.Model.GetEntityDataObject(GetBomTreeEntity);
+			BomExpandResult = System.Linq.Enumerable.ToList<Kingdee.BOS.Orm.DataEntity.DynamicObject>(expandResultRows);
+			Kingdee.BOS.Orm.DataEntity.DynamicObjectCollection bomTreeRows = this.Model.GetEntityDataObject(GetBomTreeEntity);
 			// The tree is rebuilt from scratch on every call; rows from an earlier expansion must
 			// not survive alongside the new ones.
-			dynamicObjectCollection2.Clear();
+			bomTreeRows.Clear();
 			// The BOM cache is filled from the raw expansion before tree rows are built, so
 			// anything that reads the cache while rows are created sees this expansion's data.
-			CreateBomCache(dynamicObjectCollection);
-			foreach (Kingdee.BOS.Orm.DataEntity.DynamicObject row in dynamicObjectCollection)
+			CreateBomCache(expandResultRows);
+			foreach (Kingdee.BOS.Orm.DataEntity.DynamicObject row in expandResultRows)
 			{
-				dynamicObjectCollection2.Add(this.CreateBomTreeRow(row));
+				bomTreeRows.Add(this.CreateBomTreeRow(row));
 			}
 			// References such as material and BOM objects are loaded in one batch for all rows;
 			// the display text below reads their Name and Number, which stay empty before this
 			// call.
-			Kingdee.BOS.ServiceHelper.DBServiceHelper.LoadReferenceObject(this.View.Context, System.Linq.Enumerable.ToArray<Kingdee.BOS.Orm.DataEntity.DynamicObject>(dynamicObjectCollection2), GetBomTreeEntity.DynamicObjectType, false);
+			Kingdee.BOS.ServiceHelper.DBServiceHelper.LoadReferenceObject(this.View.Context, System.Linq.Enumerable.ToArray<Kingdee.BOS.Orm.DataEntity.DynamicObject>(bomTreeRows), GetBomTreeEntity.DynamicObjectType, false);
 			// Replacement fields are set after references load and before any SubRowId comparison,
 			// because the cascade pass at the end depends on the SubRowId values settled here.
-			this.SetReplaceField(dynamicObjectCollection2);
+			this.SetReplaceField(bomTreeRows);
 			int num = 1;
-			foreach (Kingdee.BOS.Orm.DataEntity.DynamicObject current in dynamicObjectCollection2)
+			foreach (Kingdee.BOS.Orm.DataEntity.DynamicObject current in bomTreeRows)
 			{
-				Kingdee.BOS.Orm.DataEntity.DynamicObject dynamicObjectItemValue = current.GetDynamicObjectItemValue<Kingdee.BOS.Orm.DataEntity.DynamicObject>("TreeBomId", null);
-				Kingdee.BOS.Orm.DataEntity.DynamicObject dynamicObjectItemValue2 = current.GetDynamicObjectItemValue<Kingdee.BOS.Orm.DataEntity.DynamicObject>("BMaterialId", null);
-				string dynamicObjectItemValue3 = current.GetDynamicObjectItemValue("BRowId", "");
-				Kingdee.BOS.Orm.DataEntity.DynamicObject dynamicObjectItemValue4 = CreateDemandData(current);
-				BuildNoteData(dynamicObjectItemValue3, dynamicObjectItemValue4);
-				if ((dynamicObjectItemValue != null))
+				Kingdee.BOS.Orm.DataEntity.DynamicObject treeBom = current.GetDynamicObjectItemValue<Kingdee.BOS.Orm.DataEntity.DynamicObject>("TreeBomId", null);
+				Kingdee.BOS.Orm.DataEntity.DynamicObject treeMaterial = current.GetDynamicObjectItemValue<Kingdee.BOS.Orm.DataEntity.DynamicObject>("BMaterialId", null);
+				string treeRowId = current.GetDynamicObjectItemValue("BRowId", "");
+				Kingdee.BOS.Orm.DataEntity.DynamicObject treeDemandData = CreateDemandData(current);
+				BuildNoteData(treeRowId, treeDemandData);
+				if ((treeBom != null))
 				{
 					// A row with a BOM shows "material name(BOM number)", for example
 					// "Frame(BOM0001)"; this line expects the material reference to be loaded
 					// whenever the BOM is.
-					current["BShowText"] = dynamicObjectItemValue2["Name"] + string.Format("({0})", dynamicObjectItemValue["Number"]);
+					current["BShowText"] = treeMaterial["Name"] + string.Format("({0})", treeBom["Number"]);
 				}
 				else
 				{
-					if ((dynamicObjectItemValue2 != null))
+					if ((treeMaterial != null))
 					{
-						current["BShowText"] = dynamicObjectItemValue2["Name"].ToString();
+						current["BShowText"] = treeMaterial["Name"].ToString();
 					}
 					// Rows without a BOM and without a supply manager get a running number
 					// starting at 1, so the first such row gets 1 and the third gets 3; rows with
@@ -103,7 +103,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 			}
 			// This second pass runs only after every row has its display text and manager, because
 			// the cascade may touch rows later in the collection.
-			foreach (Kingdee.BOS.Orm.DataEntity.DynamicObject expandedRow in dynamicObjectCollection2)
+			foreach (Kingdee.BOS.Orm.DataEntity.DynamicObject expandedRow in bomTreeRows)
 			{
 				IxbeNo.MFG.Common.BusinessEntity.PLN.ReserveViewDataView.BomEntity bomEntity = new IxbeNo.MFG.Common.BusinessEntity.PLN.ReserveViewDataView.BomEntity(expandedRow);
 				// A row whose own id differs from its SubRowId has been tied to a replacement
@@ -185,12 +185,12 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 				{
 					num = current.GetDynamicObjectItemValue("DemandOrgId_Id", 0L);
 				}
-				long dynamicObjectItemValue = current.GetDynamicObjectItemValue("MaterialId_Id", 0L);
-				long dynamicObjectItemValue2 = current.GetDynamicObjectItemValue("BomId_Id", 0L);
+				long rowMaterialId = current.GetDynamicObjectItemValue("MaterialId_Id", 0L);
+				long rowBomId = current.GetDynamicObjectItemValue("BomId_Id", 0L);
 				// Demand rows with no material never reach the expansion.
-				if ((dynamicObjectItemValue > 0L))
+				if ((rowMaterialId > 0L))
 				{
-					System.Collections.Generic.IEnumerable<Kingdee.BOS.Orm.DataEntity.DynamicObject> supplyOrgBomId = IxbeNo.MFG.ServiceHelper.PLN.PlanWorkBenchServiceHelper.GetSupplyOrgBomId(this.Context, dynamicObjectItemValue, num, dynamicObjectItemValue2);
+					System.Collections.Generic.IEnumerable<Kingdee.BOS.Orm.DataEntity.DynamicObject> supplyOrgBomId = IxbeNo.MFG.ServiceHelper.PLN.PlanWorkBenchServiceHelper.GetSupplyOrgBomId(this.Context, rowMaterialId, num, rowBomId);
 					// When no BOM is found for the supply organisation, the row keeps the material
 					// and BOM ids carried on the demand itself.
 					if (((supplyOrgBomId == null) || (Kingdee.BOS.Util.ListUtils.IsEmpty(supplyOrgBomId) != false)))
@@ -203,9 +203,9 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 						// One source row is made for each BOM returned, so a single demand can
 						// produce several expansion roots, each pinned to the chosen supply
 						// organisation.
-						foreach (Kingdee.BOS.Orm.DataEntity.DynamicObject current2 in supplyOrgBomId)
+						foreach (Kingdee.BOS.Orm.DataEntity.DynamicObject supplyOrgBom in supplyOrgBomId)
 						{
-							IxbeNo.MFG.Common.BusinessEntity.ENG.BomView bomView = (IxbeNo.MFG.Common.BusinessEntity.ENG.BomView)current2;
+							IxbeNo.MFG.Common.BusinessEntity.ENG.BomView bomView = (IxbeNo.MFG.Common.BusinessEntity.ENG.BomView)supplyOrgBom;
 							long mATERIALID_Id = bomView.MATERIALID_Id;
 							long id = bomView.Id;
 							IxbeNo.Core.MFG.ENG.BomExpand.BomForwardSourceDynamicRow bomForwardSourceDynamicRow = this.CreateBomForwardSourceRow(current, workCalTreeData);
