@@ -43,13 +43,13 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                 int entryCurrentRowIndex = this.View.Model.GetEntryCurrentRowIndex("FBomEntity");
                 for (int i = entryCurrentRowIndex + 1; i < dynamicObjectCollection.Count; i++)
                 {
-                    DynamicObject dynamicValue = dynamicObjectCollection[i].GetDynamicValue<DynamicObject>("BMaterialId", null);
-                    string dynamicValue2 = dynamicValue.GetDynamicValue<string>("Number", null);
+                    DynamicObject rowMaterial = dynamicObjectCollection[i].GetDynamicValue<DynamicObject>("BMaterialId", null);
+                    string materialNumber = rowMaterial.GetDynamicValue<string>("Number", null);
                     // Both the display text and the material number are upper-cased before
                     // Contains, so matching is case-insensitive and finds the text anywhere inside
                     // the value.
                     if (dynamicObjectCollection[i].GetDynamicValue<string>("BShowText", null).ToUpper().Contains(value.ToUpper())
-                        || dynamicValue2.ToUpper().Contains(value.ToUpper()))
+                        || materialNumber.ToUpper().Contains(value.ToUpper()))
                     {
                         this.View.SetEntityFocusRow("FBomEntity", i);
                         return;
@@ -59,10 +59,10 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                 // itself, focus stays where it is.
                 for (int j = 0; j < entryCurrentRowIndex; j++)
                 {
-                    DynamicObject dynamicValue3 = dynamicObjectCollection[j].GetDynamicValue<DynamicObject>("BMaterialId", null);
-                    string dynamicValue4 = dynamicValue3.GetDynamicValue<string>("Number", null);
+                    DynamicObject wrapRowMaterial = dynamicObjectCollection[j].GetDynamicValue<DynamicObject>("BMaterialId", null);
+                    string wrapMaterialNumber = wrapRowMaterial.GetDynamicValue<string>("Number", null);
                     if (dynamicObjectCollection[j].GetDynamicValue<string>("BShowText", null).ToUpper().Contains(value.ToUpper())
-                        || dynamicValue4.ToUpper().Contains(value.ToUpper()))
+                        || wrapMaterialNumber.ToUpper().Contains(value.ToUpper()))
                     {
                         this.View.SetEntityFocusRow("FBomEntity", j);
                         return;
