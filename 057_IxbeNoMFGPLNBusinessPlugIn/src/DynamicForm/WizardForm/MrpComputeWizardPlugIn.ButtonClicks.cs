@@ -286,11 +286,11 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
                 {
                     OperateResultCollection operateResultCollection = new OperateResultCollection();
                     ReserveLinkServiceHelper.DeleteAllReserveLink(View.Context);
-                    string text2 = ResManager.LoadKDString("清除预留关系成功!", "015098000014528", SubSystemType.MFG, new object[0]);
-                    View.ShowMessage(text2, MessageBoxType.Advise);
+                    string successMessage = ResManager.LoadKDString("清除预留关系成功!", "015098000014528", SubSystemType.MFG, new object[0]);
+                    View.ShowMessage(successMessage, MessageBoxType.Advise);
                     OperateResult operateResult = new OperateResult
                     {
-                        Message = text2,
+                        Message = successMessage,
                         SuccessStatus = true
                     };
                     operateResultCollection.Add(operateResult);
