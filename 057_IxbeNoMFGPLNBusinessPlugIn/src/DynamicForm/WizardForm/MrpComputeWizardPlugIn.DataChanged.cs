@@ -355,13 +355,13 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
             {
                 return;
             }
-            bool value = MFGBillUtil.GetValue<bool>(base.View.Model, "FIsMrpPlan", -1, false, (string)null);
-            bool value2 = MFGBillUtil.GetValue<bool>(base.View.Model, "FIsMpsPlan", -1, false, (string)null);
+            bool isMrpPlan = MFGBillUtil.GetValue<bool>(base.View.Model, "FIsMrpPlan", -1, false, (string)null);
+            bool isMpsPlan = MFGBillUtil.GetValue<bool>(base.View.Model, "FIsMpsPlan", -1, false, (string)null);
 
             //虚设方案与MRP计算策略联动
-            if (!value)
+            if (!isMrpPlan)
             {
-                if (value2)
+                if (isMpsPlan)
                 {
                     Entity entity = base.View.BillBusinessInfo.GetEntity("FEntity");
                     DynamicObjectCollection entityDataObject = base.View.Model.GetEntityDataObject(entity);
@@ -382,7 +382,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
             }
             // With both MRP and MPS off, every entry is removed. With both on, the entries are
             // left as they are.
-            if (!value && !value2)
+            if (!isMrpPlan && !isMpsPlan)
             {
                 base.Model.DeleteEntryData("FEntity");
             }
