@@ -122,21 +122,21 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
 			}
 			DynamicObjectCollection dynamicObjectCollection = QueryServiceHelper.GetDynamicObjectCollection(base.View.Context, queryBuilderParemeter, null);
 			Entity entryEntity = base.View.BillBusinessInfo.GetEntryEntity("FEntity");
-			Field field = base.View.BillBusinessInfo.GetField("FRelationFormId");
-			Field field2 = base.View.BillBusinessInfo.GetField("FRelationInterId");
-			Field field3 = base.View.BillBusinessInfo.GetField("FRelationBillNo");
+			Field relationFormIdField = base.View.BillBusinessInfo.GetField("FRelationFormId");
+			Field relationInterIdField = base.View.BillBusinessInfo.GetField("FRelationInterId");
+			Field relationBillNoField = base.View.BillBusinessInfo.GetField("FRelationBillNo");
 			base.View.BillBusinessInfo.GetField("FRelationEntryId");
 			base.View.BillBusinessInfo.GetField("FRelationSeqNo");
-			Field field4 = base.View.BillBusinessInfo.GetField("FMaterialId");
-			Field field5 = base.View.BillBusinessInfo.GetField("FDemandDate");
-			Field field6 = base.View.BillBusinessInfo.GetField("FQty");
-			Field field7 = base.View.BillBusinessInfo.GetField("FUnitID");
+			Field materialField = base.View.BillBusinessInfo.GetField("FMaterialId");
+			Field demandDateField = base.View.BillBusinessInfo.GetField("FDemandDate");
+			Field qtyField = base.View.BillBusinessInfo.GetField("FQty");
+			Field unitField = base.View.BillBusinessInfo.GetField("FUnitID");
 			base.View.BillBusinessInfo.GetField("FPriority");
 			base.View.BillBusinessInfo.GetField("FReserveType");
-			Field field8 = base.View.BillBusinessInfo.GetField("FBomId");
-			Field field9 = base.View.BillBusinessInfo.GetField("FDemandOrgId");
-			Field field10 = base.View.BillBusinessInfo.GetField("FSupplyOrgId");
-			Field field11 = base.View.BillBusinessInfo.GetField("FAUXPROPID");
+			Field bomField = base.View.BillBusinessInfo.GetField("FBomId");
+			Field demandOrgField = base.View.BillBusinessInfo.GetField("FDemandOrgId");
+			Field supplyOrgField = base.View.BillBusinessInfo.GetField("FSupplyOrgId");
+			Field auxPropField = base.View.BillBusinessInfo.GetField("FAUXPROPID");
 			// Removes empty rows before appending, so new rows follow existing data. Sequence
 			// numbers still restart at 1.
 			base.View.Model.ClearNoDataRow();
@@ -149,19 +149,19 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
 				{
 					entryEntity.SeqDynamicProperty.SetValue(billRow, rowSeq);
 				}
-				billRow.SetDynamicObjectItemValue(field, planOrderRow["FFORMID"]);
-				billRow.SetDynamicObjectItemValue(field2, planOrderRow["FID"]);
-				billRow.SetDynamicObjectItemValue(field3, planOrderRow["FBillNo"]);
+				billRow.SetDynamicObjectItemValue(relationFormIdField, planOrderRow["FFORMID"]);
+				billRow.SetDynamicObjectItemValue(relationInterIdField, planOrderRow["FID"]);
+				billRow.SetDynamicObjectItemValue(relationBillNoField, planOrderRow["FBillNo"]);
 				// The demand row takes the supply material, not FMaterialId, which is queried but
 				// not written.
-				billRow.SetDynamicObjectItemValue(field4, planOrderRow["FSupplyMaterialId"]);
-				billRow.SetDynamicObjectItemValue(field5, planOrderRow["FFirmStartDate"]);
-				billRow.SetDynamicObjectItemValue(field6, planOrderRow["FFirmQty"]);
-				billRow.SetDynamicObjectItemValue(field7, planOrderRow["FUnitId"]);
-				billRow.SetDynamicObjectItemValue(field8, planOrderRow["FBomId"]);
-				billRow.SetDynamicObjectItemValue(field9, planOrderRow["FDemandOrgId"]);
-				billRow.SetDynamicObjectItemValue(field10, planOrderRow["FSupplyOrgId"]);
-				billRow.SetDynamicObjectItemValue(field11, planOrderRow["FAuxPropId"]);
+				billRow.SetDynamicObjectItemValue(materialField, planOrderRow["FSupplyMaterialId"]);
+				billRow.SetDynamicObjectItemValue(demandDateField, planOrderRow["FFirmStartDate"]);
+				billRow.SetDynamicObjectItemValue(qtyField, planOrderRow["FFirmQty"]);
+				billRow.SetDynamicObjectItemValue(unitField, planOrderRow["FUnitId"]);
+				billRow.SetDynamicObjectItemValue(bomField, planOrderRow["FBomId"]);
+				billRow.SetDynamicObjectItemValue(demandOrgField, planOrderRow["FDemandOrgId"]);
+				billRow.SetDynamicObjectItemValue(supplyOrgField, planOrderRow["FSupplyOrgId"]);
+				billRow.SetDynamicObjectItemValue(auxPropField, planOrderRow["FAuxPropId"]);
 				entityDataObject.Add(billRow);
 				rowSeq++;
 			}
