@@ -263,14 +263,14 @@ namespace IxbeNo.MFG.App
             List<long> entryIds = saveBills.Select(x => x.GetDynamicValue<long>("ConfilctEntryId")).Distinct().ToList();
 
             List<DynamicObject> dys = new List<DynamicObject>();
-            StringBuilder sb1 = new StringBuilder();
+            StringBuilder conflictSql = new StringBuilder();
             string sqlWith = StringUtils.GetSqlWithCardinality(entryIds.Count, "@FID", 1, true);
 
-            sb1.AppendLine(" SELECT FBIZFORMID, FBIZINTERID,FBIZENTRYID,FCONFILCTFORMID,FCONFILCTID,FCONFILCTENTRYID,FCONFILCTBILLNO,FCONFILCTSEQ  ");
-            sb1.AppendLine(" FROM T_MFG_BUSINESSCONFLICT T1 ");
-            sb1.AppendLine(" INNER JOIN {0} Temp ON Temp.FID =T1.FCONFILCTENTRYID ");
-            sb1.AppendLine(" WHERE FCONFILCTFORMID =@ConfilctFormId ");
-            string sql = string.Format(sb1.ToString(), sqlWith);
+            conflictSql.AppendLine(" SELECT FBIZFORMID, FBIZINTERID,FBIZENTRYID,FCONFILCTFORMID,FCONFILCTID,FCONFILCTENTRYID,FCONFILCTBILLNO,FCONFILCTSEQ  ");
+            conflictSql.AppendLine(" FROM T_MFG_BUSINESSCONFLICT T1 ");
+            conflictSql.AppendLine(" INNER JOIN {0} Temp ON Temp.FID =T1.FCONFILCTENTRYID ");
+            conflictSql.AppendLine(" WHERE FCONFILCTFORMID =@ConfilctFormId ");
+            string sql = string.Format(conflictSql.ToString(), sqlWith);
 
             List<SqlParam> ps = new List<SqlParam>();
             ps.Add(new SqlParam("@FID", KDDbType.udt_inttable, entryIds.ToArray()));
@@ -346,15 +346,15 @@ namespace IxbeNo.MFG.App
         /// </summary>
         public Dictionary<string, ConcurrentDictionary<string, List<long>>> GetBOMCache(Context ctx)
         {
-            ConcurrentDictionary<string, List<long>> dictProductSub1 = AppServiceContext.MFGCacheManager.GetData<ConcurrentDictionary<string, List<long>>>(ctx, "EB83085E-756B-412E-BEDF-0B2D7E4F17C3");
-            ConcurrentDictionary<string, List<long>> dictSubProduct2 = AppServiceContext.MFGCacheManager.GetData<ConcurrentDictionary<string, List<long>>>(ctx, "8AB61FBD-268D-476A-A447-D587CF0E5BE3");
-            ConcurrentDictionary<string, List<long>> dictAuxAttribute3 = AppServiceContext.MFGCacheManager.GetData<ConcurrentDictionary<string, List<long>>>(ctx, "131AF148-1F92-44AB-BD57-00C893ED428D");
+            ConcurrentDictionary<string, List<long>> dictProductSub = AppServiceContext.MFGCacheManager.GetData<ConcurrentDictionary<string, List<long>>>(ctx, "EB83085E-756B-412E-BEDF-0B2D7E4F17C3");
+            ConcurrentDictionary<string, List<long>> dictSubProduct = AppServiceContext.MFGCacheManager.GetData<ConcurrentDictionary<string, List<long>>>(ctx, "8AB61FBD-268D-476A-A447-D587CF0E5BE3");
+            ConcurrentDictionary<string, List<long>> dictAuxAttribute = AppServiceContext.MFGCacheManager.GetData<ConcurrentDictionary<string, List<long>>>(ctx, "131AF148-1F92-44AB-BD57-00C893ED428D");
 
             return new Dictionary<string, ConcurrentDictionary<string, List<long>>>()
             {
-                { "EB83085E-756B-412E-BEDF-0B2D7E4F17C3", dictProductSub1 ?? new ConcurrentDictionary<string, List<long>>()},
-                { "8AB61FBD-268D-476A-A447-D587CF0E5BE3", dictSubProduct2 ?? new ConcurrentDictionary<string, List<long>>()},
-                { "131AF148-1F92-44AB-BD57-00C893ED428D", dictAuxAttribute3 ?? new ConcurrentDictionary<string, List<long>>()}
+                { "EB83085E-756B-412E-BEDF-0B2D7E4F17C3", dictProductSub ?? new ConcurrentDictionary<string, List<long>>()},
+                { "8AB61FBD-268D-476A-A447-D587CF0E5BE3", dictSubProduct ?? new ConcurrentDictionary<string, List<long>>()},
+                { "131AF148-1F92-44AB-BD57-00C893ED428D", dictAuxAttribute ?? new ConcurrentDictionary<string, List<long>>()}
             };
         }
 
@@ -432,8 +432,8 @@ namespace IxbeNo.MFG.App
         {
             List<string> orgIds = new List<string>();
             string sql = " select FINTERID from T_BAS_NETWORKCTRLRECORDS T1 INNER JOIN t_Bas_Networkctrlobject T2 ON T1.FNETCTRLID=T2.FID AND T2.fmetaobjectid=@FormId ";
-            SqlParam param1 = new SqlParam("@FormId", KDDbType.String, formId);
-            using (IDataReader reader = AppServiceContext.DbUtils.ExecuteReader(ctx, sql,new List<SqlParam>() { param1 }))
+            SqlParam formIdParam = new SqlParam("@FormId", KDDbType.String, formId);
+            using (IDataReader reader = AppServiceContext.DbUtils.ExecuteReader(ctx, sql,new List<SqlParam>() { formIdParam }))
             {
                 while (reader.Read())
                 {
