@@ -201,18 +201,18 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
                         // The primary key is captured before the picker opens, so the callback
                         // assigns to this record even if the view changes afterwards.
                         long pkId = Convert.ToInt64(this.View.Model.GetPKValue());
-                        ListSelBillShowParameter listSelBillShowParameter = new ListSelBillShowParameter();
-                        listSelBillShowParameter.FormId = "BD_MATERIAL";
-                        listSelBillShowParameter.PermissionItemId = "6e44119a58cb4a8e86f6c385e14a17ad";
+                        ListSelBillShowParameter assignShowParameter = new ListSelBillShowParameter();
+                        assignShowParameter.FormId = "BD_MATERIAL";
+                        assignShowParameter.PermissionItemId = "6e44119a58cb4a8e86f6c385e14a17ad";
                         // This assumes a demand organisation is set. If it is empty, the cast
                         // gives null and the indexer throws.
-                        listSelBillShowParameter.UseOrgId = Convert.ToInt64((this.View.Model.GetValue("FDemandOrgId") as DynamicObject)["Id"]);
-                        listSelBillShowParameter.ParentPageId = this.View.PageId;
-                        listSelBillShowParameter.MultiSelect = true;
-                        listSelBillShowParameter.IsIsolationOrg = true;
+                        assignShowParameter.UseOrgId = Convert.ToInt64((this.View.Model.GetValue("FDemandOrgId") as DynamicObject)["Id"]);
+                        assignShowParameter.ParentPageId = this.View.PageId;
+                        assignShowParameter.MultiSelect = true;
+                        assignShowParameter.IsIsolationOrg = true;
                         // Materials whose FERPCLSID is 13 are excluded from assignment.
-                        listSelBillShowParameter.ListFilterParameter.Filter = string.Format("FERPCLSID !='{0}'", 13);
-                        this.View.ShowForm(listSelBillShowParameter, delegate(FormResult selectData)
+                        assignShowParameter.ListFilterParameter.Filter = string.Format("FERPCLSID !='{0}'", 13);
+                        this.View.ShowForm(assignShowParameter, delegate(FormResult selectData)
                         {
                             this.SetMaterialSupplySource(selectData.ReturnData, pkId);
                         });
@@ -243,15 +243,15 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
                                         -1L
                                     };
                                 }
-                                ListSelBillShowParameter listSelBillShowParameter2 = new ListSelBillShowParameter();
-                                listSelBillShowParameter2.FormId = "BD_MATERIAL";
-                                listSelBillShowParameter2.PermissionItemId = "6e44119a58cb4a8e86f6c385e14a17ad";
-                                listSelBillShowParameter2.ParentPageId = this.View.PageId;
-                                listSelBillShowParameter2.MultiSelect = true;
+                                ListSelBillShowParameter unassignShowParameter = new ListSelBillShowParameter();
+                                unassignShowParameter.FormId = "BD_MATERIAL";
+                                unassignShowParameter.PermissionItemId = "6e44119a58cb4a8e86f6c385e14a17ad";
+                                unassignShowParameter.ParentPageId = this.View.PageId;
+                                unassignShowParameter.MultiSelect = true;
                                 // Unassigning turns off organisation isolation, so materials
                                 // already assigned from any organisation can be picked.
-                                listSelBillShowParameter2.IsIsolationOrg = false;
-                                listSelBillShowParameter2.ExtJoinTables.Add(new ExtJoinTableDescription
+                                unassignShowParameter.IsIsolationOrg = false;
+                                unassignShowParameter.ExtJoinTables.Add(new ExtJoinTableDescription
                                 {
                                     FieldName = "FID",
                                     JoinOption = QueryBuilderParemeter.JoinOption.InnerJoin,
@@ -262,8 +262,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
                                 // Duplicates are removed before the ids are sent as the
                                 // integer-table parameter.
                                 SqlParam item = new SqlParam("@FID", KDDbType.udt_inttable, list.Distinct<long>().ToArray<long>());
-                                listSelBillShowParameter2.SqlParams.Add(item);
-                                this.View.ShowForm(listSelBillShowParameter2, delegate(FormResult selectData)
+                                unassignShowParameter.SqlParams.Add(item);
+                                this.View.ShowForm(unassignShowParameter, delegate(FormResult selectData)
                                 {
                                     // Passing 0 as the source id makes SetMaterialSupplySource
                                     // clear the assignment and report "unassigned" for each row.
@@ -334,25 +334,25 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
                 SupplyManagementServiceHelper.SetMaterialSupply(this.Context, list, pkId);
                 for (int i = 0; i < selectedRows.Count; i++)
                 {
-                    OperateResult operateResult2 = new OperateResult();
+                    OperateResult successResult = new OperateResult();
                     ListSelectedRow listSelectedRow = selectedRows[i];
                     bool isUnassign = pkId <= 0L;
                     if (isUnassign)
                     {
-                        operateResult2.Message = string.Format(KDResManager.LoadKDString("{0}，反指派供应来源成功！", "015098000018520", SubSystemType.MFG, new object[0]), listSelectedRow.Name);
+                        successResult.Message = string.Format(KDResManager.LoadKDString("{0}，反指派供应来源成功！", "015098000018520", SubSystemType.MFG, new object[0]), listSelectedRow.Name);
                     }
                     else
                     {
-                        operateResult2.Message = string.Format(KDResManager.LoadKDString("{0}，指派供应来源成功！", "015098000002890", SubSystemType.MFG, new object[0]), listSelectedRow.Name);
+                        successResult.Message = string.Format(KDResManager.LoadKDString("{0}，指派供应来源成功！", "015098000002890", SubSystemType.MFG, new object[0]), listSelectedRow.Name);
                     }
-                    operateResult2.MessageType = MessageType.Normal;
-                    operateResult2.Name = listSelectedRow.Number;
-                    operateResult2.PKValue = listSelectedRow.PrimaryKeyValue;
+                    successResult.MessageType = MessageType.Normal;
+                    successResult.Name = listSelectedRow.Number;
+                    successResult.PKValue = listSelectedRow.PrimaryKeyValue;
                     // RowIndex is the position in the filtered list, not in the original
                     // selection.
-                    operateResult2.RowIndex = i;
-                    operateResult2.SuccessStatus = true;
-                    operationResult.OperateResult.Add(operateResult2);
+                    successResult.RowIndex = i;
+                    successResult.SuccessStatus = true;
+                    operationResult.OperateResult.Add(successResult);
                 }
                 this.View.ShowOperateResult(operationResult.OperateResult, "BOS_BatchTips");
             }
