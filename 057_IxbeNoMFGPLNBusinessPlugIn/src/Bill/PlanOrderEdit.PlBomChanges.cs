@@ -266,7 +266,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
                 return;
             }
             // 构造获得单位换算值参数对象
-            GetUnitConvertRateArgs getUnitConvertRateArgs = new GetUnitConvertRateArgs
+            GetUnitConvertRateArgs childConvertArgs = new GetUnitConvertRateArgs
             {
                 //从物料视图中获取物料主键  
                 MaterialId = plBomView.MaterialIdChild_Id,
@@ -278,7 +278,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
                 DestUnitId = plBomView.UnitIDChild_Id
             };
             //获取单位换算比例
-            UnitConvert unitConvertRate = UnitConvertServiceHelper.GetUnitConvertRate(base.Context, getUnitConvertRateArgs);
+            UnitConvert unitConvertRate = UnitConvertServiceHelper.GetUnitConvertRate(base.Context, childConvertArgs);
             //非级阶重算时，更新分子
             if (!isByND && plBomView.BaseNumerator != numerator)
             {
@@ -293,7 +293,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
                 // This denominator conversion uses the header material and its units, not the
                 // child row's units as the numerator conversion does.
                 DynamicObject dataObject = base.View.Model.DataObject;
-                GetUnitConvertRateArgs getUnitConvertRateArgs2 = new GetUnitConvertRateArgs
+                GetUnitConvertRateArgs headConvertArgs = new GetUnitConvertRateArgs
                 {
                     // 从物料视图中获取物料主键
                     PrimaryKey = dataObject.GetDynamicValue<long>("MaterialId_Id", 0L),
@@ -305,9 +305,9 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
                     DestUnitId = dataObject.GetDynamicValue<long>("UnitID_Id", 0L)
                 };
                 // 获取单位换算比例
-                UnitConvert unitConvertRate2 = UnitConvertServiceHelper.GetUnitConvertRate(base.Context, getUnitConvertRateArgs2);
+                UnitConvert headConvertRate = UnitConvertServiceHelper.GetUnitConvertRate(base.Context, headConvertArgs);
                 plBomView.BASEDENOMINATOR = baseDenominator;
-                plBomView.Denominator = unitConvertRate2.ConvertQty(baseDenominator, "");
+                plBomView.Denominator = headConvertRate.ConvertQty(baseDenominator, "");
                 this.View.UpdateView("FBASEDENOMINATOR", num);
                 this.View.UpdateView("FDenominator", num);
             }
