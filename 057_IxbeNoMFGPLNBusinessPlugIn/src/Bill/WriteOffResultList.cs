@@ -315,7 +315,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
                 List<SelectorItemInfo> selectorItemInfo = new List<SelectorItemInfo>();
                 selectorItemInfo.Add(new SelectorItemInfo("FForecastBillNo"));
                 selectorItemInfo.Add(new SelectorItemInfo("FID"));
-                QueryBuilderParemeter queryBuilderParemeter1 = new QueryBuilderParemeter()
+                QueryBuilderParemeter saleOrderQuery = new QueryBuilderParemeter()
                 {
                     BusinessInfo = this.ListView.BillBusinessInfo,
                     SelectItems = selectorItemInfo,
@@ -323,16 +323,16 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
                 };
                 // Bills sharing a sales order number with any written-off row are included too, so
                 // the result can be wider than the forecast-number match alone.
-                queryBuilderParemeter1.ExtJoinTables.Add(new ExtJoinTableDescription
+                saleOrderQuery.ExtJoinTables.Add(new ExtJoinTableDescription
                 {
                     FieldName = "FID",
                     ScourceKey = "FSaleOrderNo",
                     TableName = StringUtils.GetSqlWithCardinality(fSaleNos.Count, "@sp_salBNo", 3),
                     TableNameAs = "sp_salfilter",
                 });
-                queryBuilderParemeter1.SqlParams.Add(new SqlParam("@sp_salBNo", KDDbType.udt_nvarchartable, fSaleNos.ToArray()));
+                saleOrderQuery.SqlParams.Add(new SqlParam("@sp_salBNo", KDDbType.udt_nvarchartable, fSaleNos.ToArray()));
 
-                DynamicObjectCollection rr = QueryServiceHelper.GetDynamicObjectCollection(this.Context, queryBuilderParemeter1, null);
+                DynamicObjectCollection rr = QueryServiceHelper.GetDynamicObjectCollection(this.Context, saleOrderQuery, null);
                 if (!ListUtils.IsEmpty(rr))
                     resIds.AddRange(rr.Where(x => !ObjectUtils.IsNullOrEmpty(x["FID"])).Select(x => Convert.ToString(x["FID"])));
             }
