@@ -180,40 +180,40 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.DynamicReport
 		private void AfterFilter()
 		{
 			// Any open detail is closed first, because it belongs to the summary being replaced.
-			IDynamicFormView view = this.View.GetView(this._detailPageId);
-			if (!ObjectUtils.IsNullOrEmpty(view))
+			IDynamicFormView openDetailView = this.View.GetView(this._detailPageId);
+			if (!ObjectUtils.IsNullOrEmpty(openDetailView))
 			{
-				view.Close();
-				this.View.SendDynamicFormAction(view);
+				openDetailView.Close();
+				this.View.SendDynamicFormAction(openDetailView);
 			}
-			SplitContainer splitContainer = (SplitContainer)this.View.GetControl("FSpliteContainer");
-			splitContainer.HideSecondPanel(true);
+			SplitContainer detailSplit = (SplitContainer)this.View.GetControl("FSpliteContainer");
+			detailSplit.HideSecondPanel(true);
 			// Summary pages alternate between two panels and two page ids. If the first summary is
 			// open, it is closed and the new one opens in FPSummary2 under the second id, so a new
 			// page never reuses the id of a page that was just closed.
 			string tragetPanel = "FPSummary1";
 			string pageId = this._summaryPageId1;
-			IDynamicFormView view2 = this.View.GetView(this._summaryPageId1);
-			IDynamicFormView view3 = this.View.GetView(this._summaryPageId2);
-			SplitContainer splitContainer2 = (SplitContainer)this.View.GetControl("FSpliteContainer1");
-			if (!ObjectUtils.IsNullOrEmpty(view2))
+			IDynamicFormView firstSummaryView = this.View.GetView(this._summaryPageId1);
+			IDynamicFormView secondSummaryView = this.View.GetView(this._summaryPageId2);
+			SplitContainer summarySplit = (SplitContainer)this.View.GetControl("FSpliteContainer1");
+			if (!ObjectUtils.IsNullOrEmpty(firstSummaryView))
 			{
-				view2.Close();
-				this.View.SendDynamicFormAction(view2);
+				firstSummaryView.Close();
+				this.View.SendDynamicFormAction(firstSummaryView);
 				tragetPanel = "FPSummary2";
 				pageId = this._summaryPageId2;
-				splitContainer2.HideFirstPanel(true);
-				splitContainer2.HideSecondPanel(false);
+				summarySplit.HideFirstPanel(true);
+				summarySplit.HideSecondPanel(false);
 			}
 			else
 			{
-				if (!ObjectUtils.IsNullOrEmpty(view3))
+				if (!ObjectUtils.IsNullOrEmpty(secondSummaryView))
 				{
-					view3.Close();
-					this.View.SendDynamicFormAction(view3);
+					secondSummaryView.Close();
+					this.View.SendDynamicFormAction(secondSummaryView);
 				}
-				splitContainer2.HideSecondPanel(true);
-				splitContainer2.HideFirstPanel(false);
+				summarySplit.HideSecondPanel(true);
+				summarySplit.HideFirstPanel(false);
 			}
 			this.ShowSummary(tragetPanel, pageId);
 		}
