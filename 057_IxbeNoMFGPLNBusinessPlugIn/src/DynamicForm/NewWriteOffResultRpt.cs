@@ -126,29 +126,29 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 			}
 			List<long> listMaterialMasterId = null;
 			string str = this.nameAll;
-			DynamicObjectCollection dynamicObjectCollection = DataEntityExtend.GetDynamicObjectItemValue<DynamicObjectCollection>(this.filterParam.CustomFilter, "MaterialIds", null);
-			if (!ListUtils.IsEmpty<DynamicObject>(dynamicObjectCollection))
+			DynamicObjectCollection materialRows = DataEntityExtend.GetDynamicObjectItemValue<DynamicObjectCollection>(this.filterParam.CustomFilter, "MaterialIds", null);
+			if (!ListUtils.IsEmpty<DynamicObject>(materialRows))
 			{
-				listMaterialMasterId = (from d in dynamicObjectCollection
+				listMaterialMasterId = (from d in materialRows
 				select Convert.ToInt64(((DynamicObject)d["MaterialIds"])["msterID"])).ToList<long>();
 				// The header shows material numbers joined by semicolons, e.g. M001;M002; with no
 				// selection it shows the localized "all" text.
-				str = string.Join<object>(";", from d in dynamicObjectCollection
+				str = string.Join<object>(";", from d in materialRows
 				select ((DynamicObject)d["MaterialIds"])["Number"]);
 			}
 			this.View.GetControl("FMaterialScope").SetValue(str);
 			List<long> listCustomerIds = null;
 			string custScopeText = this.nameAll;
-			DynamicObjectCollection dynamicObjectCollection2 = DataEntityExtend.GetDynamicObjectItemValue<DynamicObjectCollection>(this.filterParam.CustomFilter, "CustIds", null);
-			if (!ListUtils.IsEmpty<DynamicObject>(dynamicObjectCollection2))
+			DynamicObjectCollection customerRows = DataEntityExtend.GetDynamicObjectItemValue<DynamicObjectCollection>(this.filterParam.CustomFilter, "CustIds", null);
+			if (!ListUtils.IsEmpty<DynamicObject>(customerRows))
 			{
-				List<long> listCustomerMasterId = (from d in dynamicObjectCollection2
+				List<long> listCustomerMasterId = (from d in customerRows
 				select Convert.ToInt64(((DynamicObject)d["CustIds"])["msterID"])).ToList<long>();
 				// Customers are chosen by master id but the list filters by customer id, so the
 				// master ids are mapped to customer ids here; materials are passed as master ids
 				// unchanged.
 				listCustomerIds = MFGServiceHelper.GetCustIdsByCustMasterIds(base.Context, listCustomerMasterId);
-				custScopeText = string.Join<object>(";", from d in dynamicObjectCollection2
+				custScopeText = string.Join<object>(";", from d in customerRows
 				select ((DynamicObject)d["CustIds"])["Number"]);
 			}
 			this.View.GetControl("FCustScope").SetValue(custScopeText);
