@@ -346,8 +346,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
             }
 
             // When BeforeSave returns true, the merge is abandoned without saving.
-            bool result8 = BeforeSave(selectedRows);
-            if (result8)
+            bool mergeCancelled = BeforeSave(selectedRows);
+            if (mergeCancelled)
             {
                 return;
             }
