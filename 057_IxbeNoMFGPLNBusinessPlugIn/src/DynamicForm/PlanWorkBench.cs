@@ -703,14 +703,14 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                     foreach (var dy in dys)
                     {
                         BomView bomView = (BomView)dy;
-                        long materId2 = bomView.MATERIALID_Id;
+                        long destMaterialId = bomView.MATERIALID_Id;
                         long destBomId = bomView.Id;
                         // The same material and BOM pair is added only once, even when several
                         // order lines resolve to it.
-                        if (!sourceRow.Exists(p => p.MaterialId_Id == materId2 && p.BomId_Id == destBomId))
+                        if (!sourceRow.Exists(p => p.MaterialId_Id == destMaterialId && p.BomId_Id == destBomId))
                         {
                             var expandRow = (BomForwardSourceDynamicRow)BomForwardSourceDynamicRow.CreateInstance();
-                            expandRow.MaterialId_Id = materId2;
+                            expandRow.MaterialId_Id = destMaterialId;
                             expandRow.BomId_Id = destBomId;
                             sourceRow.Add(expandRow);
                         }
@@ -1673,73 +1673,73 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
             BaseDataPropertyShowOption inputParam = new BaseDataPropertyShowOption();
             inputParam.BaseDataFormId = "BD_MATERIAL";
             //物料编码
-            ParmValue keyvalue1 = new ParmValue();
-            keyvalue1.FieldKey = "FNumber";
-            inputParam.PropertyList.Add(keyvalue1);
+            ParmValue numberParm = new ParmValue();
+            numberParm.FieldKey = "FNumber";
+            inputParam.PropertyList.Add(numberParm);
             //物料名称
-            ParmValue keyvalue2 = new ParmValue();
-            keyvalue2.FieldKey = "FName";
-            inputParam.PropertyList.Add(keyvalue2);
+            ParmValue nameParm = new ParmValue();
+            nameParm.FieldKey = "FName";
+            inputParam.PropertyList.Add(nameParm);
             //规格型号
-            ParmValue keyvalue4 = new ParmValue();
-            keyvalue4.FieldKey = "FSpecification";
-            inputParam.PropertyList.Add(keyvalue4);
+            ParmValue specificationParm = new ParmValue();
+            specificationParm.FieldKey = "FSpecification";
+            inputParam.PropertyList.Add(specificationParm);
             //物料分类
-            ParmValue keyvalue5 = new ParmValue();
-            keyvalue5.FieldKey = "FErpClsID";
-            inputParam.PropertyList.Add(keyvalue5);
+            ParmValue erpClsIdParm = new ParmValue();
+            erpClsIdParm.FieldKey = "FErpClsID";
+            inputParam.PropertyList.Add(erpClsIdParm);
             //单位
-            ParmValue keyvalue6 = new ParmValue();
-            keyvalue6.FieldKey = "FBaseUnitId";
-            inputParam.PropertyList.Add(keyvalue6);
+            ParmValue baseUnitParm = new ParmValue();
+            baseUnitParm.FieldKey = "FBaseUnitId";
+            inputParam.PropertyList.Add(baseUnitParm);
             //安全库存
-            ParmValue keyvalue7 = new ParmValue();
-            keyvalue7.FieldKey = "FSafeStockQty";
-            keyvalue7.BillFieldKey = ResManager.LoadKDString("安全库存",
+            ParmValue safeStockParm = new ParmValue();
+            safeStockParm.FieldKey = "FSafeStockQty";
+            safeStockParm.BillFieldKey = ResManager.LoadKDString("安全库存",
                             "015098000002873", SubSystemType.MFG);
-            keyvalue7.FieldName = ResManager.LoadKDString("双击查看明细...",
+            safeStockParm.FieldName = ResManager.LoadKDString("双击查看明细...",
                             "015098000002939", SubSystemType.MFG);
-            inputParam.PropertyList.Add(keyvalue7);
+            inputParam.PropertyList.Add(safeStockParm);
             //计划策略
-            ParmValue keyvalue8 = new ParmValue();
-            keyvalue8.FieldKey = "FOrderPolicy";
-            inputParam.PropertyList.Add(keyvalue8);
+            ParmValue orderPolicyParm = new ParmValue();
+            orderPolicyParm.FieldKey = "FOrderPolicy";
+            inputParam.PropertyList.Add(orderPolicyParm);
             //固定提前期
-            ParmValue keyvalue9 = new ParmValue();
-            keyvalue9.FieldKey = "FFixLeadTime";
-            inputParam.PropertyList.Add(keyvalue9);
+            ParmValue fixLeadTimeParm = new ParmValue();
+            fixLeadTimeParm.FieldKey = "FFixLeadTime";
+            inputParam.PropertyList.Add(fixLeadTimeParm);
             //可变提前期
-            ParmValue keyvalue10 = new ParmValue();
-            keyvalue10.FieldKey = "FVarLeadTime";
-            inputParam.PropertyList.Add(keyvalue10);
+            ParmValue varLeadTimeParm = new ParmValue();
+            varLeadTimeParm.FieldKey = "FVarLeadTime";
+            inputParam.PropertyList.Add(varLeadTimeParm);
             //可变提前期批量
-            ParmValue keyvalue11 = new ParmValue();
-            keyvalue11.FieldKey = "FVarLeadTimeLotSize";
-            inputParam.PropertyList.Add(keyvalue11);
+            ParmValue varLeadTimeLotSizeParm = new ParmValue();
+            varLeadTimeLotSizeParm.FieldKey = "FVarLeadTimeLotSize";
+            inputParam.PropertyList.Add(varLeadTimeLotSizeParm);
             //最小批量
-            ParmValue keyvalue12 = new ParmValue();
-            keyvalue12.FieldKey = "FMinPOQty";
-            inputParam.PropertyList.Add(keyvalue12);
+            ParmValue minPOQtyParm = new ParmValue();
+            minPOQtyParm.FieldKey = "FMinPOQty";
+            inputParam.PropertyList.Add(minPOQtyParm);
             //最大批量
-            ParmValue keyvalue13 = new ParmValue();
-            keyvalue13.FieldKey = "FMaxPOQty";
-            inputParam.PropertyList.Add(keyvalue13);
+            ParmValue maxPOQtyParm = new ParmValue();
+            maxPOQtyParm.FieldKey = "FMaxPOQty";
+            inputParam.PropertyList.Add(maxPOQtyParm);
             //经济批量
-            ParmValue keyvalue14 = new ParmValue();
-            keyvalue14.FieldKey = "FEOQ";
-            inputParam.PropertyList.Add(keyvalue14);
+            ParmValue eoqParm = new ParmValue();
+            eoqParm.FieldKey = "FEOQ";
+            inputParam.PropertyList.Add(eoqParm);
             //增量
-            ParmValue keyvalue15 = new ParmValue();
-            keyvalue15.FieldKey = "FIncreaseQty";
-            inputParam.PropertyList.Add(keyvalue15);
+            ParmValue increaseQtyParm = new ParmValue();
+            increaseQtyParm.FieldKey = "FIncreaseQty";
+            inputParam.PropertyList.Add(increaseQtyParm);
             //采购员
-            ParmValue keyvalue16 = new ParmValue();
-            keyvalue16.FieldKey = "FPurchaserId";
-            inputParam.PropertyList.Add(keyvalue16);
+            ParmValue purchaserParm = new ParmValue();
+            purchaserParm.FieldKey = "FPurchaserId";
+            inputParam.PropertyList.Add(purchaserParm);
             //计划员
-            ParmValue keyvalue17 = new ParmValue();
-            keyvalue17.FieldKey = "FPlanerID";
-            inputParam.PropertyList.Add(keyvalue17);
+            ParmValue planerParm = new ParmValue();
+            planerParm.FieldKey = "FPlanerID";
+            inputParam.PropertyList.Add(planerParm);
             return inputParam;
         }
 
@@ -2445,13 +2445,13 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
             }
             //先进行一次合并操作
             IOperationResult interResult = PlanOrderServiceHelper.MergeAction(this.Context, selectedCollection, option);
-            var interResult2 = interResult as IInteractionResult;
-            if (interResult2 != null && interResult2.InteractionContext != null)
+            var mergeInteraction = interResult as IInteractionResult;
+            if (mergeInteraction != null && mergeInteraction.InteractionContext != null)
             {
                 // Turned off while the user is asked, so waiting on the confirmation holds no
                 // locks. MergeAction turns it back on before the background merge.
                 option.SetVariableValue("StartNetCtrl", false);
-                this.View.DoInteraction(interResult2, option
+                this.View.DoInteraction(mergeInteraction, option
                                                 , (O, Result, Option) => this.Merge(O, Result, Option));
             }
             else
