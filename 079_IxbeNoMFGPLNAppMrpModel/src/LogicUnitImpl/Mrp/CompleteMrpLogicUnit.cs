@@ -758,8 +758,8 @@ WHEN MATCHED THEN UPDATE SET U1.{2}='{3}' ", lstFID, tableName, fieldName, targe
                 item["OrderQty"] = materiaConvertRate.ConvertQty(item.GetDynamicValue<decimal>("BaseOrderQty", 0));
                 item["SugQty"] = materiaConvertRate.ConvertQty(item.GetDynamicValue<decimal>("BaseSugQty", 0));
                 //连副产品单位换算
-                DynamicObjectCollection entrys2 = item["PLCOBYENTRY"] as DynamicObjectCollection;
-                foreach (DynamicObject subItem in entrys2)
+                DynamicObjectCollection cobyEntries = item["PLCOBYENTRY"] as DynamicObjectCollection;
+                foreach (DynamicObject subItem in cobyEntries)
                 {
                     DynamicObject GrossMaterialData = subItem.GetDynamicValue<DynamicObject>("MaterialId");
                     long fmaterialidItem = GrossMaterialData.GetDynamicValue<long>("msterID");
@@ -767,14 +767,14 @@ WHEN MATCHED THEN UPDATE SET U1.{2}='{3}' ", lstFID, tableName, fieldName, targe
                     // The co-product entries read BaseUnitID_Id, with a capital D. The property
                     // names must match the sub-business metadata exactly.
                     string materialkeyItem = string.Format(strkey, fmaterialidItem, subItem.GetDynamicValue<long>("BaseUnitID_Id"), subItem.GetDynamicValue<long>("UnitID_Id"));
-                    UnitConvert materiaConvertRateOne1 = convertRates[materialkeyItem];
+                    UnitConvert cobyConvertRate = convertRates[materialkeyItem];
 
-                    subItem["DemandQty"] = materiaConvertRateOne1.ConvertQty(subItem.GetDynamicValue<decimal>("BaseDemandQty", 0));
-                    subItem["FirmQty"] = materiaConvertRateOne1.ConvertQty(subItem.GetDynamicValue<decimal>("BaseFirmQty", 0));
-                    subItem["OrderQty"] = materiaConvertRateOne1.ConvertQty(subItem.GetDynamicValue<decimal>("BaseOrderQty", 0));
+                    subItem["DemandQty"] = cobyConvertRate.ConvertQty(subItem.GetDynamicValue<decimal>("BaseDemandQty", 0));
+                    subItem["FirmQty"] = cobyConvertRate.ConvertQty(subItem.GetDynamicValue<decimal>("BaseFirmQty", 0));
+                    subItem["OrderQty"] = cobyConvertRate.ConvertQty(subItem.GetDynamicValue<decimal>("BaseOrderQty", 0));
                 }//换算下阶
-                DynamicObjectCollection LowerEntrys2 = item["PLBOMENTRY"] as DynamicObjectCollection;
-                foreach (DynamicObject subItem in LowerEntrys2)
+                DynamicObjectCollection bomEntries = item["PLBOMENTRY"] as DynamicObjectCollection;
+                foreach (DynamicObject subItem in bomEntries)
                 {
                     DynamicObject GrossMaterialData = subItem.GetDynamicValue<DynamicObject>("MaterialIdChild");
                     long fmaterialidItem = GrossMaterialData.GetDynamicValue<long>("msterID");
@@ -782,11 +782,11 @@ WHEN MATCHED THEN UPDATE SET U1.{2}='{3}' ", lstFID, tableName, fieldName, targe
                     // BOM entries key on MaterialIdChild and UnitIDChild_Id, and the same names
                     // are used in GetPlanOrderUnitRate.
                     string materialkeyItem = string.Format(strkey, fmaterialidItem, subItem.GetDynamicValue<long>("BaseUnitId_Id"), subItem.GetDynamicValue<long>("UnitIDChild_Id"));
-                    UnitConvert materiaConvertRateOne2 = convertRates[materialkeyItem];
+                    UnitConvert bomConvertRate = convertRates[materialkeyItem];
 
-                    subItem["STDQty"] = materiaConvertRateOne2.ConvertQty(subItem.GetDynamicValue<decimal>("BaseStdQty", 0));
-                    subItem["MustQty"] = materiaConvertRateOne2.ConvertQty(subItem.GetDynamicValue<decimal>("BaseMustQty", 0));
-                    subItem["NeedQty"] = materiaConvertRateOne2.ConvertQty(subItem.GetDynamicValue<decimal>("BaseNeedQty", 0));
+                    subItem["STDQty"] = bomConvertRate.ConvertQty(subItem.GetDynamicValue<decimal>("BaseStdQty", 0));
+                    subItem["MustQty"] = bomConvertRate.ConvertQty(subItem.GetDynamicValue<decimal>("BaseMustQty", 0));
+                    subItem["NeedQty"] = bomConvertRate.ConvertQty(subItem.GetDynamicValue<decimal>("BaseNeedQty", 0));
                 }
 
             }
@@ -816,8 +816,8 @@ WHEN MATCHED THEN UPDATE SET U1.{2}='{3}' ", lstFID, tableName, fieldName, targe
                 {
                     converts.Add(materialConvertKey);
                 }
-                DynamicObjectCollection entrys2 = item["PLCOBYENTRY"] as DynamicObjectCollection;
-                foreach (DynamicObject subItem in entrys2)
+                DynamicObjectCollection cobyRows = item["PLCOBYENTRY"] as DynamicObjectCollection;
+                foreach (DynamicObject subItem in cobyRows)
                 {
                     DynamicObject Materialdata2 = subItem.GetDynamicValue<DynamicObject>("MaterialId");
                     long fmaterialId2 = Materialdata2.GetDynamicValue<long>("msterID");
@@ -827,8 +827,8 @@ WHEN MATCHED THEN UPDATE SET U1.{2}='{3}' ", lstFID, tableName, fieldName, targe
                         converts.Add(materialConvertKey2);
                     }
                 }
-                DynamicObjectCollection entrys3 = item["PLBOMENTRY"] as DynamicObjectCollection;
-                foreach (DynamicObject subItem in entrys3)
+                DynamicObjectCollection bomRows = item["PLBOMENTRY"] as DynamicObjectCollection;
+                foreach (DynamicObject subItem in bomRows)
                 {
                     DynamicObject Materialdata2 = subItem.GetDynamicValue<DynamicObject>("MaterialIdChild");
                     long fmaterialId2 = Materialdata2.GetDynamicValue<long>("msterID");
