@@ -139,15 +139,15 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.MrpDynamicPolicy.Mrp
                     row.EndEdit();
                     dt.Rows.Add(row);
                 }
-                foreach (OriBillInfo info2 in subContractReqOriBillInfoList)
+                foreach (OriBillInfo subReqInfo in subContractReqOriBillInfoList)
                 {
-                    DataRow row2 = dt.NewRow();
-                    row2.BeginEdit();
-                    row2["FFormId"] = info2.FormID;
-                    row2["FInterId"] = info2.InterID;
-                    row2["FEntryId"] = info2.EntryID;
-                    row2.EndEdit();
-                    dt.Rows.Add(row2);
+                    DataRow subReqRow = dt.NewRow();
+                    subReqRow.BeginEdit();
+                    subReqRow["FFormId"] = subReqInfo.FormID;
+                    subReqRow["FInterId"] = subReqInfo.InterID;
+                    subReqRow["FEntryId"] = subReqInfo.EntryID;
+                    subReqRow.EndEdit();
+                    dt.Rows.Add(subReqRow);
                 }
                 if (dt.Rows.Count > 0)
                 {
@@ -166,11 +166,11 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.MrpDynamicPolicy.Mrp
                 // row.
                 dynamicSql.AppendFormat(" inner join {0} t2 on t0.FParentFormId=t2.FFormId and t0.FParentInterId=t2.FInterId and t0.FParentEntryId=t2.FEntryId \r\n", templateTableName);
                 dynamicSql.AppendFormat(" where t1.FLowLevelCode={0} \r\n", mrpDemandDataCtx.LLC);
-                using (IDataReader dataReader2 = AppServiceContext.DbUtils.ExecuteReader(ctx, dynamicSql.ToString()))
+                using (IDataReader parentMatchReader = AppServiceContext.DbUtils.ExecuteReader(ctx, dynamicSql.ToString()))
                 {
-                    while (dataReader2.Read())
+                    while (parentMatchReader.Read())
                     {
-                        demandEntryIds.Add(dataReader2[demandEntryEntity.EntryPkFieldName]);
+                        demandEntryIds.Add(parentMatchReader[demandEntryEntity.EntryPkFieldName]);
                     }
                 }
                 // Second pass, only when a production or subcontract BOM supply is present: the
@@ -182,11 +182,11 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.MrpDynamicPolicy.Mrp
                     dynamicSql.AppendFormat(" inner join {0} t1 on t0.fmaterialid=t1.fmaterialid \r\n", mrpGlobalDataCtx.T_MRP_MATERIALDATA);
                     dynamicSql.AppendFormat(" inner join {0} t2 on t0.FRELATIONFORMID=t2.FFormId and t0.FRELATIONINTERID=t2.FInterId and t0.FRELATIONENTRYID=t2.FEntryId \r\n", templateTableName);
                     dynamicSql.AppendFormat(" where t1.FLowLevelCode={0} \r\n", mrpDemandDataCtx.LLC);
-                    using (IDataReader dataReader2 = AppServiceContext.DbUtils.ExecuteReader(ctx, dynamicSql.ToString()))
+                    using (IDataReader relationMatchReader = AppServiceContext.DbUtils.ExecuteReader(ctx, dynamicSql.ToString()))
                     {
-                        while (dataReader2.Read())
+                        while (relationMatchReader.Read())
                         {
-                            demandEntryIds.Add(dataReader2[demandEntryEntity.EntryPkFieldName]);
+                            demandEntryIds.Add(relationMatchReader[demandEntryEntity.EntryPkFieldName]);
                         }
                     }
                 }
