@@ -121,46 +121,46 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
 
             base.PreprocessDataObject(dataEntity, ref bCancel);
 
-            DemandData demandData2 = (DemandData)dataEntity;
+            DemandData safeStockDemand = (DemandData)dataEntity;
             if (StringUtils.EqualsIgnoreCase(this.SafeStockPriority, "H"))
             {
                 // "H" compares case-insensitively and gives priority 100. Any other value gives
                 // -1.
-                demandData2.Priority = 100;
+                safeStockDemand.Priority = 100;
             }
             else
             {
-                demandData2.Priority = -1;
+                safeStockDemand.Priority = -1;
             }
 
-            demandData2.OwnerTypeId = "BD_OwnerOrg";
+            safeStockDemand.OwnerTypeId = "BD_OwnerOrg";
             // The owner is always the demand org, read after base processing has filled it in.
-            demandData2.OwnerId_Id = demandData2.DemandOrgId_Id;
+            safeStockDemand.OwnerId_Id = safeStockDemand.DemandOrgId_Id;
 
             if (this.MrpMetadataContext.SafeStockNeedLeadDate)
             {
-                MaterialData materialData2 = (MaterialData)this.MrpGlobalDataContext.MaterialDataObject(demandData2.MaterialId_Id);
-                if (!ObjectUtils.IsNullOrEmpty(materialData2))
+                MaterialData demandMaterial = (MaterialData)this.MrpGlobalDataContext.MaterialDataObject(safeStockDemand.MaterialId_Id);
+                if (!ObjectUtils.IsNullOrEmpty(demandMaterial))
                 {
                     // 基本前置期
-                    decimal fixLeadTime = (materialData2.CheckLeadTime) / (decimal)materialData2.CheckLeadTimeType.ToEnumValue(1);
+                    decimal fixLeadTime = (demandMaterial.CheckLeadTime) / (decimal)demandMaterial.CheckLeadTimeType.ToEnumValue(1);
 
                     // The variable term below adds this check-based lead time a second time, on
                     // top of the fixed part.
                     decimal varLeadTime = fixLeadTime;
 
                     // 变动前置期批量
-                    decimal varLeadTimeLotSize = ((materialData2.VarLeadTimeLotSize == 0) ? 1 : materialData2.VarLeadTimeLotSize);
+                    decimal varLeadTimeLotSize = ((demandMaterial.VarLeadTimeLotSize == 0) ? 1 : demandMaterial.VarLeadTimeLotSize);
 
                     // 取上整
-                    long daysOffSet = Decimal.ToInt64(Math.Ceiling(materialData2.FixLeadTime / (decimal)materialData2.FixLeadTimeType.ToEnumValue(1) +
-                        demandData2.BaseDemandQty * (materialData2.VarLeadTime / (decimal)materialData2.VarLeadTimeType.ToEnumValue(1)) / varLeadTimeLotSize + varLeadTime));
+                    long daysOffSet = Decimal.ToInt64(Math.Ceiling(demandMaterial.FixLeadTime / (decimal)demandMaterial.FixLeadTimeType.ToEnumValue(1) +
+                        safeStockDemand.BaseDemandQty * (demandMaterial.VarLeadTime / (decimal)demandMaterial.VarLeadTimeType.ToEnumValue(1)) / varLeadTimeLotSize + varLeadTime));
                     long workCalId;
                     // The lookup order is the row's own calendar first, then the supply org's,
                     // then the demand org's. A result of 0 means none was found.
-                    if (demandData2.WorkCalId_Id > 0)
+                    if (safeStockDemand.WorkCalId_Id > 0)
                     {
-                        workCalId = MrpDSDataUtil.FindWorkCalId(this.MrpGlobalDataContext, demandData2.WorkCalId_Id, (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_CalendarOwnerLayerType.KdOrgan);
+                        workCalId = MrpDSDataUtil.FindWorkCalId(this.MrpGlobalDataContext, safeStockDemand.WorkCalId_Id, (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_CalendarOwnerLayerType.KdOrgan);
                     }
                     else
                     {
@@ -169,21 +169,21 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
                     if (workCalId == 0)
                     {
                         // 采供关系 > 调度需求组织 > 默认
-                        workCalId = MrpDSDataUtil.FindWorkCalId(this.MrpGlobalDataContext, demandData2.SupplyOrgId_Id, (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_CalendarOwnerLayerType.KdOrgan);
+                        workCalId = MrpDSDataUtil.FindWorkCalId(this.MrpGlobalDataContext, safeStockDemand.SupplyOrgId_Id, (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_CalendarOwnerLayerType.KdOrgan);
                         if (workCalId == 0)
                         {
-                            workCalId = MrpDSDataUtil.FindWorkCalId(this.MrpGlobalDataContext, demandData2.DemandOrgId_Id, (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_CalendarOwnerLayerType.KdOrgan);
+                            workCalId = MrpDSDataUtil.FindWorkCalId(this.MrpGlobalDataContext, safeStockDemand.DemandOrgId_Id, (int)IxbeNo.Core.MFG.EnumConst.Enums.Enu_CalendarOwnerLayerType.KdOrgan);
                         }
                     }
                     // The date moves only for a non-zero offset, a calendar that was found and a
                     // date that is present; otherwise it stays as is.
-                    if (daysOffSet != 0 && workCalId > 0 && !ObjectUtils.IsNullOrEmpty(demandData2.DemandDate))
+                    if (daysOffSet != 0 && workCalId > 0 && !ObjectUtils.IsNullOrEmpty(safeStockDemand.DemandDate))
                     {
-                        demandData2.DemandDate = MFGCalendarHelperUtil.GetWorkDate(Context,
-                            demandData2.DemandDate.Value,
+                        safeStockDemand.DemandDate = MFGCalendarHelperUtil.GetWorkDate(Context,
+                            safeStockDemand.DemandDate.Value,
                             daysOffSet,
                             workCalId,
-                            demandData2.DemandDate,
+                            safeStockDemand.DemandDate,
                             false);
                     }
                 }
