@@ -247,8 +247,8 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc
 					{
 						List<FieldMapHandle> cobyFieldMapHandle = this.CobyFieldMapHandle;
 						DynamicObject dataEntity = supplyData.DataEntity;
-						DynamicObject dataEntity2 = plcobyentry.DataEntity;
-						MrpDataPolicyUtil.DoFieldMapping(cobyFieldMapHandle, dataEntity, dataEntity2, (string key) => this.GetDynamicFieldValue(key, materialData.DataEntity));
+						DynamicObject cobyEntryEntity = plcobyentry.DataEntity;
+						MrpDataPolicyUtil.DoFieldMapping(cobyFieldMapHandle, dataEntity, cobyEntryEntity, (string key) => this.GetDynamicFieldValue(key, materialData.DataEntity));
 					}
 					else
 					{
@@ -366,8 +366,8 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc
 				PLNCommonUtil.CopyData(planOrderBillView.DataEntity, mrpPlanOrderBillView.DataEntity, null, true, false, false);
 				List<FieldMapHandle> pLSupplyFieldMapHandles = this.PLSupplyFieldMapHandles;
 				DynamicObject dataEntity = supplyData.DataEntity;
-				DynamicObject dataEntity2 = mrpPlanOrderBillView.DataEntity;
-				MrpDataPolicyUtil.DoFieldMapping(pLSupplyFieldMapHandles, dataEntity, dataEntity2, (string key) => this.GetDynamicFieldValue(key, materialData));
+				DynamicObject planOrderEntity = mrpPlanOrderBillView.DataEntity;
+				MrpDataPolicyUtil.DoFieldMapping(pLSupplyFieldMapHandles, dataEntity, planOrderEntity, (string key) => this.GetDynamicFieldValue(key, materialData));
 			}
 			supplyData.ComputeId = this.MrpGlobalDataContext.ComputeId;
 			supplyData.BaseQty = planOrderBillView.BaseFirmQty;
@@ -415,8 +415,8 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc
 			{
 				List<FieldMapHandle> ros = this.ROSupplyFieldMapHandles;
 				DynamicObject dataEntity = supplyData.DataEntity;
-				DynamicObject dataEntity2 = requirementOrderBillView.DataEntity;
-				MrpDataPolicyUtil.DoFieldMapping(ros, dataEntity, dataEntity2, (string key) => this.GetDynamicFieldValue(key, materialData));
+				DynamicObject requirementOrderEntity = requirementOrderBillView.DataEntity;
+				MrpDataPolicyUtil.DoFieldMapping(ros, dataEntity, requirementOrderEntity, (string key) => this.GetDynamicFieldValue(key, materialData));
 			}
 			supplyData.ComputeId = this.MrpGlobalDataContext.ComputeId;
 			supplyData.BaseQty = requirementOrderBillView.BaseFirmQty;
