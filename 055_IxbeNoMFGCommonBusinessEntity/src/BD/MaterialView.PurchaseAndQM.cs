@@ -111,7 +111,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.BD
         /// </summary>
         public partial class MaterialQM : IdView
         {
-            // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+            // Members that IxbeNo.MFG.PLN.App.Core reads.
             public string FirstQCControlType
             {
                 get { return System.Convert.ToString(this.DataEntity["FirstQCControlType"]); }
