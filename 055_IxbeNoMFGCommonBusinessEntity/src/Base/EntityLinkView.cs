@@ -26,10 +26,10 @@ namespace IxbeNo.MFG.Common.BusinessEntity.Base
         {
             get
             {
-                object obj2 = base.DataEntity["FlowId"];
-                if (obj2 != null)
+                object storedFlowId = base.DataEntity["FlowId"];
+                if (storedFlowId != null)
                 {
-                    return Convert.ToString(obj2);
+                    return Convert.ToString(storedFlowId);
                 }
                 return null;
             }
@@ -43,12 +43,12 @@ namespace IxbeNo.MFG.Common.BusinessEntity.Base
         {
             get
             {
-                object obj2 = base.DataEntity["FlowLineId"];
-                if (obj2 != null)
+                object storedFlowLineId = base.DataEntity["FlowLineId"];
+                if (storedFlowLineId != null)
                 {
                     // Convert.ToInt32 throws if the stored value is non-numeric text or outside
                     // the Int32 range; only null falls back to 0.
-                    return Convert.ToInt32(obj2);
+                    return Convert.ToInt32(storedFlowLineId);
                 }
                 return 0;
             }
@@ -62,10 +62,10 @@ namespace IxbeNo.MFG.Common.BusinessEntity.Base
         {
             get
             {
-                object obj2 = base.DataEntity["RuleId"];
-                if (obj2 != null)
+                object storedRuleId = base.DataEntity["RuleId"];
+                if (storedRuleId != null)
                 {
-                    return Convert.ToString(obj2);
+                    return Convert.ToString(storedRuleId);
                 }
                 return null;
             }
@@ -79,12 +79,12 @@ namespace IxbeNo.MFG.Common.BusinessEntity.Base
         {
             get
             {
-                object obj2 = base.DataEntity["SBillId"];
-                if (obj2 != null)
+                object storedSBillId = base.DataEntity["SBillId"];
+                if (storedSBillId != null)
                 {
                     // Convert.ToInt64 throws on non-numeric or overflowing values; only null
                     // yields 0.
-                    return Convert.ToInt64(obj2);
+                    return Convert.ToInt64(storedSBillId);
                 }
                 return 0L;
             }
@@ -100,10 +100,10 @@ namespace IxbeNo.MFG.Common.BusinessEntity.Base
         {
             get
             {
-                object obj2 = base.DataEntity["SId"];
-                if (obj2 != null)
+                object storedSId = base.DataEntity["SId"];
+                if (storedSId != null)
                 {
-                    return Convert.ToInt64(obj2);
+                    return Convert.ToInt64(storedSId);
                 }
                 return 0L;
             }
@@ -117,10 +117,10 @@ namespace IxbeNo.MFG.Common.BusinessEntity.Base
         {
             get
             {
-                object obj2 = base.DataEntity["STableName"];
-                if (obj2 != null)
+                object storedSTableName = base.DataEntity["STableName"];
+                if (storedSTableName != null)
                 {
-                    return Convert.ToString(obj2);
+                    return Convert.ToString(storedSTableName);
                 }
                 return null;
             }
