@@ -418,17 +418,17 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
                   DynamicObject dynamicObject = source3.Where<DynamicObject>((Func<DynamicObject, bool>) (e => ((object) e["freserveId"]).ToString().Equals(curItem.ReserveId.ToString()))).FirstOrDefault<DynamicObject>();
                   if (dynamicObject == null)
                     continue;
-                  decimal num1 = Convert.ToDecimal(dynamicObject["fbaseqty"]);
-                  dynamicObject["fbaseqty"] = (object) (num1 - num);
+                  decimal recordBaseQty = Convert.ToDecimal(dynamicObject["fbaseqty"]);
+                  dynamicObject["fbaseqty"] = (object) (recordBaseQty - num);
                 }
                 foreach (DynamicObject dynamicObject in source3)
                 {
-                  decimal num1 = Convert.ToDecimal(dynamicObject["fbaseqty"]);
-                  if (num1 > 0M)
+                  decimal recordBaseQty = Convert.ToDecimal(dynamicObject["fbaseqty"]);
+                  if (recordBaseQty > 0M)
                   {
-                    decimal num2 = reMainBaseQty > num1 ? num1 : reMainBaseQty;
+                    decimal takenQty = reMainBaseQty > recordBaseQty ? recordBaseQty : reMainBaseQty;
                     ROWriteDownItem writeDownItem2 = new ROWriteDownItem((DynamicObject) roBill);
-                    writeDownItem2.WriteDownQty = num2;
+                    writeDownItem2.WriteDownQty = takenQty;
                     writeDownItem2.ReserveProprity = Convert.ToInt64(dynamicObject["fpriority"]);
                     writeDownItem2.WriteDownType = Enu_WriteDownType.Reserve;
                     writeDownItemList.Add(writeDownItem2);
@@ -568,40 +568,40 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
       RequirementOrderBillView roItem = (RequirementOrderBillView) writeDownItem.ROItem;
       if (writeDownItem.WriteDownQty <= 0M)
         return;
-      DynamicObject dynamicObject1 = new DynamicObject(this.RecordFormMeta.BusinessInfo.GetDynamicObjectType());
-      dynamicObject1["BizFormId"] = (object) this.FormId;
-      dynamicObject1["BizInterId"] = (object) interId;
-      dynamicObject1["BizEntryId"] = (object) entryId;
-      dynamicObject1["RoId"] = (object) roItem.Id;
-      dynamicObject1["CreatorId_Id"] = (object) this.Context.UserId;
-      dynamicObject1["CreateDate"] = (object) this.CurrDateTime;
+      DynamicObject writeDownRecord = new DynamicObject(this.RecordFormMeta.BusinessInfo.GetDynamicObjectType());
+      writeDownRecord["BizFormId"] = (object) this.FormId;
+      writeDownRecord["BizInterId"] = (object) interId;
+      writeDownRecord["BizEntryId"] = (object) entryId;
+      writeDownRecord["RoId"] = (object) roItem.Id;
+      writeDownRecord["CreatorId_Id"] = (object) this.Context.UserId;
+      writeDownRecord["CreateDate"] = (object) this.CurrDateTime;
       // Takes the smaller of the entry quantity left and the item quantity, then caps that by
       // DicRoUpdate. Example: entry 10, item 6, cap 4 gives 4. The cap reaches 0 and its key is
       // removed, and 2 stays on the item.
-      decimal num1 = writeDownQty <= writeDownItem.WriteDownQty ? writeDownQty : writeDownItem.WriteDownQty;
+      decimal releasedQty = writeDownQty <= writeDownItem.WriteDownQty ? writeDownQty : writeDownItem.WriteDownQty;
       decimal val1;
       if (this.DicRoUpdate.TryGetValue(roItem.Id, out val1))
       {
-        if (val1 < num1)
-          num1 = val1;
-        decimal num2 = val1 - num1;
-        if (num2 <= 0M)
+        if (val1 < releasedQty)
+          releasedQty = val1;
+        decimal roRemainQty = val1 - releasedQty;
+        if (roRemainQty <= 0M)
           this.DicRoUpdate.Remove(roItem.Id);
         else
-          this.DicRoUpdate[roItem.Id] = num2;
+          this.DicRoUpdate[roItem.Id] = roRemainQty;
       }
       // The entry's remaining quantity, the item and the order's base remainder all go down by the
       // same amount, so later items see consistent values.
-      writeDownQty -= num1;
-      writeDownItem.WriteDownQty -= num1;
-      roItem.ReMainBaseQty -= num1;
-      dynamicObject1["WDQty"] = (object) num1;
+      writeDownQty -= releasedQty;
+      writeDownItem.WriteDownQty -= releasedQty;
+      roItem.ReMainBaseQty -= releasedQty;
+      writeDownRecord["WDQty"] = (object) releasedQty;
       // Index is the record's position in RecourdRows at creation.
-      dynamicObject1["Index"] = (object) this.RecourdRows.Count;
+      writeDownRecord["Index"] = (object) this.RecourdRows.Count;
       // An order reaching zero is marked "B". One already "C" keeps its status.
       if (roItem.ReMainBaseQty <= 0M && !StringUtils.EqualsIgnoreCase(roItem.IsClosed, "C"))
         roItem.IsClosed = "B";
-      this.RecourdRows.Add(dynamicObject1);
+      this.RecourdRows.Add(writeDownRecord);
       // An order can be added here many times. The save step uses Distinct.
       this.SavedRoBills.Add((DynamicObject) roItem);
     }
@@ -669,7 +669,7 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
     private DynamicObject DeleteWriteDownRow(DynamicObject recordRow)
     {
       long int64 = Convert.ToInt64(recordRow["RoId"]);
-      decimal num1 = Convert.ToDecimal(recordRow["WdQty"]);
+      decimal recordWdQty = Convert.ToDecimal(recordRow["WdQty"]);
       DynamicObjectType dynamicObjectType = this.ROFormMeta.BusinessInfo.GetDynamicObjectType();
       DynamicObject dynamicObject = AppServiceContext.ViewService.LoadWithCache(this.Context, new object[1]
       {
@@ -680,16 +680,16 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
       RequirementOrderBillView requirementOrderBillView = (RequirementOrderBillView) dynamicObject;
       GetUnitConvertRateArgs convertRateArgs = new GetUnitConvertRateArgs();
       convertRateArgs.MaterialId = requirementOrderBillView.MaterialId_Id;
-      long num2;
+      long materialMasterId;
       if (requirementOrderBillView.MaterialId != null)
-        num2 = requirementOrderBillView.MaterialId.MsterID;
+        materialMasterId = requirementOrderBillView.MaterialId.MsterID;
       else
-        num2 = 0L;
-      convertRateArgs.MasterId = num2;
+        materialMasterId = 0L;
+      convertRateArgs.MasterId = materialMasterId;
       convertRateArgs.SourceUnitId = requirementOrderBillView.BaseUnitId_Id;
       convertRateArgs.DestUnitId = requirementOrderBillView.UnitID_Id;
       UnitConvert convertRate = AppServiceContext.BDService.GetUnitConvertRate(this.Context, convertRateArgs);
-      requirementOrderBillView.ReMainBaseQty += num1;
+      requirementOrderBillView.ReMainBaseQty += recordWdQty;
       requirementOrderBillView.ReMainQty = convertRate.ConvertQty(requirementOrderBillView.ReMainBaseQty, "");
       // The order is reopened ("A") when its remainder is non-zero or it was "C". Only a remainder
       // of exactly zero from another state gives "B".
