@@ -92,10 +92,10 @@ namespace IxbeNo.MFG.PLN.App.Core.BacksageSchedule
 				};
 				queryBuilderParemeter.SelectItems.Add(new SelectorItemInfo("FID"));
 				queryBuilderParemeter.SelectItems.Add(new SelectorItemInfo("FDemandOrgId"));
-				string text2 = GetFilterObject2(ctx, "PLN_PLANORDER", schemeId).GetFilterSQLString(ctx, DateTime.Now).Trim();
-				if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(text2))
+				string schemeFilterSql = GetFilterObject2(ctx, "PLN_PLANORDER", schemeId).GetFilterSQLString(ctx, DateTime.Now).Trim();
+				if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(schemeFilterSql))
 				{
-					queryBuilderParemeter.FilterClauseWihtKey = text2;
+					queryBuilderParemeter.FilterClauseWihtKey = schemeFilterSql;
 					DynamicObjectCollection dynamicObjectCollection = AppServiceContext.QueryService.GetDynamicObjectCollection(ctx, queryBuilderParemeter);
 					inPlanOrderIds = dynamicObjectCollection.Select((DynamicObject s) => s.GetDynamicValue<long>("FID")).ToList();
 				}
@@ -119,7 +119,7 @@ namespace IxbeNo.MFG.PLN.App.Core.BacksageSchedule
 			// T_PLN_PLANORDER_LK, and be older than the reserve months. For example, with 12 a row
 			// qualifies once DATEDIFF in months is 13 or more, because the comparison is strict.
 			stringBuilder.AppendFormat(" \r\nLEFT JOIN T_PLN_PLANORDER_LK T0LK ON T0LK.FID=T0.FID \r\nWHERE T0.FRELEASESTATUS IN('3','4','5','8') AND T0LK.FID IS NULL \r\nAND DATEDIFF(M, T0.FCREATEDATE, GETDATE())>{0} ", closedPOReserveMonth);
-			List<object> list2 = new List<object>();
+			List<object> closedPlanOrderIds = new List<object>();
 			// The reader is parameterised only when the id-stream parameter was added.
 			if (ListUtils.IsEmpty(list))
 			{
@@ -127,7 +127,7 @@ namespace IxbeNo.MFG.PLN.App.Core.BacksageSchedule
 				{
 					while (dataReader.Read())
 					{
-						list2.Add(dataReader["FID"]);
+						closedPlanOrderIds.Add(dataReader["FID"]);
 						// The per-run limit is counted down as rows are read, so with 5000 at most
 						// 5000 ids are collected even if the query returns more.
 						closedPOEveryTimeDelCount--;
@@ -144,7 +144,7 @@ namespace IxbeNo.MFG.PLN.App.Core.BacksageSchedule
 				{
 					while (dataReader2.Read())
 					{
-						list2.Add(dataReader2["FID"]);
+						closedPlanOrderIds.Add(dataReader2["FID"]);
 						closedPOEveryTimeDelCount--;
 						if (closedPOEveryTimeDelCount <= 0)
 						{
@@ -155,7 +155,7 @@ namespace IxbeNo.MFG.PLN.App.Core.BacksageSchedule
 			}
 			// With no candidates the job returns before loading metadata or calling the delete
 			// service.
-			if (ListUtils.IsEmpty(list2))
+			if (ListUtils.IsEmpty(closedPlanOrderIds))
 			{
 				return;
 			}
@@ -166,7 +166,7 @@ namespace IxbeNo.MFG.PLN.App.Core.BacksageSchedule
 			IDeleteService service2 = AppServiceContext.GetService<IDeleteService>();
 			// The option built above with ignore-warning and no-validate is never passed to
 			// Delete.
-			service2.Delete(ctx, list2.ToArray(), formMetadata.BusinessInfo.GetDynamicObjectType());
+			service2.Delete(ctx, closedPlanOrderIds.ToArray(), formMetadata.BusinessInfo.GetDynamicObjectType());
 		}
 
 		/// <summary>
