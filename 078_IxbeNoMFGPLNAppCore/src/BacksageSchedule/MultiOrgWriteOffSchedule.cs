@@ -79,13 +79,13 @@ namespace IxbeNo.MFG.PLN.App.Core.BacksageSchedule
 			}
 			catch (Exception ex)
 			{
-				string text2 = ResManager.LoadKDString("计算出现错误,请查看日志...", "015098000002952", SubSystemType.MFG);
+				string errorMessage = ResManager.LoadKDString("计算出现错误,请查看日志...", "015098000002952", SubSystemType.MFG);
 				if (ex.InnerException != null && ex.InnerException.InnerException != null)
 				{
-					text2 = $"{text2}\t\n{ex.InnerException.InnerException.Message}";
+					errorMessage = $"{errorMessage}\t\n{ex.InnerException.InnerException.Message}";
 				}
-				text2 = "MultiOrgWriteOffSchedule:\t\n" + text2 + "\t\n" + ex.Message;
-				LoggerWithContext.Error(ctx, "PLN", text2, ex);
+				errorMessage = "MultiOrgWriteOffSchedule:\t\n" + errorMessage + "\t\n" + ex.Message;
+				LoggerWithContext.Error(ctx, "PLN", errorMessage, ex);
 			}
 		}
 	}
