@@ -123,9 +123,9 @@ namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic
 				var itemCollecion = dynamicObjectCollection.ToList();
 				Dictionary<string, UnitConvert> unitRate = GetUnitRate(itemCollecion);
 				bool flag = false;
-				foreach (var dynamicObject2 in itemCollecion)
+				foreach (var changeRow in itemCollecion)
 				{
-					string dynamicValue = DataEntityExtend.GetDynamicValue<string>(dynamicObject2, "ChangeType");
+					string dynamicValue = DataEntityExtend.GetDynamicValue<string>(changeRow, "ChangeType");
 					// Change type "1" rows are left exactly as carried over.
 					if (StringUtils.EqualsIgnoreCase(dynamicValue, "1"))
 					{
@@ -133,7 +133,7 @@ namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic
 					}
 					// Change-document rows point back to their source through SubReqId and
 					// SubReqEntryId, built in the same format as the dictionary key.
-					string key = $"{DataEntityExtend.GetDynamicValue<string>(dynamicObject2, "SubReqId")}_{DataEntityExtend.GetDynamicValue<string>(dynamicObject2, "SubReqEntryId")}";
+					string key = $"{DataEntityExtend.GetDynamicValue<string>(changeRow, "SubReqId")}_{DataEntityExtend.GetDynamicValue<string>(changeRow, "SubReqEntryId")}";
 					DynamicObject value = null;
 					if (!sorceRowDict.TryGetValue(key, out value))
 					{
@@ -151,13 +151,13 @@ namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic
 						{
 							// Removing from the collection is allowed here only because the loop
 							// walks the copied list, not the collection itself.
-							dynamicObjectCollection.Remove(dynamicObject2);
+							dynamicObjectCollection.Remove(changeRow);
 							flag = true;
 							continue;
 						}
 						// Any other change type with a zero suggestion becomes "4", so the row is
 						// cancelled on the change document.
-						dynamicObject2["ChangeType"] = "4";
+						changeRow["ChangeType"] = "4";
 					}
 					else
 					{
@@ -170,9 +170,9 @@ namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic
 						// differs from the business quantity; dates are still checked either way.
 						if (dynamicValue2 > 0M && dynamicValue3 != dynamicValue2)
 						{
-							DynamicObject dynamicObject3 = dynamicObject2["MaterialId"] as DynamicObject;
-							long dynamicValue4 = DataEntityExtend.GetDynamicValue<long>(dynamicObject3, "msterID");
-							string key2 = string.Format(keyStringFormat, dynamicValue4, DataEntityExtend.GetDynamicValue<long>(dynamicObject2, "BaseUnitId_Id"), DataEntityExtend.GetDynamicValue<long>(dynamicObject2, "UnitId_Id"));
+							DynamicObject materialObj = changeRow["MaterialId"] as DynamicObject;
+							long dynamicValue4 = DataEntityExtend.GetDynamicValue<long>(materialObj, "msterID");
+							string key2 = string.Format(keyStringFormat, dynamicValue4, DataEntityExtend.GetDynamicValue<long>(changeRow, "BaseUnitId_Id"), DataEntityExtend.GetDynamicValue<long>(changeRow, "UnitId_Id"));
 							// The key uses the same material/base unit/entry unit triple built in
 							// GetUnitRate; the indexer throws if the unit service returned no rate
 							// for that triple.
@@ -181,12 +181,12 @@ namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic
 							// e.g. 120 base units at 12 per box gives Qty 10 while BaseQty stays
 							// 120.
 							decimal num = unitConvert.ConvertQty(dynamicValue2, "");
-							dynamicObject2["Qty"] = num;
-							dynamicObject2["BaseQty"] = dynamicValue2;
-							decimal dynamicValue5 = DataEntityExtend.GetDynamicValue<decimal>(dynamicObject2, "YieldRate");
+							changeRow["Qty"] = num;
+							changeRow["BaseQty"] = dynamicValue2;
+							decimal dynamicValue5 = DataEntityExtend.GetDynamicValue<decimal>(changeRow, "YieldRate");
 							// YieldRate is a percentage, so 120 at a yield of 95 gives
 							// BaseYieldQty 114.
-							dynamicObject2["BaseYieldQty"] = dynamicValue2 * dynamicValue5 / 100m;
+							changeRow["BaseYieldQty"] = dynamicValue2 * dynamicValue5 / 100m;
 						}
 						DateTime dynamicValue6 = DataEntityExtend.GetDynamicValue<DateTime>(value, "AdjPlanStartDate");
 						// DateTime.MinValue means no adjusted dates were proposed, so the plan
@@ -200,8 +200,8 @@ namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic
 							// start and finish from a single proposal.
 							if (dynamicValue6 != dynamicValue7 || dynamicValue8 != dynamicValue9)
 							{
-								dynamicObject2["PlanStartDate"] = dynamicValue6;
-								dynamicObject2["PlanFinishDate"] = dynamicValue8;
+								changeRow["PlanStartDate"] = dynamicValue6;
+								changeRow["PlanFinishDate"] = dynamicValue8;
 							}
 						}
 					}
@@ -209,11 +209,11 @@ namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic
 				// After removals, Seq is renumbered from 1 so the remaining rows are contiguous.
 				if (flag)
 				{
-					int num2 = 1;
-					foreach (DynamicObject item2 in dynamicObjectCollection)
+					int entrySeq = 1;
+					foreach (DynamicObject seqEntry in dynamicObjectCollection)
 					{
-						item2["Seq"] = num2;
-						num2++;
+						seqEntry["Seq"] = entrySeq;
+						entrySeq++;
 					}
 					flag = false;
 				}
@@ -283,9 +283,9 @@ namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic
 			foreach (DynamicObject item in operationResult.SuccessDataEnity)
 			{
 				DynamicObjectCollection dynamicObjectCollection = item["Entity"] as DynamicObjectCollection;
-				foreach (DynamicObject item2 in dynamicObjectCollection)
+				foreach (DynamicObject successEntry in dynamicObjectCollection)
 				{
-					string key = $"{DataEntityExtend.GetDynamicValue<string>(item2, "SubReqId")}_{DataEntityExtend.GetDynamicValue<string>(item2, "SubReqEntryId")}";
+					string key = $"{DataEntityExtend.GetDynamicValue<string>(successEntry, "SubReqId")}_{DataEntityExtend.GetDynamicValue<string>(successEntry, "SubReqEntryId")}";
 					DynamicObject value = null;
 					// The set ensures a source entry is logged and linked only once even if
 					// several change rows reference it.
@@ -304,10 +304,10 @@ namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic
 					value["AdjustStatus"] = "Y";
 					DynamicObject dynamicObject = CreateExpMsgRecord(value);
 					dynamicObject["BizBillNo"] = DataEntityExtend.GetDynamicValue<string>(item, "BillNo");
-					dynamicObject["BizSeq"] = DataEntityExtend.GetDynamicValue<string>(item2, "Seq");
+					dynamicObject["BizSeq"] = DataEntityExtend.GetDynamicValue<string>(successEntry, "Seq");
 					dynamicObject["BizFormId_Id"] = base.ChangeBillFormdId;
 					dynamicObject["BizInterId"] = item["Id"];
-					dynamicObject["BizEntryId"] = item2["Id"];
+					dynamicObject["BizEntryId"] = successEntry["Id"];
 					list.Add(dynamicObject);
 				}
 			}
@@ -331,29 +331,29 @@ namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic
 			HashSet<string> hashSet = new HashSet<string>();
 			List<DynamicObject> list = new List<DynamicObject>();
 			string text = "单据编号为【{0}】,第【{1}】行分录生成变更单成功!";
-			string text2 = "单据编号为【{0}】,第【{1}】行分录变更成功!";
+			string changedMessageFormat = "单据编号为【{0}】,第【{1}】行分录变更成功!";
 			Dictionary<string, DynamicObject> dictionary = lstAjdRows.ToDictionary((DynamicObject p) => DataEntityExtend.GetDynamicValue<string>(p, "BillId") + "_" + DataEntityExtend.GetDynamicValue<string>(p, "BillEId"));
 			foreach (DynamicObject item in operationResult.SuccessDataEnity)
 			{
 				DynamicObjectCollection dynamicObjectCollection = item["Entity"] as DynamicObjectCollection;
-				foreach (DynamicObject item2 in dynamicObjectCollection)
+				foreach (DynamicObject changedEntry in dynamicObjectCollection)
 				{
-					string key = $"{DataEntityExtend.GetDynamicValue<string>(item2, "SubReqId")}_{DataEntityExtend.GetDynamicValue<string>(item2, "SubReqEntryId")}";
+					string key = $"{DataEntityExtend.GetDynamicValue<string>(changedEntry, "SubReqId")}_{DataEntityExtend.GetDynamicValue<string>(changedEntry, "SubReqEntryId")}";
 					DynamicObject value = null;
 					if (!dictionary.TryGetValue(key, out value) || hashSet.Contains(key))
 					{
 						continue;
 					}
 					hashSet.Add(key);
-					string text3 = "B";
+					string entryStatus = "B";
 					// Without a status for this key the row counts as "B" and is reported as
 					// changed; any other status is reported as a change document having been
 					// generated.
-					if (!ListUtils.IsEmpty(billIdBillEIdStatus) && !billIdBillEIdStatus.TryGetValue(key, out text3))
+					if (!ListUtils.IsEmpty(billIdBillEIdStatus) && !billIdBillEIdStatus.TryGetValue(key, out entryStatus))
 					{
-						text3 = "B";
+						entryStatus = "B";
 					}
-					string message = string.Format((!StringUtils.EqualsIgnoreCase(text3, "B")) ? text : text2, DataEntityExtend.GetDynamicValue<string>(value, "BillNo"), DataEntityExtend.GetDynamicValue<string>(value, "BillSeq"));
+					string message = string.Format((!StringUtils.EqualsIgnoreCase(entryStatus, "B")) ? text : changedMessageFormat, DataEntityExtend.GetDynamicValue<string>(value, "BillNo"), DataEntityExtend.GetDynamicValue<string>(value, "BillSeq"));
 					OperateResult operateResult = new OperateResult();
 					operateResult.Message = message;
 					operateResult.Number = DataEntityExtend.GetDynamicValue<string>(value, "BillNo");
@@ -361,10 +361,10 @@ namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic
 					value["AdjustStatus"] = "Y";
 					DynamicObject dynamicObject = CreateExpMsgRecord(value);
 					dynamicObject["BizBillNo"] = DataEntityExtend.GetDynamicValue<string>(item, "BillNo");
-					dynamicObject["BizSeq"] = DataEntityExtend.GetDynamicValue<string>(item2, "Seq");
+					dynamicObject["BizSeq"] = DataEntityExtend.GetDynamicValue<string>(changedEntry, "Seq");
 					dynamicObject["BizFormId_Id"] = base.ChangeBillFormdId;
 					dynamicObject["BizInterId"] = item["Id"];
-					dynamicObject["BizEntryId"] = item2["Id"];
+					dynamicObject["BizEntryId"] = changedEntry["Id"];
 					list.Add(dynamicObject);
 				}
 			}
