@@ -120,21 +120,21 @@ namespace IxbeNo.MFG.PLN.App.Core
 			object[] array = (from s in fochQHDatas
 			select s.GetDynamicObjectItemValue<object>("FoId", null)).Distinct<object>().ToArray<object>();
 			FormMetadata formMetadata = AppServiceContext.MetadataService.Load(ctx, "PLN_FORECAST", true) as FormMetadata;
-			DynamicObject[] array2 = AppServiceContext.ViewService.Load(ctx, array, formMetadata.BusinessInfo.GetDynamicObjectType());
+			DynamicObject[] foBills = AppServiceContext.ViewService.Load(ctx, array, formMetadata.BusinessInfo.GetDynamicObjectType());
 			List<ReserveChangeRow> list = new List<ReserveChangeRow>();
 			Dictionary<long, IGrouping<long, DynamicObject>> dictionary = (from g in fochQHDatas
 			group g by g.GetDynamicObjectItemValue("FoEntryId", 0L) into d
 			select d).ToDictionary((IGrouping<long, DynamicObject> d) => d.Key);
 			IGrouping<long, DynamicObject> grouping = null;
-			foreach (DynamicObject dynamicObject in array2)
+			foreach (DynamicObject dynamicObject in foBills)
 			{
 				Func<DynamicObject, bool> oldRowFilter = null;
 				Func<DynamicObject, bool> newRowFilter = null;
 				long foId = dynamicObject.GetDynamicObjectItemValue("Id", 0L);
 				DynamicObjectCollection dynamicObjectItemValue = dynamicObject.GetDynamicObjectItemValue<DynamicObjectCollection>("PLN_FORECASTENTRY", null);
-				foreach (DynamicObject dynamicObject2 in dynamicObjectItemValue)
+				foreach (DynamicObject foEntryRow in dynamicObjectItemValue)
 				{
-					if (dictionary.TryGetValue(dynamicObject2.GetDynamicObjectItemValue("Id", 0L), out grouping))
+					if (dictionary.TryGetValue(foEntryRow.GetDynamicObjectItemValue("Id", 0L), out grouping))
 					{
 						IGrouping<long, DynamicObject> by = grouping;
 						if (oldRowFilter == null)
@@ -157,15 +157,15 @@ namespace IxbeNo.MFG.PLN.App.Core
 						list.Add(item);
 						// Copy the new values first so that the close check below sees the updated
 						// Qty.
-						this.UpdateSrcFoEntryData(ctx, foId, dynamicObject2, grouping, dataOption);
-						this.UpdateCloseStatus(dynamicObject2);
-						dynamicObject2.SetDynamicObjectItemValue("SrcFormId", "PLN_FOChange");
+						this.UpdateSrcFoEntryData(ctx, foId, foEntryRow, grouping, dataOption);
+						this.UpdateCloseStatus(foEntryRow);
+						foEntryRow.SetDynamicObjectItemValue("SrcFormId", "PLN_FOChange");
 					}
 				}
 			}
 			// Forecasts are saved before reservations are told of the change, and the save result
 			// is returned whether or not the reservation call runs.
-			IOperationResult operationResult = AppServiceContext.SaveService.Save(ctx, formMetadata.BusinessInfo, array2, null, "");
+			IOperationResult operationResult = AppServiceContext.SaveService.Save(ctx, formMetadata.BusinessInfo, foBills, null, "");
 			if (operationResult != null && operationResult.IsSuccess && !ListUtils.IsEmpty<ReserveChangeRow>(list))
 			{
 				ReserveArgs<ReserveChangeRow> reserveArgs = new ReserveArgs<ReserveChangeRow>();
@@ -205,13 +205,13 @@ namespace IxbeNo.MFG.PLN.App.Core
 				// in it.
 				operationResult = AppServiceContext.GetMFGService<IReserveLinkService>().ReleaseReserveLink(ctx, reserveReleaseArgs, OperateOption.Create());
 				// Each entry id is passed once, even if it is listed under several forecasts.
-				List<long> list2 = (from s in tupFOIdToEntryIds
+				List<long> closeEntryIds = (from s in tupFOIdToEntryIds
 				select s.Item2).Distinct<long>().ToList<long>();
 				StringBuilder stringBuilder = new StringBuilder();
-				stringBuilder.AppendFormat(" MERGE INTO T_PLN_FORECASTENTRY U1 USING(\r\n{0}\r\n)U2 ON U2.FID=U1.FENTRYID\r\nWHEN MATCHED THEN UPDATE SET FCLOSESTATUS = 'B' \r\n", StringUtils.GetSqlWithCardinality(list2.Count, "@FENTRYID", 1, true));
-				List<SqlParam> list3 = new List<SqlParam>();
-				list3.Add(new SqlParam("@FENTRYID", KDDbType.udt_inttable, list2.ToArray()));
-				AppServiceContext.DBService.Execute(ctx, stringBuilder.ToString(), list3);
+				stringBuilder.AppendFormat(" MERGE INTO T_PLN_FORECASTENTRY U1 USING(\r\n{0}\r\n)U2 ON U2.FID=U1.FENTRYID\r\nWHEN MATCHED THEN UPDATE SET FCLOSESTATUS = 'B' \r\n", StringUtils.GetSqlWithCardinality(closeEntryIds.Count, "@FENTRYID", 1, true));
+				List<SqlParam> closeSqlParams = new List<SqlParam>();
+				closeSqlParams.Add(new SqlParam("@FENTRYID", KDDbType.udt_inttable, closeEntryIds.ToArray()));
+				AppServiceContext.DBService.Execute(ctx, stringBuilder.ToString(), closeSqlParams);
 			}
 			return operationResult;
 		}
