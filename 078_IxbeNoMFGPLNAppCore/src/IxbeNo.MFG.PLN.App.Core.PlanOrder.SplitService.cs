@@ -626,7 +626,7 @@ INNER JOIN {0} TT ON TT.FID=T11.FENTRYID
 
             // 拆分计划订单分录上的联副产品
             reservesArgs = new ReserveConvertArgs();
-            ConvertSelectRow item2 = null;
+            ConvertSelectRow convertSelectRow = null;
             int bomEntryIndex = 0;
             List<ConvertSelectRow> selectCobyRows = new List<ConvertSelectRow>();
             List<ConvertSelectRow> selectSuppRows = new List<ConvertSelectRow>();
@@ -643,19 +643,19 @@ INNER JOIN {0} TT ON TT.FID=T11.FENTRYID
                 bomEntryIndex = 0;
                 foreach (PlanOrderBillView.PLCOBYENTRY cobyEntry in targetBom.PLCOBYENTRYList)
                 {
-                    item2 = new ConvertSelectRow();
+                    convertSelectRow = new ConvertSelectRow();
                     // Co-product rows are paired with the source rows by position. This depends on
                     // the clones keeping the source row order.
                     var orCobyEntry = oldSrcItem.PLCOBYENTRYList[bomEntryIndex];
-                    item2.SrcBillInfo = new OriBillInfo("PLN_PLANORDER", oldSrcItem.Id.ToString(), orCobyEntry.Id.ToString());
-                    item2.SupplyBillInfo = new OriBillInfo("PLN_PLANORDER", targetBom.Id.ToString(), cobyEntry.Id.ToString());
+                    convertSelectRow.SrcBillInfo = new OriBillInfo("PLN_PLANORDER", oldSrcItem.Id.ToString(), orCobyEntry.Id.ToString());
+                    convertSelectRow.SupplyBillInfo = new OriBillInfo("PLN_PLANORDER", targetBom.Id.ToString(), cobyEntry.Id.ToString());
 
-                    item2.BaseSupplyUnitID = targetBom.BaseUnitId_Id;
-                    item2.BaseSupplyQty = cobyEntry.CopyBaseYieldQty;
-                    item2.SupplyAuxpropID = cobyEntry.AuxPropId_Id;
-                    item2.SupplyDate = cobyEntry.DemandDate;
-                    item2.SupplyMaterialID = cobyEntry.MaterialId_Id;
-                    selectCobyRows.Add(item2);
+                    convertSelectRow.BaseSupplyUnitID = targetBom.BaseUnitId_Id;
+                    convertSelectRow.BaseSupplyQty = cobyEntry.CopyBaseYieldQty;
+                    convertSelectRow.SupplyAuxpropID = cobyEntry.AuxPropId_Id;
+                    convertSelectRow.SupplyDate = cobyEntry.DemandDate;
+                    convertSelectRow.SupplyMaterialID = cobyEntry.MaterialId_Id;
+                    selectCobyRows.Add(convertSelectRow);
                     bomEntryIndex++;
                 }
             }
@@ -681,27 +681,27 @@ INNER JOIN {0} TT ON TT.FID=T11.FENTRYID
                 bomEntryIndex = 0;
                 foreach (PlanOrderBillView.PLBOMENTRY bomEntry in targetBom.PLBOMENTRYList)
                 {
-                    item2 = new ConvertSelectRow();
+                    convertSelectRow = new ConvertSelectRow();
                     // BOM rows are paired with the source rows by position in the same way, and
                     // the reservation quantity moved is the must-issue quantity.
                     var orBomEntry = oldSrcItem.PLBOMENTRYList[bomEntryIndex];
-                    item2.SrcBillInfo = BuildOriBillInfo(srcItem, (DynamicObject)orBomEntry, 2);
-                    item2.SupplyBillInfo = BuildOriBillInfo((DynamicObject)targetItem, (DynamicObject)bomEntry, 2);
+                    convertSelectRow.SrcBillInfo = BuildOriBillInfo(srcItem, (DynamicObject)orBomEntry, 2);
+                    convertSelectRow.SupplyBillInfo = BuildOriBillInfo((DynamicObject)targetItem, (DynamicObject)bomEntry, 2);
                     
-                    item2.BaseSupplyUnitID = targetBom.BaseUnitId_Id;
-                    item2.BaseSupplyQty = bomEntry.BaseMustQty;
-                    item2.SupplyAuxpropID = bomEntry.AuxPropIdChild_Id;
-                    item2.SupplyBomID = bomEntry.BOMId_Id;
-                    item2.SupplyDate = bomEntry.DemandDate;
-                    item2.SupplyMaterialID = bomEntry.MaterialIdChild_Id;
-                    item2.SupplyMtoNO = bomEntry.MTONo;
-                    item2.SupplyOrgID = bomEntry.IssueOrgId_Id;
-                    item2.SupplyProjectNO = bomEntry.ProjectNo;
-                    item2.SupplyStockID = bomEntry.StockId_Id;
-                    item2.SupplyStockLocID = bomEntry.StockLocId_Id;
-                    item2.SupplyLot_Text = bomEntry.Lot_Text;
-                    item2.SupplyLotId = bomEntry.Lot_Id;
-                    selectSuppRows.Add(item2);
+                    convertSelectRow.BaseSupplyUnitID = targetBom.BaseUnitId_Id;
+                    convertSelectRow.BaseSupplyQty = bomEntry.BaseMustQty;
+                    convertSelectRow.SupplyAuxpropID = bomEntry.AuxPropIdChild_Id;
+                    convertSelectRow.SupplyBomID = bomEntry.BOMId_Id;
+                    convertSelectRow.SupplyDate = bomEntry.DemandDate;
+                    convertSelectRow.SupplyMaterialID = bomEntry.MaterialIdChild_Id;
+                    convertSelectRow.SupplyMtoNO = bomEntry.MTONo;
+                    convertSelectRow.SupplyOrgID = bomEntry.IssueOrgId_Id;
+                    convertSelectRow.SupplyProjectNO = bomEntry.ProjectNo;
+                    convertSelectRow.SupplyStockID = bomEntry.StockId_Id;
+                    convertSelectRow.SupplyStockLocID = bomEntry.StockLocId_Id;
+                    convertSelectRow.SupplyLot_Text = bomEntry.Lot_Text;
+                    convertSelectRow.SupplyLotId = bomEntry.Lot_Id;
+                    selectSuppRows.Add(convertSelectRow);
                     bomEntryIndex++;
                 }
             }
