@@ -62,13 +62,13 @@ namespace IxbeNo.MFG.PLN.App.Core.MPSScheduleCompute.PolicyImpl.BuildSchedulePol
                     {
                         var supplyEntrys = materialRegions.GetDynamicValue<DynamicObject>("SupplyManager").GetDynamicValue<DynamicObjectCollection>("SUPPLYMANAGEENTRY").ToList();
                         rule.SupOrgType = "B";//存在物料供应查询界面
-                        foreach (var item1 in supplyEntrys)//物料供应关系表
+                        foreach (var supplyEntry in supplyEntrys)//物料供应关系表
                         {
-                            decimal good = item1.GetDynamicValue<decimal>("FSUPRate");
-                            decimal prd = item1.GetDynamicValue<decimal>("PRDRate");
-                            decimal pur = item1.GetDynamicValue<decimal>("PurRate");
-                            decimal sub = item1.GetDynamicValue<decimal>("SubRate");
-                            long SupplyOrgId = item1.GetDynamicValue<long>("SupplyOrgId_Id");
+                            decimal good = supplyEntry.GetDynamicValue<decimal>("FSUPRate");
+                            decimal prd = supplyEntry.GetDynamicValue<decimal>("PRDRate");
+                            decimal pur = supplyEntry.GetDynamicValue<decimal>("PurRate");
+                            decimal sub = supplyEntry.GetDynamicValue<decimal>("SubRate");
+                            long SupplyOrgId = supplyEntry.GetDynamicValue<long>("SupplyOrgId_Id");
                             if (SupplyOrgId > 0)
                             {
                                 // Rows with no organisation id are skipped; a repeated
@@ -83,9 +83,9 @@ namespace IxbeNo.MFG.PLN.App.Core.MPSScheduleCompute.PolicyImpl.BuildSchedulePol
                         // the same default rates (1,1,0,0).
                         List<long> supplyOrgIds = orgRegion.Select(x => x.GetDynamicValue<long>("SupplyOrgId_Id")).Distinct().ToList();
                         rule.SupOrgType = "C";//通用供应组织
-                        foreach (long item2 in supplyOrgIds)
+                        foreach (long generalSupplyOrgId in supplyOrgIds)
                         {
-                            rule.OrgSupplyRate.Add(item2, new Tuple<decimal, decimal, decimal, decimal>(1, 1, 0, 0));
+                            rule.OrgSupplyRate.Add(generalSupplyOrgId, new Tuple<decimal, decimal, decimal, decimal>(1, 1, 0, 0));
                         }
                     }
                 }
