@@ -39,8 +39,8 @@ namespace IxbeNo.MFG.PLN.App.Core.MRPCalDataAnalysis.AnalysisPolicy
 			num = num < 1L ? 1L : num;
 			num = num > 30L ? 30L : num;
 			long d2 = dynamicValue - d;
-			long num2 = (long)Math.Ceiling((decimal)d2 / num);
-			this.AnalysisDataContext.MRPCalDataAnalysisData.SetDynamicObjectItemValue("PerDeleteCalCount", num2);
+			long perDeleteCalCount = (long)Math.Ceiling((decimal)d2 / num);
+			this.AnalysisDataContext.MRPCalDataAnalysisData.SetDynamicObjectItemValue("PerDeleteCalCount", perDeleteCalCount);
 			// Kept space is per-run space times kept runs, and the space gained is the total minus
 			// that. For example, 0.5 and 25 give 12.5.
 			decimal d3 = MathUtil.Round(dynamicValue4 * d, this.Precision(), default(RoundMode));
