@@ -34,12 +34,12 @@ namespace IxbeNo.MFG.PLN.App.Core.MRPCalDataAnalysis.AnalysisPolicy
 			}
 			sql = " SELECT DATEDIFF(D, MIN(FCREATEDATE), MAX(FCREATEDATE)) AS FDAYS FROM T_PLN_MRPLOG ";
 			// The span counts both end days, so logs from a single day give 1.
-			long num2 = DBUtils.ExecuteScalar<long>(this.Context, sql, 0L, new SqlParam[0]) + 1L;
-			num2=num2==0L ? 1L : num2;
+			long calDayCount = DBUtils.ExecuteScalar<long>(this.Context, sql, 0L, new SqlParam[0]) + 1L;
+			calDayCount=calDayCount==0L ? 1L : calDayCount;
 			// Runs per day round up. For example, 7 runs over 3 days give 3.
-			decimal d = Math.Ceiling((decimal)num / (decimal)num2);
+			decimal d = Math.Ceiling((decimal)num / (decimal)calDayCount);
 			this.AnalysisDataContext.MRPCalDataAnalysisData.SetDynamicObjectItemValue("AllCalCount", num);
-			this.AnalysisDataContext.MRPCalDataAnalysisData.SetDynamicObjectItemValue("CalDayCount", num2);
+			this.AnalysisDataContext.MRPCalDataAnalysisData.SetDynamicObjectItemValue("CalDayCount", calDayCount);
 			this.AnalysisDataContext.MRPCalDataAnalysisData.SetDynamicObjectItemValue("PerDayCalCount", d);
 		}
 	}
