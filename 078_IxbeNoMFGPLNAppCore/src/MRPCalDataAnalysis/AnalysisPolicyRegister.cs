@@ -38,30 +38,30 @@ namespace IxbeNo.MFG.PLN.App.Core.MRPCalDataAnalysis
 				Description = ResManager.LoadKDString("MRP日志信息分析", "015094000021697", SubSystemType.MFG, new object[0])
 			};
 			this.AnalysisPolicys.Add(item);
-			AnalysisPolicyRegister.AnalysisPolicy item2 = new AnalysisPolicyRegister.AnalysisPolicy
+			AnalysisPolicyRegister.AnalysisPolicy usedSpacePolicy = new AnalysisPolicyRegister.AnalysisPolicy
 			{
 				Seq = 20,
 				ImplClassFullName = "IxbeNo.MFG.PLN.App.Core.MRPCalDataAnalysis.AnalysisPolicy.UsedSpaceAnalysisPolicy",
 				AssemblyName = "IxbeNo.MFG.PLN.App.Core",
 				Description = ResManager.LoadKDString("MRP数据使用空间分析", "015094000021698", SubSystemType.MFG, new object[0])
 			};
-			this.AnalysisPolicys.Add(item2);
-			AnalysisPolicyRegister.AnalysisPolicy item3 = new AnalysisPolicyRegister.AnalysisPolicy
+			this.AnalysisPolicys.Add(usedSpacePolicy);
+			AnalysisPolicyRegister.AnalysisPolicy outCtrlDataPolicy = new AnalysisPolicyRegister.AnalysisPolicy
 			{
 				Seq = 30,
 				ImplClassFullName = "IxbeNo.MFG.PLN.App.Core.MRPCalDataAnalysis.AnalysisPolicy.OutCtrlDataAnalysisPolicy",
 				AssemblyName = "IxbeNo.MFG.PLN.App.Core",
 				Description = ResManager.LoadKDString("MRP残存数据分析", "015094000021699", SubSystemType.MFG, new object[0])
 			};
-			this.AnalysisPolicys.Add(item3);
-			AnalysisPolicyRegister.AnalysisPolicy item4 = new AnalysisPolicyRegister.AnalysisPolicy
+			this.AnalysisPolicys.Add(outCtrlDataPolicy);
+			AnalysisPolicyRegister.AnalysisPolicy clearSchemePolicy = new AnalysisPolicyRegister.AnalysisPolicy
 			{
 				Seq = 40,
 				ImplClassFullName = "IxbeNo.MFG.PLN.App.Core.MRPCalDataAnalysis.AnalysisPolicy.ClearSchemeAnalysisPolicy",
 				AssemblyName = "IxbeNo.MFG.PLN.App.Core",
 				Description = ResManager.LoadKDString("MRP日志清理方案分析", "015094000021700", SubSystemType.MFG, new object[0])
 			};
-			this.AnalysisPolicys.Add(item4);
+			this.AnalysisPolicys.Add(clearSchemePolicy);
 		}
 
 		/// <summary>
