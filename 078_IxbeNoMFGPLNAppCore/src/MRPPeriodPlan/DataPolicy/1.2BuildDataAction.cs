@@ -116,11 +116,11 @@ namespace IxbeNo.MFG.PLN.App.Core.MRPPeriodPlan.DataPolicy
                         SetEntryDemandQty(bdOption, summaryEntry, demandData);
 
                         DateTime dtDemandDate = demandData.GetDynamicValue<DateTime>("FDEMANDDATE");
-                        DateTime dt2 = dtDemandDate.Date;
+                        DateTime rowDay = dtDemandDate.Date;
                         // A period matches when the date part falls at or after BeginDate and
                         // strictly before EndDate. A demand dated outside every period counts only
                         // in the summary row.
-                        var data = detailEntrys.FirstOrDefault(w => DateTime.Compare(dt2, w.GetDynamicValue<DateTime>("EndDate")) < 0 && (DateTime.Compare(dt2, w.GetDynamicValue<DateTime>("BeginDate")) >= 0));
+                        var data = detailEntrys.FirstOrDefault(w => DateTime.Compare(rowDay, w.GetDynamicValue<DateTime>("EndDate")) < 0 && (DateTime.Compare(rowDay, w.GetDynamicValue<DateTime>("BeginDate")) >= 0));
                         if (!data.IsNullOrEmpty())
                         {
                             SetEntryDemandQty(bdOption, data, demandData);
@@ -155,8 +155,8 @@ namespace IxbeNo.MFG.PLN.App.Core.MRPPeriodPlan.DataPolicy
                             }
 
                             DateTime dtSuplDate = sData.GetDynamicValue<DateTime>("FSUPPLYDATE");
-                            DateTime dt2= dtSuplDate.Date;
-                            var data = detailEntrys.FirstOrDefault(w => DateTime.Compare(dt2, w.GetDynamicValue<DateTime>("EndDate")) < 0 && (DateTime.Compare(dt2, w.GetDynamicValue<DateTime>("BeginDate")) >= 0));
+                            DateTime rowDay= dtSuplDate.Date;
+                            var data = detailEntrys.FirstOrDefault(w => DateTime.Compare(rowDay, w.GetDynamicValue<DateTime>("EndDate")) < 0 && (DateTime.Compare(rowDay, w.GetDynamicValue<DateTime>("BeginDate")) >= 0));
 
                             // 可用量也只对明细行设置，计算可用量时间段逻辑复杂，需要判断上一期的可用量是否小于0，因此不能按供应时间设置可用量
                             if (!data.IsNullOrEmpty())
@@ -230,9 +230,9 @@ namespace IxbeNo.MFG.PLN.App.Core.MRPPeriodPlan.DataPolicy
                         canSplQty += lBaseSupplyQty;
 
                         // 补充已经构造的时间段
-                        DateTime dt1 = sData.GetDynamicValue<DateTime>("FSUPPLYDATE");
-                        DateTime dt2 = dt1.Date;
-                        var data = detailEntrys.FirstOrDefault(w => DateTime.Compare(dt2, w.GetDynamicValue<DateTime>("EndDate")) < 0 && (DateTime.Compare(dt2, w.GetDynamicValue<DateTime>("BeginDate")) >= 0));
+                        DateTime supplyDate = sData.GetDynamicValue<DateTime>("FSUPPLYDATE");
+                        DateTime supplyDay = supplyDate.Date;
+                        var data = detailEntrys.FirstOrDefault(w => DateTime.Compare(supplyDay, w.GetDynamicValue<DateTime>("EndDate")) < 0 && (DateTime.Compare(supplyDay, w.GetDynamicValue<DateTime>("BeginDate")) >= 0));
                         if (!data.IsNullOrEmpty())
                         {
                             // The amount is added on top of whatever the matching period already
