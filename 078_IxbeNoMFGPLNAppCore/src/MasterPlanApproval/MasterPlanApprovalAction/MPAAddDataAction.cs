@@ -42,11 +42,11 @@ namespace IxbeNo.MFG.PLN.App.Core.MasterPlanApproval.MasterPlanApprovalAction
                 {
                     continue;
                 }
-                var dynamicObject3 = item.FMaterial;
-                // Throws if the material has no MaterialPlan row, since dynamicObject4 is used
+                var rowMaterial = item.FMaterial;
+                // Throws if the material has no MaterialPlan row, since materialPlan is used
                 // unchecked; planningStrategy is read but not used below.
-                DynamicObject dynamicObject4 = (dynamicObject3["MaterialPlan"] as DynamicObjectCollection).FirstOrDefault();
-                string planningStrategy = dynamicObject4.GetDynamicValue<string>("PlanningStrategy", null);
+                DynamicObject materialPlan = (rowMaterial["MaterialPlan"] as DynamicObjectCollection).FirstOrDefault();
+                string planningStrategy = materialPlan.GetDynamicValue<string>("PlanningStrategy", null);
                 view.Model.CreateNewData();
                 view.Model.DataObject["FFormId"] = "PLN_PLANORDER";
                 // Fixed bill type id for planned orders created by master planning.
