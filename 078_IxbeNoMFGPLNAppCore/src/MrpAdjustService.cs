@@ -76,8 +76,8 @@ namespace IxbeNo.MFG.PLN.App.Core
 				DBUtils.BulkInserts(ctx, dataTable);
 				// The index column order matches the three-column join below.
 				AppServiceContext.DbUtils.BuildTemplateTableIndexSql(ctx, text, "FEntryId,FInterId,FFormId", "IDX_TM_RESERVEQUERY_INTERID");
-				string text2 = string.Format("SELECT T0.FENTRYID FROM T_MRP_EXCEPTIONDATA T0 INNER JOIN {0} T1 \r\n                                ON T0.FRELATIONFORMID = T1.FFormId and T0.FRELATIONINTERID = T1.FInterId and T0.FRELATIONENTRYID = T1.FEntryId ", text);
-				enumerable = from o in AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, text2, new SqlParam[0])
+				string exceptionEntrySql = string.Format("SELECT T0.FENTRYID FROM T_MRP_EXCEPTIONDATA T0 INNER JOIN {0} T1 \r\n                                ON T0.FRELATIONFORMID = T1.FFormId and T0.FRELATIONINTERID = T1.FInterId and T0.FRELATIONENTRYID = T1.FEntryId ", text);
+				enumerable = from o in AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, exceptionEntrySql, new SqlParam[0])
 				select o[0].ToString();
 				// The table is dropped before any deletion runs, so the delete step needs only the
 				// collected entry ids.
@@ -125,10 +125,10 @@ namespace IxbeNo.MFG.PLN.App.Core
 			// Distinct keeps duplicate ids from becoming duplicate rows in the batch delete.
 			DataTable dataTable2 = new DataTable();
 			dataTable2.Columns.Add("FENTRYID");
-			foreach (string text2 in pkIds.Distinct<string>())
+			foreach (string exceptionPkId in pkIds.Distinct<string>())
 			{
 				DataRow dataRow2 = dataTable2.NewRow();
-				dataRow2[0] = text2;
+				dataRow2[0] = exceptionPkId;
 				dataTable2.Rows.Add(dataRow2);
 			}
 			BatchSqlParam batchSqlParam2 = new BatchSqlParam("T_MRP_EXCEPTIONDATA", dataTable2, "");
