@@ -146,19 +146,19 @@ FROM(
             {
                 // Every group has a row with sequence 1, because ROW_NUMBER starts at 1 and the
                 // query keeps sequence <= 3, so this indexer does not miss.
-                object[] obj1 = item[1];
-                item.TryGetValue(2, out object[] obj2);
-                item.TryGetValue(3, out object[] obj3);
+                object[] firstRow = item[1];
+                item.TryGetValue(2, out object[] secondRow);
+                item.TryGetValue(3, out object[] thirdRow);
                 DataRow row = amendData.NewRow();
-                row[0] = obj1[6];
-                row[1] = obj2 == null ? " " : obj2[6];
-                row[2] = obj3 == null ? " " : obj3[6];
+                row[0] = firstRow[6];
+                row[1] = secondRow == null ? " " : secondRow[6];
+                row[2] = thirdRow == null ? " " : thirdRow[6];
                 // The key columns come from the first row; all rows in a group share them, since
                 // the group is the dense rank over exactly these four values.
-                row[3] = obj1[2]; // 物料
-                row[4] = obj1[3]; // 计划跟踪号
-                row[5] = obj1[4]; // BOM版本
-                row[6] = obj1[5]; // 辅助属性分组
+                row[3] = firstRow[2]; // 物料
+                row[4] = firstRow[3]; // 计划跟踪号
+                row[5] = firstRow[4]; // BOM版本
+                row[6] = firstRow[5]; // 辅助属性分组
                 amendData.Rows.Add(row);
             }
 
