@@ -171,12 +171,12 @@ namespace IxbeNo.MFG.PLN.App.Core.PlanOrder
             {
                 DynamicObjectCollection dyn_ReqEntry = dynamicObject["ReqEntry"] as DynamicObjectCollection;
                 DynamicObject reqEntryDyn = null;
-                foreach (DynamicObject dynamicObject1 in dyn_ReqEntry)
+                foreach (DynamicObject reqEntryRow in dyn_ReqEntry)
                 {
-                    DynamicObjectCollection entry_Link = dynamicObject1["FEntity_Link"] as DynamicObjectCollection;
+                    DynamicObjectCollection entry_Link = reqEntryRow["FEntity_Link"] as DynamicObjectCollection;
                     if (!ListUtils.IsEmpty(entry_Link) && entry_Link.Any(p => p["SBillId"].ToString().Equals(sourceBillId)))
                     {
-                        reqEntryDyn = dynamicObject1;
+                        reqEntryDyn = reqEntryRow;
                         break;
                     }
                 }
