@@ -179,18 +179,18 @@ namespace IxbeNo.MFG.PLN.App.Core
 		{
 			CurContext = ctx;
 			List<object> list = new List<object>();
-			List<object> list2 = new List<object>();
+			List<object> scopeMaterialIds = new List<object>();
 			StringBuilder stringBuilder = new StringBuilder();
-			List<string> list3 = new List<string>();
+			List<string> erpClsIds = new List<string>();
 			StringBuilder stringBuilder2 = new StringBuilder();
 			StringBuilder stringBuilder3 = new StringBuilder();
-			List<SqlParam> list4 = new List<SqlParam>();
+			List<SqlParam> sqlParams = new List<SqlParam>();
 			stringBuilder2.AppendLine("SELECT t0.FMATERIALID AS FMaterialId FROM T_BD_MATERIAL t0 ");
 			stringBuilder3.AppendLine(" where 1=1");
 			IDataReader dataReader = null;
 
 			var text = filterParameter.CustomFilter.GetDynamicObjectItemValue("MtrlCategory", string.Empty);
-			list3 = text.Split(new string[1] { "," }, StringSplitOptions.RemoveEmptyEntries).ToList();
+			erpClsIds = text.Split(new string[1] { "," }, StringSplitOptions.RemoveEmptyEntries).ToList();
 			DynamicObjectCollection dynamicObjectItemValue = filterParameter.CustomFilter.GetDynamicObjectItemValue("MulOrg", (DynamicObjectCollection)null);
 			DynamicObjectCollection dynamicObjectItemValue2 = filterParameter.CustomFilter.GetDynamicObjectItemValue("Buyer", (DynamicObjectCollection)null);
 			DynamicObjectCollection dynamicObjectItemValue3 = filterParameter.CustomFilter.GetDynamicObjectItemValue("PlannerID", (DynamicObjectCollection)null);
@@ -202,7 +202,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 			// narrow it further.
 			if (materialList != null)
 			{
-				list2.AddRange(materialList);
+				scopeMaterialIds.AddRange(materialList);
 			}
 			if (!string.IsNullOrWhiteSpace(valueOrDefault))
 			{
@@ -213,17 +213,17 @@ namespace IxbeNo.MFG.PLN.App.Core
 				{
 					return list;
 				}
-				if (!ListUtils.IsEmpty(list2))
+				if (!ListUtils.IsEmpty(scopeMaterialIds))
 				{
-					list2 = list2.Where((object p) => materialByBomCode.Contains(p)).ToList();
-					if (ListUtils.IsEmpty(list2))
+					scopeMaterialIds = scopeMaterialIds.Where((object p) => materialByBomCode.Contains(p)).ToList();
+					if (ListUtils.IsEmpty(scopeMaterialIds))
 					{
 						return list;
 					}
 				}
 				else
 				{
-					list2.AddRange(materialByBomCode);
+					scopeMaterialIds.AddRange(materialByBomCode);
 				}
 			}
 			FormMetadata formMetadata = (FormMetadata)AppServiceContext.MetadataService.Load(ctx, "PLN_PLANORDER", true);
@@ -234,18 +234,18 @@ namespace IxbeNo.MFG.PLN.App.Core
 			{
 				stringBuilder3.AppendFormat(" AND t0.FUseOrgId IN ({0}) ", string.Join(",", dynamicObjectItemValue.Select((DynamicObject e) => e["MulOrg_Id"])));
 			}
-			if (!ListUtils.IsEmpty(list3))
+			if (!ListUtils.IsEmpty(erpClsIds))
 			{
 				stringBuilder2.AppendLine(" inner JOIN  t_BD_MaterialBase t1 ON  t0.FMATERIALID = t1.FMATERIALID  ");
 				stringBuilder2.AppendLine(" INNER JOIN TABLE(fn_StrSplit(@ErpClsIDs, ',',2)) tec ON tec.FID=t1.FErpClsID ");
-				list4.Add(new SqlParam("@ErpClsIDs", KDDbType.udt_varchartable, list3.Distinct().ToArray()));
+				sqlParams.Add(new SqlParam("@ErpClsIDs", KDDbType.udt_varchartable, erpClsIds.Distinct().ToArray()));
 			}
 			if (!ListUtils.IsEmpty(dynamicObjectItemValue2))
 			{
 				long[] array = dynamicObjectItemValue2.Select((DynamicObject p) => p.GetDynamicObjectItemValue("Buyer_Id", 0L)).Distinct().ToArray();
 				stringBuilder2.AppendLine(" inner JOIN  t_bd_MaterialPurchase t2 ON  t0.FMATERIALID = t2.FMATERIALID  ");
 				stringBuilder2.AppendLine(" INNER JOIN TABLE(fn_StrSplit(@PurchaserIdIDs, ',',1)) tpur ON tpur.FID=t2.FPurchaserId ");
-				list4.Add(new SqlParam("@PurchaserIdIDs", KDDbType.udt_inttable, array));
+				sqlParams.Add(new SqlParam("@PurchaserIdIDs", KDDbType.udt_inttable, array));
 			}
 			// One join to the material plan table serves both the planner filter and the workshop
 			// filter.
@@ -255,25 +255,25 @@ namespace IxbeNo.MFG.PLN.App.Core
 			}
 			if (!ListUtils.IsEmpty(dynamicObjectItemValue3))
 			{
-				long[] array2 = dynamicObjectItemValue3.Select((DynamicObject p) => p.GetDynamicObjectItemValue("PlannerID_Id", 0L)).Distinct().ToArray();
+				long[] plannerIds = dynamicObjectItemValue3.Select((DynamicObject p) => p.GetDynamicObjectItemValue("PlannerID_Id", 0L)).Distinct().ToArray();
 				stringBuilder2.AppendLine(" INNER JOIN TABLE(fn_StrSplit(@PlanerIDs, ',',1)) tpl ON tpl.FID=t3.FPlanerID ");
-				list4.Add(new SqlParam("@PlanerIDs", KDDbType.udt_inttable, array2));
+				sqlParams.Add(new SqlParam("@PlanerIDs", KDDbType.udt_inttable, plannerIds));
 			}
 			if (!ListUtils.IsEmpty(dynamicObjectItemValue4))
 			{
-				long[] array3 = dynamicObjectItemValue4.Select((DynamicObject p) => p.GetDynamicObjectItemValue("PlanWorkShop_Id", 0L)).Distinct().ToArray();
+				long[] workshopIds = dynamicObjectItemValue4.Select((DynamicObject p) => p.GetDynamicObjectItemValue("PlanWorkShop_Id", 0L)).Distinct().ToArray();
 				stringBuilder2.AppendLine(" INNER JOIN TABLE(fn_StrSplit(@PlanWorkShopIDs, ',',1)) tplw ON tplw.FID=t3.FPlanWorkshop ");
-				list4.Add(new SqlParam("@PlanWorkShopIDs", KDDbType.udt_inttable, array3));
+				sqlParams.Add(new SqlParam("@PlanWorkShopIDs", KDDbType.udt_inttable, workshopIds));
 			}
 			// The ID list is joined in as a table-valued parameter, so any number of materials
 			// stays a single statement.
-			if (!ListUtils.IsEmpty(list2))
+			if (!ListUtils.IsEmpty(scopeMaterialIds))
 			{
 				stringBuilder2.AppendLine(" INNER JOIN table(fn_StrSplit(@FMtrlIDs, ',', 1)) t ON t0.FMATERIALID = t.FID ");
-				list4.Add(new SqlParam("@FMtrlIDs", KDDbType.udt_inttable, list2.Distinct().ToArray()));
+				sqlParams.Add(new SqlParam("@FMtrlIDs", KDDbType.udt_inttable, scopeMaterialIds.Distinct().ToArray()));
 			}
 			stringBuilder2.AppendLine(stringBuilder3.ToString());
-			using (dataReader = AppServiceContext.DbUtils.ExecuteReader(ctx, stringBuilder2.ToString(), list4))
+			using (dataReader = AppServiceContext.DbUtils.ExecuteReader(ctx, stringBuilder2.ToString(), sqlParams))
 			{
 				list = GetMaterialIdFromReader(dataReader);
 				return list;
@@ -336,28 +336,28 @@ namespace IxbeNo.MFG.PLN.App.Core
 					list.Add(item.SupplyOrgId_Id);
 				}
 			}
-			List<object> list2 = new List<object>();
+			List<object> bomIds = new List<object>();
 			IBOGaldeRo iBOGaldeRo = AppServiceContext.GetMFGService<IBOGaldeRo>();
-			foreach (long item2 in list)
+			foreach (long orgIdOfSupply in list)
 			{
 				long num = 0L;
 				if (demandBomId != 0)
 				{
 					// The BOM allocated from the demand BOM comes first, and the highest version
 					// is the fallback.
-					num = GetBomByAllocation(ctx, demandBomId, item2);
+					num = GetBomByAllocation(ctx, demandBomId, orgIdOfSupply);
 				}
 				if (num == 0L)
 				{
-					num = iBOGaldeRo.GetHightVersionBomKey(ctx, materialView.MsterID, item2, 0L);
+					num = iBOGaldeRo.GetHightVersionBomKey(ctx, materialView.MsterID, orgIdOfSupply, 0L);
 				}
 				if (num != 0L)
 				{
-					list2.Add(num);
+					bomIds.Add(num);
 				}
 			}
 			FormMetadata formMetadata3 = (FormMetadata)AppServiceContext.MetadataService.Load(ctx, "ENG_BOM", true);
-			return AppServiceContext.ViewService.LoadWithCache(ctx, list2.ToArray(), formMetadata3.BusinessInfo.GetDynamicObjectType(), false);
+			return AppServiceContext.ViewService.LoadWithCache(ctx, bomIds.ToArray(), formMetadata3.BusinessInfo.GetDynamicObjectType(), false);
 		}
 
 		/// <summary>
@@ -372,13 +372,13 @@ namespace IxbeNo.MFG.PLN.App.Core
 			CurContext = ctx;
 			List<string> list = new List<string>();
 			QueryBuilderParemeter queryBuilderParemeter = new QueryBuilderParemeter();
-			List<long> list2 = new List<long>();
+			List<long> factorySupplyOrgIds = new List<long>();
 			long[] orgIdsByFuncId = AppServiceContext.OrganizationService.GetOrgIdsByFuncId(ctx, BOSEnums.Enu_OrgFuncs.Factory.ToString("D"));
 			FormMetadata formMetadata = AppServiceContext.MetadataService.Load(ctx, "BD_MATERIAL", true) as FormMetadata;
 			FormMetadata formMetadata2 = AppServiceContext.MetadataService.Load(ctx, "PLN_SUPPLYMANAGER", true) as FormMetadata;
 			FormMetadata formMetadata3 = AppServiceContext.MetadataService.Load(ctx, "ENG_BOM", true) as FormMetadata;
 			long num = 0L;
-			long num2 = 0L;
+			long srcBomId = 0L;
 			MaterialView materialView = null;
 			switch (formId)
 			{
@@ -403,7 +403,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 				long dynamicObjectItemValue2 = saleOrderInfo.GetDynamicObjectItemValue("StockOrgId", 0L);
 				long dynamicObjectItemValue3 = saleOrderInfo.GetDynamicObjectItemValue("SaleOrgId", 0L);
 				long dynamicObjectItemValue4 = saleOrderInfo.GetDynamicObjectItemValue("MaterialId", 0L);
-				num2 = saleOrderInfo.GetDynamicObjectItemValue("BomId", 0L);
+				srcBomId = saleOrderInfo.GetDynamicObjectItemValue("BomId", 0L);
 				num = saleOrderInfo.GetDynamicValue<long>("auxPropId", 0L);
 				materialView = (MaterialView)MFGDataManagerUtil.LoadDataWithCache(ctx, new object[1] { dynamicObjectItemValue4 }, formMetadata.BusinessInfo.GetDynamicObjectType(), false, null).FirstOrDefault();
 				long supplySourceId_Id = materialView.MaterialPlanList.FirstOrDefault().SupplySourceId_Id;
@@ -412,27 +412,27 @@ namespace IxbeNo.MFG.PLN.App.Core
 				// matches adds anything.
 				if (orgIdsByFuncId.Contains(supplyOrgId))
 				{
-					list2.Add(supplyOrgId);
+					factorySupplyOrgIds.Add(supplyOrgId);
 				}
 				else if (orgIdsByFuncId.Contains(dynamicObjectItemValue))
 				{
-					list2.Add(dynamicObjectItemValue);
+					factorySupplyOrgIds.Add(dynamicObjectItemValue);
 				}
 				else if (orgIdsByFuncId.Contains(dynamicObjectItemValue2))
 				{
-					list2.Add(dynamicObjectItemValue2);
+					factorySupplyOrgIds.Add(dynamicObjectItemValue2);
 				}
 				else if (supplySourceId_Id > 0)
 				{
                     SupplyManagerView supplyManagerView2 = (SupplyManagerView)MFGDataManagerUtil.LoadDataWithCache(ctx, new object[1] { supplySourceId_Id }, formMetadata2.BusinessInfo.GetDynamicObjectType(), false, null).FirstOrDefault();
-                    foreach (SupplyManagerView.SUPPLYMANAGEENTRY item2 in supplyManagerView2.SUPPLYMANAGEENTRYList)
+                    foreach (SupplyManagerView.SUPPLYMANAGEENTRY supplyManageEntry in supplyManagerView2.SUPPLYMANAGEENTRYList)
 					{
-						list2.Add(item2.SupplyOrgId_Id);
+						factorySupplyOrgIds.Add(supplyManageEntry.SupplyOrgId_Id);
 					}
 				}
 				else if (orgIdsByFuncId.Contains(dynamicObjectItemValue3))
 				{
-					list2.Add(dynamicObjectItemValue3);
+					factorySupplyOrgIds.Add(dynamicObjectItemValue3);
 				}
 				break;
 			case "PLN_FORECAST":
@@ -452,7 +452,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 				long dynamicObjectItemValue5 = forecastInfo.GetDynamicObjectItemValue("ForeOrgId", 0L);
 				long dynamicObjectItemValue6 = forecastInfo.GetDynamicObjectItemValue("MaterialID", 0L);
 				long dynamicObjectItemValue7 = forecastInfo.GetDynamicObjectItemValue("SupplyOrgId", 0L);
-				num2 = forecastInfo.GetDynamicObjectItemValue("BomID", 0L);
+				srcBomId = forecastInfo.GetDynamicObjectItemValue("BomID", 0L);
 				num = forecastInfo.GetDynamicValue<long>("auxPropId", 0L);
 				materialView = (MaterialView)MFGDataManagerUtil.LoadDataWithCache(ctx, new object[1] { dynamicObjectItemValue6 }, formMetadata.BusinessInfo.GetDynamicObjectType(), false, null).FirstOrDefault();
 				long supplySourceId_Id_ = materialView.MaterialPlanList.FirstOrDefault().SupplySourceId_Id;
@@ -460,44 +460,44 @@ namespace IxbeNo.MFG.PLN.App.Core
 				// supply organization or the supply source is added as well. Both can appear.
 				if (orgIdsByFuncId.Contains(dynamicObjectItemValue5))
 				{
-					list2.Add(dynamicObjectItemValue5);
+					factorySupplyOrgIds.Add(dynamicObjectItemValue5);
 				}
 				if (dynamicObjectItemValue7 > 0)
 				{
-					list2.Add(dynamicObjectItemValue7);
+					factorySupplyOrgIds.Add(dynamicObjectItemValue7);
 				}
 				else if (supplySourceId_Id_ > 0)
 				{
 					SupplyManagerView supplyManagerView = (SupplyManagerView)MFGDataManagerUtil.LoadDataWithCache(ctx, new object[1] { supplySourceId_Id_ }, formMetadata2.BusinessInfo.GetDynamicObjectType(), false, null).FirstOrDefault();
 					foreach (SupplyManagerView.SUPPLYMANAGEENTRY item in supplyManagerView.SUPPLYMANAGEENTRYList)
 					{
-						list2.Add(item.SupplyOrgId_Id);
+						factorySupplyOrgIds.Add(item.SupplyOrgId_Id);
 					}
 				}
 				break;
 			}
 
-			List<object> list3 = new List<object>();
+			List<object> priorityBomIds = new List<object>();
 			IBOGaldeRo iBOGaldeRo = AppServiceContext.ENGService.BOGaldeRo;
-			foreach (long item3 in list2)
+			foreach (long bomSupplyOrgId in factorySupplyOrgIds)
 			{
 				long dynamicValue3 = 0L;
-				if (num2 != 0L)
+				if (srcBomId != 0L)
 				{
-					dynamicValue3 = GetBomByAllocation(ctx, num2, item3);
+					dynamicValue3 = GetBomByAllocation(ctx, srcBomId, bomSupplyOrgId);
 				}
 				if (dynamicValue3 == 0L)
 				{
 					// The aux property is passed as well, so the highest-version lookup can pick a
 					// BOM for that aux value.
-					dynamicValue3 = iBOGaldeRo.GetHightVersionBomKey(ctx, materialView.MsterID, item3, num);
+					dynamicValue3 = iBOGaldeRo.GetHightVersionBomKey(ctx, materialView.MsterID, bomSupplyOrgId, num);
 				}
 				if (dynamicValue3 != 0L)
 				{
-					list3.Add(dynamicValue3);
+					priorityBomIds.Add(dynamicValue3);
 				}
 			}
-			return AppServiceContext.ViewService.LoadWithCache(ctx, list3.ToArray(), formMetadata3.BusinessInfo.GetDynamicObjectType(), false);
+			return AppServiceContext.ViewService.LoadWithCache(ctx, priorityBomIds.ToArray(), formMetadata3.BusinessInfo.GetDynamicObjectType(), false);
 		}
 
 		/// <summary>
@@ -591,10 +591,10 @@ namespace IxbeNo.MFG.PLN.App.Core
 		private DynamicObject GetCurDSData(Context ctx, IEnumerable<long> mtrlIds, FilterParameter filterParam)
 		{
 			var text = filterParam.CustomFilter.GetDynamicObjectItemValue("SupplyOrg", (DynamicObjectCollection)null);
-			var text2 = filterParam.CustomFilter.GetDynamicObjectItemValue("MulOrg", (DynamicObjectCollection)null);
+			var mulOrgRows = filterParam.CustomFilter.GetDynamicObjectItemValue("MulOrg", (DynamicObjectCollection)null);
 			IEnumerable<long> supplyOrgIds = from e in text
 							 select Convert.ToInt64(e["SupplyOrg_Id"]);
-			IEnumerable<long> demandOrgIds = from e in text2
+			IEnumerable<long> demandOrgIds = from e in mulOrgRows
 							 select Convert.ToInt64(e["MulOrg_Id"]);
 			SetOrgDefault(ctx, ref demandOrgIds, ref supplyOrgIds);
 			OperateOption showOption = OperateOption.Create();
@@ -1074,12 +1074,12 @@ namespace IxbeNo.MFG.PLN.App.Core
 		private List<long> LoadAllBaseKeys(Context ctx, FormMetadata metadata, long mtrlId)
 		{
 			List<long> list = new List<long>();
-			List<SqlParam> list2 = new List<SqlParam>();
-			list2.Add(new SqlParam("@FMATERIALID", DbType.Int64, mtrlId));
+			List<SqlParam> baseKeyParams = new List<SqlParam>();
+			baseKeyParams.Add(new SqlParam("@FMATERIALID", DbType.Int64, mtrlId));
 			// Returns every use-organization copy that shares the given material's master id,
 			// including the given material itself.
 			string format = "SELECT DISTINCT T0.FMATERIALID FROM T_BD_MATERIAL T0\r\nWHERE EXISTS(SELECT TOP 1 1 FROM T_BD_MATERIAL T1 WHERE T1.FMASTERID = T0.FMASTERID AND T1.FMATERIALID = @FMATERIALID);";
-			using (IDataReader dataReader = AppServiceContext.DbUtils.ExecuteReader(ctx, format, list2))
+			using (IDataReader dataReader = AppServiceContext.DbUtils.ExecuteReader(ctx, format, baseKeyParams))
 			{
 				while (dataReader.Read())
 				{
@@ -1234,10 +1234,10 @@ namespace IxbeNo.MFG.PLN.App.Core
 				string dynamicValue2 = item.GetDynamicValue<string>("BillInterId");
 				string dynamicValue3 = item.GetDynamicValue<string>("BillEntryId");
 				// Duplicate bill lines are removed so the batch query binds each line only once.
-				string item2 = string.Format("{0}|{1}|{2}", dynamicValue, dynamicValue2, dynamicValue3);
-				if (!hashSet.Contains(item2))
+				string billLineKey = string.Format("{0}|{1}|{2}", dynamicValue, dynamicValue2, dynamicValue3);
+				if (!hashSet.Contains(billLineKey))
 				{
-					hashSet.Add(item2);
+					hashSet.Add(billLineKey);
 					dataRow = dataTable.NewRow();
 					dataRow["FRELATIONFORMID"] = dynamicValue;
 					dataRow["FRELATIONINTERID"] = dynamicValue2;
@@ -1269,48 +1269,48 @@ namespace IxbeNo.MFG.PLN.App.Core
 				MrpCalcBillView.ExceptionData exceptionData = (MrpCalcBillView.ExceptionData)o;
 				return $"{exceptionData.RelationFormId_Id.Trim()}|{exceptionData.RelationInterId.Trim()}|{exceptionData.RelationEntryId.Trim()}";
 			}).ToDictionary((IGrouping<string, DynamicObject> o) => o.Key);
-			foreach (DynamicObject item4 in list)
+			foreach (DynamicObject benchRow in list)
 			{
-				PlanWorkBenchView.DetailEntity detailEntity = (PlanWorkBenchView.DetailEntity)item4;
+				PlanWorkBenchView.DetailEntity detailEntity = (PlanWorkBenchView.DetailEntity)benchRow;
 				string key = string.Format("{0}|{1}|{2}", detailEntity.BillFormId_Id.Trim(), detailEntity.BillInterId.Trim(), detailEntity.BillEntryId.Trim());
 				if (!dictionary.TryGetValue(key, out IGrouping<string, DynamicObject> value))
 				{
 					continue;
 				}
 				string text = string.Empty;
-				string text2 = string.Empty;
-				List<string> list2 = new List<string>();
+				string exceptionShow = string.Empty;
+				List<string> exceptionShows = new List<string>();
 				// Only exceptions from the latest computation of this bill line are shown.
 				// "Latest" here means the last one in load order.
 				string lastComputeId = value.Last<DynamicObject>().GetDynamicValue<string>("ComputeId");
-				IEnumerable<DynamicObject> list3 = value.Where((DynamicObject w) => w.GetDynamicValue<string>("ComputeId").Equals(lastComputeId)).ToList();
-				foreach (MrpCalcBillView.ExceptionData item5 in list3)
+				IEnumerable<DynamicObject> computeExceptions = value.Where((DynamicObject w) => w.GetDynamicValue<string>("ComputeId").Equals(lastComputeId)).ToList();
+				foreach (MrpCalcBillView.ExceptionData exceptionRow in computeExceptions)
 				{
-					if (!ListUtils.IsEmpty(item5.MrpAdjustDataList))
+					if (!ListUtils.IsEmpty(exceptionRow.MrpAdjustDataList))
 					{
-						foreach (MrpCalcBillView.MrpAdjustData item6 in item5.MrpAdjustDataList)
+						foreach (MrpCalcBillView.MrpAdjustData adjustRow in exceptionRow.MrpAdjustDataList)
 						{
 							// For an exception group, each adjustment entry is rendered. Otherwise
 							// the exception itself is rendered once for each adjustment.
-							text2 = (item5.ExceptionType.Equals(Enums.PLN_MrpException.MrpExceptionGroup.KdSupplyAdjust.ToString("d")) ? MFGReportUtil.GetExceptionShowForReport(item6.DataEntity, out text, true) : MFGReportUtil.GetExceptionShowForReport(item5.DataEntity, out text, false));
-							list2.Add(text2);
+							exceptionShow = (exceptionRow.ExceptionType.Equals(Enums.PLN_MrpException.MrpExceptionGroup.KdSupplyAdjust.ToString("d")) ? MFGReportUtil.GetExceptionShowForReport(adjustRow.DataEntity, out text, true) : MFGReportUtil.GetExceptionShowForReport(exceptionRow.DataEntity, out text, false));
+							exceptionShows.Add(exceptionShow);
 						}
 					}
 					else
 					{
-						text2 = MFGReportUtil.GetExceptionShowForReport(item5.DataEntity, out text, false);
-						list2.Add(text2);
+						exceptionShow = MFGReportUtil.GetExceptionShowForReport(exceptionRow.DataEntity, out text, false);
+						exceptionShows.Add(exceptionShow);
 					}
 				}
-				string text3 = string.Join("；", list2);
+				string joinedExceptionShow = string.Join("；", exceptionShows);
 				// Cut to 255 characters to fit the detail message field.
-				if (text3.Length > 255)
+				if (joinedExceptionShow.Length > 255)
 				{
-					text3 = text3.Substring(0, 255);
+					joinedExceptionShow = joinedExceptionShow.Substring(0, 255);
 				}
 				// The adjustment type comes from the last exception rendered.
 				detailEntity.AdjustType = text;
-				detailEntity.AdjustDetailMessage = text3;
+				detailEntity.AdjustDetailMessage = joinedExceptionShow;
 			}
 		}
 
@@ -1345,9 +1345,9 @@ namespace IxbeNo.MFG.PLN.App.Core
 				{
 					continue;
 				}
-				foreach (DynamicObject item2 in item)
+				foreach (DynamicObject benchItem in item)
 				{
-					PlanWorkBenchView.DetailEntity detailEntity = (PlanWorkBenchView.DetailEntity)item2;
+					PlanWorkBenchView.DetailEntity detailEntity = (PlanWorkBenchView.DetailEntity)benchItem;
 					// This must match BuildDicKey: inter id, entry id and entry key, all trimmed,
 					// joined by "_". Both an empty and a blank entry key map to "".
 					string key = $"{detailEntity.BillInterId.Trim()}_{detailEntity.BillEntryId.Trim()}_{((!item.Key.Equals("PLN_PLANORDER") || string.IsNullOrWhiteSpace(detailEntity.EntryKey)) ? "" : detailEntity.EntryKey.Trim())}";
@@ -1379,7 +1379,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 		private IEnumerable<DynamicObject> CreatPlanWorkBenchItems()
 		{
 			List<DynamicObject> list = new List<DynamicObject>();
-			List<PlanWorkBenchView.DetailEntity> list2 = new List<PlanWorkBenchView.DetailEntity>();
+			List<PlanWorkBenchView.DetailEntity> supplyRows = new List<PlanWorkBenchView.DetailEntity>();
 			foreach (MrpCalcBillView.DemandData demandData in curMrpDSDataView.DemandDataList)
 			{
 				PlanWorkBenchView.DetailEntity detailEntity = CreatePlanWorkBenchRowByDemand(demandData);
@@ -1393,7 +1393,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 			{
 				PlanWorkBenchView.DetailEntity detailEntity2 = CreatePlanWorkBenchRowBySupply(supplyData);
 				BuildPlanDimensionKey(detailEntity2, supplyData, 2);
-				list2.Add(detailEntity2);
+				supplyRows.Add(detailEntity2);
 				list.Add(detailEntity2);
 			}
 
@@ -1405,7 +1405,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 										select c;
 				// Supply rows are indexed by bill line, so a reservation whose supply is already
 				// an MRP supply row only adds its quantity to that row and is never shown twice.
-				var value2 = (from p in list2
+				var supplyRowsByBill = (from p in supplyRows
 					      group p by new BillInfoStruct
 					      {
 						      SrcFormID_Id = p.BillFormId_Id.StringNullTrim(),
@@ -1415,12 +1415,12 @@ namespace IxbeNo.MFG.PLN.App.Core
 				foreach (ReserveLinkView.Entity supplyRow in source)
 				{
 					PlanWorkBenchView.DetailEntity detailEntity2 = null;
-					if (!value2.TryGetValue(new BillInfoStruct
+					if (!supplyRowsByBill.TryGetValue(new BillInfoStruct
 					{
 						SrcFormID_Id = supplyRow.SupplyFormID_Id.StringNullTrim(),
 						SrcInterID = supplyRow.SupplyInterID.StringNullTrim(),
 						SrcEntryId = supplyRow.SupplyEntryID.StringNullTrim()
-					}, out IGrouping<BillInfoStruct, PlanWorkBenchView.DetailEntity> value3))
+					}, out IGrouping<BillInfoStruct, PlanWorkBenchView.DetailEntity> sameBillRows))
 					{
 						// A supply unknown to MRP is built from the reservation and added to the
 						// result list as its own row.
@@ -1430,7 +1430,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 					}
 					else
 					{
-						PlanWorkBenchView.DetailEntity detailEntity3 = value3.FirstOrDefault();
+						PlanWorkBenchView.DetailEntity detailEntity3 = sameBillRows.FirstOrDefault();
 						// The first row of the group receives the reserved quantity. Several MRP
 						// rows on one bill line are therefore not split.
 						detailEntity3.BaseWillInQty += supplyRow.BaseSupplyQty;
@@ -1448,7 +1448,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 		private IEnumerable<DynamicObject> OrderBenchItemsUpdateQty(IEnumerable<DynamicObject> groupItem)
 		{
 			List<DynamicObject> list = new List<DynamicObject>();
-			List<PlanWorkBenchShowEntity> list2 = new List<PlanWorkBenchShowEntity>();
+			List<PlanWorkBenchShowEntity> showEntities = new List<PlanWorkBenchShowEntity>();
 			IEnumerable<DynamicObject> enumerable = groupItem.Where((DynamicObject p) => ((PlanWorkBenchView.DetailEntity)p).SupplyOrDemand.Equals("1"));
 			// With reservation switched off, the link list is emptied so the join below yields
 			// nothing. This replaces the shared field for later groups as well.
@@ -1508,7 +1508,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 				// This subtraction must come before the loop over groupItem below. Otherwise the
 				// fully reserved demand would be shown a second time as open demand.
 				detailEntity.BaseDemandQty -= item.demandQty;
-				foreach (ReserveLinkView.Entity item2 in item.supplyItem)
+				foreach (ReserveLinkView.Entity reservedSupply in item.supplyItem)
 				{
 					PlanWorkBenchView.DetailEntity detailEntity3 = null;
 					DynamicObject dynamicObject = null;
@@ -1517,16 +1517,16 @@ namespace IxbeNo.MFG.PLN.App.Core
 					// inter and entry ids.
 					if (!dictionary.TryGetValue(new BillInfoStruct
 					{
-						SrcFormID_Id = item2.SupplyFormID_Id.Trim(),
-						SrcInterID = item2.SupplyInterID.Trim(),
-						SrcEntryId = item2.SupplyEntryID.Trim(),
+						SrcFormID_Id = reservedSupply.SupplyFormID_Id.Trim(),
+						SrcInterID = reservedSupply.SupplyInterID.Trim(),
+						SrcEntryId = reservedSupply.SupplyEntryID.Trim(),
 						commonStrType = "0"
 					}, out value))
 					{
 						// A reserved supply that is not among this group's MRP rows is built from
 						// the link and given the group's dimension key, so it stays in the same
 						// block.
-						detailEntity3 = CreatePlanWorkBenchRowBySupply(item2);
+						detailEntity3 = CreatePlanWorkBenchRowBySupply(reservedSupply);
 						detailEntity3.DimensionKey = ((PlanWorkBenchView.DetailEntity)groupItem.FirstOrDefault()).DimensionKey;
 					}
 					else
@@ -1539,14 +1539,14 @@ namespace IxbeNo.MFG.PLN.App.Core
 					detailEntity3.IsReserved = "1";
 					// The reserved bundle shows only the quantity reserved to this demand, not the
 					// full supply quantity.
-					detailEntity3.BaseWillInQty = item2.BaseSupplyQty;
+					detailEntity3.BaseWillInQty = reservedSupply.BaseSupplyQty;
 					planWorkShowEntity.BenchGroupItem.Add((DynamicObject)detailEntity3);
 				}
-				list2.Add(planWorkShowEntity);
+				showEntities.Add(planWorkShowEntity);
 			}
-			foreach (DynamicObject item3 in groupItem)
+			foreach (DynamicObject groupRow in groupItem)
 			{
-				PlanWorkBenchView.DetailEntity detailEntity2 = (PlanWorkBenchView.DetailEntity)item3;
+				PlanWorkBenchView.DetailEntity detailEntity2 = (PlanWorkBenchView.DetailEntity)groupRow;
 				planWorkShowEntity = new PlanWorkBenchShowEntity();
 				planWorkShowEntity.Proprity = detailEntity2.Proprity;
 				// A row is skipped only when both its demand and its incoming quantity are zero or
@@ -1570,7 +1570,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 						// separate reserved bundles exist then.
 						detailEntity2.IsReserved = (OpenReserve ? "0" : "1");
 						planWorkShowEntity.BenchGroupItem.Add((DynamicObject)detailEntity2);
-						list2.Add(planWorkShowEntity);
+						showEntities.Add(planWorkShowEntity);
 					}
 					if (detailEntity2.SupplyOrDemand.Equals("1") && detailEntity2.BaseDemandQty > 0m)
 					{
@@ -1579,17 +1579,17 @@ namespace IxbeNo.MFG.PLN.App.Core
 						planWorkShowEntity.OrderTime = detailEntity2.BizDate;
 						detailEntity2.IsReserved = (OpenReserve ? "0" : "1");
 						planWorkShowEntity.BenchGroupItem.Add((DynamicObject)detailEntity2);
-						list2.Add(planWorkShowEntity);
+						showEntities.Add(planWorkShowEntity);
 					}
 				}
 			}
 			// Rows are ordered by date, then by show type (0 reserved bundle, 1 demand, 2 supply),
 			// then by priority with the highest first. Inventory supply has a minimum date, so it
 			// always sorts to the top of the group.
-			foreach (PlanWorkBenchShowEntity item4 in list2.OrderBy((PlanWorkBenchShowEntity e) => e.OrderTime).ThenBy((PlanWorkBenchShowEntity e) => e.ShowType)
+			foreach (PlanWorkBenchShowEntity showEntity in showEntities.OrderBy((PlanWorkBenchShowEntity e) => e.OrderTime).ThenBy((PlanWorkBenchShowEntity e) => e.ShowType)
 					 .ThenByDescending((PlanWorkBenchShowEntity e) => e.Proprity))
 			{
-				list.AddRange(item4.BenchGroupItem);
+				list.AddRange(showEntity.BenchGroupItem);
 			}
 			return list;
 		}
@@ -1709,11 +1709,11 @@ namespace IxbeNo.MFG.PLN.App.Core
 			string text = string.Empty;
 			// Takes the part from "(" through ")". Example: "_(1,2)_3" gives "(1,2)", and the ids
 			// between the brackets are then split on commas.
-			string text2 = dimensionKey.Substring(1, dimensionKey.IndexOf(")"));
-			if (text2.IndexOf("(") + 1 < text2.IndexOf(")"))
+			string auxIdsText = dimensionKey.Substring(1, dimensionKey.IndexOf(")"));
+			if (auxIdsText.IndexOf("(") + 1 < auxIdsText.IndexOf(")"))
 			{
-				text2 = text2.Substring(text2.IndexOf("(") + 1, text2.IndexOf(")") - 1);
-				string[] array = text2.Split(new string[1] { "," }, StringSplitOptions.RemoveEmptyEntries);
+				auxIdsText = auxIdsText.Substring(auxIdsText.IndexOf("(") + 1, auxIdsText.IndexOf(")") - 1);
+				string[] array = auxIdsText.Split(new string[1] { "," }, StringSplitOptions.RemoveEmptyEntries);
 				// Aux names are only looked up when the material has plan-affecting aux properties
 				// and the row carries an aux value.
 				if (!ListUtils.IsEmpty(array) && benchDetailView.AuxpropId_Id > 0)
@@ -1858,15 +1858,15 @@ namespace IxbeNo.MFG.PLN.App.Core
 				string id = formMeta.BusinessInfo.GetForm().Id;
 				List<string> list = SelectedFields[id];
 				Entity entity = null;
-				string text2 = string.Empty;
-				string text3 = string.Empty;
+				string entryIdField = string.Empty;
+				string seqField = string.Empty;
 				// Index 1 of SelectedFields names the entry entity. When it is empty, the join is
 				// made on the header FID and EntryId stays "".
 				if (!string.IsNullOrWhiteSpace(list[1]))
 				{
 					entity = formMeta.BusinessInfo.GetEntity(list[1]);
-					text2 = $"{entity.Key}_{entity.EntryPkFieldName}";
-					text3 = $"{entity.Key}_{entity.SeqFieldKey}";
+					entryIdField = $"{entity.Key}_{entity.EntryPkFieldName}";
+					seqField = $"{entity.Key}_{entity.SeqFieldKey}";
 				}
 				// Plan orders are queried once for each entry key, because their rows can point at
 				// different entities and each needs its own join and EntryKey value.
@@ -1879,14 +1879,14 @@ namespace IxbeNo.MFG.PLN.App.Core
 					queryBuilderParemeter.SelectItems.Add(new SelectorItemInfo($"{list[0]} as DocumentStatus"));
 					if (!string.IsNullOrWhiteSpace(list[1]))
 					{
-						queryBuilderParemeter.SelectItems.Add(new SelectorItemInfo($"{text2} as EntryId"));
-						queryBuilderParemeter.SelectItems.Add(new SelectorItemInfo($"{text3} as Seq"));
+						queryBuilderParemeter.SelectItems.Add(new SelectorItemInfo($"{entryIdField} as EntryId"));
+						queryBuilderParemeter.SelectItems.Add(new SelectorItemInfo($"{seqField} as Seq"));
 						queryBuilderParemeter.ExtJoinTables.Add(new ExtJoinTableDescription
 						{
 							TableName = text,
 							TableNameAs = "G0",
 							FieldName = "FEntryId",
-							ScourceKey = text2
+							ScourceKey = entryIdField
 						});
 					}
 					else
@@ -1904,7 +1904,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 				}
 				else
 				{
-					List<DynamicObject> list2 = new List<DynamicObject>();
+					List<DynamicObject> queriedRows = new List<DynamicObject>();
 					IEnumerable<IGrouping<string, OriBillInfo>> enumerable = from e in billInfos
 												 group e by e.Entrykey;
 					foreach (IGrouping<string, OriBillInfo> item in enumerable)
@@ -1914,17 +1914,17 @@ namespace IxbeNo.MFG.PLN.App.Core
 						if (!string.IsNullOrWhiteSpace(item.Key))
 						{
 							entity = formMeta.BusinessInfo.GetEntity(item.Key);
-							text2 = $"{entity.Key}_{entity.EntryPkFieldName}";
-							text3 = $"{entity.Key}_{entity.SeqFieldKey}";
-							queryBuilderParemeter.SelectItems.Add(new SelectorItemInfo($"{text2} as EntryId"));
-							queryBuilderParemeter.SelectItems.Add(new SelectorItemInfo($"{text3} as Seq"));
+							entryIdField = $"{entity.Key}_{entity.EntryPkFieldName}";
+							seqField = $"{entity.Key}_{entity.SeqFieldKey}";
+							queryBuilderParemeter.SelectItems.Add(new SelectorItemInfo($"{entryIdField} as EntryId"));
+							queryBuilderParemeter.SelectItems.Add(new SelectorItemInfo($"{seqField} as Seq"));
 							queryBuilderParemeter.SelectItems.Add(new SelectorConstItemInfo($"'{entity.Key}' as EntryKey"));
 							queryBuilderParemeter.ExtJoinTables.Add(new ExtJoinTableDescription
 							{
 								TableName = text,
 								TableNameAs = "G0",
 								FieldName = "FEntryId",
-								ScourceKey = text2
+								ScourceKey = entryIdField
 							});
 						}
 						else
@@ -1945,9 +1945,9 @@ namespace IxbeNo.MFG.PLN.App.Core
 						// read only in this branch.
 						queryBuilderParemeter.SelectItems.Add(new SelectorItemInfo($"{list[2]} as ReleaseStatus"));
 						dy = AppServiceContext.QueryService.GetDynamicObjectCollection(CurContext, queryBuilderParemeter, null);
-						list2.AddRange(dy);
+						queriedRows.AddRange(dy);
 					}
-					dy = list2;
+					dy = queriedRows;
 				}
 				// The temporary table is dropped while the session scope is still open.
 				DBUtils.DropSessionTemplateTable(CurContext, text);
@@ -1957,14 +1957,14 @@ namespace IxbeNo.MFG.PLN.App.Core
 				sessionScope?.Dispose();
 			}
 			Dictionary<string, DynamicObject> dictionary = new Dictionary<string, DynamicObject>();
-			foreach (DynamicObject item2 in dy)
+			foreach (DynamicObject statusRow in dy)
 			{
 				// The key must match the one built in FillBillStatus.
-				string text4 = BuildDicKey(item2);
+				string statusKey = BuildDicKey(statusRow);
 				// If several query rows share a key, the first one wins.
-				if (!dictionary.Keys.Contains(text4))
+				if (!dictionary.Keys.Contains(statusKey))
 				{
-					dictionary.Add(text4, item2);
+					dictionary.Add(statusKey, statusRow);
 				}
 			}
 			return dictionary;
@@ -2014,8 +2014,8 @@ namespace IxbeNo.MFG.PLN.App.Core
 						continue;
 					}
 					List<DynamicObject> listOverLink = new List<DynamicObject>();
-					DynamicObject item2 = ReserveLinkExtend.MegerReserveLink(item, out listOverLink, true);
-					list.Add(item2);
+					DynamicObject mergedLink = ReserveLinkExtend.MegerReserveLink(item, out listOverLink, true);
+					list.Add(mergedLink);
 				}
 			}
 			return list;
@@ -2041,8 +2041,8 @@ namespace IxbeNo.MFG.PLN.App.Core
 						continue;
 					}
 					List<DynamicObject> listOverLink = new List<DynamicObject>();
-					DynamicObject item2 = ReserveLinkExtend.MegerReserveLink(item, out listOverLink, true);
-					list.Add(item2);
+					DynamicObject mergedSrcLink = ReserveLinkExtend.MegerReserveLink(item, out listOverLink, true);
+					list.Add(mergedSrcLink);
 				}
 			}
 			return list;
