@@ -153,8 +153,7 @@ namespace IxbeNo.MFG.PLN.App.Core
                 // progress message, the first figure is the index of the type group and the second
                 // is the number of groups.
                 int count = enumerable.Count<IGrouping<string, DynamicObject>>();
-                bool flag2 = ObjectUtils.IsNullOrEmpty(this.ReleaseOption.TaskProItem);
-                if (flag2)
+                if (ObjectUtils.IsNullOrEmpty(this.ReleaseOption.TaskProItem))
                 {
                     this.ReleaseOption.TaskProItem = new TaskProgressItem();
                 }
@@ -163,7 +162,7 @@ namespace IxbeNo.MFG.PLN.App.Core
                 {
                     List<DynamicObject> list = new List<DynamicObject>();
                     string text = "当前用户没有组织{2}下{0}的新增权限，不能进行{1}！";
-                    string text2 = ResManager.LoadKDString("投放", "015094000003128", SubSystemType.MFG,new object[0]);
+                    string releaseOpName = ResManager.LoadKDString("投放", "015094000003128", SubSystemType.MFG,new object[0]);
                     // The group key is the ReleaseType string parsed as an integer. A type not
                     // covered by the switch below adds nothing to the list, so those orders are
                     // skipped without any message.
@@ -186,17 +185,16 @@ namespace IxbeNo.MFG.PLN.App.Core
                                 {
                                     long key = sourceOrgGroup.Key;
                                     LocaleValue name = ((PlanOrderBillView)sourceOrgGroup.FirstOrDefault<DynamicObject>()).SupplyOrgId.Name;
-                                    bool flag3 = !permissionOrg.Contains(key);
-                                    if (flag3)
+                                    if (!permissionOrg.Contains(key))
                                     {
                                         OperateResult operateResult = new OperateResult();
-                                        string text3 = ResManager.LoadKDString("生产订单", "015099000026716", SubSystemType.MFG,new object[0]);
+                                        string moBillName = ResManager.LoadKDString("生产订单", "015099000026716", SubSystemType.MFG,new object[0]);
                                         // Placeholder order in the message: {0} is the target bill
                                         // name, {1} is the operation name, and {2} is the
                                         // organization name in the user's locale. A denied
                                         // organization gives one failed result for the whole
                                         // organization, not one per order.
-                                        operateResult.Message = string.Format(text, text3, text2, name[ctx.UserLocale.LCID]);
+                                        operateResult.Message = string.Format(text, moBillName, releaseOpName, name[ctx.UserLocale.LCID]);
                                         operateResult.SuccessStatus = false;
                                         result.OperateResult.Add(operateResult);
                                     }
@@ -219,12 +217,11 @@ namespace IxbeNo.MFG.PLN.App.Core
                                 {
                                     long key2 = sourceOrgGroup2.Key;
                                     LocaleValue name2 = ((PlanOrderBillView)sourceOrgGroup2.FirstOrDefault<DynamicObject>()).SupplyOrgId.Name;
-                                    bool flag4 = !permissionOrg2.Contains(key2);
-                                    if (flag4)
+                                    if (!permissionOrg2.Contains(key2))
                                     {
                                         OperateResult operateResult2 = new OperateResult();
-                                        string text4 = ResManager.LoadKDString("委外订单", "015099000026717", SubSystemType.MFG,new object[0]);
-                                        operateResult2.Message = string.Format(text, text4, text2, name2[ctx.UserLocale.LCID]);
+                                        string subBillName = ResManager.LoadKDString("委外订单", "015099000026717", SubSystemType.MFG,new object[0]);
+                                        operateResult2.Message = string.Format(text, subBillName, releaseOpName, name2[ctx.UserLocale.LCID]);
                                         operateResult2.SuccessStatus = false;
                                         result.OperateResult.Add(operateResult2);
                                     }
@@ -247,12 +244,11 @@ namespace IxbeNo.MFG.PLN.App.Core
                                 {
                                     long key3 = sourceOrgGroup3.Key;
                                     LocaleValue name3 = ((PlanOrderBillView)sourceOrgGroup3.FirstOrDefault<DynamicObject>()).SupplyOrgId.Name;
-                                    bool flag5 = !permissionOrg3.Contains(key3);
-                                    if (flag5)
+                                    if (!permissionOrg3.Contains(key3))
                                     {
                                         OperateResult operateResult3 = new OperateResult();
-                                        string text5 = ResManager.LoadKDString("采购申请单", "015099000026718", SubSystemType.MFG,new object[0]);
-                                        operateResult3.Message = string.Format(text, text5, text2, name3[ctx.UserLocale.LCID]);
+                                        string reqBillName = ResManager.LoadKDString("采购申请单", "015099000026718", SubSystemType.MFG,new object[0]);
+                                        operateResult3.Message = string.Format(text, reqBillName, releaseOpName, name3[ctx.UserLocale.LCID]);
                                         operateResult3.SuccessStatus = false;
                                         result.OperateResult.Add(operateResult3);
                                     }
@@ -265,7 +261,7 @@ namespace IxbeNo.MFG.PLN.App.Core
                             }
                     }
                     List<DynamicObject> acrItems = list;
-                    int num2 = acrItems.Count;
+                    int totalItemCount = acrItems.Count;
                     // The fallback is 10000 for any type not listed below. REM is not listed, so
                     // REM releases use batches of 10000 even though they share the MO permission
                     // path.
@@ -287,31 +283,28 @@ namespace IxbeNo.MFG.PLN.App.Core
                     {
                         // Batch walk example: 2500 orders with a batch size of 1000 give batches
                         // of 1000, 1000 and 500. The running count j reads 1000, 2000 and then
-                        // 2500, since it is capped at num2 and does not show 3000. A batch size of
+                        // 2500, since it is capped at totalItemCount and does not show 3000. A batch size of
                         // 0 or less would take nothing each pass and never finish.
-                        List<DynamicObject> list2 = acrItems.Take(i).ToList<DynamicObject>();
+                        List<DynamicObject> batchItems = acrItems.Take(i).ToList<DynamicObject>();
                         j += i;
-                        bool flag6 = j > num2;
-                        if (flag6)
+                        if (j > totalItemCount)
                         {
-                            j = num2;
+                            j = totalItemCount;
                         }
-                        bool flag7 = this.ReleaseOption.TaskProItem != null;
-                        if (flag7)
+                        if (this.ReleaseOption.TaskProItem != null)
                         {
-                            string text6 = string.Format(ResManager.LoadKDString("正在执行第{0}批投放/合计{1}批", "015094000017032", SubSystemType.MFG,new object[0]), num, count) + string.Format("{0}/{1}", j, num2);
-                            this.ReleaseOption.TaskProItem.Message = text6;
-                            bool flag8 = this.ReleaseOption.TaskProItem.ProgressValue < 85;
-                            if (flag8)
+                            string progressMessage = string.Format(ResManager.LoadKDString("正在执行第{0}批投放/合计{1}批", "015094000017032", SubSystemType.MFG,new object[0]), num, count) + string.Format("{0}/{1}", j, totalItemCount);
+                            this.ReleaseOption.TaskProItem.Message = progressMessage;
+                            if (this.ReleaseOption.TaskProItem.ProgressValue < 85)
                             {
                                 this.ReleaseOption.TaskProItem.ProgressValue += 15;
                             }
                         }
-                        IOperationResult operationResult4 = this.ReleaseSingleType(ctx, list2, releaseType, this.ReleaseOption);
+                        IOperationResult operationResult4 = this.ReleaseSingleType(ctx, batchItems, releaseType, this.ReleaseOption);
                         result.MergeResult(operationResult4);
                         // Only the orders actually taken are removed, so the loop ends once the
                         // list is empty.
-                        acrItems.RemoveRange(0, list2.Count);
+                        acrItems.RemoveRange(0, batchItems.Count);
                     }
                     num++;
                 }
@@ -351,8 +344,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 					operateResult.HadWriteLog = true;
 				}
 			}
-			bool flag2 = !ListUtils.IsEmpty(list);
-			if (flag2)
+			if (!ListUtils.IsEmpty(list))
 			{
 				ILogService logService = ServiceFactory.GetLogService(ctx);
 				logService.BatchWriteLog(ctx, list);
@@ -386,8 +378,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 				{
 					Convert.ToInt64(planItem.GetDynamicValue("BomId_Id", 0L))
 				});
-				bool flag2 = bomCobyData != null && bomCobyData.Count > 0;
-				if (flag2)
+				if (bomCobyData != null && bomCobyData.Count > 0)
 				{
 					List<long> list = new List<long>();
 					for (int i = 0; i < dynamicObjectCollection.Count; i++)
@@ -398,8 +389,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 					for (int j = 0; j < bomCobyData.Count; j++)
 					{
 						DynamicObject item = bomCobyData[j];
-						bool flag3 = list.Contains(item.GetDynamicObjectItemValue<long>("CopyEntryId", 0L));
-						if (flag3)
+						if (list.Contains(item.GetDynamicObjectItemValue<long>("CopyEntryId", 0L)))
 						{
 							// A missing FirmStartDate reads as default(DateTime), which is
 							// DateTime.MinValue. That is earlier than any set EffectDate, so such
@@ -409,8 +399,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 							// EffectDate keeps the row, and one equal to ExpireDate drops it. A
 							// missing EffectDate defaults to MinValue and a missing ExpireDate to
 							// MaxValue, so a missing bound never excludes a row.
-							bool flag4 = dynamicValue < item.GetDynamicObjectItemValue<DateTime>("EffectDate", DateTime.MinValue) || dynamicValue >= item.GetDynamicObjectItemValue<DateTime>("ExpireDate", DateTime.MaxValue);
-							if (flag4)
+							if (dynamicValue < item.GetDynamicObjectItemValue<DateTime>("EffectDate", DateTime.MinValue) || dynamicValue >= item.GetDynamicObjectItemValue<DateTime>("ExpireDate", DateTime.MaxValue))
 							{
 								// Removes the plan order's own co-product row whose CobyEntryId
 								// matches this BOM row. The BOM row key is read as "CopyEntryId"
