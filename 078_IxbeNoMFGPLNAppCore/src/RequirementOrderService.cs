@@ -34,7 +34,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 				}
 			}
 			StringBuilder stringBuilder = new StringBuilder();
-			List<SqlParam> list2 = new List<SqlParam>();
+			List<SqlParam> filterSqlParams = new List<SqlParam>();
 			stringBuilder.AppendLine("select t0.fid from t_pln_requirementorder t0 inner join t_bd_material t1 on t0.fmaterialid = t1.fmaterialid");
 			stringBuilder.AppendLine(" inner join t_bd_materialplan t2 on t1.fmaterialid = t2.fmaterialid ");
 			// The sort entries were prefixed with "t0." above, so the match index is always above
@@ -63,36 +63,36 @@ namespace IxbeNo.MFG.PLN.App.Core
 				}
 				stringBuilder.AppendLine(" INNER JOIN T_BD_MATERIAL TM ON TM.FMATERIALID = T0.FMATERIALID ");
 			}
-			string text2 = (from w in orderFields
+			string nameOrderField = (from w in orderFields
 			where w.IndexOf("FMaterialId_FName", StringComparison.OrdinalIgnoreCase) > 0
 			select w).FirstOrDefault<string>();
-			if (!text2.IsNullOrEmptyOrWhiteSpace())
+			if (!nameOrderField.IsNullOrEmptyOrWhiteSpace())
 			{
-				int num2 = orderFields.IndexOf(text2);
-				string[] array2 = text2.Split(new char[]
+				int nameFieldIndex = orderFields.IndexOf(nameOrderField);
+				string[] nameOrderParts = nameOrderField.Split(new char[]
 				{
 					' '
 				});
-				if (array2.Length >= 2)
+				if (nameOrderParts.Length >= 2)
 				{
-					orderFields[num2] = string.Format("TML.FName {0}", array2[1]);
+					orderFields[nameFieldIndex] = string.Format("TML.FName {0}", nameOrderParts[1]);
 				}
 				else
 				{
-					orderFields[num2] = "TML.FName";
+					orderFields[nameFieldIndex] = "TML.FName";
 				}
 				// This is a left join, so orders whose material has no name row in the user's
 				// locale stay in the result and sort on a null name.
 				stringBuilder.AppendFormat(" LEFT JOIN T_BD_MATERIAL_L TML ON TML.FMATERIALID = T0.FMATERIALID AND TML.FLOCALEID={0} ", ctx.UserLocale.LCID).AppendLine();
 			}
 			stringBuilder.AppendLine(" where 1=1 ");
-			stringBuilder.AppendLine(this.BuildFilterStr(ctx, filterParam, out list2));
+			stringBuilder.AppendLine(this.BuildFilterStr(ctx, filterParam, out filterSqlParams));
 			if (!ListUtils.IsEmpty<string>(orderFields))
 			{
-				string text3 = string.Join(",", orderFields);
-				stringBuilder.AppendFormat(" order by {0} ", text3).AppendLine();
+				string orderByText = string.Join(",", orderFields);
+				stringBuilder.AppendFormat(" order by {0} ", orderByText).AppendLine();
 			}
-			object[] array3 = (from o in AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, stringBuilder.ToString(), list2.ToArray())
+			object[] array3 = (from o in AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, stringBuilder.ToString(), filterSqlParams.ToArray())
 			select o.DynamicObjectType.Properties[0].GetValue(o)).ToArray<object>();
 			// Only ids that pass the permission check on this form are loaded. If none pass, the
 			// caller gets an empty list, not null.
@@ -101,24 +101,24 @@ namespace IxbeNo.MFG.PLN.App.Core
 			{
 				return list;
 			}
-			DynamicObject[] array4 = AppServiceContext.ViewService.Load(ctx, filterDataByPermisson.ToArray(), formMetadata.BusinessInfo.GetDynamicObjectType());
-			if (array4.IsEmpty<DynamicObject>())
+			DynamicObject[] roBills = AppServiceContext.ViewService.Load(ctx, filterDataByPermisson.ToArray(), formMetadata.BusinessInfo.GetDynamicObjectType());
+			if (roBills.IsEmpty<DynamicObject>())
 			{
 				return list;
 			}
 			// Grouping by Id keeps one object per id even if the loaded array holds duplicates, so
 			// ToDictionary cannot throw on a repeated key.
-			Dictionary<long, DynamicObject> dictionary = (from g in array4
+			Dictionary<long, DynamicObject> dictionary = (from g in roBills
 			group g by g.GetDynamicValue<long>("Id", 0L)).ToDictionary((IGrouping<long, DynamicObject> d) => d.Key, (IGrouping<long, DynamicObject> v) => v.First<DynamicObject>());
 			// The SQL result is walked again so the returned list follows the SQL "order by". Ids
 			// that failed the permission filter or did not load are dropped here.
 			foreach (object obj in array3)
 			{
 				long key = Convert.ToInt64(obj);
-				DynamicObject dynamicObject2;
-				if (dictionary.TryGetValue(key, out dynamicObject2))
+				DynamicObject roBill;
+				if (dictionary.TryGetValue(key, out roBill))
 				{
-					list.Add(dynamicObject2);
+					list.Add(roBill);
 				}
 			}
 			return list;
@@ -223,10 +223,10 @@ namespace IxbeNo.MFG.PLN.App.Core
 				sqlParams.Add(new SqlParam("@StartNumber", DbType.String, dynamicObject["Number"]));
 				stringBuilder.AppendLine(" and t1.FNumber>=@StartNumber ");
 			}
-			DynamicObject dynamicObject2 = customFilter["MaterialNumberEnd"] as DynamicObject;
-			if (!ObjectUtils.IsNullOrEmpty(dynamicObject2))
+			DynamicObject endMaterial = customFilter["MaterialNumberEnd"] as DynamicObject;
+			if (!ObjectUtils.IsNullOrEmpty(endMaterial))
 			{
-				sqlParams.Add(new SqlParam("@EndNumber", DbType.String, dynamicObject2["Number"]));
+				sqlParams.Add(new SqlParam("@EndNumber", DbType.String, endMaterial["Number"]));
 				stringBuilder.AppendLine(" and t1.FNumber<=@EndNumber ");
 			}
 			DynamicObjectCollection dynamicObjectCollection3 = customFilter["PlanArea"] as DynamicObjectCollection;
@@ -249,19 +249,19 @@ namespace IxbeNo.MFG.PLN.App.Core
 			}
 			if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(customFilter["BillStatus"]))
 			{
-				string[] array2 = customFilter["BillStatus"].ToString().Replace("'", "''").Split(new string[]
+				string[] billStatuses = customFilter["BillStatus"].ToString().Replace("'", "''").Split(new string[]
 				{
 					","
 				}, StringSplitOptions.RemoveEmptyEntries);
-				stringBuilder.AppendFormat(" and t0.FDocumentStatus in ('{0}')", string.Join("','", array2));
+				stringBuilder.AppendFormat(" and t0.FDocumentStatus in ('{0}')", string.Join("','", billStatuses));
 			}
 			if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(customFilter["CloseStatus"]))
 			{
-				string[] array3 = customFilter["CloseStatus"].ToString().Replace("'", "''").Split(new string[]
+				string[] closeStatuses = customFilter["CloseStatus"].ToString().Replace("'", "''").Split(new string[]
 				{
 					","
 				}, StringSplitOptions.RemoveEmptyEntries);
-				stringBuilder.AppendFormat(" and t0.FIsClosed in ('{0}')", string.Join("','", array3));
+				stringBuilder.AppendFormat(" and t0.FIsClosed in ('{0}')", string.Join("','", closeStatuses));
 			}
 			return stringBuilder.ToString();
 		}
