@@ -107,17 +107,17 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.DefaultPolicyAction
 		{
 			bool value = false;
 			// When the flag is present, both metadata objects are read from the option, so the
-			// caller must have stored "SimLinkFormMetadata"; otherwise value2 stays null and
+			// caller must have stored "SimLinkFormMetadata"; otherwise simLinkMeta stays null and
 			// reading BusinessInfo throws.
 			if (Option.TryGetVariableValue<bool>("SimReserveLinkService", out value))
 			{
-				FormMetadata value2 = null;
-				Option.TryGetVariableValue("SimLinkFormMetadata", out value2);
-				this.ReserveLinkBusinessInfo = value2.BusinessInfo;
-				this.LinkMetaData = value2;
-				FormMetadata value3 = null;
-				Option.TryGetVariableValue("SimMrpLinkFormMetadata", out value3);
-				this.MrpLinkMetaData = value3;
+				FormMetadata simLinkMeta = null;
+				Option.TryGetVariableValue("SimLinkFormMetadata", out simLinkMeta);
+				this.ReserveLinkBusinessInfo = simLinkMeta.BusinessInfo;
+				this.LinkMetaData = simLinkMeta;
+				FormMetadata simMrpLinkMeta = null;
+				Option.TryGetVariableValue("SimMrpLinkFormMetadata", out simMrpLinkMeta);
+				this.MrpLinkMetaData = simMrpLinkMeta;
 				// The simulation data service is bound to the simulated business info, so its
 				// links are handled with the simulated form's metadata.
 				this.DataService = new SimReserveDataService(this.Context, this.ReserveLinkBusinessInfo);
