@@ -35,13 +35,13 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve
             }
             // The same distinct count is used for the cardinality hint and for the parameter array
             // so the table-valued parameter matches the hint.
-            string str2 = StringUtils.GetSqlWithCardinality(first3.Distinct().Count<string>(), "@EntryIds", 1, true);
+            string entryIdsTable = StringUtils.GetSqlWithCardinality(first3.Distinct().Count<string>(), "@EntryIds", 1, true);
             StringBuilder sqlBuilder = new StringBuilder();
             sqlBuilder.AppendLine("select a.FID,a.FENTRYID,a.FBASEUNITQTY,a.FYIELDRATE");
             sqlBuilder.AppendLine("from T_PRD_MOENTRY a");
             sqlBuilder.AppendLine("Inner join T_PRD_MOENTRY_A b");
             sqlBuilder.AppendLine("on a.FEntryId=b.FEntryId");
-            sqlBuilder.AppendFormat(" inner join {0} sp ", str2);
+            sqlBuilder.AppendFormat(" inner join {0} sp ", entryIdsTable);
             sqlBuilder.AppendLine(" on sp.FID=a.FEntryId");
             // Keeps only production order entries whose requirement type is '2'; other entries
             // from the list are dropped silently.
@@ -224,14 +224,14 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve
             {
                 // Entry ids are stored as strings on OriBillInfo; Convert.ToInt64 throws if any
                 // entry id in the group is not numeric.
-                List<long> list1 = Enumerable.ToList<long>(Enumerable.Distinct<long>(Enumerable.Select<OriBillInfo, long>((IEnumerable<OriBillInfo>)grouping, (Func<OriBillInfo, long>)(p => Convert.ToInt64(p.EntryID)))));
-                if (!ListUtils.IsEmpty<long>((IEnumerable<long>)list1))
+                List<long> groupEntryIds = Enumerable.ToList<long>(Enumerable.Distinct<long>(Enumerable.Select<OriBillInfo, long>((IEnumerable<OriBillInfo>)grouping, (Func<OriBillInfo, long>)(p => Convert.ToInt64(p.EntryID)))));
+                if (!ListUtils.IsEmpty<long>((IEnumerable<long>)groupEntryIds))
                 {
                     QueryBuilderParemeter builderParamter = new QueryBuilderParemeter();
                     builderParamter.FormId = grouping.Key;
-                    string sqlWithCardinality = StringUtils.GetSqlWithCardinality(list1.Count, "@FID", 1, true);
+                    string sqlWithCardinality = StringUtils.GetSqlWithCardinality(groupEntryIds.Count, "@FID", 1, true);
                     List<SqlParam> sqlParamList = new List<SqlParam>();
-                    sqlParamList.Add(new SqlParam("@FID", KDDbType.udt_inttable, list1.ToArray()));
+                    sqlParamList.Add(new SqlParam("@FID", KDDbType.udt_inttable, groupEntryIds.ToArray()));
                     string reserveBillSupplyQtySql = string.Empty;
                     // True selects remaining supply quantity, false selects already delivered or
                     // consumed supply quantity.
@@ -244,11 +244,11 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve
                     {
                         while (dataReader.Read())
                         {
-                            long num1 = Convert.ToInt64(dataReader["FID"]);
-                            long num2 = Convert.ToInt64(dataReader["FENTRYID"]);
-                            decimal num3 = Convert.ToDecimal(dataReader["FBASESUPPLYQTY"]);
-                            string key = string.Format("{0}||{1}||{2}", (object)grouping.Key, (object)num1, (object)num2);
-                            dictionary[key] = num3;
+                            long billId = Convert.ToInt64(dataReader["FID"]);
+                            long billEntryId = Convert.ToInt64(dataReader["FENTRYID"]);
+                            decimal baseSupplyQty = Convert.ToDecimal(dataReader["FBASESUPPLYQTY"]);
+                            string key = string.Format("{0}||{1}||{2}", grouping.Key, billId, billEntryId);
+                            dictionary[key] = baseSupplyQty;
                         }
                     }
                     finally
