@@ -97,22 +97,22 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.UnConvertAction
                 {
                     continue;
                 }
-                foreach (var item2 in list)
+                foreach (var targetEntry in list)
                 {
-                    InterIdList.Add(item2.entryRow);
+                    InterIdList.Add(targetEntry.entryRow);
                     // The entry is removed from the in-memory view only; changes reach storage
                     // through ReservelinkData and DeleteLinks, which are outputs of this unit.
-                    item2.link.EntityList.Remove(item2.entryRow);
+                    targetEntry.link.EntityList.Remove(targetEntry.entryRow);
                     // A link with no entries left is queued for deletion and taken out of the save
                     // list, so it is never both saved and deleted.
-                    if (item2.link.EntityList.IsEmpty())
+                    if (targetEntry.link.EntityList.IsEmpty())
                     {
-                        DeleteLinks.Add(item2.link.DataEntity);
-                        ReservelinkData.Remove(item2.link.DataEntity);
+                        DeleteLinks.Add(targetEntry.link.DataEntity);
+                        ReservelinkData.Remove(targetEntry.link.DataEntity);
                     }
-                    else if (!ReservelinkData.Contains(item2.link.DataEntity))
+                    else if (!ReservelinkData.Contains(targetEntry.link.DataEntity))
                     {
-                        ReservelinkData.Add(item2.link.DataEntity);
+                        ReservelinkData.Add(targetEntry.link.DataEntity);
                     }
                 }
             }
