@@ -76,7 +76,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.UnConvertAction
                 return;
             }
             List<ReserveLinkView> list;
-            List<DynamicObject> list2;
+            List<DynamicObject> mergedAwayLinks;
             foreach (ReserveLinkConvertLogView srcMeger in this.SrcDemandConvert)
             {
                 list = (from p in this.ReserveLinkDataInDb
@@ -120,13 +120,13 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.UnConvertAction
                         while (enumerator2.MoveNext())
                         {
                             var grouping = enumerator2.Current;
-                            list2 = new List<DynamicObject>();
-                            List<DynamicObject> list4 = grouping.ToList<ReserveLinkView>().Select(p => p.DataEntity).ToList<DynamicObject>();
+                            mergedAwayLinks = new List<DynamicObject>();
+                            List<DynamicObject> groupLinks = grouping.ToList<ReserveLinkView>().Select(p => p.DataEntity).ToList<DynamicObject>();
                             // MegerReserveLink returns the surviving link and lists the rest in
-                            // list2. Those go to DeleteLinks, so only one link per key pair is
+                            // mergedAwayLinks. Those go to DeleteLinks, so only one link per key pair is
                             // saved.
-                            DynamicObject dynamicObject = ReserveLinkExtend.MegerReserveLink(list4, out list2, false);
-                            this.DeleteLinks.AddRange(list2);
+                            DynamicObject dynamicObject = ReserveLinkExtend.MegerReserveLink(groupLinks, out mergedAwayLinks, false);
+                            this.DeleteLinks.AddRange(mergedAwayLinks);
                             // A link can be reached by more than one log entry or group, so it is
                             // added only once.
                             if (!this.ReservelinkData.Contains(dynamicObject))
