@@ -80,20 +80,20 @@ namespace IxbeNo.MFG.PLN.App.Core
 			}
 			this.UpdateLinkDemandDateByDemandRow(demandRowView, (from p in list
 			select p.DataEntity).ToList<DynamicObject>(), serviceProvider);
-			List<MrpReserveLinkView> list2 = list;
-			List<MrpReserveLinkView> list3 = new List<MrpReserveLinkView>();
+			List<MrpReserveLinkView> sortedLinks = list;
+			List<MrpReserveLinkView> unmatchedLinks = new List<MrpReserveLinkView>();
 			if (list.Count > 1)
 			{
 				// Higher source-form priority is consumed first, then higher priority, then larger
 				// demand quantity, so this order decides which reservations keep quantity when the
 				// demand runs short.
-				list2.Sort("SrcFomIdPriority DESC ,Priority DESC,BaseDemandQty DESC");
+				sortedLinks.Sort("SrcFomIdPriority DESC ,Priority DESC,BaseDemandQty DESC");
 			}
 			// A sales-order reservation can hold more than the order now needs. It is logged and
 			// capped at the order quantity so it cannot claim more than the row.
 			if (StringUtils.EqualsIgnoreCase(demandRowView.RelationFormId_Id, "SAL_SaleOrder"))
 			{
-				foreach (MrpReserveLinkView mrpReserveLinkView in list2)
+				foreach (MrpReserveLinkView mrpReserveLinkView in sortedLinks)
 				{
 					if (mrpReserveLinkView.BaseDemandQty > demandRowView.BaseOrderQty)
 					{
@@ -150,7 +150,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 				SrcEntryId = g.SrcDemandInfo.EntryID
 			} into k
 			select k).ToDictionary((IGrouping<BillInfoStruct, SupplyRowInfo> k) => k.Key);
-			foreach (MrpReserveLinkView mrpReserveLinkView2 in list2)
+			foreach (MrpReserveLinkView mrpReserveLinkView2 in sortedLinks)
 			{
 				this.SetReserveTypeAndPriority(mrpReserveLinkView2, demandRowView);
 				// Once demand is used up, each later reservation is set aside as surplus rather
@@ -162,7 +162,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 				else
 				{
 					decimal baseFixScrapQty = 0.0M;
-					decimal num2 = mrpReserveLinkView2.BaseDemandQty;
+					decimal keptLinkQty = mrpReserveLinkView2.BaseDemandQty;
 					SupplyRowInfo supplyRowInfo = null;
 					// A reservation with no source form takes the first parent still unmatched.
 					if (string.IsNullOrWhiteSpace(mrpReserveLinkView2.SrcFormID_Id))
@@ -198,7 +198,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 						{
 							// In accurate-link mode, the reservation takes exactly the parent's
 							// quantity.
-							num2 = supplyRowInfo.BaseQty;
+							keptLinkQty = supplyRowInfo.BaseQty;
 						}
 						else
 						{
@@ -212,47 +212,47 @@ namespace IxbeNo.MFG.PLN.App.Core
 							{
 								baseFixScrapQty = demandRowView.BaseFixScrapQty;
 							}
-							decimal num3 = 0.0M;
+							decimal parentNeedQty = 0.0M;
 							if (!mrpDemandContext.NotNeedSearchParentNeedQty)
 							{
-								num3 = this.GetParentExpandNeedQty(ctx, mrpDemandContext, service, supplyRowInfo, baseFixScrapQty);
+								parentNeedQty = this.GetParentExpandNeedQty(ctx, mrpDemandContext, service, supplyRowInfo, baseFixScrapQty);
 							}
-							decimal num4 = mrpReserveLinkView2.BaseDemandQty;
+							decimal reservedQty = mrpReserveLinkView2.BaseDemandQty;
 							// When the reservation is below the parent need, the gap is filled
 							// from the top-up pool. For example, a need of 80 with a reservation
 							// of 50 leaves a gap of 30. With a pool of 20, the reservation stays
 							// at 50 and the pool drops to 0. With a pool of 40, the reservation
 							// becomes 60 and the pool drops to 0.
-							if (num4 < num3 && num3 != demandRowView.BaseOrderQty)
+							if (reservedQty < parentNeedQty && parentNeedQty != demandRowView.BaseOrderQty)
 							{
-								num3 -= num4;
-								if (num3 >= num)
+								parentNeedQty -= reservedQty;
+								if (parentNeedQty >= num)
 								{
-									num3 -= num;
-									num4 += num3;
+									parentNeedQty -= num;
+									reservedQty += parentNeedQty;
 									num = 0.0M;
 								}
 								else
 								{
-									num -= num3;
-									num3 = 0.0M;
+									num -= parentNeedQty;
+									parentNeedQty = 0.0M;
 								}
 							}
 							else
 							{
 								// Otherwise the reservation is replaced by the parent need, which
 								// may be 0 when the parent lookup was skipped.
-								num4 = num3;
-								num3 = 0.0M;
+								reservedQty = parentNeedQty;
+								parentNeedQty = 0.0M;
 							}
-							num2 = num4;
+							keptLinkQty = reservedQty;
 							// A link never takes more than the demand still open.
-							if (num2 > dSurplusQty)
+							if (keptLinkQty > dSurplusQty)
 							{
-								num2 = dSurplusQty;
+								keptLinkQty = dSurplusQty;
 							}
 						}
-						if (num2 > 0.0M)
+						if (keptLinkQty > 0.0M)
 						{
 							mrpRelationLinkData = new MrpRelationLinkData
 							{
@@ -261,7 +261,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 							mrpDemandContext.MrpRelationLinkDataList.Add(mrpRelationLinkData);
 							this.WritebackManualReserveLinkData(ctx, mrpDemandContext, mrpRelationLinkData);
 							mrpReserveLinkView2.BaseFixScrapQty = baseFixScrapQty;
-							mrpReserveLinkView2.BaseDemandQty = num2;
+							mrpReserveLinkView2.BaseDemandQty = keptLinkQty;
 							mrpReserveLinkView2.SrcBillNo = supplyRowInfo.SrcDemandInfo.BillNo;
 							mrpReserveLinkView2.SrcEntryID = supplyRowInfo.SrcDemandInfo.EntryID;
 							mrpReserveLinkView2.SrcFormID_Id = supplyRowInfo.SrcDemandInfo.FormID;
@@ -273,11 +273,11 @@ namespace IxbeNo.MFG.PLN.App.Core
 							// without a parent, capped at the open demand.
 							if (dSurplusQty >= mrpReserveLinkView2.BaseDemandQty)
 							{
-								num2 = mrpReserveLinkView2.BaseDemandQty;
+								keptLinkQty = mrpReserveLinkView2.BaseDemandQty;
 							}
 							else
 							{
-								num2 = (mrpReserveLinkView2.BaseDemandQty = dSurplusQty);
+								keptLinkQty = (mrpReserveLinkView2.BaseDemandQty = dSurplusQty);
 							}
 							mrpRelationLinkData = this.NoParentDemand(mrpDemandContext, demandRowView, mrpReserveLinkView2);
 						}
@@ -286,17 +286,17 @@ namespace IxbeNo.MFG.PLN.App.Core
 					{
 						// With no matching parent, the reservation is handled after the loop, once
 						// the matched ones have taken their share.
-						num2 = 0.0M;
-						list3.Add(mrpReserveLinkView2);
+						keptLinkQty = 0.0M;
+						unmatchedLinks.Add(mrpReserveLinkView2);
 					}
 					// The open demand shrinks by whatever this reservation kept, so later
 					// reservations see less.
-					dSurplusQty -= num2;
+					dSurplusQty -= keptLinkQty;
 				}
 			}
-			if (!ListUtils.IsEmpty<MrpReserveLinkView>(list3))
+			if (!ListUtils.IsEmpty<MrpReserveLinkView>(unmatchedLinks))
 			{
-				this.ProcessNoparentDemand(mrpDemandContext, demandRowView, parentBillReserveInfo, list3, ref dSurplusQty, serviceProvider);
+				this.ProcessNoparentDemand(mrpDemandContext, demandRowView, parentBillReserveInfo, unmatchedLinks, ref dSurplusQty, serviceProvider);
 			}
 		}
 
@@ -320,7 +320,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 				}
 				return;
 			}
-			decimal num2 = 0.0M;
+			decimal parentsTakenQty = 0.0M;
 			if (!ListUtils.IsEmpty<SupplyRowInfo>(parentBillReserveInfo))
 			{
 				Dictionary<SupplyRowInfo, decimal> dictionary;
@@ -332,12 +332,12 @@ namespace IxbeNo.MFG.PLN.App.Core
 				{
 					dictionary = this.CalcDemandQtyByParentQty(mrpDemandContext, demandRowView, parentBillReserveInfo, num, serviceProvider);
 				}
-				num2 = dictionary.Sum((KeyValuePair<SupplyRowInfo, decimal> p) => p.Value);
+				parentsTakenQty = dictionary.Sum((KeyValuePair<SupplyRowInfo, decimal> p) => p.Value);
 			}
 			// Unmatched parents are served first. Reservations without a parent get only what
 			// remains. For example, open demand of 50 with parents taking 30 leaves 20 for these
 			// reservations.
-			num -= num2;
+			num -= parentsTakenQty;
 			foreach (MrpReserveLinkView mrpReserveLinkView2 in noParentLstRervelinks)
 			{
 				if (num <= 0.0M)
@@ -346,22 +346,22 @@ namespace IxbeNo.MFG.PLN.App.Core
 				}
 				else
 				{
-					decimal num3 = mrpReserveLinkView2.BaseDemandQty;
+					decimal noParentKeptQty = mrpReserveLinkView2.BaseDemandQty;
 					if (num >= mrpReserveLinkView2.BaseDemandQty)
 					{
-						num3 = mrpReserveLinkView2.BaseDemandQty;
+						noParentKeptQty = mrpReserveLinkView2.BaseDemandQty;
 					}
 					else
 					{
 						// The last reservation that fits only partly is cut down to the amount
 						// left.
-						num3 = (mrpReserveLinkView2.BaseDemandQty = num);
+						noParentKeptQty = (mrpReserveLinkView2.BaseDemandQty = num);
 					}
 					this.NoParentDemand(mrpDemandContext, demandRowView, mrpReserveLinkView2);
-					num -= num3;
+					num -= noParentKeptQty;
 					// The caller's remaining demand drops only by what these reservations kept.
 					// The parents' share is not deducted from it here.
-					dSurplusQty -= num3;
+					dSurplusQty -= noParentKeptQty;
 				}
 			}
 		}
