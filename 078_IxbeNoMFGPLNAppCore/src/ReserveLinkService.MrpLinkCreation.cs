@@ -82,8 +82,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 				MrpReserveLinkView.Entity entity = null;
 				DynamicObjectCollection dynamicObjectCollection = entryEntity.DynamicProperty.GetValue<DynamicObjectCollection>(mrpSubstitutionData.ReserveLinkDataEntity);
 				BomView.TreeEntity treeEntity = null;
-				bool flag2 = mrpSubstitutionData.SubsMtrlDataInfo != null;
-				if (flag2)
+				if (mrpSubstitutionData.SubsMtrlDataInfo != null)
 				{
 					treeEntity = (BomView.TreeEntity)mrpSubstitutionData.SubsMtrlDataInfo.BomEntryRow;
 				}
