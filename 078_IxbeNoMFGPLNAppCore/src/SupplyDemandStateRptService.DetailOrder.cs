@@ -243,8 +243,8 @@ namespace IxbeNo.MFG.PLN.App.Core
                 var lstSDHaveDemand = detailAll[item].Where(w => StringUtils.EqualsIgnoreCase(w.GetDynamicValue<string>("SupplyDemand", string.Empty), "S") && !w.GetDynamicValue<string>("DemandInfo", string.Empty).IsNullOrEmptyOrWhiteSpace()).ToList();
                 foreach (var dyS in lstSDHaveDemand)
                 {
-                    var num1 = dyS.GetDynamicValue("NoReservedQty", 0.0M);
-                    if (num1 <= 0)
+                    var supplyNoReservedQty = dyS.GetDynamicValue("NoReservedQty", 0.0M);
+                    if (supplyNoReservedQty <= 0)
                     {
                         continue;
                     }
@@ -334,17 +334,17 @@ namespace IxbeNo.MFG.PLN.App.Core
                         }
                     }
                 }
-                foreach (var item1 in lstSplice)
+                foreach (var unsplicedSupply in lstSplice)
                 {
-                    item1.SetDynamicObjectItemValue("DemandInfo", string.Empty);
-                    noExcutedQty = item1.GetDynamicValue("NoReservedQty", 0.0M);
-                    sNoExcutedQty = noExcutedQty > 0 ? noExcutedQty : item1.GetDynamicValue("SNoExcutedQty", 0.0M);
-                    item1.SetDynamicObjectItemValue("OpenningInv", invBeginQty);
+                    unsplicedSupply.SetDynamicObjectItemValue("DemandInfo", string.Empty);
+                    noExcutedQty = unsplicedSupply.GetDynamicValue("NoReservedQty", 0.0M);
+                    sNoExcutedQty = noExcutedQty > 0 ? noExcutedQty : unsplicedSupply.GetDynamicValue("SNoExcutedQty", 0.0M);
+                    unsplicedSupply.SetDynamicObjectItemValue("OpenningInv", invBeginQty);
                     invQty = invBeginQty + sNoExcutedQty;
-                    item1.SetDynamicObjectItemValue("EnddingInv", invQty);
+                    unsplicedSupply.SetDynamicObjectItemValue("EnddingInv", invQty);
                     invBeginQty = invQty;
-                    item1.SetDynamicObjectItemValue("Seq", num += 1);
-                    lst.Add(item1);
+                    unsplicedSupply.SetDynamicObjectItemValue("Seq", num += 1);
+                    lst.Add(unsplicedSupply);
                 }
                 // The list is refilled in place so callers holding the same list see the new
                 // order; a line whose SupplyDemand is not I, D or S is dropped.
