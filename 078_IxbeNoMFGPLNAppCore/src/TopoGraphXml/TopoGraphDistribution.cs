@@ -115,19 +115,19 @@ namespace IxbeNo.MFG.PLN.App.Core.TopoGraphXml
         /// </summary>
         private void GetNodeDistribution()
         {
-            foreach (var item1 in dcNodes)
+            foreach (var nodeRow in dcNodes)
             {
-                var t = new TopoGraphNode(Convert.ToInt32(item1["FNodeId"]), Convert.ToString(item1["FNodeName"]), Convert.ToInt32(item1["FNodeLevelSeq"]), Convert.ToInt32(item1["FNodeCode"]), null, 0, 0);
-                t.NodeShowType = Convert.ToInt32(item1["FNodeShowType"]) == 0 ? false : true;
+                var t = new TopoGraphNode(Convert.ToInt32(nodeRow["FNodeId"]), Convert.ToString(nodeRow["FNodeName"]), Convert.ToInt32(nodeRow["FNodeLevelSeq"]), Convert.ToInt32(nodeRow["FNodeCode"]), null, 0, 0);
+                t.NodeShowType = Convert.ToInt32(nodeRow["FNodeShowType"]) == 0 ? false : true;
                 // LevelNo keeps the highest level seen.
-                LevelNo = LevelNo > Convert.ToInt32(item1["FNodeCode"]) ? LevelNo : Convert.ToInt32(item1["FNodeCode"]);
-                if (dicLevelNo.Keys.Contains(Convert.ToInt32(item1["FNodeCode"])))
+                LevelNo = LevelNo > Convert.ToInt32(nodeRow["FNodeCode"]) ? LevelNo : Convert.ToInt32(nodeRow["FNodeCode"]);
+                if (dicLevelNo.Keys.Contains(Convert.ToInt32(nodeRow["FNodeCode"])))
                 {
-                    dicLevelNo[Convert.ToInt32(item1["FNodeCode"])] = dicLevelNo[Convert.ToInt32(item1["FNodeCode"])] + 1;
+                    dicLevelNo[Convert.ToInt32(nodeRow["FNodeCode"])] = dicLevelNo[Convert.ToInt32(nodeRow["FNodeCode"])] + 1;
                 }
                 else
                 {
-                    dicLevelNo.Add(Convert.ToInt32(item1["FNodeCode"]), 1);
+                    dicLevelNo.Add(Convert.ToInt32(nodeRow["FNodeCode"]), 1);
                 }
                 Nodes.Add(t);
 
