@@ -182,19 +182,19 @@ namespace IxbeNo.MFG.PLN.App.Core
 			List<object> scopeMaterialIds = new List<object>();
 			StringBuilder stringBuilder = new StringBuilder();
 			List<string> erpClsIds = new List<string>();
-			StringBuilder stringBuilder2 = new StringBuilder();
-			StringBuilder stringBuilder3 = new StringBuilder();
+			StringBuilder selectSql = new StringBuilder();
+			StringBuilder whereSql = new StringBuilder();
 			List<SqlParam> sqlParams = new List<SqlParam>();
-			stringBuilder2.AppendLine("SELECT t0.FMATERIALID AS FMaterialId FROM T_BD_MATERIAL t0 ");
-			stringBuilder3.AppendLine(" where 1=1");
+			selectSql.AppendLine("SELECT t0.FMATERIALID AS FMaterialId FROM T_BD_MATERIAL t0 ");
+			whereSql.AppendLine(" where 1=1");
 			IDataReader dataReader = null;
 
 			var text = filterParameter.CustomFilter.GetDynamicObjectItemValue("MtrlCategory", string.Empty);
 			erpClsIds = text.Split(new string[1] { "," }, StringSplitOptions.RemoveEmptyEntries).ToList();
 			DynamicObjectCollection dynamicObjectItemValue = filterParameter.CustomFilter.GetDynamicObjectItemValue("MulOrg", (DynamicObjectCollection)null);
-			DynamicObjectCollection dynamicObjectItemValue2 = filterParameter.CustomFilter.GetDynamicObjectItemValue("Buyer", (DynamicObjectCollection)null);
-			DynamicObjectCollection dynamicObjectItemValue3 = filterParameter.CustomFilter.GetDynamicObjectItemValue("PlannerID", (DynamicObjectCollection)null);
-			DynamicObjectCollection dynamicObjectItemValue4 = filterParameter.CustomFilter.GetDynamicObjectItemValue("PlanWorkShop", (DynamicObjectCollection)null);
+			DynamicObjectCollection buyerRows = filterParameter.CustomFilter.GetDynamicObjectItemValue("Buyer", (DynamicObjectCollection)null);
+			DynamicObjectCollection plannerRows = filterParameter.CustomFilter.GetDynamicObjectItemValue("PlannerID", (DynamicObjectCollection)null);
+			DynamicObjectCollection workshopRows = filterParameter.CustomFilter.GetDynamicObjectItemValue("PlanWorkShop", (DynamicObjectCollection)null);
 
 			var valueOrDefault = filterParameter.CustomFilter.GetDynamicObjectItemValue("LBomCode", "");
 			stringBuilder.Append(" 1=1 ");
@@ -232,48 +232,48 @@ namespace IxbeNo.MFG.PLN.App.Core
 			// shared-strategy base data. Shared materials exist once for all organizations.
 			if (!ListUtils.IsEmpty(dynamicObjectItemValue) && (field as BaseDataField).LookUpObject.StrategyType != Enu_BaseDataStrategyType.COMMON)
 			{
-				stringBuilder3.AppendFormat(" AND t0.FUseOrgId IN ({0}) ", string.Join(",", dynamicObjectItemValue.Select((DynamicObject e) => e["MulOrg_Id"])));
+				whereSql.AppendFormat(" AND t0.FUseOrgId IN ({0}) ", string.Join(",", dynamicObjectItemValue.Select((DynamicObject e) => e["MulOrg_Id"])));
 			}
 			if (!ListUtils.IsEmpty(erpClsIds))
 			{
-				stringBuilder2.AppendLine(" inner JOIN  t_BD_MaterialBase t1 ON  t0.FMATERIALID = t1.FMATERIALID  ");
-				stringBuilder2.AppendLine(" INNER JOIN TABLE(fn_StrSplit(@ErpClsIDs, ',',2)) tec ON tec.FID=t1.FErpClsID ");
+				selectSql.AppendLine(" inner JOIN  t_BD_MaterialBase t1 ON  t0.FMATERIALID = t1.FMATERIALID  ");
+				selectSql.AppendLine(" INNER JOIN TABLE(fn_StrSplit(@ErpClsIDs, ',',2)) tec ON tec.FID=t1.FErpClsID ");
 				sqlParams.Add(new SqlParam("@ErpClsIDs", KDDbType.udt_varchartable, erpClsIds.Distinct().ToArray()));
 			}
-			if (!ListUtils.IsEmpty(dynamicObjectItemValue2))
+			if (!ListUtils.IsEmpty(buyerRows))
 			{
-				long[] array = dynamicObjectItemValue2.Select((DynamicObject p) => p.GetDynamicObjectItemValue("Buyer_Id", 0L)).Distinct().ToArray();
-				stringBuilder2.AppendLine(" inner JOIN  t_bd_MaterialPurchase t2 ON  t0.FMATERIALID = t2.FMATERIALID  ");
-				stringBuilder2.AppendLine(" INNER JOIN TABLE(fn_StrSplit(@PurchaserIdIDs, ',',1)) tpur ON tpur.FID=t2.FPurchaserId ");
+				long[] array = buyerRows.Select((DynamicObject p) => p.GetDynamicObjectItemValue("Buyer_Id", 0L)).Distinct().ToArray();
+				selectSql.AppendLine(" inner JOIN  t_bd_MaterialPurchase t2 ON  t0.FMATERIALID = t2.FMATERIALID  ");
+				selectSql.AppendLine(" INNER JOIN TABLE(fn_StrSplit(@PurchaserIdIDs, ',',1)) tpur ON tpur.FID=t2.FPurchaserId ");
 				sqlParams.Add(new SqlParam("@PurchaserIdIDs", KDDbType.udt_inttable, array));
 			}
 			// One join to the material plan table serves both the planner filter and the workshop
 			// filter.
-			if (!ListUtils.IsEmpty(dynamicObjectItemValue3) || !ListUtils.IsEmpty(dynamicObjectItemValue4))
+			if (!ListUtils.IsEmpty(plannerRows) || !ListUtils.IsEmpty(workshopRows))
 			{
-				stringBuilder2.AppendLine(" inner JOIN  t_bd_materialplan t3 ON  t0.FMATERIALID = t3.FMATERIALID  ");
+				selectSql.AppendLine(" inner JOIN  t_bd_materialplan t3 ON  t0.FMATERIALID = t3.FMATERIALID  ");
 			}
-			if (!ListUtils.IsEmpty(dynamicObjectItemValue3))
+			if (!ListUtils.IsEmpty(plannerRows))
 			{
-				long[] plannerIds = dynamicObjectItemValue3.Select((DynamicObject p) => p.GetDynamicObjectItemValue("PlannerID_Id", 0L)).Distinct().ToArray();
-				stringBuilder2.AppendLine(" INNER JOIN TABLE(fn_StrSplit(@PlanerIDs, ',',1)) tpl ON tpl.FID=t3.FPlanerID ");
+				long[] plannerIds = plannerRows.Select((DynamicObject p) => p.GetDynamicObjectItemValue("PlannerID_Id", 0L)).Distinct().ToArray();
+				selectSql.AppendLine(" INNER JOIN TABLE(fn_StrSplit(@PlanerIDs, ',',1)) tpl ON tpl.FID=t3.FPlanerID ");
 				sqlParams.Add(new SqlParam("@PlanerIDs", KDDbType.udt_inttable, plannerIds));
 			}
-			if (!ListUtils.IsEmpty(dynamicObjectItemValue4))
+			if (!ListUtils.IsEmpty(workshopRows))
 			{
-				long[] workshopIds = dynamicObjectItemValue4.Select((DynamicObject p) => p.GetDynamicObjectItemValue("PlanWorkShop_Id", 0L)).Distinct().ToArray();
-				stringBuilder2.AppendLine(" INNER JOIN TABLE(fn_StrSplit(@PlanWorkShopIDs, ',',1)) tplw ON tplw.FID=t3.FPlanWorkshop ");
+				long[] workshopIds = workshopRows.Select((DynamicObject p) => p.GetDynamicObjectItemValue("PlanWorkShop_Id", 0L)).Distinct().ToArray();
+				selectSql.AppendLine(" INNER JOIN TABLE(fn_StrSplit(@PlanWorkShopIDs, ',',1)) tplw ON tplw.FID=t3.FPlanWorkshop ");
 				sqlParams.Add(new SqlParam("@PlanWorkShopIDs", KDDbType.udt_inttable, workshopIds));
 			}
 			// The ID list is joined in as a table-valued parameter, so any number of materials
 			// stays a single statement.
 			if (!ListUtils.IsEmpty(scopeMaterialIds))
 			{
-				stringBuilder2.AppendLine(" INNER JOIN table(fn_StrSplit(@FMtrlIDs, ',', 1)) t ON t0.FMATERIALID = t.FID ");
+				selectSql.AppendLine(" INNER JOIN table(fn_StrSplit(@FMtrlIDs, ',', 1)) t ON t0.FMATERIALID = t.FID ");
 				sqlParams.Add(new SqlParam("@FMtrlIDs", KDDbType.udt_inttable, scopeMaterialIds.Distinct().ToArray()));
 			}
-			stringBuilder2.AppendLine(stringBuilder3.ToString());
-			using (dataReader = AppServiceContext.DbUtils.ExecuteReader(ctx, stringBuilder2.ToString(), sqlParams))
+			selectSql.AppendLine(whereSql.ToString());
+			using (dataReader = AppServiceContext.DbUtils.ExecuteReader(ctx, selectSql.ToString(), sqlParams))
 			{
 				list = GetMaterialIdFromReader(dataReader);
 				return list;
@@ -311,8 +311,8 @@ namespace IxbeNo.MFG.PLN.App.Core
 			MaterialView materialView = (MaterialView)(source.FirstOrDefault() as DynamicObject);
 			long useOrgId_Id = materialView.UseOrgId_Id;
 			long[] orgIdsByFuncId = AppServiceContext.OrganizationService.GetOrgIdsByFuncId(ctx, BOSEnums.Enu_OrgFuncs.Factory.ToString("D"));
-			long[] orgIdsByFuncId2 = AppServiceContext.OrganizationService.GetOrgIdsByFuncId(ctx, BOSEnums.Enu_OrgFuncs.Purchase.ToString("D"));
-			long[] array = orgIdsByFuncId.Union(orgIdsByFuncId2).Distinct().ToArray();
+			long[] purchaseOrgIds = AppServiceContext.OrganizationService.GetOrgIdsByFuncId(ctx, BOSEnums.Enu_OrgFuncs.Purchase.ToString("D"));
+			long[] array = orgIdsByFuncId.Union(purchaseOrgIds).Distinct().ToArray();
 			List<long> list = new List<long>();
 			// A factory or purchase supply organization is used as it is. Otherwise the supply
 			// organizations come from the material's supply source.
@@ -329,8 +329,8 @@ namespace IxbeNo.MFG.PLN.App.Core
 					// null is returned instead of an empty list.
 					return null;
 				}
-				FormMetadata formMetadata2 = (FormMetadata)AppServiceContext.MetadataService.Load(ctx, "PLN_SUPPLYMANAGER", true);
-				SupplyManagerView supplyManagerView = (SupplyManagerView)MFGDataManagerUtil.LoadDataWithCache(ctx, new object[1] { supplySourceId_Id }, formMetadata2.BusinessInfo.GetDynamicObjectType(), false, null).FirstOrDefault();
+				FormMetadata supplyManagerMeta = (FormMetadata)AppServiceContext.MetadataService.Load(ctx, "PLN_SUPPLYMANAGER", true);
+				SupplyManagerView supplyManagerView = (SupplyManagerView)MFGDataManagerUtil.LoadDataWithCache(ctx, new object[1] { supplySourceId_Id }, supplyManagerMeta.BusinessInfo.GetDynamicObjectType(), false, null).FirstOrDefault();
 				foreach (SupplyManagerView.SUPPLYMANAGEENTRY item in supplyManagerView.SUPPLYMANAGEENTRYList)
 				{
 					list.Add(item.SupplyOrgId_Id);
@@ -356,8 +356,8 @@ namespace IxbeNo.MFG.PLN.App.Core
 					bomIds.Add(num);
 				}
 			}
-			FormMetadata formMetadata3 = (FormMetadata)AppServiceContext.MetadataService.Load(ctx, "ENG_BOM", true);
-			return AppServiceContext.ViewService.LoadWithCache(ctx, bomIds.ToArray(), formMetadata3.BusinessInfo.GetDynamicObjectType(), false);
+			FormMetadata bomMeta = (FormMetadata)AppServiceContext.MetadataService.Load(ctx, "ENG_BOM", true);
+			return AppServiceContext.ViewService.LoadWithCache(ctx, bomIds.ToArray(), bomMeta.BusinessInfo.GetDynamicObjectType(), false);
 		}
 
 		/// <summary>
@@ -372,11 +372,11 @@ namespace IxbeNo.MFG.PLN.App.Core
 			CurContext = ctx;
 			List<string> list = new List<string>();
 			QueryBuilderParemeter queryBuilderParemeter = new QueryBuilderParemeter();
-			List<long> factorySupplyOrgIds = new List<long>();
+			List<long> candidateSupplyOrgIds = new List<long>();
 			long[] orgIdsByFuncId = AppServiceContext.OrganizationService.GetOrgIdsByFuncId(ctx, BOSEnums.Enu_OrgFuncs.Factory.ToString("D"));
 			FormMetadata formMetadata = AppServiceContext.MetadataService.Load(ctx, "BD_MATERIAL", true) as FormMetadata;
-			FormMetadata formMetadata2 = AppServiceContext.MetadataService.Load(ctx, "PLN_SUPPLYMANAGER", true) as FormMetadata;
-			FormMetadata formMetadata3 = AppServiceContext.MetadataService.Load(ctx, "ENG_BOM", true) as FormMetadata;
+			FormMetadata supplyManagerMetadata = AppServiceContext.MetadataService.Load(ctx, "PLN_SUPPLYMANAGER", true) as FormMetadata;
+			FormMetadata bomMetadata = AppServiceContext.MetadataService.Load(ctx, "ENG_BOM", true) as FormMetadata;
 			long num = 0L;
 			long srcBomId = 0L;
 			MaterialView materialView = null;
@@ -399,40 +399,40 @@ namespace IxbeNo.MFG.PLN.App.Core
 					return null;
 				}
 				long supplyOrgId = saleOrderInfo.GetDynamicObjectItemValue("SupplyOrgId", 0L);
-				long dynamicObjectItemValue = saleOrderInfo.GetDynamicObjectItemValue("OwnerId", 0L);
-				long dynamicObjectItemValue2 = saleOrderInfo.GetDynamicObjectItemValue("StockOrgId", 0L);
-				long dynamicObjectItemValue3 = saleOrderInfo.GetDynamicObjectItemValue("SaleOrgId", 0L);
-				long dynamicObjectItemValue4 = saleOrderInfo.GetDynamicObjectItemValue("MaterialId", 0L);
+				long soOwnerId = saleOrderInfo.GetDynamicObjectItemValue("OwnerId", 0L);
+				long soStockOrgId = saleOrderInfo.GetDynamicObjectItemValue("StockOrgId", 0L);
+				long soSaleOrgId = saleOrderInfo.GetDynamicObjectItemValue("SaleOrgId", 0L);
+				long soMaterialId = saleOrderInfo.GetDynamicObjectItemValue("MaterialId", 0L);
 				srcBomId = saleOrderInfo.GetDynamicObjectItemValue("BomId", 0L);
 				num = saleOrderInfo.GetDynamicValue<long>("auxPropId", 0L);
-				materialView = (MaterialView)MFGDataManagerUtil.LoadDataWithCache(ctx, new object[1] { dynamicObjectItemValue4 }, formMetadata.BusinessInfo.GetDynamicObjectType(), false, null).FirstOrDefault();
+				materialView = (MaterialView)MFGDataManagerUtil.LoadDataWithCache(ctx, new object[1] { soMaterialId }, formMetadata.BusinessInfo.GetDynamicObjectType(), false, null).FirstOrDefault();
 				long supplySourceId_Id = materialView.MaterialPlanList.FirstOrDefault().SupplySourceId_Id;
 				// The organizations are checked in priority order: supply, owner, stock, then the
 				// material's supply source, then the sale organization. Only the first branch that
 				// matches adds anything.
 				if (orgIdsByFuncId.Contains(supplyOrgId))
 				{
-					factorySupplyOrgIds.Add(supplyOrgId);
+					candidateSupplyOrgIds.Add(supplyOrgId);
 				}
-				else if (orgIdsByFuncId.Contains(dynamicObjectItemValue))
+				else if (orgIdsByFuncId.Contains(soOwnerId))
 				{
-					factorySupplyOrgIds.Add(dynamicObjectItemValue);
+					candidateSupplyOrgIds.Add(soOwnerId);
 				}
-				else if (orgIdsByFuncId.Contains(dynamicObjectItemValue2))
+				else if (orgIdsByFuncId.Contains(soStockOrgId))
 				{
-					factorySupplyOrgIds.Add(dynamicObjectItemValue2);
+					candidateSupplyOrgIds.Add(soStockOrgId);
 				}
 				else if (supplySourceId_Id > 0)
 				{
-                    SupplyManagerView supplyManagerView2 = (SupplyManagerView)MFGDataManagerUtil.LoadDataWithCache(ctx, new object[1] { supplySourceId_Id }, formMetadata2.BusinessInfo.GetDynamicObjectType(), false, null).FirstOrDefault();
-                    foreach (SupplyManagerView.SUPPLYMANAGEENTRY supplyManageEntry in supplyManagerView2.SUPPLYMANAGEENTRYList)
+                    SupplyManagerView soSupplyManagerView = (SupplyManagerView)MFGDataManagerUtil.LoadDataWithCache(ctx, new object[1] { supplySourceId_Id }, supplyManagerMetadata.BusinessInfo.GetDynamicObjectType(), false, null).FirstOrDefault();
+                    foreach (SupplyManagerView.SUPPLYMANAGEENTRY supplyManageEntry in soSupplyManagerView.SUPPLYMANAGEENTRYList)
 					{
-						factorySupplyOrgIds.Add(supplyManageEntry.SupplyOrgId_Id);
+						candidateSupplyOrgIds.Add(supplyManageEntry.SupplyOrgId_Id);
 					}
 				}
-				else if (orgIdsByFuncId.Contains(dynamicObjectItemValue3))
+				else if (orgIdsByFuncId.Contains(soSaleOrgId))
 				{
-					factorySupplyOrgIds.Add(dynamicObjectItemValue3);
+					candidateSupplyOrgIds.Add(soSaleOrgId);
 				}
 				break;
 			case "PLN_FORECAST":
@@ -449,29 +449,29 @@ namespace IxbeNo.MFG.PLN.App.Core
 				{
 					return null;
 				}
-				long dynamicObjectItemValue5 = forecastInfo.GetDynamicObjectItemValue("ForeOrgId", 0L);
-				long dynamicObjectItemValue6 = forecastInfo.GetDynamicObjectItemValue("MaterialID", 0L);
-				long dynamicObjectItemValue7 = forecastInfo.GetDynamicObjectItemValue("SupplyOrgId", 0L);
+				long foreOrgId = forecastInfo.GetDynamicObjectItemValue("ForeOrgId", 0L);
+				long forecastMaterialId = forecastInfo.GetDynamicObjectItemValue("MaterialID", 0L);
+				long forecastSupplyOrgId = forecastInfo.GetDynamicObjectItemValue("SupplyOrgId", 0L);
 				srcBomId = forecastInfo.GetDynamicObjectItemValue("BomID", 0L);
 				num = forecastInfo.GetDynamicValue<long>("auxPropId", 0L);
-				materialView = (MaterialView)MFGDataManagerUtil.LoadDataWithCache(ctx, new object[1] { dynamicObjectItemValue6 }, formMetadata.BusinessInfo.GetDynamicObjectType(), false, null).FirstOrDefault();
+				materialView = (MaterialView)MFGDataManagerUtil.LoadDataWithCache(ctx, new object[1] { forecastMaterialId }, formMetadata.BusinessInfo.GetDynamicObjectType(), false, null).FirstOrDefault();
 				long supplySourceId_Id_ = materialView.MaterialPlanList.FirstOrDefault().SupplySourceId_Id;
 				// For forecasts, the forecast organization is added when it is a factory, and the
 				// supply organization or the supply source is added as well. Both can appear.
-				if (orgIdsByFuncId.Contains(dynamicObjectItemValue5))
+				if (orgIdsByFuncId.Contains(foreOrgId))
 				{
-					factorySupplyOrgIds.Add(dynamicObjectItemValue5);
+					candidateSupplyOrgIds.Add(foreOrgId);
 				}
-				if (dynamicObjectItemValue7 > 0)
+				if (forecastSupplyOrgId > 0)
 				{
-					factorySupplyOrgIds.Add(dynamicObjectItemValue7);
+					candidateSupplyOrgIds.Add(forecastSupplyOrgId);
 				}
 				else if (supplySourceId_Id_ > 0)
 				{
-					SupplyManagerView supplyManagerView = (SupplyManagerView)MFGDataManagerUtil.LoadDataWithCache(ctx, new object[1] { supplySourceId_Id_ }, formMetadata2.BusinessInfo.GetDynamicObjectType(), false, null).FirstOrDefault();
+					SupplyManagerView supplyManagerView = (SupplyManagerView)MFGDataManagerUtil.LoadDataWithCache(ctx, new object[1] { supplySourceId_Id_ }, supplyManagerMetadata.BusinessInfo.GetDynamicObjectType(), false, null).FirstOrDefault();
 					foreach (SupplyManagerView.SUPPLYMANAGEENTRY item in supplyManagerView.SUPPLYMANAGEENTRYList)
 					{
-						factorySupplyOrgIds.Add(item.SupplyOrgId_Id);
+						candidateSupplyOrgIds.Add(item.SupplyOrgId_Id);
 					}
 				}
 				break;
@@ -479,25 +479,25 @@ namespace IxbeNo.MFG.PLN.App.Core
 
 			List<object> priorityBomIds = new List<object>();
 			IBOGaldeRo iBOGaldeRo = AppServiceContext.ENGService.BOGaldeRo;
-			foreach (long bomSupplyOrgId in factorySupplyOrgIds)
+			foreach (long bomSupplyOrgId in candidateSupplyOrgIds)
 			{
-				long dynamicValue3 = 0L;
+				long supplyOrgBomId = 0L;
 				if (srcBomId != 0L)
 				{
-					dynamicValue3 = GetBomByAllocation(ctx, srcBomId, bomSupplyOrgId);
+					supplyOrgBomId = GetBomByAllocation(ctx, srcBomId, bomSupplyOrgId);
 				}
-				if (dynamicValue3 == 0L)
+				if (supplyOrgBomId == 0L)
 				{
 					// The aux property is passed as well, so the highest-version lookup can pick a
 					// BOM for that aux value.
-					dynamicValue3 = iBOGaldeRo.GetHightVersionBomKey(ctx, materialView.MsterID, bomSupplyOrgId, num);
+					supplyOrgBomId = iBOGaldeRo.GetHightVersionBomKey(ctx, materialView.MsterID, bomSupplyOrgId, num);
 				}
-				if (dynamicValue3 != 0L)
+				if (supplyOrgBomId != 0L)
 				{
-					priorityBomIds.Add(dynamicValue3);
+					priorityBomIds.Add(supplyOrgBomId);
 				}
 			}
-			return AppServiceContext.ViewService.LoadWithCache(ctx, priorityBomIds.ToArray(), formMetadata3.BusinessInfo.GetDynamicObjectType(), false);
+			return AppServiceContext.ViewService.LoadWithCache(ctx, priorityBomIds.ToArray(), bomMetadata.BusinessInfo.GetDynamicObjectType(), false);
 		}
 
 		/// <summary>
@@ -562,9 +562,9 @@ namespace IxbeNo.MFG.PLN.App.Core
 			{
 				// Sorting has to come before the quantity update, because the balances depend on
 				// the row order.
-				IEnumerable<DynamicObject> enumerable2 = OrderBenchItemsUpdateQty(item);
-				UpdateShowDataQtyField(enumerable2);
-				list.AddRange(enumerable2);
+				IEnumerable<DynamicObject> orderedItems = OrderBenchItemsUpdateQty(item);
+				UpdateShowDataQtyField(orderedItems);
+				list.AddRange(orderedItems);
 			}
 
 			taskProgress.Message = ResManager.LoadKDString("正在处理例外信息。", "015094000027001", SubSystemType.MFG);
@@ -1131,12 +1131,12 @@ namespace IxbeNo.MFG.PLN.App.Core
 				if (ListUtils.IsEmpty(enumerable))
 				{
 					supplyOrgIds = new List<long>();
-					FormMetadata formMetadata2 = (FormMetadata)AppServiceContext.MetadataService.Load(ctx, "ORG_Organizations", true);
-					QueryBuilderParemeter queryBuilderParemeter2 = new QueryBuilderParemeter();
-					queryBuilderParemeter2.FormId = "ORG_Organizations";
-					queryBuilderParemeter2.FilterClauseWihtKey = "1=1";
-					queryBuilderParemeter2.IsShowApproved = true;
-					enumerable = AppServiceContext.ViewService.Load(ctx, formMetadata2.BusinessInfo.GetDynamicObjectType(), queryBuilderParemeter2).Select((DynamicObject e) => Convert.ToInt64(e["Id"]));
+					FormMetadata orgMetadata = (FormMetadata)AppServiceContext.MetadataService.Load(ctx, "ORG_Organizations", true);
+					QueryBuilderParemeter orgQuery = new QueryBuilderParemeter();
+					orgQuery.FormId = "ORG_Organizations";
+					orgQuery.FilterClauseWihtKey = "1=1";
+					orgQuery.IsShowApproved = true;
+					enumerable = AppServiceContext.ViewService.Load(ctx, orgMetadata.BusinessInfo.GetDynamicObjectType(), orgQuery).Select((DynamicObject e) => Convert.ToInt64(e["Id"]));
 				}
 				supplyOrgIds = enumerable;
 			}
@@ -1230,18 +1230,18 @@ namespace IxbeNo.MFG.PLN.App.Core
 			HashSet<string> hashSet = new HashSet<string>();
 			foreach (DynamicObject item in list)
 			{
-				string dynamicValue = item.GetDynamicValue<string>("BillFormId_Id");
-				string dynamicValue2 = item.GetDynamicValue<string>("BillInterId");
-				string dynamicValue3 = item.GetDynamicValue<string>("BillEntryId");
+				string lineFormId = item.GetDynamicValue<string>("BillFormId_Id");
+				string lineInterId = item.GetDynamicValue<string>("BillInterId");
+				string lineEntryId = item.GetDynamicValue<string>("BillEntryId");
 				// Duplicate bill lines are removed so the batch query binds each line only once.
-				string billLineKey = string.Format("{0}|{1}|{2}", dynamicValue, dynamicValue2, dynamicValue3);
+				string billLineKey = string.Format("{0}|{1}|{2}", lineFormId, lineInterId, lineEntryId);
 				if (!hashSet.Contains(billLineKey))
 				{
 					hashSet.Add(billLineKey);
 					dataRow = dataTable.NewRow();
-					dataRow["FRELATIONFORMID"] = dynamicValue;
-					dataRow["FRELATIONINTERID"] = dynamicValue2;
-					dataRow["FRELATIONENTRYID"] = dynamicValue3;
+					dataRow["FRELATIONFORMID"] = lineFormId;
+					dataRow["FRELATIONINTERID"] = lineInterId;
+					dataRow["FRELATIONENTRYID"] = lineEntryId;
 					dataTable.Rows.Add(dataRow);
 				}
 			}
@@ -1354,7 +1354,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 					DynamicObject dynamicObject = null;
 					if (dictionary.TryGetValue(key, out dynamicObject))
 					{
-						detailEntity.CurrentBillStatus = ((object)dynamicObject["DocumentStatus"]).ToString();
+						detailEntity.CurrentBillStatus = dynamicObject["DocumentStatus"].ToString();
 						DynamicProperty value = null;
 						if (dynamicObject.DynamicObjectType.Properties.TryGetValue("Seq", out value))
 						{
@@ -1365,7 +1365,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 						}
 						if (item.Key.Equals("PLN_PLANORDER"))
 						{
-							detailEntity.PlanOrderStatus = ((object)dynamicObject["ReleaseStatus"]).ToString();
+							detailEntity.PlanOrderStatus = dynamicObject["ReleaseStatus"].ToString();
 						}
 					}
 				}
@@ -1391,10 +1391,10 @@ namespace IxbeNo.MFG.PLN.App.Core
 			}
 			foreach (MrpCalcBillView.SupplyData supplyData in curMrpDSDataView.SupplyDataList)
 			{
-				PlanWorkBenchView.DetailEntity detailEntity2 = CreatePlanWorkBenchRowBySupply(supplyData);
-				BuildPlanDimensionKey(detailEntity2, supplyData, 2);
-				supplyRows.Add(detailEntity2);
-				list.Add(detailEntity2);
+				PlanWorkBenchView.DetailEntity supplyEntity = CreatePlanWorkBenchRowBySupply(supplyData);
+				BuildPlanDimensionKey(supplyEntity, supplyData, 2);
+				supplyRows.Add(supplyEntity);
+				list.Add(supplyEntity);
 			}
 
 			if (!ListUtils.IsEmpty(curReservelinkWithOutDemand))
@@ -1414,7 +1414,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 					      }).ToDictionary(k => k.Key);
 				foreach (ReserveLinkView.Entity supplyRow in source)
 				{
-					PlanWorkBenchView.DetailEntity detailEntity2 = null;
+					PlanWorkBenchView.DetailEntity supplyEntity = null;
 					if (!supplyRowsByBill.TryGetValue(new BillInfoStruct
 					{
 						SrcFormID_Id = supplyRow.SupplyFormID_Id.StringNullTrim(),
@@ -1424,16 +1424,16 @@ namespace IxbeNo.MFG.PLN.App.Core
 					{
 						// A supply unknown to MRP is built from the reservation and added to the
 						// result list as its own row.
-						detailEntity2 = CreatePlanWorkBenchRowBySupply(supplyRow);
-						BuildPlanDimensionKey(detailEntity2, supplyRow, 3);
-						list.Add(detailEntity2);
+						supplyEntity = CreatePlanWorkBenchRowBySupply(supplyRow);
+						BuildPlanDimensionKey(supplyEntity, supplyRow, 3);
+						list.Add(supplyEntity);
 					}
 					else
 					{
-						PlanWorkBenchView.DetailEntity detailEntity3 = sameBillRows.FirstOrDefault();
+						PlanWorkBenchView.DetailEntity sameBillEntity = sameBillRows.FirstOrDefault();
 						// The first row of the group receives the reserved quantity. Several MRP
 						// rows on one bill line are therefore not split.
-						detailEntity3.BaseWillInQty += supplyRow.BaseSupplyQty;
+						sameBillEntity.BaseWillInQty += supplyRow.BaseSupplyQty;
 					}
 				}
 			}
@@ -1459,7 +1459,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 			// The demand rows are joined to the reserve links on trimmed form, inter and entry
 			// ids. Keys are compared as strings, so untrimmed padding in either source would break
 			// the match.
-			var enumerable2 = from p in enumerable
+			var demandReserveJoin = from p in enumerable
 										  join o in curReserveLinkItemView on new { InterId = p["BillInterId"].ToString().Trim(), EntryId = p["BillEntryId"].ToString().Trim(), FormId = p["BillFormId_Id"].ToString().Trim() } equals new { InterId = o.DemandInterID.Trim(), EntryId = o.DemandEntryID.Trim(), FormId = o.DemandFormID_Id.Trim() }
 										  select new { reserveType = o.ReserveType, demandQty = o.BaseDemandQty, demandItem = o, supplyItem = o.EntityList, benchRowItem = p };
 			PlanWorkBenchShowEntity planWorkShowEntity = null;
@@ -1469,14 +1469,14 @@ namespace IxbeNo.MFG.PLN.App.Core
 			Dictionary<BillInfoStruct, IGrouping<BillInfoStruct, DynamicObject>> dictionary = groupItem.GroupBy(delegate (DynamicObject p)
 			{
 				BillInfoStruct result = default(BillInfoStruct);
-				result.SrcFormID_Id = ((object)p["BillFormId_Id"]).ToString().Trim();
-				result.SrcInterID = ((object)p["BillInterId"]).ToString().Trim();
-				result.SrcEntryId = ((object)p["BillEntryId"]).ToString().Trim();
-				result.commonStrType = ((object)p["SupplyOrDemand"]).ToString().Trim();
+				result.SrcFormID_Id = p["BillFormId_Id"].ToString().Trim();
+				result.SrcInterID = p["BillInterId"].ToString().Trim();
+				result.SrcEntryId = p["BillEntryId"].ToString().Trim();
+				result.commonStrType = p["SupplyOrDemand"].ToString().Trim();
 				return result;
 			}).ToDictionary((IGrouping<BillInfoStruct, DynamicObject> k) => k.Key);
 			IGrouping<BillInfoStruct, DynamicObject> value = null;
-			foreach (var item in enumerable2)
+			foreach (var item in demandReserveJoin)
 			{
 				// Links with reserve type "2" are skipped here, and their demand keeps its full
 				// quantity in the unreserved pass below.
@@ -1491,26 +1491,26 @@ namespace IxbeNo.MFG.PLN.App.Core
 				// The reserved share is shown on a cloned row. The original demand row is reduced
 				// by the same amount (see below), so the two together still add up to the demand.
 				// Example: demand 100, reserved 40 gives a clone of 40 and a remaining row of 60.
-				PlanWorkBenchView.DetailEntity detailEntity2 = (PlanWorkBenchView.DetailEntity)(DynamicObject)OrmUtils.Clone(item.benchRowItem, false, true);
-				detailEntity2.BaseDemandQty = item.demandQty;
-				detailEntity2.BaseNeedQty = item.demandQty;
-				detailEntity2.BaseSugOrderQty = item.demandQty;
-				planWorkShowEntity.Proprity = detailEntity2.Proprity;
-				detailEntity2.IsReserved = "1";
+				PlanWorkBenchView.DetailEntity showRow = (PlanWorkBenchView.DetailEntity)(DynamicObject)OrmUtils.Clone(item.benchRowItem, false, true);
+				showRow.BaseDemandQty = item.demandQty;
+				showRow.BaseNeedQty = item.demandQty;
+				showRow.BaseSugOrderQty = item.demandQty;
+				planWorkShowEntity.Proprity = showRow.Proprity;
+				showRow.IsReserved = "1";
 				if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(item.demandItem.SrcFormID_Id) && !StringUtils.EqualsIgnoreCase(item.demandItem.SrcFormID_Id, "STK_Inventory"))
 				{
-					detailEntity2.SRCFORMID_Id = item.demandItem.SrcFormID_Id;
-					detailEntity2.SRCBILLNO = item.demandItem.SrcBillNo;
-					detailEntity2.SRCINTERID = item.demandItem.SrcInterID;
-					detailEntity2.SRCENTRYID = item.demandItem.SrcEntryID;
+					showRow.SRCFORMID_Id = item.demandItem.SrcFormID_Id;
+					showRow.SRCBILLNO = item.demandItem.SrcBillNo;
+					showRow.SRCINTERID = item.demandItem.SrcInterID;
+					showRow.SRCENTRYID = item.demandItem.SrcEntryID;
 				}
-				planWorkShowEntity.BenchGroupItem.Add((DynamicObject)detailEntity2);
+				planWorkShowEntity.BenchGroupItem.Add((DynamicObject)showRow);
 				// This subtraction must come before the loop over groupItem below. Otherwise the
 				// fully reserved demand would be shown a second time as open demand.
 				detailEntity.BaseDemandQty -= item.demandQty;
 				foreach (ReserveLinkView.Entity reservedSupply in item.supplyItem)
 				{
-					PlanWorkBenchView.DetailEntity detailEntity3 = null;
+					PlanWorkBenchView.DetailEntity reservedSupplyEntity = null;
 					DynamicObject dynamicObject = null;
 					// The supply is looked up with commonStrType "0", so it only matches supply
 					// rows of the same bill line and never a demand row that has the same form,
@@ -1526,37 +1526,37 @@ namespace IxbeNo.MFG.PLN.App.Core
 						// A reserved supply that is not among this group's MRP rows is built from
 						// the link and given the group's dimension key, so it stays in the same
 						// block.
-						detailEntity3 = CreatePlanWorkBenchRowBySupply(reservedSupply);
-						detailEntity3.DimensionKey = ((PlanWorkBenchView.DetailEntity)groupItem.FirstOrDefault()).DimensionKey;
+						reservedSupplyEntity = CreatePlanWorkBenchRowBySupply(reservedSupply);
+						reservedSupplyEntity.DimensionKey = ((PlanWorkBenchView.DetailEntity)groupItem.FirstOrDefault()).DimensionKey;
 					}
 					else
 					{
 						dynamicObject = value.FirstOrDefault();
 						// The existing supply row is cloned rather than reused, because its own
 						// quantity is still shown separately as unreserved supply.
-						detailEntity3 = (PlanWorkBenchView.DetailEntity)(DynamicObject)OrmUtils.Clone(dynamicObject, false, true);
+						reservedSupplyEntity = (PlanWorkBenchView.DetailEntity)(DynamicObject)OrmUtils.Clone(dynamicObject, false, true);
 					}
-					detailEntity3.IsReserved = "1";
+					reservedSupplyEntity.IsReserved = "1";
 					// The reserved bundle shows only the quantity reserved to this demand, not the
 					// full supply quantity.
-					detailEntity3.BaseWillInQty = reservedSupply.BaseSupplyQty;
-					planWorkShowEntity.BenchGroupItem.Add((DynamicObject)detailEntity3);
+					reservedSupplyEntity.BaseWillInQty = reservedSupply.BaseSupplyQty;
+					planWorkShowEntity.BenchGroupItem.Add((DynamicObject)reservedSupplyEntity);
 				}
 				showEntities.Add(planWorkShowEntity);
 			}
 			foreach (DynamicObject groupRow in groupItem)
 			{
-				PlanWorkBenchView.DetailEntity detailEntity2 = (PlanWorkBenchView.DetailEntity)groupRow;
+				PlanWorkBenchView.DetailEntity showRow = (PlanWorkBenchView.DetailEntity)groupRow;
 				planWorkShowEntity = new PlanWorkBenchShowEntity();
-				planWorkShowEntity.Proprity = detailEntity2.Proprity;
+				planWorkShowEntity.Proprity = showRow.Proprity;
 				// A row is skipped only when both its demand and its incoming quantity are zero or
 				// negative. A demand whose full quantity was reserved falls out here.
-				if (!(detailEntity2.BaseDemandQty <= 0m) || !(detailEntity2.BaseWillInQty <= 0m))
+				if (!(showRow.BaseDemandQty <= 0m) || !(showRow.BaseWillInQty <= 0m))
 				{
-					if (detailEntity2.SupplyOrDemand.Equals("0") && detailEntity2.BaseWillInQty > 0m)
+					if (showRow.SupplyOrDemand.Equals("0") && showRow.BaseWillInQty > 0m)
 					{
 						planWorkShowEntity.ShowType = 2;
-						if (detailEntity2.BillFormId_Id.Equals("STK_Inventory"))
+						if (showRow.BillFormId_Id.Equals("STK_Inventory"))
 						{
 							// DateTime.MinValue places on-hand stock ahead of every dated row, so
 							// it opens the running balance.
@@ -1564,21 +1564,21 @@ namespace IxbeNo.MFG.PLN.App.Core
 						}
 						else
 						{
-							planWorkShowEntity.OrderTime = detailEntity2.BizDate;
+							planWorkShowEntity.OrderTime = showRow.BizDate;
 						}
 						// When reservation is off, every row is flagged as reserved, because no
 						// separate reserved bundles exist then.
-						detailEntity2.IsReserved = (OpenReserve ? "0" : "1");
-						planWorkShowEntity.BenchGroupItem.Add((DynamicObject)detailEntity2);
+						showRow.IsReserved = (OpenReserve ? "0" : "1");
+						planWorkShowEntity.BenchGroupItem.Add((DynamicObject)showRow);
 						showEntities.Add(planWorkShowEntity);
 					}
-					if (detailEntity2.SupplyOrDemand.Equals("1") && detailEntity2.BaseDemandQty > 0m)
+					if (showRow.SupplyOrDemand.Equals("1") && showRow.BaseDemandQty > 0m)
 					{
 						planWorkShowEntity.ShowType = 1;
-						planWorkShowEntity.Proprity = detailEntity2.Proprity;
-						planWorkShowEntity.OrderTime = detailEntity2.BizDate;
-						detailEntity2.IsReserved = (OpenReserve ? "0" : "1");
-						planWorkShowEntity.BenchGroupItem.Add((DynamicObject)detailEntity2);
+						planWorkShowEntity.Proprity = showRow.Proprity;
+						planWorkShowEntity.OrderTime = showRow.BizDate;
+						showRow.IsReserved = (OpenReserve ? "0" : "1");
+						planWorkShowEntity.BenchGroupItem.Add((DynamicObject)showRow);
 						showEntities.Add(planWorkShowEntity);
 					}
 				}
@@ -1660,12 +1660,12 @@ namespace IxbeNo.MFG.PLN.App.Core
 			}
 			MaterialView materialView = (MaterialView)(dynamicObject as DynamicObject);
 			string affectPlanDimension = GetAffectPlanDimension(materialView);
-			string arg = BuildAuxKey(affectPlanDimension, detailEntity);
-			string arg2 = BuildInvKey(affectPlanDimension, dictionary, srcBill);
-			string arg3 = ResManager.LoadKDString("物料名称:", "015094000020385", SubSystemType.MFG) + (string)materialView.Name;
-			string arg4 = "/" + ResManager.LoadKDString("物料编码:", "015094000003331", SubSystemType.MFG) + materialView.Number;
-			string arg5 = "/" + ResManager.LoadKDString("规格型号:", "015094000018587", SubSystemType.MFG) + (string)materialView.Specification;
-			detailEntity.DimensionKey = $"{arg3}{arg4}{arg5}{arg}{arg2}";
+			string auxKey = BuildAuxKey(affectPlanDimension, detailEntity);
+			string invKey = BuildInvKey(affectPlanDimension, dictionary, srcBill);
+			string materialNameText = ResManager.LoadKDString("物料名称:", "015094000020385", SubSystemType.MFG) + (string)materialView.Name;
+			string materialNumberText = "/" + ResManager.LoadKDString("物料编码:", "015094000003331", SubSystemType.MFG) + materialView.Number;
+			string specificationText = "/" + ResManager.LoadKDString("规格型号:", "015094000018587", SubSystemType.MFG) + (string)materialView.Specification;
+			detailEntity.DimensionKey = $"{materialNameText}{materialNumberText}{specificationText}{auxKey}{invKey}";
 		}
 
         /// <summary>
@@ -1750,22 +1750,22 @@ namespace IxbeNo.MFG.PLN.App.Core
 			{
 				return value;
 			}
-			IEnumerable<MaterialView.MaterialAuxPty> enumerable = materialItemView.MaterialAuxPtyList.Where((MaterialView.MaterialAuxPty e) => e.IsAffectPlan);
-			if (!ListUtils.IsEmpty(enumerable))
+			IEnumerable<MaterialView.MaterialAuxPty> planAuxPties = materialItemView.MaterialAuxPtyList.Where((MaterialView.MaterialAuxPty e) => e.IsAffectPlan);
+			if (!ListUtils.IsEmpty(planAuxPties))
 			{
 				// Example: plan-affecting aux properties 11 and 12 and inventory property 4 give
 				// "_(11,12)_4". No aux property gives "_()". The auxiliary and inventory builders
 				// split on this exact layout.
-				value = "_(" + string.Join(",", enumerable.Select((MaterialView.MaterialAuxPty o) => o.AuxPropertyId_Id)) + ")";
+				value = "_(" + string.Join(",", planAuxPties.Select((MaterialView.MaterialAuxPty o) => o.AuxPropertyId_Id)) + ")";
 			}
 			else
 			{
 				value = "_()";
 			}
-			IEnumerable<MaterialView.MaterialInvPty> enumerable2 = materialItemView.MaterialInvPtyList.Where((MaterialView.MaterialInvPty e) => e.IsAffectPlan);
-			if (!ListUtils.IsEmpty(enumerable2))
+			IEnumerable<MaterialView.MaterialInvPty> planInvPties = materialItemView.MaterialInvPtyList.Where((MaterialView.MaterialInvPty e) => e.IsAffectPlan);
+			if (!ListUtils.IsEmpty(planInvPties))
 			{
-				value = value + "_" + string.Join("_", enumerable2.Select((MaterialView.MaterialInvPty o) => o.InvPtyId_Id));
+				value = value + "_" + string.Join("_", planInvPties.Select((MaterialView.MaterialInvPty o) => o.InvPtyId_Id));
 			}
 			DimensionCache.Add(key, value);
 			return value;
@@ -2057,10 +2057,10 @@ namespace IxbeNo.MFG.PLN.App.Core
 		{
 			// A null or blank part becomes an empty string, so rows without an entry still get a
 			// stable key.
-			string arg = (ObjectUtils.IsNullOrEmptyOrWhiteSpace(rowItem["Id"]) ? string.Empty : ((object)rowItem["Id"]).ToString().Trim());
-			string arg2 = (ObjectUtils.IsNullOrEmptyOrWhiteSpace(rowItem["EntryId"]) ? string.Empty : ((object)rowItem["EntryId"]).ToString().Trim());
-			string arg3 = (ObjectUtils.IsNullOrEmptyOrWhiteSpace(rowItem["EntryKey"]) ? string.Empty : ((object)rowItem["EntryKey"]).ToString().Trim());
-			return $"{arg}_{arg2}_{arg3}";
+			string interIdText = (ObjectUtils.IsNullOrEmptyOrWhiteSpace(rowItem["Id"]) ? string.Empty : rowItem["Id"].ToString().Trim());
+			string entryIdText = (ObjectUtils.IsNullOrEmptyOrWhiteSpace(rowItem["EntryId"]) ? string.Empty : rowItem["EntryId"].ToString().Trim());
+			string entryKeyText = (ObjectUtils.IsNullOrEmptyOrWhiteSpace(rowItem["EntryKey"]) ? string.Empty : rowItem["EntryKey"].ToString().Trim());
+			return $"{interIdText}_{entryIdText}_{entryKeyText}";
 		}
 
 		/// <summary>
