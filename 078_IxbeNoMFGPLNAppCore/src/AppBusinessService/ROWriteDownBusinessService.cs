@@ -262,39 +262,39 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
 
     private void WriteDownBill(Context ctx, DynamicObject operationItem)
     {
-      long dynamicValue1 = DataEntityExtend.GetDynamicValue<long>(operationItem, this.SrcOrgField.Key, 0L);
-      long dynamicValue2 = DataEntityExtend.GetDynamicValue<long>(operationItem, this.DestOrgField.Key, 0L);
+      long billSrcOrgId = DataEntityExtend.GetDynamicValue<long>(operationItem, this.SrcOrgField.Key, 0L);
+      long billDestOrgId = DataEntityExtend.GetDynamicValue<long>(operationItem, this.DestOrgField.Key, 0L);
       // Only cross-organisation lines are reduced. A line whose supply and demand organisations
       // are the same is skipped.
-      if (dynamicValue1 == dynamicValue2)
+      if (billSrcOrgId == billDestOrgId)
         return;
       long interId = DataEntityExtend.GetDynamicValue<long>(operationItem, "FID", 0L);
-      long dynamicValue3 = DataEntityExtend.GetDynamicValue<long>(operationItem, "FMMASTERID", 0L);
-      string index = string.Format("{0}_{1}", (object) dynamicValue3, (object) dynamicValue2);
-      long dynamicValue4;
+      long billMtrlMasterId = DataEntityExtend.GetDynamicValue<long>(operationItem, "FMMASTERID", 0L);
+      string index = string.Format("{0}_{1}", (object) billMtrlMasterId, (object) billDestOrgId);
+      long destOrgMtrlId;
       // The key is "{material master id}_{demand org}". Without a material for the demand
       // organisation there are no matching orders.
-      if (!this.destOrgMtrlIds.TryGetValue(index, out dynamicValue4))
+      if (!this.destOrgMtrlIds.TryGetValue(index, out destOrgMtrlId))
         return;
       long entryId = DataEntityExtend.GetDynamicValue<long>(operationItem, "FENTRYID", 0L);
       // Each document entry is reduced at most once per batch. It is marked as done only when
       // candidate items were found.
       if (this.HasWDEIds.Contains(entryId))
         return;
-      long dynamicValue5 = DataEntityExtend.GetDynamicValue<long>(operationItem, this.AuxPropField.Key, 0L);
+      long billAuxPropId = DataEntityExtend.GetDynamicValue<long>(operationItem, this.AuxPropField.Key, 0L);
       decimal writeDownQty = DataEntityExtend.GetDynamicValue<decimal>(operationItem, this.WriteDownQtyField.Key, 0M);
       // Same as the reserve lookup: a missing entry yields null, not this empty list.
       IEnumerable<ROWriteDownItem> rows = (IEnumerable<ROWriteDownItem>) new List<ROWriteDownItem>();
       this.LinkRoRows.TryGetValue(entryId, out rows);
       GetReserveArgs getReserveArgs = new GetReserveArgs()
       {
-        MtrlId = dynamicValue4,
-        AuxPropId = dynamicValue5,
-        SrcOrgId = dynamicValue1,
-        DestOrgId = dynamicValue2,
+        MtrlId = destOrgMtrlId,
+        AuxPropId = billAuxPropId,
+        SrcOrgId = billSrcOrgId,
+        DestOrgId = billDestOrgId,
         BomId = DataEntityExtend.GetDynamicValue<long>(operationItem, "FBOMMASTERID", 0L),
         MtoNo = DataEntityExtend.GetDynamicValue<string>(operationItem, "FMTONO", (string) null),
-        MtrlMasterId = dynamicValue3
+        MtrlMasterId = billMtrlMasterId
       };
       // TryGetValue sets the out value to null when the key is missing, so the empty list is lost.
       // BuildWriteDownItems turns a null back into an empty sequence.
@@ -371,12 +371,12 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
       List<ROWriteDownItem> writeDownItemList = new List<ROWriteDownItem>();
       if (reserveInfo == null)
         reserveInfo = (IEnumerable<DynamicObject>) new List<DynamicObject>();
-      IEnumerable<long> source1 = reserveInfo.Select<DynamicObject, long>((Func<DynamicObject, long>) (e => Convert.ToInt64(e["fid"])));
+      IEnumerable<long> reservedRoIds = reserveInfo.Select<DynamicObject, long>((Func<DynamicObject, long>) (e => Convert.ToInt64(e["fid"])));
       // Callers can pass null (see the TryGetValue calls in WriteDownBill), so both inputs are
       // turned into empty sequences here.
       if (curReserveWriteDownItems == null)
         curReserveWriteDownItems = (IEnumerable<ROWriteDownItem>) new List<ROWriteDownItem>();
-      IEnumerable<long> source2 = curReserveWriteDownItems.Select<ROWriteDownItem, long>((Func<ROWriteDownItem, long>) (e => ((RequirementOrderBillView) e.ROItem).Id));
+      IEnumerable<long> curWriteDownRoIds = curReserveWriteDownItems.Select<ROWriteDownItem, long>((Func<ROWriteDownItem, long>) (e => ((RequirementOrderBillView) e.ROItem).Id));
       IMrpDSDataService service = AppServiceContext.GetService<IMrpDSDataService>();
       foreach (DynamicObject roBill in this.ROBills)
       {
@@ -389,64 +389,64 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
             if (service.IsMtoNoMatch(this.Context, args.MtrlMasterId, args.MtoNo, billView.MtoNo, Enu_InvPtyMatchType.KdAllFlexItem) && service.IsAuxPropIdMatch(this.Context, args.MtrlMasterId, args.AuxPropId, billView.AuxPropId_Id, this.DsMatchOption))
             {
               decimal reMainBaseQty = billView.ReMainBaseQty;
-              if (!source1.Contains<long>(((RequirementOrderBillView) roBill).Id))
+              if (!reservedRoIds.Contains<long>(((RequirementOrderBillView) roBill).Id))
               {
-                ROWriteDownItem writeDownItem2 = new ROWriteDownItem((DynamicObject) roBill);
-                writeDownItem2.WriteDownQty = billView.ReMainBaseQty;
-                writeDownItem2.WriteDownType = Enu_WriteDownType.Normal;
-                writeDownItem2.ReserveProprity = ((RequirementOrderBillView) roBill).Priority;
-                writeDownItemList.Add(writeDownItem2);
+                ROWriteDownItem roWriteDownItem = new ROWriteDownItem((DynamicObject) roBill);
+                roWriteDownItem.WriteDownQty = billView.ReMainBaseQty;
+                roWriteDownItem.WriteDownType = Enu_WriteDownType.Normal;
+                roWriteDownItem.ReserveProprity = ((RequirementOrderBillView) roBill).Priority;
+                writeDownItemList.Add(roWriteDownItem);
               }
               else
               {
-                IEnumerable<DynamicObject> source3 = reserveInfo.Where<DynamicObject>((Func<DynamicObject, bool>) (e => Convert.ToInt64(e["fid"]) == ((RequirementOrderBillView) roBill).Id));
-                if (source2.Contains<long>(((RequirementOrderBillView) roBill).Id))
+                IEnumerable<DynamicObject> roReserveInfos = reserveInfo.Where<DynamicObject>((Func<DynamicObject, bool>) (e => Convert.ToInt64(e["fid"]) == ((RequirementOrderBillView) roBill).Id));
+                if (curWriteDownRoIds.Contains<long>(((RequirementOrderBillView) roBill).Id))
                 {
                   ROWriteDownItem curItem = curReserveWriteDownItems.FirstOrDefault<ROWriteDownItem>((Func<ROWriteDownItem, bool>) (e => ((RequirementOrderBillView) e.ROItem).Id == ((RequirementOrderBillView) roBill).Id));
                   // A direct link reduces no more than the order still has. Example: 8 remaining
                   // with a linked 5 gives 5, leaving 3 for the reserve and normal steps.
                   decimal num = reMainBaseQty > curItem.WriteDownQty ? curItem.WriteDownQty : reMainBaseQty;
-                  ROWriteDownItem writeDownItem2 = new ROWriteDownItem((DynamicObject) roBill);
-                  writeDownItem2.WriteDownQty = num;
-                  writeDownItem2.WriteDownType = Enu_WriteDownType.DirectProductLinkage;
-                  writeDownItem2.ReserveProprity = curItem.ReserveProprity;
-                  writeDownItemList.Add(writeDownItem2);
+                  ROWriteDownItem roWriteDownItem = new ROWriteDownItem((DynamicObject) roBill);
+                  roWriteDownItem.WriteDownQty = num;
+                  roWriteDownItem.WriteDownType = Enu_WriteDownType.DirectProductLinkage;
+                  roWriteDownItem.ReserveProprity = curItem.ReserveProprity;
+                  writeDownItemList.Add(roWriteDownItem);
                   reMainBaseQty -= num;
                   // The matching reserve row is cut by the linked amount, so the loop below only
                   // offers what is left of it. These rows belong to ReserveROInfos, so the change
                   // carries over to later entries in the same batch.
-                  DynamicObject dynamicObject = source3.Where<DynamicObject>((Func<DynamicObject, bool>) (e => ((object) e["freserveId"]).ToString().Equals(curItem.ReserveId.ToString()))).FirstOrDefault<DynamicObject>();
+                  DynamicObject dynamicObject = roReserveInfos.Where<DynamicObject>((Func<DynamicObject, bool>) (e => ((object) e["freserveId"]).ToString().Equals(curItem.ReserveId.ToString()))).FirstOrDefault<DynamicObject>();
                   if (dynamicObject == null)
                     continue;
                   decimal recordBaseQty = Convert.ToDecimal(dynamicObject["fbaseqty"]);
                   dynamicObject["fbaseqty"] = (object) (recordBaseQty - num);
                 }
-                foreach (DynamicObject dynamicObject in source3)
+                foreach (DynamicObject dynamicObject in roReserveInfos)
                 {
                   decimal recordBaseQty = Convert.ToDecimal(dynamicObject["fbaseqty"]);
                   if (recordBaseQty > 0M)
                   {
                     decimal takenQty = reMainBaseQty > recordBaseQty ? recordBaseQty : reMainBaseQty;
-                    ROWriteDownItem writeDownItem2 = new ROWriteDownItem((DynamicObject) roBill);
-                    writeDownItem2.WriteDownQty = takenQty;
-                    writeDownItem2.ReserveProprity = Convert.ToInt64(dynamicObject["fpriority"]);
-                    writeDownItem2.WriteDownType = Enu_WriteDownType.Reserve;
-                    writeDownItemList.Add(writeDownItem2);
+                    ROWriteDownItem roWriteDownItem = new ROWriteDownItem((DynamicObject) roBill);
+                    roWriteDownItem.WriteDownQty = takenQty;
+                    roWriteDownItem.ReserveProprity = Convert.ToInt64(dynamicObject["fpriority"]);
+                    roWriteDownItem.WriteDownType = Enu_WriteDownType.Reserve;
+                    writeDownItemList.Add(roWriteDownItem);
                     // Once a reserve row has produced an item, its whole quantity counts as used,
                     // so later entries in the batch skip it (fbaseqty > 0 check).
                     dynamicObject["fbaseqty"] = (object) 0M;
-                    reMainBaseQty -= writeDownItem2.WriteDownQty;
+                    reMainBaseQty -= roWriteDownItem.WriteDownQty;
                   }
                 }
                 // Whatever is left after the link and reserve steps is offered as a normal
                 // reduction at the order's own priority.
                 if (reMainBaseQty > 0M)
                 {
-                  ROWriteDownItem writeDownItem2 = new ROWriteDownItem((DynamicObject) roBill);
-                  writeDownItem2.WriteDownQty = reMainBaseQty;
-                  writeDownItem2.WriteDownType = Enu_WriteDownType.Normal;
-                  writeDownItem2.ReserveProprity = billView.Priority;
-                  writeDownItemList.Add(writeDownItem2);
+                  ROWriteDownItem roWriteDownItem = new ROWriteDownItem((DynamicObject) roBill);
+                  roWriteDownItem.WriteDownQty = reMainBaseQty;
+                  roWriteDownItem.WriteDownType = Enu_WriteDownType.Normal;
+                  roWriteDownItem.ReserveProprity = billView.Priority;
+                  writeDownItemList.Add(roWriteDownItem);
                 }
               }
             }
@@ -456,12 +456,12 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
       List<ROWriteDownItem> roWriteDownItemList = new List<ROWriteDownItem>();
       // Groups are emitted in Enu_WriteDownType order. Normal items go by earliest demand date.
       // The other types go by highest priority first, then by demand date.
-      foreach (IGrouping<Enu_WriteDownType, ROWriteDownItem> source3 in writeDownItemList.GroupBy<ROWriteDownItem, Enu_WriteDownType>((Func<ROWriteDownItem, Enu_WriteDownType>) (e => e.WriteDownType)).OrderBy<IGrouping<Enu_WriteDownType, ROWriteDownItem>, Enu_WriteDownType>((Func<IGrouping<Enu_WriteDownType, ROWriteDownItem>, Enu_WriteDownType>) (e => e.Key)))
+      foreach (IGrouping<Enu_WriteDownType, ROWriteDownItem> roReserveInfos in writeDownItemList.GroupBy<ROWriteDownItem, Enu_WriteDownType>((Func<ROWriteDownItem, Enu_WriteDownType>) (e => e.WriteDownType)).OrderBy<IGrouping<Enu_WriteDownType, ROWriteDownItem>, Enu_WriteDownType>((Func<IGrouping<Enu_WriteDownType, ROWriteDownItem>, Enu_WriteDownType>) (e => e.Key)))
       {
-        if (source3.Key == Enu_WriteDownType.Normal)
-          roWriteDownItemList.AddRange(source3.OrderBy<ROWriteDownItem, DateTime?>((Func<ROWriteDownItem, DateTime?>) (e => ((RequirementOrderBillView) e.ROItem).DemandDate)));
+        if (roReserveInfos.Key == Enu_WriteDownType.Normal)
+          roWriteDownItemList.AddRange(roReserveInfos.OrderBy<ROWriteDownItem, DateTime?>((Func<ROWriteDownItem, DateTime?>) (e => ((RequirementOrderBillView) e.ROItem).DemandDate)));
         else
-          roWriteDownItemList.AddRange(source3.OrderByDescending<ROWriteDownItem, long>((Func<ROWriteDownItem, long>) (e => e.ReserveProprity)).ThenBy<ROWriteDownItem, DateTime?>((Func<ROWriteDownItem, DateTime?>) (e => ((RequirementOrderBillView) e.ROItem).DemandDate)));
+          roWriteDownItemList.AddRange(roReserveInfos.OrderByDescending<ROWriteDownItem, long>((Func<ROWriteDownItem, long>) (e => e.ReserveProprity)).ThenBy<ROWriteDownItem, DateTime?>((Func<ROWriteDownItem, DateTime?>) (e => ((RequirementOrderBillView) e.ROItem).DemandDate)));
       }
       return (IEnumerable<ROWriteDownItem>) roWriteDownItemList;
     }
@@ -517,8 +517,8 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
       // negative.
       if (ListUtils.IsEmpty<ROWriteDownItem>(writeDownItems) || writeDownQty <= 0M)
         return;
-      List<ROWriteDownItem> rowWriteDownItemList1 = new List<ROWriteDownItem>();
-      List<ROWriteDownItem> rowWriteDownItemList2 = new List<ROWriteDownItem>();
+      List<ROWriteDownItem> releaseItems = new List<ROWriteDownItem>();
+      List<ROWriteDownItem> normalItems = new List<ROWriteDownItem>();
       foreach (ROWriteDownItem writeDownItem in writeDownItems)
       {
         long dynamicValue = DataEntityExtend.GetDynamicValue<long>(writeDownItem.ROItem, "Id", 0L);
@@ -526,20 +526,20 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
         // DicRoUpdate membership instead.
         if (this.DirectLinkRoRows.Keys.Contains<long>(entryId))
         {
-          List<ROWriteDownItem> rowWriteDownItemList3 = this.DirectLinkRoRows[entryId];
-          if (rowWriteDownItemList3.Any<ROWriteDownItem>((Func<ROWriteDownItem, bool>) (r => DataEntityExtend.GetDynamicValue<long>(r.ROItem, "Id", 0L) == dynamicValue)))
-            rowWriteDownItemList1.Add(writeDownItem);
+          List<ROWriteDownItem> directLinkItems = this.DirectLinkRoRows[entryId];
+          if (directLinkItems.Any<ROWriteDownItem>((Func<ROWriteDownItem, bool>) (r => DataEntityExtend.GetDynamicValue<long>(r.ROItem, "Id", 0L) == dynamicValue)))
+            releaseItems.Add(writeDownItem);
           else
-            rowWriteDownItemList2.Add(writeDownItem);
+            normalItems.Add(writeDownItem);
         }
         else if (this.DicRoUpdate.Keys.Contains<long>(dynamicValue))
-          rowWriteDownItemList1.Add(writeDownItem);
+          releaseItems.Add(writeDownItem);
         else
-          rowWriteDownItemList2.Add(writeDownItem);
+          normalItems.Add(writeDownItem);
       }
-      if (!ListUtils.IsEmpty<ROWriteDownItem>((IEnumerable<ROWriteDownItem>) rowWriteDownItemList1))
+      if (!ListUtils.IsEmpty<ROWriteDownItem>((IEnumerable<ROWriteDownItem>) releaseItems))
       {
-        foreach (ROWriteDownItem writeDownItem in rowWriteDownItemList1)
+        foreach (ROWriteDownItem writeDownItem in releaseItems)
         {
           if (writeDownQty <= 0M)
             break;
@@ -548,10 +548,10 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
           // on the item. The item goes to the front of the normal list so the remainder is reduced
           // first.
           if (writeDownItem.WriteDownQty > 0M)
-            rowWriteDownItemList2.Insert(0, writeDownItem);
+            normalItems.Insert(0, writeDownItem);
         }
       }
-      foreach (ROWriteDownItem writeDownItem in rowWriteDownItemList2)
+      foreach (ROWriteDownItem writeDownItem in normalItems)
       {
         if (writeDownQty <= 0M)
           break;
@@ -579,12 +579,12 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
       // DicRoUpdate. Example: entry 10, item 6, cap 4 gives 4. The cap reaches 0 and its key is
       // removed, and 2 stays on the item.
       decimal releasedQty = writeDownQty <= writeDownItem.WriteDownQty ? writeDownQty : writeDownItem.WriteDownQty;
-      decimal val1;
-      if (this.DicRoUpdate.TryGetValue(roItem.Id, out val1))
+      decimal roUpdateCap;
+      if (this.DicRoUpdate.TryGetValue(roItem.Id, out roUpdateCap))
       {
-        if (val1 < releasedQty)
-          releasedQty = val1;
-        decimal roRemainQty = val1 - releasedQty;
+        if (roUpdateCap < releasedQty)
+          releasedQty = roUpdateCap;
+        decimal roRemainQty = roUpdateCap - releasedQty;
         if (roRemainQty <= 0M)
           this.DicRoUpdate.Remove(roItem.Id);
         else
@@ -668,12 +668,12 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
     /// </summary>
     private DynamicObject DeleteWriteDownRow(DynamicObject recordRow)
     {
-      long int64 = Convert.ToInt64(recordRow["RoId"]);
+      long roId = Convert.ToInt64(recordRow["RoId"]);
       decimal recordWdQty = Convert.ToDecimal(recordRow["WdQty"]);
       DynamicObjectType dynamicObjectType = this.ROFormMeta.BusinessInfo.GetDynamicObjectType();
       DynamicObject dynamicObject = AppServiceContext.ViewService.LoadWithCache(this.Context, new object[1]
       {
-        (object) int64
+        (object) roId
       }, dynamicObjectType, false, (OperateOption) null).FirstOrDefault<DynamicObject>();
       if (dynamicObject == null)
         return (DynamicObject) null;
@@ -706,20 +706,20 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
       List<GetReserveArgs> getReserveArgsList = new List<GetReserveArgs>();
       foreach (DynamicObject operationItem in operationItems)
       {
-        long dynamicValue1 = DataEntityExtend.GetDynamicValue<long>(operationItem, this.SrcOrgField.Key, 0L);
-        long dynamicValue2 = DataEntityExtend.GetDynamicValue<long>(operationItem, this.DestOrgField.Key, 0L);
-        long dynamicValue3 = DataEntityExtend.GetDynamicValue<long>(operationItem, "FMMASTERID", 0L);
-        string index = string.Format("{0}_{1}", (object) dynamicValue3, (object) dynamicValue2);
-        long dynamicValue4;
-        if (this.destOrgMtrlIds.TryGetValue(index, out dynamicValue4))
+        long argSrcOrgId = DataEntityExtend.GetDynamicValue<long>(operationItem, this.SrcOrgField.Key, 0L);
+        long argDestOrgId = DataEntityExtend.GetDynamicValue<long>(operationItem, this.DestOrgField.Key, 0L);
+        long argMtrlMasterId = DataEntityExtend.GetDynamicValue<long>(operationItem, "FMMASTERID", 0L);
+        string index = string.Format("{0}_{1}", (object) argMtrlMasterId, (object) argDestOrgId);
+        long argDestMtrlId;
+        if (this.destOrgMtrlIds.TryGetValue(index, out argDestMtrlId))
         {
-          long dynamicValue5 = DataEntityExtend.GetDynamicValue<long>(operationItem, this.AuxPropField.Key, 0L);
+          long argAuxPropId = DataEntityExtend.GetDynamicValue<long>(operationItem, this.AuxPropField.Key, 0L);
           List<GetReserveArgs> getReserveArgsList1 = getReserveArgsList;
           GetReserveArgs getReserveArgs = new GetReserveArgs();
-          getReserveArgs.MtrlId = dynamicValue4;
-          getReserveArgs.SrcOrgId = dynamicValue1;
-          getReserveArgs.DestOrgId = dynamicValue2;
-          getReserveArgs.AuxPropId = dynamicValue5;
+          getReserveArgs.MtrlId = argDestMtrlId;
+          getReserveArgs.SrcOrgId = argSrcOrgId;
+          getReserveArgs.DestOrgId = argDestOrgId;
+          getReserveArgs.AuxPropId = argAuxPropId;
           getReserveArgsList1.Add(getReserveArgs);
         }
       }
@@ -736,10 +736,10 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
         string templateTableDl = "(FSRCID INT,FDESTID INT)";
         string tableName = DBUtils.CreateSessionTemplateTable(this.Context, "TM_PLN_WriteOrgMap", templateTableDl);
         DataTable table = new DataTable(tableName);
-        DataColumn column1 = new DataColumn("FSRCID", typeof (long));
-        table.Columns.Add(column1);
-        DataColumn column2 = new DataColumn("FDESTID", typeof (long));
-        table.Columns.Add(column2);
+        DataColumn pairSrcColumn = new DataColumn("FSRCID", typeof (long));
+        table.Columns.Add(pairSrcColumn);
+        DataColumn pairDestColumn = new DataColumn("FDESTID", typeof (long));
+        table.Columns.Add(pairDestColumn);
         foreach (GetReserveArgs getReserveArg in getReserveArgs)
         {
           if (getReserveArg.SrcOrgId != getReserveArg.DestOrgId)
@@ -803,23 +803,23 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
         string templateTableDl = "(FSRCID INT,FDESTID INT)";
         string tableName = DBUtils.CreateSessionTemplateTable(this.Context, "TM_PLN_WriteOrgMap", templateTableDl);
         DataTable table = new DataTable(tableName);
-        DataColumn column1 = new DataColumn("FSRCID", typeof (long));
-        table.Columns.Add(column1);
-        DataColumn column2 = new DataColumn("FDESTID", typeof (long));
-        table.Columns.Add(column2);
+        DataColumn mapSrcColumn = new DataColumn("FSRCID", typeof (long));
+        table.Columns.Add(mapSrcColumn);
+        DataColumn mapDestColumn = new DataColumn("FDESTID", typeof (long));
+        table.Columns.Add(mapDestColumn);
         foreach (DynamicObject operationItem in operationItems)
         {
-          long dynamicValue1 = DataEntityExtend.GetDynamicValue<long>(operationItem, this.SrcOrgField.Key, 0L);
-          long dynamicValue2 = DataEntityExtend.GetDynamicValue<long>(operationItem, this.DestOrgField.Key, 0L);
-          if (dynamicValue1 != dynamicValue2)
+          long mapSrcOrgId = DataEntityExtend.GetDynamicValue<long>(operationItem, this.SrcOrgField.Key, 0L);
+          long mapDestOrgId = DataEntityExtend.GetDynamicValue<long>(operationItem, this.DestOrgField.Key, 0L);
+          if (mapSrcOrgId != mapDestOrgId)
           {
-            long dynamicValue3 = DataEntityExtend.GetDynamicValue<long>(operationItem, "FMMASTERID", 0L);
+            long mapMtrlMasterId = DataEntityExtend.GetDynamicValue<long>(operationItem, "FMMASTERID", 0L);
             DataRow row = table.NewRow();
             row.BeginEdit();
             // FSRCID holds the material master id here, not a supply organisation. The column
             // layout is shared with GetAllWriteDownRoBills.
-            row["FSRCID"] = (object) dynamicValue3;
-            row["FDESTID"] = (object) dynamicValue2;
+            row["FSRCID"] = (object) mapMtrlMasterId;
+            row["FDESTID"] = (object) mapDestOrgId;
             row.EndEdit();
             table.Rows.Add(row);
           }
