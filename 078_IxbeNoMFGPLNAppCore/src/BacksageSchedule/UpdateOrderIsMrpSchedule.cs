@@ -19,23 +19,23 @@ namespace IxbeNo.MFG.PLN.App.Core.BacksageSchedule
 			{
 				return;
 			}
-			IPLNCommonService service = AppServiceContext.GetService<IPLNCommonService>();
-			if (service.IsMrpRunning(ctx))
+			IPLNCommonService plnCommonService = AppServiceContext.GetService<IPLNCommonService>();
+			if (plnCommonService.IsMrpRunning(ctx))
 			{
 				string text = ResManager.LoadKDString("正在计划运算，不允许执行本操作！", "015098000020955", SubSystemType.MFG);
 				text += ResManager.LoadKDString("若是历史残留运算冲突，请到运算日志查询点击“清除冲突”菜单以排除运算冲突。", "015099000029293", SubSystemType.MFG);
 				schedule.Notes += text;
 				return;
 			}
-			IOrderUpdateIsMrpService service2 = AppServiceContext.GetService<IOrderUpdateIsMrpService>();
+			IOrderUpdateIsMrpService isMrpUpdateService = AppServiceContext.GetService<IOrderUpdateIsMrpService>();
 			// Null is passed to every update call and the calls run in a fixed sequence; each call
 			// completes before the next begins.
-			service2.UpdateSalOrderIsMrp(ctx, null);
-			service2.UpdateForeOrderIsMrp(ctx, null);
-			service2.UpdateReqOrderIsMrp(ctx, null);
-			service2.UpdatePlanOrderIsMrp(ctx, null);
-			service2.UpdateMOIsMrp(ctx, null);
-			service2.UpdateROIsMrp(ctx, null);
+			isMrpUpdateService.UpdateSalOrderIsMrp(ctx, null);
+			isMrpUpdateService.UpdateForeOrderIsMrp(ctx, null);
+			isMrpUpdateService.UpdateReqOrderIsMrp(ctx, null);
+			isMrpUpdateService.UpdatePlanOrderIsMrp(ctx, null);
+			isMrpUpdateService.UpdateMOIsMrp(ctx, null);
+			isMrpUpdateService.UpdateROIsMrp(ctx, null);
 		}
 	}
 }
