@@ -102,46 +102,46 @@ namespace IxbeNo.MFG.PLN.App.Core.CascadeAdj.CascadeLogic
 			}
 			foreach (DynamicObject item in lstAjdRows)
 			{
-				long dynamicValue = item.GetDynamicValue("ARelationInterId", 0L);
+				long poInterId = item.GetDynamicValue("ARelationInterId", 0L);
 				// Every row's order must have an edit view keyed by its id as a string, and its
 				// entry id must exist in POOrderEntry, or the lookup throws.
-				IDynamicFormView dynamicFormView = lstBillEditView[dynamicValue.ToString()];
+				IDynamicFormView dynamicFormView = lstBillEditView[poInterId.ToString()];
 				DynamicObject dataObject = dynamicFormView.Model.DataObject;
 				IBillViewService viewService = dynamicFormView as IBillViewService;
-				DynamicObjectCollection dynamicValue2 = dataObject["POOrderEntry"] as DynamicObjectCollection;
-				Dictionary<long, DynamicObject> entryDataDict = (from p in dynamicValue2
+				DynamicObjectCollection poEntries = dataObject["POOrderEntry"] as DynamicObjectCollection;
+				Dictionary<long, DynamicObject> entryDataDict = (from p in poEntries
 					select p).ToDictionary((DynamicObject p) => p.GetDynamicValue("Id", 0L));
-				string dynamicValue3 = item.GetDynamicValue<string>("AdjType", null);
-				long dynamicValue4 = item.GetDynamicValue("ARelationEntryId", 0L);
-				DynamicObject dynamicObject = entryDataDict[dynamicValue4];
+				string adjType = item.GetDynamicValue<string>("AdjType", null);
+				long poEntryId = item.GetDynamicValue("ARelationEntryId", 0L);
+				DynamicObject dynamicObject = entryDataDict[poEntryId];
 				// The note is appended on every pass, so a row adjusted twice carries the text
 				// twice.
 				DataEntityExtend.SetDynamicObjectItemValue(dynamicObject, "Note", dynamicObject.GetDynamicValue<string>("Note", null) + ResManager.LoadKDString("级联调整", "015094000026827", SubSystemType.MFG));
-				if (!(dynamicValue3 == "C"))
+				if (!(adjType == "C"))
 				{
-					int index = dynamicValue2.IndexOf(dynamicObject);
-					decimal dynamicValue5 = item.GetDynamicValue("ABaseQty", 0m);
-					decimal dynamicValue6 = item.GetDynamicValue("AAdjustQty", 0m);
+					int index = poEntries.IndexOf(dynamicObject);
+					decimal baseQty = item.GetDynamicValue("ABaseQty", 0m);
+					decimal adjustQty = item.GetDynamicValue("AAdjustQty", 0m);
 					_ = item.GetDynamicValue("ABaseAdjustQty", 0m);
 					// A zero or negative adjusted quantity is read as "not set", so FQty is never
 					// cleared or negated; equal values skip the update.
-					if (dynamicValue6 > 0m && dynamicValue5 != dynamicValue6)
+					if (adjustQty > 0m && baseQty != adjustQty)
 					{
-						viewService.UpdateValue("FQty", index, dynamicValue6);
+						viewService.UpdateValue("FQty", index, adjustQty);
 					}
-					DateTime dynamicValue7 = item.GetDynamicValue("ADsAdjDate", default(DateTime));
-					DateTime dynamicValue8 = item.GetDynamicValue("ADate", default(DateTime));
+					DateTime adjDate = item.GetDynamicValue("ADsAdjDate", default(DateTime));
+					DateTime deliveryDate = item.GetDynamicValue("ADate", default(DateTime));
 					// DateTime.MinValue means no adjusted date was given.
-					if (dynamicValue7 > DateTime.MinValue && dynamicValue7 != dynamicValue8)
+					if (adjDate > DateTime.MinValue && adjDate != deliveryDate)
 					{
-						viewService.UpdateValue("FDeliveryDate", index, dynamicValue7);
+						viewService.UpdateValue("FDeliveryDate", index, adjDate);
 					}
 				}
 				else
 				{
 					// Pairs of order id and entry id are passed on to SetBillStatus for
 					// termination.
-					lstAudit.Add(new KeyValuePair<object, object>(dynamicValue, dynamicValue4));
+					lstAudit.Add(new KeyValuePair<object, object>(poInterId, poEntryId));
 				}
 			}
 			return lstAudit;
