@@ -64,14 +64,14 @@ namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic
 			foreach (DynamicObject item in billAdjustRow)
 			{
 				DynamicObject dynamicObject = null;
-				long dynamicValue = DataEntityExtend.GetDynamicValue<long>(item, "BillId");
+				long billId = DataEntityExtend.GetDynamicValue<long>(item, "BillId");
 				// Every BillId was loaded above, so a missing entry here raises an exception
 				// rather than being skipped.
-				dynamicObject = dictionary[dynamicValue];
-				string dynamicValue2 = DataEntityExtend.GetDynamicValue<string>(dynamicObject, "BillType_Id");
+				dynamicObject = dictionary[billId];
+				string billTypeId = DataEntityExtend.GetDynamicValue<string>(dynamicObject, "BillType_Id");
 				// Only audited ("C") bills whose type is not among the types returned for SubType
 				// "2" are eligible for adjustment.
-				if (StringUtils.EqualsIgnoreCase(DataEntityExtend.GetDynamicValue<string>(dynamicObject, "DocumentStatus"), "C") && !billTypeInfos.Any((SimpleBillType p) => StringUtils.EqualsIgnoreCase(p.Id, dynamicValue2)))
+				if (StringUtils.EqualsIgnoreCase(DataEntityExtend.GetDynamicValue<string>(dynamicObject, "DocumentStatus"), "C") && !billTypeInfos.Any((SimpleBillType p) => StringUtils.EqualsIgnoreCase(p.Id, billTypeId)))
 				{
 					list.Add(item);
 				}
@@ -125,29 +125,29 @@ namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic
 				bool flag = false;
 				foreach (var changeRow in itemCollecion)
 				{
-					string dynamicValue = DataEntityExtend.GetDynamicValue<string>(changeRow, "ChangeType");
+					string changeType = DataEntityExtend.GetDynamicValue<string>(changeRow, "ChangeType");
 					// Change type "1" rows are left exactly as carried over.
-					if (StringUtils.EqualsIgnoreCase(dynamicValue, "1"))
+					if (StringUtils.EqualsIgnoreCase(changeType, "1"))
 					{
 						continue;
 					}
 					// Change-document rows point back to their source through SubReqId and
 					// SubReqEntryId, built in the same format as the dictionary key.
-					string key = $"{DataEntityExtend.GetDynamicValue<string>(changeRow, "SubReqId")}_{DataEntityExtend.GetDynamicValue<string>(changeRow, "SubReqEntryId")}";
+					string rowKey = $"{DataEntityExtend.GetDynamicValue<string>(changeRow, "SubReqId")}_{DataEntityExtend.GetDynamicValue<string>(changeRow, "SubReqEntryId")}";
 					DynamicObject value = null;
-					if (!sorceRowDict.TryGetValue(key, out value))
+					if (!sorceRowDict.TryGetValue(rowKey, out value))
 					{
 						continue;
 					}
 					// BaseSuggestQty of zero means the exception message asks for the row to be
 					// cancelled rather than resized.
-					decimal dynamicValue2 = DataEntityExtend.GetDynamicValue<decimal>(value, "BaseSuggestQty");
-					if (dynamicValue2 == 0M)
+					decimal baseSuggestQty = DataEntityExtend.GetDynamicValue<decimal>(value, "BaseSuggestQty");
+					if (baseSuggestQty == 0M)
 					{
 						// A row that is already change type "2" with nothing left to suggest is
 						// removed from the change document instead of being marked for
 						// cancellation; the sequence numbers are rebuilt afterwards.
-						if (StringUtils.EqualsIgnoreCase(dynamicValue, "2"))
+						if (StringUtils.EqualsIgnoreCase(changeType, "2"))
 						{
 							// Removing from the collection is allowed here only because the loop
 							// walks the copied list, not the collection itself.
@@ -161,47 +161,47 @@ namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic
 					}
 					else
 					{
-						if (StringUtils.EqualsIgnoreCase(dynamicValue, "2"))
+						if (StringUtils.EqualsIgnoreCase(changeType, "2"))
 						{
 							continue;
 						}
-						decimal dynamicValue3 = DataEntityExtend.GetDynamicValue<decimal>(value, "BaseBusinessQty");
+						decimal baseBusinessQty = DataEntityExtend.GetDynamicValue<decimal>(value, "BaseBusinessQty");
 						// Quantities are rewritten only when the suggestion is positive and
 						// differs from the business quantity; dates are still checked either way.
-						if (dynamicValue2 > 0M && dynamicValue3 != dynamicValue2)
+						if (baseSuggestQty > 0M && baseBusinessQty != baseSuggestQty)
 						{
 							DynamicObject materialObj = changeRow["MaterialId"] as DynamicObject;
-							long dynamicValue4 = DataEntityExtend.GetDynamicValue<long>(materialObj, "msterID");
-							string key2 = string.Format(keyStringFormat, dynamicValue4, DataEntityExtend.GetDynamicValue<long>(changeRow, "BaseUnitId_Id"), DataEntityExtend.GetDynamicValue<long>(changeRow, "UnitId_Id"));
+							long materialMasterId = DataEntityExtend.GetDynamicValue<long>(materialObj, "msterID");
+							string unitKey = string.Format(keyStringFormat, materialMasterId, DataEntityExtend.GetDynamicValue<long>(changeRow, "BaseUnitId_Id"), DataEntityExtend.GetDynamicValue<long>(changeRow, "UnitId_Id"));
 							// The key uses the same material/base unit/entry unit triple built in
 							// GetUnitRate; the indexer throws if the unit service returned no rate
 							// for that triple.
-							UnitConvert unitConvert = unitRate[key2];
+							UnitConvert unitConvert = unitRate[unitKey];
 							// The suggestion is in the base unit; Qty must be in the entry unit,
 							// e.g. 120 base units at 12 per box gives Qty 10 while BaseQty stays
 							// 120.
-							decimal num = unitConvert.ConvertQty(dynamicValue2, "");
+							decimal num = unitConvert.ConvertQty(baseSuggestQty, "");
 							changeRow["Qty"] = num;
-							changeRow["BaseQty"] = dynamicValue2;
-							decimal dynamicValue5 = DataEntityExtend.GetDynamicValue<decimal>(changeRow, "YieldRate");
+							changeRow["BaseQty"] = baseSuggestQty;
+							decimal yieldRate = DataEntityExtend.GetDynamicValue<decimal>(changeRow, "YieldRate");
 							// YieldRate is a percentage, so 120 at a yield of 95 gives
 							// BaseYieldQty 114.
-							changeRow["BaseYieldQty"] = dynamicValue2 * dynamicValue5 / 100m;
+							changeRow["BaseYieldQty"] = baseSuggestQty * yieldRate / 100m;
 						}
-						DateTime dynamicValue6 = DataEntityExtend.GetDynamicValue<DateTime>(value, "AdjPlanStartDate");
+						DateTime adjStartDate = DataEntityExtend.GetDynamicValue<DateTime>(value, "AdjPlanStartDate");
 						// DateTime.MinValue means no adjusted dates were proposed, so the plan
 						// dates stay untouched.
-						if (!dynamicValue6.Equals(DateTime.MinValue))
+						if (!adjStartDate.Equals(DateTime.MinValue))
 						{
-							DateTime dynamicValue7 = DataEntityExtend.GetDynamicValue<DateTime>(value, "PlanStartDate");
-							DateTime dynamicValue8 = DataEntityExtend.GetDynamicValue<DateTime>(value, "AdjPlanFinishDate");
-							DateTime dynamicValue9 = DataEntityExtend.GetDynamicValue<DateTime>(value, "PlanFinishDate");
+							DateTime planStartDate = DataEntityExtend.GetDynamicValue<DateTime>(value, "PlanStartDate");
+							DateTime adjFinishDate = DataEntityExtend.GetDynamicValue<DateTime>(value, "AdjPlanFinishDate");
+							DateTime planFinishDate = DataEntityExtend.GetDynamicValue<DateTime>(value, "PlanFinishDate");
 							// Both dates are written together whenever either one changed, keeping
 							// start and finish from a single proposal.
-							if (dynamicValue6 != dynamicValue7 || dynamicValue8 != dynamicValue9)
+							if (adjStartDate != planStartDate || adjFinishDate != planFinishDate)
 							{
-								changeRow["PlanStartDate"] = dynamicValue6;
-								changeRow["PlanFinishDate"] = dynamicValue8;
+								changeRow["PlanStartDate"] = adjStartDate;
+								changeRow["PlanFinishDate"] = adjFinishDate;
 							}
 						}
 					}
@@ -248,9 +248,9 @@ namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic
 			List<string> list = new List<string>();
 			foreach (DynamicObject lstEntryDatum in lstEntryData)
 			{
-				var dynamicValue = DataEntityExtend.GetDynamicValue<DynamicObject>(lstEntryDatum, "MaterialId");
-				long dynamicValue2 = DataEntityExtend.GetDynamicValue<long>(dynamicValue, "msterID");
-				string text = string.Format(keyStringFormat, dynamicValue2, DataEntityExtend.GetDynamicValue<long>(lstEntryDatum, "BaseUnitId_Id"), DataEntityExtend.GetDynamicValue<long>(lstEntryDatum, "UnitId_Id"));
+				var entryMaterial = DataEntityExtend.GetDynamicValue<DynamicObject>(lstEntryDatum, "MaterialId");
+				long entryMasterId = DataEntityExtend.GetDynamicValue<long>(entryMaterial, "msterID");
+				string text = string.Format(keyStringFormat, entryMasterId, DataEntityExtend.GetDynamicValue<long>(lstEntryDatum, "BaseUnitId_Id"), DataEntityExtend.GetDynamicValue<long>(lstEntryDatum, "UnitId_Id"));
 				// Duplicate triples are skipped so each conversion is requested once.
 				if (!list.Contains(text))
 				{
