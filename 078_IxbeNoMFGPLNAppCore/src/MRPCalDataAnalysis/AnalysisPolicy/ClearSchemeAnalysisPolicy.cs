@@ -23,30 +23,30 @@ namespace IxbeNo.MFG.PLN.App.Core.MRPCalDataAnalysis.AnalysisPolicy
 		/// </summary>
 		private void ClearSchemeAnalysis()
 		{
-			long dynamicValue = this.AnalysisDataContext.MRPCalDataAnalysisData.GetDynamicValue("AllCalCount", 0L);
-			long dynamicValue2 = this.AnalysisDataContext.MRPCalDataAnalysisData.GetDynamicValue("CalDayCount", 0L);
-			decimal dynamicValue3 = this.AnalysisDataContext.MRPCalDataAnalysisData.GetDynamicValue("AllDataSpace", 0m);
-			decimal dynamicValue4 = this.AnalysisDataContext.MRPCalDataAnalysisData.GetDynamicValue("PerCountDataSpace", 0m);
+			long allCalCount = this.AnalysisDataContext.MRPCalDataAnalysisData.GetDynamicValue("AllCalCount", 0L);
+			long calDayCount = this.AnalysisDataContext.MRPCalDataAnalysisData.GetDynamicValue("CalDayCount", 0L);
+			decimal allDataSpace = this.AnalysisDataContext.MRPCalDataAnalysisData.GetDynamicValue("AllDataSpace", 0m);
+			decimal perCountDataSpace = this.AnalysisDataContext.MRPCalDataAnalysisData.GetDynamicValue("PerCountDataSpace", 0m);
 			// Runs to keep are one tenth of all runs, clamped to 1..30. For example, 250 runs keep
 			// 25, and 5 runs keep 1.
-			long d = dynamicValue / 10L;
-			d = d < 1L ? 1L : d;
-			d = d > 30L ? 30L : d;
-			this.AnalysisDataContext.MRPCalDataAnalysisData.SetDynamicObjectItemValue("ReserveCalCount", d);
+			long reserveCalCount = allCalCount / 10L;
+			reserveCalCount = reserveCalCount < 1L ? 1L : reserveCalCount;
+			reserveCalCount = reserveCalCount > 30L ? 30L : reserveCalCount;
+			this.AnalysisDataContext.MRPCalDataAnalysisData.SetDynamicObjectItemValue("ReserveCalCount", reserveCalCount);
 			// The deletion is spread over days/3 batches, clamped to 1..30. For example, 250 runs
 			// and 90 days give 30 batches, deleting ceil(225/30)=8 runs each.
-			long num = dynamicValue2 / 3L;
-			num = num < 1L ? 1L : num;
-			num = num > 30L ? 30L : num;
-			long d2 = dynamicValue - d;
-			long perDeleteCalCount = (long)Math.Ceiling((decimal)d2 / num);
+			long deleteBatchCount = calDayCount / 3L;
+			deleteBatchCount = deleteBatchCount < 1L ? 1L : deleteBatchCount;
+			deleteBatchCount = deleteBatchCount > 30L ? 30L : deleteBatchCount;
+			long deleteCalCount = allCalCount - reserveCalCount;
+			long perDeleteCalCount = (long)Math.Ceiling((decimal)deleteCalCount / deleteBatchCount);
 			this.AnalysisDataContext.MRPCalDataAnalysisData.SetDynamicObjectItemValue("PerDeleteCalCount", perDeleteCalCount);
 			// Kept space is per-run space times kept runs, and the space gained is the total minus
 			// that. For example, 0.5 and 25 give 12.5.
-			decimal d3 = MathUtil.Round(dynamicValue4 * d, this.Precision(), default(RoundMode));
-			this.AnalysisDataContext.MRPCalDataAnalysisData.SetDynamicObjectItemValue("ReserveDataSpace", d3);
-			decimal d4 = dynamicValue3 - d3;
-			this.AnalysisDataContext.MRPCalDataAnalysisData.SetDynamicObjectItemValue("GainDataSpace", d4);
+			decimal reserveDataSpace = MathUtil.Round(perCountDataSpace * reserveCalCount, this.Precision(), default(RoundMode));
+			this.AnalysisDataContext.MRPCalDataAnalysisData.SetDynamicObjectItemValue("ReserveDataSpace", reserveDataSpace);
+			decimal gainDataSpace = allDataSpace - reserveDataSpace;
+			this.AnalysisDataContext.MRPCalDataAnalysisData.SetDynamicObjectItemValue("GainDataSpace", gainDataSpace);
 		}
 	}
 }
