@@ -217,21 +217,21 @@ namespace IxbeNo.MFG.PLN.App.Core.MasterPlanApproval
                     // field type, no time-zone column is added for that entity.
                     if (templField is DecimalField)
                     {
-                        DecimalField field1 = (ObjectUtils.CreateCopy(templField) as DecimalField);
+                        DecimalField fieldCopy = (ObjectUtils.CreateCopy(templField) as DecimalField);
                         DecimalFieldAppearance appearance = (ObjectUtils.CreateCopy(templAppearance) as DecimalFieldAppearance);
-                        this.AddCustomFileds(ctx, newBizInfo, layoutInfo, entity, entityKey, field1, appearance, field);
+                        this.AddCustomFileds(ctx, newBizInfo, layoutInfo, entity, entityKey, fieldCopy, appearance, field);
                     }
                     else if (templField is BaseDataField)
                     {
-                        BaseDataField field1 = (ObjectUtils.CreateCopy(templField) as BaseDataField);
+                        BaseDataField fieldCopy = (ObjectUtils.CreateCopy(templField) as BaseDataField);
                         BaseDataFieldAppearance appearance = (ObjectUtils.CreateCopy(templAppearance) as BaseDataFieldAppearance);
-                        this.AddCustomFileds(ctx, newBizInfo, layoutInfo, entity, entityKey, field1, appearance, field);
+                        this.AddCustomFileds(ctx, newBizInfo, layoutInfo, entity, entityKey, fieldCopy, appearance, field);
                     }
                     else if (templField is TextField)
                     {
-                        TextField field1 = (ObjectUtils.CreateCopy(templField) as TextField);
+                        TextField fieldCopy = (ObjectUtils.CreateCopy(templField) as TextField);
                         TextFieldAppearance appearance = (ObjectUtils.CreateCopy(templAppearance) as TextFieldAppearance);
-                        this.AddCustomFileds(ctx, newBizInfo, layoutInfo, entity, entityKey, field1, appearance, field);
+                        this.AddCustomFileds(ctx, newBizInfo, layoutInfo, entity, entityKey, fieldCopy, appearance, field);
                     }
                 }
 
@@ -553,31 +553,31 @@ namespace IxbeNo.MFG.PLN.App.Core.MasterPlanApproval
                 int end = zoneSetting.Unit == "W" ? RptUtils.WeekOfYear(zonField.EndDate) : zonField.EndDate.Month;
                 if (zoneSetting.Length <= 1)
                 {
-                    string format1 = ResManager.LoadKDString("{0}年第{1}***（{2}~{3}）", "015094000026986", SubSystemType.MFG).Replace("***", unit);
-                    string format2 = ResManager.LoadKDString("第{0}***（{1}~{2}）", "015094000026987", SubSystemType.MFG).Replace("***", unit);
+                    string yearTitleFormat = ResManager.LoadKDString("{0}年第{1}***（{2}~{3}）", "015094000026986", SubSystemType.MFG).Replace("***", unit);
+                    string titleFormat = ResManager.LoadKDString("第{0}***（{1}~{2}）", "015094000026987", SubSystemType.MFG).Replace("***", unit);
                     if (isOverOneYear)
                     {
-                        zonField.Title = string.Format(format1, zonField.BeginDate.Year, start, zonField.BeginDate.ToString("MM/dd"), zonField.EndDate.ToString("MM/dd"));
+                        zonField.Title = string.Format(yearTitleFormat, zonField.BeginDate.Year, start, zonField.BeginDate.ToString("MM/dd"), zonField.EndDate.ToString("MM/dd"));
                         zonField.Width = 180;
                     }
                     else
                     {
-                        zonField.Title = string.Format(format2, start, zonField.BeginDate.ToString("MM/dd"), zonField.EndDate.ToString("MM/dd"));
+                        zonField.Title = string.Format(titleFormat, start, zonField.BeginDate.ToString("MM/dd"), zonField.EndDate.ToString("MM/dd"));
                         zonField.Width = 140;
                     }
                 }
                 else
                 {
-                    string format1 = ResManager.LoadKDString("{0}年第{1}***~第{2}***（{3}~{4}）", "015094000026988", SubSystemType.MFG).Replace("***", unit);
-                    string format2 = ResManager.LoadKDString("第{0}***~第{1}***（{2}~{3}）", "015094000026989", SubSystemType.MFG).Replace("***", unit);
+                    string yearTitleFormat = ResManager.LoadKDString("{0}年第{1}***~第{2}***（{3}~{4}）", "015094000026988", SubSystemType.MFG).Replace("***", unit);
+                    string titleFormat = ResManager.LoadKDString("第{0}***~第{1}***（{2}~{3}）", "015094000026989", SubSystemType.MFG).Replace("***", unit);
                     if (isOverOneYear)
                     {
-                        zonField.Title = string.Format(format1, zonField.BeginDate.Year, start, end, zonField.BeginDate.ToString("MM/dd"), zonField.EndDate.ToString("MM/dd"));
+                        zonField.Title = string.Format(yearTitleFormat, zonField.BeginDate.Year, start, end, zonField.BeginDate.ToString("MM/dd"), zonField.EndDate.ToString("MM/dd"));
                         zonField.Width = 180;
                     }
                     else
                     {
-                        zonField.Title = string.Format(format2, start, end, zonField.BeginDate.ToString("MM/dd"), zonField.EndDate.ToString("MM/dd"));
+                        zonField.Title = string.Format(titleFormat, start, end, zonField.BeginDate.ToString("MM/dd"), zonField.EndDate.ToString("MM/dd"));
                         zonField.Width = 140;
                     }
                 }
