@@ -123,17 +123,17 @@ namespace IxbeNo.MFG.PLN.App.Core
 				this.ClearAllCancelAdjustRow(ctx, pkIds);
 			}
 			// Distinct keeps duplicate ids from becoming duplicate rows in the batch delete.
-			DataTable dataTable2 = new DataTable();
-			dataTable2.Columns.Add("FENTRYID");
+			DataTable exceptionIdTable = new DataTable();
+			exceptionIdTable.Columns.Add("FENTRYID");
 			foreach (string exceptionPkId in pkIds.Distinct<string>())
 			{
-				DataRow dataRow2 = dataTable2.NewRow();
-				dataRow2[0] = exceptionPkId;
-				dataTable2.Rows.Add(dataRow2);
+				DataRow exceptionIdRow = exceptionIdTable.NewRow();
+				exceptionIdRow[0] = exceptionPkId;
+				exceptionIdTable.Rows.Add(exceptionIdRow);
 			}
-			BatchSqlParam batchSqlParam2 = new BatchSqlParam("T_MRP_EXCEPTIONDATA", dataTable2, "");
-			batchSqlParam2.AddWhereExpression("FENTRYID", KDDbType.String, "FENTRYID", "");
-			DBUtils.BatchDelete(ctx, batchSqlParam2, condition);
+			BatchSqlParam exceptionDeleteParam = new BatchSqlParam("T_MRP_EXCEPTIONDATA", exceptionIdTable, "");
+			exceptionDeleteParam.AddWhereExpression("FENTRYID", KDDbType.String, "FENTRYID", "");
+			DBUtils.BatchDelete(ctx, exceptionDeleteParam, condition);
 		}
 
 		public void DeleteAdjustItems(Context ctx, IEnumerable<string> adjustIds, DynamicObjectType dt)
@@ -193,10 +193,10 @@ namespace IxbeNo.MFG.PLN.App.Core
 			{
 				return;
 			}
-			string[] fids2 = list.Distinct<string>().ToArray<string>();
-			sqlPart = StringUtils.GetSqlWithCardinality(fids2.Length, "@FDETAILID", 2, true);
+			string[] detailIds = list.Distinct<string>().ToArray<string>();
+			sqlPart = StringUtils.GetSqlWithCardinality(detailIds.Length, "@FDETAILID", 2, true);
 			sql = string.Format("DELETE FROM T_MRP_NETADJUSTDATA WHERE EXISTS (SELECT 1 FROM {0} T1 WHERE T1.FID=FDETAILID) ", sqlPart);
-			DBUtils.Execute(ctx, sql, new SqlParam("@FDETAILID", KDDbType.udt_varchartable, fids2));
+			DBUtils.Execute(ctx, sql, new SqlParam("@FDETAILID", KDDbType.udt_varchartable, detailIds));
 		}
 
 		/// <summary>
@@ -207,7 +207,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 		{
 			FormMetadata formMetadata = (FormMetadata)AppServiceContext.MetadataService.Load(ctx, "PLN_MRPCALCBILL", true);
 			DynamicObjectType dynamicObjectType = formMetadata.BusinessInfo.GetEntity("FExceptionEntity").DynamicObjectType;
-			DynamicObjectType dynamicObjectType2 = formMetadata.BusinessInfo.GetEntity("FAdjustEntity").DynamicObjectType;
+			DynamicObjectType adjustEntryType = formMetadata.BusinessInfo.GetEntity("FAdjustEntity").DynamicObjectType;
 			IEnumerable<DynamicObject> enumerable = MFGDataManagerUtil.LoadDataWithCache(ctx, pkIds.ToArray<string>(), dynamicObjectType, false, null);
 			List<string> items = new List<string>
 			{
@@ -245,7 +245,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 			if (!ListUtils.IsEmpty<string>(deleteAdRows))
 			{
 				// Adjustment rows are deleted before their parent exception rows.
-				MFGDataManagerUtil.DeleteData(ctx, deleteAdRows, dynamicObjectType2, null);
+				MFGDataManagerUtil.DeleteData(ctx, deleteAdRows, adjustEntryType, null);
 			}
 			if (!ListUtils.IsEmpty<string>(deleteExRows))
 			{
@@ -294,26 +294,26 @@ namespace IxbeNo.MFG.PLN.App.Core
 				// The same table is reused, so rows from the planned-order pass must be cleared
 				// first.
 				dataTable.Rows.Clear();
-				foreach (KeyValuePair<long, long> keyValuePair2 in oldSimROIds)
+				foreach (KeyValuePair<long, long> roIdPair in oldSimROIds)
 				{
-					DataRow dataRow2 = dataTable.NewRow();
-					dataRow2["FOLDID"] = keyValuePair2.Key;
-					dataRow2["FNEWID"] = keyValuePair2.Value;
-					dataRow2["FFORMID"] = "SIM_REQUIREMENTORDER";
-					dataTable.Rows.Add(dataRow2);
+					DataRow roIdRow = dataTable.NewRow();
+					roIdRow["FOLDID"] = roIdPair.Key;
+					roIdRow["FNEWID"] = roIdPair.Value;
+					roIdRow["FFORMID"] = "SIM_REQUIREMENTORDER";
+					dataTable.Rows.Add(roIdRow);
 				}
-				BatchSqlParam batchSqlParam2 = new BatchSqlParam("T_MRP_EXCEPTIONDATA", dataTable, "");
-				batchSqlParam2.TableAliases = "T0";
-				batchSqlParam2.AddSetExpression("FNEWID", KDDbType.AnsiString, "FRELATIONINTERID");
-				batchSqlParam2.AddWhereExpression("FOLDID", KDDbType.AnsiString, "FRELATIONINTERID", "T0");
-				batchSqlParam2.AddWhereExpression("FFORMID", KDDbType.AnsiString, "FRELATIONFORMID", "T0");
-				DBUtils.BatchUpdate(ctx, batchSqlParam2, "");
-				batchSqlParam2 = new BatchSqlParam("T_MRP_NETADJUSTDATA", dataTable, "");
-				batchSqlParam2.TableAliases = "T0";
-				batchSqlParam2.AddSetExpression("FNEWID", KDDbType.AnsiString, "FRELATIONINTERID");
-				batchSqlParam2.AddWhereExpression("FOLDID", KDDbType.AnsiString, "FRELATIONINTERID", "T0");
-				batchSqlParam2.AddWhereExpression("FFORMID", KDDbType.AnsiString, "FRELATIONFORMID", "T0");
-				DBUtils.BatchUpdate(ctx, batchSqlParam2, "");
+				BatchSqlParam roUpdateParam = new BatchSqlParam("T_MRP_EXCEPTIONDATA", dataTable, "");
+				roUpdateParam.TableAliases = "T0";
+				roUpdateParam.AddSetExpression("FNEWID", KDDbType.AnsiString, "FRELATIONINTERID");
+				roUpdateParam.AddWhereExpression("FOLDID", KDDbType.AnsiString, "FRELATIONINTERID", "T0");
+				roUpdateParam.AddWhereExpression("FFORMID", KDDbType.AnsiString, "FRELATIONFORMID", "T0");
+				DBUtils.BatchUpdate(ctx, roUpdateParam, "");
+				roUpdateParam = new BatchSqlParam("T_MRP_NETADJUSTDATA", dataTable, "");
+				roUpdateParam.TableAliases = "T0";
+				roUpdateParam.AddSetExpression("FNEWID", KDDbType.AnsiString, "FRELATIONINTERID");
+				roUpdateParam.AddWhereExpression("FOLDID", KDDbType.AnsiString, "FRELATIONINTERID", "T0");
+				roUpdateParam.AddWhereExpression("FFORMID", KDDbType.AnsiString, "FRELATIONFORMID", "T0");
+				DBUtils.BatchUpdate(ctx, roUpdateParam, "");
 			}
 		}
 	}
