@@ -132,15 +132,15 @@ FROM(
             amendData.Columns.Add("FMtoNo");            // 计划跟踪号
             amendData.Columns.Add("FBomId");            // BOM版本
             amendData.Columns.Add("FAuxPropGroupId");   // 辅助属性分组
-            BatchSqlParam sqlParam7 = new BatchSqlParam(MetaDataContext.PLN_MtrlDSSummaryData.T_PLN_MTRLDSSUMMARYDATA, amendData);
-            sqlParam7.TableAliases = "S";
-            sqlParam7.AddSetExpression("FExceptionType1", KDDbType.AnsiString, "FEXCEPTIONTYPE1");
-            sqlParam7.AddSetExpression("FExceptionType2", KDDbType.AnsiString, "FEXCEPTIONTYPE2");
-            sqlParam7.AddSetExpression("FExceptionType3", KDDbType.AnsiString, "FEXCEPTIONTYPE3");
-            sqlParam7.AddWhereExpression("FMaterialMasterId", KDDbType.Int64, "FMATERIALMASTERID", "S");
-            sqlParam7.AddWhereExpression("FMtoNo", KDDbType.AnsiString, "FMTONO", "S");
-            sqlParam7.AddWhereExpression("FBomId", KDDbType.Int64, "FBOMID", "S");
-            sqlParam7.AddWhereExpression("FAuxPropGroupId", KDDbType.Int64, "FAUXPROPGROUPID", "S");
+            BatchSqlParam exceptionTypeUpdate = new BatchSqlParam(MetaDataContext.PLN_MtrlDSSummaryData.T_PLN_MTRLDSSUMMARYDATA, amendData);
+            exceptionTypeUpdate.TableAliases = "S";
+            exceptionTypeUpdate.AddSetExpression("FExceptionType1", KDDbType.AnsiString, "FEXCEPTIONTYPE1");
+            exceptionTypeUpdate.AddSetExpression("FExceptionType2", KDDbType.AnsiString, "FEXCEPTIONTYPE2");
+            exceptionTypeUpdate.AddSetExpression("FExceptionType3", KDDbType.AnsiString, "FEXCEPTIONTYPE3");
+            exceptionTypeUpdate.AddWhereExpression("FMaterialMasterId", KDDbType.Int64, "FMATERIALMASTERID", "S");
+            exceptionTypeUpdate.AddWhereExpression("FMtoNo", KDDbType.AnsiString, "FMTONO", "S");
+            exceptionTypeUpdate.AddWhereExpression("FBomId", KDDbType.Int64, "FBOMID", "S");
+            exceptionTypeUpdate.AddWhereExpression("FAuxPropGroupId", KDDbType.Int64, "FAUXPROPGROUPID", "S");
             // 取出每个分组的第一二三条数据，对其操作
             foreach (var item in pickData)
             {
@@ -165,7 +165,7 @@ FROM(
             // With no exceptions for this compute id, the batch update is skipped.
             if (amendData.Rows.Count > 0) 
             {
-                DBUtils.BatchUpdate(this.Context, sqlParam7);
+                DBUtils.BatchUpdate(this.Context, exceptionTypeUpdate);
             }
         }
 
