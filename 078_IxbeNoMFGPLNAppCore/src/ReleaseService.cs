@@ -179,9 +179,9 @@ namespace IxbeNo.MFG.PLN.App.Core
                                 {
                                     Id = "PRD_MO"
                                 }, "fce8b1aca2144beeb3c6655eaf78bc34");
-                                IEnumerable<IGrouping<long, DynamicObject>> enumerable2 = from x in releaseTypeGroup.ToList<DynamicObject>()
+                                IEnumerable<IGrouping<long, DynamicObject>> moSupplyOrgGroups = from x in releaseTypeGroup.ToList<DynamicObject>()
                                                                                           group x by ((PlanOrderBillView)x).SupplyOrgId_Id;
-                                foreach (var sourceOrgGroup in enumerable2)
+                                foreach (var sourceOrgGroup in moSupplyOrgGroups)
                                 {
                                     long key = sourceOrgGroup.Key;
                                     LocaleValue name = ((PlanOrderBillView)sourceOrgGroup.FirstOrDefault<DynamicObject>()).SupplyOrgId.Name;
@@ -207,54 +207,54 @@ namespace IxbeNo.MFG.PLN.App.Core
                             }
                         case Enums.Enu_ReleaseType.SubRequest:
                             {
-                                List<long> permissionOrg2 = AppServiceContext.GetService<IPermissionService>().GetPermissionOrg(ctx, new BusinessObject
+                                List<long> subPermissionOrgs = AppServiceContext.GetService<IPermissionService>().GetPermissionOrg(ctx, new BusinessObject
                                 {
                                     Id = "SUB_SUBREQORDER"
                                 }, "fce8b1aca2144beeb3c6655eaf78bc34");
-                                IEnumerable<IGrouping<long, DynamicObject>> enumerable3 = from x in releaseTypeGroup.ToList<DynamicObject>()
+                                IEnumerable<IGrouping<long, DynamicObject>> subSupplyOrgGroups = from x in releaseTypeGroup.ToList<DynamicObject>()
                                                                                           group x by ((PlanOrderBillView)x).SupplyOrgId_Id;
-                                foreach (var sourceOrgGroup2 in enumerable3)
+                                foreach (var subSourceOrgGroup in subSupplyOrgGroups)
                                 {
-                                    long key2 = sourceOrgGroup2.Key;
-                                    LocaleValue name2 = ((PlanOrderBillView)sourceOrgGroup2.FirstOrDefault<DynamicObject>()).SupplyOrgId.Name;
-                                    if (!permissionOrg2.Contains(key2))
+                                    long subSupplyOrgId = subSourceOrgGroup.Key;
+                                    LocaleValue subSupplyOrgName = ((PlanOrderBillView)subSourceOrgGroup.FirstOrDefault<DynamicObject>()).SupplyOrgId.Name;
+                                    if (!subPermissionOrgs.Contains(subSupplyOrgId))
                                     {
-                                        OperateResult operateResult2 = new OperateResult();
+                                        OperateResult subDeniedResult = new OperateResult();
                                         string subBillName = ResManager.LoadKDString("委外订单", "015099000026717", SubSystemType.MFG,new object[0]);
-                                        operateResult2.Message = string.Format(text, subBillName, releaseOpName, name2[ctx.UserLocale.LCID]);
-                                        operateResult2.SuccessStatus = false;
-                                        result.OperateResult.Add(operateResult2);
+                                        subDeniedResult.Message = string.Format(text, subBillName, releaseOpName, subSupplyOrgName[ctx.UserLocale.LCID]);
+                                        subDeniedResult.SuccessStatus = false;
+                                        result.OperateResult.Add(subDeniedResult);
                                     }
                                     else
                                     {
-                                        list.AddRange(sourceOrgGroup2);
+                                        list.AddRange(subSourceOrgGroup);
                                     }
                                 }
                                 break;
                             }
                         case Enums.Enu_ReleaseType.PurChase:
                             {
-                                List<long> permissionOrg3 = AppServiceContext.GetService<IPermissionService>().GetPermissionOrg(ctx, new BusinessObject
+                                List<long> reqPermissionOrgs = AppServiceContext.GetService<IPermissionService>().GetPermissionOrg(ctx, new BusinessObject
                                 {
                                     Id = "PUR_Requisition"
                                 }, "fce8b1aca2144beeb3c6655eaf78bc34");
-                                IEnumerable<IGrouping<long, DynamicObject>> enumerable4 = from x in releaseTypeGroup.ToList<DynamicObject>()
+                                IEnumerable<IGrouping<long, DynamicObject>> reqSupplyOrgGroups = from x in releaseTypeGroup.ToList<DynamicObject>()
                                                                                           group x by ((PlanOrderBillView)x).SupplyOrgId_Id;
-                                foreach (var sourceOrgGroup3 in enumerable4)
+                                foreach (var reqSourceOrgGroup in reqSupplyOrgGroups)
                                 {
-                                    long key3 = sourceOrgGroup3.Key;
-                                    LocaleValue name3 = ((PlanOrderBillView)sourceOrgGroup3.FirstOrDefault<DynamicObject>()).SupplyOrgId.Name;
-                                    if (!permissionOrg3.Contains(key3))
+                                    long reqSupplyOrgId = reqSourceOrgGroup.Key;
+                                    LocaleValue reqSupplyOrgName = ((PlanOrderBillView)reqSourceOrgGroup.FirstOrDefault<DynamicObject>()).SupplyOrgId.Name;
+                                    if (!reqPermissionOrgs.Contains(reqSupplyOrgId))
                                     {
-                                        OperateResult operateResult3 = new OperateResult();
+                                        OperateResult reqDeniedResult = new OperateResult();
                                         string reqBillName = ResManager.LoadKDString("采购申请单", "015099000026718", SubSystemType.MFG,new object[0]);
-                                        operateResult3.Message = string.Format(text, reqBillName, releaseOpName, name3[ctx.UserLocale.LCID]);
-                                        operateResult3.SuccessStatus = false;
-                                        result.OperateResult.Add(operateResult3);
+                                        reqDeniedResult.Message = string.Format(text, reqBillName, releaseOpName, reqSupplyOrgName[ctx.UserLocale.LCID]);
+                                        reqDeniedResult.SuccessStatus = false;
+                                        result.OperateResult.Add(reqDeniedResult);
                                     }
                                     else
                                     {
-                                        list.AddRange(sourceOrgGroup3);
+                                        list.AddRange(reqSourceOrgGroup);
                                     }
                                 }
                                 break;
@@ -300,8 +300,8 @@ namespace IxbeNo.MFG.PLN.App.Core
                                 this.ReleaseOption.TaskProItem.ProgressValue += 15;
                             }
                         }
-                        IOperationResult operationResult4 = this.ReleaseSingleType(ctx, batchItems, releaseType, this.ReleaseOption);
-                        result.MergeResult(operationResult4);
+                        IOperationResult batchResult = this.ReleaseSingleType(ctx, batchItems, releaseType, this.ReleaseOption);
+                        result.MergeResult(batchResult);
                         // Only the orders actually taken are removed, so the loop ends once the
                         // list is empty.
                         acrItems.RemoveRange(0, batchItems.Count);
