@@ -150,43 +150,43 @@ namespace IxbeNo.MFG.PLN.App.Core
 				SrcEntryId = g.SrcDemandInfo.EntryID
 			} into k
 			select k).ToDictionary((IGrouping<BillInfoStruct, SupplyRowInfo> k) => k.Key);
-			foreach (MrpReserveLinkView mrpReserveLinkView2 in sortedLinks)
+			foreach (MrpReserveLinkView sortedLink in sortedLinks)
 			{
-				this.SetReserveTypeAndPriority(mrpReserveLinkView2, demandRowView);
+				this.SetReserveTypeAndPriority(sortedLink, demandRowView);
 				// Once demand is used up, each later reservation is set aside as surplus rather
 				// than linked.
 				if (dSurplusQty <= 0.0M)
 				{
-					mrpDemandContext.SurplusReservelink.Add(mrpReserveLinkView2.DataEntity);
+					mrpDemandContext.SurplusReservelink.Add(sortedLink.DataEntity);
 				}
 				else
 				{
 					decimal baseFixScrapQty = 0.0M;
-					decimal keptLinkQty = mrpReserveLinkView2.BaseDemandQty;
+					decimal keptLinkQty = sortedLink.BaseDemandQty;
 					SupplyRowInfo supplyRowInfo = null;
 					// A reservation with no source form takes the first parent still unmatched.
-					if (string.IsNullOrWhiteSpace(mrpReserveLinkView2.SrcFormID_Id))
+					if (string.IsNullOrWhiteSpace(sortedLink.SrcFormID_Id))
 					{
 						supplyRowInfo = parentBillReserveInfo.FirstOrDefault<SupplyRowInfo>();
 					}
 					else
 					{
-						IGrouping<BillInfoStruct, SupplyRowInfo> grouping;
+						IGrouping<BillInfoStruct, SupplyRowInfo> billGroup;
 						dicSrcbillInfo.TryGetValue(new BillInfoStruct
 						{
-							SrcFormID_Id = mrpReserveLinkView2.SrcFormID_Id,
-							SrcInterID = mrpReserveLinkView2.SrcInterID
-						}, out grouping);
-						IGrouping<BillInfoStruct, SupplyRowInfo> grouping2;
+							SrcFormID_Id = sortedLink.SrcFormID_Id,
+							SrcInterID = sortedLink.SrcInterID
+						}, out billGroup);
+						IGrouping<BillInfoStruct, SupplyRowInfo> entryGroup;
 						dicSrcEntryInfo.TryGetValue(new BillInfoStruct
 						{
-							SrcFormID_Id = mrpReserveLinkView2.SrcFormID_Id,
-							SrcInterID = mrpReserveLinkView2.SrcInterID,
-							SrcEntryId = mrpReserveLinkView2.SrcEntryID
-						}, out grouping2);
-						SupplyRowInfo supplyRowInfo2 = ListUtils.IsEmpty<SupplyRowInfo>(grouping) ? null : grouping.Intersect<SupplyRowInfo>(parentBillReserveInfo).FirstOrDefault<SupplyRowInfo>();
-						SupplyRowInfo supplyRowInfo3 = ListUtils.IsEmpty<SupplyRowInfo>(grouping2) ? null : grouping2.Intersect<SupplyRowInfo>(parentBillReserveInfo).FirstOrDefault<SupplyRowInfo>();
-						supplyRowInfo = ((mrpReserveLinkView2.SrcFormID_Id == "PLN_REQUIREMENTORDER") ? supplyRowInfo2 : supplyRowInfo3);
+							SrcFormID_Id = sortedLink.SrcFormID_Id,
+							SrcInterID = sortedLink.SrcInterID,
+							SrcEntryId = sortedLink.SrcEntryID
+						}, out entryGroup);
+						SupplyRowInfo billParentRow = ListUtils.IsEmpty<SupplyRowInfo>(billGroup) ? null : billGroup.Intersect<SupplyRowInfo>(parentBillReserveInfo).FirstOrDefault<SupplyRowInfo>();
+						SupplyRowInfo entryParentRow = ListUtils.IsEmpty<SupplyRowInfo>(entryGroup) ? null : entryGroup.Intersect<SupplyRowInfo>(parentBillReserveInfo).FirstOrDefault<SupplyRowInfo>();
+						supplyRowInfo = ((sortedLink.SrcFormID_Id == "PLN_REQUIREMENTORDER") ? billParentRow : entryParentRow);
 					}
 					if (supplyRowInfo != null)
 					{
@@ -217,7 +217,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 							{
 								parentNeedQty = this.GetParentExpandNeedQty(ctx, mrpDemandContext, service, supplyRowInfo, baseFixScrapQty);
 							}
-							decimal reservedQty = mrpReserveLinkView2.BaseDemandQty;
+							decimal reservedQty = sortedLink.BaseDemandQty;
 							// When the reservation is below the parent need, the gap is filled
 							// from the top-up pool. For example, a need of 80 with a reservation
 							// of 50 leaves a gap of 30. With a pool of 20, the reservation stays
@@ -256,30 +256,30 @@ namespace IxbeNo.MFG.PLN.App.Core
 						{
 							mrpRelationLinkData = new MrpRelationLinkData
 							{
-								ReserveLinkDataEntity = mrpReserveLinkView2.DataEntity
+								ReserveLinkDataEntity = sortedLink.DataEntity
 							};
 							mrpDemandContext.MrpRelationLinkDataList.Add(mrpRelationLinkData);
 							this.WritebackManualReserveLinkData(ctx, mrpDemandContext, mrpRelationLinkData);
-							mrpReserveLinkView2.BaseFixScrapQty = baseFixScrapQty;
-							mrpReserveLinkView2.BaseDemandQty = keptLinkQty;
-							mrpReserveLinkView2.SrcBillNo = supplyRowInfo.SrcDemandInfo.BillNo;
-							mrpReserveLinkView2.SrcEntryID = supplyRowInfo.SrcDemandInfo.EntryID;
-							mrpReserveLinkView2.SrcFormID_Id = supplyRowInfo.SrcDemandInfo.FormID;
-							mrpReserveLinkView2.SrcInterID = supplyRowInfo.SrcDemandInfo.InterID;
+							sortedLink.BaseFixScrapQty = baseFixScrapQty;
+							sortedLink.BaseDemandQty = keptLinkQty;
+							sortedLink.SrcBillNo = supplyRowInfo.SrcDemandInfo.BillNo;
+							sortedLink.SrcEntryID = supplyRowInfo.SrcDemandInfo.EntryID;
+							sortedLink.SrcFormID_Id = supplyRowInfo.SrcDemandInfo.FormID;
+							sortedLink.SrcInterID = supplyRowInfo.SrcDemandInfo.InterID;
 						}
 						else
 						{
 							// With no quantity left from the parent, the reservation is kept
 							// without a parent, capped at the open demand.
-							if (dSurplusQty >= mrpReserveLinkView2.BaseDemandQty)
+							if (dSurplusQty >= sortedLink.BaseDemandQty)
 							{
-								keptLinkQty = mrpReserveLinkView2.BaseDemandQty;
+								keptLinkQty = sortedLink.BaseDemandQty;
 							}
 							else
 							{
-								keptLinkQty = (mrpReserveLinkView2.BaseDemandQty = dSurplusQty);
+								keptLinkQty = (sortedLink.BaseDemandQty = dSurplusQty);
 							}
-							mrpRelationLinkData = this.NoParentDemand(mrpDemandContext, demandRowView, mrpReserveLinkView2);
+							mrpRelationLinkData = this.NoParentDemand(mrpDemandContext, demandRowView, sortedLink);
 						}
 					}
 					else
@@ -287,7 +287,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 						// With no matching parent, the reservation is handled after the loop, once
 						// the matched ones have taken their share.
 						keptLinkQty = 0.0M;
-						unmatchedLinks.Add(mrpReserveLinkView2);
+						unmatchedLinks.Add(sortedLink);
 					}
 					// The open demand shrinks by whatever this reservation kept, so later
 					// reservations see less.
@@ -338,26 +338,26 @@ namespace IxbeNo.MFG.PLN.App.Core
 			// remains. For example, open demand of 50 with parents taking 30 leaves 20 for these
 			// reservations.
 			num -= parentsTakenQty;
-			foreach (MrpReserveLinkView mrpReserveLinkView2 in noParentLstRervelinks)
+			foreach (MrpReserveLinkView noParentLink in noParentLstRervelinks)
 			{
 				if (num <= 0.0M)
 				{
-					mrpDemandContext.SurplusReservelink.Add(mrpReserveLinkView2.DataEntity);
+					mrpDemandContext.SurplusReservelink.Add(noParentLink.DataEntity);
 				}
 				else
 				{
-					decimal noParentKeptQty = mrpReserveLinkView2.BaseDemandQty;
-					if (num >= mrpReserveLinkView2.BaseDemandQty)
+					decimal noParentKeptQty = noParentLink.BaseDemandQty;
+					if (num >= noParentLink.BaseDemandQty)
 					{
-						noParentKeptQty = mrpReserveLinkView2.BaseDemandQty;
+						noParentKeptQty = noParentLink.BaseDemandQty;
 					}
 					else
 					{
 						// The last reservation that fits only partly is cut down to the amount
 						// left.
-						noParentKeptQty = (mrpReserveLinkView2.BaseDemandQty = num);
+						noParentKeptQty = (noParentLink.BaseDemandQty = num);
 					}
-					this.NoParentDemand(mrpDemandContext, demandRowView, mrpReserveLinkView2);
+					this.NoParentDemand(mrpDemandContext, demandRowView, noParentLink);
 					num -= noParentKeptQty;
 					// The caller's remaining demand drops only by what these reservations kept.
 					// The parents' share is not deducted from it here.
