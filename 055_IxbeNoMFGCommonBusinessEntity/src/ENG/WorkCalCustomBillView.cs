@@ -107,39 +107,39 @@ namespace IxbeNo.MFG.Common.BusinessEntity.ENG {
                             Alias = "T_ENG_WORKCAL"}});
             // ENG_WorkCalTemplate and WorkCalRule are two distinct types that both map to
             // t_ENG_WorkCalRule with key FID. Only WorkCalRule is wired to a header property here.
-            DynamicObjectType dynamicObjectType1 = new DynamicObjectType("ENG_WorkCalTemplate", Kingdee.BOS.Core.Util.NameNumberMasterIdView.NameNumberMasterIdViewType, null, 0, new object[] {
+            DynamicObjectType workCalTemplateType = new DynamicObjectType("ENG_WorkCalTemplate", Kingdee.BOS.Core.Util.NameNumberMasterIdView.NameNumberMasterIdViewType, null, 0, new object[] {
                         new DataEntityTypeAttribute() {
                             Alias = "t_ENG_WorkCalRule"}});
             // Item maps to v_MFG_CalendarUserType rather than to a table, and its key column is
             // FItemID, not FID.
-            DynamicObjectType dynamicObjectType2 = new DynamicObjectType("Item", Kingdee.BOS.Core.Util.NameNumberMasterIdView.NameNumberMasterIdViewType, null, 0, new object[] {
+            DynamicObjectType itemType = new DynamicObjectType("Item", Kingdee.BOS.Core.Util.NameNumberMasterIdView.NameNumberMasterIdViewType, null, 0, new object[] {
                         new DataEntityTypeAttribute() {
                             Alias = "v_MFG_CalendarUserType"}});
-            DynamicObjectType dynamicObjectType3 = new DynamicObjectType("Organization", Kingdee.BOS.Core.Util.NameNumberView.NameNumberViewType, null, 0, new object[] {
+            DynamicObjectType organizationType = new DynamicObjectType("Organization", Kingdee.BOS.Core.Util.NameNumberView.NameNumberViewType, null, 0, new object[] {
                         new DataEntityTypeAttribute() {
                             Alias = "T_ORG_Organizations"}});
-            DynamicObjectType dynamicObjectType4 = new DynamicObjectType("SHIFT", Kingdee.BOS.Core.Util.NameNumberMasterIdView.NameNumberMasterIdViewType, null, 0, new object[] {
+            DynamicObjectType shiftType = new DynamicObjectType("SHIFT", Kingdee.BOS.Core.Util.NameNumberMasterIdView.NameNumberMasterIdViewType, null, 0, new object[] {
                         new DataEntityTypeAttribute() {
                             Alias = "T_ENG_SHIFT"}});
             // User and WorkCalData derive from IdView, not from a name and number view. User adds
             // only Name, and WorkCalData adds its own day columns.
-            DynamicObjectType dynamicObjectType5 = new DynamicObjectType("User", Kingdee.BOS.Core.Util.IdView.IdViewType, null, 0, new object[] {
+            DynamicObjectType userType = new DynamicObjectType("User", Kingdee.BOS.Core.Util.IdView.IdViewType, null, 0, new object[] {
                         new DataEntityTypeAttribute() {
                             Alias = "T_SEC_user"}});
-            DynamicObjectType dynamicObjectType6 = new DynamicObjectType("WorkCalData", Kingdee.BOS.Core.Util.IdView.IdViewType, null, 0, new object[] {
+            DynamicObjectType workCalDataType = new DynamicObjectType("WorkCalData", Kingdee.BOS.Core.Util.IdView.IdViewType, null, 0, new object[] {
                         new DataEntityTypeAttribute() {
                             Alias = "T_ENG_WORKCALFULLDATA"}});
-            DynamicObjectType dynamicObjectType7 = new DynamicObjectType("WorkCalRule", Kingdee.BOS.Core.Util.NameNumberMasterIdView.NameNumberMasterIdViewType, null, 0, new object[] {
+            DynamicObjectType workCalRuleType = new DynamicObjectType("WorkCalRule", Kingdee.BOS.Core.Util.NameNumberMasterIdView.NameNumberMasterIdViewType, null, 0, new object[] {
                         new DataEntityTypeAttribute() {
                             Alias = "t_ENG_WorkCalRule"}});
             WorkCalCustomBillViewType = dynamicObjectType;
-            ENG_WorkCalTemplateType = dynamicObjectType1;
-            ItemType = dynamicObjectType2;
-            OrganizationType = dynamicObjectType3;
-            SHIFTType = dynamicObjectType4;
-            UserType = dynamicObjectType5;
-            WorkCalDataType = dynamicObjectType6;
-            WorkCalRuleType = dynamicObjectType7;
+            ENG_WorkCalTemplateType = workCalTemplateType;
+            ItemType = itemType;
+            OrganizationType = organizationType;
+            SHIFTType = shiftType;
+            UserType = userType;
+            WorkCalDataType = workCalDataType;
+            WorkCalRuleType = workCalRuleType;
             ApproveDateProperty = WorkCalCustomBillViewType.RegisterSimpleProperty("ApproveDate", typeof(Nullable<DateTime>), null, false, new object[] {
                         new SimplePropertyAttribute() {
                             Alias = "FAPPROVEDATE"}});
