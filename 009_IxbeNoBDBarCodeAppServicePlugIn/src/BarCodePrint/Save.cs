@@ -49,12 +49,12 @@ namespace IxbeNo.BD.BarCode.App.ServicePlugIn.BarCodePrint
 						ValidationErrorInfo validationErrorInfo = new ValidationErrorInfo("", extendedDataEntity.DataEntity["Id"].ToString(), extendedDataEntity.DataEntityIndex, extendedDataEntity.RowIndex, "BarCodePrintService001", message, billCode, ErrorLevel.Error);
 						validateContext.AddError(extendedDataEntity.DataEntity, validationErrorInfo);
 					}
-					DynamicObjectCollection dynamicObjectCollection2 = extendedDataEntity.DataEntity["BD_BARCODEPRINTENTRYBAR"] as DynamicObjectCollection;
-					if (dynamicObjectCollection2 == null || dynamicObjectCollection2.Count <= 0)
+					DynamicObjectCollection barcodeEntries = extendedDataEntity.DataEntity["BD_BARCODEPRINTENTRYBAR"] as DynamicObjectCollection;
+					if (barcodeEntries == null || barcodeEntries.Count <= 0)
 					{
-						string message2 = ResManager.LoadKDString("条码打印的条码明细不允许为空！", "a3897525f674479e", (SubSystemType)16, new object[0]);
-						ValidationErrorInfo validationErrorInfo2 = new ValidationErrorInfo("", extendedDataEntity.DataEntity["Id"].ToString(), extendedDataEntity.DataEntityIndex, extendedDataEntity.RowIndex, "BarCodePrintService002", message2, billCode, ErrorLevel.Error);
-						validateContext.AddError(extendedDataEntity.DataEntity, validationErrorInfo2);
+						string barcodeMessage = ResManager.LoadKDString("条码打印的条码明细不允许为空！", "a3897525f674479e", (SubSystemType)16, new object[0]);
+						ValidationErrorInfo barcodeError = new ValidationErrorInfo("", extendedDataEntity.DataEntity["Id"].ToString(), extendedDataEntity.DataEntityIndex, extendedDataEntity.RowIndex, "BarCodePrintService002", barcodeMessage, billCode, ErrorLevel.Error);
+						validateContext.AddError(extendedDataEntity.DataEntity, barcodeError);
 					}
 				}
 			}
