@@ -210,13 +210,13 @@ namespace IxbeNo.SCM.App.Core.AppBusinessService
 			if (StringUtils.EqualsIgnoreCase(fDelyQtyFrom, "SAL_ORDER"))
 			{
 				var obj = commonService.GetSystemProfile(base.Context, 0, "SAL_SystemParameter", "StockIdField", null);
-				var obj2 = commonService.GetSystemProfile(base.Context, 0, "SAL_SystemParameter", "StockLocIdField", null);
+				var stockLocIdFieldParam = commonService.GetSystemProfile(base.Context, 0, "SAL_SystemParameter", "StockLocIdField", null);
 				string fieldStockNameKey = obj == null ? string.Empty : Convert.ToString(obj);
-				string fieldStockLocNameKey = obj2 == null ? string.Empty : Convert.ToString(obj2);
+				string fieldStockLocNameKey = stockLocIdFieldParam == null ? string.Empty : Convert.ToString(stockLocIdFieldParam);
 				IMetaDataService metadataService = ServiceFactory.GetMetaDataService(base.Context);
 				var form = (FormMetadata)metadataService.Load(this.uContex, "SAL_SaleOrder", true);
 				var fieldSrcStockId = ObjectUtils.IsNullOrEmpty(fieldStockNameKey) ? null : (Field)(from p in form.BusinessInfo.Elements where StringUtils.EqualsIgnoreCase(p.Key, fieldStockNameKey) select p).FirstOrDefault();
-				var fieldSrcStockLocId = ObjectUtils.IsNullOrEmpty(obj2) ? null : (Field)(from p in form.BusinessInfo.Elements where StringUtils.EqualsIgnoreCase(p.Key, fieldStockLocNameKey) select p).FirstOrDefault();
+				var fieldSrcStockLocId = ObjectUtils.IsNullOrEmpty(stockLocIdFieldParam) ? null : (Field)(from p in form.BusinessInfo.Elements where StringUtils.EqualsIgnoreCase(p.Key, fieldStockLocNameKey) select p).FirstOrDefault();
 				stockFieldKey = fieldSrcStockId == null ? string.Empty : fieldSrcStockId.FieldName;
 				stockLocFieldKey = fieldSrcStockLocId == null ? string.Empty : fieldSrcStockLocId.FieldName;
 			}
