@@ -123,18 +123,18 @@ SELECT TBM.FMASTERID AS FMASTERID,
                 SCMCommonUtil.GetCardinalityString(base.Context, "MATB", materialMasterIdArray.Length),
                 SCMCommonUtil.GetCardinalityString(base.Context, "B", stockOrgIdArray.Length)
             });
-            List<SqlParam> list3 = new List<SqlParam>();
+            List<SqlParam> awaitSqlParams = new List<SqlParam>();
             // The 1970-01-01 date is the sentinel for a missing production or expiry date. It must
             // match the literal built for the match join.
             DateTime dateTime = new DateTime(1970, 1, 1);
-            list3.Add(new SqlParam("@MINTIME1", KDDbType.DateTime, dateTime));
-            list3.Add(new SqlParam("@MINTIME2", KDDbType.DateTime, dateTime));
+            awaitSqlParams.Add(new SqlParam("@MINTIME1", KDDbType.DateTime, dateTime));
+            awaitSqlParams.Add(new SqlParam("@MINTIME2", KDDbType.DateTime, dateTime));
             // The material list is bound twice because the SQL refers to it under two parameter
             // names, once in the lock subquery and once in the main filter.
-            list3.Add(new SqlParam("@FMASTERIDN", KDDbType.udt_inttable, materialMasterIdArray));
-            list3.Add(new SqlParam("@FMASTERID", KDDbType.udt_inttable, materialMasterIdArray));
-            list3.Add(new SqlParam("@FSTKORGID", KDDbType.udt_inttable, stockOrgIdArray));
-            DBUtils.Execute(base.Context, strSQL, list3);
+            awaitSqlParams.Add(new SqlParam("@FMASTERIDN", KDDbType.udt_inttable, materialMasterIdArray));
+            awaitSqlParams.Add(new SqlParam("@FMASTERID", KDDbType.udt_inttable, materialMasterIdArray));
+            awaitSqlParams.Add(new SqlParam("@FSTKORGID", KDDbType.udt_inttable, stockOrgIdArray));
+            DBUtils.Execute(base.Context, strSQL, awaitSqlParams);
             string sql = $"SELECT FENTRYID FROM {tmpTableForSummaryAvbQTY}";
             DynamicObjectCollection transferOutTempResult = DBUtils.ExecuteDynamicObject(uContex, sql);
             // Transfer-out quantities are subtracted per order entry before matching, so the later
