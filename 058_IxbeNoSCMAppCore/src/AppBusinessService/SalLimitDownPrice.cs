@@ -676,9 +676,9 @@ namespace IxbeNo.SCM.App.Core.AppBusinessService
             List<PriceResult> LPrice = bilService.GetSalPriceArray(ctx, arg);
             if (DicBillDetailPrice != null && DicBillDetailPrice.Count != 0)
             {
-                foreach (var item2 in DicBillDetailPrice)
+                foreach (var detailPriceEntry in DicBillDetailPrice)
                 {
-                    var LPrice2 = bilService.GetSalPriceArray(ctx, item2.Value);
+                    var LPrice2 = bilService.GetSalPriceArray(ctx, detailPriceEntry.Value);
                     LPrice.AddRange(LPrice2); ;
                 }
             }
