@@ -315,34 +315,34 @@ namespace IxbeNo.SCM.App.Core
                     {
                         if (isMonthEnd)
                         {
-                            DateTime dateTime2 = date.AddMonths(months);
-                            int day2 = DateTime.DaysInMonth(dateTime2.Year, dateTime2.Month);
-                            dateTime2 = new DateTime(dateTime2.Year, dateTime2.Month, day2);
-                            dateTime2 = dateTime2.AddDays(days);
-                            day2 = DateTime.DaysInMonth(dateTime2.Year, dateTime2.Month);
-                            dateTime2 = new DateTime(dateTime2.Year, dateTime2.Month, day2);
-                            dateTime2 = dateTime2.AddDays(-daysToMonthEnd);
-                            result = dateTime2;
+                            DateTime monthEndDueDate = date.AddMonths(months);
+                            int monthEndDay = DateTime.DaysInMonth(monthEndDueDate.Year, monthEndDueDate.Month);
+                            monthEndDueDate = new DateTime(monthEndDueDate.Year, monthEndDueDate.Month, monthEndDay);
+                            monthEndDueDate = monthEndDueDate.AddDays(days);
+                            monthEndDay = DateTime.DaysInMonth(monthEndDueDate.Year, monthEndDueDate.Month);
+                            monthEndDueDate = new DateTime(monthEndDueDate.Year, monthEndDueDate.Month, monthEndDay);
+                            monthEndDueDate = monthEndDueDate.AddDays(-daysToMonthEnd);
+                            result = monthEndDueDate;
                         }
                         else
                         {
-                            DateTime dateTime3 = date.AddMonths(months);
-                            int day3 = DateTime.DaysInMonth(dateTime3.Year, dateTime3.Month);
-                            dateTime3 = new DateTime(dateTime3.Year, dateTime3.Month, day3);
-                            dateTime3 = dateTime3.AddDays(days);
-                            result = dateTime3;
+                            DateTime endPlusDaysDate = date.AddMonths(months);
+                            int lastDayOfMonth = DateTime.DaysInMonth(endPlusDaysDate.Year, endPlusDaysDate.Month);
+                            endPlusDaysDate = new DateTime(endPlusDaysDate.Year, endPlusDaysDate.Month, lastDayOfMonth);
+                            endPlusDaysDate = endPlusDaysDate.AddDays(days);
+                            result = endPlusDaysDate;
                         }
                         break;
                     }
                 case "4":
                     {
-                        DateTime dateTime4 = date.AddMonths(months);
-                        dateTime4 = dateTime4.AddDays(days);
+                        DateTime computedDate = date.AddMonths(months);
+                        computedDate = computedDate.AddDays(days);
                         List<int> dayList = new List<int>();
                         dayList.Add(fixedDayOne);
                         dayList.Add(fixedDayTwo);
                         dayList.Add(fixedDayThree);
-                        dayList.Add(dateTime4.Day);
+                        dayList.Add(computedDate.Day);
                         // The days are sorted then de-duplicated, so the count is 4 only when the
                         // three fixed days and the computed day are all different; any clash falls
                         // back to the computed date unchanged.
@@ -351,7 +351,7 @@ namespace IxbeNo.SCM.App.Core
                         int count = sortedDays.Length;
                         if (count != 4)
                         {
-                            result = dateTime4;
+                            result = computedDate;
                         }
                         else
                         {
@@ -359,12 +359,12 @@ namespace IxbeNo.SCM.App.Core
                             {
                                 // After de-duplication each value appears once, so at most one
                                 // position matches the computed day.
-                                if (dateTime4.Day == sortedDays[i])
+                                if (computedDate.Day == sortedDays[i])
                                 {
                                     position = i;
                                 }
                             }
-                            DateTime dateTime5 = dateTime4;
+                            DateTime fixedDayDate = computedDate;
                             // The due date moves to the next fixed day after the computed day
                             // within the same month; when the computed day is the largest, it
                             // wraps to the smallest fixed day of that same month, which is
@@ -374,19 +374,19 @@ namespace IxbeNo.SCM.App.Core
                             switch (position)
                             {
                                 case 0:
-                                    dateTime5 = new DateTime(dateTime4.Year, dateTime4.Month, Math.Min(sortedDays[1], DateTime.DaysInMonth(dateTime4.Year, dateTime4.Month)));
+                                    fixedDayDate = new DateTime(computedDate.Year, computedDate.Month, Math.Min(sortedDays[1], DateTime.DaysInMonth(computedDate.Year, computedDate.Month)));
                                     break;
                                 case 1:
-                                    dateTime5 = new DateTime(dateTime4.Year, dateTime4.Month, Math.Min(sortedDays[2], DateTime.DaysInMonth(dateTime4.Year, dateTime4.Month)));
+                                    fixedDayDate = new DateTime(computedDate.Year, computedDate.Month, Math.Min(sortedDays[2], DateTime.DaysInMonth(computedDate.Year, computedDate.Month)));
                                     break;
                                 case 2:
-                                    dateTime5 = new DateTime(dateTime4.Year, dateTime4.Month, Math.Min(sortedDays[3], DateTime.DaysInMonth(dateTime4.Year, dateTime4.Month)));
+                                    fixedDayDate = new DateTime(computedDate.Year, computedDate.Month, Math.Min(sortedDays[3], DateTime.DaysInMonth(computedDate.Year, computedDate.Month)));
                                     break;
                                 case 3:
-                                    dateTime5 = new DateTime(dateTime4.Year, dateTime4.Month, Math.Min(sortedDays[0], DateTime.DaysInMonth(dateTime4.Year, dateTime4.Month)));
+                                    fixedDayDate = new DateTime(computedDate.Year, computedDate.Month, Math.Min(sortedDays[0], DateTime.DaysInMonth(computedDate.Year, computedDate.Month)));
                                     break;
                             }
-                            result = dateTime5;
+                            result = fixedDayDate;
                         }
                         break;
                     }
