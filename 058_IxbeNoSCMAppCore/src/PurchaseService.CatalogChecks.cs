@@ -120,25 +120,25 @@ namespace IxbeNo.SCM.App.Core
             // The dictionary is keyed by organisation id; an entry under key 0 acts as the
             // fallback when the organisation has none of its own.
             Dictionary<long, DynamicObject> obj = GetParametersByCategoryColloctionIgnorePKValue(ctx, category, useCache);
-            DynamicObject obj2 = null;
+            DynamicObject orgParameters = null;
             if (obj.ContainsKey(orgId))
             {
                 // 取当前组织的参数
-                obj2 = obj[orgId];
+                orgParameters = obj[orgId];
             }
             else if (obj.ContainsKey(0))
             {
-                obj2 = obj[0];
+                orgParameters = obj[0];
             }
             // A row whose fparameters was empty is stored as null, so that case also returns the
             // default.
-            if (obj2 == null)
+            if (orgParameters == null)
                 return defvalue;
             // The key has to be a property of the deserialised type; an unknown or blank key gives
             // the default and does not throw.
-            if (!string.IsNullOrWhiteSpace(key) && obj2.DynamicObjectType.Properties.Contains(key))
+            if (!string.IsNullOrWhiteSpace(key) && orgParameters.DynamicObjectType.Properties.Contains(key))
             {
-                return obj2[key];
+                return orgParameters[key];
             }
             return defvalue;
         }
