@@ -459,16 +459,16 @@ order by FDate desc, a.FBILLNO desc, b.FSEQ desc; ", lstMaterialIds.Distinct().C
                 new SqlParam("@supId",KDDbType.Int64,supId),
                 new SqlParam("@purOrgId",KDDbType.Int64,purOrgId)
             };
-            string str2 = string.Empty;
+            string materialFilter = string.Empty;
             // A material id of 0 or less means any material carrying that supplier material
             // number.
             if (matId > 0)
             {
-                str2 = " and b.FMaterialId=@matid ";
+                materialFilter = " and b.FMaterialId=@matid ";
                 param.Add(new SqlParam("@matid", KDDbType.Int64, matId));
             }
 
-            str = string.Format(str, str2);
+            str = string.Format(str, materialFilter);
             param.Add(new SqlParam("@nowDate", KDDbType.DateTime, nowdate));
             return DBUtils.ExecuteDynamicObject(ctx, str, null, null, CommandType.Text, param.ToArray());
         }
