@@ -99,16 +99,16 @@ WHERE T1.FID = {0}", bomId);
                     report["FGetTaxPrice"] = args.GetTaxPrice;
 
                     //取表单元数据
-                    EntryEntity entryEntity1 = quoteFormMetadata.BusinessInfo.GetEntryEntity("FEntity");//产品明细
+                    EntryEntity productEntity = quoteFormMetadata.BusinessInfo.GetEntryEntity("FEntity");//产品明细
                     DynamicObjectCollection entityPointer = report["FEntity"] as DynamicObjectCollection;
                     // A new bill object may already hold default entry rows. Clearing it makes
                     // sure only the rows added below are saved.
                     entityPointer.Clear();
-                    EntryEntity entryEntity2 = quoteFormMetadata.BusinessInfo.GetEntryEntity("FQuoteFeeDetail");//报价附加费
+                    EntryEntity feeEntity = quoteFormMetadata.BusinessInfo.GetEntryEntity("FQuoteFeeDetail");//报价附加费
                     DynamicObjectCollection feeEntityPointer = report["QuoteFeeDetail"] as DynamicObjectCollection;//报价附加费
                     feeEntityPointer.Clear();
                     //t2 分录:产品行
-                    DynamicObject row = new DynamicObject(entryEntity1.DynamicObjectType);
+                    DynamicObject row = new DynamicObject(productEntity.DynamicObjectType);
                     decimal qty = Convert.ToDecimal(simulateItem["FQTY"]);
                     // A zero quantity becomes 1 so the unit price division below cannot divide by
                     // zero. The line then shows a quantity of 1.
@@ -153,7 +153,7 @@ WHERE T1.FID = {0}", bomId);
                             } else if (StringUtils.EqualsIgnoreCase(item.PriceType, "B")) {
                                 afterCost = afterCost + custCostUpAmt;
                             }
-                            DynamicObject feeRow = new DynamicObject(entryEntity2.DynamicObjectType);
+                            DynamicObject feeRow = new DynamicObject(feeEntity.DynamicObjectType);
                             feeRow["FCustPriceType"] = item.PriceType;//价格类型
                             feeRow["FCustCostName"] = item.FeeItemId;//费用项目
                             feeRow["FPrePaidCost"] = item.FeeAmount;//预计发生金额
@@ -334,7 +334,7 @@ WHERE T1.FID = {0}", bomId);
                     decimal priceAmount = decimal.Round(Convert.ToDecimal(simulateItem["FPRICEAMOUNT"]), digitsAmount);//成本价
                     decimal noCostAmt = decimal.Round(Convert.ToDecimal(simulateItem["FNOCOSTEXPENSE"]), digitsAmount);
 
-                    EntryEntity entryEntity2 = quoteFormMetadata.BusinessInfo.GetEntryEntity("FQuoteFeeDetail");//报价附加费
+                    EntryEntity feeEntity = quoteFormMetadata.BusinessInfo.GetEntryEntity("FQuoteFeeDetail");//报价附加费
                     DynamicObjectCollection feeEntityPointer = report["QuoteFeeDetail"] as DynamicObjectCollection;//报价附加费
                     feeEntityPointer.Clear();
                     // This is the same pre-surcharge base as in the branch without co-products.
@@ -349,7 +349,7 @@ WHERE T1.FID = {0}", bomId);
                         } else if (StringUtils.EqualsIgnoreCase(item.PriceType, "B")) {
                             afterCost = afterCost + custCostUpAmt;
                         }
-                        DynamicObject feeRow = new DynamicObject(entryEntity2.DynamicObjectType);
+                        DynamicObject feeRow = new DynamicObject(feeEntity.DynamicObjectType);
                         feeRow["FCustPriceType"] = item.PriceType;//价格类型
                         feeRow["FCustCostName"] = item.FeeItemId;//费用项目
                         feeRow["FPrePaidCost"] = item.FeeAmount;//预计发生金额
