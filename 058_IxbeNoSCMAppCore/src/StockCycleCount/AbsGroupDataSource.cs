@@ -406,10 +406,10 @@ namespace IxbeNo.SCM.App.Core.StockCycleCount
             for (int i = 1; i < count; i++)
             {
                 long value = Convert.ToInt64(listABCEntity[i]["Value"]);
-                long value1 = Convert.ToInt64(listABCEntity[i - 1]["Value"]);
+                long upperValue = Convert.ToInt64(listABCEntity[i - 1]["Value"]);
                 string groupNumber1 = Convert.ToString(listABCEntity[i]["GroupName"]);
 
-                strBuilder.AppendLine(string.Format(@"WHEN t1.FPRICE >= {0} AND t1.FPRICE < {1} THEN t1.FMATERIALID", value, value1));
+                strBuilder.AppendLine(string.Format(@"WHEN t1.FPRICE >= {0} AND t1.FPRICE < {1} THEN t1.FMATERIALID", value, upperValue));
             }
             strBuilder.AppendLine(string.Format(@"WHEN t1.FPRICE < {0} THEN t1.FMATERIALID END) AS FMATERIALID,", maxValue));
 
@@ -464,10 +464,10 @@ namespace IxbeNo.SCM.App.Core.StockCycleCount
             for (int i = 1; i < count; i++)
             {
                 long value = Convert.ToInt64(listABCEntity[i]["Value"]);
-                long value1 = Convert.ToInt64(listABCEntity[i - 1]["Value"]);
+                long upperLimit = Convert.ToInt64(listABCEntity[i - 1]["Value"]);
                 string groupNumber1 = Convert.ToString(listABCEntity[i]["GroupName"]);
 
-                strBuilder.AppendLine(string.Format(@"WHEN t1.FPRICE >= {0} AND t1.FPRICE < {1} THEN t1.FMATERIALID", value, value1));
+                strBuilder.AppendLine(string.Format(@"WHEN t1.FPRICE >= {0} AND t1.FPRICE < {1} THEN t1.FMATERIALID", value, upperLimit));
             }
             strBuilder.AppendLine(string.Format(@"WHEN t1.FPRICE < {0} THEN t1.FMATERIALID END) AS FMATERIALID,", maxValue));
 
