@@ -86,52 +86,52 @@ namespace IxbeNo.SCM.App.Core
                 return true;
             }
             string text = " AND T1.FSTOCKORGID = TM.FUSEORGID";
-            string text2 = " AND T1.FSTOCKORGID = TS.FUSEORGID";
-            string text3 = " AND T1.FSTOCKORGID = TBO.FUSEORGID";
+            string stockShareSql = " AND T1.FSTOCKORGID = TS.FUSEORGID";
+            string bomShareSql = " AND T1.FSTOCKORGID = TBO.FUSEORGID";
             //获取物料、仓库、BOM是否可以跨组织使用的sql片段
-            CommonService.GetBaseDataShareString(ctx, ref text, ref text3, ref text2);
+            CommonService.GetBaseDataShareString(ctx, ref text, ref bomShareSql, ref stockShareSql);
             IDBService service = ServiceHelper.GetService<IDBService>();
             IUnitConvertService service2 = ServiceHelper.GetService<IUnitConvertService>();
             bool result = false;
             try
             {
                 List<SqlObject> list = new List<SqlObject>();
-                List<SqlParam> list2 = new List<SqlParam>();
+                List<SqlParam> sqlParams = new List<SqlParam>();
                 // Null dates on both sides are replaced by this fixed date so that two nulls
                 // compare as equal in the join.
-                string text4 = "{ts'1900-01-01 00:00:00'}";
-                string text5 = "";
+                string nullDateText = "{ts'1900-01-01 00:00:00'}";
+                string isNullFunc = "";
                 if (ctx.DatabaseType == DatabaseType.Oracle)
                 {
-                    text5 = "NVL";
+                    isNullFunc = "NVL";
                 }
                 else
                 {
-                    text5 = "ISNULL";
+                    isNullFunc = "ISNULL";
                 }
                 //根据盘点条件获取符合条件的盘点单
-                string strSQL = string.Format("SELECT ISNULL(T1.FBASEQTY,0) AS FBASEQTY,ISNULL(T1.FSECQTY,0) AS FSECQTY,T1.FID AS FINVID,TC.FENTRYID\r\nFROM T_STK_INVENTORY T1\r\n INNER JOIN T_BD_MATERIAL TM ON T1.FMATERIALID = TM.FMASTERID {0}\r\n  INNER JOIN T_BD_MATERIALSTOCK TMS ON TM.FMATERIALID = TMS.FMATERIALID\r\n INNER JOIN T_BD_STOCK TS ON T1.FSTOCKID = TS.FMASTERID {1}\r\n  {2}\r\n  {3}\r\n LEFT JOIN T_ENG_BOM TBO ON T1.FBOMID = TBO.FMASTERID {4}\r\n LEFT JOIN T_BD_LOTMASTER TLI ON TLI.FMATERIALID = T1.FMATERIALID AND TLI.FMASTERID = T1.FLOT \r\n    AND TLI.FUSEORGID = T1.FSTOCKORGID AND TLI.FBIZTYPE = '1'\r\n LEFT JOIN T_BD_LOTMASTER TLC ON TLC.FMATERIALID = TLI.FMATERIALID AND TLC.FNUMBER = TLI.FNUMBER \r\n    AND TLC.FUSEORGID = TLI.FUSEORGID AND TLC.FBIZTYPE = '2'\r\n  INNER JOIN T_STK_STKCOUNTINPUTENTRY TC ON TC.FSTOCKID=TS.FSTOCKID AND TC.FSTOCKLOCID=T1.FSTOCKLOCID \r\n  AND TC.FSTOCKSTATUSID=T1.FSTOCKSTATUSID \r\n  AND TC.FMATERIALID=TM.FMATERIALID AND TC.FAUXPROPID=T1.FAUXPROPID\r\n  AND TC.FOWNERTYPEID=T1.FOWNERTYPEID AND TC.FOWNERID=TOW.FITEMID \r\n  AND TC.FKEEPERTYPEID=T1.FKEEPERTYPEID AND TC.FKEEPERID = TK.FITEMID \r\n  AND TC.FPROJECTNO = T1.FPROJECTNO AND TC.FMTONO = T1.FMTONO \r\n  AND TC.FBOMID = ISNULL(TBO.FID, 0) AND TC.FLOT = ISNULL(TLC.FLOTID, 0) \r\n  AND ((ISNULL(TC.FPRODUCEDATE, {5})= CASE WHEN TMS.FISEXPPARTOFLOT = '1' THEN ISNULL(TLC.FPRODUCEDATE, {5}) ELSE ISNULL(T1.FPRODUCEDATE, {5}) END )\r\n  AND ISNULL(TC.FEXPIRYDATE, {5}) = CASE WHEN TMS.FISEXPPARTOFLOT = '1' THEN ISNULL(TLC.FEXPIRYDATE, {5}) ELSE ISNULL(T1.FEXPIRYDATE, {5}) END ) ", text, text2, CommonService.GetMultiItemJoinSql(ctx, "T1", "V_ITEMCLASS_KEEPER", "TK", "FKEEPERTYPEID", "FKEEPERID", "FSTOCKORGID", "INNER", false), CommonService.GetMultiItemJoinSql(ctx, "T1", "V_ITEMCLASS_OWNER", "TOW", "FOWNERTYPEID", "FOWNERID", "FSTOCKORGID", "INNER", false), text3, text4);
+                string strSQL = string.Format("SELECT ISNULL(T1.FBASEQTY,0) AS FBASEQTY,ISNULL(T1.FSECQTY,0) AS FSECQTY,T1.FID AS FINVID,TC.FENTRYID\r\nFROM T_STK_INVENTORY T1\r\n INNER JOIN T_BD_MATERIAL TM ON T1.FMATERIALID = TM.FMASTERID {0}\r\n  INNER JOIN T_BD_MATERIALSTOCK TMS ON TM.FMATERIALID = TMS.FMATERIALID\r\n INNER JOIN T_BD_STOCK TS ON T1.FSTOCKID = TS.FMASTERID {1}\r\n  {2}\r\n  {3}\r\n LEFT JOIN T_ENG_BOM TBO ON T1.FBOMID = TBO.FMASTERID {4}\r\n LEFT JOIN T_BD_LOTMASTER TLI ON TLI.FMATERIALID = T1.FMATERIALID AND TLI.FMASTERID = T1.FLOT \r\n    AND TLI.FUSEORGID = T1.FSTOCKORGID AND TLI.FBIZTYPE = '1'\r\n LEFT JOIN T_BD_LOTMASTER TLC ON TLC.FMATERIALID = TLI.FMATERIALID AND TLC.FNUMBER = TLI.FNUMBER \r\n    AND TLC.FUSEORGID = TLI.FUSEORGID AND TLC.FBIZTYPE = '2'\r\n  INNER JOIN T_STK_STKCOUNTINPUTENTRY TC ON TC.FSTOCKID=TS.FSTOCKID AND TC.FSTOCKLOCID=T1.FSTOCKLOCID \r\n  AND TC.FSTOCKSTATUSID=T1.FSTOCKSTATUSID \r\n  AND TC.FMATERIALID=TM.FMATERIALID AND TC.FAUXPROPID=T1.FAUXPROPID\r\n  AND TC.FOWNERTYPEID=T1.FOWNERTYPEID AND TC.FOWNERID=TOW.FITEMID \r\n  AND TC.FKEEPERTYPEID=T1.FKEEPERTYPEID AND TC.FKEEPERID = TK.FITEMID \r\n  AND TC.FPROJECTNO = T1.FPROJECTNO AND TC.FMTONO = T1.FMTONO \r\n  AND TC.FBOMID = ISNULL(TBO.FID, 0) AND TC.FLOT = ISNULL(TLC.FLOTID, 0) \r\n  AND ((ISNULL(TC.FPRODUCEDATE, {5})= CASE WHEN TMS.FISEXPPARTOFLOT = '1' THEN ISNULL(TLC.FPRODUCEDATE, {5}) ELSE ISNULL(T1.FPRODUCEDATE, {5}) END )\r\n  AND ISNULL(TC.FEXPIRYDATE, {5}) = CASE WHEN TMS.FISEXPPARTOFLOT = '1' THEN ISNULL(TLC.FEXPIRYDATE, {5}) ELSE ISNULL(T1.FEXPIRYDATE, {5}) END ) ", text, stockShareSql, CommonService.GetMultiItemJoinSql(ctx, "T1", "V_ITEMCLASS_KEEPER", "TK", "FKEEPERTYPEID", "FKEEPERID", "FSTOCKORGID", "INNER", false), CommonService.GetMultiItemJoinSql(ctx, "T1", "V_ITEMCLASS_OWNER", "TOW", "FOWNERTYPEID", "FOWNERID", "FSTOCKORGID", "INNER", false), bomShareSql, nullDateText);
                 strSQL = TransUtil.Translate(strSQL, (int)ctx.DatabaseType);
                 //更新临时表
-                string text6 = "";
+                string mergeSql = "";
                 if (ctx.DatabaseType == DatabaseType.MS_SQL_Server)
                 {
                     // Only entries with matching inventory are updated. The rest keep 0 quantities
                     // and a null FINVID, so their book quantity is written as 0 and no serials are
                     // listed for them.
-                    text6 = string.Format("/*dialect*/ \r\nmerge into {0} IT \r\nUSING ({1}) IT2\r\nON (IT.FENTRYID = IT2.FENTRYID)\r\nWHEN MATCHED THEN UPDATE SET \r\nIT.FBASEQTY = IT2.FBASEQTY, IT.FSECQTY = IT2.FSECQTY, IT.FINVID = IT2.FINVID ;", tempTableName, strSQL);
+                    mergeSql = string.Format("/*dialect*/ \r\nmerge into {0} IT \r\nUSING ({1}) IT2\r\nON (IT.FENTRYID = IT2.FENTRYID)\r\nWHEN MATCHED THEN UPDATE SET \r\nIT.FBASEQTY = IT2.FBASEQTY, IT.FSECQTY = IT2.FSECQTY, IT.FINVID = IT2.FINVID ;", tempTableName, strSQL);
                 }
                 else
                 {
                     // The row count of the temporary table is passed as a cardinality hint for the
                     // optimizer.
-                    text6 = string.Format("/*dialect*/ \r\nmerge /*+ cardinality(IT {0})*/ into {1} IT \r\nUSING ({2}) IT2\r\nON (IT.FENTRYID = IT2.FENTRYID)\r\nWHEN MATCHED THEN UPDATE SET \r\nIT.FBASEQTY = IT2.FBASEQTY, IT.FSECQTY = IT2.FSECQTY, IT.FINVID = IT2.FINVID ", num, tempTableName, strSQL);
+                    mergeSql = string.Format("/*dialect*/ \r\nmerge /*+ cardinality(IT {0})*/ into {1} IT \r\nUSING ({2}) IT2\r\nON (IT.FENTRYID = IT2.FENTRYID)\r\nWHEN MATCHED THEN UPDATE SET \r\nIT.FBASEQTY = IT2.FBASEQTY, IT.FSECQTY = IT2.FSECQTY, IT.FINVID = IT2.FINVID ", num, tempTableName, strSQL);
                 }
-                list.Add(new SqlObject(text6, list2));
+                list.Add(new SqlObject(mergeSql, sqlParams));
                 #region 更新盘点单
                 //1.基本单位数量
-                text6 = string.Format("merge into T_STK_STKCOUNTINPUTENTRY IT \r\nUSING (SELECT /*+ cardinality(T1 {0})*/ FBASEQTY,FSECQTY, CASE WHEN FACCTOCOUNT = '1' AND FBASEQTY > 0 THEN FBASEQTY ELSE 0 END FBASECOUNTQTY,\r\nCASE WHEN FACCTOCOUNT = '1' AND FSECQTY > 0 THEN FSECQTY ELSE 0 END FSECCOUNTQTY, FENTRYID\r\nFROM {1} T1) IT2\r\nON (IT.FENTRYID = IT2.FENTRYID)\r\nWHEN MATCHED THEN UPDATE SET \r\nIT.FBASEACCTQTY = IT2.FBASEQTY, IT.FSECACCTQTY = IT2.FSECQTY, IT.FBASECOUNTQTY = IT2.FBASECOUNTQTY, \r\nIT.FSECCOUNTQTY = IT2.FSECCOUNTQTY", num, tempTableName);
-                list.Add(new SqlObject(text6, list2));
+                mergeSql = string.Format("merge into T_STK_STKCOUNTINPUTENTRY IT \r\nUSING (SELECT /*+ cardinality(T1 {0})*/ FBASEQTY,FSECQTY, CASE WHEN FACCTOCOUNT = '1' AND FBASEQTY > 0 THEN FBASEQTY ELSE 0 END FBASECOUNTQTY,\r\nCASE WHEN FACCTOCOUNT = '1' AND FSECQTY > 0 THEN FSECQTY ELSE 0 END FSECCOUNTQTY, FENTRYID\r\nFROM {1} T1) IT2\r\nON (IT.FENTRYID = IT2.FENTRYID)\r\nWHEN MATCHED THEN UPDATE SET \r\nIT.FBASEACCTQTY = IT2.FBASEQTY, IT.FSECACCTQTY = IT2.FSECQTY, IT.FBASECOUNTQTY = IT2.FBASECOUNTQTY, \r\nIT.FSECCOUNTQTY = IT2.FSECCOUNTQTY", num, tempTableName);
+                list.Add(new SqlObject(mergeSql, sqlParams));
                 //2.账面数量
                 IUnitConvertService unitService = service2;
                 UnitConvertParam unitConvertParam = new UnitConvertParam(true);
@@ -143,29 +143,29 @@ namespace IxbeNo.SCM.App.Core
                 unitConvertParam.TableName = "T_STK_STKCOUNTINPUTENTRY";
                 unitConvertParam.TableNameAlias = "TR";
                 string unitConvertSql = unitService.GetUnitConvertSql(unitConvertParam);
-                string text7 = TransUtil.Translate(unitConvertSql, (int)ctx.DatabaseType);
+                string unitConvertSelectSql = TransUtil.Translate(unitConvertSql, (int)ctx.DatabaseType);
                 if (ctx.DatabaseType == DatabaseType.MS_SQL_Server)
                 {
                     // This reads FBASEACCTQTY back from the entry table, so it depends on the
                     // base-quantity merge earlier in the same batch having run first. Example:
                     // book 12 base units with numerator 1 and denominator 4 gives 3.
-                    text6 = string.Format("/*dialect*/ \r\nmerge into T_STK_STKCOUNTINPUTENTRY IT \r\nUSING (SELECT T3.FBASEACCTQTY * T2.FCONVERTNUMERATOR / T2.FCONVERTDENOMINATOR FACCTQTY,T1.FENTRYID FROM {0} T1 INNER JOIN \r\n         ({1}) T2 ON T1.FENTRYID = T2.FENTRYID INNER JOIN T_STK_STKCOUNTINPUTENTRY T3 ON T1.FENTRYID = T3.FENTRYID) IT2\r\nON (IT.FENTRYID = IT2.FENTRYID)\r\nWHEN MATCHED THEN UPDATE SET \r\nIT.FACCTQTY = IT2.FACCTQTY ;", tempTableName, text7);
+                    mergeSql = string.Format("/*dialect*/ \r\nmerge into T_STK_STKCOUNTINPUTENTRY IT \r\nUSING (SELECT T3.FBASEACCTQTY * T2.FCONVERTNUMERATOR / T2.FCONVERTDENOMINATOR FACCTQTY,T1.FENTRYID FROM {0} T1 INNER JOIN \r\n         ({1}) T2 ON T1.FENTRYID = T2.FENTRYID INNER JOIN T_STK_STKCOUNTINPUTENTRY T3 ON T1.FENTRYID = T3.FENTRYID) IT2\r\nON (IT.FENTRYID = IT2.FENTRYID)\r\nWHEN MATCHED THEN UPDATE SET \r\nIT.FACCTQTY = IT2.FACCTQTY ;", tempTableName, unitConvertSelectSql);
                 }
                 else
                 {
-                    text6 = string.Format("/*dialect*/ \r\nmerge into T_STK_STKCOUNTINPUTENTRY IT \r\nUSING (SELECT /*+ cardinality(T1 {0})*/ T3.FBASEACCTQTY * T2.FCONVERTNUMERATOR / T2.FCONVERTDENOMINATOR FACCTQTY,T1.FENTRYID FROM {1} T1 INNER JOIN \r\n         ({2}) T2 ON T1.FENTRYID = T2.FENTRYID INNER JOIN T_STK_STKCOUNTINPUTENTRY T3 ON T1.FENTRYID = T3.FENTRYID) IT2\r\nON (IT.FENTRYID = IT2.FENTRYID)\r\nWHEN MATCHED THEN UPDATE SET \r\nIT.FACCTQTY = IT2.FACCTQTY ", num, tempTableName, text7);
+                    mergeSql = string.Format("/*dialect*/ \r\nmerge into T_STK_STKCOUNTINPUTENTRY IT \r\nUSING (SELECT /*+ cardinality(T1 {0})*/ T3.FBASEACCTQTY * T2.FCONVERTNUMERATOR / T2.FCONVERTDENOMINATOR FACCTQTY,T1.FENTRYID FROM {1} T1 INNER JOIN \r\n         ({2}) T2 ON T1.FENTRYID = T2.FENTRYID INNER JOIN T_STK_STKCOUNTINPUTENTRY T3 ON T1.FENTRYID = T3.FENTRYID) IT2\r\nON (IT.FENTRYID = IT2.FENTRYID)\r\nWHEN MATCHED THEN UPDATE SET \r\nIT.FACCTQTY = IT2.FACCTQTY ", num, tempTableName, unitConvertSelectSql);
                 }
-                list.Add(new SqlObject(text6, list2));
+                list.Add(new SqlObject(mergeSql, sqlParams));
                 //3.账面数量
-                string text8 = SqlMetaUtil.GetRoundSqlString("T1.FACCTQTY", "TMU", "TMU.FROUNDTYPE");
+                string roundSql = SqlMetaUtil.GetRoundSqlString("T1.FACCTQTY", "TMU", "TMU.FROUNDTYPE");
                 // Rounds the converted book quantity to the precision and round type of the
                 // entry's unit. It must run after the conversion merge and before the count
                 // quantity is copied from it.
-                text6 = string.Format("merge into T_STK_STKCOUNTINPUTENTRY IT \r\nUSING (SELECT /*+ cardinality(T2 {0})*/ {1} AS FACCTQTY ,T1.FENTRYID\r\n FROM T_STK_STKCOUNTINPUTENTRY T1 INNER JOIN {2} T2 ON T1.FENTRYID = T2.FENTRYID\r\nINNER JOIN T_BD_UNIT TMU \r\n   ON T1.FUNITID = TMU.FUNITID ) IT2 \r\nON (IT.FENTRYID = IT2.FENTRYID)\r\nWHEN MATCHED THEN UPDATE SET \r\nIT.FACCTQTY = IT2.FACCTQTY", num, text8, tempTableName);
-                list.Add(new SqlObject(text6, list2));
+                mergeSql = string.Format("merge into T_STK_STKCOUNTINPUTENTRY IT \r\nUSING (SELECT /*+ cardinality(T2 {0})*/ {1} AS FACCTQTY ,T1.FENTRYID\r\n FROM T_STK_STKCOUNTINPUTENTRY T1 INNER JOIN {2} T2 ON T1.FENTRYID = T2.FENTRYID\r\nINNER JOIN T_BD_UNIT TMU \r\n   ON T1.FUNITID = TMU.FUNITID ) IT2 \r\nON (IT.FENTRYID = IT2.FENTRYID)\r\nWHEN MATCHED THEN UPDATE SET \r\nIT.FACCTQTY = IT2.FACCTQTY", num, roundSql, tempTableName);
+                list.Add(new SqlObject(mergeSql, sqlParams));
                 //4.盘点数量
-                text6 = string.Format("merge into T_STK_STKCOUNTINPUTENTRY IT \r\nUSING (SELECT /*+ cardinality(T1 {0})*/ T1.FENTRYID, CASE WHEN T1.FACCTOCOUNT = '1' AND T2.FACCTQTY > 0 THEN T2.FACCTQTY ELSE 0 END FCOUNTQTY  \r\nFROM {1} T1 INNER JOIN T_STK_STKCOUNTINPUTENTRY T2 ON T1.FENTRYID = T2.FENTRYID) IT2\r\nON (IT.FENTRYID = IT2.FENTRYID)\r\nWHEN MATCHED THEN UPDATE SET \r\nIT.FCOUNTQTY = IT2.FCOUNTQTY ", num, tempTableName);
-                list.Add(new SqlObject(text6, list2));
+                mergeSql = string.Format("merge into T_STK_STKCOUNTINPUTENTRY IT \r\nUSING (SELECT /*+ cardinality(T1 {0})*/ T1.FENTRYID, CASE WHEN T1.FACCTOCOUNT = '1' AND T2.FACCTQTY > 0 THEN T2.FACCTQTY ELSE 0 END FCOUNTQTY  \r\nFROM {1} T1 INNER JOIN T_STK_STKCOUNTINPUTENTRY T2 ON T1.FENTRYID = T2.FENTRYID) IT2\r\nON (IT.FENTRYID = IT2.FENTRYID)\r\nWHEN MATCHED THEN UPDATE SET \r\nIT.FCOUNTQTY = IT2.FCOUNTQTY ", num, tempTableName);
+                list.Add(new SqlObject(mergeSql, sqlParams));
                 //辅助单位
                 UnitConvertParam unitConvertParam2 = new UnitConvertParam(true);
                 unitConvertParam2.TablePrimaryKey = "FENTRYID";
@@ -176,33 +176,33 @@ namespace IxbeNo.SCM.App.Core
                 unitConvertParam2.TableName = "T_STK_STKCOUNTINPUTENTRY";
                 unitConvertParam2.TableNameAlias = "TR";
                 unitConvertSql = unitService.GetUnitConvertSql(unitConvertParam2);
-                text7 = TransUtil.Translate(unitConvertSql, (int)ctx.DatabaseType);
+                unitConvertSelectSql = TransUtil.Translate(unitConvertSql, (int)ctx.DatabaseType);
                 if (ctx.DatabaseType == DatabaseType.MS_SQL_Server)
                 {
-                    text6 = string.Format("/*dialect*/ \r\nmerge into T_STK_STKCOUNTINPUTENTRY IT \r\nUSING (SELECT T3.FSECACCTQTY * T2.FCONVERTNUMERATOR / T2.FCONVERTDENOMINATOR FEXTSECACCTQTY,T1.FENTRYID FROM {0} T1 INNER JOIN \r\n         ({1}) T2 ON T1.FENTRYID = T2.FENTRYID INNER JOIN T_STK_STKCOUNTINPUTENTRY T3 ON T1.FENTRYID = T3.FENTRYID) IT2\r\nON (IT.FENTRYID = IT2.FENTRYID)\r\nWHEN MATCHED THEN UPDATE SET \r\nIT.FEXTSECACCTQTY = IT2.FEXTSECACCTQTY ;", tempTableName, text7);
+                    mergeSql = string.Format("/*dialect*/ \r\nmerge into T_STK_STKCOUNTINPUTENTRY IT \r\nUSING (SELECT T3.FSECACCTQTY * T2.FCONVERTNUMERATOR / T2.FCONVERTDENOMINATOR FEXTSECACCTQTY,T1.FENTRYID FROM {0} T1 INNER JOIN \r\n         ({1}) T2 ON T1.FENTRYID = T2.FENTRYID INNER JOIN T_STK_STKCOUNTINPUTENTRY T3 ON T1.FENTRYID = T3.FENTRYID) IT2\r\nON (IT.FENTRYID = IT2.FENTRYID)\r\nWHEN MATCHED THEN UPDATE SET \r\nIT.FEXTSECACCTQTY = IT2.FEXTSECACCTQTY ;", tempTableName, unitConvertSelectSql);
                 }
                 else
                 {
-                    text6 = string.Format("/*dialect*/ \r\nmerge into T_STK_STKCOUNTINPUTENTRY IT \r\nUSING (SELECT /*+ cardinality(T1 {0})*/ T3.FSECACCTQTY * T2.FCONVERTNUMERATOR / T2.FCONVERTDENOMINATOR FEXTSECACCTQTY,T1.FENTRYID FROM {1} T1 INNER JOIN \r\n         ({2}) T2 ON T1.FENTRYID = T2.FENTRYID INNER JOIN T_STK_STKCOUNTINPUTENTRY T3 ON T1.FENTRYID = T3.FENTRYID) IT2\r\nON (IT.FENTRYID = IT2.FENTRYID)\r\nWHEN MATCHED THEN UPDATE SET \r\nIT.FEXTSECACCTQTY = IT2.FEXTSECACCTQTY ", num, tempTableName, text7);
+                    mergeSql = string.Format("/*dialect*/ \r\nmerge into T_STK_STKCOUNTINPUTENTRY IT \r\nUSING (SELECT /*+ cardinality(T1 {0})*/ T3.FSECACCTQTY * T2.FCONVERTNUMERATOR / T2.FCONVERTDENOMINATOR FEXTSECACCTQTY,T1.FENTRYID FROM {1} T1 INNER JOIN \r\n         ({2}) T2 ON T1.FENTRYID = T2.FENTRYID INNER JOIN T_STK_STKCOUNTINPUTENTRY T3 ON T1.FENTRYID = T3.FENTRYID) IT2\r\nON (IT.FENTRYID = IT2.FENTRYID)\r\nWHEN MATCHED THEN UPDATE SET \r\nIT.FEXTSECACCTQTY = IT2.FEXTSECACCTQTY ", num, tempTableName, unitConvertSelectSql);
                 }
-                list.Add(new SqlObject(text6, list2));
+                list.Add(new SqlObject(mergeSql, sqlParams));
                 // Rounds using the precision of the extra auxiliary unit rather than the main
                 // unit.
-                text8 = SqlMetaUtil.GetRoundSqlString("T1.FEXTSECACCTQTY", "TMU", "TMU.FROUNDTYPE");
-                text6 = string.Format("merge into T_STK_STKCOUNTINPUTENTRY IT \r\nUSING (SELECT /*+ cardinality(T2 {0})*/ {1} AS FEXTSECACCTQTY ,T1.FENTRYID\r\n FROM T_STK_STKCOUNTINPUTENTRY T1 INNER JOIN {2} T2 ON T1.FENTRYID = T2.FENTRYID \r\nINNER JOIN T_BD_UNIT TMU \r\n   ON T1.FEXTAUXUNITID = TMU.FUNITID ) IT2 \r\nON (IT.FENTRYID = IT2.FENTRYID)\r\nWHEN MATCHED THEN UPDATE SET \r\nIT.FEXTSECACCTQTY = IT2.FEXTSECACCTQTY", num, text8, tempTableName);
-                list.Add(new SqlObject(text6, list2));
+                roundSql = SqlMetaUtil.GetRoundSqlString("T1.FEXTSECACCTQTY", "TMU", "TMU.FROUNDTYPE");
+                mergeSql = string.Format("merge into T_STK_STKCOUNTINPUTENTRY IT \r\nUSING (SELECT /*+ cardinality(T2 {0})*/ {1} AS FEXTSECACCTQTY ,T1.FENTRYID\r\n FROM T_STK_STKCOUNTINPUTENTRY T1 INNER JOIN {2} T2 ON T1.FENTRYID = T2.FENTRYID \r\nINNER JOIN T_BD_UNIT TMU \r\n   ON T1.FEXTAUXUNITID = TMU.FUNITID ) IT2 \r\nON (IT.FENTRYID = IT2.FENTRYID)\r\nWHEN MATCHED THEN UPDATE SET \r\nIT.FEXTSECACCTQTY = IT2.FEXTSECACCTQTY", num, roundSql, tempTableName);
+                list.Add(new SqlObject(mergeSql, sqlParams));
                 // The extra auxiliary count quantity follows the same rule as the base count: the
                 // rounded book value when the default applies and it is positive, otherwise 0.
-                text6 = string.Format("merge into T_STK_STKCOUNTINPUTENTRY IT \r\nUSING (SELECT /*+ cardinality(T1 {0})*/ T1.FENTRYID,CASE WHEN T1.FACCTOCOUNT = '1' AND T2.FEXTSECACCTQTY > 0 THEN T2.FEXTSECACCTQTY ELSE 0 END FEXTAUXUNITQTY \r\nFROM {1} T1 INNER JOIN T_STK_STKCOUNTINPUTENTRY T2 ON T1.FENTRYID = T2.FENTRYID ) IT2\r\nON (IT.FENTRYID = IT2.FENTRYID)\r\nWHEN MATCHED THEN UPDATE SET \r\nIT.FEXTAUXUNITQTY = IT2.FEXTAUXUNITQTY ", num, tempTableName);
-                list.Add(new SqlObject(text6, list2));
+                mergeSql = string.Format("merge into T_STK_STKCOUNTINPUTENTRY IT \r\nUSING (SELECT /*+ cardinality(T1 {0})*/ T1.FENTRYID,CASE WHEN T1.FACCTOCOUNT = '1' AND T2.FEXTSECACCTQTY > 0 THEN T2.FEXTSECACCTQTY ELSE 0 END FEXTAUXUNITQTY \r\nFROM {1} T1 INNER JOIN T_STK_STKCOUNTINPUTENTRY T2 ON T1.FENTRYID = T2.FENTRYID ) IT2\r\nON (IT.FENTRYID = IT2.FENTRYID)\r\nWHEN MATCHED THEN UPDATE SET \r\nIT.FEXTAUXUNITQTY = IT2.FEXTAUXUNITQTY ", num, tempTableName);
+                list.Add(new SqlObject(mergeSql, sqlParams));
                 //盘盈盘亏数量
-                text6 = string.Format("merge into T_STK_STKCOUNTINPUTENTRY IT \r\nUSING (SELECT /*+ cardinality(T2 {0})*/ CASE WHEN T1.FBASECOUNTQTY > T1.FBASEACCTQTY THEN T1.FBASECOUNTQTY - T1.FBASEACCTQTY ELSE 0 END AS FBASEGAINQTY,\r\nCASE WHEN T1.FBASECOUNTQTY > T1.FBASEACCTQTY THEN T1.FCOUNTQTY - T1.FACCTQTY ELSE 0 END AS FGAINQTY,\r\nCASE WHEN T1.FBASECOUNTQTY > T1.FBASEACCTQTY THEN T1.FSECCOUNTQTY - T1.FSECACCTQTY ELSE 0 END AS FSECGAINQTY,\r\nCASE WHEN T1.FBASECOUNTQTY > T1.FBASEACCTQTY THEN T1.FEXTAUXUNITQTY - T1.FEXTSECACCTQTY ELSE 0 END AS FEXTSECGAINQTY,\r\nCASE WHEN T1.FBASECOUNTQTY < T1.FBASEACCTQTY THEN T1.FBASEACCTQTY - T1.FBASECOUNTQTY ELSE 0 END AS FBASELOSSQTY,\r\nCASE WHEN T1.FBASECOUNTQTY < T1.FBASEACCTQTY THEN T1.FACCTQTY - T1.FCOUNTQTY ELSE 0 END AS FLOSSQTY,\r\nCASE WHEN T1.FBASECOUNTQTY < T1.FBASEACCTQTY THEN T1.FSECACCTQTY - T1.FSECCOUNTQTY ELSE 0 END AS FSECLOSSQTY,\r\nCASE WHEN T1.FBASECOUNTQTY < T1.FBASEACCTQTY THEN T1.FEXTSECACCTQTY - T1.FEXTAUXUNITQTY ELSE 0 END AS FEXTSECLOSSQTY,\r\nCASE WHEN T1.FBASEACCTQTY = 0 AND T1.FBASECOUNTQTY <> 0 THEN 9999.0 \r\nWHEN T1.FBASEACCTQTY = T1.FBASECOUNTQTY THEN 0.0\r\nWHEN T1.FBASECOUNTQTY > T1.FBASEACCTQTY AND T1.FBASEACCTQTY <> 0 THEN ROUND(ABS((T1.FBASECOUNTQTY - T1.FBASEACCTQTY)/T1.FBASEACCTQTY)*100.0,2)\r\nWHEN T1.FBASEACCTQTY > T1.FBASECOUNTQTY AND T1.FBASEACCTQTY <> 0 THEN ROUND(ABS((T1.FBASEACCTQTY - T1.FBASECOUNTQTY)/T1.FBASEACCTQTY)*(-100.0),2) END\r\n AS FCOUNTERROR,T1.FENTRYID\r\n FROM T_STK_STKCOUNTINPUTENTRY T1 INNER JOIN {1} T2 ON T1.FENTRYID = T2.FENTRYID) IT2\r\nON (IT.FENTRYID = IT2.FENTRYID)\r\nWHEN MATCHED THEN UPDATE SET \r\nIT.FBASEGAINQTY = IT2.FBASEGAINQTY, IT.FGAINQTY = IT2.FGAINQTY, IT.FSECGAINQTY = IT2.FSECGAINQTY,    \r\nIT.FBASELOSSQTY = IT2.FBASELOSSQTY, IT.FLOSSQTY = IT2.FLOSSQTY, IT.FSECLOSSQTY = IT2.FSECLOSSQTY,    \r\nIT.FCOUNTERROR = IT2.FCOUNTERROR, IT.FEXTSECGAINQTY = IT2.FEXTSECGAINQTY, IT.FEXTSECLOSSQTY = IT2.FEXTSECLOSSQTY", num, tempTableName);
-                list.Add(new SqlObject(text6, list2));
+                mergeSql = string.Format("merge into T_STK_STKCOUNTINPUTENTRY IT \r\nUSING (SELECT /*+ cardinality(T2 {0})*/ CASE WHEN T1.FBASECOUNTQTY > T1.FBASEACCTQTY THEN T1.FBASECOUNTQTY - T1.FBASEACCTQTY ELSE 0 END AS FBASEGAINQTY,\r\nCASE WHEN T1.FBASECOUNTQTY > T1.FBASEACCTQTY THEN T1.FCOUNTQTY - T1.FACCTQTY ELSE 0 END AS FGAINQTY,\r\nCASE WHEN T1.FBASECOUNTQTY > T1.FBASEACCTQTY THEN T1.FSECCOUNTQTY - T1.FSECACCTQTY ELSE 0 END AS FSECGAINQTY,\r\nCASE WHEN T1.FBASECOUNTQTY > T1.FBASEACCTQTY THEN T1.FEXTAUXUNITQTY - T1.FEXTSECACCTQTY ELSE 0 END AS FEXTSECGAINQTY,\r\nCASE WHEN T1.FBASECOUNTQTY < T1.FBASEACCTQTY THEN T1.FBASEACCTQTY - T1.FBASECOUNTQTY ELSE 0 END AS FBASELOSSQTY,\r\nCASE WHEN T1.FBASECOUNTQTY < T1.FBASEACCTQTY THEN T1.FACCTQTY - T1.FCOUNTQTY ELSE 0 END AS FLOSSQTY,\r\nCASE WHEN T1.FBASECOUNTQTY < T1.FBASEACCTQTY THEN T1.FSECACCTQTY - T1.FSECCOUNTQTY ELSE 0 END AS FSECLOSSQTY,\r\nCASE WHEN T1.FBASECOUNTQTY < T1.FBASEACCTQTY THEN T1.FEXTSECACCTQTY - T1.FEXTAUXUNITQTY ELSE 0 END AS FEXTSECLOSSQTY,\r\nCASE WHEN T1.FBASEACCTQTY = 0 AND T1.FBASECOUNTQTY <> 0 THEN 9999.0 \r\nWHEN T1.FBASEACCTQTY = T1.FBASECOUNTQTY THEN 0.0\r\nWHEN T1.FBASECOUNTQTY > T1.FBASEACCTQTY AND T1.FBASEACCTQTY <> 0 THEN ROUND(ABS((T1.FBASECOUNTQTY - T1.FBASEACCTQTY)/T1.FBASEACCTQTY)*100.0,2)\r\nWHEN T1.FBASEACCTQTY > T1.FBASECOUNTQTY AND T1.FBASEACCTQTY <> 0 THEN ROUND(ABS((T1.FBASEACCTQTY - T1.FBASECOUNTQTY)/T1.FBASEACCTQTY)*(-100.0),2) END\r\n AS FCOUNTERROR,T1.FENTRYID\r\n FROM T_STK_STKCOUNTINPUTENTRY T1 INNER JOIN {1} T2 ON T1.FENTRYID = T2.FENTRYID) IT2\r\nON (IT.FENTRYID = IT2.FENTRYID)\r\nWHEN MATCHED THEN UPDATE SET \r\nIT.FBASEGAINQTY = IT2.FBASEGAINQTY, IT.FGAINQTY = IT2.FGAINQTY, IT.FSECGAINQTY = IT2.FSECGAINQTY,    \r\nIT.FBASELOSSQTY = IT2.FBASELOSSQTY, IT.FLOSSQTY = IT2.FLOSSQTY, IT.FSECLOSSQTY = IT2.FSECLOSSQTY,    \r\nIT.FCOUNTERROR = IT2.FCOUNTERROR, IT.FEXTSECGAINQTY = IT2.FEXTSECGAINQTY, IT.FEXTSECLOSSQTY = IT2.FEXTSECLOSSQTY", num, tempTableName);
+                list.Add(new SqlObject(mergeSql, sqlParams));
                 //序列号跟着引用
-                list.AddRange(this.GetBackUpSerialQty(ctx, service2, text5, tempTableName, num));
+                list.AddRange(this.GetBackUpSerialQty(ctx, service2, isNullFunc, tempTableName, num));
                 //盘点备盘时间
-                list.Add(new SqlObject(string.Format(" UPDATE T_STK_STKCOUNTINPUTENTRY SET FGETBACKUPDATE = GETDATE() \r\nwhere EXISTS (SELECT /*+ cardinality(T2 {0})*/ 1 FROM {1} T2 WHERE T_STK_STKCOUNTINPUTENTRY.FENTRYID=T2.FENTRYID)", num, tempTableName), list2));
-                list.Add(new SqlObject(string.Format(" UPDATE T_STK_STKCOUNTINPUT SET FBACKUPDATE = GETDATE() \r\nwhere EXISTS (SELECT /*+ cardinality(T2 {0})*/ 1 FROM {1} T2 WHERE T_STK_STKCOUNTINPUT.FID=T2.FID)", num, tempTableName), list2));
+                list.Add(new SqlObject(string.Format(" UPDATE T_STK_STKCOUNTINPUTENTRY SET FGETBACKUPDATE = GETDATE() \r\nwhere EXISTS (SELECT /*+ cardinality(T2 {0})*/ 1 FROM {1} T2 WHERE T_STK_STKCOUNTINPUTENTRY.FENTRYID=T2.FENTRYID)", num, tempTableName), sqlParams));
+                list.Add(new SqlObject(string.Format(" UPDATE T_STK_STKCOUNTINPUT SET FBACKUPDATE = GETDATE() \r\nwhere EXISTS (SELECT /*+ cardinality(T2 {0})*/ 1 FROM {1} T2 WHERE T_STK_STKCOUNTINPUT.FID=T2.FID)", num, tempTableName), sqlParams));
                 #endregion
                 DBUtils.ExecuteBatch(ctx, list);
                 // This runs after the batch, because it reads FINVID from the temporary table as
@@ -221,7 +221,7 @@ namespace IxbeNo.SCM.App.Core
         private List<SqlObject> GetBackUpSerialQty(Context ctx, IUnitConvertService unitService, string nullStr, string tempTableName, int cnt)
         {
             List<SqlObject> list = new List<SqlObject>();
-            List<SqlParam> list2 = new List<SqlParam>();
+            List<SqlParam> serialSqlParams = new List<SqlParam>();
             UnitConvertParam unitConvertParam = new UnitConvertParam(true);
             unitConvertParam.TablePrimaryKey = "FENTRYID";
             unitConvertParam.MaterialFieldName = "FMATERIALID";
@@ -243,15 +243,15 @@ namespace IxbeNo.SCM.App.Core
             {
                 sql = string.Format("/*dialect*/ \r\nmerge into T_STK_STKCOUNTINPUTENTRY_T IT \r\nUSING (SELECT /*+ cardinality(T3 {0})*/ T1.FBASEGAINQTY * T2.FCONVERTNUMERATOR / T2.FCONVERTDENOMINATOR AS FSNGAINQTY, \r\n              T1.FBASELOSSQTY * T2.FCONVERTNUMERATOR / T2.FCONVERTDENOMINATOR AS FSNLOSSQTY,T1.FENTRYID\r\n         FROM T_STK_STKCOUNTINPUTENTRY T1 INNER JOIN ({1}) T2 ON T1.FENTRYID = T2.FENTRYID \r\n        INNER JOIN {2} T3 ON T1.FENTRYID = T3.FENTRYID  ) IT2\r\nON (IT.FENTRYID = IT2.FENTRYID)\r\nWHEN MATCHED THEN UPDATE SET \r\nIT.FSNGAINQTY = IT2.FSNGAINQTY,IT.FSNLOSSQTY = IT2.FSNLOSSQTY", cnt, text, tempTableName);
             }
-            list.Add(new SqlObject(sql, list2));
-            string text2 = SqlMetaUtil.GetRoundSqlString("TT.FSNGAINQTY", "TMU", "TMU.FROUNDTYPE");
-            sql = string.Format("merge into T_STK_STKCOUNTINPUTENTRY_T IT \r\nUSING (SELECT /*+ cardinality(T2 {0})*/ {1} AS FSNGAINQTY ,T1.FENTRYID\r\n FROM T_STK_STKCOUNTINPUTENTRY T1 INNER JOIN T_STK_STKCOUNTINPUTENTRY_T TT ON T1.FENTRYID = TT.FENTRYID\r\nINNER JOIN {2} T2 ON T1.FENTRYID = T2.FENTRYID\r\nINNER JOIN T_BD_UNIT TMU ON T1.FSNUNITID = TMU.FUNITID) IT2 \r\nON (IT.FENTRYID = IT2.FENTRYID)\r\nWHEN MATCHED THEN UPDATE SET \r\nIT.FSNGAINQTY = IT2.FSNGAINQTY ", cnt, text2, tempTableName);
-            list.Add(new SqlObject(sql, list2));
+            list.Add(new SqlObject(sql, serialSqlParams));
+            string serialRoundSql = SqlMetaUtil.GetRoundSqlString("TT.FSNGAINQTY", "TMU", "TMU.FROUNDTYPE");
+            sql = string.Format("merge into T_STK_STKCOUNTINPUTENTRY_T IT \r\nUSING (SELECT /*+ cardinality(T2 {0})*/ {1} AS FSNGAINQTY ,T1.FENTRYID\r\n FROM T_STK_STKCOUNTINPUTENTRY T1 INNER JOIN T_STK_STKCOUNTINPUTENTRY_T TT ON T1.FENTRYID = TT.FENTRYID\r\nINNER JOIN {2} T2 ON T1.FENTRYID = T2.FENTRYID\r\nINNER JOIN T_BD_UNIT TMU ON T1.FSNUNITID = TMU.FUNITID) IT2 \r\nON (IT.FENTRYID = IT2.FENTRYID)\r\nWHEN MATCHED THEN UPDATE SET \r\nIT.FSNGAINQTY = IT2.FSNGAINQTY ", cnt, serialRoundSql, tempTableName);
+            list.Add(new SqlObject(sql, serialSqlParams));
             // The same rounding expression is reused for the loss column by swapping the field
             // name.
-            text2 = text2.Replace("TT.FSNGAINQTY", "TT.FSNLOSSQTY");
-            sql = string.Format("merge into T_STK_STKCOUNTINPUTENTRY_T IT \r\nUSING (SELECT /*+ cardinality(T2 {0})*/ {1} AS FSNLOSSQTY ,T1.FENTRYID\r\n FROM T_STK_STKCOUNTINPUTENTRY T1 INNER JOIN T_STK_STKCOUNTINPUTENTRY_T TT ON T1.FENTRYID = TT.FENTRYID\r\nINNER JOIN {2} T2 ON T1.FENTRYID = T2.FENTRYID\r\nINNER JOIN T_BD_UNIT TMU ON T1.FSNUNITID = TMU.FUNITID ) IT2 \r\nON (IT.FENTRYID = IT2.FENTRYID)\r\nWHEN MATCHED THEN UPDATE SET \r\nIT.FSNLOSSQTY = IT2.FSNLOSSQTY ", cnt, text2, tempTableName);
-            list.Add(new SqlObject(sql, list2));
+            serialRoundSql = serialRoundSql.Replace("TT.FSNGAINQTY", "TT.FSNLOSSQTY");
+            sql = string.Format("merge into T_STK_STKCOUNTINPUTENTRY_T IT \r\nUSING (SELECT /*+ cardinality(T2 {0})*/ {1} AS FSNLOSSQTY ,T1.FENTRYID\r\n FROM T_STK_STKCOUNTINPUTENTRY T1 INNER JOIN T_STK_STKCOUNTINPUTENTRY_T TT ON T1.FENTRYID = TT.FENTRYID\r\nINNER JOIN {2} T2 ON T1.FENTRYID = T2.FENTRYID\r\nINNER JOIN T_BD_UNIT TMU ON T1.FSNUNITID = TMU.FUNITID ) IT2 \r\nON (IT.FENTRYID = IT2.FENTRYID)\r\nWHEN MATCHED THEN UPDATE SET \r\nIT.FSNLOSSQTY = IT2.FSNLOSSQTY ", cnt, serialRoundSql, tempTableName);
+            list.Add(new SqlObject(sql, serialSqlParams));
             return list;
         }
 
@@ -274,69 +274,69 @@ namespace IxbeNo.SCM.App.Core
                 // Rows are sorted by entry and then serial number so that FSEQ restarts at 1 for
                 // each entry. For example, entry 5 gets 1, 2, 3 and entry 6 gets 1 again.
                 DataRow[] array = dataTable.Select("", " FENTRYID,FSERIALNO ");
-                DataTable dataTable2 = new DataTable("T_STK_STKCOUNTINPUTSERIAL");
-                dataTable2.Columns.Add(new DataColumn
+                DataTable serialTable = new DataTable("T_STK_STKCOUNTINPUTSERIAL");
+                serialTable.Columns.Add(new DataColumn
                 {
                     AllowDBNull = false,
                     ColumnName = "FENTRYID",
                     DataType = typeof(long),
-                    DefaultValue = (object)0
+                    DefaultValue = 0
                 });
-                dataTable2.Columns.Add(new DataColumn
+                serialTable.Columns.Add(new DataColumn
                 {
                     AllowDBNull = false,
                     ColumnName = "FDETAILID",
                     DataType = typeof(long),
-                    DefaultValue = (object)0
+                    DefaultValue = 0
                 });
-                dataTable2.Columns.Add(new DataColumn
+                serialTable.Columns.Add(new DataColumn
                 {
                     AllowDBNull = false,
                     ColumnName = "FSEQ",
                     DataType = typeof(int),
-                    DefaultValue = (object)0
+                    DefaultValue = 0
                 });
-                dataTable2.Columns.Add(new DataColumn
+                serialTable.Columns.Add(new DataColumn
                 {
                     AllowDBNull = false,
                     ColumnName = "FSERIALNO",
                     DataType = typeof(string),
-                    DefaultValue = (object)""
+                    DefaultValue = ""
                 });
-                dataTable2.Columns.Add(new DataColumn
+                serialTable.Columns.Add(new DataColumn
                 {
                     AllowDBNull = false,
                     ColumnName = "FSTATUS",
                     DataType = typeof(string),
-                    DefaultValue = (object)0
+                    DefaultValue = 0
                 });
-                dataTable2.Columns.Add(new DataColumn
+                serialTable.Columns.Add(new DataColumn
                 {
                     AllowDBNull = false,
                     ColumnName = "FISGAIN",
                     DataType = typeof(string),
-                    DefaultValue = (object)0
+                    DefaultValue = 0
                 });
-                dataTable2.Columns.Add(new DataColumn
+                serialTable.Columns.Add(new DataColumn
                 {
                     AllowDBNull = false,
                     ColumnName = "FISLOSS",
                     DataType = typeof(string),
-                    DefaultValue = (object)0
+                    DefaultValue = 0
                 });
-                dataTable2.Columns.Add(new DataColumn
+                serialTable.Columns.Add(new DataColumn
                 {
                     AllowDBNull = false,
                     ColumnName = "FISACCOUNT",
                     DataType = typeof(string),
-                    DefaultValue = (object)0
+                    DefaultValue = 0
                 });
-                dataTable2.Columns.Add(new DataColumn
+                serialTable.Columns.Add(new DataColumn
                 {
                     AllowDBNull = false,
                     ColumnName = "FSERIALID",
                     DataType = typeof(long),
-                    DefaultValue = (object)0
+                    DefaultValue = 0
                 });
                 IDBService service = ServiceHelper.GetService<IDBService>();
                 List<long> list = new List<long>();
@@ -345,33 +345,33 @@ namespace IxbeNo.SCM.App.Core
                 list = service.GetSequenceInt64(ctx, "T_STK_STKCOUNTINPUTSERIAL", dataTable.Rows.Count).ToList<long>();
                 int index = 0;
                 int num = 1;
-                long num2 = 0L;
-                DataRow[] array2 = array;
-                foreach (DataRow dataRow in array2)
+                long lastEntryId = 0L;
+                DataRow[] sortedRows = array;
+                foreach (DataRow dataRow in sortedRows)
                 {
-                    long num3 = Convert.ToInt64(dataRow["FENTRYID"]);
-                    if (num3 != num2)
+                    long entryId = Convert.ToInt64(dataRow["FENTRYID"]);
+                    if (entryId != lastEntryId)
                     {
                         num = 1;
-                        num2 = num3;
+                        lastEntryId = entryId;
                     }
-                    DataRow dataRow2 = dataTable2.NewRow();
-                    dataRow2.BeginEdit();
-                    dataRow2["FENTRYID"] = num3;
-                    dataRow2["FDETAILID"] = list[index];
-                    dataRow2["FSEQ"] = num;
-                    dataRow2["FSERIALNO"] = dataRow["FSERIALNO"];
-                    dataRow2["FSERIALID"] = dataRow["FSERIALID"];
-                    dataRow2["FSTATUS"] = "1";
-                    dataRow2["FISGAIN"] = "0";
-                    dataRow2["FISLOSS"] = "0";
-                    dataRow2["FISACCOUNT"] = "1";
-                    dataRow2.EndEdit();
-                    dataTable2.Rows.Add(dataRow2);
+                    DataRow serialRow = serialTable.NewRow();
+                    serialRow.BeginEdit();
+                    serialRow["FENTRYID"] = entryId;
+                    serialRow["FDETAILID"] = list[index];
+                    serialRow["FSEQ"] = num;
+                    serialRow["FSERIALNO"] = dataRow["FSERIALNO"];
+                    serialRow["FSERIALID"] = dataRow["FSERIALID"];
+                    serialRow["FSTATUS"] = "1";
+                    serialRow["FISGAIN"] = "0";
+                    serialRow["FISLOSS"] = "0";
+                    serialRow["FISACCOUNT"] = "1";
+                    serialRow.EndEdit();
+                    serialTable.Rows.Add(serialRow);
                     index++;
                     num++;
                 }
-                DBUtils.BulkInserts(ctx, "", "", dataTable2);
+                DBUtils.BulkInserts(ctx, "", "", serialTable);
             }
         }
     }
