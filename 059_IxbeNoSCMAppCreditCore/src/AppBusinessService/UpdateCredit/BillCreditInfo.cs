@@ -602,9 +602,9 @@ WHERE T1.FCUSTID = @custId AND T2.FUSEORGID=@useorgId ";
             //如果查到有数据，则表示要校验的客户和客户档案中的客户不是同一个人
             if (!Kingdee.BOS.Util.ObjectUtils.IsNullOrEmpty(dyco) && dyco.Count > 0)
             {
-                foreach (var item2 in dyco)
+                foreach (var expCustRow in dyco)
                 {
-                    var custId = Convert.ToInt64(item2["FEXPCUSTMASTERID"]);
+                    var custId = Convert.ToInt64(expCustRow["FEXPCUSTMASTERID"]);
                     if (this.BillCustMasterId == custId)
                     {
                         WriteCustArchiveExceptionUserBehaviorLog(this.ctx);
