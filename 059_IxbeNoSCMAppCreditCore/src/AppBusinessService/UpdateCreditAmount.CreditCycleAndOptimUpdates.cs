@@ -33,38 +33,38 @@ namespace IxbeNo.SCM.App.Credit.Core.AppBusinessService
 			int num = 0;
 			if (this.creditSysParam.CtrlObjectCustomer)
 			{
-				int num2 = this.InsertSingleCreArchivesData(ctx, creditArcheiveTmpTable, billFormId, byOper, "BD_Customer");
-				num += num2;
+				int insertedCount = this.InsertSingleCreArchivesData(ctx, creditArcheiveTmpTable, billFormId, byOper, "BD_Customer");
+				num += insertedCount;
 			}
 			if (this.creditSysParam.CtrlObjectGroupCustomer)
 			{
-				int num2 = this.InsertSingleCreArchivesData(ctx, creditArcheiveTmpTable, billFormId, byOper, "BD_GroupCustomer");
-				num += num2;
+				int insertedCount = this.InsertSingleCreArchivesData(ctx, creditArcheiveTmpTable, billFormId, byOper, "BD_GroupCustomer");
+				num += insertedCount;
 			}
 			if (this.creditSysParam.CtrlObjectSaleDept)
 			{
-				int num2 = this.InsertSingleCreArchivesData(ctx, creditArcheiveTmpTable, billFormId, byOper, "BD_Department");
-				num += num2;
+				int insertedCount = this.InsertSingleCreArchivesData(ctx, creditArcheiveTmpTable, billFormId, byOper, "BD_Department");
+				num += insertedCount;
 			}
 			if (this.creditSysParam.CtrlObjectSaleOrg)
 			{
-				int num2 = this.InsertSingleCreArchivesData(ctx, creditArcheiveTmpTable, billFormId, byOper, "ORG_Organizations");
-				num += num2;
+				int insertedCount = this.InsertSingleCreArchivesData(ctx, creditArcheiveTmpTable, billFormId, byOper, "ORG_Organizations");
+				num += insertedCount;
 			}
 			if (this.creditSysParam.CtrlObjectSaleGroup)
 			{
-				int num2 = this.InsertSingleCreArchivesData(ctx, creditArcheiveTmpTable, billFormId, byOper, "BD_SaleGroup");
-				num += num2;
+				int insertedCount = this.InsertSingleCreArchivesData(ctx, creditArcheiveTmpTable, billFormId, byOper, "BD_SaleGroup");
+				num += insertedCount;
 			}
 			if (this.creditSysParam.CtrlObjectSaler)
 			{
-				int num2 = this.InsertSingleCreArchivesData(ctx, creditArcheiveTmpTable, billFormId, byOper, "BD_Saler");
-				num += num2;
+				int insertedCount = this.InsertSingleCreArchivesData(ctx, creditArcheiveTmpTable, billFormId, byOper, "BD_Saler");
+				num += insertedCount;
 			}
 			if (this.creditSysParam.CtrlObjectCustMaterial || this.creditSysParam.CtrlObjectCustMaterialGroup)
 			{
-				int num2 = this.InsertMaterialCreArchivesData(ctx, creditArcheiveTmpTable, billFormId, byOper);
-				num += num2;
+				int insertedCount = this.InsertMaterialCreArchivesData(ctx, creditArcheiveTmpTable, billFormId, byOper);
+				num += insertedCount;
 			}
 			// Skipped when no control object produced rows, so a count of zero leaves the target
 			// table untouched.
@@ -111,18 +111,18 @@ namespace IxbeNo.SCM.App.Credit.Core.AppBusinessService
 			// number of split rows.
 			int num = this.lstBillTypeId.Distinct<string>().Count<string>();
 			string text = string.Format("(select /*+ cardinality(ss {0})*/fid from TABLE(fn_StrSplit(@BTIdTable,',',2)) ss)", num.ToString());
-			int num2 = this.lstCustId.Distinct<long>().Count<long>();
-			string text2 = string.Format("(select /*+ cardinality(ss {0})*/fid from TABLE(fn_StrSplit(@BTIdCustT,',',1)) ss)", num2.ToString());
-			int num3 = this.lstGroupCustId.Distinct<long>().Count<long>();
-			string text3 = string.Format("(select /*+ cardinality(ss {0})*/fid from TABLE(fn_StrSplit(@BTIdCustGT,',',1)) ss)", num3.ToString());
-			int num4 = this.lstSalerId.Distinct<long>().Count<long>();
-			string text4 = string.Format("(select /*+ cardinality(ss {0})*/fid from TABLE(fn_StrSplit(@BTIdSalerT,',',1)) ss)", num4.ToString());
-			int num5 = this.lstSaleGroupId.Distinct<long>().Count<long>();
-			string text5 = string.Format("(select /*+ cardinality(ss {0})*/fid from TABLE(fn_StrSplit(@BTIdSalerGT,',',1)) ss)", num5.ToString());
-			int num6 = this.lstSaleDeptId.Distinct<long>().Count<long>();
-			string text6 = string.Format("(select /*+ cardinality(ss {0})*/fid from TABLE(fn_StrSplit(@BTIdDeptT,',',1)) ss)", num6.ToString());
-			int num7 = this.lstSaleOrgId.Distinct<long>().Count<long>();
-			string text7 = string.Format("(select /*+ cardinality(ss {0})*/fid from TABLE(fn_StrSplit(@BTIdOrgT,',',1)) ss)", num7.ToString());
+			int custCount = this.lstCustId.Distinct<long>().Count<long>();
+			string custIdTable = string.Format("(select /*+ cardinality(ss {0})*/fid from TABLE(fn_StrSplit(@BTIdCustT,',',1)) ss)", custCount.ToString());
+			int groupCustCount = this.lstGroupCustId.Distinct<long>().Count<long>();
+			string groupCustIdTable = string.Format("(select /*+ cardinality(ss {0})*/fid from TABLE(fn_StrSplit(@BTIdCustGT,',',1)) ss)", groupCustCount.ToString());
+			int salerCount = this.lstSalerId.Distinct<long>().Count<long>();
+			string salerIdTable = string.Format("(select /*+ cardinality(ss {0})*/fid from TABLE(fn_StrSplit(@BTIdSalerT,',',1)) ss)", salerCount.ToString());
+			int saleGroupCount = this.lstSaleGroupId.Distinct<long>().Count<long>();
+			string saleGroupIdTable = string.Format("(select /*+ cardinality(ss {0})*/fid from TABLE(fn_StrSplit(@BTIdSalerGT,',',1)) ss)", saleGroupCount.ToString());
+			int deptCount = this.lstSaleDeptId.Distinct<long>().Count<long>();
+			string deptIdTable = string.Format("(select /*+ cardinality(ss {0})*/fid from TABLE(fn_StrSplit(@BTIdDeptT,',',1)) ss)", deptCount.ToString());
+			int orgCount = this.lstSaleOrgId.Distinct<long>().Count<long>();
+			string orgIdTable = string.Format("(select /*+ cardinality(ss {0})*/fid from TABLE(fn_StrSplit(@BTIdOrgT,',',1)) ss)", orgCount.ToString());
 			// Matches archives that check dates, are audited and have an audited entry, and whose
 			// check rule is for this form with a listed bill type, the fixed bill type, or the
 			// fixed rule id. Salesman archives are matched on the staff id of the salesman, the
@@ -131,12 +131,12 @@ namespace IxbeNo.SCM.App.Credit.Core.AppBusinessService
 			string sql = string.Format("\r\nSELECT DISTINCT B.FENTRYID,C.FSUBEFFECTIVEDATE,A.FISCHECKDATE,C.FSUBCHECKPERIOD,C.FSUBINVALIDDATE,C.FSUBEFFECTIVEDATE,\r\nISNULL(case when A.fobjecttype in ('BD_Customer','BD_GroupCustomer') THEN Cust_L.FNAME\r\nwhen A.fobjecttype='BD_Saler' THEN SaleMan_L.FNAME\r\nwhen A.fobjecttype='BD_SaleGroup' THEN SaleGroup_L.FNAME\r\nwhen A.fobjecttype='BD_Department' THEN Dept_L.FNAME\r\nwhen A.fobjecttype='ORG_Organizations' THEN Org_L.FNAME\r\nelse N' '\r\nend,N' ') ObjectName,A.fobjecttype,B.fobjectid,A.FOrgId,A.FDeptId,A.FID,A.FSalerId,A.FSaleGroupId,A.FCustomerId,A.FSalePersonId\r\nfrom T_CRE_CUSTARCHIVES A \r\nINNER JOIN T_CRE_CUSTARCHIVESENTRY B ON A.FID = B.FID \r\nLEFT JOIN T_CRE_CUSTARCHIVESDETAIL C ON B.FENTRYID = C.FENTRYID\r\nINNER JOIN T_CRE_CHECKRULEENTRY TCL ON B.FCHECKRULEID = TCL.FID\r\nLEFT JOIN T_BD_CUSTOMER Cust ON Cust.FMASTERID = B.FOBJECTID\r\nLEFT JOIN T_BD_CUSTOMER_L Cust_L ON Cust_L.FCUSTID = Cust.FCUSTID AND Cust_L.FLOCALEID = @CustLCID\r\nLEFT JOIN V_BD_SALESMAN SaleMan ON SaleMan.FMASTERID = B.FOBJECTID\r\nLEFT JOIN V_BD_SALESMAN_L SaleMan_L ON  SaleMan_L.FID = SaleMan.FID AND SaleMan_L.FLOCALEID = @SaleManLCID\r\nLEFT JOIN V_BD_SALEGROUP SaleGroup ON SaleGroup.FMASTERID = B.FOBJECTID\r\nLEFT JOIN V_BD_SALEGROUP_L SaleGroup_L ON SaleGroup_L.FENTRYID = SaleGroup.FENTRYID AND SaleGroup_L.FLOCALEID = @SaleGroupLCID\r\nLEFT JOIN T_BD_DEPARTMENT Dept ON Dept.FMASTERID = B.FOBJECTID\r\nLEFT JOIN T_BD_DEPARTMENT_L Dept_L  ON  Dept_L.FDEPTID = Dept.FDEPTID AND Dept_L.FLOCALEID = @DeptLCID\r\nLEFT JOIN T_ORG_ORGANIZATIONS_L Org_L  ON  Org_L.FORGID = B.fobjectid AND Org_L.FLOCALEID = @OrgLCID\r\nWHERE  A.FDOCUMENTSTATUS='C' AND A.FISCHECKDATE = '1' AND B.FROWAUDITSTATUS = 'A' AND ((TCL.FBILLFORMID=@BillFormId\r\n      AND ( TCL.fbilltypeid in {0} or TCL.fbilltypeid=@BillTypeId )) or B.fcheckruleid=@CheckRuleId )\r\n      AND ( (A.fobjecttype='BD_Customer' AND B.fobjectid in {1} )\r\n                OR (A.fobjecttype='BD_GroupCustomer' AND B.fobjectid in {2} )\r\n                OR (A.fobjecttype='BD_Saler' AND SaleMan.FSTAFFID in {3} )\r\n                OR (A.fobjecttype='BD_SaleGroup' AND B.fobjectid in {4} )\r\n                OR (A.fobjecttype='BD_Department' AND B.fobjectid in {5} )\r\n                OR (A.fobjecttype='ORG_Organizations' AND B.fobjectid in {6} )\r\n               )\r\n", new object[]
 			{
 				text,
-				text2,
-				text3,
-				text4,
-				text5,
-				text6,
-				text7
+				custIdTable,
+				groupCustIdTable,
+				salerIdTable,
+				saleGroupIdTable,
+				deptIdTable,
+				orgIdTable
 			});
 			DynamicObjectCollection dynamicObjectCollection = DBUtils.ExecuteDynamicObject(ctx, sql, null, null, CommandType.Text, parameters);
 			// Called on the full result before any per-document filtering.
@@ -164,16 +164,16 @@ namespace IxbeNo.SCM.App.Credit.Core.AppBusinessService
 					// One archive entry may return several detail rows. Each entry is checked once
 					// against the temporary archives, and its detail rows are tried afterwards as
 					// alternatives.
-					List<long> list2 = new List<long>();
+					List<long> distinctArchiveEntryIds = new List<long>();
 					foreach (DynamicObject archiveRow in list)
 					{
 						long entryId = Convert.ToInt64(archiveRow["FENTRYID"]);
-						if (!list2.Contains(entryId))
+						if (!distinctArchiveEntryIds.Contains(entryId))
 						{
-							list2.Add(entryId);
+							distinctArchiveEntryIds.Add(entryId);
 						}
 					}
-					foreach (long archiveEntryId in list2)
+					foreach (long archiveEntryId in distinctArchiveEntryIds)
 					{
 						// The end of the document day is compared with the effective date and the
 						// start of the day with the invalid date, so an entry that takes effect or
@@ -184,12 +184,12 @@ namespace IxbeNo.SCM.App.Credit.Core.AppBusinessService
 							DateTimeFormatUtils.ToKSQlFormat(new DateTime?(DateTimeFormatUtils.EndDateTimeOfDay(bill.Date))),
 							DateTimeFormatUtils.ToKSQlFormat(new DateTime?(DateTimeFormatUtils.BeginDateTimeOfDay(bill.Date)))
 						});
-						DynamicObjectCollection dynamicObjectCollection2 = DBUtils.ExecuteDynamicObject(ctx, sql, null, null, CommandType.Text, new SqlParam[0]);
+						DynamicObjectCollection tempEntryRows = DBUtils.ExecuteDynamicObject(ctx, sql, null, null, CommandType.Text, new SqlParam[0]);
 						// The check-period fallback runs only when no audited, unforbidden
 						// temporary entry derived from this archive entry covers the document
 						// date. If every row fails it too, the whole save or audit stops with the
 						// invalid-archive message.
-						if (ObjectUtils.IsNullOrEmpty(dynamicObjectCollection2) || dynamicObjectCollection2.Count <= 0)
+						if (ObjectUtils.IsNullOrEmpty(tempEntryRows) || tempEntryRows.Count <= 0)
 						{
 							long currentEntryId = archiveEntryId;
 							IEnumerable<DynamicObject> source = from p in list
@@ -213,8 +213,8 @@ namespace IxbeNo.SCM.App.Credit.Core.AppBusinessService
 							if (!flag)
 							{
 								string objectName = this.GetObjectName(ctx, archiveEntryId);
-								string text8 = string.Format("【{0}】", objectName);
-								throw new KDBusinessException("", string.Format(ResManager.LoadKDString("信用对象{0}，信用档案已失效，请在信用管理-信用档案中重新设置有效期", "004114030007965", SubSystemType.SCM, new object[0]), text8));
+								string quotedObjectName = string.Format("【{0}】", objectName);
+								throw new KDBusinessException("", string.Format(ResManager.LoadKDString("信用对象{0}，信用档案已失效，请在信用管理-信用档案中重新设置有效期", "004114030007965", SubSystemType.SCM, new object[0]), quotedObjectName));
 							}
 						}
 					}
@@ -272,8 +272,8 @@ namespace IxbeNo.SCM.App.Credit.Core.AppBusinessService
 							if (!flag)
 							{
 								string objectName = this.GetObjectName(ctx, archiveEntryId);
-								string text2 = string.Format("【{0}】", objectName);
-								throw new KDBusinessException("", string.Format(ResManager.LoadKDString("信用对象{0}，信用档案已失效，请在信用管理-信用档案中重新设置有效期", "004114030007965", SubSystemType.SCM, new object[0]), text2));
+								string bracketedObjectName = string.Format("【{0}】", objectName);
+								throw new KDBusinessException("", string.Format(ResManager.LoadKDString("信用对象{0}，信用档案已失效，请在信用管理-信用档案中重新设置有效期", "004114030007965", SubSystemType.SCM, new object[0]), bracketedObjectName));
 							}
 						}
 					}
