@@ -241,8 +241,8 @@ namespace IxbeNo.SCM.App.Credit.Core.AppBusinessService
         {
             // Single quotes in the value are doubled so it stays inside the SQL literal; a null
             // value is compared as an empty string. Any matching row returns true.
-            string str2 = string.Format("select 1 dbval from {0} where {1}='{2}' ", creditArcheiveTmpTable, item, (value ?? string.Empty).Replace("'", "''"));
-            DynamicObjectCollection existsCol = DBUtils.ExecuteDynamicObject(this.Context, str2, null, null, CommandType.Text);
+            string existsSql = string.Format("select 1 dbval from {0} where {1}='{2}' ", creditArcheiveTmpTable, item, (value ?? string.Empty).Replace("'", "''"));
+            DynamicObjectCollection existsCol = DBUtils.ExecuteDynamicObject(this.Context, existsSql, null, null, CommandType.Text);
             return (existsCol.Count > 0);
         }
 
