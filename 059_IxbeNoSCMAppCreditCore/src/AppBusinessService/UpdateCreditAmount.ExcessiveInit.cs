@@ -202,32 +202,32 @@ WHERE TE.FID = {fId} AND TLK.FSTABLENAME = 'T_SAL_ORDERENTRY' AND TH.FCLOSESTATU
                     foreach (var rule in dyObjArchiveEntries)
                     {
                         decimal updateamount = 0;
-                        var item2 = billinfo.GetCreditObjectUpdateObjByEntryId(entryid);
+                        var creditObjectUpdate = billinfo.GetCreditObjectUpdateObjByEntryId(entryid);
                         var tmprule = checkTmpRuleDycol.Where(tmpitem =>
                                                      Convert.ToInt64(tmpitem["FARCHIVEENTRYID"]) == entryid
                                                       && Convert.ToDateTime(tmpitem["FEFFECTIVEDATE"]) <= billinfo.Date.EndDateTimeOfDay()
                                                       && Convert.ToDateTime(tmpitem["FROWINVALIDDATE"]) >= billinfo.Date.BeginDateTimeOfDay()).ToList();
                         // A missing credit object for this archive entry aborts the whole check
                         // rather than skipping the row.
-                        if (item2 == null) throw new KDBusinessException("", ResManager.LoadKDString("找不到信用对象", "004001030001651", SubSystemType.SCM));
+                        if (creditObjectUpdate == null) throw new KDBusinessException("", ResManager.LoadKDString("找不到信用对象", "004001030001651", SubSystemType.SCM));
                         // The sign of the amount follows the operation: audit adds, unaudit
                         // subtracts, change orders subtract the unexecuted amount, close/unclose
                         // uses the close amount as given. Any other UpdateType leaves it at 0.
                         if (ServerConfig.UpdateType == "0")//提交、审核
                         {
-                            updateamount = item2.FUpdateAmount;
+                            updateamount = creditObjectUpdate.FUpdateAmount;
                         }
                         else if (ServerConfig.UpdateType == "1")//反审核
                         {
-                            updateamount = item2.FUpdateAmount * -1;
+                            updateamount = creditObjectUpdate.FUpdateAmount * -1;
                         }
                         else if (ServerConfig.UpdateType == "2")//订单变更单审核及反审核
                         {
-                            updateamount = item2.FNotExecuteAmount * -1;
+                            updateamount = creditObjectUpdate.FNotExecuteAmount * -1;
                         }
                         else if (ServerConfig.UpdateType == "3")//关闭、取消关闭
                         {
-                            updateamount = item2.FCloseAmount;
+                            updateamount = creditObjectUpdate.FCloseAmount;
                         }
 
                         // Rule 10147 looks for a replacement customer-level row: either undated
