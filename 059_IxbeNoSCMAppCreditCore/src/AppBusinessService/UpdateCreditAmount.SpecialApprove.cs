@@ -667,30 +667,30 @@ namespace IxbeNo.SCM.App.Credit.Core.AppBusinessService
             var OverAmount = new decimal(0);
             var OverDays = 0;
             var OverDueAmount = new decimal(0);
-            foreach (var item2 in existsPermit)
+            foreach (var permitRow in existsPermit)
             {
-                if (item2.OverCreditAmount > 0
-                    && item2.OverCreditAmount > OverAmount)
+                if (permitRow.OverCreditAmount > 0
+                    && permitRow.OverCreditAmount > OverAmount)
                 {
-                    OverAmount = item2.OverCreditAmount;
+                    OverAmount = permitRow.OverCreditAmount;
                 }
-                if (item2.OverDays > 0
-                    && item2.OverDays > OverDays)
+                if (permitRow.OverDays > 0
+                    && permitRow.OverDays > OverDays)
                 {
-                    OverDays = item2.OverDays;
+                    OverDays = permitRow.OverDays;
                 }
-                if (item2.OverDueCreditAmount > 0
-                    && item2.OverDueCreditAmount > OverDueAmount)
+                if (permitRow.OverDueCreditAmount > 0
+                    && permitRow.OverDueCreditAmount > OverDueAmount)
                 {
-                    OverDueAmount = item2.OverDueCreditAmount;
+                    OverDueAmount = permitRow.OverDueCreditAmount;
                 }
 
                 // A customer-level entry, when present, is used as the permit object; the last
                 // such entry wins. Otherwise the first entry is used, with the maxima of all
                 // entries put onto it.
-                if (StringUtils.EqualsIgnoreCase(item2.ObjectType, "BD_Customer"))
+                if (StringUtils.EqualsIgnoreCase(permitRow.ObjectType, "BD_Customer"))
                 {
-                    existsFisrtPermit = item2;
+                    existsFisrtPermit = permitRow;
                 }
             }
 
