@@ -863,24 +863,24 @@ WHERE FCREDITORG ={0}  AND FID = {1}", orgId.ToString(),gradeId.ToString());
                 messageSend.Title = msgTitle;
                 messageSend.KeyValue = fid;
                 messageSend.ObjectTypeId = "CRE_ScoringTable";
-                var users2 = new StringBuilder();
+                var receiverNames = new StringBuilder();
                 foreach (DynamicObject receiver in users)
                 {
                     var entity = (MessageSend.ReceiverEntity)new Kingdee.BOS.Orm.DataEntity.DynamicObject(MessageSend.ReceiverEntityType);
-                    var entity2 = new Kingdee.BOS.Orm.DataEntity.DynamicObject(MsgUser.UserType);
-                    entity2["Id"] = receiver["FUSERID"]; // 接收人ID
-                    entity2["Name"] = receiver["FNAME"];
+                    var receiverUser = new Kingdee.BOS.Orm.DataEntity.DynamicObject(MsgUser.UserType);
+                    receiverUser["Id"] = receiver["FUSERID"]; // 接收人ID
+                    receiverUser["Name"] = receiver["FNAME"];
                     // Receiver names are joined with "、" to make the display line.
-                    if (users2.Length > 0)
+                    if (receiverNames.Length > 0)
                     {
-                        users2.Append(@"、");
+                        receiverNames.Append(@"、");
                     }
-                    users2.Append(receiver["FNAME"].ToString());
-                    entity.Receiver = (MsgUser)entity2;
+                    receiverNames.Append(receiver["FNAME"].ToString());
+                    entity.Receiver = (MsgUser)receiverUser;
                     entity.MessageSend = messageSend;
                     messageSend.Receivers.Add(entity);
                 }
-                messageSend.ReceiversDisp = users2.ToString();
+                messageSend.ReceiversDisp = receiverNames.ToString();
                 // 发送消息
                 ISMSService smsService = ServiceHelper.GetService<ISMSService>();
                 smsService.SendMessage(ctx, messageSend, true);
