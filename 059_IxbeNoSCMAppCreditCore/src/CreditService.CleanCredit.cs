@@ -38,12 +38,12 @@ namespace IxbeNo.SCM.App.Credit.Core
 			StringBuilder stringBuilder = new StringBuilder();
 			string recalfilter = args.ComplexParam["ReCalFilter"] as string;
 
-			string text3 = Convert.ToString(args.ComplexParam["RECALID"]);
-			string text4 = CreditUtils.CreateClearCreditUseTbTempTable(ctx);
-			string text5 = CreditUtils.CreateRecalBalanceTempTable(ctx);
-			string text6 = CreditUtils.CreateBfClearCreditUseTbTempTable(ctx);
+			string recalId = Convert.ToString(args.ComplexParam["RECALID"]);
+			string clearUseTable = CreditUtils.CreateClearCreditUseTbTempTable(ctx);
+			string recalBalanceTable = CreditUtils.CreateRecalBalanceTempTable(ctx);
+			string bfClearUseTable = CreditUtils.CreateBfClearCreditUseTbTempTable(ctx);
 			stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine($"INSERT INTO {text4} (FARCHIVEENTRYID,FORGID,FDEPTID,FCUSTOMERID,FOBJECTTYPE,FOBJECTID,FCREDITSTATUS,FCHECKRULEID,FCURRENCYID,");
+			stringBuilder.AppendLine($"INSERT INTO {clearUseTable} (FARCHIVEENTRYID,FORGID,FDEPTID,FCUSTOMERID,FOBJECTTYPE,FOBJECTID,FCREDITSTATUS,FCHECKRULEID,FCURRENCYID,");
 			stringBuilder.AppendLine("FCREDITAMOUNT,FEFFECTIVEDATE,FROWINVALIDDATE,FSALERID,FSALEGROUPID)");
 			stringBuilder.AppendLine("SELECT b.FENTRYID,a.FORGID,a.FDEPTID,a.FCUSTOMERID,a.FOBJECTTYPE,b.FOBJECTID,");
 			stringBuilder.AppendLine("b.FCREDITSTATUS,b.FCHECKRULEID,b.FCURRENCYID,");
@@ -65,7 +65,7 @@ namespace IxbeNo.SCM.App.Credit.Core
 			stringBuilder.AppendLine("WHERE a.FDOCUMENTSTATUS='C' AND b.FROWAUDITSTATUS='A'");
 			list.Add(stringBuilder.ToString());
 			stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine($"INSERT INTO {text5}(FORGID,FOBJECTTYPE,FOBJECTID,FARCHIVEENTRYID,FCURRENCYID,FCREDITAMOUNT)");
+			stringBuilder.AppendLine($"INSERT INTO {recalBalanceTable}(FORGID,FOBJECTTYPE,FOBJECTID,FARCHIVEENTRYID,FCURRENCYID,FCREDITAMOUNT)");
 			stringBuilder.AppendLine("SELECT tlist.FORGID,tlist.FOBJECTTYPE,tlist.FOBJECTID,tlist.FARCHIVEENTRYID,tlist.FCURRENCYID,");
 			// Usage held in another currency is converted into the archive entry's currency. When
 			// no rate row is found the amount is kept at a rate of 1; for example, 500 in a
@@ -73,7 +73,7 @@ namespace IxbeNo.SCM.App.Credit.Core
 			stringBuilder.AppendLine("		sum(case when t1.FCURRENCYID = tlist.FCURRENCYID then t1.FCREDITAMOUNT");
 			stringBuilder.AppendLine("			else t1.FCREDITAMOUNT*isnull(t3.FEXCHANGERATE,1) end) as FCREDITAMOUNT");
 			stringBuilder.AppendLine("	FROM T_CRE_CREDITUSEDETAIL  t1");
-			stringBuilder.AppendLine($"	join (SELECT DISTINCT FORGID,FOBJECTTYPE,FOBJECTID,FARCHIVEENTRYID,FCURRENCYID FROM {text4}) tlist on t1.FORGID=tlist.FORGID and t1.FARCHIVEENTRYID=tlist.FARCHIVEENTRYID ");
+			stringBuilder.AppendLine($"	join (SELECT DISTINCT FORGID,FOBJECTTYPE,FOBJECTID,FARCHIVEENTRYID,FCURRENCYID FROM {clearUseTable}) tlist on t1.FORGID=tlist.FORGID and t1.FARCHIVEENTRYID=tlist.FARCHIVEENTRYID ");
 			stringBuilder.AppendLine("	left join V_ORG_ORGRATETYPE t2 on t1.FORGID = t2.FORGID");
 			// An organisation without a rate type falls back to rate type 1.
 			stringBuilder.AppendLine($"	left join {"V_CRE_NEWRATE"} t3 on ISNULL(t2.FRATETYPEID,1) = t3.FRATETYPEID and t3.FCYFORID=t1.FCURRENCYID  and t3.FCYTOID=tlist.FCURRENCYID");
@@ -84,28 +84,28 @@ namespace IxbeNo.SCM.App.Credit.Core
 			// T_CRE_CREDITUSEDETAIL table per organisation and archive entry. The correlated
 			// subquery returns NULL when an entry has no usage, and the final SELECT turns that
 			// NULL into 0.
-			stringBuilder.AppendLine($"UPDATE {text4} AS t SET (FBFCROCUPPYCREAMOUNT) = (");
-			stringBuilder.AppendLine($"SELECT ISNULL(a.FCREDITAMOUNT,0) FROM {text5} a ");
+			stringBuilder.AppendLine($"UPDATE {clearUseTable} AS t SET (FBFCROCUPPYCREAMOUNT) = (");
+			stringBuilder.AppendLine($"SELECT ISNULL(a.FCREDITAMOUNT,0) FROM {recalBalanceTable} a ");
 			stringBuilder.AppendLine("WHERE  a.FORGID=t.FORGID and a.FARCHIVEENTRYID=t.FARCHIVEENTRYID ) ");
 			list.Add(stringBuilder.ToString());
 			stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine($"INSERT INTO {text6}(FORGID,FOBJECTTYPE,FOBJECTID,FARCHIVEENTRYID,FCURRENCYID,FCREDITAMOUNT)");
+			stringBuilder.AppendLine($"INSERT INTO {bfClearUseTable}(FORGID,FOBJECTTYPE,FOBJECTID,FARCHIVEENTRYID,FCURRENCYID,FCREDITAMOUNT)");
 			stringBuilder.AppendLine("SELECT tlist.FORGID,tlist.FOBJECTTYPE,tlist.FOBJECTID,tlist.FARCHIVEENTRYID,tlist.FCURRENCYID,");
 			stringBuilder.AppendLine("		sum(case when t1.FCURRENCYID = tlist.FCURRENCYID then t1.FCREDITAMOUNT");
 			stringBuilder.AppendLine("			else t1.FCREDITAMOUNT*isnull(t3.FEXCHANGERATE,1) end) as FCREDITAMOUNT");
 			stringBuilder.AppendLine($"FROM {args.TempCreditDetail} t1");
-			stringBuilder.AppendLine($"	join (SELECT DISTINCT FORGID,FOBJECTTYPE,FOBJECTID,FARCHIVEENTRYID,FCURRENCYID FROM {text4}) tlist on t1.FORGID=tlist.FORGID and t1.FARCHIVEENTRYID=tlist.FARCHIVEENTRYID ");
+			stringBuilder.AppendLine($"	join (SELECT DISTINCT FORGID,FOBJECTTYPE,FOBJECTID,FARCHIVEENTRYID,FCURRENCYID FROM {clearUseTable}) tlist on t1.FORGID=tlist.FORGID and t1.FARCHIVEENTRYID=tlist.FARCHIVEENTRYID ");
 			stringBuilder.AppendLine("	left join V_ORG_ORGRATETYPE t2 on t1.FORGID = t2.FORGID");
 			stringBuilder.AppendLine($"	left join {"V_CRE_NEWRATE"} t3 on ISNULL(t2.FRATETYPEID,1) = t3.FRATETYPEID and t3.FCYFORID=t1.FCURRENCYID  and t3.FCYTOID=tlist.FCURRENCYID");
-			stringBuilder.AppendLine($"WHERE t1.FRECALID = '{text3}' ");
+			stringBuilder.AppendLine($"WHERE t1.FRECALID = '{recalId}' ");
 			stringBuilder.AppendLine("	GROUP BY tlist.FORGID,tlist.FOBJECTTYPE,tlist.FOBJECTID,tlist.FARCHIVEENTRYID,tlist.FCURRENCYID ");
 			list.Add(stringBuilder.ToString());
 			stringBuilder = new StringBuilder();
 			// After-release occupancy is the same sum taken from the recalculation detail table.
 			// Only rows tagged with this run's RECALID are counted, so rows from other runs do not
 			// leak in.
-			stringBuilder.AppendLine($"UPDATE {text4} AS t SET (FAFCROCUPPYCREAMOUNT) = (");
-			stringBuilder.AppendLine($"SELECT ISNULL(a.FCREDITAMOUNT,0) FROM {text6} a ");
+			stringBuilder.AppendLine($"UPDATE {clearUseTable} AS t SET (FAFCROCUPPYCREAMOUNT) = (");
+			stringBuilder.AppendLine($"SELECT ISNULL(a.FCREDITAMOUNT,0) FROM {bfClearUseTable} a ");
 			stringBuilder.AppendLine("WHERE  a.FORGID=t.FORGID and a.FARCHIVEENTRYID=t.FARCHIVEENTRYID ) ");
 			list.Add(stringBuilder.ToString());
 			// The five statements run as one batch and in this order: the archive rows must exist
@@ -134,7 +134,7 @@ namespace IxbeNo.SCM.App.Credit.Core
 			stringBuilder.AppendLine("t1.FCREDITAMOUNT,ISNULL(t1.FBFCROCUPPYCREAMOUNT,0) AS FBFCROCUPPYCREAMOUNT,t1.FCREDITAMOUNT - ISNULL(t1.FBFCROCUPPYCREAMOUNT,0) as FBFCRBALANCECREAMOUNT,");
 			stringBuilder.AppendLine("ISNULL(t1.FAFCROCUPPYCREAMOUNT,0) AS FAFCROCUPPYCREAMOUNT,t1.FCREDITAMOUNT - ISNULL(t1.FAFCROCUPPYCREAMOUNT,0) as FAFCRBALANCECREAMOUNT,");
 			stringBuilder.AppendLine("t1.FCHECKRULEID,trule.FNAME AS FCHECKRULENAME,t1.FROWINVALIDDATE,t1.FEFFECTIVEDATE");
-			stringBuilder.AppendLine($"FROM {text4} t1 ");
+			stringBuilder.AppendLine($"FROM {clearUseTable} t1 ");
 			// Every name lookup is limited to the user's locale, so a missing translation gives a
 			// NULL name rather than a duplicated row.
 			stringBuilder.AppendLine("  LEFT  join T_ORG_ORGANIZATIONS_L torg on t1.FORGID=torg.FORGID and torg.FLOCALEID=" + ctx.UserLocale.LCID);
@@ -157,9 +157,9 @@ namespace IxbeNo.SCM.App.Credit.Core
 			DynamicObjectCollection dataSource = DBUtils.ExecuteDynamicObject(ctx, stringBuilder.ToString());
 			// The session temp tables are dropped only after the result has been read into memory.
 			// An exception before this point skips the drops.
-			DBUtils.DropSessionTemplateTable(ctx, text4);
-			DBUtils.DropSessionTemplateTable(ctx, text5);
-			DBUtils.DropSessionTemplateTable(ctx, text6);
+			DBUtils.DropSessionTemplateTable(ctx, clearUseTable);
+			DBUtils.DropSessionTemplateTable(ctx, recalBalanceTable);
+			DBUtils.DropSessionTemplateTable(ctx, bfClearUseTable);
 			return dataSource;
 		}
 
