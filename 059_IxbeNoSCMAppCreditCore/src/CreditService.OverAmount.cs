@@ -42,7 +42,7 @@ namespace IxbeNo.SCM.App.Credit.Core
 			// When the customer strategy type is 2, the credit-checked customer copy must belong
 			// to the bill's sales org. Otherwise any customer row sharing the master id with
 			// FISCREDITCHECK = '1' satisfies the join.
-			string text2 = (baseDataStrategyType == 2) ? "AND TCM.FUSEORGID = T1.FSALEORGID" : "";
+			string orgCustomerJoin = (baseDataStrategyType == 2) ? "AND TCM.FUSEORGID = T1.FSALEORGID" : "";
 			string aRBillTypeFilter = GetARBillTypeFilter(ctx);
 			// When this is true, submitted ('B') receivables count as well as audited ('C') ones.
 			// Otherwise only audited bills count.
@@ -56,34 +56,34 @@ namespace IxbeNo.SCM.App.Credit.Core
 			// receivables (FCASHSALE must be '0').
 			var generator = @" AND t1.FCASHSALE = '0' {0} {1} {2} {3}";
 			string str = string.Format(generator, aRBillTypeFilter, arg, arg2, text);
-			string text3 = GetOtherARBillTypeFilter(ctx);
+			string otherArBillTypeFilter = GetOtherARBillTypeFilter(ctx);
 			// The submit/audit choice is made separately for other receivables, so the two bill
 			// types can differ.
-			bool flag2 = IsSubmitDcArForUpdateOverDayAndAmount(ctx, args, "AR_OtherRecAble");
-			string arg3 = flag2 ? "and t1.FDOCUMENTSTATUS IN ('B','C')" : "and t1.FDOCUMENTSTATUS='C' ";
+			bool otherArIncludeSubmitted = IsSubmitDcArForUpdateOverDayAndAmount(ctx, args, "AR_OtherRecAble");
+			string arg3 = otherArIncludeSubmitted ? "and t1.FDOCUMENTSTATUS IN ('B','C')" : "and t1.FDOCUMENTSTATUS='C' ";
 			// Other receivables test FAMOUNTFOR for the negative-value check, where receivables
 			// test FALLAMOUNTFOR.
 			var arg4 = cRESysParam.ArWithoutNeg ? " and t1.FAMOUNTFOR>=0 " : " ";
 			// This tail is appended after every other-receivable SELECT. Each part carries its own
 			// leading "and", so the order of the parts does not matter.
-			string str2 = string.Format("{0} {1} {2}", arg3, arg4, text3);
+			string otherArFilterTail = string.Format("{0} {1} {2}", arg3, arg4, otherArBillTypeFilter);
 			// FirstOrDefault returns null if no setting exists for AR_receivable. The next line
 			// then dereferences it, so the list must hold that entry.
 			IxbeNo.SCM.Common.BusinessEntity.Credit.CreditSetting creditSetting = args.ListCreditSetting.Where((IxbeNo.SCM.Common.BusinessEntity.Credit.CreditSetting p) => Kingdee.BOS.Util.StringUtils.EqualsIgnoreCase(p.BillFormId, "AR_receivable")).FirstOrDefault<IxbeNo.SCM.Common.BusinessEntity.Credit.CreditSetting>();
 			// The customer id field key is preferred. The item-level key is used only when the id
 			// key is blank.
 			string custFieldKey = Kingdee.BOS.Util.ObjectUtils.IsNullOrEmptyOrWhiteSpace(creditSetting.CustIdFieldKey) ? creditSetting.CustItemIdFieldKey : creditSetting.CustIdFieldKey;
-			string text4 = args.ARBillInfo.GetField(custFieldKey).FieldName;
+			string arCustFieldName = args.ARBillInfo.GetField(custFieldKey).FieldName;
 			// The column is prefixed "T1." because every receivable SELECT aliases the bill header
 			// as T1. The value lands in FBILLCUSTID, which the exemption delete later joins to
 			// customers.
-			string custColumnName = "T1." + text4;
+			string custColumnName = "T1." + arCustFieldName;
 			IxbeNo.SCM.Common.BusinessEntity.Credit.CreditSetting creditSetting2 = args.ListCreditSetting.Where((IxbeNo.SCM.Common.BusinessEntity.Credit.CreditSetting p) => Kingdee.BOS.Util.StringUtils.EqualsIgnoreCase(p.BillFormId, "AR_OtherRecAble")).FirstOrDefault<IxbeNo.SCM.Common.BusinessEntity.Credit.CreditSetting>();
 			// Same rule as above for other receivables. An AR_OtherRecAble setting must be present
 			// too.
 			string custFieldKey2 = Kingdee.BOS.Util.ObjectUtils.IsNullOrEmptyOrWhiteSpace(creditSetting2.CustIdFieldKey) ? creditSetting2.CustItemIdFieldKey : creditSetting2.CustIdFieldKey;
-			string text5 = args.AROtherBillInfo.GetField(custFieldKey2).FieldName;
-			string custColumnName2 = "T1." + text5;
+			string otherArCustFieldName = args.AROtherBillInfo.GetField(custFieldKey2).FieldName;
+			string custColumnName2 = "T1." + otherArCustFieldName;
 			var insertBuilder = new System.Text.StringBuilder();
 			// The column list here must match the outer SELECT of every pass, in order. FAMOUNTFOR
 			// receives the not-yet-written-off amount.
@@ -104,7 +104,7 @@ FROM T_AR_RECEIVABLE T1
        JOIN T_BD_CUSTOMER tcm ON T2.FMASTERID = tcm.FMASTERID {3} AND tcm.FISCREDITCHECK = '1'
        JOIN T_ORG_ORGANIZATIONS TORG ON T1.FSALEORGID = TORG.FORGID
        JOIN {1} t3 on t3.FObjectType='BD_Customer' and t3.FObjectID = t2.FMASTERID  and t3.FDeptId = 0  AND t3.FCUSTOMERID = 0    AND t3.FSALEPERSONID = 0 AND T3.FSALEGROUPID = 0      
-WHERE  t1.fdate>=@crestartdate and ( t1.FACCOUNTSYSTEM=0 or t1.FACCOUNTSYSTEM={2} ) ", num, args.dimensionTmpTable, args.defaultAccountSystemId, text2, custColumnName));
+WHERE  t1.fdate>=@crestartdate and ( t1.FACCOUNTSYSTEM=0 or t1.FACCOUNTSYSTEM={2} ) ", num, args.dimensionTmpTable, args.defaultAccountSystemId, orgCustomerJoin, custColumnName));
 			// Closes the receivable WHERE with the shared filters. Each UNION ALL branch needs the
 			// same tail or the bill sets would differ between branches.
 			insertBuilder.Append(str);
@@ -130,8 +130,8 @@ WHERE  t1.FWRITTENOFFSTATUS IN ('A','B',' ')
        and t1.fbilltypeid<>'fcad605d4ce34326968dbb4664bf2268'
        and t1.FCONTACTUNITTYPE='BD_Customer'
        and t1.FENDDATE<@curdate
-       and ( {2}={2} ) and t1.fdate>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, text2, custColumnName2));
-				insertBuilder.Append(str2);
+       and ( {2}={2} ) and t1.fdate>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, orgCustomerJoin, custColumnName2));
+				insertBuilder.Append(otherArFilterTail);
 			}
 			if (cRESysParam.CtrlObjectGroupCustomer && args.HaveObjectGroupCustomerData)
 			{
@@ -150,7 +150,7 @@ FROM T_AR_RECEIVABLE T1
         INNER JOIN T_BD_CUSTOMER tcg ON TCM.FGROUPCUSTID = tcg.FCUSTID 
         INNER JOIN T_ORG_ORGANIZATIONS TORG ON t1.FSALEORGID = torg.FORGID 
         INNER JOIN {1} T3 ON T3.FOBJECTTYPE='BD_GroupCustomer' AND T3.FOBJECTID = TCG.FMASTERID AND T3.FDEPTID = 0  AND T3.FCUSTOMERID = 0    AND T3.FSALEPERSONID = 0 AND T3.FSALEGROUPID = 0      
-WHERE  T1.FDATE>=@crestartdate AND ( T1.FACCOUNTSYSTEM=0 OR T1.FACCOUNTSYSTEM={2} ) ", num, args.dimensionTmpTable, args.defaultAccountSystemId, text2, custColumnName));
+WHERE  T1.FDATE>=@crestartdate AND ( T1.FACCOUNTSYSTEM=0 OR T1.FACCOUNTSYSTEM={2} ) ", num, args.dimensionTmpTable, args.defaultAccountSystemId, orgCustomerJoin, custColumnName));
 				insertBuilder.Append(str);
 				insertBuilder.AppendLine(string.Format(@"	
 UNION ALL    
@@ -167,8 +167,8 @@ WHERE  T1.FWRITTENOFFSTATUS IN ('A','B',' ')
         AND T1.FBILLTYPEID<>'fcad605d4ce34326968dbb4664bf2268' 
         AND T1.FCONTACTUNITTYPE='BD_Customer'
         AND T1.FENDDATE<@curdate
-        AND ( {2}={2} ) AND T1.FDATE>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, text2, custColumnName2));
-				insertBuilder.Append(str2);
+        AND ( {2}={2} ) AND T1.FDATE>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, orgCustomerJoin, custColumnName2));
+				insertBuilder.Append(otherArFilterTail);
 			}
 			if (cRESysParam.CtrlObjectSaleDept && args.HaveObjectDeptData)
 			{
@@ -203,7 +203,7 @@ WHERE  t1.FWRITTENOFFSTATUS IN ('A','B',' ')
         and t1.fbilltypeid<>'fcad605d4ce34326968dbb4664bf2268' 
         and t1.FENDDATE<@curdate
         and ( {2}={2} ) and t1.fdate>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, custColumnName2));
-				insertBuilder.Append(str2);
+				insertBuilder.Append(otherArFilterTail);
 			}
 			if (cRESysParam.CtrlObjectSaleOrg && args.HaveObjectOrgData)
 			{
@@ -231,7 +231,7 @@ WHERE  t1.FWRITTENOFFSTATUS IN ('A','B',' ')
         AND T1.FBILLTYPEID<>'fcad605d4ce34326968dbb4664bf2268' 
         AND T1.FENDDATE<@curdate
         AND ( {2}={2} ) AND T1.FDATE>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, custColumnName2));
-				insertBuilder.Append(str2);
+				insertBuilder.Append(otherArFilterTail);
 			}
 			if (cRESysParam.CtrlObjectSaler && args.HaveObjectSalerData)
 			{
@@ -265,7 +265,7 @@ WHERE  t1.FWRITTENOFFSTATUS IN ('A','B',' ')
         AND T1.FBILLTYPEID<>'fcad605d4ce34326968dbb4664bf2268' 
         AND T1.FENDDATE<@curdate
         AND ( {2}={2} ) AND T1.FDATE>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, custColumnName2));
-				insertBuilder.Append(str2);
+				insertBuilder.Append(otherArFilterTail);
 			}
 			if (cRESysParam.CtrlObjectSaleGroup && args.HaveObjectSaleGroupData)
 			{
@@ -295,7 +295,7 @@ WHERE  T1.FWRITTENOFFSTATUS IN ('A','B',' ')
         AND T1.FBILLTYPEID<>'fcad605d4ce34326968dbb4664bf2268' 
         AND T1.FENDDATE<@curdate
         AND ( {2}={2} ) AND T1.FDATE>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, custColumnName2));
-				insertBuilder.Append(str2);
+				insertBuilder.Append(otherArFilterTail);
 			}
 			// Applies control scope to every branch at once. Scope '1' counts bills of all orgs.
 			// Scope '2' counts a bill only when the record's org equals the parent of the bill's
@@ -335,7 +335,7 @@ FROM T_AR_RECEIVABLE T1
        JOIN T_ORG_ORGANIZATIONS TORG ON T1.FSALEORGID = TORG.FORGID
        JOIN T_BD_DEPARTMENT TD ON T1.FSALEDEPTID = TD.FDEPTID
        JOIN {1} T3 ON T3.FOBJECTTYPE='BD_Customer' AND T3.FOBJECTID = T2.FMASTERID  AND TD.FMASTERID=T3.FDEPTID AND t3.FCUSTOMERID = 0  AND t3.FSALEPERSONID = 0 AND T3.FSALEGROUPID = 0    
-WHERE  T1.FDATE>=@crestartdate AND ( T1.FACCOUNTSYSTEM=0 OR T1.FACCOUNTSYSTEM={2} )   ", num, args.dimensionTmpTable, args.defaultAccountSystemId, text2, custColumnName));
+WHERE  T1.FDATE>=@crestartdate AND ( T1.FACCOUNTSYSTEM=0 OR T1.FACCOUNTSYSTEM={2} )   ", num, args.dimensionTmpTable, args.defaultAccountSystemId, orgCustomerJoin, custColumnName));
 				insertBuilder.Append(str);
 				if (cRESysParam.CtrlObjectCustomer && args.HaveObjectCustomerData)
 				{
@@ -355,8 +355,8 @@ WHERE  T1.FWRITTENOFFSTATUS IN ('A','B',' ')
         AND T1.FBILLTYPEID<>'fcad605d4ce34326968dbb4664bf2268'
         AND T1.FCONTACTUNITTYPE='BD_Customer'
         AND T1.FENDDATE<@curdate
-        AND ( {2}={2} ) AND T1.FDATE>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, text2, custColumnName2));
-					insertBuilder.Append(str2);
+        AND ( {2}={2} ) AND T1.FDATE>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, orgCustomerJoin, custColumnName2));
+					insertBuilder.Append(otherArFilterTail);
 				}
 				if (cRESysParam.CtrlObjectGroupCustomer && args.HaveObjectGroupCustomerData)
 				{
@@ -373,7 +373,7 @@ FROM T_AR_RECEIVABLE T1
        INNER JOIN T_ORG_ORGANIZATIONS TORG ON T1.FSALEORGID = TORG.FORGID 
        INNER JOIN T_BD_DEPARTMENT TD ON T1.FSALEDEPTID = TD.FDEPTID
        INNER JOIN {1} t3 on t3.FObjectType='BD_GroupCustomer' AND T3.FOBJECTID = TCG.FMASTERID AND TD.FMASTERID=T3.FDEPTID  AND T3.FCUSTOMERID = 0   AND T3.FSALEPERSONID = 0 AND T3.FSALEGROUPID = 0       
-WHERE  T1.FDATE>=@crestartdate AND ( T1.FACCOUNTSYSTEM=0 OR T1.FACCOUNTSYSTEM={2} )  ", num, args.dimensionTmpTable, args.defaultAccountSystemId, text2, custColumnName));
+WHERE  T1.FDATE>=@crestartdate AND ( T1.FACCOUNTSYSTEM=0 OR T1.FACCOUNTSYSTEM={2} )  ", num, args.dimensionTmpTable, args.defaultAccountSystemId, orgCustomerJoin, custColumnName));
 					insertBuilder.Append(str);
 					insertBuilder.AppendLine(string.Format(@"	
 UNION ALL    
@@ -392,8 +392,8 @@ WHERE  T1.FWRITTENOFFSTATUS IN ('A','B',' ')
         AND T1.FBILLTYPEID<>'fcad605d4ce34326968dbb4664bf2268' 
         AND T1.FCONTACTUNITTYPE='BD_Customer'
         AND T1.FENDDATE<@curdate
-        AND ( {2}={2} ) AND T1.FDATE>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, text2, custColumnName2));
-					insertBuilder.Append(str2);
+        AND ( {2}={2} ) AND T1.FDATE>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, orgCustomerJoin, custColumnName2));
+					insertBuilder.Append(otherArFilterTail);
 				}
 				if (cRESysParam.CtrlObjectSaleDept && args.HaveObjectDeptData)
 				{
@@ -426,7 +426,7 @@ WHERE  t1.FWRITTENOFFSTATUS IN ('A','B',' ')
         and t1.fbilltypeid<>'fcad605d4ce34326968dbb4664bf2268' 
         and t1.FENDDATE<@curdate
         and ( {2}={2} ) and t1.fdate>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, custColumnName2));
-					insertBuilder.Append(str2);
+					insertBuilder.Append(otherArFilterTail);
 				}
 				if (cRESysParam.CtrlObjectSaleOrg && args.HaveObjectOrgData)
 				{
@@ -456,7 +456,7 @@ WHERE  t1.FWRITTENOFFSTATUS IN ('A','B',' ')
         and t1.fbilltypeid<>'fcad605d4ce34326968dbb4664bf2268' 
         and t1.FENDDATE<@curdate
         and ( {2}={2} ) and t1.fdate>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, custColumnName2));
-					insertBuilder.Append(str2);
+					insertBuilder.Append(otherArFilterTail);
 				}
 				if (cRESysParam.CtrlObjectSaler && args.HaveObjectSalerData)
 				{
@@ -490,7 +490,7 @@ WHERE  t1.FWRITTENOFFSTATUS IN ('A','B',' ')
         and t1.fbilltypeid<>'fcad605d4ce34326968dbb4664bf2268' 
         and t1.FENDDATE<@curdate
         and ( {2}={2} ) and t1.fdate>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, custColumnName2));
-					insertBuilder.Append(str2);
+					insertBuilder.Append(otherArFilterTail);
 				}
 				if (cRESysParam.CtrlObjectSaleGroup && args.HaveObjectSaleGroupData)
 				{
@@ -520,7 +520,7 @@ WHERE  T1.FWRITTENOFFSTATUS IN ('A','B',' ')
         AND T1.FBILLTYPEID<>'fcad605d4ce34326968dbb4664bf2268' 
         AND T1.FENDDATE<@curdate
         AND ( {2}={2} ) AND T1.FDATE>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, custColumnName2));
-					insertBuilder.Append(str2);
+					insertBuilder.Append(otherArFilterTail);
 				}
 				// The leading line break and closing parenthesis end the derived table. The scope
 				// filter is the same as in the first pass.
@@ -554,7 +554,7 @@ FROM T_AR_RECEIVABLE T1
        INNER JOIN T_BD_OPERATORENTRY TXSY ON T1.FSALEERID = TXSY.FENTRYID
        INNER JOIN T_BD_STAFF TSTAFF ON TXSY.FSTAFFID = TSTAFF.FSTAFFID
        INNER JOIN {1} T3 ON T3.FOBJECTTYPE='BD_Customer'  AND  T3.FOBJECTID = T2.FMASTERID  AND T3.FDEPTID=0 AND T3.FCUSTOMERID = 0 AND T3.FSALEPERSONID = TSTAFF.FPERSONID AND T3.FSALEGROUPID = 0   AND T3.FSALEPERSONID > 0   
-WHERE  T1.FDATE>=@crestartdate AND ( T1.FACCOUNTSYSTEM=0 OR T1.FACCOUNTSYSTEM={2} )   ", num, args.dimensionTmpTable, args.defaultAccountSystemId, text2, custColumnName));
+WHERE  T1.FDATE>=@crestartdate AND ( T1.FACCOUNTSYSTEM=0 OR T1.FACCOUNTSYSTEM={2} )   ", num, args.dimensionTmpTable, args.defaultAccountSystemId, orgCustomerJoin, custColumnName));
 				insertBuilder.Append(str);
 				if (cRESysParam.CtrlObjectCustomer && args.HaveObjectCustomerData)
 				{
@@ -574,8 +574,8 @@ WHERE  T1.FWRITTENOFFSTATUS IN ('A','B',' ')
 AND T1.FENDDATE<@curdate
 AND T1.FCONTACTUNITTYPE='BD_Customer'
 AND T1.FBILLTYPEID<>'fcad605d4ce34326968dbb4664bf2268'
-AND ( {2}={2} ) AND T1.FDATE>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, text2, custColumnName2));
-					insertBuilder.Append(str2);
+AND ( {2}={2} ) AND T1.FDATE>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, orgCustomerJoin, custColumnName2));
+					insertBuilder.Append(otherArFilterTail);
 				}
 				if (cRESysParam.CtrlObjectGroupCustomer && args.HaveObjectGroupCustomerData)
 				{
@@ -592,7 +592,7 @@ FROM T_AR_RECEIVABLE T1
        INNER JOIN T_BD_OPERATORENTRY TXSY ON T1.FSALEERID = TXSY.FENTRYID
        INNER JOIN T_BD_STAFF TSTAFF ON TXSY.FSTAFFID = TSTAFF.FSTAFFID
        INNER JOIN  {1} T3 ON T3.FOBJECTTYPE='BD_GroupCustomer'  AND  T3.FOBJECTID = TCG.FMASTERID  AND T3.FDEPTID=0 AND T3.FCUSTOMERID = 0 AND T3.FSALEPERSONID = TSTAFF.FPERSONID AND T3.FSALEGROUPID = 0  AND T3.FSALEPERSONID > 0     
-WHERE  T1.FDATE>=@crestartdate AND ( T1.FACCOUNTSYSTEM=0 OR T1.FACCOUNTSYSTEM={2} )   ", num, args.dimensionTmpTable, args.defaultAccountSystemId, text2, custColumnName));
+WHERE  T1.FDATE>=@crestartdate AND ( T1.FACCOUNTSYSTEM=0 OR T1.FACCOUNTSYSTEM={2} )   ", num, args.dimensionTmpTable, args.defaultAccountSystemId, orgCustomerJoin, custColumnName));
 					insertBuilder.Append(str);
 					insertBuilder.AppendLine(string.Format(@"
 UNION ALL  
@@ -611,8 +611,8 @@ WHERE  T1.FWRITTENOFFSTATUS IN ('A','B',' ')
 AND T1.FENDDATE<@curdate
 AND T1.FCONTACTUNITTYPE='BD_Customer'
 AND T1.FBILLTYPEID<>'fcad605d4ce34326968dbb4664bf2268'
-AND ( {2}={2} ) AND T1.FDATE>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, text2, custColumnName2));
-					insertBuilder.Append(str2);
+AND ( {2}={2} ) AND T1.FDATE>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, orgCustomerJoin, custColumnName2));
+					insertBuilder.Append(otherArFilterTail);
 				}
 				insertBuilder.Append(") T \r\nWHERE (FCTRLSCOPE='1' OR (FCTRLSCOPE='2' AND FORGID=FPARENTID) OR (FCTRLSCOPE='3' AND FORGID=FSALEORGID)) ");
 				commandText = insertBuilder.ToString();
@@ -641,7 +641,7 @@ FROM T_AR_RECEIVABLE T1
        INNER JOIN T_BD_CUSTOMER TCM ON T2.FMASTERID = TCM.FMASTERID {3} AND TCM.FISCREDITCHECK = '1'
        INNER JOIN T_ORG_ORGANIZATIONS torg on t1.FSALEORGID = torg.FORGID
        INNER JOIN {1} T3 ON T3.FOBJECTTYPE='BD_Customer'  AND  T3.FOBJECTID = T2.FMASTERID  AND T3.FDEPTID=0 AND T3.FCUSTOMERID = 0 AND T3.FSALEPERSONID = 0 AND T3.FSALEGROUPID = T1.FSALEGROUPID AND T1.FSALEGROUPID > 0   
-WHERE  T1.FDATE>=@crestartdate AND ( T1.FACCOUNTSYSTEM=0 OR T1.FACCOUNTSYSTEM={2} )   ", num, args.dimensionTmpTable, args.defaultAccountSystemId, text2, custColumnName));
+WHERE  T1.FDATE>=@crestartdate AND ( T1.FACCOUNTSYSTEM=0 OR T1.FACCOUNTSYSTEM={2} )   ", num, args.dimensionTmpTable, args.defaultAccountSystemId, orgCustomerJoin, custColumnName));
 				insertBuilder.Append(str);
 				if (cRESysParam.CtrlObjectCustomer && args.HaveObjectCustomerData)
 				{
@@ -659,8 +659,8 @@ WHERE  T1.FWRITTENOFFSTATUS IN ('A','B',' ')
 AND T1.FENDDATE<@curdate
 AND T1.FCONTACTUNITTYPE='BD_Customer'
 AND T1.FBILLTYPEID<>'fcad605d4ce34326968dbb4664bf2268'
-AND ( {2}={2} ) AND T1.FDATE>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, text2, custColumnName2));
-					insertBuilder.Append(str2);
+AND ( {2}={2} ) AND T1.FDATE>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, orgCustomerJoin, custColumnName2));
+					insertBuilder.Append(otherArFilterTail);
 				}
 				if (cRESysParam.CtrlObjectGroupCustomer && args.HaveObjectGroupCustomerData)
 				{
@@ -675,7 +675,7 @@ FROM T_AR_RECEIVABLE T1
        INNER JOIN T_BD_CUSTOMER TCG ON TCM.FGROUPCUSTID = TCG.FCUSTID 
        INNER JOIN T_ORG_ORGANIZATIONS TORG ON T1.FSALEORGID = TORG.FORGID
        INNER JOIN  {1} T3 ON T3.FOBJECTTYPE='BD_GroupCustomer'  AND  T3.FOBJECTID = TCG.FMASTERID  AND T3.FDEPTID=0 AND T3.FCUSTOMERID = 0 AND T3.FSALEPERSONID = 0 AND T3.FSALEGROUPID = T1.FSALEGROUPID AND T1.FSALEGROUPID > 0 
-WHERE  T1.FDATE>=@crestartdate AND ( T1.FACCOUNTSYSTEM=0 OR T1.FACCOUNTSYSTEM={2} )   ", num, args.dimensionTmpTable, args.defaultAccountSystemId, text2, custColumnName));
+WHERE  T1.FDATE>=@crestartdate AND ( T1.FACCOUNTSYSTEM=0 OR T1.FACCOUNTSYSTEM={2} )   ", num, args.dimensionTmpTable, args.defaultAccountSystemId, orgCustomerJoin, custColumnName));
 					insertBuilder.Append(str);
 					insertBuilder.AppendLine(string.Format(@"
 UNION ALL  
@@ -692,8 +692,8 @@ WHERE  T1.FWRITTENOFFSTATUS IN ('A','B',' ')
 AND T1.FENDDATE<@curdate
 AND T1.FCONTACTUNITTYPE='BD_Customer'
 AND T1.FBILLTYPEID<>'fcad605d4ce34326968dbb4664bf2268'
-AND ( {2}={2} ) AND T1.FDATE>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, text2, custColumnName2));
-					insertBuilder.Append(str2);
+AND ( {2}={2} ) AND T1.FDATE>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, orgCustomerJoin, custColumnName2));
+					insertBuilder.Append(otherArFilterTail);
 				}
 				insertBuilder.Append(") T \r\nWHERE (FCTRLSCOPE='1' OR (FCTRLSCOPE='2' AND FORGID=FPARENTID) OR (FCTRLSCOPE='3' AND FORGID=FSALEORGID)) ");
 				commandText = insertBuilder.ToString();
