@@ -202,10 +202,10 @@ namespace IxbeNo.SCM.App.Stock.Report
                 }
                 else
                 {
-                    List<SelectorItemInfo> list1 = new List<SelectorItemInfo>();
-                    list1.Add(new SelectorItemInfo("FORGID"));
-                    list1.Add(new SelectorItemInfo("FNUMBER"));
-                    list1.Add(new SelectorItemInfo("FNAME"));
+                    List<SelectorItemInfo> orgSelectItems = new List<SelectorItemInfo>();
+                    orgSelectItems.Add(new SelectorItemInfo("FORGID"));
+                    orgSelectItems.Add(new SelectorItemInfo("FNUMBER"));
+                    orgSelectItems.Add(new SelectorItemInfo("FNAME"));
                     // Only entries that parse as long reach the IN list, so the SQL text never
                     // holds anything but numbers and commas. For example, " 100, 200,x" becomes
                     // "100,200".
@@ -220,13 +220,13 @@ namespace IxbeNo.SCM.App.Stock.Report
                     QueryBuilderParemeter parameter = new QueryBuilderParemeter()
                     {
                         FormId = "ORG_Organizations",
-                        SelectItems = list1,
+                        SelectItems = orgSelectItems,
                         FilterClauseWihtKey = sql
                     };
                     DynamicObjectCollection collection = Kingdee.BOS.Contracts.ServiceFactory.GetService<IQueryService>(this.Context).GetDynamicObjectCollection(this.Context, parameter, null);
-                    foreach (DynamicObject item2 in collection)
+                    foreach (DynamicObject orgRow in collection)
                     {
-                        titles1.AddTitle("FStockOrg", string.Format("{0}({1})", ((item2["FNUMBER"])).ToString(), Convert.ToString(item2["FNAME"])));
+                        titles1.AddTitle("FStockOrg", string.Format("{0}({1})", orgRow["FNUMBER"].ToString(), Convert.ToString(orgRow["FNAME"])));
                         // Only the first organization returned is used for the title. With several
                         // selected organizations, the heading therefore shows one of them, not
                         // all.
