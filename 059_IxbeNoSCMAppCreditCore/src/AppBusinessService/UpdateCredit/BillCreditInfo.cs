@@ -205,10 +205,10 @@ namespace IxbeNo.SCM.App.Credit.Core.AppBusinessService.UpdateCredit
                     CustId = FormDataReadUtil.GetDynamicObjectId(CustIdObj, "msterId");
                     if (CustId > 0)
                     {
-                        IViewService service2 = ServiceFactory.GetViewService(this.ctx);
-                        IMetaDataService service3 = ServiceFactory.GetMetaDataService(this.ctx);
-                        FormMetadata metadata2 = (FormMetadata)service3.Load(this.ctx, "BD_Customer", true);
-                        CustIdObj = service2.LoadSingle(this.ctx, CustId, metadata2.BusinessInfo.GetDynamicObjectType());
+                        IViewService customerViewService = ServiceFactory.GetViewService(this.ctx);
+                        IMetaDataService metaDataService = ServiceFactory.GetMetaDataService(this.ctx);
+                        FormMetadata customerMetadata = (FormMetadata)metaDataService.Load(this.ctx, "BD_Customer", true);
+                        CustIdObj = customerViewService.LoadSingle(this.ctx, CustId, customerMetadata.BusinessInfo.GetDynamicObjectType());
                     }
                 }
             }
@@ -232,10 +232,10 @@ namespace IxbeNo.SCM.App.Credit.Core.AppBusinessService.UpdateCredit
                     var newCustId = GetNewCustId(ctx, CustId, SaleOrgId);
                     if (currentCustId != newCustId && newCustId != 0)
                     {
-                        IViewService service2 = ServiceFactory.GetViewService(this.ctx);
-                        IMetaDataService service3 = ServiceFactory.GetMetaDataService(this.ctx);
-                        FormMetadata metadata2 = (FormMetadata)service3.Load(this.ctx, "BD_Customer", true);
-                        CustIdObj = service2.LoadSingle(this.ctx, newCustId, metadata2.BusinessInfo.GetDynamicObjectType());
+                        IViewService customerViewService = ServiceFactory.GetViewService(this.ctx);
+                        IMetaDataService metaDataService = ServiceFactory.GetMetaDataService(this.ctx);
+                        FormMetadata customerMetadata = (FormMetadata)metaDataService.Load(this.ctx, "BD_Customer", true);
+                        CustIdObj = customerViewService.LoadSingle(this.ctx, newCustId, customerMetadata.BusinessInfo.GetDynamicObjectType());
                     }
                 }
             }
@@ -257,18 +257,18 @@ namespace IxbeNo.SCM.App.Credit.Core.AppBusinessService.UpdateCredit
                     var newCustIdObj = CustIdObj;
                     if (currentCustId != newCustId && newCustId != 0)
                     {
-                        IViewService service2 = ServiceFactory.GetViewService(this.ctx);
-                        IMetaDataService service3 = ServiceFactory.GetMetaDataService(this.ctx);
-                        FormMetadata metadata2 = (FormMetadata)service3.Load(this.ctx, "BD_Customer", true);
-                        newCustIdObj = service2.LoadSingle(this.ctx, newCustId, metadata2.BusinessInfo.GetDynamicObjectType());
+                        IViewService customerViewService = ServiceFactory.GetViewService(this.ctx);
+                        IMetaDataService metaDataService = ServiceFactory.GetMetaDataService(this.ctx);
+                        FormMetadata customerMetadata = (FormMetadata)metaDataService.Load(this.ctx, "BD_Customer", true);
+                        newCustIdObj = customerViewService.LoadSingle(this.ctx, newCustId, customerMetadata.BusinessInfo.GetDynamicObjectType());
                     }
                     GroupCustId = Convert.ToInt64(newCustIdObj["FGroupCustId_Id"]);
                     if (GroupCustId > 0)
                     {
-                        IViewService service2 = ServiceFactory.GetViewService(this.ctx);
-                        IMetaDataService service3 = ServiceFactory.GetMetaDataService(this.ctx);
-                        FormMetadata metadata2 = (FormMetadata)service3.Load(this.ctx, "BD_Customer", true);
-                        GroupCustIdObj = service2.LoadSingle(this.ctx, GroupCustId, metadata2.BusinessInfo.GetDynamicObjectType());
+                        IViewService customerViewService = ServiceFactory.GetViewService(this.ctx);
+                        IMetaDataService metaDataService = ServiceFactory.GetMetaDataService(this.ctx);
+                        FormMetadata customerMetadata = (FormMetadata)metaDataService.Load(this.ctx, "BD_Customer", true);
+                        GroupCustIdObj = customerViewService.LoadSingle(this.ctx, GroupCustId, customerMetadata.BusinessInfo.GetDynamicObjectType());
                         if (GroupCustIdObj != null)
                         {
                             GroupCustId = Convert.ToInt64(GroupCustIdObj["msterId"]);
