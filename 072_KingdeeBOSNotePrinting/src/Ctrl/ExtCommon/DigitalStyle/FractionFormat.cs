@@ -66,14 +66,14 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
         nullable1 = new Decimal?(new Decimal(-1, -1, -1, true, (byte) 0));
       }
       Decimal? nullable2 = nullable1;
-      Decimal num1 = new Decimal(-1, -1, -1, true, (byte) 0);
-      if ((nullable2.GetValueOrDefault() == num1 ? (nullable2.HasValue ? 1 : 0) : 0) != 0)
+      Decimal unreadableSentinel = new Decimal(-1, -1, -1, true, (byte) 0);
+      if ((nullable2.GetValueOrDefault() == unreadableSentinel ? (nullable2.HasValue ? 1 : 0) : 0) != 0)
         return FormatResult.NullResult;
       Decimal? nullable3 = nullable1;
       Decimal num2 = new Decimal(0);
       // A value that could not be read as a number counts as non-negative here, since
       // GetValueOrDefault yields zero.
-      int num3 = nullable3.GetValueOrDefault() < num2 ? (nullable3.HasValue ? 1 : 0) : 0;
+      int isNegative = nullable3.GetValueOrDefault() < num2 ? (nullable3.HasValue ? 1 : 0) : 0;
       // A null value, for example when parse is false and the variant is neither a number nor a
       // date, gives a null result.
       if (!nullable1.HasValue)
@@ -92,38 +92,38 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
       {
         // The search tries every denominator below 10^(pattern digits), e.g. a two-digit pattern
         // tries 1..99.
-        int num4 = (int) System.Math.Pow(10.0, (double) this._denomPattern.Length);
-        double num5 = Convert.ToDouble((object) nullable4);
-        int num6 = 0;
-        int num7 = 0;
-        double num8 = 1.0;
-        double num9 = 0.0;
-        for (int index = 1; index < num4; ++index)
+        int denomLimit = (int) System.Math.Pow(10.0, (double) this._denomPattern.Length);
+        double absoluteValue = Convert.ToDouble((object) nullable4);
+        int bestDenom = 0;
+        int bestNumer = 0;
+        double smallestRemainder = 1.0;
+        double exactRemainder = 0.0;
+        for (int index = 1; index < denomLimit; ++index)
         {
-          double num10 = (double) index * num5;
-          int num11 = (int) num10;
-          double num12 = num10 - (double) num11;
+          double scaledValue = (double) index * absoluteValue;
+          int wholePart = (int) scaledValue;
+          double remainder = scaledValue - (double) wholePart;
           // Stops at the first denominator that gives an exact integer; otherwise keeps the one
           // with the smallest leftover fraction. Only the integer part of value*denominator is
           // kept, so whole parts go into the numerator (1.5 gives 3/2).
-          if (num12 == num9)
+          if (remainder == exactRemainder)
           {
-            num6 = index;
-            num7 = num11;
+            bestDenom = index;
+            bestNumer = wholePart;
             break;
           }
-          if (num12 < num8)
+          if (remainder < smallestRemainder)
           {
-            num8 = num12;
-            num6 = index;
-            num7 = num11;
+            smallestRemainder = remainder;
+            bestDenom = index;
+            bestNumer = wholePart;
           }
         }
-        denom = num6.ToString();
-        numer = num7.ToString();
+        denom = bestDenom.ToString();
+        numer = bestNumer.ToString();
       }
       StringBuilder stringBuilder = new StringBuilder();
-      if (this.hasSign() && num3 != 0)
+      if (this.hasSign() && isNegative != 0)
         stringBuilder.Append('-');
       int point1 = this.getNumer(stringBuilder, numer);
       stringBuilder.Append('/');
@@ -140,8 +140,8 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
     {
       StringBuilder stringBuilder = new StringBuilder();
       int point = -1;
-      int index1 = numer.Length - 1;
-      int num1 = this._numerPattern.Length - 1;
+      int numerIndex = numer.Length - 1;
+      int numerSlotsLeft = this._numerPattern.Length - 1;
       // Walks the numerator pattern nodes right to left and builds the text reversed, so literal
       // text is reversed on input and the whole buffer is reversed once at the end.
       for (int index2 = this._fractionIndex - 1; index2 >= 0; --index2)
@@ -149,27 +149,27 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
         Node node = (Node) this._nodes[index2];
         if (node.isNumber())
         {
-          switch (index1 < 0)
+          switch (numerIndex < 0)
           {
             case false:
               // On the last digit slot of the pattern, every remaining numerator digit is emitted,
               // so a short pattern never truncates a long numerator.
-              if (num1 <= 0)
+              if (numerSlotsLeft <= 0)
               {
-                for (int index3 = index1; index3 >= 0; --index3)
+                for (int index3 = numerIndex; index3 >= 0; --index3)
                   stringBuilder.Append(numer[index3]);
-                index1 = -1;
+                numerIndex = -1;
                 continue;
               }
-              char ch = numer[index1];
+              char ch = numer[numerIndex];
               if (ch == ',')
               {
                 stringBuilder.Append(ch);
-                --index1;
+                --numerIndex;
               }
-              stringBuilder.Append(numer[index1]);
-              --index1;
-              --num1;
+              stringBuilder.Append(numer[numerIndex]);
+              --numerIndex;
+              --numerSlotsLeft;
               continue;
             case true:
               switch (node.getType())
@@ -205,8 +205,8 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
       }
       if (point != -1)
         point = stringBuilder.Length - 1 - point + toAppend.Length;
-      char[] array1 = ((IEnumerable<char>) stringBuilder.ToString()).Reverse<char>().ToArray<char>();
-      toAppend.Append(array1);
+      char[] numerChars = ((IEnumerable<char>) stringBuilder.ToString()).Reverse<char>().ToArray<char>();
+      toAppend.Append(numerChars);
       return point;
     }
 
@@ -227,7 +227,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
       }
       else
       {
-        int index1 = 0;
+        int denomIndex = 0;
         // Denominator digits fill the pattern from the leftmost node rightwards in string order,
         // so the digits are written as they stand and not reversed.
         for (int index2 = this._fractionIndex + 1; index2 < this._nodes.Count; ++index2)
@@ -235,7 +235,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
           Node node = (Node) this._nodes[index2];
           if (node.isNumber())
           {
-            if (index1 >= denom.Length)
+            if (denomIndex >= denom.Length)
             {
               switch (node.getType())
               {
@@ -249,8 +249,8 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
             }
             else
             {
-              stringBuilder.Append(denom[index1]);
-              ++index1;
+              stringBuilder.Append(denom[denomIndex]);
+              ++denomIndex;
             }
           }
           else if (node.getType() == 24)
