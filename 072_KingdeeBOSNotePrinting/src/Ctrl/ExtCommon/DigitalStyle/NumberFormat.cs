@@ -94,7 +94,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
         return FormatResult.NullResult;
       nullable = bigDecimal;
       Decimal num1 = new Decimal(0);
-      string str1;
+      string formattedText;
       // For a zero whose source text began with '-', such as "-0.00", the minus sign is dropped.
       if ((nullable.GetValueOrDefault() == num1 ? (nullable.HasValue ? 1 : 0) : 0) != 0 && var.getValue().ToString().IndexOf('-') == 0)
       {
@@ -114,8 +114,8 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
             toAppend.Remove(toAppend.ToString().IndexOf('-'), 1);
         }
       }
-      str1 = toAppend.ToString();
-      FormatResult formatResult = new FormatResult(str1, point);
+      formattedText = toAppend.ToString();
+      FormatResult formatResult = new FormatResult(formattedText, point);
       Decimal? nullable5 = bigDecimal;
       Decimal num3 = new Decimal(0);
       if ((nullable5.GetValueOrDefault() < num3 ? (nullable5.HasValue ? 1 : 0) : 0) != 0 && this._cc != null && this._cc.GetColor() == Color.Red)
@@ -151,34 +151,34 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
         if (this.hasSign())
           toAppend.Append(str);
       }
-      int num1 = this.getPointLeft(toAppend, strNumber, isIgnoreDecimal);
-      int num2 = -1;
+      int leftPoint = this.getPointLeft(toAppend, strNumber, isIgnoreDecimal);
+      int rightPoint = -1;
       string endString = string.Empty;
       if (this._decimalSepIndex != -1)
-        num2 = this.getPointRight(toAppend, strNumber, isIgnoreDecimal, out endString);
+        rightPoint = this.getPointRight(toAppend, strNumber, isIgnoreDecimal, out endString);
       // With isNotShowZero, trailing zeros after '.' are cut while the literal suffix endString is
       // kept, e.g. "1.500%" becomes "1.5%" and "2.00%" becomes "2%".
       if (isNotShowZero)
       {
         string[] strArray = toAppend.ToString().Split('.');
-        int num3 = -1;
+        int lastNonZero = -1;
         if (strArray.Length == 2)
         {
-          string str1 = strArray[1];
-          if (!string.IsNullOrEmpty(str1) && str1.EndsWith(endString))
-            str1 = str1.Substring(0, str1.Length - endString.Length);
-          for (int index = str1.Length - 1; index >= 0; --index)
+          string fractionText = strArray[1];
+          if (!string.IsNullOrEmpty(fractionText) && fractionText.EndsWith(endString))
+            fractionText = fractionText.Substring(0, fractionText.Length - endString.Length);
+          for (int index = fractionText.Length - 1; index >= 0; --index)
           {
-            if (str1[index] != '0')
+            if (fractionText[index] != '0')
             {
-              num3 = index;
+              lastNonZero = index;
               break;
             }
           }
           int count;
-          if (num3 != -1)
+          if (lastNonZero != -1)
           {
-            count = strArray[0].Length + 1 + num3 + 1;
+            count = strArray[0].Length + 1 + lastNonZero + 1;
           }
           else
           {
@@ -187,9 +187,9 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
           toAppend.Remove(count, toAppend.Length - count - endString.Length);
         }
       }
-      if (num1 == -1)
-        num1 = num2;
-      return num1;
+      if (leftPoint == -1)
+        leftPoint = rightPoint;
+      return leftPoint;
     }
 
     private int FormatString(
@@ -246,47 +246,47 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
       int point = -1;
       // Scans the integer pattern nodes right to left and builds the text reversed, ending at the
       // decimal separator node or the last node.
-      int index1 = this._decimalSepIndex == -1 ? this._nodes.Count - 1 : this._decimalSepIndex - 1;
+      int lastIntegerNode = this._decimalSepIndex == -1 ? this._nodes.Count - 1 : this._decimalSepIndex - 1;
       int val = strNum.IndexOf('.');
-      int index2 = val == -1 ? strNum.Length - 1 : val - 1;
-      int index3 = this._pattern.IndexOf('.');
-      int num1 = index3 == -1 ? this._pattern.Length - 1 : index3 - 1;
-      bool flag = false;
-      for (int index4 = index1; index4 >= 0; --index4)
+      int digitIndex = val == -1 ? strNum.Length - 1 : val - 1;
+      int patternDot = this._pattern.IndexOf('.');
+      int digitSlotsLeft = patternDot == -1 ? this._pattern.Length - 1 : patternDot - 1;
+      bool fullFractionWritten = false;
+      for (int index4 = lastIntegerNode; index4 >= 0; --index4)
       {
         Node node = (Node) this._nodes[index4];
         if (node.isNumber())
         {
           // When decimals are ignored and the pattern has no decimal separator, the full fraction,
           // with its '.', is written at the first digit node so it is kept.
-          if (isIgnoreDecimal && !flag && this._decimalSepIndex == -1 && val != -1)
+          if (isIgnoreDecimal && !fullFractionWritten && this._decimalSepIndex == -1 && val != -1)
           {
             for (int index5 = strNum.Length - 1; index5 >= val; --index5)
               stringBuilder.Append(strNum[index5]);
-            flag = true;
+            fullFractionWritten = true;
           }
-          if (index2 >= 0)
+          if (digitIndex >= 0)
           {
             // On the leftmost digit slot, every remaining integer digit is emitted, so e.g.
             // pattern "#" still prints 12345 in full.
-            if (num1 <= 0)
+            if (digitSlotsLeft <= 0)
             {
-              for (int index5 = index2; index5 >= 0; --index5)
+              for (int index5 = digitIndex; index5 >= 0; --index5)
                 stringBuilder.Append(strNum[index5]);
-              index2 = -1;
+              digitIndex = -1;
               continue;
             }
-            char ch = strNum[index2];
+            char ch = strNum[digitIndex];
             // A group comma shares a digit slot with the digit to its left, so commas do not use
             // up pattern positions.
             if (ch == ',')
             {
               stringBuilder.Append(ch);
-              --index2;
+              --digitIndex;
             }
-            stringBuilder.Append(strNum[index2]);
-            --index2;
-            --num1;
+            stringBuilder.Append(strNum[digitIndex]);
+            --digitIndex;
+            --digitSlotsLeft;
             continue;
           }
           switch (node.getType())
@@ -322,8 +322,8 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
       }
       if (point != -1)
         point = stringBuilder.Length - 1 - point + toAppend.Length;
-      char[] array1 = ((IEnumerable<char>) stringBuilder.ToString()).Reverse<char>().ToArray<char>();
-      toAppend.Append(array1);
+      char[] leftChars = ((IEnumerable<char>) stringBuilder.ToString()).Reverse<char>().ToArray<char>();
+      toAppend.Append(leftChars);
       return point;
     }
 
@@ -335,32 +335,32 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
     {
       bool hasRadixPoint = false;
       int point = -1;
-      int num1 = this._decimalSepIndex == -1 ? this._nodes.Count : this._decimalSepIndex + 1;
+      int firstFractionNode = this._decimalSepIndex == -1 ? this._nodes.Count : this._decimalSepIndex + 1;
       endString = string.Empty;
-      int num2 = strNum.IndexOf('.');
-      int index = num2 == -1 ? strNum.Length : num2 + 1;
-      bool flag = false;
-      for (int index1 = num1; index1 < this._nodes.Count; ++index1)
+      int valuePointIndex = strNum.IndexOf('.');
+      int index = valuePointIndex == -1 ? strNum.Length : valuePointIndex + 1;
+      bool fractionAppended = false;
+      for (int index1 = firstFractionNode; index1 < this._nodes.Count; ++index1)
       {
         Node node = (Node) this._nodes[index1];
         if (node.isNumber())
         {
           if (isIgnoreDecimal)
           {
-            if (!flag)
+            if (!fractionAppended)
             {
               // With isIgnoreDecimal the whole fraction is appended once, and '.' is added only if
               // toAppend has none yet.
-              if (num2 != -1)
+              if (valuePointIndex != -1)
               {
                 if (toAppend.ToString().IndexOf('.') < 0)
                 {
                   toAppend.Append('.');
                   hasRadixPoint = true;
                 }
-                toAppend.Append(strNum.Substring(num2 + 1));
+                toAppend.Append(strNum.Substring(valuePointIndex + 1));
               }
-              flag = true;
+              fractionAppended = true;
             }
           }
           else if (index < strNum.Length)
@@ -404,7 +404,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
       StringBuilder stringBuilder = new StringBuilder();
       // endString collects the literal nodes after the last digit node, so the trailing-zero trim
       // in FormatString can skip over them.
-      for (int index2 = this._nodes.Count - 1; index2 >= num1; --index2)
+      for (int index2 = this._nodes.Count - 1; index2 >= firstFractionNode; --index2)
       {
         Node node = (Node) this._nodes[index2];
         if (node.isNumber())
@@ -440,8 +440,8 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
       if (isIgnoreDecimal)
         return d;
       string pattern = this.toRealPattern(this._pattern);
-      int num1 = pattern.IndexOf('.');
-      if (num1 == -1)
+      int patternPointIndex = pattern.IndexOf('.');
+      if (patternPointIndex == -1)
       {
         // Without '.' the pattern rounds away from zero to an integer, e.g. 2.5 gives 3.
         d = Decimal.Round(d, 0, MidpointRounding.AwayFromZero);
@@ -450,13 +450,13 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
       {
         // The decimal count is the number of pattern characters after '.', capped at the length of
         // the value's text so Decimal.Round stays within its range.
-        int decimals1 = pattern.Length - num1 - 1;
-        int num2 = d.ToString().Length;
-        if (decimals1 > num2)
+        int decimalCount = pattern.Length - patternPointIndex - 1;
+        int valueTextLength = d.ToString().Length;
+        if (decimalCount > valueTextLength)
         {
-          decimals1 = num2;
+          decimalCount = valueTextLength;
         }
-        d = Decimal.Round(d, decimals1, MidpointRounding.AwayFromZero);
+        d = Decimal.Round(d, decimalCount, MidpointRounding.AwayFromZero);
       }
       return d;
     }
@@ -474,23 +474,23 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
       string input = val.ToString();
       if (!this.hasGroupSep())
         return input;
-      bool flag = input.IndexOf('-') == 0;
-      if (flag)
+      bool negative = input.IndexOf('-') == 0;
+      if (negative)
         input = input.Substring(1);
-      int num1 = input.IndexOf('.');
-      if (num1 < 0)
-        num1 = input.Length;
+      int pointIndex = input.IndexOf('.');
+      if (pointIndex < 0)
+        pointIndex = input.Length;
       // Commas are added every three digits from the left of the decimal point, e.g. 1234567.5
       // gives 1,234,567.5.
-      if (num1 > 3)
+      if (pointIndex > 3)
       {
         StringBuilder stringBuilder = new StringBuilder(input);
-        int index = num1 - 3;
+        int index = pointIndex - 3;
         for (int startIndex = index; startIndex > 0; startIndex -= 3)
           stringBuilder.Insert(startIndex, ',');
         input = stringBuilder.ToString();
       }
-      if (flag)
+      if (negative)
         input = '-' + input;
       return input;
     }
