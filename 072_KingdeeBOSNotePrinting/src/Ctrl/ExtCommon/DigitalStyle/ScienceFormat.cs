@@ -69,34 +69,34 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
         nullable1 = new Decimal?(new Decimal(-1, -1, -1, true, (byte) 0));
       }
       Decimal? nullable2 = nullable1;
-      Decimal num1 = new Decimal(-1, -1, -1, true, (byte) 0);
-      if (!nullable2.HasValue || (nullable2.GetValueOrDefault() == num1 ? (nullable2.HasValue ? 1 : 0) : 0) != 0)
+      Decimal unreadableSentinel = new Decimal(-1, -1, -1, true, (byte) 0);
+      if (!nullable2.HasValue || (nullable2.GetValueOrDefault() == unreadableSentinel ? (nullable2.HasValue ? 1 : 0) : 0) != 0)
         return FormatResult.NullResult;
       Decimal? nullable3 = nullable1;
       Decimal num2 = new Decimal(0);
       // Records the sign before taking the absolute value; the minus is added again only when
       // hasSign is set.
-      int num3 = nullable3.GetValueOrDefault() < num2 ? (nullable3.HasValue ? 1 : 0) : 0;
+      int isNegative = nullable3.GetValueOrDefault() < num2 ? (nullable3.HasValue ? 1 : 0) : 0;
       Decimal? absValue = new Decimal?(System.Math.Abs(nullable1.Value));
-      int num4 = 0;
+      int fractionDigits = 0;
       if (absValue.ToString().Contains('.'))
       {
         string[] strArray = absValue.ToString().Split('.');
-        num4 = strArray[1].Length;
+        fractionDigits = strArray[1].Length;
       }
       else
-        num4 = System.Globalization.NumberFormatInfo.CurrentInfo.CurrencyDecimalDigits;
+        fractionDigits = System.Globalization.NumberFormatInfo.CurrentInfo.CurrencyDecimalDigits;
       string s = (string) null;
       int length;
-      if (num4 > 0)
+      if (fractionDigits > 0)
       {
         // Turns the value into a digit string whose first digit leads the mantissa, e.g. 123.45
         // gives "12345" and exponent 5-1-2 = 2, which prints as 1.2345E2.
-        Decimal num5 = Convert.ToDecimal(System.Math.Pow(10.0, (double) num4)) * absValue.Value;
-        s = Variant.Util.bigDecimalToPlainString(num5);
-        length = s.Length - 1 - num4;
+        Decimal digitsValue = Convert.ToDecimal(System.Math.Pow(10.0, (double) fractionDigits)) * absValue.Value;
+        s = Variant.Util.bigDecimalToPlainString(digitsValue);
+        length = s.Length - 1 - fractionDigits;
       }
-      else if (num4 < 0)
+      else if (fractionDigits < 0)
       {
         s = Variant.Util.bigDecimalToPlainString(absValue.Value);
         length = s.Length - 1;
@@ -104,31 +104,31 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
       else
       {
         s = Variant.Util.bigDecimalToPlainString(absValue.Value);
-        length = s.Length - 1 - num4;
+        length = s.Length - 1 - fractionDigits;
       }
       // Puts '.' after the first digit so the base pattern formats a value of the form d.ddd.
       string str = s.Substring(0, 1) + '.' + s.Substring(1);
       StringBuilder stringBuilder1 = new StringBuilder();
       Variant.Variant baseValue = new Variant.Variant((object) Decimal.Parse(str));
       int point;
-      if (!this.hasSign() || num3 == 0)
+      if (!this.hasSign() || isNegative == 0)
       {
         point = this.createBaseFormat().formatString(stringBuilder1, baseValue, parse, isIgnoreDecimal, isNotShowZero);
       }
       else
       {
-        int num5 = this.createBaseFormat().formatString(stringBuilder1, baseValue, parse, isIgnoreDecimal, isNotShowZero);
+        int basePoint = this.createBaseFormat().formatString(stringBuilder1, baseValue, parse, isIgnoreDecimal, isNotShowZero);
         stringBuilder1.Insert(0, '-');
         // The leading '-' moves the marker one position to the right.
-        point = num5 != -1 ? num5 + 1 : num5;
+        point = basePoint != -1 ? basePoint + 1 : basePoint;
       }
       stringBuilder1.Append('E');
       StringBuilder stringBuilder2 = new StringBuilder();
-      int num6 = this.createExpFormat().formatString(stringBuilder2, new Variant.Variant(length), parse, isIgnoreDecimal, isNotShowZero);
+      int exponentPoint = this.createExpFormat().formatString(stringBuilder2, new Variant.Variant(length), parse, isIgnoreDecimal, isNotShowZero);
       // The exponent's marker is used only if the base part has none, shifted by the length of the
       // text written before it.
-      if (point == -1 && num6 != -1)
-        point = num6 + stringBuilder1.Length;
+      if (point == -1 && exponentPoint != -1)
+        point = exponentPoint + stringBuilder1.Length;
       stringBuilder1.Append(stringBuilder2);
       string text = stringBuilder1.ToString();
       return new FormatResult(text, point);
@@ -164,8 +164,8 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
       for (int index = this._scienceIndex + 1; index < this._nodes.Count; ++index)
         arrayList.Add(this._nodes[index]);
       numberFormat.setNodes(arrayList);
-      int num1 = this._pattern.IndexOf('e');
-      string str = this._pattern.Substring(num1 + 1, this._pattern.Length - num1 - 1);
+      int exponentMarkIndex = this._pattern.IndexOf('e');
+      string str = this._pattern.Substring(exponentMarkIndex + 1, this._pattern.Length - exponentMarkIndex - 1);
       numberFormat.setPattern(str);
       return numberFormat;
     }
