@@ -175,11 +175,11 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                         sb.Append(c);
                 }
                 char[] arr = Enumerable.Reverse(sb.ToString()).ToArray();
-                String str2 = new string(arr);
+                String numberText = new string(arr);
 				try
           		{
           			// Parsing through double and back can lose digits beyond double precision.
-          			decimal res=decimal.Parse(double.Parse(str2).ToString());
+          			decimal res=decimal.Parse(double.Parse(numberText).ToString());
           			if (isPercent)
           			{
 						// Example: "12.5%" gives 12.5 / 100 = 0.125, rounded half away from zero
