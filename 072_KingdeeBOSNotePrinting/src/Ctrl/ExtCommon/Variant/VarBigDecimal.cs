@@ -96,11 +96,11 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                         ExprErr.goError(ExprErr.BadValue, ResManager.LoadKDString("不支持该数据类型运算", "002024030006277", SubSystemType.BOS, new object[0]));
                         break;
                     default:
-                        Decimal num1 = (decimal)left.getValue();
-                        Decimal num2 = right.toBigDecimal().Value;
+                        Decimal leftDecimal = (decimal)left.getValue();
+                        Decimal rightDecimal = right.toBigDecimal().Value;
                         // The product is not rounded here, unlike divide; it keeps whatever scale
                         // decimal.Multiply yields.
-                        Decimal d = decimal.Multiply(num1, num2);
+                        Decimal d = decimal.Multiply(leftDecimal, rightDecimal);
                         result.setObject((object)d, 10);
                         break;
                 }
