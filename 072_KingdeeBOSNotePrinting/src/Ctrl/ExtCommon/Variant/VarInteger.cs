@@ -27,7 +27,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
     {
       // Direct unboxing: left must hold a boxed int exactly, otherwise an InvalidCastException is
       // thrown before any type check.
-      int num1 = (int) left.getValue();
+      int augend = (int) left.getValue();
       // Type codes from 512 upward leave result untouched, so the caller sees whatever it held
       // before.
       if (right.getVt() >= (short) 512)
@@ -40,35 +40,35 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
           break;
         case 7:
           // A char takes part as its numeric code, e.g. 5 + 'A' gives 70.
-          Util.add(num1, (int) (char) right.getValue(), result);
+          Util.add(augend, (int) (char) right.getValue(), result);
           break;
         case 8:
           // A bool takes part as the int that Util.booleanToInt returns for it.
-          int num2 = Util.booleanToInt((bool) right.getValue());
-          Util.add(num1, num2, result);
+          int addendBit = Util.booleanToInt((bool) right.getValue());
+          Util.add(augend, addendBit, result);
           break;
         case 9:
           // The int is turned into a BigInteger by round-tripping through its decimal text.
-          this.bi = BigInteger.Add((BigInteger) right.getValue(), BigInteger.Parse(num1.ToString()));
+          this.bi = BigInteger.Add((BigInteger) right.getValue(), BigInteger.Parse(augend.ToString()));
           result.setObject((object) this.bi, (short) 9);
           break;
         case 10:
-          this.d = Decimal.Add((Decimal) right.getValue(), Decimal.Parse(num1.ToString()));
+          this.d = Decimal.Add((Decimal) right.getValue(), Decimal.Parse(augend.ToString()));
           result.setObject((object) this.d, (short) 10);
           break;
         case 11:
           // Text must parse as a decimal under the current culture, or Decimal.Parse throws a
           // FormatException; the sum is stored as Decimal, code 10, not as text.
-          this.d = Decimal.Add(Decimal.Parse((string) right.getValue()), Decimal.Parse(num1.ToString()));
+          this.d = Decimal.Add(Decimal.Parse((string) right.getValue()), Decimal.Parse(augend.ToString()));
           result.setObject((object) this.d, (short) 10);
           break;
         case 12:
           // A date takes part as the millisecond count from GetTotolMillSeconds, so the sum is a
           // long-based value.
-          Util.add((long) num1, GetTotolMillSeconds((DateTime) right.getValue()), result);
+          Util.add((long) augend, GetTotolMillSeconds((DateTime) right.getValue()), result);
           break;
         case 13:
-          Util.add((long) num1, right.longValue(), result);
+          Util.add((long) augend, right.longValue(), result);
           break;
         case 15:
           // A nested Variant is unwrapped and the operation is dispatched again from left's own
@@ -96,8 +96,8 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
           Util.and(num, (int) (char) right.getValue(), result);
           break;
         case 8:
-          int num1 = Util.booleanToInt((bool) right.getValue());
-          Util.and(num, num1, result);
+          int andBit = Util.booleanToInt((bool) right.getValue());
+          Util.and(num, andBit, result);
           break;
         case 9:
           // The right value is parsed from its text, so a BigInteger right operand goes through
@@ -212,8 +212,8 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
           Util.multiply(num, (int) (char) right.getValue(), result);
           break;
         case 8:
-          int num1 = Util.booleanToInt((bool) right.getValue());
-          Util.multiply(num, num1, result);
+          int factorBit = Util.booleanToInt((bool) right.getValue());
+          Util.multiply(num, factorBit, result);
           break;
         case 9:
           // A product with a BigInteger stays BigInteger, so it cannot overflow.
@@ -223,12 +223,12 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
         case 10:
           // Decimal multiplication throws OverflowException when the product is out of Decimal
           // range.
-          Decimal num2 = Decimal.Multiply(Convert.ToDecimal(num), (Decimal) right.getValue());
-          result.setObject((object) num2, (short) 10);
+          Decimal decimalProduct = Decimal.Multiply(Convert.ToDecimal(num), (Decimal) right.getValue());
+          result.setObject((object) decimalProduct, (short) 10);
           break;
         case 11:
-          Decimal num3 = Decimal.Multiply(Convert.ToDecimal(num), Decimal.Parse((string) right.getValue()));
-          result.setObject((object) num3, (short) 10);
+          Decimal textProduct = Decimal.Multiply(Convert.ToDecimal(num), Decimal.Parse((string) right.getValue()));
+          result.setObject((object) textProduct, (short) 10);
           break;
         case 12:
           Util.multiply((long) num, GetTotolMillSeconds((DateTime) right.getValue()), result);
@@ -259,8 +259,8 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
           Util.or(num, (int) (char) right.getValue(), result);
           break;
         case 8:
-          int num1 = Util.booleanToInt((bool) right.getValue());
-          Util.or(num, num1, result);
+          int orBit = Util.booleanToInt((bool) right.getValue());
+          Util.or(num, orBit, result);
           break;
         case 9:
           BigInteger bigInteger1 = BigInteger.Parse(num.ToString()) | (BigInteger) right.getValue();
@@ -299,7 +299,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
       Variant right,
       Variant result)
     {
-      int num1 = (int) left.getValue();
+      int leftInt = (int) left.getValue();
       if (right.getVt() >= (short) 512)
         return;
       switch ((int) right.getVt())
@@ -308,32 +308,32 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
           result.setVariant(left);
           break;
         case 7:
-          Util.subtract(num1, (int) (char) right.getValue(), result);
+          Util.subtract(leftInt, (int) (char) right.getValue(), result);
           break;
         case 8:
-          int num2 = Util.booleanToInt((bool) right.getValue());
-          Util.subtract(num1, num2, result);
+          int subtrahendBit = Util.booleanToInt((bool) right.getValue());
+          Util.subtract(leftInt, subtrahendBit, result);
           break;
         case 9:
           // Operand order matters here: the int is the minuend, e.g. 5 - BigInteger 8 gives -3.
-          BigInteger bigInteger = BigInteger.Subtract(BigInteger.Parse(num1.ToString()), (BigInteger) right.getValue());
+          BigInteger bigInteger = BigInteger.Subtract(BigInteger.Parse(leftInt.ToString()), (BigInteger) right.getValue());
           result.setObject((object) bigInteger, (short) 9);
           break;
         case 10:
-          Decimal num3 = Decimal.Subtract(Convert.ToDecimal(num1), (Decimal) right.getValue());
-          result.setObject((object) num3, (short) 10);
+          Decimal decimalDifference = Decimal.Subtract(Convert.ToDecimal(leftInt), (Decimal) right.getValue());
+          result.setObject((object) decimalDifference, (short) 10);
           break;
         case 11:
-          Decimal num4 = Decimal.Subtract(Convert.ToDecimal(num1), Decimal.Parse((string) right.getValue()));
-          result.setObject((object) num4, (short) 10);
+          Decimal textDifference = Decimal.Subtract(Convert.ToDecimal(leftInt), Decimal.Parse((string) right.getValue()));
+          result.setObject((object) textDifference, (short) 10);
           break;
         case 12:
           // Date and long branches are computed as long, so millisecond counts keep full
           // precision.
-          Util.subtract((long) num1, GetTotolMillSeconds((DateTime) right.getValue()), result);
+          Util.subtract((long) leftInt, GetTotolMillSeconds((DateTime) right.getValue()), result);
           break;
         case 13:
-          Util.subtract((long) num1, right.longValue(), result);
+          Util.subtract((long) leftInt, right.longValue(), result);
           break;
         case 15:
           left.subtract((Variant) right.getValue(), result);
@@ -358,8 +358,8 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
           Util.xor(num, (int) (char) right.getValue(), result);
           break;
         case 8:
-          int num1 = Util.booleanToInt((bool) right.getValue());
-          Util.xor(num, num1, result);
+          int xorBit = Util.booleanToInt((bool) right.getValue());
+          Util.xor(num, xorBit, result);
           break;
         case 9:
           BigInteger bigInteger1 = BigInteger.Parse(num.ToString()) ^ (BigInteger) right.getValue();
