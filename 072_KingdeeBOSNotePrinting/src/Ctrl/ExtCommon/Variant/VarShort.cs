@@ -15,7 +15,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
     {
       // The value is unboxed as short, then widened to int. Left must hold a boxed short exactly,
       // or the cast throws.
-      int num1 = (int) (short) left.getValue();
+      int augend = (int) (short) left.getValue();
       // Type codes from 512 upward return without writing result.
       if (right.getVt() >= (short) 512)
         return;
@@ -23,33 +23,33 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
       {
         case 7:
           // The char's numeric code is used, e.g. short 2 + 'a' gives 99.
-          Util.add(num1, (int) (char) right.getValue(), result);
+          Util.add(augend, (int) (char) right.getValue(), result);
           break;
         case 8:
-          int num2 = Util.booleanToInt((bool) right.getValue());
-          Util.add(num1, num2, result);
+          int addendBit = Util.booleanToInt((bool) right.getValue());
+          Util.add(augend, addendBit, result);
           break;
         case 9:
           // Result is BigInteger and is never narrowed back to short.
-          BigInteger bigInteger = BigInteger.Add((BigInteger) right.getValue(), BigInteger.Parse(num1.ToString()));
+          BigInteger bigInteger = BigInteger.Add((BigInteger) right.getValue(), BigInteger.Parse(augend.ToString()));
           result.setObject((object) bigInteger, (short) 9);
           break;
         case 10:
-          Decimal num3 = Decimal.Add((Decimal) right.getValue(), Decimal.Parse(num1.ToString()));
-          result.setObject((object) num3, (short) 10);
+          Decimal decimalSum = Decimal.Add((Decimal) right.getValue(), Decimal.Parse(augend.ToString()));
+          result.setObject((object) decimalSum, (short) 10);
           break;
         case 11:
           // Numeric text is parsed with the current culture, and the sum is stored as Decimal.
-          Decimal num4 = Decimal.Add(Decimal.Parse((string) right.getValue()), Decimal.Parse(num1.ToString()));
-          result.setObject((object) num4, (short) 10);
+          Decimal textSum = Decimal.Add(Decimal.Parse((string) right.getValue()), Decimal.Parse(augend.ToString()));
+          result.setObject((object) textSum, (short) 10);
           break;
         case 12:
           // A date contributes the millisecond count from GetTotolMillSeconds, and the sum is
           // long-based.
-          Util.add((long) num1, GetTotolMillSeconds((DateTime) right.getValue()), result);
+          Util.add((long) augend, GetTotolMillSeconds((DateTime) right.getValue()), result);
           break;
         case 13:
-          Util.add((long) num1, right.longValue(), result);
+          Util.add((long) augend, right.longValue(), result);
           break;
         case 15:
           left.add((Variant) right.getValue(), result);
@@ -74,8 +74,8 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
           Util.and(num, (int) (char) right.getValue(), result);
           break;
         case 8:
-          int num1 = Util.booleanToInt((bool) right.getValue());
-          Util.and(num, num1, result);
+          int andBit = Util.booleanToInt((bool) right.getValue());
+          Util.and(num, andBit, result);
           break;
         case 9:
           BigInteger bigInteger1 = BigInteger.Parse(num.ToString()) & (BigInteger) right.getValue();
@@ -183,8 +183,8 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
           Util.multiply(num, (int) (char) right.getValue(), result);
           break;
         case 8:
-          int num1 = Util.booleanToInt((bool) right.getValue());
-          Util.multiply(num, num1, result);
+          int factorBit = Util.booleanToInt((bool) right.getValue());
+          Util.multiply(num, factorBit, result);
           break;
         case 9:
           // The short is turned into a BigInteger via its decimal text; the product stays
@@ -193,13 +193,13 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
           result.setObject((object) bigInteger, (short) 9);
           break;
         case 10:
-          Decimal num2 = Decimal.Multiply(Convert.ToDecimal(num), (Decimal) right.getValue());
-          result.setObject((object) num2, (short) 10);
+          Decimal decimalProduct = Decimal.Multiply(Convert.ToDecimal(num), (Decimal) right.getValue());
+          result.setObject((object) decimalProduct, (short) 10);
           break;
         case 11:
           // Text must parse as a decimal, or a FormatException is thrown.
-          Decimal num3 = Decimal.Multiply(Convert.ToDecimal(num), Decimal.Parse((string) right.getValue()));
-          result.setObject((object) num3, (short) 10);
+          Decimal textProduct = Decimal.Multiply(Convert.ToDecimal(num), Decimal.Parse((string) right.getValue()));
+          result.setObject((object) textProduct, (short) 10);
           break;
         case 12:
           Util.multiply((long) num, GetTotolMillSeconds((DateTime) right.getValue()), result);
@@ -231,8 +231,8 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
           Util.or(num, (int) (char) right.getValue(), result);
           break;
         case 8:
-          int num1 = Util.booleanToInt((bool) right.getValue());
-          Util.or(num, num1, result);
+          int orBit = Util.booleanToInt((bool) right.getValue());
+          Util.or(num, orBit, result);
           break;
         case 9:
           BigInteger bigInteger1 = BigInteger.Parse(num.ToString()) | (BigInteger) right.getValue();
@@ -270,38 +270,38 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
       Variant right,
       Variant result)
     {
-      int num1 = (int) (short) left.getValue();
+      int leftShort = (int) (short) left.getValue();
       if (right.getVt() >= (short) 512)
         return;
       switch ((int) right.getVt())
       {
         case 7:
-          Util.subtract(num1, (int) (char) right.getValue(), result);
+          Util.subtract(leftShort, (int) (char) right.getValue(), result);
           break;
         case 8:
-          int num2 = Util.booleanToInt((bool) right.getValue());
-          Util.subtract(num1, num2, result);
+          int subtrahendBit = Util.booleanToInt((bool) right.getValue());
+          Util.subtract(leftShort, subtrahendBit, result);
           break;
         case 9:
           // The short is the minuend, e.g. 3 - BigInteger 10 gives -7.
-          BigInteger bigInteger = BigInteger.Subtract(BigInteger.Parse(num1.ToString()), (BigInteger) right.getValue());
+          BigInteger bigInteger = BigInteger.Subtract(BigInteger.Parse(leftShort.ToString()), (BigInteger) right.getValue());
           result.setObject((object) bigInteger, (short) 9);
           break;
         case 10:
-          Decimal num3 = Decimal.Subtract(Convert.ToDecimal(num1), (Decimal) right.getValue());
-          result.setObject((object) num3, (short) 10);
+          Decimal decimalDifference = Decimal.Subtract(Convert.ToDecimal(leftShort), (Decimal) right.getValue());
+          result.setObject((object) decimalDifference, (short) 10);
           break;
         case 11:
-          Decimal num4 = Decimal.Subtract(Convert.ToDecimal(num1), Decimal.Parse((string) right.getValue()));
-          result.setObject((object) num4, (short) 10);
+          Decimal textDifference = Decimal.Subtract(Convert.ToDecimal(leftShort), Decimal.Parse((string) right.getValue()));
+          result.setObject((object) textDifference, (short) 10);
           break;
         case 12:
           // A date contributes the millisecond count from GetTotolMillSeconds, and the difference
           // is long-based.
-          Util.subtract((long) num1, GetTotolMillSeconds((DateTime) right.getValue()), result);
+          Util.subtract((long) leftShort, GetTotolMillSeconds((DateTime) right.getValue()), result);
           break;
         case 13:
-          Util.subtract((long) num1, right.longValue(), result);
+          Util.subtract((long) leftShort, right.longValue(), result);
           break;
         case 15:
           left.subtract((Variant) right.getValue(), result);
@@ -326,8 +326,8 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
           Util.xor(num, (int) (char) right.getValue(), result);
           break;
         case 8:
-          int num1 = Util.booleanToInt((bool) right.getValue());
-          Util.xor(num, num1, result);
+          int xorBit = Util.booleanToInt((bool) right.getValue());
+          Util.xor(num, xorBit, result);
           break;
         case 9:
           BigInteger bigInteger1 = BigInteger.Parse(num.ToString()) ^ (BigInteger) right.getValue();
