@@ -187,10 +187,10 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
             _decimalBuffer.TryGetValue(value, out var);
             if (var == null)
             {
-                decimal? value2 = Util.stringToNumber(value);
+                decimal? parsedNumber = Util.stringToNumber(value);
                 // The value may be null when the text is not a number. That null is cached too, so
                 // the same bad text is not parsed again.
-                var = new Variant(value2, 10);
+                var = new Variant(parsedNumber, 10);
                 _decimalBuffer[value] = var;
             }
             return var;
@@ -738,12 +738,12 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                     try
                     {
                         decimal num = 0M;
-                        object num2 = getBufferedDecimal((string)this._value).getValue();
-                        if (num2 == null)
+                        object bufferedValue = getBufferedDecimal((string)this._value).getValue();
+                        if (bufferedValue == null)
                         {
                             return false;
                         }
-                        if (!decimal.TryParse(num2.ToString(), out num))
+                        if (!decimal.TryParse(bufferedValue.ToString(), out num))
                         {
                             return false;
                         }
@@ -2214,8 +2214,8 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                         }
                     case 11:
                         {
-                            decimal value2 = decimal.Parse((string)this._value);
-                            result.setObject(decimal.Floor(value2), 10);
+                            decimal parsedText = decimal.Parse((string)this._value);
+                            result.setObject(decimal.Floor(parsedText), 10);
                             break;
                         }
                     case 12:
@@ -2762,17 +2762,17 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
                 if (this._vt < 7)
                 {
                     double value = this.doubleValue();
-                    double value2;
+                    double rightDouble;
                     try
                     {
-                        value2 = right.doubleValue();
+                        rightDouble = right.doubleValue();
                     }
                     catch (SyntaxErrorException)
                     {
                        
                         return -1;
                     }
-                    return ((value > value2) ? 1 : ((value < value2) ? -1 : 0));
+                    return ((value > rightDouble) ? 1 : ((value < rightDouble) ? -1 : 0));
                 }
                 switch (this._vt)
                 {

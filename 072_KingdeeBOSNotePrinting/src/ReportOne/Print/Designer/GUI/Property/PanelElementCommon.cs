@@ -257,35 +257,35 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property
                 this.txtName.Text = lastPathComponent.GetId();
             }
             bool isHide = lastPathComponent.IsHide();
-            bool flag2 = false;
-            bool flag3 = isUnsupported(lastPathComponent, NSP_NoPrint);
+            bool hideDiffers = false;
+            bool noPrintUnsupported = isUnsupported(lastPathComponent, NSP_NoPrint);
             string script = lastPathComponent.GetScript();
-            bool flag4 = false;
+            bool scriptDiffers = false;
             string preScript = lastPathComponent.GetPreScript();
-            bool flag5 = false;
+            bool preScriptDiffers = false;
             // If any selected element cannot take "noprint", the hide comparison stops, since the
             // box will be hidden anyway.
             for (int i = 1; i < eps.Length; i++)
             {
                 lastPathComponent = (IElement)eps[i].getLastPathComponent();
-                if (!flag3)
+                if (!noPrintUnsupported)
                 {
-                    flag3 = isUnsupported(lastPathComponent, NSP_NoPrint);
-                    if (!flag2 && (isHide != lastPathComponent.IsHide()))
+                    noPrintUnsupported = isUnsupported(lastPathComponent, NSP_NoPrint);
+                    if (!hideDiffers && (isHide != lastPathComponent.IsHide()))
                     {
-                        flag2 = true;
+                        hideDiffers = true;
                     }
                 }
-                if (!flag4 && !string.Equals(script, lastPathComponent.GetScript()))
+                if (!scriptDiffers && !string.Equals(script, lastPathComponent.GetScript()))
                 {
-                    flag4 = true;
+                    scriptDiffers = true;
                 }
-                if (!flag5 && !string.Equals(preScript, lastPathComponent.GetPreScript()))
+                if (!preScriptDiffers && !string.Equals(preScript, lastPathComponent.GetPreScript()))
                 {
-                    flag5 = true;
+                    preScriptDiffers = true;
                 }
             }
-            if (flag3)
+            if (noPrintUnsupported)
             {
                 this.chkNoPrint.Visible = false;
                 this.chkNoPrint.Checked = false;
@@ -295,7 +295,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property
                 this.chkNoPrint.Visible = true;
                 // When the selected elements disagree on hide, the box shows unchecked. Applying
                 // then writes false to each element.
-                if (flag2)
+                if (hideDiffers)
                 {
                     this.chkNoPrint.Checked = false;
                 }
@@ -360,14 +360,14 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property
             if (!this._isMultiSelected)
             {
                 string id = lastPathComponent.GetId();
-                string str2 = this.txtName.Text;
+                string newId = this.txtName.Text;
                 // Only a case-insensitive difference counts as a rename. Changing just the letter
                 // case, as in "Name1" to "NAME1", keeps the old id and fires no event.
-                if (!string.Equals(id, str2, StringComparison.OrdinalIgnoreCase))
+                if (!string.Equals(id, newId, StringComparison.OrdinalIgnoreCase))
                 {
-                    lastPathComponent.SetId(str2);
+                    lastPathComponent.SetId(newId);
                     // The model is told the old and new id so it can act on the rename.
-                    this._core.GetModel().FireRenameEvent(elePath, id, str2);
+                    this._core.GetModel().FireRenameEvent(elePath, id, newId);
                 }
             }
             lastPathComponent.SetHide(this.chkNoPrint.Checked);
