@@ -822,9 +822,9 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property
 
 		private void cmbDaseData_SelectedIndexChanged(object sender, EventArgs e)
 		{
-            object obj1 = cmbBaseDataField.SelectedItem;
+            object baseDataItem = cmbBaseDataField.SelectedItem;
             object obj = cb_DataSource.SelectedItem;
-            Kingdee.BOS.NotePrinting.ReportOne.Common.Data.Field field1 = obj1 as Kingdee.BOS.NotePrinting.ReportOne.Common.Data.Field;
+            Kingdee.BOS.NotePrinting.ReportOne.Common.Data.Field field1 = baseDataItem as Kingdee.BOS.NotePrinting.ReportOne.Common.Data.Field;
             Kingdee.BOS.NotePrinting.ReportOne.Common.Data.DataExtend dsName = obj as Kingdee.BOS.NotePrinting.ReportOne.Common.Data.DataExtend;
             // Nothing is refreshed until both a base-data field and a data source are selected.
             if (field1 == null || dsName == null)
