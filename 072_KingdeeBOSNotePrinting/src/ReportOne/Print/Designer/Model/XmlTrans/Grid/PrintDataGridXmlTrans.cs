@@ -79,10 +79,10 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Model.XmlTrans.Grid
             if (nodeCell.Attributes["showDivideLine"] != null)
             {
                 bool flag = false;
-                string str2 = nodeCell.Attributes["showDivideLine"].Value;
-                if (!string.IsNullOrEmpty(str2))
+                string showDivideLineText = nodeCell.Attributes["showDivideLine"].Value;
+                if (!string.IsNullOrEmpty(showDivideLineText))
                 {
-                    flag = bool.Parse(str2);
+                    flag = bool.Parse(showDivideLineText);
                     model = new DivideModel();
                     model.IsShowLine = flag;
                     if ((nodeCell.Attributes["divideLineId"] != null) && !string.IsNullOrEmpty(nodeCell.Attributes["divideLineId"].Value))
@@ -154,10 +154,10 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Model.XmlTrans.Grid
                 row = grid.addRow(2);
                 if (nodeRow.Attributes["repeatTimes"] != null)
                 {
-                    string str2 = nodeRow.Attributes["repeatTimes"].Value;
-                    if (!string.IsNullOrEmpty(str2))
+                    string repeatTimesText = nodeRow.Attributes["repeatTimes"].Value;
+                    if (!string.IsNullOrEmpty(repeatTimesText))
                     {
-                        ((DataGridDetailRow) row).setRepeatTimes(int.Parse(str2));
+                        ((DataGridDetailRow) row).setRepeatTimes(int.Parse(repeatTimesText));
                         // Auto-adjusting rows is read only when a non-empty repeat count is
                         // present, mirroring saveRow, which writes it only when the repeat count
                         // is above 0.
