@@ -120,8 +120,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Function
                 List<LocaleValue> list = value as List<LocaleValue>;
                 for (int i = 0; i < list.Count; i++)//当FunctionFormatVal第一个参数为单笔数据，返回单个数据
                 {
-                    List<LocaleValue> list0 = new List<LocaleValue>() { list[i] };
-                    string str = SimpleDataGridCell.FunctionFormatVal(list0, formatStr, ignoreDecimal, ignoreZero, notShowZero);
+                    List<LocaleValue> singleValue = new List<LocaleValue>() { list[i] };
+                    string str = SimpleDataGridCell.FunctionFormatVal(singleValue, formatStr, ignoreDecimal, ignoreZero, notShowZero);
                     v.Add(str);
                 }
                 return v;
