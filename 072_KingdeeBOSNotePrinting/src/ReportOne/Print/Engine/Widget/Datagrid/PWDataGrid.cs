@@ -572,35 +572,35 @@ runtimeInfo.EndRuntDesignRow(row, runRowId);
 						backwardRow.setOutputOnce(false);
 					}
 				}
-				bool flag4 = false;
+				bool groupRowDue = false;
 				if (curRow == backwardRow)
 				{
-					flag4 = backwardRow.isOutputOnce();
+					groupRowDue = backwardRow.isOutputOnce();
 					backwardRow.setOutputOnce(true);
 				}
 				else if (!curRow.isOutputOnce())
 				{//到了分组行时
 					if (beforeDetail)
 					{
-						flag4 = true;
+						groupRowDue = true;
 					}
 					else
 					{
-						flag4 = isLevelGroupEnd(level);
+						groupRowDue = isLevelGroupEnd(level);
 					}
 				}
 				else if (curRow.isOutputOnce() && curRow.isAdjustHeight())
 				{
-					flag4 = curRow.GetContext().GetRemain();
+					groupRowDue = curRow.GetContext().GetRemain();
 					// 存在列的高度可能会比行的高度大，但在调整下分组行的高度后，可以正常输出
-					if (!flag4)
+					if (!groupRowDue)
 					{
 						for (i = 0; i < curRow.getCellCount(); i++)
 						{
 							var cell = curRow.getCell(i);
 							if (cell.isRemainContent())
 							{
-								flag4 = true;
+								groupRowDue = true;
 								break;
 							}
 						}
@@ -608,7 +608,7 @@ runtimeInfo.EndRuntDesignRow(row, runRowId);
 				}
 				// Once a page break is set at a level, rows of the same or deeper levels are held
 				// back.
-				if ((isGroupEnd || flag4) && (paginationLevel < 0 || paginationLevel > level))
+				if ((isGroupEnd || groupRowDue) && (paginationLevel < 0 || paginationLevel > level))
 				{
 					int heightOfGroupRowAppearEveryPage = 0;
 					int heightOfForwardRow = 0;
@@ -729,7 +729,7 @@ runtimeInfo.EndRuntDesignRow(row, runRowId);
 								tempOutput.markContainsTailGroup(level);
 							}
 						}
-						if (flag4)
+						if (groupRowDue)
 						{
 							curRow.setOutputOnce(true);
 						}
@@ -1161,10 +1161,10 @@ runtimeInfo.EndRuntDesignRow(row, runRowId);
 				MergeBlock mergeBlock = getMergeBlocks()[i];
 				if (mergeBlock.getTop() >= firstRowOfGroupLevel && mergeBlock.getBottom() <= lastRowOfGroupLevel)
 				{
-					int num = mergeBlock.getTop() - firstRowOfGroupLevel;
-					int num2 = count + num;
-					int num3 = num2 + (mergeBlock.getBottom() - mergeBlock.getTop());
-					MergeBlock mergeBlock2 = MergeBlock.create(mergeBlock.getLeft(), mergeBlock.getRight(), num2, num3);
+					int topOffset = mergeBlock.getTop() - firstRowOfGroupLevel;
+					int copiedTop = count + topOffset;
+					int copiedBottom = copiedTop + (mergeBlock.getBottom() - mergeBlock.getTop());
+					MergeBlock mergeBlock2 = MergeBlock.create(mergeBlock.getLeft(), mergeBlock.getRight(), copiedTop, copiedBottom);
 					outputGrid.getMergeBlocks().Add(mergeBlock2);
 				}
 			}
@@ -1192,7 +1192,7 @@ runtimeInfo.EndRuntDesignRow(row, runRowId);
 	/// </summary>
 	private Tuple<MergeBlock, Tuple<bool, Size>> getMergeInfos(int rowIdx, int colIdx, bool isGrow)
 	{
-		bool flag = false;
+		bool anyRowGrows = false;
 		foreach (MergeBlock mergeBlock2 in getMergeBlocks())
 		{
 			MergeBlock mergeBlock = mergeBlock2;
@@ -1202,21 +1202,21 @@ runtimeInfo.EndRuntDesignRow(row, runRowId);
 				{
 					return new Tuple<MergeBlock, Tuple<bool, Size>>(mergeBlock, null);
 				}
-				int num = 0;
+				int blockTotalHeight = 0;
 				for (int i = mergeBlock.getTop(); i <= mergeBlock.getBottom(); i++)
 				{
 					if (getRow(i).isAdjustHeight())
 					{
-						flag = true;
+						anyRowGrows = true;
 					}
-					num += getRow(i).getHeight();
+					blockTotalHeight += getRow(i).getHeight();
 				}
-				int num2 = 0;
+				int blockTotalWidth = 0;
 				for (int i = mergeBlock.getLeft(); i <= mergeBlock.getRight(); i++)
 				{
-					num2 += getColumn(i).getWidth();
+					blockTotalWidth += getColumn(i).getWidth();
 				}
-				return new Tuple<MergeBlock, Tuple<bool, Size>>(mergeBlock, new Tuple<bool, Size>(flag, new Size(num2, num)));
+				return new Tuple<MergeBlock, Tuple<bool, Size>>(mergeBlock, new Tuple<bool, Size>(anyRowGrows, new Size(blockTotalWidth, blockTotalHeight)));
 			}
 		}
 		return null;
@@ -1256,10 +1256,10 @@ return result;
 		// The minimum loop count is read first from the row context, which keeps what is left over
 		// from an earlier page. It then falls back to the grid extension properties, and after
 		// that to the first executed row.
-		int num = detailRow.GetContext().getExtProps().getInt(ExtProp_DetailRowMinLoopTimes, 0);
-		if (num == 0)
+		int minLoops = detailRow.GetContext().getExtProps().getInt(ExtProp_DetailRowMinLoopTimes, 0);
+		if (minLoops == 0)
 		{
-			num = outputGrid.getExtProps().getInt(ExtProp_DetailRowMinLoopTimes, 0);
+			minLoops = outputGrid.getExtProps().getInt(ExtProp_DetailRowMinLoopTimes, 0);
 		}
 		bool flag = false;
 		bool stopByMergeBlock = false;
@@ -1269,7 +1269,7 @@ return result;
 		// ended at level 0.
 		if (!gridExecuteContext.isChristmas() && helper.DataHelper.IsBOF(ds) && !helper.DataHelper.HasNext(ds) && repeatAtPage == 0)
 		{
-			if (num > 0)
+			if (minLoops > 0)
 			{
 				flag = true;
 			}
@@ -1282,49 +1282,49 @@ return result;
 			}
 		}
 
-		int num2 = 0;
+		int forwardRowHeight = 0;
 		// The carry-forward row's height is kept in reserve so it still fits at the bottom of the
 		// page.
 		if (forwardRow != null && forwardRow.IsPrintable)
 		{
-			num2 = forwardRow.getHeight();
+			forwardRowHeight = forwardRow.getHeight();
 		}
-		int num3 = 0;
+		int detailSpace = 0;
 		if (repeatAtPage == 0)
 		{
-			int num4 = 0;
+			int repeatedRowsHeight = 0;
 			// Walks up from the last design row to the detail row and adds up the printable group
 			// rows that appear on every page, because they take space on every page after the
 			// details.
-			for (int num5 = outputGrid.getRowsCount() - 1; 0 <= num5; num5--)
+			for (int designRowIndex = outputGrid.getRowsCount() - 1; 0 <= designRowIndex; designRowIndex--)
 			{
-				AbstractPWDataGridRow row = outputGrid.getRow(num5);
+				AbstractPWDataGridRow row = outputGrid.getRow(designRowIndex);
 				if (row is PWDetailRow)
 				{
 					break;
 				}
 				if (row.IsPrintable && ((PWGroupRow)row).isAppearEveryPage())
 				{
-					num4 += row.getHeight();
+					repeatedRowsHeight += row.getHeight();
 				}
 			}
 			ExecuteContext gridExecuteContext2 = grid.GetContext();
 			int b = gridExecuteContext2.isAdjustHeight() ? gridExecuteContext2.getMaxHeightToAdjust() : gridExecuteContext2.getContainerHeight();
 			// The space left for details is the container (or adjust) height minus the Y already
 			// used minus the repeated group rows. Example: 1000 - 600 - 50 = 350.
-			num3 = b - auxParam.getAddedY() - num4;
+			detailSpace = b - auxParam.getAddedY() - repeatedRowsHeight;
 			// Once some detail has been output, a page with no room left beyond the forward row
 			// ends straight away. Without this, a zero-height loop would never end.
-			if (num3 - num2 <= 0 && auxParam.isDetailOutputed())
+			if (detailSpace - forwardRowHeight <= 0 && auxParam.isDetailOutputed())
 			{
 				outputGrid.hideRow(detailRow);
 				return true;
 			}
 		}
-		int num6 = 0;
-		bool flag2 = false;
-		bool flag3 = false;
-		int num7 = 0;
+		int usedHeight = 0;
+		bool continueLoop = false;
+		bool hasMoreData = false;
+		int rowsRun = 0;
 		GroupRuntimeValue groupRuntimeValue = gridExecuteContext.getGroupRuntimeValue();
 		try
 		{
@@ -1335,14 +1335,14 @@ return result;
 		{
 			AbstractPWDataGridRow abstractPWDataGridRow = null;
 			bool isAdjustHeight = detailRow.isAdjustHeight();
-			int num8 = -1;
+			int rowHeight = -1;
 			if (isAdjustHeight)
 			{
 				// The height still free for this row is the available space minus what has been
 				// used so far minus the forward row. If it is smaller than the design height, no
-				// row is produced, so num8 stays -1 and the page break below hides the row.
-				int num9 = num3 - num6 - num2;
-				if (num9 < detailRow.getHeight())
+				// row is produced, so rowHeight stays -1 and the page break below hides the row.
+				int heightLeft = detailSpace - usedHeight - forwardRowHeight;
+				if (heightLeft < detailRow.getHeight())
 				{
 					abstractPWDataGridRow = null;
 					// Records the record position where the whole-row page break started. On the
@@ -1376,26 +1376,26 @@ return result;
 						curPaginationPos2 = curPaginationPos2 == -1 ? 0 : curPaginationPos2;
 						SetOutputGridPaginationPos(outputGrid, curPaginationPos2);
 					}
-                    abstractPWDataGridRow = executeRow(helper, grid, outputGrid, detailRow, isBlankRow: flag, isGrow: num7 > 0, maxHeightToAdjust: num9, isBeforeDetail: false, runtimeInfo);
-					num8 = abstractPWDataGridRow.getHeight();
+                    abstractPWDataGridRow = executeRow(helper, grid, outputGrid, detailRow, isBlankRow: flag, isGrow: rowsRun > 0, maxHeightToAdjust: heightLeft, isBeforeDetail: false, runtimeInfo);
+					rowHeight = abstractPWDataGridRow.getHeight();
 
-                    if (num == 0)
+                    if (minLoops == 0)
 					{
-						num = abstractPWDataGridRow.getExtProps().getInt(ExtProp_DetailRowMinLoopTimes, 0);
+						minLoops = abstractPWDataGridRow.getExtProps().getInt(ExtProp_DetailRowMinLoopTimes, 0);
 					}
 				}
 			}
 			else
 			{
-				num8 = detailRow.getHeight();
+				rowHeight = detailRow.getHeight();
 			}
 			if (repeatAtPage == 0)
 			{
-				if (0 <= num8)
+				if (0 <= rowHeight)
 				{
-					num6 += num8;
+					usedHeight += rowHeight;
 				}
-				int num10 = num3;
+				int spaceForRows = detailSpace;
 				// A clone of the group state is advanced, so the group break after this record can
 				// be looked at without changing the live group value.
 				GroupRuntimeValue grv = (GroupRuntimeValue)groupRuntimeValue.clone();
@@ -1404,21 +1404,21 @@ return result;
 				// next page.
 				if (forwardRow != null && !outputGrid.isLevelGroupEnd(forwardRow.getGroupLevel(), helper, grv, prophetic: true))
 				{
-					num10 -= num2;
+					spaceForRows -= forwardRowHeight;
 				}
 				// A row with no usable height, or a printable row that overflows, ends the page.
 				// The row is hidden only if it is the first on this page. The minimum loop count
-				// still left is saved, so the next page keeps padding. Example: with num=5 and
-				// num7=2 already output, 3 is stored.
-				if (num8 <= 0 || (detailRow.IsPrintable && num6 > num10))
+				// still left is saved, so the next page keeps padding. Example: with minLoops=5 and
+				// rowsRun=2 already output, 3 is stored.
+				if (rowHeight <= 0 || (detailRow.IsPrintable && usedHeight > spaceForRows))
 				{
-					if (num7 == 0)
+					if (rowsRun == 0)
 					{
 						outputGrid.hideRow(detailRow);
 					}
-					if (0 < num && !flag)
+					if (0 < minLoops && !flag)
 					{
-						detailRow.GetContext().putExt(ExtProp_DetailRowMinLoopTimes, num - num7);
+						detailRow.GetContext().putExt(ExtProp_DetailRowMinLoopTimes, minLoops - rowsRun);
 					}
 					if (abstractPWDataGridRow != null)
 					{
@@ -1429,17 +1429,17 @@ return result;
 			}
 			if (abstractPWDataGridRow == null)
 			{
-				abstractPWDataGridRow = executeRow(helper, grid, outputGrid, detailRow, isBlankRow: flag, isGrow: num7 > 0, detailRow.getHeight(), isBeforeDetail: false, runtimeInfo);
-				if (num == 0)
+				abstractPWDataGridRow = executeRow(helper, grid, outputGrid, detailRow, isBlankRow: flag, isGrow: rowsRun > 0, detailRow.getHeight(), isBeforeDetail: false, runtimeInfo);
+				if (minLoops == 0)
 				{
-					num = abstractPWDataGridRow.getExtProps().getInt(ExtProp_DetailRowMinLoopTimes, 0);
+					minLoops = abstractPWDataGridRow.getExtProps().getInt(ExtProp_DetailRowMinLoopTimes, 0);
 				}
 			}
 			// Marks that a detail row has run, so the empty-data check above fires only on the
 			// first pass.
 			gridExecuteContext.christmas();
 			auxParam.setDetailOutputed(true);
-			bool flag4 = true;
+			bool rowKept = true;
 			
 			if (detailRow.IsPrintable)
 			{
@@ -1472,9 +1472,9 @@ return result;
 					// so the record is numbered once when it is output again.
 					if (detailRow2.WholeRowFormFeedWhilePagination && lastPaginationPos2 == curPaginationPos4 && !paginationFlag && (abstractPWDataGridRow.isRemainContent() || outputGrid.GetContext().isSimleDataGridPaginating()))
 					{
-						flag4 = false;
+						rowKept = false;
                         bool hideCurrRow = false;
-                        if (num7 == 0)
+                        if (rowsRun == 0)
                         {
                             outputGrid.hideRow(detailRow);
 							hideCurrRow = true;
@@ -1486,7 +1486,7 @@ return result;
 					}
 					else
 					{
-						outputGrid.outputRow(abstractPWDataGridRow, isGrow: num7 > 0, tempOutput, runtimeInfo, detailRow);
+						outputGrid.outputRow(abstractPWDataGridRow, isGrow: rowsRun > 0, tempOutput, runtimeInfo, detailRow);
 						auxParam.setAddedY(auxParam.getAddedY() + abstractPWDataGridRow.getHeight());
 					}
 									
@@ -1514,7 +1514,7 @@ return result;
 			else
 			{
 				tempOutput.markContainsDetail();
-				if (num7 == 0)
+				if (rowsRun == 0)
 				{
 					outputGrid.hideRow(detailRow);
 				}
@@ -1532,33 +1532,33 @@ return result;
 				{
 					gridExecuteContext.getStatSet().DoStatsWithoutAreas(helper, ds);
 				}
-				if (grid.IsAreaStat && flag4)
+				if (grid.IsAreaStat && rowKept)
 				{
 					if (!OnlyOutputSimpleDataGrid(abstractPWDataGridRow))
 						gridExecuteContext.getStatSet().DoAreaStats(helper, ds);
 				}
 				gridExecuteContext.getComputedSet().computing(helper, ds);
 				gridExecuteContext.getComputedSet().fill(detailRow.getGroupLevel());
-				bool flag5;
+				bool hasNextRecord;
 				if (helper.DataHelper.IsEOF(ds))
 				{
-					flag5 = false;
+					hasNextRecord = false;
 				}
 				else
 				{
 					if (helper.DataHelper.HasNext(ds))
 					{
-						flag5 = true;
+						hasNextRecord = true;
 					}
 					else
 					{
-						flag5 = false;
+						hasNextRecord = false;
 					}
 					// While a child is still breaking onto a new page, the cursor stays on this
 					// record so it runs again on the next page.
 					if (abstractPWDataGridRow.GetContext().isChildrenPaginating())
 					{
-						flag5 = true;
+						hasNextRecord = true;
 						helper.DataHelper.SetStay(ds, true);
 					}
 					else if (!outputGrid.GetContext().isSimleDataGridPaginating())
@@ -1567,45 +1567,45 @@ return result;
 					}
 					if (outputGrid.GetContext().isSimleDataGridPaginating())
 					{
-						flag5 = true;
+						hasNextRecord = true;
 						grid.LastSimpleDataGridPagin = true;
 					}
 				}
-				if (flag5)
+				if (hasNextRecord)
 				{
 					int levelOfGroupEnd = groupRuntimeValue.getLevelOfGroupEnd(helper, ds);
 					gridExecuteContext.setLevelOfGroupEnd(levelOfGroupEnd);
 					// A group break above level 0 ends this detail run. Level 0 at the end of the
 					// data marks DetailEnd.
 					flag = levelOfGroupEnd > 0;
-					flag3 = true;
+					hasMoreData = true;
 				}
 				else
 				{
 					flag = true;
 					gridExecuteContext.setLevelOfGroupEnd(0);
-					flag3 = false;
+					hasMoreData = false;
 					gridExecuteContext.DetailEnd = true;
 				}
 			}
-			num7++;
+			rowsRun++;
 			detailRowCountOutput++;
 			if (repeatAtPage == 0)
 			{
 				// The loop goes on while data remains in the group, or until the minimum loop
 				// count has padded the rows out.
-				flag2 = !flag || num7 < num;
+				continueLoop = !flag || rowsRun < minLoops;
 				// With a fixed detail row count, rows are padded until the count is reached when
 				// the data ends. With data still left, the loop stops early enough to leave room
 				// for the forward rows.
 				if (0 < designDetailRowCount)
 				{
-					if (!flag3 && !flag2)
+					if (!hasMoreData && !continueLoop)
 					{
-						int num11 = designDetailRowCount - detailRowCountOutput;
-						if (num11 > 0)
+						int rowsShort = designDetailRowCount - detailRowCountOutput;
+						if (rowsShort > 0)
 						{
-							flag2 = true;
+							continueLoop = true;
 						}
 					}
 					else if (detailRowCountOutput >= designDetailRowCount - forwardRowCount)
@@ -1615,14 +1615,14 @@ return result;
 				}
 				if (stopByMergeBlock)
 				{
-					flag2 = false;
+					continueLoop = false;
 				}
 			}
 		}
-		while (flag2);
+		while (continueLoop);
 
 		// The minimum loop count was met on this page, so the leftover count is cleared.
-		if (0 < num)
+		if (0 < minLoops)
 		{
 			detailRow.GetContext().putExt(ExtProp_DetailRowMinLoopTimes, null);
 		}
@@ -1644,44 +1644,44 @@ PWDataGrid outputGrid = runtimeInfo.RuntimeDataGrid;
 		string ds = outputGrid.getDatasource();
 		int repeatAtPage = detailRow.getRepeatAtPage();
 		bool isAutoAdjustRows = detailRow.IsAutoAdjustRows;
-		int num = detailRow.GetContext().getExtProps().getInt(ExtProp_DetailRowMinLoopTimes, 0);
-		if (num == 0)
+		int minLoopCount = detailRow.GetContext().getExtProps().getInt(ExtProp_DetailRowMinLoopTimes, 0);
+		if (minLoopCount == 0)
 		{
-			num = outputGrid.getExtProps().getInt(ExtProp_DetailRowMinLoopTimes, 0);
+			minLoopCount = outputGrid.getExtProps().getInt(ExtProp_DetailRowMinLoopTimes, 0);
 		}
 		bool flag = false;
-		bool flag2 = false;
-		int num2 = 0;
+		bool moreRows = false;
+		int rowsDone = 0;
 		GroupRuntimeValue groupRuntimeValue = gridExecuteContext.getGroupRuntimeValue();
 		do
 		{
-			AbstractPWDataGridRow abstractPWDataGridRow = executeRow(helper, designDataGrid, outputGrid, detailRow, flag, (num2 > 0), detailRow.getHeight(), isBeforeDetail: false, runtimeInfo);
-			if (num == 0)
+			AbstractPWDataGridRow abstractPWDataGridRow = executeRow(helper, designDataGrid, outputGrid, detailRow, flag, (rowsDone > 0), detailRow.getHeight(), isBeforeDetail: false, runtimeInfo);
+			if (minLoopCount == 0)
 			{
-				num = abstractPWDataGridRow.getExtProps().getInt(ExtProp_DetailRowMinLoopTimes, 0);
+				minLoopCount = abstractPWDataGridRow.getExtProps().getInt(ExtProp_DetailRowMinLoopTimes, 0);
 			}
 			gridExecuteContext.christmas();
 			auxParam.setDetailOutputed(true);
 			if (detailRow.IsPrintable)
 			{
-				bool flag3 = false;
+				bool anyFieldValue = false;
 				if (isAutoAdjustRows)
 				{
 					foreach (int idx in abstractPWDataGridRow.RowCells.Keys)
 					{
 						var cell = abstractPWDataGridRow.getCell(idx);
 						if (cell == null) continue;
-						flag3 |= cell.GetFieldValueNotNull();
+						anyFieldValue |= cell.GetFieldValueNotNull();
 					}
 				}
-				bool flag4 = true;
+				bool printRow = true;
 				if (isAutoAdjustRows)
 				{
-					flag4 = flag3;
+					printRow = anyFieldValue;
 				}
-				if (flag4)
+				if (printRow)
 				{
-					outputGrid.outputRow(abstractPWDataGridRow, (num2 > 0), tempOutput, runtimeInfo, detailRow);
+					outputGrid.outputRow(abstractPWDataGridRow, (rowsDone > 0), tempOutput, runtimeInfo, detailRow);
 					auxParam.setAddedY(auxParam.getAddedY() + abstractPWDataGridRow.getHeight());
 					if (abstractPWDataGridRow.isRemainContent())
 					{
@@ -1759,19 +1759,19 @@ PWDataGrid outputGrid = runtimeInfo.RuntimeDataGrid;
 					gridExecuteContext.DetailEnd = true;
 				}
 			}
-			num2++;
+			rowsDone++;
 			detailRowCountOutput++;
 			// Example: with repeatAtPage=10, a brought-forward row already taking a slot, and a
 			// forward row needed, 8 data rows are output.
-			int num3 = isBackwardOccupyDetail ? 1 : 0;
-			if (num2 + 1 == repeatAtPage - num3 && forwardRow is PWDetailRow && !outputGrid.isLevelGroupEnd(forwardRow.getGroupLevel(), helper, groupRuntimeValue, prophetic: true))
+			int reservedSlots = isBackwardOccupyDetail ? 1 : 0;
+			if (rowsDone + 1 == repeatAtPage - reservedSlots && forwardRow is PWDetailRow && !outputGrid.isLevelGroupEnd(forwardRow.getGroupLevel(), helper, groupRuntimeValue, prophetic: true))
 			{
-				num3++;
+				reservedSlots++;
 			}
-			flag2 = (num2 < repeatAtPage - num3);
+			moreRows = (rowsDone < repeatAtPage - reservedSlots);
 		}
-		while (flag2);
-		if (0 < num)
+		while (moreRows);
+		if (0 < minLoopCount)
 		{
 			detailRow.GetContext().putExt(ExtProp_DetailRowMinLoopTimes, null);
 		}
@@ -2165,29 +2165,29 @@ private void ExcuteForwardRow(IWidgetExecuteHelper helper, PWDataGrid outputGrid
 	private void calculateMerge()
 	{
 		IList mergeBlocks = getMergeBlocks();
-		for (int num = mergeBlocks.Count - 1; 0 <= num; num--)
+		for (int blockIndex = mergeBlocks.Count - 1; 0 <= blockIndex; blockIndex--)
 		{
-			MergeBlock mergeBlock = (MergeBlock)mergeBlocks[num];
+			MergeBlock mergeBlock = (MergeBlock)mergeBlocks[blockIndex];
 			if (mergeBlock != null)
 			{
-				int num2 = 0;
-				int num3 = 0;
+				int blockHeight = 0;
+				int blockWidth = 0;
 				for (int i = mergeBlock.getTop(); i <= mergeBlock.getBottom(); i++)
 				{
 					// A block that reaches past the output rows is skipped; the other blocks are
 					// still sized.
 					if (i >= getOutputRows().Count)
 					{
-						num2 = -1;
+						blockHeight = -1;
 						break;
 					}
 					AbstractPWDataGridRow outputRow = getOutputRow(i);
 					if (outputRow != null)
 					{
-						num2 += outputRow.getHeight();
+						blockHeight += outputRow.getHeight();
 					}
 				}
-				if (num2 < 0)
+				if (blockHeight < 0)
 				{
 					continue;
 				}
@@ -2196,7 +2196,7 @@ private void ExcuteForwardRow(IWidgetExecuteHelper helper, PWDataGrid outputGrid
 					PWDataGridColumn outputColumn = getOutputColumn(j);
 					if (outputColumn != null)
 					{
-						num3 += outputColumn.getWidth();
+						blockWidth += outputColumn.getWidth();
 					}
 				}
 				AbstractPWDataGridRow outputRow2 = getOutputRow(mergeBlock.getTop());
@@ -2208,24 +2208,24 @@ private void ExcuteForwardRow(IWidgetExecuteHelper helper, PWDataGrid outputGrid
 				if (cell != null)
 				{
 					Rectangle rectangle = cell.Rectangle;
-					int num4 = num3 - rectangle.Width;
-					int num5 = num2 - rectangle.Height;
-					bool flag = false;
-					bool flag2 = false;
-					if (num4 != 0)
+					int widthDelta = blockWidth - rectangle.Width;
+					int heightDelta = blockHeight - rectangle.Height;
+					bool widthChanged = false;
+					bool heightChanged = false;
+					if (widthDelta != 0)
 					{
-						rectangle.Width = num3;
-						flag = true;
+						rectangle.Width = blockWidth;
+						widthChanged = true;
 					}
-					if (num5 != 0)
+					if (heightDelta != 0)
 					{
-						rectangle.Height = num2;
-						flag2 = true;
+						rectangle.Height = blockHeight;
+						heightChanged = true;
 					}
 					cell.Rectangle = rectangle;
-					if (flag || flag2)
+					if (widthChanged || heightChanged)
 					{
-						cell.RecursionChildrenFill(flag, num4, flag2, num5);
+						cell.RecursionChildrenFill(widthChanged, widthDelta, heightChanged, heightDelta);
 					}
 				}
 			}
@@ -2301,22 +2301,22 @@ private void ExcuteForwardRow(IWidgetExecuteHelper helper, PWDataGrid outputGrid
 			return;
 		}
 		IList outputRows = getOutputRows();
-		int num = 0;
-		bool flag = false;
-		for (int num2 = outputRows.Count - 1; 0 <= num2; num2--)
+		int outputRowsHeight = 0;
+		bool anySinkToBottom = false;
+		for (int outputRowIndex = outputRows.Count - 1; 0 <= outputRowIndex; outputRowIndex--)
 		{
-			AbstractPWDataGridRow abstractPWDataGridRow = (AbstractPWDataGridRow)outputRows[num2];
-			num += abstractPWDataGridRow.getHeight();
+			AbstractPWDataGridRow abstractPWDataGridRow = (AbstractPWDataGridRow)outputRows[outputRowIndex];
+			outputRowsHeight += abstractPWDataGridRow.getHeight();
 			if (abstractPWDataGridRow.getExtProps().getBoolean(ExtProp_SinkToBottom, defaultValue: false))
 			{
-				flag = true;
+				anySinkToBottom = true;
 			}
 		}
-		if (flag)
+		if (anySinkToBottom)
 		{
 			// The offset stored is the empty space below the rows, which lets a row marked
 			// sink-to-bottom be pushed down to the container bottom.
-			int value = GetContext().getContainerHeight() - Rectangle.Y - num;
+			int value = GetContext().getContainerHeight() - Rectangle.Y - outputRowsHeight;
 			getExtProps().put(ExtProp_SinkToBottom, value);
 		}
 	}
