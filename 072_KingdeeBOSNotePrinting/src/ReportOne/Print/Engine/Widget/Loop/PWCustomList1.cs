@@ -90,78 +90,78 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Loop
 			int width2 = outputArea.getLoopContainer().Rectangle.Width;
 			int height2 = outputArea.getLoopContainer().Rectangle.Height;
 			bool isAdjustHeight = outputArea.isAdjustHeight();
-			int num;
+			int heightLimit;
 			if (isAdjustHeight)
 			{
 				// With adjust height the area may grow down to the page or container limit, so the
 				// usable height is that limit minus the area's top.
-				num = ((this.GetContext().isAdjustHeight() ? this.GetContext().getMaxHeightToAdjust() : this.GetContext().getContainerHeight()) - outputArea.Rectangle.Y);
+				heightLimit = ((this.GetContext().isAdjustHeight() ? this.GetContext().getMaxHeightToAdjust() : this.GetContext().getContainerHeight()) - outputArea.Rectangle.Y);
 			}
 			else
 			{
-				num = height;
+				heightLimit = height;
 			}
 			string datasource = outputArea.getDatasource();
 			IDataHelper iDataHelper = this.GetDataHelper(helper, datasource);
-			int num2 = 0;
-			int num3 = 0;
-			int num4 = width2;
+			int copyRow = 0;
+			int copyCol = 0;
+			int copyRight = width2;
 			int height3 = height2;
-			int num5 = height3;
-			int num7 = num4;
-			bool flag = !iDataHelper.IsEOF(datasource);
+			int filledBottom = height3;
+			int rightmostEdge = copyRight;
+			bool loopOn = !iDataHelper.IsEOF(datasource);
 			bool isBlankRow = false;
-			bool flag2 = !flag;
-			while (flag)
+			bool dataDone = !loopOn;
+			while (loopOn)
 			{
-                this.executeContainer(helper, outputArea, isBlankRow, num2, num3, num4, height3, width2, height2);
-			    bool flag3 = iDataHelper.HasNext(datasource);
+                this.executeContainer(helper, outputArea, isBlankRow, copyRow, copyCol, copyRight, height3, width2, height2);
+			    bool recordFollows = iDataHelper.HasNext(datasource);
 				// With the blank-row strategy the loop is not ended by running out of data; the
 				// copies after the last record are drawn as blank rows until the area is full.
 				if (outputArea.isBlankRowStrategy())
 				{
-					isBlankRow = !flag3;
+					isBlankRow = !recordFollows;
 				}
 				else
 				{
-                    flag = flag3;
+                    loopOn = recordFollows;
 				}
-				flag2 = !flag3;
+				dataDone = !recordFollows;
 				if (!iDataHelper.IsEOF(datasource))
 				{
 					iDataHelper.Next(datasource);
 				}
-				// num7 records the rightmost edge reached, used later to spread spare width.
-				if (num7 < num4)
+				// rightmostEdge records the rightmost edge reached, used later to spread spare width.
+				if (rightmostEdge < copyRight)
 				{
-					num7 = num4;
+					rightmostEdge = copyRight;
 				}
-				num4 += width2;
-				num3++;
-				if (num4 > width)
+				copyRight += width2;
+				copyCol++;
+				if (copyRight > width)
 				{
 					// With adjust height, a row that ends exactly on the last record stops here,
 					// so no empty row is added.
-					if (isAdjustHeight && flag2)
+					if (isAdjustHeight && dataDone)
 					{
 						break;
 					}
 					height3 += height2;
-					num2++;
-					// No room for another row. With adjust height, flag2 false means data remains
+					copyRow++;
+					// No room for another row. With adjust height, dataDone false means data remains
 					// and the cursor is saved so the next page continues; without it the rest is
 					// dropped and the output counts as finished.
-					if (height3 > num)
+					if (height3 > heightLimit)
 					{
-                        flag2=!isAdjustHeight;
+                        dataDone=!isAdjustHeight;
 						break;
 					}
-					num4 = width2;
-					num3 = 0;
-					num5 = height3;
+					copyRight = width2;
+					copyCol = 0;
+					filledBottom = height3;
 				}
 			}
-			if (flag2)
+			if (dataDone)
 			{
                 this.getMyContext().setDataCursorMemo(-1);
 			}
@@ -172,17 +172,17 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Loop
 			}
             // Spare width is spread only after all copies are placed, because it depends on the
             // final column count.
-            this.adjustWidth(outputArea, width, num7);
+            this.adjustWidth(outputArea, width, rightmostEdge);
 			if (isAdjustHeight)
 			{
 				// The area shrinks or grows to the bottom of the last full row, not to its
 				// designed height.
-				outputArea.Rectangle = new Rectangle(outputArea.Rectangle.Location, new Size(outputArea.Rectangle.Width, num5));
+				outputArea.Rectangle = new Rectangle(outputArea.Rectangle.Location, new Size(outputArea.Rectangle.Width, filledBottom));
 			}
 		}
 
 		/// <summary>
-		/// Fills top to bottom and moves to the next column after num3 rows.
+		/// Fills top to bottom and moves to the next column after rowsPerColumn rows.
 		/// </summary>
 		private void dealV(PWCustomList1 outputArea, IWidgetExecuteHelper helper)
 		{
@@ -191,96 +191,96 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Loop
 			int width2 = outputArea.getLoopContainer().Rectangle.Width;
 			int height2 = outputArea.getLoopContainer().Rectangle.Height;
 			bool isAdjustHeight = outputArea.isAdjustHeight();
-			int num;
+			int usableHeight;
 			if (isAdjustHeight)
 			{
-				num = ((this.GetContext().isAdjustHeight() ? this.GetContext().getMaxHeightToAdjust() : this.GetContext().getContainerHeight()) - outputArea.Rectangle.Y);
+				usableHeight = ((this.GetContext().isAdjustHeight() ? this.GetContext().getMaxHeightToAdjust() : this.GetContext().getContainerHeight()) - outputArea.Rectangle.Y);
 			}
 			else
 			{
-				num = height;
+				usableHeight = height;
 			}
 			string datasource = outputArea.getDatasource();
 			IDataHelper iDataHelper = this.GetDataHelper(helper, datasource);
 			// Number of whole copies that fit in the usable height. A container height of zero
 			// would throw here.
-			int num2 = num / height2;
-			int num3;
-			int num4;
-			int num5;
+			int copiesPerColumn = usableHeight / height2;
+			int rowsPerColumn;
+			int columnsFit;
+			int recordCount;
 			if (isAdjustHeight)
 			{
-				num4 = width / width2;
-				num5 = iDataHelper.GetRowsCount(datasource);
-				int num6 = this.getMyContext().getDataCursorMemo();
-				int num7 = num5 - ((num6 < 0) ? 0 : num6);
-				int num8 = num7 / num4 + ((num7 % num4 > 0) ? 1 : 0);
-				if (num8 > num2)
+				columnsFit = width / width2;
+				recordCount = iDataHelper.GetRowsCount(datasource);
+				int cursorMemo = this.getMyContext().getDataCursorMemo();
+				int recordsLeft = recordCount - ((cursorMemo < 0) ? 0 : cursorMemo);
+				int rowsNeeded = recordsLeft / columnsFit + ((recordsLeft % columnsFit > 0) ? 1 : 0);
+				if (rowsNeeded > copiesPerColumn)
 				{
-					num3 = num2;
+					rowsPerColumn = copiesPerColumn;
 				}
 				else
 				{
-					num3 = num8;
+					rowsPerColumn = rowsNeeded;
 				}
 			}
 			else
 			{
-				num3 = num2;
+				rowsPerColumn = copiesPerColumn;
 			}
-			int num9 = 0;
-			int num10 = 0;
-			int num11 = width2;
+			int rowInColumn = 0;
+			int columnIdx = 0;
+			int columnRight = width2;
 			int height3 = height2;
-			int num12 = height3;
-			int num13 = num11;
-			bool flag = !iDataHelper.IsEOF(datasource);
+			int lowestBottom = height3;
+			int widthReached = columnRight;
+			bool keepLooping = !iDataHelper.IsEOF(datasource);
 			bool isBlankRow = false;
-			bool flag2 = !flag;
-			while (flag)
+			bool allDataOutput = !keepLooping;
+			while (keepLooping)
 			{
-                this.executeContainer(helper, outputArea, isBlankRow, num9, num10, num11, height3, width2, height2);
-                bool flag3 = iDataHelper.HasNext(datasource);
+                this.executeContainer(helper, outputArea, isBlankRow, rowInColumn, columnIdx, columnRight, height3, width2, height2);
+                bool nextRecordExists = iDataHelper.HasNext(datasource);
 				if (outputArea.isBlankRowStrategy())
 				{
-					isBlankRow = !flag3;
+					isBlankRow = !nextRecordExists;
 				}
 				else
 				{
-                    flag = flag3;
+                    keepLooping = nextRecordExists;
 				}
-				flag2 = !flag3;
+				allDataOutput = !nextRecordExists;
 				// Next is called only while a further record exists; at the last record the cursor
 				// stays put.
-				if (flag3)
+				if (nextRecordExists)
 				{
 					iDataHelper.Next(datasource);
 				}
-				if (num12 < height3)
+				if (lowestBottom < height3)
 				{
-					num12 = height3;
+					lowestBottom = height3;
 				}
 				height3 += height2;
-				num9++;
-				if (num9 >= num3)
+				rowInColumn++;
+				if (rowInColumn >= rowsPerColumn)
 				{
-					if (isAdjustHeight && flag2)
+					if (isAdjustHeight && allDataOutput)
 					{
 						break;
 					}
-					num11 += width2;
-					num10++;
-					if (num11 > width)
+					columnRight += width2;
+					columnIdx++;
+					if (columnRight > width)
 					{
-                        flag2=!isAdjustHeight;
+                        allDataOutput=!isAdjustHeight;
 						break;
 					}
 					height3 = height2;
-					num9 = 0;
-					num13 = num11;
+					rowInColumn = 0;
+					widthReached = columnRight;
 				}
 			}
-			if (flag2)
+			if (allDataOutput)
 			{
                 this.getMyContext().setDataCursorMemo(-1);
 			}
@@ -289,10 +289,10 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Loop
 				int currentPositon = iDataHelper.GetCurrentPositon(datasource);
                 this.getMyContext().setDataCursorMemo(currentPositon);
 			}
-            this.adjustWidth(outputArea, width, num13);
+            this.adjustWidth(outputArea, width, widthReached);
 			if (isAdjustHeight)
 			{
-				outputArea.Rectangle = new Rectangle(outputArea.Rectangle.Location, new Size(outputArea.Rectangle.Width, num12));
+				outputArea.Rectangle = new Rectangle(outputArea.Rectangle.Location, new Size(outputArea.Rectangle.Width, lowestBottom));
 			}
 		}
 
@@ -317,7 +317,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Loop
 		}
 
 		/// <summary>
-		/// Shares the unused width over the columns. The first num3 columns get one extra pixel,
+		/// Shares the unused width over the columns. The first remainderColumns columns get one extra pixel,
 		/// and each column is shifted by the extra given to the columns before it. Example: 10
 		/// spare, 3 columns, gives widths +4, +3, +3 and offsets 0, 4, 7.
 		/// </summary>
@@ -325,20 +325,20 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Loop
 		{
 			if (outputArea.isToUseOutWidth() && widthUsed < areaWidth)
 			{
-				int num = areaWidth - widthUsed;
-				int num2 = num / outputArea.getOutputColsCount();
-				int num3 = num % outputArea.getOutputColsCount();
+				int spareWidth = areaWidth - widthUsed;
+				int extraPerColumn = spareWidth / outputArea.getOutputColsCount();
+				int remainderColumns = spareWidth % outputArea.getOutputColsCount();
 				foreach (object obj in outputArea.getOutputContainers())
 				{
 					PWLoopContainer pwloopContainer = (PWLoopContainer)obj;
 					int colIdx = pwloopContainer.getColIdx();
-					int num4 = colIdx * num2 + ((colIdx >= num3) ? num3 : colIdx);
-					int num5 = num2 + ((colIdx >= num3) ? 0 : 1);
+					int shiftX = colIdx * extraPerColumn + ((colIdx >= remainderColumns) ? remainderColumns : colIdx);
+					int extraWidth = extraPerColumn + ((colIdx >= remainderColumns) ? 0 : 1);
 					Rectangle rectangle = pwloopContainer.Rectangle;
-					rectangle.X += num4;
-					rectangle.Width += num5;
+					rectangle.X += shiftX;
+					rectangle.Width += extraWidth;
 					pwloopContainer.Rectangle = rectangle;
-					pwloopContainer.RecursionChildrenFill(true, num5, false, 0);
+					pwloopContainer.RecursionChildrenFill(true, extraWidth, false, 0);
 				}
 			}
 		}
