@@ -158,8 +158,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget
                 }
                 // Separators are dropped so each remaining character fills one box; e.g.
                 // "1,234.56" becomes "123456".
-                string text2 = text.Replace(",", "").Replace(".", "");
-                string text3 = GetCurrencyByLanguage(text2, getFormatDescription());
+                string digitsOnly = text.Replace(",", "").Replace(".", "");
+                string boxedText = GetCurrencyByLanguage(digitsOnly, getFormatDescription());
                 if (getFormatDescription().IsStartSymbol)
                 {
                     StringBuilder stringBuilder = new StringBuilder();
@@ -167,14 +167,14 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget
                     if (stringBuilder.Length > 0)
                     {
                         stringBuilder.Append(",");
-                        stringBuilder.Append(text3);
-                        text3 = stringBuilder.ToString();
+                        stringBuilder.Append(boxedText);
+                        boxedText = stringBuilder.ToString();
                         // The prefix symbol occupies one extra box, so the split count grows by
                         // one to match.
                         CurrencySplitCount = getFormatDescription().CurrencySplitCount + 1;
                     }
                 }
-                setOutputText(text3);
+                setOutputText(boxedText);
                 return;
             }
             StringBuilder stringBuilder2 = new StringBuilder();
@@ -185,8 +185,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget
             else
             {
                 LanguageCondition languageCondition = getLanguageCondition(getFormatDescription());
-                string text4 = languageCondition.translate2(text);
-                stringBuilder2.Append(text4);
+                string amountInWords = languageCondition.translate2(text);
+                stringBuilder2.Append(amountInWords);
             }
             if (getFormatDescription().IsStartSymbol)
             {
@@ -292,7 +292,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget
             }
             else
             {
-                string[] array2 = ((curFormat.getLanguage().getLocale() != 2052) ? new string[10] { "零", "壹", "贰", "叁", "肆", "伍", "陆", "柒", "捌", "玖" } : new string[10] { "〇", "一", "二", "三", "四", "五", "六", "七", "八", "九" });
+                string[] digitNames = ((curFormat.getLanguage().getLocale() != 2052) ? new string[10] { "零", "壹", "贰", "叁", "肆", "伍", "陆", "柒", "捌", "玖" } : new string[10] { "〇", "一", "二", "三", "四", "五", "六", "七", "八", "九" });
                 array = currencyStr.ToCharArray();
                 i = 0;
                 for (; i < array.Count(); i++)
@@ -306,7 +306,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget
                     {
                         throw new Exception(ResManager.LoadKDString("金融字段拆分出错", "002425000005259", SubSystemType.Print));
                     }
-                    stringBuilder.Append(array2[num]);
+                    stringBuilder.Append(digitNames[num]);
                     stringBuilder.Append(",");
                 }
             }
