@@ -1112,9 +1112,9 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.SimpleDataGrid
 						if (tempCell != null)
 						{
 							PWSimpleDataGridCell cell = (PWSimpleDataGridCell)tempCell.getPeer();
-							string text1 = tempCell.getOutputText();
-							string text2 = cell.getOutputText();
-							cell.setOutputText((text1 == null ? "" : text1) + (text2 == null ? "" : text2));
+							string tempCellText = tempCell.getOutputText();
+							string cellText = cell.getOutputText();
+							cell.setOutputText((tempCellText == null ? "" : tempCellText) + (cellText == null ? "" : cellText));
 							cell.setRemainContent(true);
 							
 							((CellExecuteContext)cell.GetContext()).setOutputedWhenAdjustHeight(false);
