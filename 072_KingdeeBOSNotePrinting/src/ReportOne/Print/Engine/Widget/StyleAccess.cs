@@ -385,22 +385,22 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget
 
         private static string color2string(Color color)
         {
-            string text = "0";
-            string text2 = "0";
-            string text3 = "0";
-            if (text.Length == 1)
+            string redPart = "0";
+            string greenPart = "0";
+            string bluePart = "0";
+            if (redPart.Length == 1)
             {
-                text = "0" + text;
+                redPart = "0" + redPart;
             }
-            if (text2.Length == 1)
+            if (greenPart.Length == 1)
             {
-                text2 = "0" + text2;
+                greenPart = "0" + greenPart;
             }
-            if (text3.Length == 1)
+            if (bluePart.Length == 1)
             {
-                text3 = "0" + text3;
+                bluePart = "0" + bluePart;
             }
-            return new StringBuilder("#" + text + text2 + text3).ToString();
+            return new StringBuilder("#" + redPart + greenPart + bluePart).ToString();
         }
         private static int getBorderLineStyle(Style style, Position border)
         {
