@@ -36,20 +36,19 @@ namespace Kingdee.BOS.NotePrinting.Util
             bool flag = false;
             if (StringUtils.IsEmpty(formatString))
                 return flag;
-            string str1 = formatString;
-            if (str1.IndexOf(BindCurrencyCode) == -1)
+            if (formatString.IndexOf(BindCurrencyCode) == -1)
                 return flag;
             // Takes the text from the marker up to and including the first ")" after it; a missing
             // ")" makes the length negative and Substring throws.
-            string str2 = str1.Substring(str1.IndexOf(BindCurrencyCode, str1.IndexOf(BindCurrencyCode)), str1.IndexOf(")", str1.IndexOf(BindCurrencyCode) + BindCurrencyCode.Length) + 1 - str1.IndexOf(BindCurrencyCode, str1.IndexOf(BindCurrencyCode)));
-            if ((object)str2 != null && str2.IndexOf(',') > -1)
+            string markerText = formatString.Substring(formatString.IndexOf(BindCurrencyCode, formatString.IndexOf(BindCurrencyCode)), formatString.IndexOf(")", formatString.IndexOf(BindCurrencyCode) + BindCurrencyCode.Length) + 1 - formatString.IndexOf(BindCurrencyCode, formatString.IndexOf(BindCurrencyCode)));
+            if ((object)markerText != null && markerText.IndexOf(',') > -1)
             {
                 // Trim removes only outer parentheses; spaces around the comma are kept in ds and
                 // fieldKey.
-                string str3 = str2.Replace(BindCurrencyCode, "").Trim('(').Trim(')');
-                if (str3.IndexOf(',') > -1)
+                string markerArgs = markerText.Replace(BindCurrencyCode, "").Trim('(').Trim(')');
+                if (markerArgs.IndexOf(',') > -1)
                 {
-                    string[] strArray = str3.Split(',');
+                    string[] strArray = markerArgs.Split(',');
                     // Exactly two parts are required, so "(a,b,c)" leaves ds and fieldKey
                     // unchanged and returns false.
                     if (strArray != null && strArray.Length == 2)
@@ -71,11 +70,10 @@ namespace Kingdee.BOS.NotePrinting.Util
         public static string GetCurrenCyDSFamlure(string formatString)
         {
             string result = string.Empty;
-            string str1 = formatString;
             // Returns the whole "bindcurrencycode(...)" marker text, or empty when absent;
             // formatString must not be null.
-            if (str1.IndexOf(BindCurrencyCode) > -1)
-                result = str1.Substring(str1.IndexOf(BindCurrencyCode, str1.IndexOf(BindCurrencyCode)), str1.IndexOf(")", str1.IndexOf(BindCurrencyCode) + BindCurrencyCode.Length) + 1 - str1.IndexOf(BindCurrencyCode, str1.IndexOf(BindCurrencyCode)));
+            if (formatString.IndexOf(BindCurrencyCode) > -1)
+                result = formatString.Substring(formatString.IndexOf(BindCurrencyCode, formatString.IndexOf(BindCurrencyCode)), formatString.IndexOf(")", formatString.IndexOf(BindCurrencyCode) + BindCurrencyCode.Length) + 1 - formatString.IndexOf(BindCurrencyCode, formatString.IndexOf(BindCurrencyCode)));
             return result;
         }
 
