@@ -123,13 +123,13 @@ namespace Kingdee.BOS.NotePrinting.XamlExport
             {
                 // Only an int[] counts as a width array. Any other object is treated as absent, so
                 // two styles holding non-int[] values are equal when the rest matches.
-                int[] obj1 = this.borderWidthArray as int[];
-                int[] obj2 = style.borderWidthArray as int[];
-                if (obj1 == null || obj2 == null) return obj1 == obj2;
-                if (obj1.Length != obj2.Length) return false;
-                for (int i = 0; i < obj1.Length; i++)
+                int[] ownWidths = this.borderWidthArray as int[];
+                int[] otherWidths = style.borderWidthArray as int[];
+                if (ownWidths == null || otherWidths == null) return ownWidths == otherWidths;
+                if (ownWidths.Length != otherWidths.Length) return false;
+                for (int i = 0; i < ownWidths.Length; i++)
                 {
-                    if (obj1[i] != obj2[i]) return false;
+                    if (ownWidths[i] != otherWidths[i]) return false;
                 }
                 return true;
             }
