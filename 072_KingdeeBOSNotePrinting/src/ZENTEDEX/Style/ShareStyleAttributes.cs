@@ -767,10 +767,10 @@ namespace Kingdee.BOS.NotePrinting.ZENTEDEX.Style
 				{
 					if((crashBits & bit) != 0L)
 					{
-						Object obj1 = this._attrs[i];
-						Object obj2 = ssa._attrs[i];
+						Object ownAttr = this._attrs[i];
+						Object otherAttr = ssa._attrs[i];
 
-						if((obj1 == null && obj2 != null) || !obj1.Equals(obj2)) state |= bit;
+						if((ownAttr == null && otherAttr != null) || !ownAttr.Equals(otherAttr)) state |= bit;
 
 						crashBits &= ~bit;
 						if(crashBits == 0L)
