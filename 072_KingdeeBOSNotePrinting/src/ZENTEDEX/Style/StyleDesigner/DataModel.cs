@@ -899,19 +899,19 @@ namespace Kingdee.BOS.NotePrinting.ZENTEDEX.Style.StyleDesigner
                 int symbolIndex1 = pattern.IndexOf("*");
                 int symbolIndex2 = pattern.IndexOf("*", symbolIndex1 + 1);
                 int symbolIndex3 = pattern.IndexOf("*", symbolIndex2 + 1);
-                String str1 = pattern.Substring(0, symbolIndex1);
-                String str2 = pattern.Substring(semiIndex + 1, symbolIndex2 - semiIndex - 1);
-                String str3 = pattern.Substring(semiIndex1 + 1, symbolIndex3 - semiIndex1 - 1);
+                String positiveSymbol = pattern.Substring(0, symbolIndex1);
+                String negativeSymbol = pattern.Substring(semiIndex + 1, symbolIndex2 - semiIndex - 1);
+                String zeroSymbol = pattern.Substring(semiIndex1 + 1, symbolIndex3 - semiIndex1 - 1);
                 // All three symbols must be equal, ignoring case, or the pattern is not an
                 // accounting format.
-                if (!str1.Equals(str2, StringComparison.OrdinalIgnoreCase) || !str1.Equals(str3, StringComparison.OrdinalIgnoreCase))
+                if (!positiveSymbol.Equals(negativeSymbol, StringComparison.OrdinalIgnoreCase) || !positiveSymbol.Equals(zeroSymbol, StringComparison.OrdinalIgnoreCase))
                 { //无意义的格式
 
                     return false;
                 }
                 _type = ACCOUNT;
                 decNums = len1;
-                currencyIndex = getCurrencyIndex(str1);
+                currencyIndex = getCurrencyIndex(positiveSymbol);
                 CommonUtil.GetCurrenCyBindData(orignPattern, ref this._currencyDS, ref this._currencyField);
                 return true;
             }
