@@ -183,12 +183,12 @@ namespace Kingdee.BOS.NotePrinting.ZENTEDEX.Style
 			}
 			if (ssa.hasAttributes(ShareStyleAttributes.IGNORE_ZERO))
 			{
-				bool flag2 = ssa.isIgnoreZero();
-				if (flag2)
+				bool ignoreZero = ssa.isIgnoreZero();
+				if (ignoreZero)
 				{
 					XmlElement xmlElement2 = xml.OwnerDocument.CreateElement("IgnoreZero", ns);
 					xmlElement.AppendChild(xmlElement2);
-					xmlElement2.InnerText = flag2.ToString();
+					xmlElement2.InnerText = ignoreZero.ToString();
 				}
 			}
 			return xmlElement;
@@ -686,16 +686,16 @@ namespace Kingdee.BOS.NotePrinting.ZENTEDEX.Style
 			{
 				try
 				{
-					float num2 = float.Parse(str.Substring(num, index[0] - num));
+					float channelValue = float.Parse(str.Substring(num, index[0] - num));
 					if (index[0] < length && str[index[0]] == '%')
 					{
 						index[0]++;
 						// Percentages scale to 0..255. For example, 50% gives 127.5, which is
 						// truncated to 127.
-						num2 = num2 * 255f / 100f;
+						channelValue = channelValue * 255f / 100f;
 					}
 					// The cast truncates toward zero, so -0.5 becomes 0 and 300 is clamped to 255.
-					result = Math.Min(255, Math.Max(0, (int)num2));
+					result = Math.Min(255, Math.Max(0, (int)channelValue));
 				}
 				catch (Exception)
 				{
