@@ -445,11 +445,11 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.Print.UI.Component
                 /**
                  * 如果换行，则计算出换行后的字体
                  */
-                String text2 = label.Text;
+                String labelText = label.Text;
                 if (!string.IsNullOrWhiteSpace(label.Text))
                 {
                     string reg = @"\\r";
-                    text2 = Regex.Replace(label.Text, reg, "") + "\n";
+                    labelText = Regex.Replace(label.Text, reg, "") + "\n";
                 }
                            
                 int shrinkVersionOption = GetShrinkVersionOption(info.StaticRes, label);
@@ -458,7 +458,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.Print.UI.Component
                 if (fontMeasuer == null)
                 {
                     var renderer = new ComplexTextRenderer();
-                    newFont = renderer.GetCalcFont(rect, text2, style);
+                    newFont = renderer.GetCalcFont(rect, labelText, style);
 
                 }
                 else
