@@ -329,9 +329,9 @@ namespace Kingdee.BOS.NotePrinting.DataProvider
             var orderByList = new List<string>();
             // The cast assumes every sort item is a SystemR1PrintDataSortItem. Any other type
             // makes the cast yield null and throws.
-            List<R1PrintDataSortItem> list1 = dataSource.GetSortFields().Where(
+            List<R1PrintDataSortItem> systemSortItems = dataSource.GetSortFields().Where(
                 p => (p as SystemR1PrintDataSortItem).IsSystem).ToList();
-            foreach (R1PrintDataSortItem sortFieldContainer in list1)
+            foreach (R1PrintDataSortItem sortFieldContainer in systemSortItems)
             {
                 SystemR1PrintDataSortItem dataSortItem = (SystemR1PrintDataSortItem)sortFieldContainer;
                 string sortField = dataSortItem.getSortField();
@@ -370,10 +370,10 @@ namespace Kingdee.BOS.NotePrinting.DataProvider
             }
             else
             {
-                List<R1PrintDataSortItem> list2 = (from p in dataSource.GetSortFields()
+                List<R1PrintDataSortItem> userSortItems = (from p in dataSource.GetSortFields()
                                                    where !(p as SystemR1PrintDataSortItem).IsSystem
                                                    select p).ToList();
-                foreach (R1PrintDataSortItem systemR1PrintDataSortItem in list2)
+                foreach (R1PrintDataSortItem systemR1PrintDataSortItem in userSortItems)
                 {
                     SystemR1PrintDataSortItem dataSortItem = (SystemR1PrintDataSortItem)systemR1PrintDataSortItem;
                     string sortField = dataSortItem.getSortField();
@@ -780,23 +780,23 @@ namespace Kingdee.BOS.NotePrinting.DataProvider
             List<DynamicObject> groupDataObjects,
             R1PrintDataSource dataSource)
         {
-            DynamicObject dynamicObject1 = groupDataObjects.LastOrDefault();
-            if (groupDataObjects.Count <= 0 || dynamicObject1 == null)
+            DynamicObject lastGroupRow = groupDataObjects.LastOrDefault();
+            if (groupDataObjects.Count <= 0 || lastGroupRow == null)
                 return (DynamicObject)null;
-            var dynamicObject2 = new DynamicObject(objectType);
+            var summaryRow = new DynamicObject(objectType);
             foreach (DynamicProperty property in objectType.Properties)
             {
                 if (!dataSource.GroupFields.Contains(property.Name))
                 {
-                    dynamicObject2[property.Name] = dynamicObject1[property.Name];
+                    summaryRow[property.Name] = lastGroupRow[property.Name];
                 }
                 else
                 {
                     int statType = this.GetStatType(dataSource.GroupFields, dataSource.GroupStatType, property.Name);
-                    this.StatGroupData(groupDataObjects, dynamicObject2, statType, property);
+                    this.StatGroupData(groupDataObjects, summaryRow, statType, property);
                 }
             }
-            return dynamicObject2;
+            return summaryRow;
         }
 
         /// <summary>
@@ -855,9 +855,9 @@ namespace Kingdee.BOS.NotePrinting.DataProvider
             {
                 // Group-by paths are matched in their flattened form. For example, "F1.FName"
                 // becomes the property "F1_FName". Paths that have no such property are ignored.
-                string str2 = groupBy.Replace(".", "_");
-                if (beforeGroupDataList.DynamicCollectionItemPropertyType.Properties.ContainsKey(str2))
-                    stringList.Add(str2);
+                string flatPropertyName = groupBy.Replace(".", "_");
+                if (beforeGroupDataList.DynamicCollectionItemPropertyType.Properties.ContainsKey(flatPropertyName))
+                    stringList.Add(flatPropertyName);
             }
             List<object> objectList = new List<object>();
             Dictionary<string, List<DynamicObject>> dictionary = new Dictionary<string, List<DynamicObject>>();
