@@ -171,13 +171,13 @@ namespace Kingdee.BOS.NotePrinting.DataProvider
 			if (dataSource.DynamicFieldExpressions != null)
 			{
 				//获取动态属性所需的字段
-				var list1 = DataSourceUtil.GetExperssionRefFieldList(this, dataSource);
+				var refFieldKeys = DataSourceUtil.GetExperssionRefFieldList(this, dataSource);
 
 				//格式化表达式的值
-				FormatDynamicFieldExpression(list1, dataSource);
-				if (!ListUtils.IsEmpty(list1))
+				FormatDynamicFieldExpression(refFieldKeys, dataSource);
+				if (!ListUtils.IsEmpty(refFieldKeys))
 				{
-					list1.ForEach((fieldKey) =>
+					refFieldKeys.ForEach((fieldKey) =>
 					{
 						if (fieldKey.Contains("."))
 						{
