@@ -402,8 +402,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 		/// </summary>
 		public virtual Point getRelativePosition(IElement ele)
 		{
-			int num = 0;
-			int num2 = 0;
+			int columnsWidth = 0;
+			int rowsHeight = 0;
 			Point point = new Point(0, 0);
 			bool flag = ele is AbstractCell;
 			if (flag)
@@ -429,15 +429,15 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 
 			for (int i = 0; i < point.X; i++)
 			{
-				num2 += this.getRow(i).getFeatHeight();
+				rowsHeight += this.getRow(i).getFeatHeight();
 			}
 
 			for (int j = 0; j < point.Y; j++)
 			{
-				num += this.getColumn(j).getFeatWidth();
+				columnsWidth += this.getColumn(j).getFeatWidth();
 			}
 
-			return new Point(num + this.getOffsetX(), num2 + this.getOffsetY());
+			return new Point(columnsWidth + this.getOffsetX(), rowsHeight + this.getOffsetY());
 		}
 
 		public virtual Rectangle getSubElementRectangle(IElement ele)
@@ -453,8 +453,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 				MergeBlock mergeBlock = ((AbstractCell) ele).getMergeBlock();
 				// Only the top-left cell of a merge block gets the block's full size. Every other
 				// cell, covered ones included, reports just its own column width and row height.
-				bool flag2 = mergeBlock != null && mergeBlock.isFirstCell(indexOfCell.X, indexOfCell.Y);
-				if (flag2)
+				bool blockFirstCell = mergeBlock != null && mergeBlock.isFirstCell(indexOfCell.X, indexOfCell.Y);
+				if (blockFirstCell)
 				{
 					result.Width = mergeBlock.getBlockWidth(this);
 					result.Height = mergeBlock.getBlockHeight(this);
@@ -646,9 +646,9 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 			Point point2 = ContainerUtil.getPointAtPage(this);
 			point.Offset(-point2.X, -point2.Y);
 			Rectangle subElementRectangle = this.getSubElementRectangle(ele);
-			int num = subElementRectangle.X + subElementRectangle.Width;
-			int num2 = subElementRectangle.Y + subElementRectangle.Height;
-			return point.X > subElementRectangle.X && point.X < num && point.Y > subElementRectangle.Y && point.Y < num2;
+			int subElementRight = subElementRectangle.X + subElementRectangle.Width;
+			int subElementBottom = subElementRectangle.Y + subElementRectangle.Height;
+			return point.X > subElementRectangle.X && point.X < subElementRight && point.Y > subElementRectangle.Y && point.Y < subElementBottom;
 		}
 
 		public IMouseOperateState getMouseOperateState()
@@ -679,8 +679,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 			if (flag)
 			{
 				int indexOfRowByPoint = this.getIndexOfRowByPoint(point2.Y);
-				bool flag2 = indexOfRowByPoint >= 0;
-				if (flag2)
+				bool rowHit = indexOfRowByPoint >= 0;
+				if (rowHit)
 				{
 					this._gridMouseOperateState.setOperate(OperateSelectRow);
 					this._gridMouseOperateState.setTargetLineIdx(indexOfRowByPoint);
@@ -692,8 +692,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 			if (flag)
 			{
 				int indexOfColumnByPoint = this.getIndexOfColumnByPoint(point2.X);
-				bool flag3 = indexOfColumnByPoint >= 0;
-				if (flag3)
+				bool columnHit = indexOfColumnByPoint >= 0;
+				if (columnHit)
 				{
 					this._gridMouseOperateState.setOperate(OperateSelectColumn);
 					this._gridMouseOperateState.setTargetLineIdx(indexOfColumnByPoint);
@@ -701,28 +701,27 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 				}
 			}
 
-			bool flag4 = (Control.ModifierKeys & Keys.Control) != Keys.None;
+			bool ctrlDown = (Control.ModifierKeys & Keys.Control) != Keys.None;
 			// Column lines are only looked for while the pointer is vertically inside the grid,
 			// limited by both the content height and the element height.
 			flag = (point2.Y < Math.Min(this.getOffsetY() + this.getFeatHeight(), this.getHeight()) && point2.Y > 0);
 			if (flag)
 			{
-				int num = this.getOffsetX();
-				int num2 = this.getColumnsCount();
+				int columnLineX = this.getOffsetX();
+				int columnLines = this.getColumnsCount();
 				// When the parent size is kept (fill mode or Ctrl held), the last column's right
 				// edge is skipped, because the outer edge must not move.
-				bool flag5 = this.isKeepParentSize(true, flag4);
-				bool flag6 = flag5;
-				if (flag6)
+				bool keepWidth = this.isKeepParentSize(true, ctrlDown);
+				if (keepWidth)
 				{
-					num2--;
+					columnLines--;
 				}
 
-				for (int i = 0; i < num2; i++)
+				for (int i = 0; i < columnLines; i++)
 				{
-					num += this.getColumn(i).getFeatWidth();
-					bool flag7 = this.isNearEnough(point2.X, num);
-					if (flag7)
+					columnLineX += this.getColumn(i).getFeatWidth();
+					bool nearColumnLine = this.isNearEnough(point2.X, columnLineX);
+					if (nearColumnLine)
 					{
 						this._gridMouseOperateState.setOperate(OperateColumnLine);
 						// The target line index is the number of columns to its left, so the line
@@ -736,22 +735,21 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 			flag = (point2.X < Math.Min(this.getOffsetX() + this.getFeatWidth(), this.getWidth()) && point2.X > 0);
 			if (flag)
 			{
-				int num3 = this.getOffsetY();
-				int num4 = this.getRowsCount();
+				int rowLineY = this.getOffsetY();
+				int rowLines = this.getRowsCount();
 				// Same rule as for columns: with the parent size kept, the bottom edge of the last
 				// row cannot be dragged.
-				bool flag8 = this.isKeepParentSize(false, flag4);
-				bool flag9 = flag8;
-				if (flag9)
+				bool keepHeight = this.isKeepParentSize(false, ctrlDown);
+				if (keepHeight)
 				{
-					num4--;
+					rowLines--;
 				}
 
-				for (int j = 0; j < num4; j++)
+				for (int j = 0; j < rowLines; j++)
 				{
-					num3 += this.getRow(j).getFeatHeight();
-					bool flag10 = this.isNearEnough(point2.Y, num3);
-					if (flag10)
+					rowLineY += this.getRow(j).getFeatHeight();
+					bool nearRowLine = this.isNearEnough(point2.Y, rowLineY);
+					if (nearRowLine)
 					{
 						this._gridMouseOperateState.setOperate(OperateRowLine);
 						this._gridMouseOperateState.setTargetLineIdx(j + 1);
@@ -787,23 +785,22 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 		/// </summary>
 		public virtual void mouseReleased(PageContainer ctrl, Point mousePoint, Point dragStartPoint, UndoHelper undoHelper)
 		{
-			bool flag = false;
-			bool flag2 = this._gridMouseOperateState.isHorizontalAdjust();
-			if (flag2)
+			bool lineAdjusting = false;
+			bool horizontalAdjusting = this._gridMouseOperateState.isHorizontalAdjust();
+			if (horizontalAdjusting)
 			{
-				flag = true;
+				lineAdjusting = true;
 			}
 			else
 			{
-				bool flag3 = this._gridMouseOperateState.isVerticalAdjust();
-				if (flag3)
+				bool verticalAdjusting = this._gridMouseOperateState.isVerticalAdjust();
+				if (verticalAdjusting)
 				{
-					flag = true;
+					lineAdjusting = true;
 				}
 			}
 
-			bool flag4 = flag;
-			if (flag4)
+			if (lineAdjusting)
 			{
 				this.adjustLine(ctrl, dragStartPoint, mousePoint, true, (Control.ModifierKeys & Keys.Control) != Keys.None,
 					null, null);
@@ -826,44 +823,44 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 			bool flag2 = flag;
 			if (flag2)
 			{
-				bool flag3 = num == this.getColumnsCount();
-				if (flag3)
+				bool lastColumnLine = num == this.getColumnsCount();
+				if (lastColumnLine)
 				{
 					result.X = 0;
 				}
 				else
 				{
-					bool flag4 = result.X > 0;
-					if (flag4)
+					bool draggedRight = result.X > 0;
+					if (draggedRight)
 					{
 						AbstractColumn column = this.getColumn(num);
-						int num2 = ReportOne.Common.Utils.Util.lom2Pixel(column.getWidthLom());
-						bool flag5 = num2 > 0;
-						if (flag5)
+						int nextColumnWidth = ReportOne.Common.Utils.Util.lom2Pixel(column.getWidthLom());
+						bool nextWidthPositive = nextColumnWidth > 0;
+						if (nextWidthPositive)
 						{
-							num2--;
+							nextColumnWidth--;
 						}
 
-						bool flag6 = num2 < result.X;
-						if (flag6)
+						bool nextWidthExceeded = nextColumnWidth < result.X;
+						if (nextWidthExceeded)
 						{
-							result.X = num2;
+							result.X = nextColumnWidth;
 						}
 					}
 					else
 					{
 						AbstractColumn column2 = this.getColumn(num - 1);
-						int num3 = ReportOne.Common.Utils.Util.lom2Pixel(column2.getWidthLom());
-						bool flag7 = num3 > 0;
-						if (flag7)
+						int prevColumnWidth = ReportOne.Common.Utils.Util.lom2Pixel(column2.getWidthLom());
+						bool prevWidthPositive = prevColumnWidth > 0;
+						if (prevWidthPositive)
 						{
-							num3--;
+							prevColumnWidth--;
 						}
 
-						bool flag8 = num3 < -result.X;
-						if (flag8)
+						bool prevWidthExceeded = prevColumnWidth < -result.X;
+						if (prevWidthExceeded)
 						{
-							result.X = -num3;
+							result.X = -prevColumnWidth;
 						}
 					}
 				}
@@ -877,37 +874,37 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 				}
 				else
 				{
-					bool flag9 = result.Y > 0;
-					if (flag9)
+					bool draggedDown = result.Y > 0;
+					if (draggedDown)
 					{
 						AbstractRow row = this.getRow(num);
-						int num4 = ReportOne.Common.Utils.Util.lom2Pixel(row.getHeightLom());
-						bool flag10 = num4 > 0;
-						if (flag10)
+						int nextRowHeight = ReportOne.Common.Utils.Util.lom2Pixel(row.getHeightLom());
+						bool nextHeightPositive = nextRowHeight > 0;
+						if (nextHeightPositive)
 						{
-							num4--;
+							nextRowHeight--;
 						}
 
-						bool flag11 = num4 < result.Y;
-						if (flag11)
+						bool nextHeightExceeded = nextRowHeight < result.Y;
+						if (nextHeightExceeded)
 						{
-							result.Y = num4;
+							result.Y = nextRowHeight;
 						}
 					}
 					else
 					{
 						AbstractRow row2 = this.getRow(num - 1);
-						int num5 = ReportOne.Common.Utils.Util.lom2Pixel(row2.getHeightLom()) - 1;
-						bool flag12 = num5 > 0;
-						if (flag12)
+						int prevRowHeight = ReportOne.Common.Utils.Util.lom2Pixel(row2.getHeightLom()) - 1;
+						bool prevHeightPositive = prevRowHeight > 0;
+						if (prevHeightPositive)
 						{
-							num5--;
+							prevRowHeight--;
 						}
 
-						bool flag13 = num5 < -result.Y;
-						if (flag13)
+						bool prevHeightExceeded = prevRowHeight < -result.Y;
+						if (prevHeightExceeded)
 						{
-							result.Y = -num5;
+							result.Y = -prevRowHeight;
 						}
 					}
 				}
@@ -929,20 +926,20 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 			bool flag2 = flag;
 			if (flag2)
 			{
-				bool flag3 = result.X > 0;
-				if (flag3)
+				bool growRight = result.X > 0;
+				if (growRight)
 				{
 					// Growth is capped so the grid's far edge stays inside the parent: the parent
 					// element's width, or the container insets when the parent is not a report
 					// object. A limit of -1 or 0 means no cap.
-					int num2 = this.getXLom() + this.getWidthLom() + ReportOne.Common.Utils.Util.pixel2Lom(result.X);
+					int farEdgeXLom = this.getXLom() + this.getWidthLom() + ReportOne.Common.Utils.Util.pixel2Lom(result.X);
 					ElementPath parent = this.getParent();
 					IElement ele = (IElement) parent.getLastPathComponent();
-					int num3 = -1;
+					int maxWidthLom = -1;
 					flag = (ele is IReportObject);
 					if (flag)
 					{
-						num3 = ((IReportObject) ele).getWidthLom();
+						maxWidthLom = ((IReportObject) ele).getWidthLom();
 					}
 					else
 					{
@@ -950,14 +947,14 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 						flag = (reportObject is ICompositeContainer);
 						if (flag)
 						{
-							num3 = ((ICompositeContainer) reportObject).getSubContainerInsetsWidthLom((IContainer) ele);
+							maxWidthLom = ((ICompositeContainer) reportObject).getSubContainerInsetsWidthLom((IContainer) ele);
 						}
 					}
 
-					bool flag4 = num3 > 0 && num2 > num3;
-					if (flag4)
+					bool beyondMaxWidth = maxWidthLom > 0 && farEdgeXLom > maxWidthLom;
+					if (beyondMaxWidth)
 					{
-						result.X = ReportOne.Common.Utils.Util.lom2Pixel(num3 - this.getXLom() - this.getWidthLom());
+						result.X = ReportOne.Common.Utils.Util.lom2Pixel(maxWidthLom - this.getXLom() - this.getWidthLom());
 					}
 				}
 				else
@@ -965,11 +962,11 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 					// Shrinking is limited by the minimum size that the content of the column
 					// before the line still needs.
 					int childrenMinRemain = this.getColumnChildrenMinRemain(num - 1);
-					int num4 = ReportOne.Common.Utils.Util.lom2Pixel(childrenMinRemain);
-					bool flag5 = -result.X > num4;
-					if (flag5)
+					int minRemainWidth = ReportOne.Common.Utils.Util.lom2Pixel(childrenMinRemain);
+					bool belowMinWidth = -result.X > minRemainWidth;
+					if (belowMinWidth)
 					{
-						result.X = -num4;
+						result.X = -minRemainWidth;
 					}
 				}
 			}
@@ -978,17 +975,17 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 				flag2 = this._gridMouseOperateState.isVerticalAdjust();
 				if (flag2)
 				{
-					bool flag6 = result.Y > 0;
-					if (flag6)
+					bool growDown = result.Y > 0;
+					if (growDown)
 					{
-						int num5 = this.getYLom() + this.getHeightLom() + ReportOne.Common.Utils.Util.pixel2Lom(result.Y);
+						int farEdgeYLom = this.getYLom() + this.getHeightLom() + ReportOne.Common.Utils.Util.pixel2Lom(result.Y);
 						ElementPath parent2 = this.getParent();
 						IElement ele2 = (IElement) parent2.getLastPathComponent();
-						int num6 = -1;
+						int maxHeightLom = -1;
 						flag = (ele2 is IReportObject);
 						if (flag)
 						{
-							num6 = ((IReportObject) ele2).getHeightLom();
+							maxHeightLom = ((IReportObject) ele2).getHeightLom();
 						}
 						else
 						{
@@ -996,25 +993,25 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 							flag = (reportObject2 is ICompositeContainer);
 							if (flag)
 							{
-								num6 = ((ICompositeContainer) reportObject2).getSubContainerInsetsHeightLom(
+								maxHeightLom = ((ICompositeContainer) reportObject2).getSubContainerInsetsHeightLom(
 									(IContainer) ele2);
 							}
 						}
 
-						bool flag7 = num6 > 0 && num5 > num6;
-						if (flag7)
+						bool beyondMaxHeight = maxHeightLom > 0 && farEdgeYLom > maxHeightLom;
+						if (beyondMaxHeight)
 						{
-							result.Y = ReportOne.Common.Utils.Util.lom2Pixel(num6 - this.getYLom() - this.getHeightLom());
+							result.Y = ReportOne.Common.Utils.Util.lom2Pixel(maxHeightLom - this.getYLom() - this.getHeightLom());
 						}
 					}
 					else
 					{
 						int childrenMinRemain2 = this.getRowChildrenMinRemain(num - 1);
-						int num7 = ReportOne.Common.Utils.Util.lom2Pixel(childrenMinRemain2);
-						bool flag8 = -result.Y > num7;
-						if (flag8)
+						int minRemainHeight = ReportOne.Common.Utils.Util.lom2Pixel(childrenMinRemain2);
+						bool belowMinHeight = -result.Y > minRemainHeight;
+						if (belowMinHeight)
 						{
-							result.Y = -num7;
+							result.Y = -minRemainHeight;
 						}
 					}
 				}
@@ -1055,9 +1052,9 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 			float scale = ctrl.GetScale();
 			Point pointAtPage = ContainerUtil.getPointAtPage(this);
 			int num = this._gridMouseOperateState.isHorizontalAdjust() ? 1 : 2;
-			bool flag = this.isKeepParentSize(num == 1, isCtrlDown);
+			bool keepSize = this.isKeepParentSize(num == 1, isCtrlDown);
 			Point delta;
-			if (flag)
+			if (keepSize)
 			{
 				delta = this.getDeltaWidthKeepParentSize(dragStartPoint, dragCurrentPoint, scale);
 			}
@@ -1067,13 +1064,13 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 			}
 
 			Rectangle rectangle = Rectangle.Empty;
-			bool flag2 = !isEnd;
-			if (flag2)
+			bool stillDragging = !isEnd;
+			if (stillDragging)
 			{
 				R1PrintInfo printInfo = R1PrintModelHelper.GetPrintInfo(ctrl.GetModel());
-				rectangle = this.getAdjustingLine(delta, flag);
-				bool flag3 = printInfo != null;
-				if (flag3)
+				rectangle = this.getAdjustingLine(delta, keepSize);
+				bool inPrintView = printInfo != null;
+				if (inPrintView)
 				{
 					pointAtPage.X += ctrl.GetPagePosition().X; //打印界面则加上打印界面的偏移
 					pointAtPage.Y += ctrl.GetPagePosition().Y;
@@ -1099,23 +1096,21 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 			// can be drawn over. lastDragRect must be updated after every draw.
 			lineAdjustRenderer.draw(target, lastDragRect, rectangle, num == 1, lineOffsetAtPage);
 			this.lastDragRect = rectangle;
-			bool isTrue = isEnd;
-			if (isTrue)
+			if (isEnd)
 			{
 				int targetLineIdx = this._gridMouseOperateState.getTargetLineIdx();
-				bool flag4 = this._gridMouseOperateState.isHorizontalAdjust() && delta.X != 0;
-				if (flag4)
+				bool lineMoved = this._gridMouseOperateState.isHorizontalAdjust() && delta.X != 0;
+				if (lineMoved)
 				{
 					// In keep-size mode the lom delta moves from the next column to the previous
 					// one, so the total width is unchanged.
-					bool flag5 = flag;
-					if (flag5)
+					if (keepSize)
 					{
 						AbstractColumn column = this.getColumn(targetLineIdx - 1);
 						AbstractColumn column2 = this.getColumn(targetLineIdx);
-						int num2 = ReportOne.Common.Utils.Util.pixel2Lom(delta.X);
-						column.setWidthLom(column.getWidthLom() + num2);
-						column2.setWidthLom(column2.getWidthLom() - num2);
+						int deltaLom = ReportOne.Common.Utils.Util.pixel2Lom(delta.X);
+						column.setWidthLom(column.getWidthLom() + deltaLom);
+						column2.setWidthLom(column2.getWidthLom() - deltaLom);
 					}
 					else
 					{
@@ -1127,17 +1122,16 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 				}
 				else
 				{
-					flag4 = (this._gridMouseOperateState.isVerticalAdjust() && delta.Y != 0);
-					if (flag4)
+					lineMoved = (this._gridMouseOperateState.isVerticalAdjust() && delta.Y != 0);
+					if (lineMoved)
 					{
-						bool flag6 = flag;
-						if (flag6)
+						if (keepSize)
 						{
 							AbstractRow row = this.getRow(targetLineIdx - 1);
 							AbstractRow row2 = this.getRow(targetLineIdx);
-							int num2 = ReportOne.Common.Utils.Util.pixel2Lom(delta.Y);
-							row.setHeightLom(row.getHeightLom() + num2);
-							row2.setHeightLom(row2.getHeightLom() - num2);
+							int deltaLom = ReportOne.Common.Utils.Util.pixel2Lom(delta.Y);
+							row.setHeightLom(row.getHeightLom() + deltaLom);
+							row2.setHeightLom(row2.getHeightLom() - deltaLom);
 						}
 						else
 						{
@@ -1166,34 +1160,34 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 					num += this.getColumn(i).getFeatWidth();
 				}
 
-				int num2 = 0;
-				bool flag2 = !isKeepParentSize;
-				if (flag2)
+				int widthAfterLine = 0;
+				bool freeWidth = !isKeepParentSize;
+				if (freeWidth)
 				{
-					num2 = this.getFeatWidth() - num;
+					widthAfterLine = this.getFeatWidth() - num;
 				}
 
-				result = new Rectangle(num + delta.X + this.getOffsetX(), this.getOffsetY(), num2, this.getFeatHeight());
+				result = new Rectangle(num + delta.X + this.getOffsetX(), this.getOffsetY(), widthAfterLine, this.getFeatHeight());
 			}
 			else
 			{
 				flag = this._gridMouseOperateState.isVerticalAdjust();
 				if (flag)
 				{
-					int num3 = 0;
+					int lineY = 0;
 					for (int j = 0; j < targetLineIdx; j++)
 					{
-						num3 += this.getRow(j).getFeatHeight();
+						lineY += this.getRow(j).getFeatHeight();
 					}
 
-					int num4 = 0;
-					bool flag3 = !isKeepParentSize;
-					if (flag3)
+					int heightAfterLine = 0;
+					bool freeHeight = !isKeepParentSize;
+					if (freeHeight)
 					{
-						num4 = this.getFeatHeight() - num3;
+						heightAfterLine = this.getFeatHeight() - lineY;
 					}
 
-					result = new Rectangle(this.getOffsetX(), num3 + delta.Y + this.getOffsetY(), this.getFeatWidth(), num4);
+					result = new Rectangle(this.getOffsetX(), lineY + delta.Y + this.getOffsetY(), this.getFeatWidth(), heightAfterLine);
 				}
 				else
 				{
@@ -1226,38 +1220,38 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 				ArrayList arrayList = new ArrayList();
 				object lastPathComponent = current.getLastPathComponent();
 				object lastPathComponent2 = epSelecting.getLastPathComponent();
-				bool flag2 = lastPathComponent is AbstractCell && lastPathComponent2 is AbstractCell;
-				if (flag2)
+				bool sameKind = lastPathComponent is AbstractCell && lastPathComponent2 is AbstractCell;
+				if (sameKind)
 				{
 					Point indexOfCell = this.getIndexOfCell((AbstractCell) lastPathComponent);
 					Point indexOfCell2 = this.getIndexOfCell((AbstractCell) lastPathComponent2);
 					int num = indexOfCell.X;
-					int num2 = indexOfCell.Y;
-					int num3 = indexOfCell2.X;
-					int num4 = indexOfCell2.Y;
+					int startColumn = indexOfCell.Y;
+					int endRow = indexOfCell2.X;
+					int endColumn = indexOfCell2.Y;
 					int i = num;
-					while (num > num3 ? i >= num3 : i <= num3)
+					while (num > endRow ? i >= endRow : i <= endRow)
 					{
-						int j = num2;
-						while (num2 > num4 ? j >= num4 : j <= num4)
+						int j = startColumn;
+						while (startColumn > endColumn ? j >= endColumn : j <= endColumn)
 						{
 							AbstractCell cell = this.getCell(i, j);
-							bool flag3 = cell.getMergeBlock() == null || cell.getMergeBlock().isFirstCell(i, j);
-							if (flag3)
+							bool notCoveredCell = cell.getMergeBlock() == null || cell.getMergeBlock().isFirstCell(i, j);
+							if (notCoveredCell)
 							{
 								arrayList.Add(this.makeElementPath(cell));
 							}
 
-							j += ((num2 > num4) ? -1 : 1);
+							j += ((startColumn > endColumn) ? -1 : 1);
 						}
 
-						i += ((num > num3) ? -1 : 1);
+						i += ((num > endRow) ? -1 : 1);
 					}
 				}
 				else
 				{
-					flag2 = (lastPathComponent is AbstractRow && lastPathComponent2 is AbstractRow);
-					if (flag2)
+					sameKind = (lastPathComponent is AbstractRow && lastPathComponent2 is AbstractRow);
+					if (sameKind)
 					{
 						int indexOfRow = this.getIndexOfRow((AbstractRow) lastPathComponent);
 						int indexOfRow2 = this.getIndexOfRow((AbstractRow) lastPathComponent2);
@@ -1270,8 +1264,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 					}
 					else
 					{
-						flag2 = (lastPathComponent is AbstractColumn && lastPathComponent2 is AbstractColumn);
-						if (flag2)
+						sameKind = (lastPathComponent is AbstractColumn && lastPathComponent2 is AbstractColumn);
+						if (sameKind)
 						{
 							int indexOfColumn = this.getIndexOfColumn((AbstractColumn) lastPathComponent);
 							int indexOfColumn2 = this.getIndexOfColumn((AbstractColumn) lastPathComponent2);
@@ -1379,8 +1373,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 			bool result;
 			if (flag)
 			{
-				bool flag2 = this.getIndexOfCell((AbstractCell) ele).X == -1;
-				if (flag2)
+				bool cellNotFound = this.getIndexOfCell((AbstractCell) ele).X == -1;
+				if (cellNotFound)
 				{
 					result = false;
 				}
@@ -1450,14 +1444,14 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 				{
 					AbstractCell cell = row.getCell(j);
 					MergeBlock mergeBlock = cell.getMergeBlock();
-					bool flag2 = mergeBlock == null || mergeBlock.isFirstCell(i, j);
-					if (flag2)
+					bool cellShown = mergeBlock == null || mergeBlock.isFirstCell(i, j);
+					if (cellShown)
 					{
 						sb = new StringBuilder(string.Format(ResManager.LoadKDString("第{0}单元", "002024030023868", SubSystemType.ReportTool, new object[0]), j + 1));
 						Node node2 = treeUpdater.CreateNode(cell, sb.ToString());
 						node.Nodes.Add(node2);
-						bool flag3 = cell is IContainer;
-						if (flag3)
+						bool cellIsContainer = cell is IContainer;
+						if (cellIsContainer)
 						{
 							treeUpdater.UpdateContainer(node2, (IContainer) cell);
 						}
@@ -1495,15 +1489,15 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 			{
 				AbstractColumn column = (AbstractColumn) ele;
 				int indexOfColumn = this.getIndexOfColumn(column);
-				bool flag2 = indexOfColumn < 0;
-				if (!flag2)
+				bool columnMissing = indexOfColumn < 0;
+				if (!columnMissing)
 				{
 					for (int i = this.getRowsCount() - 1; i >= 0; i--)
 					{
 						AbstractCell cell = this.getCell(i, indexOfColumn);
 						Kingdee.BOS.NotePrinting.ZENTEDEX.Style.StyleAttributes styleAttributes = cell.GetStyleAttribute();
-						bool flag3 = styleAttributes == null;
-						if (flag3)
+						bool columnCellUnstyled = styleAttributes == null;
+						if (columnCellUnstyled)
 						{
 							// A cell without attributes gets a fresh set built from sa.
 							styleAttributes = Kingdee.BOS.NotePrinting.ZENTEDEX.Style.Styles.getSA(sa);
@@ -1527,8 +1521,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 					{
 						AbstractCell cell = row.getCell(i);
 						Kingdee.BOS.NotePrinting.ZENTEDEX.Style.StyleAttributes styleAttributes = cell.GetStyleAttribute();
-						bool flag4 = styleAttributes == null;
-						if (flag4)
+						bool rowCellUnstyled = styleAttributes == null;
+						if (rowCellUnstyled)
 						{
 							styleAttributes = Kingdee.BOS.NotePrinting.ZENTEDEX.Style.Styles.getSA(sa);
 						}
@@ -1542,8 +1536,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 				}
 				else
 				{
-					bool flag5 = ele == this;
-					if (flag5)
+					bool eleIsGrid = ele == this;
+					if (eleIsGrid)
 					{
 						for (int i = this.getRowsCount() - 1; i >= 0; i--)
 						{
@@ -1585,8 +1579,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 			}
 			else
 			{
-				bool flag2 = ele is AbstractRow;
-				if (flag2)
+				bool eleIsRow = ele is AbstractRow;
+				if (eleIsRow)
 				{
 					AbstractRow row = (AbstractRow) ele;
 					for (int j = row.getCellCount() - 1; j >= 0; j--)
@@ -1597,8 +1591,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 				}
 				else
 				{
-					bool flag3 = ele is AbstractColumn;
-					if (flag3)
+					bool eleIsColumn = ele is AbstractColumn;
+					if (eleIsColumn)
 					{
 						AbstractColumn column = (AbstractColumn) ele;
 						int indexOfColumn = this.getIndexOfColumn(column);
@@ -1610,8 +1604,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 					}
 					else
 					{
-						bool flag4 = ele is AbstractCell;
-						if (flag4)
+						bool eleIsCell = ele is AbstractCell;
+						if (eleIsCell)
 						{
 							Kingdee.BOS.NotePrinting.ZENTEDEX.Style.StyleAttributes styleAttribute = ele.GetStyleAttribute();
 							arrayList.Add((styleAttribute != null && !styleAttribute.isEmpty()) ? styleAttribute : defaultSA);
