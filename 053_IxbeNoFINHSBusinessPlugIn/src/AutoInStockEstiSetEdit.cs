@@ -30,7 +30,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
             switch (e.Key.ToUpperInvariant())
             {
                 case "FBTNOK": // 确定
-                    List<string> list1 = new List<string>();
+                    List<string> importLevels = new List<string>();
                     // Only the checked rows are used, in their current list order, which is the
                     // priority order returned to the parent.
                     List<HS_AutoInStockEstiSetting.LevelEntity> list = this.inStockEstiSetting.LevelEntityList.Where(o => o.FCHOSE).ToList();
@@ -43,11 +43,11 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                     {
                         foreach (HS_AutoInStockEstiSetting.LevelEntity entity in list)
                         {
-                            list1.Add(entity.FImportLevel);
+                            importLevels.Add(entity.FImportLevel);
                         }
                         // The chosen levels are returned before the settings are saved, so the
                         // caller gets them even if the save fails.
-                        View.ReturnToParentWindow(list1);
+                        View.ReturnToParentWindow(importLevels);
                         // 缓存设置到数据库
                         UserParamterServiceHelper.Save(this.Context, View.Model.BusinessInfo, this.Model.DataObject, View.Model.BusinessInfo.GetForm().Id, this.Context.UserId);
                         this.View.Close();
