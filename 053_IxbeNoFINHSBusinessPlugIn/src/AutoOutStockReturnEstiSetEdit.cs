@@ -81,11 +81,11 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                 this.inStockEstiSetting.LevelEntityList.Insert(bMoveUp ? iRow - 1 : iRow + 1, current);
             }
             // Renumber from 1 in list order so FSeqId always matches the position after any move.
-            int num2 = 1;
+            int seqId = 1;
             foreach (var entity in this.inStockEstiSetting.LevelEntityList)
             {
-                entity.FSeqId = num2.ToString();
-                num2++;
+                entity.FSeqId = seqId.ToString();
+                seqId++;
             }
         }
 
@@ -153,8 +153,8 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
             {
                 // Loads this user's saved per-user parameters for the form; any failure is
                 // swallowed and treated as no saved data.
-                Kingdee.BOS.Orm.DataEntity.DynamicObject dynamicObject2 = Kingdee.BOS.ServiceHelper.UserParamterServiceHelper.Load(base.Context, this.View.Model.BusinessInfo, base.Context.UserId, this.View.Model.BusinessInfo.GetForm().Id, "");
-                dynamicObject = Kingdee.BOS.Util.ObjectUtils.CreateCopy(dynamicObject2) as Kingdee.BOS.Orm.DataEntity.DynamicObject;
+                Kingdee.BOS.Orm.DataEntity.DynamicObject savedParameters = Kingdee.BOS.ServiceHelper.UserParamterServiceHelper.Load(base.Context, this.View.Model.BusinessInfo, base.Context.UserId, this.View.Model.BusinessInfo.GetForm().Id, "");
+                dynamicObject = Kingdee.BOS.Util.ObjectUtils.CreateCopy(savedParameters) as Kingdee.BOS.Orm.DataEntity.DynamicObject;
             }
             catch
             {
