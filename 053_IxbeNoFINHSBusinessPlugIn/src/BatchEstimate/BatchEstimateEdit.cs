@@ -363,10 +363,10 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.BatchEstimate
             {
                 int entryRowCount = this.Model.GetEntryRowCount("FEntity");
 
-                decimal num2 = 0;
+                decimal rowPrice = 0;
                 foreach (DynamicObject dyobj in dycBatchEstimateEntry)
                 {
-                    num2 = Convert.ToDecimal(dyobj["Price"]);
+                    rowPrice = Convert.ToDecimal(dyobj["Price"]);
                     decimal expenseNum = 0;
                     DynamicObjectCollection dycExpenseEntity = dyobj["BATCHESTIMATEEXPENSES"] as DynamicObjectCollection;
                     foreach (var exobj in dycExpenseEntity)
@@ -377,7 +377,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.BatchEstimate
                     // A material row with no expense rows is not checked, so its price can be
                     // anything. With rows present, price 10 against 6 + 4 passes, while 6 + 3
                     // blocks the save.
-                    if (!num2.Equals(expenseNum) && dycExpenseEntity.Count > 0)
+                    if (!rowPrice.Equals(expenseNum) && dycExpenseEntity.Count > 0)
                     {
                         this.View.ShowMessage(string.Format(ResManager.LoadKDString("物料分录体第{0}行成本单价与费用项目单价不相等，无法保存！", "003043000022457", SubSystemType.FIN),
                             dyobj["Seq"].ToString()), MessageBoxType.Notice);
