@@ -72,21 +72,21 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 			this.ShowDisabledExpense = true;
 			// BillNO and BillForm must be passed. ToString on a missing parameter throws here.
 			string text = base.View.OpenParameter.GetCustomParameter("BillNO").ToString();
-			string text2 = base.View.OpenParameter.GetCustomParameter("BillForm").ToString();
+			string billFormId = base.View.OpenParameter.GetCustomParameter("BillForm").ToString();
 			Convert.ToInt64(base.View.OpenParameter.GetCustomParameter("BillFID"));
 			long num = Convert.ToInt64(base.View.OpenParameter.GetCustomParameter("BillEntryID"));
-			long num2 = Convert.ToInt64(base.View.OpenParameter.GetCustomParameter("AcctSystemId"));
-			long num3 = Convert.ToInt64(base.View.OpenParameter.GetCustomParameter("AcctOrgId"));
-			long num4 = Convert.ToInt64(base.View.OpenParameter.GetCustomParameter("AcctPolicyId"));
-			long num5 = Convert.ToInt64(base.View.OpenParameter.GetCustomParameter("LocalCurrId"));
-			base.View.Model.SetValue("FCURRENCYID", num5);
+			long acctSystemId = Convert.ToInt64(base.View.OpenParameter.GetCustomParameter("AcctSystemId"));
+			long acctOrgId = Convert.ToInt64(base.View.OpenParameter.GetCustomParameter("AcctOrgId"));
+			long acctPolicyId = Convert.ToInt64(base.View.OpenParameter.GetCustomParameter("AcctPolicyId"));
+			long localCurrId = Convert.ToInt64(base.View.OpenParameter.GetCustomParameter("LocalCurrId"));
+			base.View.Model.SetValue("FCURRENCYID", localCurrId);
 			// A missing Rate counts as 1, so amounts are copied unchanged.
 			decimal rate = base.View.OpenParameter.GetCustomParameter("Rate") == null ? Convert.ToDecimal(1) : Convert.ToDecimal(base.View.OpenParameter.GetCustomParameter("Rate"));
 			// Expense rows the parent form already holds take precedence. Source or stored expense
 			// data is read only when the parent passes no ExpenseObj.
 			if (base.View.ParentFormView.OpenParameter.GetCustomParameter("ExpenseObj") != null)
 			{
-				int num6 = 0;
+				int expenseRow = 0;
 				this.ExpenseObj = (Kingdee.BOS.Orm.DataEntity.DynamicObjectCollection)base.View.ParentFormView.OpenParameter.GetCustomParameter("ExpenseObj");
 				if (this.ExpenseObj != null && this.ExpenseObj.Count > 0)
 				{
@@ -97,10 +97,10 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 					base.View.Model.BeginIniti();
 					foreach (Kingdee.BOS.Orm.DataEntity.DynamicObject item in this.ExpenseObj)
 					{
-						base.View.Model.CreateNewEntryRow(entity, num6);
-						base.View.Model.SetValue("FEXPENSEID", item["EXPENSEID"], num6);
-						base.View.Model.SetValue("FEXPAmount", item["EXPAmount"], num6);
-						num6++;
+						base.View.Model.CreateNewEntryRow(entity, expenseRow);
+						base.View.Model.SetValue("FEXPENSEID", item["EXPENSEID"], expenseRow);
+						base.View.Model.SetValue("FEXPAmount", item["EXPAmount"], expenseRow);
+						expenseRow++;
 					}
 					base.View.Model.EndIniti();
 					base.View.UpdateView("FExpEntity");
@@ -108,33 +108,33 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 			}
 			else
 			{
-				bool flag = CommonServiceHelper.IsMainAcctSystem(base.Context, num2);
-				bool flag2 = false;
-				long defaultAccountPolicyID = CommonServiceHelper.GetDefaultAccountPolicyID(base.Context, num3, num2);
+				bool flag = CommonServiceHelper.IsMainAcctSystem(base.Context, acctSystemId);
+				bool isDefaultPolicy = false;
+				long defaultAccountPolicyID = CommonServiceHelper.GetDefaultAccountPolicyID(base.Context, acctOrgId, acctSystemId);
 				// Counts as the default policy only when the policy passed in equals the
 				// organization's default for this accounting system.
-				if (defaultAccountPolicyID == num4)
+				if (defaultAccountPolicyID == acctPolicyId)
 				{
-					flag2 = true;
+					isDefaultPolicy = true;
 				}
 				// Looks up the index row for this bill form that takes part in cost estimation.
 				// Only the first matching row is used.
-				string text3 = string.Format(" {0}= '1' and {1}='{2}' ", "FIsCostEstimate", "FBillFromId", text2);
-				Kingdee.BOS.Orm.DataEntity.DynamicObjectCollection outInStockIndexData = OutInStockIndexServiceHelper.GetOutInStockIndexData(base.Context, num2, num3, text3);
+				string indexFilter = string.Format(" {0}= '1' and {1}='{2}' ", "FIsCostEstimate", "FBillFromId", billFormId);
+				Kingdee.BOS.Orm.DataEntity.DynamicObjectCollection outInStockIndexData = OutInStockIndexServiceHelper.GetOutInStockIndexData(base.Context, acctSystemId, acctOrgId, indexFilter);
 				if (outInStockIndexData != null && outInStockIndexData.Count > 0)
 				{
 					Kingdee.BOS.Orm.DataEntity.DynamicObject dynamicObject = outInStockIndexData[0];
 					_ = dynamicObject["FCostAcctgTable"].ToString();
-					string text4 = dynamicObject["FExpenseAcctgTable"].ToString();
-					string text5 = dynamicObject["FBillNoKey"].ToString();
+					string expenseAcctgTable = dynamicObject["FExpenseAcctgTable"].ToString();
+					string billNoKey = dynamicObject["FBillNoKey"].ToString();
 					_ = dynamicObject["FBillIdKey"].ToString();
-					string text6 = dynamicObject["FEntryQutryKey"].ToString();
-					string text7 = dynamicObject["FExpenseItemField"].ToString();
-					string text8 = dynamicObject["FExpenseAmountField"].ToString();
+					string entryQueryKey = dynamicObject["FEntryQutryKey"].ToString();
+					string expenseItemField = dynamicObject["FExpenseItemField"].ToString();
+					string expenseAmountField = dynamicObject["FExpenseAmountField"].ToString();
 					_ = dynamicObject["FExpenseInTable"].ToString();
 					string arg = string.IsNullOrWhiteSpace(dynamicObject["FRateField"].ToString()) ? "" : dynamicObject["FRateField"].ToString();
 					Kingdee.BOS.Orm.DataEntity.DynamicObjectCollection dynamicObjectCollection = null;
-					bool flag3 = false;
+					bool readFromSourceBill = false;
 					// Expense fields on the source bill are only read when the index names both an
 					// expense table and an expense item field. Otherwise only stored expense data
 					// is used.
@@ -143,76 +143,76 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 						// The main accounting system with its default policy reads the source bill
 						// entry directly. Other systems or policies prefer stored expense data and
 						// fall back to the source bill only when none is stored.
-						if (flag && flag2)
+						if (flag && isDefaultPolicy)
 						{
 							QueryBuilderParemeter para = new QueryBuilderParemeter
 							{
-								FormId = text2,
-								SelectItems = SelectorItemInfo.CreateItems(new string[2] { text7, text8 }),
-								FilterClauseWihtKey = $" {text5}=@FBILLNO and {text6}=@FENTRYID "
+								FormId = billFormId,
+								SelectItems = SelectorItemInfo.CreateItems(new string[2] { expenseItemField, expenseAmountField }),
+								FilterClauseWihtKey = $" {billNoKey}=@FBILLNO and {entryQueryKey}=@FENTRYID "
 							};
 							List<SqlParam> list = new List<SqlParam>();
 							list.Add(new SqlParam("@FBILLNO", DbType.String, text));
 							list.Add(new SqlParam("@FENTRYID", DbType.Int64, num));
 							dynamicObjectCollection = QueryServiceHelper.GetDynamicObjectCollection(base.Context, para, list);
-							flag3 = true;
+							readFromSourceBill = true;
 						}
 						else
 						{
-							dynamicObjectCollection = InStockEstimateServiceHelper.GetEntryExpenData(base.Context, num2, num3, num4, num, text4);
+							dynamicObjectCollection = InStockEstimateServiceHelper.GetEntryExpenData(base.Context, acctSystemId, acctOrgId, acctPolicyId, num, expenseAcctgTable);
 							if (dynamicObjectCollection != null && dynamicObjectCollection.Count > 0)
 							{
 								// Stored expense data holds its own column names, so the field
 								// keys switch to FEXPENSEID and FAMOUNT_LC.
-								text7 = "FEXPENSEID";
-								text8 = "FAMOUNT_LC";
+								expenseItemField = "FEXPENSEID";
+								expenseAmountField = "FAMOUNT_LC";
 							}
 							else
 							{
 								QueryBuilderParemeter para2 = new QueryBuilderParemeter
 								{
-									FormId = text2,
-									SelectItems = SelectorItemInfo.CreateItems(new string[2] { text7, text8 }),
-									FilterClauseWihtKey = $" {text5}=@FBILLNO and {text6}=@FENTRYID "
+									FormId = billFormId,
+									SelectItems = SelectorItemInfo.CreateItems(new string[2] { expenseItemField, expenseAmountField }),
+									FilterClauseWihtKey = $" {billNoKey}=@FBILLNO and {entryQueryKey}=@FENTRYID "
 								};
-								List<SqlParam> list2 = new List<SqlParam>();
-								list2.Add(new SqlParam("@FBILLNO", DbType.String, text));
-								list2.Add(new SqlParam("@FENTRYID", DbType.Int64, num));
-								dynamicObjectCollection = QueryServiceHelper.GetDynamicObjectCollection(base.Context, para2, list2);
-								flag3 = true;
+								List<SqlParam> sourceParams = new List<SqlParam>();
+								sourceParams.Add(new SqlParam("@FBILLNO", DbType.String, text));
+								sourceParams.Add(new SqlParam("@FENTRYID", DbType.Int64, num));
+								dynamicObjectCollection = QueryServiceHelper.GetDynamicObjectCollection(base.Context, para2, sourceParams);
+								readFromSourceBill = true;
 							}
 						}
 					}
 					else
 					{
-						dynamicObjectCollection = InStockEstimateServiceHelper.GetEntryExpenData(base.Context, num2, num3, num4, num, text4);
-						text7 = "FEXPENSEID";
-						text8 = "FAMOUNT_LC";
+						dynamicObjectCollection = InStockEstimateServiceHelper.GetEntryExpenData(base.Context, acctSystemId, acctOrgId, acctPolicyId, num, expenseAcctgTable);
+						expenseItemField = "FEXPENSEID";
+						expenseAmountField = "FAMOUNT_LC";
 					}
 					// When no rows are found, the entry keeps its current rows. It is cleared only
 					// when there is data to replace it.
 					if (dynamicObjectCollection != null && dynamicObjectCollection.Count > 0)
 					{
-						int num7 = 0;
+						int newRowIndex = 0;
 						base.Model.DeleteEntryData("FExpEntity");
 						Kingdee.BOS.Core.Metadata.EntityElement.Entity entity2 = base.View.Model.BusinessInfo.GetEntity("FExpEntity");
 						base.View.Model.BeginIniti();
-						foreach (Kingdee.BOS.Orm.DataEntity.DynamicObject item2 in dynamicObjectCollection)
+						foreach (Kingdee.BOS.Orm.DataEntity.DynamicObject expenseData in dynamicObjectCollection)
 						{
-							base.View.Model.CreateNewEntryRow(entity2, num7);
-							base.View.Model.SetValue("FEXPENSEID", item2[text7], num7);
+							base.View.Model.CreateNewEntryRow(entity2, newRowIndex);
+							base.View.Model.SetValue("FEXPENSEID", expenseData[expenseItemField], newRowIndex);
 							// Only amounts read from the source bill are converted, and only when
 							// the index names a rate field. For example, 100 at rate 6.5 becomes
 							// 650. Stored FAMOUNT_LC values are used as they are.
-							if (!string.IsNullOrWhiteSpace(arg) && flag3)
+							if (!string.IsNullOrWhiteSpace(arg) && readFromSourceBill)
 							{
-								base.View.Model.SetValue("FEXPAmount", Convert.ToDecimal(item2[text8]) * rate, num7);
+								base.View.Model.SetValue("FEXPAmount", Convert.ToDecimal(expenseData[expenseAmountField]) * rate, newRowIndex);
 							}
 							else
 							{
-								base.View.Model.SetValue("FEXPAmount", item2[text8], num7);
+								base.View.Model.SetValue("FEXPAmount", expenseData[expenseAmountField], newRowIndex);
 							}
-							num7++;
+							newRowIndex++;
 						}
 						base.View.Model.EndIniti();
 						base.View.UpdateView("FExpEntity");
@@ -315,10 +315,10 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 		{
 			StringBuilder stringBuilder = new StringBuilder();
 			string text = keyUpper;
-			string text2 = text;
+			string fieldKey = text;
 			// Only the expense item field gets a filter. For any other field the result is empty
 			// and the existing filter is left as it is.
-			if (text2 == null || !(text2 == "FEXPENSEID"))
+			if (fieldKey == null || !(fieldKey == "FEXPENSEID"))
 			{
 				return stringBuilder.ToString();
 			}
