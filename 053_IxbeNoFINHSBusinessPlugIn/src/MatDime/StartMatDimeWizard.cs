@@ -57,8 +57,8 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.MatDime
                         string msgInfo = string.Empty;
                         // Refuses to enable while any accounting run is active and shows every
                         // blocking run in one message.
-                        bool flag2 = this.CheckIsNowAccounting(out msgInfo);
-                        if (flag2)
+                        bool isAccounting = this.CheckIsNowAccounting(out msgInfo);
+                        if (isAccounting)
                         {
                             e.Cancel = true;
                             this.View.ShowMessage(msgInfo, MessageBoxType.Notice);
@@ -87,15 +87,15 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.MatDime
             bool flag = false;
             if (!isNowAccountingData.IsEmpty<DynamicObject>())
             {
-                foreach (DynamicObject obj2 in isNowAccountingData)
+                foreach (DynamicObject accountingRun in isNowAccountingData)
                 {
-                    DateTime time2 = Convert.ToDateTime(obj2["FACCTGSTARTDATE"]);
+                    DateTime time2 = Convert.ToDateTime(accountingRun["FACCTGSTARTDATE"]);
                     // Elapsed time is the server time minus the run's start date; a run that
                     // started more than 5 hours ago no longer blocks enabling.
                     TimeSpan span = new TimeSpan(systemTime.Ticks - time2.Ticks);
                     if (span.TotalHours <= 5.0)
                     {
-                        builder.AppendFormat(ResManager.LoadKDString("核算体系【{0}】核算组织【{1}】会计政策【{2}】正在进行核算，不能进行启用操作 \n", "0034861000028553", SubSystemType.FIN, new object[0]), obj2["FACCTSYSNAME"], obj2["FORGNAME"], obj2["FACCTPLICYNAME"]);
+                        builder.AppendFormat(ResManager.LoadKDString("核算体系【{0}】核算组织【{1}】会计政策【{2}】正在进行核算，不能进行启用操作 \n", "0034861000028553", SubSystemType.FIN, new object[0]), accountingRun["FACCTSYSNAME"], accountingRun["FORGNAME"], accountingRun["FACCTPLICYNAME"]);
                         num++;
                     }
                 }
@@ -186,22 +186,22 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.MatDime
             // The operation name is cut to at most 36 characters (0x24) before it is used as the
             // lock name.
             LocaleValue lValue = new LocaleValue((str.Length > 36) ? str.Substring(0, 0x24) : str);
-            NetworkCtrlObject obj2 = NetworkCtrlServiceHelper.AddNetCtrlObj(this.Context, name, base.GetType().Name, lValue.ToString(), NetworkCtrlType.Global, null, " ", true, true);
+            NetworkCtrlObject netCtrlObject = NetworkCtrlServiceHelper.AddNetCtrlObj(this.Context, name, base.GetType().Name, lValue.ToString(), NetworkCtrlType.Global, null, " ", true, true);
             // The object is registered as mutually exclusive with itself, so a second start of the
             // same operation is blocked.
-            NetworkCtrlServiceHelper.AddMutexNetCtrlObj(this.Context, obj2.Id, obj2.Id);
+            NetworkCtrlServiceHelper.AddMutexNetCtrlObj(this.Context, netCtrlObject.Id, netCtrlObject.Id);
             NetWorkRunTimeParam runtimeParam = new NetWorkRunTimeParam
             {
                 BillName = name,
                 OperationName = lValue,
                 OperationDesc = ResManager.LoadKDString("启用物料核算维度","0034861000029969",SubSystemType.FIN,new object[0])
             };
-            return NetworkCtrlServiceHelper.BeginNetCtrl(this.Context, obj2, runtimeParam);
+            return NetworkCtrlServiceHelper.BeginNetCtrl(this.Context, netCtrlObject, runtimeParam);
         }
 
         private void WriteLog()
         {
-            LogObject obj2 = new LogObject
+            LogObject logObject = new LogObject
             {
                 Environment = OperatingEnvironment.BizOperate,
                 OperateName = ResManager.LoadKDString("启用","003043000001000",SubSystemType.FIN,new object[0]),
@@ -209,7 +209,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.MatDime
                 SubSystemId = this.View.OpenParameter.SubSystemId,
                 Description = ResManager.LoadKDString("启用物料核算维度成功","0034861000028315", SubSystemType.FIN,new object[0])
             };
-            LogServiceHelper.WriteLog(this.Context, obj2);
+            LogServiceHelper.WriteLog(this.Context, logObject);
         }
 
         private void SetButtongEnable(bool enable)
