@@ -1423,7 +1423,6 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                 DynamicObjectCollection collection = customFilter["BILLTYPEID"] as DynamicObjectCollection;
                 if (collection != null && collection.Count > 0)
                 {
-                    string str3 = string.Empty;
                     string[] billTypeIDs = collection.Where(i => !string.IsNullOrWhiteSpace(Convert.ToString(i["BILLTYPEID_ID"]))).Select(i => i["BILLTYPEID_ID"].ToString().Replace("'", "''")).ToArray();
                     if (billTypeIDs != null)
                     {
