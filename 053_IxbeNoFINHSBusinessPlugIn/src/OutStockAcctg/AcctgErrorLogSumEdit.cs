@@ -251,11 +251,11 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.OutStockAcctg
                 DynamicObject dynamicObject = new DynamicObject(entity.DynamicObjectType);
                 dynamicObject["Seq"] = item.GetValue("FSEQ", 0);
                 dynamicObject["CheckItemId_Id"] = item.GetValue("FCHECKITEMID", 0);
-                OutAcctgCheckResult value2 = (OutAcctgCheckResult)item.GetValue("FBILLCHECKRESULT", 0);
+                OutAcctgCheckResult checkResult = (OutAcctgCheckResult)item.GetValue("FBILLCHECKRESULT", 0);
                 dynamicObject["CheckResult"] = item.GetValue("FBILLCHECKRESULT", 0);
                 // The Detail button text is set for every result except No and ExceptionNoDetail;
                 // those rows have no detail to open.
-                switch (value2)
+                switch (checkResult)
                 {
                     default:
                         dynamicObject["Detail"] = ResManager.LoadKDString("明细", "003043000009759", SubSystemType.FINHSC);
@@ -453,15 +453,15 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.OutStockAcctg
                     dictionary.Add(Convert.ToInt64(item["CheckItemId_Id"]), (item["CheckItemId"] as DynamicObject)["Name"].ToString());
                 }
             }
-            List<string> list2 = AcctgErrorLogServiceHelper.DoOutPutCheckDetail(base.Context, dictionary, "HS_AcctgErrorDetail", _acctgId);
-            if (ListUtils.IsEmpty(list2))
+            List<string> exportFiles = AcctgErrorLogServiceHelper.DoOutPutCheckDetail(base.Context, dictionary, "HS_AcctgErrorDetail", _acctgId);
+            if (ListUtils.IsEmpty(exportFiles))
             {
                 View.ShowMessage(ResManager.LoadKDString("没有需要引出的数据！", "003043000010733", SubSystemType.FINHSC), MessageBoxType.Notice);
             }
             else
             {
                 // Only the first returned file is offered for download.
-                DownLoadFile(list2[0]);
+                DownLoadFile(exportFiles[0]);
             }
         }
 
