@@ -200,12 +200,12 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
             // Allowed window is compared by time of day only, in seconds since midnight: 22:00:00
             // becomes 79200, 06:30:00 becomes 23400. The date part of the stored parameters is
             // ignored.
-            long num = dateTime2.Hour * 3600 + dateTime2.Minute * 60 + dateTime2.Second;
-            long num2 = dateTime.Hour * 3600 + dateTime.Minute * 60 + dateTime.Second;
-            long num3 = systemTime.Hour * 3600 + systemTime.Minute * 60 + systemTime.Second;
+            long beginSeconds = dateTime2.Hour * 3600 + dateTime2.Minute * 60 + dateTime2.Second;
+            long endSeconds = dateTime.Hour * 3600 + dateTime.Minute * 60 + dateTime.Second;
+            long nowSeconds = systemTime.Hour * 3600 + systemTime.Minute * 60 + systemTime.Second;
             // Begin later than end means the window wraps past midnight. With begin 79200 and end
             // 23400, a current time of 43200 (noon) falls between them and is rejected.
-            if (num > num2 && num3 > num2 && num3 < num)
+            if (beginSeconds > endSeconds && nowSeconds > endSeconds && nowSeconds < beginSeconds)
             {
                 base.View.ShowErrMessage(ResManager.LoadKDString("当前核算时间，不在允许的核算时间段，如需核算请联系系统管理员修改设置", "003043000024577", SubSystemType.FIN));
                 return false;
@@ -213,7 +213,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
             // Begin earlier than end is a same-day window. A current time above both bounds or
             // below both is outside it. A current time equal to a bound passes, because every
             // comparison is strict.
-            if (num < num2 && ((num3 > num2 && num3 > num) || (num3 < num2 && num3 < num)))
+            if (beginSeconds < endSeconds && ((nowSeconds > endSeconds && nowSeconds > beginSeconds) || (nowSeconds < endSeconds && nowSeconds < beginSeconds)))
             {
                 base.View.ShowErrMessage(ResManager.LoadKDString("当前核算时间，不在允许的核算时间段，如需核算请联系系统管理员修改设置", "003043000024577", SubSystemType.FIN));
                 return false;
