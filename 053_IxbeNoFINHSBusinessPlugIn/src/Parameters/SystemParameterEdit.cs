@@ -69,10 +69,10 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.Parameters
 			DynamicObjectCollection dynamicObjectCollection = InStockEstimateServiceHelper.GetBillFormAndNameFromMeta(base.Context, arg);
 			if (dynamicObjectCollection != null && dynamicObjectCollection.Count > 0)
 			{
-				List<DynamicObject> list2 = (from i in dynamicObjectCollection
+				List<DynamicObject> sortedBillForms = (from i in dynamicObjectCollection
 				orderby i["FBILLFORMID"]
 				select i).ToList<DynamicObject>();
-				foreach (DynamicObject current in list2)
+				foreach (DynamicObject current in sortedBillForms)
 				{
 					EnumItem enumItem = new EnumItem();
 					enumItem.EnumId = current["FBILLFORMID"].ToString();
@@ -163,9 +163,9 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.Parameters
 			}
 			if (e.Field.Key.ToUpperInvariant().Equals("FREWORKCALTYPE") || e.Field.Key.ToUpperInvariant().Equals("FUSELASTAVRPRICE"))
 			{
-				int value2 = this.View.Model.GetValue("FReWorkCalType", 0, 1);
-				bool value3 = this.View.Model.GetValue("FUSELASTAVRPRICE", 0, false);
-				if (2 == value2 && value3)
+				int reWorkCalType = this.View.Model.GetValue("FReWorkCalType", 0, 1);
+				bool useLastAvgPrice = this.View.Model.GetValue("FUSELASTAVRPRICE", 0, false);
+				if (2 == reWorkCalType && useLastAvgPrice)
 				{
 					// Looping rework calculation (type 2) and last-average-price estimation may
 					// not both be on. Either button undoes whichever field the user just changed,
@@ -194,7 +194,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.Parameters
 						this.NeedChange = true;
 					}, "", MessageBoxType.Notice);
 				}
-				else if (2 == value2 && e.Field.Key.ToUpperInvariant().Equals("FREWORKCALTYPE"))
+				else if (2 == reWorkCalType && e.Field.Key.ToUpperInvariant().Equals("FREWORKCALTYPE"))
 				{
 					this.View.ShowMessage(ResManager.LoadKDString("当存在入库序列负数量或者期初负结存，导致当期计算的加权平均数量较小时，返工循环计算次数越多，循环计算后的单价偏差越大，请谨慎使用。", "003043000027664", SubSystemType.FIN, new object[0]), MessageBoxOptions.OKCancel, delegate(MessageBoxResult resultData)
 					{
@@ -481,9 +481,9 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.Parameters
 				list.Add(((ProOrderType)4).ToString());
 				list.Add(((ProOrderType)5).ToString());
 				CommonServiceHelper.SetEnumItemInvalid(base.Context, "0a23f08e-5296-42cd-8051-08c4b540d1c8", list, value);
-				string value2 = this.View.Model.GetValue("FNoDealWhenAcctging", 0, string.Empty);
+				string noDealBillForms = this.View.Model.GetValue("FNoDealWhenAcctging", 0, string.Empty);
 				// An empty multi-select is stored as "None" so the saved value is not blank.
-				if (value2 == string.Empty)
+				if (noDealBillForms == string.Empty)
 				{
 					this.View.Model.SetValue("FNoDealWhenAcctging", "None");
 				}
