@@ -294,14 +294,14 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ProvisionPrepare
         /// </summary>
         private void Jumping_CreateTarget(WizardStepChangingEventArgs e)
         {
-            var flag1 = StepCreateTargetValidator();
-            if (!flag1)
+            var targetValid = StepCreateTargetValidator();
+            if (!targetValid)
             {
                 e.Cancel = true;
                 return;
             }
-            var flag2 = StepStockAgeSchemeInfoValidator();
-            if (!flag2)
+            var stockAgeSchemeValid = StepStockAgeSchemeInfoValidator();
+            if (!stockAgeSchemeValid)
             {
                 e.Cancel = true;
                 return;
