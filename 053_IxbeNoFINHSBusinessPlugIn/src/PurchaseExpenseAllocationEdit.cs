@@ -420,10 +420,10 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 			decimal d = 0;
 			decimal d2 = Convert.ToDecimal(base.View.Model.GetValue("FISQty", row));
 			base.View.GetFieldEditor("FISDistributeValue", row).Enabled = false;
-			string text2 = text;
+			string allocTypeKey = text;
             DynamicObject dynamicObject;
             long materialProperty;
-            switch (text2)
+            switch (allocTypeKey)
             {
                 case "0":
                     d = d2;
@@ -590,35 +590,35 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 			base.View.Model.BeginIniti();
 			foreach (DynamicObject dynamicObject in dyCol)
 			{
-				DynamicObject dynamicObject2 = new DynamicObject(entity.DynamicObjectType);
-				dynamicObject2["SEQ"] = seq;
-				dynamicObject2["ISMaterialId_Id"] = dynamicObject["FMaterialId"];
-				dynamicObject2["ISBillNo"] = dynamicObject["FBillNo"];
-				dynamicObject2["ISSEQ"] = dynamicObject["FINSTOCKENTRY_FSEQ"];
-				dynamicObject2["ISQty"] = dynamicObject["FBaseUnitQty"];
-				dynamicObject2["ISAmount"] = dynamicObject["FAmount"];
-				dynamicObject2["ISAmount_LC"] = dynamicObject["FAMOUNT_LC"];
-				dynamicObject2["ISDistributeAmt"] = 0;
-				dynamicObject2["ISAllDistributeAmt"] = dynamicObject["FAllDistributeAmt"];
-				dynamicObject2["ISCurrencyId_ID"] = dynamicObject["FSettleCurrId"];
-				dynamicObject2["ISUNITID_ID"] = dynamicObject["FBaseUnitID"];
-				dynamicObject2["ISPrice"] = dynamicObject["FBaseUnitPrice"];
-				dynamicObject2["ISBusinessDate"] = dynamicObject["FDATE"];
-				dynamicObject2["ISSettleOrgId_ID"] = dynamicObject["FSettleOrgId"];
-				dynamicObject2["ISSupplierId_ID"] = dynamicObject["FSupplierId"];
-				dynamicObject2["ISBillType_ID"] = dynamicObject["FBillTypeID"];
-				dynamicObject2["ISID"] = dynamicObject["FID"];
-				dynamicObject2["ISENTRYID"] = dynamicObject["FINSTOCKENTRY_FENTRYID"];
-				dynamicObject2["ISSTOCKORGID_ID"] = dynamicObject["FStockOrgId"];
-				dynamicObject2["ISOBJECTTYPEID"] = dynamicObject["FOBJECTTYPEID"];
-				dynamicObject2["ISNOTE"] = dynamicObject["FNOTE"];
-				dynamicObject2["MAINCURRENCYID_ID"] = dynamicObject["FMAINCURRENCYID"];
-				dynamicObject2["ISLOT_ID"] = dynamicObject["FLOT"];
-				dynamicObject2["ISSTOCKID_ID"] = dynamicObject["FSTOCKID"];
-				dynamicObject2["POORDERNO"] = dynamicObject["FPOORDERNO"];
-				dynamicObject2["ISBILLAMOUNT_LC"] = dynamicObject["FISBILLAMOUNT_LC"];
-				this.OnBindStockEntryData(dynamicObject, dynamicObject2, customerData);
-				entityDataObject.Add(dynamicObject2);
+				DynamicObject isRow = new DynamicObject(entity.DynamicObjectType);
+				isRow["SEQ"] = seq;
+				isRow["ISMaterialId_Id"] = dynamicObject["FMaterialId"];
+				isRow["ISBillNo"] = dynamicObject["FBillNo"];
+				isRow["ISSEQ"] = dynamicObject["FINSTOCKENTRY_FSEQ"];
+				isRow["ISQty"] = dynamicObject["FBaseUnitQty"];
+				isRow["ISAmount"] = dynamicObject["FAmount"];
+				isRow["ISAmount_LC"] = dynamicObject["FAMOUNT_LC"];
+				isRow["ISDistributeAmt"] = 0;
+				isRow["ISAllDistributeAmt"] = dynamicObject["FAllDistributeAmt"];
+				isRow["ISCurrencyId_ID"] = dynamicObject["FSettleCurrId"];
+				isRow["ISUNITID_ID"] = dynamicObject["FBaseUnitID"];
+				isRow["ISPrice"] = dynamicObject["FBaseUnitPrice"];
+				isRow["ISBusinessDate"] = dynamicObject["FDATE"];
+				isRow["ISSettleOrgId_ID"] = dynamicObject["FSettleOrgId"];
+				isRow["ISSupplierId_ID"] = dynamicObject["FSupplierId"];
+				isRow["ISBillType_ID"] = dynamicObject["FBillTypeID"];
+				isRow["ISID"] = dynamicObject["FID"];
+				isRow["ISENTRYID"] = dynamicObject["FINSTOCKENTRY_FENTRYID"];
+				isRow["ISSTOCKORGID_ID"] = dynamicObject["FStockOrgId"];
+				isRow["ISOBJECTTYPEID"] = dynamicObject["FOBJECTTYPEID"];
+				isRow["ISNOTE"] = dynamicObject["FNOTE"];
+				isRow["MAINCURRENCYID_ID"] = dynamicObject["FMAINCURRENCYID"];
+				isRow["ISLOT_ID"] = dynamicObject["FLOT"];
+				isRow["ISSTOCKID_ID"] = dynamicObject["FSTOCKID"];
+				isRow["POORDERNO"] = dynamicObject["FPOORDERNO"];
+				isRow["ISBILLAMOUNT_LC"] = dynamicObject["FISBILLAMOUNT_LC"];
+				this.OnBindStockEntryData(dynamicObject, isRow, customerData);
+				entityDataObject.Add(isRow);
 				seq++;
 			}
 			this.AfterBindStockEntryData(dyCol, customerData);
@@ -684,29 +684,29 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 			base.View.Model.BeginIniti();
 			foreach (DynamicObject dynamicObject in dyCol)
 			{
-				DynamicObject dynamicObject2 = new DynamicObject(entity.DynamicObjectType);
-				dynamicObject2["SEQ"] = seq;
-				dynamicObject2["APExpenseId_ID"] = dynamicObject["FCOSTID"];
-				dynamicObject2["APBillNo"] = dynamicObject["FBillNo"];
-				dynamicObject2["APSEQ"] = dynamicObject["FEntityDetail_FSEQ"];
-				dynamicObject2["APQty"] = dynamicObject["fstockbaseqty"];
-				dynamicObject2["APAmount"] = dynamicObject["FNoTaxAmountFor_D"];
-				dynamicObject2["APOtherAmount"] = dynamicObject["FAllAmountFor_D"];
-				dynamicObject2["APDistributeAmt"] = dynamicObject["FNoTaxAmountFor_D"];
-				dynamicObject2["APCurrencyId_ID"] = dynamicObject["FCURRENCYID"];
-				dynamicObject2["APUNITID_ID"] = dynamicObject["FPRICEUNITID"];
-				dynamicObject2["APPrice"] = dynamicObject["FPRICE"];
-				dynamicObject2["APBillDate"] = dynamicObject["FDATE"];
-				dynamicObject2["APSettleOrgId_ID"] = dynamicObject["FSETTLEORGID"];
-				dynamicObject2["APSupplierId_ID"] = dynamicObject["FSUPPLIERID"];
-				dynamicObject2["APBillType_ID"] = dynamicObject["FBillTypeID"];
-				dynamicObject2["APID"] = dynamicObject["FID"];
-				dynamicObject2["APENTRYID"] = dynamicObject["FEntityDetail_FENTRYID"];
-				dynamicObject2["APEXCHANGERATE"] = dynamicObject["FExchangeRate"];
-				dynamicObject2["APEXCHANGERATETYPE"] = dynamicObject["FEXCHANGETYPE"];
-				dynamicObject2["NOTE"] = dynamicObject["FCOMMENT"];
-				this.OnBindApEntryData(dynamicObject, dynamicObject2, customerData);
-				entityDataObject.Add(dynamicObject2);
+				DynamicObject apRow = new DynamicObject(entity.DynamicObjectType);
+				apRow["SEQ"] = seq;
+				apRow["APExpenseId_ID"] = dynamicObject["FCOSTID"];
+				apRow["APBillNo"] = dynamicObject["FBillNo"];
+				apRow["APSEQ"] = dynamicObject["FEntityDetail_FSEQ"];
+				apRow["APQty"] = dynamicObject["fstockbaseqty"];
+				apRow["APAmount"] = dynamicObject["FNoTaxAmountFor_D"];
+				apRow["APOtherAmount"] = dynamicObject["FAllAmountFor_D"];
+				apRow["APDistributeAmt"] = dynamicObject["FNoTaxAmountFor_D"];
+				apRow["APCurrencyId_ID"] = dynamicObject["FCURRENCYID"];
+				apRow["APUNITID_ID"] = dynamicObject["FPRICEUNITID"];
+				apRow["APPrice"] = dynamicObject["FPRICE"];
+				apRow["APBillDate"] = dynamicObject["FDATE"];
+				apRow["APSettleOrgId_ID"] = dynamicObject["FSETTLEORGID"];
+				apRow["APSupplierId_ID"] = dynamicObject["FSUPPLIERID"];
+				apRow["APBillType_ID"] = dynamicObject["FBillTypeID"];
+				apRow["APID"] = dynamicObject["FID"];
+				apRow["APENTRYID"] = dynamicObject["FEntityDetail_FENTRYID"];
+				apRow["APEXCHANGERATE"] = dynamicObject["FExchangeRate"];
+				apRow["APEXCHANGERATETYPE"] = dynamicObject["FEXCHANGETYPE"];
+				apRow["NOTE"] = dynamicObject["FCOMMENT"];
+				this.OnBindApEntryData(dynamicObject, apRow, customerData);
+				entityDataObject.Add(apRow);
 				seq++;
 			}
 			this.AfterBindApEntryData(dyCol, customerData);
@@ -899,9 +899,9 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 					return false;
 				}
 			}
-			List<long> list2 = (from p in this.APSelectDynObjCol
+			List<long> apSettleOrgIds = (from p in this.APSelectDynObjCol
 			select Convert.ToInt64(((DynamicObject)p["APSettleOrgId"])["Id"])).Distinct<long>().ToList<long>();
-			if (list2 != null && list2.Count > 1)
+			if (apSettleOrgIds != null && apSettleOrgIds.Count > 1)
 			{
 				base.View.ShowMessage(ResManager.LoadKDString("选择的应付单所属核算组织不相等，请重新选择！", "003043000000793", SubSystemType.FINANCIAL, new object[0]), MessageBoxType.Notice);
 				return false;
@@ -914,36 +914,36 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 				while (enumerator2.MoveNext())
 				{
 					KeyValuePair<string, List<DynamicObject>> keyValuePair = enumerator2.Current;
-					List<long> list3 = (from p in keyValuePair.Value
+					List<long> currencyIds = (from p in keyValuePair.Value
 					select Convert.ToInt64(((DynamicObject)p["APCurrencyId"])["Id"])).Distinct<long>().ToList<long>();
-					if (list3 != null && list3.Count > 1)
+					if (currencyIds != null && currencyIds.Count > 1)
 					{
 						base.View.ShowMessage(ResManager.LoadKDString("选择的应付单数据中原币不相等，请重新选择！", "003043000000796", SubSystemType.FINANCIAL, new object[0]), MessageBoxType.Notice);
 						return false;
 					}
 				}
 			}
-			List<long> list4 = (from p in this.ISSelectDynObjCol
+			List<long> isSettleOrgIds = (from p in this.ISSelectDynObjCol
 			select Convert.ToInt64(((DynamicObject)p["ISSettleOrgId"])["Id"])).Distinct<long>().ToList<long>();
-			List<long> list6 = new List<long>();
+			List<long> mainOrgIds = new List<long>();
 			// A single stock settlement organisation skips the lookup. Several organisations pass
 			// only if they all map to the same main organisation.
-			if (list4 != null && list4.Count > 1)
+			if (isSettleOrgIds != null && isSettleOrgIds.Count > 1)
 			{
-				using (List<long>.Enumerator enumerator4 = list4.GetEnumerator())
+				using (List<long>.Enumerator enumerator4 = isSettleOrgIds.GetEnumerator())
 				{
 					while (enumerator4.MoveNext())
 					{
 						long orgId2 = enumerator4.Current;
 						long mainOrgIDBySubOrgID2 = CommonServiceHelper.GetMainOrgIDBySubOrgID(base.Context, Convert.ToInt64(orgId2));
-						if (!list6.Contains(mainOrgIDBySubOrgID2))
+						if (!mainOrgIds.Contains(mainOrgIDBySubOrgID2))
 						{
-							list6.Add(mainOrgIDBySubOrgID2);
+							mainOrgIds.Add(mainOrgIDBySubOrgID2);
 						}
 					}
 				}
 			}
-			if (list6 != null && list6.Count > 1)
+			if (mainOrgIds != null && mainOrgIds.Count > 1)
 			{
 				base.View.ShowMessage(ResManager.LoadKDString("选择的库存单据所属核算组织不相等，请重新选择！", "003043000000799", SubSystemType.FINANCIAL, new object[0]), MessageBoxType.Notice);
 				return false;
@@ -966,11 +966,11 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 				bool reverseDist = false;
 				// Sums quantity and weight separately for forward forms (stock-in and property
 				// convert) and for all other forms, such as returns.
-				foreach (DynamicObject dynamicObject2 in this.ISSelectDynObjCol)
+				foreach (DynamicObject stockLine in this.ISSelectDynObjCol)
 				{
-					string a = dynamicObject2["ISOBJECTTYPEID"].ToString();
-					decimal d6 = Convert.ToDecimal(dynamicObject2["ISQty"].ToString());
-					decimal num = Convert.ToDecimal(dynamicObject2["ISDistributeValue"]);
+					string a = stockLine["ISOBJECTTYPEID"].ToString();
+					decimal d6 = Convert.ToDecimal(stockLine["ISQty"].ToString());
+					decimal num = Convert.ToDecimal(stockLine["ISDistributeValue"]);
 					if (this.CheckBillFormDirection(a))
 					{
 						d2 += d6;
@@ -1053,11 +1053,11 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 			Dictionary<long, List<int>> dictionary = new Dictionary<long, List<int>>();
 			bool result = true;
 			string text;
-			string text2;
+			string unitKey;
 			string str;
-			string str2;
-			string text3;
-			if ((text3 = a) != null && (text3 == "3" || text3 == "4" || text3 == "5"))
+			string unitGroupMessage;
+			string typeKey;
+			if ((typeKey = a) != null && (typeKey == "3" || typeKey == "4" || typeKey == "5"))
 			{
 				if (this.ISSelectDynObjCol.Sum((DynamicObject i) => Convert.ToDecimal(i["ISDistributeValue"])) == 0m)
 				{
@@ -1065,33 +1065,33 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 					return false;
 				}
 				text = string.Empty;
-				text2 = string.Empty;
+				unitKey = string.Empty;
 				str = string.Empty;
-				str2 = string.Empty;
+				unitGroupMessage = string.Empty;
 				if (a == "3")
 				{
 					text = "GROSSWEIGHT";
-					text2 = "WEIGHTUNITID_ID";
+					unitKey = "WEIGHTUNITID_ID";
 					str = ResManager.LoadKDString("按毛重或净重分配费用时，选中的库存单据行号[{0}]物料重量单位为空，不允许进行分配！", "003043000022619", SubSystemType.FINANCIAL, new object[0]);
-					str2 = ResManager.LoadKDString("按毛重或净重分配费用时，选中的库存单据物料重量单位不属于同一个组别，不允许进行分配！", "003043000022620", SubSystemType.FINANCIAL, new object[0]);
+					unitGroupMessage = ResManager.LoadKDString("按毛重或净重分配费用时，选中的库存单据物料重量单位不属于同一个组别，不允许进行分配！", "003043000022620", SubSystemType.FINANCIAL, new object[0]);
 				}
 				else if (a == "4")
 				{
 					text = "NETWEIGHT";
-					text2 = "WEIGHTUNITID_ID";
+					unitKey = "WEIGHTUNITID_ID";
 					str = ResManager.LoadKDString("按毛重或净重分配费用时，选中的库存单据行号[{0}]物料重量单位为空，不允许进行分配！", "003043000022619", SubSystemType.FINANCIAL, new object[0]);
-					str2 = ResManager.LoadKDString("按毛重或净重分配费用时，选中的库存单据物料重量单位不属于同一个组别，不允许进行分配！", "003043000022620", SubSystemType.FINANCIAL, new object[0]);
+					unitGroupMessage = ResManager.LoadKDString("按毛重或净重分配费用时，选中的库存单据物料重量单位不属于同一个组别，不允许进行分配！", "003043000022620", SubSystemType.FINANCIAL, new object[0]);
 				}
 				else
 				{
 					text = "VOLUME";
-					text2 = "VOLUMEUNITID_ID";
+					unitKey = "VOLUMEUNITID_ID";
 					str = ResManager.LoadKDString("按体积分配费用时，选中的库存单据行号[{0}]物料尺寸单位为空，不允许进行分配！", "003043000022621", SubSystemType.FINANCIAL, new object[0]);
-					str2 = ResManager.LoadKDString("按体积分配费用时，选中的库存单据物料尺寸单位不属于同一个组别，不允许进行分配！", "003043000022622", SubSystemType.FINANCIAL, new object[0]);
+					unitGroupMessage = ResManager.LoadKDString("按体积分配费用时，选中的库存单据物料尺寸单位不属于同一个组别，不允许进行分配！", "003043000022622", SubSystemType.FINANCIAL, new object[0]);
 				}
 				foreach (DynamicObject dynamicObject in this.ISSelectDynObjCol)
 				{
-					long materialProperty = this.GetMaterialProperty<long>(dynamicObject["ISMaterialId"] as DynamicObject, text2);
+					long materialProperty = this.GetMaterialProperty<long>(dynamicObject["ISMaterialId"] as DynamicObject, unitKey);
 					// The property value is read but not used by the checks below.
 					decimal materialProperty2 = this.GetMaterialProperty<long>(dynamicObject["ISMaterialId"] as DynamicObject, text);
 					if (dictionary.ContainsKey(materialProperty))
@@ -1131,7 +1131,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 					if (dynamicObjectCollection != null && dynamicObjectCollection.Count > 0 && (from g in dynamicObjectCollection
 					select Convert.ToInt64(g["FUnitGroupId"])).GroupBy((long g) => g).Count<IGrouping<long, long>>() > 1)
 					{
-						base.View.ShowWarnningMessage(str2, "", MessageBoxOptions.OK, null, MessageBoxType.Advise);
+						base.View.ShowWarnningMessage(unitGroupMessage, "", MessageBoxOptions.OK, null, MessageBoxType.Advise);
 						return false;
 					}
 				}
@@ -1281,21 +1281,21 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 		private void CheckAp(ref DynamicObjectCollection hookObj, ref bool checkAP)
 		{
 			string text = string.Empty;
-			string text2 = string.Empty;
+			string noExpenseSeqs = string.Empty;
 			foreach (DynamicObject dynamicObject in this.APSelectDynObjCol)
 			{
-				string text3 = dynamicObject["APBillType_Id"].ToString();
+				string apBillTypeId = dynamicObject["APBillType_Id"].ToString();
 				string str = dynamicObject["APSEQ"].ToString();
 				long num = Convert.ToInt64(dynamicObject["APENTRYID"].ToString());
-				long num2 = Convert.ToInt64(dynamicObject["APExpenseId_Id"]);
-				hookObj = this.GetHookDynamicObjCol(text3, num);
+				long expenseItemId = Convert.ToInt64(dynamicObject["APExpenseId_Id"]);
+				hookObj = this.GetHookDynamicObjCol(apBillTypeId, num);
 				if (hookObj != null && hookObj.Count > 0)
 				{
 					text = text + str + ",";
 				}
-				if (num2 == 0L)
+				if (expenseItemId == 0L)
 				{
-					text2 = text2 + str + ",";
+					noExpenseSeqs = noExpenseSeqs + str + ",";
 				}
 			}
 			if (!string.IsNullOrWhiteSpace(text))
@@ -1303,9 +1303,9 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 				base.View.ShowMessage(string.Format(ResManager.LoadKDString("选择的应付单中序号为{0}的记录已经进行过分配，请重新选择！", "003043000000979", SubSystemType.FINANCIAL, new object[0]), text.Remove(text.Length - 1)), MessageBoxType.Notice);
 				return;
 			}
-			if (!string.IsNullOrWhiteSpace(text2))
+			if (!string.IsNullOrWhiteSpace(noExpenseSeqs))
 			{
-				base.View.ShowMessage(string.Format(ResManager.LoadKDString("选择的应付单中序号为{0}的记录没有录入费用项目，请录入后再进行分配！", "003043000000982", SubSystemType.FINANCIAL, new object[0]), text2.Remove(text2.Length - 1)), MessageBoxType.Notice);
+				base.View.ShowMessage(string.Format(ResManager.LoadKDString("选择的应付单中序号为{0}的记录没有录入费用项目，请录入后再进行分配！", "003043000000982", SubSystemType.FINANCIAL, new object[0]), noExpenseSeqs.Remove(noExpenseSeqs.Length - 1)), MessageBoxType.Notice);
 				return;
 			}
 			// ToDictionary throws if the same payable entry appears twice in the selection.
@@ -1379,9 +1379,9 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 			}
 			else
 			{
-				foreach (DynamicObject dynamicObject2 in this.ISSelectDynObjCol)
+				foreach (DynamicObject weightedRow in this.ISSelectDynObjCol)
 				{
-					dynamicObject2["ISDistributeAmt"] = 0;
+					weightedRow["ISDistributeAmt"] = 0;
 				}
 			}
 			OperateResultCollection operateResultCollection = new OperateResultCollection();
@@ -1399,17 +1399,17 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 			// After a posting that produced results, rows other than property-convert rows get
 			// their quantity, amount and distributed amount shown as absolute values. This undoes
 			// the sign flip done by SetColValue for display.
-			foreach (DynamicObject dynamicObject3 in this.ISSelectDynObjCol)
+			foreach (DynamicObject allocatedRow in this.ISSelectDynObjCol)
 			{
 				if (operateResultCollection == null || operateResultCollection.Count == 0)
 				{
-					dynamicObject3["ISDistributeAmt"] = 0;
+					allocatedRow["ISDistributeAmt"] = 0;
 				}
-				else if (Convert.ToString(dynamicObject3["ISOBJECTTYPEID"]) != "PUR_PropertyConvert")
+				else if (Convert.ToString(allocatedRow["ISOBJECTTYPEID"]) != "PUR_PropertyConvert")
 				{
-					dynamicObject3["ISQty"] = Math.Abs(Convert.ToDecimal(dynamicObject3["ISQty"]));
-					dynamicObject3["ISAmount"] = Math.Abs(Convert.ToDecimal(dynamicObject3["ISAmount"]));
-					dynamicObject3["ISDistributeAmt"] = Math.Abs(Convert.ToDecimal(dynamicObject3["ISDistributeAmt"]));
+					allocatedRow["ISQty"] = Math.Abs(Convert.ToDecimal(allocatedRow["ISQty"]));
+					allocatedRow["ISAmount"] = Math.Abs(Convert.ToDecimal(allocatedRow["ISAmount"]));
+					allocatedRow["ISDistributeAmt"] = Math.Abs(Convert.ToDecimal(allocatedRow["ISDistributeAmt"]));
 				}
 			}
 			if (operateResultCollection == null || operateResultCollection.Count == 0)
@@ -1454,36 +1454,36 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 			Dictionary<int, decimal> dictionary = new Dictionary<int, decimal>();
 			string text = this.View.Model.GetValue("FDistributeType").ToString();
 			decimal num = 0;
-			decimal num2 = 0;
-			decimal num3 = 0;
-			decimal num4 = 0;
+			decimal sumAmountLc = 0;
+			decimal sumDistributeValue = 0;
+			decimal sumBillAmountLc = 0;
 			for (int i = 0; i < isDyoCol.Count; i++)
 			{
 				// Signs must be fixed before summing, because DistributeAmount divides each signed
 				// value by this total. Forward rows and reverse rows therefore partly cancel out.
 				SetColValue(apBillNature, isDyoCol, i);
 				num += Convert.ToDecimal(isDyoCol[i]["ISQty"]);
-				num2 += Convert.ToDecimal(isDyoCol[i]["ISAmount_LC"]);
-				num3 += Convert.ToDecimal(isDyoCol[i]["ISDistributeValue"]);
-				num4 += Convert.ToDecimal(isDyoCol[i]["ISBILLAMOUNT_LC"]);
+				sumAmountLc += Convert.ToDecimal(isDyoCol[i]["ISAmount_LC"]);
+				sumDistributeValue += Convert.ToDecimal(isDyoCol[i]["ISDistributeValue"]);
+				sumBillAmountLc += Convert.ToDecimal(isDyoCol[i]["ISBILLAMOUNT_LC"]);
 			}
-			string text2 = text;
-			switch (text2)
+			string distributeTypeKey = text;
+			switch (distributeTypeKey)
 			{
 				case "0":
 					dictionary = this.DistributeAmount(apSumAmt, isDyoCol, amoutForDecimal, "ISQty", num, false, addDisAmount);
 					break;
 				case "1":
-					dictionary = this.DistributeAmount(apSumAmt, isDyoCol, amoutForDecimal, "ISAmount_LC", num2, false, addDisAmount);
+					dictionary = this.DistributeAmount(apSumAmt, isDyoCol, amoutForDecimal, "ISAmount_LC", sumAmountLc, false, addDisAmount);
 					break;
 				case "2":
 				case "3":
 				case "4":
 				case "5":
-					dictionary = this.DistributeAmount(apSumAmt, isDyoCol, amoutForDecimal, "ISDistributeValue", num3, true, addDisAmount);
+					dictionary = this.DistributeAmount(apSumAmt, isDyoCol, amoutForDecimal, "ISDistributeValue", sumDistributeValue, true, addDisAmount);
 					break;
 				case "6":
-					dictionary = this.DistributeAmount(apSumAmt, isDyoCol, amoutForDecimal, "ISBILLAMOUNT_LC", num4, false, addDisAmount);
+					dictionary = this.DistributeAmount(apSumAmt, isDyoCol, amoutForDecimal, "ISBILLAMOUNT_LC", sumBillAmountLc, false, addDisAmount);
 					break;
 			}
 			return dictionary;
@@ -1551,9 +1551,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 				// lines.
 				decimal maxAmount = dictionary.Max((KeyValuePair<int, decimal> k) => Math.Abs(k.Value));
 				int key = dictionary.First((KeyValuePair<int, decimal> k) => Math.Abs(k.Value) == maxAmount).Key;
-				Dictionary<int, decimal> dictionary2 = dictionary;
-				int key2 = key;
-				dictionary2[key2] += apSumAmt - d;
+				dictionary[key] += apSumAmt - d;
 				if (addDisAmount)
 				{
 					isDyoCol[key]["ISDistributeAmt"] = Convert.ToDecimal(isDyoCol[key]["ISDistributeAmt"]) + apSumAmt - d;
@@ -1627,72 +1625,72 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 				return null;
 			}
 			int num = 0;
-			int num2 = 0;
+			int stockBillKey = 0;
 			JSONObject jsonobject = new JSONObject();
 			jsonobject.Add("HandArticulation", true);
 			jsonobject.Add("HandExpenseAllocation", true);
-			long num3 = Convert.ToInt64(apSelectCol[0]["APCurrencyId_Id"]);
+			long apCurrencyId = Convert.ToInt64(apSelectCol[0]["APCurrencyId_Id"]);
 			DynamicObject apcurrency = apSelectCol[0]["APCurrencyId"] as DynamicObject;
-			long num4 = Convert.ToInt64(apSelectCol[0]["APEXCHANGERATETYPE"]);
-			decimal num5 = Convert.ToDecimal(apSelectCol[0]["APEXCHANGERATE"]);
-			int currencyDecimal = CommonServiceHelper.GetCurrencyDecimal(base.Context, num3);
-			this.RoundTypeFor = CurrencyServiceHelper.GetCurrencyRoundType(base.Context, num3);
+			long apExchangeRateType = Convert.ToInt64(apSelectCol[0]["APEXCHANGERATETYPE"]);
+			decimal apExchangeRate = Convert.ToDecimal(apSelectCol[0]["APEXCHANGERATE"]);
+			int currencyDecimal = CommonServiceHelper.GetCurrencyDecimal(base.Context, apCurrencyId);
+			this.RoundTypeFor = CurrencyServiceHelper.GetCurrencyRoundType(base.Context, apCurrencyId);
 			// A payable with an amount above zero is treated as nature "1" and anything else as
 			// "2". This drives the sign handling in SetColValue.
 			string text = (Convert.ToDecimal(apSelectCol[0]["APAmount"]) > 0m) ? "1" : "2";
 			Dictionary<int, Invoice> dictionary = new Dictionary<int, Invoice>();
-			Dictionary<int, StockBill> dictionary2 = new Dictionary<int, StockBill>();
+			Dictionary<int, StockBill> stockBills = new Dictionary<int, StockBill>();
 			foreach (DynamicObject dynamicObject in apSelectCol)
 			{
 				Invoice invoice = new Invoice();
-				DynamicObject dynamicObject2 = (DynamicObject)dynamicObject["APSettleOrgId"];
-				DynamicObject dynamicObject3 = (DynamicObject)dynamicObject["APExpenseId"];
-				DynamicObject dynamicObject4 = (DynamicObject)dynamicObject["APBillType"];
-				invoice.SettleOrg = Convert.ToInt64(dynamicObject2["Id"]);
-				invoice.BillType = Convert.ToString(dynamicObject4["Id"]);
+				DynamicObject apSettleOrg = (DynamicObject)dynamicObject["APSettleOrgId"];
+				DynamicObject apExpense = (DynamicObject)dynamicObject["APExpenseId"];
+				DynamicObject apBillType = (DynamicObject)dynamicObject["APBillType"];
+				invoice.SettleOrg = Convert.ToInt64(apSettleOrg["Id"]);
+				invoice.BillType = Convert.ToString(apBillType["Id"]);
 				invoice.InterID = Convert.ToInt64(dynamicObject["APID"]);
 				invoice.EntryID = Convert.ToInt64(dynamicObject["APENTRYID"]);
 				invoice.HookQty = 0m;
 				invoice.HookAmount = Convert.ToDecimal(dynamicObject["APAmount"]);
 				invoice.HookAPAllAmount = Convert.ToDecimal(dynamicObject["APOtherAmount"]);
 				invoice.InvoicePrice = Convert.ToDecimal(dynamicObject["APPrice"]);
-				invoice.ExpenseId = Convert.ToInt64(dynamicObject3["Id"]);
-				invoice.CurrencyId = num3;
-				invoice.ExchangeRate = num5;
-				invoice.ExchangeRateType = num4;
+				invoice.ExpenseId = Convert.ToInt64(apExpense["Id"]);
+				invoice.CurrencyId = apCurrencyId;
+				invoice.ExchangeRate = apExchangeRate;
+				invoice.ExchangeRateType = apExchangeRateType;
 				invoice.AllocationSource = ExpAllocSource.SIM;
 				invoice.AllocationCriterion = (ExpAllocCriterion)Convert.ToInt32(distributeType);
 				// The first call, with addDisAmount true, also accumulates each line's share into
 				// ISDistributeAmt. Both calls fix the signs on isSelectCol again each time they
 				// run, which gives the same result on repeated calls.
-				Dictionary<int, decimal> dictionary3 = this.DistributeAmtByKey(text, invoice.HookAmount, isSelectCol, currencyDecimal, true);
-				Dictionary<int, decimal> dictionary4 = this.DistributeAmtByKey(text, invoice.HookAPAllAmount, isSelectCol, currencyDecimal, false);
-				int num6 = 0;
-				foreach (DynamicObject dynamicObject5 in isSelectCol)
+				Dictionary<int, decimal> hookAmounts = this.DistributeAmtByKey(text, invoice.HookAmount, isSelectCol, currencyDecimal, true);
+				Dictionary<int, decimal> hookAllAmounts = this.DistributeAmtByKey(text, invoice.HookAPAllAmount, isSelectCol, currencyDecimal, false);
+				int stockIndex = 0;
+				foreach (DynamicObject isSelectRow in isSelectCol)
 				{
 					decimal d = 0m;
 					decimal d2 = 0m;
 					// TryGetValue leaves 0 for an index that has no share, so that line is skipped
 					// below.
-					dictionary3.TryGetValue(num6, out d);
-					dictionary4.TryGetValue(num6, out d2);
-					dynamicObject5["APISCurrencyId"] = apcurrency;
+					hookAmounts.TryGetValue(stockIndex, out d);
+					hookAllAmounts.TryGetValue(stockIndex, out d2);
+					isSelectRow["APISCurrencyId"] = apcurrency;
 					// Stock lines whose share rounds to zero are not sent to the service at all.
 					if (d != 0m)
 					{
 						StockBill stockBill = new StockBill();
-						DynamicObject dynamicObject6 = (DynamicObject)dynamicObject5["ISSettleOrgId"];
-						DynamicObject dynamicObject8 = (DynamicObject)dynamicObject5["ISBillType"];
-						stockBill.ExpenseId = Convert.ToInt64(dynamicObject3["Id"]);
-						stockBill.SettleOrg = Convert.ToInt64(dynamicObject6["Id"]);
-						stockBill.BillType = Convert.ToString(dynamicObject8["Id"]);
-						stockBill.InterID = Convert.ToInt64(dynamicObject5["ISID"]);
-						stockBill.EntryID = Convert.ToInt64(dynamicObject5["ISENTRYID"]);
-						stockBill.HookQty = Convert.ToDecimal(dynamicObject5["ISQty"]);
+						DynamicObject isSettleOrg = (DynamicObject)isSelectRow["ISSettleOrgId"];
+						DynamicObject isBillType = (DynamicObject)isSelectRow["ISBillType"];
+						stockBill.ExpenseId = Convert.ToInt64(apExpense["Id"]);
+						stockBill.SettleOrg = Convert.ToInt64(isSettleOrg["Id"]);
+						stockBill.BillType = Convert.ToString(isBillType["Id"]);
+						stockBill.InterID = Convert.ToInt64(isSelectRow["ISID"]);
+						stockBill.EntryID = Convert.ToInt64(isSelectRow["ISENTRYID"]);
+						stockBill.HookQty = Convert.ToDecimal(isSelectRow["ISQty"]);
 						stockBill.CostFactors = string.Empty;
-						stockBill.SrcExchangeRate = num5;
-						stockBill.SrcExchangeRateType = num4;
-						stockBill.SrcCurrencyID = num3;
+						stockBill.SrcExchangeRate = apExchangeRate;
+						stockBill.SrcExchangeRateType = apExchangeRateType;
+						stockBill.SrcCurrencyID = apCurrencyId;
 						stockBill.SrcEntryID = invoice.EntryID;
 						stockBill.RealAutoAllocType = Convert.ToInt64(base.View.Model.GetValue("FDistributeType"));
 						// A settlement organisation mismatch aborts the whole bill, even after
@@ -1705,22 +1703,22 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 						}
 						stockBill.SrcHookAmount = d;
 						stockBill.SrcHookAPAllAmount = d2;
-						// num2 keeps counting across payable lines, so each pair of a payable line
+						// stockBillKey keeps counting across payable lines, so each pair of a payable line
 						// and a stock line gets a unique key.
-						dictionary2.Add(num2, stockBill);
+						stockBills.Add(stockBillKey, stockBill);
 					}
-					num2++;
-					num6++;
+					stockBillKey++;
+					stockIndex++;
 				}
 				dictionary.Add(num, invoice);
 				num++;
 			}
-			if (ListUtils.IsEmpty<KeyValuePair<int, StockBill>>(dictionary2))
+			if (ListUtils.IsEmpty<KeyValuePair<int, StockBill>>(stockBills))
 			{
 				return new OperateResultCollection();
 			}
 			jsonobject.Add("SelectedAPData", dictionary);
-			jsonobject.Add("SelectedISData", dictionary2);
+			jsonobject.Add("SelectedISData", stockBills);
 			jsonobject.Add("DistributeType", base.View.Model.GetValue("FHookType").ToString());
 			JSONObject jsonobject2 = HookServiceHelper.PurchaseHook(base.Context, jsonobject);
 			OperateResultCollection operateResultCollection = new OperateResultCollection();
