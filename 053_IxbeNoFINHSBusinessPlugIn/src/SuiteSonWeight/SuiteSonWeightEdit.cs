@@ -186,9 +186,9 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.SuiteSonWeight
                     string str = ((DynamicObject) pair.Value[0]["MaterialID"])["NUMBER"].ToString();
                     // Lists the row numbers of every duplicate, for example rows 2 and 5 with the
                     // same material give "2,5" in the message.
-                    string str2 = string.Join<object>(",", from i in pair.Value select i["SEQ"]);
-                    string str3 = string.Format(ResManager.LoadKDString("第【{0}】行,物料【{1}】不能重复设置！", "003204000017581", SubSystemType.FIN, new object[0]), str2, str);
-                    base.View.ShowErrMessage(str3, "", 0);
+                    string rowSeqs = string.Join<object>(",", from i in pair.Value select i["SEQ"]);
+                    string duplicateMessage = string.Format(ResManager.LoadKDString("第【{0}】行,物料【{1}】不能重复设置！", "003204000017581", SubSystemType.FIN, new object[0]), rowSeqs, str);
+                    base.View.ShowErrMessage(duplicateMessage, "", 0);
                     e.Cancel = true;
                 }
             }
@@ -224,7 +224,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.SuiteSonWeight
                 {
                     Entity entity = base.View.BusinessInfo.GetEntity("FEntity");
                     DynamicObjectCollection entityDataObject = this.Model.GetEntityDataObject(entity);
-                    Dictionary<string, string> dictionary2 = new Dictionary<string, string>();
+                    Dictionary<string, string> existingNumbers = new Dictionary<string, string>();
                     // Blank rows are deleted while existing material numbers are collected. The
                     // index steps back after each delete so the row that shifts into the same slot
                     // is still checked.
@@ -240,7 +240,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.SuiteSonWeight
                             else
                             {
                                 string key = Convert.ToString(((DynamicObject) entityDataObject[i]["MaterialID"])["NUMBER"]);
-                                dictionary2.AddWithoutExists<string, string>(key, key);
+                                existingNumbers.AddWithoutExists<string, string>(key, key);
                             }
                         }
                     }
@@ -253,7 +253,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.SuiteSonWeight
                     base.View.Model.BeginIniti();
                     foreach (KeyValuePair<long, string> pair in funcResult)
                     {
-                        if (!dictionary2.ContainsKey(pair.Value))
+                        if (!existingNumbers.ContainsKey(pair.Value))
                         {
                             base.View.Model.CreateNewEntryRow(entity, count);
                             this.Model.SetValue("FMATERIALID", pair.Key, count);
@@ -273,7 +273,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.SuiteSonWeight
         private string GetFilter(string key, int iRow)
         {
             StringBuilder builder = new StringBuilder();
-            string str2;
+            string materialFilter;
             switch (key.ToUpperInvariant())
             {
                 case "FACCTGSYSTEMID":
@@ -310,8 +310,8 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.SuiteSonWeight
                     }
                     else
                     {
-                        str2 = CommonBusinessUtils.GetMaterialFilter();
-                        builder.Append(str2);
+                        materialFilter = CommonBusinessUtils.GetMaterialFilter();
+                        builder.Append(materialFilter);
                     }
                     break;
                 default:
