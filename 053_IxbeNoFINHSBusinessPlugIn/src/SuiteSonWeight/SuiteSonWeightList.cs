@@ -64,34 +64,34 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.SuiteSonWeight
         {
             // Defaults of "0" mean "not chosen". The edit form reads them as 0 and leaves those
             // fields empty.
-            string str = "0";
-            string str2 = "0";
-            string str3 = "0";
+            string acctgSystemId = "0";
+            string acctgOrgId = "0";
+            string acctgPolicyId = "0";
             if (this.currentNode != null)
             {
                 if (this.currentNode.xtype.Equals("AccountSystem", StringComparison.OrdinalIgnoreCase))
                 {
                     // Node ids are '|'-separated with the node's own id in part 0. For a policy
                     // node the system id is in part 3, and the parent id is the organisation.
-                    str = this.currentNode.id.Split(new char[] { '|' })[0];
+                    acctgSystemId = this.currentNode.id.Split(new char[] { '|' })[0];
                 }
                 else if (this.currentNode.xtype.Equals("AccountOrg", StringComparison.OrdinalIgnoreCase))
                 {
-                    str = this.currentNode.parentid;
-                    str2 = this.currentNode.id.Split(new char[] { '|' })[0];
+                    acctgSystemId = this.currentNode.parentid;
+                    acctgOrgId = this.currentNode.id.Split(new char[] { '|' })[0];
                 }
                 else
                 {
-                    str = this.currentNode.id.Split(new char[] { '|' })[3];
-                    str2 = this.currentNode.parentid;
-                    str3 = this.currentNode.id.Split(new char[] { '|' })[0];
+                    acctgSystemId = this.currentNode.id.Split(new char[] { '|' })[3];
+                    acctgOrgId = this.currentNode.parentid;
+                    acctgPolicyId = this.currentNode.id.Split(new char[] { '|' })[0];
                 }
             }
             // These keys must match the names the edit form reads, including the spelling
             // "FAcctgPolicId".
-            this.View.OpenParameter.SetCustomParameter("FAcctgSystemId", str);
-            this.View.OpenParameter.SetCustomParameter("FAcctgOrgId", str2);
-            this.View.OpenParameter.SetCustomParameter("FAcctgPolicId", str3);
+            this.View.OpenParameter.SetCustomParameter("FAcctgSystemId", acctgSystemId);
+            this.View.OpenParameter.SetCustomParameter("FAcctgOrgId", acctgOrgId);
+            this.View.OpenParameter.SetCustomParameter("FAcctgPolicId", acctgPolicyId);
         }
 
         public override List<TreeNode> GetTreeViewData(TreeNodeArgs e)
