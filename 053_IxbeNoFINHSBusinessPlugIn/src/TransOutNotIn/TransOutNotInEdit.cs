@@ -263,13 +263,13 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.TransOutNotIn
 
             int i = 0;
             bool isEnable;
-            foreach (DynamicObject item2 in selData)
+            foreach (DynamicObject selectedRow in selData)
             {
                 // The message row number is the row's position in the whole entry plus one, not
                 // its position among the selected rows, so row 3 in the grid reports as 3 even if
                 // it is the first ticked.
-                i = entityData.IndexOf(item2);
-                isEnable = Convert.ToBoolean(item2["FISENABLE"]);
+                i = entityData.IndexOf(selectedRow);
+                isEnable = Convert.ToBoolean(selectedRow["FISENABLE"]);
                 // Rows that fail a check are reported with clearMsg false so that every failing
                 // row adds its own message instead of replacing the previous one.
                 if (isEnable && isStart == true)
@@ -284,7 +284,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.TransOutNotIn
                       ResManager.LoadKDString("失败", "003043000000565", SubSystemType.FIN, new object[0]), string.Format(ResManager.LoadKDString("第{0}行未启用！", "003192000010392", SubSystemType.FIN, new object[0]), i + 1), false);
                     continue;
                 }
-                startData.Add(new Tuple<long, long, long>(Convert.ToInt64(item2["ACCTGSYSID_ID"]), Convert.ToInt64(item2["FinOrgID_ID"]), Convert.ToInt64(item2["AcctPolicyId_ID"])));
+                startData.Add(new Tuple<long, long, long>(Convert.ToInt64(selectedRow["ACCTGSYSID_ID"]), Convert.ToInt64(selectedRow["FinOrgID_ID"]), Convert.ToInt64(selectedRow["AcctPolicyId_ID"])));
             }
             // Succeeds only when every selected row passed; one already-enabled row on start, or
             // not-enabled row on stop, blocks the whole batch even though the other rows were
