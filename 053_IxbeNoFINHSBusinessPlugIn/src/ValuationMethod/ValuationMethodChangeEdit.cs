@@ -258,8 +258,8 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 					{
 						// Range group 2 starts with one blank row for manual entry. Other groups
 						// fill rows from the type or property header instead.
-						bool flag2 = this.RangeGroup == 2;
-						if (flag2)
+						bool isManualRangeGroup = this.RangeGroup == 2;
+						if (isManualRangeGroup)
 						{
 							base.View.Model.CreateNewEntryRow("FEntity");
 						}
@@ -282,8 +282,8 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 			{
 				e.Filter = filter;
 			}
-			bool flag2 = fieldKeyUpper == "FMATERIALID";
-			if (flag2)
+			bool isMaterialField = fieldKeyUpper == "FMATERIALID";
+			if (isMaterialField)
 			{
 				e.IsShowUsed = false;
 			}
@@ -299,8 +299,8 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 			{
 				// "1=2" signals that no range is selected and a message was already shown.
 				// Cancelling avoids opening an empty selector on top of that message.
-				bool flag2 = filter == "1=2";
-				if (flag2)
+				bool noRangeChosen = filter == "1=2";
+				if (noRangeChosen)
 				{
 					e.Cancel = true;
 				}
@@ -309,8 +309,8 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 					e.ListFilterParameter.Filter = filter;
 				}
 			}
-			bool flag3 = fieldKeyUpper == "FMATERIALID";
-			if (flag3)
+			bool isMaterialFieldKey = fieldKeyUpper == "FMATERIALID";
+			if (isMaterialFieldKey)
 			{
 				CommonBusinessUtils.UseMutiOrg(base.Context, this.AcctSystemID, this.AcctOrgID, e, fieldKeyUpper);
 				e.IsShowUsed = false;
@@ -355,8 +355,8 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 							return "1=2";
 						}
 						List<long> orgIdsdByAccountOrgId = CommonServiceHelper.GetOrgIdsdByAccountOrgId(base.Context, this.AcctSystemID, this.AcctOrgID);
-						bool flag2 = orgIdsdByAccountOrgId.Count <= 0;
-						if (flag2)
+						bool noAcctOrgs = orgIdsdByAccountOrgId.Count <= 0;
+						if (noAcctOrgs)
 						{
 							// With a leading space, this does not equal "1=2". The selector
 							// therefore still opens, showing an empty list.
@@ -372,8 +372,8 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 				{
 					filter = CommonBusinessUtils.GetAcctgRangeFilterByEndInit();
 					List<long> listFilterSelectOrgList = BaseFunction.GetListFilterSelectOrgList(base.Context, this.Model, true, false, "CustOrgList");
-					bool flag3 = ListUtils.IsEmpty<long>(listFilterSelectOrgList);
-					if (flag3)
+					bool noOrgsSelected = ListUtils.IsEmpty<long>(listFilterSelectOrgList);
+					if (noOrgsSelected)
 					{
 						// A placeholder 0 keeps "IN ()" from being produced when no orgs are
 						// selected. The clause then matches no real organisation.
@@ -396,8 +396,8 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 			{
 				Entity entity = base.View.BusinessInfo.GetEntity("FEntity");
 				DynamicObject entityDataObject = base.View.Model.GetEntityDataObject(entity, 0);
-				bool flag2 = entityDataObject == null;
-				if (!flag2)
+				bool noFirstRow = entityDataObject == null;
+				if (!noFirstRow)
 				{
 					base.View.Model.SetValue("FMaterialPropertiesHead", entityDataObject["MaterialProperties"]);
 					base.View.Model.SetValue("FMaterialTypeHead", entityDataObject["MaterialType_Id"]);
@@ -426,14 +426,14 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 				DynamicObjectCollection dynamicObjectCollection = base.Model.DataObject["FEntity"] as DynamicObjectCollection;
 				Dictionary<int, List<DynamicObject>> dictionary = ((from i in dynamicObjectCollection.Where((DynamicObject i) => i["MaterialID"] != null)
 				group i by Convert.ToInt32((i["MaterialID"] as DynamicObject)["MSTERID"])).ToDictionary((IGrouping<int, DynamicObject> i) => i.Key, (IGrouping<int, DynamicObject> p) => p.ToList<DynamicObject>()));
-				bool flag2 = dictionary.Count == 0;
-				if (!flag2)
+				bool noMaterialRows = dictionary.Count == 0;
+				if (!noMaterialRows)
 				{
 					KeyValuePair<int, List<DynamicObject>> keyValuePair = dictionary.FirstOrDefault((KeyValuePair<int, List<DynamicObject>> i) => i.Value.Count > 1);
 					// Keys come from master ids, which are nonzero, so a key of 0 is the default
 					// pair and means no duplicates were found.
-					bool flag3 = keyValuePair.Key == 0;
-					if (!flag3)
+					bool noDuplicates = keyValuePair.Key == 0;
+					if (!noDuplicates)
 					{
 						string materialNumber = (keyValuePair.Value[0]["MaterialID"] as DynamicObject)["NUMBER"].ToString();
 						string rowSeqs = string.Join<object>(",", from i in keyValuePair.Value
@@ -506,8 +506,8 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 				{
 					// A nonzero material property takes precedence over the material type. When
 					// both are set, the type is ignored.
-					bool flag2 = this.MaterialPropertiesHead != 0;
-					if (flag2)
+					bool usePropertyHead = this.MaterialPropertiesHead != 0;
+					if (usePropertyHead)
 					{
 						entryRows = ValuationMethodChangeHelper.BuildEntityModel(base.Context, bindEntity.DynamicObjectType, (long)this.MaterialPropertiesHead, this.AcctSystemID, this.AcctOrgID, this.AcctRangeID, this.ValuationMethod, this.NewValuationMethod, true, isAddMaterial);
 					}
@@ -519,8 +519,8 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 				{
 					// Rows are added only on success with a non-empty result. Failure or an empty
 					// result still ends the progress at 100 so the bar hides.
-					bool flag2 = result.Success && entryRows.Count<DynamicObject>() > 0;
-					if (flag2)
+					bool hasEntryRows = result.Success && entryRows.Count<DynamicObject>() > 0;
+					if (hasEntryRows)
 					{
 						// Rows are added in init mode so no per-row DataChanged events fire for
 						// them.
@@ -552,8 +552,8 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 			}
 			e.Caption = string.Format(ResManager.LoadKDString("操作正在进行{0}%", "003043000009184", SubSystemType.FINHS, new object[0]), this._processRate);
 			e.Value = this._processRate;
-			bool flag2 = e.Value >= 100;
-			if (flag2)
+			bool progressDone = e.Value >= 100;
+			if (progressDone)
 			{
 				this.SetProgressBarHide();
 			}
@@ -646,8 +646,8 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 			}
 			else
 			{
-				bool flag2 = valMthdColl.ContainsKey(string.Format("MATERIAL&{0}", lMasterId));
-				if (flag2)
+				bool hasMaterialSetting = valMthdColl.ContainsKey(string.Format("MATERIAL&{0}", lMasterId));
+				if (hasMaterialSetting)
 				{
 					DynamicObject dynamicObject = valMthdColl[string.Format("MATERIAL&{0}", lMasterId)];
 					lPKId = Convert.ToInt64(dynamicObject["FVALUATIONMETHODID"]);
@@ -656,19 +656,19 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 				}
 				else
 				{
-					bool flag3 = valMthdColl.ContainsKey(string.Format("MATERIALTYPE&{0}", iMaterialType));
-					if (flag3)
+					bool hasTypeSetting = valMthdColl.ContainsKey(string.Format("MATERIALTYPE&{0}", iMaterialType));
+					if (hasTypeSetting)
 					{
-						DynamicObject dynamicObject2 = valMthdColl[string.Format("MATERIALTYPE&{0}", iMaterialType)];
-						result = Convert.ToInt32(dynamicObject2["FVALUATIONMETHOD"]);
+						DynamicObject typeSetting = valMthdColl[string.Format("MATERIALTYPE&{0}", iMaterialType)];
+						result = Convert.ToInt32(typeSetting["FVALUATIONMETHOD"]);
 					}
 					else
 					{
-						bool flag4 = valMthdColl.ContainsKey(string.Format("MATERIALPROPERTIES&{0}", iMaterialPropery));
-						if (flag4)
+						bool hasPropertySetting = valMthdColl.ContainsKey(string.Format("MATERIALPROPERTIES&{0}", iMaterialPropery));
+						if (hasPropertySetting)
 						{
-							DynamicObject dynamicObject3 = valMthdColl[string.Format("MATERIALPROPERTIES&{0}", iMaterialPropery)];
-							result = Convert.ToInt32(dynamicObject3["FVALUATIONMETHOD"]);
+							DynamicObject propertySetting = valMthdColl[string.Format("MATERIALPROPERTIES&{0}", iMaterialPropery)];
+							result = Convert.ToInt32(propertySetting["FVALUATIONMETHOD"]);
 						}
 						else
 						{
@@ -701,8 +701,8 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 				foreach (DynamicObject dynamicObject in existsValMthd)
 				{
 					long masterId = Convert.ToInt64(dynamicObject["FMASTERID"]);
-					bool flag2 = masterId != 0L;
-					if (flag2)
+					bool hasMaster = masterId != 0L;
+					if (hasMaster)
 					{
 						string key = string.Format("MATERIAL&{0}", masterId);
 						dictionary.AddWithoutExists(key, dynamicObject);
@@ -710,8 +710,8 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 					else
 					{
 						int materialType = Convert.ToInt32(dynamicObject["FMaterialType"]);
-						bool flag3 = materialType != 0;
-						if (flag3)
+						bool hasMaterialType = materialType != 0;
+						if (hasMaterialType)
 						{
 							string key2 = string.Format("MATERIALTYPE&{0}", materialType);
 							dictionary.AddWithoutExists(key2, dynamicObject);
@@ -719,8 +719,8 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 						else
 						{
 							string materialProperties = Convert.ToString(dynamicObject["FMaterialProperties"]);
-							bool flag4 = !string.IsNullOrWhiteSpace(materialProperties);
-							if (flag4)
+							bool hasMaterialProperties = !string.IsNullOrWhiteSpace(materialProperties);
+							if (hasMaterialProperties)
 							{
 								string key3 = string.Format("MATERIALPROPERTIES&{0}", materialProperties);
 								dictionary.AddWithoutExists(key3, dynamicObject);
@@ -742,8 +742,8 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 			if (!flag)
 			{
 				List<long> orgIdsdByAccountOrgId = CommonServiceHelper.GetOrgIdsdByAccountOrgId(base.Context, this.AcctSystemID, this.AcctOrgID);
-				bool flag2 = orgIdsdByAccountOrgId != null && orgIdsdByAccountOrgId.Count > 0;
-				if (flag2)
+				bool hasUseOrgs = orgIdsdByAccountOrgId != null && orgIdsdByAccountOrgId.Count > 0;
+				if (hasUseOrgs)
 				{
 					orgFilter = string.Format(" FUseOrgID in ({0}) ", string.Join<long>(",", orgIdsdByAccountOrgId));
 				}
@@ -769,8 +769,8 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 				long oldValMthdId = 0L;
 				long oldEntryId = 0L;
 				long masterId = Convert.ToInt64(materialObj["MsterId"]);
-				bool flag2 = this.ExistValMthdColl == null;
-				if (flag2)
+				bool noSettingsLoaded = this.ExistValMthdColl == null;
+				if (noSettingsLoaded)
 				{
 					this.ExistValMthdColl = this.GetExistsValuationMethod();
 				}
