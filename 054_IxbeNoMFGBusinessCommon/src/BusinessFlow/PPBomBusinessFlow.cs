@@ -202,8 +202,7 @@ namespace IxbeNo.MFG.BusinessCommon.BusinessFlow
             {
                 text = LinkBillEntity.Key + "_" + LinkBillEntity.EntryPkFieldName;
             }
-            var text3 = string.Format(" {0} IN ({1}) ", text, string.Join(",", ids));
-            return text3;
+            return string.Format(" {0} IN ({1}) ", text, string.Join(",", ids));
         }
 
         /// <summary>
