@@ -1335,9 +1335,9 @@ namespace IxbeNo.Core.MFG.Utils
                             // Base data values are compared by Id, ignoring case. Because a
                             // missing object gives an empty Id, null against an object whose Id is
                             // empty does not count as a change.
-                            var value1 = (v1 as DynamicObject).GetDynamicValue<string>("Id", "");
-                            var value2 = (v2 as DynamicObject).GetDynamicValue<string>("Id", "");
-                            if (!StringUtils.EqualsIgnoreCase(value1, value2))
+                            var oneId = (v1 as DynamicObject).GetDynamicValue<string>("Id", "");
+                            var twoId = (v2 as DynamicObject).GetDynamicValue<string>("Id", "");
+                            if (!StringUtils.EqualsIgnoreCase(oneId, twoId))
                             {
                                 result.Add(dp.Name);
                             }
