@@ -484,9 +484,9 @@ namespace IxbeNo.Core.MFG.Utils
             // caller is about to do.
             FormOperation edit = form.GetOperation("Edit");
             // 准备影响分析的参数
-            string str0 = string.Format(@" FMetaObjectID = '{0}' and FoperationID = '{1}'  and ftype={2}  and FStart = '1'  "
+            string netCtrlFilter = string.Format(@" FMetaObjectID = '{0}' and FoperationID = '{1}'  and ftype={2}  and FStart = '1'  "
                 , form.Id, edit.Id, 6);
-            lstNetworkCtrlObject = NetworkCtrlServiceHelper.GetNetCtrlList(ctx, str0);
+            lstNetworkCtrlObject = NetworkCtrlServiceHelper.GetNetCtrlList(ctx, netCtrlFilter);
             //启动影响分析
             if (ListUtils.IsEmpty(lstNetworkCtrlObject))
             {
@@ -1009,9 +1009,9 @@ namespace IxbeNo.Core.MFG.Utils
                         BaseDataField lookup = bsField.ControlField as BaseDataField;
                         if (lookup != null)
                         {
-                            DynamicObject value1 = value[lookup.PropertyName] as DynamicObject;
+                            DynamicObject lookupValue = value[lookup.PropertyName] as DynamicObject;
 
-                            middleValue = GetBaseDataFieldValue(view, lookup, value1, bsField.SrcDisplayFieldName, bsField);
+                            middleValue = GetBaseDataFieldValue(view, lookup, lookupValue, bsField.SrcDisplayFieldName, bsField);
                         }
                     }
                     else if (bsdField is BaseDataField)
@@ -1054,8 +1054,8 @@ namespace IxbeNo.Core.MFG.Utils
                         }
                         else
                         {
-                            var value2 = value[bsdField.PropertyName] as DynamicObject;
-                            middleValue = GetBaseDataFieldValue(view, bsdField, value2, suffixion, null);
+                            var baseDataValue = value[bsdField.PropertyName] as DynamicObject;
+                            middleValue = GetBaseDataFieldValue(view, bsdField, baseDataValue, suffixion, null);
                         }
                     }
                     else if (bsdField is QtyField)
@@ -1166,10 +1166,10 @@ namespace IxbeNo.Core.MFG.Utils
                 // Only positive ids are loaded.
                 if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(relatedBaseDataFlexGroupValue) && Convert.ToInt64(relatedBaseDataFlexGroupValue) > 0)
                 {
-                    DynamicObject obj1 = null;
+                    DynamicObject flexGroupObject = null;
                     try
                     {
-                        obj1 = BusinessDataServiceHelper.LoadSingle(view.Context, relatedBaseDataFlexGroupValue,
+                        flexGroupObject = BusinessDataServiceHelper.LoadSingle(view.Context, relatedBaseDataFlexGroupValue,
                         relatedFlexGroupField.RelateFlexBusinessInfo.GetDynamicObjectType());
                     }
                     catch
@@ -1182,7 +1182,7 @@ namespace IxbeNo.Core.MFG.Utils
 
                     var lookUpObject = BusinessDataServiceHelper.LoadSingle(view.Context, obj["Id"],
                         relatedMetadata.BusinessInfo.GetDynamicObjectType());
-                    value = relatedFlexGroupField.GetDisplayName(view, obj1,
+                    value = relatedFlexGroupField.GetDisplayName(view, flexGroupObject,
                     relatedBaseDataFlexGroup, lookUpObject, EnumDisplayNameSpecies.Auto);
                 }
             }
