@@ -48,9 +48,8 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
    // the default when unset) stops the operation before any permission or data check.
    object systemProfile = MFGServiceHelper.GetSystemProfile<int>(this.View.Context, 0L, "MFG_PLNParam", "IsEnableReserve", 0);
    bool flag = Convert.ToInt32(systemProfile) == 0;
-   bool flag2 = flag;
    bool result;
-   if (flag2)
+   if (flag)
    {
     this.View.ShowErrMessage(ResManager.LoadKDString("请先启用预留服务!", "015065000013622", SubSystemType.MFG, new object[0]), "", MessageBoxType.Notice);
     result = false;
@@ -63,29 +62,25 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
     // Function-permission check against the current form's business object; a user who fails it
     // sees the form name in the message and nothing else runs.
     PermissionAuthResult permissionAuthResult = PermissionServiceHelper.FuncPermissionAuth(context, businessObject, "c69b26423c8a4ceeb256d3bffe6e0344");
-    bool flag3 = !permissionAuthResult.Passed;
-    bool flag4 = flag3;
-    if (flag4)
+    bool noFuncPermission = !permissionAuthResult.Passed;
+    if (noFuncPermission)
     {
      this.View.ShowMessage(string.Format(ResManager.LoadKDString("您没有“{0}”的“预留释放”权限！", "015065000013584", SubSystemType.MFG, new object[0]), this.View.OpenParameter.FormMetaData.Name), MessageBoxType.Notice);
      result = false;
     }
     else
     {
-     bool flag5 = this.View is IBillView;
-     bool flag6 = flag5;
+     bool isBillView = this.View is IBillView;
      // In a bill view the record must already be saved: an empty string key or a numeric key of
      // zero or less means an unsaved bill, so the operation returns false without a message.
-     if (flag6)
+     if (isBillView)
      {
       object primaryKeyValue = OrmUtils.GetPrimaryKeyValue(this.View.Model.DataObject, true);
-      bool flag7 = primaryKeyValue.GetType() == typeof(string);
-      bool flag8 = flag7;
-      if (flag8)
+      bool isStringKey = primaryKeyValue.GetType() == typeof(string);
+      if (isStringKey)
       {
-       bool flag9 = string.IsNullOrWhiteSpace(primaryKeyValue.ToString());
-       bool flag10 = flag9;
-       if (flag10)
+       bool blankStringKey = string.IsNullOrWhiteSpace(primaryKeyValue.ToString());
+       if (blankStringKey)
        {
         result = false;
         return result;
@@ -93,9 +88,8 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
       }
       else
       {
-       bool flag11 = Convert.ToInt64(primaryKeyValue) <= 0L;
-       bool flag12 = flag11;
-       if (flag12)
+       bool unsavedKey = Convert.ToInt64(primaryKeyValue) <= 0L;
+       if (unsavedKey)
        {
         result = false;
         return result;
@@ -105,9 +99,8 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
      // The operation parameter must list at least one matching field; without it there is no way
      // to locate the material field, so the release is refused.
      OperationParmListParameter operationParmListParameter = (OperationParmListParameter)this.FormOperation.Parmeter;
-     bool flag13 = operationParmListParameter == null || operationParmListParameter.InParamFieldList == null || operationParmListParameter.InParamFieldList.Count < 1;
-     bool flag14 = flag13;
-     if (flag14)
+     bool noMatchFields = operationParmListParameter == null || operationParmListParameter.InParamFieldList == null || operationParmListParameter.InParamFieldList.Count < 1;
+     if (noMatchFields)
      {
       this.View.ShowWarnningMessage(ResManager.LoadKDString("手工释放预留操作未配置任何匹配字段，不能进行手工预留的释放！", "015065000003362", SubSystemType.MFG, new object[0]), "", MessageBoxOptions.OK, null, MessageBoxType.Advise);
       result = false;
@@ -124,9 +117,8 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
       // The bill field mapped to the material decides which entity (header or an entry) the
       // release works on; every later step is passed materail.Entity.
       Field materail = this.View.BillBusinessInfo.GetField(text);
-      bool flag15 = materail == null;
-      bool flag16 = flag15;
-      if (flag16)
+      bool noMaterialField = materail == null;
+      if (noMaterialField)
       {
        this.View.ShowErrMessage(ResManager.LoadKDString("物料字段为空，请确认!", "015065000003363", SubSystemType.MFG, new object[0]), "", MessageBoxType.Notice);
        result = false;
@@ -135,9 +127,8 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
       // A null result means there was nothing to validate (a list with no current row, or a view
       // that is neither list nor bill); the operation ends quietly.
       IOperationResult operationResult = this.ExecuteValidation();
-      bool flag17 = operationResult == null;
-      bool flag18 = flag17;
-      if (flag18)
+      bool nothingValidated = operationResult == null;
+      if (nothingValidated)
       {
        result = false;
       }
@@ -145,13 +136,11 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
       {
        // ReserveValidation may already have added messages to resultCollection; they are shown
        // only when validation stops the operation.
-       bool flag19 = !this.ReserveValidation(materail.Entity, operationResult);
-       bool flag20 = flag19;
-       if (flag20)
+       bool reserveInvalid = !this.ReserveValidation(materail.Entity, operationResult);
+       if (reserveInvalid)
        {
-        bool flag21 = !ListUtils.IsEmpty<OperateResult>(this.resultCollection);
-        bool flag22 = flag21;
-        if (flag22)
+        bool hasInvalidResults = !ListUtils.IsEmpty<OperateResult>(this.resultCollection);
+        if (hasInvalidResults)
         {
          this.View.ShowOperateResult(this.resultCollection, "BOS_BatchTips");
         }
@@ -166,13 +155,11 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
         lstReleaseRow.RemoveAll((ReleaseRowInfo p) => lstFailRow.Any((OriBillInfo c) => StringUtils.EqualsIgnoreCase(c.GetPkKey(), p.GetPkKey())));
         // When every selected row failed, the collected failure messages are shown and nothing is
         // released.
-        bool flag23 = ListUtils.IsEmpty<ReleaseRowInfo>(lstReleaseRow);
-        bool flag24 = flag23;
-        if (flag24)
+        bool noRowsToRelease = ListUtils.IsEmpty<ReleaseRowInfo>(lstReleaseRow);
+        if (noRowsToRelease)
         {
-         bool flag25 = !ListUtils.IsEmpty<OperateResult>(this.resultCollection);
-         bool flag26 = flag25;
-         if (flag26)
+         bool hasFailResults = !ListUtils.IsEmpty<OperateResult>(this.resultCollection);
+         if (hasFailResults)
          {
           this.View.ShowOperateResult(this.resultCollection, "BOS_BatchTips");
          }
@@ -184,9 +171,8 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
          // Answering No releases nothing, yet the operation still counts as executed.
          this.View.ShowMessage("请确认是否释放预留？", MessageBoxOptions.YesNo, delegate (MessageBoxResult messageBoxResult)
          {
-          bool flag27 = messageBoxResult == MessageBoxResult.Yes;
-          bool flag28 = flag27;
-          if (flag28)
+          bool releaseConfirmed = messageBoxResult == MessageBoxResult.Yes;
+          if (releaseConfirmed)
           {
            this.ReleaseReserveLink(materail.Entity, lstReleaseRow);
           }
@@ -208,8 +194,8 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
   public void ReleaseReserveLink(Entity opEntry, List<ReleaseRowInfo> lstReleaseRow)
   {
    bool flag = ListUtils.IsEmpty<ReleaseRowInfo>(lstReleaseRow);
-   bool flag2 = flag;
-   if (!flag2)
+   bool noRowsSelected = flag;
+   if (!noRowsSelected)
    {
     // lstLinkKey collects every bill row that takes part in any returned link (source, parent,
     // demand, and each supply row). It decides whether a selected row has a reservation relation
@@ -229,24 +215,24 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
       new OriBillInfo(dynamicObject.GetDynamicObjectItemValue("DemandFormID_Id", ""), dynamicObject.GetDynamicObjectItemValue("DemandInterID", ""), dynamicObject.GetDynamicObjectItemValue("DemandEntryID", ""))
      };
      DynamicObjectCollection dynamicObjectCollection = dynamicObject["Entity"] as DynamicObjectCollection;
-     bool flag3 = false;
-     foreach (DynamicObject dynamicObject2 in dynamicObjectCollection)
+     bool hasLinkTypeZero = false;
+     foreach (DynamicObject linkEntry in dynamicObjectCollection)
      {
-      values.Add(new OriBillInfo(dynamicObject2.GetDynamicObjectItemValue("SupplyFormID_Id", ""), dynamicObject2.GetDynamicObjectItemValue("SupplyInterID", ""), dynamicObject2.GetDynamicObjectItemValue("SupplyEntryID", "")));
+      values.Add(new OriBillInfo(linkEntry.GetDynamicObjectItemValue("SupplyFormID_Id", ""), linkEntry.GetDynamicObjectItemValue("SupplyInterID", ""), linkEntry.GetDynamicObjectItemValue("SupplyEntryID", "")));
       // GetDynamicValue defaults to null here, so a link entry with no LinkType would throw on
       // Equals.
-      string value = dynamicObject2.GetDynamicValue<string>("LinkType", null);
-      bool flag4 = value.Equals("0");
-      if (flag4)
+      string value = linkEntry.GetDynamicValue<string>("LinkType", null);
+      bool isLinkTypeZero = value.Equals("0");
+      if (isLinkTypeZero)
       {
-       flag3 = true;
+       hasLinkTypeZero = true;
       }
      }
      // All rows of a link are added whatever the LinkType; the LinkType "0" flag only affects
      // hsLinkKeys.
      lstLinkKey.AddRange(values);
-     bool flag5 = flag3;
-     if (flag5)
+     bool writeBackLink = hasLinkTypeZero;
+     if (writeBackLink)
      {
       values.ForEach(delegate (OriBillInfo i)
       {
@@ -261,19 +247,18 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
      string strKey = releaseRowInfo.GetPkKey();
      // A row with no match in any link is reported as having no reservation relation. It is still
      // passed to the release call below with the other rows.
-     bool flag6 = ListUtils.IsEmpty<OriBillInfo>(from p in lstLinkKey
+     bool noReserveLink = ListUtils.IsEmpty<OriBillInfo>(from p in lstLinkKey
                                                  where StringUtils.EqualsIgnoreCase(p.GetPkKey(), strKey)
                                                  select p);
      // The label is empty when GetBillNOAndSeqNo found no bill number for the row, so the message
      // then starts directly with the fixed text.
      string text = string.Empty;
-     bool flag7 = billNOAndSeqNo.Keys.Contains(strKey);
-     if (flag7)
+     bool hasBillLabel = billNOAndSeqNo.Keys.Contains(strKey);
+     if (hasBillLabel)
      {
       text = billNOAndSeqNo[strKey];
      }
-     bool flag8 = flag6;
-     if (flag8)
+     if (noReserveLink)
      {
       OperateResult item = new OperateResult
       {
@@ -284,13 +269,13 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
      }
      else
      {
-      OperateResult item2 = new OperateResult
+      OperateResult successResult = new OperateResult
       {
        Message = string.Format(ResManager.LoadKDString("{0}手工释放预留成功", "015065000003365", SubSystemType.MFG, new object[0]), text)
       };
-      this.resultCollection.Add(item2);
-      bool flag9 = hsLinkKeys.Contains(strKey);
-      if (flag9)
+      this.resultCollection.Add(successResult);
+      bool inLinkTypeZero = hsLinkKeys.Contains(strKey);
+      if (inLinkTypeZero)
       {
        list.Add(releaseRowInfo);
       }
@@ -319,13 +304,12 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
   private void WriteBackReserveTypeField(Context ctx, List<ReleaseRowInfo> updReleaseRows)
   {
    bool flag = ListUtils.IsEmpty<ReleaseRowInfo>(updReleaseRows);
-   bool flag2 = !flag;
-   if (flag2)
+   bool hasRowsToWriteBack = !flag;
+   if (hasRowsToWriteBack)
    {
     OperationParmListParameter operationParmListParameter = (OperationParmListParameter)this.FormOperation.Parmeter;
-    bool flag3 = operationParmListParameter != null && operationParmListParameter.InParamFieldList != null && operationParmListParameter.InParamFieldList.Count >= 1;
-    bool flag4 = flag3;
-    if (flag4)
+    bool hasMatchFields = operationParmListParameter != null && operationParmListParameter.InParamFieldList != null && operationParmListParameter.InParamFieldList.Count >= 1;
+    if (hasMatchFields)
     {
      Dictionary<string, IGrouping<string, ParmValue>> parmValues = (from g in operationParmListParameter.InParamFieldList
                                                                     group g by g.FieldKey.ToUpperInvariant() into d
@@ -336,9 +320,8 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
      string fieldkeyFReserveType = "FReserveType";
      string id = this.View.BillBusinessInfo.GetForm().Id;
      BusinessInfo billBusinessInfo = this.View.BillBusinessInfo;
-     bool flag5 = StringUtils.EqualsIgnoreCase(id, "PRD_MO");
-     bool flag6 = flag5;
-     if (flag6)
+     bool isProductionOrder = StringUtils.EqualsIgnoreCase(id, "PRD_MO");
+     if (isProductionOrder)
      {
       billBusinessInfo = (MetaDataServiceHelper.Load(this.View.Context, "PRD_PPBOM", true) as FormMetadata).BusinessInfo;
       text = "FMaterialID2";
@@ -348,9 +331,8 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
      }
      else
      {
-      bool flag7 = StringUtils.EqualsIgnoreCase(id, "SUB_SUBREQORDER");
-      bool flag8 = flag7;
-      if (flag8)
+      bool isSubcontractOrder = StringUtils.EqualsIgnoreCase(id, "SUB_SUBREQORDER");
+      if (isSubcontractOrder)
       {
        billBusinessInfo = (MetaDataServiceHelper.Load(this.View.Context, "SUB_PPBOM", true) as FormMetadata).BusinessInfo;
        text = "FMaterialID2";
@@ -359,9 +341,9 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
      }
      // The write-back is skipped silently when the target form lacks either the material field or
      // FReserveType.
-     bool flag9 = ObjectUtils.IsNullOrEmpty(billBusinessInfo.GetField(text)) || ObjectUtils.IsNullOrEmpty(billBusinessInfo.GetField(fieldkeyFReserveType));
-     bool flag10 = !flag9;
-     if (flag10)
+     bool fieldsMissing = ObjectUtils.IsNullOrEmpty(billBusinessInfo.GetField(text)) || ObjectUtils.IsNullOrEmpty(billBusinessInfo.GetField(fieldkeyFReserveType));
+     bool fieldsPresent = !fieldsMissing;
+     if (fieldsPresent)
      {
       ReserveViewServiceHelper.WriteBackReserveTypeByMtrl(this.View.Context, billBusinessInfo, text, fieldkeyFReserveType, updReleaseRows);
      }
@@ -377,9 +359,8 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
   {
    List<ReleaseRowInfo> list = new List<ReleaseRowInfo>();
    bool flag = ListUtils.IsEmpty<ReleaseRowInfo>(updReleaseRows);
-   bool flag2 = flag;
    List<ReleaseRowInfo> result;
-   if (flag2)
+   if (flag)
    {
     result = list;
    }
@@ -442,9 +423,8 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
                                 select p.InterID).ToList<object>();
    Field billNoField = this.View.BillBusinessInfo.GetBillNoField();
    bool flag = billNoField == null;
-   bool flag2 = flag;
    Dictionary<string, string> result;
-   if (flag2)
+   if (flag)
    {
     result = dictionary;
    }
@@ -453,61 +433,54 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
     // Bill IDs are de-duplicated so several entries of one bill load it only once.
     DynamicObject[] array = BusinessDataServiceHelper.LoadFromCache(base.View.Context, (from o in listInterIDS
                                                                                         select o).Distinct<object>().ToArray<object>(), this.View.BillBusinessInfo.GetDynamicObjectType());
-    bool flag3 = ListUtils.IsEmpty<DynamicObject>(array);
-    bool flag4 = flag3;
-    if (flag4)
+    bool noBillsLoaded = ListUtils.IsEmpty<DynamicObject>(array);
+    if (noBillsLoaded)
     {
      result = dictionary;
     }
     else
     {
-     Dictionary<string, List<DynamicObject>> dictionary2 = (from g in array
+     Dictionary<string, List<DynamicObject>> billsById = (from g in array
                                                             group g by g["Id"].ToString() into k
                                                             select k).ToDictionary((IGrouping<string, DynamicObject> k) => k.Key, (IGrouping<string, DynamicObject> v) => v.ToList<DynamicObject>());
      foreach (ReleaseRowInfo releaseRowInfo in lstReleaseRow)
      {
       string value = string.Empty;
-      bool flag5 = dictionary2.TryGetValue(releaseRowInfo.InterID, out var list) && !ListUtils.IsEmpty<DynamicObject>(list);
-      bool flag6 = flag5;
-      if (flag6)
+      bool billFound = billsById.TryGetValue(releaseRowInfo.InterID, out var list) && !ListUtils.IsEmpty<DynamicObject>(list);
+      if (billFound)
       {
        DynamicObject dynamicObject = list.FirstOrDefault<DynamicObject>();
-       string value2 = string.Empty;
-       value2 = dynamicObject[billNoField.PropertyName].ToString();
-       bool flag7 = !string.IsNullOrWhiteSpace(value2);
-       bool flag8 = flag7;
-       if (flag8)
+       string billNo = string.Empty;
+       billNo = dynamicObject[billNoField.PropertyName].ToString();
+       bool hasBillNo = !string.IsNullOrWhiteSpace(billNo);
+       if (hasBillNo)
        {
-        value = string.Format(ResManager.LoadKDString("单据编号:{0}", "015065000003366", SubSystemType.MFG, new object[0]), value2);
-        bool flag9 = opEntry is EntryEntity;
-        bool flag10 = flag9;
-        if (flag10)
+        value = string.Format(ResManager.LoadKDString("单据编号:{0}", "015065000003366", SubSystemType.MFG, new object[0]), billNo);
+        bool isEntryRelease = opEntry is EntryEntity;
+        if (isEntryRelease)
         {
          // For entry-level releases the entry sequence number is appended. When the entry row is
          // missing the bill number is kept; when the row is null the continue skips the row, so it
          // gets no label at all.
          DynamicObjectCollection dynamicObjectCollection = dynamicObject[opEntry.DynamicProperty.Name] as DynamicObjectCollection;
-         Dictionary<string, IGrouping<string, DynamicObject>> dictionary3 = (from g in dynamicObjectCollection
+         Dictionary<string, IGrouping<string, DynamicObject>> entriesById = (from g in dynamicObjectCollection
                                                                              group g by g["Id"].ToString() into d
                                                                              select d).ToDictionary((IGrouping<string, DynamicObject> d) => d.Key, (IGrouping<string, DynamicObject> d) => d);
          IGrouping<string, DynamicObject> source;
-         bool flag11 = dictionary3.TryGetValue(releaseRowInfo.EntryID, out source);
-         bool flag12 = flag11;
-         if (flag12)
+         bool entryFound = entriesById.TryGetValue(releaseRowInfo.EntryID, out source);
+         if (entryFound)
          {
-          DynamicObject dynamicObject2 = source.FirstOrDefault<DynamicObject>();
-          bool flag13 = dynamicObject2 == null;
-          bool flag14 = flag13;
-          if (flag14)
+          DynamicObject entryRow = source.FirstOrDefault<DynamicObject>();
+          bool noEntryRow = entryRow == null;
+          if (noEntryRow)
           {
            continue;
           }
-          object value3 = opEntry.SeqDynamicProperty.GetValue(dynamicObject2);
-          bool flag15 = value3 != null;
-          bool flag16 = flag15;
-          if (flag16)
+          object entrySeq = opEntry.SeqDynamicProperty.GetValue(entryRow);
+          bool hasEntrySeq = entrySeq != null;
+          if (hasEntrySeq)
           {
-           int num = Convert.ToInt32(value3);
+           int num = Convert.ToInt32(entrySeq);
            value += string.Format(ResManager.LoadKDString(",第{0}分录", "015065000003367", SubSystemType.MFG, new object[0]), num);
           }
          }
@@ -531,8 +504,7 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
   {
    List<ReleaseRowInfo> list = new List<ReleaseRowInfo>();
    bool flag = this.View is IListView;
-   bool flag2 = flag;
-   if (flag2)
+   if (flag)
    {
     foreach (ListSelectedRow row in this.SelectedRows)
     {
@@ -549,28 +521,25 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
     IBillModel billModel = this.View.Model as IBillModel;
     string text = billModel.GetPKValue().ToString();
     Field billNoField = this.View.BusinessInfo.GetBillNoField();
-    string text2 = string.Empty;
-    bool flag3 = billNoField != null;
-    bool flag4 = flag3;
-    if (flag4)
+    string billNoValue = string.Empty;
+    bool hasBillNoField = billNoField != null;
+    if (hasBillNoField)
     {
-     text2 = Convert.ToString(billModel.GetValue(billNoField.Key));
+     billNoValue = Convert.ToString(billModel.GetValue(billNoField.Key));
     }
-    bool flag5 = string.IsNullOrWhiteSpace(text2);
-    bool flag6 = flag5;
-    if (flag6)
+    bool blankBillNo = string.IsNullOrWhiteSpace(billNoValue);
+    if (blankBillNo)
     {
-     text2 = string.Empty;
+     billNoValue = string.Empty;
     }
-    bool flag7 = opEntity is HeadEntity;
-    bool flag8 = flag7;
-    if (flag8)
+    bool isHeadRelease = opEntity is HeadEntity;
+    if (isHeadRelease)
     {
-     ReleaseRowInfo item2 = new ReleaseRowInfo(id, text, string.Empty)
+     ReleaseRowInfo headRow = new ReleaseRowInfo(id, text, string.Empty)
      {
-      BillNo = text2
+      BillNo = billNoValue
      };
-     list.Add(item2);
+     list.Add(headRow);
     }
     else
     {
@@ -580,16 +549,15 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
      {
       // A negative index means no grid row is selected, so it is skipped instead of being used to
       // index the entry collection.
-      bool flag9 = num < 0;
-      bool flag10 = flag9;
-      if (!flag10)
+      bool noRowSelected = num < 0;
+      if (!noRowSelected)
       {
        DynamicObject dynamicObject = dynamicObjectCollection[num];
-       ReleaseRowInfo item3 = new ReleaseRowInfo(id, text, OrmUtils.GetPrimaryKeyValue(dynamicObject, true).ToString())
+       ReleaseRowInfo entryReleaseRow = new ReleaseRowInfo(id, text, OrmUtils.GetPrimaryKeyValue(dynamicObject, true).ToString())
        {
-        BillNo = text2
+        BillNo = billNoValue
        };
-       list.Add(item3);
+       list.Add(entryReleaseRow);
       }
      }
     }
@@ -614,9 +582,8 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
    else
    {
     string id = this.View.BillBusinessInfo.GetForm().Id;
-    bool flag2 = opEntry is HeadEntity;
-    bool flag3 = flag2;
-    if (flag3)
+    bool isHeadFail = opEntry is HeadEntity;
+    if (isHeadFail)
     {
      foreach (ValidationErrorInfo validationErrorInfo in opResult.ValidationErrors)
      {
@@ -626,9 +593,8 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
     }
     else
     {
-     bool flag4 = this.View is IListView;
-     bool flag5 = flag4;
-     if (flag5)
+     bool isListFail = this.View is IListView;
+     if (isListFail)
      {
       // In a list, RowIndex is resolved against the entry collection of the bill loaded from
       // cache, not against the grid, to get the failing entry's key.
@@ -641,23 +607,20 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
       foreach (ValidationErrorInfo validationErrorInfo2 in opResult.ValidationErrors)
       {
        IGrouping<string, DynamicObject> source;
-       bool flag6 = dictionary.TryGetValue(validationErrorInfo2.BillPKID, out source);
-       bool flag7 = flag6;
-       if (flag7)
+       bool failBillFound = dictionary.TryGetValue(validationErrorInfo2.BillPKID, out source);
+       if (failBillFound)
        {
         DynamicObject dynamicObject = source.ToList<DynamicObject>().FirstOrDefault<DynamicObject>();
         DynamicObjectCollection dynamicObjectCollection = dynamicObject[opEntry.EntryName] as DynamicObjectCollection;
-        bool flag8 = dynamicObjectCollection != null;
-        bool flag9 = flag8;
-        if (flag9)
+        bool hasFailEntries = dynamicObjectCollection != null;
+        if (hasFailEntries)
         {
-         DynamicObject dynamicObject2 = dynamicObjectCollection[validationErrorInfo2.RowIndex];
-         bool flag10 = dynamicObject2 != null;
-         bool flag11 = flag10;
-         if (flag11)
+         DynamicObject failEntryRow = dynamicObjectCollection[validationErrorInfo2.RowIndex];
+         bool hasFailEntryRow = failEntryRow != null;
+         if (hasFailEntryRow)
          {
-          OriBillInfo item2 = new OriBillInfo(id, validationErrorInfo2.BillPKID, OrmUtils.GetPrimaryKeyValue(dynamicObject2, true).ToString());
-          list.Add(item2);
+          OriBillInfo failEntryInfo = new OriBillInfo(id, validationErrorInfo2.BillPKID, OrmUtils.GetPrimaryKeyValue(failEntryRow, true).ToString());
+          list.Add(failEntryInfo);
          }
         }
        }
@@ -669,9 +632,9 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
       DynamicObjectCollection entityDataObject = this.View.Model.GetEntityDataObject(opEntry);
       foreach (ValidationErrorInfo validationErrorInfo3 in opResult.ValidationErrors)
       {
-       DynamicObject dynamicObject3 = entityDataObject[validationErrorInfo3.RowIndex];
-       OriBillInfo item3 = new OriBillInfo(id, validationErrorInfo3.BillPKID, OrmUtils.GetPrimaryKeyValue(dynamicObject3, true).ToString());
-       list.Add(item3);
+       DynamicObject billFailEntryRow = entityDataObject[validationErrorInfo3.RowIndex];
+       OriBillInfo billFailInfo = new OriBillInfo(id, validationErrorInfo3.BillPKID, OrmUtils.GetPrimaryKeyValue(billFailEntryRow, true).ToString());
+       list.Add(billFailInfo);
       }
      }
     }
@@ -687,13 +650,12 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
   private bool ReserveValidation(Entity opEntity, IOperationResult opResult)
   {
    bool flag = false;
-   bool flag2 = this.View is IListView;
-   bool flag3 = flag2;
-   if (flag3)
+   bool isListView = this.View is IListView;
+   if (isListView)
    {
     flag = this.ListValidation(opEntity);
-    bool flag4 = flag;
-    if (flag4)
+    bool listValid = flag;
+    if (listValid)
     {
      List<ValidationErrorInfo> matchChooseErrInfo = this.GetListMatchChooseErrInfo(opResult, opEntity);
      this.ShowValidationMessage(matchChooseErrInfo);
@@ -713,55 +675,50 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
   private List<ValidationErrorInfo> GetListMatchChooseErrInfo(IOperationResult result, Entity opEntry)
   {
    bool flag = opEntry is HeadEntity;
-   bool flag2 = flag;
    List<ValidationErrorInfo> result2;
-   if (flag2)
+   if (flag)
    {
     result2 = result.ValidationErrors;
    }
    else
    {
-    List<ValidationErrorInfo> list2 = new List<ValidationErrorInfo>();
+    List<ValidationErrorInfo> selectedErrors = new List<ValidationErrorInfo>();
     object[] data = (from p in result.ValidationErrors
                      select p.BillPKID).Distinct<string>().ToArray<string>();
     DynamicObject[] array = BusinessDataServiceHelper.LoadFromCache(this.View.Context, data, this.View.BillBusinessInfo.GetDynamicObjectType());
     Dictionary<string, IGrouping<string, DynamicObject>> dictionary = (from g in array
                                                                        group g by OrmUtils.GetPrimaryKeyValue(g, true).ToString() into g
                                                                        select g).ToDictionary((IGrouping<string, DynamicObject> g) => g.Key, (IGrouping<string, DynamicObject> g) => g);
-    Dictionary<string, IGrouping<string, ListSelectedRow>> dictionary2 = (from g in this.SelectedRows
+    Dictionary<string, IGrouping<string, ListSelectedRow>> selectedByEntryId = (from g in this.SelectedRows
                                                                           group g by g.EntryPrimaryKeyValue into g
                                                                           select g).ToDictionary((IGrouping<string, ListSelectedRow> g) => g.Key, (IGrouping<string, ListSelectedRow> g) => g);
     foreach (ValidationErrorInfo validationErrorInfo in result.ValidationErrors)
     {
      IGrouping<string, DynamicObject> source;
-     bool flag3 = dictionary.TryGetValue(validationErrorInfo.BillPKID, out source);
-     bool flag4 = flag3;
-     if (flag4)
+     bool errorBillFound = dictionary.TryGetValue(validationErrorInfo.BillPKID, out source);
+     if (errorBillFound)
      {
       DynamicObject dynamicObject = source.ToList<DynamicObject>().FirstOrDefault<DynamicObject>();
       DynamicObjectCollection dynamicObjectCollection = dynamicObject[opEntry.EntryName] as DynamicObjectCollection;
-      bool flag5 = dynamicObjectCollection != null;
-      bool flag6 = flag5;
-      if (flag6)
+      bool hasErrorEntries = dynamicObjectCollection != null;
+      if (hasErrorEntries)
       {
-       DynamicObject dynamicObject2 = dynamicObjectCollection[validationErrorInfo.RowIndex];
-       bool flag7 = dynamicObject2 != null;
-       bool flag8 = flag7;
-       if (flag8)
+       DynamicObject errorEntryRow = dynamicObjectCollection[validationErrorInfo.RowIndex];
+       bool hasErrorEntryRow = errorEntryRow != null;
+       if (hasErrorEntryRow)
        {
-        string text = OrmUtils.GetPrimaryKeyValue(dynamicObject2, true).ToString();
+        string text = OrmUtils.GetPrimaryKeyValue(errorEntryRow, true).ToString();
         IGrouping<string, ListSelectedRow> source2;
-        bool flag9 = dictionary2.TryGetValue(text, out source2);
-        bool flag10 = flag9;
-        if (flag10)
+        bool entrySelected = selectedByEntryId.TryGetValue(text, out source2);
+        if (entrySelected)
         {
-         list2.Add(validationErrorInfo);
+         selectedErrors.Add(validationErrorInfo);
         }
        }
       }
      }
     }
-    result2 = list2;
+    result2 = selectedErrors;
    }
    return result2;
   }
@@ -769,21 +726,18 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
   private IOperationResult ExecuteValidation()
   {
    bool flag = this.View is IListView;
-   bool flag2 = flag;
    IOperationResult result;
-   if (flag2)
+   if (flag)
    {
-    bool flag3 = (base.View as IListView).CurrentSelectedRowInfo != null;
-    bool flag4 = flag3;
-    if (flag4)
+    bool hasCurrentRow = (base.View as IListView).CurrentSelectedRowInfo != null;
+    if (hasCurrentRow)
     {
      IListView listView = this.View as IListView;
      ListSelectedRowCollection canDealWithRows = listView.CanDealWithRows;
      // PassIds is computed once from the rows the list can work on and then reused when it is
      // already set.
-     bool flag5 = PassIds == null;
-     bool flag6 = flag5;
-     if (flag6)
+     bool noPassIds = PassIds == null;
+     if (noPassIds)
      {
       PassIds = canDealWithRows.GetPrimaryKeyValues();
      }
@@ -798,9 +752,8 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
    }
    else
    {
-    bool flag7 = this.View is IBillView;
-    bool flag8 = flag7;
-    if (flag8)
+    bool viewIsBill = this.View is IBillView;
+    if (viewIsBill)
     {
      IBillView billView = this.View as IBillView;
      object pKValue = billView.Model.GetPKValue();
@@ -820,9 +773,8 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
   private bool ListValidation(Entity opEntity)
   {
    bool flag = this.SelectedRows.Count <= 0;
-   bool flag2 = flag;
    bool result;
-   if (flag2)
+   if (flag)
    {
     this.View.ShowMessage(ResManager.LoadKDString("请选择需进行预留释放的数据行!", "015065000003368", SubSystemType.MFG, new object[0]), MessageBoxType.Notice);
     result = false;
@@ -831,9 +783,8 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
    {
     // On an entry entity the list must show that entry's rows; only the first selected row's
     // EntryEntityKey is checked against it.
-    bool flag3 = opEntity is EntryEntity && !StringUtils.EqualsIgnoreCase(opEntity.Key, this.SelectedRows.FirstOrDefault<ListSelectedRow>().EntryEntityKey);
-    bool flag4 = flag3;
-    if (flag4)
+    bool wrongEntryShown = opEntity is EntryEntity && !StringUtils.EqualsIgnoreCase(opEntity.Key, this.SelectedRows.FirstOrDefault<ListSelectedRow>().EntryEntityKey);
+    if (wrongEntryShown)
     {
      this.View.ShowMessage(string.Format(ResManager.LoadKDString("预留释放是针对{0}表体的数据行，请在过滤界面中勾上{0}表体", "015065000003369", SubSystemType.MFG, new object[0]), opEntity.Name), MessageBoxType.Notice);
      result = false;
@@ -861,13 +812,12 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
    }
    else
    {
-    bool flag2 = opEntity is HeadEntity;
-    bool flag3 = flag2;
-    if (flag3)
+    bool isHeadEntity = opEntity is HeadEntity;
+    if (isHeadEntity)
     {
      bool isSuccess2 = opResult.IsSuccess;
-     bool flag4 = !isSuccess2;
-     if (flag4)
+     bool headFailed = !isSuccess2;
+     if (headFailed)
      {
       this.ShowOperateValidationResult(opResult);
       result = false;
@@ -880,18 +830,16 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
      int[] selectedRows = this.View.GetControl<EntryGrid>(opEntity.Key).GetSelectedRows();
      foreach (ValidationErrorInfo validationErrorInfo in opResult.ValidationErrors)
      {
-      bool flag5 = selectedRows.Contains(validationErrorInfo.RowIndex);
-      bool flag6 = flag5;
-      if (flag6)
+      bool rowSelected = selectedRows.Contains(validationErrorInfo.RowIndex);
+      if (rowSelected)
       {
        list.Add(validationErrorInfo);
       }
      }
      // This compares counts, so two errors on one selected row can equal the number of selected
      // rows even when other rows passed.
-     bool flag7 = list.Count == selectedRows.Length;
-     bool flag8 = flag7;
-     if (flag8)
+     bool allRowsFailed = list.Count == selectedRows.Length;
+     if (allRowsFailed)
      {
       this.ShowValidationMessage(list);
       result = false;
@@ -907,12 +855,11 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
   public void ShowOperateValidationResult(IOperationResult result)
   {
    bool flag = result == null;
-   bool flag2 = !flag;
-   if (flag2)
+   bool hasResult = !flag;
+   if (hasResult)
    {
-    bool flag3 = result.ValidationErrors.Count != 0;
-    bool flag4 = flag3;
-    if (flag4)
+    bool hasErrors = result.ValidationErrors.Count != 0;
+    if (hasErrors)
     {
      this.ShowValidationMessage(result.ValidationErrors);
     }
@@ -926,8 +873,8 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
   public void ShowValidationMessage(List<ValidationErrorInfo> errInfo)
   {
    bool flag = ListUtils.IsEmpty<ValidationErrorInfo>(errInfo);
-   bool flag2 = !flag;
-   if (flag2)
+   bool hasErrInfo = !flag;
+   if (hasErrInfo)
    {
     StringBuilder stringBuilder = new StringBuilder();
     List<object> lstPkId = (from p in errInfo
@@ -937,9 +884,8 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
     {
      string text = string.Empty;
      billNoDic.TryGetValue(validationErrorInfo.BillPKID, out text);
-     bool flag3 = !string.IsNullOrWhiteSpace(text);
-     bool flag4 = flag3;
-     if (flag4)
+     bool hasBillNoText = !string.IsNullOrWhiteSpace(text);
+     if (hasBillNoText)
      {
       OperateResult item = new OperateResult
       {
@@ -950,12 +896,12 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
      }
      else
      {
-      OperateResult item2 = new OperateResult
+      OperateResult plainResult = new OperateResult
       {
        Message = validationErrorInfo.Message,
        SuccessStatus = false
       };
-      this.resultCollection.Add(item2);
+      this.resultCollection.Add(plainResult);
      }
     }
     this.View.ShowMessage(stringBuilder.ToString(), MessageBoxType.Notice);
@@ -970,18 +916,16 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
   {
    Dictionary<string, string> dictionary = new Dictionary<string, string>();
    bool flag = ListUtils.IsEmpty<object>(lstPkId);
-   bool flag2 = flag;
    Dictionary<string, string> result;
-   if (flag2)
+   if (flag)
    {
     result = dictionary;
    }
    else
    {
     Field billNoField = this.View.BillBusinessInfo.GetBillNoField();
-    bool flag3 = billNoField == null;
-    bool flag4 = flag3;
-    if (flag4)
+    bool noBillNoField = billNoField == null;
+    if (noBillNoField)
     {
      result = dictionary;
     }
