@@ -133,8 +133,8 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
 
             // Strips the 14-character "GetFieldValue(" prefix and the closing parenthesis. For
             // example, "GetFieldValue(FQty)" yields "FQty".
-            string text2 = text.Substring(14, text.Length - 15).Trim();
-            Field field = base.View.BusinessInfo.GetField(text2);
+            string fieldKey = text.Substring(14, text.Length - 15).Trim();
+            Field field = base.View.BusinessInfo.GetField(fieldKey);
             if (field == null)
             {
                 // An unknown field key, an empty entry or no current row gives null, while a null
@@ -161,7 +161,7 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
                 return null;
             }
 
-            object value = base.View.Model.GetValue(text2, num);
+            object value = base.View.Model.GetValue(fieldKey, num);
             if (value == null)
             {
                 return "";
