@@ -74,9 +74,9 @@ public class PickMtrlOperation : AbstractBillOperation
         return Convert.ToString(((IDynamicFormModel) view.BillModel).DataObject[key + "_Id"]);
       return Convert.ToString(obj);
     }
-    object obj1 = this.View.Model.GetValue(key);
-    if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(obj1) && flag)
+    object viewValue = this.View.Model.GetValue(key);
+    if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(viewValue) && flag)
       return Convert.ToString(this.View.Model.DataObject[key + "_Id"]);
-    return Convert.ToString(obj1);
+    return Convert.ToString(viewValue);
   }
 }
