@@ -197,8 +197,8 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
                 if (opEntity is HeadEntity)
                 {
                     // 头表
-                    OriBillInfo item2 = new OriBillInfo(formId, pkValue, string.Empty);
-                    result.Add(item2);
+                    OriBillInfo headRow = new OriBillInfo(formId, pkValue, string.Empty);
+                    result.Add(headRow);
                 }
                 else
                 {
@@ -214,8 +214,8 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
                         if (rowIndex >= 0)
                         {
                             DynamicObject dynamicObject = entityDataObject[rowIndex];
-                            OriBillInfo item3 = new OriBillInfo(formId, pkValue, (OrmUtils.GetPrimaryKeyValue(dynamicObject, true)).ToString());
-                            result.Add(item3);
+                            OriBillInfo entryRow = new OriBillInfo(formId, pkValue, (OrmUtils.GetPrimaryKeyValue(dynamicObject, true)).ToString());
+                            result.Add(entryRow);
                         }
                     }
                 }
@@ -259,10 +259,10 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
                     opEntry.Fields.FirstOrDefault().Key
                 };
                 BusinessInfo subBusinessInfo = base.View.BillBusinessInfo.GetSubBusinessInfo(selectFieldKeys);
-                DynamicObject[] array2 = BusinessDataServiceHelper.Load(base.View.Context, array, subBusinessInfo.GetDynamicObjectType());
+                DynamicObject[] failBills = BusinessDataServiceHelper.Load(base.View.Context, array, subBusinessInfo.GetDynamicObjectType());
                 // ToDictionary throws on duplicate Ids, so the key array above is made distinct
                 // before loading.
-                Dictionary<string, DynamicObject> dictionary = array2.ToDictionary((DynamicObject p) => (p["Id"]).ToString());
+                Dictionary<string, DynamicObject> dictionary = failBills.ToDictionary((DynamicObject p) => (p["Id"]).ToString());
                 foreach (ValidationErrorInfo current2 in opResult.ValidationErrors)
                 {
                     // Every validation error's BillPKID must be among the loaded headers; a
@@ -273,11 +273,11 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
                     {
                         // RowIndex from the validation result is taken as a position inside the
                         // loaded entry collection, so both must keep the same row order.
-                        DynamicObject dynamicObject2 = dynamicObjectCollection[current2.RowIndex];
-                        if (dynamicObject2 != null)
+                        DynamicObject failEntryRow = dynamicObjectCollection[current2.RowIndex];
+                        if (failEntryRow != null)
                         {
-                            OriBillInfo item2 = new OriBillInfo(id, current2.BillPKID, (OrmUtils.GetPrimaryKeyValue(dynamicObject2, true)).ToString());
-                            list.Add(item2);
+                            OriBillInfo failEntryInfo = new OriBillInfo(id, current2.BillPKID, (OrmUtils.GetPrimaryKeyValue(failEntryRow, true)).ToString());
+                            list.Add(failEntryInfo);
                         }
                     }
                 }
@@ -289,9 +289,9 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
                 {
                     // In the bill view the validation RowIndex points straight into the model's
                     // entry collection, so no reload is needed as in the list branch.
-                    DynamicObject dynamicObject3 = entityDataObject[current3.RowIndex];
-                    OriBillInfo item3 = new OriBillInfo(id, current3.BillPKID, (OrmUtils.GetPrimaryKeyValue(dynamicObject3, true)).ToString());
-                    list.Add(item3);
+                    DynamicObject billFailEntryRow = entityDataObject[current3.RowIndex];
+                    OriBillInfo billFailInfo = new OriBillInfo(id, current3.BillPKID, (OrmUtils.GetPrimaryKeyValue(billFailEntryRow, true)).ToString());
+                    list.Add(billFailInfo);
                 }
             }
             return list;
@@ -321,10 +321,10 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
                 opEntry.Fields.FirstOrDefault().Key
             };
             BusinessInfo subBusinessInfo = base.View.BillBusinessInfo.GetSubBusinessInfo(selectFieldKeys);
-            DynamicObject[] array2 = BusinessDataServiceHelper.Load(base.View.Context, array, subBusinessInfo.GetDynamicObjectType());
-            Dictionary<string, DynamicObject> dictionary = array2.ToDictionary((DynamicObject p) => (p["Id"]).ToString());
+            DynamicObject[] errorBills = BusinessDataServiceHelper.Load(base.View.Context, array, subBusinessInfo.GetDynamicObjectType());
+            Dictionary<string, DynamicObject> dictionary = errorBills.ToDictionary((DynamicObject p) => (p["Id"]).ToString());
             // 根据表体内码进行分组
-            Dictionary<string, IGrouping<string, ListSelectedRow>> dictionary2 = this.SelectedRows.GroupBy((ListSelectedRow p) => p.EntryPrimaryKeyValue).ToDictionary((IGrouping<string, ListSelectedRow> p) => p.Key);
+            Dictionary<string, IGrouping<string, ListSelectedRow>> selectedByEntryId = this.SelectedRows.GroupBy((ListSelectedRow p) => p.EntryPrimaryKeyValue).ToDictionary((IGrouping<string, ListSelectedRow> p) => p.Key);
             foreach (ValidationErrorInfo current in result.ValidationErrors)
             {
                 // 获取表体行信息
@@ -332,15 +332,15 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
                 DynamicObjectCollection dynamicObjectCollection = dynamicObject[opEntry.EntryName] as DynamicObjectCollection;
                 if (dynamicObjectCollection != null)
                 {
-                    DynamicObject dynamicObject2 = dynamicObjectCollection[current.RowIndex];
-                    if (dynamicObject2 != null)
+                    DynamicObject errorEntryRow = dynamicObjectCollection[current.RowIndex];
+                    if (errorEntryRow != null)
                     {
-                        string pkKey = (OrmUtils.GetPrimaryKeyValue(dynamicObject2, true)).ToString();
-                        IGrouping<string, ListSelectedRow> item2;
+                        string pkKey = (OrmUtils.GetPrimaryKeyValue(errorEntryRow, true)).ToString();
+                        IGrouping<string, ListSelectedRow> selectedGroup;
                         // Errors on rows that belong to a selected document but were not
                         // themselves selected are dropped, so the message lists only rows the user
                         // chose.
-                        if (dictionary2.TryGetValue(pkKey, out item2))
+                        if (selectedByEntryId.TryGetValue(pkKey, out selectedGroup))
                         {
                             list.Add(current);
                         }
@@ -585,10 +585,9 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
             // Keys are made distinct before loading; later duplicates of the same Id overwrite one
             // another in the dictionary instead of throwing.
             DynamicObject[] array = BusinessDataServiceHelper.LoadFromCache(base.View.Context, lstPkId.Distinct().ToArray<object>(), base.View.BillBusinessInfo.GetDynamicObjectType());
-            DynamicObject[] array2 = array;
-            for (int i = 0; i < array2.Length; i++)
+            for (int i = 0; i < array.Length; i++)
             {
-                DynamicObject dynamicObject = array2[i];
+                DynamicObject dynamicObject = array[i];
                 result[(dynamicObject["Id"]).ToString()] = (dynamicObject[billNoField.PropertyName]).ToString();
             }
             return result;
