@@ -32,8 +32,8 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
 			{
 				string billTypePara = this.View.BillBusinessInfo.GetForm().BillTypePara;
 				DynamicObject value = BusinessDataServiceHelper.LoadBillTypePara(this.Context, billTypePara, viewObject["Id"].ToString(), true);
-				bool flag2 = value == null || !value.DynamicObjectType.Properties.ContainsKey("FPURPOSEID_id");
-				if (!flag2)
+				bool noPurposeParam = value == null || !value.DynamicObjectType.Properties.ContainsKey("FPURPOSEID_id");
+				if (!noPurposeParam)
 				{
 					long num = Convert.ToInt64(value["FPURPOSEID_id"]);
 					// '\0' stands for "no source system field on this bill". It is handled the
@@ -41,26 +41,26 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
 					char c = '\0';
 					// Forms name this field either SOURCESYSTEM or FSOURCESYSTEM, so both are
 					// probed and SOURCESYSTEM wins when both exist.
-					bool flag3 = this.View.Model.DataObject.DynamicObjectType.Properties.Contains("SOURCESYSTEM");
-					if (flag3)
+					bool hasSourceSystem = this.View.Model.DataObject.DynamicObjectType.Properties.Contains("SOURCESYSTEM");
+					if (hasSourceSystem)
 					{
 						c = Convert.ToChar(this.View.Model.DataObject["SOURCESYSTEM"]);
 					}
 					else
 					{
-						bool flag4 = this.View.Model.DataObject.DynamicObjectType.Properties.Contains("FSOURCESYSTEM");
-						if (flag4)
+						bool hasFSourceSystem = this.View.Model.DataObject.DynamicObjectType.Properties.Contains("FSOURCESYSTEM");
+						if (hasFSourceSystem)
 						{
 							c = Convert.ToChar(this.View.Model.DataObject["FSOURCESYSTEM"]);
 						}
 					}
 					// With source system '0' or no field, the default purpose is applied only for
 					// new or copied bills. That branch refreshes just this row and returns.
-					bool flag5 = c.Equals('0') || c.Equals('\0');
-					if (flag5)
+					bool noSourceSystem = c.Equals('0') || c.Equals('\0');
+					if (noSourceSystem)
 					{
-						bool flag6 = this.View.OpenParameter.CreateFrom.Equals(CreateFrom.Default) || this.View.OpenParameter.CreateFrom.Equals(CreateFrom.Copy);
-						if (flag6)
+						bool isNewOrCopy = this.View.OpenParameter.CreateFrom.Equals(CreateFrom.Default) || this.View.OpenParameter.CreateFrom.Equals(CreateFrom.Copy);
+						if (isNewOrCopy)
 						{
 							this.View.Model.SetValue(this.BillMainDetailInfo.FPURPOSEID, num, row);
 							this.View.UpdateView(this.BillMainDetailInfo.FPURPOSEID, row);
@@ -70,8 +70,8 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
 					// Source system '5' and bills created by conversion keep their purpose. Every
 					// other case gets the default, and the whole field is refreshed rather than
 					// only one row.
-					bool flag7 = c.Equals('5') || this.View.OpenParameter.CreateFrom.Equals(CreateFrom.CreateBill);
-					if (!flag7)
+					bool keepPurpose = c.Equals('5') || this.View.OpenParameter.CreateFrom.Equals(CreateFrom.CreateBill);
+					if (!keepPurpose)
 					{
 						this.View.Model.SetValue(this.BillMainDetailInfo.FPURPOSEID, num, row);
 						this.View.UpdateView(this.BillMainDetailInfo.FPURPOSEID);
@@ -95,12 +95,12 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
 		public virtual  void CheckCurrAmountIsMorePlanAmount(BeforeUpdateValueEventArgs e)
 		{
 			decimal num = Convert.ToDecimal(e.Value);
-			decimal num2 = Convert.ToDecimal(this.View.Model.GetValue(this.BillSourceInfo.PlanBizAmount, e.Row));
+			decimal planAmount = Convert.ToDecimal(this.View.Model.GetValue(this.BillSourceInfo.PlanBizAmount, e.Row));
 			Field field = this.View.BillBusinessInfo.GetField(this.BillSourceInfo.CurrentBizAmount);
 			Field field2 = this.View.BillBusinessInfo.GetField(this.BillSourceInfo.PlanBizAmount);
 			// A planned amount of zero allows either sign. Only a strict sign flip is blocked, so
 			// 0 is always accepted by this check.
-			bool flag = num2 > 0m && num < 0m;
+			bool flag = planAmount > 0m && num < 0m;
 			if (flag)
 			{
 				string content = field.Name + ResManager.LoadKDString("不能由正数改为负数", "003192030032675", SubSystemType.FIN, new object[0]);
@@ -109,8 +109,8 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
 			}
 			else
 			{
-				bool flag2 = num2 < 0m && num > 0m;
-				if (flag2)
+				bool negativeToPositive = planAmount < 0m && num > 0m;
+				if (negativeToPositive)
 				{
 					string content2 = field.Name + ResManager.LoadKDString("不能由负数改为正数", "003192000021691", SubSystemType.FIN, new object[0]);
 					e.Cancel = true;
@@ -119,31 +119,31 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
 			}
 			// Payments sourced from borrowing interest skip the over-plan check. The sign check
 			// above has already run for them.
-			bool flag3 = this.FormId == "AP_PAYBILL" && StringUtils.EqualsIgnoreCase(this.View.Model.GetValue<string>("FSOURCETYPE", e.Row, null), "SC_BorrowInterest");
-			if (!flag3)
+			bool isBorrowInterest = this.FormId == "AP_PAYBILL" && StringUtils.EqualsIgnoreCase(this.View.Model.GetValue<string>("FSOURCETYPE", e.Row, null), "SC_BorrowInterest");
+			if (!isBorrowInterest)
 			{
 				// Receipts from a sales order with no source material skip the limit only when
 				// FAllowOverAmount is set. A missing or blank parameter means the limit still
 				// applies.
-				bool flag4 = this.FormId == "AR_RECEIVEBILL" && StringUtils.EqualsIgnoreCase(this.View.Model.GetValue<string>("FSRCBILLTYPEID", e.Row, null), "SAL_SaleOrder") && this.View.Model.GetBaseDataID("FSRCMATERIALID", e.Row).Equals(0L);
-				if (flag4)
+				bool isSaleOrderNoMaterial = this.FormId == "AR_RECEIVEBILL" && StringUtils.EqualsIgnoreCase(this.View.Model.GetValue<string>("FSRCBILLTYPEID", e.Row, null), "SAL_SaleOrder") && this.View.Model.GetBaseDataID("FSRCMATERIALID", e.Row).Equals(0L);
+				if (isSaleOrderNoMaterial)
 				{
 					object paramter = Kingdee.BOS.Contracts.ServiceFactory.GetSystemParameterService(this.Context).GetParamter(this.Context, 0L, 0L, "CN_SystemParameter", "FAllowOverAmount", 0L);
-					bool flag5 = !ObjectUtils.IsNullOrEmptyOrWhiteSpace(paramter) && Convert.ToBoolean(paramter);
-					if (flag5)
+					bool allowOverAmount = !ObjectUtils.IsNullOrEmptyOrWhiteSpace(paramter) && Convert.ToBoolean(paramter);
+					if (allowOverAmount)
 					{
 						return;
 					}
 				}
 				// IsCreditBusiness returns false for credit payment bills, so those may exceed the
 				// plan.
-				bool flag6 = this.IsCreditBusiness();
-				if (flag6)
+				bool limitByPlan = this.IsCreditBusiness();
+				if (limitByPlan)
 				{
 					// The limit applies to magnitude. For example, with plan 100, 120 is rejected.
 					// With plan -100, -120 is rejected but -80 passes.
-					bool flag7 = num2 > 0m && num > num2;
-					if (flag7)
+					bool overPositivePlan = planAmount > 0m && num > planAmount;
+					if (overPositivePlan)
 					{
 						string message = ResManager.LoadKDString("{0}不能大于{1}!", "003192000009330", SubSystemType.FIN, new object[0]);
 						this.View.ShowMessage(string.Format(message, field.Name, field2.Name), MessageBoxType.Notice);
@@ -153,8 +153,8 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
 					}
 					else
 					{
-						bool flag8 = num2 < 0m && num < num2;
-						if (flag8)
+						bool underNegativePlan = planAmount < 0m && num < planAmount;
+						if (underNegativePlan)
 						{
 							string message2 = ResManager.LoadKDString("{0}不能小于{1}!", "003192030037007", SubSystemType.FIN, new object[0]);
 							this.View.ShowMessage(string.Format(message2, field.Name, field2.Name), MessageBoxType.Notice);
@@ -186,8 +186,8 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
 			{
 				decimal num = Convert.ToDecimal(e.Value);
 				string linkId = this.View.Model.GetValue<string>("FLinkRowId", e.Row, null);
-				bool flag2 = ObjectUtils.IsNullOrEmptyOrWhiteSpace(linkId);
-				if (!flag2)
+				bool noLinkId = ObjectUtils.IsNullOrEmptyOrWhiteSpace(linkId);
+				if (!noLinkId)
 				{
 					Entity entity = this.View.BusinessInfo.GetEntity(this.BillRecPayBillInfo.FDETAILBILLENTRY);
 					DynamicObjectCollection entityDataObject = this.View.Model.GetEntityDataObject(entity);
@@ -195,19 +195,19 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
 					// SEQ is 1-based while e.Row is 0-based. Excluding SEQ e.Row+1 drops the row
 					// being edited, so its old amount is not counted twice. For example, other
 					// rows 30 + new 50 = 80 against a plan of 70 is rejected.
-					decimal num2 = entityDataObject.Where((DynamicObject a) => StringUtils.EqualsIgnoreCase(Convert.ToString(a["FLINKROWID"]), linkId) && Convert.ToInt32(a["SEQ"]) != e.Row + 1).Sum((DynamicObject a) => Convert.ToDecimal(a[entryAmount.PropertyName]));
-					decimal num3 = num2 + num;
+					decimal otherRowsAmount = entityDataObject.Where((DynamicObject a) => StringUtils.EqualsIgnoreCase(Convert.ToString(a["FLINKROWID"]), linkId) && Convert.ToInt32(a["SEQ"]) != e.Row + 1).Sum((DynamicObject a) => Convert.ToDecimal(a[entryAmount.PropertyName]));
+					decimal linkedTotal = otherRowsAmount + num;
 					Entity entity2 = this.View.BusinessInfo.GetEntity(this.BillSourceInfo.EntryKey);
 					DynamicObjectCollection entityDataObject2 = this.View.Model.GetEntityDataObject(entity2);
 					Field srcPlanBizAmount = this.View.BusinessInfo.GetField(this.BillSourceInfo.PlanBizAmount);
 					// Source link IDs are compared case-sensitively here, while detail link IDs
 					// above are compared ignoring case.
-					decimal num4 = entityDataObject2.Where((DynamicObject a) => Convert.ToString(a["FSRCLINKROWID"]) == linkId).Sum((DynamicObject a) => Convert.ToDecimal(a[srcPlanBizAmount.PropertyName]));
-					bool flag3 = num3 > num4;
-					if (flag3)
+					decimal srcPlanTotal = entityDataObject2.Where((DynamicObject a) => Convert.ToString(a["FSRCLINKROWID"]) == linkId).Sum((DynamicObject a) => Convert.ToDecimal(a[srcPlanBizAmount.PropertyName]));
+					bool overSrcPlan = linkedTotal > srcPlanTotal;
+					if (overSrcPlan)
 					{
 						e.Cancel = true;
-						this.View.ShowMessage("当前单据数据明细相同关联行ID金额之和" + Math.Round(num3, 2) + "大于源单明细计划金额之和" + Math.Round(num4, 2) + "，请重新录入。", MessageBoxType.Notice);
+						this.View.ShowMessage("当前单据数据明细相同关联行ID金额之和" + Math.Round(linkedTotal, 2) + "大于源单明细计划金额之和" + Math.Round(srcPlanTotal, 2) + "，请重新录入。", MessageBoxType.Notice);
 					}
 				}
 			}
@@ -220,8 +220,8 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
 		protected virtual  bool IsCreditBusiness()
 		{
 			bool flag = Convert.ToBoolean(this.Model.GetValue("FIsCredit"));
-			bool flag2 = flag && this.FormId == "AP_PAYBILL";
-			return !flag2;
+			bool isCreditPayBill = flag && this.FormId == "AP_PAYBILL";
+			return !isCreditPayBill;
 		}
 
 		/// <summary>
@@ -235,8 +235,8 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
 			if (!flag)
 			{
 				string @value = this.View.Model.GetValue<string>("FSRCLINKROWID", row, "");
-				bool flag2 = !ObjectUtils.IsNullOrEmptyOrWhiteSpace(@value);
-				if (flag2)
+				bool hasSrcLinkId = !ObjectUtils.IsNullOrEmptyOrWhiteSpace(@value);
+				if (hasSrcLinkId)
 				{
 					// Rows with a source link ID are matched by that ID instead of by settle type,
 					// purpose and order.
@@ -251,94 +251,94 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
 					bool groupFlagBySysParam = this.GetGroupFlagBySysParam(this.Context, baseDataID2);
 					int entryRowCount = this.View.Model.GetEntryRowCount(this.BillSourceInfo.EntryKey);
 					string text = string.Empty;
-					bool flag3 = this.View.Model.DataObject.DynamicObjectType.Properties.Contains("SOURCESYSTEM");
-					if (flag3)
+					bool hasSourceSystemField = this.View.Model.DataObject.DynamicObjectType.Properties.Contains("SOURCESYSTEM");
+					if (hasSourceSystemField)
 					{
 						text = Convert.ToString(this.View.Model.DataObject["SOURCESYSTEM"]);
 					}
-					bool flag4 = this.View.Model.DataObject.DynamicObjectType.Properties.Contains("FSOURCESYSTEM");
-					if (flag4)
+					bool hasFSourceSystemField = this.View.Model.DataObject.DynamicObjectType.Properties.Contains("FSOURCESYSTEM");
+					if (hasFSourceSystemField)
 					{
 						text = Convert.ToString(this.View.Model.DataObject["FSOURCESYSTEM"]);
 					}
 					// Receipt bills keep their source type in FSRCBILLTYPEID. The other forms use
 					// FSOURCETYPE.
 					string propertyName = StringUtils.EqualsIgnoreCase(this.View.BusinessInfo.GetForm().Id, "AR_RECEIVEBILL") ? "FSRCBILLTYPEID" : "FSOURCETYPE";
-					object value2 = this.View.Model.GetValue(propertyName, row);
-					string value3 = ObjectUtils.IsNullOrEmptyOrWhiteSpace(value2) ? string.Empty : value2.ToString();
+					object srcTypeValue = this.View.Model.GetValue(propertyName, row);
+					string srcType = ObjectUtils.IsNullOrEmptyOrWhiteSpace(srcTypeValue) ? string.Empty : srcTypeValue.ToString();
 					// Grouped sales-order receipts and source system "7" are left untouched.
-					bool flag5 = groupFlagBySysParam && StringUtils.EqualsIgnoreCase(this.View.BusinessInfo.GetForm().Id, "AR_RECEIVEBILL") && StringUtils.EqualsIgnoreCase(value3, "SAL_SaleOrder");
-					if (!flag5)
+					bool isGroupedSaleOrder = groupFlagBySysParam && StringUtils.EqualsIgnoreCase(this.View.BusinessInfo.GetForm().Id, "AR_RECEIVEBILL") && StringUtils.EqualsIgnoreCase(srcType, "SAL_SaleOrder");
+					if (!isGroupedSaleOrder)
 					{
-						bool flag6 = text == "7";
-						if (!flag6)
+						bool isSourceSystem7 = text == "7";
+						if (!isSourceSystem7)
 						{
 							this.View.Model.GetValue<long>("FSRCMATERIALSEQ", row, 0L);
 							long srcorderEntryId = this.View.Model.GetValue<long>("FSRCORDERENTRYID", row, 0L);
 							long srcmaterId = this.View.Model.GetValue<long>("FSRCMATERIALID", row, 0L);
-							// text2 is the detail field holding the order number and text3 is the
+							// detailOrderNoKey is the detail field holding the order number and srcOrderNoKey is the
 							// source field. On forms outside the four listed, both stay empty.
 							string orderno = string.Empty;
-							string text2 = string.Empty;
-							string text3 = string.Empty;
-							bool flag7 = StringUtils.EqualsIgnoreCase(this.View.BusinessInfo.GetForm().Id, "AR_RECEIVEBILL");
-							if (flag7)
+							string detailOrderNoKey = string.Empty;
+							string srcOrderNoKey = string.Empty;
+							bool isReceiveBill = StringUtils.EqualsIgnoreCase(this.View.BusinessInfo.GetForm().Id, "AR_RECEIVEBILL");
+							if (isReceiveBill)
 							{
 								orderno = ((this.View.Model.GetValue<string>("FORDERBILLNO", row, null) == null) ? " " : this.View.Model.GetValue<string>("FORDERBILLNO", row, null));
-								text2 = "FSALEORDERNO";
-								text3 = "FORDERBILLNO";
+								detailOrderNoKey = "FSALEORDERNO";
+								srcOrderNoKey = "FORDERBILLNO";
 							}
-							bool flag8 = StringUtils.EqualsIgnoreCase(this.View.BusinessInfo.GetForm().Id, "AR_REFUNDBILL");
-							if (flag8)
+							bool isReceiveRefundBill = StringUtils.EqualsIgnoreCase(this.View.BusinessInfo.GetForm().Id, "AR_REFUNDBILL");
+							if (isReceiveRefundBill)
 							{
 								orderno = ((this.View.Model.GetValue<string>("FORDERBILLNO", row, null) == null) ? " " : this.View.Model.GetValue<string>("FORDERBILLNO", row, null));
-								text2 = "FSALEORDERNUMBER";
-								text3 = "FORDERBILLNO";
+								detailOrderNoKey = "FSALEORDERNUMBER";
+								srcOrderNoKey = "FORDERBILLNO";
 							}
-							bool flag9 = StringUtils.EqualsIgnoreCase(this.View.BusinessInfo.GetForm().Id, "AP_PAYBILL");
-							if (flag9)
+							bool isPayBill = StringUtils.EqualsIgnoreCase(this.View.BusinessInfo.GetForm().Id, "AP_PAYBILL");
+							if (isPayBill)
 							{
 								orderno = ((this.View.Model.GetValue<string>("FPURORDERNO", row, null) == null) ? " " : this.View.Model.GetValue<string>("FPURORDERNO", row, null));
-								text2 = "FPURCHASEORDERNO";
-								text3 = "FPURORDERNO";
+								detailOrderNoKey = "FPURCHASEORDERNO";
+								srcOrderNoKey = "FPURORDERNO";
 							}
-							bool flag10 = StringUtils.EqualsIgnoreCase(this.View.BusinessInfo.GetForm().Id, "AP_REFUNDBILL");
-							if (flag10)
+							bool isPayRefundBill = StringUtils.EqualsIgnoreCase(this.View.BusinessInfo.GetForm().Id, "AP_REFUNDBILL");
+							if (isPayRefundBill)
 							{
 								orderno = ((this.View.Model.GetValue<string>("FSRCPURCHASEORDERNO", row, null) == null) ? " " : this.View.Model.GetValue<string>("FSRCPURCHASEORDERNO", row, null));
-								text2 = "FPURCHASEORDERNUMBER";
-								text3 = "FSRCPURCHASEORDERNO";
+								detailOrderNoKey = "FPURCHASEORDERNUMBER";
+								srcOrderNoKey = "FSRCPURCHASEORDERNO";
 							}
 							Entity entity = this.View.BusinessInfo.GetEntity(this.BillRecPayBillInfo.FDETAILBILLENTRY);
 							DynamicObjectCollection entityDataObject = this.View.Model.GetEntityDataObject(entity);
 							IEnumerable<DynamicObject> source = from o in entityDataObject
-							where Convert.ToString(o[text2]) == orderno && Convert.ToInt64(o["FORDERENTRYID"]) == srcorderEntryId && Convert.ToInt64(o["FMATERIALID_id"]) == srcmaterId && srcmaterId > 0L
+							where Convert.ToString(o[detailOrderNoKey]) == orderno && Convert.ToInt64(o["FORDERENTRYID"]) == srcorderEntryId && Convert.ToInt64(o["FMATERIALID_id"]) == srcmaterId && srcmaterId > 0L
 							select o;
 							// Without grouping, more than one detail row for the same order, order
 							// entry and material is ambiguous, so nothing is copied.
-							bool flag11 = !groupFlagBySysParam && source.Count<DynamicObject>() > 1;
-							if (!flag11)
+							bool ambiguousDetail = !groupFlagBySysParam && source.Count<DynamicObject>() > 1;
+							if (!ambiguousDetail)
 							{
 								decimal d = 0m;
-								bool flag12 = groupFlagBySysParam;
-								if (flag12)
+								bool sumGrouped = groupFlagBySysParam;
+								if (sumGrouped)
 								{
 									// When grouping is on, the source amounts are totaled over all
 									// rows with the same settle type and purpose, and that total
 									// goes into the first matching detail row.
 									for (int i = 0; i < entryRowCount; i++)
 									{
-										string text4 = this.View.Model.GetValue<string>(text3, i, null);
-										bool flag13 = text4 != null;
-										if (flag13)
+										string srcOrderNo = this.View.Model.GetValue<string>(srcOrderNoKey, i, null);
+										bool hasSrcOrderNo = srcOrderNo != null;
+										if (hasSrcOrderNo)
 										{
-											this.View.Model.GetValue<string>(text3, i, null);
+											this.View.Model.GetValue<string>(srcOrderNoKey, i, null);
 										}
-										bool flag14 = baseDataID == this.View.Model.GetBaseDataID(this.BillSourceInfo.FSRCSETTLETYPEID, i);
-										if (flag14)
+										bool sameSettleType = baseDataID == this.View.Model.GetBaseDataID(this.BillSourceInfo.FSRCSETTLETYPEID, i);
+										if (sameSettleType)
 										{
-											bool flag15 = baseDataID3 == this.View.Model.GetBaseDataID("FPAYPURPOSEID", i);
-											if (flag15)
+											bool samePurpose = baseDataID3 == this.View.Model.GetBaseDataID("FPAYPURPOSEID", i);
+											if (samePurpose)
 											{
 												d += Convert.ToDecimal(this.View.Model.GetValue(this.BillSourceInfo.CurrentBizAmount, i));
 											}
@@ -353,11 +353,11 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
 									long baseDataID4 = this.View.Model.GetBaseDataID(this.BillMainDetailInfo.FSETTLETYPEID, j);
 									long baseDataID5 = this.View.Model.GetBaseDataID(this.BillMainDetailInfo.FPURPOSEID, j);
 									this.View.Model.GetBaseDataID("FCOSTID", j);
-									long value5 = this.View.Model.GetValue<long>("FORDERENTRYID", j, 0L);
-									long value6 = this.View.Model.GetValue<long>("FMATERIALID", j, 0L);
-									string text5 = (this.View.Model.GetValue<string>(text2, j, null) == null) ? " " : this.View.Model.GetValue<string>(text2, j, null);
-									bool flag16 = !groupFlagBySysParam;
-									if (flag16)
+									long detailOrderEntryId = this.View.Model.GetValue<long>("FORDERENTRYID", j, 0L);
+									long detailMaterialId = this.View.Model.GetValue<long>("FMATERIALID", j, 0L);
+									string detailOrderNo = (this.View.Model.GetValue<string>(detailOrderNoKey, j, null) == null) ? " " : this.View.Model.GetValue<string>(detailOrderNoKey, j, null);
+									bool notGrouped = !groupFlagBySysParam;
+									if (notGrouped)
 									{
 										// When ungrouped, d is re-read each pass from row j of the
 										// source entry, so the amount copied depends on the detail
@@ -366,13 +366,13 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
 									}
 									// Credit and borrowing-interest sources fill every detail row
 									// unconditionally.
-									bool flag17 = StringUtils.EqualsIgnoreCase(value3, "SC_Credit");
-									if (flag17)
+									bool isCreditSource = StringUtils.EqualsIgnoreCase(srcType, "SC_Credit");
+									if (isCreditSource)
 									{
 										this.View.Model.SetValue(this.BillMainDetailInfo.FBUSINESSAMOUNT, d, j);
 									}
-									bool flag18 = StringUtils.EqualsIgnoreCase(value3, "SC_BorrowInterest");
-									if (flag17 || flag18)
+									bool isBorrowInterestSource = StringUtils.EqualsIgnoreCase(srcType, "SC_BorrowInterest");
+									if (isCreditSource || isBorrowInterestSource)
 									{
 										this.View.Model.SetValue(this.BillMainDetailInfo.FBUSINESSAMOUNT, d, j);
 									}
@@ -380,24 +380,24 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
 									{
 										// Other sources need the same settle type. A purpose of 0
 										// on the source row matches any purpose.
-										bool flag19 = baseDataID != baseDataID4;
-										if (!flag19)
+										bool otherSettleType = baseDataID != baseDataID4;
+										if (!otherSettleType)
 										{
-											bool flag20 = baseDataID3 != 0L && baseDataID3 != baseDataID5;
-											if (!flag20)
+											bool otherPurpose = baseDataID3 != 0L && baseDataID3 != baseDataID5;
+											if (!otherPurpose)
 											{
-												bool flag21 = !groupFlagBySysParam;
-												if (flag21)
+												bool matchByOrder = !groupFlagBySysParam;
+												if (matchByOrder)
 												{
-													bool flag22 = value5 == srcorderEntryId && value6 == srcmaterId && StringUtils.EqualsIgnoreCase(text5, orderno);
-													if (flag22)
+													bool sameOrderRow = detailOrderEntryId == srcorderEntryId && detailMaterialId == srcmaterId && StringUtils.EqualsIgnoreCase(detailOrderNo, orderno);
+													if (sameOrderRow)
 													{
 														this.View.Model.SetValue(this.BillMainDetailInfo.FBUSINESSAMOUNT, d, j);
 														// Stops once the detail row with the same index as
 														// the edited row has been updated. Earlier matching
 														// rows are overwritten too.
-														bool flag24 = j == row;
-														if (flag24)
+														bool isEditedRow = j == row;
+														if (isEditedRow)
 														{
 															return;
 														}
