@@ -209,14 +209,14 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
         {
             DynamicObjectCollection dataObject = ((IDynamicFormModel)base.View.Model).DataObject[this._BillSourceInfo.EntryPropertyKey] as DynamicObjectCollection;
             string str = dataObject != null && dataObject.Count > 0 ? Convert.ToString(dataObject[0][this.BillSourceInfo.SourceTypePro]) : "";
-            // Only the first source row's type is checked. flag1 covers a refund bill whose source
+            // Only the first source row's type is checked. carryRefundRate covers a refund bill whose source
             // is the matching receipt or payment bill, when the organisation setting says to carry
             // the rate from the source bill.
-            bool flag1 = !ObjectUtils.IsNullOrEmptyOrWhiteSpace((object)str) && (StringUtils.EqualsIgnoreCase(str, "AP_PAYBILL") && StringUtils.EqualsIgnoreCase(this.FormId, "AP_REFUNDBILL") || StringUtils.EqualsIgnoreCase(str, "AR_RECEIVEBILL") && StringUtils.EqualsIgnoreCase(this.FormId, "AR_REFUNDBILL")) && GetIsCarryRateBySrcBill(base.Context, BillExtension.GetBaseDataID((IDynamicFormModel)base.View.Model, this.BillHeadInfo.FPAYORGID, 0));
-            bool flag2 = flag1 || StringUtils.EqualsIgnoreCase(str, "SC_RECEIVESETTLEBILL") && StringUtils.EqualsIgnoreCase(this.FormId, "AR_RECEIVEBILL");
+            bool carryRefundRate = !ObjectUtils.IsNullOrEmptyOrWhiteSpace((object)str) && (StringUtils.EqualsIgnoreCase(str, "AP_PAYBILL") && StringUtils.EqualsIgnoreCase(this.FormId, "AP_REFUNDBILL") || StringUtils.EqualsIgnoreCase(str, "AR_RECEIVEBILL") && StringUtils.EqualsIgnoreCase(this.FormId, "AR_REFUNDBILL")) && GetIsCarryRateBySrcBill(base.Context, BillExtension.GetBaseDataID((IDynamicFormModel)base.View.Model, this.BillHeadInfo.FPAYORGID, 0));
+            bool rateFromSource = carryRefundRate || StringUtils.EqualsIgnoreCase(str, "SC_RECEIVESETTLEBILL") && StringUtils.EqualsIgnoreCase(this.FormId, "AR_RECEIVEBILL");
             // When the rate comes from the source bill, the exchange rate is left alone. The
             // settlement rate is always refreshed.
-            if (!flag2)
+            if (!rateFromSource)
                 SingleSetChangeRate();
             SingleSetSettleRate();
 
@@ -447,9 +447,9 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
             long bizTypeSettle;
             DynamicObject bizTypeOppAccount;
             bool isChangedOppoAccount = this.GetSettleTypeAndAccountByBizType(out bizTypeSettle, out bizTypeOppAccount);
-            DynamicObject dynamicObject1 = this.View.Model.GetValue(this.BillMainDetailInfo.FSETTLETYPEID, row) as DynamicObject;
-            if (!ObjectUtils.IsNullOrEmpty(dynamicObject1)
-                && dynamicObject1["TYPE"].ToString().Equals(2.ToString()))
+            DynamicObject settleType = this.View.Model.GetValue(this.BillMainDetailInfo.FSETTLETYPEID, row) as DynamicObject;
+            if (!ObjectUtils.IsNullOrEmpty(settleType)
+                && settleType["TYPE"].ToString().Equals(2.ToString()))
             {//判断结算方式是否为网银
                 // The value returned by GetSettleTypeAndAccountByBizType is replaced here:
                 // accounts are updated only when the settlement type is online banking.
@@ -465,12 +465,12 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
                 this.UpdateAccountByBizType(bizTypeOppAccount, row);
                 // Accounts not matching the settlement method's account type may be cleared. When
                 // that type is blank, the id-based check is used instead.
-                if (DynamicObjectUtils.Contains(dynamicObject1, "FACCOUNTTYPE")
-                    && !ObjectUtils.IsNullOrEmptyOrWhiteSpace(Convert.ToString(dynamicObject1["FACCOUNTTYPE"])))
-                    this.IsClearFaccountIdBySetteles(Convert.ToString(dynamicObject1["FACCOUNTTYPE"]), row);
-                else if (dynamicObject1 != null)
+                if (DynamicObjectUtils.Contains(settleType, "FACCOUNTTYPE")
+                    && !ObjectUtils.IsNullOrEmptyOrWhiteSpace(Convert.ToString(settleType["FACCOUNTTYPE"])))
+                    this.IsClearFaccountIdBySetteles(Convert.ToString(settleType["FACCOUNTTYPE"]), row);
+                else if (settleType != null)
                 {
-                    this.IsClearFaccountIds(Convert.ToInt64(dynamicObject1["Id"]), row);
+                    this.IsClearFaccountIds(Convert.ToInt64(settleType["Id"]), row);
                 }
             }
         }
