@@ -37,14 +37,14 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
             }
             string value = "FOPPOSITEBANKACCOUNT";
             string text = "FOPPOSITECCOUNTNAME";
-            string value2 = "FOPPOSITEBANKNAME";
+            string bankNameKey = "FOPPOSITEBANKNAME";
             // The payment request bill stores the counterparty bank in per-row FEACH* fields
             // instead of the FOPPOSITE* fields used by the other bills.
             if (this.FormId.Equals("CN_PAYAPPLY"))
             {
                 value = "FEACHBANKACCOUNT";
                 text = "FEACHCCOUNTNAME";
-                value2 = "FEACHBANKNAME";
+                bankNameKey = "FEACHBANKNAME";
             }
             // An empty bank record clears every bank field this method can fill for the current
             // form, so no stale account stays on row i.
@@ -52,7 +52,7 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
             {
                 this.View.Model.SetValue(value, null, i);
                 this.View.Model.SetValue(text, null, i);
-                this.View.Model.SetValue(value2, null, i);
+                this.View.Model.SetValue(bankNameKey, null, i);
                 if (this.FormId.Equals("CN_PAYAPPLY"))
                 {
                     this.View.Model.SetValue("FBankDetail", null, i);
@@ -84,33 +84,33 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
             // The business unit type decides the property names to read: customer bank rows use
             // upper-case keys (BANKCODE, ACCOUNTNAME), while supplier, employee and other-unit
             // rows use BankCode/BankHolder.
-            string text2 = this.View.Model.GetValue(this.BillHeadInfo.FBUSINESSUNITTYPE).ToString();
-            if (StringUtils.EqualsIgnoreCase(text2, "BD_Supplier"))
+            string businessUnitType = this.View.Model.GetValue(this.BillHeadInfo.FBUSINESSUNITTYPE).ToString();
+            if (StringUtils.EqualsIgnoreCase(businessUnitType, "BD_Supplier"))
             {
                 this.View.Model.SetValue(value, System.Convert.ToString(fbankinfoList["BankCode"]), i);
                 this.View.Model.SetValue(text, System.Convert.ToString(fbankinfoList["BankHolder"]), i);
-                this.View.Model.SetValue(value2, System.Convert.ToString(fbankinfoList["OpenBankName"]), i);
+                this.View.Model.SetValue(bankNameKey, System.Convert.ToString(fbankinfoList["OpenBankName"]), i);
                 if (StringUtils.EqualsIgnoreCase(this.View.BusinessInfo.GetForm().Id, "CN_PAYAPPLY"))
                 {
                     this.View.Model.SetValue("FSwiftCode", System.Convert.ToString(fbankinfoList["SwiftCode"]), i);
                     this.View.Model.SetValue("FBankDetail", System.Convert.ToString(fbankinfoList["BankDetail_id"]), i);
                 }
             }
-            else if (StringUtils.EqualsIgnoreCase(text2, "BD_Customer"))
+            else if (StringUtils.EqualsIgnoreCase(businessUnitType, "BD_Customer"))
             {
                 this.View.Model.SetValue(value, System.Convert.ToString(fbankinfoList["BANKCODE"]), i);
                 this.View.Model.SetValue(text, System.Convert.ToString(fbankinfoList["ACCOUNTNAME"]), i);
-                this.View.Model.SetValue(value2, System.Convert.ToString(fbankinfoList["OPENBANKNAME"]), i);
+                this.View.Model.SetValue(bankNameKey, System.Convert.ToString(fbankinfoList["OPENBANKNAME"]), i);
                 if (StringUtils.EqualsIgnoreCase(this.View.BusinessInfo.GetForm().Id, "CN_PAYAPPLY"))
                 {
                     this.View.Model.SetValue("FBankDetail", System.Convert.ToString(fbankinfoList["BankDetail_id"]), i);
                 }
             }
-            else if (StringUtils.EqualsIgnoreCase(text2, "BD_Empinfo"))
+            else if (StringUtils.EqualsIgnoreCase(businessUnitType, "BD_Empinfo"))
             {
                 this.View.Model.SetValue(value, System.Convert.ToString(fbankinfoList["BankCode"]), i);
                 this.View.Model.SetValue(text, System.Convert.ToString(fbankinfoList["BankHolder"]), i);
-                this.View.Model.SetValue(value2, System.Convert.ToString(fbankinfoList["OpenBankName"]), i);
+                this.View.Model.SetValue(bankNameKey, System.Convert.ToString(fbankinfoList["OpenBankName"]), i);
                 if (StringUtils.EqualsIgnoreCase(this.View.BusinessInfo.GetForm().Id, "CN_PAYAPPLY"))
                 {
                     this.View.Model.SetValue("FBankDetail", System.Convert.ToString(fbankinfoList["BankDetail_id"]), i);
@@ -121,11 +121,11 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
                     this.View.Model.SetValue("FCertNum", System.Convert.ToString(fbankinfoList["CertNum"]), i);
                 }
             }
-            else if (StringUtils.EqualsIgnoreCase(text2, "FIN_OTHERS"))
+            else if (StringUtils.EqualsIgnoreCase(businessUnitType, "FIN_OTHERS"))
             {
                 this.View.Model.SetValue(value, System.Convert.ToString(fbankinfoList["BankCode"]), i);
                 this.View.Model.SetValue(text, System.Convert.ToString(fbankinfoList["BankHolder"]), i);
-                this.View.Model.SetValue(value2, System.Convert.ToString(fbankinfoList["OpenBankName"]), i);
+                this.View.Model.SetValue(bankNameKey, System.Convert.ToString(fbankinfoList["OpenBankName"]), i);
                 if (StringUtils.EqualsIgnoreCase(this.View.BusinessInfo.GetForm().Id, "CN_PAYAPPLY"))
                 {
                     this.View.Model.SetValue("FSwiftCode", System.Convert.ToString(fbankinfoList["SwiftCode"]), i);
@@ -165,7 +165,7 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
                     this.View.Model.SetValue("FDistrictCode", null, i);
                 }
                 // Only supplier and other-unit bank records supply a SWIFT code here.
-                if (StringUtils.EqualsIgnoreCase(text2, "BD_Supplier") || StringUtils.EqualsIgnoreCase(text2, "FIN_OTHERS"))
+                if (StringUtils.EqualsIgnoreCase(businessUnitType, "BD_Supplier") || StringUtils.EqualsIgnoreCase(businessUnitType, "FIN_OTHERS"))
                 {
                     this.View.Model.SetValue("FSwiftCode", System.Convert.ToString(fbankinfoList["SwiftCode"]), i);
                 }
@@ -174,7 +174,7 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
             // so the value from the bank record is the one left on the row.
             if (StringUtils.EqualsIgnoreCase(this.View.BusinessInfo.GetForm().Id, "CN_PAYAPPLY"))
             {
-                if (StringUtils.EqualsIgnoreCase(text2, "BD_Supplier") || StringUtils.EqualsIgnoreCase(text2, "FIN_OTHERS"))
+                if (StringUtils.EqualsIgnoreCase(businessUnitType, "BD_Supplier") || StringUtils.EqualsIgnoreCase(businessUnitType, "FIN_OTHERS"))
                 {
                     this.View.Model.SetValue("FSwiftCode", System.Convert.ToString(fbankinfoList["SwiftCode"]), i);
                 }
