@@ -92,15 +92,15 @@ namespace IxbeNo.FIN.Business.PlugIn
                 Entity entity = base.View.BusinessInfo.GetEntity("FEntityDetail");
                 DynamicObjectCollection entityDataObject = ((IDynamicFormModel)base.View.Model).GetEntityDataObject(entity);
                 decimal num = 0m;
-                decimal num2 = 0m;
+                decimal taxAmount = 0m;
                 num = entityDataObject.Sum((DynamicObject p) => Convert.ToDecimal(p["NOTAXAMOUNT"]));
-                num2 = entityDataObject.Sum((DynamicObject p) => Convert.ToDecimal(p[ArAPableBillEdit.FTAXAMOUNT_D]));
+                taxAmount = entityDataObject.Sum((DynamicObject p) => Convert.ToDecimal(p[ArAPableBillEdit.FTAXAMOUNT_D]));
                 ((IDynamicFormModel)base.View.Model).SetValue("FNoTaxAmount", num);
-                ((IDynamicFormModel)base.View.Model).SetValue("FTaxAmount", num2);
+                ((IDynamicFormModel)base.View.Model).SetValue("FTaxAmount", taxAmount);
                 // Read back after SetValue, so the total is built from the values the model holds.
                 object value = ((IDynamicFormModel)base.View.Model).GetValue("FTaxAmount");
-                object value2 = ((IDynamicFormModel)base.View.Model).GetValue("FNoTaxAmount");
-                ((IDynamicFormModel)base.View.Model).SetValue("FALLAMOUNT", Convert.ToDecimal(value) + Convert.ToDecimal(value2));
+                object noTaxAmountValue = ((IDynamicFormModel)base.View.Model).GetValue("FNoTaxAmount");
+                ((IDynamicFormModel)base.View.Model).SetValue("FALLAMOUNT", Convert.ToDecimal(value) + Convert.ToDecimal(noTaxAmountValue));
             }
         }
 
@@ -121,26 +121,26 @@ namespace IxbeNo.FIN.Business.PlugIn
         private void AutoCalculteRateAndAmountForHead(int curRowIndex)
         {
             decimal num = Convert.ToDecimal(((IDynamicFormModel)base.View.Model).GetValue(ArAPableBillEdit.FALLAMOUNTFOR));
-            decimal num2 = 0m;
-            decimal num3 = 0m;
+            decimal rowAmountFor = 0m;
+            decimal rowPayRate = 0m;
             decimal d = this.SumPayAmountForPlan("FEntityPlan", ArAPableBillEdit.FPAYAMOUNTFOR, true);
             decimal d2 = Convert.ToDecimal(((IDynamicFormModel)base.View.Model).GetValue(ArAPableBillEdit.FPAYAMOUNTFOR, curRowIndex));
-            num2 = num - d + d2;
+            rowAmountFor = num - d + d2;
             int entryRowCount = ((IDynamicFormModel)base.View.Model).GetEntryRowCount("FEntityPlan");
             for (int i = 0; i < entryRowCount; i++)
             {
-                num3 += Convert.ToDecimal(((IDynamicFormModel)base.View.Model).GetValue(ArAPableBillEdit.FPAYRATE, i));
+                rowPayRate += Convert.ToDecimal(((IDynamicFormModel)base.View.Model).GetValue(ArAPableBillEdit.FPAYRATE, i));
             }
             // The rate is 100 minus the sum of all rows, with the current row's own rate added
             // back as the amount is. The result is capped at 100 but
             // may go negative when rows exceed 100.
-            num3 = 100m - num3 + Convert.ToDecimal(((IDynamicFormModel)base.View.Model).GetValue(ArAPableBillEdit.FPAYRATE, curRowIndex));
-            num3 = ((num3 > 100m) ? 100m : num3);
+            rowPayRate = 100m - rowPayRate + Convert.ToDecimal(((IDynamicFormModel)base.View.Model).GetValue(ArAPableBillEdit.FPAYRATE, curRowIndex));
+            rowPayRate = ((rowPayRate > 100m) ? 100m : rowPayRate);
             ((IDynamicFormModel)base.View.Model).BeginIniti();
-            ((IDynamicFormModel)base.View.Model).SetValue(ArAPableBillEdit.FPAYAMOUNTFOR, num2, curRowIndex);
-            ((IDynamicFormModel)base.View.Model).SetValue(ArAPableBillEdit.FPAYRATE, num3, curRowIndex);
+            ((IDynamicFormModel)base.View.Model).SetValue(ArAPableBillEdit.FPAYAMOUNTFOR, rowAmountFor, curRowIndex);
+            ((IDynamicFormModel)base.View.Model).SetValue(ArAPableBillEdit.FPAYRATE, rowPayRate, curRowIndex);
             ((IDynamicFormView)base.View).UpdateView(ArAPableBillEdit.FPAYRATE, curRowIndex);
-            this.UpdateFieldValueForHeadPlan(curRowIndex, num2, true);
+            this.UpdateFieldValueForHeadPlan(curRowIndex, rowAmountFor, true);
             ((IDynamicFormModel)base.View.Model).EndIniti();
         }
     }
