@@ -148,13 +148,13 @@ namespace IxbeNo.FIN.Business.PlugIn
                     break;
                 case "FPRICEQTY":
                     {
-                        decimal num1 = Convert.ToDecimal(((IDynamicFormModel)this.View.
+                        decimal rowAllAmountFor = Convert.ToDecimal(((IDynamicFormModel)this.View.
                             Model).GetValue(FALLAMOUNTFOR_D, e.Row));
-                        decimal num2 = Convert.ToDecimal(((IDynamicFormModel)this.View.
+                        decimal rowTaxPrice = Convert.ToDecimal(((IDynamicFormModel)this.View.
                             Model).GetValue(FTAXPRICE, e.Row));
                         // A zero price or zero amount rebuilds the plan only when the payment
                         // condition's method is "3". Any other method leaves the plan unchanged.
-                        if (num2 == 0M || num1 == 0M)
+                        if (rowTaxPrice == 0M || rowAllAmountFor == 0M)
                         {
                             long thisBaseDataId = BillExtension.GetBaseDataID(
                                 (IDynamicFormModel)this.View.Model, "FPayConditon", 0);
