@@ -588,7 +588,7 @@ namespace IxbeNo.FIN.Business.PlugIn
             count = this.View.Model.GetEntryRowCount(FENTITYDETAIL);
 
             decimal modelAmount = new decimal(0);
-            decimal num3 = new decimal(0);
+            decimal rowAllAmount = new decimal(0);
             decimal notTaxAmountFor = new decimal(0);
             decimal notTaxAmount = new decimal(0);
             decimal taxAmountFor = new decimal(0);
@@ -616,13 +616,13 @@ namespace IxbeNo.FIN.Business.PlugIn
                 // converted directly at the rate.
                 if (modelAmount == taxAmountFor + notTaxAmountFor)
                 {
-                    num3 = Convert.ToDecimal(this.View.Model.GetValue(FTAXAMOUNT_D, i)) + Convert.ToDecimal(this.View.Model.GetValue(FNOTAXAMOUNT_D, i));
+                    rowAllAmount = Convert.ToDecimal(this.View.Model.GetValue(FTAXAMOUNT_D, i)) + Convert.ToDecimal(this.View.Model.GetValue(FNOTAXAMOUNT_D, i));
                 }
                 else
                 {
-                    num3 = modelAmount * exchangeRate;
+                    rowAllAmount = modelAmount * exchangeRate;
                 }
-                this.View.Model.SetValue(FALLAMOUNT_D, num3, i);
+                this.View.Model.SetValue(FALLAMOUNT_D, rowAllAmount, i);
 
                 //应收应付单的已归属暂估、暂估金额都要重新处理
                 this.View.Model.SetValue(FBUYIVINIQTY, iqty, i);
