@@ -83,15 +83,15 @@ namespace IxbeNo.FIN.Business.PlugIn
             // be checked for view permission on CN_BLENDDATA.
             foreach (string id in pkIds)
             {
-                DynamicObject obj1 = BusinessDataServiceHelper.LoadSingle(view.Context, id, view.BillBusinessInfo.GetDynamicObjectType());
-                if (!AccessServiceHelper.PermissionAuthExView(view.Context, view.OpenParameter.SubSystemId, "CN_BLENDDATA", Convert.ToInt64(obj1[blendInfo.ProOrgId])))
+                DynamicObject billObject = BusinessDataServiceHelper.LoadSingle(view.Context, id, view.BillBusinessInfo.GetDynamicObjectType());
+                if (!AccessServiceHelper.PermissionAuthExView(view.Context, view.OpenParameter.SubSystemId, "CN_BLENDDATA", Convert.ToInt64(billObject[blendInfo.ProOrgId])))
                 {
                     // Bills the user may not view are only recorded by organisation name, so the
                     // opened list can report which organisations were left out.
-                    noPermissionNames.Add(Convert.ToString((obj1[blendInfo.ProOrg] as DynamicObject)["Name"]));
+                    noPermissionNames.Add(Convert.ToString((billObject[blendInfo.ProOrg] as DynamicObject)["Name"]));
                     continue;
                 }
-                permissionOrgs.Add(obj1);
+                permissionOrgs.Add(billObject);
             }
             // Several bills can share one organisation, so names are de-duplicated before being
             // shown; for example, three bills under one org give one name.
