@@ -1982,10 +1982,10 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
         {
             if (data.DynamicObjectType.Properties.ContainsKey("FSpecialQTY"))
             {
-                decimal value1 = Convert.ToDecimal(data[fieldName]);
-                decimal value2 = Convert.ToDecimal(data["FSpecialQTY"]);
+                decimal writeQty = Convert.ToDecimal(data[fieldName]);
+                decimal specialQty = Convert.ToDecimal(data["FSpecialQTY"]);
                 // Adds the special-match quantity to the field value.
-                object sumValue = (value1 + value2);
+                object sumValue = (writeQty + specialQty);
                 object showValue = GetValueWithScale(sumValue, Convert.ToInt16(data["FBASICUNITIDDigits"]));
                 // The value is first set rounded to the unit digits and then set again unrounded.
                 // The model therefore keeps full precision after the rounded value is applied.
@@ -2006,9 +2006,9 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
         {
             if (data.DynamicObjectType.Properties.ContainsKey("FSpecialAmountFor"))
             {
-                decimal value1 = Convert.ToDecimal(data[fieldName]);
-                decimal value2 = Convert.ToDecimal(data["FSpecialAmountFor"]);
-                object sumValue = (value1 + value2);
+                decimal writeAmount = Convert.ToDecimal(data[fieldName]);
+                decimal specialAmount = Convert.ToDecimal(data["FSpecialAmountFor"]);
+                object sumValue = (writeAmount + specialAmount);
                 object showValue = GetValueWithScale(sumValue, Convert.ToInt16(data["FAmountDigits"]));
                 // Same two-step set as the quantity version, rounding with FAmountDigits.
                 this.View.Model.SetValue(key, showValue, row);
