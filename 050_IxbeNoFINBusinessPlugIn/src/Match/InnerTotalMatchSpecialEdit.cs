@@ -303,8 +303,7 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
             _businessInfo = (BusinessInfo)ObjectUtils.CreateCopy(base.View.OpenParameter.FormMetaData.BusinessInfo);
             _businessInfo.Add(CreateIntField(DebitEntryKey, "FEntryId"));
             _businessInfo.Add(CreateIntField(CreditEntryKey, "FEntryId"));
-            MatchFieldConfig[] array2 = array;
-            foreach (MatchFieldConfig fieldConfig in array2)
+            foreach (MatchFieldConfig fieldConfig in array)
             {
                 // Fields listed in showBaseField are cloned from the existing metadata field so
                 // that they keep its type and settings. All other fields are built from scratch.
@@ -448,8 +447,8 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
         {
             string dataIndex = "";
             List<string> list = new List<string>();
-            List<string> list2 = new List<string>();
-            List<string> list3 = new List<string>();
+            List<string> amountFieldKeys = new List<string>();
+            List<string> priceFieldKeys = new List<string>();
             foreach (string qTYField in QTYFields)
             {
                 // The keys are upper-cased because they are compared against the grid's dataIndex
@@ -458,11 +457,11 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
             }
             foreach (string amountField in AmountFields)
             {
-                list2.Add((amountField + suffix).ToUpperInvariant());
+                amountFieldKeys.Add((amountField + suffix).ToUpperInvariant());
             }
             foreach (string priceField in PriceFields)
             {
-                list3.Add((priceField + suffix).ToUpperInvariant());
+                priceFieldKeys.Add((priceField + suffix).ToUpperInvariant());
             }
             JSONObject jSONObject = layoutInfo.GetEntityAppearance(entryKey).CreateControl();
             jSONObject.Put("primaryKey", "FIndex");
@@ -486,13 +485,13 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
                     // Assumes every column that has an appearance also has an editor object. A
                     // null editor would throw when a precision key is put on it.
                     JSONObject jSONObject2 = (JSONObject)item["editor"];
-                    if (list.Contains(dataIndex) || list2.Contains(dataIndex))
+                    if (list.Contains(dataIndex) || amountFieldKeys.Contains(dataIndex))
                     {
                         jSONObject2.Put("precisionField", fieldAppearance.Field.ControlFieldKey);
                         jSONObject2.Put("precisionIndex", 1);
                         continue;
                     }
-                    if (list3.Contains(dataIndex))
+                    if (priceFieldKeys.Contains(dataIndex))
                     {
                         jSONObject2.Put("precisionField", fieldAppearance.Field.ControlFieldKey);
                         jSONObject2.Put("precisionIndex", 2);
@@ -648,9 +647,9 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
             }
             string text = filterPara.CustomFilter["FSETTLEORGID"].ToString();
             string[] array = text.Split(',');
-            foreach (string text2 in array)
+            foreach (string orgIdText in array)
             {
-                long orgId = Convert.ToInt64(text2);
+                long orgId = Convert.ToInt64(orgIdText);
                 if (!orgs.Any((long p) => p == orgId))
                 {
                     orgs.Add(orgId);
@@ -1137,17 +1136,17 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
         protected DynamicObjectCollection GetOrganization(Context ctx, List<long> lstAllOrgIDS)
         {
             List<EnumItem> list = new List<EnumItem>();
-            List<SelectorItemInfo> list2 = new List<SelectorItemInfo>();
-            list2.Add(new SelectorItemInfo("FORGID"));
-            list2.Add(new SelectorItemInfo("FNUMBER"));
-            list2.Add(new SelectorItemInfo("FNAME"));
+            List<SelectorItemInfo> orgSelectItems = new List<SelectorItemInfo>();
+            orgSelectItems.Add(new SelectorItemInfo("FORGID"));
+            orgSelectItems.Add(new SelectorItemInfo("FNUMBER"));
+            orgSelectItems.Add(new SelectorItemInfo("FNAME"));
 
             string settleInFilter = GetSettleInFilter("FORGID", lstAllOrgIDS);
             settleInFilter += $" AND FORGFUNCTIONS LIKE '%{107L.ToString()}%' ";
             QueryBuilderParemeter obj = new QueryBuilderParemeter
             {
                 FormId = "ORG_Organizations",
-                SelectItems = list2,
+                SelectItems = orgSelectItems,
                 FilterClauseWihtKey = settleInFilter
             };
             DynamicObjectCollection dynamicObjectCollection = QueryServiceHelper.GetDynamicObjectCollection(base.Context, obj);
@@ -1224,8 +1223,7 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
             // Starts at DateTime.MinValue, so if no org contributes, the floor is MinValue and
             // FGenDate is left unchanged.
             DateTime dateTime = default(DateTime);
-            string[] array2 = array;
-            foreach (string s in array2)
+            foreach (string s in array)
             {
                 long orgId = Convert.ToInt64(s);
                 // An org that is outside the user's settlement-org permissions or has no date is
