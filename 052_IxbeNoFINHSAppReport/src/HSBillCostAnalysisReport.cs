@@ -59,7 +59,7 @@ namespace IxbeNo.FIN.HS.App.Report
             header.AddChild("FCOMPPRICE", new LocaleValue(ResManager.LoadKDString("对比单价", "003203000017293", SubSystemType.FI, new object[0]), this.Context.UserLocale.LCID), SqlStorageType.SqlDecimal, true);
             header.AddChild("FCOMPAMOUNT", new LocaleValue(ResManager.LoadKDString("对比金额", "003203000017294", SubSystemType.FI, new object[0]), this.Context.UserLocale.LCID), SqlStorageType.SqlDecimal, true);
             header.AddChild("FDIFFAMOUNT", new LocaleValue(ResManager.LoadKDString("差异金额", "003203000017295", SubSystemType.FI, new object[0]), this.Context.UserLocale.LCID), SqlStorageType.SqlDecimal, true);
-            List<DecimalControlField> list3 = new List<DecimalControlField> {
+            List<DecimalControlField> decimalControlFields = new List<DecimalControlField> {
                 new DecimalControlField { ByDecimalControlFieldName = "FBASEQTY", DecimalControlFieldName = "FQTYDIGITS" },
                 new DecimalControlField { ByDecimalControlFieldName = "FPRICE", DecimalControlFieldName = "FPRICEDIGITS" },
                 new DecimalControlField { ByDecimalControlFieldName = "FAMOUNT", DecimalControlFieldName = "FAMOUNTDIGITS" },
@@ -68,7 +68,7 @@ namespace IxbeNo.FIN.HS.App.Report
                 new DecimalControlField { ByDecimalControlFieldName = "FCOMPAMOUNT", DecimalControlFieldName = "FAMOUNTDIGITS" },
                 new DecimalControlField { ByDecimalControlFieldName = "FDIFFAMOUNT", DecimalControlFieldName = "FAMOUNTDIGITS" }
             };
-            this.ReportProperty.DecimalControlFieldList = list3;
+            this.ReportProperty.DecimalControlFieldList = decimalControlFields;
             return header;
         }
 
