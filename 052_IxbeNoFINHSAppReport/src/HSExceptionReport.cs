@@ -92,19 +92,19 @@ namespace IxbeNo.FIN.HS.App.Report
 				ByDecimalControlFieldName = "FQty",
 				DecimalControlFieldName = "FQTYDIGITS"
 			};
-			DecimalControlField item2 = new DecimalControlField
+			DecimalControlField priceDigitsField = new DecimalControlField
 			{
 				ByDecimalControlFieldName = "FPrice",
 				DecimalControlFieldName = "FPRICEDIGITS"
 			};
-			DecimalControlField item3 = new DecimalControlField
+			DecimalControlField amountDigitsField = new DecimalControlField
 			{
 				ByDecimalControlFieldName = "FAmount",
 				DecimalControlFieldName = "FDIGITS"
 			};
 			list.Add(item);
-			list.Add(item2);
-			list.Add(item3);
+			list.Add(priceDigitsField);
+			list.Add(amountDigitsField);
 			base.ReportProperty.DecimalControlFieldList = list;
 		}
 		/// <summary>
@@ -244,16 +244,16 @@ namespace IxbeNo.FIN.HS.App.Report
 					// exists-subqueries on the temp table get a usable plan.
 					CommonFunction.GetAnalyzeTableStat(base.Context, text);
 					string tableName3 = this.CreateExceptionTableSql();
-					string text2 = DBUtils.CreateSessionTemplateTable(base.Context, "TM_HS_ExceptionTempData", tableName3);
-					this.InsertException(text2, text, customFilter, filter);
-					this.InsertSum(filter, text2, customFilter);
-					CommonFunction.GetAnalyzeTableStat(base.Context, text2);
+					string exceptionTable = DBUtils.CreateSessionTemplateTable(base.Context, "TM_HS_ExceptionTempData", tableName3);
+					this.InsertException(exceptionTable, text, customFilter, filter);
+					this.InsertSum(filter, exceptionTable, customFilter);
+					CommonFunction.GetAnalyzeTableStat(base.Context, exceptionTable);
 					// The result table is filled from the second temp table, then cleaned up in
 					// place. Both temp tables and any aux-property table built along the way are
 					// dropped last, because the final select still reads from them.
-					this.TurnTempleDataToTable(filter, text, text2, tableName, base.UserPriceDigit, base.UserAmountDigit);
+					this.TurnTempleDataToTable(filter, text, exceptionTable, tableName, base.UserPriceDigit, base.UserAmountDigit);
 					this.AfterCreateExceptTempTable(tableName);
-					DBUtils.DropSessionTemplateTable(base.Context, text2);
+					DBUtils.DropSessionTemplateTable(base.Context, exceptionTable);
 					DBUtils.DropSessionTemplateTable(base.Context, text);
 					// The aux-property table is only created when the filter used aux-property
 					// fields and no cache table was available. Otherwise the field stays empty and
@@ -352,9 +352,9 @@ namespace IxbeNo.FIN.HS.App.Report
 				}
 				List<string> list = (from k in dictionary.Where((KeyValuePair<string, string> i) => i.Key.StartsWith("$$FAidPropertyId")).Select((KeyValuePair<string, string> k) => k.Key.Replace("$$FAidPropertyId", "FASSIPROPID")).Distinct<string>()
 				select k).ToList<string>();
-				foreach (string text2 in list)
+				foreach (string auxPropColumn in list)
 				{
-					stringBuilder2.AppendFormat(",isnull(ASSITS.{0},N' ') {0} ", text2);
+					stringBuilder2.AppendFormat(",isnull(ASSITS.{0},N' ') {0} ", auxPropColumn);
 				}
 				stringBuilder3.AppendFormat("  LEFT JOIN {0} ASSITS ON ASSITS.FASSIPROPID = temp.FAidPropertyId ", auxPropCacheTable.Item1 ? auxPropCacheTable.Item2 : this.assiPropSpliteTable);
 				// The rewrite applies to the outer where clause. That clause sees the FASSIPROPID
