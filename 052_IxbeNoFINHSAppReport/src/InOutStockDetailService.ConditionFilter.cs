@@ -233,18 +233,18 @@ namespace IxbeNo.FIN.HS.App.Report
                 }
             }
             DynamicObject dynamicObject = filterParam.CustomFilter["MATERIALID"] as DynamicObject;
-            DynamicObject dynamicObject2 = filterParam.CustomFilter["ENDMATERIALID"] as DynamicObject;
+            DynamicObject endMaterial = filterParam.CustomFilter["ENDMATERIALID"] as DynamicObject;
             StringBuilder stringBuilder3 = new StringBuilder();
-            if (dynamicObject != null || dynamicObject2 != null)
+            if (dynamicObject != null || endMaterial != null)
             {
                 stringBuilder3.AppendFormat(" select FMATERIALID from {0} where 1 = 1 ", "t_bd_Material");
                 if (dynamicObject != null)
                 {
                     stringBuilder3.AppendFormat(" and FNUMBER >= N'{0}'", Convert.ToString(dynamicObject["Number"]).Replace("'", "''"));
                 }
-                if (dynamicObject2 != null)
+                if (endMaterial != null)
                 {
-                    stringBuilder3.AppendFormat(" and FNUMBER <= N'{0}'", Convert.ToString(dynamicObject2["Number"]).Replace("'", "''"));
+                    stringBuilder3.AppendFormat(" and FNUMBER <= N'{0}'", Convert.ToString(endMaterial["Number"]).Replace("'", "''"));
                 }
             }
             Tuple<bool, string> auxPropCacheTable = AppServiceContext.GetService<IAuxPropCacheService>().GetAuxPropCacheTable(base.Context);
@@ -334,25 +334,25 @@ namespace IxbeNo.FIN.HS.App.Report
                     int num = filterParam.FilterString.IndexOf("$$FASSIPROPERTYID");
                     while (num > -1)
                     {
-                        int num2 = filterParam.FilterString.IndexOf(" ", num);
-                        int num3 = filterParam.FilterString.IndexOf(",", num);
-                        if (num3 < num2 && num3 > -1)
+                        int propKeyEnd = filterParam.FilterString.IndexOf(" ", num);
+                        int commaPos = filterParam.FilterString.IndexOf(",", num);
+                        if (commaPos < propKeyEnd && commaPos > -1)
                         {
-                            num2 = num3;
+                            propKeyEnd = commaPos;
                         }
-                        if (num2 <= -1)
+                        if (propKeyEnd <= -1)
                         {
                             break;
                         }
-                        string item = filterParam.FilterString.Substring(num, num2 - num);
+                        string item = filterParam.FilterString.Substring(num, propKeyEnd - num);
                         list.Add(item.Replace("$$FASSIPROPERTYID", "FASSIPROPID"));
-                        num = filterParam.FilterString.IndexOf("$$FASSIPROPERTYID", num2);
+                        num = filterParam.FilterString.IndexOf("$$FASSIPROPERTYID", propKeyEnd);
                     }
                     list = list.Distinct<string>().ToList<string>();
                     StringBuilder stringBuilder6 = new StringBuilder();
-                    foreach (string text2 in list)
+                    foreach (string auxPropColumn in list)
                     {
-                        stringBuilder6.AppendFormat(",isnull(ASSITS.{0},N' ') {0} ", text2);
+                        stringBuilder6.AppendFormat(",isnull(ASSITS.{0},N' ') {0} ", auxPropColumn);
                     }
                     stringBuilder.Append(stringBuilder6.ToString());
                     stringBuilder2.AppendFormat("  LEFT JOIN {0} ASSITS ON ASSITS.FASSIPROPID = dime.FAUXPROPID ", auxPropCacheTable.Item1 ? auxPropCacheTable.Item2 : this.assiPropSpliteTable);
