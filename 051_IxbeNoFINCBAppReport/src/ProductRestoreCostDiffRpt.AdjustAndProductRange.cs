@@ -66,7 +66,7 @@ namespace IxbeNo.FIN.CB.App.Report
                 ToDiffAdj = (decimal)m["ToDiffAdj"]
             }).ToList();
             sbsql.Clear();
-            foreach (var item0 in defSM0List)
+            foreach (var subMatAdjust in defSM0List)
             {
                 sbsql.Clear();
                 sbsql.AppendFormat(" UPDATE {0} SET FCURRCOSTAMOUNT=(FCURRCOSTAMOUNT + @ToCurrAdj) \n ", strTempTable);
@@ -88,16 +88,16 @@ namespace IxbeNo.FIN.CB.App.Report
                 // The adjusted values and the key each go in twice under different names, because
                 // the subquery refers to its own copies of the parameters.
                 dtrAcctInitBo.Add((new SqlObject(sbsql.ToString(), new List<SqlParam> {
-                                new SqlParam("@ToCurrAdj",KDDbType.Decimal,item0.ToCurrAdj),
-                                new SqlParam("@ToCurrAdj1",KDDbType.Decimal,item0.ToCurrAdj),
-                                new SqlParam("@ToDiffAdj",KDDbType.Decimal,item0.ToDiffAdj),
-                                new SqlParam("@ToDiffAdj1",KDDbType.Decimal,item0.ToDiffAdj),
-                                new SqlParam("@FPRODUCTID", KDDbType.Int64, item0.Prod),
-                    									new SqlParam("@FCOSTITEMID", KDDbType.Int64, item0.CostItem),
-                                           new SqlParam("@FMATERIALID",KDDbType.Int64,item0.Mat),
-                   									new SqlParam("@FPRODUCTID1", KDDbType.Int64, item0.Prod),
-                    									new SqlParam("@FCOSTITEMID1", KDDbType.Int64, item0.CostItem),
-                                           new SqlParam("@FMATERIALID1",KDDbType.Int64,item0.Mat)
+                                new SqlParam("@ToCurrAdj",KDDbType.Decimal,subMatAdjust.ToCurrAdj),
+                                new SqlParam("@ToCurrAdj1",KDDbType.Decimal,subMatAdjust.ToCurrAdj),
+                                new SqlParam("@ToDiffAdj",KDDbType.Decimal,subMatAdjust.ToDiffAdj),
+                                new SqlParam("@ToDiffAdj1",KDDbType.Decimal,subMatAdjust.ToDiffAdj),
+                                new SqlParam("@FPRODUCTID", KDDbType.Int64, subMatAdjust.Prod),
+                    									new SqlParam("@FCOSTITEMID", KDDbType.Int64, subMatAdjust.CostItem),
+                                           new SqlParam("@FMATERIALID",KDDbType.Int64,subMatAdjust.Mat),
+                   									new SqlParam("@FPRODUCTID1", KDDbType.Int64, subMatAdjust.Prod),
+                    									new SqlParam("@FCOSTITEMID1", KDDbType.Int64, subMatAdjust.CostItem),
+                                           new SqlParam("@FMATERIALID1",KDDbType.Int64,subMatAdjust.Mat)
                 })));
             }
             FINDBUtils.ExecuteBatchWithTime(this.Context, dtrAcctInitBo);
@@ -146,7 +146,7 @@ namespace IxbeNo.FIN.CB.App.Report
                 ToDiffAdj = (decimal)m["ToDiffAdj"]
             }).ToList();
             sbsql.Clear();
-            foreach (var item0 in defSM0List)
+            foreach (var expenseAdjust in defSM0List)
             {
                 sbsql.Clear();
                 sbsql.AppendFormat(" UPDATE {0} SET FCURRCOSTAMOUNT=(FCURRCOSTAMOUNT + @ToCurrAdj) \n ", strTempTable);
@@ -167,14 +167,14 @@ namespace IxbeNo.FIN.CB.App.Report
                 sbsql.AppendFormat(" ORDER BY FCURRCOSTAMOUNT DESC ");
                 sbsql.AppendFormat(")");
                 dtrAcctInitBo.Add((new SqlObject(sbsql.ToString(), new List<SqlParam> {
-                                new SqlParam("@ToCurrAdj",KDDbType.Decimal,item0.ToCurrAdj),
-                                new SqlParam("@ToCurrAdj1",KDDbType.Decimal,item0.ToCurrAdj),
-                                new SqlParam("@ToDiffAdj",KDDbType.Decimal,item0.ToDiffAdj),
-                                new SqlParam("@ToDiffAdj1",KDDbType.Decimal,item0.ToDiffAdj),
-                                new SqlParam("@FPRODUCTID", KDDbType.Int64, item0.Prod),
-                    									new SqlParam("@FCOSTITEMID", KDDbType.Int64, item0.CostItem),
-				                    new SqlParam("@FPRODUCTID1", KDDbType.Int64, item0.Prod),
-                    									new SqlParam("@FCOSTITEMID1", KDDbType.Int64, item0.CostItem)
+                                new SqlParam("@ToCurrAdj",KDDbType.Decimal,expenseAdjust.ToCurrAdj),
+                                new SqlParam("@ToCurrAdj1",KDDbType.Decimal,expenseAdjust.ToCurrAdj),
+                                new SqlParam("@ToDiffAdj",KDDbType.Decimal,expenseAdjust.ToDiffAdj),
+                                new SqlParam("@ToDiffAdj1",KDDbType.Decimal,expenseAdjust.ToDiffAdj),
+                                new SqlParam("@FPRODUCTID", KDDbType.Int64, expenseAdjust.Prod),
+                    									new SqlParam("@FCOSTITEMID", KDDbType.Int64, expenseAdjust.CostItem),
+				                    new SqlParam("@FPRODUCTID1", KDDbType.Int64, expenseAdjust.Prod),
+                    									new SqlParam("@FCOSTITEMID1", KDDbType.Int64, expenseAdjust.CostItem)
                 })));
             }
             FINDBUtils.ExecuteBatchWithTime(this.Context, dtrAcctInitBo);
@@ -371,10 +371,10 @@ namespace IxbeNo.FIN.CB.App.Report
 
             DataTable dtnull = new DataTable(strProductRangeTable);
             dtnull.Columns.Add(new DataColumn("FPRODUCTID", typeof(long)));
-            foreach (var item0 in dictProdRange.Keys)
+            foreach (var rangeProductId in dictProdRange.Keys)
             {
                 DataRow drnew = dtnull.NewRow();
-                drnew["FPRODUCTID"] = item0; //批量插入数据
+                drnew["FPRODUCTID"] = rangeProductId; //批量插入数据
                 dtnull.Rows.Add(drnew);
             }
             // Bulk insert fills the range table before the second query runs. That query uses it
