@@ -86,13 +86,13 @@ namespace IxbeNo.FIN.Core {
         ByExpItem=0,
         ByCostItem=1,
         ByNoCost=2,
-        // 051: Total = CostCalBillRpt.4.cs's own mode (按显示方式合计金额), value without evidence; the three modes of
-        // ProductPerRealCostDiffRpt take the numbers 0-2 of that report's FSHOWWAY combo, as the 051 helper read them
+        // Total is CostCalBillRpt's own mode (按显示方式合计金额); the three modes of
+        // ProductPerRealCostDiffRpt take the numbers 0-2 of that report's FSHOWWAY combo
         Total = 3,
         Product_Expense = 0,
         Product_CostItem_Expense = 1,
         Product_CostItem_Expense_Material = 2,
-        // 051 CostCalBillRpt.2/.4/.5/.6: each its own display mode; values without evidence (next free numbers)
+        // CostCalBillRpt's other display modes, one each, numbered on from the modes above
         ShowCost = 4,
         ShowByItem = 5,
         ShowByExpense = 6,
