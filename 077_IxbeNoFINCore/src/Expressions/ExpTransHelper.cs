@@ -83,15 +83,14 @@ namespace IxbeNo.FIN.Core.Expressions
                 string[] array = CalcExprParser.GetExprVariables(formula);
                 Dictionary<string, string> dictionary = new Dictionary<string, string>();
                 int num = 1;
-                string[] array2 = array;
-                for (int i = 0; i < array2.Length; i++)
+                for (int i = 0; i < array.Length; i++)
                 {
-                    string text2 = array2[i];
-                    string text3 = string.Format("###{0}###", num.ToString());
-                    dictionary.Add(text3, "{" + text2 + "}");
+                    string exprVariable = array[i];
+                    string varToken = string.Format("###{0}###", num.ToString());
+                    dictionary.Add(varToken, "{" + exprVariable + "}");
                     // Replace acts on every occurrence, including within longer variable names
                     // that were not yet replaced.
-                    str = str.Replace(text2, text3);
+                    str = str.Replace(exprVariable, varToken);
                     num++;
                 }
                 foreach (KeyValuePair<string, string> current in dictionary)
