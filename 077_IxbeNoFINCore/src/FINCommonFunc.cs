@@ -895,9 +895,9 @@ namespace IxbeNo.FIN.Core
                 }
             }
             List<JoinBillMatch> list = matchBillEntrys.Where((JoinBillMatch r) => ivEntryInfo.Keys.Contains(r.EntryId) && ivEntryInfo[r.EntryId] >= 0m).OrderBy((JoinBillMatch r) => r.MatchQty).ToList<JoinBillMatch>();
-            List<JoinBillMatch> list2 = matchBillEntrys.Where((JoinBillMatch r) => ivEntryInfo.Keys.Contains(r.EntryId) && ivEntryInfo[r.EntryId] < 0m).OrderByDescending((JoinBillMatch r) => r.MatchQty).ToList<JoinBillMatch>();
-            list.AddRange(list2);
-            int positiveCount = list2.Count((JoinBillMatch r) => r.MatchQty > 0m);
+            List<JoinBillMatch> negativeMatches = matchBillEntrys.Where((JoinBillMatch r) => ivEntryInfo.Keys.Contains(r.EntryId) && ivEntryInfo[r.EntryId] < 0m).OrderByDescending((JoinBillMatch r) => r.MatchQty).ToList<JoinBillMatch>();
+            list.AddRange(negativeMatches);
+            int positiveCount = negativeMatches.Count((JoinBillMatch r) => r.MatchQty > 0m);
             isRedToBlue = (positiveCount > 0 && redKeys.Count > 0);
             return list;
         }
@@ -1092,19 +1092,19 @@ namespace IxbeNo.FIN.Core
             string text = string.Empty;
             bool flag = SMSServiceHelper.DoSMSValidate(ctxt, View, funTitle, ref text, delegate (FormResult result)
             {
-                bool flag3 = result.ReturnData == null;
-                if (!flag3)
+                bool noReturnData = result.ReturnData == null;
+                if (!noReturnData)
                 {
                     bCancel = !(bool)result.ReturnData;
-                    bool flag4 = bCancel;
-                    if (!flag4)
+                    bool auditCancelled = bCancel;
+                    if (!auditCancelled)
                     {
                         View.InvokeFormOperation("Audit");
                     }
                 }
             });
-            bool flag2 = !flag;
-            if (flag2)
+            bool validateFailed = !flag;
+            if (validateFailed)
             {
                 View.ShowErrMessage(text, "", MessageBoxType.Notice);
             }
