@@ -1743,18 +1743,18 @@ namespace IxbeNo.FIN.Core
 
                 foreach (var item in needMovedNodes)
                 {
-                    foreach (var item1 in childFatherRelations[item])
+                    foreach (var father in childFatherRelations[item])
                     {
-                        if (fatherChildRelationDic.ContainsKey(item1) && fatherChildRelationDic[item1].Contains(item))
+                        if (fatherChildRelationDic.ContainsKey(father) && fatherChildRelationDic[father].Contains(item))
                         {
-                            fatherChildRelationDic[item1].Remove(item);
+                            fatherChildRelationDic[father].Remove(item);
                         }
-                        // This runs even when the first check failed. item1 always exists here
+                        // This runs even when the first check failed. father always exists here
                         // because leaves are only ever attached to keys of fatherChilds, and only
                         // removed once.
-                        if (fatherChildRelationDic[item1].Count == 0)
+                        if (fatherChildRelationDic[father].Count == 0)
                         {
-                            fatherChildRelationDic.Remove(item1);
+                            fatherChildRelationDic.Remove(father);
                         }
                     }
                     allNodes.Remove(item);
