@@ -155,13 +155,13 @@ namespace IxbeNo.FIN.AR.App.Core
             // The first day of the following month minus one day gives the last day of billDate's
             // month, for example the 30th in a 30-day month.
             DateTime dt = billDate.AddMonths(1);
-            DateTime dt2 = Convert.ToDateTime(dt.ToString("yyyy-MM-01")).AddDays(-1.0);
+            DateTime monthEnd = Convert.ToDateTime(dt.ToString("yyyy-MM-01")).AddDays(-1.0);
             switch (endMonthType)
             {
                 case 1:
                     // Type 1 counts back dayToEndMonth days from the calendar month end. For
                     // example, 5 days back from the 30th gives the 25th.
-                    result = DateTimeFormatUtils.ToString(dt2.AddDays((double)(-(double)dayToEndMonth)));
+                    result = DateTimeFormatUtils.ToString(monthEnd.AddDays((double)(-(double)dayToEndMonth)));
                     break;
                 case 2:
                     // When no period end was found, type 2 yields an empty string.
@@ -218,14 +218,14 @@ namespace IxbeNo.FIN.AR.App.Core
                     case 1:
                         {
                             int days = (billDate - dateTime).Days;
-                            int num2 = (billDate - dateTime2).Days * -1;
-                            if (days > num2)
+                            int daysToNext = (billDate - dateTime2).Days * -1;
+                            if (days > daysToNext)
                             {
                                 result = DateTimeFormatUtils.ToString(dateTime2);
                             }
                             else
                             {
-                                if (days < num2)
+                                if (days < daysToNext)
                                 {
                                     result = DateTimeFormatUtils.ToString(dateTime);
                                 }
