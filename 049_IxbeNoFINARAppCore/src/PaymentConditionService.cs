@@ -72,10 +72,10 @@ namespace IxbeNo.FIN.AR.App.Core
             Decimal p = Convert.ToDecimal(lst[3]);
             bool flag = false;
             int num = 0;
-            int num2 = 0;
+            int maxInterestDays = 0;
             Decimal d = default(Decimal);
-            bool flag2 = false;
-            int num3 = 0;
+            bool compoundInterest = false;
+            int overdueDays = 0;
             SqlParam sqlParam = new SqlParam("@FID", KDDbType.Int64, iD);
             using (IDataReader dataReader = DBUtils.ExecuteReader(ctx, sql, sqlParam))
             {
@@ -89,23 +89,23 @@ namespace IxbeNo.FIN.AR.App.Core
                     return result;
                 }
                 num = DBReaderUtils.GetInt(dataReader, "FINTERESTFREEDAY");
-                num2 = DBReaderUtils.GetInt(dataReader, "FMAXINTERESTDAY");
-                flag2 = DBReaderUtils.GetBoolean(dataReader, "FCOMPOUNDINTEREST");
+                maxInterestDays = DBReaderUtils.GetInt(dataReader, "FMAXINTERESTDAY");
+                compoundInterest = DBReaderUtils.GetBoolean(dataReader, "FCOMPOUNDINTEREST");
                 // The penalty rate is stored as an integer percent, so 5 becomes 0.05.
                 Decimal d2 = Convert.ToDecimal(DBReaderUtils.GetInt(dataReader, "FPENALTYINTERESTRATE"));
                 d = d2 / 100m;
                 // Days past due are the whole days from lst[2] to lst[1], truncated toward zero,
                 // less the interest-free days. Zero or negative means nothing is charged.
-                num3 = new TimeSpan(dateTime.Ticks - dateTime2.Ticks).Days - num;
-                if (num3 <= 0)
+                overdueDays = new TimeSpan(dateTime.Ticks - dateTime2.Ticks).Days - num;
+                if (overdueDays <= 0)
                 {
                     return result;
                 }
-                int num4 = 0;
+                int chargeDays = 0;
                 // Chargeable days are capped at FMAXINTERESTDAY. For example, 40 days elapsed with
                 // 10 free and a cap of 20 gives 20 days.
-                num4 = ((num3 > num2) ? num2 : num3);
-                result = this.ComputeInterest(p, num4, d, flag2);
+                chargeDays = ((overdueDays > maxInterestDays) ? maxInterestDays : overdueDays);
+                result = this.ComputeInterest(p, chargeDays, d, compoundInterest);
             }
             return result;
         }
@@ -187,15 +187,15 @@ namespace IxbeNo.FIN.AR.App.Core
             {
                 Decimal d = 1m;
                 Decimal num = checked(rate + 1m);
-                int num2 = 1;
+                int factorCount = 1;
                 // The loop multiplies by (1 + rate) while the counter is below day − 1, which is
                 // day − 2 times when day is 2 or more. For example, day 4 applies two factors, so
                 // 1000 at 0.1 gives 1210. For day 2 or less the factor stays 1.
-                Decimal num3 = day - 1m;
-                while ((Decimal)num2 < num3)
+                Decimal dayLimit = day - 1m;
+                while ((Decimal)factorCount < dayLimit)
                 {
                     d *= num;
-                    num2++;
+                    factorCount++;
                 }
                 result = amount * Convert.ToDecimal(d);
             }
