@@ -65,13 +65,13 @@ namespace IxbeNo.Core.MFG.ENG.BomExpand
             Entity item = BomExpandMetadata.BusinessInfo.GetEntity("FBomOption");
             if (item != null)
                 item.TableName = string.Format("tmT{0}", TableLastName);
-            Entity item2 = BomExpandMetadata.BusinessInfo.GetEntity(ENTITYKEY_BOMEXPANDEXCEPTION);
-            if (item2 != null)
+            Entity exceptionEntity = BomExpandMetadata.BusinessInfo.GetEntity(ENTITYKEY_BOMEXPANDEXCEPTION);
+            if (exceptionEntity != null)
             {
                 // ExpandExceptionTableName is set only when the exception entity exists. Otherwise
                 // it keeps whatever value it had before.
                 ExpandExceptionTableName = string.Format("tmE{0}", TableLastName);
-                item2.TableName = ExpandExceptionTableName;
+                exceptionEntity.TableName = ExpandExceptionTableName;
             }
 
             // 非常重要
@@ -193,9 +193,9 @@ namespace IxbeNo.Core.MFG.ENG.BomExpand
             {
                 // This is the only entity lookup that allows a missing entity. It returns null
                 // when the form has no exception entity.
-                Entity item2 = BusinessInfo.GetEntity(ENTITYKEY_BOMEXPANDEXCEPTION);
-                if (item2 != null)
-                    return item2.DynamicObjectType;
+                Entity expandExceptionEntity = BusinessInfo.GetEntity(ENTITYKEY_BOMEXPANDEXCEPTION);
+                if (expandExceptionEntity != null)
+                    return expandExceptionEntity.DynamicObjectType;
                 else
                     return null;
             }
