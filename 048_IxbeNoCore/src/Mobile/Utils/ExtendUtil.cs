@@ -522,9 +522,9 @@ namespace IxbeNo.Core.Mobile.Utils
             }
             else
             {
-                int num1 = data[0];
-                int num2 = data[1];
-                num = num1 * 256 + num2;
+                int highByte = data[0];
+                int lowByte = data[1];
+                num = highByte * 256 + lowByte;
             }
             if (num >= 45217L && num <= 45252L)
             {
