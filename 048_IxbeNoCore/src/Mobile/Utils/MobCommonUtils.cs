@@ -804,12 +804,11 @@ namespace IxbeNo.Core.Mobile.Utils
             // This drops leading zeros and sign noise. It folds each run of zeros into a single 0,
             // and keeps the group unit (F-L, 万 and up) only if a non-zero digit is still in its
             // group. Changing the pattern changes every zero rule in the output.
-            var str2 = Regex.Replace(str, @"((?<=-|^)[^1-9]*)|((?'z'0)[0A-E]*((?=[1-9])|(?'-z'(?=[F-L\.]|$))))|((?'b'[F-L])(?'z'0)[0A-L]*((?=[1-9])|(?'-z'(?=[\.]|$))))", "${b}${z}");
+            var compactCode = Regex.Replace(str, @"((?<=-|^)[^1-9]*)|((?'z'0)[0A-E]*((?=[1-9])|(?'-z'(?=[F-L\.]|$))))|((?'b'[F-L])(?'z'0)[0A-L]*((?=[1-9])|(?'-z'(?=[\.]|$))))", "${b}${z}");
             // Each character maps to the entry at offset (char - '-') in the lookup string. The
             // order of that string must follow ASCII from '-' through 'L', and the 空 entries fill
             // codes that never appear.
-            var str3 = Regex.Replace(str2, ".", m => "负元空零壹贰叁肆伍陆柒捌玖空空空空空空空分角拾佰仟万亿兆京垓秭穰"[m.Value[0] - '-'].ToString());
-            return str3;
+            return Regex.Replace(compactCode, ".", m => "负元空零壹贰叁肆伍陆柒捌玖空空空空空空空分角拾佰仟万亿兆京垓秭穰"[m.Value[0] - '-'].ToString());
         }
 
         /// <summary>
