@@ -321,8 +321,8 @@ namespace SYNEVO.DANGAN.ReportPlugIN
                     }
                     //根据查询出来身份证号在档案里面找档案的细节数据
                     String sqlStr1 = "select FBillNo,FFileCabinetNumber,FNAME,FPHONE,FIDCARD From T_SYNEVO_FilesManage where FIDCARD='" + SqlText(IdCard1) + "' and FInvalidatedStatus='A'";
-                    var dt1 = DBServiceHelper.ExecuteDataSet(this.Context, sqlStr1).Tables[0];
-                    if (dt1 == null || dt1.Rows.Count < 1)
+                    var othersArchiveRows = DBServiceHelper.ExecuteDataSet(this.Context, sqlStr1).Tables[0];
+                    if (othersArchiveRows == null || othersArchiveRows.Rows.Count < 1)
                     {
                         // FDAName is still empty at this point, so the message shows no name.
                         View.ShowErrMessage($"您所查阅的 {mode["Model"]["FDAName"].ToString()} 的档案不存在！！");
@@ -332,16 +332,16 @@ namespace SYNEVO.DANGAN.ReportPlugIN
                         //补充录入信息
                         JObject addmode = (JObject)mode["Model"];
                         // These keys add the archive number, cabinet number and handling state.
-                        addmode.Add("FFileNumber", (JToken)dt1.Rows[0]["FBillNo"].ToString());
-                        addmode.Add("FFileCabinetNo", (JToken)dt1.Rows[0]["FFileCabinetNumber"].ToString());
+                        addmode.Add("FFileNumber", (JToken)othersArchiveRows.Rows[0]["FBillNo"].ToString());
+                        addmode.Add("FFileCabinetNo", (JToken)othersArchiveRows.Rows[0]["FFileCabinetNumber"].ToString());
                         addmode.Add("FHANDLESTATES", (JToken)"Y");
-                        mode["Model"]["FDAPhoneNumber"] = (JToken)dt1.Rows[0]["FPHONE"].ToString();
+                        mode["Model"]["FDAPhoneNumber"] = (JToken)othersArchiveRows.Rows[0]["FPHONE"].ToString();
                         // The requester is recorded as the person who made the appointment, and
                         // the owner as the archive person.
                         mode["Model"]["FAppointedBy"] = (JToken)XM;
-                        mode["Model"]["FDAName"] = (JToken)dt1.Rows[0]["FNAME"].ToString();
+                        mode["Model"]["FDAName"] = (JToken)othersArchiveRows.Rows[0]["FNAME"].ToString();
                         mode["Model"]["FIDCard"] = (JToken)IdCard;
-                        mode["Model"]["FDAIDCard"] = (JToken)dt1.Rows[0]["FIDCard"].ToString();
+                        mode["Model"]["FDAIDCard"] = (JToken)othersArchiveRows.Rows[0]["FIDCard"].ToString();
                         mode["Model"]["FReservationQty"] = (JToken)YQC;
                         //进行保存为预约记录
                         JObject jresult = JObject.Parse(Client.Save("SYNEVO_ArchiveAccess", (mode).ToString()));
@@ -353,8 +353,8 @@ namespace SYNEVO.DANGAN.ReportPlugIN
                             // lookup and a full overdue check.
                             Zt1 = false;
                             Yq1 = true;
-                            this.View.Model.SetValue("F_SYNEVO_BillNo", dt1.Rows[0]["FBillNo"].ToString());
-                            this.View.Model.SetValue("F_SYNEVO_FileCabinetNumber", dt1.Rows[0]["FFileCabinetNumber"].ToString());
+                            this.View.Model.SetValue("F_SYNEVO_BillNo", othersArchiveRows.Rows[0]["FBillNo"].ToString());
+                            this.View.Model.SetValue("F_SYNEVO_FileCabinetNumber", othersArchiveRows.Rows[0]["FFileCabinetNumber"].ToString());
                         }
                         else
                         {
@@ -427,8 +427,8 @@ namespace SYNEVO.DANGAN.ReportPlugIN
                     //根据查询出来身份证号在档案里面找档案的细节数据
                     String sqlStr1 = "select FBillNo,FFileCabinetNumber,FNAME,FPHONE,FIDCARD From T_SYNEVO_FilesManage where FIDCARD='" + SqlText(strShenFen) + "' and FInvalidatedStatus='A'";
                     // Only archives that are not invalidated (status 'A') can be recorded.
-                    var dt1 = DBServiceHelper.ExecuteDataSet(this.Context, sqlStr1).Tables[0];
-                    if (dt1 == null || dt1.Rows.Count < 1)
+                    var archiveRows = DBServiceHelper.ExecuteDataSet(this.Context, sqlStr1).Tables[0];
+                    if (archiveRows == null || archiveRows.Rows.Count < 1)
                     {
                         View.ShowErrMessage($"您所查阅的 {mode["Model"]["FDAName"].ToString()} 的档案不存在！！");
                     }
@@ -436,16 +436,16 @@ namespace SYNEVO.DANGAN.ReportPlugIN
                     {
                         //补充录入信息
                         JObject addmode = (JObject)mode["Model"];
-                        addmode.Add("FFileNumber", (JToken)dt1.Rows[0]["FBillNo"].ToString());
-                        addmode.Add("FFileCabinetNo", (JToken)dt1.Rows[0]["FFileCabinetNumber"].ToString());
+                        addmode.Add("FFileNumber", (JToken)archiveRows.Rows[0]["FBillNo"].ToString());
+                        addmode.Add("FFileCabinetNo", (JToken)archiveRows.Rows[0]["FFileCabinetNumber"].ToString());
                         addmode.Add("FHANDLESTATES", (JToken)"Y");
-                        mode["Model"]["FDAPhoneNumber"] = (JToken)dt1.Rows[0]["FPHONE"].ToString();
+                        mode["Model"]["FDAPhoneNumber"] = (JToken)archiveRows.Rows[0]["FPHONE"].ToString();
                         // For self consultation, the appointing and archive fields all take the
                         // archive's name and card.
-                        mode["Model"]["FAppointedBy"] = (JToken)dt1.Rows[0]["FNAME"].ToString();
-                        mode["Model"]["FDAName"] = (JToken)dt1.Rows[0]["FNAME"].ToString();
-                        mode["Model"]["FIDCard"] = (JToken)dt1.Rows[0]["FIDCard"].ToString();
-                        mode["Model"]["FDAIDCard"] = (JToken)dt1.Rows[0]["FIDCard"].ToString();
+                        mode["Model"]["FAppointedBy"] = (JToken)archiveRows.Rows[0]["FNAME"].ToString();
+                        mode["Model"]["FDAName"] = (JToken)archiveRows.Rows[0]["FNAME"].ToString();
+                        mode["Model"]["FIDCard"] = (JToken)archiveRows.Rows[0]["FIDCard"].ToString();
+                        mode["Model"]["FDAIDCard"] = (JToken)archiveRows.Rows[0]["FIDCard"].ToString();
                         mode["Model"]["FReservationQty"] = (JToken)YQC;
                         //进行保存为预约记录
                         JObject jresult = JObject.Parse(Client.Save("SYNEVO_ArchiveAccess", (mode).ToString()));
@@ -455,8 +455,8 @@ namespace SYNEVO.DANGAN.ReportPlugIN
                             this.View.ShowMessage("现场查阅成功");
                             Zt = false;
                             Yq = true;
-                            this.View.Model.SetValue("FBillNo", dt1.Rows[0]["FBillNo"].ToString());
-                            this.View.Model.SetValue("FFileCabinetNumber", dt1.Rows[0]["FFileCabinetNumber"].ToString());
+                            this.View.Model.SetValue("FBillNo", archiveRows.Rows[0]["FBillNo"].ToString());
+                            this.View.Model.SetValue("FFileCabinetNumber", archiveRows.Rows[0]["FFileCabinetNumber"].ToString());
                         }
                         else
                         {
