@@ -100,19 +100,19 @@ namespace SYNEVO.RalleTix.ServicePlugIN
             Field billStatusField = this.BusinessInfo.GetBillStatusField();
             string propertyName = billStatusField.PropertyName;
             // Only the bill status field is reloaded; o[0] is taken as each entity's primary key.
-            DynamicObject[] array2 = new BusinessDataReader(this.Context).Load(e.DataEntitys.Select((DynamicObject o) => o[0]).ToArray<object>(), this.BusinessInfo.GetSubBusinessInfo(new List<string>
+            DynamicObject[] loadedBills = new BusinessDataReader(this.Context).Load(e.DataEntitys.Select((DynamicObject o) => o[0]).ToArray<object>(), this.BusinessInfo.GetSubBusinessInfo(new List<string>
             {
                 billStatusField.Key
             }).GetDynamicObjectType(), false);
-            for (int j = 0; j < array2.Length; j++)
+            for (int j = 0; j < loadedBills.Length; j++)
             {
-                DynamicObject dynamicObject = array2[j];
+                DynamicObject dynamicObject = loadedBills[j];
                 // Matching is by the primary key's string form, and the reloaded status is copied
                 // onto the entity in the operation so it holds the audited status.
-                DynamicObject dynamicObject2 = e.DataEntitys.FirstOrDefault((DynamicObject o) => o[0].ToString() == dynamicObject[0].ToString());
-                if (dynamicObject2 != null)
+                DynamicObject dataEntity = e.DataEntitys.FirstOrDefault((DynamicObject o) => o[0].ToString() == dynamicObject[0].ToString());
+                if (dataEntity != null)
                 {
-                    dynamicObject2[propertyName] = dynamicObject[propertyName];
+                    dataEntity[propertyName] = dynamicObject[propertyName];
                 }
             }
         }
