@@ -169,7 +169,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 							}
 							else
 							{
-								QueryBuilderParemeter para2 = new QueryBuilderParemeter
+								QueryBuilderParemeter fallbackQuery = new QueryBuilderParemeter
 								{
 									FormId = billFormId,
 									SelectItems = SelectorItemInfo.CreateItems(new string[2] { expenseItemField, expenseAmountField }),
@@ -178,7 +178,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 								List<SqlParam> sourceParams = new List<SqlParam>();
 								sourceParams.Add(new SqlParam("@FBILLNO", DbType.String, text));
 								sourceParams.Add(new SqlParam("@FENTRYID", DbType.Int64, num));
-								dynamicObjectCollection = QueryServiceHelper.GetDynamicObjectCollection(base.Context, para2, sourceParams);
+								dynamicObjectCollection = QueryServiceHelper.GetDynamicObjectCollection(base.Context, fallbackQuery, sourceParams);
 								readFromSourceBill = true;
 							}
 						}
@@ -195,11 +195,11 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 					{
 						int newRowIndex = 0;
 						base.Model.DeleteEntryData("FExpEntity");
-						Kingdee.BOS.Core.Metadata.EntityElement.Entity entity2 = base.View.Model.BusinessInfo.GetEntity("FExpEntity");
+						Kingdee.BOS.Core.Metadata.EntityElement.Entity expEntity = base.View.Model.BusinessInfo.GetEntity("FExpEntity");
 						base.View.Model.BeginIniti();
 						foreach (Kingdee.BOS.Orm.DataEntity.DynamicObject expenseData in dynamicObjectCollection)
 						{
-							base.View.Model.CreateNewEntryRow(entity2, newRowIndex);
+							base.View.Model.CreateNewEntryRow(expEntity, newRowIndex);
 							base.View.Model.SetValue("FEXPENSEID", expenseData[expenseItemField], newRowIndex);
 							// Only amounts read from the source bill are converted, and only when
 							// the index names a rate field. For example, 100 at rate 6.5 becomes
