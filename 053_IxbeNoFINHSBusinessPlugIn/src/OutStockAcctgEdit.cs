@@ -192,16 +192,16 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
             {
                 return true;
             }
-            object systemParaData2 = CommonServiceHelper.GetSystemParaData(base.Context, 0L, "HSBEGINTIME", "HS_SystemParameter", 0L);
-            object systemParaData3 = CommonServiceHelper.GetSystemParaData(base.Context, 0L, "HSENDTIME", "HS_SystemParameter", 0L);
+            object beginTimePara = CommonServiceHelper.GetSystemParaData(base.Context, 0L, "HSBEGINTIME", "HS_SystemParameter", 0L);
+            object endTimePara = CommonServiceHelper.GetSystemParaData(base.Context, 0L, "HSENDTIME", "HS_SystemParameter", 0L);
             DateTime systemTime = CommonServiceHelper.GetSystemTime(base.Context);
-            DateTime dateTime = Convert.ToDateTime(systemParaData3);
-            DateTime dateTime2 = Convert.ToDateTime(systemParaData2);
+            DateTime endTime = Convert.ToDateTime(endTimePara);
+            DateTime beginTime = Convert.ToDateTime(beginTimePara);
             // Allowed window is compared by time of day only, in seconds since midnight: 22:00:00
             // becomes 79200, 06:30:00 becomes 23400. The date part of the stored parameters is
             // ignored.
-            long beginSeconds = dateTime2.Hour * 3600 + dateTime2.Minute * 60 + dateTime2.Second;
-            long endSeconds = dateTime.Hour * 3600 + dateTime.Minute * 60 + dateTime.Second;
+            long beginSeconds = beginTime.Hour * 3600 + beginTime.Minute * 60 + beginTime.Second;
+            long endSeconds = endTime.Hour * 3600 + endTime.Minute * 60 + endTime.Second;
             long nowSeconds = systemTime.Hour * 3600 + systemTime.Minute * 60 + systemTime.Second;
             // Begin later than end means the window wraps past midnight. With begin 79200 and end
             // 23400, a current time of 43200 (noon) falls between them and is rejected.
@@ -249,12 +249,12 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                             // User parameters are keyed per user and current organization, so the
                             // next time the wizard opens it restores this user's choices for this
                             // organization.
-                            string key2 = $"{base.Context.UserId}&{base.Context.CurrentOrganizationInfo.ID}";
+                            string userOrgKey = $"{base.Context.UserId}&{base.Context.CurrentOrganizationInfo.ID}";
                             OperateOption operateOption = OperateOption.Create();
                             // Validation is turned off for this save, so a half-filled selection
                             // can still be stored as the user's defaults.
                             OperateOptionUtils.SetValidateFlag(operateOption, validateFlag: false);
-                            UserParamterServiceHelper.Save(base.Context, base.View.Model.BusinessInfo, base.View.Model.DataObject, base.View.Model.BusinessInfo.GetForm().Id, base.Context.UserId, operateOption, key2);
+                            UserParamterServiceHelper.Save(base.Context, base.View.Model.BusinessInfo, base.View.Model.DataObject, base.View.Model.BusinessInfo.GetForm().Id, base.Context.UserId, operateOption, userOrgKey);
                             // Without the legality check the wizard skips straight to the costing
                             // step. Previous is enabled again here because going back from
                             // FWizard1 disables it.
@@ -679,10 +679,10 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                 result = false;
                 base.View.ShowErrMessage(ex.Message, ex.Message);
             }
-            catch (Exception ex2)
+            catch (Exception otherException)
             {
                 // Any other exception is rethrown, so the wizard does not continue.
-                throw ex2;
+                throw otherException;
             }
             return result;
         }
@@ -701,13 +701,13 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
             }
             if (!(bool)base.View.Model.GetValue("FISACCTGALLMATERIAL"))
             {
-                List<long> refEntityIdList2 = GetRefEntityIdList<long>("FMaterial", "FMaterialId", "Id");
-                List<long> refEntityIdList3 = GetRefEntityIdList<long>("FMaterial", "FMaterialTypeId", "Id");
+                List<long> materialIds = GetRefEntityIdList<long>("FMaterial", "FMaterialId", "Id");
+                List<long> materialTypeIds = GetRefEntityIdList<long>("FMaterial", "FMaterialTypeId", "Id");
                 string text = base.View.Model.GetValue("FMATERIALRANGE").ToString();
                 // Range "2" needs at least one material. Any other range value needs at least one
                 // material type.
-                bool num = refEntityIdList2.Count == 0 && text == "2";
-                bool flag = refEntityIdList3.Count == 0 && text != "2";
+                bool num = materialIds.Count == 0 && text == "2";
+                bool flag = materialTypeIds.Count == 0 && text != "2";
                 if (num || flag)
                 {
                     base.View.ShowErrMessage(ResManager.LoadKDString("请选择核算物料范围！", "003043000000739", SubSystemType.FIN));
