@@ -212,20 +212,20 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 						foreach (DynamicObject dynamicObject in dynamicObjectCollection)
 						{
 							long key = Convert.ToInt64(dynamicObject["FUNITID"]);
-							long key2 = Convert.ToInt64(dynamicObject["FUnitGroupId"]);
+							long unitGroupId = Convert.ToInt64(dynamicObject["FUnitGroupId"]);
 							if (Convert.ToBoolean(dynamicObject["FIsBaseUnit"]))
 							{
 								int precision = Convert.ToInt32(dynamicObject["FPrecision"]);
 								BOSEnums.Enu_RoundType roundType = (BOSEnums.Enu_RoundType)Convert.ToInt32(dynamicObject["FRoundType"]);
-								dictionary[key2] = new Tuple<int, BOSEnums.Enu_RoundType>(precision, roundType);
+								dictionary[unitGroupId] = new Tuple<int, BOSEnums.Enu_RoundType>(precision, roundType);
 								this.toBaseUnitDic[key] = 1;
 							}
 							else
 							{
 								decimal d = Convert.ToDecimal(dynamicObject["FConvertNumerator"]);
 								decimal num = Convert.ToDecimal(dynamicObject["FConvertDenominator"]);
-								decimal d2 = FieldFormatterUtil.MathRound(d / num, dictionary[key2].Item2, dictionary[key2].Item1);
-								this.toBaseUnitDic[key] = d2;
+								decimal toBaseRate = FieldFormatterUtil.MathRound(d / num, dictionary[unitGroupId].Item2, dictionary[unitGroupId].Item1);
+								this.toBaseUnitDic[key] = toBaseRate;
 							}
 						}
 					}
@@ -243,9 +243,9 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 			base.View.Model.SetValue("FHookType", 1.ToString());
 			base.View.Model.SetValue("FHookDate", dateTime.ToShortDateString());
 			Entity entity = base.View.Model.BusinessInfo.GetEntity("FAPEntity");
-			Entity entity2 = base.View.Model.BusinessInfo.GetEntity("FISEntity");
+			Entity isEntity = base.View.Model.BusinessInfo.GetEntity("FISEntity");
 			this.APSelectDynObjCol = new DynamicObjectCollection(entity.DynamicObjectType, null);
-			this.ISSelectDynObjCol = new DynamicObjectCollection(entity2.DynamicObjectType, null);
+			this.ISSelectDynObjCol = new DynamicObjectCollection(isEntity.DynamicObjectType, null);
 		}
 
 		public override void AfterBindData(EventArgs e)
@@ -334,24 +334,24 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 					row = e.Row;
 					Entity entity = base.View.Model.BusinessInfo.GetEntity("FAPEntity");
 					DynamicObject entityDataObject = base.View.Model.GetEntityDataObject(entity, row);
-					DynamicObjectCollection entityDataObject2 = base.View.Model.GetEntityDataObject(entity);
+					DynamicObjectCollection apRows = base.View.Model.GetEntityDataObject(entity);
 					if (entityDataObject["APBillNo"] == null)
 					{
 						base.View.ShowMessage(ResManager.LoadKDString("当前并未选中数据，请先过滤出需要的单据再选择！", "003043000000958", SubSystemType.FINANCIAL, new object[0]), MessageBoxType.Notice);
 					}
 					else
 					{
-						this.SetMultCheck("FAPEntity", row, entityDataObject2, flag);
+						this.SetMultCheck("FAPEntity", row, apRows, flag);
 					}
 					break;
 				case "FISCHECKBOX":
 				case "FALLBILLCHECKBOX":
 					flag = Convert.ToBoolean(e.NewValue);
 					row = e.Row;
-					Entity entity2 = base.View.Model.BusinessInfo.GetEntity("FISEntity");
-					DynamicObjectCollection entityDataObject3 = base.View.Model.GetEntityDataObject(entity2);
-					DynamicObject entityDataObject4 = base.View.Model.GetEntityDataObject(entity2, row);
-					if (entityDataObject4["ISBillNo"] == null)
+					Entity stockEntity = base.View.Model.BusinessInfo.GetEntity("FISEntity");
+					DynamicObjectCollection stockRows = base.View.Model.GetEntityDataObject(stockEntity);
+					DynamicObject stockRow = base.View.Model.GetEntityDataObject(stockEntity, row);
+					if (stockRow["ISBillNo"] == null)
 					{
 						base.View.ShowMessage(ResManager.LoadKDString("当前并未选中数据，请先过滤出需要的单据再选择！", "003043000000958", SubSystemType.FINANCIAL, new object[0]), MessageBoxType.Notice);
 					}
@@ -359,11 +359,11 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 					{
 						if (e.Field.Key.ToUpperInvariant() == "FISCHECKBOX")
 						{
-							this.SetMultCheck("FISEntity", row, entityDataObject3, flag);
+							this.SetMultCheck("FISEntity", row, stockRows, flag);
 						}
 						else
 						{
-							this.CheckAllBillForStock(entityDataObject3, entityDataObject4, flag);
+							this.CheckAllBillForStock(stockRows, stockRow, flag);
 						}
 						this.ComputeDiyWeight();
 					}
@@ -443,10 +443,10 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                     break;
                 case "5":
                     dynamicObject = (base.View.Model.GetValue("FISMaterialId", row) as DynamicObject);
-                    long materialProperty2 = this.GetMaterialProperty<long>(dynamicObject, "VOLUMEUNITID_ID");
+                    long volumeUnitId = this.GetMaterialProperty<long>(dynamicObject, "VOLUMEUNITID_ID");
                     // Volume is cubic, so the length factor is applied three times. A factor of
                     // 0.01 gives 0.000001.
-                    d = Math.Round(d2 * this.GetMaterialProperty<decimal>(dynamicObject, "VOLUME") * this.ToBaseUnitDic[materialProperty2] * this.ToBaseUnitDic[materialProperty2] * this.ToBaseUnitDic[materialProperty2], 4);
+                    d = Math.Round(d2 * this.GetMaterialProperty<decimal>(dynamicObject, "VOLUME") * this.ToBaseUnitDic[volumeUnitId] * this.ToBaseUnitDic[volumeUnitId] * this.ToBaseUnitDic[volumeUnitId], 4);
                     break;
                 case "6":
                     d = Convert.ToDecimal(base.View.Model.GetValue("FISBILLAMOUNT_LC", row));
@@ -909,11 +909,11 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 			// Groups the selected payable lines by bill number. WriteHookLog later sends one
 			// request per group, so this dictionary must be rebuilt before every allocation.
 			this.dicAPSelectDynObjCol = this.APSelectDynObjCol.GroupBy((DynamicObject p) => Convert.ToString(p["APBillNo"])).ToDictionary((IGrouping<string, DynamicObject> k) => k.Key, (IGrouping<string, DynamicObject> v) => v.ToList<DynamicObject>());
-			using (Dictionary<string, List<DynamicObject>>.Enumerator enumerator2 = this.dicAPSelectDynObjCol.GetEnumerator())
+			using (Dictionary<string, List<DynamicObject>>.Enumerator apBillGroups = this.dicAPSelectDynObjCol.GetEnumerator())
 			{
-				while (enumerator2.MoveNext())
+				while (apBillGroups.MoveNext())
 				{
-					KeyValuePair<string, List<DynamicObject>> keyValuePair = enumerator2.Current;
+					KeyValuePair<string, List<DynamicObject>> keyValuePair = apBillGroups.Current;
 					List<long> currencyIds = (from p in keyValuePair.Value
 					select Convert.ToInt64(((DynamicObject)p["APCurrencyId"])["Id"])).Distinct<long>().ToList<long>();
 					if (currencyIds != null && currencyIds.Count > 1)
@@ -930,15 +930,15 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 			// only if they all map to the same main organisation.
 			if (isSettleOrgIds != null && isSettleOrgIds.Count > 1)
 			{
-				using (List<long>.Enumerator enumerator4 = isSettleOrgIds.GetEnumerator())
+				using (List<long>.Enumerator isOrgIdEnumerator = isSettleOrgIds.GetEnumerator())
 				{
-					while (enumerator4.MoveNext())
+					while (isOrgIdEnumerator.MoveNext())
 					{
-						long orgId2 = enumerator4.Current;
-						long mainOrgIDBySubOrgID2 = CommonServiceHelper.GetMainOrgIDBySubOrgID(base.Context, Convert.ToInt64(orgId2));
-						if (!mainOrgIds.Contains(mainOrgIDBySubOrgID2))
+						long isOrgId = isOrgIdEnumerator.Current;
+						long isMainOrgId = CommonServiceHelper.GetMainOrgIDBySubOrgID(base.Context, Convert.ToInt64(isOrgId));
+						if (!mainOrgIds.Contains(isMainOrgId))
 						{
-							mainOrgIds.Add(mainOrgIDBySubOrgID2);
+							mainOrgIds.Add(isMainOrgId);
 						}
 					}
 				}
@@ -959,44 +959,44 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 			}
 			if (this.APSelectDynObjCol.Count > 0 && this.ISSelectDynObjCol.Count > 0)
 			{
-				decimal d2 = 0m;
-				decimal d3 = 0m;
-				decimal d4 = 0m;
-				decimal d5 = 0m;
+				decimal forwardQty = 0m;
+				decimal reverseQty = 0m;
+				decimal forwardWeight = 0m;
+				decimal reverseWeight = 0m;
 				bool reverseDist = false;
 				// Sums quantity and weight separately for forward forms (stock-in and property
 				// convert) and for all other forms, such as returns.
 				foreach (DynamicObject stockLine in this.ISSelectDynObjCol)
 				{
 					string a = stockLine["ISOBJECTTYPEID"].ToString();
-					decimal d6 = Convert.ToDecimal(stockLine["ISQty"].ToString());
+					decimal rowQty = Convert.ToDecimal(stockLine["ISQty"].ToString());
 					decimal num = Convert.ToDecimal(stockLine["ISDistributeValue"]);
 					if (this.CheckBillFormDirection(a))
 					{
-						d2 += d6;
-						d4 += num;
+						forwardQty += rowQty;
+						forwardWeight += num;
 					}
 					else
 					{
-						d3 += d6;
-						d5 += num;
+						reverseQty += rowQty;
+						reverseWeight += num;
 					}
 				}
 				string distributeType = this.View.Model.GetValue("FDistributeType").ToString();
 				// With custom weights the check rejects equal forward and reverse totals, which
 				// would make the net weight zero.
-				if (distributeType == "2" && d4 == d5)
+				if (distributeType == "2" && forwardWeight == reverseWeight)
 				{
 					base.View.ShowMessage(ResManager.LoadKDString("按自定义权重分配费用时，各方向自定义分配权重总和不能为0!", "003043000000970", SubSystemType.FINANCIAL, new object[0]), MessageBoxType.Notice);
 					return false;
 				}
 				// The direction comes from the first payable line only.
-				string a2 = (Convert.ToDecimal(((DynamicObject)this.APSelectDynObjCol[0])["APAmount"]) > 0m) ? "1" : "2";
+				string apDirection = (Convert.ToDecimal(((DynamicObject)this.APSelectDynObjCol[0])["APAmount"]) > 0m) ? "1" : "2";
 				string text = ResManager.LoadKDString("应付单金额与库存单据数量方向不一致！若进行分配，极有可能造成入库单费用项目金额小于0,或退货单费用项目金额大于0的异常情况，请检查确定是否继续进行？", "003043000000973", SubSystemType.FINANCIAL, new object[0]);
-				switch (a2)
+				switch (apDirection)
 				{
 					case "1":
-						if (d2 < d3)
+						if (forwardQty < reverseQty)
 						{
 							this.View.ShowMessage(text, MessageBoxOptions.YesNo, delegate(MessageBoxResult result)
 							{
@@ -1012,14 +1012,14 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 						}
 						// Equal forward and reverse quantities net to zero, which would leave
 						// nothing to divide by.
-						if (d2 == d3)
+						if (forwardQty == reverseQty)
 						{
 							base.View.ShowMessage(ResManager.LoadKDString("选中的库存单据各方向数量总和为0，不允许进行分配！", "003043000000976", SubSystemType.FINANCIAL, new object[0]), MessageBoxType.Notice);
 							return false;
 						}
 						break;
 					case "2":
-						if (d2 > d3)
+						if (forwardQty > reverseQty)
 						{
 							this.View.ShowMessage(text, MessageBoxOptions.YesNo, delegate(MessageBoxResult result)
 							{
@@ -1031,7 +1031,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 							}, "", MessageBoxType.Notice);
 							return reverseDist;
 						}
-						if (d2 == d3)
+						if (forwardQty == reverseQty)
 						{
 							base.View.ShowMessage(ResManager.LoadKDString("选中的库存单据各方向数量总和为0，不允许进行分配！", "003043000000976", SubSystemType.FINANCIAL, new object[0]), MessageBoxType.Notice);
 							return false;
@@ -1387,10 +1387,10 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 			OperateResultCollection operateResultCollection = new OperateResultCollection();
 			foreach (KeyValuePair<string, List<DynamicObject>> keyValuePair in this.dicAPSelectDynObjCol)
 			{
-				OperateResultCollection operateResultCollection2 = this.WriteHookLog(keyValuePair.Value, this.ISSelectDynObjCol, a);
-				if (operateResultCollection2 != null)
+				OperateResultCollection billResults = this.WriteHookLog(keyValuePair.Value, this.ISSelectDynObjCol, a);
+				if (billResults != null)
 				{
-					foreach (OperateResult item in operateResultCollection2)
+					foreach (OperateResult item in billResults)
 					{
 						operateResultCollection.Add(item);
 					}
@@ -1720,52 +1720,52 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 			jsonobject.Add("SelectedAPData", dictionary);
 			jsonobject.Add("SelectedISData", stockBills);
 			jsonobject.Add("DistributeType", base.View.Model.GetValue("FHookType").ToString());
-			JSONObject jsonobject2 = HookServiceHelper.PurchaseHook(base.Context, jsonobject);
+			JSONObject hookResult = HookServiceHelper.PurchaseHook(base.Context, jsonobject);
 			OperateResultCollection operateResultCollection = new OperateResultCollection();
 			// The service reports two stages. A hook failure is reported under "分配"; a hook
 			// success whose calculation fails is reported under "核算". Only when both succeed are
 			// the log id and number read.
-			bool flag = jsonobject2.GetBool("bHookSucceed");
+			bool flag = hookResult.GetBool("bHookSucceed");
 			if (!flag)
 			{
-				List<string> @string = (List<string>)jsonobject2.Get("HookErrorInfo");
-				foreach (string message in @string)
+				List<string> hookErrorInfos = (List<string>)hookResult.Get("HookErrorInfo");
+				foreach (string message in hookErrorInfos)
 				{
-					OperateResult operateResult3 = new OperateResult();
-					operateResult3.Message = message;
-					operateResult3.MessageType = MessageType.Normal;
-					operateResult3.SuccessStatus = false;
-					operateResult3.Name = ResManager.LoadKDString("分配", "003043000000814", SubSystemType.FINANCIAL, new object[0]);
-					operateResultCollection.Add(operateResult3);
+					OperateResult operateResult = new OperateResult();
+					operateResult.Message = message;
+					operateResult.MessageType = MessageType.Normal;
+					operateResult.SuccessStatus = false;
+					operateResult.Name = ResManager.LoadKDString("分配", "003043000000814", SubSystemType.FINANCIAL, new object[0]);
+					operateResultCollection.Add(operateResult);
 				}
 				WriteLog(flag);
 			}
 			else
 			{
-				flag = jsonobject2.GetBool("bCalSucceed");
-				if (!flag && jsonobject2.Get("HookErrorInfo") != null)
+				flag = hookResult.GetBool("bCalSucceed");
+				if (!flag && hookResult.Get("HookErrorInfo") != null)
 				{
-					List<string> @string = (List<string>)jsonobject2.Get("HookErrorInfo");
-					foreach (string message2 in @string)
+					List<string> hookErrorInfos = (List<string>)hookResult.Get("HookErrorInfo");
+					foreach (string calErrorMessage in hookErrorInfos)
 					{
-						OperateResult operateResult3 = new OperateResult();
-						operateResult3.Message = message2;
-						operateResult3.MessageType = MessageType.Normal;
-						operateResult3.SuccessStatus = false;
-						operateResult3.Name = ResManager.LoadKDString("核算", "003043000000751", SubSystemType.FINANCIAL, new object[0]);
-						operateResultCollection.Add(operateResult3);
+						OperateResult operateResult = new OperateResult();
+						operateResult.Message = calErrorMessage;
+						operateResult.MessageType = MessageType.Normal;
+						operateResult.SuccessStatus = false;
+						operateResult.Name = ResManager.LoadKDString("核算", "003043000000751", SubSystemType.FINANCIAL, new object[0]);
+						operateResultCollection.Add(operateResult);
 					}
 				}
 				else
 				{
-					this.iHookLogId = jsonobject2.GetLong("hookLogID");
-					string @string2 = jsonobject2.GetString("hookLogNumber");
-					OperateResult operateResult3 = new OperateResult();
-					operateResult3.Message = string.Format(ResManager.LoadKDString("分配成功，生成分配日志{0}!", "003043000000817", SubSystemType.FINANCIAL, new object[0]), @string2);
-					operateResult3.MessageType = MessageType.OnlyReferral;
-					operateResult3.SuccessStatus = true;
-					operateResult3.Name = ResManager.LoadKDString("分配", "003043000000814", SubSystemType.FINANCIAL, new object[0]);
-					operateResultCollection.Add(operateResult3);
+					this.iHookLogId = hookResult.GetLong("hookLogID");
+					string hookLogNo = hookResult.GetString("hookLogNumber");
+					OperateResult operateResult = new OperateResult();
+					operateResult.Message = string.Format(ResManager.LoadKDString("分配成功，生成分配日志{0}!", "003043000000817", SubSystemType.FINANCIAL, new object[0]), hookLogNo);
+					operateResult.MessageType = MessageType.OnlyReferral;
+					operateResult.SuccessStatus = true;
+					operateResult.Name = ResManager.LoadKDString("分配", "003043000000814", SubSystemType.FINANCIAL, new object[0]);
+					operateResultCollection.Add(operateResult);
 				}
 				WriteLog(flag);
 			}
