@@ -713,8 +713,8 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 						bool hasMaterialType = materialType != 0;
 						if (hasMaterialType)
 						{
-							string key2 = string.Format("MATERIALTYPE&{0}", materialType);
-							dictionary.AddWithoutExists(key2, dynamicObject);
+							string typeKey = string.Format("MATERIALTYPE&{0}", materialType);
+							dictionary.AddWithoutExists(typeKey, dynamicObject);
 						}
 						else
 						{
@@ -722,8 +722,8 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 							bool hasMaterialProperties = !string.IsNullOrWhiteSpace(materialProperties);
 							if (hasMaterialProperties)
 							{
-								string key3 = string.Format("MATERIALPROPERTIES&{0}", materialProperties);
-								dictionary.AddWithoutExists(key3, dynamicObject);
+								string propertiesKey = string.Format("MATERIALPROPERTIES&{0}", materialProperties);
+								dictionary.AddWithoutExists(propertiesKey, dynamicObject);
 							}
 						}
 					}
