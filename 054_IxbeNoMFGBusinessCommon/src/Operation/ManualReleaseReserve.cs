@@ -604,10 +604,10 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
       Dictionary<string, IGrouping<string, DynamicObject>> dictionary = (from g in array
                                                                          group g by OrmUtils.GetPrimaryKeyValue(g, true).ToString() into g
                                                                          select g).ToDictionary((IGrouping<string, DynamicObject> g) => g.Key, (IGrouping<string, DynamicObject> g) => g);
-      foreach (ValidationErrorInfo validationErrorInfo2 in opResult.ValidationErrors)
+      foreach (ValidationErrorInfo listError in opResult.ValidationErrors)
       {
        IGrouping<string, DynamicObject> source;
-       bool failBillFound = dictionary.TryGetValue(validationErrorInfo2.BillPKID, out source);
+       bool failBillFound = dictionary.TryGetValue(listError.BillPKID, out source);
        if (failBillFound)
        {
         DynamicObject dynamicObject = source.ToList<DynamicObject>().FirstOrDefault<DynamicObject>();
@@ -615,11 +615,11 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
         bool hasFailEntries = dynamicObjectCollection != null;
         if (hasFailEntries)
         {
-         DynamicObject failEntryRow = dynamicObjectCollection[validationErrorInfo2.RowIndex];
+         DynamicObject failEntryRow = dynamicObjectCollection[listError.RowIndex];
          bool hasFailEntryRow = failEntryRow != null;
          if (hasFailEntryRow)
          {
-          OriBillInfo failEntryInfo = new OriBillInfo(id, validationErrorInfo2.BillPKID, OrmUtils.GetPrimaryKeyValue(failEntryRow, true).ToString());
+          OriBillInfo failEntryInfo = new OriBillInfo(id, listError.BillPKID, OrmUtils.GetPrimaryKeyValue(failEntryRow, true).ToString());
           list.Add(failEntryInfo);
          }
         }
@@ -630,10 +630,10 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
      {
       // In a bill view, RowIndex indexes the entity collection already held by the model.
       DynamicObjectCollection entityDataObject = this.View.Model.GetEntityDataObject(opEntry);
-      foreach (ValidationErrorInfo validationErrorInfo3 in opResult.ValidationErrors)
+      foreach (ValidationErrorInfo billError in opResult.ValidationErrors)
       {
-       DynamicObject billFailEntryRow = entityDataObject[validationErrorInfo3.RowIndex];
-       OriBillInfo billFailInfo = new OriBillInfo(id, validationErrorInfo3.BillPKID, OrmUtils.GetPrimaryKeyValue(billFailEntryRow, true).ToString());
+       DynamicObject billFailEntryRow = entityDataObject[billError.RowIndex];
+       OriBillInfo billFailInfo = new OriBillInfo(id, billError.BillPKID, OrmUtils.GetPrimaryKeyValue(billFailEntryRow, true).ToString());
        list.Add(billFailInfo);
       }
      }
@@ -675,10 +675,10 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
   private List<ValidationErrorInfo> GetListMatchChooseErrInfo(IOperationResult result, Entity opEntry)
   {
    bool flag = opEntry is HeadEntity;
-   List<ValidationErrorInfo> result2;
+   List<ValidationErrorInfo> matchedErrors;
    if (flag)
    {
-    result2 = result.ValidationErrors;
+    matchedErrors = result.ValidationErrors;
    }
    else
    {
@@ -708,8 +708,8 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
        if (hasErrorEntryRow)
        {
         string text = OrmUtils.GetPrimaryKeyValue(errorEntryRow, true).ToString();
-        IGrouping<string, ListSelectedRow> source2;
-        bool entrySelected = selectedByEntryId.TryGetValue(text, out source2);
+        IGrouping<string, ListSelectedRow> selectedGroup;
+        bool entrySelected = selectedByEntryId.TryGetValue(text, out selectedGroup);
         if (entrySelected)
         {
          selectedErrors.Add(validationErrorInfo);
@@ -718,9 +718,9 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
       }
      }
     }
-    result2 = selectedErrors;
+    matchedErrors = selectedErrors;
    }
-   return result2;
+   return matchedErrors;
   }
 
   private IOperationResult ExecuteValidation()
@@ -815,8 +815,8 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
     bool isHeadEntity = opEntity is HeadEntity;
     if (isHeadEntity)
     {
-     bool isSuccess2 = opResult.IsSuccess;
-     bool headFailed = !isSuccess2;
+     bool headSucceeded = opResult.IsSuccess;
+     bool headFailed = !headSucceeded;
      if (headFailed)
      {
       this.ShowOperateValidationResult(opResult);
