@@ -27,7 +27,7 @@ public class PickMtrlOperation : AbstractBillOperation
       string formId = jsonObject.GetValue<string>("FProductMode", "");
       string Key = jsonObject.GetValue<string>("FormId", "");
       // Without a target form only a notice is shown, built from FProductMode and FType.
-      if (ObjectUtils.IsNullOrEmptyOrWhiteSpace((object) Key))
+      if (ObjectUtils.IsNullOrEmptyOrWhiteSpace(Key))
       {
         this.View.ShowMessage(string.Format(ResManager.LoadKDString("暂不支持({0}){1}", "015065000019051", SubSystemType.MOB), (object) formId, (object) str), MessageBoxType.Notice);
       }
@@ -36,7 +36,7 @@ public class PickMtrlOperation : AbstractBillOperation
         string scanCode = jsonObject.GetValue<string>("FScanCode", "");
         // FScanCode names a field on the current screen; its value, not the name itself, is passed
         // on. When unset, an empty string is sent.
-        if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace((object) scanCode))
+        if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(scanCode))
           scanCode = this.GetValueFromView(scanCode);
         this.Show(Key, scanCode);
       }
