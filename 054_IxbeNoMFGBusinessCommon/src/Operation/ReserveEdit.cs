@@ -141,7 +141,7 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
             string billFieldKey = string.Empty;
             reserveViewOpenOption.OperationBillBusinessInfo = base.View.BillBusinessInfo;
             // 预留类型
-            string billFieldKey2 = parmList.Where((ParmValue p) => StringUtils.EqualsIgnoreCase(p.FieldKey, "FReturnType")).FirstOrDefault()?.BillFieldKey ?? string.Empty;
+            string returnTypeFieldKey = parmList.Where((ParmValue p) => StringUtils.EqualsIgnoreCase(p.FieldKey, "FReturnType")).FirstOrDefault()?.BillFieldKey ?? string.Empty;
             List<ParmValue> list = parmList.Where((ParmValue p) => StringUtils.EqualsIgnoreCase(p.FieldKey, "FReserveType")).ToList();
             if (!ListUtils.IsEmpty(list))
             {
@@ -165,7 +165,7 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
             opationBillInfo.RemoveAll((OriBillInfo p) => failBillInfo.Any((OriBillInfo c) => StringUtils.EqualsIgnoreCase(c.GetPkKey(), p.GetPkKey())));
             // 构建参数
             reserveViewOpenOption.OperationBillInfo = opationBillInfo;
-            reserveViewOpenOption.ReturnType = billFieldKey2;
+            reserveViewOpenOption.ReturnType = returnTypeFieldKey;
             return reserveViewOpenOption;
         }
 
@@ -263,20 +263,20 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
                 // ToDictionary throws on duplicate Ids, so the key array above is made distinct
                 // before loading.
                 Dictionary<string, DynamicObject> dictionary = failBills.ToDictionary((DynamicObject p) => (p["Id"]).ToString());
-                foreach (ValidationErrorInfo current2 in opResult.ValidationErrors)
+                foreach (ValidationErrorInfo listError in opResult.ValidationErrors)
                 {
                     // Every validation error's BillPKID must be among the loaded headers; a
                     // missing key makes the dictionary indexer throw KeyNotFoundException.
-                    DynamicObject dynamicObject = dictionary[current2.BillPKID];
+                    DynamicObject dynamicObject = dictionary[listError.BillPKID];
                     DynamicObjectCollection dynamicObjectCollection = dynamicObject[opEntry.EntryName] as DynamicObjectCollection;
                     if (dynamicObjectCollection != null)
                     {
                         // RowIndex from the validation result is taken as a position inside the
                         // loaded entry collection, so both must keep the same row order.
-                        DynamicObject failEntryRow = dynamicObjectCollection[current2.RowIndex];
+                        DynamicObject failEntryRow = dynamicObjectCollection[listError.RowIndex];
                         if (failEntryRow != null)
                         {
-                            OriBillInfo failEntryInfo = new OriBillInfo(id, current2.BillPKID, (OrmUtils.GetPrimaryKeyValue(failEntryRow, true)).ToString());
+                            OriBillInfo failEntryInfo = new OriBillInfo(id, listError.BillPKID, (OrmUtils.GetPrimaryKeyValue(failEntryRow, true)).ToString());
                             list.Add(failEntryInfo);
                         }
                     }
@@ -285,12 +285,12 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
             else
             {
                 DynamicObjectCollection entityDataObject = base.View.Model.GetEntityDataObject(opEntry);
-                foreach (ValidationErrorInfo current3 in opResult.ValidationErrors)
+                foreach (ValidationErrorInfo billError in opResult.ValidationErrors)
                 {
                     // In the bill view the validation RowIndex points straight into the model's
                     // entry collection, so no reload is needed as in the list branch.
-                    DynamicObject billFailEntryRow = entityDataObject[current3.RowIndex];
-                    OriBillInfo billFailInfo = new OriBillInfo(id, current3.BillPKID, (OrmUtils.GetPrimaryKeyValue(billFailEntryRow, true)).ToString());
+                    DynamicObject billFailEntryRow = entityDataObject[billError.RowIndex];
+                    OriBillInfo billFailInfo = new OriBillInfo(id, billError.BillPKID, (OrmUtils.GetPrimaryKeyValue(billFailEntryRow, true)).ToString());
                     list.Add(billFailInfo);
                 }
             }
