@@ -212,7 +212,7 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
             // Only the first source row's type is checked. carryRefundRate covers a refund bill whose source
             // is the matching receipt or payment bill, when the organisation setting says to carry
             // the rate from the source bill.
-            bool carryRefundRate = !ObjectUtils.IsNullOrEmptyOrWhiteSpace((object)str) && (StringUtils.EqualsIgnoreCase(str, "AP_PAYBILL") && StringUtils.EqualsIgnoreCase(this.FormId, "AP_REFUNDBILL") || StringUtils.EqualsIgnoreCase(str, "AR_RECEIVEBILL") && StringUtils.EqualsIgnoreCase(this.FormId, "AR_REFUNDBILL")) && GetIsCarryRateBySrcBill(base.Context, BillExtension.GetBaseDataID((IDynamicFormModel)base.View.Model, this.BillHeadInfo.FPAYORGID, 0));
+            bool carryRefundRate = !ObjectUtils.IsNullOrEmptyOrWhiteSpace(str) && (StringUtils.EqualsIgnoreCase(str, "AP_PAYBILL") && StringUtils.EqualsIgnoreCase(this.FormId, "AP_REFUNDBILL") || StringUtils.EqualsIgnoreCase(str, "AR_RECEIVEBILL") && StringUtils.EqualsIgnoreCase(this.FormId, "AR_REFUNDBILL")) && GetIsCarryRateBySrcBill(base.Context, BillExtension.GetBaseDataID((IDynamicFormModel)base.View.Model, this.BillHeadInfo.FPAYORGID, 0));
             bool rateFromSource = carryRefundRate || StringUtils.EqualsIgnoreCase(str, "SC_RECEIVESETTLEBILL") && StringUtils.EqualsIgnoreCase(this.FormId, "AR_RECEIVEBILL");
             // When the rate comes from the source bill, the exchange rate is left alone. The
             // settlement rate is always refreshed.
@@ -279,14 +279,14 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
                 return;
             FormMetadata formMetadata = MetaDataServiceHelper.GetFormMetaData(this.Context, this.CurrentContactUnitType);
             DynamicObject dynamicObject = BusinessDataServiceHelper.LoadSingle(this.Context, (object)baseDataId1, formMetadata.BusinessInfo.GetDynamicObjectType(), null);
-            if (ObjectUtils.IsNullOrEmpty((object)dynamicObject))
+            if (ObjectUtils.IsNullOrEmpty(dynamicObject))
                 return;
             if (StringUtils.EqualsIgnoreCase(this.CurrentContactUnitType, "BD_Supplier"))
             {
                 // A supplier uses the pay currency of its first finance row and a customer uses
                 // its trading currency. A zero or missing id leaves the current currency
                 // unchanged.
-                if (!(dynamicObject["SupplierFinance"] is DynamicObjectCollection objectCollection) || ObjectUtils.IsNullOrEmpty((object)objectCollection) || objectCollection.Count <= 0)
+                if (!(dynamicObject["SupplierFinance"] is DynamicObjectCollection objectCollection) || ObjectUtils.IsNullOrEmpty(objectCollection) || objectCollection.Count <= 0)
                     return;
                 nCurrId = Convert.ToInt64(objectCollection[0]["PayCurrencyId_Id"]);
             }
@@ -419,7 +419,7 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
                     long iAccountType = Convert.ToInt64(str);
                     // A new bank account is chosen only when the current one is empty or its
                     // account type differs from the settlement method's.
-                    bool flag = baseDataId1 == 0L || ObjectUtils.IsNullOrEmpty((object)obj) || !(Convert.ToInt64(obj["FACCOUNTTYPE"]) == iAccountType);
+                    bool flag = baseDataId1 == 0L || ObjectUtils.IsNullOrEmpty(obj) || !(Convert.ToInt64(obj["FACCOUNTTYPE"]) == iAccountType);
                     if (!flag)
                         return;//对方账户存在，但结算方式没有变就不进行设置
                     SetDefaultAccountId(row, 2L, iAccountType, bankFieldKey);
