@@ -239,14 +239,14 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
             FieldAppearance fieldAppearance = (FieldAppearance)this.layoutInfo.GetFieldAppearance(fieldKey).Clone();
             fieldAppearance.EntityKey = entryKey;
             LocaleValue localeValue = new LocaleValue();
-            LocaleValue localeValue2 = new LocaleValue();
+            LocaleValue widthValue = new LocaleValue();
             foreach (MatchFieldConfigLocale langInfo in fieldConfig.LangInfos)
             {
                 localeValue.Add(new KeyValuePair<int, string>(langInfo.LocalId, langInfo.Name));
-                localeValue2.Add(new KeyValuePair<int, string>(langInfo.LocalId, fieldConfig.Width.ToString()));
+                widthValue.Add(new KeyValuePair<int, string>(langInfo.LocalId, fieldConfig.Width.ToString()));
             }
             fieldAppearance.Caption = localeValue;
-            fieldAppearance.Width = localeValue2;
+            fieldAppearance.Width = widthValue;
             fieldAppearance.Locked = FieldLocked(fieldConfig);
             // -1 shows the column and 29 hides it. CreateGrid treats 29 as hidden.
             fieldAppearance.Visible = fieldConfig.IsShowSpecial.Equals("1") ? -1 : 29;
@@ -328,35 +328,35 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
                 {
                     foreach (string amountField in AmountFields)
                     {
-                        Field field2 = _businessInfo.GetField(amountField + suffix);
-                        if (field2 != null)
+                        Field amountFieldOnSide = _businessInfo.GetField(amountField + suffix);
+                        if (amountFieldOnSide != null)
                         {
-                            field2.ControlFieldKey = "FCURRENCYID" + suffix;
-                            field.ChildrenFields.Add(field2);
+                            amountFieldOnSide.ControlFieldKey = "FCURRENCYID" + suffix;
+                            field.ChildrenFields.Add(amountFieldOnSide);
                         }
                     }
                     foreach (string priceField in PriceFields)
                     {
-                        Field field3 = _businessInfo.GetField(priceField + suffix);
-                        if (field3 != null)
+                        Field priceFieldOnSide = _businessInfo.GetField(priceField + suffix);
+                        if (priceFieldOnSide != null)
                         {
-                            field3.ControlFieldKey = "FCURRENCYID" + suffix;
-                            field.ChildrenFields.Add(field3);
+                            priceFieldOnSide.ControlFieldKey = "FCURRENCYID" + suffix;
+                            field.ChildrenFields.Add(priceFieldOnSide);
                         }
                     }
                 }
-                Field field4 = _businessInfo.GetField("FBASICUNITID" + suffix);
-                if (field4 == null)
+                Field unitField = _businessInfo.GetField("FBASICUNITID" + suffix);
+                if (unitField == null)
                 {
                     continue;
                 }
                 foreach (string qTYField in QTYFields)
                 {
-                    Field field5 = _businessInfo.GetField(qTYField + suffix);
-                    if (field5 != null)
+                    Field qtyFieldOnSide = _businessInfo.GetField(qTYField + suffix);
+                    if (qtyFieldOnSide != null)
                     {
-                        field5.ControlFieldKey = "FBASICUNITID" + suffix;
-                        field4.ChildrenFields.Add(field5);
+                        qtyFieldOnSide.ControlFieldKey = "FBASICUNITID" + suffix;
+                        unitField.ChildrenFields.Add(qtyFieldOnSide);
                     }
                 }
             }
@@ -400,7 +400,7 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
                 }
             };
             LocaleValue localeValue = new LocaleValue();
-            LocaleValue localeValue2 = new LocaleValue();
+            LocaleValue seqWidthValue = new LocaleValue();
             // Falls back to LCID 2052 when the context has no log locale.
             int lCID = 2052;
             if (base.Context.LogLocale != null)
@@ -408,13 +408,13 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
                 lCID = base.Context.LogLocale.LCID;
             }
             localeValue.Add(new KeyValuePair<int, string>(lCID, ShowSeqName));
-            localeValue2.Add(new KeyValuePair<int, string>(lCID, ShowSeqWidth));
+            seqWidthValue.Add(new KeyValuePair<int, string>(lCID, ShowSeqWidth));
             // The debit entry id is repurposed as a visible sequence column. The credit entry id
             // stays hidden, which is the default of 29 set in CreateIntFieldApp.
             FieldAppearance fieldAppearance = CreateIntFieldApp(DebitEntryKey, FKeyEntryId);
             fieldAppearance.Visible = -1;
             fieldAppearance.Caption = localeValue;
-            fieldAppearance.Width = localeValue2;
+            fieldAppearance.Width = seqWidthValue;
             layoutInfo.Add(fieldAppearance);
             layoutInfo.Add(CreateIntFieldApp(CreditEntryKey, FKeyEntryId));
             MatchFieldConfig[] configs = this.Configs;
@@ -484,17 +484,17 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
                     }
                     // Assumes every column that has an appearance also has an editor object. A
                     // null editor would throw when a precision key is put on it.
-                    JSONObject jSONObject2 = (JSONObject)item["editor"];
+                    JSONObject editorJson = (JSONObject)item["editor"];
                     if (list.Contains(dataIndex) || amountFieldKeys.Contains(dataIndex))
                     {
-                        jSONObject2.Put("precisionField", fieldAppearance.Field.ControlFieldKey);
-                        jSONObject2.Put("precisionIndex", 1);
+                        editorJson.Put("precisionField", fieldAppearance.Field.ControlFieldKey);
+                        editorJson.Put("precisionIndex", 1);
                         continue;
                     }
                     if (priceFieldKeys.Contains(dataIndex))
                     {
-                        jSONObject2.Put("precisionField", fieldAppearance.Field.ControlFieldKey);
-                        jSONObject2.Put("precisionIndex", 2);
+                        editorJson.Put("precisionField", fieldAppearance.Field.ControlFieldKey);
+                        editorJson.Put("precisionIndex", 2);
                         continue;
                     }
                 }
@@ -599,11 +599,11 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
             {
                 return;
             }
-            IOperationResult operationResult2 = MatchServiceHelper.SpecialMatch(base.View.Context, parameters, list);
+            IOperationResult matchResult = MatchServiceHelper.SpecialMatch(base.View.Context, parameters, list);
             // Keeps the check result so the tbViewCheckResult button can show it afterwards.
             CheckResult = parameters.CheckResult;
-            operationResult2.ValidationErrors.AddRange(operationResult.ValidationErrors);
-            ShowMessage(operationResult2);
+            matchResult.ValidationErrors.AddRange(operationResult.ValidationErrors);
+            ShowMessage(matchResult);
             if (_debitFilterPara != null)
             {
                 GetBillDate("1", _debitFilterPara);
@@ -1042,14 +1042,14 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
         {
             field.EntityKey = entryKey;
             LocaleValue localeValue = new LocaleValue();
-            LocaleValue localeValue2 = new LocaleValue();
+            LocaleValue appWidthValue = new LocaleValue();
             foreach (MatchFieldConfigLocale langInfo in fieldConfig.LangInfos)
             {
                 localeValue.Add(new KeyValuePair<int, string>(langInfo.LocalId, langInfo.InnerNAME));
-                localeValue2.Add(new KeyValuePair<int, string>(langInfo.LocalId, fieldConfig.Width.ToString()));
+                appWidthValue.Add(new KeyValuePair<int, string>(langInfo.LocalId, fieldConfig.Width.ToString()));
             }
             field.Caption = localeValue;
-            field.Width = localeValue2;
+            field.Width = appWidthValue;
             field.Locked = FieldLocked(fieldConfig);
             field.Visible = ((!fieldConfig.ISSHOWSPECIALInner.Equals("1")) ? 29 : (-1));
             if (entryKey.Equals(DebitEntryKey, StringComparison.OrdinalIgnoreCase))
@@ -1232,10 +1232,10 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
                 {
                     continue;
                 }
-                DateTime dateTime2 = SetCloseDateValueByOrgID[orgId];
-                if (dateTime2 > dateTime)
+                DateTime orgCloseDate = SetCloseDateValueByOrgID[orgId];
+                if (orgCloseDate > dateTime)
                 {
-                    dateTime = dateTime2;
+                    dateTime = orgCloseDate;
                 }
             }
             MinGenBussinessDate = dateTime;
