@@ -544,42 +544,42 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
                 View.BusinessInfo.Add(CreateBooleanField(suffix.Equals("D") ? DebitEntryKey : CreditEntryKey, field));
                 _layoutInfo.Add(CreateBooleanFieldApp(suffix.Equals("D") ? DebitEntryKey : CreditEntryKey, field));
 
-                var field2 = new Field() { Key = "FTHEMATCHAMOUNT", FieldName = "FTHEMATCHAMOUNT", PropertyName = "FTHEMATCHAMOUNT", Name = new LocaleValue(ResManager.LoadKDString("本次核销金额", "0032904000023978", SubSystemType.FIN)) };
+                var theMatchAmountField = new Field() { Key = "FTHEMATCHAMOUNT", FieldName = "FTHEMATCHAMOUNT", PropertyName = "FTHEMATCHAMOUNT", Name = new LocaleValue(ResManager.LoadKDString("本次核销金额", "0032904000023978", SubSystemType.FIN)) };
                 field.DisplayOrder = 1;
-                View.BusinessInfo.Add(CreateDecimalField(suffix.Equals("D") ? DebitEntryKey : CreditEntryKey, field2, true));
-                _layoutInfo.Add(CreateDecimalFieldApp(suffix.Equals("D") ? DebitEntryKey : CreditEntryKey, field2, true, true));
+                View.BusinessInfo.Add(CreateDecimalField(suffix.Equals("D") ? DebitEntryKey : CreditEntryKey, theMatchAmountField, true));
+                _layoutInfo.Add(CreateDecimalFieldApp(suffix.Equals("D") ? DebitEntryKey : CreditEntryKey, theMatchAmountField, true, true));
 
-                var field3 = new Field() { Key = "FORDERINDEX", FieldName = "FORDERINDEX", PropertyName = "FORDERINDEX", Name = new LocaleValue("FORDERINDEX") };
-                field3.DisplayOrder = 2;
-                View.BusinessInfo.Add(CreateIntField(suffix.Equals("D") ? DebitEntryKey : CreditEntryKey, field3));
-                _layoutInfo.Add(CreateIntFieldApp(suffix.Equals("D") ? DebitEntryKey : CreditEntryKey, field3));
+                var orderIndexField = new Field() { Key = "FORDERINDEX", FieldName = "FORDERINDEX", PropertyName = "FORDERINDEX", Name = new LocaleValue("FORDERINDEX") };
+                orderIndexField.DisplayOrder = 2;
+                View.BusinessInfo.Add(CreateIntField(suffix.Equals("D") ? DebitEntryKey : CreditEntryKey, orderIndexField));
+                _layoutInfo.Add(CreateIntFieldApp(suffix.Equals("D") ? DebitEntryKey : CreditEntryKey, orderIndexField));
 
 
-                var field4 = new Field() { Key = "FMATCHAMOUNT", FieldName = "FMATCHAMOUNT", PropertyName = "FMATCHAMOUNT", Name = new LocaleValue(ResManager.LoadKDString("金额", "0032904000023979", SubSystemType.FIN)) };
+                var matchAmountField = new Field() { Key = "FMATCHAMOUNT", FieldName = "FMATCHAMOUNT", PropertyName = "FMATCHAMOUNT", Name = new LocaleValue(ResManager.LoadKDString("金额", "0032904000023979", SubSystemType.FIN)) };
                 field.DisplayOrder = 4;
-                View.BusinessInfo.Add(CreateDecimalField(suffix.Equals("D") ? DebitEntryKey : CreditEntryKey, field4,false));
-                _layoutInfo.Add(CreateDecimalFieldApp(suffix.Equals("D") ? DebitEntryKey : CreditEntryKey, field4, true,false));
+                View.BusinessInfo.Add(CreateDecimalField(suffix.Equals("D") ? DebitEntryKey : CreditEntryKey, matchAmountField,false));
+                _layoutInfo.Add(CreateDecimalFieldApp(suffix.Equals("D") ? DebitEntryKey : CreditEntryKey, matchAmountField, true,false));
 
 
-                var field5 = new Field() { Key = "FMAXMATCHAMOUNT", FieldName = "FMAXMATCHAMOUNT", PropertyName = "FMAXMATCHAMOUNT", Name = new LocaleValue(ResManager.LoadKDString("最大核销金额", "0032904000023980", SubSystemType.FIN)) };
-                field5.DisplayOrder =5;
-                View.BusinessInfo.Add(CreateDecimalField(suffix.Equals("D") ? DebitEntryKey : CreditEntryKey, field5,false));
-                _layoutInfo.Add(CreateDecimalFieldApp(suffix.Equals("D") ? DebitEntryKey : CreditEntryKey, field5, false,false));
+                var maxMatchAmountField = new Field() { Key = "FMAXMATCHAMOUNT", FieldName = "FMAXMATCHAMOUNT", PropertyName = "FMAXMATCHAMOUNT", Name = new LocaleValue(ResManager.LoadKDString("最大核销金额", "0032904000023980", SubSystemType.FIN)) };
+                maxMatchAmountField.DisplayOrder =5;
+                View.BusinessInfo.Add(CreateDecimalField(suffix.Equals("D") ? DebitEntryKey : CreditEntryKey, maxMatchAmountField,false));
+                _layoutInfo.Add(CreateDecimalFieldApp(suffix.Equals("D") ? DebitEntryKey : CreditEntryKey, maxMatchAmountField, false,false));
 
-                var field6 = new Field() { Key = "FWOFFAMOUNTFOR", FieldName = "FWOFFAMOUNTFOR", PropertyName = "FWOFFAMOUNTFOR", Name = new LocaleValue(ResManager.LoadKDString("已核销金额", "0032904000023981", SubSystemType.FIN)) };
-                field6.DisplayOrder = 6;
-                View.BusinessInfo.Add(CreateDecimalField(suffix.Equals("D") ? DebitEntryKey : CreditEntryKey, field6, false));
-                _layoutInfo.Add(CreateDecimalFieldApp(suffix.Equals("D") ? DebitEntryKey : CreditEntryKey, field6, true, false));
+                var wOffAmountForField = new Field() { Key = "FWOFFAMOUNTFOR", FieldName = "FWOFFAMOUNTFOR", PropertyName = "FWOFFAMOUNTFOR", Name = new LocaleValue(ResManager.LoadKDString("已核销金额", "0032904000023981", SubSystemType.FIN)) };
+                wOffAmountForField.DisplayOrder = 6;
+                View.BusinessInfo.Add(CreateDecimalField(suffix.Equals("D") ? DebitEntryKey : CreditEntryKey, wOffAmountForField, false));
+                _layoutInfo.Add(CreateDecimalFieldApp(suffix.Equals("D") ? DebitEntryKey : CreditEntryKey, wOffAmountForField, true, false));
 
-                var field7 = new Field() { Key = "FAMOUNTDIGITS", FieldName = "FAMOUNTDIGITS", PropertyName = "FAMOUNTDIGITS", Name = new LocaleValue("FAMOUNTDIGITS") };
-                field7.DisplayOrder = 7;
-                View.BusinessInfo.Add(CreateIntField(suffix.Equals("D") ? DebitEntryKey : CreditEntryKey, field7));
-                _layoutInfo.Add(CreateIntFieldApp(suffix.Equals("D") ? DebitEntryKey : CreditEntryKey, field7));
+                var amountDigitsField = new Field() { Key = "FAMOUNTDIGITS", FieldName = "FAMOUNTDIGITS", PropertyName = "FAMOUNTDIGITS", Name = new LocaleValue("FAMOUNTDIGITS") };
+                amountDigitsField.DisplayOrder = 7;
+                View.BusinessInfo.Add(CreateIntField(suffix.Equals("D") ? DebitEntryKey : CreditEntryKey, amountDigitsField));
+                _layoutInfo.Add(CreateIntFieldApp(suffix.Equals("D") ? DebitEntryKey : CreditEntryKey, amountDigitsField));
 
-                var field8 = new Field() { Key = "FAMOUNT_LCDIGITS", FieldName = "FAMOUNT_LCDIGITS", PropertyName = "FAMOUNT_LCDIGITS", Name = new LocaleValue("FAMOUNT_LCDIGITS") };
-                field8.DisplayOrder =7;
-                View.BusinessInfo.Add(CreateIntField(suffix.Equals("D") ? DebitEntryKey : CreditEntryKey, field8));
-                _layoutInfo.Add(CreateIntFieldApp(suffix.Equals("D") ? DebitEntryKey : CreditEntryKey, field8));
+                var amountLcDigitsField = new Field() { Key = "FAMOUNT_LCDIGITS", FieldName = "FAMOUNT_LCDIGITS", PropertyName = "FAMOUNT_LCDIGITS", Name = new LocaleValue("FAMOUNT_LCDIGITS") };
+                amountLcDigitsField.DisplayOrder =7;
+                View.BusinessInfo.Add(CreateIntField(suffix.Equals("D") ? DebitEntryKey : CreditEntryKey, amountLcDigitsField));
+                _layoutInfo.Add(CreateIntFieldApp(suffix.Equals("D") ? DebitEntryKey : CreditEntryKey, amountLcDigitsField));
 
                 string key = "FCURRENCYID";
                 if (suffix.Equals("D"))
@@ -607,53 +607,53 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
                     }
                 }
 
-                string key2 = "FMAINBOOKSTDCURRID";
+                string mainBookCurrKey = "FMAINBOOKSTDCURRID";
                 if (suffix.Equals("D"))
                 {
-                    key2 = "FMAINBOOKSTDCURRID";
+                    mainBookCurrKey = "FMAINBOOKSTDCURRID";
                 }
                 else
                 {
-                    key2 = "FSETTLEMAINBOOKID";
+                    mainBookCurrKey = "FSETTLEMAINBOOKID";
                 }
-                Field businessInfoField2 = _businessInfo.GetField(key2 + suffix);
-                if (businessInfoField2 != null)
+                Field mainBookCurrField = _businessInfo.GetField(mainBookCurrKey + suffix);
+                if (mainBookCurrField != null)
                 {
                     foreach (string fieldKey in AmountLocalFields)
                     {
                         Field amountField = _businessInfo.GetField(fieldKey + suffix);
                         if (amountField != null)
                         {
-                            amountField.ControlFieldKey = key2 + suffix;
-                            businessInfoField2.ChildrenFields.Add(amountField);
+                            amountField.ControlFieldKey = mainBookCurrKey + suffix;
+                            mainBookCurrField.ChildrenFields.Add(amountField);
                         }
                     }
                 }
-                string key3 = "FCURRENCYID";
-                Field businessInfoField3 = _businessInfo.GetField(key3 + suffix);
-                if (businessInfoField3 != null)
+                string currencyKey = "FCURRENCYID";
+                Field currencyField = _businessInfo.GetField(currencyKey + suffix);
+                if (currencyField != null)
                 {
                     foreach (string fieldKey in AmountCurFields)
                     {
                         Field amountField = _businessInfo.GetField(fieldKey + suffix);
                         if (amountField != null)
                         {
-                            amountField.ControlFieldKey = key3 + suffix;
-                            businessInfoField3.ChildrenFields.Add(amountField);
+                            amountField.ControlFieldKey = currencyKey + suffix;
+                            currencyField.ChildrenFields.Add(amountField);
                         }
                     }
                 }
-                string key4 = "FMAINBOOKCURID";
-                Field businessInfoField4 = _businessInfo.GetField(key4 + suffix);
-                if (businessInfoField4 != null)
+                string mainBookCurKey = "FMAINBOOKCURID";
+                Field mainBookCurField = _businessInfo.GetField(mainBookCurKey + suffix);
+                if (mainBookCurField != null)
                 {
                     foreach (string fieldKey in AmountSetLocalFields)
                     {
                         Field amountField = _businessInfo.GetField(fieldKey + suffix);
                         if (amountField != null)
                         {
-                            amountField.ControlFieldKey = key4 + suffix;
-                            businessInfoField4.ChildrenFields.Add(amountField);
+                            amountField.ControlFieldKey = mainBookCurKey + suffix;
+                            mainBookCurField.ChildrenFields.Add(amountField);
                         }
                     }
                 }
@@ -1977,12 +1977,12 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
 
             field.EntityKey = entryKey;
             LocaleValue locale = new LocaleValue();
-            LocaleValue locale1 = new LocaleValue();
+            LocaleValue widthLocale = new LocaleValue();
             locale.Add(new KeyValuePair<int, string>(View.Context.UserLocale.LCID, (string)newfield.Name));
             field.Caption = locale;
 
-            locale1.Add(new KeyValuePair<int, string>(View.Context.UserLocale.LCID, "100"));
-            field.Width = locale1;
+            widthLocale.Add(new KeyValuePair<int, string>(View.Context.UserLocale.LCID, "100"));
+            field.Width = widthLocale;
             if (entryKey.Equals(this.DebitEntryKey, StringComparison.OrdinalIgnoreCase))
             {
                 field.Key = newfield.Key + this.DebitSuffix;
