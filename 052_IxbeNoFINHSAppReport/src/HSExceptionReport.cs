@@ -144,16 +144,16 @@ namespace IxbeNo.FIN.HS.App.Report
 					ColumnField columnField = (from o in filter.FilterParameter.ColumnInfo
 					where o.Key.Equals("FEXPENSENO", StringComparison.OrdinalIgnoreCase)
 					select o).FirstOrDefault<ColumnField>();
-					ColumnField columnField2 = (from o in filter.FilterParameter.ColumnInfo
+					ColumnField expenseNameColumn = (from o in filter.FilterParameter.ColumnInfo
 					where o.Key.Equals("FEXPENSENAME", StringComparison.OrdinalIgnoreCase)
 					select o).FirstOrDefault<ColumnField>();
 					if (columnField != null)
 					{
 						filter.FilterParameter.ColumnInfo.Remove(columnField);
 					}
-					if (columnField2 != null)
+					if (expenseNameColumn != null)
 					{
-						filter.FilterParameter.ColumnInfo.Remove(columnField2);
+						filter.FilterParameter.ColumnInfo.Remove(expenseNameColumn);
 					}
 				}
 				return base.GetReportHeaders(filter);
@@ -232,8 +232,8 @@ namespace IxbeNo.FIN.HS.App.Report
 					// Adjustment bill links are then merged into them. Expense rows (3) are built
 					// next and copy the bill ids from the balance rows. Only after that does the
 					// exception filter run, followed by the group totals (4).
-					string tableName2 = this.CreateExceptTempTable();
-					string text = DBUtils.CreateSessionTemplateTable(base.Context, "TM_HS_ExceptionData", tableName2);
+					string exceptTableSql = this.CreateExceptTempTable();
+					string text = DBUtils.CreateSessionTemplateTable(base.Context, "TM_HS_ExceptionData", exceptTableSql);
 					this.InsertSubTotal(filter, text);
 					this.UpdateAdjBillInfo(text);
 					if (this.ChxExpense)
@@ -243,8 +243,8 @@ namespace IxbeNo.FIN.HS.App.Report
 					// Statistics are refreshed after the bulk inserts so the later self-joins and
 					// exists-subqueries on the temp table get a usable plan.
 					CommonFunction.GetAnalyzeTableStat(base.Context, text);
-					string tableName3 = this.CreateExceptionTableSql();
-					string exceptionTable = DBUtils.CreateSessionTemplateTable(base.Context, "TM_HS_ExceptionTempData", tableName3);
+					string exceptionTableSql = this.CreateExceptionTableSql();
+					string exceptionTable = DBUtils.CreateSessionTemplateTable(base.Context, "TM_HS_ExceptionTempData", exceptionTableSql);
 					this.InsertException(exceptionTable, text, customFilter, filter);
 					this.InsertSum(filter, exceptionTable, customFilter);
 					CommonFunction.GetAnalyzeTableStat(base.Context, exceptionTable);
@@ -317,15 +317,15 @@ namespace IxbeNo.FIN.HS.App.Report
 			// Aux-property names and stock-place names are written into the temp table before it
 			// is copied, so the final select can read them as plain columns.
 			CommonFunction.GetAuxPropShowValueUseCache(base.Context, extendParams, sumTable, "FAidPropertyId", "FAidPropertyName");
-			FlexParameters extendParams2 = new FlexParameters("", 2);
-			CommonFunction.GetFlexShowName(base.Context, extendParams2, sumTable, "FSTOCKPLACEID", "FSTOCKPLACENAME");
+			FlexParameters stockPlaceParams = new FlexParameters("", 2);
+			CommonFunction.GetFlexShowName(base.Context, stockPlaceParams, sumTable, "FSTOCKPLACEID", "FSTOCKPLACENAME");
 			// Sorting by FGroupByField, then dimID, puts each total row after the detail rows of
 			// its group. The total row carries max(dimid)+1. For example, details with dimID 101
 			// and 105 give a total with dimID 106, which sorts last within the group.
 			string text = string.Format(KSQL_SEQ, " T.FGroupByField asc ,T.dimID asc ,T.FDetailId,T.orderNO asc ");
 			StringBuilder stringBuilder = new StringBuilder();
-			StringBuilder stringBuilder2 = new StringBuilder();
-			StringBuilder stringBuilder3 = new StringBuilder();
+			StringBuilder auxPropSelect = new StringBuilder();
+			StringBuilder auxPropJoin = new StringBuilder();
 			Dictionary<string, string> dictionary = (from i in filter.FilterParameter.FilterRows
 			select i.FilterField.FieldName).Distinct<string>().ToDictionary((string k) => k, (string v) => v);
 			// Filter fields on aux properties arrive with the "$$FAidPropertyId" prefix. They are
@@ -354,11 +354,11 @@ namespace IxbeNo.FIN.HS.App.Report
 				select k).ToList<string>();
 				foreach (string auxPropColumn in list)
 				{
-					stringBuilder2.AppendFormat(",isnull(ASSITS.{0},N' ') {0} ", auxPropColumn);
+					auxPropSelect.AppendFormat(",isnull(ASSITS.{0},N' ') {0} ", auxPropColumn);
 				}
-				stringBuilder3.AppendFormat("  LEFT JOIN {0} ASSITS ON ASSITS.FASSIPROPID = temp.FAidPropertyId ", auxPropCacheTable.Item1 ? auxPropCacheTable.Item2 : this.assiPropSpliteTable);
+				auxPropJoin.AppendFormat("  LEFT JOIN {0} ASSITS ON ASSITS.FASSIPROPID = temp.FAidPropertyId ", auxPropCacheTable.Item1 ? auxPropCacheTable.Item2 : this.assiPropSpliteTable);
 				// The rewrite applies to the outer where clause. That clause sees the FASSIPROPID
-				// columns only through the select list built in stringBuilder2.
+				// columns only through the select list built in auxPropSelect.
 				filter.FilterParameter.FilterString = filter.FilterParameter.FilterString.Replace("$$FAidPropertyId", "FASSIPROPID");
 			}
 			stringBuilder.AppendFormat(" select T.*,{0} into {1} from ( ", text, tableName);
@@ -366,13 +366,13 @@ namespace IxbeNo.FIN.HS.App.Report
 			stringBuilder.AppendLine("   temp.FMATERIALGROUP,temp.FAidPropertyId,temp.FAidPropertyName, temp.FQty as FQty, temp.FPRICE as FPRICE,temp.FAMOUNT, temp.FACCTGRANGENO,temp.FACCTGRANGENAME, temp.FStockOrgId,temp.FMaterialNO,temp.FMaterialName, ");
 			stringBuilder.AppendLine("   temp.FMODEL,isnull(bom.FNumber,N' ') as FBOMId,temp.FPlanTrack,temp.FItemNumber,temp.FSTOCKORGNO,temp.FStockOrgName,temp.FStockNo, temp.FStockName,temp.FSTOCKPLACENO,temp.FSTOCKPLACENAME,temp.FStockLocId, ");
 			stringBuilder.AppendFormat(" temp.FExpenseNO,temp.FExpenseName,temp.FExpensesAmount,temp.FStockId,temp.FAcctgSystemId, temp.FAcctgOrgId,temp.FACCTPOLICYID,temp.FAdjustmentBillID,temp.FAdjustmentBillEntryId,temp.FAdjustmentBillNo,", new object[0]);
-			stringBuilder.AppendFormat(" {0} as FDIGITS,{1} as FPRICEDIGITS,unit.FPRECISION as FQtyDigits,temp.FGroupByField {2} ", digits, priceDigits, stringBuilder2.ToString());
+			stringBuilder.AppendFormat(" {0} as FDIGITS,{1} as FPRICEDIGITS,unit.FPRECISION as FQtyDigits,temp.FGroupByField {2} ", digits, priceDigits, auxPropSelect.ToString());
 			stringBuilder.AppendFormat(" from {0} temp", sumTable);
 			stringBuilder.AppendFormat(" left join {0} materialBase on materialBase.FMaterialID = temp.FMaterialID", "t_BD_MaterialBase");
 			stringBuilder.AppendFormat(" left join {0} unit on unit.funitid = materialBase.FBASEUNITID ", "T_BD_UNIT");
 			stringBuilder.AppendFormat(" left join {0} unitL on unitL.funitid = materialBase.FBASEUNITID and unitL.FLOCALEID = {1}  ", "T_BD_UNIT_L", base.Context.UserLocale.LCID);
 			stringBuilder.AppendFormat(" left join {0} bom on bom.FID = temp.FBOMID ", "t_eng_bom");
-			stringBuilder.Append(stringBuilder3.ToString());
+			stringBuilder.Append(auxPropJoin.ToString());
 			stringBuilder.AppendFormat(" where ", new object[0]);
 			// CHXTotal shows only the group totals. Otherwise detail rows are shown, and expense
 			// rows too when the breakdown is on.
@@ -405,8 +405,8 @@ namespace IxbeNo.FIN.HS.App.Report
 			// Total rows have no unit of their own, so they take the largest quantity precision
 			// found in the table. This way no total is shown with fewer decimals than its detail
 			// rows.
-			string cmdText2 = string.Format("update {0} set FQtyDigits = (select max(FQtyDigits) as FQtyDigits from {0}) where orderNo = 4", tablename);
-			DBUtils.Execute(base.Context, cmdText2);
+			string qtyDigitsSql = string.Format("update {0} set FQtyDigits = (select max(FQtyDigits) as FQtyDigits from {0}) where orderNo = 4", tablename);
+			DBUtils.Execute(base.Context, qtyDigitsSql);
 		}
 		/// <summary>
 		/// Fills the first temp table with balance rows that pass the custom filter. The target
@@ -808,10 +808,10 @@ namespace IxbeNo.FIN.HS.App.Report
 		private void InsertSumDataByField(string FieldKey, string tableName)
 		{
 			StringBuilder stringBuilder = new StringBuilder();
-			StringBuilder stringBuilder2 = new StringBuilder();
+			StringBuilder sumColumns = new StringBuilder();
 			// Quantity and amount are plain sums. For example, rows of qty 0 / amount 30 and qty 0
 			// / amount 20 total qty 0 / amount 50.
-			stringBuilder2.Append(" ,sum(case FQty when 0 then 0 else famount/FQty end ) as FPRICE,sum(FAMOUNT) as FAMOUNT,sum(FQTY) as FQty ");
+			sumColumns.Append(" ,sum(case FQty when 0 then 0 else famount/FQty end ) as FPRICE,sum(FAMOUNT) as FAMOUNT,sum(FQTY) as FQty ");
 			switch (FieldKey)
 			{
 			case "0":
@@ -822,7 +822,7 @@ namespace IxbeNo.FIN.HS.App.Report
 				// max(dimid)+1 makes the total sort after the last detail row of its group. See
 				// the ordering used in TurnTempleDataToTable.
 				stringBuilder.AppendFormat(" SELECT FAcctgSystemId,FAcctgOrgId,FACCTPOLICYID,4,to_char(FMaterialNO)|| N'-{0}' as FMaterialNO,FMaterialName , max(dimid)+1 as dimid,FMaterialNo as FGroupByField", this.strTotal);
-				stringBuilder.Append(stringBuilder2.ToString());
+				stringBuilder.Append(sumColumns.ToString());
 				stringBuilder.AppendFormat(" FROM {0} ", tableName);
 				stringBuilder.AppendLine(" where orderNo = 2 ");
 				stringBuilder.Append(" group by FAcctgSystemId,FAcctgOrgId,FACCTPOLICYID,FMaterialNO,FMaterialName ");
@@ -833,7 +833,7 @@ namespace IxbeNo.FIN.HS.App.Report
 				stringBuilder.Append(" FAcctgSystemId,FAcctgOrgId,FACCTPOLICYID,orderNO,FACCTGRANGENO,FACCTGRANGENAME,dimid,FGroupByField ,FPRICE,FAmount,FQTY ");
 				stringBuilder.Append(" )");
 				stringBuilder.AppendFormat("SELECT  FAcctgSystemId,FAcctgOrgId,FACCTPOLICYID,4,to_char(FACCTGRANGENO) || N'-{0}' as FACCTGRANGENO,FACCTGRANGENAME ,max(dimid)+1 as dimid,FAcctgRangeNo as FGroupByField", this.strTotal);
-				stringBuilder.Append(stringBuilder2.ToString());
+				stringBuilder.Append(sumColumns.ToString());
 				stringBuilder.AppendFormat(" FROM {0} ", tableName);
 				stringBuilder.AppendLine(" where orderNo = 2 ");
 				stringBuilder.Append(" group by FAcctgSystemId,FAcctgOrgId,FACCTPOLICYID,FACCTGRANGENO,FACCTGRANGENAME");
@@ -844,7 +844,7 @@ namespace IxbeNo.FIN.HS.App.Report
 				stringBuilder.Append(" FAcctgSystemId,FAcctgOrgId,FACCTPOLICYID,orderNO, FOWNERNO,FOwnerName,dimid ,FGroupByField ,FPRICE,FAmount,FQTY");
 				stringBuilder.Append(" )");
 				stringBuilder.AppendFormat("SELECT FAcctgSystemId,FAcctgOrgId,FACCTPOLICYID,4,FOWNERNO,to_char(FOwnerName) || N'-{0}' as FOwnerName,max(dimid)+1 as dimid,FOwnerNo as FGroupByField", this.strTotal);
-				stringBuilder.Append(stringBuilder2.ToString());
+				stringBuilder.Append(sumColumns.ToString());
 				stringBuilder.AppendFormat(" FROM {0} ", tableName);
 				stringBuilder.AppendLine(" where orderNo = 2 ");
 				stringBuilder.Append(" group by FAcctgSystemId,FAcctgOrgId,FACCTPOLICYID,FOWNERNO,FOwnerName ");
@@ -855,7 +855,7 @@ namespace IxbeNo.FIN.HS.App.Report
 				stringBuilder.Append(" FAcctgSystemId,FAcctgOrgId,FACCTPOLICYID,orderNO,FSTOCKORGNO,FStockOrgName,dimid ,FGroupByField ,FPRICE,FAmount,FQTY");
 				stringBuilder.Append(" )");
 				stringBuilder.AppendFormat("SELECT  FAcctgSystemId,FAcctgOrgId,FACCTPOLICYID,4,FSTOCKORGNO,To_Char(FStockOrgName) || N'-{0}' as FStockOrgName ,max(dimid)+1 as dimid, FStockOrgNo as FGroupByField", this.strTotal);
-				stringBuilder.Append(stringBuilder2.ToString());
+				stringBuilder.Append(sumColumns.ToString());
 				stringBuilder.AppendFormat(" FROM {0} ", tableName);
 				stringBuilder.AppendLine(" where orderNo = 2 ");
 				stringBuilder.Append(" group by FAcctgSystemId,FAcctgOrgId,FACCTPOLICYID,FSTOCKORGNO,FStockOrgName ");
@@ -866,7 +866,7 @@ namespace IxbeNo.FIN.HS.App.Report
 				stringBuilder.Append(" FAcctgSystemId,FAcctgOrgId,FACCTPOLICYID,orderNO,FStockNo,FStockName,dimid,FGroupByField  ,FPRICE,FAmount,FQTY ");
 				stringBuilder.Append(" )");
 				stringBuilder.AppendFormat("SELECT  FAcctgSystemId,FAcctgOrgId,FACCTPOLICYID,4,FStockNo,to_char(FStockName) || N'-{0}' as FStockName,max(dimid)+1 as dimid,FStockNo as FGroupByFIeld", this.strTotal);
-				stringBuilder.Append(stringBuilder2.ToString());
+				stringBuilder.Append(sumColumns.ToString());
 				stringBuilder.AppendFormat(" FROM {0} ", tableName);
 				stringBuilder.AppendLine(" where orderNo = 2 ");
 				stringBuilder.Append(" group by FAcctgSystemId,FAcctgOrgId,FACCTPOLICYID,FStockNo,FStockName ");
