@@ -36,14 +36,14 @@ namespace IxbeNo.FIN.AR.App.Core
         public string GetODDate(Context ctx, object Id, DateTime billDate)
         {
             IMetaDataService service = ServiceHelper.GetService<IMetaDataService>();
-            IViewService service2 = ServiceHelper.GetService<IViewService>();
-            ITimeService service3 = ServiceHelper.GetService<ITimeService>();
+            IViewService viewService = ServiceHelper.GetService<IViewService>();
+            ITimeService timeService = ServiceHelper.GetService<ITimeService>();
             // The system time and period end are kept in fields that GetDateByConfirmType reads,
             // so they must be set before it runs.
-            this.systemTime = service3.GetSystemDateTime(ctx);
+            this.systemTime = timeService.GetSystemDateTime(ctx);
             FormMetadata formMetadata = service.Load(ctx, "BD_RecSetCondition", true) as FormMetadata;
             BusinessInfo businessInfo = formMetadata.BusinessInfo;
-            PaySetCondition paySetCondition = (PaySetCondition)service2.LoadSingle(ctx, Id, businessInfo.GetDynamicObjectType());
+            PaySetCondition paySetCondition = (PaySetCondition)viewService.LoadSingle(ctx, Id, businessInfo.GetDynamicObjectType());
             if (paySetCondition == null || billDate == DateTime.MinValue)
             {
                 return string.Empty;
@@ -135,14 +135,14 @@ namespace IxbeNo.FIN.AR.App.Core
                     break;
                 case AcountDayConfirmType.TheEndOfMonthNotNaturalMonths:
                     {
-                        DateTime billDate2 = this.GetDateByCrossMonth(crossMonthType, billDate, endMonthDate);
-                        result = this.GetDateByEndMonthType(billDate2, endMonthType, dayToEndMonth);
+                        DateTime endMonthBillDate = this.GetDateByCrossMonth(crossMonthType, billDate, endMonthDate);
+                        result = this.GetDateByEndMonthType(endMonthBillDate, endMonthType, dayToEndMonth);
                         break;
                     }
                 case AcountDayConfirmType.FixedDateNotNaturalMonths:
                     {
-                        DateTime billDate3 = this.GetDateByCrossMonth(crossMonthType, billDate, endMonthDate);
-                        result = this.GetDateByFixedDay(billDate3, fixedDayOne, fixedDayTwo, fixedDayThree, fixedDayMatchWay);
+                        DateTime fixedDayBillDate = this.GetDateByCrossMonth(crossMonthType, billDate, endMonthDate);
+                        result = this.GetDateByFixedDay(fixedDayBillDate, fixedDayOne, fixedDayTwo, fixedDayThree, fixedDayMatchWay);
                         break;
                     }
             }
@@ -201,12 +201,12 @@ namespace IxbeNo.FIN.AR.App.Core
                     }
                 }
                 list.Sort();
-                // dateTime is the nearest candidate on or before billDate, and dateTime2 the
+                // prevFixedDate is the nearest candidate on or before billDate, and nextFixedDate the
                 // nearest on or after. Both equal billDate when it falls on a fixed day.
-                DateTime dateTime = (from d in list
+                DateTime prevFixedDate = (from d in list
                                      where DateTime.Compare(d, billDate) <= 0
                                      select d).LastOrDefault<DateTime>();
-                DateTime dateTime2 = (from d in list
+                DateTime nextFixedDate = (from d in list
                                       where DateTime.Compare(d, billDate) >= 0
                                       select d).FirstOrDefault<DateTime>();
                 switch (fixedDayMatchWay)
@@ -217,27 +217,27 @@ namespace IxbeNo.FIN.AR.App.Core
                     // the later one when both are.
                     case 1:
                         {
-                            int days = (billDate - dateTime).Days;
-                            int daysToNext = (billDate - dateTime2).Days * -1;
+                            int days = (billDate - prevFixedDate).Days;
+                            int daysToNext = (billDate - nextFixedDate).Days * -1;
                             if (days > daysToNext)
                             {
-                                result = DateTimeFormatUtils.ToString(dateTime2);
+                                result = DateTimeFormatUtils.ToString(nextFixedDate);
                             }
                             else
                             {
                                 if (days < daysToNext)
                                 {
-                                    result = DateTimeFormatUtils.ToString(dateTime);
+                                    result = DateTimeFormatUtils.ToString(prevFixedDate);
                                 }
                                 else
                                 {
-                                    if (dateTime.Month == billDate.Month && dateTime2.Month == billDate.Month)
+                                    if (prevFixedDate.Month == billDate.Month && nextFixedDate.Month == billDate.Month)
                                     {
-                                        result = DateTimeFormatUtils.ToString(dateTime2);
+                                        result = DateTimeFormatUtils.ToString(nextFixedDate);
                                     }
                                     else
                                     {
-                                        result = ((dateTime.Month == billDate.Month) ? DateTimeFormatUtils.ToString(dateTime) : DateTimeFormatUtils.ToString(dateTime2));
+                                        result = ((prevFixedDate.Month == billDate.Month) ? DateTimeFormatUtils.ToString(prevFixedDate) : DateTimeFormatUtils.ToString(nextFixedDate));
                                     }
                                 }
                             }
@@ -246,10 +246,10 @@ namespace IxbeNo.FIN.AR.App.Core
                     // Way 2 always takes the fixed day on or before the bill, and way 3 the one on
                     // or after. Any other value gives an empty string.
                     case 2:
-                        result = DateTimeFormatUtils.ToString(dateTime);
+                        result = DateTimeFormatUtils.ToString(prevFixedDate);
                         break;
                     case 3:
-                        result = DateTimeFormatUtils.ToString(dateTime2);
+                        result = DateTimeFormatUtils.ToString(nextFixedDate);
                         break;
                 }
             }
