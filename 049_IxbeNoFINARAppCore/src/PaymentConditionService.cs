@@ -28,16 +28,16 @@ namespace IxbeNo.FIN.AR.App.Core
         {
             List<Decimal> result = new List<Decimal>(2);
             Decimal zero = default(Decimal);
-            Decimal zero2 = default(Decimal);
+            Decimal interestAmount = default(Decimal);
             if (!this.CheckParam(lst))
             {
                 return result;
             }
             string sql = this.GetSql();
             zero = this.ReturnDiscountAmount(ctx, lst, sql);
-            zero2 = this.ReturnInterstAmount(ctx, lst, sql);
+            interestAmount = this.ReturnInterstAmount(ctx, lst, sql);
             result.Add(zero);
-            result.Add(zero2);
+            result.Add(interestAmount);
             return result;
         }
 
@@ -67,8 +67,8 @@ namespace IxbeNo.FIN.AR.App.Core
         {
             Decimal result = default(Decimal);
             long iD = Convert.ToInt64(lst[0]);
-            DateTime dateTime = Convert.ToDateTime(lst[1]);
-            DateTime dateTime2 = Convert.ToDateTime(lst[2]);
+            DateTime endDate = Convert.ToDateTime(lst[1]);
+            DateTime startDate = Convert.ToDateTime(lst[2]);
             Decimal p = Convert.ToDecimal(lst[3]);
             bool flag = false;
             int num = 0;
@@ -92,11 +92,11 @@ namespace IxbeNo.FIN.AR.App.Core
                 maxInterestDays = DBReaderUtils.GetInt(dataReader, "FMAXINTERESTDAY");
                 compoundInterest = DBReaderUtils.GetBoolean(dataReader, "FCOMPOUNDINTEREST");
                 // The penalty rate is stored as an integer percent, so 5 becomes 0.05.
-                Decimal d2 = Convert.ToDecimal(DBReaderUtils.GetInt(dataReader, "FPENALTYINTERESTRATE"));
-                d = d2 / 100m;
+                Decimal ratePercent = Convert.ToDecimal(DBReaderUtils.GetInt(dataReader, "FPENALTYINTERESTRATE"));
+                d = ratePercent / 100m;
                 // Days past due are the whole days from lst[2] to lst[1], truncated toward zero,
                 // less the interest-free days. Zero or negative means nothing is charged.
-                overdueDays = new TimeSpan(dateTime.Ticks - dateTime2.Ticks).Days - num;
+                overdueDays = new TimeSpan(endDate.Ticks - startDate.Ticks).Days - num;
                 if (overdueDays <= 0)
                 {
                     return result;
@@ -114,13 +114,13 @@ namespace IxbeNo.FIN.AR.App.Core
         {
             Decimal result = default(Decimal);
             long iD = Convert.ToInt64(lst[0]);
-            DateTime dateTime = Convert.ToDateTime(lst[1]);
-            DateTime dateTime2 = Convert.ToDateTime(lst[2]);
+            DateTime discountEndDate = Convert.ToDateTime(lst[1]);
+            DateTime discountStartDate = Convert.ToDateTime(lst[2]);
             Decimal amount = Convert.ToDecimal(lst[3]);
             SqlParam sqlParam = new SqlParam("@FID", KDDbType.Int64, iD);
             // Elapsed days between the two dates, truncated toward zero. They are compared against
             // each tier's discount day.
-            int num = new TimeSpan(dateTime.Ticks - dateTime2.Ticks).Days;
+            int num = new TimeSpan(discountEndDate.Ticks - discountStartDate.Ticks).Days;
             bool flag = false;
             int day = 0;
             Decimal d = default(Decimal);
