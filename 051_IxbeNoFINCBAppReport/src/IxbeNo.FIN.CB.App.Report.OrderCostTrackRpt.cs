@@ -209,40 +209,40 @@ namespace IxbeNo.FIN.CB.App.Report
             }
 
             //累计投产
-            ListHeader child = header.AddChild();
-            child.Caption = new LocaleValue(ResManager.LoadKDString("累计投产", "003215000010902", SubSystemType.FIN));
-            child.AddChild("FSumProductQty", new LocaleValue(ResManager.LoadKDString("数量", "003215000008956", SubSystemType.FIN), LCID), SqlStorageType.SqlDecimal, true);
-            child.AddChild("FSumProductAmount", new LocaleValue(ResManager.LoadKDString("金额", "003215000009088", SubSystemType.FIN), LCID), SqlStorageType.SqlDecimal, true);
+            ListHeader sumProductHeader = header.AddChild();
+            sumProductHeader.Caption = new LocaleValue(ResManager.LoadKDString("累计投产", "003215000010902", SubSystemType.FIN));
+            sumProductHeader.AddChild("FSumProductQty", new LocaleValue(ResManager.LoadKDString("数量", "003215000008956", SubSystemType.FIN), LCID), SqlStorageType.SqlDecimal, true);
+            sumProductHeader.AddChild("FSumProductAmount", new LocaleValue(ResManager.LoadKDString("金额", "003215000009088", SubSystemType.FIN), LCID), SqlStorageType.SqlDecimal, true);
             
             //累计合格品入库
-            ListHeader child2 = header.AddChild();
-            child2.Caption = new LocaleValue(ResManager.LoadKDString("累计合格品入库", "003215000009719", SubSystemType.FIN), LCID);
-            child2.AddChild("FSumQualifiedInQty",new LocaleValue(ResManager.LoadKDString("数量", "003215000008956", SubSystemType.FIN), LCID), SqlStorageType.SqlDecimal, true);
-            child2.AddChild("FSumQualifiedInAmount",new LocaleValue(ResManager.LoadKDString("金额", "003215000009088", SubSystemType.FIN), LCID), SqlStorageType.SqlDecimal, true);
+            ListHeader qualifiedInHeader = header.AddChild();
+            qualifiedInHeader.Caption = new LocaleValue(ResManager.LoadKDString("累计合格品入库", "003215000009719", SubSystemType.FIN), LCID);
+            qualifiedInHeader.AddChild("FSumQualifiedInQty",new LocaleValue(ResManager.LoadKDString("数量", "003215000008956", SubSystemType.FIN), LCID), SqlStorageType.SqlDecimal, true);
+            qualifiedInHeader.AddChild("FSumQualifiedInAmount",new LocaleValue(ResManager.LoadKDString("金额", "003215000009088", SubSystemType.FIN), LCID), SqlStorageType.SqlDecimal, true);
 
             //累计不良品入库
-            ListHeader child3 = header.AddChild();
-            child3.Caption = new LocaleValue(ResManager.LoadKDString("累计不良品入库", "003215000009720", SubSystemType.FIN), LCID);
-            child3.AddChild("FSumDysInQty",new LocaleValue(ResManager.LoadKDString("数量", "003215000008956", SubSystemType.FIN), LCID), SqlStorageType.SqlDecimal, true);
-            child3.AddChild("FSumDysInAmount",new LocaleValue(ResManager.LoadKDString("金额", "003215000009088", SubSystemType.FIN), LCID), SqlStorageType.SqlDecimal, true);
+            ListHeader defectiveInHeader = header.AddChild();
+            defectiveInHeader.Caption = new LocaleValue(ResManager.LoadKDString("累计不良品入库", "003215000009720", SubSystemType.FIN), LCID);
+            defectiveInHeader.AddChild("FSumDysInQty",new LocaleValue(ResManager.LoadKDString("数量", "003215000008956", SubSystemType.FIN), LCID), SqlStorageType.SqlDecimal, true);
+            defectiveInHeader.AddChild("FSumDysInAmount",new LocaleValue(ResManager.LoadKDString("金额", "003215000009088", SubSystemType.FIN), LCID), SqlStorageType.SqlDecimal, true);
 
             //累计废品入库
-            ListHeader child4 = header.AddChild();
-            child4.Caption = new LocaleValue(ResManager.LoadKDString("累计废品入库", "003215000009721", SubSystemType.FIN), LCID);
-            child4.AddChild("FSumWasteInQty",new LocaleValue(ResManager.LoadKDString("数量", "003215000008956", SubSystemType.FIN), LCID), SqlStorageType.SqlDecimal, true);
-            child4.AddChild("FSumWasteInAmount",new LocaleValue(ResManager.LoadKDString("金额", "003215000009088", SubSystemType.FIN), LCID), SqlStorageType.SqlDecimal, true);
+            ListHeader scrapInHeader = header.AddChild();
+            scrapInHeader.Caption = new LocaleValue(ResManager.LoadKDString("累计废品入库", "003215000009721", SubSystemType.FIN), LCID);
+            scrapInHeader.AddChild("FSumWasteInQty",new LocaleValue(ResManager.LoadKDString("数量", "003215000008956", SubSystemType.FIN), LCID), SqlStorageType.SqlDecimal, true);
+            scrapInHeader.AddChild("FSumWasteInAmount",new LocaleValue(ResManager.LoadKDString("金额", "003215000009088", SubSystemType.FIN), LCID), SqlStorageType.SqlDecimal, true);
 
             //累计完工
-            ListHeader child5 = header.AddChild();
-            child5.Caption = new LocaleValue(ResManager.LoadKDString("累计完工", "003215000009722", SubSystemType.FIN), LCID);
-            child5.AddChild("FSumCompleteQty",new LocaleValue(ResManager.LoadKDString("数量", "003215000008956", SubSystemType.FIN), LCID), SqlStorageType.SqlDecimal, true);
-            child5.AddChild("FSumCompleteAmount",new LocaleValue(ResManager.LoadKDString("金额", "003215000009088", SubSystemType.FIN), LCID), SqlStorageType.SqlDecimal, true);
+            ListHeader completedHeader = header.AddChild();
+            completedHeader.Caption = new LocaleValue(ResManager.LoadKDString("累计完工", "003215000009722", SubSystemType.FIN), LCID);
+            completedHeader.AddChild("FSumCompleteQty",new LocaleValue(ResManager.LoadKDString("数量", "003215000008956", SubSystemType.FIN), LCID), SqlStorageType.SqlDecimal, true);
+            completedHeader.AddChild("FSumCompleteAmount",new LocaleValue(ResManager.LoadKDString("金额", "003215000009088", SubSystemType.FIN), LCID), SqlStorageType.SqlDecimal, true);
 
             //期末在产品
-            ListHeader child6 = header.AddChild();
-            child6.Caption = new LocaleValue(ResManager.LoadKDString("期末在产品", "003215000009717", SubSystemType.FIN));
-            child6.AddChild("FEndQty",new LocaleValue(ResManager.LoadKDString("数量", "003215000008956", SubSystemType.FIN), LCID), SqlStorageType.SqlDecimal, true);
-            child6.AddChild("FEndAmount",new LocaleValue(ResManager.LoadKDString("金额", "003215000009088", SubSystemType.FIN), LCID), SqlStorageType.SqlDecimal, true);
+            ListHeader endWipHeader = header.AddChild();
+            endWipHeader.Caption = new LocaleValue(ResManager.LoadKDString("期末在产品", "003215000009717", SubSystemType.FIN));
+            endWipHeader.AddChild("FEndQty",new LocaleValue(ResManager.LoadKDString("数量", "003215000008956", SubSystemType.FIN), LCID), SqlStorageType.SqlDecimal, true);
+            endWipHeader.AddChild("FEndAmount",new LocaleValue(ResManager.LoadKDString("金额", "003215000009088", SubSystemType.FIN), LCID), SqlStorageType.SqlDecimal, true);
             
             header.AddChild("FQualifiedInRate", new LocaleValue(ResManager.LoadKDString("合格率%", "003215000010904", SubSystemType.FIN)), SqlStorageType.SqlDecimal, true);
             
