@@ -225,47 +225,47 @@ namespace IxbeNo.FIN.CB.App.Report
             header.AddChild("FSALEDEPTID", new LocaleValue(ResManager.LoadKDString("销售部门", "003215000010908", SubSystemType.FIN), this.LCID));
             header.AddChild("FSALERID", new LocaleValue(ResManager.LoadKDString("销售员", "003215000010909", SubSystemType.FIN), this.LCID));
             header.AddChild("FMATERIALBASENAME", new LocaleValue(ResManager.LoadKDString("物料属性", "003215000022281", SubSystemType.FIN)));
-            var childheader = header.AddChild();
-            childheader.Caption = new LocaleValue(ResManager.LoadKDString("收入", "003215000010926", SubSystemType.FIN), this.LCID);
-            childheader.AddChild("FSALEQTY", new LocaleValue(ResManager.LoadKDString("销售数量", "003215000010927", SubSystemType.FIN), this.LCID), SqlStorageType.SqlDecimal, true);
-            childheader.AddChild("FSALEPRICE", new LocaleValue(ResManager.LoadKDString("销售价格", "003215000010928", SubSystemType.FIN), this.LCID), SqlStorageType.SqlDecimal, true);
-            childheader.AddChild("FSALEAMOUNT", new LocaleValue(ResManager.LoadKDString("销售金额", "003215000010929", SubSystemType.FIN), this.LCID), SqlStorageType.SqlDecimal, true);
+            var incomeHeader = header.AddChild();
+            incomeHeader.Caption = new LocaleValue(ResManager.LoadKDString("收入", "003215000010926", SubSystemType.FIN), this.LCID);
+            incomeHeader.AddChild("FSALEQTY", new LocaleValue(ResManager.LoadKDString("销售数量", "003215000010927", SubSystemType.FIN), this.LCID), SqlStorageType.SqlDecimal, true);
+            incomeHeader.AddChild("FSALEPRICE", new LocaleValue(ResManager.LoadKDString("销售价格", "003215000010928", SubSystemType.FIN), this.LCID), SqlStorageType.SqlDecimal, true);
+            incomeHeader.AddChild("FSALEAMOUNT", new LocaleValue(ResManager.LoadKDString("销售金额", "003215000010929", SubSystemType.FIN), this.LCID), SqlStorageType.SqlDecimal, true);
 
-            var childheader2 = header.AddChild();
-            childheader2.Caption = new LocaleValue(ResManager.LoadKDString("成本", "003215000010930", SubSystemType.FIN), this.LCID);
-            childheader2.AddChild("FCOSTQTY", new LocaleValue(ResManager.LoadKDString("成本数量", "003215000017884", SubSystemType.FIN), this.LCID), SqlStorageType.SqlDecimal, true);
-            childheader2.AddChild("FCOSTPRICE", new LocaleValue(ResManager.LoadKDString("成本单价", "003215000010932", SubSystemType.FIN), this.LCID), SqlStorageType.SqlDecimal, true);
-            childheader2.AddChild("FCOSTAMOUNT", new LocaleValue(ResManager.LoadKDString("产品成本", "003215000010931", SubSystemType.FIN), this.LCID), SqlStorageType.SqlDecimal, true);
+            var costHeader = header.AddChild();
+            costHeader.Caption = new LocaleValue(ResManager.LoadKDString("成本", "003215000010930", SubSystemType.FIN), this.LCID);
+            costHeader.AddChild("FCOSTQTY", new LocaleValue(ResManager.LoadKDString("成本数量", "003215000017884", SubSystemType.FIN), this.LCID), SqlStorageType.SqlDecimal, true);
+            costHeader.AddChild("FCOSTPRICE", new LocaleValue(ResManager.LoadKDString("成本单价", "003215000010932", SubSystemType.FIN), this.LCID), SqlStorageType.SqlDecimal, true);
+            costHeader.AddChild("FCOSTAMOUNT", new LocaleValue(ResManager.LoadKDString("产品成本", "003215000010931", SubSystemType.FIN), this.LCID), SqlStorageType.SqlDecimal, true);
 
-            var childheader3 = header.AddChild();
-            childheader3.Caption = new LocaleValue(ResManager.LoadKDString("毛利", "003215000010933", SubSystemType.FIN), this.LCID);
-            childheader3.AddChild("FSALESPROFIT", new LocaleValue(ResManager.LoadKDString("销售毛利", "003215000010934", SubSystemType.FIN), this.LCID), SqlStorageType.SqlDecimal, true);
-            childheader3.AddChild("FPROFITRATE", new LocaleValue(ResManager.LoadKDString("毛利率%", "003215000010935", SubSystemType.FIN), this.LCID), SqlStorageType.SqlDecimal, true);
+            var grossProfitHeader = header.AddChild();
+            grossProfitHeader.Caption = new LocaleValue(ResManager.LoadKDString("毛利", "003215000010933", SubSystemType.FIN), this.LCID);
+            grossProfitHeader.AddChild("FSALESPROFIT", new LocaleValue(ResManager.LoadKDString("销售毛利", "003215000010934", SubSystemType.FIN), this.LCID), SqlStorageType.SqlDecimal, true);
+            grossProfitHeader.AddChild("FPROFITRATE", new LocaleValue(ResManager.LoadKDString("毛利率%", "003215000010935", SubSystemType.FIN), this.LCID), SqlStorageType.SqlDecimal, true);
 
             if (this.ShowExpenseItem)
             {
-                var childheader4 = header.AddChild();
-                childheader4.Caption = new LocaleValue(ResManager.LoadKDString("费用项目", "003215000010939", SubSystemType.FIN));
+                var expenseItemHeader = header.AddChild();
+                expenseItemHeader.Caption = new LocaleValue(ResManager.LoadKDString("费用项目", "003215000010939", SubSystemType.FIN));
 
                 // Expense columns are added only when the dictionary exists. It is built while the
                 // data is loaded, which happens before the headers are requested.
                 if (ExpenseItemDic != null) { 
                     foreach (var expense in ExpenseItemDic)
                     {
-                        childheader4.AddChild(string.Format("{0}", expense.Key), new LocaleValue(expense.Value, this.LCID), SqlStorageType.SqlDecimal, true);
+                        expenseItemHeader.AddChild(string.Format("{0}", expense.Key), new LocaleValue(expense.Value, this.LCID), SqlStorageType.SqlDecimal, true);
                     }
                 }
             }
             header.AddChild("FPRIODAMOUNT", new LocaleValue(ResManager.LoadKDString("期间费用", "003215000010940", SubSystemType.FIN), this.LCID), SqlStorageType.SqlDecimal, true);
-            var childheader5 = header.AddChild();
-            childheader5.Caption = new LocaleValue(ResManager.LoadKDString("总成本", "003215000010941", SubSystemType.FIN), this.LCID);
-            childheader5.AddChild("FTOTALCOSTAMOUNT", new LocaleValue(ResManager.LoadKDString("总成本", "003215000010941", SubSystemType.FIN), this.LCID), SqlStorageType.SqlDecimal, true);
-            childheader5.AddChild("FTOTALCOSTPRICE", new LocaleValue(ResManager.LoadKDString("总成本单价", "003215000010942", SubSystemType.FIN), this.LCID), SqlStorageType.SqlDecimal, true);
+            var totalCostHeader = header.AddChild();
+            totalCostHeader.Caption = new LocaleValue(ResManager.LoadKDString("总成本", "003215000010941", SubSystemType.FIN), this.LCID);
+            totalCostHeader.AddChild("FTOTALCOSTAMOUNT", new LocaleValue(ResManager.LoadKDString("总成本", "003215000010941", SubSystemType.FIN), this.LCID), SqlStorageType.SqlDecimal, true);
+            totalCostHeader.AddChild("FTOTALCOSTPRICE", new LocaleValue(ResManager.LoadKDString("总成本单价", "003215000010942", SubSystemType.FIN), this.LCID), SqlStorageType.SqlDecimal, true);
 
-            var childheader6 = header.AddChild();
-            childheader6.Caption = new LocaleValue(ResManager.LoadKDString("净利", "003215000010943", SubSystemType.FIN), this.LCID);
-            childheader6.AddChild("FSALENETINCOME", new LocaleValue(ResManager.LoadKDString("销售净利", "003215000010944", SubSystemType.FIN), this.LCID), SqlStorageType.SqlDecimal, true);
-            childheader6.AddChild("FNETINCOMERATE", new LocaleValue(ResManager.LoadKDString("净利率%", "003215000010945", SubSystemType.FIN), this.LCID), SqlStorageType.SqlDecimal, true);
+            var netProfitHeader = header.AddChild();
+            netProfitHeader.Caption = new LocaleValue(ResManager.LoadKDString("净利", "003215000010943", SubSystemType.FIN), this.LCID);
+            netProfitHeader.AddChild("FSALENETINCOME", new LocaleValue(ResManager.LoadKDString("销售净利", "003215000010944", SubSystemType.FIN), this.LCID), SqlStorageType.SqlDecimal, true);
+            netProfitHeader.AddChild("FNETINCOMERATE", new LocaleValue(ResManager.LoadKDString("净利率%", "003215000010945", SubSystemType.FIN), this.LCID), SqlStorageType.SqlDecimal, true);
             GenerateDecimalControlField();
             return header;
         }
