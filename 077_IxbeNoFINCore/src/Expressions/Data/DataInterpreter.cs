@@ -41,8 +41,8 @@ namespace IxbeNo.FIN.Core.Expressions.Data
             expressions = expressions.Trim();
             int n = 0;
             bool isEnclose = false;
-            int enclose1 = 0;
-            int enclose2 = 0;
+            int openIndex = 0;
+            int closeIndex = 0;
             int split = -1;
             bool splitIsAdd = false;
             // The split happens at the last top-level '+' or '-', or failing that at the last
@@ -56,7 +56,7 @@ namespace IxbeNo.FIN.Core.Expressions.Data
                     n++;
                     if (n == 1)
                     {
-                        enclose1 = idx;
+                        openIndex = idx;
                     }
                 }
                 else if (expressions[idx] == ')')
@@ -64,7 +64,7 @@ namespace IxbeNo.FIN.Core.Expressions.Data
                     n--;
                     if (n == 0)
                     {
-                        enclose2 = idx;
+                        closeIndex = idx;
                     }
                 }
                 else if (expressions[idx] == '+' || expressions[idx] == '-' || expressions[idx] == '*' || expressions[idx] == '/')
@@ -96,7 +96,7 @@ namespace IxbeNo.FIN.Core.Expressions.Data
             // contents of its first top-level bracket pair. Any text outside that pair is dropped.
             if (isEnclose)
             {
-                return GetExpressions(expressions.Substring(enclose1 + 1, enclose2 - enclose1 - 1), businessInfo);
+                return GetExpressions(expressions.Substring(openIndex + 1, closeIndex - openIndex - 1), businessInfo);
             }
             // Otherwise the remaining text is a single field reference.
             return new PropertyExpressions(expressions, businessInfo);
