@@ -91,8 +91,8 @@ namespace IxbeNo.FIN.Core.Expressions.Filter
             bool isNot = false;
             bool isEnclose = false;
             int n = 0;
-            int enclose1 = 0;
-            int enclose2 = 0;
+            int openIndex = 0;
+            int closeIndex = 0;
             int q = 0;
             int lastIdx = -1;
             int lastLength = 0;
@@ -106,7 +106,7 @@ namespace IxbeNo.FIN.Core.Expressions.Filter
                     n++;
                     if (n == 1)
                     {
-                        enclose1 = idx;
+                        openIndex = idx;
                         string t = expressions.Substring(0, idx).TrimEnd(' ');
                         // The check uses indexes into t's length within expressions, so it finds
                         // "not" just before the first top-level bracket.
@@ -121,7 +121,7 @@ namespace IxbeNo.FIN.Core.Expressions.Filter
                     n--;
                     if (n == 0)
                     {
-                        enclose2 = idx;
+                        closeIndex = idx;
                     }
                 }
                 else if (expressions[idx] == '\'')
@@ -186,13 +186,13 @@ namespace IxbeNo.FIN.Core.Expressions.Filter
             {
                 // The bracket contents go back through GetFilterExpressions, which adds "1=1 and".
                 // This keeps the cast from returning null and lets Invert be set.
-                FilterExpressions result = GetFilterExpressions(expressions.Substring(enclose1 + 1, enclose2 - enclose1 - 1), businessInfo) as FilterExpressions;
+                FilterExpressions result = GetFilterExpressions(expressions.Substring(openIndex + 1, closeIndex - openIndex - 1), businessInfo) as FilterExpressions;
                 result.Invert = isNot;
                 return result;
             }
-            FilterItemExpressions result2 = new FilterItemExpressions();
-            result2.Eval(expressions, businessInfo);
-            return result2;
+            FilterItemExpressions itemExpressions = new FilterItemExpressions();
+            itemExpressions.Eval(expressions, businessInfo);
+            return itemExpressions;
         }
     }
 }
