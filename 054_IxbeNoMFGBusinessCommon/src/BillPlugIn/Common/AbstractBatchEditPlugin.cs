@@ -1382,11 +1382,11 @@ namespace IxbeNo.MFG.BusinessCommon.BillPlugIn.Common
                     }
 
                     bool flag = false;
-                    IOperationResult result2 = BusinessDataServiceHelper.Delete(this.Context, this._oriTargetFormMetadata.BusinessInfo, pkIds.ToArray(), OperateOption.Create());
-                    if (!ListUtils.IsEmpty(result2.SuccessDataEnity))
+                    IOperationResult deleteResult = BusinessDataServiceHelper.Delete(this.Context, this._oriTargetFormMetadata.BusinessInfo, pkIds.ToArray(), OperateOption.Create());
+                    if (!ListUtils.IsEmpty(deleteResult.SuccessDataEnity))
                     {
                         var successPkIds = new List<object>();
-                        foreach (var item in result2.SuccessDataEnity)
+                        foreach (var item in deleteResult.SuccessDataEnity)
                         {
                             var id = Convert.ToInt64(item["Id"]);
                             successPkIds.Add(id);
@@ -1413,7 +1413,7 @@ namespace IxbeNo.MFG.BusinessCommon.BillPlugIn.Common
                         entryColl.Remove(removeRow);
                     }
                     SetEntryFieldEnabledByStatus();
-                    this.ShowOperateResult(result2, ResManager.LoadKDString("删除", "015065000012551", SubSystemType.MFG));
+                    this.ShowOperateResult(deleteResult, ResManager.LoadKDString("删除", "015065000012551", SubSystemType.MFG));
                     // The grid is refreshed only when at least one saved bill was deleted, so rows
                     // removed only because they were unsaved may not be redrawn.
                     if (flag)
