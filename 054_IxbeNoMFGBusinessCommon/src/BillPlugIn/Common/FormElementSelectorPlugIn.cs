@@ -413,24 +413,24 @@ namespace IxbeNo.MFG.BusinessCommon.BillPlugIn.Common
             if (this.FormMetadata == null)
                 return false;
 
-            string key1 = this.FormMetadata.BusinessInfo.GetForm().FormIdFieldName;
-            string key2 = this.FormMetadata.BusinessInfo.GetForm().MasterPKFieldName;
-            string key3 = this.FormMetadata.BusinessInfo.GetForm().PkFieldName;
+            string formIdKey = this.FormMetadata.BusinessInfo.GetForm().FormIdFieldName;
+            string masterPkKey = this.FormMetadata.BusinessInfo.GetForm().MasterPKFieldName;
+            string pkKey = this.FormMetadata.BusinessInfo.GetForm().PkFieldName;
 
-            if (key1 == node.id)
+            if (formIdKey == node.id)
             {
                 fieldText = string.Format(ResManager.LoadKDString("{0}表单标识", "015065000002534", SubSystemType.BASE), this.FormMetadata.BusinessInfo.GetForm().Name);
                 // Entrys[0] is taken as the head entity, so a form with no entities throws here.
                 entityKey = this.FormMetadata.BusinessInfo.Entrys[0].Key;
                 return true;
             }
-            if (key2 == node.id)
+            if (masterPkKey == node.id)
             {
                 fieldText = string.Format(ResManager.LoadKDString("{0}创建标识", "015065000002535", SubSystemType.BASE), this.FormMetadata.BusinessInfo.GetForm().Name);
                 entityKey = this.FormMetadata.BusinessInfo.Entrys[0].Key;
                 return true;
             }
-            if (key3 == node.id)
+            if (pkKey == node.id)
             {
                 fieldText = string.Format(ResManager.LoadKDString("{0}内码", "015065000002536", SubSystemType.BASE), this.FormMetadata.BusinessInfo.Entrys[0].Name);
                 entityKey = this.FormMetadata.BusinessInfo.Entrys[0].Key;
