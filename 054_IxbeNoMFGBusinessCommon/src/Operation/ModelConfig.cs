@@ -359,13 +359,13 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
 				return;
 			}
 			/////////////////添加权限
-			Context context2 = this.View.Context;
-			BusinessObject businessObject2 = new BusinessObject();
-			businessObject2.Id = "ENG_BOMCONFIG";
-			businessObject2.SubSystemId = this.View.Model.SubSytemId;
+			Context viewContext = this.View.Context;
+			BusinessObject bomConfigObject = new BusinessObject();
+			bomConfigObject.Id = "ENG_BOMCONFIG";
+			bomConfigObject.SubSystemId = this.View.Model.SubSytemId;
 			// This second right only decides the open status: with it the bill opens as new,
 			// without it as view only.
-			PermissionAuthResult permissionAuthResult = Kingdee.BOS.ServiceHelper.PermissionServiceHelper.FuncPermissionAuth(context2, businessObject2, "fce8b1aca2144beeb3c6655eaf78bc34");
+			PermissionAuthResult permissionAuthResult = Kingdee.BOS.ServiceHelper.PermissionServiceHelper.FuncPermissionAuth(viewContext, bomConfigObject, "fce8b1aca2144beeb3c6655eaf78bc34");
 			FormMetadata formMetadata = MetaDataServiceHelper.GetFormMetaData(View.Context, "ENG_BOMCONFIG");
 			Form form = formMetadata.BusinessInfo.GetForm();
 			BillShowParameter billShowParameter = new BillShowParameter();
