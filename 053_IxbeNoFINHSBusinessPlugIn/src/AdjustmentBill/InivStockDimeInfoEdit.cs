@@ -164,8 +164,8 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.AdjustmentBill
             this.SHowHideFields();
             var button = View.GetControl<Button>("FBUTTONSEARCH");
             button.SetCustomPropertyValue("StyleKey", "BlueButtonStyle");
-            var button2 = View.GetControl<Button>("FBUTTONSENIORSEARCH");
-            button2.SetCustomPropertyValue("StyleKey", "BlueButtonStyle");
+            var seniorSearchButton = View.GetControl<Button>("FBUTTONSENIORSEARCH");
+            seniorSearchButton.SetCustomPropertyValue("StyleKey", "BlueButtonStyle");
             this.ShowMoreFilter(false);
             //关联属性组
             View.GetControl("FAUXPROPIDS").Enabled = false;
@@ -251,9 +251,9 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.AdjustmentBill
                     break;
                 case "FLOTIDS_MORE"://批号
                     //辅助资料帐簿查询业务组织中允许使用该帐簿的业务组织
-                    long systemId1 = this.View.Model.GetBaseDataID("FACCTGSYSTEMID", 0);
-                    long orgId1 = this.View.Model.GetBaseDataID("FACCTGORGID", 0);
-                    List<long> allowInOrgId = IxbeNo.FIN.ServiceHelper.CommonServiceHelper.GetOrgIdsdByAccountOrgId(this.Context, systemId1, orgId1);
+                    long acctSystemIdValue = this.View.Model.GetBaseDataID("FACCTGSYSTEMID", 0);
+                    long acctOrgIdValue = this.View.Model.GetBaseDataID("FACCTGORGID", 0);
+                    List<long> allowInOrgId = IxbeNo.FIN.ServiceHelper.CommonServiceHelper.GetOrgIdsdByAccountOrgId(this.Context, acctSystemIdValue, acctOrgIdValue);
                     // An empty org list becomes the always-false filter 1=2, so the lot lookup
                     // shows nothing instead of every lot.
                     if (ListUtils.IsEmpty(allowInOrgId))
@@ -666,16 +666,16 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.AdjustmentBill
                      BaseFunction.SetVisibleForAuxProp(this.View, field, "Visible", false);
                 }
             }
-            var field1 = fieldkeys.FirstOrDefault(i => i.Key.ToUpperInvariant() == "FSTOCKLOCID") as RelatedFlexGroupField;
-            if (field1 != null)
+            var stockLocField = fieldkeys.FirstOrDefault(i => i.Key.ToUpperInvariant() == "FSTOCKLOCID") as RelatedFlexGroupField;
+            if (stockLocField != null)
             {
-                if (showField.Contains(field1.Key.ToUpperInvariant()))
+                if (showField.Contains(stockLocField.Key.ToUpperInvariant()))
                 {
-                    BaseFunction.SetVisibleForAuxProp(this.View, field1, "Visible", true);
+                    BaseFunction.SetVisibleForAuxProp(this.View, stockLocField, "Visible", true);
                 }
                 else
                 {
-                    BaseFunction.SetVisibleForAuxProp(this.View, field1, "Visible", false);
+                    BaseFunction.SetVisibleForAuxProp(this.View, stockLocField, "Visible", false);
                 }
             }
            
@@ -689,8 +689,8 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.AdjustmentBill
             decimal beginAmount = Convert.ToDecimal(this.Model.GetValue("FPriceRange"));
             decimal endAmount = Convert.ToDecimal(this.Model.GetValue("FPriceRangeEnd"));
 
-            decimal beginAmount1 = Convert.ToDecimal(this.Model.GetValue("FAmountRange"));
-            decimal endAmount1 = Convert.ToDecimal(this.Model.GetValue("FAmountRangeEnd"));
+            decimal rangeBeginAmount = Convert.ToDecimal(this.Model.GetValue("FAmountRange"));
+            decimal rangeEndAmount = Convert.ToDecimal(this.Model.GetValue("FAmountRangeEnd"));
 
             // FPriceRange and FPriceRangeEnd hold the price bounds, and FAmountRange and
             // FAmountRangeEnd hold the amount bounds. A start equal to its end passes.
@@ -699,7 +699,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.AdjustmentBill
                 View.ShowMessage(ResManager.LoadKDString("开始单价不能大于结束单价！", "0034861000021660", SubSystemType.FIN));
                 return false;
             }
-            if (beginAmount1 > endAmount1)
+            if (rangeBeginAmount > rangeEndAmount)
             {
                 View.ShowMessage(ResManager.LoadKDString("开始金额不能大于结束金额！", "0034861000021661", SubSystemType.FIN));
                 return false;
