@@ -547,24 +547,24 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ExpenseAllocation
                     amt = Convert.ToDecimal(this.Model.GetValue(FISAmount_LC, row));
                     break;
                 case "3":
-                    DynamicObject material1 = this.Model.GetValue("FISMaterialId", row) as DynamicObject;
-                    long wUnitId1 = GetMaterialProperty<long>(material1, "WEIGHTUNITID_ID");
+                    DynamicObject grossWeightMaterial = this.Model.GetValue("FISMaterialId", row) as DynamicObject;
+                    long grossWeightUnitId = GetMaterialProperty<long>(grossWeightMaterial, "WEIGHTUNITID_ID");
                     // Weight = quantity × gross weight × the factor of the weight unit to its base
                     // unit, rounded to 4 places, e.g. 10 × 2.5 × 1000 = 25000.
-                    amt = Math.Round(qty * GetMaterialProperty<decimal>(material1, "GROSSWEIGHT") * this.ToBaseUnitDic[wUnitId1], 4);//数量*毛重
+                    amt = Math.Round(qty * GetMaterialProperty<decimal>(grossWeightMaterial, "GROSSWEIGHT") * this.ToBaseUnitDic[grossWeightUnitId], 4);//数量*毛重
                     break;
                 case "4":
-                    DynamicObject material2 = this.Model.GetValue("FISMaterialId", row) as DynamicObject;
-                    long wUnitId2 = GetMaterialProperty<long>(material2, "WEIGHTUNITID_ID");
-                    amt = Math.Round(qty * GetMaterialProperty<decimal>(material2, "NETWEIGHT") * this.ToBaseUnitDic[wUnitId2], 4);//数量*净重
+                    DynamicObject netWeightMaterial = this.Model.GetValue("FISMaterialId", row) as DynamicObject;
+                    long netWeightUnitId = GetMaterialProperty<long>(netWeightMaterial, "WEIGHTUNITID_ID");
+                    amt = Math.Round(qty * GetMaterialProperty<decimal>(netWeightMaterial, "NETWEIGHT") * this.ToBaseUnitDic[netWeightUnitId], 4);//数量*净重
                     break;
                 case "5":
-                    DynamicObject material3 = this.Model.GetValue("FISMaterialId", row) as DynamicObject;
-                    long vUnitId = GetMaterialProperty<long>(material3, "VOLUMEUNITID_ID");
+                    DynamicObject volumeMaterial = this.Model.GetValue("FISMaterialId", row) as DynamicObject;
+                    long vUnitId = GetMaterialProperty<long>(volumeMaterial, "VOLUMEUNITID_ID");
                     // The volume unit factor is applied three times because volume is cubic, e.g.
                     // 2 × 3 with factor 0.01 gives 2 × 3 × 0.000001 = 0.000006, which rounds to
                     // 0.0000 at 4 places.
-                    amt = Math.Round(qty * GetMaterialProperty<decimal>(material3, "VOLUME") * this.ToBaseUnitDic[vUnitId] * this.ToBaseUnitDic[vUnitId] * this.ToBaseUnitDic[vUnitId], 4);//数量*体积
+                    amt = Math.Round(qty * GetMaterialProperty<decimal>(volumeMaterial, "VOLUME") * this.ToBaseUnitDic[vUnitId] * this.ToBaseUnitDic[vUnitId] * this.ToBaseUnitDic[vUnitId], 4);//数量*体积
                     break;
                 case "6":
                     amt = Convert.ToDecimal(this.Model.GetValue("FISBILLAMOUNT_LC", row));
@@ -1265,7 +1265,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ExpenseAllocation
                 }
 
                 // 合同履约成本结果
-                QueryBuilderParemeter queryPara2 = new QueryBuilderParemeter()
+                QueryBuilderParemeter resultQueryPara = new QueryBuilderParemeter()
                 {
                     FormId = "HS_ContractCompAllocationResult",    // 合同履约成本结果
                     SelectItems = SelectorItemInfo.CreateItems("FAPENTRYID"),   // 被钩稽分录ID
@@ -1274,10 +1274,10 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ExpenseAllocation
                 };
                 // An AP line that already appears in a contract cost result cannot be allocated a
                 // second time.
-                DynamicObjectCollection checkObjColl2 = QueryServiceHelper.GetDynamicObjectCollection(this.Context, queryPara2, sqlParams);
-                if (!ListUtils.IsEmpty(checkObjColl2)) // 存在已被钩稽的行
+                DynamicObjectCollection resultCheckColl = QueryServiceHelper.GetDynamicObjectCollection(this.Context, resultQueryPara, sqlParams);
+                if (!ListUtils.IsEmpty(resultCheckColl)) // 存在已被钩稽的行
                 {
-                    List<int> rows = checkObjColl2.Select(i => apEntrySeqDic[Convert.ToInt64(i["FAPENTRYID"])]).ToList();  // 取重复行的序号
+                    List<int> rows = resultCheckColl.Select(i => apEntrySeqDic[Convert.ToInt64(i["FAPENTRYID"])]).ToList();  // 取重复行的序号
                     View.ShowMessage(string.Format(ResManager.LoadKDString("选择的应付单中序号为[{0}]的记录已经在“合同履约成本分配”中进行过分配，请重新选择！", "0034861000027510", SubSystemType.FI),
                                    string.Join(",", rows)), MessageBoxType.Notice);   //已分配
                     return false;
