@@ -1106,28 +1106,28 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ExpenseAllocation
                 case "5":
                     string qtyField = String.Empty;
                     string unitField = String.Empty;
-                    string msg1 = String.Empty;
-                    string msg2 = String.Empty;
+                    string emptyUnitMessage = String.Empty;
+                    string unitGroupMessage = String.Empty;
                     if (disTyp == "3")
                     {//毛重
                         qtyField = "GROSSWEIGHT";
                         unitField = "WEIGHTUNITID_ID";
-                        msg1 = ResManager.LoadKDString("按毛重或净重分配费用时，选中的库存单据行号[{0}]物料重量单位为空，不允许进行分配！", "003043000022619", SubSystemType.FIN);
-                        msg2 = ResManager.LoadKDString("按毛重或净重分配费用时，选中的库存单据物料重量单位不属于同一个组别，不允许进行分配！", "003043000022620", SubSystemType.FIN);
+                        emptyUnitMessage = ResManager.LoadKDString("按毛重或净重分配费用时，选中的库存单据行号[{0}]物料重量单位为空，不允许进行分配！", "003043000022619", SubSystemType.FIN);
+                        unitGroupMessage = ResManager.LoadKDString("按毛重或净重分配费用时，选中的库存单据物料重量单位不属于同一个组别，不允许进行分配！", "003043000022620", SubSystemType.FIN);
                     }
                     else if (disTyp == "4")
                     {//净重
                         qtyField = "NETWEIGHT";
                         unitField = "WEIGHTUNITID_ID";
-                        msg1 = ResManager.LoadKDString("按毛重或净重分配费用时，选中的库存单据行号[{0}]物料重量单位为空，不允许进行分配！", "003043000022619", SubSystemType.FIN);
-                        msg2 = ResManager.LoadKDString("按毛重或净重分配费用时，选中的库存单据物料重量单位不属于同一个组别，不允许进行分配！", "003043000022620", SubSystemType.FIN);
+                        emptyUnitMessage = ResManager.LoadKDString("按毛重或净重分配费用时，选中的库存单据行号[{0}]物料重量单位为空，不允许进行分配！", "003043000022619", SubSystemType.FIN);
+                        unitGroupMessage = ResManager.LoadKDString("按毛重或净重分配费用时，选中的库存单据物料重量单位不属于同一个组别，不允许进行分配！", "003043000022620", SubSystemType.FIN);
                     }
                     else
                     {//体积
                         qtyField = "VOLUME";
                         unitField = "VOLUMEUNITID_ID";
-                        msg1 = ResManager.LoadKDString("按体积分配费用时，选中的库存单据行号[{0}]物料尺寸单位为空，不允许进行分配！", "003043000022621", SubSystemType.FIN);
-                        msg2 = ResManager.LoadKDString("按体积分配费用时，选中的库存单据物料尺寸单位不属于同一个组别，不允许进行分配！", "003043000022622", SubSystemType.FIN);
+                        emptyUnitMessage = ResManager.LoadKDString("按体积分配费用时，选中的库存单据行号[{0}]物料尺寸单位为空，不允许进行分配！", "003043000022621", SubSystemType.FIN);
+                        unitGroupMessage = ResManager.LoadKDString("按体积分配费用时，选中的库存单据物料尺寸单位不属于同一个组别，不允许进行分配！", "003043000022622", SubSystemType.FIN);
                     }
                     foreach (var data in this.ISSelectDynObjCol)
                     {
@@ -1146,7 +1146,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ExpenseAllocation
                     // message lists every such row's sequence number.
                     if (unitDic.ContainsKey(0))
                     {   //毛重或净重
-                        this.View.ShowWarnningMessage(string.Format(msg1, string.Join(",", unitDic[0].ToList())));
+                        this.View.ShowWarnningMessage(string.Format(emptyUnitMessage, string.Join(",", unitDic[0].ToList())));
                         return false;
                     }
                     // With several units, they must all belong to one unit group, because the
@@ -1164,7 +1164,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ExpenseAllocation
                             // missing from BD_UNIT are not counted.
                             if (data.GroupBy(g => Convert.ToInt64(g["FUnitGroupId"])).Count() > 1)
                             {
-                                this.View.ShowWarnningMessage(msg2);
+                                this.View.ShowWarnningMessage(unitGroupMessage);
                                 return false;
                             }
                         }
@@ -1238,18 +1238,18 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ExpenseAllocation
                 return false;
             }
 
-            var querySqlPara2 = new QueryBuilderParemeter();
-            querySqlPara2.FormId = "HS_InterOrgAllocationResult";
-            querySqlPara2.SelectItems = SelectorItemInfo.CreateItems("FAPENTRYID");
+            var resultQueryPara = new QueryBuilderParemeter();
+            resultQueryPara.FormId = "HS_InterOrgAllocationResult";
+            resultQueryPara.SelectItems = SelectorItemInfo.CreateItems("FAPENTRYID");
             // Any existing inter-org allocation result for an entry also blocks it. IsDistincted
             // keeps each entry id once in the message.
-            querySqlPara2.FilterClauseWihtKey = $" FAPENTRYID in {inList} ";
-            querySqlPara2.IsDistincted = true;
-            var data2 = QueryServiceHelper.GetDynamicObjectCollection(this.Context, querySqlPara2, parameters);
-            if (!ListUtils.IsEmpty(data2))
+            resultQueryPara.FilterClauseWihtKey = $" FAPENTRYID in {inList} ";
+            resultQueryPara.IsDistincted = true;
+            var allocatedRows = QueryServiceHelper.GetDynamicObjectCollection(this.Context, resultQueryPara, parameters);
+            if (!ListUtils.IsEmpty(allocatedRows))
             {
                 //应付单的记录已经在跨组织费用分配中进行过分配，请重新选择
-                var apSeq = data2.Select(i => apEntrySeqDic[Convert.ToInt64(i["FAPENTRYID"])]).ToList();
+                var apSeq = allocatedRows.Select(i => apEntrySeqDic[Convert.ToInt64(i["FAPENTRYID"])]).ToList();
                 this.View.ShowMessage(string.Format(ResManager.LoadKDString("选择的应付单中序号为[{0}]的记录已经在“跨组织费用分配”中进行过分配，请重新选择！", "0034861000022196", SubSystemType.FIN), string.Join(",", apSeq)), MessageBoxType.Notice);
                 return false;
             }
