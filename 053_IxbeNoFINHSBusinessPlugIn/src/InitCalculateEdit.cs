@@ -360,9 +360,9 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 				}),
                 FilterClauseWihtKey = "FID=@FID"
             };
-            List<SqlParam> lstParam2 = new List<SqlParam>();
-            lstParam2.Add(new SqlParam("@FID", DbType.Int64, initCalMaterId));
-            dyObjColExpense = QueryServiceHelper.GetDynamicObjectCollection(base.Context, qbp, lstParam2);
+            List<SqlParam> expenseParams = new List<SqlParam>();
+            expenseParams.Add(new SqlParam("@FID", DbType.Int64, initCalMaterId));
+            dyObjColExpense = QueryServiceHelper.GetDynamicObjectCollection(base.Context, qbp, expenseParams);
             // Nothing is done unless the policy costs by expense item and stored lines exist.
             if (!isCalByExpenItem || dyObjColExpense == null || dyObjColExpense.Count == 0)
             {
@@ -1292,15 +1292,15 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
         }
         private void DoImport(long acctSystemId, long acctOrgId, long acctPolicyId)
         {
-            DynamicFormShowParameter fObj1 = new DynamicFormShowParameter();
-            fObj1.FormId = "HS_INITCALCULATE_IMPORT";
-            fObj1.CustomParams.Add("acctSystemId", acctSystemId.ToString());
-            fObj1.CustomParams.Add("acctOrgId", acctOrgId.ToString());
-            fObj1.CustomParams.Add("acctPolicyId", acctPolicyId.ToString());
-            fObj1.CustomParams.Add("stockOrgId", this.StockOrgID.ToString());
-            fObj1.CustomParams.Add("stockId", this.StockID.ToString());
-            fObj1.OpenStyle.ShowType = ShowType.Modal;
-            this.View.ShowForm(fObj1, delegate (FormResult formResult)
+            DynamicFormShowParameter importShowParam = new DynamicFormShowParameter();
+            importShowParam.FormId = "HS_INITCALCULATE_IMPORT";
+            importShowParam.CustomParams.Add("acctSystemId", acctSystemId.ToString());
+            importShowParam.CustomParams.Add("acctOrgId", acctOrgId.ToString());
+            importShowParam.CustomParams.Add("acctPolicyId", acctPolicyId.ToString());
+            importShowParam.CustomParams.Add("stockOrgId", this.StockOrgID.ToString());
+            importShowParam.CustomParams.Add("stockId", this.StockID.ToString());
+            importShowParam.OpenStyle.ShowType = ShowType.Modal;
+            this.View.ShowForm(importShowParam, delegate (FormResult formResult)
             {
                 object ret = formResult.ReturnData;
                 if (ret != null)
