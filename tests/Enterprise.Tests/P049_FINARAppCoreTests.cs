@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Enterprise.Tests
 {
-    // Verified under Mono in /tmp/t049 (S3) against the local PostgreSQL.
+    // Verified under Mono against the local PostgreSQL.
     public class P049_FINARAppCoreTests
     {
         [Fact]

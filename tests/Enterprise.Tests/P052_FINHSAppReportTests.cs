@@ -16,7 +16,7 @@ using Xunit;
 
 namespace Enterprise.Tests
 {
-    // Verified under Mono in /tmp/t052 (S4, 19:14) against the built parts 052, 121 (its AbstratCostReport) and 128 and the
+    // Verified under Mono against the built parts 052, 121 (its AbstratCostReport) and 128 and the
     // local PostgreSQL; fails (0 rows) when the split-table resolution is broken.
     public class P052_FINHSAppReportTests
     {

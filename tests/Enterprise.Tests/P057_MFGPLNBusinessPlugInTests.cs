@@ -17,7 +17,7 @@ using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Xunit;
 
 // Creates one plug-in of 057 by class name through the platform's loader and fires one event (BeforeUpdateValue).
-// Verified S5 in /tmp/t057 against the whole 057 build (1 passed). Needs in the test project:
+// Verified against the whole 057 build (1 passed). Needs in the test project:
 // ProjectReference ../../057_IxbeNoMFGPLNBusinessPlugIn/057_IxbeNoMFGPLNBusinessPlugIn.csproj (Castle.Core comes with it, as for P054).
 namespace Enterprise.Tests
 {

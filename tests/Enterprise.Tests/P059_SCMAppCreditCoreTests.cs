@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Enterprise.Tests
 {
-    // Verified under Mono in /tmp/t059 (S3): passes against 059 + 103/104 and the local PostgreSQL.
+    // Verified under Mono: passes against 059 + 103/104 and the local PostgreSQL.
     public class P059_SCMAppCreditCoreTests
     {
         [Fact]

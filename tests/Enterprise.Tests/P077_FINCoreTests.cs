@@ -97,7 +97,7 @@ namespace Enterprise.Tests
             return info;
         }
 
-        /// <summary>Issue 50: a data formula multiplies before it adds, subtracts left to right, and keeps a field added to a bracketed sum.</summary>
+        /// <summary>A data formula multiplies before it adds, subtracts left to right, and keeps a field added to a bracketed sum.</summary>
         [Fact]
         public void DataFormulaKeepsPrecedenceOrderAndOuterFields()
         {
@@ -117,7 +117,7 @@ namespace Enterprise.Tests
             Assert.Equal(17m, DataInterpreter.GetDataExpressions("FC+(FA+FB+FC)", info).GetData(row, 0));
         }
 
-        /// <summary>Issue 50: brackets and connectives inside a quoted value are text, and an empty date compares as empty text.</summary>
+        /// <summary>Brackets and connectives inside a quoted value are text, and an empty date compares as empty text.</summary>
         [Fact]
         public void FilterReadsQuotedTextAsTextAndComparesAnEmptyField()
         {
@@ -134,14 +134,14 @@ namespace Enterprise.Tests
             Assert.False(FilterInterpreter.GetFilterExpressions("FDate > '2024-01-01'", info).Result(row, 0));
         }
 
-        /// <summary>Issue 50: wrapping the compared fields in IsNull leaves an escaped quote inside its literal.</summary>
+        /// <summary>Wrapping the compared fields in IsNull leaves an escaped quote inside its literal.</summary>
         [Fact]
         public void NotEqualCriteriaKeepsAnEscapedQuote()
         {
             Assert.Equal(" IsNull(FName ,' ')<> 'O''Neil'", "FName <> 'O''Neil'".HandleNotEqualCreteria());
         }
 
-        /// <summary>Issue 50: an account range with only one bound set keeps that bound when the other is null.</summary>
+        /// <summary>An account range with only one bound set keeps that bound when the other is null.</summary>
         [Fact]
         public void AccountRangeKeepsTheBoundThatIsSet()
         {
@@ -149,7 +149,7 @@ namespace Enterprise.Tests
             Assert.Equal(" AND (FNUMBER <= '1002' OR FNUMBER like '1002.%')", FilterString.GetFilterStringByAccountNumber(null, "1002"));
         }
 
-        /// <summary>Issue 50: check entries whose descriptions differ only in case are one member of a set.</summary>
+        /// <summary>Check entries whose descriptions differ only in case are one member of a set.</summary>
         [Fact]
         public void CheckEntriesEqualButForCaseAreOneSetMember()
         {
@@ -161,7 +161,7 @@ namespace Enterprise.Tests
             Assert.Single(entries);
         }
 
-        /// <summary>Issue 50: a match configuration is keyed by FID, not by its max match count.</summary>
+        /// <summary>A match configuration is keyed by FID, not by its max match count.</summary>
         [Fact]
         public void MatchConfigurationIsKeyedById()
         {
@@ -171,7 +171,7 @@ namespace Enterprise.Tests
             Assert.Equal(5L, OrmUtils.GetPrimaryKeyValue(config));
         }
 
-        /// <summary>Issue 50: setting the write-off name and sequence marks them changed, so a save writes them.</summary>
+        /// <summary>Setting the write-off name and sequence marks them changed, so a save writes them.</summary>
         [Fact]
         public void WriteOffSettingsAreMarkedChangedWhenSet()
         {
@@ -181,7 +181,7 @@ namespace Enterprise.Tests
             Assert.Contains(config.DataEntityState.GetDirtyProperties(), p => p.Name == "ShowSeqWriteOff");
         }
 
-        /// <summary>Issue 50: a factor key with a "$" in it is replaced by its value in the account filter.</summary>
+        /// <summary>A factor key with a "$" in it is replaced by its value in the account filter.</summary>
         [Fact]
         public void AFactorKeyIsReplacedByItsValueInTheAccountFilter()
         {

@@ -443,7 +443,7 @@ namespace Enterprise.Tests
         [Fact]
         public void TheWizardFindsTheRequirementOrdersOfBothAnApprovedAndAnUnapprovedType()
         {
-            // Issue 52: a plan scheme takes requirement orders of type P078-NA in any status and of type P078-AP once approved.
+            // A plan scheme takes requirement orders of type P078-NA in any status and of type P078-AP once approved.
             FreshDomain.Run(FindRequirementOrders);
         }
 

@@ -184,7 +184,7 @@ namespace Enterprise.Tests
         [Fact]
         public void MergingLikeReserveLinkEntriesAddsUpTheirSecondaryQuantityToo()
         {
-            // Issue 50: entries of one supply, stock and dates (3 + 5, secondary 1 + 2) become one entry of 8, secondary 3, when a
+            // Entries of one supply, stock and dates (3 + 5, secondary 1 + 2) become one entry of 8, secondary 3, when a
             // transfer merges them and when a reserve link is merged before its save.
             var entryType = Row("Entry", "LinkType", "SupplyFormID_Id", "SupplyInterID", "SupplyEntryID", "ReserveBillInterID", "ReserveBillEntryID",
                 "StockFormId_Id", "StockInterId", "StockEntryId", "ReserveDate:t", "ReleaseDate:t", "BaseSupplyQty:d", "SecQty:d");
@@ -221,7 +221,7 @@ namespace Enterprise.Tests
         [Fact]
         public void TheOrderRowsOfADemandTraceAreNumberedOneAfterAnother()
         {
-            // Issue 52: three order rows of two detail rows each are numbered 1, 2, 3, and each row's details 1, 2.
+            // Three order rows of two detail rows each are numbered 1, 2, 3, and each row's details 1, 2.
             var detailType = new DynamicObjectType("Detail");
             detailType.RegisterSimpleProperty("Seq", typeof(int));
             var rowType = new DynamicObjectType("OdEntry");
@@ -244,7 +244,7 @@ namespace Enterprise.Tests
         [Fact]
         public void AnMpsDemandIsMatchedOnlyToSuppliesOfItsOwnOrganisations()
         {
-            // Issue 52: a demand supplied, stocked and needed in organisation 1 takes the supply stocked in organisation 1, not the
+            // A demand supplied, stocked and needed in organisation 1 takes the supply stocked in organisation 1, not the
             // one stocked in organisation 2.
             var materialType = Row("Material", "UseOrgId_Id:l");
             materialType.RegisterCollectionProperty("MaterialInvPty", Row("InvPty", "InvPtyId_Id:l"));
@@ -279,7 +279,7 @@ namespace Enterprise.Tests
         [Fact]
         public void CascadingAnApprovedPurchaseOrderOfAnOrganisationWithoutAChangeModeKeepsItsRow()
         {
-            // Issue 52: an organisation with no purchase change mode (POChangeType) stored is neither "A" nor "C", so the cascade row of
+            // An organisation with no purchase change mode (POChangeType) stored is neither "A" nor "C", so the cascade row of
             // its approved order goes on instead of the filter failing on the missing setting.
             FreshDomain.Run(CascadeAnApprovedPurchaseOrder);
         }
@@ -319,7 +319,7 @@ namespace Enterprise.Tests
         [Fact]
         public void AForecastOfAnUnrelatedMaterialIsDiscardedWithoutAWriteOffRelation()
         {
-            // Issue 52: an order of material 1 meets a forecast of material 2 (another product line); the forecast is dropped and
+            // An order of material 1 meets a forecast of material 2 (another product line); the forecast is dropped and
             // nothing is offset, so no write-off relation is left for it.
             var rowType = Row("WriteOffRow", "MaterialMasterId_Id:l", "BaseWriteOffQty:d");
             Func<string, long, decimal, IxbeNo.MFG.PLN.App.Core.WriteOff.WriteOffObject> row = (category, masterId, qty) =>
@@ -344,7 +344,7 @@ namespace Enterprise.Tests
         [Fact]
         public void ExchangingReservesStopsOnceTheLinkIsCovered()
         {
-            // Issue 52: a link taking 5 from supply rows of 5 and 4 gets one row of 5; the row of 4 stays whole and no row of 0 is made.
+            // A link taking 5 from supply rows of 5 and 4 gets one row of 5; the row of 4 stays whole and no row of 0 is made.
             var entryType = Row("Entry", "LinkType", "SupplyFormID_Id", "SupplyInterID", "SupplyEntryID", "BaseSupplyQty:d");
             var linkType = new DynamicObjectType("Link");
             linkType.RegisterCollectionProperty("Entity", entryType);
@@ -370,7 +370,7 @@ namespace Enterprise.Tests
         [Fact]
         public void UndoingARelatedDemandConversionRepointsOnlyTheParentSide()
         {
-            // Issue 52: a link whose parent is the converted row goes back to the source row; a link whose demand is that row keeps its demand.
+            // A link whose parent is the converted row goes back to the source row; a link whose demand is that row keeps its demand.
             var linkType = Row("Link", "SrcFormID_Id", "SrcInterID", "SrcEntryID", "ParentFormID_Id", "ParentInterID", "ParentEntryID", "ParentBillNO",
                 "DemandFormID_Id", "DemandInterID", "DemandEntryID", "DemandBillNO");
             Func<string[], string[], IxbeNo.MFG.Common.BusinessEntity.PLN.ReserveLinkView> link = (parent, demand) =>

@@ -156,7 +156,7 @@ namespace Enterprise.Tests
             return new MrpPlanOrderBillView(planOrder);
         }
 
-        // Issue 52 (AbstractMrpProgressObject.cs): clearing ProgressItems raises Reset with no item list.
+        // Clearing ProgressItems raises Reset with no item list.
         [Fact]
         public void AChildClearedFromTheProgressItemsNoLongerUpdatesItsParent()
         {
@@ -171,7 +171,7 @@ namespace Enterprise.Tests
             Assert.Equal("running", parent.ProgressMessage);
         }
 
-        // Issue 52: an order period of whole months ends on the last day of its last month.
+        // An order period of whole months ends on the last day of its last month.
         [Fact]
         public void ThePOQBatchPeriodOfTwoMonthsEndsOnTheLastDayOfTheSecondMonth()
         {
