@@ -1,4 +1,4 @@
-// Written by the 051 helper for part 077 (IxbeNo.FIN.Core, beside CABOMEnums.cs): the cost (CB) report enums that 051's reports name
+// Written for part 077 (IxbeNo.FIN.Core, beside CABOMEnums.cs): the cost (CB) report enums that 051's reports name
 // unqualified; every file using them imports IxbeNo.FIN.Core (where 077 already keeps the CBCA_* report enums). Members are
 // those 051 names. ProOrderType and SFCSeqType are written into SQL by name (their numbers do not matter); the others are
 // written as numbers: where a name gives the number it is kept (CBCA_CalLineType.LineType10 = 10), otherwise they are

@@ -1,4 +1,4 @@
-// Drafted by the 080 helper: static client helpers of 119 over 056's contracts (open the service, call, close),
+// Static client helpers of 119 over 056's contracts (open the service, call, close),
 // one wrapper per contract method of the name 080 calls (all its overloads).
 using IxbeNo.Core.BD;
 using IxbeNo.Core.MFG.ENG.Calendar;

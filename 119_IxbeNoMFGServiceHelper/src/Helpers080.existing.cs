@@ -1,5 +1,5 @@
-// Members for classes that stand in 119 already: mark those classes partial (or paste the members).
-// Drafted by the 080 helper: static client helpers of 119 over 056's contracts (open the service, call, close),
+// Members for classes that stand in 119 already (the classes are partial).
+// Static client helpers of 119 over 056's contracts (open the service, call, close),
 // one wrapper per contract method of the name 080 calls (all its overloads).
 using IxbeNo.Core.BD;
 using IxbeNo.Core.MFG.ENG.Calendar;

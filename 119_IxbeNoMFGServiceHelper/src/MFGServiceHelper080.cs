@@ -1,6 +1,5 @@
-// Written by the 080 helper for 119: MFGServiceHelper members 080 calls whose service method stands in 022's CommonService
-// (public, implementing ICommonService) but not on 056's ICommonService — add ICommonService080.txt's lines to
-// 056 TableContracts.Called.cs's ICommonService, then these wrappers (MFGServiceHelper marked partial, or paste).
+// Written for 119: MFGServiceHelper members 080 calls whose service method stands in 022's CommonService
+// (public, implementing ICommonService); 056's partial ICommonService declares them, and these wrappers call them.
 using System;
 using System.Collections.Generic;
 using System.Data;

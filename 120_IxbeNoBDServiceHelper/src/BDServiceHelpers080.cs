@@ -1,5 +1,5 @@
-// Drafted by the 080 helper for 120 (IxbeNo.BD.ServiceHelper): members 080 calls, over 105's contracts, in the style of
-// BDServiceHelpers.cs. UnitConvertServiceHelper: mark 120's class partial (or paste the member).
+// Written for 120 (IxbeNo.BD.ServiceHelper): members 080 calls, over 105's contracts, in the style of
+// BDServiceHelpers.cs. UnitConvertServiceHelper is partial, its other members stand there.
 using System.Collections.Generic;
 using Kingdee.BOS;
 using Kingdee.BOS.ServiceHelper;

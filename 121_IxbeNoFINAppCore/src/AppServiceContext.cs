@@ -1,4 +1,4 @@
-// Draft (049 helper): IxbeNo.FIN.App.Core.AppServiceContext, as 049's receivables patrol checks (ARCloudCheck) and 051/052's
+// IxbeNo.FIN.App.Core.AppServiceContext, as 049's receivables patrol checks (ARCloudCheck) and 051/052's
 // reports call it: the server time, the platform's services (from the service table of Kingdee.BOS.Contracts, made in
 // process, as 022's AppServiceContext does) and the finance services (from IxbeNo.FIN.Contracts' table).
 using System;

@@ -1,5 +1,5 @@
-// Part 121 (from the 051/052 helper's draft): members of IxbeNo.FIN.App.Core.CommonFunction that only 051's cost reports call
-// (besides those in CommonFunction.Report.cs), over the same tables. Not drafted (need the CB layer or a table the tree
+// Part 121: members of IxbeNo.FIN.App.Core.CommonFunction that only 051's cost reports call
+// (besides those in CommonFunction.Report.cs), over the same tables. Not written (need the CB layer or a table the tree
 // does not show): GetOrmInfos<T>, GetCostItemMatchSetForCB, GetExchangeBatch; GetAllMatchCalDimesion stands in 126's
 // CommonServiceHelper with this signature — move it down here and let 126 call it.
 using System;

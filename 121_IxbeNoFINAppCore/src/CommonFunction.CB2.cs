@@ -1,4 +1,4 @@
-// Part 121 (from the 051 helper's draft): the further forms of IxbeNo.FIN.App.Core.CommonFunction members that 051's cost reports
+// Part 121: the further forms of IxbeNo.FIN.App.Core.CommonFunction members that 051's cost reports
 // call (a work-table list, no drop flag, the amount decimals alone, a nullable date).
 using System;
 using Kingdee.BOS;

@@ -1,4 +1,4 @@
-// Part 121 (051 helper, session 5): the last IxbeNo.FIN.App.Core members 051's cost reports call — the cost-item match
+// Part 121: the last IxbeNo.FIN.App.Core members 051's cost reports call — the cost-item match
 // set of an accounting org (CostCalBillRpt.2.cs:270, SFCCostCalBillRpt.cs:264), the id work tables of ComFuncFINOthers
 // (ProductPerRealCostDiffRpt.cs:392,460), the log sub-systems and the cost detail line types the reports name unqualified.
 // No file of the tree shows where the match set is kept: it is read from T_CB_COSTITEMMATCHSET (FACCTORGID, FCOSTITEMID,

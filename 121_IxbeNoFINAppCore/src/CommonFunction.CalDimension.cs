@@ -1,4 +1,4 @@
-// Part 121 (049 helper): IxbeNo.FIN.App.Core.CommonFunction.GetAllMatchCalDimesion, moved down from 126's
+// Part 121: IxbeNo.FIN.App.Core.CommonFunction.GetAllMatchCalDimesion, moved down from 126's
 // IxbeNo.FIN.ServiceHelper.CommonServiceHelper (its body as it stood there) so that 051's cost reports, which call it
 // here, and 126 (which now may call it) share one copy.
 using System;

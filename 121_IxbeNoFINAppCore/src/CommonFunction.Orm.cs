@@ -1,4 +1,4 @@
-// Part 121 (049 helper): members of IxbeNo.FIN.App.Core.CommonFunction that only 051's cost reports call besides those in
+// Part 121: members of IxbeNo.FIN.App.Core.CommonFunction that only 051's cost reports call besides those in
 // CommonFunction.CB.cs: reading CLR data entities (077's Hs_OutAcctgTable) by a condition, and the exchange-rate table.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Part 121 (from the 052 helper's draft): members of IxbeNo.FIN.App.Core.CommonFunction that the stock/cost reports of 052 (and
+// Part 121: members of IxbeNo.FIN.App.Core.CommonFunction that the stock/cost reports of 052 (and
 // 051) call. Written from the callers over the platform tables the other parts read:
 // T_FA_ACCTPOLICY + T_BD_ACCOUNTPERIOD (calendar), T_BAS_SYSTEMPROFILE (sub-system profile per system/org/policy),
 // T_HS_OUTACCTG (costing periods), T_HS_CALDIMENSIONS (costing dimensions), T_BD_ACCOUNTBOOK, T_BD_CURRENCY(_L),

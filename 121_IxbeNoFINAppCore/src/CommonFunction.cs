@@ -1,4 +1,4 @@
-// Draft (049 helper): members of IxbeNo.FIN.App.Core.CommonFunction (assembly IxbeNo.FIN.App.Core, in no part; 049
+// Members of IxbeNo.FIN.App.Core.CommonFunction (assembly IxbeNo.FIN.App.Core, in no part; 049
 // calls these, 051/052 name other types of the assembly). Written from 049's callers over the platform tables the
 // other parts read (T_ORG_ACCOUNTSYSTEM, T_ORG_ACCTSYSENTRY/DETAIL, T_FA_ACCTPOLICY, T_BD_ACCOUNTPERIOD, T_BAS_SYSTEMPROFILE).
 using System;

@@ -1,4 +1,4 @@
-// Draft (049 helper): IxbeNo.FIN.App.Core.CommonService, the implementation of IxbeNo.FIN.Contracts.ICommonService
+// IxbeNo.FIN.App.Core.CommonService, the implementation of IxbeNo.FIN.Contracts.ICommonService
 // (only the members 049, 051 and 052 call): vouchers over the business-voucher table t_BAS_Voucher (FSourceBillKey,
 // FSourceBillID), which 058's CommonService reads the same way; the others as CommonFunction's members of the same names.
 using System;

@@ -1,4 +1,4 @@
-// Draft (049 helper): IxbeNo.FIN.App.Core.CostTableUtil, only the members 049, 051 and 052 call. The costing tables
+// IxbeNo.FIN.App.Core.CostTableUtil, only the members 049, 051 and 052 call. The costing tables
 // (T_HS_*, T_CB_*) are split once the HS system profile STARTHSSPLITTABLE is set (not "0"): the rows of one accounting run
 // (T_HS_OUTACCTG.FID, a costing dimension's year and period) then stand in "{table}_{FID}" — a naming chosen here, no file
 // of the tree names split tables; runs without such a table (before the split started) stay in the table itself.

@@ -1,4 +1,4 @@
-// IxbeNo.FIN.App.Core.FINDBUtils (part 121; from the 052 helper's draft, with the List<string> overloads 051/052 also call):
+// IxbeNo.FIN.App.Core.FINDBUtils (part 121; with the List<string> overloads 051/052 also call):
 // the finance reports' statement runner over the data layer (094's DBUtils), with no command time limit: report statements
 // over the cost tables may run long. Used by 051 and 052.
 using System.Collections.Generic;

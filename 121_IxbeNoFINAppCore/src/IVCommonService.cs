@@ -1,4 +1,4 @@
-// Draft (049 helper): IxbeNo.FIN.App.Core.IVCommonService, only the member 049's cost fetching calls
+// IxbeNo.FIN.App.Core.IVCommonService, only the member 049's cost fetching calls
 // (ARCost/GetCost.cs, ARCostFast/Grab.cs): the inventory-costing result of each source outbound line, read from the
 // costing sequence T_HS_OUTINSTOCKSEQ (FBILLFROMID, FBILLENTRYID, FACCTGID, FACCTGAMOUNT, FQTY, FACCTGPRICE) of the
 // accounting run T_HS_OUTACCTG (FID, FDIMENSIONID) in the costing dimension T_HS_CALDIMENSIONS (FACCTSYSTEMID, FFINORGID,

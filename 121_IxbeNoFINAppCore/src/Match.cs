@@ -1,4 +1,4 @@
-// Draft (049 helper): contract of the timed AR/AP matching service (IxbeNo.FIN.App.Core.Match), implemented by 049's TimelyMatchService.
+// Contract of the timed AR/AP matching service (IxbeNo.FIN.App.Core.Match), implemented by 049's TimelyMatchService.
 using System.Collections.Generic;
 using Kingdee.BOS;
 using Kingdee.BOS.Core.CommonFilter;

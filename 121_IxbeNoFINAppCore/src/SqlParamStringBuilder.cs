@@ -1,4 +1,4 @@
-// Draft (049 helper): IxbeNo.FIN.App.Core.SqlParamStringBuilder and the ToSqlParamItem extensions, as 049's
+// IxbeNo.FIN.App.Core.SqlParamStringBuilder and the ToSqlParamItem extensions, as 049's
 // ARPortalService uses them: values formatted into the SQL text become parameters ("@p0", "@p1", ...) collected in
 // SqlParams, which the caller hands to DBUtils with the text.
 using System;

@@ -1,4 +1,4 @@
-// Draft (049 helper): IxbeNo.FIN.App.Core.TableFieldTuples, as 049's FinCloudARService uses it to build
+// IxbeNo.FIN.App.Core.TableFieldTuples, as 049's FinCloudARService uses it to build
 // "INSERT INTO t (Table1Fields) SELECT Table2Fields ...": pairs of a target column and the expression that fills it.
 using System.Collections.Generic;
 

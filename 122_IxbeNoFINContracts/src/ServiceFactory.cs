@@ -1,4 +1,4 @@
-// Draft (049 helper): assembly IxbeNo.FIN.Contracts — the finance contracts' service table, like 063's
+// Assembly IxbeNo.FIN.Contracts — the finance contracts' service table, like 063's
 // Kingdee.BOS.Contracts.ServiceFactory and 102's: each contract maps to the finance application class that implements
 // it, made through the platform's ServicesContainer. Only the contracts 049, 051 and 052 call are here.
 using System;

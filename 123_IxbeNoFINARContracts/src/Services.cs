@@ -1,4 +1,4 @@
-// Draft (049 helper): service contracts of the assembly IxbeNo.FIN.AR.Contracts that 049's app services implement;
+// Service contracts of the assembly IxbeNo.FIN.AR.Contracts that 049's app services implement;
 // members are those the implementing classes of 049 declare public.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Draft (049 helper): types of the assembly IxbeNo.FIN.AR.Common.Core that 049 names; written from 049's callers.
+// Types of the assembly IxbeNo.FIN.AR.Common.Core that 049 names; written from 049's callers.
 using System;
 using Kingdee.BOS;
 using Kingdee.BOS.Core.Log;

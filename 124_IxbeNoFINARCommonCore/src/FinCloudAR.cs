@@ -1,4 +1,4 @@
-// Draft (049 helper): the finance-cloud receivable/payable query types of IxbeNo.FIN.AR.Common.Core.FinCloudAR that 049's
+// The finance-cloud receivable/payable query types of IxbeNo.FIN.AR.Common.Core.FinCloudAR that 049's
 // FinCloudARService fills and returns; members are those it sets.
 using System;
 using System.Collections.Generic;

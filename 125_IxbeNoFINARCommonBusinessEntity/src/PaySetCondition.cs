@@ -1,4 +1,4 @@
-// Draft (049 helper): type of the assembly IxbeNo.FIN.AR.Common.BusinessEntity that 049 names; written from its caller
+// Type of the assembly IxbeNo.FIN.AR.Common.BusinessEntity that 049 names; written from its caller
 // (PaySetConditionService.GetODDate). A typed view over a receivable-condition data entity (form BD_RecSetCondition).
 using System;
 using Kingdee.BOS.Orm.DataEntity;

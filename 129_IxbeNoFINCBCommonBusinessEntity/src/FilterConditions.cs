@@ -2,7 +2,7 @@
 // services fill them from the report filter (custom filter values) and read them while building their SQL. Property types
 // are those the callers assign and compare; NumberNameId (077) holds a base data object's id, number and name. The base
 // class stands in the parent namespace: two of its users import only that one; it derives from 077's ARAP
-// AbstractFilterCondition (IxbeNo.FIN.Core.ARAP.FilterCondition), which holds the same system/org/policy ids (joined, S5).
+// AbstractFilterCondition (IxbeNo.FIN.Core.ARAP.FilterCondition), which holds the same system/org/policy ids (joined).
 using System;
 using System.Collections.Generic;
 using Kingdee.BOS.Orm.DataEntity;

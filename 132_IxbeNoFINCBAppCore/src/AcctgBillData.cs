@@ -1,4 +1,4 @@
-// Assembly IxbeNo.FIN.CB.App.Core (051 helper, session 5): AcctgBillData, which fills a cost report's work table with the
+// Assembly IxbeNo.FIN.CB.App.Core: AcctgBillData, which fills a cost report's work table with the
 // bill lines that inventory costing accounted in the report's periods (AbstractHSRelatedRpt.GetBillData, PutInOutPutRpt
 // GetCompletionQty). The work table's columns come from the report's field dictionary: each key names a bill field role
 // (FMaterialField, FQtyField, ...) and each of its KeyAlais an item of it — the role's own value (Key = the role) or a

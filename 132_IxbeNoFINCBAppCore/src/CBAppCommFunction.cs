@@ -1,4 +1,4 @@
-// Assembly IxbeNo.FIN.CB.App.Core (051 helper, session 5): CBAppCommFunction, the cost (CB) application's shared report
+// Assembly IxbeNo.FIN.CB.App.Core: CBAppCommFunction, the cost (CB) application's shared report
 // helpers, with the members 051's reports call (base class of 051's CBRptCommFunction). Written from those callers over the
 // tables the reports themselves read: T_CB_PROORDERTYPE (FNUMBER, FSEQ, FPROORDERTYPE, FPROORDERENTRYID, FCOSTCENTERID),
 // T_PRD_MOENTRY / T_SUB_REQORDERENTRY (FENTRYID, FPRODUCTTYPE), T_PRD_MO (FISENTRUST, FENTRUSTORGID, FPRDORGID), the bill

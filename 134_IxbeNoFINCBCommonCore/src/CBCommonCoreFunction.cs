@@ -1,4 +1,4 @@
-// Assembly IxbeNo.FIN.CB.Common.Core (051 helper, session 5): the shared cost (CB) helpers 051's reports call —
+// Assembly IxbeNo.FIN.CB.Common.Core: the shared cost (CB) helpers 051's reports call —
 // CBCommonCoreFunction.GetNeedSumFieldsList (AbstractCBBillReportService.cs:245) and BulkInsertAdapter
 // (ProductRestoreCostDiffRpt.4.cs:243), written from those callers.
 using System;

@@ -1,4 +1,4 @@
-// (written by the 079 helper for 048 IxbeNo.Core, namespace IxbeNo.Core.MFG) Attributes that the MRP logic units and data
+// (written for 048 IxbeNo.Core, namespace IxbeNo.Core.MFG) Attributes that the MRP logic units and data
 // policies carry: [MrpProgressItem("P0012", "10")] (progress text code and weight, read by 079
 // AbstractMrpProgressObject/AbstractMrpLogicUnit/AbstractMrpDataPolicy as Message/ProgressValue) and
 // [StartLog("L0025"), EndLog("L0026")] (log text read by 079 MrpLogUtil as LogContent). Same shape as 048's

@@ -1,4 +1,4 @@
-// Written by server B for 055 (079's callers pass these views where a DynamicObject is taken: DefaultNetCalc.cs:383,
+// Written for 055 (079's callers pass these views where a DynamicObject is taken: DefaultNetCalc.cs:383,
 // CreatePLBomPolicy.cs:133, MrpNetCalcUtil.cs:1248): the view hands on the row it wraps.
 using Kingdee.BOS.Orm.DataEntity;
 

@@ -14,7 +14,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
     /// </summary>
     public partial class MrpCalcBillView : DynamicObjectView
     {
-        // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+        // Members 078 reads (types from their names)
         public DynamicObjectViewCollection<ExceptionData> ExceptionDataList
         {
             get { return new DynamicObjectViewCollection<ExceptionData>((this.DataEntity["ExceptionData"] as DynamicObjectCollection) ?? new DynamicObjectCollection(null, this.DataEntity)); }
@@ -42,7 +42,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
         /// </summary>
         public class MrpAdjustData : DynamicObjectView
         {
-            // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+            // Members 078 reads (types from their names)
             public string Id
             {
                 get { return System.Convert.ToString(this.DataEntity["Id"]); }
@@ -182,7 +182,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
         /// </summary>
         public class ExceptionData : DynamicObjectView
         {
-            // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+            // Members 078 reads (types from their names)
             public string Id
             {
                 get { return System.Convert.ToString(this.DataEntity["Id"]); }

@@ -171,7 +171,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
 
         public class DemandData : DynamicObjectView4Model
         {
-            // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+            // Members 078 reads (types from their names)
             public IxbeNo.MFG.Common.BusinessEntity.PRD.MoBillSplitRowView.UNIT BaseUnitID
             {
                 get { return this.DataEntity["BaseUnitID"] as DynamicObject; }
@@ -638,7 +638,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
 
         public class SupplyData : DynamicObjectView4Model
         {
-            // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+            // Members 078 reads (types from their names)
             public PlanOrderBillView.BOM BomId
             {
                 get { return this.DataEntity["BomId"] as DynamicObject; }
@@ -932,7 +932,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
 
         public class PlanAreaData : DynamicObjectView4Model
         {
-            // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+            // Members 078 reads (types from their names)
             public string Id
             {
                 get { return System.Convert.ToString(this.DataEntity["Id"]); }

@@ -1,4 +1,4 @@
-// (written by the 079 helper for 055, S4) Views over the MRP computation's data objects as 079 reads and writes them
+// (written for 055) Views over the MRP computation's data objects as 079 reads and writes them
 // (ORM property name = view property name), from 079's uses in a scratch build. Members only the callers use.
 using System;
 using System.Collections.Generic;

@@ -14,7 +14,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
     /// </summary>
     public partial class PlanOrderBillView : DynamicObjectView
     {
-        // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+        // Members 078 reads (types from their names)
         public System.DateTime? ApproveDate
         {
             get { return this.DataEntity["ApproveDate"] == null || this.DataEntity["ApproveDate"] is System.DBNull ? (System.DateTime?)null : System.Convert.ToDateTime(this.DataEntity["ApproveDate"]); }
@@ -142,7 +142,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
         /// </summary>
         public partial class PLBOMENTRY : DynamicObjectView
         {
-            // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+            // Members 078 reads (types from their names)
             public long Lot_Id
             {
                 get { return this.DataEntity["Lot_Id"] == null || this.DataEntity["Lot_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["Lot_Id"]); }
@@ -609,7 +609,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
 
      public class PLSubHead : DynamicObjectView
      {
-         // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+         // Members 078 reads (types from their names)
          public long Id
          {
              get { return this.DataEntity["Id"] == null || this.DataEntity["Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["Id"]); }

@@ -249,7 +249,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
 
         public class PLCOBYENTRY : DynamicObjectView4Model
         {
-            // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+            // Members 078 reads (types from their names)
             public decimal BaseDemandQty
             {
                 get { return this.DataEntity["BaseDemandQty"] == null || this.DataEntity["BaseDemandQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["BaseDemandQty"]); }
@@ -514,7 +514,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
 
         public class Organization : DynamicObjectView4Model
         {
-            // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+            // Members 078 reads (types from their names)
             public LocaleValue Name
             {
                 get { return this.DataEntity["Name"] as LocaleValue; }

@@ -16,7 +16,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
     /// </summary>
     public class PlanSchemaDataView : DynamicObjectView4Model
     {
-        // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+        // Members 078 reads (types from their names)
         public string ComputeId
         {
             get { return System.Convert.ToString(this.DataEntity["ComputeId"]); }
@@ -265,7 +265,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
 
         public class DemandOption : DynamicObjectView4Model
         {
-            // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+            // Members 078 reads (types from their names)
             public string FormType
             {
                 get { return System.Convert.ToString(this.DataEntity["FormType"]); }
@@ -1342,7 +1342,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
     /// </summary>
     public class WriteOffWizardView : DynamicObjectView4Model
     {
-        // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+        // Members 078 reads (types from their names)
         public DynamicObjectViewCollection<EntityResult> EntityResultList
         {
             get { return new DynamicObjectViewCollection<EntityResult>((this.DataEntity["EntityResult"] as DynamicObjectCollection) ?? new DynamicObjectCollection(null, this.DataEntity)); }
@@ -1378,7 +1378,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
                 return view == null ? null : view.DataEntity;
             }
 
-            // Session 6, server B: the result row 078 WriteOffService.cs fills from a write-off result (same types).
+            // The result row 078 WriteOffService.cs fills from a write-off result (same types).
             public string SoNoR
             {
                 get { return System.Convert.ToString(this.DataEntity["SoNoR"]); }
@@ -1507,7 +1507,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
     /// </summary>
     public class RequirementOrderBillView : DynamicObjectView4Model
     {
-        // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+        // Members 078 reads (types from their names)
         public PlanOrderBillView.BOM BomId
         {
             get { return this.DataEntity["BomId"] as DynamicObject; }
@@ -1770,7 +1770,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
     /// </summary>
     public class MrpWizardView : DynamicObjectView4Model
     {
-        // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+        // Members 078 reads (types from their names)
         public DynamicObjectViewCollection<SelBillData> SelBillDataList
         {
             get { return new DynamicObjectViewCollection<SelBillData>((this.DataEntity["SelBillData"] as DynamicObjectCollection) ?? new DynamicObjectCollection(null, this.DataEntity)); }
@@ -1978,7 +1978,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
 
         public class DetailEntity : DynamicObjectView4Model
         {
-            // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+            // Members 078 reads (types from their names)
             public string AdjustDetailMessage
             {
                 get { return System.Convert.ToString(this.DataEntity["AdjustDetailMessage"]); }

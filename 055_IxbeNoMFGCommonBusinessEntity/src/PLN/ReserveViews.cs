@@ -16,7 +16,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
     /// </summary>
     public class ReserveLinkView : DynamicObjectView4Model
     {
-        // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+        // Members 078 reads (types from their names)
         public IxbeNo.MFG.Common.BusinessEntity.PRD.MoBillSplitRowView.UNIT BaseDemandUnitId
         {
             get { return this.DataEntity["BaseDemandUnitId"] as DynamicObject; }
@@ -245,7 +245,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
 
         public class Entity : DynamicObjectView4Model
         {
-            // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+            // Members 078 reads (types from their names)
             public string LinkType
             {
                 get { return System.Convert.ToString(this.DataEntity["LinkType"]); }
@@ -1951,7 +1951,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
     /// </summary>
     public class ReserveBillView : DynamicObjectView4Model
     {
-        // 078 (S5, server B): ReleaseLinkByInvAction.cs:273
+        // Read by 078's ReleaseLinkByInvAction.cs:273
         /// <summary>Days a demand may take supply early (078 ReleaseLinkByInvAction.cs:276 adds them to today).</summary>
         public int EarlyDay
         {
@@ -1971,7 +1971,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             set { this.DataEntity["UseObjTypeId"] = value; }
         }
 
-        // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+        // Members 078 reads (types from their names)
         public System.DateTime? ApproveDate
         {
             get { return this.DataEntity["ApproveDate"] == null || this.DataEntity["ApproveDate"] is System.DBNull ? (System.DateTime?)null : System.Convert.ToDateTime(this.DataEntity["ApproveDate"]); }
@@ -2101,7 +2101,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
 
         public class Entity : DynamicObjectView4Model
         {
-            // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+            // Members 078 reads (types from their names)
             public decimal BaseReserveQty
             {
                 get { return this.DataEntity["BaseReserveQty"] == null || this.DataEntity["BaseReserveQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["BaseReserveQty"]); }

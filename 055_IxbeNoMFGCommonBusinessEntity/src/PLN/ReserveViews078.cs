@@ -1,4 +1,4 @@
-// Written by server B for 055 from 078's callers (declaration level: the rows' members are added when 078 names them).
+// Written for 055 from 078's callers (declaration level: the rows' members are added when 078 names them).
 using Kingdee.BOS.Core.Util;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
@@ -11,7 +11,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
     /// </summary>
     public class ReserveLinkConvertLogView : IdView
     {
-        // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+        // Members 078 reads (types from their names)
         public decimal ConvertQty
         {
             get { return this.DataEntity["ConvertQty"] == null || this.DataEntity["ConvertQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["ConvertQty"]); }
@@ -154,7 +154,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
     /// </summary>
     public class ReserveWarningViewWithDb : IdView
     {
-        // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+        // Members 078 reads (types from their names)
         public System.DateTime? CreateTime
         {
             get { return this.DataEntity["CreateTime"] == null || this.DataEntity["CreateTime"] is System.DBNull ? (System.DateTime?)null : System.Convert.ToDateTime(this.DataEntity["CreateTime"]); }
@@ -272,7 +272,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
     /// <summary>A write-off result row (078 WriteOffService builds it over the result form's type).</summary>
     public class WriteOffResultView : DynamicObjectView
     {
-        // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+        // Members 078 reads (types from their names)
         public long BaseUnitId_Id
         {
             get { return this.DataEntity["BaseUnitId_Id"] == null || this.DataEntity["BaseUnitId_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["BaseUnitId_Id"]); }

@@ -1,4 +1,4 @@
-// Written by server B (session 6) for 055 from 078's reads: views of forms 078 names that stand in 055 under no other name.
+// Written for 055 from 078's reads: views of forms 078 names that stand in 055 under no other name.
 // Each view reads and writes the named properties of the form's data object; only the members 078 reads are here.
 using System;
 using Kingdee.BOS;

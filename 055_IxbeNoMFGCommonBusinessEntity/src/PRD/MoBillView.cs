@@ -41,7 +41,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PRD
             }
         }
 
-        // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+        // Members 078 reads (types from their names)
         public string BillType_Id
         {
             get { return System.Convert.ToString(this.DataEntity["BillType_Id"]); }
@@ -135,7 +135,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PRD
 
         public class TreeEntity : DynamicObjectView4Model
         {
-            // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+            // Members 078 reads (types from their names)
             public long AuxPropId_Id
             {
                 get { return this.DataEntity["AuxPropId_Id"] == null || this.DataEntity["AuxPropId_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["AuxPropId_Id"]); }

@@ -40,7 +40,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PRD
             }
         }
 
-        // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+        // Members 078 reads (types from their names)
         public decimal BaseQty
         {
             get { return this.DataEntity["BaseQty"] == null || this.DataEntity["BaseQty"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["BaseQty"]); }
@@ -192,7 +192,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PRD
         /// </summary>
         public class PPBomEntry : DynamicObjectView4Model
         {
-            // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+            // Members 078 reads (types from their names)
             public decimal BOMDenominator
             {
                 get { return this.DataEntity["BOMDenominator"] == null || this.DataEntity["BOMDenominator"] is System.DBNull ? default(decimal) : System.Convert.ToDecimal(this.DataEntity["BOMDenominator"]); }

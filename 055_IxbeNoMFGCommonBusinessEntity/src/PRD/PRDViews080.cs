@@ -1,4 +1,4 @@
-// Views of the production bills 080 reads (PRD_PickMtrl, PRD_PrepareMtrl, PRD_MOChange) — drafted by the 080 helper in the
+// Views of the production bills 080 reads (PRD_PickMtrl, PRD_PrepareMtrl, PRD_MOChange) — written in the
 // style of 055's PRD/MoBillView.cs: name-based accessors over the bill's data object (the ORM names are the view's
 // property names, as the callers write them); they convert from and back to DynamicObject. Member types follow the callers.
 using System;

@@ -1,4 +1,4 @@
-// Written by server B (session 6) for 055 from 078's reads (PlanOrder/ReleasePurchase.cs): the purchase requisition
+// Written for 055 from 078's reads (PlanOrder/ReleasePurchase.cs): the purchase requisition
 // (PUR_Requisition) that a planned order is released into; only the members 078 reads are here.
 using System;
 using Kingdee.BOS.Orm.DataEntity;

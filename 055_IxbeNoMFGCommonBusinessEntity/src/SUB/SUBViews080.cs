@@ -1,4 +1,4 @@
-// The subcontract return bill (SUB_RETURNMTRL) view 080 reads — drafted by the 080 helper in the
+// The subcontract return bill (SUB_RETURNMTRL) view 080 reads — written in the
 // style of 055's PRD/MoBillView.cs: name-based accessors over the bill's data object (the ORM names are the view's
 // property names, as the callers write them); they convert from and back to DynamicObject. Member types follow the callers.
 using System;

@@ -38,7 +38,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.SUB
             }
         }
 
-        // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+        // Members 078 reads (types from their names)
         public long BOMID_Id
         {
             get { return this.DataEntity["BOMID_Id"] == null || this.DataEntity["BOMID_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["BOMID_Id"]); }
@@ -159,7 +159,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.SUB
         /// </summary>
         public class PPBomEntry : DynamicObjectView
         {
-            // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+            // Members 078 reads (types from their names)
             public long AuxPropID_Id
             {
                 get { return this.DataEntity["AuxPropID_Id"] == null || this.DataEntity["AuxPropID_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["AuxPropID_Id"]); }

@@ -41,7 +41,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.SUB
             }
         }
 
-        // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+        // Members 078 reads (types from their names)
         public string BillNo
         {
             get { return System.Convert.ToString(this.DataEntity["BillNo"]); }
@@ -93,7 +93,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.SUB
 
         public class TreeEntity : DynamicObjectView4Model
         {
-            // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+            // Members 078 reads (types from their names)
             public long AuxPropID_Id
             {
                 get { return this.DataEntity["AuxPropID_Id"] == null || this.DataEntity["AuxPropID_Id"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["AuxPropID_Id"]); }

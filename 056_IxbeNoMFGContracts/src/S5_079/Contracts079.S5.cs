@@ -1,7 +1,7 @@
-// Drafted by the 079 helper (S5): contract operations 079 (MRP model) calls whose implementations already stand in 078
+// Contract operations 079 (MRP model) calls whose implementations already stand in 078
 // (ReserveLinkService, MrpDSDataService, MrpAdjustService, BomCheckService, NewWriteOffService, MTOINVAdjustService) and 022
-// (CommonService); signatures copied from those implementations. Interfaces are partial: mark the existing declarations partial.
-// BuildSubsManualReserveLinkData takes 055's BomView.TreeEntity as 078 does: 056 needs a ProjectReference to 055 (055 does not
+// (CommonService); signatures copied from those implementations. Interfaces are partial.
+// BuildSubsManualReserveLinkData takes 055's BomView.TreeEntity as 078 does: 056 references 055 (055 does not
 // reference 056, so no cycle).
 using System.Collections.Generic;
 using IxbeNo.Core.BD;

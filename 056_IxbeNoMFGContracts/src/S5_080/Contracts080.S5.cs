@@ -1,4 +1,4 @@
-// Drafted by the 080 helper (S5): contract operations that 080's helpers call (interfaces are partial: mark the existing declarations partial), from 080's calls (types from a compile of 080's call sites).
+// Contract operations that 080's helpers call (interfaces are partial), from 080's calls (types from 080's call sites).
 using IxbeNo.Core.BD;
 using IxbeNo.Core.MFG.ENG.ParamOption;
 using IxbeNo.Core.MFG.EnumConst;

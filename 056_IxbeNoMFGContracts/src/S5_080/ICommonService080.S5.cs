@@ -1,4 +1,4 @@
-// Drafted by the 080 helper (S5): 119 members 080 calls in a form no contract method has, written over the ones
+// 119 members 080 calls in a form no contract method has, written over the ones
 // that stand (ICommonService's two fraction reducers, which 022's CommonService already implements publicly; the
 // platform's Load; IBOGaldeRo) or as a parameterised query (permission item names).
 using System;

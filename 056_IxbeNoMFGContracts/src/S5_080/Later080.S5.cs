@@ -1,6 +1,5 @@
-// Drafted by the 080 helper (S5): the last 080 helper members, whose option types B added to 020 at 21:40
+// Members 080 calls whose option types stand in 020
 // (IxbeNo.Core.MFG.PRD.ParamOption.MoExecuteRobotOption / TraceMtrlPushPurOption, IxbeNo.Core.MFG.PRD.Line.LineChangeOption).
-// The first namespace block goes to 056, the second to 119 (apply.py splits it).
 using System.Collections.Generic;
 using Kingdee.BOS;
 using Kingdee.BOS.Core.DynamicForm;

@@ -1,4 +1,4 @@
-// Kingdee.BOS.App.Core (part 098; requested by 010, from its draft): the query service behind 073 QueryServiceHelper.
+// Kingdee.BOS.App.Core (part 098; for 010): the query service behind 073 QueryServiceHelper.
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,4 +1,4 @@
-// Assembly IxbeNo.SCM.Contracts (part 102; from the 058 helper's draft): the service contracts 058's classes implement;
+// Assembly IxbeNo.SCM.Contracts (part 102): the service contracts 058's classes implement;
 // members: those 058 calls through the contract, with the signatures of 058's implementing class.
 using IxbeNo.Core.BD;
 using IxbeNo.Core.BD.ServiceArgs;

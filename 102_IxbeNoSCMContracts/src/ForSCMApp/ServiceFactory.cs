@@ -1,4 +1,4 @@
-// Assembly IxbeNo.SCM.Contracts (part 102; from the 058 helper's draft): the SCM contracts' service table, like 063's
+// Assembly IxbeNo.SCM.Contracts (part 102): the SCM contracts' service table, like 063's
 // Kingdee.BOS.Contracts.ServiceFactory: each contract maps to the SCM application class that implements it
 // (058's classes in IxbeNo.SCM.App.Core), made through the platform's ServicesContainer.
 using System;

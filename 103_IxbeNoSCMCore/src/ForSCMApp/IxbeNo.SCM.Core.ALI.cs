@@ -1,4 +1,4 @@
-// Assembly IxbeNo.SCM.Core (part 103; from the 058 helper's draft): types 058 names, members as 058 calls them
+// Assembly IxbeNo.SCM.Core (part 103): types 058 names, members as 058 calls them
 // (058 AliService: the purchase requisitions published to / priced on the Ali purchasing platform).
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Drafted by the 080 helper (S5): static client helpers of 120 over the contracts (open the service, call, close); classes are partial, from 080's calls (types from a compile of 080's call sites).
+// Static client helpers of 120 over the contracts (open the service, call, close); classes are partial, from 080's calls (types from 080's call sites).
 using IxbeNo.BD.Contracts;
 using IxbeNo.BD.Contracts.SCM;
 using Kingdee.BOS;

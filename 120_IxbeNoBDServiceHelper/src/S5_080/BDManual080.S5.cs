@@ -1,4 +1,4 @@
-// Drafted by the 080 helper (S5): FINServiceHelperForMFG over 105's IFINServiceForMFG, in the form 080 and 057 read
+// FINServiceHelperForMFG over 105's IFINServiceForMFG, in the form 080 and 057 read
 // (organisation id, last closed date as text; they parse it back with ConvertTo<DateTime>).
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// IxbeNo.FIN.App.Core.Match.MatchService (part 121, written by the 049 helper from its only caller, 049's TimelyMatchService):
+// IxbeNo.FIN.App.Core.Match.MatchService (part 121, written from its only caller, 049's TimelyMatchService):
 // the AR/AP match engine's timed run, only the members called. It is driven by the match set-up tables that 077's entities map:
 // T_AP_MatchConfig (a bill form in a match type: FBILLFROMID, FMATCHFIELDNAME, FISEXPENSEBILL, FAMOUNTDIR, FUPDATEFIELD) with
 // T_AP_MatchConfigEntry (FFIELDID -> T_AP_FieldConfig.FNUMBER, the match-row column; FFIELDKEY, the form's field key that

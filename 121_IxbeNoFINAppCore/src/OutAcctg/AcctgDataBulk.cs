@@ -1,4 +1,4 @@
-// IxbeNo.FIN.App.Core.OutAcctg.BulkInsert (part 121, 049 helper), as 052's InStockEstimateDetailRpt uses it: the cost rows of
+// IxbeNo.FIN.App.Core.OutAcctg.BulkInsert (part 121), as 052's InStockEstimateDetailRpt uses it: the cost rows of
 // stock bill entries in a costing dimension (the "_C" cost tables: FENTRYID, FDIMENSIONID, FLOCALCURRID, FAMOUNT_LC, FPRICE,
 // FPROCESSFEE, FMATERIALCOSTS, FISACCTGBILL, FISSETTLE — the columns 052 reads from them) gathered per table and written in
 // one transaction: first the deletes of the entries' rows in the dimension, then the inserts.

@@ -1,4 +1,4 @@
-// IxbeNo.FIN.App.Core.OutAcctgConfig.OutAcctgSeqConfig (part 121, 049 helper): one configured stock bill of the out-stock
+// IxbeNo.FIN.App.Core.OutAcctgConfig.OutAcctgSeqConfig (part 121): one configured stock bill of the out-stock
 // index (its form id and the cost table out-stock accounting writes), as 128's OutInStockIndexService returns it to 052.
 namespace IxbeNo.FIN.App.Core.OutAcctgConfig
 {

@@ -1,4 +1,4 @@
-// Written by server B for 020 (IxbeNo.Core.MFG) from 080's caller LineResourceAdjust.cs (its removed using named
+// Written for 020 (IxbeNo.Core.MFG) from 080's caller LineResourceAdjust.cs (its removed using named
 // IxbeNo.Core.MFG.PRD.Line): the production line's resource change handed to MultiLineMoScheduleServiceHelper.SaveLineChangeEntity.
 using System;
 

@@ -1,4 +1,4 @@
-// Written by the 080 helper for 020 (IxbeNo.Core.MFG), src/PRD/MOScheduling/ — written by the 080 helper from 080's callers
+// Written for 020 (IxbeNo.Core.MFG), src/PRD/MOScheduling/, from 080's callers
 // (MulLineScheduleQuery.cs:382-432 fills it and opens the adjust form with it as custom parameter
 // "moLineScheduleAdjustOption"; MoLineScheduleAdjust.cs:32-60/451 reads it back with MFGBillUtil.GetParam).
 using System;

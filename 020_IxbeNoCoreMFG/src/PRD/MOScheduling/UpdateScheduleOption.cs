@@ -1,4 +1,4 @@
-// Written by server B for 020 (IxbeNo.Core.MFG) from 080's caller UpdateMoScheduleQty.cs (更新已排).
+// Written for 020 (IxbeNo.Core.MFG) from 080's caller UpdateMoScheduleQty.cs (更新已排).
 using System;
 using System.Collections.Generic;
 

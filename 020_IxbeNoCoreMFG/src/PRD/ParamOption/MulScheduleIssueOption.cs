@@ -1,4 +1,4 @@
-// Written by the 080 helper for 020 (IxbeNo.Core.MFG), src/PRD/ParamOption/ — written by the 080 helper from 080's callers
+// Written for 020 (IxbeNo.Core.MFG), src/PRD/ParamOption/, from 080's callers
 // (MulScheduleIssue.cs, ScheduleOnline.cs, ScheduleReserve.cs): the query and issue options of the multi-line
 // schedule issue forms, handed to MulScheduleIssueServiceHelper / MultiLineMoScheduleServiceHelper / ScheduleReserveHelper.
 using System;

@@ -1,4 +1,4 @@
-// Written by server B for 020 (IxbeNo.Core.MFG) from 080's callers: the options 080's forms hand to the PRD services
+// Written for 020 (IxbeNo.Core.MFG) from 080's callers: the options 080's forms hand to the PRD services
 // (MoExecuteRobot.cs, TraceMaterialQuery.cs, PPBOMList.cs); members as the callers set them.
 using System;
 using System.Collections.Generic;

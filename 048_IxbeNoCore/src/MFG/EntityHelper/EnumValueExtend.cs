@@ -1,4 +1,4 @@
-// Written for 078 (session 6, server B): an enum member's stored text, as callers beside it write ((int)e).ToString().
+// Written for 078: an enum member's stored text, as callers beside it write ((int)e).ToString().
 using System;
 using System.Globalization;
 

@@ -1,4 +1,4 @@
-// (written by the 079 helper for 048 IxbeNo.Core, namespace IxbeNo.Core.MFG.EnumConst; 057 asked the same class) The form ids the MFG planning
+// (written for 048 IxbeNo.Core, namespace IxbeNo.Core.MFG.EnumConst; 057 asked the same class) The form ids the MFG planning
 // parts name through FormIdConst (057, 078, 079, 080: every member they use). A form id is its own name (as 031's
 // MainConsole FormIdConst writes them), e.g. 079 DefaultNetCalc compares SupplyFormID_Id with FormIdConst.PLN_PLANORDER.
 namespace IxbeNo.Core.MFG.EnumConst

@@ -1,4 +1,4 @@
-// Written for 048 from the 080 helper's draft (S5): the MFG text-edit style of a field editor over the platform's
+// Written for 048 from 080's callers: the MFG text-edit style of a field editor over the platform's
 // FieldEditor.SetTextEditStyle (080 PRDReportBillEdit.10.cs imports IxbeNo.Core.MFG.Utils).
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
 using IxbeNo.Core.MFG.EnumConst;

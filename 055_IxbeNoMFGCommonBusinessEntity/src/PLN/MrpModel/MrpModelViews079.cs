@@ -1,4 +1,4 @@
-// (written by the 079 helper for 055, S4) Views over the MRP computation's data objects as 079 reads and writes them
+// (written for 055) Views over the MRP computation's data objects as 079 reads and writes them
 // (ORM property name = view property name), from 079's uses in a scratch build. Members only the callers use.
 using System;
 using System.Collections.Generic;
@@ -107,7 +107,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel
 
     public class MrpReserveLinkView : DynamicObjectView
     {
-        // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+        // Members 078 reads (types from their names)
         public IxbeNo.MFG.Common.BusinessEntity.PRD.MoBillSplitRowView.UNIT BaseDemandUnitId
         {
             get { return this.DataEntity["BaseDemandUnitId"] as DynamicObject; }
@@ -337,7 +337,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel
 
         public class Entity : DynamicObjectView
         {
-            // 078 (S5, server B): members 078 reads (types from their names; first uses in drafts/078/Needs078_B.md)
+            // Members 078 reads (types from their names)
             public long ConsumPriority
             {
                 get { return this.DataEntity["ConsumPriority"] == null || this.DataEntity["ConsumPriority"] is System.DBNull ? default(long) : System.Convert.ToInt64(this.DataEntity["ConsumPriority"]); }

@@ -1,4 +1,4 @@
-// (written by the 079 helper for 048 IxbeNo.Core, namespace IxbeNo.Core.MFG.EntityHelper.DLinq, beside TypeComparer<T>)
+// (written for 048 IxbeNo.Core, namespace IxbeNo.Core.MFG.EntityHelper.DLinq, beside TypeComparer<T>)
 // Builds a comparer of data entities from an order-by text "Priority DESC,DemandDate ASC,..." (property names of the
 // entity's type; ASC when no direction is written). Used by 079 MrpDemandDataContext.cs:53 and MrpNetDemandContextGroup.cs:58
 // to order the MRP demand rows.

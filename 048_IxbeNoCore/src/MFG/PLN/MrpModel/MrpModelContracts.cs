@@ -1,4 +1,4 @@
-// (written by the 079 helper for 048 IxbeNo.Core, namespace IxbeNo.Core.MFG.PLN.MrpModel) The MRP model's logic-unit and
+// (written for 048 IxbeNo.Core, namespace IxbeNo.Core.MFG.PLN.MrpModel) The MRP model's logic-unit and
 // data-policy contracts, with the members 079/078 call through them (MrpModelUtil.LoadMrpLogicUnits,
 // GetInstanceOfPolicyString, AbstractMrpLogicUnit.Execute loop, 078 MrpComputeService).
 using IxbeNo.Core.MFG.PLN.MrpEntity;

@@ -1,4 +1,4 @@
-// (079, S4) The supply total of one plan dimension of a substitute group, as NetCalcCsdSubsItem.cs:800 builds it
+// (079) The supply total of one plan dimension of a substitute group, as NetCalcCsdSubsItem.cs:800 builds it
 // (material plan key, summed base supply quantity) and reads it back (MaterialPlanKey, BaseTotalSupplyQty).
 namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.BalanceStrategy
 {
