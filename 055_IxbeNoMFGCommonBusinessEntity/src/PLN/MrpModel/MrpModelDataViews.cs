@@ -1,5 +1,5 @@
 // (written for 055) Views over the MRP computation's data objects as 079 reads and writes them
-// (ORM property name = view property name), from 079's uses in a scratch build. Members only the callers use.
+// (ORM property name = view property name), from 079's uses. Members only the callers use.
 using System;
 using System.Collections.Generic;
 using System.Linq;
