@@ -26,7 +26,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.PRDBusinessPlugIn_Class
 		{
 			base.BeforeBindData(e);
 			DynamicObject dynamicObject = this.View.OpenParameter.GetCustomParameter("EntityData") as DynamicObject;
-			DynamicObject dynamicObject2 = this.View.OpenParameter.GetCustomParameter("SplitEntityData") as DynamicObject;
+			DynamicObject splitEntityData = this.View.OpenParameter.GetCustomParameter("SplitEntityData") as DynamicObject;
 			// Split-entry data is applied after entry data, so when both are passed its unit and
 			// quantity win.
 			bool flag = !ObjectUtils.IsNullOrEmpty(dynamicObject);
@@ -35,11 +35,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.PRDBusinessPlugIn_Class
 				this.View.Model.SetValue("FUnitID", Convert.ToInt64(dynamicObject["UnitID_Id"]));
 				this.View.Model.SetValue("FSplitQty", Convert.ToDecimal(dynamicObject["SplitQty"]));
 			}
-			bool flag2 = !ObjectUtils.IsNullOrEmpty(dynamicObject2);
-			if (flag2)
+			bool hasSplitEntityData = !ObjectUtils.IsNullOrEmpty(splitEntityData);
+			if (hasSplitEntityData)
 			{
-				this.View.Model.SetValue("FUnitID", Convert.ToInt64(dynamicObject2["SplitUnitID_Id"]));
-				this.View.Model.SetValue("FSplitQty", Convert.ToDecimal(dynamicObject2["Qty"]));
+				this.View.Model.SetValue("FUnitID", Convert.ToInt64(splitEntityData["SplitUnitID_Id"]));
+				this.View.Model.SetValue("FSplitQty", Convert.ToDecimal(splitEntityData["Qty"]));
 			}
 		}
 
@@ -84,27 +84,27 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.PRDBusinessPlugIn_Class
 		private bool ValidataData()
 		{
 			decimal value = this.View.Model.GetValue<decimal>("FSplitQty", -1, 0m, null);
-			decimal value2 = this.View.Model.GetValue<decimal>("FQty", -1, 0m, null);
-			int value3 = this.View.Model.GetValue<int>("FRowCount", -1, 0, null);
+			decimal rowQty = this.View.Model.GetValue<decimal>("FQty", -1, 0m, null);
+			int rowCount = this.View.Model.GetValue<int>("FRowCount", -1, 0, null);
 			StringBuilder stringBuilder = new StringBuilder();
-			bool flag = value3 <= 0;
+			bool flag = rowCount <= 0;
 			if (flag)
 			{
 				stringBuilder.Append(ResManager.LoadKDString("拆分行数必须大于0", "015078000012032", SubSystemType.MFG, new object[0]));
 			}
-			bool flag2 = value2 <= 0m;
-			if (flag2)
+			bool rowQtyNotPositive = rowQty <= 0m;
+			if (rowQtyNotPositive)
 			{
-				bool flag3 = stringBuilder.Length > 0;
-				if (flag3)
+				bool hasEarlierError = stringBuilder.Length > 0;
+				if (hasEarlierError)
 				{
 					stringBuilder.AppendLine();
 				}
 				stringBuilder.Append(ResManager.LoadKDString("每行数量必须大于0", "015078000012033", SubSystemType.MFG, new object[0]));
 			}
-			bool flag4 = stringBuilder.Length > 0;
+			bool hasErrors = stringBuilder.Length > 0;
 			bool result;
-			if (flag4)
+			if (hasErrors)
 			{
 				this.View.ShowMessage(stringBuilder.ToString(), MessageBoxType.Error);
 				result = false;
@@ -113,8 +113,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.PRDBusinessPlugIn_Class
 			{
 				// The total may equal but not exceed the split quantity; with 100 to split, 4 rows
 				// of 25 pass and 4 rows of 26 fail.
-				bool flag5 = (decimal)value3 * value2 > value;
-				if (flag5)
+				bool exceedsSplitQty = (decimal)rowCount * rowQty > value;
+				if (exceedsSplitQty)
 				{
 					this.View.ShowMessage(string.Format(ResManager.LoadKDString("拆分行数*每行数量不能大于{0}", "015078000012034", SubSystemType.MFG, new object[0]), value), MessageBoxType.Error);
 					result = false;
