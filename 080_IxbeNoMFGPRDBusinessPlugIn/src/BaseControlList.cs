@@ -103,25 +103,25 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
 			else
 			{
 				DynamicObjectCollection dynamicObjectCollection = null;
-				bool flag2 = targetFormKey.Equals("PRD_FeedMtrl", StringComparison.OrdinalIgnoreCase);
-				if (flag2)
+				bool toFeedMtrl = targetFormKey.Equals("PRD_FeedMtrl", StringComparison.OrdinalIgnoreCase);
+				if (toFeedMtrl)
 				{
 					dynamicObjectCollection = FeedMtrlServiceHelper.GetFeedEntryIdsByMoEntryIds(this.View.Context, moEntryIdList);
 				}
-				bool flag3 = targetFormKey.Equals("PRD_ReturnMtrl", StringComparison.OrdinalIgnoreCase);
-				if (flag3)
+				bool toReturnMtrl = targetFormKey.Equals("PRD_ReturnMtrl", StringComparison.OrdinalIgnoreCase);
+				if (toReturnMtrl)
 				{
 					dynamicObjectCollection = ReturnMtrServiceHelper.GetRetEntryIdsByMoEntryIds(this.View.Context, moEntryIdList);
 				}
-				bool flag4 = targetFormKey.Equals("PRD_INSTOCK", StringComparison.OrdinalIgnoreCase);
-				if (flag4)
+				bool toInStock = targetFormKey.Equals("PRD_INSTOCK", StringComparison.OrdinalIgnoreCase);
+				if (toInStock)
 				{
 					dynamicObjectCollection = InStockServiceHelper.GetInstockEntryIdsByMoEntryIds(this.View.Context, moEntryIdList);
 				}
 				// When no target entries are found, the original node is returned, so the trace
 				// falls back to its default result.
-				bool flag5 = dynamicObjectCollection == null || dynamicObjectCollection.Count<DynamicObject>() <= 0;
-				if (flag5)
+				bool noMoTargetEntries = dynamicObjectCollection == null || dynamicObjectCollection.Count<DynamicObject>() <= 0;
+				if (noMoTargetEntries)
 				{
 					result = trackResult;
 				}
@@ -150,15 +150,15 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
 			else
 			{
 				DynamicObjectCollection dynamicObjectCollection = null;
-				bool flag2 = targetFormKey.Equals("PRD_PickMtrl", StringComparison.OrdinalIgnoreCase);
-				if (flag2)
+				bool pmToPickMtrl = targetFormKey.Equals("PRD_PickMtrl", StringComparison.OrdinalIgnoreCase);
+				if (pmToPickMtrl)
 				{
 					dynamicObjectCollection = PickMtrlServiceHelper.GetPickEntryIdsByPMFID(this.View.Context, prepareMtrlFIDLst);
 				}
-				bool flag3 = dynamicObjectCollection == null || dynamicObjectCollection.Count<DynamicObject>() <= 0;
+				bool noPmPickEntries = dynamicObjectCollection == null || dynamicObjectCollection.Count<DynamicObject>() <= 0;
 				// Unlike the MO variant, an empty lookup still yields a new empty picking node.
 				// The trace then shows no rows instead of falling back to the original.
-				if (flag3)
+				if (noPmPickEntries)
 				{
 					trackResult = BillNode.Create(targetFormKey, "", null);
 					result = trackResult;
@@ -187,20 +187,20 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
 			else
 			{
 				List<long> list = null;
-				bool flag2 = targetFormKey.Equals("PRD_PickMtrl", StringComparison.OrdinalIgnoreCase);
-				if (flag2)
+				bool moveToPickMtrl = targetFormKey.Equals("PRD_PickMtrl", StringComparison.OrdinalIgnoreCase);
+				if (moveToPickMtrl)
 				{
 					list = PickMtrlServiceHelper.GetPickEntryIdsBySrcBizEntryID(this.View.Context, moveMtrlEntryIds);
 				}
-				bool flag3 = targetFormKey.Equals("PRD_ReturnMtrl", StringComparison.OrdinalIgnoreCase);
-				if (flag3)
+				bool moveToReturnMtrl = targetFormKey.Equals("PRD_ReturnMtrl", StringComparison.OrdinalIgnoreCase);
+				if (moveToReturnMtrl)
 				{
 					list = ReturnMtrServiceHelper.GetReturnEntryIdsBySrcBizEntryID(this.View.Context, moveMtrlEntryIds);
 				}
 				// An empty result still yields an empty target node, matching the
 				// preparation-material variant.
-				bool flag4 = list.IsEmpty<long>();
-				if (flag4)
+				bool noMoveTargetEntries = list.IsEmpty<long>();
+				if (noMoveTargetEntries)
 				{
 					trackResult = BillNode.Create(targetFormKey, "", null);
 					result = trackResult;
