@@ -119,18 +119,18 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                             // Both factors default to 1. A target row whose entry is missing from
                             // the order data is then scaled as 1 per main unit.
                             decimal num = 1.0m;
-                            decimal num2 = 1.0m;
+                            decimal mainBaseUnitQty = 1.0m;
                             long dynamicValue = entityDataObject[index].GetDynamicValue<long>("MoEntryId", 0L);
-                            if (modeSource.TryGetValue(dynamicValue, out var value4))
+                            if (modeSource.TryGetValue(dynamicValue, out var targetOrderRows))
                             {
-                                num = value4.FirstOrDefault().GetDynamicValue<decimal>("FBASEUNITQTY", 0m);
+                                num = targetOrderRows.FirstOrDefault().GetDynamicValue<decimal>("FBASEUNITQTY", 0m);
                             }
                             // If the main row's own entry is not in the order data, or the target
                             // has no conversion rate, nothing is written for that row.
-                            if (modeSource.TryGetValue(value, out var value5))
+                            if (modeSource.TryGetValue(value, out var mainOrderRows))
                             {
-                                num2 = value5.FirstOrDefault().GetDynamicValue<decimal>("FBASEUNITQTY", 0m);
-                                if (dic.TryGetValue(dynamicValue, out var value6))
+                                mainBaseUnitQty = mainOrderRows.FirstOrDefault().GetDynamicValue<decimal>("FBASEUNITQTY", 0m);
+                                if (dic.TryGetValue(dynamicValue, out var targetUnitRate))
                                 {
                                     switch (fieldKey)
                                     {
@@ -139,22 +139,22 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                                         // FBASEUNITQTY over main FBASEUNITQTY, then converted to
                                         // the target's unit. Example: 100 changed, main 5, target
                                         // 2 gives 100 × 2 / 5 = 40 base units before conversion.
-                                        base.Model.SetValue("FQuaQty", value6.ConvertQtyEx(dChangeNum * num / num2, ""), index);
+                                        base.Model.SetValue("FQuaQty", targetUnitRate.ConvertQtyEx(dChangeNum * num / mainBaseUnitQty, ""), index);
                                         break;
                                     case "FBaseFailQty":
-                                        base.Model.SetValue("FFailQty", value6.ConvertQtyEx(dChangeNum * num / num2, ""), index);
+                                        base.Model.SetValue("FFailQty", targetUnitRate.ConvertQtyEx(dChangeNum * num / mainBaseUnitQty, ""), index);
                                         break;
                                     case "FBaseReworkQty":
-                                        base.Model.SetValue("FReworkQty", value6.ConvertQtyEx(dChangeNum * num / num2, ""), index);
+                                        base.Model.SetValue("FReworkQty", targetUnitRate.ConvertQtyEx(dChangeNum * num / mainBaseUnitQty, ""), index);
                                         break;
                                     case "FBaseScrapQty":
-                                        base.Model.SetValue("FScrapQty", value6.ConvertQtyEx(dChangeNum * num / num2, ""), index);
+                                        base.Model.SetValue("FScrapQty", targetUnitRate.ConvertQtyEx(dChangeNum * num / mainBaseUnitQty, ""), index);
                                         break;
                                     case "FBaseReMadeQty":
-                                        base.Model.SetValue("FReMadeQty", value6.ConvertQtyEx(dChangeNum * num / num2, ""), index);
+                                        base.Model.SetValue("FReMadeQty", targetUnitRate.ConvertQtyEx(dChangeNum * num / mainBaseUnitQty, ""), index);
                                         break;
                                     case "FBaseFinishQty":
-                                        base.Model.SetValue("FFinishQty", value6.ConvertQtyEx(dChangeNum * num / num2, ""), index);
+                                        base.Model.SetValue("FFinishQty", targetUnitRate.ConvertQtyEx(dChangeNum * num / mainBaseUnitQty, ""), index);
                                         break;
                                     }
                                 }
@@ -178,9 +178,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             {
                 // The request list is searched again on every row, so each MoEntryId is added only
                 // once.
-                List<long> list2 = list.Select((GetUnitConvertRateArgs s) => s.PrimaryKey).ToList();
+                List<long> requestedKeys = list.Select((GetUnitConvertRateArgs s) => s.PrimaryKey).ToList();
                 long dynamicValue = EntryData.GetDynamicValue<long>("MoEntryId", 0L);
-                if (!list2.Contains(dynamicValue))
+                if (!requestedKeys.Contains(dynamicValue))
                 {
                     long dynamicValue2 = EntryData.GetDynamicValue<long>("MaterialId_Id", 0L);
                     long dynamicValue3 = EntryData.GetDynamicValue<DynamicObject>("MaterialId", null).GetDynamicValue<long>("MsterId", 0L);
@@ -261,8 +261,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             // deleted.
             if (StringUtils.EqualsIgnoreCase(e.EntityKey, "FSerialSubEntity"))
             {
-                string value2 = MFGBillUtil.GetValue<string>(base.View.Model, "FSerialNo", e.Row, null, null);
-                PrepairSNinfo(value2);
+                string deletedSerialNo = MFGBillUtil.GetValue<string>(base.View.Model, "FSerialNo", e.Row, null, null);
+                PrepairSNinfo(deletedSerialNo);
                 return;
             }
 
