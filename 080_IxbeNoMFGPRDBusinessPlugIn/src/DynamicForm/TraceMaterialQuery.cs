@@ -104,9 +104,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
             if (id.Equals("PRD_LackAnalyeBill"))
             {
                 long value = Convert.ToInt64(View.OpenParameter.GetCustomParameter("PrdOrgId"));
-                string value2 = Convert.ToString(View.OpenParameter.GetCustomParameter("BillNo"));
+                string passedBillNo = Convert.ToString(View.OpenParameter.GetCustomParameter("BillNo"));
                 View.Model.SetValue("FPrdOrgId", value);
-                View.Model.SetValue("FLANumber", value2);
+                View.Model.SetValue("FLANumber", passedBillNo);
                 FillEntitys();
             }
             else
@@ -194,10 +194,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
         {
             base.BeforeEntityExport(e);
             long value = MFGBillUtil.GetValue<long>(View.Model, "FPrdOrgId", -1);
-            string value2 = MFGBillUtil.GetValue<string>(View.Model, "FLANumber", -1);
+            string laNumber = MFGBillUtil.GetValue<string>(View.Model, "FLANumber", -1);
             // The export queries the service again with the current organisation and bill number
             // rather than taking rows from the grid, and puts them under the FEntity key.
-            IOperationResult traceMtrlEntityData = TraceMtrlQueryServiceHelper.GetTraceMtrlEntityData(base.Context, value, value2);
+            IOperationResult traceMtrlEntityData = TraceMtrlQueryServiceHelper.GetTraceMtrlEntityData(base.Context, value, laNumber);
             List<DynamicObject> funcResult = (List<DynamicObject>)traceMtrlEntityData.FuncResult;
             Dictionary<string, List<DynamicObject>> dataSource = new Dictionary<string, List<DynamicObject>>
             {
@@ -229,7 +229,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
             // The window starts at midnight, so rows due earlier today still fall inside it.
             DateTime curDate = DateTimeFormatUtils.BeginDateTimeOfDay(DateTime.Now);
             DateTime curMaxDate = curDate.AddDays(dynamicObjectItemValue2);
-            List<DynamicObject> list2 = new List<DynamicObject>();
+            List<DynamicObject> pushGroupEntrys = new List<DynamicObject>();
             // A PushDateRange of 1 pushes every RowType "1" row whatever its demand date. Any
             // other value keeps only rows with a demand date in [today 00:00, today + range), so a
             // range of 3 keeps today and the next two days. A range of 0 or less leaves the window
@@ -238,11 +238,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
             {
                 // RowType is compared here as the string "1", while the colouring code reads it as
                 // the integer 0.
-                list2 = dynamicObjectCollection.Where((DynamicObject x) => x.GetDynamicObjectItemValue<string>("RowType", null).Equals("1")).ToList();
+                pushGroupEntrys = dynamicObjectCollection.Where((DynamicObject x) => x.GetDynamicObjectItemValue<string>("RowType", null).Equals("1")).ToList();
             }
             else
             {
-                list2 = dynamicObjectCollection.Where(delegate (DynamicObject x)
+                pushGroupEntrys = dynamicObjectCollection.Where(delegate (DynamicObject x)
                 {
                     if (x.GetDynamicObjectItemValue<string>("RowType", null).Equals("1"))
                     {
@@ -251,7 +251,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                     return false;
                 }).ToList();
             }
-            if (ListUtils.IsEmpty(list2))
+            if (ListUtils.IsEmpty(pushGroupEntrys))
             {
                 View.ShowErrMessage(ResManager.LoadKDString("没有需要推送的数据！", "0151515151805030039852", SubSystemType.MFG));
                 return;
@@ -259,7 +259,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
             TraceMtrlPushPurOption option = new TraceMtrlPushPurOption();
             string value = MFGBillUtil.GetValue<string>(View.Model, "FLANumber", -1);
             option.lackBillNo = value;
-            option.NeedPushPurGroupEntrys = list2;
+            option.NeedPushPurGroupEntrys = pushGroupEntrys;
             // Only detail rows that carry a purchase order number go to the service with the
             // grouped rows.
             option.detailEntrys = dynamicObjectItemValue.Where((DynamicObject x) => !ObjectUtils.IsNullOrEmptyOrWhiteSpace(x.GetDynamicObjectItemValue<string>("PurOrderNumber", null))).ToList();
@@ -289,8 +289,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
         private void FillEntitys()
         {
             long value = MFGBillUtil.GetValue<long>(View.Model, "FPrdOrgId", -1);
-            string value2 = MFGBillUtil.GetValue<string>(View.Model, "FLANumber", -1);
-            IOperationResult traceMtrlEntityData = TraceMtrlQueryServiceHelper.GetTraceMtrlEntityData(base.Context, value, value2);
+            string refreshLaNumber = MFGBillUtil.GetValue<string>(View.Model, "FLANumber", -1);
+            IOperationResult traceMtrlEntityData = TraceMtrlQueryServiceHelper.GetTraceMtrlEntityData(base.Context, value, refreshLaNumber);
             List<DynamicObject> list = (List<DynamicObject>)traceMtrlEntityData.FuncResult;
             Entity entity = View.BusinessInfo.GetEntity("FEntity");
             Entity entity2 = View.BusinessInfo.GetEntity("FPOTraceEntity");
@@ -319,13 +319,13 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
             {
                 entityDataObject2.Add(item);
             }
-            foreach (DynamicObject item2 in dynamicObjectCollection2)
+            foreach (DynamicObject poTraceRow in dynamicObjectCollection2)
             {
-                entityDataObject.Add(item2);
+                entityDataObject.Add(poTraceRow);
             }
-            foreach (DynamicObject item3 in dynamicObjectCollection3)
+            foreach (DynamicObject demandTraceRow in dynamicObjectCollection3)
             {
-                dynamicObjectCollection.Add(item3);
+                dynamicObjectCollection.Add(demandTraceRow);
             }
             // Extension fields are mapped only after all rows are in place, because the mapping
             // reads the whole data object.
