@@ -243,8 +243,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				base.View.ShowErrMessage(ResManager.LoadKDString("请先录入库存组织的内容！", "015078000012341", SubSystemType.MFG, new object[0]), "", MessageBoxType.Notice);
 				return false;
 			}
-			long value2 = MFGBillUtil.GetValue<long>(this.Model, "FPrdOrgId", -1, 0L, null);
-			if (value2 <= 0L)
+			long headPrdOrgId = MFGBillUtil.GetValue<long>(this.Model, "FPrdOrgId", -1, 0L, null);
+			if (headPrdOrgId <= 0L)
 			{
 				base.View.ShowErrMessage(ResManager.LoadKDString("请先录入生产组织的内容！", "015078000002330", SubSystemType.MFG, new object[0]), "", MessageBoxType.Notice);
 				return false;
@@ -262,7 +262,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			Entity entity = base.View.BusinessInfo.GetEntity("FEntity");
 			DynamicObjectCollection entityDataObject = base.View.Model.GetEntityDataObject(entity);
 			List<string> list = new List<string>();
-			List<string> list2 = new List<string>();
+			List<string> billIds = new List<string>();
 			// Entry ids are collected only for persisted rows. Each row's parent bill id is
 			// collected too, so duplicates are possible and are removed with Distinct at load
 			// time.
@@ -275,18 +275,18 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				string text = OrmUtils.GetPrimaryKeyValue(OtherExtend.ConvertTo<DynamicObject>(entryObject.Parent, null), true).ToString();
 				if (!string.IsNullOrWhiteSpace(text))
 				{
-					list2.Add(text);
+					billIds.Add(text);
 				}
 			}
-			if (list.Count <= 0 && list2.Count <= 0)
+			if (list.Count <= 0 && billIds.Count <= 0)
 			{
 				base.View.ShowErrMessage(ResManager.LoadKDString("请选择需要查看的数据！", "015078000002340", SubSystemType.MFG, new object[0]), "", MessageBoxType.Notice);
 				return;
 			}
 			// The bills are reloaded from the database, so the backflush checks use the saved
 			// data, not unsaved edits.
-			DynamicObject[] source = BusinessDataServiceHelper.Load(base.Context, list2.Distinct().ToArray(), base.View.BillBusinessInfo.GetDynamicObjectType());
-			List<DynamicObject> list3 = source.ToList();
+			DynamicObject[] source = BusinessDataServiceHelper.Load(base.Context, billIds.Distinct().ToArray(), base.View.BillBusinessInfo.GetDynamicObjectType());
+			List<DynamicObject> backflushBills = source.ToList();
 			if (list.Count > 0)
 			{
 				// An entry id is kept only if its saved row has ProductType "1" or has ISBACKFLUSH
@@ -297,13 +297,13 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 					foreach (DynamicObject dynamicObject in array)
 					{
 						DynamicObjectCollection source2 = dynamicObject["Entity"] as DynamicObjectCollection;
-						DynamicObject dynamicObject2 = source2.Where(delegate(DynamicObject o)
+						DynamicObject matchedEntry = source2.Where(delegate(DynamicObject o)
 						{
 							return o["Id"].ToString().Equals(e);
 						}).FirstOrDefault();
-						if (dynamicObject2 != null)
+						if (matchedEntry != null)
 						{
-							if (dynamicObject2["ProductType"].ToString().Equals("1") || Convert.ToBoolean(dynamicObject2["ISBACKFLUSH"].ToString()))
+							if (matchedEntry["ProductType"].ToString().Equals("1") || Convert.ToBoolean(matchedEntry["ISBACKFLUSH"].ToString()))
 							{
 								return false;
 							}
@@ -321,7 +321,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			{
 				// With no entry ids, a bill is kept if any of its lines qualifies. If none
 				// qualify, the method returns without any message.
-				list3.RemoveAll(delegate(DynamicObject e)
+				backflushBills.RemoveAll(delegate(DynamicObject e)
 				{
 					DynamicObjectCollection source2 = e["Entity"] as DynamicObjectCollection;
 					foreach (DynamicObject dynamicObject in source2)
@@ -333,15 +333,15 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 					}
 					return true;
 				});
-				if (list3.Count <= 0)
+				if (backflushBills.Count <= 0)
 				{
 					return;
 				}
 			}
 			// The "e," prefix passes entry ids and "b," passes bill ids. For example, entries 101
-			// and 102 give "e,101,102". Note that in the bill-id case all of list2 is sent, not
-			// only the filtered list3.
-			string arg = (list.Count <= 0) ? ("b," + string.Join(",", list2)) : ("e," + string.Join(",", list));
+			// and 102 give "e,101,102". Note that in the bill-id case all of billIds is sent, not
+			// only the filtered backflushBills.
+			string arg = (list.Count <= 0) ? ("b," + string.Join(",", billIds)) : ("e," + string.Join(",", list));
 			DynamicFormShowParameter dynamicFormShowParameter = new DynamicFormShowParameter();
 			dynamicFormShowParameter.FormId = "PRD_BackFlush";
 			dynamicFormShowParameter.OpenStyle.ShowType = ShowType.MainNewTabPage;
