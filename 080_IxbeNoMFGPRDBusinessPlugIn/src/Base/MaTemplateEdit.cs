@@ -132,12 +132,12 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Base
 				{
 					long dynamicObjectItemValue = dynamicObject.GetDynamicObjectItemValue("UseOrgId_Id", 0L);
 					long dynamicObjectItemValue2 = dynamicObject.GetDynamicObjectItemValue("Id", 0L);
-					bool flag2 = dynamicObject.GetDynamicObjectItemValue<long>("AllowMrpPlan", 0L) == 1L;
+					bool allowMrpPlan = dynamicObject.GetDynamicObjectItemValue<long>("AllowMrpPlan", 0L) == 1L;
 					string item = dynamicObject["StockProperty"].ConvertTo<string>(null);
 					// The service can return the same stock more than once; only its first
 					// occurrence becomes a row.
-					bool flag3 = !hashSet.Contains(dynamicObjectItemValue2);
-					if (flag3)
+					bool firstOccurrence = !hashSet.Contains(dynamicObjectItemValue2);
+					if (firstOccurrence)
 					{
 						int num = 0;
 						this.Model.CreateNewEntryRow(text);
@@ -147,7 +147,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Base
 						entityDataObject["StockId_Id"] = dynamicObjectItemValue2;
 						// A stock is preselected only if MRP planning is allowed, it belongs to
 						// the using organisation and its stock property is not "2".
-						entityDataObject["Selected"] = (flag2 && dynamicObjectItemValue == userOrgId && item != "2");
+						entityDataObject["Selected"] = (allowMrpPlan && dynamicObjectItemValue == userOrgId && item != "2");
 						hashSet.Add(dynamicObjectItemValue2);
 					}
 				}
@@ -168,9 +168,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Base
 				// that the property is skipped.
 				param.IsCancel = true;
 			}
-			bool flag2 = param.SourceProperty != null && param.SourceDataEntity != null;
+			bool hasSource = param.SourceProperty != null && param.SourceDataEntity != null;
 			object result;
-			if (flag2)
+			if (hasSource)
 			{
 				result = param.SourceProperty.GetValue(param.SourceDataEntity);
 			}
@@ -189,15 +189,15 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Base
 		{
 			long userOrgId = this.Model.DataObject.GetDynamicValue("UseOrgId_Id", 0L);
 			List<DynamicObject> stockInfosByBizOrgRel = MFGServiceHelper.GetStockInfosByBizOrgRel(this.View.Context, userOrgId, 102L, true);
-			bool flag2 = stockInfosByBizOrgRel == null || stockInfosByBizOrgRel.Count<DynamicObject>() <= 0;
-			if (!flag2)
+			bool noStockInfos = stockInfosByBizOrgRel == null || stockInfosByBizOrgRel.Count<DynamicObject>() <= 0;
+			if (!noStockInfos)
 			{
 				string text = "FLKScopeEntity";
 				Entity entity = this.View.BusinessInfo.GetEntity(text);
 				HashSet<long> currentStocks = new HashSet<long>();
 				DynamicObjectCollection entityDataObject = this.Model.GetEntityDataObject(entity);
-				bool flag3 = !entityDataObject.IsEmpty<DynamicObject>();
-				if (flag3)
+				bool hasRows = !entityDataObject.IsEmpty<DynamicObject>();
+				if (hasRows)
 				{
 					foreach (DynamicObject dynamicObject in entityDataObject)
 					{
@@ -205,16 +205,16 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Base
 						currentStocks.Add(dynamicValue);
 					}
 				}
-				List<DynamicObject> list2 = (from x in stockInfosByBizOrgRel
+				List<DynamicObject> newStocks = (from x in stockInfosByBizOrgRel
 				where !currentStocks.Contains(x.GetDynamicValue("Id", 0L))
 				select x).ToList<DynamicObject>();
 				// Rows are appended at the end, so the index starts at the last existing row; with
 				// 3 rows, new rows get indexes 3, 4, 5.
 				int num = this.Model.GetEntryRowCount(text) - 1;
-				foreach (DynamicObject dynamicObject2 in list2)
+				foreach (DynamicObject newStock in newStocks)
 				{
-					long dynamicObjectItemValue = dynamicObject2.GetDynamicObjectItemValue("UseOrgId_Id", 0L);
-					long dynamicObjectItemValue2 = dynamicObject2.GetDynamicObjectItemValue("Id", 0L);
+					long dynamicObjectItemValue = newStock.GetDynamicObjectItemValue("UseOrgId_Id", 0L);
+					long dynamicObjectItemValue2 = newStock.GetDynamicObjectItemValue("Id", 0L);
 					if (!currentStocks.Add(dynamicObjectItemValue2))
 					{
 						continue;
