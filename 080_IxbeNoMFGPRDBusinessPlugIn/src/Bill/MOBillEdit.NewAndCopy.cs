@@ -39,8 +39,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			{
 				long value = OtherExtend.ConvertTo<long>(base.Model.DataObject["PrdOrgId_Id"], 0L);
 				object[] array;
-				long value2 = MFGBillUtil.GetValue<long>(base.View.Model, "FEnTrustOrgId", 0, 0L, null);
-				if (value2 == 0L)
+				long headEnTrustOrgId = MFGBillUtil.GetValue<long>(base.View.Model, "FEnTrustOrgId", 0, 0L, null);
+				if (headEnTrustOrgId == 0L)
 				{
 					if (!_bizRelationCache.TryGetValue(value, out array))
 					{
@@ -135,11 +135,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				long value = MFGBillUtil.GetValue<long>(base.View.Model, "FPrdOrgId");
 				long userOperatorId = MFGCommonUtil.GetUserOperatorId(base.Context, base.Context.UserId, value, "JHY");
 				base.View.Model.SetValue("FPlannerID", userOperatorId);
-				string value2 = MFGBillUtil.GetValue<string>(base.View.Model, "FBillType");
-				DynamicObject value3 = BusinessDataServiceHelper.LoadBillTypePara(base.Context, "MoBillTypeParaSetting", value2);
+				string newBillTypeId = MFGBillUtil.GetValue<string>(base.View.Model, "FBillType");
+				DynamicObject newBillTypePara = BusinessDataServiceHelper.LoadBillTypePara(base.Context, "MoBillTypeParaSetting", newBillTypeId);
 				// FIssueMtrl follows the IssueMtrl setting of the bill type, and defaults to false
 				// when that setting is absent.
-				bool dynamicValue = value3.GetDynamicValue("IssueMtrl", defValue: false);
+				bool dynamicValue = newBillTypePara.GetDynamicValue("IssueMtrl", defValue: false);
 				base.View.Model.SetValue("FIssueMtrl", dynamicValue);
 			}
 		}
@@ -236,8 +236,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			CreateLcRowRelation(entityDataObject);
 			CalcDateWithCalendarCallback(entityDataObject);
 			string value = MFGBillUtil.GetValue<string>(base.View.Model, "FBillType");
-			DynamicObject value2 = BusinessDataServiceHelper.LoadBillTypePara(base.Context, "MoBillTypeParaSetting", value);
-			bool dynamicValue = value2.GetDynamicValue("IssueMtrl", defValue: false);
+			DynamicObject copiedBillTypePara = BusinessDataServiceHelper.LoadBillTypePara(base.Context, "MoBillTypeParaSetting", value);
+			bool dynamicValue = copiedBillTypePara.GetDynamicValue("IssueMtrl", defValue: false);
 			base.View.Model.SetValue("FIssueMtrl", dynamicValue);
 			SetReqSrc(entityDataObject.ToList());
 		}
@@ -260,10 +260,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				Dictionary<string, DynamicObject> dictionary = source.Where((DynamicObject x) => x["ParentRowId"].ConvertTo<string>(null) == oldParentRowId && x["CopyEntryId"].ConvertTo<long>(0L) > 0).ToDictionary((DynamicObject x) => x["CopyEntryId"].ToString());
 				// Here no CopyEntryId filter is applied, so a by-product row of the new parent
 				// with an empty CopyEntryId still gets a key, and duplicate keys throw.
-				Dictionary<string, DynamicObject> dictionary2 = source.Where((DynamicObject x) => x["ParentRowId"].ConvertTo<string>(null) == newParentRowId).ToDictionary((DynamicObject x) => x["CopyEntryId"].ToString());
+				Dictionary<string, DynamicObject> newByProductRows = source.Where((DynamicObject x) => x["ParentRowId"].ConvertTo<string>(null) == newParentRowId).ToDictionary((DynamicObject x) => x["CopyEntryId"].ToString());
 				// When the new row has no by-product rows, it is a standalone product and gets a
 				// fresh group number.
-				if (dictionary2.Count == 0)
+				if (newByProductRows.Count == 0)
 				{
 					base.View.Model.BeginIniti();
 					base.View.Model.SetValue("FGroup", GetNewProductGroupNo(), e.NewRow);
@@ -271,16 +271,16 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 					return;
 				}
 				int num = 0;
-				foreach (KeyValuePair<string, DynamicObject> item2 in dictionary2)
+				foreach (KeyValuePair<string, DynamicObject> newByProductRow in newByProductRows)
 				{
-					if (dictionary.TryGetValue(item2.Key, out DynamicObject value))
+					if (dictionary.TryGetValue(newByProductRow.Key, out DynamicObject value))
 					{
-						int rowIndex = source.IndexOf(item2.Value);
+						int rowIndex = source.IndexOf(newByProductRow.Value);
 						ClearNewLcRowData(value, rowIndex);
 						// The new parent takes the group of its by-product rows, so that the
 						// parent and its by-products stay grouped together. If several rows match,
 						// the last match wins.
-						num = item2.Value["Group"].ConvertTo(0);
+						num = newByProductRow.Value["Group"].ConvertTo(0);
 					}
 				}
 				// The group is set inside BeginIniti/EndIniti so that writing it does not fire the
