@@ -32,15 +32,15 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			if (flag)
 			{
 				List<ConvertBillElement> list = null;
-				bool flag2 = e.Bills != null;
-				if (flag2)
+				bool hasBills = e.Bills != null;
+				if (hasBills)
 				{
 					// If Bills is not a List of ConvertBillElement, the cast gives null and a new
 					// list is started, so push targets already set by the base are dropped.
 					list = (e.Bills as List<ConvertBillElement>);
 				}
-				bool flag3 = list == null;
-				if (flag3)
+				bool noBillList = list == null;
+				if (noBillList)
 				{
 					list = new List<ConvertBillElement>();
 				}
@@ -79,15 +79,14 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			bool flag = e.TrackOperation == FormOperationEnum.Push;
 			if (flag)
 			{
-				bool flag2 = e.TrackResult != null;
-				if (flag2)
+				bool hasTrackResult = e.TrackResult != null;
+				if (hasTrackResult)
 				{
 					BillNode billNode = e.TrackResult as BillNode;
 					string text = e.TargetFormKey.ToUpperInvariant();
-					string text2 = text;
-					string targetKey = text2;
-					bool flag3 = targetKey == "PRD_MONENDTRANSFER";
-					if (flag3)
+					string targetKey = text;
+					bool toMonEndTransfer = targetKey == "PRD_MONENDTRANSFER";
+					if (toMonEndTransfer)
 					{
 						string[] entryPrimaryKeyValues = this.ListView.SelectedRowsInfo.GetEntryPrimaryKeyValues();
 						DynamicObjectCollection entryIsForTansfer = PRDCommonServiceHelper.GetEntryIsForTansfer(this.Context, (from o in entryPrimaryKeyValues
@@ -103,8 +102,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 						// The result is only replaced when the tracked node belongs to another
 						// form, which is the case for targets reached through the material list
 						// mapping.
-						bool flag4 = !billNode.FormKey.Equals(e.TargetFormKey, StringComparison.OrdinalIgnoreCase);
-						if (flag4)
+						bool otherFormNode = !billNode.FormKey.Equals(e.TargetFormKey, StringComparison.OrdinalIgnoreCase);
+						if (otherFormNode)
 						{
 							e.TrackResult = this.GetReplacedTrackResult(billNode, e.TargetFormKey);
 						}
