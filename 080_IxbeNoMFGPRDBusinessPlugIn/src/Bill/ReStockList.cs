@@ -84,7 +84,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			}
 			ListSelectedRowCollection selectedRowsInfo = this.ListView.SelectedRowsInfo;
 			List<string> list = new List<string>();
-			List<string> list2 = new List<string>();
+			List<string> billIds = new List<string>();
 			// Selected rows supply their entry and bill keys directly. The same bill can appear
 			// once for each selected entry.
 			foreach (ListSelectedRow selectedRow in selectedRowsInfo)
@@ -95,16 +95,16 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				}
 				if (!string.IsNullOrWhiteSpace(selectedRow.PrimaryKeyValue))
 				{
-					list2.Add(selectedRow.PrimaryKeyValue);
+					billIds.Add(selectedRow.PrimaryKeyValue);
 				}
 			}
-			if (list.Count <= 0 && list2.Count <= 0)
+			if (list.Count <= 0 && billIds.Count <= 0)
 			{
 				this.View.ShowErrMessage(ResManager.LoadKDString("请选择需要查看的数据！", "015078000002340", SubSystemType.MFG, new object[0]), "", MessageBoxType.Notice);
 				return;
 			}
-			DynamicObject[] source = BusinessDataServiceHelper.Load(base.Context, list2.Distinct().ToArray(), this.View.BillBusinessInfo.GetDynamicObjectType());
-			List<DynamicObject> list3 = source.ToList();
+			DynamicObject[] source = BusinessDataServiceHelper.Load(base.Context, billIds.Distinct().ToArray(), this.View.BillBusinessInfo.GetDynamicObjectType());
+			List<DynamicObject> backflushBills = source.ToList();
 			if (list.Count > 0)
 			{
 				// A selected entry is kept only if some loaded bill holds it with ProductType "1"
@@ -115,13 +115,13 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 					foreach (DynamicObject dynamicObject in array)
 					{
 						DynamicObjectCollection source2 = dynamicObject["Entity"] as DynamicObjectCollection;
-						DynamicObject dynamicObject2 = source2.Where(delegate(DynamicObject o)
+						DynamicObject matchedEntry = source2.Where(delegate(DynamicObject o)
 						{
 							return o["Id"].ToString().Equals(e);
 						}).FirstOrDefault();
-						if (dynamicObject2 != null)
+						if (matchedEntry != null)
 						{
-							if (dynamicObject2["ProductType"].ToString().Equals("1") || Convert.ToBoolean(dynamicObject2["ISBACKFLUSH"].ToString()))
+							if (matchedEntry["ProductType"].ToString().Equals("1") || Convert.ToBoolean(matchedEntry["ISBACKFLUSH"].ToString()))
 							{
 								return false;
 							}
@@ -139,7 +139,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			{
 				// With bill-level selection, bills with no qualifying line are dropped. If none
 				// remain, the method returns without any message.
-				list3.RemoveAll(delegate(DynamicObject e)
+				backflushBills.RemoveAll(delegate(DynamicObject e)
 				{
 					DynamicObjectCollection source2 = e["Entity"] as DynamicObjectCollection;
 					foreach (DynamicObject dynamicObject in source2)
@@ -151,14 +151,14 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 					}
 					return true;
 				});
-				if (list3.Count <= 0)
+				if (backflushBills.Count <= 0)
 				{
 					return;
 				}
 			}
 			// Entry ids take precedence. Bill ids, prefixed "b,", are sent only when no entry ids
 			// are left after filtering.
-			string arg = (list.Count <= 0) ? ("b," + string.Join(",", list3.Select(o => o["Id"].ToString()))) : ("e," + string.Join(",", list));
+			string arg = (list.Count <= 0) ? ("b," + string.Join(",", backflushBills.Select(o => o["Id"].ToString()))) : ("e," + string.Join(",", list));
 			DynamicFormShowParameter dynamicFormShowParameter = new DynamicFormShowParameter();
 			dynamicFormShowParameter.FormId = "PRD_BackFlush";
 			dynamicFormShowParameter.OpenStyle.ShowType = ShowType.MainNewTabPage;
