@@ -84,18 +84,18 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     });
                     // The remaining entries still carry the "material@property" form; empty
                     // strings are dropped here so they never yield a blank field name.
-                    IEnumerable<string> list2 = s.Value.Except(refreshMsgs).Except(new List<string>
+                    IEnumerable<string> propChangeMsgs = s.Value.Except(refreshMsgs).Except(new List<string>
                     {
                         string.Empty
                     });
-                    if (ListUtils.IsEmpty<string>(list2))
+                    if (ListUtils.IsEmpty<string>(propChangeMsgs))
                     {
                         return string.Join("\n", list);
                     }
                     // Split on '@' takes the first piece as the material number and the last as
                     // the property name, so "M1@x@Qty" gives "M1" and "Qty"; an entry without '@'
                     // gives the same text for both.
-                    var source2 = from a in list2
+                    var source2 = from a in propChangeMsgs
                                   let array = a.Split(new char[]
                                   {
                                       '@'
@@ -131,16 +131,16 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             {
                 return;
             }
-            List<string> list3 = Enumerable.ToList<string>(enumerable);
-            list3.RemoveAll(delegate (string i)
+            List<string> billMsgs = Enumerable.ToList<string>(enumerable);
+            billMsgs.RemoveAll(delegate (string i)
             {
                 return StringUtils.EqualsIgnoreCase(i, string.Empty);
             });
-            if (ListUtils.IsEmpty<string>(list3))
+            if (ListUtils.IsEmpty<string>(billMsgs))
             {
                 return;
             }
-            list3.ForEach(delegate (string i)
+            billMsgs.ForEach(delegate (string i)
             {
                 errorMsg.AppendLine(i);
             });
@@ -188,17 +188,17 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 // A missing LackQty reads as 0, so such rows are hidden too.
                 return IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.GetDynamicValue<decimal>(o, "LackQty", 0) == 0;
             }));
-            foreach (DynamicObject item2 in list)
+            foreach (DynamicObject zeroLackRow in list)
             {
-                entityDataObject.Remove(item2);
+                entityDataObject.Remove(zeroLackRow);
                             
             }
             // Remaining rows are renumbered from 1 so the shown sequence has no gaps, e.g. keeping
             // rows 2 and 5 of five gives them 1 and 2.
             int num = 0;
-            foreach (DynamicObject item3 in entityDataObject)
+            foreach (DynamicObject keptRow in entityDataObject)
             {
-                IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.SetDynamicObjectItemValue(item3, "Seq", ++num);
+                IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.SetDynamicObjectItemValue(keptRow, "Seq", ++num);
             }
             base.View.UpdateView("FLackEntity");
         }
