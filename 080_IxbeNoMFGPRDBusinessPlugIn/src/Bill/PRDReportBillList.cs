@@ -212,7 +212,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             // Gets the organizations where the user holds the backflush workbench permission.
             // Selected rows are then filtered by their bill's production organization.
             List<long> permissionOrg = PermissionServiceHelper.GetPermissionOrg(base.Context, businessObject2, "6e44119a58cb4a8e86f6c385e14a17ad");
-            Dictionary<long, long> dictionary2 = permissionOrg.ToDictionary((long key) => key);
+            Dictionary<long, long> permittedOrgs = permissionOrg.ToDictionary((long key) => key);
             ListSelectedRowCollection listSelectedRowCollection2 = new ListSelectedRowCollection();
             foreach (ListSelectedRow listSelectedRow in listSelectedRowCollection)
             {
@@ -220,7 +220,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 // A bill missing from the loaded map leaves num at 0. That row is kept only if 0
                 // is itself among the permitted organization IDs.
                 dictionary.TryGetValue(Convert.ToInt64(listSelectedRow.DataRow["FID"]), out num);
-                if (dictionary2.ContainsKey(num))
+                if (permittedOrgs.ContainsKey(num))
                 {
                     listSelectedRowCollection2.Add(listSelectedRow);
                 }
@@ -229,7 +229,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             // The empty check below covers both "nothing selected" and "nothing permitted".
             listSelectedRowCollection = listSelectedRowCollection2;
             List<string> list = new List<string>();
-            List<string> list2 = new List<string>();
+            List<string> billIds = new List<string>();
             foreach (ListSelectedRow listSelectedRow2 in listSelectedRowCollection)
             {
                 if (!string.IsNullOrWhiteSpace(listSelectedRow2.EntryPrimaryKeyValue))
@@ -238,17 +238,17 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 }
                 if (!string.IsNullOrWhiteSpace(listSelectedRow2.PrimaryKeyValue))
                 {
-                    list2.Add(listSelectedRow2.PrimaryKeyValue);
+                    billIds.Add(listSelectedRow2.PrimaryKeyValue);
                 }
             }
-            if (list.Count <= 0 && list2.Count <= 0)
+            if (list.Count <= 0 && billIds.Count <= 0)
             {
                 this.View.ShowErrMessage(ResManager.LoadKDString("未勾选列表数据或该用户在所选单据下的生产组织中不存在倒冲领料的查看权限，请检查！", "015078000028447", SubSystemType.MFG, new object[0]), "", MessageBoxType.Notice);
                 return;
             }
-            DynamicObject[] bills = BusinessDataServiceHelper.Load(base.Context, (from e in list2.Distinct<string>()
+            DynamicObject[] bills = BusinessDataServiceHelper.Load(base.Context, (from e in billIds.Distinct<string>()
                                                                                   select e).ToArray<string>(), this.ListView.BillBusinessInfo.GetDynamicObjectType());
-            List<DynamicObject> list3 = bills.ToList<DynamicObject>();
+            List<DynamicObject> backflushBills = bills.ToList<DynamicObject>();
             if (list.Count > 0)
             {
                 // Drops each selected entry ID whose entry is not found on a loaded bill, or whose
@@ -269,10 +269,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 // With no entry IDs selected, a whole bill is kept only if at least one of its
                 // entries has ProductType "1" or is flagged for backflush. If none is left, the
                 // method returns without a message.
-                list3.RemoveAll((DynamicObject e) => (from w in e["PRD_MORPTENTRY"] as DynamicObjectCollection
+                backflushBills.RemoveAll((DynamicObject e) => (from w in e["PRD_MORPTENTRY"] as DynamicObjectCollection
                                                       where w["ProductType"].ToString().Equals("1") || Convert.ToBoolean(w["ISBACKFLUSH"].ToString())
                                                       select w).FirstOrDefault<DynamicObject>() == null);
-                if (list3.Count <= 0)
+                if (backflushBills.Count <= 0)
                 {
                     return;
                 }
@@ -280,7 +280,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             // The workbench reads a prefixed ID list. "e," is followed by entry IDs when any entry
             // was selected, otherwise "b," is followed by bill IDs. For example, entries 101 and
             // 102 become "e,101,102".
-            string text = (list.Count > 0) ? ("e," + string.Join<string>(",", list)) : ("b," + string.Join<string>(",", list2));
+            string text = (list.Count > 0) ? ("e," + string.Join<string>(",", list)) : ("b," + string.Join<string>(",", billIds));
             DynamicFormShowParameter dynamicFormShowParameter = new DynamicFormShowParameter();
             dynamicFormShowParameter.FormId = "PRD_BackFlush";
             dynamicFormShowParameter.OpenStyle.ShowType = ShowType.SingleTab;
