@@ -106,11 +106,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 						{
 							decimal d = Convert.ToDecimal(e.Value);
 							decimal value = MFGBillUtil.GetValue<decimal>(this.View.Model, "FBaseTotalQty", e.Row, 0m, null);
-							decimal value2 = MFGBillUtil.GetValue<decimal>(this.View.Model, "FBASEACTSUPPLYQTY", e.Row, 0m, null);
+							decimal baseActSupplyQty = MFGBillUtil.GetValue<decimal>(this.View.Model, "FBASEACTSUPPLYQTY", e.Row, 0m, null);
 							// The reservable quantity may not exceed total minus already actually
 							// supplied. With total 50 and supplied 30, entering 21 is refused and
 							// 20 is accepted.
-							if (value - value2 < d)
+							if (value - baseActSupplyQty < d)
 							{
 								this.View.ShowMessage(ResManager.LoadKDString("可预留数量不能大于数量-已预留数量（强）！", "0151515153530000021424", SubSystemType.MFG, new object[0]), MessageBoxType.Notice);
 								// Cancelling keeps the previous cell value, so the model never
@@ -145,18 +145,18 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 									// PrdEntryId matches the component row's order entry. If no
 									// row matches, the value is accepted.
 									decimal qty = list.FirstOrDefault<DynamicObject>().GetDynamicValue<decimal>("PrdQty", 0m);
-									List<DynamicObject> list2 = (from w in prdPPBomData
+									List<DynamicObject> componentRows = (from w in prdPPBomData
 									where w.GetDynamicValue<long>("PPBOMENTRYID", 0L) == ppEntryId
 									select w).ToList<DynamicObject>();
-									if (!ListUtils.IsEmpty<DynamicObject>(list2))
+									if (!ListUtils.IsEmpty<DynamicObject>(componentRows))
 									{
 										// CalMustQty gets only the first matching PPBOMENTRYID
 										// row, so duplicates beyond it do not count.
-										decimal d2 = MoReserveServiceHelper.CalMustQty(this.Context, list2.FirstOrDefault<DynamicObject>(), qty);
-										decimal dynamicValue2 = list2.FirstOrDefault<DynamicObject>().GetDynamicValue<decimal>("PickedQty", 0m);
-										decimal dynamicValue3 = list2.FirstOrDefault<DynamicObject>().GetDynamicValue<decimal>("GoodReturnQty", 0m);
-										decimal dynamicValue4 = list2.FirstOrDefault<DynamicObject>().GetDynamicValue<decimal>("INCDefectReturnQty", 0m);
-										decimal dynamicValue5 = list2.FirstOrDefault<DynamicObject>().GetDynamicValue<decimal>("ReturnQty", 0m);
+										decimal d2 = MoReserveServiceHelper.CalMustQty(this.Context, componentRows.FirstOrDefault<DynamicObject>(), qty);
+										decimal dynamicValue2 = componentRows.FirstOrDefault<DynamicObject>().GetDynamicValue<decimal>("PickedQty", 0m);
+										decimal dynamicValue3 = componentRows.FirstOrDefault<DynamicObject>().GetDynamicValue<decimal>("GoodReturnQty", 0m);
+										decimal dynamicValue4 = componentRows.FirstOrDefault<DynamicObject>().GetDynamicValue<decimal>("INCDefectReturnQty", 0m);
+										decimal dynamicValue5 = componentRows.FirstOrDefault<DynamicObject>().GetDynamicValue<decimal>("ReturnQty", 0m);
 										// Remaining component demand is the demand computed from
 										// the order quantity, minus picked, plus good and
 										// incoming-defect returns, minus ReturnQty. With demand
