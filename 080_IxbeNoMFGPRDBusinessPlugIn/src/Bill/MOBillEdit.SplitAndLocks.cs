@@ -165,17 +165,17 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 
     private void SetFieldLock(MoBillView row, bool clearvalue)
     {
-      string str1 = MFGBillUtil.GetValue<string>((IDynamicFormView) this.View, "FProductType", (DynamicObject) (DynamicObjectView) row);
+      string lineProductType = MFGBillUtil.GetValue<string>((IDynamicFormView) this.View, "FProductType", (DynamicObject) (DynamicObjectView) row);
       // Only product-type "1" (main product) lines have their tracking fields locked; other lines
       // keep their current state.
-      if (!str1.Equals(1.ToString()))
+      if (!lineProductType.Equals(1.ToString()))
         return;
       bool flag = false;
       bool enabled = false;
-      int num1 = 1;
-      long num2 = MFGBillUtil.GetValue<long>((IDynamicFormView) this.View, "FMaterialId", (DynamicObject) (DynamicObjectView) row);
-      string str2 = MFGBillUtil.GetValue<string>((IDynamicFormView) this.View, "FReqType", (DynamicObject) (DynamicObjectView) row);
-      DynamicObject materialPlanStratgy = PlanForecastServiceHelper.GetMaterialPlanStratgy(this.Context, num2);
+      int withoutSrcBill = 1;
+      long lockMaterialId = MFGBillUtil.GetValue<long>((IDynamicFormView) this.View, "FMaterialId", (DynamicObject) (DynamicObjectView) row);
+      string lineReqType = MFGBillUtil.GetValue<string>((IDynamicFormView) this.View, "FReqType", (DynamicObject) (DynamicObjectView) row);
+      DynamicObject materialPlanStratgy = PlanForecastServiceHelper.GetMaterialPlanStratgy(this.Context, lockMaterialId);
       if (materialPlanStratgy != null)
       {
         // An empty plan mode counts as "0". Any non-zero plan mode enables FMTONO.
@@ -184,10 +184,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
           flag = true;
         // Priority becomes editable only when the requirement type is "2" and reservation is on.
         // Otherwise, a line with a source bill keeps FMTONO when values are cleared.
-        if (str2.Equals(2.ToString()) && this.IsEnableReserve())
+        if (lineReqType.Equals(2.ToString()) && this.IsEnableReserve())
           enabled = true;
         else if (!string.IsNullOrEmpty(MFGBillUtil.GetValue<string>((IDynamicFormView) this.View, "FSrcBillNo", (DynamicObject) (DynamicObjectView) row)))
-          num1 = 0;
+          withoutSrcBill = 0;
       }
       MFGBillUtil.SetEnabled(this.View, "FMTONO", (DynamicObject) (DynamicObjectView) row, flag, "");
       MFGBillUtil.SetEnabled(this.View, "FPriority", (DynamicObject) (DynamicObjectView) row, enabled, "");
@@ -199,7 +199,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
         MFGBillUtil.SetValue(this.View, "FMTONO", (DynamicObject) (DynamicObjectView) row, (object) "");
       // FMTONO is also cleared when priority is locked and the line has no source bill, even if
       // plan mode allows editing.
-      if (enabled || num1 == 0)
+      if (enabled || withoutSrcBill == 0)
         return;
       MFGBillUtil.SetValue(this.View, "FMTONO", (DynamicObject) (DynamicObjectView) row, (object) "");
     }
