@@ -327,10 +327,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                                             if (isRpt)
                                             {
                                                 var moType = new Dictionary<string, DynamicObject>();
-                                                foreach (var item1 in list)
+                                                foreach (var usedSerialRow in list)
                                                 {
-                                                    var billOne = item1.GetDynamicValue<string>("FMOBILLTYPE");
-                                                    var entryIdOne = item1.GetDynamicValue<long>("FINSENTRYID");
+                                                    var billOne = usedSerialRow.GetDynamicValue<string>("FMOBILLTYPE");
+                                                    var entryIdOne = usedSerialRow.GetDynamicValue<long>("FINSENTRYID");
                                                     // Only usage rows without an FINSENTRYID are weighed
                                                     // for production-type orders; rows that have one
                                                     // never mark the serial as used here.
@@ -343,7 +343,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                                                         if (ObjectUtils.IsNullOrEmptyOrWhiteSpace(stockStatusCode))
                                                         {// 手工录入的序列号使用中
                                                             flag = true;
-                                                            uesdFirst = item1;
+                                                            uesdFirst = usedSerialRow;
                                                             break;
                                                         }
 
@@ -362,7 +362,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                                                         if (!ObjectUtils.IsNullOrEmpty(moTypeOne) && moTypeOne.GetDynamicValue<string>("ProductType") == "2" && !reworkNotValidateSN)
                                                         {
                                                             flag = true;
-                                                            uesdFirst = item1;
+                                                            uesdFirst = usedSerialRow;
                                                             break;
                                                         }
                                                     }
