@@ -410,13 +410,13 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                                     excSNObj = item;
                                     break;
                                 }
-                                if (!moTypePara.TryGetValue(billType, out DynamicObject dynamicObject1))
+                                if (!moTypePara.TryGetValue(billType, out DynamicObject billTypeParaOfMo))
                                 {
-                                    dynamicObject1 = BusinessDataServiceHelper.LoadBillTypePara(base.Context, "MoBillTypeParaSetting", billType, true);
-                                    moTypePara.Add(billType, dynamicObject1);
+                                    billTypeParaOfMo = BusinessDataServiceHelper.LoadBillTypePara(base.Context, "MoBillTypeParaSetting", billType, true);
+                                    moTypePara.Add(billType, billTypeParaOfMo);
                                 }
                                 //生产类型为返工时占用判断
-                                if (ObjectUtils.IsNullOrEmpty(dynamicObject1) || dynamicObject1.GetDynamicValue<string>("ProductType") == "2")
+                                if (ObjectUtils.IsNullOrEmpty(billTypeParaOfMo) || billTypeParaOfMo.GetDynamicValue<string>("ProductType") == "2")
                                 {
                                     // A rework report row that no inbound entry references counts
                                     // as occupying the number, unless ReworkNotValidateSN is set.
