@@ -134,13 +134,13 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                         RequiresDataPermission = false
                     };
                     var list = QueryServiceHelper.GetDynamicObjectCollection(this.Context, parameters);
-                    foreach (DynamicObject dynamicObject1 in list)
+                    foreach (DynamicObject scheduleRow in list)
                     {
                         // The query can return the same line once per matching daily output entry,
                         // so the ids are de-duplicated.
-                        if (!longslist.Contains(Convert.ToInt64(dynamicObject1["FID"])))
+                        if (!longslist.Contains(Convert.ToInt64(scheduleRow["FID"])))
                         {
-                            longslist.Add(Convert.ToInt64(dynamicObject1["FID"]));
+                            longslist.Add(Convert.ToInt64(scheduleRow["FID"]));
                         }
                     }
 
