@@ -474,7 +474,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             List<KeyValuePair<string, string>> paraList = new List<KeyValuePair<string, string>>();
             // Parameters are separated by "!@;@" and each key and value by "#$(!". Empty entries
             // are dropped. A segment without the inner separator has no second part, so indexing
-            // array2[1] throws.
+            // paraParts[1] throws.
             string[] array = paraString.Split(new string[]
                 {
                     "!@;@"
@@ -484,11 +484,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 foreach (string text in array)
                 {
 
-                    string[] array2 = text.Split(new string[]
+                    string[] paraParts = text.Split(new string[]
                     {
                         "#$(!"
                     }, StringSplitOptions.None);
-                    paraList.Add(new KeyValuePair<string, string>(array2[0], array2[1]));
+                    paraList.Add(new KeyValuePair<string, string>(paraParts[0], paraParts[1]));
                 }
             }
             return paraList;
