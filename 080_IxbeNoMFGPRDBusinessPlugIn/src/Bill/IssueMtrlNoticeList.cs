@@ -663,10 +663,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             }
             decimal num = qty;
             // Decimal remainder keeps its sign, so a negative quantity is never rounded.
-            decimal num2 = num % minBatchQty;
-            if (num2 > 0m)
+            decimal batchRemainder = num % minBatchQty;
+            if (batchRemainder > 0m)
             {
-                num = qty - num2 + minBatchQty;
+                num = qty - batchRemainder + minBatchQty;
             }
             return num;
         }
