@@ -217,10 +217,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
             }
             var lineId = lstLineIds.Select(x => (object)x).ToArray();
             var form = (FormMetadata)MetaDataServiceHelper.Load(this.Context, "PRD_LINE", true);
-            var list222 = new List<string>() { "FID", "FWorkShopID" };
+            var workShopFieldKeys = new List<string>() { "FID", "FWorkShopID" };
             // Only the id and workshop fields are loaded, which is all the workshop comparison
             // needs.
-            DynamicObjectType dynamicObjectType = form.BusinessInfo.GetSubBusinessInfo(list222).GetDynamicObjectType();
+            DynamicObjectType dynamicObjectType = form.BusinessInfo.GetSubBusinessInfo(workShopFieldKeys).GetDynamicObjectType();
             var lineDynamicObjects = MFGServiceHelper.LoadWithCache(this.Context, lineId.Distinct().ToArray(), dynamicObjectType).ToDictionary(o => o.GetDynamicObjectItemValue<long>("Id", 0));
             foreach (var entryRow in dynamicObjectCollection)
             {
