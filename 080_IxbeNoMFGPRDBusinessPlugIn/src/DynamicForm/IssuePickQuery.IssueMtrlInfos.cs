@@ -103,8 +103,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
             if (!selectInvDatasForSmallCount.IsEmpty())
                 {
                 string message2 = string.Empty;
-                bool flag2 = ValidateSurplusQty(selectInvDatasForSmallCount, out message2);
-                if (!flag2)
+                bool surplusQtyValid = ValidateSurplusQty(selectInvDatasForSmallCount, out message2);
+                if (!surplusQtyValid)
                     {
                     this.View.ShowMessage(message2, MessageBoxType.Notice);
                     return;
