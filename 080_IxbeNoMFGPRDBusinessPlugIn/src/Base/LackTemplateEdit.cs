@@ -278,9 +278,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Base
             DynamicObjectCollection objs = this.Model.GetEntityDataObject(parentEntity);
             if (!objs.IsEmpty())
             {
-                foreach (DynamicObject item2 in objs)
+                foreach (DynamicObject scopeRow in objs)
                 {
-                    long stockId = DataEntityExtend.GetDynamicValue<long>(item2, "StockId_Id", 0L);
+                    long stockId = DataEntityExtend.GetDynamicValue<long>(scopeRow, "StockId_Id", 0L);
                     currentStocks.Add(stockId);
                 }
             }
