@@ -75,152 +75,152 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                     int index2 = this.View.Model.GetEntryCurrentRowIndex("FSrcReserveEntity");
                     DynamicObject newSrcReserveRow = this.View.Model.GetEntityDataObject(this.srcReserveEntity, index2);
 
-                    string dynamicValue = item.GetDynamicValue<string>("SrcBillNo", null);
-                    newReserveRow.SetDynamicObjectItemValue("SRCBILLNO", dynamicValue);
-                    newSrcReserveRow.SetDynamicObjectItemValue("SSRCBILLNO", dynamicValue);
+                    string srcBillNo = item.GetDynamicValue<string>("SrcBillNo", null);
+                    newReserveRow.SetDynamicObjectItemValue("SRCBILLNO", srcBillNo);
+                    newSrcReserveRow.SetDynamicObjectItemValue("SSRCBILLNO", srcBillNo);
 
                     // 父级单据编号
-                    string dynamicValue2 = item.GetDynamicValue<string>("ParentBillNO", null);
-                    newReserveRow.SetDynamicObjectItemValue("PARENTBILLNO", dynamicValue2);
-                    newSrcReserveRow.SetDynamicObjectItemValue("SPARENTBILLNO", dynamicValue2);
+                    string parentBillNo = item.GetDynamicValue<string>("ParentBillNO", null);
+                    newReserveRow.SetDynamicObjectItemValue("PARENTBILLNO", parentBillNo);
+                    newSrcReserveRow.SetDynamicObjectItemValue("SPARENTBILLNO", parentBillNo);
 
                     // 需求单据编号
-                    string dynamicValue3 = item.GetDynamicValue<string>("DemandBillNO", null);
-                    newReserveRow.SetDynamicObjectItemValue("DemandBillNO", dynamicValue3);
-                    newSrcReserveRow.SetDynamicObjectItemValue("SDEMANDBILLNO", dynamicValue3);
+                    string demandBillNo = item.GetDynamicValue<string>("DemandBillNO", null);
+                    newReserveRow.SetDynamicObjectItemValue("DemandBillNO", demandBillNo);
+                    newSrcReserveRow.SetDynamicObjectItemValue("SDEMANDBILLNO", demandBillNo);
                     
                     //需求物料编码
-                    long dynamicValue4 = item.GetDynamicValue<long>("Material_Id", 0L);
-                    newReserveRow.SetDynamicObjectItemValue("RMtrlId_Id", dynamicValue4);
-                    newSrcReserveRow.SetDynamicObjectItemValue("SRMtrlId_Id", dynamicValue4);
+                    long demandMaterialId = item.GetDynamicValue<long>("Material_Id", 0L);
+                    newReserveRow.SetDynamicObjectItemValue("RMtrlId_Id", demandMaterialId);
+                    newSrcReserveRow.SetDynamicObjectItemValue("SRMtrlId_Id", demandMaterialId);
 
                     // 需求辅助属性
-                    long dynamicValue5 = supplyEntry.GetDynamicValue<long>("SupplyAuxpropID_ID", 0L);
-                    newReserveRow.SetDynamicObjectItemValue("RAuxpropID_ID", dynamicValue5);
-                    newSrcReserveRow.SetDynamicObjectItemValue("SRAuxpropID_ID", dynamicValue5);
+                    long supplyAuxpropId = supplyEntry.GetDynamicValue<long>("SupplyAuxpropID_ID", 0L);
+                    newReserveRow.SetDynamicObjectItemValue("RAuxpropID_ID", supplyAuxpropId);
+                    newSrcReserveRow.SetDynamicObjectItemValue("SRAuxpropID_ID", supplyAuxpropId);
 
                     // 需求MTOno
-                    string dynamicValue6 = supplyEntry.GetDynamicValue<string>("SupplyMtoNO", null);
-                    newReserveRow.SetDynamicObjectItemValue("RMTONO", dynamicValue6);
-                    newSrcReserveRow.SetDynamicObjectItemValue("SRMTONO", dynamicValue6);
+                    string supplyMtoNo = supplyEntry.GetDynamicValue<string>("SupplyMtoNO", null);
+                    newReserveRow.SetDynamicObjectItemValue("RMTONO", supplyMtoNo);
+                    newSrcReserveRow.SetDynamicObjectItemValue("SRMTONO", supplyMtoNo);
 
                     // 需求bomid
-                    long dynamicValue7 = supplyEntry.GetDynamicValue<long>("SupplyBomID_Id", 0L);
-                    newReserveRow.SetDynamicObjectItemValue("RBomID_Id", dynamicValue7);
-                    newSrcReserveRow.SetDynamicObjectItemValue("SRBomID_Id", dynamicValue7);
+                    long supplyBomId = supplyEntry.GetDynamicValue<long>("SupplyBomID_Id", 0L);
+                    newReserveRow.SetDynamicObjectItemValue("RBomID_Id", supplyBomId);
+                    newSrcReserveRow.SetDynamicObjectItemValue("SRBomID_Id", supplyBomId);
 
                     // 需求仓库
-                    long dynamicValue8 = supplyEntry.GetDynamicValue<long>("SupplyStockID_Id", 0L);
-                    newReserveRow.SetDynamicObjectItemValue("RStockId_Id", dynamicValue8);
-                    newSrcReserveRow.SetDynamicObjectItemValue("SRStockId_Id", dynamicValue8);
+                    long supplyStockId = supplyEntry.GetDynamicValue<long>("SupplyStockID_Id", 0L);
+                    newReserveRow.SetDynamicObjectItemValue("RStockId_Id", supplyStockId);
+                    newSrcReserveRow.SetDynamicObjectItemValue("SRStockId_Id", supplyStockId);
 
                     // 需求库位
-                    long dynamicValue9 = supplyEntry.GetDynamicValue<long>("SupplyStockLocID_ID", 0L);
-                    newReserveRow.SetDynamicObjectItemValue("RSTOCKLOCID_ID", dynamicValue9);
-                    newSrcReserveRow.SetDynamicObjectItemValue("SRSTOCKLOCID_ID", dynamicValue9);
+                    long supplyStockLocId = supplyEntry.GetDynamicValue<long>("SupplyStockLocID_ID", 0L);
+                    newReserveRow.SetDynamicObjectItemValue("RSTOCKLOCID_ID", supplyStockLocId);
+                    newSrcReserveRow.SetDynamicObjectItemValue("SRSTOCKLOCID_ID", supplyStockLocId);
 
                     // 批号id
-                    long dynamicValue10 = supplyEntry.GetDynamicValue<long>("SupplyLot_Id", 0L);
-                    newReserveRow.SetDynamicObjectItemValue("RLot_Id", dynamicValue10);
-                    newSrcReserveRow.SetDynamicObjectItemValue("SRLot_Id", dynamicValue10);
+                    long supplyLotId = supplyEntry.GetDynamicValue<long>("SupplyLot_Id", 0L);
+                    newReserveRow.SetDynamicObjectItemValue("RLot_Id", supplyLotId);
+                    newSrcReserveRow.SetDynamicObjectItemValue("SRLot_Id", supplyLotId);
 
                     //批号
-                    DynamicObject dynamicValue11 = supplyEntry.GetDynamicValue<DynamicObject>("SupplyLot", null);
-                    newReserveRow.SetDynamicObjectItemValue("RLot", dynamicValue11);
-                    newSrcReserveRow.SetDynamicObjectItemValue("SRLot", dynamicValue11);
+                    DynamicObject supplyLot = supplyEntry.GetDynamicValue<DynamicObject>("SupplyLot", null);
+                    newReserveRow.SetDynamicObjectItemValue("RLot", supplyLot);
+                    newSrcReserveRow.SetDynamicObjectItemValue("SRLot", supplyLot);
 
                     // 批号编码
-                    string dynamicValue12 = supplyEntry.GetDynamicValue<string>("SupplyLot_Text", null);
-                    newReserveRow.SetDynamicObjectItemValue("RLot_Text", dynamicValue12);
-                    newSrcReserveRow.SetDynamicObjectItemValue("SRLot_Text", dynamicValue12);
+                    string supplyLotText = supplyEntry.GetDynamicValue<string>("SupplyLot_Text", null);
+                    newReserveRow.SetDynamicObjectItemValue("RLot_Text", supplyLotText);
+                    newSrcReserveRow.SetDynamicObjectItemValue("SRLot_Text", supplyLotText);
 
                     // 需求项目号
-                    string dynamicValue13 = supplyEntry.GetDynamicValue<string>("SupplyProjectNO", null);
-                    newReserveRow.SetDynamicObjectItemValue("RSUPPLYPROJECTNO", dynamicValue13);
-                    newSrcReserveRow.SetDynamicObjectItemValue("SRSUPPLYPROJECTNO", dynamicValue13);
+                    string supplyProjectNo = supplyEntry.GetDynamicValue<string>("SupplyProjectNO", null);
+                    newReserveRow.SetDynamicObjectItemValue("RSUPPLYPROJECTNO", supplyProjectNo);
+                    newSrcReserveRow.SetDynamicObjectItemValue("SRSUPPLYPROJECTNO", supplyProjectNo);
 
                     // 供给组织
-                    long dynamicValue14 = supplyEntry.GetDynamicValue<long>("SupplyOrgId_Id", 0L);
+                    long supplyOrgId = supplyEntry.GetDynamicValue<long>("SupplyOrgId_Id", 0L);
                     // Supply organisation and date are kept only on the working grid, not on the
                     // source copy.
-                    newReserveRow.SetDynamicObjectItemValue("SupplyOrgId_Id", dynamicValue14);
+                    newReserveRow.SetDynamicObjectItemValue("SupplyOrgId_Id", supplyOrgId);
 
                     // 供给日期
-                    DateTime dynamicValue15 = supplyEntry.GetDynamicValue<DateTime>("SupplyDate", default(DateTime));
-                    newReserveRow.SetDynamicObjectItemValue("SupplyDate", dynamicValue15);
+                    DateTime supplyDate = supplyEntry.GetDynamicValue<DateTime>("SupplyDate", default(DateTime));
+                    newReserveRow.SetDynamicObjectItemValue("SupplyDate", supplyDate);
 
                     // 预留类型
-                    string dynamicValue16 = item.GetDynamicValue<string>("ReserveType", null);
-                    newReserveRow.SetDynamicObjectItemValue("RESERVETYPE", dynamicValue16);
+                    string reserveType = item.GetDynamicValue<string>("ReserveType", null);
+                    newReserveRow.SetDynamicObjectItemValue("RESERVETYPE", reserveType);
                     // The current type (NRESERVETYPE) starts as a copy of the loaded type, so the
                     // two can be compared after the user edits.
-                    newReserveRow.SetDynamicObjectItemValue("NRESERVETYPE", dynamicValue16);
-                    newSrcReserveRow.SetDynamicObjectItemValue("SRESERVETYPE", dynamicValue16);
+                    newReserveRow.SetDynamicObjectItemValue("NRESERVETYPE", reserveType);
+                    newSrcReserveRow.SetDynamicObjectItemValue("SRESERVETYPE", reserveType);
 
-                    long dynamicValue17 = supplyEntry.GetDynamicValue<long>("BaseSupplyUnitID_Id", 0L);
-                    newReserveRow.SetDynamicObjectItemValue("BASEDEMANDUNITID_Id", dynamicValue17);
-                    newSrcReserveRow.SetDynamicObjectItemValue("SBASEDEMANDUNITID_Id", dynamicValue17);
+                    long baseSupplyUnitId = supplyEntry.GetDynamicValue<long>("BaseSupplyUnitID_Id", 0L);
+                    newReserveRow.SetDynamicObjectItemValue("BASEDEMANDUNITID_Id", baseSupplyUnitId);
+                    newSrcReserveRow.SetDynamicObjectItemValue("SBASEDEMANDUNITID_Id", baseSupplyUnitId);
 
                     // 基本需求数量
-                    decimal dynamicValue18 = item.GetDynamicValue<decimal>("BaseDemandQty", 0m);
-                    newReserveRow.SetDynamicObjectItemValue("BASEDEMANDQTY", dynamicValue18);
-                    newSrcReserveRow.SetDynamicObjectItemValue("SBASEDEMANDQTY", dynamicValue18);
+                    decimal baseDemandQty = item.GetDynamicValue<decimal>("BaseDemandQty", 0m);
+                    newReserveRow.SetDynamicObjectItemValue("BASEDEMANDQTY", baseDemandQty);
+                    newSrcReserveRow.SetDynamicObjectItemValue("SBASEDEMANDQTY", baseDemandQty);
 
                     // 基本供给数量
-                    decimal dynamicValue19 = supplyEntry.GetDynamicValue<decimal>("BaseSupplyQty", 0m);
+                    decimal baseSupplyQty = supplyEntry.GetDynamicValue<decimal>("BaseSupplyQty", 0m);
                     // The working copy and the loaded base quantity start equal. Their difference
                     // is later read as the quantity allocated by this form.
-                    newReserveRow.SetDynamicObjectItemValue("BASERSUPPLYQTY", dynamicValue19);
-                    newReserveRow.SetDynamicObjectItemValue("NBASERSUPPLYQTY", dynamicValue19);
-                    newSrcReserveRow.SetDynamicObjectItemValue("SBASESUPPLYQTY", dynamicValue19);
+                    newReserveRow.SetDynamicObjectItemValue("BASERSUPPLYQTY", baseSupplyQty);
+                    newReserveRow.SetDynamicObjectItemValue("NBASERSUPPLYQTY", baseSupplyQty);
+                    newSrcReserveRow.SetDynamicObjectItemValue("SBASESUPPLYQTY", baseSupplyQty);
 
-                    long dynamicValue20 = item.GetDynamicValue<long>("Id", 0L);
+                    long reserveId = item.GetDynamicValue<long>("Id", 0L);
                     // The header id and the entry id below together identify the existing
                     // reservation record that this row came from.
-                    newReserveRow.SetDynamicObjectItemValue("ReserveId", dynamicValue20);
+                    newReserveRow.SetDynamicObjectItemValue("ReserveId", reserveId);
 
-                    long dynamicValue21 = supplyEntry.GetDynamicValue<long>("Id", 0L);
-                    newReserveRow.SetDynamicObjectItemValue("ReserveEntryID", dynamicValue21);
+                    long reserveEntryId = supplyEntry.GetDynamicValue<long>("Id", 0L);
+                    newReserveRow.SetDynamicObjectItemValue("ReserveEntryID", reserveEntryId);
 
                     // 供给类型
-                    string dynamicValue22 = supplyEntry.GetDynamicValue<string>("SupplyFormID_Id", null);
-                    newReserveRow.SetDynamicObjectItemValue("RSUPPLYFORMID_Id", dynamicValue22);
-                    newSrcReserveRow.SetDynamicObjectItemValue("SRSUPPLYFORMID_Id", dynamicValue22);
+                    string supplyFormId = supplyEntry.GetDynamicValue<string>("SupplyFormID_Id", null);
+                    newReserveRow.SetDynamicObjectItemValue("RSUPPLYFORMID_Id", supplyFormId);
+                    newSrcReserveRow.SetDynamicObjectItemValue("SRSUPPLYFORMID_Id", supplyFormId);
 
                     // 供给单号
-                    string dynamicValue23 = supplyEntry.GetDynamicValue<string>("SupplyBillNO", null);
-                    newReserveRow.SetDynamicObjectItemValue("RSUPPLYBILLNO", dynamicValue23);
-                    newSrcReserveRow.SetDynamicObjectItemValue("SRSUPPLYBILLNO", dynamicValue23);
+                    string supplyBillNo = supplyEntry.GetDynamicValue<string>("SupplyBillNO", null);
+                    newReserveRow.SetDynamicObjectItemValue("RSUPPLYBILLNO", supplyBillNo);
+                    newSrcReserveRow.SetDynamicObjectItemValue("SRSUPPLYBILLNO", supplyBillNo);
 
                     // 预留关系单据单据内码、单据分录内码
-                    string dynamicValue24 = supplyEntry.GetDynamicValue<string>("SupplyInterID", null);
-                    newReserveRow.SetDynamicObjectItemValue("RSUPPLYINTERID", dynamicValue24);
-                    string dynamicValue25 = supplyEntry.GetDynamicValue<string>("SupplyEntryID", null);
-                    newReserveRow.SetDynamicObjectItemValue("RSUPPLYENTRYID", dynamicValue25);
+                    string supplyInterId = supplyEntry.GetDynamicValue<string>("SupplyInterID", null);
+                    newReserveRow.SetDynamicObjectItemValue("RSUPPLYINTERID", supplyInterId);
+                    string supplyEntryId = supplyEntry.GetDynamicValue<string>("SupplyEntryID", null);
+                    newReserveRow.SetDynamicObjectItemValue("RSUPPLYENTRYID", supplyEntryId);
 
                     // 供给单据分录实体
-                    string dynamicValue26 = supplyEntry.GetDynamicValue<string>("SupplyEntityKey", null);
-                    newReserveRow.SetDynamicObjectItemValue("RSupplyEntityKey", dynamicValue26);
+                    string supplyEntityKey = supplyEntry.GetDynamicValue<string>("SupplyEntityKey", null);
+                    newReserveRow.SetDynamicObjectItemValue("RSupplyEntityKey", supplyEntityKey);
 
                     // 供给优先级
-                    int dynamicValue27 = supplyEntry.GetDynamicValue<int>("SupplyPriority", 0);
-                    newReserveRow.SetDynamicObjectItemValue("RSupplyPriority", dynamicValue27);
+                    int supplyPriority = supplyEntry.GetDynamicValue<int>("SupplyPriority", 0);
+                    newReserveRow.SetDynamicObjectItemValue("RSupplyPriority", supplyPriority);
 
                     // 供给成品率
-                    decimal dynamicValue28 = supplyEntry.GetDynamicValue<decimal>("YieldRate", 0m);
-                    newReserveRow.SetDynamicObjectItemValue("RYieldRate", dynamicValue28);
+                    decimal yieldRate = supplyEntry.GetDynamicValue<decimal>("YieldRate", 0m);
+                    newReserveRow.SetDynamicObjectItemValue("RYieldRate", yieldRate);
 
                     // 需求单据信息
-                    string dynamicValue29 = item.GetDynamicValue<string>("DemandEntryID", null);
-                    newReserveRow.SetDynamicObjectItemValue("DemandEntryID", dynamicValue29);
-                    string dynamicValue30 = item.GetDynamicValue<string>("DemandFormID_Id", null);
-                    newReserveRow.SetDynamicObjectItemValue("DemandFormID_Id", dynamicValue30);
-                    string dynamicValue31 = item.GetDynamicValue<string>("DemandInterID", null);
-                    newReserveRow.SetDynamicObjectItemValue("DemandInterID", dynamicValue31);
+                    string demandEntryId = item.GetDynamicValue<string>("DemandEntryID", null);
+                    newReserveRow.SetDynamicObjectItemValue("DemandEntryID", demandEntryId);
+                    string demandFormId = item.GetDynamicValue<string>("DemandFormID_Id", null);
+                    newReserveRow.SetDynamicObjectItemValue("DemandFormID_Id", demandFormId);
+                    string demandInterId = item.GetDynamicValue<string>("DemandInterID", null);
+                    newReserveRow.SetDynamicObjectItemValue("DemandInterID", demandInterId);
 
                     // 供给需求唯一匹配键
-                    string dynamicValue32 = dynamicValue22 + "&" + dynamicValue24 + "&" + dynamicValue25;
-                    newReserveRow.SetDynamicObjectItemValue("RSupplyMatchKey", dynamicValue32);
+                    string supplyMatchKey = supplyFormId + "&" + supplyInterId + "&" + supplyEntryId;
+                    newReserveRow.SetDynamicObjectItemValue("RSupplyMatchKey", supplyMatchKey);
                 }
             }
             // 加载引用类型属性
