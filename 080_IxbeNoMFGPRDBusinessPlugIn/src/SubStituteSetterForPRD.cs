@@ -324,16 +324,16 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
                         "Entity");
                 var source = (DynamicObjectCollection)
                     base.View.Model.DataObject["PPBomEntry"];
-                var dynamicValue =
+                var schemeMaterialId =
                     EntityHelper.DataEntityExtend.GetDynamicValue<long>(schemeMainItem, "MaterialID_Id",
                         0L);
-                var dynamicValue2 =
+                var schemeAuxPropId =
                     EntityHelper.DataEntityExtend.GetDynamicValue<long>(schemeMainItem, "AuxPropID_Id",
                         0L);
-                var dynamicValue3 =
+                var schemeBomId =
                     EntityHelper.DataEntityExtend.GetDynamicValue<long>(schemeMainItem, "BomId_Id",
                         0L);
-                var dynamicValue4 = EntityHelper.DataEntityExtend.GetDynamicValue<bool>(schemeMainItem,
+                var schemeIsKeyItem = EntityHelper.DataEntityExtend.GetDynamicValue<bool>(schemeMainItem,
                     "IsKeyItem");
                 foreach (DynamicObject parentRow in rows)
                 {
@@ -342,7 +342,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
                     if (needTime == DateTime.MinValue)
                     {
                         DynamicObject ppbomBill = parentRow.Parent as DynamicObject;
-                        var dynamicValue5 =
+                        var firstMoEntryId =
                             EntityHelper.DataEntityExtend.GetDynamicValue<long>(ppbomBill,
                                 "MoEntryId", 0L);
                         var parameter = new QueryBuilderParemeter
@@ -351,7 +351,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
                             SelectItems = SelectorItemInfo.CreateItems
                             ("FPlanStartDate"),
                             FilterClauseWihtKey = string.Format("{0}={1} ", "FEntryID",
-                                dynamicValue5.ToString())
+                                firstMoEntryId.ToString())
                         };
                         DynamicObjectCollection dynamicObjectCollection =
                             MFGServiceHelper.GetDynamicObjectCollection(base.View.Context,
@@ -375,11 +375,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
                     // A scheme applies to a row only when material, auxiliary property and BOM all
                     // match the scheme's first main item.
                     if (EntityHelper.DataEntityExtend.GetDynamicValue<long>(parentRow,
-                            "MaterialID_Id", 0L) == dynamicValue &&
+                            "MaterialID_Id", 0L) == schemeMaterialId &&
                         EntityHelper.DataEntityExtend.GetDynamicValue<long>(parentRow,
-                            "AuxPropID_Id", 0L) == dynamicValue2 &&
+                            "AuxPropID_Id", 0L) == schemeAuxPropId &&
                         EntityHelper.DataEntityExtend.GetDynamicValue<long>(parentRow,
-                            "BOMID_Id", 0L) == dynamicValue3)
+                            "BOMID_Id", 0L) == schemeBomId)
                     {
                         var dictionary =
                             (from si in entityItems
@@ -421,10 +421,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
 
                             base.View.Model.SetValue("FReplacePolicy", replacePolicy, index);
                             base.View.Model.SetValue("FReplaceType", replaceType, index);
-                            base.View.Model.SetValue("FIsKeyItem", dynamicValue4, index);
+                            base.View.Model.SetValue("FIsKeyItem", schemeIsKeyItem, index);
                             SetMainInfo(index, schemeMainItem);
 
-                            if (dynamicValue4)
+                            if (schemeIsKeyItem)
                             {
                                 this.ParentRow = null;
                                 this.ParentRow = (PPBomEntry)parentRow;
@@ -437,7 +437,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
                             }
 
                             if (replaceType == "3" &&
-                                dynamicValue4)
+                                schemeIsKeyItem)
                             {
                                 base.View.Model.SetValue("FUseRate",
                                     EntityHelper.DataEntityExtend.GetDynamicValue<decimal>(
@@ -773,48 +773,48 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
             // fields set after EndIniti are meant to trigger them.
             base.Model.BeginIniti();
             base.Model.SetValue("FMaterialType", 3, rowIdx);
-            var dynamicValue =
+            var subMaterial =
                 EntityHelper.DataEntityExtend.GetDynamicValue<DynamicObject>(entitySub.DataEntity,
                     "SubMaterialID");
-            var dynamicValue2 =
-                EntityHelper.DataEntityExtend.GetDynamicValue<long>(dynamicValue, "UseOrgId_Id");
+            var subMaterialUseOrgId =
+                EntityHelper.DataEntityExtend.GetDynamicValue<long>(subMaterial, "UseOrgId_Id");
             // Assumes the substitute material has at least one production and one stock page;
             // First() throws on an empty collection.
-            var dynamicValue3 =
-                EntityHelper.DataEntityExtend.GetDynamicValue<DynamicObjectCollection>(dynamicValue,
+            var materialProduce =
+                EntityHelper.DataEntityExtend.GetDynamicValue<DynamicObjectCollection>(subMaterial,
                     "MaterialProduce").First();
-            var dynamicValue4 =
-                EntityHelper.DataEntityExtend.GetDynamicValue<DynamicObjectCollection>(dynamicValue,
+            var materialStock =
+                EntityHelper.DataEntityExtend.GetDynamicValue<DynamicObjectCollection>(subMaterial,
                     "MaterialStock").First();
-            var dynamicValue5 =
-                EntityHelper.DataEntityExtend.GetDynamicValue<string>(dynamicValue3, "IssueType");
-            base.Model.SetValue("FIssueType", dynamicValue5, rowIdx);
-            var dynamicValue6 =
-                EntityHelper.DataEntityExtend.GetDynamicValue<long>(dynamicValue3, "PickStockId_Id");
-            var dynamicValue7 =
-                EntityHelper.DataEntityExtend.GetDynamicValue<long>(dynamicValue3, "PickBinId_Id");
-            var dynamicValue8 =
-                EntityHelper.DataEntityExtend.GetDynamicValue<long>(dynamicValue4, "StockId_Id");
-            var dynamicValue9 =
-                EntityHelper.DataEntityExtend.GetDynamicValue<long>(dynamicValue4, "StockPlaceId_Id");
-            if ("3".Equals(dynamicValue5) || "4".Equals(dynamicValue5))
+            var issueType =
+                EntityHelper.DataEntityExtend.GetDynamicValue<string>(materialProduce, "IssueType");
+            base.Model.SetValue("FIssueType", issueType, rowIdx);
+            var pickStockId =
+                EntityHelper.DataEntityExtend.GetDynamicValue<long>(materialProduce, "PickStockId_Id");
+            var pickBinId =
+                EntityHelper.DataEntityExtend.GetDynamicValue<long>(materialProduce, "PickBinId_Id");
+            var pageStockId =
+                EntityHelper.DataEntityExtend.GetDynamicValue<long>(materialStock, "StockId_Id");
+            var pageStockPlaceId =
+                EntityHelper.DataEntityExtend.GetDynamicValue<long>(materialStock, "StockPlaceId_Id");
+            if ("3".Equals(issueType) || "4".Equals(issueType))
             {
                 base.Model.SetValue("FSupplyOrg", EntityHelper.DataEntityExtend.GetDynamicValue<long>(
                     this.Model.DataObject,
                     "PrdOrgId_Id"), rowIdx);
             }
 
-            if ("2".Equals(dynamicValue5) || "4".Equals(dynamicValue5))
+            if ("2".Equals(issueType) || "4".Equals(issueType))
             {
                 base.Model.SetValue("FBackFlushType",
-                    EntityHelper.DataEntityExtend.GetDynamicValue<string>(dynamicValue3, "BKFLTime"),
+                    EntityHelper.DataEntityExtend.GetDynamicValue<string>(materialProduce, "BKFLTime"),
                     rowIdx);
             }
 
-            var dynamicValue10 =
+            var headPrdOrgId =
                 EntityHelper.DataEntityExtend.GetDynamicObjectItemValue<long>(this.View.Model.DataObject,
                     "PrdOrgId_Id");
-            var systemProfile = MFGServiceHelper.GetSystemProfile<int>(base.View.Context, dynamicValue10, "MFG_EngParameter",
+            var systemProfile = MFGServiceHelper.GetSystemProfile<int>(base.View.Context, headPrdOrgId, "MFG_EngParameter",
                 "SubItemScrapDependOn", 2);
             var unitConvert = new UnitConvert();
             if (entitySub.SubUnitID_Id != entitySub.SubBaseUnitID_Id)
@@ -852,11 +852,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
             }
             else
             {
-                var dynamicValue11 =
-                    EntityHelper.DataEntityExtend.GetDynamicValue<decimal>(dynamicValue3, "FIXLOSS");
+                var fixLoss =
+                    EntityHelper.DataEntityExtend.GetDynamicValue<decimal>(materialProduce, "FIXLOSS");
                 // The material's fixed loss is stated in its BOM unit and is first brought into
                 // the substitute unit before being converted to base unit.
-                if (EntityHelper.DataEntityExtend.GetDynamicValue<long>(dynamicValue3, "BOMUnitId_Id")
+                if (EntityHelper.DataEntityExtend.GetDynamicValue<long>(materialProduce, "BOMUnitId_Id")
                     !=
                     entitySub.SubUnitID_Id)
                 {
@@ -868,103 +868,103 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
                         MaterialId = entitySub.SubMaterialID_Id,
                         MasterId = entitySub.SubMaterialID.MsterID,
                         SourceUnitId = EntityHelper.DataEntityExtend.GetDynamicObjectItemValue<long>(
-                            (DynamicObject)dynamicValue3,
+                            (DynamicObject)materialProduce,
                             "BOMUnitId_Id"),
                         DestUnitId = entitySub.SubUnitID_Id
                     };
                     var value = UnitConvertServiceHelper.GetUnitConvertRate(this.View.Context,
                         getUnitConvertRateArgs2);
-                    dynamicValue11 = value.ConvertQty(dynamicValue11, "");
+                    fixLoss = value.ConvertQty(fixLoss, "");
                 }
 
-                var baseFixScrapQty = dynamicValue11;
+                var baseFixScrapQty = fixLoss;
                 if (entitySub.SubUnitID_Id != entitySub.SubBaseUnitID_Id)
                 {
-                    baseFixScrapQty = unitConvert.ConvertQty(dynamicValue11, "");
+                    baseFixScrapQty = unitConvert.ConvertQty(fixLoss, "");
                 }
 
                 base.Model.SetValue("FScrapRate",
-                    EntityHelper.DataEntityExtend.GetDynamicValue<decimal>(dynamicValue3,
+                    EntityHelper.DataEntityExtend.GetDynamicValue<decimal>(materialProduce,
                         "LossPercent"), rowIdx);
-                base.Model.SetValue("FFixScrapQty", dynamicValue11, rowIdx);
+                base.Model.SetValue("FFixScrapQty", fixLoss, rowIdx);
                 base.Model.SetValue("FBaseFixScrapQTY", baseFixScrapQty, rowIdx);
             }
 
             base.Model.SetValue("FIsKeyComponent",
-                EntityHelper.DataEntityExtend.GetDynamicValue<bool>(dynamicValue3, "IsKitting"),
+                EntityHelper.DataEntityExtend.GetDynamicValue<bool>(materialProduce, "IsKitting"),
                 rowIdx);
             Entity entity = base.View.BusinessInfo.GetEntity("FEntity");
             var entityRowCollection = base.Model.GetEntityDataObject(entity);
             var dynamicObject = entityRowCollection[rowIdx];
-            var dynamicValue12 = EntityHelper.DataEntityExtend.GetDynamicValue<long>(dynamicObject,
+            var rowSupplyOrgId = EntityHelper.DataEntityExtend.GetDynamicValue<long>(dynamicObject,
                 "SupplyOrg_Id");
             // Default stock locations are applied only when the row's supply org equals the
             // material's use org; otherwise stock fields are left as they were.
-            if (dynamicValue12 == dynamicValue2)
+            if (rowSupplyOrgId == subMaterialUseOrgId)
             {
                 // Issue types 1 and 2 pick straight from stock: the pick stock wins, falling back
                 // to the stock-page warehouse when no pick stock is set. Other types use the
                 // workshop WIP stock and record the pick stock as the transfer source.
-                if (dynamicValue5.Equals("1") || dynamicValue5.Equals("2"))
+                if (issueType.Equals("1") || issueType.Equals("2"))
                 {
-                    if (dynamicValue6 == 0L)
+                    if (pickStockId == 0L)
                     {
-                        base.Model.SetValue("FStockID", dynamicValue8, rowIdx);
-                        base.Model.SetValue("FStockLOCID", dynamicValue9, rowIdx);
+                        base.Model.SetValue("FStockID", pageStockId, rowIdx);
+                        base.Model.SetValue("FStockLOCID", pageStockPlaceId, rowIdx);
                     }
                     else
                     {
-                        base.Model.SetValue("FStockID", dynamicValue6, rowIdx);
+                        base.Model.SetValue("FStockID", pickStockId, rowIdx);
                         base.Model.SetValue("FStockLOCID",
-                            dynamicValue7, rowIdx);
+                            pickBinId, rowIdx);
                     }
                 }
                 else
                 {
-                    var dynamicValue13 =
+                    var headWorkshop =
                         EntityHelper.DataEntityExtend.GetDynamicValue<DynamicObject>(this.Model.DataObject,
                             "WorkshopID");
                     base.Model.SetValue("FStockID",
-                        EntityHelper.DataEntityExtend.GetDynamicValue<long>(dynamicValue13,
+                        EntityHelper.DataEntityExtend.GetDynamicValue<long>(headWorkshop,
                             "WIPStockID_Id"), rowIdx);
                     base.Model.SetValue("FStockLOCID",
-                        EntityHelper.DataEntityExtend.GetDynamicValue<long>(dynamicValue13,
+                        EntityHelper.DataEntityExtend.GetDynamicValue<long>(headWorkshop,
                             "WIPLocationID_Id"), rowIdx);
                     if (ObjectUtils.IsNullOrEmpty(this.Model.GetValue(
                             "FSrcTransOrgId",
                             rowIdx)))
                     {
-                        base.Model.SetValue("FSrcTransOrgId", dynamicValue2, rowIdx);
+                        base.Model.SetValue("FSrcTransOrgId", subMaterialUseOrgId, rowIdx);
                     }
 
-                    if (dynamicValue6 == 0L)
+                    if (pickStockId == 0L)
                     {
-                        base.Model.SetValue("FSrcTransStockId", dynamicValue8, rowIdx);
-                        base.Model.SetValue("FSrcTransStockLocId", dynamicValue9,
+                        base.Model.SetValue("FSrcTransStockId", pageStockId, rowIdx);
+                        base.Model.SetValue("FSrcTransStockLocId", pageStockPlaceId,
                             rowIdx);
                     }
                     else
                     {
-                        base.Model.SetValue("FSrcTransStockId", dynamicValue6, rowIdx);
-                        base.Model.SetValue("FSrcTransStockLocId", dynamicValue7,
+                        base.Model.SetValue("FSrcTransStockId", pickStockId, rowIdx);
+                        base.Model.SetValue("FSrcTransStockLocId", pickBinId,
                             rowIdx);
                     }
                 }
             }
 
-            var dynamicValue14 =
+            var materialPlan =
                 EntityHelper.DataEntityExtend.GetDynamicValue<DynamicObjectCollection>(
                         EntityHelper.DataEntityExtend.GetDynamicValue<DynamicObject>(
                             entitySub.DataEntity,
                             "SubMaterialID"),
                         "MaterialPlan").
                     First();
-            var dynamicValue15 = EntityHelper.DataEntityExtend.GetDynamicValue<string>(
-                dynamicValue14,
+            var planningStrategy = EntityHelper.DataEntityExtend.GetDynamicValue<string>(
+                materialPlan,
                 "PlanningStrategy");
             // Planning strategies 0 and 1 take part in the MRP run; every other strategy is
             // excluded.
-            if (dynamicValue15.Equals("0") || dynamicValue15.Equals("1"))
+            if (planningStrategy.Equals("0") || planningStrategy.Equals("1"))
             {
                 base.Model.SetValue("FIsMrpRun", "1", rowIdx);
             }
@@ -984,18 +984,18 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
                 ParentRow.EntrustPickOrgId_Id, rowIdx);
             base.Model.SetValue("FUnitID2", entitySub.SubUnitID_Id, rowIdx);
             base.Model.SetValue("FBaseUnitID1", entitySub.SubBaseUnitID_Id, rowIdx);
-            var dynamicValue16 =
+            var subBaseNumerator =
                 EntityHelper.DataEntityExtend.GetDynamicValue<decimal>(entitySub.DataEntity,
                     "SubBaseNumerator", new decimal(0));
-            var dynamicValue17 = EntityHelper.DataEntityExtend.GetDynamicValue<decimal>(
+            var schemeBaseNumerator = EntityHelper.DataEntityExtend.GetDynamicValue<decimal>(
                 SubMainReplaceRow,
                 "BaseNumerator", new decimal(0));
             var baseNumerator =
                 ParentRow.BaseNumerator;
-            var dynamicValue18 =
+            var subDenominator =
                 EntityHelper.DataEntityExtend.GetDynamicValue<decimal>(entitySub.DataEntity,
                     "SubDenominator", new decimal(0));
-            var dynamicValue19 =
+            var schemeDenominator =
                 EntityHelper.DataEntityExtend.GetDynamicValue<decimal>(SubMainReplaceRow,
                     "Denominator", new decimal(0));
             var baseDenominator =
@@ -1004,9 +1004,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
             // the scheme's main item; e.g. sub numerator 2, parent base numerator 3, scheme
             // numerator 1 gives 6. A zero scheme numerator or denominator throws
             // DivideByZeroException.
-            var scaledNumerator = dynamicValue16 * baseNumerator / dynamicValue17;
+            var scaledNumerator = subBaseNumerator * baseNumerator / schemeBaseNumerator;
             var scaledDenominator =
-                dynamicValue18 * baseDenominator / dynamicValue19;
+                subDenominator * baseDenominator / schemeDenominator;
             int wholeDenominator = 0;
             // Convert.ToInt32 throws OverflowException when a scaled value exceeds the int range.
             int wholeNumerator = Convert.ToInt32(scaledNumerator);
@@ -1015,15 +1015,15 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
             // becomes 3/2; fractional results are kept as they are.
             var bothWhole = wholeNumerator == scaledNumerator && wholeDenominator == scaledDenominator;
             var systemProfile2 =
-                MFGServiceHelper.GetSystemProfile<bool>(base.View.Context, dynamicValue10, "MFG_EngParameter",
+                MFGServiceHelper.GetSystemProfile<bool>(base.View.Context, headPrdOrgId, "MFG_EngParameter",
                     "SubMtrlAutoNotReFraction", false);
             // The SubMtrlAutoNotReFraction parameter being true keeps the unreduced fraction even
             // when it is whole.
             if (bothWhole && (systemProfile2 == false))
             {
                 PRDCommonServiceHelper.GetPureDecimalGcb(this.View.Context,
-                    dynamicValue16 * baseNumerator / dynamicValue17,
-                    dynamicValue18 * baseDenominator / dynamicValue19, ref scaledNumerator,
+                    subBaseNumerator * baseNumerator / schemeBaseNumerator,
+                    subDenominator * baseDenominator / schemeDenominator, ref scaledNumerator,
                     ref scaledDenominator);
             }
 
@@ -1120,7 +1120,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
             // numerator, denominator and use rate just written.
             base.View.RuleContainer.RaiseDataChanged("FMustQty", base.Model.GetEntityDataObject(entity, rowIdx),
                 new BOSActionExecuteContext(base.View));
-            var subCarryProps = MFGServiceHelper.GetSystemProfile<string>(base.View.Context, dynamicValue10,
+            var subCarryProps = MFGServiceHelper.GetSystemProfile<string>(base.View.Context, headPrdOrgId,
                 "MFG_ProducutonParameter", "SubCarryProps", null);
             if (!string.IsNullOrWhiteSpace(subCarryProps))
             {
