@@ -85,13 +85,13 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
 						formBom = MFGBillUtil.GetValue<DynamicObject>(this.Model, "FBomId", -1, null, null);
 						if (formBom != null)
 						{
-							long dynamicObjectItemValue = DataEntityExtend.GetDynamicObjectItemValue<long>(formBom, "msterID", 0L);
-							if (dynamicObjectItemValue != 0L)
+							long formBomMasterId = DataEntityExtend.GetDynamicObjectItemValue<long>(formBom, "msterID", 0L);
+							if (formBomMasterId != 0L)
 							{
 								OQLFilterHeadEntityItem item = new OQLFilterHeadEntityItem
 								{
 									EntityKey = "FBillHead",
-									FilterString = string.Format("FUSEORGID={0} and FMasterId={1}", value, dynamicObjectItemValue)
+									FilterString = string.Format("FUSEORGID={0} and FMasterId={1}", value, formBomMasterId)
 								};
 								OQLFilter oqlFilter = new OQLFilter();
 								oqlFilter.Add(item);
@@ -142,13 +142,13 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
 		/// </summary>
 		private void SetBomCopyIdDefault(DynamicObject dynamicObject, object dynamic)
 		{
-			bool dynamicValue = DataEntityExtend.GetDynamicValue<bool>(dynamicObject, "ISBACKFLUSH", false);
-			if (!dynamicValue)
+			bool isBackflush = DataEntityExtend.GetDynamicValue<bool>(dynamicObject, "ISBACKFLUSH", false);
+			if (!isBackflush)
 			{
 				return;
 			}
-			long dynamicValue2 = DataEntityExtend.GetDynamicValue<long>(dynamicObject, "BOMID_Id", 0L);
-			if (dynamicValue2 > 0L)
+			long currentBomId = DataEntityExtend.GetDynamicValue<long>(dynamicObject, "BOMID_Id", 0L);
+			if (currentBomId > 0L)
 			{
 				return;
 			}
@@ -193,8 +193,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
 		{
 			long num = Convert.ToInt64(dynamicObject["DemandOrgId_Id"]);
 			long rowSupplyOrgId = Convert.ToInt64(dynamicObject["SupplyOrgId_Id"]);
-			string dynamicValue = DataEntityExtend.GetDynamicValue<string>(this.Model.ParameterData, "DefInStockOrg", null);
-			if (StringUtils.EqualsIgnoreCase("B", dynamicValue))
+			string defInStockOrg = DataEntityExtend.GetDynamicValue<string>(this.Model.ParameterData, "DefInStockOrg", null);
+			if (StringUtils.EqualsIgnoreCase("B", defInStockOrg))
 			{
 				this.Model.SetValue("FInStockOrgId", num, 0);
 				return;
