@@ -149,8 +149,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                 // after, so it suppresses one update only.
                 if (num != 0L && !this.unitIdChanged)
                 {
-                    Field field2 = this.MyBusinessInfo.GetField("FFirmQty");
-                    this.View.Model.SetValue(field2, dynamicObject, dynamicObject["SugQty"]);
+                    Field firmQtyField = this.MyBusinessInfo.GetField("FFirmQty");
+                    this.View.Model.SetValue(firmQtyField, dynamicObject, dynamicObject["SugQty"]);
                 }
                 // Cleared on every run, including when the copy was skipped, so a stale flag
                 // cannot block the next quantity change.
@@ -169,8 +169,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                 object planStartDate = dynamicObject["PlanStartDate"];
                 if (!string.IsNullOrWhiteSpace(Convert.ToString(planStartDate)))
                 {
-                    Field field2 = this.MyBusinessInfo.GetField("FFirmStartDate");
-                    this.View.Model.SetValue(field2, dynamicObject, planStartDate);
+                    Field firmStartDateField = this.MyBusinessInfo.GetField("FFirmStartDate");
+                    this.View.Model.SetValue(firmStartDateField, dynamicObject, planStartDate);
                 }
             }), new string[]{
                 "FPlanStartDate"
@@ -186,8 +186,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                 object planFinishDate = dynamicObject["PlanFinishDate"];
                 if (!string.IsNullOrWhiteSpace(Convert.ToString(planFinishDate)))
                 {
-                    Field field2 = this.MyBusinessInfo.GetField("FFirmFinishDate");
-                    this.View.Model.SetValue(field2, dynamicObject, planFinishDate);
+                    Field firmFinishDateField = this.MyBusinessInfo.GetField("FFirmFinishDate");
+                    this.View.Model.SetValue(firmFinishDateField, dynamicObject, planFinishDate);
                 }
             }), new string[]{
                 "FPlanFinishDate"
@@ -196,8 +196,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
             {
                 // Changing the bill type or the demand organisation clears the material, so a
                 // material chosen under the old values does not remain on the row.
-                Field field2 = this.MyBusinessInfo.GetField("FMaterialId");
-                this.View.Model.SetValue(field2, dynamicObject, "");
+                Field clearedMaterialField = this.MyBusinessInfo.GetField("FMaterialId");
+                this.View.Model.SetValue(clearedMaterialField, dynamicObject, "");
             }), new string[]{
                 "FBillTypeID",
                 "FDemandOrgId"
@@ -209,8 +209,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                 // leaves the earlier value in place.
                 if (num == 0 || num == 1 || num == 2)
                 {
-                    Field field2 = this.MyBusinessInfo.GetField("FBeforeClose");
-                    this.View.Model.SetValue(field2, dynamicObject, num);
+                    Field beforeCloseField = this.MyBusinessInfo.GetField("FBeforeClose");
+                    this.View.Model.SetValue(beforeCloseField, dynamicObject, num);
                 }
             }), new string[]{
                 "FReleaseStatus"
@@ -224,7 +224,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                     return;
                 }
                 string releaseType = dynamicObject["ReleaseType"].ToString();
-                Field field2 = this.MyBusinessInfo.GetField("FSupplierId");
+                Field supplierField = this.MyBusinessInfo.GetField("FSupplierId");
                 // Release types "2" and "3" with a supply material take the supplier from the
                 // first purchase entry of that material. With no purchase entry the supplier stays
                 // as it was; every other case clears it.
@@ -234,27 +234,27 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                     PlanOrderBillView.MaterialPurchase materialPurchase = planOrderBillView.SupplyMaterialId.MaterialPurchaseList.FirstOrDefault<PlanOrderBillView.MaterialPurchase>();
                     if (materialPurchase != null)
                     {
-                        this.View.Model.SetValue(field2, dynamicObject, materialPurchase.DefaultVendor_Id);
+                        this.View.Model.SetValue(supplierField, dynamicObject, materialPurchase.DefaultVendor_Id);
                     }
                     return;
                 }
-                this.View.Model.SetValue(field2, dynamicObject, "");
+                this.View.Model.SetValue(supplierField, dynamicObject, "");
             }), new string[]{
                 "FSupplyMaterialId",
                 "FReleaseType"
             });
             this.View.RuleContainer.AddPluginRule("FBatchEntity", RaiseEventType.AfterLoad, new Action<DynamicObject, object>(delegate(DynamicObject dynamicObject, object @dynamic)
             {
-                Field field2 = this.MyBusinessInfo.GetField("FYieldRate");
+                Field yieldRateField = this.MyBusinessInfo.GetField("FYieldRate");
                 if (dynamicObject["BomId"] != null && !string.IsNullOrWhiteSpace(dynamicObject["BomId"].ToString()))
                 {
                     PlanOrderBillView planOrderBillView = (PlanOrderBillView)dynamicObject;
                     object yieldRate = planOrderBillView.BomId.YIELDRATE;
-                    this.View.Model.SetValue(field2, dynamicObject, yieldRate);
+                    this.View.Model.SetValue(yieldRateField, dynamicObject, yieldRate);
                     return;
                 }
                 // With no BOM the yield rate falls back to 100, the full yield.
-                this.View.Model.SetValue(field2, dynamicObject, 100);
+                this.View.Model.SetValue(yieldRateField, dynamicObject, 100);
             }), new string[]{
                 "FBomId"
             });
