@@ -274,10 +274,10 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 			if (flag)
 			{
 				DynamicObjectCollection dynamicObjectCollection = value.GetDynamicValue<DynamicObjectCollection>("MaterialPurchase", null);
-				DynamicObject dynamicValue2 = dynamicObjectCollection.FirstOrDefault<DynamicObject>();
+				DynamicObject firstPurchase = dynamicObjectCollection.FirstOrDefault<DynamicObject>();
 				// The buyer is the purchaser on the material's first purchase record, or 0 when
 				// that record has none.
-				this.Model.SetValue("FBuyerId", dynamicValue2.GetDynamicValue("PurchaserId_Id", 0L), rowIndex);
+				this.Model.SetValue("FBuyerId", firstPurchase.GetDynamicValue("PurchaserId_Id", 0L), rowIndex);
 			}
 			else
 			{
