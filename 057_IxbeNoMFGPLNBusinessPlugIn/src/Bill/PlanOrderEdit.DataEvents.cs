@@ -514,7 +514,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
         private void SetPlanerId()
         {
             DynamicObject headMaterial = MFGBillUtil.GetValue<DynamicObject>(base.View.Model, "FMaterialId", -1, (DynamicObject)null, (string)null);
-            if (ObjectUtils.IsNullOrEmpty((object)headMaterial))
+            if (ObjectUtils.IsNullOrEmpty(headMaterial))
             {
                 base.View.Model.SetValue("FPlanerId", 0);
                 return;
