@@ -436,7 +436,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
             PlanOrderBillView poBillView = (PlanOrderBillView)this.View.Model.DataObject;
             #region 限制转工厂计划订单变更选择业务流程范围
             DynamicObject suppryInfo = poBillView.SupplyOrgId;
-            var suppyFunctions = ((object)suppryInfo["OrgFunctions"]).ToString();
+            var suppyFunctions = suppryInfo["OrgFunctions"].ToString();
             if (this.Context.ServiceType == WebType.WEB)
             {
                 List<DynamicObject> items = new List<DynamicObject>();
