@@ -988,7 +988,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
             bool isMtoNo = Convert.ToBoolean(invProperty[4]["IsAffectPlan"]);
             DynamicObjectCollection auxProperty = matdataObj["MaterialAuxPty"] as DynamicObjectCollection;
             //物料属性中辅助属性
-            string auxPropList = string.Join(",", auxProperty.Where(o => Convert.ToBoolean(o["IsAffectPlan"])).Select(e => ((object)e["AuxPropertyId_Id"]).ToString()));
+            string auxPropList = string.Join(",", auxProperty.Where(o => Convert.ToBoolean(o["IsAffectPlan"])).Select(e => e["AuxPropertyId_Id"].ToString()));
             param.CustomComplexParams["BomVisible"] = isBomView.ToString();
             param.CustomComplexParams["MtoNoVisible"] = isMtoNo.ToString();
             param.CustomParams["AuxPropVisible"] = auxPropList;
