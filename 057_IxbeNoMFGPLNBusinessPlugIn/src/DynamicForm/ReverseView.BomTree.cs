@@ -130,7 +130,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 			dynamicObject["SrcEntryId"] = bomChildRow.GetDynamicObjectItemValue("SrcEntryId", "");
 			// The source entry id arrives as "0" when there is no source entry, and it is blanked
 			// so that it reads the same as a missing value.
-			if (((object)dynamicObject["SrcEntryId"]).ToString() == "0")
+			if (dynamicObject["SrcEntryId"].ToString() == "0")
 			{
 				dynamicObject["SrcEntryId"] = "";
 			}
