@@ -117,8 +117,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.PCPlatForm
 						DateTime prdOrgClosedatedate = prdOrgHsClosedate.Value.ConvertTo<DateTime>(default(DateTime));
 						prdOrgClosedatedate = systimeZone.ConvertTime(prdOrgClosedatedate, this.Context.CurrentUserTimeZone);
 						string tip = "若您不需要控制，可以进入生产管理系统参数中勾选“允许变更或拆分关账前下达的生产订单”";
-						string str1 = ResManager.LoadKDString("生产订单下达日期，在关账日期之前，不允许订单拆分行!", "015078000025179", SubSystemType.MFG, new object[0]);
-						string fInfo = str1 + " " + tip;
+						string closedPeriodMessage = ResManager.LoadKDString("生产订单下达日期，在关账日期之前，不允许订单拆分行!", "015078000025179", SubSystemType.MFG, new object[0]);
+						string fInfo = closedPeriodMessage + " " + tip;
 						// A line whose convey date falls before the production org's close date is
 						// refused; this branch returns without setting e.Cancel.
 						if (DateTime.Compare(planDate, prdOrgClosedatedate) < 0)
