@@ -303,7 +303,7 @@ using Kingdee.BOS.Core.List.PlugIn.Args;
             {
             }
 
-            // TreeEntity row properties are registered in BomView.11.cs (aliased, typed as BomView.10.cs reads them).
+            // TreeEntity row properties are registered in BomView.TreeEntityProperties.cs (aliased, typed as BomView.TreeEntity.cs reads them).
 
 
      public decimal NETDEMANDRATE
