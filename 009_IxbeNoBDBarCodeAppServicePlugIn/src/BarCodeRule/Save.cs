@@ -59,10 +59,10 @@ namespace IxbeNo.BD.BarCode.App.ServicePlugIn.BarCodeRule
 						List<DynamicObject> flowItems = (from p in codeItems
 						where Convert.ToInt32(p["BarCodePropertyId_Id"]) != 0 && (StringUtils.EqualsIgnoreCase(Convert.ToString(((DynamicObject)p["BarCodePropertyId"])["Type"]), "FlowYear") || StringUtils.EqualsIgnoreCase(Convert.ToString(((DynamicObject)p["BarCodePropertyId"])["Type"]), "FlowMonth") || StringUtils.EqualsIgnoreCase(Convert.ToString(((DynamicObject)p["BarCodePropertyId"])["Type"]), "FlowDate") || StringUtils.EqualsIgnoreCase(Convert.ToString(((DynamicObject)p["BarCodePropertyId"])["Type"]), "FlowNo"))
 						select p).ToList<DynamicObject>();
-						if (flowItems != null && flowItems.Count<DynamicObject>() > 1)
+						if (flowItems != null && flowItems.Count() > 1)
 						{
-							ValidationErrorInfo validationErrorInfo2 = new ValidationErrorInfo("", Convert.ToString(extendedDataEntity.DataEntity["Id"]), extendedDataEntity.DataEntityIndex, extendedDataEntity.RowIndex, "BarCodeRuleService002", ResManager.LoadKDString("条码编码规则至多设置一个参与编码的流水号！", "0011020000003149", (SubSystemType)3, new object[0]), ruleNumber, ErrorLevel.Error);
-							validateContext.AddError(extendedDataEntity.DataEntity, validationErrorInfo2);
+							ValidationErrorInfo flowItemsError = new ValidationErrorInfo("", Convert.ToString(extendedDataEntity.DataEntity["Id"]), extendedDataEntity.DataEntityIndex, extendedDataEntity.RowIndex, "BarCodeRuleService002", ResManager.LoadKDString("条码编码规则至多设置一个参与编码的流水号！", "0011020000003149", (SubSystemType)3, new object[0]), ruleNumber, ErrorLevel.Error);
+							validateContext.AddError(extendedDataEntity.DataEntity, flowItemsError);
 						}
 					}
 					DynamicObjectCollection dynamicObjectCollection = extendedDataEntity.DataEntity["BD_BARCODERULEENTRYToBill"] as DynamicObjectCollection;
@@ -70,23 +70,23 @@ namespace IxbeNo.BD.BarCode.App.ServicePlugIn.BarCodeRule
 					{
 						// A rule with no target document types is only a warning, so saving can
 						// still go ahead.
-						ValidationErrorInfo validationErrorInfo3 = new ValidationErrorInfo("", Convert.ToString(extendedDataEntity.DataEntity["Id"]), extendedDataEntity.DataEntityIndex, extendedDataEntity.RowIndex, "BarCodeRuleService003", ResManager.LoadKDString("条码规则没有设置适用业务对象！", "0011020000003146", (SubSystemType)3, new object[0]), ruleNumber, ErrorLevel.Warning);
-						validateContext.AddError(extendedDataEntity.DataEntity, validationErrorInfo3);
+						ValidationErrorInfo noTargetWarning = new ValidationErrorInfo("", Convert.ToString(extendedDataEntity.DataEntity["Id"]), extendedDataEntity.DataEntityIndex, extendedDataEntity.RowIndex, "BarCodeRuleService003", ResManager.LoadKDString("条码规则没有设置适用业务对象！", "0011020000003146", (SubSystemType)3, new object[0]), ruleNumber, ErrorLevel.Warning);
+						validateContext.AddError(extendedDataEntity.DataEntity, noTargetWarning);
 					}
 					// Only targets marked IsCheck are tested against other rules' defaults; if
 					// none are checked, no database query runs.
 					List<string> checkedFormIds = (from p in dynamicObjectCollection
 					where StringUtils.EqualsIgnoreCase(Convert.ToString(p["IsCheck"]), "True")
 					select Convert.ToString(p["BillId_Id"])).ToList<string>();
-					if (checkedFormIds.Count<string>() > 0)
+					if (checkedFormIds.Count() > 0)
 					{
 						// Any overlap with another rule's checked targets blocks the save with
 						// error 004.
 						List<string> nameFormIds = this.GetDefFormForRule(ctx, checkedFormIds, extendedDataEntity.DataEntity["Id"]);
-						if (nameFormIds != null && nameFormIds.Count<string>() > 0)
+						if (nameFormIds != null && nameFormIds.Count() > 0)
 						{
-							ValidationErrorInfo validationErrorInfo4 = new ValidationErrorInfo("", Convert.ToString(extendedDataEntity.DataEntity["Id"]), extendedDataEntity.DataEntityIndex, extendedDataEntity.RowIndex, "BarCodeRuleService004", ResManager.LoadKDString("适用业务对象中存在已经设置了默认规则的单据,请修改后保存！", "0011020000003147", (SubSystemType)3, new object[0]), ruleNumber, ErrorLevel.Error);
-							validateContext.AddError(extendedDataEntity.DataEntity, validationErrorInfo4);
+							ValidationErrorInfo defaultFormError = new ValidationErrorInfo("", Convert.ToString(extendedDataEntity.DataEntity["Id"]), extendedDataEntity.DataEntityIndex, extendedDataEntity.RowIndex, "BarCodeRuleService004", ResManager.LoadKDString("适用业务对象中存在已经设置了默认规则的单据,请修改后保存！", "0011020000003147", (SubSystemType)3, new object[0]), ruleNumber, ErrorLevel.Error);
+							validateContext.AddError(extendedDataEntity.DataEntity, defaultFormError);
 						}
 					}
 				}
