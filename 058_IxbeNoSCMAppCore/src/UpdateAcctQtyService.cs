@@ -91,7 +91,7 @@ namespace IxbeNo.SCM.App.Core
             //获取物料、仓库、BOM是否可以跨组织使用的sql片段
             CommonService.GetBaseDataShareString(ctx, ref text, ref bomShareSql, ref stockShareSql);
             IDBService service = ServiceHelper.GetService<IDBService>();
-            IUnitConvertService service2 = ServiceHelper.GetService<IUnitConvertService>();
+            IUnitConvertService unitConvertService = ServiceHelper.GetService<IUnitConvertService>();
             bool result = false;
             try
             {
@@ -133,7 +133,7 @@ namespace IxbeNo.SCM.App.Core
                 mergeSql = string.Format("merge into T_STK_STKCOUNTINPUTENTRY IT \r\nUSING (SELECT /*+ cardinality(T1 {0})*/ FBASEQTY,FSECQTY, CASE WHEN FACCTOCOUNT = '1' AND FBASEQTY > 0 THEN FBASEQTY ELSE 0 END FBASECOUNTQTY,\r\nCASE WHEN FACCTOCOUNT = '1' AND FSECQTY > 0 THEN FSECQTY ELSE 0 END FSECCOUNTQTY, FENTRYID\r\nFROM {1} T1) IT2\r\nON (IT.FENTRYID = IT2.FENTRYID)\r\nWHEN MATCHED THEN UPDATE SET \r\nIT.FBASEACCTQTY = IT2.FBASEQTY, IT.FSECACCTQTY = IT2.FSECQTY, IT.FBASECOUNTQTY = IT2.FBASECOUNTQTY, \r\nIT.FSECCOUNTQTY = IT2.FSECCOUNTQTY", num, tempTableName);
                 list.Add(new SqlObject(mergeSql, sqlParams));
                 //2.账面数量
-                IUnitConvertService unitService = service2;
+                IUnitConvertService unitService = unitConvertService;
                 UnitConvertParam unitConvertParam = new UnitConvertParam(true);
                 unitConvertParam.TablePrimaryKey = "FENTRYID";
                 unitConvertParam.MaterialFieldName = "FMATERIALID";
@@ -167,15 +167,15 @@ namespace IxbeNo.SCM.App.Core
                 mergeSql = string.Format("merge into T_STK_STKCOUNTINPUTENTRY IT \r\nUSING (SELECT /*+ cardinality(T1 {0})*/ T1.FENTRYID, CASE WHEN T1.FACCTOCOUNT = '1' AND T2.FACCTQTY > 0 THEN T2.FACCTQTY ELSE 0 END FCOUNTQTY  \r\nFROM {1} T1 INNER JOIN T_STK_STKCOUNTINPUTENTRY T2 ON T1.FENTRYID = T2.FENTRYID) IT2\r\nON (IT.FENTRYID = IT2.FENTRYID)\r\nWHEN MATCHED THEN UPDATE SET \r\nIT.FCOUNTQTY = IT2.FCOUNTQTY ", num, tempTableName);
                 list.Add(new SqlObject(mergeSql, sqlParams));
                 //辅助单位
-                UnitConvertParam unitConvertParam2 = new UnitConvertParam(true);
-                unitConvertParam2.TablePrimaryKey = "FENTRYID";
-                unitConvertParam2.MaterialFieldName = "FMATERIALID";
-                unitConvertParam2.SrcUnitFieldName = "FSECUNITID";
-                unitConvertParam2.DstUntiFieldName = "FEXTAUXUNITID";
-                unitConvertParam2.IsMasterId = false;
-                unitConvertParam2.TableName = "T_STK_STKCOUNTINPUTENTRY";
-                unitConvertParam2.TableNameAlias = "TR";
-                unitConvertSql = unitService.GetUnitConvertSql(unitConvertParam2);
+                UnitConvertParam secUnitConvertParam = new UnitConvertParam(true);
+                secUnitConvertParam.TablePrimaryKey = "FENTRYID";
+                secUnitConvertParam.MaterialFieldName = "FMATERIALID";
+                secUnitConvertParam.SrcUnitFieldName = "FSECUNITID";
+                secUnitConvertParam.DstUntiFieldName = "FEXTAUXUNITID";
+                secUnitConvertParam.IsMasterId = false;
+                secUnitConvertParam.TableName = "T_STK_STKCOUNTINPUTENTRY";
+                secUnitConvertParam.TableNameAlias = "TR";
+                unitConvertSql = unitService.GetUnitConvertSql(secUnitConvertParam);
                 unitConvertSelectSql = TransUtil.Translate(unitConvertSql, (int)ctx.DatabaseType);
                 if (ctx.DatabaseType == DatabaseType.MS_SQL_Server)
                 {
@@ -199,7 +199,7 @@ namespace IxbeNo.SCM.App.Core
                 mergeSql = string.Format("merge into T_STK_STKCOUNTINPUTENTRY IT \r\nUSING (SELECT /*+ cardinality(T2 {0})*/ CASE WHEN T1.FBASECOUNTQTY > T1.FBASEACCTQTY THEN T1.FBASECOUNTQTY - T1.FBASEACCTQTY ELSE 0 END AS FBASEGAINQTY,\r\nCASE WHEN T1.FBASECOUNTQTY > T1.FBASEACCTQTY THEN T1.FCOUNTQTY - T1.FACCTQTY ELSE 0 END AS FGAINQTY,\r\nCASE WHEN T1.FBASECOUNTQTY > T1.FBASEACCTQTY THEN T1.FSECCOUNTQTY - T1.FSECACCTQTY ELSE 0 END AS FSECGAINQTY,\r\nCASE WHEN T1.FBASECOUNTQTY > T1.FBASEACCTQTY THEN T1.FEXTAUXUNITQTY - T1.FEXTSECACCTQTY ELSE 0 END AS FEXTSECGAINQTY,\r\nCASE WHEN T1.FBASECOUNTQTY < T1.FBASEACCTQTY THEN T1.FBASEACCTQTY - T1.FBASECOUNTQTY ELSE 0 END AS FBASELOSSQTY,\r\nCASE WHEN T1.FBASECOUNTQTY < T1.FBASEACCTQTY THEN T1.FACCTQTY - T1.FCOUNTQTY ELSE 0 END AS FLOSSQTY,\r\nCASE WHEN T1.FBASECOUNTQTY < T1.FBASEACCTQTY THEN T1.FSECACCTQTY - T1.FSECCOUNTQTY ELSE 0 END AS FSECLOSSQTY,\r\nCASE WHEN T1.FBASECOUNTQTY < T1.FBASEACCTQTY THEN T1.FEXTSECACCTQTY - T1.FEXTAUXUNITQTY ELSE 0 END AS FEXTSECLOSSQTY,\r\nCASE WHEN T1.FBASEACCTQTY = 0 AND T1.FBASECOUNTQTY <> 0 THEN 9999.0 \r\nWHEN T1.FBASEACCTQTY = T1.FBASECOUNTQTY THEN 0.0\r\nWHEN T1.FBASECOUNTQTY > T1.FBASEACCTQTY AND T1.FBASEACCTQTY <> 0 THEN ROUND(ABS((T1.FBASECOUNTQTY - T1.FBASEACCTQTY)/T1.FBASEACCTQTY)*100.0,2)\r\nWHEN T1.FBASEACCTQTY > T1.FBASECOUNTQTY AND T1.FBASEACCTQTY <> 0 THEN ROUND(ABS((T1.FBASEACCTQTY - T1.FBASECOUNTQTY)/T1.FBASEACCTQTY)*(-100.0),2) END\r\n AS FCOUNTERROR,T1.FENTRYID\r\n FROM T_STK_STKCOUNTINPUTENTRY T1 INNER JOIN {1} T2 ON T1.FENTRYID = T2.FENTRYID) IT2\r\nON (IT.FENTRYID = IT2.FENTRYID)\r\nWHEN MATCHED THEN UPDATE SET \r\nIT.FBASEGAINQTY = IT2.FBASEGAINQTY, IT.FGAINQTY = IT2.FGAINQTY, IT.FSECGAINQTY = IT2.FSECGAINQTY,    \r\nIT.FBASELOSSQTY = IT2.FBASELOSSQTY, IT.FLOSSQTY = IT2.FLOSSQTY, IT.FSECLOSSQTY = IT2.FSECLOSSQTY,    \r\nIT.FCOUNTERROR = IT2.FCOUNTERROR, IT.FEXTSECGAINQTY = IT2.FEXTSECGAINQTY, IT.FEXTSECLOSSQTY = IT2.FEXTSECLOSSQTY", num, tempTableName);
                 list.Add(new SqlObject(mergeSql, sqlParams));
                 //序列号跟着引用
-                list.AddRange(this.GetBackUpSerialQty(ctx, service2, isNullFunc, tempTableName, num));
+                list.AddRange(this.GetBackUpSerialQty(ctx, unitConvertService, isNullFunc, tempTableName, num));
                 //盘点备盘时间
                 list.Add(new SqlObject(string.Format(" UPDATE T_STK_STKCOUNTINPUTENTRY SET FGETBACKUPDATE = GETDATE() \r\nwhere EXISTS (SELECT /*+ cardinality(T2 {0})*/ 1 FROM {1} T2 WHERE T_STK_STKCOUNTINPUTENTRY.FENTRYID=T2.FENTRYID)", num, tempTableName), sqlParams));
                 list.Add(new SqlObject(string.Format(" UPDATE T_STK_STKCOUNTINPUT SET FBACKUPDATE = GETDATE() \r\nwhere EXISTS (SELECT /*+ cardinality(T2 {0})*/ 1 FROM {1} T2 WHERE T_STK_STKCOUNTINPUT.FID=T2.FID)", num, tempTableName), sqlParams));
@@ -207,7 +207,7 @@ namespace IxbeNo.SCM.App.Core
                 DBUtils.ExecuteBatch(ctx, list);
                 // This runs after the batch, because it reads FINVID from the temporary table as
                 // filled by the first merge. It stays inside the transaction opened in Run.
-                this.GetBackUpSerial(ctx, service2, tempTableName, num);
+                this.GetBackUpSerial(ctx, unitConvertService, tempTableName, num);
                 result = true;
             }
             catch (KDException ex)
