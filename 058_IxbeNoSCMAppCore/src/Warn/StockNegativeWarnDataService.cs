@@ -207,7 +207,7 @@ namespace IxbeNo.SCM.App.Core.Warn
         private string FilterStringConvert(string filterString)
         {
             Regex regex = new Regex("(FAUXPROPID.\\S+?.F\\S+)", RegexOptions.IgnoreCase);//用于查找字符串中的匹配项。
-            Regex regex2 = new Regex("(FSTOCKLOCID.\\S+?.F\\S+)", RegexOptions.IgnoreCase);
+            Regex stockLocRegex = new Regex("(FSTOCKLOCID.\\S+?.F\\S+)", RegexOptions.IgnoreCase);
             MatchCollection matches = regex.Matches(filterString);//在输入字符串中搜索正则表达式的所有匹配项
             if (matches.Count > 0)
             {
@@ -220,10 +220,10 @@ namespace IxbeNo.SCM.App.Core.Warn
                         .Replace("__FDataValue", "__Name");
                 }
             }
-            MatchCollection matches2 = regex2.Matches(filterString);//在输入字符串中搜索正则表达式的所有匹配项
-            if (matches2.Count > 0)
+            MatchCollection stockLocMatches = stockLocRegex.Matches(filterString);//在输入字符串中搜索正则表达式的所有匹配项
+            if (stockLocMatches.Count > 0)
             {
-                foreach (Match m2 in matches2)
+                foreach (Match m2 in stockLocMatches)
                 {
                     var fKey2 = m2.Groups[0].ToString();
                     var fKeyReplace2 = m2.Groups[0].ToString().Replace(".", "__");
