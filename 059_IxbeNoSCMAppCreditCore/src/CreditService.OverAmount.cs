@@ -78,12 +78,12 @@ namespace IxbeNo.SCM.App.Credit.Core
 			// as T1. The value lands in FBILLCUSTID, which the exemption delete later joins to
 			// customers.
 			string custColumnName = "T1." + arCustFieldName;
-			IxbeNo.SCM.Common.BusinessEntity.Credit.CreditSetting creditSetting2 = args.ListCreditSetting.Where((IxbeNo.SCM.Common.BusinessEntity.Credit.CreditSetting p) => Kingdee.BOS.Util.StringUtils.EqualsIgnoreCase(p.BillFormId, "AR_OtherRecAble")).FirstOrDefault<IxbeNo.SCM.Common.BusinessEntity.Credit.CreditSetting>();
+			IxbeNo.SCM.Common.BusinessEntity.Credit.CreditSetting otherArCreditSetting = args.ListCreditSetting.Where((IxbeNo.SCM.Common.BusinessEntity.Credit.CreditSetting p) => Kingdee.BOS.Util.StringUtils.EqualsIgnoreCase(p.BillFormId, "AR_OtherRecAble")).FirstOrDefault<IxbeNo.SCM.Common.BusinessEntity.Credit.CreditSetting>();
 			// Same rule as above for other receivables. An AR_OtherRecAble setting must be present
 			// too.
-			string custFieldKey2 = Kingdee.BOS.Util.ObjectUtils.IsNullOrEmptyOrWhiteSpace(creditSetting2.CustIdFieldKey) ? creditSetting2.CustItemIdFieldKey : creditSetting2.CustIdFieldKey;
-			string otherArCustFieldName = args.AROtherBillInfo.GetField(custFieldKey2).FieldName;
-			string custColumnName2 = "T1." + otherArCustFieldName;
+			string otherArCustFieldKey = Kingdee.BOS.Util.ObjectUtils.IsNullOrEmptyOrWhiteSpace(otherArCreditSetting.CustIdFieldKey) ? otherArCreditSetting.CustItemIdFieldKey : otherArCreditSetting.CustIdFieldKey;
+			string otherArCustFieldName = args.AROtherBillInfo.GetField(otherArCustFieldKey).FieldName;
+			string otherArCustColumnName = "T1." + otherArCustFieldName;
 			var insertBuilder = new System.Text.StringBuilder();
 			// The column list here must match the outer SELECT of every pass, in order. FAMOUNTFOR
 			// receives the not-yet-written-off amount.
@@ -130,7 +130,7 @@ WHERE  t1.FWRITTENOFFSTATUS IN ('A','B',' ')
        and t1.fbilltypeid<>'fcad605d4ce34326968dbb4664bf2268'
        and t1.FCONTACTUNITTYPE='BD_Customer'
        and t1.FENDDATE<@curdate
-       and ( {2}={2} ) and t1.fdate>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, orgCustomerJoin, custColumnName2));
+       and ( {2}={2} ) and t1.fdate>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, orgCustomerJoin, otherArCustColumnName));
 				insertBuilder.Append(otherArFilterTail);
 			}
 			if (cRESysParam.CtrlObjectGroupCustomer && args.HaveObjectGroupCustomerData)
@@ -167,7 +167,7 @@ WHERE  T1.FWRITTENOFFSTATUS IN ('A','B',' ')
         AND T1.FBILLTYPEID<>'fcad605d4ce34326968dbb4664bf2268' 
         AND T1.FCONTACTUNITTYPE='BD_Customer'
         AND T1.FENDDATE<@curdate
-        AND ( {2}={2} ) AND T1.FDATE>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, orgCustomerJoin, custColumnName2));
+        AND ( {2}={2} ) AND T1.FDATE>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, orgCustomerJoin, otherArCustColumnName));
 				insertBuilder.Append(otherArFilterTail);
 			}
 			if (cRESysParam.CtrlObjectSaleDept && args.HaveObjectDeptData)
@@ -202,7 +202,7 @@ FROM T_AR_OTHERRECABLE t1
 WHERE  t1.FWRITTENOFFSTATUS IN ('A','B',' ') 
         and t1.fbilltypeid<>'fcad605d4ce34326968dbb4664bf2268' 
         and t1.FENDDATE<@curdate
-        and ( {2}={2} ) and t1.fdate>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, custColumnName2));
+        and ( {2}={2} ) and t1.fdate>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, otherArCustColumnName));
 				insertBuilder.Append(otherArFilterTail);
 			}
 			if (cRESysParam.CtrlObjectSaleOrg && args.HaveObjectOrgData)
@@ -230,7 +230,7 @@ FROM T_AR_OTHERRECABLE t1
 WHERE  t1.FWRITTENOFFSTATUS IN ('A','B',' ') 
         AND T1.FBILLTYPEID<>'fcad605d4ce34326968dbb4664bf2268' 
         AND T1.FENDDATE<@curdate
-        AND ( {2}={2} ) AND T1.FDATE>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, custColumnName2));
+        AND ( {2}={2} ) AND T1.FDATE>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, otherArCustColumnName));
 				insertBuilder.Append(otherArFilterTail);
 			}
 			if (cRESysParam.CtrlObjectSaler && args.HaveObjectSalerData)
@@ -264,7 +264,7 @@ FROM T_AR_OTHERRECABLE t1
 WHERE  t1.FWRITTENOFFSTATUS IN ('A','B',' ') 
         AND T1.FBILLTYPEID<>'fcad605d4ce34326968dbb4664bf2268' 
         AND T1.FENDDATE<@curdate
-        AND ( {2}={2} ) AND T1.FDATE>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, custColumnName2));
+        AND ( {2}={2} ) AND T1.FDATE>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, otherArCustColumnName));
 				insertBuilder.Append(otherArFilterTail);
 			}
 			if (cRESysParam.CtrlObjectSaleGroup && args.HaveObjectSaleGroupData)
@@ -294,7 +294,7 @@ FROM T_AR_OTHERRECABLE t1
 WHERE  T1.FWRITTENOFFSTATUS IN ('A','B',' ') 
         AND T1.FBILLTYPEID<>'fcad605d4ce34326968dbb4664bf2268' 
         AND T1.FENDDATE<@curdate
-        AND ( {2}={2} ) AND T1.FDATE>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, custColumnName2));
+        AND ( {2}={2} ) AND T1.FDATE>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, otherArCustColumnName));
 				insertBuilder.Append(otherArFilterTail);
 			}
 			// Applies control scope to every branch at once. Scope '1' counts bills of all orgs.
@@ -355,7 +355,7 @@ WHERE  T1.FWRITTENOFFSTATUS IN ('A','B',' ')
         AND T1.FBILLTYPEID<>'fcad605d4ce34326968dbb4664bf2268'
         AND T1.FCONTACTUNITTYPE='BD_Customer'
         AND T1.FENDDATE<@curdate
-        AND ( {2}={2} ) AND T1.FDATE>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, orgCustomerJoin, custColumnName2));
+        AND ( {2}={2} ) AND T1.FDATE>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, orgCustomerJoin, otherArCustColumnName));
 					insertBuilder.Append(otherArFilterTail);
 				}
 				if (cRESysParam.CtrlObjectGroupCustomer && args.HaveObjectGroupCustomerData)
@@ -392,7 +392,7 @@ WHERE  T1.FWRITTENOFFSTATUS IN ('A','B',' ')
         AND T1.FBILLTYPEID<>'fcad605d4ce34326968dbb4664bf2268' 
         AND T1.FCONTACTUNITTYPE='BD_Customer'
         AND T1.FENDDATE<@curdate
-        AND ( {2}={2} ) AND T1.FDATE>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, orgCustomerJoin, custColumnName2));
+        AND ( {2}={2} ) AND T1.FDATE>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, orgCustomerJoin, otherArCustColumnName));
 					insertBuilder.Append(otherArFilterTail);
 				}
 				if (cRESysParam.CtrlObjectSaleDept && args.HaveObjectDeptData)
@@ -425,7 +425,7 @@ FROM T_AR_OTHERRECABLE t1
 WHERE  t1.FWRITTENOFFSTATUS IN ('A','B',' ') 
         and t1.fbilltypeid<>'fcad605d4ce34326968dbb4664bf2268' 
         and t1.FENDDATE<@curdate
-        and ( {2}={2} ) and t1.fdate>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, custColumnName2));
+        and ( {2}={2} ) and t1.fdate>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, otherArCustColumnName));
 					insertBuilder.Append(otherArFilterTail);
 				}
 				if (cRESysParam.CtrlObjectSaleOrg && args.HaveObjectOrgData)
@@ -455,7 +455,7 @@ FROM T_AR_OTHERRECABLE T1
 WHERE  t1.FWRITTENOFFSTATUS IN ('A','B',' ') 
         and t1.fbilltypeid<>'fcad605d4ce34326968dbb4664bf2268' 
         and t1.FENDDATE<@curdate
-        and ( {2}={2} ) and t1.fdate>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, custColumnName2));
+        and ( {2}={2} ) and t1.fdate>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, otherArCustColumnName));
 					insertBuilder.Append(otherArFilterTail);
 				}
 				if (cRESysParam.CtrlObjectSaler && args.HaveObjectSalerData)
@@ -489,7 +489,7 @@ FROM T_AR_OTHERRECABLE t1
 WHERE  t1.FWRITTENOFFSTATUS IN ('A','B',' ') 
         and t1.fbilltypeid<>'fcad605d4ce34326968dbb4664bf2268' 
         and t1.FENDDATE<@curdate
-        and ( {2}={2} ) and t1.fdate>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, custColumnName2));
+        and ( {2}={2} ) and t1.fdate>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, otherArCustColumnName));
 					insertBuilder.Append(otherArFilterTail);
 				}
 				if (cRESysParam.CtrlObjectSaleGroup && args.HaveObjectSaleGroupData)
@@ -519,7 +519,7 @@ FROM T_AR_OTHERRECABLE T1
 WHERE  T1.FWRITTENOFFSTATUS IN ('A','B',' ') 
         AND T1.FBILLTYPEID<>'fcad605d4ce34326968dbb4664bf2268' 
         AND T1.FENDDATE<@curdate
-        AND ( {2}={2} ) AND T1.FDATE>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, custColumnName2));
+        AND ( {2}={2} ) AND T1.FDATE>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, otherArCustColumnName));
 					insertBuilder.Append(otherArFilterTail);
 				}
 				// The leading line break and closing parenthesis end the derived table. The scope
@@ -574,7 +574,7 @@ WHERE  T1.FWRITTENOFFSTATUS IN ('A','B',' ')
 AND T1.FENDDATE<@curdate
 AND T1.FCONTACTUNITTYPE='BD_Customer'
 AND T1.FBILLTYPEID<>'fcad605d4ce34326968dbb4664bf2268'
-AND ( {2}={2} ) AND T1.FDATE>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, orgCustomerJoin, custColumnName2));
+AND ( {2}={2} ) AND T1.FDATE>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, orgCustomerJoin, otherArCustColumnName));
 					insertBuilder.Append(otherArFilterTail);
 				}
 				if (cRESysParam.CtrlObjectGroupCustomer && args.HaveObjectGroupCustomerData)
@@ -611,7 +611,7 @@ WHERE  T1.FWRITTENOFFSTATUS IN ('A','B',' ')
 AND T1.FENDDATE<@curdate
 AND T1.FCONTACTUNITTYPE='BD_Customer'
 AND T1.FBILLTYPEID<>'fcad605d4ce34326968dbb4664bf2268'
-AND ( {2}={2} ) AND T1.FDATE>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, orgCustomerJoin, custColumnName2));
+AND ( {2}={2} ) AND T1.FDATE>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, orgCustomerJoin, otherArCustColumnName));
 					insertBuilder.Append(otherArFilterTail);
 				}
 				insertBuilder.Append(") T \r\nWHERE (FCTRLSCOPE='1' OR (FCTRLSCOPE='2' AND FORGID=FPARENTID) OR (FCTRLSCOPE='3' AND FORGID=FSALEORGID)) ");
@@ -659,7 +659,7 @@ WHERE  T1.FWRITTENOFFSTATUS IN ('A','B',' ')
 AND T1.FENDDATE<@curdate
 AND T1.FCONTACTUNITTYPE='BD_Customer'
 AND T1.FBILLTYPEID<>'fcad605d4ce34326968dbb4664bf2268'
-AND ( {2}={2} ) AND T1.FDATE>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, orgCustomerJoin, custColumnName2));
+AND ( {2}={2} ) AND T1.FDATE>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, orgCustomerJoin, otherArCustColumnName));
 					insertBuilder.Append(otherArFilterTail);
 				}
 				if (cRESysParam.CtrlObjectGroupCustomer && args.HaveObjectGroupCustomerData)
@@ -692,7 +692,7 @@ WHERE  T1.FWRITTENOFFSTATUS IN ('A','B',' ')
 AND T1.FENDDATE<@curdate
 AND T1.FCONTACTUNITTYPE='BD_Customer'
 AND T1.FBILLTYPEID<>'fcad605d4ce34326968dbb4664bf2268'
-AND ( {2}={2} ) AND T1.FDATE>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, orgCustomerJoin, custColumnName2));
+AND ( {2}={2} ) AND T1.FDATE>=@crestartdate ", num, args.dimensionTmpTable, args.defaultAccountSystemId, orgCustomerJoin, otherArCustColumnName));
 					insertBuilder.Append(otherArFilterTail);
 				}
 				insertBuilder.Append(") T \r\nWHERE (FCTRLSCOPE='1' OR (FCTRLSCOPE='2' AND FORGID=FPARENTID) OR (FCTRLSCOPE='3' AND FORGID=FSALEORGID)) ");
