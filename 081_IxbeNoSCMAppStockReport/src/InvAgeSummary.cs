@@ -1422,10 +1422,10 @@ WHEN MATCHED THEN UPDATE
 SET IT.{1} = IT2.FBASEQTY,IT.{2} = ROUND(TO_DECIMAL(TO_DECIMAL(IT2.FBASEQTY * IT.FSTOREURNOM,23,10) / IT.FSTOREURNUM, 23,10), IT.FPRECISION),
 IT.{3} = ROUND(TO_DECIMAL(IT2.FBASEQTY*IT.FBasePrice,23,10), IT.FAmountDecimal) ",
         _tmpRptTable, item.BaseQtyKey, item.QtyKey, item.AmountKey, _ageDataTableName);
-                    List<SqlParam> paramList2 = new List<SqlParam>();
-                    paramList2.Add(new SqlParam("@BegDays", KDDbType.Int32, _curDateIsOne ? item.DownDay - 1 : item.DownDay));
-                    paramList2.Add(new SqlParam("@EndDays", KDDbType.Int32, _curDateIsOne ? item.UpperDay - 1 : item.UpperDay));
-                    lstSql.Add(new SqlObject(strSql, paramList2));
+                    List<SqlParam> dayRangeParams = new List<SqlParam>();
+                    dayRangeParams.Add(new SqlParam("@BegDays", KDDbType.Int32, _curDateIsOne ? item.DownDay - 1 : item.DownDay));
+                    dayRangeParams.Add(new SqlParam("@EndDays", KDDbType.Int32, _curDateIsOne ? item.UpperDay - 1 : item.UpperDay));
+                    lstSql.Add(new SqlObject(strSql, dayRangeParams));
                     upSb.AppendFormat(" - {0}", item.BaseQtyKey);
                     lsSb.AppendFormat(" - {0}", item.QtyKey);
                     sbSum.AppendFormat(" - {0}", item.AmountKey);
