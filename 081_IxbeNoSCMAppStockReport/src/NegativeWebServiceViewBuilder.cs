@@ -103,29 +103,28 @@ namespace IxbeNo.SCM.App.Stock.Report
             // The parent page id is the warning service's form id, which marks where the report
             // was opened from.
             moveReportShowParameter.ParentPageId = SrcBillFormId;
-            MoveReportShowParameter moveReportShowParameter2 = moveReportShowParameter;
             ICommonService commonService = ServiceFactory.GetCommonService(ctx);
             // The default scheme is passed under two keys, one as the scheme to load and one as
             // the scheme selected by default.
             string defaultSchemeByFID = commonService.GetDefaultSchemeByFID(ctx, FormId);
-            moveReportShowParameter2.CustomParams.Add("filterschemeid", defaultSchemeByFID);
-            moveReportShowParameter2.CustomParams.Add("DefaultSelectSchemeID", defaultSchemeByFID);
-            moveReportShowParameter2.CustomParams.Add("SrcBillFormId", SrcBillFormId);
+            moveReportShowParameter.CustomParams.Add("filterschemeid", defaultSchemeByFID);
+            moveReportShowParameter.CustomParams.Add("DefaultSelectSchemeID", defaultSchemeByFID);
+            moveReportShowParameter.CustomParams.Add("SrcBillFormId", SrcBillFormId);
             // Organisation ids go as one comma-separated string; for example ids 100 and 200
             // become "100,200", and an empty list gives an empty string.
-            moveReportShowParameter2.CustomParams.Add("OrgId", string.Join<long>(",", negativeRptCustomParam.StockOrgId));
+            moveReportShowParameter.CustomParams.Add("OrgId", string.Join<long>(",", negativeRptCustomParam.StockOrgId));
             // The dates are formatted by the current culture's short date pattern, so the reader
             // must parse them with the same culture.
-            moveReportShowParameter2.CustomParams.Add("BeginDate", negativeRptCustomParam.StartDate.ToShortDateString());
-            moveReportShowParameter2.CustomParams.Add("EndDate", negativeRptCustomParam.EndDate.ToShortDateString());
-            moveReportShowParameter2.CustomParams.Add("NegativeWarnId", negativeRptCustomParam.NegativeWarnId);
-            moveReportShowParameter2.CustomParams.Add("ScheduleId", negativeRptCustomParam.ScheduleId);
-            moveReportShowParameter2.CustomParams.Add("FilterString", negativeRptCustomParam.FilterString);
-            moveReportShowParameter2.CustomParams.Add("DateOrderType", negativeRptCustomParam.DateOrderType);
-            moveReportShowParameter2.CustomParams.Add("ShowForbidMaterial", negativeRptCustomParam.ShowForbidMaterial);
-            moveReportShowParameter2.CustomParams.Add("SplitPageByOrg", negativeRptCustomParam.SplitPageByOrg);
-            moveReportShowParameter2.CustomParams.Add("SplitPageByOwner", negativeRptCustomParam.SplitPageByOwner);
-            JSONObject jsonParams = moveReportShowParameter2.CreateWebParams();
+            moveReportShowParameter.CustomParams.Add("BeginDate", negativeRptCustomParam.StartDate.ToShortDateString());
+            moveReportShowParameter.CustomParams.Add("EndDate", negativeRptCustomParam.EndDate.ToShortDateString());
+            moveReportShowParameter.CustomParams.Add("NegativeWarnId", negativeRptCustomParam.NegativeWarnId);
+            moveReportShowParameter.CustomParams.Add("ScheduleId", negativeRptCustomParam.ScheduleId);
+            moveReportShowParameter.CustomParams.Add("FilterString", negativeRptCustomParam.FilterString);
+            moveReportShowParameter.CustomParams.Add("DateOrderType", negativeRptCustomParam.DateOrderType);
+            moveReportShowParameter.CustomParams.Add("ShowForbidMaterial", negativeRptCustomParam.ShowForbidMaterial);
+            moveReportShowParameter.CustomParams.Add("SplitPageByOrg", negativeRptCustomParam.SplitPageByOrg);
+            moveReportShowParameter.CustomParams.Add("SplitPageByOwner", negativeRptCustomParam.SplitPageByOwner);
+            JSONObject jsonParams = moveReportShowParameter.CreateWebParams();
             DynamicFormMetaDataService dynamicFormMetaDataService = new DynamicFormMetaDataService();
             var sessionManager = new Kingdee.BOS.Web.Core.SessionManager();
             dynamicFormMetaDataService.SetContext(sessionManager, ctx);
@@ -134,7 +133,7 @@ namespace IxbeNo.SCM.App.Stock.Report
             dynamicFormMetaDataService.GetDynamicFormConfig(jsonParams);
             // The open parameter is read back from the session manager under the new page id; it
             // only exists after the metadata service has processed the web parameters.
-            DynamicFormOpenParameter dynamicFormOpenParameter = sessionManager.Get<DynamicFormOpenParameter>(moveReportShowParameter2.PageId, FormConst.OPEN_PARAM);
+            DynamicFormOpenParameter dynamicFormOpenParameter = sessionManager.Get<DynamicFormOpenParameter>(moveReportShowParameter.PageId, FormConst.OPEN_PARAM);
             dynamicFormOpenParameter.SetCustomParameter("SessionManager", sessionManager);
             // The scheme id "0" is kept as given; the custom filter is null, so the filter model's
             // own custom filter stays in effect.
