@@ -50,23 +50,23 @@ namespace IxbeNo.SCM.App.Credit.Core
 			string arg = flag ? "and t1.FDOCUMENTSTATUS IN ('B','C')" : "and t1.FDOCUMENTSTATUS='C' ";
 			// With ArWithoutNeg set, receivables whose total is below zero are dropped. Zero-value
 			// bills still pass.
-			var arg2 = cRESysParam.ArWithoutNeg ? " and t1.FALLAMOUNTFOR>=0 " : " ";
+			var arNonNegativeFilter = cRESysParam.ArWithoutNeg ? " and t1.FALLAMOUNTFOR>=0 " : " ";
 			// This tail is appended right after every receivable SELECT in each pass. It must keep
 			// its leading AND and stay the last text of that WHERE clause. It also drops cash-sale
 			// receivables (FCASHSALE must be '0').
 			var generator = @" AND t1.FCASHSALE = '0' {0} {1} {2} {3}";
-			string str = string.Format(generator, aRBillTypeFilter, arg, arg2, text);
+			string str = string.Format(generator, aRBillTypeFilter, arg, arNonNegativeFilter, text);
 			string otherArBillTypeFilter = GetOtherARBillTypeFilter(ctx);
 			// The submit/audit choice is made separately for other receivables, so the two bill
 			// types can differ.
 			bool otherArIncludeSubmitted = IsSubmitDcArForUpdateOverDayAndAmount(ctx, args, "AR_OtherRecAble");
-			string arg3 = otherArIncludeSubmitted ? "and t1.FDOCUMENTSTATUS IN ('B','C')" : "and t1.FDOCUMENTSTATUS='C' ";
+			string otherArStatusFilter = otherArIncludeSubmitted ? "and t1.FDOCUMENTSTATUS IN ('B','C')" : "and t1.FDOCUMENTSTATUS='C' ";
 			// Other receivables test FAMOUNTFOR for the negative-value check, where receivables
 			// test FALLAMOUNTFOR.
-			var arg4 = cRESysParam.ArWithoutNeg ? " and t1.FAMOUNTFOR>=0 " : " ";
+			var otherArNonNegativeFilter = cRESysParam.ArWithoutNeg ? " and t1.FAMOUNTFOR>=0 " : " ";
 			// This tail is appended after every other-receivable SELECT. Each part carries its own
 			// leading "and", so the order of the parts does not matter.
-			string otherArFilterTail = string.Format("{0} {1} {2}", arg3, arg4, otherArBillTypeFilter);
+			string otherArFilterTail = string.Format("{0} {1} {2}", otherArStatusFilter, otherArNonNegativeFilter, otherArBillTypeFilter);
 			// FirstOrDefault returns null if no setting exists for AR_receivable. The next line
 			// then dereferences it, so the list must hold that entry.
 			IxbeNo.SCM.Common.BusinessEntity.Credit.CreditSetting creditSetting = args.ListCreditSetting.Where((IxbeNo.SCM.Common.BusinessEntity.Credit.CreditSetting p) => Kingdee.BOS.Util.StringUtils.EqualsIgnoreCase(p.BillFormId, "AR_receivable")).FirstOrDefault<IxbeNo.SCM.Common.BusinessEntity.Credit.CreditSetting>();
