@@ -45,7 +45,7 @@ namespace Kingdee.BOS.Excel
             try
             {
 
-                System.Data.DataTable dt1 = new System.Data.DataTable(sheetName);
+                System.Data.DataTable sheetTable = new System.Data.DataTable(sheetName);
 
 
                 hssfworkbook = new XSSFWorkbook(_filePath);
@@ -58,20 +58,20 @@ namespace Kingdee.BOS.Excel
 
                 if (sheet == null)
                 {
-                    return dt1;
+                    return sheetTable;
                 }
 
                 var headerRow = sheet.GetRow(columnNameRowIndex);
                 if (headerRow == null)
                 {
-                    return dt1;
+                    return sheetTable;
                 }
 
                 // FirstCellNum is negative for a row with no cells; the loops below would then
                 // start at a negative column.
                 if(headerRow.FirstCellNum < 0)
                 {
-                    return dt1;
+                    return sheetTable;
                 }
 
                 //表头
@@ -95,13 +95,13 @@ namespace Kingdee.BOS.Excel
 
                     // A repeated header name gets a generated column name, so the table has one
                     // column per header column.
-                    if (!dt1.Columns.Contains(strColumnName))
+                    if (!sheetTable.Columns.Contains(strColumnName))
                     {
-                        dt1.Columns.Add(strColumnName);
+                        sheetTable.Columns.Add(strColumnName);
                     }
                     else
                     {
-                        dt1.Columns.Add();
+                        sheetTable.Columns.Add();
                     }
                 }
 
@@ -123,7 +123,7 @@ namespace Kingdee.BOS.Excel
                         }
                     }
 
-                    DataRow dataRow = dt1.NewRow();
+                    DataRow dataRow = sheetTable.NewRow();
                     // j walks sheet columns from FirstCellNum while columnIndex counts table
                     // columns from 0; e.g. a header starting at column 2 puts sheet column 2 into
                     // table column 0.
@@ -175,9 +175,9 @@ namespace Kingdee.BOS.Excel
                         }
                     }
 
-                    dt1.Rows.Add(dataRow);
+                    sheetTable.Rows.Add(dataRow);
                 }
-                return dt1;
+                return sheetTable;
             }
             finally
             {
