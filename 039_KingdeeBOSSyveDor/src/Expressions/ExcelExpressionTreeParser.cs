@@ -62,9 +62,9 @@ namespace Kingdee.BOS.SyveDor.Expressions
                     {
                         checkKey = item;//检查的公式
                         bNoParentFormula = false;//检查的公式是否在依赖关系中.
-                        foreach (var item2 in dictNeedCalc.Keys)
+                        foreach (var otherKey in dictNeedCalc.Keys)
                         {
-                            if (item2 != checkKey && dictNeedCalc[item2].References.Contains(item))
+                            if (otherKey != checkKey && dictNeedCalc[otherKey].References.Contains(item))
                             {
                                 bNoParentFormula = true;
                                 break;
