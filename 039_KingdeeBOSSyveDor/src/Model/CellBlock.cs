@@ -201,17 +201,17 @@ namespace Kingdee.BOS.SyveDor.Model
 			if (obj is CellBlock)
 			{
 				CellBlock cellBlock = (CellBlock)obj;
-				int num2 = (this._row < cellBlock._row) ? -1 : ((this._row == cellBlock._row) ? 0 : 1);
-				num = num2;
-				if (num2 == 0)
+				int rowOrder = (this._row < cellBlock._row) ? -1 : ((this._row == cellBlock._row) ? 0 : 1);
+				num = rowOrder;
+				if (rowOrder == 0)
 				{
-					int num3 = (this._col < cellBlock._col) ? -1 : ((this._col == cellBlock._col) ? 0 : 1);
-					num = num3;
-					if (num3 == 0)
+					int colOrder = (this._col < cellBlock._col) ? -1 : ((this._col == cellBlock._col) ? 0 : 1);
+					num = colOrder;
+					if (colOrder == 0)
 					{
-						int num4 = (this._row2 < cellBlock._row2) ? -1 : ((this._row2 == cellBlock._row2) ? 0 : 1);
-						num = num4;
-						if (num4 == 0)
+						int lastRowOrder = (this._row2 < cellBlock._row2) ? -1 : ((this._row2 == cellBlock._row2) ? 0 : 1);
+						num = lastRowOrder;
+						if (lastRowOrder == 0)
 						{
 							num = ((this._col2 < cellBlock._col2) ? -1 : ((this._col2 == cellBlock._col2) ? 0 : 1));
 						}
