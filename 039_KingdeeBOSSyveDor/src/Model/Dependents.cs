@@ -323,14 +323,14 @@ namespace Kingdee.BOS.SyveDor.Model
 				return num;
 			}
 			object obj = null;
-			object obj2 = null;
+			object blockRefs3D = null;
 			if (referTo is KDCell)
 			{
 				KDCell kDCell = (KDCell)referTo;
 				// Reference lists are detached as they are read, so each dependency edge is
 				// followed once per change and cycles in the graph cannot make this loop endless.
 				obj = kDCell.RemoveBlockRefs();
-				obj2 = kDCell.Remove3DBlockRefs();
+				blockRefs3D = kDCell.Remove3DBlockRefs();
 			}
 			else
 			{
@@ -341,25 +341,25 @@ namespace Kingdee.BOS.SyveDor.Model
 					namedObjectNode.SetRefs(null);
 				}
 			}
-			if (obj == null && obj2 == null)
+			if (obj == null && blockRefs3D == null)
 			{
 				return num;
 			}
-			// Breadth-first walk: the calculation list doubles as the work queue, and num2 marks
+			// Breadth-first walk: the calculation list doubles as the work queue, and nextQueued marks
 			// the next queued node whose references are still to be expanded.
-			int num2 = this._calcList.Count;
-			while (obj != null || obj2 != null)
+			int nextQueued = this._calcList.Count;
+			while (obj != null || blockRefs3D != null)
 			{
 				num += this.AppendDepListToCalcList(obj, updateFormula);
-				num += this.AppendDepListToCalcList(obj2, updateFormula);
-				while (num2 < this._calcList.Count)
+				num += this.AppendDepListToCalcList(blockRefs3D, updateFormula);
+				while (nextQueued < this._calcList.Count)
 				{
-					referTo = (ICalculable)this._calcList[num2++];
+					referTo = (ICalculable)this._calcList[nextQueued++];
 					if (referTo is KDCell)
 					{
 						KDCell kDCell2 = (KDCell)referTo;
 						obj = kDCell2.RemoveBlockRefs();
-						obj2 = kDCell2.Remove3DBlockRefs();
+						blockRefs3D = kDCell2.Remove3DBlockRefs();
 					}
 					else
 					{
@@ -368,17 +368,17 @@ namespace Kingdee.BOS.SyveDor.Model
 							NamedObjectNode namedObjectNode2 = (NamedObjectNode)referTo;
 							obj = namedObjectNode2.GetRefs();
 							namedObjectNode2.SetRefs(null);
-							obj2 = null;
+							blockRefs3D = null;
 						}
 						else
 						{
 							obj = null;
-							obj2 = null;
+							blockRefs3D = null;
 						}
 					}
 					// Stops scanning as soon as a node yields references, so they are appended
-					// before the scan resumes from num2.
-					if (obj != null || obj2 != null)
+					// before the scan resumes from nextQueued.
+					if (obj != null || blockRefs3D != null)
 					{
 						break;
 					}
