@@ -115,19 +115,18 @@ namespace Kingdee.BOS.SyveDor.Model
 		public string toString()
 		{
 			StringBuilder stringBuilder = new StringBuilder();
-			int num = 1;
+			int flagBit = 1;
 			// Bit 1 is never tested, because the shift happens before the first test.
 			for (int i = 0; i < 32; i++)
 			{
-				num <<= 1;
-				if ((this._flags & num) != 0)
+				flagBit <<= 1;
+				if ((this._flags & flagBit) != 0)
 				{
-					int num2 = num;
-					if (num2 <= 32)
+					if (flagBit <= 32)
 					{
-						if (num2 <= 8)
+						if (flagBit <= 8)
 						{
-							switch (num2)
+							switch (flagBit)
 							{
 							case 2:
 								stringBuilder.Append("Series|");
@@ -136,7 +135,7 @@ namespace Kingdee.BOS.SyveDor.Model
 								stringBuilder.Append("GrowthTrend|");
 								continue;
 							default:
-								if (num2 != 8)
+								if (flagBit != 8)
 								{
 									continue;
 								}
@@ -146,9 +145,9 @@ namespace Kingdee.BOS.SyveDor.Model
 						}
 						else
 						{
-							if (num2 != 16)
+							if (flagBit != 16)
 							{
-								if (num2 != 32)
+								if (flagBit != 32)
 								{
 									continue;
 								}
@@ -159,7 +158,7 @@ namespace Kingdee.BOS.SyveDor.Model
 						stringBuilder.Append("Days|");
 						continue;
 					}
-					switch (num2)
+					switch (flagBit)
 					{
 					case 64:
 						stringBuilder.Append("Months|");
