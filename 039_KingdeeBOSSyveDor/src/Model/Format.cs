@@ -34,8 +34,8 @@ namespace Kingdee.BOS.SyveDor.Model
 			variant.SetObject(data, 10);
 			try
 			{
-				bool value2 = variant.ToBoolean();
-				variant.SetObject(value2, 8);
+				bool boolValue = variant.ToBoolean();
+				variant.SetObject(boolValue, 8);
 				result = variant;
 			}
 			catch (SyntaxErrorException)
@@ -44,8 +44,8 @@ namespace Kingdee.BOS.SyveDor.Model
 				{
 					try
 					{
-						DateTime value3 = variant.ToDateTime();
-						variant.SetObject(value3, 11);
+						DateTime dateValue = variant.ToDateTime();
+						variant.SetObject(dateValue, 11);
 					}
 					catch (SyntaxErrorException)
 					{
