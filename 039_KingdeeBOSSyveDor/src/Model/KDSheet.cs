@@ -1038,14 +1038,14 @@ namespace Kingdee.BOS.SyveDor.Model
         /// </summary>
         public int GetMaxRowIndex()
         {
-            int num2 = this._rows.GetMaxIntMark();
+            int maxRow = this._rows.GetMaxIntMark();
             MergeBlocks merger = this.SheetOption.Merger;
             int size = merger.Size;
             if (size > 0)
             {
-                num2 = Math.Max(num2, merger.GetBlock(size - 1).Row2);
+                maxRow = Math.Max(maxRow, merger.GetBlock(size - 1).Row2);
             }
-            return num2;
+            return maxRow;
         }
 
         /// <summary>
@@ -1053,14 +1053,14 @@ namespace Kingdee.BOS.SyveDor.Model
         /// </summary>
         public int GetMaxColIndex()
         {
-            int num2 = this._cols.GetMaxIntMark();
+            int maxCol = this._cols.GetMaxIntMark();
             MergeBlocks merger = this.SheetOption.Merger;
             int size = merger.Size;
             if (size > 0)
             {
-                num2 = Math.Max(num2, merger.GetBlock(size - 1).Col2);
+                maxCol = Math.Max(maxCol, merger.GetBlock(size - 1).Col2);
             }
-            return num2;
+            return maxCol;
         }
 
 
@@ -1283,8 +1283,8 @@ namespace Kingdee.BOS.SyveDor.Model
                 if (num == 0)
                 {
                     int index = this.GetIndex();
-                    int num3 = sheet.GetIndex();
-                    num = (index < num3) ? -1 : ((index > num3) ? 1 : 0);
+                    int otherIndex = sheet.GetIndex();
+                    num = (index < otherIndex) ? -1 : ((index > otherIndex) ? 1 : 0);
                 }
             }
             return num;
@@ -1464,8 +1464,8 @@ namespace Kingdee.BOS.SyveDor.Model
                 {
                     return node3.GetRefersToRange();
                 }
-                SortedNamedObjectNodeArray array2 = this._book.NameObjects;
-                node3 = array2.Search(range);
+                SortedNamedObjectNodeArray bookNames = this._book.NameObjects;
+                node3 = bookNames.Search(range);
                 if (node3 != null)
                 {
                     return node3.GetRefersToRange();
