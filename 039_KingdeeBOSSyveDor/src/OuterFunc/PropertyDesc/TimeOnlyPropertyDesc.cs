@@ -49,17 +49,17 @@ namespace Kingdee.BOS.SyveDor.OuterFunc.PropertyDesc
 			get
 			{
 				string result = "";
-				bool flag0 = ObjectUtils.IsNullOrEmptyOrWhiteSpace(Value);
+				bool valueEmpty = ObjectUtils.IsNullOrEmptyOrWhiteSpace(Value);
 				string result2;
-				if (flag0)
+				if (valueEmpty)
 				{
 					result2 = "";
 				}
 				else
 				{
 					string text = Value.ToString().Replace("：", ":");
-					bool flag2 = text.IndexOf(':') < 0;
-					if (flag2)
+					bool lacksColon = text.IndexOf(':') < 0;
+					if (lacksColon)
 					{
 						int num;
 						try
@@ -94,8 +94,8 @@ namespace Kingdee.BOS.SyveDor.OuterFunc.PropertyDesc
 			if (flag)
 			{
 				string text = value.ToString().Replace("：", ":");
-				bool flag2 = text.IndexOf(':') < 0;
-				if (flag2)
+				bool missingColon = text.IndexOf(':') < 0;
+				if (missingColon)
 				{
 					int num;
 					try
@@ -108,8 +108,8 @@ namespace Kingdee.BOS.SyveDor.OuterFunc.PropertyDesc
 					}
 					text = num.ToString() + ":0";
 				}
-				bool flag3 = text.EndsWith(":");
-				if (flag3)
+				bool endsWithColon = text.EndsWith(":");
+				if (endsWithColon)
 				{
 					text += "0";
 				}
