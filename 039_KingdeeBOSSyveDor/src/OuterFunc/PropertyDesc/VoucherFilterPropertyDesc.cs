@@ -33,8 +33,8 @@ namespace Kingdee.BOS.SyveDor.OuterFunc.PropertyDesc
 			}
 			// Without a book the dialog is not opened, and the user is asked to enter one first.
 			string text = this.GetAccountBookNumber(adpter, reportProperty);
-			bool flag2 = string.IsNullOrWhiteSpace(text);
-			if (flag2)
+			bool bookMissing = string.IsNullOrWhiteSpace(text);
+			if (bookMissing)
 			{
 				view.ShowErrMessage(ResManager.LoadKDString("账簿不能为空，请先输入账簿！", "002410030020889", SubSystemType.REPORT, new object[0]), "", MessageBoxType.Notice);
 			}
@@ -49,8 +49,8 @@ namespace Kingdee.BOS.SyveDor.OuterFunc.PropertyDesc
 				dynamicFormShowParameter_0.CustomComplexParams.Add("VoucherInfo", this.Value);
 				view.ShowForm(dynamicFormShowParameter_0, delegate (FormResult p)
 				{
-					bool flag3 = p.ReturnData != null;
-					if (flag3)
+					bool hasReturnData = p.ReturnData != null;
+					if (hasReturnData)
 					{
 						view.Model.SetValue(this.FieldKey, p.ReturnData);
 					}
@@ -76,8 +76,8 @@ namespace Kingdee.BOS.SyveDor.OuterFunc.PropertyDesc
 					break;
 				}
 			}
-			bool flag2 = string.IsNullOrWhiteSpace(text) && reportProperty != null;
-			if (flag2)
+			bool useReportBook = string.IsNullOrWhiteSpace(text) && reportProperty != null;
+			if (useReportBook)
 			{
 				text = (string.IsNullOrWhiteSpace(reportProperty.AcctParameter.AcctBookNumber) ? reportProperty.DefaultAcctBookNumber : reportProperty.AcctParameter.AcctBookNumber);
 			}
