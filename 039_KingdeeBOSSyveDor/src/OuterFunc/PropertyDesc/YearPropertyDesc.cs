@@ -23,8 +23,8 @@ namespace Kingdee.BOS.SyveDor.OuterFunc.PropertyDesc
 				// Convert.ToInt32 drops any formatting before the year check, so 2001 is tested as
 				// "2001".
 				int year;
-				bool flag2 = !TryToYearNumber(value, out year) || !Tools.IsValidYear(year.ToString());
-				if (flag2)
+				bool invalidYear = !TryToYearNumber(value, out year) || !Tools.IsValidYear(year.ToString());
+				if (invalidYear)
 				{
 					result = new Tuple<bool, string>(false, ResManager.LoadKDString("输入值必须为有效年度,如：2001！", "002410030020923", SubSystemType.REPORT, new object[0]));
 				}
