@@ -49,10 +49,10 @@ namespace Kingdee.BOS.SyveDor.Pivot
             {
                 return false;
             }
-            CellStyle obj2 = (CellStyle)obj;
-            if (obj2.Locked.Equals(this.Locked))
+            CellStyle otherStyle = (CellStyle)obj;
+            if (otherStyle.Locked.Equals(this.Locked))
             {
-                return obj2.BackColor.Equals(this.BackColor);
+                return otherStyle.BackColor.Equals(this.BackColor);
             }
             return false;
         }
