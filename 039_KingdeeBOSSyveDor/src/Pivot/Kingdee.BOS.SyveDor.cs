@@ -40,18 +40,18 @@ namespace Kingdee.BOS.SyveDor.Pivot
                 // Every added column is cast with "as". A non-PivotColumn item becomes null and
                 // the assignment then throws a NullReferenceException.
                 case NotifyCollectionChangedAction.Add:
-                    foreach (object obj2 in e.NewItems)
+                    foreach (object addedItem in e.NewItems)
                     {
-                        PivotColumn column = obj2 as PivotColumn;
+                        PivotColumn column = addedItem as PivotColumn;
                         column.DataModel = this._pivotDataModel;
                     }
                     return;
 
                 // Removed columns are detached so they no longer point at this table's model.
                 case NotifyCollectionChangedAction.Remove:
-                    foreach (object obj3 in e.OldItems)
+                    foreach (object removedItem in e.OldItems)
                     {
-                        PivotColumn column2 = obj3 as PivotColumn;
+                        PivotColumn column2 = removedItem as PivotColumn;
                         column2.DataModel = null;
                     }
                     return;
