@@ -232,18 +232,18 @@ namespace Kingdee.BOS.SyveDor.Util
 			{
 				return null;
 			}
-			int num = pos2 - pos + 1;
-			object[] array = new object[num];
-			Array.Copy(this._array, pos, array, 0, num);
-			int num2 = this._count - (pos2 + 1);
-			if (num2 > 0)
+			int removedCount = pos2 - pos + 1;
+			object[] array = new object[removedCount];
+			Array.Copy(this._array, pos, array, 0, removedCount);
+			int tailCount = this._count - (pos2 + 1);
+			if (tailCount > 0)
 			{
-				Array.Copy(this._array, pos2 + 1, this._array, pos, num2);
+				Array.Copy(this._array, pos2 + 1, this._array, pos, tailCount);
 			}
-			// After the shift, the last num slots are stale copies. They are cleared so that they
+			// After the shift, the last removedCount slots are stale copies. They are cleared so that they
 			// no longer hold references.
-			Array.Clear(this._array, this._count - num, num);
-			this._count -= num;
+			Array.Clear(this._array, this._count - removedCount, removedCount);
+			this._count -= removedCount;
 			return array;
 		}
 
@@ -262,26 +262,26 @@ namespace Kingdee.BOS.SyveDor.Util
 			else
 			{
 				int i = 0;
-				int num = this._count - 1;
-				while (i <= num)
+				int high = this._count - 1;
+				while (i <= high)
 				{
 					// A standard binary search. A hit returns the index, and a miss returns -(low
 					// + 1) so that callers can decode the insertion point.
-					int num2 = i + num >> 1;
-					object obj2 = this._array[num2];
-					int num3 = ((IComparable)obj2).CompareTo(obj);
-					if (num3 < 0)
+					int middle = i + high >> 1;
+					object middleItem = this._array[middle];
+					int comparison = ((IComparable)middleItem).CompareTo(obj);
+					if (comparison < 0)
 					{
-						i = num2 + 1;
+						i = middle + 1;
 					}
 					else
 					{
-						if (num3 <= 0)
+						if (comparison <= 0)
 						{
-							result = num2;
+							result = middle;
 							return result;
 						}
-						num = num2 - 1;
+						high = middle - 1;
 					}
 				}
 				result = -(i + 1);
@@ -306,20 +306,20 @@ namespace Kingdee.BOS.SyveDor.Util
 			int i = 0;
 			while (i < this._count)
 			{
-				int num;
-				int num2;
-				num = (num2 = i);
-				while (num2 < this._count && this._array[num2] == null)
+				int runStart;
+				int runEnd;
+				runStart = (runEnd = i);
+				while (runEnd < this._count && this._array[runEnd] == null)
 				{
-					num2++;
+					runEnd++;
 				}
-				if (num != num2)
+				if (runStart != runEnd)
 				{
-					int num3 = this._count - num2;
-					Array.Copy(this._array, num2, this._array, num, num3);
-					int num4 = num2 - num;
-					Array.Clear(this._array, this._count - num4, num4);
-					this._count -= num4;
+					int tailLength = this._count - runEnd;
+					Array.Copy(this._array, runEnd, this._array, runStart, tailLength);
+					int nullCount = runEnd - runStart;
+					Array.Clear(this._array, this._count - nullCount, nullCount);
+					this._count -= nullCount;
 				}
 				i++;
 			}
