@@ -138,8 +138,8 @@ namespace Kingdee.BOS.SyveDor.Util
                                 // method calls itself with the numeric value, otherwise it reports
                                 // an error.
                                 var variant = new Variant();
-                                bool flag2 = right.IsNumeric(variant);
-                                if (flag2)
+                                bool rightNumeric = right.IsNumeric(variant);
+                                if (rightNumeric)
                                 {
                                     // The recursion ends because IsNumeric fills variant with a
                                     // non-text value, which takes one of the other branches.
