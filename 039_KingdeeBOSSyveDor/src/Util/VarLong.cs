@@ -131,8 +131,8 @@ namespace Kingdee.BOS.SyveDor.Util
                             // The text is parsed as a number and, if that works, Mod runs again
                             // with the parsed value; text that is not a number is an error.
                             var variant = new Variant();
-                            bool flag2 = right.IsNumeric(variant);
-                            if (flag2)
+                            bool rightNumeric = right.IsNumeric(variant);
+                            if (rightNumeric)
                             {
                                 Mod(left, variant, result);
                                 return;
