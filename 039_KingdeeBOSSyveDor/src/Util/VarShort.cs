@@ -134,8 +134,8 @@ namespace Kingdee.BOS.SyveDor.Util
                                 // Numeric text is parsed and Mod runs again on the parsed value;
                                 // text that does not parse is an error.
                                 var variant = new Variant();
-                                bool flag2 = right.IsNumeric(variant);
-                                if (flag2)
+                                bool rightNumeric = right.IsNumeric(variant);
+                                if (rightNumeric)
                                 {
                                     Mod(left, variant, result);
                                     return;
