@@ -20,8 +20,8 @@ namespace Kingdee.BOS.SyveDor.Util
             }
             else
             {
-                bool flag2 = right.GetVt() == 10;
-                if (flag2)
+                bool rightIsText = right.GetVt() == 10;
+                if (rightIsText)
                 {
                     // Two text values that are not both numeric are joined left then right.
                     result.SetObject(left.ToString() + (string)right.GetValue(), 10);
@@ -48,8 +48,8 @@ namespace Kingdee.BOS.SyveDor.Util
             }
             else
             {
-                bool flag2 = right.GetVt() == 10;
-                if (flag2)
+                bool rightIsString = right.GetVt() == 10;
+                if (rightIsString)
                 {
                     // Every occurrence of the right text is removed from the left, so "abcab" -
                     // "ab" gives "c".
