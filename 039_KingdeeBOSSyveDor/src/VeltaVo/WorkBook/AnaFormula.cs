@@ -138,10 +138,10 @@ namespace VeltaVo.WorkBook
 			ArrayList arrayList = new ArrayList();
 			foreach (string text in this.msWordList)
 			{
-				string text2 = text.Trim();
-				if (text2.Length > 0)
+				string trimmedText = text.Trim();
+				if (trimmedText.Length > 0)
 				{
-					arrayList.Add(text2);
+					arrayList.Add(trimmedText);
 				}
 			}
 			return arrayList;
