@@ -26,7 +26,7 @@ namespace Kingdee.BOS.Package.ProductModel
             if (targetPath.StartsWith(basePath + pathSplit, StringComparison.Ordinal))
             {
                 StringBuilder builder2 = new StringBuilder();
-                for (int num2 = 0; num2 < i; num2++)
+                for (int level = 0; level < i; level++)
                 {
                     builder2.Append(string.Concat("..", pathSplit.ToString()));
                 }
