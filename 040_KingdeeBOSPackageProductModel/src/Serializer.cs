@@ -111,24 +111,24 @@ namespace Kingdee.BOS.Package.ProductModel
 
         public static object ReadXmlToObject(Type type, string xmlfile)
         {
-            object obj2 = null;
+            object loadedObject = null;
             XmlSerializer serializer = new XmlSerializer(type);
             using (XmlReader reader = XmlReader.Create(xmlfile))
             {
-                obj2 = serializer.Deserialize(reader);
+                loadedObject = serializer.Deserialize(reader);
             }
-            return obj2;
+            return loadedObject;
         }
 
         public static object ReadXmlToObject(Type type, Stream stream)
         {
-            object obj2 = null;
+            object readObject = null;
             XmlSerializer serializer = new XmlSerializer(type);
             using (XmlReader reader = XmlReader.Create(stream))
             {
-                obj2 = serializer.Deserialize(reader);
+                readObject = serializer.Deserialize(reader);
             }
-            return obj2;
+            return readObject;
         }
 
         public static bool MergeXml(string source, string target)
@@ -157,22 +157,22 @@ namespace Kingdee.BOS.Package.ProductModel
                     result.AppendLine(string.Format("Begin to merge node:{0}", infor.Condition));
                     try
                     {
-                        bool flag2;
-                        bool flag3;
+                        bool nodeMerged;
+                        bool nodeDeleted;
                         if ((infor.OpeType == ActionType.AddOrUpdate) || (infor.OpeType == ActionType.Add))
                         {
-                            flag2 = AddOrUpdateNode(sDoc, tDoc, infor);
-                            flag = flag2 || flag;
-                            if (flag2 && (result != null))
+                            nodeMerged = AddOrUpdateNode(sDoc, tDoc, infor);
+                            flag = nodeMerged || flag;
+                            if (nodeMerged && (result != null))
                             {
                                 result.AppendLine(string.Format("{0} node:{1}", infor.OpeType, infor.Condition));
                             }
                         }
                         else
                         {
-                            flag3 = DeleteNode(tDoc, infor);
-                            flag = flag3 || flag;
-                            if (flag3 && (result != null))
+                            nodeDeleted = DeleteNode(tDoc, infor);
+                            flag = nodeDeleted || flag;
+                            if (nodeDeleted && (result != null))
                             {
                                 result.AppendLine(string.Format("{0} node:{1}", infor.OpeType, infor.Condition));
                             }
@@ -215,7 +215,7 @@ namespace Kingdee.BOS.Package.ProductModel
                 throw new Exception(string.Format("Can't find out the source node {0}", item.Condition));
             }
             XmlNode node3 = FindNode(dest, item.Condition);
-            bool flag2 = false;
+            bool nodeAppended = false;
             if (node3 == null)
             {
                 XmlNode parentNode = FindNode(dest, item.ParentNode);
@@ -225,9 +225,9 @@ namespace Kingdee.BOS.Package.ProductModel
                 }
                 node3 = parentNode.AppendChild(dest.CreateNode(XmlNodeType.Element, node.Name, node.NamespaceURI));
                 sameNode = true;
-                flag2 = true;
+                nodeAppended = true;
             }
-            if (!flag2 && !string.IsNullOrWhiteSpace(item.OpeCondition))
+            if (!nodeAppended && !string.IsNullOrWhiteSpace(item.OpeCondition))
             {
                 XmlNode node5 = FindNode(dest, item.OpeCondition);
                 if (node5 == null)
@@ -235,7 +235,7 @@ namespace Kingdee.BOS.Package.ProductModel
                     return sameNode;
                 }
             }
-            if (flag2 || (item.OpeType == ActionType.AddOrUpdate))
+            if (nodeAppended || (item.OpeType == ActionType.AddOrUpdate))
             {
                 sameNode = MergeNodeAttribute(node, node3, dest) || sameNode;
                 if (!string.Equals(node3.InnerXml, node.InnerXml, StringComparison.CurrentCultureIgnoreCase))
