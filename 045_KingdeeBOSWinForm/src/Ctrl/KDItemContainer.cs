@@ -449,18 +449,18 @@ namespace Kingdee.BOS.WinForm.Ctrl
 				}
 			}
 			// With a frame, one pixel on each side is kept free for the border line.
-			int num2 = this.drawControlFrame ? (base.Width - 2) : base.Width;
+			int usableRight = this.drawControlFrame ? (base.Width - 2) : base.Width;
 			if (this.control2 != null)
 			{
-				int num3 = num2 - this.control2.Width;
+				int control2Left = usableRight - this.control2.Width;
 				// The secondary control keeps its width only while it doesn't overlap the caption.
 				// Example: usable width 300, label 110, control2 width 250 gives 50, so X is
 				// clamped to 110 and the width shrinks to 190.
-				bounds2.X = ((num3 < num) ? num : num3);
-				bounds2.Width = num2 - bounds2.X;
+				bounds2.X = ((control2Left < num) ? num : control2Left);
+				bounds2.Width = usableRight - bounds2.X;
 				// The main control ends before the secondary one, with three pixels of gap when
 				// framed (room for both frame lines) or one otherwise.
-				num2 = (this.drawControlFrame ? (bounds2.Left - 3) : (bounds2.Left - 1));
+				usableRight = (this.drawControlFrame ? (bounds2.Left - 3) : (bounds2.Left - 1));
 			}
 			if (this.control != null)
 			{
@@ -468,31 +468,31 @@ namespace Kingdee.BOS.WinForm.Ctrl
 				// A strip of 30 pixels is always kept to the right of the main control. Example:
 				// usable width 298 and label 110 give a width of 158. If the strip would leave a
 				// negative width, the width is clamped to 0.
-				int num4 = num2 - num - 30;
-				if (num4 < 0)
+				int controlWidth = usableRight - num - 30;
+				if (controlWidth < 0)
 				{
-					num4 = 0;
+					controlWidth = 0;
 				}
-				bounds.Width = num4;
+				bounds.Width = controlWidth;
 			}
 			if (!this.autoHeight)
 			{
 				int y;
-				int num5;
+				int controlHeight;
 				if (this.borderStyle == BorderType.Bounds || this.drawControlFrame)
 				{
 					y = 1;
-					num5 = base.Height - 2;
+					controlHeight = base.Height - 2;
 				}
 				else
 				{
 					y = 0;
-					num5 = base.Height;
+					controlHeight = base.Height;
 				}
 				bounds.Y = y;
-				bounds.Height = num5;
+				bounds.Height = controlHeight;
 				bounds2.Y = y;
-				bounds2.Height = num5;
+				bounds2.Height = controlHeight;
 			}
 			else
 			{
@@ -546,9 +546,9 @@ namespace Kingdee.BOS.WinForm.Ctrl
 			{
 				// The caption is aligned to the first child's vertical extent, so it lines up with
 				// the editor text rather than the full container height.
-				int num2 = this.drawControlFrame ? this.Controls[0].Bounds.Bottom : (this.Controls[0].Bounds.Bottom - 1);
-				rectangle.Y = num2 - this.Controls[0].Height;
-				rectangle.Height = num2 - rectangle.Y;
+				int captionBottom = this.drawControlFrame ? this.Controls[0].Bounds.Bottom : (this.Controls[0].Bounds.Bottom - 1);
+				rectangle.Y = captionBottom - this.Controls[0].Height;
+				rectangle.Height = captionBottom - rectangle.Y;
 				rectangle.Width -= 6;
 				// Bottom-aligned text is raised one pixel so it does not sit on the frame or
 				// underline.
@@ -561,21 +561,21 @@ namespace Kingdee.BOS.WinForm.Ctrl
 				{
 					// The separator between caption and editor is drawn one pixel left of the
 					// first child.
-					int num3 = this.Controls[0].Bounds.Left - 1;
-					graphics.DrawLine(this.linePen, num3, 0, num3, base.Height);
+					int separatorX = this.Controls[0].Bounds.Left - 1;
+					graphics.DrawLine(this.linePen, separatorX, 0, separatorX, base.Height);
 				}
 			}
 			else if (this.borderStyle == BorderType.UnderLine && this.Controls.Count > 0)
 			{
-				int num4 = this.drawControlFrame ? this.Controls[0].Bounds.Bottom : (this.Controls[0].Bounds.Bottom - 1);
-				rectangle.Y = num4 - this.Controls[0].Height;
-				rectangle.Height = num4 - rectangle.Y;
+				int underlineY = this.drawControlFrame ? this.Controls[0].Bounds.Bottom : (this.Controls[0].Bounds.Bottom - 1);
+				rectangle.Y = underlineY - this.Controls[0].Height;
+				rectangle.Height = underlineY - rectangle.Y;
 				if ((this.textFormat & TextFormatFlags.Bottom) != TextFormatFlags.Default)
 				{
 					rectangle.Height--;
 				}
 				TextRenderer.DrawText(e.Graphics, this.LabelText, this.Font, rectangle, this.ForeColor, this.textFormat);
-				graphics.DrawLine(this.linePen, this.ClientRectangle.X + 2, num4, this.ClientRectangle.X + num, num4);
+				graphics.DrawLine(this.linePen, this.ClientRectangle.X + 2, underlineY, this.ClientRectangle.X + num, underlineY);
 			}
 			if (this.drawControlFrame)
 			{
@@ -691,8 +691,8 @@ namespace Kingdee.BOS.WinForm.Ctrl
 				}
 				if (this.control != null)
 				{
-					int num2 = this.control.Bounds.Left - 2;
-					if (e.X >= num2 - 1 && e.X <= num2 + 1)
+					int controlGripX = this.control.Bounds.Left - 2;
+					if (e.X >= controlGripX - 1 && e.X <= controlGripX + 1)
 					{
 						base.Capture = true;
 						this.operatorType = KDItemContainer.DragOperatorType.LabelWidth;
@@ -731,16 +731,16 @@ namespace Kingdee.BOS.WinForm.Ctrl
 			{
 				if (this.control2 != null)
 				{
-					int num2 = this.control2.Bounds.Left - 2;
-					if (e.X >= num2 - 1 && e.X <= num2 + 1)
+					int control2HoverX = this.control2.Bounds.Left - 2;
+					if (e.X >= control2HoverX - 1 && e.X <= control2HoverX + 1)
 					{
 						cursor = Cursors.SizeWE;
 					}
 				}
 				if (this.control != null)
 				{
-					int num3 = this.control.Bounds.Left - 2;
-					if (e.X >= num3 - 1 && e.X <= num3 + 1)
+					int controlHoverX = this.control.Bounds.Left - 2;
+					if (e.X >= controlHoverX - 1 && e.X <= controlHoverX + 1)
 					{
 						cursor = Cursors.SizeWE;
 					}
