@@ -57,26 +57,26 @@ namespace Kingdee.BOS.WinForm.Ctrl
             add
             {
                 NodeCheckedChangedHandler obj = this.bs;
-                NodeCheckedChangedHandler value2;
+                NodeCheckedChangedHandler seenHandlers;
                 do
                 {
-                    value2 = obj;
-                    NodeCheckedChangedHandler value3 = (NodeCheckedChangedHandler)System.Delegate.Combine(value2, value);
-                    obj = System.Threading.Interlocked.CompareExchange<NodeCheckedChangedHandler>(ref this.bs, value3, value2);
+                    seenHandlers = obj;
+                    NodeCheckedChangedHandler combinedHandlers = (NodeCheckedChangedHandler)System.Delegate.Combine(seenHandlers, value);
+                    obj = System.Threading.Interlocked.CompareExchange<NodeCheckedChangedHandler>(ref this.bs, combinedHandlers, seenHandlers);
                 }
-                while (obj != value2);
+                while (obj != seenHandlers);
             }
             remove
             {
                 NodeCheckedChangedHandler obj = this.bs;
-                NodeCheckedChangedHandler value2;
+                NodeCheckedChangedHandler currentHandlers;
                 do
                 {
-                    value2 = obj;
-                    NodeCheckedChangedHandler value3 = (NodeCheckedChangedHandler)System.Delegate.Remove(value2, value);
-                    obj = System.Threading.Interlocked.CompareExchange<NodeCheckedChangedHandler>(ref this.bs, value3, value2);
+                    currentHandlers = obj;
+                    NodeCheckedChangedHandler remainingHandlers = (NodeCheckedChangedHandler)System.Delegate.Remove(currentHandlers, value);
+                    obj = System.Threading.Interlocked.CompareExchange<NodeCheckedChangedHandler>(ref this.bs, remainingHandlers, currentHandlers);
                 }
-                while (obj != value2);
+                while (obj != currentHandlers);
             }
         }
 
