@@ -116,10 +116,10 @@ namespace Kingdee.BOS.WinForm
 				// to the buttons' minimum width, otherwise to at least 150. Height is fixed at
 				// 150.
 				kdMsgBox.Width = bytes.Length * 9 + 10;
-				int num2 = KDLargeMessageBox.MinWidth(kdMsgBox, buttons);
-				if (kdMsgBox.Width < num2)
+				int buttonsMinWidth = KDLargeMessageBox.MinWidth(kdMsgBox, buttons);
+				if (kdMsgBox.Width < buttonsMinWidth)
 				{
-					kdMsgBox.Width = num2;
+					kdMsgBox.Width = buttonsMinWidth;
 				}
 				else if (kdMsgBox.Width < 150)
 				{
