@@ -542,8 +542,8 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.DynamicModel
             List<KDDynamicDimensionDataGroup> list = new List<KDDynamicDimensionDataGroup>();
             for (int col = startCell; col <= endCellCol; col++)
             {
-                KDDynamicDimensionDataGroup list2 = GetDimensionData(col);
-                list.Add(list2);
+                KDDynamicDimensionDataGroup columnGroup = GetDimensionData(col);
+                list.Add(columnGroup);
             }
             return list;
         }
@@ -594,8 +594,8 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.DynamicModel
             List<KDDynamicDimensionDataGroup> list = new List<KDDynamicDimensionDataGroup>();
             for (int col = startCol; col <= endCol; col++)
             {
-                KDDynamicDimensionDataGroup list2 = GetDimensionData(col);
-                list.Add(list2);
+                KDDynamicDimensionDataGroup dimensionGroup = GetDimensionData(col);
+                list.Add(dimensionGroup);
             }
             return list;
         }
