@@ -18,38 +18,38 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl
 			var flag = true;
 			if (currWorkBook.Selection != null)
 			{
-				var text = cmbHorizontalAlign.SelectedItem == null ? "" : cmbHorizontalAlign.SelectedItem.ToString();
-				var text2 = cmbVerticalAlign.SelectedItem == null ? "" : cmbVerticalAlign.SelectedItem.ToString();
+				var horizontalCaption = cmbHorizontalAlign.SelectedItem == null ? "" : cmbHorizontalAlign.SelectedItem.ToString();
+				var verticalCaption = cmbVerticalAlign.SelectedItem == null ? "" : cmbVerticalAlign.SelectedItem.ToString();
 				// Text is compared with the localized captions, so these strings must match the
 				// ones used to fill the combos. A caption that matches nothing leaves newDctHAlign
 				// unchanged.
-				if (text == ResManager.LoadKDString("常规", "002417030020417", SubSystemType.BOS, new object[0]))
+				if (horizontalCaption == ResManager.LoadKDString("常规", "002417030020417", SubSystemType.BOS, new object[0]))
 				{
 					newDctHAlign = currWorkBook.Selection.GetRangeNewProperty(GARTEDOREnums.enuHAlign.HorzAlignNormal);
 				}
-				else if (text == ResManager.LoadKDString("靠左", "002417030020482", SubSystemType.BOS, new object[0]))
+				else if (horizontalCaption == ResManager.LoadKDString("靠左", "002417030020482", SubSystemType.BOS, new object[0]))
 				{
 					newDctHAlign = currWorkBook.Selection.GetRangeNewProperty(GARTEDOREnums.enuHAlign.HorzAlignLeft);
 				}
-				else if (text == ResManager.LoadKDString("居中", "002417030020483", SubSystemType.BOS, new object[0]))
+				else if (horizontalCaption == ResManager.LoadKDString("居中", "002417030020483", SubSystemType.BOS, new object[0]))
 				{
 					newDctHAlign = currWorkBook.Selection.GetRangeNewProperty(GARTEDOREnums.enuHAlign.HorzAlignCenter);
 				}
-				else if (text == ResManager.LoadKDString("靠右", "002417030020484", SubSystemType.BOS, new object[0]))
+				else if (horizontalCaption == ResManager.LoadKDString("靠右", "002417030020484", SubSystemType.BOS, new object[0]))
 				{
 					newDctHAlign = currWorkBook.Selection.GetRangeNewProperty(GARTEDOREnums.enuHAlign.HorzAlignRight);
 				}
 				// As with horizontal alignment, an unmatched caption leaves newDctVAlign
 				// unchanged.
-				if (text2 == ResManager.LoadKDString("靠上", "002417030020485", SubSystemType.BOS, new object[0]))
+				if (verticalCaption == ResManager.LoadKDString("靠上", "002417030020485", SubSystemType.BOS, new object[0]))
 				{
 					newDctVAlign = currWorkBook.Selection.GetRangeNewProperty(GARTEDOREnums.enuVAlign.VertAlignTop);
 				}
-				else if (text2 == ResManager.LoadKDString("居中", "002417030020483", SubSystemType.BOS, new object[0]))
+				else if (verticalCaption == ResManager.LoadKDString("居中", "002417030020483", SubSystemType.BOS, new object[0]))
 				{
 					newDctVAlign = currWorkBook.Selection.GetRangeNewProperty(GARTEDOREnums.enuVAlign.VertAlignCenter);
 				}
-				else if (text2 == ResManager.LoadKDString("靠下", "002417030020486", SubSystemType.BOS, new object[0]))
+				else if (verticalCaption == ResManager.LoadKDString("靠下", "002417030020486", SubSystemType.BOS, new object[0]))
 				{
 					newDctVAlign = currWorkBook.Selection.GetRangeNewProperty(GARTEDOREnums.enuVAlign.VertAlignBottom);
 				}
@@ -86,10 +86,9 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl
 				if (lstFontType.SelectedItem != null)
 				{
 					var selectedIndex = lstFontType.SelectedIndex;
-					var num2 = selectedIndex;
 					// The index follows the order of lstFontType: 0 is regular, 1 italic, 2 bold,
 					// and 3 bold italic. Any other index keeps the style regular.
-					switch (num2)
+					switch (selectedIndex)
 					{
 						case 0:
 							break;
@@ -163,43 +162,43 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl
 				// There is one dictionary per border line, in the order top, middle horizontal,
 				// bottom, left, middle vertical, right. GetRangeNewBorder takes them in that
 				// order. Each key carries its edge prefix, and the compound array is always null.
-				var dictionary = new Dictionary<string, object>();
-				var dictionary2 = new Dictionary<string, object>();
-				var dictionary3 = new Dictionary<string, object>();
-				var dictionary4 = new Dictionary<string, object>();
-				var dictionary5 = new Dictionary<string, object>();
-				var dictionary6 = new Dictionary<string, object>();
-				dictionary.Add("HTopColor", hTopColor);
-				dictionary.Add("HTopWidth", hTopWidth);
-				dictionary.Add("HTopDashStyle", hTopDashStyle);
-				dictionary.Add("HTopVisible", blnHBorderTop);
-				dictionary.Add("HTopCompoundArray", null);
-				dictionary2.Add("HMidColor", hMidColor);
-				dictionary2.Add("HMidWidth", hMidWidth);
-				dictionary2.Add("HMidDashStyle", hMidDashStyle);
-				dictionary2.Add("HMidVisible", blnHBorderMid);
-				dictionary2.Add("HMidCompoundArray", null);
-				dictionary3.Add("HBottomColor", hBottomColor);
-				dictionary3.Add("HBottomWidth", hBottomWidth);
-				dictionary3.Add("HBottomDashStyle", hBottomDashStyle);
-				dictionary3.Add("HBottomVisible", blnHBorderBottom);
-				dictionary3.Add("HBottomCompoundArray", null);
-				dictionary4.Add("VLeftColor", vLeftColor);
-				dictionary4.Add("VLeftWidth", vLeftWidth);
-				dictionary4.Add("VLeftDashStyle", vLeftDashStyle);
-				dictionary4.Add("VLeftVisible", blnVBorderLeft);
-				dictionary4.Add("VLeftCompoundArray", null);
-				dictionary5.Add("VMidColor", vMidColor);
-				dictionary5.Add("VMidWidth", vMidWidth);
-				dictionary5.Add("VMidDashStyle", vMidDashStyle);
-				dictionary5.Add("VMidVisible", blnVBorderMid);
-				dictionary5.Add("VMidCompoundArray", null);
-				dictionary6.Add("VRightColor", vRightColor);
-				dictionary6.Add("VRightWidth", vRightWidth);
-				dictionary6.Add("VRightDashStyle", vRightDashStyle);
-				dictionary6.Add("VRightVisible", blnVBorderRight);
-				dictionary6.Add("VRightCompoundArray", null);
-				newDctBorder = currWorkBook.Selection.GetRangeNewBorder(dictionary, dictionary2, dictionary3, dictionary4, dictionary5, dictionary6);
+				var hTopBorder = new Dictionary<string, object>();
+				var hMidBorder = new Dictionary<string, object>();
+				var hBottomBorder = new Dictionary<string, object>();
+				var vLeftBorder = new Dictionary<string, object>();
+				var vMidBorder = new Dictionary<string, object>();
+				var vRightBorder = new Dictionary<string, object>();
+				hTopBorder.Add("HTopColor", hTopColor);
+				hTopBorder.Add("HTopWidth", hTopWidth);
+				hTopBorder.Add("HTopDashStyle", hTopDashStyle);
+				hTopBorder.Add("HTopVisible", blnHBorderTop);
+				hTopBorder.Add("HTopCompoundArray", null);
+				hMidBorder.Add("HMidColor", hMidColor);
+				hMidBorder.Add("HMidWidth", hMidWidth);
+				hMidBorder.Add("HMidDashStyle", hMidDashStyle);
+				hMidBorder.Add("HMidVisible", blnHBorderMid);
+				hMidBorder.Add("HMidCompoundArray", null);
+				hBottomBorder.Add("HBottomColor", hBottomColor);
+				hBottomBorder.Add("HBottomWidth", hBottomWidth);
+				hBottomBorder.Add("HBottomDashStyle", hBottomDashStyle);
+				hBottomBorder.Add("HBottomVisible", blnHBorderBottom);
+				hBottomBorder.Add("HBottomCompoundArray", null);
+				vLeftBorder.Add("VLeftColor", vLeftColor);
+				vLeftBorder.Add("VLeftWidth", vLeftWidth);
+				vLeftBorder.Add("VLeftDashStyle", vLeftDashStyle);
+				vLeftBorder.Add("VLeftVisible", blnVBorderLeft);
+				vLeftBorder.Add("VLeftCompoundArray", null);
+				vMidBorder.Add("VMidColor", vMidColor);
+				vMidBorder.Add("VMidWidth", vMidWidth);
+				vMidBorder.Add("VMidDashStyle", vMidDashStyle);
+				vMidBorder.Add("VMidVisible", blnVBorderMid);
+				vMidBorder.Add("VMidCompoundArray", null);
+				vRightBorder.Add("VRightColor", vRightColor);
+				vRightBorder.Add("VRightWidth", vRightWidth);
+				vRightBorder.Add("VRightDashStyle", vRightDashStyle);
+				vRightBorder.Add("VRightVisible", blnVBorderRight);
+				vRightBorder.Add("VRightCompoundArray", null);
+				newDctBorder = currWorkBook.Selection.GetRangeNewBorder(hTopBorder, hMidBorder, hBottomBorder, vLeftBorder, vMidBorder, vRightBorder);
 			}
 			return flag;
 		}
@@ -468,18 +467,18 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl
 		{
 			var text = "0";
 			int num;
-			var text2 = "";
+			var integerSample = "";
 			// The formatter is cleared first, so a failed rebuild never leaves a stale pattern.
 			strExampleFormater = "";
 			if (chkUseThousand.Checked)
 			{
-				text2 = "1,234";
+				integerSample = "1,234";
 			}
 			else
 			{
-				text2 = "1234";
+				integerSample = "1234";
 			}
-			var text3 = text2;
+			var negativeSample = integerSample;
 			// If parsing fails, num becomes 0 and the sample has no decimals.
 			int.TryParse(txtDigits.EditValue.ToString().Trim(), out num);
 			if (num > 0)
@@ -487,12 +486,12 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl
 				// Adds the last num characters of strNumberSample as the decimal part. For
 				// example, 2 digits gives "1234." plus the last two characters of the sample. This
 				// assumes num is no larger than strNumberSample.Length.
-				text3 = text2 + "." + strNumberSample.Substring(strNumberSample.Length - num);
+				negativeSample = integerSample + "." + strNumberSample.Substring(strNumberSample.Length - num);
 			}
-			lstViewNegative.Items[0].Text = "(" + text3 + ")";
-			lstViewNegative.Items[1].Text = "(" + text3 + ")";
-			lstViewNegative.Items[2].Text = "-" + text3;
-			lstViewNegative.Items[3].Text = "-" + text3;
+			lstViewNegative.Items[0].Text = "(" + negativeSample + ")";
+			lstViewNegative.Items[1].Text = "(" + negativeSample + ")";
+			lstViewNegative.Items[2].Text = "-" + negativeSample;
+			lstViewNegative.Items[3].Text = "-" + negativeSample;
 			if (chkUseThousand.Checked)
 			{
 				if (num > 0)
@@ -518,20 +517,20 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl
 			lstViewNegative.Items[1].ForeColor = Color.Black;
 			lstViewNegative.Items[2].ForeColor = Color.Black;
 			lstViewNegative.Items[3].ForeColor = Color.Red;
-			var num2 = default(double);
-			blnParseOK = double.TryParse(strExampleValue, out num2);
+			var exampleNumber = default(double);
+			blnParseOK = double.TryParse(strExampleValue, out exampleNumber);
 			if (blnParseOK)
 			{
-				var text4 = string.Format(strExampleFormater, num2);
+				var exampleText = string.Format(strExampleFormater, exampleNumber);
 				// The negative-style list is read only for items 0 and 1, the bracketed ones. A
 				// negative example then loses its minus sign and is wrapped instead, so -1234.1
 				// with "{0:0.00}" becomes "(1234.10)". The red colour of items 0 and 3 is not
 				// carried to lblExample.
-				if (num2 < 0.0 && (lstViewNegative.Items[0].Selected || lstViewNegative.Items[1].Selected))
+				if (exampleNumber < 0.0 && (lstViewNegative.Items[0].Selected || lstViewNegative.Items[1].Selected))
 				{
-					text4 = "(" + text4.Replace("-", "") + ")";
+					exampleText = "(" + exampleText.Replace("-", "") + ")";
 				}
-				lblExample.Text = text4;
+				lblExample.Text = exampleText;
 			}
 			else
 			{
