@@ -112,10 +112,10 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl
                         this.txtDate.EditValue = (itemFormArr[3] == "0" ? ResManager.LoadKDString("当前", "002417030020233", SubSystemType.GARTEDOR) : itemFormArr[3]);
                         strRptItemDataTypeNumber = itemFormArr[4];
                     }
-                    DataTable dt2 = GetItemDataTypeInfoByNumber(strRptItemDataTypeNumber);
-                    if (dt2 != null && dt2.Rows.Count > 0)
+                    DataTable dataTypeTable = GetItemDataTypeInfoByNumber(strRptItemDataTypeNumber);
+                    if (dataTypeTable != null && dataTypeTable.Rows.Count > 0)
                     {
-                        this.btnRptItemDataType.EditValue = dt2.Rows[0]["FName"].ToString();
+                        this.btnRptItemDataType.EditValue = dataTypeTable.Rows[0]["FName"].ToString();
                     }
                 }
                 else
