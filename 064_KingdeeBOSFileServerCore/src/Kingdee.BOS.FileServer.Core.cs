@@ -692,11 +692,11 @@ namespace Kingdee.BOS.FileServer.Core.Utils
                         else if (zipEntry.Name.Contains("xl/worksheets/sheet") && zipEntry.Name.EndsWith(".xml"))
                         {
                             readStream = new StreamReader(zipFile.GetInputStream(zipEntry), Encoding.UTF8);
-                            string str2;
-                            while ((str2 = readStream.ReadLine()) != null)
+                            string xmlLine;
+                            while ((xmlLine = readStream.ReadLine()) != null)
                             {
                                 // <f>HYPERLINK
-                                if (str2.Contains("<f>HYPERLINK") || str2.Contains("<f ca=\"1\">IMPORTXML"))
+                                if (xmlLine.Contains("<f>HYPERLINK") || xmlLine.Contains("<f ca=\"1\">IMPORTXML"))
                                 {
                                     errMsg = ResManager.LoadKDString("文件包含命令，请修改后重新上传", "00215288000006707", SubSystemType.BOS);
                                     return false;
