@@ -397,7 +397,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
 		{
 			string text = string.Empty;
 			AssignResultApprovalType assignResultType = this.GetAssignResultType(null);
-			string text2 = string.Empty;
+			string billTypeFilter = string.Empty;
 			if (assignResultType != AssignResultApprovalType.None)
 			{
 				text = string.Format(" FApprovalType = '{0}' and ", (int)assignResultType);
@@ -408,25 +408,25 @@ namespace Kingdee.BOS.Workflow.PlugIns
 				string billTypeId = this.GetBillTypeId();
 				if (!string.IsNullOrWhiteSpace(billTypeId))
 				{
-					text2 = string.Format(" FObjectTypeId = '{0}' and (FBillType = '{1}' or FBillType=' ' )", objectTypeId, billTypeId.Replace("'", "''"));
+					billTypeFilter = string.Format(" FObjectTypeId = '{0}' and (FBillType = '{1}' or FBillType=' ' )", objectTypeId, billTypeId.Replace("'", "''"));
 				}
 				else
 				{
-					text2 = string.Format(" FObjectTypeId = '{0}' and  FBillType=' ' ", objectTypeId);
+					billTypeFilter = string.Format(" FObjectTypeId = '{0}' and  FBillType=' ' ", objectTypeId);
 				}
 			}
-			if (string.IsNullOrWhiteSpace(text2))
+			if (string.IsNullOrWhiteSpace(billTypeFilter))
 			{
-				text2 = string.Format(" FObjectTypeId = ' ' ", new object[0]);
+				billTypeFilter = string.Format(" FObjectTypeId = ' ' ", new object[0]);
 			}
 			else
 			{
-				text2 = string.Format(" (FObjectTypeId = ' ' or ({0}))", text2);
+				billTypeFilter = string.Format(" (FObjectTypeId = ' ' or ({0}))", billTypeFilter);
 			}
 			return string.Format("{0}{1} and (FIsPrivate='0' or (FIsPrivate='1' and FCreatorId = {2}))", new object[]
 			{
 				text,
-				text2,
+				billTypeFilter,
 				base.View.Context.UserId
 			});
 		}
@@ -709,8 +709,8 @@ namespace Kingdee.BOS.Workflow.PlugIns
 		private void AfterOpenNextPersonForm(FormResult e)
 		{
 			string text = GetAssignResult();
-			string text2 = ObjectUtils.Object2String(e.ReturnData);
-			if (ObjectUtils.IsNullOrEmptyOrWhiteSpace(text2) || ObjectUtils.IsNullOrEmptyOrWhiteSpace(text))
+			string returnData = ObjectUtils.Object2String(e.ReturnData);
+			if (ObjectUtils.IsNullOrEmptyOrWhiteSpace(returnData) || ObjectUtils.IsNullOrEmptyOrWhiteSpace(text))
 			{
 				return;
 			}
@@ -720,7 +720,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
 				// The reject dialog returns the serialized model as comma-separated hex bytes, for
 				// example "0A,FF" becomes the bytes 10 and 255. Consent results use the text
 				// serializer instead.
-				string[] array = text2.Split(new char[]
+				string[] array = returnData.Split(new char[]
 				{
 					','
 				});
@@ -735,7 +735,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
 			}
 			else
 			{
-				obj = WorkflowSerializer.Default.Deserialize<NextPersonModelList>(text2);
+				obj = WorkflowSerializer.Default.Deserialize<NextPersonModelList>(returnData);
 			}
 			m_nextHandlerWapper.SpecifyNextDealWithList[text].SetNextPersonModels(obj);
 			string nextActHandlerValue = GetNextActHandlerValue(text);
@@ -767,21 +767,21 @@ namespace Kingdee.BOS.Workflow.PlugIns
 			}
 			
 			List<Activity> availableNextActivities = m_nextHandlerWapper.SpecifyNextDealWithList[result].AvailableNextActivities;
-			Dictionary<int, string> dictionary2 = new Dictionary<int, string>();
+			Dictionary<int, string> activityNames = new Dictionary<int, string>();
 			foreach (Activity current in availableNextActivities)
 			{
-				dictionary2[current.ActivityId] = (string)current.DisplayName;
+				activityNames[current.ActivityId] = (string)current.DisplayName;
 			}
 			foreach (KeyValuePair<int, List<UserMember>> current2 in dictionary)
 			{
-				Dictionary<string, string> dictionary3 = new Dictionary<string, string>();
-				string text2 = DistinctUserMember(dictionary3, current2.Value);
+				Dictionary<string, string> distinctUsers = new Dictionary<string, string>();
+				string userNames = DistinctUserMember(distinctUsers, current2.Value);
 				// Activities missing from the available list, or with no distinct users, are left
 				// out. The text reads "[Activity]users;" for each activity, with the trailing
 				// semicolon trimmed.
-				if (!string.IsNullOrWhiteSpace(text2) && dictionary2.ContainsKey(current2.Key))
+				if (!string.IsNullOrWhiteSpace(userNames) && activityNames.ContainsKey(current2.Key))
 				{
-					text = string.Format("{0}[{1}]{2};", text, dictionary2[current2.Key], text2);
+					text = string.Format("{0}[{1}]{2};", text, activityNames[current2.Key], userNames);
 				}
 			}
 			return text.TrimEnd(new char[]
