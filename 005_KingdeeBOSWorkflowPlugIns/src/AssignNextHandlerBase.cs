@@ -653,10 +653,10 @@ namespace Kingdee.BOS.Workflow.PlugIns
                             Name = Convert.ToString(dynObj["Name"]),
                             ParticipantType = ""
                         };
-                        var obj1 = (DynamicObject)item["FBasePost"];
-                        if (obj1 != null)
+                        var basePost = (DynamicObject)item["FBasePost"];
+                        if (basePost != null)
                         {
-                            member1.PostId = Convert.ToInt32(obj1["Id"]);
+                            member1.PostId = Convert.ToInt32(basePost["Id"]);
                         }
                         userMemberList.Add(member1);
 
