@@ -177,9 +177,9 @@ namespace Kingdee.BOS.Workflow.PlugIns.Assignment
                 if (!string.IsNullOrWhiteSpace(this._messageId))
                 {
                     string routeId = route.Id;
-                    foreach (DynamicObject obj2 in route.Messages)
+                    foreach (DynamicObject messageObject in route.Messages)
                     {
-                        PassRoundMessage message = (PassRoundMessage)obj2;
+                        PassRoundMessage message = (PassRoundMessage)messageObject;
                         string messageId = message.MessageId;
                         dctMessageMap[messageId] = routeId;
                     }
