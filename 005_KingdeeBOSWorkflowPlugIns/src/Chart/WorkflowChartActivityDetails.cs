@@ -106,10 +106,10 @@ namespace Kingdee.BOS.Workflow.PlugIns.Chart
                     TreeNode treeNode2 = null;
                     // The display name is looked up by the user's locale LCID.
                     string text = item.DisplayName[View.Context.UserLocale.LCID];
-                    string text2 = item.ActionEventId.ToString();
+                    string actionEventId = item.ActionEventId.ToString();
                     treeNode2 = new TreeNode
                     {
-                        id = text2,
+                        id = actionEventId,
                         text = text
                     };
                     treeNode.children.Add(treeNode2);
@@ -230,9 +230,9 @@ namespace Kingdee.BOS.Workflow.PlugIns.Chart
             // follow the service's row order.
             List<IGrouping<string, ChartActionInfo>> nonRepeatedActInstIds = (from n in _completedApprovalInfo
                                                                               group n by n.ActInstId).ToList();
-            // num2 is the grid row index across all groups. The row for group i, item j sits at
-            // num2, not at j.
-            int num2 = 0;
+            // gridRow is the grid row index across all groups. The row for group i, item j sits at
+            // gridRow, not at j.
+            int gridRow = 0;
             for (int i = 0; i < nonRepeatedActInstIds.Count; i++)
             {
                 List<ChartActionInfo> list = _completedApprovalInfo.FindAll((ChartActionInfo n) => n.ActInstId == nonRepeatedActInstIds[i].Key);
@@ -244,19 +244,19 @@ namespace Kingdee.BOS.Workflow.PlugIns.Chart
                     // later rows leave those cells empty.
                     if (j == 0)
                     {
-                        View.Model.SetItemValueByID("FAppSequenceNum", string.Format(ResManager.LoadKDString("第{0}次实例：", "002525030016594", SubSystemType.BOS), i + 1), num2);
-                        View.Model.SetItemValueByID("FCompletedTttle", chartActionInfo.Title, num2);
+                        View.Model.SetItemValueByID("FAppSequenceNum", string.Format(ResManager.LoadKDString("第{0}次实例：", "002525030016594", SubSystemType.BOS), i + 1), gridRow);
+                        View.Model.SetItemValueByID("FCompletedTttle", chartActionInfo.Title, gridRow);
                     }
                     // A null completion time, such as an approval not yet done, is stored as null;
                     // only a present value is converted to the user's zone.
                     DateTime? completeTime = ((!chartActionInfo.CompleteTime.HasValue) ? chartActionInfo.CompleteTime : new DateTime?(View.Context.SystemTimeZone.ConvertTime(chartActionInfo.CompleteTime.Value, View.Context.CurrentUserTimeZone)));
-                    View.Model.SetItemValueByID("FCompletedReceivers", Convert.ToInt32(chartActionInfo.Receivers), num2);
-                    View.Model.SetItemValueByID("FCompletedActionResult", chartActionInfo.ActionResult, num2);
-                    View.Model.SetItemValueByID("FCompletedDisPosition", chartActionInfo.DisPosition, num2);
-                    View.Model.SetItemValueByID("FApprovalReceiveTime", View.Context.SystemTimeZone.ConvertTime(chartActionInfo.ReceiveTime, View.Context.CurrentUserTimeZone), num2);
-                    View.Model.SetItemValueByID("FApprovalCompleteTime", completeTime, num2);
-                    View.Model.SetItemValueByID("FReceiverName", chartActionInfo.ReceiverName, num2);
-                    num2++;
+                    View.Model.SetItemValueByID("FCompletedReceivers", Convert.ToInt32(chartActionInfo.Receivers), gridRow);
+                    View.Model.SetItemValueByID("FCompletedActionResult", chartActionInfo.ActionResult, gridRow);
+                    View.Model.SetItemValueByID("FCompletedDisPosition", chartActionInfo.DisPosition, gridRow);
+                    View.Model.SetItemValueByID("FApprovalReceiveTime", View.Context.SystemTimeZone.ConvertTime(chartActionInfo.ReceiveTime, View.Context.CurrentUserTimeZone), gridRow);
+                    View.Model.SetItemValueByID("FApprovalCompleteTime", completeTime, gridRow);
+                    View.Model.SetItemValueByID("FReceiverName", chartActionInfo.ReceiverName, gridRow);
+                    gridRow++;
                 }
             }
         }
