@@ -793,28 +793,28 @@ td,th {
                     if (formResult.ReturnData != null)
                     {
                         List<object> list = formResult.ReturnData as List<object>;
-                        List<long> list2 = new List<long>();
+                        List<long> chosenReceiverIds = new List<long>();
                         // The first returned element, when it is a list of user ids, holds the
                         // chosen receivers; otherwise resume goes on with an empty list, which is
                         // the direct-resume path.
                         if (list != null && list.Count > 0 && list[0] is List<long>)
                         {
-                            list2 = (List<long>)list[0];
+                            chosenReceiverIds = (List<long>)list[0];
                         }
-                        if (list2 != null && list2.Count > 0)
+                        if (chosenReceiverIds != null && chosenReceiverIds.Count > 0)
                         {
                             foreach (ProcInstAssign item in procInstAssigns)
                             {
                                 // Each no-participant instance gets the chosen receivers as
                                 // handlers of the activity that failed.
-                                GetNextActHandler(item, list2);
+                                GetNextActHandler(item, chosenReceiverIds);
                             }
                         }
-                        DoChangeProcInstStatus(view, procInstAssigns, procInstStatusArgs, list2);
+                        DoChangeProcInstStatus(view, procInstAssigns, procInstStatusArgs, chosenReceiverIds);
                         IAssignmentService service = ServiceFactory.GetService<IAssignmentService>(view.Context);
                         // The forward log is written for all selected instances, after the status
                         // change.
-                        service.WriteAssignmentForwardLog(view.Context, procInsts, list2);
+                        service.WriteAssignmentForwardLog(view.Context, procInsts, chosenReceiverIds);
                     }
                 });
 
