@@ -151,27 +151,27 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 
                     if (!text.IsNullOrEmptyOrWhiteSpace() && flag)
                     {
-                        var text2 = string.Empty;
+                        var plugInDirectory = string.Empty;
                         // Under IIS the plug-in directory is taken from the calling assembly's
                         // location; CodeBase is a file URI, so it goes through Uri to get a local
                         // path.
                         if (HostingEnvironment.IsHosted)
                         {
                             var executingAssembly = Assembly.GetCallingAssembly();
-                            var text3 = Path.GetDirectoryName(executingAssembly.CodeBase);
-                            if (!text3.IsNullOrEmptyOrWhiteSpace())
+                            var assemblyDirectory = Path.GetDirectoryName(executingAssembly.CodeBase);
+                            if (!assemblyDirectory.IsNullOrEmptyOrWhiteSpace())
                             {
-                                var uri = new Uri(text3);
+                                var uri = new Uri(assemblyDirectory);
                                 var directoryInfo = new DirectoryInfo(uri.LocalPath);
-                                text2 = directoryInfo.FullName;
+                                plugInDirectory = directoryInfo.FullName;
                             }
                         }
 
-                        if (text2.IsNullOrEmptyOrWhiteSpace())
+                        if (plugInDirectory.IsNullOrEmptyOrWhiteSpace())
                         {
                             // Fallback when not hosted or no directory was found: the "Bin" folder
                             // under the application base directory.
-                            text2 = Path.Combine(new[] { AppDomain.CurrentDomain.BaseDirectory + "Bin" });
+                            plugInDirectory = Path.Combine(new[] { AppDomain.CurrentDomain.BaseDirectory + "Bin" });
                         }
 
                         // Configuration is "ClassName,AssemblyName", e.g. "A.B.MyPlugIn, MyLib"
@@ -181,7 +181,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
                         _plugInAssemblyName = string.Empty;
                         if (array.Length > 1)
                         {
-                            _plugInAssemblyName = text2 + "\\" + array[1].Trim() + ".dll";
+                            _plugInAssemblyName = plugInDirectory + "\\" + array[1].Trim() + ".dll";
                         }
 
                         _extensionPlugInClasName = array[0];
