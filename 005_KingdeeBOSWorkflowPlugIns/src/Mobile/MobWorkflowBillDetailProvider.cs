@@ -1238,17 +1238,17 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
                         if (!string.IsNullOrWhiteSpace(attID))
                         {
                             var dbId = this.Context != null ? (this.Context.DBId ?? string.Empty) : string.Empty;
-                            var item2 = new JSONObject();
-                            item2["attid"] = attID;
-                            item2["height"] = 100;
-                            item2["width"] = 100;
+                            var imgAttachment = new JSONObject();
+                            imgAttachment["attid"] = attID;
+                            imgAttachment["height"] = 100;
+                            imgAttachment["width"] = 100;
 
                             //图片附件
-                            item2["name"] = attName;
-                            item2["extdoc"] = type;
-                            item2["url"] =
+                            imgAttachment["name"] = attName;
+                            imgAttachment["extdoc"] = type;
+                            imgAttachment["url"] =
                                 string.Format("../xmobile/XMobileAttachmentHandler.ashx?method=goImageURL&attid={0}&dbid={1}", attID, dbId);
-                            ImgAttachmentList.Add(item2);
+                            ImgAttachmentList.Add(imgAttachment);
                         }
                     }
                     else
