@@ -430,10 +430,10 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
             List<string> list = new List<string>();
             foreach (DynamicObject dynamicObject in array)
             {
-                DynamicObject dynamicObject2 = new DynamicObject(field.RefEntityDynamicObjectType);
-                dynamicObjectCollection.Add(dynamicObject2);
-                field.RefIDDynamicProperty.SetValue(dynamicObject2, dynamicObject[0]);
-                field.DynamicProperty.SetValue(dynamicObject2, dynamicObject);
+                DynamicObject refRow = new DynamicObject(field.RefEntityDynamicObjectType);
+                dynamicObjectCollection.Add(refRow);
+                field.RefIDDynamicProperty.SetValue(refRow, dynamicObject[0]);
+                field.DynamicProperty.SetValue(refRow, dynamicObject);
                 // Names are added once each, so two receivers who share a name appear a single
                 // time in the display text even though both are kept as separate rows.
                 if (DynamicObjectUtils.Contains(dynamicObject, "Name") && !ObjectUtils.IsNullOrEmpty(dynamicObject["Name"]) && !list.Contains(Convert.ToString(dynamicObject["Name"])))
