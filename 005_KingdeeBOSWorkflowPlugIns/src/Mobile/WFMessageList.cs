@@ -722,17 +722,17 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
                         // A known type is updated in place, so the options keep their first-seen
                         // order. A new type is appended. Example: a type with DocCount 3 gets name
                         // "Name（3）" and value "Name".
-                        var obj11 = columnMenuOptions.FirstOrDefault(c => ((JSONObject)c)["id"].Equals(id)) as JSONObject;
-                        if (obj11 == null)
+                        var columnOption = columnMenuOptions.FirstOrDefault(c => ((JSONObject)c)["id"].Equals(id)) as JSONObject;
+                        if (columnOption == null)
                         {
                             obj = AddColumnMenuOptions(id, value, name, id.Equals(selecetId));
                             columnMenuOptions.Add(obj);
                         }
                         else
                         {
-                            obj11["name"] = value;
-                            obj11["value"] = name;
-                            obj11["selected"] = id.Equals(selecetId);
+                            columnOption["name"] = value;
+                            columnOption["value"] = name;
+                            columnOption["selected"] = id.Equals(selecetId);
                         }
 
                     }
