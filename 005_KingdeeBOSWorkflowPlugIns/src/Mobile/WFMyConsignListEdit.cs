@@ -998,10 +998,10 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
             _keywordIndex++;
             var field2 = "@KEYWORD" + _keywordIndex;
             _keywordIndex++;
-            var str4 = " AND ({0} like {1} OR {2} like {3}) ";
+            var likeFilterFormat = " AND ({0} like {1} OR {2} like {3}) ";
             var wfSearchField = "FCONTENT";
-            var tempWhereSql = string.Format(str4, "FNUMBER", field, wfSearchField, field2);
-            var templete = string.Format(str4, "FNUMBER", field, searchField, field2);
+            var tempWhereSql = string.Format(likeFilterFormat, "FNUMBER", field, wfSearchField, field2);
+            var templete = string.Format(likeFilterFormat, "FNUMBER", field, searchField, field2);
             SqlParam item = new SqlParam(field, KDDbType.String, word);
             this._consignWhereParams.Add(item);
             SqlParam param = new SqlParam(field2, KDDbType.String, word);
