@@ -137,10 +137,10 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 				if (item != null && !StringUtils.IsEmpty(item.Description) && item.Description.Contains("_"))
 				{
 					// The text after the last "_" in Description is dropped for display.
-					string value2 = ResManager.LoadKDString("单选：", "00215573000011028", SubSystemType.WORKFLOW, new object[0]) + item.Description.Substring(0, item.Description.LastIndexOf("_") < 0 ? item.Description.Length : item.Description.LastIndexOf("_"));
+					string singleCaption = ResManager.LoadKDString("单选：", "00215573000011028", SubSystemType.WORKFLOW, new object[0]) + item.Description.Substring(0, item.Description.LastIndexOf("_") < 0 ? item.Description.Length : item.Description.LastIndexOf("_"));
 					list.Add(new EnumItem(new DynamicObject(EnumItem.EnumItemType))
 					{
-						Caption = new LocaleValue(value2),
+						Caption = new LocaleValue(singleCaption),
 						Value = num.ToString(),
 						EnumId = num.ToString()
 					});
@@ -253,29 +253,29 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 			}
 			string text = Convert.ToString(formResult.ReturnData);
 			StringBuilder stringBuilder = new StringBuilder();
-			string text2;
+			string imageData;
 			if (ImageUtil.IsHtmlBase64Image(text))
 			{
 				// For a data-URL image, only the part after the first comma is compressed. The
 				// prefix goes into stringBuilder, which is not used afterwards.
 				int num = text.IndexOf(',') + 1;
-				int num2 = text.Length - num;
-				if (num2 > 0 && num > 0 && num + num2 <= text.Length)
+				int imageDataLength = text.Length - num;
+				if (imageDataLength > 0 && num > 0 && num + imageDataLength <= text.Length)
 				{
-					text2 = text.SubStr(num, num2, "");
+					imageData = text.SubStr(num, imageDataLength, "");
 					string str = text.SubStr(0, num, "");
 					stringBuilder.Append(str);
 				}
 				else
 				{
-					text2 = text;
+					imageData = text;
 				}
 			}
 			else
 			{
-				text2 = text;
+				imageData = text;
 			}
-			text = ImageUtil.CompressImage(text2, 400, 0, CompressImageType.All, 70, 32);
+			text = ImageUtil.CompressImage(imageData, 400, 0, CompressImageType.All, 70, 32);
 			// For a forced mobile signature, the bytes stay in memory and are sent with the
 			// approval. The path is only a marker, so nothing is stored on the user.
 			if (this._isMobileEsignature)
@@ -507,8 +507,8 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 				string assignId = batchAssignItem.AssignId;
 				string text = batchAssignItem.ProcInstNumber;
 				string value = string.Empty;
-				string value2 = string.Empty;
-				string value3 = string.Empty;
+				string createTime = string.Empty;
+				string billTitle = string.Empty;
 				foreach (DynamicObject dynamicObject in this._todoList)
 				{
 					// Matching is done by process number against the to-do FNumber. On a match,
@@ -517,8 +517,8 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 					{
 						text = text.Substring(0, text.LastIndexOf('_') < 0 ? text.Length : text.LastIndexOf('_'));
 						value = dynamicObject["FObjectTypeId_FName"].ToString();
-						value2 = dynamicObject["FCreateTime"].ToString();
-						value3 = dynamicObject["FTitle"].ToString();
+						createTime = dynamicObject["FCreateTime"].ToString();
+						billTitle = dynamicObject["FTitle"].ToString();
 						break;
 					}
 				}
@@ -526,7 +526,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 				jsonobject2["assignIds"] = str;
 				jsonobject2["name"] = value;
 				jsonobject2["number"] = text;
-				jsonobject2["time"] = value2;
+				jsonobject2["time"] = createTime;
 				jsonobject2["desc"] = batchAssignItem.Title;
 				jsonarray2.Add(jsonobject2);
 			}
@@ -551,12 +551,12 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 			// batch with an empty Assigns list would throw here.
 			Process processByAssginId = AssignmentServiceHelper.GetProcessByAssginId(this.View.Context, batchAssign.Assigns[0].AssignId);
 			bool flag = MobileWFProvider.HasPostRelation(null, processByAssginId);
-			bool flag2 = WorkflowParticipantServiceHelper.IsShowApprovalPostSelect(this.View.Context, batchAssign.Assigns[0].AssignId);
+			bool showPostSelect = WorkflowParticipantServiceHelper.IsShowApprovalPostSelect(this.View.Context, batchAssign.Assigns[0].AssignId);
 			list = this._provider.GetPostInfoList(batchAssign.Assigns[0].AssignId);
 			// The post picker is shown only when there is more than one post, the process uses
 			// post relations, and the participant settings allow it. The first post is still
 			// preselected.
-			if (list != null && list.Count > 1 && flag && flag2)
+			if (list != null && list.Count > 1 && flag && showPostSelect)
 			{
 				this._formatCondition.Add(new MobileFormatCondition
 				{
@@ -629,13 +629,13 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 				DynamicObject dynamicObject = this._todoList.Where((DynamicObject x) => x["FNumber"].ToString() == batchAssign.Assigns[0].ProcInstNumber).FirstOrDefault<DynamicObject>();
 				if (dynamicObject != null)
 				{
-					DynamicObject dynamicObject2 = (from x in this._mobileFormConfig
-					where ((object)x["FBillType"]).ToString() == ((object)dynamicObject["FObjectTypeId"]).ToString()
+					DynamicObject billTypeConfig = (from x in this._mobileFormConfig
+					where x["FBillType"].ToString() == dynamicObject["FObjectTypeId"].ToString()
 					select x).FirstOrDefault<DynamicObject>();
 					// The default action is used only when the bill type's mobile config turns on
 					// FIsUseDefaultApproval. Its key gets a "_default" suffix, which "setApproval"
 					// later uses to preselect it.
-					if (dynamicObject2 != null && dynamicObject2.Contains("FIsUseDefaultApproval") && ((object)dynamicObject2["FIsUseDefaultApproval"]).ToString() == "True")
+					if (billTypeConfig != null && billTypeConfig.Contains("FIsUseDefaultApproval") && billTypeConfig["FIsUseDefaultApproval"].ToString() == "True")
 					{
 						if (!StringUtils.IsEmpty(approvalAssignByAssignId.DefaultResult))
 						{
@@ -651,14 +651,14 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 			foreach (AssignResult assignResult in approvalAction)
 			{
 				JSONObject jsonobject = new JSONObject();
-				jsonobject["html"] = ((object)assignResult.Name).ToString();
+				jsonobject["html"] = assignResult.Name.ToString();
 				jsonobject["data"] = assignResult.Id;
 				jsonarray2.Add(jsonobject);
-				string text2 = (assignResult.Id == text) ? "_default" : string.Empty;
-				string key = rowIndex + "_" + assignResult.Id + text2;
+				string defaultSuffix = (assignResult.Id == text) ? "_default" : string.Empty;
+				string key = rowIndex + "_" + assignResult.Id + defaultSuffix;
 				if (!this.dicApproval.ContainsKey(key))
 				{
-					this.dicApproval.Add(key, ((object)assignResult.Name).ToString());
+					this.dicApproval.Add(key, assignResult.Name.ToString());
 				}
 			}
 			JSONArray jsonarray3 = new JSONArray();
@@ -716,7 +716,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 			{
 				JSONObject jsonobject = args.Value as JSONObject;
 				object obj = jsonobject["key"];
-				object obj2 = jsonobject["value"];
+				object selectedValue = jsonobject["value"];
 				if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(obj))
 				{
 					// Keys look like "sheetPost_3": the prefix names the sheet, and the number
@@ -726,30 +726,30 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 					if (text == "sheetPost")
 					{
 						string value = "NULL";
-						this.dicPost.TryGetValue(num + "_" + obj2.ToString(), out value);
+						this.dicPost.TryGetValue(num + "_" + selectedValue.ToString(), out value);
 						JSONObject jsonobject2 = new JSONObject();
 						jsonobject2["key"] = "FPOST_ITEM";
 						jsonobject2["name"] = value;
 						jsonobject2["rowIndex"] = num;
 						base.View.InvokeMobileClientJsMethod("MOB_XWFBatchApprovalTpl.setText", jsonobject2);
-						this.Model.SetValue("FPostID", obj2, num);
+						this.Model.SetValue("FPostID", selectedValue, num);
 						return;
 					}
 					if (text == "sheetApproval")
 					{
-						string text2;
+						string approvalName;
 						// A plain key is tried first, then the "_default" form, because the
 						// default action was stored only under its suffixed key.
-						if (!this.dicApproval.TryGetValue(num + "_" + obj2.ToString(), out text2))
+						if (!this.dicApproval.TryGetValue(num + "_" + selectedValue.ToString(), out approvalName))
 						{
-							this.dicApproval.TryGetValue(num + "_" + obj2.ToString() + "_default", out text2);
+							this.dicApproval.TryGetValue(num + "_" + selectedValue.ToString() + "_default", out approvalName);
 						}
 						JSONObject jsonobject3 = new JSONObject();
 						jsonobject3["key"] = "FAPPROVAL_ITEM";
-						jsonobject3["name"] = text2;
+						jsonobject3["name"] = approvalName;
 						jsonobject3["rowIndex"] = num;
 						base.View.InvokeMobileClientJsMethod("MOB_XWFBatchApprovalTpl.setText", jsonobject3);
-						this.Model.SetValue("FApprovalID", obj2, num);
+						this.Model.SetValue("FApprovalID", selectedValue, num);
 						List<BatchAssign> list = (from item in this._batchAssignResult.BatchAssignList
 						where !item.HadDeal
 						select item).ToList<BatchAssign>();
@@ -759,43 +759,43 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 						}
 						if (!ListUtils.IsEmpty<BatchAssign>(list) && num >= 0 && num < list.Count)
 						{
-							this.SetDispositionInfo(list[num], obj2.ToString(), num);
+							this.SetDispositionInfo(list[num], selectedValue.ToString(), num);
 							return;
 						}
 					}
 					else if (text == "sheetOpinion")
 					{
-						this.Model.SetValue("FComment", obj2, num);
+						this.Model.SetValue("FComment", selectedValue, num);
 					}
 				}
 			}
 			else if (args.Key == "setApproval")
 			{
-				List<BatchAssign> list2 = (from item in this._batchAssignResult.BatchAssignList
+				List<BatchAssign> pendingBatches = (from item in this._batchAssignResult.BatchAssignList
 				where !item.HadDeal
 				select item).ToList<BatchAssign>();
 				if (this._batchIndex > -1)
 				{
-					list2 = list2.Where((BatchAssign item, int index) => index == this._batchIndex).ToList<BatchAssign>();
+					pendingBatches = pendingBatches.Where((BatchAssign item, int index) => index == this._batchIndex).ToList<BatchAssign>();
 				}
 				foreach (KeyValuePair<string, string> keyValuePair in this.dicApproval)
 				{
 					if (keyValuePair.Key.Contains("_default"))
 					{
-						int num2 = int.Parse(keyValuePair.Key.Substring(0, keyValuePair.Key.IndexOf('_')));
+						int defaultRow = int.Parse(keyValuePair.Key.Substring(0, keyValuePair.Key.IndexOf('_')));
 						// This strips "_default" and the row prefix. For example, "2_A1_default"
 						// gives row 2 and action "A1".
-						string value2 = keyValuePair.Key.Replace("_default", string.Empty).Substring(keyValuePair.Key.IndexOf('_') + 1);
-						string value3 = keyValuePair.Value;
+						string defaultActionId = keyValuePair.Key.Replace("_default", string.Empty).Substring(keyValuePair.Key.IndexOf('_') + 1);
+						string defaultActionName = keyValuePair.Value;
 						JSONObject jsonobject4 = new JSONObject();
 						jsonobject4["key"] = "FAPPROVAL_ITEM";
-						jsonobject4["name"] = value3;
-						jsonobject4["rowIndex"] = num2;
+						jsonobject4["name"] = defaultActionName;
+						jsonobject4["rowIndex"] = defaultRow;
 						base.View.InvokeMobileClientJsMethod("MOB_XWFBatchApprovalTpl.setText", jsonobject4);
-						this.Model.SetValue("FApprovalID", value2, num2);
-						if (!ListUtils.IsEmpty<BatchAssign>(list2) && num2 >= 0 && num2 < list2.Count)
+						this.Model.SetValue("FApprovalID", defaultActionId, defaultRow);
+						if (!ListUtils.IsEmpty<BatchAssign>(pendingBatches) && defaultRow >= 0 && defaultRow < pendingBatches.Count)
 						{
-							this.SetDispositionInfo(list2[num2], value2, num2);
+							this.SetDispositionInfo(pendingBatches[defaultRow], defaultActionId, defaultRow);
 						}
 					}
 				}
@@ -986,16 +986,16 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 						{
 							approvalArg.Option = approvalOption;
 						}
-						List<IOperationResult> list2 = new List<IOperationResult>();
+						List<IOperationResult> approvalResults = new List<IOperationResult>();
 						// These are reset for each batch because SubmitValidate and BatchApproval
 						// share them through fields.
 						this._dynObjs = new Dictionary<string, DynamicObject>();
 						this._pkValueList = new List<Tuple<string, string>>();
 						bool flag = XBillDetailService.IsSubmitSave(this.View.Context, approvalArg.FormId);
-						bool flag2 = true;
+						bool saveValidated = true;
 						if (flag)
 						{
-							flag2 = this.SubmitValidate(approvalArg, saveOption);
+							saveValidated = this.SubmitValidate(approvalArg, saveOption);
 							// SubmitValidate reports its outcome through the session, not through
 							// its return value. The entry is removed at once so a stale result
 							// cannot leak into the next batch.
@@ -1004,7 +1004,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 							{
 								this.View.Session["MobSaveResult"] = null;
 								this.View.Session.Remove("MobSaveResult");
-								list2.Add(operationResult);
+								approvalResults.Add(operationResult);
 								OperateResult operateResult = operationResult.OperateResult.FirstOrDefault<OperateResult>();
 								// A save warning stops the whole loop after this batch. A Yes/No
 								// retry is offered only when this is the single pending batch;
@@ -1021,10 +1021,10 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 										batchAssign.Description.ToString().Substring(0, batchAssign.Description.ToString().LastIndexOf("_") < 0 ? batchAssign.Description.ToString().Length : batchAssign.Description.ToString().LastIndexOf("_"))
 									});
 									text = text + ResManager.LoadKDString("保存校验：", "00215573000009161", SubSystemType.WORKFLOW, new object[0]) + "\r\n";
-									List<BatchAssign> list3 = (from item in list
+									List<BatchAssign> unhandledBatches = (from item in list
 									where !item.HadDeal
 									select item).ToList<BatchAssign>();
-									if (list3.Count == 1)
+									if (unhandledBatches.Count == 1)
 									{
 										text = text + operateResult.Message + "\r\n";
 										isSaveWarning = true;
@@ -1041,11 +1041,11 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 								}
 							}
 						}
-						if (flag2)
+						if (saveValidated)
 						{
-							list2 = this._provider.BatchApproval(approvalArg, this._dynObjs);
+							approvalResults = this._provider.BatchApproval(approvalArg, this._dynObjs);
 						}
-						if (list2.Any((IOperationResult t) => !t.IsSuccess))
+						if (approvalResults.Any((IOperationResult t) => !t.IsSuccess))
 						{
 							text += ResManager.LoadKDString("任务批次", "002406030033816", SubSystemType.WORKFLOW, new object[0]);
 							text = string.Concat(new object[]
@@ -1057,64 +1057,64 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 								batchAssign.Description.ToString().Substring(0, batchAssign.Description.ToString().LastIndexOf("_") < 0 ? batchAssign.Description.ToString().Length : batchAssign.Description.ToString().LastIndexOf("_"))
 							});
 							text = text + ResManager.LoadKDString("审批校验：", "00215573000009178", SubSystemType.WORKFLOW, new object[0]) + "\r\n";
-							if (list2.Count == 1)
+							if (approvalResults.Count == 1)
 							{
-								IOperationResult operationResult2 = list2.FirstOrDefault<IOperationResult>();
+								IOperationResult operationResult2 = approvalResults.FirstOrDefault<IOperationResult>();
 								if (operationResult2 != null)
 								{
-									string text4 = string.Join(";", from t in operationResult2.OperateResult
+									string failMessage = string.Join(";", from t in operationResult2.OperateResult
 									select t.Message);
-									List<BatchAssign> list4 = (from item in list
+									List<BatchAssign> remainingBatches = (from item in list
 									where !item.HadDeal
 									select item).ToList<BatchAssign>();
 									if (operationResult2.InteractionContext != null)
 									{
-										text4 = ResManager.LoadKDString("存在移动端不支持的交互，请登录金蝶云星空PC端处理。", "002498000008613", SubSystemType.WORKFLOW, new object[0]);
+										failMessage = ResManager.LoadKDString("存在移动端不支持的交互，请登录金蝶云星空PC端处理。", "002498000008613", SubSystemType.WORKFLOW, new object[0]);
 									}
 									else if (operationResult2.ValidationErrors.Count > 0)
 									{
-										text4 = string.Join("<br/>", (from info in operationResult2.ValidationErrors
+										failMessage = string.Join("<br/>", (from info in operationResult2.ValidationErrors
 										select info.Title + "--" + info.Message).ToArray<string>());
 										// An all-warning approval failure also stops the loop.
 										// Only a single pending batch gets the retry that ignores
 										// warnings.
 										if (operationResult2.ValidationErrors.All((ValidationErrorInfo x) => x.Level == ErrorLevel.Warning))
 										{
-											if (list4.Count == 1)
+											if (remainingBatches.Count == 1)
 											{
 												isApprovalWarning = true;
 											}
 											else
 											{
-												text4 = ResManager.LoadKDString("存在复杂交互确认场景，需切换单选模式处理。", "00215573000011019", SubSystemType.WORKFLOW, new object[0]);
+												failMessage = ResManager.LoadKDString("存在复杂交互确认场景，需切换单选模式处理。", "00215573000011019", SubSystemType.WORKFLOW, new object[0]);
 												isApprovalWarning = false;
 											}
-											text = text + text4 + "\r\n";
+											text = text + failMessage + "\r\n";
 											num++;
 											break;
 										}
 									}
-									text = text + text4 + "\r\n";
+									text = text + failMessage + "\r\n";
 								}
 							}
 							else
 							{
-								foreach (IOperationResult operationResult3 in list2)
+								foreach (IOperationResult operationResult3 in approvalResults)
 								{
 									if (!operationResult3.IsSuccess)
 									{
-										string text5 = string.Join(";", from t in operationResult3.OperateResult
+										string resultMessage = string.Join(";", from t in operationResult3.OperateResult
 										select t.Message);
 										if (operationResult3.InteractionContext != null)
 										{
-											text5 = ResManager.LoadKDString("存在移动端不支持的交互，请登录金蝶云星空PC端处理。", "002498000008613", SubSystemType.WORKFLOW, new object[0]);
+											resultMessage = ResManager.LoadKDString("存在移动端不支持的交互，请登录金蝶云星空PC端处理。", "002498000008613", SubSystemType.WORKFLOW, new object[0]);
 										}
 										else if (operationResult3.ValidationErrors.Count > 0)
 										{
-											text5 = string.Join("<br/>", (from info in operationResult3.ValidationErrors
+											resultMessage = string.Join("<br/>", (from info in operationResult3.ValidationErrors
 											select info.Title + "--" + info.Message).ToArray<string>());
 										}
-										text = text + text5 + "\r\n";
+										text = text + resultMessage + "\r\n";
 									}
 								}
 							}
@@ -1186,7 +1186,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 			{
 				return false;
 			}
-			List<DynamicObject> list2 = new List<DynamicObject>();
+			List<DynamicObject> billsToSave = new List<DynamicObject>();
 			List<ApprovalItem> approvalItemByAssignIds = AssignmentServiceHelper.GetApprovalItemByAssignIds(this.View.Context, this.View.Context.UserId, arg.AssignIds);
 			using (List<ApprovalItem>.Enumerator enumerator = approvalItemByAssignIds.GetEnumerator())
 			{
@@ -1200,12 +1200,12 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 						DynamicObject item;
 						if (this._dynObjs.TryGetValue(approvalItem.AssignId, out item))
 						{
-							list2.Add(item);
+							billsToSave.Add(item);
 						}
 					}
 				}
 			}
-			if (list2.Count > 0)
+			if (billsToSave.Count > 0)
 			{
 				if (option == null)
 				{
@@ -1214,7 +1214,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 				FormMetadata formMetaData = MetaDataServiceHelper.GetFormMetaData(this.View.Context, arg.FormId);
 				option.SetVariableValue("_IsWFInvokeFlag_", true);
 				option.SetVariableValue("Validator_IsAddNumberInfo", true);
-				IOperationResult operationResult = BusinessDataServiceHelper.Save(base.Context, formMetaData.BusinessInfo, list2.ToArray(), option, "");
+				IOperationResult operationResult = BusinessDataServiceHelper.Save(base.Context, formMetaData.BusinessInfo, billsToSave.ToArray(), option, "");
 				if (operationResult == null)
 				{
 					operationResult = new OperationResult();
@@ -1404,24 +1404,24 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 			int num = this._batchAssignResult.BatchAssignList.Count((BatchAssign x) => x.HadDeal);
 			string text = string.Empty;
 			string value = string.Empty;
-			string text2 = string.Empty;
+			string layerAction = string.Empty;
 			if (num == 0)
 			{
 				text = ResManager.LoadKDString("您还没有处理任何批次", "002406030037735", SubSystemType.WORKFLOW, new object[0]);
 				value = ResManager.LoadKDString("开始处理", "002406030037736", SubSystemType.WORKFLOW, new object[0]);
-				text2 = "close";
+				layerAction = "close";
 			}
 			else if (count == num)
 			{
 				text = ResManager.LoadKDString("处理完成", "002406030037737", SubSystemType.WORKFLOW, new object[0]);
 				value = ResManager.LoadKDString("返回列表", "002406030037738", SubSystemType.WORKFLOW, new object[0]);
-				text2 = "autoback";
+				layerAction = "autoback";
 			}
 			else
 			{
 				text = string.Format(ResManager.LoadKDString("还有{0}个批次待处理", "002406030037739", SubSystemType.WORKFLOW, new object[0]), count - num);
 				value = ResManager.LoadKDString("继续处理", "002406030037740", SubSystemType.WORKFLOW, new object[0]);
-				text2 = "update";
+				layerAction = "update";
 				this.BindBatch();
 				this.BindMobileList();
 				this.BindSignature();
@@ -1432,7 +1432,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 			jsonobject.Put("title", text);
 			jsonobject.Put("desc", value);
 			jsonobject.Put("rows", rows);
-			jsonobject.Put("action", text2);
+			jsonobject.Put("action", layerAction);
 			base.View.InvokeMobileClientJsMethod("MOB_XWFBatchApprovalTpl.showLayer", jsonobject);
 		}
 
@@ -1480,14 +1480,14 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 				Type = "click"
 			};
 			list.Add(item);
-			BaseTabMenu item2 = new BaseTabMenu
+			BaseTabMenu submitMenu = new BaseTabMenu
 			{
 				Id = "FSubmit",
 				Key = "FSubmit",
 				Caption = new LocaleValue(ResManager.LoadKDString("提交", "002406030037741", SubSystemType.WORKFLOW, new object[0])),
 				Type = "click"
 			};
-			list.Add(item2);
+			list.Add(submitMenu);
 			string value = BaseMenuManager.ParseToString(list);
 			base.View.GetControl("FTabMenuField").SetCustomPropertyValue("value", value);
 		}
