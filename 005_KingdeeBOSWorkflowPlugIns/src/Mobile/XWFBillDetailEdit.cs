@@ -452,24 +452,24 @@ public class XWFBillDetailEdit : AbstractMobilePlugin
 
   protected string GetStmapImgUrl(string stampDir, string fileName, string language)
   {
-    string str1 = stampDir + fileName + ".png";
+    string stampUrl = stampDir + fileName + ".png";
     string key = stampDir + fileName + "_" + language + ".png";
     if (this._stampDict.ContainsKey(key))
     {
       if (!this._stampDict[key])
-        return str1;
+        return stampUrl;
       return key;
     }
     if (HttpContext.Current == null || HttpContext.Current.Server == null)
-      return str1;
+      return stampUrl;
     this._stampDict[key] = false;
     string path = HttpContext.Current.Server.MapPath(key);
     if (File.Exists(path))
     {
-      str1 = key;
+      stampUrl = key;
       this._stampDict[key] = true;
     }
-    return str1;
+    return stampUrl;
   }
 
   protected virtual void CreateFlowDataTask()
@@ -564,8 +564,8 @@ public class XWFBillDetailEdit : AbstractMobilePlugin
             baseTabMenu3.Type = "click";
       BaseTabMenu baseTabMenu4 = baseTabMenu3;
       baseTabMenuList4.Add(baseTabMenu4);
-      bool flag1 = this.ExtensionPlugIn == null ? this.IsFormVelvaLia : this.ExtensionPlugIn.IsShowDiscussMenu(this.IsFormVelvaLia);
-      if (flag1)
+      bool showDiscussMenu = this.ExtensionPlugIn == null ? this.IsFormVelvaLia : this.ExtensionPlugIn.IsShowDiscussMenu(this.IsFormVelvaLia);
+      if (showDiscussMenu)
             {
                 BaseTabMenu baseTabMenu5 = new BaseTabMenu()
                 {
@@ -606,8 +606,8 @@ public class XWFBillDetailEdit : AbstractMobilePlugin
       MobWorkflowBillDetailProvider.SetExtOpMenuVisibility(this._extOpVisibility, this.ExtOpDict, baseTabMenuList4);
       if (this._showFlowBottomMenu)
       {
-        bool flag2 = !StringUtils.EqualsIgnoreCase(this._listFormId, "MOB_WFCompletedList") && this.WfProvider.CanCancelAssign(statusString, this._assignId, this._instId, this._pkValueType);
-        this._tabMenuList = BillDetailUtils.BuildTabMenuItemList(this._dealList, this._listFormId, assignResul, quickSubmitCount, this._status, (LocaleValue) null, baseTabMenuList3, baseTabMenuList4, flag2);
+        bool canCancelAssign = !StringUtils.EqualsIgnoreCase(this._listFormId, "MOB_WFCompletedList") && this.WfProvider.CanCancelAssign(statusString, this._assignId, this._instId, this._pkValueType);
+        this._tabMenuList = BillDetailUtils.BuildTabMenuItemList(this._dealList, this._listFormId, assignResul, quickSubmitCount, this._status, (LocaleValue) null, baseTabMenuList3, baseTabMenuList4, canCancelAssign);
       }
       else
       {
@@ -668,7 +668,7 @@ public class XWFBillDetailEdit : AbstractMobilePlugin
     if (this.WfProvider.WfUserSettingModel.ApprovalRouteSort == MobileApprovalRouteSortType.Reverse)
       this._routerPath = (IList<ChartActivityInfo>) this._routerPath.Reverse<ChartActivityInfo>().ToList<ChartActivityInfo>();
     JSONArray jsonArray = new JSONArray();
-    int num1 = 0;
+    int activityIndex = 0;
     IDictionary<int, List<string>> dicReceivers = (IDictionary<int, List<string>>) new Dictionary<int, List<string>>();
     string source1;
     this._billDetail.TryGetValue<string>("KeyValue", string.Empty, out source1);
@@ -701,7 +701,7 @@ public class XWFBillDetailEdit : AbstractMobilePlugin
         {
           actionInfo = routerPath.ActionDetails[0];
           actionResult = ResManager.LoadKDString("已提交", "002406000001939", (SubSystemType) 2, new object[0]);
-          dicReceivers[num1] = new List<string>()
+          dicReceivers[activityIndex] = new List<string>()
           {
             actionInfo.Receivers
           };
@@ -741,7 +741,7 @@ public class XWFBillDetailEdit : AbstractMobilePlugin
               actionInfo = detailsOfCompleted[index2];
               if (actionInfo != null && (!string.IsNullOrWhiteSpace(actionInfo.ActionResult) || !string.IsNullOrWhiteSpace(actionInfo.ActionResultId)))
               {
-                dicReceivers[num1] = new List<string>()
+                dicReceivers[activityIndex] = new List<string>()
                 {
                   actionInfo.Receivers
                 };
@@ -789,7 +789,7 @@ public class XWFBillDetailEdit : AbstractMobilePlugin
         {
           if (this.WfProvider.WfUserSettingModel.ApprovalRouteSort == MobileApprovalRouteSortType.Reverse)
             actionInfoList1 = (IList<ChartActionInfo>) actionInfoList1.Reverse<ChartActionInfo>().ToList<ChartActionInfo>();
-          dicReceivers[num1] = actionInfoList1.Select<ChartActionInfo, string>((Func<ChartActionInfo, string>) (t => t.Receivers)).ToList<string>();
+          dicReceivers[activityIndex] = actionInfoList1.Select<ChartActionInfo, string>((Func<ChartActionInfo, string>) (t => t.Receivers)).ToList<string>();
           jsonObjectList.AddRange(actionInfoList1.Select<ChartActionInfo, JSONObject>((Func<ChartActionInfo, JSONObject>) (t =>
           {
             this.addToAllReceiver(t.Receivers);
@@ -829,7 +829,7 @@ public class XWFBillDetailEdit : AbstractMobilePlugin
       }
       // receiverCount is the number of receivers added. When that count is 0 it falls back to the
       // size of the list.
-      int num2 = item != 0 ? item : jsonObjectList.Count;
+      int receiverTotal = item != 0 ? item : jsonObjectList.Count;
       ((Dictionary<string, object>) activity)["receivers"] = (object) jsonObjectList;
       ((Dictionary<string, object>) activity)["activityName"] = (object) routerPath.ActivityName;
       ((Dictionary<string, object>) activity)["opinion"] = (object) disPosition;
@@ -838,11 +838,11 @@ public class XWFBillDetailEdit : AbstractMobilePlugin
       ((Dictionary<string, object>) activity)["flowDate"] = (object) empty1;
       ((Dictionary<string, object>) activity)["flowTime"] = (object) empty2;
       ((Dictionary<string, object>) activity)["activityState"] = (object) routerPath.ActivityStateType;
-      ((Dictionary<string, object>) activity)["receiverCount"] = (object) num2;
+      ((Dictionary<string, object>) activity)["receiverCount"] = (object) receiverTotal;
       ((Dictionary<string, object>) activity)["activityId"] = (object) routerPath.ActivityId;
       this.WfProvider.GetFlowItemAttachment(this.Context, routerPath, flowAttachment, (JSONObject) activity, this.AttachmentDict);
             ((List<object>)jsonArray).Add((object)activity);
-      ++num1;
+      ++activityIndex;
     }
     this._dicReceivers = dicReceivers;
     if (this._allReceiverIds != null && this._allReceiverIds.Count > 0)
@@ -1155,7 +1155,7 @@ public class XWFBillDetailEdit : AbstractMobilePlugin
 
   protected void SendAttachmentAction(JSONObject attachmentDoc)
   {
-    int num1 = 0;
+    int attachmentCount = 0;
     List<JSONObject> source1 = new List<JSONObject>();
     List<JSONObject> source2 = new List<JSONObject>();
     JSONArray jsonArray = (JSONArray) null;
@@ -1166,21 +1166,21 @@ public class XWFBillDetailEdit : AbstractMobilePlugin
     if (jsonArray != null && ((List<object>) jsonArray).Count > 0)
     {
       this.WfProvider.CreateAttachmentItemToList(jsonArray, source1, source2, this.AttachmentDict, out imgIds);
-      num1 = ((List<object>) jsonArray).Count;
+      attachmentCount = ((List<object>) jsonArray).Count;
     }
-    int num2 = MobWorkflowBillDetailProvider.GetFilesInFileServer(this.Context, this._billData, source1, source2, this.AttachmentDict);
-    int num3 = num1 + (num2 + MobWorkflowBillDetailProvider.GetFilesInDataBase(this.Context, this._billData, source1, source2, this.AttachmentDict, this.FileDict));
-    this._docCount = num3;
-    string str1 = string.Empty;
-    string str2 = string.Empty;
+    int fileServerCount = MobWorkflowBillDetailProvider.GetFilesInFileServer(this.Context, this._billData, source1, source2, this.AttachmentDict);
+    int totalDocCount = attachmentCount + (fileServerCount + MobWorkflowBillDetailProvider.GetFilesInDataBase(this.Context, this._billData, source1, source2, this.AttachmentDict, this.FileDict));
+    this._docCount = totalDocCount;
+    string billFormId = string.Empty;
+    string billPkValue = string.Empty;
     if (this._billDetail != null)
     {
-      this._billDetail.TryGetValue<string>("FormId", string.Empty, out str1);
-      this._billDetail.TryGetValue<string>("KeyValue", string.Empty, out str2);
+      this._billDetail.TryGetValue<string>("FormId", string.Empty, out billFormId);
+      this._billDetail.TryGetValue<string>("KeyValue", string.Empty, out billPkValue);
     }
-    ((Dictionary<string, object>) this.AttachmentInfoJson)["hasImage"] = (object) MobWorkflowBillDetailProvider.IsExistsAscProcInst(this.Context, this._imageArgDict.Count, str1, str2);
+    ((Dictionary<string, object>) this.AttachmentInfoJson)["hasImage"] = (object) MobWorkflowBillDetailProvider.IsExistsAscProcInst(this.Context, this._imageArgDict.Count, billFormId, billPkValue);
     ((Dictionary<string, object>) this.AttachmentInfoJson)["kdid"] = (object) "FFLOWLAYOUTATTACHMENT";
-    ((Dictionary<string, object>) this.AttachmentInfoJson)["count"] = (object) num3;
+    ((Dictionary<string, object>) this.AttachmentInfoJson)["count"] = (object) totalDocCount;
     ((Dictionary<string, object>) this.AttachmentInfoJson)["imgList"] = (object) source1;
     ((Dictionary<string, object>) this.AttachmentInfoJson)["imgIds"] = (object) imgIds;
     ((Dictionary<string, object>) this.AttachmentInfoJson)["fileList"] = (object) source2;
@@ -1462,19 +1462,19 @@ public class XWFBillDetailEdit : AbstractMobilePlugin
     string str = MobileBusinessPlugInHelper.GetBillDistributionUrl(this.Context, this._procInstId, "InstId", this._lightAppId);
     string data = this.MobileXTProviderHelpr.GetBase64Img("../mobile/images/workflow/icon-workflow.png");
     JSONObject jsonObject = new JSONObject();
-    string str1 = ResManager.LoadKDString("业务审批", "002406000005068", (SubSystemType) 2, new object[0]);
-    string str2 = XunTongBusinessPlugInHelper.GetShareContent(this._billHeaderList, this._billName, 6, "title", "value", "{0}: {1}");
+    string shareAppName = ResManager.LoadKDString("业务审批", "002406000005068", (SubSystemType) 2, new object[0]);
+    string shareContent = XunTongBusinessPlugInHelper.GetShareContent(this._billHeaderList, this._billName, 6, "title", "value", "{0}: {1}");
     jsonObject.Put("shareType", "4");
     jsonObject.Put("text", this._billName);
     jsonObject.Put("appId", this._lightAppId);
-    jsonObject.Put("appName", str1);
+    jsonObject.Put("appName", shareAppName);
     jsonObject.Put("lightAppId", this._lightAppId);
     jsonObject.Put("theme", this._billName);
     jsonObject.Put("title", this._formName);
     jsonObject.Put("content", this._billName);
     jsonObject.Put("webpageUrl", str);
     jsonObject.Put("thumbData", data);
-    jsonObject.Put("cellContent", str2);
+    jsonObject.Put("cellContent", shareContent);
     jsonObject.Put("ignore", new List<string>());
     jsonObject.Put("selected", openIds);
     this.View.AddAction("shareWithXT", jsonObject);
