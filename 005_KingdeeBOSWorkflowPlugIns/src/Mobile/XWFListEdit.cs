@@ -603,29 +603,29 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 
             List<EnumItem> comboItems = new List<EnumItem>();
 
-            EnumItem item1 = new EnumItem(new DynamicObject(EnumItem.EnumItemType))
+            EnumItem dayItem = new EnumItem(new DynamicObject(EnumItem.EnumItemType))
             {
                 EnumId = "Day",
                 Value = "Day",
                 Caption = new LocaleValue(ResManager.LoadKDString("今天", "00215573030031987", SubSystemType.WF))
             };
-            comboItems.Add(item1);
+            comboItems.Add(dayItem);
 
-            EnumItem item2 = new EnumItem(new DynamicObject(EnumItem.EnumItemType))
+            EnumItem weekItem = new EnumItem(new DynamicObject(EnumItem.EnumItemType))
             {
                 EnumId = "Week",
                 Value = "Week",
                 Caption = new LocaleValue(ResManager.LoadKDString("本周", "00215573030031988", SubSystemType.WF))
             };
-            comboItems.Add(item2);
+            comboItems.Add(weekItem);
 
-            EnumItem item3 = new EnumItem(new DynamicObject(EnumItem.EnumItemType))
+            EnumItem monthItem = new EnumItem(new DynamicObject(EnumItem.EnumItemType))
             {
                 EnumId = "Month",
                 Value = "Month",
                 Caption = new LocaleValue(ResManager.LoadKDString("本月", "00215573030031989", SubSystemType.WF))
             };
-            comboItems.Add(item3);
+            comboItems.Add(monthItem);
 
             combo.SetComboItems(comboItems);
             this.Model.SetValue("FObjectDate" + this._wfType, this._filterData.TimeType);
@@ -653,13 +653,13 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
             }
             foreach (JSONObject objectType in objectTypes)
             {
-                var item1 = new EnumItem(new DynamicObject(EnumItem.EnumItemType))
+                var objectTypeItem = new EnumItem(new DynamicObject(EnumItem.EnumItemType))
                 {
                     EnumId = objectType["DocTypeID"].ToString(),
                     Value = objectType["DocTypeID"].ToString(),
                     Caption = new LocaleValue(objectType["DocTypeName"].ToString())
                 };
-                comboItems.Add(item1);
+                comboItems.Add(objectTypeItem);
             }
 
             combo.SetComboItems(comboItems);
@@ -684,15 +684,15 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
                 var count = comboItems.Count(x => x.EnumId == procdef["FId"].ToString());
                 if (count <= 0)
                 {
-                    var item1 = new EnumItem(new DynamicObject(EnumItem.EnumItemType))
+                    var procDefItem = new EnumItem(new DynamicObject(EnumItem.EnumItemType))
                     {
                         EnumId = procdef["FId"].ToString(),
                         Value = procdef["FId"].ToString(),
                         Caption = new LocaleValue(procdef["FName"].ToString())
                     };
-                    if (!comboItems.Contains(item1))
+                    if (!comboItems.Contains(procDefItem))
                     {
-                        comboItems.Add(item1);
+                        comboItems.Add(procDefItem);
                     }
                     
                 }
