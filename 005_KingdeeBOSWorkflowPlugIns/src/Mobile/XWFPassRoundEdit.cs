@@ -168,21 +168,21 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
         {
             var fieldCtl = View.GetControl<ComboFieldEditor>("FSendType");
             List<EnumItem> enumItems = new List<EnumItem>();
-            EnumItem item1 = new EnumItem(new DynamicObject(EnumItem.EnumItemType));
-            item1.EnumId = "Mail";
-            item1.Value = "Mail";
-            item1.Caption = new LocaleValue(ResManager.LoadKDString("邮件通知", "00215573030033242", SubSystemType.WF));
-            enumItems.Add(item1);
-            EnumItem item2 = new EnumItem(new DynamicObject(EnumItem.EnumItemType));
-            item2.EnumId = "Message";
-            item2.Value = "Message";
-            item2.Caption = new LocaleValue(ResManager.LoadKDString("第三方消息通知", "00215573030049720", SubSystemType.WF));
-            enumItems.Add(item2);
-            EnumItem item3 = new EnumItem(new DynamicObject(EnumItem.EnumItemType));
-            item3.EnumId = "Mobile";
-            item3.Value = "Mobile";
-            item3.Caption = new LocaleValue(ResManager.LoadKDString("移动端通知", "00215573030034186", SubSystemType.WF));
-            enumItems.Add(item3);
+            EnumItem mailItem = new EnumItem(new DynamicObject(EnumItem.EnumItemType));
+            mailItem.EnumId = "Mail";
+            mailItem.Value = "Mail";
+            mailItem.Caption = new LocaleValue(ResManager.LoadKDString("邮件通知", "00215573030033242", SubSystemType.WF));
+            enumItems.Add(mailItem);
+            EnumItem messageItem = new EnumItem(new DynamicObject(EnumItem.EnumItemType));
+            messageItem.EnumId = "Message";
+            messageItem.Value = "Message";
+            messageItem.Caption = new LocaleValue(ResManager.LoadKDString("第三方消息通知", "00215573030049720", SubSystemType.WF));
+            enumItems.Add(messageItem);
+            EnumItem mobileItem = new EnumItem(new DynamicObject(EnumItem.EnumItemType));
+            mobileItem.EnumId = "Mobile";
+            mobileItem.Value = "Mobile";
+            mobileItem.Caption = new LocaleValue(ResManager.LoadKDString("移动端通知", "00215573030034186", SubSystemType.WF));
+            enumItems.Add(mobileItem);
             fieldCtl.SetComboItems(enumItems);
         }
 
