@@ -303,10 +303,10 @@ namespace Kingdee.BOS.Workflow.PlugIns
         protected virtual void ShowProcess(string assignId)
         {
             string text;
-            string text2;
+            string procInstId;
             // Only the second out value is used to open the chart. The first is discarded.
-            AssignmentServiceHelper.GetProcInstIdAndVersionId(this.View.Context, assignId, out text, out text2);
-            WorkflowPlugInHelper.ShowWorkflowChartFormByProcInstId(this.View, text2, ShowType.Floating);
+            AssignmentServiceHelper.GetProcInstIdAndVersionId(this.View.Context, assignId, out text, out procInstId);
+            WorkflowPlugInHelper.ShowWorkflowChartFormByProcInstId(this.View, procInstId, ShowType.Floating);
         }
         protected virtual string GetSelectedAssignId(int rowKey = -1)
         {
