@@ -350,19 +350,19 @@ namespace Kingdee.BOS.Workflow.PlugIns.Participant
                     LocaleValue conditionName = arrayList[0] as LocaleValue;
                     string str = arrayList[1] as string;
                     string text = arrayList[2] as string;
-                    string text2 = arrayList[3] as string;
+                    string conditionText = arrayList[3] as string;
                     // The compiled expression joins the converted filter and the condition. For
                     // example, filter "A" with condition "B" gives "A AND ( B )". When only one of
                     // them is present, that one is used alone.
-                    string text3 = ExpressionUtils.FilterSQLToExpression(text);
-                    if (!string.IsNullOrWhiteSpace(text2))
+                    string compiledText = ExpressionUtils.FilterSQLToExpression(text);
+                    if (!string.IsNullOrWhiteSpace(conditionText))
                     {
-                        text3 = (string.IsNullOrWhiteSpace(text3) ? text2 : (text3 + " AND ( " + text2 + " )"));
+                        compiledText = (string.IsNullOrWhiteSpace(compiledText) ? conditionText : (compiledText + " AND ( " + conditionText + " )"));
                     }
                     this._currParticipant.Condition.Name = conditionName;
                     this._currParticipant.Condition.FilterExpression = str;
-                    this._currParticipant.Condition.ConditionExpression = text2;
-                    this._currParticipant.Condition.CompiledExpression = text3;
+                    this._currParticipant.Condition.ConditionExpression = conditionText;
+                    this._currParticipant.Condition.CompiledExpression = compiledText;
                     if (this._currParticipant.Condition.Name != null)
                     {
                         base.Model.SetValue("FCondition", this._currParticipant.Condition.Name.ToString());
