@@ -262,26 +262,26 @@ namespace Kingdee.BOS.Workflow.PlugIns.ParticipantMember
             ComboField field2 = view.BusinessInfo.GetField("FDepartLatitude") as ComboField;
             for (int index = 0; index < dynamicObjectCollection.Count; ++index)
             {
-                DynamicObject dynamicObject1 = dynamicObjectCollection[index];
+                DynamicObject departmentRow = dynamicObjectCollection[index];
                 // A single row with no department is the blank placeholder row, not a missing
                 // entry.
-                if (dynamicObjectCollection.Count == 1 && dynamicObject1["FBaseDepartment"] == null)
+                if (dynamicObjectCollection.Count == 1 && departmentRow["FBaseDepartment"] == null)
                     break;
-                DynamicObject dynamicObject2 = dynamicObject1["FBaseDepartment"] as DynamicObject;
-                if (dynamicObject2 == null)
+                DynamicObject baseDepartment = departmentRow["FBaseDepartment"] as DynamicObject;
+                if (baseDepartment == null)
                     continue;
-                string str1 = Convert.ToString(dynamicObject2[field1.NameProperty.PropertyName]);
-                string str2 = dynamicObject1["FBaseDepartment_Id"].ToString();
-                DepartmentLatitude departmentLatitude = (DepartmentLatitude)Convert.ToInt32(dynamicObject1["FDepartLatitude"]);
+                string departmentName = Convert.ToString(baseDepartment[field1.NameProperty.PropertyName]);
+                string departmentId = departmentRow["FBaseDepartment_Id"].ToString();
+                DepartmentLatitude departmentLatitude = (DepartmentLatitude)Convert.ToInt32(departmentRow["FDepartLatitude"]);
                 string enumItemName = field2.GetEnumItemName((int)departmentLatitude);
-                bool flag = Convert.ToBoolean(dynamicObject1["FIncludeSubs"]);
-                string str3 = !flag ? ResManager.LoadKDString("不包含下级部门", "002406030017497", SubSystemType.WF) : ResManager.LoadKDString("包含下级部门", "002406030017494", SubSystemType.WF);
+                bool flag = Convert.ToBoolean(departmentRow["FIncludeSubs"]);
+                string includeSubsText = !flag ? ResManager.LoadKDString("不包含下级部门", "002406030017497", SubSystemType.WF) : ResManager.LoadKDString("包含下级部门", "002406030017494", SubSystemType.WF);
                 DepartmentMemeber departmentMemeber = new DepartmentMemeber()
                 {
-                    Id = str2,
+                    Id = departmentId,
                     InculdeSubs = flag,
                     DepartmentLatitude = departmentLatitude,
-                    Name = string.Format("[{0}]-[{1}]-[{2}]", str1, str3, enumItemName)
+                    Name = string.Format("[{0}]-[{1}]-[{2}]", departmentName, includeSubsText, enumItemName)
                 };
                 receivers.Add(departmentMemeber);
             }
