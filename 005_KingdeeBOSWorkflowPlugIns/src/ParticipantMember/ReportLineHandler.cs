@@ -119,27 +119,27 @@ namespace Kingdee.BOS.Workflow.PlugIns.ParticipantMember
                     break;
                 // The reference key is read without a null check. CheckParticipant rejects rows
                 // that have no reference.
-                string str1 = dynamicObject[FieldKey].ToString();
+                string contextKey = dynamicObject[FieldKey].ToString();
                 if (this._flowDesignContextData == null)
                     throw new WorkflowException(ResManager.LoadKDString("设计器上下文“FlowDesignContextData”没有初始化！", "002406030017500", SubSystemType.WF, new object[0]));
                 string bdFormId = string.Empty;
-                ParticipantType designContextItemParticipantType = this._flowDesignContextData.GetDesignContextItemParticipantType(str1, out bdFormId);
-                DynamicObject dynamicObject1 = dynamicObject["FAssistantReportType"] as DynamicObject;
-                if (dynamicObject1 == null)
+                ParticipantType designContextItemParticipantType = this._flowDesignContextData.GetDesignContextItemParticipantType(contextKey, out bdFormId);
+                DynamicObject reportType = dynamicObject["FAssistantReportType"] as DynamicObject;
+                if (reportType == null)
                     continue;
-                string str2 = Convert.ToString(dynamicObject1[field1.NameProperty.PropertyName]);
+                string reportTypeName = Convert.ToString(reportType[field1.NameProperty.PropertyName]);
                 ReferenceLatitude referenceLatitude = (ReferenceLatitude)Convert.ToInt32(dynamicObject["FLatitude"]);
                 string enumItemName = field2.GetEnumItemName((int)referenceLatitude);
-                string str3 = dynamicObject[NameFieldKey].ToString();
+                string referenceName = dynamicObject[NameFieldKey].ToString();
                 ReportLineMemeber reportLineMemeber = new ReportLineMemeber()
                 {
-                    Id = str1,
-                    ReferenceName = str3,
+                    Id = contextKey,
+                    ReferenceName = referenceName,
                     ParticipantType = designContextItemParticipantType,
                     RefBDFormId = bdFormId,
                     ReportTypeId = dynamicObject["FAssistantReportType_Id"].ToString(),
                     ReferenceLatitude = referenceLatitude,
-                    Name = string.Format("[{0}]-[{1}]-[{2}]", str2, str3, enumItemName)
+                    Name = string.Format("[{0}]-[{1}]-[{2}]", reportTypeName, referenceName, enumItemName)
                 };
                 list.Add(reportLineMemeber);
             }
