@@ -886,13 +886,13 @@ namespace Kingdee.BOS.Workflow.PlugIns.PlugInHelper
             }
 
             //待办处理页面链接
-            JSONArray item2 = new JSONArray();
-            item2.Add(ResManager.LoadKDString("流程信息", "002406030017407", SubSystemType.WORKFLOW));
-            item2.Add("WF.ApprovalUrl");
-            item2.Add(ResManager.LoadKDString("任务处理链接", "014007000007544"));
-            item2.Add("ProcInfo");
-            item2.Add(ParticipantType.动态文本参数);
-            _designDynamicTextData.Add(item2);
+            JSONArray approvalUrlItem = new JSONArray();
+            approvalUrlItem.Add(ResManager.LoadKDString("流程信息", "002406030017407", SubSystemType.WORKFLOW));
+            approvalUrlItem.Add("WF.ApprovalUrl");
+            approvalUrlItem.Add(ResManager.LoadKDString("任务处理链接", "014007000007544"));
+            approvalUrlItem.Add("ProcInfo");
+            approvalUrlItem.Add(ParticipantType.动态文本参数);
+            _designDynamicTextData.Add(approvalUrlItem);
 
             //新增多语言链接
             var localeIds = _context.UseLanguages;
@@ -1050,24 +1050,24 @@ namespace Kingdee.BOS.Workflow.PlugIns.PlugInHelper
                 return;
 
             string formid = sourceField.LookUpObject != null ? sourceField.LookUpObject.FormId : "";
-            string str1 = fieldItem.Key;
+            string propertyKey = fieldItem.Key;
             string text = string.Format("{0}.{1}", fieldItem.Entity.Name.ToString(), fieldItem.Name.ToString());
-            string text1 = ResManager.LoadKDString("参与人字段", "002406030025486", SubSystemType.WORKFLOW);
+            string propertyFieldsCaption = ResManager.LoadKDString("参与人字段", "002406030025486", SubSystemType.WORKFLOW);
             ParticipantType participantType = this._variableMemberHelper.GetParticipantType(this._context, formid);
             // Properties that resolve to plain dynamic text or to another basic data property are
             // not added as participants.
             if (participantType == ParticipantType.动态文本参数 || participantType == ParticipantType.基础资料属性)
                 return;
             JSONArray arr = new JSONArray();
-            arr.Add(text1);
-            arr.Add(str1);
+            arr.Add(propertyFieldsCaption);
+            arr.Add(propertyKey);
             arr.Add(text);
             arr.Add("ParticipantFields");
             arr.Add(participantType);
             arr.Add(formid);
-            VariableParticipantInfo info =new VariableParticipantInfo(str1, formid, participantType); 
+            VariableParticipantInfo info =new VariableParticipantInfo(propertyKey, formid, participantType); 
             _participantFields.Add(arr);
-            this._variableInfos[str1] = info;
+            this._variableInfos[propertyKey] = info;
         }
 
 
@@ -1094,10 +1094,10 @@ namespace Kingdee.BOS.Workflow.PlugIns.PlugInHelper
 
             string selBaseDataFieldKey = baseDataField.Key;
             string text = string.Format("{0}.{1}", baseDataField.Entity.Name.ToString(), baseDataField.Name.ToString());
-            string text1 = ResManager.LoadKDString("参与人字段", "002406030025486", SubSystemType.WORKFLOW);
+            string participantFieldsCaption = ResManager.LoadKDString("参与人字段", "002406030025486", SubSystemType.WORKFLOW);
             ParticipantType participantType = this._variableMemberHelper.GetParticipantType(this._context, formid);
             JSONArray arr = new JSONArray();
-            arr.Add(text1);
+            arr.Add(participantFieldsCaption);
             arr.Add(selBaseDataFieldKey);
             arr.Add(text);
             arr.Add("ParticipantFields");
@@ -1142,8 +1142,8 @@ namespace Kingdee.BOS.Workflow.PlugIns.PlugInHelper
             {
                 if ((((BaseDataField)field1).LookUpObject != null))
                 {
-                    string str3 = ((BaseDataField)field1).LookUpObject.FormId;
-                    ParticipantType participantType = this._variableMemberHelper.GetParticipantType(this._context, str3);
+                    string lookUpFormId = ((BaseDataField)field1).LookUpObject.FormId;
+                    ParticipantType participantType = this._variableMemberHelper.GetParticipantType(this._context, lookUpFormId);
                     if (participantType != ParticipantType.动态文本参数)
                     {
                         if (!DictionaryConst.IsExcludeProperty(field1.Key))
@@ -1156,7 +1156,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.PlugInHelper
                             proFieldCtx.ParticipantType = participantType;
                             this._basePropertyFieldContext.Add(proFieldCtx);
                             //这部分是在变量的去全部基础资料变量中的属性
-                            this._variableInfos[key] = new VariableParticipantInfo(key, str3, participantType);
+                            this._variableInfos[key] = new VariableParticipantInfo(key, lookUpFormId, participantType);
                         }
                     }
                 }
@@ -1205,10 +1205,10 @@ namespace Kingdee.BOS.Workflow.PlugIns.PlugInHelper
             {
                 return item.ParticipantType;
             }
-            var item2 = this._wfElement.ContextProcInfo.FirstOrDefault((ProcessContextKeyValuePair n) => n.Key == contextKey);
-            if (item2 != null)
+            var contextItem = this._wfElement.ContextProcInfo.FirstOrDefault((ProcessContextKeyValuePair n) => n.Key == contextKey);
+            if (contextItem != null)
             {
-                return item2.ParticipantType;
+                return contextItem.ParticipantType;
             }
 
             VariableParticipantInfo variableParticipantInfo = null;
@@ -1223,8 +1223,8 @@ namespace Kingdee.BOS.Workflow.PlugIns.PlugInHelper
                 var itype = 0;
                 // Only rows with exactly 5 elements and an integer-parsable [4] match. The first
                 // match wins.
-                var item3 = this._designDynamicTextData.OfType<JSONArray>().FirstOrDefault(x => x.Count == 5 && x[1].ToString() == contextKey && int.TryParse(x[4].ToString(), out itype));
-                if (item3 != null)
+                var dynamicTextItem = this._designDynamicTextData.OfType<JSONArray>().FirstOrDefault(x => x.Count == 5 && x[1].ToString() == contextKey && int.TryParse(x[4].ToString(), out itype));
+                if (dynamicTextItem != null)
                 {
                     return (ParticipantType)itype;
                 }
@@ -1251,18 +1251,18 @@ namespace Kingdee.BOS.Workflow.PlugIns.PlugInHelper
             string formid = baseDataField.LookUpObject != null ? baseDataField.LookUpObject.FormId : "";
             if (fieldItem.Entity is Kingdee.BOS.Core.Metadata.EntityElement.EntryEntity && baseDataField is MulBaseDataField && !StringUtils.EqualsIgnoreCase(formid, "SEC_USER"))
                 return;
-            string str1 = baseDataField.Key;
+            string fieldKey = baseDataField.Key;
             string text = string.Format("{0}.{1}", baseDataField.Entity.Name.ToString(), baseDataField.Name.ToString());
-            string text1 = Kingdee.BOS.Resource.ResManager.LoadKDString("参与人字段", "002406030025486", Kingdee.BOS.Resource.SubSystemType.WORKFLOW);
+            string fieldsCaption = Kingdee.BOS.Resource.ResManager.LoadKDString("参与人字段", "002406030025486", Kingdee.BOS.Resource.SubSystemType.WORKFLOW);
             ParticipantType participantType = this._variableMemberHelper.GetParticipantType(this._context, formid);
             Kingdee.BOS.JSON.JSONArray jarray = new Kingdee.BOS.JSON.JSONArray();
-            jarray.Add(text1);
-            jarray.Add(str1);
+            jarray.Add(fieldsCaption);
+            jarray.Add(fieldKey);
             jarray.Add(text);
             jarray.Add("ParticipantFields");
             jarray.Add(participantType);
             jarray.Add(formid);
-            VariableParticipantInfo info = new VariableParticipantInfo(str1, formid, participantType);
+            VariableParticipantInfo info = new VariableParticipantInfo(fieldKey, formid, participantType);
             if (baseDataField.Entity.EntityType == Kingdee.BOS.Core.Metadata.EntityElement.EntityType.MainEntity && this._variableMemberHelper.IsUseBaseProperty(formid))
             {
                 // This variant also skips properties typed 多组织, and it returns early for element
@@ -1322,7 +1322,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.PlugInHelper
                     this._participantFields.Add(jarray);
                     break;
             }
-            this._variableInfos[str1] = info;
+            this._variableInfos[fieldKey] = info;
         }
         private void AddBasePropertyFieldNotOrg(Kingdee.BOS.Core.Metadata.FieldElement.BaseDataField billField)
         {
@@ -1380,18 +1380,18 @@ namespace Kingdee.BOS.Workflow.PlugIns.PlugInHelper
             string formid = baseDataField.LookUpObject != null ? baseDataField.LookUpObject.FormId : "";
             if (fieldItem.Entity is Kingdee.BOS.Core.Metadata.EntityElement.EntryEntity && baseDataField is Kingdee.BOS.Core.Metadata.FieldElement.MulBaseDataField && !StringUtils.EqualsIgnoreCase(formid, "SEC_USER"))
                 return;
-            string str1 = fieldItem.Entity.Key + "." + fieldItem.Key;
+            string fullFieldKey = fieldItem.Entity.Key + "." + fieldItem.Key;
             string text = string.Format("{0}.{1}", baseDataField.Entity.Name.ToString(), baseDataField.Name.ToString());
-            string text1 = Kingdee.BOS.Resource.ResManager.LoadKDString("参与人字段", "002406030025486", Kingdee.BOS.Resource.SubSystemType.WORKFLOW);
+            string entryFieldsCaption = Kingdee.BOS.Resource.ResManager.LoadKDString("参与人字段", "002406030025486", Kingdee.BOS.Resource.SubSystemType.WORKFLOW);
             ParticipantType participantType = this._variableMemberHelper.GetParticipantType(this._context, formid);
             Kingdee.BOS.JSON.JSONArray jarray = new Kingdee.BOS.JSON.JSONArray();
-            jarray.Add(text1);
-            jarray.Add(str1);
+            jarray.Add(entryFieldsCaption);
+            jarray.Add(fullFieldKey);
             jarray.Add(text);
             jarray.Add("ParticipantFields");
             jarray.Add(participantType);
             jarray.Add(formid);
-            VariableParticipantInfo info = new VariableParticipantInfo(str1, formid, participantType);
+            VariableParticipantInfo info = new VariableParticipantInfo(fullFieldKey, formid, participantType);
             if (baseDataField.Entity.EntityType == Kingdee.BOS.Core.Metadata.EntityElement.EntityType.MainEntity && this._variableMemberHelper.IsUseBaseProperty(formid))
             {
                 ParticipantType contactByFormId = DictionaryConst.GetContactByFormId(formid);
@@ -1431,7 +1431,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.PlugInHelper
                     this._participantFields.Add(jarray);
                     break;
             }
-            this._variableInfos[str1] = info;
+            this._variableInfos[fullFieldKey] = info;
         }
         private void AddFieldToDynamicTextForWarn(Kingdee.BOS.Core.Metadata.FieldElement.Field fieldItem)
         {
