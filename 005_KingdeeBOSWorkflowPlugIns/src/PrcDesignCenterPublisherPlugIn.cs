@@ -164,8 +164,8 @@ namespace Kingdee.BOS.Workflow.PlugIns
 				{
 					// Turning on auto-creation needs the template create permission on
 					// wf_Template; cancelling the update leaves the checkbox unchanged.
-					bool flag2 = this.CheckTemplateAuth("fce8b1aca2144beeb3c6655eaf78bc34");
-					if (!flag2)
+					bool hasCreateAuth = this.CheckTemplateAuth("fce8b1aca2144beeb3c6655eaf78bc34");
+					if (!hasCreateAuth)
 					{
 						e.Cancel = true;
 						this.View.ShowErrMessage(ResManager.LoadKDString("用户没有创建流程模板的权限！", "002406030017674", SubSystemType.WF, new object[0]), "", MessageBoxType.Notice);
@@ -304,13 +304,13 @@ namespace Kingdee.BOS.Workflow.PlugIns
 					{
 						// Field legality is checked on the template data before publishing;
 						// failures are collected in operationResult and shown instead.
-						bool flag2 = WorkflowTemplateServiceHelper.CheckTemplateOprLegal(this.View.Context, workFlowTemplateModel.DataEntity, "", ref operationResult);
-						if (flag2)
+						bool templateLegal = WorkflowTemplateServiceHelper.CheckTemplateOprLegal(this.View.Context, workFlowTemplateModel.DataEntity, "", ref operationResult);
+						if (templateLegal)
 						{
 							ValidationStream validationStream = new ValidationStream(true);
 							WorkflowModelServiceHelper.PublishAndCreateTemplate(this.View.Context, this._wfMode, wfVerMode, workFlowTemplateModel, isSetDefVer, validationStream);
-							bool flag3 = validationStream.Errors.Count > 0;
-							if (flag3)
+							bool hasPublishErrors = validationStream.Errors.Count > 0;
+							if (hasPublishErrors)
 							{
 								OperateResultCollection operateResult = validationStream.GetOperateResult();
 								this.View.ShowOperateResult(operateResult, "BOS_BatchTips");
@@ -337,16 +337,16 @@ namespace Kingdee.BOS.Workflow.PlugIns
 				// scope.
 				view.ShowMessage(message, options, delegate(MessageBoxResult e)
 				{
-					bool flag4 = e == MessageBoxResult.Yes;
-					if (flag4)
+					bool publishAsCreated = e == MessageBoxResult.Yes;
+					if (publishAsCreated)
 					{
 						// Status 0 is the Created state offered in the prompt, so the
 						// enable-permission checks are skipped on this path.
 						WorkFlowTemplateModel workFlowTemplateModel2 = this.GetTemplateModel(verID, 0);
 						ValidationStream validationStream2 = new ValidationStream(true);
 						WorkflowModelServiceHelper.PublishAndCreateTemplate(this.View.Context, this._wfMode, wfVerMode, workFlowTemplateModel2, isSetDefVer, validationStream2);
-						bool flag5 = validationStream2.Errors.Count > 0;
-						if (flag5)
+						bool hasCreatedPublishErrors = validationStream2.Errors.Count > 0;
+						if (hasCreatedPublishErrors)
 						{
 							OperateResultCollection operateResult2 = validationStream2.GetOperateResult();
 							this.View.ShowOperateResult(operateResult2, "BOS_BatchTips");
@@ -519,8 +519,8 @@ namespace Kingdee.BOS.Workflow.PlugIns
 				for (int i = 0; i < num; i++)
 				{
 					DynamicObject dynamicObject = childView.Model.GetValue("FDepartmentKey", i) as DynamicObject;
-					bool flag2 = dynamicObject != null;
-					if (flag2)
+					bool hasDepartment = dynamicObject != null;
+					if (hasDepartment)
 					{
 						bool isIncludeSub = Convert.ToBoolean(childView.Model.GetValue("FIsIncludeSub", i));
 						// Latitude is stored as an integer and cast to the enum; an empty cell
@@ -546,8 +546,8 @@ namespace Kingdee.BOS.Workflow.PlugIns
 				for (int i = 0; i < num; i++)
 				{
 					DynamicObject dynamicObject = childView.Model.GetValue("FBaseStaff", i) as DynamicObject;
-					bool flag2 = dynamicObject != null;
-					if (flag2)
+					bool hasStaff = dynamicObject != null;
+					if (hasStaff)
 					{
 						StaffAuthModel staffAuthModel = new StaffAuthModel();
 						staffAuthModel.StaffId = Convert.ToInt64(dynamicObject["Id"]);
@@ -567,8 +567,8 @@ namespace Kingdee.BOS.Workflow.PlugIns
 				for (int i = 0; i < num; i++)
 				{
 					DynamicObject dynamicObject = childView.Model.GetValue("FBasePost", i) as DynamicObject;
-					bool flag2 = dynamicObject != null;
-					if (flag2)
+					bool hasPost = dynamicObject != null;
+					if (hasPost)
 					{
 						PostAuthModel postAuthModel = new PostAuthModel();
 						postAuthModel.PostId = Convert.ToInt64(dynamicObject["Id"]);
@@ -588,8 +588,8 @@ namespace Kingdee.BOS.Workflow.PlugIns
 				for (int i = 0; i < num; i++)
 				{
 					DynamicObject dynamicObject = childView.Model.GetValue("FBaseRole", i) as DynamicObject;
-					bool flag2 = dynamicObject != null;
-					if (flag2)
+					bool hasRole = dynamicObject != null;
+					if (hasRole)
 					{
 						RoleAuthModel roleAuthModel = new RoleAuthModel();
 						roleAuthModel.RoleId = Convert.ToInt64(dynamicObject["Id"]);
@@ -609,8 +609,8 @@ namespace Kingdee.BOS.Workflow.PlugIns
 				for (int i = 0; i < num; i++)
 				{
 					DynamicObject dynamicObject = childView.Model.GetValue("FBaseUser", i) as DynamicObject;
-					bool flag2 = dynamicObject != null;
-					if (flag2)
+					bool hasUser = dynamicObject != null;
+					if (hasUser)
 					{
 						UserAuthModel userAuthModel = new UserAuthModel();
 						userAuthModel.UserId = Convert.ToInt64(dynamicObject["Id"]);
