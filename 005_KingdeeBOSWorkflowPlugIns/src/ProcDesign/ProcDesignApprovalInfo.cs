@@ -197,17 +197,17 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
         {
             int entryCurrentRowIndex = View.Model.GetEntryCurrentRowIndex("FActions");
             object value = View.Model.GetValue("FName", entryCurrentRowIndex);
-            object value2 = View.Model.GetValue("FCode", entryCurrentRowIndex);
+            object codeValue = View.Model.GetValue("FCode", entryCurrentRowIndex);
             _ = View.Model.GetValue("FDefault", entryCurrentRowIndex);
             // A default is only set on a row that has both a name and a code. All other rows are
             // then cleared, so exactly one row carries the "yes" mark.
-            if (value != null && !string.IsNullOrWhiteSpace(value.ToString()) && value2 != null && !string.IsNullOrWhiteSpace(value2.ToString()))
+            if (value != null && !string.IsNullOrWhiteSpace(value.ToString()) && codeValue != null && !string.IsNullOrWhiteSpace(codeValue.ToString()))
             {
                 int entryRowCount = View.Model.GetEntryRowCount("FActions");
                 for (int i = 0; i < entryRowCount; i++)
                 {
-                    string value3 = ((i == entryCurrentRowIndex) ? ResManager.LoadKDString("是", "002406030022974", SubSystemType.WF) : "");
-                    View.Model.SetItemValueByID("FDefault", value3, i);
+                    string defaultMark = ((i == entryCurrentRowIndex) ? ResManager.LoadKDString("是", "002406030022974", SubSystemType.WF) : "");
+                    View.Model.SetItemValueByID("FDefault", defaultMark, i);
                 }
 
                 View.UpdateView("FActions", entryCurrentRowIndex);
@@ -351,8 +351,8 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
         protected override bool CheckCustomerCondition()
         {
             string value = ((View.Model.GetValue("FTitle") == null) ? "" : View.Model.GetValue("FTitle").ToString());
-            string value2 = ((View.Model.GetValue("FContent") == null) ? "" : View.Model.GetValue("FContent").ToString());
-            if (!CheckDynamicText(value, ResManager.LoadKDString("标题", "002406030017581", SubSystemType.WF)) || !CheckDynamicText(value2, ResManager.LoadKDString("内容", "002406030017584", SubSystemType.WF)))
+            string contentText = ((View.Model.GetValue("FContent") == null) ? "" : View.Model.GetValue("FContent").ToString());
+            if (!CheckDynamicText(value, ResManager.LoadKDString("标题", "002406030017581", SubSystemType.WF)) || !CheckDynamicText(contentText, ResManager.LoadKDString("内容", "002406030017584", SubSystemType.WF)))
             {
                 return false;
             }
@@ -361,7 +361,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
             bool isSign = Convert.ToBoolean(View.Model.GetValue("FCOUNTERSIGN"));
             // 允许选驳回级次
             bool isRejectLevel = Convert.ToBoolean(View.Model.GetValue("FCanReject"));
-            bool value3 = Convert.ToBoolean(View.Model.GetValue("FIsRejectStartNode"));
+            bool isRejectStartNode = Convert.ToBoolean(View.Model.GetValue("FIsRejectStartNode"));
             // 指定下一步处理人
             bool isNextStep = Convert.ToBoolean(View.Model.GetValue("FCanSpecifyNext"));
             // 允许锁定事项
@@ -409,18 +409,18 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
         private bool CheckTimeoutCondition()
         {
             int value = Convert.ToInt32(View.Model.GetValue("FTimeoutHours"));
-            int value2 = Convert.ToInt32(View.Model.GetValue("FTimeoutMinute"));
+            int timeoutMinutes = Convert.ToInt32(View.Model.GetValue("FTimeoutMinute"));
             // Hours and minutes of zero or less count as an empty timeout. One hour and zero
             // minutes passes.
-            if (value <= 0 && value2 <= 0)
+            if (value <= 0 && timeoutMinutes <= 0)
             {
                 View.ShowErrMessage(ResManager.LoadKDString("启用了超时处理，超时时间不能为空。", "002406030017590", SubSystemType.WF));
                 return false;
             }
             else
             {
-                FlowTimeoutStrategy value3 = (FlowTimeoutStrategy)Convert.ToInt32(View.Model.GetValue("FRadioGroup"));
-                switch (value3)
+                FlowTimeoutStrategy timeoutStrategy = (FlowTimeoutStrategy)Convert.ToInt32(View.Model.GetValue("FRadioGroup"));
+                switch (timeoutStrategy)
                 {
                     // Validation also normalizes the page: the default strategy clears the
                     // appointed handler and requires an auto-approval result.
@@ -563,9 +563,9 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
 
             ComboFieldEditor control = View.GetControl<ComboFieldEditor>("FDesideResult");
             control.SetComboItems(list);
-            foreach (KeyValuePair<int, string> item2 in dicResult)
+            foreach (KeyValuePair<int, string> resultPair in dicResult)
             {
-                View.Model.SetValue("FDesideResult", item2.Value, item2.Key);
+                View.Model.SetValue("FDesideResult", resultPair.Value, resultPair.Key);
             }
         }
 
@@ -1041,46 +1041,46 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
                     IsCountersign = true
                 };
                 voteRule.IsSerialModel = isSerialModel;
-                object value2 = View.Model.GetValue("FDesideResult", i);
+                object desideResult = View.Model.GetValue("FDesideResult", i);
                 // Rows without a decision result are skipped silently. Any other row must have
                 // both groups and both numbers filled in, or saving throws.
-                if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(value2))
+                if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(desideResult))
                 {
-                    voteRule.DesideResult = value2.ToString();
-                    object value3 = View.Model.GetValue("FDesideGroup", i);
-                    object value4 = View.Model.GetValue("FDeside", i);
-                    object value5 = View.Model.GetValue("FPassGroup", i);
-                    object value6 = View.Model.GetValue("FPass", i);
-                    if (CheckVoteRule(value3, value4, value5, value6))
+                    voteRule.DesideResult = desideResult.ToString();
+                    object desideGroup = View.Model.GetValue("FDesideGroup", i);
+                    object desideValue = View.Model.GetValue("FDeside", i);
+                    object passGroup = View.Model.GetValue("FPassGroup", i);
+                    object passValue = View.Model.GetValue("FPass", i);
+                    if (CheckVoteRule(desideGroup, desideValue, passGroup, passValue))
                     {
                         throw new WorkflowException(ResManager.LoadKDString("会签策略设置，投票结果类型，投票结果数，投票人数类型，投票人数 不能为空！", "002406030017599", SubSystemType.WF));
                     }
 
-                    VoteType desideTypeEntry = (VoteType)Convert.ToInt32(value3);
+                    VoteType desideTypeEntry = (VoteType)Convert.ToInt32(desideGroup);
                     voteRule.DesideType = desideTypeEntry;
                     // Count-type values are stored as whole numbers and percent-type values as
                     // decimals. The group value chooses which property of the rule receives the
                     // number.
                     if (desideTypeEntry == VoteType.Count)
                     {
-                        int determineDeside = Convert.ToInt32(value4);
+                        int determineDeside = Convert.ToInt32(desideValue);
                         voteRule.DetermineDeside = determineDeside;
                     }
                     else
                     {
-                        decimal percentDeside = Convert.ToDecimal(value4);
+                        decimal percentDeside = Convert.ToDecimal(desideValue);
                         voteRule.PercentDeside = percentDeside;
                     }
-                    VoteType passTypeEntry = (VoteType)Convert.ToInt32(value5);
+                    VoteType passTypeEntry = (VoteType)Convert.ToInt32(passGroup);
                     voteRule.PassType = passTypeEntry;
                     if (passTypeEntry == VoteType.Count)
                     {
-                        int determinePass = Convert.ToInt32(value6);
+                        int determinePass = Convert.ToInt32(passValue);
                         voteRule.DeterminePass = determinePass;
                     }
                     else
                     {
-                        decimal num = Convert.ToDecimal(value6);
+                        decimal num = Convert.ToDecimal(passValue);
                         // A pass ratio is a fraction of 1. A value of 0.6 is accepted and 1.5
                         // throws.
                         if (num > new decimal(1))
@@ -1137,44 +1137,44 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
                 enumerable = GetDefaultActions();
             }
 
-            int num2 = 0;
+            int rowIndex = 0;
             using IEnumerator<AssignResult> enumerator = enumerable.GetEnumerator();
             while (enumerator.MoveNext())
             {
                 AssignResult result = enumerator.Current;
                 View.Model.CreateNewEntryRow("FActions");
-                View.Model.SetItemValueByID("FCode", result.Id, num2);
-                View.Model.SetItemValueByID("FName", result.Name, num2);
-                View.Model.SetValue("FChkSave", result.bSave == AssignOperationOption.Save, num2);
+                View.Model.SetItemValueByID("FCode", result.Id, rowIndex);
+                View.Model.SetItemValueByID("FName", result.Name, rowIndex);
+                View.Model.SetValue("FChkSave", result.bSave == AssignOperationOption.Save, rowIndex);
                 // The first row is marked default when no default result is stored. Otherwise the
                 // row whose Id equals the stored default is marked.
-                if (num2 == 0 && (actionEvent.DefaultResult == null || ObjectUtils.IsNullOrEmptyOrWhiteSpace(WorkflowElementExtend.GetConstValue(actionEvent.DefaultResult))) || (actionEvent.DefaultResult != null && WorkflowElementExtend.GetConstValue(actionEvent.DefaultResult) == result.Id))
+                if (rowIndex == 0 && (actionEvent.DefaultResult == null || ObjectUtils.IsNullOrEmptyOrWhiteSpace(WorkflowElementExtend.GetConstValue(actionEvent.DefaultResult))) || (actionEvent.DefaultResult != null && WorkflowElementExtend.GetConstValue(actionEvent.DefaultResult) == result.Id))
                 {
-                    View.Model.SetItemValueByID("FDefault", ResManager.LoadKDString("是", "002406030022974", SubSystemType.WF), num2);
+                    View.Model.SetItemValueByID("FDefault", ResManager.LoadKDString("是", "002406030022974", SubSystemType.WF), rowIndex);
                 }
                 // Operations are matched by key, ignoring case. Rows whose key matches nothing
                 // keep blank operation fields.
                 FormOperation formOperation = _operations?.FirstOrDefault((FormOperation t) => StringUtils.EqualsIgnoreCase(t.Operation, result.OperationKey));
                 if (formOperation != null)
                 {
-                    View.Model.SetItemValueByID("FOperationName", formOperation.OperationName.ToString(null), num2);
-                    View.Model.SetItemValueByID("FOperationKey", formOperation.Operation, num2);
+                    View.Model.SetItemValueByID("FOperationName", formOperation.OperationName.ToString(null), rowIndex);
+                    View.Model.SetItemValueByID("FOperationKey", formOperation.Operation, rowIndex);
                 }
 
-                View.Model.SetValue("FApprovalType", (int)result.ApprovalType, num2);
+                View.Model.SetValue("FApprovalType", (int)result.ApprovalType, rowIndex);
 
-                View.Model.SetValue("FAllowRejectReturn", result.AllowRejectReturn, num2);
-                View.Model.SetValue("FOpinionMustInput", result.OpinionMustInput, num2);
-                View.Model.SetValue("FOpinionDefaultValue", result.OpinionDefaultValue, num2);
-                View.Model.SetValue("FAllowCancel", result.AllowCancel, num2);
+                View.Model.SetValue("FAllowRejectReturn", result.AllowRejectReturn, rowIndex);
+                View.Model.SetValue("FOpinionMustInput", result.OpinionMustInput, rowIndex);
+                View.Model.SetValue("FOpinionDefaultValue", result.OpinionDefaultValue, rowIndex);
+                View.Model.SetValue("FAllowCancel", result.AllowCancel, rowIndex);
                 FormOperation formOperation2 = _operations?.FirstOrDefault((FormOperation t) => StringUtils.EqualsIgnoreCase(t.Operation, result.CancelOperationKey));
                 if (formOperation2 != null)
                 {
-                    View.Model.SetItemValueByID("FCancelOperationName", formOperation2.OperationName.ToString(null), num2);
-                    View.Model.SetItemValueByID("FCancelOperationKey", formOperation2.Operation, num2);
+                    View.Model.SetItemValueByID("FCancelOperationName", formOperation2.OperationName.ToString(null), rowIndex);
+                    View.Model.SetItemValueByID("FCancelOperationKey", formOperation2.Operation, rowIndex);
                 }
 
-                num2++;
+                rowIndex++;
             }
         }
 
@@ -1189,54 +1189,54 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
             for (int i = 0; i < entryRowCount; i++)
             {
                 object value = View.Model.GetValue("FCode", i);
-                object value2 = View.Model.GetValue("FName", i);
-                object value3 = View.Model.GetValue("FDefault", i);
-                object value4 = View.Model.GetValue("FOperationKey", i);
-                object value5 = View.Model.GetValue("FTargetNode", i);
-                object value6 = View.Model.GetValue("FChkSave", i);
-                object value7 = View.Model.GetValue("FAllowCancel", i);
-                object value8 = View.Model.GetValue("FAllowRejectReturn", i);
-                object value9 = View.Model.GetValue("FCancelOperationKey", i);
-                object value10 = View.Model.GetValue("FOpinionMustInput", i);
-                object value11 = View.Model.GetValue("FOpinionDefaultValue", i);
-                object value12 = View.Model.GetValue("FApprovalType", i);
+                object actionName = View.Model.GetValue("FName", i);
+                object defaultCell = View.Model.GetValue("FDefault", i);
+                object operationKey = View.Model.GetValue("FOperationKey", i);
+                object targetNodeValue = View.Model.GetValue("FTargetNode", i);
+                object chkSave = View.Model.GetValue("FChkSave", i);
+                object allowCancel = View.Model.GetValue("FAllowCancel", i);
+                object allowRejectReturn = View.Model.GetValue("FAllowRejectReturn", i);
+                object cancelOperationKey = View.Model.GetValue("FCancelOperationKey", i);
+                object opinionMustInput = View.Model.GetValue("FOpinionMustInput", i);
+                object opinionDefaultValue = View.Model.GetValue("FOpinionDefaultValue", i);
+                object approvalTypeValue = View.Model.GetValue("FApprovalType", i);
                 AssignResultApprovalType approvalType = AssignResultApprovalType.General;
-                if (value12 != null && !string.IsNullOrWhiteSpace(value12.ToString()))
+                if (approvalTypeValue != null && !string.IsNullOrWhiteSpace(approvalTypeValue.ToString()))
                 {
-                    approvalType = (AssignResultApprovalType)Convert.ToInt32(value12);
+                    approvalType = (AssignResultApprovalType)Convert.ToInt32(approvalTypeValue);
                 }
                 // A row is kept when it has either a name or a code. Fully blank rows are dropped,
                 // and a row with only a name is saved with an empty Id.
-                if (value2 != null && !string.IsNullOrWhiteSpace(value2.ToString()) || (value != null && !string.IsNullOrWhiteSpace(value.ToString())))
+                if (actionName != null && !string.IsNullOrWhiteSpace(actionName.ToString()) || (value != null && !string.IsNullOrWhiteSpace(value.ToString())))
                 {
                     string text = ((value != null) ? value.ToString() : "");
                     AssignResult item = new AssignResult
                     {
                         Id = text,
-                        Name = value2 as LocaleValue,
-                        OperationKey = value4 as string,
-                        bSave = (((bool)value6) ? AssignOperationOption.Save : AssignOperationOption.Approve),
-                        AllowCancel = (bool)value7,
-                        AllowRejectReturn = (bool)value8,
-                        CancelOperationKey = value9 as string,
-                        OpinionMustInput = ObjectUtils.Object2Bool(value10, false),
-                        OpinionDefaultValue = ObjectUtils.Object2String(value11),
+                        Name = actionName as LocaleValue,
+                        OperationKey = operationKey as string,
+                        bSave = (((bool)chkSave) ? AssignOperationOption.Save : AssignOperationOption.Approve),
+                        AllowCancel = (bool)allowCancel,
+                        AllowRejectReturn = (bool)allowRejectReturn,
+                        CancelOperationKey = cancelOperationKey as string,
+                        OpinionMustInput = ObjectUtils.Object2Bool(opinionMustInput, false),
+                        OpinionDefaultValue = ObjectUtils.Object2String(opinionDefaultValue),
                         Version = 2,
                         ApprovalType = approvalType
                     };
                     list.Add(item);
-                    if (!string.IsNullOrEmpty(value5.ToString()))
+                    if (!string.IsNullOrEmpty(targetNodeValue.ToString()))
                     {
                         _wfElement.AssignTarget.Add(new WFKeyValuePair
                         {
                             Key = text,
-                            Value = value5.ToString()
+                            Value = targetNodeValue.ToString()
                         });
                     }
                     // The stored default is matched by comparing against the same localized "yes"
                     // string used when marking a row. When several rows are marked, the last one
                     // wins. When none is marked, DefaultResult keeps its previous value.
-                    if (value3 != null && value3.ToString() == ResManager.LoadKDString("是", "002406030022974", SubSystemType.WF))
+                    if (defaultCell != null && defaultCell.ToString() == ResManager.LoadKDString("是", "002406030022974", SubSystemType.WF))
                     {
                         actionEvent.DefaultResult = new InArgument<string>();
                         WorkflowElementExtend.SetConstValue(actionEvent.DefaultResult, text);
@@ -1317,14 +1317,14 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
 
             if (_keyValueVar != null)
             {
-                string value2 = (string.IsNullOrWhiteSpace(_keyValueVar.DisplayName) ? _keyValueVar.VarName : _keyValueVar.DisplayName);
-                View.Model.SetValue("FBillId", value2);
+                string billIdName = (string.IsNullOrWhiteSpace(_keyValueVar.DisplayName) ? _keyValueVar.VarName : _keyValueVar.DisplayName);
+                View.Model.SetValue("FBillId", billIdName);
             }
 
             if (_actionResultVar != null)
             {
-                string value3 = (string.IsNullOrWhiteSpace(_actionResultVar.DisplayName) ? _actionResultVar.VarName : _actionResultVar.DisplayName);
-                View.Model.SetValue("FAssignResult", value3);
+                string assignResultName = (string.IsNullOrWhiteSpace(_actionResultVar.DisplayName) ? _actionResultVar.VarName : _actionResultVar.DisplayName);
+                View.Model.SetValue("FAssignResult", assignResultName);
             }
         }
 
