@@ -1209,17 +1209,17 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
                             View.ShowErrMessage(details, message, MessageBoxType.Notice);
                             return false;
                         }
-                        string text1 = text.Substring(0, text.IndexOf("}"));
-                        // text1 runs up to the first '}', so it can only hold another '{' here, as
-                        // in "{a{b}"; the '}' test never fires.
-                        if (text1.IndexOf("{") != -1 || text1.IndexOf("}") != -1)
+                        string placeholderName = text.Substring(0, text.IndexOf("}"));
+                        // placeholderName runs up to the first '}', so it can only hold another '{' here,
+                        // as in "{a{b}"; the '}' test never fires.
+                        if (placeholderName.IndexOf("{") != -1 || placeholderName.IndexOf("}") != -1)
                         {
                             message = fieldName + ResManager.LoadKDString(":动态文本格式不正确，{}不能嵌套!", "002406030017638", SubSystemType.WF);
                             details = ResManager.LoadKDString("位置", "002406030017626", SubSystemType.WF) + (i + 1) + ResManager.LoadKDString(",内层包含嵌套的{}", "002406030017641", SubSystemType.WF);
                             View.ShowErrMessage(details, message, MessageBoxType.Notice);
                             return false;
                         }
-                        if (!CheckVariableName(text1))
+                        if (!CheckVariableName(placeholderName))
                         {
                             message = fieldName + ResManager.LoadKDString(":动态文本格式不正确，{}中出现未知的变量名!", "002406030017644", SubSystemType.WF);
                             details = ResManager.LoadKDString("位置", "002406030017626", SubSystemType.WF) + (i + 1) + ResManager.LoadKDString(",此{}中的变量名为未知的变量名", "002406030017647", SubSystemType.WF);
@@ -1264,8 +1264,8 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
             {
                 if (text.Contains('}'))
                 {
-                    string text1 = text.Substring(0, text.IndexOf('}'));
-                    string text2 = text.Substring(text.IndexOf('}'));
+                    string designName = text.Substring(0, text.IndexOf('}'));
+                    string designRest = text.Substring(text.IndexOf('}'));
                     // Rows of DesignDynamicTextData are matched on index 2 here and written out
                     // with index 1; DynamicTextRunTimeToDesigner and CheckVariableName use the
                     // same index roles.
@@ -1274,9 +1274,9 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
                         // If no row matches, the whole piece, including the text after '}', is
                         // left out of the result; callers are expected to have run
                         // CheckDynamicText first so every name matches.
-                        if (jsArray[2].ToString() == text1)
+                        if (jsArray[2].ToString() == designName)
                         {
-                            message += "{" + jsArray[1].ToString() + text2;
+                            message += "{" + jsArray[1].ToString() + designRest;
                             break;
                         }
                     }
@@ -1303,19 +1303,19 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
             {
                 if (text.Contains('}'))
                 {
-                    string text1 = text.Substring(0, text.IndexOf('}'));
-                    string text2 = text.Substring(text.IndexOf('}'));
+                    string runTimeName = text.Substring(0, text.IndexOf('}'));
+                    string runTimeRest = text.Substring(text.IndexOf('}'));
                     // Unlike the reverse conversion, an unknown name is kept as it stands by
                     // putting back the '{' that the split removed, so stored text with a stale id
                     // still shows up in the form.
                     bool find = false;
                     foreach (Kingdee.BOS.JSON.JSONArray jsArray in DesignDynamicTextData)
                     {
-                        if (jsArray[1].ToString() == text1)
+                        if (jsArray[1].ToString() == runTimeName)
                         {
-                            // text2 still starts with '}', so the placeholder is rebuilt as "{" +
+                            // runTimeRest still starts with '}', so the placeholder is rebuilt as "{" +
                             // display value + "}rest".
-                            message += "{" + jsArray[2].ToString() + text2;
+                            message += "{" + jsArray[2].ToString() + runTimeRest;
                             find = true;
                             break;
                         }
