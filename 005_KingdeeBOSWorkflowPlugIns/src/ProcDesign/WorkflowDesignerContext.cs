@@ -57,9 +57,9 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
                 if (lTemp.FirstOrDefault((Line n) =>
                 {
                     int? targetId = n.TargetId;
-                    int? num2 = targetId;
+                    int? lineTargetId = targetId;
                     int activityId2 = activityItem.ActivityId;
-                    return num2.GetValueOrDefault() == activityId2 && num2.HasValue;
+                    return lineTargetId.GetValueOrDefault() == activityId2 && lineTargetId.HasValue;
                 }) == null)
                 {
                     actionEvent.TargetNodes.Add(new ActivityView
@@ -432,19 +432,19 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
                     if (IsCounterSignAction(approvalActor))
                     {
                         string key1 = "WF.GetApprovalActionExecutors(" + item.ActivityId + ")";
-                        string value1 = item.DisplayName + ResManager.LoadKDString("审批动作执行人(会签)", "014007030049271");
+                        string executorCaption = item.DisplayName + ResManager.LoadKDString("审批动作执行人(会签)", "014007030049271");
                         result.Add(new ProcessContextKeyValuePair
                         {
                             Key = key1,
-                            Value = value1,
+                            Value = executorCaption,
                             ParticipantType = ParticipantType.DynamicFromRuntimeMultiUser
                         });
                         string key2 = "WF.GetApprovalActionExecutorPosts(" + item.ActivityId + ")";
-                        string value2 = item.DisplayName + ResManager.LoadKDString("审批动作执行人岗位(会签)", "014007030049272");
+                        string executorPostCaption = item.DisplayName + ResManager.LoadKDString("审批动作执行人岗位(会签)", "014007030049272");
                         result.Add(new ProcessContextKeyValuePair
                         {
                             Key = key2,
-                            Value = value2,
+                            Value = executorPostCaption,
                             ParticipantType = ParticipantType.DynamicMultiPostFromRuntimeMultiUser
                         });
                     }
@@ -452,18 +452,18 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
                     {
                         string key1 = "WF.GetApprovalActionExecutor(" + item.ActivityId + ")";
                         string key2 = "WF.GetApprovalActionExecutorPost(" + item.ActivityId + ")";
-                        string value1 = item.DisplayName + ResManager.LoadKDString("审批动作执行人", "014007000001413");
-                        string value2 = item.DisplayName + ResManager.LoadKDString("审批动作执行人岗位", "014007000001416");
+                        string executorCaption = item.DisplayName + ResManager.LoadKDString("审批动作执行人", "014007000001413");
+                        string executorPostCaption = item.DisplayName + ResManager.LoadKDString("审批动作执行人岗位", "014007000001416");
                         result.Add(new ProcessContextKeyValuePair
                         {
                             Key = key1,
-                            Value = value1,
+                            Value = executorCaption,
                             ParticipantType = ParticipantType.Member
                         });
                         result.Add(new ProcessContextKeyValuePair
                         {
                             Key = key2,
-                            Value = value2,
+                            Value = executorPostCaption,
                             ParticipantType = ParticipantType.Post
                         });
                     }
