@@ -49,8 +49,8 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcManage
                 // An empty receiver field and a receiver whose first property converts to 0 are
                 // both treated as "no receiver".
                 long num = (dynamicObject == null) ? 0L : ObjectUtils.Object2Int64(dynamicObject[0], 0L);
-                bool flag2 = num == 0L;
-                if (flag2)
+                bool noReceiver = num == 0L;
+                if (noReceiver)
                 {
                     base.View.ShowErrMessage(ResManager.LoadKDString("接收人不能为空！", "00215573030049970", SubSystemType.WORKFLOW, new object[0]), "", MessageBoxType.Notice);
                 }
@@ -58,8 +58,8 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcManage
                 {
                     // Same-person check runs only after the empty check, so a 0 sender with no
                     // receiver reports the empty error.
-                    bool flag3 = this.userId == num;
-                    if (flag3)
+                    bool sameAsSender = this.userId == num;
+                    if (sameAsSender)
                     {
                         base.View.ShowErrMessage(ResManager.LoadKDString("移交人和接收人不能相同！", "00215573000010368", SubSystemType.WORKFLOW, new object[0]), "", MessageBoxType.Notice);
                     }
@@ -74,8 +74,8 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcManage
             }
             else
             {
-                bool flag4 = StringUtils.EqualsIgnoreCase(e.Key, "FBtnCancel");
-                if (flag4)
+                bool isCancel = StringUtils.EqualsIgnoreCase(e.Key, "FBtnCancel");
+                if (isCancel)
                 {
                     base.View.Close();
                 }
