@@ -745,12 +745,12 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcManage
             {
                 foreach (var item in data2.GroupBy(t => t["FPROC_INST"]).OrderBy(r => r.Key))
                 {
-                    foreach (var item1 in item.GroupBy(t => t["FACTIVITYID"]).OrderBy(r => r.Key))
+                    foreach (var activityGroup in item.GroupBy(t => t["FACTIVITYID"]).OrderBy(r => r.Key))
                     {
                         // Only the group with the latest completion time is used for each process
                         // and activity. Receivers from earlier completions of the same activity
                         // are left out of the name list and the divisor.
-                        var items = item1.GroupBy(t => t["FCOMPLETED_TIME"]).OrderByDescending(r => r.Key).ToList();
+                        var items = activityGroup.GroupBy(t => t["FCOMPLETED_TIME"]).OrderByDescending(r => r.Key).ToList();
                         if (!ListUtils.IsEmpty(items))
                         {
                             string fprocinst = items[0].Select(r => r["FPROC_INST"].Object2String()).FirstOrDefault();
