@@ -198,8 +198,8 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcManage
                     LoggerWithContext.Error(this.Context, "WF", ResManager.LoadKDString("查询出现异常。", "002426000003748", SubSystemType.BOS, new Object[0]), ar.Exception);
                     // The inner exception's message is preferred when present, since it usually
                     // carries the real cause.
-                    string text2 = (ar.Exception.InnerException != null) ? ar.Exception.InnerException.Message : ar.Exception.Message;
-                    this.View.ShowErrMessage(ResManager.LoadKDString("查询出现异常。", "002426000003748", SubSystemType.BOS, new Object[0]) + "\r\n" + text2, "", MessageBoxType.Notice);
+                    string errorMessage = (ar.Exception.InnerException != null) ? ar.Exception.InnerException.Message : ar.Exception.Message;
+                    this.View.ShowErrMessage(ResManager.LoadKDString("查询出现异常。", "002426000003748", SubSystemType.BOS, new Object[0]) + "\r\n" + errorMessage, "", MessageBoxType.Notice);
                 }
                 this.View.Session["ProcessRateValue"] = 100;
                 this.View.SendDynamicFormAction(this.View);
@@ -223,8 +223,8 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcManage
                 this.View.ShowErrMessage(ResManager.LoadKDString("移交人不能为空！", "00215573030049971", SubSystemType.BOS, new Object[0]), "", MessageBoxType.Notice);
                 return;
             }
-            DynamicObject dynamicObject2 = this.Model.GetValue("FObjectType") as DynamicObject;
-            string objectTypeId = (dynamicObject2 == null) ? "" : ObjectUtils.Object2String(dynamicObject2[0]);
+            DynamicObject objectType = this.Model.GetValue("FObjectType") as DynamicObject;
+            string objectTypeId = (objectType == null) ? "" : ObjectUtils.Object2String(objectType[0]);
             string processTypeId = ObjectUtils.Object2String(this.Model.GetValue("FProcessType"));
             string procInstNumber = ObjectUtils.Object2String(this.Model.GetValue("FProcInstNumber_Qc"));
             // Results are capped at 10000 instances. If more match, only the newest by creation
@@ -297,29 +297,29 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcManage
             list.Add(new SqlParam("@FLOCALEID", KDDbType.AnsiString, ctx.UserLocale.LCID));
             list.Add(new SqlParam("@FLOCALEID1", KDDbType.AnsiString, ctx.UserLocale.LCID));
             list.Add(new SqlParam("@FLOCALEID2", KDDbType.AnsiString, ctx.UserLocale.LCID));
-            string text2 = "x.FORIGINATORID=@FORIGINATORID";
+            string whereFilter = "x.FORIGINATORID=@FORIGINATORID";
             list.Add(new SqlParam("@FORIGINATORID", KDDbType.Int64, userId));
             // Only instances in statuses 2, 3 and 5 are listed. DoBatchTransfer re-checks the same
             // set under the lock.
-            text2 = StringUtils.JoinFilterString(text2, string.Format("x.FSTATUS IN ( '{0}', '{1}', '{2}' )", 2, 3, 5), "AND");
+            whereFilter = StringUtils.JoinFilterString(whereFilter, string.Format("x.FSTATUS IN ( '{0}', '{1}', '{2}' )", 2, 3, 5), "AND");
             // Empty filter values are skipped, so leaving a filter blank means no restriction on
             // that column.
             if (!StringUtils.IsEmpty(procInstNumber))
             {
-                text2 = StringUtils.JoinFilterString(text2, "x.FNUMBER=@FPROCINSTNUMBER", "AND");
+                whereFilter = StringUtils.JoinFilterString(whereFilter, "x.FNUMBER=@FPROCINSTNUMBER", "AND");
                 list.Add(new SqlParam("@FPROCINSTNUMBER", KDDbType.AnsiString, procInstNumber));
             }
             if (!StringUtils.IsEmpty(objectTypeId))
             {
-                text2 = StringUtils.JoinFilterString(text2, "a.FOBJECTTYPEID=@FOBJECTTYPEID", "AND");
+                whereFilter = StringUtils.JoinFilterString(whereFilter, "a.FOBJECTTYPEID=@FOBJECTTYPEID", "AND");
                 list.Add(new SqlParam("@FOBJECTTYPEID", KDDbType.AnsiString, objectTypeId));
             }
             if (!StringUtils.IsEmpty(processTypeId))
             {
-                text2 = StringUtils.JoinFilterString(text2, "a.FPROCESSTYPE=@FPROCESSTYPE", "AND");
+                whereFilter = StringUtils.JoinFilterString(whereFilter, "a.FPROCESSTYPE=@FPROCESSTYPE", "AND");
                 list.Add(new SqlParam("@FPROCESSTYPE", KDDbType.AnsiString, processTypeId));
             }
-            text = text + " WHERE " + text2;
+            text = text + " WHERE " + whereFilter;
             text += " ORDER BY x.FCREATETIME DESC";
             return DBServiceHelper.ExecuteDynamicObject(ctx, text, null, null, CommandType.Text, list.ToArray());
         }
@@ -505,8 +505,8 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcManage
                             // The status is re-read inside the lock because the grid may be stale.
                             // Only statuses 2, 3 and 5 are accepted, the same set that GetProcInfo
                             // filters on, so the two checks must change together.
-                            int num2 = ObjectUtils.Object2Int(procInstInfoById["FSTATUS"], 0);
-                            if (num2 != 2 && num2 != 3 && num2 != 5)
+                            int procStatus = ObjectUtils.Object2Int(procInstInfoById["FSTATUS"], 0);
+                            if (procStatus != 2 && procStatus != 3 && procStatus != 5)
                             {
                                 failureMessage = string.Format(ResManager.LoadKDString("编号为{0}流程实例的状态已经发生了变化，请刷新后再试！", "00215573000008687", SubSystemType.BOS, new object[0]), participantInfo.ProcInstNumber);
                                 this.SaveFailureWorkTransferLog(ctx, participantInfo, userId, receiverId, failureMessage);
@@ -516,8 +516,8 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcManage
                                 // If the stored originator no longer matches the user being
                                 // transferred from, another transfer already moved this instance.
                                 // It is logged as a failure rather than overwritten.
-                                int num3 = ObjectUtils.Object2Int(procInstInfoById["FORIGINATORID"], 0);
-                                if ((long)num3 != userId)
+                                int originatorId = ObjectUtils.Object2Int(procInstInfoById["FORIGINATORID"], 0);
+                                if ((long)originatorId != userId)
                                 {
                                     failureMessage = string.Format(ResManager.LoadKDString("编号为{0}流程实例已被移交，请刷新后再试！", "00215573000010394", SubSystemType.BOS, new object[0]), participantInfo.ProcInstNumber);
                                     this.SaveFailureWorkTransferLog(ctx, participantInfo, userId, receiverId, failureMessage);
@@ -564,9 +564,9 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcManage
             }
             // The summary counts Success flags. The short message is used only when every instance
             // succeeded. Otherwise the message reports the total, successes and failures.
-            int num4 = transferParticipantInfoList.Count((ParticipantInfo o) => o.Success);
-            int num5 = transferParticipantInfoList.Count - num4;
-            string text = (num5 == 0) ? string.Format(ResManager.LoadKDString("本次操作共成功处理了{0}条移交任务，您可以通过流程移交日志查看本次操作的明细信息。", "00215573000010758", SubSystemType.BOS, new object[0]), num4) : string.Format(ResManager.LoadKDString("本次操作共处理了{0}条移交任务，成功{1}条，失败{2}条，您可以通过流程移交日志查看本次操作的明细信息。", "00215573000008549", SubSystemType.BOS, new object[0]), transferParticipantInfoList.Count, num4, num5);
+            int successCount = transferParticipantInfoList.Count((ParticipantInfo o) => o.Success);
+            int failCount = transferParticipantInfoList.Count - successCount;
+            string text = (failCount == 0) ? string.Format(ResManager.LoadKDString("本次操作共成功处理了{0}条移交任务，您可以通过流程移交日志查看本次操作的明细信息。", "00215573000010758", SubSystemType.BOS, new object[0]), successCount) : string.Format(ResManager.LoadKDString("本次操作共处理了{0}条移交任务，成功{1}条，失败{2}条，您可以通过流程移交日志查看本次操作的明细信息。", "00215573000008549", SubSystemType.BOS, new object[0]), transferParticipantInfoList.Count, successCount, failCount);
             LogObject logObject = new LogObject();
             logObject.Environment = OperatingEnvironment.BizOperate;
             logObject.OperateName = ResManager.LoadKDString("流程发起人移交", "00215573000010395", SubSystemType.BOS, new object[0]);
@@ -581,7 +581,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcManage
             LogServiceHelper.WriteLog(ctx, logObject);
             // Item1 is true only when no instance failed. Callers use it to choose between a
             // notice and an error message.
-            return new Tuple<bool, string>(num5 == 0, text);
+            return new Tuple<bool, string>(failCount == 0, text);
         }
 
         /// <summary>
