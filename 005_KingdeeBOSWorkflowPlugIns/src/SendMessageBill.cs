@@ -197,9 +197,9 @@ namespace Kingdee.BOS.Workflow.PlugIns
                     if (mrec != null && mrec is DynamicObjectCollection && ((DynamicObjectCollection)mrec).Count() > 0)
                     {
                         List<object> lst = new List<object>();
-                        foreach (DynamicObject item3 in (DynamicObjectCollection)mrec)
+                        foreach (DynamicObject receiverRow in (DynamicObjectCollection)mrec)
                         {
-                            lst.Add(item3["RECEIVERS_Id"]);
+                            lst.Add(receiverRow["RECEIVERS_Id"]);
                         }
                         // The sender's "ID" is compared with the receivers' "RECEIVERS_Id", which
                         // is what stops a duplicate entry.
