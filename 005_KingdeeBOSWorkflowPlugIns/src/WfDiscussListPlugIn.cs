@@ -117,8 +117,8 @@ namespace Kingdee.BOS.Workflow.PlugIns
                     Dictionary<string, object> dictionary = ret.ReturnData as Dictionary<string, object>;
                     if (dictionary != null && dictionary.ContainsKey("SelectedUsers"))
                     {
-                        Dictionary<string, string> dictionary2 = dictionary["SelectedUsers"] as Dictionary<string, string>;
-                        if (dictionary2 == null)
+                        Dictionary<string, string> selectedUsers = dictionary["SelectedUsers"] as Dictionary<string, string>;
+                        if (selectedUsers == null)
                         {
                             // If no user dictionary comes back, the previous selection is kept.
                             return;
@@ -126,10 +126,10 @@ namespace Kingdee.BOS.Workflow.PlugIns
                         // Once the user picks receivers, select-all is switched off and the picked
                         // keys replace the old ones.
                         this._selectAll = false;
-                        this._selectUserIds = dictionary2.Keys.ToList<string>();
+                        this._selectUserIds = selectedUsers.Keys.ToList<string>();
                         // Shows each display name once, compared without case, even when the same
                         // user appears with several statuses.
-                        this.Model.SetValue("FReceiver", string.Join(",", dictionary2.Values.Distinct(StringComparer.OrdinalIgnoreCase)));
+                        this.Model.SetValue("FReceiver", string.Join(",", selectedUsers.Values.Distinct(StringComparer.OrdinalIgnoreCase)));
                         this.View.UpdateView("FReceiver");
                     }
                 });
