@@ -319,9 +319,9 @@ namespace Kingdee.BOS.WebApi.ForgaldeRo
                 result.MergeResult(item);
                 if (item.SuccessDataEnity != null)
                 {
-                    foreach (var item2 in item.SuccessDataEnity)
+                    foreach (var successObject in item.SuccessDataEnity)
                     {
-                        _resolveParamHelper.DynObject = item2;
+                        _resolveParamHelper.DynObject = successObject;
                         JSONObject jObject = _resolveParamHelper.ResolveNeedReturnFields();
                         rd.Add(jObject);
                     }
