@@ -140,15 +140,15 @@ namespace Kingdee.BOS.WebApi.ForgaldeRo
 
                     // 根据编码获取头部基础资料对象
                     // 基础资料编码
-                    var value1 = GetDicValue(dicValue, "FNumber");
-                    if (ObjectUtils.IsNullOrEmpty(value1))
+                    var flexNumber = GetDicValue(dicValue, "FNumber");
+                    if (ObjectUtils.IsNullOrEmpty(flexNumber))
                     {
                         continue;
                     }
 
                     // The "$$" prefix addresses the item inside the group, not a field of the
                     // bill.
-                    Model.SetItemValueByNumber("$$" + itemKey, value1.ToString(), rowIndex);
+                    Model.SetItemValueByNumber("$$" + itemKey, flexNumber.ToString(), rowIndex);
                     ServiceContext.View.InvokeFieldUpdateService("$$" + itemKey, rowIndex);
                     continue;
                 }
