@@ -115,34 +115,34 @@ namespace Kingdee.BOS.JSON
         }
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
         {
-            BoolDataEntityState obj22 = (BoolDataEntityState)value;
+            BoolDataEntityState boolState = (BoolDataEntityState)value;
 
             writer.WriteStartObject();
 
             writer.WritePropertyName("DataEntityDirty");
-            serializer.Serialize(writer, obj22.DataEntityDirty);
+            serializer.Serialize(writer, boolState.DataEntityDirty);
 
             writer.WritePropertyName("DirtyArray");
-            serializer.Serialize(writer, obj22.DirtyArray);
+            serializer.Serialize(writer, boolState.DirtyArray);
 
             writer.WritePropertyName("FromDatabase");
-            serializer.Serialize(writer, obj22.FromDatabase);
+            serializer.Serialize(writer, boolState.FromDatabase);
 
             //动态属性的CLR类的类型
-            if (obj22.Properties is DynamicPropertyCollection)
+            if (boolState.Properties is DynamicPropertyCollection)
             {
                 writer.WritePropertyName("ReflectedType");
-                serializer.Serialize(writer, ((DynamicPropertyCollection)obj22.Properties).ReflectedType);
+                serializer.Serialize(writer, ((DynamicPropertyCollection)boolState.Properties).ReflectedType);
             }
-            else if (obj22.Properties.Count > 0/*** 若为0个时，则不处理 ***/)
+            else if (boolState.Properties.Count > 0/*** 若为0个时，则不处理 ***/)
             {//属性集合的类型
                 writer.WritePropertyName("PReflectedType");
-                serializer.Serialize(writer, Kingdee.BOS.JSON.KDJsonConverterHelper.GetInstTypeAsmStr(((DataEntityProperty)obj22.Properties[0]).PPropertyInfo.ReflectedType, true));
+                serializer.Serialize(writer, Kingdee.BOS.JSON.KDJsonConverterHelper.GetInstTypeAsmStr(((DataEntityProperty)boolState.Properties[0]).PPropertyInfo.ReflectedType, true));
             }
 
 
             writer.WritePropertyName("PkSnapSet");
-            serializer.Serialize(writer, obj22.PkSnapSet);
+            serializer.Serialize(writer, boolState.PkSnapSet);
 
             writer.WriteEndObject();
 
