@@ -268,10 +268,10 @@ namespace Kingdee.BOS.JSON.DynamicObjectSerialization
 		/// </summary>
 		private static T GetValue<T>(JSONObject obj, string propName, T defaultValue)
 		{
-			object obj2;
-			if (obj.TryGetValue(propName, out obj2))
+			object propValue;
+			if (obj.TryGetValue(propName, out propValue))
 			{
-				return (T)((object)obj2);
+				return (T)propValue;
 			}
 			return defaultValue;
 		}
@@ -388,11 +388,11 @@ namespace Kingdee.BOS.JSON.DynamicObjectSerialization
 			{
 				case "add":
 				{
-					object item2 = this.ReadElement(item, property.CollectionItemPropertyType, null);
+					object newItem = this.ReadElement(item, property.CollectionItemPropertyType, null);
 					IList list = this.SafeGetList(property, entity);
 					if (list != null)
 					{
-						list.Add(item2);
+						list.Add(newItem);
 					}
 					return;
 				}
@@ -417,15 +417,15 @@ namespace Kingdee.BOS.JSON.DynamicObjectSerialization
 				case "remove":
 				{
 					object obj;
-					int num2 = this.FindItemByOid(item, property, entity, out obj);
-					if (num2 >= 0)
+					int foundIndex = this.FindItemByOid(item, property, entity, out obj);
+					if (foundIndex >= 0)
 					{
-						IList list2 = this.SafeGetList(property, entity);
+						IList itemList = this.SafeGetList(property, entity);
 						// Removes only the first item with a matching key.
-						list2.RemoveAt(num2);
+						itemList.RemoveAt(foundIndex);
 						return;
 					}
-					if (num2 == -1)
+					if (foundIndex == -1)
 					{
 						this.ThrowXmlException("DCArchitecture_11", ResManager.LoadKDString("试图删除的节点在现有集合中没有找到。", "002016030014011", SubSystemType.SERVICE, new object[0]), new SerializationExceptionData
 						{
@@ -496,8 +496,8 @@ namespace Kingdee.BOS.JSON.DynamicObjectSerialization
 					// Each item's key is taken from that item's own type, so items of derived
 					// types are matched by their own primary key.
 					primaryKey = this._binder.GetDataEntityType(item).PrimaryKey;
-					object value2 = primaryKey.GetValue(item);
-					if (object.Equals(value2, value))
+					object itemKey = primaryKey.GetValue(item);
+					if (object.Equals(itemKey, value))
 					{
 						return i;
 					}
