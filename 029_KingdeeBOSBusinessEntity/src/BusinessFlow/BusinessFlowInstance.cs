@@ -212,11 +212,11 @@ namespace Kingdee.BOS.BusinessEntity.BusinessFlow
             foreach (var item in sourceInstances)
             {
                 lastIds = item.SearchLastCIds();
-                foreach (var item1 in lastIds)
+                foreach (var lastId in lastIds)
                 {
                     // An instance counts as a source of this one when one of its last nodes has
                     // the same CId as this instance's first node.
-                    if (this.FirstNode.Id.CId.EqualsIgnoreCase(item1.CId))
+                    if (this.FirstNode.Id.CId.EqualsIgnoreCase(lastId.CId))
                     {
                         instance.Add(item);
                         break;
