@@ -160,9 +160,9 @@ namespace Kingdee.BOS.BusinessEntity.BusinessFlow
                         }
                         else if (td.TableNumber.IndexOf(tableName) == 0)
                         {
-                            string num1 = td.TableNumber.Substring(tableName.Length);
+                            string numberSuffix = td.TableNumber.Substring(tableName.Length);
                             int intNum1 = 0;
-                            int.TryParse(num1, out intNum1);
+                            int.TryParse(numberSuffix, out intNum1);
                             if (intNum1 >= max)
                             {
                                 max = intNum1 + 1;
