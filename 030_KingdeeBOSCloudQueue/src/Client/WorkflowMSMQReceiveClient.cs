@@ -23,8 +23,8 @@ namespace Kingdee.BOS.CloudQueue.Client
 				do
 				{
 					MSMessageRecivedHandle2 = MSMessageRecivedHandle;
-					MSMessageRecivedHandle<AsyncMessage> value2 = (MSMessageRecivedHandle<AsyncMessage>)Delegate.Combine(MSMessageRecivedHandle2, value);
-					MSMessageRecivedHandle = Interlocked.CompareExchange<MSMessageRecivedHandle<AsyncMessage>>(ref this._MSMessageRecivedHandle, value2, MSMessageRecivedHandle2);
+					MSMessageRecivedHandle<AsyncMessage> newHandlers = (MSMessageRecivedHandle<AsyncMessage>)Delegate.Combine(MSMessageRecivedHandle2, value);
+					MSMessageRecivedHandle = Interlocked.CompareExchange<MSMessageRecivedHandle<AsyncMessage>>(ref this._MSMessageRecivedHandle, newHandlers, MSMessageRecivedHandle2);
 				}
 				while (!object.ReferenceEquals(MSMessageRecivedHandle, MSMessageRecivedHandle2));
 			}
@@ -35,8 +35,8 @@ namespace Kingdee.BOS.CloudQueue.Client
 				do
 				{
 					MSMessageRecivedHandle2 = MSMessageRecivedHandle;
-					MSMessageRecivedHandle<AsyncMessage> value2 = (MSMessageRecivedHandle<AsyncMessage>)Delegate.Remove(MSMessageRecivedHandle2, value);
-					MSMessageRecivedHandle = Interlocked.CompareExchange<MSMessageRecivedHandle<AsyncMessage>>(ref this._MSMessageRecivedHandle, value2, MSMessageRecivedHandle2);
+					MSMessageRecivedHandle<AsyncMessage> newHandlers = (MSMessageRecivedHandle<AsyncMessage>)Delegate.Remove(MSMessageRecivedHandle2, value);
+					MSMessageRecivedHandle = Interlocked.CompareExchange<MSMessageRecivedHandle<AsyncMessage>>(ref this._MSMessageRecivedHandle, newHandlers, MSMessageRecivedHandle2);
 				}
 				while (!object.ReferenceEquals(MSMessageRecivedHandle, MSMessageRecivedHandle2));
 			}
