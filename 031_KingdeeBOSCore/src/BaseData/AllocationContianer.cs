@@ -86,10 +86,10 @@ namespace Kingdee.BOS.Core.BaseData
                 object obj = null;
                 if (_cacheItems.TryGetValue(key, out obj))
                 {
-                    var obj2 = obj as IDisposable;
-                    if (obj2 != null)
+                    var disposable = obj as IDisposable;
+                    if (disposable != null)
                     {
-                        obj2.Dispose();
+                        disposable.Dispose();
                     }
                 }
             }
