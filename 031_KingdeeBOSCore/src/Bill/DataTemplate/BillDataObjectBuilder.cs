@@ -68,7 +68,7 @@ namespace Kingdee.BOS.Core.Bill.DataTemplate
 					continue;
 				}
 				int num = 0;
-				foreach (TemplateData item2 in templateDataCollection)
+				foreach (TemplateData childTemplateData in templateDataCollection)
 				{
 					// Entry rows are deleted and created again at each index so a template row
 					// overwrites the row already there.
@@ -79,7 +79,7 @@ namespace Kingdee.BOS.Core.Bill.DataTemplate
 					}
 					// Recursion goes down nested entities, using the row index of the current
 					// child row.
-					FillEntityData(item, item2, num);
+					FillEntityData(item, childTemplateData, num);
 					num++;
 				}
 			}
