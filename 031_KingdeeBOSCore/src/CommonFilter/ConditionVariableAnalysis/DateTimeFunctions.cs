@@ -82,8 +82,8 @@ namespace Kingdee.BOS.Core.CommonFilter.ConditionVariableAnalysis
         {
             // Truncates to midnight before adding diff days, so the time of day in now never leaks
             // into the bound.
-            DateTime dt0 = dateTime.Date.AddDays(diff);
-            return ToSystemDate(dt0);
+            DateTime shiftedDate = dateTime.Date.AddDays(diff);
+            return ToSystemDate(shiftedDate);
         }
 
         public DateTime GetSystemDate(int diff)
@@ -93,8 +93,7 @@ namespace Kingdee.BOS.Core.CommonFilter.ConditionVariableAnalysis
 
         public DateTime GetDate(DateTime dateTime, int diff)
         {
-            DateTime dt0 = dateTime.Date.AddDays(diff);
-            return dt0;
+            return dateTime.Date.AddDays(diff);
         }
         public DateTime GetDate(int diff)
         {
@@ -103,13 +102,13 @@ namespace Kingdee.BOS.Core.CommonFilter.ConditionVariableAnalysis
 
         public Tuple<DateTime, DateTime> GetSystemWeek(int diff)
         {
-            // Week bounds here always start on Sunday, whatever the week-start setting. dt2 is the
-            // next Sunday, used as an exclusive end.
+            // Week bounds here always start on Sunday, whatever the week-start setting. sysWeekEnd
+            // is the next Sunday, used as an exclusive end.
             DateTime day0 = now.Value.Date.AddDays(diff * 7);
-            DateTime dt1, dt2;
-            dt1 = day0.AddDays(-(int)day0.DayOfWeek);
-            dt2 = day0.AddDays(7 - (int)day0.DayOfWeek);
-            return new Tuple<DateTime, DateTime>(ToSystemDate(dt1), ToSystemDate(dt2));
+            DateTime sysWeekStart, sysWeekEnd;
+            sysWeekStart = day0.AddDays(-(int)day0.DayOfWeek);
+            sysWeekEnd = day0.AddDays(7 - (int)day0.DayOfWeek);
+            return new Tuple<DateTime, DateTime>(ToSystemDate(sysWeekStart), ToSystemDate(sysWeekEnd));
         }
         public Tuple<DateTime, DateTime> GetWeek(int diff)
         {
@@ -127,41 +126,41 @@ namespace Kingdee.BOS.Core.CommonFilter.ConditionVariableAnalysis
                 dayOfweek = 7;
             }
 
-            DateTime dt1, dt2;
-            // Example with a Monday start: Sunday 2024-05-12 gives dt1 = 05-06 and dt2 = 05-13,
-            // which is exclusive.
-            dt1 = day0.AddDays(-(dayOfweek - firstDay));
-            dt2 = day0.AddDays(lastDay - dayOfweek);
-            return new Tuple<DateTime, DateTime>(dt1, dt2);
+            DateTime weekStart, weekEnd;
+            // Example with a Monday start: Sunday 2024-05-12 gives weekStart = 05-06 and
+            // weekEnd = 05-13, which is exclusive.
+            weekStart = day0.AddDays(-(dayOfweek - firstDay));
+            weekEnd = day0.AddDays(lastDay - dayOfweek);
+            return new Tuple<DateTime, DateTime>(weekStart, weekEnd);
         }
 
         public Tuple<DateTime, DateTime> GetSystemMonth(int diff)
         {
-            DateTime day0, dt1, dt2;
+            DateTime day0, sysMonthStart, sysMonthEnd;
             // AddMonths clamps the day, for example 03-31 minus one month gives 02-29. Only the
             // year and month are then used, so clamping cannot change the result.
             day0 = now.Value.Date.AddMonths(diff);
-            dt1 = new DateTime(day0.Year, day0.Month, 1);
-            dt2 = dt1.AddMonths(1);
-            return new Tuple<DateTime, DateTime>(ToSystemDate(dt1), ToSystemDate(dt2));
+            sysMonthStart = new DateTime(day0.Year, day0.Month, 1);
+            sysMonthEnd = sysMonthStart.AddMonths(1);
+            return new Tuple<DateTime, DateTime>(ToSystemDate(sysMonthStart), ToSystemDate(sysMonthEnd));
         }
 
         public Tuple<DateTime, DateTime> GetMonth(int diff)
         {
-            DateTime day0, dt1, dt2;
+            DateTime day0, monthStart, monthEnd;
             day0 = now.Value.Date.AddMonths(diff);
-            dt1 = new DateTime(day0.Year, day0.Month, 1);
-            dt2 = dt1.AddMonths(1);
-            return new Tuple<DateTime, DateTime>(dt1, dt2);
+            monthStart = new DateTime(day0.Year, day0.Month, 1);
+            monthEnd = monthStart.AddMonths(1);
+            return new Tuple<DateTime, DateTime>(monthStart, monthEnd);
         }
 
         public Tuple<DateTime, DateTime> GetSystemYear(int diff)
         {
-            DateTime day0, dt1, dt2;
+            DateTime day0, sysYearStart, sysYearEnd;
             day0 = now.Value.Date.AddYears(diff);
-            dt1 = new DateTime(day0.Year, 1, 1);
-            dt2 = dt1.AddYears(1);
-            return new Tuple<DateTime, DateTime>(ToSystemDate(dt1), ToSystemDate(dt2));
+            sysYearStart = new DateTime(day0.Year, 1, 1);
+            sysYearEnd = sysYearStart.AddYears(1);
+            return new Tuple<DateTime, DateTime>(ToSystemDate(sysYearStart), ToSystemDate(sysYearEnd));
         }
 
         public ConstantsEnum GetConstantsEnumString(string campareValue)
