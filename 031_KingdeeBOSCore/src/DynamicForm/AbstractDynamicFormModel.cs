@@ -475,8 +475,8 @@ namespace Kingdee.BOS.Core.DynamicForm
             {
                 this.DataChanged = true;
                 // 如果引用属性，通过序列化处理，取到的是ID
-                object obj2 = valueU;
-                this.OnDataChanged(new DataChangedEventArgs(subField, this.GetAppropriateValue(subOldValue), this.GetAppropriateValue(obj2), row));
+                object changedSubValue = valueU;
+                this.OnDataChanged(new DataChangedEventArgs(subField, this.GetAppropriateValue(subOldValue), this.GetAppropriateValue(changedSubValue), row));
             }
             return valueU;
         }
@@ -583,14 +583,14 @@ namespace Kingdee.BOS.Core.DynamicForm
                     this.DataChanged = true;
                 }
                 // 如果引用属性，通过序列化处理，取到的是ID
-                object obj2 = value;
+                object changedValue = value;
                 // For decimals the converted stored value is reported as new, so listeners get the
                 // scaled number rather than the raw input.
                 if (field is DecimalField)
                 {
-                    obj2 = newV;
+                    changedValue = newV;
                 }
-                this.OnDataChanged(new DataChangedEventArgs(field, this.GetAppropriateValue(v), this.GetAppropriateValue(obj2), row));
+                this.OnDataChanged(new DataChangedEventArgs(field, this.GetAppropriateValue(v), this.GetAppropriateValue(changedValue), row));
             }
             return newV;
         }
