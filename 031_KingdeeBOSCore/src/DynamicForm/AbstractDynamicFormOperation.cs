@@ -476,10 +476,10 @@ namespace Kingdee.BOS.Core.DynamicForm
                         Name = this.FormOperation.OperationName
                     });
                 }
-                List<PermissionAuthResult> list2 = (from p in this.results
+                List<PermissionAuthResult> deniedResults = (from p in this.results
                                                     where !p.Passed
                                                     select p).ToList<PermissionAuthResult>();
-                foreach (PermissionAuthResult r2 in list2)
+                foreach (PermissionAuthResult r2 in deniedResults)
                 {
                     resultCollection.Add(new OperateResult
                     {
