@@ -89,9 +89,9 @@ namespace Kingdee.BOS.Core.DynamicForm
                             {
                                 DynamicObject dynamicObject = null;
                                 int num = 0;
-                                int num2 = 0;
-                                int num3 = 0;
-                                string text2 = "";
+                                int rowIndex = 0;
+                                int subRowIndex = 0;
+                                string billNo = "";
                                 if (jobject2.ContainsKey("DataEntity"))
                                 {
                                     dynamicObject = JsonConvert.DeserializeObject<DynamicObject>(Convert.ToString(jobject2["DataEntity"]), readConverters);
@@ -102,17 +102,17 @@ namespace Kingdee.BOS.Core.DynamicForm
                                 }
                                 if (jobject2.ContainsKey("RowIndex"))
                                 {
-                                    num2 = Convert.ToInt32(jobject2["RowIndex"]);
+                                    rowIndex = Convert.ToInt32(jobject2["RowIndex"]);
                                 }
                                 if (jobject2.ContainsKey("SubRowIndex"))
                                 {
-                                    num3 = Convert.ToInt32(jobject2["SubRowIndex"]);
+                                    subRowIndex = Convert.ToInt32(jobject2["SubRowIndex"]);
                                 }
                                 if (jobject2.ContainsKey("BillNo"))
                                 {
-                                    text2 = Convert.ToString(jobject2["BillNo"]);
+                                    billNo = Convert.ToString(jobject2["BillNo"]);
                                 }
-                                ExtendedDataEntity extendedDataEntity = new ExtendedDataEntity(dynamicObject, num, num2, num3, text2);
+                                ExtendedDataEntity extendedDataEntity = new ExtendedDataEntity(dynamicObject, num, rowIndex, subRowIndex, billNo);
                                 this._rows.Add(extendedDataEntity);
                             }
                         }
