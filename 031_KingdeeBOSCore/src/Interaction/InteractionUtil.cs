@@ -26,13 +26,13 @@ namespace Kingdee.BOS.Core.Interaction
 				return;
 			}
 			bool flag = false;
-			bool flag2 = false;
+			bool wasSuccess = false;
 			if (result is IOperationResult)
 			{
 				// The original flags are kept so they can be restored if no dialog applies. They
 				// are cleared so nothing is shown before the user answers.
 				flag = (result as IOperationResult).IsShowMessage;
-				flag2 = (result as IOperationResult).IsSuccess;
+				wasSuccess = (result as IOperationResult).IsSuccess;
 				(result as IOperationResult).IsShowMessage = false;
 				(result as IOperationResult).IsSuccess = false;
 			}
@@ -53,7 +53,7 @@ namespace Kingdee.BOS.Core.Interaction
 			if (result is IOperationResult)
 			{
 				(result as IOperationResult).IsShowMessage = flag;
-				(result as IOperationResult).IsSuccess = flag2;
+				(result as IOperationResult).IsSuccess = wasSuccess;
 			}
 			action?.Invoke(null, result, option);
 			// Reached only when no dialog was shown, so stale flags do not carry over to the next
@@ -117,13 +117,13 @@ namespace Kingdee.BOS.Core.Interaction
 				operationResult.IsShowMessage = false;
 				operationResult.IsSuccess = false;
 				string value = ResManager.LoadKDString("有多条信息需要您确认，是否继续？", "002024030025304", SubSystemType.DataEntity);
-				string value2 = ResCacheManager.Yes;
-				string value3 = ResCacheManager.No;
+				string yesCaption = ResCacheManager.Yes;
+				string noCaption = ResCacheManager.No;
 				k3DisplayerModel.Option.SetVariableValue("_FormTitle_", value);
 				k3DisplayerModel.OKButton.Visible = true;
-				k3DisplayerModel.OKButton.Caption = new LocaleValue(value2);
+				k3DisplayerModel.OKButton.Caption = new LocaleValue(yesCaption);
 				k3DisplayerModel.CancelButton.Visible = true;
-				k3DisplayerModel.CancelButton.Caption = new LocaleValue(value3);
+				k3DisplayerModel.CancelButton.Caption = new LocaleValue(noCaption);
 				view.ShowK3Displayer(k3DisplayerModel, delegate(FormResult formResult)
 				{
 					RedoOperation(formResult, result, option, action);
