@@ -37,9 +37,9 @@ namespace Kingdee.BOS.Core.Interaction
 				}
 				if (flags != null && flags.Count > 0)
 				{
-					foreach (KeyValuePair<string, RespondDataContext> item2 in flags)
+					foreach (KeyValuePair<string, RespondDataContext> flagPair in flags)
 					{
-						dictionary[item2.Key] = item2.Value;
+						dictionary[flagPair.Key] = flagPair.Value;
 					}
 				}
 				option.SetVariableValue("_InteractionDictData_", dictionary);
