@@ -61,9 +61,9 @@ namespace Kingdee.BOS.Core.MessageCenter.Variable
 		public bool TrgGet(string key, out object value)
 		{
 			value = null;
-			if (_keyValues.TryGetValue(key, out var value2))
+			if (_keyValues.TryGetValue(key, out var storedValue))
 			{
-				value = value2;
+				value = storedValue;
 				return true;
 			}
 			return false;
@@ -76,9 +76,9 @@ namespace Kingdee.BOS.Core.MessageCenter.Variable
 		public bool TrgGet<T>(string key, out T value)
 		{
 			value = default(T);
-			if (_keyValues.TryGetValue(key, out var value2))
+			if (_keyValues.TryGetValue(key, out var storedObject))
 			{
-				value = (T)value2;
+				value = (T)storedObject;
 				return true;
 			}
 			return false;
