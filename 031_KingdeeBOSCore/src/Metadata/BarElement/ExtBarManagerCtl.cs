@@ -310,8 +310,8 @@ namespace Kingdee.BOS.Core.Metadata.BarElement
                     {
                         if (current.Style == EnumBarItemStyle.Seperator)
                         {
-                            string item2 = "-";
-                            AddItemToParent(this.m_Toolbar, item2);
+                            string separatorItem = "-";
+                            AddItemToParent(this.m_Toolbar, separatorItem);
                         }
                         else
                         {
@@ -320,11 +320,11 @@ namespace Kingdee.BOS.Core.Metadata.BarElement
                             // toolbar here.
                             if (style == EnumBarItemStyle.BarTextFieldItem || style == EnumBarItemStyle.BarSubDropDownButtonItem || style == EnumBarItemStyle.BarButtonItem)
                             {
-                                JSONObject item3 = CreateToolCommand(current);
+                                JSONObject toolCommand = CreateToolCommand(current);
                                 // AddSubWebItem acts only on BarSubDropDownButtonItem and builds
                                 // its drop-down sub-items.
-                                AddSubWebItem(current, item3);
-                                AddItemToParent(this.m_Toolbar, item3);
+                                AddSubWebItem(current, toolCommand);
+                                AddItemToParent(this.m_Toolbar, toolCommand);
                             }
                         }
                     }
