@@ -342,7 +342,7 @@ namespace Kingdee.BOS.Core.Metadata.ElementMetadata
             }
             else if (dataEntity is AbstractValidation)
             {
-                AbstractValidation obj2 = dataEntity as AbstractValidation;
+                AbstractValidation validationElement = dataEntity as AbstractValidation;
                 if (dataEntityAttributes == null)
                 {
                     dataEntityAttributes = new Dictionary<string, string>(2);
@@ -350,7 +350,7 @@ namespace Kingdee.BOS.Core.Metadata.ElementMetadata
 
                 // Written as the same integer code that TryBindToType parses and passes to
                 // GetFormValidationType on load, so TypeId must stay stable across saves.
-                dataEntityAttributes.Add("ValidationType", obj2.TypeId.ToString());
+                dataEntityAttributes.Add("ValidationType", validationElement.TypeId.ToString());
             }
             return dataEntityAttributes;
         }
