@@ -91,12 +91,12 @@ namespace Kingdee.BOS.Core.Metadata.Expression.FuncDefine
 					// The type needs a public parameterless constructor, since the instance is
 					// created with Activator.
 					AbstractFuncDefine abstractFuncDefine2 = Activator.CreateInstance(orRegister) as AbstractFuncDefine;
-					string value2 = Convert.ToString(funcObject["AppearanceClass"]);
+					string appearanceClass = Convert.ToString(funcObject["AppearanceClass"]);
 					// The first registration for a key wins; a later duplicate is not stored, yet
 					// its new instance is still returned.
-					if (!string.IsNullOrWhiteSpace(value2) && abstractFuncDefine2 != null && !m_FuncMap.ContainsKey(value2))
+					if (!string.IsNullOrWhiteSpace(appearanceClass) && abstractFuncDefine2 != null && !m_FuncMap.ContainsKey(appearanceClass))
 					{
-						m_FuncMap[value2] = abstractFuncDefine2;
+						m_FuncMap[appearanceClass] = abstractFuncDefine2;
 					}
 					abstractFuncDefine = abstractFuncDefine2;
 				}
