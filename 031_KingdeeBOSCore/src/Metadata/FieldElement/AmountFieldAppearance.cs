@@ -95,17 +95,17 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
                 }
                 if (CurrencyControlField != null)
                 {
-                    object dynamicObject1 = view.Model.GetValue(CurrencyControlField.Key, rowIndex);
+                    object currencyValue = view.Model.GetValue(CurrencyControlField.Key, rowIndex);
 
                     // With no currency on this row, the decimal-field format is used instead and
                     // no currency symbol is sent.
-                    if (dynamicObject1 == null)
+                    if (currencyValue == null)
                     {
                         base.SetNumberFormatInfo(view, state, rowIndex);
                         return;
                     }
 
-                    var dynamicObject = dynamicObject1 as DynamicObject;
+                    var dynamicObject = currencyValue as DynamicObject;
                     bool isShowCSymbol;
                     // Each property is checked for existence, null and parse before use, because
                     // the linked object type may lack these properties.
