@@ -714,8 +714,8 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
                     needControlSymbol = true;
                     this.CSymbol = Convert.ToString(getSymbolHandle(listRow.DynamicObject));
                     //获取金额格式值，0:1000 , 1:100 ,2:没有
-                    object obj2 = getFormatOrderHandle(listRow.DynamicObject);
-                    string str = Convert.ToString(obj2);
+                    object formatOrderValue = getFormatOrderHandle(listRow.DynamicObject);
+                    string str = Convert.ToString(formatOrderValue);
                     // An empty format order means 0. Non-numeric text makes Convert.ToInt32 throw.
                     // A null value becomes an empty string, which also means 0.
                     formatorder = string.IsNullOrEmpty(str.Trim()) ? 0 : Convert.ToInt32(str);
