@@ -66,9 +66,9 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
                 bool flag = StringUtils.EqualsIgnoreCase(IOSBizTypeLookUpId, this.LookUpObjectID);
                 if (!flag)
                 {
-                    string text2 = string.Format(ResManager.LoadKDString("{0}，必须指向到跨组织业务类型", "002024030024060", SubSystemType.BOS, new object[0]), elementProperty.Name.ToString());
+                    string warnMessage = string.Format(ResManager.LoadKDString("{0}，必须指向到跨组织业务类型", "002024030024060", SubSystemType.BOS, new object[0]), elementProperty.Name.ToString());
                     // A warning, not an error, so saving is not blocked.
-                    checkResult.Add(text2, metadata.Id, metadata.Name.ToString(), this.Key, this.Name.ToString(), text, elementProperty.Name.ToString(), PropertyCheckResultRow.CheckResultType.Warning);
+                    checkResult.Add(warnMessage, metadata.Id, metadata.Name.ToString(), this.Key, this.Name.ToString(), text, elementProperty.Name.ToString(), PropertyCheckResultRow.CheckResultType.Warning);
                 }
             }
         }
