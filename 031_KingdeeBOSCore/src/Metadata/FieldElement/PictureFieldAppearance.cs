@@ -69,10 +69,10 @@ namespace Kingdee.BOS.Core.Metadata.FieldElement
 
         public override JSONObject CreateFilterEditorControl()
         {
-            JSONObject obj2 = base.CreateFilterEditorControl();
+            JSONObject filterEditor = base.CreateFilterEditorControl();
             // The filter editor hides the edit button for picture fields.
-            obj2["showEditButton"] = false;
-            return obj2;
+            filterEditor["showEditButton"] = false;
+            return filterEditor;
         }
 
         public override string GetCompareType()
