@@ -90,8 +90,8 @@ namespace Kingdee.BOS.Core.Metadata.MetaCheck
 			OrgField orgField = info.GetField(createOrgFieldKey) as OrgField;
 			if (orgField == null)
 			{
-				string text2 = ResManager.LoadKDString("受控基础资料，必须配置创建组织字段", "002024030021599", SubSystemType.BOS, new object[0]);
-				this.AddErrorMessage(form, info.Elements[0], text, arg, text2, checkResult);
+				string createOrgMessage = ResManager.LoadKDString("受控基础资料，必须配置创建组织字段", "002024030021599", SubSystemType.BOS, new object[0]);
+				this.AddErrorMessage(form, info.Elements[0], text, arg, createOrgMessage, checkResult);
 				// Return so that the head-entity check never runs on a null field.
 				return;
 			}
@@ -99,8 +99,8 @@ namespace Kingdee.BOS.Core.Metadata.MetaCheck
 			// head field is expected.
 			if (!(orgField.Entity is HeadEntity))
 			{
-				string text2 = ResManager.LoadKDString("请选择单据头上的组织字段为创建组织", "002024030021600", SubSystemType.BOS, new object[0]);
-				this.AddWarnMessage(form, info.Elements[0], text, arg, text2, checkResult);
+				string createOrgMessage = ResManager.LoadKDString("请选择单据头上的组织字段为创建组织", "002024030021600", SubSystemType.BOS, new object[0]);
+				this.AddWarnMessage(form, info.Elements[0], text, arg, createOrgMessage, checkResult);
 			}
 		}
 
@@ -114,14 +114,14 @@ namespace Kingdee.BOS.Core.Metadata.MetaCheck
 			Field field = info.GetField(useOrgFieldKey);
 			if (field == null)
 			{
-				string text2 = ResManager.LoadKDString("受控基础资料，必须配置使用组织字段", "002024030021601", SubSystemType.BOS, new object[0]);
-				this.AddErrorMessage(form, info.Elements[0], text, arg, text2, checkResult);
+				string useOrgMessage = ResManager.LoadKDString("受控基础资料，必须配置使用组织字段", "002024030021601", SubSystemType.BOS, new object[0]);
+				this.AddErrorMessage(form, info.Elements[0], text, arg, useOrgMessage, checkResult);
 				return;
 			}
 			if (!(field.Entity is HeadEntity))
 			{
-				string text2 = ResManager.LoadKDString("请选择单据头上的组织字段为使用组织字段", "002024030021602", SubSystemType.BOS, new object[0]);
-				this.AddWarnMessage(form, info.Elements[0], text, arg, text2, checkResult);
+				string useOrgMessage = ResManager.LoadKDString("请选择单据头上的组织字段为使用组织字段", "002024030021602", SubSystemType.BOS, new object[0]);
+				this.AddWarnMessage(form, info.Elements[0], text, arg, useOrgMessage, checkResult);
 			}
 		}
 
