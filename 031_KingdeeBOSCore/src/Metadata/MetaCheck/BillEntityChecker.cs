@@ -58,7 +58,7 @@ namespace Kingdee.BOS.Core.Metadata.MetaCheck
 		private void CheckKeyEntityCount(BusinessInfo info, Form form, PropertyCheckResult checkResult)
 		{
 			List<Entity> list = new List<Entity>();
-			List<Entity> list2 = new List<Entity>();
+			List<Entity> keyEntries = new List<Entity>();
 			foreach (Entity entity in info.Entrys)
 			{
 				HeadEntity headEntity = entity as HeadEntity;
@@ -73,7 +73,7 @@ namespace Kingdee.BOS.Core.Metadata.MetaCheck
 					// are ignored.
 					if (entryEntity != null && entryEntity.IsKeyEntry == 1)
 					{
-						list2.Add(entryEntity);
+						keyEntries.Add(entryEntity);
 					}
 				}
 			}
@@ -89,7 +89,7 @@ namespace Kingdee.BOS.Core.Metadata.MetaCheck
 				string errMsg = ResManager.LoadKDString("单据不支持配置多个单据头", "002024030022617", SubSystemType.BOS, new object[0]);
 				this.AddWarnMessage(form, info.Elements[0], "", "", errMsg, checkResult);
 			}
-			if (list2.Count > 1)
+			if (keyEntries.Count > 1)
 			{
 				string errMsg = ResManager.LoadKDString("关键单据体只能设置一个", "002024030022618", SubSystemType.BOS, new object[0]);
 				this.AddWarnMessage(form, info.Elements[0], "", "", errMsg, checkResult);
@@ -186,10 +186,10 @@ namespace Kingdee.BOS.Core.Metadata.MetaCheck
 			// element.
 			if (list.Count > 0)
 			{
-				string text2 = ResManager.LoadKDString("单据体标识不能与单据唯一标识相同。", "002024030033209", SubSystemType.BOS, new object[0]);
-				text2 += "\r\n";
-				text2 += string.Join(",\r\n", list.ToArray());
-				checkResult.Add(text2, form.Id, form.Name.ToString(), info.Elements[0].Key, info.Elements[0].Name.ToString(), text, propName, PropertyCheckResultRow.CheckResultType.Error);
+				string sameKeyMessage = ResManager.LoadKDString("单据体标识不能与单据唯一标识相同。", "002024030033209", SubSystemType.BOS, new object[0]);
+				sameKeyMessage += "\r\n";
+				sameKeyMessage += string.Join(",\r\n", list.ToArray());
+				checkResult.Add(sameKeyMessage, form.Id, form.Name.ToString(), info.Elements[0].Key, info.Elements[0].Name.ToString(), text, propName, PropertyCheckResultRow.CheckResultType.Error);
 			}
 		}
 
