@@ -87,7 +87,7 @@ namespace Kingdee.BOS.Core.Objects.CardLayout
             // Picks the column with the fewest visible cards. Example: columns 1, 2 and 3 holding
             // 3, 1 and 1 visible cards give column 2, since a strict "greater than" keeps the
             // first minimum in dictionary order.
-            int num1 = int.MaxValue;
+            int minCols = int.MaxValue;
             // With no columns at all the card goes to column 1, which is created just below.
             int colidx = 1;
             // A CardFormList that was set to null is created here, as AddCard would do.
@@ -98,9 +98,9 @@ namespace Kingdee.BOS.Core.Objects.CardLayout
             foreach (var list in _cardlayoutConfig.CardFormList.Keys)
             {
                 var cols = _cardlayoutConfig.CardFormList[list].Count(x => x.Visible);
-                if (num1 > cols)
+                if (minCols > cols)
                 {
-                    num1 = cols;
+                    minCols = cols;
                     colidx = list;
                 }
             }
