@@ -312,17 +312,17 @@ namespace Kingdee.BOS.Core.Objects.MainConsole
             };
             string hostname = KDConfiguration.Current.CloudPlatformHostname;
             string str = "";
-            string str2 = "";
+            string responseText = "";
             try
             {
-                str2 = HttpPost(hostname, "/kdgdata/appraisal/invite", paramData, new JSONObject(), Encoding.UTF8, TIME_OUT);
-                JSONObject jSONObject = JSONObject.Parse(str2);
+                responseText = HttpPost(hostname, "/kdgdata/appraisal/invite", paramData, new JSONObject(), Encoding.UTF8, TIME_OUT);
+                JSONObject jSONObject = JSONObject.Parse(responseText);
                 str = jSONObject.GetValue("Data", "");
             }
             catch (Exception ex)
             {
                 str = string.Empty;
-                Logger.Error("BOS", "CloudAppraiseHelper.GetAppraisalinvite response:" + str2, ex);
+                Logger.Error("BOS", "CloudAppraiseHelper.GetAppraisalinvite response:" + responseText, ex);
             }
             return str;
         }
