@@ -46,8 +46,8 @@ namespace Kingdee.BOS.Core.Objects.Network
 				value.LastErrorDate = null;
 				return;
 			}
-			ConnectFailtureInfo value2 = new ConnectFailtureInfo();
-			_Failtures.TryAdd(key, value2);
+			ConnectFailtureInfo failtureInfo = new ConnectFailtureInfo();
+			_Failtures.TryAdd(key, failtureInfo);
 		}
 	}
 }
