@@ -351,10 +351,10 @@ namespace Kingdee.BOS.Core.Permission
 			{
 				value.Clear();
 			}
-			List<GroupDataRule> value2 = null;
-			if (_keyValues.TryGetValue(ruleId, out value2))
+			List<GroupDataRule> cachedRules = null;
+			if (_keyValues.TryGetValue(ruleId, out cachedRules))
 			{
-				value2.Clear();
+				cachedRules.Clear();
 			}
 		}
 
