@@ -363,16 +363,16 @@ namespace Kingdee.BOS.Core.Permission
             // The not-allow maps ignore key case, like the allow maps.
             FuncNotAllowAction = new ConcurrentDictionary<string, PermissionAction>(StringComparer.OrdinalIgnoreCase);
             FieldNotAllowAction = new ConcurrentDictionary<string, List<PermissionAction>>(StringComparer.OrdinalIgnoreCase);
-            foreach (PermissionAction item2 in NotAllowActions)
+            foreach (PermissionAction notAllowAction in NotAllowActions)
             {
-                switch (item2.PermissionType)
+                switch (notAllowAction.PermissionType)
                 {
                     case PermissionType.Func:
-                        AddAction(FuncNotAllowAction, item2);
+                        AddAction(FuncNotAllowAction, notAllowAction);
                         break;
                     case PermissionType.Field:
-                        AddAction(FieldNotAllowAction, item2);
-                        AddAction(dctAllFieldAction, item2);
+                        AddAction(FieldNotAllowAction, notAllowAction);
+                        AddAction(dctAllFieldAction, notAllowAction);
                         break;
                 }
             }
@@ -404,16 +404,16 @@ namespace Kingdee.BOS.Core.Permission
 
             FuncNotAllowAction = new ConcurrentDictionary<string, PermissionAction>(StringComparer.OrdinalIgnoreCase);
             FieldNotAllowAction = new ConcurrentDictionary<string, List<PermissionAction>>(StringComparer.OrdinalIgnoreCase);
-            foreach (PermissionAction item2 in NotAllowActions)
+            foreach (PermissionAction deniedAction in NotAllowActions)
             {
-                switch (item2.PermissionType)
+                switch (deniedAction.PermissionType)
                 {
                     case PermissionType.Func:
-                        AddAction(FuncNotAllowAction, item2);
+                        AddAction(FuncNotAllowAction, deniedAction);
                         break;
                     case PermissionType.Field:
-                        AddAction(FieldNotAllowAction, item2);
-                        AddAction(dctAllFieldAction, item2);
+                        AddAction(FieldNotAllowAction, deniedAction);
+                        AddAction(dctAllFieldAction, deniedAction);
                         break;
                 }
             }
