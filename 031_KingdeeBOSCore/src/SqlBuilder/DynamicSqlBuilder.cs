@@ -1713,7 +1713,7 @@ namespace Kingdee.BOS.Core.SqlBuilder
                 return string.Empty;
             }
 
-            string str1 = string.Empty;
+            string issueFilter = string.Empty;
 
             var issueTableAlias = string.Format("{0}{1}", QueryInfo.Businessinfo.RootTable.Entity.TableName, "_ISSUE");
 
@@ -1723,11 +1723,11 @@ namespace Kingdee.BOS.Core.SqlBuilder
                 var longOrgids = orgIds.Distinct().ToArray();
                 if (longOrgids.Count() == 1)
                 {
-                    str1 = string.Format("{0} = {1}", "IUT.FISSUEORGID", longOrgids.First());
+                    issueFilter = string.Format("{0} = {1}", "IUT.FISSUEORGID", longOrgids.First());
                 }
                 else if (longOrgids.Count() <= 100)
                 {
-                    str1 = string.Format("{0} in ({1})", "IUT.FISSUEORGID", string.Join(",", longOrgids));
+                    issueFilter = string.Format("{0} in ({1})", "IUT.FISSUEORGID", string.Join(",", longOrgids));
                 }
                 else
                 {
@@ -1745,7 +1745,7 @@ namespace Kingdee.BOS.Core.SqlBuilder
                     SqlParams.Add(kParam);
 
                     var sql = StringUtils.GetSqlWithCardinality(longOrgids.Length, key);
-                    str1 = string.Format(" EXISTS (" + sql + " WHERE b.FID={0}) ", "IUT.FISSUEORGID");
+                    issueFilter = string.Format(" EXISTS (" + sql + " WHERE b.FID={0}) ", "IUT.FISSUEORGID");
 
                     _invalidIssOrgSqlParams.Clear();
                     _invalidIssOrgSqlParams.Add(kParam.Name);
@@ -1754,9 +1754,9 @@ namespace Kingdee.BOS.Core.SqlBuilder
                 // The id condition built above is wrapped in an EXISTS against the "_ISSUE" table,
                 // joined on the form's primary key to pkFullname. pkFullname is only set by
                 // BuildSQLFROM, and an empty value returns early above.
-                str1 = string.Format(" EXISTS(SELECT IUT.{0} FROM {1} IUT WHERE IUT.{0}={2} AND {3})", pkFieldName, issueTableAlias, pkFullname, str1);
+                issueFilter = string.Format(" EXISTS(SELECT IUT.{0} FROM {1} IUT WHERE IUT.{0}={2} AND {3})", pkFieldName, issueTableAlias, pkFullname, issueFilter);
             }
-            return str1;
+            return issueFilter;
         }
 
         /// <summary>
