@@ -107,7 +107,7 @@ namespace Kingdee.BOS.Core.SqlBuilder
 				stringBuilder3.AppendLine(this.WhereConditionString);
 				text = " AND ";
 			}
-			string text3;
+			string permissionFilter;
 			if (base.QueryInfo.Businessinfo.GetForm().IsCanIssue != 1)
 			{
 				if (!string.IsNullOrEmpty(this.FilterClauseString))
@@ -137,118 +137,118 @@ namespace Kingdee.BOS.Core.SqlBuilder
 			}
 			if (!base.Context.IsStandardEdition() && base.QueryInfo.IsolationOrgField != null)
 			{
-				string text2 = "";
-				string text4 = "";
+				string isolationOrgIds = "";
+				string isolationFilter = "";
 				if (this.IsolationOrgId != 0L)
 				{
-					text2 = this.IsolationOrgId.ToString();
-					text4 = base.QueryInfo.IsolationOrgField.FullFieldName + " = " + text2;
+					isolationOrgIds = this.IsolationOrgId.ToString();
+					isolationFilter = base.QueryInfo.IsolationOrgField.FullFieldName + " = " + isolationOrgIds;
 				}
 				else if (this.IsolationOrgList != null && this.IsolationOrgList.Count > 0)
 				{
-					text2 = string.Join<long>(",", this.IsolationOrgList);
+					isolationOrgIds = string.Join<long>(",", this.IsolationOrgList);
 					if (StringUtils.EqualsIgnoreCase(base.QueryInfo.Businessinfo.GetForm().Id, "BOS_ASSISTANTDATA_DETAIL"))
 					{
 						this.IsIsolationOrg = false;
 					}
 					else
 					{
-						text4 = string.Format(" {0} IN ({1}, 0) ", base.QueryInfo.IsolationOrgField.FullFieldName, text2);
+						isolationFilter = string.Format(" {0} IN ({1}, 0) ", base.QueryInfo.IsolationOrgField.FullFieldName, isolationOrgIds);
 					}
 				}
-				if (text4.Length == 0 && base.QueryInfo.Businessinfo.GetForm().ElementType == 400 && BaseDataField.CheckOrgSeprStrategyType((Enu_BaseDataStrategyType)base.QueryInfo.Businessinfo.GetForm().StrategyType))
+				if (isolationFilter.Length == 0 && base.QueryInfo.Businessinfo.GetForm().ElementType == 400 && BaseDataField.CheckOrgSeprStrategyType((Enu_BaseDataStrategyType)base.QueryInfo.Businessinfo.GetForm().StrategyType))
 				{
-					text4 = "1=0";
+					isolationFilter = "1=0";
 				}
 				if (!this.IsIsolationOrg)
 				{
-					text4 = "";
+					isolationFilter = "";
 				}
 				if (base.QueryInfo.Businessinfo.GetForm().IsCanIssue == 1)
 				{
-					if (!string.IsNullOrWhiteSpace(text4) && !string.IsNullOrWhiteSpace(text2))
+					if (!string.IsNullOrWhiteSpace(isolationFilter) && !string.IsNullOrWhiteSpace(isolationOrgIds))
 					{
-						string text5 = this.CombineFilter(this.FilterClauseString, text4, "AND");
-						text3 = this.FilterClauseString;
+						string ownOrgFilter = this.CombineFilter(this.FilterClauseString, isolationFilter, "AND");
+						permissionFilter = this.FilterClauseString;
 						if (!string.IsNullOrEmpty(base.DynamicFilterPermissionString))
 						{
-							text3 = StringUtils.JoinFilterString(text3, base.DynamicFilterPermissionString, "AND");
+							permissionFilter = StringUtils.JoinFilterString(permissionFilter, base.DynamicFilterPermissionString, "AND");
 						}
 						if (!string.IsNullOrEmpty(this.DataRuleFilterString))
 						{
-							text3 = StringUtils.JoinFilterString(text3, this.DataRuleFilterString, "AND");
+							permissionFilter = StringUtils.JoinFilterString(permissionFilter, this.DataRuleFilterString, "AND");
 						}
-						if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(text3))
+						if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(permissionFilter))
 						{
-							text3 = string.Format("{0} AND ", text3);
+							permissionFilter = string.Format("{0} AND ", permissionFilter);
 						}
-						string text6 = string.Format(" ({4}{0} IN (SELECT {1} FROM {2} WHERE FIssueOrgid in ({3}))) ", new object[]
+						string issuedFilter = string.Format(" ({4}{0} IN (SELECT {1} FROM {2} WHERE FIssueOrgid in ({3}))) ", new object[]
 						{
 							this.pkFullname,
 							base.QueryInfo.Businessinfo.GetForm().PkFieldName,
 							base.QueryInfo.Businessinfo.GetEntity(0).TableName + "_Issue",
-							text2,
-							text3
+							isolationOrgIds,
+							permissionFilter
 						});
-						text4 = this.CombineFilter(text5, text6, "OR");
+						isolationFilter = this.CombineFilter(ownOrgFilter, issuedFilter, "OR");
 					}
 					else
 					{
-						text4 = this.FilterClauseString;
+						isolationFilter = this.FilterClauseString;
 						if (!string.IsNullOrEmpty(base.DynamicFilterPermissionString))
 						{
-							text4 = StringUtils.JoinFilterString(text4, base.DynamicFilterPermissionString, "AND");
+							isolationFilter = StringUtils.JoinFilterString(isolationFilter, base.DynamicFilterPermissionString, "AND");
 						}
 						if (!string.IsNullOrEmpty(this.DataRuleFilterString))
 						{
-							text4 = StringUtils.JoinFilterString(text4, this.DataRuleFilterString, "AND");
+							isolationFilter = StringUtils.JoinFilterString(isolationFilter, this.DataRuleFilterString, "AND");
 						}
 					}
 				}
-				if (!string.IsNullOrWhiteSpace(text4))
+				if (!string.IsNullOrWhiteSpace(isolationFilter))
 				{
-					stringBuilder3.AppendLine(text).Append(text4);
+					stringBuilder3.AppendLine(text).Append(isolationFilter);
 					text = " AND ";
 				}
 			}
 			else if (base.QueryInfo.Businessinfo.GetForm().IsCanIssue == 1 && !string.IsNullOrEmpty(this.FilterClauseString))
 			{
-				string text7 = string.Empty;
+				string rightsFilter = string.Empty;
 				if (!string.IsNullOrEmpty(base.DynamicFilterPermissionString))
 				{
-					text7 = StringUtils.JoinFilterString(text7, base.DynamicFilterPermissionString, "AND");
+					rightsFilter = StringUtils.JoinFilterString(rightsFilter, base.DynamicFilterPermissionString, "AND");
 				}
 				if (!string.IsNullOrEmpty(this.DataRuleFilterString))
 				{
-					text7 = StringUtils.JoinFilterString(text7, this.DataRuleFilterString, "AND");
+					rightsFilter = StringUtils.JoinFilterString(rightsFilter, this.DataRuleFilterString, "AND");
 				}
 				stringBuilder3.Append(text);
 				stringBuilder3.Append("(");
 				stringBuilder3.Append(this.FilterClauseString);
 				stringBuilder3.AppendLine(")");
 				text = " AND ";
-				if (!string.IsNullOrWhiteSpace(text7))
+				if (!string.IsNullOrWhiteSpace(rightsFilter))
 				{
 					stringBuilder3.Append(text);
-					stringBuilder3.Append(text7);
+					stringBuilder3.Append(rightsFilter);
 					text = " AND ";
 				}
 			}
 			else
 			{
-				text3 = string.Empty;
+				permissionFilter = string.Empty;
 				if (!string.IsNullOrEmpty(base.DynamicFilterPermissionString))
 				{
-					text3 = StringUtils.JoinFilterString(text3, base.DynamicFilterPermissionString, "AND");
+					permissionFilter = StringUtils.JoinFilterString(permissionFilter, base.DynamicFilterPermissionString, "AND");
 				}
 				if (!string.IsNullOrEmpty(this.DataRuleFilterString))
 				{
-					text3 = StringUtils.JoinFilterString(text3, this.DataRuleFilterString, "AND");
+					permissionFilter = StringUtils.JoinFilterString(permissionFilter, this.DataRuleFilterString, "AND");
 				}
-				if (!string.IsNullOrWhiteSpace(text3))
+				if (!string.IsNullOrWhiteSpace(permissionFilter))
 				{
 					stringBuilder3.Append(text);
-					stringBuilder3.Append(text3);
+					stringBuilder3.Append(permissionFilter);
 					text = " AND ";
 				}
 			}
@@ -272,29 +272,29 @@ namespace Kingdee.BOS.Core.SqlBuilder
 			{
 				Form form2 = base.QueryInfo.Businessinfo.GetForm();
 				Entity entity = base.QueryInfo.Businessinfo.GetEntity(0);
-				string text8 = entity.TableAlias;
-				string text9 = text8 + "sfq";
+				string entityAlias = entity.TableAlias;
+				string subQueryAlias = entityAlias + "sfq";
 				stringBuilder.AppendLine("").Append(" FROM ");
 				stringBuilder.AppendLine(this.SQLFrom);
 				stringBuilder4.AppendLine("").Append(" FROM ");
 				stringBuilder4.AppendLine(this.SQLFrom);
 				StringBuilder stringBuilder5 = new StringBuilder();
 				stringBuilder5.Append(" SELECT ");
-				stringBuilder5.AppendFormat(" {0}.{1} ", text8, form2.MasterPKFieldName);
+				stringBuilder5.AppendFormat(" {0}.{1} ", entityAlias, form2.MasterPKFieldName);
 				stringBuilder5.AppendLine("").Append(stringBuilder3.ToString());
-				string text10 = string.Format("{0}.{1}={0}.{2} AND EXISTS(SELECT 1 FROM ({3}) {4} WHERE {5})", new object[]
+				string masterFilter = string.Format("{0}.{1}={0}.{2} AND EXISTS(SELECT 1 FROM ({3}) {4} WHERE {5})", new object[]
 				{
-					text8,
+					entityAlias,
 					form2.PkFieldName,
 					form2.MasterPKFieldName,
 					stringBuilder5.ToString(),
-					text9,
-					string.Format("{0}.{1}={2}.{1}", text8, form2.MasterPKFieldName, text9)
+					subQueryAlias,
+					string.Format("{0}.{1}={2}.{1}", entityAlias, form2.MasterPKFieldName, subQueryAlias)
 				});
 				stringBuilder.Append(" WHERE ");
-				stringBuilder.AppendLine(text10);
+				stringBuilder.AppendLine(masterFilter);
 				stringBuilder4.Append(" WHERE ");
-				stringBuilder4.AppendLine(text10);
+				stringBuilder4.AppendLine(masterFilter);
 			}
 			else
 			{
@@ -306,9 +306,9 @@ namespace Kingdee.BOS.Core.SqlBuilder
 			this.SelectWhereFullSQL = stringBuilder4.ToString();
 			tableName = this._tableName;
 			string tableName2 = this._tableName;
-			string text11 = tableName2.Substring(0, 13).ToString().Replace("-", "").ToString();
-			list.Add(string.Format(this.Clusteredindex, text11, tableName2));
-			list.Add(string.Format(this.pkindex, text11, tableName2, this._pkname));
+			string indexSuffix = tableName2.Substring(0, 13).ToString().Replace("-", "").ToString();
+			list.Add(string.Format(this.Clusteredindex, indexSuffix, tableName2));
+			list.Add(string.Format(this.pkindex, indexSuffix, tableName2, this._pkname));
 			return list;
 		}
 
@@ -513,51 +513,51 @@ namespace Kingdee.BOS.Core.SqlBuilder
 			}
 			else
 			{
-				List<string> list2 = new List<string>();
+				List<string> groupIdList = new List<string>();
 				if (!string.IsNullOrEmpty(strSelectedGroupIds))
 				{
-					list2 = strSelectedGroupIds.Split(new char[]
+					groupIdList = strSelectedGroupIds.Split(new char[]
 					{
 						','
 					}).ToList<string>();
-					list2.Remove("0");
+					groupIdList.Remove("0");
 				}
-				if (list2.Count > 0)
+				if (groupIdList.Count > 0)
 				{
 					stringBuilder.AppendLine(string.Format(", {0} T2 ", groupTableName));
 					stringBuilder.AppendLine(string.Format(", (select {0},  LTrim(Convert(varchar, Ffullparentid)) || '.' || Convert(varchar, {0}) as FFullId  from {1} where ", groupTblPKFieldName, groupTableName, stringBuilder));
-					if (list2.Count == 1)
+					if (groupIdList.Count == 1)
 					{
-						if (StringUtils.IsInt(list2[0]))
+						if (StringUtils.IsInt(groupIdList[0]))
 						{
-							stringBuilder.Append(groupTblPKFieldName + " = " + list2[0]);
+							stringBuilder.Append(groupTblPKFieldName + " = " + groupIdList[0]);
 						}
 						else
 						{
-							stringBuilder.Append(groupTblPKFieldName + " = '" + list2[0].Replace("'", "''") + "'");
+							stringBuilder.Append(groupTblPKFieldName + " = '" + groupIdList[0].Replace("'", "''") + "'");
 						}
 					}
 					else
 					{
 						string text = " (";
-						foreach (string text2 in list2)
+						foreach (string groupId in groupIdList)
 						{
-							if (StringUtils.IsInt(text2))
+							if (StringUtils.IsInt(groupId))
 							{
-								string text3 = text;
+								string intGroupPrefix = text;
 								text = string.Concat(new string[]
 								{
-									text3,
+									intGroupPrefix,
 									groupTblPKFieldName,
 									" = ",
-									text2,
+									groupId,
 									" or "
 								});
 							}
 							else
 							{
-								string text4 = text;
-								text = text4 + groupTblPKFieldName + " = '" + text2.Replace("'", "''") + "' or ";
+								string textGroupPrefix = text;
+								text = textGroupPrefix + groupTblPKFieldName + " = '" + groupId.Replace("'", "''") + "' or ";
 							}
 						}
 						text = text.Substring(0, text.Length - 3) + " )";
@@ -601,10 +601,10 @@ namespace Kingdee.BOS.Core.SqlBuilder
 				}
 			}
 			string tableName2 = tableName;
-			string text5 = tableName2.Substring(0, 13).ToString().Replace("-", "").ToString();
+			string groupIndexSuffix = tableName2.Substring(0, 13).ToString().Replace("-", "").ToString();
 			list.Add(stringBuilder2.ToString());
-			list.Add(string.Format(this.Clusteredindex, text5, tableName2));
-			list.Add(string.Format(this.pkindex, text5, tableName2, this._pkname));
+			list.Add(string.Format(this.Clusteredindex, groupIndexSuffix, tableName2));
+			list.Add(string.Format(this.pkindex, groupIndexSuffix, tableName2, this._pkname));
 			return list;
 		}
 
@@ -627,7 +627,7 @@ namespace Kingdee.BOS.Core.SqlBuilder
 			StringBuilder stringBuilder = new StringBuilder();
 			string key = "";
 			object obj = 0;
-			List<string> list2 = new List<string>();
+			List<string> treeGroupIds = new List<string>();
 			if (SelectedGroupIds != null)
 			{
 				foreach (KeyValuePair<string, object> keyValuePair in SelectedGroupIds)
@@ -640,11 +640,11 @@ namespace Kingdee.BOS.Core.SqlBuilder
 			{
 				return list;
 			}
-			list2 = obj.ToString().Split(new char[]
+			treeGroupIds = obj.ToString().Split(new char[]
 			{
 				','
 			}).ToList<string>();
-			list2.Remove("0");
+			treeGroupIds.Remove("0");
 			base.QueryInfo.GetSelectField(key);
 			stringBuilder.Append(" SELECT " + this.synDataFromBillToList.KeyFields);
 			stringBuilder.Append(", ROW_NUMBER() OVER(ORDER BY fidentityid) fidentityid INTO " + tableName + " FROM ");
@@ -653,20 +653,20 @@ namespace Kingdee.BOS.Core.SqlBuilder
 			{
 				if (string.IsNullOrEmpty(tvFilter.FilterString))
 				{
-					if (list2.Count > 0)
+					if (treeGroupIds.Count > 0)
 					{
 						stringBuilder.Append("  WHERE ");
-						if (list2.Count == 1)
+						if (treeGroupIds.Count == 1)
 						{
-							stringBuilder.AppendLine(key + " = '" + list2[0].Replace("'", "''") + "'");
+							stringBuilder.AppendLine(key + " = '" + treeGroupIds[0].Replace("'", "''") + "'");
 						}
 						else
 						{
 							string text = " (";
-							foreach (string text2 in list2)
+							foreach (string headGroupId in treeGroupIds)
 							{
 								string str = text;
-								text = str + key + " = '" + text2.Replace("'", "''") + "' or ";
+								text = str + key + " = '" + headGroupId.Replace("'", "''") + "' or ";
 							}
 							text = text.Substring(0, text.Length - 3) + " )";
 							stringBuilder.Append(text);
@@ -684,20 +684,20 @@ namespace Kingdee.BOS.Core.SqlBuilder
 				stringBuilder.Append("  WHERE ");
 				stringBuilder.AppendLine(tvFilter.FilterString);
 			}
-			else if (list2.Count > 0)
+			else if (treeGroupIds.Count > 0)
 			{
 				stringBuilder.Append("  WHERE ");
-				if (list2.Count == 1)
+				if (treeGroupIds.Count == 1)
 				{
-					stringBuilder.AppendLine(key + " = '" + list2[0].Replace("'", "''") + "'");
+					stringBuilder.AppendLine(key + " = '" + treeGroupIds[0].Replace("'", "''") + "'");
 				}
 				else
 				{
 					string text = " (";
-					foreach (string text3 in list2)
+					foreach (string treeGroupId in treeGroupIds)
 					{
-						string str2 = text;
-						text = str2 + key + " = '" + text3.Replace("'", "''") + "' or ";
+						string treeFilterPrefix = text;
+						text = treeFilterPrefix + key + " = '" + treeGroupId.Replace("'", "''") + "' or ";
 					}
 					text = text.Substring(0, text.Length - 3) + " )";
 					stringBuilder.Append(text);
@@ -705,10 +705,10 @@ namespace Kingdee.BOS.Core.SqlBuilder
 			}
 			string tableName2 = tableName;
 			stringBuilder.Append(" ORDER BY ").Append("t1.fidentityid");
-			string text4 = tableName2.Substring(0, 13).ToString().Replace("-", "").ToString();
+			string treeIndexSuffix = tableName2.Substring(0, 13).ToString().Replace("-", "").ToString();
 			list.Add(stringBuilder.ToString());
-			list.Add(string.Format(this.Clusteredindex, text4, tableName2));
-			list.Add(string.Format(this.pkindex, text4, tableName2, this._pkname));
+			list.Add(string.Format(this.Clusteredindex, treeIndexSuffix, tableName2));
+			list.Add(string.Format(this.pkindex, treeIndexSuffix, tableName2, this._pkname));
 			return list;
 		}
 
