@@ -823,21 +823,21 @@ namespace Kingdee.BOS.Core.SqlBuilder
             {
                 if (string.IsNullOrEmpty(tvFilter.FilterString) && !ListUtils.IsEmpty(tvFilter.SelectedGroupIds))
                 {
-                    List<string> list1 = new List<string>();
+                    List<string> groupConditions = new List<string>();
                     foreach (var item in tvFilter.SelectedGroupIds)
                     {
                         // The test is made on item.Value, the column name, and not on the id in
                         // item.Key, so an id is quoted according to its column name.
                         if (StringUtils.IsInt(item.Value.ToString()))
                         {
-                            list1.Add(item.Value.ToString().ToUpperInvariant() + " = " + item.Key);
+                            groupConditions.Add(item.Value.ToString().ToUpperInvariant() + " = " + item.Key);
                         }
                         else
                         {
-                            list1.Add(item.Value.ToString().ToUpperInvariant() + " = '" + EscapeSqlString(item.Key) + "'");
+                            groupConditions.Add(item.Value.ToString().ToUpperInvariant() + " = '" + EscapeSqlString(item.Key) + "'");
                         }
                     }
-                    sqlGroupWhere = string.Join(" OR ", list1);
+                    sqlGroupWhere = string.Join(" OR ", groupConditions);
                 }
                 else
                 {
