@@ -147,7 +147,7 @@ namespace Kingdee.BOS.Core.Util
             else
             {
                 //方式2
-                StringBuilder str1 = new StringBuilder(str.Length);
+                StringBuilder unitSuffixBuilder = new StringBuilder(str.Length);
                 // Scans from the end and collects the trailing non-digit suffix, e.g. " kg" in
                 // "1.2500 kg", so zeros are trimmed before it.
                 for (int i = str.Length - 1; i >= 0; i--)
@@ -157,16 +157,16 @@ namespace Kingdee.BOS.Core.Util
                     {
                         break;
                     }
-                    str1.Insert(0, ch);
+                    unitSuffixBuilder.Insert(0, ch);
                 }
-                var str2 = str1.ToString();
-                if (str2.Length > 0)
+                var unitSuffix = unitSuffixBuilder.ToString();
+                if (unitSuffix.Length > 0)
                 {
-                    if (str.Length > str2.Length)
+                    if (str.Length > unitSuffix.Length)
                     {
                         // E.g. "1.2500 kg" becomes "1.25" + " kg".
-                        string temp = str.Substring(0, str.Length - str2.Length).TrimEnd('0');
-                        return temp.TrimEnd('.') + str2;
+                        string temp = str.Substring(0, str.Length - unitSuffix.Length).TrimEnd('0');
+                        return temp.TrimEnd('.') + unitSuffix;
                     }
                 }
                 //结果2
