@@ -291,17 +291,17 @@ namespace Kingdee.BOS.Core.Util
             }
             string text = string.Empty;
             bool flag = false;
-            string text2 = string.Empty;
+            string formatOrder = string.Empty;
             if (DynamicObjectUtils.Contains(dynamicObject, "Sysmbol") && DynamicObjectUtils.Contains(dynamicObject, "IsShowCSymbol") && dynamicObject["IsShowCSymbol"].Equals(true))
             {
                 text = Convert.ToString(dynamicObject["Sysmbol"]);
                 flag = true;
                 if (DynamicObjectUtils.Contains(dynamicObject, "FormatOrder"))
                 {
-                    bool flag2 = dynamicObject["FormatOrder"] != null;
-                    if (flag2)
+                    bool hasFormatOrder = dynamicObject["FormatOrder"] != null;
+                    if (hasFormatOrder)
                     {
-                        text2 = dynamicObject["FormatOrder"].ToString();
+                        formatOrder = dynamicObject["FormatOrder"].ToString();
                     }
                 }
             }
@@ -318,7 +318,7 @@ namespace Kingdee.BOS.Core.Util
             }
             // A format order of "2" puts the symbol after the number, for example "1,234.57$". Any
             // other value, including empty or null, puts it first, for example "$1,234.57".
-            if (text2 == "2")
+            if (formatOrder == "2")
             {
                 fieldValue += text;
             }
@@ -428,19 +428,19 @@ namespace Kingdee.BOS.Core.Util
                 // that matches the name or number property key is mapped to that property's stored
                 // name.
                 string text = (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(baseField.SrcFormDisplayFieldKey)) ? baseField.SrcFormDisplayFieldKey : baseField.SrcDisplayFieldName;
-                string text2 = text;
+                string displayPropertyName = text;
                 if (StringUtils.EqualsIgnoreCase(text, baseField.NameProperty.Key))
                 {
-                    text2 = baseField.NameProperty.PropertyName;
+                    displayPropertyName = baseField.NameProperty.PropertyName;
                 }
                 else if (baseField.NumberProperty != null && StringUtils.EqualsIgnoreCase(text, baseField.NumberProperty.Key))
                 {
-                    text2 = baseField.NumberProperty.PropertyName;
+                    displayPropertyName = baseField.NumberProperty.PropertyName;
                 }
                 if (obj != null)
                 {
                     object value;
-                    obj.TryGetValue(text2, out value);
+                    obj.TryGetValue(displayPropertyName, out value);
                     if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(value))
                     {
                         result = value.ToString();
@@ -766,8 +766,8 @@ namespace Kingdee.BOS.Core.Util
                 {
                     return _noExistFieldMsg;
                 }
-                DynamicObject dynamicObject2 = (DynamicObject)field.DynamicProperty.GetValueFast(dynamicObject);
-                if (dynamicObject2 != null)
+                DynamicObject refObject = (DynamicObject)field.DynamicProperty.GetValueFast(dynamicObject);
+                if (refObject != null)
                 {
                     // Entries are joined with ";". Null references add nothing. A blank name after
                     // a separator leaves an empty slot.
@@ -776,19 +776,19 @@ namespace Kingdee.BOS.Core.Util
                         stringBuilder.Append(";");
                     }
                     string text = (field.NumberProperty != null && field.SrcDisplayFieldName == field.NumberProperty.Key) ? field.NumberProperty.PropertyName : field.NameProperty.PropertyName;
-                    object obj = DynamicObjectUtils.Contains(dynamicObject2, text) ? dynamicObject2[text] : string.Empty;
+                    object obj = DynamicObjectUtils.Contains(refObject, text) ? refObject[text] : string.Empty;
                     if (obj is LocaleValue)
                     {
                         obj = obj.ToString();
                     }
-                    string text2 = string.Empty;
+                    string refText = string.Empty;
                     if (obj != null)
                     {
-                        text2 = obj.ToString();
+                        refText = obj.ToString();
                     }
-                    if (!string.IsNullOrWhiteSpace(text2))
+                    if (!string.IsNullOrWhiteSpace(refText))
                     {
-                        stringBuilder.Append(text2);
+                        stringBuilder.Append(refText);
                     }
                 }
             }
