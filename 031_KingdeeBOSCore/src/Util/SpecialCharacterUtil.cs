@@ -25,10 +25,10 @@ namespace Kingdee.BOS.Core.Util
 					// literal. Doing it afterwards would also double the inserted escapes.
 					value = SpecialCharacterUtil.regexORACLE.Replace(source.Replace(SpecialCharacterUtil.escapeChar, SpecialCharacterUtil.escapeChar + SpecialCharacterUtil.escapeChar), delegate(Match m)
 					{
-						string value2 = m.Value;
-						if (value2 != null)
+						string oracleMatch = m.Value;
+						if (oracleMatch != null)
 						{
-							if (value2 == "_")
+							if (oracleMatch == "_")
 							{
 								return SpecialCharacterUtil.escapeChar + m.Value;
 							}
@@ -44,10 +44,10 @@ namespace Kingdee.BOS.Core.Util
 				// unchanged.
 				value = SpecialCharacterUtil.regexMSSQL.Replace(source.Replace(SpecialCharacterUtil.escapeChar, SpecialCharacterUtil.escapeChar + SpecialCharacterUtil.escapeChar), delegate(Match m)
 				{
-					string value3 = m.Value;
-					if (value3 != null)
+					string sqlServerMatch = m.Value;
+					if (sqlServerMatch != null)
 					{
-						if (value3 == "_" || value3 == "[")
+						if (sqlServerMatch == "_" || sqlServerMatch == "[")
 						{
 							return SpecialCharacterUtil.escapeChar + m.Value;
 						}
@@ -79,10 +79,10 @@ namespace Kingdee.BOS.Core.Util
 					// no wildcard was escaped.
 					value = SpecialCharacterUtil.regexORACLENew.Replace(source.Replace(SpecialCharacterUtil.escapeChar, SpecialCharacterUtil.escapeChar + SpecialCharacterUtil.escapeChar), delegate(Match m)
 					{
-						string value2 = m.Value;
-						if (value2 != null)
+						string oracleWildcard = m.Value;
+						if (oracleWildcard != null)
 						{
-							if (value2 == "_" || value2 == "%")
+							if (oracleWildcard == "_" || oracleWildcard == "%")
 							{
 								// Only wildcards listed in specialChars are escaped. With the
 								// default empty string none are, and only '?' gets doubled.
@@ -106,10 +106,10 @@ namespace Kingdee.BOS.Core.Util
 				}
 				value = SpecialCharacterUtil.regexMSSQLNew.Replace(source.Replace(SpecialCharacterUtil.escapeChar, SpecialCharacterUtil.escapeChar + SpecialCharacterUtil.escapeChar), delegate(Match m)
 				{
-					string value3 = m.Value;
-					if (value3 != null)
+					string sqlServerWildcard = m.Value;
+					if (sqlServerWildcard != null)
 					{
-						if (value3 == "_" || value3 == "[" || value3 == "%")
+						if (sqlServerWildcard == "_" || sqlServerWildcard == "[" || sqlServerWildcard == "%")
 						{
 							if (specialChars.Contains(m.Value))
 							{
