@@ -135,8 +135,8 @@ namespace Kingdee.BOS.Core.Validation
             global::Kingdee.BOS.Orm.DataEntity.DynamicObject item = Dy;
             if ((item.Parent != null) && (item.Parent is global::Kingdee.BOS.Orm.DataEntity.DynamicObject))
             {
-                var item2 = (global::Kingdee.BOS.Orm.DataEntity.DynamicObject)item.Parent;
-                return this.GetHeadPkValue(item2);
+                var parentObject = (global::Kingdee.BOS.Orm.DataEntity.DynamicObject)item.Parent;
+                return this.GetHeadPkValue(parentObject);
             }
             return global::Kingdee.BOS.Util.ObjectUtils.GetString(item["Id"]);
         }
