@@ -2254,9 +2254,9 @@ ALTER TABLE T_META_FORMENUM ADD FISSYSPRESET CHAR(1) DEFAULT '1' NOT NULL;";
             for (LinkedListNode<LinkedList<LinkedList<string>>> node = linkedSequences.First; node != null; node = node.Next)
             {
                 LinkedList<LinkedList<string>> nodeLink = node.Value;
-                for (LinkedListNode<LinkedList<string>> item2 = nodeLink.First; item2 != null; item2 = item2.Next)
+                for (LinkedListNode<LinkedList<string>> levelNode = nodeLink.First; levelNode != null; levelNode = levelNode.Next)
                 {
-                    for (LinkedListNode<string> strNode = item2.Value.First; strNode != null && !string.IsNullOrEmpty(strNode.Value); strNode = strNode.Next)
+                    for (LinkedListNode<string> strNode = levelNode.Value.First; strNode != null && !string.IsNullOrEmpty(strNode.Value); strNode = strNode.Next)
                     {
                         if (!lstStartedPackageSuccessful.Contains(strNode.Value))
                         {
@@ -2428,11 +2428,11 @@ ALTER TABLE T_META_FORMENUM ADD FISSYSPRESET CHAR(1) DEFAULT '1' NOT NULL;";
             for (LinkedListNode<LinkedList<LinkedList<string>>> node = linkedSequences.First; node != null; node = node.Next)
             {
                 LinkedList<LinkedList<string>> nodeLink = node.Value;
-                for (LinkedListNode<LinkedList<string>> item2 = nodeLink.First; item2 != null; item2 = item2.Next)
+                for (LinkedListNode<LinkedList<string>> startLevelNode = nodeLink.First; startLevelNode != null; startLevelNode = startLevelNode.Next)
                 {
                     // A null or empty id ends the current chain early, so ids after it in that
                     // chain are not applied.
-                    for (LinkedListNode<string> strNode = item2.Value.First; strNode != null && !string.IsNullOrEmpty(strNode.Value); strNode = strNode.Next)
+                    for (LinkedListNode<string> strNode = startLevelNode.Value.First; strNode != null && !string.IsNullOrEmpty(strNode.Value); strNode = strNode.Next)
                     {
                         if (!lstStartedPackageSuccessful.Contains(strNode.Value))
                         {
