@@ -57,10 +57,10 @@ namespace Kingdee.BOS.DeployService
                     List<SiteInfo> list = (from p in webServer.ManagementService.GetAllSites() where p is BizSiteInfo select p).ToList<SiteInfo>();
                     // This join keeps the order and the duplicates of the caller's list. If an Id
                     // appears twice in the list, it is sent twice.
-                    List<SiteInfo> list2 = (from s in sites
+                    List<SiteInfo> hostSites = (from s in sites
                                             join hs in list on s.Id equals hs.Id
                                             select s).ToList<SiteInfo>();
-                    webServer.ManagementService.ResumeSite(list2);
+                    webServer.ManagementService.ResumeSite(hostSites);
                 }
                 catch (Exception ex)
                 {
