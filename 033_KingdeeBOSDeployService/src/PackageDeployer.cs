@@ -1651,8 +1651,8 @@ namespace Kingdee.BOS.DeployService
                 hosts.Add(host);
                 try
                 {
-                    var sites = item.ManagementService.GetWebSites().Result.Select(item2 => item2).ToList();
-                    host.Sites.AddRange(sites.Select((item3) => { return (WebSiteInfo)item3; }).ToList());
+                    var sites = item.ManagementService.GetWebSites().Result.Select(webSite => webSite).ToList();
+                    host.Sites.AddRange(sites.Select((webSiteObject) => { return (WebSiteInfo)webSiteObject; }).ToList());
                 }
                 catch (Exception ex)
                 {
