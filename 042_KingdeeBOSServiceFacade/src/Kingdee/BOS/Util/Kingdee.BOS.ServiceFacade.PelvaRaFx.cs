@@ -36,30 +36,29 @@ namespace Kingdee.BOS.Util
       // The rename suffix is local time HHmmss followed by the milliseconds without padding, for
       // example "_1405237" at 14:05:23.007. Two renames in the same millisecond give the same
       // name.
-      string str1 = isRename ? string.Format("_{0}{1}", (object) System.DateTime.Now.ToString("HHmmss"), (object) System.DateTime.Now.TimeOfDay.Milliseconds) : string.Empty;
+      string renameSuffix = isRename ? string.Format("_{0}{1}", (object) System.DateTime.Now.ToString("HHmmss"), (object) System.DateTime.Now.TimeOfDay.Milliseconds) : string.Empty;
       string[] c = new string[7];
       c[0] = rootPath;
       c[1] = rootPath.EndsWith("\\") ? string.Empty : "\\";
       int index1 = 2;
-      string str2 = System.DateTime.Now.ToString("yyyy-MM-dd");
-      c[index1] = str2;
+      string dateFolder = System.DateTime.Now.ToString("yyyy-MM-dd");
+      c[index1] = dateFolder;
       int index2 = 3;
       string appName = AppName;
       c[index2] = appName;
       int index3 = 4;
-      string str3 = version;
-      c[index3] = str3;
+      string versionText = version;
+      c[index3] = versionText;
       int index4 = 5;
-      string str4 = str1;
-      c[index4] = str4;
+      string suffixText = renameSuffix;
+      c[index4] = suffixText;
       int index5 = 6;
-      string str5 = fileExt;
-      c[index5] = str5;
+      string extText = fileExt;
+      c[index5] = extText;
       // Produces <root>\Log\<yyyy-MM-dd>\ExceptionLog_<app>_<version><suffix>.<ext>, for example
       // "C:\X\Log\2024-01-31\ExceptionLog_App_1.0.0.0.txt". The date is read from the clock again
       // here, so a call that crosses midnight can disagree with GetLogDictionaryInfo.
-      string str6 = string.Format("{0}{1}Log\\{2}\\ExceptionLog_{3}_{4}{5}.{6}", c);
-      return str6;
+      return string.Format("{0}{1}Log\\{2}\\ExceptionLog_{3}_{4}{5}.{6}", c);
     }
 
     /// <summary>
@@ -209,7 +208,7 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa
     {
       int repeatMsgMaxLen = 4000;
       int logFileMaxLen = 1572864;
-      string str1 = string.Empty;
+      string resultMessage = string.Empty;
       string logFile = string.Empty;
       string name = string.Empty;
       string version1 = string.Empty;
@@ -245,9 +244,9 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa
           string version3 = version1 != null ? version1 : (string) null;
           // The assembly's CodeBase is a file URI. AbsolutePath keeps percent-escapes, so it is
           // URL-decoded before being used as a local path.
-          string str3 = new System.Uri(assembly1.CodeBase).AbsolutePath;
-          string str4 = System.Web.HttpUtility.UrlDecode(str3);
-          System.IO.FileInfo fileInfo = new System.IO.FileInfo(str4);
+          string codeBasePath = new System.Uri(assembly1.CodeBase).AbsolutePath;
+          string assemblyPath = System.Web.HttpUtility.UrlDecode(codeBasePath);
+          System.IO.FileInfo fileInfo = new System.IO.FileInfo(assemblyPath);
           System.IO.DirectoryInfo directoryInfo1 = fileInfo.Directory;
           // An assembly loaded from a folder whose path ends in "bin" is taken to be hosted on a
           // web server. Logs then go to the sibling app_data folder with a .log extension,
@@ -275,8 +274,8 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa
           // starts a fresh file with a new machine-info header.
           if (fileInfo1.Exists && fileInfo1.Length > (long) logFileMaxLen)
           {
-            string str5 = Kingdee.BOS.ServiceFacade.PelvaRa.PelvaRaException.GetLogFileName(rootPath, AppName, version3, fileExt, true);
-            fileInfo1.MoveTo(str5);
+            string renamedLogFile = Kingdee.BOS.ServiceFacade.PelvaRa.PelvaRaException.GetLogFileName(rootPath, AppName, version3, fileExt, true);
+            fileInfo1.MoveTo(renamedLogFile);
           }
         }
         catch (System.Exception ex)
@@ -322,16 +321,16 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa
           }
           // The user-facing result names the log file, so the caller can show where the details
           // went.
-          str1 = Kingdee.BOS.Resource.ResManager.LoadKDString("产生异常，如有需要可参考日志文件。", "014001000000049") + "\r\n【" + logFile + "】";
+          resultMessage = Kingdee.BOS.Resource.ResManager.LoadKDString("产生异常，如有需要可参考日志文件。", "014001000000049") + "\r\n【" + logFile + "】";
         }
         catch (System.Exception ex)
         {
           // The write failure text includes the path and the full exception, and it becomes the
           // return value instead of being thrown.
-          str1 = Kingdee.BOS.Resource.ResManager.LoadKDString("日志写入异常，检查程序目录的读写权限或日志文件【", "014001000000052") + logFile + Kingdee.BOS.Resource.ResManager.LoadKDString("】是否只读。", "014001000000055") + "\r\n" + ex.Message + "\r\n" + ex.StackTrace;
+          resultMessage = Kingdee.BOS.Resource.ResManager.LoadKDString("日志写入异常，检查程序目录的读写权限或日志文件【", "014001000000052") + logFile + Kingdee.BOS.Resource.ResManager.LoadKDString("】是否只读。", "014001000000055") + "\r\n" + ex.Message + "\r\n" + ex.StackTrace;
         }
       }
-      return str1;
+      return resultMessage;
     }
 
     private static System.IO.DirectoryInfo GetLogDictionaryInfo(string rootPath)
@@ -510,17 +509,17 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa
         {
           // Sizes are in MiB. For a 500 GiB drive with 100 GiB free this gives 512000MB and
           // 102400MB, shown as 20.00% available.
-          double num1 = (double) driveInfo.TotalSize / 1024.0 / 1024.0;
-          double num2 = (double) driveInfo.TotalFreeSpace / 1024.0 / 1024.0;
+          double totalMB = (double) driveInfo.TotalSize / 1024.0 / 1024.0;
+          double freeMB = (double) driveInfo.TotalFreeSpace / 1024.0 / 1024.0;
           // The placeholders are {2} format, {3} total, {4} free and {1} percent. {0} is the drive
           // name before the caption separator.
           stringBuilder.AppendLine(Kingdee.BOS.ServiceFacade.PelvaRa.KDMachineInfo.AlginCaption(string.Format("{0}           " + '|'.ToString() + "{2}/{3}MB/{4}MB/{1}% Available;", new object[5]
           {
             (object) driveInfo.Name,
-            (object) string.Format("{0:F2}", (object) (num2 / num1 * 100.0)),
+            (object) string.Format("{0:F2}", (object) (freeMB / totalMB * 100.0)),
             (object) driveInfo.DriveFormat,
-            (object) ((long) num1),
-            (object) ((long) num2)
+            (object) ((long) totalMB),
+            (object) ((long) freeMB)
           }), 35, '|', "<=>  "));
         }
       }
@@ -585,20 +584,20 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa
       stringBuilder.AppendLine("# Memory Info. #");
       try
       {
-        long num1 = 0;
+        long totalCapacity = 0;
         System.Management.ManagementObjectCollection searchItem = Kingdee.BOS.ServiceFacade.PelvaRa.KDMachineInfo.GetSearchItem(Kingdee.BOS.ServiceFacade.PelvaRa.KD_WmiType.Win32_PhysicalMemory);
         {
-          // num2 counts the memory modules but is never read.
-          int num2 = 1;
+          // moduleCount counts the memory modules but is never read.
+          int moduleCount = 1;
           foreach (System.Management.ManagementBaseObject managementBaseObject in searchItem)
           {
             object obj = managementBaseObject["Capacity"];
             // Capacity is summed over all modules in bytes, then shown in MiB. For example, two 8
             // GiB sticks show as 16384 MB.
-            num1 += System.Convert.ToInt64(obj);
-            ++num2;
+            totalCapacity += System.Convert.ToInt64(obj);
+            ++moduleCount;
           }
-          stringBuilder.AppendLine(Kingdee.BOS.ServiceFacade.PelvaRa.KDMachineInfo.AlginCaption(string.Format("Ram Total     " + '|'.ToString() + "[{0} MB];", (object) (num1 / 1024L / 1024L)), 35, '|', "<=>  "));
+          stringBuilder.AppendLine(Kingdee.BOS.ServiceFacade.PelvaRa.KDMachineInfo.AlginCaption(string.Format("Ram Total     " + '|'.ToString() + "[{0} MB];", (object) (totalCapacity / 1024L / 1024L)), 35, '|', "<=>  "));
         }
       }
       catch (System.Exception ex)
@@ -635,11 +634,11 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa
         stringBuilder2.AppendLine(new string('.', 20));
         System.Management.ManagementObjectCollection mng = Kingdee.BOS.ServiceFacade.PelvaRa.KDMachineInfo.GetSearchItem(Kingdee.BOS.ServiceFacade.PelvaRa.KD_WmiType.Win32_VideoController);
         {
-          int num1 = 0;
+          int adapterIndex = 0;
           foreach (System.Management.ManagementBaseObject managementBaseObject in mng)
           {
-            ++num1;
-            stringBuilder1.AppendLine(string.Format("----------{0}----------", (object) num1));
+            ++adapterIndex;
+            stringBuilder1.AppendLine(string.Format("----------{0}----------", (object) adapterIndex));
             foreach (System.Management.PropertyData prop in managementBaseObject.Properties)
             {
               object obj = prop.Value;
