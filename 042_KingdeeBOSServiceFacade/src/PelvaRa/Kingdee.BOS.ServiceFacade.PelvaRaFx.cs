@@ -72,8 +72,8 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa
                 do
                 {
                     eventHandler2 = eventHandler;
-                    EventHandler<NewSessionArgs> value2 = (EventHandler<NewSessionArgs>)Delegate.Combine(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange(ref newSessionHandler, value2, eventHandler2);
+                    EventHandler<NewSessionArgs> newSessionHandlers = (EventHandler<NewSessionArgs>)Delegate.Combine(eventHandler2, value);
+                    eventHandler = Interlocked.CompareExchange(ref newSessionHandler, newSessionHandlers, eventHandler2);
                 }
                 while (eventHandler != eventHandler2);
             }
@@ -84,8 +84,8 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa
                 do
                 {
                     eventHandler2 = eventHandler;
-                    EventHandler<NewSessionArgs> value2 = (EventHandler<NewSessionArgs>)Delegate.Remove(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange(ref newSessionHandler, value2, eventHandler2);
+                    EventHandler<NewSessionArgs> newSessionHandlers = (EventHandler<NewSessionArgs>)Delegate.Remove(eventHandler2, value);
+                    eventHandler = Interlocked.CompareExchange(ref newSessionHandler, newSessionHandlers, eventHandler2);
                 }
                 while (eventHandler != eventHandler2);
             }
@@ -106,8 +106,8 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa
                 do
                 {
                     eventHandler2 = eventHandler;
-                    EventHandler<IDETimeOutArgs> value2 = (EventHandler<IDETimeOutArgs>)Delegate.Combine(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange(ref timeOutHandler, value2, eventHandler2);
+                    EventHandler<IDETimeOutArgs> newTimeOutHandlers = (EventHandler<IDETimeOutArgs>)Delegate.Combine(eventHandler2, value);
+                    eventHandler = Interlocked.CompareExchange(ref timeOutHandler, newTimeOutHandlers, eventHandler2);
                 }
                 while (eventHandler != eventHandler2);
             }
@@ -118,8 +118,8 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa
                 do
                 {
                     eventHandler2 = eventHandler;
-                    EventHandler<IDETimeOutArgs> value2 = (EventHandler<IDETimeOutArgs>)Delegate.Remove(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange(ref timeOutHandler, value2, eventHandler2);
+                    EventHandler<IDETimeOutArgs> newTimeOutHandlers = (EventHandler<IDETimeOutArgs>)Delegate.Remove(eventHandler2, value);
+                    eventHandler = Interlocked.CompareExchange(ref timeOutHandler, newTimeOutHandlers, eventHandler2);
                 }
                 while (eventHandler != eventHandler2);
             }
@@ -408,8 +408,8 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa
                         // the next '&'. For "x?methodname=Save&pageid=1" it is "Save". If no '&'
                         // follows, Substring throws and the raw MethodName is returned.
                         int num = value.IndexOf("methodname=") + "methodname=".Length;
-                        int num2 = value.Substring(num).IndexOf('&');
-                        result = value.Substring(num).Substring(0, num2);
+                        int methodNameLength = value.Substring(num).IndexOf('&');
+                        result = value.Substring(num).Substring(0, methodNameLength);
                     }
                 }
             }
@@ -443,8 +443,8 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa
                         // but the value is cut from the original string with its case kept. If no
                         // '&' follows, the result is empty.
                         int num = value.ToLowerInvariant().IndexOf("pageid=") + "pageid=".Length;
-                        int num2 = value.Substring(num).IndexOf('&');
-                        result = value.Substring(num).Substring(0, num2);
+                        int pageIdLength = value.Substring(num).IndexOf('&');
+                        result = value.Substring(num).Substring(0, pageIdLength);
                     }
                 }
             }
@@ -682,19 +682,19 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa
                     }
                     if (this.thirdCookies.TryGetValue(requestUri.Authority, out concurrentDictionary))
                     {
-                        string[] array2 = array;
-                        for (int j = 0; j < array2.Length; j++)
+                        string[] cookieNames = array;
+                        for (int j = 0; j < cookieNames.Length; j++)
                         {
-                            string text2 = array2[j];
-                            if (!string.IsNullOrWhiteSpace(text2) && rspCookies[text2] != null)
+                            string cookieKey = cookieNames[j];
+                            if (!string.IsNullOrWhiteSpace(cookieKey) && rspCookies[cookieKey] != null)
                             {
-                                Cookie value = rspCookies[text2];
+                                Cookie value = rspCookies[cookieKey];
                                 if (value != null)
                                 {
                                     // The stored cookie is keyed by the lower-cased name and
                                     // overwrites any earlier cookie with that name for the same
                                     // host.
-                                    concurrentDictionary[text2] = value;
+                                    concurrentDictionary[cookieKey] = value;
                                 }
                             }
                         }
@@ -721,10 +721,10 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa
                     cc.GetCookies(requestUri).CopyTo(array, 0);
                     foreach (KeyValuePair<string, Cookie> current in concurrentDictionary)
                     {
-                        Cookie[] array2 = array;
-                        for (int i = 0; i < array2.Length; i++)
+                        Cookie[] requestCookies = array;
+                        for (int i = 0; i < requestCookies.Length; i++)
                         {
-                            Cookie cookie = array2[i];
+                            Cookie cookie = requestCookies[i];
                             if (current.Key.Equals(cookie.Name, StringComparison.OrdinalIgnoreCase))
                             {
                                 cookie.Expired = true;
