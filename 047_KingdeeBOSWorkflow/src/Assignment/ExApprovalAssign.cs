@@ -57,15 +57,15 @@ namespace Kingdee.BOS.Workflow.Assignment
 				{
 					string text = array[i];
 					int num = 0;
-					string[] array2 = text.Split(new char[]
+					string[] idParts = text.Split(new char[]
 					{
 						':'
 					}, StringSplitOptions.RemoveEmptyEntries);
 					// Pairs without a colon or with a non-integer number are skipped. For a
 					// repeated id, the first occurrence wins.
-					if (array2.Length >= 2 && int.TryParse(array2[1], out num) && !activityInstance.HistoryActivityIds.ContainsKey(array2[0]))
+					if (idParts.Length >= 2 && int.TryParse(idParts[1], out num) && !activityInstance.HistoryActivityIds.ContainsKey(idParts[0]))
 					{
-						activityInstance.HistoryActivityIds.Add(array2[0], num);
+						activityInstance.HistoryActivityIds.Add(idParts[0], num);
 					}
 				}
 			}
