@@ -64,8 +64,8 @@ namespace Kingdee.BOS.Workflow.Models.Member
 					continue;
 				}
 				string[] array = member.Id.Split(',');
-				string[] array2 = array;
-				foreach (string text in array2)
+				string[] memberIds = array;
+				foreach (string text in memberIds)
 				{
 					if (string.IsNullOrWhiteSpace(text))
 					{
@@ -89,8 +89,8 @@ namespace Kingdee.BOS.Workflow.Models.Member
 				// Unlike GetMemberIds, a null IdWarpper is not skipped, so members must have been
 				// wrapped first.
 				string[] array = member.IdWarpper.Split(',');
-				string[] array2 = array;
-				foreach (string text in array2)
+				string[] wrappedIds = array;
+				foreach (string text in wrappedIds)
 				{
 					if (string.IsNullOrWhiteSpace(text))
 					{
