@@ -32,12 +32,12 @@ namespace Kingdee.BOS.Workflow.Models.Member
 				// The first column is the base-data form id; rows missing any of the three values
 				// are skipped, and later duplicates overwrite earlier ones.
 				string value = Convert.ToString(obj[0]);
-				string value2 = Convert.ToString(obj["FParticipantTypeId"]);
-				string value3 = Convert.ToString(obj["FWrapperClass"]);
-				if (!string.IsNullOrWhiteSpace(value) && !string.IsNullOrWhiteSpace(value2) && !string.IsNullOrWhiteSpace(value3))
+				string participantTypeId = Convert.ToString(obj["FParticipantTypeId"]);
+				string wrapperClass = Convert.ToString(obj["FWrapperClass"]);
+				if (!string.IsNullOrWhiteSpace(value) && !string.IsNullOrWhiteSpace(participantTypeId) && !string.IsNullOrWhiteSpace(wrapperClass))
 				{
-					_dctWrapperClassByBDFormId[value] = value3;
-					_dctWrapperClassByType[value2] = value3;
+					_dctWrapperClassByBDFormId[value] = wrapperClass;
+					_dctWrapperClassByType[participantTypeId] = wrapperClass;
 				}
 			}
 			// Built-in wrappers fill only types the rows did not configure, so configured classes
