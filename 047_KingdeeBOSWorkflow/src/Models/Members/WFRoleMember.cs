@@ -78,9 +78,9 @@ namespace Kingdee.BOS.Workflow.Models.Members
 			}
 			catch (Exception innerEx2)
 			{
-				string text2 = ResManager.LoadKDString("参与人解析失败：解析工作流角色的组织数据失败，请联系流程管理员检查当前节点的参与人设置是否存在异常。异常字段：", "00215572000008473", SubSystemType.WF);
-				text2 = $"{text2}{OrgName}({OrgKey})。";
-				throw new KDException("WF", text2, innerEx2);
+				string errorMessage = ResManager.LoadKDString("参与人解析失败：解析工作流角色的组织数据失败，请联系流程管理员检查当前节点的参与人设置是否存在异常。异常字段：", "00215572000008473", SubSystemType.WF);
+				errorMessage = $"{errorMessage}{OrgName}({OrgKey})。";
+				throw new KDException("WF", errorMessage, innerEx2);
 			}
 		}
 
