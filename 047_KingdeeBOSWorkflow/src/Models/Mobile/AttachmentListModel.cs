@@ -34,8 +34,8 @@ namespace Kingdee.BOS.Workflow.Models.Mobile
 		private List<AttachmentData> BuildAttachmentData(DynamicObjectCollection collection)
 		{
 			List<AttachmentData> list = new List<AttachmentData>();
-			List<DynamicObject> list2 = collection.ToList();
-			foreach (var item in list2)
+			List<DynamicObject> attachmentRows = collection.ToList();
+			foreach (var item in attachmentRows)
 			{
 				AttachmentData attach = (AttachmentData)item;
 				list.Add(attach);
