@@ -1461,7 +1461,7 @@ namespace Kingdee.BOS.Workflow.Models.Mobile
                             var key = ObjectUtils.GetString(item["FFLexNumber"]).Replace("FF", "F");
                             var name = ObjectUtils.GetString(item["fflexname"]);
                             string code = string.Empty;
-                            string value2 = string.Empty;
+                            string flexValueText = string.Empty;
 
                             // Items without a value on this row are left out entirely, with no
                             // empty label.
@@ -1473,25 +1473,25 @@ namespace Kingdee.BOS.Workflow.Models.Mobile
                                     if (obj.Contains("FNumber") && obj.Contains("FDataValue"))
                                     {
                                         code = ObjectUtils.GetString(obj["FNumber"]);
-                                        value2 = ObjectUtils.GetString(obj["FDataValue"]);
+                                        flexValueText = ObjectUtils.GetString(obj["FDataValue"]);
                                     }
                                     else if (obj.Contains("Number") && obj.Contains("Name"))
                                     {
                                         code = ObjectUtils.GetString(obj["Number"]);
-                                        value2 = ObjectUtils.GetString(obj["Name"]);
+                                        flexValueText = ObjectUtils.GetString(obj["Name"]);
                                     }
                                     else if (obj.Contains("FStaffNumber") && obj.Contains("Name"))
                                     {
                                         code = ObjectUtils.GetString(obj["FStaffNumber"]);
-                                        value2 = ObjectUtils.GetString(obj["Name"]);
+                                        flexValueText = ObjectUtils.GetString(obj["Name"]);
                                     }
                                 }
                                 else if (flexValue[key] is string)
                                 {
-                                    value2 = ObjectUtils.GetString(flexValue[key]);
+                                    flexValueText = ObjectUtils.GetString(flexValue[key]);
                                 }
                                 
-                                sb.Append(name + ":" + GetDisplayName(displayType, code, value2));
+                                sb.Append(name + ":" + GetDisplayName(displayType, code, flexValueText));
                                 sb.Append(separator + "\r\n");
                             }
                         }
