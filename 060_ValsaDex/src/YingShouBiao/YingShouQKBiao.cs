@@ -66,9 +66,9 @@ namespace ValsaDex.YingShouBiao
                     FilterClauseWihtKey = string.Format("FORGID IN ({0}) AND FLOCALEID = {1}", ObjectUtils.Object2Int(orgIdStrings["Id"]), Context.UserLocale.LCID)
                 };
                 DynamicObjectCollection orgs = queryService.GetDynamicObjectCollection(this.Context, parameter);
-                foreach (DynamicObject obj2 in orgs)
+                foreach (DynamicObject org in orgs)
                 {
-                    orgNames.Add(obj2["FNAME"].ToString());
+                    orgNames.Add(org["FNAME"].ToString());
                 }
                 if (orgNames.Count > 0)
                 {
