@@ -180,10 +180,10 @@ namespace Kingdee.BOS.Business.Bill.Operation
                     }
                     if (billTypeObj != null)
                     {
-                        DynamicObject obj3 = billTypeObj["LayoutSolution"] as DynamicObject;
-                        if (obj3 != null)
+                        DynamicObject layoutSolution = billTypeObj["LayoutSolution"] as DynamicObject;
+                        if (layoutSolution != null)
                         {
-                            str = obj3["Id"].ToString();
+                            str = layoutSolution["Id"].ToString();
                         }
                     }
                 }
@@ -215,31 +215,31 @@ namespace Kingdee.BOS.Business.Bill.Operation
                 object returnData = result.ReturnData;
                 if (returnData is JSONObject)
                 {
-                    JSONObject obj2 = returnData as JSONObject;
+                    JSONObject returnJson = returnData as JSONObject;
                     // The group tree is refreshed only when the returned data holds
                     // "refreshgrouptree" parsing as true.
                     if (base.ListView is ITreeListView)
                     {
-                        object obj3 = obj2.Get("refreshgrouptree");
+                        object refreshGroupTree = returnJson.Get("refreshgrouptree");
                         bool outValue = false;
-                        if (obj3 != null)
+                        if (refreshGroupTree != null)
                         {
-                            bool.TryParse(obj3.ToString(), out outValue);
+                            bool.TryParse(refreshGroupTree.ToString(), out outValue);
                         }
                         if (outValue)
                         {
                             ((ITreeListView) base.ListView).RefreshTree();
                         }
                     }
-                    object obj4 = obj2.Get("refresh");
-                    bool flag2 = false;
-                    if (obj4 != null)
+                    object refreshValue = returnJson.Get("refresh");
+                    bool needRefresh = false;
+                    if (refreshValue != null)
                     {
-                        bool.TryParse(obj4.ToString(), out flag2);
+                        bool.TryParse(refreshValue.ToString(), out needRefresh);
                     }
                     // The list is reloaded on "refresh" true unless list parameters forbid
                     // refreshing after the operation.
-                    if (flag2 && !ParameterUtils.GetForbidOpRefleshData(base.ListView))
+                    if (needRefresh && !ParameterUtils.GetForbidOpRefleshData(base.ListView))
                     {
                         base.ListView.Refresh();
                     }
