@@ -171,11 +171,11 @@ namespace Kingdee.BOS.Business.Bill.Operation
             {
                 return;
             }
-            System.Collections.Generic.List<Kingdee.BOS.Core.NotePrint.ValidationResult> list2 =
+            System.Collections.Generic.List<Kingdee.BOS.Core.NotePrint.ValidationResult> validationResults =
                 list.FindAll((System.Predicate<Kingdee.BOS.Core.NotePrint.ValidationResult>) (p => p.IsSuccess));
             // With no valid bill, the per-bill reasons are shown as a warning, unlike the advanced
             // path which shows an error.
-            if (list2.Count <= 0)
+            if (validationResults.Count <= 0)
             {
                 var chkError = new StringBuilder();
                 foreach (ValidationResult result in list)
@@ -190,7 +190,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                 new System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>>();
             System.Collections.Generic.Dictionary<string, Kingdee.BOS.Core.NotePrint.BillTypeSetting> billTypeSetting =
                 this.GetBillTypeSetting();
-            foreach (Kingdee.BOS.Core.NotePrint.ValidationResult current in list2)
+            foreach (Kingdee.BOS.Core.NotePrint.ValidationResult current in validationResults)
             {
                 // A bill whose type has no setting or a blank template Id is skipped without a
                 // message; the user is told only when every bill is skipped.
