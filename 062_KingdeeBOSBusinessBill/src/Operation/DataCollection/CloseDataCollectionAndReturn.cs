@@ -59,10 +59,10 @@ namespace Kingdee.BOS.Business.Bill.Operation.DataCollection
                 }
                 //单据头
                 else if (this.ListView.Session.TryGetValue("Detail_Data_Collection", out object str)
-                    && this.ListView.Session.TryGetValue("Data_Collection", out object str1))
+                    && this.ListView.Session.TryGetValue("Data_Collection", out object collectedData))
                 {
                     var keysStr = str as Dictionary<string, JSONArray>;
-                    var keys = str1 as Dictionary<string, ListSelectedRow>;
+                    var keys = collectedData as Dictionary<string, ListSelectedRow>;
                     if (keysStr != null && keys != null)
                     {
                         // Only keys present in both dictionaries are returned. A detail key with
