@@ -524,7 +524,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
             }
             string outServicePath = string.Empty;
             string filePath = string.Empty;
-            List<string> list2 = new List<string>();
+            List<string> excelFiles = new List<string>();
             InitializePath(out filePath, out outServicePath);
             // The extension is removed here because DatatableToExcel adds the suffix and extension
             // again for each part file.
@@ -537,24 +537,24 @@ namespace Kingdee.BOS.Business.Bill.Operation
             {
                 // Number of files is the ceiling of rowCount / maxrowcount. For example, 2,500
                 // rows with 1,000 per file gives 2 full files plus 1 partial, so 3 files.
-                int num3 = ((rowCount % maxrowcount != 0) ? (rowCount / maxrowcount + 1) : (rowCount / maxrowcount));
-                int num4 = 1;
-                // The loop bound is num3 * maxrowcount, so the last chunk may ask for more rows
+                int chunkCount = ((rowCount % maxrowcount != 0) ? (rowCount / maxrowcount + 1) : (rowCount / maxrowcount));
+                int partIndex = 1;
+                // The loop bound is chunkCount * maxrowcount, so the last chunk may ask for more rows
                 // than remain. GetExportData is expected to return only the rows that are left.
-                for (int i = 0; i < num3 * maxrowcount; i += maxrowcount)
+                for (int i = 0; i < chunkCount * maxrowcount; i += maxrowcount)
                 {
                     DataTable exportData = ((ISysReportViewService)this.View).GetExportData(i, maxrowcount);
-                    list2.Add(DatatableToExcel(outServicePath, filePath, num4++, exportData, onlyDSPGrid, columnnames, dataColumns));
+                    excelFiles.Add(DatatableToExcel(outServicePath, filePath, partIndex++, exportData, onlyDSPGrid, columnnames, dataColumns));
                     // The integer division comes first, so the step is rounded down. With 3 files,
                     // 100 / 3 = 33, giving 33, 66 and 99. Because of this the loop never reaches
                     // 100 by itself; 100 is set only after the download.
-                    int num5 = 100 / num3 * (num4 - 1);
-                    if (num5 < 100)
+                    int progressRate = 100 / chunkCount * (partIndex - 1);
+                    if (progressRate < 100)
                     {
-                        this.View.Session["ProcessRateValue"] =  num5;
+                        this.View.Session["ProcessRateValue"] =  progressRate;
                     }
                 }
-                DownLoadFiles(list2);
+                DownLoadFiles(excelFiles);
                 this.View.Session["ProcessRateValue"] =  100;
             }
             else
@@ -768,7 +768,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
 
             string outServicePath = string.Empty;
             string filePath = string.Empty;
-            List<string> list2 = new List<string>();
+            List<string> sqlExcelFiles = new List<string>();
             this.InitializePath(out filePath, out outServicePath);
             filePath = filePath.Replace(".xlsx", "").Replace(".xls", "");
             outServicePath = outServicePath.Replace(".xlsx", "").Replace(".xls", "");
@@ -778,21 +778,21 @@ namespace Kingdee.BOS.Business.Bill.Operation
             {
                 // Same ceiling split as the system report path. For example, 2,001 rows with 1,000
                 // per file gives 3 files.
-                int num3 = ((rowCount % maxrowcount != 0) ? (rowCount / maxrowcount + 1) : (rowCount / maxrowcount));
-                int num4 = 1;
-                for (int i = 0; i < num3 * maxrowcount; i += maxrowcount)
+                int sqlChunkCount = ((rowCount % maxrowcount != 0) ? (rowCount / maxrowcount + 1) : (rowCount / maxrowcount));
+                int sqlPartIndex = 1;
+                for (int i = 0; i < sqlChunkCount * maxrowcount; i += maxrowcount)
                 {
                     DataTable exportData = ((ISQLReportViewService)this.View).GetExportData(i, maxrowcount);
-                    list2.Add(this.SQLDataToExcel(outServicePath, filePath, num4++, exportData, list, dataColumns));
+                    sqlExcelFiles.Add(this.SQLDataToExcel(outServicePath, filePath, sqlPartIndex++, exportData, list, dataColumns));
                     // The percentage rounds down the same way. With 7 files, 100 / 7 = 14, so the
                     // last file reports 98 until 100 is set after the download.
-                    int num5 = 100 / num3 * (num4 - 1);
-                    if (num5 < 100)
+                    int sqlProgressRate = 100 / sqlChunkCount * (sqlPartIndex - 1);
+                    if (sqlProgressRate < 100)
                     {
-                        this.View.Session["ProcessRateValue"] = num5;
+                        this.View.Session["ProcessRateValue"] = sqlProgressRate;
                     }
                 }
-                this.DownLoadFiles(list2);
+                this.DownLoadFiles(sqlExcelFiles);
                 this.View.Session["ProcessRateValue"] = 100;
             }
             else
