@@ -75,9 +75,9 @@ namespace Kingdee.BOS.Business.Bill.Operation
 					// The re-split batches use GetExportDataByImportTemplate, not GetExportData,
 					// so their layout can differ from that of batches that were not split.
 					List<DynamicObject[]> bachDyArray2 = this.GetBachDyArray(array, num);
-					foreach (DynamicObject[] array2 in bachDyArray2)
+					foreach (DynamicObject[] batchObjects in bachDyArray2)
 					{
-						DataSet exportDataByImportTemplate = InOutDataServiceHelper.GetExportDataByImportTemplate(base.View.Context, base.View.BillBusinessInfo, array2, true);
+						DataSet exportDataByImportTemplate = InOutDataServiceHelper.GetExportDataByImportTemplate(base.View.Context, base.View.BillBusinessInfo, batchObjects, true);
 						if (exportDataByImportTemplate.Tables.Count != 0)
 						{
 							list.Add(exportDataByImportTemplate);
@@ -281,7 +281,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
 					// have gaps.
 					DataSet dataSet2 = dataSets[i];
 					string text = string.Empty;
-					string text2 = string.Empty;
+					string partFilePath = string.Empty;
 					if (dataSet2 != null)
 					{
 						BOSEnums.ExcelFileType excelFileType2 = this.GeExcelFileType();
@@ -297,16 +297,16 @@ namespace Kingdee.BOS.Business.Bill.Operation
 								// Part numbers start at 1; for example, the third DataSet becomes
 								// "<base>_part3.xlsx".
 								text = string.Format("{0}_part{1}.xlsx", this._FilePath, i + 1);
-								text2 = string.Format("{0}_part{1}.xlsx", this._OutServicePath, i + 1);
+								partFilePath = string.Format("{0}_part{1}.xlsx", this._OutServicePath, i + 1);
 							}
 							else
 							{
 								text = string.Format("{0}_part{1}.xls", this._FilePath, i + 1);
-								text2 = string.Format("{0}_part{1}.xls", this._OutServicePath, i + 1);
+								partFilePath = string.Format("{0}_part{1}.xls", this._OutServicePath, i + 1);
 							}
 							// URLs are collected in part order, and the download form receives
 							// them all at once after every file is written.
-							list.Add(text2);
+							list.Add(partFilePath);
 							excelOperation2.EndExport(text, this.ExportFileType);
 						}
 					}
@@ -342,8 +342,8 @@ namespace Kingdee.BOS.Business.Bill.Operation
 											// Cell count of one table, for example 50 columns ×
 											// 100,000 rows = 5,000,000. That equals EXCELMAXSIZE
 											// and does not trigger the warning; one more row does.
-											long num2 = dataTable.Columns.Count * dataTable.Rows.Count;
-											num = ((num2 > num) ? num2 : num);
+											long cellCount = dataTable.Columns.Count * dataTable.Rows.Count;
+											num = ((cellCount > num) ? cellCount : num);
 										}
 									}
 								}
