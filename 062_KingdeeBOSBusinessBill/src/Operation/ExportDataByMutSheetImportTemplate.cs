@@ -309,10 +309,10 @@ namespace Kingdee.BOS.Business.Bill.Operation
                                 // Size is measured in cells, not rows. For example, 40 columns by
                                 // 150,000 rows gives 6,000,000 cells, which exceeds the
                                 // confirmation threshold of 5,000,000.
-                                long num2 = (long)(dataTable.Columns.Count * dataTable.Rows.Count);
+                                long cellCount = (long)(dataTable.Columns.Count * dataTable.Rows.Count);
                                 // Only the largest single table counts, not the sum over all
                                 // tables and data sets, so the threshold applies per sheet.
-                                num = ((num2 > num) ? num2 : num);
+                                num = ((cellCount > num) ? cellCount : num);
                             }
                         }
                     }
@@ -408,23 +408,23 @@ namespace Kingdee.BOS.Business.Bill.Operation
             // twice in the list's key data is loaded and exported only once.
             string[] array = (from p in pkdata.Select((DynamicObject p) => p[0].ToString()).Distinct<string>()
             select p).ToArray<string>();
-            DynamicObject[] array2 = BusinessDataServiceHelper.Load(this.View.Context, array, this.View.BillBusinessInfo.GetDynamicObjectType());
-            if (array2 != null && array2.Length > 0)
+            DynamicObject[] loadedObjects = BusinessDataServiceHelper.Load(this.View.Context, array, this.View.BillBusinessInfo.GetDynamicObjectType());
+            if (loadedObjects != null && loadedObjects.Length > 0)
             {
                 string name = this.View.BillBusinessInfo.GetDynamicObjectType().PrimaryKey.Name;
                 // When export permission is not to be verified, or no permission item is
                 // configured below, every loaded record is returned unfiltered.
                 if (!this.VerifyExportPermission())
                 {
-                    return array2.ToArray<DynamicObject>();
+                    return loadedObjects.ToArray<DynamicObject>();
                 }
                 string permissionItemId = base.FormOperation.PermissionItemId;
                 if (ObjectUtils.IsNullOrEmptyOrWhiteSpace(permissionItemId))
                 {
-                    return array2.ToArray<DynamicObject>();
+                    return loadedObjects.ToArray<DynamicObject>();
                 }
                 // 基础资料以及功能权限方案是否拥有此权限过滤
-                List<PermissionAuthResult> source = this.View.Model.FuncPermissionAuth(array2, permissionItemId, base.FormOperation.OperationName, true);
+                List<PermissionAuthResult> source = this.View.Model.FuncPermissionAuth(loadedObjects, permissionItemId, base.FormOperation.OperationName, true);
                 IEnumerable<string> source2 = from p in source
                                               where p.Passed
                                               select p.Id;
@@ -438,8 +438,8 @@ namespace Kingdee.BOS.Business.Bill.Operation
                 }
                 // The filtered collection takes its entity type from the first loaded record; the
                 // non-empty check above guarantees that record exists.
-                DynamicObjectCollection dynamicObjectCollection = new DynamicObjectCollection(array2[0].DynamicObjectType, null);
-                foreach (DynamicObject dynamicObject in array2)
+                DynamicObjectCollection dynamicObjectCollection = new DynamicObjectCollection(loadedObjects[0].DynamicObjectType, null);
+                foreach (DynamicObject dynamicObject in loadedObjects)
                 {
                     // Only records whose primary key is among the ids that passed the
                     // function-permission check are kept. The key is compared as a string,
@@ -458,11 +458,11 @@ namespace Kingdee.BOS.Business.Bill.Operation
                 }
                 return dynamicObjectCollection.ToArray<DynamicObject>();
             } else {
-                if (array2.Length == 0)
+                if (loadedObjects.Length == 0)
                 {
                     this.View.ShowMessage(ResManager.LoadKDString("没有可以引出的数据。", "002012030006067", SubSystemType.FORM, new object[0]), MessageBoxType.Advise);
                 }
-                return array2;
+                return loadedObjects;
             }
         }
 
