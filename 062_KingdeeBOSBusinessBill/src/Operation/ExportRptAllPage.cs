@@ -177,7 +177,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
             int index2 = 0;
             int num = 0;
             SysReportForm form = this.View.BillBusinessInfo.GetForm() as SysReportForm;
-            string str1 = form == null ? null : form.OrgIsolationKey;
+            string orgIsolationKey = form == null ? null : form.OrgIsolationKey;
             // Visible titles fill rows left to right, three per row, and each new row is inserted
             // above the data in order. With 5 visible titles, row 0 holds titles 1 to 3 and row 1
             // holds titles 4 and 5, followed by the header row and the data.
@@ -186,7 +186,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                 ReportTitle reportTitle = reportTitles[index3];
                 // A title is exported only if it exists in the layout and is visible. The title
                 // bound to the form's org isolation key is always left out.
-                if(this.View.LayoutInfo.ContainsKey(reportTitle.TitleKey) && this.View.LayoutInfo.GetControlAppearance(reportTitle.TitleKey).IsBillVisible() && (ObjectUtils.IsNullOrEmptyOrWhiteSpace((object)str1) || !StringUtils.EqualsIgnoreCase(str1, reportTitle.TitleKey)))
+                if(this.View.LayoutInfo.ContainsKey(reportTitle.TitleKey) && this.View.LayoutInfo.GetControlAppearance(reportTitle.TitleKey).IsBillVisible() && (ObjectUtils.IsNullOrEmptyOrWhiteSpace((object)orgIsolationKey) || !StringUtils.EqualsIgnoreCase(orgIsolationKey, reportTitle.TitleKey)))
                 {
                     // index2 counts only titles that passed the filter, so hidden titles leave no
                     // gaps in the grid.
@@ -200,17 +200,17 @@ namespace Kingdee.BOS.Business.Bill.Operation
                     if(control != null)
                     {
                         string text = control.Text;
-                        string str2 = reportTitle.TitleValue;
+                        string titleValue = reportTitle.TitleValue;
                         // Boolean title values are shown as a check mark for true and as empty
                         // text for false, compared case-insensitively.
-                        if(str2.ToLower().Equals("true"))
-                            str2 = "√";
-                        else if(str2.ToLower().Equals("false"))
-                            str2 = string.Empty;
+                        if(titleValue.ToLower().Equals("true"))
+                            titleValue = "√";
+                        else if(titleValue.ToLower().Equals("false"))
+                            titleValue = string.Empty;
                         if(string.IsNullOrEmpty(text))
-                            toDt.Rows[num][index2 % 3] = (object)str2;
+                            toDt.Rows[num][index2 % 3] = (object)titleValue;
                         else
-                            toDt.Rows[num][index2 % 3] = (object)(text + ":" + str2);
+                            toDt.Rows[num][index2 % 3] = (object)(text + ":" + titleValue);
                     }
                     ++index2;
                 }
@@ -313,20 +313,20 @@ namespace Kingdee.BOS.Business.Bill.Operation
           Func<List<Operation.ExportRptAllPage.ExcelInfo>, List<string>, BuildResult> funcCreateExcel)
         {
             ExportResult exportResult = new ExportResult();
-            string str1 = "";
-            string str2 = "";
+            string outServicePathBase = "";
+            string filePathBase = "";
             // The model position is saved here because the fallback branch moves CurrentPosition
             // page by page. It is restored after the loop.
             int currentPosition1 = ((IMoveReportModel)this.View.Model).CurrentPosition;
             ((ISysReportModel)this.View.Model).RptParams.CustomParams["MoveRptOperationName"] = (object)MoveRptExportOperation.ExportRptAllPage;
             this.View.Session["ProcessRateValue"] = (object)1;
             bool flag = false;
-            this.InitializePath(out str2, out str1);
+            this.InitializePath(out filePathBase, out outServicePathBase);
             // Extensions are stripped so each file can take a "_partN" suffix. For example,
             // "r.xls" becomes "r_part1.xls". The XLSX writer builds its own names and does not use
             // these paths.
-            str2 = str2.Replace(".xlsx", "").Replace(".xls", "");
-            str1 = str1.Replace(".xlsx", "").Replace(".xls", "");
+            filePathBase = filePathBase.Replace(".xlsx", "").Replace(".xls", "");
+            outServicePathBase = outServicePathBase.Replace(".xlsx", "").Replace(".xls", "");
             List<ListHeader> curHeaderList = (List<ListHeader>)null;
             List<List<ListHeader>> headerList = new List<List<ListHeader>>();
             // Part 1 is created before the loop. Later parts are only created when the split flag
@@ -337,8 +337,8 @@ namespace Kingdee.BOS.Business.Bill.Operation
             Operation.ExportRptAllPage.ExcelInfo excelInfo = new Operation.ExportRptAllPage.ExcelInfo();
             excelInfo.FileIndex = partIndex;
             excelInfo.Data = dataSet;
-            excelInfo.FilePath = string.Format("{0}_part{1}.xls", (object)str2, (object)partIndex);
-            excelInfo.OutServicePath = string.Format("{0}_part{1}.xls", (object)str1, (object)partIndex);
+            excelInfo.FilePath = string.Format("{0}_part{1}.xls", (object)filePathBase, (object)partIndex);
+            excelInfo.OutServicePath = string.Format("{0}_part{1}.xls", (object)outServicePathBase, (object)partIndex);
             excelInfo.ListHeaders = headerList;
             infos.Add(excelInfo);
             MoveRptAllPage moveRptAllPage = ((IMoveReportModel)this.View.Model).ExportMoveRptAllPage();
@@ -346,7 +346,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
             this.LogMessage(0, "", true, false);
             for(int currentPosition2 = 0; currentPosition2 < listCount; ++currentPosition2)
             {
-                bool flag1 = false;
+                bool fromBatchedData = false;
                 if(flag)
                 {
                     ++partIndex;
@@ -356,8 +356,8 @@ namespace Kingdee.BOS.Business.Bill.Operation
                     excelInfo = new Operation.ExportRptAllPage.ExcelInfo();
                     excelInfo.FileIndex = partIndex;
                     excelInfo.Data = dataSet;
-                    excelInfo.FilePath = string.Format("{0}_part{1}.xls", (object)str2, (object)partIndex);
-                    excelInfo.OutServicePath = string.Format("{0}_part{1}.xls", (object)str1, (object)partIndex);
+                    excelInfo.FilePath = string.Format("{0}_part{1}.xls", (object)filePathBase, (object)partIndex);
+                    excelInfo.OutServicePath = string.Format("{0}_part{1}.xls", (object)outServicePathBase, (object)partIndex);
                     excelInfo.ListHeaders = headerList;
                     infos.Add(excelInfo);
                 }
@@ -382,7 +382,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                         ReportProperty = ((ISysReportModel)this.View.Model).ReportProperty,
                         IsAssignReportHeader = true
                     };
-                    flag1 = true;
+                    fromBatchedData = true;
                 }
                 else if(moveRptAllPage != null && moveRptAllPage.ListReport != null && moveRptAllPage.ListReport.Count > 0)
                 {
@@ -402,7 +402,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                     data = ((ISysReportModel)this.View.Model).GetExportData(0, -1, currentPosition2);
                     reportTitles = data.ReportTitles;
                 }
-                if(flag1)
+                if(fromBatchedData)
                 {
                     // In batch mode the header list comes from the all-page definition, and its
                     // columns are added as dynamic headers before conversion.
