@@ -104,7 +104,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
             }
             else
             {
-                int num3 = 0;
+                int mergedRowCount = 0;
                 for (int index = 0; index < listCount; index++)
                 {
                     if (isRestTable)
@@ -161,14 +161,14 @@ namespace Kingdee.BOS.Business.Bill.Operation
                             }
                             dataTable.Merge(reportData);
                             this.LogMessage((long)reportData.Rows.Count, reportData.TableName, false, false);
-                            num3 = dataTable.Rows.Count;
+                            mergedRowCount = dataTable.Rows.Count;
                             reportData.Dispose();
-                            if (num3 > ExcelSheetMaxCount)
+                            if (mergedRowCount > ExcelSheetMaxCount)
                             {
-                                // Walks num3 / ExcelSheetMaxCount + 1 slices of the merged rows.
+                                // Walks mergedRowCount / ExcelSheetMaxCount + 1 slices of the merged rows.
                                 // With a limit of 1000 and 2500 rows, that gives slices 0–999 and
                                 // 1000–1999, each written as a part file, and a remainder of 500.
-                                for (int j = 0; j < num3 / ExcelSheetMaxCount + 1; j++)
+                                for (int j = 0; j < mergedRowCount / ExcelSheetMaxCount + 1; j++)
                                 {
                                     DataRow[] pageData = this.GetPageData(dataTable, j * ExcelSheetMaxCount, ExcelSheetMaxCount);
                                     // Only a full slice goes to a file. A short slice is the
@@ -234,14 +234,14 @@ namespace Kingdee.BOS.Business.Bill.Operation
         {
             List<DataRow> list = new List<DataRow>();
             int num = 0;
-            int num2 = start;
-            while (num2 < dt.Rows.Count && limit > num)
+            int rowIndex = start;
+            while (rowIndex < dt.Rows.Count && limit > num)
             {
                 num++;
-                DataRow item = dt.Rows[num2];
+                DataRow item = dt.Rows[rowIndex];
                 list.Add(item);
 
-                ++num2;
+                ++rowIndex;
             }
             return list.ToArray();
         }
@@ -607,7 +607,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
         private void AddColNames(ref List<ListHeader> headFields, ref List<string> headNames, ref string errMessage)
         {
             List<ListHeader> list = new List<ListHeader>();
-            List<string> list2 = new List<string>();
+            List<string> titleNames = new List<string>();
             ReportTitles reportTitles = ((ISysReportModel)this.View.Model).GetReportTitles();
             if (reportTitles == null)
             {
@@ -632,7 +632,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                             {
                                 ColType = SqlStorageType.Sqlnvarchar
                             });
-                            list2.Add(caption);
+                            titleNames.Add(caption);
                         }
                     }
                     else
@@ -646,8 +646,8 @@ namespace Kingdee.BOS.Business.Bill.Operation
             }
             list.AddRange(headFields);
             headFields = list;
-            list2.AddRange(headNames);
-            headNames = list2;
+            titleNames.AddRange(headNames);
+            headNames = titleNames;
         }
     }
 }
