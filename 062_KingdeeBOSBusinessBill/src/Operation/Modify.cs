@@ -230,7 +230,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
 				billShowParameter.PKey = customParameter.ToString();
 			}
 			string text = string.Empty;
-			string text2 = string.Empty;
+			string currentBillTypeId = string.Empty;
 			object customParameter2 = this.View.OpenParameter.GetCustomParameter("BillTypeID");
 			// A workflow layout for the record overrides every other layout source.
 			string workflowLayoutId = this.GetWorkflowLayoutId(billShowParameter.PKey);
@@ -248,15 +248,15 @@ namespace Kingdee.BOS.Business.Bill.Operation
 				{
 					if (base.ListView.CurrentLinkRow != null)
 					{
-						text2 = base.ListView.CurrentLinkRow.BillTypeID;
+						currentBillTypeId = base.ListView.CurrentLinkRow.BillTypeID;
 						text = base.ListView.CurrentLinkRow.LayoutID;
 					}
 					else if (base.ListView.CurrentSelectedRowInfo != null)
 					{
-						text2 = base.ListView.CurrentSelectedRowInfo.BillTypeID;
+						currentBillTypeId = base.ListView.CurrentSelectedRowInfo.BillTypeID;
 						text = base.ListView.CurrentSelectedRowInfo.LayoutID;
 					}
-					if (text2 == customParameter2.ToString())
+					if (currentBillTypeId == customParameter2.ToString())
 					{
 						if (customParameter3 != null)
 						{
@@ -297,14 +297,14 @@ namespace Kingdee.BOS.Business.Bill.Operation
 			}
 			// The form id defaults to the bill form and is replaced by ListOpenFormId or the
 			// selected row's FormID when present.
-			string text3 = this.View.OpenParameter.GetCustomParameter("ListOpenFormId", true) as string;
-			if (string.IsNullOrEmpty(text3) && base.ListView.CurrentSelectedRowInfo != null)
+			string listOpenFormId = this.View.OpenParameter.GetCustomParameter("ListOpenFormId", true) as string;
+			if (string.IsNullOrEmpty(listOpenFormId) && base.ListView.CurrentSelectedRowInfo != null)
 			{
-				text3 = base.ListView.CurrentSelectedRowInfo.FormID;
+				listOpenFormId = base.ListView.CurrentSelectedRowInfo.FormID;
 			}
-			if (!ObjectUtils.IsNullOrEmpty(text3))
+			if (!ObjectUtils.IsNullOrEmpty(listOpenFormId))
 			{
-				billShowParameter.FormId = text3;
+				billShowParameter.FormId = listOpenFormId;
 			}
 			if (base.ListView is ITreeListView)
 			{
@@ -375,13 +375,13 @@ namespace Kingdee.BOS.Business.Bill.Operation
 							((ITreeListView)base.ListView).RefreshTree();
 						}
 					}
-					object obj2 = jSONObject.Get("refresh");
-					bool flag2 = false;
-					if (obj2 != null)
+					object refreshValue = jSONObject.Get("refresh");
+					bool needRefresh = false;
+					if (refreshValue != null)
 					{
-						bool.TryParse(obj2.ToString(), out flag2);
+						bool.TryParse(refreshValue.ToString(), out needRefresh);
 					}
-					if (flag2 && !ParameterUtils.GetForbidOpRefleshData(base.ListView))
+					if (needRefresh && !ParameterUtils.GetForbidOpRefleshData(base.ListView))
 					{
 						// The current operation id is recorded before the list refresh.
 						this.AddCurOperationId();
