@@ -36,11 +36,11 @@ namespace Kingdee.BOS.Business.Bill.Operation
 				// Falls back to BusinessInfo when the view has no bill metadata, as reports may
 				// not.
 				string text = (this.View.BillBusinessInfo == null) ? this.View.BusinessInfo.GetForm().Id : this.View.BillBusinessInfo.GetForm().Id;
-				string text2 = UserParamterServiceHelper.Load(this.View.Context, text, this.View.Context.UserId, KeyConst.PRINTPAGESETTING_KEY);
-				string text3 = UserParamterServiceHelper.Load(this.View.Context, text, this.View.Context.UserId, KeyConst.PRINTSETTING_KEY);
+				string pageSetting = UserParamterServiceHelper.Load(this.View.Context, text, this.View.Context.UserId, KeyConst.PRINTPAGESETTING_KEY);
+				string printSetting = UserParamterServiceHelper.Load(this.View.Context, text, this.View.Context.UserId, KeyConst.PRINTSETTING_KEY);
 				jSONObject.Put(KeyConst.BUSINESSOBJECTID_KEY, text);
-				jSONObject.Put(KeyConst.PRINTPAGESETTING_KEY, text2);
-				jSONObject.Put(KeyConst.PRINTSETTING_KEY, text3);
+				jSONObject.Put(KeyConst.PRINTPAGESETTING_KEY, pageSetting);
+				jSONObject.Put(KeyConst.PRINTSETTING_KEY, printSetting);
 				jSONObject.Put("PageId", this.View.PageId);
 				// Sends the same payload as PrintSelect; only the grid method key differs, giving
 				// a preview instead of a print.
