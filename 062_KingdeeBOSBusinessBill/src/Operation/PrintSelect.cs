@@ -35,11 +35,11 @@ namespace Kingdee.BOS.Business.Bill.Operation
 				string text = (this.View.BillBusinessInfo == null) ? this.View.BusinessInfo.GetForm().Id : this.View.BillBusinessInfo.GetForm().Id;
 				// Page and print settings are saved per user and form, so each user keeps their
 				// own printer layout.
-				string text2 = UserParamterServiceHelper.Load(this.View.Context, text, this.View.Context.UserId, KeyConst.PRINTPAGESETTING_KEY);
-				string text3 = UserParamterServiceHelper.Load(this.View.Context, text, this.View.Context.UserId, KeyConst.PRINTSETTING_KEY);
+				string pageSetting = UserParamterServiceHelper.Load(this.View.Context, text, this.View.Context.UserId, KeyConst.PRINTPAGESETTING_KEY);
+				string printSetting = UserParamterServiceHelper.Load(this.View.Context, text, this.View.Context.UserId, KeyConst.PRINTSETTING_KEY);
 				jSONObject.Put(KeyConst.BUSINESSOBJECTID_KEY, text);
-				jSONObject.Put(KeyConst.PRINTPAGESETTING_KEY, text2);
-				jSONObject.Put(KeyConst.PRINTSETTING_KEY, text3);
+				jSONObject.Put(KeyConst.PRINTPAGESETTING_KEY, pageSetting);
+				jSONObject.Put(KeyConst.PRINTSETTING_KEY, printSetting);
 				// PageId lets the client-side grid route the print back to this page.
 				jSONObject.Put("PageId", this.View.PageId);
 				this.View.GetControl<EntryGrid>(KeyConst.GRID_KEY).InvokeControlMethod(KeyConst.PRINTSELECT_KEY, new object[]
