@@ -113,8 +113,8 @@ namespace Kingdee.BOS.Business.Bill.Operation
 			}
 			// The child-group lookup runs only when the parameter forbids adding under a parent,
 			// sparing a service call in the common case.
-			bool flag2 = BusinessDataServiceHelper.IsHaveChildGroup(View.Context, View.BillBusinessInfo, View.Model.DataObject);
-			if (flag2)
+			bool hasChildGroup = BusinessDataServiceHelper.IsHaveChildGroup(View.Context, View.BillBusinessInfo, View.Model.DataObject);
+			if (hasChildGroup)
 			{
 				View.ShowErrMessage(string.Format(ResManager.LoadKDString("当前分组下存在子分组，根据基础管理参数的控制，在当前分组下不能新增【{0}】。", "002012030003424", SubSystemType.BASE, new object[0]), View.BillBusinessInfo.GetForm().Name), "", MessageBoxType.Notice);
 				return false;
@@ -227,7 +227,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
 		private void AfterSave()
 		{
 			bool flag = false;
-			bool flag2 = false;
+			bool saveAndSubmit = false;
 			// Each flag is read from the bill option first and falls back to the model parameter
 			// data; when both are missing the flag stays false.
 			object billOptionParameter = ((BillOpenParameter)View.OpenParameter).GetBillOptionParameter("FSaveAndNew");
@@ -247,13 +247,13 @@ namespace Kingdee.BOS.Business.Bill.Operation
 			object billOptionParameter2 = ((BillOpenParameter)View.OpenParameter).GetBillOptionParameter("FSaveAndSubmit");
 			if (billOptionParameter2 != null)
 			{
-				flag2 = Convert.ToBoolean(billOptionParameter2);
+				saveAndSubmit = Convert.ToBoolean(billOptionParameter2);
 			}
 			else if (View.Model.ParameterData != null)
 			{
-				flag2 = Convert.ToBoolean(View.Model.ParameterData["FSaveAndSubmit"]);
+				saveAndSubmit = Convert.ToBoolean(View.Model.ParameterData["FSaveAndSubmit"]);
 			}
-			if (!flag || flag2)
+			if (!flag || saveAndSubmit)
 			{
 				IFormOperation formOperation = null;
 				View.TryGetFormOperation(FormOperationEnum.Audit, out formOperation);
@@ -296,7 +296,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
 			}
 			// Submit is invoked before AddNew, so the saved record is submitted before the form is
 			// replaced by a new one.
-			if (flag2)
+			if (saveAndSubmit)
 			{
 				((IDynamicFormView)BillView).InvokeFormOperation(FormOperationEnum.Submit);
 			}
