@@ -804,8 +804,8 @@ namespace Kingdee.BOS.Business.Bill.PlugIn
                     // absent the bill's own form id is used instead, so the init check below then
                     // fails.
                     string fFormId = "FFORMID";
-                    object value3 = this.View.Model.GetValue(fFormId);
-                    var sourceBillFormId = value3 != null ? value3.ToString() : formId;
+                    object formIdValue = this.View.Model.GetValue(fFormId);
+                    var sourceBillFormId = formIdValue != null ? formIdValue.ToString() : formId;
                     if (StringUtils.EqualsIgnoreCase(sourceBillFormId, "AP_INITPayAble") || StringUtils.EqualsIgnoreCase(sourceBillFormId, "AR_INITreceivable"))
                     {
                         IsMustInputSpecial = true;
