@@ -647,8 +647,8 @@ namespace Kingdee.BOS.ServiceHelper
                     // the first property of that referenced object. Select is lazy, so a null
                     // reference fails inside AddRange, and the catch returns the list with
                     // whatever rows were added before the failure.
-                    var list1 = objs.Select(o => ((DynamicObject)o["WebApiLogObjectType"])[0].ToString());
-                    list.AddRange(list1);
+                    var objectTypeIds = objs.Select(o => ((DynamicObject)o["WebApiLogObjectType"])[0].ToString());
+                    list.AddRange(objectTypeIds);
                 }
             }
             catch { return list; }
@@ -668,8 +668,8 @@ namespace Kingdee.BOS.ServiceHelper
                 {
                     // Same shape as the object type list: the task id is the first property of the
                     // referenced task object. A row without a task ends the read early.
-                    var list1 = objs.Select(o => ((DynamicObject)o["ScheduleTask"])[0].ToString());
-                    list.AddRange(list1);
+                    var taskIds = objs.Select(o => ((DynamicObject)o["ScheduleTask"])[0].ToString());
+                    list.AddRange(taskIds);
                 }
             }
             catch { return list; }
