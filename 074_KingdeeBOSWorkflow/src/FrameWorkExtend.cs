@@ -64,13 +64,13 @@ namespace Kingdee.BOS.Workflow
 
         public static T DeserializeFromBase64<T>(string base64Code)
         {
-            object obj2;
+            object deserialized;
             BinaryFormatter formatter = new BinaryFormatter();
             using (MemoryStream stream = new MemoryStream(Convert.FromBase64String(base64Code)))
             {
-                obj2 = formatter.Deserialize(stream);
+                deserialized = formatter.Deserialize(stream);
             }
-            return (T) obj2;
+            return (T) deserialized;
         }
 
         public static byte[] SerializeObject(object obj)
@@ -113,9 +113,9 @@ namespace Kingdee.BOS.Workflow
                 Type[] typeArguments = typeof(T).GetGenericArguments();
                 genericTypeDefinition = genericTypeDefinition.MakeGenericType(typeArguments);
                 System.Collections.IList list = Activator.CreateInstance(genericTypeDefinition) as System.Collections.IList;
-                foreach (object obj2 in source as List<object>)
+                foreach (object element in source as List<object>)
                 {
-                    list.Add(obj2);
+                    list.Add(element);
                 }
                 return (T) list;
             }
