@@ -1071,16 +1071,16 @@ namespace Kingdee.BOS.Workflow.Hosting
                         {
                             continue;
                         }
-                        string item1 = arr[arr.Length - 1];
-                        foreach (int item2 in exceptionActIds)
+                        string lastBackInstIds = arr[arr.Length - 1];
+                        foreach (int exceptionActId in exceptionActIds)
                         {
                             // An id of 1 only matches entries whose last segment is empty. That
                             // happens when the path string ends with ":1,", which marks a return
                             // to the start node.
-                            if (item2 == 1)
+                            if (exceptionActId == 1)
                             {
                                 // 如果是（:1,）表明是开始节点，视为最大节点中包含1的场景
-                                if (!string.IsNullOrWhiteSpace(item1))
+                                if (!string.IsNullOrWhiteSpace(lastBackInstIds))
                                 {
                                     continue;
                                 }
@@ -1089,8 +1089,8 @@ namespace Kingdee.BOS.Workflow.Hosting
                             }
                             // The ":{id}," pattern looks for an exact id inside the last segment,
                             // so that id 1 does not match 12 as a plain substring would.
-                            string str = string.Format(":{0},", item2);
-                            if (item1.Contains(str))
+                            string str = string.Format(":{0},", exceptionActId);
+                            if (lastBackInstIds.Contains(str))
                             {
                                 listStatusActIds1.Add(item.MapStateId);
                                 break;
