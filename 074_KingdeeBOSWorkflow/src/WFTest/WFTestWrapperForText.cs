@@ -38,8 +38,7 @@ namespace Kingdee.BOS.Workflow.WFTest
         public override string GetApprovalActionExecutorPost(int activityId)
         {
             string backActInstId = this.GetBackActInstId(activityId);
-            string str2 = this.GetExecutorPostNumberForMemberTest(base._context, backActInstId);
-            return str2;
+            return this.GetExecutorPostNumberForMemberTest(base._context, backActInstId);
         }
 
         public override string GetApprovalAssignItem(string assignResultId)
@@ -184,10 +183,10 @@ namespace Kingdee.BOS.Workflow.WFTest
                 if (strArray2.Length == 2)
                 {
                     string key = strArray2[0];
-                    int num3 = Convert.ToInt16(strArray2[1]);
-                    if (!string.IsNullOrWhiteSpace(key) && (num3 != 0))
+                    int mapStateId = Convert.ToInt16(strArray2[1]);
+                    if (!string.IsNullOrWhiteSpace(key) && (mapStateId != 0))
                     {
-                        dictionary.Add(key, num3);
+                        dictionary.Add(key, mapStateId);
                     }
                 }
             }
@@ -196,11 +195,11 @@ namespace Kingdee.BOS.Workflow.WFTest
 
         private string GetExecutorPostNumberForMemberTest(ActionEventContext ctx, string actInstId)
         {
-            object obj2;
-            object obj3;
-            if (((ctx.TryGetValue("ActivityInstanceId", out obj2) && (ObjectUtils.Object2String(obj2) == actInstId)) && (ctx.TryGetValue("ExecuteLog", out obj3) && (obj3 != null))) && !string.IsNullOrWhiteSpace(ObjectUtils.Object2String(obj3)))
+            object postActInstId;
+            object postExecuteLog;
+            if (((ctx.TryGetValue("ActivityInstanceId", out postActInstId) && (ObjectUtils.Object2String(postActInstId) == actInstId)) && (ctx.TryGetValue("ExecuteLog", out postExecuteLog) && (postExecuteLog != null))) && !string.IsNullOrWhiteSpace(ObjectUtils.Object2String(postExecuteLog)))
             {
-                WFTestActionEventLog log = new WFTestActionEventLog(ObjectUtils.Object2String(obj3));
+                WFTestActionEventLog log = new WFTestActionEventLog(ObjectUtils.Object2String(postExecuteLog));
                 if (log.ExecutorPostId > 0L)
                 {
                     string postNumber = ServiceProvider.WorkflowTestData.GetPostNumber(ctx.BOSContext, Convert.ToInt32(log.ExecutorPostId));
@@ -212,11 +211,11 @@ namespace Kingdee.BOS.Workflow.WFTest
 
         private string GetExecutorNameForMemberTest(ActionEventContext ctx, string actInstId)
         {
-            object obj2;
-            object obj3;
-            if (((ctx.TryGetValue("ActivityInstanceId", out obj2) && (ObjectUtils.Object2String(obj2) == actInstId)) && (ctx.TryGetValue("ExecuteLog", out obj3) && (obj3 != null))) && !string.IsNullOrWhiteSpace(ObjectUtils.Object2String(obj3)))
+            object nameActInstId;
+            object nameExecuteLog;
+            if (((ctx.TryGetValue("ActivityInstanceId", out nameActInstId) && (ObjectUtils.Object2String(nameActInstId) == actInstId)) && (ctx.TryGetValue("ExecuteLog", out nameExecuteLog) && (nameExecuteLog != null))) && !string.IsNullOrWhiteSpace(ObjectUtils.Object2String(nameExecuteLog)))
             {
-                WFTestActionEventLog log = new WFTestActionEventLog(ObjectUtils.Object2String(obj3));
+                WFTestActionEventLog log = new WFTestActionEventLog(ObjectUtils.Object2String(nameExecuteLog));
                 if (!string.IsNullOrWhiteSpace(log.ExecutorName))
                 {
                     return log.ExecutorName;
@@ -227,11 +226,11 @@ namespace Kingdee.BOS.Workflow.WFTest
 
         private string GetPreviousActionResultForMemberTest(ActionEventContext ctx, string actInstId)
         {
-            object obj2;
-            object obj3;
-            if (((ctx.TryGetValue("ActivityInstanceId", out obj2) && (ObjectUtils.Object2String(obj2) == actInstId)) && (ctx.TryGetValue("ExecuteLog", out obj3) && (obj3 != null))) && !string.IsNullOrWhiteSpace(ObjectUtils.Object2String(obj3)))
+            object resultActInstId;
+            object resultExecuteLog;
+            if (((ctx.TryGetValue("ActivityInstanceId", out resultActInstId) && (ObjectUtils.Object2String(resultActInstId) == actInstId)) && (ctx.TryGetValue("ExecuteLog", out resultExecuteLog) && (resultExecuteLog != null))) && !string.IsNullOrWhiteSpace(ObjectUtils.Object2String(resultExecuteLog)))
             {
-                WFTestActionEventLog log = new WFTestActionEventLog(ObjectUtils.Object2String(obj3));
+                WFTestActionEventLog log = new WFTestActionEventLog(ObjectUtils.Object2String(resultExecuteLog));
                 if (!string.IsNullOrWhiteSpace(log.AssignResult))
                 {
                     return log.AssignResult;
