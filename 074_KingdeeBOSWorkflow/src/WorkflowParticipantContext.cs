@@ -231,17 +231,17 @@ namespace Kingdee.BOS.Workflow
             // "Foo(1)".
             key = key.Substring("WF".Length + 1);
             int num = key.IndexOf("(");
-            int num2 = key.IndexOf(")");
-            if (num != -1 && num2 != -1)
+            int closeIndex = key.IndexOf(")");
+            if (num != -1 && closeIndex != -1)
             {
                 string name = key.Substring(0, num);
-                string s = key.Substring(num + 1, num2 - num - 1);
+                string s = key.Substring(num + 1, closeIndex - num - 1);
                 // Arguments are split on commas with no quoting, so an argument value cannot
                 // itself contain a comma.
                 string[] array = s.Split(',');
                 System.Reflection.MethodInfo method = _wfWrapper.GetType().GetMethod(name);
                 System.Reflection.ParameterInfo[] parameters = method.GetParameters();
-                object[] array2 = new object[parameters.Length];
+                object[] convertedArgs = new object[parameters.Length];
                 for (int i = 0; i < parameters.Length; i++)
                 {
                     Type parameterType = parameters[i].ParameterType;
@@ -249,10 +249,10 @@ namespace Kingdee.BOS.Workflow
                     // parameter is passed as null.
                     if (parameterType.Equals(typeof(string)) || !parameterType.IsClass)
                     {
-                        array2[i] = Convert.ChangeType(array[i], parameterType);
+                        convertedArgs[i] = Convert.ChangeType(array[i], parameterType);
                     }
                 }
-                return method.Invoke(_wfWrapper, array2);
+                return method.Invoke(_wfWrapper, convertedArgs);
             }
             // A key without parentheses is read as a public property of the wrapper.
             return _wfWrapper.GetType().InvokeMember(key, System.Reflection.BindingFlags.GetProperty, null, _wfWrapper, null);
