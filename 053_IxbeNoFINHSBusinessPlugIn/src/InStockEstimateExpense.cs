@@ -67,7 +67,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 				base.View.Model.SetValue("FSelectedBillForm", fSelectedBillForm);
 			}
 			// Stays true while rows are filled, so expense lookups started during loading also
-			// list disabled items. Line 202 sets it back to false, so later user picks see only
+			// list disabled items. The end of this method sets it back to false, so later user picks see only
 			// enabled items.
 			this.ShowDisabledExpense = true;
 			// BillNO and BillForm must be passed. ToString on a missing parameter throws here.
