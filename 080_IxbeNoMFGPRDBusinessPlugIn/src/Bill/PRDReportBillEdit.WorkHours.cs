@@ -41,35 +41,35 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			{
 				return;
 			}
-			var dynamicValue = dynamicObject.GetDynamicValue<string>("BillType_Id", null);
+			var reportBillTypeId = dynamicObject.GetDynamicValue<string>("BillType_Id", null);
 			// Bills of this bill type are refused for direct delivery before any data is read.
-			if (dynamicValue.Equals("e52b554423704173b7306554708a8b05"))
+			if (reportBillTypeId.Equals("e52b554423704173b7306554708a8b05"))
 			{
 				this.View.ShowErrMessage(ResManager.LoadKDString("单据类型为生产汇报的生产汇报单不支持【生产直送】操作。", "015078000013215", SubSystemType.MFG, new object[0]), "", MessageBoxType.Notice);
 				return;
 			}
-			var dynamicValue2 = dynamicObject.GetDynamicValue<long>("PrdOrgId_Id", 0L);
-			var dynamicValue3 = dynamicObject.GetDynamicValue<string>("BillNo", null);
-			var dynamicValue4 = dynamicObject.GetDynamicValue<DateTime>("Date", default(DateTime));
-			var dynamicValue5 = dynamicObject.GetDynamicValue<DynamicObjectCollection>("PRD_MORPTENTRY", null);
+			var reportPrdOrgId = dynamicObject.GetDynamicValue<long>("PrdOrgId_Id", 0L);
+			var reportBillNo = dynamicObject.GetDynamicValue<string>("BillNo", null);
+			var reportDate = dynamicObject.GetDynamicValue<DateTime>("Date", default(DateTime));
+			var reportEntries = dynamicObject.GetDynamicValue<DynamicObjectCollection>("PRD_MORPTENTRY", null);
 			var list = new List<string>();
 			var materialNumbers = new List<string>();
-			foreach (var reportEntry in dynamicValue5)
+			foreach (var reportEntry in reportEntries)
 			{
-				var dynamicValue6 = reportEntry.GetDynamicValue<DynamicObject>("MaterialId", null);
-				var dynamicValue7 = dynamicValue6.GetDynamicValue<string>("Number", null);
-				var dynamicValue8 = reportEntry.GetDynamicValue<string>("MoBillNo", null);
-				list.Add(dynamicValue8);
-				materialNumbers.Add(dynamicValue7);
+				var entryMaterial = reportEntry.GetDynamicValue<DynamicObject>("MaterialId", null);
+				var entryMaterialNumber = entryMaterial.GetDynamicValue<string>("Number", null);
+				var entryMoBillNo = reportEntry.GetDynamicValue<string>("MoBillNo", null);
+				list.Add(entryMoBillNo);
+				materialNumbers.Add(entryMaterialNumber);
 			}
 			// Order numbers are joined with ";". Two entries on orders A and B give "A;B".
 			var text = string.Join(";", list);
 			var dynamicFormShowParameter = new DynamicFormShowParameter();
 			dynamicFormShowParameter.FormId = "PRD_DirectSending";
 			dynamicFormShowParameter.OpenStyle.ShowType = ShowType.MainNewTabPage;
-			dynamicFormShowParameter.CustomComplexParams.Add("PrdOrgId", dynamicValue2);
-			dynamicFormShowParameter.CustomComplexParams.Add("BillNo", dynamicValue3);
-			dynamicFormShowParameter.CustomComplexParams.Add("BillDate", dynamicValue4);
+			dynamicFormShowParameter.CustomComplexParams.Add("PrdOrgId", reportPrdOrgId);
+			dynamicFormShowParameter.CustomComplexParams.Add("BillNo", reportBillNo);
+			dynamicFormShowParameter.CustomComplexParams.Add("BillDate", reportDate);
 			dynamicFormShowParameter.CustomComplexParams.Add("MoBillNo", text);
 			this.View.ShowForm(dynamicFormShowParameter);
 		}
@@ -187,61 +187,61 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			{
 				return;
 			}
-			var dynamicObjectItemValue = dynamicObject.GetDynamicObjectItemValue<DynamicObjectCollection>("MaterialProduce", null);
-			var dynamicObjectItemValue2 = Enumerable.FirstOrDefault<DynamicObject>(dynamicObjectItemValue).GetDynamicObjectItemValue<decimal>("StdLaborPrePareTime", 0m);
-			var dynamicObjectItemValue3 = Enumerable.FirstOrDefault<DynamicObject>(dynamicObjectItemValue).GetDynamicObjectItemValue<decimal>("StdMachinePrepareTime", 0m);
-			var dynamicObjectItemValue4 = Enumerable.FirstOrDefault<DynamicObject>(dynamicObjectItemValue).GetDynamicObjectItemValue<decimal>("StandHourUnitId", 0m);
+			var materialProduce = dynamicObject.GetDynamicObjectItemValue<DynamicObjectCollection>("MaterialProduce", null);
+			var stdLaborPrepareTime = Enumerable.FirstOrDefault<DynamicObject>(materialProduce).GetDynamicObjectItemValue<decimal>("StdLaborPrePareTime", 0m);
+			var stdMachinePrepareTime = Enumerable.FirstOrDefault<DynamicObject>(materialProduce).GetDynamicObjectItemValue<decimal>("StdMachinePrepareTime", 0m);
+			var standHourUnit = Enumerable.FirstOrDefault<DynamicObject>(materialProduce).GetDynamicObjectItemValue<decimal>("StandHourUnitId", 0m);
 			var entity = this.View.BusinessInfo.GetEntity("FEntity");
 			var entityDataObject = this.View.Model.GetEntityDataObject(entity);
 			// The row index comes from the entry's position in the current entity collection, not
 			// from the row argument.
 			var num = entityDataObject.IndexOf(dataEntity);
-			var dynamicObjectItemValue5 = dataEntity.GetDynamicObjectItemValue<decimal>("TimeUnitId", 0m);
+			var entryTimeUnit = dataEntity.GetDynamicObjectItemValue<decimal>("TimeUnitId", 0m);
 			// Preparation hours are written only when the entry has a positive time unit.
 			// Otherwise the existing values stay.
-			if (dynamicObjectItemValue5 > 0m)
+			if (entryTimeUnit > 0m)
 			{
 				// The material's standard preparation time is rescaled by the entry time unit over
 				// the material's standard-hour unit. For example, 120 × 3600 / 60 = 7200.
-				var hrPrepareTime = dynamicObjectItemValue2 * dynamicObjectItemValue5 / dynamicObjectItemValue4;
-				var macPrepareTime = dynamicObjectItemValue3 * dynamicObjectItemValue5 / dynamicObjectItemValue4;
+				var hrPrepareTime = stdLaborPrepareTime * entryTimeUnit / standHourUnit;
+				var macPrepareTime = stdMachinePrepareTime * entryTimeUnit / standHourUnit;
 				this.View.Model.SetValue("FHrPrepareTime", hrPrepareTime, num);
 				this.View.Model.SetValue("FMacPrepareTime", macPrepareTime, num);
 			}
 		}
 		private void CalculateWorkTime(DynamicObject dataEntity, object row)
 		{
-			var dynamicObjectItemValue = dataEntity.GetDynamicObjectItemValue<decimal>("FinishQty", 0m);
-			var dynamicObjectItemValue2 = dataEntity.GetDynamicObjectItemValue<DynamicObject>("MaterialId", null);
-			if (ObjectUtils.IsNullOrEmpty((object)dynamicObjectItemValue2))
+			var finishQty = dataEntity.GetDynamicObjectItemValue<decimal>("FinishQty", 0m);
+			var rowMaterial = dataEntity.GetDynamicObjectItemValue<DynamicObject>("MaterialId", null);
+			if (ObjectUtils.IsNullOrEmpty((object)rowMaterial))
 			{
 				return;
 			}
-			var dynamicValue = dataEntity.GetDynamicValue<decimal>("TimeUnitId", 0m);
-			var first = Enumerable.First<DynamicObject>(dynamicObjectItemValue2.GetDynamicValue<DynamicObjectCollection>("MaterialProduce", null));
-			var dynamicValue2 = first.GetDynamicValue<long>("ProduceUnitId_Id", 0L);
-			var dynamicValue3 = dataEntity.GetDynamicValue<long>("UnitID_Id", 0L);
+			var rowTimeUnit = dataEntity.GetDynamicValue<decimal>("TimeUnitId", 0m);
+			var first = Enumerable.First<DynamicObject>(rowMaterial.GetDynamicValue<DynamicObjectCollection>("MaterialProduce", null));
+			var produceUnitId = first.GetDynamicValue<long>("ProduceUnitId_Id", 0L);
+			var rowUnitId = dataEntity.GetDynamicValue<long>("UnitID_Id", 0L);
 			var unitConvertRate = UnitConvertServiceHelper.GetUnitConvertRate(this.Context, new GetUnitConvertRateArgs
 			{
 				MaterialId = 0L,
-				MasterId = dynamicObjectItemValue2.GetDynamicValue<long>("msterId", 0L),
-				SourceUnitId = dynamicValue2,
-				DestUnitId = dynamicValue3
+				MasterId = rowMaterial.GetDynamicValue<long>("msterId", 0L),
+				SourceUnitId = produceUnitId,
+				DestUnitId = rowUnitId
 			});
 			// This is the conversion factor from the material's production unit to the entry's
 			// unit. A rate of 2/1 gives 2.
 			var num = unitConvertRate.ConvertNumerator / unitConvertRate.ConvertDenominator;
-			var dynamicObjectItemValue3 = first.GetDynamicObjectItemValue<decimal>("stdLaborProcessTime", 0m);
-			var dynamicObjectItemValue4 = first.GetDynamicObjectItemValue<decimal>("stdMachineProcessTime", 0m);
+			var laborProcessTime = first.GetDynamicObjectItemValue<decimal>("stdLaborProcessTime", 0m);
+			var machineProcessTime = first.GetDynamicObjectItemValue<decimal>("stdMachineProcessTime", 0m);
 			// A default of 3600 is used when the entry has no standard-hour unit value.
-			var dynamicObjectItemValue5 = dataEntity.GetDynamicObjectItemValue<decimal>("StandHourUnitId", 3600m);
+			var rowStandHourUnit = dataEntity.GetDynamicObjectItemValue<decimal>("StandHourUnitId", 3600m);
 			// Work hours are written only when the conversion factor is positive.
 			if (num > 0m)
 			{
 				// Hours = finished qty × standard process time × time unit ÷ (conversion factor ×
 				// standard-hour unit). With 10 × 0.5 × 1 / (2 × 1), the result is 2.5.
-				var hrWorkTime = dynamicObjectItemValue * dynamicObjectItemValue3 * dynamicValue / (num * dynamicObjectItemValue5);
-				var macWorkTime = dynamicObjectItemValue * dynamicObjectItemValue4 * dynamicValue / (num * dynamicObjectItemValue5);
+				var hrWorkTime = finishQty * laborProcessTime * rowTimeUnit / (num * rowStandHourUnit);
+				var macWorkTime = finishQty * machineProcessTime * rowTimeUnit / (num * rowStandHourUnit);
 				var entity = this.View.BusinessInfo.GetEntity("FEntity");
 				var entityDataObject = this.View.Model.GetEntityDataObject(entity);
 				var entryRowIndex = entityDataObject.IndexOf(dataEntity);
