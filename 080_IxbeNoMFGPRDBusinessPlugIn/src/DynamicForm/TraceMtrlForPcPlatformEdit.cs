@@ -46,24 +46,24 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 			bool flag = ListUtils.IsEmpty(list);
 			if (!flag)
 			{
-				DynamicObjectCollection dynamicObjectCollection = View.OpenParameter.GetCustomParameter("ppbomDatas") as DynamicObjectCollection;
-				bool noPpbomDatas = ListUtils.IsEmpty(dynamicObjectCollection);
+				DynamicObjectCollection ppbomRows = View.OpenParameter.GetCustomParameter("ppbomDatas") as DynamicObjectCollection;
+				bool noPpbomDatas = ListUtils.IsEmpty(ppbomRows);
 				if (!noPpbomDatas)
 				{
-					DynamicObjectCollection dynamicObjectCollection2 = View.OpenParameter.GetCustomParameter("orderDatas") as DynamicObjectCollection;
-					bool noOrderDatas = ListUtils.IsEmpty(dynamicObjectCollection2);
+					DynamicObjectCollection orderRows = View.OpenParameter.GetCustomParameter("orderDatas") as DynamicObjectCollection;
+					bool noOrderDatas = ListUtils.IsEmpty(orderRows);
 					if (!noOrderDatas)
 					{
 						HashSet<long> hashSet = new HashSet<long>();
 						object value = base.Model.GetValue("FPrdSubOrgId");
 						// The key is "formId,entryId", so entries from different forms that share
 						// an id are kept apart.
-						Dictionary<string, IGrouping<string, DynamicObject>> dictionary = (from x in dynamicObjectCollection
+						Dictionary<string, IGrouping<string, DynamicObject>> dictionary = (from x in ppbomRows
 						group x by string.Format("{0},{1}", x.GetDynamicValue("PPFORMID_Id", ""), x.GetDynamicValue("PPBOMENTRYID", 0L)) into x
 						select x).ToDictionary((IGrouping<string, DynamicObject> x) => x.Key, (IGrouping<string, DynamicObject> x) => x);
 						// Keyed the same way, but by order form and order entry. The lookups below
 						// rebuild the order form id from the BOM form id.
-						Dictionary<string, IGrouping<string, DynamicObject>> orderRowsByKey = (from x in dynamicObjectCollection2
+						Dictionary<string, IGrouping<string, DynamicObject>> orderRowsByKey = (from x in orderRows
 						group x by string.Format("{0},{1}", x.GetDynamicValue("ORDERFORMID_Id", ""), x.GetDynamicValue("ORDERENTRYID", 0L)) into x
 						select x).ToDictionary((IGrouping<string, DynamicObject> x) => x.Key, (IGrouping<string, DynamicObject> x) => x);
 						// One purchase order row is produced per purchase order entry, followed by
@@ -83,11 +83,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 						// orders loaded, so that SelectMany is never called on an empty array.
 						Dictionary<long, DynamicObject> poEntryById = ListUtils.IsEmpty(purchaseOrders) ? new Dictionary<long, DynamicObject>() : (from x in purchaseOrders.SelectMany((DynamicObject x) => x["POOrderEntry"] as DynamicObjectCollection)
 						group x by x.GetDynamicValue("Id", 0L)).ToDictionary((IGrouping<long, DynamicObject> x) => x.Key, (IGrouping<long, DynamicObject> v) => v.FirstOrDefault<DynamicObject>());
-						DynamicObjectCollection dynamicObjectCollection3 = base.Model.DataObject["POTraceEntity"] as DynamicObjectCollection;
+						DynamicObjectCollection poTraceRows = base.Model.DataObject["POTraceEntity"] as DynamicObjectCollection;
 						int num = 1;
 						foreach (IGrouping<long, DynamicObject> grouping in incomesByPoEntry)
 						{
-							DynamicObject dynamicObject = new DynamicObject(dynamicObjectCollection3.DynamicCollectionItemPropertyType);
+							DynamicObject dynamicObject = new DynamicObject(poTraceRows.DynamicCollectionItemPropertyType);
 							DynamicObject firstIncome = grouping.FirstOrDefault<DynamicObject>();
 							dynamicObject.SetDynamicObjectItemValue("PONO", firstIncome.GetDynamicValue<string>("INCOMSUPPLYBILLNO", null));
 							dynamicObject.SetDynamicObjectItemValue("POSeq", firstIncome.GetDynamicValue("INCOMSUPPLYSEQ", 0L));
@@ -104,13 +104,13 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 							// RowType "0" marks a summary row and "1" marks a detail row under it.
 							// The same convention is used in the demand grid.
 							dynamicObject.SetDynamicObjectItemValue("RowType", "0");
-							long dynamicValue = firstIncome.GetDynamicValue("INCOMSUPPLYENTRYID", 0L);
-							dynamicObject.SetDynamicObjectItemValue("POTraceEntryId", dynamicValue);
-							long dynamicValue2 = firstIncome.GetDynamicValue("INCOMSUPPLYID", 0L);
-							dynamicObject.SetDynamicObjectItemValue("POTraceInterId", dynamicValue2);
+							long poEntryId = firstIncome.GetDynamicValue("INCOMSUPPLYENTRYID", 0L);
+							dynamicObject.SetDynamicObjectItemValue("POTraceEntryId", poEntryId);
+							long poId = firstIncome.GetDynamicValue("INCOMSUPPLYID", 0L);
+							dynamicObject.SetDynamicObjectItemValue("POTraceInterId", poId);
 							dynamicObject.SetDynamicObjectItemValue("POTraceFormId_Id", "PUR_PurchaseOrder");
 							DynamicObject purchaseOrder;
-							bool poFound = poById.TryGetValue(dynamicValue2, out purchaseOrder);
+							bool poFound = poById.TryGetValue(poId, out purchaseOrder);
 							if (poFound)
 							{
 								dynamicObject.SetDynamicObjectItemValue("SupplierId_Id", purchaseOrder.GetDynamicValue("SupplierId_Id", 0L));
@@ -118,7 +118,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 								dynamicObject.SetDynamicObjectItemValue("ProviderContactId_Id", purchaseOrder.GetDynamicValue("ProviderContactId_Id", 0L));
 							}
 							DynamicObject poEntry;
-							bool poEntryFound = poEntryById.TryGetValue(dynamicValue, out poEntry);
+							bool poEntryFound = poEntryById.TryGetValue(poEntryId, out poEntry);
 							if (poEntryFound)
 							{
 								// This value is not clamped, so it goes negative when more has
@@ -135,7 +135,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 								dynamicObject.SetDynamicObjectItemValue("SrcAllocQty", grouping.Sum((DynamicObject x) => x.GetDynamicValue("INCOMALLOCATEQTY", 0m)));
 							}
 							num++;
-							dynamicObjectCollection3.Add(dynamicObject);
+							poTraceRows.Add(dynamicObject);
 							// This is the running pool of received-but-not-stocked quantity for
 							// the purchase order line. The child rows below draw it down one by
 							// one.
@@ -145,7 +145,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 								while (enumerator2.MoveNext())
 								{
 									DynamicObject item = enumerator2.Current;
-									DynamicObject demandRow = new DynamicObject(dynamicObjectCollection3.DynamicCollectionItemPropertyType);
+									DynamicObject demandRow = new DynamicObject(poTraceRows.DynamicCollectionItemPropertyType);
 									demandRow.SetDynamicObjectItemValue("SrcAllocQty", item.GetDynamicValue("INCOMALLOCATEQTY", 0m));
 									demandRow.SetDynamicObjectItemValue("POMTRLID_Id", item.GetDynamicValue("INCOMMTRLID_Id", 0L));
 									demandRow.SetDynamicObjectItemValue("POUnit_Id", item.GetDynamicValue("INCOMUnitID_Id", 0L));
@@ -206,23 +206,23 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 										hashSet.Add(orderRow.GetDynamicValue("ORDERORGID_Id", 0L));
 									}
 									num++;
-									dynamicObjectCollection3.Add(demandRow);
+									poTraceRows.Add(demandRow);
 								}
 							}
 						}
 						// Referenced base data such as material, unit and supplier is filled in
 						// for the rows built here, so the grid can display names.
-						DBServiceHelper.LoadReferenceObject(base.Context, dynamicObjectCollection3.ToArray<DynamicObject>(), dynamicObjectCollection3.DynamicCollectionItemPropertyType, false);
+						DBServiceHelper.LoadReferenceObject(base.Context, poTraceRows.ToArray<DynamicObject>(), poTraceRows.DynamicCollectionItemPropertyType, false);
 						base.Model.SetValue("FPrdSubOrgId", hashSet.ToList<long>());
 						// The demand grid groups by BOM entry. Each summary row lists the purchase
 						// orders that supply that demand.
 						List<IGrouping<long, DynamicObject>> incomesByPpbomEntry = (from x in list
 						group x by x.GetDynamicValue("INCOMPPBOMENTRYID", 0L)).ToList<IGrouping<long, DynamicObject>>();
-						DynamicObjectCollection dynamicObjectCollection4 = base.Model.DataObject["DemandTraceEntity"] as DynamicObjectCollection;
+						DynamicObjectCollection demandTraceRows = base.Model.DataObject["DemandTraceEntity"] as DynamicObjectCollection;
 						int demandSeq = 1;
 						foreach (IGrouping<long, DynamicObject> grouping4 in incomesByPpbomEntry)
 						{
-							DynamicObject demandSumRow = new DynamicObject(dynamicObjectCollection4.DynamicCollectionItemPropertyType);
+							DynamicObject demandSumRow = new DynamicObject(demandTraceRows.DynamicCollectionItemPropertyType);
 							DynamicObject firstDemandIncome = grouping4.FirstOrDefault<DynamicObject>();
 							string demandPpbomKey = string.Format("{0},{1}", firstDemandIncome.GetDynamicValue("INCOMPPFORMID_Id", ""), firstDemandIncome.GetDynamicValue("INCOMPPBOMENTRYID", 0L));
 							IGrouping<string, DynamicObject> grouping5;
@@ -256,13 +256,13 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 							// the purchase order pass above.
 							demandSumRow.SetDynamicObjectItemValue("TraceQty1", grouping4.Sum((DynamicObject p) => p.GetDynamicValue("INCOMALLOCATEQTY", 0m)));
 							demandSumRow.SetDynamicObjectItemValue("RowType", "0");
-							dynamicObjectCollection4.Add(demandSumRow);
+							demandTraceRows.Add(demandSumRow);
 							using (IEnumerator<DynamicObject> enumerator2 = grouping4.GetEnumerator())
 							{
 								while (enumerator2.MoveNext())
 								{
 									DynamicObject supplyIncome = enumerator2.Current;
-									DynamicObject demandPoRow = new DynamicObject(dynamicObjectCollection4.DynamicCollectionItemPropertyType);
+									DynamicObject demandPoRow = new DynamicObject(demandTraceRows.DynamicCollectionItemPropertyType);
 									demandPoRow.SetDynamicObjectItemValue("POBillNo", supplyIncome.GetDynamicValue<string>("INCOMSUPPLYBILLNO", null));
 									demandPoRow.SetDynamicObjectItemValue("POEntrySeq", supplyIncome.GetDynamicValue("INCOMSUPPLYSEQ", 0L));
 									demandPoRow.SetDynamicObjectItemValue("TraceQty1", supplyIncome.GetDynamicValue("INCOMALLOCATEQTY", 0m));
@@ -274,19 +274,19 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 									// The child row copies the interior id from its summary row.
 									// It stays null when no matching order was found.
 									demandPoRow.SetDynamicObjectItemValue("DMTraceInterId", demandSumRow.GetDynamicValue<string>("DMTraceInterId", null));
-									dynamicObjectCollection4.Add(demandPoRow);
+									demandTraceRows.Add(demandPoRow);
 								}
 							}
 						}
-						DBServiceHelper.LoadReferenceObject(base.Context, dynamicObjectCollection4.ToArray<DynamicObject>(), dynamicObjectCollection4.DynamicCollectionItemPropertyType, false);
-						DynamicObjectCollection dynamicObjectCollection5 = base.Model.DataObject["INCOMEntry"] as DynamicObjectCollection;
+						DBServiceHelper.LoadReferenceObject(base.Context, demandTraceRows.ToArray<DynamicObject>(), demandTraceRows.DynamicCollectionItemPropertyType, false);
+						DynamicObjectCollection incomeRows = base.Model.DataObject["INCOMEntry"] as DynamicObjectCollection;
 						int detailSeq = 1;
 						// Only the date part of the server time is kept, so comparisons against
 						// need dates are made by day.
 						DateTime date = TimeServiceHelper.GetSystemDateTime(base.Context).Date;
 						foreach (DynamicObject income in list)
 						{
-							DynamicObject detailRow = new DynamicObject(dynamicObjectCollection5.DynamicCollectionItemPropertyType);
+							DynamicObject detailRow = new DynamicObject(incomeRows.DynamicCollectionItemPropertyType);
 							// Each detail row starts as a full copy of the incoming row and then
 							// gains the fields looked up below.
 							detailRow.CopyAllPropertyValues(income, null, null);
@@ -297,25 +297,25 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 							{
 								DynamicObject detailPpbomRow = grouping7.FirstOrDefault<DynamicObject>();
 								detailRow.SetDynamicObjectItemValue("ReplaceGroup3", detailPpbomRow.GetDynamicValue("PPREPLACEGROUP", 0L));
-								DateTime dynamicValue3 = detailPpbomRow.GetDynamicValue("NeedDate", default(DateTime));
+								DateTime needDate = detailPpbomRow.GetDynamicValue("NeedDate", default(DateTime));
 								// With no need date, the row is chased from today.
-								bool noNeedDate = dynamicValue3 == DateTime.MinValue;
+								bool noNeedDate = needDate == DateTime.MinValue;
 								if (noNeedDate)
 								{
 									detailRow.SetDynamicObjectItemValue("TraceDate", date);
 								}
 								else
 								{
-									DynamicObject dynamicValue4 = income.GetDynamicValue<DynamicObject>("INCOMMTRLID", null);
-									DynamicObjectCollection dynamicObjectCollection6 = dynamicValue4["MaterialPlan"] as DynamicObjectCollection;
+									DynamicObject incomeMaterial = income.GetDynamicValue<DynamicObject>("INCOMMTRLID", null);
+									DynamicObjectCollection materialPlans = incomeMaterial["MaterialPlan"] as DynamicObjectCollection;
 									// Only the first plan row of the material is read.
-									DynamicObject materialPlan = dynamicObjectCollection6[0];
+									DynamicObject materialPlan = materialPlans[0];
 									// The trace date is the need date pulled back by one day plus
 									// CHECKLEADTIME divided by CHECKLEADTIMETYPE, using integer
 									// division. For example, 5 and 2 give 1 + 2, so the date is
 									// three days before the need date.
 									int checkLeadTimeType = materialPlan.GetDynamicValue("CHECKLEADTIMETYPE", 0);
-									DateTime dateTime = dynamicValue3.AddDays((double)(-(1 + (checkLeadTimeType == 0 ? 0 : materialPlan.GetDynamicValue("CHECKLEADTIME", 0) / checkLeadTimeType))));
+									DateTime dateTime = needDate.AddDays((double)(-(1 + (checkLeadTimeType == 0 ? 0 : materialPlan.GetDynamicValue("CHECKLEADTIME", 0) / checkLeadTimeType))));
 									// A trace date already in the past is moved up to today.
 									bool traceDateInPast = dateTime < date;
 									if (traceDateInPast)
@@ -339,17 +339,17 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 								detailRow.SetDynamicObjectItemValue("SaleOrderNo", detailOrderRow.GetDynamicValue<string>("SaleOrderNo", null));
 								detailRow.SetDynamicObjectItemValue("SaleOrderEntrySeq", detailOrderRow.GetDynamicValue("SaleOrderEntrySeq", 0L));
 							}
-							long dynamicValue5 = income.GetDynamicValue("INCOMSUPPLYID", 0L);
+							long incomePoId = income.GetDynamicValue("INCOMSUPPLYID", 0L);
 							DynamicObject detailPurchaseOrder;
-							bool detailPoFound = poById.TryGetValue(dynamicValue5, out detailPurchaseOrder);
+							bool detailPoFound = poById.TryGetValue(incomePoId, out detailPurchaseOrder);
 							if (detailPoFound)
 							{
 								detailRow.SetDynamicObjectItemValue("SupplierId3_Id", detailPurchaseOrder.GetDynamicValue("SupplierId_Id", 0L));
 							}
 							detailRow.SetDynamicObjectItemValue("Seq", detailSeq++);
-							dynamicObjectCollection5.Add(detailRow);
+							incomeRows.Add(detailRow);
 						}
-						DBServiceHelper.LoadReferenceObject(base.Context, dynamicObjectCollection5.ToArray<DynamicObject>(), dynamicObjectCollection5.DynamicCollectionItemPropertyType, false);
+						DBServiceHelper.LoadReferenceObject(base.Context, incomeRows.ToArray<DynamicObject>(), incomeRows.DynamicCollectionItemPropertyType, false);
 					}
 				}
 			}
