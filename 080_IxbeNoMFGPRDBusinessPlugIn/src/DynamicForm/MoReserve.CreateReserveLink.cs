@@ -62,25 +62,25 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 					Dictionary<long, IGrouping<long, DynamicObject>> dictionary = new Dictionary<long, IGrouping<long, DynamicObject>>();
 					if (!mfgCommonParamByMeta.Equals(0))
 					{
-						DynamicObjectCollection dynamicValue = DataEntityExtend.GetDynamicValue<DynamicObjectCollection>(base.View.Model.DataObject, "PPBOMEntity", null);
-						if (!ListUtils.IsEmpty<DynamicObject>(dynamicValue))
+						DynamicObjectCollection formPpbomRows = DataEntityExtend.GetDynamicValue<DynamicObjectCollection>(base.View.Model.DataObject, "PPBOMEntity", null);
+						if (!ListUtils.IsEmpty<DynamicObject>(formPpbomRows))
 						{
 							// Rows are grouped by PPBOMENTRYID, but only the first row of each
 							// group is read, so duplicate entry ids on the form add nothing.
-							dictionary = dynamicValue.GroupBy((DynamicObject g) => DataEntityExtend.GetDynamicValue<long>(g, "PPBOMENTRYID", 0L)).ToDictionary((IGrouping<long, DynamicObject> d) => d.Key, (IGrouping<long, DynamicObject> d) => d);
+							dictionary = formPpbomRows.GroupBy((DynamicObject g) => DataEntityExtend.GetDynamicValue<long>(g, "PPBOMENTRYID", 0L)).ToDictionary((IGrouping<long, DynamicObject> d) => d.Key, (IGrouping<long, DynamicObject> d) => d);
 						}
 					}
 					foreach (DynamicObject item in source)
 					{
-						DynamicObjectCollection dynamicValue2 = DataEntityExtend.GetDynamicValue<DynamicObjectCollection>(item, "PPBomEntry", null);
-						if (ListUtils.IsEmpty<DynamicObject>(dynamicValue2))
+						DynamicObjectCollection ppbomLines = DataEntityExtend.GetDynamicValue<DynamicObjectCollection>(item, "PPBomEntry", null);
+						if (ListUtils.IsEmpty<DynamicObject>(ppbomLines))
 						{
 							break;
 						}
 						// Only lines not already of type "3" are switched to "3" and queued in
 						// reserveTypeEntryIds, so lines that already have that type are not updated
 						// again.
-						IEnumerable<DynamicObject> enumerable = from w in dynamicValue2
+						IEnumerable<DynamicObject> enumerable = from w in ppbomLines
 						where list.Contains(DataEntityExtend.GetDynamicValue<long>(w, "ID", 0L)) && !string.Equals(DataEntityExtend.GetDynamicValue<string>(w, "ReserveType", null), "3")
 						select w;
 						List<long> reservelinkPPbomEntryList = (from s in enumerable
@@ -91,29 +91,29 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 						}
 						if (!mfgCommonParamByMeta.Equals(0))
 						{
-							foreach (DynamicObject ppbomLine in dynamicValue2)
+							foreach (DynamicObject ppbomLine in ppbomLines)
 							{
-								long dynamicValue3 = DataEntityExtend.GetDynamicValue<long>(ppbomLine, "ID", 0L);
+								long ppbomLineId = DataEntityExtend.GetDynamicValue<long>(ppbomLine, "ID", 0L);
 								IGrouping<long, DynamicObject> grouping;
-								if (dictionary.TryGetValue(dynamicValue3, out grouping))
+								if (dictionary.TryGetValue(ppbomLineId, out grouping))
 								{
 									// MustQty is also written to StdQty and NeedQty (and the base
 									// quantities likewise), so for a line with form MustQty 10 all
 									// three become 10.
-									decimal dynamicValue4 = DataEntityExtend.GetDynamicValue<decimal>(grouping.FirstOrDefault<DynamicObject>(), "MustQty", 0m);
-									decimal dynamicValue5 = DataEntityExtend.GetDynamicValue<decimal>(grouping.FirstOrDefault<DynamicObject>(), "BaseMustQty", 0m);
-									DataEntityExtend.SetDynamicObjectItemValue(ppbomLine, "MustQty", dynamicValue4);
-									DataEntityExtend.SetDynamicObjectItemValue(ppbomLine, "BaseMustQty", dynamicValue5);
-									DataEntityExtend.SetDynamicObjectItemValue(ppbomLine, "StdQty", dynamicValue4);
-									DataEntityExtend.SetDynamicObjectItemValue(ppbomLine, "BaseStdQty", dynamicValue5);
-									DataEntityExtend.SetDynamicObjectItemValue(ppbomLine, "NeedQty", dynamicValue4);
-									DataEntityExtend.SetDynamicObjectItemValue(ppbomLine, "BaseNeedQty", dynamicValue5);
+									decimal editedMustQty = DataEntityExtend.GetDynamicValue<decimal>(grouping.FirstOrDefault<DynamicObject>(), "MustQty", 0m);
+									decimal editedBaseMustQty = DataEntityExtend.GetDynamicValue<decimal>(grouping.FirstOrDefault<DynamicObject>(), "BaseMustQty", 0m);
+									DataEntityExtend.SetDynamicObjectItemValue(ppbomLine, "MustQty", editedMustQty);
+									DataEntityExtend.SetDynamicObjectItemValue(ppbomLine, "BaseMustQty", editedBaseMustQty);
+									DataEntityExtend.SetDynamicObjectItemValue(ppbomLine, "StdQty", editedMustQty);
+									DataEntityExtend.SetDynamicObjectItemValue(ppbomLine, "BaseStdQty", editedBaseMustQty);
+									DataEntityExtend.SetDynamicObjectItemValue(ppbomLine, "NeedQty", editedMustQty);
+									DataEntityExtend.SetDynamicObjectItemValue(ppbomLine, "BaseNeedQty", editedBaseMustQty);
 								}
 							}
 						}
 						// Unlike the earlier filter, this includes lines already of type "3", so
 						// the link service still gets every selected line of the order.
-						IEnumerable<DynamicObject> source2 = from w in dynamicValue2
+						IEnumerable<DynamicObject> source2 = from w in ppbomLines
 						where list.Contains(DataEntityExtend.GetDynamicValue<long>(w, "ID", 0L))
 						select w;
 						OperationResult orCreateReservelinkByPPbomEntry = ReserveLinkServiceHelper.GetOrCreateReservelinkByPPbomEntry(base.Context, "PRD_PPBOM", item, source2.ToList<DynamicObject>(), option);
@@ -150,18 +150,18 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 				while (enumerator4.MoveNext())
 				{
 					DynamicObject reserveLink = enumerator4.Current;
-					string dynamicValue6 = DataEntityExtend.GetDynamicValue<string>(reserveLink, "DemandFormID_Id", null);
+					string demandFormId = DataEntityExtend.GetDynamicValue<string>(reserveLink, "DemandFormID_Id", null);
 					// DemandEntryID is read as text and turned into a long with Convert.ToInt64,
 					// which throws when the text is not numeric.
-					string dynamicValue7 = DataEntityExtend.GetDynamicValue<string>(reserveLink, "DemandEntryID", null);
+					string demandEntryId = DataEntityExtend.GetDynamicValue<string>(reserveLink, "DemandEntryID", null);
 					bool flag = false;
-					long dynamicValue8 = DataEntityExtend.GetDynamicValue<long>(reserveLink, "ID", 0L);
+					long reserveLinkId = DataEntityExtend.GetDynamicValue<long>(reserveLink, "ID", 0L);
 					// The link's reserve type is captured before any row is applied, so every row
 					// of this link compares against the original type, not one set by an earlier
 					// row.
 					string reserveTypeBefore = DataEntityExtend.GetDynamicValue<string>(reserveLink, "ReserveType", null);
 					IGrouping<long, DynamicObject> changeList;
-					if (changesByReserveId.TryGetValue(dynamicValue8, out changeList))
+					if (changesByReserveId.TryGetValue(reserveLinkId, out changeList))
 					{
 						DynamicObjectCollection entity = DataEntityExtend.GetDynamicValue<DynamicObjectCollection>(reserveLink, "Entity", null);
 						using (IEnumerator<DynamicObject> enumerator5 = changeList.GetEnumerator())
@@ -170,20 +170,20 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 							{
 								DynamicObject row = enumerator5.Current;
 								Func<DynamicObject, bool> predicate = null;
-								string dynamicValue9 = DataEntityExtend.GetDynamicValue<string>(row, "NRESERVETYPE", null);
-								string dynamicValue10 = DataEntityExtend.GetDynamicValue<string>(row, "ChangeType", null);
-								long dynamicValue11 = DataEntityExtend.GetDynamicValue<long>(row, "ReserveEntryID", 0L);
+								string newReserveType = DataEntityExtend.GetDynamicValue<string>(row, "NRESERVETYPE", null);
+								string changeType = DataEntityExtend.GetDynamicValue<string>(row, "ChangeType", null);
+								long reserveEntryId = DataEntityExtend.GetDynamicValue<long>(row, "ReserveEntryID", 0L);
 								// Change type "2" adds a new entry to the link.
-								if (string.Equals(dynamicValue10, "2"))
+								if (string.Equals(changeType, "2"))
 								{
 									DynamicObject newLinkEntry = this.CreateNewReEntry(dataEntityByKey, row);
-									if (!string.Equals(reserveTypeBefore, dynamicValue9))
+									if (!string.Equals(reserveTypeBefore, newReserveType))
 									{
-										DataEntityExtend.SetDynamicObjectItemValue(reserveLink, "ReserveType", dynamicValue9);
-										if (string.Equals(dynamicValue6, "PRD_PPBOM"))
+										DataEntityExtend.SetDynamicObjectItemValue(reserveLink, "ReserveType", newReserveType);
+										if (string.Equals(demandFormId, "PRD_PPBOM"))
 										{
-											reserveTypeEntryIds.Add(Convert.ToInt64(dynamicValue7));
-											list.Add(Convert.ToInt64(dynamicValue7));
+											reserveTypeEntryIds.Add(Convert.ToInt64(demandEntryId));
+											list.Add(Convert.ToInt64(demandEntryId));
 										}
 									}
 									entity.Add(newLinkEntry);
@@ -192,29 +192,29 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 								// Change type "3" sets the entry's base supply quantity and "4"
 								// removes the entry; both apply only when an entry with the row's
 								// ReserveEntryID exists.
-								if (string.Equals(dynamicValue10, "3") || string.Equals(dynamicValue10, "4"))
+								if (string.Equals(changeType, "3") || string.Equals(changeType, "4"))
 								{
 									DynamicObjectCollection source3 = entity;
 									if (predicate == null)
 									{
-										predicate = ((DynamicObject w) => DataEntityExtend.GetDynamicValue<long>(w, "ID", 0L).Equals(dynamicValue11));
+										predicate = ((DynamicObject w) => DataEntityExtend.GetDynamicValue<long>(w, "ID", 0L).Equals(reserveEntryId));
 									}
 									IEnumerable<DynamicObject> enumerable3 = source3.Where(predicate);
 									if (!ListUtils.IsEmpty<DynamicObject>(enumerable3))
 									{
-										if (string.Equals(dynamicValue10, "3"))
+										if (string.Equals(changeType, "3"))
 										{
-											decimal dynamicValue12 = DataEntityExtend.GetDynamicValue<decimal>(row, "NBASERSUPPLYQTY", 0m);
-											if (!string.Equals(reserveTypeBefore, dynamicValue9))
+											decimal newBaseSupplyQty = DataEntityExtend.GetDynamicValue<decimal>(row, "NBASERSUPPLYQTY", 0m);
+											if (!string.Equals(reserveTypeBefore, newReserveType))
 											{
-												DataEntityExtend.SetDynamicObjectItemValue(reserveLink, "ReserveType", dynamicValue9);
-												if (string.Equals(dynamicValue6, "PRD_PPBOM"))
+												DataEntityExtend.SetDynamicObjectItemValue(reserveLink, "ReserveType", newReserveType);
+												if (string.Equals(demandFormId, "PRD_PPBOM"))
 												{
-													reserveTypeEntryIds.Add(Convert.ToInt64(dynamicValue7));
-													list.Add(Convert.ToInt64(dynamicValue7));
+													reserveTypeEntryIds.Add(Convert.ToInt64(demandEntryId));
+													list.Add(Convert.ToInt64(demandEntryId));
 												}
 											}
-											DataEntityExtend.SetDynamicObjectItemValue(enumerable3.FirstOrDefault<DynamicObject>(), "BaseSupplyQty", dynamicValue12);
+											DataEntityExtend.SetDynamicObjectItemValue(enumerable3.FirstOrDefault<DynamicObject>(), "BaseSupplyQty", newBaseSupplyQty);
 										}
 										else
 										{
