@@ -67,7 +67,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 entityDataObject = ((IDynamicFormModel)base.View.Model).GetEntityDataObject(entity);
                 dynamicObject = (((DataEntityCollection<DynamicObject>)entityDataObject).Parent as DynamicObject);
                 value = DataEntityExtend.GetDynamicValue<bool>(dynamicObject, "CheckProduct", false);
-                bool dynamicValue = DataEntityExtend.GetDynamicValue<bool>(dynamicObject, "IsFirstInspect", false);
+                bool isFirstInspectRow = DataEntityExtend.GetDynamicValue<bool>(dynamicObject, "IsFirstInspect", false);
                 bool enabled = ((Control)((IDynamicFormView)base.View).GetFieldEditor("FInspectResult", 0)).Enabled;
                 qcQty = MFGBillUtil.GetValue<decimal>(((IDynamicFormModel)base.View.Model), "FQCQty", e.Row, 0m, null);
 
@@ -75,7 +75,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 // once per form (isFirstIn), only on an unsaved bill (empty BillNo), and only when
                 // the row is neither a checked product nor first-inspect and has no QC quantity
                 // yet.
-                if (qcQty <= 0m && !value && !dynamicValue && this.isFirstIn && ObjectUtils.IsNullOrEmptyOrWhiteSpace(text))
+                if (qcQty <= 0m && !value && !isFirstInspectRow && this.isFirstIn && ObjectUtils.IsNullOrEmptyOrWhiteSpace(text))
                 {
                     this.isFirstIn = false;
                     // isCal is set to false before each SetValue so the value-change handlers skip
@@ -93,10 +93,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             // The owning report row and its material are looked up again outside the block above.
             // The generation and scan branches below need them even when the defaulting step was
             // skipped.
-            Entity entity2 = ((IDynamicFormView)base.View).BusinessInfo.Entrys.Where((Entity en) => StringUtils.EqualsIgnoreCase(en.Key, "FSerialSubEntity")).FirstOrDefault<Entity>();
-            DynamicObjectCollection entityDataObject2 = ((IDynamicFormModel)base.View.Model).GetEntityDataObject(entity2);
-            DynamicObject reportRow = ((DataEntityCollection<DynamicObject>)entityDataObject2).Parent as DynamicObject;
-            DynamicObject dynamicValue2 = DataEntityExtend.GetDynamicValue<DynamicObject>(reportRow, "MaterialId", null);
+            Entity serialEntity = ((IDynamicFormView)base.View).BusinessInfo.Entrys.Where((Entity en) => StringUtils.EqualsIgnoreCase(en.Key, "FSerialSubEntity")).FirstOrDefault<Entity>();
+            DynamicObjectCollection serialRows = ((IDynamicFormModel)base.View.Model).GetEntityDataObject(serialEntity);
+            DynamicObject reportRow = ((DataEntityCollection<DynamicObject>)serialRows).Parent as DynamicObject;
+            DynamicObject reportMaterial = DataEntityExtend.GetDynamicValue<DynamicObject>(reportRow, "MaterialId", null);
 
             if (StringUtils.EqualsIgnoreCase(e.Key, "FSerialSubEntity"))
             {
@@ -115,7 +115,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                         this.isGeneralSN = false;
 
                         // 获取物料主键ID（使用动态获取方式）
-                        long serialMainId = DataEntityExtend.GetDynamicValue<long>(dynamicValue2, "MsterID", 0L);
+                        long serialMainId = DataEntityExtend.GetDynamicValue<long>(reportMaterial, "MsterID", 0L);
                         // serialMainId comes from the material object's "MsterID" property, while
                         // materialId comes from the report row itself.
                         long materialId = DataEntityExtend.GetDynamicValue<long>(reportRow, "MaterialId_Id", 0L);
@@ -126,16 +126,16 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 
                         // The stock-in org is registered alongside the production org unless it is
                         // unset (0) or the same org, so the org list never holds a duplicate.
-                        long dynamicValue3 = DataEntityExtend.GetDynamicValue<long>(reportRow, "StockInOrgId_Id", 0L);
-                        if (dynamicValue3 > 0L && !fOrgIds.Contains(dynamicValue3))
+                        long stockInOrgId = DataEntityExtend.GetDynamicValue<long>(reportRow, "StockInOrgId_Id", 0L);
+                        if (stockInOrgId > 0L && !fOrgIds.Contains(stockInOrgId))
                         {
-                            fOrgIds.Add(dynamicValue3);
+                            fOrgIds.Add(stockInOrgId);
                         }
 
                         List<string> serialNos = new List<string>();
                         // Only non-blank serials are saved, in Seq order. Blank grid rows are
                         // skipped, not sent.
-                        serialNos = (from o in entityDataObject2.OrderBy((DynamicObject o) => DataEntityExtend.GetDynamicValue<int>(o, "Seq", 0))
+                        serialNos = (from o in serialRows.OrderBy((DynamicObject o) => DataEntityExtend.GetDynamicValue<int>(o, "Seq", 0))
                                      where !ObjectUtils.IsNullOrEmptyOrWhiteSpace(DataEntityExtend.GetDynamicValue<string>(o, "SerialNo", null))
                                      select DataEntityExtend.GetDynamicValue<string>(o, "SerialNo", null)).ToList<string>();
 
@@ -257,28 +257,28 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                                 if (ListUtils.IsEmpty(canRptSNs))
                                 {
                                     // 不存在可用的序列号，把分录上的所有序列号列全部清空
-                                    foreach (DynamicObject serialRowToClear in entityDataObject2)
+                                    foreach (DynamicObject serialRowToClear in serialRows)
                                     {
-                                        int dynamicValue4 = DataEntityExtend.GetDynamicValue<int>(serialRowToClear, "Seq", 0);
-                                        ((IDynamicFormModel)base.View.Model).SetValue("FSerialNo", "", dynamicValue4 - 1);
+                                        int clearedSeq = DataEntityExtend.GetDynamicValue<int>(serialRowToClear, "Seq", 0);
+                                        ((IDynamicFormModel)base.View.Model).SetValue("FSerialNo", "", clearedSeq - 1);
                                     }
                                     ((IDynamicFormView)base.View).ShowErrMessage(ResManager.LoadKDString("生产订单单据类型勾选生产订单指定序列号且生产订单上不存在满足条件未汇报的序列号，当前单据不允许扫描序列号!", "015078000013074", SubSystemType.MFG, new object[0]), "", (MessageBoxType)0);
                                 }
                                 else
                                 {
                                     // 只清空不在可用序列号列表中的序列号
-                                    foreach (DynamicObject serialRowToCheck in entityDataObject2)
+                                    foreach (DynamicObject serialRowToCheck in serialRows)
                                     {
-                                        string dynamicValue5 = DataEntityExtend.GetDynamicValue<string>(serialRowToCheck, "SerialNo", null);
+                                        string serialNoToCheck = DataEntityExtend.GetDynamicValue<string>(serialRowToCheck, "SerialNo", null);
 
                                         // Blank cells are left alone. Only filled serials outside
                                         // the allow-list are cleared and reported.
-                                        if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(dynamicValue5) && !canRptSNs.Contains(dynamicValue5))
+                                        if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(serialNoToCheck) && !canRptSNs.Contains(serialNoToCheck))
                                         {
                                             // 把序列号不在可用序列号的列表 返回给用户提示
-                                            sNCheckIncorrectSNs.Add(dynamicValue5);
-                                            int dynamicValue6 = DataEntityExtend.GetDynamicValue<int>(serialRowToCheck, "Seq", 0);
-                                            ((IDynamicFormModel)base.View.Model).SetValue("FSerialNo", "", dynamicValue6 - 1);
+                                            sNCheckIncorrectSNs.Add(serialNoToCheck);
+                                            int rejectedSeq = DataEntityExtend.GetDynamicValue<int>(serialRowToCheck, "Seq", 0);
+                                            ((IDynamicFormModel)base.View.Model).SetValue("FSerialNo", "", rejectedSeq - 1);
                                         }
                                     }
                                 }
@@ -296,21 +296,21 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                         #region 重复性扫描检查
 
                         // 当前单据当前选择行的序列列表
-                        List<DynamicObject> currentSerialEntity = (from o in entityDataObject2 orderby DataEntityExtend.GetDynamicValue<int>(o, "Seq", 0)
+                        List<DynamicObject> currentSerialEntity = (from o in serialRows orderby DataEntityExtend.GetDynamicValue<int>(o, "Seq", 0)
                                                                    where !ObjectUtils.IsNullOrEmptyOrWhiteSpace(DataEntityExtend.GetDynamicValue<string>(o, "SerialNo", null))
                                                                    select o).ToList<DynamicObject>();
                         // 所有分录行的序列号列表
                         List<DynamicObject> selectedSerialEntity = new List<DynamicObject>();
 
-                        Entity entity3 = ((IDynamicFormView)base.View).BusinessInfo.Entrys.Where((Entity en) => StringUtils.EqualsIgnoreCase(en.Key, "FEntity")).FirstOrDefault<Entity>();
-                        DynamicObjectCollection entityDataObject3 = ((IDynamicFormModel)base.View.Model).GetEntityDataObject(entity3);
-                        foreach (DynamicObject reportEntryRow in entityDataObject3)
+                        Entity reportEntity = ((IDynamicFormView)base.View).BusinessInfo.Entrys.Where((Entity en) => StringUtils.EqualsIgnoreCase(en.Key, "FEntity")).FirstOrDefault<Entity>();
+                        DynamicObjectCollection reportEntryRows = ((IDynamicFormModel)base.View.Model).GetEntityDataObject(reportEntity);
+                        foreach (DynamicObject reportEntryRow in reportEntryRows)
                         {
-                            DynamicObjectCollection dynamicObjectCollection3 = DataEntityExtend.GetDynamicObjectItemValue<DynamicObjectCollection>(reportEntryRow, "SerialSubEntity", null);
+                            DynamicObjectCollection entrySerialRows = DataEntityExtend.GetDynamicObjectItemValue<DynamicObjectCollection>(reportEntryRow, "SerialSubEntity", null);
 
                             // Serials from every report row are pooled, so duplicates are caught
                             // across entries as well as within the current grid.
-                            List<DynamicObject> selTemp = (from obj in dynamicObjectCollection3
+                            List<DynamicObject> selTemp = (from obj in entrySerialRows
                                                            where !ObjectUtils.IsNullOrEmptyOrWhiteSpace(DataEntityExtend.GetDynamicValue<string>(obj, "SerialNo", null))
                                                            select obj).ToList<DynamicObject>();
                             selectedSerialEntity.AddRange(selTemp);
@@ -326,16 +326,16 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                         // 比较，是否有重复序列号，如果有替换为空
                         foreach (DynamicObject currentSerialRow in currentSerialEntity)
                         {
-                            string dynamicValue7 = DataEntityExtend.GetDynamicObjectItemValue<string>(currentSerialRow, "SerialNo", null);
+                            string currentSerialNo = DataEntityExtend.GetDynamicObjectItemValue<string>(currentSerialRow, "SerialNo", null);
                             // CheckSN returns the row numbers that conflict with this serial. Its
                             // rules for excluding the row's own entry are not shown here.
-                            List<int> conflictRows = CheckSN(currentSerialRow, currentSnGroup, dynamicValue7);
+                            List<int> conflictRows = CheckSN(currentSerialRow, currentSnGroup, currentSerialNo);
 
                             if (!ListUtils.IsEmpty<int>(conflictRows))
                             {
                                 // Row numbers are passed through Distinct before joining, because
                                 // the same conflicting row can appear more than once.
-                                stringBuilder.AppendLine(string.Format(ResManager.LoadKDString("序列号{0}与第{1}行分录序列号重复，请重新选择！", "015078000039548", SubSystemType.MFG, new object[0]), dynamicValue7, string.Join<int>(",", conflictRows.Distinct<int>())));
+                                stringBuilder.AppendLine(string.Format(ResManager.LoadKDString("序列号{0}与第{1}行分录序列号重复，请重新选择！", "015078000039548", SubSystemType.MFG, new object[0]), currentSerialNo, string.Join<int>(",", conflictRows.Distinct<int>())));
                                 duplicateSeqs.Add(DataEntityExtend.GetDynamicValue<int>(currentSerialRow, "Seq", 0));
                             }
                         }
