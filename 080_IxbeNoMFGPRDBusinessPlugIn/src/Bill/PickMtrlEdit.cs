@@ -85,13 +85,13 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				// PRD_ISSUEMTRNOTICE.
 				list.Remove(convertBillElement);
 			}
-			ConvertBillElement convertBillElement2 = new ConvertBillElement();
-			convertBillElement2.FormID = "PRD_MO";
-			list.Add(convertBillElement2);
-			e.AddReplaceRelation("PRD_PPBOM", convertBillElement2.FormID);
-			ConvertBillElement convertBillElement3 = new ConvertBillElement();
-			convertBillElement3.FormID = "PRD_MOVEMTRL";
-			list.Add(convertBillElement3);
+			ConvertBillElement moElement = new ConvertBillElement();
+			moElement.FormID = "PRD_MO";
+			list.Add(moElement);
+			e.AddReplaceRelation("PRD_PPBOM", moElement.FormID);
+			ConvertBillElement moveMtrlElement = new ConvertBillElement();
+			moveMtrlElement.FormID = "PRD_MOVEMTRL";
+			list.Add(moveMtrlElement);
 			List<long> selectedKeys = new List<long>();
 			bool userParam = MFGBillUtil.GetUserParam<bool>(this.View, "SelectByBillId", false);
 			string key = "FEntity";
@@ -104,16 +104,16 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				ppbomEntryIds.Add(dynamicObject["PPBOMENTRYID"].ToString());
 				srcBizEntryIds.Add(dynamicObject["SRCBIZENTRYID"].ToString());
 			}
-			e.AddReplaceRelation("PRD_PPBOM", convertBillElement3.FormID, ppbomEntryIds, srcBizEntryIds);
+			e.AddReplaceRelation("PRD_PPBOM", moveMtrlElement.FormID, ppbomEntryIds, srcBizEntryIds);
 			e.Bills = list;
 			// Only row 0 decides the source type, so a slip whose rows come from mixed sources
 			// follows its first row.
 			string value = MFGBillUtil.GetValue<string>(this.View.Model, "FSRCBIZBILLTYPE", 0, null, "FEntity");
 			if (value == "PRD_MonEndTransfer")
 			{
-				ConvertBillElement convertBillElement4 = new ConvertBillElement();
-				convertBillElement4.FormID = "PRD_MonEndTransfer";
-				list.Add(convertBillElement4);
+				ConvertBillElement monEndElement = new ConvertBillElement();
+				monEndElement.FormID = "PRD_MonEndTransfer";
+				list.Add(monEndElement);
 				List<long> monEndPickEntryIds = new List<long>();
 				selectRowsKeyOrBill = base.GetSelectRowsKeyList(e.SelectedRows, out monEndPickEntryIds);
 				DynamicObjectCollection sourceAndTargetIdsByPickEntryIds = PRDMonEndTransferServiceHelper.GetSourceAndTargetIdsByPickEntryIds(this.Context, monEndPickEntryIds);
@@ -124,14 +124,14 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 					monEndPpbomEntryIds.Add(monEndLink["PPBOMENTRYID"].ToString());
 					monEndSrcBizEntryIds.Add(monEndLink["SRCBIZENTRYID"].ToString());
 				}
-				e.AddReplaceRelation("PRD_PPBOM", convertBillElement4.FormID, monEndPpbomEntryIds, monEndSrcBizEntryIds);
+				e.AddReplaceRelation("PRD_PPBOM", monEndElement.FormID, monEndPpbomEntryIds, monEndSrcBizEntryIds);
 				e.Bills = list;
 			}
 			else if (value == "PRD_ISSUEMTRNOTICE")
 			{
-				ConvertBillElement convertBillElement5 = new ConvertBillElement();
-				convertBillElement5.FormID = "PRD_ISSUEMTRNOTICE";
-				list.Add(convertBillElement5);
+				ConvertBillElement issueNoticeElement = new ConvertBillElement();
+				issueNoticeElement.FormID = "PRD_ISSUEMTRNOTICE";
+				list.Add(issueNoticeElement);
 				List<long> issuePickEntryIds = null;
 				selectRowsKeyOrBill = base.GetSelectRowsKeyList(e.SelectedRows, out issuePickEntryIds);
 				DynamicObjectCollection sourceAndTargetIdsByPickEntryIds2 = IssueMtrlServiceHelper.GetSourceAndTargetIdsByPickEntryIds(this.Context, issuePickEntryIds);
@@ -142,7 +142,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 					issuePpbomEntryIds.Add(issueLink["PPBOMENTRYID"].ToString());
 					issueSrcBizEntryIds.Add(issueLink["SRCBIZENTRYID"].ToString());
 				}
-				e.AddReplaceRelation("PRD_PPBOM", convertBillElement5.FormID, issuePpbomEntryIds, issueSrcBizEntryIds);
+				e.AddReplaceRelation("PRD_PPBOM", issueNoticeElement.FormID, issuePpbomEntryIds, issueSrcBizEntryIds);
 				e.Bills = list;
 			}
 		}
@@ -942,19 +942,19 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 						dataEntitys.Remove(movedRow);
 					}
 				}
-				OperateOption operateOption2 = OperateOption.Create();
-				operateOption2.SetVariableValue("IsOverPickValidator", false);
-				IOperationResult operationResult2 = BusinessDataServiceHelper.Save(this.Context, this.View.Model.BusinessInfo, this.View.Model.DataObject, operateOption2, "");
-				if (operationResult2.IsSuccess)
+				OperateOption splitSaveOption = OperateOption.Create();
+				splitSaveOption.SetVariableValue("IsOverPickValidator", false);
+				IOperationResult splitSaveResult = BusinessDataServiceHelper.Save(this.Context, this.View.Model.BusinessInfo, this.View.Model.DataObject, splitSaveOption, "");
+				if (splitSaveResult.IsSuccess)
 				{
 					this.View.UpdateView();
-					OperateOption operateOption3 = OperateOption.Create();
-					operateOption3.SetVariableValue("IsOverPickValidator", false);
-					operateOption3.SetVariableValue("IgnoreCheckSalAvailableQty", true);
-					IOperationResult operationResult3 = BusinessDataServiceHelper.Save(this.Context, this.View.BusinessInfo, list.ToArray(), operateOption3, "");
-					if (operationResult3.IsSuccess)
+					OperateOption newBillsSaveOption = OperateOption.Create();
+					newBillsSaveOption.SetVariableValue("IsOverPickValidator", false);
+					newBillsSaveOption.SetVariableValue("IgnoreCheckSalAvailableQty", true);
+					IOperationResult newBillsSaveResult = BusinessDataServiceHelper.Save(this.Context, this.View.BusinessInfo, list.ToArray(), newBillsSaveOption, "");
+					if (newBillsSaveResult.IsSuccess)
 					{
-						List<DynamicObject> savedBills = operationResult3.SuccessDataEnity.ToList<DynamicObject>();
+						List<DynamicObject> savedBills = newBillsSaveResult.SuccessDataEnity.ToList<DynamicObject>();
 						BillShowParameter billShowParameter = new BillShowParameter();
 						billShowParameter.ParentPageId = this.View.PageId;
 						if (savedBills.Count == 1)
@@ -989,7 +989,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 						this.View.ShowForm(billShowParameter);
 						return;
 					}
-					this.View.ShowOperateResult(operationResult3.OperateResult, "BOS_BatchTips");
+					this.View.ShowOperateResult(newBillsSaveResult.OperateResult, "BOS_BatchTips");
 					return;
 				}
 				else
@@ -1005,18 +1005,18 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 							dataEntitys.Add(restoredRow);
 						}
 					}
-					AbstractInteractionResult interactionResult = operationResult2 as AbstractInteractionResult;
+					AbstractInteractionResult interactionResult = splitSaveResult as AbstractInteractionResult;
 					if (interactionResult != null && interactionResult.InteractionContext != null)
 					{
 						string message = string.Format(ResManager.LoadKDString("分仓领料失败，失败原因：{0}", "015078000028455", SubSystemType.MFG, new object[0]), ResManager.LoadKDString("第一行分录保存无法更新库存，库存不足!", "015078000028456", SubSystemType.MFG, new object[0]));
-						operationResult2.OperateResult.Add(new OperateResult
+						splitSaveResult.OperateResult.Add(new OperateResult
 						{
 							Message = message,
 							MessageType = MessageType.Normal,
 							SuccessStatus = false
 						});
 					}
-					this.View.ShowOperateResult(operationResult2.OperateResult, "BOS_BatchTips");
+					this.View.ShowOperateResult(splitSaveResult.OperateResult, "BOS_BatchTips");
 				}
 			}
 		}
@@ -1149,8 +1149,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			int num = this.Model.GetEntityDataObject(this.Model.BillBusinessInfo.GetEntity("FEntity")).IndexOf(dataEntity);
 			bool rowQueriedStock = false;
 			this.DicIsRowQueryStock.TryGetValue(num + 1, out rowQueriedStock);
-			long dynamicValue = dataEntity.GetDynamicValue<long>("SecUnitId_Id", 0L);
-			string dynamicValue2 = dataEntity.GetDynamicValue<string>("QueryStockUpdate", null);
+			long rowSecUnitId = dataEntity.GetDynamicValue<long>("SecUnitId_Id", 0L);
+			string queryStockUpdate = dataEntity.GetDynamicValue<string>("QueryStockUpdate", null);
 			getUnitConvertRateArgs = new GetUnitConvertRateArgs();
 			getUnitConvertRateArgs.MaterialId = entity.MaterialId_Id;
 			getUnitConvertRateArgs.MasterId = entity.MaterialId.MsterID;
@@ -1159,7 +1159,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			UnitConvert unitConvertRate3 = UnitConvertServiceHelper.GetUnitConvertRate(this.Context, getUnitConvertRateArgs);
 			// Applies the cap to the actual quantity first, so the quantities derived below use
 			// the capped value.
-			if (minQtyOnForRow && rowQueriedStock && dynamicValue2 == "QueryStockUpdate" && (dynamicValue == 0L || unitConvertRate3.ConvertType == UnitConvert.EnumConvertType.Steady))
+			if (minQtyOnForRow && rowQueriedStock && queryStockUpdate == "QueryStockUpdate" && (rowSecUnitId == 0L || unitConvertRate3.ConvertType == UnitConvert.EnumConvertType.Steady))
 			{
 				this.SetActualQty(dataEntity, num, "FActualQty");
 			}
@@ -1175,7 +1175,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			}
 			// With a floating stock-to-secondary rate in a QueryStock row, the secondary quantity
 			// entered by the user is kept as it is.
-			if (minQtyOnForRow && unitConvertRate3.ConvertType == UnitConvert.EnumConvertType.Unsteady && rowQueriedStock && dynamicValue2 == "QueryStockUpdate" && dynamicValue != 0L)
+			if (minQtyOnForRow && unitConvertRate3.ConvertType == UnitConvert.EnumConvertType.Unsteady && rowQueriedStock && queryStockUpdate == "QueryStockUpdate" && rowSecUnitId != 0L)
 			{
 				this.isReValue = false;
 				return;
@@ -1496,20 +1496,20 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 		/// </summary>
 		private void SetActualQty(DynamicObject dataEntity, int eRow, string fieldKey)
 		{
-			decimal dynamicValue = dataEntity.GetDynamicValue<decimal>("AppQty", default(decimal));
-			decimal dynamicValue2 = dataEntity.GetDynamicValue<decimal>("ActualQty", default(decimal));
-			decimal dynamicValue4 = dataEntity.GetDynamicValue<decimal>("StockActualQty", default(decimal));
-			decimal dynamicValue5 = dataEntity.GetDynamicValue<decimal>("SecActualQty", default(decimal));
-			long dynamicValue3 = dataEntity.GetDynamicValue<long>("PPBomEntryId", 0L);
+			decimal appQty = dataEntity.GetDynamicValue<decimal>("AppQty", default(decimal));
+			decimal actualQty = dataEntity.GetDynamicValue<decimal>("ActualQty", default(decimal));
+			decimal stockActualQty = dataEntity.GetDynamicValue<decimal>("StockActualQty", default(decimal));
+			decimal secActualQty = dataEntity.GetDynamicValue<decimal>("SecActualQty", default(decimal));
+			long ppBomEntryId = dataEntity.GetDynamicValue<long>("PPBomEntryId", 0L);
 			DynamicObjectCollection entityDataObject = this.View.Model.GetEntityDataObject(this.View.Model.BillBusinessInfo.GetEntity("FEntity"));
 			List<DynamicObject> list = (from w in entityDataObject
-			where w.GetDynamicValue<long>("PPBomEntryId", 0L) == dynamicValue3
+			where w.GetDynamicValue<long>("PPBomEntryId", 0L) == ppBomEntryId
 			select w).ToList<DynamicObject>();
 			decimal d = list.Where((DynamicObject w) => w != dataEntity && this.DicIsRowQueryStock.Keys.Contains(w.GetDynamicValue<int>("Seq", 0))).Sum((DynamicObject s) => s.GetDynamicValue<decimal>("ActualQty", default(decimal)));
-			decimal num = dynamicValue - d;
+			decimal num = appQty - d;
 			bool flag = false;
 			this.DicIsActualFill.TryGetValue(eRow + 1, out flag);
-			if (num >= dynamicValue2)
+			if (num >= actualQty)
 			{
 				return;
 			}
@@ -1544,7 +1544,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			{
 				// Stock and secondary quantities are scaled by the same ratio as the capped actual
 				// quantity. The divisor is the old actual quantity and must not be 0.
-				this.Model.SetValue("FStockActualQty", d2 * dynamicValue4 / dynamicValue2, eRow);
+				this.Model.SetValue("FStockActualQty", d2 * stockActualQty / actualQty, eRow);
 				GetUnitConvertRateArgs getUnitConvertRateArgs2 = new GetUnitConvertRateArgs();
 				PickBillView.Entity entity2 = (PickBillView.Entity)((DynamicObject)dataEntity);
 				getUnitConvertRateArgs2.MaterialId = entity2.MaterialId_Id;
@@ -1556,9 +1556,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				{
 					// With a fixed stock-to-secondary rate, the secondary quantity is first taken
 					// from the stock quantity through that rate, then scaled.
-					dynamicValue5 = unitConvertRate2.ConvertQtyEx(dynamicValue4, "");
+					secActualQty = unitConvertRate2.ConvertQtyEx(stockActualQty, "");
 				}
-				dataEntity.SetDynamicObjectItemValue("SecActualQty", d2 * dynamicValue5 / dynamicValue2);
+				dataEntity.SetDynamicObjectItemValue("SecActualQty", d2 * secActualQty / actualQty);
 				this.View.UpdateView("FSecActualQty", eRow);
 			}
 		}
