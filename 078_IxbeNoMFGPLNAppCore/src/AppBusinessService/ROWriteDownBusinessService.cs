@@ -231,15 +231,15 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
         FormId = this.FormId,
         SelectItems = SelectorItemInfo.CreateItems(new string[11]
         {
-          string.Format("{0} AS FID", (object) SqlMetaUtil.GetFieldName(this.CurrentFormMeta.BusinessInfo.GetDynamicObjectType().PrimaryKey)),
-          string.Format("{0}_{1} AS FENTRYID", (object) this.MtrlField.Entity.Key, (object) this.MtrlField.Entity.EntryPkFieldName),
+          string.Format("{0} AS FID", SqlMetaUtil.GetFieldName(this.CurrentFormMeta.BusinessInfo.GetDynamicObjectType().PrimaryKey)),
+          string.Format("{0}_{1} AS FENTRYID", this.MtrlField.Entity.Key, this.MtrlField.Entity.EntryPkFieldName),
           this.SrcOrgField.Key,
           this.DestOrgField.Key,
           this.MtrlField.Key,
           this.AuxPropField.Key,
           this.WriteDownQtyField.Key,
           this.UnitField.Key,
-          string.Format("{0}.FMasterId AS FMMASTERID", (object) this.MtrlField.Key),
+          string.Format("{0}.FMasterId AS FMMASTERID", this.MtrlField.Key),
           !ObjectUtils.IsNullOrEmpty((object) this.CurrentFormMeta.BusinessInfo.GetField("FBomId")) ? "FBomId.FMasterId AS FBOMMASTERID" : "0 AS FBOMMASTERID",
           !ObjectUtils.IsNullOrEmpty((object) this.CurrentFormMeta.BusinessInfo.GetField("FMTONO")) ? "FMTONO" : "'' AS FMTONO"
         }),
@@ -255,7 +255,7 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
           }
         },
         SqlParams = {
-          new SqlParam("@spFId", (KDDbType) 161, (object) ((IEnumerable<ExtendedDataEntity>) dataEntitys).Select<ExtendedDataEntity, long>((Func<ExtendedDataEntity, long>) (s => DataEntityExtend.GetDynamicValue<long>(s.DataEntity, "Id", 0L))).Distinct<long>().ToArray<long>())
+          new SqlParam("@spFId", KDDbType.udt_inttable, (object) ((IEnumerable<ExtendedDataEntity>) dataEntitys).Select<ExtendedDataEntity, long>((Func<ExtendedDataEntity, long>) (s => DataEntityExtend.GetDynamicValue<long>(s.DataEntity, "Id", 0L))).Distinct<long>().ToArray<long>())
         }
       }, (List<SqlParam>) null).ToList<DynamicObject>();
     }
@@ -270,7 +270,7 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
         return;
       long interId = DataEntityExtend.GetDynamicValue<long>(operationItem, "FID", 0L);
       long billMtrlMasterId = DataEntityExtend.GetDynamicValue<long>(operationItem, "FMMASTERID", 0L);
-      string index = string.Format("{0}_{1}", (object) billMtrlMasterId, (object) billDestOrgId);
+      string index = string.Format("{0}_{1}", billMtrlMasterId, billDestOrgId);
       long destOrgMtrlId;
       // The key is "{material master id}_{demand org}". Without a material for the demand
       // organisation there are no matching orders.
@@ -415,11 +415,11 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
                   // The matching reserve row is cut by the linked amount, so the loop below only
                   // offers what is left of it. These rows belong to ReserveROInfos, so the change
                   // carries over to later entries in the same batch.
-                  DynamicObject dynamicObject = roReserveInfos.Where<DynamicObject>((Func<DynamicObject, bool>) (e => ((object) e["freserveId"]).ToString().Equals(curItem.ReserveId.ToString()))).FirstOrDefault<DynamicObject>();
+                  DynamicObject dynamicObject = roReserveInfos.Where<DynamicObject>((Func<DynamicObject, bool>) (e => e["freserveId"].ToString().Equals(curItem.ReserveId.ToString()))).FirstOrDefault<DynamicObject>();
                   if (dynamicObject == null)
                     continue;
                   decimal recordBaseQty = Convert.ToDecimal(dynamicObject["fbaseqty"]);
-                  dynamicObject["fbaseqty"] = (object) (recordBaseQty - num);
+                  dynamicObject["fbaseqty"] = recordBaseQty - num;
                 }
                 foreach (DynamicObject dynamicObject in roReserveInfos)
                 {
@@ -434,7 +434,7 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
                     writeDownItemList.Add(roWriteDownItem);
                     // Once a reserve row has produced an item, its whole quantity counts as used,
                     // so later entries in the batch skip it (fbaseqty > 0 check).
-                    dynamicObject["fbaseqty"] = (object) 0M;
+                    dynamicObject["fbaseqty"] = 0M;
                     reMainBaseQty -= roWriteDownItem.WriteDownQty;
                   }
                 }
@@ -569,12 +569,12 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
       if (writeDownItem.WriteDownQty <= 0M)
         return;
       DynamicObject writeDownRecord = new DynamicObject(this.RecordFormMeta.BusinessInfo.GetDynamicObjectType());
-      writeDownRecord["BizFormId"] = (object) this.FormId;
-      writeDownRecord["BizInterId"] = (object) interId;
-      writeDownRecord["BizEntryId"] = (object) entryId;
-      writeDownRecord["RoId"] = (object) roItem.Id;
-      writeDownRecord["CreatorId_Id"] = (object) this.Context.UserId;
-      writeDownRecord["CreateDate"] = (object) this.CurrDateTime;
+      writeDownRecord["BizFormId"] = this.FormId;
+      writeDownRecord["BizInterId"] = interId;
+      writeDownRecord["BizEntryId"] = entryId;
+      writeDownRecord["RoId"] = roItem.Id;
+      writeDownRecord["CreatorId_Id"] = this.Context.UserId;
+      writeDownRecord["CreateDate"] = this.CurrDateTime;
       // Takes the smaller of the entry quantity left and the item quantity, then caps that by
       // DicRoUpdate. Example: entry 10, item 6, cap 4 gives 4. The cap reaches 0 and its key is
       // removed, and 2 stays on the item.
@@ -595,9 +595,9 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
       writeDownQty -= releasedQty;
       writeDownItem.WriteDownQty -= releasedQty;
       roItem.ReMainBaseQty -= releasedQty;
-      writeDownRecord["WDQty"] = (object) releasedQty;
+      writeDownRecord["WDQty"] = releasedQty;
       // Index is the record's position in RecourdRows at creation.
-      writeDownRecord["Index"] = (object) this.RecourdRows.Count;
+      writeDownRecord["Index"] = this.RecourdRows.Count;
       // An order reaching zero is marked "B". One already "C" keeps its status.
       if (roItem.ReMainBaseQty <= 0M && !StringUtils.EqualsIgnoreCase(roItem.IsClosed, "C"))
         roItem.IsClosed = "B";
@@ -615,19 +615,19 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
       if (writeDownItem.WriteDownQty <= 0M)
         return;
       DynamicObject dynamicObject = new DynamicObject(this.RecordFormMeta.BusinessInfo.GetDynamicObjectType());
-      dynamicObject["BizFormId"] = (object) this.FormId;
-      dynamicObject["BizInterId"] = (object) interId;
-      dynamicObject["BizEntryId"] = (object) entryId;
-      dynamicObject["RoId"] = (object) roItem.Id;
-      dynamicObject["CreatorId_Id"] = (object) this.Context.UserId;
-      dynamicObject["CreateDate"] = (object) this.CurrDateTime;
+      dynamicObject["BizFormId"] = this.FormId;
+      dynamicObject["BizInterId"] = interId;
+      dynamicObject["BizEntryId"] = entryId;
+      dynamicObject["RoId"] = roItem.Id;
+      dynamicObject["CreatorId_Id"] = this.Context.UserId;
+      dynamicObject["CreateDate"] = this.CurrDateTime;
       // The smaller of the entry quantity left and the item's offered quantity. No DicRoUpdate cap
       // applies on this path.
       decimal num = writeDownQty <= writeDownItem.WriteDownQty ? writeDownQty : writeDownItem.WriteDownQty;
       writeDownQty -= num;
       roItem.ReMainBaseQty -= num;
-      dynamicObject["WDQty"] = (object) num;
-      dynamicObject["Index"] = (object) this.RecourdRows.Count;
+      dynamicObject["WDQty"] = num;
+      dynamicObject["Index"] = this.RecourdRows.Count;
       if (roItem.ReMainBaseQty <= 0M && !StringUtils.EqualsIgnoreCase(roItem.IsClosed, "C"))
         roItem.IsClosed = "B";
       this.RecourdRows.Add(dynamicObject);
@@ -709,7 +709,7 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
         long argSrcOrgId = DataEntityExtend.GetDynamicValue<long>(operationItem, this.SrcOrgField.Key, 0L);
         long argDestOrgId = DataEntityExtend.GetDynamicValue<long>(operationItem, this.DestOrgField.Key, 0L);
         long argMtrlMasterId = DataEntityExtend.GetDynamicValue<long>(operationItem, "FMMASTERID", 0L);
-        string index = string.Format("{0}_{1}", (object) argMtrlMasterId, (object) argDestOrgId);
+        string index = string.Format("{0}_{1}", argMtrlMasterId, argDestOrgId);
         long argDestMtrlId;
         if (this.destOrgMtrlIds.TryGetValue(index, out argDestMtrlId))
         {
@@ -746,8 +746,8 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
           {
             DataRow row = table.NewRow();
             row.BeginEdit();
-            row["FSRCID"] = (object) getReserveArg.SrcOrgId;
-            row["FDESTID"] = (object) getReserveArg.DestOrgId;
+            row["FSRCID"] = getReserveArg.SrcOrgId;
+            row["FDESTID"] = getReserveArg.DestOrgId;
             row.EndEdit();
             table.Rows.Add(row);
           }
@@ -758,7 +758,7 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
           AppServiceContext.DbUtils.BuildTemplateTableIndexSql(this.Context, tableName, "FSRCID,FDESTID", "IDX_TM_PLN_WriteOrgMap");
           // Loads only open, audited orders with remaining base quantity. Matching by material,
           // BOM, MTO number and auxiliary property is done later in BuildWriteDownItems.
-          string sqlFormat = string.Format("SELECT T0.fid FROM T_PLN_REQUIREMENTORDER T0\r\n                            INNER JOIN {0} T1 ON T0.FDEMANDORGID = T1.FDESTID AND T0.FSUPPLYORGID = T1.FSRCID \r\n                            WHERE T0.FISCLOSED = 'A' AND T0.FDOCUMENTSTATUS = 'C' AND T0.FREMAINBASEQTY > 0 ", (object) tableName);
+          string sqlFormat = string.Format("SELECT T0.fid FROM T_PLN_REQUIREMENTORDER T0\r\n                            INNER JOIN {0} T1 ON T0.FDEMANDORGID = T1.FDESTID AND T0.FSUPPLYORGID = T1.FSRCID \r\n                            WHERE T0.FISCLOSED = 'A' AND T0.FDOCUMENTSTATUS = 'C' AND T0.FREMAINBASEQTY > 0 ", tableName);
           dynamicObjectList = MFGDataManagerUtil.LoadDataEx(this.Context, this.ROFormMeta.BusinessInfo.GetDynamicObjectType(), sqlFormat, false, (OperateOption) null).ToList<DynamicObject>();
         }
         DBUtils.DropSessionTemplateTable(this.Context, tableName);
@@ -777,8 +777,8 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
       string sqlText = string.Format(" SELECT T0.FID FROM T_PLN_WRITEDOWNRECORD T0 INNER JOIN table(fn_StrSplit(@FID, ',', 1)) T1 ON T0.FBIZINTERID = T1.FID WHERE T0.FBIZFORMID = @FORMID ");
       List<SqlParam> sqlParams = new List<SqlParam>()
       {
-        new SqlParam("@FID", (KDDbType) 161, (object) values.Distinct<object>().ToArray<object>()),
-        new SqlParam("@FORMID", (KDDbType) 16, (object) formId)
+        new SqlParam("@FID", KDDbType.udt_inttable, (object) values.Distinct<object>().ToArray<object>()),
+        new SqlParam("@FORMID", KDDbType.String, (object) formId)
       };
       List<object> objectList = new List<object>();
       using (IDataReader dataReader = AppServiceContext.DbUtils.ExecuteReader(ctx, sqlText, sqlParams))
@@ -818,8 +818,8 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
             row.BeginEdit();
             // FSRCID holds the material master id here, not a supply organisation. The column
             // layout is shared with GetAllWriteDownRoBills.
-            row["FSRCID"] = (object) mapMtrlMasterId;
-            row["FDESTID"] = (object) mapDestOrgId;
+            row["FSRCID"] = mapMtrlMasterId;
+            row["FDESTID"] = mapDestOrgId;
             row.EndEdit();
             table.Rows.Add(row);
           }
@@ -829,7 +829,7 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
           DBUtils.BulkInserts(this.Context, table);
           AppServiceContext.DbUtils.BuildTemplateTableIndexSql(this.Context, tableName, "FSRCID,FDESTID", "IDX_TM_PLN_WriteOrgMap");
           // Resolves each master material to the material id used in the demand organisation.
-          string sql = string.Format("SELECT T0.FMASTERID,T0.FUSEORGID,t0.FMATERIALID FROM T_BD_MATERIAL T0 inner join {0} T1 on t0.FMASTERID = t1.FSRCID WHERE t0.FUSEORGID = t1.FDESTID ", (object) tableName);
+          string sql = string.Format("SELECT T0.FMASTERID,T0.FUSEORGID,t0.FMATERIALID FROM T_BD_MATERIAL T0 inner join {0} T1 on t0.FMASTERID = t1.FSRCID WHERE t0.FUSEORGID = t1.FDESTID ", tableName);
           using (IDataReader dataReader = AppServiceContext.DbUtils.ExecuteReader(ctx, sql))
           {
             while (dataReader.Read())
@@ -837,7 +837,7 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
               long int64_1 = Convert.ToInt64(dataReader[0]);
               long int64_2 = Convert.ToInt64(dataReader[1]);
               long int64_3 = Convert.ToInt64(dataReader[2]);
-              string index = string.Format("{0}_{1}", (object) int64_1, (object) int64_2);
+              string index = string.Format("{0}_{1}", int64_1, int64_2);
               // The first row read for a key is kept, so duplicate master/organisation pairs do
               // not throw.
               if (!mtrlIdByOrg.TryGetValue(index, out long _))
