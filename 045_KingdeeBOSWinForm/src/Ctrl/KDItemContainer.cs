@@ -438,7 +438,7 @@ namespace Kingdee.BOS.WinForm.Ctrl
 			// Work on copies of the current bounds and assign them back at the end, so a child is
 			// moved only once per layout pass.
 			Rectangle bounds = (this.control != null) ? this.control.Bounds : Rectangle.Empty;
-			Rectangle bounds2 = (this.control2 != null) ? this.control2.Bounds : Rectangle.Empty;
+			Rectangle secondaryBounds = (this.control2 != null) ? this.control2.Bounds : Rectangle.Empty;
 			// A label width of zero means "fit the caption": measure the text and add two pixels
 			// of slack.
 			if (num == 0)
@@ -456,11 +456,11 @@ namespace Kingdee.BOS.WinForm.Ctrl
 				// The secondary control keeps its width only while it doesn't overlap the caption.
 				// Example: usable width 300, label 110, control2 width 250 gives 50, so X is
 				// clamped to 110 and the width shrinks to 190.
-				bounds2.X = ((control2Left < num) ? num : control2Left);
-				bounds2.Width = usableRight - bounds2.X;
+				secondaryBounds.X = ((control2Left < num) ? num : control2Left);
+				secondaryBounds.Width = usableRight - secondaryBounds.X;
 				// The main control ends before the secondary one, with three pixels of gap when
 				// framed (room for both frame lines) or one otherwise.
-				usableRight = (this.drawControlFrame ? (bounds2.Left - 3) : (bounds2.Left - 1));
+				usableRight = (this.drawControlFrame ? (secondaryBounds.Left - 3) : (secondaryBounds.Left - 1));
 			}
 			if (this.control != null)
 			{
@@ -491,13 +491,13 @@ namespace Kingdee.BOS.WinForm.Ctrl
 				}
 				bounds.Y = y;
 				bounds.Height = controlHeight;
-				bounds2.Y = y;
-				bounds2.Height = controlHeight;
+				secondaryBounds.Y = y;
+				secondaryBounds.Height = controlHeight;
 			}
 			else
 			{
 				bounds.Y = ((this.borderStyle != BorderType.Bounds && !this.drawControlFrame) ? 0 : 1);
-				bounds2.Y = ((this.borderStyle != BorderType.Bounds && !this.drawControlFrame) ? 0 : 1);
+				secondaryBounds.Y = ((this.borderStyle != BorderType.Bounds && !this.drawControlFrame) ? 0 : 1);
 				this.ResetHeight();
 			}
 			if (this.control != null)
@@ -513,8 +513,8 @@ namespace Kingdee.BOS.WinForm.Ctrl
 			if (this.control2 != null)
 			{
 				int width = this.control2.Width;
-				this.control2.Bounds = bounds2;
-				if (this.control2.Height != bounds2.Height)
+				this.control2.Bounds = secondaryBounds;
+				if (this.control2.Height != secondaryBounds.Height)
 				{
 					this.control2.Top = (base.Height - this.control2.Height) / 2;
 				}
@@ -582,17 +582,17 @@ namespace Kingdee.BOS.WinForm.Ctrl
 				if (this.control != null && this.control2 != null)
 				{
 					Rectangle bounds = this.control.Bounds;
-					Rectangle bounds2 = this.control2.Bounds;
+					Rectangle secondaryArea = this.control2.Bounds;
 					// The gap between the two controls is filled with the first child's
 					// background, so the pair looks like one framed box.
-					Rectangle rect = new Rectangle(bounds.Right, bounds.Top, bounds2.Left - bounds.Right, bounds.Bottom - bounds.Top);
-					SolidBrush solidBrush2 = new SolidBrush((this.Controls.Count == 0) ? Color.White : this.Controls[0].BackColor);
-					graphics.FillRectangle(solidBrush2, rect);
-					solidBrush2.Dispose();
+					Rectangle rect = new Rectangle(bounds.Right, bounds.Top, secondaryArea.Left - bounds.Right, bounds.Bottom - bounds.Top);
+					SolidBrush controlBackBrush = new SolidBrush((this.Controls.Count == 0) ? Color.White : this.Controls[0].BackColor);
+					graphics.FillRectangle(controlBackBrush, rect);
+					controlBackBrush.Dispose();
 					bounds.Inflate(1, 1);
-					bounds2.Inflate(1, 1);
+					secondaryArea.Inflate(1, 1);
 					bounds.Height--;
-					bounds2.Height--;
+					secondaryArea.Height--;
 					graphics.DrawLine(this.linePen, bounds.Left, bounds.Y, bounds.Right, bounds.Y);
 					graphics.DrawLine(this.linePen, bounds.Left, bounds.Bottom, bounds.Right, bounds.Bottom);
 					graphics.DrawLine(this.linePen, bounds.Left, bounds.Y, bounds.Left, bounds.Bottom);
@@ -601,23 +601,23 @@ namespace Kingdee.BOS.WinForm.Ctrl
 					// pixels top and bottom.
 					graphics.DrawLine(pen, bounds.Right, bounds.Top + 3, bounds.Right, bounds.Bottom - 3);
 					pen.Dispose();
-					graphics.DrawLine(this.linePen, bounds2.Left - 1, bounds2.Y, bounds2.Right, bounds2.Y);
-					graphics.DrawLine(this.linePen, bounds2.Right, bounds2.Y, bounds2.Right, bounds2.Bottom);
-					graphics.DrawLine(this.linePen, bounds2.Right, bounds2.Bottom, bounds2.Left - 1, bounds2.Bottom);
+					graphics.DrawLine(this.linePen, secondaryArea.Left - 1, secondaryArea.Y, secondaryArea.Right, secondaryArea.Y);
+					graphics.DrawLine(this.linePen, secondaryArea.Right, secondaryArea.Y, secondaryArea.Right, secondaryArea.Bottom);
+					graphics.DrawLine(this.linePen, secondaryArea.Right, secondaryArea.Bottom, secondaryArea.Left - 1, secondaryArea.Bottom);
 				}
 				else if (this.control != null)
 				{
-					Rectangle rectangle2 = this.control.Bounds;
-					rectangle2.Inflate(1, 1);
-					rectangle2.Height--;
-					graphics.DrawRectangle(this.linePen, rectangle2);
+					Rectangle controlFrame = this.control.Bounds;
+					controlFrame.Inflate(1, 1);
+					controlFrame.Height--;
+					graphics.DrawRectangle(this.linePen, controlFrame);
 				}
 				else if (this.control2 != null)
 				{
-					Rectangle rectangle3 = this.control2.Bounds;
-					rectangle3.Inflate(1, 1);
-					rectangle3.Height--;
-					graphics.DrawRectangle(this.linePen, rectangle3);
+					Rectangle secondaryFrame = this.control2.Bounds;
+					secondaryFrame.Inflate(1, 1);
+					secondaryFrame.Height--;
+					graphics.DrawRectangle(this.linePen, secondaryFrame);
 				}
 			}
 			solidBrush.Dispose();
@@ -749,8 +749,8 @@ namespace Kingdee.BOS.WinForm.Ctrl
 				// removed again on mouse leave.
 				if (KDItemContainer.tipWindow.Parent != this.Parent)
 				{
-					Rectangle bounds2 = this.Bounds;
-					this.ShowHint(new Point(bounds2.Left + e.X, bounds2.Top + e.Y));
+					Rectangle containerBounds = this.Bounds;
+					this.ShowHint(new Point(containerBounds.Left + e.X, containerBounds.Top + e.Y));
 				}
 			}
 			this.Cursor = ((cursor != null) ? cursor : Cursors.Arrow);
