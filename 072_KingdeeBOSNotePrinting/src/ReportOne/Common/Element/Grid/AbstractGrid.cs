@@ -643,8 +643,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 		public virtual bool isPointInSubElement(IElement ele, Point ptAtPage)
 		{
 			Point point = new Point(ptAtPage.X, ptAtPage.Y);
-			Point point2 = ContainerUtil.getPointAtPage(this);
-			point.Offset(-point2.X, -point2.Y);
+			Point gridOrigin = ContainerUtil.getPointAtPage(this);
+			point.Offset(-gridOrigin.X, -gridOrigin.Y);
 			Rectangle subElementRectangle = this.getSubElementRectangle(ele);
 			int subElementRight = subElementRectangle.X + subElementRectangle.Width;
 			int subElementBottom = subElementRectangle.Y + subElementRectangle.Height;
@@ -673,12 +673,12 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 		public virtual bool mouseMoved(MouseEventArgs evt, Point ptAtPage)
 		{
 			Point point = ContainerUtil.getPointAtPage(this);
-			Point point2 = ptAtPage;
-			point2.Offset(-point.X, -point.Y);
-			bool flag = this.isNearEnough(point2.X, 0);
+			Point gridPoint = ptAtPage;
+			gridPoint.Offset(-point.X, -point.Y);
+			bool flag = this.isNearEnough(gridPoint.X, 0);
 			if (flag)
 			{
-				int indexOfRowByPoint = this.getIndexOfRowByPoint(point2.Y);
+				int indexOfRowByPoint = this.getIndexOfRowByPoint(gridPoint.Y);
 				bool rowHit = indexOfRowByPoint >= 0;
 				if (rowHit)
 				{
@@ -688,10 +688,10 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 				}
 			}
 
-			flag = this.isNearEnough(point2.Y, 0);
+			flag = this.isNearEnough(gridPoint.Y, 0);
 			if (flag)
 			{
-				int indexOfColumnByPoint = this.getIndexOfColumnByPoint(point2.X);
+				int indexOfColumnByPoint = this.getIndexOfColumnByPoint(gridPoint.X);
 				bool columnHit = indexOfColumnByPoint >= 0;
 				if (columnHit)
 				{
@@ -704,7 +704,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 			bool ctrlDown = (Control.ModifierKeys & Keys.Control) != Keys.None;
 			// Column lines are only looked for while the pointer is vertically inside the grid,
 			// limited by both the content height and the element height.
-			flag = (point2.Y < Math.Min(this.getOffsetY() + this.getFeatHeight(), this.getHeight()) && point2.Y > 0);
+			flag = (gridPoint.Y < Math.Min(this.getOffsetY() + this.getFeatHeight(), this.getHeight()) && gridPoint.Y > 0);
 			if (flag)
 			{
 				int columnLineX = this.getOffsetX();
@@ -720,7 +720,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 				for (int i = 0; i < columnLines; i++)
 				{
 					columnLineX += this.getColumn(i).getFeatWidth();
-					bool nearColumnLine = this.isNearEnough(point2.X, columnLineX);
+					bool nearColumnLine = this.isNearEnough(gridPoint.X, columnLineX);
 					if (nearColumnLine)
 					{
 						this._gridMouseOperateState.setOperate(OperateColumnLine);
@@ -732,7 +732,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 				}
 			}
 
-			flag = (point2.X < Math.Min(this.getOffsetX() + this.getFeatWidth(), this.getWidth()) && point2.X > 0);
+			flag = (gridPoint.X < Math.Min(this.getOffsetX() + this.getFeatWidth(), this.getWidth()) && gridPoint.X > 0);
 			if (flag)
 			{
 				int rowLineY = this.getOffsetY();
@@ -748,7 +748,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 				for (int j = 0; j < rowLines; j++)
 				{
 					rowLineY += this.getRow(j).getFeatHeight();
-					bool nearRowLine = this.isNearEnough(point2.Y, rowLineY);
+					bool nearRowLine = this.isNearEnough(gridPoint.Y, rowLineY);
 					if (nearRowLine)
 					{
 						this._gridMouseOperateState.setOperate(OperateRowLine);
@@ -849,8 +849,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 					}
 					else
 					{
-						AbstractColumn column2 = this.getColumn(num - 1);
-						int prevColumnWidth = ReportOne.Common.Utils.Util.lom2Pixel(column2.getWidthLom());
+						AbstractColumn prevColumn = this.getColumn(num - 1);
+						int prevColumnWidth = ReportOne.Common.Utils.Util.lom2Pixel(prevColumn.getWidthLom());
 						bool prevWidthPositive = prevColumnWidth > 0;
 						if (prevWidthPositive)
 						{
@@ -893,8 +893,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 					}
 					else
 					{
-						AbstractRow row2 = this.getRow(num - 1);
-						int prevRowHeight = ReportOne.Common.Utils.Util.lom2Pixel(row2.getHeightLom()) - 1;
+						AbstractRow prevRow = this.getRow(num - 1);
+						int prevRowHeight = ReportOne.Common.Utils.Util.lom2Pixel(prevRow.getHeightLom()) - 1;
 						bool prevHeightPositive = prevRowHeight > 0;
 						if (prevHeightPositive)
 						{
@@ -979,22 +979,22 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 					if (growDown)
 					{
 						int farEdgeYLom = this.getYLom() + this.getHeightLom() + ReportOne.Common.Utils.Util.pixel2Lom(result.Y);
-						ElementPath parent2 = this.getParent();
-						IElement ele2 = (IElement) parent2.getLastPathComponent();
+						ElementPath verticalParent = this.getParent();
+						IElement verticalParentEle = (IElement) verticalParent.getLastPathComponent();
 						int maxHeightLom = -1;
-						flag = (ele2 is IReportObject);
+						flag = (verticalParentEle is IReportObject);
 						if (flag)
 						{
-							maxHeightLom = ((IReportObject) ele2).getHeightLom();
+							maxHeightLom = ((IReportObject) verticalParentEle).getHeightLom();
 						}
 						else
 						{
-							IReportObject reportObject2 = (IReportObject) parent2.getRootPathComponent();
-							flag = (reportObject2 is ICompositeContainer);
+							IReportObject verticalRoot = (IReportObject) verticalParent.getRootPathComponent();
+							flag = (verticalRoot is ICompositeContainer);
 							if (flag)
 							{
-								maxHeightLom = ((ICompositeContainer) reportObject2).getSubContainerInsetsHeightLom(
-									(IContainer) ele2);
+								maxHeightLom = ((ICompositeContainer) verticalRoot).getSubContainerInsetsHeightLom(
+									(IContainer) verticalParentEle);
 							}
 						}
 
@@ -1006,8 +1006,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 					}
 					else
 					{
-						int childrenMinRemain2 = this.getRowChildrenMinRemain(num - 1);
-						int minRemainHeight = ReportOne.Common.Utils.Util.lom2Pixel(childrenMinRemain2);
+						int rowMinRemain = this.getRowChildrenMinRemain(num - 1);
+						int minRemainHeight = ReportOne.Common.Utils.Util.lom2Pixel(rowMinRemain);
 						bool belowMinHeight = -result.Y > minRemainHeight;
 						if (belowMinHeight)
 						{
@@ -1107,17 +1107,17 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 					if (keepSize)
 					{
 						AbstractColumn column = this.getColumn(targetLineIdx - 1);
-						AbstractColumn column2 = this.getColumn(targetLineIdx);
+						AbstractColumn columnAfterLine = this.getColumn(targetLineIdx);
 						int deltaLom = ReportOne.Common.Utils.Util.pixel2Lom(delta.X);
 						column.setWidthLom(column.getWidthLom() + deltaLom);
-						column2.setWidthLom(column2.getWidthLom() - deltaLom);
+						columnAfterLine.setWidthLom(columnAfterLine.getWidthLom() - deltaLom);
 					}
 					else
 					{
 						// In free mode only the column before the line changes, so the grid width
 						// changes by the delta.
-						AbstractColumn column3 = this.getColumn(targetLineIdx - 1);
-						column3.setWidthLom(column3.getWidthLom() + ReportOne.Common.Utils.Util.pixel2Lom(delta.X));
+						AbstractColumn columnBeforeLine = this.getColumn(targetLineIdx - 1);
+						columnBeforeLine.setWidthLom(columnBeforeLine.getWidthLom() + ReportOne.Common.Utils.Util.pixel2Lom(delta.X));
 					}
 				}
 				else
@@ -1128,15 +1128,15 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 						if (keepSize)
 						{
 							AbstractRow row = this.getRow(targetLineIdx - 1);
-							AbstractRow row2 = this.getRow(targetLineIdx);
+							AbstractRow rowAfterLine = this.getRow(targetLineIdx);
 							int deltaLom = ReportOne.Common.Utils.Util.pixel2Lom(delta.Y);
 							row.setHeightLom(row.getHeightLom() + deltaLom);
-							row2.setHeightLom(row2.getHeightLom() - deltaLom);
+							rowAfterLine.setHeightLom(rowAfterLine.getHeightLom() - deltaLom);
 						}
 						else
 						{
-							AbstractRow row3 = this.getRow(targetLineIdx - 1);
-							row3.setHeightLom(row3.getHeightLom() + ReportOne.Common.Utils.Util.pixel2Lom(delta.Y));
+							AbstractRow rowBeforeLine = this.getRow(targetLineIdx - 1);
+							rowBeforeLine.setHeightLom(rowBeforeLine.getHeightLom() + ReportOne.Common.Utils.Util.pixel2Lom(delta.Y));
 						}
 					}
 				}
@@ -1219,16 +1219,16 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 			{
 				ArrayList arrayList = new ArrayList();
 				object lastPathComponent = current.getLastPathComponent();
-				object lastPathComponent2 = epSelecting.getLastPathComponent();
-				bool sameKind = lastPathComponent is AbstractCell && lastPathComponent2 is AbstractCell;
+				object selectingEnd = epSelecting.getLastPathComponent();
+				bool sameKind = lastPathComponent is AbstractCell && selectingEnd is AbstractCell;
 				if (sameKind)
 				{
 					Point indexOfCell = this.getIndexOfCell((AbstractCell) lastPathComponent);
-					Point indexOfCell2 = this.getIndexOfCell((AbstractCell) lastPathComponent2);
+					Point endCell = this.getIndexOfCell((AbstractCell) selectingEnd);
 					int num = indexOfCell.X;
 					int startColumn = indexOfCell.Y;
-					int endRow = indexOfCell2.X;
-					int endColumn = indexOfCell2.Y;
+					int endRow = endCell.X;
+					int endColumn = endCell.Y;
 					int i = num;
 					while (num > endRow ? i >= endRow : i <= endRow)
 					{
@@ -1250,30 +1250,30 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 				}
 				else
 				{
-					sameKind = (lastPathComponent is AbstractRow && lastPathComponent2 is AbstractRow);
+					sameKind = (lastPathComponent is AbstractRow && selectingEnd is AbstractRow);
 					if (sameKind)
 					{
 						int indexOfRow = this.getIndexOfRow((AbstractRow) lastPathComponent);
-						int indexOfRow2 = this.getIndexOfRow((AbstractRow) lastPathComponent2);
+						int endRowIndex = this.getIndexOfRow((AbstractRow) selectingEnd);
 						int i = indexOfRow;
-						while (indexOfRow > indexOfRow2 ? i >= indexOfRow2 : i <= indexOfRow2)
+						while (indexOfRow > endRowIndex ? i >= endRowIndex : i <= endRowIndex)
 						{
 							arrayList.Add(this.makeElementPath(this.getRow(i)));
-							i += ((indexOfRow > indexOfRow2) ? -1 : 1);
+							i += ((indexOfRow > endRowIndex) ? -1 : 1);
 						}
 					}
 					else
 					{
-						sameKind = (lastPathComponent is AbstractColumn && lastPathComponent2 is AbstractColumn);
+						sameKind = (lastPathComponent is AbstractColumn && selectingEnd is AbstractColumn);
 						if (sameKind)
 						{
 							int indexOfColumn = this.getIndexOfColumn((AbstractColumn) lastPathComponent);
-							int indexOfColumn2 = this.getIndexOfColumn((AbstractColumn) lastPathComponent2);
-							int j2 = indexOfColumn;
-							while (indexOfColumn > indexOfColumn2 ? j2 >= indexOfColumn2 : j2 <= indexOfColumn2)
+							int endColumnIndex = this.getIndexOfColumn((AbstractColumn) selectingEnd);
+							int columnIndex = indexOfColumn;
+							while (indexOfColumn > endColumnIndex ? columnIndex >= endColumnIndex : columnIndex <= endColumnIndex)
 							{
-								arrayList.Add(this.makeElementPath(this.getColumn(j2)));
-								j2 += ((indexOfColumn > indexOfColumn2) ? -1 : 1);
+								arrayList.Add(this.makeElementPath(this.getColumn(columnIndex)));
+								columnIndex += ((indexOfColumn > endColumnIndex) ? -1 : 1);
 							}
 						}
 					}
@@ -1448,12 +1448,12 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 					if (cellShown)
 					{
 						sb = new StringBuilder(string.Format(ResManager.LoadKDString("第{0}单元", "002024030023868", SubSystemType.ReportTool, new object[0]), j + 1));
-						Node node2 = treeUpdater.CreateNode(cell, sb.ToString());
-						node.Nodes.Add(node2);
+						Node cellNode = treeUpdater.CreateNode(cell, sb.ToString());
+						node.Nodes.Add(cellNode);
 						bool cellIsContainer = cell is IContainer;
 						if (cellIsContainer)
 						{
-							treeUpdater.UpdateContainer(node2, (IContainer) cell);
+							treeUpdater.UpdateContainer(cellNode, (IContainer) cell);
 						}
 					}
 
