@@ -506,8 +506,8 @@ runtimeInfo.EndRuntDesignRow(row, runRowId);
 		DataGridRuntimeInfo runtimeInfo = CreateDataGridRuntimeInfo(outputGrid);
 		PWDataGrid.AuxExecuteDetail auxParam = new PWDataGrid.AuxExecuteDetail();
 		int level = 0;
-		int i2 = 0;
-		int rowsCount2 = outputGrid.getRowsCount();
+		int rowPosition = 0;
+		int designRowsCount = outputGrid.getRowsCount();
 		bool pagination = false;
 		int paginationLevel = -1;
 		// A tail group row that did not fit on the previous page makes this page run again, and
@@ -528,10 +528,10 @@ runtimeInfo.EndRuntDesignRow(row, runRowId);
 			getGridExecuteContext().getStatSet().MarkDataEndTotal();
 		}
 		bool statCondition = true;
-		while (i2 < rowsCount2)
+		while (rowPosition < designRowsCount)
 		{
 			var i = 0;
-			AbstractPWDataGridRow curRow = outputGrid.getRow(i2);
+			AbstractPWDataGridRow curRow = outputGrid.getRow(rowPosition);
 			level = curRow.getGroupLevel();
 
 			if (curRow is PWGroupRow)
@@ -547,11 +547,11 @@ runtimeInfo.EndRuntDesignRow(row, runRowId);
 					outputGrid.NewPage = true;
 				}
 
-				if (!curRow.isOutputOnce() && i2 == getFirstRowOfGroupLevel(level))
+				if (!curRow.isOutputOnce() && rowPosition == getFirstRowOfGroupLevel(level))
 				{
 					getGridExecuteContext().getGroupPageNumberManager().registGroupStart(level, outputGrid.GetOwnerOutputPage().PageIndex);
 				}
-				bool beforeDetail = i2 < detailRowCursor;
+				bool beforeDetail = rowPosition < detailRowCursor;
 				bool isUnprintableGroupRow = false;
 				isUnprintableGroupRow = !curRow.IsPrintable;
 				bool isGroupEnd = false;
@@ -614,7 +614,7 @@ runtimeInfo.EndRuntDesignRow(row, runRowId);
 					int heightOfForwardRow = 0;
 					if (!isUnprintableGroupRow)
 					{
-						for (i = outputGrid.getRowsCount() - 1; i > i2; i--)
+						for (i = outputGrid.getRowsCount() - 1; i > rowPosition; i--)
 						{
 							AbstractPWDataGridRow row = outputGrid.getRow(i);
 							if (row is PWGroupRow && row.IsPrintable && isGroupRowAppearEveryPage(helper, (PWGroupRow)row))
@@ -624,7 +624,7 @@ runtimeInfo.EndRuntDesignRow(row, runRowId);
 						}
 						// An open forward row further down still needs its space kept when placing
 						// tail group rows after the details.
-						if (curRow != forwardRow && forwardRow != null && forwardRow.IsPrintable && i2 > detailRowCursor && i2 < getIndexOfRow(forwardRow) && !isLevelGroupEnd(forwardRow.getGroupLevel(), helper, getGridExecuteContext().getGroupRuntimeValue(), false))
+						if (curRow != forwardRow && forwardRow != null && forwardRow.IsPrintable && rowPosition > detailRowCursor && rowPosition < getIndexOfRow(forwardRow) && !isLevelGroupEnd(forwardRow.getGroupLevel(), helper, getGridExecuteContext().getGroupRuntimeValue(), false))
 						{
 							heightOfForwardRow = forwardRow.getHeight();
 						}
@@ -647,21 +647,21 @@ runtimeInfo.EndRuntDesignRow(row, runRowId);
 						{
 							isForce = true;
 						}
-						for (i = i2; i < rowsCount2; i++)
+						for (i = rowPosition; i < designRowsCount; i++)
 						{
-							AbstractPWDataGridRow row2 = outputGrid.getRow(i);
+							AbstractPWDataGridRow laterRow = outputGrid.getRow(i);
 							if (isForce)
 							{
-								outputGrid.hideRow(row2);
+								outputGrid.hideRow(laterRow);
 							}
-							else if (row2 is PWGroupRow && row2.IsPrintable && isGroupRowAppearEveryPage(helper, (PWGroupRow)row2))
+							else if (laterRow is PWGroupRow && laterRow.IsPrintable && isGroupRowAppearEveryPage(helper, (PWGroupRow)laterRow))
 							{
-								AbstractPWDataGridRow outputRow = executeRow(helper, this, outputGrid, row2, false, isGrow: false, maxHeightToAdjust: row2.getHeight(), beforeDetail, runtimeInfo);
-								outputGrid.outputRow(outputRow, false, tempOutput, runtimeInfo, row2);
+								AbstractPWDataGridRow outputRow = executeRow(helper, this, outputGrid, laterRow, false, isGrow: false, maxHeightToAdjust: laterRow.getHeight(), beforeDetail, runtimeInfo);
+								outputGrid.outputRow(outputRow, false, tempOutput, runtimeInfo, laterRow);
 							}
 							else
 							{
-								outputGrid.hideRow(row2);
+								outputGrid.hideRow(laterRow);
 							}
 						}
 						outputGrid.hideRow(curRow);
@@ -747,7 +747,7 @@ runtimeInfo.EndRuntDesignRow(row, runRowId);
 				}
 				try
 				{
-					fillStat(i2, rowsCount2, outputGrid, level, pagination, helper);
+					fillStat(rowPosition, designRowsCount, outputGrid, level, pagination, helper);
 				}
 				catch (Exception ex)
 				{
@@ -835,7 +835,7 @@ runtimeInfo.EndRuntDesignRow(row, runRowId);
 						}
 					}
 				}
-				if (i2 == rowsCount2 - 1)
+				if (rowPosition == designRowsCount - 1)
 				{
 					if (!helper.DataHelper.IsEOF(getDatasource()))
 					{
@@ -852,28 +852,28 @@ runtimeInfo.EndRuntDesignRow(row, runRowId);
 			// page then outputs it.
 			if (getGridExecuteContext().isNotEnoughOutputTailGroupRow())
 			{
-				i2++;
+				rowPosition++;
 				continue;
 			}
 			if (paginationLevel >= 0)
 			{
-				if (level == levelOfGroupEnd && i2 == outputGrid.getLastRowOfGroupLevel(level))
+				if (level == levelOfGroupEnd && rowPosition == outputGrid.getLastRowOfGroupLevel(level))
 				{
 					backToGroupStart(level);
 					tempOutput.accept(level);
 					clearPagination = false;
 					runtimeInfo.BackwardOcupyDetail = false;
 				}
-				i2++;
+				rowPosition++;
 				continue;
 			}
 			if (levelOfGroupEnd == 0)
 			{
-				i2++;
+				rowPosition++;
 			}
 			else if (level >= levelOfGroupEnd)
 			{
-				if (level == levelOfGroupEnd && i2 == outputGrid.getLastRowOfGroupLevel(level))
+				if (level == levelOfGroupEnd && rowPosition == outputGrid.getLastRowOfGroupLevel(level))
 				{
 					// A group that breaks onto a new page stops the page after its footer.
 					// Otherwise, when the footer is done, the cursor loops back to the group's
@@ -885,16 +885,16 @@ runtimeInfo.EndRuntDesignRow(row, runRowId);
 						backToGroupStart(level);
 						tempOutput.accept(level);
 						runtimeInfo.BackwardOcupyDetail = false;
-						i2++;
+						rowPosition++;
 					}
 					else if (curRow.GetContext().GetRemain())
 					{
-						i2++;
+						rowPosition++;
 						getGridExecuteContext().setNotEnoughOutputTailGroupRow(true);
 					}
 					else
 					{
-						i2 = backToGroupStart(level);
+						rowPosition = backToGroupStart(level);
 						tempOutput.accept(level);
 						runtimeInfo.BackwardOcupyDetail = false;
 						copyGroupMergeBlocks(outputGrid, level);
@@ -902,12 +902,12 @@ runtimeInfo.EndRuntDesignRow(row, runRowId);
 				}
 				else
 				{
-					i2++;
+					rowPosition++;
 				}
 			}
 			else
 			{
-				i2++;
+				rowPosition++;
 			}
 		}
 
@@ -1049,8 +1049,8 @@ runtimeInfo.EndRuntDesignRow(row, runRowId);
 					// lets the token start at position 0.
 					if (outputText.IndexOf("&[pageTotal]",StringComparison.InvariantCultureIgnoreCase) >= 0 && outputText.EndsWith("]") && outputText.Substring(0, 2) == "&[")
 					{
-						string outputText2 = outputText.Replace("pageTotal", waitingKey);
-						abstractPWDataGridRow.getCell(j).setOutputText(outputText2);
+						string pageTotalText = outputText.Replace("pageTotal", waitingKey);
+						abstractPWDataGridRow.getCell(j).setOutputText(pageTotalText);
 					}
 				}
 			}
@@ -1164,8 +1164,8 @@ runtimeInfo.EndRuntDesignRow(row, runRowId);
 					int topOffset = mergeBlock.getTop() - firstRowOfGroupLevel;
 					int copiedTop = count + topOffset;
 					int copiedBottom = copiedTop + (mergeBlock.getBottom() - mergeBlock.getTop());
-					MergeBlock mergeBlock2 = MergeBlock.create(mergeBlock.getLeft(), mergeBlock.getRight(), copiedTop, copiedBottom);
-					outputGrid.getMergeBlocks().Add(mergeBlock2);
+					MergeBlock copiedBlock = MergeBlock.create(mergeBlock.getLeft(), mergeBlock.getRight(), copiedTop, copiedBottom);
+					outputGrid.getMergeBlocks().Add(copiedBlock);
 				}
 			}
 		}
@@ -1193,9 +1193,9 @@ runtimeInfo.EndRuntDesignRow(row, runRowId);
 	private Tuple<MergeBlock, Tuple<bool, Size>> getMergeInfos(int rowIdx, int colIdx, bool isGrow)
 	{
 		bool anyRowGrows = false;
-		foreach (MergeBlock mergeBlock2 in getMergeBlocks())
+		foreach (MergeBlock candidateBlock in getMergeBlocks())
 		{
-			MergeBlock mergeBlock = mergeBlock2;
+			MergeBlock mergeBlock = candidateBlock;
 			if (mergeBlock.getLeft() == colIdx && mergeBlock.getTop() == rowIdx)
 			{
 				if (isGrow && mergeBlock.getBottom() > rowIdx)
@@ -1308,8 +1308,8 @@ return result;
 					repeatedRowsHeight += row.getHeight();
 				}
 			}
-			ExecuteContext gridExecuteContext2 = grid.GetContext();
-			int b = gridExecuteContext2.isAdjustHeight() ? gridExecuteContext2.getMaxHeightToAdjust() : gridExecuteContext2.getContainerHeight();
+			ExecuteContext designGridContext = grid.GetContext();
+			int b = designGridContext.isAdjustHeight() ? designGridContext.getMaxHeightToAdjust() : designGridContext.getContainerHeight();
 			// The space left for details is the container (or adjust) height minus the Y already
 			// used minus the repeated group rows. Example: 1000 - 600 - 50 = 350.
 			detailSpace = b - auxParam.getAddedY() - repeatedRowsHeight;
@@ -1357,10 +1357,10 @@ return result;
 				else
 				{
 					int lastPaginationPos = GetOutputGridPaginationPos(outputGrid);
-					int curPaginationPos2 = helper.DataHelper.GetCurrentPositon(outputGrid.getDatasource());
+					int cursorPosition = helper.DataHelper.GetCurrentPositon(outputGrid.getDatasource());
 					// The cursor has moved past the record that caused the break, so the
 					// forced-output flag no longer applies.
-					if (lastPaginationPos != curPaginationPos2)
+					if (lastPaginationPos != cursorPosition)
 					{
 						SetOutputGridPaginationFlag(outputGrid, false);
 					}
@@ -1373,8 +1373,8 @@ return result;
                     //分录没输出过行，必须要保证输出一行
                     if (outputGrid._outputRows.DetailRowCount == 0 && showDetailRowType == 1)
 					{
-						curPaginationPos2 = curPaginationPos2 == -1 ? 0 : curPaginationPos2;
-						SetOutputGridPaginationPos(outputGrid, curPaginationPos2);
+						cursorPosition = cursorPosition == -1 ? 0 : cursorPosition;
+						SetOutputGridPaginationPos(outputGrid, cursorPosition);
 					}
                     abstractPWDataGridRow = executeRow(helper, grid, outputGrid, detailRow, isBlankRow: flag, isGrow: rowsRun > 0, maxHeightToAdjust: heightLeft, isBeforeDetail: false, runtimeInfo);
 					rowHeight = abstractPWDataGridRow.getHeight();
@@ -1462,15 +1462,15 @@ return result;
 			   }
 				if (!isAutoAdjustRows || !allCellsEmpty)
 				{
-					PWDetailRow detailRow2 = (PWDetailRow)abstractPWDataGridRow;
-					var lastPaginationPos2 = GetOutputGridPaginationPos(outputGrid);
-					var curPaginationPos4 = helper.DataHelper.GetCurrentPositon(outputGrid.getDatasource());
+					PWDetailRow outputDetailRow = (PWDetailRow)abstractPWDataGridRow;
+					var lastBreakPos = GetOutputGridPaginationPos(outputGrid);
+					var currentRecordPos = helper.DataHelper.GetCurrentPositon(outputGrid.getDatasource());
 					var paginationFlag = GetOutputGridPaginationFlag(outputGrid);
 					// Whole-row page break: when the row overflows, or a child simple grid breaks
 					// onto a new page, and this record has not already been forced, the row is
 					// dropped rather than split. The group row-number counter is then rolled back,
 					// so the record is numbered once when it is output again.
-					if (detailRow2.WholeRowFormFeedWhilePagination && lastPaginationPos2 == curPaginationPos4 && !paginationFlag && (abstractPWDataGridRow.isRemainContent() || outputGrid.GetContext().isSimleDataGridPaginating()))
+					if (outputDetailRow.WholeRowFormFeedWhilePagination && lastBreakPos == currentRecordPos && !paginationFlag && (abstractPWDataGridRow.isRemainContent() || outputGrid.GetContext().isSimleDataGridPaginating()))
 					{
 						rowKept = false;
                         bool hideCurrRow = false;
@@ -1479,7 +1479,7 @@ return result;
                             outputGrid.hideRow(detailRow);
 							hideCurrRow = true;
                         }
-                        if ((hideCurrRow || null != abstractPWDataGridRow && abstractPWDataGridRow.isRemainContent()) && detailRow2.WholeRowFormFeedWhilePagination)
+                        if ((hideCurrRow || null != abstractPWDataGridRow && abstractPWDataGridRow.isRemainContent()) && outputDetailRow.WholeRowFormFeedWhilePagination)
 					    {
                             RollbackGroupNumberRowNum(abstractPWDataGridRow, detailRow, gridExecuteContext);
 					    }
@@ -1902,10 +1902,10 @@ private static AbstractPWDataGridRow executeRowInner(IWidgetExecuteHelper helper
 			// row that owns it, so merged content is laid out once.
 			if (pWDataGridCell.getReferCell() != null)
 			{
-				int row2 = pWDataGridCell.getReferCell().getRow();
+				int referRow = pWDataGridCell.getReferCell().getRow();
 				int col = pWDataGridCell.getReferCell().getCol();
-				pWDataGridCell = outputGrid.getRow(row2).getCell(col);
-				num = row2;
+				pWDataGridCell = outputGrid.getRow(referRow).getCell(col);
+				num = referRow;
 				((CellExecuteContext)pWDataGridCell.GetContext()).setOutputedWhenAdjustHeight(false);
 			}
 			bool isAdjustHeight = false;
@@ -1985,10 +1985,10 @@ private static AbstractPWDataGridRow executeRowInner(IWidgetExecuteHelper helper
 			else  cellExecuteContext.SetWholeRowFormFeedWhilePagination(false);
 			cellExecuteContext.NeedRollBackWhileOutputtingRowNumber = grid.LastSimpleDataGridPagin;
 
-			PWDataGridCell pWDataGridCell2 = new PWDataGridCell();
+			PWDataGridCell executedCell = new PWDataGridCell();
 			try
 			{
-				pWDataGridCell2 =(PWDataGridCell)pWDataGridCell.Execute(helper);
+				executedCell =(PWDataGridCell)pWDataGridCell.Execute(helper);
 			}
 			catch (Exception ex)
 			{
@@ -1998,47 +1998,47 @@ private static AbstractPWDataGridRow executeRowInner(IWidgetExecuteHelper helper
 			//两个列存在同一个行标志的情况,同一输出行中的子元素不同输出无法更改其他行的标识
 			if (row is PWDetailRow && helper.DataHelper.GetStay(outputGrid.getDatasource()))
 			{
-				if ((pWDataGridCell2.getOutputText() != null) && (!string.IsNullOrEmpty(pWDataGridCell2.getOutputText())))
+				if ((executedCell.getOutputText() != null) && (!string.IsNullOrEmpty(executedCell.getOutputText())))
 				{
-					pWDataGridCell2.setOutputText("");
+					executedCell.setOutputText("");
 				}
 			}
 
 			if (abstractPWDataGridRow.IsBlankRow)
 			{
-				if (!pWDataGridCell2.IsNullOutPut())
+				if (!executedCell.IsNullOutPut())
 				{
 					abstractPWDataGridRow.IsBlankRow = false;
 				}
 			}
-			abstractPWDataGridRow.addCell(pWDataGridCell2);
+			abstractPWDataGridRow.addCell(executedCell);
 			if (row.isAdjustHeight())
 			{
 				// The cell signals that the row cannot fit. The cells before it keep their text
 				// for the next page, and the row takes up the height that is left.
-				if (pWDataGridCell2.getOutputText() == "ThrowAway")
+				if (executedCell.getOutputText() == "ThrowAway")
 				{
 					isMergeThrowAway = true;
 					colIdxWhenThrowAway = l;
 					break;
 				}
-				MergeOutputDataGridCell mergeOutputDataGridCell = pWDataGridCell2 as MergeOutputDataGridCell;
+				MergeOutputDataGridCell mergeOutputDataGridCell = executedCell as MergeOutputDataGridCell;
 				if (mergeOutputDataGridCell != null)
 				{
 					mergeOutputDataGridCell.LinkDesignMergeBlock = mergeBlock;
 					abstractPWDataGridRow.IsPaginationByMergeBlock |= mergeOutputDataGridCell.IsNeedPagination;
 				}
-				if (mergeOutputDataGridCell == null && isAdjustHeightWhenOutputted < pWDataGridCell2.Rectangle.Height)
+				if (mergeOutputDataGridCell == null && isAdjustHeightWhenOutputted < executedCell.Rectangle.Height)
 				{
-					isAdjustHeightWhenOutputted = pWDataGridCell2.Rectangle.Height;
+					isAdjustHeightWhenOutputted = executedCell.Rectangle.Height;
 				}
-				if (mergeOutputDataGridCell != null && runtimeInfo.CheckMereBlock != null && (pWDataGridCell.isRemainContent() || pWDataGridCell2.isRemainContent()) && runtimeInfo.CheckMereBlock())
+				if (mergeOutputDataGridCell != null && runtimeInfo.CheckMereBlock != null && (pWDataGridCell.isRemainContent() || executedCell.isRemainContent()) && runtimeInfo.CheckMereBlock())
                 {
 					abstractPWDataGridRow.setRemainContent(true);
 					cellExecuteContext.setChildrenPaginating(true);
-					isAdjustHeightWhenOutputted = Math.Max(pWDataGridCell2.Rectangle.Height, isAdjustHeightWhenOutputted);
+					isAdjustHeightWhenOutputted = Math.Max(executedCell.Rectangle.Height, isAdjustHeightWhenOutputted);
 				}
-				else if (mergeOutputDataGridCell == null && (pWDataGridCell.isRemainContent() || pWDataGridCell2.isRemainContent()))
+				else if (mergeOutputDataGridCell == null && (pWDataGridCell.isRemainContent() || executedCell.isRemainContent()))
                 {
 					abstractPWDataGridRow.setRemainContent(true);
 					cellExecuteContext.setChildrenPaginating(true);
@@ -2081,8 +2081,8 @@ private static AbstractPWDataGridRow executeRowInner(IWidgetExecuteHelper helper
 					if (cellParam.CellIndex < colIdxWhenThrowAway)
 					{
 						string outputText = cellParam.OutputCell.getOutputText();
-						string outputText2 = cellParam.DesignCell.getOutputText();
-						cellParam.DesignCell.setOutputText(((outputText ?? "") + (outputText2 ?? "")));
+						string designText = cellParam.DesignCell.getOutputText();
+						cellParam.DesignCell.setOutputText(((outputText ?? "") + (designText ?? "")));
 						cellParam.DesignCell.setRemainContent(true);
 					}
 				});
@@ -2199,12 +2199,12 @@ private void ExcuteForwardRow(IWidgetExecuteHelper helper, PWDataGrid outputGrid
 						blockWidth += outputColumn.getWidth();
 					}
 				}
-				AbstractPWDataGridRow outputRow2 = getOutputRow(mergeBlock.getTop());
-				if (outputRow2 == null)
+				AbstractPWDataGridRow topOutputRow = getOutputRow(mergeBlock.getTop());
+				if (topOutputRow == null)
 				{
 					continue;
 				}
-				PWDataGridCell cell = outputRow2.getCell(mergeBlock.getLeft());
+				PWDataGridCell cell = topOutputRow.getCell(mergeBlock.getLeft());
 				if (cell != null)
 				{
 					Rectangle rectangle = cell.Rectangle;
