@@ -87,8 +87,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Loop
 		{
 			int width = outputArea.Rectangle.Width;
 			int height = outputArea.Rectangle.Height;
-			int width2 = outputArea.getLoopContainer().Rectangle.Width;
-			int height2 = outputArea.getLoopContainer().Rectangle.Height;
+			int copyWidth = outputArea.getLoopContainer().Rectangle.Width;
+			int copyHeight = outputArea.getLoopContainer().Rectangle.Height;
 			bool isAdjustHeight = outputArea.isAdjustHeight();
 			int heightLimit;
 			if (isAdjustHeight)
@@ -105,16 +105,16 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Loop
 			IDataHelper iDataHelper = this.GetDataHelper(helper, datasource);
 			int copyRow = 0;
 			int copyCol = 0;
-			int copyRight = width2;
-			int height3 = height2;
-			int filledBottom = height3;
+			int copyRight = copyWidth;
+			int rowBottom = copyHeight;
+			int filledBottom = rowBottom;
 			int rightmostEdge = copyRight;
 			bool loopOn = !iDataHelper.IsEOF(datasource);
 			bool isBlankRow = false;
 			bool dataDone = !loopOn;
 			while (loopOn)
 			{
-                this.executeContainer(helper, outputArea, isBlankRow, copyRow, copyCol, copyRight, height3, width2, height2);
+                this.executeContainer(helper, outputArea, isBlankRow, copyRow, copyCol, copyRight, rowBottom, copyWidth, copyHeight);
 			    bool recordFollows = iDataHelper.HasNext(datasource);
 				// With the blank-row strategy the loop is not ended by running out of data; the
 				// copies after the last record are drawn as blank rows until the area is full.
@@ -136,7 +136,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Loop
 				{
 					rightmostEdge = copyRight;
 				}
-				copyRight += width2;
+				copyRight += copyWidth;
 				copyCol++;
 				if (copyRight > width)
 				{
@@ -146,19 +146,19 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Loop
 					{
 						break;
 					}
-					height3 += height2;
+					rowBottom += copyHeight;
 					copyRow++;
 					// No room for another row. With adjust height, dataDone false means data remains
 					// and the cursor is saved so the next page continues; without it the rest is
 					// dropped and the output counts as finished.
-					if (height3 > heightLimit)
+					if (rowBottom > heightLimit)
 					{
                         dataDone=!isAdjustHeight;
 						break;
 					}
-					copyRight = width2;
+					copyRight = copyWidth;
 					copyCol = 0;
-					filledBottom = height3;
+					filledBottom = rowBottom;
 				}
 			}
 			if (dataDone)
@@ -188,8 +188,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Loop
 		{
 			int width = outputArea.Rectangle.Width;
 			int height = outputArea.Rectangle.Height;
-			int width2 = outputArea.getLoopContainer().Rectangle.Width;
-			int height2 = outputArea.getLoopContainer().Rectangle.Height;
+			int templateWidth = outputArea.getLoopContainer().Rectangle.Width;
+			int templateHeight = outputArea.getLoopContainer().Rectangle.Height;
 			bool isAdjustHeight = outputArea.isAdjustHeight();
 			int usableHeight;
 			if (isAdjustHeight)
@@ -204,13 +204,13 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Loop
 			IDataHelper iDataHelper = this.GetDataHelper(helper, datasource);
 			// Number of whole copies that fit in the usable height. A container height of zero
 			// would throw here.
-			int copiesPerColumn = usableHeight / height2;
+			int copiesPerColumn = usableHeight / templateHeight;
 			int rowsPerColumn;
 			int columnsFit;
 			int recordCount;
 			if (isAdjustHeight)
 			{
-				columnsFit = width / width2;
+				columnsFit = width / templateWidth;
 				recordCount = iDataHelper.GetRowsCount(datasource);
 				int cursorMemo = this.getMyContext().getDataCursorMemo();
 				int recordsLeft = recordCount - ((cursorMemo < 0) ? 0 : cursorMemo);
@@ -230,16 +230,16 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Loop
 			}
 			int rowInColumn = 0;
 			int columnIdx = 0;
-			int columnRight = width2;
-			int height3 = height2;
-			int lowestBottom = height3;
+			int columnRight = templateWidth;
+			int copyBottom = templateHeight;
+			int lowestBottom = copyBottom;
 			int widthReached = columnRight;
 			bool keepLooping = !iDataHelper.IsEOF(datasource);
 			bool isBlankRow = false;
 			bool allDataOutput = !keepLooping;
 			while (keepLooping)
 			{
-                this.executeContainer(helper, outputArea, isBlankRow, rowInColumn, columnIdx, columnRight, height3, width2, height2);
+                this.executeContainer(helper, outputArea, isBlankRow, rowInColumn, columnIdx, columnRight, copyBottom, templateWidth, templateHeight);
                 bool nextRecordExists = iDataHelper.HasNext(datasource);
 				if (outputArea.isBlankRowStrategy())
 				{
@@ -256,11 +256,11 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Loop
 				{
 					iDataHelper.Next(datasource);
 				}
-				if (lowestBottom < height3)
+				if (lowestBottom < copyBottom)
 				{
-					lowestBottom = height3;
+					lowestBottom = copyBottom;
 				}
-				height3 += height2;
+				copyBottom += templateHeight;
 				rowInColumn++;
 				if (rowInColumn >= rowsPerColumn)
 				{
@@ -268,14 +268,14 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Loop
 					{
 						break;
 					}
-					columnRight += width2;
+					columnRight += templateWidth;
 					columnIdx++;
 					if (columnRight > width)
 					{
                         allDataOutput=!isAdjustHeight;
 						break;
 					}
-					height3 = height2;
+					copyBottom = templateHeight;
 					rowInColumn = 0;
 					widthReached = columnRight;
 				}
