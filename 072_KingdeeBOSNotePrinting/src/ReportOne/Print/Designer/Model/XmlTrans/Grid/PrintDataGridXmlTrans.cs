@@ -45,11 +45,11 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Model.XmlTrans.Grid
             // be given its group while rows are loaded.
             GridXmlTransUtil.GroupsLoader loader = new GridXmlTransUtil.GroupsLoader();
             loader.loadGroups(node);
-            foreach (XmlElement element2 in node.ChildNodes)
+            foreach (XmlElement rowNode in node.ChildNodes)
             {
-                if (element2.Name == "TR")
+                if (rowNode.Name == "TR")
                 {
-                    this.loadRow(element2, grid, node, loader);
+                    this.loadRow(rowNode, grid, node, loader);
                 }
             }
             // Merges are applied last, once every row and cell already exists to be merged.
@@ -319,74 +319,74 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Model.XmlTrans.Grid
                     element.Attributes.Append(node);
                     if ((row as Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid.Biz.AbstractDetailRow).IsAutoAdjustRows)
                     {
-                        XmlAttribute attribute3 = xml.OwnerDocument.CreateAttribute("autoAdjustRows");
-                        attribute3.Value = "true";
-                        element.Attributes.Append(attribute3);
+                        XmlAttribute autoAdjustRowsAttr = xml.OwnerDocument.CreateAttribute("autoAdjustRows");
+                        autoAdjustRowsAttr.Value = "true";
+                        element.Attributes.Append(autoAdjustRowsAttr);
                     }
                 }
                 if (!row.isFixedHeight())
                 {
-                    XmlAttribute attribute4 = xml.OwnerDocument.CreateAttribute("autoAdjustHeight");
-                    attribute4.Value = "true";
-                    element.Attributes.Append(attribute4);
+                    XmlAttribute detailAutoAdjustHeightAttr = xml.OwnerDocument.CreateAttribute("autoAdjustHeight");
+                    detailAutoAdjustHeightAttr.Value = "true";
+                    element.Attributes.Append(detailAutoAdjustHeightAttr);
                     if (row.PictureNotAdjustHeight)
                     {
-                        XmlAttribute attribute5 = xml.OwnerDocument.CreateAttribute("pictureNotAdjustHeight");
-                        attribute5.Value = "true";
-                        element.Attributes.Append(attribute5);
+                        XmlAttribute pictureNotAdjustHeightAttr = xml.OwnerDocument.CreateAttribute("pictureNotAdjustHeight");
+                        pictureNotAdjustHeightAttr.Value = "true";
+                        element.Attributes.Append(pictureNotAdjustHeightAttr);
                     }
                 }
                 // The count is always written with the flag, so the loader's null check on it only
                 // matters for hand-written XML.
                 if ((row as Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Grid.DataGrid.DataGridDetailRow).IsFixedOutputRow)
                 {
-                    XmlAttribute attribute6 = xml.OwnerDocument.CreateAttribute("isFixedOutputRow");
-                    attribute6.Value = "true";
-                    element.Attributes.Append(attribute6);
-                    XmlAttribute attribute7 = xml.OwnerDocument.CreateAttribute("fixedOutputRowCount");
-                    attribute7.Value = (row as Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Grid.DataGrid.DataGridDetailRow).FixedOutputRowCount.ToString();
-                    element.Attributes.Append(attribute7);
+                    XmlAttribute isFixedOutputRowAttr = xml.OwnerDocument.CreateAttribute("isFixedOutputRow");
+                    isFixedOutputRowAttr.Value = "true";
+                    element.Attributes.Append(isFixedOutputRowAttr);
+                    XmlAttribute fixedOutputRowCountAttr = xml.OwnerDocument.CreateAttribute("fixedOutputRowCount");
+                    fixedOutputRowCountAttr.Value = (row as Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Grid.DataGrid.DataGridDetailRow).FixedOutputRowCount.ToString();
+                    element.Attributes.Append(fixedOutputRowCountAttr);
                 }
                 if ((row as Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Grid.DataGrid.DataGridDetailRow).WholeRowFormFeedWhilePagination)
                 {
-                    XmlAttribute attribute8 = xml.OwnerDocument.CreateAttribute("wholeRowFormFeedWhilePagination");
-                    attribute8.Value = "true";
-                    element.Attributes.Append(attribute8);
+                    XmlAttribute wholeRowFormFeedAttr = xml.OwnerDocument.CreateAttribute("wholeRowFormFeedWhilePagination");
+                    wholeRowFormFeedAttr.Value = "true";
+                    element.Attributes.Append(wholeRowFormFeedAttr);
                 }
             }
             else if (row is AbstractGroupRow)
             {
-                XmlAttribute attribute9 = xml.OwnerDocument.CreateAttribute("type");
-                attribute9.Value = "group";
-                element.Attributes.Append(attribute9);
+                XmlAttribute groupTypeAttr = xml.OwnerDocument.CreateAttribute("type");
+                groupTypeAttr.Value = "group";
+                element.Attributes.Append(groupTypeAttr);
                 if (!row.isFixedHeight())
                 {
-                    XmlAttribute attribute10 = xml.OwnerDocument.CreateAttribute("autoAdjustHeight");
-                    attribute10.Value = "true";
-                    element.Attributes.Append(attribute10);
+                    XmlAttribute groupAutoAdjustHeightAttr = xml.OwnerDocument.CreateAttribute("autoAdjustHeight");
+                    groupAutoAdjustHeightAttr.Value = "true";
+                    element.Attributes.Append(groupAutoAdjustHeightAttr);
                 }
                 groupsSaver.storeGroup((DataGridGroupRow) row, element);
                 this.saveRowCommon((DataGridGroupRow) row, element);
             }
             else
             {
-                XmlAttribute attribute11 = xml.OwnerDocument.CreateAttribute("type");
-                attribute11.Value = "normal";
-                element.Attributes.Append(attribute11);
+                XmlAttribute normalTypeAttr = xml.OwnerDocument.CreateAttribute("type");
+                normalTypeAttr.Value = "normal";
+                element.Attributes.Append(normalTypeAttr);
                 if (!row.isFixedHeight())
                 {
-                    XmlAttribute attribute12 = xml.OwnerDocument.CreateAttribute("autoAdjustHeight");
-                    attribute12.Value = "true";
-                    element.Attributes.Append(attribute12);
+                    XmlAttribute normalAutoAdjustHeightAttr = xml.OwnerDocument.CreateAttribute("autoAdjustHeight");
+                    normalAutoAdjustHeightAttr.Value = "true";
+                    element.Attributes.Append(normalAutoAdjustHeightAttr);
                 }
                 this.saveRowCommon((IDisplayEveryPage) row, element);
             }
             this.saveElementCommon(row, element);
             if (((IDataGridRow) row).isBackwardForward())
             {
-                XmlAttribute attribute2 = xml.OwnerDocument.CreateAttribute("isBackwardForward");
-                attribute2.Value = "true";
-                element.Attributes.Append(attribute2);
+                XmlAttribute backwardForwardAttr = xml.OwnerDocument.CreateAttribute("isBackwardForward");
+                backwardForwardAttr.Value = "true";
+                element.Attributes.Append(backwardForwardAttr);
             }
             int num = 0;
             int cellCount = row.getCellCount();
@@ -412,9 +412,9 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Model.XmlTrans.Grid
             }
             if (row.IsHideBlankRow)
             {
-                XmlAttribute attribute2 = nodeRow.OwnerDocument.CreateAttribute("hideblankrow");
-                attribute2.Value = "true";
-                nodeRow.Attributes.Append(attribute2);
+                XmlAttribute hideBlankRowAttr = nodeRow.OwnerDocument.CreateAttribute("hideblankrow");
+                hideBlankRowAttr.Value = "true";
+                nodeRow.Attributes.Append(hideBlankRowAttr);
             }
         }
 
