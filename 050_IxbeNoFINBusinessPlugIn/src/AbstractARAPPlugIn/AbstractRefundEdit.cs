@@ -165,9 +165,9 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
                 // On AP_REFUNDBILL, a linked pay bill also blocks the currency reset.
                 if (StringUtils.EqualsIgnoreCase(this.View.BusinessInfo.GetForm().Id, "AP_REFUNDBILL"))
                 {
-                    var entity1 = View.BusinessInfo.GetEntity("FREFUNDBILLPAYABLEENTRY");
-                    var entryRows1 = View.Model.GetEntityDataObject(entity1);
-                    long FPayBillId = entryRows1.Sum(p => Convert.ToInt64(p["FPAYBILLID_id"]));
+                    var payableEntity = View.BusinessInfo.GetEntity("FREFUNDBILLPAYABLEENTRY");
+                    var payableRows = View.Model.GetEntityDataObject(payableEntity);
+                    long FPayBillId = payableRows.Sum(p => Convert.ToInt64(p["FPAYBILLID_id"]));
                     if (FPayBillId>0)
                     {
                         return;
@@ -176,9 +176,9 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
                 // On AR_REFUNDBILL, a linked receive bill also blocks the currency reset.
                 if (StringUtils.EqualsIgnoreCase(this.View.BusinessInfo.GetForm().Id, "AR_REFUNDBILL"))
                 {
-                    var entity1 = View.BusinessInfo.GetEntity("FREFUNDBILLRECEIVENTRY");
-                    var entryRows1 = View.Model.GetEntityDataObject(entity1);
-                    long FRecBillID = entryRows1.Sum(p => Convert.ToInt64(p["FRECBILLID_ID"]));
+                    var receiveEntity = View.BusinessInfo.GetEntity("FREFUNDBILLRECEIVENTRY");
+                    var receiveRows = View.Model.GetEntityDataObject(receiveEntity);
+                    long FRecBillID = receiveRows.Sum(p => Convert.ToInt64(p["FRECBILLID_ID"]));
                     if (FRecBillID > 0)
                     {
                         return;
