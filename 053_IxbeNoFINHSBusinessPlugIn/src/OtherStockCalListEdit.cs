@@ -330,8 +330,8 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                         break;
                     }
                     string checkAcctMessage = string.Empty;
-                    bool result1 = CheckDataBeforeSave(out checkAcctMessage);
-                    if (!result1) break;
+                    bool dataValid = CheckDataBeforeSave(out checkAcctMessage);
+                    if (!dataValid) break;
                     Tuple<List<int>, List<int>> errorWeightQtyRows = GetErrorWeightQty();
                     if (errorWeightQtyRows.Item2.Count > 0)
                     {
