@@ -418,7 +418,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 				return;
 			}
 			decimal d = 0;
-			decimal d2 = Convert.ToDecimal(base.View.Model.GetValue("FISQty", row));
+			decimal isQty = Convert.ToDecimal(base.View.Model.GetValue("FISQty", row));
 			base.View.GetFieldEditor("FISDistributeValue", row).Enabled = false;
 			string allocTypeKey = text;
             DynamicObject dynamicObject;
@@ -426,7 +426,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
             switch (allocTypeKey)
             {
                 case "0":
-                    d = d2;
+                    d = isQty;
                     break;
                 case "1":
                     d = Convert.ToDecimal(base.View.Model.GetValue("FISAmount_LC", row));
@@ -434,19 +434,19 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                 case "3":
                     dynamicObject = (base.View.Model.GetValue("FISMaterialId", row) as DynamicObject);
                     materialProperty = this.GetMaterialProperty<long>(dynamicObject, "WEIGHTUNITID_ID");
-                    d = Math.Round(d2 * this.GetMaterialProperty<decimal>(dynamicObject, "GROSSWEIGHT") * this.ToBaseUnitDic[materialProperty], 4);
+                    d = Math.Round(isQty * this.GetMaterialProperty<decimal>(dynamicObject, "GROSSWEIGHT") * this.ToBaseUnitDic[materialProperty], 4);
                     break;
                 case "4":
                     dynamicObject = (base.View.Model.GetValue("FISMaterialId", row) as DynamicObject);
                     materialProperty = this.GetMaterialProperty<long>(dynamicObject, "WEIGHTUNITID_ID");
-                    d = Math.Round(d2 * this.GetMaterialProperty<decimal>(dynamicObject, "NETWEIGHT") * this.ToBaseUnitDic[materialProperty], 4);
+                    d = Math.Round(isQty * this.GetMaterialProperty<decimal>(dynamicObject, "NETWEIGHT") * this.ToBaseUnitDic[materialProperty], 4);
                     break;
                 case "5":
                     dynamicObject = (base.View.Model.GetValue("FISMaterialId", row) as DynamicObject);
                     long volumeUnitId = this.GetMaterialProperty<long>(dynamicObject, "VOLUMEUNITID_ID");
                     // Volume is cubic, so the length factor is applied three times. A factor of
                     // 0.01 gives 0.000001.
-                    d = Math.Round(d2 * this.GetMaterialProperty<decimal>(dynamicObject, "VOLUME") * this.ToBaseUnitDic[volumeUnitId] * this.ToBaseUnitDic[volumeUnitId] * this.ToBaseUnitDic[volumeUnitId], 4);
+                    d = Math.Round(isQty * this.GetMaterialProperty<decimal>(dynamicObject, "VOLUME") * this.ToBaseUnitDic[volumeUnitId] * this.ToBaseUnitDic[volumeUnitId] * this.ToBaseUnitDic[volumeUnitId], 4);
                     break;
                 case "6":
                     d = Convert.ToDecimal(base.View.Model.GetValue("FISBILLAMOUNT_LC", row));
@@ -1366,8 +1366,8 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 		{
 			Entity entity = base.View.Model.BusinessInfo.GetEntity("FAPEntity");
 			base.View.Model.GetEntityDataObject(entity);
-			Entity entity2 = base.View.Model.BusinessInfo.GetEntity("FISEntity");
-			DynamicObjectCollection entityDataObject = base.View.Model.GetEntityDataObject(entity2);
+			Entity stockGridEntity = base.View.Model.BusinessInfo.GetEntity("FISEntity");
+			DynamicObjectCollection entityDataObject = base.View.Model.GetEntityDataObject(stockGridEntity);
 			string a = base.View.Model.GetValue("FDistributeType").ToString();
 			if (a == "1" || a == "0")
 			{
