@@ -159,31 +159,31 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.Workbench
                     int entryIndex = View.Model.GetEntryCurrentRowIndex("FGridPlugIn");
                     if (entryIndex > 0)
                     {
-                        Entity entity1 = View.BusinessInfo.GetEntity("FGridPlugIn");
+                        Entity moveUpEntity = View.BusinessInfo.GetEntity("FGridPlugIn");
 
-                        DynamicObjectCollection entityDataObject1 = Model.GetEntityDataObject(entity1);
+                        DynamicObjectCollection moveUpRows = Model.GetEntityDataObject(moveUpEntity);
                         // The row object is taken before deletion and then re-inserted one
                         // position up. Its SEQ value is not renumbered.
-                        DynamicObject entryRowData1 = View.Model.GetEntityDataObject(entity1, entryIndex);
+                        DynamicObject movedUpRow = View.Model.GetEntityDataObject(moveUpEntity, entryIndex);
 
                         View.Model.DeleteEntryRow("FGridPlugIn", entryIndex);
-                        View.Model.CreateNewEntryRow(entity1, entryIndex - 1, entryRowData1);
+                        View.Model.CreateNewEntryRow(moveUpEntity, entryIndex - 1, movedUpRow);
                     }
                     break;
 
                 case "FBTNMOVEDOWN"://下移
                      entryIndex = View.Model.GetEntryCurrentRowIndex("FGridPlugIn");
-                    Entity entity2 = View.BusinessInfo.GetEntity("FGridPlugIn");
+                    Entity moveDownEntity = View.BusinessInfo.GetEntity("FGridPlugIn");
 
-                    DynamicObjectCollection entityDataObject2 = Model.GetEntityDataObject(entity2);
+                    DynamicObjectCollection moveDownRows = Model.GetEntityDataObject(moveDownEntity);
                     // The last row cannot move down. Like move-up, this re-inserts the same row
                     // object one position lower.
-                    if (entryIndex < entityDataObject2.Count - 1)
+                    if (entryIndex < moveDownRows.Count - 1)
                     {
-                        DynamicObject entryRowData = View.Model.GetEntityDataObject(entity2, entryIndex);
+                        DynamicObject entryRowData = View.Model.GetEntityDataObject(moveDownEntity, entryIndex);
 
                         View.Model.DeleteEntryRow("FGridPlugIn", entryIndex);
-                        View.Model.CreateNewEntryRow(entity2, entryIndex + 1, entryRowData);
+                        View.Model.CreateNewEntryRow(moveDownEntity, entryIndex + 1, entryRowData);
                     }
                     break;
 
