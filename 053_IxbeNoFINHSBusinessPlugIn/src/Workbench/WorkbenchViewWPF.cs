@@ -74,10 +74,10 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.Workbench
             {
                 // Two separate LocaleValue instances are built, so the layout caption and the
                 // window title do not share one object.
-                var localeValue = new LocaleValue(caption, base.Context.UserLocale.LCID);
-                var localeValue1 = new LocaleValue(caption, base.Context.UserLocale.LCID);
-                View.LayoutInfo.GetFormAppearance().Caption = localeValue1;
-                View.SetFormTitle(localeValue);
+                var titleValue = new LocaleValue(caption, base.Context.UserLocale.LCID);
+                var captionValue = new LocaleValue(caption, base.Context.UserLocale.LCID);
+                View.LayoutInfo.GetFormAppearance().Caption = captionValue;
+                View.SetFormTitle(titleValue);
             }
 
             // 2. 计算要在 web 浏览器上打开动态表单 URL
