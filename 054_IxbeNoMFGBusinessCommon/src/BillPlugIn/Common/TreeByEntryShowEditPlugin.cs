@@ -114,14 +114,14 @@ namespace IxbeNo.MFG.BusinessCommon.BillPlugIn.Common
             if (showOption == null) {
                 return;
             }
-            JSONArray jSONArray = new JSONArray();
-            jSONArray.Add("FBchoose");
+            JSONArray bomChooseColumns = new JSONArray();
+            bomChooseColumns.Add("FBchoose");
 
             // The checkbox columns are fixed in both grids so they cannot be moved or resized.
-            SetColMovingAndResizing("FBomEntity", jSONArray, false);
-            JSONArray jSONArray2 = new JSONArray();
-            jSONArray2.Add("FMChoose");
-            SetColMovingAndResizing("FMaterialEntity", jSONArray2, false);
+            SetColMovingAndResizing("FBomEntity", bomChooseColumns, false);
+            JSONArray materialChooseColumns = new JSONArray();
+            materialChooseColumns.Add("FMChoose");
+            SetColMovingAndResizing("FMaterialEntity", materialChooseColumns, false);
 
             // Called once directly so the tab matching ShowType is shown and selected before the
             // tree is filled. _curSelecttabIndex decides which entry the click handlers read.
