@@ -104,13 +104,13 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                         {
                             drawBills = e.BillList;
                         }
-                        Entity entryEntity2 = base.View.BusinessInfo.GetEntity("FEntity");
-                        DynamicObjectCollection entityDataObject2 = base.View.Model.GetEntityDataObject(entryEntity2);
-                        if (!ListUtils.IsEmpty(entityDataObject2))
+                        Entity drawParentEntity = base.View.BusinessInfo.GetEntity("FEntity");
+                        DynamicObjectCollection drawParentRows = base.View.Model.GetEntityDataObject(drawParentEntity);
+                        if (!ListUtils.IsEmpty(drawParentRows))
                         {
                             // All parent rows are assumed to share one source bill type; only the
                             // first distinct value decides the filter.
-                            string value = (from t in entityDataObject2
+                            string value = (from t in drawParentRows
                                             select t.GetDynamicValue<string>("SourceBillType", (string)null)).Distinct().First();
                             // A bill drawn from production orders hides the analysis bill, and a
                             // bill drawn from the analysis bill hides production orders, so only
@@ -259,15 +259,15 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             foreach (DynamicObject delEntryData in delEntryDatas)
             {
                 // Seq is 1-based, so Seq - 1 is the row index at delete time.
-                int dynamicValue = delEntryData.GetDynamicValue("Seq", (short)0);
-                string dynamicValue2 = delEntryData.GetDynamicValue<string>("GroupRowId", null);
-                if (!list.Contains(dynamicValue2))
+                int delSeq = delEntryData.GetDynamicValue("Seq", (short)0);
+                string delGroupRowId = delEntryData.GetDynamicValue<string>("GroupRowId", null);
+                if (!list.Contains(delGroupRowId))
                 {
-                    list.Add(dynamicValue2);
+                    list.Add(delGroupRowId);
                 }
                 // Each delete renumbers the later rows, so deleting by the stored Seq of a later
                 // row assumes the rows are removed in a way that keeps that index valid.
-                base.Model.DeleteEntryRow("FDetailEntity", dynamicValue - 1);
+                base.Model.DeleteEntryRow("FDetailEntity", delSeq - 1);
             }
             // Write-back runs after the rows leave the model but still receives the deleted row
             // data.
@@ -278,8 +278,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             Dictionary<string, IGrouping<string, DynamicObject>> dictionary = (from g in dynamicObjectCollection
                                                                                group g by g.GetDynamicValue<string>("GroupRowId", null) into d
                                                                                select d).ToDictionary((IGrouping<string, DynamicObject> x) => x.Key);
-            DynamicObjectCollection dynamicObjectCollection2 = base.View.Model.DataObject["SUMEntity"] as DynamicObjectCollection;
-            Dictionary<string, IGrouping<string, DynamicObject>> sumRowsByGroup = (from z in dynamicObjectCollection2
+            DynamicObjectCollection sumEntryRows = base.View.Model.DataObject["SUMEntity"] as DynamicObjectCollection;
+            Dictionary<string, IGrouping<string, DynamicObject>> sumRowsByGroup = (from z in sumEntryRows
                                                                                 group z by z.GetDynamicValue<string>("SumGroupRowId", null) into x
                                                                                 select x).ToDictionary((IGrouping<string, DynamicObject> x) => x.Key);
             // Only summary groups touched by the deleted rows are recalculated.
@@ -296,34 +296,34 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     bool flag = groupDetailRows.Any((DynamicObject a) => a.GetDynamicValue("ISMinIssueQty", false));
                     if (flag)
                     {
-                        DynamicObject dynamicValue3 = groupDetailRows.FirstOrDefault().GetDynamicValue<DynamicObject>("MATERIALID", null);
-                        DynamicObject dynamicValue4 = dynamicValue3.GetDynamicValue<DynamicObjectCollection>("MaterialProduce", (DynamicObjectCollection)null).FirstOrDefault();
-                        decimal dynamicValue5 = dynamicValue4.GetDynamicValue("MinIssueQty", 0m);
-                        long dynamicValue6 = dynamicValue4.GetDynamicValue("MinIssueUnitId_Id", 0L);
-                        long dynamicValue7 = groupDetailRows.FirstOrDefault().GetDynamicValue("BaseUnitID_Id", 0L);
-                        long dynamicValue8 = dynamicValue3.GetDynamicValue("MsterId", 0L);
+                        DynamicObject groupMaterial = groupDetailRows.FirstOrDefault().GetDynamicValue<DynamicObject>("MATERIALID", null);
+                        DynamicObject groupMaterialProduce = groupMaterial.GetDynamicValue<DynamicObjectCollection>("MaterialProduce", (DynamicObjectCollection)null).FirstOrDefault();
+                        decimal groupMinIssueQty = groupMaterialProduce.GetDynamicValue("MinIssueQty", 0m);
+                        long groupMinIssueUnitId = groupMaterialProduce.GetDynamicValue("MinIssueUnitId_Id", 0L);
+                        long groupBaseUnitId = groupDetailRows.FirstOrDefault().GetDynamicValue("BaseUnitID_Id", 0L);
+                        long groupMasterId = groupMaterial.GetDynamicValue("MsterId", 0L);
                         GetUnitConvertRateArgs uArgs = new GetUnitConvertRateArgs
                         {
-                            MasterId = dynamicValue8,
-                            SourceUnitId = dynamicValue6,
-                            DestUnitId = dynamicValue7
+                            MasterId = groupMasterId,
+                            SourceUnitId = groupMinIssueUnitId,
+                            DestUnitId = groupBaseUnitId
                         };
                         UnitConvert unitConvertRate = UnitConvertServiceHelper.GetUnitConvertRate(base.Context, uArgs);
-                        decimal d = unitConvertRate.ConvertQty(dynamicValue5);
+                        decimal d = unitConvertRate.ConvertQty(groupMinIssueQty);
                         // The remaining requested base total is raised to a whole multiple of the
                         // material's minimum issue quantity, converted from its own unit to the
                         // base unit.
                         num = RoundQtyByMinBatchQty(num, d);
                     }
                 }
-                int sumRowIndex = dynamicObjectCollection2.IndexOf(value.FirstOrDefault());
+                int sumRowIndex = sumEntryRows.IndexOf(value.FirstOrDefault());
                 base.View.Model.SetValue("FBasePlanIssueQty", num, sumRowIndex);
                 decimal d2 = value.FirstOrDefault().GetDynamicValue("PlanIssueQty", 0m);
                 decimal d3 = value.FirstOrDefault().GetDynamicValue("ActIssueQty", 0m);
-                decimal dynamicValue9 = value.FirstOrDefault().GetDynamicValue("BaseActIssueQty", 0m);
+                decimal sumBaseActIssueQty = value.FirstOrDefault().GetDynamicValue("BaseActIssueQty", 0m);
                 // The base remaining quantity uses the newly summed plan, while the entry-unit
                 // remaining uses the plan and actual values still held on the row.
-                base.View.Model.SetValue("FBaseNoIssueQty", num - dynamicValue9, sumRowIndex);
+                base.View.Model.SetValue("FBaseNoIssueQty", num - sumBaseActIssueQty, sumRowIndex);
                 base.View.Model.SetValue("FNoIssueQty", d2 - d3, sumRowIndex);
             }
         }
@@ -334,12 +334,12 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
         private void DeleteSumInfos()
         {
             DynamicObjectCollection dynamicObjectCollection = base.Model.DataObject["SUMEntity"] as DynamicObjectCollection;
-            DynamicObjectCollection dynamicObjectCollection2 = base.Model.DataObject["DetailEntity"] as DynamicObjectCollection;
+            DynamicObjectCollection remainingDetailRows = base.Model.DataObject["DetailEntity"] as DynamicObjectCollection;
             List<DynamicObject> list = new List<DynamicObject>();
             foreach (DynamicObject item in dynamicObjectCollection)
             {
                 string groupRowId = item.GetDynamicValue<string>("SumGroupRowId", null);
-                bool flag = dynamicObjectCollection2.Any((DynamicObject a) => a.GetDynamicValue<string>("GroupRowId", (string)null) == groupRowId);
+                bool flag = remainingDetailRows.Any((DynamicObject a) => a.GetDynamicValue<string>("GroupRowId", (string)null) == groupRowId);
                 if (!flag)
                 {
                     list.Add(item);
@@ -365,21 +365,21 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             {
                 Entity entryEntity = base.View.BusinessInfo.GetEntity("FEntity");
                 DynamicObjectCollection entityDataObject = base.View.Model.GetEntityDataObject(entryEntity);
-                Entity entryEntity2 = base.View.BusinessInfo.GetEntity("FDetailEntity");
-                DynamicObjectCollection entityDataObject2 = base.View.Model.GetEntityDataObject(entryEntity2);
+                Entity boundDetailEntity = base.View.BusinessInfo.GetEntity("FDetailEntity");
+                DynamicObjectCollection boundDetailRows = base.View.Model.GetEntityDataObject(boundDetailEntity);
                 // Details are grouped by "order number|order line" to find a parent row's
                 // children; DataChanged builds the same key.
-                Dictionary<string, IGrouping<string, DynamicObject>> dicDetailEntityCollection = (from x in entityDataObject2
+                Dictionary<string, IGrouping<string, DynamicObject>> dicDetailEntityCollection = (from x in boundDetailRows
                                                                                                   group x by $"{x.GetDynamicValue<string>("MOBILLNO", null)}|{x.GetDynamicValue("MOBILLSEQ", 0)}").ToDictionary((IGrouping<string, DynamicObject> x) => x.Key);
                 using (IEnumerator<DynamicObject> enumerator = entityDataObject.GetEnumerator())
                 {
                     while (enumerator.MoveNext())
                     {
                         DynamicObject current = enumerator.Current;
-                        long dynamicValue = current.GetDynamicValue("ID", 0L);
+                        long parentRowId = current.GetDynamicValue("ID", 0L);
                         // Only rows not yet saved (Id 0) are recalculated, so saved quantities are
                         // not overwritten on reopen.
-                        if (dynamicValue == 0)
+                        if (parentRowId == 0)
                         {
                             // Seq - 1 gives the parent row index used to read its fields.
                             CalDetailEntryQty(current.GetDynamicValue("BaseIssueNoticeQty", 0m), current.GetDynamicValue("Seq", 0) - 1, dicDetailEntityCollection);
@@ -388,9 +388,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 }
                 CalSumInfo();
                 IsShowPPBOM(entityDataObject);
-                Entity entryEntity3 = base.View.BusinessInfo.GetEntity("FDetailEntity");
-                DynamicObjectCollection entityDataObject3 = base.View.Model.GetEntityDataObject(entryEntity3);
-                List<DynamicObject> list = (from w in entityDataObject3
+                Entity lockDetailEntity = base.View.BusinessInfo.GetEntity("FDetailEntity");
+                DynamicObjectCollection lockDetailRows = base.View.Model.GetEntityDataObject(lockDetailEntity);
+                List<DynamicObject> list = (from w in lockDetailRows
                                             where w.GetDynamicValue<string>("OverControlMode", null) != "2"
                                             select w).ToList();
                 foreach (DynamicObject item in list)
@@ -398,26 +398,26 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     MFGBillUtil.SetEnabled(base.View, "FAppQty", item, false, "");
                 }
             }
-            Entity entryEntity4 = base.View.BusinessInfo.GetEntity("FDetailEntity");
-            DynamicObjectCollection entityDataObject4 = base.View.Model.GetEntityDataObject(entryEntity4);
-            foreach (DynamicObject detailRow in entityDataObject4)
+            Entity pickDetailEntity = base.View.BusinessInfo.GetEntity("FDetailEntity");
+            DynamicObjectCollection pickDetailRows = base.View.Model.GetEntityDataObject(pickDetailEntity);
+            foreach (DynamicObject detailRow in pickDetailRows)
             {
-                decimal dynamicValue2 = detailRow.GetDynamicValue("BaseAppQty", 0m);
-                decimal dynamicValue3 = detailRow.GetDynamicValue("AppQty", 0m);
+                decimal detailBaseAppQty = detailRow.GetDynamicValue("BaseAppQty", 0m);
+                decimal detailAppQty = detailRow.GetDynamicValue("AppQty", 0m);
                 decimal d = detailRow.GetDynamicValue("ActPickedQty", 0m);
-                decimal dynamicValue4 = detailRow.GetDynamicValue("BaseActPickedQty", 0m);
-                detailRow.SetDynamicObjectItemValue("BaseNoPickedQty", dynamicValue2 - dynamicValue4);
-                detailRow.SetDynamicObjectItemValue("NoPickedQty", dynamicValue3 - d);
+                decimal detailBaseActPickedQty = detailRow.GetDynamicValue("BaseActPickedQty", 0m);
+                detailRow.SetDynamicObjectItemValue("BaseNoPickedQty", detailBaseAppQty - detailBaseActPickedQty);
+                detailRow.SetDynamicObjectItemValue("NoPickedQty", detailAppQty - d);
             }
-            Entity entryEntity5 = base.View.BusinessInfo.GetEntity("FSUMEntity");
-            DynamicObjectCollection entityDataObject5 = base.View.Model.GetEntityDataObject(entryEntity5);
-            foreach (DynamicObject sumRow in entityDataObject5)
+            Entity issueSumEntity = base.View.BusinessInfo.GetEntity("FSUMEntity");
+            DynamicObjectCollection issueSumRows = base.View.Model.GetEntityDataObject(issueSumEntity);
+            foreach (DynamicObject sumRow in issueSumRows)
             {
-                decimal dynamicValue5 = sumRow.GetDynamicValue("BaseActIssueQty", 0m);
-                decimal dynamicValue6 = sumRow.GetDynamicValue("BasePlanIssueQty", 0m);
+                decimal sumBaseActIssued = sumRow.GetDynamicValue("BaseActIssueQty", 0m);
+                decimal sumBasePlanIssueQty = sumRow.GetDynamicValue("BasePlanIssueQty", 0m);
                 // A summary row is preselected for issue only while its actual base issue is below
                 // the plan.
-                if (dynamicValue5 < dynamicValue6)
+                if (sumBaseActIssued < sumBasePlanIssueQty)
                 {
                     sumRow.SetDynamicObjectItemValue("IsSelected", true);
                 }
@@ -425,10 +425,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 {
                     sumRow.SetDynamicObjectItemValue("IsSelected", false);
                 }
-                decimal dynamicValue7 = sumRow.GetDynamicValue("PlanIssueQty", 0m);
-                decimal dynamicValue8 = sumRow.GetDynamicValue("ActIssueQty", 0m);
-                sumRow.SetDynamicObjectItemValue("BaseNoIssueQty", dynamicValue6 - dynamicValue5);
-                sumRow.SetDynamicObjectItemValue("NoIssueQty", dynamicValue7 - dynamicValue8);
+                decimal sumPlanIssueQty = sumRow.GetDynamicValue("PlanIssueQty", 0m);
+                decimal sumActIssueQty = sumRow.GetDynamicValue("ActIssueQty", 0m);
+                sumRow.SetDynamicObjectItemValue("BaseNoIssueQty", sumBasePlanIssueQty - sumBaseActIssued);
+                sumRow.SetDynamicObjectItemValue("NoIssueQty", sumPlanIssueQty - sumActIssueQty);
             }
             base.View.UpdateView("FSUMEntity");
             base.View.UpdateView("FDetailEntity");
@@ -491,24 +491,24 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     if (!ObjectUtils.IsNullOrEmpty(dynamicObject))
                     {
                         DynamicObject materialStock = dynamicObject.GetDynamicValue<DynamicObjectCollection>("MaterialStock", (DynamicObjectCollection)null).FirstOrDefault();
-                        long dynamicValue2 = materialStock.GetDynamicValue("StoreUnitID_Id", 0L);
-                        long dynamicValue3 = item.GetDynamicValue("SumUnitId_Id", 0L);
-                        if (dynamicValue2 == dynamicValue3)
+                        long storeUnitId = materialStock.GetDynamicValue("StoreUnitID_Id", 0L);
+                        long sumUnitId = item.GetDynamicValue("SumUnitId_Id", 0L);
+                        if (storeUnitId == sumUnitId)
                         {
                             continue;
                         }
                         int num = dynamicObjectCollection.IndexOf(item);
-                        base.View.Model.SetValue("FSumUnitId", dynamicValue2, num);
-                        long dynamicValue4 = item.GetDynamicValue("Id", 0L);
-                        if (rateDics.TryGetValue(dynamicValue4, out var unitRate))
+                        base.View.Model.SetValue("FSumUnitId", storeUnitId, num);
+                        long sumRowId = item.GetDynamicValue("Id", 0L);
+                        if (rateDics.TryGetValue(sumRowId, out var unitRate))
                         {
-                            decimal dynamicValue5 = item.GetDynamicValue("BasePlanIssueQty", 0m);
-                            decimal dynamicValue6 = item.GetDynamicValue("BaseActIssueQty", 0m);
-                            decimal dynamicValue7 = item.GetDynamicValue("BaseSumMaxQty", 0m);
-                            base.View.Model.SetValue("FPlanIssueQty", unitRate.ConvertQty(dynamicValue5), num);
-                            base.View.Model.SetValue("FActIssueQty", unitRate.ConvertQty(dynamicValue6), num);
+                            decimal baseNoticePlanQty = item.GetDynamicValue("BasePlanIssueQty", 0m);
+                            decimal baseNoticeActQty = item.GetDynamicValue("BaseActIssueQty", 0m);
+                            decimal baseNoticeMaxQty = item.GetDynamicValue("BaseSumMaxQty", 0m);
+                            base.View.Model.SetValue("FPlanIssueQty", unitRate.ConvertQty(baseNoticePlanQty), num);
+                            base.View.Model.SetValue("FActIssueQty", unitRate.ConvertQty(baseNoticeActQty), num);
                             // The maximum quantity is converted to the new unit as well.
-                            base.View.Model.SetValue("FSumMaxQty", unitRate.ConvertQty(dynamicValue7), num);
+                            base.View.Model.SetValue("FSumMaxQty", unitRate.ConvertQty(baseNoticeMaxQty), num);
                         }
                     }
                 }
@@ -583,9 +583,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                                                   select w).ToList();
                     if (!ListUtils.IsEmpty(source))
                     {
-                        decimal dynamicValue2 = source.FirstOrDefault().GetDynamicValue("BaseIssueNoticedQty", 0m);
-                        decimal dynamicValue3 = source.FirstOrDefault().GetDynamicValue("BaseIssueNoticeQty", 0m);
-                        decimal dynamicValue4 = source.FirstOrDefault().GetDynamicValue("BasePrdQty", 0m);
+                        decimal baseIssueNoticedQty = source.FirstOrDefault().GetDynamicValue("BaseIssueNoticedQty", 0m);
+                        decimal baseIssueNoticeQty = source.FirstOrDefault().GetDynamicValue("BaseIssueNoticeQty", 0m);
+                        decimal parentBasePrdQty = source.FirstOrDefault().GetDynamicValue("BasePrdQty", 0m);
                         decimal baseGoodReturnQty = MFGBillUtil.GetValue<decimal>(base.View.Model, "FBaseGoodReQty", e.Row, 0m, null);
                         decimal baseBadReturnQty = MFGBillUtil.GetValue<decimal>(base.View.Model, "FBaseBadReQty", e.Row, 0m, null);
                         decimal baseMustQty = MFGBillUtil.GetValue<decimal>(base.View.Model, "FBaseMustQty", e.Row, 0m, null);
@@ -593,27 +593,27 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                         // Same formula as the detail derivation but without the returned quantity:
                         // (noticed + this notice) × must ÷ production qty − issued + good and bad
                         // returns, in base units.
-                        decimal maxBaseAppQty = (dynamicValue2 + dynamicValue3) * baseMustQty / dynamicValue4 - baseChildIssuedQty + baseGoodReturnQty + baseBadReturnQty;
+                        decimal maxBaseAppQty = (baseIssueNoticedQty + baseIssueNoticeQty) * baseMustQty / parentBasePrdQty - baseChildIssuedQty + baseGoodReturnQty + baseBadReturnQty;
                         long entryUnitId = MFGBillUtil.GetValue<long>(base.View.Model, "FUnitID1", e.Row, 0L, null);
                         long baseUnitId = MFGBillUtil.GetValue<long>(base.View.Model, "FBaseUnitID1", e.Row, 0L, null);
                         DynamicObject baseUnit = MFGBillUtil.GetValue<DynamicObject>(base.View.Model, "FBaseUnitID1", e.Row, (DynamicObject)null, null);
-                        long dynamicObjectItemValue = baseUnit.GetDynamicObjectItemValue("Precision", 0L);
-                        string dynamicObjectItemValue2 = baseUnit.GetDynamicObjectItemValue("RoundType", (string)null);
+                        long baseUnitPrecision = baseUnit.GetDynamicObjectItemValue("Precision", 0L);
+                        string baseUnitRoundType = baseUnit.GetDynamicObjectItemValue("RoundType", (string)null);
                         // The cap is rounded with the base unit's precision and rounding type
                         // before any conversion.
-                        maxBaseAppQty = RoundQty(maxBaseAppQty, dynamicObjectItemValue, dynamicObjectItemValue2);
+                        maxBaseAppQty = RoundQty(maxBaseAppQty, baseUnitPrecision, baseUnitRoundType);
                         decimal num = maxBaseAppQty;
                         // When entry and base units differ the cap is converted to the entry unit
                         // so it compares with the typed value.
                         if (entryUnitId != baseUnitId)
                         {
                             DynamicObject materialData = MFGBillUtil.GetValue<DynamicObject>(base.View.Model, "FMATERIALID", e.Row, (DynamicObject)null, null);
-                            long dynamicValue5 = materialData.GetDynamicValue("MsterId", 0L);
+                            long materialMasterId = materialData.GetDynamicValue("MsterId", 0L);
                             long ppBomEntryId = MFGBillUtil.GetValue<long>(base.View.Model, "FPPBomEntryId", e.Row, 0L, null);
                             GetUnitConvertRateArgs uArgs = new GetUnitConvertRateArgs
                             {
                                 PrimaryKey = ppBomEntryId,
-                                MasterId = dynamicValue5,
+                                MasterId = materialMasterId,
                                 SourceUnitId = baseUnitId,
                                 DestUnitId = entryUnitId
                             };
@@ -669,9 +669,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
         {
             Entity entryEntity = base.View.BusinessInfo.GetEntity("FDetailEntity");
             DynamicObjectCollection entityDataObject = base.View.Model.GetEntityDataObject(entryEntity);
-            Entity entryEntity2 = base.View.BusinessInfo.GetEntity("FSUMEntity");
-            DynamicObjectCollection entityDataObject2 = base.View.Model.GetEntityDataObject(entryEntity2);
-            foreach (DynamicObject groupSumRow in entityDataObject2)
+            Entity calSumEntity = base.View.BusinessInfo.GetEntity("FSUMEntity");
+            DynamicObjectCollection calSumRows = base.View.Model.GetEntityDataObject(calSumEntity);
+            foreach (DynamicObject groupSumRow in calSumRows)
             {
                 string groupGuid = groupSumRow.GetDynamicValue<string>("SumGroupRowId", null);
                 List<DynamicObject> items = (from x in entityDataObject
@@ -684,20 +684,20 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 {
                     // Batch size comes from the first detail's material and base unit, so all rows
                     // in a group are assumed to share them.
-                    DynamicObject dynamicValue2 = items.FirstOrDefault().GetDynamicValue<DynamicObject>("MATERIALID", null);
-                    DynamicObject dynamicValue3 = dynamicValue2.GetDynamicValue<DynamicObjectCollection>("MaterialProduce", (DynamicObjectCollection)null).FirstOrDefault();
-                    decimal dynamicValue4 = dynamicValue3.GetDynamicValue("MinIssueQty", 0m);
-                    long dynamicValue5 = dynamicValue3.GetDynamicValue("MinIssueUnitId_Id", 0L);
-                    long dynamicValue6 = items.FirstOrDefault().GetDynamicValue("BaseUnitID_Id", 0L);
-                    long dynamicValue7 = dynamicValue2.GetDynamicValue("MsterId", 0L);
+                    DynamicObject calMaterial = items.FirstOrDefault().GetDynamicValue<DynamicObject>("MATERIALID", null);
+                    DynamicObject calMaterialProduce = calMaterial.GetDynamicValue<DynamicObjectCollection>("MaterialProduce", (DynamicObjectCollection)null).FirstOrDefault();
+                    decimal calMinIssueQty = calMaterialProduce.GetDynamicValue("MinIssueQty", 0m);
+                    long calMinIssueUnitId = calMaterialProduce.GetDynamicValue("MinIssueUnitId_Id", 0L);
+                    long calBaseUnitId = items.FirstOrDefault().GetDynamicValue("BaseUnitID_Id", 0L);
+                    long calMasterId = calMaterial.GetDynamicValue("MsterId", 0L);
                     GetUnitConvertRateArgs uArgs = new GetUnitConvertRateArgs
                     {
-                        MasterId = dynamicValue7,
-                        SourceUnitId = dynamicValue5,
-                        DestUnitId = dynamicValue6
+                        MasterId = calMasterId,
+                        SourceUnitId = calMinIssueUnitId,
+                        DestUnitId = calBaseUnitId
                     };
                     UnitConvert unitConvertRate = UnitConvertServiceHelper.GetUnitConvertRate(base.Context, uArgs);
-                    decimal d = unitConvertRate.ConvertQty(dynamicValue4);
+                    decimal d = unitConvertRate.ConvertQty(calMinIssueQty);
                     planIssueQty = RoundQtyByMinBatchQty(planIssueQty, d);
                 }
                 // Rows are located by Seq - 1 here but by list position for the remaining fields;
@@ -705,9 +705,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 base.View.Model.SetValue("FBasePlanIssueQty", planIssueQty, dynamicValue - 1);
                 decimal d2 = groupSumRow.GetDynamicValue("PlanIssueQty", 0m);
                 decimal d3 = groupSumRow.GetDynamicValue("ActIssueQty", 0m);
-                decimal dynamicValue8 = groupSumRow.GetDynamicValue("BaseActIssueQty", 0m);
-                base.View.Model.SetValue("FBaseNoIssueQty", planIssueQty - dynamicValue8, entityDataObject2.IndexOf(groupSumRow));
-                base.View.Model.SetValue("FNoIssueQty", d2 - d3, entityDataObject2.IndexOf(groupSumRow));
+                decimal calBaseActIssueQty = groupSumRow.GetDynamicValue("BaseActIssueQty", 0m);
+                base.View.Model.SetValue("FBaseNoIssueQty", planIssueQty - calBaseActIssueQty, calSumRows.IndexOf(groupSumRow));
+                base.View.Model.SetValue("FNoIssueQty", d2 - d3, calSumRows.IndexOf(groupSumRow));
             }
             base.View.UpdateView("FSUMEntity");
         }
@@ -721,9 +721,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             Entity entryEntity = base.View.BusinessInfo.GetEntity("FDetailEntity");
             DynamicObjectCollection entityDataObject = base.View.Model.GetEntityDataObject(entryEntity);
             string groupRowId = MFGBillUtil.GetValue<string>(base.View.Model, "FGroupRowId", row, null, null);
-            Entity entryEntity2 = base.View.BusinessInfo.GetEntity("FSUMEntity");
-            DynamicObjectCollection entityDataObject2 = base.View.Model.GetEntityDataObject(entryEntity2);
-            List<DynamicObject> list = (from w in entityDataObject2
+            Entity rowSumEntity = base.View.BusinessInfo.GetEntity("FSUMEntity");
+            DynamicObjectCollection rowSumRows = base.View.Model.GetEntityDataObject(rowSumEntity);
+            List<DynamicObject> list = (from w in rowSumRows
                                         where w.GetDynamicValue<string>("SumGroupRowId", null) == groupRowId
                                         select w).ToList();
             foreach (DynamicObject matchingSumRow in list)
@@ -737,25 +737,25 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 bool flag = items.Any((DynamicObject a) => a.GetDynamicValue("ISMinIssueQty", false));
                 if (flag)
                 {
-                    DynamicObject dynamicValue2 = items.FirstOrDefault().GetDynamicValue<DynamicObject>("MATERIALID", null);
-                    DynamicObject dynamicValue3 = dynamicValue2.GetDynamicValue<DynamicObjectCollection>("MaterialProduce", (DynamicObjectCollection)null).FirstOrDefault();
-                    decimal dynamicValue4 = dynamicValue3.GetDynamicValue("MinIssueQty", 0m);
-                    long dynamicValue5 = dynamicValue3.GetDynamicValue("MinIssueUnitId_Id", 0L);
-                    long dynamicValue6 = items.FirstOrDefault().GetDynamicValue("BaseUnitID_Id", 0L);
-                    long dynamicValue7 = dynamicValue2.GetDynamicValue("MsterId", 0L);
+                    DynamicObject rowMaterial = items.FirstOrDefault().GetDynamicValue<DynamicObject>("MATERIALID", null);
+                    DynamicObject rowMaterialProduce = rowMaterial.GetDynamicValue<DynamicObjectCollection>("MaterialProduce", (DynamicObjectCollection)null).FirstOrDefault();
+                    decimal rowMinIssueQty = rowMaterialProduce.GetDynamicValue("MinIssueQty", 0m);
+                    long rowMinIssueUnitId = rowMaterialProduce.GetDynamicValue("MinIssueUnitId_Id", 0L);
+                    long rowBaseUnitId = items.FirstOrDefault().GetDynamicValue("BaseUnitID_Id", 0L);
+                    long rowMasterId = rowMaterial.GetDynamicValue("MsterId", 0L);
                     GetUnitConvertRateArgs uArgs = new GetUnitConvertRateArgs
                     {
-                        MasterId = dynamicValue7,
-                        SourceUnitId = dynamicValue5,
-                        DestUnitId = dynamicValue6
+                        MasterId = rowMasterId,
+                        SourceUnitId = rowMinIssueUnitId,
+                        DestUnitId = rowBaseUnitId
                     };
                     UnitConvert unitConvertRate = UnitConvertServiceHelper.GetUnitConvertRate(base.Context, uArgs);
-                    decimal d = unitConvertRate.ConvertQty(dynamicValue4);
+                    decimal d = unitConvertRate.ConvertQty(rowMinIssueQty);
                     planIssueQty = RoundQtyByMinBatchQty(planIssueQty, d);
                 }
                 base.View.Model.SetValue("FBasePlanIssueQty", planIssueQty, dynamicValue - 1);
-                decimal dynamicValue8 = matchingSumRow.GetDynamicValue("BaseActIssueQty", 0m);
-                if (dynamicValue8 < planIssueQty)
+                decimal rowBaseActIssueQty = matchingSumRow.GetDynamicValue("BaseActIssueQty", 0m);
+                if (rowBaseActIssueQty < planIssueQty)
                 {
                     matchingSumRow.SetDynamicObjectItemValue("IsSelected", true);
                 }
@@ -765,8 +765,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 }
                 decimal d2 = matchingSumRow.GetDynamicValue("PlanIssueQty", 0m);
                 decimal d3 = matchingSumRow.GetDynamicValue("ActIssueQty", 0m);
-                base.View.Model.SetValue("FBaseNoIssueQty", planIssueQty - dynamicValue8, entityDataObject2.IndexOf(matchingSumRow));
-                base.View.Model.SetValue("FNoIssueQty", d2 - d3, entityDataObject2.IndexOf(matchingSumRow));
+                base.View.Model.SetValue("FBaseNoIssueQty", planIssueQty - rowBaseActIssueQty, rowSumRows.IndexOf(matchingSumRow));
+                base.View.Model.SetValue("FNoIssueQty", d2 - d3, rowSumRows.IndexOf(matchingSumRow));
             }
             base.View.UpdateView("FSUMEntity");
         }
@@ -847,32 +847,32 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             }
             foreach (DynamicObject detailItem in parentDetailRows)
             {
-                decimal dynamicObjectItemValue = detailItem.GetDynamicValue("BaseGoodReQty", 0m);
-                decimal dynamicObjectItemValue2 = detailItem.GetDynamicValue("BaseBadReQty", 0m);
-                decimal dynamicObjectItemValue3 = detailItem.GetDynamicValue("BaseReturnQty", 0m);
-                decimal dynamicObjectItemValue4 = detailItem.GetDynamicValue("BaseMustQty", 0m);
-                decimal dynamicObjectItemValue5 = detailItem.GetDynamicValue("BaseChildIssuedQty", 0m);
+                decimal detailBaseGoodReQty = detailItem.GetDynamicValue("BaseGoodReQty", 0m);
+                decimal detailBaseBadReQty = detailItem.GetDynamicValue("BaseBadReQty", 0m);
+                decimal detailBaseReturnQty = detailItem.GetDynamicValue("BaseReturnQty", 0m);
+                decimal detailBaseMustQty = detailItem.GetDynamicValue("BaseMustQty", 0m);
+                decimal detailBaseChildIssuedQty = detailItem.GetDynamicValue("BaseChildIssuedQty", 0m);
                 detailItem.GetDynamicValue("Seq", 0);
                 // Requested base quantity for a child row: (already noticed sets + this notice's
                 // sets) × must quantity ÷ parent production quantity, less what was already
                 // issued, plus good and bad returns, less returned quantity. Example: noticed 0,
                 // this 5, must 100, prd 10 gives 50; less issued 20 plus returns 3 and 2 less 1
                 // gives 34.
-                decimal num = (value + baseIssueQty) * dynamicObjectItemValue4 / basePrdQty - dynamicObjectItemValue5 + dynamicObjectItemValue + dynamicObjectItemValue2 - dynamicObjectItemValue3;
+                decimal num = (value + baseIssueQty) * detailBaseMustQty / basePrdQty - detailBaseChildIssuedQty + detailBaseGoodReQty + detailBaseBadReQty - detailBaseReturnQty;
                 DynamicObject dynamicObject = detailItem.GetDynamicValue<DynamicObject>("BaseUnitID", null);
                 if (!ObjectUtils.IsNullOrEmpty(dynamicObject))
                 {
-                    long dynamicObjectItemValue6 = dynamicObject.GetDynamicObjectItemValue("Precision", 0L);
-                    string dynamicObjectItemValue7 = dynamicObject.GetDynamicObjectItemValue("RoundType", (string)null);
-                    num = RoundQty(num, dynamicObjectItemValue6, dynamicObjectItemValue7);
+                    long detailUnitPrecision = dynamicObject.GetDynamicObjectItemValue("Precision", 0L);
+                    string detailUnitRoundType = dynamicObject.GetDynamicObjectItemValue("RoundType", (string)null);
+                    num = RoundQty(num, detailUnitPrecision, detailUnitRoundType);
                 }
                 // Negative results are clamped to zero, so a row already over-issued requests
                 // nothing instead of a negative amount.
                 num = ((num < 0m) ? 0m : num);
                 detailItem.SetDynamicObjectItemValue("BaseAppQty", num);
-                long dynamicObjectItemValue8 = detailItem.GetDynamicValue("UnitID_Id", 0L);
-                long dynamicObjectItemValue9 = detailItem.GetDynamicValue("BaseUnitID_Id", 0L);
-                if (dynamicObjectItemValue8 != dynamicObjectItemValue9)
+                long detailUnitId = detailItem.GetDynamicValue("UnitID_Id", 0L);
+                long detailBaseUnitId = detailItem.GetDynamicValue("BaseUnitID_Id", 0L);
+                if (detailUnitId != detailBaseUnitId)
                 {
                     string key = $"{detailItem.GetDynamicValue<DynamicObject>("MATERIALID", null).GetDynamicValue("MsterId", 0L)}_{detailItem.GetDynamicValue("BaseUnitID_Id", 0L)}_{detailItem.GetDynamicValue("UnitID_Id", 0L)}";
                     long index = unitKeys.IndexOf(key);
@@ -891,15 +891,15 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 {
                     detailItem.SetDynamicObjectItemValue("AppQty", num);
                 }
-                decimal dynamicValue = detailItem.GetDynamicValue("AppQty", 0m);
-                decimal dynamicValue2 = detailItem.GetDynamicValue("ActPickedQty", 0m);
-                decimal dynamicValue3 = detailItem.GetDynamicValue("BaseActPickedQty", 0m);
+                decimal detailAppQtyNow = detailItem.GetDynamicValue("AppQty", 0m);
+                decimal detailActPickedQty = detailItem.GetDynamicValue("ActPickedQty", 0m);
+                decimal detailBaseActPicked = detailItem.GetDynamicValue("BaseActPickedQty", 0m);
                 int detailRowIndex = entityDataObject.IndexOf(detailItem);
                 ((IDynamicFormModel)base.View.Model).BeginIniti();
                 // The clamp tests num, which is already non-negative here, so the result is the
                 // base remaining-to-pick quantity num minus already picked.
-                base.View.Model.SetValue("FBaseNoPickedQty", (num < 0m) ? 0m : (num - dynamicValue3), detailRowIndex);
-                base.View.Model.SetValue("FNoPickedQty", (dynamicValue < 0m) ? 0m : (dynamicValue - dynamicValue2), detailRowIndex);
+                base.View.Model.SetValue("FBaseNoPickedQty", (num < 0m) ? 0m : (num - detailBaseActPicked), detailRowIndex);
+                base.View.Model.SetValue("FNoPickedQty", (detailAppQtyNow < 0m) ? 0m : (detailAppQtyNow - detailActPickedQty), detailRowIndex);
                 ((IDynamicFormModel)base.View.Model).EndIniti();
                 base.View.UpdateView("FBaseNoPickedQty", detailRowIndex);
                 base.View.UpdateView("FNoPickedQty", detailRowIndex);
@@ -997,14 +997,14 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 if (!ObjectUtils.IsNullOrEmpty(dynamicObject))
                 {
                     DynamicObject firstMaterialStock = dynamicObject.GetDynamicValue<DynamicObjectCollection>("MaterialStock", (DynamicObjectCollection)null).FirstOrDefault();
-                    long dynamicValue2 = firstMaterialStock.GetDynamicValue("StoreUnitID_Id", 0L);
-                    long dynamicValue3 = item.GetDynamicValue("SumUnitId_Id", 0L);
+                    long platStoreUnitId = firstMaterialStock.GetDynamicValue("StoreUnitID_Id", 0L);
+                    long platSumUnitId = item.GetDynamicValue("SumUnitId_Id", 0L);
                     // Every mismatched unit row number is collected so the message lists them all
                     // at once.
-                    if (dynamicValue2 != dynamicValue3)
+                    if (platStoreUnitId != platSumUnitId)
                     {
-                        int dynamicValue4 = item.GetDynamicValue("Seq", 0);
-                        text = text + dynamicValue4 + ",";
+                        int mismatchSeq = item.GetDynamicValue("Seq", 0);
+                        text = text + mismatchSeq + ",";
                         flag = true;
                     }
                 }
@@ -1027,15 +1027,15 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             List<long> snMaterialIds = new List<long>();
             foreach (DynamicObject detailMaterial in detailMaterials)
             {
-                long dynamicValue5 = detailMaterial.GetDynamicValue("Id", 0L);
+                long snMaterialId = detailMaterial.GetDynamicValue("Id", 0L);
                 // Only the first stock record of the material is read for the serial-number flag.
-                bool dynamicValue6 = ((DynamicObjectCollection)detailMaterial["MaterialStock"])[0].GetDynamicValue("IsSNManage", false);
-                if (dynamicValue6)
+                bool isSNManaged = ((DynamicObjectCollection)detailMaterial["MaterialStock"])[0].GetDynamicValue("IsSNManage", false);
+                if (isSNManaged)
                 {
                     hasSNMaterial = true;
-                    if (!snMaterialIds.Contains(dynamicValue5))
+                    if (!snMaterialIds.Contains(snMaterialId))
                     {
-                        snMaterialIds.Add(dynamicValue5);
+                        snMaterialIds.Add(snMaterialId);
                         snMaterialNumbers = snMaterialNumbers + detailMaterial.GetDynamicValue("Number", (string)null) + ",";
                     }
                 }
@@ -1080,14 +1080,14 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
         /// </summary>
         private void RecalApplyAmount()
         {
-            DynamicObjectCollection dynamicValue = IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.GetDynamicValue<DynamicObjectCollection>(this.View.Model.DataObject, "Entity", (DynamicObjectCollection)null);
-            DynamicObjectCollection dynamicValue2 = IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.GetDynamicValue<DynamicObjectCollection>(this.View.Model.DataObject, "DetailEntity", (DynamicObjectCollection)null);
-            DynamicObjectCollection dynamicValue3 = IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.GetDynamicValue<DynamicObjectCollection>(this.View.Model.DataObject, "SUMEntity", (DynamicObjectCollection)null);
-            if (ListUtils.IsEmpty(dynamicValue) || ListUtils.IsEmpty(dynamicValue2))
+            DynamicObjectCollection recalParentRows = IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.GetDynamicValue<DynamicObjectCollection>(this.View.Model.DataObject, "Entity", (DynamicObjectCollection)null);
+            DynamicObjectCollection recalDetailRows = IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.GetDynamicValue<DynamicObjectCollection>(this.View.Model.DataObject, "DetailEntity", (DynamicObjectCollection)null);
+            DynamicObjectCollection recalSumRows = IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.GetDynamicValue<DynamicObjectCollection>(this.View.Model.DataObject, "SUMEntity", (DynamicObjectCollection)null);
+            if (ListUtils.IsEmpty(recalParentRows) || ListUtils.IsEmpty(recalDetailRows))
             {
                 return;
             }
-            List<long> list = (from s in dynamicValue2
+            List<long> list = (from s in recalDetailRows
                                select s.GetDynamicValue("PPBomEntryId", 0L)).Distinct().ToList();
             DynamicObjectCollection pickDataByNoticeEntryIds = IssueMtrlServiceHelper.GetPickDataByNoticeEntryIds(base.Context, list);
             if (ListUtils.IsEmpty(pickDataByNoticeEntryIds))
@@ -1101,7 +1101,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             Dictionary<string, decimal> unpickedPlanByGroup = new Dictionary<string, decimal>();
             // Rows without picking data keep their base requested quantity and are summed
             // separately per group, then added into the plan.
-            foreach (DynamicObject item in dynamicValue2)
+            foreach (DynamicObject item in recalDetailRows)
             {
                 if (!dictionary.TryGetValue(item.GetDynamicValue("PPBomEntryId", 0L), out var value))
                 {
@@ -1119,8 +1119,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 decimal baseActualPickedQty = 0m;
                 foreach (DynamicObject pickRow in value)
                 {
-                    decimal dynamicValue4 = pickRow.GetDynamicValue("FBASEACTUALQTY", 0m);
-                    baseActualPickedQty += dynamicValue4;
+                    decimal pickBaseActualQty = pickRow.GetDynamicValue("FBASEACTUALQTY", 0m);
+                    baseActualPickedQty += pickBaseActualQty;
                 }
                 UnitConvert unitConvert = null;
                 if (item.GetDynamicValue("UnitID_Id", 0L) != item.GetDynamicValue("BaseUnitID_Id", 0L))
@@ -1164,14 +1164,14 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 }
             }
             base.View.UpdateView("FDetailEntity");
-            foreach (DynamicObject sumEntryRow in dynamicValue3)
+            foreach (DynamicObject sumEntryRow in recalSumRows)
             {
                 decimal d2 = default(decimal);
                 if (!pickedPlanByGroup.TryGetValue(sumEntryRow.GetDynamicValue<string>("SumGroupRowId", null), out d2))
                 {
                     continue;
                 }
-                d2 = GetMinIssueQty(sumEntryRow, dynamicValue2, d2);
+                d2 = GetMinIssueQty(sumEntryRow, recalDetailRows, d2);
                 decimal d3 = default(decimal);
                 unpickedPlanByGroup.TryGetValue(sumEntryRow.GetDynamicValue<string>("SumGroupRowId", null), out d3);
                 // Plan = batch-rounded total of recalculated rows plus unchanged rows; remaining =
@@ -1179,19 +1179,19 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 decimal val2 = d2 + d3 - sumEntryRow.GetDynamicValue("BaseActIssueQty", (decimal)0);
                 sumEntryRow.SetDynamicObjectItemValue("BasePlanIssueQty", d2 + d3);
                 sumEntryRow.SetDynamicObjectItemValue("BaseNoIssueQty", val2);
-                UnitConvert unitConvert2 = null;
+                UnitConvert sumUnitConvert = null;
                 if (sumEntryRow.GetDynamicValue("SumUnitId_Id", 0L) != sumEntryRow.GetDynamicValue("BaseSumUnitId_Id", 0L))
                 {
-                    GetUnitConvertRateArgs uArgs2 = new GetUnitConvertRateArgs
+                    GetUnitConvertRateArgs sumUnitArgs = new GetUnitConvertRateArgs
                     {
                         MasterId = sumEntryRow.GetDynamicValue<DynamicObject>("ChildMtr", null).GetDynamicValue("msterId", 0L),
                         DestUnitId = sumEntryRow.GetDynamicValue("SumUnitId_Id", 0L),
                         SourceUnitId = sumEntryRow.GetDynamicValue("BaseSumUnitId_Id", 0L)
                     };
-                    unitConvert2 = UnitConvertServiceHelper.GetUnitConvertRate(base.Context, uArgs2);
+                    sumUnitConvert = UnitConvertServiceHelper.GetUnitConvertRate(base.Context, sumUnitArgs);
                 }
-                sumEntryRow.SetDynamicObjectItemValue("PlanIssueQty", (!(unitConvert2 != null)) ? (d2 + d3) : unitConvert2.ConvertQty(d2 + d3));
-                sumEntryRow.SetDynamicObjectItemValue("NoIssueQty", (!(unitConvert2 != null)) ? val2 : unitConvert2.ConvertQty(val2));
+                sumEntryRow.SetDynamicObjectItemValue("PlanIssueQty", (!(sumUnitConvert != null)) ? (d2 + d3) : sumUnitConvert.ConvertQty(d2 + d3));
+                sumEntryRow.SetDynamicObjectItemValue("NoIssueQty", (!(sumUnitConvert != null)) ? val2 : sumUnitConvert.ConvertQty(val2));
             }
             base.View.UpdateView("FSUMEntity");
             base.View.Model.Save();
@@ -1203,21 +1203,21 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
         /// </summary>
         private void RecalApplyAmountAfterChangePpBom()
         {
-            DynamicObjectCollection dynamicValue = IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.GetDynamicValue<DynamicObjectCollection>(this.View.Model.DataObject, "Entity", (DynamicObjectCollection)null);
-            DynamicObjectCollection dynamicValue2 = IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.GetDynamicValue<DynamicObjectCollection>(this.View.Model.DataObject, "DetailEntity", (DynamicObjectCollection)null);
-            DynamicObjectCollection dynamicValue3 = IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.GetDynamicValue<DynamicObjectCollection>(this.View.Model.DataObject, "SUMEntity", (DynamicObjectCollection)null);
-            if (ListUtils.IsEmpty(dynamicValue) || ListUtils.IsEmpty(dynamicValue2))
+            DynamicObjectCollection ppbomParentRows = IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.GetDynamicValue<DynamicObjectCollection>(this.View.Model.DataObject, "Entity", (DynamicObjectCollection)null);
+            DynamicObjectCollection ppbomDetailRows = IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.GetDynamicValue<DynamicObjectCollection>(this.View.Model.DataObject, "DetailEntity", (DynamicObjectCollection)null);
+            DynamicObjectCollection ppbomSumRows = IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.GetDynamicValue<DynamicObjectCollection>(this.View.Model.DataObject, "SUMEntity", (DynamicObjectCollection)null);
+            if (ListUtils.IsEmpty(ppbomParentRows) || ListUtils.IsEmpty(ppbomDetailRows))
             {
                 return;
             }
-            List<long> list = (from s in dynamicValue2
+            List<long> list = (from s in ppbomDetailRows
                                select s.GetDynamicValue("PPBomEntryId", 0L)).Distinct().ToList();
             DynamicObjectCollection ppBomEntryData = IssueMtrlServiceHelper.GetPpBomEntryData(base.Context, list);
             if (ListUtils.IsEmpty(ppBomEntryData))
             {
                 return;
             }
-            List<long> subBillEntryIdList = (from s in dynamicValue2
+            List<long> subBillEntryIdList = (from s in ppbomDetailRows
                                              select s.GetDynamicValue("ID", 0L)).Distinct().ToList();
             List<DynamicObject> pickMtrlData = IssueMtrlServiceHelper.GetPickMtrlDatasByIssueEntryId(base.Context, subBillEntryIdList);
             Dictionary<long, IGrouping<long, DynamicObject>> dictionary = new Dictionary<long, IGrouping<long, DynamicObject>>();
@@ -1235,10 +1235,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             // Issue type 1 is required, along with a parent row whose notice plus noticed quantity
             // equals its production quantity; other rows are skipped.
             bool flag = this.Model.DataObject.GetDynamicValue("IssueType", 0) == 1;
-            Dictionary<string, IGrouping<string, DynamicObject>> parentRowsByMoEntry = (from g in dynamicValue
+            Dictionary<string, IGrouping<string, DynamicObject>> parentRowsByMoEntry = (from g in ppbomParentRows
                                                                                 group g by $"{g.GetDynamicValue<string>("MOBILLNO", null)}_{g.GetDynamicValue("MoEntrySeq", 0)}" into d
                                                                                 select d).ToDictionary((IGrouping<string, DynamicObject> x) => x.Key);
-            foreach (DynamicObject item in dynamicValue2)
+            foreach (DynamicObject item in ppbomDetailRows)
             {
                 if (!ppBomRowsByEntryId.TryGetValue(item.GetDynamicValue("PPBomEntryId", 0L), out var value))
                 {
@@ -1260,8 +1260,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 }
                 if (parentRows.Count() > 0)
                 {
-                    DynamicObject dynamicValue4 = parentRows.FirstOrDefault();
-                    if (dynamicValue4.GetDynamicValue("IssueNoticeQty", 0m) + dynamicValue4.GetDynamicValue("IssueNoticedQty", 0m) != dynamicValue4.GetDynamicValue("PrdQty", 0m) || !flag)
+                    DynamicObject firstParentRow = parentRows.FirstOrDefault();
+                    if (firstParentRow.GetDynamicValue("IssueNoticeQty", 0m) + firstParentRow.GetDynamicValue("IssueNoticedQty", 0m) != firstParentRow.GetDynamicValue("PrdQty", 0m) || !flag)
                     {
                         continue;
                     }
@@ -1273,19 +1273,19 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 decimal d5 = 0m;
                 foreach (DynamicObject ppBomRow in value)
                 {
-                    decimal dynamicValue5 = ppBomRow.GetDynamicValue("FBASEMUSTQTY", 0m);
-                    d += dynamicValue5;
-                    decimal dynamicValue6 = ppBomRow.GetDynamicValue("FBASESELPICKEDQTY", 0m);
-                    d2 += dynamicValue6;
-                    decimal dynamicValue7 = ppBomRow.GetDynamicValue("FBASEGOODRETURNQTY", 0m);
-                    d3 += dynamicValue7;
-                    decimal dynamicValue8 = ppBomRow.GetDynamicValue("FBASEINCDEFECTRETURNQTY", 0m);
-                    d4 += dynamicValue8;
-                    decimal dynamicValue9 = ppBomRow.GetDynamicValue("FBASERETURNQTY", 0m);
-                    d5 += dynamicValue9;
+                    decimal ppbomBaseMustQty = ppBomRow.GetDynamicValue("FBASEMUSTQTY", 0m);
+                    d += ppbomBaseMustQty;
+                    decimal ppbomBaseSelPickedQty = ppBomRow.GetDynamicValue("FBASESELPICKEDQTY", 0m);
+                    d2 += ppbomBaseSelPickedQty;
+                    decimal ppbomBaseGoodReturnQty = ppBomRow.GetDynamicValue("FBASEGOODRETURNQTY", 0m);
+                    d3 += ppbomBaseGoodReturnQty;
+                    decimal ppbomBaseIncDefectReturnQty = ppBomRow.GetDynamicValue("FBASEINCDEFECTRETURNQTY", 0m);
+                    d4 += ppbomBaseIncDefectReturnQty;
+                    decimal ppbomBaseReturnQty = ppBomRow.GetDynamicValue("FBASERETURNQTY", 0m);
+                    d5 += ppbomBaseReturnQty;
                 }
-                long dynamicValue10 = item.GetDynamicValue("ID", 0L);
-                if (dictionary.TryGetValue(dynamicValue10, out var noticePickRows))
+                long detailRowId = item.GetDynamicValue("ID", 0L);
+                if (dictionary.TryGetValue(detailRowId, out var noticePickRows))
                 {
                     decimal d6 = noticePickRows.Sum((DynamicObject s) => s.GetDynamicValue("FBASEACTUALQTY", 0m));
                     // Quantity already picked against this notice's own entries is taken off the
@@ -1326,32 +1326,32 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 }
             }
             base.View.UpdateView("FDetailEntity");
-            foreach (DynamicObject groupSumEntryRow in dynamicValue3)
+            foreach (DynamicObject groupSumEntryRow in ppbomSumRows)
             {
                 decimal d9 = default(decimal);
                 if (!changedPlanByGroup.TryGetValue(groupSumEntryRow.GetDynamicValue<string>("SumGroupRowId", null), out d9))
                 {
                     continue;
                 }
-                d9 = GetMinIssueQty(groupSumEntryRow, dynamicValue2, d9);
+                d9 = GetMinIssueQty(groupSumEntryRow, ppbomDetailRows, d9);
                 decimal d10 = default(decimal);
                 unchangedPlanByGroup.TryGetValue(groupSumEntryRow.GetDynamicValue<string>("SumGroupRowId", null), out d10);
                 decimal val2 = d9 + d10 - groupSumEntryRow.GetDynamicValue("BaseActIssueQty", (decimal)0);
                 groupSumEntryRow.SetDynamicObjectItemValue("BasePlanIssueQty", d9 + d10);
                 groupSumEntryRow.SetDynamicObjectItemValue("BaseNoIssueQty", val2);
-                UnitConvert unitConvert2 = null;
+                UnitConvert groupSumUnitConvert = null;
                 if (groupSumEntryRow.GetDynamicValue("SumUnitId_Id", 0L) != groupSumEntryRow.GetDynamicValue("BaseSumUnitId_Id", 0L))
                 {
-                    GetUnitConvertRateArgs uArgs2 = new GetUnitConvertRateArgs
+                    GetUnitConvertRateArgs groupSumUnitArgs = new GetUnitConvertRateArgs
                     {
                         MasterId = groupSumEntryRow.GetDynamicValue<DynamicObject>("ChildMtr", null).GetDynamicValue("msterId", 0L),
                         DestUnitId = groupSumEntryRow.GetDynamicValue("SumUnitId_Id", 0L),
                         SourceUnitId = groupSumEntryRow.GetDynamicValue("BaseSumUnitId_Id", 0L)
                     };
-                    unitConvert2 = UnitConvertServiceHelper.GetUnitConvertRate(base.Context, uArgs2);
+                    groupSumUnitConvert = UnitConvertServiceHelper.GetUnitConvertRate(base.Context, groupSumUnitArgs);
                 }
-                groupSumEntryRow.SetDynamicObjectItemValue("PlanIssueQty", (!(unitConvert2 != null)) ? (d9 + d10) : unitConvert2.ConvertQty(d9 + d10));
-                groupSumEntryRow.SetDynamicObjectItemValue("NoIssueQty", (!(unitConvert2 != null)) ? val2 : unitConvert2.ConvertQty(val2));
+                groupSumEntryRow.SetDynamicObjectItemValue("PlanIssueQty", (!(groupSumUnitConvert != null)) ? (d9 + d10) : groupSumUnitConvert.ConvertQty(d9 + d10));
+                groupSumEntryRow.SetDynamicObjectItemValue("NoIssueQty", (!(groupSumUnitConvert != null)) ? val2 : groupSumUnitConvert.ConvertQty(val2));
             }
             base.View.UpdateView("FSUMEntity");
             base.View.Model.Save();
@@ -1370,20 +1370,20 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             bool flag = list.Any((DynamicObject a) => a.GetDynamicValue("ISMinIssueQty", false));
             if (flag)
             {
-                DynamicObject dynamicValue = list.FirstOrDefault().GetDynamicValue<DynamicObject>("MATERIALID", null);
-                DynamicObject dynamicValue2 = dynamicValue.GetDynamicValue<DynamicObjectCollection>("MaterialProduce", (DynamicObjectCollection)null).FirstOrDefault();
-                decimal dynamicValue3 = dynamicValue2.GetDynamicValue("MinIssueQty", 0m);
-                long dynamicValue4 = dynamicValue2.GetDynamicValue("MinIssueUnitId_Id", 0L);
-                long dynamicValue5 = list.FirstOrDefault().GetDynamicValue("BaseUnitID_Id", 0L);
-                long dynamicValue6 = dynamicValue.GetDynamicValue("MsterId", 0L);
+                DynamicObject minMaterial = list.FirstOrDefault().GetDynamicValue<DynamicObject>("MATERIALID", null);
+                DynamicObject minMaterialProduce = minMaterial.GetDynamicValue<DynamicObjectCollection>("MaterialProduce", (DynamicObjectCollection)null).FirstOrDefault();
+                decimal minIssueQty = minMaterialProduce.GetDynamicValue("MinIssueQty", 0m);
+                long minIssueUnitId = minMaterialProduce.GetDynamicValue("MinIssueUnitId_Id", 0L);
+                long minBaseUnitId = list.FirstOrDefault().GetDynamicValue("BaseUnitID_Id", 0L);
+                long minMasterId = minMaterial.GetDynamicValue("MsterId", 0L);
                 GetUnitConvertRateArgs uArgs = new GetUnitConvertRateArgs
                 {
-                    MasterId = dynamicValue6,
-                    SourceUnitId = dynamicValue4,
-                    DestUnitId = dynamicValue5
+                    MasterId = minMasterId,
+                    SourceUnitId = minIssueUnitId,
+                    DestUnitId = minBaseUnitId
                 };
                 UnitConvert unitConvertRate = UnitConvertServiceHelper.GetUnitConvertRate(base.Context, uArgs);
-                decimal d = unitConvertRate.ConvertQty(dynamicValue3);
+                decimal d = unitConvertRate.ConvertQty(minIssueQty);
                 val = RoundQtyByMinBatchQty(val, d);
             }
             return val;
@@ -1426,14 +1426,14 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     {
                         this.View.Model.DeleteEntryRow("FEntity", entityCollection.IndexOf(orphanParentRow));
                     }
-                    Entity entryEntity2 = this.View.BusinessInfo.GetEntity("FSUMEntity");
-                    DynamicObjectCollection entityDataObject2 = this.View.Model.GetEntityDataObject(entryEntity2);
-                    List<DynamicObject> zeroPlanSumRows = (from w in entityDataObject2
+                    Entity zeroSumEntity = this.View.BusinessInfo.GetEntity("FSUMEntity");
+                    DynamicObjectCollection zeroSumRows = this.View.Model.GetEntityDataObject(zeroSumEntity);
+                    List<DynamicObject> zeroPlanSumRows = (from w in zeroSumRows
                                                  where w.GetDynamicValue<decimal>("BasePlanIssueQty", (decimal)0) == (decimal)0
                                                  select w).ToList();
                     foreach (DynamicObject zeroPlanSumRow in zeroPlanSumRows)
                     {
-                        this.View.Model.DeleteEntryRow("FSUMEntity", entityDataObject2.IndexOf(zeroPlanSumRow));
+                        this.View.Model.DeleteEntryRow("FSUMEntity", zeroSumRows.IndexOf(zeroPlanSumRow));
                     }
                     this.View.UpdateView("FEntity");
                     this.View.UpdateView("FDetailEntity");
@@ -1456,29 +1456,29 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             List<GetUnitConvertRateArgs> list = new List<GetUnitConvertRateArgs>();
             foreach (DynamicObject item in sumPPBomDatas)
             {
-                long dynamicValue = item.GetDynamicValue("ChildMtr_Id", 0L);
-                if (!dicMtrlObjs.TryGetValue(dynamicValue, out var value))
+                long childMtrlId = item.GetDynamicValue("ChildMtr_Id", 0L);
+                if (!dicMtrlObjs.TryGetValue(childMtrlId, out var value))
                 {
                     continue;
                 }
                 List<long> requestedSumRowIds = (from s in list
                                     select s.PrimaryKey).ToList();
-                long dynamicValue2 = item.GetDynamicValue("Id", 0L);
-                if (!requestedSumRowIds.Contains(dynamicValue2))
+                long sumRowEntryId = item.GetDynamicValue("Id", 0L);
+                if (!requestedSumRowIds.Contains(sumRowEntryId))
                 {
                     DynamicObject dynamicObject = value.FirstOrDefault();
-                    long dynamicValue3 = dynamicObject.GetDynamicValue("ID", 0L);
-                    long dynamicValue4 = dynamicObject.GetDynamicValue("MsterId", 0L);
-                    long dynamicValue5 = item.GetDynamicValue("BaseSumUnitId_Id", 0L);
+                    long rateMaterialId = dynamicObject.GetDynamicValue("ID", 0L);
+                    long rateMasterId = dynamicObject.GetDynamicValue("MsterId", 0L);
+                    long rateBaseSumUnitId = item.GetDynamicValue("BaseSumUnitId_Id", 0L);
                     DynamicObject stockUnitRecord = dynamicObject.GetDynamicValue<DynamicObjectCollection>("MaterialStock", (DynamicObjectCollection)null).FirstOrDefault();
-                    long dynamicValue6 = stockUnitRecord.GetDynamicValue("StoreUnitID_Id", 0L);
+                    long rateStoreUnitId = stockUnitRecord.GetDynamicValue("StoreUnitID_Id", 0L);
                     list.Add(new GetUnitConvertRateArgs
                     {
-                        PrimaryKey = dynamicValue2,
-                        MaterialId = dynamicValue3,
-                        MasterId = dynamicValue4,
-                        SourceUnitId = dynamicValue5,
-                        DestUnitId = dynamicValue6
+                        PrimaryKey = sumRowEntryId,
+                        MaterialId = rateMaterialId,
+                        MasterId = rateMasterId,
+                        SourceUnitId = rateBaseSumUnitId,
+                        DestUnitId = rateStoreUnitId
                     });
                 }
             }
