@@ -28,16 +28,16 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             bool snValid = true;
             string snError = string.Empty;
             // Assumes the line has a material. A null material makes the next read fail.
-            DynamicObject dynamicValue1 = mainEntry.GetDynamicValue<DynamicObject>("MaterialId", (DynamicObject) null);
+            DynamicObject snMaterial = mainEntry.GetDynamicValue<DynamicObject>("MaterialId", (DynamicObject) null);
             // The trace master is keyed by the material's master id, not the org-specific material
             // id. The org-specific id is kept separately because mtrlSNDic is keyed by it.
-            long dynamicValue2 = dynamicValue1.GetDynamicValue<long>("MsterID");
-            long dynamicValue3 = mainEntry.GetDynamicValue<long>("MaterialId_Id");
+            long snMaterialMasterId = snMaterial.GetDynamicValue<long>("MsterID");
+            long snMaterialId = mainEntry.GetDynamicValue<long>("MaterialId_Id");
             Dictionary<MoSNEdit.groupKey, IGrouping<MoSNEdit.groupKey, DynamicObject>> dictionary = new Dictionary<MoSNEdit.groupKey, IGrouping<MoSNEdit.groupKey, DynamicObject>>();
             DynamicObjectCollection serialInfoFromPrdSerial = MoRptServiceHelper.GetSerialInfoFromPrdSerialMaster(this.Context, new List<long>()
       {
         prdOrgId
-      }, new List<long>() { dynamicValue2 });
+      }, new List<long>() { snMaterialMasterId });
             // An empty master result and a missing key give the same message, so the user sees one
             // rule: the serial must exist in the trace master for this production org.
             if (!ListUtils.IsEmpty<DynamicObject>((IEnumerable<DynamicObject>)serialInfoFromPrdSerial))
@@ -56,7 +56,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 {
                     orgId = prdOrgId,
                     serialNo = serialNo,
-                    materialId = dynamicValue2
+                    materialId = snMaterialMasterId
                 }, out grouping))
                 {
                     snValid = false;
@@ -68,15 +68,15 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 snValid = false;
                 snError = string.Format(ResManager.LoadKDString("当前物料在生产追溯序列号主档不存在使用组织为当前生产组织且编号为{0}的序列号，请重新输入！", "015078000025209", SubSystemType.MFG, new object[0]), (object)serialNo);
             }
-            long dynamicValue4 = mainEntry.GetDynamicValue<long>("Id");
+            long mainEntryId = mainEntry.GetDynamicValue<long>("Id");
             IGrouping<long, DynamicObject> grouping1;
-            if (mtrlSNDic.TryGetValue(dynamicValue3, out grouping1))
+            if (mtrlSNDic.TryGetValue(snMaterialId, out grouping1))
             {
                 List<DynamicObject> list = Enumerable.ToList<DynamicObject>((IEnumerable<DynamicObject>)grouping1);
                 // A serial counts as taken only when another entry row holds it; the current row
                 // (same FENTRYID) is excluded so re-validating its own serial passes. The match is
                 // case-sensitive.
-                List<DynamicObject> dynamicObjectList = Enumerable.ToList<DynamicObject>(Enumerable.Where<DynamicObject>((IEnumerable<DynamicObject>)list, (o => o.GetDynamicValue<long>("FENTRYID") != dynamicValue4 && o.GetDynamicValue<string>("FSERIALNO").Equals(serialNo))));
+                List<DynamicObject> dynamicObjectList = Enumerable.ToList<DynamicObject>(Enumerable.Where<DynamicObject>((IEnumerable<DynamicObject>)list, (o => o.GetDynamicValue<long>("FENTRYID") != mainEntryId && o.GetDynamicValue<string>("FSERIALNO").Equals(serialNo))));
                 // Rework orders may reuse a serial already held by another order, so the conflict
                 // is reported only when isReWork is false.
                 if (!ListUtils.IsEmpty<DynamicObject>((IEnumerable<DynamicObject>)dynamicObjectList) && !isReWork)
@@ -102,11 +102,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 // removed partially.
                 foreach (DynamicObject dynamicObject in selectedRowDatas)
                 {
-                    decimal dynamicValue1 = dynamicObject.GetDynamicValue<decimal>("SNRptSelQty", 0M);
-                    decimal dynamicValue2 = dynamicObject.GetDynamicValue<decimal>("SNStockInSelQty", 0M);
+                    decimal snRptSelQty = dynamicObject.GetDynamicValue<decimal>("SNRptSelQty", 0M);
+                    decimal snStockInSelQty = dynamicObject.GetDynamicValue<decimal>("SNStockInSelQty", 0M);
                     // A serial with any quantity already selected on a report or stock-in is still
                     // referenced downstream and must stay.
-                    if (dynamicValue1 > 0M || dynamicValue2 > 0M)
+                    if (snRptSelQty > 0M || snStockInSelQty > 0M)
                     {
                         this.View.ShowErrMessage(ResManager.LoadKDString("所选序列号已关联汇报或关联入库，不允许删除", "015078000011678", SubSystemType.MFG, new object[0]), "", MessageBoxType.Notice);
                         e.Cancel = true;
@@ -195,14 +195,14 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                         // The first MaterialStock row supplies the serial settings. Other rows are
                         // ignored.
                         DynamicObject dynamicObject = Enumerable.First<DynamicObject>((IEnumerable<DynamicObject>)dynamicValue);
-                        long dynamicValue1 = dynamicObject.GetDynamicValue<long>("SNUnit_Id", 0L);
-                        DynamicObject dynamicValue2 = dynamicObject.GetDynamicValue<DynamicObject>("SNUnit", (DynamicObject)null);
+                        long snUnitId = dynamicObject.GetDynamicValue<long>("SNUnit_Id", 0L);
+                        DynamicObject snUnit = dynamicObject.GetDynamicValue<DynamicObject>("SNUnit", (DynamicObject)null);
                         DynamicObject baseUnit = MFGBillUtil.GetValue<DynamicObject>(this.View.Model, "FBaseUnitId", entryIndex, (DynamicObject)null, (string)null);
-                        long dynamicValue3 = obj.GetDynamicValue<long>("MsterId", 0L);
+                        long materialMasterId = obj.GetDynamicValue<long>("MsterId", 0L);
                         // Converts the base-unit quantity into the serial unit, using the
                         // precision of the material master.
-                        decimal num = MFGCommonUtil.GetToDestPrecisionQty(this.Context, dynamicValue3, dynamicValue2, MFGBillUtil.GetValue<decimal>(this.View.Model, "FBaseUnitQty", entryIndex, new decimal(0), (string)null), baseUnit);
-                        this.View.Model.SetValue("FSNUnitID", (object)dynamicValue1, entryIndex);
+                        decimal num = MFGCommonUtil.GetToDestPrecisionQty(this.Context, materialMasterId, snUnit, MFGBillUtil.GetValue<decimal>(this.View.Model, "FBaseUnitQty", entryIndex, new decimal(0), (string)null), baseUnit);
+                        this.View.Model.SetValue("FSNUnitID", (object)snUnitId, entryIndex);
                         this.View.Model.SetValue("FSNQty", (object)num, entryIndex);
                     }
                 }
@@ -306,13 +306,13 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 
         private void ProcessLotSNR(DynamicObject selObj)
         {
-            long dynamicValue1 = selObj.GetDynamicValue<long>("Id", 0L);
-            int dynamicValue2 = selObj.GetDynamicValue<int>("Seq", 0);
+            long lotSnrSrcId = selObj.GetDynamicValue<long>("Id", 0L);
+            int lotSnrSrcSeq = selObj.GetDynamicValue<int>("Seq", 0);
             // FID at row -1 is the header key, so the selected row is identified by the bill id,
             // entry id and sequence.
             long num = MFGBillUtil.GetValue<long>(this.View.Model, "FID", -1, 0L, (string)null);
-            ListSelectedRow listSelectedRow = new ListSelectedRow(num.ToString(), dynamicValue1.ToString(), dynamicValue2, "PRD_MO");
-            Tuple<List<DynamicObject>, List<long>> lotSnrbySrcBillInfos = LotSNRelationServiceHelper.GetLotSNRBySrcBillInfos(this.Context, "PRD_MO", dynamicValue1, listSelectedRow);
+            ListSelectedRow listSelectedRow = new ListSelectedRow(num.ToString(), lotSnrSrcId.ToString(), lotSnrSrcSeq, "PRD_MO");
+            Tuple<List<DynamicObject>, List<long>> lotSnrbySrcBillInfos = LotSNRelationServiceHelper.GetLotSNRBySrcBillInfos(this.Context, "PRD_MO", lotSnrSrcId, listSelectedRow);
             BillShowParameter billShowParameter = new BillShowParameter();
             // Item2 holds existing relation bill ids. Several ids open a filtered list to pick
             // from, and exactly one opens that bill read-only.
