@@ -89,8 +89,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Base
             {
                 match.ForEach(x =>
                 {
-                    bool flag = OtherExtend.ConvertTo<bool>(this.Model.GetValue(supply[match.IndexOf(x)]), false);
-                    if (!flag)
+                    if (!(OtherExtend.ConvertTo<bool>(this.Model.GetValue(supply[match.IndexOf(x)]), false)))
                     {
                         this.Model.SetValue(x, false);
                     }
