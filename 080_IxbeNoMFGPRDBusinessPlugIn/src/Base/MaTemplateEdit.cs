@@ -30,8 +30,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Base
 			{
 				this.supply.ForEach(delegate(string x)
 				{
-					bool b = this.Model.GetValue(this.match[this.supply.IndexOf(x)]).ConvertTo(false);
-					if (b)
+					if (this.Model.GetValue(this.match[this.supply.IndexOf(x)]).ConvertTo(false))
 					{
 						this.Model.SetValue(x, true);
 					}
@@ -43,8 +42,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Base
 			{
 				this.match.ForEach(delegate(string x)
 				{
-					bool b = this.Model.GetValue(this.supply[this.match.IndexOf(x)]).ConvertTo(false);
-					if (!b)
+					if (!this.Model.GetValue(this.supply[this.match.IndexOf(x)]).ConvertTo(false))
 					{
 						this.Model.SetValue(x, false);
 					}
@@ -64,8 +62,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Base
 			{
 				// When opened from a match analysis bill, the template is seeded from that bill's
 				// data and stock scope, and the stock list is not loaded from the organisation.
-				bool flag = "PRD_MatchAnalyseBill".Equals(this.View.ParentFormView.BusinessInfo.GetForm().Id);
-				if (flag)
+				if ("PRD_MatchAnalyseBill".Equals(this.View.ParentFormView.BusinessInfo.GetForm().Id))
 				{
 					DynamicObject dataObject = this.View.ParentFormView.Model.DataObject;
 					// The callback skips organisation, user, date and status properties, so the
@@ -83,8 +80,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Base
 		{
 			// Only templates in a status other than B or C get stocks added, so audited or
 			// submitted data is not altered on load.
-			bool flag = this.Model.DataObject.GetDynamicValue<string>("DocumentStatus", null) != "C" && this.Model.DataObject.GetDynamicValue<string>("DocumentStatus", null) != "B";
-			if (flag)
+			if (this.Model.DataObject.GetDynamicValue<string>("DocumentStatus", null) != "C" && this.Model.DataObject.GetDynamicValue<string>("DocumentStatus", null) != "B")
 			{
 				this.AppendStockEntry();
 				// Rows appended here are not user edits, so the dirty flag is reset to avoid a
@@ -98,8 +94,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Base
 			string operation = e.Operation.Operation;
 			// After unaudit or cancel-assign the template is editable again, so stocks added to
 			// the organisation since are appended.
-			bool flag = operation == "UnAudit" || operation == "CancelAssign";
-			if (flag)
+			if (operation == "UnAudit" || operation == "CancelAssign")
 			{
 				this.AppendStockEntry();
 				this.Model.DataChanged = false;
@@ -110,8 +105,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Base
 		{
 			// A copied template already carries its stock rows; loading them again would duplicate
 			// them.
-			bool flag = this.View.OpenParameter.CreateFrom == CreateFrom.Copy;
-			if (!flag)
+			if (!(this.View.OpenParameter.CreateFrom == CreateFrom.Copy))
 			{
 				this.LoadStockSolution();
 			}
@@ -122,8 +116,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Base
 			long userOrgId = this.Model.DataObject.GetDynamicValue("UseOrgId_Id", 0L);
 			List<DynamicObject> stockInfosByBizOrgRel = MFGServiceHelper.GetStockInfosByBizOrgRel(this.View.Context, userOrgId, 102L, true);
 			// A null or empty stock list leaves the scope entry untouched.
-			bool flag = stockInfosByBizOrgRel == null || stockInfosByBizOrgRel.Count<DynamicObject>() <= 0;
-			if (!flag)
+			if (!(stockInfosByBizOrgRel == null || stockInfosByBizOrgRel.Count<DynamicObject>() <= 0))
 			{
 				string text = "FLKScopeEntity";
 				Entity entity = this.View.BusinessInfo.GetEntity(text);
@@ -136,8 +129,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Base
 					string item = dynamicObject["StockProperty"].ConvertTo<string>(null);
 					// The service can return the same stock more than once; only its first
 					// occurrence becomes a row.
-					bool firstOccurrence = !hashSet.Contains(dynamicObjectItemValue2);
-					if (firstOccurrence)
+					if (!hashSet.Contains(dynamicObjectItemValue2))
 					{
 						int num = 0;
 						this.Model.CreateNewEntryRow(text);
@@ -161,8 +153,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Base
 		private object GetFieldValueCallback(GetFieldValueCallbackParam param)
 		{
 			string name = param.TargetProperty.Name;
-			bool flag = this.ignorePropertyOnCopy.Contains(name);
-			if (flag)
+			if (this.ignorePropertyOnCopy.Contains(name))
 			{
 				// Cancelling still returns the source value below; the cancel flag alone decides
 				// that the property is skipped.
@@ -189,15 +180,13 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Base
 		{
 			long userOrgId = this.Model.DataObject.GetDynamicValue("UseOrgId_Id", 0L);
 			List<DynamicObject> stockInfosByBizOrgRel = MFGServiceHelper.GetStockInfosByBizOrgRel(this.View.Context, userOrgId, 102L, true);
-			bool noStockInfos = stockInfosByBizOrgRel == null || stockInfosByBizOrgRel.Count<DynamicObject>() <= 0;
-			if (!noStockInfos)
+			if (!(stockInfosByBizOrgRel == null || stockInfosByBizOrgRel.Count<DynamicObject>() <= 0))
 			{
 				string text = "FLKScopeEntity";
 				Entity entity = this.View.BusinessInfo.GetEntity(text);
 				HashSet<long> currentStocks = new HashSet<long>();
 				DynamicObjectCollection entityDataObject = this.Model.GetEntityDataObject(entity);
-				bool hasRows = !entityDataObject.IsEmpty<DynamicObject>();
-				if (hasRows)
+				if (!entityDataObject.IsEmpty<DynamicObject>())
 				{
 					foreach (DynamicObject dynamicObject in entityDataObject)
 					{
