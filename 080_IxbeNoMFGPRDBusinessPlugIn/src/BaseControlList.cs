@@ -103,25 +103,21 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
 			else
 			{
 				DynamicObjectCollection dynamicObjectCollection = null;
-				bool toFeedMtrl = targetFormKey.Equals("PRD_FeedMtrl", StringComparison.OrdinalIgnoreCase);
-				if (toFeedMtrl)
+				if (targetFormKey.Equals("PRD_FeedMtrl", StringComparison.OrdinalIgnoreCase))
 				{
 					dynamicObjectCollection = FeedMtrlServiceHelper.GetFeedEntryIdsByMoEntryIds(this.View.Context, moEntryIdList);
 				}
-				bool toReturnMtrl = targetFormKey.Equals("PRD_ReturnMtrl", StringComparison.OrdinalIgnoreCase);
-				if (toReturnMtrl)
+				if (targetFormKey.Equals("PRD_ReturnMtrl", StringComparison.OrdinalIgnoreCase))
 				{
 					dynamicObjectCollection = ReturnMtrServiceHelper.GetRetEntryIdsByMoEntryIds(this.View.Context, moEntryIdList);
 				}
-				bool toInStock = targetFormKey.Equals("PRD_INSTOCK", StringComparison.OrdinalIgnoreCase);
-				if (toInStock)
+				if (targetFormKey.Equals("PRD_INSTOCK", StringComparison.OrdinalIgnoreCase))
 				{
 					dynamicObjectCollection = InStockServiceHelper.GetInstockEntryIdsByMoEntryIds(this.View.Context, moEntryIdList);
 				}
 				// When no target entries are found, the original node is returned, so the trace
 				// falls back to its default result.
-				bool noMoTargetEntries = dynamicObjectCollection == null || dynamicObjectCollection.Count<DynamicObject>() <= 0;
-				if (noMoTargetEntries)
+				if (dynamicObjectCollection == null || dynamicObjectCollection.Count<DynamicObject>() <= 0)
 				{
 					result = trackResult;
 				}
@@ -150,8 +146,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
 			else
 			{
 				DynamicObjectCollection dynamicObjectCollection = null;
-				bool pmToPickMtrl = targetFormKey.Equals("PRD_PickMtrl", StringComparison.OrdinalIgnoreCase);
-				if (pmToPickMtrl)
+				if (targetFormKey.Equals("PRD_PickMtrl", StringComparison.OrdinalIgnoreCase))
 				{
 					dynamicObjectCollection = PickMtrlServiceHelper.GetPickEntryIdsByPMFID(this.View.Context, prepareMtrlFIDLst);
 				}
@@ -187,20 +182,17 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
 			else
 			{
 				List<long> list = null;
-				bool moveToPickMtrl = targetFormKey.Equals("PRD_PickMtrl", StringComparison.OrdinalIgnoreCase);
-				if (moveToPickMtrl)
+				if (targetFormKey.Equals("PRD_PickMtrl", StringComparison.OrdinalIgnoreCase))
 				{
 					list = PickMtrlServiceHelper.GetPickEntryIdsBySrcBizEntryID(this.View.Context, moveMtrlEntryIds);
 				}
-				bool moveToReturnMtrl = targetFormKey.Equals("PRD_ReturnMtrl", StringComparison.OrdinalIgnoreCase);
-				if (moveToReturnMtrl)
+				if (targetFormKey.Equals("PRD_ReturnMtrl", StringComparison.OrdinalIgnoreCase))
 				{
 					list = ReturnMtrServiceHelper.GetReturnEntryIdsBySrcBizEntryID(this.View.Context, moveMtrlEntryIds);
 				}
 				// An empty result still yields an empty target node, matching the
 				// preparation-material variant.
-				bool noMoveTargetEntries = list.IsEmpty<long>();
-				if (noMoveTargetEntries)
+				if (list.IsEmpty<long>())
 				{
 					trackResult = BillNode.Create(targetFormKey, "", null);
 					result = trackResult;
