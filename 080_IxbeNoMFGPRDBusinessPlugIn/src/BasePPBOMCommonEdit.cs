@@ -587,8 +587,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
 			// For an entrusted order type, the owner, supply organizations and supply mode all
 			// take the entrust organization from the header. When that organization is 0, stock
 			// and location are only cleared.
-			bool dynamicValue = dynamicObject.GetDynamicValue("IsEntrust", false);
-			if (dynamicValue)
+			if (dynamicObject.GetDynamicValue("IsEntrust", false))
 			{
 				Model.SetValue("FStockID", 0, row); // 生产仓库
 				Model.SetValue("FStockLOCID", 0, row); // 仓位
