@@ -28,19 +28,16 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 		public override void OnShowConvertOpForm(ShowConvertOpFormEventArgs e)
 		{
 			base.OnShowConvertOpForm(e);
-			bool flag = e.ConvertOperation == FormOperationEnum.Push;
-			if (flag)
+			if (e.ConvertOperation == FormOperationEnum.Push)
 			{
 				List<ConvertBillElement> list = null;
-				bool hasBills = e.Bills != null;
-				if (hasBills)
+				if (e.Bills != null)
 				{
 					// If Bills is not a List of ConvertBillElement, the cast gives null and a new
 					// list is started, so push targets already set by the base are dropped.
 					list = (e.Bills as List<ConvertBillElement>);
 				}
-				bool noBillList = list == null;
-				if (noBillList)
+				if (list == null)
 				{
 					list = new List<ConvertBillElement>();
 				}
@@ -76,17 +73,14 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 		public override void OnShowTrackResult(ShowTrackResultEventArgs e)
 		{
 			base.OnShowTrackResult(e);
-			bool flag = e.TrackOperation == FormOperationEnum.Push;
-			if (flag)
+			if (e.TrackOperation == FormOperationEnum.Push)
 			{
-				bool hasTrackResult = e.TrackResult != null;
-				if (hasTrackResult)
+				if (e.TrackResult != null)
 				{
 					BillNode billNode = e.TrackResult as BillNode;
 					string text = e.TargetFormKey.ToUpperInvariant();
 					string targetKey = text;
-					bool toMonEndTransfer = targetKey == "PRD_MONENDTRANSFER";
-					if (toMonEndTransfer)
+					if (targetKey == "PRD_MONENDTRANSFER")
 					{
 						string[] entryPrimaryKeyValues = this.ListView.SelectedRowsInfo.GetEntryPrimaryKeyValues();
 						DynamicObjectCollection entryIsForTansfer = PRDCommonServiceHelper.GetEntryIsForTansfer(this.Context, (from o in entryPrimaryKeyValues
@@ -102,8 +96,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 						// The result is only replaced when the tracked node belongs to another
 						// form, which is the case for targets reached through the material list
 						// mapping.
-						bool otherFormNode = !billNode.FormKey.Equals(e.TargetFormKey, StringComparison.OrdinalIgnoreCase);
-						if (otherFormNode)
+						if (!billNode.FormKey.Equals(e.TargetFormKey, StringComparison.OrdinalIgnoreCase))
 						{
 							e.TrackResult = this.GetReplacedTrackResult(billNode, e.TargetFormKey);
 						}
