@@ -293,8 +293,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 if (dictionary.TryGetValue(item, out var groupDetailRows))
                 {
                     num = groupDetailRows.Sum((DynamicObject x) => x.GetDynamicValue("BaseAppQty", 0m));
-                    bool flag = groupDetailRows.Any((DynamicObject a) => a.GetDynamicValue("ISMinIssueQty", false));
-                    if (flag)
+                    if (groupDetailRows.Any((DynamicObject a) => a.GetDynamicValue("ISMinIssueQty", false)))
                     {
                         DynamicObject groupMaterial = groupDetailRows.FirstOrDefault().GetDynamicValue<DynamicObject>("MATERIALID", null);
                         DynamicObject groupMaterialProduce = groupMaterial.GetDynamicValue<DynamicObjectCollection>("MaterialProduce", (DynamicObjectCollection)null).FirstOrDefault();
@@ -339,8 +338,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             foreach (DynamicObject item in dynamicObjectCollection)
             {
                 string groupRowId = item.GetDynamicValue<string>("SumGroupRowId", null);
-                bool flag = remainingDetailRows.Any((DynamicObject a) => a.GetDynamicValue<string>("GroupRowId", (string)null) == groupRowId);
-                if (!flag)
+                if (!remainingDetailRows.Any((DynamicObject a) => a.GetDynamicValue<string>("GroupRowId", (string)null) == groupRowId))
                 {
                     list.Add(item);
                 }
@@ -679,8 +677,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                                              select x).ToList();
                 decimal planIssueQty = items.Sum((DynamicObject x) => x.GetDynamicValue("BaseAppQty", 0m));
                 int dynamicValue = groupSumRow.GetDynamicValue("Seq", 0);
-                bool flag = items.Any((DynamicObject a) => a.GetDynamicValue("ISMinIssueQty", false));
-                if (flag)
+                if (items.Any((DynamicObject a) => a.GetDynamicValue("ISMinIssueQty", false)))
                 {
                     // Batch size comes from the first detail's material and base unit, so all rows
                     // in a group are assumed to share them.
@@ -734,8 +731,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                                              select x).ToList();
                 decimal planIssueQty = items.Sum((DynamicObject x) => x.GetDynamicValue("BaseAppQty", 0m));
                 int dynamicValue = matchingSumRow.GetDynamicValue("Seq", 0);
-                bool flag = items.Any((DynamicObject a) => a.GetDynamicValue("ISMinIssueQty", false));
-                if (flag)
+                if (items.Any((DynamicObject a) => a.GetDynamicValue("ISMinIssueQty", false)))
                 {
                     DynamicObject rowMaterial = items.FirstOrDefault().GetDynamicValue<DynamicObject>("MATERIALID", null);
                     DynamicObject rowMaterialProduce = rowMaterial.GetDynamicValue<DynamicObjectCollection>("MaterialProduce", (DynamicObjectCollection)null).FirstOrDefault();
@@ -1029,8 +1025,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             {
                 long snMaterialId = detailMaterial.GetDynamicValue("Id", 0L);
                 // Only the first stock record of the material is read for the serial-number flag.
-                bool isSNManaged = ((DynamicObjectCollection)detailMaterial["MaterialStock"])[0].GetDynamicValue("IsSNManage", false);
-                if (isSNManaged)
+                if (((DynamicObjectCollection)detailMaterial["MaterialStock"])[0].GetDynamicValue("IsSNManage", false))
                 {
                     hasSNMaterial = true;
                     if (!snMaterialIds.Contains(snMaterialId))
@@ -1367,8 +1362,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             List<DynamicObject> list = (from x in detailDatas
                                         where x.GetDynamicValue<string>("GroupRowId", null) == guid
                                         select x).ToList();
-            bool flag = list.Any((DynamicObject a) => a.GetDynamicValue("ISMinIssueQty", false));
-            if (flag)
+            if (list.Any((DynamicObject a) => a.GetDynamicValue("ISMinIssueQty", false)))
             {
                 DynamicObject minMaterial = list.FirstOrDefault().GetDynamicValue<DynamicObject>("MATERIALID", null);
                 DynamicObject minMaterialProduce = minMaterial.GetDynamicValue<DynamicObjectCollection>("MaterialProduce", (DynamicObjectCollection)null).FirstOrDefault();
@@ -1397,8 +1391,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
         {
             if (base.View.OpenParameter.Status == Kingdee.BOS.Core.Metadata.OperationStatus.ADDNEW && (base.View.OpenParameter.CreateFrom == CreateFrom.Draw || base.View.OpenParameter.CreateFrom == CreateFrom.Push))
             {
-                bool dynamicValue = IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.GetDynamicValue<bool>(this.View.Model.ParameterData, "IsZero", false);
-                if (dynamicValue)
+                if (IxbeNo.Core.MFG.EntityHelper.DataEntityExtend.GetDynamicValue<bool>(this.View.Model.ParameterData, "IsZero", false))
                 {
                     Entity entryEntity = this.View.BusinessInfo.GetEntity("FDetailEntity");
                     DynamicObjectCollection entityDataObject = this.View.Model.GetEntityDataObject(entryEntity);
@@ -1416,8 +1409,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     {
                         string billNo = entityCollection2.GetDynamicValue<string>("MOBILLNO", (string)null);
                         int seq = entityCollection2.GetDynamicValue<int>("MoEntrySeq", 0);
-                        bool flag = entityDataObject.Any((DynamicObject a) => a.GetDynamicValue<string>("MOBILLNO", (string)null) == billNo && a.GetDynamicValue<int>("MOBILLSEQ", 0) == seq);
-                        if (!flag)
+                        if (!entityDataObject.Any((DynamicObject a) => a.GetDynamicValue<string>("MOBILLNO", (string)null) == billNo && a.GetDynamicValue<int>("MOBILLSEQ", 0) == seq))
                         {
                             orphanParentRows.Add(entityCollection2);
                         }
