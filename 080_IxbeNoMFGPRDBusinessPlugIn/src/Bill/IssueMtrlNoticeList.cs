@@ -862,8 +862,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             foreach (DynamicObject matRow in materialDatas)
             {
                 long materialId = matRow.GetDynamicValue<long>("Id", 0L);
-                bool sNManage = (matRow["MaterialStock"] as DynamicObjectCollection)[0].GetDynamicValue<bool>("IsSNManage", false);
-                if (sNManage)
+                if ((matRow["MaterialStock"] as DynamicObjectCollection)[0].GetDynamicValue<bool>("IsSNManage", false))
                 {
                     sn = true;
                     if (!alreadIds.Contains(materialId))
