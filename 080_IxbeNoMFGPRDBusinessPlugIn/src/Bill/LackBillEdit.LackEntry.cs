@@ -163,8 +163,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             // Cleared first so that a later restore never brings back rows from an earlier run
             // when the setting is off or the entry is empty.
             lackEntityDataTmpStock = null;
-            bool userParam = MFGBillUtil.GetUserParam<bool>(base.View, "OnlyShowNotZoreData", false);
-            if (!userParam)
+            if (!(MFGBillUtil.GetUserParam<bool>(base.View, "OnlyShowNotZoreData", false)))
             {
                 return;
             }
