@@ -275,8 +275,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 		{
 			// When the CloseBillType production parameter is on, the combo is left with every bill
 			// type unfiltered.
-			bool flag = Convert.ToBoolean(SystemParameterServiceHelper.GetParamter(base.Context, 0L, 0L, "MFG_ProducutonParameter", "CloseBillType", 0L));
-			if (flag)
+			if (Convert.ToBoolean(SystemParameterServiceHelper.GetParamter(base.Context, 0L, 0L, "MFG_ProducutonParameter", "CloseBillType", 0L)))
 			{
 				return;
 			}
