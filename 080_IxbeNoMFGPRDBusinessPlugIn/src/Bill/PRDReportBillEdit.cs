@@ -81,8 +81,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             {
                 // The serial-number field opens its own master list, and the standard F7 is
                 // cancelled only when a check fails.
-                bool isSNManage2 = this.GetSNFilterAndFillReturnData(e.Row);
-                if (isSNManage2)
+                if (this.GetSNFilterAndFillReturnData(e.Row))
                 {
                     e.Cancel = true;
                 }
