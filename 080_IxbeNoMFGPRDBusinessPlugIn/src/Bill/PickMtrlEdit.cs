@@ -498,8 +498,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 		public override void AfterBindData(EventArgs e)
 		{
 			base.AfterBindData(e);
-			bool userParam = MFGBillUtil.GetUserParam<bool>(this.View, "IsSetPicker", false);
-			if (userParam)
+			if (MFGBillUtil.GetUserParam<bool>(this.View, "IsSetPicker", false))
 			{
 				this.SetPickerId();
 				return;
@@ -512,8 +511,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			base.BeforeF7Select(e);
 			string filter = e.ListFilterParameter.Filter;
 			string filter2;
-			bool f7AndSetNumberEvent = this.GetF7AndSetNumberEvent(e.FieldKey, e.Row, out filter2);
-			if (f7AndSetNumberEvent)
+			if (this.GetF7AndSetNumberEvent(e.FieldKey, e.Row, out filter2))
 			{
 				e.Cancel = true;
 			}
