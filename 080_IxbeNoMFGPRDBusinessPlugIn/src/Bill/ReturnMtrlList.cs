@@ -31,19 +31,16 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 		{
 			base.OnShowConvertOpForm(e);
 			// Only push is handled; other conversions keep the default bill list.
-			bool flag = e.ConvertOperation != FormOperationEnum.Push;
-			if (!flag)
+			if (!(e.ConvertOperation != FormOperationEnum.Push))
 			{
 				List<ConvertBillElement> list = null;
-				bool hasBills = e.Bills != null;
-				if (hasBills)
+				if (e.Bills != null)
 				{
 					// If Bills is not a List of ConvertBillElement, the cast yields null and a new
 					// list is used, so targets already in Bills are dropped.
 					list = (e.Bills as List<ConvertBillElement>);
 				}
-				bool noBillList = list == null;
-				if (noBillList)
+				if (list == null)
 				{
 					list = new List<ConvertBillElement>();
 				}
@@ -94,11 +91,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 		public override void OnShowTrackResult(ShowTrackResultEventArgs e)
 		{
 			base.OnShowTrackResult(e);
-			bool flag = e.TrackOperation != FormOperationEnum.Push;
-			if (!flag)
+			if (!(e.TrackOperation != FormOperationEnum.Push))
 			{
-				bool hasTrackResult = e.TrackResult != null;
-				if (hasTrackResult)
+				if (e.TrackResult != null)
 				{
 					BillNode billNode = e.TrackResult as BillNode;
 					// Both branches return TargetFormKey, so a null key throws on the next line.
@@ -119,8 +114,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 					{
 						// The result is left unchanged when the node already points at the target
 						// form.
-						bool otherFormNode = !billNode.FormKey.Equals(e.TargetFormKey, StringComparison.OrdinalIgnoreCase);
-						if (otherFormNode)
+						if (!billNode.FormKey.Equals(e.TargetFormKey, StringComparison.OrdinalIgnoreCase))
 						{
 							// Only the movement bill passes the replace relations, so its
 							// entry-level pairs are used.
