@@ -47,8 +47,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                 return;
                 }
             string msg = string.Empty;
-            bool flag = ValidateQty(invEntity, out msg);
-            if (!flag)
+            if (!ValidateQty(invEntity, out msg))
                 {
                 View.ShowErrMessage(msg, "", MessageBoxType.Notice);
                 e.Cancel = true;
@@ -103,8 +102,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
             if (!selectInvDatasForSmallCount.IsEmpty())
                 {
                 string message2 = string.Empty;
-                bool surplusQtyValid = ValidateSurplusQty(selectInvDatasForSmallCount, out message2);
-                if (!surplusQtyValid)
+                if (!ValidateSurplusQty(selectInvDatasForSmallCount, out message2))
                     {
                     this.View.ShowMessage(message2, MessageBoxType.Notice);
                     return;
