@@ -98,8 +98,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
             if (e.Operation.FormOperation.IsEqualOperation("EntityExport")
                 || e.Operation.FormOperation.IsEqualOperation("Print"))
             {
-                bool flag = MFGCommonUtil.AuthPermissionBeforeShowF7Form(this.View, View.BillBusinessInfo.GetForm().Id, e.Operation.FormOperation.PermissionItemId);
-                if (!flag)
+                if (!MFGCommonUtil.AuthPermissionBeforeShowF7Form(this.View, View.BillBusinessInfo.GetForm().Id, e.Operation.FormOperation.PermissionItemId))
                 {
                     View.ShowErrMessage(String.Format(ResManager.LoadKDString("没有生产日排产查询的{0}权限", "0151515153530000016487", SubSystemType.PRD), e.Operation.FormOperation.OperationName[base.Context.UserLocale.LCID]));
                     e.Cancel = true;
