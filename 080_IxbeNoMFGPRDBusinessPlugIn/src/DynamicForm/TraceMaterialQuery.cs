@@ -131,8 +131,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                 }
                 // With organisation query restrictions enabled, organisations marked as used are
                 // not shown in the picker.
-                bool num = MFGServiceHelper.IsEnabledForbidOrgQuery(base.Context);
-                if (num)
+                if (MFGServiceHelper.IsEnabledForbidOrgQuery(base.Context))
                 {
                     e.IsShowUsed = false;
                 }
