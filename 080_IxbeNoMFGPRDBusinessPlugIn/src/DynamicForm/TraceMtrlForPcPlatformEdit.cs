@@ -43,16 +43,13 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 			// Nothing is filled unless incomeDatas, ppbomDatas and orderDatas are all passed in
 			// and non-empty.
 			List<DynamicObject> list = View.OpenParameter.GetCustomParameter("incomeDatas") as List<DynamicObject>;
-			bool flag = ListUtils.IsEmpty(list);
-			if (!flag)
+			if (!ListUtils.IsEmpty(list))
 			{
 				DynamicObjectCollection ppbomRows = View.OpenParameter.GetCustomParameter("ppbomDatas") as DynamicObjectCollection;
-				bool noPpbomDatas = ListUtils.IsEmpty(ppbomRows);
-				if (!noPpbomDatas)
+				if (!ListUtils.IsEmpty(ppbomRows))
 				{
 					DynamicObjectCollection orderRows = View.OpenParameter.GetCustomParameter("orderDatas") as DynamicObjectCollection;
-					bool noOrderDatas = ListUtils.IsEmpty(orderRows);
-					if (!noOrderDatas)
+					if (!ListUtils.IsEmpty(orderRows))
 					{
 						HashSet<long> hashSet = new HashSet<long>();
 						object value = base.Model.GetValue("FPrdSubOrgId");
@@ -110,16 +107,14 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 							dynamicObject.SetDynamicObjectItemValue("POTraceInterId", poId);
 							dynamicObject.SetDynamicObjectItemValue("POTraceFormId_Id", "PUR_PurchaseOrder");
 							DynamicObject purchaseOrder;
-							bool poFound = poById.TryGetValue(poId, out purchaseOrder);
-							if (poFound)
+							if (poById.TryGetValue(poId, out purchaseOrder))
 							{
 								dynamicObject.SetDynamicObjectItemValue("SupplierId_Id", purchaseOrder.GetDynamicValue("SupplierId_Id", 0L));
 								dynamicObject.SetDynamicObjectItemValue("PurchaserId_Id", purchaseOrder.GetDynamicValue("PurchaserId_Id", 0L));
 								dynamicObject.SetDynamicObjectItemValue("ProviderContactId_Id", purchaseOrder.GetDynamicValue("ProviderContactId_Id", 0L));
 							}
 							DynamicObject poEntry;
-							bool poEntryFound = poEntryById.TryGetValue(poEntryId, out poEntry);
-							if (poEntryFound)
+							if (poEntryById.TryGetValue(poEntryId, out poEntry))
 							{
 								// This value is not clamped, so it goes negative when more has
 								// been stocked in than was ordered.
@@ -181,8 +176,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 									demandRow.SetDynamicObjectItemValue("POTraceFormId_Id", "PUR_PurchaseOrder");
 									string ppbomKey = string.Format("{0},{1}", item.GetDynamicValue("INCOMPPFORMID_Id", ""), item.GetDynamicValue("INCOMPPBOMENTRYID", 0L));
 									IGrouping<string, DynamicObject> grouping2;
-									bool ppbomFound = dictionary.TryGetValue(ppbomKey, out grouping2);
-									if (ppbomFound)
+									if (dictionary.TryGetValue(ppbomKey, out grouping2))
 									{
 										DynamicObject ppbomRow = grouping2.FirstOrDefault<DynamicObject>();
 										demandRow.SetDynamicObjectItemValue("DemandDate", ppbomRow.GetDynamicValue("NeedDate", default(DateTime)));
@@ -193,8 +187,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 									string orderFormId = (item.GetDynamicValue("INCOMPPFORMID_Id", "") == "PRD_PPBOM") ? "PRD_MO" : "SUB_SUBREQORDER";
 									string orderKey = string.Format("{0},{1}", orderFormId, item.GetDynamicValue("INCOMORDERENTRYID", 0L));
 									IGrouping<string, DynamicObject> grouping3;
-									bool orderFound = orderRowsByKey.TryGetValue(orderKey, out grouping3);
-									if (orderFound)
+									if (orderRowsByKey.TryGetValue(orderKey, out grouping3))
 									{
 										DynamicObject orderRow = grouping3.FirstOrDefault<DynamicObject>();
 										demandRow.SetDynamicObjectItemValue("ProductId_Id", orderRow.GetDynamicValue("ORDERMTRLID_Id", 0L));
@@ -226,8 +219,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 							DynamicObject firstDemandIncome = grouping4.FirstOrDefault<DynamicObject>();
 							string demandPpbomKey = string.Format("{0},{1}", firstDemandIncome.GetDynamicValue("INCOMPPFORMID_Id", ""), firstDemandIncome.GetDynamicValue("INCOMPPBOMENTRYID", 0L));
 							IGrouping<string, DynamicObject> grouping5;
-							bool demandPpbomFound = dictionary.TryGetValue(demandPpbomKey, out grouping5);
-							if (demandPpbomFound)
+							if (dictionary.TryGetValue(demandPpbomKey, out grouping5))
 							{
 								DynamicObject demandPpbomRow = grouping5.FirstOrDefault<DynamicObject>();
 								demandSumRow.SetDynamicObjectItemValue("DemandDate1", demandPpbomRow.GetDynamicValue("NeedDate", default(DateTime)));
@@ -236,8 +228,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 							string demandOrderFormId = (firstDemandIncome.GetDynamicValue("INCOMPPFORMID_Id", "") == "PRD_PPBOM") ? "PRD_MO" : "SUB_SUBREQORDER";
 							string demandOrderKey = string.Format("{0},{1}", demandOrderFormId, firstDemandIncome.GetDynamicValue("INCOMORDERENTRYID", 0L));
 							IGrouping<string, DynamicObject> grouping6;
-							bool demandOrderFound = orderRowsByKey.TryGetValue(demandOrderKey, out grouping6);
-							if (demandOrderFound)
+							if (orderRowsByKey.TryGetValue(demandOrderKey, out grouping6))
 							{
 								DynamicObject demandOrderRow = grouping6.FirstOrDefault<DynamicObject>();
 								demandSumRow.SetDynamicObjectItemValue("DemandBillNo2", demandOrderRow.GetDynamicValue<string>("BILLNO", null));
@@ -292,15 +283,13 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 							detailRow.CopyAllPropertyValues(income, null, null);
 							string detailPpbomKey = string.Format("{0},{1}", income.GetDynamicValue("INCOMPPFORMID_Id", ""), income.GetDynamicValue("INCOMPPBOMENTRYID", 0L));
 							IGrouping<string, DynamicObject> grouping7;
-							bool detailPpbomFound = dictionary.TryGetValue(detailPpbomKey, out grouping7);
-							if (detailPpbomFound)
+							if (dictionary.TryGetValue(detailPpbomKey, out grouping7))
 							{
 								DynamicObject detailPpbomRow = grouping7.FirstOrDefault<DynamicObject>();
 								detailRow.SetDynamicObjectItemValue("ReplaceGroup3", detailPpbomRow.GetDynamicValue("PPREPLACEGROUP", 0L));
 								DateTime needDate = detailPpbomRow.GetDynamicValue("NeedDate", default(DateTime));
 								// With no need date, the row is chased from today.
-								bool noNeedDate = needDate == DateTime.MinValue;
-								if (noNeedDate)
+								if (needDate == DateTime.MinValue)
 								{
 									detailRow.SetDynamicObjectItemValue("TraceDate", date);
 								}
@@ -317,8 +306,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 									int checkLeadTimeType = materialPlan.GetDynamicValue("CHECKLEADTIMETYPE", 0);
 									DateTime dateTime = needDate.AddDays((double)(-(1 + (checkLeadTimeType == 0 ? 0 : materialPlan.GetDynamicValue("CHECKLEADTIME", 0) / checkLeadTimeType))));
 									// A trace date already in the past is moved up to today.
-									bool traceDateInPast = dateTime < date;
-									if (traceDateInPast)
+									if (dateTime < date)
 									{
 										dateTime = date;
 									}
@@ -328,8 +316,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 							string detailOrderFormId = (income.GetDynamicValue("INCOMPPFORMID_Id", "") == "PRD_PPBOM") ? "PRD_MO" : "SUB_SUBREQORDER";
 							string detailOrderKey = string.Format("{0},{1}", detailOrderFormId, income.GetDynamicValue("INCOMORDERENTRYID", 0L));
 							IGrouping<string, DynamicObject> grouping8;
-							bool detailOrderFound = orderRowsByKey.TryGetValue(detailOrderKey, out grouping8);
-							if (detailOrderFound)
+							if (orderRowsByKey.TryGetValue(detailOrderKey, out grouping8))
 							{
 								DynamicObject detailOrderRow = grouping8.FirstOrDefault<DynamicObject>();
 								detailRow.SetDynamicObjectItemValue("ProductId2_Id", detailOrderRow.GetDynamicValue("ORDERMTRLID_Id", 0L));
@@ -341,8 +328,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 							}
 							long incomePoId = income.GetDynamicValue("INCOMSUPPLYID", 0L);
 							DynamicObject detailPurchaseOrder;
-							bool detailPoFound = poById.TryGetValue(incomePoId, out detailPurchaseOrder);
-							if (detailPoFound)
+							if (poById.TryGetValue(incomePoId, out detailPurchaseOrder))
 							{
 								detailRow.SetDynamicObjectItemValue("SupplierId3_Id", detailPurchaseOrder.GetDynamicValue("SupplierId_Id", 0L));
 							}
