@@ -29,14 +29,12 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.PRDBusinessPlugIn_Class
 			DynamicObject splitEntityData = this.View.OpenParameter.GetCustomParameter("SplitEntityData") as DynamicObject;
 			// Split-entry data is applied after entry data, so when both are passed its unit and
 			// quantity win.
-			bool flag = !ObjectUtils.IsNullOrEmpty(dynamicObject);
-			if (flag)
+			if (!ObjectUtils.IsNullOrEmpty(dynamicObject))
 			{
 				this.View.Model.SetValue("FUnitID", Convert.ToInt64(dynamicObject["UnitID_Id"]));
 				this.View.Model.SetValue("FSplitQty", Convert.ToDecimal(dynamicObject["SplitQty"]));
 			}
-			bool hasSplitEntityData = !ObjectUtils.IsNullOrEmpty(splitEntityData);
-			if (hasSplitEntityData)
+			if (!ObjectUtils.IsNullOrEmpty(splitEntityData))
 			{
 				this.View.Model.SetValue("FUnitID", Convert.ToInt64(splitEntityData["SplitUnitID_Id"]));
 				this.View.Model.SetValue("FSplitQty", Convert.ToDecimal(splitEntityData["Qty"]));
@@ -61,8 +59,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.PRDBusinessPlugIn_Class
 				}
 				else
 				{
-					bool flag = this.ValidataData();
-					if (flag)
+					if (this.ValidataData())
 					{
 						this.View.ReturnToParentWindow(this.View.Model.DataObject);
 						this.View.Close();
@@ -87,16 +84,13 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.PRDBusinessPlugIn_Class
 			decimal rowQty = this.View.Model.GetValue<decimal>("FQty", -1, 0m, null);
 			int rowCount = this.View.Model.GetValue<int>("FRowCount", -1, 0, null);
 			StringBuilder stringBuilder = new StringBuilder();
-			bool flag = rowCount <= 0;
-			if (flag)
+			if (rowCount <= 0)
 			{
 				stringBuilder.Append(ResManager.LoadKDString("拆分行数必须大于0", "015078000012032", SubSystemType.MFG, new object[0]));
 			}
-			bool rowQtyNotPositive = rowQty <= 0m;
-			if (rowQtyNotPositive)
+			if (rowQty <= 0m)
 			{
-				bool hasEarlierError = stringBuilder.Length > 0;
-				if (hasEarlierError)
+				if (stringBuilder.Length > 0)
 				{
 					stringBuilder.AppendLine();
 				}
@@ -113,8 +107,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.PRDBusinessPlugIn_Class
 			{
 				// The total may equal but not exceed the split quantity; with 100 to split, 4 rows
 				// of 25 pass and 4 rows of 26 fail.
-				bool exceedsSplitQty = (decimal)rowCount * rowQty > value;
-				if (exceedsSplitQty)
+				if ((decimal)rowCount * rowQty > value)
 				{
 					this.View.ShowMessage(string.Format(ResManager.LoadKDString("拆分行数*每行数量不能大于{0}", "015078000012034", SubSystemType.MFG, new object[0]), value), MessageBoxType.Error);
 					result = false;
