@@ -507,8 +507,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
         /// <returns></returns>
         private List<string> GetPrdFields()
         {
-            var fields = new List<string> { "FID", "FPrdOrgId" };
-            return fields;
+            return new List<string> { "FID", "FPrdOrgId" };
         }
     }
 }
