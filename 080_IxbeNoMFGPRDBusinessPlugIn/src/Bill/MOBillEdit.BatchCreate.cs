@@ -456,8 +456,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 ruleParam.PermissionItemId = "f323992d896745fbaab4a2717c79ce2e";
             }
             ruleParam.BusinessInfo = targetMeta.BusinessInfo;
-            DataRuleFilterObject filter = PermissionServiceHelper.LoadDataRuleFilter(this.Context, ruleParam);
-            return filter;
+            return PermissionServiceHelper.LoadDataRuleFilter(this.Context, ruleParam);
         }
 
         private DynamicObjectCollection GetPPBomByPermisson(Context ctx, DataRuleFilterObject ruleFilter, long ppBomPKey)
