@@ -602,8 +602,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                         }
                         break;
                 }
-                T newValue = DataEntityExtend.GetDynamicObjectItemValue<T>(dataEntity, propertyName, default(T));
-                return newValue;
+                return DataEntityExtend.GetDynamicObjectItemValue<T>(dataEntity, propertyName, default(T));
             }
             return default(T);
         }
