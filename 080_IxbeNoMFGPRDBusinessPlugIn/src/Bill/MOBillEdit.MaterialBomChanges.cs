@@ -289,8 +289,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
         /// </summary>
         protected virtual long GetDefaultBomKey(long masterOrgId, long prdOrgId, long auxpropId)
         {
-            var bomId = BOGaldeRoHelper.GetDefaultBomKey(this.View.Context, masterOrgId, prdOrgId, auxpropId, Enu_BOMUse.ZZBOM);
-            return bomId;
+            return BOGaldeRoHelper.GetDefaultBomKey(this.View.Context, masterOrgId, prdOrgId, auxpropId, Enu_BOMUse.ZZBOM);
         }
 
         /// <summary>
@@ -298,8 +297,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
         /// </summary>
         protected virtual long GetDefaultBomKey(long masterOrgId, long prdOrgId, DynamicObject newAuxpropData)
         {
-            var bomId = BOGaldeRoHelper.GetDefaultBomKey(this.View.Context, masterOrgId, prdOrgId, newAuxpropData, Enu_BOMUse.ZZBOM);
-            return bomId;
+            return BOGaldeRoHelper.GetDefaultBomKey(this.View.Context, masterOrgId, prdOrgId, newAuxpropData, Enu_BOMUse.ZZBOM);
         }
 
         /// <summary>
