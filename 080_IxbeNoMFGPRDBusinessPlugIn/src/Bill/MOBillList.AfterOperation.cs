@@ -321,8 +321,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 paramenter.PermissionItemId = "f323992d896745fbaab4a2717c79ce2e";
             }
             paramenter.BusinessInfo = billMetadata.BusinessInfo;
-            DataRuleFilterObject filter = PermissionServiceHelper.LoadDataRuleFilter(this.Context, paramenter);
-            return filter;
+            return PermissionServiceHelper.LoadDataRuleFilter(this.Context, paramenter);
         }
 
         /// <summary>
