@@ -1282,8 +1282,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
         private bool IsEnableReserve()
         {
             long prdOrgId = MFGBillUtil.GetMainOrgId<long>(this.View);
-            bool IsEnableReserve = MFGServiceHelper.GetSystemProfile(this.Context, prdOrgId, "MFG_PLNParam", "IsEnableReserve", false);
-            return IsEnableReserve;
+            return MFGServiceHelper.GetSystemProfile(this.Context, prdOrgId, "MFG_PLNParam", "IsEnableReserve", false);
         }
 
         /// <summary>
