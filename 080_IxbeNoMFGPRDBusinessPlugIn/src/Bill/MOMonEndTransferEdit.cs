@@ -631,8 +631,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             var dyMOs = BusinessDataServiceHelper.Load(this.Context, new object[] { lsr.PrimaryKeyValue }, this.MoType);
             DynamicObjectCollection moEntries = dyMOs.FirstOrDefault()["TreeEntity"] as DynamicObjectCollection;
             string entryPkId = lsr.EntryPrimaryKeyValue;
-            DynamicObject selectedEntry = moEntries.FirstOrDefault(x => x["Id"].ToString() == entryPkId);
-            return selectedEntry;
+            return moEntries.FirstOrDefault(x => x["Id"].ToString() == entryPkId);
         }
 
         /// <summary>
@@ -965,8 +964,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 unitConvert.SourceUnitId = lstbaseUnitIds[i];
                 lstUnitConvert.Add(unitConvert);
             }
-            var unitConvertRate = IxbeNo.BD.ServiceHelper.UnitConvertServiceHelper.GetUnitConvertRateList(this.Context, lstUnitConvert);
-            return unitConvertRate;
+            return IxbeNo.BD.ServiceHelper.UnitConvertServiceHelper.GetUnitConvertRateList(this.Context, lstUnitConvert);
         }
 
     }
