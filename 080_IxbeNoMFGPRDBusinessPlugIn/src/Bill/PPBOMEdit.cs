@@ -778,8 +778,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     pm.ExtJoinTables.Add(tbl);
                 }
             }
-            var dycl = MFGServiceHelper.GetDynamicObjectCollection(this.Context, pm);
-            return dycl;
+            return MFGServiceHelper.GetDynamicObjectCollection(this.Context, pm);
         }
 
         /// <summary>
@@ -836,8 +835,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
         {
             // The ext filter excludes the order's own product from the child material list. The
             // parameter is the material id of the header.
-            string filter = string.Format("  t0.FMATERIALID <> " + masterMaterialId.ToString());
-            return filter;
+            return string.Format("  t0.FMATERIALID <> " + masterMaterialId.ToString());
         }
 
         #region 界面锁定
@@ -921,8 +919,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
         private bool IsEnableReserve()
         {
             long prdOrgId = MFGBillUtil.GetMainOrgId<long>(this.View);
-            bool IsEnableReserve = MFGServiceHelper.GetSystemProfile<bool>(this.Context, prdOrgId, "MFG_PLNParam", "IsEnableReserve", false);
-            return IsEnableReserve;
+            return MFGServiceHelper.GetSystemProfile<bool>(this.Context, prdOrgId, "MFG_PLNParam", "IsEnableReserve", false);
         }
 
         #endregion
@@ -1593,8 +1590,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
         {
             FormMetadata meta = (FormMetadata)MetaDataServiceHelper.Load(this.Context, "PRD_MO", true);
             DynamicObjectType dynamicObjectType = meta.BusinessInfo.GetDynamicObjectType();
-            List<DynamicObject> moObjs = BusinessDataServiceHelper.Load(this.Context, new object[] { moId }, dynamicObjectType).ToList();
-            return moObjs;
+            return BusinessDataServiceHelper.Load(this.Context, new object[] { moId }, dynamicObjectType).ToList();
         }
         /// <summary>
         /// 应发数量修改
