@@ -257,8 +257,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
         List<DynamicObject> ppbomTempDatas = ppbomDatas.Where(w => w.GetDynamicValue<string>("DocumentStatus") == "A" || w.GetDynamicValue<string>("DocumentStatus") == "D").ToList();
 
         // 对应的订单的状态是计划、计划确认、下达、开工、完工
-        List<DynamicObject> resPpbomDatas = ppbomTempDatas.Where(w => w.GetDynamicValue<DynamicObject>("MoEntryMirror").GetDynamicValue<string>("FMOStatus") != "6" && w.GetDynamicValue<DynamicObject>("MoEntryMirror").GetDynamicValue<string>("FMOStatus") != "7").ToList();
-        return resPpbomDatas;
+        return ppbomTempDatas.Where(w => w.GetDynamicValue<DynamicObject>("MoEntryMirror").GetDynamicValue<string>("FMOStatus") != "6" && w.GetDynamicValue<DynamicObject>("MoEntryMirror").GetDynamicValue<string>("FMOStatus") != "7").ToList();
     }
 
     /// <summary>
