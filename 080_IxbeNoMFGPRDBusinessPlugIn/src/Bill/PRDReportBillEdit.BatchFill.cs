@@ -166,8 +166,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             };
             // The entry id is unique, so at most one row is expected. FirstOrDefault returns null
             // when there is no match, and the caller handles that null.
-            var moData = MFGServiceHelper.GetDynamicObjectCollection(this.Context, queryBuilderParemeter).FirstOrDefault();
-            return moData;
+            return MFGServiceHelper.GetDynamicObjectCollection(this.Context, queryBuilderParemeter).FirstOrDefault();
         }
 
         /// <summary>
