@@ -767,8 +767,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                 }
             }
             // Several child materials are joined by ";", e.g. "M01;M02".
-            string number = string.Join(";", ChildMtrlNumber);
-            return number;
+            return string.Join(";", ChildMtrlNumber);
         }
 
         /// <summary>
