@@ -414,8 +414,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                     DynamicObject invPtyRow = invPtyEntity.Where(x => x.GetDynamicValue<long>("InvPtyId_Id") == 10003).FirstOrDefault();
                     if (invPtyRow != null)
                     {
-                        bool invPtyIsEnable = invPtyRow.GetDynamicValue<bool>("IsEnable");
-                        return invPtyIsEnable;
+                        return invPtyRow.GetDynamicValue<bool>("IsEnable");
                     }
                 }
             }
