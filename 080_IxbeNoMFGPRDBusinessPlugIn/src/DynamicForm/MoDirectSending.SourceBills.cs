@@ -181,8 +181,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                 }
             }
             // 分割物料数据
-            var sqlWhereStr = string.Join(";", materialNumbers);
-            return sqlWhereStr;
+            return string.Join(";", materialNumbers);
         }
 
         /// <summary>
