@@ -261,8 +261,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                 }
             }
 
-            var filterSupply = supplyDatas.Where(w => formIds.Contains(w.GetDynamicValue<string>("SupplyFormID_Id", null))).ToList();
-            return filterSupply;
+            return supplyDatas.Where(w => formIds.Contains(w.GetDynamicValue<string>("SupplyFormID_Id", null))).ToList();
         }
 
         /// <summary>
@@ -290,8 +289,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 
             // The warehouse filter applies only to inventory rows. Every other supply type passes
             // whatever warehouse it has.
-            var filterSupply = supplyDatas.Where(w => ((lstStockIds.Contains(w.GetDynamicValue<long>("SupplyStockID_Id", 0L)) && w.GetDynamicValue<string>("SupplyFormID_Id", null) == "STK_Inventory")) || w.GetDynamicValue<string>("SupplyFormID_Id", null) != "STK_Inventory").ToList();
-            return filterSupply;
+            return supplyDatas.Where(w => ((lstStockIds.Contains(w.GetDynamicValue<long>("SupplyStockID_Id", 0L)) && w.GetDynamicValue<string>("SupplyFormID_Id", null) == "STK_Inventory")) || w.GetDynamicValue<string>("SupplyFormID_Id", null) != "STK_Inventory").ToList();
         }
 
         /// <summary>
