@@ -674,8 +674,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
         {
             DynamicObjectCollection entityColl = this.View.Model.DataObject[entityOrmKey] as DynamicObjectCollection;
             // The lookup uses ORM keys ("Entity", "IsSelect") rather than field keys.
-            var lstRows = entityColl.Where(p => p.GetDynamicObjectItemValue<bool>(fieldOrmKey)).ToList();
-            return lstRows;
+            return entityColl.Where(p => p.GetDynamicObjectItemValue<bool>(fieldOrmKey)).ToList();
         }
 
         /// <summary>
