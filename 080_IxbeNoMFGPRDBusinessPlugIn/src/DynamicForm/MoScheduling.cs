@@ -948,8 +948,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
         private List<DynamicObject> GetSelectRows(string entityOrmKey, string fieldOrmKey)
         {
             DynamicObjectCollection dataObj = View.Model.DataObject[entityOrmKey] as DynamicObjectCollection;
-            List<DynamicObject> selectRowsLst = dataObj.Where<DynamicObject>(p => p.GetDynamicObjectItemValue(fieldOrmKey, false)).ToList();
-            return selectRowsLst;
+            return dataObj.Where<DynamicObject>(p => p.GetDynamicObjectItemValue(fieldOrmKey, false)).ToList();
         }
 
         /// <summary>
