@@ -615,8 +615,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
             {
                 return null;
             }
-            List<Int64> prdLineIds = resultObjs.Select(x => Convert.ToInt64(x["FID"])).ToList();
-            return prdLineIds;
+            return resultObjs.Select(x => Convert.ToInt64(x["FID"])).ToList();
         }
 
         /// <summary>
