@@ -276,8 +276,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
             DynamicObjectCollection entryDatas = View.Model.DataObject[entityOrmKey] as DynamicObjectCollection;
             // Only rows whose check field is true are returned; a missing entity key leaves
             // entryDatas null and fails here.
-            List<DynamicObject> result = entryDatas.Where(p => p.GetDynamicObjectItemValue<bool>(fieldOrmKey, false)).ToList();
-            return result;
+            return entryDatas.Where(p => p.GetDynamicObjectItemValue<bool>(fieldOrmKey, false)).ToList();
         }
 
         /// <summary>
