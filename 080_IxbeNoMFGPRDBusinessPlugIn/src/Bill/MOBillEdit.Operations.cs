@@ -455,8 +455,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                         //删除主产品行或联副产品行，同时删除掉此主产品行下面所有行（联副产品及子主产品和子联副产品）
                         if (StringUtils.EqualsIgnoreCase(e.Operation.EntityKey, "FTreeEntity"))
                         {
-                            bool flag = this.IsCanDeleteEntrys();
-                            if (flag)
+                            bool canDeleteEntrys = this.IsCanDeleteEntrys();
+                            if (canDeleteEntrys)
                             {
                                 // Rows that may be deleted are still checked against pushed PPBOM
                                 // data; either check alone can cancel the delete.
@@ -464,7 +464,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                             }
                             else
                             {
-                                e.Cancel = !flag;
+                                e.Cancel = !canDeleteEntrys;
                             }
                         }
                         // Applied for every entity key, so it can cancel even a delete on a grid
