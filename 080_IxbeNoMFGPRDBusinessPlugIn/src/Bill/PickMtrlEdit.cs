@@ -236,8 +236,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 					string dynamicValue = dynamicObject.GetDynamicValue<string>("IsAppInspect", null);
 					if (ObjectUtils.IsNullOrEmptyOrWhiteSpace(dynamicValue))
 					{
-						int dynamicValue2 = dynamicObject.GetDynamicValue<int>("Seq", 0);
-						this.View.Model.SetValue("FIsAppInspect", "0", dynamicValue2 - 1);
+						int rowSeq = dynamicObject.GetDynamicValue<int>("Seq", 0);
+						this.View.Model.SetValue("FIsAppInspect", "0", rowSeq - 1);
 					}
 				}
 			}
@@ -338,16 +338,16 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 					dynamicObject.GetDynamicValue<decimal>("AppQty", default(decimal));
 					dynamicObject.GetDynamicValue<decimal>("ActualQty", default(decimal));
 					long dynamicValue = dynamicObject.GetDynamicValue<long>("PPBomEntryId", 0L);
-					int dynamicValue2 = dynamicObject.GetDynamicValue<int>("Seq", 0);
+					int entrySeq = dynamicObject.GetDynamicValue<int>("Seq", 0);
 					if (this.DicIsSrcPPBOMQueryStock.Keys.Contains(dynamicValue))
 					{
 						this.DicIsSrcPPBOMQueryStock[dynamicValue] = true;
-						this.DicIsRowQueryStock[dynamicValue2] = true;
+						this.DicIsRowQueryStock[entrySeq] = true;
 					}
 					else
 					{
 						this.DicIsSrcPPBOMQueryStock.Add(dynamicValue, true);
-						this.DicIsRowQueryStock.Add(dynamicValue2, true);
+						this.DicIsRowQueryStock.Add(entrySeq, true);
 					}
 				}
 			}
@@ -510,14 +510,14 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 		{
 			base.BeforeF7Select(e);
 			string filter = e.ListFilterParameter.Filter;
-			string filter2;
-			if (this.GetF7AndSetNumberEvent(e.FieldKey, e.Row, out filter2))
+			string f7Filter;
+			if (this.GetF7AndSetNumberEvent(e.FieldKey, e.Row, out f7Filter))
 			{
 				e.Cancel = true;
 			}
-			else if (!string.IsNullOrWhiteSpace(filter2))
+			else if (!string.IsNullOrWhiteSpace(f7Filter))
 			{
-				e.ListFilterParameter.Filter = base.SqlAppendAnd(e.ListFilterParameter.Filter, filter2);
+				e.ListFilterParameter.Filter = base.SqlAppendAnd(e.ListFilterParameter.Filter, f7Filter);
 			}
 			if (e.FieldKey == "FBomId")
 			{
@@ -525,7 +525,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			}
 			if (e.FieldKey == "FLot")
 			{
-				string filter3 = F8GetLotForStockBill.GetLotF8InvFilter(this, new LotF8InvFilterArgBD
+				string lotFilter = F8GetLotForStockBill.GetLotF8InvFilter(this, new LotF8InvFilterArgBD
 				{
 					MaterialFieldKey = "FMaterialId",
 					StockOrgFieldKey = "FStockOrgId",
@@ -541,16 +541,16 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 					MtoFieldKey = "FMtoNo",
 					ProjectFieldKey = "FProjectNo"
 				}, e.Row);
-				if (!string.IsNullOrWhiteSpace(filter3))
+				if (!string.IsNullOrWhiteSpace(lotFilter))
 				{
 					if (string.IsNullOrEmpty(e.ListFilterParameter.Filter))
 					{
-						e.ListFilterParameter.Filter = filter3;
+						e.ListFilterParameter.Filter = lotFilter;
 					}
 					else
 					{
 						IRegularFilterParameter regularFilterParameter = e.ListFilterParameter;
-						regularFilterParameter.Filter = regularFilterParameter.Filter + " AND " + filter3;
+						regularFilterParameter.Filter = regularFilterParameter.Filter + " AND " + lotFilter;
 					}
 				}
 				if (!e.IsButtonClick)
@@ -666,8 +666,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				long dynamicValue = this.View.Model.DataObject.GetDynamicValue<long>("FSTOCKERID_Id", 0L);
 				if (dynamicValue <= 0L)
 				{
-					long dynamicValue2 = this.View.Model.DataObject.GetDynamicValue<long>("StockOrgId_Id", 0L);
-					dynamicValue = StaffServiceHelper.GetUserOperatorId(this.Context, this.Context.UserId, dynamicValue2, "WHY");
+					long billStockOrgId = this.View.Model.DataObject.GetDynamicValue<long>("StockOrgId_Id", 0L);
+					dynamicValue = StaffServiceHelper.GetUserOperatorId(this.Context, this.Context.UserId, billStockOrgId, "WHY");
 					this.View.Model.SetValue("FSTOCKERID", dynamicValue);
 				}
 			}
@@ -739,14 +739,14 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			int entryCurrentRowIndex = this.View.Model.GetEntryCurrentRowIndex("FEntity");
 			EntryEntity entryEntity = this.View.BusinessInfo.GetEntryEntity("FEntity");
 			DynamicObject entityDataObject = this.View.Model.GetEntityDataObject(entryEntity, e.Row);
-			DynamicObject entityDataObject2 = this.View.Model.GetEntityDataObject(entryEntity, entryCurrentRowIndex);
+			DynamicObject currentRowData = this.View.Model.GetEntityDataObject(entryEntity, entryCurrentRowIndex);
 			string text = entityDataObject.GetDynamicValue<string>("GroupRow", null);
 			if (string.IsNullOrWhiteSpace(text))
 			{
 				text = SequentialGuid.NewGuid().ToString();
 				MFGBillUtil.SetValue(this.View, "FGroupRow", entityDataObject, text);
 			}
-			MFGBillUtil.SetValue(this.View, "FGroupRow", entityDataObject2, text);
+			MFGBillUtil.SetValue(this.View, "FGroupRow", currentRowData, text);
 		}
 
 		/// <summary>
@@ -768,8 +768,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				bool flag = false;
 				for (int i = dynamicValue.Count - 1; i >= 0; i--)
 				{
-					decimal dynamicValue2 = dynamicValue[i].GetDynamicValue("ActualQty", default(decimal));
-					if (!(dynamicValue2 != 0m))
+					decimal rowActualQty = dynamicValue[i].GetDynamicValue("ActualQty", default(decimal));
+					if (!(rowActualQty != 0m))
 					{
 						dynamicValue.RemoveAt(i);
 						flag = true;
@@ -885,15 +885,15 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 						DynamicObjectCollection dynamicValue = newBill.GetDynamicValue<DynamicObjectCollection>("Entity", null);
 						dynamicValue.Clear();
 						int newSeq = 1;
-						using (IEnumerator<DynamicObject> enumerator2 = keyValuePair.Value.GetEnumerator())
+						using (IEnumerator<DynamicObject> sourceRowEnumerator = keyValuePair.Value.GetEnumerator())
 						{
-							while (enumerator2.MoveNext())
+							while (sourceRowEnumerator.MoveNext())
 							{
-								DynamicObject sourceEntryRow = enumerator2.Current;
+								DynamicObject sourceEntryRow = sourceRowEnumerator.Current;
 								DynamicObject newEntryRow = OrmUtils.Clone(sourceEntryRow, false, true) as DynamicObject;
-								long dynamicValue2 = sourceEntryRow.GetDynamicValue<long>("Id", 0L);
+								long sourceEntryId = sourceEntryRow.GetDynamicValue<long>("Id", 0L);
 								newEntryRow.SetDynamicObjectItemValue("Seq", newSeq);
-								newEntryRow.SetDynamicObjectItemValue("SrcPickEntryId", dynamicValue2);
+								newEntryRow.SetDynamicObjectItemValue("SrcPickEntryId", sourceEntryId);
 								dynamicValue.Add(newEntryRow);
 								movedEntryRows.Add(sourceEntryRow);
 								newSeq++;
@@ -997,8 +997,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 					// places.
 					foreach (DynamicObject restoredRow in movedEntryRows)
 					{
-						long dynamicValue3 = restoredRow.GetDynamicValue<long>("Id", 0L);
-						if (srcPickEntryIds.Contains(dynamicValue3))
+						long restoredRowId = restoredRow.GetDynamicValue<long>("Id", 0L);
+						if (srcPickEntryIds.Contains(restoredRowId))
 						{
 							dataEntitys.Add(restoredRow);
 						}
@@ -1141,7 +1141,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			getUnitConvertRateArgs.MasterId = entity.MaterialId.MsterID;
 			getUnitConvertRateArgs.SourceUnitId = entity.UnitId_Id;
 			getUnitConvertRateArgs.DestUnitId = entity.SecUnitId_Id;
-			UnitConvert unitConvertRate2 = UnitConvertServiceHelper.GetUnitConvertRate(this.Context, getUnitConvertRateArgs);
+			UnitConvert unitToSecRate = UnitConvertServiceHelper.GetUnitConvertRate(this.Context, getUnitConvertRateArgs);
 			// DataChanged locates the row by Seq, while SetValue needs the zero-based index, so
 			// the index is looked up again here.
 			int num = this.Model.GetEntityDataObject(this.Model.BillBusinessInfo.GetEntity("FEntity")).IndexOf(dataEntity);
@@ -1154,10 +1154,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			getUnitConvertRateArgs.MasterId = entity.MaterialId.MsterID;
 			getUnitConvertRateArgs.SourceUnitId = entity.StockUnitId_Id;
 			getUnitConvertRateArgs.DestUnitId = entity.SecUnitId_Id;
-			UnitConvert unitConvertRate3 = UnitConvertServiceHelper.GetUnitConvertRate(this.Context, getUnitConvertRateArgs);
+			UnitConvert stockToSecRate = UnitConvertServiceHelper.GetUnitConvertRate(this.Context, getUnitConvertRateArgs);
 			// Applies the cap to the actual quantity first, so the quantities derived below use
 			// the capped value.
-			if (minQtyOnForRow && rowQueriedStock && queryStockUpdate == "QueryStockUpdate" && (rowSecUnitId == 0L || unitConvertRate3.ConvertType == UnitConvert.EnumConvertType.Steady))
+			if (minQtyOnForRow && rowQueriedStock && queryStockUpdate == "QueryStockUpdate" && (rowSecUnitId == 0L || stockToSecRate.ConvertType == UnitConvert.EnumConvertType.Steady))
 			{
 				this.SetActualQty(dataEntity, num, "FActualQty");
 			}
@@ -1173,25 +1173,25 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			}
 			// With a floating stock-to-secondary rate in a QueryStock row, the secondary quantity
 			// entered by the user is kept as it is.
-			if (minQtyOnForRow && unitConvertRate3.ConvertType == UnitConvert.EnumConvertType.Unsteady && rowQueriedStock && queryStockUpdate == "QueryStockUpdate" && rowSecUnitId != 0L)
+			if (minQtyOnForRow && stockToSecRate.ConvertType == UnitConvert.EnumConvertType.Unsteady && rowQueriedStock && queryStockUpdate == "QueryStockUpdate" && rowSecUnitId != 0L)
 			{
 				this.isReValue = false;
 				return;
 			}
-			if (unitConvertRate2.ConvertType == UnitConvert.EnumConvertType.Steady)
+			if (unitToSecRate.ConvertType == UnitConvert.EnumConvertType.Steady)
 			{
-				this.Model.SetValue("FSecActualQty", unitConvertRate2.ConvertQtyEx(entity.ActualQty, ""), rowIndexAfterCap);
+				this.Model.SetValue("FSecActualQty", unitToSecRate.ConvertQtyEx(entity.ActualQty, ""), rowIndexAfterCap);
 			}
-			if (unitConvertRate2.ConvertType == UnitConvert.EnumConvertType.Unsteady && flag)
+			if (unitToSecRate.ConvertType == UnitConvert.EnumConvertType.Unsteady && flag)
 			{
-				this.Model.SetValue("FSecActualQty", unitConvertRate2.ConvertQtyEx(entity.ActualQty, ""), rowIndexAfterCap);
+				this.Model.SetValue("FSecActualQty", unitToSecRate.ConvertQtyEx(entity.ActualQty, ""), rowIndexAfterCap);
 			}
 			if (calQtyByInvOn)
 			{
 				// Order matters: the stock quantity is filled from inventory first, then the
 				// secondary quantity from the actual-to-stock rate.
-				this.UpdateSQtyByInv(dataEntity, unitConvertRate3, unitConvertRate2, true);
-				this.UpdateSQtyByInv(dataEntity, unitConvertRate, unitConvertRate2);
+				this.UpdateSQtyByInv(dataEntity, stockToSecRate, unitToSecRate, true);
+				this.UpdateSQtyByInv(dataEntity, unitConvertRate, unitToSecRate);
 			}
 			this.isReValue = false;
 		}
@@ -1230,35 +1230,35 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			getUnitConvertRateArgs.MasterId = entity.MaterialId.MsterID;
 			getUnitConvertRateArgs.SourceUnitId = entity.StockUnitId_Id;
 			getUnitConvertRateArgs.DestUnitId = entity.SecUnitId_Id;
-			UnitConvert unitConvertRate2 = UnitConvertServiceHelper.GetUnitConvertRate(this.Context, getUnitConvertRateArgs);
+			UnitConvert stockToSecConvert = UnitConvertServiceHelper.GetUnitConvertRate(this.Context, getUnitConvertRateArgs);
 			int num = this.Model.GetEntityDataObject(this.Model.BillBusinessInfo.GetEntity("FEntity")).IndexOf(dataEntity);
 			getUnitConvertRateArgs = new GetUnitConvertRateArgs();
 			getUnitConvertRateArgs.MaterialId = entity.MaterialId_Id;
 			getUnitConvertRateArgs.MasterId = entity.MaterialId.MsterID;
 			getUnitConvertRateArgs.SourceUnitId = entity.UnitId_Id;
 			getUnitConvertRateArgs.DestUnitId = entity.SecUnitId_Id;
-			UnitConvert unitConvertRate3 = UnitConvertServiceHelper.GetUnitConvertRate(this.Context, getUnitConvertRateArgs);
+			UnitConvert unitToSecConvert = UnitConvertServiceHelper.GetUnitConvertRate(this.Context, getUnitConvertRateArgs);
 			this.isReValue = true;
 			UnitConvert.EnumConvertType convertType = unitConvertRate.ConvertType;
 			if (convertType == UnitConvert.EnumConvertType.Steady)
 			{
 				this.Model.SetValue("FActualQty", unitConvertRate.ConvertQtyEx(entity.StockActualQty, ""), num);
 			}
-			if (unitConvertRate2.ConvertType == UnitConvert.EnumConvertType.Unsteady && flag)
+			if (stockToSecConvert.ConvertType == UnitConvert.EnumConvertType.Unsteady && flag)
 			{
-				this.Model.SetValue("FSecActualQty", unitConvertRate2.ConvertQtyEx(entity.StockActualQty, ""), num);
+				this.Model.SetValue("FSecActualQty", stockToSecConvert.ConvertQtyEx(entity.StockActualQty, ""), num);
 			}
-			if (unitConvertRate2.ConvertType == UnitConvert.EnumConvertType.Steady)
+			if (stockToSecConvert.ConvertType == UnitConvert.EnumConvertType.Steady)
 			{
-				this.Model.SetValue("FSecActualQty", unitConvertRate2.ConvertQtyEx(entity.StockActualQty, ""), num);
+				this.Model.SetValue("FSecActualQty", stockToSecConvert.ConvertQtyEx(entity.StockActualQty, ""), num);
 			}
-			if (unitConvertRate3.ConvertType == UnitConvert.EnumConvertType.Steady)
+			if (unitToSecConvert.ConvertType == UnitConvert.EnumConvertType.Steady)
 			{
-				this.Model.SetValue("FSecActualQty", unitConvertRate3.ConvertQtyEx(entity.ActualQty, ""), num);
+				this.Model.SetValue("FSecActualQty", unitToSecConvert.ConvertQtyEx(entity.ActualQty, ""), num);
 			}
 			if (calQtyByInvForSec)
 			{
-				this.UpdateSQtyByInv(dataEntity, unitConvertRate2, unitConvertRate3, false);
+				this.UpdateSQtyByInv(dataEntity, stockToSecConvert, unitToSecConvert, false);
 			}
 			this.isReValue = false;
 		}
@@ -1305,16 +1305,16 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			getUnitConvertRateArgs.MasterId = entity.MaterialId.MsterID;
 			getUnitConvertRateArgs.SourceUnitId = entity.SecUnitId_Id;
 			getUnitConvertRateArgs.DestUnitId = entity.StockUnitId_Id;
-			UnitConvert unitConvertRate2 = UnitConvertServiceHelper.GetUnitConvertRate(this.Context, getUnitConvertRateArgs);
+			UnitConvert secToStockRate = UnitConvertServiceHelper.GetUnitConvertRate(this.Context, getUnitConvertRateArgs);
 			int secRowIndex = this.Model.GetEntityDataObject(this.Model.BillBusinessInfo.GetEntity("FEntity")).IndexOf(dataEntity);
 			this.isReValue = true;
 			if (unitConvertRate.ConvertType == UnitConvert.EnumConvertType.Steady)
 			{
 				this.Model.SetValue("FActualQty", unitConvertRate.ConvertQtyEx(entity.SecActualQty, ""), secRowIndex);
 			}
-			if (unitConvertRate2.ConvertType == UnitConvert.EnumConvertType.Steady)
+			if (secToStockRate.ConvertType == UnitConvert.EnumConvertType.Steady)
 			{
-				this.Model.SetValue("FStockActualQty", unitConvertRate2.ConvertQtyEx(entity.SecActualQty, ""), secRowIndex);
+				this.Model.SetValue("FStockActualQty", secToStockRate.ConvertQtyEx(entity.SecActualQty, ""), secRowIndex);
 			}
 			this.isReValue = false;
 		}
@@ -1427,12 +1427,12 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			{
 				return;
 			}
-			decimal dynamicValue2 = dataEntity.GetDynamicValue<decimal>("ActualQty", default(decimal));
+			decimal entryActualQty = dataEntity.GetDynamicValue<decimal>("ActualQty", default(decimal));
 			dataEntity.GetDynamicValue<decimal>("BaseActualQty", default(decimal));
 			int num = this.Model.GetEntityDataObject(this.Model.BillBusinessInfo.GetEntity("FEntity")).IndexOf(dataEntity);
 			PickBillView.Entity entity = (PickBillView.Entity)((DynamicObject)dataEntity);
 			GetUnitConvertRateArgs getUnitConvertRateArgs = new GetUnitConvertRateArgs();
-			decimal convertedActualQty = convertRateBC.ConvertQtyEx(dynamicValue2, "");
+			decimal convertedActualQty = convertRateBC.ConvertQtyEx(entryActualQty, "");
 			if (!isUpdateSec)
 			{
 				if (isUpdateActual)
@@ -1457,11 +1457,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			}
 			if (isUpdateSec)
 			{
-				decimal dynamicValue3 = dataEntity.GetDynamicValue<decimal>("BaseStockActualQty", default(decimal));
+				decimal baseStockActualQty = dataEntity.GetDynamicValue<decimal>("BaseStockActualQty", default(decimal));
 				// Secondary quantity follows the inventory ratio taken from the base stock
 				// quantity. Example: base 20, with inventory at 40 secondary per 100 base, gives
 				// 8.
-				decimal secQtyByRatio = dynamicValue3 * d2 / d;
+				decimal secQtyByRatio = baseStockActualQty * d2 / d;
 				this.Model.SetValue("FSecActualQty", secQtyByRatio, num);
 			}
 		}
@@ -1543,18 +1543,18 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				// Stock and secondary quantities are scaled by the same ratio as the capped actual
 				// quantity. The divisor is the old actual quantity and must not be 0.
 				this.Model.SetValue("FStockActualQty", d2 * stockActualQty / actualQty, eRow);
-				GetUnitConvertRateArgs getUnitConvertRateArgs2 = new GetUnitConvertRateArgs();
-				PickBillView.Entity entity2 = (PickBillView.Entity)((DynamicObject)dataEntity);
-				getUnitConvertRateArgs2.MaterialId = entity2.MaterialId_Id;
-				getUnitConvertRateArgs2.MasterId = entity2.MaterialId.MsterID;
-				getUnitConvertRateArgs2.SourceUnitId = entity2.StockUnitId_Id;
-				getUnitConvertRateArgs2.DestUnitId = entity2.SecUnitId_Id;
-				UnitConvert unitConvertRate2 = UnitConvertServiceHelper.GetUnitConvertRate(this.Context, getUnitConvertRateArgs2);
-				if (unitConvertRate2.ConvertType == UnitConvert.EnumConvertType.Steady)
+				GetUnitConvertRateArgs stockToSecArgs = new GetUnitConvertRateArgs();
+				PickBillView.Entity rowEntity = (PickBillView.Entity)((DynamicObject)dataEntity);
+				stockToSecArgs.MaterialId = rowEntity.MaterialId_Id;
+				stockToSecArgs.MasterId = rowEntity.MaterialId.MsterID;
+				stockToSecArgs.SourceUnitId = rowEntity.StockUnitId_Id;
+				stockToSecArgs.DestUnitId = rowEntity.SecUnitId_Id;
+				UnitConvert stockToSecUnitConvert = UnitConvertServiceHelper.GetUnitConvertRate(this.Context, stockToSecArgs);
+				if (stockToSecUnitConvert.ConvertType == UnitConvert.EnumConvertType.Steady)
 				{
 					// With a fixed stock-to-secondary rate, the secondary quantity is first taken
 					// from the stock quantity through that rate, then scaled.
-					secActualQty = unitConvertRate2.ConvertQtyEx(stockActualQty, "");
+					secActualQty = stockToSecUnitConvert.ConvertQtyEx(stockActualQty, "");
 				}
 				dataEntity.SetDynamicObjectItemValue("SecActualQty", d2 * secActualQty / actualQty);
 				this.View.UpdateView("FSecActualQty", eRow);
