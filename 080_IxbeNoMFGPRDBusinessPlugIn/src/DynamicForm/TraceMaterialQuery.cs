@@ -453,13 +453,13 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 
         private bool ValidatePermission(BeforeDoOperationEventArgs e)
         {
-            bool flag = MFGCommonUtil.AuthPermissionBeforeShowF7Form(View, View.BillBusinessInfo.GetForm().Id, e.Operation.FormOperation.PermissionItemId);
-            if (!flag)
+            bool hasPermission = MFGCommonUtil.AuthPermissionBeforeShowF7Form(View, View.BillBusinessInfo.GetForm().Id, e.Operation.FormOperation.PermissionItemId);
+            if (!hasPermission)
             {
                 View.ShowMessage(string.Format(ResManager.LoadKDString("没有追料查询的{0}权限！", "0151515151805000012795", SubSystemType.MFG), e.Operation.FormOperation.OperationName[View.Context.UserLocale.LCID]));
-                flag = false;
+                hasPermission = false;
             }
-            return flag;
+            return hasPermission;
         }
 
         private void ShowBill(EntryButtonCellClickEventArgs e, string fieldKey, string formId)
