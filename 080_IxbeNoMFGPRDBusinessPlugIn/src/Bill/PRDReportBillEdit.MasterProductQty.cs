@@ -182,17 +182,17 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 long dynamicValue = EntryData.GetDynamicValue<long>("MoEntryId", 0L);
                 if (!requestedKeys.Contains(dynamicValue))
                 {
-                    long dynamicValue2 = EntryData.GetDynamicValue<long>("MaterialId_Id", 0L);
-                    long dynamicValue3 = EntryData.GetDynamicValue<DynamicObject>("MaterialId", null).GetDynamicValue<long>("MsterId", 0L);
-                    long dynamicValue4 = EntryData.GetDynamicValue<long>("BaseUnitId_Id", 0L);
-                    long dynamicValue5 = EntryData.GetDynamicValue<long>("UnitID_Id", 0L);
+                    long entryMaterialId = EntryData.GetDynamicValue<long>("MaterialId_Id", 0L);
+                    long entryMasterId = EntryData.GetDynamicValue<DynamicObject>("MaterialId", null).GetDynamicValue<long>("MsterId", 0L);
+                    long entryBaseUnitId = EntryData.GetDynamicValue<long>("BaseUnitId_Id", 0L);
+                    long entryUnitId = EntryData.GetDynamicValue<long>("UnitID_Id", 0L);
                     GetUnitConvertRateArgs item = new GetUnitConvertRateArgs
                     {
                         PrimaryKey = dynamicValue,
-                        MaterialId = dynamicValue2,
-                        MasterId = dynamicValue3,
-                        SourceUnitId = dynamicValue4,
-                        DestUnitId = dynamicValue5
+                        MaterialId = entryMaterialId,
+                        MasterId = entryMasterId,
+                        SourceUnitId = entryBaseUnitId,
+                        DestUnitId = entryUnitId
                     };
                     list.Add(item);
                 }
