@@ -113,10 +113,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 						}
 						// Unlike the earlier filter, this includes lines already of type "3", so
 						// the link service still gets every selected line of the order.
-						IEnumerable<DynamicObject> source2 = from w in ppbomLines
+						IEnumerable<DynamicObject> selectedPpbomLines = from w in ppbomLines
 						where list.Contains(DataEntityExtend.GetDynamicValue<long>(w, "ID", 0L))
 						select w;
-						OperationResult orCreateReservelinkByPPbomEntry = ReserveLinkServiceHelper.GetOrCreateReservelinkByPPbomEntry(base.Context, "PRD_PPBOM", item, source2.ToList<DynamicObject>(), option);
+						OperationResult orCreateReservelinkByPPbomEntry = ReserveLinkServiceHelper.GetOrCreateReservelinkByPPbomEntry(base.Context, "PRD_PPBOM", item, selectedPpbomLines.ToList<DynamicObject>(), option);
 						// Reserve types are queued for update only when the service returned link
 						// data for this material list.
 						if (!ObjectUtils.IsNullOrEmpty(orCreateReservelinkByPPbomEntry.FuncResult))
@@ -145,11 +145,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 			FormMetadata formMetadata2 = (FormMetadata)MetaDataServiceHelper.Load(base.Context, "PLN_RESERVELINK", true);
 			Entity dataEntityByKey = formMetadata2.BusinessInfo.GetEntity("FEntity");
 			DynamicObject[] dyns = BusinessDataServiceHelper.Load(base.Context, reserveIds.ToArray(), formMetadata2.BusinessInfo.GetDynamicObjectType());
-			using (IEnumerator<DynamicObject> enumerator4 = ((IEnumerable<DynamicObject>)dyns).GetEnumerator())
+			using (IEnumerator<DynamicObject> reserveLinkEnumerator = ((IEnumerable<DynamicObject>)dyns).GetEnumerator())
 			{
-				while (enumerator4.MoveNext())
+				while (reserveLinkEnumerator.MoveNext())
 				{
-					DynamicObject reserveLink = enumerator4.Current;
+					DynamicObject reserveLink = reserveLinkEnumerator.Current;
 					string demandFormId = DataEntityExtend.GetDynamicValue<string>(reserveLink, "DemandFormID_Id", null);
 					// DemandEntryID is read as text and turned into a long with Convert.ToInt64,
 					// which throws when the text is not numeric.
@@ -164,11 +164,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 					if (changesByReserveId.TryGetValue(reserveLinkId, out changeList))
 					{
 						DynamicObjectCollection entity = DataEntityExtend.GetDynamicValue<DynamicObjectCollection>(reserveLink, "Entity", null);
-						using (IEnumerator<DynamicObject> enumerator5 = changeList.GetEnumerator())
+						using (IEnumerator<DynamicObject> changeRowEnumerator = changeList.GetEnumerator())
 						{
-							while (enumerator5.MoveNext())
+							while (changeRowEnumerator.MoveNext())
 							{
-								DynamicObject row = enumerator5.Current;
+								DynamicObject row = changeRowEnumerator.Current;
 								Func<DynamicObject, bool> predicate = null;
 								string newReserveType = DataEntityExtend.GetDynamicValue<string>(row, "NRESERVETYPE", null);
 								string changeType = DataEntityExtend.GetDynamicValue<string>(row, "ChangeType", null);
@@ -194,13 +194,13 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 								// ReserveEntryID exists.
 								if (string.Equals(changeType, "3") || string.Equals(changeType, "4"))
 								{
-									DynamicObjectCollection source3 = entity;
+									DynamicObjectCollection linkEntries = entity;
 									if (predicate == null)
 									{
 										predicate = ((DynamicObject w) => DataEntityExtend.GetDynamicValue<long>(w, "ID", 0L).Equals(reserveEntryId));
 									}
-									IEnumerable<DynamicObject> enumerable3 = source3.Where(predicate);
-									if (!ListUtils.IsEmpty<DynamicObject>(enumerable3))
+									IEnumerable<DynamicObject> matchedEntries = linkEntries.Where(predicate);
+									if (!ListUtils.IsEmpty<DynamicObject>(matchedEntries))
 									{
 										if (string.Equals(changeType, "3"))
 										{
@@ -214,11 +214,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 													list.Add(Convert.ToInt64(demandEntryId));
 												}
 											}
-											DataEntityExtend.SetDynamicObjectItemValue(enumerable3.FirstOrDefault<DynamicObject>(), "BaseSupplyQty", newBaseSupplyQty);
+											DataEntityExtend.SetDynamicObjectItemValue(matchedEntries.FirstOrDefault<DynamicObject>(), "BaseSupplyQty", newBaseSupplyQty);
 										}
 										else
 										{
-											entity.Remove(enumerable3.FirstOrDefault<DynamicObject>());
+											entity.Remove(matchedEntries.FirstOrDefault<DynamicObject>());
 										}
 										flag = true;
 									}
