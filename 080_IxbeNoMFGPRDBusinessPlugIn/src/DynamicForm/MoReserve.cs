@@ -153,16 +153,16 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 										// CalMustQty gets only the first matching PPBOMENTRYID
 										// row, so duplicates beyond it do not count.
 										decimal d2 = MoReserveServiceHelper.CalMustQty(this.Context, componentRows.FirstOrDefault<DynamicObject>(), qty);
-										decimal dynamicValue2 = componentRows.FirstOrDefault<DynamicObject>().GetDynamicValue<decimal>("PickedQty", 0m);
-										decimal dynamicValue3 = componentRows.FirstOrDefault<DynamicObject>().GetDynamicValue<decimal>("GoodReturnQty", 0m);
-										decimal dynamicValue4 = componentRows.FirstOrDefault<DynamicObject>().GetDynamicValue<decimal>("INCDefectReturnQty", 0m);
-										decimal dynamicValue5 = componentRows.FirstOrDefault<DynamicObject>().GetDynamicValue<decimal>("ReturnQty", 0m);
+										decimal pickedQty = componentRows.FirstOrDefault<DynamicObject>().GetDynamicValue<decimal>("PickedQty", 0m);
+										decimal goodReturnQty = componentRows.FirstOrDefault<DynamicObject>().GetDynamicValue<decimal>("GoodReturnQty", 0m);
+										decimal incDefectReturnQty = componentRows.FirstOrDefault<DynamicObject>().GetDynamicValue<decimal>("INCDefectReturnQty", 0m);
+										decimal returnQty = componentRows.FirstOrDefault<DynamicObject>().GetDynamicValue<decimal>("ReturnQty", 0m);
 										// Remaining component demand is the demand computed from
 										// the order quantity, minus picked, plus good and
 										// incoming-defect returns, minus ReturnQty. With demand
 										// 100, picked 40, good return 5, defect return 0 and
 										// ReturnQty 0, at most 65 may be entered.
-										d2 = d2 - dynamicValue2 + dynamicValue3 + dynamicValue4 - dynamicValue5;
+										d2 = d2 - pickedQty + goodReturnQty + incDefectReturnQty - returnQty;
 										if (Convert.ToDecimal(e.Value) > d2)
 										{
 											this.View.ShowMessage(ResManager.LoadKDString("需求数量不能大于根据订单套数计算出来的子项需求数量！", "0151515153530000021423", SubSystemType.MFG, new object[0]), MessageBoxType.Notice);
