@@ -224,16 +224,16 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
             DynamicObjectCollection dynamicObjectItemValue = View.Model.DataObject.GetDynamicObjectItemValue<DynamicObjectCollection>("Entity", null);
             FormMetadata parameterFormMetadata = ((FormMetadata)MetaDataServiceHelper.Load(base.View.Context, "PRD_LaUserParam", true));
             DynamicObject parameterDynamicObject = UserParamterServiceHelper.Load(base.View.Context, parameterFormMetadata.BusinessInfo, base.View.Context.UserId, "PRD_LaUserParam", "UserParameter");
-            int dynamicObjectItemValue2 = parameterDynamicObject.GetDynamicObjectItemValue("PushDateRange", 0);
+            int pushDateRange = parameterDynamicObject.GetDynamicObjectItemValue("PushDateRange", 0);
             // The window starts at midnight, so rows due earlier today still fall inside it.
             DateTime curDate = DateTimeFormatUtils.BeginDateTimeOfDay(DateTime.Now);
-            DateTime curMaxDate = curDate.AddDays(dynamicObjectItemValue2);
+            DateTime curMaxDate = curDate.AddDays(pushDateRange);
             List<DynamicObject> pushGroupEntrys = new List<DynamicObject>();
             // A PushDateRange of 1 pushes every RowType "1" row whatever its demand date. Any
             // other value keeps only rows with a demand date in [today 00:00, today + range), so a
             // range of 3 keeps today and the next two days. A range of 0 or less leaves the window
             // empty and nothing is pushed.
-            if (dynamicObjectItemValue2 == 1)
+            if (pushDateRange == 1)
             {
                 // RowType is compared here as the string "1", while the colouring code reads it as
                 // the integer 0.
@@ -292,15 +292,15 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
             IOperationResult traceMtrlEntityData = TraceMtrlQueryServiceHelper.GetTraceMtrlEntityData(base.Context, value, refreshLaNumber);
             List<DynamicObject> list = (List<DynamicObject>)traceMtrlEntityData.FuncResult;
             Entity entity = View.BusinessInfo.GetEntity("FEntity");
-            Entity entity2 = View.BusinessInfo.GetEntity("FPOTraceEntity");
-            DynamicObjectCollection entityDataObject = View.Model.GetEntityDataObject(entity2);
+            Entity poTraceEntity = View.BusinessInfo.GetEntity("FPOTraceEntity");
+            DynamicObjectCollection entityDataObject = View.Model.GetEntityDataObject(poTraceEntity);
             // All three grids are cleared before the result is checked, so a failed or empty query
             // leaves the screen empty rather than showing stale rows.
             entityDataObject.Clear();
             DynamicObjectCollection dynamicObjectCollection = Model.DataObject["DemandTraceEntity"] as DynamicObjectCollection;
             dynamicObjectCollection.Clear();
-            DynamicObjectCollection entityDataObject2 = View.Model.GetEntityDataObject(entity);
-            entityDataObject2.Clear();
+            DynamicObjectCollection mainEntryRows = View.Model.GetEntityDataObject(entity);
+            mainEntryRows.Clear();
             if (!traceMtrlEntityData.IsSuccess || ListUtils.IsEmpty(list))
             {
                 return;
@@ -309,20 +309,20 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
             // into the two trace grids.
             DynamicObject[] array = (DynamicObject[])traceMtrlEntityData.SuccessDataEnity;
             DynamicObject dynamicObject = array.FirstOrDefault();
-            DynamicObjectCollection dynamicObjectCollection2 = dynamicObject["POTraceEntity"] as DynamicObjectCollection;
-            DynamicObjectCollection dynamicObjectCollection3 = dynamicObject["DemandTraceEntity"] as DynamicObjectCollection;
+            DynamicObjectCollection resultPoTraceRows = dynamicObject["POTraceEntity"] as DynamicObjectCollection;
+            DynamicObjectCollection resultDemandTraceRows = dynamicObject["DemandTraceEntity"] as DynamicObjectCollection;
             // Rows are added between BeginIniti and EndIniti so the model treats them as initial
             // load data.
             Model.BeginIniti();
             foreach (DynamicObject item in list)
             {
-                entityDataObject2.Add(item);
+                mainEntryRows.Add(item);
             }
-            foreach (DynamicObject poTraceRow in dynamicObjectCollection2)
+            foreach (DynamicObject poTraceRow in resultPoTraceRows)
             {
                 entityDataObject.Add(poTraceRow);
             }
-            foreach (DynamicObject demandTraceRow in dynamicObjectCollection3)
+            foreach (DynamicObject demandTraceRow in resultDemandTraceRows)
             {
                 dynamicObjectCollection.Add(demandTraceRow);
             }
@@ -416,10 +416,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                 if (result != null && result.ReturnData != null && (result.ReturnData as ListSelectedRowCollection).Count > 0)
                 {
                     ListSelectedRowCollection listSelectedRowCollection = (ListSelectedRowCollection)result.ReturnData;
-                    long result2 = 0L;
+                    long entryId = 0L;
                     // A parsed entry key of zero or less means a bill header was chosen instead of
                     // an entry line. A key that does not parse is accepted.
-                    if (long.TryParse(listSelectedRowCollection[0].EntryPrimaryKeyValue, out result2) && result2 <= 0)
+                    if (long.TryParse(listSelectedRowCollection[0].EntryPrimaryKeyValue, out entryId) && entryId <= 0)
                     {
                         View.ShowMessage(ResManager.LoadKDString("请选择缺料分析单的一条分录", "0151515151805000012793", SubSystemType.MFG));
                     }
