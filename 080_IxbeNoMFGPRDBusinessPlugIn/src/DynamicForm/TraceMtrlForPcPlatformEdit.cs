@@ -135,11 +135,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 							// the purchase order line. The child rows below draw it down one by
 							// one.
 							decimal d = dynamicObject.GetDynamicValue("ColtedQty", 0m);
-							using (IEnumerator<DynamicObject> enumerator2 = grouping.GetEnumerator())
+							using (IEnumerator<DynamicObject> groupRowEnumerator = grouping.GetEnumerator())
 							{
-								while (enumerator2.MoveNext())
+								while (groupRowEnumerator.MoveNext())
 								{
-									DynamicObject item = enumerator2.Current;
+									DynamicObject item = groupRowEnumerator.Current;
 									DynamicObject demandRow = new DynamicObject(poTraceRows.DynamicCollectionItemPropertyType);
 									demandRow.SetDynamicObjectItemValue("SrcAllocQty", item.GetDynamicValue("INCOMALLOCATEQTY", 0m));
 									demandRow.SetDynamicObjectItemValue("POMTRLID_Id", item.GetDynamicValue("INCOMMTRLID_Id", 0L));
@@ -175,10 +175,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 									demandRow.SetDynamicObjectItemValue("POTraceInterId", item.GetDynamicValue("INCOMSUPPLYID", 0L));
 									demandRow.SetDynamicObjectItemValue("POTraceFormId_Id", "PUR_PurchaseOrder");
 									string ppbomKey = string.Format("{0},{1}", item.GetDynamicValue("INCOMPPFORMID_Id", ""), item.GetDynamicValue("INCOMPPBOMENTRYID", 0L));
-									IGrouping<string, DynamicObject> grouping2;
-									if (dictionary.TryGetValue(ppbomKey, out grouping2))
+									IGrouping<string, DynamicObject> ppbomGroup;
+									if (dictionary.TryGetValue(ppbomKey, out ppbomGroup))
 									{
-										DynamicObject ppbomRow = grouping2.FirstOrDefault<DynamicObject>();
+										DynamicObject ppbomRow = ppbomGroup.FirstOrDefault<DynamicObject>();
 										demandRow.SetDynamicObjectItemValue("DemandDate", ppbomRow.GetDynamicValue("NeedDate", default(DateTime)));
 									}
 									// Demand from a production BOM belongs to a production order;
@@ -186,10 +186,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 									// must match the form id used when grouping orderDatas.
 									string orderFormId = (item.GetDynamicValue("INCOMPPFORMID_Id", "") == "PRD_PPBOM") ? "PRD_MO" : "SUB_SUBREQORDER";
 									string orderKey = string.Format("{0},{1}", orderFormId, item.GetDynamicValue("INCOMORDERENTRYID", 0L));
-									IGrouping<string, DynamicObject> grouping3;
-									if (orderRowsByKey.TryGetValue(orderKey, out grouping3))
+									IGrouping<string, DynamicObject> orderGroup;
+									if (orderRowsByKey.TryGetValue(orderKey, out orderGroup))
 									{
-										DynamicObject orderRow = grouping3.FirstOrDefault<DynamicObject>();
+										DynamicObject orderRow = orderGroup.FirstOrDefault<DynamicObject>();
 										demandRow.SetDynamicObjectItemValue("ProductId_Id", orderRow.GetDynamicValue("ORDERMTRLID_Id", 0L));
 										demandRow.SetDynamicObjectItemValue("PlanStartDate", orderRow.GetDynamicValue("PlanStartDate", default(DateTime)));
 										demandRow.SetDynamicObjectItemValue("PlanFinishDate", orderRow.GetDynamicValue("PlanFinishDate", default(DateTime)));
@@ -213,24 +213,24 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 						group x by x.GetDynamicValue("INCOMPPBOMENTRYID", 0L)).ToList<IGrouping<long, DynamicObject>>();
 						DynamicObjectCollection demandTraceRows = base.Model.DataObject["DemandTraceEntity"] as DynamicObjectCollection;
 						int demandSeq = 1;
-						foreach (IGrouping<long, DynamicObject> grouping4 in incomesByPpbomEntry)
+						foreach (IGrouping<long, DynamicObject> demandIncomes in incomesByPpbomEntry)
 						{
 							DynamicObject demandSumRow = new DynamicObject(demandTraceRows.DynamicCollectionItemPropertyType);
-							DynamicObject firstDemandIncome = grouping4.FirstOrDefault<DynamicObject>();
+							DynamicObject firstDemandIncome = demandIncomes.FirstOrDefault<DynamicObject>();
 							string demandPpbomKey = string.Format("{0},{1}", firstDemandIncome.GetDynamicValue("INCOMPPFORMID_Id", ""), firstDemandIncome.GetDynamicValue("INCOMPPBOMENTRYID", 0L));
-							IGrouping<string, DynamicObject> grouping5;
-							if (dictionary.TryGetValue(demandPpbomKey, out grouping5))
+							IGrouping<string, DynamicObject> demandPpbomGroup;
+							if (dictionary.TryGetValue(demandPpbomKey, out demandPpbomGroup))
 							{
-								DynamicObject demandPpbomRow = grouping5.FirstOrDefault<DynamicObject>();
+								DynamicObject demandPpbomRow = demandPpbomGroup.FirstOrDefault<DynamicObject>();
 								demandSumRow.SetDynamicObjectItemValue("DemandDate1", demandPpbomRow.GetDynamicValue("NeedDate", default(DateTime)));
 								demandSumRow.SetDynamicObjectItemValue("ReplaceGroup2", demandPpbomRow.GetDynamicValue("PPREPLACEGROUP", 0L));
 							}
 							string demandOrderFormId = (firstDemandIncome.GetDynamicValue("INCOMPPFORMID_Id", "") == "PRD_PPBOM") ? "PRD_MO" : "SUB_SUBREQORDER";
 							string demandOrderKey = string.Format("{0},{1}", demandOrderFormId, firstDemandIncome.GetDynamicValue("INCOMORDERENTRYID", 0L));
-							IGrouping<string, DynamicObject> grouping6;
-							if (orderRowsByKey.TryGetValue(demandOrderKey, out grouping6))
+							IGrouping<string, DynamicObject> demandOrderGroup;
+							if (orderRowsByKey.TryGetValue(demandOrderKey, out demandOrderGroup))
 							{
-								DynamicObject demandOrderRow = grouping6.FirstOrDefault<DynamicObject>();
+								DynamicObject demandOrderRow = demandOrderGroup.FirstOrDefault<DynamicObject>();
 								demandSumRow.SetDynamicObjectItemValue("DemandBillNo2", demandOrderRow.GetDynamicValue<string>("BILLNO", null));
 								demandSumRow.SetDynamicObjectItemValue("Seq2", demandOrderRow.GetDynamicValue("ORDERSEQ", 0L));
 								demandSumRow.SetDynamicObjectItemValue("ProductId_Id", demandOrderRow.GetDynamicValue("ORDERMTRLID_Id", 0L));
@@ -245,14 +245,14 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 							demandSumRow.SetDynamicObjectItemValue("Seq", demandSeq++);
 							// This sum uses the allocation quantities after they were reduced by
 							// the purchase order pass above.
-							demandSumRow.SetDynamicObjectItemValue("TraceQty1", grouping4.Sum((DynamicObject p) => p.GetDynamicValue("INCOMALLOCATEQTY", 0m)));
+							demandSumRow.SetDynamicObjectItemValue("TraceQty1", demandIncomes.Sum((DynamicObject p) => p.GetDynamicValue("INCOMALLOCATEQTY", 0m)));
 							demandSumRow.SetDynamicObjectItemValue("RowType", "0");
 							demandTraceRows.Add(demandSumRow);
-							using (IEnumerator<DynamicObject> enumerator2 = grouping4.GetEnumerator())
+							using (IEnumerator<DynamicObject> supplyIncomeEnumerator = demandIncomes.GetEnumerator())
 							{
-								while (enumerator2.MoveNext())
+								while (supplyIncomeEnumerator.MoveNext())
 								{
-									DynamicObject supplyIncome = enumerator2.Current;
+									DynamicObject supplyIncome = supplyIncomeEnumerator.Current;
 									DynamicObject demandPoRow = new DynamicObject(demandTraceRows.DynamicCollectionItemPropertyType);
 									demandPoRow.SetDynamicObjectItemValue("POBillNo", supplyIncome.GetDynamicValue<string>("INCOMSUPPLYBILLNO", null));
 									demandPoRow.SetDynamicObjectItemValue("POEntrySeq", supplyIncome.GetDynamicValue("INCOMSUPPLYSEQ", 0L));
@@ -282,10 +282,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 							// gains the fields looked up below.
 							detailRow.CopyAllPropertyValues(income, null, null);
 							string detailPpbomKey = string.Format("{0},{1}", income.GetDynamicValue("INCOMPPFORMID_Id", ""), income.GetDynamicValue("INCOMPPBOMENTRYID", 0L));
-							IGrouping<string, DynamicObject> grouping7;
-							if (dictionary.TryGetValue(detailPpbomKey, out grouping7))
+							IGrouping<string, DynamicObject> detailPpbomGroup;
+							if (dictionary.TryGetValue(detailPpbomKey, out detailPpbomGroup))
 							{
-								DynamicObject detailPpbomRow = grouping7.FirstOrDefault<DynamicObject>();
+								DynamicObject detailPpbomRow = detailPpbomGroup.FirstOrDefault<DynamicObject>();
 								detailRow.SetDynamicObjectItemValue("ReplaceGroup3", detailPpbomRow.GetDynamicValue("PPREPLACEGROUP", 0L));
 								DateTime needDate = detailPpbomRow.GetDynamicValue("NeedDate", default(DateTime));
 								// With no need date, the row is chased from today.
@@ -315,10 +315,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 							}
 							string detailOrderFormId = (income.GetDynamicValue("INCOMPPFORMID_Id", "") == "PRD_PPBOM") ? "PRD_MO" : "SUB_SUBREQORDER";
 							string detailOrderKey = string.Format("{0},{1}", detailOrderFormId, income.GetDynamicValue("INCOMORDERENTRYID", 0L));
-							IGrouping<string, DynamicObject> grouping8;
-							if (orderRowsByKey.TryGetValue(detailOrderKey, out grouping8))
+							IGrouping<string, DynamicObject> detailOrderGroup;
+							if (orderRowsByKey.TryGetValue(detailOrderKey, out detailOrderGroup))
 							{
-								DynamicObject detailOrderRow = grouping8.FirstOrDefault<DynamicObject>();
+								DynamicObject detailOrderRow = detailOrderGroup.FirstOrDefault<DynamicObject>();
 								detailRow.SetDynamicObjectItemValue("ProductId2_Id", detailOrderRow.GetDynamicValue("ORDERMTRLID_Id", 0L));
 								detailRow.SetDynamicObjectItemValue("PlanStartDate2", detailOrderRow.GetDynamicValue("PlanStartDate", default(DateTime)));
 								detailRow.SetDynamicObjectItemValue("PlanFinishDate2", detailOrderRow.GetDynamicValue("PlanFinishDate", default(DateTime)));
