@@ -860,7 +860,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
                     !=
                     entitySub.SubUnitID_Id)
                 {
-                    GetUnitConvertRateArgs getUnitConvertRateArgs2 = new GetUnitConvertRateArgs
+                    GetUnitConvertRateArgs fixLossConvertArgs = new GetUnitConvertRateArgs
                     {
                         PrimaryKey = EntityHelper.DataEntityExtend.GetDynamicValue<long>(
                             entitySub.DataEntity,
@@ -873,7 +873,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
                         DestUnitId = entitySub.SubUnitID_Id
                     };
                     var value = UnitConvertServiceHelper.GetUnitConvertRate(this.View.Context,
-                        getUnitConvertRateArgs2);
+                        fixLossConvertArgs);
                     fixLoss = value.ConvertQty(fixLoss, "");
                 }
 
@@ -1027,7 +1027,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
                     ref scaledDenominator);
             }
 
-            var getUnitConvertRateArgs3 =
+            var subBaseToSubUnitArgs =
                 new GetUnitConvertRateArgs
                 {
                     PrimaryKey = EntityHelper.DataEntityExtend.GetDynamicValue<long>(
@@ -1045,9 +1045,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
                         "SubUnitID_Id")
                 };
             var unitConvertRate =
-                UnitConvertServiceHelper.GetUnitConvertRate(this.View.Context, getUnitConvertRateArgs3);
+                UnitConvertServiceHelper.GetUnitConvertRate(this.View.Context, subBaseToSubUnitArgs);
             var entityBill = (PPBomBillView)this.View.Model.DataObject;
-            var getUnitConvertRateArgs4 =
+            var parentBaseToUnitArgs =
                 new GetUnitConvertRateArgs
                 {
                     PrimaryKey = this.ParentRow.Id,
@@ -1055,15 +1055,15 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
                     SourceUnitId = entityBill.BaseUnitID_Id,
                     DestUnitId = entityBill.UnitID_Id
                 };
-            var unitConvertRate2 =
-                UnitConvertServiceHelper.GetUnitConvertRate(this.View.Context, getUnitConvertRateArgs4);
+            var parentBaseToUnitRate =
+                UnitConvertServiceHelper.GetUnitConvertRate(this.View.Context, parentBaseToUnitArgs);
             // The numerator is converted from the substitute's base unit to its own unit, while
             // the denominator is converted with the bill header's unit rate, since the denominator
             // counts the produced item.
             base.Model.SetValue("FNumerator",
                 unitConvertRate.ConvertQty(scaledNumerator, ""), rowIdx);
             base.Model.SetValue("FDenominator",
-                unitConvertRate2.ConvertQty(scaledDenominator, ""), rowIdx);
+                parentBaseToUnitRate.ConvertQty(scaledDenominator, ""), rowIdx);
             base.Model.SetValue("FBaseNumerator", scaledNumerator, rowIdx);
             base.Model.SetValue("FBASEDENOMINATOR", scaledDenominator, rowIdx);
             base.Model.SetValue("FAuxPropID", EntityHelper.DataEntityExtend.GetDynamicObjectItemValue<long>(
