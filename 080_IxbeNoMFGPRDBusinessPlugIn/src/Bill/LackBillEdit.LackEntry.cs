@@ -95,7 +95,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     // Split on '@' takes the first piece as the material number and the last as
                     // the property name, so "M1@x@Qty" gives "M1" and "Qty"; an entry without '@'
                     // gives the same text for both.
-                    var source2 = from a in propChangeMsgs
+                    var changedProps = from a in propChangeMsgs
                                   let array = a.Split(new char[]
                                   {
                                       '@'
@@ -104,7 +104,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     // Only the first entry's material number is reported, while the property names
                     // of all entries are joined and deduplicated, e.g. "M1@Qty" and "M2@Qty" give
                     // material "M1" and field "Qty" once.
-                    string value = string.Format(ResManager.LoadKDString("单据编号为“{0}”，产品编码为“{1}”的分录中“{2}”字段的值已发生变化，请先进行刷新操作", "015078000021392", SubSystemType.MFG), s.Key, source2.FirstOrDefault().MaterialNumber, string.Join(",", Enumerable.Distinct<string>(from x in source2
+                    string value = string.Format(ResManager.LoadKDString("单据编号为“{0}”，产品编码为“{1}”的分录中“{2}”字段的值已发生变化，请先进行刷新操作", "015078000021392", SubSystemType.MFG), s.Key, changedProps.FirstOrDefault().MaterialNumber, string.Join(",", Enumerable.Distinct<string>(from x in changedProps
                                                                                                                                                                                                                                                           select x.PropName)));
                     return string.Join("\n", list) + "\n" + value;
                 }
@@ -117,14 +117,14 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     // removed before appending.
                     return string.Empty;
                 }
-                var source3 = from f in notEmptyMsgs
+                var changedFields = from f in notEmptyMsgs
                               let array = f.Split(new char[]
                               {
                                   '@'
                               })
                               select new { MaterialNumber = Enumerable.First<string>(array), PropName = Enumerable.Last<string>(array) };
                 // Unlike the branch above, property names are not deduplicated here.
-                return string.Format(ResManager.LoadKDString("单据编号为“{0}”，产品编码为“{1}”的分录中“{2}”字段的值已发生变化，请先进行刷新操作", "015078000021392", SubSystemType.MFG), s.Key, source3.FirstOrDefault().MaterialNumber, string.Join(",", from x in source3
+                return string.Format(ResManager.LoadKDString("单据编号为“{0}”，产品编码为“{1}”的分录中“{2}”字段的值已发生变化，请先进行刷新操作", "015078000021392", SubSystemType.MFG), s.Key, changedFields.FirstOrDefault().MaterialNumber, string.Join(",", from x in changedFields
                                                                                                                                                                                                                                             select x.PropName));
             });
             if (ListUtils.IsEmpty<string>(enumerable))
