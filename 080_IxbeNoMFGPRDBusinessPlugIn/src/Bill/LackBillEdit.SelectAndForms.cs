@@ -46,8 +46,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			{
 				return;
 			}
-			DynamicObjectCollection dynamicObjectCollection2 = base.View.Model.DataObject["Entity"] as DynamicObjectCollection;
-			DynamicObject rowAuxProp = dynamicObjectCollection2[e.Row]["AuxPropId"] as DynamicObject;
+			DynamicObjectCollection entryRows = base.View.Model.DataObject["Entity"] as DynamicObjectCollection;
+			DynamicObject rowAuxProp = entryRows[e.Row]["AuxPropId"] as DynamicObject;
 			long dynamicValue = dynamicObject.GetDynamicValue("Id", 0L);
 			long value = this.Model.GetValue<long>("FPrdOrgId", 0, 0L, null);
 			long[] materialMasterAndUserOrgId = MaterialServiceHelper.GetMaterialMasterAndUserOrgId(base.Context, dynamicValue);
@@ -300,9 +300,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				if (dynamicObject != null)
 				{
 					long dynamicValue = dynamicObject.GetDynamicValue("MoEntryId", 0L);
-					string dynamicValue2 = dynamicObject.GetDynamicValue<string>("MoBillNo", null);
+					string moBillNo = dynamicObject.GetDynamicValue<string>("MoBillNo", null);
 					list.Add(dynamicValue);
-					shownMoBillNos.Add(dynamicValue2);
+					shownMoBillNos.Add(moBillNo);
 				}
 			}
 			else if (value == "2")
@@ -421,8 +421,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 						this.Model.DataObject.CopyAllPropertyValues(source, new Func<GetFieldValueCallbackParam, object>(this.GetFieldValueCallback), null);
 						DynamicObjectCollection dynamicValue = this.Model.DataObject.GetDynamicValue<DynamicObjectCollection>("BillTypeEntity", null);
 						dynamicValue.FromDataSource(source.GetDynamicValue<DynamicObjectCollection>("BillTypeEntity", null), true, null, null, null);
-						DynamicObjectCollection dynamicValue2 = this.Model.DataObject.GetDynamicValue<DynamicObjectCollection>("LKScopeEntity", null);
-						dynamicValue2.FromDataSource(source.GetDynamicValue<DynamicObjectCollection>("LKScopeEntity", null), true, null, null, null);
+						DynamicObjectCollection lkScopeRows = this.Model.DataObject.GetDynamicValue<DynamicObjectCollection>("LKScopeEntity", null);
+						lkScopeRows.FromDataSource(source.GetDynamicValue<DynamicObjectCollection>("LKScopeEntity", null), true, null, null, null);
 					}
 				}
 				else
