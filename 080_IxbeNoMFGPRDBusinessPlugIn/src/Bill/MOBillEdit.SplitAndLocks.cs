@@ -226,8 +226,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
         if (((IEnumerable<DynamicObject>) objectCollection).Any<DynamicObject>())
         {
           long num = 0;
-          StringBuilder stringBuilder1 = new StringBuilder();
-          StringBuilder stringBuilder2 = new StringBuilder();
+          StringBuilder entrySeqs = new StringBuilder();
+          StringBuilder childBillNos = new StringBuilder();
           foreach (DynamicObject dynamicObject in (Collection<DynamicObject>) objectCollection)
           {
             // Rows come back one per related bill, and rows for the same entry are assumed to be
@@ -237,23 +237,23 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             {
               if (num != 0L)
               {
-                stringBuilder1.Append("|");
-                stringBuilder2.Append("|");
+                entrySeqs.Append("|");
+                childBillNos.Append("|");
               }
-              stringBuilder1.Append(dynamicObject.GetDynamicValue<string>("FSEQ"));
-              stringBuilder2.Append(dynamicObject.GetDynamicValue<string>("FBILLNO"));
+              entrySeqs.Append(dynamicObject.GetDynamicValue<string>("FSEQ"));
+              childBillNos.Append(dynamicObject.GetDynamicValue<string>("FBILLNO"));
               num = dynamicObject.GetDynamicValue<long>("FENTRYID");
             }
             else
             {
-              stringBuilder2.Append(",");
-              stringBuilder2.Append(dynamicObject.GetDynamicValue<string>("FBILLNO"));
+              childBillNos.Append(",");
+              childBillNos.Append(dynamicObject.GetDynamicValue<string>("FBILLNO"));
             }
           }
           // Any related sub-order on any selected row blocks the whole delete.
-          if (!stringBuilder1.IsNullOrEmptyOrWhiteSpace())
+          if (!entrySeqs.IsNullOrEmptyOrWhiteSpace())
           {
-            this.View.ShowErrMessage(string.Format(ResManager.LoadKDString("行号为{0}的分录关联了下级生产/委外订单{1}，不允许删除!", "015078000018900", SubSystemType.MFG, new object[0]), (object) stringBuilder1.ToString(), (object) stringBuilder2.ToString()), IxbeNo.Core.MFG.EnumConst.Consts.ERROR_TITLE, MessageBoxType.Notice);
+            this.View.ShowErrMessage(string.Format(ResManager.LoadKDString("行号为{0}的分录关联了下级生产/委外订单{1}，不允许删除!", "015078000018900", SubSystemType.MFG, new object[0]), (object) entrySeqs.ToString(), (object) childBillNos.ToString()), IxbeNo.Core.MFG.EnumConst.Consts.ERROR_TITLE, MessageBoxType.Notice);
             flag = false;
           }
         }
