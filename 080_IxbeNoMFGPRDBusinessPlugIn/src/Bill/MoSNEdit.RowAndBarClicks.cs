@@ -114,7 +114,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             DynamicObject dynamicObject = (DynamicObject)entityDataObject.Parent;
             dynamicObject.GetDynamicValue<long>("MaterialId_Id", 0L);
             long dynamicValue = dynamicObject.GetDynamicValue<DynamicObject>("MaterialId", null).GetDynamicValue<long>("MsterID", 0L);
-            long dynamicValue2 = dynamicObject.GetDynamicValue<long>("Id", 0L);
+            long orderEntryId = dynamicObject.GetDynamicValue<long>("Id", 0L);
             // Several numbers removed from lines with the same master material build up in one
             // list.
             if (this.mserila.Keys.Contains(dynamicValue))
@@ -128,9 +128,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     snNo
                 });
             }
-            if (!this.delentryIds.Contains(dynamicValue2))
+            if (!this.delentryIds.Contains(orderEntryId))
             {
-                this.delentryIds.Add(dynamicValue2);
+                this.delentryIds.Add(orderEntryId);
             }
         }
         public override void EntityRowClick(EntityRowClickEventArgs e)
@@ -158,7 +158,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             Entity entity = this.View.BusinessInfo.Entrys.Where((Entity en) => en.Key.EqualsIgnoreCase("FSerialSubEntity")).FirstOrDefault<Entity>();
             DynamicObjectCollection entityDataObject = this.View.Model.GetEntityDataObject(entity);
             DynamicObject obj = entityDataObject.Parent as DynamicObject;
-            DynamicObject dynamicValue2 = obj.GetDynamicValue<DynamicObject>("MaterialId", null);
+            DynamicObject materialObj = obj.GetDynamicValue<DynamicObject>("MaterialId", null);
             if (e.Key.EqualsIgnoreCase("FSerialSubEntity"))
             {
                 // This runs only after a serial selection has returned or numbers have been
@@ -176,17 +176,17 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     else if (this.IsGeneralSN)
                     {
                         this.IsGeneralSN = false;
-                        long tmpMSterId = dynamicValue2.GetDynamicValue<long>("MsterID", 0L);
+                        long tmpMSterId = materialObj.GetDynamicValue<long>("MsterID", 0L);
                         obj.GetDynamicValue<long>("MaterialId_Id", 0L);
                         List<long> list = new List<long>();
                         // The production org is always saved. The stock-in org is added only when
                         // it is set and differs from the production org.
-                        long dynamicValue3 = MFGBillUtil.GetValue<long>(this.View.Model, "FPrdOrgId", -1, 0L, null);
-                        list.Add(dynamicValue3);
-                        long dynamicValue4 = obj.GetDynamicValue<long>("StockInOrgId_Id", 0L);
-                        if (dynamicValue4 > 0L && !list.Contains(dynamicValue4))
+                        long prdOrgId = MFGBillUtil.GetValue<long>(this.View.Model, "FPrdOrgId", -1, 0L, null);
+                        list.Add(prdOrgId);
+                        long stockInOrgId = obj.GetDynamicValue<long>("StockInOrgId_Id", 0L);
+                        if (stockInOrgId > 0L && !list.Contains(stockInOrgId))
                         {
-                            list.Add(dynamicValue4);
+                            list.Add(stockInOrgId);
                         }
                         List<string> mSerilaNos = new List<string>();
                         // Only non-blank numbers of the current line are saved, in Seq order.
