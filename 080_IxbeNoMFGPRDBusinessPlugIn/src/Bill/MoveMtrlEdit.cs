@@ -674,8 +674,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     // For transfer-out, the same 10 and 7 give 7. Any other business type leaves
                     // 0.
                     if (moveMtrlBusinessType == Enu_MoveMtrlBusinessType.MoveIn) {
-                        string dynamicValue2 = DataEntityExtend.GetDynamicValue<string>(dynamicObject, "OverControlMode", null);
-                        if (dynamicValue2 == "2") {
+                        string overControlMode = DataEntityExtend.GetDynamicValue<string>(dynamicObject, "OverControlMode", null);
+                        if (overControlMode == "2") {
                             moveQty = Math.Min(childMoveQty, childCanMoveQty);
                         } else {
                             moveQty = Math.Min(Math.Min(dynamicValue, childMoveQty), childCanMoveQty);
@@ -885,8 +885,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     DynamicObject invPropertyRow = (from w in dynamicValue
                     where w.GetDynamicValue("InvPtyId_Id", 0L) == 10003L
                     select w).FirstOrDefault<DynamicObject>();
-                    bool dynamicValue2 = invPropertyRow.GetDynamicValue("IsEnable", false);
-                    if (dynamicValue2) {
+                    bool invPropertyEnabled = invPropertyRow.GetDynamicValue("IsEnable", false);
+                    if (invPropertyEnabled) {
                         stringBuilder.AppendFormat("  AND FBomId2={0}", DataEntityExtend.GetDynamicValue<long>(dynamicObject, "FBomId2", 0L));
                     }
                 }
@@ -898,15 +898,15 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     DataEntityExtend.GetDynamicValue<long>(dynamicObject, "FEntrustPickOrgId", 0L)
                 });
                 Enu_MoveMtrlEntryRowType curRowType = (Enu_MoveMtrlEntryRowType)MFGBillUtil.GetValue<int>(this.View.Model, "FROWTYPE", curIndex, 0, null);
-                long dynamicValue3 = DataEntityExtend.GetDynamicValue<long>(dynamicObject, "FOwnerID", 0L);
+                long ownerId = DataEntityExtend.GetDynamicValue<long>(dynamicObject, "FOwnerID", 0L);
                 // A turn-in row restricts the owner only when the source owner is set. Other rows
                 // also accept candidates with owner 0.
                 if (curRowType == Enu_MoveMtrlEntryRowType.MoveInRow) {
-                    if (dynamicValue3 > 0L) {
-                        stringBuilder.AppendFormat(" AND FOWNERID={0}", dynamicValue3);
+                    if (ownerId > 0L) {
+                        stringBuilder.AppendFormat(" AND FOWNERID={0}", ownerId);
                     }
                 } else {
-                    stringBuilder.AppendFormat(" AND (FOWNERID=0 OR FOWNERID={0}) ", dynamicValue3);
+                    stringBuilder.AppendFormat(" AND (FOWNERID=0 OR FOWNERID={0}) ", ownerId);
                 }
             }
             return stringBuilder.ToString();
