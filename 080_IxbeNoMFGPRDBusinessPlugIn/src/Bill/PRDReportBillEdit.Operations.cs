@@ -55,13 +55,13 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 										isSNPrdTraced = (bool)rowMaterialStock.GetDynamicValue("IsSNPRDTracy", false);
 									}
 									long dynamicValue = rowMaterial.GetDynamicValue("MsterID", 0L);
-									DynamicObjectCollection dynamicObjectCollection2 = dynamicObject.GetDynamicValue<DynamicObjectCollection>("SerialSubEntity", null);
-									if (!dynamicObjectCollection2.IsEmpty<DynamicObject>())
+									DynamicObjectCollection serialSubRows = dynamicObject.GetDynamicValue<DynamicObjectCollection>("SerialSubEntity", null);
+									if (!serialSubRows.IsEmpty<DynamicObject>())
 									{
 										// Keeps serial numbers typed on the row that have no
 										// serial record id yet, since only those still need to be
 										// freed.
-										List<DynamicObject> list = (from o in dynamicObjectCollection2
+										List<DynamicObject> list = (from o in serialSubRows
 										where !o.GetDynamicValue<string>("SerialNo", null).IsNullOrEmptyOrWhiteSpace() && !(o.GetDynamicValue<long>("SerialId_Id", 0L) > 0L)
 										select o).ToList<DynamicObject>();
 										if (!list.IsEmpty<DynamicObject>())
@@ -133,11 +133,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 								Dictionary<long, IGrouping<long, DynamicObject>> snInfoByMaterial = new Dictionary<long, IGrouping<long, DynamicObject>>();
 								snInfoByMaterial = (from o in snManageInfo
 								group o by o.GetDynamicValue<long>("FMASTERID", 0L)).ToDictionary((IGrouping<long, DynamicObject> k) => k.Key);
-								using (List<long>.Enumerator enumerator3 = unsortedMaterialIds.GetEnumerator())
+								using (List<long>.Enumerator materialIdEnumerator = unsortedMaterialIds.GetEnumerator())
 								{
-									while (enumerator3.MoveNext())
+									while (materialIdEnumerator.MoveNext())
 									{
-										long key = enumerator3.Current;
+										long key = materialIdEnumerator.Current;
 										IGrouping<long, DynamicObject> grouping;
 										if (snInfoByMaterial.TryGetValue(key, out grouping))
 										{
@@ -145,8 +145,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 											// means serial-managed, anything else is treated as
 											// production-traced. Materials with no record here are
 											// not freed.
-											string dynamicValue2 = grouping.FirstOrDefault<DynamicObject>().GetDynamicValue<string>("FISSNMANAGE", null);
-											if (dynamicValue2 == "1")
+											string snManageFlag = grouping.FirstOrDefault<DynamicObject>().GetDynamicValue<string>("FISSNMANAGE", null);
+											if (snManageFlag == "1")
 											{
 												// Add cannot throw, because these keys are in
 												// neither list.
@@ -263,10 +263,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 							DynamicObject rowObj = (DynamicObject)enumerator.Current;
 							if (rowObj.GetDynamicValue("MoEntryId", 0L) != 0L)
 							{
-								int dynamicValue2 = rowObj.GetDynamicValue("ProductType", 0);
+								int productType = rowObj.GetDynamicValue("ProductType", 0);
 								// After save, the order number stays locked on rows linked to an
 								// order whose product type is 2 or 3, the co- and by-product rows.
-								if (dynamicValue2 == 2 || dynamicValue2 == 3)
+								if (productType == 2 || productType == 3)
 								{
 									base.View.StyleManager.SetEnabled("FMoBillNo", rowObj, "locked", false);
 								}
@@ -296,12 +296,12 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				OperateResultCollection operateResultCollection = new OperateResultCollection();
 				// Grouping by primary key and checking Contains keeps only the first copy of each
 				// audit result, in order of first key.
-				using (IEnumerator<IGrouping<object, OperateResult>> enumerator2 = (from p in e.OperationResult.OperateResult
+				using (IEnumerator<IGrouping<object, OperateResult>> resultGroupEnumerator = (from p in e.OperationResult.OperateResult
 				group p by (object)p.PKValue).GetEnumerator())
 				{
-					while (enumerator2.MoveNext())
+					while (resultGroupEnumerator.MoveNext())
 					{
-						foreach (OperateResult operateResult in enumerator2.Current)
+						foreach (OperateResult operateResult in resultGroupEnumerator.Current)
 						{
 							if (!operateResultCollection.Contains(operateResult))
 							{
