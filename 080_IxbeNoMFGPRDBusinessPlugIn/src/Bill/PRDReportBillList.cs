@@ -126,17 +126,17 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                                            where w.GetDynamicValue("Id", 0L) == entryId
                                            select w).FirstOrDefault<DynamicObject>();
             int dynamicValue = dynamicObject.GetDynamicValue("Seq", 0);
-            long dynamicValue2 = dynamicObject.GetDynamicValue("SNUnitID_Id", 0L);
-            long dynamicValue3 = dynamicObject.GetDynamicValue("Lot_Id", 0L);
+            long snUnitId = dynamicObject.GetDynamicValue("SNUnitID_Id", 0L);
+            long lotId = dynamicObject.GetDynamicValue("Lot_Id", 0L);
             // A relation record needs either a serial-number unit or a lot on the entry. If both
             // IDs are zero or less, the user is told and nothing opens.
-            if (dynamicValue2 <= 0L && dynamicValue3 <= 0L)
+            if (snUnitId <= 0L && lotId <= 0L)
             {
                 this.View.ShowMessage(ResManager.LoadKDString("生产订单参数未启用生产汇报单指定序列号选项并且当前分录批号为空，不能生成批号序列号关系维护！", "015078000018912", SubSystemType.MFG, new object[0]), MessageBoxType.Notice);
                 return;
             }
-            ListSelectedRow listSelectedRow2 = new ListSelectedRow(PrimaryKeyValue, entryId.ToString(), dynamicValue, "PRD_MORPT");
-            Tuple<List<DynamicObject>, List<long>> lotSNRBySrcBillInfos = LotSNRelationServiceHelper.GetLotSNRBySrcBillInfos(base.Context, "PRD_MORPT", entryId, listSelectedRow2);
+            ListSelectedRow entrySelectedRow = new ListSelectedRow(PrimaryKeyValue, entryId.ToString(), dynamicValue, "PRD_MORPT");
+            Tuple<List<DynamicObject>, List<long>> lotSNRBySrcBillInfos = LotSNRelationServiceHelper.GetLotSNRBySrcBillInfos(base.Context, "PRD_MORPT", entryId, entrySelectedRow);
             BillShowParameter billShowParameter = new BillShowParameter();
             // Item2 holds the IDs of existing relation records for this entry. If there are
             // several, the user picks one from a modal list filtered to those IDs. If there is
@@ -230,15 +230,15 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             listSelectedRowCollection = listSelectedRowCollection2;
             List<string> list = new List<string>();
             List<string> billIds = new List<string>();
-            foreach (ListSelectedRow listSelectedRow2 in listSelectedRowCollection)
+            foreach (ListSelectedRow selectedRow in listSelectedRowCollection)
             {
-                if (!string.IsNullOrWhiteSpace(listSelectedRow2.EntryPrimaryKeyValue))
+                if (!string.IsNullOrWhiteSpace(selectedRow.EntryPrimaryKeyValue))
                 {
-                    list.Add(listSelectedRow2.EntryPrimaryKeyValue);
+                    list.Add(selectedRow.EntryPrimaryKeyValue);
                 }
-                if (!string.IsNullOrWhiteSpace(listSelectedRow2.PrimaryKeyValue))
+                if (!string.IsNullOrWhiteSpace(selectedRow.PrimaryKeyValue))
                 {
-                    billIds.Add(listSelectedRow2.PrimaryKeyValue);
+                    billIds.Add(selectedRow.PrimaryKeyValue);
                 }
             }
             if (list.Count <= 0 && billIds.Count <= 0)
