@@ -53,17 +53,17 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 		{
 			base.BeforeF7Select(e);
 			string filter = e.ListFilterParameter.Filter;
-			string filter2;
+			string f7Filter;
 			// A true result cancels the lookup outright. Otherwise a non-empty filter is ANDed
 			// onto the existing list filter.
-			bool cancel = this.GetF7AndSetNumberEvent(e.FieldKey, e.Row, out filter2);
+			bool cancel = this.GetF7AndSetNumberEvent(e.FieldKey, e.Row, out f7Filter);
 			if (cancel)
 			{
 				e.Cancel = true;
 			}
-			else if (!string.IsNullOrWhiteSpace(filter2))
+			else if (!string.IsNullOrWhiteSpace(f7Filter))
 			{
-				e.ListFilterParameter.Filter = base.SqlAppendAnd(e.ListFilterParameter.Filter, filter2);
+				e.ListFilterParameter.Filter = base.SqlAppendAnd(e.ListFilterParameter.Filter, f7Filter);
 			}
 		}
 
@@ -132,8 +132,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				// and 5 stays.
 				for (int i = dynamicValue.Count - 1; i >= 0; i--)
 				{
-					decimal dynamicValue2 = dynamicValue[i].GetDynamicValue<decimal>("RealQty", 0m);
-					if (!(dynamicValue2 != 0m))
+					decimal rowRealQty = dynamicValue[i].GetDynamicValue<decimal>("RealQty", 0m);
+					if (!(rowRealQty != 0m))
 					{
 						dynamicValue.RemoveAt(i);
 						flag = true;
@@ -296,8 +296,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 					DynamicObject[] array = source;
 					foreach (DynamicObject dynamicObject in array)
 					{
-						DynamicObjectCollection source2 = dynamicObject["Entity"] as DynamicObjectCollection;
-						DynamicObject matchedEntry = source2.Where(delegate(DynamicObject o)
+						DynamicObjectCollection billEntryRows = dynamicObject["Entity"] as DynamicObjectCollection;
+						DynamicObject matchedEntry = billEntryRows.Where(delegate(DynamicObject o)
 						{
 							return o["Id"].ToString().Equals(e);
 						}).FirstOrDefault();
@@ -323,8 +323,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				// qualify, the method returns without any message.
 				backflushBills.RemoveAll(delegate(DynamicObject e)
 				{
-					DynamicObjectCollection source2 = e["Entity"] as DynamicObjectCollection;
-					foreach (DynamicObject dynamicObject in source2)
+					DynamicObjectCollection entryRows = e["Entity"] as DynamicObjectCollection;
+					foreach (DynamicObject dynamicObject in entryRows)
 					{
 						if (dynamicObject["ProductType"].ToString().Equals("1") || Convert.ToBoolean(dynamicObject["ISBACKFLUSH"].ToString()))
 						{
