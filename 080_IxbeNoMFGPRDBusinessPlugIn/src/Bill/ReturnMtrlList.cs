@@ -49,9 +49,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				list.Add(convertBillElement);
 				// PRD_PPBOM has no id pairs here, so it is swapped for PRD_MO as a whole.
 				e.AddReplaceRelation("PRD_PPBOM", convertBillElement.FormID);
-				ConvertBillElement convertBillElement2 = new ConvertBillElement();
-				convertBillElement2.FormID = "PRD_MOVEMTRL";
-				list.Add(convertBillElement2);
+				ConvertBillElement moveMtrlElement = new ConvertBillElement();
+				moveMtrlElement.FormID = "PRD_MOVEMTRL";
+				list.Add(moveMtrlElement);
 				List<long> returnEntryIds = null;
 				base.GetSelectRowsKeyList(e.SelectedRows, out returnEntryIds);
 				DynamicObjectCollection sourceAndTargetIdsByReturnEntryIds = MoveMtrlServiceHelper.GetSourceAndTargetIdsByReturnEntryIds(base.Context, returnEntryIds);
@@ -66,13 +66,13 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				}
 				// PPBOM entry ids map one-to-one onto material movement entry ids in the same
 				// order.
-				e.AddReplaceRelation("PRD_PPBOM", convertBillElement2.FormID, ppbomEntryIds, srcBizEntryIds);
+				e.AddReplaceRelation("PRD_PPBOM", moveMtrlElement.FormID, ppbomEntryIds, srcBizEntryIds);
 
                 e.Bills = list;
                 {
-                    ConvertBillElement convertBillElement3 = new ConvertBillElement();
-                    convertBillElement3.FormID = "PRD_MonEndTransfer";
-                    list.Add(convertBillElement3);
+                    ConvertBillElement monEndTransferElement = new ConvertBillElement();
+                    monEndTransferElement.FormID = "PRD_MonEndTransfer";
+                    list.Add(monEndTransferElement);
                     // Entry keys that fail to convert become 0 and match no return entry.
                     string[] entryPrimaryKeyValues = this.ListView.SelectedRowsInfo.GetEntryPrimaryKeyValues();
                     //2.获取源单分录主键字段的值，并将其转换为Int64类型
@@ -82,7 +82,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     var idPPBOMEntryIds = (from o in dynamicObjectCollection select o["FPPbomEntryId"].ToString()).ToList<string>();
                     // Same pairing as for the movement bill, taken from the entry rows flagged for
                     // transfer.
-                    e.AddReplaceRelation("PRD_PPBOM", convertBillElement3.FormID, idPPBOMEntryIds, idSrcBizEntryIds);
+                    e.AddReplaceRelation("PRD_PPBOM", monEndTransferElement.FormID, idPPBOMEntryIds, idSrcBizEntryIds);
                     e.Bills = list;
                 }
 			}
