@@ -384,12 +384,12 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 				select string.Format(ResManager.LoadKDString("生产用料清单编号【{0}】序号【{1}】项次【{2}】", "0151515153530030042107", SubSystemType.MFG, new object[0]), x.GetDynamicValue<string>("FBILLNO", null), x.GetDynamicValue("FSEQ", 0), x.GetDynamicValue("FREPLACEGROUP", 0));
 				stringBuilder.AppendLine(string.Join(",", values) + ResManager.LoadKDString("的物料子项类型为返还件;", "0151515153530030042108", SubSystemType.MFG, new object[0]));
 			}
-			IEnumerable<DynamicObject> source2 = from x in ppbomRows
+			IEnumerable<DynamicObject> notDirectIssueRows = from x in ppbomRows
 			where x.GetDynamicValue<string>("FISSUETYPE", null) != "1" && x.GetDynamicValue<string>("FISSUETYPE", null) != "3"
 			select x;
-			if (!source2.IsEmpty<DynamicObject>())
+			if (!notDirectIssueRows.IsEmpty<DynamicObject>())
 			{
-				IEnumerable<string> values2 = from x in source2
+				IEnumerable<string> values2 = from x in notDirectIssueRows
 				select string.Format(ResManager.LoadKDString("生产用料清单编号【{0}】序号【{1}】项次【{2}】", "0151515153530030042107", SubSystemType.MFG, new object[0]), x.GetDynamicValue<string>("FBILLNO", null), x.GetDynamicValue("FSEQ", 0), x.GetDynamicValue("FREPLACEGROUP", 0));
 				stringBuilder.AppendLine(string.Join(",", values2) + ResManager.LoadKDString("的物料发料方式不为直接领料或者调拨领料;", "0151515153530030042109", SubSystemType.MFG, new object[0]));
 			}
@@ -421,8 +421,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 					SubSystemId = this.View.Model.SubSytemId
 				});
 			}
-			List<PermissionAuthResult> source3 = PermissionServiceHelper.FuncPermissionAuth(this.View.Context, supplyOrgObjects, "fce8b1aca2144beeb3c6655eaf78bc34");
-			if (source3.Select((PermissionAuthResult i) => i.Passed).Contains(false))
+			List<PermissionAuthResult> permissionResults = PermissionServiceHelper.FuncPermissionAuth(this.View.Context, supplyOrgObjects, "fce8b1aca2144beeb3c6655eaf78bc34");
+			if (permissionResults.Select((PermissionAuthResult i) => i.Passed).Contains(false))
 			{
 				e.Cancel = true;
 				this.View.ShowErrMessage(string.Format(ResManager.LoadKDString("用户“{0}”没有生产领料单的新增权限", "0151515153530030042106", SubSystemType.MFG, new object[0]), this.Context.UserName), "", MessageBoxType.Notice);
