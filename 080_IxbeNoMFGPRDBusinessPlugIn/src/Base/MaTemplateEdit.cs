@@ -124,23 +124,23 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Base
 				foreach (DynamicObject dynamicObject in stockInfosByBizOrgRel)
 				{
 					long dynamicObjectItemValue = dynamicObject.GetDynamicObjectItemValue("UseOrgId_Id", 0L);
-					long dynamicObjectItemValue2 = dynamicObject.GetDynamicObjectItemValue("Id", 0L);
+					long stockId = dynamicObject.GetDynamicObjectItemValue("Id", 0L);
 					bool allowMrpPlan = dynamicObject.GetDynamicObjectItemValue<long>("AllowMrpPlan", 0L) == 1L;
 					string item = dynamicObject["StockProperty"].ConvertTo<string>(null);
 					// The service can return the same stock more than once; only its first
 					// occurrence becomes a row.
-					if (!hashSet.Contains(dynamicObjectItemValue2))
+					if (!hashSet.Contains(stockId))
 					{
 						int num = 0;
 						this.Model.CreateNewEntryRow(text);
 						num = this.Model.GetEntryCurrentRowIndex(text);
 						DynamicObject entityDataObject = this.Model.GetEntityDataObject(entity, num);
 						entityDataObject["StockOrgId_Id"] = dynamicObjectItemValue;
-						entityDataObject["StockId_Id"] = dynamicObjectItemValue2;
+						entityDataObject["StockId_Id"] = stockId;
 						// A stock is preselected only if MRP planning is allowed, it belongs to
 						// the using organisation and its stock property is not "2".
 						entityDataObject["Selected"] = (allowMrpPlan && dynamicObjectItemValue == userOrgId && item != "2");
-						hashSet.Add(dynamicObjectItemValue2);
+						hashSet.Add(stockId);
 					}
 				}
 				DynamicObjectCollection dynamicObjectCollection = this.Model.GetEntityDataObject(entity);
@@ -203,15 +203,15 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Base
 				foreach (DynamicObject newStock in newStocks)
 				{
 					long dynamicObjectItemValue = newStock.GetDynamicObjectItemValue("UseOrgId_Id", 0L);
-					long dynamicObjectItemValue2 = newStock.GetDynamicObjectItemValue("Id", 0L);
-					if (!currentStocks.Add(dynamicObjectItemValue2))
+					long newStockId = newStock.GetDynamicObjectItemValue("Id", 0L);
+					if (!currentStocks.Add(newStockId))
 					{
 						continue;
 					}
 					this.Model.CreateNewEntryRow(text);
 					num++;
 					this.Model.SetValue("FStockOrgId", dynamicObjectItemValue, num);
-					this.Model.SetValue("FStockId", dynamicObjectItemValue2, num);
+					this.Model.SetValue("FStockId", newStockId, num);
 				}
 			}
 		}
