@@ -217,8 +217,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
 			string left = targetFormKey.ToUpper();
 			bool flag = left == "PRD_RETURNMTRL";
 			DynamicObjectCollection source;
-			DynamicObjectCollection source2;
-			DynamicObjectCollection source3;
+			DynamicObjectCollection pickEntryIds;
+			DynamicObjectCollection feedEntryIds;
 			if (flag)
 			{
 				source = ReturnMtrServiceHelper.GetRetEntryIdsByPrdEntryIdsForTransfer(this.View.Context, prdEntryList);
@@ -230,8 +230,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
 				flag = (left == "PRD_PICKMTRL");
 				if (flag)
 				{
-					source2 = PickMtrlServiceHelper.GetPickEntryIdsByPrdEntryIdsForTransfer(this.View.Context, prdEntryList);
-					list.AddRange(from z in source2
+					pickEntryIds = PickMtrlServiceHelper.GetPickEntryIdsByPrdEntryIdsForTransfer(this.View.Context, prdEntryList);
+					list.AddRange(from z in pickEntryIds
 					select ((object)z["FENTRYID"]).ToString());
 				}
 				else
@@ -239,8 +239,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
 					flag = (left == "PRD_FEEDMTRL");
 					if (flag)
 					{
-						source3 = FeedMtrlServiceHelper.GetFeedEntryIdsByPrdEntryIdsForTransfer(this.View.Context, prdEntryList);
-						list.AddRange(from z in source3
+						feedEntryIds = FeedMtrlServiceHelper.GetFeedEntryIdsByPrdEntryIdsForTransfer(this.View.Context, prdEntryList);
+						list.AddRange(from z in feedEntryIds
 						select ((object)z["FENTRYID"]).ToString());
 					}
 				}
