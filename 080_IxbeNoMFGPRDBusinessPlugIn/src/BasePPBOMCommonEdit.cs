@@ -261,10 +261,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
 				// Both quantity fields switch to round type 2 before the form shows any data.
 				field.RoundType = 2;
 			}
-			QtyField field2 = this.View.BusinessInfo.GetField("FStdQty") as QtyField;
-			if (field2 != null)
+			QtyField stdQtyField = this.View.BusinessInfo.GetField("FStdQty") as QtyField;
+			if (stdQtyField != null)
 			{
-				field2.RoundType = 2;
+				stdQtyField.RoundType = 2;
 			}
 		}
 
