@@ -50,9 +50,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				// Bills is set again after the second target is added, so the final list holds
 				// both extra targets.
 				e.Bills = list;
-				ConvertBillElement convertBillElement2 = new ConvertBillElement();
-				convertBillElement2.FormID = "PRD_MonEndTransfer";
-				list.Add(convertBillElement2);
+				ConvertBillElement monEndTransferElement = new ConvertBillElement();
+				monEndTransferElement.FormID = "PRD_MonEndTransfer";
+				list.Add(monEndTransferElement);
 				string[] entryPrimaryKeyValues = this.ListView.SelectedRowsInfo.GetEntryPrimaryKeyValues();
 				// Looks up which selected entries are transfer rows; the returned pairs drive the
 				// month-end transfer mapping below.
@@ -65,7 +65,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				// Each production material list entry in mainId is replaced by the source entry at
 				// the same index in replaceId, so the two lists must stay in the same order and
 				// length.
-				e.AddReplaceRelation("PRD_PPBOM", convertBillElement2.FormID, mainId, replaceId);
+				e.AddReplaceRelation("PRD_PPBOM", monEndTransferElement.FormID, mainId, replaceId);
 				e.Bills = list;
 			}
 		}
