@@ -1171,9 +1171,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 unpickedPlanByGroup.TryGetValue(sumEntryRow.GetDynamicValue<string>("SumGroupRowId", null), out d3);
                 // Plan = batch-rounded total of recalculated rows plus unchanged rows; remaining =
                 // plan less actual issued.
-                decimal val2 = d2 + d3 - sumEntryRow.GetDynamicValue("BaseActIssueQty", (decimal)0);
+                decimal baseNoIssueQty = d2 + d3 - sumEntryRow.GetDynamicValue("BaseActIssueQty", (decimal)0);
                 sumEntryRow.SetDynamicObjectItemValue("BasePlanIssueQty", d2 + d3);
-                sumEntryRow.SetDynamicObjectItemValue("BaseNoIssueQty", val2);
+                sumEntryRow.SetDynamicObjectItemValue("BaseNoIssueQty", baseNoIssueQty);
                 UnitConvert sumUnitConvert = null;
                 if (sumEntryRow.GetDynamicValue("SumUnitId_Id", 0L) != sumEntryRow.GetDynamicValue("BaseSumUnitId_Id", 0L))
                 {
@@ -1186,7 +1186,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     sumUnitConvert = UnitConvertServiceHelper.GetUnitConvertRate(base.Context, sumUnitArgs);
                 }
                 sumEntryRow.SetDynamicObjectItemValue("PlanIssueQty", (!(sumUnitConvert != null)) ? (d2 + d3) : sumUnitConvert.ConvertQty(d2 + d3));
-                sumEntryRow.SetDynamicObjectItemValue("NoIssueQty", (!(sumUnitConvert != null)) ? val2 : sumUnitConvert.ConvertQty(val2));
+                sumEntryRow.SetDynamicObjectItemValue("NoIssueQty", (!(sumUnitConvert != null)) ? baseNoIssueQty : sumUnitConvert.ConvertQty(baseNoIssueQty));
             }
             base.View.UpdateView("FSUMEntity");
             base.View.Model.Save();
@@ -1331,9 +1331,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 d9 = GetMinIssueQty(groupSumEntryRow, ppbomDetailRows, d9);
                 decimal d10 = default(decimal);
                 unchangedPlanByGroup.TryGetValue(groupSumEntryRow.GetDynamicValue<string>("SumGroupRowId", null), out d10);
-                decimal val2 = d9 + d10 - groupSumEntryRow.GetDynamicValue("BaseActIssueQty", (decimal)0);
+                decimal groupBaseNoIssueQty = d9 + d10 - groupSumEntryRow.GetDynamicValue("BaseActIssueQty", (decimal)0);
                 groupSumEntryRow.SetDynamicObjectItemValue("BasePlanIssueQty", d9 + d10);
-                groupSumEntryRow.SetDynamicObjectItemValue("BaseNoIssueQty", val2);
+                groupSumEntryRow.SetDynamicObjectItemValue("BaseNoIssueQty", groupBaseNoIssueQty);
                 UnitConvert groupSumUnitConvert = null;
                 if (groupSumEntryRow.GetDynamicValue("SumUnitId_Id", 0L) != groupSumEntryRow.GetDynamicValue("BaseSumUnitId_Id", 0L))
                 {
@@ -1346,7 +1346,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     groupSumUnitConvert = UnitConvertServiceHelper.GetUnitConvertRate(base.Context, groupSumUnitArgs);
                 }
                 groupSumEntryRow.SetDynamicObjectItemValue("PlanIssueQty", (!(groupSumUnitConvert != null)) ? (d9 + d10) : groupSumUnitConvert.ConvertQty(d9 + d10));
-                groupSumEntryRow.SetDynamicObjectItemValue("NoIssueQty", (!(groupSumUnitConvert != null)) ? val2 : groupSumUnitConvert.ConvertQty(val2));
+                groupSumEntryRow.SetDynamicObjectItemValue("NoIssueQty", (!(groupSumUnitConvert != null)) ? groupBaseNoIssueQty : groupSumUnitConvert.ConvertQty(groupBaseNoIssueQty));
             }
             base.View.UpdateView("FSUMEntity");
             base.View.Model.Save();
@@ -1405,13 +1405,13 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                         this.View.Model.DeleteEntryRow("FDetailEntity", entityDataObject.IndexOf(item));
                     }
                     List<DynamicObject> orphanParentRows = new List<DynamicObject>();
-                    foreach (DynamicObject entityCollection2 in entityCollection)
+                    foreach (DynamicObject noticeEntryRow in entityCollection)
                     {
-                        string billNo = entityCollection2.GetDynamicValue<string>("MOBILLNO", (string)null);
-                        int seq = entityCollection2.GetDynamicValue<int>("MoEntrySeq", 0);
+                        string billNo = noticeEntryRow.GetDynamicValue<string>("MOBILLNO", (string)null);
+                        int seq = noticeEntryRow.GetDynamicValue<int>("MoEntrySeq", 0);
                         if (!entityDataObject.Any((DynamicObject a) => a.GetDynamicValue<string>("MOBILLNO", (string)null) == billNo && a.GetDynamicValue<int>("MOBILLSEQ", 0) == seq))
                         {
-                            orphanParentRows.Add(entityCollection2);
+                            orphanParentRows.Add(noticeEntryRow);
                         }
                     }
                     foreach (DynamicObject orphanParentRow in orphanParentRows)
