@@ -114,14 +114,14 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 					// guards the case with no rows.
 					DynamicObject dynamicObject = dynamicValue[e.Row];
 					string dynamicObjectItemValue = dynamicObject.GetDynamicObjectItemValue<string>("SRCSPLITBILLNO", null);
-					long dynamicObjectItemValue2 = dynamicObject.GetDynamicObjectItemValue<long>("SRCSPLITENTRYID", 0L);
+					long srcSplitEntryId = dynamicObject.GetDynamicObjectItemValue<long>("SRCSPLITENTRYID", 0L);
 					if (dynamicObjectItemValue.IsNullOrEmptyOrWhiteSpace())
 					{
 						return;
 					}
 					// No lookup is made without a split bill number, and nothing opens when no
 					// source form id is found for it.
-					string srcSplitBillFormId = MFGServiceHelper.GetSrcSplitBillFormId(base.Context, dynamicObjectItemValue, dynamicObjectItemValue2);
+					string srcSplitBillFormId = MFGServiceHelper.GetSrcSplitBillFormId(base.Context, dynamicObjectItemValue, srcSplitEntryId);
 					if (srcSplitBillFormId.IsNullOrEmptyOrWhiteSpace())
 					{
 						return;
