@@ -69,10 +69,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 snError = string.Format(ResManager.LoadKDString("当前物料在生产追溯序列号主档不存在使用组织为当前生产组织且编号为{0}的序列号，请重新输入！", "015078000025209", SubSystemType.MFG, new object[0]), (object)serialNo);
             }
             long mainEntryId = mainEntry.GetDynamicValue<long>("Id");
-            IGrouping<long, DynamicObject> grouping1;
-            if (mtrlSNDic.TryGetValue(snMaterialId, out grouping1))
+            IGrouping<long, DynamicObject> materialSNRows;
+            if (mtrlSNDic.TryGetValue(snMaterialId, out materialSNRows))
             {
-                List<DynamicObject> list = Enumerable.ToList<DynamicObject>((IEnumerable<DynamicObject>)grouping1);
+                List<DynamicObject> list = Enumerable.ToList<DynamicObject>((IEnumerable<DynamicObject>)materialSNRows);
                 // A serial counts as taken only when another entry row holds it; the current row
                 // (same FENTRYID) is excluded so re-validating its own serial passes. The match is
                 // case-sensitive.
