@@ -690,8 +690,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                         OperateOption option = OperateOption.Create();
                         // The push checks the user's permissions.
                         option.SetVariableValue("ValidatePermission", true);
-                        ConvertOperationResult result2 = ConvertServiceHelper.Push(this.Context, args, option);
-                        DynamicObject[] mtrList = result2.TargetDataEntities.Select((ExtendedDataEntity p) => p.DataEntity).ToArray<DynamicObject>();
+                        ConvertOperationResult pushResult = ConvertServiceHelper.Push(this.Context, args, option);
+                        DynamicObject[] mtrList = pushResult.TargetDataEntities.Select((ExtendedDataEntity p) => p.DataEntity).ToArray<DynamicObject>();
                         expandData.AddRange(mtrList);
                     }
                     if (!ListUtils.IsEmpty(expandData))
