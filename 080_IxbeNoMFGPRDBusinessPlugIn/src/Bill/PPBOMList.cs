@@ -442,19 +442,19 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     // When a bill has no linked order row, nothing is opened.
                     long moId = System.Convert.ToInt64(cmoIds[0][0]);
                     PermissionAuthResult result = null;
-                    PermissionAuthResult result2 = null;
+                    PermissionAuthResult authResult = null;
                     var bo = new BusinessObject { Id = bomId };
                     // 权限判断功能权限
                     result = PermissionServiceHelper.FuncPermissionAuth(this.View.Context, bo,
                         "f323992d896745fbaab4a2717c79ce2e");
-                    result2 = PermissionServiceHelper.FuncPermissionAuth(this.View.Context, bo,
+                    authResult = PermissionServiceHelper.FuncPermissionAuth(this.View.Context, bo,
                         "6e44119a58cb4a8e86f6c385e14a17ad");
                     // The first function right opens the order in EDIT mode. Without it, the
                     // second right still opens the order read-only in VIEW mode. Only when both
                     // fail is the "no permission" message shown.
                     if (!result.Passed)
                     {
-                        if (!result2.Passed)
+                        if (!authResult.Passed)
                         {
                             this.View.ShowMessage(string.Format(ResManager.LoadKDString("您没有“{0}”的权限！", "015078000021011",
                                 SubSystemType.PRD), strMoBillType));
