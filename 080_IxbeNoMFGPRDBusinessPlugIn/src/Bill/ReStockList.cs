@@ -114,8 +114,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 					DynamicObject[] array = source;
 					foreach (DynamicObject dynamicObject in array)
 					{
-						DynamicObjectCollection source2 = dynamicObject["Entity"] as DynamicObjectCollection;
-						DynamicObject matchedEntry = source2.Where(delegate(DynamicObject o)
+						DynamicObjectCollection billEntryRows = dynamicObject["Entity"] as DynamicObjectCollection;
+						DynamicObject matchedEntry = billEntryRows.Where(delegate(DynamicObject o)
 						{
 							return o["Id"].ToString().Equals(e);
 						}).FirstOrDefault();
@@ -141,8 +141,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				// remain, the method returns without any message.
 				backflushBills.RemoveAll(delegate(DynamicObject e)
 				{
-					DynamicObjectCollection source2 = e["Entity"] as DynamicObjectCollection;
-					foreach (DynamicObject dynamicObject in source2)
+					DynamicObjectCollection entryRows = e["Entity"] as DynamicObjectCollection;
+					foreach (DynamicObject dynamicObject in entryRows)
 					{
 						if (dynamicObject["ProductType"].ToString().Equals("1") || Convert.ToBoolean(dynamicObject["ISBACKFLUSH"].ToString()))
 						{
