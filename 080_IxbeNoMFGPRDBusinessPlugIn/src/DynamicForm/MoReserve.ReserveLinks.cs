@@ -72,8 +72,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                     DynamicObject newReserveRow = this.View.Model.GetEntityDataObject(this.reserveEntity, index);
                     // 创建源数据预留关系分录
                     base.Model.CreateNewEntryRow(this.srcReserveEntity, -1);
-                    int index2 = this.View.Model.GetEntryCurrentRowIndex("FSrcReserveEntity");
-                    DynamicObject newSrcReserveRow = this.View.Model.GetEntityDataObject(this.srcReserveEntity, index2);
+                    int srcReserveRowIndex = this.View.Model.GetEntryCurrentRowIndex("FSrcReserveEntity");
+                    DynamicObject newSrcReserveRow = this.View.Model.GetEntityDataObject(this.srcReserveEntity, srcReserveRowIndex);
 
                     string srcBillNo = item.GetDynamicValue<string>("SrcBillNo", null);
                     newReserveRow.SetDynamicObjectItemValue("SRCBILLNO", srcBillNo);
