@@ -81,9 +81,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
         private void AddNotSureDataFromDetail(DynamicObjectCollection resultObjs)
         {
             Entity entity = this.View.BusinessInfo.GetEntity("FLineEntity");
-            Entity entity2 = this.View.BusinessInfo.GetEntity("FEntityScheduleDetail");
+            Entity scheduleDetailEntity = this.View.BusinessInfo.GetEntity("FEntityScheduleDetail");
             // Only unconfirmed schedule rows are summarised, grouped first by production line.
-            List<IGrouping<long, DynamicObject>> list = (from x in (IEnumerable<DynamicObject>)this.View.Model.GetEntityDataObject(entity2)
+            List<IGrouping<long, DynamicObject>> list = (from x in (IEnumerable<DynamicObject>)this.View.Model.GetEntityDataObject(scheduleDetailEntity)
                                                          where x.GetDynamicObjectItemValue<char>("SureStatus", '\0') == '0'
                                                          group x by x.GetDynamicObjectItemValue<long>("ProductLineId2_Id", 0L)).ToList();
             foreach (IGrouping<long, DynamicObject> item in list)
