@@ -226,14 +226,14 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
                 }
             }
             //更新组
-            string index2 = MFGBillUtil.GetValue<string>(this.Model, "FRadioGroup");
+            string updateGroup = MFGBillUtil.GetValue<string>(this.Model, "FRadioGroup");
             //开始日期
             DateTime strDate = MFGBillUtil.GetValue<DateTime>(this.Model, "FStrDate");
             //完工量依据（下达量-入库量）、（下达量-领料量）
             var finishQty = MFGBillUtil.GetValue<string>(this.Model, "FFinishQtyDepend");
 
             op.OrgId = orgId;
-            op.UpdateGroup = index2;
+            op.UpdateGroup = updateGroup;
             op.FStarDate = strDate;
             // Truncated to midnight, so the time of day the form was opened has no effect on the
             // update.
