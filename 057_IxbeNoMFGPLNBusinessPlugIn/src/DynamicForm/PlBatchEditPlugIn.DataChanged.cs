@@ -42,8 +42,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 		{
 			// A copied row gets today's date as its start date, and the time part is dropped
 			// through the short date string. The finish date is then recomputed from that.
-			bool flag = this.OperationNumber.Equals("CopyEntryRow");
-			if (flag)
+			if (this.OperationNumber.Equals("CopyEntryRow"))
 			{
 				Field field = base.MyBusinessInfo.GetField("FPlanStartDate");
 				DateTime dateTime = Convert.ToDateTime(TimeServiceHelper.GetSystemDateTime(this.View.Context).ToShortDateString());
@@ -80,8 +79,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 
 		private void ResetFirmFinishDate(DynamicObject dynamicObject)
 		{
-			bool flag = this.OperationNumber.Equals("CopyEntryRow");
-			if (flag)
+			if (this.OperationNumber.Equals("CopyEntryRow"))
 			{
 				Field field = base.MyBusinessInfo.GetField("FFirmStartDate");
 				DateTime dateTime = Convert.ToDateTime(TimeServiceHelper.GetSystemDateTime(this.View.Context).ToShortDateString());
@@ -115,8 +113,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 		private string SqlConnect(string strFilter1, string strFilter2, string oper)
 		{
 			string result;
-			bool flag = string.IsNullOrWhiteSpace(strFilter1);
-			if (flag)
+			if (string.IsNullOrWhiteSpace(strFilter1))
 			{
 				result = strFilter2;
 			}
@@ -139,8 +136,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 		{
 			// Copied rows keep their quantities as they are. Rows with no material are also
 			// skipped.
-			bool flag = this.OperationNumber.Equals("CopyEntryRow");
-			if (!flag)
+			if (!this.OperationNumber.Equals("CopyEntryRow"))
 			{
 				PlanOrderBillView planOrderBillView = (PlanOrderBillView)dynamicObject;
 				PlanOrderBillView.MATERIAL material = planOrderBillView.MaterialId;
@@ -189,8 +185,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 							long value = MFGBillUtil.GetValue<long>(this.View.Model, "FOwnerId", entryCurrentRowIndex, 0L, null);
 							long rowSupplyOrgId = MFGBillUtil.GetValue<long>(this.View.Model, "FSupplyOrgId", entryCurrentRowIndex, 0L, null);
 							long rowDemandOrgId = MFGBillUtil.GetValue<long>(this.View.Model, "FDemandOrgId", entryCurrentRowIndex, 0L, null);
-							bool flag = value == 0L;
-							if (flag)
+							if (value == 0L)
 							{
 								bool newTypeNotFour = text != "4";
 								if (newTypeNotFour)
@@ -241,8 +236,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 		private void SetPlanerId(int rowIndex)
 		{
 			DynamicObject value = MFGBillUtil.GetValue<DynamicObject>(this.View.Model, "FMaterialId", rowIndex, null, null);
-			bool flag = ObjectUtils.IsNullOrEmpty(value);
-			if (flag)
+			if (ObjectUtils.IsNullOrEmpty(value))
 			{
 				this.View.Model.SetValue("FPlanerId", 0, rowIndex);
 			}
@@ -270,8 +264,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 		private void SetPurcherId(int rowIndex)
 		{
 			DynamicObject value = MFGBillUtil.GetValue<DynamicObject>(this.View.Model, "FMaterialId", rowIndex, null, null);
-			bool flag = !ObjectUtils.IsNullOrEmpty(value);
-			if (flag)
+			if (!ObjectUtils.IsNullOrEmpty(value))
 			{
 				DynamicObjectCollection dynamicObjectCollection = value.GetDynamicValue<DynamicObjectCollection>("MaterialPurchase", null);
 				DynamicObject firstPurchase = dynamicObjectCollection.FirstOrDefault<DynamicObject>();
@@ -288,8 +281,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 		public override void BeforeFlexSelect(BeforeFlexSelectEventArgs e)
 		{
 			base.BeforeFlexSelect(e);
-			bool flag = StringUtils.EqualsIgnoreCase(e.FieldKey, "FAuxPropId");
-			if (flag)
+			if (StringUtils.EqualsIgnoreCase(e.FieldKey, "FAuxPropId"))
 			{
 				this.BeforeAuxPropChanged(e.Row);
 			}
@@ -298,8 +290,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 		public override void AfterShowFlexForm(AfterShowFlexFormEventArgs e)
 		{
 			base.AfterShowFlexForm(e);
-			bool flag = e.Result == AfterShowFlexFormEventArgs.FormResult.Submit && StringUtils.EqualsIgnoreCase(e.FlexField.Key, "FAuxPropId");
-			if (flag)
+			if (e.Result == AfterShowFlexFormEventArgs.FormResult.Submit && StringUtils.EqualsIgnoreCase(e.FlexField.Key, "FAuxPropId"))
 			{
 				this.AfterAuxPropChanged(e.Row);
 			}
@@ -328,8 +319,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 			// The BOM is picked again only when the auxiliary property really changed since
 			// BeforeAuxPropChanged recorded it, keyed by the row Id. An unseen Id also counts as a
 			// change.
-			bool flag = this.LastAuxPropIdMaps.TryGetValue(afterRowId, out num) && num == newAuxPropId;
-			if (!flag)
+			if (!(this.LastAuxPropIdMaps.TryGetValue(afterRowId, out num) && num == newAuxPropId))
 			{
 				// The BOM is cleared first, so a row whose default BOM equals its old BOM still
 				// ends up with no BOM. BomId_Id below is read from the row after this clear.
@@ -365,8 +355,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 			DynamicObject row = entityDataObject[rowIndex];
 			DynamicObject supplyMaterial = row.GetDynamicValue<DynamicObject>("SupplyMaterialId", null);
 			long supplyMaterialId = row.GetDynamicValue("SupplyMaterialId_Id", 0L);
-			bool flag = supplyMaterial == null;
-			if (flag)
+			if (supplyMaterial == null)
 			{
 				result = string.Format(" FMATERIALID = {0} ", 0);
 			}
@@ -395,8 +384,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 		/// </summary>
 		private void ResetCobyQtyFromBaseFirmQty(DynamicObject dynamicObject, DataChangedEventArgs e)
 		{
-			bool flag = dynamicObject["Id"] == null;
-			if (!flag)
+			if (!(dynamicObject["Id"] == null))
 			{
 				long num = Convert.ToInt64(dynamicObject["Id"].ToString());
 				DynamicObject cachedBill;
@@ -460,8 +448,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 		{
 			List<Tuple<string, string, int>> result = new List<Tuple<string, string, int>>();
 			DynamicObject userParaSetting = this.GetUserParaSetting();
-			bool flag = !ObjectUtils.IsNullOrEmpty(userParaSetting);
-			if (flag)
+			if (!ObjectUtils.IsNullOrEmpty(userParaSetting))
 			{
 				DynamicObjectCollection dynamicObjectCollection = userParaSetting.GetDynamicValue<DynamicObjectCollection>("Entity", null);
 				bool hasFieldSettings = !ListUtils.IsEmpty<DynamicObject>(dynamicObjectCollection);
@@ -502,8 +489,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 		{
 			List<string> list = new List<string>();
 			DynamicObject userParaSetting = this.GetUserParaSetting();
-			bool flag = !ObjectUtils.IsNullOrEmpty(userParaSetting);
-			if (flag)
+			if (!ObjectUtils.IsNullOrEmpty(userParaSetting))
 			{
 				DynamicObjectCollection dynamicObjectCollection = userParaSetting.GetDynamicValue<DynamicObjectCollection>("Entity", null);
 				bool hasFieldOrder = !ListUtils.IsEmpty<DynamicObject>(dynamicObjectCollection);
@@ -559,8 +545,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 		/// </summary>
 		private void SetDisplayItems(string orgFunctions, List<DynamicObject> useItems, List<string> lstDisplayItems, IEnumerable<DynamicObject> items)
 		{
-			bool flag = orgFunctions.Contains("104");
-			if (flag)
+			if (orgFunctions.Contains("104"))
 			{
 				lstDisplayItems = new List<string>
 				{
@@ -574,8 +559,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 				where lstDisplayItems.Contains(w.GetDynamicObjectItemValue<string>("Value", null))
 				select w).ToList<DynamicObject>());
 			}
-			bool flag2 = orgFunctions.Contains("102");
-			if (flag2)
+			if (orgFunctions.Contains("102"))
 			{
 				lstDisplayItems = new List<string>
 				{
