@@ -266,8 +266,7 @@ namespace IxbeNo.MFG.App
                 // it picks the rate for this material/unit pair. Rows whose pair got no rate are
                 // left out of the result.
                 long index = temp.IndexOf(key);
-                bool flag = getQtyList.TryGetValue(index, out convert);
-                if (flag)
+                if (getQtyList.TryGetValue(index, out convert))
                 {
                     long fentryid = obj.GetDynamicValue<long>("FENTRYID", 0);
                     decimal minqty = obj.GetDynamicValue<decimal>("FMINISSUEQTY", 0);
