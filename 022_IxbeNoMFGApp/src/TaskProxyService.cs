@@ -17,8 +17,7 @@ namespace IxbeNo.MFG.App
 			taskProgressService.RegisterTaskProgress(ctx, taskItem.TaskId);
 			List<object> parameters = new List<object>(taskItem.Parameters);
 			Type type = Type.GetType(taskItem.ClassName);
-			bool flag = type != null;
-			if (flag)
+			if (type != null)
 			{
 				object obj = Activator.CreateInstance(type);
 				Type[] array = (from o in parameters
