@@ -72,8 +72,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
         public override void BeforeF7Select(BeforeF7SelectEventArgs e)
         {
             base.BeforeF7Select(e);
-            bool flag = e.BaseDataField.Key.Equals("FSupplyOrgId");
-            if (flag)
+            if (e.BaseDataField.Key.Equals("FSupplyOrgId"))
             {
                 bool noDemandOrg = Convert.ToInt64(MFGBillUtil.GetValue<long>(this.View.Model, "FDemandOrgId", -1, 0L, null)) == 0L;
                 if (noDemandOrg)
@@ -93,8 +92,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
         public override void BeforeSetItemValueByNumber(BeforeSetItemValueByNumberArgs e)
         {
             base.BeforeSetItemValueByNumber(e);
-            bool flag = e.BaseDataField.Key.Equals("FSupplyOrgId");
-            if (flag)
+            if (e.BaseDataField.Key.Equals("FSupplyOrgId"))
             {
                 this.SetSourceFieldFilter4SetItem(e);
             }
@@ -130,8 +128,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
             else
             {
                 long value = MFGBillUtil.GetValue<long>(this.View.Model, "FDemandOrgId", -1, 0L, null);
-                bool flag = Convert.ToInt64(value) == 0L;
-                if (flag)
+                if (Convert.ToInt64(value) == 0L)
                 {
                     this.View.ShowErrMessage(KDResManager.LoadKDString("请先录入需求组织！", "015098000002885", SubSystemType.MFG, new object[0]), "", MessageBoxType.Notice);
                     result = false;
@@ -180,8 +177,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
         public override void AfterDoOperation(AfterDoOperationEventArgs e)
         {
             base.AfterDoOperation(e);
-            bool flag = e.OperationResult == null || !e.OperationResult.IsSuccess;
-            if (!flag)
+            if (!(e.OperationResult == null || !e.OperationResult.IsSuccess))
             {
                 // The "Set" and "UnSet" dialogs open only after the operation has succeeded; a
                 // failed or missing result does nothing.
@@ -277,8 +273,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
         }
         private void SetMaterialSupplySource(object mtrlIds, long pkId)
         {
-            bool flag = mtrlIds == null;
-            if (!flag)
+            if (!(mtrlIds == null))
             {
                 // A negative id is treated like 0, which means unassign.
                 bool isNegativeId = pkId < 0L;
@@ -372,8 +367,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
                                         join y in list.Distinct<long>()
                                         on x equals y
                                         select x);
-            bool flag = e.DynamicFormShowParameter is ListShowParameter;
-            if (flag)
+            if (e.DynamicFormShowParameter is ListShowParameter)
             {
                 ListShowParameter listShowParameter = e.DynamicFormShowParameter as ListShowParameter;
                 // The join and parameter lists are replaced rather than added to, so a reused show
@@ -419,8 +413,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
                                         join y in list.Distinct<long>()
                                         on x equals y
                                         select x);
-            bool flag = second.Count<long>() > 0;
-            if (flag)
+            if (second.Count<long>() > 0)
             {
                 e.QueryBuilderParemeter.ExtJoinTables.Add(new ExtJoinTableDescription
                 {
