@@ -110,8 +110,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.DynamicReport
 			// Cancelling stops the host operation. The request then goes to the summary only when
 			// the user has the operation's permission item.
 			e.Cancel = true;
-			bool flag = this.ValidatePermission(e.Operation.FormOperation.PermissionItemId);
-			if (!flag)
+			if (!this.ValidatePermission(e.Operation.FormOperation.PermissionItemId))
 			{
 				string text = ResManager.LoadKDString("没有物料供需状态查询的{0}权限!", "015098000026983", SubSystemType.MFG, new object[0]);
 				// The operation name is shown in the user's locale inside the permission message.
