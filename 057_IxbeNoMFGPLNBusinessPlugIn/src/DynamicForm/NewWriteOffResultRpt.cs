@@ -54,8 +54,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 		{
 			// The report opens only when the multi-organisation write-off system parameter is
 			// enabled (non-zero); otherwise opening is cancelled with a message.
-			bool flag = Convert.ToBoolean(MFGServiceHelper.GetSystemProfile<int>(e.Context, 0L, "MFG_PLNParam", "IsEnableMultiOrgWriteOff", 0));
-			if (!flag)
+			if (!Convert.ToBoolean(MFGServiceHelper.GetSystemProfile<int>(e.Context, 0L, "MFG_PLNParam", "IsEnableMultiOrgWriteOff", 0)))
 			{
 				e.Cancel = true;
 				e.CancelMessage = ResManager.LoadKDString("系统参数【启用多组织冲销】勾选后，才允许使用多组织预测冲销功能！", "015098000018768", SubSystemType.MFG, new object[0]);
