@@ -262,8 +262,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
             {
                 DynamicObject rowMaterial = dynamicObject["MaterialId"] as DynamicObject;
                 RelatedFlexGroupField fieldByKey = MyBusinessInfo.GetField("FAuxPropId") as RelatedFlexGroupField;
-                bool flag = rowMaterial == null;
-                if (flag)
+                if (rowMaterial == null)
                 {
                     // With no material the auxiliary property field is still refreshed, so its
                     // enabled state follows the empty row.
