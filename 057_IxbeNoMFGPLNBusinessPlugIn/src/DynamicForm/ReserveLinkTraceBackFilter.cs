@@ -83,8 +83,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                 {
                     e.ListFilterParameter.Filter = text;
                 }
-                bool flag = MFGServiceHelper.IsEnabledForbidOrgQuery(base.Context);
-                if (flag)
+                if (MFGServiceHelper.IsEnabledForbidOrgQuery(base.Context))
                 {
                     // With forbidden-organization querying enabled, the picker hides the option to
                     // show forbidden organizations.
