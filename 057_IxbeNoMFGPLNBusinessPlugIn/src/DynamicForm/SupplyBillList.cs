@@ -171,8 +171,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                 {
                     // Rows the parent marked as not to show are matched on form, internal id,
                     // entry id and entity key, each trimmed, and left out.
-                    bool flag = showOption.NotShowBills.Where((OriBillInfo c) => c.FormID == bill.RelationFormId_Id.Trim() && c.InterID == bill.RelationInterId.Trim() && c.EntryID == bill.RelationEntryId.Trim() && c.Entrykey == bill.RelationEntityKey.Trim()).Count() > 0;
-                    if (flag)
+                    if (showOption.NotShowBills.Where((OriBillInfo c) => c.FormID == bill.RelationFormId_Id.Trim() && c.InterID == bill.RelationInterId.Trim() && c.EntryID == bill.RelationEntryId.Trim() && c.Entrykey == bill.RelationEntityKey.Trim()).Count() > 0)
                     {
                         continue;
                     }
