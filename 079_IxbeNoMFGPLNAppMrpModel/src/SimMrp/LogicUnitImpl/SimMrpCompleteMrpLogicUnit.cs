@@ -46,8 +46,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.SimMrp.LogicUnitImpl
 			get
 			{
 				string tableName = base.MrpGlobalDataContext.MrpDynamicMetaContainer.ReserveLinkMeta.BusinessInfo.GetEntity("FBillHead").TableName;
-				bool flag = StringUtils.EqualsIgnoreCase(tableName, "T_PLN_RESERVELINK");
-				if (flag)
+				if (StringUtils.EqualsIgnoreCase(tableName, "T_PLN_RESERVELINK"))
 				{
 					throw new Exception("SIM_T_PLN_RESERVELINK");
 				}
@@ -60,8 +59,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.SimMrp.LogicUnitImpl
 			get
 			{
 				string tableName = base.MrpGlobalDataContext.MrpDynamicMetaContainer.ReserveLinkMeta.BusinessInfo.GetEntity("FEntity").TableName;
-				bool flag = StringUtils.EqualsIgnoreCase(tableName, "T_PLN_RESERVELINKENTRY");
-				if (flag)
+				if (StringUtils.EqualsIgnoreCase(tableName, "T_PLN_RESERVELINKENTRY"))
 				{
 					throw new Exception("SIM_T_PLN_RESERVELINKENTRY");
 				}
@@ -74,8 +72,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.SimMrp.LogicUnitImpl
 			get
 			{
 				string tableName = base.MrpGlobalDataContext.MrpDynamicMetaContainer.PlanOrderMetadata.BusinessInfo.GetEntity("FBillHead").TableName;
-				bool flag = StringUtils.EqualsIgnoreCase(tableName, "T_PLN_PLANORDER");
-				if (flag)
+				if (StringUtils.EqualsIgnoreCase(tableName, "T_PLN_PLANORDER"))
 				{
 					throw new Exception("SIM_T_PLN_PLANORDER");
 				}
@@ -88,8 +85,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.SimMrp.LogicUnitImpl
 			get
 			{
 				string tableName = base.MrpGlobalDataContext.MrpDynamicMetaContainer.PlanOrderMetadata.BusinessInfo.GetEntity("FEntity").TableName;
-				bool flag = StringUtils.EqualsIgnoreCase(tableName, "T_PLN_PLBOMENTRY");
-				if (flag)
+				if (StringUtils.EqualsIgnoreCase(tableName, "T_PLN_PLBOMENTRY"))
 				{
 					throw new Exception("SIM_T_PLN_PLBOMENTRY");
 				}
@@ -102,8 +98,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.SimMrp.LogicUnitImpl
 			get
 			{
 				string tableName = base.MrpGlobalDataContext.MrpDynamicMetaContainer.RequirementOrderMetadata.BusinessInfo.GetEntity("FBillHead").TableName;
-				bool flag = StringUtils.EqualsIgnoreCase(tableName, "T_PLN_REQUIREMENTORDER");
-				if (flag)
+				if (StringUtils.EqualsIgnoreCase(tableName, "T_PLN_REQUIREMENTORDER"))
 				{
 					throw new Exception("SIM_T_PLN_REQUIREMENTORDER");
 				}
@@ -189,8 +184,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.SimMrp.LogicUnitImpl
 		/// </summary>
 		private void SetOREntrysIsDeday(IEnumerable<DynamicObject> orEntrys)
 		{
-			bool flag = ListUtils.IsEmpty<DynamicObject>(orEntrys);
-			if (!flag)
+			if (!ListUtils.IsEmpty<DynamicObject>(orEntrys))
 			{
 				SqlParam param = new SqlParam("@ComputeId", KDDbType.Int64, base.MrpGlobalDataContext.ComputeId);
 				string sql = string.Format(" \r\nSELECT DISTINCT T0.FBILLNO, T0.FPLANSTARTDATE \r\nFROM {0} T0 \r\nWHERE T0.FCOMPUTEID=@ComputeId \r\n", this.TABLE_PLN_PLANORDER);
@@ -301,8 +295,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.SimMrp.LogicUnitImpl
 			string selectSql = string.Format("select a.FFIRMSTARTDATE,b.FSALEORDERNO,b.FSALEORDERID,b.FSALEORDERENTRYID from {0} a inner join {0}_B b on a.FID=b.FID where a.FCOMPUTEID=@fcomputeid  ", this.TABLE_PLN_PLANORDER);
 			DynamicObjectCollection dataSet = AppServiceContext.DbUtils.ExecuteDynamicObject(base.Context, selectSql, new SqlParam[] { param });
 			Dictionary<string, IGrouping<string, DynamicObject>> mapFirmStartDate = new Dictionary<string, IGrouping<string, DynamicObject>>();
-			bool flag = !ListUtils.IsEmpty<DynamicObject>(dataSet);
-			if (flag)
+			if (!ListUtils.IsEmpty<DynamicObject>(dataSet))
 			{
 				// The key is sales order number, id and entry id joined by "_". The demand-row
 				// keys built below must use the same layout, or no match is found.
@@ -424,8 +417,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.SimMrp.LogicUnitImpl
 					ids.Add(reader[0]);
 				}
 			}
-			bool flag = ListUtils.IsEmpty<object>(ids);
-			if (!flag)
+			if (!ListUtils.IsEmpty<object>(ids))
 			{
 				DynamicObject[] simDataObjs = AppServiceContext.ViewService.Load(base.Context, ids.ToArray(), simFormMeta.BusinessInfo.GetDynamicObjectType());
 				DynamicObjectType oriSimTableDyType = oriSimFormMeta.BusinessInfo.GetDynamicObjectType();
@@ -452,8 +444,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.SimMrp.LogicUnitImpl
 		private void SetSimFormId(FormMetadata oriSimFormMeta, List<DynamicObject> lstBackupData)
 		{
 			string formKey = oriSimFormMeta.BusinessInfo.GetForm().Id;
-			bool flag = StringUtils.EqualsIgnoreCase(formKey, "SIM_RESERVELINK");
-			if (!flag)
+			if (!StringUtils.EqualsIgnoreCase(formKey, "SIM_RESERVELINK"))
 			{
 				bool isPlnReserveLink = StringUtils.EqualsIgnoreCase(formKey, "PLN_RESERVELINK");
 				if (!isPlnReserveLink)
@@ -488,8 +479,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.SimMrp.LogicUnitImpl
 			DynamicObject simBillData = OrmUtils.Clone(oriBillData, simBillDataType, false, true) as DynamicObject;
 			// OldId is written only when the target type has that property, so targets without it
 			// still copy.
-			bool flag = isBackupOldId && simBillData.DynamicObjectType.Properties.ContainsKey("OldId");
-			if (flag)
+			if (isBackupOldId && simBillData.DynamicObjectType.Properties.ContainsKey("OldId"))
 			{
 				simBillData["OldId"] = oriBillData["Id"];
 			}
@@ -531,8 +521,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.SimMrp.LogicUnitImpl
 		/// </summary>
 		private void UpdateExpInfos()
 		{
-			bool flag = !ListUtils.IsEmpty<KeyValuePair<long, long>>(base.MrpGlobalDataContext.ExpOldSimPLIds) || !ListUtils.IsEmpty<KeyValuePair<long, long>>(base.MrpGlobalDataContext.ExpOldSimROIds);
-			if (flag)
+			if (!ListUtils.IsEmpty<KeyValuePair<long, long>>(base.MrpGlobalDataContext.ExpOldSimPLIds) || !ListUtils.IsEmpty<KeyValuePair<long, long>>(base.MrpGlobalDataContext.ExpOldSimROIds))
 			{
 				bool hasOldPLIds = !ListUtils.IsEmpty<KeyValuePair<long, long>>(base.MrpGlobalDataContext.ExpOldSimPLIds);
 				if (hasOldPLIds)
