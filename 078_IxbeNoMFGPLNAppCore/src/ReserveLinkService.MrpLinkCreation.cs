@@ -30,9 +30,8 @@ namespace IxbeNo.MFG.PLN.App.Core
 			((OperationResult)reserveOperationResult).FuncResult = demandLinkRow;
 			// Zero or negative link quantities are ignored and the result carries the demand row
 			// unchanged.
-			bool flag = dLinkQty <= decimal.Zero;
 			IOperationResult result;
-			if (flag)
+			if (dLinkQty <= decimal.Zero)
 			{
 				result = reserveOperationResult;
 			}
@@ -66,9 +65,8 @@ namespace IxbeNo.MFG.PLN.App.Core
 			ReserveOperationResult reserveOperationResult = new ReserveOperationResult();
 			((OperationResult)reserveOperationResult).FuncResult = mrpSubstitutionData;
 			// A null or empty item list returns at once with no links made.
-			bool flag = linkItems == null || ListUtils.IsEmpty<MrpReserveLinkInfo>(linkItems);
 			IOperationResult result;
-			if (flag)
+			if (linkItems == null || ListUtils.IsEmpty<MrpReserveLinkInfo>(linkItems))
 			{
 				result = reserveOperationResult;
 			}
@@ -121,8 +119,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 			MrpGlobalDataContext service = serviceProvider.GetService<MrpGlobalDataContext>();
 			MrpCalcBillView.DemandData demandData = (MrpCalcBillView.DemandData)demandLinkRow.OwnerContext.DemandDataEntity;
 			MrpCalcBillView.MaterialData materialData = (MrpCalcBillView.MaterialData)demandLinkRow.OwnerContext.MaterialDataEntity;
-			bool flag = entryData == null;
-			if (flag)
+			if (entryData == null)
 			{
 				entryData = (MrpReserveLinkView.Entity)(reserveLinkEntryData.DynamicCollectionItemPropertyType.CreateInstance() as DynamicObject);
 				reserveLinkEntryData.Add((DynamicObject)entryData);
@@ -175,9 +172,8 @@ namespace IxbeNo.MFG.PLN.App.Core
 			// Unlike the supply path, this check looks at the demand quantity, not the link
 			// quantity, so a zero or negative link quantity is still recorded when demand is
 			// positive.
-			bool flag = demandData.BaseDemandQty <= decimal.Zero;
 			IOperationResult result;
-			if (flag)
+			if (demandData.BaseDemandQty <= decimal.Zero)
 			{
 				result = reserveOperationResult;
 			}
@@ -225,9 +221,8 @@ namespace IxbeNo.MFG.PLN.App.Core
 			MrpCalcBillView.DemandData demandData = (MrpCalcBillView.DemandData)demandLinkRow.OwnerContext.DemandDataEntity;
 			// The check is on the demand quantity; the link quantity itself is not checked and no
 			// quantity is taken off the planned order here.
-			bool flag = demandData.BaseDemandQty <= decimal.Zero;
 			IOperationResult result;
-			if (flag)
+			if (demandData.BaseDemandQty <= decimal.Zero)
 			{
 				result = reserveOperationResult;
 			}
