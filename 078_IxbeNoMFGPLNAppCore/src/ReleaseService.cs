@@ -79,8 +79,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             // In that case CommitNetworkCtrl still runs before the exception leaves. With a task item,
             // which the background overload always sets, the exception is turned into a failed
             // result and network control is always committed.
-            bool flag = this.ReleaseOption.TaskProItem == null;
-            if (flag)
+            if (this.ReleaseOption.TaskProItem == null)
             {
                 try
                 {
@@ -142,8 +141,7 @@ namespace IxbeNo.MFG.PLN.App.Core
         /// </summary>
         protected override void Excute(Context ctx)
         {
-            bool flag = ListUtils.IsEmpty(this.ActionItems);
-            if (!flag)
+            if (!ListUtils.IsEmpty(this.ActionItems))
             {
                 IEnumerable<IGrouping<string, DynamicObject>> enumerable = from e in this.ActionItems
                                                                            group e by ((PlanOrderBillView)e).ReleaseType;
@@ -328,8 +326,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 			{
 				// Only results with both a primary key and a message are logged. HadWriteLog marks
 				// them so a later log pass can skip them and avoid duplicates.
-				bool flag = operateResult.PKValue != null && !ObjectUtils.IsNullOrEmptyOrWhiteSpace(operateResult.Message);
-				if (flag)
+				if (operateResult.PKValue != null && !ObjectUtils.IsNullOrEmptyOrWhiteSpace(operateResult.Message))
 				{
 					string arg = ResManager.LoadKDString("生成", "0151515153565000014209", SubSystemType.MFG,new object[0]);
 					string text = string.Format("{0}{1}{2}", Convert.ToString(operateResult.Name), arg, operateResult.Message);
@@ -370,8 +367,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 		private void PLCobyTimeValidate(Context ctx, DynamicObject planItem)
 		{
 			DynamicObjectCollection dynamicObjectCollection = planItem["PLCOBYENTRY"] as DynamicObjectCollection;
-			bool flag = dynamicObjectCollection != null && dynamicObjectCollection.Count > 0;
-			if (flag)
+			if (dynamicObjectCollection != null && dynamicObjectCollection.Count > 0)
 			{
 				IBomQueryService mfgservice = AppServiceContext.GetMFGService<IBomQueryService>();
 				List<DynamicObject> bomCobyData = mfgservice.GetBomCobyData(ctx, new List<long>
