@@ -931,9 +931,9 @@ where t1.FSTABLENAME='T_PUR_ReqEntry'", IdSqlIn);
             foreach (DynamicObject cascadeBill in lstCascadeBill)
             {
                 string tempBillNO = cascadeBill.GetDynamicValue<string>("BillNo", null);
-                bool flag = this.GetValidatorCascadeReserveMatch(ctx, cascadeBill, lstAllLinks).Item1;
-                lstBool.Add(flag);
-                if (!flag)
+                bool billLinkMatched = this.GetValidatorCascadeReserveMatch(ctx, cascadeBill, lstAllLinks).Item1;
+                lstBool.Add(billLinkMatched);
+                if (!billLinkMatched)
                 {
                     List<int> errorList = this.GetValidatorCascadeReserveMatch(ctx, cascadeBill, lstAllLinks).Item2;
                     if (!errorResults.Keys.Contains(tempBillNO))
