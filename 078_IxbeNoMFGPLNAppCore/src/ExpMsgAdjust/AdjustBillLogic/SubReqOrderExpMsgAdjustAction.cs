@@ -122,7 +122,7 @@ namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic
 				// loop without invalidating the enumerator.
 				var itemCollecion = dynamicObjectCollection.ToList();
 				Dictionary<string, UnitConvert> unitRate = GetUnitRate(itemCollecion);
-				bool flag = false;
+				bool rowRemoved = false;
 				foreach (var changeRow in itemCollecion)
 				{
 					string changeType = DataEntityExtend.GetDynamicValue<string>(changeRow, "ChangeType");
@@ -152,7 +152,7 @@ namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic
 							// Removing from the collection is allowed here only because the loop
 							// walks the copied list, not the collection itself.
 							dynamicObjectCollection.Remove(changeRow);
-							flag = true;
+							rowRemoved = true;
 							continue;
 						}
 						// Any other change type with a zero suggestion becomes "4", so the row is
@@ -207,7 +207,7 @@ namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic
 					}
 				}
 				// After removals, Seq is renumbered from 1 so the remaining rows are contiguous.
-				if (flag)
+				if (rowRemoved)
 				{
 					int entrySeq = 1;
 					foreach (DynamicObject seqEntry in dynamicObjectCollection)
@@ -215,7 +215,7 @@ namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic
 						seqEntry["Seq"] = entrySeq;
 						entrySeq++;
 					}
-					flag = false;
+					rowRemoved = false;
 				}
 			}
 		}
