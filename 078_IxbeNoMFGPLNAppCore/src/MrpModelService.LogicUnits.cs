@@ -41,7 +41,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             // every block appends onto the previous ones. In single-unit mode the builder is
             // cleared after each block that does not match, so each dictionary value holds only
             // its own block.
-            bool flag = id == null;
+            bool allUnits = id == null;
             StringBuilder stringBuilder = new StringBuilder();
             Dictionary<string, string> dictionary = new Dictionary<string, string>();
             // Each block removes the header, its entry rows and its locale-2052 name row before
@@ -61,13 +61,13 @@ namespace IxbeNo.MFG.PLN.App.Core
             // In single-unit mode the method returns as soon as the requested unit's block has
             // been added. For example, id "40159" builds the 40158 block, clears it, builds the
             // 40159 block and returns that block alone.
-            if (!flag && dictionary.Keys.Contains(id))
+            if (!allUnits && dictionary.Keys.Contains(id))
             {
                 return dictionary[id];
             }
             // Clearing here keeps the next block from carrying this block's text. In all-units
             // mode nothing is cleared, so the final string grows to hold every block.
-            if (!flag)
+            if (!allUnits)
             {
                 stringBuilder.Clear();
             }
@@ -85,15 +85,15 @@ namespace IxbeNo.MFG.PLN.App.Core
             stringBuilder.AppendLine("INSERT INTO T_MRP_LOGICUNIT_L(FPKID,FID,FLOCALEID,FNAME,FDESCRIPTION) VALUES (40179,40159,2052,N'计算来源获取逻辑单元',N'MRP算法计算来源获取逻辑单元：独立需求信息的获取，也就是计划驱动数据的准备') ;");
             // Outside single-unit mode this Add is skipped. In that mode the accumulated builder
             // text is not a per-unit script, so storing it would be meaningless.
-            if (!flag)
+            if (!allUnits)
             {
                 dictionary.Add("40159", stringBuilder.ToString());
             }
-            if (!flag && dictionary.Keys.Contains(id))
+            if (!allUnits && dictionary.Keys.Contains(id))
             {
                 return dictionary[id];
             }
-            if (!flag)
+            if (!allUnits)
             {
                 stringBuilder.Clear();
             }
@@ -107,11 +107,11 @@ namespace IxbeNo.MFG.PLN.App.Core
             // holds the three blocks built so far, but the dictionary is not consulted in that
             // mode.
             dictionary.Add("40160", stringBuilder.ToString());
-            if (!flag && dictionary.Keys.Contains(id))
+            if (!allUnits && dictionary.Keys.Contains(id))
             {
                 return dictionary[id];
             }
-            if (!flag)
+            if (!allUnits)
             {
                 stringBuilder.Clear();
             }
@@ -141,15 +141,15 @@ namespace IxbeNo.MFG.PLN.App.Core
             stringBuilder.AppendLine("INSERT INTO T_MRP_LOGICUNITENTRY(FID,FENTRYID,FORDER,FDATAPOLICYID) VALUES (40162,40805,100,40791) ;");
             stringBuilder.AppendLine("DELETE T_MRP_LOGICUNIT_L WHERE FID = 40162 AND FLOCALEID=2052;");
             stringBuilder.AppendLine("INSERT INTO T_MRP_LOGICUNIT_L(FPKID,FID,FLOCALEID,FNAME,FDESCRIPTION) VALUES (40181,40162,2052,N'需求数据获取逻辑单元',N'MRP算法需求数据获取逻辑单元：根据物料范围以及计算来源获取需求单据信息') ;");
-            if (!flag)
+            if (!allUnits)
             {
                 dictionary.Add("40162", stringBuilder.ToString());
             }
-            if (!flag && dictionary.Keys.Contains(id))
+            if (!allUnits && dictionary.Keys.Contains(id))
             {
                 return dictionary[id];
             }
-            if (!flag)
+            if (!allUnits)
             {
                 stringBuilder.Clear();
             }
@@ -175,15 +175,15 @@ namespace IxbeNo.MFG.PLN.App.Core
             stringBuilder.AppendLine("INSERT INTO T_MRP_LOGICUNITENTRY(FID,FENTRYID,FORDER,FDATAPOLICYID) VALUES (40163,40804,85,40790) ;");
             stringBuilder.AppendLine("DELETE T_MRP_LOGICUNIT_L WHERE FID = 40163 AND FLOCALEID=2052;");
             stringBuilder.AppendLine("INSERT INTO T_MRP_LOGICUNIT_L(FPKID,FID,FLOCALEID,FNAME,FDESCRIPTION) VALUES (40182,40163,2052,N'供给数据获取逻辑单元',N'MRP算法供给数据获取逻辑单元：根据物料范围以及计算来源获取配套的供给单据信息') ;");
-            if (!flag)
+            if (!allUnits)
             {
                 dictionary.Add("40163", stringBuilder.ToString());
             }
-            if (!flag && dictionary.Keys.Contains(id))
+            if (!allUnits && dictionary.Keys.Contains(id))
             {
                 return dictionary[id];
             }
-            if (!flag)
+            if (!allUnits)
             {
                 stringBuilder.Clear();
             }
@@ -208,15 +208,15 @@ namespace IxbeNo.MFG.PLN.App.Core
             stringBuilder.AppendLine("INSERT INTO T_MRP_LOGICUNITENTRY(FID,FENTRYID,FORDER,FDATAPOLICYID) VALUES (40164,40771,10,40223) ;");
             stringBuilder.AppendLine("DELETE T_MRP_LOGICUNIT_L WHERE FID = 40164 AND FLOCALEID=2052;");
             stringBuilder.AppendLine("INSERT INTO T_MRP_LOGICUNIT_L(FPKID,FID,FLOCALEID,FNAME,FDESCRIPTION) VALUES (40183,40164,2052,N'净需求计算逻辑单元',N'MRP算法净需求计算逻辑单元：需求及供给信息，按照优先级顺序进行净需求平衡计算，替代料计算，预计量调整等') ;");
-            if (!flag)
+            if (!allUnits)
             {
                 dictionary.Add("40164", stringBuilder.ToString());
             }
-            if (!flag && dictionary.Keys.Contains(id))
+            if (!allUnits && dictionary.Keys.Contains(id))
             {
                 return dictionary[id];
             }
-            if (!flag)
+            if (!allUnits)
             {
                 stringBuilder.Clear();
             }
@@ -227,15 +227,15 @@ namespace IxbeNo.MFG.PLN.App.Core
             stringBuilder.AppendLine("DELETE T_MRP_LOGICUNITENTRY WHERE FID = 40165;");
             stringBuilder.AppendLine("DELETE T_MRP_LOGICUNIT_L WHERE FID = 40165 AND FLOCALEID=2052;");
             stringBuilder.AppendLine("INSERT INTO T_MRP_LOGICUNIT_L(FPKID,FID,FLOCALEID,FNAME,FDESCRIPTION) VALUES (40185,40165,2052,N'计算结果处理逻辑单元',N'MRP算法计算结果处理逻辑单元：生成计划订单，生成预留关系，生成例外信息') ;");
-            if (!flag)
+            if (!allUnits)
             {
                 dictionary.Add("40165", stringBuilder.ToString());
             }
-            if (!flag && dictionary.Keys.Contains(id))
+            if (!allUnits && dictionary.Keys.Contains(id))
             {
                 return dictionary[id];
             }
-            if (!flag)
+            if (!allUnits)
             {
                 stringBuilder.Clear();
             }
@@ -245,15 +245,15 @@ namespace IxbeNo.MFG.PLN.App.Core
             stringBuilder.AppendLine("DELETE T_MRP_LOGICUNITENTRY WHERE FID = 40166;");
             stringBuilder.AppendLine("DELETE T_MRP_LOGICUNIT_L WHERE FID = 40166 AND FLOCALEID=2052;");
             stringBuilder.AppendLine("INSERT INTO T_MRP_LOGICUNIT_L(FPKID,FID,FLOCALEID,FNAME,FDESCRIPTION) VALUES (40186,40166,2052,N'单据投放逻辑单元',N'MRP算法单据投放逻辑单元：根据方案决定是否对生成的计划订单执行自动投放逻辑') ;");
-            if (!flag)
+            if (!allUnits)
             {
                 dictionary.Add("40166", stringBuilder.ToString());
             }
-            if (!flag && dictionary.Keys.Contains(id))
+            if (!allUnits && dictionary.Keys.Contains(id))
             {
                 return dictionary[id];
             }
-            if (!flag)
+            if (!allUnits)
             {
                 stringBuilder.Clear();
             }
@@ -272,15 +272,15 @@ namespace IxbeNo.MFG.PLN.App.Core
             stringBuilder.AppendLine("INSERT INTO T_MRP_LOGICUNITENTRY(FID,FENTRYID,FORDER,FDATAPOLICYID) VALUES (40255,40806,7,41064) ;");
             stringBuilder.AppendLine("DELETE T_MRP_LOGICUNIT_L WHERE FID = 40255 AND FLOCALEID=2052;");
             stringBuilder.AppendLine("INSERT INTO T_MRP_LOGICUNIT_L(FPKID,FID,FLOCALEID,FNAME,FDESCRIPTION) VALUES (40258,40255,2052,N'预计量数据更新或预处理逻辑单元',N'MRP预计量数据更新逻辑单元：根据计划方案决定对预计量数据进行处理（如自动关闭预测单，删除计划订单）') ;");
-            if (!flag)
+            if (!allUnits)
             {
                 dictionary.Add("40255", stringBuilder.ToString());
             }
-            if (!flag && dictionary.Keys.Contains(id))
+            if (!allUnits && dictionary.Keys.Contains(id))
             {
                 return dictionary[id];
             }
-            if (!flag)
+            if (!allUnits)
             {
                 stringBuilder.Clear();
             }
@@ -290,15 +290,15 @@ namespace IxbeNo.MFG.PLN.App.Core
             stringBuilder.AppendLine("DELETE T_MRP_LOGICUNITENTRY WHERE FID = 40317;");
             stringBuilder.AppendLine("DELETE T_MRP_LOGICUNIT_L WHERE FID = 40317 AND FLOCALEID=2052;");
             stringBuilder.AppendLine("INSERT INTO T_MRP_LOGICUNIT_L(FPKID,FID,FLOCALEID,FNAME,FDESCRIPTION) VALUES (40318,40317,2052,N'MRP结果快照逻辑单元',N'MRP算法结果快照逻辑单元：存储MRP计算结果') ;");
-            if (!flag)
+            if (!allUnits)
             {
                 dictionary.Add("40317", stringBuilder.ToString());
             }
-            if (!flag && dictionary.Keys.Contains(id))
+            if (!allUnits && dictionary.Keys.Contains(id))
             {
                 return dictionary[id];
             }
-            if (!flag)
+            if (!allUnits)
             {
                 stringBuilder.Clear();
             }
@@ -311,17 +311,17 @@ namespace IxbeNo.MFG.PLN.App.Core
             stringBuilder.AppendLine("DELETE T_MRP_LOGICUNITENTRY WHERE FID = 41065;");
             stringBuilder.AppendLine("DELETE T_MRP_LOGICUNIT_L WHERE FID = 41065 AND FLOCALEID=2052;");
             stringBuilder.AppendLine("INSERT INTO T_MRP_LOGICUNIT_L(FPKID,FID,FLOCALEID,FNAME,FDESCRIPTION) VALUES (41066,41065,2052,N'汇总供需明细逻辑单元',N'MRP算法汇总供需明细逻辑单元：实现汇总供需明细功能，供报表取值使用') ;");
-            if (!flag)
+            if (!allUnits)
             {
                 dictionary.Add("41065", stringBuilder.ToString());
             }
-            if (!flag && dictionary.Keys.Contains(id))
+            if (!allUnits && dictionary.Keys.Contains(id))
             {
                 return dictionary[id];
             }
             // In all-units mode the builder still holds every block in order from 40158 to 41065,
             // and that whole text is returned as one script.
-            if (flag)
+            if (allUnits)
             {
                 return stringBuilder.ToString();
             }
