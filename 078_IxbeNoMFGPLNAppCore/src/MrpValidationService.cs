@@ -85,12 +85,12 @@ namespace IxbeNo.MFG.PLN.App.Core
 			{
 				object systemProfile = IxbeNo.MFG.Contracts.MFGServiceFactory.GetService<IxbeNo.MFG.Contracts.ICommonService>(ctx).GetSystemProfile<int>(ctx, 0L, "MFG_PLNParam", "IsEnableReserve", 0);
 				// The profile default is 0, so a missing setting counts as reservation disabled.
-				bool flag = System.Convert.ToInt32(systemProfile) == 1;
+				bool reserveEnabled = System.Convert.ToInt32(systemProfile) == 1;
 				IxbeNo.MFG.Common.BusinessEntity.PLN.PlanSchemaDataView.CalcOption calcOption = System.Linq.Enumerable.FirstOrDefault<IxbeNo.MFG.Common.BusinessEntity.PLN.PlanSchemaDataView.CalcOption>(planSchemaDataView.CalcOptionList);
 				// Passes when reservation is enabled and the scheme frees only links of bills in
 				// the calculation; failing that, LinkFreeType "3" still passes. Any other
 				// combination adds the error.
-				if (!flag || !calcOption.FreeLinkByCalBill)
+				if (!reserveEnabled || !calcOption.FreeLinkByCalBill)
 				{
 					if (calcOption.LinkFreeType != "3")
 					{
