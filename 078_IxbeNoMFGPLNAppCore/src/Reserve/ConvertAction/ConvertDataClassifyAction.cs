@@ -463,18 +463,18 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.ConvertAction
         private bool IsDemandConvertRowBySrcRow(ConvertSelectRow selectRow, HashSet<string> demandBillInfo, HashSet<string> parentBillInfo)
         {
             string key = MFGFormBusinessUtil.GetBillPkKey(selectRow.SrcBillInfo.FormID, selectRow.SrcBillInfo.InterID, selectRow.SrcBillInfo.EntryID);
-            bool flag = demandBillInfo.Contains(key); //是需求
-            if (!flag)
+            bool isDemandRow = demandBillInfo.Contains(key); //是需求
+            if (!isDemandRow)
             {
-                flag = parentBillInfo.Contains(key);//是子级供应
+                isDemandRow = parentBillInfo.Contains(key);//是子级供应
             }
 
             if (StringUtils.EqualsIgnoreCase(((ReserveLinkSupplyRow)selectRow).SupplyBillInfo.FormID, "PRD_ReturnMtrl"))
             {
-                flag = false; //退料单只能供应
+                isDemandRow = false; //退料单只能供应
             }
 
-            return flag;
+            return isDemandRow;
         }
 
         /// <summary>
