@@ -90,7 +90,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.ConvertAction
             ReserveLinkDataInDb = DataService.GetAllRelationLinkView(oriBillInfos, this.LinkMetaData.BusinessInfo).Cast<ReserveLinkView>().ToList();
             this.ReserveLinkViewDicCache = new ReserveLinkCacheManage(this.ReserveLinkDataInDb);
             var supplyBillInfos = ConvertRows.Select(p => p.SupplyBillInfo).ToList();
-            bool flag = false;
+            bool anySupplyQty = false;
             // 计算转库的物料对应的自由库存
             foreach (var item in ConvertRows)
             {
@@ -115,7 +115,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.ConvertAction
                 }
                 if (item.BaseSupplyQty > 0)
                 {
-                    flag = true;
+                    anySupplyQty = true;
                 }
             }
             // Free stock is fetched after this operation's update, so the moved quantity is added
@@ -124,7 +124,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.ConvertAction
             FreeInventoryInfo = this.DataService.GetFreeInventoryInfo(dicSrcInvInfo.Values
                 .Select(p => p["FINVENTORYID"]).ToArray(), operationId);
 
-            if (flag)
+            if (anySupplyQty)
             {
                 foreach (var item in ConvertRows)
                 {
