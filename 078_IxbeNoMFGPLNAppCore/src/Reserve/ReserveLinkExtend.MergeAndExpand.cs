@@ -55,7 +55,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve
 				if (item.Count() > 1)
 				{
 					// 联副产品情况下来源单有可能一样，但不能被合并，所以要做判断
-					bool flag = false;
+					bool hasOutSrcLink = false;
 					// If any row in the group is a co-product or by-product link (LinkType "4"),
 					// the whole group is left alone here, because such rows can share one source
 					// document and still must stay separate in this pass.
@@ -63,12 +63,12 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve
 					{
 						if (outSrcLink.Contains(p))
 						{
-							flag = true;
+							hasOutSrcLink = true;
 							break;
 						}
 					}
 
-					if (!flag)
+					if (!hasOutSrcLink)
 					{
 						// sumSupplyQty is still zero while this Sum runs, so the group total is
 						// just the plain sum of BaseSupplyQty, e.g. rows of 3 and 5 give 8 on the
