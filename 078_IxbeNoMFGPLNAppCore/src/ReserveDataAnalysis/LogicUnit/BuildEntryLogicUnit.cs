@@ -379,14 +379,14 @@ namespace IxbeNo.MFG.PLN.App.Core.ReserveDataAnalysis.LogicUnit
                 // By default this is a single pass over the link row itself, so a demand with no
                 // allocations still gets one detail row showing only its demand quantity.
                 List<DynamicObject> rleGroup = new List<DynamicObject>() { item };
-                bool flag = false;
+                bool hasAllocations = false;
                 IGrouping<long, DynamicObject> rleGroups;
                 // When allocations exist, one detail row is emitted per allocation row instead.
                 if (rdaOption.RLEDataIdGroups.TryGetValue(rlId, out rleGroups))
                 {
                     // .有预留分配数据
                     rleGroup = rleGroups.ToList();
-                    flag = true;
+                    hasAllocations = true;
                 }
 
                 foreach (var subItem in rleGroup)
@@ -425,7 +425,7 @@ namespace IxbeNo.MFG.PLN.App.Core.ReserveDataAnalysis.LogicUnit
                     // Supply columns and the allocation entry id are filled only from real
                     // allocation rows. Otherwise subItem is the link row itself, which has no
                     // supply fields.
-                    if(flag)
+                    if(hasAllocations)
                     {
                         // .供方单据
                         entryRow["ReserveLinkEntryId"] = subItem.GetDynamicValue<long>("FENTRYID", 0L);
