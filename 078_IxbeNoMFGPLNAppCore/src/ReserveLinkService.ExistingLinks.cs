@@ -68,7 +68,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 			serviceProvider.GetService<MrpMetadataContext>();
 			DemandData demandRowView = (DemandData)mrpDemandContext.DemandDataEntity;
 			MaterialData materialData = (MaterialData)mrpDemandContext.MaterialDataEntity;
-			bool flag = MrpNetCalcUtil.HasDemandExtendAttribute(demandRowView, Enu_MrpDemandExtendControl.AccurateReserveLink);
+			bool accurateLinkMode = MrpNetCalcUtil.HasDemandExtendAttribute(demandRowView, Enu_MrpDemandExtendControl.AccurateReserveLink);
 			// The caller's value is overwritten: the remaining demand always starts from the row's
 			// order quantity, even when no reservation data is found.
 			dSurplusQty = demandRowView.BaseOrderQty;
@@ -194,7 +194,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 						// Parents left over are shared out later among reservations without a
 						// parent.
 						parentBillReserveInfo.Remove(supplyRowInfo);
-						if (flag)
+						if (accurateLinkMode)
 						{
 							// In accurate-link mode, the reservation takes exactly the parent's
 							// quantity.
