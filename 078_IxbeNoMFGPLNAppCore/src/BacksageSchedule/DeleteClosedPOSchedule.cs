@@ -140,11 +140,11 @@ namespace IxbeNo.MFG.PLN.App.Core.BacksageSchedule
 			}
 			else
 			{
-				using (IDataReader dataReader2 = DBUtils.ExecuteReader(ctx, stringBuilder.ToString(), list))
+				using (IDataReader closedOrderReader = DBUtils.ExecuteReader(ctx, stringBuilder.ToString(), list))
 				{
-					while (dataReader2.Read())
+					while (closedOrderReader.Read())
 					{
-						closedPlanOrderIds.Add(dataReader2["FID"]);
+						closedPlanOrderIds.Add(closedOrderReader["FID"]);
 						closedPOEveryTimeDelCount--;
 						if (closedPOEveryTimeDelCount <= 0)
 						{
@@ -163,10 +163,10 @@ namespace IxbeNo.MFG.PLN.App.Core.BacksageSchedule
 			OperateOption option = OperateOption.Create();
 			OperateOptionUtils.SetIgnoreWarning(option, ignoreWarning: true);
 			OperateOptionUtils.SetValidateFlag(option, validateFlag: false);
-			IDeleteService service2 = AppServiceContext.GetService<IDeleteService>();
+			IDeleteService deleteService = AppServiceContext.GetService<IDeleteService>();
 			// The option built above with ignore-warning and no-validate is never passed to
 			// Delete.
-			service2.Delete(ctx, closedPlanOrderIds.ToArray(), formMetadata.BusinessInfo.GetDynamicObjectType());
+			deleteService.Delete(ctx, closedPlanOrderIds.ToArray(), formMetadata.BusinessInfo.GetDynamicObjectType());
 		}
 
 		/// <summary>
