@@ -70,12 +70,12 @@ namespace IxbeNo.MFG.PLN.App.Core.BacksageSchedule
 			{
 				return;
 			}
-			INewWriteOffService service2 = AppServiceContext.GetService<INewWriteOffService>();
+			INewWriteOffService writeOffService = AppServiceContext.GetService<INewWriteOffService>();
 			// Failures are logged, including the second-level inner message when present, but are
 			// not rethrown or written to the schedule notes.
 			try
 			{
-				service2.AutoWriteOff(ctx, option, startDay, endDay, autoSplit, dateUnshippedOnly);
+				writeOffService.AutoWriteOff(ctx, option, startDay, endDay, autoSplit, dateUnshippedOnly);
 			}
 			catch (Exception ex)
 			{
