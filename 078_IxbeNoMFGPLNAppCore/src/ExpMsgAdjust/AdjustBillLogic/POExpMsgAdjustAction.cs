@@ -177,9 +177,9 @@ namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic
                                 //merid为物料在单位视图中的唯一标识
                                 var merid = materialInfo.GetDynamicValue<long>("msterID", 0L);
                                 //物料存在多种单位，故利用“merid+基本单位id+当前行单位id”的字符串作为唯一标识去匹配变更前的单位转化率
-                                var key2 = string.Format(keyStringFormat, merid, orderEntry.GetDynamicValue<long>("BaseUnitId_Id", 0L), orderEntry.GetDynamicValue<long>("UnitId_Id", 0L));
+                                var unitKey = string.Format(keyStringFormat, merid, orderEntry.GetDynamicValue<long>("BaseUnitId_Id", 0L), orderEntry.GetDynamicValue<long>("UnitId_Id", 0L));
                                 //从内存缓存中取出匹配项
-                                var unitConvert = dicUnitRate[key2];
+                                var unitConvert = dicUnitRate[unitKey];
                                 // The row index is needed because UpdateValue addresses entry rows
                                 // by position.
                                 var index = changeBillEntry.IndexOf(orderEntry);//行索引
