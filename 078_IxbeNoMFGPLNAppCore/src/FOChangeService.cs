@@ -82,9 +82,9 @@ namespace IxbeNo.MFG.PLN.App.Core
 			string dynamicValue = rowData.GetDynamicValue<string>("FCloseStatus", null);
 			if (dynamicValue == "A")
 			{
-				decimal dynamicValue2 = rowData.GetDynamicValue("Qty", 0m);
-				decimal dynamicValue3 = rowData.GetDynamicValue("WriteOffQty", 0m);
-				if (dynamicValue2 <= dynamicValue3)
+				decimal rowQty = rowData.GetDynamicValue("Qty", 0m);
+				decimal writeOffQty = rowData.GetDynamicValue("WriteOffQty", 0m);
+				if (rowQty <= writeOffQty)
 				{
 					rowData.SetDynamicObjectItemValue("FCloseStatus", "C");
 				}
