@@ -135,7 +135,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MTOINVAdjust
             // The rows are copied into the form's Entity collection before custom properties load,
             // because the loader reads option.MtoInvData and not invItems.
             DynamicObjectCollection mtoInvItems = BuildMtoInvEntrys(ctx, option, invItems);
-            var option2 = new ExtFieldMapOption
+            var fieldMapOption = new ExtFieldMapOption
             {
                 FormId = "PLN_MTOINVConvert",
                 EntryKey = "FEntity",
@@ -148,7 +148,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MTOINVAdjust
             };
             // This fills the demand-side fields mapped for PLN_MTOINVConvert, including
             // DemandMTONO, using the demand form, inter id and entry id keys set above.
-            AppServiceContext.GetService<ISupplyDemandStateRptService>().LoadCustPropertyByEFM(ctx, option2);
+            AppServiceContext.GetService<ISupplyDemandStateRptService>().LoadCustPropertyByEFM(ctx, fieldMapOption);
             // Rows still without a demand job number after mapping are removed, walking backwards
             // so that removal keeps the indexes valid.
             for (int n = ((Collection<DynamicObject>)mtoInvItems).Count - 1; n >= 0; n += -1)
