@@ -152,8 +152,8 @@ namespace IxbeNo.MFG.PLN.App.Core.PlanBillListQuery.BomSynsUpdatePLBomAction
                             // see the row at its current index; after Remove the index would no
                             // longer point to it.
                             pldeletedata.SetDynamicObjectItemValue("UseRate", 0);
-                            var index2 = entitys.IndexOf(pldeletedata);
-                            RecomputeQty(plData, index2);
+                            var deletedIndex = entitys.IndexOf(pldeletedata);
+                            RecomputeQty(plData, deletedIndex);
                         }
                         entitys.Remove(pldeletedata);
                         // The child material number is what the caller reports for this bill, one
