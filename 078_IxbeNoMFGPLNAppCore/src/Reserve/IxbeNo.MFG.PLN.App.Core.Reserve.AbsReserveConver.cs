@@ -25,13 +25,13 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve
                 // the target share the source record's key.
                 if (!property.Equals(targetData.DynamicObjectType.PrimaryKey))
                 {
-                    DynamicProperty property2 = null;
+                    DynamicProperty sourceProperty = null;
                     object obj = null;
                     // Fields are matched by name only; target fields absent from the source keep
                     // their current values.
-                    if (sourceData.DynamicObjectType.Properties.TryGetValue(property.Name, out property2))
+                    if (sourceData.DynamicObjectType.Properties.TryGetValue(property.Name, out sourceProperty))
                     {
-                        obj = property2.GetValue(sourceData);
+                        obj = sourceProperty.GetValue(sourceData);
                         property.SetValue(targetData, obj);
                     }
                 }
