@@ -115,11 +115,11 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.UnConvertAction
                     // link.
                     var enumerable = from p in source
                                      group p by new { p.SrcFormID_Id, p.SrcInterID, p.SrcEntryID, p.DemandFormID_Id, p.DemandInterID, p.DemandEntryID };
-                    using (var enumerator2 = enumerable.GetEnumerator())
+                    using (var groupEnumerator = enumerable.GetEnumerator())
                     {
-                        while (enumerator2.MoveNext())
+                        while (groupEnumerator.MoveNext())
                         {
-                            var grouping = enumerator2.Current;
+                            var grouping = groupEnumerator.Current;
                             mergedAwayLinks = new List<DynamicObject>();
                             List<DynamicObject> groupLinks = grouping.ToList<ReserveLinkView>().Select(p => p.DataEntity).ToList<DynamicObject>();
                             // MegerReserveLink returns the surviving link and lists the rest in
