@@ -74,7 +74,7 @@ namespace IxbeNo.MFG.PLN.App.Core.WriteOff.GetBillScopePolicy
         public override void Do()
         {
             List<WriteOffObject> tempResult = new List<WriteOffObject>();
-            List<DynamicObject> tempResult2 = new List<DynamicObject>();
+            List<DynamicObject> noWriteOffRows = new List<DynamicObject>();
             IGrouping<long, DynamicObject> dynamicObjectGroup;
 
             // One database time is taken for the whole batch so every converted row gets the same
@@ -136,14 +136,14 @@ namespace IxbeNo.MFG.PLN.App.Core.WriteOff.GetBillScopePolicy
                     }
                     else
                     {
-                        tempResult2.Add(dataEntity);
+                        noWriteOffRows.Add(dataEntity);
                     }
                 }
             }
 
             this.SimpleDataEntities = tempResult;
             // Holds the selected rows whose source bill type is a sales order.
-            this.NoWriteOffDataEntities = tempResult2;
+            this.NoWriteOffDataEntities = noWriteOffRows;
         }
     }
 }
