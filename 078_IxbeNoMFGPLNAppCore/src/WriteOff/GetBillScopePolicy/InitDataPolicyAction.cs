@@ -68,7 +68,7 @@ namespace IxbeNo.MFG.PLN.App.Core.WriteOff.GetBillScopePolicy
 
             #region  初始化标准数据来源池子和需求类型对应关系
 
-            FormMetadata metaData2 = AppMetadataContext.LoadWithNoVerCheck(this.Context, "REQ_DATAPOLICY");
+            FormMetadata dataPolicyMeta = AppMetadataContext.LoadWithNoVerCheck(this.Context, "REQ_DATAPOLICY");
             
             QueryBuilderParemeter para = new QueryBuilderParemeter
             {
@@ -76,7 +76,7 @@ namespace IxbeNo.MFG.PLN.App.Core.WriteOff.GetBillScopePolicy
                 FilterClauseWihtKey = "FDocumentStatus = 'C' AND FForbidStatus = 'A' "
             };
 
-            DynamicObject[] dataPolicyItems = AppServiceContext.ViewService.LoadFromCache(this.Context, metaData2.BusinessInfo.GetDynamicObjectType(), para);
+            DynamicObject[] dataPolicyItems = AppServiceContext.ViewService.LoadFromCache(this.Context, dataPolicyMeta.BusinessInfo.GetDynamicObjectType(), para);
             // With no approved, enabled data sources this returns early, so both policy
             // dictionaries and SchemeSqlVarItems stay unset.
             if (dataPolicyItems == null ||
