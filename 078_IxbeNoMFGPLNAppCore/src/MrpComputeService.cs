@@ -1095,10 +1095,10 @@ INNER JOIN " + StringUtils.GetSqlWithCardinality(filterIds.Count, "@filterIds", 
                 dctMrpServiceProviderCache.TryRemove(((MrpCalcBillView)(DynamicObject)mrpDataObject).Id, out tempProvider);
 
                 // 清除运算进度上下文
-                MrpProgressContext out2 = null;
-                dctMrpProgressCache.TryRemove(((MrpCalcBillView)(DynamicObject)mrpDataObject).Id, out out2);
+                MrpProgressContext removedProgress = null;
+                dctMrpProgressCache.TryRemove(((MrpCalcBillView)(DynamicObject)mrpDataObject).Id, out removedProgress);
 
-                result.FuncResult = out2;
+                result.FuncResult = removedProgress;
             }
         }
 
@@ -1228,12 +1228,12 @@ INNER JOIN " + StringUtils.GetSqlWithCardinality(filterIds.Count, "@filterIds", 
             long planSchemeId = view.PlanSchemaId_Id;
             FormMetadata plansSchemeMetadata = AppServiceContext.MetadataService.Load(ctx, "PLN_PLANSCHEME", true) as FormMetadata;
             var planScheme = AppServiceContext.ViewService.LoadSingle(ctx, planSchemeId, plansSchemeMetadata.BusinessInfo.GetDynamicObjectType());
-            PlanSchemaDataView view1 = (PlanSchemaDataView)(DynamicObject)planScheme;
-            DynamicObject planSchemeObject = (DynamicObject)view1;
+            PlanSchemaDataView schemeView = (PlanSchemaDataView)(DynamicObject)planScheme;
+            DynamicObject planSchemeObject = (DynamicObject)schemeView;
             // Write-off only runs when the scheme has at least one selected data-source option of
             // form type "3". With none selected, both the write-off and the extra compute rows are
             // skipped.
-            int planSchemeDSOptionRow = view1.DSOptionList.Where(c => c.IsSelect == true && c.FormType == "3").Count();
+            int planSchemeDSOptionRow = schemeView.DSOptionList.Where(c => c.IsSelect == true && c.FormType == "3").Count();
             if (planSchemeDSOptionRow <= 0)
             {
                 return;
@@ -1248,7 +1248,7 @@ INNER JOIN " + StringUtils.GetSqlWithCardinality(filterIds.Count, "@filterIds", 
             {
                 if (isWriteOff)
                 {
-                    DynamicObject scheme = GetWriteOffScheme(ctx, view1);
+                    DynamicObject scheme = GetWriteOffScheme(ctx, schemeView);
 
                     if (scheme != null)
                     {
@@ -1257,13 +1257,13 @@ INNER JOIN " + StringUtils.GetSqlWithCardinality(filterIds.Count, "@filterIds", 
                         // The back-trace range is counted in days. A month unit counts as 30 days
                         // each, so CsdWillDays 2 with unit "M" gives 60 days, and the end date
                         // becomes 60 days before today's date at midnight.
-                        if (view1.CalcOptionList.First().DateUnit.EqualsIgnoreCase("M"))
+                        if (schemeView.CalcOptionList.First().DateUnit.EqualsIgnoreCase("M"))
                         {
-                            backTraceRange = (int)view1.CalcOptionList.First().CsdWillDays * 30;
+                            backTraceRange = (int)schemeView.CalcOptionList.First().CsdWillDays * 30;
                         }
                         else
                         {
-                            backTraceRange = (int)view1.CalcOptionList.First().CsdWillDays;
+                            backTraceRange = (int)schemeView.CalcOptionList.First().CsdWillDays;
                         }
                         DateTime tmpEndDate = dtSysDate;
                         // The end date is the earlier bound. It is today's date with no time part,
@@ -1296,7 +1296,7 @@ INNER JOIN " + StringUtils.GetSqlWithCardinality(filterIds.Count, "@filterIds", 
                 }
             }
             //获取需要参与云图自动回写需求和供应单据的单据行数据（回写后的数据需重新获取 后面虚拟交货要用）
-            var result = GetDataByWriteOffResult(ctx, view1, view, isEnableMultiOrgWriteOff);
+            var result = GetDataByWriteOffResult(ctx, schemeView, view, isEnableMultiOrgWriteOff);
             foreach (DynamicObject item in result)
             {
                 MrpCalcBillView.ComputeData model = ((MrpCalcBillView)mrpDataObject).ComputeDataList.AddNew();
