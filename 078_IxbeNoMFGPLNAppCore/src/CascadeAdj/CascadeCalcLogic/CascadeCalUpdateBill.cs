@@ -1129,9 +1129,9 @@ namespace IxbeNo.MFG.PLN.App.Core.CascadeAdj.CascadeCalcLogic
             // Supply orgs related by business relation widen the orgs whose supply is read.
             Dictionary<long, List<long>> dicOrg = AppServiceContext.GetService<IReserveViewService>().GetSupplyOrgByBizRelation(this._ctx, supplyOrgIds);
             List<long> lstUnitOrgId = dicOrg.Values.SelectMany(p => p).Distinct().ToList();
-            IOperationResult result2 = AppServiceContext.GetMFGService<IMrpDSDataService>().GetSupplyData(this._ctx, lstMaterial, supplyOrgIds, lstUnitOrgId, new IxbeNo.Core.MFG.PLN.ParamOption.GetSupplyBillListOption());
+            IOperationResult supplyResult = AppServiceContext.GetMFGService<IMrpDSDataService>().GetSupplyData(this._ctx, lstMaterial, supplyOrgIds, lstUnitOrgId, new IxbeNo.Core.MFG.PLN.ParamOption.GetSupplyBillListOption());
 
-            DynamicObject supplyData = (DynamicObject)result2.FuncResult;
+            DynamicObject supplyData = (DynamicObject)supplyResult.FuncResult;
             if (supplyData == null)
             {
                 return;
