@@ -620,8 +620,7 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
 
         private decimal GetDeaultSupplyQty(MapValueHandle handle, DynamicObject headRow, DynamicObject entryRow)
         {
-            decimal qty = handle.GetBaseSupplyQtyFieldValue(headRow, entryRow);
-            return qty;
+            return handle.GetBaseSupplyQtyFieldValue(headRow, entryRow);
         }
 
         private decimal GetMoSupplyQty(MapValueHandle handle, DynamicObject headRow, DynamicObject entryRow)
@@ -937,8 +936,7 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
         /// <returns></returns>
         private DynamicObject[] LoadBillData()
         {
-            var dataSet = this._appBusinessServiceArgs.DataEntities.Select(p => p.DataEntity).ToArray();
-            return dataSet;
+            return this._appBusinessServiceArgs.DataEntities.Select(p => p.DataEntity).ToArray();
         }
 
         private List<string> GetNeedLoadField(UpdateReserveLinkBusinessServiceMeta metaData)
