@@ -687,13 +687,11 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
             {
                 return null;
             }
-            List<long> lstDelIds = deleteRows.Select(w => Convert.ToInt64(w.Oid)).ToList();
-            return lstDelIds;
+            return deleteRows.Select(w => Convert.ToInt64(w.Oid)).ToList();
         }
         private DynamicObject[] LoadBillData()
         {
-            DynamicObject[] billDataSet = _appBusinessServiceArgs.DataEntities.Select(p => p.DataEntity).ToArray();
-            return billDataSet;
+            return _appBusinessServiceArgs.DataEntities.Select(p => p.DataEntity).ToArray();
         }
     }
 }
