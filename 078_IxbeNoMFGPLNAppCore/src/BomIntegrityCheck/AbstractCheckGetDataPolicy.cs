@@ -92,8 +92,7 @@ namespace IxbeNo.MFG.PLN.App.Core.BomIntegrityCheck
             // 参数
             qbp.SqlParams.Add(new SqlParam("@spPKValue", KDDbType.udt_inttable, pkIds));
 
-            IEnumerable<DynamicObject> datas = AppServiceContext.QueryService.GetDynamicObjectCollection(this.Context, qbp, null);
-            return datas;
+            return AppServiceContext.QueryService.GetDynamicObjectCollection(this.Context, qbp, null);
         }
 
         /// <summary>
