@@ -152,8 +152,7 @@ LEFT JOIN T_ENG_BOM TBOM ON TM.FMATERIALID=TBOM.FMATERIALID AND TBOM.FBOMCATEGOR
 
             sql.AppendLine(@" LEFT JOIN T_BD_MATERIALAUXPTY TMAUX ON TMAUX.FMATERIALID=TM.FMATERIALID AND TMAUX.FISAFFECTPLAN='1' ");
             sql.AppendLine(@" WHERE TMB.FERPCLSID IN ('2','3','5','9','13') ");
-            var datas = AppServiceContext.DbUtils.ExecuteDynamicObject(this.Context, sql.ToString(), parameters.ToArray());
-            return datas;
+            return AppServiceContext.DbUtils.ExecuteDynamicObject(this.Context, sql.ToString(), parameters.ToArray());
         }
 
         /// <summary>
