@@ -171,8 +171,7 @@ namespace IxbeNo.MFG.PLN.App.Core.CascadeAdj.CascadeLogic
         /// <returns></returns>
         public AbstractDynamicFormModel GetBillFormEditModel(Context ctx, FormMetadata billMeta, DynamicObject billData)
         {
-            AbstractDynamicFormModel viewModel = AppServiceContext.CreateDynamicFormModel(ctx, billMeta.BusinessInfo, billData);
-            return viewModel;
+            return AppServiceContext.CreateDynamicFormModel(ctx, billMeta.BusinessInfo, billData);
         }
 
         /// <summary>
@@ -266,8 +265,7 @@ namespace IxbeNo.MFG.PLN.App.Core.CascadeAdj.CascadeLogic
             bizOption.SetVariableValue("IgnoreReserveLinkChangeService", true);
             OperateOptionUtils.SetIgnoreWarning(bizOption, true);
             bizOption.SetVariableValue("IsCascadeAdjust", true);
-            IOperationResult result = saveService.Save(_context, formMetadata.BusinessInfo, lstTargetBill.ToArray(), bizOption);
-            return result;
+            return saveService.Save(_context, formMetadata.BusinessInfo, lstTargetBill.ToArray(), bizOption);
         }
 
         /// <summary>
@@ -282,8 +280,7 @@ namespace IxbeNo.MFG.PLN.App.Core.CascadeAdj.CascadeLogic
             OperateOption bizOption = OperateOption.Create();
             bizOption.SetVariableValue("IgnoreReserveLinkChangeService", true);
             OperateOptionUtils.SetIgnoreWarning(bizOption, true);
-            IOperationResult submitResult = ServiceFactory.GetSubmitService(_context).Submit(_context, formMetadata.BusinessInfo, lstPkId, "Submit", bizOption);
-            return submitResult;
+            return ServiceFactory.GetSubmitService(_context).Submit(_context, formMetadata.BusinessInfo, lstPkId, "Submit", bizOption);
         }
 
         /// <summary>
@@ -316,8 +313,7 @@ namespace IxbeNo.MFG.PLN.App.Core.CascadeAdj.CascadeLogic
             OperateOptionUtils.SetIgnoreWarning(auditOption, true);
             auditOption.SetVariableValue("IgnoreReserveLinkChangeService", true);
             auditOption.SetVariableValue("IsCascadeAdjust", true);
-            IOperationResult submitResult = ServiceFactory.GetSetStatusService(_context).SetBillStatus(_context, formMetadata.BusinessInfo, pks, lstPrameter, "Audit", auditOption);
-            return submitResult;
+            return ServiceFactory.GetSetStatusService(_context).SetBillStatus(_context, formMetadata.BusinessInfo, pks, lstPrameter, "Audit", auditOption);
         }
 
         /// <summary>
@@ -491,8 +487,7 @@ namespace IxbeNo.MFG.PLN.App.Core.CascadeAdj.CascadeLogic
         {
             // The default returns no children, so the result succeeds with empty data; subclasses
             // supply the chain.
-            var action = new List<AbstractCascadeAdjustAction>();
-            return action;
+            return new List<AbstractCascadeAdjustAction>();
         }
     }
 }
