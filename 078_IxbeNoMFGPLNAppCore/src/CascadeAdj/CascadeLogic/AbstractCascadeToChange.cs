@@ -175,8 +175,7 @@ namespace IxbeNo.MFG.PLN.App.Core.CascadeAdj.CascadeLogic
         {
             // Returns a fresh option each call; AuditBill still forces ignore-warning and the
             // cascade flags onto it.
-            OperateOption auditOption = OperateOption.Create();
-            return auditOption;
+            return OperateOption.Create();
         }
     }
 }
