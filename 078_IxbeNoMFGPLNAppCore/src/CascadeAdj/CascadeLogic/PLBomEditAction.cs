@@ -390,8 +390,7 @@ namespace IxbeNo.MFG.PLN.App.Core.CascadeAdj.CascadeLogic
         {
             // Always uses the "HandClose" operation, so every order passed in is closed by hand.
             // The returned result carries the save validation errors that RecordRelation checks.
-            IOperationResult operationResult = AppServiceContext.SetStatusService.SetBillStatus(this._context, this.billMetaData.BusinessInfo, kvp, null, "HandClose", OperateOption.Create());
-            return operationResult;
+            return AppServiceContext.SetStatusService.SetBillStatus(this._context, this.billMetaData.BusinessInfo, kvp, null, "HandClose", OperateOption.Create());
         }
 
         /// <summary>
