@@ -167,8 +167,7 @@ namespace IxbeNo.MFG.PLN.App.Core.CascadeAdj.CascadeLogic
 
 		public override IOperationResult SetBillStatus(List<KeyValuePair<object, object>> kvp)
 		{
-			IOperationResult result = AppServiceContext.SetStatusService.SetBillStatus(base._context, billMetaData.BusinessInfo, kvp, null, "Terminate", OperateOption.Create());
-			return result;
+			return AppServiceContext.SetStatusService.SetBillStatus(base._context, billMetaData.BusinessInfo, kvp, null, "Terminate", OperateOption.Create());
 		}
 	}
 }
