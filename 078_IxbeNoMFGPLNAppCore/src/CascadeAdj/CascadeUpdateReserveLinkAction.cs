@@ -1062,8 +1062,7 @@ namespace IxbeNo.MFG.PLN.App.Core.CascadeAdj
         private bool IsBillAdjust(DynamicObject cascadeRow, Dictionary<string, IGrouping<string, DynamicObject>> dicAdjEntryData)
         {
             string cascadeRowId = cascadeRow.GetDynamicValue<string>("RowId");
-            bool bRet = dicAdjEntryData.Keys.Contains(cascadeRowId);
-            return bRet;
+            return dicAdjEntryData.Keys.Contains(cascadeRowId);
         }
 
         private ReserveLinkView GetReserveLinkViewByCascadeRow(DynamicObject row)
