@@ -535,8 +535,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             if (useratio != 1)
             {
                 long precision = this.GetUnitPersion(ctx, rowData);
-                decimal result = MathUtil.Round(stdQty, Convert.ToInt32(precision) + 1, RoundMode.Round);
-                return result;
+                return MathUtil.Round(stdQty, Convert.ToInt32(precision) + 1, RoundMode.Round);
             }
             return stdQty;
         }
@@ -608,8 +607,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             if (useratio != 1)
             {
                 long precision = this.GetUnitPersion(ctx, rowData);
-                decimal result = MathUtil.Round(mustQty, Convert.ToInt32(precision) + 1, RoundMode.Round);
-                return result;
+                return MathUtil.Round(mustQty, Convert.ToInt32(precision) + 1, RoundMode.Round);
             }
             return mustQty;
         }
