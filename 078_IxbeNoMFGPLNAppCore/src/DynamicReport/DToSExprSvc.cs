@@ -71,8 +71,7 @@ namespace IxbeNo.MFG.PLN.App.Core.DynamicReport
         public object Execute(AbstractModelExpression expression, BusinessInfo businessInfo, DynamicObject detail)
         {
             string realExpression = GetRealExpression(expression, businessInfo, detail);
-            object obj = expressionEngine.Execute(realExpression);
-            return obj;
+            return expressionEngine.Execute(realExpression);
         }
 
         /// <summary>
