@@ -125,8 +125,7 @@ namespace IxbeNo.MFG.PLN.App.Core.DynamicReport.Demand
             {
                 // Read at organization 0 on every access, with false as the default when the
                 // parameter is unset.
-                bool isConsign = AppServiceContext.CommonService.GetSystemProfile<bool>(this.DataPolicyContext.Context, 0, "MFG_PLNParam", "IsConsign", false);
-                return isConsign;
+                return AppServiceContext.CommonService.GetSystemProfile<bool>(this.DataPolicyContext.Context, 0, "MFG_PLNParam", "IsConsign", false);
             }
         }
     }
