@@ -118,8 +118,7 @@ namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic
         /// <param name="kvp">单据对象及需要达到的单据状态</param>
         public virtual IOperationResult SetBillStatus(List<KeyValuePair<object, object>> kvp)
         {
-            IOperationResult opt = new OperationResult();
-            return opt;
+            return new OperationResult();
         }
         /// <summary>
         /// 获取关联该调整信息的业务单据
