@@ -159,8 +159,7 @@ namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic
         /// <returns>修改之后动态创建的DynamicFormModel对象</returns>
         public AbstractDynamicFormModel GetBillFormEditModel(Context ctx, FormMetadata billMeta, DynamicObject billData)
         {
-           AbstractDynamicFormModel abstractDynamicFormModel = AppServiceContext.CreateDynamicFormModel(ctx, billMeta.BusinessInfo, billData, null);
-            return abstractDynamicFormModel;
+            return AppServiceContext.CreateDynamicFormModel(ctx, billMeta.BusinessInfo, billData, null);
         }
         /// <summary>
         /// 根据需要调整的分录行，获取列表行用于创建调整之后的目标单
