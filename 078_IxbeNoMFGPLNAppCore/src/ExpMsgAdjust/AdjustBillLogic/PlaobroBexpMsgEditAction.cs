@@ -367,8 +367,7 @@ namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic
         public override IOperationResult SetBillStatus(List<KeyValuePair<object, object>> kvp)
         {
             // 关闭计划订单
-            var closeResult = AppServiceContext.SetStatusService.SetBillStatus(this._context, this.billMetaData.BusinessInfo, kvp, null, "HandClose", OperateOption.Create());
-            return closeResult;
+            return AppServiceContext.SetStatusService.SetBillStatus(this._context, this.billMetaData.BusinessInfo, kvp, null, "HandClose", OperateOption.Create());
         }
 
     }
