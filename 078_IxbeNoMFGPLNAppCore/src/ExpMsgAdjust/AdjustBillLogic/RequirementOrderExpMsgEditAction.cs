@@ -190,8 +190,7 @@ namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic
         public override IOperationResult SetBillStatus(List<KeyValuePair<object, object>> kvp)
         {
             // Rows collected for zero demand are closed with the HandClose status operation.
-            IOperationResult result = AppServiceContext.SetStatusService.SetBillStatus(_context, billMetaData.BusinessInfo, kvp, null, "HandClose", OperateOption.Create());
-            return result;
+            return AppServiceContext.SetStatusService.SetBillStatus(_context, billMetaData.BusinessInfo, kvp, null, "HandClose", OperateOption.Create());
         }
         #endregion 私有方法
     }
