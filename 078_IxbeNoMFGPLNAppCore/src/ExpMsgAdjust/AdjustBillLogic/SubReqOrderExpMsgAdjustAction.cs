@@ -87,8 +87,7 @@ namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic
 		/// <returns>调整后单据数据</returns>
 		public override IOperationResult Excute(DynamicObject cascadeAjdBillData, List<DynamicObject> lstAdjRows)
 		{
-			IOperationResult result = base.Excute(cascadeAjdBillData, lstAdjRows);
-			return result;
+			return base.Excute(cascadeAjdBillData, lstAdjRows);
 		}
 
 		/// <summary>
