@@ -154,8 +154,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MPSScheduleCompute.PolicyImpl.PretreatDS
                 new SqlParam("@startDate", KDDbType.DateTime, startDate),
                 new SqlParam("@endDate",KDDbType.DateTime,endDate)
             };
-            var planorderDatas = AppServiceContext.QueryService.GetDynamicObjectCollection(this.Context, builderParemeter, sqlParams);
-            return planorderDatas;
+            return AppServiceContext.QueryService.GetDynamicObjectCollection(this.Context, builderParemeter, sqlParams);
         }
         /// <summary>
         /// Same query as GetPlanOrders but uses rule PLN_PlanOrderCoby2MPSBILL and filters by the
@@ -217,8 +216,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MPSScheduleCompute.PolicyImpl.PretreatDS
                 new SqlParam("@startDate", KDDbType.DateTime, startDate),
                 new SqlParam("@endDate",KDDbType.DateTime,endDate)
             };
-            var planorderDatas = AppServiceContext.QueryService.GetDynamicObjectCollection(this.Context, builderParemeter, sqlParams);
-            return planorderDatas;
+            return AppServiceContext.QueryService.GetDynamicObjectCollection(this.Context, builderParemeter, sqlParams);
         }
         /// <summary>
         /// Releases reservation links first and deletes the orders only if that release succeeded,
