@@ -170,8 +170,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MTOINVAdjust
                 saveoption = OperateOption.Create();
             }
 
-            IOperationResult result = AppServiceContext.SaveService.Save(ctx, targetFormMeta.BusinessInfo, targetBills.ToArray(), saveoption, "");
-            return result;
+            return AppServiceContext.SaveService.Save(ctx, targetFormMeta.BusinessInfo, targetBills.ToArray(), saveoption, "");
         }
 
         protected IOperationResult SubmitAndAuditTargetBill(Context ctx, MTOINVOption miOption, List<DynamicObject> targetBills)
