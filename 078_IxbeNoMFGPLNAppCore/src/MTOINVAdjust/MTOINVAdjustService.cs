@@ -184,15 +184,13 @@ INNER JOIN T_PLN_MRPOTHEROPTION T1 ON T1.FID=T0.FID
 WHERE T0.FCOMPUTEID=@ComputeId 
 ";
             SqlParam sqlParam = new SqlParam("@ComputeId", KDDbType.AnsiString, computeId);
-            DynamicObject retInfo = AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sqlText, sqlParam).FirstOrDefault();
-            return retInfo;
+            return AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sqlText, sqlParam).FirstOrDefault();
         }
 
         public List<DynamicObject> GetInvSnByInvIds(Context ctx, List<string> invIds)
         {
             GetFeelMtoInvAction action = new GetFeelMtoInvAction();
-            var ret = action.GetInvSnByInvIds(ctx, invIds);
-            return ret;
+            return action.GetInvSnByInvIds(ctx, invIds);
         }
     }
 }
