@@ -553,8 +553,7 @@ namespace IxbeNo.MFG.PLN.App.Core
                 each["DataSource"] = "4";
             }
             //只保存计划订单
-            IOperationResult result = AppServiceContext.SaveService.Save(ctx, meta.BusinessInfo, saveDatas.ToArray(), null, "Save");
-            return result;
+            return AppServiceContext.SaveService.Save(ctx, meta.BusinessInfo, saveDatas.ToArray(), null, "Save");
         }
 
         //重置计划订单BOM明细用量
