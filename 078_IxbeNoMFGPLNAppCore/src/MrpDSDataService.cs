@@ -900,8 +900,7 @@ namespace IxbeNo.MFG.PLN.App.Core
         /// <returns></returns>
         private List<long> GetValidSupplyOrgIds(PlanSchemaDataView planSchemeDataView, long demandOrgId)
         {
-            var lstSupplyOrgIds = planSchemeDataView.PlanAreaOptionList.Where(o => o.DemandOrgId_Id == demandOrgId).Select(o => o.SupplyOrgId_Id).ToList();
-            return lstSupplyOrgIds;
+            return planSchemeDataView.PlanAreaOptionList.Where(o => o.DemandOrgId_Id == demandOrgId).Select(o => o.SupplyOrgId_Id).ToList();
         }
 
         /// <summary>
