@@ -143,8 +143,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MtrlDSDataSumCalc.CalcUtil
         /// </summary>
         public static DynamicObjectCollection GetData(Context ctx, string strSql, DynamicObjectType dt)
         {
-            DynamicObjectCollection coll = DBUtils.ExecuteDynamicObject(ctx, strSql, dt, null, CommandType.Text);
-            return coll;
+            return DBUtils.ExecuteDynamicObject(ctx, strSql, dt, null, CommandType.Text);
         }
 
         /// <summary>
