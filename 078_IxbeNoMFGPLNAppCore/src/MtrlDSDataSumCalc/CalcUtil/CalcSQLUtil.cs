@@ -129,8 +129,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MtrlDSDataSumCalc.CalcUtil
             }
             StringBuilder sbInsertSql = new StringBuilder();
             sbInsertSql.AppendLine(strJoinSql);
-            string strNewSql = strOrigSql.Insert(joinIndex, sbInsertSql.ToString());
-            return strNewSql;
+            return strOrigSql.Insert(joinIndex, sbInsertSql.ToString());
         }
         /// <summary>
         /// 添加过滤字段SQL
@@ -141,8 +140,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MtrlDSDataSumCalc.CalcUtil
             sbInsertSql.AppendLine(strWhereSql);
             // Inserting at Length is the same as appending; the filter text is added after
             // whatever the statement already ends with.
-            string strNewSql = strOrigSql.Insert(strOrigSql.Length, sbInsertSql.ToString());
-            return strNewSql;
+            return strOrigSql.Insert(strOrigSql.Length, sbInsertSql.ToString());
         }
     }
 }
