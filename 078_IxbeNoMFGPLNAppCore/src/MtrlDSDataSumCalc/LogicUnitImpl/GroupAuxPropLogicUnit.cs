@@ -47,8 +47,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MtrlDSDataSumCalc.LogicUnitImpl
                     materialAuxPropDatas.Add(new Tuple<long, long>(Convert.ToInt64(rdr[0]), Convert.ToInt64(rdr[1])));
                 }
             }
-            var dicMtrlAuxs = materialAuxPropDatas.GroupBy(g => g.Item1).ToDictionary(k => k.Key, v => v.Select(s => s.Item2).ToList());
-            return dicMtrlAuxs;
+            return materialAuxPropDatas.GroupBy(g => g.Item1).ToDictionary(k => k.Key, v => v.Select(s => s.Item2).ToList());
         }
 
         /// <summary>
