@@ -472,8 +472,7 @@ namespace IxbeNo.MFG.PLN.App.Core
                 sqlBuilder.AppendFormat(" INNER JOIN  {0} MTLID  ON MA.FMASTERID  = MTLID.FID ", materialParamName).AppendLine();
             }
             #endregion
-            DynamicObjectCollection ret = AppServiceContext.DBService.ExecuteDynamicObject(ctx, sqlBuilder.ToString(), null, null, System.Data.CommandType.Text, pars.ToArray());
-            return ret;
+            return AppServiceContext.DBService.ExecuteDynamicObject(ctx, sqlBuilder.ToString(), null, null, System.Data.CommandType.Text, pars.ToArray());
         }
 
         /// <summary>
@@ -538,8 +537,7 @@ namespace IxbeNo.MFG.PLN.App.Core
         /// <returns></returns>
         private string GetCahceKey(Context ctx, long schemeId)
         {
-            string key = string.Format("{0}_{1}", ctx.DBId, Convert.ToString(schemeId));
-            return key;
+            return string.Format("{0}_{1}", ctx.DBId, Convert.ToString(schemeId));
         }
 
         /// <summary>
