@@ -313,8 +313,7 @@ namespace IxbeNo.MFG.PLN.App.Core.OrderDSState
         protected virtual bool GetIsCancelQuery()
         {
             // Demand form id is compared ignoring case.
-            bool cancelQuery = !this.ODSSOption.RLDatas.Any(w => StringUtils.EqualsIgnoreCase(w.GetDynamicValue("DemandFormId", (string)null), this._TargetFormId));
-            return cancelQuery;
+            return !this.ODSSOption.RLDatas.Any(w => StringUtils.EqualsIgnoreCase(w.GetDynamicValue("DemandFormId", (string)null), this._TargetFormId));
         }
 
         /// <summary>
