@@ -77,8 +77,7 @@ namespace IxbeNo.MFG.PLN.App.Core.OrderDSState
         public static bool IsConsign(Context ctx)
         {
             // Read from system parameter MFG_PLNParam/IsConsign with org 0; false when unset.
-            bool isConsign = AppServiceContext.CommonService.GetSystemProfile<bool>(ctx, 0, "MFG_PLNParam", "IsConsign", false);
-            return isConsign;
+            return AppServiceContext.CommonService.GetSystemProfile<bool>(ctx, 0, "MFG_PLNParam", "IsConsign", false);
         }
     }
 }
