@@ -378,8 +378,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             // A row with FISUSED='1' in the MRP table manager marks a run in progress.
             // ExecuteScalar falls back to 0 when no row is found.
             int iCountBillPolicy = AppServiceContext.DbUtils.ExecuteScalar(ctx, sqlBillPolicy, 0);
-            bool isExistPolicy = iCountBillPolicy > 0;
-            return isExistPolicy;
+            return iCountBillPolicy > 0;
         }
         #endregion
         #region 预留
