@@ -812,8 +812,7 @@ namespace IxbeNo.MFG.PLN.App.Core.PlanBillListQuery.BomSynsUpdatePLBomAction
                 SourceUnitId = sourceUnitId,
                 DestUnitId = destUnitId
             };
-            UnitConvert bomFixLossConvert = AppServiceContext.BDService.GetUnitConvertRate(this.Ctx, getUnitRateArges);
-            return bomFixLossConvert;
+            return AppServiceContext.BDService.GetUnitConvertRate(this.Ctx, getUnitRateArges);
         }
         /// <summary>
         /// 清除替代信息--如果一个替代组中没有替代件，那么把替代信息清除
