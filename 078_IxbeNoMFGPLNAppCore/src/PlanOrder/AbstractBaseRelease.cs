@@ -961,8 +961,7 @@ WHERE t3.FUSERID = @UserId and t0.FOPERATORTYPE = @OpType and t0.FISUSE='1'";
             plist.Add(new SqlParam("@FOrgIds", KDDbType.udt_inttable, orgIds.Distinct().ToArray()));
             plist.Add(new SqlParam("@UserId", KDDbType.Int64, userId));
             plist.Add(new SqlParam("@OpType", KDDbType.String, opertype));
-            DynamicObjectCollection execResult = AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sql, plist.ToArray());
-            return execResult;
+            return AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sql, plist.ToArray());
         }
     }
 }
