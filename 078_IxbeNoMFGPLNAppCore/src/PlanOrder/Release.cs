@@ -84,8 +84,7 @@ namespace IxbeNo.MFG.PLN.App.Core.PlanOrder
         {
             // The factory chooses the release implementation for the given release type.
             var plAction = ReleaseFactory.CreateReleaseAction(releaseType);
-            var result = plAction.PlanOrderRelease(ctx, plItems, option);
-            return result;
+            return plAction.PlanOrderRelease(ctx, plItems, option);
         }
     }
 }
