@@ -766,8 +766,7 @@ namespace IxbeNo.MFG.PLN.App.Core.PlanOrder
             var option = OperateOption.Create();
             option.SetVariableValue("ValidatePermission", true);
             var operateResult = AppServiceContext.ConvertService.Push(this._context, pushArgs, option, true);
-            var tarDyns = operateResult.TargetDataEntities.Select(e => e.DataEntity);
-            return tarDyns;
+            return operateResult.TargetDataEntities.Select(e => e.DataEntity);
         }
 
         /// <summary>
