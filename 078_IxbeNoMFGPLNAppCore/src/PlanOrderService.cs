@@ -790,8 +790,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 			// Each BOM entry id appears once, because the caller deduplicates the ids before this
 			// query.
 			parm.SqlParams.Add(new SqlParam("@EntryId", KDDbType.Int64Array, bomEntryIds.ToArray()));
-			var result = AppServiceContext.QueryService.GetDynamicObjectCollection(ctx, parm);
-			return result;
+			return AppServiceContext.QueryService.GetDynamicObjectCollection(ctx, parm);
 		}
 
 		/// <summary>
