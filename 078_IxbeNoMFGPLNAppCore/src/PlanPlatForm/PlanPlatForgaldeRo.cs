@@ -557,8 +557,7 @@ namespace IxbeNo.MFG.PLN.App.Core.PlanPlatForm
             // other checks use.
             paraList.Add(new SqlParam() { Name = "@TodayDate", Value = DateTime.Now.Date, CustemDbType = KDDbType.Date });
             paraList.Add(new SqlParam("@CurrentOrdId", KDDbType.Int64, ctx.CurrentOrganizationInfo.ID));
-            var count = DBUtils.ExecuteScalar<int>(ctx, sql, 0, paraList.ToArray());
-            return count;
+            return DBUtils.ExecuteScalar<int>(ctx, sql, 0, paraList.ToArray());
         }
         /// <summary>
         /// 【看板】计算MRP跑数次数
@@ -571,8 +570,7 @@ namespace IxbeNo.MFG.PLN.App.Core.PlanPlatForm
             List<SqlParam> paraList = new List<SqlParam>();
             paraList.Add(new SqlParam() { Name = "@TodayDate", Value = DateTime.Now.Date, CustemDbType = KDDbType.Date });
             paraList.Add(new SqlParam("@CurrentOrdId", KDDbType.Int64, ctx.CurrentOrganizationInfo.ID));
-            var count = DBUtils.ExecuteScalar<int>(ctx, sql, 0, paraList.ToArray());
-            return count;
+            return DBUtils.ExecuteScalar<int>(ctx, sql, 0, paraList.ToArray());
         }
         /// <summary>
         /// 【看板】获取今日销售订单数量
@@ -585,8 +583,7 @@ namespace IxbeNo.MFG.PLN.App.Core.PlanPlatForm
             List<SqlParam> paraList = new List<SqlParam>();
             paraList.Add(new SqlParam() { Name = "@TodayDate", Value = DateTime.Now.Date, CustemDbType = KDDbType.Date });
             paraList.Add(new SqlParam("@CurrentOrdId", KDDbType.Int64, ctx.CurrentOrganizationInfo.ID));
-            var count = DBUtils.ExecuteScalar<int>(ctx, sql, 0, paraList.ToArray());
-            return count;
+            return DBUtils.ExecuteScalar<int>(ctx, sql, 0, paraList.ToArray());
         }
         /// <summary>
         /// 获取MRP运算在线数据
@@ -611,8 +608,7 @@ namespace IxbeNo.MFG.PLN.App.Core.PlanPlatForm
             sb.AppendLine(" WHERE FSTATUS=1 ");
             List<SqlParam> paraList = new List<SqlParam>();
             paraList.Add(new SqlParam("@CurrentOrdId", KDDbType.Int64, ctx.CurrentOrganizationInfo.ID));
-            var dynamicObjectCollection = DBUtils.ExecuteDynamicObject(ctx, sb.ToString(),null, null, CommandType.Text, paraList.ToArray());
-            return dynamicObjectCollection;
+            return DBUtils.ExecuteDynamicObject(ctx, sb.ToString(),null, null, CommandType.Text, paraList.ToArray());
         }
         /// <summary>
         /// Averages the minutes from start to last change over the latest count finished runs of
@@ -642,8 +638,7 @@ namespace IxbeNo.MFG.PLN.App.Core.PlanPlatForm
             List<SqlParam> paraList = new List<SqlParam>();
             paraList.Add(new SqlParam("@FID", KDDbType.udt_varchartable, schemeNumbers.ToArray()));
             paraList.Add(new SqlParam("@CurrentOrdId", KDDbType.Int64, ctx.CurrentOrganizationInfo.ID));
-            var dynamicObjectCollection = DBUtils.ExecuteDynamicObject(ctx, sb.ToString(), null, null, CommandType.Text, paraList.ToArray());
-            return dynamicObjectCollection;
+            return DBUtils.ExecuteDynamicObject(ctx, sb.ToString(), null, null, CommandType.Text, paraList.ToArray());
         }
 
         /// <summary>
@@ -708,8 +703,7 @@ namespace IxbeNo.MFG.PLN.App.Core.PlanPlatForm
                 sb.AppendLine(" AND T0.FID = @FCOMPUTEID ");
                 paraList.Add(new SqlParam("@FCOMPUTEID", KDDbType.AnsiString, computeId));
             }
-            DynamicObjectCollection dynamicObjectCollection = DBUtils.ExecuteDynamicObject(ctx, sb.ToString(), null, null, CommandType.Text, paraList.ToArray());
-            return dynamicObjectCollection;
+            return DBUtils.ExecuteDynamicObject(ctx, sb.ToString(), null, null, CommandType.Text, paraList.ToArray());
         }
         /// <summary>
         /// 【看板】根据单据编号获取将出异常反馈数据调整并且构建单据体
@@ -760,8 +754,7 @@ namespace IxbeNo.MFG.PLN.App.Core.PlanPlatForm
                     row.SetDynamicObjectItemValue("FExpMsg", adjustExpMsgStr);
                 }   
             }
-            var entryDatas =  BuildEntryDatas(ctx, datas);
-            return entryDatas;
+            return  BuildEntryDatas(ctx, datas);
         }
         /// <summary>
         /// 过滤计划订单及用料清单中已关联单据分录的数据
@@ -991,8 +984,7 @@ namespace IxbeNo.MFG.PLN.App.Core.PlanPlatForm
                 }
             }
             
-            var unitConvertDatas = AppServiceContext.CommonService.GetUnitConvertRates(ctx, datas);
-            return unitConvertDatas;
+            return AppServiceContext.CommonService.GetUnitConvertRates(ctx, datas);
         }
     }
 }
