@@ -664,8 +664,7 @@ WHERE T0.FORGID=@FORGID AND T0.FUSERID=@FUSERID AND T0.FKEY=@FKEY ";
             string sql = "SELECT COUNT(DISTINCT A.FID) FROM T_PLN_MRPOPTION A INNER JOIN T_PLN_MRPPLANAREAOPTION B ON A.FID = B.FID ";
             // Counts schemes that have at least one planning area row, each scheme counted once.
             // The result is 0 when none qualify.
-            long count = AppServiceContext.DBService.ExecuteScalar<long>(ctx, sql, 0L, new SqlParam[0]);
-            return count;
+            return AppServiceContext.DBService.ExecuteScalar<long>(ctx, sql, 0L, new SqlParam[0]);
         }
 
         /// <summary>
@@ -677,8 +676,7 @@ WHERE T0.FORGID=@FORGID AND T0.FUSERID=@FUSERID AND T0.FKEY=@FKEY ";
         {
             // Only approved ('C') schemes are counted, whether or not they have planning areas.
             string sql = "SELECT COUNT(FID) FROM T_PLN_MRPOPTION WHERE FDOCUMENTSTATUS = 'C' ";
-            long count = AppServiceContext.DBService.ExecuteScalar<long>(ctx, sql, 0L, new SqlParam[0]);
-            return count;
+            return AppServiceContext.DBService.ExecuteScalar<long>(ctx, sql, 0L, new SqlParam[0]);
         }
 
         /// <summary>
