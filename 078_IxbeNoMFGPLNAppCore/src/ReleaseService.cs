@@ -354,8 +354,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 			// The release type is written into the shared action option before each call, so the
 			// release action reads the type of the batch currently running.
 			option.ActionOption.SetVariableValue("releaseType", releaseType);
-			IOperationResult operationResult = baseRelease.PlanOrderRelease(ctx, plItems, option);
-			return operationResult;
+			return baseRelease.PlanOrderRelease(ctx, plItems, option);
 		}
 
 		/// <summary>
