@@ -133,8 +133,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve
                 // Rows are compared by the equality ReserveChangeRow defines, so unless it
                 // overrides Equals, only the same row instances added to _lstAffectPlan are
                 // removed; rows equal in content are kept. The list is rebuilt on every read.
-                var retList = BizBillChangeRows.Except(_lstAffectPlan).ToList();
-                return retList;
+                return BizBillChangeRows.Except(_lstAffectPlan).ToList();
             }
         }
 
@@ -304,8 +303,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve
             var materialBusinessInfo = MaterialMeta.BusinessInfo.GetSubBusinessInfo(alKey);
             // Data comes from the view cache, so recent edits to the material may not be
             // reflected.
-            DynamicObject[] material = AppServiceContext.ViewService.LoadFromCache(_ctx, materialPks, materialBusinessInfo.GetDynamicObjectType());
-            return material;
+            return AppServiceContext.ViewService.LoadFromCache(_ctx, materialPks, materialBusinessInfo.GetDynamicObjectType());
         }
 
         bool isAnalysis = false;
