@@ -190,8 +190,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve
 			stringBuilder.AppendLine(" on (c.FSTOCKFORMID=b.FFormId ");
 			stringBuilder.AppendLine("  and c.FSTOCKINTERID=b.FInterId ");
 			stringBuilder.AppendLine("  and c.FSTOCKENTRYID=b.FEntryId)");
-			string sqlWhere = stringBuilder.ToString();
-			return sqlWhere;
+			return stringBuilder.ToString();
 		}
 
 		/// <summary>
