@@ -225,8 +225,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve
             policyQueryBuilderPar.ExtJoinTables.Add(extJoinTable);
             policyQueryBuilderPar.SqlParams.Add(new SqlParam("@spFId", KDDbType.udt_varchartable, lstControlEntity.Distinct().ToArray()));  //防止两个来源业务对象相同情况
             //先读缓存,没有则读数据库
-            var policyDynamicArr = AppServiceContext.ViewService.LoadFromCache(this.Context, policyBusinessInfo.GetDynamicObjectType(), policyQueryBuilderPar);
-            return policyDynamicArr;
+            return AppServiceContext.ViewService.LoadFromCache(this.Context, policyBusinessInfo.GetDynamicObjectType(), policyQueryBuilderPar);
         }
 
         /// <summary>
