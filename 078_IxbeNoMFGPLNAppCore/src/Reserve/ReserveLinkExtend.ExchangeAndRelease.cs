@@ -316,8 +316,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve
         public static ReserveLinkView.Entity CloneEntryView(this ReserveLinkView.Entity entryRow)
         {
             var demand = OrmUtils.Clone(entryRow.DataEntity, false, true) as DynamicObject;
-            var resultEntry = new ReserveLinkView.Entity(demand);
-            return resultEntry;
+            return new ReserveLinkView.Entity(demand);
         }
 
         /// <summary>
