@@ -186,8 +186,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.UnConvertAction
             List<QueryBuilderParemeter> pars = DataService.GetDemandBillQueryParemeter(oriBills);
             // One query fetches all original demand rows. Bills are first made distinct with
             // OriBillCompare.
-            var demandBills = DataService.GetDemandBillInfo(pars);
-            return demandBills;
+            return DataService.GetDemandBillInfo(pars);
         }
     }
 }
