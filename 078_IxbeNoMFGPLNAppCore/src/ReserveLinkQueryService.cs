@@ -818,8 +818,7 @@ namespace IxbeNo.MFG.PLN.App.Core
         public IOperationResult GetReserveLinkTree(Context ctx, IEnumerable<OriBillInfo> billInfo)
         {
             FormMetadata linkMeta = (FormMetadata)AppServiceContext.MetadataService.Load(ctx, "PLN_RESERVELINK", true);
-            IOperationResult result = this.GetReserveLinkTree(ctx, billInfo, linkMeta.BusinessInfo);
-            return result;
+            return this.GetReserveLinkTree(ctx, billInfo, linkMeta.BusinessInfo);
         }
 
         /// <summary>
@@ -1063,8 +1062,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             string sqlQuery = "SELECT * FROM T_PLN_RESERVEWARNING WHERE FTRANID = @TranId";
             List<SqlParam> sqlParams = new List<SqlParam>();
             sqlParams.Add(new SqlParam("@TranId", KDDbType.String, tranId));
-            var data = AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sqlQuery, sqlParams.ToArray());
-            return data;
+            return AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sqlQuery, sqlParams.ToArray());
         }
         
 
