@@ -49,8 +49,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             // gone.
             cleanConvertLogArg.SelectRows = releaseLinkArg.SelectRows.Select(p => new OriBillInfo(p.FormID, p.InterID, p.EntryID, p.Entrykey)).ToList();
             this.CleanLinkConvertLogByTargetBill(ctx, cleanConvertLogArg);
-            var operationResult = this.ReleaseBackward(ctx, releaseLinkArg, option);
-            return operationResult;
+            return this.ReleaseBackward(ctx, releaseLinkArg, option);
         }
 
         public virtual ReserveOperationResult ReleaseForwardBySelBill(Context ctx, ReserveArgs<ReleaseRowInfo> releaseLinkArg, OperateOption option = null)
@@ -61,8 +60,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             }
 
             var engine = new MFG.PLN.App.Core.Reserve.ReserveEngine(ctx); 
-            var operationResult = engine.OnReleaseForwardBySelBill(releaseLinkArg, option);
-            return operationResult;
+            return engine.OnReleaseForwardBySelBill(releaseLinkArg, option);
         }
 
         public virtual ReserveOperationResult GetDSBySelBill(Context ctx, ReserveArgs<ReleaseRowInfo> releaseLinkArg, OperateOption option = null)
@@ -73,8 +71,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             }
 
             var engine = new MFG.PLN.App.Core.Reserve.ReserveEngine(ctx);
-            var operationResult = engine.OnGetDSBySelBill(releaseLinkArg, option);
-            return operationResult;
+            return engine.OnGetDSBySelBill(releaseLinkArg, option);
         }
 
         /// <summary>
@@ -95,8 +92,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             // ReleaseAllSupply sets false and uses the same engine entry to release by quantity.
             option.SetVariableValue("IsReleaseWeekSupply", true);//是否释放弱供给量否则释放强供给
             var engine = new Reserve.ReserveEngine(ctx);
-            var operationResult = engine.OnReleaseWeakSupply(releaseWeakSupplyArgs, option);
-            return operationResult;
+            return engine.OnReleaseWeakSupply(releaseWeakSupplyArgs, option);
         }
 
         /// <summary>
@@ -116,8 +112,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             option.SetVariableValue("IsReleaseWeekSupply", false);
             PLNCommonUtil.RecordReserveLinkCallLog(ctx, "按数量释放预留服务", releaseSupplyArgs, option);
             var engine = new Reserve.ReserveEngine(ctx);
-            var operationResult = engine.OnReleaseWeakSupply(releaseSupplyArgs, option);
-            return operationResult;
+            return engine.OnReleaseWeakSupply(releaseSupplyArgs, option);
         }
 
         /// <summary>
