@@ -42,8 +42,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             }
             var engine = new ReserveEngine(ctx);
             
-            var result = engine.OnCreating(createArgs, option);
-            return result;
+            return engine.OnCreating(createArgs, option);
         }
 
         /// <summary>
@@ -61,8 +60,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             }
             var engine = new ReserveEngine(ctx);
 
-            var result = engine.OnReserveBillCreating(reserveBillDataSet, option);
-            return result;
+            return engine.OnReserveBillCreating(reserveBillDataSet, option);
         }
 
         /// <summary>
@@ -80,8 +78,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             }
             var engine = new ReserveEngine(ctx);
 
-            var result = engine.OnReserveViewCreating(reserveViewDataSet, option);
-            return result;
+            return engine.OnReserveViewCreating(reserveViewDataSet, option);
         }
 
         /// <summary>
@@ -99,8 +96,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             }
             var engine = new ReserveEngine(ctx);
 
-            var result = engine.OnReserveViewEditting(reserveLinkEditData, option);
-            return result;
+            return engine.OnReserveViewEditting(reserveLinkEditData, option);
         }
 
         public ReserveOperationResult ReserveLinkOnConvert(Context ctx, ReserveConvertArgs convertArgs, OperateOption option)
@@ -114,8 +110,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             PLNCommonUtil.RecordReserveLinkCallLog(ctx, "预留转换服务", convertArgs, option);
 
             var engine = new ReserveEngine(ctx);
-            var result = engine.OnConvert(convertArgs, option);
-            return result;
+            return engine.OnConvert(convertArgs, option);
         }
 
         /// <summary>
@@ -133,8 +128,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             }
 
             var engine = new ReserveEngine(ctx);
-            var result = engine.ReserveLinkOnDemandConvert(convertArgs, option);
-            return result;
+            return engine.ReserveLinkOnDemandConvert(convertArgs, option);
         }
 
         /// <summary>
@@ -152,8 +146,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             }
 
             var engine = new ReserveEngine(ctx);
-            var result = engine.OnTransStockConvert(convertArgs, option);
-            return result;
+            return engine.OnTransStockConvert(convertArgs, option);
         }
 
         /// <summary>
@@ -168,8 +161,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             }
 
             var engine = new ReserveEngine(ctx);
-            var result = engine.OnInvSupplyConvert(convertArgs, option);
-            return result;
+            return engine.OnInvSupplyConvert(convertArgs, option);
         }
 
         /// <summary>
@@ -183,8 +175,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             }
             var engine = new ReserveEngine(ctx);
 
-            var result = engine.OnUnConvert(unConvertArgs, option);
-            return result;
+            return engine.OnUnConvert(unConvertArgs, option);
         }
 
         /// <summary>
@@ -204,8 +195,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             PLNCommonUtil.RecordReserveLinkCallLog(ctx, "预留释放服务", releaseLinkArg, option);
         
             var engine = new ReserveEngine(ctx);
-            var result = engine.OnRelease(releaseLinkArg, option);
-            return result;
+            return engine.OnRelease(releaseLinkArg, option);
         }
 
         /// <summary>
@@ -224,8 +214,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             PLNCommonUtil.RecordReserveLinkCallLog(ctx, "预留出库服务", releaseLinkArg, option);
 
             var engine = new ReserveEngine(ctx);
-            var result = engine.OnReleaseByOutStock(releaseLinkArg, option);
-            return result;
+            return engine.OnReleaseByOutStock(releaseLinkArg, option);
         }
 
         /// <summary>
@@ -254,8 +243,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             // Goes through this.ReleaseReserveLink rather than the engine directly, so an override
             // of the virtual ReleaseReserveLink in a subclass also applies here, and the call log
             // is written there.
-            var result = this.ReleaseReserveLink(ctx, releaseLinkArg, option);
-            return result;
+            return this.ReleaseReserveLink(ctx, releaseLinkArg, option);
         }
 
         /// <summary>
@@ -311,8 +299,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             PLNCommonUtil.RecordReserveLinkCallLog(ctx, "预留变更服务", bizBillChangeArgs, option);
             var engine = new ReserveEngine(ctx);
 
-            var result = engine.OnBizBillChange(bizBillChangeArgs, option);
-            return result;
+            return engine.OnBizBillChange(bizBillChangeArgs, option);
         }
 
         /// <summary>
@@ -345,8 +332,7 @@ namespace IxbeNo.MFG.PLN.App.Core
                 option = OperateOption.Create();
             }
             var engine = new ReserveEngine(ctx);
-            var result = engine.OnUnlockByOutStock(unlockArgs, option);
-            return result;
+            return engine.OnUnlockByOutStock(unlockArgs, option);
         }
 
         /// <summary>
@@ -370,8 +356,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 
             var engine = new ReserveEngine(ctx);
 
-            var result = engine.OnReleaseChildDemand(releaseChildDemandArgs, option);
-            return result;
+            return engine.OnReleaseChildDemand(releaseChildDemandArgs, option);
         }
 
         /// <summary>
@@ -386,8 +371,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 
             var engine = new ReserveEngine(ctx);
 
-            var result = engine.OnReleaseForward(releaseLinkArg, option);
-            return result;
+            return engine.OnReleaseForward(releaseLinkArg, option);
         }
         /// <summary>
         /// Releases backward (downstream) demand links.
@@ -401,8 +385,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 
             var engine = new ReserveEngine(ctx);
 
-            var result = engine.OnReleaseBackward(releaseLinkArg, option);
-            return result;
+            return engine.OnReleaseBackward(releaseLinkArg, option);
         }
         #endregion IReserveLinkService
     }
