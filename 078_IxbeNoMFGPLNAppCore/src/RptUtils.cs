@@ -172,8 +172,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 
             var adjustInfo = new Tuple<string, DateTime, DateTime, DateTime, decimal, decimal>(adjType, dateTime, adjDateTime, startDate, qty, adjDays);
 
-            string descript = GetAdjustMsg(adjustInfo);
-            return descript;
+            return GetAdjustMsg(adjustInfo);
         }
         
         /// <summary>
@@ -236,8 +235,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             {
                 tempstr += "0";
             }
-            var reuslt = qty.ToString(tempstr);
-            return reuslt;
+            return qty.ToString(tempstr);
         }
     }
 }
