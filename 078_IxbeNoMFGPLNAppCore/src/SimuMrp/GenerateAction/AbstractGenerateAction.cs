@@ -305,8 +305,7 @@ namespace IxbeNo.MFG.PLN.App.Core.SimuMrp.GenerateAction
         {
             // Grouping relies on the equality of DynamicObjectGroupKey.Key; rows whose keys
             // compare equal share one document.
-            var groups = lstAddEntryData.GroupBy(p => this.GetDemandDataGroupKey(p));
-            return groups;
+            return lstAddEntryData.GroupBy(p => this.GetDemandDataGroupKey(p));
         }
 
         /// <summary>
@@ -416,14 +415,12 @@ namespace IxbeNo.MFG.PLN.App.Core.SimuMrp.GenerateAction
         /// <returns></returns>
         public virtual OperateOption GetAuditOperateOption()
         {
-            var option = OperateOption.Create();
-            return option;
+            return OperateOption.Create();
         }
 
         public virtual List<ValidationErrorInfo> GetValidationErrorInfos()
         {
-            List<ValidationErrorInfo> lstValidationError = new List<ValidationErrorInfo>();
-            return lstValidationError;
+            return new List<ValidationErrorInfo>();
         }
         
         /// <summary>
@@ -432,8 +429,7 @@ namespace IxbeNo.MFG.PLN.App.Core.SimuMrp.GenerateAction
         /// <returns></returns>
         public IDynamicFormView GetBillCreateView(FormMetadata billMeta)
         {
-            var billViewInit = MFGBaseDataHelperUtil.CreateBillAddNewView(this._context, billMeta);
-            return billViewInit;
+            return MFGBaseDataHelperUtil.CreateBillAddNewView(this._context, billMeta);
         }
     }
 }
