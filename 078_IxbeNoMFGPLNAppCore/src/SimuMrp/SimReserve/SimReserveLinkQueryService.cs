@@ -48,8 +48,7 @@ namespace IxbeNo.MFG.PLN.App.Core.SimuMrp.SimReserve
         public override DynamicObject[] GetReserveLinkByLLCDemand(Context ctx, IEnumerable<OriBillInfo> demandBillInfo, BusinessInfo linkBusinessInfo)
         {
             SimReserveDataService simReserveDataService = new SimReserveDataService(ctx, this.SimReserveLinkFormMetadata.BusinessInfo);
-            var demandInfo = simReserveDataService.GetReserveLinkByLLCDemand(demandBillInfo, this.SimReserveLinkFormMetadata.BusinessInfo);
-            return demandInfo;
+            return simReserveDataService.GetReserveLinkByLLCDemand(demandBillInfo, this.SimReserveLinkFormMetadata.BusinessInfo);
         }
         /// <summary>
         /// Left empty so live sales-order lock, manual-reserve flags and quantities stay untouched.
