@@ -431,8 +431,7 @@ ORDER BY WD.FDAY ", sqlWhere);
             // days on endDate itself fall inside the upper bound.
             sqlParam.Add(new SqlParam("@ENDDATE", KDDbType.String, endDate.Date.AddDays(1).ToString(endFormat)));
 
-            var workShopDays = AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sql.ToString(), sqlParam.ToArray());
-            return workShopDays;
+            return AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sql.ToString(), sqlParam.ToArray());
         }
         #endregion
         #endregion
