@@ -394,8 +394,7 @@ namespace IxbeNo.MFG.PLN.App.Core.WriteOff.GetBillScopePolicy.DataPolicy
         /// <returns></returns>
         protected virtual string[] OnPrepareSelectFields()
         {
-            string[] result = this.GetMappingFields().ToArray();
-            return result;
+            return this.GetMappingFields().ToArray();
         }
         /// <summary>
         /// 准备查询参数时回调的方法
