@@ -310,8 +310,7 @@ namespace IxbeNo.MFG.PLN.App.Core.AppBusinessService
             {
                 return lstTransStkRow;
             }
-            bool IsUpdateStockPointApprove = AppServiceContext.SCGaldeRo.IsUpdateStockPointApprove(Context, ObjectUtils.IsNullOrEmpty(Context.CurrentOrganizationInfo) ? 0 : Context.CurrentOrganizationInfo.ID, 2);
-            if (!IsUpdateStockPointApprove)
+            if (!AppServiceContext.SCGaldeRo.IsUpdateStockPointApprove(Context, ObjectUtils.IsNullOrEmpty(Context.CurrentOrganizationInfo) ? 0 : Context.CurrentOrganizationInfo.ID, 2))
             {
                 return lstTransStkRow;
             }
