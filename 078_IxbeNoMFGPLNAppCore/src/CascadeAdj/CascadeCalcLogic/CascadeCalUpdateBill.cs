@@ -567,8 +567,7 @@ namespace IxbeNo.MFG.PLN.App.Core.CascadeAdj.CascadeCalcLogic
                 {
                     decimal linkUpdateSupplyQty = link.Value.BaseSupplyQty;
                     decimal targetRowBaseReserveQty = targetRow.GetDynamicValue<decimal>("BaseReserveQty", 0);
-                    bool isAdjust = targetRow.GetDynamicValue<bool>("Adjust", false);
-                    if (!isAdjust)
+                    if (!targetRow.GetDynamicValue<bool>("Adjust", false))
                     {
                         // 因为targetRow是引用类型，故直接回填targetRow，不需要回填dicCascadeRowByReserveLinkEntyId
                         if (targetRowBaseReserveQty > linkUpdateSupplyQty)
