@@ -68,8 +68,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             List<DynamicObject> lstAllLinks = reserveAction.GetReserveLinkForCascadeBill(ctx, lstRealCascadeBill);
             // The match check runs against every bill passed in, including bills whose AdjEntity
             // is empty, while only lstRealCascadeBill is adjusted later.
-            bool isseed = this.GetIsCascadeBillLinkMatch(ctx, lstCascadeBill, lstAllLinks).Item1;
-            if (!isseed)
+            if (!this.GetIsCascadeBillLinkMatch(ctx, lstCascadeBill, lstAllLinks).Item1)
             {
                 // The check is run a second time only to collect, per bill number, the entry
                 // sequence numbers whose reservation no longer matches; each pair is reported as
