@@ -240,8 +240,7 @@ namespace IxbeNo.MFG.PLN.App.Core.DynamicReport
                 // the table has no alias. A duplicate field name throws on Add.
                 var field = TargetFormMetadata.BusinessInfo.GetField(fid);
                 var value = String.Empty;
-                bool isGet = queryObj.DicTableAlias.TryGetValue(field.TableName, out value);
-                if (!isGet)
+                if (!queryObj.DicTableAlias.TryGetValue(field.TableName, out value))
                 {
                     dictionary.Add(field.FieldName.ToUpperInvariant(), string.Empty);
                     continue;
@@ -343,8 +342,7 @@ namespace IxbeNo.MFG.PLN.App.Core.DynamicReport
             if (this.DataPolicyContext.QueryParameter.OrgIds.Count < 10 && this.DataPolicyContext.QueryParameter.OrgIds.Count > 0 && OrgField != null)
             {
                 string orgKey = string.Empty;
-                bool orgIsGet = queryObj.DicTableAlias.TryGetValue(OrgField.TableName, out orgKey);
-                if (orgIsGet)
+                if (queryObj.DicTableAlias.TryGetValue(OrgField.TableName, out orgKey))
                 {
                     if (this.DataPolicyContext.QueryParameter.OrgIds.Count == 1)
                     {
