@@ -68,8 +68,7 @@ namespace IxbeNo.MFG.PLN.App.Core.DynamicReport
                         // Consignment sales orders get a second policy only when the IsConsign
                         // planning parameter is on. The parameter is read from organization 0 and
                         // falls back to false.
-                        bool isConsign = AppServiceContext.CommonService.GetSystemProfile<bool>(dataPolicyContext.Context, 0, "MFG_PLNParam", "IsConsign", false);
-                        if (isConsign)
+                        if (AppServiceContext.CommonService.GetSystemProfile<bool>(dataPolicyContext.Context, 0, "MFG_PLNParam", "IsConsign", false))
                         {
                             _list.Add(new SOCSDataPolicy(dataPolicyContext));
                         }
