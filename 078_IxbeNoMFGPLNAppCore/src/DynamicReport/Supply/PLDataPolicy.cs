@@ -142,8 +142,7 @@ namespace IxbeNo.MFG.PLN.App.Core.DynamicReport.Supply
 			// approveBills; despite the list names, that group skips approval.
 			foreach (var plType in DSBillInfos)
 			{
-				bool csdNoApprove = plType.GetDynamicObjectItemValue<bool>("CsdNoApprove", true);
-				if (csdNoApprove)
+				if (plType.GetDynamicObjectItemValue<bool>("CsdNoApprove", true))
 				{
 					approveBills.Add(plType);
 				}
