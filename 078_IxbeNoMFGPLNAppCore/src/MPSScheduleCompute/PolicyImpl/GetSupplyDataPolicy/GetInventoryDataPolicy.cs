@@ -18,8 +18,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MPSScheduleCompute.PolicyImpl.GetSupplyDataPol
     {
         public override void GetData()
         {
-            bool hasInventory = Option.ComputeBillObject.GetDynamicValue<bool>("Inventory", false);
-            if (!hasInventory)
+            if (!Option.ComputeBillObject.GetDynamicValue<bool>("Inventory", false))
             {
                 return;
             }
