@@ -19,8 +19,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MPSScheduleCompute.PolicyImpl.GetSupplyDataPol
     {
         public override void GetData()
         {
-            bool hasMo = Option.ComputeBillObject.GetDynamicValue<bool>("PreInv", false);
-            if (!hasMo)
+            if (!Option.ComputeBillObject.GetDynamicValue<bool>("PreInv", false))
             {
                 return;
             }
