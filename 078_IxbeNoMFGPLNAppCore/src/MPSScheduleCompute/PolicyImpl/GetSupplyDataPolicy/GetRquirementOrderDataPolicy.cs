@@ -27,8 +27,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MPSScheduleCompute.PolicyImpl.GetSupplyDataPol
         /// </summary>
         public override void GetData()
         {
-            bool preInv = this.Option.ComputeBillObject.GetDynamicValue<bool>("PreInv");
-            if (!preInv)
+            if (!this.Option.ComputeBillObject.GetDynamicValue<bool>("PreInv"))
                 return;
             List<DynamicObject> supplyRegion;
             if (!this.Option.SupplyRegion.TryGetValue("PLN_REQUIREMENTORDER", out supplyRegion))
