@@ -204,8 +204,7 @@ INNER JOIN T_PLN_MRPPLANAREAOPTION T1 ON T1.FID=T0.FID AND T0.FFORMID='PLN_PLANS
                     HashSet<string> haKeys = new HashSet<string>(item.Select(s => string.Format("{0}|{1}|{2}", s.GetDynamicValue<string>("FRELATIONFORMID"), s.GetDynamicValue<string>("FRELATIONINTERID"), s.GetDynamicValue<string>("FRELATIONENTRYID"))));
                     // A run is kept only if its rows hold every requested form|inter|entry key;
                     // e.g. asking for two demand lines keeps only runs that have both.
-                    bool isGo = lstHashSet[0].Any(w => !haKeys.Contains(w));
-                    if (!isGo)
+                    if (!lstHashSet[0].Any(w => !haKeys.Contains(w)))
                     {
                         demandCalSchemeIds.Add(item.Key);
                     }
@@ -445,8 +444,7 @@ WHERE T1.FISUSED='1' ";
                 // collect in a set so repeats across schemes are kept once.
                 foreach (var w in demandOptionCol)
                 {
-                    bool isEnable = w.GetDynamicValue<bool>("IsSelect");
-                    if (isEnable)
+                    if (w.GetDynamicValue<bool>("IsSelect"))
                     {
                         string formId = w.GetDynamicValue<string>("FormId_Id");
                         string billTypeId = w.GetDynamicValue<string>("BillTypeId_Id");
@@ -463,8 +461,7 @@ WHERE T1.FISUSED='1' ";
                 DynamicObjectCollection demandOptionCol1 = planSchemeModel.GetDynamicValue<DynamicObjectCollection>("DemandOption");
                 foreach (var w in demandOptionCol1)
                 {
-                    bool isEnable = w.GetDynamicValue<bool>("IsSelect");
-                    if (isEnable)
+                    if (w.GetDynamicValue<bool>("IsSelect"))
                     {
                         string formId = w.GetDynamicValue<string>("FormId_Id");
                         string billTypeId = w.GetDynamicValue<string>("BillTypeId_Id");
@@ -481,8 +478,7 @@ WHERE T1.FISUSED='1' ";
                 DynamicObjectCollection supplyOptionCol = planSchemeModel.GetDynamicValue<DynamicObjectCollection>("SupplyOption");
                 foreach (var id in supplyOptionCol)
                 {
-                    bool isEnable = id.GetDynamicValue<bool>("IsSelect");
-                    if (isEnable)
+                    if (id.GetDynamicValue<bool>("IsSelect"))
                     {
                         string formId = id.GetDynamicValue<string>("FormId_Id");
                         string billTypeId = id.GetDynamicValue<string>("BillTypeId_Id");
