@@ -1181,8 +1181,7 @@ INNER JOIN " + StringUtils.GetSqlWithCardinality(filterIds.Count, "@filterIds", 
             }
 
             // 取清理的参数
-            bool isClear = mrpDataObject.GetDynamicValue<bool>("ClearRLException", false);
-            if (!isClear)
+            if (!mrpDataObject.GetDynamicValue<bool>("ClearRLException", false))
             {
                 return;
             }
