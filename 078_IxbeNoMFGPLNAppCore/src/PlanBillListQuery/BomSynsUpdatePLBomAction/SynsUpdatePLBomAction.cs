@@ -379,8 +379,7 @@ namespace IxbeNo.MFG.PLN.App.Core.PlanBillListQuery.BomSynsUpdatePLBomAction
             DynamicObject plbomEntry =
                 plbomEntryDatas.Where(w => w.GetDynamicValue<long>("BOMEntryID") == parameter.bomEntryId && w.GetDynamicValue<string>("PATHENTRYID") == parameter.expandResult.PathEntryId).ToList().FirstOrDefault();
             //当发生替代时，如果结构未发生变化只是分录行顺序发生变化，则更新
-            bool isValidateReplace = IsValidateReplace(plbomEntry, newClone);
-            if (!isValidateReplace)
+            if (!IsValidateReplace(plbomEntry, newClone))
             {
                 return;
             }
@@ -422,8 +421,7 @@ namespace IxbeNo.MFG.PLN.App.Core.PlanBillListQuery.BomSynsUpdatePLBomAction
 
             DynamicObject plbomEntry = plbomEntryDatas.Where(w => w.GetDynamicValue<long>("BOMEntryID") == parameter.bomEntryId &&  w.GetDynamicValue<string>("PATHENTRYID") == parameter.expandResult.PathEntryId).ToList().FirstOrDefault();
             //当发生替代时，如果结构未发生变化只是分录行顺序发生变化，则更新
-            bool isValidateReplace = IsValidateReplace(plbomEntry, newClone);
-            if (!isValidateReplace)
+            if (!IsValidateReplace(plbomEntry, newClone))
             {
                 return;
             }
@@ -526,8 +524,7 @@ namespace IxbeNo.MFG.PLN.App.Core.PlanBillListQuery.BomSynsUpdatePLBomAction
                 .ToList().FirstOrDefault();
             //当发生替代时，如果结构未发生变化只是分录行顺序发生变化，则更新
             //当发生替代时，如果父子项关键件不变，前台未选中锁替代料的情况，则不更新替代料
-            bool isValidateReplace = IsValidateReplace(plbomEntry, newClone);
-            if (!isValidateReplace)
+            if (!IsValidateReplace(plbomEntry, newClone))
             {
                 return;
             }
