@@ -156,8 +156,7 @@ namespace IxbeNo.MFG.PLN.App.Core.PlanOrder
                 this.SavePpbomItems(resultTargetItems, ppbomBillItems);
                 this.ReleaseOption.AddActionRecord();
                 this.AfterReleaseAction(resultTargetItems);
-                bool result = this.UpdateReleaseStatus();
-                if (result)
+                if (this.UpdateReleaseStatus())
                 {
                     tran.Complete();
                 }
@@ -646,8 +645,7 @@ namespace IxbeNo.MFG.PLN.App.Core.PlanOrder
             {
                 return;
             }
-            bool isDoSave = AppServiceContext.Utils.GetMfgCommonParamByMeta(this._context, "MFG_COMMONPARAMSET", "POReaBatchSize", "DoSaveAfterRelease", false);
-            if (!isDoSave)
+            if (!AppServiceContext.Utils.GetMfgCommonParamByMeta(this._context, "MFG_COMMONPARAMSET", "POReaBatchSize", "DoSaveAfterRelease", false))
             {
                 return;
             }
