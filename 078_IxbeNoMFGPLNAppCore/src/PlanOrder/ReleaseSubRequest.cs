@@ -1568,8 +1568,7 @@ namespace IxbeNo.MFG.PLN.App.Core.PlanOrder
                 return;
             foreach (var child in plannerCoby)
             {
-                bool isdefault = child.GetDynamicValue<bool>("ISDEFAULT", false);
-                if (isdefault)
+                if (child.GetDynamicValue<bool>("ISDEFAULT", false))
                 {
                     subBill.SetDynamicObjectItemValue("WorkGroupId_Id", child.GetDynamicValue<long>("OPERATORGROUPID_Id", 0));
                     break;
