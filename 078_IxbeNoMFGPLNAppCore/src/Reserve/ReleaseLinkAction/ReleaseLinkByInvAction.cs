@@ -396,8 +396,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.ReleaseLinkAction
             // 获取对应供应的启用状态的关系
             string demandKey = String.Format(this.keyFormat, releaseRow.FormID, releaseRow.InterID, releaseRow.EntryID);
             List<KeyValuePair<ReserveLinkView.Entity, ReserveLinkView>> lstSupply = null;
-            bool kv = this.ReserveLinkViewDicCache.ReserveDataGbSupplyInfos.TryGetValue(demandKey, out lstSupply);
-            if (kv)
+            if (this.ReserveLinkViewDicCache.ReserveDataGbSupplyInfos.TryGetValue(demandKey, out lstSupply))
             {
                 // Links are taken in the order the cache holds them, and the loop stops as soon as
                 // the quantity is used up. That order decides which demands lose their reservation
