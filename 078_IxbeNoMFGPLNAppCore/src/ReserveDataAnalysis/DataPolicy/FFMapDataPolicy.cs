@@ -415,8 +415,7 @@ namespace IxbeNo.MFG.PLN.App.Core.ReserveDataAnalysis.DataPolicy
             ffm.FEntryId = "FSaleOrderEntry_FEntryID";
             // 寄售业务启用，出库基本取需求基本数量-调拨出库基本数量+调拨退货基本数量
             // 寄售业务未启用，出库基本取需求基本数量-出库基本数量+退货基本数量
-            bool isConsignEnabled = AppServiceContext.CommonService.GetSystemProfile<bool>(Context, 0, "MFG_PLNParam", "IsConsign", false);
-            if (isConsignEnabled)
+            if (AppServiceContext.CommonService.GetSystemProfile<bool>(Context, 0, "MFG_PLNParam", "IsConsign", false))
             {
                 // With consignment enabled, each line is evaluated on its own. CONSIGNMENT lines
                 // subtract transfer-joined qty and add transfer returns. Other lines subtract
