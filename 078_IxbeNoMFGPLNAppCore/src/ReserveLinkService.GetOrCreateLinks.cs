@@ -405,8 +405,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             decimal dSortNo = Decimal.Zero;
             //1.1 创建固定报废量对应的供需关系
             //1.2 创建根据父项信息计算出来的供需关系
-            bool IsFixScrapAtPoOrHistory = MrpNetCalcUtil.HasDemandExtendAttribute(demandRowView, IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_MrpDemandExtendControl.IsFixScrapAtPoOrHistory);
-            if (IsFixScrapAtPoOrHistory)
+            if (MrpNetCalcUtil.HasDemandExtendAttribute(demandRowView, IxbeNo.Core.MFG.EnumConst.Enums.PLN_MrpModel.Enu_MrpDemandExtendControl.IsFixScrapAtPoOrHistory))
             {
                 dSortNo = CreateNewReserveLinkBySrc(ctx, serviceProvider, mrpDemandContext, parentBillReserveInfo, ref dSurplusQty);
             }
