@@ -258,8 +258,7 @@ namespace IxbeNo.MFG.PLN.App.Core
 			mrpDemandContext.MrpRelationLinkDataList.Clear();
 			// BOM-built demands always take links from their source, whatever isUseAllReserveLink
 			// says; other demands require that flag, otherwise an exception is thrown.
-			bool isBomCreateSrc = MrpNetCalcUtil.HasDemandExtendAttribute(demanddata, Enums.PLN_MrpModel.Enu_MrpDemandExtendControl.BomBuildSrc);
-			if (isBomCreateSrc)
+			if (MrpNetCalcUtil.HasDemandExtendAttribute(demanddata, Enums.PLN_MrpModel.Enu_MrpDemandExtendControl.BomBuildSrc))
 			{
 				GetOrCreateReserveLinkDataBySrc(ctx, mrpDemandContext, reserveDicOption, serviceProvider);
 			}
