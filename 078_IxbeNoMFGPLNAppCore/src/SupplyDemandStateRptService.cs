@@ -300,8 +300,7 @@ namespace IxbeNo.MFG.PLN.App.Core
                 result.Add(child);
 
                 count++;
-                bool isBreak = isCount ? count >= zoneSetting.Number : false;
-                if (isBreak)
+                if (isCount ? count >= zoneSetting.Number : false)
                 {
                     break;
                 }
