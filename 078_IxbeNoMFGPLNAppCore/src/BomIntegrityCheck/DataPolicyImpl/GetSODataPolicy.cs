@@ -54,8 +54,7 @@ INNER JOIN T_BD_MATERIAL TM ON TM.FMATERIALID=T1.FMATERIALID
 LEFT JOIN T_BD_MATERIAL TM1 ON TM1.FMASTERID=TM.FMASTERID AND TM1.FUSEORGID=T1.FSUPPLYORGID 
 ", cardinalityTableName);
 
-            var result = AppServiceContext.DBService.ExecuteDynamicObject(Context, sql, null, null, CommandType.Text, pkIds);
-            return result;
+            return AppServiceContext.DBService.ExecuteDynamicObject(Context, sql, null, null, CommandType.Text, pkIds);
             #endregion
         }
 
