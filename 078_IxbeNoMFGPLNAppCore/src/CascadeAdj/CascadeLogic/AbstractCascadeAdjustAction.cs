@@ -246,8 +246,7 @@ namespace IxbeNo.MFG.PLN.App.Core.CascadeAdj.CascadeLogic
             // Marks the push as part of a cascade adjustment so downstream plug-ins can tell it
             // apart from a manual push.
             bizOption.SetVariableValue("IsCascadeAdjust", true);
-            ConvertOperationResult operationResult = AppServiceContext.ConvertService.Push(_context, args, bizOption, true);
-            return operationResult;
+            return AppServiceContext.ConvertService.Push(_context, args, bizOption, true);
         }
 
         /// <summary>
