@@ -947,8 +947,7 @@ where t1.FSTABLENAME='T_PUR_ReqEntry'", IdSqlIn);
             {
                 result = false;
             }
-            Tuple<bool, Dictionary<string, List<int>>> errorResultsAll = new Tuple<bool, Dictionary<string, List<int>>>(result, errorResults);
-            return errorResultsAll;
+            return new Tuple<bool, Dictionary<string, List<int>>>(result, errorResults);
         }
         /// <summary>
         /// 级联调整验证供需关系和单据数量的匹配
