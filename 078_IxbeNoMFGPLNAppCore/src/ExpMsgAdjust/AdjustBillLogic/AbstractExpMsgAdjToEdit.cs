@@ -109,8 +109,7 @@ namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic
         /// <returns>需要设置的单据状态</returns>
         public virtual List<KeyValuePair<object, object>> EditBillData(List<DynamicObject> lstAjdRows, List<DynamicObject> lstBillData, List<DynamicObject> lstNeedSaveData)
         {
-            List<KeyValuePair<object, object>> lstbill = new List<KeyValuePair<object, object>>();
-            return lstbill;
+            return new List<KeyValuePair<object, object>>();
         }
         /// <summary>
         /// 设置需要的单据状态
