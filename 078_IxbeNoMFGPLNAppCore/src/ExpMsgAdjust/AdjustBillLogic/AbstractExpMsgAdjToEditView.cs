@@ -147,8 +147,7 @@ namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic
         /// <returns>需要管理的单据状态</returns>
         public virtual List<KeyValuePair<object, object>> EditBillData(List<DynamicObject> lstAjdRows, Dictionary<string, IDynamicFormView> lstBillEditView, List<DynamicObject> lstNeedSaveData)
         {
-            List<KeyValuePair<object, object>> lstbill = new List<KeyValuePair<object, object>>();
-            return lstbill;
+            return new List<KeyValuePair<object, object>>();
         }
         /// <summary>
         /// 设置单据状态
