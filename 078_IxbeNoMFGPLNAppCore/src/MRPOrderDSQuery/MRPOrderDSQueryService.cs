@@ -43,8 +43,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MRPOrderDSQuery
             List<SqlParam> ps = new List<SqlParam>();
             ps.Add(new SqlParam("@ComputeId", KDDbType.AnsiString, computeId));
             ps.Add(new SqlParam("@DemandFormId", KDDbType.AnsiString, demandFormId));
-            DynamicObjectCollection dyCol = AppServiceContext.DBService.ExecuteDynamicObject(ctx, strSql, null, null, CommandType.Text, ps.ToArray());
-            return dyCol;
+            return AppServiceContext.DBService.ExecuteDynamicObject(ctx, strSql, null, null, CommandType.Text, ps.ToArray());
         }
 
         /// <summary>
