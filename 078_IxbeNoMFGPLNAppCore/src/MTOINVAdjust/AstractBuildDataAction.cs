@@ -155,8 +155,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MTOINVAdjust
                 }
             }
             IDraftService service = AppServiceContext.GetService<IDraftService>();
-            IOperationResult draftresult = service.Draft(ctx, targetFormMeta.BusinessInfo, targetBillList.ToArray(), draftOption, "Draft");
-            return draftresult;
+            return service.Draft(ctx, targetFormMeta.BusinessInfo, targetBillList.ToArray(), draftOption, "Draft");
         }
 
         protected  IOperationResult SaveTargetBill(Context ctx, MTOINVOption miOption, List<DynamicObject> targetBills)
