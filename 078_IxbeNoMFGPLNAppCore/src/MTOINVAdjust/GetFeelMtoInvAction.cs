@@ -335,8 +335,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MTOINVAdjust
             sqlParas.Add(new SqlParam("@InvId1", KDDbType.udt_varchartable, tempIds));
             StringBuilder sbSql = new StringBuilder();
             sbSql.AppendFormat(" \r\nSELECT T0.FID AS FINVID, T0.FBASEQTY AS FBASEINVQTY, ISNULL(TRLI.FRLID, 0) AS FRLID, ISNULL(TRLI.FRLEID, 0) AS FRLEID, ISNULL(TRLI.FBASERLEQTY, 0.0) AS FBASERLEQTY \r\nFROM T_STK_INVENTORY T0 \r\n{0} \r\nLEFT JOIN ( \r\n    SELECT T1.FSUPPLYINTERID AS FINVID, T1.FID AS FRLID, T1.FENTRYID AS FRLEID, T1.FBASEQTY AS FBASERLEQTY \r\n    FROM T_PLN_RESERVELINKENTRY T1 \r\n    {1}\r\n    WHERE T1.FSUPPLYFORMID='STK_Inventory' AND T1.FBASEQTY>0 \r\n) TRLI ON TRLI.FINVID=T0.FID \r\n", joinFilter, joinFilter1).AppendLine();
-            DynamicObjectCollection excutedItems = AppServiceContext.DBService.ExecuteDynamicObject(ctx, sbSql.ToString(), null, null, CommandType.Text, sqlParas.ToArray());
-            return excutedItems;
+            return AppServiceContext.DBService.ExecuteDynamicObject(ctx, sbSql.ToString(), null, null, CommandType.Text, sqlParas.ToArray());
         }
 
         /// <summary>
