@@ -104,8 +104,7 @@ namespace IxbeNo.MFG.PLN.App.Core.PCPlatForm
             }
             // With no optional filters, every approved, uncancelled forecast with an open line is
             // returned, one row per line.
-            DynamicObjectCollection dynamicObjectCollection = AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sqlPublicList.ToString(), parameters.ToArray());
-            return dynamicObjectCollection;
+            return AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sqlPublicList.ToString(), parameters.ToArray());
         }
 
         /// <summary> 
@@ -211,8 +210,7 @@ namespace IxbeNo.MFG.PLN.App.Core.PCPlatForm
                 if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(queryOption.moBillTypeIds))
                     sqlPublicList.AppendFormat(" AND MO.FBILLTYPE IN ('{0}') ", (object)queryOption.moBillTypeIds.Replace("'", "''").Replace(",", "','"));
             }
-            DynamicObjectCollection dynamicObjectCollection = AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sqlPublicList.ToString(), parameters.ToArray());
-            return dynamicObjectCollection;
+            return AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sqlPublicList.ToString(), parameters.ToArray());
         }
 
         /// <summary>
