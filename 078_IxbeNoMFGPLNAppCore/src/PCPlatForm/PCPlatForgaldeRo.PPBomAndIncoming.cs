@@ -80,8 +80,7 @@ namespace IxbeNo.MFG.PLN.App.Core.PCPlatForm
             // Only lines of material types '1' and '3' are loaded. Any other type is left out of
             // both planning grids.
             sb.AppendLine(" WHERE PPE.FMATERIALTYPE IN('1','3') ");
-            DynamicObjectCollection objs = AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sb.ToString(), sqlParams.ToArray());
-            return objs;
+            return AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sb.ToString(), sqlParams.ToArray());
         }
         /// <summary>
         /// 查询指定委外订单关联的生产BOM数据
@@ -136,8 +135,7 @@ namespace IxbeNo.MFG.PLN.App.Core.PCPlatForm
             sb.AppendLine(" LEFT JOIN T_PRD_PMMatchDetailLog_A PMMA ON PMM.FENTRYID=PMMA.FENTRYID ");
             sb.AppendLine(" LEFT JOIN T_PRD_PMMatchLog PMMH ON PMM.FID = PMMH.FID ");
             sb.AppendLine(" WHERE PPE.FMATERIALTYPE IN('1','3') ");
-            DynamicObjectCollection objs = AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sb.ToString(), sqlParams.ToArray());
-            return objs;
+            return AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sb.ToString(), sqlParams.ToArray());
         }
         #endregion
 
@@ -179,8 +177,7 @@ namespace IxbeNo.MFG.PLN.App.Core.PCPlatForm
                 sb.AppendFormat(" INNER JOIN {0} TT ON PPE.FENTRYID=TT.FID ", StringUtils.GetSqlWithCardinality(queryIMCOMOption.prdPPBOMEntryIds.Distinct().Count(), "@PPBOMENTRYIDS", 1, true));
                 sqlParams.Add(new SqlParam("@PPBOMENTRYIDS", KDDbType.udt_inttable, queryIMCOMOption.prdPPBOMEntryIds.Distinct().ToArray()));
             }
-            DynamicObjectCollection objs = AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sb.ToString(), sqlParams.ToArray());
-            return objs;
+            return AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sb.ToString(), sqlParams.ToArray());
         }
         /// <summary>
         /// 查询指定委外订单标准替代数据
@@ -211,8 +208,7 @@ namespace IxbeNo.MFG.PLN.App.Core.PCPlatForm
                 sb.AppendFormat(" INNER JOIN {0} TT ON PPE.FENTRYID=TT.FID ", StringUtils.GetSqlWithCardinality(queryIMCOMOption.subPPBOMEntryIds.Distinct().Count(), "@PPBOMENTRYIDS", 1, true));
                 sqlParams.Add(new SqlParam("@PPBOMENTRYIDS", KDDbType.udt_inttable, queryIMCOMOption.subPPBOMEntryIds.Distinct().ToArray()));
             }
-            DynamicObjectCollection objs = AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sb.ToString(), sqlParams.ToArray());
-            return objs;
+            return AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sb.ToString(), sqlParams.ToArray());
         }
         #endregion
     }
