@@ -98,8 +98,7 @@ namespace IxbeNo.MFG.PLN.App.Core.PriorityCalc
             if (!optCols.IsEmpty())
             {
                 // ToDictionary throws if two loaded rows share the same Id.
-                Dictionary<long, DynamicObject> dict = optCols.ToDictionary(d => d.GetDynamicValue<long>("Id", 0));
-                return dict;
+                return optCols.ToDictionary(d => d.GetDynamicValue<long>("Id", 0));
             }
             // Returns an empty dictionary rather than null when no setting is valid on that date.
             return new Dictionary<long, DynamicObject>();
