@@ -320,8 +320,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve
         {
             // Ids can repeat across the union branches, so they are made distinct before Load.
             List<object> lstReserveLinkIds = GetReserveLinkIds(demandBillInfo);
-            DynamicObject[] dynamicObjects = AppServiceContext.ViewService.Load(this.Context, lstReserveLinkIds.Distinct().ToArray(), linkBusinessInfo.GetDynamicObjectType());
-            return dynamicObjects;
+            return AppServiceContext.ViewService.Load(this.Context, lstReserveLinkIds.Distinct().ToArray(), linkBusinessInfo.GetDynamicObjectType());
 
         }
 
