@@ -808,8 +808,7 @@ namespace IxbeNo.MFG.PLN.App.Core
         public IEnumerable<DynamicObject> GetLinkConvertLog(Context ctx, IEnumerable<OriBillInfo> billInfo, int queryType = 0)
         {
             ReserveDataService service = new ReserveDataService(ctx);
-            IEnumerable<DynamicObject> linkresults = service.GetLinkConvertLogByBillInfo(billInfo, queryType);
-            return linkresults;
+            return service.GetLinkConvertLogByBillInfo(billInfo, queryType);
         }
 
         /// <summary>
