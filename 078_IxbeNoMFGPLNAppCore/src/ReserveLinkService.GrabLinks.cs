@@ -183,8 +183,7 @@ namespace IxbeNo.MFG.PLN.App.Core
             // A new engine is created on every call. The method is virtual so the engine call can
             // be replaced.
             var reserveEngine = new ReserveEngine(ctx);
-            ReserveOperationResult result = reserveEngine.OnGrabpReserveLink(grabpArgs, option);
-            return result;
+            return reserveEngine.OnGrabpReserveLink(grabpArgs, option);
         }
 
         /// <summary>
