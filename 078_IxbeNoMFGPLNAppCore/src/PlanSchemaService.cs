@@ -258,34 +258,34 @@ namespace IxbeNo.MFG.PLN.App.Core
                 #endregion
 
                 #region 间接需求类型源单类型信息
-                Entity entryEntity2 = schemaMetadata.BusinessInfo.GetEntity("FDemandEntity");
-                DynamicObjectCollection entryDataEntities2 = model.GetEntityDataObject(entryEntity2);
-                entryDataEntities2.Clear();
-                IEnumerable<DynamicObject> dynBillTypeObjs2 = GetDemandSourceBillTypeInfo(ctx);
-                PlanSchemaDataView.DemandOption dynEntryData2;
-                foreach (var item in dynBillTypeObjs2)
+                Entity entryEntityDemand = schemaMetadata.BusinessInfo.GetEntity("FDemandEntity");
+                DynamicObjectCollection entryDataEntitiesDemand = model.GetEntityDataObject(entryEntityDemand);
+                entryDataEntitiesDemand.Clear();
+                IEnumerable<DynamicObject> dynBillTypeObjsDemand = GetDemandSourceBillTypeInfo(ctx);
+                PlanSchemaDataView.DemandOption dynEntryDataDemand;
+                foreach (var item in dynBillTypeObjsDemand)
                 {
-                    dynEntryData2 = (PlanSchemaDataView.DemandOption)item;
+                    dynEntryDataDemand = (PlanSchemaDataView.DemandOption)item;
                     // Every indirect demand source is selected by default.
-                    dynEntryData2.IsSelect = true;
-                    entryDataEntities2.Add(item);
+                    dynEntryDataDemand.IsSelect = true;
+                    entryDataEntitiesDemand.Add(item);
                 }
                 #endregion
 
                 #region 供应类型源单类型信息
-                Entity entryEntity3 = schemaMetadata.BusinessInfo.GetEntity("FSupplyEntity");
-                DynamicObjectCollection entryDataEntities3 = model.GetEntityDataObject(entryEntity3);
-                entryDataEntities3.Clear();
-                IEnumerable<DynamicObject> dynBillTypeObjs3 = GetSupplySourceBillTypeInfo(ctx);
-                PlanSchemaDataView.SupplyOption dynEntryData3;
-                foreach (var item in dynBillTypeObjs3)
+                Entity entryEntitySupply = schemaMetadata.BusinessInfo.GetEntity("FSupplyEntity");
+                DynamicObjectCollection entryDataEntitiesSupply = model.GetEntityDataObject(entryEntitySupply);
+                entryDataEntitiesSupply.Clear();
+                IEnumerable<DynamicObject> dynBillTypeObjsSupply = GetSupplySourceBillTypeInfo(ctx);
+                PlanSchemaDataView.SupplyOption dynEntryDataSupply;
+                foreach (var item in dynBillTypeObjsSupply)
                 {
-                    dynEntryData3 = (PlanSchemaDataView.SupplyOption)item;
-                    dynEntryData3.IsSelect = true;
+                    dynEntryDataSupply = (PlanSchemaDataView.SupplyOption)item;
+                    dynEntryDataSupply.IsSelect = true;
                     // Plan orders are in the unapproved list, so for the workbench default,
                     // unapproved plan-order supply is also counted.
-                    dynEntryData3.CsdNoApprove = IsForPlanWorkBench ? LstCsdNoApproveForm.Contains(dynEntryData3.FormId_Id) : false;
-                    entryDataEntities3.Add(item);
+                    dynEntryDataSupply.CsdNoApprove = IsForPlanWorkBench ? LstCsdNoApproveForm.Contains(dynEntryDataSupply.FormId_Id) : false;
+                    entryDataEntitiesSupply.Add(item);
                 }
                 #endregion
 
@@ -295,14 +295,14 @@ namespace IxbeNo.MFG.PLN.App.Core
                     return;
 
                 #region 计划区域信息
-                Entity entryEntity4 = schemaMetadata.BusinessInfo.GetEntity("FPlanAreaEntity");
-                DynamicObjectCollection entryDataEntities4 = model.GetEntityDataObject(entryEntity4);
-                entryDataEntities4.Clear();
+                Entity entryEntityPlanArea = schemaMetadata.BusinessInfo.GetEntity("FPlanAreaEntity");
+                DynamicObjectCollection entryDataEntitiesPlanArea = model.GetEntityDataObject(entryEntityPlanArea);
+                entryDataEntitiesPlanArea.Clear();
                 foreach (var item in lstDSOrgItems)
                 {
                     // Area rows are added as they are given, so they must belong to this form's
                     // FPlanAreaEntity type.
-                    entryDataEntities4.Add(item);
+                    entryDataEntitiesPlanArea.Add(item);
                 }
                 #endregion
 
@@ -313,13 +313,13 @@ namespace IxbeNo.MFG.PLN.App.Core
                 // unchanged.
                 ListOrgId.AddRange(lstDSOrgItems.Select(o => ((PlanSchemaDataView.PlanAreaOption)o).SupplyOrgId_Id));
 
-                Entity entryEntity5 = schemaMetadata.BusinessInfo.GetEntity("FStockEntity");
-                DynamicObjectCollection entryDataEntities5 = model.GetEntityDataObject(entryEntity5);
-                entryDataEntities5.Clear();
+                Entity entryEntityStock = schemaMetadata.BusinessInfo.GetEntity("FStockEntity");
+                DynamicObjectCollection entryDataEntitiesStock = model.GetEntityDataObject(entryEntityStock);
+                entryDataEntitiesStock.Clear();
                 IEnumerable<DynamicObject> mrpStockObjs = GetMrpStockInfo(ctx, ListOrgId);
                 foreach (var item in mrpStockObjs)
                 {
-                    entryDataEntities5.Add(item);
+                    entryDataEntitiesStock.Add(item);
                 }
                 #endregion
 
