@@ -195,7 +195,7 @@ namespace IxbeNo.SCM.App.Credit.Core.AppBusinessService
 							IEnumerable<DynamicObject> source = from p in list
 							where Convert.ToInt64(p["FENTRYID"]) == currentEntryId
 							select p;
-							bool flag = false;
+							bool withinCheckPeriod = false;
 							foreach (DynamicObject dynamicObject in source)
 							{
 								DateTime t = Convert.ToDateTime(dynamicObject["FSUBEFFECTIVEDATE"]);
@@ -206,11 +206,11 @@ namespace IxbeNo.SCM.App.Credit.Core.AppBusinessService
 								// stamped later on 31 March than the effective time fails.
 								if (t.CompareTo(bill.Date) <= 0 && t.AddDays((double)period).CompareTo(bill.Date) >= 0)
 								{
-									flag = true;
+									withinCheckPeriod = true;
 									break;
 								}
 							}
-							if (!flag)
+							if (!withinCheckPeriod)
 							{
 								string objectName = this.GetObjectName(ctx, archiveEntryId);
 								string quotedObjectName = string.Format("【{0}】", objectName);
@@ -258,18 +258,18 @@ namespace IxbeNo.SCM.App.Credit.Core.AppBusinessService
 						DynamicObjectCollection dynamicObjectCollection = DBUtils.ExecuteDynamicObject(ctx, text, null, null, CommandType.Text, new SqlParam[0]);
 						if (ObjectUtils.IsNullOrEmpty(dynamicObjectCollection) || dynamicObjectCollection.Count <= 0)
 						{
-							bool flag = false;
+							bool checkPeriodCovers = false;
 							foreach (var current in source)
 							{
 								DateTime t = Convert.ToDateTime(current.FEffectiveDate);
 								int num = Convert.ToInt32(current.FCheckPeriod);
 								if (t.CompareTo(bill.Date) <= 0 && t.AddDays((double)num).CompareTo(bill.Date) >= 0)
 								{
-									flag = true;
+									checkPeriodCovers = true;
 									break;
 								}
 							}
-							if (!flag)
+							if (!checkPeriodCovers)
 							{
 								string objectName = this.GetObjectName(ctx, archiveEntryId);
 								string bracketedObjectName = string.Format("【{0}】", objectName);
@@ -288,8 +288,7 @@ namespace IxbeNo.SCM.App.Credit.Core.AppBusinessService
 		private string GetObjectName(Context ctx, long archiveEntryId)
 		{
 			string sql = string.Format("SELECT T2.FNAME  \r\n FROM T_CRE_CUSTARCHIVESENTRY T1\r\n LEFT JOIN V_CRE_ITEMCLASSDOC_L T2 ON T1.FOBJECTID = T2.FITEMID AND T2.FLOCALEID = {0}\r\n WHERE T1.FENTRYID = {1}", ctx.UserLocale.LCID, archiveEntryId);
-			string result = DBUtils.ExecuteScalar<string>(ctx, sql, "", null);
-			return result;
+			return DBUtils.ExecuteScalar<string>(ctx, sql, "", null);
 		}
 
 		private void OptimUpdateCreditOccupyAmount(Context ctx, UpdateCreditArgs args)
@@ -350,8 +349,7 @@ namespace IxbeNo.SCM.App.Credit.Core.AppBusinessService
 		/// <param name="lstAllBillCreditInfo">信用更新集合</param>
 		private void CheckUnAuditHaveArchives(List<BillCreditInfo> lstAllBillCreditInfo)
 		{
-			bool flag = this.IsUnAuditNotHaveArchivesData(lstAllBillCreditInfo);
-			if (flag)
+			if (this.IsUnAuditNotHaveArchivesData(lstAllBillCreditInfo))
 			{
 				// Raises an interaction the user can confirm. Processing continues only when the
 				// caller resumes under this sponsor.
