@@ -154,8 +154,7 @@ namespace IxbeNo.SCM.App.BackService
             // Unlike the other queries, this one reads only from the local repository and makes no
             // remote call.
             BackAppTaskRepository taskRepository = new BackAppTaskRepository(ctx);
-            ComputeTask[] taskArray = taskRepository.Read(taskIds);
-            return taskArray;
+            return taskRepository.Read(taskIds);
         }
         /// <summary>
         /// 获取任务列表
