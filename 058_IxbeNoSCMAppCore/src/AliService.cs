@@ -674,8 +674,7 @@ namespace IxbeNo.SCM.App.Core
             List<SqlParam> parameters = new List<SqlParam>();
             parameters.Add(new SqlParam("@orgId", KDDbType.Int64, cloudOrgId));
             // The result is an empty string when the organisation has no marketplace mapping.
-            string platformOrgId = DBUtils.ExecuteScalar<string>(ctx, strSql, string.Empty, parameters.ToArray());
-            return platformOrgId;
+            return DBUtils.ExecuteScalar<string>(ctx, strSql, string.Empty, parameters.ToArray());
         }
 
         public Dictionary<long, string> GetOrgNames(Context ctx, List<long> ids)
