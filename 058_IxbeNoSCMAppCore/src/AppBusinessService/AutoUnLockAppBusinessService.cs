@@ -223,8 +223,7 @@ namespace IxbeNo.SCM.App.Core.AppBusinessService
                 @"SELECT FENTRYID,FREALQTY,FBASEUNITQTY,FAUXUNITQTY 
                                             FROM T_SAL_OUTSTOCKENTRY
                                             WHERE FENTRYID IN ({0})", entryIds_Str);
-            var dyColl = DBUtils.ExecuteDynamicObject(Context, sqlStr);
-            return dyColl;
+            return DBUtils.ExecuteDynamicObject(Context, sqlStr);
 
         }
 
