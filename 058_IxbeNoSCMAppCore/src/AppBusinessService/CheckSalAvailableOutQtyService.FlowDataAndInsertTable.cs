@@ -687,8 +687,7 @@ SELECT INS.FSID,
             // The ids are de-duplicated both for the cardinality hint and for the table-valued
             // parameter, so the two stay consistent.
             paramList.Add(new SqlParam("@FromSOEIDs", KDDbType.udt_inttable, lstFromSOEIds.Distinct().ToArray()));
-            DynamicObjectCollection collData = DBUtils.ExecuteDynamicObject(ctx, sbSql.ToString(), null, null, CommandType.Text, paramList.ToArray());
-            return collData;
+            return DBUtils.ExecuteDynamicObject(ctx, sbSql.ToString(), null, null, CommandType.Text, paramList.ToArray());
         }
 
 
