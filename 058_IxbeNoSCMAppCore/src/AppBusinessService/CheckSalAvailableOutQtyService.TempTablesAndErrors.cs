@@ -120,8 +120,7 @@ WHEN MATCHED THEN
 
             // This is a session temporary table created under uContex, so it is separate for each
             // user session.
-            string tmpTable = DBUtils.CreateSessionTemplateTable(uContex, "TM_SAL_AVBMATCHEDATA", strDDL);
-            return tmpTable;
+            return DBUtils.CreateSessionTemplateTable(uContex, "TM_SAL_AVBMATCHEDATA", strDDL);
 
         }
 
@@ -159,8 +158,7 @@ WHEN MATCHED THEN
                                     FID NVARCHAR(60) DEFAULT ''
                                 )";
 
-            string tmpTable = DBUtils.CreateSessionTemplateTable(uContex, "TM_SAL_AVBSUMDELIVERY", strDDL);
-            return tmpTable;
+            return DBUtils.CreateSessionTemplateTable(uContex, "TM_SAL_AVBSUMDELIVERY", strDDL);
 
         }
 
@@ -194,8 +192,7 @@ WHEN MATCHED THEN
                                     FID NVARCHAR(60) DEFAULT ''
                                 )";
 
-            string tmpTable = DBUtils.CreateSessionTemplateTable(uContex, "TM_SAL_AVBSUMOUTSTOCK", strDDL);
-            return tmpTable;
+            return DBUtils.CreateSessionTemplateTable(uContex, "TM_SAL_AVBSUMOUTSTOCK", strDDL);
 
         }
 
@@ -232,8 +229,7 @@ WHEN MATCHED THEN
                                     FDOCUMENTSTATUS CHAR(1) DEFAULT '0'
                                 )";
 
-            string tmpTable = DBUtils.CreateSessionTemplateTable(uContex, "TM_SAL_AVBSUMSALEORDER", strDDL);
-            return tmpTable;
+            return DBUtils.CreateSessionTemplateTable(uContex, "TM_SAL_AVBSUMSALEORDER", strDDL);
 
         }
 
@@ -283,8 +279,7 @@ WHEN MATCHED THEN
                                     FLOCKQTY DECIMAL(23,10) DEFAULT 0
                                 )";
 
-            string tmpTable = DBUtils.CreateSessionTemplateTable(uContex, "TM_SAL_AVBQTYFORSUMMARY", strDDL);
-            return tmpTable;
+            return DBUtils.CreateSessionTemplateTable(uContex, "TM_SAL_AVBQTYFORSUMMARY", strDDL);
         }
 
         /// <summary>
