@@ -674,9 +674,8 @@ namespace IxbeNo.SCM.App.Core.AppBusinessService
             //批量获取批号主档
             this.RefreshLotByNumber();
 
-            OperateResult result = this.UpdateLotMaster();
 
-            return result;
+            return this.UpdateLotMaster();
         }
 
         /// <summary>
