@@ -1298,8 +1298,7 @@ namespace IxbeNo.SCM.App.Core.AppBusinessService
                 return 0;
             }
             // The org field must be a BaseDataField. Any other field type makes this cast throw.
-            Int64 stockOrgId = Convert.ToInt64(((BaseDataField)field).RefIDDynamicProperty.GetValue(billData));
-            return stockOrgId;
+            return Convert.ToInt64(((BaseDataField)field).RefIDDynamicProperty.GetValue(billData));
         }
 
         /// <summary>
@@ -1464,8 +1463,7 @@ namespace IxbeNo.SCM.App.Core.AppBusinessService
             {
                 return 0;
             }
-            Int64 stockOrgId = Convert.ToInt64(((BaseDataField)field).RefIDDynamicProperty.GetValue(billData));
-            return stockOrgId;
+            return Convert.ToInt64(((BaseDataField)field).RefIDDynamicProperty.GetValue(billData));
         }
         /// <summary>
         /// 是否正在进行库存校对
