@@ -36,8 +36,7 @@ namespace IxbeNo.SCM.App.Core
             string sSql = String.Format(@"SELECT AGG.FID,AGG_L.FNAME FROM T_PUR_ASSGRADEGROUPS AGG
                                         LEFT JOIN T_PUR_ASSGRADEGROUPS_L AGG_L ON AGG.FID = AGG_L.FID
                                         WHERE AGG_L.FLOCALEID = {0}", ctx.UserLocale.LCID);
-            DynamicObjectCollection objs = DBUtils.ExecuteDynamicObject(ctx, sSql);
-            return objs;
+            return DBUtils.ExecuteDynamicObject(ctx, sSql);
         }
 
         /// <summary>
@@ -115,8 +114,7 @@ namespace IxbeNo.SCM.App.Core
                                      LEFT JOIN T_PUR_ASSESSMENT_L TAL ON TAL.FID = TA.FID
                                      WHERE TA.FASSESSMENTGROUPS = {0} AND TAL.FLOCALEID = {1}",iAssessmentGrounpId,ctx.UserLocale.LCID);
             }
-            DynamicObjectCollection objs = DBUtils.ExecuteDynamicObject(ctx, sSql);
-            return objs;
+            return DBUtils.ExecuteDynamicObject(ctx, sSql);
         }
 
         /// <summary>
