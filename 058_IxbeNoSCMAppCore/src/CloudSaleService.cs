@@ -314,8 +314,7 @@ namespace IxbeNo.SCM.App.Core
 
             // Returns add back their cost because it was already deducted through outbound cost;
             // the result may be negative.
-            decimal ret = amount1 - amount2 + amount3;
-            return ret;
+            return amount1 - amount2 + amount3;
         }
 
 
