@@ -407,8 +407,7 @@ namespace IxbeNo.SCM.App.Core
         {
             ConvertRuleElement rule = GetDefaultConvertRule(ctx, autoPushDrawArgs.SourceBill, autoPushDrawArgs.TargetBill, autoPushDrawArgs.RuleKey);
 
-            DrawArgs drawArgs = new DrawArgs(rule, autoPushDrawArgs.DyTargetDataObject, autoPushDrawArgs.SelectRows);
-            return drawArgs;
+            return new DrawArgs(rule, autoPushDrawArgs.DyTargetDataObject, autoPushDrawArgs.SelectRows);
         }
 
         /// <summary>
