@@ -367,9 +367,8 @@ WHERE T2.FUSERID =  {0} ", userId.ToString());
             strSql.AppendLine("left join T_ORG_ORGANIZATIONS t21 on t2.FSUBORGID=t21.FORGID");
             strSql.AppendLine(string.Format("left join T_ORG_ORGANIZATIONS_L t22 on t22.FORGID=t21.FORGID And t22.FLOCALEID={0}", ctx.UserLocale.LCID));
             strSql.AppendLine("where a.FISCORPORATE='1' and a.FFORBIDSTATUS=\'A\' and a.FDOCUMENTSTATUS=\'C\' ");
-            var resultObj = DBUtils.ExecuteDynamicObject(ctx, strSql.ToString(), null, null, System.Data.CommandType.Text, new SqlParam[0]);
 
-            return resultObj;
+            return DBUtils.ExecuteDynamicObject(ctx, strSql.ToString(), null, null, System.Data.CommandType.Text, new SqlParam[0]);
         }
 
 
