@@ -289,9 +289,8 @@ VALUES(IT2.FINVENTORYID)"
         {
 
             string sql = "SELECT FAPPID,FAPPNAME,FAPPSECRET FROM T_SEC_SIMPLEPASSPORT";
-            var dynamicObjects = DBUtils.ExecuteDynamicObject(ctx, sql);
 
-            return dynamicObjects;
+            return DBUtils.ExecuteDynamicObject(ctx, sql);
         }
 
         /// <summary>
@@ -355,9 +354,8 @@ VALUES(IT2.FINVENTORYID)"
             var culture = new System.Globalization.CultureInfo(2052); // 2052 中文 (中国)
             binder.Culture = culture;
 
-            string jsonStr = serializer.SerializeToString(dataObj, baseDynamicObject);
 
-            return jsonStr;
+            return serializer.SerializeToString(dataObj, baseDynamicObject);
         }
 
 
@@ -379,9 +377,8 @@ VALUES(IT2.FINVENTORYID)"
             binder.Culture = culture;
             // When entity is given, values are read into that object; otherwise a new package is
             // built.
-            DynamicObject result = (DynamicObject)serializer.DeserializeFromString(jsonString, entity);
 
-            return result;
+            return (DynamicObject)serializer.DeserializeFromString(jsonString, entity);
 
         }
         /// <summary>
