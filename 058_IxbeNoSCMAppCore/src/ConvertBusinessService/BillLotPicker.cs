@@ -931,8 +931,7 @@ namespace IxbeNo.SCM.App.Core.ConvertBusinessService
             {
                 sqlText = _plugIn.RegexGetInvDataSql(sqlText, sqlParams);
             }
-            DataTable inventoryData = DBUtils.ExecuteDataSet(Ctx, sqlText, sqlParams).Tables[0];
-            return inventoryData;
+            return DBUtils.ExecuteDataSet(Ctx, sqlText, sqlParams).Tables[0];
         }
 
         /// <summary>
