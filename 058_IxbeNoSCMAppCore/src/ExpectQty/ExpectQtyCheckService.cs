@@ -618,8 +618,7 @@ INNER JOIN T_BD_MATERIALSTOCK TMS ON TE.FMASTERID = TMS.FMATERIALID
 LEFT JOIN T_BD_UNIT TUS ON TE.FSTOCKUNITID = TUS.FUNITID
 WHERE TE.FAVBBASEQTY< 0
 ";
-                var result = DBUtils.ExecuteDynamicObject(this.Context, sql);
-                return result;
+                return DBUtils.ExecuteDynamicObject(this.Context, sql);
             }
 
 
