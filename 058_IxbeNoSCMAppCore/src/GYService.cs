@@ -179,9 +179,8 @@ SELECT NEWID(),FID,FEXCLUDETYPE,FNUMBER,FDATETIME,FUSERID FROM T_SCM_GYEXCLUDESE
                 sql = @"SELECT FEXCLUDETYPE,FNUMBER FROM T_SCM_GYEXCLUDESET WHERE FEXCLUDETYPE = @type";
                 parameters.Add(new SqlParam("@type", KDDbType.String, type));
             }
-            DynamicObjectCollection dyos = DBUtils.ExecuteDynamicObject(ctx, sql, null, null, CommandType.Text, parameters.ToArray());
 
-            return dyos;
+            return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, CommandType.Text, parameters.ToArray());
         }
     }
 }
