@@ -783,9 +783,8 @@ UPDATE SET T1.FBASEAWAITQTY = T2.FSUMBASEUNITQTY ";
                                 )";
 
 
-            var result = DBUtils.CreateSessionTemplateTable(ctx, "TM_SAL_AVBSUMDELIVERY", fieldStr);
 
-            return result;
+            return DBUtils.CreateSessionTemplateTable(ctx, "TM_SAL_AVBSUMDELIVERY", fieldStr);
         }
 
         /// <summary>
@@ -820,9 +819,8 @@ UPDATE SET T1.FBASEAWAITQTY = T2.FSUMBASEUNITQTY ";
                                     FDOCUMENTSTATUS CHAR(1) DEFAULT '0'
                                 )";
 
-            var result = DBUtils.CreateSessionTemplateTable(ctx, "TM_SAL_AVBSUMSALEORDER", fieldStr);
 
-            return result;
+            return DBUtils.CreateSessionTemplateTable(ctx, "TM_SAL_AVBSUMSALEORDER", fieldStr);
         }
 
         /// <summary>
@@ -850,9 +848,8 @@ UPDATE SET T1.FBASEAWAITQTY = T2.FSUMBASEUNITQTY ";
                                     FSUMBASEINVQTY DECIMAL(23,10) DEFAULT 0,
                                     FBASELOCKQTY DECIMAL(23,10) DEFAULT 0
                                 )";
-            var result = DBUtils.CreateSessionTemplateTable(ctx, "TM_SAL_AVBSUMINVENTORY", fieldStr);
 
-            return result;
+            return DBUtils.CreateSessionTemplateTable(ctx, "TM_SAL_AVBSUMINVENTORY", fieldStr);
         }
 
         /// <summary>
@@ -883,9 +880,8 @@ UPDATE SET T1.FBASEAWAITQTY = T2.FSUMBASEUNITQTY ";
                                     FSUMBASEUNITQTY DECIMAL(23,10) DEFAULT 0,
                                     FBASELOCKQTY DECIMAL(23,10) DEFAULT 0
                                 )";
-            var result = DBUtils.CreateSessionTemplateTable(ctx, "TM_SAL_AVBMATCHEDATA", fieldStr);
 
-            return result;
+            return DBUtils.CreateSessionTemplateTable(ctx, "TM_SAL_AVBMATCHEDATA", fieldStr);
         }
 
         /// <summary>
@@ -915,9 +911,8 @@ UPDATE SET T1.FBASEAWAITQTY = T2.FSUMBASEUNITQTY ";
                                     FSUMBASEINVQTY DECIMAL(23,10) DEFAULT 0,
                                     FBASELOCKQTY DECIMAL(23,10) DEFAULT 0
                                 )";
-            var result = DBUtils.CreateSessionTemplateTable(ctx, "TM_SAL_AVBMATCHEINVDATA", fieldStr);
 
-            return result;
+            return DBUtils.CreateSessionTemplateTable(ctx, "TM_SAL_AVBMATCHEINVDATA", fieldStr);
         }
         /// <summary>
         /// 创建待汇总的单据数量表
@@ -963,8 +958,7 @@ UPDATE SET T1.FBASEAWAITQTY = T2.FSUMBASEUNITQTY ";
                                 )";
 
 
-            var result = DBUtils.CreateSessionTemplateTable(ctx, "TM_SAL_AVBQTYFORSUMMARY", fieldStr);
-            return result;
+            return DBUtils.CreateSessionTemplateTable(ctx, "TM_SAL_AVBQTYFORSUMMARY", fieldStr);
         }
     }
 }
