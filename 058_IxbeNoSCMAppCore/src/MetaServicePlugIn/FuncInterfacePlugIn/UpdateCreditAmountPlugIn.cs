@@ -680,8 +680,7 @@ values
             // Keeps only the operations that OperationCanWithUpdateStock accepts, and the names
             // are looked up only among these. An operation filtered out here gets an empty display
             // name in the error message.
-            List<FormOperation> formOperations = new List<FormOperation>(form.FormOperations.Where(p => OperationCanWithUpdateStock(p)));
-            return formOperations;
+            return new List<FormOperation>(form.FormOperations.Where(p => OperationCanWithUpdateStock(p)));
         }
 
         public bool OperationCanWithUpdateStock(FormOperation p)
