@@ -98,11 +98,10 @@ LEFT JOIN T_BD_UNIT T8 ON T8.FUNITID=b.FUNITID
  where  ddd.FCLOSESTATUS = 'A'  and ddd.FDOCUMENTSTATUS='C'  {2}   ORDER BY FLateTime DESC",
           ctx.DatabaseType == DatabaseType.MS_SQL_Server ? "(datediff( day, b.FPLANDELIVERYDATE," + str_dyh + "))" : "((round(" + str_dyh + " -  b.FPLANDELIVERYDATE ,0))-1)", ctx.UserLocale.LCID.ToString(), where);
 
-            DynamicObjectCollection OrderDeliveryArr = DBUtils.ExecuteDynamicObject(ctx, strSql);
 
 
 
-            return OrderDeliveryArr;
+            return DBUtils.ExecuteDynamicObject(ctx, strSql);
             #endregion
         }
 
@@ -165,9 +164,8 @@ SSS.FSID as FID, S.FDATE ,null as FNoteDATE,null as FNoteBILLNO,	0 as FNBASEUNIT
 
          
 
-            DynamicObjectCollection OrderDeliveryArr = DBUtils.ExecuteDynamicObject(ctx, strSql);
 
-            return OrderDeliveryArr;
+            return DBUtils.ExecuteDynamicObject(ctx, strSql);
             #endregion
 
         }
