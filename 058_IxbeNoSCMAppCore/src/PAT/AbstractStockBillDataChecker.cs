@@ -913,8 +913,7 @@ FSTOCKORGID INT NULL
         {
             // On Oracle, the text in one fixed pattern is wrapped in to_date with the matching mask.
             // Other databases receive the same text as a quoted literal.
-            string res = m_Context.DatabaseType == DatabaseType.Oracle ? string.Format(@"to_date('{0}','yyyy-mm-dd hh24:mi:ss')", dt.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture)) : string.Format("'{0}'", dt.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
-            return res;
+            return m_Context.DatabaseType == DatabaseType.Oracle ? string.Format(@"to_date('{0}','yyyy-mm-dd hh24:mi:ss')", dt.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture)) : string.Format("'{0}'", dt.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
         }
         #endregion
     }
