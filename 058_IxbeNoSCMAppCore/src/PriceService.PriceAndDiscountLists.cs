@@ -262,8 +262,7 @@ namespace IxbeNo.SCM.App.Core
 
             // 5.execute
             IViewService queryservice = ServiceHelper.GetService<IViewService>();
-            var res = queryservice.Load(ctx, "BD_PurDiscount", selectorItemInfos, filter).FirstOrDefault();
-            return res;
+            return queryservice.Load(ctx, "BD_PurDiscount", selectorItemInfos, filter).FirstOrDefault();
         }
 
         /// <summary>
@@ -309,8 +308,7 @@ namespace IxbeNo.SCM.App.Core
 
             // 5.execute
             IViewService queryservice = ServiceHelper.GetService<IViewService>();
-            var res = queryservice.Load(ctx, "BD_SAL_DiscountList", selectorItemInfos, filter).FirstOrDefault();
-            return res;
+            return queryservice.Load(ctx, "BD_SAL_DiscountList", selectorItemInfos, filter).FirstOrDefault();
         }
 
         /// <summary>
@@ -361,8 +359,7 @@ namespace IxbeNo.SCM.App.Core
             IViewService queryservice = ServiceHelper.GetService<IViewService>();
             // Several ids can match, but only the first loaded object is returned and the rest are
             // dropped. The result is null when no list passes the filter.
-            var res = queryservice.Load(ctx, "BD_SAL_PriceList", selectorItemInfos, filter).FirstOrDefault();
-            return res;
+            return queryservice.Load(ctx, "BD_SAL_PriceList", selectorItemInfos, filter).FirstOrDefault();
         }
     }
 }
