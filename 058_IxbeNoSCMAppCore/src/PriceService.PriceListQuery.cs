@@ -294,8 +294,7 @@ where rowItems<=50 --默认最多取50个
 group by fid", ctx.UserLocale.LCID);
                 sqlParams.Add(new SqlParam(":FID", KDDbType.udt_inttable, fids));
             }
-            DynamicObjectCollection dos = DBUtils.ExecuteDynamicObject(ctx, strsql, parameters: sqlParams.ToArray());
-            return dos;
+            return DBUtils.ExecuteDynamicObject(ctx, strsql, parameters: sqlParams.ToArray());
         }
 
         /// <summary>
@@ -341,8 +340,7 @@ where rowItems<=50 --默认最多取50个
 group by fid", ctx.UserLocale.LCID);
                 sqlParams.Add(new SqlParam(":FID", KDDbType.udt_inttable, fids));
             }
-            DynamicObjectCollection dos = DBUtils.ExecuteDynamicObject(ctx, strsql, parameters: sqlParams.ToArray());
-            return dos;
+            return DBUtils.ExecuteDynamicObject(ctx, strsql, parameters: sqlParams.ToArray());
         }
 
         /// <summary>
@@ -411,8 +409,7 @@ left join t_bas_assistantdataentry tbade on tbade.fmasterid = tspl.fpricetype
                 sqlParams.Add(new SqlParam("@MaterialIds", KDDbType.udt_inttable, materialIds.ToArray()));
             }
             string sqlPriceList = strSql.ToString();
-            var pricelists = DBUtils.ExecuteDynamicObject(ctx, sqlPriceList, parameters: sqlParams.ToArray());
-            return pricelists;
+            return DBUtils.ExecuteDynamicObject(ctx, sqlPriceList, parameters: sqlParams.ToArray());
 
         }
         public PriceService()
