@@ -222,8 +222,7 @@ namespace IxbeNo.SCM.App.Core
 
             // An empty result carries only the row number, which marks that row as having no
             // price.
-            PurPriceResult result = new PurPriceResult() { Row = row };
-            return result;
+            return new PurPriceResult() { Row = row };
         }
 
         /// <summary>
