@@ -213,8 +213,7 @@ AND FSTOCKORGID = @ORGID AND FDATE >= @SDATE AND FDATE < @EDATE");
             pars.Add(new SqlParam("@ORGID", KDDbType.Int64, orgId));
             pars.Add(new SqlParam("@SDATE", KDDbType.DateTime, startTime.Date));
             pars.Add(new SqlParam("@EDATE", KDDbType.DateTime, endTime.AddDays(1).Date));
-            var intstockAmount = DBUtils.ExecuteScalar(ctx, strSql.ToString(), "0", pars.ToArray());
-            return intstockAmount;
+            return DBUtils.ExecuteScalar(ctx, strSql.ToString(), "0", pars.ToArray());
         }
 
         /// <summary>
@@ -277,8 +276,7 @@ AND FPURCHASEORGID = @ORGID AND FDATE >= @SDATE AND FDATE < @EDATE");
             pars.Add(new SqlParam("@ORGID", KDDbType.Int64, orgId));
             pars.Add(new SqlParam("@SDATE", KDDbType.DateTime, startTime.Date));
             pars.Add(new SqlParam("@EDATE", KDDbType.DateTime, endTime.AddDays(1).Date));
-            string count = DBUtils.ExecuteScalar(ctx, strSql.ToString(), "0", pars.ToArray());
-            return count;
+            return DBUtils.ExecuteScalar(ctx, strSql.ToString(), "0", pars.ToArray());
         }
 
         /// <summary>
@@ -541,8 +539,7 @@ AND EXISTS (SELECT 1 FROM TABLE(fn_StrSplit(@OrgId, ',',1)) B WHERE B.FID = TSM.
             List<SqlParam> pars = new List<SqlParam>();
             pars.Add(new SqlParam("@FFORMID", KDDbType.String, formId));
             pars.Add(new SqlParam("@FUSERID", KDDbType.Int64, ctx.UserId));
-            DynamicObjectCollection dyCol = DBUtils.ExecuteDynamicObject(ctx, strSql, null, null, CommandType.Text, pars.ToArray());
-            return dyCol;
+            return DBUtils.ExecuteDynamicObject(ctx, strSql, null, null, CommandType.Text, pars.ToArray());
         }
 
         /// <summary>
@@ -841,8 +838,7 @@ AND FCREATEDATE >= @STARTTIME1 AND FCREATEDATE < @ENDTIME1
             {
                 return 0;
             }
-            long result = dyCol.Select(x => { return Convert.ToInt64(x["FSTAFFID"]); }).Distinct().FirstOrDefault();
-            return result;
+            return dyCol.Select(x => { return Convert.ToInt64(x["FSTAFFID"]); }).Distinct().FirstOrDefault();
         }
 
         /// <summary>
