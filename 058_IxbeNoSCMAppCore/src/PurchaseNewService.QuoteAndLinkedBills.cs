@@ -110,8 +110,7 @@ from T_STK_STKTRANSFERINENTRY a
 inner join T_STK_STKTRANSFERINENTRY_T at on a.fentryid=at.fentryid where exists (select /*+ cardinality(b {0})*/1 from TABLE(fn_StrSplit(@FID,',',1)) b where b.FID = a.fentryid )", entryIdList.Length);
             listPara.Add(new SqlParam("@FID", KDDbType.udt_inttable, entryIdList));
             #endregion
-            var returnData = DBUtils.ExecuteDynamicObject(ctx, sql, null, null, CommandType.Text, listPara.ToArray());
-            return returnData;
+            return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, CommandType.Text, listPara.ToArray());
         }
 
         /// <summary>
@@ -158,8 +157,7 @@ inner join T_STK_STKTRANSFERINENTRY_T at on a.fentryid=at.fentryid where exists 
                 "select a.fsupplierid,a.FPAYCURRENCYID from t_BD_SupplierFinance a where exists (select /*+ cardinality(b {0})*/ 1 from TABLE(fn_StrSplit(@FID,',',1)) b where b.FID = a.fsupplierid )", suppIdList.Length);
             listPara.Add(new SqlParam("@FID", KDDbType.udt_inttable, suppIdList));
             #endregion
-            var returnData = DBUtils.ExecuteDynamicObject(ctx, sql, null, null, CommandType.Text, listPara.ToArray());
-            return returnData;
+            return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, CommandType.Text, listPara.ToArray());
         }
 
         /// <summary>
