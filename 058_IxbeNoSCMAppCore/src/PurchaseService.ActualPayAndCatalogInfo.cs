@@ -188,8 +188,7 @@ VALUES(@FENTRYID,@FDETAILID,@FPOORDERID,@FPAYADVANCEBILLID,@FPAYBILLENTITYID,@AM
             string orgstr = string.Join(",", orglist);
             sqlstr = string.Format(sqlstr, orgstr);
 
-            DynamicObjectCollection dynamiccolls = DBUtils.ExecuteDynamicObject(ctx, sqlstr);
-            return dynamiccolls;
+            return DBUtils.ExecuteDynamicObject(ctx, sqlstr);
         }
 
         /// <summary>
@@ -334,8 +333,7 @@ and a.FPURCHASEORGID in ({0}) and datediff(d,a.FDATE,GETDATE())>=0  ";
 
             // sqlparams stays null when the unlimited query is used, since that text has no
             // @MinDATE.
-            DynamicObjectCollection dynamiccolls = DBUtils.ExecuteDynamicObject(ctx, sqlstr, null, null, CommandType.Text, sqlparams);
-            return dynamiccolls;
+            return DBUtils.ExecuteDynamicObject(ctx, sqlstr, null, null, CommandType.Text, sqlparams);
         }
 
         /// <summary>
