@@ -396,8 +396,7 @@ namespace IxbeNo.SCM.App.Core
         public DynamicObjectCollection GetPOOrderActualPay(Context ctx)
         {
             string strSQL = " select FENTRYID,FDETAILID,FPOORDERID,FPAYADVANCEBILLID,FPAYBILLENTITYID,FAMOUNT from T_PUR_POORDERACTUALPAY  ";
-            DynamicObjectCollection result = DBUtils.ExecuteDynamicObject(ctx, strSQL);
-            return result;
+            return DBUtils.ExecuteDynamicObject(ctx, strSQL);
         }
 
         /// <summary>
