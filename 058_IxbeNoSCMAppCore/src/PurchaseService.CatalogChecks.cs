@@ -158,8 +158,7 @@ namespace IxbeNo.SCM.App.Core
             {
                 // When the switch is on, the entry collection is read from the same category; it
                 // returns null if that key is missing.
-                DynamicObjectCollection objNew = GetSystemProfileByorgIdcategoryKey(ctx, purOrgId, "PUR_SystemParameter", "EnableCataLogSupportOrPriceTableEntity", false, useCache) as DynamicObjectCollection;
-                return objNew;
+                return GetSystemProfileByorgIdcategoryKey(ctx, purOrgId, "PUR_SystemParameter", "EnableCataLogSupportOrPriceTableEntity", false, useCache) as DynamicObjectCollection;
             }
             else
             {
