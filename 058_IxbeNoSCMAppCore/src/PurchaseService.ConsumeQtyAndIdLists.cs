@@ -67,9 +67,8 @@ namespace IxbeNo.SCM.App.Core
  left join T_BAS_ASSISTANTDATAENTRY_l b on a.fentryid = b.fentryid
  WHERE FID = '0050569402c18a4311e328b2bf25d6dc' and b.flocaleid = @localeId ";
 
-            var result = DBUtils.ExecuteDynamicObject(ctx, sql, null, null, CommandType.Text, new SqlParam("@localeId", DbType.Int32, localeId));
 
-            return result;
+            return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, CommandType.Text, new SqlParam("@localeId", DbType.Int32, localeId));
         }
 
         /// <summary>
@@ -116,8 +115,7 @@ namespace IxbeNo.SCM.App.Core
 
             lstSqlParm.Add(new SqlParam("@FID", KDDbType.udt_inttable, supplierIdLongList));
 
-            DynamicObjectCollection supplierList = DBUtils.ExecuteDynamicObject(ctx, strSql, null, null, CommandType.Text, lstSqlParm.ToArray());
-            return supplierList;
+            return DBUtils.ExecuteDynamicObject(ctx, strSql, null, null, CommandType.Text, lstSqlParm.ToArray());
         }
 
         /// <summary>
@@ -214,8 +212,7 @@ from T_BD_MATERIAL a left join T_BD_MATERIAL b on a.fmasterid=b.fmasterid
 inner join {0} tm on a.FUSEORGID = tm.FCOMSUMORGID and a.FMATERIALID = tm.FCOMSUMMATERIALID and b.fuseorgid = tm.PURORGID  ";
                 strSql = string.Format(strSql, tmpPurVmiMListTableName, insertCount);
 
-                DynamicObjectCollection resultList = DBUtils.ExecuteDynamicObject(ctx, strSql);
-                return resultList;
+                return DBUtils.ExecuteDynamicObject(ctx, strSql);
             }
         }
 
@@ -237,8 +234,7 @@ inner join {0} tm on a.FUSEORGID = tm.FCOMSUMORGID and a.FMATERIALID = tm.FCOMSU
             lstSqlParm.Add(new SqlParam("@FID", KDDbType.udt_inttable, lstMaterialIds.Distinct().ToArray()));
             lstSqlParm.Add(new SqlParam("@purchaseorgid", KDDbType.Int64, purchaseOrgId));
 
-            DynamicObjectCollection resultList = DBUtils.ExecuteDynamicObject(ctx, strSql, null, null, CommandType.Text, lstSqlParm.ToArray());
-            return resultList;
+            return DBUtils.ExecuteDynamicObject(ctx, strSql, null, null, CommandType.Text, lstSqlParm.ToArray());
         }
 
         public string GetTransferDirectRelatedToOrderIdList(Context ctx, DateTime[] dateTimes, String[] proConditions)
