@@ -291,9 +291,8 @@ order by FDate desc, a.FBILLNO desc, b.FSEQ desc; ", lstMaterialIds.Distinct().C
             param.Add(new SqlParam("@FMaterialId", KDDbType.udt_inttable, lstMaterialIds.Distinct().ToArray()));
             param.Add(new SqlParam("@FCURRENCYID", KDDbType.udt_inttable, lstCrrencyIds.Distinct().ToArray()));
             param.Add(new SqlParam("@FPurchaseOrgId", KDDbType.udt_inttable, lstOrgIds.Distinct().ToArray()));
-            var objs = DBUtils.ExecuteDynamicObject(ctx, sqlsb, null, null, CommandType.Text, param.ToArray());
 
-            return objs;
+            return DBUtils.ExecuteDynamicObject(ctx, sqlsb, null, null, CommandType.Text, param.ToArray());
         }
 
 
