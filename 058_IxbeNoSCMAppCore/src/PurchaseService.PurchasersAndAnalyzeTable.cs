@@ -52,8 +52,7 @@ namespace IxbeNo.SCM.App.Core
 
             var sql = string.Format(@"select fpurchaserid from {0} where FBillNo = @BillNo", tableName);
             var sqlParam = new SqlParam("@BillNo", KDDbType.String, billNo);
-            var purchaserId = DBUtils.ExecuteScalar(ctx, sql, (long)0, new[] { sqlParam });
-            return purchaserId;
+            return DBUtils.ExecuteScalar(ctx, sql, (long)0, new[] { sqlParam });
         }
 
         public DynamicObjectCollection GetSupplierUserMapping(Context ctx, List<long> supplierList, bool isAll = false)
