@@ -179,8 +179,7 @@ INNER JOIN (select /*+ cardinality(tmp {1})*/fid from TABLE(fn_StrSplit(@FID, ',
 
             var viewService = ServiceHelper.GetService<IViewService>();
 
-            var srcBillObjs = viewService.Load(ctx, objlist.ToArray(), dataEntityType);
-            return srcBillObjs;
+            return viewService.Load(ctx, objlist.ToArray(), dataEntityType);
         }
 
         public decimal[] GetMaterialHighestAndLowestPrice(Context ctx, long PurchaseOrgId, long MaterialId, bool isIncludedTax) {
