@@ -45,8 +45,7 @@ namespace IxbeNo.SCM.App.Core
             // Despite the key name, the value is a list of order internal ids, because
             // QuickReceive matches it against FID.
             dctParam[FBILLNO] = string.Join(",", orderIdList.ToArray());
-            string result = QuickReceive(ctx, dctParam);
-            return result;
+            return QuickReceive(ctx, dctParam);
         }
 
         /// <summary>
@@ -61,8 +60,7 @@ namespace IxbeNo.SCM.App.Core
             Dictionary<string, string> dctParam = new Dictionary<string, string>();
             dctParam[FBILLNO] = string.Join(",", orderIdList.ToArray());
             dctParam[FMATERIALID] = materialId.ToString();
-            string result = QuickReceive(ctx, dctParam);
-            return result;
+            return QuickReceive(ctx, dctParam);
         }
 
         /// <summary>
@@ -77,8 +75,7 @@ namespace IxbeNo.SCM.App.Core
             Dictionary<string, string> dctParam = new Dictionary<string, string>();
             dctParam[FSUPPLIERID] = supplier.ToString();
             dctParam[FMATERIALID] = materialId.ToString();
-            string result = QuickReceive(ctx, dctParam);
-            return result;
+            return QuickReceive(ctx, dctParam);
         }
 
         /// <summary>
