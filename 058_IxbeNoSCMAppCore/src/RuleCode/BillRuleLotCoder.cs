@@ -217,14 +217,12 @@ namespace IxbeNo.SCM.App.Core.RuleCode
 
         protected override DynamicObject[] GetEntryDynamicResults(int entryIndex, KeyValuePair<string, AbstractRuleObjectBuilder> entryPair)
         {
-            DynamicObject[] results = new DynamicObject[] { entryPair.Value.GetNextObject(entryPair.Key) };
-            return results;
+            return new DynamicObject[] { entryPair.Value.GetNextObject(entryPair.Key) };
         }
 
         protected override string[] GetEntryNumberResults(int entryIndex, KeyValuePair<string, AbstractRuleObjectBuilder> entryPair)
         {
-            string[] results = new string[] { entryPair.Value.GetNextNumber(entryPair.Key) };
-            return results;
+            return new string[] { entryPair.Value.GetNextNumber(entryPair.Key) };
         }
 
         protected override void RegisterAllUsedItems()
