@@ -91,8 +91,7 @@ namespace IxbeNo.SCM.App.Core
 FROM T_META_CONSOLEDETAIL T1
 JOIN T_META_CONSOLEDETAIL_L T2 ON T1.FDETAILFUNCID = T2.FDETAILFUNCID AND FLOCALEID = {0}
 WHERE T1.FDETAILFUNCID = @FDETAILFUNCID", ctx.UserLocale.LCID);
-            var funcInfo = DBUtils.ExecuteDynamicObject(ctx, sql, null, null, CommandType.Text, new SqlParam("@FDETAILFUNCID", KDDbType.String, funcId ?? string.Empty)).FirstOrDefault();
-            return funcInfo;
+            return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, CommandType.Text, new SqlParam("@FDETAILFUNCID", KDDbType.String, funcId ?? string.Empty)).FirstOrDefault();
         }
         public JSONArray GetSearchMenuData(Context ctx, string mainType, string siteId, out HashSet<string> subSystem, out HashSet<string> allHasPermissionObjectTypes)
         {
@@ -625,8 +624,7 @@ FROM  T_SCM_WARNOBJECTENTRY T1
 LEFT JOIN T_SCM_WARNOBJECTENTRY_L T2 ON T1.FENTRYID = T2.FENTRYID AND T2.FLOCALEID = {0}
 WHERE T1.FID = {1} ", ctx.UserLocale.LCID, schemeId);
 
-            var list = DBUtils.ExecuteDynamicObject(ctx, sql);
-            return list;
+            return DBUtils.ExecuteDynamicObject(ctx, sql);
         }
     }
 }
