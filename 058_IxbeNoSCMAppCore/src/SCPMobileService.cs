@@ -402,8 +402,7 @@ INNER JOIN (SELECT /*+ cardinality(b {4})*/ FID from TABLE(fn_StrSplit(@{5}, ','
             var paras = new List<SqlParam>();
             paras.Add(new SqlParam("@FUSERID", KDDbType.Int64,userId));
             paras.Add(new SqlParam("@FLOCALEID", KDDbType.Int64, ctx.UserLocale.LCID));
-            var result = DBUtils.ExecuteDynamicObject(ctx, sql,null,null,CommandType.Text,paras.ToArray());
-            return result;
+            return DBUtils.ExecuteDynamicObject(ctx, sql,null,null,CommandType.Text,paras.ToArray());
         }
 
         /// <summary>
@@ -518,8 +517,7 @@ WHERE FMASTERID = @FMASTERID ",orgList.Distinct().Count());
                         (SELECT FSUPPLIERID FROM T_BD_SUPPLIER TBS WHERE FMASTERID = @FSUPPLIERID AND EXISTS (SELECT 1 FROM TABLE(fn_StrSplit(@FORGID2, ',',1)) B WHERE B.FID = TBS.FUSEORGID)) 
                         ) UT
                         GROUP BY UT.FPAYID,UT.FPAYBILLNO,FSTOCKID,FSTOCKBILLNO,FDATE,FPURCHASERID,FPURNAME,FSUPPLIERID,FSTOCKAMOUNT,FSTOCKAMOUNTFOR,FSETTLECURRID,FSYSMBOL";
-            var result = DBUtils.ExecuteDynamicObject(ctx, querySql,null,null,CommandType.Text, paras.ToArray());
-            return result;
+            return DBUtils.ExecuteDynamicObject(ctx, querySql,null,null,CommandType.Text, paras.ToArray());
         }
 
         /// <summary>
