@@ -125,8 +125,7 @@ namespace IxbeNo.SCM.App.Core.SP.ValidateAllocate
             string sql = string.Format(sqlOrg, tableName, pkFieldName, masterIdFieldName, orgFieldName, useOrgId, ids.Distinct().Count());
             SqlParam param = new SqlParam("@FID", KDDbType.udt_inttable, ids.Distinct().ToArray());
             DynamicObjectCollection res = DBUtils.ExecuteDynamicObject(context, sql, null, null, CommandType.Text, param);
-            var relations = res.Select(t => new BaseDataIdRelation(t)).ToList();
-            return relations;
+            return res.Select(t => new BaseDataIdRelation(t)).ToList();
         }
 
         /// <summary>
