@@ -35,8 +35,7 @@ namespace IxbeNo.SCM.App.Core
             // entity.
             IBillView view = CreateBillView(ctx, formId);
             view.CreateNewModelData();
-            DynamicObject data = view.Model.DataObject;
-            return data;
+            return view.Model.DataObject;
         }
 
         /// <summary>
@@ -107,8 +106,7 @@ namespace IxbeNo.SCM.App.Core
       
             // The result is 0 when no dimension row matches, so callers must treat 0 as "not
             // found".
-            long dimensionID = DBUtils.ExecuteScalar<long>(ctx, sqlbase, 0, null);
-            return dimensionID;
+            return DBUtils.ExecuteScalar<long>(ctx, sqlbase, 0, null);
         }
 
         public static Tuple<int, int> GetSystemCurrYearPeriod(Context ctx, long acctSystemID, long acctOrgID, long acctPolicyId,string strSystemKey="HS")
@@ -489,9 +487,8 @@ FERPCLSID VARCHAR(20)
             // The scalar must be between 0 and 18. At 19 or above, 10^scalar exceeds long and the
             // conversion throws. A negative scalar converts to 0, which makes DeCeiling divide by
             // zero.
-            long bs = Convert.ToInt64(Math.Pow(10, scalar));
 
-            return bs;
+            return Convert.ToInt64(Math.Pow(10, scalar));
         }
         #endregion
     }
