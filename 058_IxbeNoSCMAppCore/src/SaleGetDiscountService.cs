@@ -336,8 +336,7 @@ namespace IxbeNo.SCM.App.Core
             string billDate = Convert.ToDateTime(discountArg.Date).ToShortDateString();
             filterArgs.BillDate = Convert.ToDateTime(billDate);
             filterArgs.CustId = discountArg.CustId;
-            string filter = GetSalPriceListFilter(ctx, filterArgs, paras);
-            return filter;
+            return GetSalPriceListFilter(ctx, filterArgs, paras);
         }
 
         /// <summary>
