@@ -424,8 +424,7 @@ namespace IxbeNo.SCM.App.Core
             string filterInfo = " FID='e77e0fead9ff41f888d8387e2d5dbeb7'";
             OQLFilter filterOql = OQLFilter.CreateHeadEntityFilter(filterInfo);
             IViewService service = ServiceHelper.GetService<IViewService>();
-            var objs = service.Load(ctx, "BOS_ASSISTANTDATA_DETAIL", null, filterOql);
-            return objs;
+            return service.Load(ctx, "BOS_ASSISTANTDATA_DETAIL", null, filterOql);
         }
         /// <summary>
         /// 获取销售价目表的参数过滤条件
@@ -448,8 +447,7 @@ namespace IxbeNo.SCM.App.Core
             string busDate = Convert.ToDateTime(priceArg.Date).ToShortDateString();
             filterArg.BillDate = Convert.ToDateTime(busDate);
             filterArg.CustId = priceArg.CustId;
-            string priceListfilter = GetSalPriceListFilter(ctx, filterArg, paras);
-            return priceListfilter;
+            return GetSalPriceListFilter(ctx, filterArg, paras);
         }
 
         /// <summary>
