@@ -532,8 +532,7 @@ namespace IxbeNo.SCM.App.Core.SalePrice
                                     select new { PriceType = DBReaderUtils.GetValue<string>(r, "FMASTERID"), Priority = DBReaderUtils.GetValue<int>(r, "FSEQ") };
             // ToDictionary throws if one price type appears with two different sequence numbers,
             // because DISTINCT is applied to the pair.
-            var priceTypeAndPriorityMapping = priceTypePriority.ToDictionary(tp => tp.PriceType, tp => tp.Priority);
-            return priceTypeAndPriorityMapping;
+            return priceTypePriority.ToDictionary(tp => tp.PriceType, tp => tp.Priority);
         }
 
         /// <summary>
@@ -774,8 +773,7 @@ select tspl.fid, --价目表ID
             string queryUseOrgSql = $@"FMaterialId in ({string.Join(",", masterIds)})";
             var materialViewService = Kingdee.BOS.App.ServiceHelper.GetService<Kingdee.BOS.Contracts.IViewService>();
             var selectItems = Kingdee.BOS.Core.Metadata.SelectorItemInfo.CreateItems(new string[] { "FID", "FMASTERID", "FInvPtyId", "FIsEnable", "FIsAffectPrice", "MaterialAuxPty", "FIsAffectPrice1", "FAuxPropertyId" });
-            var materialObjs = materialViewService.Load(Context, "BD_MATERIAL", selectItems,Kingdee.BOS.Core.Metadata.OQLFilter.CreateHeadEntityFilter(queryUseOrgSql));
-            return materialObjs;
+            return materialViewService.Load(Context, "BD_MATERIAL", selectItems,Kingdee.BOS.Core.Metadata.OQLFilter.CreateHeadEntityFilter(queryUseOrgSql));
         }
     }
 }
