@@ -37,8 +37,7 @@ namespace IxbeNo.SCM.App.Core
 			long[] materialMasterIds = (from pda in priceArg.PriceDetailArg
 				select pda.MaterialMasterId).Distinct().ToArray();
 			List<DynamicObject> pricelist = GetPriceList(ctx, materialMasterIds, priceListIds.ToArray());
-			List<PriceResult> salPriceArray = GetSalPriceArray(ctx, priceArg, pricelist);
-			return salPriceArray;
+			return GetSalPriceArray(ctx, priceArg, pricelist);
 		}
 
 		public List<PriceResult> GetSalPriceArray(Context ctx, PriceArgs priceArg, List<DynamicObject> pricelist)
