@@ -361,8 +361,7 @@ VALUES( @FENTRYID,@FPARENTENTRYID,@FROWINDEX,@FGID,@FPRODUCTID,@FMATERIALID,@FMA
                 SourceUnitId = srcunitId,
                 DestUnitId = destunitId
             });
-            var rateqty = unitrate.ConvertQty(srcqty, "");
-            return rateqty;
+            return unitrate.ConvertQty(srcqty, "");
         }
         private void RefreshSubItemLevel(Context ctx, ReCalcSimulateParameter args, int level)
         {
