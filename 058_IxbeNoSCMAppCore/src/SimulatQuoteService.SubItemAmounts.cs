@@ -257,8 +257,7 @@ WHEN MATCHED THEN UPDATE SET LT.FRAWAMOUNT = TT.FRAWPRICE,
             string sql = string.Format(@"select MAX(FPRIORITYNUMBER) from T_SAL_STDEXCPROP where FPRODUCTID={0} AND FBILLSTATUS='A' ", matId);
             // FBILLSTATUS 'A' is the enabled state set by UnForbid. This returns 0 when the
             // material has no enabled record.
-            int fOrder = DBUtils.ExecuteScalar<int>(ctx, sql, 0);
-            return fOrder;
+            return DBUtils.ExecuteScalar<int>(ctx, sql, 0);
         }
 
         /// <summary>
