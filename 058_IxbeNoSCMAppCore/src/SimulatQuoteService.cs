@@ -247,8 +247,7 @@ namespace IxbeNo.SCM.App.Core
             MemBomExpandOption_ForPSV option = InitializeBomQueryOption(ctx); // 查询条件
             List<DynamicObject> sourceData = BuildBomExpandSourceData(ctx, args); // 数据源
             IMFGServiceForSCM service = ServiceFactory.GetMFGServiceForSCM(ctx);
-            var bomReturnData = service.ExpandBomForward(ctx, sourceData, option);
-            return bomReturnData;
+            return service.ExpandBomForward(ctx, sourceData, option);
         }
         #endregion
 
