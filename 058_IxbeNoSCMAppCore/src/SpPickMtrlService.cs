@@ -36,8 +36,7 @@ namespace IxbeNo.SCM.App.Core
 				sql.Append(string.Format(" AND M.FDOCUMENTSTATUS NOT IN ({0})", string.Join(",", from w in allowDocStatus select "'" + (char)w + "'")));
 			}
 			SqlParam param = new SqlParam("@FID", KDDbType.udt_inttable, lstPickMtrlEntryId.Distinct().ToArray());
-			var lst = DBUtils.ExecuteDynamicObject(ctx, sql.ToString(), null, null, CommandType.Text, param);
-			return lst;
+			return DBUtils.ExecuteDynamicObject(ctx, sql.ToString(), null, null, CommandType.Text, param);
 		}
 		public DynamicObject GetSpPickMtrlDyFromInStockEntry(Context ctx, long inStockEntryId)
 		{
@@ -139,8 +138,7 @@ WHERE FENTRYID IN (SELECT /*+ cardinality(t {0})*/ t.FID FROM TABLE(fn_StrSplit(
 			List<SqlParam> param = new List<SqlParam>();
 			param.Add(new SqlParam("@FID", KDDbType.udt_inttable, lstsppickEntryId.Distinct().ToArray()));
 
-			var info = DBUtils.ExecuteDynamicObject(ctx, sql, null, null, CommandType.Text, param.ToArray());
-			return info;
+			return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, CommandType.Text, param.ToArray());
 		}
 		/// <summary>得到生产领料单向上或向下关联的业务关系字段的值</summary>
 		/// <param name="ids">领料单单据头内码或分录内码</param>
