@@ -37,8 +37,7 @@ namespace IxbeNo.SCM.App.Core
             var queryParam = new List<SqlParam> {
                 new SqlParam("@FID", KDDbType.udt_inttable, lstFid.Distinct().ToArray())
             };
-            var entryData = DBUtils.ExecuteDynamicObject(ctx, sql, null, null, CommandType.Text, queryParam.ToArray());
-            return entryData;
+            return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, CommandType.Text, queryParam.ToArray());
         }
 
         /// <summary>
