@@ -1746,8 +1746,7 @@ VALUES(IT2.FMATERIALID,IT2.FSTOCKORGID,IT2.FAUXPROPID,IT2.FKEEPERID,IT2.FKEEPERT
                             LEFT JOIN T_META_ConsoleDetail C ON B.FFORMID=C.FOBJECTID  AND C.FTYPE=1
                             ORDER BY B.FSEQ;
                             ", ctx.UserLocale.LCID, "6e44119a58cb4a8e86f6c385e14a17ad");
-            DynamicObjectCollection doc = DBUtils.ExecuteDynamicObject(ctx, sqlFormat);
-            return doc;
+            return DBUtils.ExecuteDynamicObject(ctx, sqlFormat);
         }
        
         public int UpdateStockBillInManage(Context ctx, TreeNode node, string type, LocaleValue localeValue = null, string oldFormID = null)
