@@ -660,8 +660,7 @@ INNER JOIN {0} TCKMP ON TCKM.FNUMBER = TCKMP.FMATNUMBER ", matTable);
         /// </summary>
         private string GetDateFormat(Context ctx, DateTime dt)
         {
-            string sqlCondition = ctx.DatabaseType == DatabaseType.Oracle ? string.Format("to_date('{0}','yyyy-mm-dd hh24-mi-ss')", dt.ToString("yyyy-MM-dd HH-mm-ss", System.Globalization.CultureInfo.InvariantCulture)) : string.Format("'{0}'", dt.ToString());
-            return sqlCondition;
+            return ctx.DatabaseType == DatabaseType.Oracle ? string.Format("to_date('{0}','yyyy-mm-dd hh24-mi-ss')", dt.ToString("yyyy-MM-dd HH-mm-ss", System.Globalization.CultureInfo.InvariantCulture)) : string.Format("'{0}'", dt.ToString());
         }
 
         /// <summary>
