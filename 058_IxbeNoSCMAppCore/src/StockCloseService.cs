@@ -38,8 +38,7 @@ namespace IxbeNo.SCM.App.Core
             var minTime = DateTime.MinValue;
             string strSQL = string.Format("SELECT max(FCloseDate) as FCloseDate FROM t_stk_closeprofile WHERE FCATEGORY = 'STK' AND FOrgId={0}", orgId.ToString());
             // When no close row exists, DateTime.MinValue is returned as the default.
-            var returnTime = DBUtils.ExecuteScalar<DateTime>(ctx, strSQL, minTime);
-            return returnTime;
+            return DBUtils.ExecuteScalar<DateTime>(ctx, strSQL, minTime);
         }
         /// <summary>
         /// 库存关账/反关账
