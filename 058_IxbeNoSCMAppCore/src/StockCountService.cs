@@ -299,8 +299,7 @@ namespace IxbeNo.SCM.App.Core
         private string GetDateFormat(Context ctx, DateTime dt)
         {
             // The text is written in one fixed pattern, which to_date's mask matches.
-            string strDate = ctx.DatabaseType == Kingdee.BOS.DatabaseType.Oracle ? $"to_date('{dt.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture)}','yyyy-mm-dd hh24:mi:ss')" : string.Format("'{0}'", dt.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
-            return strDate;
+            return ctx.DatabaseType == Kingdee.BOS.DatabaseType.Oracle ? $"to_date('{dt.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture)}','yyyy-mm-dd hh24:mi:ss')" : string.Format("'{0}'", dt.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
         }
 
         /// <summary>
