@@ -1602,8 +1602,7 @@ WHERE T1.FID = @Id AND T1.FPLANDATE = {1}) T2
         private UnitConvert GetDestUnitConvertRate(GetUnitConvertRateArgs unitPara, Context ctx)
         {
             var unitService = IxbeNo.BD.Contracts.ServiceFactory.GetService<IUnitConvertService>(ctx);
-            UnitConvert result = unitService.GetUnitConvertRate(ctx, unitPara);
-            return result;
+            return unitService.GetUnitConvertRate(ctx, unitPara);
         }
 
         /// <summary>
