@@ -272,8 +272,7 @@ namespace IxbeNo.SCM.App.Core
             }
 
             StockBillDataService srv = new StockBillDataService(ctx, lstOrgDate, stkCloseDate, stkOrgStartDate);
-            string changedStock = srv.GetStockData(null, false, true);
-            return changedStock;
+            return srv.GetStockData(null, false, true);
         }
         #endregion
 
