@@ -111,8 +111,7 @@ namespace IxbeNo.SCM.App.Core
             List<SelectorItemInfo> selectors = SelectorItemInfo.CreateItems(keys);
             queryParam.SelectItems = selectors;
             IQueryService queryService = ServiceHelper.GetService<IQueryService>();
-            var rows = queryService.GetDynamicObjectCollection(ctx, queryParam, null);
-            return rows;
+            return queryService.GetDynamicObjectCollection(ctx, queryParam, null);
         }
         private List<STK_Inventory> GetInventoryByInQuery(Context ctx, long[] ids)
         {
