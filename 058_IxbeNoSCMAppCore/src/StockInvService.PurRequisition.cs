@@ -527,8 +527,7 @@ namespace IxbeNo.SCM.App.Core
             var viewService = ServiceFactory.GetService<IViewService>(ctx);
             // The auxiliary property objects are loaded in one call for all the given ids, using
             // the metadata of formid.
-            DynamicObject[] dyns = viewService.Load(ctx, lstAuxptyId.ToArray(), reqMeta.BusinessInfo.GetDynamicObjectType());
-            return dyns;
+            return viewService.Load(ctx, lstAuxptyId.ToArray(), reqMeta.BusinessInfo.GetDynamicObjectType());
         }
         #endregion
     }
