@@ -206,8 +206,7 @@ namespace IxbeNo.SCM.App.Core
             // The auxiliary property is the largest one held in inventory for the material master
             // and org. When a material strategy of type 1 exists, the org match is dropped and any
             // org's inventory counts. A missing value becomes 0.
-            DynamicObjectCollection RelatedInfo = Kingdee.BOS.App.Data.DBUtils.ExecuteDynamicObject(ctx, sql);
-            return RelatedInfo;
+            return Kingdee.BOS.App.Data.DBUtils.ExecuteDynamicObject(ctx, sql);
         }
 
         /// <summary>
