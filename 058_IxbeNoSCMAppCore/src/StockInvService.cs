@@ -579,8 +579,7 @@ GROUP BY FSTOCKORGID", STK_Inventory.TableName, strWhere);
                                             and fid not in (select finvid from T_BD_SERIALBILLTRACE)
                                             and fid not in (select fsupplyinterid from T_PLN_RESERVEBILLENTRY)", stockOrgId, gatherTable);
 
-            int count = DBUtils.ExecuteScalar<int>(ctx, strSql, 0);
-            return count;
+            return DBUtils.ExecuteScalar<int>(ctx, strSql, 0);
         }
 
         #endregion
