@@ -223,9 +223,8 @@ namespace IxbeNo.SCM.App.Core
         {
             // Only schemes for warning object 503 with compute point 2 are read.
             string strSql = @"SELECT FID,FBILLNO,FWARNOBJECTID,FCOMPUTEPOINT,FWARNFIELD,FSUMMODE,FFILTERSTRING,FQUICKFILTERRESULT FROM T_SCM_WARNSCHEME WHERE FWARNOBJECTID=503 AND FCOMPUTEPOINT='2'";
-            DataTable l_objList = DBUtils.ExecuteDataSet(ctx, strSql).Tables[0];
 
-            return l_objList;
+            return DBUtils.ExecuteDataSet(ctx, strSql).Tables[0];
         }
         /// <summary>
         /// 获取系统的所有库存组织
