@@ -33,8 +33,7 @@ namespace IxbeNo.SCM.App.Core
         public TaskProcItem GetTaskProgress(Context ctx, string taskId)
         {
             TaskManager taskManager = new TaskManager();
-            TaskProcItem retVal = taskManager.GetTaskProgress(ctx, taskId);
-            return retVal;
+            return taskManager.GetTaskProgress(ctx, taskId);
         }
 
         /// <summary>
@@ -43,8 +42,7 @@ namespace IxbeNo.SCM.App.Core
         public TaskProcItem RegisterTaskProgress(Context ctx, string taskId, string taskName)
         {
             TaskManager taskManager = new TaskManager();
-            TaskProcItem retVal = taskManager.RegisterTaskProgress(ctx, taskId, taskName);
-            return retVal;
+            return taskManager.RegisterTaskProgress(ctx, taskId, taskName);
         }
 
         /// <summary>
