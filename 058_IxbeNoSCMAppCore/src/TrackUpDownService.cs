@@ -36,8 +36,7 @@ namespace IxbeNo.SCM.App.Core
             SqlParam fidParam = new SqlParam("@FID", KDDbType.udt_inttable, lstPPBomEntityId.Distinct().ToArray());
 
             IDBService dbService = ServiceHelper.GetService<IDBService>();
-            DynamicObjectCollection infoEntryObject = dbService.ExecuteDynamicObject(ctx, strSQL.ToString(), null, null, CommandType.Text, fidParam);
-            return infoEntryObject;
+            return dbService.ExecuteDynamicObject(ctx, strSQL.ToString(), null, null, CommandType.Text, fidParam);
         }
 
         public DynamicObjectCollection GetMoEntityIdsByPPBomEntityId(Context ctx, List<long> lstPPBomEntityId)
@@ -54,8 +53,7 @@ namespace IxbeNo.SCM.App.Core
             SqlParam fidParam = new SqlParam("@FID", KDDbType.udt_inttable, lstPPBomEntityId.Distinct().ToArray());
 
             IDBService dbService = ServiceHelper.GetService<IDBService>();
-            DynamicObjectCollection infoEntryObject = dbService.ExecuteDynamicObject(ctx, strSQL.ToString(), null, null, CommandType.Text, fidParam);
-            return infoEntryObject;
+            return dbService.ExecuteDynamicObject(ctx, strSQL.ToString(), null, null, CommandType.Text, fidParam);
         }
 
         /// <summary>
