@@ -299,9 +299,8 @@ namespace IxbeNo.SCM.App.Core.Warn
             sqlStr = string.Format("SELECT COUNT(1) FROM ({0}) TD ", sqlStr);
 
             // The default 0 is returned when the scalar result is empty.
-            long minusCount = DBUtils.ExecuteScalar(_ctx, sqlStr, 0L, sqlParas.ToArray());
 
-            return minusCount;
+            return DBUtils.ExecuteScalar(_ctx, sqlStr, 0L, sqlParas.ToArray());
         }
 
     }
