@@ -375,8 +375,7 @@ namespace IxbeNo.SCM.App.Core.Warn
             WHERE {7}  {8} ) RPTDATA  WHERE ({9}))TD
         ) TF  ", sFiled, sISNULL, orgFilterTB, dataIsolation, orgFilter.ToUpper().Replace("T0.", "T."), sBaseIsolationAndOrgFilterSql, localeId, sQtyFilter, sBaseDataIsolationSql, sFilter);
 
-            long iCount = DBUtils.ExecuteScalar<long>(_ctx, sSql, 0L, sqlParas.ToArray());
-            return iCount;
+            return DBUtils.ExecuteScalar<long>(_ctx, sSql, 0L, sqlParas.ToArray());
         }
 
         /// <summary>
