@@ -312,8 +312,7 @@ namespace IxbeNo.SCM.App.Core.Warn
                                                WHERE {2}
                                                 ) TD
                                   ", sqlfilter, sFid, sJoinBuilder.ToString());
-            long allRows = DBUtils.ExecuteScalar<long>(this._ctx, sqlQuery, 0, sqlParas.ToArray());
-            return allRows;
+            return DBUtils.ExecuteScalar<long>(this._ctx, sqlQuery, 0, sqlParas.ToArray());
         }
         /// <summary>
         /// 根据相关类型和编码获取快捷项表达式
