@@ -186,8 +186,7 @@ namespace IxbeNo.SCM.App.Core.Warn
                                             GROUP BY {2}
                                         ) T
                                       ", sqlWhereForNegative, sqlWhereForZero, searchField, negativeWarnId, string.IsNullOrEmpty(filterOrderBy) ? "" : " AND FORDERBY=" + filterOrderBy);
-            long itemCount = DBUtils.ExecuteScalar<long>(_ctx, sql, 0, sqlParas.ToArray());
-            return itemCount;
+            return DBUtils.ExecuteScalar<long>(_ctx, sql, 0, sqlParas.ToArray());
         }
 
         private string GetDateFormat(string dateFormat)
