@@ -25,8 +25,7 @@ namespace IxbeNo.SCM.App.Credit.Core.AppBusinessService
                 throw new KDBusinessException(string.Empty, ResManager.LoadKDString("找不到字段对应关系实体键", "004001030001630", SubSystemType.SCM, new object[0]));
             }
 
-            var entityDataPackage = dataEntitySet.FindByEntityKey(field.EntityKey);
-            return entityDataPackage;
+            return dataEntitySet.FindByEntityKey(field.EntityKey);
         }
         /// <summary>
         /// 影响属性取Id
