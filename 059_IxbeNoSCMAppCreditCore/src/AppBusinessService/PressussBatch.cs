@@ -741,9 +741,8 @@ namespace IxbeNo.SCM.App.Credit.Core.AppBusinessService
         /// <returns></returns>
         private int GetCheckPressBatchCount()
         {
-            int result = 1;
 
-            return result;
+            return 1;
         }
         public void UpdateCreditOccupyAmount(Context ctx, string creditARTmpTable)
         {
