@@ -468,8 +468,7 @@ namespace IxbeNo.SCM.App.Credit.Core.AppBusinessService.TrackCredit
                 new SqlParam("@formId", KDDbType.String, srcBillFormId),
                 new SqlParam("@tableNumber", KDDbType.String, strsrcTableName)
             };
-            var entityKey = DBUtils.ExecuteScalar<string>(ctx, sqlText, "", param);
-            return entityKey;
+            return DBUtils.ExecuteScalar<string>(ctx, sqlText, "", param);
         }
 
         #region 打包数据
@@ -1003,8 +1002,7 @@ WHERE T.FID NOT IN ( SELECT FTRACKID  FROM T_CRE_TMPSUMTRACK WHERE FSESSIONID='{
 
             SqlParam[] param = new SqlParam[]{
                 new SqlParam("@EntryId", KDDbType.Int64, entryId)};
-            DynamicObjectCollection dyColTemp = DBUtils.ExecuteDynamicObject(Context, sqlText, null, null, System.Data.CommandType.Text, param);
-            return dyColTemp;
+            return DBUtils.ExecuteDynamicObject(Context, sqlText, null, null, System.Data.CommandType.Text, param);
         }
 
         /// <summary>
@@ -1065,8 +1063,7 @@ join  {0}  t2  on t1.{1} = t2.FID  WHERE ISNULL(T1.{2},' ') = ' ' ", strSqlText,
 join  {0}  t2  on t1.{1} = t2.FID ", strSqlText, entryIdKey);
             SqlParam[] param = new SqlParam[]{
                 new SqlParam("@FID", KDDbType.udt_inttable, lstEntryIds.Distinct().ToArray())};
-            DynamicObjectCollection dyColTrack = DBUtils.ExecuteDynamicObject(Context, strSqlText1, null, null, System.Data.CommandType.Text, param);
-            return dyColTrack;
+            return DBUtils.ExecuteDynamicObject(Context, strSqlText1, null, null, System.Data.CommandType.Text, param);
         }
 
         private DynamicObject GetTrackDataById(string Fid)
@@ -1273,8 +1270,7 @@ where FTABLENUMBER=@stablename");
 FROM {3} T1 
 JOIN {4} T2 ON T1.{0} = T2.{0}
 WHERE T1.{0} IN ({5}) ", entryPkName, amountFieldName, baseqtyFieldName, amountTableName, baseqtyTableName, strEntryIds);
-            DynamicObjectCollection dyData = DBUtils.ExecuteDynamicObject(ctx, sqlText);
-            return dyData;
+            return DBUtils.ExecuteDynamicObject(ctx, sqlText);
         }
 
         private List<SelectorItemInfo> GetBillReLoadSelector()
@@ -1613,8 +1609,7 @@ WHERE  ((a.FBILLFORMID='{4}' AND ( a.fbilltypeid in ( {5} ) or a.fbilltypeid='{6
 ", creditArcheiveTmpTable, objectid_field, join_tb_text, "C", billFormId, lstBillType, "8F7BFAF1AB0A4DCFBCE09A540F19C5C3", "10147", sqlText, deptIds, "{ts'2100-01-01'}");
 
             // The inserted row count tells the caller whether any file applies.
-            int insertRow = DBUtils.Execute(ctx, sql_insert);
-            return insertRow;
+            return DBUtils.Execute(ctx, sql_insert);
         }
 
         private int InsertMaterialCreArchivesData(Context ctx, string creditArcheiveTmpTable, string billFormId)
@@ -1860,8 +1855,7 @@ WHERE   ( a.fbilltypeid in ( {5} ) or a.fbilltypeid='{6}' )  and a.FCustomerId i
 ", creditArcheiveTmpTable, billFormId, tableName, strSqlText, "C", lstBillType, "8F7BFAF1AB0A4DCFBCE09A540F19C5C3", custIds);
             int row2 = DBUtils.Execute(ctx, sqlText, param);
             // The total of both inserts is returned, so either kind of match counts as controlled.
-            int row3 = row1 + row2;
-            return row3;
+            return row1 + row2;
         }
 
         private string GetLongTypeConditionSql(List<long> lstId)
@@ -2132,8 +2126,7 @@ WHERE T1.FCUSTID = @custId AND T2.FUSEORGID=@useorgId ";
                 new SqlParam("@useorgId", KDDbType.Int64, orgId)
             };
             // If no such copy exists, 0 is returned.
-            int newCustId = DBUtils.ExecuteScalar<int>(ctx, strSqlText, 0, param);
-            return newCustId;
+            return DBUtils.ExecuteScalar<int>(ctx, strSqlText, 0, param);
         }
 
         /// <summary>
