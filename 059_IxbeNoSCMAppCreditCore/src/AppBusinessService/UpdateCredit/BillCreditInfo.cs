@@ -367,8 +367,7 @@ WHERE T1.FCUSTID = @custId AND T2.FUSEORGID=@useorgId ";
                        new SqlParam("@useorgId",KDDbType.Int64,orgId)
                   };
             // The result is read as int, so customer ids above the int range do not fit.
-            var result = DBUtils.ExecuteScalar<int>(ctx, strSql, 0, para);
-            return result;
+            return DBUtils.ExecuteScalar<int>(ctx, strSql, 0, para);
 
         }
          
