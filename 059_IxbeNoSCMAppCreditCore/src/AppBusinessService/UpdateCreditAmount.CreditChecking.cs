@@ -119,8 +119,7 @@ WHERE T1.FENTRYID = {0} ", fobjectid);
             {
                 // The loop exits on its first pass. Only the first row's id is returned, and 0 is
                 // returned when there are no rows.
-                long id = Convert.ToInt64(dataEntity["Id"]);
-                return id;
+                return Convert.ToInt64(dataEntity["Id"]);
             }
             return 0;
 
