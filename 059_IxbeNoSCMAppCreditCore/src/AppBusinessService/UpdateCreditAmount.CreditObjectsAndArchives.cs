@@ -162,8 +162,7 @@ namespace IxbeNo.SCM.App.Credit.Core.AppBusinessService
             this.InsertCreditArchivesDataToTmpTable(ctx, creditArcheiveTmpTable, billFormId, byOper);
             // Ordered by FOBJECTTYPE so rows of the same object type come back together.
             string querySql = "select * from " + creditArcheiveTmpTable + " order by FOBJECTTYPE";
-            DynamicObjectCollection thegetCreditInfo = DBUtils.ExecuteDynamicObject(ctx, querySql, null, null, CommandType.Text);
-            return thegetCreditInfo;
+            return DBUtils.ExecuteDynamicObject(ctx, querySql, null, null, CommandType.Text);
         }
 
         /// <summary>
@@ -578,8 +577,7 @@ WHERE   ( a.fbilltypeid in ( {4} ) or a.fbilltypeid='{5}' )  and a.FCustomerId i
             int execNumber1 = DBUtils.Execute(ctx, dynamicSql1, sqlParam);
             // Total rows from both inserts; a bill can produce rows at both material and group
             // level.
-            int theResult = execNumber + execNumber1;
-            return theResult;
+            return execNumber + execNumber1;
         }
         /// <summary>
         /// 插入单体类型的档案
@@ -789,8 +787,7 @@ WHERE  ((a.FBILLFORMID='{3}' AND ( a.fbilltypeid in ( {4} ) or a.fbilltypeid='{5
             {
                 dynamicSql1 += " and a.fcheckpoint = " + this.CurrentCheckPoint;
             }
-            int execNumber = DBUtils.Execute(ctx, dynamicSql1);
-            return execNumber;
+            return DBUtils.Execute(ctx, dynamicSql1);
         }
         #endregion
     }
