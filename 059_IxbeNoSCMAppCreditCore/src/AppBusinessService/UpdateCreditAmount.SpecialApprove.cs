@@ -168,8 +168,7 @@ namespace IxbeNo.SCM.App.Credit.Core.AppBusinessService
             };
 
             // Returns null when the user has no special permission in that organisation.
-            DynamicObject dyObj = querySvr.GetDynamicObjectCollection(ctx, paramInfo).FirstOrDefault();
-            return dyObj;
+            return querySvr.GetDynamicObjectCollection(ctx, paramInfo).FirstOrDefault();
         }
 
         /// <summary>
