@@ -43,9 +43,8 @@ namespace IxbeNo.SCM.App.Credit.Core
                                         CREIND_L.FNAME AS FNAME,CREIND.FGROUP AS FGROUP FROM T_CRE_CREDITINDEX CREIND 
                                         LEFT JOIN T_CRE_CREDITINDEX_L CREIND_L ON CREIND.FID = CREIND_L.FID
                                         WHERE CREIND.FINDEXTYPE = ' ' AND CREIND_L.FLOCALEID = {0}", ctx.UserLocale.LCID);
-            DynamicObjectCollection dyCollResult = DBUtils.ExecuteDynamicObject(ctx, strSql);
 
-            return dyCollResult;
+            return DBUtils.ExecuteDynamicObject(ctx, strSql);
         }
 
         /// <summary>
@@ -150,9 +149,8 @@ namespace IxbeNo.SCM.App.Credit.Core
             string strSql = string.Format(@"SELECT GSC.FID,GSC_L.FNAME FROM T_CRE_GRADESCHEME GSC
                                         LEFT JOIN T_CRE_GRADESCHEME_L GSC_L ON GSC.FID = GSC_L.FID
                                         WHERE GSC_L.FLOCALEID = {0}", ctx.UserLocale.LCID);
-            DynamicObjectCollection dyCollResult = DBUtils.ExecuteDynamicObject(ctx, strSql);
 
-            return dyCollResult;
+            return DBUtils.ExecuteDynamicObject(ctx, strSql);
         }
 
         /// <summary>
@@ -215,9 +213,8 @@ namespace IxbeNo.SCM.App.Credit.Core
             // 返回值: 可选的信用指标集合
 
             string strSql = @"SELECT FID,FGROUP,FLASTLEAF FROM T_CRE_CREDITINDEX WHERE (FLASTLEAF = 1 OR FINDEXTYPE <> ' ') AND FFORBIDSTATUS = 'A'";
-            DynamicObjectCollection dyCollResult = DBUtils.ExecuteDynamicObject(ctx, strSql);
 
-            return dyCollResult;
+            return DBUtils.ExecuteDynamicObject(ctx, strSql);
         }
 
         /// <summary>
@@ -232,9 +229,8 @@ namespace IxbeNo.SCM.App.Credit.Core
                                         FROM T_CRE_CREDITINDEXENTRY TCREIDX
                                         LEFT JOIN T_CRE_CREDITINDEXENTRY_L TCREIDXL ON TCREIDXL.FENTRYID = TCREIDX.FENTRYID 
                                         WHERE TCREIDX.FID IN ({0}) AND TCREIDXL.FLOCALEID = {1}", ToIdList(sCreditIndexIds), ctx.UserLocale.LCID);
-            DynamicObjectCollection dyCollResult = DBUtils.ExecuteDynamicObject(ctx, strSql);
 
-            return dyCollResult;
+            return DBUtils.ExecuteDynamicObject(ctx, strSql);
         }
 
         /// <summary>
@@ -261,9 +257,8 @@ namespace IxbeNo.SCM.App.Credit.Core
                                      LEFT JOIN T_CRE_GRADE_L TGL ON TGL.FID = TG.FID
                                      WHERE TG.FGRADESCHEME = {0} AND TGL.FLOCALEID = {1}", iGradeSchemeId, ctx.UserLocale.LCID);
             }
-            DynamicObjectCollection dyCollResult = DBUtils.ExecuteDynamicObject(ctx, strSql);
 
-            return dyCollResult;
+            return DBUtils.ExecuteDynamicObject(ctx, strSql);
         }
 
         /// <summary>
@@ -416,9 +411,8 @@ namespace IxbeNo.SCM.App.Credit.Core
         private DataTable GetCreditScoringTbEntrys(Context ctx, DynamicObject doCreditModel)
         {
             string strSql = string.Format(@"SELECT * FROM T_CRE_MODELENTRY WHERE FID = {0}", doCreditModel["Id"]);
-            DataTable dataTable = DBUtils.ExecuteDataSet(ctx, strSql).Tables[0];
 
-            return dataTable;
+            return DBUtils.ExecuteDataSet(ctx, strSql).Tables[0];
         }
 
         private DynamicObjectCollection GetCreditModelInfo(Context ctx, long modelId)
@@ -430,9 +424,8 @@ namespace IxbeNo.SCM.App.Credit.Core
                                         JOIN T_CRE_CREDITINDEX t2 on t1.FCREDITINDEX = t2.FID
                                         LEFT JOIN T_CRE_MODELENTRY_L TCREMOL ON TCREMOL.FENTRYID = t1.FENTRYID
                                         WHERE t1.FID = {0} AND (TCREMOL.FLOCALEID = {1} OR TCREMOL.FLOCALEID IS NULL)", modelId.ToString(), ctx.UserLocale.LCID);
-            DynamicObjectCollection docModelInfos = DBUtils.ExecuteDynamicObject(ctx, sqlCredittb);
 
-            return docModelInfos;
+            return DBUtils.ExecuteDynamicObject(ctx, sqlCredittb);
         }
 
 
@@ -586,9 +579,8 @@ namespace IxbeNo.SCM.App.Credit.Core
                                         INNER JOIN T_CRE_CREDITINDEXENTRY TIDE ON TIDE.FID = TID.FID 
                                         LEFT JOIN T_CRE_CREDITINDEXENTRY_L TCREIDXL ON TCREIDXL.FENTRYID = TIDE.FENTRYID
                                         WHERE TID.FID = {0} AND TCREIDXL.FLOCALEID = {1}", iCreditIndexId, ctx.UserLocale.LCID);
-            DynamicObjectCollection dyCollResult = DBUtils.ExecuteDynamicObject(ctx, strSql);
 
-            return dyCollResult;
+            return DBUtils.ExecuteDynamicObject(ctx, strSql);
         }
 
         /// <summary>
@@ -618,8 +610,7 @@ namespace IxbeNo.SCM.App.Credit.Core
             }
             // When sFieldType matches neither branch, strSql stays empty and that empty text is
             // what gets executed.
-            DynamicObjectCollection dyCollResult = DBUtils.ExecuteDynamicObject(ctx, strSql, null, null, CommandType.Text, sqlParams.ToArray());
-            return dyCollResult;
+            return DBUtils.ExecuteDynamicObject(ctx, strSql, null, null, CommandType.Text, sqlParams.ToArray());
         }
 
         /// <summary>
