@@ -1199,8 +1199,7 @@ FCREDITAMOUNT,FOVERDAYS,FOCCUPYCREDIT,FOCCUPYOVERDAYS,CONVERT(DECIMAL(23,10),0) 
 FROM {0} ", creditArcheiveTmpTable);
 
 
-            var tblResult = DBUtils.ExecuteDynamicObject(ctx, strSql);
-            return tblResult;
+            return DBUtils.ExecuteDynamicObject(ctx, strSql);
         }
 
         /// <summary>
@@ -1508,8 +1507,7 @@ WHERE  ((a.FBILLFORMID='{3}'
                 "8F7BFAF1AB0A4DCFBCE09A540F19C5C3"
                 , 10147L.ToString(), strWhere, creditItem.DeptId.ToString(), "{ts'2100-01-01'}",
                 creditItem.OrgId, creditItem.ParentOrgId);
-            var resAmount = DBUtils.Execute(ctx, strAdd);
-            return resAmount;
+            return DBUtils.Execute(ctx, strAdd);
         }
 
 
@@ -1909,8 +1907,7 @@ FROM T_BD_ACCOUNTPERIOD WHERE  FPERIODSTARTDATE<= {0} " +
 
             // A missing month-control row reads as "0", which counts as not exceeded.
             var value = DBUtils.ExecuteScalar<string>(ctx, strSql, "0", new SqlParam("@CtrlScope", KDDbType.String, ctrlScope));
-            bool result = (value == "1");
-            return result;
+            return (value == "1");
         }
 
 
@@ -1931,8 +1928,7 @@ FROM T_CRE_CUSTARCHIVES A
     JOIN  T_CRE_CHECKRULE C ON B.FCHECKRULEID=C.FID
     JOIN  T_CRE_CHECKRULEENTRY D ON C.FID=D.FID
 WHERE A.FORGID={0} AND B.FOBJECTID={1} AND D.FBILLFORMID=@FormId", orgID, CustId);
-            var tbl = DBUtils.ExecuteDynamicObject(txt, strSql, null, null, CommandType.Text, new SqlParam("@FormId", KDDbType.String, formId));
-            return tbl;
+            return DBUtils.ExecuteDynamicObject(txt, strSql, null, null, CommandType.Text, new SqlParam("@FormId", KDDbType.String, formId));
         }
 
 
