@@ -146,8 +146,7 @@ WHEN MATCHED THEN UPDATE SET LT.FOCCUPYCREDIT = TT.FDESTAMOUNTFOR;",args.creditA
         public long GetTableCount(Context ctx,string tableName)
         {
              var strSql = string.Format(@"SELECT COUNT(1) FCOUNT FROM {0}", tableName);
-             var fCount = DBUtils.ExecuteScalar<long>(ctx, strSql, 0L, new SqlParam[]{});
-             return fCount;
+             return DBUtils.ExecuteScalar<long>(ctx, strSql, 0L, new SqlParam[]{});
         }
     }
 }
