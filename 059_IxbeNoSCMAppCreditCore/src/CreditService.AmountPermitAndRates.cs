@@ -421,9 +421,8 @@ FROM {0} ", tmpcurtablename);
             string strSql = "SELECT FVALUE FROM T_BAS_SYSTEMPROFILE WHERE FCATEGORY = 'CRE' AND FKEY = @Key";
             SqlParam keyParam = new SqlParam("@Key", KDDbType.String, key ?? string.Empty);
             // A missing key yields "", which never equals a date, so the first ever call sums.
-            string value = DBUtils.ExecuteScalar<string>(ctx, strSql, "", keyParam);
 
-            return value;
+            return DBUtils.ExecuteScalar<string>(ctx, strSql, "", keyParam);
         }
 
         public void SetCreBasSysProfile(Context ctx, string key, string val)
