@@ -372,9 +372,8 @@ GROUP BY B.FSRCENTRYID ) tt on t.FARCHIVEENTRYID = tt.FSRCENTRYID", DateTimeForm
             string sql = "SELECT Max(FENDDATE) FROM T_CRE_PERIOD ";
             // Returns DateTime.MinValue when there is no credit period, so callers must test for
             // that value rather than null.
-            DateTime maxDate = DBUtils.ExecuteScalar<DateTime>(ctx, sql, DateTime.MinValue);
 
-            return maxDate;
+            return DBUtils.ExecuteScalar<DateTime>(ctx, sql, DateTime.MinValue);
         }
 
         /// <summary>
