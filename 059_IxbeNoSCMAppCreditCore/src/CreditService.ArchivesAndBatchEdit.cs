@@ -316,9 +316,8 @@ FCURRENCYID,FBASEUNITQTY,FSRCTYPE,FBILLCREDITAMOUNT,FDOCUMENTSTATUS,FORIENT,FMAT
 
             // The result is the total number of inserted rows from both passes. For example, 8
             // positive rows and 3 negative rows return 11.
-            int fcount = billUpdateCount + opUpdateCount;
 
-            return fcount;
+            return billUpdateCount + opUpdateCount;
         }
 
         /// <summary>
@@ -406,9 +405,8 @@ FCURRENCYID,FBASEUNITQTY,FSRCTYPE,FBILLCREDITAMOUNT,FDOCUMENTSTATUS,FORIENT,FMAT
         private OperateResult ExecuteFormBusinessService(AppBusinessService.UpdateCreditAmount upCheck, ExtendedDataEntity[] dataEntities, FormBusinessService service)
         {
             Dictionary<string, object> variables = new Dictionary<string, object>();
-            OperateResult operateResult = new OperateResult();
 
-            return operateResult;
+            return new OperateResult();
         }
 
         #endregion
