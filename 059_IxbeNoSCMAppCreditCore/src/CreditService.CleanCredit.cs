@@ -278,8 +278,7 @@ WHERE  NOT EXISTS (SELECT 1 FROM T_CRE_CLEANCREUSEBILLINFO WHERE FBILLFORMID = T
 			// Detection is delegated to CreditCheck. The result maps an integer key to its check
 			// result.
 			CreditCheck CreditCheck = new CreditCheck();
-			Dictionary<int, CreCheckResult> result = CreditCheck.DetectCreAnomal(param);
-			return result;
+			return CreditCheck.DetectCreAnomal(param);
 		}
 	}
 }
