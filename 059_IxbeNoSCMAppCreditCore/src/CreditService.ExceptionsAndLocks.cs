@@ -352,8 +352,7 @@ where FCreateOrgId=@FCreateOrgId and FUserId=@FUserId and FDocumentStatus='C'");
             List<SqlParam> parameter = new List<SqlParam>();
             parameter.Add(new SqlParam("@FCreateOrgId", KDDbType.Int64, specialApproveArgs.orgId));
             parameter.Add(new SqlParam("@FUserId", KDDbType.Int64, specialApproveArgs.userId));
-            var ds = DBUtils.ExecuteDynamicObject(ctx, sql, null, null, CommandType.Text, parameter.ToArray());
-            return ds;
+            return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, CommandType.Text, parameter.ToArray());
         }
 
         /// <summary>
