@@ -300,8 +300,7 @@ namespace IxbeNo.SCM.App.Credit.Core
                 prams.Add(new SqlParam("@BILLNOEND", KDDbType.String, billNoEnd));
             }
 
-            var dc = Kingdee.BOS.App.Data.DBUtils.ExecuteDynamicObject(context, sql, null, null, CommandType.Text, prams.ToArray());
-            return dc;
+            return Kingdee.BOS.App.Data.DBUtils.ExecuteDynamicObject(context, sql, null, null, CommandType.Text, prams.ToArray());
         }
 
         /// <summary>
@@ -343,8 +342,7 @@ WHERE  T1.FORGID=@orgId AND T1.FDEPTID=@deptId  AND T1.FCUSTOMERID=@customerId  
 
             // Returns the first matching archive entry, or null when no archive matches all seven
             // conditions.
-            DynamicObject resultObj = DBUtils.ExecuteDynamicObject(ctx, sql, null, null, CommandType.Text, para).FirstOrDefault();
-            return resultObj;
+            return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, CommandType.Text, para).FirstOrDefault();
         }
 
         /// <summary>
@@ -359,8 +357,7 @@ WHERE  T1.FORGID=@orgId AND T1.FDEPTID=@deptId  AND T1.FCUSTOMERID=@customerId  
 
             string strSql = @"SELECT FORGID FROM T_ORG_ORGANIZATIONS WHERE FNUMBER = @fnumber ";
             SqlParam[] para = new SqlParam[] { new SqlParam("@fnumber", KDDbType.String, porgNumber) };
-            long result = DBUtils.ExecuteScalar(ctx, strSql, 0L, para);
-            return result;
+            return DBUtils.ExecuteScalar(ctx, strSql, 0L, para);
         }
 
         /// <summary>
@@ -373,8 +370,7 @@ WHERE  T1.FORGID=@orgId AND T1.FDEPTID=@deptId  AND T1.FCUSTOMERID=@customerId  
 
             string strSql = @"SELECT FMASTERID FROM T_BD_CUSTOMER WHERE FNUMBER = @fnumber ";
             SqlParam[] para = new SqlParam[] { new SqlParam("@fnumber", KDDbType.String, pcustNumber) };
-            long result = DBUtils.ExecuteScalar(ctx, strSql, 0L, para);
-            return result;
+            return DBUtils.ExecuteScalar(ctx, strSql, 0L, para);
         }
 
         /// <summary>
@@ -387,8 +383,7 @@ WHERE  T1.FORGID=@orgId AND T1.FDEPTID=@deptId  AND T1.FCUSTOMERID=@customerId  
 
             string strSql = @"SELECT FMASTERID FROM T_BD_DEPARTMENT WHERE FNUMBER = @fnumber ";
             SqlParam[] para = new SqlParam[] { new SqlParam("@fnumber", KDDbType.String, pdeptNumber) };
-            long result = DBUtils.ExecuteScalar(ctx, strSql, 0L, para);
-            return result;
+            return DBUtils.ExecuteScalar(ctx, strSql, 0L, para);
         }
 
         /// <summary>
@@ -402,8 +397,7 @@ WHERE  T1.FORGID=@orgId AND T1.FDEPTID=@deptId  AND T1.FCUSTOMERID=@customerId  
             // Only operator entries of type 'XSY' are matched.
             string strSql = @"SELECT FENTRYID FROM T_BD_OPERATORENTRY WHERE FOPERATORTYPE = 'XSY' AND FNUMBER =  @fnumber ";
             SqlParam[] para = new SqlParam[] { new SqlParam("@fnumber", KDDbType.String, psalerNumber) };
-            long result = DBUtils.ExecuteScalar(ctx, strSql, 0L, para);
-            return result;
+            return DBUtils.ExecuteScalar(ctx, strSql, 0L, para);
         }
 
         /// <summary>
@@ -417,8 +411,7 @@ WHERE  T1.FORGID=@orgId AND T1.FDEPTID=@deptId  AND T1.FCUSTOMERID=@customerId  
             // Only operator group entries of type 'XSZ' are matched.
             string strSql = @"SELECT FENTRYID FROM T_BD_OPERATORGROUPENTRY WHERE FOPERATORGROUPTYPE = 'XSZ' AND FNUMBER =  @fnumber ";
             SqlParam[] para = new SqlParam[] { new SqlParam("@fnumber", KDDbType.String, psalegroupNumber) };
-            long result = DBUtils.ExecuteScalar(ctx, strSql, 0L, para);
-            return result;
+            return DBUtils.ExecuteScalar(ctx, strSql, 0L, para);
         }
 
     }
