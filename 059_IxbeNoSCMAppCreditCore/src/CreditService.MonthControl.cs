@@ -445,8 +445,7 @@ LEFT JOIN T_CRE_CUSTARCHIVESDETAIL c ON b.FENTRYID = c.FENTRYID
 WHERE  a.FORGID={0} AND a.FAUDITSTATUS='A' AND a.FOBJECTTYPE='BD_Customer'  
     AND  a.FDEPTID = 0 AND a.FSALERID = 0 AND a.FSALEGROUPID = 0 ", orgID);
 
-            DynamicObjectCollection datas = DBUtils.ExecuteDynamicObject(txt, sql);
-            return datas;
+            return DBUtils.ExecuteDynamicObject(txt, sql);
 
         }
 
