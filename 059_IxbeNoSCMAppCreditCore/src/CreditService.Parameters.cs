@@ -14,8 +14,7 @@ namespace IxbeNo.SCM.App.Credit.Core
             ICommonService service = ServiceHelper.GetService<ICommonService >();
             // The 0L argument and "CRE_SystemParameter" key select the credit module's settings
             // object.
-            DynamicObject SystemParameterObj = service.GetSystemParameterObject(ctx, 0L, "CRE_SystemParameter");
-            return SystemParameterObj;
+            return service.GetSystemParameterObject(ctx, 0L, "CRE_SystemParameter");
         }
 
         private bool IsStartCredit(DynamicObject creparamObj, string key)
