@@ -218,8 +218,7 @@ ORDER BY t.FPrior ";
             string sql = string.Format($@"SELECT T1.FARCHIVEENTRYID FROM {creEntryTableName} T1
 JOIN {entryTableName} T2 ON T1.{entryPkfield} = T2.{entryPkfield}
 WHERE T2.{fidField} = {billId} ");
-            var dyCollection = DBUtils.ExecuteDynamicObject(ctx, sql);
-            return dyCollection;
+            return DBUtils.ExecuteDynamicObject(ctx, sql);
         }
 
         /// <summary>
