@@ -104,8 +104,7 @@ JOIN T_META_OBJECTTYPE_L T2 ON T1.FBILLFORMID = T2.FID AND T2.FLOCALEID = 2052
             SqlParam param = new SqlParam("@formId", KDDbType.String, number);
             // 2 is the default strategy type returned when the customer base data type row is
             // missing.
-            int res = DBUtils.ExecuteScalar<int>(ctx, sql, 2, param);
-            return res;
+            return DBUtils.ExecuteScalar<int>(ctx, sql, 2, param);
         }
 
         public string GetAllTrackFieldName(List<CreditSetting> settings)
@@ -389,8 +388,7 @@ FROM {0} T  ", tmpArchivesTableName);
                 new SqlParam("@fsessionId", KDDbType.String, recalId),
                 new SqlParam("@fmachinename", KDDbType.String, machineName),
             };
-            int ret = DBUtils.Execute(ctx, sql, paras);
-            return ret;
+            return DBUtils.Execute(ctx, sql, paras);
         }
 
         /// <summary>
@@ -415,8 +413,7 @@ VALUES( NEWID(),@fuserId,@fdatetime,' ',-1,@fbillno,-1,@fnettype,@fsessionId,@fm
                 new SqlParam("@fsessionId", KDDbType.String, recalId),
                 new SqlParam("@fmachinename", KDDbType.String, machineName),
             };
-            int ret = DBUtils.Execute(ctx, sql, paras);
-            return ret;
+            return DBUtils.Execute(ctx, sql, paras);
         }
 
         /// <summary>
@@ -436,8 +433,7 @@ VALUES( NEWID(),@fuserId,@fdatetime,' ',-1,@fbillno,-1,@fnettype,@fsessionId,@fm
                 sql = string.Format("DELETE T_SCM_NETLOCKINFO WHERE FNETTYPE = '{0}' AND FSESSIONID=@fsessionId ", "CREDITRECAL");
                 paras.Add(new SqlParam("@fsessionId", KDDbType.String, recalId));
             }
-            int ret = DBUtils.Execute(ctx, sql, paras);
-            return ret;
+            return DBUtils.Execute(ctx, sql, paras);
         }
 
         /// <summary>
