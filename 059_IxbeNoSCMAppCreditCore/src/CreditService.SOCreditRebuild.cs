@@ -247,8 +247,7 @@ namespace IxbeNo.SCM.App.Credit.Core
       {
         new SqlParam("@FID", KDDbType.Int64, (object) billId)
       };
-      long scalar = DBUtils.ExecuteScalar<long>(ctx, sql, 0L, sqlParamArray);
-      return scalar;
+      return DBUtils.ExecuteScalar<long>(ctx, sql, 0L, sqlParamArray);
     }
   }
 }
