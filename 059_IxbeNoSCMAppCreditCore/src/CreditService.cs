@@ -52,8 +52,7 @@ from T_CRE_CREDITBILLSET t1
 FROM T_CRE_CREDITBILLPROP  
 GROUP BY FBILLFORMID) t2 on t1.FBILLFORMID = t2.fbillformId
 order by t2.fprior";
-            DynamicObjectCollection repCollection = DBUtils.ExecuteDynamicObject(ctx, sql);
-            return repCollection;
+            return DBUtils.ExecuteDynamicObject(ctx, sql);
             
         }
         /// <summary>
@@ -99,8 +98,7 @@ where t1.FBILLFORMID = @FormId";
             // Only the first row is used if a form has several setting rows.
             if (!createreSetData.IsNullOrEmpty() && createreSetData.Count > 0)
             {
-                var entry = createreSetData[0];
-                return entry;
+                return createreSetData[0];
             }
             return null;
         }
@@ -183,8 +181,7 @@ where t1.FBILLFORMID = @FormId";
             var sql = @"select distinct ftablenumber,fformid,fentrykey 
         from T_CRE_CREDITBILLSET a
        inner join t_bf_tabledefine b on a.fbillformid=b.fformid ";
-            DynamicObjectCollection repCollection = DBUtils.ExecuteDynamicObject(context, sql);
-            return repCollection;
+            return DBUtils.ExecuteDynamicObject(context, sql);
 
         }
         /// <summary>
