@@ -857,8 +857,7 @@ FCREDITTARGETFORMID VARCHAR(36)  )");
             }
             // Keeps only the query entity tables whose key matches, ignoring case, an entity that
             // owns one of the selected fields. Fields unknown to the business info add no table.
-            var entityTables = queryInfo.EntityTables.Where(p => !string.IsNullOrWhiteSpace(listEntry.FirstOrDefault(e => e.EqualsIgnoreCase(p.Key)))).ToList();
-            return entityTables;
+            return queryInfo.EntityTables.Where(p => !string.IsNullOrWhiteSpace(listEntry.FirstOrDefault(e => e.EqualsIgnoreCase(p.Key)))).ToList();
         }
 
         public static void SetEntry(List<string> listEntry, BusinessInfo info, String fieldKey)
@@ -941,8 +940,7 @@ FCREDITTARGETFORMID VARCHAR(36)  )");
             // 9998 with no zero padding, so IDs vary in length. For example, 2:03:04.567 pm on the
             // 5th day of month 1 of year 2024 with a draw of 42 gives "2024010514030456742". Two
             // calls in the same millisecond can draw the same number and so produce the same ID.
-            string ret = dt.ToString("yyyyMMddHHmmssfff") + ran.ToString();
-            return ret;
+            return dt.ToString("yyyyMMddHHmmssfff") + ran.ToString();
         }
 
         /// <summary>
