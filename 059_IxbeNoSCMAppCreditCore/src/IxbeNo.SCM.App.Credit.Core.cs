@@ -101,8 +101,7 @@ namespace IxbeNo.SCM.App.Credit.Core
         private static FormOperation GetFormOperation(BusinessInfo info, string operation)
         {
             var operations = info.GetForm().FormOperations;
-            var formOperation = operations.FirstOrDefault(o => o.Operation.EqualsIgnoreCase(operation));
-            return formOperation;
+            return operations.FirstOrDefault(o => o.Operation.EqualsIgnoreCase(operation));
         }
 
         /// <summary>
