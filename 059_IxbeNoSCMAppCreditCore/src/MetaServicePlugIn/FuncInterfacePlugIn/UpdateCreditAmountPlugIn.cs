@@ -416,8 +416,7 @@ select max(fseq) from t_meta_formenumitem where fid=@fid
                             };
             // With no items, the default 0 applies, so the first item gets sequence 1. If several
             // items share one maximum, both new items get the same sequence.
-            int maxSeq = DBUtils.ExecuteScalar<int>(context, sqlIsExists, 0, para.ToArray());
-            return maxSeq;
+            return DBUtils.ExecuteScalar<int>(context, sqlIsExists, 0, para.ToArray());
         }
 
         /// <summary>
