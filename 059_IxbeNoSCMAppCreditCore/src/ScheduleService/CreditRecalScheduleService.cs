@@ -110,9 +110,8 @@ namespace IxbeNo.SCM.App.Credit.Core.ScheduleService
             netWorkRunTime.OperationName = Name;
             netWorkRunTime.FuncDeatilName = Description;
             netWorkRunTime.OperationDesc = Description;
-            NetworkCtrlResult result = ncService.BeginNetCtrl(ctx, netObj1, netWorkRunTime);
 
-            return result;
+            return ncService.BeginNetCtrl(ctx, netObj1, netWorkRunTime);
         }
 
         /// <summary>
@@ -167,8 +166,7 @@ namespace IxbeNo.SCM.App.Credit.Core.ScheduleService
             networkCtrlObject.IsDefault = isDefault;
             networkCtrlObject.Start = isStart;
             networkCtrlObject.MetaObjectId = metaObject;
-            NetworkCtrlObject retValue = ncService.AddNetCtrlObj(ctx, networkCtrlObject);
-            return retValue;
+            return ncService.AddNetCtrlObj(ctx, networkCtrlObject);
         }
 
         /// <summary>
@@ -184,9 +182,8 @@ namespace IxbeNo.SCM.App.Credit.Core.ScheduleService
             INetworkCtrlService ncService = ServiceHelper.GetService<INetworkCtrlService>();
             string filterString = string.Format(" FMetaObjectID = '{0}' and FoperationID = '{1}'  and ftype={2}  and FStart = '1'  ",
                         EscapeSqlValue(metaObjectID), EscapeSqlValue(objectOperationID), (int)netCtrlType);
-            NetworkCtrlObject networkCtrlObject = ncService.GetNetCtrlList(ctx, filterString).FirstOrDefault();
 
-            return networkCtrlObject;
+            return ncService.GetNetCtrlList(ctx, filterString).FirstOrDefault();
         }
 
         public NetworkCtrlMutexObject AddMutexNetCtrlObj(Context ctx, string netCtrlObj1, string netCtrlObj2)
@@ -204,8 +201,7 @@ namespace IxbeNo.SCM.App.Credit.Core.ScheduleService
             netCtrlMutexObject = new NetworkCtrlMutexObject();
             netCtrlMutexObject.MutexObjId = netCtrlObj2;
             netCtrlMutexObject.NetCtrlId = netCtrlObj1;
-            NetworkCtrlMutexObject retValue = ncService.AddMutexNetCtrlObj(ctx, netCtrlMutexObject);
-            return retValue;
+            return ncService.AddMutexNetCtrlObj(ctx, netCtrlMutexObject);
         }
 
         /// <summary>
@@ -552,8 +548,7 @@ VALUES(@fId,@orgId,@userId,@machineName,@ipaddr,@val,@fdate,@fnettype)";
             // lock row of that type is removed.
             string sql = string.Format(@"DELETE T_SCM_NETLOCKINFO WHERE FNETTYPE = '{0}'", "CREDITRECAL");
 
-            int ret = DBUtils.Execute(ctx, sql);
-            return ret;
+            return DBUtils.Execute(ctx, sql);
         }
 
         public DateTime GetLastCreditReCalDate(Context ctx)
@@ -561,8 +556,7 @@ VALUES(@fId,@orgId,@userId,@machineName,@ipaddr,@val,@fdate,@fnettype)";
             // Returns DateTime.MinValue when no RECAL log exists, so only the lock row's own time
             // then decides whether the lock has gone stale.
             string sql = @"SELECT MAX(FEXECSTARTDATE) AS FDATE FROM T_CRE_RECALPROCLOG WHERE FTYPE = 'RECAL' ";
-            DateTime date = DBUtils.ExecuteScalar(ctx, sql, DateTime.MinValue);
-            return date;
+            return DBUtils.ExecuteScalar(ctx, sql, DateTime.MinValue);
         }
 
         #endregion
