@@ -256,8 +256,7 @@ namespace IxbeNo.SCM.App.Stock.Report.ClassStockDetail
             string orgKey,
             string joinType = "INNER")
         {
-            string sql = string.Format(" {0} JOIN {1} {2} ON {3} ", joinType, itemTableName, itemTableAlias, this.GetItemJoinConditionSql(ctx, mainTableAlias, itemTableAlias, baseDataTypeId, itemKey, orgKey));
-            return sql;
+            return string.Format(" {0} JOIN {1} {2} ON {3} ", joinType, itemTableName, itemTableAlias, this.GetItemJoinConditionSql(ctx, mainTableAlias, itemTableAlias, baseDataTypeId, itemKey, orgKey));
         }
         private string GetItemJoinConditionSql(
             Context ctx,
