@@ -163,8 +163,7 @@ namespace IxbeNo.SCM.App.Stock.Report
             }
             // One row per page. Distinct organisations, or organisation and owner pairs, define
             // the report tabs.
-            DataTable dtPageIDs = DBUtils.ExecuteDataSet(this.Context, strSql).Tables[0];
-            return dtPageIDs;
+            return DBUtils.ExecuteDataSet(this.Context, strSql).Tables[0];
         }
 
         /// <summary>
