@@ -32,8 +32,7 @@ namespace IxbeNo.SCM.App.Stock.Report
             var acctSysId = Convert.ToInt64(StkOrgAcctPeriod["FACCTSYSTEMID"]);
             var stockId = Convert.ToInt64(StkOrgAcctPeriod["FSTOCKORGID"]);
             var acctPolicyId = Convert.ToInt64(StkOrgAcctPeriod["FACCTPOLICYID"]);
-            string tableName = service.GetOnlyTargetTable(ctx, sourceTableName, acctSysId, stockId, acctPolicyId, startPeriod, isEnd);
-			return tableName;
+			return service.GetOnlyTargetTable(ctx, sourceTableName, acctSysId, stockId, acctPolicyId, startPeriod, isEnd);
 		}
 
 		/// <summary>
