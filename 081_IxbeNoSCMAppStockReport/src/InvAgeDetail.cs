@@ -398,8 +398,7 @@ namespace IxbeNo.SCM.App.Stock.Report
 
             string strFlexSql = this.GetJoinFelxSql();  //动态获取辅助属性基础资料连接字符串
             FillRptData(filter, minDate, strFlexSql);
-            DataTable pageTab = FillPageDt(strFlexSql);
-            return pageTab;
+            return FillPageDt(strFlexSql);
         }
 
         /// <summary>
