@@ -583,9 +583,8 @@ namespace IxbeNo.SCM.App.Stock.Report
                 string strFlex = GetJoinFelxSql();
 
                 FillRptData(filter, minDate, strFlex, softField.ToUpper());
-                DataTable dtList = FillPageDt(strFlex);
 
-                return dtList;
+                return FillPageDt(strFlex);
             }
             _isBusy = false;
             return null;
