@@ -605,8 +605,7 @@ TO_DATE(TO_CHAR(FEXPIRYDATE, 'YYYY-MM-DD'),'YYYY-MM-DD hh:mi:ss') FEXPIRYDATE,--
                                         WHERE {2}   AND TV.FQTY>0
                                         ORDER BY FSTOCKORGID,FORDERBY ", _tmpInvTable, strFlexSql, _filterStr);
             }
-            DataTable dtPageData = DBUtils.ExecuteDataSet(Context, sql).Tables[0];
-            return dtPageData;
+            return DBUtils.ExecuteDataSet(Context, sql).Tables[0];
         }
 
         /// <summary>
