@@ -903,9 +903,8 @@ VALUES(IT2.FMATERIALID,IT2.FSTOCKORGID,IT2.FAUXPROPID,IT2.FKEEPERID,IT2.FKEEPERT
             QueryInfo queryInfo = new QueryInfo(info);
             // Only entity tables holding at least one mapped field are joined, so entries with no
             // stock fields do not multiply rows.
-            List<EntityTable> lstStklEntity = queryInfo.EntityTables.Where(p => !string.IsNullOrWhiteSpace(listEntry.FirstOrDefault(e => StringUtils.EqualsIgnoreCase(e, p.Key)))).ToList();
 
-            return lstStklEntity;
+            return queryInfo.EntityTables.Where(p => !string.IsNullOrWhiteSpace(listEntry.FirstOrDefault(e => StringUtils.EqualsIgnoreCase(e, p.Key)))).ToList();
         }
 
         /// <summary>
