@@ -331,8 +331,7 @@ namespace IxbeNo.SCM.App.Stock.Report.StockDetail
         /// <returns>关联sql</returns>
         private string GetItemJoinSql(Context ctx, string mainTableAlias, string itemTableName, string itemTableAlias, string baseDataTypeId, string itemKey, string orgKey, string joinType = "INNER")
         {
-            string sql = string.Format(" {0} JOIN {1} {2} ON {3} ", joinType, itemTableName, itemTableAlias, this.GetItemJoinConditionSql(ctx, mainTableAlias, itemTableAlias, baseDataTypeId, itemKey, orgKey));
-            return sql;
+            return string.Format(" {0} JOIN {1} {2} ON {3} ", joinType, itemTableName, itemTableAlias, this.GetItemJoinConditionSql(ctx, mainTableAlias, itemTableAlias, baseDataTypeId, itemKey, orgKey));
         }
         /// <summary>
         /// 获取物料关联的on条件语句
