@@ -654,8 +654,7 @@ namespace IxbeNo.SCM.App.Stock.Report
         /// <returns></returns>
         protected override DataTable GetReportData(string tablename, IRptParams filter)
         {
-            var result = GetThisRptPageData(tablename, filter);
-            return result;
+            return GetThisRptPageData(tablename, filter);
         }
 
         /// <summary>
