@@ -632,25 +632,25 @@ namespace IxbeNo.SCM.App.Core.AppBusinessService
             // only for status B. Any other operation never does.
             string status = item["DocumentStatus"].ToString().ToUpper();
 
-            bool flag = false;
+            bool needCtrl = false;
             switch (operateType.ToUpperInvariant())//控制时机
             {
                 case "SAVE":
                 case "SUBMIT":
-                    flag = !status.Equals("A") && !status.Equals("D") && !status.Equals("Z");
+                    needCtrl = !status.Equals("A") && !status.Equals("D") && !status.Equals("Z");
                     break;
 
                 case "AUDIT":
-                    flag = status.Equals("B");
+                    needCtrl = status.Equals("B");
                     break;
 
                 default:
 
-                    flag = false;
+                    needCtrl = false;
                     break;
             }
 
-            return flag;
+            return needCtrl;
         }
 
         private SalePriceCtrlInfo CanStartupPriceCtrl(ExtendedDataEntity item, Dictionary<PriceCtrlClass, SalePriceCtrlInfo> dict,
