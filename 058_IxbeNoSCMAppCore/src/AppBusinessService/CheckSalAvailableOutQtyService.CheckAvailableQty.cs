@@ -287,17 +287,17 @@ namespace IxbeNo.SCM.App.Core.AppBusinessService
                                 // Such lines are not checked for stock.
                                 Func<DynamicObject, bool> fromRow = (material) =>
                                 {
-                                    bool flag = false;
+                                    bool isSuite = false;
                                     if (material.DynamicObjectType.Properties.Contains("MaterialBase"))
                                     {
                                         DynamicObjectCollection baseCollection = material["MaterialBase"] as DynamicObjectCollection;
                                         if (baseCollection.Any())
                                         {
-                                            flag = (baseCollection.FirstOrDefault().DynamicObjectType.Properties.Contains("Suite")) && Convert.ToString(baseCollection.FirstOrDefault()["Suite"]) == "1" ? true : false;
+                                            isSuite = (baseCollection.FirstOrDefault().DynamicObjectType.Properties.Contains("Suite")) && Convert.ToString(baseCollection.FirstOrDefault()["Suite"]) == "1" ? true : false;
 
                                         }
                                     }
-                                    return flag;
+                                    return isSuite;
                                 };
                                 if (fromRow(materialObj)) continue;
                                 // masterId is read through "MsterId" and MaterialMasterId through
