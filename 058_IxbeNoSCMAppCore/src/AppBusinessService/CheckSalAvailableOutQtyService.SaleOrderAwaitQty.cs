@@ -25,7 +25,7 @@ namespace IxbeNo.SCM.App.Core.AppBusinessService
             CommonService commonService = new CommonService();
             // When planning reservation is off, only lock rows with link type 4 are counted as
             // locked quantity; when it is on, every link type counts.
-            bool flag = commonService.IsUsePLNReserve(uContex);
+            bool usePlnReserve = commonService.IsUsePLNReserve(uContex);
             string strSQL = string.Empty;
             string strSQL2 = string.Empty;
             List<SqlObject> list = new List<SqlObject>();
@@ -117,7 +117,7 @@ SELECT TBM.FMASTERID AS FMASTERID,
             {
                 ObjectUtils.IsNullOrEmpty(stockField) ? "0 AS FSTOCKID" : $"SOE.{stockField} AS FSTOCKID",
                 ObjectUtils.IsNullOrEmpty(stockLocField) ? "0 AS FSTOCKLOCID" : $"SOE.{stockLocField} AS FSTOCKLOCID",
-                (!flag) ? " AND plrd.FLINKTYPE = '4' " : "",
+                (!usePlnReserve) ? " AND plrd.FLINKTYPE = '4' " : "",
                 tmpTableForSummaryAvbQTY,
                 SCMCommonUtil.GetCardinalityString(base.Context, "B", materialMasterIdArray.Length),
                 SCMCommonUtil.GetCardinalityString(base.Context, "MATB", materialMasterIdArray.Length),
