@@ -220,7 +220,7 @@ namespace IxbeNo.SCM.App.Core.AppBusinessService
         }
         private bool CanCheck(AppBusinessServiceArgs e)
         {
-            bool flag = false;
+            bool settingApplies = false;
             bool ignoreChk = false;
             // 是否忽略检查标识位
             e.Option.TryGetVariableValue<bool>("IgnoreCheckSalAvailableQty", ref ignoreChk);
@@ -228,7 +228,7 @@ namespace IxbeNo.SCM.App.Core.AppBusinessService
             // true.
             if (ignoreChk)
             {
-                return flag;
+                return settingApplies;
             }
             if (e.DataEntities.Any())
             {
@@ -295,14 +295,14 @@ namespace IxbeNo.SCM.App.Core.AppBusinessService
                 // If the settings list is null or no row applies, the check does not run.
                 if (data == null || data.Count() == 0)
                 {
-                    flag = false;
+                    settingApplies = false;
                 }
                 else
                 {
-                    flag = true;
+                    settingApplies = true;
                 }
             }
-            return flag;
+            return settingApplies;
         }
         /// <summary>
         /// 创建临时表
