@@ -1189,7 +1189,7 @@ namespace IxbeNo.SCM.App.Core.AppBusinessService
             value = item[saleOrgIdKeyField.PropertyName] as DynamicObject;
             string orign = value == null ? "" : Convert.ToString(value["Id"]);
 
-            bool flag = false;
+            bool needShowMessage = false;
             {
                 string priceCtrlLevel = string.Empty;
                 PriceCtrlClass obj = new PriceCtrlClass(orign, type, priceCtrlTime);
@@ -1208,10 +1208,10 @@ namespace IxbeNo.SCM.App.Core.AppBusinessService
 
                 // Only levels 2, 3 and 4 report. Level 2 is a prompt and all others are errors,
                 // including bills that matched no rule.
-                flag = priceCtrlLevel.Equals("3") || priceCtrlLevel.Equals("4") || priceCtrlLevel.Equals("2");
+                needShowMessage = priceCtrlLevel.Equals("3") || priceCtrlLevel.Equals("4") || priceCtrlLevel.Equals("2");
                 errorLevel = priceCtrlLevel.Equals("2") ? ErrorLevel.Prompt : ErrorLevel.Error;
             }
-            return flag;
+            return needShowMessage;
         }
 
         /// <summary>
