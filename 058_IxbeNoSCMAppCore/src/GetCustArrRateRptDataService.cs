@@ -1539,7 +1539,7 @@ SELECT 1 FROM {0} TBIE2
                             fplandeliverydate = fplandeliverydate.AddDays(allowOverdueDays);
                         }
 
-                        bool flag = false;
+                        bool startsNewRow = false;
                         DataRow newrow = null;
                         if (dt.Rows.Count > 0)
                         {
@@ -1548,22 +1548,22 @@ SELECT 1 FROM {0} TBIE2
                         else
                         {
                             newrow = row;
-                            flag = true;
+                            startsNewRow = true;
                         }
                         if (newrow["FBILLNO"].ToString() != row["FBILLNO"].ToString() || newrow["FMATERIALID"].ToString() != row["FMATERIALID"].ToString())
                         {
                             newrow = row;
-                            flag = true;
+                            startsNewRow = true;
                         }
 
-                        if (flag)
+                        if (startsNewRow)
                         {
                             qty = resetNote(statisticsData, firstRow, dicNoteBILLNO, qty, newrow, true);
                         }
 
                         if (sysDate0 > fplandeliverydate)
                         {
-                            if (flag)
+                            if (startsNewRow)
                             {
                                 if (newrow["FPDOCUMENTSTATUS"].ToString() == "0")
                                 {
@@ -1593,7 +1593,7 @@ SELECT 1 FROM {0} TBIE2
                             {
                                 if (newrow["FDOCUMENTSTATUS"].ToString() != "B")
                                 {
-                                    if (flag)
+                                    if (startsNewRow)
                                     {
                                         newrow["FAwaitQty"] = FOrderQty;
                                     }
@@ -1618,7 +1618,7 @@ SELECT 1 FROM {0} TBIE2
                         FsaleURNom = 0;
                         newrow["fisplan"] = 3;
 
-                        if (flag)
+                        if (startsNewRow)
                         {
                             DataRow newrowDr = dt.NewRow();
                             newrowDr.ItemArray = newrow.ItemArray;
