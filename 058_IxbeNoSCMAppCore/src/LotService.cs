@@ -1555,7 +1555,7 @@ field.Entity.EntryPkFieldName, field.FieldName);
             Dictionary<string, DynamicRowModel> dyRowModels, FunctionManage funcLib,
             BusinessInfo billInfo, DynamicObject activeRowData, string sFormula, string entityKey)
         {
-            bool flag = true;
+            bool formulaHolds = true;
             if (sFormula == null || string.IsNullOrWhiteSpace(sFormula)) return true;
 
             VerifyExpressionParameter expressPara = null;
@@ -1576,8 +1576,8 @@ field.Entity.EntryPkFieldName, field.FieldName);
             // The model's head data is switched to the current row's bill before each evaluation,
             // so formulas that read header fields see the right bill.
             expressPara.RowModel.Model.DataObject = DynamicFormModelHelper.GetHeadDataObject(activeRowData);
-            flag = ConditionParser.VerifyExpression(expressPara);
-            return flag;
+            formulaHolds = ConditionParser.VerifyExpression(expressPara);
+            return formulaHolds;
         }
         #endregion
 
