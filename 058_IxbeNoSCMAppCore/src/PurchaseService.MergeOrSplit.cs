@@ -304,7 +304,7 @@ namespace IxbeNo.SCM.App.Core
                     {
                         if (documentStatus == "C")
                         {
-                            bool flag = true;
+                            bool allRowsClosed = true;
                             // The original is closed only when every row is either split-cancelled
                             // or already has MRP close status B.
                             foreach (DynamicObject entry in upReqEntry)
@@ -312,11 +312,11 @@ namespace IxbeNo.SCM.App.Core
                                 // 只要有一行没有作废则不会关闭
                                 if (!Convert.ToBoolean(entry["IsSplitCancel"]) && Convert.ToString(entry["MRPCloseStatus"]) != "B")
                                 {
-                                    flag = false;
+                                    allRowsClosed = false;
                                     break;
                                 }
                             }
-                            if (flag)
+                            if (allRowsClosed)
                             {
                                 // Closed by the current user, at the server's system time.
                                 oldUpSerDataObjs[0]["CloseStatus"] = "B";
