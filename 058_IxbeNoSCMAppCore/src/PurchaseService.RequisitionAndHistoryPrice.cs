@@ -227,7 +227,7 @@ INNER JOIN (select /*+ cardinality(tmp {1})*/fid from TABLE(fn_StrSplit(@FID, ',
         /// <returns></returns>
         public bool IsTaxrule(Context ctx, long suppplierId)
         {
-            bool flag = true;
+            bool hasTaxType = true;
             // The filter on t1 in WHERE drops suppliers with no finance row, so the LEFT JOIN acts
             // like an inner join here.
             string sqlString = string.Format(@"SELECT t0.FSUPPLIERID, t1.FTAXTYPE FROM  T_BD_SUPPLIER t0  LEFT JOIN  T_BD_SUPPLIERFINANCE t1 ON t0.FSUPPLIERID=t1.FSUPPLIERID WHERE t0.FSUPPLIERID=@supplierId AND t1.FTAXTYPE=@taxType");
@@ -241,13 +241,13 @@ INNER JOIN (select /*+ cardinality(tmp {1})*/fid from TABLE(fn_StrSplit(@FID, ',
             var afterFlag = DBUtils.ExecuteScalar(ctx, sqlString, 0, lstParams.ToArray());
             if (afterFlag <= 0)
             {
-                flag = false;
+                hasTaxType = false;
             }
             else
             {
-                flag = true;
+                hasTaxType = true;
             }
-            return flag;
+            return hasTaxType;
         }
         /// <summary>
         /// 根据税率规则方案获取对应的税率
