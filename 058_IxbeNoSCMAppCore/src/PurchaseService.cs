@@ -168,11 +168,11 @@ namespace IxbeNo.SCM.App.Core
             string strSql = @"update t_pur_reqentry set fmrpclosestatus=@mrpclosestatus 
                                where  fentryid in ({0}) ";
             strSql = string.Format(strSql, ToSafeIdList(entryIDList));
-            bool flag = DBUtils.Execute(ctx, strSql, sqlCol) > 0;
+            bool entriesUpdated = DBUtils.Execute(ctx, strSql, sqlCol) > 0;
             // The bill-level status is recalculated only when the entry update changed at least
             // one row and autoBillClose is set. If autoBillClose is false, the result is just
             // whether any entry was updated.
-            return flag && (!autoBillClose || CheckAndUpdateCloseStatus(ctx, requisitionId));
+            return entriesUpdated && (!autoBillClose || CheckAndUpdateCloseStatus(ctx, requisitionId));
         }
 
         /// <summary>
@@ -438,7 +438,7 @@ namespace IxbeNo.SCM.App.Core
             var strSql = @" SELECT DISTINCT tprl.FSTableName,tprl.FSBillId FROM (select /*+ cardinality(b {0})*/fid from TABLE(fn_StrSplit(@FID, ',', 1))b) tmp 
                             INNER JOIN T_PUR_REQENTRY tpr ON tpr.FID = tmp.FID 
                             INNER JOIN T_PUR_REQENTRY_LK tprl ON tprl.FENTRYID = tpr.FENTRYID ";
-            bool flag = false;
+            bool upstreamLinkFound = false;
             // This walks upstream one level per pass. Links to a sales order entry or an asset
             // requisition entry end the walk with true. Any other link adds its source bill id to
             // the next batch. The walk ends with false when a level yields no further source ids.
@@ -461,7 +461,7 @@ namespace IxbeNo.SCM.App.Core
                         string sTableName = Convert.ToString(rdr["FSTableName"]);
                         if (StringUtils.EqualsIgnoreCase(sTableName, "T_SAL_ORDERENTRY") || StringUtils.EqualsIgnoreCase(sTableName, "T_FA_REQUISITIONENTRY"))
                         {
-                            flag = true;
+                            upstreamLinkFound = true;
                             // One matching link is enough. Breaking stops reading this batch, and
                             // the loop condition stops further passes.
                             break;
@@ -473,9 +473,9 @@ namespace IxbeNo.SCM.App.Core
                     }
                 }
                 
-            } while (fid.Count>0 && !flag);
+            } while (fid.Count>0 && !upstreamLinkFound);
 
-            return flag;
+            return upstreamLinkFound;
         }
 
         /// <summary>
