@@ -66,7 +66,7 @@ namespace IxbeNo.SCM.App.Core
                 return null;
             }
             string fidlist = "";
-            bool flag = false;
+            bool useIdTableParam = false;
             // Under 10 organizations the ids are inlined as a literal list; from 10 up they are
             // passed as one table parameter split by fn_StrSplit, and param holds @FID only in
             // that case.
@@ -78,10 +78,10 @@ namespace IxbeNo.SCM.App.Core
             else
             {
                 fidlist = $@" SELECT /*+ cardinality(b {dic.Distinct().Count()})*/ FID FROM TABLE(fn_StrSplit(@FID, ',', 1)) b ";
-                flag = true;
+                useIdTableParam = true;
             }
             var param = new List<SqlParam>();
-            if (flag)
+            if (useIdTableParam)
             {
                 param.Add(new SqlParam("@FID", KDDbType.udt_inttable, dic.Distinct().ToArray()));
             }
@@ -222,7 +222,7 @@ FROM T_STK_LOCKSTOCKLOG T0 WHERE T_STK_LOCKSTOCKLOGBAK.FID = T0.FID AND T0.FSTOC
                 return null;
             }
             string fidlist = "";
-            bool flag = false;
+            bool idsAsTableParam = false;
             if (dic.Count < 10)
             {
                 fidlist = string.Join(",", dic.Distinct());
@@ -230,10 +230,10 @@ FROM T_STK_LOCKSTOCKLOG T0 WHERE T_STK_LOCKSTOCKLOGBAK.FID = T0.FID AND T0.FSTOC
             else
             {
                 fidlist = $@" SELECT /*+ cardinality(b {dic.Distinct().Count()})*/ FID FROM TABLE(fn_StrSplit(@FID, ',', 1)) b ";
-                flag = true;
+                idsAsTableParam = true;
             }
             var param = new List<SqlParam>();
-            if (flag)
+            if (idsAsTableParam)
             {
                 param.Add(new SqlParam("@FID", KDDbType.udt_inttable, dic.Distinct().ToArray()));
             }
