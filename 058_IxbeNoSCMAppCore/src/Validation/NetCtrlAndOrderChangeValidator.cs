@@ -169,7 +169,7 @@ namespace IxbeNo.SCM.App.Core.Validation
         {
             // Returns false when the form has no finance collection, the collection is empty, or
             // the first row lacks ISGENFORIOS, so such documents are always checked.
-            bool flag = false;
+            bool isGenForIos = false;
             DynamicObjectCollection sFin = null;
             if (targetEntity == "SAL_OUTSTOCK")
             {
@@ -184,11 +184,11 @@ namespace IxbeNo.SCM.App.Core.Validation
             {
                 if (sFin[0].Contains("ISGENFORIOS"))
                 {
-                    flag = Convert.ToBoolean(sFin[0]["ISGENFORIOS"]);
+                    isGenForIos = Convert.ToBoolean(sFin[0]["ISGENFORIOS"]);
                 }
             }
 
-            return flag;
+            return isGenForIos;
         }
 
     }
