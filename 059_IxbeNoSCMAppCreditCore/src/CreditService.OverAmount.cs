@@ -46,8 +46,8 @@ namespace IxbeNo.SCM.App.Credit.Core
 			string aRBillTypeFilter = GetARBillTypeFilter(ctx);
 			// When this is true, submitted ('B') receivables count as well as audited ('C') ones.
 			// Otherwise only audited bills count.
-			bool flag = IsSubmitDcArForUpdateOverDayAndAmount(ctx, args, "AR_receivable");
-			string arg = flag ? "and t1.FDOCUMENTSTATUS IN ('B','C')" : "and t1.FDOCUMENTSTATUS='C' ";
+			bool submittedArCounts = IsSubmitDcArForUpdateOverDayAndAmount(ctx, args, "AR_receivable");
+			string arg = submittedArCounts ? "and t1.FDOCUMENTSTATUS IN ('B','C')" : "and t1.FDOCUMENTSTATUS='C' ";
 			// With ArWithoutNeg set, receivables whose total is below zero are dropped. Zero-value
 			// bills still pass.
 			var arNonNegativeFilter = cRESysParam.ArWithoutNeg ? " and t1.FALLAMOUNTFOR>=0 " : " ";
