@@ -1180,14 +1180,14 @@ namespace IxbeNo.SCM.App.Stock.Report
             {
                 groupLevelFieldFieldName = "";
             }
-            bool flag = false;
+            bool afterSummaryRow = false;
             for (int index = 0; index < dataRows.Length; index++)
             {
                 // An opening row, or the row after a summary row, resets the running values from
                 // its own opening columns.
                 if (dataRows[index]["FORDERBY"] != DBNull.Value &&
                     Convert.ToInt32(dataRows[index]["FORDERBY"]) == -100 ||
-                    flag)
+                    afterSummaryRow)
                 {
                     baseQCQty = Convert.ToDecimal(dataRows[index]["FBASEQCQTY"]);
                     stockQCQty = Convert.ToDecimal(dataRows[index]["FSTOCKQCQTY"]);
@@ -1226,12 +1226,12 @@ namespace IxbeNo.SCM.App.Stock.Report
                     }
 
 
-                    // Summary rows get their closing from their own summed columns. flag then
+                    // Summary rows get their closing from their own summed columns. afterSummaryRow then
                     // makes the next row restart from its own opening.
                     if (!string.IsNullOrWhiteSpace(groupLevelFieldFieldName) &&
                         Convert.ToInt32(dataRows[index][groupLevelFieldFieldName]) > 0)
                     {
-                        flag = true;
+                        afterSummaryRow = true;
                         dataRows[index]["FBASEJCQTY"] = Convert.ToDecimal(dataRows[index]["FBASEQCQTY"]) +
                                                         Convert.ToDecimal(dataRows[index]["FBASEINQTY"]) -
                                                         Convert.ToDecimal(dataRows[index]["FBASEOUTQTY"]);
@@ -1251,7 +1251,7 @@ namespace IxbeNo.SCM.App.Stock.Report
                     }
                     else
                     {
-                        flag = false;
+                        afterSummaryRow = false;
                         // Only movement rows (FORDERBY 0 or null) take the running balance;
                         // opening rows keep their stored closing.
                         if (dataRows[index]["FORDERBY"] == DBNull.Value ||
