@@ -287,15 +287,15 @@ namespace IxbeNo.SCM.App.Stock.Report
         /// <returns></returns>
         private bool ShowFieldHasPriceAmount()
         {
-            bool flag = false;
+            bool priceShown = false;
 
             string[] fields = new string[] { "FSTOCKPRICE", "FBASEPRICE", "FSECPRICE", "FAMOUNT" };
 
             // True if at least one price or amount column is displayed. This relies on
             // _disPlayFields having been filled by GetDisplayFields first.
-            flag = _disPlayFields.Exists(m => fields.Contains(m));
+            priceShown = _disPlayFields.Exists(m => fields.Contains(m));
 
-            return flag;
+            return priceShown;
         }
 
         /// <summary>
