@@ -55,8 +55,8 @@ namespace IxbeNo.SCM.App.Core
 
             // Ids go in as an integer table parameter that fn_StrSplit expands. Distinct must stay
             // here as well as in the hint, or the estimate and the actual row count drift apart.
-            SqlParam sqlParam1 = new SqlParam("@FID", KDDbType.udt_inttable, lstEntryids.Distinct().ToArray());
-            return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, CommandType.Text, sqlParam1);
+            SqlParam entryIdsParam = new SqlParam("@FID", KDDbType.udt_inttable, lstEntryids.Distinct().ToArray());
+            return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, CommandType.Text, entryIdsParam);
         }
         #endregion
 
@@ -85,8 +85,8 @@ namespace IxbeNo.SCM.App.Core
 
             // Here the ids are matched against T_PLN_PLANORDER.FID, the planned order header, not
             // against an entry id. Duplicates collapse to one row.
-            SqlParam sqlParam1 = new SqlParam("@FID", KDDbType.udt_inttable, lstEntryids.Distinct().ToArray());
-            return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, CommandType.Text, sqlParam1);
+            SqlParam entryIdsParam = new SqlParam("@FID", KDDbType.udt_inttable, lstEntryids.Distinct().ToArray());
+            return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, CommandType.Text, entryIdsParam);
         }
         #endregion
 
@@ -119,8 +119,8 @@ namespace IxbeNo.SCM.App.Core
                             INNER JOIN (select /*+ cardinality(tmp {lstEntryids.Distinct().Count()})*/fid from TABLE(fn_StrSplit(@FID,',',1))tmp ) T3 ON T3.FID = T2.FENTRYID
                             INNER JOIN T_SUB_REQORDERENTRY_A T4 ON T4.FENTRYID = T2.FENTRYID";
 
-            SqlParam sqlParam1 = new SqlParam("@FID", KDDbType.udt_inttable, lstEntryids.Distinct().ToArray());
-            return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, CommandType.Text, sqlParam1);
+            SqlParam entryIdsParam = new SqlParam("@FID", KDDbType.udt_inttable, lstEntryids.Distinct().ToArray());
+            return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, CommandType.Text, entryIdsParam);
         }
         #endregion
 
@@ -141,8 +141,8 @@ namespace IxbeNo.SCM.App.Core
                               INNER JOIN (select /*+ cardinality(tmp {lstEntryids.Distinct().Count()})*/fid from TABLE(fn_StrSplit(@FID,',',1))tmp ) T1 ON T1.FID = TPOLK.FENTRYID
                               WHERE FSTABLENAME = 'T_SUB_REQORDERENTRY'";
 
-            SqlParam sqlParam1 = new SqlParam("@FID", KDDbType.udt_inttable, lstEntryids.Distinct().ToArray());
-            return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, CommandType.Text, sqlParam1);
+            SqlParam entryIdsParam = new SqlParam("@FID", KDDbType.udt_inttable, lstEntryids.Distinct().ToArray());
+            return DBUtils.ExecuteDynamicObject(ctx, sql, null, null, CommandType.Text, entryIdsParam);
         }
         #endregion
 
