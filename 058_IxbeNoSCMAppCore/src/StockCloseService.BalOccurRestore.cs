@@ -26,7 +26,7 @@ namespace IxbeNo.SCM.App.Core
 		private List<long> RestoreBalOccurLog(Context ctx, string tempTableName, int tmpDataCount, List<StockOrgOperateResult> rets)
 		{
 			string errInfo = ResManager.LoadKDString("还原数据失败，执行日期不能大于最近备份日期！", "004001030029630", SubSystemType.SCM, new object[0]);
-			string errInfo2 = ResManager.LoadKDString("还原数据失败，还未执行过备份操作。", "004001030029627", SubSystemType.SCM, new object[0]);
+			string noBackupYetMsg = ResManager.LoadKDString("还原数据失败，还未执行过备份操作。", "004001030029627", SubSystemType.SCM, new object[0]);
 			string errMsg = "";
 			string sql = string.Format("select * from {0} ", tempTableName);
 			DateTime date;
@@ -47,7 +47,7 @@ namespace IxbeNo.SCM.App.Core
 					}
 					else
 					{
-						errMsg = errInfo2;
+						errMsg = noBackupYetMsg;
 					}
 					if (!string.IsNullOrWhiteSpace(errMsg))
 					{
@@ -181,7 +181,7 @@ namespace IxbeNo.SCM.App.Core
 		private List<long> BackupBalResultLog(Context ctx, string tempTableName, int tmpDataCount, List<StockOrgOperateResult> rets)
 		{
 			string errInfo = ResManager.LoadKDString("备份数据失败，执行日期不能大于当前日期的前三个月。", "004001030029629", SubSystemType.SCM, new object[0]);
-			string errInfo2 = ResManager.LoadKDString("备份数据失败，执行日期需要大于最近备份日期。", "004001030029624", SubSystemType.SCM, new object[0]);
+			string notAfterLastBackupMsg = ResManager.LoadKDString("备份数据失败，执行日期需要大于最近备份日期。", "004001030029624", SubSystemType.SCM, new object[0]);
 			string errMsg = "";
 			string sql = string.Format("select * from {0} ", tempTableName);
 			DateTime dateTime = ServiceHelper.GetService<ITimeService>().GetSystemDateTime(ctx);
@@ -203,7 +203,7 @@ namespace IxbeNo.SCM.App.Core
 					}
 					else if (!(dataReader["FLASTBACKDATE"] is DBNull) && date <= Convert.ToDateTime(dataReader["FLASTBACKDATE"]))
 					{
-						errMsg = errInfo2;
+						errMsg = notAfterLastBackupMsg;
 					}
 					if (!string.IsNullOrWhiteSpace(errMsg))
 					{
