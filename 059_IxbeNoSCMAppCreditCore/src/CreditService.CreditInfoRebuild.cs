@@ -158,9 +158,9 @@ WHERE TC.FOBJECTTYPE NOT IN ('BD_MATERIAL','BD_MATERIALGROUP')",
                         // formatted for the old-line count.
                         n = newEntryIds.Count;
                         entryIds = string.Format(entryIds, n.ToString());
-                        var entryIds2 = "(select /*+ cardinality(ss {0})*/fid from TABLE(fn_StrSplit(@FARCHIVEID, ',', 1))  ss)";
+                        var archiveIdList = "(select /*+ cardinality(ss {0})*/fid from TABLE(fn_StrSplit(@FARCHIVEID, ',', 1))  ss)";
                         n = archivesEntryIds.Count;
-                        entryIds2 = string.Format(entryIds2, n.ToString());
+                        archiveIdList = string.Format(archiveIdList, n.ToString());
 
                         // JOIN ON 1=1 pairs every new line with every archive entry. For example,
                         // 2 new lines and 3 archive entries give 6 rows. The old amount is 0, so
@@ -178,7 +178,7 @@ JOIN {6} T3 ON 1=1";
                                          baseUnitQtyTbl,
                                          amountTbl,
                                          entryIds,
-                                         entryIds2);
+                                         archiveIdList);
 
                         para = new List<SqlParam>();
                         para.Add(new SqlParam("@FID", KDDbType.udt_inttable, newEntryIds.ToArray()));
@@ -194,7 +194,7 @@ JOIN {4} TF ON T1.{1} = TF.{1}
 JOIN {5} T2 ON T1.{1} = T2.FID
 JOIN {6} T3 ON 1=1 ";
                         sql = string.Format(insert_sql,
-                            creDetailTableName, entryPKField, amountField, baseUnitQtyTbl, amountTbl, entryIds, entryIds2);
+                            creDetailTableName, entryPKField, amountField, baseUnitQtyTbl, amountTbl, entryIds, archiveIdList);
                         para = new List<SqlParam>();
                         para.Add(new SqlParam("@CurrId", KDDbType.Int64, baseCurrId));//本位币
                         para.Add(new SqlParam("@FID", KDDbType.udt_inttable, newEntryIds.ToArray()));
