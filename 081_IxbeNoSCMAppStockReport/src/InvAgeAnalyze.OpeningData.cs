@@ -290,7 +290,7 @@ AND THO.FPERIOD={3} AND S.FSTOCKORGID = {4}) ", accPolicyPeriod["FACCTSYSTEMID"]
             }
             if (this.Context.DatabaseType == DatabaseType.MS_SQL_Server)
             {
-                string result2 = "";
+                string stepSql = "";
                 List<SqlParam> lstPragms = new List<SqlParam>();
                 // At 50 or more organisations, the ids go in as a table-valued parameter, and
                 // duplicates are removed first.
@@ -305,7 +305,7 @@ AND THO.FPERIOD={3} AND S.FSTOCKORGID = {4}) ", accPolicyPeriod["FACCTSYSTEMID"]
                     // the column is renamed to the subordinate-organisation alias.
                     winFiled = winFiled.Replace("S.FSTOCKORGID", "TOAD.FSUBORGID");
                 }
-                result2 = string.Format(@"/*dialect*/ 
+                stepSql = string.Format(@"/*dialect*/ 
 WITH TD AS (SELECT {0} T.* FROM {1} T  
 INNER JOIN (SELECT TBK.FACCTSYSTEMID,TBK.FACCTPOLICYID,AP.FYEAR,AP.FPERIOD,TBK.FSTOCKORGID 
  FROM T_BD_ACCOUNTCALENDAR AC INNER JOIN T_BD_ACCOUNTPERIOD AP ON AC.FID=AP.FID INNER JOIN T_FA_ACCTPOLICY PL ON PL.FACCTCALENDARID = AC.FID
@@ -321,11 +321,11 @@ SELECT {6},TD.FAMOUNT,TD.FQTY,2 AS FPRICEDIGITS,2 AS FAMOUNTDIGITS FROM TD
  INNER JOIN (SELECT MAX(TD.FSTRPERIOD) FSTRPERIOD,{6} 
                FROM TD GROUP BY {7}) TM
 ON TD.FSTRPERIOD = TM.FSTRPERIOD AND {8} ", "", result, winFiled, Kingdee.BOS.Util.DateTimeFormatUtils.ToKSQlFormat(this.queryDate), this._tmpQcpTable, string.Join(",", grp).Replace("TD.", ""), string.Join(",", grp), string.Join(",", partition), string.Join(" AND ", join));
-                DBUtils.Execute(this.Context, result2, lstPragms);
+                DBUtils.Execute(this.Context, stepSql, lstPragms);
             }
             else
             {
-                string result2 = "";
+                string stepSql = "";
                 List<SqlParam> lstPragms = new List<SqlParam>();
                 if (this._stockOrgIds.Count >= 50)
                 {
@@ -340,7 +340,7 @@ ON TD.FSTRPERIOD = TM.FSTRPERIOD AND {8} ", "", result, winFiled, Kingdee.BOS.Ut
                 // CTE. This allows an index and a row count for the cardinality hints.
                 string temPorRyTable = RptHelper.CreateTmpTableName(this.Context, this.tbNameList);
 
-                result2 = string.Format(@"CREATE TABLE {0} (FSTRPERIOD VARCHAR(10),
+                stepSql = string.Format(@"CREATE TABLE {0} (FSTRPERIOD VARCHAR(10),
 FSTOCKORGID INT NOT NULL DEFAULT(0),
 FMATERIALID INT,
 FCARGOOWNERTYPE VARCHAR(36),
@@ -353,9 +353,9 @@ FACCTPOLICYID INT NOT NULL DEFAULT(0),
 FYEAR INT NOT NULL DEFAULT(0),
 FPERIOD INT NOT NULL DEFAULT(0)
 )", temPorRyTable);
-                DBUtils.Execute(this.Context, result2);
+                DBUtils.Execute(this.Context, stepSql);
 
-                result2 = string.Format(@"INSERT INTO {4} (FSTRPERIOD,FSTOCKORGID,FMATERIALID,FCARGOOWNERTYPE,FCARGOOWNERID,FSTOCKID,FAMOUNT,FQTY,FACCTSYSTEMID,FACCTPOLICYID,FYEAR,FPERIOD)
+                stepSql = string.Format(@"INSERT INTO {4} (FSTRPERIOD,FSTOCKORGID,FMATERIALID,FCARGOOWNERTYPE,FCARGOOWNERID,FSTOCKID,FAMOUNT,FQTY,FACCTSYSTEMID,FACCTPOLICYID,FYEAR,FPERIOD)
 SELECT /*+ cardinality(T {0})*/ T.* FROM {1} T INNER JOIN (SELECT TBK.FACCTSYSTEMID,TBK.FACCTPOLICYID,AP.FYEAR,AP.FPERIOD,TBK.FSTOCKORGID 
         FROM T_BD_ACCOUNTCALENDAR AC INNER JOIN T_BD_ACCOUNTPERIOD AP ON AC.FID=AP.FID INNER JOIN T_FA_ACCTPOLICY PL ON PL.FACCTCALENDARID = AC.FID
        INNER JOIN (SELECT TOAE.FACCTSYSTEMID,TOAE.FDEFACCTPOLICY AS FACCTPOLICYID,TOAD.FSUBORGID AS FSTOCKORGID
@@ -367,12 +367,12 @@ SELECT /*+ cardinality(T {0})*/ T.* FROM {1} T INNER JOIN (SELECT TBK.FACCTSYSTE
         AND (T.FYEAR < TP.FYEAR OR (T.FYEAR = TP.FYEAR AND T.FPERIOD <= TP.FPERIOD))", TableLength, result, winFiled, Kingdee.BOS.Util.DateTimeFormatUtils.ToKSQlFormat(this.queryDate), temPorRyTable);
                 // The inserted row count replaces TableLength, so the next statement's hint uses
                 // the staged row count.
-                TableLength = DBUtils.Execute(this.Context, result2, lstPragms);
+                TableLength = DBUtils.Execute(this.Context, stepSql, lstPragms);
 
-                result2 = string.Format(@"CREATE INDEX IX{0} ON {1}(FMATERIALID,FSTRPERIOD,FSTOCKORGID,FCARGOOWNERTYPE,FCARGOOWNERID)", temPorRyTable.Replace("TMP", ""), temPorRyTable);
-                DBUtils.Execute(this.Context, result2);
+                stepSql = string.Format(@"CREATE INDEX IX{0} ON {1}(FMATERIALID,FSTRPERIOD,FSTOCKORGID,FCARGOOWNERTYPE,FCARGOOWNERID)", temPorRyTable.Replace("TMP", ""), temPorRyTable);
+                DBUtils.Execute(this.Context, stepSql);
 
-                result2 = string.Format(@"INSERT INTO {0}({3},FAMOUNT,FQTY,FPRICEDIGITS,FAMOUNTDIGITS)
+                stepSql = string.Format(@"INSERT INTO {0}({3},FAMOUNT,FQTY,FPRICEDIGITS,FAMOUNTDIGITS)
 SELECT /*+ cardinality(TD {1})*/ {4},TD.FAMOUNT,TD.FQTY,2 AS FPRICEDIGITS,2 AS FAMOUNTDIGITS 
 FROM {2} TD INNER JOIN (SELECT MAX(TD1.FSTRPERIOD) FSTRPERIOD,{5} 
                    FROM {2} TD1 GROUP BY {6}) TM
@@ -387,7 +387,7 @@ ON TD.FSTRPERIOD = TM.FSTRPERIOD AND {7}", new object[]
 					string.Join(",", partition).Replace("TD.", "TD1."),
 					string.Join(" AND ", join)
 				});
-                DBUtils.Execute(this.Context, result2);
+                DBUtils.Execute(this.Context, stepSql);
 
             }
             #endregion
