@@ -212,24 +212,24 @@ namespace IxbeNo.SCM.App.Core
                         ex = new KDInteractionException("");
 
                         ex.InteractionContext.SimpleMessage = ResManager.LoadKDString("采购订单变更失败。失败原因：", "005116030003736", SubSystemType.SCM) + "\r\n";
-                        StringBuilder builder2 = new StringBuilder();
+                        StringBuilder messages = new StringBuilder();
                         foreach (ValidationErrorInfo info in result.ValidationErrors)
                         {
                             if (info.Level != ErrorLevel.Warning)
                             {
-                                builder2.Append(info.Message);
-                                builder2.Append("\r\n");
+                                messages.Append(info.Message);
+                                messages.Append("\r\n");
                             }
                         }
                         if ((result.OperateResult != null) && (result.OperateResult.Count > 0))
                         {
                             for (int i = 0; i < result.OperateResult.Count; i++)
                             {
-                                builder2.Append(result.OperateResult[i].Message);
-                                builder2.Append("\r\n");
+                                messages.Append(result.OperateResult[i].Message);
+                                messages.Append("\r\n");
                             }
                         }
-                        ex.InteractionContext.SimpleMessage = ex.InteractionContext.SimpleMessage + builder2.ToString();
+                        ex.InteractionContext.SimpleMessage = ex.InteractionContext.SimpleMessage + messages.ToString();
                     }
                     throw ex;
                 }
@@ -324,24 +324,24 @@ namespace IxbeNo.SCM.App.Core
                         ex = new KDInteractionException("");
 
                         ex.InteractionContext.SimpleMessage = ResManager.LoadKDString("采购合同变更失败。失败原因：", "004001000038142", SubSystemType.SCM) + "\r\n";
-                        StringBuilder builder2 = new StringBuilder();
+                        StringBuilder messages = new StringBuilder();
                         foreach (ValidationErrorInfo info in result.ValidationErrors)
                         {
                             if (info.Level != ErrorLevel.Warning)
                             {
-                                builder2.Append(info.Message);
-                                builder2.Append("\r\n");
+                                messages.Append(info.Message);
+                                messages.Append("\r\n");
                             }
                         }
                         if ((result.OperateResult != null) && (result.OperateResult.Count > 0))
                         {
                             for (int i = 0; i < result.OperateResult.Count; i++)
                             {
-                                builder2.Append(result.OperateResult[i].Message);
-                                builder2.Append("\r\n");
+                                messages.Append(result.OperateResult[i].Message);
+                                messages.Append("\r\n");
                             }
                         }
-                        ex.InteractionContext.SimpleMessage = ex.InteractionContext.SimpleMessage + builder2.ToString();
+                        ex.InteractionContext.SimpleMessage = ex.InteractionContext.SimpleMessage + messages.ToString();
                     }
                     throw ex;
                 }
