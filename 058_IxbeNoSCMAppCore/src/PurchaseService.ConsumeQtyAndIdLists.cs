@@ -282,28 +282,28 @@ inner join {0} tm on a.FUSEORGID = tm.FCOMSUMORGID and a.FMATERIALID = tm.FCOMSU
                     AppendCondition(builder, proConditions[2], proConditions[3], "t", "fbillno");
                 }
 
-                StringBuilder builder2 = new StringBuilder();
-                builder2.AppendLine(" select distinct t6.fid ");
-                builder2.AppendLine(" from T_SUB_REQORDER T ");
-                builder2.AppendLine(" INNER JOIN T_SUB_REQORDERENTRY T1 ON t1.fid = t.fid ");
-                builder2.AppendLine(" inner join t_bd_material tm on tm.fmaterialid=t1.fmaterialid");
-                builder2.AppendLine(" INNER JOIN T_SUB_PPBOM  T3 ON t3.FSubReqEntryId = t1.fentryid ");
-                builder2.AppendLine(" INNER JOIN T_SUB_PPBOMENTRY T4 ON t4.fid = t3.fid ");
-                builder2.AppendLine(string.Format(" inner join  {0} tb on tb.fsid=t4.fentryid  ", qryResult.TmpTableEntry));
-                builder2.AppendLine(" and tb.fttablename='T_STK_STKTRANSFERINENTRY1' and tb.fstablename='T_SUB_PPBOMENTRY' ");
-                builder2.AppendLine(" inner join T_STK_STKTRANSFERINENTRY t5 on t5.fentryid=tb.ftid ");
-                builder2.AppendLine(" inner join T_STK_STKTRANSFERIN t6 on t5.fid=t6.fid ");
-                builder2.AppendLine(" inner join T_STK_STKTRANSFERINENTRY_t t7 on t7.fentryid=t5.fentryid ");
-                builder2.AppendLine(" where t1.fstatus='5' and t7.FIsConsumeSum='0' and t6.FBIZTYPE='VMI' ");
-                builder2.AppendLine(string.Format(CultureInfo.InvariantCulture, " and  ( {0} >= convert(DATETIME, '{1:yyyy-MM-dd HH:mm:ss}')) and ({0} <= convert(DateTime, '{2:yyyy-MM-dd HH:mm:ss}') ) "
+                StringBuilder subReqBuilder = new StringBuilder();
+                subReqBuilder.AppendLine(" select distinct t6.fid ");
+                subReqBuilder.AppendLine(" from T_SUB_REQORDER T ");
+                subReqBuilder.AppendLine(" INNER JOIN T_SUB_REQORDERENTRY T1 ON t1.fid = t.fid ");
+                subReqBuilder.AppendLine(" inner join t_bd_material tm on tm.fmaterialid=t1.fmaterialid");
+                subReqBuilder.AppendLine(" INNER JOIN T_SUB_PPBOM  T3 ON t3.FSubReqEntryId = t1.fentryid ");
+                subReqBuilder.AppendLine(" INNER JOIN T_SUB_PPBOMENTRY T4 ON t4.fid = t3.fid ");
+                subReqBuilder.AppendLine(string.Format(" inner join  {0} tb on tb.fsid=t4.fentryid  ", qryResult.TmpTableEntry));
+                subReqBuilder.AppendLine(" and tb.fttablename='T_STK_STKTRANSFERINENTRY1' and tb.fstablename='T_SUB_PPBOMENTRY' ");
+                subReqBuilder.AppendLine(" inner join T_STK_STKTRANSFERINENTRY t5 on t5.fentryid=tb.ftid ");
+                subReqBuilder.AppendLine(" inner join T_STK_STKTRANSFERIN t6 on t5.fid=t6.fid ");
+                subReqBuilder.AppendLine(" inner join T_STK_STKTRANSFERINENTRY_t t7 on t7.fentryid=t5.fentryid ");
+                subReqBuilder.AppendLine(" where t1.fstatus='5' and t7.FIsConsumeSum='0' and t6.FBIZTYPE='VMI' ");
+                subReqBuilder.AppendLine(string.Format(CultureInfo.InvariantCulture, " and  ( {0} >= convert(DATETIME, '{1:yyyy-MM-dd HH:mm:ss}')) and ({0} <= convert(DateTime, '{2:yyyy-MM-dd HH:mm:ss}') ) "
                    , "t1.FFINISHDATE", beginDate, endDate));
                 if (proConditions != null && proConditions.Length > 0)
                 {
-                    AppendCondition(builder2, proConditions[0], proConditions[1], "tm", "fnumber");
-                    AppendCondition(builder2, proConditions[4], proConditions[5], "t", "fbillno");
+                    AppendCondition(subReqBuilder, proConditions[0], proConditions[1], "tm", "fnumber");
+                    AppendCondition(subReqBuilder, proConditions[4], proConditions[5], "t", "fbillno");
                 }
 
-                var sql = builder.ToString() + " union all " + builder2.ToString();
+                var sql = builder.ToString() + " union all " + subReqBuilder.ToString();
                 DynamicObjectCollection resultList = DBUtils.ExecuteDynamicObject(ctx, sql);
                 foreach (var item in resultList)
                 {
