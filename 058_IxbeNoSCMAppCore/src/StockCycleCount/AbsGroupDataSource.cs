@@ -144,12 +144,12 @@ namespace IxbeNo.SCM.App.Core.StockCycleCount
                 endMaterial = filterObject.CustomFilter["EndMaterial"] as DynamicObject;
             }
 
-            IRptParams filterObject2;
+            IRptParams rptParams;
             if (Object is IRptParams)
             {
-                filterObject2 = Object as IRptParams;
-                beginMaterial = filterObject2.FilterParameter.CustomFilter["BeginMaterial"] as DynamicObject;
-                endMaterial = filterObject2.FilterParameter.CustomFilter["EndMaterial"] as DynamicObject;
+                rptParams = Object as IRptParams;
+                beginMaterial = rptParams.FilterParameter.CustomFilter["BeginMaterial"] as DynamicObject;
+                endMaterial = rptParams.FilterParameter.CustomFilter["EndMaterial"] as DynamicObject;
             }
 
             // 取相同物料，最新一笔价格
@@ -206,12 +206,12 @@ namespace IxbeNo.SCM.App.Core.StockCycleCount
                 endMaterial = filterObject.CustomFilter["EndMaterial"] as DynamicObject;
             }
 
-            IRptParams filterObject2;
+            IRptParams rptParams;
             if (Object is IRptParams)
             {
-                filterObject2 = Object as IRptParams;
-                beginMaterial = filterObject2.FilterParameter.CustomFilter["BeginMaterial"] as DynamicObject;
-                endMaterial = filterObject2.FilterParameter.CustomFilter["EndMaterial"] as DynamicObject;
+                rptParams = Object as IRptParams;
+                beginMaterial = rptParams.FilterParameter.CustomFilter["BeginMaterial"] as DynamicObject;
+                endMaterial = rptParams.FilterParameter.CustomFilter["EndMaterial"] as DynamicObject;
             }
 
             // With no full material range given, this is a plain SELECT, so no rows are removed.
@@ -245,12 +245,12 @@ namespace IxbeNo.SCM.App.Core.StockCycleCount
                 endMaterial = filterObject.CustomFilter["EndMaterial"] as DynamicObject;
             }
 
-            IRptParams filterObject2;
+            IRptParams rptParams;
             if (Object is IRptParams)
             {
-                filterObject2 = Object as IRptParams;
-                beginMaterial = filterObject2.FilterParameter.CustomFilter["BeginMaterial"] as DynamicObject;
-                endMaterial = filterObject2.FilterParameter.CustomFilter["EndMaterial"] as DynamicObject;
+                rptParams = Object as IRptParams;
+                beginMaterial = rptParams.FilterParameter.CustomFilter["BeginMaterial"] as DynamicObject;
+                endMaterial = rptParams.FilterParameter.CustomFilter["EndMaterial"] as DynamicObject;
             }
 
             // With no full material range given, this is a plain SELECT, so no rows are removed.
@@ -288,14 +288,14 @@ namespace IxbeNo.SCM.App.Core.StockCycleCount
                 endMaterial = filterObject.CustomFilter["EndMaterial"] as DynamicObject;
             }
 
-            IRptParams filterObject2;
+            IRptParams rptParams;
             if (Object is IRptParams)
             {
-                filterObject2 = Object as IRptParams;
-                beginDate = filterObject2.FilterParameter.CustomFilter["BeginDate"];
-                endDate = filterObject2.FilterParameter.CustomFilter["EndDate"];
-                beginMaterial = filterObject2.FilterParameter.CustomFilter["BeginMaterial"] as DynamicObject;
-                endMaterial = filterObject2.FilterParameter.CustomFilter["EndMaterial"] as DynamicObject;
+                rptParams = Object as IRptParams;
+                beginDate = rptParams.FilterParameter.CustomFilter["BeginDate"];
+                endDate = rptParams.FilterParameter.CustomFilter["EndDate"];
+                beginMaterial = rptParams.FilterParameter.CustomFilter["BeginMaterial"] as DynamicObject;
+                endMaterial = rptParams.FilterParameter.CustomFilter["EndMaterial"] as DynamicObject;
             }
 
             string beginDate2 = Convert.ToString(beginDate);
@@ -649,11 +649,11 @@ namespace IxbeNo.SCM.App.Core.StockCycleCount
                 listABCEntity = filterObject.CustomFilter["ABCEntityFilter"] as DynamicObjectCollection;
             }
 
-            IRptParams filterObject2;
+            IRptParams rptParams;
             if (Object is IRptParams)
             {
-                filterObject2 = Object as IRptParams;
-                listABCEntity = filterObject2.FilterParameter.CustomFilter["ABCEntityFilter"] as DynamicObjectCollection;
+                rptParams = Object as IRptParams;
+                listABCEntity = rptParams.FilterParameter.CustomFilter["ABCEntityFilter"] as DynamicObjectCollection;
             }
 
             // The filter's ABC entity list must hold at least one entry. With zero entries, index
