@@ -11,7 +11,7 @@ namespace Kingdee.BOS.MeldaRo
     {
         public static Dictionary<string, string> GetAcctTakingType()
         {
-            Dictionary<string, string> dictionary = new Dictionary<string, string>
+            return new Dictionary<string, string>
             {
                 {
                     "C",
@@ -182,7 +182,6 @@ namespace Kingdee.BOS.MeldaRo
                     ResManager.LoadKDString("TBDG   折合本位币本期最高预算贷方发生额", "00215202030034861", SubSystemType.GARTEDOR, new object[0])
                 }
             };
-            return dictionary;
         }
     }
 }
