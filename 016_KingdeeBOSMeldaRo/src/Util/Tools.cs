@@ -865,8 +865,7 @@ namespace Kingdee.BOS.MeldaRo.Util
 
                 // Only path and query are taken from the login URL; scheme, host and port are
                 // rebuilt.
-                string path = string.Format("{0}://{1}{2}{3}", scheme, hostName, port, loginUrl.PathAndQuery);
-                return path;
+                return string.Format("{0}://{1}{2}{3}", scheme, hostName, port, loginUrl.PathAndQuery);
             }
 
             return url;
