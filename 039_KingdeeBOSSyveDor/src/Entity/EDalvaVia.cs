@@ -1658,8 +1658,7 @@ namespace Kingdee.BOS.SyveDor.Entity
                     object fd = null;
                     if (sheetTagDic.TryGetValue("SheetFormulaDefaultParams", out fd))
                     {
-                        var sheetFormulaDefaultParams = fd as FormulaDefaultParams;
-                        return sheetFormulaDefaultParams;
+                        return fd as FormulaDefaultParams;
                     }
                 }
             }
