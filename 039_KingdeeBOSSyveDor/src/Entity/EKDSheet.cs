@@ -564,9 +564,8 @@ namespace Kingdee.BOS.SyveDor.Entity
                 System.Xml.Linq.XDocument xmldoc = System.Xml.Linq.XDocument.Load(stream);
                 // Matches Tag elements whose text starts, case-sensitively, with one of the item
                 // function names followed by "(". Each enumeration walks the whole document again.
-                IEnumerable<System.Xml.Linq.XElement> q = xmldoc.Descendants().Where(el=>el.Name.LocalName=="Tag" && (el.Value.StartsWith("Item(") || el.Value.StartsWith("DItem(")||el.Value.StartsWith("GZDGItem(")
+                return xmldoc.Descendants().Where(el=>el.Name.LocalName=="Tag" && (el.Value.StartsWith("Item(") || el.Value.StartsWith("DItem(")||el.Value.StartsWith("GZDGItem(")
                     ||el.Value.StartsWith("AItem(") || el.Value.StartsWith("ADItem(")||el.Value.StartsWith("SDItem(")||el.Value.StartsWith("SFItem(")));
-                return q;
             }
         }
 
@@ -585,8 +584,7 @@ namespace Kingdee.BOS.SyveDor.Entity
                 // The check is case-insensitive and is a substring test, so any function name
                 // ending in REF( also matches. REF_F( is tested separately because it does not
                 // contain "REF(".
-                bool bIsExistsRef = xmldoc.Descendants().Any(el => el.Name.LocalName == "Formula" && (el.Value.ToUpperInvariant().IndexOf("REF(") > -1 || el.Value.ToUpperInvariant().IndexOf("REF_F(") > -1));
-                return bIsExistsRef;
+                return xmldoc.Descendants().Any(el => el.Name.LocalName == "Formula" && (el.Value.ToUpperInvariant().IndexOf("REF(") > -1 || el.Value.ToUpperInvariant().IndexOf("REF_F(") > -1));
             }
         }
 
@@ -605,9 +603,8 @@ namespace Kingdee.BOS.SyveDor.Entity
                 System.Xml.Linq.XDocument xmldoc = System.Xml.Linq.XDocument.Load(stream);
                 // The prefix list must be kept identical to the one in GetItemCells, or the two
                 // methods will disagree about which sheets reference items.
-                bool bIsExistsItemFormula = xmldoc.Descendants().Any(el => el.Name.LocalName == "Tag" && (el.Value.StartsWith("Item(") || el.Value.StartsWith("DItem(") || el.Value.StartsWith("GZDGItem(")
+                return xmldoc.Descendants().Any(el => el.Name.LocalName == "Tag" && (el.Value.StartsWith("Item(") || el.Value.StartsWith("DItem(") || el.Value.StartsWith("GZDGItem(")
                     || el.Value.StartsWith("AItem(") || el.Value.StartsWith("ADItem(") || el.Value.StartsWith("SDItem(") || el.Value.StartsWith("SFItem(")));
-                return bIsExistsItemFormula;
             }
         }
         #endregion
