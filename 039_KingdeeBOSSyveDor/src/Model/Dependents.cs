@@ -164,8 +164,7 @@ namespace Kingdee.BOS.SyveDor.Model
 					while (enumerator.MoveNext())
 					{
 						DictionaryEntry dictionaryEntry = enumerator.Entry;
-						bool flag = this.QueryOne((IBatchMethodQuery2)dictionaryEntry.Key, (Hashtable)dictionaryEntry.Value);
-						if (flag)
+						if (this.QueryOne((IBatchMethodQuery2)dictionaryEntry.Key, (Hashtable)dictionaryEntry.Value))
 						{
 							Hashtable hashtable = (Hashtable)dictionaryEntry.Value;
 							System.Collections.IEnumerator enumerator2 = hashtable.GetEnumerator();
