@@ -492,8 +492,7 @@ namespace Kingdee.BOS.SyveDor.Model
 
         private static Variant ParseValue(String value, String fmt, bool parseDate)
         {
-            Variant ret = Format.ParseData(value, parseDate);
-            return ret;
+            return Format.ParseData(value, parseDate);
         }
 
         /// <summary>
