@@ -21,13 +21,11 @@ namespace Kingdee.BOS.SyveDor.Model {
         /// The following overloads only pass through to the base class and add no behaviour.
         /// </summary>
         public IIntMarkEntry[] Insert(int from, int to, bool updateIntMark) {
-            IIntMarkEntry[] ret = base.Insert(from, to, updateIntMark);
-            return ret;
+            return base.Insert(from, to, updateIntMark);
         }
 
         public IIntMarkEntry[] Remove(int row, int row2, bool updateIntMark) {
-            IIntMarkEntry[] ret = base.Remove(row, row2, updateIntMark);
-            return ret;
+            return base.Remove(row, row2, updateIntMark);
         }
         
         public IIntMarkEntry Insert(IIntMarkEntry ins) {
@@ -35,8 +33,7 @@ namespace Kingdee.BOS.SyveDor.Model {
         }
         
         public int Insert(IIntMarkEntry[] aIns) {
-            int ret = base.Insert(aIns);
-            return ret;
+            return base.Insert(aIns);
         }
     }
 
