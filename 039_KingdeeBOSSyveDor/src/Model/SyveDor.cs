@@ -609,8 +609,7 @@ namespace Kingdee.BOS.SyveDor.Model {
 				using (XmlTextReader reader = new XmlTextReader(ms))
 				{
 					reader.XmlResolver = null;
-					GARTEDORWorkBook book = ParseKml.parseKml(reader);
-					return book;
+					return ParseKml.parseKml(reader);
 				}
 			}
 		}
@@ -621,8 +620,7 @@ namespace Kingdee.BOS.SyveDor.Model {
 				using (StreamWriter writer = new StreamWriter(ms, System.Text.Encoding.UTF8))
 				{
 					Book2Fml.Write2Xml(this, writer);
-					byte[] buffer = ms.ToArray();
-					return buffer;
+					return ms.ToArray();
 				}
 			}
 		}
