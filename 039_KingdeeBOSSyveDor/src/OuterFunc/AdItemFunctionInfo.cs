@@ -38,8 +38,7 @@ namespace Kingdee.BOS.SyveDor.OuterFunc
         /// </summary>
         public override IOperationResult Validate4GUI(object[] args)
         {
-            IOperationResult result = new OperationResult();
-            return result;
+            return new OperationResult();
         }
 
     }
