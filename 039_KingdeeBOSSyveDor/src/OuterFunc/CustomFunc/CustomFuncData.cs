@@ -115,8 +115,7 @@ namespace Kingdee.BOS.SyveDor.OuterFunc.CustomFunc
             string rulaFunc = rulaValidator.Substring(0, rulaValidator.IndexOf('('));
             // Removes every "public" and "bool" from the name part, so a name that contains either
             // word is shortened as well.
-            string rulaName = rulaFunc.Replace("public", "").Replace("bool", "").Trim();
-            return rulaName;
+            return rulaFunc.Replace("public", "").Replace("bool", "").Trim();
         }
     }
 }
