@@ -16,12 +16,11 @@ namespace Kingdee.BOS.SyveDor.OuterFunc.CustomFunc
         {
             get
             {
-                var result = new List<string> {
+                return new List<string> {
                     "PUR_PriceCategory",
                     "BD_SAL_PriceList",
                     "BD_ProfitCenterPrice"
                 };
-                return result;
             }
         }
 
