@@ -168,8 +168,7 @@ namespace Kingdee.BOS.SyveDor.OuterFunc
         /// </summary>
         public virtual Dictionary<FunctionExpression, object> BatchEvaluate(List<FunctionExpression> listFunctions, ExpressionVisitor expressionVisitor)
         {
-            Dictionary<FunctionExpression, object> dResult = new Dictionary<FunctionExpression, object>();
-            return dResult;
+            return new Dictionary<FunctionExpression, object>();
         }
 
         public virtual string GenCacheKey(object[] args)
