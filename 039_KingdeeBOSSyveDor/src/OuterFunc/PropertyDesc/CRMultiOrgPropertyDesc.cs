@@ -46,11 +46,10 @@ namespace Kingdee.BOS.SyveDor.OuterFunc.PropertyDesc
             {
                 // Restricts organisations to companies in scopes of the chosen scheme; quotes are
                 // doubled so the number cannot end the SQL literal.
-                string result = string.Format(@"FDocumentStatus = 'C' And FForbidStatus = 'A' 
+                return string.Format(@"FDocumentStatus = 'C' And FForbidStatus = 'A' 
                                 AND FORGID IN (SELECT CR_C.FCOMPANYID FROM T_CR_COMPANY CR_C
                                 INNER JOIN T_CR_SCOPE CR_S ON CR_S.FENTRYID = CR_C.FENTRYID
                                 WHERE CR_S.FID IN(SELECT FID FROM T_CR_SCOPETYPE WHERE FNUMBER='{0}'))", scopeNumber.Replace("'", "''"));
-                return result;
             }
             return string.Empty;
         }
