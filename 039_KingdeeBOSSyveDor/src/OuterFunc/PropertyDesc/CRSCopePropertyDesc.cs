@@ -91,9 +91,8 @@ namespace Kingdee.BOS.SyveDor.OuterFunc.PropertyDesc
             {
                 // Keeps scopes of the chosen scheme that have history rows; quotes in the number
                 // are doubled before being put into the SQL.
-                string result = string.Format(@" EXISTS(select 1 from T_CR_ScopeType ST where ST.FID=t0.FID and ST.FNUMBER='{0}') 
+                return string.Format(@" EXISTS(select 1 from T_CR_ScopeType ST where ST.FID=t0.FID and ST.FNUMBER='{0}') 
                                         AND EXISTS(select 1 from T_CR_ScopeHIS SH where t0.FENTRYID=SH.FENTRYID)", scopeTypeNumber.Replace("'", "''"));
-                return result;
             }
             return string.Empty;
         }
