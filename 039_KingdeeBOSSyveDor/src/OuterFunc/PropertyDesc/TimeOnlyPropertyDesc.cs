@@ -49,17 +49,15 @@ namespace Kingdee.BOS.SyveDor.OuterFunc.PropertyDesc
 			get
 			{
 				string result = "";
-				bool valueEmpty = ObjectUtils.IsNullOrEmptyOrWhiteSpace(Value);
 				string result2;
-				if (valueEmpty)
+				if (ObjectUtils.IsNullOrEmptyOrWhiteSpace(Value))
 				{
 					result2 = "";
 				}
 				else
 				{
 					string text = Value.ToString().Replace("：", ":");
-					bool lacksColon = text.IndexOf(':') < 0;
-					if (lacksColon)
+					if (text.IndexOf(':') < 0)
 					{
 						int num;
 						try
@@ -72,8 +70,7 @@ namespace Kingdee.BOS.SyveDor.OuterFunc.PropertyDesc
 						}
 						text = num.ToString() + ":0";
 					}
-					bool flag = text.EndsWith(":");
-					if (flag)
+					if (text.EndsWith(":"))
 					{
 						text += "0";
 					}
@@ -90,12 +87,10 @@ namespace Kingdee.BOS.SyveDor.OuterFunc.PropertyDesc
 		/// </summary>
 		public override Tuple<bool, string> Validate(FunctionElementAdpter adpter, object value)
 		{
-			bool flag = !ObjectUtils.IsNullOrEmptyOrWhiteSpace(value);
-			if (flag)
+			if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(value))
 			{
 				string text = value.ToString().Replace("：", ":");
-				bool missingColon = text.IndexOf(':') < 0;
-				if (missingColon)
+				if (text.IndexOf(':') < 0)
 				{
 					int num;
 					try
@@ -108,8 +103,7 @@ namespace Kingdee.BOS.SyveDor.OuterFunc.PropertyDesc
 					}
 					text = num.ToString() + ":0";
 				}
-				bool endsWithColon = text.EndsWith(":");
-				if (endsWithColon)
+				if (text.EndsWith(":"))
 				{
 					text += "0";
 				}
