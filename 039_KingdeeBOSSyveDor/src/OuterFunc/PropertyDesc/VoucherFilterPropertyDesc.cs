@@ -26,15 +26,13 @@ namespace Kingdee.BOS.SyveDor.OuterFunc.PropertyDesc
 		{
 			ReportProperty reportProperty = null;
 			object obj;
-			bool flag = view.Session.TryGetValue("ReportProperty", out obj);
-			if (flag)
+			if (view.Session.TryGetValue("ReportProperty", out obj))
 			{
 				reportProperty = (obj as ReportProperty);
 			}
 			// Without a book the dialog is not opened, and the user is asked to enter one first.
 			string text = this.GetAccountBookNumber(adpter, reportProperty);
-			bool bookMissing = string.IsNullOrWhiteSpace(text);
-			if (bookMissing)
+			if (string.IsNullOrWhiteSpace(text))
 			{
 				view.ShowErrMessage(ResManager.LoadKDString("账簿不能为空，请先输入账簿！", "002410030020889", SubSystemType.REPORT, new object[0]), "", MessageBoxType.Notice);
 			}
@@ -49,8 +47,7 @@ namespace Kingdee.BOS.SyveDor.OuterFunc.PropertyDesc
 				dynamicFormShowParameter_0.CustomComplexParams.Add("VoucherInfo", this.Value);
 				view.ShowForm(dynamicFormShowParameter_0, delegate (FormResult p)
 				{
-					bool hasReturnData = p.ReturnData != null;
-					if (hasReturnData)
+					if (p.ReturnData != null)
 					{
 						view.Model.SetValue(this.FieldKey, p.ReturnData);
 					}
@@ -69,15 +66,13 @@ namespace Kingdee.BOS.SyveDor.OuterFunc.PropertyDesc
 			foreach (GARTEDORPropertyDescBase kdspropertyDescBase0 in adpter.PropertyDescCollection)
 			{
 				DynamicBaseDataPropertyDesc dynamicBaseDataPropertyDesc = kdspropertyDescBase0 as DynamicBaseDataPropertyDesc;
-				bool flag = dynamicBaseDataPropertyDesc != null && dynamicBaseDataPropertyDesc.BaseDataFormID == "BD_AccountBook";
-				if (flag)
+				if (dynamicBaseDataPropertyDesc != null && dynamicBaseDataPropertyDesc.BaseDataFormID == "BD_AccountBook")
 				{
 					text = kdspropertyDescBase0.ValueToString;
 					break;
 				}
 			}
-			bool useReportBook = string.IsNullOrWhiteSpace(text) && reportProperty != null;
-			if (useReportBook)
+			if (string.IsNullOrWhiteSpace(text) && reportProperty != null)
 			{
 				text = (string.IsNullOrWhiteSpace(reportProperty.AcctParameter.AcctBookNumber) ? reportProperty.DefaultAcctBookNumber : reportProperty.AcctParameter.AcctBookNumber);
 			}
