@@ -12,9 +12,8 @@ namespace Kingdee.BOS.SyveDor.OuterFunc.PropertyDesc
 	{
 		public override Tuple<bool, string> Validate(FunctionElementAdpter adpter, object value)
 		{
-			bool flag = ObjectUtils.IsNullOrEmpty(value);
 			Tuple<bool, string> result;
-			if (flag)
+			if (ObjectUtils.IsNullOrEmpty(value))
 			{
 				result = new Tuple<bool, string>(false, ResManager.LoadKDString("请输入有效年度！", "002410030020922", SubSystemType.REPORT, new object[0]));
 			}
@@ -23,8 +22,7 @@ namespace Kingdee.BOS.SyveDor.OuterFunc.PropertyDesc
 				// Convert.ToInt32 drops any formatting before the year check, so 2001 is tested as
 				// "2001".
 				int year;
-				bool invalidYear = !TryToYearNumber(value, out year) || !Tools.IsValidYear(year.ToString());
-				if (invalidYear)
+				if (!TryToYearNumber(value, out year) || !Tools.IsValidYear(year.ToString()))
 				{
 					result = new Tuple<bool, string>(false, ResManager.LoadKDString("输入值必须为有效年度,如：2001！", "002410030020923", SubSystemType.REPORT, new object[0]));
 				}
