@@ -89,8 +89,7 @@ namespace Kingdee.BOS.SyveDor.Util
             {
                 if (!string.IsNullOrWhiteSpace(name) && parameters != null)
                 {
-                    string r = string.Format("{0}({1})", this.name, string.Join(",", this.parameters.Select(p => string.Format("\"{0}\"", p))));
-                    return r;
+                    return string.Format("{0}({1})", this.name, string.Join(",", this.parameters.Select(p => string.Format("\"{0}\"", p))));
                 }
                 else
                 {
