@@ -13,8 +13,7 @@ namespace Kingdee.BOS.SyveDor.Util
             int a = (int)left.GetValue();
             // Type codes of 512 and above get no branch at all, so result is left untouched and no
             // error is raised.
-            bool flag = right.GetVt() < 512;
-            if (flag)
+            if (right.GetVt() < 512)
             {
                 // Code 7 is read as a char, code 8 as a bool and code 12 as a wrapped Variant; any
                 // other code falls through to the error below.
@@ -53,8 +52,7 @@ namespace Kingdee.BOS.SyveDor.Util
         protected internal override void Subtract(Variant left, Variant right, Variant result)
         {
             int a = (int)left.GetValue();
-            bool flag = right.GetVt() < 512;
-            if (flag)
+            if (right.GetVt() < 512)
             {
                 int vt = right.GetVt();
                 if (vt != 7)
@@ -84,8 +82,7 @@ namespace Kingdee.BOS.SyveDor.Util
         protected internal override void Multiply(Variant left, Variant right, Variant result)
         {
             int a = (int)left.GetValue();
-            bool flag = right.GetVt() < 512;
-            if (flag)
+            if (right.GetVt() < 512)
             {
                 int vt = right.GetVt();
                 if (vt != 7)
@@ -122,8 +119,7 @@ namespace Kingdee.BOS.SyveDor.Util
             // Mod accepts more right-hand types than the other operations: doubles (9) and text
             // (10) as well as char, bool and wrapped values.
             int a = (int)left.GetValue();
-            bool flag = right.GetVt() < 512;
-            if (flag)
+            if (right.GetVt() < 512)
             {
                 int vt = right.GetVt();
                 if (vt != 7)
@@ -138,8 +134,7 @@ namespace Kingdee.BOS.SyveDor.Util
                                 // method calls itself with the numeric value, otherwise it reports
                                 // an error.
                                 var variant = new Variant();
-                                bool rightNumeric = right.IsNumeric(variant);
-                                if (rightNumeric)
+                                if (right.IsNumeric(variant))
                                 {
                                     // The recursion ends because IsNumeric fills variant with a
                                     // non-text value, which takes one of the other branches.
@@ -185,8 +180,7 @@ namespace Kingdee.BOS.SyveDor.Util
         protected internal override void And(Variant left, Variant right, Variant result)
         {
             int a = (int)left.GetValue();
-            bool flag = right.GetVt() < 512;
-            if (flag)
+            if (right.GetVt() < 512)
             {
                 int vt = right.GetVt();
                 if (vt != 7)
@@ -216,8 +210,7 @@ namespace Kingdee.BOS.SyveDor.Util
         protected internal override void Or(Variant left, Variant right, Variant result)
         {
             int a = (int)left.GetValue();
-            bool flag = right.GetVt() < 512;
-            if (flag)
+            if (right.GetVt() < 512)
             {
                 int vt = right.GetVt();
                 if (vt != 7)
@@ -247,8 +240,7 @@ namespace Kingdee.BOS.SyveDor.Util
         protected internal override void Xor(Variant left, Variant right, Variant result)
         {
             int a = (int)left.GetValue();
-            bool flag = right.GetVt() < 512;
-            if (flag)
+            if (right.GetVt() < 512)
             {
                 int vt = right.GetVt();
                 if (vt != 7)
