@@ -13,8 +13,7 @@ namespace Kingdee.BOS.SyveDor.Util
             // The left operand must hold a boxed long; a boxed int in its place makes this
             // unboxing cast throw.
             long a = (long)left.GetValue();
-            bool flag = right.GetVt() < 512;
-            if (flag)
+            if (right.GetVt() < 512)
             {
                 // Only char (7), bool (8) and wrapped Variant (12) are accepted; every other code
                 // below 512 reports an unsupported type.
@@ -49,8 +48,7 @@ namespace Kingdee.BOS.SyveDor.Util
         protected internal override void Subtract(Variant left, Variant right, Variant result)
         {
             long a = (long)left.GetValue();
-            bool flag = right.GetVt() < 512;
-            if (flag)
+            if (right.GetVt() < 512)
             {
                 switch (right.GetVt())
                 {
@@ -75,8 +73,7 @@ namespace Kingdee.BOS.SyveDor.Util
         protected internal override void Multiply(Variant left, Variant right, Variant result)
         {
             long a = (long)left.GetValue();
-            bool flag = right.GetVt() < 512;
-            if (flag)
+            if (right.GetVt() < 512)
             {
                 switch (right.GetVt())
                 {
@@ -107,8 +104,7 @@ namespace Kingdee.BOS.SyveDor.Util
         {
             // Mod alone also takes double (9) and text (10) right operands.
             long a = (long)left.GetValue();
-            bool flag = right.GetVt() < 512;
-            if (flag)
+            if (right.GetVt() < 512)
             {
                 switch (right.GetVt())
                 {
@@ -131,8 +127,7 @@ namespace Kingdee.BOS.SyveDor.Util
                             // The text is parsed as a number and, if that works, Mod runs again
                             // with the parsed value; text that is not a number is an error.
                             var variant = new Variant();
-                            bool rightNumeric = right.IsNumeric(variant);
-                            if (rightNumeric)
+                            if (right.IsNumeric(variant))
                             {
                                 Mod(left, variant, result);
                                 return;
@@ -152,8 +147,7 @@ namespace Kingdee.BOS.SyveDor.Util
         protected internal override void And(Variant left, Variant right, Variant result)
         {
             long a = (long)left.GetValue();
-            bool flag = right.GetVt() < 512;
-            if (flag)
+            if (right.GetVt() < 512)
             {
                 switch (right.GetVt())
                 {
@@ -178,8 +172,7 @@ namespace Kingdee.BOS.SyveDor.Util
         protected internal override void Or(Variant left, Variant right, Variant result)
         {
             long a = (long)left.GetValue();
-            bool flag = right.GetVt() < 512;
-            if (flag)
+            if (right.GetVt() < 512)
             {
                 switch (right.GetVt())
                 {
@@ -204,8 +197,7 @@ namespace Kingdee.BOS.SyveDor.Util
         protected internal override void Xor(Variant left, Variant right, Variant result)
         {
             long a = (long)left.GetValue();
-            bool flag = right.GetVt() < 512;
-            if (flag)
+            if (right.GetVt() < 512)
             {
                 switch (right.GetVt())
                 {
