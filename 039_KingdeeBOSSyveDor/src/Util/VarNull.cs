@@ -10,8 +10,7 @@ namespace Kingdee.BOS.SyveDor.Util
         {
             // A null left operand counts as zero in addition, so null + null gives decimal 0 and
             // null + x gives x.
-            bool flag = right.IsNull();
-            if (flag)
+            if (right.IsNull())
             {
                 result.SetDecimal(0m);
             }
@@ -25,8 +24,7 @@ namespace Kingdee.BOS.SyveDor.Util
         // Token: 0x06000059 RID: 89 RVA: 0x00003004 File Offset: 0x00001204
         protected internal override void Subtract(Variant left, Variant right, Variant result)
         {
-            bool flag = right.IsNull();
-            if (flag)
+            if (right.IsNull())
             {
                 // null - null gives decimal 0, not null.
                 result.SetDecimal(0m);
@@ -50,8 +48,7 @@ namespace Kingdee.BOS.SyveDor.Util
         {
             // Dividing by a null right operand is reported as division by zero, since null counts
             // as zero.
-            bool flag = right.IsNull();
-            if (flag)
+            if (right.IsNull())
             {
                 ExprErr.goError(ExprErr.Div0, null);
                 return;
