@@ -12,8 +12,7 @@ namespace Kingdee.BOS.SyveDor.Util
             // and are not cut back to 16 bits.
             int a = (int)((short)left.GetValue());
             // Right-hand codes of 512 or more leave result unset and raise no error.
-            bool flag = right.GetVt() < 512;
-            if (flag)
+            if (right.GetVt() < 512)
             {
                 int vt = right.GetVt();
                 if (vt != 7)
@@ -49,8 +48,7 @@ namespace Kingdee.BOS.SyveDor.Util
         {
             // Widened to int before subtracting, so the result can fall outside the short range.
             int a = (int)((short)left.GetValue());
-            bool flag = right.GetVt() < 512;
-            if (flag)
+            if (right.GetVt() < 512)
             {
                 int vt = right.GetVt();
                 if (vt != 7)
@@ -81,8 +79,7 @@ namespace Kingdee.BOS.SyveDor.Util
         {
             // Widened to int, so for example 300 * 300 gives 90000 instead of overflowing a short.
             int a = (int)((short)left.GetValue());
-            bool flag = right.GetVt() < 512;
-            if (flag)
+            if (right.GetVt() < 512)
             {
                 int vt = right.GetVt();
                 if (vt != 7)
@@ -119,8 +116,7 @@ namespace Kingdee.BOS.SyveDor.Util
             // Mod accepts doubles (9) and numeric text (10) in addition to char, bool and wrapped
             // values.
             int a = (int)((short)left.GetValue());
-            bool flag = right.GetVt() < 512;
-            if (flag)
+            if (right.GetVt() < 512)
             {
                 int vt = right.GetVt();
                 if (vt != 7)
@@ -134,8 +130,7 @@ namespace Kingdee.BOS.SyveDor.Util
                                 // Numeric text is parsed and Mod runs again on the parsed value;
                                 // text that does not parse is an error.
                                 var variant = new Variant();
-                                bool rightNumeric = right.IsNumeric(variant);
-                                if (rightNumeric)
+                                if (right.IsNumeric(variant))
                                 {
                                     Mod(left, variant, result);
                                     return;
@@ -179,8 +174,7 @@ namespace Kingdee.BOS.SyveDor.Util
             // Bitwise operations run on the widened int, so a negative short is sign-extended
             // first.
             int a = (int)((short)left.GetValue());
-            bool flag = right.GetVt() < 512;
-            if (flag)
+            if (right.GetVt() < 512)
             {
                 int vt = right.GetVt();
                 if (vt != 7)
@@ -210,8 +204,7 @@ namespace Kingdee.BOS.SyveDor.Util
         protected internal override void Or(Variant left, Variant right, Variant result)
         {
             int a = (int)((short)left.GetValue());
-            bool flag = right.GetVt() < 512;
-            if (flag)
+            if (right.GetVt() < 512)
             {
                 int vt = right.GetVt();
                 if (vt != 7)
@@ -241,8 +234,7 @@ namespace Kingdee.BOS.SyveDor.Util
         protected internal override void Xor(Variant left, Variant right, Variant result)
         {
             int a = (int)((short)left.GetValue());
-            bool flag = right.GetVt() < 512;
-            if (flag)
+            if (right.GetVt() < 512)
             {
                 int vt = right.GetVt();
                 if (vt != 7)
