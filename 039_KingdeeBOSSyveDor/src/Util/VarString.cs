@@ -13,15 +13,13 @@ namespace Kingdee.BOS.SyveDor.Util
             // 5, not "23".
             var variant = new Variant();
             var variant2 = new Variant();
-            bool flag = left.IsNumeric(variant) && right.IsNumeric(variant2);
-            if (flag)
+            if (left.IsNumeric(variant) && right.IsNumeric(variant2))
             {
                 result.SetVariant(variant.Add(variant2));
             }
             else
             {
-                bool rightIsText = right.GetVt() == 10;
-                if (rightIsText)
+                if (right.GetVt() == 10)
                 {
                     // Two text values that are not both numeric are joined left then right.
                     result.SetObject(left.ToString() + (string)right.GetValue(), 10);
@@ -41,15 +39,13 @@ namespace Kingdee.BOS.SyveDor.Util
             // Numeric text is subtracted as a number; otherwise subtraction removes text.
             var variant = new Variant();
             var variant2 = new Variant();
-            bool flag = left.IsNumeric(variant) && right.IsNumeric(variant2);
-            if (flag)
+            if (left.IsNumeric(variant) && right.IsNumeric(variant2))
             {
                 result.SetVariant(variant.Subtract(variant2));
             }
             else
             {
-                bool rightIsString = right.GetVt() == 10;
-                if (rightIsString)
+                if (right.GetVt() == 10)
                 {
                     // Every occurrence of the right text is removed from the left, so "abcab" -
                     // "ab" gives "c".
@@ -71,8 +67,7 @@ namespace Kingdee.BOS.SyveDor.Util
             // numbers; otherwise they report an error.
             var variant = new Variant();
             var variant2 = new Variant();
-            bool flag = left.IsNumeric(variant) && right.IsNumeric(variant2);
-            if (flag)
+            if (left.IsNumeric(variant) && right.IsNumeric(variant2))
             {
                 result.SetVariant(variant.Multiply(variant2));
             }
@@ -87,8 +82,7 @@ namespace Kingdee.BOS.SyveDor.Util
         {
             var variant = new Variant();
             var variant2 = new Variant();
-            bool flag = left.IsNumeric(variant) && right.IsNumeric(variant2);
-            if (flag)
+            if (left.IsNumeric(variant) && right.IsNumeric(variant2))
             {
                 // Division by zero is left to the numeric Variant's Divide.
                 result.SetVariant(variant.Divide(variant2));
@@ -104,8 +98,7 @@ namespace Kingdee.BOS.SyveDor.Util
         {
             var variant = new Variant();
             var variant2 = new Variant();
-            bool flag = left.IsNumeric(variant) && right.IsNumeric(variant2);
-            if (flag)
+            if (left.IsNumeric(variant) && right.IsNumeric(variant2))
             {
                 // After conversion, the numeric type rules apply as usual.
                 result.SetVariant(variant.Mod(variant2));
@@ -121,8 +114,7 @@ namespace Kingdee.BOS.SyveDor.Util
         {
             var variant = new Variant();
             var variant2 = new Variant();
-            bool flag = left.IsNumeric(variant) && right.IsNumeric(variant2);
-            if (flag)
+            if (left.IsNumeric(variant) && right.IsNumeric(variant2))
             {
                 result.SetVariant(variant.And(variant2));
             }
@@ -137,8 +129,7 @@ namespace Kingdee.BOS.SyveDor.Util
         {
             var variant = new Variant();
             var variant2 = new Variant();
-            bool flag = left.IsNumeric(variant) && right.IsNumeric(variant2);
-            if (flag)
+            if (left.IsNumeric(variant) && right.IsNumeric(variant2))
             {
                 result.SetVariant(variant.Or(variant2));
             }
@@ -153,8 +144,7 @@ namespace Kingdee.BOS.SyveDor.Util
         {
             var variant = new Variant();
             var variant2 = new Variant();
-            bool flag = left.IsNumeric(variant) && right.IsNumeric(variant2);
-            if (flag)
+            if (left.IsNumeric(variant) && right.IsNumeric(variant2))
             {
                 result.SetVariant(variant.Xor(variant2));
             }
