@@ -949,8 +949,7 @@ namespace Kingdee.BOS.SyveDor.Util
                         	     ResManager.LoadKDString("Boolean数据类型无法转换为Date类型", "002410030020947", SubSystemType.EAS, new object[0]));
                         return dt;
                     case VT_STRING:
-                        DateTime d = Util.StringToDate((String)_value);
-                        return d;
+                        return Util.StringToDate((String)_value);
                     case VT_DATE:
                         return (DateTime)_value;
                     case VT_VARIANT:
