@@ -72,8 +72,7 @@ namespace Kingdee.BOS.SyveDor.Validation
                 }
 
             }
-            Evaluator evaluator = new Evaluator(lstScriptItem.ToArray());
-            return evaluator;
+            return new Evaluator(lstScriptItem.ToArray());
         }
 
     }
