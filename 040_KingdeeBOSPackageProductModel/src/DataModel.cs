@@ -373,9 +373,8 @@ namespace Kingdee.BOS.Package.ProductModel
                 {
                     // The "as" cast gives null for any entry that is not a KDTopClass, so callers
                     // get nulls in place of those entries, not fewer entries.
-                    var query = from p in Datas.PersistenceObjects
+                    return from p in Datas.PersistenceObjects
                                 select p as KDTopClass;
-                    return query;
                 }
                 else
                 {
