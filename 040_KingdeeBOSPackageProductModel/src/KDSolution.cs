@@ -345,8 +345,7 @@ namespace Kingdee.BOS.Package.ProductModel
             {
                 if (CompositePackageDef != null)
                 {
-                    CompositePackage cp = CompositePackageDef.Package as CompositePackage;
-                    return cp;
+                    return CompositePackageDef.Package as CompositePackage;
                 }
                 return null;
             }
