@@ -42,8 +42,7 @@ namespace Kingdee.BOS.Package.ProductModel
 
         public static string UnSubtract(string baseDir, string componePath)
         {
-            string a = Path.GetFullPath(Path.Combine(baseDir, componePath));
-            return a;
+            return Path.GetFullPath(Path.Combine(baseDir, componePath));
         }
     }
 }
