@@ -239,8 +239,7 @@ namespace Kingdee.BOS.Package.ProductModel
         private string ReFormateDestFilePath(string destFile)
         {
             var dir = Path.GetDirectoryName(destFile);
-            var dir2 = Path.Combine(dir, "plugins", Path.GetFileName(destFile));
-            return dir2;
+            return Path.Combine(dir, "plugins", Path.GetFileName(destFile));
         }
 
         /// <summary>
