@@ -359,8 +359,7 @@ namespace Kingdee.BOS.WinForm
 
             // Filter metadata is never checked against a version; it stays cached until the
             // manager is cleared.
-            FilterMetaData filterMetaData0 = _cacheDictionary[cacheKey] as FilterMetaData;
-            return filterMetaData0;
+            return _cacheDictionary[cacheKey] as FilterMetaData;
         }
     }
 }
