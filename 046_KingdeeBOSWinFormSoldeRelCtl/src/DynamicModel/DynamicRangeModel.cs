@@ -745,7 +745,7 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.DynamicModel
         /// <returns></returns>
         public KDDynamicRangeScheme GetScheme()
         {
-            var scheme = new KDDynamicRangeScheme(this.StartRowIndex, this.EndRowIndex, this.StartColumnIndex, this.EndColumnIndex)
+            return new KDDynamicRangeScheme(this.StartRowIndex, this.EndRowIndex, this.StartColumnIndex, this.EndColumnIndex)
             {
                 RangeSchemeID = Guid.NewGuid(),
                 SourceSchemeIds = this.WizardSchemeIds,
@@ -760,7 +760,6 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.DynamicModel
                 IsFillItemFormula = this.IsFillItemFormula,
                 DataItemDirection = this.DataItemDirection
             };
-            return scheme;
         }
         #endregion
     }
