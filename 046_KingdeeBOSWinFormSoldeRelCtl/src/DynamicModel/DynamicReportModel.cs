@@ -212,8 +212,7 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl.DynamicModel
                 FormId = "CR_DynamicRptData",
                 FilterClauseWihtKey = string.Format("FRptID='{0}'", CurrentWorkbook.FRptID.ToString())
             };
-            var dyns = opt.Load(DynamicDataBusinessInfo.GetDynamicObjectType(), parameter);
-            return dyns;
+            return opt.Load(DynamicDataBusinessInfo.GetDynamicObjectType(), parameter);
         }
 
         /// <summary>
