@@ -340,8 +340,7 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl
             {
                 filterStr = String.Format("FNumber = '{0}'", itemTypeNumber.Replace("'", "''"));
             }
-            System.Data.DataTable dt = CommonHelper.GetInfoWithQueryService("GARTEDOR_RptItemDataType", fieldKeys, filterStr, "");
-            return dt;
+            return CommonHelper.GetInfoWithQueryService("GARTEDOR_RptItemDataType", fieldKeys, filterStr, "");
         }
 
         #endregion
