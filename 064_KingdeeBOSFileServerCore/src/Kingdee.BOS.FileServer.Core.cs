@@ -204,9 +204,8 @@ namespace Kingdee.BOS.FileServer.Core.Object
                 return string.Empty;
             }
             //生成URL
-            string res = string.Format("{0}://{1}{2}/{3}/",
+            return string.Format("{0}://{1}{2}/{3}/",
             SchemeType, FileHost, string.IsNullOrWhiteSpace(FilePort) ? string.Empty : string.Format(":{0}", FilePort), FileVirDir);
-            return res;
         }
 
         public IISFileServer(DynamicObject dyObj)
@@ -546,8 +545,7 @@ namespace Kingdee.BOS.FileServer.Core.Utils
             {
                 return 2000;
             }
-            int interval = (int)Math.Floor(1000.0 * fileSize / upDownSpeed) + 1;
-            return interval;
+            return (int)Math.Floor(1000.0 * fileSize / upDownSpeed) + 1;
         }
 
         static Common()
