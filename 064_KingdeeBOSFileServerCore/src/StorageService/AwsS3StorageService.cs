@@ -292,8 +292,7 @@ namespace Kingdee.BOS.FileServer.Core.StorageService
             #endregion
 
             // A new client is created for each call and disposed by the caller's using block.
-            IAmazonS3 awsS3Client = new AmazonS3Client(awsAccessKey, awsSecretAccessKey, region);
-            return awsS3Client;
+            return new AmazonS3Client(awsAccessKey, awsSecretAccessKey, region);
         }
 
         #endregion
