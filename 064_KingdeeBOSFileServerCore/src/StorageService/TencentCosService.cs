@@ -254,8 +254,7 @@ namespace Kingdee.BOS.FileServer.Core.StorageService
                 // (v4.2.13开始)请换用DefaultQCloudCredentialProvider计算临时密钥，
                 // 以更好支持部分全球区域，详情请参考https://github.com/tencentyun/qcloud-cos-sdk-dotnet-v5/releases/tag/v4.2.13
                 QCloudCredentialProvider qCloudCredentialProvider = new DefaultQCloudCredentialProvider(connArgs.AccessKey, connArgs.SecretAccessKey, connArgs.DurationSecond);
-                CosXml cosXml = new CosXmlServer(config, qCloudCredentialProvider);
-                return cosXml;
+                return new CosXmlServer(config, qCloudCredentialProvider);
             }
             catch (Exception ex)
             {
