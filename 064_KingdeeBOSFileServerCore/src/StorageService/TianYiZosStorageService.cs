@@ -237,8 +237,7 @@ namespace Kingdee.BOS.FileServer.Core.StorageService
             obsConfig.ForcePathStyle = true;
 
             obsConfig.SignatureVersion = "4";
-            var s3Client = new AmazonS3Client(awsAccessKey, awsSecretAccessKey, obsConfig);
-            return s3Client;
+            return new AmazonS3Client(awsAccessKey, awsSecretAccessKey, obsConfig);
         }
     }
 }
