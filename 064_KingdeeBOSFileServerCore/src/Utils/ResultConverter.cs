@@ -14,17 +14,16 @@ namespace Kingdee.BOS.FileServer.Core.Utils
     {
         public static FileServiceResult ConvertJSON2FileServiceResult(JSONObject json)
         {
-            FileServiceResult fileServiceResult = new FileServiceResult
+            return new FileServiceResult
             {
                 Message = json.GetString("Message"),
                 Success = json.GetBool("Success")
             };
-            return fileServiceResult;
         }
 
         public static FileUploadResult ConvertJSON2Result(JSONObject json)
         {
-            FileUploadResult fileUploadResult = new FileUploadResult
+            return new FileUploadResult
             {
                 Success = json.GetBool("Success"),
                 FileId = json.GetString("FileId"),
@@ -33,7 +32,6 @@ namespace Kingdee.BOS.FileServer.Core.Utils
                 Url = json.GetString("Url"),
                 FileSize =ObjectUtils.IsNullOrEmptyOrWhiteSpace(json.Get("FileSize"))?0L: json.GetLong("FileSize")
             };
-            return fileUploadResult;
         }
 
         public static DeleteResult ConvertJSON2DeleteResult(JSONObject json)
