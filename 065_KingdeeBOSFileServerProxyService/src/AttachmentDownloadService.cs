@@ -620,7 +620,7 @@ namespace Kingdee.BOS.FileServer.ProxyService
             {
                 return null;
             }
-            var logInfo = new Dictionary<string, string>
+            return new Dictionary<string, string>
             {
                 {
                     "formName",
@@ -635,7 +635,6 @@ namespace Kingdee.BOS.FileServer.ProxyService
                     GetOpenStatusStr(realBillView)
                 }
             };
-            return logInfo;
         }
 
         private IDynamicFormView GetRealBillView(IDynamicFormView view)
