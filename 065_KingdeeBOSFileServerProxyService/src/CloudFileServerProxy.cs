@@ -678,8 +678,7 @@ namespace Kingdee.BOS.FileServer.ProxyService
                     // This file type has no swf preview. A thumbnail may still be built from the
                     // same local copy before the finally block deletes it.
                     kFile.swflocation = "NotSupportFileReview";
-                    var convertNailResult = ConvertNail(tFile, kFile, fileServer, fileLocation, documentType);
-                    return convertNailResult;
+                    return ConvertNail(tFile, kFile, fileServer, fileLocation, documentType);
                 }
 
                 //第一次转换：Office转换PDF
@@ -775,8 +774,7 @@ namespace Kingdee.BOS.FileServer.ProxyService
                 if (!DocumentTypeHelper.NeedConvertToPreviewFile(tFile.CTX, documentType))
                 {
                     kFile.PreviewFilePath = "NotSupportFileReview";
-                    var convertNailResult = ConvertNail(tFile, kFile, fileServer, fileLocation, documentType);
-                    return convertNailResult;
+                    return ConvertNail(tFile, kFile, fileServer, fileLocation, documentType);
                 }
 
                 //第一次转换：Office转换PDF
