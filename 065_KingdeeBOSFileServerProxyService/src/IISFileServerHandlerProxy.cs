@@ -1059,8 +1059,7 @@ namespace Kingdee.BOS.FileServer.ProxyService
             // The download link is built on baseUrl and then URL-encoded as a whole, so it can be
             // embedded as a single query value in the viewer URL.
             string tmpFile = $"{baseUrl}{FileServerHelper.GetDownloadUrl(tFile.CTX, DownloadIdType.LocationType, tFile.FilePath)}";
-            string url = System.Web.HttpUtility.UrlEncode(tmpFile, Encoding.UTF8);
-            return url;
+            return System.Web.HttpUtility.UrlEncode(tmpFile, Encoding.UTF8);
         }
 
         /// <summary>
