@@ -31,8 +31,7 @@ namespace Kingdee.BOS.FileServer.ProxyService
         /// </summary>
         public WatermarkResult Add(WatermarkOptions options)
         {
-            var result = FileEditorHelper.AddWatermark(options);
-            return result;
+            return FileEditorHelper.AddWatermark(options);
         }
 
         /// <summary>
@@ -41,8 +40,7 @@ namespace Kingdee.BOS.FileServer.ProxyService
         public UserWatermarkSetInfo GetGlobalConfig(Context ctx)
         {
             IUserService service = Kingdee.BOS.App.ServiceHelper.GetService<IUserService>();
-            var globalInfo = service.GetGlobalWatermarkConfig(ctx, null);
-            return globalInfo;
+            return service.GetGlobalWatermarkConfig(ctx, null);
         }
 
         /// <summary>
