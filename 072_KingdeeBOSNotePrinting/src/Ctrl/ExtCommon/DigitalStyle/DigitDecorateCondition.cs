@@ -43,8 +43,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
             if (string.IsNullOrEmpty(condition))
                 return false;
 
-            bool b = Regex.IsMatch(condition, regex1);
-            return b;
+            return Regex.IsMatch(condition, regex1);
         }
 
         /// <summary>
