@@ -25,8 +25,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
             // zone conversion, and the result is rounded to the nearest millisecond.
             var startTime = new DateTime(1970, 1, 1, 0, 0, 0);
             var date = dateTime.Subtract(startTime);
-            var lon = Convert.ToInt64(date.TotalMilliseconds);
-            return lon;
+            return Convert.ToInt64(date.TotalMilliseconds);
         }
     }
 }
