@@ -1375,8 +1375,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.Variant
 
                     case 12:
                         {
-                            Calendar cal = localDateToCalendar(Convert.ToDateTime(this._value));
-                            return cal;
+                            return localDateToCalendar(Convert.ToDateTime(this._value));
                         }
                     case 13:
                         return (Calendar)this._value;
