@@ -24,8 +24,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.Print.Control
         /// </summary>
         public static Graphics createGraphics(Graphics g, float x, float y, float width, float height, float extend)
         {
-            Graphics ret = g;
-            return ret;
+            return g;
         }
 
         public static Graphics createPreviewLineGraphics(Graphics g)
