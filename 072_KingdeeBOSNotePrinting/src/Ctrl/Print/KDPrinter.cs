@@ -246,8 +246,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.Print
 
         public int PageDialog(System.Windows.Forms.Control parent, int paperIndex, bool isPreviewing)
         {
-            int result = 0;
-            return result;
+            return 0;
         }
         
 
