@@ -184,8 +184,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.Print.PrintJob
         /// <returns>0-cancle 1-success -1-not print</returns>
         public virtual int pageDialog(System.Windows.Forms.Control owner, bool isPreviewing, bool isCheckChange)
         {
-            int result = 0;
-            return result;
+            return 0;
         }
 
         /// <summary>
