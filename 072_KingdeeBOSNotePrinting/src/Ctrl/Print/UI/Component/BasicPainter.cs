@@ -1125,7 +1125,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.Print.UI.Component
                    
                     borderWidthArray[3] = width;
                 }
-                ParentBorderProperty prt = new ParentBorderProperty()
+                return new ParentBorderProperty()
                 {
                     BorderColor = color,
                     BorderWidth = width,
@@ -1134,7 +1134,6 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.Print.UI.Component
                     StrokeDashArray = String.Join("|", StrokeDashArray),
                     StrokeColorArray = String.Join(",", strokeColorArray)
                 };
-            return prt;
             }
             catch(Exception ex)
             {
