@@ -80,7 +80,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.Print.Util.ESignature
             // The index is taken before AsParallel so that the OrderBy after ToList can restore
             // input order, since the parallel select may finish out of order. IndexOf returns the
             // first match, so duplicate entries that compare equal share one index.
-            List<ESignaturePaintItem> paintItems = eSignatureInfos.Select(r => new
+            return eSignatureInfos.Select(r => new
             {
                 text = r.Text,
                 imageUrls = r.ImageUrls,
@@ -126,7 +126,6 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.Print.Util.ESignature
                 Text = r.text,
                 ImagesBytes = r.imagesBytes
             }).ToList();
-            return paintItems;
         }
 
         /// <summary>
@@ -139,7 +138,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.Print.Util.ESignature
             if (eSignatureResults == null) return null;
             // Same ordering scheme as the info overload: index first, parallel fetch, then sort
             // back to input order.
-            List<ESignaturePaintItem> paintItems = eSignatureResults.Select(r => new
+            return eSignatureResults.Select(r => new
             {
                 text = r.Text,
                 imagePaths = r.ImageByteList,
@@ -159,7 +158,6 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.Print.Util.ESignature
                 Text = r.text,
                 ImagesBytes = r.imagesBytes
             }).ToList();
-            return paintItems;
         }
 
         /// <summary>
@@ -445,8 +443,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.Print.Util.ESignature
             {
                 using (WebClient client = new WebClient())
                 {
-                    var imageBytes = client.DownloadData(url);
-                    return imageBytes;
+                    return client.DownloadData(url);
                 }
             }
             catch (Exception)
