@@ -131,8 +131,7 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.Print.Util
         public static int buildReverseNumberStr(ArrayList printPage, int PageIndex)
         {
             int itemIndex = printPage.Count - 1 - printPage.IndexOf(PageIndex);
-            int page = (int)printPage[itemIndex];
-            return page;
+            return (int)printPage[itemIndex];
         }
 
 
