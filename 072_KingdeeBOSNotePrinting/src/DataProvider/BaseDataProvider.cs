@@ -1118,7 +1118,7 @@ namespace Kingdee.BOS.NotePrinting.DataProvider
             if (text.IsNullOrEmptyOrWhiteSpace())
                 return null;
 
-            WaterMarkOption option = new WaterMarkOption
+            return new WaterMarkOption
             {
                 Text = text
                 ,
@@ -1126,7 +1126,6 @@ namespace Kingdee.BOS.NotePrinting.DataProvider
                 ,
                 Font = new Font("SimSun", 24f, GraphicsUnit.Pixel)
             };
-            return option;
         }
 
         /// <summary>
@@ -1163,8 +1162,7 @@ namespace Kingdee.BOS.NotePrinting.DataProvider
             }
             else
             {
-                ParallelOptions option = new ParallelOptions { MaxDegreeOfParallelism = 2 };
-                return option;
+                return new ParallelOptions { MaxDegreeOfParallelism = 2 };
             }
         }
 
