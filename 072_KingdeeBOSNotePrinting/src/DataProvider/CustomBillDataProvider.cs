@@ -59,12 +59,11 @@ namespace Kingdee.BOS.NotePrinting.DataProvider
             // Delegates to the out-parameter overload; both the raw rows and the formatted list
             // are handed back together so callers get one result object.
             var dyObj = this.GetData(dataSource, out formatedDatas);
-            var result = new AbstractPrintDataProvider.DataProviderResult()
+            return new AbstractPrintDataProvider.DataProviderResult()
             {
                 AfterFormatData = dyObj,
                 AfterFormatDataArrayList = formatedDatas
             };
-            return result;
         }
 
         public override DynamicObjectCollection GetData(R1PrintDataSource dataSource, out IList formatedDatas)
@@ -158,8 +157,7 @@ namespace Kingdee.BOS.NotePrinting.DataProvider
             builderParemeter.FormId = this.BusinessInfo.GetForm().Id;
             builderParemeter.SelectItems.AddRange(selectItems);
             QueryObject queryObj = Kingdee.BOS.ServiceHelper.QueryServiceHelper.GetQueryObject(this.Context, builderParemeter);
-            DynamicObjectType dynamicObjectType = queryObj.DynamicObjectType;
-            return dynamicObjectType;
+            return queryObj.DynamicObjectType;
         }
         /// <summary>
         /// 按目标实体，从单据对象billObj中
