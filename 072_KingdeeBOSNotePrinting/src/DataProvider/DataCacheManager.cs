@@ -294,8 +294,7 @@ namespace Kingdee.BOS.NotePrinting.DataProvider
 			// Null when the form has no such field, and LoadBillSubBusinessData then returns null.
 			if (findKeyList.Count <= 0)
 				return null;
-			var subBusinessInfo = businessInfo.GetSubBusinessInfo(findKeyList);
-			return subBusinessInfo;
+			return businessInfo.GetSubBusinessInfo(findKeyList);
 		}
 
 		internal Kingdee.BOS.Core.Metadata.FormMetadata LoadMetadata(string formId)
