@@ -440,9 +440,7 @@ namespace Kingdee.BOS.NotePrinting.DataProvider.FuncExpression
                 }
             }
             // 补上原来没有设置设计器中没有设置的字段主键，同时也解决了后续新增字段的主键和原来前端不一致的情况
-            List<string> tempList = baseDataField.Controller.FlexValueDisplayOrder(this.ExpContext.View, baseDataObj).Union(needOrderFields).ToList();
-            List<string> orderFlexSubFieldKeys = tempList;
-            return orderFlexSubFieldKeys;
+            return baseDataField.Controller.FlexValueDisplayOrder(this.ExpContext.View, baseDataObj).Union(needOrderFields).ToList();
         }
     }
 }
