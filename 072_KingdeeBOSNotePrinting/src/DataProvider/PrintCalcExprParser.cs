@@ -98,8 +98,7 @@ namespace Kingdee.BOS.NotePrinting.DataProvider
         /// <returns></returns>
         internal static NCalculateResult<object> GetExpressionCalcResult(NExpression nExp, NExpContext expContext)
         {
-            var value = NExpCalculate.DefaultInstance().Run(nExp, expContext);
-            return value;
+            return NExpCalculate.DefaultInstance().Run(nExp, expContext);
         }
 
         /// <summary>
