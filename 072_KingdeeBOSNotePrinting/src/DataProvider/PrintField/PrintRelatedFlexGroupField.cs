@@ -685,8 +685,7 @@ namespace Kingdee.BOS.NotePrinting.DataProvider.PrintField
             }
 
             //设置了enableControl属性到子属性的辅助资料对象为准，重设属性字段顺序
-            var flexFieldKeys = BaseDataField.Controller.FlexValueDisplayOrder(FormatView, baseDataObj).Union(subFieldKeys).ToList();
-            return flexFieldKeys;
+            return BaseDataField.Controller.FlexValueDisplayOrder(FormatView, baseDataObj).Union(subFieldKeys).ToList();
         }
     }
 }
