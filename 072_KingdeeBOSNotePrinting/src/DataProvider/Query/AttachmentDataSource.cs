@@ -417,8 +417,7 @@ namespace Kingdee.BOS.NotePrinting.DataProvider.Query
                 OrderByClauseWihtKey = ObjectUtils.IsNullOrEmptyOrWhiteSpace(orderByString) ? DefaultOrderBy : orderByString
             };
 
-            var objCollection = PrintServiceHelper.LoadAttachment(Provider.Context, businessInfo, keys, parameter);
-            return objCollection;
+            return PrintServiceHelper.LoadAttachment(Provider.Context, businessInfo, keys, parameter);
         }
         /// <summary>
         /// 作Attachment的动态数据进行处理
