@@ -680,15 +680,13 @@ namespace Kingdee.BOS.NotePrinting.DataProvider.Query
             {
                 var provider = billDataSource.QueryDataProvider;
                 var dynamicFormView = provider.GetDynamicFormView();
-                var billContext = new BillFuncExpressionContext(billObj, businessInfo, billDataSource, dynamicFormView);
-                return billContext;
+                return new BillFuncExpressionContext(billObj, businessInfo, billDataSource, dynamicFormView);
             }
 
             public static NExpContext CreateNExpContext(DynamicObject billObj, BusinessInfo businessInfo, BillDataSource billDataSource)
             {
                 var expCtx = CreateExpContext(billObj, businessInfo, billDataSource);
-                var nCtx = new NExpCtxAdapter(expCtx);
-                return nCtx;
+                return new NExpCtxAdapter(expCtx);
             }
         }
 
