@@ -424,8 +424,7 @@ namespace Kingdee.BOS.NotePrinting.DataProvider.Query
                 adapeterList.AddRange(tempObjList);
             }
 
-            var reobjDataObjectCollection = FillDynamicObject(validation, adapeterList, approveType);
-            return reobjDataObjectCollection;
+            return FillDynamicObject(validation, adapeterList, approveType);
         }
         /// <summary>
         /// 基于“承办人所在列”作过滤
