@@ -149,8 +149,7 @@ namespace Kingdee.BOS.NotePrinting.DataProvider.Query
 
             var ds = BusinessDataServiceHelper.Load(this.Context, BillBusinessInfo.GetForm().Id, fields, oqlFilter);
             // Assumes the bill exists: an empty load result makes ds[0] throw here.
-            var status = (string)statusFiled.DynamicProperty.GetValue(ds[0]);
-            return status;
+            return (string)statusFiled.DynamicProperty.GetValue(ds[0]);
         }
 
         private static string ToQuotedLiteral(string value)
