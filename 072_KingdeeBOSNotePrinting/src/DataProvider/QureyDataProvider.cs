@@ -562,8 +562,7 @@ namespace Kingdee.BOS.NotePrinting.DataProvider
             {
                 if (IsMergedPrint && RuntimeConfigArgUtil.IsMergePrintFirstHeadOnly(ConfigInstance))
                 {
-                    string pkId = billId.Split(',').FirstOrDefault();
-                    return pkId;
+                    return billId.Split(',').FirstOrDefault();
                 }
             }
             return billId;
@@ -3004,8 +3003,7 @@ namespace Kingdee.BOS.NotePrinting.DataProvider
                 return null;
             if (FormMetadata == null || FormMetadata.BusinessInfo == null)
                 return null;
-            Entity sourceEntity = FormMetadata.BusinessInfo.GetEntity(dataSource.DataSourceId);
-            return sourceEntity;
+            return FormMetadata.BusinessInfo.GetEntity(dataSource.DataSourceId);
         }
 
         internal DataSourceLevel GetDataSourceLevel(R1PrintDataSource dataSource)
