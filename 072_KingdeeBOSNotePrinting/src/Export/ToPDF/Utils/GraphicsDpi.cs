@@ -103,8 +103,7 @@ namespace Kingdee.BOS.NotePrinting.Export.ToPDF.Utils
             float y = value.Top * DeviceIndependentPixel / Doc;
             float width = value.Width * DeviceIndependentPixel / Doc;
             float height = value.Height * DeviceIndependentPixel / Doc;
-            RectangleF newRectangle = new RectangleF(x, y, width, height);
-            return newRectangle;
+            return new RectangleF(x, y, width, height);
         }
     }
 }
