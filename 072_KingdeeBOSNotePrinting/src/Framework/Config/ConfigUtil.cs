@@ -97,9 +97,8 @@ namespace Kingdee.BOS.NotePrinting.Framework.Config
 			catch (SyntaxErrorException ex)
 			{
 				// The message combines the error text with the raw source span of the fault.
-				string errMsg = string.Format(ResManager.LoadKDString("表达式编译异常，异常信息:{0}", "00215212000005330"), ex.Message) +
+				return string.Format(ResManager.LoadKDString("表达式编译异常，异常信息:{0}", "00215212000005330"), ex.Message) +
 				       string.Format(ResManager.LoadKDString("(异常代码位置:{0})", "00215212000005331"), ex.RawSpan);
-				return errMsg;
 			}
 			catch (Exception)
 			{
