@@ -309,8 +309,7 @@ namespace Kingdee.BOS.NotePrinting.Framework.Config
         /// <returns></returns>
         public Dictionary<string, object> GetRuntimeConfigDic(string pyContent)
         {
-            Dictionary<string, object> dic = PythonProcessUnit.GetVariables(pyContent);
-            return dic;
+            return PythonProcessUnit.GetVariables(pyContent);
         }
         #endregion
     }
