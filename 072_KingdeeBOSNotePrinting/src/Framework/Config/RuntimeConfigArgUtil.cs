@@ -39,11 +39,10 @@ namespace Kingdee.BOS.NotePrinting.Framework.Config
 
         public static ParallelOptions CreateParallelOptions(this RuntimeConfig config)
         {
-            var result = new ParallelOptions()
+            return new ParallelOptions()
             {
                 MaxDegreeOfParallelism = MaxDegreeOfParallelism(config)
             };
-            return result;
         }
 
 
@@ -376,8 +375,7 @@ namespace Kingdee.BOS.NotePrinting.Framework.Config
         {
             if (vector == null)
                 return null;
-            HashSet<string> tgtSet = new HashSet<string>(vector.Select(x => ObjectUtils.Object2String(x)), StringComparer.OrdinalIgnoreCase);
-            return tgtSet;
+            return new HashSet<string>(vector.Select(x => ObjectUtils.Object2String(x)), StringComparer.OrdinalIgnoreCase);
         }
         #endregion
 
