@@ -119,8 +119,7 @@ namespace Kingdee.BOS.NotePrinting.Globalization.WinForm
                     }
             }
 
-            IntPtr result = base.HookProc(hWnd, msg, wParam, lParam);
-            return result;
+            return base.HookProc(hWnd, msg, wParam, lParam);
         }
 
         /// <summary>
