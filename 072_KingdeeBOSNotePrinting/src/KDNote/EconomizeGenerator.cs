@@ -208,8 +208,7 @@ namespace Kingdee.BOS.NotePrinting.KDNote
                 };
             }
 
-            List<string> resultXaml = this.PrintCtrl.ExportAllXamlOnly();
-            return resultXaml;
+            return this.PrintCtrl.ExportAllXamlOnly();
         }
 
         /// <summary>
