@@ -25,8 +25,7 @@ namespace Kingdee.BOS.NotePrinting.KDNote.Impl.R1Note.SpecialData
             INoteSpecialData idata = NoteSpecialDatas.GetSpecialData(ds.SpecialType);
             if (idata != null)
             {
-                AbstractDataProcessor processor = idata.GetDataProcessor();
-                return processor;
+                return idata.GetDataProcessor();
             }
             return null;
         }
