@@ -43,8 +43,7 @@ namespace Kingdee.BOS.NotePrinting.KDNote.Impl.R1Note.SpecialData
         public static INoteSpecialData GetSpecialData(string type)
         {
             // An unknown or null type gives null.
-            INoteSpecialData data = (INoteSpecialData)GetMap()[type];
-            return data;
+            return (INoteSpecialData)GetMap()[type];
         }
 
         public static INoteSpecialData[] GetAllSpecialDatas()
