@@ -164,8 +164,7 @@ namespace Kingdee.BOS.NotePrinting.KDNote
             XmlElement xmlElement = GetXmlElement(xmlString);
             if (xmlElement == null) return null;
 
-            ReportModel model = BuildNoteReportModel(xmlElement);
-            return model;
+            return BuildNoteReportModel(xmlElement);
         }
 
         private static ReportModel BuildModel(XmlElement xmlElement, IR1XmlReader reader)
@@ -175,8 +174,7 @@ namespace Kingdee.BOS.NotePrinting.KDNote
             ArrayList transChainMap = ToolboxLoader.createXmlTransChain(R1PrintConfigReader.getNodes());
             reader.SetXmlTransChain(transChainMap);
 
-            ReportModel reportModel = reader.FromXml(xmlElement, new NoteDataXmlTrans());
-            return reportModel;
+            return reader.FromXml(xmlElement, new NoteDataXmlTrans());
         }
     }
 }
