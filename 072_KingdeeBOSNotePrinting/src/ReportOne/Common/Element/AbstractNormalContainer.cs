@@ -120,13 +120,12 @@ public abstract class AbstractNormalContainer : AbstractReportObject, IContainer
     public Rectangle getInsetRect(string layoutParm)
     {
         // Each inset value is converted from LOM to pixels on its own.
-        var result = new Rectangle(
+        return new Rectangle(
             Utils.Util.lom2Pixel(getInsetsXLom()),
             Utils.Util.lom2Pixel(getInsetsYLom()),
             Utils.Util.lom2Pixel(getInsetsWidthLom()),
             Utils.Util.lom2Pixel(getInsetsHeightLom())
         );
-        return result;
     }
 
     /// <summary>
