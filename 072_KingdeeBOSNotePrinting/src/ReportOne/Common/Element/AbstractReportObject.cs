@@ -319,8 +319,7 @@ public abstract class AbstractReportObject : AbstractElement, IReportObject
         // 这个范围的是页面坐标
         var offsetOfPage = ContainerUtil.getPointAtPage(this);
         // Position comes in page coordinates from ContainerUtil, and the size is in pixels.
-        var rect = new Rectangle(offsetOfPage.X, offsetOfPage.Y, getWidth(), getHeight());
-        return rect;
+        return new Rectangle(offsetOfPage.X, offsetOfPage.Y, getWidth(), getHeight());
     }
 
     /// <summary>
