@@ -27,8 +27,7 @@ public class ReportObjectFactory
         // The indexer throws KeyNotFoundException for an unregistered key. Each call creates a new
         // object.
         var item = _mapItem[key];
-        var ro = item.getAnObjectFactory().create();
-        return ro;
+        return item.getAnObjectFactory().create();
     }
 
     public ArrayList getXmlTransTrain()
