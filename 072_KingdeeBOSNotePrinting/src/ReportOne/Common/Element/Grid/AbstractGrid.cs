@@ -453,8 +453,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 				MergeBlock mergeBlock = ((AbstractCell) ele).getMergeBlock();
 				// Only the top-left cell of a merge block gets the block's full size. Every other
 				// cell, covered ones included, reports just its own column width and row height.
-				bool blockFirstCell = mergeBlock != null && mergeBlock.isFirstCell(indexOfCell.X, indexOfCell.Y);
-				if (blockFirstCell)
+				if (mergeBlock != null && mergeBlock.isFirstCell(indexOfCell.X, indexOfCell.Y))
 				{
 					result.Width = mergeBlock.getBlockWidth(this);
 					result.Height = mergeBlock.getBlockHeight(this);
@@ -679,8 +678,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 			if (flag)
 			{
 				int indexOfRowByPoint = this.getIndexOfRowByPoint(gridPoint.Y);
-				bool rowHit = indexOfRowByPoint >= 0;
-				if (rowHit)
+				if (indexOfRowByPoint >= 0)
 				{
 					this._gridMouseOperateState.setOperate(OperateSelectRow);
 					this._gridMouseOperateState.setTargetLineIdx(indexOfRowByPoint);
@@ -692,8 +690,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 			if (flag)
 			{
 				int indexOfColumnByPoint = this.getIndexOfColumnByPoint(gridPoint.X);
-				bool columnHit = indexOfColumnByPoint >= 0;
-				if (columnHit)
+				if (indexOfColumnByPoint >= 0)
 				{
 					this._gridMouseOperateState.setOperate(OperateSelectColumn);
 					this._gridMouseOperateState.setTargetLineIdx(indexOfColumnByPoint);
@@ -711,8 +708,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 				int columnLines = this.getColumnsCount();
 				// When the parent size is kept (fill mode or Ctrl held), the last column's right
 				// edge is skipped, because the outer edge must not move.
-				bool keepWidth = this.isKeepParentSize(true, ctrlDown);
-				if (keepWidth)
+				if (this.isKeepParentSize(true, ctrlDown))
 				{
 					columnLines--;
 				}
@@ -720,8 +716,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 				for (int i = 0; i < columnLines; i++)
 				{
 					columnLineX += this.getColumn(i).getFeatWidth();
-					bool nearColumnLine = this.isNearEnough(gridPoint.X, columnLineX);
-					if (nearColumnLine)
+					if (this.isNearEnough(gridPoint.X, columnLineX))
 					{
 						this._gridMouseOperateState.setOperate(OperateColumnLine);
 						// The target line index is the number of columns to its left, so the line
@@ -739,8 +734,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 				int rowLines = this.getRowsCount();
 				// Same rule as for columns: with the parent size kept, the bottom edge of the last
 				// row cannot be dragged.
-				bool keepHeight = this.isKeepParentSize(false, ctrlDown);
-				if (keepHeight)
+				if (this.isKeepParentSize(false, ctrlDown))
 				{
 					rowLines--;
 				}
@@ -748,8 +742,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 				for (int j = 0; j < rowLines; j++)
 				{
 					rowLineY += this.getRow(j).getFeatHeight();
-					bool nearRowLine = this.isNearEnough(gridPoint.Y, rowLineY);
-					if (nearRowLine)
+					if (this.isNearEnough(gridPoint.Y, rowLineY))
 					{
 						this._gridMouseOperateState.setOperate(OperateRowLine);
 						this._gridMouseOperateState.setTargetLineIdx(j + 1);
@@ -770,9 +763,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 		public virtual void mouseDragged(PageContainer ctrl, Point mousePoint, Point dragStartPoint, IR1Ruler hRuler,
 			IR1Ruler vRuler)
 		{
-			bool flag = this._gridMouseOperateState.isHorizontalAdjust() ||
-			            this._gridMouseOperateState.isVerticalAdjust();
-			if (flag)
+			if (this._gridMouseOperateState.isHorizontalAdjust() ||
+				this._gridMouseOperateState.isVerticalAdjust())
 			{
 				this.adjustLine(ctrl, dragStartPoint, mousePoint, false,
 					(Control.ModifierKeys & Keys.Control) != Keys.None, hRuler, vRuler);
@@ -786,15 +778,13 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 		public virtual void mouseReleased(PageContainer ctrl, Point mousePoint, Point dragStartPoint, UndoHelper undoHelper)
 		{
 			bool lineAdjusting = false;
-			bool horizontalAdjusting = this._gridMouseOperateState.isHorizontalAdjust();
-			if (horizontalAdjusting)
+			if (this._gridMouseOperateState.isHorizontalAdjust())
 			{
 				lineAdjusting = true;
 			}
 			else
 			{
-				bool verticalAdjusting = this._gridMouseOperateState.isVerticalAdjust();
-				if (verticalAdjusting)
+				if (this._gridMouseOperateState.isVerticalAdjust())
 				{
 					lineAdjusting = true;
 				}
@@ -823,26 +813,22 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 			bool flag2 = flag;
 			if (flag2)
 			{
-				bool lastColumnLine = num == this.getColumnsCount();
-				if (lastColumnLine)
+				if (num == this.getColumnsCount())
 				{
 					result.X = 0;
 				}
 				else
 				{
-					bool draggedRight = result.X > 0;
-					if (draggedRight)
+					if (result.X > 0)
 					{
 						AbstractColumn column = this.getColumn(num);
 						int nextColumnWidth = ReportOne.Common.Utils.Util.lom2Pixel(column.getWidthLom());
-						bool nextWidthPositive = nextColumnWidth > 0;
-						if (nextWidthPositive)
+						if (nextColumnWidth > 0)
 						{
 							nextColumnWidth--;
 						}
 
-						bool nextWidthExceeded = nextColumnWidth < result.X;
-						if (nextWidthExceeded)
+						if (nextColumnWidth < result.X)
 						{
 							result.X = nextColumnWidth;
 						}
@@ -851,14 +837,12 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 					{
 						AbstractColumn prevColumn = this.getColumn(num - 1);
 						int prevColumnWidth = ReportOne.Common.Utils.Util.lom2Pixel(prevColumn.getWidthLom());
-						bool prevWidthPositive = prevColumnWidth > 0;
-						if (prevWidthPositive)
+						if (prevColumnWidth > 0)
 						{
 							prevColumnWidth--;
 						}
 
-						bool prevWidthExceeded = prevColumnWidth < -result.X;
-						if (prevWidthExceeded)
+						if (prevColumnWidth < -result.X)
 						{
 							result.X = -prevColumnWidth;
 						}
@@ -874,19 +858,16 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 				}
 				else
 				{
-					bool draggedDown = result.Y > 0;
-					if (draggedDown)
+					if (result.Y > 0)
 					{
 						AbstractRow row = this.getRow(num);
 						int nextRowHeight = ReportOne.Common.Utils.Util.lom2Pixel(row.getHeightLom());
-						bool nextHeightPositive = nextRowHeight > 0;
-						if (nextHeightPositive)
+						if (nextRowHeight > 0)
 						{
 							nextRowHeight--;
 						}
 
-						bool nextHeightExceeded = nextRowHeight < result.Y;
-						if (nextHeightExceeded)
+						if (nextRowHeight < result.Y)
 						{
 							result.Y = nextRowHeight;
 						}
@@ -895,14 +876,12 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 					{
 						AbstractRow prevRow = this.getRow(num - 1);
 						int prevRowHeight = ReportOne.Common.Utils.Util.lom2Pixel(prevRow.getHeightLom()) - 1;
-						bool prevHeightPositive = prevRowHeight > 0;
-						if (prevHeightPositive)
+						if (prevRowHeight > 0)
 						{
 							prevRowHeight--;
 						}
 
-						bool prevHeightExceeded = prevRowHeight < -result.Y;
-						if (prevHeightExceeded)
+						if (prevRowHeight < -result.Y)
 						{
 							result.Y = -prevRowHeight;
 						}
@@ -926,8 +905,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 			bool flag2 = flag;
 			if (flag2)
 			{
-				bool growRight = result.X > 0;
-				if (growRight)
+				if (result.X > 0)
 				{
 					// Growth is capped so the grid's far edge stays inside the parent: the parent
 					// element's width, or the container insets when the parent is not a report
@@ -951,8 +929,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 						}
 					}
 
-					bool beyondMaxWidth = maxWidthLom > 0 && farEdgeXLom > maxWidthLom;
-					if (beyondMaxWidth)
+					if (maxWidthLom > 0 && farEdgeXLom > maxWidthLom)
 					{
 						result.X = ReportOne.Common.Utils.Util.lom2Pixel(maxWidthLom - this.getXLom() - this.getWidthLom());
 					}
@@ -963,8 +940,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 					// before the line still needs.
 					int childrenMinRemain = this.getColumnChildrenMinRemain(num - 1);
 					int minRemainWidth = ReportOne.Common.Utils.Util.lom2Pixel(childrenMinRemain);
-					bool belowMinWidth = -result.X > minRemainWidth;
-					if (belowMinWidth)
+					if (-result.X > minRemainWidth)
 					{
 						result.X = -minRemainWidth;
 					}
@@ -975,8 +951,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 				flag2 = this._gridMouseOperateState.isVerticalAdjust();
 				if (flag2)
 				{
-					bool growDown = result.Y > 0;
-					if (growDown)
+					if (result.Y > 0)
 					{
 						int farEdgeYLom = this.getYLom() + this.getHeightLom() + ReportOne.Common.Utils.Util.pixel2Lom(result.Y);
 						ElementPath verticalParent = this.getParent();
@@ -998,8 +973,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 							}
 						}
 
-						bool beyondMaxHeight = maxHeightLom > 0 && farEdgeYLom > maxHeightLom;
-						if (beyondMaxHeight)
+						if (maxHeightLom > 0 && farEdgeYLom > maxHeightLom)
 						{
 							result.Y = ReportOne.Common.Utils.Util.lom2Pixel(maxHeightLom - this.getYLom() - this.getHeightLom());
 						}
@@ -1008,8 +982,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 					{
 						int rowMinRemain = this.getRowChildrenMinRemain(num - 1);
 						int minRemainHeight = ReportOne.Common.Utils.Util.lom2Pixel(rowMinRemain);
-						bool belowMinHeight = -result.Y > minRemainHeight;
-						if (belowMinHeight)
+						if (-result.Y > minRemainHeight)
 						{
 							result.Y = -minRemainHeight;
 						}
@@ -1027,8 +1000,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 		protected virtual bool isKeepParentSize(bool isHorizontalAdjust, bool isCtrlDown)
 		{
 			bool result = false;
-			bool flag = isHorizontalAdjust;
-			if (flag)
+			if (isHorizontalAdjust)
 			{
 				result = (this.isHorizontalFill() || isCtrlDown);
 			}
@@ -1064,13 +1036,11 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 			}
 
 			Rectangle rectangle = Rectangle.Empty;
-			bool stillDragging = !isEnd;
-			if (stillDragging)
+			if (!isEnd)
 			{
 				R1PrintInfo printInfo = R1PrintModelHelper.GetPrintInfo(ctrl.GetModel());
 				rectangle = this.getAdjustingLine(delta, keepSize);
-				bool inPrintView = printInfo != null;
-				if (inPrintView)
+				if (printInfo != null)
 				{
 					pointAtPage.X += ctrl.GetPagePosition().X; //打印界面则加上打印界面的偏移
 					pointAtPage.Y += ctrl.GetPagePosition().Y;
@@ -1161,8 +1131,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 				}
 
 				int widthAfterLine = 0;
-				bool freeWidth = !isKeepParentSize;
-				if (freeWidth)
+				if (!isKeepParentSize)
 				{
 					widthAfterLine = this.getFeatWidth() - num;
 				}
@@ -1181,8 +1150,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 					}
 
 					int heightAfterLine = 0;
-					bool freeHeight = !isKeepParentSize;
-					if (freeHeight)
+					if (!isKeepParentSize)
 					{
 						heightAfterLine = this.getFeatHeight() - lineY;
 					}
@@ -1206,9 +1174,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 		public virtual ElementPath[] getSelection(ReportSelectionModel selectionModel, ElementPath epSelecting)
 		{
 			ElementPath current = selectionModel.getCurrent();
-			bool flag = current == null;
 			ElementPath[] result;
-			if (flag)
+			if (current == null)
 			{
 				result = new ElementPath[]
 				{
@@ -1236,8 +1203,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 						while (startColumn > endColumn ? j >= endColumn : j <= endColumn)
 						{
 							AbstractCell cell = this.getCell(i, j);
-							bool notCoveredCell = cell.getMergeBlock() == null || cell.getMergeBlock().isFirstCell(i, j);
-							if (notCoveredCell)
+							if (cell.getMergeBlock() == null || cell.getMergeBlock().isFirstCell(i, j))
 							{
 								arrayList.Add(this.makeElementPath(cell));
 							}
@@ -1373,8 +1339,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 			bool result;
 			if (flag)
 			{
-				bool cellNotFound = this.getIndexOfCell((AbstractCell) ele).X == -1;
-				if (cellNotFound)
+				if (this.getIndexOfCell((AbstractCell) ele).X == -1)
 				{
 					result = false;
 				}
@@ -1428,8 +1393,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 			{
 				AbstractRow row = this.getRow(i);
 				StringBuilder sb = new StringBuilder(string.Format(ResManager.LoadKDString("第{0}行", "002024030023867", SubSystemType.ReportTool, new object[0]), i + 1));
-				bool flag = !string.IsNullOrEmpty(row.GetTypePrompt());
-				if (flag)
+				if (!string.IsNullOrEmpty(row.GetTypePrompt()))
 				{
 					sb.Append("(");
 					sb.Append(row.GetTypePrompt());
@@ -1444,14 +1408,12 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 				{
 					AbstractCell cell = row.getCell(j);
 					MergeBlock mergeBlock = cell.getMergeBlock();
-					bool cellShown = mergeBlock == null || mergeBlock.isFirstCell(i, j);
-					if (cellShown)
+					if (mergeBlock == null || mergeBlock.isFirstCell(i, j))
 					{
 						sb = new StringBuilder(string.Format(ResManager.LoadKDString("第{0}单元", "002024030023868", SubSystemType.ReportTool, new object[0]), j + 1));
 						Node cellNode = treeUpdater.CreateNode(cell, sb.ToString());
 						node.Nodes.Add(cellNode);
-						bool cellIsContainer = cell is IContainer;
-						if (cellIsContainer)
+						if (cell is IContainer)
 						{
 							treeUpdater.UpdateContainer(cellNode, (IContainer) cell);
 						}
@@ -1489,15 +1451,13 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 			{
 				AbstractColumn column = (AbstractColumn) ele;
 				int indexOfColumn = this.getIndexOfColumn(column);
-				bool columnMissing = indexOfColumn < 0;
-				if (!columnMissing)
+				if (!(indexOfColumn < 0))
 				{
 					for (int i = this.getRowsCount() - 1; i >= 0; i--)
 					{
 						AbstractCell cell = this.getCell(i, indexOfColumn);
 						Kingdee.BOS.NotePrinting.ZENTEDEX.Style.StyleAttributes styleAttributes = cell.GetStyleAttribute();
-						bool columnCellUnstyled = styleAttributes == null;
-						if (columnCellUnstyled)
+						if (styleAttributes == null)
 						{
 							// A cell without attributes gets a fresh set built from sa.
 							styleAttributes = Kingdee.BOS.NotePrinting.ZENTEDEX.Style.Styles.getSA(sa);
@@ -1521,8 +1481,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 					{
 						AbstractCell cell = row.getCell(i);
 						Kingdee.BOS.NotePrinting.ZENTEDEX.Style.StyleAttributes styleAttributes = cell.GetStyleAttribute();
-						bool rowCellUnstyled = styleAttributes == null;
-						if (rowCellUnstyled)
+						if (styleAttributes == null)
 						{
 							styleAttributes = Kingdee.BOS.NotePrinting.ZENTEDEX.Style.Styles.getSA(sa);
 						}
@@ -1536,8 +1495,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 				}
 				else
 				{
-					bool eleIsGrid = ele == this;
-					if (eleIsGrid)
+					if (ele == this)
 					{
 						for (int i = this.getRowsCount() - 1; i >= 0; i--)
 						{
@@ -1564,8 +1522,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 		{
 			ArrayList arrayList = new ArrayList();
 			Kingdee.BOS.NotePrinting.ZENTEDEX.Style.StyleAttributes defaultSA = Kingdee.BOS.NotePrinting.ZENTEDEX.Style.Styles.getDefaultSA();
-			bool flag = ele == this;
-			if (flag)
+			if (ele == this)
 			{
 				for (int i = this.getRowsCount() - 1; i >= 0; i--)
 				{
@@ -1579,8 +1536,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 			}
 			else
 			{
-				bool eleIsRow = ele is AbstractRow;
-				if (eleIsRow)
+				if (ele is AbstractRow)
 				{
 					AbstractRow row = (AbstractRow) ele;
 					for (int j = row.getCellCount() - 1; j >= 0; j--)
@@ -1591,8 +1547,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 				}
 				else
 				{
-					bool eleIsColumn = ele is AbstractColumn;
-					if (eleIsColumn)
+					if (ele is AbstractColumn)
 					{
 						AbstractColumn column = (AbstractColumn) ele;
 						int indexOfColumn = this.getIndexOfColumn(column);
@@ -1604,8 +1559,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 					}
 					else
 					{
-						bool eleIsCell = ele is AbstractCell;
-						if (eleIsCell)
+						if (ele is AbstractCell)
 						{
 							Kingdee.BOS.NotePrinting.ZENTEDEX.Style.StyleAttributes styleAttribute = ele.GetStyleAttribute();
 							arrayList.Add((styleAttribute != null && !styleAttribute.isEmpty()) ? styleAttribute : defaultSA);
@@ -1670,9 +1624,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 		{
 			AbstractCell cell = row.getCell(colIndex);
 			MergeBlock mergeBlock = cell.getMergeBlock();
-			bool flag = mergeBlock == null || mergeBlock.isFirstCell(rowIndex, colIndex);
 			AbstractCell result;
-			if (flag)
+			if (mergeBlock == null || mergeBlock.isFirstCell(rowIndex, colIndex))
 			{
 				result = cell;
 			}
@@ -1706,9 +1659,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 		/// </summary>
 		public string InsertRowCheck(int insertRowCnt)
 		{
-			bool flag = this.getRowsCount() + insertRowCnt > MaxRowCount;
 			string result;
-			if (flag)
+			if (this.getRowsCount() + insertRowCnt > MaxRowCount)
 			{
 				result = string.Format(ResManager.LoadKDString("{0}最大行数限制为{1},无法插入行", "002024030033742", SubSystemType.ReportTool, new object[0]), GetTypePrompt(), MaxRowCount);
 			}
@@ -1730,9 +1682,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 		/// </summary>
 		public string InsertColumnCheck(int insertColCnt)
 		{
-			bool flag = this.getColumnsCount() + insertColCnt > this.MaxColCount;
 			string result;
-			if (flag)
+			if (this.getColumnsCount() + insertColCnt > this.MaxColCount)
 			{
 				result = string.Format(ResManager.LoadKDString("{0}最大列数限制为{1},无法插入列", "002024030033743", SubSystemType.ReportTool, new object[0]), GetTypePrompt(), MaxColCount);
 			}
