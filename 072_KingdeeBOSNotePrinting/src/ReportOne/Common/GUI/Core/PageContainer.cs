@@ -2039,8 +2039,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Core
 					// The first toolbox entry with a matching key makes the object. An unknown key
 					// returns null.
 					IElement e = xmlTrans.getAnObjectFactory().create();
-					IReportObject reportObject = (IReportObject)e;
-					return reportObject;
+					return (IReportObject)e;
 				}
 			}
 			return null;
