@@ -29,8 +29,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Property
                 object[] args = new object[] { comboDataSource, comboFirstField, comboSecondField, invokeCtrl };
                 // The "as" cast gives null rather than an exception if the created type does not
                 // implement IBindDataSourceTool.
-                IBindDataSourceTool bindDataSourceTool = Activator.CreateInstance(type, args) as IBindDataSourceTool;
-                return bindDataSourceTool;
+                return Activator.CreateInstance(type, args) as IBindDataSourceTool;
             }
             else
             {
