@@ -52,8 +52,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Common.GridCompute
 		public override AbstractExpr runtimeClone()
 		{
 			// The clone carries the current return value over as well as the constant.
-			var result = new ConstantHExpr(_value) { _returnValue = _returnValue };
-			return result;
+			return new ConstantHExpr(_value) { _returnValue = _returnValue };
 		}
 
 		public override void clearStat(int level)
