@@ -34,8 +34,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Common.GridCompute
 
 		public override AbstractExpr runtimeClone()
 		{
-			var rlt = new FieldHExpr(_field) { _returnValue = _returnValue };
-			return rlt;
+			return new FieldHExpr(_field) { _returnValue = _returnValue };
 		}
 
 		public override void computing(IWidgetExecuteHelper helper, string ds)
