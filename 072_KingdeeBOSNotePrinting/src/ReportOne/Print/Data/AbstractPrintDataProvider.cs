@@ -87,8 +87,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Data
             // Routes through the public overload, so a subclass that overrides only that overload
             // also feeds this path. BeforeFormatData is never set here and stays null.
             var formatedData = GetData(dataSource, out formatedDataArrayList);
-            var res = new DataProviderResult() { AfterFormatData = formatedData, AfterFormatDataArrayList = formatedDataArrayList };
-            return res;
+            return new DataProviderResult() { AfterFormatData = formatedData, AfterFormatDataArrayList = formatedDataArrayList };
         }
 
         /// <summary>
