@@ -136,12 +136,11 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Grid.DataGri
 
             // Width and height come from the obsolete methods, which always return 0, so the inset
             // rectangle only carries a left and top offset converted from lom units to pixels.
-            System.Drawing.Rectangle rect = new System.Drawing.Rectangle(Kingdee.BOS.NotePrinting.ReportOne.Common.Utils.Util.lom2Pixel(getInsetsXLom()),
+            return new System.Drawing.Rectangle(Kingdee.BOS.NotePrinting.ReportOne.Common.Utils.Util.lom2Pixel(getInsetsXLom()),
                 Kingdee.BOS.NotePrinting.ReportOne.Common.Utils.Util.lom2Pixel(getInsetsYLom()),
                 Kingdee.BOS.NotePrinting.ReportOne.Common.Utils.Util.lom2Pixel(getInsetsWidthLom()),
                 Kingdee.BOS.NotePrinting.ReportOne.Common.Utils.Util.lom2Pixel(getInsetsHeightLom())
                 );
-            return rect;
         }
 
         public void layout()
