@@ -21,8 +21,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Grid.LayoutG
 			// Only row type 1 is supported here; any other type throws ArgumentException.
 			if (type == 1)
 			{
-				Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid.AbstractRow row = new LayoutGridRow(size);
-				return row;
+				return new LayoutGridRow(size);
 			}
 			else
 			{
