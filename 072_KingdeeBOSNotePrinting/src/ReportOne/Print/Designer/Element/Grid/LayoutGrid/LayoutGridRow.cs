@@ -13,8 +13,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Grid.LayoutG
 		{
 			// The prompt is loaded through the resource manager by its key, so the shown text
 			// follows the current language resources.
-			System.String prompt = Kingdee.BOS.Resource.ResManager.LoadKDString("\u884C", "002024030012220", Kingdee.BOS.Resource.SubSystemType.BOS, new object[0]);
-			return prompt;
+			return Kingdee.BOS.Resource.ResManager.LoadKDString("\u884C", "002024030012220", Kingdee.BOS.Resource.SubSystemType.BOS, new object[0]);
 		}
 
 		public override System.String[] GetPropertyPanelKeys(Kingdee.BOS.NotePrinting.ReportOne.Common.Model.IO.ICompositeObject co)
