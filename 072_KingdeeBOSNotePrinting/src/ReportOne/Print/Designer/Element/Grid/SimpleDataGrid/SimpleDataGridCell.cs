@@ -130,10 +130,9 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Grid.SimpleD
         /// </summary>
         public Rectangle getInsetRect(string layoutParm)
         {
-            Rectangle rect = new Rectangle(ReportOne.Common.Utils.Util.lom2Pixel(getInsetsXLom()), ReportOne.Common.Utils.Util.lom2Pixel(getInsetsYLom()),
+            return new Rectangle(ReportOne.Common.Utils.Util.lom2Pixel(getInsetsXLom()), ReportOne.Common.Utils.Util.lom2Pixel(getInsetsYLom()),
                 ReportOne.Common.Utils.Util.lom2Pixel(getInsetsWidthLom()),
                 ReportOne.Common.Utils.Util.lom2Pixel(getInsetsHeightLom()));
-            return rect;
         }
 
         public void layout()
