@@ -220,8 +220,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Element.Loop {
         /// </summary>
         public ElementPath makeElementPath(IElement ele) {
             if (ele == _loopContainer) {
-                ElementPath ep = new ElementPath(new Object[] { this, ele });
-                return ep;
+                return new ElementPath(new Object[] { this, ele });
             }
             return null;
         }
