@@ -1128,8 +1128,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property
             }
             StyleAttributes mixedSa = Styles.mixSA((StyleAttributes[])list.ToArray(typeof(StyleAttributes)));
             ShareStyleAttributes ssa = Styles.mergeSSA(new StyleAttributes[] { mixedSa, Styles.getDefaultSA() });
-            StyleAttributes sa2 = Styles.getSA(ssa);
-            return sa2;
+            return Styles.getSA(ssa);
         }
 
         #region 与控件交互,编码控件显示
