@@ -119,8 +119,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Script
 
 		private object createGroupOfDatasource()
 		{
-			object group = new object();
-			return group;
+			return new object();
 		}
 
 		private void prepareGroupOfDatasource()
