@@ -68,8 +68,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Model.XmlTrans
         protected override XmlElement loadDataNode(XmlElement nodeRo, IReportObject ro)
         {
             LayerObject layer = (LayerObject)ro;
-            XmlElement dataNode = base.loadDataNode(nodeRo, ro);
-            return dataNode;
+            return base.loadDataNode(nodeRo, ro);
         }
 
         /// <summary>
@@ -101,8 +100,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Model.XmlTrans
         protected override XmlElement saveDataNode(IReportObject ro, XmlElement node)
         {
             LayerObject layer = (LayerObject)ro;
-            XmlElement nodeData = base.saveDataNode(ro, node);
-            return nodeData;
+            return base.saveDataNode(ro, node);
         }
 
         /// <summary>
