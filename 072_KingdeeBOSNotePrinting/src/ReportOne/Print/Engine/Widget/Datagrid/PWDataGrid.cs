@@ -447,8 +447,7 @@ runtimeInfo.EndRuntDesignRow(row, runRowId);
 		{
 			startHeight = GetContext().AlreadyUsedHeight;
 		}
-		DataGridRuntimeInfo runtimeInfo = new DataGridRuntimeInfo(startHeight, containerHeight, this, outputGrid);
-		return runtimeInfo;
+		return new DataGridRuntimeInfo(startHeight, containerHeight, this, outputGrid);
 	}
 
 	/// <summary>
