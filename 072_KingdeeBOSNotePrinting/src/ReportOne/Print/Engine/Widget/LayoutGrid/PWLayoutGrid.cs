@@ -1453,8 +1453,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.LayoutGrid
                     designRow.GetPicturNotAdjustHeight());
             }
             // 这个地方需要注意一下，不能使用helper.Execute，避免标签js跨文件引用时出现问题
-            PWLayoutGridCell outputCell =  (PWLayoutGridCell)cell.Execute(helper);
-            return outputCell;
+            return (PWLayoutGridCell)cell.Execute(helper);
         }
         private static void AdjustOutputRow(PWLayoutGridRow outputRow, PWLayoutGrid outputGrid, IList mbsAcrossThisRow, int realMaxHeight)
         {
