@@ -130,14 +130,13 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget
 
 		internal static PWWaterMark CreateWaterMarkWidget(WaterMarkOption option)
 		{
-			PWWaterMark pwwaterMark = new PWWaterMark
+			return new PWWaterMark
 			{
 				ID = Guid.NewGuid().ToString(),
 				IsPrintable = true,
 				WidgetType = "WaterMark",
 				Option = option
 			};
-			return pwwaterMark;
 		}
 
 		internal WaterMarkOption Option;
