@@ -93,8 +93,7 @@ namespace Kingdee.BOS.NotePrinting.Util.Fonts
             // An index at or past NumFonts returns null; a negative index is not checked here.
             if (fontIndex > ttc.NumFonts - 1) return null;
 
-            var des = GetTTFByte(ttc, fontIndex);
-            return des;
+            return GetTTFByte(ttc, fontIndex);
         }
 
         /// <summary>
