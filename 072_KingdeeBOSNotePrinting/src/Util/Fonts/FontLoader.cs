@@ -182,8 +182,7 @@ namespace Kingdee.BOS.NotePrinting.Util.Fonts
                     // A collection file is converted to a stand-alone TTF for the requested face
                     // so it can be embedded alone.
                     var ttc = new FontHelper(fontInfo.FilePath);
-                    var font = ttc.TTCToTTF(fontInfo.TTCIndex);
-                    return font;
+                    return ttc.TTCToTTF(fontInfo.TTCIndex);
                 }
                 else
                 {
