@@ -103,12 +103,11 @@ namespace Kingdee.BOS.NotePrinting.Util
             float distanceX, float distanceY)
         {
             var bitmap = GetMergeImage(srcBitmap, tgtSize, distanceX, distanceY);
-            var imageDrawInfo = new ImageDrawInfo
+            return new ImageDrawInfo
             {
                 Bitmap = bitmap,
                 RectangleF = new RectangleF(0, 0, bitmap.Width, bitmap.Height)
             };
-            return imageDrawInfo;
         }
 
         /// <summary>
@@ -495,8 +494,7 @@ namespace Kingdee.BOS.NotePrinting.Util
             {
                 // Disposing the stream here is fine, because ToArray copies its contents out.
                 memoryStream = (GetImageStream(image, quality, disposeImage) as MemoryStream);
-                bool flag = memoryStream == null;
-                if (flag)
+                if (memoryStream == null)
                 {
                     result = null;
                 }
