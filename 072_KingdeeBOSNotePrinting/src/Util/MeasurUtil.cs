@@ -10,20 +10,17 @@ namespace Kingdee.BOS.NotePrinting.Util
     {
         internal SizeF MeasureStringMin(string measureText, Font measureFont)
         {
-            var result = _graphics.MeasureString(measureText, measureFont);
-            return result;
+            return _graphics.MeasureString(measureText, measureFont);
         }
 
         internal SizeF MeasureStringSizeF(string measureText, Font measureFont, SizeF layoutSize)
         {
-            var result = _graphics.MeasureString(measureText, measureFont, layoutSize);
-            return result;
+            return _graphics.MeasureString(measureText, measureFont, layoutSize);
         }
 
         internal static SizeF MeasureStringWidth(string measureText, Font measureFont, int stringWidth)
         {
-            var result = _graphics.MeasureString(measureText, measureFont, stringWidth);
-            return result;
+            return _graphics.MeasureString(measureText, measureFont, stringWidth);
         }
 
         /// <summary>
