@@ -10,14 +10,12 @@ namespace Kingdee.BOS.NotePrinting.Util
         public static AbstractMeasurer GetFixedWidthMeasurer()
         {
             TextMeasureTool measureTool = new TextMeasureTool();
-            var measurer = new FixedWidthMeasurer(measureTool);
-            return measurer;
+            return new FixedWidthMeasurer(measureTool);
         }
         public static AbstractMeasurer GetDefaultMeasurer()
         {
             TextMeasureTool measureTool = new TextMeasureTool();
-            var measurer = new DefaultMeasurer(measureTool);
-            return measurer;
+            return new DefaultMeasurer(measureTool);
         }
     }
 }
