@@ -27,14 +27,12 @@ namespace Kingdee.BOS.NotePrinting.Util
         }
         private SizeF MeasureStringMin(string measureText, Font measureFont)
         {
-            var drawSize = Graphics.MeasureString(measureText, measureFont);
-            return drawSize;
+            return Graphics.MeasureString(measureText, measureFont);
         }
 
         private SizeF MeasureStringSizeF(string measureText, Font measureFont, SizeF layoutSize)
         {
-            var drawSize = Graphics.MeasureString(measureText, measureFont, layoutSize);
-            return drawSize;
+            return Graphics.MeasureString(measureText, measureFont, layoutSize);
         }
 
         // 重载1，提供测量出文本占用的大小
