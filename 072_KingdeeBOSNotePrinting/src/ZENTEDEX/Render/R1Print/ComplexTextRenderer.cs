@@ -693,8 +693,7 @@ namespace Kingdee.BOS.NotePrinting.ZENTEDEX.Render.R1Print
                 int asc = _fontFamily.GetCellAscent(_font.Style);
                 // Design units are converted to the font's size by multiplying by Size / EmHeight.
                 // The same conversion is used for descent and line spacing.
-                float value = _font.Size * asc / _fontFamily.GetEmHeight(_font.Style);
-                return value;
+                return _font.Size * asc / _fontFamily.GetEmHeight(_font.Style);
             }
             /// <summary>
             /// 返回从基线到底边框的距离。
@@ -702,8 +701,7 @@ namespace Kingdee.BOS.NotePrinting.ZENTEDEX.Render.R1Print
             public float GetDescent()
             {
                 int dsc = _fontFamily.GetCellDescent(_font.Style);
-                float value = _font.Size * dsc / _fontFamily.GetEmHeight(_font.Style);
-                return value;
+                return _font.Size * dsc / _fontFamily.GetEmHeight(_font.Style);
             }
             /// <summary>
             /// 返回上一行基线到下一行基线之间的距离。
@@ -711,8 +709,7 @@ namespace Kingdee.BOS.NotePrinting.ZENTEDEX.Render.R1Print
             public float GetLineSpacing()
             {
                 int ssp = _fontFamily.GetLineSpacing(_font.Style);
-                float value = _font.Size * ssp / _fontFamily.GetEmHeight(_font.Style);
-                return value;
+                return _font.Size * ssp / _fontFamily.GetEmHeight(_font.Style);
             }
         }
     }
