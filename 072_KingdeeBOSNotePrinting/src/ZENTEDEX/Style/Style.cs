@@ -118,13 +118,11 @@ namespace Kingdee.BOS.NotePrinting.ZENTEDEX.Style
 
 		public float getRotationAngleF()
 		{
-			float angle = getRotationAngle();
-			return angle;
+			return getRotationAngle();
 		}
 		public int getRotationAngleI()
 		{
-			int angle = getRotationAngle();
-			return angle;
+			return getRotationAngle();
 		}
 
 		//端点的形状
