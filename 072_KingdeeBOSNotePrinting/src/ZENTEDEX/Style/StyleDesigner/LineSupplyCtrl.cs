@@ -191,8 +191,7 @@ namespace Kingdee.BOS.NotePrinting.ZENTEDEX.Style.StyleDesigner
 
         private string getWidthString(LineStyle ls)
         {
-            string s = string.Format("({0})", ls.getWidth().ToString());
-            return s;
+            return string.Format("({0})", ls.getWidth().ToString());
         }
 
         /// <summary>
