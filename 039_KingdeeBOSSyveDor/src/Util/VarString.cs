@@ -11,11 +11,11 @@ namespace Kingdee.BOS.SyveDor.Util
         {
             // If both sides parse as numbers the text is treated as a number, so "2" + "3" gives
             // 5, not "23".
-            var variant = new Variant();
-            var variant2 = new Variant();
-            if (left.IsNumeric(variant) && right.IsNumeric(variant2))
+            var leftNumber = new Variant();
+            var rightNumber = new Variant();
+            if (left.IsNumeric(leftNumber) && right.IsNumeric(rightNumber))
             {
-                result.SetVariant(variant.Add(variant2));
+                result.SetVariant(leftNumber.Add(rightNumber));
             }
             else
             {
@@ -37,11 +37,11 @@ namespace Kingdee.BOS.SyveDor.Util
         protected internal override void Subtract(Variant left, Variant right, Variant result)
         {
             // Numeric text is subtracted as a number; otherwise subtraction removes text.
-            var variant = new Variant();
-            var variant2 = new Variant();
-            if (left.IsNumeric(variant) && right.IsNumeric(variant2))
+            var leftNumber = new Variant();
+            var rightNumber = new Variant();
+            if (left.IsNumeric(leftNumber) && right.IsNumeric(rightNumber))
             {
-                result.SetVariant(variant.Subtract(variant2));
+                result.SetVariant(leftNumber.Subtract(rightNumber));
             }
             else
             {
@@ -65,11 +65,11 @@ namespace Kingdee.BOS.SyveDor.Util
         {
             // Multiplication and the operations after it only work when both sides convert to
             // numbers; otherwise they report an error.
-            var variant = new Variant();
-            var variant2 = new Variant();
-            if (left.IsNumeric(variant) && right.IsNumeric(variant2))
+            var leftNumber = new Variant();
+            var rightNumber = new Variant();
+            if (left.IsNumeric(leftNumber) && right.IsNumeric(rightNumber))
             {
-                result.SetVariant(variant.Multiply(variant2));
+                result.SetVariant(leftNumber.Multiply(rightNumber));
             }
             else
             {
@@ -80,12 +80,12 @@ namespace Kingdee.BOS.SyveDor.Util
         // Token: 0x0600007D RID: 125 RVA: 0x000039BC File Offset: 0x00001BBC
         protected internal override void Divide(Variant left, Variant right, Variant result)
         {
-            var variant = new Variant();
-            var variant2 = new Variant();
-            if (left.IsNumeric(variant) && right.IsNumeric(variant2))
+            var leftNumber = new Variant();
+            var rightNumber = new Variant();
+            if (left.IsNumeric(leftNumber) && right.IsNumeric(rightNumber))
             {
                 // Division by zero is left to the numeric Variant's Divide.
-                result.SetVariant(variant.Divide(variant2));
+                result.SetVariant(leftNumber.Divide(rightNumber));
             }
             else
             {
@@ -96,12 +96,12 @@ namespace Kingdee.BOS.SyveDor.Util
         // Token: 0x0600007E RID: 126 RVA: 0x00003A3C File Offset: 0x00001C3C
         protected internal override void Mod(Variant left, Variant right, Variant result)
         {
-            var variant = new Variant();
-            var variant2 = new Variant();
-            if (left.IsNumeric(variant) && right.IsNumeric(variant2))
+            var leftNumber = new Variant();
+            var rightNumber = new Variant();
+            if (left.IsNumeric(leftNumber) && right.IsNumeric(rightNumber))
             {
                 // After conversion, the numeric type rules apply as usual.
-                result.SetVariant(variant.Mod(variant2));
+                result.SetVariant(leftNumber.Mod(rightNumber));
             }
             else
             {
@@ -112,11 +112,11 @@ namespace Kingdee.BOS.SyveDor.Util
         // Token: 0x0600007F RID: 127 RVA: 0x00003ABC File Offset: 0x00001CBC
         protected internal override void And(Variant left, Variant right, Variant result)
         {
-            var variant = new Variant();
-            var variant2 = new Variant();
-            if (left.IsNumeric(variant) && right.IsNumeric(variant2))
+            var leftNumber = new Variant();
+            var rightNumber = new Variant();
+            if (left.IsNumeric(leftNumber) && right.IsNumeric(rightNumber))
             {
-                result.SetVariant(variant.And(variant2));
+                result.SetVariant(leftNumber.And(rightNumber));
             }
             else
             {
@@ -127,11 +127,11 @@ namespace Kingdee.BOS.SyveDor.Util
         // Token: 0x06000080 RID: 128 RVA: 0x00003B3C File Offset: 0x00001D3C
         protected internal override void Or(Variant left, Variant right, Variant result)
         {
-            var variant = new Variant();
-            var variant2 = new Variant();
-            if (left.IsNumeric(variant) && right.IsNumeric(variant2))
+            var leftNumber = new Variant();
+            var rightNumber = new Variant();
+            if (left.IsNumeric(leftNumber) && right.IsNumeric(rightNumber))
             {
-                result.SetVariant(variant.Or(variant2));
+                result.SetVariant(leftNumber.Or(rightNumber));
             }
             else
             {
@@ -142,11 +142,11 @@ namespace Kingdee.BOS.SyveDor.Util
         // Token: 0x06000081 RID: 129 RVA: 0x00003BBC File Offset: 0x00001DBC
         protected internal override void Xor(Variant left, Variant right, Variant result)
         {
-            var variant = new Variant();
-            var variant2 = new Variant();
-            if (left.IsNumeric(variant) && right.IsNumeric(variant2))
+            var leftNumber = new Variant();
+            var rightNumber = new Variant();
+            if (left.IsNumeric(leftNumber) && right.IsNumeric(rightNumber))
             {
-                result.SetVariant(variant.Xor(variant2));
+                result.SetVariant(leftNumber.Xor(rightNumber));
             }
             else
             {
