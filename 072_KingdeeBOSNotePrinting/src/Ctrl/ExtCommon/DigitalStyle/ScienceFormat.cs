@@ -58,26 +58,26 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
     {
       if (var == null)
         return FormatResult.NullResult;
-      Decimal? nullable1 = new Decimal?();
+      Decimal? decimalValue = new Decimal?();
       try
       {
         if (parse || var.isNumber() || var.isDate())
-          nullable1 = var.toBigDecimal();
+          decimalValue = var.toBigDecimal();
       }
       catch (SyntaxErrorException)
       {
-        nullable1 = new Decimal?(new Decimal(-1, -1, -1, true, (byte) 0));
+        decimalValue = new Decimal?(new Decimal(-1, -1, -1, true, (byte) 0));
       }
-      Decimal? nullable2 = nullable1;
+      Decimal? valueToCheck = decimalValue;
       Decimal unreadableSentinel = new Decimal(-1, -1, -1, true, (byte) 0);
-      if (!nullable2.HasValue || (nullable2.GetValueOrDefault() == unreadableSentinel ? (nullable2.HasValue ? 1 : 0) : 0) != 0)
+      if (!valueToCheck.HasValue || (valueToCheck.GetValueOrDefault() == unreadableSentinel ? (valueToCheck.HasValue ? 1 : 0) : 0) != 0)
         return FormatResult.NullResult;
-      Decimal? nullable3 = nullable1;
-      Decimal num2 = new Decimal(0);
+      Decimal? valueToCompare = decimalValue;
+      Decimal zero = new Decimal(0);
       // Records the sign before taking the absolute value; the minus is added again only when
       // hasSign is set.
-      int isNegative = nullable3.GetValueOrDefault() < num2 ? (nullable3.HasValue ? 1 : 0) : 0;
-      Decimal? absValue = new Decimal?(System.Math.Abs(nullable1.Value));
+      int isNegative = valueToCompare.GetValueOrDefault() < zero ? (valueToCompare.HasValue ? 1 : 0) : 0;
+      Decimal? absValue = new Decimal?(System.Math.Abs(decimalValue.Value));
       int fractionDigits = 0;
       if (absValue.ToString().Contains('.'))
       {
@@ -108,29 +108,29 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
       }
       // Puts '.' after the first digit so the base pattern formats a value of the form d.ddd.
       string str = s.Substring(0, 1) + '.' + s.Substring(1);
-      StringBuilder stringBuilder1 = new StringBuilder();
+      StringBuilder resultBuilder = new StringBuilder();
       Variant.Variant baseValue = new Variant.Variant((object) Decimal.Parse(str));
       int point;
       if (!this.hasSign() || isNegative == 0)
       {
-        point = this.createBaseFormat().formatString(stringBuilder1, baseValue, parse, isIgnoreDecimal, isNotShowZero);
+        point = this.createBaseFormat().formatString(resultBuilder, baseValue, parse, isIgnoreDecimal, isNotShowZero);
       }
       else
       {
-        int basePoint = this.createBaseFormat().formatString(stringBuilder1, baseValue, parse, isIgnoreDecimal, isNotShowZero);
-        stringBuilder1.Insert(0, '-');
+        int basePoint = this.createBaseFormat().formatString(resultBuilder, baseValue, parse, isIgnoreDecimal, isNotShowZero);
+        resultBuilder.Insert(0, '-');
         // The leading '-' moves the marker one position to the right.
         point = basePoint != -1 ? basePoint + 1 : basePoint;
       }
-      stringBuilder1.Append('E');
-      StringBuilder stringBuilder2 = new StringBuilder();
-      int exponentPoint = this.createExpFormat().formatString(stringBuilder2, new Variant.Variant(length), parse, isIgnoreDecimal, isNotShowZero);
+      resultBuilder.Append('E');
+      StringBuilder exponentBuilder = new StringBuilder();
+      int exponentPoint = this.createExpFormat().formatString(exponentBuilder, new Variant.Variant(length), parse, isIgnoreDecimal, isNotShowZero);
       // The exponent's marker is used only if the base part has none, shifted by the length of the
       // text written before it.
       if (point == -1 && exponentPoint != -1)
-        point = exponentPoint + stringBuilder1.Length;
-      stringBuilder1.Append(stringBuilder2);
-      string text = stringBuilder1.ToString();
+        point = exponentPoint + resultBuilder.Length;
+      resultBuilder.Append(exponentBuilder);
+      string text = resultBuilder.ToString();
       return new FormatResult(text, point);
     }
 
