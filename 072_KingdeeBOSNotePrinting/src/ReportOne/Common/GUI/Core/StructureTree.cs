@@ -88,12 +88,12 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Core
 		{
 			ArrayList arrayList = new ArrayList();
 			IElement element;
-			Node node2 = node;
+			Node currentNode = node;
 			do
 			{
-				element = (IElement)node2.UserObject;
+				element = (IElement)currentNode.UserObject;
 				arrayList.Insert(0, element);
-				node2 = (Node)node2.Parent;
+				currentNode = (Node)currentNode.Parent;
 			}
 			while (!(element is IReportObject));
 			return new ElementPath(arrayList.ToArray());
@@ -275,9 +275,9 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Core
 					arrayList.Insert(0, element);
 				}
 			}
-			ArrayList arrayList2 = new ArrayList();
+			ArrayList pathNodes = new ArrayList();
 			Node node = (Node)_treeView.Nodes[0];
-			arrayList2.Add(node);
+			pathNodes.Add(node);
 			int i = 0;
 			int count = arrayList.Count;
 			// Matches the chain level by level, starting at the root, using reference equality. It
@@ -285,28 +285,28 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Core
 			while (i < count)
 			{
 				object obj = arrayList[i];
-				bool flag = false;
+				bool childFound = false;
 				int j = 0;
-				int count2 = node.Nodes.Count;
-				while (j < count2)
+				int childCount = node.Nodes.Count;
+				while (j < childCount)
 				{
-					Node node2 = (Node)node.Nodes[j];
-					if (obj == node2.UserObject)
+					Node childNode = (Node)node.Nodes[j];
+					if (obj == childNode.UserObject)
 					{
-						arrayList2.Add(node2);
-						node = node2;
-						flag = true;
+						pathNodes.Add(childNode);
+						node = childNode;
+						childFound = true;
 						break;
 					}
 					j++;
 				}
-				if (!flag)
+				if (!childFound)
 				{
 					return null;
 				}
 				i++;
 			}
-			return new TreePath(arrayList2.ToArray());
+			return new TreePath(pathNodes.ToArray());
 		}
 
 		public void UpdateNode(IReportObject ro)
@@ -320,16 +320,16 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.GUI.Core
 			{
 				Node node = element2Node(new ElementPath(ro));
 				ElementPath ep = ro.getParent();
-				Node node2 = element2Node(ep);
+				Node parentNode = element2Node(ep);
 				// Rebuilds the node in place. The code remembers the node's index, lets
 				// UpdateReportObject add the new node at the end, and then moves it back to that
 				// index.
-				int num = node2.Nodes.IndexOf(node);
-				node2.Nodes.Remove(node);
-				new UpdateUtil().UpdateReportObject(node2, ro);
+				int num = parentNode.Nodes.IndexOf(node);
+				parentNode.Nodes.Remove(node);
+				new UpdateUtil().UpdateReportObject(parentNode, ro);
 				node = element2Node(new ElementPath(ro));
-				node2.Nodes.Remove(node);
-				node2.Nodes.Insert(num, node);
+				parentNode.Nodes.Remove(node);
+				parentNode.Nodes.Insert(num, node);
 			}
 			finally
 			{
