@@ -177,20 +177,20 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget
                 setOutputText(boxedText);
                 return;
             }
-            StringBuilder stringBuilder2 = new StringBuilder();
+            StringBuilder currencyText = new StringBuilder();
             if (getFormatDescription().isLowerNumber())
             {
-                stringBuilder2.Append(text);
+                currencyText.Append(text);
             }
             else
             {
                 LanguageCondition languageCondition = getLanguageCondition(getFormatDescription());
                 string amountInWords = languageCondition.translate2(text);
-                stringBuilder2.Append(amountInWords);
+                currencyText.Append(amountInWords);
             }
             if (getFormatDescription().IsStartSymbol)
             {
-                AddStartSymbol(stringBuilder2);
+                AddStartSymbol(currencyText);
             }
             // The trailing phrase is only for amounts in words: " ONLY" for English (1033),
             // otherwise the localized suffix.
@@ -199,26 +199,26 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget
                 int locale = getFormatDescription().getLanguage().getLocale();
                 if (locale == 1033)
                 {
-                    stringBuilder2.Append(" ONLY");
+                    currencyText.Append(" ONLY");
                 }
-                else if (!getFormatDescription().IsIgnoreDZ || (getFormatDescription().IsIgnoreDZ && !stringBuilder2.ToString().Contains("角") && !stringBuilder2.ToString().Contains("分")))
+                else if (!getFormatDescription().IsIgnoreDZ || (getFormatDescription().IsIgnoreDZ && !currencyText.ToString().Contains("角") && !currencyText.ToString().Contains("分")))
                 {
-                    stringBuilder2.Append(ResManager.LoadKDString("整", "002024030012196", SubSystemType.Print));
+                    currencyText.Append(ResManager.LoadKDString("整", "002024030012196", SubSystemType.Print));
                 }
             }
             if (!string.IsNullOrEmpty(getPeer().getPreBarCode()))
             {
                 // With WhiteSpaceIgnoreBarCode set, prefix and suffix codes are added only around
                 // non-blank text.
-                if (!getPeer().WhiteSpaceIgnoreBarCode || (getPeer().WhiteSpaceIgnoreBarCode && stringBuilder2 != null && stringBuilder2.ToString().Trim().Length > 0))
-                    stringBuilder2.Insert(0, getPeer().getPreBarCode());
+                if (!getPeer().WhiteSpaceIgnoreBarCode || (getPeer().WhiteSpaceIgnoreBarCode && currencyText != null && currencyText.ToString().Trim().Length > 0))
+                    currencyText.Insert(0, getPeer().getPreBarCode());
             }
             if (!string.IsNullOrEmpty(getPeer().getSufBarCode()))
             {
-                if (!getPeer().WhiteSpaceIgnoreBarCode || (getPeer().WhiteSpaceIgnoreBarCode && stringBuilder2 != null && stringBuilder2.ToString().Trim().Length > 0))
-                    stringBuilder2.Append(getPeer().getSufBarCode());
+                if (!getPeer().WhiteSpaceIgnoreBarCode || (getPeer().WhiteSpaceIgnoreBarCode && currencyText != null && currencyText.ToString().Trim().Length > 0))
+                    currencyText.Append(getPeer().getSufBarCode());
             }
-            setOutputText(stringBuilder2.ToString());
+            setOutputText(currencyText.ToString());
         }
 
         private LanguageCondition getLanguageCondition(CurrencyFormat curFormat)
