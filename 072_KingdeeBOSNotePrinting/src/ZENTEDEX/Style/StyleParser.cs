@@ -609,17 +609,17 @@ namespace Kingdee.BOS.NotePrinting.ZENTEDEX.Style
 			Color result = Color.Empty;
 			try
 			{
-				string s = strColor.Substring(1, 2);
-				string s2 = strColor.Substring(3, 2);
-				string s3 = strColor.Substring(5, 2);
+				string redHex = strColor.Substring(1, 2);
+				string greenHex = strColor.Substring(3, 2);
+				string blueHex = strColor.Substring(5, 2);
 				if (strColor.Length > 7)
 				{
-					string s4 = strColor.Substring(7, 2);
-					result = Color.FromArgb(Convert.ToInt32(s4, 16), Convert.ToInt32(s, 16), Convert.ToInt32(s2, 16), Convert.ToInt32(s3, 16));
+					string alphaHex = strColor.Substring(7, 2);
+					result = Color.FromArgb(Convert.ToInt32(alphaHex, 16), Convert.ToInt32(redHex, 16), Convert.ToInt32(greenHex, 16), Convert.ToInt32(blueHex, 16));
 				}
 				else
 				{
-					result = Color.FromArgb(Convert.ToInt32(s, 16), Convert.ToInt32(s2, 16), Convert.ToInt32(s3, 16));
+					result = Color.FromArgb(Convert.ToInt32(redHex, 16), Convert.ToInt32(greenHex, 16), Convert.ToInt32(blueHex, 16));
 				}
 			}
 			catch (Exception)
