@@ -374,9 +374,9 @@ namespace Kingdee.BOS.Workflow.PlugIns
 							{
 								IsSuccess = false
 							};
-							foreach (OperateResult current2 in operateResultCollection)
+							foreach (OperateResult operateResultItem in operateResultCollection)
 							{
-								operationResult.OperateResult.Add(current2);
+								operationResult.OperateResult.Add(operateResultItem);
 							}
 							break;
 						}
@@ -691,14 +691,14 @@ namespace Kingdee.BOS.Workflow.PlugIns
 				if (current.Key.Equals(result))
 				{
 					Dictionary<int, List<string>> dictionary = new Dictionary<int, List<string>>();
-					foreach (NextPersonModel current2 in current.Value.NextPersonModelsList.ModelList)
+					foreach (NextPersonModel nextPersonItem in current.Value.NextPersonModelsList.ModelList)
 					{
 						List<string> list = new List<string>();
-						foreach (UserMember userMember in current2.UserList)
+						foreach (UserMember userMember in nextPersonItem.UserList)
 						{
 							list.Add(userMember.Id);
 						}
-						dictionary.Add(current2.ActivityId, list);
+						dictionary.Add(nextPersonItem.ActivityId, list);
 					}
 					dictOriginalUserIds.Add(current.Key, dictionary);
 					break;
@@ -772,16 +772,16 @@ namespace Kingdee.BOS.Workflow.PlugIns
 			{
 				activityNames[current.ActivityId] = (string)current.DisplayName;
 			}
-			foreach (KeyValuePair<int, List<UserMember>> current2 in dictionary)
+			foreach (KeyValuePair<int, List<UserMember>> activityUsers in dictionary)
 			{
 				Dictionary<string, string> distinctUsers = new Dictionary<string, string>();
-				string userNames = DistinctUserMember(distinctUsers, current2.Value);
+				string userNames = DistinctUserMember(distinctUsers, activityUsers.Value);
 				// Activities missing from the available list, or with no distinct users, are left
 				// out. The text reads "[Activity]users;" for each activity, with the trailing
 				// semicolon trimmed.
-				if (!string.IsNullOrWhiteSpace(userNames) && activityNames.ContainsKey(current2.Key))
+				if (!string.IsNullOrWhiteSpace(userNames) && activityNames.ContainsKey(activityUsers.Key))
 				{
-					text = string.Format("{0}[{1}]{2};", text, activityNames[current2.Key], userNames);
+					text = string.Format("{0}[{1}]{2};", text, activityNames[activityUsers.Key], userNames);
 				}
 			}
 			return text.TrimEnd(new char[]
