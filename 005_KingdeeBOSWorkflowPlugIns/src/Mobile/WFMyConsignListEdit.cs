@@ -996,15 +996,15 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
             // the second gets @KEYWORD2 and @KEYWORD3, so names never repeat within one search.
             var field = "@KEYWORD" + _keywordIndex;
             _keywordIndex++;
-            var field2 = "@KEYWORD" + _keywordIndex;
+            var keywordParamName = "@KEYWORD" + _keywordIndex;
             _keywordIndex++;
             var likeFilterFormat = " AND ({0} like {1} OR {2} like {3}) ";
             var wfSearchField = "FCONTENT";
-            var tempWhereSql = string.Format(likeFilterFormat, "FNUMBER", field, wfSearchField, field2);
-            var templete = string.Format(likeFilterFormat, "FNUMBER", field, searchField, field2);
+            var tempWhereSql = string.Format(likeFilterFormat, "FNUMBER", field, wfSearchField, keywordParamName);
+            var templete = string.Format(likeFilterFormat, "FNUMBER", field, searchField, keywordParamName);
             SqlParam item = new SqlParam(field, KDDbType.String, word);
             this._consignWhereParams.Add(item);
-            SqlParam param = new SqlParam(field2, KDDbType.String, word);
+            SqlParam param = new SqlParam(keywordParamName, KDDbType.String, word);
             this._consignWhereParams.Add(param);
             this._consignWhereSqls.Add(tempWhereSql);
             var seachSqlParamModel = new MobileSeachSqlParamModel() { SqlText = templete };
