@@ -497,13 +497,13 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 			string description = batchAssign.Description.ToString();
 			jsonobject["title"] = "No." + (rowIndex + 1) + " " + ((description.LastIndexOf("_") > -1) ? description.Substring(0, description.LastIndexOf("_")) : description);
 			jsonobject["count"] = batchAssign.Assigns.Count;
-			JSONArray jsonarray2 = new JSONArray();
+			JSONArray billItems = new JSONArray();
 			string str = string.Join(",", (from x in batchAssign.Assigns
 			select x.AssignId).ToList<string>());
 			foreach (BatchAssignItem batchAssignItem in batchAssign.Assigns)
 			{
-				JSONObject jsonobject2 = new JSONObject();
-				jsonobject2["count"] = batchAssign.Assigns.Count.ToString();
+				JSONObject billItem = new JSONObject();
+				billItem["count"] = batchAssign.Assigns.Count.ToString();
 				string assignId = batchAssignItem.AssignId;
 				string text = batchAssignItem.ProcInstNumber;
 				string value = string.Empty;
@@ -522,22 +522,22 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 						break;
 					}
 				}
-				jsonobject2["assignId"] = assignId;
-				jsonobject2["assignIds"] = str;
-				jsonobject2["name"] = value;
-				jsonobject2["number"] = text;
-				jsonobject2["time"] = createTime;
-				jsonobject2["desc"] = batchAssignItem.Title;
-				jsonarray2.Add(jsonobject2);
+				billItem["assignId"] = assignId;
+				billItem["assignIds"] = str;
+				billItem["name"] = value;
+				billItem["number"] = text;
+				billItem["time"] = createTime;
+				billItem["desc"] = batchAssignItem.Title;
+				billItems.Add(billItem);
 			}
-			jsonobject["data"] = jsonarray2;
+			jsonobject["data"] = billItems;
 			jsonarray.Add(jsonobject);
-			JSONObject jsonobject3 = new JSONObject();
-			jsonobject3["kdid"] = "FFLOWLAYOUTBILL";
-			jsonobject3["parentKdid"] = "FMOBILELISTVIEWENTITY";
-			jsonobject3["rowIndex"] = rowIndex;
-			jsonobject3["list"] = jsonarray;
-			base.View.InvokeMobileClientJsMethod("MOB_XWFBatchApprovalTpl.loadBill", jsonobject3);
+			JSONObject loadBillArgs = new JSONObject();
+			loadBillArgs["kdid"] = "FFLOWLAYOUTBILL";
+			loadBillArgs["parentKdid"] = "FMOBILELISTVIEWENTITY";
+			loadBillArgs["rowIndex"] = rowIndex;
+			loadBillArgs["list"] = jsonarray;
+			base.View.InvokeMobileClientJsMethod("MOB_XWFBatchApprovalTpl.loadBill", loadBillArgs);
 		}
 
 		private void BindPost(BatchAssign batchAssign, int rowIndex)
@@ -577,29 +577,29 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 			if (list != null && list.Count > 0)
 			{
 				JSONArray jsonarray = new JSONArray();
-				JSONArray jsonarray2 = new JSONArray();
+				JSONArray postOptions = new JSONArray();
 				foreach (KeyValuePair<int, string> keyValuePair in list)
 				{
 					JSONObject jsonobject = new JSONObject();
 					jsonobject["html"] = keyValuePair.Value;
 					jsonobject["data"] = keyValuePair.Key.ToString();
-					jsonarray2.Add(jsonobject);
+					postOptions.Add(jsonobject);
 					string key = rowIndex + "_" + keyValuePair.Key.ToString();
 					if (!this.dicPost.ContainsKey(key))
 					{
 						this.dicPost.Add(key, keyValuePair.Value);
 					}
 				}
-				JSONArray jsonarray3 = new JSONArray();
-				JSONObject jsonobject2 = new JSONObject();
-				jsonobject2["html"] = "取消";
-				jsonarray3.Add(jsonobject2);
-				jsonarray.Add(jsonarray2);
-				jsonarray.Add(jsonarray3);
-				JSONObject jsonobject3 = new JSONObject();
-				jsonobject3["key"] = "sheetPost_" + rowIndex;
-				jsonobject3["views"] = jsonarray;
-				base.View.InvokeMobileClientAction("setActionsheet", jsonobject3);
+				JSONArray postCancelGroup = new JSONArray();
+				JSONObject postCancelOption = new JSONObject();
+				postCancelOption["html"] = "取消";
+				postCancelGroup.Add(postCancelOption);
+				jsonarray.Add(postOptions);
+				jsonarray.Add(postCancelGroup);
+				JSONObject postSheetArgs = new JSONObject();
+				postSheetArgs["key"] = "sheetPost_" + rowIndex;
+				postSheetArgs["views"] = jsonarray;
+				base.View.InvokeMobileClientAction("setActionsheet", postSheetArgs);
 				this.Model.SetValue("FPostID", list[0].Key.ToString(), rowIndex);
 			}
 		}
@@ -622,7 +622,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 			}
 			AssignResultCollection approvalAction = approvalAssignByAssignId.ApprovalAction;
 			JSONArray jsonarray = new JSONArray();
-			JSONArray jsonarray2 = new JSONArray();
+			JSONArray approvalOptions = new JSONArray();
 			string text = string.Empty;
 			if (this._mobileFormConfig != null)
 			{
@@ -653,7 +653,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 				JSONObject jsonobject = new JSONObject();
 				jsonobject["html"] = assignResult.Name.ToString();
 				jsonobject["data"] = assignResult.Id;
-				jsonarray2.Add(jsonobject);
+				approvalOptions.Add(jsonobject);
 				string defaultSuffix = (assignResult.Id == text) ? "_default" : string.Empty;
 				string key = rowIndex + "_" + assignResult.Id + defaultSuffix;
 				if (!this.dicApproval.ContainsKey(key))
@@ -661,16 +661,16 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 					this.dicApproval.Add(key, assignResult.Name.ToString());
 				}
 			}
-			JSONArray jsonarray3 = new JSONArray();
-			JSONObject jsonobject2 = new JSONObject();
-			jsonobject2["html"] = ResManager.LoadKDString("取消", "002406000001926", SubSystemType.WORKFLOW, new object[0]);
-			jsonarray3.Add(jsonobject2);
-			jsonarray.Add(jsonarray2);
-			jsonarray.Add(jsonarray3);
-			JSONObject jsonobject3 = new JSONObject();
-			jsonobject3["key"] = "sheetApproval_" + rowIndex;
-			jsonobject3["views"] = jsonarray;
-			base.View.InvokeMobileClientAction("setActionsheet", jsonobject3);
+			JSONArray approvalCancelGroup = new JSONArray();
+			JSONObject approvalCancelOption = new JSONObject();
+			approvalCancelOption["html"] = ResManager.LoadKDString("取消", "002406000001926", SubSystemType.WORKFLOW, new object[0]);
+			approvalCancelGroup.Add(approvalCancelOption);
+			jsonarray.Add(approvalOptions);
+			jsonarray.Add(approvalCancelGroup);
+			JSONObject approvalSheetArgs = new JSONObject();
+			approvalSheetArgs["key"] = "sheetApproval_" + rowIndex;
+			approvalSheetArgs["views"] = jsonarray;
+			base.View.InvokeMobileClientAction("setActionsheet", approvalSheetArgs);
 		}
 
 		/// <summary>
@@ -727,11 +727,11 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 					{
 						string value = "NULL";
 						this.dicPost.TryGetValue(num + "_" + selectedValue.ToString(), out value);
-						JSONObject jsonobject2 = new JSONObject();
-						jsonobject2["key"] = "FPOST_ITEM";
-						jsonobject2["name"] = value;
-						jsonobject2["rowIndex"] = num;
-						base.View.InvokeMobileClientJsMethod("MOB_XWFBatchApprovalTpl.setText", jsonobject2);
+						JSONObject postTextArgs = new JSONObject();
+						postTextArgs["key"] = "FPOST_ITEM";
+						postTextArgs["name"] = value;
+						postTextArgs["rowIndex"] = num;
+						base.View.InvokeMobileClientJsMethod("MOB_XWFBatchApprovalTpl.setText", postTextArgs);
 						this.Model.SetValue("FPostID", selectedValue, num);
 						return;
 					}
@@ -744,11 +744,11 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 						{
 							this.dicApproval.TryGetValue(num + "_" + selectedValue.ToString() + "_default", out approvalName);
 						}
-						JSONObject jsonobject3 = new JSONObject();
-						jsonobject3["key"] = "FAPPROVAL_ITEM";
-						jsonobject3["name"] = approvalName;
-						jsonobject3["rowIndex"] = num;
-						base.View.InvokeMobileClientJsMethod("MOB_XWFBatchApprovalTpl.setText", jsonobject3);
+						JSONObject approvalTextArgs = new JSONObject();
+						approvalTextArgs["key"] = "FAPPROVAL_ITEM";
+						approvalTextArgs["name"] = approvalName;
+						approvalTextArgs["rowIndex"] = num;
+						base.View.InvokeMobileClientJsMethod("MOB_XWFBatchApprovalTpl.setText", approvalTextArgs);
 						this.Model.SetValue("FApprovalID", selectedValue, num);
 						List<BatchAssign> list = (from item in this._batchAssignResult.BatchAssignList
 						where !item.HadDeal
@@ -787,11 +787,11 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 						// gives row 2 and action "A1".
 						string defaultActionId = keyValuePair.Key.Replace("_default", string.Empty).Substring(keyValuePair.Key.IndexOf('_') + 1);
 						string defaultActionName = keyValuePair.Value;
-						JSONObject jsonobject4 = new JSONObject();
-						jsonobject4["key"] = "FAPPROVAL_ITEM";
-						jsonobject4["name"] = defaultActionName;
-						jsonobject4["rowIndex"] = defaultRow;
-						base.View.InvokeMobileClientJsMethod("MOB_XWFBatchApprovalTpl.setText", jsonobject4);
+						JSONObject defaultApprovalTextArgs = new JSONObject();
+						defaultApprovalTextArgs["key"] = "FAPPROVAL_ITEM";
+						defaultApprovalTextArgs["name"] = defaultActionName;
+						defaultApprovalTextArgs["rowIndex"] = defaultRow;
+						base.View.InvokeMobileClientJsMethod("MOB_XWFBatchApprovalTpl.setText", defaultApprovalTextArgs);
 						this.Model.SetValue("FApprovalID", defaultActionId, defaultRow);
 						if (!ListUtils.IsEmpty<BatchAssign>(pendingBatches) && defaultRow >= 0 && defaultRow < pendingBatches.Count)
 						{
@@ -817,20 +817,20 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 			}
 			else if (args.Key == "openBillDetail" && args.Value != null)
 			{
-				JSONObject jsonobject5 = args.Value as JSONObject;
-				if (jsonobject5 == null)
+				JSONObject billDetailArgs = args.Value as JSONObject;
+				if (billDetailArgs == null)
 				{
 					return;
 				}
-				string @string = jsonobject5.GetString("assignId");
-				string string2 = jsonobject5.GetString("assignIds");
-				if (!StringUtils.IsEmpty(@string) && !StringUtils.IsEmpty(string2))
+				string @string = billDetailArgs.GetString("assignId");
+				string assignIdsText = billDetailArgs.GetString("assignIds");
+				if (!StringUtils.IsEmpty(@string) && !StringUtils.IsEmpty(assignIdsText))
 				{
 					string approvalId = @string;
 					bool isNavigate = true;
 					bool isReadOnly = false;
 					string navType = "0";
-					List<string> pkList = string2.Split(new char[]
+					List<string> pkList = assignIdsText.Split(new char[]
 					{
 						','
 					}, StringSplitOptions.RemoveEmptyEntries).ToList<string>();
@@ -858,9 +858,9 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 			}
 			if (StringUtils.EqualsIgnoreCase(e.FieldKey, "FApproval"))
 			{
-				JSONObject jsonobject2 = new JSONObject();
-				jsonobject2.Put("key", "sheetApproval_" + e.Row);
-				base.View.InvokeMobileClientAction("showActionsheet", jsonobject2);
+				JSONObject showApprovalSheetArgs = new JSONObject();
+				showApprovalSheetArgs.Put("key", "sheetApproval_" + e.Row);
+				base.View.InvokeMobileClientAction("showActionsheet", showApprovalSheetArgs);
 				e.Cancel = true;
 			}
 		}
@@ -1059,26 +1059,26 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 							text = text + ResManager.LoadKDString("审批校验：", "00215573000009178", SubSystemType.WORKFLOW, new object[0]) + "\r\n";
 							if (approvalResults.Count == 1)
 							{
-								IOperationResult operationResult2 = approvalResults.FirstOrDefault<IOperationResult>();
-								if (operationResult2 != null)
+								IOperationResult singleResult = approvalResults.FirstOrDefault<IOperationResult>();
+								if (singleResult != null)
 								{
-									string failMessage = string.Join(";", from t in operationResult2.OperateResult
+									string failMessage = string.Join(";", from t in singleResult.OperateResult
 									select t.Message);
 									List<BatchAssign> remainingBatches = (from item in list
 									where !item.HadDeal
 									select item).ToList<BatchAssign>();
-									if (operationResult2.InteractionContext != null)
+									if (singleResult.InteractionContext != null)
 									{
 										failMessage = ResManager.LoadKDString("存在移动端不支持的交互，请登录金蝶云星空PC端处理。", "002498000008613", SubSystemType.WORKFLOW, new object[0]);
 									}
-									else if (operationResult2.ValidationErrors.Count > 0)
+									else if (singleResult.ValidationErrors.Count > 0)
 									{
-										failMessage = string.Join("<br/>", (from info in operationResult2.ValidationErrors
+										failMessage = string.Join("<br/>", (from info in singleResult.ValidationErrors
 										select info.Title + "--" + info.Message).ToArray<string>());
 										// An all-warning approval failure also stops the loop.
 										// Only a single pending batch gets the retry that ignores
 										// warnings.
-										if (operationResult2.ValidationErrors.All((ValidationErrorInfo x) => x.Level == ErrorLevel.Warning))
+										if (singleResult.ValidationErrors.All((ValidationErrorInfo x) => x.Level == ErrorLevel.Warning))
 										{
 											if (remainingBatches.Count == 1)
 											{
@@ -1099,19 +1099,19 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 							}
 							else
 							{
-								foreach (IOperationResult operationResult3 in approvalResults)
+								foreach (IOperationResult batchResult in approvalResults)
 								{
-									if (!operationResult3.IsSuccess)
+									if (!batchResult.IsSuccess)
 									{
-										string resultMessage = string.Join(";", from t in operationResult3.OperateResult
+										string resultMessage = string.Join(";", from t in batchResult.OperateResult
 										select t.Message);
-										if (operationResult3.InteractionContext != null)
+										if (batchResult.InteractionContext != null)
 										{
 											resultMessage = ResManager.LoadKDString("存在移动端不支持的交互，请登录金蝶云星空PC端处理。", "002498000008613", SubSystemType.WORKFLOW, new object[0]);
 										}
-										else if (operationResult3.ValidationErrors.Count > 0)
+										else if (batchResult.ValidationErrors.Count > 0)
 										{
-											resultMessage = string.Join("<br/>", (from info in operationResult3.ValidationErrors
+											resultMessage = string.Join("<br/>", (from info in batchResult.ValidationErrors
 											select info.Title + "--" + info.Message).ToArray<string>());
 										}
 										text = text + resultMessage + "\r\n";
