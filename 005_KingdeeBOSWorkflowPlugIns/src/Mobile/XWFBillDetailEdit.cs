@@ -505,16 +505,16 @@ public class XWFBillDetailEdit : AbstractMobilePlugin
   {
     if (this._isFromBatch)
     {
-      List<BaseTabMenu> baseTabMenuList1 = new List<BaseTabMenu>();
-      List<BaseTabMenu> baseTabMenuList2 = baseTabMenuList1;
-            BaseTabMenu baseTabMenu1 = new BaseTabMenu();
-            baseTabMenu1.Id = "FToBatch";
-            baseTabMenu1.Key = "FToBatch";
-            baseTabMenu1.Caption = new LocaleValue(ResManager.LoadKDString("返回批量审批界面", "002406030049232", (SubSystemType)2, new object[0]));
-            baseTabMenu1.Type = "click";
-      BaseTabMenu baseTabMenu2 = baseTabMenu1;
-      baseTabMenuList2.Add(baseTabMenu2);
-      this._tabMenuList = baseTabMenuList1;
+      List<BaseTabMenu> batchMenus = new List<BaseTabMenu>();
+      List<BaseTabMenu> batchMenuList = batchMenus;
+            BaseTabMenu toBatchMenu = new BaseTabMenu();
+            toBatchMenu.Id = "FToBatch";
+            toBatchMenu.Key = "FToBatch";
+            toBatchMenu.Caption = new LocaleValue(ResManager.LoadKDString("返回批量审批界面", "002406030049232", (SubSystemType)2, new object[0]));
+            toBatchMenu.Type = "click";
+      BaseTabMenu toBatchMenuItem = toBatchMenu;
+      batchMenuList.Add(toBatchMenuItem);
+      this._tabMenuList = batchMenus;
       string tabMenuString = BaseMenuManager.ParseToString(this._tabMenuList);
       this.View.GetControl("FTabMenuField").SetCustomPropertyValue("value", (object) tabMenuString);
     }
@@ -531,7 +531,7 @@ public class XWFBillDetailEdit : AbstractMobilePlugin
       bool flag = (bool) this._billData["ShowDefaultItem"];
       if (!flag)
         quickSubmitCount = 2;
-      List<BaseTabMenu> baseTabMenuList3 = new List<BaseTabMenu>()
+      List<BaseTabMenu> feedbackMenus = new List<BaseTabMenu>()
             {
                 new BaseTabMenu()
                 {
@@ -539,10 +539,10 @@ public class XWFBillDetailEdit : AbstractMobilePlugin
                     Key = "FFeedback",
                 }
             };
-      BaseTabMenu baseTabMenuItem1 = baseTabMenuList3[0];
-      this.WfProvider.SetFeedbackMenu(this.View, this._tabMenuList, baseTabMenuItem1, _procInstId, "FTabMenuField");
-      baseTabMenuItem1.Caption = new LocaleValue(ResManager.LoadKDString("反馈", "002406030033704", (SubSystemType) 2, new object[0]));
-      baseTabMenuItem1.Type = "click";
+      BaseTabMenu feedbackMenu = feedbackMenus[0];
+      this.WfProvider.SetFeedbackMenu(this.View, this._tabMenuList, feedbackMenu, _procInstId, "FTabMenuField");
+      feedbackMenu.Caption = new LocaleValue(ResManager.LoadKDString("反馈", "002406030033704", (SubSystemType) 2, new object[0]));
+      feedbackMenu.Type = "click";
       string statusString;
       this._billDetail.TryGetValue<string>("ProcInstStatus", string.Empty, out statusString);
       if (this._showFlowBottomMenu && StringUtils.EqualsIgnoreCase(this._listFormId, "MOB_WFRunningList") && MobWorkflowBillDetailProvider.IsProcInstOriginator(this.Context, this._billDetail) && StringUtils.EqualsIgnoreCase(statusString, ProcessStateType.Running.ToString()))
@@ -554,65 +554,65 @@ public class XWFBillDetailEdit : AbstractMobilePlugin
         };
         baseTabMenu.Caption = new LocaleValue(ResManager.LoadKDString("催办", "002406030032700", (SubSystemType) 2, new object[0]));
         baseTabMenu.Type = "click";
-        baseTabMenuList3.Add(baseTabMenu);
+        feedbackMenus.Add(baseTabMenu);
       }
-      List<BaseTabMenu> baseTabMenuList4 = new List<BaseTabMenu>();
-            BaseTabMenu baseTabMenu3 = new BaseTabMenu();
-            baseTabMenu3.Id = "FTodoList";//待办列表
-            baseTabMenu3.Key = "FTodoList";
-            baseTabMenu3.Caption = new LocaleValue(ResManager.LoadKDString("待办列表", "002406030037742", (SubSystemType)2, new object[0]));
-            baseTabMenu3.Type = "click";
-      BaseTabMenu baseTabMenu4 = baseTabMenu3;
-      baseTabMenuList4.Add(baseTabMenu4);
+      List<BaseTabMenu> moreMenus = new List<BaseTabMenu>();
+            BaseTabMenu todoListMenu = new BaseTabMenu();
+            todoListMenu.Id = "FTodoList";//待办列表
+            todoListMenu.Key = "FTodoList";
+            todoListMenu.Caption = new LocaleValue(ResManager.LoadKDString("待办列表", "002406030037742", (SubSystemType)2, new object[0]));
+            todoListMenu.Type = "click";
+      BaseTabMenu todoListMenuItem = todoListMenu;
+      moreMenus.Add(todoListMenuItem);
       bool showDiscussMenu = this.ExtensionPlugIn == null ? this.IsFormVelvaLia : this.ExtensionPlugIn.IsShowDiscussMenu(this.IsFormVelvaLia);
       if (showDiscussMenu)
             {
-                BaseTabMenu baseTabMenu5 = new BaseTabMenu()
+                BaseTabMenu discussMenu = new BaseTabMenu()
                 {
                     Id = "FDiscuss",
                     Key = "FDiscuss"
                 };
-                baseTabMenu5.Caption = new LocaleValue(ResManager.LoadKDString("讨论", "002406030031820", (SubSystemType)2, new object[0]));
-                baseTabMenu5.Type = "click";
-        baseTabMenuList4.Add(baseTabMenu5);
+                discussMenu.Caption = new LocaleValue(ResManager.LoadKDString("讨论", "002406030031820", (SubSystemType)2, new object[0]));
+                discussMenu.Type = "click";
+        moreMenus.Add(discussMenu);
             }
       if (this._showFlowBottomMenu && !this.IsRunningOrCompletedFormId())
             {
-                BaseTabMenu baseTabMenu6 = new BaseTabMenu()
+                BaseTabMenu passRoundMenu = new BaseTabMenu()
                 {
                     Id = "FPassRound",//传阅
                     Key = "FPassRound"
                 };
-                baseTabMenu6.Caption = new LocaleValue(ResManager.LoadKDString("传阅", "002525030026766", (SubSystemType)2, new object[0]));
-                baseTabMenu6.Type = "click";
-        baseTabMenuList4.Add(baseTabMenu6);
+                passRoundMenu.Caption = new LocaleValue(ResManager.LoadKDString("传阅", "002525030026766", (SubSystemType)2, new object[0]));
+                passRoundMenu.Type = "click";
+        moreMenus.Add(passRoundMenu);
             }
       DynamicObject mobileFormConfig = XBillDetailService.GetMobileFormConfig(this.Context, this.BillFormId);
       if (mobileFormConfig != null && Kingdee.BOS.Util.DynamicObjectUtils.Contains(mobileFormConfig, "FEnablePrint") && mobileFormConfig["FEnablePrint"].Equals((object) true))
       {
-        BaseTabMenu baseTabMenu7 = new BaseTabMenu()
+        BaseTabMenu exportMenu = new BaseTabMenu()
         {
           Id = "FExport",
           Key = "FExport"
         };
-        baseTabMenu7.Caption = new LocaleValue(ResManager.LoadKDString("导出", "002406030031951", (SubSystemType) 2, new object[0]));
-        baseTabMenu7.Type = "click";
-        BaseTabMenu baseTabMenu8 = baseTabMenu7;
-        baseTabMenuList4.Add(baseTabMenu8);
+        exportMenu.Caption = new LocaleValue(ResManager.LoadKDString("导出", "002406030031951", (SubSystemType) 2, new object[0]));
+        exportMenu.Type = "click";
+        BaseTabMenu exportMenuItem = exportMenu;
+        moreMenus.Add(exportMenuItem);
         this._isEnablePrintTemplate = Kingdee.BOS.Util.DynamicObjectUtils.Contains(mobileFormConfig, "FEnablePrintTemplate") && mobileFormConfig["FEnablePrintTemplate"].Equals((object) true);
         this._printType = Kingdee.BOS.Util.DynamicObjectUtils.Contains(mobileFormConfig, "FPrintType") && !mobileFormConfig["FPrintType"].IsNullOrEmpty() ? mobileFormConfig["FPrintType"].ToString() : this._printType;
       }
-      MobWorkflowBillDetailProvider.CreateExtOpMenu(this._billDetail, this.ExtOpDict, baseTabMenuList4);
-      MobWorkflowBillDetailProvider.SetExtOpMenuVisibility(this._extOpVisibility, this.ExtOpDict, baseTabMenuList4);
+      MobWorkflowBillDetailProvider.CreateExtOpMenu(this._billDetail, this.ExtOpDict, moreMenus);
+      MobWorkflowBillDetailProvider.SetExtOpMenuVisibility(this._extOpVisibility, this.ExtOpDict, moreMenus);
       if (this._showFlowBottomMenu)
       {
         bool canCancelAssign = !StringUtils.EqualsIgnoreCase(this._listFormId, "MOB_WFCompletedList") && this.WfProvider.CanCancelAssign(statusString, this._assignId, this._instId, this._pkValueType);
-        this._tabMenuList = BillDetailUtils.BuildTabMenuItemList(this._dealList, this._listFormId, assignResul, quickSubmitCount, this._status, (LocaleValue) null, baseTabMenuList3, baseTabMenuList4, canCancelAssign);
+        this._tabMenuList = BillDetailUtils.BuildTabMenuItemList(this._dealList, this._listFormId, assignResul, quickSubmitCount, this._status, (LocaleValue) null, feedbackMenus, moreMenus, canCancelAssign);
       }
       else
       {
         this._tabMenuList = new List<BaseTabMenu>();
-        BillDetailUtils.BuildTabMenuItemList((LocaleValue) null, baseTabMenuList3, baseTabMenuList4, this._tabMenuList);
+        BillDetailUtils.BuildTabMenuItemList((LocaleValue) null, feedbackMenus, moreMenus, this._tabMenuList);
       }
       // A null menu hides the bottom bar. An empty menu falls back to the first-level items, such
       // as feedback and remind, and the bar is hidden only if it is still empty.
@@ -622,8 +622,8 @@ public class XWFBillDetailEdit : AbstractMobilePlugin
       }
       else
       {
-        if (this._tabMenuList.Count == 0 && baseTabMenuList3.Count > 0)
-          this._tabMenuList.AddRange((IEnumerable<BaseTabMenu>) baseTabMenuList3);
+        if (this._tabMenuList.Count == 0 && feedbackMenus.Count > 0)
+          this._tabMenuList.AddRange((IEnumerable<BaseTabMenu>) feedbackMenus);
         if (this._tabMenuList.Count < 1)
         {
           this._isShowBottomMenu = false;
@@ -983,68 +983,68 @@ public class XWFBillDetailEdit : AbstractMobilePlugin
       return;
     this._billBodyList.Clear();
     JSONArray jsonArray = new JSONArray();
-    bool data1;
-    this._billData.TryGetValue<bool>("EnableMultEntry", false, out data1);
-    JSONObject data2;
-    if (this._billData.TryGetValue<JSONObject>("DocBody", (JSONObject) null, out data2))
+    bool enableMultEntry;
+    this._billData.TryGetValue<bool>("EnableMultEntry", false, out enableMultEntry);
+    JSONObject docBody;
+    if (this._billData.TryGetValue<JSONObject>("DocBody", (JSONObject) null, out docBody))
     {
-      JSONArray data3;
-      data2.TryGetValue<JSONArray>("BillBody", (JSONArray) null, out data3);
-      string data4;
-      data2.TryGetValue<string>("Name", ResManager.LoadKDString("单据明细", "002406000002689", (SubSystemType) 2, new object[0]), out data4);
-      string data5;
-      data2.TryGetValue<string>("EntryKey", string.Empty, out data5);
-      JSONObject bodyJson = this.GetPageBillBodyJson(data3, data4, "BillBody", data5);
+      JSONArray billBody;
+      docBody.TryGetValue<JSONArray>("BillBody", (JSONArray) null, out billBody);
+      string bodyName;
+      docBody.TryGetValue<string>("Name", ResManager.LoadKDString("单据明细", "002406000002689", (SubSystemType) 2, new object[0]), out bodyName);
+      string mainEntryKey;
+      docBody.TryGetValue<string>("EntryKey", string.Empty, out mainEntryKey);
+      JSONObject bodyJson = this.GetPageBillBodyJson(billBody, bodyName, "BillBody", mainEntryKey);
       if (bodyJson != null)
       {
         XWFBillDetailEdit.SetExpanedAttr(bodyJson, this._billData, "MainDetailExpanded", false);
-        ((Dictionary<string, object>) bodyJson)["isShowList"] = (object) data2.GetBool("TIsShowList");
-        Dictionary<string, JSONObject> data6 = new Dictionary<string, JSONObject>();
-        data2.TryGetValue<Dictionary<string, JSONObject>>("TSummarys", (Dictionary<string, JSONObject>) null, out data6);
+        ((Dictionary<string, object>) bodyJson)["isShowList"] = (object) docBody.GetBool("TIsShowList");
+        Dictionary<string, JSONObject> summarys = new Dictionary<string, JSONObject>();
+        docBody.TryGetValue<Dictionary<string, JSONObject>>("TSummarys", (Dictionary<string, JSONObject>) null, out summarys);
         ConcurrentDictionary<string, JSONArray> concurrentDictionary = (ConcurrentDictionary<string, JSONArray>) null;
         if (this.EntryAttachmentDict != null)
-          this.EntryAttachmentDict.TryGetValue(data5, out concurrentDictionary);
-        JSONObject billEntityTable = BillDetailUtils.CreateBillEntityTable(data3, "FListViewColWidthPer", data6, concurrentDictionary, this.WfProvider);
+          this.EntryAttachmentDict.TryGetValue(mainEntryKey, out concurrentDictionary);
+        JSONObject billEntityTable = BillDetailUtils.CreateBillEntityTable(billBody, "FListViewColWidthPer", summarys, concurrentDictionary, this.WfProvider);
         ((Dictionary<string, object>) bodyJson)["table"] = (object) billEntityTable;
-        ((Dictionary<string, object>) bodyJson)["entryKey"] = (object) data5;
-        string data7;
-        data2.TryGetValue<string>("EntryName", string.Empty, out data7);
-        ((Dictionary<string, object>) bodyJson)["entryName"] = (object) data7;
+        ((Dictionary<string, object>) bodyJson)["entryKey"] = (object) mainEntryKey;
+        string mainEntryName;
+        docBody.TryGetValue<string>("EntryName", string.Empty, out mainEntryName);
+        ((Dictionary<string, object>) bodyJson)["entryName"] = (object) mainEntryName;
                         ((List<object>)jsonArray).Add((object)bodyJson);
         this._billBodyList["BillBody"] = bodyJson;
       }
     }
-    if (data1)
+    if (enableMultEntry)
     {
       JSONArray target;
       if (this._billData.TryGetValue<JSONArray>("MultiBody", (JSONArray) null, out target))
       {
         foreach (JSONObject dataObject in ((IEnumerable) target).Cast<JSONObject>().Where<JSONObject>((Func<JSONObject, bool>) (multiItem => multiItem != null)))
         {
-          JSONArray data8;
-          dataObject.TryGetValue<JSONArray>("BillBody", (JSONArray) null, out data8);
-          string data9;
-          dataObject.TryGetValue<string>("Name", string.Empty, out data9);
-          string data10;
-          dataObject.TryGetValue<string>("Key", string.Empty, out data10);
-          string data11;
-          dataObject.TryGetValue<string>("EntryName", string.Empty, out data11);
-          JSONObject json = this.GetPageBillBodyJson(data8, data9, data10, data10);
+          JSONArray multiBillBody;
+          dataObject.TryGetValue<JSONArray>("BillBody", (JSONArray) null, out multiBillBody);
+          string multiName;
+          dataObject.TryGetValue<string>("Name", string.Empty, out multiName);
+          string multiKey;
+          dataObject.TryGetValue<string>("Key", string.Empty, out multiKey);
+          string multiEntryName;
+          dataObject.TryGetValue<string>("EntryName", string.Empty, out multiEntryName);
+          JSONObject json = this.GetPageBillBodyJson(multiBillBody, multiName, multiKey, multiKey);
           if (json != null)
           {
             ((Dictionary<string, object>) json)["isShowList"] = (object) dataObject.GetBool("TIsShowList");
-            this._billMultiBodyDict.TryAdd(data10, dataObject);
-            Dictionary<string, JSONObject> data12 = new Dictionary<string, JSONObject>();
-            dataObject.TryGetValue<Dictionary<string, JSONObject>>("TSummarys", (Dictionary<string, JSONObject>) null, out data12);
+            this._billMultiBodyDict.TryAdd(multiKey, dataObject);
+            Dictionary<string, JSONObject> multiSummarys = new Dictionary<string, JSONObject>();
+            dataObject.TryGetValue<Dictionary<string, JSONObject>>("TSummarys", (Dictionary<string, JSONObject>) null, out multiSummarys);
             ConcurrentDictionary<string, JSONArray> concurrentDictionary = (ConcurrentDictionary<string, JSONArray>) null;
             if (this.EntryAttachmentDict != null)
-              this.EntryAttachmentDict.TryGetValue(data10, out concurrentDictionary);
-            JSONObject billEntityTable = BillDetailUtils.CreateBillEntityTable(data8, "FMultEntryColWidthPer", data12, concurrentDictionary, this.WfProvider);
+              this.EntryAttachmentDict.TryGetValue(multiKey, out concurrentDictionary);
+            JSONObject billEntityTable = BillDetailUtils.CreateBillEntityTable(multiBillBody, "FMultEntryColWidthPer", multiSummarys, concurrentDictionary, this.WfProvider);
             ((Dictionary<string, object>) json)["table"] = (object) billEntityTable;
-            ((Dictionary<string, object>) json)["entryKey"] = (object) data10;
-            ((Dictionary<string, object>) json)["entryName"] = (object) data11;
+            ((Dictionary<string, object>) json)["entryKey"] = (object) multiKey;
+            ((Dictionary<string, object>) json)["entryName"] = (object) multiEntryName;
                             ((List<object>)jsonArray).Add((object)json);
-            this._billBodyList[data10] = json;
+            this._billBodyList[multiKey] = json;
           }
         }
       }
