@@ -258,8 +258,8 @@ namespace Kingdee.BOS.Workflow.PlugIns.ParticipantMember
         private static void GetDepartmentOfReceiver(IDynamicFormView view, List<IMember> receivers)
         {
             DynamicObjectCollection dynamicObjectCollection = (DynamicObjectCollection)view.Model.DataObject["FDepartments"];
-            BaseDataField field1 = view.BusinessInfo.GetField("FBaseDepartment") as BaseDataField;
-            ComboField field2 = view.BusinessInfo.GetField("FDepartLatitude") as ComboField;
+            BaseDataField departmentField = view.BusinessInfo.GetField("FBaseDepartment") as BaseDataField;
+            ComboField latitudeField = view.BusinessInfo.GetField("FDepartLatitude") as ComboField;
             for (int index = 0; index < dynamicObjectCollection.Count; ++index)
             {
                 DynamicObject departmentRow = dynamicObjectCollection[index];
@@ -270,10 +270,10 @@ namespace Kingdee.BOS.Workflow.PlugIns.ParticipantMember
                 DynamicObject baseDepartment = departmentRow["FBaseDepartment"] as DynamicObject;
                 if (baseDepartment == null)
                     continue;
-                string departmentName = Convert.ToString(baseDepartment[field1.NameProperty.PropertyName]);
+                string departmentName = Convert.ToString(baseDepartment[departmentField.NameProperty.PropertyName]);
                 string departmentId = departmentRow["FBaseDepartment_Id"].ToString();
                 DepartmentLatitude departmentLatitude = (DepartmentLatitude)Convert.ToInt32(departmentRow["FDepartLatitude"]);
-                string enumItemName = field2.GetEnumItemName((int)departmentLatitude);
+                string enumItemName = latitudeField.GetEnumItemName((int)departmentLatitude);
                 bool flag = Convert.ToBoolean(departmentRow["FIncludeSubs"]);
                 string includeSubsText = !flag ? ResManager.LoadKDString("不包含下级部门", "002406030017497", SubSystemType.WF) : ResManager.LoadKDString("包含下级部门", "002406030017494", SubSystemType.WF);
                 DepartmentMemeber departmentMemeber = new DepartmentMemeber()
