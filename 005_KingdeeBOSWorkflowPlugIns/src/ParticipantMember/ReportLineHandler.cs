@@ -110,8 +110,8 @@ namespace Kingdee.BOS.Workflow.PlugIns.ParticipantMember
                 return list;
             }
             DynamicObjectCollection dynamicObjectCollection = (DynamicObjectCollection)view.Model.DataObject[EntityKey];
-            AssistantField field1 = view.BusinessInfo.GetField("FAssistantReportType") as AssistantField;
-            ComboField field2 = view.BusinessInfo.GetField("FLatitude") as ComboField;
+            AssistantField reportTypeField = view.BusinessInfo.GetField("FAssistantReportType") as AssistantField;
+            ComboField latitudeField = view.BusinessInfo.GetField("FLatitude") as ComboField;
             foreach (DynamicObject dynamicObject in dynamicObjectCollection)
             {
                 // A single row with no report type is the blank placeholder row.
@@ -127,9 +127,9 @@ namespace Kingdee.BOS.Workflow.PlugIns.ParticipantMember
                 DynamicObject reportType = dynamicObject["FAssistantReportType"] as DynamicObject;
                 if (reportType == null)
                     continue;
-                string reportTypeName = Convert.ToString(reportType[field1.NameProperty.PropertyName]);
+                string reportTypeName = Convert.ToString(reportType[reportTypeField.NameProperty.PropertyName]);
                 ReferenceLatitude referenceLatitude = (ReferenceLatitude)Convert.ToInt32(dynamicObject["FLatitude"]);
-                string enumItemName = field2.GetEnumItemName((int)referenceLatitude);
+                string enumItemName = latitudeField.GetEnumItemName((int)referenceLatitude);
                 string referenceName = dynamicObject[NameFieldKey].ToString();
                 ReportLineMemeber reportLineMemeber = new ReportLineMemeber()
                 {
