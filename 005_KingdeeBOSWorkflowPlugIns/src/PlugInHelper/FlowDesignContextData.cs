@@ -1138,18 +1138,18 @@ namespace Kingdee.BOS.Workflow.PlugIns.PlugInHelper
             // Only head-level basic data fields of the referenced form are expanded, as keys like
             // "BillFieldKey.PropertyKey".
             var fieldItemList = formMetadata.BusinessInfo.GetFieldList().Where(t => t is BaseDataField && t.Entity.EntityType == EntityType.MainEntity).ToList();
-            foreach (Field field1 in fieldItemList)
+            foreach (Field refField in fieldItemList)
             {
-                if ((((BaseDataField)field1).LookUpObject != null))
+                if ((((BaseDataField)refField).LookUpObject != null))
                 {
-                    string lookUpFormId = ((BaseDataField)field1).LookUpObject.FormId;
+                    string lookUpFormId = ((BaseDataField)refField).LookUpObject.FormId;
                     ParticipantType participantType = this._variableMemberHelper.GetParticipantType(this._context, lookUpFormId);
                     if (participantType != ParticipantType.动态文本参数)
                     {
-                        if (!DictionaryConst.IsExcludeProperty(field1.Key))
+                        if (!DictionaryConst.IsExcludeProperty(refField.Key))
                         {
-                            string key = billField.Key + "." + field1.Key;
-                            string value = billField.Name[this._context.UserLocale.LCID] + "." + field1.Name[this._context.UserLocale.LCID];
+                            string key = billField.Key + "." + refField.Key;
+                            string value = billField.Name[this._context.UserLocale.LCID] + "." + refField.Name[this._context.UserLocale.LCID];
                             ProcessContextKeyValuePair proFieldCtx = new ProcessContextKeyValuePair();
                             proFieldCtx.Key = key;
                             proFieldCtx.Value = value;
