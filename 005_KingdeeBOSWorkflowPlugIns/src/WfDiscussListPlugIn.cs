@@ -242,14 +242,14 @@ namespace Kingdee.BOS.Workflow.PlugIns
 				jSONObject["height"] = -1;
 				jSONObject["width"] = num;
 				jSONObject["padding"] = "0,0,25,0";
-				JSONObject jSONObject2 = new JSONObject();
+				JSONObject discussItem = new JSONObject();
 				// Entries without a creator image fall back to a default user icon.
-				jSONObject2["icon"] = (ObjectUtils.IsNullOrEmptyOrWhiteSpace(current.CreatorHeadImg) ? "images/nlp/sec_user.png" : current.CreatorHeadImg);
-				jSONObject2["initialkeyvalue"] = current.CreatorName;
-				jSONObject2["keyvalue"] = current.CreateDate.ToString("yyyy-MM-dd HH:mm:ss");
-				jSONObject2["otherdata"] = current.Content;
-				jSONObject2["stylekey"] = "FlowButtonStyle";
-				jSONObject["buttonitemmodeldata"] = jSONObject2;
+				discussItem["icon"] = (ObjectUtils.IsNullOrEmptyOrWhiteSpace(current.CreatorHeadImg) ? "images/nlp/sec_user.png" : current.CreatorHeadImg);
+				discussItem["initialkeyvalue"] = current.CreatorName;
+				discussItem["keyvalue"] = current.CreateDate.ToString("yyyy-MM-dd HH:mm:ss");
+				discussItem["otherdata"] = current.Content;
+				discussItem["stylekey"] = "FlowButtonStyle";
+				jSONObject["buttonitemmodeldata"] = discussItem;
 				jSONArray.Add(jSONObject);
 			}
 			// Inserts at index 0, so each batch goes above the existing entries.
