@@ -190,12 +190,12 @@ namespace Kingdee.BOS.Workflow.PlugIns
             #region 获取senderId
             string sendId = string.Empty;
             var ind = desc.IndexOf("senderId=");
-            var ind1 = desc.IndexOf("receiverIds=");
+            var senderIdEnd = desc.IndexOf("receiverIds=");
             // For "senderId=5;receiverIds=..." this yields "5" once the key and the trailing
             // semicolon are removed.
-            if (ind > -1 && ind1 > -1 && ind1 > ind)
+            if (ind > -1 && senderIdEnd > -1 && senderIdEnd > ind)
             {
-                sendId = StringUtils.SubStr(desc, ind, ind1 - ind);
+                sendId = StringUtils.SubStr(desc, ind, senderIdEnd - ind);
                 sendId = sendId.Replace("senderId=", "").TrimEnd().TrimEnd(';');
             }
             keyValuePairs["senderId"] = sendId;
@@ -203,11 +203,11 @@ namespace Kingdee.BOS.Workflow.PlugIns
 
             #region 获取receiverIds
             string receiverIds = string.Empty;
-            var ind2 = desc.IndexOf("receiverIds=");
-            var ind3 = desc.IndexOf("emails=");
-            if (ind2 > -1 && ind3 > -1 && ind3 > ind2)
+            var receiverIdsStart = desc.IndexOf("receiverIds=");
+            var receiverIdsEnd = desc.IndexOf("emails=");
+            if (receiverIdsStart > -1 && receiverIdsEnd > -1 && receiverIdsEnd > receiverIdsStart)
             {
-                receiverIds = StringUtils.SubStr(desc, ind2, ind3 - ind2);
+                receiverIds = StringUtils.SubStr(desc, receiverIdsStart, receiverIdsEnd - receiverIdsStart);
                 receiverIds = receiverIds.Replace("receiverIds=", "").TrimEnd().TrimEnd(';');
             }
             keyValuePairs["receiverIds"] = receiverIds;
@@ -215,11 +215,11 @@ namespace Kingdee.BOS.Workflow.PlugIns
 
             #region 获取emails
             string emails = string.Empty;
-            var ind4 = desc.IndexOf("emails=");
-            var ind5 = desc.IndexOf("toList=");
-            if (ind4 > -1 && ind5 > -1 && ind5 > ind4)
+            var emailsStart = desc.IndexOf("emails=");
+            var emailsEnd = desc.IndexOf("toList=");
+            if (emailsStart > -1 && emailsEnd > -1 && emailsEnd > emailsStart)
             {
-                emails = StringUtils.SubStr(desc, ind4, ind5 - ind4);
+                emails = StringUtils.SubStr(desc, emailsStart, emailsEnd - emailsStart);
                 emails = emails.Replace("emails=", "").TrimEnd().TrimEnd(';');
             }
             keyValuePairs["emails"] = emails;
@@ -227,11 +227,11 @@ namespace Kingdee.BOS.Workflow.PlugIns
 
             #region 获取Subject
             string Subject = string.Empty;
-            var ind6 = desc.IndexOf("Subject=");
-            var ind7 = desc.IndexOf("Body=");
-            if (ind6 > -1 && ind7 > -1 && ind7 > ind6)
+            var subjectStart = desc.IndexOf("Subject=");
+            var subjectEnd = desc.IndexOf("Body=");
+            if (subjectStart > -1 && subjectEnd > -1 && subjectEnd > subjectStart)
             {
-                Subject = StringUtils.SubStr(desc, ind6, ind7 - ind6);
+                Subject = StringUtils.SubStr(desc, subjectStart, subjectEnd - subjectStart);
                 Subject = Subject.Replace("Subject=", "").TrimEnd().TrimEnd(';');
             }
             keyValuePairs["Subject"] = Subject;
@@ -239,11 +239,11 @@ namespace Kingdee.BOS.Workflow.PlugIns
 
             #region 获取Body
             string Body = string.Empty;
-            var ind8 = desc.IndexOf("Body=");
-            var ind9 = desc.IndexOf("Attachments=");
-            if (ind8 > -1 && ind9 > -1 && ind9 > ind8)
+            var bodyStart = desc.IndexOf("Body=");
+            var bodyEnd = desc.IndexOf("Attachments=");
+            if (bodyStart > -1 && bodyEnd > -1 && bodyEnd > bodyStart)
             {
-                Body = StringUtils.SubStr(desc, ind8, ind9 - ind8);
+                Body = StringUtils.SubStr(desc, bodyStart, bodyEnd - bodyStart);
                 Body = Body.Replace("Body=", "").TrimEnd().TrimEnd(';');
             }
             keyValuePairs["Body"] = Body;
@@ -253,13 +253,13 @@ namespace Kingdee.BOS.Workflow.PlugIns
             string Attachments = string.Empty;
             // Attachments end at the first semicolon after the key, unlike the others; without a
             // following semicolon they stay empty.
-            var ind10 = desc.IndexOf("Attachments=");
-            if (ind10 > -1)
+            var attachmentsStart = desc.IndexOf("Attachments=");
+            if (attachmentsStart > -1)
             {
-                var ind11 = desc.IndexOf(";", ind10);
-                if (ind11 > ind10)
+                var attachmentsEnd = desc.IndexOf(";", attachmentsStart);
+                if (attachmentsEnd > attachmentsStart)
                 {
-                    Attachments = StringUtils.SubStr(desc, ind10, ind11 - ind10);
+                    Attachments = StringUtils.SubStr(desc, attachmentsStart, attachmentsEnd - attachmentsStart);
                     Attachments = Attachments.Replace("Attachments=", "");
                 }
             }
