@@ -2096,16 +2096,16 @@ namespace Kingdee.BOS.Core.DynamicForm
                 {
                     var billTypeValue = newFieldValue as DynamicObject;
 
-                    var field2 = field as BillTypeField;
+                    var billTypeField = field as BillTypeField;
                     var defaultBillTypeId = billTypeValue?["Id"] as string;
                     if (!string.IsNullOrWhiteSpace(defaultBillTypeId))
                     {
                         // A bill type is kept only when it is among the field's configured types
                         // and is a normal type; otherwise the field's default type is used.
-                        billTypeValue = field2.BillTypeInfo.FirstOrDefault(p => p["Id"].ToString().Equals(defaultBillTypeId.Trim()));
+                        billTypeValue = billTypeField.BillTypeInfo.FirstOrDefault(p => p["Id"].ToString().Equals(defaultBillTypeId.Trim()));
 
                         // 是否非正常单据类型
-                        if (!field2.BillTypeIsNormal(billTypeValue))
+                        if (!billTypeField.BillTypeIsNormal(billTypeValue))
                         {
                             billTypeValue = null;
                         }
