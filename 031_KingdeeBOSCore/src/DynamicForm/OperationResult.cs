@@ -61,12 +61,12 @@ namespace Kingdee.BOS.Core.DynamicForm
                     }
                     if (text == "OperateResult")
                     {
-                        JArray jarray2 = obj as JArray;
-                        if (jarray2 != null)
+                        JArray operateResultArray = obj as JArray;
+                        if (operateResultArray != null)
                         {
                             // Assigned to the field, so the rebuilt collection is not linked to
                             // _shouldRemovePk.
-                            this._operateResult = JsonConvert.DeserializeObject<OperateResultCollection>(jarray2.ToString(), readConverters);
+                            this._operateResult = JsonConvert.DeserializeObject<OperateResultCollection>(operateResultArray.ToString(), readConverters);
                         }
                     }
                     else if (text == "IsSuccess")
@@ -79,38 +79,38 @@ namespace Kingdee.BOS.Core.DynamicForm
                     }
                     else if (text == "Rows")
                     {
-                        JArray jarray3 = obj as JArray;
-                        if (jarray3 != null)
+                        JArray rowsArray = obj as JArray;
+                        if (rowsArray != null)
                         {
                             // Replaces any existing rows. Missing keys in a row default to index 0
                             // and an empty bill number.
                             this._rows = new Collection<ExtendedDataEntity>();
-                            foreach (JObject jobject2 in jarray3)
+                            foreach (JObject rowObject in rowsArray)
                             {
                                 DynamicObject dynamicObject = null;
                                 int num = 0;
                                 int rowIndex = 0;
                                 int subRowIndex = 0;
                                 string billNo = "";
-                                if (jobject2.ContainsKey("DataEntity"))
+                                if (rowObject.ContainsKey("DataEntity"))
                                 {
-                                    dynamicObject = JsonConvert.DeserializeObject<DynamicObject>(Convert.ToString(jobject2["DataEntity"]), readConverters);
+                                    dynamicObject = JsonConvert.DeserializeObject<DynamicObject>(Convert.ToString(rowObject["DataEntity"]), readConverters);
                                 }
-                                if (jobject2.ContainsKey("DataEntityIndex"))
+                                if (rowObject.ContainsKey("DataEntityIndex"))
                                 {
-                                    num = Convert.ToInt32(jobject2["DataEntityIndex"]);
+                                    num = Convert.ToInt32(rowObject["DataEntityIndex"]);
                                 }
-                                if (jobject2.ContainsKey("RowIndex"))
+                                if (rowObject.ContainsKey("RowIndex"))
                                 {
-                                    rowIndex = Convert.ToInt32(jobject2["RowIndex"]);
+                                    rowIndex = Convert.ToInt32(rowObject["RowIndex"]);
                                 }
-                                if (jobject2.ContainsKey("SubRowIndex"))
+                                if (rowObject.ContainsKey("SubRowIndex"))
                                 {
-                                    subRowIndex = Convert.ToInt32(jobject2["SubRowIndex"]);
+                                    subRowIndex = Convert.ToInt32(rowObject["SubRowIndex"]);
                                 }
-                                if (jobject2.ContainsKey("BillNo"))
+                                if (rowObject.ContainsKey("BillNo"))
                                 {
-                                    billNo = Convert.ToString(jobject2["BillNo"]);
+                                    billNo = Convert.ToString(rowObject["BillNo"]);
                                 }
                                 ExtendedDataEntity extendedDataEntity = new ExtendedDataEntity(dynamicObject, num, rowIndex, subRowIndex, billNo);
                                 this._rows.Add(extendedDataEntity);
