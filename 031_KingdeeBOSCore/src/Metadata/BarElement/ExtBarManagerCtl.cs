@@ -334,11 +334,11 @@ namespace Kingdee.BOS.Core.Metadata.BarElement
                         // The sub-item must already be recorded by the parent loop. Otherwise the
                         // indexer throws KeyNotFoundException.
                         JSONObject xSubItem = this.m_dctMenus[subBarItem.Name];
-                        foreach (BarItem current2 in links)
+                        foreach (BarItem linkItem in links)
                         {
-                            if (current2.Style == EnumBarItemStyle.Seperator)
+                            if (linkItem.Style == EnumBarItemStyle.Seperator)
                             {
-                                string strmenuItem = this.CreateGroupMenuItem(current2);
+                                string strmenuItem = this.CreateGroupMenuItem(linkItem);
                                 // Separators go into the sub-item's own "items", but real entries
                                 // go under its "menu.items".
                                 JSONArray service = xSubItem.Get("items") as JSONArray;
@@ -351,11 +351,11 @@ namespace Kingdee.BOS.Core.Metadata.BarElement
                             }
                             else
                             {
-                                JSONObject xItem = this.CreateWebMenuItem(current2);
+                                JSONObject xItem = this.CreateWebMenuItem(linkItem);
                                 // Sub-entries are recorded too, so that nested BarSubItems can be
                                 // resolved on recursion.
-                                this.m_dctMenus.Add(current2.Name, xItem);
-                                this.AddBarItemToBarSub(AfterFinishInitialize, xSubItem, xItem, current2);
+                                this.m_dctMenus.Add(linkItem.Name, xItem);
+                                this.AddBarItemToBarSub(AfterFinishInitialize, xSubItem, xItem, linkItem);
                             }
                         }
                         break;
