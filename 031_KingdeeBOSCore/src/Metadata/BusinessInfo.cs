@@ -786,15 +786,15 @@ namespace Kingdee.BOS.Core.Metadata
                     dataType.RegisterSimpleProperty(dynamicProperty.Name, dynamicProperty.PropertyType, null, false, list.ToArray());
                 }
             }
-            Field field2 = this.GetField(this.GetForm().NameFieldKey);
-            if (field2 != null)
+            Field formNameField = this.GetField(this.GetForm().NameFieldKey);
+            if (formNameField != null)
             {
                 list = new List<object>();
                 list.Add(new SimplePropertyAttribute
                 {
                     Alias = "FNAME"
                 });
-                DynamicProperty dynamicProperty2 = field2.DynamicProperty;
+                DynamicProperty formNameProperty = formNameField.DynamicProperty;
                 LocaleHelper.RegisterLocaleProperty(dataType, "FName", typeof(string), list.ToArray(), null);
             }
             dt.RegisterCollectionProperty("ItemClass", dataType, null, Array.Empty<object>());
