@@ -138,10 +138,10 @@ namespace Kingdee.BOS.Core.Metadata.ControlElement
 			// drop-down menu; further top-level items are ignored.
 			if (Menu != null && Menu.TopLevelBarItems.Count > 0)
 			{
-				JSONObject jSONObject2 = Menu.TopLevelBarItems[0].CreateWebControl();
-				if (jSONObject2.ContainsKey("items"))
+				JSONObject menuControl = Menu.TopLevelBarItems[0].CreateWebControl();
+				if (menuControl.ContainsKey("items"))
 				{
-					jSONObject["menu"] = jSONObject2["items"];
+					jSONObject["menu"] = menuControl["items"];
 				}
 			}
 			if (!string.IsNullOrWhiteSpace(OpenUrl))
