@@ -26,23 +26,23 @@ namespace Kingdee.BOS.Core.Metadata.ControlElement
 			jSONObject.Put("border", false);
 			JSONArray jSONArray = new JSONArray();
 			jSONObject.Put("items", jSONArray);
-			JSONObject jSONObject2 = new JSONObject();
+			JSONObject entrysPanel = new JSONObject();
 			// Child ids come from the upper-cased key with a suffix, e.g. key "fcp1" gives
 			// "FCP1-entrys"; the client may look children up by these ids.
-			jSONObject2.Put("id", Key.ToUpperInvariant() + "-entrys");
-			jSONObject2.Put("xtype", "kdfcpentrys");
-			jSONObject2.Put("bodyBorder", "false");
-			jSONObject2.Put("border", "false");
-			jSONObject2.Put("hideBorders", "true");
-			jSONArray.Add(jSONObject2);
-			JSONObject jSONObject3 = new JSONObject();
-			jSONObject3.Put("id", Key.ToUpperInvariant() + "-filtergrid");
-			jSONObject3.Put("xtype", "kdfcpgrid");
-			jSONObject3.Put("bodyBorder", "false");
-			jSONObject3.Put("border", "false");
-			jSONObject3.Put("hideBorders", "true");
-			jSONObject3.Put("width", "450");
-			jSONArray.Add(jSONObject3);
+			entrysPanel.Put("id", Key.ToUpperInvariant() + "-entrys");
+			entrysPanel.Put("xtype", "kdfcpentrys");
+			entrysPanel.Put("bodyBorder", "false");
+			entrysPanel.Put("border", "false");
+			entrysPanel.Put("hideBorders", "true");
+			jSONArray.Add(entrysPanel);
+			JSONObject filterGrid = new JSONObject();
+			filterGrid.Put("id", Key.ToUpperInvariant() + "-filtergrid");
+			filterGrid.Put("xtype", "kdfcpgrid");
+			filterGrid.Put("bodyBorder", "false");
+			filterGrid.Put("border", "false");
+			filterGrid.Put("hideBorders", "true");
+			filterGrid.Put("width", "450");
+			jSONArray.Add(filterGrid);
 			return jSONObject;
 		}
 	}
