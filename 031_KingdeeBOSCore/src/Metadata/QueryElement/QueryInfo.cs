@@ -608,27 +608,27 @@ namespace Kingdee.BOS.Core.Metadata.QueryElement
 
             Field billnoField = Businessinfo.GetBillNoField();
 
-            foreach (Field field1 in multiApprovalEntity.Fields)
+            foreach (Field approvalField in multiApprovalEntity.Fields)
             {
                 EntityTable relEntrylTbl = null;
                 // The cvp and control-field routing used in AddEntity is not applied here. Only
                 // plain suffix split tables are used.
-                if (string.IsNullOrWhiteSpace(field1.Suffix))
+                if (string.IsNullOrWhiteSpace(approvalField.Suffix))
                 {
                     relEntrylTbl = entityTable;
                 }
                 else
                 {
-                    relEntrylTbl = GetEntityTable(string.Format("{0}_{1}", multiApprovalEntity.Key, field1.Suffix));
+                    relEntrylTbl = GetEntityTable(string.Format("{0}_{1}", multiApprovalEntity.Key, approvalField.Suffix));
                 }
-                var selectFields = field1.GetSelectFields(this, relEntrylTbl);
+                var selectFields = approvalField.GetSelectFields(this, relEntrylTbl);
                 foreach (SelectField selectField in selectFields)
                 {
                     // 设置字段显示次序
-                    selectField.ColIndex = field1.ListTabIndex;
+                    selectField.ColIndex = approvalField.ListTabIndex;
 
                     //根据表单元数据中单据编号字段属性CoreField设置查询选择字段的是否为核心字段的属性CoreField；
-                    if (billnoField != null && Kingdee.BOS.Util.StringUtils.EqualsIgnoreCase(billnoField.Key, field1.Key))
+                    if (billnoField != null && Kingdee.BOS.Util.StringUtils.EqualsIgnoreCase(billnoField.Key, approvalField.Key))
                         selectField.CoreField = true;
                 }
                 // 放入查询集合
@@ -639,17 +639,17 @@ namespace Kingdee.BOS.Core.Metadata.QueryElement
                     //确保不是有重复的选择字段，导致异常
                     try
                     {
-                        SelectRefFieldsMap.Add(field1.Key, selectFields);
+                        SelectRefFieldsMap.Add(approvalField.Key, selectFields);
                     }
                     catch (Exception ex)
                     {
                         string message = string.Format(ResManager.LoadKDString("元数据{0}中的字段{1}存在重复，请排查其扩展是否存在重复的字段定义，异常信息：{2}", "002024000008610", SubSystemType.BOS), form.Name + "[" + form.Id + "]",
-                            field1.Name + "[" + field1.Key + "]", ex.Message);
+                            approvalField.Name + "[" + approvalField.Key + "]", ex.Message);
                         throw new KDException("", message);
                     }
                 }
 
-                if (StringUtils.EqualsIgnoreCase(field1.Key, IsolationOrgFieldKey) && selectFields != null && selectFields.Count > 0)
+                if (StringUtils.EqualsIgnoreCase(approvalField.Key, IsolationOrgFieldKey) && selectFields != null && selectFields.Count > 0)
                 {
                     IsolationOrgField = selectFields[0];
                 }
