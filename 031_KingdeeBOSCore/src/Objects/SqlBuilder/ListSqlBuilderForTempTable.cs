@@ -665,10 +665,10 @@ namespace Kingdee.BOS.Core.Objects.SqlBuilder
                     {
                         foreach (string p in invalidOrgSqlParams)
                         {
-                            SqlParam sqlParam1 = SqlParams.FirstOrDefault(e => StringUtils.EqualsIgnoreCase(e.Name, p));
-                            if (sqlParam1 != null)
+                            SqlParam matchedParam = SqlParams.FirstOrDefault(e => StringUtils.EqualsIgnoreCase(e.Name, p));
+                            if (matchedParam != null)
                             {
-                                SqlParams.Remove(sqlParam1);
+                                SqlParams.Remove(matchedParam);
                             }
                         }
                         string tmpStrParamName = string.Format("@KDFID_{0}", StringUtils.GetRandomString());
@@ -715,10 +715,10 @@ namespace Kingdee.BOS.Core.Objects.SqlBuilder
                         {
                             foreach (string p in invalidIssOrgSqlParams)
                             {
-                                SqlParam sqlParam2 = SqlParams.FirstOrDefault(e => StringUtils.EqualsIgnoreCase(e.Name, p));
-                                if (sqlParam2 != null)
+                                SqlParam matchedFilterParam = SqlParams.FirstOrDefault(e => StringUtils.EqualsIgnoreCase(e.Name, p));
+                                if (matchedFilterParam != null)
                                 {
-                                    SqlParams.Remove(sqlParam2);
+                                    SqlParams.Remove(matchedFilterParam);
                                 }
                             }
                             string tmpStrParamName1 = string.Format("@KDFID_{0}", StringUtils.GetRandomString());
