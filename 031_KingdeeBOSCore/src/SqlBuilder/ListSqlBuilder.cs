@@ -97,14 +97,14 @@ namespace Kingdee.BOS.Core.SqlBuilder
 				orderBy = this.pkFullname;
 			}
 			StringBuilder stringBuilder = new StringBuilder();
-			StringBuilder stringBuilder3 = new StringBuilder();
-			stringBuilder3.Append(" FROM ");
-			stringBuilder3.AppendLine(this.SQLFrom);
+			StringBuilder fromWhereBuilder = new StringBuilder();
+			fromWhereBuilder.Append(" FROM ");
+			fromWhereBuilder.AppendLine(this.SQLFrom);
 			string text = " WHERE ";
 			if (!string.IsNullOrEmpty(this.WhereConditionString))
 			{
-				stringBuilder3.Append(text);
-				stringBuilder3.AppendLine(this.WhereConditionString);
+				fromWhereBuilder.Append(text);
+				fromWhereBuilder.AppendLine(this.WhereConditionString);
 				text = " AND ";
 			}
 			string permissionFilter;
@@ -112,26 +112,26 @@ namespace Kingdee.BOS.Core.SqlBuilder
 			{
 				if (!string.IsNullOrEmpty(this.FilterClauseString))
 				{
-					stringBuilder3.Append(text);
-					stringBuilder3.Append("(");
-					stringBuilder3.Append(this.FilterClauseString);
-					stringBuilder3.AppendLine(")");
+					fromWhereBuilder.Append(text);
+					fromWhereBuilder.Append("(");
+					fromWhereBuilder.Append(this.FilterClauseString);
+					fromWhereBuilder.AppendLine(")");
 					text = " AND ";
 				}
 				if (!string.IsNullOrEmpty(base.DynamicFilterPermissionString))
 				{
-					stringBuilder3.Append(text);
-					stringBuilder3.Append("(");
-					stringBuilder3.Append(base.DynamicFilterPermissionString);
-					stringBuilder3.AppendLine(")");
+					fromWhereBuilder.Append(text);
+					fromWhereBuilder.Append("(");
+					fromWhereBuilder.Append(base.DynamicFilterPermissionString);
+					fromWhereBuilder.AppendLine(")");
 					text = " AND ";
 				}
 				if (!string.IsNullOrEmpty(this.DataRuleFilterString))
 				{
-					stringBuilder3.Append(text);
-					stringBuilder3.Append("(");
-					stringBuilder3.Append(this.DataRuleFilterString);
-					stringBuilder3.AppendLine(")");
+					fromWhereBuilder.Append(text);
+					fromWhereBuilder.Append("(");
+					fromWhereBuilder.Append(this.DataRuleFilterString);
+					fromWhereBuilder.AppendLine(")");
 					text = " AND ";
 				}
 			}
@@ -207,7 +207,7 @@ namespace Kingdee.BOS.Core.SqlBuilder
 				}
 				if (!string.IsNullOrWhiteSpace(isolationFilter))
 				{
-					stringBuilder3.AppendLine(text).Append(isolationFilter);
+					fromWhereBuilder.AppendLine(text).Append(isolationFilter);
 					text = " AND ";
 				}
 			}
@@ -222,15 +222,15 @@ namespace Kingdee.BOS.Core.SqlBuilder
 				{
 					rightsFilter = StringUtils.JoinFilterString(rightsFilter, this.DataRuleFilterString, "AND");
 				}
-				stringBuilder3.Append(text);
-				stringBuilder3.Append("(");
-				stringBuilder3.Append(this.FilterClauseString);
-				stringBuilder3.AppendLine(")");
+				fromWhereBuilder.Append(text);
+				fromWhereBuilder.Append("(");
+				fromWhereBuilder.Append(this.FilterClauseString);
+				fromWhereBuilder.AppendLine(")");
 				text = " AND ";
 				if (!string.IsNullOrWhiteSpace(rightsFilter))
 				{
-					stringBuilder3.Append(text);
-					stringBuilder3.Append(rightsFilter);
+					fromWhereBuilder.Append(text);
+					fromWhereBuilder.Append(rightsFilter);
 					text = " AND ";
 				}
 			}
@@ -247,8 +247,8 @@ namespace Kingdee.BOS.Core.SqlBuilder
 				}
 				if (!string.IsNullOrWhiteSpace(permissionFilter))
 				{
-					stringBuilder3.Append(text);
-					stringBuilder3.Append(permissionFilter);
+					fromWhereBuilder.Append(text);
+					fromWhereBuilder.Append(permissionFilter);
 					text = " AND ";
 				}
 			}
@@ -257,15 +257,15 @@ namespace Kingdee.BOS.Core.SqlBuilder
 				Form form = base.QueryInfo.Businessinfo.GetForm();
 				if (form.IsNotUseFormIdForFilter != 1)
 				{
-					stringBuilder3.AppendLine(text).Append(base.QueryInfo.FormIdField.FullFieldName).Append(" = ").Append("'").Append(form.Id).Append("'");
+					fromWhereBuilder.AppendLine(text).Append(base.QueryInfo.FormIdField.FullFieldName).Append(" = ").Append("'").Append(form.Id).Append("'");
 					text = " AND ";
 				}
 			}
-			StringBuilder stringBuilder4 = new StringBuilder();
-			stringBuilder4.Append(" SELECT ");
+			StringBuilder selectBuilder = new StringBuilder();
+			selectBuilder.Append(" SELECT ");
 			this.SelectFullSQL = this.SQLSelect + string.Format(",ROW_NUMBER() OVER(ORDER BY {0} ) fidentityid", orderBy);
-			stringBuilder4.Append(this.SelectFullSQL);
-			stringBuilder.Append(stringBuilder4.ToString());
+			selectBuilder.Append(this.SelectFullSQL);
+			stringBuilder.Append(selectBuilder.ToString());
 			stringBuilder.Append(" INTO ");
 			stringBuilder.AppendLine(this._tableName);
 			if (!base.Context.IsStandardEdition() && this.IsSingleForQuery && (ListUtils.IsEmpty<long>(this.IsolationOrgList) || this.IsolationOrgList.Count > 1))
@@ -276,34 +276,34 @@ namespace Kingdee.BOS.Core.SqlBuilder
 				string subQueryAlias = entityAlias + "sfq";
 				stringBuilder.AppendLine("").Append(" FROM ");
 				stringBuilder.AppendLine(this.SQLFrom);
-				stringBuilder4.AppendLine("").Append(" FROM ");
-				stringBuilder4.AppendLine(this.SQLFrom);
-				StringBuilder stringBuilder5 = new StringBuilder();
-				stringBuilder5.Append(" SELECT ");
-				stringBuilder5.AppendFormat(" {0}.{1} ", entityAlias, form2.MasterPKFieldName);
-				stringBuilder5.AppendLine("").Append(stringBuilder3.ToString());
+				selectBuilder.AppendLine("").Append(" FROM ");
+				selectBuilder.AppendLine(this.SQLFrom);
+				StringBuilder masterSelectBuilder = new StringBuilder();
+				masterSelectBuilder.Append(" SELECT ");
+				masterSelectBuilder.AppendFormat(" {0}.{1} ", entityAlias, form2.MasterPKFieldName);
+				masterSelectBuilder.AppendLine("").Append(fromWhereBuilder.ToString());
 				string masterFilter = string.Format("{0}.{1}={0}.{2} AND EXISTS(SELECT 1 FROM ({3}) {4} WHERE {5})", new object[]
 				{
 					entityAlias,
 					form2.PkFieldName,
 					form2.MasterPKFieldName,
-					stringBuilder5.ToString(),
+					masterSelectBuilder.ToString(),
 					subQueryAlias,
 					string.Format("{0}.{1}={2}.{1}", entityAlias, form2.MasterPKFieldName, subQueryAlias)
 				});
 				stringBuilder.Append(" WHERE ");
 				stringBuilder.AppendLine(masterFilter);
-				stringBuilder4.Append(" WHERE ");
-				stringBuilder4.AppendLine(masterFilter);
+				selectBuilder.Append(" WHERE ");
+				selectBuilder.AppendLine(masterFilter);
 			}
 			else
 			{
-				stringBuilder.AppendLine("").Append(stringBuilder3.ToString());
-				stringBuilder4.AppendLine("").Append(stringBuilder3.ToString());
+				stringBuilder.AppendLine("").Append(fromWhereBuilder.ToString());
+				selectBuilder.AppendLine("").Append(fromWhereBuilder.ToString());
 			}
 			list.Add(stringBuilder.ToString());
-			this.SQLFromAndWhere = stringBuilder3.ToString();
-			this.SelectWhereFullSQL = stringBuilder4.ToString();
+			this.SQLFromAndWhere = fromWhereBuilder.ToString();
+			this.SelectWhereFullSQL = selectBuilder.ToString();
 			tableName = this._tableName;
 			string tableName2 = this._tableName;
 			string indexSuffix = tableName2.Substring(0, 13).ToString().Replace("-", "").ToString();
