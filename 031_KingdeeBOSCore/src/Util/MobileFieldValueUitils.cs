@@ -604,10 +604,10 @@ namespace Kingdee.BOS.Core.Util
                 return _noExistFieldMsg;
             }
             object obj = field.DynamicProperty.GetValue(dataObject);
-            Field field2 = info.GetField(field.ControlFieldKey);
-            if (field2 != null && model != null)
+            Field controlField = info.GetField(field.ControlFieldKey);
+            if (controlField != null && model != null)
             {
-                DynamicObject dynamicObject = model.GetValue(field2, iRow) as DynamicObject;
+                DynamicObject dynamicObject = model.GetValue(controlField, iRow) as DynamicObject;
                 // A unit with Id 0 counts as unset, so the stored quantity is kept unrounded.
                 if (dynamicObject != null && Convert.ToInt64(dynamicObject["Id"]) != 0L)
                 {
