@@ -59,15 +59,15 @@ namespace Kingdee.BOS.DeployService
             // entry.
             foreach (Tuple<string, Manifest> current in manifestTuples.Where(t=>t.Item2.EnumPackageType != PackageType.Product))
             {
-                Tuple<string, Manifest> current2 = current;
-                PackageDeployer.Import(ctx, manifestTuples.Where(t => t.Item2.PackageId.Equals(current2.Item2.PackageId)));
+                Tuple<string, Manifest> packageTuple = current;
+                PackageDeployer.Import(ctx, manifestTuples.Where(t => t.Item2.PackageId.Equals(packageTuple.Item2.PackageId)));
                 string prdPkgIdStr = prdPkgId == null ? "" : "[" + prdPkgId + "]";
                 string text = prdPkgIdStr + string.Format("Successfully imported package {0}({1}[{2}]).",
-                                current2.Item2.PackageId, current2.Item2.PackageName, current2.Item2.Version);
+                                packageTuple.Item2.PackageId, packageTuple.Item2.PackageName, packageTuple.Item2.Version);
                 // The same text is written twice, once with the trailing flag left at its default
                 // and once with it set to true.
-                WritePackageLog(ctx, prdPkgId == null ? current2.Item2.PackageId : prdPkgId, "Import", text,  current2.Item2.PackageId);
-                WritePackageLog(ctx, prdPkgId == null ? current2.Item2.PackageId : prdPkgId, "Import", text, current2.Item2.PackageId,true);
+                WritePackageLog(ctx, prdPkgId == null ? packageTuple.Item2.PackageId : prdPkgId, "Import", text,  packageTuple.Item2.PackageId);
+                WritePackageLog(ctx, prdPkgId == null ? packageTuple.Item2.PackageId : prdPkgId, "Import", text, packageTuple.Item2.PackageId,true);
             }
             foreach (Tuple<string, Manifest> current in manifestTuples.Where(t => t.Item2.EnumPackageType==PackageType.Product))
             {
@@ -77,8 +77,8 @@ namespace Kingdee.BOS.DeployService
                 WritePackageLog(ctx, current.Item2.PackageId, "Import",
                     string.Format("Begin import product package:{0}({1}[{2}])",current.Item2.PackageId, current.Item2.PackageName, current.Item2.Version),
                     current.Item2.PackageId,true);
-                Tuple<string, Manifest> current2 = current;
-                PackageDeployer.Import(ctx, manifestTuples.Where(t => t.Item2.PackageId.Equals(current2.Item2.PackageId)));
+                Tuple<string, Manifest> packageTuple = current;
+                PackageDeployer.Import(ctx, manifestTuples.Where(t => t.Item2.PackageId.Equals(packageTuple.Item2.PackageId)));
                 string cp_FullPath = PackageRepository.Current.ExtractePackage(current.Item2.PackageId);
                 // A follow-up package is queued only when its resource item has a hash code and
                 // its file exists in the extracted product folder. Its manifest is read from a
