@@ -626,29 +626,29 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa
 
     public string GetGPUInfo()
     {
-      System.Text.StringBuilder stringBuilder1 = new System.Text.StringBuilder();
-      System.Text.StringBuilder stringBuilder2 = new System.Text.StringBuilder();
+      System.Text.StringBuilder gpuInfoBuilder = new System.Text.StringBuilder();
+      System.Text.StringBuilder detailBuilder = new System.Text.StringBuilder();
       try
       {
-        stringBuilder1.AppendLine("# Dislay Adapters #");
-        stringBuilder2.AppendLine(new string('.', 20));
+        gpuInfoBuilder.AppendLine("# Dislay Adapters #");
+        detailBuilder.AppendLine(new string('.', 20));
         System.Management.ManagementObjectCollection mng = Kingdee.BOS.ServiceFacade.PelvaRa.KDMachineInfo.GetSearchItem(Kingdee.BOS.ServiceFacade.PelvaRa.KD_WmiType.Win32_VideoController);
         {
           int adapterIndex = 0;
           foreach (System.Management.ManagementBaseObject managementBaseObject in mng)
           {
             ++adapterIndex;
-            stringBuilder1.AppendLine(string.Format("----------{0}----------", (object) adapterIndex));
+            gpuInfoBuilder.AppendLine(string.Format("----------{0}----------", (object) adapterIndex));
             foreach (System.Management.PropertyData prop in managementBaseObject.Properties)
             {
               object obj = prop.Value;
               switch (prop.Name)
               {
                 case "Description":
-                  stringBuilder1.AppendLine(Kingdee.BOS.ServiceFacade.PelvaRa.KDMachineInfo.AlginCaption(string.Format("* Description" + '|'.ToString() + "[{0}]", obj), 35, '|', "<=>  "));
+                  gpuInfoBuilder.AppendLine(Kingdee.BOS.ServiceFacade.PelvaRa.KDMachineInfo.AlginCaption(string.Format("* Description" + '|'.ToString() + "[{0}]", obj), 35, '|', "<=>  "));
                   continue;
                 case "AcceleratorCapabilities":
-                  stringBuilder1.AppendLine(Kingdee.BOS.ServiceFacade.PelvaRa.KDMachineInfo.AlginCaption(string.Format("* AcceleratorCapabilities" + '|'.ToString() + "[{0}]", prop.Value), 35, '|', "<=>  "));
+                  gpuInfoBuilder.AppendLine(Kingdee.BOS.ServiceFacade.PelvaRa.KDMachineInfo.AlginCaption(string.Format("* AcceleratorCapabilities" + '|'.ToString() + "[{0}]", prop.Value), 35, '|', "<=>  "));
                   continue;
                 case "AdapterRAM":
                   // AdapterRAM that is missing or cannot be parsed shows as 0 MB. Parsing follows
@@ -656,13 +656,13 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa
                   decimal d = new decimal(0);
                   if (obj != null)
                     decimal.TryParse(obj.ToString(), out d);
-                  stringBuilder1.AppendLine(Kingdee.BOS.ServiceFacade.PelvaRa.KDMachineInfo.AlginCaption(string.Format("* AdapterRAM" + '|'.ToString() + "[{0}  MB]", (object) (d / new decimal(1048576))), 35, '|', "<=>  "));
+                  gpuInfoBuilder.AppendLine(Kingdee.BOS.ServiceFacade.PelvaRa.KDMachineInfo.AlginCaption(string.Format("* AdapterRAM" + '|'.ToString() + "[{0}  MB]", (object) (d / new decimal(1048576))), 35, '|', "<=>  "));
                   continue;
                 case "InstalledDisplayDrivers":
-                  stringBuilder1.AppendLine(Kingdee.BOS.ServiceFacade.PelvaRa.KDMachineInfo.AlginCaption(string.Format("* InstalledDisplayDrivers" + '|'.ToString() + "[{0}]", obj), 35, '|', "<=>  "));
+                  gpuInfoBuilder.AppendLine(Kingdee.BOS.ServiceFacade.PelvaRa.KDMachineInfo.AlginCaption(string.Format("* InstalledDisplayDrivers" + '|'.ToString() + "[{0}]", obj), 35, '|', "<=>  "));
                   continue;
                 case "Status":
-                  stringBuilder1.AppendLine(Kingdee.BOS.ServiceFacade.PelvaRa.KDMachineInfo.AlginCaption(string.Format("* Status" + '|'.ToString() + "[{0}]", obj), 35, '|', "<=>  "));
+                  gpuInfoBuilder.AppendLine(Kingdee.BOS.ServiceFacade.PelvaRa.KDMachineInfo.AlginCaption(string.Format("* Status" + '|'.ToString() + "[{0}]", obj), 35, '|', "<=>  "));
                   // Properties handled by name skip the generic dump. All other non-empty ones go
                   // to the second builder, which is appended after all adapters.
                   continue;
@@ -670,20 +670,20 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa
               string strline = Kingdee.BOS.ServiceFacade.PelvaRa.KDMachineInfo.FetchPropInfo(prop);
               if (!string.IsNullOrWhiteSpace(strline))
               {
-                stringBuilder2.AppendLine(strline);
+                detailBuilder.AppendLine(strline);
               }
             }
           }
-          stringBuilder1.AppendLine(stringBuilder2.ToString());
+          gpuInfoBuilder.AppendLine(detailBuilder.ToString());
         }
       }
       catch (System.Exception ex)
       {
-        stringBuilder1.AppendLine(ex.Message);
-        stringBuilder1.AppendLine(ex.StackTrace);
-        stringBuilder1.AppendLine(new string('#', 20));
+        gpuInfoBuilder.AppendLine(ex.Message);
+        gpuInfoBuilder.AppendLine(ex.StackTrace);
+        gpuInfoBuilder.AppendLine(new string('#', 20));
       }
-      return stringBuilder1.ToString();
+      return gpuInfoBuilder.ToString();
     }
 
     /// <summary>
