@@ -615,11 +615,11 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa
             ConcurrentDictionary<string, string> concurrentDictionary2 = null;
             if (KDSecureCookieManager.hostMap.TryGetValue(uri.Authority, out concurrentDictionary2))
             {
-                foreach (KeyValuePair<string, string> current2 in concurrentDictionary2)
+                foreach (KeyValuePair<string, string> cookiePair in concurrentDictionary2)
                 {
                     // Each request gets a new container rebuilt from the host map. Values are
                     // URL-encoded to match SetValue, and each cookie expires one hour from now.
-                    Cookie cookie = new Cookie(current2.Key, HttpUtility.UrlEncode(current2.Value))
+                    Cookie cookie = new Cookie(cookiePair.Key, HttpUtility.UrlEncode(cookiePair.Value))
                     {
                         Expires = DateTime.Now.AddHours(1.0),
                         HttpOnly = true
