@@ -95,21 +95,21 @@ namespace Kingdee.BOS.Workflow.Assignment
 						}
 					}
 				}
-				foreach (Receiver current2 in receivers)
+				foreach (Receiver receiverItem in receivers)
 				{
 					IReceiverInstance receiverInstance = new WfReceiverInstance();
 					list.Add(receiverInstance);
-					receiverInstance.ReceiverInstanceId = current2.Id;
-					receiverInstance.ReceiverUserId = (long)current2.ReceiverId;
+					receiverInstance.ReceiverInstanceId = receiverItem.Id;
+					receiverInstance.ReceiverUserId = (long)receiverItem.ReceiverId;
 					receiverInstance.ActivityInstance = activityInstance;
-					receiverInstance.TaskTitle = current2.Title;
-					if (dictionary.ContainsKey((long)current2.ReceiverId))
+					receiverInstance.TaskTitle = receiverItem.Title;
+					if (dictionary.ContainsKey((long)receiverItem.ReceiverId))
 					{
-						dictionary[(long)current2.ReceiverId].ConvertModel(receiverInstance);
+						dictionary[(long)receiverItem.ReceiverId].ConvertModel(receiverInstance);
 					}
 					// The receiver matching currentItem is applied a second time and becomes
 					// CurrentReceiver. If several receivers share that id, the last one wins.
-					if (currentItem != null && currentItem.ReceiverId == (long)current2.ReceiverId)
+					if (currentItem != null && currentItem.ReceiverId == (long)receiverItem.ReceiverId)
 					{
 						currentItem.ConvertModel(receiverInstance);
 						activityInstance.CurrentReceiver = receiverInstance;
