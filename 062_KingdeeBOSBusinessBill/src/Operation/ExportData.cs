@@ -279,19 +279,19 @@ namespace Kingdee.BOS.Business.Bill.Operation
 				{
 					// A null DataSet is skipped, but its index still counts, so part numbers can
 					// have gaps.
-					DataSet dataSet2 = dataSets[i];
+					DataSet partDataSet = dataSets[i];
 					string text = string.Empty;
 					string partFilePath = string.Empty;
-					if (dataSet2 != null)
+					if (partDataSet != null)
 					{
 						BOSEnums.ExcelFileType excelFileType2 = this.GeExcelFileType();
-						BeforeExportDataNewArgs beforeExportDataNewArgs2 = new BeforeExportDataNewArgs(dataSet2, BOSEnums.ExportOperateType.ExportData);
+						BeforeExportDataNewArgs beforeExportDataNewArgs2 = new BeforeExportDataNewArgs(partDataSet, BOSEnums.ExportOperateType.ExportData);
 						beforeExportDataNewArgs2.ExportFileType = excelFileType2;
 						this.FireBeforeExportDataNew(beforeExportDataNewArgs2);
 						using (ExcelOperation excelOperation2 = new ExcelOperation(this.View))
 						{
 							excelOperation2.BeginExport();
-							excelOperation2.ExportFileWithoutPlugIn(dataSet2, isautofillcolor, null);
+							excelOperation2.ExportFileWithoutPlugIn(partDataSet, isautofillcolor, null);
 							if (this.ExportFileType == SaveFileType.XLSX)
 							{
 								// Part numbers start at 1; for example, the third DataSet becomes
