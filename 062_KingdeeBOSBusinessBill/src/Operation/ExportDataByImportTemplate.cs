@@ -624,11 +624,11 @@ namespace Kingdee.BOS.Business.Bill.Operation
                         {
                             // Columns are added as new property names appear. Rows added earlier
                             // keep empty values in those columns.
-                            foreach (DynamicProperty current2 in current.DynamicObjectType.Properties)
+                            foreach (DynamicProperty objectProperty in current.DynamicObjectType.Properties)
                             {
-                                if (!dataTable.Columns.Contains(current2.Name))
+                                if (!dataTable.Columns.Contains(objectProperty.Name))
                                 {
-                                    dataTable.Columns.Add(current2.Name);
+                                    dataTable.Columns.Add(objectProperty.Name);
                                 }
                             }
                             dataRow = dataTable.NewRow();
