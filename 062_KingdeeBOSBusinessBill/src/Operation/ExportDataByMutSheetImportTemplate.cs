@@ -248,15 +248,15 @@ namespace Kingdee.BOS.Business.Bill.Operation
                 List<string> list = new List<string>();
                 for (int i = 0; i < dataSets.Count; i++)
                 {
-                    DataSet dataSet2 = dataSets[i];
+                    DataSet partDataSet = dataSets[i];
                     string print = string.Empty;
                     string listUrl = string.Empty;
-                    if (dataSet2 != null)
+                    if (partDataSet != null)
                     {
                         using (ExcelOperation excelOperation2 = new ExcelOperation(this.View))
                         {
                             excelOperation2.BeginExport();
-                            excelOperation2.ExportToFile(dataSet2, isautofillcolor, null);
+                            excelOperation2.ExportToFile(partDataSet, isautofillcolor, null);
                             if (this._fileType == SaveFileType.DEFAULT)
                             {
                                 // Parts are numbered from 1, for example
