@@ -157,13 +157,13 @@ namespace Kingdee.BOS.Business.Bill.Operation
 			else if (this.View is IBillView)
 			{
 				object pKValue = this.BillView.Model.GetPKValue();
-				IOperationResult operationResult2 = BusinessDataServiceHelper.Validate(this.View.Context, this.View.BillBusinessInfo, new object[]
+				IOperationResult validateResult = BusinessDataServiceHelper.Validate(this.View.Context, this.View.BillBusinessInfo, new object[]
 				{
 					pKValue
 				}, base.FormOperation.Operation, Enum_TimingPoint.Check, null);
-				if (!operationResult2.IsSuccess)
+				if (!validateResult.IsSuccess)
 				{
-					return operationResult2;
+					return validateResult;
 				}
 				// Locks the bill already holds are reused instead of requesting new ones.
 				if (this.BillView.NetworkCtrlResults != null && this.BillView.NetworkCtrlResults.Count > 0)
