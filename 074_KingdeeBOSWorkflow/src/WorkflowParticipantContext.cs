@@ -173,11 +173,11 @@ namespace Kingdee.BOS.Workflow
                         {
                             if (current != null)
                             {
-                                foreach (DynamicObject current2 in current)
+                                foreach (DynamicObject rowObject in current)
                                 {
-                                    if (current2 != null)
+                                    if (rowObject != null)
                                     {
-                                        list.Add(Convert.ToString(current2[0]));
+                                        list.Add(Convert.ToString(rowObject[0]));
                                     }
                                 }
                             }
@@ -185,11 +185,11 @@ namespace Kingdee.BOS.Workflow
                     }
                     else
                     {
-                        foreach (DynamicObject current3 in lazyCollection)
+                        foreach (DynamicObject headObject in lazyCollection)
                         {
-                            if (current3 != null)
+                            if (headObject != null)
                             {
-                                list.Add(Convert.ToString(current3[0]));
+                                list.Add(Convert.ToString(headObject[0]));
                             }
                         }
                     }
