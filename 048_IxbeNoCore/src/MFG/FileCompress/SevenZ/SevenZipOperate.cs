@@ -130,8 +130,7 @@ namespace IxbeNo.Core.MFG.FileCompress.SevenZ
 
 
                 //1,先判断待解压文件是否存在
-                bool isExist = File.Exists(zipFilePathName);
-                if (!isExist)
+                if (!File.Exists(zipFilePathName))
                 {
                     return UnCompressResults.SourceObjectNotExist;
                 }
