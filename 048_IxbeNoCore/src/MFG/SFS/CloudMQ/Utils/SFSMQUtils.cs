@@ -95,8 +95,7 @@ namespace IxbeNo.Core.MFG.SFS.CloudMQ.Utils
         private static RemoveMsgResponseMessage RemoveMsg(MDSController _controller,string appName, int recordId)
         {
             RemoveMsgMessage ctlMsg = new RemoveMsgMessage() { ApplicationName = appName, RecordId = recordId };
-            RemoveMsgResponseMessage result = _controller.SendMessageAndGetResponse(ctlMsg) as RemoveMsgResponseMessage;
-            return result;
+            return _controller.SendMessageAndGetResponse(ctlMsg) as RemoveMsgResponseMessage;
         }
     }
 }
