@@ -151,8 +151,7 @@ namespace IxbeNo.Core.MFG.SFS.ParamOption
             // Key is material id plus barcode text, e.g. material 1001 with barcode "A9" gives
             // "1001-A9". Materials without a barcode collapse to "1001-" and so share one key per
             // material.
-            string key = string.Format("{0}-{1}", this.MaterialId, this.SerialNo_Text);
-            return key;
+            return string.Format("{0}-{1}", this.MaterialId, this.SerialNo_Text);
         }
 
         /// <summary>
