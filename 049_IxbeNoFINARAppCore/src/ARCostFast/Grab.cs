@@ -628,8 +628,7 @@ namespace IxbeNo.FIN.AR.App.Core.ARCostFast
             // The method reads the rows for the org, then expands them into one dimension per
             // policy.
             DynamicObjectCollection acctSysOrgs = GetAcctSysOrgDatasBySubOrgId(subOrgId);
-            List<CalDimension> acctSysOrgLst = GetAcctSysOrgListBySubOrgId(acctSysOrgs);
-            return acctSysOrgLst;
+            return GetAcctSysOrgListBySubOrgId(acctSysOrgs);
         }
         #endregion
 
