@@ -27,8 +27,7 @@ namespace IxbeNo.FIN.AR.App.Core
             _getCost.Ctx = ctx;
             _getCost.BillID = lngID;
             _getCost.DefaultAcctsys = CommonFunction.GetDefaultAccountSystemID(ctx);
-            IOperationResult _result = _getCost.GetCostData();
-            return _result;
+            return _getCost.GetCostData();
         }
 
         /// <summary>
