@@ -576,8 +576,7 @@ namespace IxbeNo.FIN.AR.App.Core.TimelyGetCost
             sbSql.AppendFormat(" inner join T_AR_TMGETCOST tm on tm.fid = tmm.ftimelyid  ", new object[0]);
             sbSql.AppendFormat(" inner join T_AR_TMGETCOST_L tml on tm.fid = tml.fid ", new object[0]);
             sbSql.AppendFormat(" where FTIMELYID  in ({0}) order by tmm.fexcutetime desc  ", string.Join<long>(",", timelyIds.Select(tmid=> tmid).ToArray()));
-            DynamicObjectCollection data = DBUtils.ExecuteDynamicObject(ctx, sbSql.ToString());
-            return data;
+            return DBUtils.ExecuteDynamicObject(ctx, sbSql.ToString());
         }
     }
 }
