@@ -372,8 +372,7 @@ namespace IxbeNo.FIN.Business.PlugIn.ARAP
         {
             // This is virtual so a derived form can supply the source rows in another way. The
             // rows must contain FCurrencyName, FAmountFor, FHadAmountFor and FBalanceAmtFor.
-            DataTable tblResult = StatementServiceHelper.GetDataByContactUnit(this.View.Context, this.DataTableName, contactUnitName);
-            return tblResult;
+            return StatementServiceHelper.GetDataByContactUnit(this.View.Context, this.DataTableName, contactUnitName);
         }
 
         /// <summary>
