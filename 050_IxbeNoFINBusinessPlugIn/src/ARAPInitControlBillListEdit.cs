@@ -129,8 +129,7 @@ namespace IxbeNo.FIN.Business.PlugIn
                             $" FISINIT ='{(isInitDesk ? '1' : '0')}' ", "AND");
                         return;
                     }
-                    bool isShow = Convert.ToBoolean(objprmertmp["FIsShowInit"]);
-                    if (isShow) return;
+                    if (Convert.ToBoolean(objprmertmp["FIsShowInit"])) return;
                     else
                     {
                         e.FilterString = StringUtils.JoinFilterString(e.FilterString,
@@ -149,8 +148,7 @@ namespace IxbeNo.FIN.Business.PlugIn
                             $" FISINIT ='{(isInitDesk ? '1' : '0')}' ", "AND");
                         return;
                     }
-                    bool isShow = Convert.ToBoolean(objprmertmp["FIsShowInit"]);
-                    if (isShow) return;
+                    if (Convert.ToBoolean(objprmertmp["FIsShowInit"])) return;
                     else
                     {
                         e.FilterString = StringUtils.JoinFilterString(e.FilterString,
