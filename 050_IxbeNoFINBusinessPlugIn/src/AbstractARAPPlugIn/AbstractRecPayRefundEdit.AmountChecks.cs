@@ -27,13 +27,11 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
 		public virtual  void ResetBusinessNature(int row)
 		{
 			DynamicObject viewObject = this.View.Model.GetValue<DynamicObject>(this._BillHeadInfo.FBILLTYPEID, 0, null);
-			bool flag = viewObject == null;
-			if (!flag)
+			if (!(viewObject == null))
 			{
 				string billTypePara = this.View.BillBusinessInfo.GetForm().BillTypePara;
 				DynamicObject value = BusinessDataServiceHelper.LoadBillTypePara(this.Context, billTypePara, viewObject["Id"].ToString(), true);
-				bool noPurposeParam = value == null || !value.DynamicObjectType.Properties.ContainsKey("FPURPOSEID_id");
-				if (!noPurposeParam)
+				if (!(value == null || !value.DynamicObjectType.Properties.ContainsKey("FPURPOSEID_id")))
 				{
 					long num = Convert.ToInt64(value["FPURPOSEID_id"]);
 					// '\0' stands for "no source system field on this bill". It is handled the
@@ -41,26 +39,22 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
 					char c = '\0';
 					// Forms name this field either SOURCESYSTEM or FSOURCESYSTEM, so both are
 					// probed and SOURCESYSTEM wins when both exist.
-					bool hasSourceSystem = this.View.Model.DataObject.DynamicObjectType.Properties.Contains("SOURCESYSTEM");
-					if (hasSourceSystem)
+					if (this.View.Model.DataObject.DynamicObjectType.Properties.Contains("SOURCESYSTEM"))
 					{
 						c = Convert.ToChar(this.View.Model.DataObject["SOURCESYSTEM"]);
 					}
 					else
 					{
-						bool hasFSourceSystem = this.View.Model.DataObject.DynamicObjectType.Properties.Contains("FSOURCESYSTEM");
-						if (hasFSourceSystem)
+						if (this.View.Model.DataObject.DynamicObjectType.Properties.Contains("FSOURCESYSTEM"))
 						{
 							c = Convert.ToChar(this.View.Model.DataObject["FSOURCESYSTEM"]);
 						}
 					}
 					// With source system '0' or no field, the default purpose is applied only for
 					// new or copied bills. That branch refreshes just this row and returns.
-					bool noSourceSystem = c.Equals('0') || c.Equals('\0');
-					if (noSourceSystem)
+					if (c.Equals('0') || c.Equals('\0'))
 					{
-						bool isNewOrCopy = this.View.OpenParameter.CreateFrom.Equals(CreateFrom.Default) || this.View.OpenParameter.CreateFrom.Equals(CreateFrom.Copy);
-						if (isNewOrCopy)
+						if (this.View.OpenParameter.CreateFrom.Equals(CreateFrom.Default) || this.View.OpenParameter.CreateFrom.Equals(CreateFrom.Copy))
 						{
 							this.View.Model.SetValue(this.BillMainDetailInfo.FPURPOSEID, num, row);
 							this.View.UpdateView(this.BillMainDetailInfo.FPURPOSEID, row);
@@ -70,8 +64,7 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
 					// Source system '5' and bills created by conversion keep their purpose. Every
 					// other case gets the default, and the whole field is refreshed rather than
 					// only one row.
-					bool keepPurpose = c.Equals('5') || this.View.OpenParameter.CreateFrom.Equals(CreateFrom.CreateBill);
-					if (!keepPurpose)
+					if (!(c.Equals('5') || this.View.OpenParameter.CreateFrom.Equals(CreateFrom.CreateBill)))
 					{
 						this.View.Model.SetValue(this.BillMainDetailInfo.FPURPOSEID, num, row);
 						this.View.UpdateView(this.BillMainDetailInfo.FPURPOSEID);
@@ -100,8 +93,7 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
 			Field field2 = this.View.BillBusinessInfo.GetField(this.BillSourceInfo.PlanBizAmount);
 			// A planned amount of zero allows either sign. Only a strict sign flip is blocked, so
 			// 0 is always accepted by this check.
-			bool flag = planAmount > 0m && num < 0m;
-			if (flag)
+			if (planAmount > 0m && num < 0m)
 			{
 				string content = field.Name + ResManager.LoadKDString("不能由正数改为负数", "003192030032675", SubSystemType.FIN, new object[0]);
 				e.Cancel = true;
@@ -109,8 +101,7 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
 			}
 			else
 			{
-				bool negativeToPositive = planAmount < 0m && num > 0m;
-				if (negativeToPositive)
+				if (planAmount < 0m && num > 0m)
 				{
 					string content2 = field.Name + ResManager.LoadKDString("不能由负数改为正数", "003192000021691", SubSystemType.FIN, new object[0]);
 					e.Cancel = true;
@@ -119,31 +110,26 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
 			}
 			// Payments sourced from borrowing interest skip the over-plan check. The sign check
 			// above has already run for them.
-			bool isBorrowInterest = this.FormId == "AP_PAYBILL" && StringUtils.EqualsIgnoreCase(this.View.Model.GetValue<string>("FSOURCETYPE", e.Row, null), "SC_BorrowInterest");
-			if (!isBorrowInterest)
+			if (!(this.FormId == "AP_PAYBILL" && StringUtils.EqualsIgnoreCase(this.View.Model.GetValue<string>("FSOURCETYPE", e.Row, null), "SC_BorrowInterest")))
 			{
 				// Receipts from a sales order with no source material skip the limit only when
 				// FAllowOverAmount is set. A missing or blank parameter means the limit still
 				// applies.
-				bool isSaleOrderNoMaterial = this.FormId == "AR_RECEIVEBILL" && StringUtils.EqualsIgnoreCase(this.View.Model.GetValue<string>("FSRCBILLTYPEID", e.Row, null), "SAL_SaleOrder") && this.View.Model.GetBaseDataID("FSRCMATERIALID", e.Row).Equals(0L);
-				if (isSaleOrderNoMaterial)
+				if (this.FormId == "AR_RECEIVEBILL" && StringUtils.EqualsIgnoreCase(this.View.Model.GetValue<string>("FSRCBILLTYPEID", e.Row, null), "SAL_SaleOrder") && this.View.Model.GetBaseDataID("FSRCMATERIALID", e.Row).Equals(0L))
 				{
 					object paramter = Kingdee.BOS.Contracts.ServiceFactory.GetSystemParameterService(this.Context).GetParamter(this.Context, 0L, 0L, "CN_SystemParameter", "FAllowOverAmount", 0L);
-					bool allowOverAmount = !ObjectUtils.IsNullOrEmptyOrWhiteSpace(paramter) && Convert.ToBoolean(paramter);
-					if (allowOverAmount)
+					if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(paramter) && Convert.ToBoolean(paramter))
 					{
 						return;
 					}
 				}
 				// IsCreditBusiness returns false for credit payment bills, so those may exceed the
 				// plan.
-				bool limitByPlan = this.IsCreditBusiness();
-				if (limitByPlan)
+				if (this.IsCreditBusiness())
 				{
 					// The limit applies to magnitude. For example, with plan 100, 120 is rejected.
 					// With plan -100, -120 is rejected but -80 passes.
-					bool overPositivePlan = planAmount > 0m && num > planAmount;
-					if (overPositivePlan)
+					if (planAmount > 0m && num > planAmount)
 					{
 						string message = ResManager.LoadKDString("{0}不能大于{1}!", "003192000009330", SubSystemType.FIN, new object[0]);
 						this.View.ShowMessage(string.Format(message, field.Name, field2.Name), MessageBoxType.Notice);
@@ -153,8 +139,7 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
 					}
 					else
 					{
-						bool underNegativePlan = planAmount < 0m && num < planAmount;
-						if (underNegativePlan)
+						if (planAmount < 0m && num < planAmount)
 						{
 							string message2 = ResManager.LoadKDString("{0}不能小于{1}!", "003192030037007", SubSystemType.FIN, new object[0]);
 							this.View.ShowMessage(string.Format(message2, field.Name, field2.Name), MessageBoxType.Notice);
@@ -181,13 +166,11 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
 			// through.
 			this.CheckPreRecAmount(e);
 			object paramter = SystemParameterServiceHelper.GetParamter(this.Context, 0L, 0L, "CN_SystemParameter", "FLINKAGESRC", 0L);
-			bool flag = paramter != null && Convert.ToBoolean(paramter);
-			if (flag)
+			if (paramter != null && Convert.ToBoolean(paramter))
 			{
 				decimal num = Convert.ToDecimal(e.Value);
 				string linkId = this.View.Model.GetValue<string>("FLinkRowId", e.Row, null);
-				bool noLinkId = ObjectUtils.IsNullOrEmptyOrWhiteSpace(linkId);
-				if (!noLinkId)
+				if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(linkId))
 				{
 					Entity entity = this.View.BusinessInfo.GetEntity(this.BillRecPayBillInfo.FDETAILBILLENTRY);
 					DynamicObjectCollection entityDataObject = this.View.Model.GetEntityDataObject(entity);
@@ -203,8 +186,7 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
 					// Source link IDs are compared case-sensitively here, while detail link IDs
 					// above are compared ignoring case.
 					decimal srcPlanTotal = entityDataObject2.Where((DynamicObject a) => Convert.ToString(a["FSRCLINKROWID"]) == linkId).Sum((DynamicObject a) => Convert.ToDecimal(a[srcPlanBizAmount.PropertyName]));
-					bool overSrcPlan = linkedTotal > srcPlanTotal;
-					if (overSrcPlan)
+					if (linkedTotal > srcPlanTotal)
 					{
 						e.Cancel = true;
 						this.View.ShowMessage("当前单据数据明细相同关联行ID金额之和" + Math.Round(linkedTotal, 2) + "大于源单明细计划金额之和" + Math.Round(srcPlanTotal, 2) + "，请重新录入。", MessageBoxType.Notice);
@@ -231,12 +213,10 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
 		public virtual  void UpdateRecPayRefundTotalAmountFor(int row)
 		{
 			object paramter = SystemParameterServiceHelper.GetParamter(this.Context, 0L, 0L, "CN_SystemParameter", "FLINKAGESRC", 0L);
-			bool flag = paramter != null && Convert.ToBoolean(paramter);
-			if (!flag)
+			if (!(paramter != null && Convert.ToBoolean(paramter)))
 			{
 				string @value = this.View.Model.GetValue<string>("FSRCLINKROWID", row, "");
-				bool hasSrcLinkId = !ObjectUtils.IsNullOrEmptyOrWhiteSpace(@value);
-				if (hasSrcLinkId)
+				if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(@value))
 				{
 					// Rows with a source link ID are matched by that ID instead of by settle type,
 					// purpose and order.
@@ -251,13 +231,11 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
 					bool groupFlagBySysParam = this.GetGroupFlagBySysParam(this.Context, baseDataID2);
 					int entryRowCount = this.View.Model.GetEntryRowCount(this.BillSourceInfo.EntryKey);
 					string text = string.Empty;
-					bool hasSourceSystemField = this.View.Model.DataObject.DynamicObjectType.Properties.Contains("SOURCESYSTEM");
-					if (hasSourceSystemField)
+					if (this.View.Model.DataObject.DynamicObjectType.Properties.Contains("SOURCESYSTEM"))
 					{
 						text = Convert.ToString(this.View.Model.DataObject["SOURCESYSTEM"]);
 					}
-					bool hasFSourceSystemField = this.View.Model.DataObject.DynamicObjectType.Properties.Contains("FSOURCESYSTEM");
-					if (hasFSourceSystemField)
+					if (this.View.Model.DataObject.DynamicObjectType.Properties.Contains("FSOURCESYSTEM"))
 					{
 						text = Convert.ToString(this.View.Model.DataObject["FSOURCESYSTEM"]);
 					}
@@ -267,11 +245,9 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
 					object srcTypeValue = this.View.Model.GetValue(propertyName, row);
 					string srcType = ObjectUtils.IsNullOrEmptyOrWhiteSpace(srcTypeValue) ? string.Empty : srcTypeValue.ToString();
 					// Grouped sales-order receipts and source system "7" are left untouched.
-					bool isGroupedSaleOrder = groupFlagBySysParam && StringUtils.EqualsIgnoreCase(this.View.BusinessInfo.GetForm().Id, "AR_RECEIVEBILL") && StringUtils.EqualsIgnoreCase(srcType, "SAL_SaleOrder");
-					if (!isGroupedSaleOrder)
+					if (!(groupFlagBySysParam && StringUtils.EqualsIgnoreCase(this.View.BusinessInfo.GetForm().Id, "AR_RECEIVEBILL") && StringUtils.EqualsIgnoreCase(srcType, "SAL_SaleOrder")))
 					{
-						bool isSourceSystem7 = text == "7";
-						if (!isSourceSystem7)
+						if (!(text == "7"))
 						{
 							this.View.Model.GetValue<long>("FSRCMATERIALSEQ", row, 0L);
 							long srcorderEntryId = this.View.Model.GetValue<long>("FSRCORDERENTRYID", row, 0L);
@@ -281,29 +257,25 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
 							string orderno = string.Empty;
 							string detailOrderNoKey = string.Empty;
 							string srcOrderNoKey = string.Empty;
-							bool isReceiveBill = StringUtils.EqualsIgnoreCase(this.View.BusinessInfo.GetForm().Id, "AR_RECEIVEBILL");
-							if (isReceiveBill)
+							if (StringUtils.EqualsIgnoreCase(this.View.BusinessInfo.GetForm().Id, "AR_RECEIVEBILL"))
 							{
 								orderno = ((this.View.Model.GetValue<string>("FORDERBILLNO", row, null) == null) ? " " : this.View.Model.GetValue<string>("FORDERBILLNO", row, null));
 								detailOrderNoKey = "FSALEORDERNO";
 								srcOrderNoKey = "FORDERBILLNO";
 							}
-							bool isReceiveRefundBill = StringUtils.EqualsIgnoreCase(this.View.BusinessInfo.GetForm().Id, "AR_REFUNDBILL");
-							if (isReceiveRefundBill)
+							if (StringUtils.EqualsIgnoreCase(this.View.BusinessInfo.GetForm().Id, "AR_REFUNDBILL"))
 							{
 								orderno = ((this.View.Model.GetValue<string>("FORDERBILLNO", row, null) == null) ? " " : this.View.Model.GetValue<string>("FORDERBILLNO", row, null));
 								detailOrderNoKey = "FSALEORDERNUMBER";
 								srcOrderNoKey = "FORDERBILLNO";
 							}
-							bool isPayBill = StringUtils.EqualsIgnoreCase(this.View.BusinessInfo.GetForm().Id, "AP_PAYBILL");
-							if (isPayBill)
+							if (StringUtils.EqualsIgnoreCase(this.View.BusinessInfo.GetForm().Id, "AP_PAYBILL"))
 							{
 								orderno = ((this.View.Model.GetValue<string>("FPURORDERNO", row, null) == null) ? " " : this.View.Model.GetValue<string>("FPURORDERNO", row, null));
 								detailOrderNoKey = "FPURCHASEORDERNO";
 								srcOrderNoKey = "FPURORDERNO";
 							}
-							bool isPayRefundBill = StringUtils.EqualsIgnoreCase(this.View.BusinessInfo.GetForm().Id, "AP_REFUNDBILL");
-							if (isPayRefundBill)
+							if (StringUtils.EqualsIgnoreCase(this.View.BusinessInfo.GetForm().Id, "AP_REFUNDBILL"))
 							{
 								orderno = ((this.View.Model.GetValue<string>("FSRCPURCHASEORDERNO", row, null) == null) ? " " : this.View.Model.GetValue<string>("FSRCPURCHASEORDERNO", row, null));
 								detailOrderNoKey = "FPURCHASEORDERNUMBER";
@@ -316,12 +288,10 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
 							select o;
 							// Without grouping, more than one detail row for the same order, order
 							// entry and material is ambiguous, so nothing is copied.
-							bool ambiguousDetail = !groupFlagBySysParam && source.Count<DynamicObject>() > 1;
-							if (!ambiguousDetail)
+							if (!(!groupFlagBySysParam && source.Count<DynamicObject>() > 1))
 							{
 								decimal d = 0m;
-								bool sumGrouped = groupFlagBySysParam;
-								if (sumGrouped)
+								if (groupFlagBySysParam)
 								{
 									// When grouping is on, the source amounts are totaled over all
 									// rows with the same settle type and purpose, and that total
@@ -329,16 +299,13 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
 									for (int i = 0; i < entryRowCount; i++)
 									{
 										string srcOrderNo = this.View.Model.GetValue<string>(srcOrderNoKey, i, null);
-										bool hasSrcOrderNo = srcOrderNo != null;
-										if (hasSrcOrderNo)
+										if (srcOrderNo != null)
 										{
 											this.View.Model.GetValue<string>(srcOrderNoKey, i, null);
 										}
-										bool sameSettleType = baseDataID == this.View.Model.GetBaseDataID(this.BillSourceInfo.FSRCSETTLETYPEID, i);
-										if (sameSettleType)
+										if (baseDataID == this.View.Model.GetBaseDataID(this.BillSourceInfo.FSRCSETTLETYPEID, i))
 										{
-											bool samePurpose = baseDataID3 == this.View.Model.GetBaseDataID("FPAYPURPOSEID", i);
-											if (samePurpose)
+											if (baseDataID3 == this.View.Model.GetBaseDataID("FPAYPURPOSEID", i))
 											{
 												d += Convert.ToDecimal(this.View.Model.GetValue(this.BillSourceInfo.CurrentBizAmount, i));
 											}
@@ -356,8 +323,7 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
 									long detailOrderEntryId = this.View.Model.GetValue<long>("FORDERENTRYID", j, 0L);
 									long detailMaterialId = this.View.Model.GetValue<long>("FMATERIALID", j, 0L);
 									string detailOrderNo = (this.View.Model.GetValue<string>(detailOrderNoKey, j, null) == null) ? " " : this.View.Model.GetValue<string>(detailOrderNoKey, j, null);
-									bool notGrouped = !groupFlagBySysParam;
-									if (notGrouped)
+									if (!groupFlagBySysParam)
 									{
 										// When ungrouped, d is re-read each pass from row j of the
 										// source entry, so the amount copied depends on the detail
@@ -380,24 +346,19 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
 									{
 										// Other sources need the same settle type. A purpose of 0
 										// on the source row matches any purpose.
-										bool otherSettleType = baseDataID != baseDataID4;
-										if (!otherSettleType)
+										if (!(baseDataID != baseDataID4))
 										{
-											bool otherPurpose = baseDataID3 != 0L && baseDataID3 != baseDataID5;
-											if (!otherPurpose)
+											if (!(baseDataID3 != 0L && baseDataID3 != baseDataID5))
 											{
-												bool matchByOrder = !groupFlagBySysParam;
-												if (matchByOrder)
+												if (!groupFlagBySysParam)
 												{
-													bool sameOrderRow = detailOrderEntryId == srcorderEntryId && detailMaterialId == srcmaterId && StringUtils.EqualsIgnoreCase(detailOrderNo, orderno);
-													if (sameOrderRow)
+													if (detailOrderEntryId == srcorderEntryId && detailMaterialId == srcmaterId && StringUtils.EqualsIgnoreCase(detailOrderNo, orderno))
 													{
 														this.View.Model.SetValue(this.BillMainDetailInfo.FBUSINESSAMOUNT, d, j);
 														// Stops once the detail row with the same index as
 														// the edited row has been updated. Earlier matching
 														// rows are overwritten too.
-														bool isEditedRow = j == row;
-														if (isEditedRow)
+														if (j == row)
 														{
 															return;
 														}
