@@ -282,8 +282,7 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
             // An empty filter string means no data rule limits the user. The caller treats that as
             // full access.
             DataRuleFilterObject dataRule = PermissionServiceHelper.LoadDataRuleFilter(this.View.Context, filterParameter);
-            string filter = dataRule.FilterString;
-            return filter;
+            return dataRule.FilterString;
         }
 
         /// <summary>
@@ -305,8 +304,7 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
             {
                 // Reports the user cannot view for this organization are skipped and add nothing
                 // to the filter.
-                bool result = AccessServiceHelper.PermissionAuthExView(this.Context, this.View.OpenParameter.SubSystemId, formid, payOrgId);
-                if (result)
+                if (AccessServiceHelper.PermissionAuthExView(this.Context, this.View.OpenParameter.SubSystemId, formid, payOrgId))
                 {
                     string orgs = GetFilterByReport(baseDataFormID, formid, new List<long>() { payOrgId });
                     if (ObjectUtils.IsNullOrEmptyOrWhiteSpace(orgs))
