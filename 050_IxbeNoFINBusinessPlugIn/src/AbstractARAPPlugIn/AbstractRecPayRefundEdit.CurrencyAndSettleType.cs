@@ -419,8 +419,7 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
                     long iAccountType = Convert.ToInt64(str);
                     // A new bank account is chosen only when the current one is empty or its
                     // account type differs from the settlement method's.
-                    bool flag = baseDataId1 == 0L || ObjectUtils.IsNullOrEmpty(obj) || !(Convert.ToInt64(obj["FACCOUNTTYPE"]) == iAccountType);
-                    if (!flag)
+                    if (!(baseDataId1 == 0L || ObjectUtils.IsNullOrEmpty(obj) || !(Convert.ToInt64(obj["FACCOUNTTYPE"]) == iAccountType)))
                         return;//对方账户存在，但结算方式没有变就不进行设置
                     SetDefaultAccountId(row, 2L, iAccountType, bankFieldKey);
                 }
