@@ -30,8 +30,7 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
         {
             // Bank details that came from a trade bank are kept as they are and never overwritten
             // here.
-            bool IsFromTradeBank = this.IsFromTradeBank();
-            if (IsFromTradeBank)
+            if (this.IsFromTradeBank())
             {
                 return;
             }
