@@ -227,8 +227,7 @@ namespace IxbeNo.FIN.Business.PlugIn
             if (FPayRecCondtionEntry_FEntryID == 0)    //如果是原币付款总额，取最大的日期
             { StrDdl = ODDate.Values.Max();}
             else  {  StrDdl = ODDate[FPayRecCondtionEntry_FEntryID]; }
-            DateTime dDdl = Convert.ToDateTime(StrDdl);
-            return dDdl;
+            return Convert.ToDateTime(StrDdl);
         }
         /// <summary>
         /// 填充截至日期
