@@ -427,8 +427,7 @@ namespace IxbeNo.FIN.Business.PlugIn
             string form = this.View.BusinessInfo.GetForm().Id == "AP_Payable" ? "BD_PaymentCondition" : "BD_RecCondition";
             this.SetFieldBySForm(form);
             DynamicObjectCollection entities = this.GetConditionInfo(payCondition, form, "FRate");
-            string method = entities != null && entities.Count > 0 ? Convert.ToString(entities[0]["Method"]) : string.Empty;
-            return method;
+            return entities != null && entities.Count > 0 ? Convert.ToString(entities[0]["Method"]) : string.Empty;
         }
 
         #region BUG264860 计划汇总金额错误 组件不提供 自行重构
