@@ -661,8 +661,7 @@ namespace IxbeNo.FIN.Business.PlugIn
             _commonModel.FormId = filterSchemeFormId;
             _commonModel.SetContext(ctx, _meta.BusinessInfo, serviceProvider);  // 下面就是调用的打开方案UI时的逻辑
             _commonModel.InitalFilterModel(_meta);
-            FilterParameter _filterParameter = IxbeNo.FIN.Business.PlugIn.BaseFunction.GetSchemeFilter(_commonModel, schemeId);
-            return _filterParameter;
+            return IxbeNo.FIN.Business.PlugIn.BaseFunction.GetSchemeFilter(_commonModel, schemeId);
         }
 
         /// <summary>
