@@ -132,8 +132,7 @@ namespace IxbeNo.FIN.Business.PlugIn
             List<long> orgList = new List<long>();
             //先获取查询组织 
             orgList = GetListFilterSelectOrgList(ctx, model, bBaseDataList, isForceShowOrgList, OrgListFieldKey);
-            string result = GetFilterForBillListByAuthOrgs(e, orgFieldKey, orgList);
-            return result;
+            return GetFilterForBillListByAuthOrgs(e, orgFieldKey, orgList);
         }
 
         /// <summary>
