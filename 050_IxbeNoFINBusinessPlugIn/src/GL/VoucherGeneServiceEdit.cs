@@ -1514,8 +1514,7 @@ namespace IxbeNo.FIN.Business.PlugIn.GL
                 paramer.FilterClauseWihtKey = " FDocumentStatus ='C' And FForbidStatus <> 'B' ";
             }
             paramer.OrderByClauseWihtKey = "FMAINORGID.FName,FSUBORGID.FName";
-            DynamicObjectCollection resultData = QueryServiceHelper.GetDynamicObjectCollection(this.View.Context, paramer);
-            return resultData;
+            return QueryServiceHelper.GetDynamicObjectCollection(this.View.Context, paramer);
         }
 
         /// <summary>
@@ -1719,8 +1718,7 @@ namespace IxbeNo.FIN.Business.PlugIn.GL
                 paramer.FilterClauseWihtKey = " FDocumentStatus ='C' And FForbidStatus <> 'B' ";
             }
             paramer.OrderByClauseWihtKey = "FMAINORGID.FName,FSUBORGID.FName";
-            DynamicObjectCollection resultData = QueryServiceHelper.GetDynamicObjectCollection(this.View.Context, paramer);
-            return resultData;
+            return QueryServiceHelper.GetDynamicObjectCollection(this.View.Context, paramer);
         }
 
         private List<DynamicObject> GetAllBookInfor()
