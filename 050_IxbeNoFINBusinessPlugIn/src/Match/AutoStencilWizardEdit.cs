@@ -843,14 +843,12 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
 
 		protected virtual Dictionary<long, DateTime> GetOrgLastestCloseAccountDate(List<long> settleOrgs, string matchType)
 		{
-			Dictionary<long, DateTime> dictionary = new Dictionary<long, DateTime>();
-			return dictionary;
+			return new Dictionary<long, DateTime>();
 		}
 
 		protected virtual Dictionary<long, DateTime> GetOrgStartDate(List<long> settleOrgs, string matchType)
 		{
-			Dictionary<long, DateTime> dictionary = new Dictionary<long, DateTime>();
-			return dictionary;
+			return new Dictionary<long, DateTime>();
 		}
 
 		protected void SetGenBussinessWhenBeforeUpdate(BeforeUpdateValueEventArgs e)
