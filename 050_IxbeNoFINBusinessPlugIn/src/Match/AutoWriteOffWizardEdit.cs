@@ -1511,8 +1511,7 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
         /// <returns></returns>
         protected virtual Dictionary<long, DateTime> GetOrgStartDate(List<long> settleOrgs, string matchType)
         {
-            Dictionary<long, DateTime> dicLastestDat = new Dictionary<long, DateTime>();
-            return dicLastestDat;
+            return new Dictionary<long, DateTime>();
         }
         #endregion
 
@@ -2105,8 +2104,7 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
                 }
                 if (mDateCheck)
                 {
-                    bool mIsPass = CheckGenDateFalse(rowIndexked, Convert.ToDateTime(data["FNewDateD"]));
-                    if (mIsPass)
+                    if (CheckGenDateFalse(rowIndexked, Convert.ToDateTime(data["FNewDateD"])))
                     {
                         mDateCheckEnd = false;
                         result.ValidationErrors.Add(new ValidationErrorInfo("", "", 0, 0, rowIndexked.ToString(),
