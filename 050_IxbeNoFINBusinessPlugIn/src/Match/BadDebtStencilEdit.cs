@@ -2900,8 +2900,7 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
             //获取动态对象类型
             DynamicObjectType objType = meta.BusinessInfo.GetDynamicObjectType();
             //动态创建对象（暂时不放数据）
-            DynamicObject dynamicObj = new DynamicObject(objType);
-            return dynamicObj;
+            return new DynamicObject(objType);
         }
     }
 }
