@@ -623,8 +623,7 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
             List<long> list = new List<long>();
             AddSettOrgs(list, _debitFilterPara);
             AddSettOrgs(list, _crebitFilterPara);
-            Dictionary<long, bool> dictionary = new Dictionary<long, bool>();
-            return dictionary;
+            return new Dictionary<long, bool>();
         }
 
         private void CommitNetworkControl()
@@ -1149,8 +1148,7 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
                 SelectItems = orgSelectItems,
                 FilterClauseWihtKey = settleInFilter
             };
-            DynamicObjectCollection dynamicObjectCollection = QueryServiceHelper.GetDynamicObjectCollection(base.Context, obj);
-            return dynamicObjectCollection;
+            return QueryServiceHelper.GetDynamicObjectCollection(base.Context, obj);
         }
 
         protected string GetSettleInFilter(string key, List<long> valList)
