@@ -333,8 +333,7 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
             defaultFilterModel.SetContext(this.Context, businessInfo, businessInfo.GetForm().GetForgaldeRoProvider());
             defaultFilterModel.FormId = formid;
             defaultFilterModel.GetSchemeList();
-            FilterParameter defaultFilterParameter = defaultFilterModel.GetFilterParameter();
-            return defaultFilterParameter;
+            return defaultFilterModel.GetFilterParameter();
         }
         /// <summary>
         /// 获取结算组织集合的值
@@ -1801,8 +1800,7 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
                 return;
             }
             // Only ticking is checked; clearing a tick always goes through.
-            bool newvalue = ((e.Value).ToString() == "0") ? false : true;
-            if (!newvalue) //在把勾选去掉的时候直接进行下一步
+            if (!(((e.Value).ToString() == "0") ? false : true)) //在把勾选去掉的时候直接进行下一步
             {
                 return;
             }
