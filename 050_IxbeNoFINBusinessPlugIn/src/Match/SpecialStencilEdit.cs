@@ -2548,8 +2548,7 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
                 SelectItems = selItems,
                 FilterClauseWihtKey = filter
             };
-            DynamicObjectCollection retcollection = QueryServiceHelper.GetDynamicObjectCollection(this.Context, queryParam, null);
-            return retcollection;
+            return QueryServiceHelper.GetDynamicObjectCollection(this.Context, queryParam, null);
         }
 
         /// <summary>
@@ -2794,8 +2793,7 @@ namespace IxbeNo.FIN.Business.PlugIn.Match
                 return;
             }
             // Only ticking is checked; unticking is always allowed.
-            bool lastVal = (bool)e.Value;
-            if (!lastVal)
+            if (!((bool)e.Value))
             {
                 return;
             }
