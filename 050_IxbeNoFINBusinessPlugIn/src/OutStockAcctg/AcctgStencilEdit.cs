@@ -1073,8 +1073,7 @@ namespace IxbeNo.FIN.Business.PlugIn.OutStockAcctg
             List<long> lsPerOrgIds = PermissionServiceHelper.GetPermissionOrg(ctx, getObj, strPerItem);
             // The user is authorised if at least one selected organisation has the permission.
             // Other selected organisations are not checked.
-            bool currentIsAuthorized = lsOrgIds.Intersect(lsPerOrgIds).Count() > 0;
-            if (!currentIsAuthorized)
+            if (!(lsOrgIds.Intersect(lsPerOrgIds).Count() > 0))
             {
                 FormMetadata meta = MetaDataServiceHelper.GetFormMetaData(this.Context, strFormId);
                 this.View.ShowMessage(string.Format(ResManager.LoadKDString("当前用户没有{0}的权限！", "003043000000952", SubSystemType.FIN),
@@ -1094,8 +1093,7 @@ namespace IxbeNo.FIN.Business.PlugIn.OutStockAcctg
         {
             DynamicObjectCollection costControls = CommonServiceHelper.GetEndInitedPolicy(this.View.Context,
                 acctSystemId, acctOrgIds, "HS");
-            List<long> acctPolicyIds = costControls.Select(o => Convert.ToInt64(o["FAcctPolicyID"])).ToList();
-            return acctPolicyIds;
+            return costControls.Select(o => Convert.ToInt64(o["FAcctPolicyID"])).ToList();
         }
 
         /// <summary>
