@@ -12,8 +12,7 @@ namespace IxbeNo.FIN.Business.PlugIn
 	{
 		public static string GetSubSystemKey(IDynamicFormView view)
 		{
-			string subSystemKey = BaseFunction.GetSubSystemKeyByFormID(view);
-			return subSystemKey;
+			return BaseFunction.GetSubSystemKeyByFormID(view);
 		}
 
 		/// <summary>
