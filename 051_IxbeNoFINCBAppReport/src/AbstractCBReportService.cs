@@ -452,8 +452,7 @@ namespace IxbeNo.FIN.CB.App.Report
 
         public override List<SummaryField> GetSummaryColumnInfo(IRptParams filter)
         {
-            List<SummaryField> SummaryFieldList = new List<SummaryField>() { new SummaryField("FPLANAMOUNT", Kingdee.BOS.Core.Enums.BOSEnums.Enu_SummaryType.SUM) };
-            return SummaryFieldList;
+            return new List<SummaryField>() { new SummaryField("FPLANAMOUNT", Kingdee.BOS.Core.Enums.BOSEnums.Enu_SummaryType.SUM) };
         }
         public override void BuilderReportSqlAndTempTable(IRptParams filter, string tableName)
         {
