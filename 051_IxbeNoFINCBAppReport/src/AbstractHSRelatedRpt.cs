@@ -100,8 +100,7 @@ namespace IxbeNo.FIN.CB.App.Report
             {
                 return base.GetOrgIdList(filter);
             }
-            List<long> orgIdList = new List<long>() { this.FilterCondition.AcntOrgId };
-            return orgIdList;
+            return new List<long>() { this.FilterCondition.AcntOrgId };
         }
 
         /// <summary>
