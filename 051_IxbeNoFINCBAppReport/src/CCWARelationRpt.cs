@@ -92,8 +92,7 @@ namespace IxbeNo.FIN.CB.App.Report
         public override ReportTitles GetReportTitles(IRptParams filter)
         {
             // No title rows are shown.
-            ReportTitles titles = new ReportTitles();
-            return titles;
+            return new ReportTitles();
         }
     }
 }
