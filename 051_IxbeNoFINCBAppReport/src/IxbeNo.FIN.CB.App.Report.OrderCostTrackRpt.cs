@@ -774,8 +774,7 @@ namespace IxbeNo.FIN.CB.App.Report
         /// <returns></returns>
         private long GetEndAcctgId(Hs_OutAcctgTable[] acctgs)
         {
-            long batch = FilterCondition.EndYear * 100 + FilterCondition.EndPeriod;
-            return batch;
+            return FilterCondition.EndYear * 100 + FilterCondition.EndPeriod;
         }
         /// <summary>
         /// 构造报表核算批次的左区间
@@ -784,8 +783,7 @@ namespace IxbeNo.FIN.CB.App.Report
         /// <returns></returns>
         private long GetStartAcctgId(Hs_OutAcctgTable[] acctgs)
         {
-            long batch = 0;
-            return batch;
+            return 0;
         }
         /// <summary>
         /// 通过入库类型汇总，生成临时表
