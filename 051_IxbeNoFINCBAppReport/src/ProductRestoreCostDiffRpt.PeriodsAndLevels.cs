@@ -438,8 +438,7 @@ namespace IxbeNo.FIN.CB.App.Report
                                   orderby p
                                   select new ProdInfo(p, 1)).ToList();
                 List<ProdInfo> errorProdData = null;
-                bool normal = CalcLevel(production, sortRows, out errorProdData);
-                if (!normal)
+                if (!CalcLevel(production, sortRows, out errorProdData))
                 {
                     //把异常的产品还原成本标记为否
                     sbSql.Clear();//拼接SQL
