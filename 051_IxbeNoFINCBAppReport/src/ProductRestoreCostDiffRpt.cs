@@ -318,8 +318,7 @@ namespace IxbeNo.FIN.CB.App.Report
             this.TurnDataInToRptTable(tabletmpProdInfomation, tableName);
             this.UpdateExpTypeForProductLine(tableName);
             // Optional step that copies product details onto the child rows of the result table.
-            bool fPrdInfoToSubRow = filter.ParameterData.GetValue<bool>("FPrdInfoToSubRow");
-            if (fPrdInfoToSubRow)
+            if (filter.ParameterData.GetValue<bool>("FPrdInfoToSubRow"))
             {
                 this.UpdatePrdInfoToSubRow(tableName);
             }
