@@ -480,8 +480,7 @@ namespace IxbeNo.FIN.HS.App.Report
             long acctgPolicyId = Convert.ToInt64(filterObject["AcctgPolicyId_Id"]);
             // This method repeats GetDateArea, except that the end is taken from the start date of
             // the end period instead of its end date.
-            bool isChooseDate = Convert.ToInt32(filterObject["RadioGroup"]) == 0;
-            if (isChooseDate)
+            if (Convert.ToInt32(filterObject["RadioGroup"]) == 0)
             {
                 int startYear = Convert.ToInt32(filterObject["Year"]);
                 int startPeriod = Convert.ToInt32(filterObject["Period"]);
@@ -532,8 +531,7 @@ namespace IxbeNo.FIN.HS.App.Report
             long acctgPolicyId = Convert.ToInt64(filterObject["AcctgPolicyId_Id"]);
             // A RadioGroup value of 0 selects year/period mode. Any other value uses the literal
             // StartDate and EndDate fields.
-            bool isChooseDate = Convert.ToInt32(filterObject["RadioGroup"]) == 0;
-            if (isChooseDate)
+            if (Convert.ToInt32(filterObject["RadioGroup"]) == 0)
             {
                 int startYear = Convert.ToInt32(filterObject["Year"]);
                 int startPeriod = Convert.ToInt32(filterObject["Period"]);
@@ -590,8 +588,7 @@ namespace IxbeNo.FIN.HS.App.Report
         private string GetDateTitle(DynamicObject filterObject)
         {
             string headPeriod = string.Empty;
-            bool isChooseDate = Convert.ToInt32(filterObject["RadioGroup"]) == 0;
-            if (isChooseDate)
+            if (Convert.ToInt32(filterObject["RadioGroup"]) == 0)
             {
                 int startYear = Convert.ToInt32(filterObject["Year"]);
                 int startPeriod = Convert.ToInt32(filterObject["Period"]);
