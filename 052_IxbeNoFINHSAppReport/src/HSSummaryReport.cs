@@ -554,8 +554,7 @@ namespace IxbeNo.FIN.HS.App.Report
             StringBuilder sql = new StringBuilder();
             sql.AppendLine("select count(FEntryID) from (select distinct dim.FEntryID ");
             sql.AppendLine(this.GetFormWhereSql(filter) + ") as t0");
-            string r = DBUtils.ExecuteScalar<decimal>(this.Context, sql.ToString(), 0).ToString();
-            return r;
+            return DBUtils.ExecuteScalar<decimal>(this.Context, sql.ToString(), 0).ToString();
         }
 
         /// <summary>
