@@ -130,8 +130,7 @@ namespace IxbeNo.FIN.HS.App.Report
         public override ReportHeader GetReportHeaders(IRptParams filter)
         {
             GenerateDecimalControlField();
-            ReportHeader header = base.GetReportHeaders(filter);
-            return header;
+            return base.GetReportHeaders(filter);
         }
 
         /// <summary>
@@ -212,8 +211,7 @@ namespace IxbeNo.FIN.HS.App.Report
 
         private string CreateTempTable()
         {
-            string listtabName = string.Empty;
-            return listtabName;
+            return string.Empty;
         }
 
         /// <summary>
@@ -396,8 +394,7 @@ namespace IxbeNo.FIN.HS.App.Report
             {
                 // When FNullNotShow is set, only rows with a non-zero receipt or issue quantity
                 // are kept. A dimension that has only an opening balance is left out.
-                bool FNullNotShow = Convert.ToBoolean(customFilter["FNullNotShow"]);
-                if (FNullNotShow)
+                if (Convert.ToBoolean(customFilter["FNullNotShow"]))
                 {
                     where = @"  WHERE  (T.FRECEIVEQty IS NOT NULL AND  T.FRECEIVEQty <>0) OR  (T.FSENDQty IS NOT NULL AND  T.FSENDQty <>0) ";
                 }
