@@ -677,16 +677,14 @@ namespace IxbeNo.FIN.HS.App.Report
                 }
                 // Excluding cost-allocation rows keeps settled rows, plus rows that are neither
                 // transfers nor generated for IOS, and always removes out/in type 12.
-                bool chxNoCostAllot = Convert.ToBoolean(customFilter["CHXNOCOSTALLOT"]);
-                if (chxNoCostAllot)
+                if (Convert.ToBoolean(customFilter["CHXNOCOSTALLOT"]))
                 {
                     sb.AppendFormat(@" and (seq.FISSETTLE = '1' or (seq.FBILLFROMID <> 'STK_TRANSFERIN' and seq.FBILLFROMID <> 'STK_TRANSFEROUT' and seq.FISGENFORIOS = '0')) ");
                     sb.AppendFormat(" and seq.FOUTINSTOCKTYPE<>'{0}' ", 12);
                 }
                 // Lot adjustment, stock conversion and status conversion bills are left out when
                 // this switch is on.
-                bool chxNoStockAdj = Convert.ToBoolean(customFilter["CHXNOSTOCKADJ"]);
-                if (chxNoStockAdj)
+                if (Convert.ToBoolean(customFilter["CHXNOSTOCKADJ"]))
                 {
                     sb.AppendFormat(" and seq.FBILLFROMID not in ('{0}','{1}','{2}')", "STK_LOTADJUST", "STK_StockConvert",
                         "STK_StatusConvert");
@@ -698,8 +696,7 @@ namespace IxbeNo.FIN.HS.App.Report
                     object Temp = srv.GetParamter(Context, this.AcctgOrgId, 0, "HS_SystemParameter", SystemParaKeyConst.HS_CloseWithZeroPrice, 0);
                     // When the zero-price close parameter is on, a zero-price gift row is normal,
                     // so only negative prices count as exceptions for gifts.
-                    bool IsZeroinst = (Temp != null && (bool)Temp) ? true : false;
-                    if (IsZeroinst)
+                    if ((Temp != null && (bool)Temp) ? true : false)
                     {
                         sb.AppendLine("and  ((seq.FACCTGPRICE <= 0 and seq.FGIVEAWAY = '0') or (seq.FACCTGPRICE < 0 and seq.FGIVEAWAY = '1')) ");
                     }
@@ -765,8 +762,7 @@ namespace IxbeNo.FIN.HS.App.Report
             this.tempDataCount = FINDBUtils.ExecuteWithTime(this.Context, GetOutInSeqSql(filter, tempTableName));
 
             //构造会计调整单查询语句
-            bool blnWithoutAdjust = Convert.ToBoolean(filter.FilterParameter.CustomFilter["ExceptionBill"]);
-            if (!blnWithoutAdjust)
+            if (!Convert.ToBoolean(filter.FilterParameter.CustomFilter["ExceptionBill"]))
             {
                 // Adjustment rows are skipped in exception-bill mode, which matches the
                 // HS_AdjustmentBill exclusion in BuildSeqQuickFilterSQL. Their count is added so
