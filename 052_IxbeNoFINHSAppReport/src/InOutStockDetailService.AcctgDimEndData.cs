@@ -356,8 +356,7 @@ namespace IxbeNo.FIN.HS.App.Report
                 // because the SET clauses read the row's values from before the update.
                 retBuilder.AppendFormat(" T.FENDPRICE = case T.FENDQTY+RET.FINITQTY when  0 then 0 else Round((RET.FINITAMOUNT+T.FENDAMOUNT) / (T.FENDQTY+RET.FINITQTY), 10) end ");
             }
-            SqlObject invokeSQL = new SqlObject(retBuilder.ToString(), new List<SqlParam>());
-            return invokeSQL;
+            return new SqlObject(retBuilder.ToString(), new List<SqlParam>());
         }
     }
 }
