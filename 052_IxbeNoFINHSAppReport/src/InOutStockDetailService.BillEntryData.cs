@@ -51,8 +51,7 @@ namespace IxbeNo.FIN.HS.App.Report
             list.Add(new SqlObject(sb.ToString(), new List<SqlParam>()));
 
             sb.Clear();
-            bool isUseSumOverOrderBy = HSRptCommonfunction.IsUseSumOverOrderBy(this.Context);
-            if (isUseSumOverOrderBy)
+            if (HSRptCommonfunction.IsUseSumOverOrderBy(this.Context))
             {
                 // Running balance: each total row gets the cumulative FENDQTY of all total rows up
                 // to its FNUMBER. For quantities 10, -4, 6 the balances are 10, 6, 12.
