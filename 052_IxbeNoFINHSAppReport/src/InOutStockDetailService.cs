@@ -334,8 +334,7 @@ namespace IxbeNo.FIN.HS.App.Report
 				"FERPCLSID"
 			});
             // Filter forms without a FDimType field fall back to grouping by stock dimension.
-            bool flag = dynamicObject.DynamicObjectType.Properties.ContainsKey("FDimType");
-            if (flag)
+            if (dynamicObject.DynamicObjectType.Properties.ContainsKey("FDimType"))
             {
                 this._dispalyDimType = (DisplayDimType)Convert.ToInt32(dynamicObject["FDimType"].ToString());
             }
