@@ -223,8 +223,7 @@ namespace IxbeNo.FIN.HS.App.Report
                 List<long> acctPolicys = new List<long>();
                 acctPolicys.Add(AcctPolicyId);
                 // The closed flag covers only the current accounting organisation and policy.
-                bool isClosed = CommonFunction.CheckOrgAllClosed(Context, AcctgSystemId, orgIds, acctPolicys);
-                if (isClosed)
+                if (CommonFunction.CheckOrgAllClosed(Context, AcctgSystemId, orgIds, acctPolicys))
                 {
                     reportTitles.AddTitle("FIsAllClosed", ResManager.LoadKDString("是", "003192000009383", SubSystemType.FI));
                 }
