@@ -176,8 +176,7 @@ namespace IxbeNo.FIN.HS.App.Report
 
                     for (var i = begin; i <= end; i = i.AddMonths(1))
                     {
-                        bool isInited = IsCalculatedInitData(tempTableName, i.Year, i.Month);
-                        if (!isInited)
+                        if (!IsCalculatedInitData(tempTableName, i.Year, i.Month))
                             GetInitandCurrentData(tempTableName, filter, i.Year, i.Month, true);
                         GetInitandCurrentData(tempTableName, filter, i.Year, i.Month, false);
                     }
