@@ -416,8 +416,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
             }
             // CheckBaseData only affects the accounting policy field. For every other field it
             // returns true.
-            bool isValid = CheckBaseData(fieldKeyUpper);
-            if (!isValid)
+            if (!CheckBaseData(fieldKeyUpper))
             {
                 e.Cancel = true;
             }
