@@ -85,8 +85,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.AuxPropCache
         {
             // Exactly one of enable or disable is visible at a time; full update is shown only
             // while the cache is enabled.
-            bool flag = AuxPropCacheServiceHelper.IsEnableAuxPropCache(base.Context);
-            if (flag)
+            if (AuxPropCacheServiceHelper.IsEnableAuxPropCache(base.Context))
             {
                 // FEnableStatus holds "1" when enabled and "0" when not.
                 this.View.Model.SetValue("FEnableStatus", "1");
