@@ -99,8 +99,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.BatchEstimate
                 List<string> billFroms = null;
                 // When this check passes, the six cost business bill types below are left out of
                 // the choices.
-                bool flag = BaseFunction.CheckCBEnabled(base.Context, AcctgSystemID, AcctgOrgID, AcctPolicyID);
-                if (flag)
+                if (BaseFunction.CheckCBEnabled(base.Context, AcctgSystemID, AcctgOrgID, AcctPolicyID))
                 {
                     // 成本类业务单据类型集合
                     List<string> cbTypes = new List<string> { "SP_InStock", "SP_OUTSTOCK", "PRD_INSTOCK", "PRD_RetStock", "REM_INSTOCK", "REM_OUTSTOCK" };
