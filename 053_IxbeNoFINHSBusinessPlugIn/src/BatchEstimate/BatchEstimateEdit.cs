@@ -653,8 +653,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.BatchEstimate
             string TapKey = "FTabExpense";
             // The policy decides whether costs are kept per expense item. IsHideTab mirrors the
             // tab's visibility and drives the price check in BeforeSave.
-            bool isCalByExpenItem = CommonServiceHelper.GetIsCalByExpenItem(base.Context, this.AcctPolicyID);
-            if (isCalByExpenItem)
+            if (CommonServiceHelper.GetIsCalByExpenItem(base.Context, this.AcctPolicyID))
             {
                 base.View.GetControl(TapKey).Visible = true;
                 this.IsHideTab = false;
