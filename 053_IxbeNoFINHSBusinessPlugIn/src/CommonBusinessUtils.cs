@@ -479,8 +479,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 
         public static int GetDividBasic(Context ctx, Int64 acctSystemID, Int64 finOrgID, Int64 acctPolicyId)
         {
-            int divideBasic = HSPublicServiceHelper.GetDividBasic(ctx, acctSystemID, finOrgID, acctPolicyId);
-            return divideBasic;
+            return HSPublicServiceHelper.GetDividBasic(ctx, acctSystemID, finOrgID, acctPolicyId);
         }
         public static string GetAcctgFilter(this IDynamicFormView view, string barItemKey)
         {
@@ -693,8 +692,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
             parameter.FormId = "BD_MATERIAL";
             parameter.SelectItems = SelectorItemInfo.CreateItems(new string[] { FInvPtyId, FIsEnable });
             parameter.FilterClauseWihtKey = string.Format(" FMATERIALID={0} ", materialId);
-            DynamicObjectCollection materialInvPty = QueryServiceHelper.GetDynamicObjectCollection(ctx, parameter);
-            return materialInvPty;
+            return QueryServiceHelper.GetDynamicObjectCollection(ctx, parameter);
         }
         public static DynamicObjectCollection GetMaterialAuxPtyEnabled(Context ctx, long materialId)
         {
@@ -702,8 +700,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
             parameter.FormId = "BD_MATERIAL";
             parameter.SelectItems = SelectorItemInfo.CreateItems(new string[] { FAuxPropertyId, FIsEnable1 });
             parameter.FilterClauseWihtKey = string.Format(" FMATERIALID={0} ", materialId);
-            DynamicObjectCollection materialAux = QueryServiceHelper.GetDynamicObjectCollection(ctx, parameter);
-            return materialAux;
+            return QueryServiceHelper.GetDynamicObjectCollection(ctx, parameter);
         }
         /// <summary>
         /// 初始化存货核算系统数节点
@@ -1053,8 +1050,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
             var retList = CommonServiceHelper.GetEndInitedPolicy(ctx, acctSystemId, acctOrgIds, "HS");
             // The service result is enumerated directly, so a null from GetEndInitedPolicy would
             // throw here.
-            List<long> temp = retList.Select(o => Convert.ToInt64(o["FAcctPolicyID"])).ToList();
-            return temp;
+            return retList.Select(o => Convert.ToInt64(o["FAcctPolicyID"])).ToList();
         }
         /// <summary>
         /// 检查费用项目数据是否录入
@@ -1083,8 +1079,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
         /// </summary>
         public static Dictionary<string, object> BindInStockEstimatePerporty(Context ctx, CalDimension dimension, int year, int period, string billType)
         {
-            Dictionary<string, object> retMap = HSPublicServiceHelper.BindInStockEstimatePerporty(ctx, dimension, year, period, billType);
-            return retMap;
+            return HSPublicServiceHelper.BindInStockEstimatePerporty(ctx, dimension, year, period, billType);
         }
         /// <summary>
         /// 获取核算体系会计政策范围的过滤条件
