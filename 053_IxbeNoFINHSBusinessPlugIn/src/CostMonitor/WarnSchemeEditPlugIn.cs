@@ -179,8 +179,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.CostMonitor
                             acctSystemId, acctOrgIds, "HS");
             // The "FAcctPolicyID" column of each initialised row becomes one id. An empty result
             // gives an empty list, which the caller treats as no choice.
-            List<long> acctPolicyIdList = data.Select(o => Convert.ToInt64(o["FAcctPolicyID"])).ToList();
-            return acctPolicyIdList;
+            return data.Select(o => Convert.ToInt64(o["FAcctPolicyID"])).ToList();
         }
         #endregion
     }
