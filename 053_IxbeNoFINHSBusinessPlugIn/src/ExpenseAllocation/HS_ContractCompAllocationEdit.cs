@@ -1526,8 +1526,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ExpenseAllocation
             }
 
             // 调用服务进行钩稽
-            IOperationResult res = PruchaseExpenseServiceHelper.AllocationContractCompCostAmount(this.Context, expInvoiceDic, stocksList);
-            return res;
+            return PruchaseExpenseServiceHelper.AllocationContractCompCostAmount(this.Context, expInvoiceDic, stocksList);
         }
 
         /// <summary>
