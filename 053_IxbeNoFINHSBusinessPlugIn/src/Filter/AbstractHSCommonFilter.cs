@@ -351,8 +351,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.Filter
 
             // This check runs even after a filter was set, and a failed check cancels the picker
             // regardless of that filter.
-            bool result = CheckBaseData(key);
-            if (!result)
+            if (!CheckBaseData(key))
             {
                 e.Cancel = true;
                 return;
@@ -764,8 +763,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.Filter
             this.View.GetControl("FENDEXPENID").Enabled = false;
             if (acctPolicyId != 0)
             {
-                bool isCost = CommonServiceHelper.GetIsCalByExpenItem(Context, acctPolicyId);
-                if (isCost)
+                if (CommonServiceHelper.GetIsCalByExpenItem(Context, acctPolicyId))
                 {
                     SetEnable(true);
                 }
