@@ -448,8 +448,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.Filter
             }
 
             //检查基础资料变动
-            bool result = this.CheckBaseData(curFieldUpper);
-            if (!result)
+            if (!this.CheckBaseData(curFieldUpper))
             {
                 e.Cancel = true;
                 return;
