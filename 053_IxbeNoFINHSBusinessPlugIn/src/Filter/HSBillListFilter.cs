@@ -75,8 +75,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.Filter
                     }
                     // A blank value returns above, because Convert.ToBoolean cannot parse an empty
                     // string.
-                    bool isByOwnerSrcBill = Convert.ToBoolean(this.View.Model.GetValue("FByOwnerSrcBill"));
-                    if (isByOwnerSrcBill)
+                    if (Convert.ToBoolean(this.View.Model.GetValue("FByOwnerSrcBill")))
                     {
                         SetControlEnable(true);
                     }
