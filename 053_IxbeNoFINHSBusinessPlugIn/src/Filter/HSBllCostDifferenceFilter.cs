@@ -255,8 +255,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.Filter
             }
             // The policy lookup is also cancelled when CheckHaveAcctPolicy fails for the current
             // system and organization.
-            bool check = this.CheckBaseData(e.FieldKey.ToUpperInvariant());
-            if (!check)
+            if (!this.CheckBaseData(e.FieldKey.ToUpperInvariant()))
             {
                 e.Cancel = true;
             }
