@@ -266,8 +266,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.Filter
                 }
             }
             // The policy lookup is also cancelled when CheckHaveAcctPolicy reports no policy.
-            bool tmpCheckResult = CheckBaseData(e.FieldKey.ToUpperInvariant());
-            if (!tmpCheckResult)
+            if (!CheckBaseData(e.FieldKey.ToUpperInvariant()))
             {
                 e.Cancel = true;
             }
