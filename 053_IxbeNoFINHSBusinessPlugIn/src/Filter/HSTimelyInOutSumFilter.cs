@@ -195,8 +195,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.Filter
 
             // Runs even after a cancel above, so the policy check may show its own message as
             // well.
-            bool baseHasData = this.CheckBaseData(e.FieldKey.ToUpperInvariant());
-            if (!baseHasData)
+            if (!this.CheckBaseData(e.FieldKey.ToUpperInvariant()))
             {
                 e.Cancel = true;
             }
