@@ -59,8 +59,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.Filter
             // off without calling the service.
             if (acctPolicyId != 0)
             {
-                bool isCalByExpenItem = CommonServiceHelper.GetIsCalByExpenItem(this.Context, acctPolicyId);
-                if (isCalByExpenItem)
+                if (CommonServiceHelper.GetIsCalByExpenItem(this.Context, acctPolicyId))
                 {
                     SetEnable(true);
                 }
@@ -216,8 +215,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.Filter
         {
             // Dimension type "0" (cumulative) locks the stock org, owner and stock status fields
             // and sets them to 0, so they cannot split the totals.
-            bool hideColumn = Convert.ToString(this.View.Model.GetValue("FDimType")).Equals("0");
-            if (hideColumn)
+            if (Convert.ToString(this.View.Model.GetValue("FDimType")).Equals("0"))
             {
                 this.View.GetControl(FSTOCKORGID).Enabled = false;
                 this.View.GetControl("FOwnerID").Enabled = false;
