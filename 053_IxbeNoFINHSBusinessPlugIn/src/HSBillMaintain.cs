@@ -255,8 +255,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                 View.ShowWarnningMessage(msg);
                 return false;
             }
-            bool isNowAcctg = IxbeNo.FIN.ServiceHelper.AcctgStencilServiceHelper.CheckIsNowAcctgingForBillForm(Context, _ACCTSYSTEMID, _ACCTORGID, _ACCTPOLICYID, currYear, currPeriod, "HS_HSBillList");
-            if (isNowAcctg)
+            if (IxbeNo.FIN.ServiceHelper.AcctgStencilServiceHelper.CheckIsNowAcctgingForBillForm(Context, _ACCTSYSTEMID, _ACCTORGID, _ACCTPOLICYID, currYear, currPeriod, "HS_HSBillList"))
             {
                 msg = ResManager.LoadKDString("当前维度正在进行出库核算或成本计算，不能进行保存操作！", "003043000023143", SubSystemType.FIN);
                 View.ShowWarnningMessage(msg);
@@ -298,13 +297,11 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 
                     //_ACCTORGID，如果不允许调整不同价格的话，需要进行特殊的判断了。
                     //获取参数，是不是允许
-                    bool isallowdifferentpricetransfer = Convert.ToBoolean(Kingdee.BOS.ServiceHelper.SystemParameterServiceHelper.GetParamter(Context, _ACCTORGID, 0, "HS_SystemParameter", "AllowDifferentPriceTransfer"));
-                    if (!isallowdifferentpricetransfer)
+                    if (!Convert.ToBoolean(Kingdee.BOS.ServiceHelper.SystemParameterServiceHelper.GetParamter(Context, _ACCTORGID, 0, "HS_SystemParameter", "AllowDifferentPriceTransfer")))
                     {
                         var acctid = CommonServiceHelper.GetAcctgID(Context, _ACCTSYSTEMID, _ACCTORGID, _ACCTPOLICYID, currYear, currPeriod);
                         Tuple<bool, string> settlechecktuple = HSBillMaintainServiceHelper.CheckInnerTransferModifyBillCost(Context, acctid, _billFormId, seqEntryId);
-                        bool issettledbill = settlechecktuple.Item1;
-                        if (issettledbill)
+                        if (settlechecktuple.Item1)
                         {
                             return true;
                         }
