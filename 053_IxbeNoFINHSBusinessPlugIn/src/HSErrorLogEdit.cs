@@ -120,8 +120,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 
         private string GetErrMsg(int checkType, object rowNum)
         {
-            string msg = string.Empty;
-            return msg;
+            return string.Empty;
         }
     }
 }
