@@ -320,8 +320,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
             long lAcctSysID = Convert.ToInt64(billCol[0][HEAD_FACCTGSYSTEMID]);
             long lAcctOrgID = Convert.ToInt64(billCol[0][HEAD_FACCTGORGID]);
             long lAcctPolicyID = Convert.ToInt64(billCol[0][HEAD_FACCTPOLICY]);
-            bool isEndInit = CommonServiceHelper.IsEndInit(base.Context, lAcctOrgID, lAcctSysID, lAcctPolicyID, "HS");
-            if (isEndInit)
+            if (CommonServiceHelper.IsEndInit(base.Context, lAcctOrgID, lAcctSysID, lAcctPolicyID, "HS"))
             {
                 // After initialisation has ended an existing bill opens read-only.
                 e.Paramter.Status = OperationStatus.VIEW;
@@ -1769,8 +1768,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 
             // Without an accounting range for the dimension nothing can be fetched, and the
             // organisation is cleared.
-            bool flag = !InitCalculateServiceHelper.HasAcctRangeBydim(base.Context, acctSystemId, acctOrgId, acctPolicyId);
-            if (flag)
+            if (!InitCalculateServiceHelper.HasAcctRangeBydim(base.Context, acctSystemId, acctOrgId, acctPolicyId))
             {
                 this.View.ShowMessage(ResManager.LoadKDString("并未检测到当前核算体系+组织+政策的核算范围，请先设置其核算范围！", "003043000010684", SubSystemType.FIN, new object[0]), 0);
                 //单据获取初始数据时判断为否取消核算组织的赋值
