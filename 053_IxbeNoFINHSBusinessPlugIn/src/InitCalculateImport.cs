@@ -229,8 +229,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                 string message = "";
                 // The source system, organisation and policy must be enabled before any rate is
                 // looked up or data copied.
-                bool result = CommonBusinessUtils.CheckSystemEnabled(this.Context, actSysID, actOrgID, actPolicyID, sysNumber, orgNumber,policyNumber,out message);
-                if (!result)
+                if (!CommonBusinessUtils.CheckSystemEnabled(this.Context, actSysID, actOrgID, actPolicyID, sysNumber, orgNumber,policyNumber,out message))
                 {
                     this.View.ShowMessage(message);
                     return;
