@@ -818,8 +818,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
             // The lock is taken only when the system parameter is blank or false. Setting the
             // parameter to true turns the lock off.
             var value = IxbeNo.FIN.ServiceHelper.CommonServiceHelper.GetSystemParaData(this.Context, 0, SystemParaKeyConst.HS_GETSOTCKINITDATA, "HS_SystemParameter");
-            bool flag = Kingdee.BOS.Util.ObjectUtils.IsNullOrEmptyOrWhiteSpace(value) || !Convert.ToBoolean(value);
-            if (flag)
+            if (Kingdee.BOS.Util.ObjectUtils.IsNullOrEmptyOrWhiteSpace(value) || !Convert.ToBoolean(value))
             {
                 var result = GetNetMutex();
                 // When the lock cannot be taken, a warning is shown and true is returned, so the
