@@ -57,8 +57,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.MatDime
                         string msgInfo = string.Empty;
                         // Refuses to enable while any accounting run is active and shows every
                         // blocking run in one message.
-                        bool isAccounting = this.CheckIsNowAccounting(out msgInfo);
-                        if (isAccounting)
+                        if (this.CheckIsNowAccounting(out msgInfo))
                         {
                             e.Cancel = true;
                             this.View.ShowMessage(msgInfo, MessageBoxType.Notice);
