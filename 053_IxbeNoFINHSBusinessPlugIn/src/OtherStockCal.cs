@@ -24,8 +24,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
         /// <returns></returns>
         public DynamicObjectCollection GetOtherStockAcctData(Context ctx, JSONObject json)
         {
-            DynamicObjectCollection doc = OtherStockCalListServiceHelper.GetOtherStockAcctListEntry(ctx, json);
-            return doc;
+            return OtherStockCalListServiceHelper.GetOtherStockAcctListEntry(ctx, json);
 
         }
         /// <summary>
@@ -170,8 +169,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
         /// <returns></returns>
         public DynamicObjectCollection GetExpenseItemData(Context ctx, JSONObject json)
         {
-            DynamicObjectCollection doc = OtherStockCalListServiceHelper.GetExpenseItemData(ctx, json);
-            return doc;
+            return OtherStockCalListServiceHelper.GetExpenseItemData(ctx, json);
 
         }
     }
