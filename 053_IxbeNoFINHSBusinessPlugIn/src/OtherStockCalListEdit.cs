@@ -298,8 +298,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                         break;
                     }
                     string checkMutiWeightSrcMsg = string.Empty;
-                    bool isDataValid = CheckDataBeforeSave(out checkMutiWeightSrcMsg);
-                    if (!isDataValid) break;
+                    if (!CheckDataBeforeSave(out checkMutiWeightSrcMsg)) break;
                     List<OtherStockCalObject> amountData = PackData();
                     if (!OtherStockCalListServiceHelper.CheckSaveWeightQty(Context, amountData, acctSystemId, acctOrgId, acctPolicyId, curYear, curPeriod))
                     {
@@ -330,8 +329,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                         break;
                     }
                     string checkAcctMessage = string.Empty;
-                    bool dataValid = CheckDataBeforeSave(out checkAcctMessage);
-                    if (!dataValid) break;
+                    if (!CheckDataBeforeSave(out checkAcctMessage)) break;
                     Tuple<List<int>, List<int>> errorWeightQtyRows = GetErrorWeightQty();
                     if (errorWeightQtyRows.Item2.Count > 0)
                     {
@@ -638,8 +636,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                          MessageBoxOptions.OK, null, MessageBoxType.Warning);
                     return false;
                 }
-                bool isAcctIn = AcctgStencilServiceHelper.CheckIsNowAcctgingForBillForm(this.Context, AcctSysID, AcctOrgID, AcctPolicyID, curYear, curPeriod, "HS_OTHERSTOCKCALLIST");
-                if (isAcctIn)
+                if (AcctgStencilServiceHelper.CheckIsNowAcctgingForBillForm(this.Context, AcctSysID, AcctOrgID, AcctPolicyID, curYear, curPeriod, "HS_OTHERSTOCKCALLIST"))
                 {
                     string message = ResManager.LoadKDString("当前维度正在进行出库核算或成本计算，不能进行相应的操作！", "003043000024891", SubSystemType.HS);
                     this.View.ShowWarnningMessage(message, "",
@@ -672,8 +669,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                     return false;
                 }
 
-                bool isHavedVoucher = CheckDataHaveVoucher(dataSave);
-                if (isHavedVoucher)
+                if (CheckDataHaveVoucher(dataSave))
                 {
                     string message = ResManager.LoadKDString("当前修改的单据已经生成了业务凭证，不能执行【保存金额】操作。如果需要再修改单据金额，请点【刷新】菜单重新获取界面数据后再进行相应的操作！", "003043000021668", SubSystemType.HS);
                     this.View.ShowWarnningMessage(message, "",
@@ -681,8 +677,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                     return false;
                 }
 
-                bool isNorlCombo = CheckMutiWeightSrc(dataSave);
-                if (!isNorlCombo)
+                if (!CheckMutiWeightSrc(dataSave))
                 {
                     checkMutiWeightSrcMsg = ResManager.LoadKDString("当前保存内容存在子项行权重类型不统一的情况，如果继续保存会导致金额分配差异，请问是否继续？", "003043000024439", SubSystemType.HS);
                 }
@@ -894,8 +889,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
         {
             if (!fromClick)
             {
-                bool result = OpenFilterByNextEntryScheme();
-                if (result)
+                if (OpenFilterByNextEntryScheme())
                 {
                     return true;
                 }
@@ -1587,8 +1581,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
             string acctPolicyNum = ((DynamicObject)View.Model.DataObject["FACCTPOLICYID"])["Number"].ToString();
             //核算体系、核算组织、会计政策进行校验
             string message = "";
-            bool endInit = CommonBusinessUtils.CheckIsEndInitial(Context, AcctSysID, AcctOrgID, AcctPolicyID, acctSysNum, acctOrgNum, acctPolicyNum, out message);
-            if (!endInit)
+            if (!CommonBusinessUtils.CheckIsEndInitial(Context, AcctSysID, AcctOrgID, AcctPolicyID, acctSysNum, acctOrgNum, acctPolicyNum, out message))
             {
                 View.ShowMessage(message, MessageBoxType.Notice);
                 return;
@@ -1631,8 +1624,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
             DynamicObjectCollection entityRows = (DynamicObjectCollection)View.Model.DataObject[HS_STORAGEACCTLISTEntry];
             OtherStockCal otherStockCal = new OtherStockCal();
             JSONObject otherParam = GetSaveJsonObj(saveWeightQty, null);
-            bool flag = otherStockCal.SaveWeightQty(this.Context, entityRows, otherParam);
-            if (flag)
+            if (otherStockCal.SaveWeightQty(this.Context, entityRows, otherParam))
             {
                 if (saveWeightQty)
                 {
@@ -2293,8 +2285,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
         protected virtual Dictionary<int, DynamicObject> GeiWeightFormSystemAccess(DynamicObjectCollection bindEntityRows, Tuple<string, string, string> param)
         {
             long acctgId = CommonServiceHelper.GetAcctgID(this.Context, this.acctSystemId, this.acctOrgId, this.acctPolicyId, this.acctYear, this.acctPeriod);
-            Dictionary<int, DynamicObject> result = OtherStockCalListServiceHelper.GetWeightFormSrouceTypePrice(this.Context, acctgId, this.CurrencyID, bindEntityRows, Convert.ToString(param.Item1), Convert.ToInt32(param.Item2), Convert.ToInt32(param.Item3));
-            return result;
+            return OtherStockCalListServiceHelper.GetWeightFormSrouceTypePrice(this.Context, acctgId, this.CurrencyID, bindEntityRows, Convert.ToString(param.Item1), Convert.ToInt32(param.Item2), Convert.ToInt32(param.Item3));
         }
 
         /// <summary>
@@ -2344,8 +2335,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 
         protected virtual void SetFixCostFlag(bool setOrClear)
         {
-            bool checkOtherInfo = CheckOtherInfo();
-            if (!checkOtherInfo)
+            if (!CheckOtherInfo())
             {
                 return ;
             }
