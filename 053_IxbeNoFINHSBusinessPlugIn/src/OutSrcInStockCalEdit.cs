@@ -483,8 +483,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
             // More than one expense item of the edited kind means a single total cannot be split
             // back into items. The user must agree to collapse them into one default item, and
             // otherwise the old value is restored.
-            bool mutiTimes = _fees[srcBillType][entryID].ExpenseAmount.Keys.Intersect(targetTypeExids).Count() > 1;
-            if (mutiTimes)
+            if (_fees[srcBillType][entryID].ExpenseAmount.Keys.Intersect(targetTypeExids).Count() > 1)
             {
                 this.View.ShowMessage(ResManager.LoadKDString("此修改将导致该类费用汇总与费用项目明细不同步，是否确定修改并将该类费用项目汇总?", "003043000010749", SubSystemType.GL),
                     MessageBoxOptions.YesNo, (result) =>
@@ -552,8 +551,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
             {
                 e.ListFilterParameter.Filter = Filter;
             }
-            bool checkBaseData = CheckBaseData(e.FieldKey.ToUpperInvariant());
-            if (!checkBaseData)
+            if (!CheckBaseData(e.FieldKey.ToUpperInvariant()))
             {
                 e.Cancel = true;
             }
@@ -2356,15 +2354,13 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
             {
                 // The save is also refused while period-end closing or reopening runs, or while
                 // costing runs for this form, on the same dimension and period.
-                bool isNowCheckOut = BaseFunction.CheckIsNowCheckOut(Context, AcctSysID, AcctOrgID, AcctPolicyID, selectYear, selectPeriod);
-                if (isNowCheckOut)
+                if (BaseFunction.CheckIsNowCheckOut(Context, AcctSysID, AcctOrgID, AcctPolicyID, selectYear, selectPeriod))
                 {
                     var nowcheckout = ResManager.LoadKDString("当前维度正在进行存货期末结账或反结账，不能进行保存操作！", "003043000033770", SubSystemType.GL);
                     View.ShowWarnningMessage(nowcheckout, "");
                     return;
                 }
-                bool isNowAccounting = AcctgStencilServiceHelper.CheckIsNowAcctgingForBillForm(Context, AcctSysID, AcctOrgID, AcctPolicyID, selectYear, selectPeriod, "HS_OutSrcInStockCal");
-                if (isNowAccounting)
+                if (AcctgStencilServiceHelper.CheckIsNowAcctgingForBillForm(Context, AcctSysID, AcctOrgID, AcctPolicyID, selectYear, selectPeriod, "HS_OutSrcInStockCal"))
                 {
                     var isNowAccountMsg = ResManager.LoadKDString("当前维度正在进行出库核算或成本计算，不能进行保存操作！", "003043000023143", SubSystemType.GL);
                     View.ShowWarnningMessage(isNowAccountMsg, "");
