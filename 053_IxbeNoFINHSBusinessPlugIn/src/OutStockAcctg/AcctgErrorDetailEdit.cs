@@ -307,15 +307,13 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.OutStockAcctg
             string formIds = "STK_InStock,PUR_MRB,STK_StockCountGain,STK_MISCELLANEOUS,PUR_PropertyConvert";
             // SP_InStock and PRD_INSTOCK are added only while the "CB" end-initialisation is not
             // done for this org, system and policy.
-            bool isEnd = CommonServiceHelper.IsEndInit(Context, Convert.ToInt64(finOrg["Id"]), Convert.ToInt64(acctSystem["Id"]), Convert.ToInt64(accPolicy["Id"]), "CB");
-            if (!isEnd)
+            if (!CommonServiceHelper.IsEndInit(Context, Convert.ToInt64(finOrg["Id"]), Convert.ToInt64(acctSystem["Id"]), Convert.ToInt64(accPolicy["Id"]), "CB"))
             {
                 formIds += ",SP_InStock,PRD_INSTOCK";
             }
             // Transfer bills are included only when the org's HS parameter
             // AllowDifferentPriceTransfer is on.
-            bool allowTranAdjust = Convert.ToBoolean(SystemParameterServiceHelper.GetParamter(Context, Convert.ToInt64(finOrg["Id"]), 0, "HS_SystemParameter", "AllowDifferentPriceTransfer", 0));
-            if (allowTranAdjust)
+            if (Convert.ToBoolean(SystemParameterServiceHelper.GetParamter(Context, Convert.ToInt64(finOrg["Id"]), 0, "HS_SystemParameter", "AllowDifferentPriceTransfer", 0)))
             {
                 formIds += ",STK_TRANSFEROUT,STK_TRANSFERIN";
             }
