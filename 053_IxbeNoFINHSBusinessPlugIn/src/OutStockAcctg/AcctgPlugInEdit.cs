@@ -38,8 +38,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.OutStockAcctg
             {
                 // The save uses the same id 0 and key as the load, so the saved settings are what
                 // opens next time. A failed save shows no message.
-                bool result = Kingdee.BOS.ServiceHelper.UserParamterServiceHelper.Save(View.Context, View.BusinessInfo, View.Model.DataObject, View.BusinessInfo.GetForm().Id, 0, "AcctgPlugInEdit_SYS");
-                if (result)
+                if (Kingdee.BOS.ServiceHelper.UserParamterServiceHelper.Save(View.Context, View.BusinessInfo, View.Model.DataObject, View.BusinessInfo.GetForm().Id, 0, "AcctgPlugInEdit_SYS"))
                 {
                     View.ShowMessage(Kingdee.BOS.Resource.ResManager.LoadKDString("保存成功！", "003043000000697", Kingdee.BOS.Resource.SubSystemType.FINHSC), MessageBoxType.Notice);
                 }
