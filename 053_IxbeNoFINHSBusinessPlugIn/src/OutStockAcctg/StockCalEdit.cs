@@ -362,8 +362,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.OutStockAcctg
             parameter.DataPacketList = new List<KeyValuePair<long, int>>();
             foreach (DynamicObject row in dataPreEntityRows)
             {
-                bool isSelected = Convert.ToBoolean(row["IsSelected"]);
-                if (isSelected)
+                if (Convert.ToBoolean(row["IsSelected"]))
                 {
                     long bizOrgId = Convert.ToInt64(row["BusinessOrgId_Id"]);
                     string yearMonth = Convert.ToString(row["YearMonth"]);
