@@ -520,8 +520,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.Parameters
 			bool visible = false;
 			if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(dyRow["FCHKFIFOSEQCAL"]))
 			{
-				bool flag = Convert.ToBoolean(dyRow["FCHKFIFOSEQCAL"]);
-				if (flag)
+				if (Convert.ToBoolean(dyRow["FCHKFIFOSEQCAL"]))
 				{
 					visible = true;
 				}
@@ -534,8 +533,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.Parameters
 			bool visible = false;
 			if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(dyRow["FCHKCALAVGFORRETURN"]))
 			{
-				bool flag = Convert.ToBoolean(dyRow["FCHKCALAVGFORRETURN"]);
-				if (flag)
+				if (Convert.ToBoolean(dyRow["FCHKCALAVGFORRETURN"]))
 				{
 					visible = true;
 				}
@@ -548,8 +546,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.Parameters
 			bool visible = false;
 			if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(dyRow["FEnableCalTaskQuene"]))
 			{
-				bool flag = Convert.ToBoolean(dyRow["FEnableCalTaskQuene"]);
-				if (flag)
+				if (Convert.ToBoolean(dyRow["FEnableCalTaskQuene"]))
 				{
 					visible = true;
 				}
