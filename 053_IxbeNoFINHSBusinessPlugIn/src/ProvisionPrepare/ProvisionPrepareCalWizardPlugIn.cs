@@ -509,8 +509,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ProvisionPrepare
             }
             // This fails when no provision rule exists for the chosen system, organisation and
             // policy combined with these dimensions.
-            bool outFlag = IxbeNo.FIN.HS.ServiceHelper.ProvisionPrepareCalServiceHelper.CheckHavingProvisionRule(this.Context, this.AcctgSystemId, this.AcctgOrgId, this.AcctgPolicyId, provisionDimes);
-            if (!outFlag)
+            if (!IxbeNo.FIN.HS.ServiceHelper.ProvisionPrepareCalServiceHelper.CheckHavingProvisionRule(this.Context, this.AcctgSystemId, this.AcctgOrgId, this.AcctgPolicyId, provisionDimes))
             {
                 View.ShowErrMessage(ResManager.LoadKDString("当前核算体系+核算组织+会计政策下没有可用的存货跌价准备计提规则！", "0034861000021965", SubSystemType.FINA, new object[0]));
                 return false;
@@ -709,8 +708,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ProvisionPrepare
         {
             //已期末结账的会计政策，已初始化启用的会计政策
             DynamicObjectCollection dyColl = IxbeNo.FIN.ServiceHelper.CommonServiceHelper.GetEndInitedPolicy(this.View.Context, acctSystemId, acctOrgIds, "HS");
-            List<long> policyList = dyColl.Select(o => Convert.ToInt64(o["FAcctPolicyID"])).ToList();
-            return policyList;
+            return dyColl.Select(o => Convert.ToInt64(o["FAcctPolicyID"])).ToList();
         }
 
 
