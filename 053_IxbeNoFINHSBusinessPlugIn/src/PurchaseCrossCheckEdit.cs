@@ -513,8 +513,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
             long maginOrgid = IxbeNo.FIN.ServiceHelper.CommonServiceHelper.GetMainOrgIDBySubOrgID(base.Context, orgid);
             // Matching is refused until the costing module has finished initialisation for the
             // main organisation of the current organisation.
-            bool bEnable = IxbeNo.FIN.ServiceHelper.CommonServiceHelper.IsEndInit(base.Context, "HS", maginOrgid);
-            if (!bEnable)
+            if (!IxbeNo.FIN.ServiceHelper.CommonServiceHelper.IsEndInit(base.Context, "HS", maginOrgid))
             {
                 this.View.ShowMessage(ResManager.LoadKDString("存货核算模块还未结束初始化，请先结束初始化！", "003043000000757",
                   SubSystemType.FIN), Kingdee.BOS.Core.DynamicForm.MessageBoxType.Notice);
