@@ -476,8 +476,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 			int num = 0;
 			foreach (DynamicObject dynamicObject in entityDataObject)
 			{
-				bool flag = Convert.ToBoolean(dynamicObject["ISCheckBox"]);
-				if (flag)
+				if (Convert.ToBoolean(dynamicObject["ISCheckBox"]))
 				{
 					this.SetDistributeValue(num);
 				}
@@ -748,8 +747,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 			}
 			foreach (DynamicObject dynamicObject in entityDataObject)
 			{
-				bool flag = Convert.ToBoolean(dynamicObject[selectFieldEntityKey]);
-				if (flag)
+				if (Convert.ToBoolean(dynamicObject[selectFieldEntityKey]))
 				{
 					billId = Convert.ToInt64(dynamicObject[FIDEntityKey]);
 					if (entityKey == "FISEntity")
@@ -773,8 +771,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 			}
 			foreach (DynamicObject dynamicObject in entityDataObject)
 			{
-				bool flag = Convert.ToBoolean(dynamicObject[selectFieldEntityKey]);
-				if (flag)
+				if (Convert.ToBoolean(dynamicObject[selectFieldEntityKey]))
 				{
 					// Each bill number is quoted and its single quotes are doubled, because the
 					// list is joined straight into an IN clause in GetHookLogIDList.
