@@ -93,8 +93,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
         /// <returns>操作结果</returns>
         protected override IOperationResult DisableHS(HSStartObject startObj)
         {
-            IOperationResult result = StartEnableHSHelper.DisableHS(this.Context, startObj);
-            return result;
+            return StartEnableHSHelper.DisableHS(this.Context, startObj);
         }
         #endregion
 
