@@ -1056,8 +1056,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
         {
             acctSystemID = Convert.ToInt64((View.Model.DataObject)["FAcctgSysId_Id"]);
 
-            bool isOrgAcctSys = CommonServiceHelper.IsMainAcctSystem(this.Context, acctSystemID);
-            if (isOrgAcctSys)
+            if (CommonServiceHelper.IsMainAcctSystem(this.Context, acctSystemID))
             {
                 // defaultAcctSystemID is used as a flag, 1 for the main accounting system and 0
                 // otherwise, and it is copied into each para's DefaultAcctSystem.
@@ -1470,8 +1469,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                 DynamicObjectCollection lstTable = AcctgErrorLogServiceHelper.GetAcctgTableInfo(this.Context, stockInPara.AcctgId);
                 // Reads only the first row, so GetAcctgTableInfo is assumed to return at least one
                 // row for every AcctgId built in GetStockInPara.
-                bool isAccting = Convert.ToString(lstTable[0]["FISACCTGING"]) == "1";
-                if (isAccting)
+                if (Convert.ToString(lstTable[0]["FISACCTGING"]) == "1")
                 {
                     string str = string.Format(ResManager.LoadKDString("[{0}+{1}+{2}]正在进行出库成本核算或成本计算，请稍后再试！", "003043000022401", SubSystemType.FIN), acctSysName,
                         dicOrg[stockInPara.AccountOrgID], (dicPolicy[stockInPara.AcctPolicyId][0][FACCTPOLICYID] as DynamicObject)["NAME"]);
@@ -1481,8 +1479,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                     return false;
                 }
                 //存货核算期末结账判断
-                bool checkEnd = BaseFunction.CheckIsNowCheckOut(this.Context, stockInPara.AcctSystemID, stockInPara.AccountOrgID, stockInPara.AcctPolicyId, stockInPara.CurYear, stockInPara.CurPeriod);
-                if (checkEnd)
+                if (BaseFunction.CheckIsNowCheckOut(this.Context, stockInPara.AcctSystemID, stockInPara.AccountOrgID, stockInPara.AcctPolicyId, stockInPara.CurYear, stockInPara.CurPeriod))
                 {
                     string strProcessing = string.Format(ResManager.LoadKDString("[{0}+{1}+{2}]正在进行存货核算期末结账或反结账，请稍后再试！", "003043000022448", SubSystemType.FIN), acctSysName, dicOrg[stockInPara.AccountOrgID], (dicPolicy[stockInPara.AcctPolicyId][0][FACCTPOLICYID] as DynamicObject)["NAME"]);
                     this.View.ShowWarnningMessage(strProcessing);
