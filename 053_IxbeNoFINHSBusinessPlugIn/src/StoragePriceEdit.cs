@@ -467,8 +467,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
         [Obsolete]
         private long GetDefaultExchangeRateType()
         {
-            long result = 0;
-            return result;
+            return 0;
         }
 
 
