@@ -253,13 +253,11 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 					// leaves an empty grid.
 					base.View.Model.DeleteEntryData("FEntity");
 					this.ExistValMthdColl = null;
-					bool flag = this.AcctRangeID == 0L;
-					if (!flag)
+					if (!(this.AcctRangeID == 0L))
 					{
 						// Range group 2 starts with one blank row for manual entry. Other groups
 						// fill rows from the type or property header instead.
-						bool isManualRangeGroup = this.RangeGroup == 2;
-						if (isManualRangeGroup)
+						if (this.RangeGroup == 2)
 						{
 							base.View.Model.CreateNewEntryRow("FEntity");
 						}
@@ -277,13 +275,11 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 			base.BeforeSetItemValueByNumber(e);
 			string fieldKeyUpper = e.BaseDataFieldKey.ToUpperInvariant();
 			string filter = this.GetFilter(fieldKeyUpper);
-			bool flag = !string.IsNullOrEmpty(filter);
-			if (flag)
+			if (!string.IsNullOrEmpty(filter))
 			{
 				e.Filter = filter;
 			}
-			bool isMaterialField = fieldKeyUpper == "FMATERIALID";
-			if (isMaterialField)
+			if (fieldKeyUpper == "FMATERIALID")
 			{
 				e.IsShowUsed = false;
 			}
@@ -294,13 +290,11 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 			base.BeforeF7Select(e);
 			string fieldKeyUpper = e.FieldKey.ToUpperInvariant();
 			string filter = this.GetFilter(fieldKeyUpper);
-			bool flag = !string.IsNullOrEmpty(filter);
-			if (flag)
+			if (!string.IsNullOrEmpty(filter))
 			{
 				// "1=2" signals that no range is selected and a message was already shown.
 				// Cancelling avoids opening an empty selector on top of that message.
-				bool noRangeChosen = filter == "1=2";
-				if (noRangeChosen)
+				if (filter == "1=2")
 				{
 					e.Cancel = true;
 				}
@@ -309,8 +303,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 					e.ListFilterParameter.Filter = filter;
 				}
 			}
-			bool isMaterialFieldKey = fieldKeyUpper == "FMATERIALID";
-			if (isMaterialFieldKey)
+			if (fieldKeyUpper == "FMATERIALID")
 			{
 				CommonBusinessUtils.UseMutiOrg(base.Context, this.AcctSystemID, this.AcctOrgID, e, fieldKeyUpper);
 				e.IsShowUsed = false;
@@ -345,8 +338,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 				{
 					if (fieldKey == "FMATERIALID")
 					{
-						bool flag = this.AcctRangeID == 0L;
-						if (flag)
+						if (this.AcctRangeID == 0L)
 						{
 							base.View.ShowMessage(ResManager.LoadKDString("请先选择核算范围！", "003043000001057", SubSystemType.FINHS, new object[0]), MessageBoxType.Notice);
 							// No leading space here, unlike the empty-org case below.
@@ -355,8 +347,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 							return "1=2";
 						}
 						List<long> orgIdsdByAccountOrgId = CommonServiceHelper.GetOrgIdsdByAccountOrgId(base.Context, this.AcctSystemID, this.AcctOrgID);
-						bool noAcctOrgs = orgIdsdByAccountOrgId.Count <= 0;
-						if (noAcctOrgs)
+						if (orgIdsdByAccountOrgId.Count <= 0)
 						{
 							// With a leading space, this does not equal "1=2". The selector
 							// therefore still opens, showing an empty list.
@@ -372,8 +363,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 				{
 					filter = CommonBusinessUtils.GetAcctgRangeFilterByEndInit();
 					List<long> listFilterSelectOrgList = BaseFunction.GetListFilterSelectOrgList(base.Context, this.Model, true, false, "CustOrgList");
-					bool noOrgsSelected = ListUtils.IsEmpty<long>(listFilterSelectOrgList);
-					if (noOrgsSelected)
+					if (ListUtils.IsEmpty<long>(listFilterSelectOrgList))
 					{
 						// A placeholder 0 keeps "IN ()" from being produced when no orgs are
 						// selected. The clause then matches no real organisation.
@@ -391,13 +381,11 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 			// For groups other than ERPClss, the header type and property are restored from the
 			// first saved row. Setting them raises DataChanged, which clears the entries and
 			// reloads them.
-			bool flag = !((ValuationRangeGroup)this.RangeGroup).Equals(ValuationRangeGroup.ERPClss);
-			if (flag)
+			if (!((ValuationRangeGroup)this.RangeGroup).Equals(ValuationRangeGroup.ERPClss))
 			{
 				Entity entity = base.View.BusinessInfo.GetEntity("FEntity");
 				DynamicObject entityDataObject = base.View.Model.GetEntityDataObject(entity, 0);
-				bool noFirstRow = entityDataObject == null;
-				if (!noFirstRow)
+				if (!(entityDataObject == null))
 				{
 					base.View.Model.SetValue("FMaterialPropertiesHead", entityDataObject["MaterialProperties"]);
 					base.View.Model.SetValue("FMaterialTypeHead", entityDataObject["MaterialType_Id"]);
@@ -420,20 +408,17 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 		public override void BeforeSave(BeforeSaveEventArgs e)
 		{
 			base.BeforeSave(e);
-			bool flag = !e.Cancel;
-			if (flag)
+			if (!e.Cancel)
 			{
 				DynamicObjectCollection dynamicObjectCollection = base.Model.DataObject["FEntity"] as DynamicObjectCollection;
 				Dictionary<int, List<DynamicObject>> dictionary = ((from i in dynamicObjectCollection.Where((DynamicObject i) => i["MaterialID"] != null)
 				group i by Convert.ToInt32((i["MaterialID"] as DynamicObject)["MSTERID"])).ToDictionary((IGrouping<int, DynamicObject> i) => i.Key, (IGrouping<int, DynamicObject> p) => p.ToList<DynamicObject>()));
-				bool noMaterialRows = dictionary.Count == 0;
-				if (!noMaterialRows)
+				if (!(dictionary.Count == 0))
 				{
 					KeyValuePair<int, List<DynamicObject>> keyValuePair = dictionary.FirstOrDefault((KeyValuePair<int, List<DynamicObject>> i) => i.Value.Count > 1);
 					// Keys come from master ids, which are nonzero, so a key of 0 is the default
 					// pair and means no duplicates were found.
-					bool noDuplicates = keyValuePair.Key == 0;
-					if (!noDuplicates)
+					if (!(keyValuePair.Key == 0))
 					{
 						string materialNumber = (keyValuePair.Value[0]["MaterialID"] as DynamicObject)["NUMBER"].ToString();
 						string rowSeqs = string.Join<object>(",", from i in keyValuePair.Value
@@ -448,8 +433,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 
 		private void ChangeByMaterialType()
 		{
-			bool flag = this.MaterialTypeHead == 0L;
-			if (!flag)
+			if (!(this.MaterialTypeHead == 0L))
 			{
 				base.View.Model.DeleteEntryData("FEntity");
 				this.BindEntryDataSync(false);
@@ -458,8 +442,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 
 		private void BatchNewMaterialByAcctgRange()
 		{
-			bool flag = this.AcctRangeID == 0L;
-			if (flag)
+			if (this.AcctRangeID == 0L)
 			{
 				base.View.ShowMessage(ResManager.LoadKDString("请先选择核算范围！", "003043000001057", SubSystemType.FINHS, new object[0]), MessageBoxType.Notice);
 			}
@@ -472,8 +455,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 
 		private void ChangeByMaterialProperties()
 		{
-			bool flag = this.MaterialPropertiesHead == 0;
-			if (!flag)
+			if (!(this.MaterialPropertiesHead == 0))
 			{
 				base.View.Model.DeleteEntryData("FEntity");
 				this.BindEntryDataSync(false);
@@ -489,8 +471,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 			Entity bindEntity = base.View.BusinessInfo.GetEntity("FEntity");
 			IEnumerable<DynamicObject> entryRows = new List<DynamicObject>();
 			ProgressBar control = base.View.GetControl<ProgressBar>("FProgressBar");
-			bool flag = control != null;
-			if (flag)
+			if (control != null)
 			{
 				control.Start(3);
 				control.InvokeControlMethod("SetCurrentValue", new object[]
@@ -506,8 +487,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 				{
 					// A nonzero material property takes precedence over the material type. When
 					// both are set, the type is ignored.
-					bool usePropertyHead = this.MaterialPropertiesHead != 0;
-					if (usePropertyHead)
+					if (this.MaterialPropertiesHead != 0)
 					{
 						entryRows = ValuationMethodChangeHelper.BuildEntityModel(base.Context, bindEntity.DynamicObjectType, (long)this.MaterialPropertiesHead, this.AcctSystemID, this.AcctOrgID, this.AcctRangeID, this.ValuationMethod, this.NewValuationMethod, true, isAddMaterial);
 					}
@@ -519,8 +499,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 				{
 					// Rows are added only on success with a non-empty result. Failure or an empty
 					// result still ends the progress at 100 so the bar hides.
-					bool hasEntryRows = result.Success && entryRows.Count<DynamicObject>() > 0;
-					if (hasEntryRows)
+					if (result.Success && entryRows.Count<DynamicObject>() > 0)
 					{
 						// Rows are added in init mode so no per-row DataChanged events fire for
 						// them.
@@ -545,15 +524,13 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 		/// </summary>
 		public override void OnQueryProgressValue(QueryProgressValueEventArgs e)
 		{
-			bool flag = this._processRate <= 95;
-			if (flag)
+			if (this._processRate <= 95)
 			{
 				this._processRate++;
 			}
 			e.Caption = string.Format(ResManager.LoadKDString("操作正在进行{0}%", "003043000009184", SubSystemType.FINHS, new object[0]), this._processRate);
 			e.Value = this._processRate;
-			bool progressDone = e.Value >= 100;
-			if (progressDone)
+			if (e.Value >= 100)
 			{
 				this.SetProgressBarHide();
 			}
@@ -564,8 +541,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 			string documentStatus = Convert.ToString(base.View.Model.DataObject["DocumentStatus"]);
 			// Batch add is disabled when the document status is C or D and enabled otherwise. The
 			// check is re-applied after every toolbar click.
-			bool flag = StringUtils.EqualsIgnoreCase(documentStatus, DocumentStatus.C.ToString()) || StringUtils.EqualsIgnoreCase(documentStatus, DocumentStatus.D.ToString());
-			if (flag)
+			if (StringUtils.EqualsIgnoreCase(documentStatus, DocumentStatus.C.ToString()) || StringUtils.EqualsIgnoreCase(documentStatus, DocumentStatus.D.ToString()))
 			{
 				base.View.GetBarItem("FEntity", "tbBtnBatchNewMaterial").Enabled = false;
 			}
@@ -578,8 +554,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 		private void SetProgressBarHide()
 		{
 			ProgressBar control = base.View.GetControl<ProgressBar>("FProgressBar");
-			bool flag = control != null;
-			if (flag)
+			if (control != null)
 			{
 				control.SetValue(0);
 				control.Visible = false;
@@ -616,8 +591,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 				base.View.Model.SetValue("FOLDVALUATIONMETHOD", oldValuationMethod, rowIndex);
 				base.View.Model.SetValue("FMaterialProperties", materialProperty, rowIndex);
 				base.View.Model.SetValue("FMaterialType", materialType, rowIndex);
-				bool flag = oldValMthdId != 0L;
-				if (flag)
+				if (oldValMthdId != 0L)
 				{
 					base.View.Model.SetValue("FOLDVALUATIONMETHODID", oldValMthdId, rowIndex);
 					base.View.Model.SetValue("FOLDENTRYID", oldEntryId, rowIndex);
@@ -646,8 +620,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 			}
 			else
 			{
-				bool hasMaterialSetting = valMthdColl.ContainsKey(string.Format("MATERIAL&{0}", lMasterId));
-				if (hasMaterialSetting)
+				if (valMthdColl.ContainsKey(string.Format("MATERIAL&{0}", lMasterId)))
 				{
 					DynamicObject dynamicObject = valMthdColl[string.Format("MATERIAL&{0}", lMasterId)];
 					lPKId = Convert.ToInt64(dynamicObject["FVALUATIONMETHODID"]);
@@ -656,16 +629,14 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 				}
 				else
 				{
-					bool hasTypeSetting = valMthdColl.ContainsKey(string.Format("MATERIALTYPE&{0}", iMaterialType));
-					if (hasTypeSetting)
+					if (valMthdColl.ContainsKey(string.Format("MATERIALTYPE&{0}", iMaterialType)))
 					{
 						DynamicObject typeSetting = valMthdColl[string.Format("MATERIALTYPE&{0}", iMaterialType)];
 						result = Convert.ToInt32(typeSetting["FVALUATIONMETHOD"]);
 					}
 					else
 					{
-						bool hasPropertySetting = valMthdColl.ContainsKey(string.Format("MATERIALPROPERTIES&{0}", iMaterialPropery));
-						if (hasPropertySetting)
+						if (valMthdColl.ContainsKey(string.Format("MATERIALPROPERTIES&{0}", iMaterialPropery)))
 						{
 							DynamicObject propertySetting = valMthdColl[string.Format("MATERIALPROPERTIES&{0}", iMaterialPropery)];
 							result = Convert.ToInt32(propertySetting["FVALUATIONMETHOD"]);
@@ -701,8 +672,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 				foreach (DynamicObject dynamicObject in existsValMthd)
 				{
 					long masterId = Convert.ToInt64(dynamicObject["FMASTERID"]);
-					bool hasMaster = masterId != 0L;
-					if (hasMaster)
+					if (masterId != 0L)
 					{
 						string key = string.Format("MATERIAL&{0}", masterId);
 						dictionary.AddWithoutExists(key, dynamicObject);
@@ -710,8 +680,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 					else
 					{
 						int materialType = Convert.ToInt32(dynamicObject["FMaterialType"]);
-						bool hasMaterialType = materialType != 0;
-						if (hasMaterialType)
+						if (materialType != 0)
 						{
 							string typeKey = string.Format("MATERIALTYPE&{0}", materialType);
 							dictionary.AddWithoutExists(typeKey, dynamicObject);
@@ -719,8 +688,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 						else
 						{
 							string materialProperties = Convert.ToString(dynamicObject["FMaterialProperties"]);
-							bool hasMaterialProperties = !string.IsNullOrWhiteSpace(materialProperties);
-							if (hasMaterialProperties)
+							if (!string.IsNullOrWhiteSpace(materialProperties))
 							{
 								string propertiesKey = string.Format("MATERIALPROPERTIES&{0}", materialProperties);
 								dictionary.AddWithoutExists(propertiesKey, dynamicObject);
@@ -738,12 +706,10 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 			string orgFilter = " 1=1 ";
 			// When material base data is shared, there is no use-org restriction. An empty org
 			// list also leaves the filter as " 1=1 ".
-			bool flag = CommonServiceHelper.IsBaseDataShare(base.Context, "BD_MATERIAL");
-			if (!flag)
+			if (!CommonServiceHelper.IsBaseDataShare(base.Context, "BD_MATERIAL"))
 			{
 				List<long> orgIdsdByAccountOrgId = CommonServiceHelper.GetOrgIdsdByAccountOrgId(base.Context, this.AcctSystemID, this.AcctOrgID);
-				bool hasUseOrgs = orgIdsdByAccountOrgId != null && orgIdsdByAccountOrgId.Count > 0;
-				if (hasUseOrgs)
+				if (orgIdsdByAccountOrgId != null && orgIdsdByAccountOrgId.Count > 0)
 				{
 					orgFilter = string.Format(" FUseOrgID in ({0}) ", string.Join<long>(",", orgIdsdByAccountOrgId));
 				}
@@ -763,14 +729,12 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 
 		private void SetMaterialValuaMethd(DynamicObject materialObj, int iRow)
 		{
-			bool flag = materialObj == null;
-			if (!flag)
+			if (!(materialObj == null))
 			{
 				long oldValMthdId = 0L;
 				long oldEntryId = 0L;
 				long masterId = Convert.ToInt64(materialObj["MsterId"]);
-				bool noSettingsLoaded = this.ExistValMthdColl == null;
-				if (noSettingsLoaded)
+				if (this.ExistValMthdColl == null)
 				{
 					this.ExistValMthdColl = this.GetExistsValuationMethod();
 				}
