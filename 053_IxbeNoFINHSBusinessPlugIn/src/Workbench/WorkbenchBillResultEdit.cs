@@ -219,8 +219,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.Workbench
             serviceProvider.Add(typeof(ICommonFilterModelService), fitlerModel);
             fitlerModel.SetContext(Context, formMeta.BusinessInfo, serviceProvider);
             fitlerModel.InitalFilterModel(formMeta);
-            FilterParameter filterParam = BaseFunction.GetSchemeFilter(fitlerModel, strSchemeId);
-            return filterParam;
+            return BaseFunction.GetSchemeFilter(fitlerModel, strSchemeId);
         }
 
 
