@@ -1182,8 +1182,7 @@ View.OpenParameter.SubSystemId, View.OpenParameter.FormId,
                 // closing without return data does nothing.
                 if (result.ReturnData != null)
                 {
-                    bool ret = Convert.ToBoolean(result.ReturnData);
-                    if (ret)
+                    if (Convert.ToBoolean(result.ReturnData))
                     {
                         //跳转到计划任务界面
                         ListShowParameter listParam = new ListShowParameter();
