@@ -603,8 +603,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.Workbench {
             // Results are per accounting period id and scheme, so each period keeps its own check
             // history.
             paremeter.FilterClauseWihtKey = $" FACCTGID = {this.acctgId} and FWorkbenchSchemeID = {this.workbenchSchemeId} ";
-            DynamicObject[] results = BusinessDataServiceHelper.Load(Context, formMetadata.BusinessInfo.GetDynamicObjectType(), paremeter);
-            return results;
+            return BusinessDataServiceHelper.Load(Context, formMetadata.BusinessInfo.GetDynamicObjectType(), paremeter);
         }
 
         private void ShowFilter() {
@@ -998,8 +997,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.Workbench {
             List<long> orgIds = PermissionServiceHelper.GetPermissionOrg(ctx, obj, strPerItem);
             // Permission is checked against the bound accounting organisation, not the user's
             // current one.
-            bool hasPermission = orgIds.Contains(orgId);
-            if (!hasPermission) {
+            if (!orgIds.Contains(orgId)) {
                 FormMetadata metadata = (FormMetadata)MetaDataServiceHelper.GetFormMetaData(base.Context, strFormId);
                 string str = string.Format(ResManager.LoadKDString("当前用户没有{0}的权限！", "003043000000952", SubSystemType.FIN), formName);
                 this.View.ShowMessage(str);
