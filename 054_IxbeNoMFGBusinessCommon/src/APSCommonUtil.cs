@@ -278,8 +278,7 @@ namespace IxbeNo.MFG.BusinessCommon
                 // GetMethod throws when the name is overloaded and returns null when no method
                 // matches; the null then fails at Invoke.
                 MethodInfo mi = t.GetMethod(methodName);
-                object o = mi.Invoke(srvObj, args);
-                return o;
+                return mi.Invoke(srvObj, args);
             }
             catch (Exception ex)
             {
