@@ -1038,8 +1038,7 @@ namespace IxbeNo.MFG.BusinessCommon.BillPlugIn
             if (srcAuxData == null)
                 return 0;
             FieldMapElement m = mapList.Where(p => p.TargetFieldKey == flexFiledKey).FirstOrDefault();
-            long srcFlexId = srcAuxData.GetDynamicObjectItemValue<long>(m.SourceFieldKey, 0);
-            return srcFlexId;
+            return srcAuxData.GetDynamicObjectItemValue<long>(m.SourceFieldKey, 0);
         }
 
         /// <summary>
