@@ -351,8 +351,7 @@ namespace IxbeNo.MFG.BusinessCommon.BillPlugIn.Common
         /// <returns></returns>
         public virtual List<Tuple<string, string, int>> GetFieldShowParam()
         {
-            List<Tuple<string, string, int>> lstField = new List<Tuple<string, string, int>>();
-            return lstField;
+            return new List<Tuple<string, string, int>>();
         }
 
         /// <summary>
@@ -423,8 +422,7 @@ namespace IxbeNo.MFG.BusinessCommon.BillPlugIn.Common
                         // clicked row.
                         FormMetadata planOrderBatchParam = MetaDataServiceHelper.Load(this.Context, "PLN_PlanOrderBatchParam", true) as FormMetadata;
                         DynamicObject iUserPara = UserParamterServiceHelper.Load(this.Context, planOrderBatchParam.BusinessInfo, this.Context.UserId, "PLN_PLANORDERBATCH", "UserParameter");
-                        bool isNotCheckCurLine = iUserPara.GetDynamicObjectItemValue("IsNotCheckCurLine", false);
-                        if (!isNotCheckCurLine)
+                        if (!iUserPara.GetDynamicObjectItemValue("IsNotCheckCurLine", false))
                         {
                             AutoSelectByShortcutKeys(e.Key, e.Row);
                         }
@@ -697,8 +695,7 @@ namespace IxbeNo.MFG.BusinessCommon.BillPlugIn.Common
         /// <returns></returns>
         public virtual List<string> GetHideField()
         {
-            List<string> hideList = new List<string>();
-            return hideList;
+            return new List<string>();
         }
 
         /// <summary>
@@ -2193,8 +2190,7 @@ namespace IxbeNo.MFG.BusinessCommon.BillPlugIn.Common
                         flexObj = refProperty.GetValue(obj) as DynamicObject;
                         // When any required auxiliary property is empty, the flex object and both
                         // field values are cleared rather than saved.
-                        bool fieldIsNull = this.CheckFlexFieldIsNull(ctx, info, field, flexObj, iRow);
-                        if (fieldIsNull)
+                        if (this.CheckFlexFieldIsNull(ctx, info, field, flexObj, iRow))
                         {
                             //将辅助属性数据及关联属性清空
                             if (flexObj != null)
