@@ -905,8 +905,7 @@ namespace IxbeNo.Core.MFG.Utils
         {
             // When both units share a unit group, the group's own rate is used. Otherwise the
             // material-specific rate is fetched from the unit conversion service.
-            bool isSmeUnitGroup = unitInfo.GetDynamicObjectItemValue<long>("UnitGroupId_Id", 0) == baseUnitInfo.GetDynamicObjectItemValue<long>("UnitGroupId_Id", 0);
-            if (isSmeUnitGroup)
+            if (unitInfo.GetDynamicObjectItemValue<long>("UnitGroupId_Id", 0) == baseUnitInfo.GetDynamicObjectItemValue<long>("UnitGroupId_Id", 0))
             {
                 return GetToBasePrecisionQty(unitInfo, qty, baseUnitInfo);
             }
@@ -932,8 +931,7 @@ namespace IxbeNo.Core.MFG.Utils
         {
             // The same-group check mirrors GetToBasePrecisionQty. The fallback swaps source and
             // destination to convert from the base unit into unitInfo.
-            bool isSmeUnitGroup = unitInfo.GetDynamicObjectItemValue<long>("UnitGroupId_Id", 0) == baseUnitInfo.GetDynamicObjectItemValue<long>("UnitGroupId_Id", 0);
-            if (isSmeUnitGroup)
+            if (unitInfo.GetDynamicObjectItemValue<long>("UnitGroupId_Id", 0) == baseUnitInfo.GetDynamicObjectItemValue<long>("UnitGroupId_Id", 0))
             {
                 // The same-group path always rounds down. The cross-group path below uses the
                 // unit's own round type.
